@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// Signature for node events; the sender is the KB instance that raised it.
+    /// </summary>
+    internal delegate void NodeEventHandler( KB sender );
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// Parameterless callback with no return value.
+    /// </summary>
+    internal delegate void ActionHandler();
+}

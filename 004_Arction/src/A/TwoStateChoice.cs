@@ -1,0 +1,11 @@
+namespace A
+{
+    /// <summary>
+    /// Two-way choice; First is the default value zero.
+    /// </summary>
+    internal enum TwoStateChoice
+    {
+        First,
+        Second
+    };
+}

@@ -1,0 +1,72 @@
+using Arction.LightningChartUltimate.TypeConverters;
+using System;
+using System.ComponentModel;
+
+namespace Arction.LightningChartUltimate.Titles
+{
+    [Description("Series3DBar title class.")]
+    [Serializable]
+    [TypeConverter(typeof(GeneralTypeConverter))]
+    public class SeriesTitle3DBar : SeriesTitle3DBase
+    {
+        /// <summary>
+        /// Offset in 3D world units, not pixels.
+        /// </summary>
+        [Description("Offset as world values.")]
+        public PointFloatXYZ WorldOffset
+        {
+            get
+            {
+                return this.m_worldOffset;
+            }
+            set
+            {
+                this.SetWorldOffset(value);
+                this.ChildPropertyChanged(this, this, 0U, "");
+            }
+        }
+        internal PointFloatXYZ m_worldOffset;
+        public SeriesTitle3DBar()
+        {
+        }
+        public SeriesTitle3DBar(IChartNode owner) : base(owner)
+        {
+        }
+        protected override void Construct()
+        {
+            base.Construct();
+            this.CreateWorldOffset();
+        }
+        private void CreateWorldOffset()
+        {
+            this.m_worldOffset = new PointFloatXYZ((IChartNode)this, 0.0f, 0.0f, 0.0f);
+        }
+        /// <summary>
+        /// A null offset is replaced with a zero offset; a given one gets this title as its owner.
+        /// </summary>
+        private void SetWorldOffset(PointFloatXYZ offset)
+        {
+            this.m_worldOffset = offset;
+            if (this.m_worldOffset != null)
+                this.m_worldOffset.SetSubNodeOwners(this);
+            else
+                this.CreateWorldOffset();
+        }
+        /// <summary>
+        /// Recreates a missing world offset at zero and reports it as a change; otherwise passes
+        /// ownership down to it.
+        /// </summary>
+        public override bool SetSubNodeOwners(IChartNode ownerNode)
+        {
+            bool flag = base.SetSubNodeOwners(ownerNode);
+            if (this.m_worldOffset == null)
+            {
+                this.m_worldOffset = new PointFloatXYZ((IChartNode)this, 0.0f, 0.0f, 0.0f);
+                flag = true;
+            }
+            else
+                flag |= this.m_worldOffset.SetSubNodeOwners(this);
+            return flag;
+        }
+    }
+}

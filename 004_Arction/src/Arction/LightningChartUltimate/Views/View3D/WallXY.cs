@@ -1,0 +1,383 @@
+using System;
+
+using Arction.LightningChartUltimate.Views.View2D;
+using Arction.LightningChartUltimate.Axes;
+using SharpDX;
+using System.Drawing;
+using System.ComponentModel;
+
+namespace Arction.LightningChartUltimate.Views.View3D
+{
+    /// <summary>
+    /// Wall in the XY plane. Front and Back walls sit at opposite Z ends of the view box, and any
+    /// other wall type sits at Z = 0.
+    /// </summary>
+    [Description("XY plane wall.")]
+    [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
+    [Serializable]
+    public class WallXY : WallBase
+    {
+        /// <summary>
+        /// X axis, primary or secondary, that supplies the vertical grid lines. Any value other
+        /// than Primary or Secondary selects no axis, so no vertical lines are made.
+        /// </summary>
+        internal GridAxis m_xGridAxis = GridAxis.Primary;
+
+        /// <summary>
+        /// Y axis, primary or secondary, that supplies the horizontal grid lines. Any value other
+        /// than Primary or Secondary selects no axis, so no horizontal lines are made.
+        /// </summary>
+        internal GridAxis m_yGridAxis = GridAxis.Primary;
+
+        public WallXY(IChartNode owner, WallType type)
+            : base(owner, type)
+        {
+            Construct();
+        }
+
+        public WallXY()
+            : base()
+        {
+            Construct();
+        }
+
+        ~WallXY()
+        {
+            Dispose();
+        }
+
+        /// <summary>
+        /// Calculate wall grids.
+        /// </summary>
+        internal override void CalculateWallGrids(out Vector3[] lineVerticalBufferGrid1, out Vector3[] lineVerticalBufferGrid2, out Vector3[] lineHorizontalBufferGrid1, out Vector3[] lineHorizontalBufferGrid2)
+        {
+
+            AxisX3D axisPrimary = null;
+            AxisY3D axisSecondary = null;
+
+            // The owner must be a View3D, because the axes and box dimensions are read from it.
+            View3D view = _owner as View3D;
+
+            //Select the source axes.
+            if (m_xGridAxis == GridAxis.Primary)
+                axisPrimary = view.m_XAxisPrimary3D;
+            else if (m_xGridAxis == GridAxis.Secondary)
+                axisPrimary = view.m_XAxisSecondary3D;
+
+            if (m_yGridAxis == GridAxis.Primary)
+                axisSecondary = view.m_YAxisPrimary3D;
+            else if (m_yGridAxis == GridAxis.Secondary)
+                axisSecondary = view.m_YAxisSecondary3D;
+
+
+
+
+            Vector3[] axisLineBufferGrid1 = null;
+            Vector3[] axisLineBufferGrid2 = null;
+
+            Vector3[] axisLineBufferGrid3 = null;
+            Vector3[] axisLineBufferGrid4 = null;
+
+            // Depth of the wall plane. For m_fZ = 100, Front is at -50 and Back at 50.
+            float fCurrentZ = 0.0f;
+
+            if (m_wallType == WallType.Front)
+            {
+                fCurrentZ = -view.m_dimensions.m_fZ / 2.0f;
+            }
+            else if (m_wallType == WallType.Back)
+            {
+                fCurrentZ = view.m_dimensions.m_fZ / 2.0f;
+            }
+
+
+
+            // A null source axis leaves both of its out buffers null and leaves its strip buffer
+            // unchanged.
+            if (axisPrimary != null)
+            {
+                if (axisPrimary.m_majorTickValues != null)
+                {
+                    // Each tick becomes one line segment stored as two consecutive points, so the
+                    // buffer holds at most len * 2 points.
+                    int len = axisPrimary.m_majorTickValues.Length;
+
+                    // Strips are rebuilt only when major ticks exist. Otherwise the previous strip
+                    // buffer is kept.
+                    m_gridStripBufferDim1 = CreateGridStrips(axisPrimary, len, WallGridStrip.Dim1);
+
+                    //Create array for the axis line buffer.
+                    axisLineBufferGrid1 = new Vector3[len * 2];
+
+                    //Create axis line points along the wall.
+                    int lineBufferGridPointer = 0;
+                    float fCurrentX = 0.0f;
+                    // The whole X extent is passed to ValueToCoordinate as the axis length. Only
+                    // the cross extent below is halved.
+                    float halfWidth = view.m_dimensions.m_fX;
+                    // Vertical lines run from +m_fY/2 to -m_fY/2. For m_fY = 80 that is 40 to -40.
+                    float halfHeight = view.m_dimensions.m_fY / 2.0f;
+                    float negativeHalfHeight = -halfHeight;
+
+                    for (int t = 0; t < len; t++)
+                    {
+                        //Calculate the axis tick position.
+                        double loc = axisPrimary.m_majorTickValues[t];
+
+                        // Ticks outside the axis minimum and maximum are skipped, and their slots
+                        // are dropped by the resize below. For example, 6 ticks with one outside
+                        // give 10 points, which is 5 lines.
+                        if (axisPrimary.m_dMinimum <= loc && loc <= axisPrimary.m_dMaximum)
+                        {
+                            fCurrentX = axisPrimary.ValueToCoordinate(loc, halfWidth);
+
+                            // Points are written in pairs, top then bottom, so every even index
+                            // starts a new segment.
+                            axisLineBufferGrid1[lineBufferGridPointer++] = new Vector3(fCurrentX, halfHeight, fCurrentZ);
+                            axisLineBufferGrid1[lineBufferGridPointer++] = new Vector3(fCurrentX, negativeHalfHeight, fCurrentZ);
+                        }
+                    }
+
+                    //Resize to exact size.
+                    if (axisLineBufferGrid1.Length >= lineBufferGridPointer)
+                        Array.Resize(ref axisLineBufferGrid1, lineBufferGridPointer);
+
+
+
+                    //If primary axis has minor ticks -> grid lines for them too.
+                    if (axisPrimary.m_minorTickValues != null)
+                    {
+                        //Create array for the axis line buffer.
+                        len = axisPrimary.m_minorTickValues.Length;
+                        // Minor ticks are read only when major ticks exist. Without major ticks,
+                        // both vertical buffers stay null.
+                        axisLineBufferGrid2 = new Vector3[len * 2];
+
+                        //Create axis line points along the wall.
+                        lineBufferGridPointer = 0;
+
+                        for (int t = 0; t < len; t++)
+                        {
+                            //Calculate the axis tick position.
+                            double loc = axisPrimary.m_minorTickValues[t];
+
+                            if (axisPrimary.m_dMinimum <= loc && loc <= axisPrimary.m_dMaximum)
+                            {
+                                fCurrentX = axisPrimary.ValueToCoordinate(loc, halfWidth);
+
+                                axisLineBufferGrid2[lineBufferGridPointer++] = new Vector3(fCurrentX, halfHeight, fCurrentZ);
+                                axisLineBufferGrid2[lineBufferGridPointer++] = new Vector3(fCurrentX, negativeHalfHeight, fCurrentZ);
+                            }
+                        }
+
+                        //Resize to exact size.
+                        if (axisLineBufferGrid2.Length >= lineBufferGridPointer)
+                            Array.Resize(ref axisLineBufferGrid2, lineBufferGridPointer);
+                    }
+                }   
+            }
+
+            // The Y axis follows the same rules as the X axis, filling the horizontal buffers and
+            // the Dim2 strips.
+            if (axisSecondary != null)
+            {
+                if (axisSecondary.m_majorTickValues != null)
+                {
+                    int len = axisSecondary.m_majorTickValues.Length;
+
+                    m_gridStripBufferDim2 = CreateGridStrips(axisSecondary, len, WallGridStrip.Dim2);
+
+                    //Create array for the axis line buffer.
+                    axisLineBufferGrid3 = new Vector3[len * 2];
+
+                    //Create axis line points along the wall.
+                    int lineBufferGridPointer = 0;
+                    float fCurrentY = 0.0f;
+                    // The whole Y extent is passed as the axis length. Horizontal lines run from
+                    // -m_fX/2 to m_fX/2.
+                    float halfWalLength = view.m_dimensions.m_fY;
+                    float halfWidth = view.m_dimensions.m_fX / 2.0f;
+                    float negativeHalfWidth = -halfWidth;
+
+                    for (int t = 0; t < len; t++)
+                    {
+                        //Calculate the axis tick position.
+                        double loc = axisSecondary.m_majorTickValues[t];
+
+                        if (axisSecondary.m_dMinimum <= loc && loc <= axisSecondary.m_dMaximum)
+                        {
+                            fCurrentY = axisSecondary.ValueToCoordinate(loc, halfWalLength);
+
+                            // Left end first, then right end, keeping the pair layout.
+                            axisLineBufferGrid3[lineBufferGridPointer++] = new Vector3(negativeHalfWidth, fCurrentY, fCurrentZ);
+                            axisLineBufferGrid3[lineBufferGridPointer++] = new Vector3(halfWidth, fCurrentY, fCurrentZ);
+                        }
+                    }
+
+                    //Resize to exact size.
+                    if (axisLineBufferGrid3.Length >= lineBufferGridPointer)
+                        Array.Resize(ref axisLineBufferGrid3, lineBufferGridPointer);
+
+
+
+                    //If secondary axis has minor ticks -> grid lines for them too.
+                    if (axisSecondary.m_minorTickValues != null)
+                    {
+                        len = axisSecondary.m_minorTickValues.Length;
+
+                        //Create array for the axis line buffer.
+                        axisLineBufferGrid4 = new Vector3[len * 2];
+
+                        //Create axis line points along the wall.
+                        lineBufferGridPointer = 0;
+
+                        for (int t = 0; t < len; t++)
+                        {
+                            //Calculate the axis tick position.
+                            double loc = axisSecondary.m_minorTickValues[t];
+
+                            if (axisSecondary.m_dMinimum <= loc && loc <= axisSecondary.m_dMaximum)
+                            {
+                                fCurrentY = axisSecondary.ValueToCoordinate(loc, halfWalLength);
+
+                                axisLineBufferGrid4[lineBufferGridPointer++] = new Vector3(negativeHalfWidth, fCurrentY, fCurrentZ);
+                                axisLineBufferGrid4[lineBufferGridPointer++] = new Vector3(halfWidth, fCurrentY, fCurrentZ);
+                            }
+                        }
+
+                        //Resize to exact size.
+                        if (axisLineBufferGrid4.Length >= lineBufferGridPointer)
+                            Array.Resize(ref axisLineBufferGrid4, lineBufferGridPointer);
+                    }
+                }
+            }
+
+            //Set out buffers.
+            lineVerticalBufferGrid1 = axisLineBufferGrid1;
+            // Each buffer may be null (no axis or no ticks) or empty (no tick inside the range).
+            // Callers must handle both cases.
+            lineVerticalBufferGrid2 = axisLineBufferGrid2;
+            lineHorizontalBufferGrid1 = axisLineBufferGrid3;
+            lineHorizontalBufferGrid2 = axisLineBufferGrid4;
+        }
+
+
+        /// <summary>
+        /// Returns an empty string, so no text is shown wherever the object's string form is
+        /// displayed.
+        /// </summary>
+        public override string ToString()
+        {
+            return "";
+        }
+
+        #region Properties
+
+        /// <summary>
+        /// Source axis for X grid.
+        /// </summary>
+        [Description("Source axis for X grid.")]
+        [DefaultValue(GridAxis.Primary)]
+        public GridAxis XGridAxis
+        {
+            get
+            {
+                return m_xGridAxis;
+            }
+            set
+            {
+                m_xGridAxis = value;
+                // Every grid setting marks the wall dirty so its geometry is recalculated, then
+                // notifies the owner. Values are stored without checks.
+                m_bDirty = true;
+
+                ChildPropertyChanged(this, this, 0, "");
+            }
+        }
+
+        /// <summary>
+        /// Source axis for Y grid.
+        /// </summary>
+        [Description("Source axis for Y grid.")]
+        [DefaultValue(GridAxis.Primary)]
+        public GridAxis YGridAxis
+        {
+            get
+            {
+                return m_yGridAxis;
+            }
+            set
+            {
+                m_yGridAxis = value;
+                m_bDirty = true;
+
+                ChildPropertyChanged(this, this, 0, "");
+            }
+        }
+
+
+        /// <summary>
+        /// Grid color strips.
+        /// </summary>
+        [Description("Grid color strips.")]
+        [DefaultValue(WallGridStripXY.Both)]
+        public WallGridStripXY GridStrips
+        {
+            get
+            {
+                // The casts between WallGridStripXY and WallGridStrip map by underlying value. On
+                // this wall, Dim1 means the X strips and Dim2 the Y strips.
+                return (WallGridStripXY)m_wallGridStrips;
+            }
+            set
+            {
+                m_wallGridStrips = (WallGridStrip)value;
+                m_bDirty = true;
+
+                ChildPropertyChanged(this, this, 0, "");
+            }
+        }
+
+        /// <summary>
+        /// Grid strip color for X dimension.
+        /// </summary>
+        [Description("Grid strip color for X dimension.")]
+        public Color GridStripColorX
+        {
+            get
+            {
+                // Dim1 colour, because X is this wall's first grid dimension.
+                return m_colorWallGridDim1;
+            }
+            set
+            {
+                m_colorWallGridDim1 = value;
+                m_bDirty = true;
+
+                ChildPropertyChanged(this, this, 0, "");
+            }
+        }
+
+        /// <summary>
+        /// Grid strip color for Y dimension.
+        /// </summary>
+        [Description("Grid strip color for Y dimension.")]
+        public Color GridStripColorY
+        {
+            get
+            {
+                // Dim2 colour, because Y is this wall's second grid dimension.
+                return m_colorWallGridDim2;
+            }
+            set
+            {
+                m_colorWallGridDim2 = value;
+                m_bDirty = true;
+
+                ChildPropertyChanged(this, this, 0, "");
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,124 @@
+internal class Texture11 : Arction.RenderingEngine.TextureUVBase {
+    internal SharpDX.Direct3D11.Texture2D texture;
+    internal SharpDX.DXGI.Format format;
+    private bool ownsReference;
+    internal bool isShared;
+    /// <summary>
+    /// Width and height given here replace the size the chained constructor read from the texture
+    /// description.
+    /// </summary>
+    public Texture11(Arction.RenderingEngine11.RenderingEngine11 renderEngine, SharpDX.Direct3D11.Texture2D sourceTexture, int width, int height, bool addReference = false) : this(sourceTexture, addReference) {
+        m_iHeight = height;
+        m_iWidth = width;
+        m_renderDevice = renderEngine;
+    }
+    internal float scaleFactor = 1f;
+    /// <summary>
+    /// With a null texture the size stays at its base value and nothing is referenced.
+    /// </summary>
+    public Texture11(SharpDX.Direct3D11.Texture2D sourceTexture, bool addReference = false) : base((object)null) {
+        ownsReference = addReference;
+        if ((object)sourceTexture != null) {
+            texture = sourceTexture;
+            // AddRef is called only for a non-null native pointer; the later release path expects
+            // this extra reference to exist.
+            if (addReference && ((SharpDX.CppObject)texture).NativePointer != System.IntPtr.Zero) {
+                System.Runtime.InteropServices.Marshal.AddRef(((SharpDX.CppObject)texture).NativePointer);
+            }
+            m_iHeight = sourceTexture.Description.Height;
+            m_iWidth = sourceTexture.Description.Width;
+        }
+    }
+    public Texture11(Arction.RenderingEngine11.RenderingEngine11 renderEngine, SharpDX.Direct3D11.Texture2D sourceTexture, bool addReference = false) : this(sourceTexture, addReference) {
+        m_renderDevice = renderEngine;
+    }
+    protected override void Dispose(bool disposing) {
+        // Native release is skipped for an already disposed wrapper or a zero pointer, but the
+        // field is cleared in every case.
+        if (disposing && (object)texture != null && !((SharpDX.DisposeBase)texture).IsDisposed && ((SharpDX.CppObject)texture).NativePointer != System.IntPtr.Zero) {
+            ((SharpDX.Direct3D11.DeviceChild)texture).DebugName = (string)null;
+            ReleaseTexture(true);
+        }
+        texture = null;
+        base.Dispose(disposing);
+    }
+    internal void ReleaseTexture(bool disposing = false) {
+        if ((object)texture == null) {
+            return;
+        }
+        // The reference count is read by adding one reference and releasing it again, because
+        // Release returns the count that remains; with no other holders this yields 1.
+        int referenceCount = System.Runtime.InteropServices.Marshal.AddRef(((SharpDX.CppObject)texture).NativePointer);
+        referenceCount = System.Runtime.InteropServices.Marshal.Release(((SharpDX.CppObject)texture).NativePointer);
+        // A count of 1 means this wrapper holds the last native reference, so the managed wrapper
+        // is disposed and the native texture goes with it.
+        if (referenceCount == 1) {
+            ((SharpDX.Direct3D11.DeviceChild)texture).DebugName = (string)null;
+            ((SharpDX.DisposeBase)texture).Dispose();
+            texture = null;
+            if (disposing) {
+                System.GC.SuppressFinalize((object)this);
+                m_renderDevice = null;
+                m_object = null;
+                return;
+            }
+        } else if (1 < referenceCount) {
+            // Other holders remain, so this drops only the reference this wrapper took, leaving
+            // the texture alive for the rest.
+            System.Runtime.InteropServices.Marshal.Release(((SharpDX.CppObject)texture).NativePointer);
+        }
+    }
+    public override Arction.RenderingEngine.TextureUVBase ShallowCopy() {
+        // The copy wraps the same native texture and takes another reference only when this
+        // instance owns one.
+        return new Texture11(texture, ownsReference);
+    }
+    public override object GetRenderTargetSurface() {
+        // The caller gets the texture with one added reference, and this instance is marked as
+        // owning a reference from then on.
+        ownsReference = true;
+        System.Runtime.InteropServices.Marshal.AddRef(((SharpDX.CppObject)texture).NativePointer);
+        return texture;
+    }
+    public override unsafe void UpdateFromStream(System.IO.Stream stream) {
+        if ((object)texture != null) {
+            ReleaseTexture(false);
+        }
+        byte[] data = new byte[stream.Length];
+        stream.Read(data, 0, (int)stream.Length);
+        fixed (void* dataPointer = &data[0]) {
+            System.IntPtr pointer = new System.IntPtr(dataPointer);
+            texture = SharpDX.CppObject.FromPointer<SharpDX.Direct3D11.Texture2D>(pointer);
+        }
+        ownsReference = true;
+    }
+    public override void UpdateFromObject() {
+        throw new System.Exception(StringResources.Get(22015));
+    }
+    public override void UpdateSize() {
+        if ((object)texture != null && !((SharpDX.DisposeBase)texture).IsDisposed) {
+            m_iWidth = texture.Description.Width;
+            m_iHeight = texture.Description.Height;
+            return;
+        }
+        m_iWidth = 0;
+        m_iHeight = 0;
+    }
+    public override bool Equals(object obj) {
+        if (obj is Texture11) {
+            Texture11 other = obj as Texture11;
+            // Two wrappers are equal only when they share both the base object and the same
+            // texture wrapper instance.
+            return (object)other.m_object == (object)m_object && (object)other.texture == (object)texture;
+        }
+        return false;
+    }
+    public override void SaveToFile(string fileName, int format) {
+        _ = texture;
+    }
+    internal bool HasTexture {
+        get {
+            return (object)texture != null;
+        }
+    }
+}

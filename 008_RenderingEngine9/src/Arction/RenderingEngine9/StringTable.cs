@@ -1,0 +1,11 @@
+namespace Arction.RenderingEngine9 {
+    /// <summary>
+    /// Values are fetched once, when the class is first used.
+    /// </summary>
+    static class StringTable {
+        internal static string value1 = dyhxh.xrjrf(6220);
+        internal static string value2 = dyhxh.xrjrf(6256);
+        internal static string value3 = dyhxh.xrjrf(6289);
+        internal static string value4 = dyhxh.xrjrf(6339);
+    }
+}

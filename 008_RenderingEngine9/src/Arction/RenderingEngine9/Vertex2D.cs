@@ -1,0 +1,48 @@
+using System.ComponentModel;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using SharpDX.Direct3D9;
+using SharpDX.DXGI;
+using Device = SharpDX.Direct3D9.Device;
+using Arction.RenderingEngine;
+using System.Windows.Controls;
+
+namespace Arction.RenderingEngine9
+{
+    /// <summary>
+    /// Minimal 8-byte position-only vertex. Its color has to come from state or a shader.
+    /// </summary>
+    [Description("2D fast, compact vertex structure, without coloring")]
+    [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 8)]
+    unsafe internal struct Vertex2D
+    {
+        [Description("X coord.")]
+        public float X;
+        [Description("Y coord.")]
+        public float Y;
+        [Description("Vertex size in bytes.")]
+        public const int SizeInBytes = (sizeof(float) * 2);
+
+        [Description("Constructor.")]
+        public Vertex2D(float x, float y)
+        {
+            X = x;
+            Y = y;
+        }
+        /// <summary>
+        /// None, because drawing uses the declaration from Elements.
+        /// </summary>
+        [Description("Vertex format.")]
+        public static VertexFormat Format = VertexFormat.None;
+        /// <summary>
+        /// Unlike the other 2D layouts, this one uses the untransformed Position usage, so the
+        /// coordinates do pass through the transform pipeline.
+        /// </summary>
+        [Description("Vertex elements.")]
+        public static VertexElement[] Elements = new VertexElement[]
+        {
+            new VertexElement(0, 0, DeclarationType.Float2, DeclarationMethod.Default, DeclarationUsage.Position, 0),
+            VertexElement.VertexDeclarationEnd
+        };
+    }
+}

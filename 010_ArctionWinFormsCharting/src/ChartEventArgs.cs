@@ -1,0 +1,11 @@
+using System;
+
+namespace Arction.WinForms.Charting
+{
+	#region TYPE ChartEventArgs
+	/// <summary>Base class for chart event arguments</summary>
+	public class ChartEventArgs : EventArgs
+	{
+	}
+	#endregion // END TYPE ChartEventArgs
+}

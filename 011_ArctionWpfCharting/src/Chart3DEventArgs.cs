@@ -1,0 +1,5 @@
+using Arction.Wpf.Charting.Primitives;
+
+namespace Arction.Wpf.Charting
+{
+}

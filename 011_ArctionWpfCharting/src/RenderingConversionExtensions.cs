@@ -1,0 +1,79 @@
+using System;
+using System.Drawing;
+using System.Windows.Media;
+using Arction.RenderingDefinitions;
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>
+    /// Internal.
+    /// </summary>
+    static class RenderingConversionExtensions
+    {
+
+        /// <summary>
+        /// Convert RenderingDefinitions.PointFloat to PointFloat.
+        /// </summary>
+        internal static PointFloat ToWpf(this RenderingDefinitions.PointFloat pt)
+        {
+            return new PointFloat(pt.X, pt.Y);
+        }
+
+        /// <summary>
+        /// Convert PointFloat to RenderingDefinitions.PointFloat.
+        /// </summary>
+        internal static RenderingDefinitions.PointFloat ToRenderingEng(this PointFloat pt)
+        {
+            return new RenderingDefinitions.PointFloat(pt.X, pt.Y);
+        }
+
+        /// <summary>
+        /// Convert RenderingDefinitions.PointInt to PointInt.
+        /// </summary>
+        internal static PointInt ToWpf(this RenderingDefinitions.PointInt pt)
+        {
+            return new PointInt(pt.X, pt.Y);
+        }
+
+        /// <summary>
+        /// Convert RenderingDefinitions.SizeInt to SizeInt.
+        /// </summary>
+        internal static SizeInt ToWpf(this RenderingDefinitions.SizeInt size)
+        {
+            return new SizeInt(size.Width, size.Height);
+        }
+
+        /// <summary>
+        /// Internal method.
+        /// </summary>
+        internal static BorderType ToWpf(this RenderingDefinitions.BorderType border)
+        {
+            // Casting through int maps members by numeric value, so both enums must keep matching
+            // numbers; unmatched values pass through unchecked.
+            return (BorderType)(int)border;
+        }
+        internal static PointFloat[] ToWpf(this RenderingDefinitions.PointFloat[] pts)
+        {
+            // A null array throws here; an empty array yields an empty result.
+            PointFloat[] list = new PointFloat[pts.Length];
+            for (int i = 0; i < pts.Length; i++)
+            {
+                // Fills a new array, so later changes to the input do not reach the result.
+                list[i] = new PointFloat(pts[i].X, pts[i].Y);
+            }
+            return list;
+        }
+
+
+        /// <summary>
+        /// Convert hex color code to Color object.
+        /// </summary>
+        internal static System.Windows.Media.Color ToWpfColor(this int value)
+        {
+            // The int is read as packed 0xAARRGGBB, so 0xFF0000FF is opaque blue, while 0x0000FF
+            // has alpha zero and is fully transparent.
+            var col = ExtensionsClass.ToWpfColor(global::System.Drawing.Color.FromArgb((int)value));
+            return col;
+        }
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using Arction.RenderingEngine;
+using Arction.RenderingDefinitions;
+namespace Arction.Wpf.Charting.SeriesXY
+{
+	/// <summary>
+	/// Groups draw data with shared bounds so a cheap bounds test can skip per-shape hit testing.
+	/// </summary>
+	internal class DrawDataGroup : IDisposable
+	{
+		[OnDeserialized]
+		protected void OnDeserialized(StreamingContext context)
+		{
+			this.drawDataList = new List<DrawData>();
+		}
+
+		public DrawDataGroup(fxplx bounds)
+		{
+			this.bounds = bounds;
+			this.drawDataList = new List<DrawData>();
+		}
+
+		public void ClearDrawData()
+		{
+			foreach (DrawData drawData in this.drawDataList)
+			{
+				if (drawData != null)
+				{
+					drawData.Dispose();
+				}
+			}
+			this.drawDataList.Clear();
+		}
+
+		public void AddDrawData(DrawData drawData)
+		{
+			this.drawDataList.Add(drawData);
+		}
+
+		public void AddDrawData(DrawData[] drawDataArray)
+		{
+			foreach (DrawData item in drawDataArray)
+			{
+				this.drawDataList.Add(item);
+			}
+		}
+
+		/// <summary>
+		/// True when the two ranges touch or overlap; a missing bounds on either side counts as no
+		/// overlap.
+		/// </summary>
+		public bool Overlaps(fxplx other)
+		{
+			return this.bounds != null && other != null && (!(this.bounds.jrduh < other.jrdug) && !(other.jrduh < this.bounds.jrdug));
+		}
+
+		/// <summary>
+		/// The bounds rectangle test is inclusive on all edges, and the engine hit test runs only
+		/// for points inside it.
+		/// </summary>
+		public bool IsMouseOver(int x, int y, IRenderingEngine engine)
+		{
+			if (this.bounds != null && this.bounds.jrdul.X <= x && x <= this.bounds.jrdul.Right && this.bounds.jrdul.Y <= y && y <= this.bounds.jrdul.Bottom)
+			{
+				for (int i = 0; i < this.drawDataList.Count; i++)
+				{
+					DrawData drawData = this.drawDataList[i];
+					if (engine.IsMouseOverDrawData(drawData, (float)x, (float)y))
+					{
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Stops at the first draw data that reports a hit; triangleIndex is -1 whenever nothing is
+		/// hit.
+		/// </summary>
+		public bool IsMouseOverTriangle(int x, int y, IRenderingEngine engine, float tolerance, out int triangleIndex)
+		{
+			if (this.bounds != null && this.bounds.jrdul.X <= x && x <= this.bounds.jrdul.Right && this.bounds.jrdul.Y <= y && y <= this.bounds.jrdul.Bottom)
+			{
+				for (int i = 0; i < this.drawDataList.Count; i++)
+				{
+					DrawData drawData = this.drawDataList[i];
+					if (engine.IsMouseOverTriangleDrawData(drawData, (float)x, (float)y, tolerance, out triangleIndex))
+					{
+						return true;
+					}
+				}
+			}
+			triangleIndex = -1;
+			return false;
+		}
+
+		public List<DrawData> DrawDataList
+		{
+			get
+			{
+				return this.drawDataList;
+			}
+		}
+
+		/// <summary>
+		/// Disposes the draw data through the shared helper; unlike ClearDrawData, it has no
+		/// separate null check here.
+		/// </summary>
+		public void Dispose()
+		{
+			ExtensionsClass.qiqug<DrawData>(this.drawDataList);
+		}
+
+		/// <summary>
+		/// Not serialized; OnDeserialized recreates it empty, so draw data must be added again
+		/// after loading.
+		/// </summary>
+		[NonSerialized]
+		private List<DrawData> drawDataList;
+
+		private fxplx bounds;
+	}
+}

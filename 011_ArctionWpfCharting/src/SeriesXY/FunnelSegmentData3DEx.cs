@@ -1,0 +1,21 @@
+using Arction.RenderingEngine;
+using Arction.RenderingDefinitions;
+namespace Arction.Wpf.Charting.SeriesXY
+{
+	/// <summary>
+	/// Adds only a 3D position to the base segment data.
+	/// </summary>
+	internal class FunnelSegmentData3DEx : FunnelSegmentData
+	{
+		public FunnelSegmentData3DEx()
+		{
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			base.Dispose(disposing);
+		}
+
+		internal PointDouble3D position;
+	}
+}

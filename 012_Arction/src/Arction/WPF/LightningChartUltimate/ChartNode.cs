@@ -1,0 +1,198 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+using Arction.WPF.LightningChartUltimate.TypeConverters;
+
+namespace Arction.WPF.LightningChartUltimate {
+
+	/// <summary>
+	///Chart base node
+	///</summary>
+	[TypeConverter(typeof(GeneralTypeConverter))]
+	[System.ComponentModel.Description("Chart base node")]
+	public class ChartNode : Freezable, IChartNode
+	{
+		[NonSerialized]
+		internal IChartNode owner;
+		[NonSerialized]
+		internal LightningChartUltimate CHART;
+
+		public ChartNode()
+		{
+		}
+
+		public ChartNode(IChartNode owner)
+		{
+			this.owner = owner;
+			// The chart is resolved once here, so it reflects the owner chain at construction
+			// time.
+			CHART = FindChart(this);
+		}
+
+		// IChartNode Members
+
+		public virtual void ChildPropertyChanged(object relayer, object source, uint flags, string param)
+		{
+			// A node with no owner drops the notice silently.
+			if (owner != null)
+				owner.ChildPropertyChanged(relayer, source, flags, param);
+		}
+
+		public virtual bool SetSubNodeOwners(IChartNode ownerNode)
+		{
+			bool changed = false;
+			// Refusing this as owner keeps FindChart and ChildPropertyChanged from looping on a
+			// node that owns itself.
+			if ((ownerNode != this) && (owner != ownerNode))
+			{
+				owner = ownerNode;
+
+				changed = true;
+			}
+
+			// The chart is looked up again even when the owner did not change, starting from
+			// ownerNode rather than from the stored owner.
+			CHART = FindChart(ownerNode);
+
+			return changed;
+		}
+
+
+		/// <summary>
+		///Find top most node by chasing owners. And if top most is LightningChartUltimate then return it.
+		///</summary>
+		internal static LightningChartUltimate FindChart(object o)
+		{
+			//Descend eventual node chain upto top most node
+			while (o != null && o is ChartNode)
+				o = (o as ChartNode).owner;
+
+			//If top most node is LightningChartUltimate then it is the parent chart instance.
+			return (o != null && o is LightningChartUltimate) ? (o as LightningChartUltimate) : null;
+		}
+
+		// Freezable
+
+		/// <summary>
+		///Return a new ChartNode (override)
+		///</summary>
+		protected override Freezable CreateInstanceCore()
+		{
+			return new ChartNode();
+		}
+		/// <summary>
+		///CloneCore.
+		///</summary>
+		protected override void CloneCore(Freezable sourceFreezable)
+		{
+			base.CloneCore(sourceFreezable);
+			WritePreamble();
+			ClonePrivates(sourceFreezable);
+			WritePostscript();
+		}
+		/// <summary>
+		///CloneCurrentValueCore
+		///</summary>
+		protected override void CloneCurrentValueCore(Freezable sourceFreezable)
+		{
+			base.CloneCurrentValueCore(sourceFreezable);
+			WritePreamble();
+			ClonePrivates(sourceFreezable);
+			WritePostscript();
+		}
+		/// <summary>
+		///GetAsFrozenCore.
+		///</summary>
+		protected override void GetAsFrozenCore(Freezable sourceFreezable)
+		{
+			WritePreamble();
+			ClonePrivates(sourceFreezable);
+			WritePostscript();
+			// Unlike the clone overrides, the links are copied before the base call.
+			base.GetAsFrozenCore(sourceFreezable);
+		}
+		/// <summary>
+		///GetCurrentValueAsFrozenCore
+		///</summary>
+		protected override void GetCurrentValueAsFrozenCore(Freezable sourceFreezable)
+		{
+			WritePreamble();
+			ClonePrivates(sourceFreezable);
+			WritePostscript();
+			base.GetCurrentValueAsFrozenCore(sourceFreezable);
+		}
+		/// <summary>
+		///Copies the owner and chart references of sourceFreezable to this instance.
+		///</summary>
+		protected virtual void ClonePrivates(Freezable sourceFreezable)
+		{
+			// The source must be a ChartNode, or src is null and the next line throws.
+			ChartNode src = sourceFreezable as ChartNode;
+			
+			// The copy shares the source's owner, so change notices from the clone go to the same
+			// owner node.
+			owner = src.owner;
+			CHART = src.CHART;
+		}
+
+	}
+
+
+	/// <summary>
+	///Mouse object. This is base class to everything mouse>mouse hovering/detection related.
+	///</summary>
+	[TypeConverter(typeof(GeneralTypeConverter))]
+	[Serializable]
+	public class MouseObject : ChartNode
+	{
+		/// <summary>
+		///Some containing Mouse Object to pass upwards from top most chart component..
+		///</summary>
+		internal object Item;
+
+		/// <summary>
+		///Tag. Freely assignable object.
+		///</summary>
+		[System.ComponentModel.Description("Tag. Freely assignable object.")]
+		public object Tag;
+
+		internal MouseObject()
+		{
+		}
+		internal MouseObject(IChartNode owner)
+			: base(owner)
+		{
+		}
+
+		/// <summary>
+		///Returns true if the contained item is a MouseObject that is itself a look item.
+		///</summary>
+		internal virtual bool IsLookItem()
+		{
+			// Recurses through nested items; the chain of items must end for this to return.
+			return (Item is MouseObject) && (Item as MouseObject).IsLookItem();
+		}
+
+		/// <summary>
+		///Return a new instance. 
+		///</summary>
+		protected override Freezable CreateInstanceCore()
+		{
+			// The owner is left null here; ClonePrivates fills it from the source.
+			return new MouseObject((IChartNode)null);
+		}
+
+		/// <summary>
+		///Copies the item and tag of sourceFreezable to this instance.
+		///</summary>
+		protected override void ClonePrivates(Freezable sourceFreezable)
+		{
+			base.ClonePrivates(sourceFreezable);
+
+			MouseObject src = sourceFreezable as MouseObject;
+			
+			Item = src.Item;
+			Tag = src.Tag;
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using Arction.WPF.LightningChartUltimate.SeriesXY;
+using Arction.WPF.LightningChartUltimate;
+
+namespace Arction.WPF.LightningChartUltimate.Internal
+{
+    /// <summary>
+    /// Bars that share one location. The values and their series sit in parallel lists, and the
+    /// index range and width describe the group.
+    /// </summary>
+    internal class BarGroup
+    {
+        internal double Location;
+
+        internal List<BarSeriesValue> Values = new List<BarSeriesValue>();
+
+        internal int FirstIndex;
+
+        internal int LastIndex;
+
+        internal double Width;
+
+        internal List<BarSeries> Series = new List<BarSeries>();
+
+        public BarGroup()
+        {
+        }
+    }
+}

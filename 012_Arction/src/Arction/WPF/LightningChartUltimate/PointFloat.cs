@@ -1,0 +1,52 @@
+using System;
+
+namespace Arction.WPF.LightningChartUltimate
+{
+    /// <summary>
+    /// Point, float format.
+    /// </summary>
+    [Serializable]
+    [System.ComponentModel.Description("Point, float format.")]
+    public struct PointFloat
+    {
+        /// <summary>
+        /// X value.
+        /// </summary>
+        [System.ComponentModel.Description("X value.")]
+        public float X;
+        /// <summary>
+        /// Y value.
+        /// </summary>
+        [System.ComponentModel.Description("Y value.")]
+        public float Y;
+        /// <summary>
+        /// PointFloat object constructor.
+        /// </summary>
+        /// <param name="x">X-value.</param>
+        /// <param name="y">Y-value.</param>
+        public PointFloat(float x, float y)
+        {
+            // Stores the coordinates as given.
+            this.X = x;
+            this.Y = y;
+        }
+        /// <summary>
+        /// PointFloat object constructor.
+        /// </summary>
+        /// <param name="point">Point</param>
+        public PointFloat(PointFloatXY point)
+        {
+            // Copies the fields from the PointFloatXY type, so the two point types can be
+            // converted into each other.
+            this.X = point.m_fX;
+            this.Y = point.m_fY;
+        }
+        /// <summary>
+        /// Always returns an empty string.
+        /// </summary>
+        public override string ToString() {
+            return "";
+        }
+
+    }
+}

@@ -1,0 +1,904 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Runtime.Serialization;
+using System.ComponentModel;
+using System.Globalization;
+
+namespace Arction.WPF.LightningChartUltimate.SeriesXY
+{
+    using Views.ViewXY;
+    using Views;
+    using Axes;
+    using A = Abstract;
+
+
+    /// <summary>
+    /// This is a base class for all series.
+    /// </summary>
+    [Serializable]
+    [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
+    [Description("Event marker X or Y value has been changed.")]
+    public abstract class SeriesBaseXY : MouseItemBase, IDisposable
+    {
+        #region Fields
+        /// <summary>
+        /// Resolved axis objects. They are not serialized; SetSubNodeOwners rebuilds them from the
+        /// stored indexes.
+        /// </summary>
+        [NonSerialized]
+        internal Arction.WPF.LightningChartUltimate.Axes.AxisY m_axisY;
+        [NonSerialized]
+        internal AxisX m_axisX;
+
+        /// <summary>
+        /// m_bHighlightRequested is set by SetHighlight/RemoveHighlight. IsHighlighted reports
+        /// m_bHighlighted, and only while the series is visible.
+        /// </summary>
+        [NonSerialized]
+        internal bool m_bHighlighted;
+        [NonSerialized]
+        internal bool m_bHighlightRequested;
+        [NonSerialized]
+        internal bool m_bMouseHighlighted;
+
+        /// <summary>
+        /// Index of Y axis assigned to this series. -1 means that the series is not assigned to any Y axes.
+        /// </summary>
+        internal int m_iAssignYAxisIndex;
+        /// <summary>
+        /// Index of X axis assigned to this series. -1 means that the series is not assigned to any X axes.
+        /// </summary>
+        internal int m_iAssignXAxisIndex;
+
+        /// <summary>
+        /// Series show in legend box state.
+        /// </summary>
+        internal bool m_bShowInLegendBox = true;
+
+        /// <summary>
+        /// Mirror of DisableDragToAnotherAxis. The default true matches the property default, and
+        /// while it is true MouseEventInner never enters Drag.
+        /// </summary>
+        internal bool m_bDisableDragging = true;
+        /// <summary>
+        /// These mirrors must start equal to their property defaults, because each changed callback
+        /// returns early when the field already holds the new value.
+        /// </summary>
+        internal bool m_bVisible = true;
+        internal bool m_bIncludeInAutoFit = true;
+        internal bool m_bLimitYToStackSegment = false;
+
+        internal bool m_bAddingPoints;
+        internal object m_lockPointsChanged = new object();
+
+        /// <summary>
+        /// Null until SetClipAreas is called. GetClipAreas returns the same array reference.
+        /// </summary>
+        [NonSerialized]
+        internal ClipArea[] ClipAreas;
+
+
+        [NonSerialized]
+        internal Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject LBmouse;
+
+        /// <summary>
+        /// Invocation list for BeforeSeriesRendering. It is updated only through compare-and-swap
+        /// in the event accessors.
+        /// </summary>
+        [NonSerialized]
+        BeforeSeriesRenderingHandler _beforeSeriesRendering;        
+        #endregion Fields
+
+        #region Dependency properties
+        /// <summary>
+        /// This is a dependency property.
+        /// </summary>
+        public static readonly DependencyProperty AssignYAxisIndexProperty;
+
+        /// <summary>
+        /// This is a dependency property.
+        /// </summary>
+        public static readonly DependencyProperty AssignXAxisIndexProperty;
+
+        /// <summary>
+        /// This is a dependency property.
+        /// </summary>
+        public static readonly DependencyProperty DisableDragToAnotherAxisProperty;
+
+        /// <summary>
+        /// This is a dependency property.
+        /// </summary>
+        public static readonly DependencyProperty VisibleProperty;
+
+        /// <summary>
+        /// This is a dependency property.
+        /// </summary>
+        public static readonly DependencyProperty ShowInLegendBoxProperty;
+
+        /// <summary>
+        /// This is a dependency property.
+        /// </summary>
+        public static readonly DependencyProperty IncludeInAutoFitProperty;
+
+        public static readonly DependencyProperty LimitYToStackSegmentProperty;
+
+        /// <summary>
+        /// Registers the properties. The axis index properties accept values of -1 or more; -1
+        /// means unassigned.
+        /// </summary>
+        static SeriesBaseXY()
+        {
+            // The validate callback rejects values below -1 before any change callback runs. A
+            // value above the axis count passes validation and throws later in
+            // _IndexAssignYChanged.
+            AssignYAxisIndexProperty = DependencyProperty.Register("AssignYAxisIndex",
+            typeof(int), typeof(SeriesBaseXY),
+            new PropertyMetadata(0, new PropertyChangedCallback(YAxisIndexChanged)),
+            new ValidateValueCallback(AxisIndexValidateValueCallback));
+
+            AssignXAxisIndexProperty = DependencyProperty.Register("AssignXAxisIndex",
+            typeof(int), typeof(SeriesBaseXY),
+            new PropertyMetadata(0, new PropertyChangedCallback(XAxisIndexChanged)),
+            new ValidateValueCallback(AxisIndexValidateValueCallback));
+
+            DisableDragToAnotherAxisProperty = DependencyProperty.Register("DisableDragToAnotherAxis",
+            typeof(bool), typeof(SeriesBaseXY),
+            new PropertyMetadata(true, new PropertyChangedCallback(DisableDragToAnotherAxisChanged)));
+
+            VisibleProperty = DependencyProperty.Register("Visible",
+            typeof(bool), typeof(SeriesBaseXY),
+            new PropertyMetadata(true, new PropertyChangedCallback(VisibleChanged)));
+
+            ShowInLegendBoxProperty = DependencyProperty.Register("ShowInLegendBox",
+            typeof(bool), typeof(SeriesBaseXY),
+            new PropertyMetadata(true, new PropertyChangedCallback(ShowInLegendBoxChanged)));
+
+            IncludeInAutoFitProperty = DependencyProperty.Register("IncludeInAutoFit",
+            typeof(bool), typeof(SeriesBaseXY),
+            new PropertyMetadata(true, new PropertyChangedCallback(IncludeInAutoFitChanged)));
+
+            LimitYToStackSegmentProperty = DependencyProperty.Register("LimitYToStackSegment",
+            typeof(bool), typeof(SeriesBaseXY),
+            new PropertyMetadata(false, new PropertyChangedCallback(LimitYToStackSegmentChanged)));
+
+            // Overrides the inherited MouseInteraction metadata so that changes update
+            // m_bMouseInteraction and redraw this series.
+            MouseItemBase.MouseInteractionProperty.OverrideMetadata(typeof(SeriesBaseXY),
+                new PropertyMetadata(true, new PropertyChangedCallback(MouseInteractionOnSeriesBaseXYChanged)));
+
+        }
+
+        [DefaultValue(0)]
+        [Description("Gets or sets index of Y axis assigned to this series. Give -1 when you don't want to assign it yet to any Y axis. This is a dependency property.")]
+        public int AssignYAxisIndex
+        {
+            get
+            {
+                return (int)GetValue(AssignYAxisIndexProperty);
+            }
+            set
+            {
+                SetValue(AssignYAxisIndexProperty, value);
+            }
+        }
+
+        [Description("Gets or sets index of X axis assigned to this series. Give -1 when you don't want to assign it yet to any X axis. This is a dependency property.")]
+        [DefaultValue(0)]
+        public int AssignXAxisIndex
+        {
+            get
+            {
+                return (int)GetValue(AssignXAxisIndexProperty);
+            }
+            set
+            {
+                SetValue(AssignXAxisIndexProperty, value);
+            }
+        }
+
+        [DefaultValue(true)]
+        [Description("Gets or sets if disable dragging from Y axis to another Y axis or from chart to another chart. This is a dependency property.")]
+        public bool DisableDragToAnotherAxis
+        {
+            get
+            {
+                return (bool)GetValue(DisableDragToAnotherAxisProperty);
+            }
+            set
+            {
+                SetValue(DisableDragToAnotherAxisProperty, value);
+            }
+        }
+
+        [DefaultValue(true)]
+        [Description("Gets or sets series visible state. This is a dependency property.")]
+        public bool Visible
+        {
+            get
+            {
+                return (bool)GetValue(VisibleProperty);
+            }
+            set
+            {
+                SetValue(VisibleProperty, value);
+            }
+        }
+
+        [DefaultValue(true)]
+        [Description("Gets or sets if enlists the series title text in Legend box of the chart. This is a dependency property.")]
+        public bool ShowInLegendBox
+        {
+            get
+            {
+                return (bool)GetValue(ShowInLegendBoxProperty);
+            }
+            set
+            {
+                SetValue(ShowInLegendBoxProperty, value);
+            }
+        }
+
+        /// <summary>
+        /// This is a dependency property.
+        /// </summary>
+        [Description("Gets or sets if includes series values in automatic fit. This is a dependency property.")]
+        [DefaultValue(true)]
+        public bool IncludeInAutoFit
+        {
+            get
+            {
+                return (bool)GetValue(IncludeInAutoFitProperty);
+            }
+            set
+            {
+                SetValue(IncludeInAutoFitProperty, value);
+            }
+        }
+
+        [Description("Gets or sets if limit Y draw range to segment area when y-axes are stacked. This is a dependency property.")]
+        public bool LimitYToStackSegment
+        {
+            get
+            {
+                return (bool)GetValue(LimitYToStackSegmentProperty);
+            }
+            set
+            {
+                SetValue(LimitYToStackSegmentProperty, value);
+            }
+        }
+
+        #endregion
+
+        #region Construction
+
+        protected SeriesBaseXY()
+            : base()
+        {
+        }// public SeriesBaseXY()
+        protected SeriesBaseXY(IChartNode owner)
+            : base(owner)
+        {
+        }// public SeriesBaseXY(IChartNode owner)
+
+        /// <summary>
+        /// Creates the legend box mouse object. OnDeserialized repeats this because the object is
+        /// not serialized.
+        /// </summary>
+        protected virtual void Construct()
+        {
+            LBmouse = new Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject(this as SeriesBaseXY);
+        }// protected virtual void Construct()
+
+    
+
+
+        ~SeriesBaseXY()
+        {
+            Dispose();
+        }// ~SeriesBaseXY()
+
+        public override void Dispose()
+        {
+            base.Dispose();
+        }// public override void Dispose()
+
+        /// <summary>
+        /// Stores the current list positions of the assigned axes after axes are added, removed or
+        /// reordered. An axis no longer in its list gives IndexOf -1, which is written back as
+        /// unassigned.
+        /// </summary>
+        internal void UpdateAxisIndexes(Views.ViewXY.ViewXY ownerView)
+        {
+            if (m_axisY != null && ownerView.m_listYAxes != null)
+            {
+                m_iAssignYAxisIndex = ownerView.m_listYAxes.IndexOf(m_axisY);
+                // SetCurrentValue re-enters YAxisIndexChanged. The new index maps to the same axis
+                // object, so it reports no change and does not redraw.
+                SetCurrentValue(AssignYAxisIndexProperty, m_iAssignYAxisIndex);
+            }
+            if (m_axisX != null && ownerView.m_listXAxes != null)
+            {
+                m_iAssignXAxisIndex = ownerView.m_listXAxes.IndexOf(m_axisX);
+                SetCurrentValue(AssignXAxisIndexProperty, m_iAssignXAxisIndex);
+            }
+        }// UpdateAxisIndexes()
+        #endregion Construction
+
+        #region Serialization
+        [OnDeserialized]
+        protected void OnDeserialized(StreamingContext context)
+        {
+            // The legend mouse object is created again here because it is not serialized.
+            LBmouse = new Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject(this as SeriesBaseXY);
+            // Rebuilds the axis references from the deserialized indexes. This only resolves axes
+            // when a chart is already attached.
+            SetSubNodeOwners(this);
+        }
+
+        internal virtual bool _GetAxisTitle(out string title)
+        {
+            title = "";
+            return false;
+        }
+        #endregion Serialization
+
+        internal virtual System.Drawing.Color _GetDefaultColor()
+        {
+            return System.Drawing.Color.Gray;
+        }
+
+        #region Dependency propertychange callbacks
+        internal static void YAxisIndexChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            SeriesBaseXY _this = (SeriesBaseXY)d;
+            // Redraws only when the resolved axis object changed. Auto-scale and legend are
+            // refreshed because the series now belongs to another axis.
+            if (_this._IndexAssignYChanged((int)e.NewValue))
+                _this.Redraw((uint)(A.DrawFlags.AutoScale | A.DrawFlags.SeriesAppearance | A.DrawFlags.LegendUpdate));
+        }// public static void YAxisIndexChanged
+
+        internal static void XAxisIndexChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            SeriesBaseXY _this = (SeriesBaseXY)d;
+            if (_this._IndexAssignXChanged((int)e.NewValue))
+                _this.Redraw((uint)(A.DrawFlags.AutoScale | A.DrawFlags.SeriesAppearance | A.DrawFlags.LegendUpdate));
+        }// public static void XAxisIndexChanged
+
+        internal static void DisableDragToAnotherAxisChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            SeriesBaseXY _this = (SeriesBaseXY)d;
+            bool value = (bool)e.NewValue;
+            if (_this.m_bDisableDragging == value) return;
+            _this.m_bDisableDragging = value;
+            _this.Redraw(0);
+        }// public static void DisableDragToAnotherAxisChanged
+
+        internal static void MouseInteractionOnSeriesBaseXYChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            SeriesBaseXY _this = (SeriesBaseXY)d;
+            bool value = (bool)e.NewValue;
+            // An unchanged value returns here, so the redraw below always has a different value
+            // than before.
+            if (_this.m_bMouseInteraction == value) return; // Value did not change.
+            bool bOld = _this.m_bMouseInteraction;
+            _this.m_bMouseInteraction = value;
+            if (_this.m_bMouseInteraction != bOld)
+                _this.Redraw((uint)A.DrawFlags.SeriesAppearance);
+            else
+                _this.Redraw(0);
+        }// public static void MouseInteractionOnSeriesBaseXYChanged
+
+        internal static void VisibleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            SeriesBaseXY _this = (SeriesBaseXY)d;
+            bool value = (bool)e.NewValue;
+            if (_this.m_bVisible == value) return; // Value did not change.
+            _this.m_bVisible = value;
+            _this.Redraw((uint)A.DrawFlags.SeriesAppearance);
+        }// public static void VisibleChanged
+
+        internal static void ShowInLegendBoxChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            SeriesBaseXY _this = (SeriesBaseXY)d;
+            bool value = (bool)e.NewValue;
+            if (_this.m_bShowInLegendBox == value) return; // Value did not change.
+            _this.m_bShowInLegendBox = value;
+            _this.Redraw((uint)A.DrawFlags.LegendUpdate);
+        }// public static void ShowInLegendBoxChanged
+
+        internal static void IncludeInAutoFitChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            SeriesBaseXY _this = (SeriesBaseXY)d;
+            bool value = (bool)e.NewValue;
+            if (_this.m_bIncludeInAutoFit == value) return; // Value did not change.
+            _this.m_bIncludeInAutoFit = value;
+            _this.Redraw(0);
+        }// public static void IncludeInAutoFitChanged
+
+        internal static void LimitYToStackSegmentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            SeriesBaseXY _this = (SeriesBaseXY)d;
+            bool value = (bool)e.NewValue;
+            if (_this.m_bLimitYToStackSegment == value) return; // Value did not change.
+            _this.m_bLimitYToStackSegment = value;
+            _this.Redraw((uint)A.DrawFlags.SeriesAppearance);
+        }// public static void LimitYToStackSegmentChanged
+        #endregion Dependency propertychange callbacks
+
+        #region CoerceValueCallbacks
+        /// <summary>
+        /// Allows -1 (unassigned) and any non-negative index. Upper bounds are checked when the
+        /// index is resolved against the view's axis list.
+        /// </summary>
+        internal static bool AxisIndexValidateValueCallback(object value)
+        {
+            int val = (int)value;
+            return -1 <= val;
+        }// public static bool AxisIndexValidateValueCallback
+        #endregion CoerceValueCallbacks
+
+        /// <summary>
+        /// Clamps a non-negative index to the last Y axis. For example, 5 with 3 axes gives 2. -1
+        /// passes through, and with no chart attached the index is returned unchanged.
+        /// </summary>
+        internal static object YAxisCoerceValueCallback(DependencyObject d, object baseValue)
+        {
+            SeriesBaseXY _this = (SeriesBaseXY)d;
+            int index = (int)baseValue;
+            if (_this._chart != null && _this._chart.m_viewXY != null && 0 <= index)
+            {
+                int max = _this._chart.m_viewXY.m_listYAxes.Count - 1;
+                if (max < index) return max;
+            }
+            return index;
+        }
+
+        /// <summary>
+        /// Same clamping for X axes. An empty axis list gives max -1, so any non-negative index
+        /// becomes -1.
+        /// </summary>
+        internal static object XAxisCoerceValueCallback(DependencyObject d, object baseValue)
+        {
+            SeriesBaseXY _this = (SeriesBaseXY)d;
+            int index = (int)baseValue;
+            if (_this._chart != null && _this._chart.m_viewXY != null && 0 <= index)
+            {
+                int max = _this._chart.m_viewXY.m_listXAxes.Count - 1;
+                if (max < index) return max;
+            }
+            return index;
+        }
+
+        internal virtual void _PointsLimitInfinity()
+        {
+            // nothing to do
+        }
+
+        #region Methods public
+        public abstract void Clear();
+
+        internal abstract void _InvalidateCachedData();
+
+        [Description("Owner view.")]
+        [Browsable(false)]
+        public Views.ViewXY.ViewXY OwnerView
+        {
+            get
+            {
+                return this._owner as Views.ViewXY.ViewXY;
+            }
+        }
+
+        /// <summary>
+        /// Lets a series be used wherever its legend box mouse object is expected. This gives null
+        /// until Construct or deserialization has run.
+        /// </summary>
+        public static implicit operator LegendBoxMouseObject(SeriesBaseXY s)
+        {
+            return s.LBmouse;
+        }
+
+        public virtual void InvalidateData()
+        {
+            ChildPropertyChanged(this, this, (uint)(A.DrawFlags.AutoScale | A.DrawFlags.SeriesAppearance), "");
+        }
+
+        public virtual bool IsHighlighted()
+        {
+            // A hidden series never reports highlighted, even when a highlight was requested.
+            return this.m_bHighlighted && m_bVisible;
+        }
+        /// <summary>
+        /// Notifies only on a false to true transition, so repeated calls cause no extra redraws.
+        /// RemoveHighlight mirrors this.
+        /// </summary>
+        public void SetHighlight()
+        {
+            bool bOld = this.m_bHighlightRequested;
+            this.m_bHighlightRequested = true;
+            if (!bOld)
+                ChildPropertyChanged(this, this, (uint)(A.DrawFlags.SeriesAppearance), "");
+        }
+
+        public void RemoveHighlight()
+        {
+            bool bOld = this.m_bHighlightRequested;
+            this.m_bHighlightRequested = false;
+            if (bOld)
+                ChildPropertyChanged(this, this, (uint)(A.DrawFlags.SeriesAppearance), "");
+        }
+
+        /// <summary>
+        /// Clears the legend hit rectangles so stale bounds are not hit-tested before the legend is
+        /// laid out again.
+        /// </summary>
+        internal virtual void CalculateBoundsForMouseObjects()
+        {
+            if (LBmouse != null)
+            {
+                LBmouse.LegendBoxRectangleBounds = System.Drawing.Rectangle.Empty;
+                LBmouse.LegendBoxTextBounds = System.Drawing.Rectangle.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Sets the clip areas.
+        /// </summary>
+        public void SetClipAreas(ClipArea[] clipAreas)
+        {
+            ClipAreas = clipAreas;
+            // Flags 0 asks for a plain repaint with no auto-scale or appearance rebuild.
+            ChildPropertyChanged(this, this, 0, "");
+        }
+
+        /// <summary>
+        /// Gets the clip areas which have been set with <see cref="SetClipAreas"/>. Returns null if not set.
+        /// </summary>
+        public ClipArea[] GetClipAreas()
+        {
+            return ClipAreas;
+        }
+
+        #region MouseObject
+
+        /// <summary>
+        /// Returns true if repaint is needed.
+        /// </summary>
+        internal override bool MouseEventInner(MouseEventArgs e, MouseItemBase.MouseEventType eventType, A.HitInfo hi, bool bMouseOverMultiple, bool bDoNotSelectPreviousCursor)
+        {
+            // Hidden or non-interactive series ignore the mouse. Turning interaction off also
+            // drops any drag or selection state to Idle.
+            if (!m_bVisible || !m_bMouseInteraction)
+            {
+                if (!m_bMouseInteraction)
+                    m_mouseState = MouseItemBase.ObjectMouseState.Idle;
+                return false;
+            }
+
+            // Check top object mouse over for immediate events
+            bool flagRepaint = base.MouseEventInner(e, eventType, hi, bMouseOverMultiple, bDoNotSelectPreviousCursor);
+
+            // Start to drag when mouse has moved suitable distance at first
+            if (!m_bDisableDragging && m_mouseState == MouseItemBase.ObjectMouseState.Selecting && eventType == MouseEventType.Moved)
+            {
+                // Drag starts only after the Manhattan distance from the press point exceeds 5
+                // pixels. For example, pressed at (10,10) and now at (13,13) gives 3+3=6, so
+                // dragging starts; (12,12) gives 4 and stays Selecting.
+                if (System.Math.Abs(m_mouseXLeftButtonPressed - m_iMouseX) + System.Math.Abs(m_mouseYLeftButtonPressed - m_iMouseY) > 5)
+                {
+                    m_mouseState = MouseItemBase.ObjectMouseState.Drag;
+                    SetItemDragStartPosition();
+                    flagRepaint = true;
+                }
+            }
+
+            // Set cursors while dragging
+            if (!bMouseOverMultiple)
+                SetProperCursor();
+
+            // A click counts only when the pointer stayed within the same 5-pixel distance and is
+            // still over the series. Leaving the series resets the state to Idle.
+            if (eventType == MouseEventType.Clicked || eventType == MouseEventType.DoubleClicked)
+            {
+                if (m_mouseOverCursorMode != 0)
+                {
+                    if (m_bMouseOver && System.Math.Abs(m_mouseXLeftButtonPressed - m_iMouseX) + System.Math.Abs(m_mouseYLeftButtonPressed - m_iMouseY) <= 5)
+                        m_mouseState = eventType == MouseEventType.Clicked ? ObjectMouseState.Clicked : ObjectMouseState.DoubleClicked;
+                    else if (!m_bMouseOver)
+                        m_mouseState = MouseItemBase.ObjectMouseState.Idle;
+                    flagRepaint = true;
+                }
+            }
+            else if (eventType == MouseEventType.Up)
+            {
+                // Ending a drag reports Release once, so listeners see the drop.
+                if (m_mouseState == MouseItemBase.ObjectMouseState.Drag)
+                {
+                    m_mouseState = MouseItemBase.ObjectMouseState.Release;
+                    flagRepaint = true;
+                }
+                if (m_mouseOverCursorMode != 0)
+                {
+                    if (m_bMouseOver && System.Math.Abs(m_mouseXLeftButtonPressed - m_iMouseX) + System.Math.Abs(m_mouseYLeftButtonPressed - m_iMouseY) <= 5)
+                        m_mouseState = MouseItemBase.ObjectMouseState.Release;
+                    else if (!m_bMouseOver)
+                        m_mouseState = MouseItemBase.ObjectMouseState.Idle;
+                    flagRepaint = true;
+                }
+            }
+
+            // Records that the state differs from the one seen on the rising edge of this event,
+            // so the change is reported to the chart.
+            if (m_mouseState != m_mouseStateRising)
+                m_bMouseStateChangedFromAbove = true;
+
+            return flagRepaint;
+        }// MouseEventInner(MouseEventArgs
+        #endregion MouseObject
+
+        #region 'New mouse' object mouse over
+        /// <summary>
+        /// Coarse hit test. It is false without both axes, outside the Y axis segment when limiting
+        /// to the stack segment, and outside the view margins. Point-level hits are left to derived
+        /// series.
+        /// </summary>
+        public override bool IsMouseOver(int x, int y)
+        {
+            if (m_axisX == null || m_axisY == null)
+                return false;
+
+            if (m_bLimitYToStackSegment && m_axisY != null)
+            {
+                m_axisY.GetGraphSegmentTopAndHeight(out float top, out float height);
+                // The segment is inclusive at both ends. Top 100 and height 50 accept y from 100
+                // to 150.
+                if (y < top || (top + height) < y)
+                    return false;
+            }
+
+            Views.ViewXY.ViewXY viewXY = (this._owner as Views.ViewXY.ViewXY);
+            if (viewXY != null && _chart != null)
+            {
+                if (y < viewXY.m_iMarginTop || _chart.m_iChartHeight - viewXY.m_iMarginBottom < y ||
+                    x < viewXY.m_iMarginLeft || _chart.m_iChartWidth - viewXY.m_iMarginRight < x)
+                    return false;
+            }
+
+            return true;
+        }
+        #endregion 'New mouse' object mouse over
+        #region methods for seriesmouse
+
+        /// <summary>
+        /// Raised just before series rendering takes place.
+        /// </summary>
+        [Description("Raised just before series rendering takes place.")]
+        public event BeforeSeriesRenderingHandler BeforeSeriesRendering
+        {
+            // Lock-free subscribe. The delegate is rebuilt and swapped in only if no other thread
+            // changed it meanwhile; otherwise the loop retries.
+            add
+            {
+                BeforeSeriesRenderingHandler current, updated;
+                do
+                {
+                    current = _beforeSeriesRendering;
+                    updated = (BeforeSeriesRenderingHandler)Delegate.Combine(current, value);
+                } while (System.Threading.Interlocked.CompareExchange(ref _beforeSeriesRendering, updated, current) != current);
+            }
+            remove
+            {
+                BeforeSeriesRenderingHandler current, updated;
+                do
+                {
+                    current = _beforeSeriesRendering;
+                    updated = (BeforeSeriesRenderingHandler)Delegate.Remove(current, value);
+                } while (System.Threading.Interlocked.CompareExchange(ref _beforeSeriesRendering, updated, current) != current);
+            }
+        }
+
+        /// <summary>
+        /// Delegate for event BeforeSeriesRendering.
+        /// </summary>
+        [Description("Delegate for event BeforeSeriesRendering.")]
+        public delegate void BeforeSeriesRenderingHandler (SeriesBaseXY series, ref bool cancelSeriesRendering);
+
+        /// <summary>
+        /// Any handler can set the cancel flag; the last one to run decides. With no handlers the
+        /// series is always drawn.
+        /// </summary>
+        internal void CallBeforeSeriesRendering(ref bool cancelSeriesRendering)
+        {
+            bool cancel = false;
+            // Delegate.Remove can return null, so the null check is required.
+            if (_beforeSeriesRendering != null) _beforeSeriesRendering(this, ref cancel);
+            cancelSeriesRendering = cancel;
+        }
+        #endregion
+
+        #region LoadSave to CSV
+
+        public virtual bool SaveToCSV(string fileName, SeparatorCSV separator)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Accepts both comma and dot as the decimal mark; "1,5" parses as 1.5. Text that cannot be
+        /// parsed, including thousands-grouped values such as "1,000.5", returns NaN instead of
+        /// throwing.
+        /// </summary>
+        internal double DoubleParse(string val)
+        {
+            double ret = double.NaN;
+            try
+            {
+                val = val.Replace(',', '.');
+                ret = double.Parse(val, CultureInfo.InvariantCulture);
+            }
+            catch
+            {
+            }
+            return ret;
+        }
+
+        public virtual bool LoadFromCSV(string fileName, SeparatorCSV separator)
+        {
+            return false;
+        }
+        #endregion LoadSave to CSV
+        #endregion Methods public
+
+        public override string ToString()
+        {
+            return "";
+        }// public override string ToString()
+
+        /// <summary>
+        /// After the owner is set, the axis references are resolved again from the stored indexes.
+        /// This throws if a stored index exceeds the current axis count.
+        /// </summary>
+        public override bool SetSubNodeOwners(IChartNode ownerNode)
+        {
+            bool bRes = base.SetSubNodeOwners(ownerNode);
+            bRes |= _IndexAssignXChanged(m_iAssignXAxisIndex);
+            bRes |= _IndexAssignYChanged(m_iAssignYAxisIndex);
+            return bRes;
+        }
+
+        public override void ChildPropertyChanged(object relayer, object source, uint flags, string param)
+        {
+            if (_owner != null)
+            {
+                // Adds appearance flags for each kind of child style before passing the change up.
+                // Mouse graphics depend on line, fill and title styles, so those also set
+                // MouseAppearance.
+                if (source is PointShapeStyle && relayer is PointShapeStyle)
+                {
+                    flags |= (uint)A.DrawFlags.SeriesAppearance;
+                    flags |= (uint)A.DrawFlags.MouseAppearance;
+                }
+                else if (source is LineStyle)
+                {
+                    flags |= (uint)A.DrawFlags.SeriesAppearance;
+                    flags |= (uint)A.DrawFlags.MouseAppearance;
+                    if (this is FreeformPointLineSeries)
+                    {
+                        ((FreeformPointLineSeries)this).InvalidateFreeformSeries();
+                    }
+                }
+                else if (source is Fill)
+                {
+                    flags |= (uint)A.DrawFlags.MouseAppearance;
+                }
+                else if (source is Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings)
+                {
+                    flags |= (uint)A.DrawFlags.SeriesAppearance;
+                }
+                else if (source is Titles.TitleBase)
+                {
+                    flags |= (uint)A.DrawFlags.MouseAppearance;
+                }
+
+                if (this is BarSeries)
+                {
+                    BarSeries _this = (BarSeries)this;
+                    // A change to the bar series' main fill is copied into every per-element fill.
+                    // The old fills are disposed first because their mouse graphics must be
+                    // released before the references are replaced.
+                    if (ReferenceEquals(relayer, _this.m_fill))
+                    {
+                        // mouse graphics must be destroyed before changing reference
+                        foreach (Fill fill in _this.ElementFillStyles)
+                        {
+                            fill.Dispose();
+                        }
+                        for (int i = 0; i < _this.ElementFillStyles.Count; i++)
+                            _this.ElementFillStyles[i] = new Fill(_this.m_fill);
+                        flags |= (uint)A.DrawFlags.SeriesAppearance;
+                        flags |= (uint)A.DrawFlags.MouseAppearance;
+                    }
+                }
+                else if (this is Band)
+                {
+                    Band _this = (Band)this;
+                    if (ReferenceEquals(relayer, _this.m_fill))
+                    {
+                        flags |= (uint)A.DrawFlags.SeriesAppearance;
+                        flags |= (uint)A.DrawFlags.MouseAppearance;
+                    }
+                }
+
+                // Passes the change up with this series as relayer. Changes made before an owner
+                // is set are dropped.
+                _owner.ChildPropertyChanged(this, source, flags, param);
+            }
+        }
+
+        /// <summary>
+        /// Resolves a Y axis index to the axis object. -1 clears it; an index outside the axis list
+        /// throws. It returns true only when the axis object changed. Without a chart, only the
+        /// index is stored and the result is false.
+        /// </summary>
+        private bool _IndexAssignYChanged(int iNewIndexAssign)
+        {
+            if (_chart != null)
+            {
+                Axes.AxisY axisYOld = m_axisY;
+                if (iNewIndexAssign == -1)
+                {
+                    m_axisY = null;
+                }
+                else if (0 <= iNewIndexAssign && iNewIndexAssign < _chart.m_viewXY.m_listYAxes.Count)
+                {
+                    m_axisY = _chart.m_viewXY.m_listYAxes[iNewIndexAssign];
+                }
+                else
+                {
+                    throw new Exception("Y axis index is out of range.");
+                }
+
+                m_iAssignYAxisIndex = iNewIndexAssign;
+                if (!ReferenceEquals(m_axisY, axisYOld))
+                    return true;
+            }// if(_chart != null)
+            // Runs only when no chart is attached; the early return above skips it otherwise. The
+            // index is kept for later resolution.
+            m_iAssignYAxisIndex = iNewIndexAssign;
+            return false;
+        }// private bool _IndexAssignYChanged(int iNewIndexAssign)
+
+        /// <summary>
+        /// Same rules as for the Y axis, applied to the X axis list.
+        /// </summary>
+        private bool _IndexAssignXChanged(int iNewIndexAssign)
+        {
+            if (_chart != null)
+            {
+                AxisX axisXOld = m_axisX;
+                if (iNewIndexAssign == -1)
+                {
+                    m_axisX = null;
+                }
+                else if (0 <= iNewIndexAssign && iNewIndexAssign < _chart.m_viewXY.m_listXAxes.Count)
+                {
+                    m_axisX = _chart.m_viewXY.m_listXAxes[iNewIndexAssign];
+                }
+                else
+                {
+                    throw new Exception("X axis index is out of range.");
+                }
+
+                m_iAssignXAxisIndex = iNewIndexAssign;
+                if (!ReferenceEquals(m_axisX, axisXOld))
+                    return true;
+            }// if(_chart != null)
+            m_iAssignXAxisIndex = iNewIndexAssign;
+            return false;
+        }// private bool _IndexAssignXChanged(int iNewIndexAssign)
+    }// public abstract class SeriesBaseXY
+}// namespace Arction.WPF.LightningChartUltimate.SeriesXY

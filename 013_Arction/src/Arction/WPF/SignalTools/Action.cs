@@ -1,0 +1,9 @@
+using System;
+
+namespace Arction.WPF.SignalTools
+{
+    /// <summary>
+    /// Parameterless action delegate.
+    /// </summary>
+    public delegate void Action();
+}

@@ -1,0 +1,1478 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace Arction.RenderingDefinitions
+{
+	/// <summary>
+	/// A single text draw item for a batch, e.g. series name label.
+	/// </summary>
+	public class BatchTextDrawItem : IDisposable
+	{
+		public string m_strText;
+		[NonSerialized()]
+		public PointFloat m_pnLocation;
+		[NonSerialized()]
+		public SharedFont m_font;
+		[NonSerialized()]
+		public ColorRD m_color;
+		[NonSerialized()]
+		public Alignment m_enumHorizontalAlign;
+		[NonSerialized()]
+		public Alignment m_enumVerticalAlign;
+		public double m_dAngle;
+		[NonSerialized()]
+		public RectangleRD m_rectFTextMeasured;
+		public object m_objectRelated;
+		public object m_titleRelated;
+		[NonSerialized()]
+		public PointFloat m_pnAnchor;
+		public double m_dRadius;
+
+		/// <summary>
+		/// Anchor and radius are not parameters: every item starts with anchor (0.5, 0.5) and
+		/// radius 0, to be changed after construction. rectFTextMeasured is only read and stored
+		/// here, never written back to the caller.
+		/// </summary>
+		public BatchTextDrawItem(object related, object titleRelated, string text, PointFloat location, SharedFont font, ColorRD color, Alignment horizontalAlign, Alignment verticalAlign, double angle, ref RectangleRD rectFTextMeasured)
+		{
+			m_objectRelated = related;
+			m_titleRelated = titleRelated;
+			m_strText = text;
+			m_pnLocation = location;
+			m_font = font;
+			m_color = color;
+			m_enumHorizontalAlign = horizontalAlign;
+			m_enumVerticalAlign = verticalAlign;
+			m_dAngle = angle;
+			m_rectFTextMeasured = rectFTextMeasured;
+			m_pnAnchor = new PointFloat(0.5f, 0.5f);
+			m_dRadius = 0;
+		}
+		#region IDisposable Members
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+		private void Dispose(bool disposing)
+		{
+		}
+		#endregion
+	};
+
+	/// <summary>
+	/// For efficiency sake per-series properties are called here with one function call for updating all series' properties.
+	/// </summary>
+	public class MultiSeriesCommonProperties
+	{
+		/// <summary>
+		/// Every per-series array gets length count, and the two-column arrays are [count, 2], so a
+		/// series index must be below count for all of them. A count of 0 gives empty arrays; a
+		/// negative count throws OverflowException. Fill stays null and StencilClearColor stays at
+		/// Color 0 until set.
+		/// </summary>
+		public MultiSeriesCommonProperties(int count)
+		{
+			Color = new ColorRD[count];
+			LineWidth = new float[count];
+			YAxisMinMax = new double[count, 2];
+			AxisMin = new double[count, 2];
+			AxisFactor = new double[count, 2];
+			PointCount = new int[count];
+			VbStartIndex = new int[count];
+			VbDataCount = new int[count];
+			VbSpace = new int[count];
+			AllStartIndex = new int[count];
+			NewStartIndex = new int[count];
+			NewEndIndex = new int[count];
+			BlockCount = new int[count];
+			IsSingleFloat = new bool[count];
+			ClipRects = new RectangleRD[count];
+			ClipAreas = new object[count];
+			RenderCount = new int[count];
+			RenderIndex = new int[count];
+			// A new instance starts with RequireRefresh true, Multithreading false and every
+			// SetupState entry false.
+			RequireRefresh = true;
+			Multithreading = false;
+			SetupState = new bool[count];
+		}
+
+		public ColorRD[] Color;
+		public float[] LineWidth;
+		public double[,] YAxisMinMax; //[x,0] -> minimum, [x,1] -> maximum
+        public double[,] AxisMin; //[x,0] -> minimum x, [x,1] -> Minimum y
+		public double[,] AxisFactor; //[x,0] -> minimum, [x,1] -> maximum
+		public int[] PointCount;
+		public int[] VbStartIndex;
+		public int[] VbDataCount;
+		public int[] VbSpace;
+		public int[] AllStartIndex;
+		public int[] NewStartIndex;
+		public int[] NewEndIndex;
+		public int[] BlockCount;
+		public bool[] IsSingleFloat;
+		public RectangleRD[] ClipRects;
+		public object[] ClipAreas;
+		public int[] RenderCount;
+		public int[] RenderIndex;
+        public bool RequireRefresh;
+
+        public object Fill; // Brush or LinearGradientBrush or LinearGradient2D
+
+        public ColorRD StencilClearColor;
+
+        public bool Multithreading;
+
+        public bool[] SetupState;
+	};
+
+	/// <summary>
+	/// Render device info structure.
+	/// </summary>
+	[Description("Render device info structure.")]
+	public struct RenderDeviceInfo
+	{
+		[Description("Is the device created. If false, the other fields of this structure are not valid.")]
+		public bool Created;
+		[Description("True if optimal pure device mode is supported.")]
+		public bool PureDevice;
+		[Description("True if your graphics adapter supports fast vertex format.")]
+		public bool FastVertexFormat;
+		[Description("True if your graphics adapter supports vertex processing in hardware (GPU).")]
+		public bool HardwareVertexProcessing;
+		[Description("True if anti-aliasing is supported.")]
+		public bool AntiAliasingSupported;
+		[Description("True if anti-aliasing is supported.")]
+		public bool ShaderModel3;
+		[Description("True 32-bit index buffers are supported")]
+		public bool IndexBuffers32Bit;
+		[Description("Max index buffer size.")]
+		public int IndexBufferMaxSize;
+		[Description("Adapter Description.")]
+		public string Description;
+		[Description("GPU chip manufacturer ID.")]
+		public int VendorID;
+		[Description("Limited support for textures which size is not power of two.")]
+		public bool TexturesSizesNonPowerOf2;
+		[Description("Maximum texture width")]
+		public int TextureMaxWidth;
+		[Description("Maximum texture height")]
+		public int TextureMaxHeight;
+		[Category("Chart"), Description("DX Feature level of the current device.")]
+		public DXFeatureLevel RenderDeviceFeatureLevel;
+		[Description("True if anti-aliasing is supported.")]
+		public bool D2Dv11Supported;
+		[Description("True if D3DImage was used in drawing of the last frame.")]
+		public bool D3DImageUsed;
+		[Description("Memory in the graphics card (if information is available).")]
+		public long Memory;
+		// additional info
+		public string AllGPUs;
+		public string ActiveObjects;
+		public override string ToString()
+		{
+			// String concatenation treats a null Description, AllGPUs or ActiveObjects as empty,
+			// so a default instance still formats. The trailing "\n" here plus the leading "\n"
+			// below leave a blank line after the description.
+			string strStatus = "Description: " + Description + "\n";
+			// Lowercase hex without zero padding: 255 prints as "0xff".
+			strStatus += "\nVendor ID: 0x" + VendorID.ToString("x");
+			// The remaining fields are listed even when Created is false, although they are then
+			// not valid.
+			if (Created)
+			{
+				strStatus += "\nRender device created: Yes";
+			}
+			else
+			{
+				strStatus += "\nRender device created: No";
+			}
+			if (PureDevice)
+			{
+				strStatus += "\nPure device: Yes";
+			}
+			else
+			{
+				strStatus += "\nPure device: No";
+			}
+			if (FastVertexFormat)
+			{
+				strStatus += "\nFast vertex format: Yes";
+			}
+			else
+			{
+				strStatus += "\nFast vertex format: No";
+			}
+			if (HardwareVertexProcessing)
+			{
+				strStatus += "\nHardware vertex processing: Yes";
+			}
+			else
+			{
+				strStatus += "\nHardware vertex processing: No";
+			}
+			if (AntiAliasingSupported)
+			{
+				strStatus += "\nAnti-aliasing: Yes";
+			}
+			else
+			{
+				strStatus += "\nAnti-aliasing: No";
+			}
+			if (ShaderModel3)
+			{
+				strStatus += "\nShader model 3: Yes";
+			}
+			else
+			{
+				strStatus += "\nShader model 3: No";
+			}
+			if (IndexBuffers32Bit)
+			{
+				strStatus += "\nIndex buffers: 32-bit";
+			}
+			else
+			{
+				strStatus += "\nIndex buffers: 16-bit";
+			}
+			// The flag means only limited support for non-power-of-two sizes. So true is reported
+			// as No for arbitrary sizes, and false as Yes.
+			if (TexturesSizesNonPowerOf2)
+			{
+				strStatus += "\nSupport arbitrary texture size: No";
+			}
+			else
+			{
+				strStatus += "\nSupport arbitrary texture size: Yes";
+			}
+			strStatus += "\nDX Device feature level: " + RenderDeviceFeatureLevel.ToString();
+			strStatus += "\nD3DImage used on drawing: " + (D3DImageUsed ? "Yes" : "No");
+			strStatus += "\nTexture max size (WxH): " + TextureMaxWidth.ToString() + "x" + TextureMaxHeight.ToString();
+			// Zero or negative means the size is not known, and the line is left out.
+			if (0 < Memory)
+			{
+				strStatus += "\nMemory on graphics card: " + Memory.ToString();
+			}
+			strStatus += "\nAll GPUs in system: " + AllGPUs;
+			strStatus += "\nActive objects: " + ActiveObjects;
+			return strStatus;
+		}
+	};
+
+	/// <summary>
+	/// Light source.
+	/// </summary>
+	public class Light3D
+	{
+		/// <summary>
+		/// These initial values are always replaced, because the only constructor assigns every
+		/// field. They would matter only for a constructor that leaves some fields out.
+		/// </summary>
+		public bool m_bEnabled = true;
+		public LightType m_type = LightType.PointOfLight;
+		public ColorRD m_ambientColor = ColorRD.Black;
+		public ColorRD m_diffuseColor = ColorRD.White;
+		public ColorRD m_specularColor = ColorRD.White;
+		public PointDouble3D m_target;
+		public bool m_bLocationFromCamera;
+		public PointDouble3D m_location;
+		public double m_dSpotlightDistribution;
+		public double m_dSpotlightConeAngle;
+		public double m_dAttn0;
+		public double m_dAttn1;
+		public double m_dAttn2;
+
+		public Light3D(bool enabled, LightType lighttype, ColorRD ambient, ColorRD diffuce, ColorRD specular, PointDouble3D target, bool locationFromCamera, PointDouble3D location, double spotlightDistribution, double spotlightConeAngle, double att0, double att1, double att2)
+		{
+			m_bEnabled = enabled;
+			m_type = lighttype;
+			m_ambientColor = ambient;
+			m_diffuseColor = diffuce;
+			m_specularColor = specular;
+			m_target = target;
+			m_bLocationFromCamera = locationFromCamera;
+			m_location = location;
+			m_dSpotlightDistribution = spotlightDistribution;
+			m_dSpotlightConeAngle = spotlightConeAngle;
+			m_dAttn0 = att0;
+			m_dAttn1 = att1;
+			m_dAttn2 = att2;
+		}
+
+	}
+
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public struct BufferStatistics
+	{
+		public int CreatedDescriptors;
+		public int CreatedBuffers;
+		public int DescriptorReuses;
+		public int BufferReuseOld;
+		public int BufferReuseReAssign;
+		public int BufferUpdates;
+		public int BufferDisposes;
+		public int BufferUnnecessaryUpdates;
+		public int BufferFreeings;
+		/// <summary>
+		/// Resets all nine counters. A counter added to the struct must also be reset here, or it
+		/// keeps counting across Clear calls.
+		/// </summary>
+		public void Clear()
+		{
+			CreatedDescriptors = 0;
+			CreatedBuffers = 0;
+			DescriptorReuses = 0;
+			BufferReuseOld = 0;
+			BufferReuseReAssign = 0;
+			BufferUpdates = 0;
+			BufferDisposes = 0;
+			BufferFreeings = 0;
+			BufferUnnecessaryUpdates = 0;
+		}
+	}
+
+
+	public struct PointShapeData
+	{
+		public Shape shape;
+		public int textureID;
+		public bool antialiasing;
+		public float width;
+		public float height;
+		public int color1;
+		public int color2;
+		public int color3;
+		public GradientFillPoint gradientFillPoint;
+		public Direction gradientDirection;
+		public float borderWidth;
+		public int colorBorder;
+		public float angle;
+		public int colorBitmapTint;
+		//
+		public float bodyThickness;
+		//
+		public PointInt position2D;
+		public ShapeType ShapeType;
+		public PointShape3D Shape3D;
+		public SizeFloat3D Size3D;
+		public int DetailLevel;
+		public double RotateX;
+		public double RotateY;
+		public double RotateZ;
+		public bool OnlyPositionChanged;
+		/// <summary>
+		/// Shape 2D.
+		/// </summary>
+		public PointShapeData(Shape shape, float width, float height)
+			: this(shape, width, height, 0, 0, 0, 0, 1, 0, 1)
+		{
+		}
+
+		/// <summary>
+		/// All other fields get fixed values here: textureID -1, antialiasing on, Edge gradient
+		/// fill toward Down, 2D shape type with Box as the 3D shape, zero Size3D, position and
+		/// rotations, and detail level 1. The three-argument form passes zero colours, border width
+		/// 1, angle 0 and body thickness 1.
+		/// </summary>
+		public PointShapeData(Shape shape, float width, float height, int color1, int color2, int color3,
+			int colorBorder, float borderWidth, float angle, float bodyThickness = 1.0f)
+		{
+			this.shape = shape;
+			this.width = width;
+			this.height = height;
+			this.color1 = color1;
+			this.color2 = color2;
+			this.color3 = color3;
+			this.colorBorder = colorBorder;
+			this.borderWidth = borderWidth;
+			this.angle = angle;
+			this.bodyThickness = bodyThickness;
+			//
+			textureID = -1;
+			antialiasing = true;
+			gradientFillPoint = GradientFillPoint.Edge;
+			gradientDirection = Direction.Down;
+			colorBitmapTint = 0;
+			//
+			Shape3D = PointShape3D.Box;
+			ShapeType = ShapeType.Shape2D;
+			Size3D = new SizeFloat3D();
+			DetailLevel = 1;
+			RotateX = 0;
+			RotateY = 0;
+			RotateZ = 0;
+			position2D = new PointInt();
+			OnlyPositionChanged = false;
+		}
+
+		/// <summary>
+		/// Compares every field except OnlyPositionChanged, so two values differing only in that
+		/// flag are equal. A field added to the struct has to be added here as well. Floats and
+		/// doubles are compared exactly, so a NaN in any of them makes a value unequal to itself.
+		/// </summary>
+		public bool Equals(PointShapeData obj)
+		{
+			PointShapeData other = (PointShapeData)obj;
+
+			if (other.angle != angle) return false;
+			if (other.position2D.X != position2D.X) return false;
+			if (other.position2D.Y != position2D.Y) return false;
+			if (other.antialiasing != antialiasing) return false;
+			if (other.bodyThickness != bodyThickness) return false;
+			if (other.borderWidth != borderWidth) return false;
+			if (other.color1 != color1) return false;
+			if (other.color2 != color2) return false;
+			if (other.color3 != color3) return false;
+			if (other.colorBitmapTint != colorBitmapTint) return false;
+			if (other.colorBorder != colorBorder) return false;
+			if (other.DetailLevel != DetailLevel) return false;
+			if (other.gradientDirection != gradientDirection) return false;
+			if (other.gradientFillPoint != gradientFillPoint) return false;
+			if (other.height != height) return false;
+			if (other.RotateX != RotateX) return false;
+			if (other.RotateY != RotateY) return false;
+			if (other.RotateZ != RotateZ) return false;
+			if (other.shape != shape) return false;
+			if (other.Shape3D != Shape3D) return false;
+			if (other.ShapeType != ShapeType) return false;
+			
+			{
+				if (other.Size3D.Width != Size3D.Width) return false;
+				if (other.Size3D.Height != Size3D.Height) return false;
+				if (other.Size3D.Depth != Size3D.Depth) return false;
+			}
+			if (other.textureID != textureID) return false;
+			if (other.width != width) return false;
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// Generic color type.
+	/// </summary>
+	[Serializable]
+	[Description("Generic color type.")]
+	public struct ColorRD
+	{
+		/// <summary>
+		/// All channels zero, the same value as default(ColorRD); IsEmpty tests for this value.
+		/// </summary>
+		public static readonly ColorRD Empty = new ColorRD(0);
+		public static readonly ColorRD AliceBlue = new ColorRD(0xFFF0F8FF);
+		public static readonly ColorRD Aqua = new ColorRD(0xFF00FFFF);
+		public static readonly ColorRD Azure = new ColorRD(0xFFF0FFFF);
+		public static readonly ColorRD Beige = new ColorRD(0xFFF5F5DC);
+		public static readonly ColorRD Black = new ColorRD(0xFF000000);
+		public static readonly ColorRD Blue = new ColorRD(0xFF0000FF);
+		/// <summary>
+		/// Same value as Aqua, so the two compare equal and hash the same.
+		/// </summary>
+		public static readonly ColorRD Cyan = new ColorRD(0xFF00FFFF);
+		public static readonly ColorRD DarkBlue = new ColorRD(0xFF00008B);
+		public static readonly ColorRD DarkCyan = new ColorRD(0xFF008B8B);
+		public static readonly ColorRD DarkGray = new ColorRD(0xFFA9A9A9);
+		public static readonly ColorRD DarkOrange = new ColorRD(0xFFFF8C00);
+
+		/// <summary>
+		/// DimGray.
+		/// </summary>
+		public static readonly ColorRD DimGray = new ColorRD(0xFF696969);
+
+		/// <summary>
+		/// DodgerBlue.
+		/// </summary>
+		public static readonly ColorRD DodgerBlue = new ColorRD(0xFF1E90FF);
+
+		public static readonly ColorRD Gainsboro = new ColorRD(0xFFDCDCDC);
+
+		/// <summary>
+		/// Gold.
+		/// </summary>
+		public static readonly ColorRD Gold = new ColorRD(0xFFFFD700);
+
+		/// <summary>
+		/// Gray.
+		/// </summary>
+		public static readonly ColorRD Gray = new ColorRD(0xFF808080);
+
+		/// <summary>
+		/// Green.
+		/// </summary>
+		public static readonly ColorRD Green = new ColorRD(0xFF008000);
+
+		/// <summary>
+		/// LightGray.
+		/// </summary>
+		public static readonly ColorRD LightGray = new ColorRD(0xFFD3D3D3);
+		
+		/// <summary>
+		/// LightGreen.
+		/// </summary>
+		public static readonly ColorRD LightGreen = new ColorRD(0xFF90EE90);
+
+		/// <summary>
+		/// LightSteelBlue.
+		/// </summary>
+		public static readonly ColorRD LightSteelBlue = new ColorRD(0xFFB0C4DE);
+
+		/// <summary>
+		/// Lime.
+		/// </summary>
+		public static readonly ColorRD Lime = new ColorRD(0xFF00FF00);
+		
+		/// <summary>
+		/// Magenta.
+		/// </summary>
+		public static readonly ColorRD Magenta = new ColorRD(0xFFFF00FF);
+		/// <summary>
+		/// MidnightBlue.
+		/// </summary>
+		public static readonly ColorRD MidnightBlue = new ColorRD(0xFF191970);
+
+		/// <summary>
+		/// Navy.
+		/// </summary>
+		public static readonly ColorRD Navy = new ColorRD(0xFF000080);
+
+		/// <summary>
+		/// Orange.
+		/// </summary>
+		public static readonly ColorRD Orange = new ColorRD(0xFFFFA500);
+
+		/// <summary>
+		/// Purple.
+		/// </summary>
+		public static readonly ColorRD Purple = new ColorRD(0xFF800080);
+
+		/// <summary>
+		/// Red.
+		/// </summary>
+		public static readonly ColorRD Red = new ColorRD(0xFFFF0000);
+
+		/// <summary>
+		/// RoyalBlue.
+		/// </summary>
+		public static readonly ColorRD RoyalBlue = new ColorRD(0xFF4169E1);
+
+		public static readonly ColorRD Sienna = new ColorRD(0xFFA0522D);
+
+		public static readonly ColorRD Silver = new ColorRD(0xFFC0C0C0);
+
+		/// <summary>
+		/// SkyBlue.
+		/// </summary>
+		public static readonly ColorRD SkyBlue = new ColorRD(0xFF87CEEB);
+		/// <summary>
+		/// SteelBlue.
+		/// </summary>
+		public static readonly ColorRD SteelBlue = new ColorRD(0xFF4682B4);
+
+		/// <summary>
+		/// Teal.
+		/// </summary>
+		public static readonly ColorRD Teal = new ColorRD(0xFF008080);
+
+		/// <summary>
+		/// Alpha 0 with white RGB. This is not equal to Empty, and IsEmpty is false for it.
+		/// </summary>
+		public static readonly ColorRD Transparent = new ColorRD(0x00FFFFFF);
+
+		public static readonly ColorRD Yellow = new ColorRD(0xFFFFFF00);
+
+		/// <summary>
+		/// Violet.
+		/// </summary>
+		public static readonly ColorRD Violet = new ColorRD(0xFFEE82EE);
+
+		/// <summary>
+		/// White.
+		/// </summary>
+		public static readonly ColorRD White = new ColorRD(0xFFFFFFFF);
+
+		/// <summary>
+		/// WhiteSmoke.
+		/// </summary>
+		public static readonly ColorRD WhiteSmoke = new ColorRD(0xFFF5F5F5);
+		/// <summary>
+		/// for serialization reasons only (shouldn't be needed in the actual model)
+		/// </summary>
+		public int Color;
+
+		private byte m_bA;
+		private byte m_bR;
+		private byte m_bG;
+		private byte m_bB;
+
+		public byte A
+		{
+			get
+			{
+				return m_bA;
+			}
+		}
+
+		public byte R
+		{
+			get
+			{
+				return m_bR;
+			}
+		}
+
+		public byte G
+		{
+			get
+			{
+				return m_bG;
+			}
+		}
+
+		public byte B
+		{
+			get
+			{
+				return m_bB;
+			}
+		}
+		/// <summary>
+		/// True only when all 32 bits are zero, which is Empty and default(ColorRD). Transparent
+		/// has alpha 0 but nonzero RGB, so it is not empty.
+		/// </summary>
+		public bool IsEmpty
+		{
+			get
+			{
+				return (Color == 0);
+			}
+		}
+		/// <summary>
+		/// Unpacks ARGB with blue in the low byte: the bits 0x80FF4000 give A=0x80, R=0xFF, G=0x40,
+		/// B=0x00. Masking each byte with 0xff keeps the sign-extending shift of a negative int
+		/// from leaking into the channels.
+		/// </summary>
+		public ColorRD(int color)
+		{
+			Color = color;
+
+			m_bB = (byte) (color & 0xff);
+			color >>= 8;
+			m_bG = (byte) (color & 0xff);
+			color >>= 8;
+			m_bR = (byte) (color & 0xff);
+			color >>= 8;
+			m_bA = (byte) (color & 0xff);
+		}
+
+		/// <summary>
+		/// In the default unchecked context the cast keeps the bit pattern. So 0xFF0000FF becomes a
+		/// negative int and unpacks to A=255, R=0, G=0, B=255. The opaque named colours above are
+		/// uint literals and all come through here.
+		/// </summary>
+		public ColorRD(uint color)
+			: this((int) color)
+		{
+		}
+
+		public ColorRD(byte a, byte r, byte g, byte b)
+		{
+			m_bA = a;
+			m_bR = r;
+			m_bG = g;
+			m_bB = b;
+			// Packs into the same layout the int constructor reads, so Color and the four bytes
+			// agree. The alpha term goes through a long because of the uint mask and is cast back,
+			// which puts A=255 in the sign bit: (255,0,0,0) gives Color -16777216.
+			Color = (int)((m_bA << 24) & 0xFF000000) | ((m_bR << 16) & 0x00FF0000) | ((m_bG << 8) & 0x0000FF00) | m_bB;
+		}
+
+		public static ColorRD FromArgb(int color)
+		{
+			return new ColorRD(color);
+		}
+
+		/// <summary>
+		/// Alpha is fixed at 255. Arguments outside 0 to 255 are cast to byte and wrap instead of
+		/// throwing: 256 gives 0, -1 gives 255.
+		/// </summary>
+		public static ColorRD FromArgb(int r, int g, int b)
+		{
+			return new ColorRD(255, (byte) r, (byte) g, (byte) b);
+		}
+
+		/// <summary>
+		/// The same wrapping applies to all four arguments, alpha included.
+		/// </summary>
+		public static ColorRD FromArgb(int a, int r, int g, int b)
+		{
+			return new ColorRD((byte) a, (byte) r, (byte) g, (byte) b);
+		}
+
+		/// <summary>
+		/// Keeps the RGB of color and replaces only its alpha.
+		/// </summary>
+		public static ColorRD FromArgb(int a, ColorRD color)
+		{
+			return new ColorRD((byte) a, color.R, color.G, color.B);
+		}
+
+		private void UpdateColorFromComponents()
+		{
+			Color = (m_bA << 24) | (m_bR << 16) | (m_bG << 8) | (m_bB);
+		}
+
+		/// <summary>
+		/// Equality, Equals and GetHashCode use only the packed Color and never read A, R, G or B.
+		/// Every constructor fills both. Assigning the public Color field afterwards leaves the
+		/// four bytes unchanged, so the two views then disagree.
+		/// </summary>
+		public static bool operator ==(ColorRD c1, ColorRD c2)
+		{
+			return c1.Color == c2.Color;
+		}
+
+		public static bool operator !=(ColorRD c1, ColorRD c2)
+		{
+			return c1.Color != c2.Color;
+		}
+
+		/// <summary>
+		/// Scales alpha as well as RGB and truncates each product. So 0.5 * White gives
+		/// (127,127,127,127), a half-transparent colour, not opaque grey.
+		/// </summary>
+		public static ColorRD operator *(ColorRD c1, double m)
+		{
+			return new ColorRD((byte)(c1.A * m), (byte)(c1.R * m), (byte)(c1.G * m), (byte)(c1.B * m));
+		}
+
+		public static ColorRD operator *(double m, ColorRD c1)
+		{
+			return c1 * m;
+		}
+
+		/// <summary>
+		/// Each channel sum is cast to byte, which wraps modulo 256 in the default unchecked
+		/// context instead of clamping: 200 + 100 gives 44. Alpha is summed too, so adding two
+		/// opaque colours gives alpha 254.
+		/// </summary>
+		public static ColorRD operator +(ColorRD c1, ColorRD c2)
+		{
+			return new ColorRD((byte)(c1.A + c2.A), (byte)(c1.R + c2.R), (byte)(c1.G + c2.G), (byte)(c1.B + c2.B));
+		}
+
+		/// <summary>
+		/// Component-wise copy. Converting to the WPF colour and back keeps all four channels.
+		/// </summary>
+		public static implicit operator System.Windows.Media.Color(ColorRD color)
+		{
+			return System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B);
+		}
+
+		public static implicit operator ColorRD(System.Windows.Media.Color color)
+		{
+			return new ColorRD(color.A, color.R, color.G, color.B);
+		}
+
+		/// <summary>
+		/// System.Drawing.Color.FromArgb takes the same packed layout, so the int is passed
+		/// unchanged. The result is an unnamed colour, so == against a named System.Drawing.Color
+		/// such as Red is false even when the ARGB matches.
+		/// </summary>
+		public static implicit operator System.Drawing.Color(ColorRD color)
+		{
+			return System.Drawing.Color.FromArgb(color.Color);
+		}
+
+		public static implicit operator ColorRD(System.Drawing.Color color)
+		{
+			// ToArgb gives the same packed layout the int constructor reads, so the channels carry
+			// over unchanged.
+			return new ColorRD(color.ToArgb());
+		}
+
+		//these are unsigned - if you take an ARGB and convert it raw, you'll get a unit and not an int, which is why ToArgb returns int and not uint
+		public static implicit operator ColorRD(int color)
+		{
+			return new ColorRD(color);
+		}
+
+		public static implicit operator ColorRD(uint color)
+		{
+			return new ColorRD(color);
+		}
+
+		public int ToArgb()
+		{
+			return Color;
+		}
+
+		/// <summary>
+		/// positionPercents runs from 0 to 100, not 0 to 1. Values at or beyond either end return
+		/// that endpoint unchanged. In between, each channel is interpolated and truncated: Black
+		/// to White at 50 gives 127.5, stored as 127. The result always lies between the two
+		/// channel values, so it cannot wrap.
+		/// </summary>
+		public ColorRD CalculateGradient(ColorRD colorTo, double positionPercents)
+		{
+			if (positionPercents <= 0)
+				return this;
+			else if (positionPercents >= 100)
+				return colorTo;
+
+			return new ColorRD((byte)((A + ((positionPercents * (colorTo.A - A)) / 100))),
+				(byte)((R + ((positionPercents * (colorTo.R - R)) / 100))),
+				(byte)((G + ((positionPercents * (colorTo.G - G)) / 100))),
+				(byte)((B + ((positionPercents * (colorTo.B - B)) / 100))));
+		}
+
+		/// <summary>
+		/// The hash is the packed value, which keeps it consistent with == and Equals.
+		/// </summary>
+		public override int GetHashCode()
+		{
+			return Color;
+		}
+
+		public override bool Equals(object obj)
+		{
+			return (obj is ColorRD) && ((ColorRD) obj == this);
+		}
+
+		public override string ToString()
+		{
+			// X8 prints the two's-complement bits, so Red gives "0xFFFF0000" even though its Color
+			// is negative.
+			return string.Format("0x{0:X8}", Color);
+		}
+
+		public string ToIntegerString()
+		{
+			// 15 is the longest possible result: four three-digit values plus three commas, as in
+			// "255,255,255,255".
+			StringBuilder strARGB = new StringBuilder(15);
+
+			strARGB.Append(A.ToString("0") + ",");
+			strARGB.Append(R.ToString("0") + ",");
+			strARGB.Append(G.ToString("0") + ",");
+			strARGB.Append(B.ToString("0"));
+			return strARGB.ToString();
+		}
+	};
+	/// <summary>
+	/// General alignment.
+	/// </summary>
+	[Description("General alignment.")]
+	public enum Alignment {
+		/// <summary>
+		/// Towards negative side from the position.
+		/// </summary>
+		[Description("Towards negative side from the position.")]
+		Near = 1,
+		/// <summary>
+		/// Center in relation to the position.
+		/// </summary>
+		[Description("Center in relation to the position.")]
+		Center = 2,
+		/// <summary>
+		/// Towards positive coordinates from the position.
+		/// </summary>
+		[Description("Towards positive coordinates from the position.")]
+		Far = 3
+	};
+
+	/// <summary>
+	/// Arrow style
+	/// </summary>
+	[Description("Arrow style")]
+	public enum ArrowStyle {
+		/// <summary>
+		/// No arrow
+		/// </summary>
+		[Description("No arrow")]
+		None = 0,
+		/// <summary>
+		/// Square
+		/// </summary>
+		[Description("Square")]
+		Square = 1,
+		/// <summary>
+		/// Arrow
+		/// </summary>
+		[Description("Arrow")]
+		Arrow = 2,
+		/// <summary>
+		/// Circle
+		/// </summary>
+		[Description("Circle")]
+		Circle = 3,
+		/// <summary>
+		/// Caliper
+		/// </summary>
+		[Description("Caliper")]
+		Caliper = 4
+	}
+
+
+	/// <summary>
+	/// BarShape3D
+	/// </summary>
+	public enum BarShape3D {
+		[Description("Box.")]
+		Simple = 0, // Box.
+		[Description("Cylinder.")]
+		Cylinder = 1, // Cylinder.
+		[Description("Rounded cylinder.")]
+		RoundedCylinder = 2, // Rounded cylinder.
+		[Description("Cone.")]
+		Cone = 3, // Cone.
+		[Description("Cone reversed.")]
+		ReversedCone = 4, // Cone reversed.
+		[Description("Pyramid.")]
+		Pyramid = 5, // Pyramid.
+		[Description("Pyramid reversed.")]
+		ReversedPyramid = 6, // Pyramid reversed.
+		[Description("Ellipsoid.")]
+		Ellipsoid = 7,  // Ellipsoid.
+		[Description("Beveled.")]
+		Beveled = 8
+	}
+
+	public enum BitmapColorOrder
+	{
+		BGRA = 0x00,
+		RGBA = 0x01
+	}
+
+	public enum BitmapDataType
+	{
+		Byte = 0x00,
+		Float32 = 0x01
+	}
+
+	/// <summary>
+	/// Bitmap fill layout.
+	/// </summary>
+	[Description("Bitmap fill layout.")]
+	public enum BitmapFillLayout {
+		/// <summary>
+		/// Center the image.
+		/// </summary>
+		[Description("Center the image.")]
+		Center = 0x00,
+		/// <summary>
+		/// Stretch to fit width and height.
+		/// </summary>
+		[Description("Stretch to fit width and height.")]
+		Stretch = 0x01,
+		/// <summary>
+		/// Tile images.
+		/// </summary>
+		[Description("Tile images.")]
+		Tile = 0x02,
+		[Description("Fit image to fill area and keep original image aspect ratio.")]
+		Fit = 0x03
+	}
+
+	public enum BitmapSaveFormat
+	{
+		Bmp = 0x00,
+		Gif = 0x01,
+		Jpg = 0x02,
+		Png = 0x03,
+		Tif = 0x04,
+		Wmf = 0x05
+	}
+
+	/// <summary>
+	/// Blend operations
+	/// </summary>
+	public enum BlendOperation {
+		/// <summary>
+		/// Source color and destination color are added. 
+		/// </summary>
+		Add = 0x01,
+		/// <summary>
+		/// Destination color is subtracted from source color.
+		/// </summary>
+		Subtract = 0x02,
+		/// <summary>
+		/// Source color is subtracted from destination color.
+		/// </summary>
+		ReverseSubtract = 0x03,
+		/// <summary>
+		/// The smaller of the source color and destination color is used. 
+		/// </summary>
+		Minimum = 0x04,
+		/// <summary>
+		/// The larger of the source color and destination color is used. 
+		/// </summary>
+		Maximum = 0x05
+	}
+
+	/// <summary>
+	/// Blend options
+	/// </summary>
+	public enum BlendOption {
+		/// <summary>
+		///  Blend factor is (0, 0, 0, 0) 
+		/// </summary>
+		Zero = 0x01,
+		/// <summary>
+		///  Blend factor is (1, 1, 1, 1) 
+		/// </summary>
+		One = 0x02,
+		/// <summary>
+		///  Blend factor is (Rs, Gs, Bs, As) 
+		/// </summary>
+		SourceColor = 0x03,
+		/// <summary>
+		///  Blend factor is (1 - Rs, 1 - Gs, 1 - Bs, 1 - As) 
+		/// </summary>
+		InverseSourceColor = 0x04,
+		/// <summary>
+		///  Blend factor is (As, As, As, As) 
+		/// </summary>
+		SourceAlpha = 0x05,
+		/// <summary>
+		///  Blend factor is ( 1 - As, 1 - As, 1 - As, 1 - As) 
+		/// </summary>
+		InverseSourceAlpha = 0x06,
+		/// <summary>
+		///  Blend factor is (Ad, Ad, Ad, Ad) 
+		/// </summary>
+		DestinationAlpha = 0x07,
+		/// <summary>
+		///  Blend factor is (1 - Ad, 1 - Ad, 1 - Ad, 1 - Ad) 
+		/// </summary>
+		InverseDestinationAlpha = 0x08,
+		/// <summary>
+		///  Blend factor is (Rd, Gd, Bd, Ad) 
+		/// </summary>
+		DestinationColor = 0x09,
+		/// <summary>
+		///  Blend factor is (1 - Rd, 1 - Gd, 1 - Bd, 1 - Ad) 
+		/// </summary>
+		InverseDestinationColor = 0x0a,
+		/// <summary>
+		///  Blend factor is (f, f, f, 1); where f = min(As, 1 - Ad) 
+		/// </summary>
+		SourceAlphaSaturate = 0x0b,
+		/// <summary>
+		///  Blend factor is set with IDirect3DDevice9::SetRenderState, using the D3DRS_BLENDFACTOR state value. 
+		/// </summary>
+		BlendFactor = 0x0e,
+		/// <summary>
+		///  Blend factor is the inverse of the D3DBLEND_BLENDFACTOR state. 
+		/// </summary>
+		InverseBlendFactor = 0x0f,
+		/// <summary>
+		///  Blend factor is the second source color, using the RGB components of the second source color. 
+		/// </summary>
+		SecondarySourceColor = 0x10,
+		/// <summary>
+		///  Blend factor is the inverse, using the RGB components, of the second source color. 
+		/// </summary>
+		InverseSecondarySourceColor = 0x11,
+		/// <summary>
+		///  Blend factor is the second source alpha. 
+		/// </summary>
+		SecondarySourceAlpha = 0x12,
+		/// <summary>
+		///  Blend factor is the inverse of the second source alpha. 
+		/// </summary>
+		InverseSecondarySourceAlpha = 0x13
+	}
+
+	/// <summary>
+	/// Border type.
+	/// </summary>
+	[Description("Border type.")]
+	public enum BorderType
+	{
+		/// <summary>
+		/// No border
+		/// </summary>
+		[Description("No border")]
+		None = 0,
+		/// <summary>
+		/// Border is inside the object
+		/// </summary>
+		[Description("Border is inside the object")]
+		Inner = 1,
+		/// <summary>
+		/// Border is outside the object
+		/// </summary>
+		[Description("Border is outside the object")]
+		Outer = 2
+	}
+
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public struct BufferCountStats
+	{
+		public long Free;
+		public long InUse;
+		public long Total;
+		public long Old;
+	}
+
+	/// <summary>
+	/// The contour line type for Surface series, 3D
+	/// </summary>
+	[Description("The contour line type for Surface series, 3D")]
+	public enum ContourLineType3D
+	{
+		/// <summary>
+		/// No contour line.
+		/// </summary>
+		[Description("No contour line.")]
+		None = 0,
+		/// <summary>
+		/// Performance optimized thin vertical zones based on Y-field (height). All lines use same color..
+		/// </summary>
+		[Description("Performance optimized thin vertical zones based on Y-field (height). All lines use same color..")]
+		FastColorZones = 1,
+		/// <summary>
+		/// Performance optimized thin zone at palette step edge based on Y-field (height), various colors set by the palette.
+		/// </summary>
+		[Description("Performance optimized thin zone at palette step edge based on Y-field (height), various colors set by the palette.")]
+		FastPalettedZones = 2,
+		/// <summary>
+		/// The contour lines is calculated based on Y-field (height in the 3D Surface series data point). Single color.
+		/// </summary>
+		[Description("The contour lines is calculated based on Y-field (height in the 3D Surface series data point). Single color.")]
+		ColorLineByY = 3,
+		/// <summary>
+		/// The contour lines is calculated based on Y-field (height in the 3D Surface series data point). Various colors set by the palette.
+		/// </summary>
+		[Description("The contour lines is calculated based on Y-field (height in the 3D Surface series data point). Various colors set by the palette.")]
+		PalettedLineByY = 4,
+		/// <summary>
+		/// The contour lines is calculated based on Value-field (in the 3D Surface series data point). Single color.
+		/// </summary>
+		[Description("The contour lines is calculated based on Value-field (in the 3D Surface series data point). Single color.")]
+		ColorLineByValue = 5,
+		/// <summary>
+		/// The contour lines is calculated based on Value-field (in the 3D Surface series data point). Various colors set by the palette.
+		/// </summary>
+		[Description("The contour lines is calculated based on Value-field (in the 3D Surface series data point). Various colors set by the palette.")]
+		PalettedLineByValue = 6
+	}
+
+	/// <summary>
+	/// The contour line type for Intensity/Color map series, 2D
+	/// </summary>
+	[Description("The contour line type for Intensity/Color map series, 2D")]
+	public enum ContourLineTypeXY
+	{
+		/// <summary>
+		/// No contour line.
+		/// </summary>
+		[Description("No contour line.")]
+		None = 0,
+		/// <summary>
+		/// Performance optimized thin zone at palette step edge.
+		/// </summary>
+		[Description("Performance optimized thin zone at palette step edge.")]
+		FastColorZones = 1,
+		/// <summary>
+		/// Performance optimized thin zone at palette step edge, various colors set by the palette.
+		/// </summary>
+		[Description("Performance optimized thin zone at palette step edge, various colors set by the palette.")]
+		FastPalettedZones = 2,
+		/// <summary>
+		/// The contour lines are made with actual lines. Single color.
+		/// </summary>
+		[Description("The contour lines are made with actual lines. Single color.")]
+		ColorLine = 3,
+		/// <summary>
+		/// The contour lines are made with actual lines. Various colors set by the palette.
+		/// </summary>
+		[Description("The contour lines are made with actual lines. Various colors set by the palette.")]
+		PalettedLine = 4
+	};
+
+	/// <summary>
+	/// No member is 0, so default(Cull) matches none of the named values.
+	/// </summary>
+	public enum Cull {
+		None = 0x01,
+		Clockwise = 0x02,
+		Counterclockwise = 0x03
+	}
+
+	public enum CustomTickAndGridRendering
+	{
+		/// <summary>
+		/// Style Ticks and Grid.
+		/// </summary>
+		[Description("Style Ticks and Grid.")]
+		Both = 0,
+		/// <summary>
+		/// Style Tick.
+		/// </summary>
+		[Description("Style Tick.")]
+		Tick = 1,
+		/// <summary>
+		/// Style Grid.
+		/// </summary>
+		[Description("Style Grid.")]
+		Grid = 2
+	}
+
+	/// <summary>
+	/// DX Feature level
+	/// </summary>
+	[Description("DX Feature level")]
+	public enum DXFeatureLevel
+	{
+		/// <summary>
+		/// Each value holds the version in its upper digits, with the major number written in hex:
+		/// DX_10_1 is 0xa100, where a stands for 10. Higher levels are larger integers, so DX_11_0
+		/// &gt; DX_10_1 &gt; DX_9_3 when compared numerically.
+		/// </summary>
+		Unknown = 0x0,
+		DX_9_1 = 0x9100,
+		DX_9_2 = 0x9200,
+		DX_9_3 = 0x9300,
+		DX_10_0 = 0xa000,
+		DX_10_1 = 0xa100,
+		DX_11_0 = 0xb000,
+	}
+
+	public enum DeviceType
+	{
+		Hardware = 0x00,
+		Software = 0x01
+	}
+
+	/// <summary>
+	/// Directions.
+	/// </summary>
+	[Description("Directions.")]
+	public enum Direction
+	{
+		/// <summary>
+		/// None.
+		/// </summary>
+		[Description("None.")]
+		None = 0x00,
+		/// <summary>
+		/// Right.
+		/// </summary>
+		[Description("Right.")]
+		Right = 0x01,
+		/// <summary>
+		/// Up.
+		/// </summary>
+		[Description("Up.")]
+		Up = 0x02,
+		/// <summary>
+		/// Left.
+		/// </summary>
+		[Description("Left.")]
+		Left = 0x03,
+		/// <summary>
+		/// Down.
+		/// </summary>
+		[Description("Down.")]
+		Down = 0x04,
+		/// <summary>
+		/// Vertical (right).
+		/// </summary>
+		[Description("Vertical (right).")]
+		Vertical = 0x05,
+		/// <summary>
+		/// Horizontal (down).
+		/// </summary>
+		[Description("Horizontal (down).")]
+		Horizontal = 0x06
+	}
+
+	/// <summary>
+	/// Sequential with Pack = 1 keeps the declared field order and adds no padding, so this struct
+	/// is 8 bytes. Reordering or retyping the fields changes that memory layout.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential, Pack = 1)]
+	public struct DrawColumnData
+	{
+		public float fMinY;
+		public float fMaxY;
+	}
+
+	/// <summary>
+	/// Packed with no padding into 48 bytes: twelve 4-byte fields in declared order. Reordering or
+	/// retyping them changes the layout.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential, Pack = 1)]
+	public struct DrawColumnForArea
+	{
+		public int iX; //reusing these for NonsorteDataQuadArrayDrawer
+		public int iPointsInColumn;
+		public float fHighMaxY;
+		public float fHighMinY;
+		public float fLowMaxY;
+		public float fLowMinY;
+		public float fFirstLowY;
+		public float fLastLowY;
+		public float fFirstHighY;
+		public float fLastHighY;
+		public int iReverseCount;
+		public int iMinIndex;
+	}
+
+	public enum DrawDataType3D
+	{
+		TriangleStripPrimitives = 0,
+		TriangleListPrimitives = 1,
+		TriangleListPrimitivesValue = 2,
+		TexturedTriangleListPrimitives = 3,
+		LineListPrimitives = 4,
+		LineStripPrimitives = 5,
+		LineValue = 6,
+		LinesDxLine = 7,
+		LineStripDxLine = 8,
+		Dots = 9,
+		DotsValue = 10,
+		Mesh = 11
+	}
+
+	/// <summary>
+	/// Each effect is its own bit, so values combine with | and are tested by masking. A new effect
+	/// needs the next unused power of two, 0x80.
+	/// </summary>
+	[Flags]
+	public enum EffectFlags
+	{
+		BasicEffect = 0x1,
+		BasicEffectPhong = 0x2,
+		IntensityEffect2D = 0x4,
+		BlurEffect = 0x8,
+		MultiColorLineEffect = 0x10,
+		PersistentIntensityEffect = 0x20,
+		VolumeEffect = 0x40
+	}
+
+	/// <summary>
+	/// In a default instance deviceType is Hardware and fontQuality is Low, because those are the
+	/// zero members. antiAliasFactor, Width, Height and ParentHandle are zero, and every flag is
+	/// false.
+	/// </summary>
+	public struct EngineInitSettings
+	{
+		public uint antiAliasFactor;
+		public bool waitForVSync;
+		public bool forceDeviceCreateOnResize;
+		[NonSerialized()]
+		public DeviceType deviceType;
+		public bool designMode;
+		public bool wpfControl;
+		[NonSerialized()]
+		public SizeFloat sizeDPIFactor;
+		public bool DpiAware;
+		[NonSerialized()]
+		public FontsRenderingQuality fontQuality;
+		[NonSerialized()]
+		public GPUPreference gpuPreference;
+		public bool D2DEnabled;
+		public bool HeadlessMode;
+		public double Width;
+		public double Height;
+		public IntPtr ParentHandle;
+	}
+
+	/// <summary>
+	/// Detailed information about the error messages type
+	/// </summary>
+	[Description("Detailed information about the error messages type")]
+	public enum EngineMessageType
+	{
+		/// <summary>
+		/// Unknown is 0, so a default EngineWarning carries this type.
+		/// </summary>
+		[Description("Unknown message type")]
+		Unknown = 0,
+		[Description("Render device is not available anymore")]
+		RenderDeviceIsLost = 0x01,
+		[Description("Rendering caused invalid call exception")]
+		RenderInvalidCall = 0x02,
+		[Description("The renderer created a drawing surface whose size does not match the parent control's client size")]
+		RenderDeviceSurfaceHasWrongSize = 0x03,
+		[Description("Unable to create texture")]
+		TextureCreateError = 0x04,
+		[Description("Fast vertices data is tried to be used, but current graphics adapter does not support them")]
+		FastVertexFormatIsNotSupported = 0x05,
+		[Description("Rendering performance warning")]
+		PerformanceWarning = 0x06,
+		[Description("Fast WPF presentation element has retrieved the front buffer, and normal presentation of the LC can continue.")]
+		FrontBufferAvailable = 0x07,
+		[Description("Fast WPF presentation element has lost the front buffer, and LC cannot be presented using it.")]
+		FrontBufferNotAvailable = 0x08,
+		[Description("SharpDX Buffer Creation Error.")]
+		SharpDXBufferCreationError = 0x09,
+		[Description("Some of the requirements are not met. Details might present more information.")]
+		RequirementsNotMet = 0x0A,
+		[Description("Problem on handling resources on rendering engine.")]
+		ResourceHandlingError = 0x0B,
+		[Description("Presentation of image has encountered a timeout problem.")]
+		ImagePresentationTimeout = 0x0C,
+		[Description("Use of the detected GPU has been blacklisted for the given purpose.")]
+		RenderingDeviceBlacklisted = 0x0D,
+		[Description("Render device create failed.")]
+		RenderDeviceCreateFailed = 0x0E,
+		[Description("Information about available multisampling quality levels.")]
+		MultisamplingQualityLevels = 0x0F,
+		[Description("Initializing engine without any reported adapters in the system.")]
+		IntializingEngineWithoutAdapters = 0x10,
+		[Description("Shader loading failed.")]
+		ShaderLoadingFailed = 0x11,
+		[Description("Unable to allocate memory for operation")]
+		MemoryAllocationError = 0x12,
+		[Description("Invalid property value has been set")]
+		InvalidPropertySetting = 0x13,
+		[Description("Invalid save file format. E.g. one can only save XY graph as vector.")]
+		InvalidSaveFileFormat = 0x14,
+		[Description("Failed to init D3D image.")]
+		D3DImageInitFailed = 0x15,
+		[Description("Failed to shutdown worker thread.")]
+		WorkerThreadShutdownFailure = 0x16,
+		[Description("Error originated from SharpDX.")]
+		SharpDXError = 0x17,
+		[Description("Error with concurrency control.")]
+		LockError = 0x18
+	}
+
+	public struct EngineWarning
+	{
+		public MessageSeverity MessageSeverity;
+		public EngineMessageType MessageType;
+		public string Description;
+		public string Details;
+		public DateTime TimeStamp;
+	}
+
+	public enum EnumEndDrawingFrameResult
+	{
+		/// <summary>
+		/// OK is 0, so a default-initialised result reads as OK.
+		/// </summary>
+		OK = 0x00,
+		DeviceLost = 0x01,
+		NoDevice = 0x02,
+		DeviceNotReset = 0x03,
+		WindowOccluded = 0x04,
+		PresentModeChanged = 0x05,
+		InvalidWindowHandle = 0x06,
+		OtherError = 0x07
+	}
+
+	public enum FontsRenderingQuality
+	{
+		Low=0,
+		Mid = 1,
+		High = 2
+	}
+}

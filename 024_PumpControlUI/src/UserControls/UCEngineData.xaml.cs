@@ -1,0 +1,10 @@
+using PumpControl_UI.ViewModels;
+using System.Windows.Controls;
+
+namespace PumpControl_UI.UserControls
+{
+    public partial class UCEngineData : UserControl
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+using System.Windows.Controls;
+using PumpControl_UI.ViewModels;
+
+namespace PumpControl_UI.UserControls
+{
+    public partial class UCHydraulicData : UserControl
+    {
+   
+    }
+}

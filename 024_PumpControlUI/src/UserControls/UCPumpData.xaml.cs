@@ -1,0 +1,11 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using PumpControl_UI.ViewModels;
+
+namespace PumpControl_UI.UserControls
+{
+    public partial class UCPumpData : UserControl
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows;
+
+using PumpControl_UI.ViewModels;
+
+namespace PumpControl_UI.Views
+{
+    public partial class InputValueWindow : Window
+    {
+        /// <summary>
+        /// Selects which overpressure value the input window edits: the limit itself or the
+        /// setpoint.
+        /// </summary>
+        public enum Mode
+        {
+            OverpressureSetpointLimit,
+            OverpressureSetpoint
+        }
+
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Forms;
+
+using PumpControl;
+using NotificationReceiver;
+using PumpControl_UI.ViewModels;
+
+namespace PumpControl_UI.Views
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System.Windows;
+
+using PumpControl_UI.UserControls;
+
+namespace PumpControl_UI.Views
+{
+    public partial class SecondaryWindow : Window
+    {
+    }
+}

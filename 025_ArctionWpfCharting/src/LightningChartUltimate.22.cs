@@ -1,0 +1,639 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Threading;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.SeriesPie;
+
+using Arction.Wpf.Charting.SeriesZoomable;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.Include;
+using Arction.Wpf.Charting.ViewsPolar;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Annotations.Shapes;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.RadioButtons;
+using Arction.Wpf.Charting.PositionButtons;
+using System.Windows.Automation.Peers;
+using Arction.Wpf.Charting.Borders;
+using Arction.Wpf.Charting.LayerInfos;
+using Arction.Wpf.Charting.EventMarkers;
+using Arction.Licensing;
+
+
+
+#pragma warning disable 1591
+namespace Arction.Wpf.Charting
+{
+    /// <summary>
+    /// Chart control.
+    /// </summary>
+    public sealed partial class LightningChartUltimate
+    {
+
+        private void DrawSmithEventMarker(SmithEventMarker m, List<Arction.RenderingDefinitions.BatchTextDrawItem> batches, PointFloat p0)
+        {
+            if (m.GIC) return;
+
+            // Set place
+            Arction.RenderingDefinitions.PointFloat p = m.IN;
+            Arction.RenderingDefinitions.PointFloat pp0 = p + ExtensionsClass.YB(m.m_offset);
+
+
+
+            //Clip the markers outside the Graph area if property ClipInsideGraph == true
+            bool doNotDraw = m.ClipInsideGraph && ViewSmith.LHE(pp0, false).YQD().SqSum() > 1;
+
+            // A marker is skipped only when ClipInsideGraph is set and the squared sum of the
+            // point that ViewSmith.LHE returns for pp0 is above 1. For example, (0.8, 0.7) gives
+            // 0.64 + 0.49 = 1.13 and is skipped, while a sum of exactly 1 is still drawn.
+            if (!doNotDraw)
+            {
+                //Marker symbol
+                UHD<PointShapeStyle>(pp0.X, pp0.Y, m, 0, ref batches, false, true, null);
+                // VM and WM are updated only when the symbol is drawn, so a clipped marker keeps
+                // the values from its last drawn frame. The symbol rectangle's X and Y are
+                // truncated to int here.
+                m.VM = (int)m.m_rectSymbolPage0.X;
+                m.WM = (int)m.m_rectSymbolPage0.Y;
+            }
+        }
+
+        private void DrawSmithAnnotations()
+        {
+
+            // Text of layer-grouped annotations is collected here and drawn once after the loop,
+            // above every annotation's geometry.
+            List<Arction.RenderingDefinitions.BatchTextDrawItem> batchGrouping = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+
+            //Draw user annotations
+            foreach (Arction.Wpf.Charting.Annotations.AnnotationSmith annotationSmith in m_viewSmith.m_listAnnotations)
+            {
+                // Lazy setup runs before the visibility check, so hidden annotations are also set
+                // up.
+                if (annotationSmith.F == null || annotationSmith.H == null)
+                    annotationSmith.TDC(m_viewSmith);
+
+                // Annotations that are not visible, or have no PB, draw nothing, including shadow,
+                // text and handles.
+                if (!annotationSmith.m_bVisible || annotationSmith.PB == null) continue;
+
+                // This runs before the draw data fields below are read, so the values read
+                // afterwards come after DGC has run.
+                if (annotationSmith.UC[0])
+                    annotationSmith.DGC(-1, -1, 0);
+
+                object plottingPointDrawData = null;
+                // The clip is set to empty before each annotation, so a clip left from earlier
+                // drawing does not carry over.
+                m_rd.SetClipRect(System.Drawing.RectangleF.Empty);
+
+                bool renderBorderOnTop = false;
+
+                //Draw geometry (if there is need to leave holes to geometry, use stencil bit)
+
+                object arrowAndImg = null;
+                object spikeWithAnnotationBit = null;
+                object areaSmallWithStencilBit = null;
+                object geometryAndStencilBit = null;
+                object geometry = null;
+                object shadowGeometry = null;
+                object highLightArrowGeometry = null;
+                object trianlges = null;
+                object trianlgeSelectedT = null;
+                object[] trianlgesSelectedB = null;
+                object trianlgeSelectedR = null;
+
+                PointFloat location = annotationSmith.VD;
+                SizeFloat size = annotationSmith.XD;
+                
+                PointFloat areaSmallLocation = new PointFloat();
+                PointFloat areaSize = new PointFloat();
+                areaSmallLocation = annotationSmith.KD;
+
+                areaSize = annotationSmith.MD;
+
+                //Get Drawdatas
+                geometry = annotationSmith.DC;
+                spikeWithAnnotationBit = annotationSmith.RB;
+                areaSmallWithStencilBit = annotationSmith.TB;
+                arrowAndImg = annotationSmith.VB;
+                highLightArrowGeometry = annotationSmith.BC;
+                geometryAndStencilBit = annotationSmith.XB;
+                shadowGeometry = annotationSmith.ZB;
+                trianlges = annotationSmith.LC;
+                trianlgeSelectedT = annotationSmith.HC;
+                trianlgesSelectedB = annotationSmith.FC;
+                trianlgeSelectedR = annotationSmith.JC;
+
+                //Draw shadow
+                if (annotationSmith.m_shadow.m_bVisible && geometry != null)
+                {
+                    m_rd.EnableAntiAlias(true);
+
+                    // The shadow is filled only where the geometry is written into the cleared
+                    // stencil. The stencil is disabled at the end so the next section starts from
+                    // its own clear.
+                    m_rd.ClearStencil(SU, 0);
+                    m_rd.DrawDataAsStencil(geometry);
+                    if (plottingPointDrawData != null)
+                        m_rd.DrawDataAsStencil(plottingPointDrawData);
+
+                    // The shadow rectangle is the annotation rectangle moved by the shadow offset.
+                    // Location (100, 50), size 40 x 20 and offset (3, 4) give (83, 44, 40, 20).
+                    System.Drawing.RectangleF destinationRect = new System.Drawing.RectangleF(
+                        location.X - size.Width / 2f + annotationSmith.m_shadow.m_offset.m_iX, 
+                        location.Y - size.Height / 2f + annotationSmith.m_shadow.m_offset.m_iY,
+                        size.Width, 
+                        size.Height);
+
+                    // This temporary fill has no parent node and is disposed once the shadow is
+                    // drawn.
+                    Fill shadowFill = new Fill((IChartNode)null);
+                    
+                    shadowFill.m_color = annotationSmith.m_shadow.m_color;
+                    shadowFill.m_enumGradientFillType = GradientFill.Solid;
+                    BFD(
+                            destinationRect,
+                            annotationSmith.ZD,
+                            shadowFill,
+                            false,
+                            System.Drawing.RectangleF.Empty,
+                            annotationSmith.m_dAngle,
+                            BorderType.None,
+                            0,
+                            System.Drawing.Color.Transparent,
+                            System.Drawing.Color.Transparent,
+                            true);
+
+
+                    m_rd.DisableStencil();
+                    m_rd.EnableAntiAlias(false);
+                    shadowFill.Dispose();
+                }
+
+                //Draw spike annotations
+                if (spikeWithAnnotationBit != null)
+                {
+                    // Antialiasing follows the arrow line style and is switched back off after the
+                    // spike parts.
+                    bool bAntialias = (annotationSmith.m_lineStyleArrow.m_enumAntiAliasing != LineAntialias.None);
+
+                    if (bAntialias)
+                        m_rd.EnableAntiAlias(true);
+
+                    // With highlight geometry, the stencil is FZ with the highlight geometry
+                    // cleared out of it. The spike, small area and arrow drawn next cannot cover
+                    // the area of that geometry.
+                    if (highLightArrowGeometry != null)
+                    {
+                        m_rd.ClearStencil(SU, 0);
+                        // FZ is built on demand the first time it is needed here.
+                        if (FZ == null)
+                            OYC(KS, JS);
+
+                        m_rd.DrawDataAsStencil(FZ);
+
+                        m_rd.ClearDataFromStencil(highLightArrowGeometry);
+                    }
+
+                    m_rd.DrawWithDrawData(spikeWithAnnotationBit);
+                    renderBorderOnTop = true;
+
+                    if (areaSmallWithStencilBit != null)
+                        m_rd.DrawWithDrawData(areaSmallWithStencilBit);
+
+                    if (arrowAndImg != null)
+                        m_rd.DrawWithDrawData(arrowAndImg);
+
+                    if (highLightArrowGeometry != null)
+                    {
+                        m_rd.DisableStencil();
+                    }
+
+                    if (bAntialias)
+                        m_rd.EnableAntiAlias(false);
+                }
+
+                //Draw fill
+                if (highLightArrowGeometry != null)
+                {
+                    // Stencil edges are antialiased only when the border is not going to be drawn
+                    // on top with Normal antialiasing.
+                    renderBorderOnTop = annotationSmith.m_bBorderVisible && annotationSmith.m_lineStyleBorder.m_enumAntiAliasing == LineAntialias.Normal;
+
+                    if (!renderBorderOnTop)
+                        m_rd.EnableAntiAlias(true);
+
+                    m_rd.ClearStencil(SU, 0);
+                    m_rd.DrawDataAsStencil(highLightArrowGeometry);
+                    if (plottingPointDrawData != null)
+                        m_rd.DrawDataAsStencil(plottingPointDrawData);
+                    // Shadow geometry joins the fill stencil only for the rounded styles.
+                    if (shadowGeometry != null)
+                    {
+                        if (annotationSmith.m_style == AnnotationStyle.RoundedCallout ||
+                            annotationSmith.m_style == AnnotationStyle.RoundedRectangle ||
+                            annotationSmith.m_style == AnnotationStyle.RoundedRectangleArrow)
+                            m_rd.DrawDataAsStencil(shadowGeometry);
+                    }
+
+                    if (!renderBorderOnTop)
+                        m_rd.EnableAntiAlias(false);
+                    
+                    // The fill rectangle is centred on location. Location (100, 50) and size 40 x
+                    // 20 give (80, 40, 40, 20).
+                    System.Drawing.RectangleF destRect = new System.Drawing.RectangleF(
+                        location.X - size.Width / 2f,
+                        location.Y - size.Height / 2f,
+                        size.Width,
+                        size.Height);
+                    
+                    //Draw gradient fill
+                    BFD(destRect,
+                            annotationSmith.ZD, annotationSmith.m_fill,
+                            false,
+                            System.Drawing.RectangleF.Empty,
+                            annotationSmith.m_dAngle,
+                            BorderType.None,
+                            0,
+                            System.Drawing.Color.Transparent,
+                            System.Drawing.Color.Transparent,
+                            true);
+
+                    //----------------------------Mouse over effect------------------------
+                    if (annotationSmith.I != AnnotationState.normal && !annotationSmith.L)
+                    {
+
+                        // The fill highlight is skipped when L is set. The handle highlights
+                        // further down are drawn only in that case.
+                        if ((annotationSmith.m_mouseHighlight == MouseOverHighlight.Blink || annotationSmith.m_mouseHighlight == MouseOverHighlight.Simple))
+                        {
+
+                            System.Drawing.Color highlightAnnotationColor = DefaultColors.K;
+                            if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Blink)
+                            {
+                                highlightAnnotationColor = UR;
+                                // IS is incremented once for every shape drawn with the Blink
+                                // highlight.
+                                IS++;
+                            }
+
+                            else if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Simple)
+                            {
+                                highlightAnnotationColor = DefaultColors.K;
+                            }
+
+                            var tempHighlFill = new Fill((IChartNode)null);
+                            // The overlay uses alpha 100 of 255, so the fill shows through, and it
+                            // stays inside the same stencil as the fill.
+                            tempHighlFill.m_color = System.Drawing.Color.FromArgb(100, highlightAnnotationColor);
+                            tempHighlFill.m_enumStyle = RectFillStyle.ColorOnly;
+                            tempHighlFill.m_enumGradientFillType = GradientFill.Solid;
+                            BFD(destRect, annotationSmith.ZD, tempHighlFill
+                                        , false, System.Drawing.RectangleF.Empty, annotationSmith.m_dAngle, BorderType.None, 0, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, true);
+                            tempHighlFill.Dispose();
+                            tempHighlFill = null;
+                        }
+
+                    }//-----------------------------------------------------------------
+
+                    // The stencil is disabled before the border so the border is not masked by it.
+                    m_rd.DisableStencil();
+                }
+
+                //Draw border
+                if (geometryAndStencilBit != null)
+                {
+                    bool bAntialias = (annotationSmith.m_lineStyleBorder.m_enumAntiAliasing != LineAntialias.None);
+
+                    if (bAntialias)
+                        m_rd.EnableAntiAlias(true);
+
+                    LXC(0, annotationSmith, geometryAndStencilBit);
+                    geometryAndStencilBit = null;
+
+                    if (bAntialias)
+                        m_rd.EnableAntiAlias(false);
+                }
+
+                //Set text coords
+                if (annotationSmith.m_textStyle.m_bVisible)
+                {
+                    // GE is cleared before KHD so that only this frame's items go into
+                    // batchGrouping.
+                    annotationSmith.GE.Clear();
+                    KHD(annotationSmith, areaSmallLocation, areaSize);
+                    if (annotationSmith.m_bLayerGrouping)
+                    {
+                        batchGrouping.AddRange(annotationSmith.GE);
+                    }
+                }
+
+                // Each handle is highlighted when VC or ZC matches it. Simple uses DefaultColors.K
+                // and Blink uses UR, both at alpha 50. Any other highlight mode draws the plain
+                // handle.
+                if (annotationSmith.L)
+                {
+                    m_rd.EnableAntiAlias(true);
+
+                    if (trianlges != null)
+                    {
+                        object tempDrawData = null;
+                        if (annotationSmith.VC == Arction.Wpf.Charting.Annotations.AnnotationBase.c.J || annotationSmith.ZC == Arction.Wpf.Charting.Annotations.AnnotationBase.f.J)
+                        {
+                            if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Simple)
+                            {
+                                tempDrawData = m_rd.MakeHighlightedTriangleDrawData(trianlges, DefaultColors.K, 50);
+                            }
+                            else if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Blink)
+                            {
+                                tempDrawData = m_rd.MakeHighlightedTriangleDrawData(trianlges, UR, 50);
+                                IS++;
+                            }
+                        }
+                        if (tempDrawData != null)
+                        {
+                            m_rd.DrawWithDrawData(tempDrawData);
+                            // The highlighted copy is made for this draw alone and is disposed at
+                            // once. The unhighlighted data below is not disposed here.
+                            Arction.RenderingEngine.DrawData.DisposeAndNull(ref tempDrawData);
+                        }
+                        else
+                        {
+                            m_rd.DrawWithDrawData(trianlges);
+                            // Only the local reference is cleared. The data stays with the
+                            // annotation.
+                            trianlges = null;
+                        }
+
+                    }
+                    if (trianlgeSelectedT != null)
+                    {
+                        object tempDrawData = null;
+                        if (annotationSmith.VC == Arction.Wpf.Charting.Annotations.AnnotationBase.c.I || annotationSmith.ZC == Arction.Wpf.Charting.Annotations.AnnotationBase.f.I)
+                        {
+                            if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Simple)
+                            {
+                                tempDrawData = m_rd.MakeHighlightedTriangleDrawData(trianlgeSelectedT, DefaultColors.K, 50);
+                            }
+                            else if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Blink)
+                            {
+                                tempDrawData = m_rd.MakeHighlightedTriangleDrawData(trianlgeSelectedT, UR, 50);
+                                IS++;
+                            }
+                        }
+                        if (tempDrawData != null)
+                        {
+                            m_rd.DrawWithDrawData(tempDrawData);
+                            Arction.RenderingEngine.DrawData.DisposeAndNull(ref tempDrawData);
+                        }
+                        else
+                        {
+                            m_rd.DrawWithDrawData(trianlgeSelectedT);
+                            trianlgeSelectedT = null;
+                        }
+                    }
+
+                    if (trianlgesSelectedB != null)
+                    {
+                        int triangleIndex = 0;
+                        foreach (object triangle in trianlgesSelectedB)
+                        {
+                            object tempDrawData = null;
+                            // A bottom handle lights up when VC is c.H, or when XC equals its
+                            // position in the array, starting at 0.
+                            if (annotationSmith.VC == Arction.Wpf.Charting.Annotations.AnnotationBase.c.H || annotationSmith.XC == triangleIndex)
+                            {
+                                if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Simple)
+                                {
+                                    tempDrawData = m_rd.MakeHighlightedTriangleDrawData(triangle, DefaultColors.K, 50);
+                                }
+                                else if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Blink)
+                                {
+                                    tempDrawData = m_rd.MakeHighlightedTriangleDrawData(triangle, UR, 50);
+                                    IS++;
+                                }
+                            }
+                            if (tempDrawData != null)
+                            {
+                                m_rd.DrawWithDrawData(tempDrawData);
+                                Arction.RenderingEngine.DrawData.DisposeAndNull(ref tempDrawData);
+                            }
+                            else
+                            {
+                                m_rd.DrawWithDrawData(triangle);
+                            }
+                            triangleIndex++;
+                        }
+                        trianlgesSelectedB = null;
+                    }
+
+                    if (trianlgeSelectedR != null)
+                    {
+                        object tempDrawData = null;
+                        if (annotationSmith.VC == Arction.Wpf.Charting.Annotations.AnnotationBase.c.F || annotationSmith.ZC == Arction.Wpf.Charting.Annotations.AnnotationBase.f.F)
+                        {
+                            if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Simple)
+                            {
+                                tempDrawData = m_rd.MakeHighlightedTriangleDrawData(trianlgeSelectedR, DefaultColors.K, 50);
+                            }
+                            else if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Blink)
+                            {
+                                tempDrawData = m_rd.MakeHighlightedTriangleDrawData(trianlgeSelectedR, UR, 50);
+                                IS++;
+                            }
+                        }
+                        if (tempDrawData != null)
+                        {
+                            m_rd.DrawWithDrawData(tempDrawData);
+                            Arction.RenderingEngine.DrawData.DisposeAndNull(ref tempDrawData);
+                        }
+                        else
+                        {
+                            m_rd.DrawWithDrawData(trianlgeSelectedR);
+                            trianlgeSelectedR = null;
+                        }
+                    }
+                    // Antialiasing is switched off after the handles, as it is after every other
+                    // part.
+                    m_rd.EnableAntiAlias(false);
+                }
+            }
+            // Grouped text is drawn last. The list is empty when no visible annotation uses layer
+            // grouping.
+            m_rd.DrawRotatedStringBatch(batchGrouping, false);
+        }
+
+        private void DrawSmithLegendBox(A.NH e)
+        {
+            // An early return here also skips the clip reset at the end.
+            if (m_rd == null || m_viewSmith.m_legendBox == null || !m_viewSmith.m_legendBox.m_bVisible)
+                return;
+
+            m_rd.EnableAntiAlias(false);
+
+            Arction.Wpf.Charting.Views.ViewRound.LegendBoxRound legend = m_viewSmith.m_legendBox;
+
+            // The legend is set up lazily on first draw, in the same way as the annotations.
+            if (legend.F == null || legend.H == null)
+                legend.TDC(m_viewSmith);
+
+            //Draw the legend area
+            SWC(legend, e.A, e.C, e.F, e.H, e.I, false);
+
+            int visibleSerieCount = 0;
+            List<A.ZG> titles = new List<A.ZG>();
+            List<object> lstSeries = new List<object>();
+            PointInt legendBoxIndex;
+            int counter = 0;
+            bool success = false;
+            System.Drawing.Color color;
+
+            List<Arction.Wpf.Charting.SeriesRound.SeriesBaseRound> seriesBaseRounds = m_viewSmith.ZHC();
+
+            if (seriesBaseRounds.Count > 0)
+            {
+                foreach (Arction.Wpf.Charting.SeriesRound.SeriesBaseRound pair in seriesBaseRounds)
+                {
+                    // Any series with GIC set ends the whole legend draw. The legend area has
+                    // already been drawn, no entries are added, and the clip reset at the end is
+                    // not reached.
+                    if (pair.GIC)
+                        return;
+                    if (pair.m_bShowInLegendBox)
+                    {
+                        // titles and lstSeries are filled in step. Every entry is created with the
+                        // category flag false, and the loops below index lstSeries by
+                        // visibleSerieCount.
+                        titles.Add(new A.ZG(pair.m_title.m_strTitleText, System.Drawing.RectangleF.Empty, false));
+                        lstSeries.Add(pair);
+                    }
+                }
+
+
+                legendBoxIndex = new PointInt(0, 0);
+
+                if (legend.m_layout == LegendBoxLayout.Horizontal || legend.m_layout == LegendBoxLayout.HorizontalRowSpan)
+                {
+                    //draw titles row
+                    int offsetX = legend.m_horizontalScrollBar != null ? (int)legend.m_horizontalScrollBar.Value : 0;
+                    // Scroll offsets are truncated to int and are 0 when a scroll bar is absent.
+                    int offsetY = legend.m_verticalScrollBar != null ? (int)legend.m_verticalScrollBar.Value : 0;
+                    List<Arction.RenderingDefinitions.BatchTextDrawItem> batchText = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+                    for (int x = 0; x < e.J; x++)
+                    {
+                        for (int y = 0; y < e.L; y++)
+                        {
+                            // This break leaves only the inner loop, so each remaining outer pass
+                            // breaks at once. With 2 outer by 3 inner cells and 4 titles, cells
+                            // (0,0), (0,1), (0,2) and (1,0) are filled.
+                            if (counter >= titles.Count)
+                                break;  //break out if reached max count
+                            if (titles[counter].F) //category
+                            {
+                                HWC(legend, e.A, e.C, y, x, e.M, e.K, offsetX, offsetY, e.I, e.HB, legend.m_colorCategory, titles, counter, out success, batchText);
+                            }
+                            else //series
+                            {
+                                success = true;
+                                color = legend.m_colorSeriesTitle;
+                                if (legend.m_bUseSeriesTitlesColors)
+                                {
+                                    Arction.Wpf.Charting.SeriesRound.SeriesBaseRound pair = lstSeries[visibleSerieCount] as Arction.Wpf.Charting.SeriesRound.SeriesBaseRound;
+                                    if (pair != null)
+                                    {
+                                        color = pair.m_title.m_color;
+                                    }
+                                }
+                                int checkBoxX, checkBoxY, symbolX, symbolY, titleX, titleY, itemWidth, itemHeight;
+                                // legendBoxIndex is passed by ref, so position state carries from
+                                // one cell to the next across the whole grid.
+                                UVC(legend, e.A, e.C, e.I, offsetX, offsetY, x, y, e.K, e.M, e.O, false, false, out checkBoxX, out checkBoxY, out symbolX, out symbolY, out titleX, out titleY, out itemWidth, out itemHeight, ref legendBoxIndex);
+                                ADD(m_viewSmith.m_legendBox, lstSeries[visibleSerieCount], titles[counter].A, color, e.HB, symbolX, symbolY, legend.MTB, titleX, titleY, legend.NTB, legend.OTB, checkBoxX, checkBoxY, legend.m_bShowCheckboxes, ref batchText);
+                            }
+
+                            // visibleSerieCount indexes lstSeries and advances only on success,
+                            // while counter indexes titles for every cell visited.
+                            if (success)
+                                visibleSerieCount++;
+
+                            counter++;
+                        }
+                    }
+                    // Legend text is clipped to the BID rectangle and the previous clip is
+                    // restored afterwards. If that rectangle has no area, none of the batched text
+                    // is drawn.
+                    System.Drawing.RectangleF rect = BID(legend, false);
+                    if (rect.Height > 0 && rect.Width > 0)
+                    {
+                        System.Drawing.RectangleF prevClipRect = m_rd.GetClipRect();
+                        m_rd.SetClipRect(rect);
+                        m_rd.DrawRotatedStringBatch(batchText, false);
+                        m_rd.SetClipRect(prevClipRect);
+                    }
+                }
+
+                else if (legend.m_layout == LegendBoxLayout.Vertical || legend.m_layout == LegendBoxLayout.VerticalColumnSpan)
+                {
+                    //draw titles column
+                    int offsetX = legend.m_horizontalScrollBar != null ? (int)legend.m_horizontalScrollBar.Value : 0;
+                    int offsetY = legend.m_verticalScrollBar != null ? (int)legend.m_verticalScrollBar.Value : 0;
+                    List<Arction.RenderingDefinitions.BatchTextDrawItem> batchText = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+                    // The vertical layout swaps the loop bounds of the horizontal one, so the
+                    // inner loop runs over e.J here.
+                    for (int x = 0; x < e.L; x++)
+                    {
+                        for (int y = 0; y < e.J; y++)
+                        {
+                            if (counter >= titles.Count)
+                                break;  //break out if reached max count
+                            if (titles[counter].F) //category
+                            {
+                                HWC(legend, e.A, e.C, x, y, e.M, e.K, offsetX, offsetY, e.I, e.HB, legend.m_colorCategory, titles, counter, out success, batchText);
+                            }
+                            else //series
+                            {
+                                success = true;
+                                color = legend.m_colorSeriesTitle;
+                                if (legend.m_bUseSeriesTitlesColors)
+                                {
+                                    Arction.Wpf.Charting.SeriesRound.SeriesBaseRound pair = lstSeries[visibleSerieCount] as Arction.Wpf.Charting.SeriesRound.SeriesBaseRound;
+                                    if (pair != null)
+                                    {
+                                        color = pair.m_title.m_color;
+                                    }
+                                }
+                                int checkBoxX, checkBoxY, symbolX, symbolY, titleX, titleY, itemWidth, itemHeight;
+                                VVC(legend, e.A, e.C, e.I, offsetX, offsetY, y, x, e.K, e.M, e.O, false, false, out checkBoxX, out checkBoxY, out symbolX, out symbolY, out titleX, out titleY, out itemWidth, out itemHeight, ref legendBoxIndex);
+                                ADD(m_viewSmith.m_legendBox, lstSeries[visibleSerieCount], titles[counter].A, color, e.HB, symbolX, symbolY, legend.MTB, titleX, titleY, legend.NTB, legend.OTB, checkBoxX, checkBoxY, legend.m_bShowCheckboxes, ref batchText);
+                            }
+
+                            if (success)
+                                visibleSerieCount++;
+
+                            counter++;
+                        }
+                    }
+
+                    System.Drawing.RectangleF rect = BID(legend, false);
+                    if (rect.Height > 0 && rect.Width > 0)
+                    {
+                        System.Drawing.RectangleF prevClipRect = m_rd.GetClipRect();
+                        m_rd.SetClipRect(rect);
+                        m_rd.DrawRotatedStringBatch(batchText, false);
+                        m_rd.SetClipRect(prevClipRect);
+                    }
+                }
+            }
+
+            // The clip is cleared so later drawing is not limited to the legend area.
+            m_rd.SetClipRect(System.Drawing.RectangleF.Empty);
+        }
+    }
+}
+#pragma warning restore 1591

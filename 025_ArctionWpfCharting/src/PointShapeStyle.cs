@@ -1,0 +1,79 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+
+using Arction.Wpf.Charting.TypeConverters;
+
+
+
+namespace Arction.Wpf.Charting
+{
+	/// <summary>
+	/// Shape style.
+	/// </summary>
+	[Serializable]
+	[TypeConverter(typeof(GeneralTypeConverter))]
+	[Description("Shape style.")]
+	public class PointShapeStyle : PointShapeStyleBase<Shape>
+	{
+		#region Constructors
+		/// <summary>
+		/// Passes every setting through to the base, which also takes the given image.
+		/// </summary>
+		public PointShapeStyle(
+		IChartNode owner,
+		Shape shape,
+		System.Windows.Media.Color color1,
+		System.Windows.Media.Color color2,
+		System.Windows.Media.Color color3,
+		System.Windows.Media.Color borderColor,
+		float width,
+		float height,
+		float borderWidth,
+		float angle,
+		float bodyThickness,
+		GradientFillPoint gradientFill,
+		Direction linearGradientDirection,
+		System.Drawing.Image bitmapImage)
+			: base(owner, shape, color1, color2, color3, borderColor, width, height,
+			borderWidth, angle,
+			bodyThickness, gradientFill, linearGradientDirection, bitmapImage)
+		{
+
+		}
+
+		/// <summary>
+		/// Default constructor.
+		/// </summary>
+		public PointShapeStyle()
+			: this(null)
+		{
+			// Chains to the owner constructor, so Construct runs twice; it has no body, so this
+			// has no effect.
+			Construct();
+		}
+
+		/// <summary>
+		/// Creates an instance of point shape. Parent must be set manually.
+		/// </summary>
+		/// <param name="parent">Parent</param>
+		public PointShapeStyle(IChartNode parent)
+			: base(parent)
+		{
+			// Rectangle is the default shape for this style.
+			m_enumShape = Shape.Rectangle;
+			Construct();
+
+		}
+
+		#endregion
+
+		#region Methods
+
+		void Construct()
+		{
+		}
+
+		#endregion
+	}
+}

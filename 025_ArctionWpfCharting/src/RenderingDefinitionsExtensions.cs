@@ -1,0 +1,51 @@
+using Arction.RenderingDefinitions;
+using System.Windows;
+using System.Windows.Media;
+
+namespace Arction.Wpf.Charting
+{
+	internal static class RenderingDefinitionsExtensions
+	{
+		internal static PointFloat ToChartPoint(this Arction.RenderingDefinitions.PointFloat point)
+		{
+			return new PointFloat(point.X, point.Y);
+		}
+		internal static Arction.RenderingDefinitions.PointFloat ToRenderingPoint(this Arction.Wpf.Charting.PointFloat point)
+		{
+			return new Arction.RenderingDefinitions.PointFloat(point.X, point.Y);
+		}
+		internal static PointInt ToChartPoint(this Arction.RenderingDefinitions.PointInt point)
+		{
+			return new PointInt(point.X, point.Y);
+		}
+		internal static SizeInt ToChartSize(this Arction.RenderingDefinitions.SizeInt size)
+		{
+			return new SizeInt(size.Width, size.Height);
+		}
+		internal static Arction.Wpf.Charting.BorderType ToChartBorderType(this Arction.RenderingDefinitions.BorderType borderType)
+		{
+			// The cast goes through int, so each value maps by its numeric value, not by name.
+			// Both enums must keep matching numbers for every member. A number with no named chart
+			// member still converts without error.
+			return ((Arction.Wpf.Charting.BorderType)(int)borderType);
+		}
+		internal static PointFloat[] ToChartPoints(this Arction.RenderingDefinitions.PointFloat[] points)
+		{
+			// The result is a new array of equal length, so an empty input gives an empty array. A
+			// null input throws at Length.
+			PointFloat[] result = new PointFloat[points.Length];
+			for(int i = 0; i < points.Length; i++)
+			{
+				result[i] = new PointFloat(points[i].X, points[i].Y);
+			}
+			return result;
+		}
+		internal static System.Windows.Media.Color ToMediaColor(this int argb)
+		{
+			// System.Drawing.Color.FromArgb reads alpha from the top byte, then red, green and
+			// blue.
+			var color = ExtensionsClass.ToWpfColor(System.Drawing.Color.FromArgb(argb));
+			return color;
+		}
+	}
+}

@@ -1,0 +1,100 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Media;
+using Arction.Wpf.Charting.Views.ViewXY;
+
+namespace Arction.Wpf.Charting.Views
+{
+    /// <summary>
+    /// ThinBorder class to draw border around graph area
+    /// This can be connected to viewXY for example by setting GraphBackground.Border =...
+    /// </summary>
+    [Serializable]
+    [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
+    [Description("Border rendered around graph area.")]
+    public class ThinBorder : ChartNode
+    {
+        #region fields
+
+        /// <summary>
+        /// Stored as a System.Drawing colour and converted to and from WPF Color in the property.
+        /// </summary>
+        internal System.Drawing.Color m_Color = DefaultColors.BorderColor;
+        internal Boolean m_Visible = true;
+        #endregion fields
+
+        #region ctor
+
+        public ThinBorder() : base()
+        {
+        }
+        /// <summary>
+        /// Constructor with owner define
+        /// </summary>
+        /// <param name="Owner">
+        /// Owner to attach the border drawing definition to. </param>
+        /// <param name="Visible">
+        /// Visible. </param>
+        public ThinBorder(IChartNode Owner, Boolean Visible=true) : base(Owner)
+        {
+            this.m_Visible = Visible;
+        }
+        #endregion ctor
+
+        #region methods
+
+        internal virtual Boolean ContainsDefaultValues()
+        {
+            // Always false, so callers never treat this border as holding only default values.
+            return false;
+        }
+
+        internal virtual Boolean ShouldSerialize()
+        {
+            // A hidden border is not serialized, so after reload it takes the constructor default,
+            // visible.
+            return m_Visible;
+        }
+
+        public override string ToString()
+        {
+            return "ThinBorder";
+        }
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+        }
+
+        #endregion methods
+
+        #region properties
+
+        public Boolean Visible
+        {
+            get
+            {
+                return this.m_Visible;
+            }
+            set
+            {
+                this.m_Visible = value;
+                PerformAction(this, this, ChartModificationFlags.PropertyModified, "");
+            }
+        }
+
+        public Color Color
+        {
+            get
+            {
+                return this.m_Color.ToCurrentPlat();
+            }
+            set
+            {
+                this.m_Color = value.ToWinFormsColor();
+                PerformAction(this, this, ChartModificationFlags.PropertyModified, "");
+            }
+        }
+
+        #endregion properties
+    }
+}

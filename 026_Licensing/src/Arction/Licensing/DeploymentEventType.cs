@@ -1,0 +1,14 @@
+namespace Arction.Licensing
+{
+	/// <summary>
+	/// Specifies the types of the deployment events.
+	/// </summary>
+	public enum DeploymentEventType
+	{
+		/// <summary>
+		/// Values are 0 and 1, so an unset field reads as asyncUpdateStarted.
+		/// </summary>
+		asyncUpdateStarted,
+		asyncUpdateCompleted
+	}
+}

@@ -1,0 +1,5 @@
+namespace Arction.Wpf.BindableCharting.Internal
+{
+  // generic Action(void)
+  internal delegate void VoidAction();
+}

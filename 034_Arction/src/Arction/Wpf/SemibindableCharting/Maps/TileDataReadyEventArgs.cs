@@ -1,0 +1,11 @@
+namespace Arction.Wpf.SemibindableCharting.Maps
+{
+	internal class TileDataReadyEventArgs : ChartEventArgs
+	{
+		/// <summary>
+		/// Tells the receiver whether to store the tile in the cache.
+		/// </summary>
+		internal bool AddToCache;
+		internal Tile Tile;
+	}
+}

@@ -1,0 +1,7 @@
+namespace BRANELOR.Cyrarex.DataModels.AnalysisInteraction.CyrarexCallback
+{
+	/// <summary>
+	/// The Cyrarex analyis modes
+	/// </summary>
+	public enum EEAnalysisModes { Full, PostProcessing };
+}

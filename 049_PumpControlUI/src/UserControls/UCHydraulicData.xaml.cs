@@ -1,0 +1,9 @@
+using System.Windows.Controls;
+namespace PumpControl_UI.UserControls;
+//===============================================================================
+public partial class UCHydraulicData : UserControl
+    {
+    //-------------------------------------------------------------------------------
+
+    public UCHydraulicData () { InitializeComponent (); }
+    }
