@@ -114,9 +114,9 @@ namespace Arction.DirectXInit
             }
             else
             {
-                if (!pathClear.Contains("\"" + tempPath + "\""))
+                if (!pathClear.Contains(tempPath))
                 {
-                    string pathNew = pathClear + "\"" + tempPath + "\"";
+                    string pathNew = pathClear + ";" + tempPath;
 
                     Environment.SetEnvironmentVariable("PATH", pathNew);
                 }
@@ -207,29 +207,29 @@ namespace Arction.DirectXInit
 
             using (Process currentProcess = Process.GetCurrentProcess())
             {
-                bool is32BitWindows;
-                if (!IsWow64Process(currentProcess.Handle, out is32BitWindows))
+                bool isWow64Process;
+                if (!IsWow64Process(currentProcess.Handle, out isWow64Process))
                     return false;
 
-                if (is32BitWindows)
+                if (isWow64Process)
                 {
-                    is32BitProcess = false;
+                    is32BitProcess = true; // a 32-bit process on 64-bit windows
                 }
                 else
                 {
-                    // infact it is not 32 bit windows, and we dont have direct check if it's wow64, so we need few more function
+                    // not wow64: either a 64-bit process on 64-bit windows, or any process on 32-bit windows, which has no wow64 folder
                     uint bufferSize = 256;
                     StringBuilder outputBuffer = new StringBuilder((int)bufferSize);
 
-                    uint outputBufferSize = GetSystemWow64Directory(outputBuffer, (uint)outputBuffer.Length);
+                    uint outputBufferSize = GetSystemWow64Directory(outputBuffer, (uint)outputBuffer.Capacity);
                     if (outputBufferSize == 0)
                     {
-                        is32BitProcess = false; // sometime in Win7 and Win8.1 sometimes application doesnt have enough rights to check this, in this case just assume it is not wow64. 
+                        is32BitProcess = true; // 32 bit windows
                         return is32BitProcess;
                     }
                     else
                     {
-                        is32BitProcess = true; // it's app running on 64 bit windows
+                        is32BitProcess = false; // 64 bit process on 64 bit windows
                         return is32BitProcess;
                     }
                 }
