@@ -1,4 +1,6 @@
 using System;
+using InstallerUtilities;
+using ObneRen.Installer.Setup;
 
 namespace BRANELOR.Cyrarex.Setup
 {
@@ -26,7 +28,7 @@ namespace BRANELOR.Cyrarex.Setup
 
 			// Any existing uninstall key for this product code means the package is skipped;
 			// otherwise it is required.
-			if (RegistryUtil.RegKeyExists(Platforms.X86, RegistryRootKeys.HKLM, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{BC2647FD-6871-468D-9A79-A95165F87B66}"))
+			if (RegistryUtil.RegKeyExists(Platforms.PLATFORM_x86, RegistryRootKeys.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{BC2647FD-6871-468D-9A79-A95165F87B66}"))
 				return false;
 
 			return true;

@@ -1,4 +1,6 @@
 using System;
+using InstallerUtilities;
+using ObneRen.Installer.Setup;
 
 namespace BRANELOR.Cyrarex.Setup
 {
@@ -20,9 +22,9 @@ namespace BRANELOR.Cyrarex.Setup
 			// Always false, as no upgrade path is checked.
 			isUpdate = false;
 
-			// The uninstall key is looked up with Platforms.X86 even for the 64-bit package, and
-			// its presence alone counts as installed, so no version is compared.
-			if (RegistryUtil.RegKeyExists(Platforms.X86, RegistryRootKeys.HKLM, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{193B4058-01D9-4174-BA79-6A87F3A4C134}"))
+			// The uninstall key is looked up in the 64-bit registry view, and its presence alone
+			// counts as installed, so no version is compared.
+			if (RegistryUtil.RegKeyExists(Platforms.PLATFORM_x64, RegistryRootKeys.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{193B4058-01D9-4174-BA79-6A87F3A4C134}"))
 				return false;
 
 			return true;

@@ -9,6 +9,7 @@ using System.Diagnostics;
 using System.Management;
 using System.Net;
 using System.ServiceProcess;
+using InstallerUtilities;
 
 namespace BRANELOR.Cyrarex.Setup
 {
@@ -81,10 +82,10 @@ namespace BRANELOR.Cyrarex.Setup
         private string _databaseDir;
         private bool   _showReleaseNotes;
         /// <summary>
-        /// Stays NotDefined when the Platform parameter is absent or unsupported, and is still
+        /// Stays PLATFORM_UNDEFINED when the Platform parameter is absent or unsupported, and is still
         /// handed to the regasm, installutil, sc and netsh helpers.
         /// </summary>
-        private Platforms _targetPlatform = Platforms.NotDefined;
+        private Platforms _targetPlatform = Platforms.PLATFORM_UNDEFINED;
 
         /// <summary>
         /// Static, so every instance shares the name and it is resolved at most once per process.
@@ -250,7 +251,7 @@ namespace BRANELOR.Cyrarex.Setup
         /// <summary>
         /// Returns false only when TargetDir is missing, before anything else is read. Any other
         /// missing or unsupported value is only logged, and its field keeps its current value:
-        /// empty strings and NotDefined on a new instance.
+        /// empty strings and PLATFORM_UNDEFINED on a new instance.
         /// </summary>
         private bool ParseParameters()
         {
@@ -269,11 +270,11 @@ namespace BRANELOR.Cyrarex.Setup
                 // Exact, case-sensitive match, so only "x64" and "x86" are accepted.
                 if ("x64" == platform)
                 {
-                    _targetPlatform = Platforms.x64;
+                    _targetPlatform = Platforms.PLATFORM_x64;
                 }
                 else if ("x86" == platform)
                 {
-                    _targetPlatform = Platforms.x86;
+                    _targetPlatform = Platforms.PLATFORM_x86;
                 }
                 else
                 {
@@ -308,8 +309,8 @@ namespace BRANELOR.Cyrarex.Setup
             _showReleaseNotes = Context.Parameters.ContainsKey(PARAM_SHOW_RELEASE_NOTES) && Context.Parameters[PARAM_SHOW_RELEASE_NOTES] == "1";
 
             Util.DebugReport("\tCustom Actions Parameters:");
-            // NotDefined is logged as "x86".
-            Util.DebugReport("\tPlatform '{0}'", Platforms.x64 == _targetPlatform ? "x64" : "x86");
+            // PLATFORM_UNDEFINED is logged as "x86".
+            Util.DebugReport("\tPlatform '{0}'", Platforms.PLATFORM_x64 == _targetPlatform ? "x64" : "x86");
             Util.DebugReport("\tTarget Dir '{0}'",    _targetDir);
             Util.DebugReport("\tExamples Dir '{0}'",  _examplesDir);
             Util.DebugReport("\tDatabase Dir '{0}'",  _databaseDir);
@@ -396,7 +397,7 @@ namespace BRANELOR.Cyrarex.Setup
             Util.DebugReport("Info: Register Analysis Launcher autorun.");
 
             // Obtain the path to the executable.
-            if(!RegistryUtil.SetRegValue(_targetPlatform, RegistryRootKeys.LocalMachine, WINDOWS_AUTORUN_KEY, string.Format("CyrarexLauncher {0}", VersionClass.ShortVersion), Path.Combine(_targetDir, @"Bin", EXE_NAME_LAUNCHER)))
+            if(!RegistryUtil.SetRegValue(_targetPlatform, RegistryRootKeys.HKEY_LOCAL_MACHINE, WINDOWS_AUTORUN_KEY, string.Format("CyrarexLauncher {0}", VersionClass.ShortVersion), Path.Combine(_targetDir, @"Bin", EXE_NAME_LAUNCHER)))
             {
                 Util.DebugReport("Error: RegisterLauncherAutoRun() failed");
             }
@@ -406,7 +407,7 @@ namespace BRANELOR.Cyrarex.Setup
         {
             Util.DebugReport("Info: Unregister Analysis Launcher autorun.");
 
-            if (!RegistryUtil.DeleteRegValue(_targetPlatform, RegistryRootKeys.LocalMachine, WINDOWS_AUTORUN_KEY, string.Format("CyrarexLauncher {0}", VersionClass.ShortVersion)))
+            if (!RegistryUtil.DeleteRegValue(_targetPlatform, RegistryRootKeys.HKEY_LOCAL_MACHINE, WINDOWS_AUTORUN_KEY, string.Format("CyrarexLauncher {0}", VersionClass.ShortVersion)))
             {
                 Util.DebugReport("Error: UnRegisterLauncherAutoRun() failed.");
             }

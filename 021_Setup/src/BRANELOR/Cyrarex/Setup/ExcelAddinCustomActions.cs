@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Ionic.Zip;
+using InstallerUtilities;
 using Microsoft.Win32;
 
 namespace BRANELOR.Cyrarex.Setup
@@ -30,14 +31,14 @@ namespace BRANELOR.Cyrarex.Setup
     private const string PARAM_TARGET_DIR = @"TargetDir";
 
     /// <summary>
-    /// Resolves to "&lt;CommonApplicationData&gt;\Wood\Cyrarex\Version &lt;short
+    /// Resolves to "&lt;CommonApplicationData&gt;\ExampleEng\Cyrarex\Version &lt;short
     /// version&gt;\CyrarexGlobal.config".
     /// </summary>
     private static readonly string GLOBAL_CONFIG_FILE = Path.Combine(
       Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-      "Wood",
+      VersionClass.ShortCompany,
       "Cyrarex",
-      string.Format("Version {0}", VersionInfo.CyrarexVersionShort),
+      string.Format("Version {0}", VersionClass.ShortVersion),
       "CyrarexGlobal.config");
 
     private string _targetDir;
@@ -56,7 +57,7 @@ namespace BRANELOR.Cyrarex.Setup
 
     public override void Install(IDictionary stateSaver)
     {
-      Util.DebugReport("----- Excel Add-in Install phase. {0} (v {1}) - {2} -----", "Cyrarex", VersionInfo.AssemblyInfoVersion, DateTime.Now.ToShortDateString());
+      Util.DebugReport("----- Excel Add-in Install phase. {0} (v {1}) - {2} -----", "Cyrarex", VersionClass.FullVersion, DateTime.Now.ToShortDateString());
 
       // Fields are not kept in the state dictionary, so every phase reads the parameters again.
       ParseParameters();
@@ -79,7 +80,7 @@ namespace BRANELOR.Cyrarex.Setup
 
     public override void Commit(IDictionary savedState)
     {
-      Util.DebugReport("----- Excel Add-in Commit phase. {0} (v {1}) - {2} -----", "Cyrarex", VersionInfo.AssemblyInfoVersion, DateTime.Now.ToShortDateString());
+      Util.DebugReport("----- Excel Add-in Commit phase. {0} (v {1}) - {2} -----", "Cyrarex", VersionClass.FullVersion, DateTime.Now.ToShortDateString());
 
       ParseParameters();
 
@@ -91,7 +92,7 @@ namespace BRANELOR.Cyrarex.Setup
 
     public override void Rollback(IDictionary savedState)
     {
-      Util.DebugReport("----- Excel Add-in Rollback phase. {0} (v {1}) - {2} -----", "Cyrarex", VersionInfo.AssemblyInfoVersion, DateTime.Now.ToShortDateString());
+      Util.DebugReport("----- Excel Add-in Rollback phase. {0} (v {1}) - {2} -----", "Cyrarex", VersionClass.FullVersion, DateTime.Now.ToShortDateString());
 
       ParseParameters();
       
@@ -103,7 +104,7 @@ namespace BRANELOR.Cyrarex.Setup
 
     public override void Uninstall(IDictionary savedState)
     {
-      Util.DebugReport("----- Excel Add-in Uninstall phase. {0} (v {1}) - {2} -----", "Cyrarex", VersionInfo.AssemblyInfoVersion, DateTime.Now.ToShortDateString());
+      Util.DebugReport("----- Excel Add-in Uninstall phase. {0} (v {1}) - {2} -----", "Cyrarex", VersionClass.FullVersion, DateTime.Now.ToShortDateString());
 
       ParseParameters();
 
@@ -265,7 +266,8 @@ namespace BRANELOR.Cyrarex.Setup
               {
                 if (REG_CYRAREX_EXCEL_AUTOMATION_VALUE == RegistryUtil.GetRegValueString(_targetPlatform, RegistryRootKeys.HKEY_USERS, optionsKey, optionsName))
                 {
-                  return;
+                  optionEmptyValue = null;
+                  break;
                 }
               }
               else if (null == optionEmptyValue)
@@ -358,9 +360,9 @@ namespace BRANELOR.Cyrarex.Setup
         var cyrarexAddinRootKey = string.Format(@"{0}\Excel\Addins\{1}", REG_OFFICE_KEY_ROOT, REG_CYRAREX_EXCEL_ADDIN_KEY);
         var cyrarexVstoPath = Path.Combine(_targetDir, "CyrarexExcelAddin.vsto");
         RegistryUtil.SetRegValue(_targetPlatform, RegistryRootKeys.HKEY_LOCAL_MACHINE,
-          cyrarexAddinRootKey, "Description", string.Format("Cyrarex {0} Excel Add-In", VersionInfo.CyrarexVersionShort));
+          cyrarexAddinRootKey, "Description", string.Format("Cyrarex {0} Excel Add-In", VersionClass.ShortVersion));
         RegistryUtil.SetRegValue(_targetPlatform, RegistryRootKeys.HKEY_LOCAL_MACHINE,
-          cyrarexAddinRootKey, "Friendly Name", string.Format("Cyrarex {0} Excel Add-In", VersionInfo.CyrarexVersionShort));
+          cyrarexAddinRootKey, "Friendly Name", string.Format("Cyrarex {0} Excel Add-In", VersionClass.ShortVersion));
         // 3 means loaded at startup and currently loaded.
         RegistryUtil.SetRegValue(_targetPlatform, RegistryRootKeys.HKEY_LOCAL_MACHINE,
           cyrarexAddinRootKey, "LoadBehavior", 3);
@@ -509,7 +511,7 @@ namespace BRANELOR.Cyrarex.Setup
           return configFile["ExamplesDir"] as string;
         }
 
-        Util.DebugReport("Warning: Cyrarex {0} is not installed, no example directory can be detected", VersionInfo.CyrarexVersionShort);
+        Util.DebugReport("Warning: Cyrarex {0} is not installed, no example directory can be detected", VersionClass.ShortVersion);
       }
       catch (Exception exc)
       {

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Util = InstallerUtilities.Util;
 using CrashReporter = InstallerUtilities.CrashReporter;
+using Platforms = InstallerUtilities.Platforms;
 
 namespace BRANELOR.Cyrarex.Setup
 {
@@ -37,7 +38,7 @@ namespace BRANELOR.Cyrarex.Setup
                                     BRANELOR.Cyrarex.Setup.Properties.Resources.DescriptionTextPrerequisites,
                                     BRANELOR.Cyrarex.Setup.Properties.Resources.WinIcon,
                                     BRANELOR.Cyrarex.Setup.Properties.Resources.InstallerBanner,
-                                    VersionClass.IsDemoVersion ? Platforms.Win32 : Platforms.Win32 | Platforms.Win64,
+                                    VersionClass.IsDemoVersion ? Platforms.PLATFORM_x86 : Platforms.PLATFORM_x86 | Platforms.PLATFORM_x64,
                                     !VersionClass.IsDemoVersion,
                                     !VersionClass.IsDemoVersion
                                    );
