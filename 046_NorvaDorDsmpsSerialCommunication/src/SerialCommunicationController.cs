@@ -98,12 +98,12 @@ namespace NorvaDor.Dsmps.SerialCommunication
 
             eventPublish |= RefreshPcanHandlers();
 
-            // HardwareChanged is published at most once per refresh, and only when a handler was
+            // CommunicationHandlerChange is published at most once per refresh, and only when a handler was
             // actually added or removed.
             if (eventPublish)
             {
                 ServiceLocator.Current.GetInstance<Prism.Events.IEventAggregator>()
-                    .GetEvent<SerialConfigurationEvent>().Publish(SerialConfigurationEventType.HardwareChanged);
+                    .GetEvent<SerialConfigurationEvent>().Publish(SerialConfigurationEventType.CommunicationHandlerChange);
             }
         }
 
@@ -427,7 +427,7 @@ namespace NorvaDor.Dsmps.SerialCommunication
             var clientHandler = new ClientHandler(clientHandlerName, messageHandler, crc);
             _clientHandlers.Add(clientHandler);
 
-            PublishEvent(SerialConfigurationEventType.ClientHandlerAdded);
+            PublishEvent(SerialConfigurationEventType.RegisterNewClientHandler);
 
             return clientHandler;
         }
@@ -444,7 +444,7 @@ namespace NorvaDor.Dsmps.SerialCommunication
             RemoveHandlerMappingForClient(clientHandler);
             _clientHandlers.Remove(clientHandler);
 
-            PublishEvent(SerialConfigurationEventType.ClientHandlerRemoved);
+            PublishEvent(SerialConfigurationEventType.UnregisterClientHandler);
         }
 
         public IHandlerMapping NewHandlerMapping()
@@ -518,7 +518,7 @@ namespace NorvaDor.Dsmps.SerialCommunication
                 var handlerMapping = new HandlerMapping { SerialHandler = serialHandler, ClientHandler = clientHandler };
                 _handlerMappings.Add(handlerMapping);
 
-                PublishEvent(SerialConfigurationEventType.HandlerMappingAdded);
+                PublishEvent(SerialConfigurationEventType.AddHandlerMapping);
             }
             catch (Exception ex)
             {
@@ -564,7 +564,7 @@ namespace NorvaDor.Dsmps.SerialCommunication
                 else
                 {
                     RemoveHandlerMapping(handlerMapping);
-                    PublishEvent(SerialConfigurationEventType.HandlerMappingRemoved);
+                    PublishEvent(SerialConfigurationEventType.RemoveHandlerMapping);
                 }
             }
             catch (Exception ex)
@@ -591,7 +591,7 @@ namespace NorvaDor.Dsmps.SerialCommunication
                     .ForEach(RemoveHandlerMapping);
 
                 // Published even when the client had no mappings.
-                PublishEvent(SerialConfigurationEventType.HandlerMappingRemovedForClient);
+                PublishEvent(SerialConfigurationEventType.RemoveHandlerMappingForClient);
             }
             catch (Exception ex)
             {

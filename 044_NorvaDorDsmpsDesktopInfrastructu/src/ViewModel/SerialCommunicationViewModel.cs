@@ -1,5 +1,4 @@
 using MaterialDesignThemes.Wpf;
-using NorvaDor.Dsmps.Common.Exceptions;
 using NorvaDor.Dsmps.Desktop.Infrastructure.EventAggregator;
 using NorvaDor.Dsmps.Desktop.Infrastructure.Model;
 using NorvaDor.Dsmps.Desktop.Infrastructure.Services;
@@ -137,7 +136,7 @@ namespace NorvaDor.Dsmps.Desktop.Infrastructure.ViewModel
 
 		protected virtual IClientHandler GetClientHandler()
 		{
-			return SerialCommunicationController.RegisterNewClientHandler(Model.GetModelDescription(), MessageHandler);
+			return SerialCommunicationController.RegisterNewClientHandler(Model.GetModelDescription(), MessageHandler, CRCValidation.Pid);
 		}
 
 		protected virtual void SetDefaultSerialButtonName()

@@ -1,4 +1,3 @@
-using NorvaDor.Dsmps.Desktop.Infrastructure.Models;
 using NorvaDor.Dsmps.Desktop.Infrastructure.Services;
 using NorvaDor.Dsmps.SerialCommunication.Contract;
 using Prism.Regions;

@@ -1,0 +1,19 @@
+using NorvaDor.Dsmps.Desktop.Infrastructure;
+using NorvaDor.Dsmps.Desktop.Infrastructure.Services;
+using NorvaDor.Dsmps.Desktop.Infrastructure.ViewModel;
+using Prism.Regions;
+
+namespace NorvaDor.Dsmps.Desktop.UniversalModule.ViewModels
+{
+    /// <summary>
+    /// View model of the MoveToPageDialog; what the dialog edits belongs to the module's main view model, which waits for
+    /// the chart parts.
+    /// </summary>
+    public class MoveToPageDialogViewModel : BaseViewModel
+    {
+        public MoveToPageDialogViewModel(IRegionManager regionManager, IUserSession userSession, IMessageService messageService)
+            : base(regionManager, userSession, messageService)
+        {
+        }
+    }
+}

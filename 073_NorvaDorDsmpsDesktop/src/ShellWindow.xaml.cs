@@ -1,0 +1,30 @@
+using System.Windows;
+using MaterialDesignThemes.Wpf;
+using Microsoft.Practices.ServiceLocation;
+using NorvaDor.Dsmps.Desktop.Infrastructure.EventAggregator;
+using NorvaDor.Dsmps.Desktop.Infrastructure.View;
+using Prism.Events;
+
+namespace NorvaDor.Dsmps.Desktop
+{
+    /// <summary>
+    /// The shell: the dialog hosts the infrastructure shows its dialogs in, the title and the global message line.
+    /// </summary>
+    public partial class ShellWindow : Window
+    {
+        private readonly string _baseTitle;
+
+        public ShellWindow(IEventAggregator eventAggregator)
+        {
+            InitializeComponent();
+            _baseTitle = Title;
+            eventAggregator.GetEvent<SetTitleEvent>().Subscribe(title => Dispatcher.Invoke(() => Title = _baseTitle + title));
+            eventAggregator.GetEvent<SentGlobalMessageEvent>().Subscribe(message => Dispatcher.Invoke(() => GlobalMessage.Text = message));
+        }
+
+        private async void SerialConfiguration_Click(object sender, RoutedEventArgs e)
+        {
+            await DialogHost.Show(ServiceLocator.Current.GetInstance<ISerialConfigurationView>(), "RootDialog");
+        }
+    }
+}
