@@ -58,7 +58,7 @@ namespace Arction.DirectXInit
         /// <param name="dxPath"> DirectX folder path </param>
         /// <param name="version"> required DirectX version </param>
         /// <returns></returns>
-        public static bool InitDirectX(out string dxPath, DxVersion version)
+        public static bool InitDirectX(out string dxPath, DxVersion version = DxVersion.DX9)
         {
             // check if current process is a 32-bit process
             bool is32Bit = checkifWindows32BitApplication();

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using Arction.SignalTools;
+using Arction.WPF.SignalTools;
 
 namespace App.TriangleEditors { [ToolboxItem(false)] 
 internal class AmplitudeSweepListControl : UserControl {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Arction.SignalTools;
+using Arction.WPF.SignalTools;
 
 namespace App.TriangleEditors { [ToolboxItem(false)] 
 internal class FrequencySweepRowControl : UserControl {

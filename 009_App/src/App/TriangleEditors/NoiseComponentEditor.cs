@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Arction.SignalTools;
+using Arction.WPF.SignalTools;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing;

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using Arction.SignalTools;
+using Arction.WPF.SignalTools;
 
 namespace App.TriangleEditors
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Arction.SignalTools;
+using Arction.WPF.SignalTools;
 
 namespace App.TriangleEditors
 {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Arction.SignalTools;
+using Arction.WPF.SignalTools;
 
 namespace App.TriangleEditors
 {
@@ -252,7 +253,7 @@ namespace App.TriangleEditors
             // labelFreqHeader
             // 
             this.labelFreqHeader.AutoSize = true;
-            this.labelFreqHeader.Location = new System.Drawing.Point(393, 3);
+            this.labelFreqHeader.Location = new System.Drawing.Point(282, 3);
             this.labelFreqHeader.Name = "labelFreqHeader";
             this.labelFreqHeader.Size = new System.Drawing.Size(56, 13);
             this.labelFreqHeader.TabIndex = 5;
@@ -270,7 +271,7 @@ namespace App.TriangleEditors
             // labelDelayHeader
             // 
             this.labelDelayHeader.AutoSize = true;
-            this.labelDelayHeader.Location = new System.Drawing.Point(282, 3);
+            this.labelDelayHeader.Location = new System.Drawing.Point(393, 3);
             this.labelDelayHeader.Name = "labelDelayHeader";
             this.labelDelayHeader.Size = new System.Drawing.Size(79, 13);
             this.labelDelayHeader.TabIndex = 4;

@@ -411,7 +411,7 @@ namespace Arction.SignalTools
 
 				// Validity is decided only by this call; the stored key is whatever it hands back
 				// in its out parameter.
-				if (GeneratorHelpers.C(this, value, out key))
+				if (GeneratorHelpers.ValidateLicense(this, value, out key))
 				{
 					this.licenseValid = true;
 				}
@@ -576,7 +576,7 @@ namespace Arction.SignalTools
 			StartedEventHandler _my = this.startedInternal;
 			// Started is raised before the devices are opened, so it can fire even for a run that
 			// then fails to initialise.
-			GeneratorHelpers.D(this, this.threadInvoking,
+			GeneratorHelpers.InvokeIfRequired(this, this.threadInvoking,
 				_my, new object[] {
 						new StartedEventArgs(this.samplesPerSecond,
 							this.bitsPerSample, this.isStereo == true ? 2 : 1)});
@@ -715,7 +715,7 @@ namespace Arction.SignalTools
 			// Fire the stopped event.
 			// Beware that this event is fired in a separate thread from
 			// the main UI thread!
-			GeneratorHelpers.D(this, this.threadInvoking, this.stoppedInternal, new object[0]);
+			GeneratorHelpers.InvokeIfRequired(this, this.threadInvoking, this.stoppedInternal, new object[0]);
 		}
 
 		/// <summary>
@@ -971,9 +971,9 @@ namespace Arction.SignalTools
 		#region ACTUAL EVENT MONITORING 
 		private void OnDataInput(DataGeneratedEventArgs info)
 		{
-			// GeneratorHelpers.D delivers the block, given threadInvoking; the handler is read at
+			// GeneratorHelpers.InvokeIfRequired delivers the block, given threadInvoking; the handler is read at
 			// call time, so handlers removed later get no further blocks.
-			GeneratorHelpers.D(this, this.threadInvoking, this.dataGeneratedInternal, new object[] { info });
+			GeneratorHelpers.InvokeIfRequired(this, this.threadInvoking, this.dataGeneratedInternal, new object[] { info });
 		}
 
 		#endregion

@@ -1,4 +1,3 @@
-using Arction.DirectX;
 using App.TriangleEditors;
 using System;
 using System.Collections.Generic;
@@ -285,7 +284,7 @@ namespace Arction.SignalTools
       {
         // Enabling output without a valid licence throws. Disabling is always allowed.
         if (value == true && !licenseValid)
-          throw new LicenseException();
+          throw new App.TriangleEditors.LicenseException();
 
         if (Parent != null)
         {
@@ -369,7 +368,7 @@ namespace Arction.SignalTools
       {
         string errorText;
 
-        if (GeneratorHelpers.C(this, value, out errorText))
+        if (GeneratorHelpers.ValidateLicense(this, value, out errorText))
         {
           licenseValid = true;
         }
@@ -1014,7 +1013,7 @@ namespace Arction.SignalTools
     ///
     private void PlaybackThread()
     {
-      GeneratorHelpers.D(this, false, this.Started, new object[] { new StartedEventArgs(currentSamplesPerSecond, currentBitsPerSample, stereo ? 2 : 1) });
+      GeneratorHelpers.InvokeIfRequired(this, false, this.Started, new object[] { new StartedEventArgs(currentSamplesPerSecond, currentBitsPerSample, stereo ? 2 : 1) });
 
       int dsBuffer_SamplesCount = 0;
       int writeOffset = 0;
@@ -1194,7 +1193,7 @@ namespace Arction.SignalTools
       // new thread.
       m_playbackThread = null;
 
-      GeneratorHelpers.D(this, false, this.Stopped, new object[0]);
+      GeneratorHelpers.InvokeIfRequired(this, false, this.Stopped, new object[0]);
       #endregion
     }
 

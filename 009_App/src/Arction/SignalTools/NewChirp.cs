@@ -3,9 +3,7 @@
 using System;
 using Arction.MathCore;
 using System.ComponentModel;
-using Arction.DirectSound;
 using System.Threading;
-using Arction.DirectX;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Collections.Concurrent;
@@ -98,7 +96,7 @@ namespace Arction.SignalTools {
             // switches the calculations off again.
             set {
                 string key;
-                if (App.TriangleEditors.GeneratorHelpers.CheckLicense(this, value, out key)) {
+                if (App.TriangleEditors.GeneratorHelpers.ValidateLicense(this, value, out key)) {
                     this.m_bLicenseOk = true;
                 }
                 else {
@@ -174,7 +172,7 @@ namespace Arction.SignalTools {
                 // Fft is replaced by the FFT output. A failed status does not stop the loop: that
                 // window is still added and only the return value reports it.
                 MathCore.MathCore.FFTStatus status = this.m_mkl.Math().FFTCalculateForward(Samples, out Fft);
-                if (status != MathCore.MathCore.FFTStatus.Ok) {
+                if (status != MathCore.MathCore.FFTStatus.OK) {
                     success = false;
                 }
                 Fft     = this.m_mkl.Math().VectorAbs(length, Fft);
@@ -232,7 +230,7 @@ namespace Arction.SignalTools {
                 Array.Copy(samples, fft, Samples, 0, length);
 
                 MathCore.MathCore.FFTStatus status = this.m_mkl.Math().FFTCalculateForward(Samples, out Fft);
-                if (status != MathCore.MathCore.FFTStatus.Ok) {
+                if (status != MathCore.MathCore.FFTStatus.OK) {
                     success = false;
                 }
                 Fft = this.m_mkl.Math().VectorAbs(length, Fft);
@@ -260,7 +258,7 @@ namespace Arction.SignalTools {
                 return false;
             }
             MathCore.MathCore.FFTStatus status = this.m_mkl.Math().FFTCalculateForward(samples, out fftData);
-            if (status != MathCore.MathCore.FFTStatus.Ok) {
+            if (status != MathCore.MathCore.FFTStatus.OK) {
                 return false;
             }
             return true;
@@ -274,7 +272,7 @@ namespace Arction.SignalTools {
                 return false;
             }
             MathCore.MathCore.FFTStatus status = this.m_mkl.Math().FFTCalculateForward(samples, out fftData);
-            if (status != MathCore.MathCore.FFTStatus.Ok) {
+            if (status != MathCore.MathCore.FFTStatus.OK) {
                 return false;
             }
             return true;
@@ -293,7 +291,7 @@ namespace Arction.SignalTools {
                 return false;
             }
             MathCore.MathCore.FFTStatus status = this.m_mkl.Math().FFTCalculateBackward(fftData, out samples);
-            if (status != MathCore.MathCore.FFTStatus.Ok) {
+            if (status != MathCore.MathCore.FFTStatus.OK) {
                 return false;
             }
             return true;
@@ -307,7 +305,7 @@ namespace Arction.SignalTools {
                 return false;
             }
             MathCore.MathCore.FFTStatus status = this.m_mkl.Math().FFTCalculateBackward(fftData, out samples);
-            if (status != MathCore.MathCore.FFTStatus.Ok) {
+            if (status != MathCore.MathCore.FFTStatus.OK) {
                 return false;
             }
             return true;
@@ -326,7 +324,7 @@ namespace Arction.SignalTools {
                 return false;
             }
             MathCore.MathCore.FFTStatus status = this.m_mkl.Math().FFTCalculateForward(samples, out fftData);
-            if (status != MathCore.MathCore.FFTStatus.Ok) {
+            if (status != MathCore.MathCore.FFTStatus.OK) {
                 return false;
             }
             // Turns the FFT output into magnitudes, sized by the length of that output.
@@ -342,7 +340,7 @@ namespace Arction.SignalTools {
                 return false;
             }
             MathCore.MathCore.FFTStatus status = this.m_mkl.Math().FFTCalculateForward(samples, out fftData);
-            if (status != MathCore.MathCore.FFTStatus.Ok) {
+            if (status != MathCore.MathCore.FFTStatus.OK) {
                 return false;
             }
             fftData = this.m_mkl.Math().VectorAbs(fftData.Length, fftData);
@@ -463,32 +461,32 @@ namespace App.TriangleEditors {
     [Description("Array process info for a thread")]
     internal struct SampleRange {
         [Description("Start array index")]
-        internal int StartIndex;
+        internal int Offset;
         [Description("Count to process within the array")]
-        internal int Count;
+        internal int FractionOfTotalLoad;
     }
     /// <summary>
     /// Each component array travels with its own count field, so a new component kind needs both.
     /// </summary>
     internal struct ChunkWorkItem {
-        internal int StartIndex;
-        internal int Count;
-        internal int Length;
-        internal double SampleRate;
-        internal double[] Buffer;
-        internal Arction.SignalTools.SineComponent[] Sines;
-        internal int SineCount;
-        internal Arction.SignalTools.TriangleComponent[] Triangles;
-        internal int TriangleCount;
-        internal Arction.SignalTools.SquareComponent[] Squares;
-        internal int SquareCount;
-        internal Arction.SignalTools.RandomNoiseComponent[] RandomNoises;
-        internal int RandomNoiseCount;
-        internal Arction.SignalTools.FrequencySineSweepComponent[] FrequencySweeps;
-        internal int FrequencySweepCount;
-        internal Arction.SignalTools.AmplitudeSineSweepComponent[] AmplitudeSweeps;
-        internal int AmplitudeSweepCount;
-        internal ManualResetEvent DoneEvent;
+        internal int TimeStampCountFromStart;
+        internal int TimeStampCount;
+        internal int OffsetInMainDataArrayWhereToWrite;
+        internal double SampleInterval;
+        internal double[] DataArrayToWriteResult;
+        internal Arction.WPF.SignalTools.SineComponent[] WaveFormSinComponents;
+        internal int SineComponentCount;
+        internal Arction.WPF.SignalTools.TriangleComponent[] WaveFormTriangleComponents;
+        internal int TriangleComponentCount;
+        internal Arction.WPF.SignalTools.SquareComponent[] WaveFormSquareComponents;
+        internal int SquareComponentCount;
+        internal Arction.WPF.SignalTools.RandomNoiseComponent[] WaveFormRandomNoiseComponents;
+        internal int RandomNoiseComponentCount;
+        internal Arction.WPF.SignalTools.FrequencySineSweepComponent[] WaveFormFrequencySweepComponents;
+        internal int FrequencySweepComponentCount;
+        internal Arction.WPF.SignalTools.AmplitudeSineSweepComponent[] WaveFormAmplitudeSweepSinComponents;
+        internal int AmplitudeSweepComponentCount;
+        internal ManualResetEvent WaitHandle;
     }
 }
 namespace Arction.SignalTools {

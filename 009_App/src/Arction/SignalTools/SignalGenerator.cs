@@ -8,6 +8,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using App.TriangleEditors;
+using Arction.WPF.SignalTools;
 
 namespace Arction.SignalTools
 {
@@ -2633,7 +2634,7 @@ namespace Arction.SignalTools
 			{
 				// Every flag is consumed even after an update has already been decided, so each
 				// change triggers only one reload.
-				if(listFreqSweeps[i].ConsumeModifiedFlag())
+				if(listFreqSweeps[i].TakeModifiedFlag())
 				{
 					bUpdateUI                                     = true;
 				}
@@ -2687,7 +2688,7 @@ namespace Arction.SignalTools
 			// check sine component modifications: does this component wish UI update?
 			for(int i = 0; i < iComponentCount; i++)
 			{
-				if(listSineComps[i].ConsumeModifiedFlag())
+				if(listSineComps[i].IsModified())
 				{
 					bUpdateUI = true;
 				}
@@ -2705,7 +2706,7 @@ namespace Arction.SignalTools
 			// check square component modifications: does this component wish UI update?
 			for(int i = 0; i < iComponentCount; i++)
 			{
-				if(listSquareComps[i].ConsumeModifiedFlag())
+				if(listSquareComps[i].IsModified())
 				{
 					bUpdateUI = true;
 				}
@@ -2723,7 +2724,7 @@ namespace Arction.SignalTools
 			// check triangle component modifications: does this component wish UI update?
 			for(int i = 0; i < iComponentCount; i++)
 			{
-				if(listTriangleComps[i].ConsumeModifiedFlag())
+				if(listTriangleComps[i].IsModified())
 				{
 					bUpdateUI = true;
 				}

@@ -142,7 +142,7 @@ namespace Arction.SignalTools
                 string resultKey = "";
                 // The helper decides validity and supplies the stored key string, which may differ
                 // from the value passed in.
-                if (global::App.TriangleEditors.GeneratorHelpers.C(this, value, out resultKey)) { isLicensed = true; }
+                if (global::App.TriangleEditors.GeneratorHelpers.ValidateLicense(this, value, out resultKey)) { isLicensed = true; }
                 else { isLicensed = false; }
                 m_strLicenseKey = resultKey;
             }
@@ -927,7 +927,7 @@ namespace Arction.SignalTools
             bool bThreadInvoking = m_bThreadInvoking;
             StartedEventHandler startedEH = m_Started;
 
-            global::App.TriangleEditors.GeneratorHelpers.D(me, bThreadInvoking, startedEH, new object[] { new StartedEventArgs(m_iSamplingFrequency, m_iBitsPerSample, m_iChannelCount) });
+            global::App.TriangleEditors.GeneratorHelpers.InvokeIfRequired(me, bThreadInvoking, startedEH, new object[] { new StartedEventArgs(m_iSamplingFrequency, m_iBitsPerSample, m_iChannelCount) });
 
             // determine how long should be our output interval in DateTime ticks
             this.m_ulStartDateTimeTicks = System.DateTime.Now.Ticks;
@@ -978,16 +978,16 @@ namespace Arction.SignalTools
                         {
                             // The timestamp is that of the first frame in the block: (index + 1) x
                             // sample period.
-                            global::App.TriangleEditors.GeneratorHelpers.D(me, bThreadInvoking, this.m_DataGenerated, new object[] { new DataGeneratedEventArgs(dSamplesReadFromSignalGenerator, (m_ulCurrentOutputPointIndex + 1) * this.m_dOneSamplePeriodAsSeconds, DataGeneratedStatus.Ok) });
+                            global::App.TriangleEditors.GeneratorHelpers.InvokeIfRequired(me, bThreadInvoking, this.m_DataGenerated, new object[] { new DataGeneratedEventArgs(dSamplesReadFromSignalGenerator, (m_ulCurrentOutputPointIndex + 1) * this.m_dOneSamplePeriodAsSeconds, DataGeneratedStatus.Ok) });
                             m_ulCurrentOutputPointIndex += iNumberOfSamplesReadFromSignalGenerator;
                         }
                         if (generateSamplesStatus == ReadSampleBundlesStatus.Marker)
                         {
-                            global::App.TriangleEditors.GeneratorHelpers.D(me, bThreadInvoking, m_MarkerRead, new object[] { new MarkerReadEventArgs(iOutputPointValue, (m_ulCurrentOutputPointIndex + 1) * m_dOneSamplePeriodAsSeconds) });
+                            global::App.TriangleEditors.GeneratorHelpers.InvokeIfRequired(me, bThreadInvoking, m_MarkerRead, new object[] { new MarkerReadEventArgs(iOutputPointValue, (m_ulCurrentOutputPointIndex + 1) * m_dOneSamplePeriodAsSeconds) });
                         }
                         if (generateSamplesStatus == ReadSampleBundlesStatus.SamplesPartiallyReadEndOfFile)//End of signal
                         {
-                            global::App.TriangleEditors.GeneratorHelpers.D(me, bThreadInvoking, m_EndOfFile, new object[] { });
+                            global::App.TriangleEditors.GeneratorHelpers.InvokeIfRequired(me, bThreadInvoking, m_EndOfFile, new object[] { });
                             if (this.m_bIsLooping)
                             //try to loop
                             {
@@ -1030,7 +1030,7 @@ namespace Arction.SignalTools
             // last.
             m_oThread = null;
             Cleanup();
-            global::App.TriangleEditors.GeneratorHelpers.D(me, bThreadInvoking, m_Stopped, new object[] { });
+            global::App.TriangleEditors.GeneratorHelpers.InvokeIfRequired(me, bThreadInvoking, m_Stopped, new object[] { });
         }
 
         private void Cleanup()

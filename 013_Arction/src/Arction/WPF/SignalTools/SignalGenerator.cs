@@ -9,14 +9,15 @@ using System.Windows.Resources;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Licensing;
+using Arction.WPF.SignalTools.Internal;
 
 namespace Arction.WPF.SignalTools
 {
     /// <summary>
-    /// Wraps a SignalEngine and exposes its settings as dependency properties so they can be bound
+    /// Wraps a SignalGeneratorEngine and exposes its settings as dependency properties so they can be bound
     /// in XAML. Each property callback below pushes the new value into the engine. The waveform
     /// collections are mirrored into engine-side lists, and incremental changes to those lists are
-    /// made under the engine's syncRoot.
+    /// made under the engine's lockObject.
     /// </summary>
     public sealed class SignalGenerator : FrameworkElement, IDataSource
     {
@@ -26,7 +27,7 @@ namespace Arction.WPF.SignalTools
         /// started, stopped. Disconnect reads them back by that index.
         /// </summary>
         private Dictionary<object, List<Delegate>> m_dataSourceMap;
-        private SignalEngine m_signalGenerator;
+        private SignalGeneratorEngine m_signalGenerator;
 
         public static readonly DependencyProperty WaveformSinesProperty;
         public static readonly DependencyProperty WaveformSquaresProperty;
@@ -247,7 +248,7 @@ namespace Arction.WPF.SignalTools
         {
             m_dataSourceMap = new Dictionary<object, List<Delegate>>();
 
-            m_signalGenerator = new SignalEngine();
+            m_signalGenerator = new SignalGeneratorEngine();
             m_signalGenerator.DataGenerated += m_signalGenerator_DataGenerated;
             m_signalGenerator.Started += m_signalGenerator_Started;
             m_signalGenerator.Stopped += m_signalGenerator_Stopped;
@@ -362,7 +363,7 @@ namespace Arction.WPF.SignalTools
         {
             if (DataGenerated != null)
             {
-                if (m_signalGenerator.ThreadInvoking == true)
+                if (m_signalGenerator.optionFlag == true)
                     Dispatcher.Invoke(DataGenerated, new object[] { e });
                 else 
                     DataGenerated(e);
@@ -408,7 +409,7 @@ namespace Arction.WPF.SignalTools
 
         public double[][] GenerateBlock(int sampleCount)
         {
-            return m_signalGenerator.GenerateBlock(sampleCount);
+            return m_signalGenerator.GetData(sampleCount);
         }
 
         #region WaveformComponents Properties
@@ -436,17 +437,17 @@ namespace Arction.WPF.SignalTools
                 SignalGenerator masterGenerator = e.NewValue as SignalGenerator;
                 if (masterGenerator != null)
                 {
-                    masterGenerator.m_signalGenerator.AddSlave(generator.m_signalGenerator);
+                    masterGenerator.m_signalGenerator.AddToGroup(generator.m_signalGenerator);
                 }
                 else
                 {
                     masterGenerator = e.OldValue as SignalGenerator;
                     if (masterGenerator != null)
                     {
-                        masterGenerator.m_signalGenerator.RemoveSlave(generator.m_signalGenerator);
+                        masterGenerator.m_signalGenerator.RemoveFromGroup(generator.m_signalGenerator);
                     }
                 }
-                generator.m_signalGenerator.MasterGenerator = masterGenerator;
+                generator.m_signalGenerator.ownerGenerator = masterGenerator;
             }
         }
 
@@ -471,7 +472,7 @@ namespace Arction.WPF.SignalTools
                     newData.Add(new AmplitudeSineSweepComponent(item));
                 }
 
-                generator.m_signalGenerator.waveformAmplitudeSweepSines = newData;
+                generator.m_signalGenerator.amplitudeSineSweeps = newData;
             }
         }
 
@@ -494,7 +495,7 @@ namespace Arction.WPF.SignalTools
                     newData.Add(new FrequencySineSweepComponent(item));
                 }
 
-                generator.m_signalGenerator.waveformFrequencySweepSines = newData;
+                generator.m_signalGenerator.frequencySineSweeps = newData;
             }
         }
 
@@ -517,7 +518,7 @@ namespace Arction.WPF.SignalTools
                     newData.Add(new SquareComponent(item));
                 }
 
-                generator.m_signalGenerator.waveformSquares = newData;
+                generator.m_signalGenerator.squareComponents = newData;
             }
         }
 
@@ -540,7 +541,7 @@ namespace Arction.WPF.SignalTools
                     newData.Add(new TriangleComponent(item));
                 }
 
-                generator.m_signalGenerator.waveformTriangles = newData;
+                generator.m_signalGenerator.triangleComponents = newData;
             }
         }
 
@@ -563,7 +564,7 @@ namespace Arction.WPF.SignalTools
                     newData.Add(new RandomNoiseComponent(item));
                 }
 
-                generator.m_signalGenerator.waveformRandomNoises = newData;
+                generator.m_signalGenerator.randomNoiseComponents = newData;
             }
         }
 
@@ -586,7 +587,7 @@ namespace Arction.WPF.SignalTools
                     newData.Add(new SineComponent(item));
                 }
 
-                generator.m_signalGenerator.waveformSines = newData;
+                generator.m_signalGenerator.sineComponents = newData;
             }
         }
 
@@ -600,12 +601,12 @@ namespace Arction.WPF.SignalTools
 
             if (generator != null)
             {
-                generator.m_signalGenerator.MultiCoreProcessing = ((bool)(e.NewValue));
+                generator.m_signalGenerator.multithreading = ((bool)(e.NewValue));
             }
         }
 
         /// <summary>
-        /// Coercion doubles as licence validation. The engine's validatedLicense flag records
+        /// Coercion doubles as licence validation. The engine's canStart flag records
         /// whether ValidateLicense returned a licence, and that flag is what
         /// IsGeneratorEnabledCoerce checks. Design-time use is detected through
         /// LicenseManager.UsageMode and passed on to validation. Before the engine exists, the
@@ -625,11 +626,11 @@ namespace Arction.WPF.SignalTools
                     generator.GetType(), licenseKey, isDesigntime, out buildInfoPackage, out message);
                 if (license == null)
                 {
-                    generator.m_signalGenerator.validatedLicense = false;
+                    generator.m_signalGenerator.canStart = false;
                 }
                 else
                 {
-                    generator.m_signalGenerator.validatedLicense = true;
+                    generator.m_signalGenerator.canStart = true;
                 }
                 // The stored value is buildInfoPackage whether validation succeeded or not. The
                 // input key is never stored.
@@ -647,7 +648,7 @@ namespace Arction.WPF.SignalTools
 
             if (generator != null)
             {
-                generator.m_signalGenerator.ThreadInvoking = ((bool)(e.NewValue));
+                generator.m_signalGenerator.optionFlag = ((bool)(e.NewValue));
             }
         }
 
@@ -657,7 +658,7 @@ namespace Arction.WPF.SignalTools
 
             if (generator != null)
             {
-                generator.m_signalGenerator.GeneratorName = e.NewValue as string;
+                generator.m_signalGenerator.name = e.NewValue as string;
             }
         }
 
@@ -671,7 +672,7 @@ namespace Arction.WPF.SignalTools
 
             if (generator != null)
             {
-                generator.m_signalGenerator.OutputInterval = (uint)((int)(e.NewValue));
+                generator.m_signalGenerator.updateIntervalMs = (uint)((int)(e.NewValue));
             }
         }
 
@@ -683,7 +684,7 @@ namespace Arction.WPF.SignalTools
             {
                 // Same unchecked cast: a negative sampling frequency such as -1 reaches the engine
                 // as 4294967295.
-                generator.m_signalGenerator.SamplingFrequency = (uint)((int)(e.NewValue));
+                generator.m_signalGenerator.samplingRateHz = (uint)((int)(e.NewValue));
             }
         }
 
@@ -698,11 +699,11 @@ namespace Arction.WPF.SignalTools
             {
                 if (((bool?)(e.NewValue)).GetValueOrDefault())
                 {
-                    generator.m_signalGenerator.RequestStart();
+                    generator.m_signalGenerator.Start();
                 }
                 else
                 {
-                    generator.m_signalGenerator.StopRequest();
+                    generator.m_signalGenerator.Stop();
                 }
             }
 
@@ -717,7 +718,7 @@ namespace Arction.WPF.SignalTools
         {
             SignalGenerator generator = d as SignalGenerator;
 
-            if (generator.m_signalGenerator.validatedLicense)
+            if (generator.m_signalGenerator.canStart)
                 return value;
             else
             {
@@ -730,7 +731,7 @@ namespace Arction.WPF.SignalTools
             SignalGenerator generator = d as SignalGenerator;
 
             if (generator != null)
-                generator.m_signalGenerator.GenerationType = (ThreadType)e.NewValue;
+                generator.m_signalGenerator.threadType = (ThreadType)e.NewValue;
         }
 
         static void FactorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -739,7 +740,7 @@ namespace Arction.WPF.SignalTools
 
             if (generator != null)
             {
-                generator.m_signalGenerator.Factor = ((double)(e.NewValue));
+                generator.m_signalGenerator.amplitudeFactor = ((double)(e.NewValue));
             }
         }
 
@@ -749,7 +750,7 @@ namespace Arction.WPF.SignalTools
 
         /// <summary>
         /// Keeps the engine list in step with incremental edits of the UI collection. On Add, a new
-        /// component built from each item is appended under syncRoot, and the item's
+        /// component built from each item is appended under lockObject, and the item's
         /// PropertyChanged is hooked so later edits rebuild the engine list. Items that are null or
         /// of another type are skipped.
         /// </summary>
@@ -765,11 +766,11 @@ namespace Arction.WPF.SignalTools
                             FrequencySineSweepComponent fssc = item as FrequencySineSweepComponent;
                             if (fssc != null)
                             {
-                                // Engine list changes are made under syncRoot because generation
+                                // Engine list changes are made under lockObject because generation
                                 // can run on its own thread, and ThreadType.Thread is the default.
-                                lock (m_signalGenerator.syncRoot)
+                                lock (m_signalGenerator.lockObject)
                                 {
-                                    m_signalGenerator.waveformFrequencySweepSines.Add(new FrequencySineSweepComponent(fssc));
+                                    m_signalGenerator.frequencySineSweeps.Add(new FrequencySineSweepComponent(fssc));
                                 }
 
                                 fssc.PropertyChanged += new ChangedEventHandler(wfc_PropertyChanged);
@@ -787,19 +788,19 @@ namespace Arction.WPF.SignalTools
                             FrequencySineSweepComponent fssc = item as FrequencySineSweepComponent;
                             if (fssc != null)
                             {
-                                lock (m_signalGenerator.syncRoot)
+                                lock (m_signalGenerator.lockObject)
                                 {
                                     // Matches by Id because the engine holds separate instances,
                                     // so reference equality with the removed item would never
                                     // match. Only the first entry with that Id is removed. The
                                     // break also stops the loop before it indexes past the count
                                     // cached in l after RemoveAt.
-                                    int l = m_signalGenerator.waveformFrequencySweepSines.Count;
+                                    int l = m_signalGenerator.frequencySineSweeps.Count;
                                     for (int i = 0; i < l; ++i)
                                     {
-                                        if (m_signalGenerator.waveformFrequencySweepSines[i].Id == fssc.Id)
+                                        if (m_signalGenerator.frequencySineSweeps[i].Id == fssc.Id)
                                         {
-                                            m_signalGenerator.waveformFrequencySweepSines.RemoveAt(i);
+                                            m_signalGenerator.frequencySineSweeps.RemoveAt(i);
                                             break;
                                         }
                                     }
@@ -817,16 +818,16 @@ namespace Arction.WPF.SignalTools
                 case NotifyCollectionChangedAction.Replace:
                     break;
                 // Unhooks the items still in the collection when Reset is raised, then empties the
-                // engine list under syncRoot.
+                // engine list under lockObject.
                 case NotifyCollectionChangedAction.Reset:
                     foreach (var item in WaveformFrequencySweepSines)
                     {
                         item.PropertyChanged -= new ChangedEventHandler(wfc_PropertyChanged);;
                     }
 
-                    lock (m_signalGenerator.syncRoot)
+                    lock (m_signalGenerator.lockObject)
                     {
-                        m_signalGenerator.waveformFrequencySweepSines.Clear();
+                        m_signalGenerator.frequencySineSweeps.Clear();
                     }
                     break;
                 default:
@@ -836,7 +837,7 @@ namespace Arction.WPF.SignalTools
 
         /// <summary>
         /// Same handling as WaveformFrequencySweepSines_CollectionChanged: it appends new
-        /// components on Add, removes by Id on Remove and clears on Reset, each under syncRoot.
+        /// components on Add, removes by Id on Remove and clears on Reset, each under lockObject.
         /// </summary>
         private void WaveformAmplitudeSweepSines_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -850,9 +851,9 @@ namespace Arction.WPF.SignalTools
                             AmplitudeSineSweepComponent assc = item as AmplitudeSineSweepComponent;
                             if (assc != null)
                             {
-                                lock (m_signalGenerator.syncRoot)
+                                lock (m_signalGenerator.lockObject)
                                 {
-                                    m_signalGenerator.waveformAmplitudeSweepSines.Add(new AmplitudeSineSweepComponent(assc));
+                                    m_signalGenerator.amplitudeSineSweeps.Add(new AmplitudeSineSweepComponent(assc));
                                 }
 
                                 assc.PropertyChanged += new ChangedEventHandler(wfc_PropertyChanged);
@@ -870,16 +871,16 @@ namespace Arction.WPF.SignalTools
                             AmplitudeSineSweepComponent ssc = item as AmplitudeSineSweepComponent;
                             if (ssc != null)
                             {
-                                lock (m_signalGenerator.syncRoot)
+                                lock (m_signalGenerator.lockObject)
                                 {
-                                    int l = m_signalGenerator.waveformAmplitudeSweepSines.Count;
+                                    int l = m_signalGenerator.amplitudeSineSweeps.Count;
                                     for (int i = 0; i < l; ++i)
                                     {
                                         // Matched by Id, since the engine list holds distinct
                                         // instances. Only the first entry with that Id is removed.
-                                        if (m_signalGenerator.waveformAmplitudeSweepSines[i].Id == ssc.Id)
+                                        if (m_signalGenerator.amplitudeSineSweeps[i].Id == ssc.Id)
                                         {
-                                            m_signalGenerator.waveformAmplitudeSweepSines.RemoveAt(i);
+                                            m_signalGenerator.amplitudeSineSweeps.RemoveAt(i);
                                             break;
                                         }
                                     }
@@ -900,9 +901,9 @@ namespace Arction.WPF.SignalTools
                         item.PropertyChanged -= new ChangedEventHandler(wfc_PropertyChanged);;
                     }
 
-                    lock (m_signalGenerator.syncRoot)
+                    lock (m_signalGenerator.lockObject)
                     {
-                        m_signalGenerator.waveformAmplitudeSweepSines.Clear();
+                        m_signalGenerator.amplitudeSineSweeps.Clear();
                     }
                               
                     break;
@@ -928,9 +929,9 @@ namespace Arction.WPF.SignalTools
                             RandomNoiseComponent rnc = item as RandomNoiseComponent;
                             if (rnc != null)
                             {
-                                lock (m_signalGenerator.syncRoot)
+                                lock (m_signalGenerator.lockObject)
                                 {
-                                    m_signalGenerator.waveformRandomNoises.Add(new RandomNoiseComponent(rnc));
+                                    m_signalGenerator.randomNoiseComponents.Add(new RandomNoiseComponent(rnc));
                                 }
                           
                                 rnc.PropertyChanged += new ChangedEventHandler(wfc_PropertyChanged);
@@ -948,16 +949,16 @@ namespace Arction.WPF.SignalTools
                             RandomNoiseComponent rnc = item as RandomNoiseComponent;
                             if (rnc != null)
                             {
-                                lock (m_signalGenerator.syncRoot)
+                                lock (m_signalGenerator.lockObject)
                                 {
-                                    int l = m_signalGenerator.waveformRandomNoises.Count;
+                                    int l = m_signalGenerator.randomNoiseComponents.Count;
                                     for (int i = 0; i < l; ++i)
                                     {
                                         // Matched by Id, since the engine list holds distinct
                                         // instances. Only the first entry with that Id is removed.
-                                        if (m_signalGenerator.waveformRandomNoises[i].Id == rnc.Id)
+                                        if (m_signalGenerator.randomNoiseComponents[i].Id == rnc.Id)
                                         {
-                                            m_signalGenerator.waveformRandomNoises.RemoveAt(i);
+                                            m_signalGenerator.randomNoiseComponents.RemoveAt(i);
                                             break;
                                         }
                                     }
@@ -977,9 +978,9 @@ namespace Arction.WPF.SignalTools
                         item.PropertyChanged -= new ChangedEventHandler(wfc_PropertyChanged);
                     }
 
-                    lock (m_signalGenerator.syncRoot)
+                    lock (m_signalGenerator.lockObject)
                     {
-                        m_signalGenerator.waveformRandomNoises.Clear();
+                        m_signalGenerator.randomNoiseComponents.Clear();
                     }
                             
                     break;
@@ -1004,9 +1005,9 @@ namespace Arction.WPF.SignalTools
                             SineComponent sc = item as SineComponent;
                             if (sc != null)
                             {
-                                lock (m_signalGenerator.syncRoot)
+                                lock (m_signalGenerator.lockObject)
                                 {
-                                    m_signalGenerator.waveformSines.Add(new SineComponent(sc));
+                                    m_signalGenerator.sineComponents.Add(new SineComponent(sc));
                                 }
                                  
                                 sc.PropertyChanged += new ChangedEventHandler(wfc_PropertyChanged);
@@ -1024,16 +1025,16 @@ namespace Arction.WPF.SignalTools
                             SineComponent sc = item as SineComponent;
                             if (sc != null)
                             {
-                                lock (m_signalGenerator.syncRoot)
+                                lock (m_signalGenerator.lockObject)
                                 {
-                                    int l = m_signalGenerator.waveformSines.Count;
+                                    int l = m_signalGenerator.sineComponents.Count;
                                     for (int i = 0; i < l; ++i)
                                     {
                                         // Matched by Id, since the engine list holds distinct
                                         // instances. Only the first entry with that Id is removed.
-                                        if (m_signalGenerator.waveformSines[i].Id == sc.Id)
+                                        if (m_signalGenerator.sineComponents[i].Id == sc.Id)
                                         {
-                                            m_signalGenerator.waveformSines.RemoveAt(i);
+                                            m_signalGenerator.sineComponents.RemoveAt(i);
                                             break;
                                         }
                                     }
@@ -1053,9 +1054,9 @@ namespace Arction.WPF.SignalTools
                         item.PropertyChanged -= new ChangedEventHandler(wfc_PropertyChanged);
                     }
 
-                    lock (m_signalGenerator.syncRoot)
+                    lock (m_signalGenerator.lockObject)
                     {
-                        m_signalGenerator.waveformSines.Clear();
+                        m_signalGenerator.sineComponents.Clear();
                     }
                              
                     break;
@@ -1080,9 +1081,9 @@ namespace Arction.WPF.SignalTools
                             SquareComponent sc = item as SquareComponent;
                             if (sc != null)
                             {
-                                lock (m_signalGenerator.syncRoot)
+                                lock (m_signalGenerator.lockObject)
                                 {
-                                    m_signalGenerator.waveformSquares.Add(new SquareComponent(sc));
+                                    m_signalGenerator.squareComponents.Add(new SquareComponent(sc));
                                 }
                           
                                 sc.PropertyChanged += new ChangedEventHandler(wfc_PropertyChanged);
@@ -1101,16 +1102,16 @@ namespace Arction.WPF.SignalTools
                             SquareComponent sc = item as SquareComponent;
                             if (sc != null)
                             {
-                                lock (m_signalGenerator.syncRoot)
+                                lock (m_signalGenerator.lockObject)
                                 {
-                                    int l = m_signalGenerator.waveformSquares.Count;
+                                    int l = m_signalGenerator.squareComponents.Count;
                                     for (int i = 0; i < l; ++i)
                                     {
                                         // Matched by Id, since the engine list holds distinct
                                         // instances. Only the first entry with that Id is removed.
-                                        if (m_signalGenerator.waveformSquares[i].Id == sc.Id)
+                                        if (m_signalGenerator.squareComponents[i].Id == sc.Id)
                                         {
-                                            m_signalGenerator.waveformSquares.RemoveAt(i);
+                                            m_signalGenerator.squareComponents.RemoveAt(i);
                                             break;
                                         }
                                     }
@@ -1130,9 +1131,9 @@ namespace Arction.WPF.SignalTools
                         item.PropertyChanged -= new ChangedEventHandler(wfc_PropertyChanged);
                     }
 
-                    lock (m_signalGenerator.syncRoot)
+                    lock (m_signalGenerator.lockObject)
                     {
-                        m_signalGenerator.waveformSquares.Clear();
+                        m_signalGenerator.squareComponents.Clear();
                     }
                               
                     break;
@@ -1160,9 +1161,9 @@ namespace Arction.WPF.SignalTools
                             TriangleComponent tc = item as TriangleComponent;
                             if (tc != null)
                             {
-                                lock (m_signalGenerator.syncRoot)
+                                lock (m_signalGenerator.lockObject)
                                 {
-                                    m_signalGenerator.waveformTriangles.Add(new TriangleComponent(tc));
+                                    m_signalGenerator.triangleComponents.Add(new TriangleComponent(tc));
                                 }
                             
                                 tc.PropertyChanged += new ChangedEventHandler(wfc_PropertyChanged);
@@ -1180,16 +1181,16 @@ namespace Arction.WPF.SignalTools
                             TriangleComponent tc = item as TriangleComponent;
                             if (tc != null)
                             {
-                                lock (m_signalGenerator.syncRoot)
+                                lock (m_signalGenerator.lockObject)
                                 {
-                                    int l = m_signalGenerator.waveformTriangles.Count;
+                                    int l = m_signalGenerator.triangleComponents.Count;
                                     for (int i = 0; i < l; ++i)
                                     {
                                         // Matched by Id, since the engine list holds distinct
                                         // instances. Only the first entry with that Id is removed.
-                                        if (m_signalGenerator.waveformTriangles[i].Id == tc.Id)
+                                        if (m_signalGenerator.triangleComponents[i].Id == tc.Id)
                                         {
-                                            m_signalGenerator.waveformTriangles.RemoveAt(i);
+                                            m_signalGenerator.triangleComponents.RemoveAt(i);
                                             break;
                                         }
                                     }
@@ -1210,9 +1211,9 @@ namespace Arction.WPF.SignalTools
                         item.PropertyChanged -= new ChangedEventHandler(wfc_PropertyChanged);
                     }
 
-                    lock (m_signalGenerator.syncRoot)
+                    lock (m_signalGenerator.lockObject)
                     {
-                        m_signalGenerator.waveformTriangles.Clear();
+                        m_signalGenerator.triangleComponents.Clear();
                     }
                 
                     break;
@@ -1226,7 +1227,7 @@ namespace Arction.WPF.SignalTools
         /// <summary>
         /// Any property change on a hooked component rebuilds the whole engine list for that
         /// waveform type from the current UI collection, in the same order. The new list is built
-        /// outside the lock, and only the single reference swap happens under syncRoot, so the lock
+        /// outside the lock, and only the single reference swap happens under lockObject, so the lock
         /// is held briefly. A change only reaches the engine if the sender is still in its UI
         /// collection, since the rebuild enumerates that collection rather than the sender alone.
         /// </summary>
@@ -1249,9 +1250,9 @@ namespace Arction.WPF.SignalTools
                 }
                 // The list is replaced, not edited in place, so any reference the engine already
                 // took to the previous list is left unchanged.
-                lock (m_signalGenerator.syncRoot)
+                lock (m_signalGenerator.lockObject)
                 {
-                    m_signalGenerator.waveformSines = result;
+                    m_signalGenerator.sineComponents = result;
                 }
             }
             else if (sender is SquareComponent)
@@ -1269,9 +1270,9 @@ namespace Arction.WPF.SignalTools
                         result.Add(new SquareComponent(component));
                     }
                 }
-                lock (m_signalGenerator.syncRoot)
+                lock (m_signalGenerator.lockObject)
                 {
-                    m_signalGenerator.waveformSquares = result;
+                    m_signalGenerator.squareComponents = result;
                 }
             }
             else if (sender is TriangleComponent)
@@ -1289,9 +1290,9 @@ namespace Arction.WPF.SignalTools
                         result.Add(new TriangleComponent(component));
                     }
                 }
-                lock (m_signalGenerator.syncRoot)
+                lock (m_signalGenerator.lockObject)
                 {
-                    m_signalGenerator.waveformTriangles = result;
+                    m_signalGenerator.triangleComponents = result;
                 }
             }
             else if (sender is RandomNoiseComponent)
@@ -1309,9 +1310,9 @@ namespace Arction.WPF.SignalTools
                         result.Add(new RandomNoiseComponent(component));
                     }
                 }
-                lock (m_signalGenerator.syncRoot)
+                lock (m_signalGenerator.lockObject)
                 {
-                    m_signalGenerator.waveformRandomNoises = result;
+                    m_signalGenerator.randomNoiseComponents = result;
                 }
             }
             else if (sender is AmplitudeSineSweepComponent)
@@ -1329,9 +1330,9 @@ namespace Arction.WPF.SignalTools
                         result.Add(new AmplitudeSineSweepComponent(component));
                     }
                 }
-                lock (m_signalGenerator.syncRoot)
+                lock (m_signalGenerator.lockObject)
                 {
-                    m_signalGenerator.waveformAmplitudeSweepSines = result;
+                    m_signalGenerator.amplitudeSineSweeps = result;
                 }
             }
             else if (sender is FrequencySineSweepComponent)
@@ -1349,9 +1350,9 @@ namespace Arction.WPF.SignalTools
                         result.Add(new FrequencySineSweepComponent(component));
                     }
                 }
-                lock (m_signalGenerator.syncRoot)
+                lock (m_signalGenerator.lockObject)
                 {
-                    m_signalGenerator.waveformFrequencySweepSines = result;
+                    m_signalGenerator.frequencySineSweeps = result;
                 }
             }
         }

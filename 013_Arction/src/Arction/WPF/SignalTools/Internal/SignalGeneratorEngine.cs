@@ -4,6 +4,8 @@ using System.Diagnostics;
 using System.Threading;
 using System.Windows.Threading;
 using Arction.WPF.SignalTools;
+using App.TriangleEditors;
+using Licensing;
 
 namespace Arction.WPF.SignalTools.Internal
 {
@@ -500,36 +502,36 @@ internal sealed class SignalGeneratorEngine
 			arrayWaiter.Start(doneEvents);
 
 			// Prepare arguments and queue the segments
-			var parallelThreadParameters=new SignalGeneratorThreadPoolParameter[segmentsLength];
+			var parallelThreadParameters=new ChunkWorkItem[segmentsLength];
 			int firstSegmentSampleIndexBase=0;
 			for(int i=0;i<segmentsLength;i++)
 			{
-				// ParentSampleIndex is the absolute sample number and sets the signal time;
-				// FirstSegmentSampleIndex is the write offset into this call's data array. The
+				// TimeStampCountFromStart is the absolute sample number and sets the signal time;
+				// OffsetInMainDataArrayWhereToWrite is the write offset into this call's data array. The
 				// cast to int overflows once more than int.MaxValue samples have been produced.
-				parallelThreadParameters[i].ParentSampleIndex=(int)sampleIndex+segments[i].StartSampleIndex;
-				parallelThreadParameters[i].NumSamples=segments[i].NumSamples;
+				parallelThreadParameters[i].TimeStampCountFromStart=(int)sampleIndex+segments[i].StartIndex;
+				parallelThreadParameters[i].TimeStampCount=segments[i].Count;
 
-				parallelThreadParameters[i].FirstSegmentSampleIndex=firstSegmentSampleIndexBase;
-				parallelThreadParameters[i].Data=data;
-				parallelThreadParameters[i].Dt=dt;
-				parallelThreadParameters[i].SineComponents=sineComponents;
-				parallelThreadParameters[i].SquareComponents=squareComponents;
-				parallelThreadParameters[i].TriangleComponents=triangleComponents;
-				parallelThreadParameters[i].RandomNoiseComponents=randomNoiseComponents;
-				parallelThreadParameters[i].FreqSineSweepComponents=freqSineSweepComponents;
-				parallelThreadParameters[i].AmplSineSweepComponents=amplSineSweepComponents;
-				parallelThreadParameters[i].ComponentsSineRoot=nSineComponents;
-				parallelThreadParameters[i].ComponentsSquareRoot=nSquareComponents;
-				parallelThreadParameters[i].ComponentsTriangleRoot=nTriangleComponents;
-				parallelThreadParameters[i].ComponentsRandomNoiseRoot=nRandomNoiseComponents;
-				parallelThreadParameters[i].ComponentsFreqSineSweepRoot=nFreqSineSweepComponents;
-				parallelThreadParameters[i].ComponentsAmplSineSweepRoot=nAmplSineSweepComponents;
-				parallelThreadParameters[i].DoneEvent=doneEvents[i];
+				parallelThreadParameters[i].OffsetInMainDataArrayWhereToWrite=firstSegmentSampleIndexBase;
+				parallelThreadParameters[i].DataArrayToWriteResult=data;
+				parallelThreadParameters[i].SampleInterval=dt;
+				parallelThreadParameters[i].WaveFormSinComponents=sineComponents;
+				parallelThreadParameters[i].WaveFormSquareComponents=squareComponents;
+				parallelThreadParameters[i].WaveFormTriangleComponents=triangleComponents;
+				parallelThreadParameters[i].WaveFormRandomNoiseComponents=randomNoiseComponents;
+				parallelThreadParameters[i].WaveFormFrequencySweepComponents=freqSineSweepComponents;
+				parallelThreadParameters[i].WaveFormAmplitudeSweepSinComponents=amplSineSweepComponents;
+				parallelThreadParameters[i].SineComponentCount=nSineComponents;
+				parallelThreadParameters[i].SquareComponentCount=nSquareComponents;
+				parallelThreadParameters[i].TriangleComponentCount=nTriangleComponents;
+				parallelThreadParameters[i].RandomNoiseComponentCount=nRandomNoiseComponents;
+				parallelThreadParameters[i].FrequencySweepComponentCount=nFreqSineSweepComponents;
+				parallelThreadParameters[i].AmplitudeSweepComponentCount=nAmplSineSweepComponents;
+				parallelThreadParameters[i].WaitHandle=doneEvents[i];
 
 				ThreadPool.QueueUserWorkItem(new WaitCallback(this.EvaluateSegment),parallelThreadParameters[i]);
 
-				firstSegmentSampleIndexBase+=segments[i].NumSamples;
+				firstSegmentSampleIndexBase+=segments[i].Count;
 			}
 
 			arrayWaiter.Join();
@@ -543,43 +545,43 @@ internal sealed class SignalGeneratorEngine
 	/// Splits numSamples into contiguous segments whose sizes differ by at most one, with the
 	/// larger ones first. Example: 10 samples on 4 threads gives sizes 3,3,2,2 starting at 0,3,6,8.
 	/// </summary>
-	internal static CustomSegment[] GetSegments(int numSamples,int threadCount)
+	internal static ArrayProcessInfo[] GetSegments(int numSamples,int threadCount)
 	{
 		int segmentCount=threadCount;
 		if(numSamples<segmentCount)
 			segmentCount=numSamples;
 		int samplesPerSegment=numSamples/segmentCount;
 		int remainder=numSamples-segmentCount*samplesPerSegment;
-		var segments=new CustomSegment[segmentCount];
+		var segments=new ArrayProcessInfo[segmentCount];
 		int startSampleIndex=0;
 		for(int i=0;i<segmentCount;i++)
 		{
-			segments[i].NumSamples=samplesPerSegment;
+			segments[i].Count=samplesPerSegment;
 			if(remainder>0)
 			{
-				segments[i].NumSamples++;
+				segments[i].Count++;
 				remainder--;
 			}
-			segments[i].StartSampleIndex=startSampleIndex;
-			startSampleIndex+=segments[i].NumSamples;
+			segments[i].StartIndex=startSampleIndex;
+			startSampleIndex+=segments[i].Count;
 		}
 		return segments;
 	}
 
 	void EvaluateSegment(object parameter)
 	{
-		var p=(SignalGeneratorThreadPoolParameter)parameter;
-		int numSamples1=p.NumSamples;
-		int ssi=p.ParentSampleIndex;
-		double dt=p.Dt;
-		double[] data1=p.Data;
-		int firstSegmentSampleIndex=p.FirstSegmentSampleIndex;
+		var p=(ChunkWorkItem)parameter;
+		int numSamples1=p.TimeStampCount;
+		int ssi=p.TimeStampCountFromStart;
+		double dt=p.SampleInterval;
+		double[] data1=p.DataArrayToWriteResult;
+		int firstSegmentSampleIndex=p.OffsetInMainDataArrayWhereToWrite;
 
 		Random random=null;
 		// Each segment builds its own Random because System.Random is not thread-safe. Instances
 		// created at almost the same moment can share a time-based seed, so parallel segments may
 		// produce repeated noise.
-		if(p.ComponentsRandomNoiseRoot>0)
+		if(p.RandomNoiseComponentCount>0)
 			random=new Random();
 
 		#region Evaluate the signal
@@ -593,21 +595,21 @@ internal sealed class SignalGeneratorEngine
 			double result;
 
 			#region Sine
-			for(int i1=0;i1<p.ComponentsSineRoot;i1++)
+			for(int i1=0;i1<p.SineComponentCount;i1++)
 			{
-				SineComponent c=p.SineComponents[i1];
+				SineComponent c=p.WaveFormSinComponents[i1];
 				dfreq+=c.m_dOffset+c.m_dAmplitude*Math.Sin((2.0*Math.PI)*c.m_dFrequency*(tSine-(double)c.m_dDelayMs/1000));
 			}
-			for(int i1=0;i1<p.ComponentsRandomNoiseRoot;i1++)
+			for(int i1=0;i1<p.RandomNoiseComponentCount;i1++)
 			{
-				RandomNoiseComponent c=p.RandomNoiseComponents[i1];
-				dfreq+=c.C(random);
+				RandomNoiseComponent c=p.WaveFormRandomNoiseComponents[i1];
+				dfreq+=c.GetRandomNoiseValue(random);
 			}
 			#endregion
 			#region Rectangular
-			for(int i1=0;i1<p.ComponentsSquareRoot;i1++)
+			for(int i1=0;i1<p.SquareComponentCount;i1++)
 			{
-				SquareComponent c=p.SquareComponents[i1];
+				SquareComponent c=p.WaveFormSquareComponents[i1];
 				double time=((double)tSine-(double)c.m_dDelayMs/1000);
 				// Position within the period. With a negative time, after a delay larger than the
 				// elapsed time, the C# remainder is negative, so it falls in the first, high part
@@ -623,9 +625,9 @@ internal sealed class SignalGeneratorEngine
 			}
 			#endregion
 			#region Triangle
-			for(int i1=0;i1<p.ComponentsTriangleRoot;i1++)
+			for(int i1=0;i1<p.TriangleComponentCount;i1++)
 			{
-				TriangleComponent c=p.TriangleComponents[i1];
+				TriangleComponent c=p.WaveFormTriangleComponents[i1];
 				double time=((double)tSine-(double)c.m_dDelayMs/1000d);
 				double period=1d/c.m_dFrequency;
 
@@ -668,9 +670,9 @@ internal sealed class SignalGeneratorEngine
 			}
 			#endregion
 			#region Frequency Sine Sweeps
-			for(int i1=0;i1<p.ComponentsFreqSineSweepRoot;i1++)
+			for(int i1=0;i1<p.FrequencySweepComponentCount;i1++)
 			{
-				FrequencySineSweepComponent c=p.FreqSineSweepComponents[i1];
+				FrequencySineSweepComponent c=p.WaveFormFrequencySweepComponents[i1];
 				double duration=c.m_dDurationMs/1000d;
 				// Time restarts every duration, so the sweep repeats. Phase is pi*k*t^2 +
 				// 2*pi*fFrom*t, which gives an instantaneous frequency rising linearly from fFrom
@@ -683,9 +685,9 @@ internal sealed class SignalGeneratorEngine
 			}
 			#endregion
 			#region Amplitude Sine Sweeps
-			for(int i1=0;i1<p.ComponentsAmplSineSweepRoot;i1++)
+			for(int i1=0;i1<p.AmplitudeSweepComponentCount;i1++)
 			{
-				AmplitudeSineSweepComponent c=p.AmplSineSweepComponents[i1];
+				AmplitudeSineSweepComponent c=p.WaveFormAmplitudeSweepSinComponents[i1];
 				double duration=c.m_dDurationMs/1000d;
 				double time=tSine%duration;
 				// Amplitude ramps linearly within each duration and then jumps back to
@@ -700,8 +702,8 @@ internal sealed class SignalGeneratorEngine
 		}
 		#endregion
 
-		if(p.DoneEvent!=null)
-			p.DoneEvent.Set();
+		if(p.WaitHandle!=null)
+			p.WaitHandle.Set();
 	}
 
 	/// <summary>

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Arction.SignalTools.Tests
+{
+    public class AudioInputTests
+    {
+        /// <summary>
+        /// Captures from the stand-in sound card (SharpDX.DirectSound stand-in, microphone fed from a WAV file)
+        /// from the point behind the licence check: StartCaptureThread, what IsInputEnabled calls for a licensed
+        /// control. The control sits on a shown form whose messages this thread pumps.
+        /// </summary>
+        [Fact]
+        public void CaptureDeliversTheMicrophoneSamplesAsLeftAndRightBlocks()
+        {
+            var frames = new short[4410][];
+            for (int i = 0; i < frames.Length; i++)
+                frames[i] = new short[] { 1000, -2000 };
+            string wav = SignalFiles.Wav(frames, 2, 44100);
+            Environment.SetEnvironmentVariable("DIRECTSOUND_STANDIN_IN", wav);
+            var left = new List<double>();
+            var right = new List<double>();
+            StartedEventArgs started = null;
+            bool stopped = false;
+            try
+            {
+                using (var form = new Form())
+                {
+                    var input = new AudioInput();
+                    form.Controls.Add(input);
+                    form.Show();
+                    input.Started += e => started = e;
+                    input.Stopped += () => stopped = true;
+                    input.DataGenerated += e =>
+                    {
+                        lock (left)
+                        {
+                            left.AddRange(e.Samples[0]);
+                            right.AddRange(e.Samples[1]);
+                        }
+                    };
+
+                    input.StartCaptureThread();
+                    Pump(() => { lock (left) return left.Count >= 4410; });
+                    input.StopRequest();
+                    Pump(() => stopped);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DIRECTSOUND_STANDIN_IN", null);
+                File.Delete(wav);
+            }
+
+            Assert.True(stopped);
+            Assert.Equal(44100, started.SamplesPerSecond);
+            Assert.Equal(2, started.ChannelCount);
+            Assert.True(left.Count >= 4410);
+            Assert.Equal(left.Count, right.Count);
+            Assert.All(left, v => Assert.Equal(1000, v));
+            Assert.All(right, v => Assert.Equal(-2000, v));
+        }
+
+        private static void Pump(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.ElapsedMilliseconds < 10000)
+            {
+                Application.DoEvents();
+                Thread.Sleep(5);
+            }
+        }
+    }
+}
