@@ -119,7 +119,7 @@ namespace BRANELOR.Cyrarex.UnitsImporter
             // The GUI executable is looked up next to this assembly. GUIFound is set before
             // InitializeComponent so the binding on chkLaunchGUI picks it up.
             string mypath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            _guiPath = mypath + "\\BRANELOR.Cyrarex.exe";
+            _guiPath = Path.Combine(mypath, "BRANELOR.Cyrarex.exe");
             this.GUIFound = File.Exists(_guiPath);
 
             InitializeComponent();

@@ -168,28 +168,25 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.NEMOH
                 return;
             }
 
-            // dirName keeps its trailing backslash, so the joined paths contain a doubled
-            // separator.
-            int libpos = FileName.LastIndexOf("\\");
-            string dirName = FileName.Substring(0, libpos + 1);
+            string dirName = Path.GetDirectoryName(Path.GetFullPath(FileName));
 
-            if (File.Exists(dirName + "\\Mesh\\KH.dat"))
+            if (File.Exists(Path.Combine(dirName, "Mesh", "KH.dat")))
             {
-                _stiffnessLines = File.ReadAllLines(dirName + "\\Mesh\\KH.dat");
+                _stiffnessLines = File.ReadAllLines(Path.Combine(dirName, "Mesh", "KH.dat"));
                 _numKHLines = _stiffnessLines.Count();
             }
 
-            if (File.Exists(dirName + "\\Results\\RadiationCoefficients.tec"))
+            if (File.Exists(Path.Combine(dirName, "Results", "RadiationCoefficients.tec")))
             {
-                _radiationLines = File.ReadAllLines(dirName + "\\Results\\RadiationCoefficients.tec");
+                _radiationLines = File.ReadAllLines(Path.Combine(dirName, "Results", "RadiationCoefficients.tec"));
                 _numRCLines = _radiationLines.Count();
                 _amrdLines = Parser.IndexOfLines(_radiationLines, "Zone t=\"Motion of body", true, 0, -1);
                 _numAmRdLines = _amrdLines.Count();
             }
 
-            if (File.Exists(dirName + "\\Results\\ExcitationForce.tec"))
+            if (File.Exists(Path.Combine(dirName, "Results", "ExcitationForce.tec")))
             {
-                _excitationLines = File.ReadAllLines(dirName + "\\Results\\ExcitationForce.tec");
+                _excitationLines = File.ReadAllLines(Path.Combine(dirName, "Results", "ExcitationForce.tec"));
                 _forceRAOLines = Parser.IndexOfLines(_excitationLines, "Zone t=\"Diffraction", true, 0, -1);
                 _numforceRAOLines = _forceRAOLines.Count();
             }

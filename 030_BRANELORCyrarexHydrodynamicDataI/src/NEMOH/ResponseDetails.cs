@@ -166,7 +166,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.NEMOH
             }
             else if (flag == 2)
             {
-                WAMITQTFs wmqtfs = new WAMITQTFs();
+                NEMOHQTFs wmqtfs = new NEMOHQTFs();
 
                 foreach (int key in rdsData._responsedetailvals.Keys)
                 {

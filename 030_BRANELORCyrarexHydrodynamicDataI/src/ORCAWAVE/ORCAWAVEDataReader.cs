@@ -309,7 +309,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.ORCAWAVE
                     }
                     else if (hasRads) // rad/s
                     {
-                        key.Add(convertedToDouble * 1 / 2 * Math.PI);
+                        key.Add(convertedToDouble / (2 * Math.PI));
                     }
                     else // Hz
                     {
@@ -454,7 +454,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.ORCAWAVE
                 }
                 else if (frequencyUnit == "rad/s")
                 {
-                    Frequency = frequency * 1 / 2 * Math.PI;
+                    Frequency = frequency / (2 * Math.PI);
                 }
                 else // Hz
                 {

@@ -180,7 +180,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.WAMIT
             }
             else if (flag == 2)
             {
-                WAMITQTFs wmqtfs = new WAMITQTFs();
+                NEMOH.NEMOHQTFs wmqtfs = new NEMOH.NEMOHQTFs();
 
                 foreach (int key in rdsData._responsedetailvals.Keys)
                 {
@@ -195,7 +195,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.WAMIT
             }
             else if (flag == 3)
             {
-                WAMITDisplacementRAOs ma = new WAMITDisplacementRAOs();
+                AQWA.AQWADisplacementRAOs ma = new AQWA.AQWADisplacementRAOs();
                 foreach (var kvp in rdsData._responsedetailvals)
                 {
                     ma.SetValueAndPhase(kvp.Key, kvp.Value.Magnitude, kvp.Value.Phase);

@@ -149,9 +149,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.WAMIT
                     if (lines[j].Contains("Wave Heading (deg)"))
                     {
                         double whval;
-                        // Flag 3 matches neither branch of ProcessWHLine, so the returned heading
-                        // is always 0 and all blocks merge under heading 0.
-                        WAMITResponseByHeading.ProcessWHLine(3, line, ILLEGAL_VALUE, out whval);
+                        WAMITResponseByHeading.ProcessWHLine(1, line, ILLEGAL_VALUE, out whval);
                         fRAO = this._responceAmplitudes.AddNewWaveHeading(whval);
                     }
                     else if (fRAO != null)
@@ -185,9 +183,9 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.WAMIT
                     if (lines[j].Contains("Wave Heading (deg)"))
                     {
                         double whval;
-                        // With flag 3 the value is always 0, so this check never filters and all
-                        // QTF blocks share heading 0.
-                        WAMITResponseByHeading.ProcessWHLine(3, line, ILLEGAL_VALUE, out whval);
+                        // The drift force heading line gives two headings; where they differ the
+                        // illegal value comes back and no heading is added for the line.
+                        WAMITResponseByHeading.ProcessWHLine(2, line, ILLEGAL_VALUE, out whval);
                         if (!DoubleComparer.AlmostEquals(whval, ILLEGAL_VALUE))
                         {
                             fRAO = this.QTFCoefficients.AddNewWaveHeading(whval);

@@ -1,0 +1,8 @@
+using System.Collections.ObjectModel;
+
+namespace BRANELOR.Cyrarex.Util
+{
+    public class ObservableCollectionEx<T> : ObservableCollection<T>
+    {
+    }
+}
