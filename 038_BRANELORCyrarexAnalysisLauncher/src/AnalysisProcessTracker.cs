@@ -31,6 +31,10 @@ namespace BRANELOR.Cyrarex.AnalysisLauncher
         {
             get 
             { 
+                // Exited is raised on another thread a moment after the process ends, so the exit
+                // code is also read here, before an exit is reported.
+                if (_process.HasExited)
+                    ExitCode = _process.ExitCode;
                 return _process.HasExited; 
             }
         }
@@ -64,8 +68,8 @@ namespace BRANELOR.Cyrarex.AnalysisLauncher
             try
             {
                 // Each call replaces the value, so Error holds only the most recent line of error
-                // output. Data is null once the stream closes.
-                Error = args.Data;
+                // output. Data is null once the stream closes, which keeps the last line.
+                Error = args.Data ?? Error;
                 ServiceHostManager.DebugReport(string.Format(CultureInfo.CurrentCulture, "Warning: AnalysisProcessTracker, process {0} has error '{1}'.", ID, Error));
             }
             catch (Exception ex)

@@ -113,7 +113,7 @@ namespace BRANELOR.Cyrarex.Util
             while (true)
             {
                 Action<T> task;
-                T client;
+                string address;
                 lock (_lock)
                 {
                     if (_tasks.Count == 0 || _disposed)
@@ -125,14 +125,15 @@ namespace BRANELOR.Cyrarex.Util
                         break;
                     }
                     task = _tasks.Dequeue();
-                    if (_client == null)
-                        _client = _factory(new EndpointAddress(_serverAddress));
-                    client = _client;
+                    address = _serverAddress;
                 }
 
                 try
                 {
-                    task(client);
+                    // Making a client may already connect (Mono), so it fails like a call.
+                    if (_client == null)
+                        _client = _factory(new EndpointAddress(address));
+                    task(_client);
                 }
                 catch (Exception e)
                 {

@@ -66,12 +66,12 @@ namespace BRANELOR.Cyrarex.Util
             return Write(mutex, path, FileMode.Create, Header()) ? string.Empty : path;
         }
 
-        public static string AppendToReport(Mutex mutex, string path, string format, object[] args)
+        public static string AppendToReport(Mutex mutex, string path, string format, params object[] args)
         {
             return AppendToReportNoTS(mutex, path, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + " " + format, args);
         }
 
-        public static string AppendToReportNoTS(Mutex mutex, string path, string format, object[] args)
+        public static string AppendToReportNoTS(Mutex mutex, string path, string format, params object[] args)
         {
             if (!IsEnabled || path == null)
                 return string.Empty;

@@ -270,18 +270,22 @@ namespace BRANELOR.Cyrarex.Util
         /// </summary>
         private static bool CanConnect(ServiceDescriptor descriptor, string address)
         {
-            ICommunicationObject client = descriptor.ClientFactory(new EndpointAddress(address)) as ICommunicationObject;
-            if (client == null)
-                return true;
+            ICommunicationObject client = null;
             try
             {
-                client.Open(TimeSpan.FromSeconds(5));
+                // Making the client may already connect (Mono); else Open does.
+                client = descriptor.ClientFactory(new EndpointAddress(address)) as ICommunicationObject;
+                if (client == null)
+                    return true;
+                if (client.State == CommunicationState.Created)
+                    client.Open(TimeSpan.FromSeconds(5));
                 client.Close(TimeSpan.FromSeconds(5));
                 return true;
             }
             catch (Exception)
             {
-                client.Abort();
+                if (client != null)
+                    client.Abort();
                 return false;
             }
         }
