@@ -254,7 +254,7 @@ namespace DMSHelper
                     UriBuilder builder = new UriBuilder(url);
                     // Port -1 drops the port from the built URL, so a default port in the input is
                     // not written out explicitly.
-                    builder.Port = -1;
+                    if (builder.Uri.IsDefaultPort) builder.Port = -1;
                     NameValueCollection query = HttpUtility.ParseQueryString(builder.Query);
                     if (license_id != "") query["license_code"] = license_id;
                     if (client_name != "") query["client_name"] = client_name;
@@ -309,7 +309,7 @@ namespace DMSHelper
                     client.DefaultRequestHeaders.Authorization = authenticationValue;
 
                     UriBuilder builder = new UriBuilder(url);
-                    builder.Port = -1;
+                    if (builder.Uri.IsDefaultPort) builder.Port = -1;
                     NameValueCollection query = HttpUtility.ParseQueryString(builder.Query);
                     query["license_code"] = license_id;
                     query["client_name"] = client_name;

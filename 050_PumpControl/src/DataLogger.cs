@@ -211,8 +211,9 @@ namespace PumpControl
         {
             try
             {
-                // With overwrite set to true, an existing file with the target name is replaced.
-                System.IO.File.Move(oldFilepath, newFilepath, true);
+                // An existing file with the target name is replaced.
+                if (System.IO.File.Exists(newFilepath)) System.IO.File.Delete(newFilepath);
+                System.IO.File.Move(oldFilepath, newFilepath);
 
                 logger.Info($"Data Logger. Rename file '{oldFilepath}' to '{newFilepath}'");
             }
@@ -493,7 +494,7 @@ namespace PumpControl
             data.Append(multiPumpControl.MultiPumpData.PressureMaxD.Unit + Settings.DataSeparator);
             data.Append(multiPumpControl.MultiPumpData.PressureAverageD.Unit + Settings.DataSeparator);
             data.Append(multiPumpControl.MultiPumpData.CombinedPumpRateD.Unit + Settings.DataSeparator);
-            data.Append(multiPumpControl.MultiPumpData.CombinedPumpTotal.Unit);
+            data.Append(multiPumpControl.MultiPumpData.CombinedPumpTotalD.Unit);
 
             data.Append(System.Environment.NewLine);
             return data.ToString();

@@ -2,6 +2,7 @@ using System.Diagnostics;
 using CloudServiceClient;
 using dbl;
 using dbl.Models;
+using ChannelModel = dbl.Models.ChannelModel;
 using NLog;
 using PumpControl.Models;
 
@@ -56,8 +57,8 @@ namespace PumpControl
             AppSettings appSettings = multiPumpControl.AppSettings;
             DB = new DB(multiPumpControl.AppSettings.DBConnectionString);
             DB2 = new DB(multiPumpControl.AppSettings.DBConnectionString);
-            CloudExport = new CloudExport(new CloudServiceClient.DmsCloudServiceClient(multiPumpControl.AppSettings.CloudApiBaseAddress));
-            CloudExport2 = new CloudExport(new CloudServiceClient.DmsCloudServiceClient(multiPumpControl.AppSettings.CloudApiBaseAddress));
+            CloudExport = new CloudExport(new CloudServiceClient.SolrifenCloudServiceClientExt(multiPumpControl.AppSettings.CloudApiBaseAddress));
+            CloudExport2 = new CloudExport(new CloudServiceClient.SolrifenCloudServiceClientExt(multiPumpControl.AppSettings.CloudApiBaseAddress));
 
             // Start-up order matters: the license must be loaded and the DB initialized before the
             // pump-data job starts. The pump-data job also waits for the first device's settings
@@ -506,24 +507,24 @@ namespace PumpControl
             // Clear the one-job password from any earlier export before a new one begins.
             Data.CloudOJP = "";
             Data.CloudOJPLink = "";
-            var response = new CloudServiceClient.Messages.Responses.ShortResponse { ExportState = CloudServiceClient.Enums.ExportStates.InProgress };
+            var response = new CloudServiceClient.Messages.Responses.ShortResponse { ExportState = CloudServiceClient.Enums.ExportStates.Exporting };
             // The outer loop restarts the export whenever polling ends in anything other than
-            // Idle. Examples are an error state or missing internet, which wait 10 s before
+            // Completed. Examples are an error state or missing internet, which wait 10 s before
             // retrying.
-            while (response.ExportState != CloudServiceClient.Enums.ExportStates.Idle && !token.IsCancellationRequested)
+            while (response.ExportState != CloudServiceClient.Enums.ExportStates.Completed && !token.IsCancellationRequested)
             {
                 if (CloudExport!.Data.InternetConnection)
                 {
                     response = await CloudExport!.StartExportAsync(JobIdentifier);
 
                     List<string> previousWarnings = new();
-                    while (response.ExportState == CloudServiceClient.Enums.ExportStates.InProgress && !token.IsCancellationRequested) //в процессе
+                    while (response.ExportState == CloudServiceClient.Enums.ExportStates.Exporting && !token.IsCancellationRequested) //в процессе
                     {
                         await Helper.Delay(TimeSpan.FromSeconds(1), token);
                         // The status is polled every second with the job's time bounds and the
                         // DB's current time. The last argument is passed as 30.
                         response = await CloudExport!.GetExportState(JobIdentifier, DB!.Job.StartDateTime, DB.Job.LastRecordTime, DB.Job.PreviousRecordTime, DB.DateTimeNow(), 30);
-                        if (response.ExportState == CloudServiceClient.Enums.ExportStates.InProgress) //всё ещё в процессе
+                        if (response.ExportState == CloudServiceClient.Enums.ExportStates.Exporting) //всё ещё в процессе
                         {
                             Data.CloudOJP = response.OneJobPassword;
                             Data.CloudOJPLink = response.OneJobPasswordLink;
@@ -563,7 +564,7 @@ namespace PumpControl
                             }
                             previousWarnings = response.Warnings;
                         }
-                        else if (response.ExportState == CloudServiceClient.Enums.ExportStates.Idle)
+                        else if (response.ExportState == CloudServiceClient.Enums.ExportStates.Completed)
                         {
                             Data.CloudExportState = DbLoggerAndCloudData.CloudStates.Idle;
                         }
@@ -582,7 +583,7 @@ namespace PumpControl
                                     DiagMessageModel.MessageType.Error, true, "");
                     await Helper.Delay(TimeSpan.FromSeconds(10), token);
                 }
-                // No extra wait once the service reports Idle, because the loop exits right away.
+                // No extra wait once the service reports Completed, because the loop exits right away.
                 if (Data.CloudExportState != DbLoggerAndCloudData.CloudStates.Idle)
                     await Helper.Delay(TimeSpan.FromSeconds(1), token);
             }
@@ -927,19 +928,19 @@ namespace PumpControl
         {
             Debug.WriteLine("Pump data, export to cloud started. Job ID: " + JobIdentifier);
             logger.Info("Pump data, export to cloud started. Job ID: " + JobIdentifier);
-            var response = new CloudServiceClient.Messages.Responses.ShortResponse { ExportState = CloudServiceClient.Enums.ExportStates.InProgress };
-            while (response.ExportState != CloudServiceClient.Enums.ExportStates.Idle && !token.IsCancellationRequested)
+            var response = new CloudServiceClient.Messages.Responses.ShortResponse { ExportState = CloudServiceClient.Enums.ExportStates.Exporting };
+            while (response.ExportState != CloudServiceClient.Enums.ExportStates.Completed && !token.IsCancellationRequested)
             {
                 if (CloudExport2!.Data.InternetConnection)
                 {
                     response = await CloudExport2!.StartExportAsync(JobIdentifier);
 
                     List<string> previousWarnings = new();
-                    while (response.ExportState == CloudServiceClient.Enums.ExportStates.InProgress && !token.IsCancellationRequested) //в процессе
+                    while (response.ExportState == CloudServiceClient.Enums.ExportStates.Exporting && !token.IsCancellationRequested) //в процессе
                     {
                         await Helper.Delay(TimeSpan.FromSeconds(1), token);
                         response = await CloudExport2!.GetExportState(JobIdentifier, DB2!.Job.StartDateTime, DB2.Job.LastRecordTime, DB2.Job.PreviousRecordTime, DB2.DateTimeNow(), 30);
-                        if (response.ExportState == CloudServiceClient.Enums.ExportStates.InProgress) //всё ещё в процессе
+                        if (response.ExportState == CloudServiceClient.Enums.ExportStates.Exporting) //всё ещё в процессе
                         {
                             // This checks the first cloud client's connection flag, not
                             // CloudExport2's.
@@ -975,7 +976,7 @@ namespace PumpControl
                             }
                             previousWarnings = response.Warnings;
                         }
-                        else if (response.ExportState == CloudServiceClient.Enums.ExportStates.Idle)
+                        else if (response.ExportState == CloudServiceClient.Enums.ExportStates.Completed)
                         {
                             Data.CloudExportState2 = DbLoggerAndCloudData.CloudStates.Idle;
                         }

@@ -1,8 +1,7 @@
 using NLog;
 using PumpControl.Comm.GoesModbus;
-using PumpControl.Commands.DeviceCommands;
+using static PumpControl.Commands.DeviceCommands;
 using PumpControl.Models;
-using PumpControl.Services.ConfigLoaders;
 using System;
 using System.IO.Ports;
 using System.Threading;

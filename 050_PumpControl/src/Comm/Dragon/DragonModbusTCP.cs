@@ -4,8 +4,7 @@ using static PumpControl.Comm.DeviceComm;
 using FluentModbus;
 using System.Threading.Tasks;
 using System.Threading;
-using PumpControl.Commands.DeviceCommands;
-using PumpControl.Helpers;
+using static PumpControl.Commands.DeviceCommands;
 using System.Net.Sockets;
 using System.Net;
 using System.Runtime.InteropServices;
@@ -17,6 +16,8 @@ using NLog;
 
 namespace PumpControl.Comm.Dragon
 {
+    using Commands = PumpControl.Commands.DeviceCommands.Commands;
+
     public class DragonModbusTCP : DeviceComm
     {
         /// <summary>

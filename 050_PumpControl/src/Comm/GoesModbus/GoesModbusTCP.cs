@@ -1,6 +1,6 @@
 using FluentModbus;
 using NLog;
-using PumpControl.Commands.DeviceCommands;
+using static PumpControl.Commands.DeviceCommands;
 using PumpControl.Models;
 using System;
 using System.Collections.Generic;
@@ -12,6 +12,8 @@ using System.Threading.Tasks;
 
 namespace PumpControl.Comm.GoesModbus
 {
+    using Commands = PumpControl.Commands.DeviceCommands.Commands;
+
     public class GoesModbusTCP : DeviceComm
     {
         private static readonly NLog.Logger logger = LogManager.GetCurrentClassLogger();

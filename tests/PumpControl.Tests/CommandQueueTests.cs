@@ -1,0 +1,64 @@
+using PumpControl.Models;
+using PumpControllerStandIns;
+using Xunit;
+using static PumpControl.Commands.DeviceCommands;
+using static PumpControl.Tests.TestSupport;
+
+namespace PumpControl.Tests
+{
+    using Commands = PumpControl.Commands.DeviceCommands.Commands;
+
+    public class CommandQueueTests
+    {
+        [Fact]
+        public void FullQueueDropsCommands_SameCommandQueuedAtMostTwice_NoControlNoQueue()
+        {
+            var device = NewDevice(DeviceSettings.CommTypes.GOESModbusTCP, 1);
+            var offered = 0;
+            device.DeviceCommands.NewCommand += () => offered++;
+
+            device.DeviceCommands.SendCommand(new CommandModel(Commands.GearUp));
+            Assert.Equal(0, offered);
+
+            device.DeviceData.Connected = true;
+            device.DeviceData.IsActive = true;
+            for (int i = 0; i < 3; i++)
+                device.DeviceCommands.SendCommand(new CommandModel(Commands.GearUp));
+            var others = new[] { Commands.GearDown, Commands.ResetTotalizer, Commands.CalHighPressure, Commands.ITRToggle, Commands.LockupInhibit, Commands.IstandNeutral, Commands.EngineSpeedUp, Commands.EngineSpeedDown, Commands.CPumpSpeedUp };
+            foreach (var command in others)
+                device.DeviceCommands.SendCommand(new CommandModel(command, 1f));
+
+            Assert.Equal(12, offered);
+            var taken = 0;
+            while (device.DeviceCommands.GetCommandToWrite(out var command))
+            {
+                Assert.NotEqual(Commands.CPumpSpeedUp, command.Command);
+                taken++;
+            }
+            Assert.Equal(10, taken);
+
+            device.DeviceData.Connected = false;
+            device.DeviceCommands.SendCommand(new CommandModel(Commands.TakeControl, CommandModes.Set));
+            Assert.False(device.DeviceCommands.GetCommandToWrite(out _));
+        }
+
+        [Fact]
+        public void RefusedConnection_GivesUpAfterFiveTries()
+        {
+            int port;
+            using (var closed = new GoesPump()) port = closed.Port;
+            var device = NewDevice(DeviceSettings.CommTypes.GOESModbusTCP, port);
+            device.Start();
+            try
+            {
+                WaitFor(() => device.DeviceData.ConnectingFailed, 15000, "giving up");
+                Assert.False(device.DeviceData.Connected);
+                Assert.Contains("Connecting/reading error", device.DeviceData.ErrorMessage);
+            }
+            finally
+            {
+                device.Stop();
+            }
+        }
+    }
+}
