@@ -25,6 +25,10 @@ namespace DormeVan.DatabaseConnection
 		/// authentication.
 		/// </summary>
 		private const int SQL_AUTH = 1;
+		/// <summary>
+		/// Characters the native getters may write into an output buffer, terminator included.
+		/// </summary>
+		private const int NativeBufferCapacity = 256;
 
 		#region Imports
 
@@ -100,7 +104,7 @@ namespace DormeVan.DatabaseConnection
 
 			// One buffer is reused for every native call; each call must overwrite it, or ToString
 			// would return the previous value.
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder stringBuilder = new StringBuilder(NativeBufferCapacity);
 			if (!GetServerName(stringBuilder, (int)databaseLocation))
 			{
 				return null;
@@ -191,7 +195,7 @@ namespace DormeVan.DatabaseConnection
 		/// <returns>The name of the server defined in the connection file.</returns>
 		public static string GetCurrentServerName()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder stringBuilder = new StringBuilder(NativeBufferCapacity);
 			if (GetServerName(stringBuilder, (int)GetDatabaseLocation()))
 			{
 				return stringBuilder.ToString();
@@ -205,7 +209,7 @@ namespace DormeVan.DatabaseConnection
 		/// <returns>The name of the instance defined in the connection file.</returns>
 		public static string GetCurrentServerInstanceName()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder stringBuilder = new StringBuilder(NativeBufferCapacity);
 			if (GetServerInstanceName(stringBuilder, (int)GetDatabaseLocation()))
 			{
 				return stringBuilder.ToString();

@@ -76,7 +76,7 @@ namespace EvtaTix.Data
 
             if (!Blob.BlobsAreEqual(
                     bytes.Take(MagicNumberLength).ToList(),
-                    Encoding.ASCII.GetBytes("EvtaTix").ToList()))
+                    Encoding.ASCII.GetBytes("EvtaTix\0\0\0").ToList()))
             {
                 throw new InvalidDataException("Expected ASCII magic number 'EvtaTix'");
             }
@@ -162,7 +162,7 @@ namespace EvtaTix.Data
                                         GetNumBytesToRepresentSnapshotBytes(Snapshots.Count) +
                                         GetNumBytesToRepresentEcgSampleData(EcgSamples.Count, BitsPerSample));
 
-            result.AddRange(Encoding.ASCII.GetBytes("EvtaTix"));
+            result.AddRange(Encoding.ASCII.GetBytes("EvtaTix\0\0\0"));
 			
 			if (result.Count != MagicNumberLength)
             {

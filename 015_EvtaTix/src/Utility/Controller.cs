@@ -113,7 +113,7 @@ namespace EvtaTix.Utility
                     else
                     {
                         // An empty result falls back to the latest stored ECG for the visit.
-                        var blobObject = EcgBlobObject.FromBlob(_repository.GetEcg(patVisitId, latest: true).EcgData);
+                        var blobObject = EcgBlobObject.FromBlob(_repository.GetEcg(patVisitId, includeEcg: true).EcgData);
                         _logger.Debug($"Creating report from data in repository for visit {patVisitId}.");
                         await ReportUtility.MakeReportAsync(blobObject);
                     }

@@ -4,7 +4,6 @@ using System.Windows.Media;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using log4net;
 
 namespace EvtaTix.Utility
 {

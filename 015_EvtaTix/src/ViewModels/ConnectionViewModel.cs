@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using EvtaTix.Ascent.Common.Utility;
-using EvtaTix.Ascent.Common.Wpf.Controls.Core;
 using EvtaTix.Ascent.Common.Wpf.Mvvm;
 using EvtaTix.Ascent.Common.Wpf.Utility;
 using EvtaTix.Ascent.Device.Enums;

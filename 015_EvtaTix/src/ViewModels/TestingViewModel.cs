@@ -375,7 +375,7 @@ namespace EvtaTix.ViewModels
                 if (error != EvtaTix.Ascent.Device.Enums.VWFAErrorId.NoError) return;
                 error = _vwfa.Ping(token);
                 if (error != EvtaTix.Ascent.Device.Enums.VWFAErrorId.NoError) return;
-                _vwfa.StartSampling(false);
+                error = _vwfa.StartSampling(false);
                 if (error != EvtaTix.Ascent.Device.Enums.VWFAErrorId.NoError) return;
                 HookEvents();
             }

@@ -117,7 +117,7 @@ namespace EvtaTix.Ascent.Common.Wpf.Controls
 
             // Passing false lets derived PopupControl and UserControl types match. The first match
             // in depth-first order wins.
-            var typedControl = contentElement.FindDescendantByType<PopupControl>(false);
+            Control typedControl = contentElement.FindDescendantByType<PopupControl>(false);
             if (typedControl == null)
             {
                 // This is for all the existing popups with a DataTemplate instead of a derived content type.

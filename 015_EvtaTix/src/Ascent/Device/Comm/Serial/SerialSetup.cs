@@ -161,7 +161,7 @@ namespace EvtaTix.Ascent.Device.Comm.Serial
             var b = 0;
 
             var protocolId = blob[b++];
-            var baudRate = Blob.GetValue(blob, b, 4);
+            var baudRate = Blob.GetValue(blob, b, 4, false, false);
             b += 4;
             var dataBits = blob[b++];
             var parity = (Parity)blob[b++];
@@ -201,7 +201,7 @@ namespace EvtaTix.Ascent.Device.Comm.Serial
             var blob = new List<byte>();
 
             blob.Add((byte)DeviceProtocolId);
-            Blob.AddValue(BaudRate, blob, 4);
+            Blob.AddValue(BaudRate, blob, 4, false);
             blob.Add((byte)DataBits);
             blob.Add((byte)parity);
             blob.Add((byte)stopBits);

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using EvtaTix.Ascent.Device.Enums;
 using EvtaTix.Properties;
-using ZephyrAPI;
 
 namespace EvtaTix.Ascent.Device.VWFA.Zephyr
 {
