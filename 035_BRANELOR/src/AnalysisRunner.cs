@@ -112,6 +112,7 @@ internal sealed class AnalysisRunner : ICrashReporter
 	/// instance.
 	/// </summary>
 	internal static readonly AnalysisReporter	reporter					= new AnalysisReporter();
+	internal static AnalysisReporter			Analysis					{ get { return reporter; } }
 
 	private ServiceHost						communicator;
 	private string							communication_uri;

@@ -28,7 +28,7 @@ internal sealed class TaperSetKeyword : GeometrySectionBase
         // Add each generated taper set.
         foreach (Tuple<string, BRANELOR.Cyrarex.RKSolver.GeometricInfo> taperSet in BRANELOR.Cyrarex.RKSolver.FEMeshDef.GenerateTaperSets(BoundStorage))
         {
-            this.ol(taperSet.Item1, taperSet.Item2);
+            this.UpdateGeomSetKeywords(taperSet.Item1, taperSet.Item2);
         }
     }
 }

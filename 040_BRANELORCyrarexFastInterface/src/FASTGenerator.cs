@@ -96,7 +96,7 @@ namespace BRANELOR.Cyrarex.FastInterface
                     // Only the first line carrying InputFile is used.
                     if (lineStorage.GetEntryValue("InputFile", out AeroDynInputFile))
                     {
-                        AeroDynInputFile = CommonOperations.NormalizePath(AeroDynInputFile);
+                        if (CommonOperations.IsPathAbsolute(AeroDynInputFile)) { AeroDynInputFile = CommonOperations.NormalizePath(AeroDynInputFile); }
                         if (!CommonOperations.IsValidPath(AeroDynInputFile, false))
                         {
                             throw new Exception("$AERODYN: *GENERAL: AeroDyn Input file name specified is not a valid path.");

@@ -97,7 +97,7 @@ namespace BRANELOR.Cyrarex.PreKey
             // and its number of rows and columns
             try
             {
-                range = xlWorksheet.Range[worksheetRange];
+                range = xlWorksheet[worksheetRange];
                 rangeRowsCount = range.Rows.Count;
                 rangeColumnsCount = range.Columns.Count;
             }

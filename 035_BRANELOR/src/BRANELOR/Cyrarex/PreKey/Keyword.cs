@@ -329,8 +329,8 @@ namespace BRANELOR.Cyrarex.PreKey
 
         private bool IsExpandable(KeywordLineStorage line)
         {
-            // Only an OwnParameters line holding exactly one entry can be an include.
-            if (line == null || line.Content == null || line.Content.Count != 1 || line.Content[0] == null || line.Type != SyntaxLineType.OwnParameters)
+            // Only a matched line holding exactly one entry can be an include.
+            if (line == null || line.Content == null || line.Content.Count != 1 || line.Content[0] == null || line.Type != SyntaxLineType.Matched)
                 return false;
 
             KeywordEntrySyntax entrySyntax = line.Content[0].EntrySyntax;

@@ -308,7 +308,7 @@ namespace BRANELOR.Cyrarex.PreKey
                         {
                             // One error is raised for each unresolved sub set in every set that
                             // has any.
-                            AnalysisRunner.Analysis.AddMessage(AnalysisMessageTypes.Error, String.Format("The undeclared set {0} is used in {1}, and this set is assumed as empty set.", i.SetName, j), GetKeywordText(), -1);
+                            AnalysisRunner.Analysis.AddMessage(AnalysisMessageTypes.Error, String.Format("The undeclared set {0} is used in {1}, and this set is assumed as empty set.", j, i.SetName), GetKeywordText(), -1);
                         }
                     }
 

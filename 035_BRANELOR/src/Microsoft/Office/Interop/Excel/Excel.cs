@@ -62,7 +62,7 @@ namespace Microsoft.Office.Interop.Excel
         /// </summary>
         [IndexerName("_Default")]
         [DispId(0)]
-        object this[[In, Optional, MarshalAs(UnmanagedType.Struct)] object RowIndex, [In, Optional, MarshalAs(UnmanagedType.Struct)] object ColumnIndex]
+        dynamic this[[In, Optional, MarshalAs(UnmanagedType.Struct)] object RowIndex, [In, Optional, MarshalAs(UnmanagedType.Struct)] object ColumnIndex]
         {
             [DispId(0), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
             [return: MarshalAs(UnmanagedType.Struct)]
@@ -177,7 +177,7 @@ namespace Microsoft.Office.Interop.Excel
         /// </summary>
         [IndexerName("_Default")]
         [DispId(0)]
-        object this[[In, MarshalAs(UnmanagedType.Struct)] object Index]
+        dynamic this[[In, MarshalAs(UnmanagedType.Struct)] object Index]
         {
             [DispId(0), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
             [return: MarshalAs(UnmanagedType.IDispatch)]
@@ -235,6 +235,10 @@ namespace Microsoft.Office.Interop.Excel
         [DispId(16387)]
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         bool IsError([In, MarshalAs(UnmanagedType.Struct)] object Arg1);
+
+        [DispId(16386)]
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        bool IsNA([In, MarshalAs(UnmanagedType.Struct)] object Arg1);
     }
 
     #endregion WorksheetFunction
