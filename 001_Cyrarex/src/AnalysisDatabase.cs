@@ -280,26 +280,26 @@ sealed class AnalysisDatabase : IDebugReporter, IRunnable, IDisposable
 				using (SQLiteTransactionEx transaction = m_EventLogDoubleBufHelper.Begin(false))
 				{
 					Guid submitterId = GetOrCreateOwnerId(job.GetSubmitterHost(), job.GetSubmitterUser());
-					Guid runnerId = GetOrCreateOwnerId(job.GetRunnerHost(), job.GetRunnerUser());
+					Guid runnerId = GetOrCreateOwnerId(job.OwnerDomain, job.OwnerName);
 					using (SQLiteCommand command = new SQLiteCommand(transaction.GetConnection()))
 					{
 						command.CommandText = string.Format(StringResolver.ResolveString(-1018590577), new object[]
 						{
-							job.GetId(),
-							HashName(job.GetFileName()),
-							HashName(job.GetArguments()),
-							(int)job.GetJobType(),
-							HashName(job.GetGroupName()),
-							(int)job.GetPriority(),
-							(int)job.GetAnalysisMode(),
+							job.JobID,
+							HashName(job.Name),
+							HashName(job.ProjectFile),
+							(int)job.JobType,
+							HashName(job.JobRoot),
+							(int)job.Priority,
+							(int)job.Mode,
 							(int)job.GetOptions(),
-							(int)job.GetState(),
+							(int)job.State,
 							submitterId,
 							runnerId
 						});
-						command.Parameters.Add(new SQLiteParameter(StringResolver.ResolveString(-1018579540), job.GetFileName()));
-						command.Parameters.Add(new SQLiteParameter(StringResolver.ResolveString(-1018579619), job.GetArguments() ?? string.Empty));
-						command.Parameters.Add(new SQLiteParameter(StringResolver.ResolveString(-1018579634), job.GetGroupName() ?? string.Empty));
+						command.Parameters.Add(new SQLiteParameter(StringResolver.ResolveString(-1018579540), job.Name));
+						command.Parameters.Add(new SQLiteParameter(StringResolver.ResolveString(-1018579619), job.ProjectFile ?? string.Empty));
+						command.Parameters.Add(new SQLiteParameter(StringResolver.ResolveString(-1018579634), job.JobRoot ?? string.Empty));
 						command.ExecuteNonQuery();
 					}
 					transaction.Complete();

@@ -17,12 +17,8 @@ static class ClientFactory
             return null;
         }
 
-        // Email and case ID are lowercased into the URI path; both must be non-null or ToLower
-        // throws.
-        string clientId = userEmail.ToLower();
-        string sessionId = caseID.ToLower();
-        var uri = new Uri(
-            $"http://CodeValet.{CyrarexGlobalConfig.Default.GetCommunicationsBaseAddress()}/CodeValet/CodeValetContractAnalysisLauncherService.svc/{clientId}/{sessionId}");
+        // The launcher of the logged-on user listens at the well-known base address.
+        var uri = new Uri(CyrarexGlobalConfig.Default.GetCommunicationsBaseAddress() + "AnalysisLauncherService");
         var endpoint = new EndpointAddress(uri);
         return new AnalysisLauncherServiceClient(CyrarexGlobalConfig.Default.GetCommunicationBinding(), endpoint);
     }

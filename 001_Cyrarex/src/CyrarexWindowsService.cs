@@ -223,13 +223,16 @@ public sealed class CyrarexWindowsService : ServiceBase, ICrashReporter, IDebugR
                 this.fixsrvcho.AddServiceEndpoint(typeof(IExecutionEngineService), CyrarexGlobalConfig.Default.GetCommunicationBinding(), this.fixs);
                 var discoveryBehavior = new ServiceDiscoveryBehavior();
                 // Announcements go out over UDP so listening clients learn when this host comes
-                // online or goes offline.
-                discoveryBehavior.AnnouncementEndpoints.Add(new UdpAnnouncementEndpoint());
+                // online or goes offline. Mono has no UDP discovery: there the registration with
+                // the ServiceDiscoverer below is how clients find the host.
+                if (!ServiceLauncher.IsMono())
+                    discoveryBehavior.AnnouncementEndpoints.Add(new UdpAnnouncementEndpoint());
                 this.fixsrvcho.Description.Behaviors.Add(discoveryBehavior);
 
                 // The UDP discovery endpoint lets clients probe for the service. It is added
                 // before the loop below, so it also receives the endpoint extension.
-                this.fixsrvcho.AddServiceEndpoint(new UdpDiscoveryEndpoint());
+                if (!ServiceLauncher.IsMono())
+                    this.fixsrvcho.AddServiceEndpoint(new UdpDiscoveryEndpoint());
 
                 var endopointBehavior = new EndpointDiscoveryBehavior();
                 // The extension tells discovering clients whether the service runs interactively,

@@ -24,6 +24,14 @@ static class ServiceLauncher
     public static extern bool AllocConsole();
     [System.Runtime.InteropServices.DllImport("kernel32.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Winapi, ExactSpelling = false, EntryPoint = "FreeConsole", PreserveSig = true, SetLastError = true)]
     public static extern bool FreeConsole();
+    /// <summary>
+    /// True under Mono, which has no kernel32 console calls and reports no interactive session;
+    /// there the process already writes to the terminal it was started from.
+    /// </summary>
+    internal static bool IsMono()
+    {
+        return Type.GetType("Mono.Runtime") != null;
+    }
     public static bool IsConsole()
     {
         return isConsole;
@@ -69,15 +77,15 @@ static class ServiceLauncher
         SetServiceName("None");
         SetAppName("None");
         SetAppPath("None");
-        // Console mode needs an interactive session and "-u" as the first argument; any other
-        // launch runs as a real service.
-        if (Environment.UserInteractive && args.Length != 0 && args[0] == "-u")
+        // Console mode needs an interactive session (or Mono) and "-u" as the first argument; any
+        // other launch runs as a real service.
+        if ((Environment.UserInteractive || IsMono()) && args.Length != 0 && args[0] == "-u")
         {
             try
             {
                 // AttachConsole(-1) reuses the parent's console; only if that fails is a new one
                 // allocated. IsConsole stays false if both fail, which makes logging silent.
-                SetIsConsole(AttachConsole(-1));
+                SetIsConsole(IsMono() || AttachConsole(-1));
                 if (!IsConsole())
                 {
                     SetIsConsole(AllocConsole());
@@ -85,9 +93,10 @@ static class ServiceLauncher
 
                 if (args.Length >= 2)
                 {
-                    // The version argument must look like "a1.b2.3" or "a1.b2.3C"; the app name is
-                    // the part before the last dot, e.g. "a1.b2".
-                    if (Regex.IsMatch(args[1], @"^[a-z]\d+\.[a-z]\d+\.\d+[A-Z]?$"))
+                    // The version argument must look like "a1.b2.3" or "a1.b2.3C", or be the numeric
+                    // version the other parts pass, e.g. "8.10.4.19211"; the app name is the part
+                    // before the last dot, e.g. "a1.b2" or "8.10.4".
+                    if (Regex.IsMatch(args[1], @"^[a-z]?\d+\.[a-z]?\d+\.\d+(\.\d+)?[A-Z]?$"))
                     {
                         SetAppPath(args[1]);
                         SetAppName(args[1].Substring(0, args[1].LastIndexOf('.')));
@@ -199,7 +208,10 @@ static class ServiceLauncher
                 // Waits for one more key so the output stays readable before the console is freed.
                 Console.ReadKey(true);
                 Thread.Sleep(500);
-                FreeConsole();
+                if (!IsMono())
+                {
+                    FreeConsole();
+                }
             }
         }
     }

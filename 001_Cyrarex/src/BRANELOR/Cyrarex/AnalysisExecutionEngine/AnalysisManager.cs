@@ -166,11 +166,11 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
 		/// <param name="options">The options of the analysis</param>
 		/// <returns></returns>
 		public bool StartAnalysis(string file, AnalysisModes mode, AnalysisOptions options
-			, string userDomain, string userName)
+			, string userName, string userDomain)
         {
             var mon = GetMonitorService(file);
             // Returns false without starting when the file name is blank.
-            return ((null != mon) && mon.Start(mode, options, userDomain, userName));
+            return ((null != mon) && mon.Start(mode, options, userName, userDomain));
         }
 
         /// <summary>Notification that we should start monitoring for Analysis endpoints</summary>

@@ -1131,8 +1131,12 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
             
             var serviceDiscoveryBehavior = new ServiceDiscoveryBehavior();
             _serviceHost.Description.Behaviors.Add(serviceDiscoveryBehavior);
-            _serviceHost.AddServiceEndpoint(new UdpDiscoveryEndpoint());
-            serviceDiscoveryBehavior.AnnouncementEndpoints.Add(new UdpAnnouncementEndpoint());
+            // Mono has no UDP discovery; there AnnounceToUI's registration is how UIs find the monitor.
+            if (!ServiceLauncher.IsMono())
+            {
+                _serviceHost.AddServiceEndpoint(new UdpDiscoveryEndpoint());
+                serviceDiscoveryBehavior.AnnouncementEndpoints.Add(new UdpAnnouncementEndpoint());
+            }
 
             var edb = new EndpointDiscoveryBehavior();
             // The model file path is the discovery scope, so UI clients can look up the monitor

@@ -153,7 +153,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
         #region File Access Services
         public string[] GetProjectElements(string projectRoot, int skip, int take, bool looseElementsOnly)
         {
-            DebugReport("ee_mdPreGetPjElts", projectRoot, skip, take, looseElementsOnly);
+            DebugReport(Rsx.GetString("ee_mdPreGetPjElts"), projectRoot, skip, take, looseElementsOnly);
             try
             {
                 // The cast lets Select project each element to its file name; the names come back
@@ -502,7 +502,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                 if (j != null)
                 {
                     // The flag picks the analysis mode: post-processing only or a full run.
-                    if (j.BeginJob((postProcessingOnly ? AnalysisModes.PostProcess : AnalysisModes.Full), verbose, userName, userDomain))
+                    if (j.BeginJob((postProcessingOnly ? AnalysisModes.PostProcessing : AnalysisModes.Full), verbose, userName, userDomain))
                     {
                         DebugReport(Rsx.GetString("ee_mdSuccStartJb"), j.Name, j.State);
                         return true;
@@ -609,7 +609,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                     {
                         j.SetOwner(userName, userDomain);
                     }
-                    return j.BeginFiles(files, runDependents, (postProcessingOnly ? AnalysisModes.PostProcess : AnalysisModes.Full));
+                    return j.BeginFiles(files, runDependents, (postProcessingOnly ? AnalysisModes.PostProcessing : AnalysisModes.Full));
                 }
             }
             catch (Exception e)

@@ -63,6 +63,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
       {
         _amgr = AnalysisManager.GetInstance();
         _cbmg = CyrarexCallbackManager.GetInstance();
+        _edb = AnalysisDatabase.GetInstance();
 
         _SetLock(new ReaderWriterResourceLock());
 
@@ -160,7 +161,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
       {
         // Add throws on a duplicate id, so a job can be registered only once until it is removed
         // or Stop2 clears the cache.
-        _ExecutionJobs.Add(_job.getID(), _job);
+        _ExecutionJobs.Add(_job.JobID, _job);
       }
 
       if (_shouldSerialize)
@@ -169,7 +170,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
       }
     }
 
-    public void removeExecutionJob(IEnumerable<Guid> _jobIDs)
+    public void DeleteJobs(IEnumerable<Guid> _jobIDs)
     {
       List<Guid> _cleanupIDs = null;
 
@@ -181,7 +182,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
         {
           if (_ExecutionJobs.ContainsKey(_id))
           {
-            List<ExecutionElement> _groupElements = _ExecutionJobs[_id].getElements().Values.ToList();
+            List<ExecutionElement> _groupElements = _ExecutionJobs[_id].GetElements().Values.ToList();
             _freedElements.AddRange(_groupElements);
             // Each removed job drops its lease on its elements before the job itself leaves the
             // dictionary, so the lease check below sees the final state.
@@ -513,7 +514,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
     {
       // Picks among active jobs by lowest state first, then highest priority; returns null when no
       // job is active, which makes the worker sleep.
-      return _ExecutionJobs.Where((e) => e.Value.isActive()).OrderBy((e) => e.Value.getState()).ThenByDescending((e) => e.Value.getPriority()).Select((e) => e.Value).FirstOrDefault();
+      return _ExecutionJobs.Where((e) => e.Value.isActive()).OrderBy((e) => e.Value.State).ThenByDescending((e) => e.Value.Priority).Select((e) => e.Value).FirstOrDefault();
     }
 
     /// <summary>
@@ -672,7 +673,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                   else
                   {
                     // A full drive ends the whole job, not just this element.
-                    _job.notifyCompleted(string.Format(@"no enough space on drive {0}", _driveLetter), null, null);
+                    _job.EndJob(string.Format(@"no enough space on drive {0}", _driveLetter));
                   }
                 }
               }
@@ -680,13 +681,13 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
 
             if (_isValid)
             {
-              if (_amgr.StartAnalysis(_element.GetFileName(), _job.getAssessment(), _job.getHistoryManager(), _job.getQueue(), _job.getPriorityName()))
+              if (_amgr.StartAnalysis(_element.GetFileName(), _job.Mode, _job.GetOptions(), _job.OwnerName, _job.OwnerDomain))
               {
-                LogMessage("Start execution: {0}, priority: {1}, queue: {2}", new object[] { _element.GetFileName(), _job.getPriorityName(), _job.getQueue() });
+                LogMessage("Start execution: {0}, priority: {1}, queue: {2}", new object[] { _element.GetFileName(), _job.Priority, _job.Name });
               }
               else
               {
-                LogMessage("Staring execution FAILED: {0}, priority: {1}, queue: {2}", new object[] { _element.GetFileName(), _job.getPriorityName(), _job.getQueue() });
+                LogMessage("Staring execution FAILED: {0}, priority: {1}, queue: {2}", new object[] { _element.GetFileName(), _job.Priority, _job.Name });
               }
             }
             else

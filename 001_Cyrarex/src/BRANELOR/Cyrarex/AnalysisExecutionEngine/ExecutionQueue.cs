@@ -271,7 +271,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                     // getSuccessors also requeues each dependent, recursively, removing it from
                     // the queues and marking it with the message.
                     IEnumerable<ExecutionElement> skipped = this.getSuccessors(element, completionMessage);
-                    CyrarexCallbackManager.GetInstance().NotifyJobElementsSkipped(this.m_Job.GetIdentity(), skipped.Select(m => m.GetFileName()), completionMessage);
+                    CyrarexCallbackManager.GetInstance().NotifyJobElementsSkipped(this.m_Job.JobID, skipped.Select(m => m.GetFileName()), completionMessage);
                 }
 
                 this.notifyOfQueueProgressUpdate();
@@ -329,11 +329,11 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
 
             if (this.IsBusy())
             {
-                this.reportDebug("'{0}' :: Dequeueing failed - queue is being processed", this.m_Job.GetUuid());
+                this.reportDebug("'{0}' :: Dequeueing failed - queue is being processed", this.m_Job.JobID);
                 return (false);
             }
 
-            this.reportDebug("'{0}' :: Dequeueing runnables (loops, manipulation, and restarting tasks)", this.m_Job.GetUuid());
+            this.reportDebug("'{0}' :: Dequeueing runnables (loops, manipulation, and restarting tasks)", this.m_Job.JobID);
 
             using (this.m_Job.GetLockPolicy().WaitToRead())
             {
@@ -373,11 +373,11 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
 
             if (this.IsBusy() && canceled == null)
             {
-                this.reportDebug("'{0}' :: Failed to requeue cancelled Jobs because the queue is being processed.", new object[] { this.m_Job.GetUuid() });
+                this.reportDebug("'{0}' :: Failed to requeue cancelled Jobs because the queue is being processed.", new object[] { this.m_Job.JobID });
                 return (false);
             }
 
-            this.reportDebug("'{0}' :: Requeueing cancelled element(s)", new object[] { this.m_Job.GetUuid() });
+            this.reportDebug("'{0}' :: Requeueing cancelled element(s)", new object[] { this.m_Job.JobID });
 
             using (this.m_Job.GetLockPolicy().WaitToRead())
             {
@@ -428,7 +428,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
 
         internal void Clear()
         {
-            this.reportDebug("'{0}' :: Attempting to clear queue...", this.m_Job.GetUuid());
+            this.reportDebug("'{0}' :: Attempting to clear queue...", this.m_Job.JobID);
 
             using (this.GetResourceLock().WaitToWrite())
             {
@@ -483,7 +483,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                 {
                     if (this.m_Executing.Count > 0)
                     {
-                        this.reportDebug("'{0}' :: No runnable element was found - either the 'ExecutingCount' is full or runnables are missing.", this.m_Job.GetUuid());
+                        this.reportDebug("'{0}' :: No runnable element was found - either the 'ExecutingCount' is full or runnables are missing.", this.m_Job.JobID);
                     }
                 }
 
@@ -505,11 +505,11 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
             // Forced requeueing is refused unless the queue is busy.
             if (this.IsBusy() == false)
             {
-                this.reportDebug("'{0}' :: Failed to Requeue Failed/Missing/Stale/Cancelled Jobs.  The queue MUST be processing for forced execution.", this.m_Job.GetUuid());
+                this.reportDebug("'{0}' :: Failed to Requeue Failed/Missing/Stale/Cancelled Jobs.  The queue MUST be processing for forced execution.", this.m_Job.JobID);
                 return (execution);
             }
 
-            this.reportDebug("'{0}' :: Requeueing element", this.m_Job.GetUuid());
+            this.reportDebug("'{0}' :: Requeueing element", this.m_Job.JobID);
 
             using (this.m_Job.GetLockPolicy().WaitToRead())
             {
@@ -531,7 +531,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
 
             // The skipped notification is sent outside both locks and lists each element together
             // with all its dependents.
-            CyrarexCallbackManager.GetInstance().NotifyJobElementsSkipped(this.m_Job.GetIdentity(), execution.Select(m => m.GetFileName()), callbackMessage);
+            CyrarexCallbackManager.GetInstance().NotifyJobElementsSkipped(this.m_Job.JobID, execution.Select(m => m.GetFileName()), callbackMessage);
 
             this.reportDebug("ForceRunElement process complete, with {0} element(s) to be requeued", execution.Count);
 
@@ -864,9 +864,9 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
 
             // With no job path, element file names are reported relative to an empty base
             // directory.
-            String currentLogName = String.IsNullOrWhiteSpace(this.m_Job.GetPath())
+            String currentLogName = String.IsNullOrWhiteSpace(this.m_Job.ProjectFile)
                       ? String.Empty
-                      : Path.GetDirectoryName(this.m_Job.GetPath());
+                      : Path.GetDirectoryName(this.m_Job.ProjectFile);
 
             line = String.Format("\t'{0}' :: {1}", line, CommonOperations.GetRelativePath(item.GetFileName(), currentLogName, true));
 

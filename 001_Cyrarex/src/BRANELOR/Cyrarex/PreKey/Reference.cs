@@ -153,8 +153,8 @@ internal interface IAnalysisMonitorCallback {
         "BRANELOR.Cyrarex.UI/IAnalysisMonitorCallback/SetProgressResponse")]
     void SetProgress(int progress);
     
-    [System.ServiceModel.OperationContractAttribute(Action="http://BRANELOR.Cyrarex.UI/IAnalysisMonitorCallback/SetStatus", ReplyAction="http://BRANELOR.Flexc" +
-        "om.UI/IAnalysisMonitorCallback/SetStatusResponse")]
+    [System.ServiceModel.OperationContractAttribute(Action="http://BRANELOR.Cyrarex.UI/IAnalysisMonitorCallback/SetStatus", ReplyAction="http://BRANELOR.Cyrar" +
+        "ex.UI/IAnalysisMonitorCallback/SetStatusResponse")]
     void SetStatus(string status);
     
     [System.ServiceModel.OperationContractAttribute(Action="http://BRANELOR.Cyrarex.UI/IAnalysisMonitorCallback/AddMessage", ReplyAction="http://BRANELOR" +
