@@ -3,12 +3,13 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
+using System.Threading;
 
 namespace PumpControllerStandIns
 {
     public class PseudoTerminal : IDisposable
     {
-        private const int O_RDWR = 2, O_NOCTTY = 0x100;
+        private const int O_RDWR = 2, O_NOCTTY = 0x100, EIO = 5;
 
         [DllImport("libc", SetLastError = true)] private static extern int posix_openpt(int flags);
         [DllImport("libc", SetLastError = true)] private static extern int grantpt(int fd);
@@ -19,6 +20,7 @@ namespace PumpControllerStandIns
         [DllImport("libc", SetLastError = true)] private static extern int close(int fd);
 
         private readonly int master;
+        private volatile bool disposed;
 
         /// <summary>
         /// The path a program opens as its serial port.
@@ -36,12 +38,21 @@ namespace PumpControllerStandIns
         }
 
         /// <summary>
-        /// Blocks until bytes arrive; 0 when the terminal is closed.
+        /// Blocks until bytes arrive; 0 when the terminal is closed. While no program holds the slave
+        /// side open, the master reads EIO: it waits for one.
         /// </summary>
         public int Read(byte[] buffer)
         {
-            var count = read(master, buffer, (IntPtr)buffer.Length);
-            return count < 0 ? 0 : count;
+            while (!disposed)
+            {
+                var count = read(master, buffer, (IntPtr)buffer.Length);
+                if (count > 0)
+                    return count;
+                if (count < 0 && Marshal.GetLastWin32Error() != EIO)
+                    break;
+                Thread.Sleep(50);
+            }
+            return 0;
         }
 
         public void Write(byte[] data)
@@ -51,6 +62,7 @@ namespace PumpControllerStandIns
 
         public void Dispose()
         {
+            disposed = true;
             close(master);
         }
     }

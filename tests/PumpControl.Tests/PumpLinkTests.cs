@@ -149,6 +149,70 @@ namespace PumpControl.Tests
         }
 
         [Fact]
+        public void BJ_ReadsTheDisplay_SetsTheWorkingPressureLimit_KeysAct()
+        {
+            using (var bj = new BJController())
+            {
+                var device = NewDevice(DeviceSettings.CommTypes.BJSerial, portName: bj.PortName);
+                device.Start();
+                try
+                {
+                    Assert.True(device.DeviceData.Connected);
+                    WaitFor(() => device.DeviceData.DeviceSettingsLoaded && device.DeviceData.PumpSuctionPressure.Value == 80, what: "display");
+                    Assert.Equal(0, device.DeviceData.GearControl);
+                    Assert.Equal(2, device.DeviceData.TransmissionLockup);
+
+                    // At start the link walks the menu and types in the configured limit (500 psi).
+                    WaitFor(() => bj.WorkingPressureLimit == 500 && !device.DeviceData.SetOrReadOverpressureInProgress && device.DeviceData.DisplayLine1.StartsWith("ENG"), 20000, "working-pressure limit");
+                    Assert.Equal(500f, device.DeviceData.PumpOverpressureSetpoint.Value);
+
+                    var commands = device.DeviceCommands;
+                    commands.SendCommand(new CommandModel(Commands.EngineSpeedUp));
+                    WaitFor(() => bj.Rpm == 600 && device.DeviceData.EngineSpeed.Value == 600 && device.DeviceData.EngineIsRunning, what: "throttle up");
+                    commands.SendCommand(new CommandModel(Commands.GearUp));
+                    WaitFor(() => bj.Gear == 1 && device.DeviceData.GearControl == 1 && device.DeviceData.PumpDischargePressure.Value == 1400, what: "gear up");
+                    commands.SendCommand(new CommandModel(Commands.StopEngine));
+                    WaitFor(() => bj.Rpm == 0 && !device.DeviceData.EngineIsRunning, what: "stop");
+                }
+                finally
+                {
+                    device.Stop();
+                }
+            }
+        }
+
+        [Fact]
+        public void SAndS_ReadsLiveDataAndConfiguration_CommandsAct()
+        {
+            using (var sands = new SAndSController())
+            {
+                var device = NewDevice(DeviceSettings.CommTypes.SAndSSerial, portName: sands.PortName);
+                device.Start();
+                try
+                {
+                    WaitFor(() => device.DeviceData.DeviceSettingsLoaded && device.DeviceData.GearControlMax == 8, what: "live data and configuration");
+                    Assert.Equal(62f, device.DeviceData.EngineOilPressure.Value);
+                    Assert.Equal("psi", device.DeviceData.EngineOilPressure.Unit);
+                    Assert.Equal(9500f, device.DeviceData.PumpOverpressureSetpoint.Value);
+
+                    var commands = device.DeviceCommands;
+                    commands.SendCommand(new CommandModel(Commands.StartEngine, CommandModes.SetAndRelease, 200));
+                    WaitFor(() => sands.EngineRunning && device.DeviceData.EngineIsRunning, what: "engine start");
+                    commands.SendCommand(new CommandModel(Commands.GearUp));
+                    WaitFor(() => sands.Gear == 1 && device.DeviceData.GearControl == 1, what: "gear up");
+                    commands.SendCommand(new CommandModel(Commands.OverpressureSetPoint, 8000f));
+                    WaitFor(() => System.BitConverter.ToUInt16(sands.Block(1), 7) == 8000, what: "overpressure set point");
+                    commands.SendCommand(new CommandModel(Commands.EStop, CommandModes.Set));
+                    WaitFor(() => sands.EStop && !sands.EngineRunning && device.DeviceData.EStop, what: "e-stop");
+                }
+                finally
+                {
+                    device.Stop();
+                }
+            }
+        }
+
+        [Fact]
         public void Caltatra_TakesControlOnTheCanBus_ReadsData_CommandsAct()
         {
             using (var bus = new VirtualCanBus(0))

@@ -1,8 +1,8 @@
 // Stand-in for System.IO.Ports.SerialPort on Linux/Mono: Mono's own SerialPort cannot open a pseudo-terminal
 // (its Open sets the DTR/RTS modem lines, which a pty refuses with "Inappropriate ioctl for device"), so the
 // device stand-in could not be reached. This class opens the tty itself through libc (raw mode, baud rate),
-// reads on a background thread and raises DataReceived. It is compiled into the assembly that uses it (046),
-// where it takes precedence over the framework's type (CS0436); only the members 046 calls are here.
+// reads on a background thread and raises DataReceived. It is compiled into the assemblies that use it (046, 050),
+// where it takes precedence over the framework's type (CS0436); only the members 046 and 050 call are here.
 // GetPortNames lists tty devices as Mono does (ttyS*, ttyUSB*, ttyACM*) in /dev, or in the folder named by
 // the SERIAL_PORT_DIR environment variable (where the device stand-in puts its port link).
 using System;
@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 
 namespace System.IO.Ports
@@ -25,6 +26,9 @@ namespace System.IO.Ports
         private const int O_RDWR = 2;
         private const int O_NOCTTY = 0x100;
         private const int TCSANOW = 0;
+        private const int TCIFLUSH = 0;
+        private const int CFLAG_OFFSET = 8;
+        private const uint CSIZE = 0x30, CSTOPB = 0x40, PARENB = 0x100, PARODD = 0x200, CMSPAR = 0x40000000;
         private const short POLLIN = 1;
 
         private static readonly Dictionary<int, uint> BaudRates = new Dictionary<int, uint>
@@ -36,6 +40,9 @@ namespace System.IO.Ports
         private readonly Queue<byte> _received = new Queue<byte>();
         private int _fd = -1;
         private int _baudRate;
+        private readonly Parity _parity = Parity.None;
+        private readonly int _dataBits = 8;
+        private readonly StopBits _stopBits = StopBits.One;
         private Thread _readThread;
         private volatile bool _reading;
 
@@ -45,9 +52,24 @@ namespace System.IO.Ports
             _baudRate = baudRate;
         }
 
+        public SerialPort(string portName, int baudRate, Parity parity, int dataBits, StopBits stopBits)
+            : this(portName, baudRate)
+        {
+            _parity = parity;
+            _dataBits = dataBits;
+            _stopBits = stopBits;
+        }
+
         public event SerialDataReceivedEventHandler DataReceived;
 
         public string PortName { get; private set; }
+
+        public string NewLine { get; set; } = "\n";
+
+        /// <summary>
+        /// Milliseconds ReadChar and ReadLine wait for data; -1 waits forever.
+        /// </summary>
+        public int ReadTimeout { get; set; } = -1;
 
         public bool IsOpen => _fd >= 0;
 
@@ -136,6 +158,7 @@ namespace System.IO.Ports
             lock (_received)
             {
                 _received.Clear();
+                Monitor.PulseAll(_received);
             }
         }
 
@@ -178,6 +201,96 @@ namespace System.IO.Ports
             }
         }
 
+        public void WriteLine(string text)
+        {
+            var data = Encoding.ASCII.GetBytes(text + NewLine);
+            Write(data, 0, data.Length);
+        }
+
+        public int ReadChar()
+        {
+            var end = ReadDeadline();
+            lock (_received)
+            {
+                while (_received.Count == 0)
+                {
+                    WaitForData(end);
+                }
+                return Encoding.ASCII.GetChars(new[] { _received.Dequeue() })[0];
+            }
+        }
+
+        /// <summary>
+        /// Reads up to NewLine, which is consumed and not returned. On a timeout the bytes stay buffered.
+        /// </summary>
+        public string ReadLine()
+        {
+            var newLine = Encoding.ASCII.GetBytes(NewLine);
+            var end = ReadDeadline();
+            lock (_received)
+            {
+                while (true)
+                {
+                    var data = _received.ToArray();
+                    for (var i = 0; i + newLine.Length <= data.Length; i++)
+                    {
+                        var j = 0;
+                        while (j < newLine.Length && data[i + j] == newLine[j])
+                        {
+                            j++;
+                        }
+                        if (j == newLine.Length)
+                        {
+                            for (var k = 0; k < i + newLine.Length; k++)
+                            {
+                                _received.Dequeue();
+                            }
+                            return Encoding.ASCII.GetString(data, 0, i);
+                        }
+                    }
+                    WaitForData(end);
+                }
+            }
+        }
+
+        public void DiscardInBuffer()
+        {
+            if (!IsOpen)
+            {
+                throw new InvalidOperationException("The port is closed.");
+            }
+            tcflush(_fd, TCIFLUSH);
+            lock (_received)
+            {
+                _received.Clear();
+            }
+        }
+
+        private DateTime ReadDeadline()
+        {
+            return ReadTimeout < 0 ? DateTime.MaxValue : DateTime.Now.AddMilliseconds(ReadTimeout);
+        }
+
+        // Called holding the lock on _received; returns when bytes may have arrived.
+        private void WaitForData(DateTime end)
+        {
+            if (!IsOpen)
+            {
+                throw new InvalidOperationException("The port is closed.");
+            }
+            if (end == DateTime.MaxValue)
+            {
+                Monitor.Wait(_received);
+                return;
+            }
+            var left = (int)Math.Ceiling((end - DateTime.Now).TotalMilliseconds);
+            if (left <= 0)
+            {
+                throw new TimeoutException("The operation has timed out.");
+            }
+            Monitor.Wait(_received, left);
+        }
+
         private void SetAttributes()
         {
             if (!BaudRates.TryGetValue(_baudRate, out var speed))
@@ -189,8 +302,26 @@ namespace System.IO.Ports
             {
                 throw new IOException(PortName + " is not a terminal (errno " + Marshal.GetLastWin32Error() + ")");
             }
+            if (_dataBits < 5 || _dataBits > 8)
+            {
+                throw new ArgumentOutOfRangeException("DataBits", _dataBits, "Data bits must be 5 to 8");
+            }
             cfmakeraw(termios);
             cfsetspeed(termios, speed);
+            var cflag = BitConverter.ToUInt32(termios, CFLAG_OFFSET) & ~(CSIZE | CSTOPB | PARENB | PARODD | CMSPAR);
+            cflag |= (uint)(_dataBits - 5) << 4;
+            if (_stopBits == StopBits.Two || _stopBits == StopBits.OnePointFive)
+            {
+                cflag |= CSTOPB;
+            }
+            switch (_parity)
+            {
+                case Parity.Odd: cflag |= PARENB | PARODD; break;
+                case Parity.Even: cflag |= PARENB; break;
+                case Parity.Mark: cflag |= PARENB | CMSPAR | PARODD; break;
+                case Parity.Space: cflag |= PARENB | CMSPAR; break;
+            }
+            BitConverter.GetBytes(cflag).CopyTo(termios, CFLAG_OFFSET);
             if (tcsetattr(_fd, TCSANOW, termios) != 0)
             {
                 throw new IOException("Cannot configure " + PortName + " (errno " + Marshal.GetLastWin32Error() + ")");
@@ -218,6 +349,7 @@ namespace System.IO.Ports
                     {
                         _received.Enqueue(buffer[i]);
                     }
+                    Monitor.PulseAll(_received);
                 }
                 DataReceived?.Invoke(this, new SerialDataReceivedEventArgs());
             }
@@ -251,6 +383,9 @@ namespace System.IO.Ports
 
         [DllImport("libc", SetLastError = true)]
         private static extern int tcsetattr(int fd, int optionalActions, byte[] termios);
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern int tcflush(int fd, int queueSelector);
 
         [DllImport("libc")]
         private static extern void cfmakeraw(byte[] termios);
