@@ -145,7 +145,7 @@ public sealed class CyrarexWindowsService : ServiceBase, ICrashReporter, IDebugR
         this.LogReport(Resources.ReportCategory, Resources.CallbackChannelStarted, new object[] { this.fixs });
         // The same address is registered again when the callback channel starts. This keeps the
         // discovery record current after the channel comes up.
-        ServiceDiscoverer.RegisterService(CyrarexGlobalConfig.Default.ServiceName_AnalysisExecutionEngine, ServiceLauncher.GetAppPath(), this.fixs, this);
+        ServiceDiscoverer.RegisterService(CyrarexGlobalConfig.Default.ServiceName_AnalysisExecutionEngine, "IAnalysisExecutionEngine", this.fixs, this);
     }
 
     /// <summary>
@@ -250,7 +250,7 @@ public sealed class CyrarexWindowsService : ServiceBase, ICrashReporter, IDebugR
                 this.fixsrvcho.Open();
                 // Registration happens only after Open succeeds, so an address is never published
                 // for a host that failed to open.
-                ServiceDiscoverer.RegisterService(CyrarexGlobalConfig.Default.ServiceName_AnalysisExecutionEngine, ServiceLauncher.GetAppPath(), this.fixs, this);
+                ServiceDiscoverer.RegisterService(CyrarexGlobalConfig.Default.ServiceName_AnalysisExecutionEngine, "IAnalysisExecutionEngine", this.fixs, this);
             }
             catch (Exception e)
             {
@@ -323,7 +323,7 @@ public sealed class CyrarexWindowsService : ServiceBase, ICrashReporter, IDebugR
                 this.fixsrvcho.Close();
                 // The service is unregistered only after Close succeeds. If Close throws, the host
                 // is aborted and no unregister call is made.
-                ServiceDiscoverer.UnregisterService(CyrarexGlobalConfig.Default.ServiceName_AnalysisExecutionEngine, ServiceLauncher.GetAppPath(), this.fixs, this);
+                ServiceDiscoverer.UnregisterService(CyrarexGlobalConfig.Default.ServiceName_AnalysisExecutionEngine, "IAnalysisExecutionEngine", this.fixs, this);
             }
         }
         catch (Exception e)

@@ -1,5 +1,4 @@
 using BRANELOR.Cyrarex.Util;
-using BRANELOR.Cyrarex.Util.Visual;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -3,7 +3,6 @@ namespace BRANELOR.Cyrarex
     using BRANELOR.Cyrarex.KeywordFileEditor.KeywordView;
     using BRANELOR.Cyrarex.Util;
     using BRANELOR.Cyrarex.Util.CommandSystem;
-    using BRANELOR.Cyrarex.Util.Visual;
     using System.Windows.Input;
 
     /// <summary>
@@ -15,6 +14,13 @@ namespace BRANELOR.Cyrarex
         #region Fields
         private EditingContext _context = null;
         #endregion
+
+        public ShowEquationContextHelpCommand(EditingContext context)
+        {
+            _context = context;
+            _context.LineChanged += OnContextChanged;
+            _context.CaretMovedInsideLine += OnContextChanged;
+        }
 
         #region Methods
 

@@ -19,12 +19,12 @@ namespace BRANELOR.Cyrarex.Wind
 		/// Bitness comes from the running process, not the OS. A 32-bit process on 64-bit Windows
 		/// shows "(32 bit)".
 		/// </summary>
-		public string ProductVersion { get { return (string.Format("Version {0} ({1} bit)", VersionClass.FileVersion, (Environment.Is64BitProcess) ? "64" : "32")); } }
+		public string ProductVersion { get { return (string.Format("Version {0} ({1} bit)", VersionClass.FullVersion, (Environment.Is64BitProcess) ? "64" : "32")); } }
 		/// <summary>
 		/// The not-validated note is appended only for untested builds. Otherwise this is just the
 		/// configuration name.
 		/// </summary>
-		public string ProductConfiguration { get { return (string.Format("{0}{1}", VersionClass.BuildConfiguration, VersionClass.IsUntestedBuild ? " (Software not Validated)" : "")); } }
+		public string ProductConfiguration { get { return (string.Format("{0}{1}", VersionClass.Configuration, VersionClass.IsUntestedBuild ? " (Software not Validated)" : "")); } }
 		public string ProductCopyright { get { return "Copyright © 2019, Sample Software Ltd"; } }
 
 		protected override void OnKeyDown(KeyEventArgs args)

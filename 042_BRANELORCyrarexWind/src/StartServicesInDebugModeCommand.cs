@@ -38,7 +38,7 @@ namespace BRANELOR.Cyrarex.Wind
                     // ignored so the launcher still starts.
                     executionEngine.StartInfo.Verb = "runas";
                     executionEngine.StartInfo.FileName = executionEngineExe;
-                    executionEngine.StartInfo.Arguments = string.Format("interactive {0}", "8.10.4.19211");
+                    executionEngine.StartInfo.Arguments = string.Format("-u {0}", "8.10.4.19211");
                     executionEngine.Start();
                 }
                 catch { }

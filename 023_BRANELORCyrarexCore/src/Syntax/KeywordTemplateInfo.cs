@@ -25,6 +25,19 @@ namespace BRANELOR.Cyrarex.Core
         public static Dictionary<string, Constraint> Constraints { get; } =
             (_definitions.Constraint ?? new Constraint[0]).ToDictionary(c => c.Name, StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>The names of the file sections ("$NAME") the definitions know.</summary>
+        public static IEnumerable<string> KnownSectionNames
+        {
+            get { return (_definitions.Section ?? new KeywordFileSectionSyntax[0]).Select(s => s.Name); }
+        }
+
+        /// <summary>The names of the keywords ("*NAME") of a known section; none for another section.</summary>
+        public static IEnumerable<string> GetKnownKeywordsForSection(string section)
+        {
+            var syntax = FindSection(section);
+            return syntax == null || syntax.Keyword == null ? Enumerable.Empty<string>() : syntax.Keyword.Select(k => k.Name);
+        }
+
         internal static KeywordFileSectionSyntax FindSection(string name)
         {
             return _definitions.Section?.FirstOrDefault(s => StorageHelper.NamesMatch(s.Name, name));
