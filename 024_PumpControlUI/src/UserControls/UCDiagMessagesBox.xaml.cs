@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using PumpControl_UI.ViewModels;
 using System.Windows;
 
 namespace PumpControl_UI.UserControls

@@ -1,4 +1,3 @@
-using PumpControl_UI.ViewModels;
 using System.Windows.Controls;
 
 namespace PumpControl_UI.UserControls

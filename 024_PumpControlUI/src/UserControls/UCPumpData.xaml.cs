@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using PumpControl_UI.ViewModels;
 
 namespace PumpControl_UI.UserControls
 {

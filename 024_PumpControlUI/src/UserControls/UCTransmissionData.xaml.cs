@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using PumpControl_UI.ViewModels;
 
 namespace PumpControl_UI.UserControls
 {

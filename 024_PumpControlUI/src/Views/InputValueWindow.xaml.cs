@@ -1,6 +1,5 @@
 using System.Windows;
 
-using PumpControl_UI.ViewModels;
 
 namespace PumpControl_UI.Views
 {

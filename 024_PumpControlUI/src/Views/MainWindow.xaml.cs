@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Forms;
 
 using PumpControl;
-using NotificationReceiver;
-using PumpControl_UI.ViewModels;
 
 namespace PumpControl_UI.Views
 {

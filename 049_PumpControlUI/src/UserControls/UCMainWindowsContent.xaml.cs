@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using dmsl;
 using PumpControl;
 using Button = System.Windows.Controls.Button;
 using UserControl = System.Windows.Controls.UserControl;

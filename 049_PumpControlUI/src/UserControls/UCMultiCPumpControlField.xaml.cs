@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using PumpControl;
-using PumpControl.Commands.DeviceCommands;
+using static PumpControl.Commands.DeviceCommands;
 using Device = PumpControl.Device;
 namespace PumpControl_UI.UserControls;
 //===============================================================================
@@ -24,49 +24,48 @@ public partial class UCMultiCPumpControlField : UserControl
 
 	private void BtnSpeed0_Click (object sender, RoutedEventArgs e)
         {
-        // Absolute speed buttons set speed and direction together, so zero also sends a direction
-        // change.
+        // Absolute speed buttons set the C-pump speed in percent.
         float motorSpeed = 0;
-        SendToAll (new CommandModel (Commands.Change_Speed_AND_Direction, motorSpeed));
+        SendToAll (new CommandModel (Commands.CPumpSpeed, motorSpeed));
         }
 	
 	private void BtnSpeed1_Click (object sender, RoutedEventArgs e)
         {
-        SendToAll (new CommandModel (Commands.Change_Speed_AND_Direction, 50f));
+        SendToAll (new CommandModel (Commands.CPumpSpeed, 50f));
         }
 
 	private void BtnSpeed2_Click (object sender, RoutedEventArgs e)
         {
-        SendToAll (new CommandModel (Commands.Change_Speed_AND_Direction, 75f));
+        SendToAll (new CommandModel (Commands.CPumpSpeed, 75f));
         }
 
 	private void BtnSpeed3_Click (object sender, RoutedEventArgs e)
         {
-        SendToAll (new CommandModel (Commands.Change_Speed_AND_Direction, 100f));
+        SendToAll (new CommandModel (Commands.CPumpSpeed, 100f));
         }
 	
 	//-------------------------------------------------------------------------------
 
 	private void BtnUp2_Pressed (object sender, System.EventArgs e)
         {
-        // Step buttons fire on press rather than click; up uses Change_Rotation_Speed and down
-        // uses Decrease_Rotation_Speed with a step of 1 or 5.
-        SendToAll (new CommandModel (Commands.Change_Rotation_Speed, 5f));
+        // Step buttons fire on press rather than click; up uses CPumpSpeedUp and down
+        // uses CPumpSpeedDown with a step of 1 or 5.
+        SendToAll (new CommandModel (Commands.CPumpSpeedUp, 5f));
         }
 	
 	private void BtnUp_Pressed (object sender, System.EventArgs e)
         {
-        SendToAll (new CommandModel (Commands.Change_Rotation_Speed, 1f));
+        SendToAll (new CommandModel (Commands.CPumpSpeedUp, 1f));
         }
 
 	private void BtnDown_Pressed (object sender, System.EventArgs e)
         {
-        SendToAll (new CommandModel (Commands.Decrease_Rotation_Speed, 1f));
+        SendToAll (new CommandModel (Commands.CPumpSpeedDown, 1f));
         }
 
 	private void BtnDown2_Pressed (object sender, System.EventArgs e)
         {
-        SendToAll (new CommandModel (Commands.Decrease_Rotation_Speed, 5f));
+        SendToAll (new CommandModel (Commands.CPumpSpeedDown, 5f));
         }
 
 	//-------------------------------------------------------------------------------

@@ -1,7 +1,6 @@
 using PumpControl;
 using PumpControl.Commands;
-using PumpControl.Commands.DeviceCommands;
-using PumpControl.Services;
+using static PumpControl.Commands.DeviceCommands;
 using PumpControl_UI.Views;
 using System;
 using System.Windows;
@@ -22,8 +21,8 @@ namespace PumpControl_UI.UserControls
 
 
         /// <summary>
-        /// Bar 0 restores SelectedGroup0 and gets the green background; any other ID restores
-        /// SelectedGroup1 and gets blue.
+        /// Bar 0 restores SelectedGroup1 and gets the green background; any other ID restores
+        /// SelectedGroup2 and gets blue (bars 0 and 1 are the library's control bars 1 and 2).
         /// </summary>
         public UCMultiPumpControlBar(MultiPumpControl mpc, int controlBarID)
         {
@@ -39,14 +38,14 @@ namespace PumpControl_UI.UserControls
             {
                 // Setting SelectedItem here fires CBGroup_SelectionChanged, so the stored group is
                 // reported back to mpc during construction.
-                CBGroup.SelectedItem = mpc.Settings.SelectedGroup0;
+                CBGroup.SelectedItem = mpc.Settings.GetWindowSettings(Helper.GetWindowIndex(this)).SelectedGroup1;
                 var res = Application.Current.MainWindow.TryFindResource("BackgroundGreen");
                 // The background keeps the ComboBox default if the resource is not found.
                 if (res != null) CBGroup.Background = (Brush)res;
             }
             else
             {
-                CBGroup.SelectedItem = mpc.Settings.SelectedGroup1;
+                CBGroup.SelectedItem = mpc.Settings.GetWindowSettings(Helper.GetWindowIndex(this)).SelectedGroup2;
                 var res = Application.Current.MainWindow.TryFindResource("BackgroundBlue");
                 if (res != null) CBGroup.Background = (Brush)res;
             }
@@ -55,40 +54,40 @@ namespace PumpControl_UI.UserControls
         private void CBGroup_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // The selection can be null when nothing is selected, and it is passed on as null.
-            mpc.SelectedGroupChanged(controlBarID, (string?)CBGroup.SelectedItem);
+            mpc.SelectedGroupChanged(controlBarID + 1, Helper.GetWindowIndex(this), (string?)CBGroup.SelectedItem);
         }
 
         private void BtnStop_Pressed(object sender, EventArgs e)
         {
-            SendToAll(new CommandModel(Commands.Stop, CommandModes.Press));
+            SendToAll(new CommandModel(Commands.StopEngine, CommandModes.Set));
         }
         private void BtnStop_Released(object sender, EventArgs e)
         {
-            SendToAll(new CommandModel(Commands.Stop, CommandModes.Release));
+            SendToAll(new CommandModel(Commands.StopEngine, CommandModes.Clear));
         }
         private void BtnInstantNeutral_Pressed(object sender, EventArgs e)
         {
-            SendToAll(new CommandModel(Commands.InstantNeutral, CommandModes.Press));
+            SendToAll(new CommandModel(Commands.IstandNeutral, CommandModes.Set));
         }
         private void BtnInstantNeutral_Released(object sender, EventArgs e)
         {
-            SendToAll(new CommandModel(Commands.InstantNeutral, CommandModes.Release));
+            SendToAll(new CommandModel(Commands.IstandNeutral, CommandModes.Clear));
         }
         private void BtnResetTotal_Pressed(object sender, EventArgs e)
         {
-            SendToAll(new CommandModel(Commands.ResetTotalLMMPM, CommandModes.Press));
+            SendToAll(new CommandModel(Commands.ResetTotalizer, CommandModes.Set));
         }
         private void BtnResetTotal_Released(object sender, EventArgs e)
         {
-            SendToAll(new CommandModel(Commands.ResetTotalLMMPM, CommandModes.Release));
+            SendToAll(new CommandModel(Commands.ResetTotalizer, CommandModes.Clear));
         }
         private void BtnCalibration_Pressed(object sender, EventArgs e)
         {
-            SendToAll(new CommandModel(Commands.Calibration, CommandModes.Press));
+            SendToAll(new CommandModel(Commands.CalHighPressure, CommandModes.Set));
         }
         private void BtnCalibration_Released(object sender, EventArgs e)
         {
-            SendToAll(new CommandModel(Commands.Calibration, CommandModes.Release));
+            SendToAll(new CommandModel(Commands.CalHighPressure, CommandModes.Clear));
         }
         private void BtnOverpressureSetpointMax_Click(object sender, RoutedEventArgs e)
         {
@@ -101,13 +100,13 @@ namespace PumpControl_UI.UserControls
                 mpc.Settings.OverpressureSetpointLimit = f;
                 foreach (var d in mpc.Devices)
                 {
-                    if (d.DeviceState.CanControl)
+                    if (d.DeviceData.CanControl)
                     {
                         // Lowering the limit pulls down any controllable pump whose current
                         // setpoint exceeds it, on every pump regardless of bar assignment;
                         // setpoints already at or below the new limit are left unchanged.
                         if (d.DeviceData.OverpressureSetPoint.Value > f)
-                            d.DeviceCommands.SendCommand(new CommandModel(Commands.OverpressureSetpoint, f));
+                            d.DeviceCommands.SendCommand(new CommandModel(Commands.OverpressureSetPoint, f));
                     }
                 }
             }
@@ -125,40 +124,40 @@ namespace PumpControl_UI.UserControls
                 if (f > mpc.Settings.OverpressureSetpointLimit) f = mpc.Settings.OverpressureSetpointLimit;
                 foreach (var d in mpc.Devices)
                 {
-                    if (d.DeviceState.CanControl)
+                    if (d.DeviceData.CanControl)
                     {
                         // Unlike the limit, the setpoint only goes to pumps assigned to this bar;
                         // any controlBarID other than 0 or 1 matches no pump.
-                        if ((controlBarID == 0 && d.DeviceState.CanControlFromMPC0) || (controlBarID == 1 && d.DeviceState.CanControlFromMPC1))
-                            d.DeviceCommands.SendCommand(new CommandModel(Commands.OverpressureSetpoint, f));
+                        if (d.CanControlFromMPC(controlBarID + 1, Helper.GetWindowIndex(this)))
+                            d.DeviceCommands.SendCommand(new CommandModel(Commands.OverpressureSetPoint, f));
                     }
                 }
             }
         }
         private void BtnGearDown_Click(object sender, RoutedEventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.Down, null));
+            SendToAllSelected(new CommandModel(Commands.GearDown, null));
         }
         private void BtnGearUp_Click(object sender, RoutedEventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.Up, null));
+            SendToAllSelected(new CommandModel(Commands.GearUp, null));
         }
         private void BtnDown_Pressed(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.SteeringDown, 1.0f));
+            SendToAllSelected(new CommandModel(Commands.EngineSpeedDown, 1.0f));
         }
         private void BtnDown2_Pressed(object sender, EventArgs e)
         {
             // The large steering step is 5 against 1 for the small buttons.
-            SendToAllSelected(new CommandModel(Commands.SteeringDown, 5.0f));
+            SendToAllSelected(new CommandModel(Commands.EngineSpeedDown, 5.0f));
         }
         private void BtnUp_Pressed(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.SteeringUp, 1.0f));
+            SendToAllSelected(new CommandModel(Commands.EngineSpeedUp, 1.0f));
         }
         private void BtnUp2_Pressed(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.SteeringUp, 5.0f));
+            SendToAllSelected(new CommandModel(Commands.EngineSpeedUp, 5.0f));
         }
         private void BtnBrake_Click(object sender, RoutedEventArgs e)
         {
@@ -176,9 +175,9 @@ namespace PumpControl_UI.UserControls
             float min = -1;
             foreach (var d in mpc.Devices)
             {
-                if (d.DeviceState.CanControl)
+                if (d.DeviceData.CanControl)
                 {
-                    if ((controlBarID == 0 && d.DeviceState.CanControlFromMPC0) || (controlBarID == 1 && d.DeviceState.CanControlFromMPC1))
+                    if (d.CanControlFromMPC(controlBarID + 1, Helper.GetWindowIndex(this)))
                     {
                         // The first positive speed seeds the minimum; -1 marks "none found yet",
                         // and zero or negative speeds are ignored so a stopped engine never drags
@@ -200,10 +199,10 @@ namespace PumpControl_UI.UserControls
                     // rather than started at the common speed.
                     if (d.DeviceData.EngineSpeedControl.Value > 0)
                     {
-                        if (d.DeviceState.CanControl)
+                        if (d.DeviceData.CanControl)
                         {
-                            if ((controlBarID == 0 && d.DeviceState.CanControlFromMPC0) || (controlBarID == 1 && d.DeviceState.CanControlFromMPC1))
-                                d?.DeviceCommands.SendCommand(new CommandModel(Commands.SetRPMControl, min));
+                            if (d.CanControlFromMPC(controlBarID + 1, Helper.GetWindowIndex(this)))
+                                d?.DeviceCommands.SendCommand(new CommandModel(Commands.EngineSpeed, min));
                         }
                     }
                 }
@@ -219,23 +218,23 @@ namespace PumpControl_UI.UserControls
         {
             foreach (var d in mpc.Devices)
             {
-                if (d.DeviceState.CanControl)
+                if (d.DeviceData.CanControl)
                 {
                     d?.DeviceCommands.SendCommand(command);
                 }
             }
         }
         /// <summary>
-        /// A pump must be controllable and assigned to this bar (CanControlFromMPC0 for bar 0,
-        /// CanControlFromMPC1 for bar 1).
+        /// A pump must be controllable and assigned to this bar (CanControlFromMPC with bar 1 for bar 0,
+        /// bar 2 for bar 1).
         /// </summary>
         private void SendToAllSelected(CommandModel command)
         {
             foreach (var d in mpc.Devices)
             {
-                if (d.DeviceState.CanControl)
+                if (d.DeviceData.CanControl)
                 {
-                    if ((controlBarID == 0 && d.DeviceState.CanControlFromMPC0) || (controlBarID == 1 && d.DeviceState.CanControlFromMPC1))
+                    if (d.CanControlFromMPC(controlBarID + 1, Helper.GetWindowIndex(this)))
                         d?.DeviceCommands.SendCommand(command);
                 }
             }

@@ -1,5 +1,5 @@
 using PumpControl;
-using PumpControl.Commands.DeviceCommands;
+using static PumpControl.Commands.DeviceCommands;
 using PumpControl_UI.Views;
 using System;
 using System.Windows;
@@ -59,17 +59,17 @@ namespace PumpControl_UI.UserControls
         }
 
         /// <summary>
-        /// Press sends Execute and release sends Done, so the pumps see how long the button is
+        /// Press sends Set and release sends Clear, so the pumps see how long the button is
         /// held.
         /// </summary>
         private void BtnStop_Pressed(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.Stop, CommandModes.Execute));
+            SendToAllSelected(new CommandModel(Commands.StopEngine, CommandModes.Set));
         }
 
         private void BtnStop_Released(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.Stop, CommandModes.Done));
+            SendToAllSelected(new CommandModel(Commands.StopEngine, CommandModes.Clear));
         }
 
         private void BtnEKill_Click(object sender, RoutedEventArgs e)
@@ -78,17 +78,17 @@ namespace PumpControl_UI.UserControls
             // nothing.
             MessageBoxResult r = MessageBox.Show(Helper.TryFindTranslation("AreYouSure?"), Helper.TryFindTranslation("E_KILL"), MessageBoxButton.YesNo, MessageBoxImage.Warning);
             if (r == MessageBoxResult.Yes)
-                SendToAllSelected(new CommandModel(Commands.EKill, CommandModes.Execute));
+                SendToAllSelected(new CommandModel(Commands.EStop, CommandModes.Set));
         }
 
         private void BtnInstantNeutral_Pressed(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.InstantNeutral, CommandModes.Execute));
+            SendToAllSelected(new CommandModel(Commands.IstandNeutral, CommandModes.Set));
         }
 
         private void BtnInstantNeutral_Released(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.InstantNeutral, CommandModes.Done));
+            SendToAllSelected(new CommandModel(Commands.IstandNeutral, CommandModes.Clear));
         }
 
         private void BtnResetTotal_Click(object sender, RoutedEventArgs e)
@@ -96,17 +96,17 @@ namespace PumpControl_UI.UserControls
             MessageBoxResult r = MessageBox.Show(Helper.TryFindTranslation("AreYouSure?"), Helper.TryFindTranslation("ResetTotal"), MessageBoxButton.YesNo, MessageBoxImage.Warning);
             // Reset total is likewise sent only after a Yes confirmation.
             if (r == MessageBoxResult.Yes)
-                SendToAllSelected(new CommandModel(Commands.UpdateValues, CommandModes.Update, 1000));
+                SendToAllSelected(new CommandModel(Commands.ResetTotalizer, CommandModes.SetAndRelease, 1000));
         }
 
         private void BtnCalibration_Pressed(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.Calibration, CommandModes.Execute));
+            SendToAllSelected(new CommandModel(Commands.CalHighPressure, CommandModes.Set));
         }
 
         private void BtnCalibration_Released(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.Calibration, CommandModes.Done));
+            SendToAllSelected(new CommandModel(Commands.CalHighPressure, CommandModes.Clear));
         }
 
         private void BtnOverpressureSetpoint_Click(object sender, RoutedEventArgs e)
@@ -118,7 +118,7 @@ namespace PumpControl_UI.UserControls
                 // configured limit is sent as the limit itself.
                 if (value > MPC.Settings.OverpressureSetpointLimit)
                     value = MPC.Settings.OverpressureSetpointLimit;
-                SendToAllSelected(new CommandModel(Commands.OverpressureSetpoint, value));
+                SendToAllSelected(new CommandModel(Commands.OverpressureSetPoint, value));
             }
         }
 
@@ -134,34 +134,34 @@ namespace PumpControl_UI.UserControls
 
         private void BtnDown_Pressed(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.EngineSpeedDecrease, 1f));
+            SendToAllSelected(new CommandModel(Commands.EngineSpeedDown, 1f));
         }
 
         private void BtnDown2_Pressed(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.EngineSpeedDecrease, 5f));
+            SendToAllSelected(new CommandModel(Commands.EngineSpeedDown, 5f));
         }
 
         private void BtnUp_Pressed(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.EngineSpeedIncrease, 1f));
+            SendToAllSelected(new CommandModel(Commands.EngineSpeedUp, 1f));
         }
 
         private void BtnUp2_Pressed(object sender, EventArgs e)
         {
-            SendToAllSelected(new CommandModel(Commands.EngineSpeedIncrease, 5f));
+            SendToAllSelected(new CommandModel(Commands.EngineSpeedUp, 5f));
         }
 
         private void BtnBrake_Click(object sender, RoutedEventArgs e)
         {
             // Gear value -2 is the one this bar sends for braking; neutral sends gear value 0.
-            SendToAllSelected(new CommandModel(Commands.GearValue, (short)-2));
+            SendToAllSelected(new CommandModel(Commands.SetGear, (short)-2));
         }
 
         private void BtnNeutral_Click(object sender, RoutedEventArgs e)
         {
             short value = 0;
-            SendToAllSelected(new CommandModel(Commands.GearValue, value));
+            SendToAllSelected(new CommandModel(Commands.SetGear, value));
         }
 
         private void BtnRpmSync_Click(object sender, RoutedEventArgs e)
@@ -189,7 +189,7 @@ namespace PumpControl_UI.UserControls
                     // a stopped engine is never started by the sync.
                     if(device.DeviceData.EngineSpeedControl.Value > 0) {
                         if(device.DeviceData.CanControl == true) {
-                            var command = new CommandModel(Commands.EngineSpeedSetpoint, rpmValue);
+                            var command = new CommandModel(Commands.EngineSpeed, rpmValue);
                             if (device.CanControlFromMPC(ControlBarID, Helper.GetWindowIndex(this)))
                                 device.DeviceCommands.SendCommand(command);
                         }

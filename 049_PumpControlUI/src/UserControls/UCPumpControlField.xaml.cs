@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using PumpControl;
-using PumpControl.Commands.DeviceCommands;
+using static PumpControl.Commands.DeviceCommands;
 using PumpControl_UI.Views;
 
 
@@ -35,9 +35,8 @@ namespace PumpControl_UI.UserControls
 
         private void cbGroup_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // The new selection is not passed on; the device is only told that its group selection
-            // changed.
-            device.SelectedGroupChanged();
+            // The selection becomes the device's group, which the control bars read.
+            device.DeviceSettings.Group = (string)cbGroup.SelectedItem;
         }
 
         /// <summary>
@@ -47,75 +46,75 @@ namespace PumpControl_UI.UserControls
         private void BtnPower_Pressed(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.negative_power, CommandModes.Press));
+                    new CommandModel(Commands.TakeControl, CommandModes.Set));
         }
 
         private void BtnPower_Released(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.negative_power, CommandModes.Release));
+                    new CommandModel(Commands.TakeControl, CommandModes.Clear));
         }
 
         private void BtnGear1_Click(object sender, RoutedEventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_selection, (short)1));
+                    new CommandModel(Commands.SetGear, (short)1));
 
         }
 
         private void BtnGear2_Click(object sender, RoutedEventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_selection, (short)2));
+                    new CommandModel(Commands.SetGear, (short)2));
 
         }
 
         private void BtnGear3_Click(object sender, RoutedEventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_selection, (short)3));
+                    new CommandModel(Commands.SetGear, (short)3));
 
         }
 
         private void BtnGear4_Click(object sender, RoutedEventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_selection, (short)4));
+                    new CommandModel(Commands.SetGear, (short)4));
 
         }
 
         private void BtnGear5_Click(object sender, RoutedEventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_selection, (short)5));
+                    new CommandModel(Commands.SetGear, (short)5));
 
         }
 
         private void BtnGear6_Click(object sender, RoutedEventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_selection, (short)6));
+                    new CommandModel(Commands.SetGear, (short)6));
 
         }
 
         private void BtnGear7_Click(object sender, RoutedEventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_selection, (short)7));
+                    new CommandModel(Commands.SetGear, (short)7));
 
         }
 
         private void BtnGear8_Click(object sender, RoutedEventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_selection, (short)8));
+                    new CommandModel(Commands.SetGear, (short)8));
 
         }
 
         private void BtnGear9_Click(object sender, RoutedEventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_selection, (short)9));
+                    new CommandModel(Commands.SetGear, (short)9));
 
         }
 
@@ -125,14 +124,14 @@ namespace PumpControl_UI.UserControls
         private void BtnGearDown_Click(object sender, RoutedEventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_down, null));
+                    new CommandModel(Commands.GearDown, null));
 
         }
 
         private void BtnGearUp_Click(object sender, RoutedEventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_up, null));
+                    new CommandModel(Commands.GearUp, null));
 
         }
 
@@ -141,7 +140,7 @@ namespace PumpControl_UI.UserControls
             // Brake is sent as gear -2 through the same gear selection command as gears 1 to 9,
             // not as a command of its own.
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_selection, (short)-2));
+                    new CommandModel(Commands.SetGear, (short)-2));
         }
         private void BtnGearNeutral_Click(object sender, RoutedEventArgs e)
         {
@@ -149,41 +148,41 @@ namespace PumpControl_UI.UserControls
             // the other gears.
             short neutral = 0;
             device?.DeviceCommands.SendCommand(
-                new CommandModel(Commands.gear_selection, neutral));
+                new CommandModel(Commands.SetGear, neutral));
         }
 
         private void BtnInstantNeutral_Pressed(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                new CommandModel(Commands.instant_neutral, CommandModes.Press));
+                new CommandModel(Commands.IstandNeutral, CommandModes.Set));
         }
 
         private void BtnInstantNeutral_Released(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                new CommandModel(Commands.instant_neutral, CommandModes.Release));
+                new CommandModel(Commands.IstandNeutral, CommandModes.Clear));
         }
 
         /// <summary>
-        /// Lock-up is sent once per click with ReNew mode rather than as a press/release pair.
+        /// Lock-up inhibit is toggled once per click rather than sent as a press/release pair.
         /// </summary>
         private void BtnLockupInhibit_Click(object sender, RoutedEventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.lock_up, CommandModes.ReNew));
+                    new CommandModel(Commands.LockupInhibit, CommandModes.Toggle));
 
         }
 
         private void BtnCalibration_Pressed(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.calibration, CommandModes.Press));
+                    new CommandModel(Commands.CalHighPressure, CommandModes.Set));
         }
 
         private void BtnCalibration_Released(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.calibration, CommandModes.Release));
+                    new CommandModel(Commands.CalHighPressure, CommandModes.Clear));
         }
 
         private void BtnOverpressure_Click(object sender, RoutedEventArgs e)
@@ -209,20 +208,20 @@ namespace PumpControl_UI.UserControls
                         controlMpa = device.MultiPumpSettings.OverpressureSetpointLimit;
                 }
                 device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.overpressure_shutoff, controlMpa));
+                    new CommandModel(Commands.OverpressureSetPoint, controlMpa));
             }
         }
 
         private void BtnResetTotal_Pressed(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.reset_total, CommandModes.Press));
+                    new CommandModel(Commands.ResetTotalizer, CommandModes.Set));
         }
 
         private void BtnResetTotal_Released(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.reset_total, CommandModes.Release));
+                    new CommandModel(Commands.ResetTotalizer, CommandModes.Clear));
         }
 
         /// <summary>
@@ -233,49 +232,49 @@ namespace PumpControl_UI.UserControls
         private void BtnDown_Pressed(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_motor_down, 1.0f));
+                    new CommandModel(Commands.EngineSpeedDown, 1.0f));
         }
 
         private void BtnDown2_Pressed(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_motor_down, 5.0f));
+                    new CommandModel(Commands.EngineSpeedDown, 5.0f));
         }
 
         private void BtnUp_Pressed(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_motor_up, 1.0f));
+                    new CommandModel(Commands.EngineSpeedUp, 1.0f));
         }
 
         private void BtnUp2_Pressed(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.gear_motor_up, 5.0f));
+                    new CommandModel(Commands.EngineSpeedUp, 5.0f));
         }
 
         private void BtnStart_Pressed(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.start, CommandModes.Press));
+                    new CommandModel(Commands.StartEngine, CommandModes.Set));
         }
 
         private void BtnStart_Released(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.start, CommandModes.Release));
+                    new CommandModel(Commands.StartEngine, CommandModes.Clear));
         }
 
         private void BtnStop_Pressed(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.stop, CommandModes.Press));
+                    new CommandModel(Commands.StopEngine, CommandModes.Set));
         }
 
         private void BtnStop_Released(object sender, System.EventArgs e)
         {
             device?.DeviceCommands.SendCommand(
-                    new CommandModel(Commands.stop, CommandModes.Release));
+                    new CommandModel(Commands.StopEngine, CommandModes.Clear));
         }
 
 

@@ -1,4 +1,3 @@
-using Arction.WPF.LightningChartUltimate.Views.Axis3D;
 using PumpControl;
 using PumpControl_UI.Views;
 using System;
@@ -6,8 +5,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using PumpControl.Models;
-using PumpControl.Commands.DeviceCommands;
-using PumpControl.Commands.MultiPumpCommands;
+using static PumpControl.Commands.DeviceCommands;
 
 namespace PumpControl_UI.UserControls
 {
@@ -84,13 +82,13 @@ namespace PumpControl_UI.UserControls
 
             if (!externalWindow)
             {
-                // Only an embedded field with a VolvoPents or Simulator link subscribes to the
-                // diagnostic and DM1 change event. Stop() later unsubscribes from whichever device
-                // is current at that moment.
-                if (device.DeviceSettings.CommType == DeviceSettings.CommTypes.VolvoPents
-                   || device.DeviceSettings.CommType == DeviceSettings.CommTypes.Simulator)
+                // Only an embedded field with a GOES link or its simulator subscribes to the
+                // data change event (diagnostic and DM1 flags among it). Stop() later unsubscribes
+                // from whichever device is current at that moment.
+                if (device.DeviceSettings.CommType == DeviceSettings.CommTypes.GOESModbusTCP
+                   || device.DeviceSettings.CommType == DeviceSettings.CommTypes.ModbusTCPSimulator)
                     // vyvolani udalosti pri zmene hodnot v promennych J1939 diagnostic message, nebo DM1 zpravy
-                    device.DeviceData.diagnosticOrDM1MessagesNewOrChanged += this.DeviceData_diagnosticOrDM1MessagesChanged;
+                    device.DeviceData.PropertyChanged += this.DeviceData_diagnosticOrDM1MessagesChanged;
             }
             else
             {
@@ -103,7 +101,7 @@ namespace PumpControl_UI.UserControls
         }
 
         // pro aktualizaci J1939 - diagnostic message, nebo DM1 zpravy
-        private void DeviceData_diagnosticOrDM1MessagesChanged() {
+        private void DeviceData_diagnosticOrDM1MessagesChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
         }
 
 
@@ -114,7 +112,7 @@ namespace PumpControl_UI.UserControls
         public  void Stop()
         {
             // odhlaseni od odberu udalosti
-            device.DeviceData.diagnosticOrDM1MessagesNewOrChanged -= this.DeviceData_diagnosticOrDM1MessagesChanged;
+            device.DeviceData.PropertyChanged -= this.DeviceData_diagnosticOrDM1MessagesChanged;
         }
 
 
@@ -270,8 +268,8 @@ namespace PumpControl_UI.UserControls
         /// <param name="e"></param>
         private void BtnPower_Pressed(object sender, EventArgs e)
         {
-            // Send Power_ON command
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.TM_P, CommandModes.Pressed));
+            // Send take-control command
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.TakeControl, CommandModes.Set));
              
             // kvuli CAN-BOY refreshu - neda se udelat na primo tak, ze bych nastavil do morose
             int tempSelectedIndex = CbDevice.SelectedIndex;
@@ -292,8 +290,8 @@ namespace PumpControl_UI.UserControls
         /// <param name="e"></param>
         private void BtnPower_Released(object sender, EventArgs e)
         {
-            // Send Power_ON command
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.TM_P, CommandModes.Released));
+            // Send take-control command
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.TakeControl, CommandModes.Clear));
         }
 
 
@@ -308,7 +306,7 @@ namespace PumpControl_UI.UserControls
             if (device.DeviceData.EStop || MessageBox.Show($"{Environment.NewLine}" +
                     $"{Helper.TryFindTranslation("DoYouWantToProcessCommand")}: '{Helper.TryFindTranslation("E_KILL")}'?",
                 Helper.TryFindTranslation("Warning"), MessageBoxButton.YesNo, MessageBoxImage.Warning) == System.Windows.MessageBoxResult.Yes)
-                device?.DeviceCommands.SendCommand(new CommandModel(Commands.MODE, CommandModes.EKill));
+                device?.DeviceCommands.SendCommand(new CommandModel(Commands.EStop, CommandModes.Toggle));
         }
 
         /// <summary>
@@ -317,7 +315,7 @@ namespace PumpControl_UI.UserControls
         private void BtnITREnable_Pressed(object sender, EventArgs e)
         {
             // Send Inching_On command
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.ITR_EN, CommandModes.Pressed));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.ITRToggle, CommandModes.Set));
         }
 
 
@@ -326,7 +324,7 @@ namespace PumpControl_UI.UserControls
         /// </summary>
         private void BtnITREnable_Released(object sender, EventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.ITR_EN, CommandModes.Released));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.ITRToggle, CommandModes.Clear));
         }
 
 
@@ -337,7 +335,7 @@ namespace PumpControl_UI.UserControls
         {
             // Gears are sent as absolute numbers from 1 to 10. Neutral is 0 and brake is -2, sent
             // through the same command.
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_NUM, (short)1));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (short)1));
         }
 
         /// <summary>
@@ -345,77 +343,77 @@ namespace PumpControl_UI.UserControls
         /// </summary>
         private void BtnGear2_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_NUM, (short)2));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (short)2));
         }
         /// <summary>
         /// Button Gear 3
         /// </summary>
         private void BtnGear3_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_NUM, (short)3));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (short)3));
         }
         /// <summary>
         /// Button Gear 4
         /// </summary>
         private void BtnGear4_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_NUM, (short)4));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (short)4));
         }
         /// <summary>
         /// Button Gear 5
         /// </summary>
         private void BtnGear5_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_NUM, (short)5));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (short)5));
         }
         /// <summary>
         /// Button Gear 6
         /// </summary>
         private void BtnGear6_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_NUM, (short)6));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (short)6));
         }
         /// <summary>
         /// Button Gear 7
         /// </summary>
         private void BtnGear7_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_NUM, (short)7));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (short)7));
         }
         /// <summary>
         /// Button Gear 8
         /// </summary>
         private void BtnGear8_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_NUM, (short)8));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (short)8));
         }
         /// <summary>
         /// Button Gear 9
         /// </summary>
         private void BtnGear9_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_NUM, (short)9));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (short)9));
         }
         /// <summary>
         /// Button Gear 10
         /// </summary>
         private void BtnGear10_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_NUM, (short)10));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (short)10));
         }
         /// <summary>
         /// Button Gear Down
         /// </summary>
         private void BtnGearDown_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_DN));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.GearDown));
         }
         /// <summary>
         /// Button Gear Up
         /// </summary>
         private void BtnGearUp_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_UP));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.GearUp));
         }
         /// <summary>
         /// Button Gear Brake
@@ -423,7 +421,7 @@ namespace PumpControl_UI.UserControls
         private void BtnGearBrake_Click(object sender, RoutedEventArgs e)
         {
             // -2 selects the gear brake through the same gear-number command.
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_NUM, (short)-2));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (short)-2));
         }
         /// <summary>
         /// Button Gear Neutral
@@ -433,7 +431,7 @@ namespace PumpControl_UI.UserControls
             // 0 is sent as neutral. The short type selects the same constructor overload as the
             // numbered gears.
             short neutral = 0;
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.E_GEAR_NUM, neutral));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, neutral));
         }
 
 
@@ -444,7 +442,7 @@ namespace PumpControl_UI.UserControls
         {
             // Instant neutral is held: Pressed engages it, and Released, sent from the matching
             // handler, ends it.
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.MANEB, CommandModes.Pressed));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.IstandNeutral, CommandModes.Set));
         }
 
         /// <summary>
@@ -452,13 +450,13 @@ namespace PumpControl_UI.UserControls
         /// </summary>
         private void BtnInstantNeutral_Released(object sender, EventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.MANEB, CommandModes.Released));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.IstandNeutral, CommandModes.Clear));
         }
 
 
         private void BtnLockupInhibit_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.LOCKUP_INH, CommandModes.LockupInhibit));                 
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.LockupInhibit, CommandModes.Toggle));                 
         }
 
 
@@ -472,7 +470,7 @@ namespace PumpControl_UI.UserControls
             if (MessageBox.Show($"{Environment.NewLine}" +
                    $"{Helper.TryFindTranslation("DoYouWantToProcessCommand")}: '{Helper.TryFindTranslation("CalibratePressureSensorRange")}'?",
                 Helper.TryFindTranslation("Warning"), MessageBoxButton.YesNo, MessageBoxImage.Warning) == System.Windows.MessageBoxResult.Yes)                
-                device?.DeviceCommands.SendCommand(new CommandModel(Commands.SET_CALIBRATE, CommandModes.Calibration, 1000));
+                device?.DeviceCommands.SendCommand(new CommandModel(Commands.CalHighPressure, CommandModes.SetAndRelease, 1000));
         }
 
 
@@ -502,7 +500,7 @@ namespace PumpControl_UI.UserControls
                 }
 
                 //Send oper set point command
-                device?.DeviceCommands.SendCommand(new CommandModel(Commands.OPERSET_SET, newOperSetPointValue));
+                device?.DeviceCommands.SendCommand(new CommandModel(Commands.OverpressureSetPoint, newOperSetPointValue));
             }
         }
 
@@ -514,7 +512,7 @@ namespace PumpControl_UI.UserControls
             if (MessageBox.Show($"{Environment.NewLine}" +
                     $"{Helper.TryFindTranslation("DoYouWantToProcessCommand")}: '{Helper.TryFindTranslation("ResetTotal")}'?",
                 Helper.TryFindTranslation("Warning"), MessageBoxButton.YesNo, MessageBoxImage.Warning) == System.Windows.MessageBoxResult.Yes)
-                device?.DeviceCommands.SendCommand(new CommandModel(Commands.SET_TOTZERO, CommandModes.Calibration, 1000));
+                device?.DeviceCommands.SendCommand(new CommandModel(Commands.ResetTotalizer, CommandModes.SetAndRelease, 1000));
         }
 
 
@@ -524,7 +522,7 @@ namespace PumpControl_UI.UserControls
         private void BtnDown_Pressed(object sender, EventArgs e)
         {
             // The single-step buttons change the setpoint by 1, and the double-step buttons by 5.
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.FINE_SET_DN, 1.0f));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.EngineSpeedDown, 1.0f));
         }
 
 
@@ -533,7 +531,7 @@ namespace PumpControl_UI.UserControls
         /// </summary>
         private void BtnDown2_Pressed(object sender, EventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.FINE_SET_DN, 5.0f));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.EngineSpeedDown, 5.0f));
         }
 
 
@@ -542,7 +540,7 @@ namespace PumpControl_UI.UserControls
         /// </summary>
         private void BtnUp_Pressed(object sender, EventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.FINE_SET_UP, 1.0f));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.EngineSpeedUp, 1.0f));
         }
 
         /// <summary>
@@ -550,52 +548,54 @@ namespace PumpControl_UI.UserControls
         /// </summary>
         private void BtnUp2_Pressed(object sender, EventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.FINE_SET_UP, 5.0f));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.EngineSpeedUp, 5.0f));
         }
 
 
         private void BtnStart_Pressed(object sender, EventArgs e)
         {
-            // Start and Stop are hold-to-act. Pressed sends Level1 and Released sends Level0, so
+            // Start and Stop are hold-to-act. Pressed sends Set and Released sends Clear, so
             // both events must stay wired in the XAML.
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.START, CommandModes.Level1));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.StartEngine, CommandModes.Set));
         }
 
         private void BtnStart_Released(object sender, EventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.START, CommandModes.Level0));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.StartEngine, CommandModes.Clear));
         }
         private void BtnStop_Pressed(object sender, EventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.STOP, CommandModes.Level1));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.StopEngine, CommandModes.Set));
         }
         private void BtnStop_Released(object sender, EventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.STOP, CommandModes.Level0));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.StopEngine, CommandModes.Clear));
         }
 
 
 
         /// <summary>
-        /// DM1 and DM2 are always requested. J1939 and CANopen diagnostics are requested only for
-        /// their own comm types.
+        /// The links read the DM1 and diagnostic messages every second, so the button acknowledges
+        /// them (clears their new-message flags) instead of requesting them.
         /// </summary>
         private void BtnDiagnostic_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.REQ_DM1));
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.REQ_DM2));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.ConfirmDM1Messages));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.ConfirmDiagnosticMessages));
 
-            if (device.DeviceSettings.CommType == DeviceSettings.CommTypes.VolvoPents
-                   || device.DeviceSettings.CommType == DeviceSettings.CommTypes.Simulator)
-            {
-                device?.DeviceCommands.SendCommand(new CommandModel(Commands.REQ_J1939_DM));
-            }
+            // The J1939 (GOES) and CAN (Caltatra) messages are DM1 messages here, acknowledged above;
+            // the link types below and their request commands do not exist in PumpControl.
+            //if (device.DeviceSettings.CommType == DeviceSettings.CommTypes.VolvoPents
+            //       || device.DeviceSettings.CommType == DeviceSettings.CommTypes.Simulator)
+            //{
+            //    device?.DeviceCommands.SendCommand(new CommandModel(Commands.REQ_J1939_DM));
+            //}
 
-            if (device.DeviceSettings.CommType == DeviceSettings.CommTypes.CanOpenPumpControllerV2
-                    || device.DeviceSettings.CommType == DeviceSettings.CommTypes.CanOpenPumpControllerV3)
-            {                           
-                device?.DeviceCommands.SendCommand(new CommandModel(Commands.CO_REQ_DM)); 
-            }
+            //if (device.DeviceSettings.CommType == DeviceSettings.CommTypes.CanOpenPumpControllerV2
+            //        || device.DeviceSettings.CommType == DeviceSettings.CommTypes.CanOpenPumpControllerV3)
+            //{                           
+            //    device?.DeviceCommands.SendCommand(new CommandModel(Commands.CO_REQ_DM)); 
+            //}
         }
 
 
@@ -723,7 +723,7 @@ namespace PumpControl_UI.UserControls
             // this, the inhibit would stay on after its buttons are hidden. The device comes from
             // the sender's DataContext.
             if (device.DeviceData.LockupInhibit)
-                device?.DeviceCommands.SendCommand(new CommandModel(Commands.LOCKUP_INH, CommandModes.LockupInhibitOff));
+                device?.DeviceCommands.SendCommand(new CommandModel(Commands.LockupInhibit, CommandModes.Clear));
 
             TCMiddleDisplay.SelectedIndex = 0;
         }
@@ -731,44 +731,44 @@ namespace PumpControl_UI.UserControls
         private void BtnCPumpSpeed3_Click(object sender, RoutedEventArgs e)
         {
             // The fixed charge-pump speeds of 0, 50, 75 and 100 percent match the button labels.
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.PROPORT_SPEED_SET, 100.0f));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.CPumpSpeed, 100.0f));
         }
 
         private void BtnCPumpSpeed2_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.PROPORT_SPEED_SET, 75.0f));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.CPumpSpeed, 75.0f));
         }
 
         private void BtnCPumpSpeed1_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.PROPORT_SPEED_SET, 50.0f));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.CPumpSpeed, 50.0f));
         }
 
         private void BtnCPumpSpeed0_Click(object sender, RoutedEventArgs e)
         {          
             float propSpeed = 0.0f;
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.PROPORT_SPEED_SET, propSpeed));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.CPumpSpeed, propSpeed));
         }
 
         private void BtnCPumpUp2_Pressed(object sender, EventArgs e)
         {
             // The charge-pump steps are 1 and 5, matching the setpoint step buttons.
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SPEED_SET_UP, 5.0f));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.CPumpSpeedUp, 5.0f));
         }
 
         private void BtnCPumpUp_Pressed(object sender, EventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SPEED_SET_UP, 1.0f));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.CPumpSpeedUp, 1.0f));
         }
 
         private void BtnCPumpDown_Pressed(object sender, EventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SPEED_SET_DN, 1.0f));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.CPumpSpeedDown, 1.0f));
         }
 
         private void BtnCPumpDown2_Pressed(object sender, EventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SPEED_SET_DN, 5.0f));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.CPumpSpeedDown, 5.0f));
         }
 
 
@@ -779,13 +779,13 @@ namespace PumpControl_UI.UserControls
         {
             // ok, down, up, back, menu, cpu, s/s, lobrake
             // send commad to BJRemote Control
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.BJREMOTE_KEY, key));            
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.BJSendKey, key));            
         }
 
         private void UCBJRemote_CloseButtonClick(object sender)
         {
             // send commad to BJRemote Control
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.BJREMOTE_CLOSE));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.BJHideRemote));
         }
 
         /// <summary>
@@ -795,7 +795,7 @@ namespace PumpControl_UI.UserControls
         {
             // Close and the save buttons only send a command, and the group box stays visible
             // here.
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SPLICED_AND_SWAPS_CLOSE));           
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SAndSHideSettings));           
         }
 
         /// <summary>
@@ -803,7 +803,7 @@ namespace PumpControl_UI.UserControls
         /// </summary>
         private void SAndSSaveTransOilOvertemperatureTrip_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SPLICED_AND_SWAPS_SAVE_TRANSOILOVERTEMP));           
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SAndSSaveTransOilOvertemperatureTrip));           
         }
 
         /// <summary>
@@ -811,7 +811,7 @@ namespace PumpControl_UI.UserControls
         /// </summary>
         private void SAndSSaveTransOilUnderpressureTrip_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SPLICED_AND_SWAPS_SAVE_TRANSOILPRES));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SAndSSaveTransOilUnderspressureTrip));
         }
 
         /// <summary>
@@ -819,7 +819,7 @@ namespace PumpControl_UI.UserControls
         /// </summary>
         private void SAndSSaveLubeOilUnderpressureTrip_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SPLICED_AND_SWAPS_SAVE_LUBEOILPRESS));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SAndSSaveLubeOilUnderpressureTrip));
         }
 
         /// <summary>
@@ -827,7 +827,7 @@ namespace PumpControl_UI.UserControls
         /// </summary>
         private void SAndSSaveSuctionUnderpressureTrip_Click(object sender, RoutedEventArgs e)
         {
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SPLICED_AND_SWAPS_SAVE_SUCTIONPRESS));
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.SAndSSaveSuctionUnderpressureTrip));
         }
     }
 }

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Windows;
 using PumpControl;
 using PumpControl_UI.UserControls;
-using PumpControl.Commands.DeviceCommands;
+using static PumpControl.Commands.DeviceCommands;
 using PumpControl.Models;
 
 namespace PumpControl_UI.Views
@@ -63,10 +63,10 @@ namespace PumpControl_UI.Views
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            // On closing, network-connected pumps are sent a stop-in-regulation command; other
-            // connection types get no command.
-            if (Device.DeviceSettings.CommType == DeviceSettings.CommTypes.Ethernet || Device.DeviceSettings.CommType == DeviceSettings.CommTypes.commDLL_TCP)
-                Device.DeviceCommands.SendCommand(new CommandModel(Commands.StopInRegulation));
+            // On closing, network-connected pumps were sent a stop-in-regulation command. The links
+            // here run no regulation and keep control while connected, so there is none to send.
+            //if (Device.DeviceSettings.CommType == DeviceSettings.CommTypes.Ethernet || Device.DeviceSettings.CommType == DeviceSettings.CommTypes.commDLL_TCP)
+            //    Device.DeviceCommands.SendCommand(new CommandModel(Commands.StopInRegulation));
         }
     }
 }

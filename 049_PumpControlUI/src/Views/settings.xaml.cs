@@ -7,7 +7,7 @@ using Microsoft.Win32;
 using PumpControl;
 using LicenseLibrary = DMSL.LicenseLibrary;
 using PumpControl_UI.UserControls;
-using PumpControl.Commands.DeviceCommands;
+using static PumpControl.Commands.DeviceCommands;
 
 namespace PumpControl_UI.Views
 {
@@ -85,7 +85,7 @@ namespace PumpControl_UI.Views
                         // Only pumps that can be controlled and whose setpoint exceeds the new
                         // limit are lowered to the limit; others keep their value.
                         if (Convert.ToDouble(d.DeviceData.PumpOverpressureSetpoint.Value) > mpc.Settings.OverpressureSetpointLimit)
-                            d.DeviceCommands.SendCommand(new CommandModel(Commands.SetOPT, mpc.Settings.OverpressureSetpointLimit));
+                            d.DeviceCommands.SendCommand(new CommandModel(Commands.OverpressureSetPoint, mpc.Settings.OverpressureSetpointLimit));
                     }
                 }
             }
