@@ -10,7 +10,7 @@ namespace Licensing
 	/// <summary>
 	/// Form for checking and activating a license.
 	/// </summary>
-	internal class ActivationForm : Form
+	internal partial class ActivationForm : Form
 	{
 		private System.ComponentModel.IContainer components = null;
 		private System.Windows.Forms.Panel resultPanel;
@@ -530,7 +530,7 @@ namespace Licensing
 
 		private void OnLinkPage()
 		{
-			licenseLinkTextBox.Text = license.GetRequestCode();
+			licenseLinkTextBox.Text = license.GenerateMachineIdText();
 		}
 
 		private void OnMainMenuPage()
@@ -539,7 +539,7 @@ namespace Licensing
 			infoLabel.Text = StringTable.GetString(27038) + cUserName + StringTable.GetString(27091);
 			secondInfoLabel.Text = StringTable.GetString(27253) + cUserName + StringTable.GetString(27278);
 			thirdInfoLabel.Text = StringTable.GetString(27355) + cUserName + StringTable.GetString(27372);
-			if (!license.CheckLoaded() || license.IsBlocked() || DateTime.Now > license.ExpirationDate) {
+			if (!license.CheckLoaded() || license.IsBlocked() || DateTime.Now > license.Expires) {
 				ErrorKey acceptedErrors = (ErrorKey) BlobReader.ReadInt32(19373);
 				if (hasExpiry) {
 					acceptedErrors = (ErrorKey) ((int) acceptedErrors | BlobReader.ReadInt32(19377));
@@ -584,12 +584,12 @@ namespace Licensing
 			resultPanel.Controls.Clear();
 			if (hasExpiry) {
 				if (license.HasExpirationDate) {
-					int daysLeft = (license.ExpirationDate.Date - DateTime.Now.Date).Days;
+					int daysLeft = (license.Expires.Date - DateTime.Now.Date).Days;
 					if (daysLeft < BlobReader.ReadInt32(19405)) {
 						daysLeft = BlobReader.ReadInt32(19409);
 					}
-					string argText = string.Format(StringTable.GetString(28527), license.ExpirationDate.ToString(StringTable.GetString(28614)), daysLeft);
-					int totalDays = (license.ExpirationDate.Date - license.IssueDate.Date).Days;
+					string argText = string.Format(StringTable.GetString(28527), license.Expires.ToString(StringTable.GetString(28614)), daysLeft);
+					int totalDays = (license.Expires.Date - license.Created.Date).Days;
 					if (totalDays < BlobReader.ReadInt32(19413)) {
 						totalDays = BlobReader.ReadInt32(19417);
 					}
@@ -685,7 +685,7 @@ namespace Licensing
 					newLicense.Identifier = license.Identifier;
 					newLicense.Notes = license.Notes;
 					newLicense.Assembly = license.Assembly;
-					newLicense.DisplayName = license.DisplayName;
+					newLicense.Company = license.Company;
 					newLicense.RegistryKeyPath = license.RegistryKeyPath;
 					newLicense.FilePath = license.FilePath;
 					ServerResponse response = newLicense.Fetch(licenseFileTextBox.Text, string.Empty);
@@ -705,7 +705,7 @@ namespace Licensing
 						newLicense.Content = licenseFileTextBox.Text;
 					}
 					if (newLicense.State == default(ErrorKey)) {
-						license.Cleanup();
+						license.Dispose();
 						license = newLicense;
 					}
 					if (newLicense.State != default(ErrorKey)) {

@@ -315,7 +315,7 @@ namespace Licensing
 						embeddedActivator = RegistryActivator.TryCreateInstance();
 						if (embeddedActivator != null)
 						{
-							ActivationWorker.ContactServer(embeddedActivator.ServerAddress, BlobReader.ReadInt32(260) != 0);
+							ActivationWorker.LoginToPersonalLicenseKey(embeddedActivator.ServerAddress, BlobReader.ReadInt32(260) != 0);
 						}
 					}
 					if (embeddedActivator != null)
@@ -448,7 +448,7 @@ namespace Licensing
 			}
 			if (activator.UsesServer)
 			{
-				ActivationWorker.ContactServer(activator.ServerAddress, BlobReader.ReadInt32(332) != 0);
+				ActivationWorker.LoginToPersonalLicenseKey(activator.ServerAddress, BlobReader.ReadInt32(332) != 0);
 			}
 			if (activator.TrySave())
 			{

@@ -101,7 +101,7 @@ namespace Licensing
                 }
 
                 if (((Int32)Flags & BlobReader.ReadInt32(11704)) != BlobReader.ReadInt32(11708)) {
-                    if (!IsSignatureValid()) {
+                    if (!Verify()) {
                         LastError = (ErrorKey)((Int32)LastError | BlobReader.ReadInt32(11712));
                     }
                 }
@@ -263,7 +263,7 @@ namespace Licensing
                 }
 
                 if (((Int32)Flags & BlobReader.ReadInt32(12020)) != BlobReader.ReadInt32(12024)) {
-                    if (!CheckExpiry()) {
+                    if (IsExpired()) {
                         LastError = (ErrorKey)((Int32)LastError | BlobReader.ReadInt32(12028));
                     }
                 }

@@ -411,7 +411,7 @@ namespace Licensing
 				}
 
 				//Accept the license
-				CheckPublicKeyCertificate(x);
+				SetLicenseData(x);
 
 				// Clearing LicenseKey does not change the registry path, because PendingKey has
 				// already been cached by then.

@@ -102,7 +102,7 @@ namespace Licensing
    /// </summary>
    public override  void Dispose()
    {
-    entry.c52f1bb9e7df24a78c653d95c12139829();
+    entry.Dispose();
    }
 
    public LicenseManager2 Entry
@@ -162,7 +162,7 @@ namespace Licensing
       }
       // An activated entry supplies its key through a call; otherwise its stored content is saved
       // as is.
-      key = licensedImage.IsActivated? licensedImage.cf4281d7944cdd2836d9a152b1f69cde9() :
+      key = licensedImage.IsActivated? licensedImage.Decode() :
              licensedImage.Content;
       context.SetSavedLicenseKey( type, key );
       return new ProviderLicense( licensedImage );

@@ -10,11 +10,11 @@ namespace Licensing
 	{
 		public void Dispose()
 		{
-			Dispose( BlobReader.ReadInt32( 11416 ) != 0 );
+			ReleaseResources( BlobReader.ReadInt32( 11416 ) != 0 );
 			GC.SuppressFinalize( this );
 		}
 
-		protected virtual void Dispose( bool disposing )
+		protected internal virtual void ReleaseResources( bool disposing = false )
 		{
 			try
 			{

@@ -19,7 +19,7 @@ namespace Licensing
             try
             {
                 string[] names = new string[] { StringTable.GetString(19829), StringTable.GetString(19852), StringTable.GetString(19887) };
-                string[] values = new string[] { Encrypt(BuildKey()), System.Convert.ToBase64String(GetHardwareId()), this.ClientId };
+                string[] values = new string[] { Encrypt(BuildKey()), System.Convert.ToBase64String(GenerateMachineId()), this.ClientId };
                 var response = PostRequest(StringTable.GetString(4500), names, values);
                 if (!TextUtil.IsEmpty(response))
                 {
@@ -92,7 +92,7 @@ namespace Licensing
         private bool CheckActivation()
         {
             string[] names = new string[] { StringTable.GetString(19829), StringTable.GetString(19852), StringTable.GetString(19887) };
-            string[] values = new string[] { Encrypt(BuildKey()), System.Convert.ToBase64String(GetHardwareId()), this.ClientId };
+            string[] values = new string[] { Encrypt(BuildKey()), System.Convert.ToBase64String(GenerateMachineId()), this.ClientId };
             var response = PostRequest(StringTable.GetString(4500), names, values);
             if (!TextUtil.IsEmpty(response))
             {
@@ -120,7 +120,7 @@ namespace Licensing
             try
             {
                 string[] names = new string[] { StringTable.GetString(19829), StringTable.GetString(19852), StringTable.GetString(19887) };
-                string[] values = new string[] { Encrypt(this.LicenseKey), System.Convert.ToBase64String(GetHardwareId()), this.ClientId };
+                string[] values = new string[] { Encrypt(this.LicenseKey), System.Convert.ToBase64String(GenerateMachineId()), this.ClientId };
                 var response = PostRequest(StringTable.GetString(20094), names, values);
                 if (!TextUtil.IsEmpty(response))
                 {
@@ -185,7 +185,7 @@ namespace Licensing
                     return;
                 }
                 string[] names = new string[] { StringTable.GetString(19829), StringTable.GetString(19852), StringTable.GetString(19887) };
-                string[] values = new string[] { Encrypt(BuildKey()), System.Convert.ToBase64String(GetHardwareId()), this.ClientId };
+                string[] values = new string[] { Encrypt(BuildKey()), System.Convert.ToBase64String(GenerateMachineId()), this.ClientId };
                 var response = PostRequest(StringTable.GetString(4560), names, values);
             }
             catch (System.Exception ex)
@@ -204,12 +204,12 @@ namespace Licensing
             try
             {
                 // A key that fails the format check returns Failed without contacting the server.
-                if (!this.CheckKeyFormat(key))
+                if (!CheckKeyFormat(key))
                 {
                     return ServerResponse.Failed;
                 }
                 string[] names = new string[] { StringTable.GetString(20125), StringTable.GetString(19852), StringTable.GetString(20138), StringTable.GetString(19887) };
-                string[] values = new string[] { Encrypt(key), System.Convert.ToBase64String(GetHardwareId()), Encrypt(comment), this.ClientId };
+                string[] values = new string[] { Encrypt(key), System.Convert.ToBase64String(GenerateMachineId()), Encrypt(comment), this.ClientId };
                 var response = PostRequest(StringTable.GetString(20155), names, values);
                 // The reply is decrypted before the null and length checks. Only a non-empty
                 // result is stored in Content and counts as Success.

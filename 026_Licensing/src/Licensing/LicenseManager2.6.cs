@@ -174,7 +174,7 @@ namespace Licensing
 				identity = (source.AssemblyIdentity.Clone() as AssemblyName);
 			}
 			this.AssemblyIdentity = identity;
-			this.ResetState(BlobReader.ReadInt32(14196) != 0);
+			this.ClearCache();
 		}
 		public LicenseKind Kind2
 		{

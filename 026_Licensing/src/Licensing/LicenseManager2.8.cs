@@ -92,7 +92,7 @@ namespace Licensing
 				string[] args2 = new string[BlobReader.ReadInt32(14756)];
 				args2[BlobReader.ReadInt32(14760)] = this.Encrypt(compName);
 				args2[BlobReader.ReadInt32(14764)] = this.Encrypt(medName);
-				args2[BlobReader.ReadInt32(14768)] = this.GetMachineCode();
+				args2[BlobReader.ReadInt32(14768)] = this.GenerateMachineIdText();
 				args2[BlobReader.ReadInt32(14772)] = this.ClientId;
 				string text = this.PostRequest(StringTable.GetString(22435), args, args2);
 				text = this.Decrypt(text);
@@ -161,7 +161,7 @@ namespace Licensing
 				string[] args2 = new string[BlobReader.ReadInt32(14840)];
 				args2[BlobReader.ReadInt32(14844)] = this.Encrypt(this.LicenseKey);
 				args2[BlobReader.ReadInt32(14848)] = this.Encrypt(medName);
-				args2[BlobReader.ReadInt32(14852)] = this.GetMachineCode();
+				args2[BlobReader.ReadInt32(14852)] = this.GenerateMachineIdText();
 				args2[BlobReader.ReadInt32(14856)] = this.ClientId;
 				string text = this.PostRequest(StringTable.GetString(22519), args, args2);
 				text = this.Decrypt(text);
@@ -196,7 +196,7 @@ namespace Licensing
 				string[] args2 = new string[BlobReader.ReadInt32(14896)];
 				args2[BlobReader.ReadInt32(14900)] = this.Encrypt(this.LicenseKey);
 				args2[BlobReader.ReadInt32(14904)] = this.Encrypt(medName);
-				args2[BlobReader.ReadInt32(14908)] = this.GetMachineCode();
+				args2[BlobReader.ReadInt32(14908)] = this.GenerateMachineIdText();
 				args2[BlobReader.ReadInt32(14912)] = this.ClientId;
 				string text = this.PostRequest(StringTable.GetString(22544), args, args2);
 				text = this.Decrypt(text);
@@ -445,7 +445,7 @@ namespace Licensing
 				// The trial query sends a key built locally plus the base64 usage bytes, not the
 				// stored LicenseKey.
 				args2[BlobReader.ReadInt32(15060)] = this.Encrypt(this.BuildKey());
-				args2[BlobReader.ReadInt32(15064)] = Convert.ToBase64String(this.GetUsageBytes());
+				args2[BlobReader.ReadInt32(15064)] = Convert.ToBase64String(this.GenerateMachineId());
 				args2[BlobReader.ReadInt32(15068)] = this.ClientId;
 				string text = this.PostRequest(StringTable.GetString(22606), args, args2);
 				if (!TextUtil.IsEmpty(text))

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
+using Arction.Licensing;
 
 namespace Licensing
 {
@@ -82,7 +83,7 @@ namespace Licensing
         private StateChangedHandler WindowClose;
         internal string Hostname;
         internal string CaptionText;
-        private ChangeHandler CipherState;
+        private StateChangedHandler CipherState;
         internal int AttemptCount;
         private ManualResetEvent stopSignal;
         private Thread workerThread;
@@ -325,7 +326,7 @@ namespace Licensing
                     // A false result and a non-empty message are handled separately. A message is
                     // recorded in Errors even when verification succeeds, but a null or empty
                     // message is never recorded.
-                    if (!VerifyKey(ref errMessage))
+                    if (!TryValidate(ref errMessage))
                     {
                         LoadStatus = (ErrorSource)BlobReader.ReadInt32(10856);
                     }

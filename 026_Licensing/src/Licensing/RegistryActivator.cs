@@ -5,7 +5,7 @@ using System.Text;
 
 namespace Licensing
 {
-    internal class RegistryActivator : LicenseManager2
+    internal partial class RegistryActivator : LicenseManager2
     {
         public RegistryActivator()
         {
@@ -316,7 +316,7 @@ namespace Licensing
                     // A verified record whose stored checksum no longer matches a fresh
                     // computation gets the same result as an unverified one. Any exception gets a
                     // result of its own.
-                    if (this.IsVerified && this.Checksum == this.ComputeChecksum())
+                    if (this.CheckLoaded() && this.Checksum == this.ComputeChecksum())
                     {
                         return BlobReader.ReadInt32(1272) != 0;
                     }
@@ -477,7 +477,7 @@ namespace Licensing
             return "";
         }
 
-        protected override void ReleaseResources(bool disposing = false)
+        protected internal override void ReleaseResources(bool disposing = false)
         {
             if (disposing)
             {

@@ -516,7 +516,7 @@ namespace Licensing
 				{
 					// Keeps accountName in step with the account, so that SaveTo writes the id of
 					// the current account or an empty string.
-					accountName = account.Id.ToString();
+					accountName = account.Identifier.ToString();
 				}
 				else
 				{

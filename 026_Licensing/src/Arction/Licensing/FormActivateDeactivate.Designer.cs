@@ -88,7 +88,7 @@ namespace Arction.Licensing {
         private void m_btnCopyToClipboard_Click(object sender, EventArgs e) {
 
             if (m_TextBoxUsedForActivation != null) {
-                m_TextBoxUsedForActivation.Text = LicenseKeyCodec.FormatBytes(new RegistryActivator().GetRequestCode());
+                m_TextBoxUsedForActivation.Text = LicenseKeyCodec.FormatBytes(new RegistryActivator().GenerateMachineId());
             }
         }
 

@@ -121,7 +121,7 @@ namespace Arction.Licensing
 							status.Status = (LicenseStatus.LicenseState)BlobReader.ReadInt32(2808);
 						}
 					}
-					else if (activation.HasSupport)
+					else if (activation.IsDevelopmentMode)
 					{
 						if (!activation.IsLicensed2)
 						{
@@ -164,7 +164,7 @@ namespace Arction.Licensing
 				for (int i = BlobReader.ReadInt32(2840); i <= names.Length; i += BlobReader.ReadInt32(2844))
 				{
 					// During evaluation every index is collected regardless of its activation.
-					if (activation.GetActivationStatusOriginal(i) || isEvaluation)
+					if (activation.Verify(i) || isEvaluation)
 					{
 						ret.Add(i);
 						_features.Add(Enum.GetName(typeof(Feature), i));
@@ -221,7 +221,7 @@ namespace Arction.Licensing
 
 					if (activation.IsTimeLimited)
 					{
-						if (activation.TimeLimitEnds < now)
+						if (activation.ExpiresAt < now)
 						{
 							information.Expired = StringTable.GetString(6632);
 							// ExpiredReason is combined with |=, so a reason set by the
@@ -290,7 +290,7 @@ namespace Arction.Licensing
 				// Check that license key is valid.
 				RegistryActivator a = new RegistryActivator();
 				a.LicenseKey = fma.LicenseKey;
-				if (a.Go())
+				if (a.CheckLoaded())
 				{
 					// Import.
 					this.AddKey(fma.LicenseKey);
@@ -324,7 +324,7 @@ namespace Arction.Licensing
 		/// <summary>
 		/// Checks the new key against the installed one before installing it. When an installed key
 		/// exists (current differs from the value at 2908), the user is warned. Matching
-		/// ActivationTicks and the installed key's support flag choose the warning text. With
+		/// CreatedFileTime and the installed key's support flag choose the warning text. With
 		/// support, the current registration is first processed with an empty key before the new
 		/// key goes in.
 		/// </summary>
@@ -342,8 +342,8 @@ namespace Arction.Licensing
 			RegistryActivator a = RegistryActivator.TryCreateInstance();
 			if (a != null)
 			{
-				hasSupport = a.HasSupport;
-				current = a.ActivationTicks;
+				hasSupport = a.IsDevelopmentMode;
+				current = a.CreatedFileTime;
 			}
 
 			// Test this new key.
@@ -351,7 +351,7 @@ namespace Arction.Licensing
 			a.LicenseKey = key;
 			if (current != BlobReader.ReadInt64(2908))
 			{
-				if (a.ActivationTicks == current)
+				if (a.CreatedFileTime == current)
 				{
 					if (hasSupport)
 					{
@@ -718,7 +718,7 @@ namespace Arction.Licensing
 			RegistryActivator activation = RegistryActivator.TryCreateInstance();
 			if (activation != null)
 			{
-				CopyToClipboard(activation.ActivationLink);
+				CopyToClipboard(activation.ActivationCode);
 			}
 		}
 
@@ -743,7 +743,7 @@ namespace Arction.Licensing
 		{
 			// A fresh activator with no key is used only to read this computer's hardware id.
 			RegistryActivator fake = new RegistryActivator();
-			string computerId = LicenseKeyCodec.FormatBytes(fake.GetHardwareId());
+			string computerId = LicenseKeyCodec.FormatBytes(fake.GenerateMachineId());
 			CopyToClipboard(computerId);
 		}
 
@@ -799,7 +799,7 @@ namespace Arction.Licensing
 
 		/// <summary>
 		/// Builds offline activation or deactivation requests for the selected key. If the key is
-		/// empty or fails Go, the method returns silently with no message.
+		/// empty or fails CheckLoaded, the method returns silently with no message.
 		/// </summary>
 		private void buttonActivateDeactivate_Click(object sender, EventArgs e)
 		{
@@ -824,7 +824,7 @@ namespace Arction.Licensing
 			}
 
 			activation.LicenseKey = licenseKeyStringTemp;
-			if (!activation.Go())
+			if (!activation.CheckLoaded())
 			{
 				return;
 			}
@@ -841,17 +841,17 @@ namespace Arction.Licensing
 					fad.Method = (FormActivateDeactivate.ActivationMethod)BlobReader.ReadInt32(3376);
 				}
 				// Every branch passes the hardware id. Only the Method value differs.
-				fad.SetCode(LicenseKeyCodec.FormatBytes(activation.GetHardwareId()));
+				fad.SetCode(LicenseKeyCodec.FormatBytes(activation.GenerateMachineId()));
 			}
-			else if (!activation.HasSupport)
+			else if (!activation.IsDevelopmentMode)
 			{
 				fad.Method = (FormActivateDeactivate.ActivationMethod)BlobReader.ReadInt32(3380);
-				fad.SetCode(LicenseKeyCodec.FormatBytes(activation.GetHardwareId()));
+				fad.SetCode(LicenseKeyCodec.FormatBytes(activation.GenerateMachineId()));
 			}
 			else
 			{
 				fad.Method = (FormActivateDeactivate.ActivationMethod)BlobReader.ReadInt32(3384);
-				fad.SetCode(LicenseKeyCodec.FormatBytes(activation.GetHardwareId()));
+				fad.SetCode(LicenseKeyCodec.FormatBytes(activation.GenerateMachineId()));
 			}
 
 			// Activate or deactivate code.
