@@ -1,8 +1,4 @@
 using System.IO;
-using Xunit;
-
-// The WinForms controls these tests create share one message loop thread at a time: Mono's WinForms is not safe across threads.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Arction.SignalTools.Tests
 {

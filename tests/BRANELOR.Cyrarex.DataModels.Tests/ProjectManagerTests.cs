@@ -5,8 +5,6 @@ using System.Xml.Linq;
 using BRANELOR.Cyrarex.DataModels.FileModels;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace BRANELOR.Cyrarex.DataModels.Tests
 {
     public class ProjectManagerTests

@@ -11,8 +11,6 @@ using EvtaTix.Data;
 using EvtaTix.Data.Repository;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace EvtaTix.Tests
 {
     /// <summary>

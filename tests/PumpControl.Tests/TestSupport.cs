@@ -5,8 +5,6 @@ using PumpControl;
 using PumpControl.Models;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace PumpControl.Tests
 {
     internal static class TestSupport

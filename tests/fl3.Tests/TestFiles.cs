@@ -4,8 +4,6 @@ using BRANELOR.Cyrarex.Core;
 using BRANELOR.Cyrarex.Units;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace fl3.Tests
 {
     /// <summary>Copies a keyword file of Data/ to a fresh folder under the temp folder (emptied once per run) and parses it as fl3 does.</summary>
