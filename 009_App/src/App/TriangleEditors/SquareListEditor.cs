@@ -11,7 +11,7 @@ namespace App.TriangleEditors
     /// Table of square components: one SquareEditor row per component, kept in step with SquareComponents.
     /// </summary>
     [ToolboxItem(false)]
-    internal class SquareListEditor : UserControl
+    internal class SquareListEditor : ComponentListEditor<SquareComponent>
     {
         public delegate void SquareListChangedHandler(SquareListEditor sender, List<SquareComponent> listSquareComponents);
 
@@ -20,23 +20,17 @@ namespace App.TriangleEditors
         /// </summary>
         public event SquareListChangedHandler SquareListChanged;
 
-        private List<SquareComponent> m_listSquareComponents = new List<SquareComponent>();
-        private Panel m_panelTop;
-        private Button m_buttonAdd;
-        private Label m_labelTitle;
-        private Panel m_panelScroll;
+        public SquareListEditor()
+            : base("Square Wave Settings:", new[] { "Enabled", "Amplitude", "Offset", "Frequency", "Time delay (ms)", "Symmetry" })
+        {
+        }
 
         /// <summary>
         /// The live list: each entry is the object edited by one row.
         /// </summary>
         public List<SquareComponent> SquareComponents
         {
-            get { return m_listSquareComponents; }
-        }
-
-        public SquareListEditor()
-        {
-            InitializeComponent();
+            get { return Components; }
         }
 
         /// <summary>
@@ -44,98 +38,36 @@ namespace App.TriangleEditors
         /// </summary>
         public void LoadSquareComponents(List<SquareComponent> listSquareComponents)
         {
-            m_listSquareComponents.Clear();
-            m_panelScroll.Controls.Clear();
+            LoadComponents(listSquareComponents);
+        }
 
-            foreach (SquareComponent square in listSquareComponents)
+        protected override Control NewRow()
+        {
+            return new SquareEditor();
+        }
+
+        protected override SquareComponent Attach(Control control, SquareComponent source)
+        {
+            SquareEditor row = (SquareEditor)control;
+            if (source != null)
             {
-                SquareEditor row = new SquareEditor();
-                m_panelScroll.Controls.Add(row);
-                row.Square = new SquareComponent(square);
+                row.Square = new SquareComponent(source);
                 row.LoadFromSquare();
-                row.SquareChanged += HandleRowChanged;
-                row.RemoveRequested += HandleRowRemoved;
-                m_listSquareComponents.Add(row.Square);
             }
-            UpdateControlPositions();
+            row.SquareChanged += sender => OnListChanged();
+            row.RemoveRequested += RemoveRow;
+            return row.Square;
         }
 
-        private void m_buttonAdd_Click(object sender, EventArgs e)
+        protected override SquareComponent EditedBy(Control row)
         {
-            SquareEditor row = new SquareEditor();
-            m_panelScroll.Controls.Add(row);
-            row.SquareChanged += HandleRowChanged;
-            row.RemoveRequested += HandleRowRemoved;
-            m_listSquareComponents.Add(row.Square);
-            UpdateControlPositions();
-
-            if (SquareListChanged != null)
-                SquareListChanged(this, m_listSquareComponents);
+            return ((SquareEditor)row).Square;
         }
 
-        private void HandleRowRemoved(object sender)
-        {
-            m_panelScroll.Controls.Remove((Control)sender);
-            m_listSquareComponents.Remove(((SquareEditor)sender).Square);
-            UpdateControlPositions();
-
-            if (SquareListChanged != null)
-                SquareListChanged(this, m_listSquareComponents);
-        }
-
-        private void HandleRowChanged(object sender)
+        protected override void OnListChanged()
         {
             if (SquareListChanged != null)
-                SquareListChanged(this, m_listSquareComponents);
-        }
-
-        private void UpdateControlPositions()
-        {
-            int y = 0;
-            foreach (Control ctrl in m_panelScroll.Controls)
-            {
-                ctrl.Location = new Point(0, y);
-                y += ctrl.Height;
-            }
-        }
-
-        private void InitializeComponent()
-        {
-            this.m_panelTop = new Panel();
-            this.m_buttonAdd = new Button();
-            this.m_labelTitle = new Label();
-            this.m_panelScroll = new Panel();
-            this.m_panelTop.SuspendLayout();
-            this.SuspendLayout();
-            this.m_panelTop.BorderStyle = BorderStyle.FixedSingle;
-            this.m_panelTop.Controls.Add(this.m_buttonAdd);
-            this.m_panelTop.Controls.Add(this.m_labelTitle);
-            this.m_panelTop.Dock = DockStyle.Top;
-            this.m_panelTop.Size = new Size(652, 23);
-            this.m_buttonAdd.Location = new Point(153, 0);
-            this.m_buttonAdd.Size = new Size(35, 20);
-            this.m_buttonAdd.Text = "+";
-            this.m_buttonAdd.Click += new EventHandler(this.m_buttonAdd_Click);
-            this.m_labelTitle.AutoSize = true;
-            this.m_labelTitle.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold);
-            this.m_labelTitle.Location = new Point(3, 5);
-            this.m_labelTitle.Text = "Square Wave Settings:";
-            this.m_panelScroll.AutoScroll = true;
-            this.m_panelScroll.Dock = DockStyle.Fill;
-            this.AutoScaleDimensions = new SizeF(6F, 13F);
-            this.AutoScaleMode = AutoScaleMode.Font;
-            Panel columnHeaders = new Panel { Dock = DockStyle.Top, Height = 21 };
-            string[] headers = { "Enabled", "Amplitude", "Offset", "Frequency", "Time delay (ms)", "Symmetry" };
-            for (int i = 0; i < headers.Length; i++)
-                columnHeaders.Controls.Add(new Label { AutoSize = true, Location = new Point(i == 0 ? 3 : 61 + 110 * (i - 1), 3), Text = headers[i] });
-            this.Controls.Add(this.m_panelScroll);
-            this.Controls.Add(columnHeaders);
-            this.Controls.Add(this.m_panelTop);
-            this.Margin = new Padding(0);
-            this.Size = new Size(652, 227);
-            this.m_panelTop.ResumeLayout(false);
-            this.m_panelTop.PerformLayout();
-            this.ResumeLayout(false);
+                SquareListChanged(this, Components);
         }
     }
 
