@@ -248,5 +248,18 @@ namespace PumpControl
             MultiPumpData.DevicesDM1MessagesNewOrChanged = devicesData.Any(x => x.EngineDM1MessagesNewOrChanged || x.TransmissionDM1MessagesNewOrChanged
                 || x.PumpDM1MessagesNewOrChanged || x.HydraulicDM1MessagesNewOrChanged);
         }
+
+        /// <summary>
+        /// Stores the group chosen in a control bar (1 or 2) of a window; Device.CanControlFromMPC reads it
+        /// back, and the bar restores it when it is loaded. Other bar IDs are ignored.
+        /// </summary>
+        public void SelectedGroupChanged(int controlBarID, int windowIndex, string group)
+        {
+            WindowSettings windowSettings = Settings.GetWindowSettings(windowIndex);
+            if (controlBarID == 1)
+                windowSettings.SelectedGroup1 = group;
+            else if (controlBarID == 2)
+                windowSettings.SelectedGroup2 = group;
+        }
     }
 }
