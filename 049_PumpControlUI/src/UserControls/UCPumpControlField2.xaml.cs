@@ -290,8 +290,8 @@ namespace PumpControl_UI.UserControls
         /// <param name="e"></param>
         private void BtnPower_Released(object sender, EventArgs e)
         {
-            // Send take-control command
-            device?.DeviceCommands.SendCommand(new CommandModel(Commands.TakeControl, CommandModes.Clear));
+            // The release sends nothing: TakeControl Clear would hand control back (a Dragon unit
+            // writes its connect coil false), and a click must leave the unit under control.
         }
 
 
