@@ -256,7 +256,12 @@ namespace PumpControl
             if (newM1 == null || oldM1 == null)
                 return false;
             else if (newM1.Count != oldM1.Count)
+            {
+                // The callers pass the list just read second: a message in it with a non-zero SPN
+                // that the first list lacks is new.
+                newOrChanged = oldM1.Exists(m => m.SPN != 0 && !newM1.Exists(x => DiagMessageModel.DM1MessagesAreEqual(x, m)));
                 return false;
+            }
             else
             {
                 bool arraysAreEqual = true;

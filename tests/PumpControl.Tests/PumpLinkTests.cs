@@ -37,7 +37,7 @@ namespace PumpControl.Tests
                     WaitFor(() => device.DeviceData.EngineMessagesArray != null, what: "first diagnostic read");
                     pump.SetDiagnosticBit(605, 0, true);
                     pump.SetDm1(700, 0, 100, 1, 2);
-                    WaitFor(() => device.DeviceData.EngineDiagMessages.Count == 1 && device.DeviceData.EngineDM1Messages.Count == 1, what: "messages");
+                    WaitFor(() => device.DeviceData.EngineDiagMessages.Count == 1 && device.DeviceData.EngineDM1MessagesNewOrChanged, what: "messages");
                     Assert.Equal("Engine oil pressure low", device.DeviceData.EngineDiagMessages[0].Text);
                     Assert.True(device.DeviceData.EngineDiagMessagesNewMessage);
                     Assert.Equal("Engine oil pressure / Data valid but below normal operational range - most severe level", device.DeviceData.EngineDM1Messages[0].Text);
@@ -116,7 +116,7 @@ namespace PumpControl.Tests
                 device.Start();
                 try
                 {
-                    WaitFor(() => device.DeviceData.DeviceSettingsLoaded && device.DeviceData.EngineDM1Messages.Count == 1, what: "connection");
+                    WaitFor(() => device.DeviceData.DeviceSettingsLoaded && device.DeviceData.EngineDM1MessagesNewOrChanged, what: "connection");
                     Assert.Equal(60f, device.DeviceData.EngineOilPressure.Value);
                     Assert.Equal(9, device.DeviceData.GearControlMax);
                     Assert.Equal("Engine coolant temperature / Data valid but above normal operational range - most severe level", device.DeviceData.EngineDM1Messages[0].Text);
