@@ -201,7 +201,7 @@ namespace PumpControl.Tests
                     commands.SendCommand(new CommandModel(Commands.GearUp));
                     WaitFor(() => sands.Gear == 1 && device.DeviceData.GearControl == 1, what: "gear up");
                     commands.SendCommand(new CommandModel(Commands.OverpressureSetPoint, 8000f));
-                    WaitFor(() => System.BitConverter.ToUInt16(sands.Block(1), 7) == 8000, what: "overpressure set point");
+                    WaitFor(() => System.BitConverter.ToUInt16(sands.Block(1), 7) == 8000 && device.DeviceData.PumpOverpressureSetpoint.Value == 8000, what: "overpressure set point");
                     commands.SendCommand(new CommandModel(Commands.EStop, CommandModes.Set));
                     WaitFor(() => sands.EStop && !sands.EngineRunning && device.DeviceData.EStop, what: "e-stop");
                 }

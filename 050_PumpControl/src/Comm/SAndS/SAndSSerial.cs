@@ -139,6 +139,7 @@ namespace PumpControl.Comm.SAndS
         {
             configs.MainConfig.OverpressureSetpoint = (ushort)(float)commandModel.Value;
             WriteBlock(BLOCK_MAIN_CONFIG, configs.MainConfig.configArray);
+            Send("R" + BLOCK_MAIN_CONFIG.ToString("X2"));
         }
 
         public override void InitChannelSettings()
