@@ -40,7 +40,7 @@ namespace Arction.RenderingEngine
 		{
 			try
 			{
-				BitmapSaveFormat format = BitmapSaveFormat.BMP;
+				BitmapSaveFormat format = BitmapSaveFormat.Bmp;
 
 				// Matching is case-insensitive; an unknown or missing extension falls back to BMP
 				// after breaking into an attached debugger.
@@ -48,25 +48,25 @@ namespace Arction.RenderingEngine
 				switch(filenameExtension)
 				{
 					case "bmp":
-						format = BitmapSaveFormat.BMP;
+						format = BitmapSaveFormat.Bmp;
 						break;
 					case "gif":
-						format = BitmapSaveFormat.GIF;
+						format = BitmapSaveFormat.Gif;
 						break;
 					case "jpg":
-						format = BitmapSaveFormat.JPG;
+						format = BitmapSaveFormat.Jpg;
 						break;
 					case "png":
-						format = BitmapSaveFormat.PNG;
+						format = BitmapSaveFormat.Png;
 						break;
 					case "tif":
-						format = BitmapSaveFormat.TIFF;
+						format = BitmapSaveFormat.Tif;
 						break;
 					case "tiff":
-						format = BitmapSaveFormat.TIFF;
+						format = BitmapSaveFormat.Tif;
 						break;
 					case "wmf":
-						format = BitmapSaveFormat.WMF;
+						format = BitmapSaveFormat.Wmf;
 						break;
 					default:
 						System.Diagnostics.Debugger.Break();

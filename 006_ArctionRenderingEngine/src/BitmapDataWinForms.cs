@@ -34,7 +34,7 @@ namespace Arction.RenderingEngine
 			{
 				BitmapData source = image.LockBits(
 					new System.Drawing.Rectangle(0, 0, image.Width, image.Height),
-					ImageLockMode.ReadOnly, PixelFormat.Format32bppPArgb);
+					ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
 				m_size = new SizeFloat(image.Width, image.Height);
 				m_iStride = source.Stride;
 				int nDataBytes = m_iStride * image.Height;
@@ -45,7 +45,7 @@ namespace Arction.RenderingEngine
 
 				// The locked data reports the requested premultiplied format, so this branch does
 				// not run for data locked above.
-				if(source.PixelFormat == PixelFormat.Format32bppArgb)
+				if(source.PixelFormat == System.Drawing.Imaging.PixelFormat.Format32bppArgb)
 				{
 					ConvertToPremultiplied();
 				}
@@ -98,22 +98,22 @@ namespace Arction.RenderingEngine
 
 				switch(format)
 				{
-					case BitmapSaveFormat.BMP:
+					case BitmapSaveFormat.Bmp:
 						image.Save(stream, System.Drawing.Imaging.ImageFormat.Bmp);
 						break;
-					case BitmapSaveFormat.GIF:
+					case BitmapSaveFormat.Gif:
 						image.Save(stream, System.Drawing.Imaging.ImageFormat.Gif);
 						break;
-					case BitmapSaveFormat.JPG:
+					case BitmapSaveFormat.Jpg:
 						image.Save(stream, System.Drawing.Imaging.ImageFormat.Jpeg);
 						break;
-					case BitmapSaveFormat.PNG:
+					case BitmapSaveFormat.Png:
 						image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
 						break;
-					case BitmapSaveFormat.TIFF:
+					case BitmapSaveFormat.Tif:
 						image.Save(stream, System.Drawing.Imaging.ImageFormat.Tiff);
 						break;
-					case BitmapSaveFormat.WMF:
+					case BitmapSaveFormat.Wmf:
 						image.Save(stream, System.Drawing.Imaging.ImageFormat.Wmf);
 						break;
 					// An unknown format writes nothing yet still returns true.

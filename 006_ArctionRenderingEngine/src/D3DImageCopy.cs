@@ -1,7 +1,6 @@
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 using SharpDX;
-using SharpDX.Direct3D9;
 
 namespace Arction.RenderingEngine
 {

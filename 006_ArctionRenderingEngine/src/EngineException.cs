@@ -83,8 +83,8 @@ namespace Arction.RenderingEngine
 			// The parameterless constructor uses local time, whereas the other takes a
 			// caller-supplied time stamp.
 			m_timeStamp = DateTime.Now;
-			m_messageType = EngineMessageType.None;
-			m_errorDescription = SharedExtensions.ToString<EngineMessageType>(EngineMessageType.None);
+			m_messageType = EngineMessageType.Unknown;
+			m_errorDescription = SharedExtensions.ToString<EngineMessageType>(EngineMessageType.Unknown);
 			m_details = "";
 		}
 

@@ -595,7 +595,7 @@ namespace Arction.RenderingEngine
         /// Makes a shape on positions of all points in "centerPoints"
         /// </summary>
         /// <param name="colors">If null, PointShapeData.Color is used as color</param>
-        void MakeShapeListDrawData(ref DrawData ref_dd, PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors = null, PointColoringTarget colorsSelector = PointColoringTarget.BothBorderFill);
+        void MakeShapeListDrawData(ref DrawData ref_dd, PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors = null, PointColoringTarget colorsSelector = PointColoringTarget.None);
 
         /// <summary>
         /// Creates 3D Surface for data

@@ -11,14 +11,6 @@ namespace Arction.RenderingEngine
 {
     public abstract partial class RenderingEngineBase : IRenderingEngine, IDisposable
     {
-        public abstract void DisposeTexture(ref TextureUVBase t);
-
-        public abstract DrawData ConvertIndexedTriangleListToNonIndexedTriangleList(DrawData ddSrc, bool fastVertexFormat);
-
-        public abstract void MakeTriangleDrawData(ref DrawData ddRef, PointFloat[] pf, ColorRD[] color, bool clockwise);
-
-        public abstract void MakeTriangleDrawData(ref DrawData ddRef, PointFloat[] pf, ColorRD color, bool clockwise);
-
 		/// <summary>
 		/// Check device against the adapter blacklist.
 		/// </summary>
@@ -26,7 +18,7 @@ namespace Arction.RenderingEngine
 		{
 			// Find returns a default entry when nothing matches, and that entry's Valid flag tells
 			// a match apart from no match.
-			AdapterBlacklistInfo b = m_listBlacklistedAdapters.Find(o => o.VendorID == VID && o.DeviceID == PID);
+			AdapterBlacklistInfo b = m_listBlacklistedAdapters.Find(o => o.VendorID == VID && o.ProductID == PID);
 			if (b.Valid)
 			{
 				Reason = b.RuleDescription;
@@ -49,8 +41,8 @@ namespace Arction.RenderingEngine
 			bool isDeviceBlacklisted = IsBlackListed(vendorId, deviceId, out strReason);
 			if (isDeviceBlacklisted)
 			{
-				EmitEngineMessage(MessageSeverity.Critical, EngineMessageType.GpuBlacklisted, "GPU has been disabled", string.Format("GPU has been disabled, because {0}; Hardware: 0x{1:X4}:0x{2:X4} - {3}", strReason, vendorId, deviceId, description), this, this, DateTime.Now);
-				m_InitException.Add(new EngineException(EngineMessageType.GpuBlacklisted, strReason, DateTime.Now, null));
+				EmitEngineMessage(MessageSeverity.Critical, EngineMessageType.RenderingDeviceBlacklisted, "GPU has been disabled", string.Format("GPU has been disabled, because {0}; Hardware: 0x{1:X4}:0x{2:X4} - {3}", strReason, vendorId, deviceId, description), this, this, DateTime.Now);
+				m_InitException.Add(new EngineException(EngineMessageType.RenderingDeviceBlacklisted, strReason, DateTime.Now, null));
 			}
 
 			return isDeviceBlacklisted;
@@ -196,7 +188,7 @@ namespace Arction.RenderingEngine
 					this.yghjm(new EngineMessageInfo(MessageSeverity.Critical,
 						m_bFrontBufferAvailable ?
 						EngineMessageType.FrontBufferAvailable :
-						EngineMessageType.FrontBufferUnavailable
+						EngineMessageType.FrontBufferNotAvailable
 						, "", "", this, this, DateTime.Now));
 				}
 			}
@@ -337,8 +329,12 @@ namespace Arction.RenderingEngine
 		#region Utility
 
 		private List<EngineWarning> m_lInitEngineWarnings = new List<EngineWarning>();
+		// Handlers of the EngineMessage event.
+		private EngineMessageHandler yghjm;
+		// Set when Dispose starts, read by IsDisposing.
+		private bool yghjn;
 		private bool m_bNotifyBufferChanges = true;
-		protected FontsRenderingQuality m_fontsQuality = FontsRenderingQuality.HighQuality;
+		protected FontsRenderingQuality m_fontsQuality = FontsRenderingQuality.High;
 
 		/// <summary>
 		/// Debug information text
@@ -395,6 +391,14 @@ namespace Arction.RenderingEngine
 			holjg();
 			SetDpiFactor(1f, 1f, m_bDpiAware);
 			m_d3dLock = new object();
+		}
+
+		/// <summary>
+		/// Finds out at construction whether the process runs as a service and so headless.
+		/// </summary>
+		private void holjg()
+		{
+			UpdateHeadlessState();
 		}
 
 		#region WPF front buffer
@@ -821,9 +825,9 @@ namespace Arction.RenderingEngine
 			try
 			{
 				EngineMesh mesh = new EngineMesh(positions.Length, MeshType.Face, true);
-				mesh.trifo(positions, normals, colors, indices, textureCoordinates, image);
+				mesh.initialize(positions, normals, colors, indices, textureCoordinates, image);
 				mesh.Clockwise = true;
-				mesh.trifn(mesh.ObjectFileData);
+				mesh.initialize(mesh.ObjectFileData);
 				UpdateMeshDrawData(mesh);
 				// The bitmap is applied only after the draw data has been built.
 				if (image != null)
@@ -900,7 +904,7 @@ namespace Arction.RenderingEngine
 			{
 				case PointShape3D.Sphere:
 				case PointShape3D.Ellipsoid:
-					return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Sphere, color);
+					return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Ellipsoid, color);
 
 				case PointShape3D.Cylinder:
 					return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Cylinder, color);
@@ -921,7 +925,7 @@ namespace Arction.RenderingEngine
 
 				// Any shape not listed here is drawn as a box.
 				default:
-					return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Box, color);
+					return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Simple, color);
 			}
 		}
 

@@ -11,8 +11,6 @@ namespace Arction.RenderingEngine
 {
     public abstract partial class RenderingEngineBase : IRenderingEngine, IDisposable
     {
-        public abstract void DrawWithDrawData(DrawData drawData);
-
         /// <summary>
         /// 标记图示
         /// </summary>
@@ -408,7 +406,7 @@ namespace Arction.RenderingEngine
             // With a single fill, the rim color is the same as the center color, so the cross is
             // flat. Otherwise each body triangle blends from color1 at the center to color2 at the
             // outline.
-            if (griendFillPoint == GradientFillPoint.Single) color2I = color1I;
+            if (griendFillPoint == GradientFillPoint.Solid) color2I = color1I;
             bool bBorder = (borderWidth > 0);
             int colorBorderI = colorBorder;
             float fBorderWidth = borderWidth;

@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using Arction.RenderingDefinitions;
 using SharpDX;
-using SharpDX.Direct3D9;
 
 namespace Arction.RenderingEngine
 {

@@ -209,7 +209,7 @@ namespace Arction.RenderingEngine
 			int drawOrderCount = aEdge.Length;
 			int colB = color1;
 			int colF = color2;
-			if (gradientFill == GradientFillPoint.None)
+			if (gradientFill == GradientFillPoint.Solid)
 				colF = colB;
 			int j = 0;
 			for (int i = 0; i < drawOrderCount; i++)

@@ -6,7 +6,6 @@ using Gdip = System.Drawing.Graphics;
 using System.Reflection.Emit;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
-using Arction.DirectX;
 using System.Runtime.CompilerServices;
 using System.Collections.Concurrent;
 using System.Drawing.Imaging;
@@ -15,9 +14,6 @@ namespace Arction.RenderingEngine
 {
 	/// <summary>
 	/// Rendering engine base class not requiring any 3rd-party rendering libraries.</summary>
-	[Serializable()]
-	[Description( "Rendering engine for LightningChart." )]
-	[Export( typeof( IRenderingEngine ) )]
 	public abstract partial class RenderingEngineBase : IRenderingEngine, IDisposable
 	{
 		#region Device caps

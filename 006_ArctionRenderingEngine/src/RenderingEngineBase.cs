@@ -159,6 +159,15 @@ namespace Arction.RenderingEngine
 		// Win32 API
 		[DllImport("User32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
 		public static extern uint GetDpiForWindow(IntPtr hwnd);
+
+		[DllImport("User32.dll", EntryPoint = "GetDC")]
+		private static extern IntPtr holiv(IntPtr hwnd);
+
+		[DllImport("Gdi32.dll", EntryPoint = "GetDeviceCaps")]
+		private static extern IntPtr holix(IntPtr hdc, int index);
+
+		[DllImport("User32.dll", EntryPoint = "ReleaseDC")]
+		private static extern int holiw(IntPtr hwnd, IntPtr hdc);
 		#endregion Win32 API
 
 		/// <summary>
@@ -465,7 +474,7 @@ namespace Arction.RenderingEngine
 		/// colors defaults to null and colorsSelector defaults to All. Omitting colors therefore
 		/// leaves per-point colors unspecified.
 		/// </summary>
-		public abstract void MakeShapeListDrawData(ref DrawData ref_dd, PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors = null, PointColoringTarget colorsSelector = PointColoringTarget.All);
+		public abstract void MakeShapeListDrawData(ref DrawData ref_dd, PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors = null, PointColoringTarget colorsSelector = PointColoringTarget.None);
 
 		public abstract DrawData Make3DBarShape2DDrawData(PointFloat centerPoint, SizeFloat size, BarShape3D shape, ColorRD color);
 

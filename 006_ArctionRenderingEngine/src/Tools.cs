@@ -195,7 +195,7 @@ namespace Arction.RenderingEngine
             int inner_color = color1;
             int outer_color = color2;
             // Without a gradient the rim takes color1 too, so the fan fills flat.
-            if (gradientFillPoint == GradientFillPoint.NoGradient)
+            if (gradientFillPoint == GradientFillPoint.Solid)
             {
                 outer_color = inner_color;
             }
@@ -246,7 +246,7 @@ namespace Arction.RenderingEngine
 
             ArgbColorArray inner_color = color1;
             ArgbColorArray outer_color = color2;
-            if (gradientFill == GradientFillPoint.NoGradient)
+            if (gradientFill == GradientFillPoint.Solid)
             {
                 outer_color = inner_color;
             }
@@ -471,7 +471,7 @@ namespace Arction.RenderingEngine
         {
             ArgbColorArray inner_color = color1;
             ArgbColorArray outer_color = color2;
-            if (gradientFill == GradientFillPoint.NoGradient)
+            if (gradientFill == GradientFillPoint.Solid)
             {
                 outer_color = inner_color;
             }

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Runtime.CompilerServices;
-using Arction.DirectX;
 using Arction.RenderingDefinitions;
 using SharpDX;
 

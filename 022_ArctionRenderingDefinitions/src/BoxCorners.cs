@@ -1,5 +1,4 @@
-using Arction.DirectX;
-using SharpDX.Mathematics;
+using SharpDX;
 
 namespace Arction.RenderingDefinitions
 {

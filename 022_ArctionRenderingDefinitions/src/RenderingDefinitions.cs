@@ -941,6 +941,25 @@ namespace Arction.RenderingDefinitions
 		Beveled = 8
 	}
 
+	/// <summary>
+	/// Bitmap anti-aliasing options.
+	/// </summary>
+	[Description("Bitmap anti-aliasing options.")]
+	public class BitmapAntialiasOptions
+	{
+		[Description("Use 1 to get high blur effect")]
+		public int ActualPixelWeight = 1;
+		[Description("Use resolutionDivider to divide the output bitmap size.")]
+		public int ResolutionDivider = 1;
+		[Description("Use blur radius >= 1. With 1, blur takes current pixel and one pixel from all directions.")]
+		public int BlurRadius = 1;
+
+		public override string ToString()
+		{
+			return "";
+		}
+	}
+
 	public enum BitmapColorOrder
 	{
 		BGRA = 0x00,
@@ -1474,5 +1493,821 @@ namespace Arction.RenderingDefinitions
 		Low=0,
 		Mid = 1,
 		High = 2
+	}
+
+	/// <summary>
+	/// Graphics adapter preference of a multi-GPU system.
+	/// </summary>
+	public enum GPUPreference
+	{
+		[Description("Prefer the high performance graphics adapter.")]
+		PreferHighPerformanceGraphics = 0
+	}
+
+	/// <summary>
+	/// Gradient fill.
+	/// </summary>
+	[Description("Gradient fill.")]
+	public enum GradientFill
+	{
+		[Description("Solid color, no gradient.")]
+		Solid = 0,
+		[Description("Linear gradient.")]
+		Linear = 1,
+		[Description("Cylindrical gradient.")]
+		Cylindrical = 2,
+		[Description("Radial gradient.")]
+		Radial = 3,
+		[Description("Radial gradient stretched to the area.")]
+		RadialStretched = 4
+	}
+
+	/// <summary>
+	/// Gradient fill of a point shape.
+	/// </summary>
+	[Description("Gradient fill of a point shape.")]
+	public enum GradientFillPoint
+	{
+		[Description("Solid, Color1 only.")]
+		Solid = 0,
+		[Description("Linear gradient from Color1 to Color2.")]
+		Linear = 1,
+		[Description("Gradient from Color1 in the center to Color2 at the edge.")]
+		Edge = 2
+	}
+
+	/// <summary>
+	/// Bitmap data in system memory.
+	/// </summary>
+	public interface IBitmapData
+	{
+		BitmapColorOrder GetBitmapOrder();
+		byte[] GetData(bool preMultiplied = false);
+		int GetStride();
+		SizeFloat GetSize();
+		bool Save(System.IO.Stream stream, BitmapSaveFormat format);
+		bool Save(string fileName);
+	}
+
+	/// <summary>
+	/// Intensity fill style.
+	/// </summary>
+	[Description("Intensity fill style.")]
+	public enum IntensityFillStyle
+	{
+		[Description("Colors from the surface points.")]
+		FromSurfacePoints = 0,
+		[Description("One tone color.")]
+		Toned = 1,
+		[Description("Colors from the value range palette.")]
+		Paletted = 2
+	}
+
+	/// <summary>
+	/// Intensity series data optimization.
+	/// </summary>
+	[Description("Intensity series data optimization.")]
+	public enum IntensitySeriesOptimization
+	{
+		[Description("Geometry and values change.")]
+		DynamicData = 0,
+		[Description("Only the values change, the geometry stays.")]
+		DynamicValuesData = 1
+	}
+
+	/// <summary>
+	/// Intensity series point in screen coordinates.
+	/// </summary>
+	public struct IntensityRenderingPoint
+	{
+		public float X;
+		public float Y;
+		public float Value;
+		public int Color;
+	}
+
+	/// <summary>
+	/// Light type.
+	/// </summary>
+	[Description("Light type.")]
+	public enum LightType
+	{
+		[Description("Directional light.")]
+		Directional = 0,
+		[Description("Point of light.")]
+		PointOfLight = 1,
+		[Description("Spot light.")]
+		SpotLight = 2
+	}
+
+	/// <summary>
+	/// Line anti-aliasing.
+	/// </summary>
+	[Description("Line anti-aliasing.")]
+	public enum LineAntialias
+	{
+		[Description("No anti-aliasing.")]
+		None = 0,
+		[Description("Normal anti-aliasing.")]
+		Normal = 1
+	}
+
+	/// <summary>
+	/// Line joint mitering.
+	/// </summary>
+	[Description("Line joint mitering.")]
+	public enum LineJointMitering
+	{
+		[Description("No joint.")]
+		None = 0,
+		[Description("Mitered joint.")]
+		Miter = 1,
+		[Description("Beveled joint.")]
+		Bevel = 2,
+		[Description("Rounded joint.")]
+		Round = 3
+	}
+
+	/// <summary>
+	/// Line rendering optimization.
+	/// </summary>
+	[Description("Line rendering optimization.")]
+	public enum LineOptimization
+	{
+		[Description("No optimization.")]
+		None = 0,
+		[Description("Normal.")]
+		Normal = 1,
+		[Description("Normal with shading.")]
+		NormalWithShading = 2,
+		[Description("Hairline, one pixel wide.")]
+		Hairline = 3
+	}
+
+	/// <summary>
+	/// Line pattern: a 32-bit on/off mask repeated along the line, bit 0 first. Solid is every bit
+	/// set, so ~None is Solid.
+	/// </summary>
+	[Description("Line pattern.")]
+	public enum LinePattern
+	{
+		[Description("No line.")]
+		None = 0,
+		[Description("Solid line.")]
+		Solid = unchecked((int)0xFFFFFFFF),
+		[Description("Dashed line.")]
+		Dash = 0x0000FFFF,
+		[Description("Dotted line.")]
+		Dot = 0x0F0F0F0F,
+		[Description("Dash-dotted line.")]
+		DashDot = 0x03FFC030,
+		[Description("Small dots.")]
+		SmallDot = 0x55555555
+	}
+
+	/// <summary>
+	/// Message severity, from the least to the most severe.
+	/// </summary>
+	[Description("Message severity.")]
+	public enum MessageSeverity
+	{
+		[Description("Not specified.")]
+		NotSpecified = 0,
+		[Description("Debug message.")]
+		Debug = 1,
+		[Description("Information.")]
+		Information = 2,
+		[Description("Warning.")]
+		Warning = 3,
+		[Description("Error that the component recovers from.")]
+		RecoverableError = 4,
+		[Description("Critical error.")]
+		Critical = 5
+	}
+
+	/// <summary>
+	/// Pixel format of a captured byte array.
+	/// </summary>
+	[Description("Pixel format.")]
+	public enum PixelFormat
+	{
+		[Description("No format.")]
+		None = 0,
+		[Description("32 bits per pixel, A R G B.")]
+		ARGB = 1,
+		[Description("32 bits per pixel, B G R A, normalized.")]
+		BGRA_Un = 2
+	}
+
+	/// <summary>
+	/// Plane of 3D space.
+	/// </summary>
+	public enum Plane3D
+	{
+		XY = 0,
+		XZ = 1,
+		YZ = 2
+	}
+
+	/// <summary>
+	/// Which color of a point shape the per-point colors replace. None keeps the colors of the
+	/// point shape data.
+	/// </summary>
+	[Description("Point coloring target.")]
+	public enum PointColoringTarget
+	{
+		[Description("Colors of the point shape data.")]
+		None = 0,
+		[Description("Fill color (Color1).")]
+		Fill = 1,
+		[Description("Second gradient color (Color2).")]
+		GradientColor2 = 2,
+		[Description("Third gradient color (Color3).")]
+		GradientColor3 = 3,
+		[Description("Border color.")]
+		Border = 4
+	}
+
+	/// <summary>
+	/// 3D point, double format, with a color.
+	/// </summary>
+	public struct PointDouble3DColored
+	{
+		public double X;
+		public double Y;
+		public double Z;
+		public int Color;
+	}
+
+	/// <summary>
+	/// Point, float format.
+	/// </summary>
+	[Serializable]
+	[Description("Point, float format.")]
+	public struct PointFloat
+	{
+		[Description("X value.")]
+		public float X;
+		[Description("Y value.")]
+		public float Y;
+
+		public PointFloat(float x, float y)
+		{
+			X = x;
+			Y = y;
+		}
+
+		public static PointFloat operator +(PointFloat p1, PointFloat p2)
+		{
+			return new PointFloat(p1.X + p2.X, p1.Y + p2.Y);
+		}
+
+		public static PointFloat operator -(PointFloat p1, PointFloat p2)
+		{
+			return new PointFloat(p1.X - p2.X, p1.Y - p2.Y);
+		}
+
+		public override string ToString()
+		{
+			return "";
+		}
+	}
+
+	/// <summary>
+	/// 3D point, float format, with normal and color.
+	/// </summary>
+	public struct PointFloat3DNormal
+	{
+		public float X;
+		public float Y;
+		public float Z;
+		public float NX;
+		public float NY;
+		public float NZ;
+		public int Color;
+	}
+
+	/// <summary>
+	/// 3D point, float format, with an index.
+	/// </summary>
+	public struct PointFloat3DWithIndex
+	{
+		public float X;
+		public float Y;
+		public float Z;
+		public int Index;
+	}
+
+	/// <summary>
+	/// Point, Integer format.
+	/// </summary>
+	[Serializable]
+	[Description("Point, Integer format.")]
+	public struct PointInt
+	{
+		[Description("X value.")]
+		public int X;
+		[Description("Y value.")]
+		public int Y;
+
+		public PointInt(int x, int y)
+		{
+			X = x;
+			Y = y;
+		}
+
+		public override string ToString()
+		{
+			return "";
+		}
+	}
+
+	/// <summary>
+	/// 3D point shape.
+	/// </summary>
+	[Description("3D point shape.")]
+	public enum PointShape3D
+	{
+		[Description("Box.")]
+		Box = 0,
+		[Description("Sphere.")]
+		Sphere = 1,
+		[Description("Ellipsoid.")]
+		Ellipsoid = 2,
+		[Description("Cylinder.")]
+		Cylinder = 3,
+		[Description("Cone.")]
+		Cone = 4,
+		[Description("Torus.")]
+		Torus = 5,
+		[Description("Rectangle.")]
+		Rectangle = 6
+	}
+
+	/// <summary>
+	/// Volume rendering ray function.
+	/// </summary>
+	[Description("Volume rendering ray function.")]
+	public enum RayFunction
+	{
+		[Description("Maximum intensity projection.")]
+		MIP = 0,
+		[Description("Isosurface.")]
+		Isosurface = 1
+	}
+
+	/// <summary>
+	/// How a rectangle of RenderRectangles is made from its data row.
+	/// </summary>
+	public enum RectType
+	{
+		/// <summary>
+		/// The whole rectangle from left to right and top to bottom.
+		/// </summary>
+		RectYX = 0,
+		/// <summary>
+		/// A band one line width thick at the Y value edge.
+		/// </summary>
+		PointY = 1,
+		/// <summary>
+		/// A band one line width thick at the minimum Y edge.
+		/// </summary>
+		MinY = 2
+	}
+
+	/// <summary>
+	/// Rectangle, float format.
+	/// </summary>
+	[Serializable]
+	[Description("Rectangle, float format.")]
+	public struct RectangleRD
+	{
+		public static readonly RectangleRD Empty = new RectangleRD();
+
+		public float X;
+		public float Y;
+		public float Width;
+		public float Height;
+
+		public RectangleRD(float x, float y, float width, float height)
+		{
+			X = x;
+			Y = y;
+			Width = width;
+			Height = height;
+		}
+
+		public RectangleRD(PointFloat location, SizeFloat size)
+			: this(location.X, location.Y, size.Width, size.Height)
+		{
+		}
+
+		public float Left { get { return X; } }
+		public float Top { get { return Y; } }
+		public float Right { get { return X + Width; } }
+		public float Bottom { get { return Y + Height; } }
+
+		public PointFloat Location
+		{
+			get { return new PointFloat(X, Y); }
+			set { X = value.X; Y = value.Y; }
+		}
+
+		public SizeFloat Size
+		{
+			get { return new SizeFloat(Width, Height); }
+			set { Width = value.Width; Height = value.Height; }
+		}
+
+		/// <summary>
+		/// True when the width or the height is zero or less.
+		/// </summary>
+		public bool IsEmpty
+		{
+			get { return Width <= 0 || Height <= 0; }
+		}
+
+		public bool Contains(float x, float y)
+		{
+			return X <= x && x < X + Width && Y <= y && y < Y + Height;
+		}
+
+		public bool Contains(RectangleRD rect)
+		{
+			return X <= rect.X && rect.X + rect.Width <= X + Width && Y <= rect.Y && rect.Y + rect.Height <= Y + Height;
+		}
+
+		public bool IntersectsWith(RectangleRD rect)
+		{
+			return rect.X < X + Width && X < rect.X + rect.Width && rect.Y < Y + Height && Y < rect.Y + rect.Height;
+		}
+
+		/// <summary>
+		/// The common part of two rectangles, or Empty when they do not overlap.
+		/// </summary>
+		public static RectangleRD Intersect(RectangleRD a, RectangleRD b)
+		{
+			float x1 = Math.Max(a.X, b.X);
+			float x2 = Math.Min(a.X + a.Width, b.X + b.Width);
+			float y1 = Math.Max(a.Y, b.Y);
+			float y2 = Math.Min(a.Y + a.Height, b.Y + b.Height);
+			if (x2 >= x1 && y2 >= y1)
+			{
+				return new RectangleRD(x1, y1, x2 - x1, y2 - y1);
+			}
+			return Empty;
+		}
+
+		public static bool operator ==(RectangleRD r1, RectangleRD r2)
+		{
+			return r1.X == r2.X && r1.Y == r2.Y && r1.Width == r2.Width && r1.Height == r2.Height;
+		}
+
+		public static bool operator !=(RectangleRD r1, RectangleRD r2)
+		{
+			return !(r1 == r2);
+		}
+
+		public override bool Equals(object obj)
+		{
+			return (obj is RectangleRD) && ((RectangleRD)obj == this);
+		}
+
+		public override int GetHashCode()
+		{
+			return X.GetHashCode() ^ Y.GetHashCode() ^ Width.GetHashCode() ^ Height.GetHashCode();
+		}
+
+		public static implicit operator RectangleF(RectangleRD rect)
+		{
+			return new RectangleF(rect.X, rect.Y, rect.Width, rect.Height);
+		}
+
+		public static implicit operator RectangleRD(RectangleF rect)
+		{
+			return new RectangleRD(rect.X, rect.Y, rect.Width, rect.Height);
+		}
+
+		public override string ToString()
+		{
+			return "";
+		}
+	}
+
+	/// <summary>
+	/// Render states. The values are those of Direct3D 9.
+	/// </summary>
+	public enum RenderState
+	{
+		ZEnable = 7,
+		FillMode = 8,
+		ShadeMode = 9,
+		ZWriteEnable = 14,
+		SourceBlend = 19,
+		DestinationBlend = 20,
+		CullMode = 22,
+		AlphaBlendEnable = 27,
+		SpecularEnable = 29,
+		Lighting = 137,
+		Ambient = 139,
+		ClipPlaneEnable = 152,
+		BlendOperation = 171,
+		AntialiasedLineEnable = 176,
+		SeparateAlphaBlendEnable = 206,
+		SourceBlendAlpha = 207,
+		DestinationBlendAlpha = 208,
+		BlendOperationAlpha = 209
+	}
+
+	/// <summary>
+	/// Rendering device type.
+	/// </summary>
+	[Description("Rendering device type.")]
+	public enum RendererDeviceType
+	{
+		[Description("No device.")]
+		None = 0,
+		[Description("Automatic selection.")]
+		Auto = 1,
+		[Description("Automatic selection, DirectX 11 preferred.")]
+		AutoPreferD11 = 2,
+		[Description("Automatic selection, DirectX 9 preferred.")]
+		AutoPreferD9 = 3,
+		[Description("DirectX 11 hardware device only.")]
+		HardwareOnlyD11 = 4,
+		[Description("DirectX 9 hardware device only.")]
+		HardwareOnlyD9 = 5,
+		[Description("DirectX 11 software device only.")]
+		SoftwareOnlyD11 = 6,
+		[Description("DirectX 9 software device only.")]
+		SoftwareOnlyD9 = 7
+	}
+
+	/// <summary>
+	/// Sampler states. The values are those of Direct3D 9.
+	/// </summary>
+	public enum SamplerState
+	{
+		AddressU = 1,
+		AddressV = 2,
+		AddressW = 3,
+		BorderColor = 4,
+		MagFilter = 5,
+		MinFilter = 6,
+		MipFilter = 7
+	}
+
+	/// <summary>
+	/// Shading mode. The values are those of Direct3D 9.
+	/// </summary>
+	public enum ShadeMode
+	{
+		Flat = 1,
+		Gouraud = 2
+	}
+
+	/// <summary>
+	/// Point shape.
+	/// </summary>
+	[Description("Point shape.")]
+	public enum Shape
+	{
+		[Description("Rectangle.")]
+		Rectangle = 0,
+		[Description("Circle.")]
+		Circle = 1,
+		[Description("Triangle.")]
+		Triangle = 2,
+		[Description("Cross.")]
+		Cross = 3,
+		[Description("Cross aim.")]
+		CrossAim = 4,
+		[Description("Bitmap.")]
+		Bitmap = 5,
+		[Description("Flag.")]
+		Flag = 6,
+		[Description("Flag with a lightning on it.")]
+		FlagLightning = 7,
+		[Description("Hollow marker, basic.")]
+		HollowBasic = 8,
+		[Description("Hollow marker, basic, active.")]
+		HollowBasicActive = 9,
+		[Description("Hollow marker with a tail.")]
+		HollowTailed = 10,
+		[Description("Hollow marker with a tail, active.")]
+		HollowTailedActive = 11,
+		[Description("Hollow sideband marker.")]
+		HollowSideband = 12,
+		[Description("Hollow sideband marker, active.")]
+		HollowActiveSideband = 13,
+		[Description("Hollow harmonic marker.")]
+		HollowHarmonic = 14,
+		[Description("Color marker.")]
+		ColorMarker = 15,
+		[Description("Special icon.")]
+		SpecialIcon = 16
+	}
+
+	/// <summary>
+	/// Point shape type: 2D or 3D.
+	/// </summary>
+	public enum ShapeType
+	{
+		Shape2D = 0,
+		Shape3D = 1
+	}
+
+	/// <summary>
+	/// Font style. The values are those of DirectWrite.
+	/// </summary>
+	public enum SharedFontStyle
+	{
+		Normal = 0,
+		Italic = 2
+	}
+
+	/// <summary>
+	/// Font weight. The values are those of DirectWrite.
+	/// </summary>
+	public enum SharedFontWeight
+	{
+		Normal = 400,
+		Bold = 700
+	}
+
+	/// <summary>
+	/// Size, float format.
+	/// </summary>
+	[Serializable]
+	[Description("Size, float format.")]
+	public struct SizeFloat
+	{
+		[Description("Width.")]
+		public float Width;
+		[Description("Height.")]
+		public float Height;
+
+		public SizeFloat(float width, float height)
+		{
+			Width = width;
+			Height = height;
+		}
+
+		public override string ToString()
+		{
+			return "";
+		}
+	}
+
+	/// <summary>
+	/// 3D size, float format.
+	/// </summary>
+	[Serializable]
+	[Description("3D size")]
+	public struct SizeFloat3D
+	{
+		public float Width;
+		public float Height;
+		public float Depth;
+
+		public SizeFloat3D(float width, float height, float depth)
+		{
+			Width = width;
+			Height = height;
+			Depth = depth;
+		}
+	}
+
+	/// <summary>
+	/// Size, int format.
+	/// </summary>
+	[Serializable]
+	[Description("Size, int format.")]
+	public struct SizeInt
+	{
+		[Description("Width.")]
+		public int Width;
+		[Description("Height.")]
+		public int Height;
+
+		public SizeInt(int width, int height)
+		{
+			Width = width;
+			Height = height;
+		}
+
+		public override string ToString()
+		{
+			return "";
+		}
+	}
+
+	/// <summary>
+	/// Screen coordinates of a stock series point.
+	/// </summary>
+	public struct StockSeriesPointCoordinates
+	{
+		/// <summary>
+		/// Body rectangle between open and close.
+		/// </summary>
+		public RectangleRD Range;
+		public PointFloat High;
+		public PointFloat Low;
+		public bool CloseAboveOpen;
+	}
+
+	/// <summary>
+	/// Surface wireframe type.
+	/// </summary>
+	[Description("Surface wireframe type.")]
+	public enum SurfaceWireframeType
+	{
+		[Description("No wireframe.")]
+		None = 0,
+		[Description("Wireframe in one color.")]
+		Wireframe = 1,
+		[Description("Wireframe colored by the value range palette.")]
+		WireframePalettedByValue = 2,
+		[Description("Wireframe colored by the source points.")]
+		WireframeSourcePointColored = 3,
+		[Description("Dots in one color.")]
+		Dots = 4,
+		[Description("Dots colored by the value range palette.")]
+		DotsPaletted = 5,
+		[Description("Dots colored by the source points.")]
+		DotsSourcePointColored = 6
+	}
+
+	/// <summary>
+	/// Texture addressing. The values are those of Direct3D 9.
+	/// </summary>
+	public enum TextureAddress
+	{
+		Wrap = 1,
+		Mirror = 2,
+		Clamp = 3,
+		Border = 4
+	}
+
+	/// <summary>
+	/// Texture filter. The values are those of Direct3D 9.
+	/// </summary>
+	public enum TextureFilter
+	{
+		None = 0,
+		Point = 1,
+		Linear = 2,
+		Anisotropic = 3
+	}
+
+	/// <summary>
+	/// Transform states. The values are those of Direct3D 9.
+	/// </summary>
+	public enum TransformState
+	{
+		View = 2,
+		Projection = 3,
+		World = 256
+	}
+
+	/// <summary>
+	/// Waterfall series wireframe type.
+	/// </summary>
+	[Description("Waterfall wireframe type.")]
+	public enum WaterfallWireframeType
+	{
+		[Description("No wireframe.")]
+		None = 0,
+		[Description("Wireframe in one color.")]
+		Wireframe = 1,
+		[Description("Wireframe colored by the Y value range palette.")]
+		WireframePalettedByY = 2,
+		[Description("Wireframe colored by the value range palette.")]
+		WireframePalettedByValue = 3,
+		[Description("Wireframe colored by the source points.")]
+		WireframeSourcePointColored = 4
+	}
+
+	/// <summary>
+	/// Depth buffer use.
+	/// </summary>
+	public enum ZBufferType
+	{
+		DontUseZBuffer = 0,
+		UseZBuffer = 1
+	}
+
+	/// <summary>
+	/// Zoom box style.
+	/// </summary>
+	[Description("Zoom box style.")]
+	public enum ZoomBoxStyle
+	{
+		[Description("No zoom box.")]
+		None = 0,
+		[Description("Edge lines.")]
+		Edge = 1,
+		[Description("Edge lines drawn as a tube.")]
+		EdgeTube = 2
 	}
 }

@@ -22,5 +22,11 @@ namespace Arction.RenderingEngine
             imageFile = img;
         }
 
+        public override TextureUVBase ShallowCopy()
+        {
+            // The copy holds the same image.
+            return new TextureUV(imageFile);
+        }
+
     }
 }
