@@ -7,7 +7,6 @@ using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
 using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Extensions;
-using Arction.WinForms.Charting.ViewXY;
 using RenderPointFloat = Arction.RenderingDefinitions.PointFloat;
 
 namespace Arction.WinForms.Charting

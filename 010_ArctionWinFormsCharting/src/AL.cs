@@ -1,4 +1,4 @@
-namespace Arction.WinForms.Charting
+namespace A
 {
     internal class AL
     {

@@ -11,13 +11,7 @@ using System.Windows.Forms;
 using Arction.RenderingDefinitions;
 using Arction.Licensing;
 using Arction.WinForms.Charting.Views;
-using Arction.WinForms.Charting.Views.AxisLayouting;
-using Arction.WinForms.Charting.Compatibility;
-using Arction.RenderingDefinitions.Direct3D;
 using System.Threading.Tasks;
-using Arction.WinForms.Charting.View3D;
-using Arction.WinForms.Charting.Views._3DSeries;
-using Arction.RenderingEngine.OpenTK;
 
 namespace Arction.WinForms.Charting
 {
@@ -181,7 +175,7 @@ namespace Arction.WinForms.Charting
                 if (halfTransparent)
                     color = global::System.Drawing.Color.FromArgb(color.A / 2, color.R, color.G, color.B);
 
-                SharpDX.Mathematics.Color4 color4 = new SharpDX.Mathematics.Color4(color);
+                SharpDX.Color4 color4 = new SharpDX.Color4(color);
                 this.m_rd.CurrentEffectSetValue(global::A.HM.C(23611) + index + global::A.HM.C(1965), color4);
             }
             // The step count is set after all steps, matching the number of indexed values

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-namespace Arction.WinForms.Charting
+namespace A
 {
     internal class CL : DrawData
     {

@@ -16,7 +16,6 @@ using Arction.Licensing;
 using Arction.RenderingEngine;
 using Arction.RenderingEngine9;
 using Arction.RenderingEngine11;
-using Arction.DirectX;
 using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.TypeConverters;
 

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using A;
 using System.Threading.Tasks;
 using System.Collections;
-using SharpDX.Mathematics;
+using SharpDX;
 
 namespace Arction.WinForms.Charting{
     /// <summary>
@@ -535,7 +535,7 @@ namespace Arction.WinForms.Charting{
                     return SurfaceWireframeType3D.None;
             }
         }
-        internal static Arction.RenderingDefinitions.PointFloat ToPointFloat(this SharpDX.Mathematics.Vector2 vector)
+        internal static Arction.RenderingDefinitions.PointFloat ToPointFloat(this SharpDX.Vector2 vector)
         {
             return new Arction.RenderingDefinitions.PointFloat(vector.X, vector.Y);
         }

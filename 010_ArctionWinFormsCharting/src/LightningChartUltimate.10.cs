@@ -7,21 +7,14 @@ using System.Windows.Forms;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Annotations;
 using System.Drawing.Printing;
-using Arction.WinForms.Charting.ImageExport;
-using Arction.WinForms.Charting.PaintingPrimitives;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Series3D;
-using Arction.WinForms.Charting.LegendBoxes;
-using Arction.WinForms.Charting.LightningCharts;
 using Arction.RenderingEngine;
 using Arction.Licensing;
-using Arction.WinForms.Charting.Scenes;
-using Arction.WinForms.Charting.Series2D;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.ViewXY;
-using Arction.WinForms.Charting.WinApiUtil;
 
 #pragma warning disable 1591
 
@@ -658,11 +651,11 @@ namespace Arction.WinForms.Charting
                 // MaxValue.
                 m_view3D.m_fSeriesBoundingBoxClosestDistanceSq = float.MaxValue;
                 float distanceSq = float.MaxValue;
-                SharpDX.Mathematics.Vector3[] corners = GetSeriesBoundingBoxCorners();
+                SharpDX.Vector3[] corners = GetSeriesBoundingBoxCorners();
                 for (int i = 0; i < corners.Length; i++)
                 {
                     // Squared distances avoid the square root and keep the same ordering.
-                    distanceSq = SharpDX.Mathematics.Vector3.DistanceSquared(corners[i], m_view3D.m_camera.Position);
+                    distanceSq = SharpDX.Vector3.DistanceSquared(corners[i], m_view3D.m_camera.Position);
                     if (distanceSq < m_view3D.m_fSeriesBoundingBoxClosestDistanceSq)
                     {
                         m_view3D.m_fSeriesBoundingBoxClosestDistanceSq = distanceSq;
@@ -738,12 +731,12 @@ namespace Arction.WinForms.Charting
                 // The planes come in opposite-facing pairs whose distance is half the box
                 // dimension, so each pair bounds one axis to the centred box. An X dimension of
                 // 100 gives one plane at x = 50 and one at x = -50.
-                m_rd.SetClipPlane(0, new SharpDX.Mathematics.Vector4(-1f, 0f, 0f, m_view3D.m_dimensions.m_fX / 2f));
-                m_rd.SetClipPlane(1, new SharpDX.Mathematics.Vector4(1f, 0f, 0f, m_view3D.m_dimensions.m_fX / 2f));
-                m_rd.SetClipPlane(2, new SharpDX.Mathematics.Vector4(0f, 0f, -1f, m_view3D.m_dimensions.m_fZ / 2f));
-                m_rd.SetClipPlane(3, new SharpDX.Mathematics.Vector4(0f, 0f, 1f, m_view3D.m_dimensions.m_fZ / 2f));
-                m_rd.SetClipPlane(4, new SharpDX.Mathematics.Vector4(0f, -1f, 0f, m_view3D.m_dimensions.m_fY / 2f));
-                m_rd.SetClipPlane(5, new SharpDX.Mathematics.Vector4(0f, 1f, 0f, m_view3D.m_dimensions.m_fY / 2f));
+                m_rd.SetClipPlane(0, new SharpDX.Vector4(-1f, 0f, 0f, m_view3D.m_dimensions.m_fX / 2f));
+                m_rd.SetClipPlane(1, new SharpDX.Vector4(1f, 0f, 0f, m_view3D.m_dimensions.m_fX / 2f));
+                m_rd.SetClipPlane(2, new SharpDX.Vector4(0f, 0f, -1f, m_view3D.m_dimensions.m_fZ / 2f));
+                m_rd.SetClipPlane(3, new SharpDX.Vector4(0f, 0f, 1f, m_view3D.m_dimensions.m_fZ / 2f));
+                m_rd.SetClipPlane(4, new SharpDX.Vector4(0f, -1f, 0f, m_view3D.m_dimensions.m_fY / 2f));
+                m_rd.SetClipPlane(5, new SharpDX.Vector4(0f, 1f, 0f, m_view3D.m_dimensions.m_fY / 2f));
                 // One bit per plane set above. 63 is bits 0 to 5, which enables all six planes.
                 int clipPlaneMask = 63;
                 m_rd.SetRenderState(RenderState.ClipPlaneEnable, clipPlaneMask);
@@ -767,9 +760,9 @@ namespace Arction.WinForms.Charting
             {
                 // Three vector effect values are set to fixed values after the series passes,
                 // before rectangles and polygons.
-                m_rd.CurrentEffectSetValue<SharpDX.Mathematics.Vector4>(StringResources.Get(21900), new SharpDX.Mathematics.Vector4(1f, 1f, 1f, 1f));
-                m_rd.CurrentEffectSetValue<SharpDX.Mathematics.Vector4>(StringResources.Get(21925), new SharpDX.Mathematics.Vector4(0f, 0f, 0f, 1f));
-                m_rd.CurrentEffectSetValue<SharpDX.Mathematics.Vector4>(StringResources.Get(21952), new SharpDX.Mathematics.Vector4(1f, 1f, 1f, 1f));
+                m_rd.CurrentEffectSetValue<SharpDX.Vector4>(StringResources.Get(21900), new SharpDX.Vector4(1f, 1f, 1f, 1f));
+                m_rd.CurrentEffectSetValue<SharpDX.Vector4>(StringResources.Get(21925), new SharpDX.Vector4(0f, 0f, 0f, 1f));
+                m_rd.CurrentEffectSetValue<SharpDX.Vector4>(StringResources.Get(21952), new SharpDX.Vector4(1f, 1f, 1f, 1f));
                 m_rd.CurrentEffectCommitChanges();
             }
 

@@ -27,28 +27,28 @@ namespace Arction.WinForms.Charting
 		private void DrawOrientationArrows()
 		{
             m_rd.SetTransform(TransformState.View, m_view3D.m_camera.TW);
-            SharpDX.Mathematics.Matrix matWorld = m_view3D.m_camera.XW;
+            SharpDX.Matrix matWorld = m_view3D.m_camera.XW;
             m_rd.SetTransform(TransformState.Projection, m_view3D.m_camera.YW);
             // JX is replaced for the whole method and restored at its end. Any early return added
             // in between must restore it too, or later passes keep the swapped matrix.
-            SharpDX.Mathematics.Matrix matProjBackup = m_view3D.m_camera.JX;
+            SharpDX.Matrix matProjBackup = m_view3D.m_camera.JX;
             m_view3D.m_camera.JX = m_view3D.m_camera.ZW;
             // Draw arrow into corner.
             float arrowLen = (float)m_view3D.m_orientationArrowsOptions.m_dArrowLength;
             float primitiveDiameter = 10;
             // The origin is inset by the arrow length plus primitiveDiameter plus the margin, so
             // an arrow and its head pointing left or down still clear the margins.
-            SharpDX.Mathematics.Vector2 screenOrigin = new SharpDX.Mathematics.Vector2(arrowLen + primitiveDiameter + m_view3D.m_iMarginLeft, at - arrowLen - primitiveDiameter - m_view3D.m_iMarginBottom);
-            SharpDX.Mathematics.Vector3 origin0 = new SharpDX.Mathematics.Vector3(screenOrigin.X, screenOrigin.Y, 0);
-            SharpDX.Mathematics.Vector3 origin1 = new SharpDX.Mathematics.Vector3(screenOrigin.X, screenOrigin.Y, 1);
+            SharpDX.Vector2 screenOrigin = new SharpDX.Vector2(arrowLen + primitiveDiameter + m_view3D.m_iMarginLeft, at - arrowLen - primitiveDiameter - m_view3D.m_iMarginBottom);
+            SharpDX.Vector3 origin0 = new SharpDX.Vector3(screenOrigin.X, screenOrigin.Y, 0);
+            SharpDX.Vector3 origin1 = new SharpDX.Vector3(screenOrigin.X, screenOrigin.Y, 1);
             // Unprojecting the same pixel at depths 0 and 1 gives two points on the ray through
             // it. Stepping 100 units along that ray puts the arrow origin under that pixel at a
             // fixed depth.
-            SharpDX.Mathematics.Vector3 origin = SharpDX.Mathematics.Vector3.Unproject(origin0, 0, 0, au, at, 0, 1, m_view3D.m_camera.JX);
-            SharpDX.Mathematics.Vector3 origin_other = SharpDX.Mathematics.Vector3.Unproject(origin1, 0, 0, au, at, 0, 1, m_view3D.m_camera.JX);
-            SharpDX.Mathematics.Vector3 originDir = origin_other - origin;
+            SharpDX.Vector3 origin = SharpDX.Vector3.Unproject(origin0, 0, 0, au, at, 0, 1, m_view3D.m_camera.JX);
+            SharpDX.Vector3 origin_other = SharpDX.Vector3.Unproject(origin1, 0, 0, au, at, 0, 1, m_view3D.m_camera.JX);
+            SharpDX.Vector3 originDir = origin_other - origin;
             originDir.Normalize();
-            SharpDX.Mathematics.Vector3 newOrigin = origin + originDir * 100;
+            SharpDX.Vector3 newOrigin = origin + originDir * 100;
 
             List<Light3D> lights = GetRenderingEngineLightListFromView3DBaseLightList(RB);
             m_rd.SetLighting(lights, RB.m_camera.VW);
@@ -58,12 +58,12 @@ namespace Arction.WinForms.Charting
             // rotates.
             m_rd.SetRenderState(RenderState.ZEnable, true);
 
-            SharpDX.Mathematics.Vector2 v2 = RB.SVD(new SharpDX.Mathematics.Vector3(newOrigin.X - primitiveDiameter / 2, newOrigin.Y, newOrigin.Z), false);
-            SharpDX.Mathematics.Vector2 v3 = RB.SVD(new SharpDX.Mathematics.Vector3(newOrigin.X + primitiveDiameter / 2, newOrigin.Y, newOrigin.Z), false);
-            SharpDX.Mathematics.Vector2 v4 = RB.SVD(new SharpDX.Mathematics.Vector3(newOrigin.X, newOrigin.Y - primitiveDiameter / 2, newOrigin.Z), false);
-            SharpDX.Mathematics.Vector2 v5 = RB.SVD(new SharpDX.Mathematics.Vector3(newOrigin.X, newOrigin.Y + primitiveDiameter / 2, newOrigin.Z), false);
-            SharpDX.Mathematics.Vector2 v6 = RB.SVD(new SharpDX.Mathematics.Vector3(newOrigin.X, newOrigin.Y, newOrigin.Z - primitiveDiameter / 2), false);
-            SharpDX.Mathematics.Vector2 v7 = RB.SVD(new SharpDX.Mathematics.Vector3(newOrigin.X, newOrigin.Y, newOrigin.Z + primitiveDiameter / 2), false);
+            SharpDX.Vector2 v2 = RB.SVD(new SharpDX.Vector3(newOrigin.X - primitiveDiameter / 2, newOrigin.Y, newOrigin.Z), false);
+            SharpDX.Vector2 v3 = RB.SVD(new SharpDX.Vector3(newOrigin.X + primitiveDiameter / 2, newOrigin.Y, newOrigin.Z), false);
+            SharpDX.Vector2 v4 = RB.SVD(new SharpDX.Vector3(newOrigin.X, newOrigin.Y - primitiveDiameter / 2, newOrigin.Z), false);
+            SharpDX.Vector2 v5 = RB.SVD(new SharpDX.Vector3(newOrigin.X, newOrigin.Y + primitiveDiameter / 2, newOrigin.Z), false);
+            SharpDX.Vector2 v6 = RB.SVD(new SharpDX.Vector3(newOrigin.X, newOrigin.Y, newOrigin.Z - primitiveDiameter / 2), false);
+            SharpDX.Vector2 v7 = RB.SVD(new SharpDX.Vector3(newOrigin.X, newOrigin.Y, newOrigin.Z + primitiveDiameter / 2), false);
 
             // These are squared screen lengths of a primitiveDiameter segment along each world
             // axis. They are compared squared, and only the longest is square-rooted. Scaling by
@@ -96,27 +96,27 @@ namespace Arction.WinForms.Charting
             float arrowLenNew = arrowLen * primitiveDiameter / (float)lenToRet;
             float arrowWidth = (float)m_view3D.m_orientationArrowsOptions.m_dArrowWidth * primitiveDiameter / (float)lenToRet;
 
-            SharpDX.Mathematics.Vector3[] pointsX = new SharpDX.Mathematics.Vector3[2];
+            SharpDX.Vector3[] pointsX = new SharpDX.Vector3[2];
             pointsX[0] = newOrigin;
-            pointsX[1] = newOrigin + new SharpDX.Mathematics.Vector3(arrowLenNew, 0, 0);
-            SharpDX.Mathematics.Vector3[] pointsY = new SharpDX.Mathematics.Vector3[2];
+            pointsX[1] = newOrigin + new SharpDX.Vector3(arrowLenNew, 0, 0);
+            SharpDX.Vector3[] pointsY = new SharpDX.Vector3[2];
             pointsY[0] = newOrigin;
-            pointsY[1] = newOrigin + new SharpDX.Mathematics.Vector3(0, arrowLenNew, 0);
-            SharpDX.Mathematics.Vector3[] pointsZ = new SharpDX.Mathematics.Vector3[2];
+            pointsY[1] = newOrigin + new SharpDX.Vector3(0, arrowLenNew, 0);
+            SharpDX.Vector3[] pointsZ = new SharpDX.Vector3[2];
             pointsZ[0] = newOrigin;
-            pointsZ[1] = newOrigin + new SharpDX.Mathematics.Vector3(0, 0, arrowLenNew);
+            pointsZ[1] = newOrigin + new SharpDX.Vector3(0, 0, arrowLenNew);
 
-            object lineDrawObjX = m_rd.MakeLineDrawData3D((IList<SharpDX.Mathematics.Vector3>)pointsX, true, arrowWidth,
+            object lineDrawObjX = m_rd.MakeLineDrawData3D((IList<SharpDX.Vector3>)pointsX, true, arrowWidth,
                 LineOptimization.None,
                 unchecked((LinePattern)(-1)), 1, LineAntialias.None,
                 m_view3D.m_orientationArrowsOptions.m_colorArrowX, LineJointMitering.Default);
 
-            object lineDrawObjY = m_rd.MakeLineDrawData3D((IList<SharpDX.Mathematics.Vector3>)pointsY, true, arrowWidth,
+            object lineDrawObjY = m_rd.MakeLineDrawData3D((IList<SharpDX.Vector3>)pointsY, true, arrowWidth,
                 LineOptimization.None,
                 unchecked((LinePattern)(-1)), 1, LineAntialias.None,
                 m_view3D.m_orientationArrowsOptions.m_colorArrowY, LineJointMitering.Default);
 
-            object lineDrawObjZ = m_rd.MakeLineDrawData3D((IList<SharpDX.Mathematics.Vector3>)pointsZ, true, arrowWidth,
+            object lineDrawObjZ = m_rd.MakeLineDrawData3D((IList<SharpDX.Vector3>)pointsZ, true, arrowWidth,
                 LineOptimization.None,
                 unchecked((LinePattern)(-1)), 1, LineAntialias.None,
                 m_view3D.m_orientationArrowsOptions.m_colorArrowZ, LineJointMitering.Default);
@@ -124,20 +124,20 @@ namespace Arction.WinForms.Charting
 			// The Y cone is only translated, so a cone points along +Y by default. A -90° rotation
 			// about Z turns +Y into +X. Rotation comes first in the product so it turns the cone
 			// before it is moved to the arrow tip.
-			SharpDX.Mathematics.Matrix matrix = SharpDX.Mathematics.Matrix.RotationZ(-1.5707964f);
-            matrix = matrix * SharpDX.Mathematics.Matrix.Translation(pointsX[1].X, pointsX[1].Y, pointsX[1].Z);
+			SharpDX.Matrix matrix = SharpDX.Matrix.RotationZ(-1.5707964f);
+            matrix = matrix * SharpDX.Matrix.Translation(pointsX[1].X, pointsX[1].Y, pointsX[1].Z);
             // The head size uses the same scaled width and length as the line, so heads stay
             // proportional at any zoom.
             object coneDrawObjX = m_rd.MakeConeDrawData3D(arrowWidth * 3, arrowLenNew / 5, CH,
                 matrix, m_view3D.m_orientationArrowsOptions.m_colorArrowX);
 
-            matrix = SharpDX.Mathematics.Matrix.Translation(pointsY[1].X, pointsY[1].Y, pointsY[1].Z);
+            matrix = SharpDX.Matrix.Translation(pointsY[1].X, pointsY[1].Y, pointsY[1].Z);
             object coneDrawObjY = m_rd.MakeConeDrawData3D(arrowWidth * 3, arrowLenNew / 5, CH,
                 matrix, m_view3D.m_orientationArrowsOptions.m_colorArrowY);
 
 			// A +90° rotation about X turns the cone's +Y axis into +Z.
-			matrix = SharpDX.Mathematics.Matrix.RotationX(1.5707964f);
-            matrix = matrix * SharpDX.Mathematics.Matrix.Translation(pointsZ[1].X, pointsZ[1].Y, pointsZ[1].Z);
+			matrix = SharpDX.Matrix.RotationX(1.5707964f);
+            matrix = matrix * SharpDX.Matrix.Translation(pointsZ[1].X, pointsZ[1].Y, pointsZ[1].Z);
             object coneDrawObjZ = m_rd.MakeConeDrawData3D(arrowWidth * 3, arrowLenNew / 5, CH,
                 matrix, m_view3D.m_orientationArrowsOptions.m_colorArrowZ);
 
@@ -178,7 +178,7 @@ namespace Arction.WinForms.Charting
                 m_rd.SetLighting(lights, m_view3D.m_camera.VW);
                 m_rd.SetTransform(TransformState.View, m_view3D.m_camera.TW);
                 m_rd.SetTransform(TransformState.Projection, m_view3D.m_camera.XW);
-                m_rd.SetTransform((TransformState)ZI, SharpDX.Mathematics.Matrix.Identity);
+                m_rd.SetTransform((TransformState)ZI, SharpDX.Matrix.Identity);
 
                 m_rd.SetRenderState(RenderState.SpecularEnable, true);
                 // Culling is off so the inside faces of the box show. It is set back to
@@ -208,20 +208,20 @@ namespace Arction.WinForms.Charting
 		/// <summary>
 		/// Draw edges
 		/// </summary>
-		private void DrawEdges(Color color, SharpDX.Mathematics.Vector3 dir)
+		private void DrawEdges(Color color, SharpDX.Vector3 dir)
 		{
 			// Every edge is half the X dimension long, whatever dir is.
 			float fEdgeMax = m_view3D.m_dimensions.m_fX / 2;
 
-			SharpDX.Mathematics.Vector3[] pointsEdge = new SharpDX.Mathematics.Vector3[6];
-			pointsEdge[0] = new SharpDX.Mathematics.Vector3();
+			SharpDX.Vector3[] pointsEdge = new SharpDX.Vector3[6];
+			pointsEdge[0] = new SharpDX.Vector3();
 			pointsEdge[1] = dir * fEdgeMax;
-			pointsEdge[2] = new SharpDX.Mathematics.Vector3();
+			pointsEdge[2] = new SharpDX.Vector3();
 			pointsEdge[3] = dir * fEdgeMax;
-			pointsEdge[4] = new SharpDX.Mathematics.Vector3();
+			pointsEdge[4] = new SharpDX.Vector3();
 			pointsEdge[5] = dir * fEdgeMax;
 
-			object drawDataLines = m_rd.MakeLineDrawData3D((IList<SharpDX.Mathematics.Vector3>)pointsEdge, true, 1,
+			object drawDataLines = m_rd.MakeLineDrawData3D((IList<SharpDX.Vector3>)pointsEdge, true, 1,
                 LineOptimization.NoJoins,
 				unchecked((LinePattern)(-1)), 1, LineAntialias.None, color, LineJointMitering.Default);
 
@@ -569,12 +569,12 @@ namespace Arction.WinForms.Charting
 			float poly2Y = poly2.AZ.UHE(poly2.QZ.Y, m_view3D.m_dimensions.m_fY);
 			float poly2Z = poly2.BZ.UHE(poly2.QZ.Z, m_view3D.m_dimensions.m_fZ);
 
-			SharpDX.Mathematics.Vector3 vTranslatedPosition1 = new SharpDX.Mathematics.Vector3(poly1X, poly1Y, poly1Z);
-			SharpDX.Mathematics.Vector3 vTranslatedPosition2 = new SharpDX.Mathematics.Vector3(poly2X, poly2Y, poly2Z);
+			SharpDX.Vector3 vTranslatedPosition1 = new SharpDX.Vector3(poly1X, poly1Y, poly1Z);
+			SharpDX.Vector3 vTranslatedPosition2 = new SharpDX.Vector3(poly2X, poly2Y, poly2Z);
 
 			// Calculate distance...
-			fDistPoly1 = SharpDX.Mathematics.Vector3.Distance(m_view3D.m_camera.VW, vTranslatedPosition1);
-			fDistPoly2 = SharpDX.Mathematics.Vector3.Distance(m_view3D.m_camera.VW, vTranslatedPosition2);
+			fDistPoly1 = SharpDX.Vector3.Distance(m_view3D.m_camera.VW, vTranslatedPosition1);
+			fDistPoly2 = SharpDX.Vector3.Distance(m_view3D.m_camera.VW, vTranslatedPosition2);
 
 			// Sort so that large values will be at start of list
 			if (fDistPoly1 < fDistPoly2)
@@ -600,12 +600,12 @@ namespace Arction.WinForms.Charting
 			float rect2Y = rect2.AZ.UHE(rect2.m_center.Y, m_view3D.m_dimensions.m_fY);
 			float rect2Z = rect2.BZ.UHE(rect2.m_center.Z, m_view3D.m_dimensions.m_fZ);
 
-			SharpDX.Mathematics.Vector3 vTranslatedPosition1 = new SharpDX.Mathematics.Vector3(rect1X, rect1Y, rect1Z);
-			SharpDX.Mathematics.Vector3 vTranslatedPosition2 = new SharpDX.Mathematics.Vector3(rect2X, rect2Y, rect2Z);
+			SharpDX.Vector3 vTranslatedPosition1 = new SharpDX.Vector3(rect1X, rect1Y, rect1Z);
+			SharpDX.Vector3 vTranslatedPosition2 = new SharpDX.Vector3(rect2X, rect2Y, rect2Z);
 
 			// Calculate distance...
-			float fDistRect1 = SharpDX.Mathematics.Vector3.Distance(m_view3D.m_camera.VW, vTranslatedPosition1);
-			float fDistRect2 = SharpDX.Mathematics.Vector3.Distance(m_view3D.m_camera.VW, vTranslatedPosition2);
+			float fDistRect1 = SharpDX.Vector3.Distance(m_view3D.m_camera.VW, vTranslatedPosition1);
+			float fDistRect2 = SharpDX.Vector3.Distance(m_view3D.m_camera.VW, vTranslatedPosition2);
 
 			// Sort so that large values will be at start of list
 			if (fDistRect1 < fDistRect2)
@@ -641,34 +641,34 @@ namespace Arction.WinForms.Charting
 					{
                         if (light3d.m_type == LightType.Directional)
 						{
-							SharpDX.Mathematics.Vector3 vLightToFrom = new SharpDX.Mathematics.Vector3((float)light3d.m_location.X, (float)light3d.m_location.Y, (float)light3d.m_location.Z);
+							SharpDX.Vector3 vLightToFrom = new SharpDX.Vector3((float)light3d.m_location.X, (float)light3d.m_location.Y, (float)light3d.m_location.Z);
 							if (light3d.m_bLocationFromCamera)
 							{
 								vLightToFrom = view3dbaseView.m_camera.VW;
 							}
 							// The direction runs from the location, or from VW when
 							// m_bLocationFromCamera is set, toward the target.
-							SharpDX.Mathematics.Vector3 vLightDirection = new SharpDX.Mathematics.Vector3((float)light3d.m_target.X - vLightToFrom.X, (float)light3d.m_target.Y - vLightToFrom.Y, (float)light3d.m_target.Z - vLightToFrom.Z);
+							SharpDX.Vector3 vLightDirection = new SharpDX.Vector3((float)light3d.m_target.X - vLightToFrom.X, (float)light3d.m_target.Y - vLightToFrom.Y, (float)light3d.m_target.Z - vLightToFrom.Z);
 							vLightDirection.Normalize();
 
 							m_rd.CurrentEffectSetValue("_CurLight_Directional_Dir_" + iDirectionalLightsEnabled.ToString() + "_", vLightDirection);
-							m_rd.CurrentEffectSetValue("_CurLight_Directional_Diff_" + iDirectionalLightsEnabled.ToString() + "_", new SharpDX.Mathematics.Color4(ConversionRoutines.C(light3d.DiffuseColor)).ToVector4());
-							m_rd.CurrentEffectSetValue("_CurLight_Directional_Spec_" + iDirectionalLightsEnabled.ToString() + "_", new SharpDX.Mathematics.Color4(ConversionRoutines.C(light3d.SpecularColor)).ToVector4());
+							m_rd.CurrentEffectSetValue("_CurLight_Directional_Diff_" + iDirectionalLightsEnabled.ToString() + "_", new SharpDX.Color4(ConversionRoutines.C(light3d.DiffuseColor)).ToVector4());
+							m_rd.CurrentEffectSetValue("_CurLight_Directional_Spec_" + iDirectionalLightsEnabled.ToString() + "_", new SharpDX.Color4(ConversionRoutines.C(light3d.SpecularColor)).ToVector4());
 							++iDirectionalLightsEnabled;
 						}
 
 						if (light3d.m_type == LightType.PointOfLight)
 						{
-							SharpDX.Mathematics.Vector3 vLightLocation = new SharpDX.Mathematics.Vector3(light3d.m_location.m_fX, light3d.m_location.m_fY, light3d.m_location.m_fZ);
+							SharpDX.Vector3 vLightLocation = new SharpDX.Vector3(light3d.m_location.m_fX, light3d.m_location.m_fY, light3d.m_location.m_fZ);
 							if (light3d.m_bLocationFromCamera)
 							{
 								vLightLocation = view3dbaseView.m_camera.VW;
 							}
 							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Loc_" + iPointLightsEnabled.ToString() + "_", vLightLocation);
 
-							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Diff_" + iPointLightsEnabled.ToString() + "_", new SharpDX.Mathematics.Color4(ConversionRoutines.C(light3d.DiffuseColor)).ToVector4());
-							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Spec_" + iPointLightsEnabled.ToString() + "_", new SharpDX.Mathematics.Color4(ConversionRoutines.C(light3d.SpecularColor)).ToVector4());
-							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Atten_" + iPointLightsEnabled.ToString() + "_", new SharpDX.Mathematics.Vector3((float)light3d.m_dAttn0, (float)light3d.m_dAttn1, (float)light3d.m_dAttn2));
+							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Diff_" + iPointLightsEnabled.ToString() + "_", new SharpDX.Color4(ConversionRoutines.C(light3d.DiffuseColor)).ToVector4());
+							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Spec_" + iPointLightsEnabled.ToString() + "_", new SharpDX.Color4(ConversionRoutines.C(light3d.SpecularColor)).ToVector4());
+							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Atten_" + iPointLightsEnabled.ToString() + "_", new SharpDX.Vector3((float)light3d.m_dAttn0, (float)light3d.m_dAttn1, (float)light3d.m_dAttn2));
 							++iPointLightsEnabled;
 						}
 					}

@@ -4,16 +4,14 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Arction.DirectX;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.LegendBoxes;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Views.ViewPie3D;
-using SharpDX.Mathematics;
+using SharpDX;
 
 namespace Arction.WinForms.Charting
 {
@@ -26,44 +24,44 @@ namespace Arction.WinForms.Charting
         /// This function is used for debug purposes.
         /// </summary>
         /// <returns>Clipping box coordinates.</returns>
-        internal SharpDX.Mathematics.Vector3[] GetClippedBoxCoordinates()
+        internal SharpDX.Vector3[] GetClippedBoxCoordinates()
         {
             // Corners of a box centred on the origin, half the view dimensions out along each
             // axis. Indices 0-3 lie on the -Z face and 4-7 on the +Z face. Each face runs (-X,+Y),
             // (+X,+Y), (+X,-Y), (-X,-Y). For dimensions 100 x 50 x 80, corner 0 is (-50, 25, -40)
             // and corner 6 is (50, -25, 40).
-            SharpDX.Mathematics.Vector3[] aVertex = new SharpDX.Mathematics.Vector3[8];
+            SharpDX.Vector3[] aVertex = new SharpDX.Vector3[8];
 
-            aVertex[0] = new SharpDX.Mathematics.Vector3(
+            aVertex[0] = new SharpDX.Vector3(
                  -RB.m_dimensions.m_fX / 2.0f, 
                  RB.m_dimensions.m_fY / 2.0f, 
                  -RB.m_dimensions.m_fZ / 2.0f);
-            aVertex[1] = new SharpDX.Mathematics.Vector3(
+            aVertex[1] = new SharpDX.Vector3(
                  RB.m_dimensions.m_fX / 2.0f, 
                  RB.m_dimensions.m_fY / 2.0f, 
                  -RB.m_dimensions.m_fZ / 2.0f);
-            aVertex[2] = new SharpDX.Mathematics.Vector3(
+            aVertex[2] = new SharpDX.Vector3(
                 RB.m_dimensions.m_fX / 2.0f, 
                 -RB.m_dimensions.m_fY / 2.0f, 
                 -RB.m_dimensions.m_fZ / 2.0f);
-            aVertex[3] = new SharpDX.Mathematics.Vector3(
+            aVertex[3] = new SharpDX.Vector3(
                 -RB.m_dimensions.m_fX / 2.0f, 
                 -RB.m_dimensions.m_fY / 2.0f, 
                 -RB.m_dimensions.m_fZ / 2.0f);
 
-            aVertex[4] = new SharpDX.Mathematics.Vector3(
+            aVertex[4] = new SharpDX.Vector3(
                 -RB.m_dimensions.m_fX / 2.0f, 
                 RB.m_dimensions.m_fY / 2.0f, 
                 RB.m_dimensions.m_fZ / 2.0f);
-            aVertex[5] = new SharpDX.Mathematics.Vector3(
+            aVertex[5] = new SharpDX.Vector3(
                 RB.m_dimensions.m_fX / 2.0f, 
                 RB.m_dimensions.m_fY / 2.0f, 
                 RB.m_dimensions.m_fZ / 2.0f);
-            aVertex[6] = new SharpDX.Mathematics.Vector3(
+            aVertex[6] = new SharpDX.Vector3(
                 RB.m_dimensions.m_fX / 2.0f, 
                 -RB.m_dimensions.m_fY / 2.0f, 
                 RB.m_dimensions.m_fZ / 2.0f);
-            aVertex[7] = new SharpDX.Mathematics.Vector3(
+            aVertex[7] = new SharpDX.Vector3(
                 -RB.m_dimensions.m_fX / 2.0f, 
                 -RB.m_dimensions.m_fY / 2.0f, 
                 RB.m_dimensions.m_fZ / 2.0f);
@@ -89,7 +87,7 @@ namespace Arction.WinForms.Charting
             // from that moment until EBB is cleared.
             if (this.RB.EBB == null)
             {
-                this.RB.EBB = m_rd.MakeBoxDrawData3D(2, 2, 2, new SharpDX.Mathematics.Vector3(RB.m_camera.m_target.m_fX, RB.m_camera.m_target.m_fY, RB.m_camera.m_target.m_fZ), Color.Red);
+                this.RB.EBB = m_rd.MakeBoxDrawData3D(2, 2, 2, new SharpDX.Vector3(RB.m_camera.m_target.m_fX, RB.m_camera.m_target.m_fY, RB.m_camera.m_target.m_fZ), Color.Red);
             }
 
             var listLights = JRC(this.RB);
@@ -268,7 +266,7 @@ namespace Arction.WinForms.Charting
                         m_rd.PrepareFor3D(false);
                         m_rd.SetViewAndProjectionMatrix(viewAny.m_camera.JX);
                         
-                        m_rd.SetTransform(TransformState.World, SharpDX.Mathematics.Matrix.Identity);
+                        m_rd.SetTransform(TransformState.World, SharpDX.Matrix.Identity);
                         m_rd.SetRenderState(RenderState.ZEnable, true);
                         m_rd.SetViewPort(bk);
                         m_rd.DrawWithDrawData(ann.DBC);

@@ -22,36 +22,36 @@ namespace Arction.WinForms.Charting
         /// the line across the axis, and thickness is the distance to its outer edge.
         /// </summary>
         private void Calculate3DAxisPlaneCoordinates(
-            Axes.Axis3DBase axis, SharpDX.Mathematics.Vector3 minPoint, SharpDX.Mathematics.Vector3 maxPoint, Plane3D plane,
+            Axes.Axis3DBase axis, SharpDX.Vector3 minPoint, SharpDX.Vector3 maxPoint, Plane3D plane,
             float thickness, float offset, float majorTickLength, float majorTickOffset, float minorTickLength, float minorTickOffset,
-            out SharpDX.Mathematics.Vector3 lineStart, out SharpDX.Mathematics.Vector3 lineEnd, out SharpDX.Mathematics.Vector3 outerLineStart,
-            out SharpDX.Mathematics.Vector3 outerLineEnd, out SharpDX.Mathematics.Vector3 startNib1, out SharpDX.Mathematics.Vector3 startNib2,
-            out SharpDX.Mathematics.Vector3 startNib3, out SharpDX.Mathematics.Vector3 startNib4, out SharpDX.Mathematics.Vector3 endNib1,
-            out SharpDX.Mathematics.Vector3 endNib2, out SharpDX.Mathematics.Vector3 endNib3, out SharpDX.Mathematics.Vector3 endNib4,
-            out SharpDX.Mathematics.Vector3 majorTickStart, out SharpDX.Mathematics.Vector3 majorTickEnd, out SharpDX.Mathematics.Vector3 minorTickStart,
-            out SharpDX.Mathematics.Vector3 minorTickEnd, out SharpDX.Mathematics.Vector3 wheelAreaStart, out SharpDX.Mathematics.Vector3 wheelAreaEnd)
+            out SharpDX.Vector3 lineStart, out SharpDX.Vector3 lineEnd, out SharpDX.Vector3 outerLineStart,
+            out SharpDX.Vector3 outerLineEnd, out SharpDX.Vector3 startNib1, out SharpDX.Vector3 startNib2,
+            out SharpDX.Vector3 startNib3, out SharpDX.Vector3 startNib4, out SharpDX.Vector3 endNib1,
+            out SharpDX.Vector3 endNib2, out SharpDX.Vector3 endNib3, out SharpDX.Vector3 endNib4,
+            out SharpDX.Vector3 majorTickStart, out SharpDX.Vector3 majorTickEnd, out SharpDX.Vector3 minorTickStart,
+            out SharpDX.Vector3 minorTickEnd, out SharpDX.Vector3 wheelAreaStart, out SharpDX.Vector3 wheelAreaEnd)
         {
             // Every out vector starts at zero, and any component a branch does not write stays 0.
             // A plane and dimension pair not handled below, such as XZ with a Y axis, returns all
             // zeros.
-            lineStart = new SharpDX.Mathematics.Vector3();
-            lineEnd = new SharpDX.Mathematics.Vector3();
-            outerLineStart = new SharpDX.Mathematics.Vector3();
-            outerLineEnd = new SharpDX.Mathematics.Vector3();
-            startNib1 = new SharpDX.Mathematics.Vector3();
-            startNib2 = new SharpDX.Mathematics.Vector3();
-            startNib3 = new SharpDX.Mathematics.Vector3();
-            startNib4 = new SharpDX.Mathematics.Vector3();
-            endNib1 = new SharpDX.Mathematics.Vector3();
-            endNib2 = new SharpDX.Mathematics.Vector3();
-            endNib3 = new SharpDX.Mathematics.Vector3();
-            endNib4 = new SharpDX.Mathematics.Vector3();
-            majorTickStart = new SharpDX.Mathematics.Vector3();
-            majorTickEnd = new SharpDX.Mathematics.Vector3();
-            minorTickStart = new SharpDX.Mathematics.Vector3();
-            minorTickEnd = new SharpDX.Mathematics.Vector3();
-            wheelAreaStart = new SharpDX.Mathematics.Vector3();
-            wheelAreaEnd = new SharpDX.Mathematics.Vector3();
+            lineStart = new SharpDX.Vector3();
+            lineEnd = new SharpDX.Vector3();
+            outerLineStart = new SharpDX.Vector3();
+            outerLineEnd = new SharpDX.Vector3();
+            startNib1 = new SharpDX.Vector3();
+            startNib2 = new SharpDX.Vector3();
+            startNib3 = new SharpDX.Vector3();
+            startNib4 = new SharpDX.Vector3();
+            endNib1 = new SharpDX.Vector3();
+            endNib2 = new SharpDX.Vector3();
+            endNib3 = new SharpDX.Vector3();
+            endNib4 = new SharpDX.Vector3();
+            majorTickStart = new SharpDX.Vector3();
+            majorTickEnd = new SharpDX.Vector3();
+            minorTickStart = new SharpDX.Vector3();
+            minorTickEnd = new SharpDX.Vector3();
+            wheelAreaStart = new SharpDX.Vector3();
+            wheelAreaEnd = new SharpDX.Vector3();
 
             // offset is folded into both tick offsets so the ticks move across with the line when
             // offset changes. These are value parameters, so the caller's variables are not

@@ -5,10 +5,10 @@ using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Axes;
 
-using Vector2 = SharpDX.Mathematics.Vector2;
-using Vector3 = SharpDX.Mathematics.Vector3;
-using BoundingBox = SharpDX.Mathematics.BoundingBox;
-using Plane = SharpDX.Mathematics.Plane;
+using Vector2 = SharpDX.Vector2;
+using Vector3 = SharpDX.Vector3;
+using BoundingBox = SharpDX.BoundingBox;
+using Plane = SharpDX.Plane;
 
 namespace Arction.WinForms.Charting
 {

@@ -708,7 +708,7 @@ namespace Arction.WinForms.Charting
         /// Turns a pixel position into a world-space ray from the camera. screenPoint must be in
         /// the same pixel space as the width and height computed below.
         /// </summary>
-        internal SharpDX.Mathematics.Ray CreatePickRay(SharpDX.Mathematics.Vector2 screenPoint, SharpDX.Mathematics.Matrix view, SharpDX.Mathematics.Matrix projection)
+        internal SharpDX.Ray CreatePickRay(SharpDX.Vector2 screenPoint, SharpDX.Matrix view, SharpDX.Matrix projection)
         {
             float viewportWidth = (float)this.au - (float)this.GM - (float)this.IM;
             float viewportHeight = (float)this.at - (float)this.HM - (float)this.JM;
@@ -719,16 +719,16 @@ namespace Arction.WinForms.Charting
             // is negated because screen Y grows downward.
             float directionX = (2f * screenPoint.X / viewportWidth - 1f) / scaleX;
             float directionY = (-2f * screenPoint.Y / viewportHeight + 1f) / scaleY;
-            SharpDX.Mathematics.Vector3 eye = new SharpDX.Mathematics.Vector3(0.0f, 0.0f, 0.0f);
+            SharpDX.Vector3 eye = new SharpDX.Vector3(0.0f, 0.0f, 0.0f);
             // z = 1 makes the ray point along +Z in view space. The inverse view then carries the
             // eye point and this direction into world space. TransformNormal ignores translation,
             // so only the rotation acts on the direction.
-            SharpDX.Mathematics.Vector3 direction = new SharpDX.Mathematics.Vector3(directionX, directionY, 1f);
-            SharpDX.Mathematics.Matrix inverseView = SharpDX.Mathematics.Matrix.Invert(view);
-            SharpDX.Mathematics.Vector3 origin = SharpDX.Mathematics.Vector3.TransformCoordinate(eye, ref inverseView);
-            SharpDX.Mathematics.Vector3 worldDirection = SharpDX.Mathematics.Vector3.TransformNormal(direction, inverseView);
+            SharpDX.Vector3 direction = new SharpDX.Vector3(directionX, directionY, 1f);
+            SharpDX.Matrix inverseView = SharpDX.Matrix.Invert(view);
+            SharpDX.Vector3 origin = SharpDX.Vector3.TransformCoordinate(eye, ref inverseView);
+            SharpDX.Vector3 worldDirection = SharpDX.Vector3.TransformNormal(direction, inverseView);
             worldDirection.Normalize();
-            return new SharpDX.Mathematics.Ray(origin, worldDirection);
+            return new SharpDX.Ray(origin, worldDirection);
         }
 
         /// <summary>
@@ -738,7 +738,7 @@ namespace Arction.WinForms.Charting
         /// </summary>
         private List<WallBase> SortWallsByDistance(List<WallBase> walls, float depth)
         {
-            SharpDX.Mathematics.Vector3 cameraPosition = this.m_view3D.m_camera.VW;
+            SharpDX.Vector3 cameraPosition = this.m_view3D.m_camera.VW;
             foreach (WallBase wallBase in walls)
                 this.m_rd.CalculateWallDistance(wallBase.RBB, ref cameraPosition, ref wallBase.WBB);
             List<WallBase> wallBaseList = new List<WallBase>();

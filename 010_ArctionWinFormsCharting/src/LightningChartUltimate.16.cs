@@ -5,11 +5,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 
-using A.DLA.CLA.W;
-using A.IQA.Z;
 using Arction.RenderingDefinitions;
-using Arction.RenderingDefinitions.Transition;
-using SharpDX.Mathematics;
+using SharpDX;
 using Point = System.Drawing.Point;
 
 namespace Arction.WinForms.Charting
@@ -92,9 +89,9 @@ namespace Arction.WinForms.Charting
 				// Set material uniform buffers.
 				if(customShaderLoaded == true)
 				{
-					m_rd.CurrentEffectSetValue("materialDiffuse", new SharpDX.Mathematics.Color4(mat.Diffuse).ToVector4());
-					m_rd.CurrentEffectSetValue("materialEmissive", new SharpDX.Mathematics.Color4(mat.Emissive).ToVector4());
-					m_rd.CurrentEffectSetValue("materialSpecular", new SharpDX.Mathematics.Color4(mat.Specular).ToVector4());
+					m_rd.CurrentEffectSetValue("materialDiffuse", new SharpDX.Color4(mat.Diffuse).ToVector4());
+					m_rd.CurrentEffectSetValue("materialEmissive", new SharpDX.Color4(mat.Emissive).ToVector4());
+					m_rd.CurrentEffectSetValue("materialSpecular", new SharpDX.Color4(mat.Specular).ToVector4());
 					m_rd.CurrentEffectSetValue("materialPower", mat.Power);
 
 					m_rd.CurrentEffectSetValue("viewSpaceT_X", -m_view3D.m_dimensions.m_fX / 2.0f);
@@ -148,7 +145,7 @@ namespace Arction.WinForms.Charting
 
 							this.MSC(series.m_palette);
 
-							m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Mathematics.Color4(series.m_colorContourLine).ToVector4());
+							m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Color4(series.m_colorContourLine).ToVector4());
 							m_rd.CurrentEffectSetValue("lineWidth", (float)(valueToGradient / 2.0));
 
 							// Technique 16 draws plain bitmap fill, 17 adds fast contour zones,
@@ -235,8 +232,8 @@ namespace Arction.WinForms.Charting
 								m_rd.CurrentEffectSetTechnique("bitmapFill");
 
 								// Perform it basically as the fast contour technique.
-								m_rd.CurrentEffectSetValue("quadTextureColor", new SharpDX.Mathematics.Color4(series.m_toneColor).ToVector4());
-								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Mathematics.Color4(series.m_colorContourLine).ToVector4());
+								m_rd.CurrentEffectSetValue("quadTextureColor", new SharpDX.Color4(series.m_toneColor).ToVector4());
+								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Color4(series.m_colorContourLine).ToVector4());
 								m_rd.CurrentEffectSetValue("lineWidth", (float)(valueToGradient / 2.0));
 
 								this.MSC(series.m_palette);
@@ -291,7 +288,7 @@ namespace Arction.WinForms.Charting
 
 								this.MSC(series.m_palette);
 
-								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Mathematics.Color4(series.m_colorContourLine).ToVector4());
+								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Color4(series.m_colorContourLine).ToVector4());
 								m_rd.CurrentEffectSetValue("lineWidth", (float)(valueToGradient / 2.0));
 
 								if (fastContour)
@@ -338,7 +335,7 @@ namespace Arction.WinForms.Charting
 								m_rd.CurrentEffectSetTechnique("bitmapFill");
 								this.MSC(series.m_palette);
 
-								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Mathematics.Color4(series.m_colorContourLine).ToVector4());
+								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Color4(series.m_colorContourLine).ToVector4());
 								m_rd.CurrentEffectSetValue("lineWidth", (float)(valueToGradient / 2.0));
 
 								
@@ -410,7 +407,7 @@ namespace Arction.WinForms.Charting
 								m_rd.CurrentEffectSetTechnique("bitmapFill");
 								this.MSC(series.m_palette);
 
-								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Mathematics.Color4(series.m_colorContourLine).ToVector4());
+								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Color4(series.m_colorContourLine).ToVector4());
 								m_rd.CurrentEffectSetValue("lineWidth", (float)(valueToGradient / 2.0));
 
 								// This mode stays set until the reset at the end of the method.
@@ -483,7 +480,7 @@ namespace Arction.WinForms.Charting
 
 								this.MSC(series.m_palette);
 
-								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Mathematics.Color4(series.m_colorContourLine).ToVector4());
+								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Color4(series.m_colorContourLine).ToVector4());
 								m_rd.CurrentEffectSetValue("lineWidth", (float)(valueToGradient / 2.0));
 
 								if (!fastContour)
@@ -540,7 +537,7 @@ namespace Arction.WinForms.Charting
 							m_rd.CurrentEffectSetValue("techniqueIndex", 19);
 							m_rd.CurrentEffectSetValue("textureCoordinateMode", 2);
 							m_rd.CurrentEffectSetValue("lineWidth", series.m_lineStyleWireframe.m_fWidth);
-							m_rd.CurrentEffectSetValue("wiredColor", new SharpDX.Mathematics.Color4(series.m_lineStyleWireframe.m_color).ToVector4());
+							m_rd.CurrentEffectSetValue("wiredColor", new SharpDX.Color4(series.m_lineStyleWireframe.m_color).ToVector4());
 
 							m_rd.SetTransform(TransformState.View, m_view3D.m_camera.TW);
 							m_rd.SetTransform(TransformState.Projection, m_view3D.m_camera.XW);
@@ -711,7 +708,7 @@ namespace Arction.WinForms.Charting
 							m_rd.CurrentEffectSetValue("textureCoordinateMode", 2);
 
 							m_rd.CurrentEffectSetValue("lineWidth", series.m_lineStyleWireframe.m_fWidth);
-							m_rd.CurrentEffectSetValue("wiredColor", new SharpDX.Mathematics.Color4(series.m_lineStyleWireframe.m_color).ToVector4());
+							m_rd.CurrentEffectSetValue("wiredColor", new SharpDX.Color4(series.m_lineStyleWireframe.m_color).ToVector4());
 						}
 						else
 						{
@@ -797,7 +794,7 @@ namespace Arction.WinForms.Charting
 							m_rd.CurrentEffectSetValue("textureCoordinateMode", 4);
 
 							m_rd.CurrentEffectSetValue("lineWidth", series.m_lineStyleWireframe.m_fWidth);
-							m_rd.CurrentEffectSetValue("wiredColor", new SharpDX.Mathematics.Color4(series.m_lineStyleWireframe.m_color).ToVector4());
+							m_rd.CurrentEffectSetValue("wiredColor", new SharpDX.Color4(series.m_lineStyleWireframe.m_color).ToVector4());
 						}
 						else
 						{
@@ -905,7 +902,7 @@ namespace Arction.WinForms.Charting
 					{
 						if (series.XMB != null)
 						{
-							SharpDX.Mathematics.Matrix[] transforms = series.XMB[i];
+							SharpDX.Matrix[] transforms = series.XMB[i];
 							// A level with a null or empty transform array draws nothing and skips
 							// both the recolor and the world-matrix reset.
 							if (transforms != null && transforms.Length > 0)
@@ -932,7 +929,7 @@ namespace Arction.WinForms.Charting
 								}
 
 								// IMPORTANT : Restore to default world transform value.
-								m_rd.SetTransform(TransformState.World, SharpDX.Mathematics.Matrix.Identity);
+								m_rd.SetTransform(TransformState.World, SharpDX.Matrix.Identity);
 							}
 						}
 					}
@@ -953,7 +950,7 @@ namespace Arction.WinForms.Charting
 				// Update title.
 				if (series.m_title.m_bVisible)
 				{
-					SharpDX.Mathematics.Vector2 vScreen = m_view3D.RVD(new SharpDX.Mathematics.Vector3((float)series.m_title.m_worldOffset.X, (float)series.m_title.m_worldOffset.Y, (float)series.m_title.m_worldOffset.Z), false);
+					SharpDX.Vector2 vScreen = m_view3D.RVD(new SharpDX.Vector3((float)series.m_title.m_worldOffset.X, (float)series.m_title.m_worldOffset.Y, (float)series.m_title.m_worldOffset.Z), false);
 
 					// Set new screen coordinate.
 					Point ptScreen = new Point((int)vScreen.X, (int)vScreen.Y);

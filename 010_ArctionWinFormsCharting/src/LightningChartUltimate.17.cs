@@ -155,7 +155,7 @@ namespace Arction.WinForms.Charting {
 
 						// This is the parameter that carries the highlight emissive. Zeroing it
 						// keeps later draws with the effect from being tinted.
-						m_rd.CurrentEffectSetValue(global::A.HM.C(21925), new SharpDX.Mathematics.Color4(0));
+						m_rd.CurrentEffectSetValue(global::A.HM.C(21925), new SharpDX.Color4(0));
 					}
 
 					if (isShape2D) {
@@ -279,7 +279,7 @@ namespace Arction.WinForms.Charting {
 				m_rd.SetMaterial(m_view3D.LBB);
 
 				if (closure.A.m_title.m_bVisible && !String.IsNullOrEmpty(closure.A.m_title.m_strTitleText)) {
-					SharpDX.Mathematics.Vector2 screenPosition = m_view3D.RVD(new SharpDX.Mathematics.Vector3((float)closure.A.m_title.m_worldOffset.X, (float)closure.A.m_title.m_worldOffset.Y, (float)closure.A.m_title.m_worldOffset.Z), false);
+					SharpDX.Vector2 screenPosition = m_view3D.RVD(new SharpDX.Vector3((float)closure.A.m_title.m_worldOffset.X, (float)closure.A.m_title.m_worldOffset.Y, (float)closure.A.m_title.m_worldOffset.Z), false);
 					Point titlePosition = new Point((int)screenPosition.X, (int)screenPosition.Y);
 
 					if (closure.A.m_title.ICB.IsEmpty) {
@@ -338,7 +338,7 @@ namespace Arction.WinForms.Charting {
 				else {
 					m_rd.CurrentEffectSetValue(global::A.HM.C(21829), 0);
 					m_rd.CurrentEffectSetValue(global::A.HM.C(22922), 0);
-					m_rd.CurrentEffectSetValue(global::A.HM.C(21952), new SharpDX.Mathematics.Color4(material.Specular));
+					m_rd.CurrentEffectSetValue(global::A.HM.C(21952), new SharpDX.Color4(material.Specular));
 				}
 
 				// Each value is minus half of a dimension. For example, m_fX = 100 gives -50.
@@ -348,13 +348,13 @@ namespace Arction.WinForms.Charting {
 				m_rd.CurrentEffectSetValue(global::A.HM.C(21879), EL ? 1 : 0);
 				// These are float divisions, so au = 800 gives 0.00125. A zero gives Infinity, not
 				// an exception.
-				m_rd.CurrentEffectSetValue(global::A.HM.C(23170), new SharpDX.Mathematics.Vector2(1f / au, 1f / at));
+				m_rd.CurrentEffectSetValue(global::A.HM.C(23170), new SharpDX.Vector2(1f / au, 1f / at));
 
 				if (series.IsHighlighted()) {
-					m_rd.CurrentEffectSetValue(global::A.HM.C(21925), new SharpDX.Mathematics.Color4(material.Emissive));
+					m_rd.CurrentEffectSetValue(global::A.HM.C(21925), new SharpDX.Color4(material.Emissive));
 				}
 				else {
-					m_rd.CurrentEffectSetValue(global::A.HM.C(21925), new SharpDX.Mathematics.Color4(0));
+					m_rd.CurrentEffectSetValue(global::A.HM.C(21925), new SharpDX.Color4(0));
 				}
 
 				m_rd.CurrentEffectCommitChanges();
@@ -453,7 +453,7 @@ namespace Arction.WinForms.Charting {
 
 				if (bar.A != null) {
 					m_view3D.CID();
-					SharpDX.Mathematics.Vector2 labelPosition = m_view3D.RVD(bar.J.Maximum, false);
+					SharpDX.Vector2 labelPosition = m_view3D.RVD(bar.J.Maximum, false);
 					// The shared label style takes each bar's text, so after the loop it holds the
 					// text of the last labelled bar.
 					series.m_valueLabelStyle.m_strTitleText = bar.A;
@@ -481,7 +481,7 @@ namespace Arction.WinForms.Charting {
 
 				if (bar.C != null && bar.C.m_bVisible) {
 					m_view3D.CID();
-					SharpDX.Mathematics.Vector2 labelPosition = m_view3D.RVD(bar.J.Maximum, false);
+					SharpDX.Vector2 labelPosition = m_view3D.RVD(bar.J.Maximum, false);
 
 					if (m_view3D.m_bUseFlatShading) {
 						m_rd.SetRenderState(RenderState.ShadeMode, ShadeMode.Gouraud);
@@ -565,7 +565,7 @@ namespace Arction.WinForms.Charting {
 				m_rd.SetRenderState(RenderState.ZEnable, ZBufferType.UseZBuffer);
 				// Sampler 0 uses a transparent black border and anisotropic filtering with no mip
 				// filtering for every model drawn below.
-				m_rd.SetSamplerState(0, SamplerState.BorderColor, new SharpDX.Mathematics.Color4(0.0f, 0.0f, 0.0f, 0.0f).ToBgra());
+				m_rd.SetSamplerState(0, SamplerState.BorderColor, new SharpDX.Color4(0.0f, 0.0f, 0.0f, 0.0f).ToBgra());
 				m_rd.SetSamplerState(0, SamplerState.MagFilter, TextureFilter.Anisotropic);
 				m_rd.SetSamplerState(0, SamplerState.MinFilter, TextureFilter.Anisotropic);
 				m_rd.SetSamplerState(0, SamplerState.MipFilter, TextureFilter.None);

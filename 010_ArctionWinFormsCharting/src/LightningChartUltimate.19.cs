@@ -460,16 +460,16 @@ namespace Arction.WinForms.Charting {
 						this.m_rd.CurrentEffectSetTechnique(Arction.SH.S(Arction.SH.DK));
 						this.m_rd.CurrentEffectSetValue(Arction.SH.S(Arction.SH.BT), ser.m_palette.m_type == PaletteType.Gradient ? 6 : 7);
 						// Create array of palette color items
-						SharpDX.Mathematics.Color4[] arrRangeColors = new SharpDX.Mathematics.Color4[ser.m_palette.m_rgRanges.Count];
+						SharpDX.Color4[] arrRangeColors = new SharpDX.Color4[ser.m_palette.m_rgRanges.Count];
 						for (int iPalette = 0; iPalette < arrRangeColors.Length; iPalette++) {
 							if (ser.IsHighlighted() == true) {
 								// Highlighted palettes are lightened per channel: a channel at or
 								// below 0.5 gets +0.5, and one above 0.5 is set to 1, with alpha
 								// unchanged. For example, R=127 gives 0.498 + 0.5 = 0.998, R=128
 								// gives 0.502 and so 1.0, and R=200 gives 1.0.
-								arrRangeColors[iPalette] = new SharpDX.Mathematics.Color4((ser.m_palette.m_rgRanges[iPalette].m_color.R / 255f <= 0.5f) ? (ser.m_palette.m_rgRanges[iPalette].m_color.R / 255f + 0.5f) : 1f, (ser.m_palette.m_rgRanges[iPalette].m_color.G / 255f <= 0.5f) ? (ser.m_palette.m_rgRanges[iPalette].m_color.G / 255f + 0.5f) : 1f, (ser.m_palette.m_rgRanges[iPalette].m_color.B / 255f <= 0.5f) ? (ser.m_palette.m_rgRanges[iPalette].m_color.B / 255f + 0.5f) : 1f, ser.m_palette.m_rgRanges[iPalette].m_color.A / 255f);
+								arrRangeColors[iPalette] = new SharpDX.Color4((ser.m_palette.m_rgRanges[iPalette].m_color.R / 255f <= 0.5f) ? (ser.m_palette.m_rgRanges[iPalette].m_color.R / 255f + 0.5f) : 1f, (ser.m_palette.m_rgRanges[iPalette].m_color.G / 255f <= 0.5f) ? (ser.m_palette.m_rgRanges[iPalette].m_color.G / 255f + 0.5f) : 1f, (ser.m_palette.m_rgRanges[iPalette].m_color.B / 255f <= 0.5f) ? (ser.m_palette.m_rgRanges[iPalette].m_color.B / 255f + 0.5f) : 1f, ser.m_palette.m_rgRanges[iPalette].m_color.A / 255f);
 							} else {
-								arrRangeColors[iPalette] = new SharpDX.Mathematics.Color4(ser.m_palette.m_rgRanges[iPalette].m_color.R / 255f, ser.m_palette.m_rgRanges[iPalette].m_color.G / 255f, ser.m_palette.m_rgRanges[iPalette].m_color.B / 255f, ser.m_palette.m_rgRanges[iPalette].m_color.A / 255f);
+								arrRangeColors[iPalette] = new SharpDX.Color4(ser.m_palette.m_rgRanges[iPalette].m_color.R / 255f, ser.m_palette.m_rgRanges[iPalette].m_color.G / 255f, ser.m_palette.m_rgRanges[iPalette].m_color.B / 255f, ser.m_palette.m_rgRanges[iPalette].m_color.A / 255f);
 							}
 						}
 						// One value per range, matched by index with arrRangeColors.

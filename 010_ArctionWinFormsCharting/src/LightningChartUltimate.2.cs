@@ -13,21 +13,11 @@ namespace Arction.WinForms.Charting
 	using System.Threading;
 	using System.Timers;
 	using System.Windows.Forms;
-	using Arction.FFTWrapper;
 	using Arction.RenderingDefinitions;
 	using Arction.RenderingEngine;
-	using Arction.WinForms.Charting.Base3DObjects;
-	using Arction.WinForms.Charting.Converters;
-	using Arction.WinForms.Charting.Designers;
-	using Arction.WinForms.Charting.Irregular;
-	using Arction.WinForms.Charting.LineRenderMarkers;
-	using Arction.WinForms.Charting.Markers;
 	using Arction.WinForms.Charting.Maps;
-	using Arction.WinForms.Charting.Modifiers;
-	using Arction.WinForms.Charting.Peaks;
 	using Arction.WinForms.Charting.Series3D;
 	using Arction.WinForms.Charting.SeriesXY;
-	using Arction.WinForms.Charting.TextOperationHelp;
 	using Arction.WinForms.Charting.Views.View3D;
 	using Arction.WinForms.Charting.Views.ViewPie3D;
 	using Arction.WinForms.Charting.Views.ViewPolar;
@@ -35,7 +25,6 @@ namespace Arction.WinForms.Charting
 	using Arction.WinForms.Charting.Views.ViewXY;
 	using Arction.WinForms.Charting.Views.ViewRound;
 	using Arction.RenderingEngineGDI;
-	using Arction.WinForms.Charting.Views.ViewRound.RoundGaugeView;
 	/// <summary>
 	/// The LightningChartUltimate control.
 	/// </summary>

@@ -119,7 +119,7 @@ namespace Arction.WinForms.Charting
 			double value;
 			string text = axis.FormatAxisValue(lastValue, format, customFormat);
 			bool limitToAvailableSize = true;
-			SharpDX.Mathematics.Vector2 direction = new SharpDX.Mathematics.Vector2(0f, 1f);
+			SharpDX.Vector2 direction = new SharpDX.Vector2(0f, 1f);
 			// If both the first and last texts are empty, the caller's incoming maxTextLength and
 			// maxTextSize are kept as the starting maxima.
 			if (!string.IsNullOrEmpty(text))

@@ -6,15 +6,10 @@ namespace Arction.WinForms.Charting
     using Arction.WinForms.Charting;
     using Arction.WinForms.Charting.Annotations;
     using Arction.WinForms.Charting.Axes;
-    using Arction.WinForms.Charting.FreeformCoordinateSystem;
-    using Arction.WinForms.Charting.Markers;
     using Arction.WinForms.Charting.SeriesXY;
-    using Arction.WinForms.Charting.ToolTiping;
     using Arction.WinForms.Charting.Views;
-    using Arction.WinForms.Charting.Views.Helpers;
     using Arction.WinForms.Charting.Views.ViewPolar;
     using Arction.WinForms.Charting.Views.ViewXY;
-    using Arction.WinForms.Charting.Views.ViewXYZ3D;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition.Hosting;

@@ -11,25 +11,12 @@ using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.RenderingEngine9;
 using Arction.RenderingEngine11;
-using Arction.WinForms.Charting.Animator;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.LayoutGridFloatingAxes;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Views;
-using Arction.WinForms.Charting.Views.ViewD3;
-using Arction.WinForms.Charting.Views.ViewD3.Titles;
-using Arction.WinForms.Charting.Views.ViewD3.Ticks;
-using Arction.WinForms.Charting.Views.ViewD3.Axes;
-using Arction.WinForms.Charting.Views.ViewD3.Series;
-using Arction.WinForms.Charting.Views.ViewF3;
-using Arction.WinForms.Charting.Views.ViewF3.Titles;
-using Arction.WinForms.Charting.Views.ViewF3.Ticks;
-using Arction.WinForms.Charting.Views.ViewF3.Axes;
-using Arction.WinForms.Charting.Views.ViewF3.Series;
-using Arction.WinForms.Charting.GraphPaper;
 
 
 namespace Arction.WinForms.Charting
@@ -168,7 +155,7 @@ namespace Arction.WinForms.Charting
 			string text = axis.FormatAxisValue(startValue, format, secondaryFormat);
 			bool hasLabels = false;
 			bool adjustStep = true;
-			SharpDX.Mathematics.Vector2 direction = new SharpDX.Mathematics.Vector2(1f, 0f);
+			SharpDX.Vector2 direction = new SharpDX.Vector2(1f, 0f);
 			if (!string.IsNullOrEmpty(text))
 			{
 				maxTextLength = text.Length;
@@ -491,7 +478,7 @@ namespace Arction.WinForms.Charting
 					// Alpha is halved with integer division: 255 becomes 127.
 					color = System.Drawing.Color.FromArgb((int)(color.A / 2), (int)color.R, (int)color.G, (int)color.B);
 				}
-				m_rd.CurrentEffectSetValue("data_color" + i.ToString() + ")", new SharpDX.Mathematics.Color4(color));
+				m_rd.CurrentEffectSetValue("data_color" + i.ToString() + ")", new SharpDX.Color4(color));
 				stepCount++;
 			}
 			m_rd.CurrentEffectSetValue("data_count", stepCount);
@@ -518,7 +505,7 @@ namespace Arction.WinForms.Charting
 				for (int i = 0; i < count; i++)
 				{
 					m_rd.CurrentEffectSetValue("data_high" + i.ToString() + ")", (float)series.m_palette.SortedSteps[i].m_dMaxValue);
-					m_rd.CurrentEffectSetValue("data_color" + i.ToString() + ")", new SharpDX.Mathematics.Color4(series.m_palette.SortedSteps[i].m_color));
+					m_rd.CurrentEffectSetValue("data_color" + i.ToString() + ")", new SharpDX.Color4(series.m_palette.SortedSteps[i].m_color));
 					stepCount++;
 				}
 				m_rd.CurrentEffectSetValue("data_count", stepCount);

@@ -13,44 +13,16 @@ using Arction.RenderingEngine;
 using Arction.RenderingEngine9;
 using Arction.RenderingEngine11;
 
-using Arction.WinForms.Charting.Animation;
 using Arction.WinForms.Charting.Annotations;
-using Arction.WinForms.Charting.LayoutHelpers;
-using Arction.WinForms.Charting.Views.PolarView;
-using Arction.WinForms.Charting.Views.ParallelView;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Axes.Radial;
-using Arction.WinForms.Charting.Editors;
 using Arction.WinForms.Charting.Fills;
-using Arction.WinForms.Charting.LineStyles;
-using Arction.WinForms.Charting.PointMarkers;
-using Arction.WinForms.Charting.Tools;
-using Arction.WinForms.Charting.Views.HeatMapView;
-using Arction.WinForms.Charting.Views.RadarView;
-using Arction.WinForms.Charting.Views.SmithView;
-using Arction.WinForms.Charting.Views.ViewPie;
 using Arction.WinForms.Charting.Views.ViewXY;
-using Arction.WinForms.Charting.Views.Ternary;
-using Arction.Compression;
 using Arction.WinForms.Charting.Views;
-using Arction.WinForms.Charting.ImageProcessing;
 using Arction.WinForms.Charting.Maps;
 using Arction.WinForms.Charting.SeriesPolar;
-using Arction.WinForms.Charting.SeriesRadar;
 using Arction.WinForms.Charting.SeriesSmith;
 using Arction.WinForms.Charting.SeriesXY;
-using Arction.WinForms.Charting.SeriesXYY;
-using Arction.WinForms.Charting.SeriesXYZ;
-using Arction.WinForms.Charting.SeriesXYW;
-using Arction.WinForms.Charting.SeriesTernary;
-using Arction.WinForms.Charting.SeriesParallel;
-using Arction.WinForms.Charting.PaletteXYZ;
-using Arction.WinForms.Charting.AlphaSplitters;
-using Arction.WinForms.Charting.Axes.ColorBands;
-using Arction.WinForms.Charting.Geometry;
 using Arction.WinForms.Charting.Views.View3D;
-using Arction.WinForms.Charting.ViewsXY.Axes;
-using Arction.Utilities;
 
 namespace Arction.WinForms.Charting
 {
@@ -342,8 +314,8 @@ namespace Arction.WinForms.Charting
           if (bContourMapNeedFXEffect)
           {
             m_rd.CurrentEffectSetTechnique("RenderTechnique");
-            m_rd.CurrentEffectSetValue(EffectParameterNames.ToneColor, new SharpDX.Mathematics.Color4(serie.m_toneColor));
-            m_rd.CurrentEffectSetValue(EffectParameterNames.ContourLineColor, new SharpDX.Mathematics.Color4(serie.m_contourLineStyle.m_color));
+            m_rd.CurrentEffectSetValue(EffectParameterNames.ToneColor, new SharpDX.Color4(serie.m_toneColor));
+            m_rd.CurrentEffectSetValue(EffectParameterNames.ContourLineColor, new SharpDX.Color4(serie.m_contourLineStyle.m_color));
             // The effect receives half of the fast contour zone range.
             m_rd.CurrentEffectSetValue(EffectParameterNames.ContourZoneHalfRange, (float)(serie.m_dFastContourZoneRange / 2));
           }
@@ -578,7 +550,7 @@ namespace Arction.WinForms.Charting
 
                   if (bContourMapNeedFXEffect)
                   {
-                    m_rd.CurrentEffectSetValue(EffectParameterNames.HighlightColor, new SharpDX.Mathematics.Color4(ad));
+                    m_rd.CurrentEffectSetValue(EffectParameterNames.HighlightColor, new SharpDX.Color4(ad));
                     m_rd.CurrentEffectSetValue(EffectParameterNames.HighlightAmount, (float)0.5f);
                     m_rd.CurrentEffectCommitChanges();
                     m_rd.CurrentEffectBeginPass(iPassT);
@@ -598,7 +570,7 @@ namespace Arction.WinForms.Charting
                 {
                   if (bContourMapNeedFXEffect)
                   {
-                    m_rd.CurrentEffectSetValue(EffectParameterNames.HighlightColor, new SharpDX.Mathematics.Color4(DefaultColors.SimpleHighlightGradient));
+                    m_rd.CurrentEffectSetValue(EffectParameterNames.HighlightColor, new SharpDX.Color4(DefaultColors.SimpleHighlightGradient));
                     m_rd.CurrentEffectSetValue(EffectParameterNames.HighlightAmount, (float)0.5f);
                     m_rd.CurrentEffectCommitChanges();
                     m_rd.CurrentEffectBeginPass(iPassT);

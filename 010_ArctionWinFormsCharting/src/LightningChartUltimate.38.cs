@@ -7,15 +7,7 @@ using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.ConstantLines;
-using Arction.WinForms.Charting.Fitting;
-using Arction.WinForms.Charting.LegendBoxes;
-using Arction.WinForms.Charting.LineSeries;
-using Arction.WinForms.Charting.Markers;
-using Arction.WinForms.Charting.PointLineSeries;
 using Arction.WinForms.Charting.SeriesXY;
-using Arction.WinForms.Charting.SurfaceSeries;
-using Arction.WinForms.Charting.Tools;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.ViewXY;
@@ -545,7 +537,7 @@ namespace Arction.WinForms.Charting
             float left = centerX - halfWidth;
             float right = centerX + halfWidth;
             Arction.RenderingDefinitions.PointFloat rowAnchor = new Arction.RenderingDefinitions.PointFloat(0.5f, 0.5f);
-            float angleRadians = SharpDX.Mathematics.MathUtil.DegreesToRadians((float)annotation.m_dAngle);
+            float angleRadians = SharpDX.MathUtil.DegreesToRadians((float)annotation.m_dAngle);
             RectangleF rowRect = default(RectangleF);
             // Rows are laid out from the top of the measured block. For center 100, block height
             // 60 and three rows of 20, the row centers come out at 80, 100 and 120.

@@ -454,7 +454,7 @@ namespace Arction.WinForms.Charting
                         // x 10 at 90 degrees becomes about 10 x 40.
                         if (barSeries.m_labelStyle.m_dAngle % 360.0 != 0.0)
                         {
-                            float angleRadians = SharpDX.Mathematics.MathUtil.DegreesToRadians((float)barSeries.m_labelStyle.m_dAngle);
+                            float angleRadians = SharpDX.MathUtil.DegreesToRadians((float)barSeries.m_labelStyle.m_dAngle);
                             RenderingEngineBase.RotateRect(textRect.Width, textRect.Height, angleRadians, out var maxX, out var minX, out var maxY, out var minY);
                             textRect.Width = maxX - minX;
                             textRect.Height = maxY - minY;

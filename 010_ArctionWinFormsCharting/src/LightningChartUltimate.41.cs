@@ -6,9 +6,9 @@ using Arction.RenderingEngine;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.ViewXY;
-using Matrix = SharpDX.Mathematics.Matrix;
-using Vector2 = SharpDX.Mathematics.Vector2;
-using Vector4 = SharpDX.Mathematics.Vector4;
+using Matrix = SharpDX.Matrix;
+using Vector2 = SharpDX.Vector2;
+using Vector4 = SharpDX.Vector4;
 namespace Arction.WinForms.Charting
 {
 	public sealed partial class LightningChartUltimate : UserControl, IChartNode, IDisposable

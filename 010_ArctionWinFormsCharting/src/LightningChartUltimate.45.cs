@@ -4,15 +4,9 @@ namespace Arction.WinForms.Charting {
     using System.Collections.Generic;
     using Arction.WinForms.Charting.Annotations;
     using Arction.WinForms.Charting.Axes;
-    using Arction.WinForms.Charting.LineSeriesOptions;
     using Arction.WinForms.Charting.Maps;
-    using Arction.WinForms.Charting.PaletteSteps;
-    using Arction.WinForms.Charting.Series;
-    using Arction.WinForms.Charting.SeriesForTable;
     using Arction.WinForms.Charting.SeriesXY;
-    using Arction.WinForms.Charting.ShapeOptions;
     using Arction.WinForms.Charting.Titles;
-    using Arction.WinForms.Charting.ToolTips;
     using Arction.WinForms.Charting.Views;
     using Arction.WinForms.Charting.Views.ViewXY;
 

@@ -395,7 +395,7 @@ namespace Arction.WinForms.Charting
                         if (series.m_labelStyle.m_dAngle % 360d != 0d)
                         {
                             float maxX, minX, maxY, minY;
-                            float angleRad = SharpDX.Mathematics.MathUtil.DegreesToRadians((float)series.m_labelStyle.m_dAngle);
+                            float angleRad = SharpDX.MathUtil.DegreesToRadians((float)series.m_labelStyle.m_dAngle);
                             Arction.RenderingEngine.RenderingEngineBase.RotateRect(labelSize.Width, labelSize.Height, angleRad, out maxX, out minX, out maxY, out minY);
                             labelSize.Width = maxX - minX;
                             labelSize.Height = maxY - minY;

@@ -936,7 +936,7 @@ namespace Arction.WinForms.Charting
 			float right = centerX + halfWidth;
 
 			Arction.RenderingDefinitions.PointFloat textAnchor = new Arction.RenderingDefinitions.PointFloat(0.5f, 0.5f);
-			float angleRadians = SharpDX.Mathematics.MathUtil.DegreesToRadians((float)annotation.m_dAngle);
+			float angleRadians = SharpDX.MathUtil.DegreesToRadians((float)annotation.m_dAngle);
 
 			RectangleF rowRect = new RectangleF();
 			// rowY starts at the text's top. The first row adds half a row to reach that row's

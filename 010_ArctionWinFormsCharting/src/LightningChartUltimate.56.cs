@@ -4,7 +4,6 @@ using System.Drawing;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.MouseItems;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.SeriesPolar;
 using Arction.WinForms.Charting.Titles;

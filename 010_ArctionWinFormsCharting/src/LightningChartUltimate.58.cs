@@ -7,9 +7,9 @@ using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.SeriesXY;
 
-using Matrix = SharpDX.Mathematics.Matrix;
-using Vector2 = SharpDX.Mathematics.Vector2;
-using Vector4 = SharpDX.Mathematics.Vector4;
+using Matrix = SharpDX.Matrix;
+using Vector2 = SharpDX.Vector2;
+using Vector4 = SharpDX.Vector4;
 
 
 namespace Arction.WinForms.Charting

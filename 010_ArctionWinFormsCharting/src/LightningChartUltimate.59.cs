@@ -12,7 +12,6 @@ namespace Arction.WinForms.Charting
 	using System.Threading;
 	using System.ComponentModel.Composition;
 	
-	using Arction.WinForms.Charting.Markers;
 	using Arction.WinForms.Charting;
 	using Arction.WinForms.Charting.Axes;
 	using Arction.WinForms.Charting.Views;
@@ -22,10 +21,7 @@ namespace Arction.WinForms.Charting
 	using Arction.WinForms.Charting.Views.ViewPolar;
 	using Arction.WinForms.Charting.Views.ViewSmith;
 	using Arction.WinForms.Charting.Titles;
-	using Arction.WinForms.Charting.LegendBoxes;
-	using Arction.WinForms.Charting.GroupBoxes;
 	using Arction.WinForms.Charting.SeriesXY;
-	using Arction.WinForms.Charting.PointLineSeriesFormatting;
 
     [Serializable]
     [DefaultProperty("Background"), Description("Chart control.")]

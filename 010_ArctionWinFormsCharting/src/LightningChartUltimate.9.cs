@@ -4,7 +4,6 @@ using System.Drawing;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Annotations;
-using Arction.WinForms.Charting.ImageExport;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Views.ViewXY;
@@ -13,7 +12,7 @@ using Arction.WinForms.Charting.Views.ViewPie3D;
 using Arction.WinForms.Charting.Views.ViewRound;
 using Arction.WinForms.Charting.Views.ViewSmith;
 using Arction.WinForms.Charting.Titles;
-using SharpDX.Mathematics;
+using SharpDX;
 using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting 

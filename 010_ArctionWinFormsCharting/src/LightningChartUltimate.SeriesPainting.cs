@@ -1,4 +1,3 @@
-using Arction.Collections;
 using Arction.RenderingDefinitions;
 using System;
 using System.Collections.Generic;

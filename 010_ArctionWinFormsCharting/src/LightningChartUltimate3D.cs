@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Arction.WinForms.Charting;
-using Arction.WinForms.Charting.ChartTools;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Views.View3D;
@@ -12,7 +11,7 @@ using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
 
 using SharpDX.Mathematics.Interop;
-using SharpDX.Mathematics;
+using SharpDX;
 
 using PointF = Arction.RenderingDefinitions.PointF;
 using Graphics = Arction.WinForms.Charting.Backends.GDIPlus.Graphics;

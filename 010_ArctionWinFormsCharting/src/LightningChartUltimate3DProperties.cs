@@ -11,10 +11,8 @@ namespace Arction.WinForms.Charting
     using Arction.WinForms.Charting.Axes;
 	using Arction.WinForms.Charting.Views.View3D;
 	using Arction.WinForms.Charting.Views.ViewPolar;
-	using Arction.WinForms.Charting.Shapes;
 	using Arction.WinForms.Charting.SeriesXY;
 	using Arction.WinForms.Charting.SeriesPolar;
-	using Arction.WinForms.Charting.SeriesXYZ;
 	using System.Windows;
 using System.ComponentModel.Composition;
 using System.Xml.Serialization;

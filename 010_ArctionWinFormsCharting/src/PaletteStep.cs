@@ -1,11 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using Arction.Utility;
 using System.Runtime.Serialization;
 using Arction.WinForms.Charting.Axes;
 using A;
-using Arction.WinForms.Charting.Series;
 using Arction.WinForms.Charting.TypeConverters;
 
 

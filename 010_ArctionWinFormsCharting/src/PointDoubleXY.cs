@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using Arction.WinForms.Charting.Views.View2D;
 using System.Runtime.Serialization;
 using Arction.WinForms.Charting.TypeConverters;
 

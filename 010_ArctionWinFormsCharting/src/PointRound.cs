@@ -5,10 +5,8 @@ using System.ComponentModel;
 
 using Arction.WinForms.Charting.Axes;
 using A;
-using Arction.Utility;
 using System.Runtime.Serialization;
 using Arction.WinForms.Charting.TypeConverters;
-using Arction.WinForms.Charting.ConfigSupport;
 #endregion
 namespace Arction.WinForms.Charting
 {

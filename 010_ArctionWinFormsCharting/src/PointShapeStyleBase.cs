@@ -6,10 +6,8 @@ using System.ComponentModel;
 using Arction.WinForms.Charting.Axes;
 using A;
 using System.Drawing.Imaging;
-using Arction.Utility;
 using System.Runtime.Serialization;
 using Arction.WinForms.Charting.TypeConverters;
-using Arction.WinForms.Charting.ConfigSupport;
 #endregion
 
 namespace Arction.WinForms.Charting

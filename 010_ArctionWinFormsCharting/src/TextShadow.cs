@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using Arction.WinForms.Charting.Markers;
 using A;
 using System.Runtime.Serialization;
 using Arction.RenderingDefinitions;

@@ -100,7 +100,7 @@ namespace A
       /// are kept separately so that index-space contour points can be mapped back onto the
       /// surface. All rows must be as long as vertices[0].
       /// </summary>
-      internal ContourLineCalculator(SharpDX.Mathematics.Vector3[][] vertices, double[][] values, double offset)
+      internal ContourLineCalculator(SharpDX.Vector3[][] vertices, double[][] values, double offset)
       {
         this.m_offset = offset;
         int columnCount = vertices.Length;

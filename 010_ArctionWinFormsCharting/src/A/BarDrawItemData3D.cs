@@ -4,15 +4,13 @@ namespace A
     using System.ComponentModel;
     using Arction.WinForms.Charting;
     using Arction.WinForms.Charting.Axes;
-    using Arction.WinForms.Charting.Axes3D;
     using Arction.WinForms.Charting.Annotations;
     using Arction.WinForms.Charting.Views;
     using Arction.WinForms.Charting.Views.View3D;
     using Arction.WinForms.Charting.Series3D;
     using Arction.WinForms.Charting.Titles;
     using Arction.RenderingEngine;
-    using SharpDX.Mathematics;
-    using Arction.WinForms.Charting.Globalization;
+    using SharpDX;
 
     [Description("3D Bar draw item data.")]
     internal class BarDrawItemData3D

@@ -1941,7 +1941,7 @@ namespace A
                         center[i].Y = A[i].Y;
                     }
                     
-                    SharpDX.Mathematics.Vector2[] sectorVectors;
+                    SharpDX.Vector2[] sectorVectors;
                     // The ring around each point comes from TriangulateSector. COLOR_SIZE is the
                     // number of triangles for each point, so the colour changes at each point
                     // boundary, e.g. 48 vertices for 2 points gives 8 triangles per point.
@@ -2160,7 +2160,7 @@ namespace A
                 {
                     int cornerCount = 3;
 
-                    SharpDX.Mathematics.Vector2 p = new SharpDX.Mathematics.Vector2(0f, -1);
+                    SharpDX.Vector2 p = new SharpDX.Vector2(0f, -1);
                     float border = C.M;
 
                     float f = 0.63661975f;
@@ -2168,25 +2168,25 @@ namespace A
                     // Corners are placed on a unit circle, then scaled by the marker size times f,
                     // and the outer set adds the border on both sides. The scale is applied before
                     // the rotation by C.J.
-                    SharpDX.Mathematics.Matrix mouter = SharpDX.Mathematics.Matrix.Scaling((C.A + border * 2) * f, (C.C + border * 2) * f, 0f);
-                    SharpDX.Mathematics.Matrix minner = SharpDX.Mathematics.Matrix.Scaling((C.A) * f, (C.C) * f, 0f);
-                    SharpDX.Mathematics.Matrix mcentric = SharpDX.Mathematics.Matrix.RotationZ(-C.J * (float)Math.PI / 180f);
+                    SharpDX.Matrix mouter = SharpDX.Matrix.Scaling((C.A + border * 2) * f, (C.C + border * 2) * f, 0f);
+                    SharpDX.Matrix minner = SharpDX.Matrix.Scaling((C.A) * f, (C.C) * f, 0f);
+                    SharpDX.Matrix mcentric = SharpDX.Matrix.RotationZ(-C.J * (float)Math.PI / 180f);
                     
                     // outer and inner corners around the center
-                    SharpDX.Mathematics.Vector2[] windowO = new SharpDX.Mathematics.Vector2[cornerCount];
-                    SharpDX.Mathematics.Vector2[] windowI = new SharpDX.Mathematics.Vector2[cornerCount];
+                    SharpDX.Vector2[] windowO = new SharpDX.Vector2[cornerCount];
+                    SharpDX.Vector2[] windowI = new SharpDX.Vector2[cornerCount];
                     
                     for (int i = 0; i < cornerCount; i++)
                     {
                         // The corners sit at 120° steps starting from (0,-1), the first one turned
                         // by 120°.
-                        SharpDX.Mathematics.Matrix m = SharpDX.Mathematics.Matrix.RotationZ((i + 1) * 2f * (float)Math.PI / cornerCount);
+                        SharpDX.Matrix m = SharpDX.Matrix.RotationZ((i + 1) * 2f * (float)Math.PI / cornerCount);
 
-                        windowO[i] = SharpDX.Mathematics.Vector2.TransformCoordinate(p, m);
-                        windowO[i] = SharpDX.Mathematics.Vector2.TransformCoordinate(windowO[i], mouter * mcentric);
+                        windowO[i] = SharpDX.Vector2.TransformCoordinate(p, m);
+                        windowO[i] = SharpDX.Vector2.TransformCoordinate(windowO[i], mouter * mcentric);
 
-                        windowI[i] = SharpDX.Mathematics.Vector2.TransformCoordinate(p, m);
-                        windowI[i] = SharpDX.Mathematics.Vector2.TransformCoordinate(windowI[i], minner * mcentric);
+                        windowI[i] = SharpDX.Vector2.TransformCoordinate(p, m);
+                        windowI[i] = SharpDX.Vector2.TransformCoordinate(windowI[i], minner * mcentric);
                     }
 
                     // border triangles; 0..2 are outer corners, 3..5 inner corners
@@ -2225,7 +2225,7 @@ namespace A
                             for (int j = 0; j < 18; j++)
                             {
                                 int corner = ringIndices[j];
-                                SharpDX.Mathematics.Vector2 v = corner < 3 ? windowO[corner] : windowI[corner - 3];
+                                SharpDX.Vector2 v = corner < 3 ? windowO[corner] : windowI[corner - 3];
                                 tempINT[j].X = A[i].X + v.X;
                                 tempINT[j].Y = A[i].Y + v.Y;
                             }
@@ -3528,7 +3528,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             F.J = (Brush)(new SolidBrush(C.F));
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
-            SharpDX.Mathematics.Vector2[] vector2Array;
+            SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateSidebandCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
             Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
@@ -3540,7 +3540,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             F.J = (Brush)(new SolidBrush(C.F));
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
-            SharpDX.Mathematics.Vector2[] vector2Array;
+            SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateActiveSidebandCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
             Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
@@ -3552,7 +3552,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             F.J = (Brush)(new SolidBrush(C.F));
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
-            SharpDX.Mathematics.Vector2[] vector2Array;
+            SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateHarmonicCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
             Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
@@ -3564,7 +3564,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             F.J = (Brush)(new SolidBrush(C.F));
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
-            SharpDX.Mathematics.Vector2[] vector2Array;
+            SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateBasicCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
             Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
@@ -3576,7 +3576,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             F.J = (Brush)(new SolidBrush(C.F));
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
-            SharpDX.Mathematics.Vector2[] vector2Array;
+            SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateTailedCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
             Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
@@ -3588,7 +3588,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             F.J = (Brush)(new SolidBrush(C.F));
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
-            SharpDX.Mathematics.Vector2[] vector2Array;
+            SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateTailedActiveCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
             Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
@@ -3600,7 +3600,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             F.J = (Brush)(new SolidBrush(C.F));
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
-            SharpDX.Mathematics.Vector2[] vector2Array;
+            SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateBasicActiveCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
             Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
@@ -3612,7 +3612,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
         /// The array is then cut to the number kept, e.g. 2 points with 4 vectors, 3 of them
         /// flagged, give 6 points.
         /// </summary>
-        private static Arction.WinForms.Charting.PointFloat[] XC(Arction.RenderingDefinitions.PointFloat[] A, SharpDX.Mathematics.Vector2[] C, bool[] F)
+        private static Arction.WinForms.Charting.PointFloat[] XC(Arction.RenderingDefinitions.PointFloat[] A, SharpDX.Vector2[] C, bool[] F)
         {
             int pointCount = A.Length;
             int vectorCount = C.Length;

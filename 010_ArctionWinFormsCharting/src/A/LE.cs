@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System;
 
-using SharpDX.Mathematics;
+using SharpDX;
 
 namespace A
 {

@@ -5,21 +5,14 @@ using System.Windows.Forms;
     using System.ComponentModel;
     using Arction.WinForms.Charting;
     using Arction.WinForms.Charting.Axes;
-    using Arction.WinForms.Charting.Fonts;
-    using Arction.WinForms.Charting.Shapes;
-    using Arction.WinForms.Charting.Visuals;
     using Arction.WinForms.Charting.Views;
     using Arction.WinForms.Charting.Views.View3D;
-    using Arction.Core.Internal;
     using RenderingDefinitions = Arction.RenderingDefinitions;
     using Arction.WinForms.Charting.Internal;
     using Rendering = Arction.RenderingEngine.SharedRendering;
     using Arction.RenderingEngine;
-    using Arction.RenderingEngine.Rendering3D;
     using Arction.RenderingDefinitions;
-    using Arction.RenderingEngine.SharedRendering;
-using Arction.WinForms.Charting.Image;
-using SharpDX.Mathematics;
+using SharpDX;
     using Arction.WinForms.Charting.Annotations;
 
     /// <summary>

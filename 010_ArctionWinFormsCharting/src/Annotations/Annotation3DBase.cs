@@ -1,7 +1,7 @@
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Views.View3D;
-using SharpDX.Mathematics;
+using SharpDX;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -2,7 +2,7 @@ using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Views.ViewPie3D;
-using SharpDX.Mathematics;
+using SharpDX;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -175,7 +175,7 @@ namespace Arction.WinForms.Charting.Annotations
 				view.O.RB = view.O.m_viewPie3D;
 
 				// Mouse ray pointing to screen. Note the SharpDX models ray direction but not ends.
-				SharpDX.Mathematics.Ray ray = view.ConvertScreenCoordinatesToRay(new Vector2(fMouseX, fMouseY));
+				SharpDX.Ray ray = view.ConvertScreenCoordinatesToRay(new Vector2(fMouseX, fMouseY));
 				this.screenDiretion = new Vector3(ray.Direction.X, ray.Direction.Y, ray.Direction.Z);
 				screenDiretion.Normalize();
 
@@ -246,7 +246,7 @@ namespace Arction.WinForms.Charting.Annotations
 
 			ViewPie3D view = this.M as ViewPie3D;
 
-			SharpDX.Mathematics.Ray ray = view.ConvertScreenCoordinatesToRay(new Vector2(m_iMouseX, m_iMouseY));
+			SharpDX.Ray ray = view.ConvertScreenCoordinatesToRay(new Vector2(m_iMouseX, m_iMouseY));
 			screenDiretion.X = ray.Direction.X;
 			screenDiretion.Y = ray.Direction.Y;
 			screenDiretion.Z = ray.Direction.Z;

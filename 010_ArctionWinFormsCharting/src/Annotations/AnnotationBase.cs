@@ -9,7 +9,7 @@ using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Internal;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views;
-using SharpDX.Mathematics;
+using SharpDX;
 
 namespace Arction.WinForms.Charting.Annotations
 {

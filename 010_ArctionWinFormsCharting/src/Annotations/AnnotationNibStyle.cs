@@ -1175,7 +1175,7 @@ namespace Arction.WinForms.Charting.Annotations
                 m_sizeScreenCoords.m_fHeight = fNewHeight;
 
                 //Offset of the location caused by the anchor, rotated by the annotation angle
-                SharpDX.Mathematics.Vector2 vOffset;
+                SharpDX.Vector2 vOffset;
                 // With an anchor of 0.5 the offset is half of the old X padding minus half of the
                 // new Y padding. Anchor 0 uses only the new padding, anchor 1 uses only the old
                 // padding, so the side held by the anchor stays put while the other side moves.
@@ -1185,8 +1185,8 @@ namespace Arction.WinForms.Charting.Annotations
                 // The rotation uses the negated annotation angle in radians, so the anchor offset
                 // turns the opposite way to m_dAngle in screen space. For example, m_dAngle 90
                 // gives RotationZ(-PI/2).
-                SharpDX.Mathematics.Matrix mRotation = SharpDX.Mathematics.Matrix.RotationZ(-(float)(Math.PI * m_dAngle / 180.0));
-                vOffset = SharpDX.Mathematics.Vector2.TransformCoordinate(vOffset, mRotation);
+                SharpDX.Matrix mRotation = SharpDX.Matrix.RotationZ(-(float)(Math.PI * m_dAngle / 180.0));
+                vOffset = SharpDX.Vector2.TransformCoordinate(vOffset, mRotation);
 
                 // An axis-value location is not moved here. Only screen and target-relative
                 // locations take the anchor offset.

@@ -6,24 +6,12 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.CustomPalettes;
 using Arction.WinForms.Charting.Fills;
-using Arction.WinForms.Charting.MarkerFilling;
-using Arction.WinForms.Charting.MarkerShapes;
-using Arction.WinForms.Charting.Ranges;
-using Arction.WinForms.Charting.RenderingAdapters;
 using Arction.WinForms.Charting.SeriesXY;
-using Arction.WinForms.Charting.SeriesXY.FOHLC;
-using Arction.WinForms.Charting.SeriesXY.Heatmap;
-using Arction.WinForms.Charting.SeriesXY.LineSeries;
-using Arction.WinForms.Charting.SeriesXY.PointLine;
-using Arction.WinForms.Charting.SurfaceGridAdapters;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views;
-using Arction.WinForms.Charting.Views.Calibration2D;
 using Arction.WinForms.Charting.Views.ViewXY;
-using Arction.WinForms.Charting.Views.ViewXYZ;
 
 namespace Arction.WinForms.Charting.Annotations
 {
@@ -404,7 +392,7 @@ namespace Arction.WinForms.Charting.Annotations
 				m_sizeScreenCoords.m_fWidth = w;
 				m_sizeScreenCoords.m_fHeight = h;
 
-				SharpDX.Mathematics.Vector2 r;
+				SharpDX.Vector2 r;
 				// This shift keeps the edge opposite the dragged one in place. The location sits
 				// at the anchor fraction of the box, so the part of each edge's growth on that
 				// side is added. With anchor X 0.5 and the right edge dragged 10 pixels, r.X = 5;
@@ -415,8 +403,8 @@ namespace Arction.WinForms.Charting.Annotations
 				// The shift is computed in the box's own frame and rotated by the annotation angle
 				// before being added, so resizing a rotated box still moves the location along the
 				// rotated sides.
-				SharpDX.Mathematics.Matrix s = SharpDX.Mathematics.Matrix.RotationZ(- (float)(Math.PI * m_dAngle / 180.0));
-				r = SharpDX.Mathematics.Vector2.TransformCoordinate(r, s);
+				SharpDX.Matrix s = SharpDX.Matrix.RotationZ(- (float)(Math.PI * m_dAngle / 180.0));
+				r = SharpDX.Vector2.TransformCoordinate(r, s);
 
 				if (m_locationCoordSystem == CoordinateSystem.Screen)
 				{

@@ -11,19 +11,10 @@ using System.ComponentModel.Design;
 using System.Runtime.InteropServices;
 using System.Linq;
 using System.Globalization;
-using WF.Licensing;
-using WF.Drawing.Text;
-using WF.Application.Rendering;
-using WF.Drawing.Converters;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Markers;
-using Arction.WinForms.Charting.Series;
 using Arction.WinForms.Charting.SeriesXY;
-using Arction.WinForms.Charting.Views.View2D;
-using Arction.WinForms.Charting.Views.View2D.Helpers;
 using Arction.WinForms.Charting.Views.View3D;
-using Arction.WinForms.Charting.Drawing3D;
 using Arction.WinForms.Charting;
 
 namespace Arction.WinForms.Charting.Axes

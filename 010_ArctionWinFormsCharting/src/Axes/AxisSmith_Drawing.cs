@@ -2,18 +2,11 @@ using System;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using Arction.WinForms.Charting.Extensions;
-using Arction.WinForms.Charting.Series;
-using Arction.WinForms.Charting.Fonts;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.Linq;
 
 using System.Text;
-using Arction.WinForms.Charting.MeasurementUnits;
-using Arction.WinForms.Charting.GraphicsAux;
-using Arction.WinForms.Charting.Svg;
-using Arction.Svg;
-using Arction.WinForms.Charting.Rendering;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Views.ViewSmith;
 

@@ -4,37 +4,16 @@ namespace Arction.WinForms.Charting.Axes
 	using System;
 	using System.ComponentModel;
 	using Arction.WinForms.Charting;
-	using Arction.WinForms.Charting.ChartObjects;
-	using Arction.WinForms.Charting.Ticks;
-	using Arction.WinForms.Charting.Ticks.Custom3D;
 	using Arction.WinForms.Charting.Views;
-	using Arction.WinForms.Charting.Views.ViewMap;
 	using Arction.WinForms.Charting.Views.ViewXY;
 	using Arction.WinForms.Charting.SeriesXY;
 	using Arction.WinForms.Charting.Views.View3D;
 	using Arction.WinForms.Charting.Views.ViewPolar;
 	using Arction.WinForms.Charting.Views.ViewSmith;
-	using Arction.WinForms.Charting.Markers;
 	using Arction.WinForms.Charting.Annotations;
-	using Arction.WinForms.Charting.LegendBoxes;
-	using Arction.WinForms.Charting.Layout;
-	using Arction.WinForms.Charting.GridStripLine;
 	using Arction.WinForms.Charting.Axes;
 	using Arction.WinForms.Charting.Fills;
-	using Arction.WinForms.Charting.PointLineSeries;
-	using Arction.WinForms.Charting.ObjectModel;
-	using Arction.WinForms.Charting.TextPlots;
-	using Arction.WinForms.Charting.ContourGrid;
-	using Arction.WinForms.Charting.VectorGrid;
-	using Arction.WinForms.Charting.WaterfallGrid;
-	using Arction.WinForms.Charting.Paletted;
-	using Arction.WinForms.Charting.SurfaceGrid;
 	using Arction.WinForms.Charting.TypeConverters;
-	using Arction.WinForms.Charting.ToolTip;
-	using Arction.WinForms.Charting.BarChart;
-	using Arction.WinForms.Charting.Scrollbar;
-	using Arction.WinForms.Charting.Positioning;
-	using Arction.WinForms.Charting.ColorSchemes;
 	#endregion
 
 	/// <summary>

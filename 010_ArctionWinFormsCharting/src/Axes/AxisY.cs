@@ -1696,7 +1696,7 @@ namespace Arction.WinForms.Charting.Axes
                 if (minLabel.Length > longest.Length) {
                     longest = minLabel;
                 }
-                float width = global::A.LE.H(O.BG.Invoke(longest, m_labelsFont), m_dLabelsAngle, new SharpDX.Mathematics.Vector2(0f, 1f));
+                float width = global::A.LE.H(O.BG.Invoke(longest, m_labelsFont), m_dLabelsAngle, new SharpDX.Vector2(0f, 1f));
                 m_iCachedLabelsWidth = (int)Math.Ceiling(width);
             } else {
                 m_iCachedLabelsWidth = 0;
@@ -1754,9 +1754,9 @@ namespace Arction.WinForms.Charting.Axes
 
                 float labelHeight;
                 if (minRect.Height < maxRect.Height) {
-                    labelHeight = global::A.LE.H(maxRect, m_dLabelsAngle, new SharpDX.Mathematics.Vector2(0f, 1f));
+                    labelHeight = global::A.LE.H(maxRect, m_dLabelsAngle, new SharpDX.Vector2(0f, 1f));
                 } else {
-                    labelHeight = global::A.LE.H(minRect, m_dLabelsAngle, new SharpDX.Mathematics.Vector2(0f, 1f));
+                    labelHeight = global::A.LE.H(minRect, m_dLabelsAngle, new SharpDX.Vector2(0f, 1f));
                 }
                 NVB = (int)Math.Ceiling(labelHeight);
             }

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 
 using System.Drawing;
-using Arction.WinForms.Charting.Stylers;
 using Arction.WinForms.Charting.TypeConverters;
 
 

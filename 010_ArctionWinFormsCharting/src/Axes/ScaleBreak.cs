@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using Arction.WinForms.Charting.TypeConverters;
 
-using Arction.WinForms.Charting.Stylers;
 
 
 #pragma warning disable 1591

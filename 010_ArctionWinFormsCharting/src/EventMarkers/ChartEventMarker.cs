@@ -4,13 +4,10 @@ using System.Linq;
 using System.Windows.Forms;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Fills;
-using Arction.WinForms.Charting.Series;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.SeriesXY;
-using Arction.WinForms.Charting.Markers;
 using Arction.WinForms.Charting.Views.ViewPolar;
-using Arction.WinForms.Charting.LegendBoxes;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Views.ViewSmith;
 using Arction.WinForms.Charting.Views;
@@ -18,16 +15,9 @@ using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
 using System.ComponentModel;
 using Arction.WinForms.Charting.TypeConverters;
-using Arction.WinForms.Charting.Layouts;
 using Arction.WinForms.Charting.Views.View3D;
 using System.Windows;
-using Arction.WinForms.Charting.Axes3D;
-using Arction.WinForms.Charting.SeriesXYZ;
-using Arction.WinForms.Charting.Views.ViewMap;
-using Arction.WinForms.Charting.CustomTicks;
-using Arction.WinForms.Charting.LegendBoxes.Columns;
 using Arction.WinForms.Charting.Titles;
-using Arction.WinForms.Charting.IsoBands;
 
 namespace Arction.WinForms.Charting.EventMarkers
 {

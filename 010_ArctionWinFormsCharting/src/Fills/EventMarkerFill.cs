@@ -1,13 +1,11 @@
 using System;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Markers;
 using Arction.WinForms.Charting.Views;
 using System.ComponentModel;
 using Arction.WinForms.Charting.TypeConverters;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using System.Drawing;
-using Arction.WinForms.Charting.Layouts;
 using Arction.RenderingEngine;
 using A = Arction.WinForms.Charting;
 using Arction.RenderingDefinitions;

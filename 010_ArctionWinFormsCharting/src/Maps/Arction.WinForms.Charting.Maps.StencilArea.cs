@@ -14,7 +14,6 @@ using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.SeriesXY;
 
-using Arction.ExtensionsClass;
 
 
 namespace Arction.WinForms.Charting.Maps

@@ -8,7 +8,6 @@ using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Maps;
 using Arction.WinForms.Charting.TypeConverters;
 
-using Arction.ExtensionsClass;
 
 namespace Arction.WinForms.Charting.Maps
 {

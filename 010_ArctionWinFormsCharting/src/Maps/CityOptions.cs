@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 
-using Arction.WinForms.Charting.Views.ViewMap2D;
 using Arction.WinForms.Charting.TypeConverters;
 
 namespace Arction.WinForms.Charting.Maps

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using Arction.WinForms.Charting.TypeConverters;
-using Arction.WinForms.Charting.SeriesData;
 
 namespace Arction.WinForms.Charting.Maps
 {

@@ -5,7 +5,7 @@ using System.IO;
 using System.Net;
 using System.Threading;
 
-namespace Arction.WinForms.Charting.Maps
+namespace A
 {
     [Serializable]
     internal class QK : IDisposable

@@ -8,10 +8,9 @@ using System.ComponentModel;
 using Arction.WinForms.Charting.Annotations;
 using Arction.RenderingEngine;
 using System.Diagnostics;
-using SharpData = SharpDX.Mathematics;
-using Vector3 = SharpDX.Mathematics.Vector3;
-using Matrix = SharpDX.Mathematics.Matrix;
-using psvImports;
+using SharpData = SharpDX;
+using Vector3 = SharpDX.Vector3;
+using Matrix = SharpDX.Matrix;
 using Arction.WinForms.Charting.Titles;
 using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Views.View3D;
@@ -797,7 +796,7 @@ namespace Arction.WinForms.Charting.Series3D
                             // exactly the bar's box. The scaling is baked into the vertices, and
                             // the local transform is then reset to Identity, so only the
                             // translation below is applied at draw time.
-                            dd.m_localTransformation = SharpDX.Mathematics.Matrix.Scaling(fBarWidth, ty, fBarDepth);
+                            dd.m_localTransformation = SharpDX.Matrix.Scaling(fBarWidth, ty, fBarDepth);
                             m_chart.m_rd.Transform3DDrawDataPositions(dd.m_dx10Layer, ref dd.m_localTransformation);
 
                             dd.m_positionTransformation = Matrix.Translation(point_f);

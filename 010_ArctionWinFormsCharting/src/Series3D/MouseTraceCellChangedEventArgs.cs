@@ -4,13 +4,9 @@ using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Annotations;
-using Arction.WinForms.Charting.Tools;
 
-using Arction.WinForms.Charting.Series;
 
-using Arction.WinForms.Charting.LUT;
 
-using Arction.WinForms.Charting.Series3D.Annotations;
 
 namespace Arction.WinForms.Charting.Series3D
 {

@@ -11,7 +11,7 @@ using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Axes;
 using RenderingEngine = Arction.RenderingEngine;
 using RenderingDefinitions = Arction.RenderingDefinitions;
-using SharpDX.Mathematics;
+using SharpDX;
 using Color = System.Drawing.Color;
 
 namespace Arction.WinForms.Charting.Series3D

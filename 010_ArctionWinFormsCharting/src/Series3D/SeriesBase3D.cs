@@ -13,7 +13,7 @@ namespace Arction.WinForms.Charting.Series3D
 	using Arction.WinForms.Charting.TypeConverters;
 	using Arction.WinForms.Charting.Views;
 	using Arction.WinForms.Charting.Views.View3D;
-	using SharpDX.Mathematics;
+	using SharpDX;
 
 	/// <summary>
 	/// Base class for all series.

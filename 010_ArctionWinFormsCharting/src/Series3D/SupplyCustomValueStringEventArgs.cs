@@ -1,11 +1,9 @@
 using System.Windows.Forms;
 using Arction.WinForms.Charting;
-using Arction.WinForms.Charting.Series;
 using Arction.WinForms.Charting.Axes;
 
 using Arction.WinForms.Charting.Views.View3D;
 
-using Arction.WinForms.Charting.Series3D.Annotations;
 
 namespace Arction.WinForms.Charting.Series3D
 {

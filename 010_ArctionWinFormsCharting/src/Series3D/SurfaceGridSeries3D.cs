@@ -3,7 +3,7 @@ namespace Arction.WinForms.Charting.Series3D
 	using Arction.RenderingDefinitions;
 	using Arction.RenderingEngine;
 	using Arction.WinForms.Charting.Views.View3D;
-	using SharpDX.Mathematics;
+	using SharpDX;
 	using System;
 	using System.ComponentModel;
 

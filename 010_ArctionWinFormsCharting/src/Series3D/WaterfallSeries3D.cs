@@ -136,7 +136,7 @@ namespace Arction.WinForms.Charting.Series3D
 			// Array for normal vectors.
 			Arction.WinForms.Charting.Views.View3D.View3D view3D = M as Arction.WinForms.Charting.Views.View3D.View3D;
 			// The as cast is not checked here, so this line expects M to be a View3D.
-			SharpDX.Mathematics.Vector3[][] normals = view3D.YUD(m_data, this);
+			SharpDX.Vector3[][] normals = view3D.YUD(m_data, this);
 
 			// Flat bottom.
 			SurfacePoint[,] surfaceData2 = new SurfacePoint[iCountX, iCountY];
@@ -163,11 +163,11 @@ namespace Arction.WinForms.Charting.Series3D
 				}
 			}
 
-			SharpDX.Mathematics.Vector3[][] flatNormals;
+			SharpDX.Vector3[][] flatNormals;
 			// Normals are worked out again for the flat grid, since the flat Y changes them.
 			flatNormals = view3D.YUD(surfaceData2, this);
 
-			SharpDX.Mathematics.Vector3 wireOffset = new SharpDX.Mathematics.Vector3(m_wireframeOffset.m_fX, m_wireframeOffset.m_fY, m_wireframeOffset.m_fZ);
+			SharpDX.Vector3 wireOffset = new SharpDX.Vector3(m_wireframeOffset.m_fX, m_wireframeOffset.m_fY, m_wireframeOffset.m_fZ);
 
             O.m_rd.MakeWaterfallSeriesDrawData3D(ref TMB, ref ANB, ref UMB,
 				m_fillStyle, m_wireframeStyle,

@@ -8,7 +8,6 @@ using A;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.TypeConverters;
-using Arction.WinForms.Charting.UI;
 using Arction.WinForms.Charting.Views.ViewPolar;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Views;

@@ -8,7 +8,6 @@ namespace Arction.WinForms.Charting.SeriesRound
     using System.Windows.Forms;
     using Arction.RenderingDefinitions;
     using Arction.RenderingEngine;
-    using Arction.WinForms.Charting.LegendBox;
     using Arction.WinForms.Charting.Views;
     using Arction.WinForms.Charting.Views.ViewPolar;
     using Arction.WinForms.Charting.Views.ViewRound;

@@ -12,19 +12,9 @@ using System.Xml.Serialization;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Fitting;
-using Arction.WinForms.Charting.FunctionGenerators;
-using Arction.WinForms.Charting.ImageProcessors;
-using Arction.WinForms.Charting.LabelFormatters;
-using Arction.WinForms.Charting.Markers;
-using Arction.WinForms.Charting.PointPatterns;
-using Arction.WinForms.Charting.ScaleBreakPlacementPolicies;
-using Arction.WinForms.Charting.TextAlignmentPolicies;
 using Arction.WinForms.Charting.Views.ViewPolar;
 using Arction.WinForms.Charting.Views.ViewSmith;
 using Arction.WinForms.Charting.Views.ViewXY;
-using Arction.WinForms.Charting.Views.ViewXY.Axes;
-using Arction.WinForms.SeriesData;
 
 #endregion
 

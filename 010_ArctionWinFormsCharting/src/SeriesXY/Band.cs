@@ -1,6 +1,4 @@
 using Arction.RenderingEngine;
-using Arction.WinForms.Charting.LicenseServices;
-using Arction.WinForms.Charting.Series;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Views.ViewXY;
 using System;

@@ -9,12 +9,6 @@ namespace Arction.WinForms.Charting.SeriesXY
     using System.Threading;
     using System.Windows.Forms;
     using System.ComponentModel;
-    using ParentUI42AC1FDD58134011B19EF1124CD757;
-    using ParentUI2B90DE330E404C5ABED98730271DFDDE;
-    using ParentUIECCD324D63FE413F90864EA1B5E2CAB2;
-    using UI6DE18126E8C04D1CBF0A9E08AD604A8C;
-    using ParentUID463BC102F3846E18F423AF7A206EB91;
-    using BagOfHolding;
 
     /// <summary>
     /// Bars series present the data as vertical column(s).

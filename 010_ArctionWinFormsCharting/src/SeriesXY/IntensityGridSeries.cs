@@ -10,15 +10,11 @@ namespace Arction.WinForms.Charting.SeriesXY
 	using System.Threading.Tasks;
 	using Arction.WinForms.Charting;
 	using Arction.WinForms.Charting.Axes;
-	using Arction.WinForms.Charting.ChartSurfaces;
-	using Arction.WinForms.Charting.Compilation;
-	using Arction.WinForms.Charting.Miscellaneous;
 	using Arction.WinForms.Charting.Views.ViewXY;
 	using Arction.RenderingEngine;
 	using Arction.RenderingEngine9;
 	using Arction.RenderingEngine11;
 	using Arction.RenderingDefinitions;
-	using Arction.DirectX;
 	using Arction.Licensing;
 
 	/// <summary>

@@ -5,24 +5,16 @@ using Arction.WinForms.Charting.Views.ViewXY;
 using System.ComponentModel;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.LegendBoxes;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Annotations;
-using Arction.WinForms.Charting.ToolTips;
 using Arction.WinForms.Charting.Maps;
 using System.Linq.Expressions;
 using Arction.WinForms.Charting.Views.ViewPolar;
-using Arction.WinForms.Charting.LayoutManagers;
-using Arction.WinForms.Charting.Designer;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Extensions;
 using System.Runtime.Serialization;
 using System.ComponentModel.Design;
-using Arction.WinForms.Charting.ChartTextConsoleAdapter;
-using Arction.WinForms.Charting.Drawing;
 using Arction.WinForms.Charting.Views.ViewPie3D;
-using Arction.WinForms.Charting.PaletteGenerators;
-using Arction.WinForms.Charting.Bitmaps;
 
 namespace Arction.WinForms.Charting.SeriesXY
 {

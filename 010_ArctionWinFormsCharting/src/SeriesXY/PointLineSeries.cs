@@ -4,10 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Xml.Serialization;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Series;
-using Arction.WinForms.Charting.TriggerSystem;
 using Arction.WinForms.Charting.Views.ViewXY;
-using Arction.WinForms.Charting.Views.ViewSegments;
 
 using Arction.RenderingDefinitions;
 

@@ -1,11 +1,8 @@
 using A;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
-using Arction.Type;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Geometries;
-using Arction.WinForms.Charting.ImageOptimization;
 using Arction.WinForms.Charting.Maps;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Views.ViewXY;

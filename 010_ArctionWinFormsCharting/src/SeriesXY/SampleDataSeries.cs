@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using System.IO;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Export;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.RenderingDefinitions;
 

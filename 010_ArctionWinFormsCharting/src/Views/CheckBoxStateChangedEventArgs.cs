@@ -6,7 +6,6 @@ using System.Reflection.Emit;
 //native imports
 using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
-using Arction.DirectX;
 using Arction.Licensing;
 #if NET45
 using Arction.RenderingEngine11;
@@ -19,16 +18,11 @@ using SharedDefinitions = Arction.WinForms.Charting.SharedDefinitions;
 #region Using Directives
 
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Series2D;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Views.View3D;
-using Arction.WinForms.Charting.Views.View2D;
-using Arction.WinForms.Charting.ViewsSmith;
-using Arction.WinForms.Charting.ViewsPolar;
-using Arction.WinForms.Charting.ViewsTernary;
 using Arction.WinForms.Charting.TypeConverters;
 
 #endregion

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Markers;
 using Arction.WinForms.Charting.SeriesPolar;
 using Arction.WinForms.Charting.SeriesRound;
 using Arction.WinForms.Charting.SeriesXY;

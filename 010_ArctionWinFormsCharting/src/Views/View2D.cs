@@ -6,28 +6,13 @@ using System.ComponentModel; // DesignModeProperty
 using System.Drawing;
 
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.CustomGUI;
-using Arction.WinForms.Charting.LineSeries;
-using Arction.WinForms.Charting.PointLineSeries;
-using Arction.WinForms.Charting.PointSeries;
-using Arction.WinForms.Charting.AreaSeries;
-using Arction.WinForms.Charting.SurfaceGridSeries;
-using Arction.WinForms.Charting.CustomTools;
-using Arction.WinForms.Charting.BarSeries;
-using Arction.WinForms.Charting.Markers;
-using Arction.WinForms.Charting.CustomPalettes;
 
-using Arction.WinForms.Charting.Snappers;
 
-using Arction.WinForms.Charting.Views.PieSeries2D;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Views.ViewPolar;
 using Arction.WinForms.Charting.Views.View3D;
-using Arction.WinForms.Charting.Views.ViewTrend;
 using Arction.WinForms.Charting.Views.ViewSmith;
 
-using Arction.Compression.zlib;
-using Arction.DataBindings;
 
 
 namespace Arction.WinForms.Charting.Views

@@ -9,7 +9,6 @@ using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.DataClasses;
 using Arction.WinForms.Charting.Maps;
 using Arction.WinForms.Charting.SeriesRound;
 using Arction.WinForms.Charting.SeriesXY;

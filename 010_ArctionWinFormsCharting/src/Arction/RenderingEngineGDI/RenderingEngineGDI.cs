@@ -14,9 +14,9 @@ namespace Arction.RenderingEngineGDI {
     using Arction.RenderingEngine;
     using Arction.RenderingEngineGDI.Core;
 
-    using SharpDX.Mathematics;
-    using Matrix = SharpDX.Mathematics.Matrix;
-    using Vector3 = SharpDX.Mathematics.Vector3;
+    using SharpDX;
+    using Matrix = SharpDX.Matrix;
+    using Vector3 = SharpDX.Vector3;
 
     using LightningChart = Arction.WinForms.Charting.LightningChartUltimate;
     using LineStyle = Arction.WinForms.Charting.LineStyle;
@@ -101,7 +101,7 @@ namespace Arction.RenderingEngineGDI {
         private volatile bool m_bDisposing = false;
         private bool m_bDisposed = false;
         private PointFloat m_pfPrintOffset;
-        private int m_iClearingColor = SharpDX.Mathematics.Color.Black.ToAbgr();
+        private int m_iClearingColor = SharpDX.Color.Black.ToAbgr();
         private RectangleF m_ClientRect;
         private DisposableContainer<GdiTexture> m_TextureUVContainer = new DisposableContainer<GdiTexture>();
 
@@ -1248,7 +1248,7 @@ namespace Arction.RenderingEngineGDI {
             
         }
 
-        public void Update3DDrawDataPoint(ref object drawData, ref int iPoint, ref SharpDX.Mathematics.Vector3 data, int color)
+        public void Update3DDrawDataPoint(ref object drawData, ref int iPoint, ref SharpDX.Vector3 data, int color)
         {
             
         }

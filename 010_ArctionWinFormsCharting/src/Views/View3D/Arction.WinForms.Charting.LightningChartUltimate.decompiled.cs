@@ -11,12 +11,12 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.TypeConverters;
 using Material = Arction.RenderingEngine.RenderingEngineBase.Material;
-using Matrix = SharpDX.Mathematics.Matrix;
-using Plane = SharpDX.Mathematics.Plane;
-using Quaternion = SharpDX.Mathematics.Quaternion;
-using Ray = SharpDX.Mathematics.Ray;
-using Vector2 = SharpDX.Mathematics.Vector2;
-using Vector3 = SharpDX.Mathematics.Vector3;
+using Matrix = SharpDX.Matrix;
+using Plane = SharpDX.Plane;
+using Quaternion = SharpDX.Quaternion;
+using Ray = SharpDX.Ray;
+using Vector2 = SharpDX.Vector2;
+using Vector3 = SharpDX.Vector3;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {

@@ -3,7 +3,6 @@ namespace Arction.WinForms.Charting.Views.View3D
     using System;
     using System.ComponentModel;
     using System.Drawing;
-    using Arction.WinForms.Charting.Drawing;
     using Arction.WinForms.Charting;
     using Arction.RenderingEngine;
     using Arction.WinForms.Charting.TypeConverters;

@@ -1,12 +1,10 @@
 using System;
 using System.Diagnostics;
 using Arction.WinForms.Charting.Extensions;
-using Arction.WinForms.Charting.View3D;
-using SharpDX.Mathematics;
+using SharpDX;
 
-using Vector3 = SharpDX.Mathematics.Vector3;
+using Vector3 = SharpDX.Vector3;
 using Double2 = Arction.RenderingDefinitions.Double2;
-using Arction.WinForms.Charting.Axes3D;
 using System.Runtime.Serialization;
 using System.ComponentModel;
 using Arction.WinForms.Charting.TypeConverters;

@@ -1,5 +1,4 @@
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.GeomDef;
 using Arction.WinForms.Charting.TypeConverters;
 using System;
 using System.ComponentModel;

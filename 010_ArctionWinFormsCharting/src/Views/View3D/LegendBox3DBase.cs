@@ -3,7 +3,6 @@ using System.ComponentModel;
 
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.TypeConverters;
-using Arction.WinForms.Charting.GeomDef;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.GeomDef;
 using Arction.WinForms.Charting.TypeConverters;
 
 namespace Arction.WinForms.Charting.Views.View3D

@@ -1,4 +1,3 @@
-using Arction.RenderingEngine.RenderingEngineBase;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.TypeConverters;
 using System;

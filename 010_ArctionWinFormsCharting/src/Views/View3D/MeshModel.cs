@@ -7,7 +7,7 @@ using System.Reflection;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
-using SharpDX.Mathematics;
+using SharpDX;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {

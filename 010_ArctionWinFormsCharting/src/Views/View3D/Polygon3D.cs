@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.RenderingEngine;
-using SharpDX.Mathematics;
+using SharpDX;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {
@@ -690,8 +690,8 @@ namespace Arction.WinForms.Charting.Views.View3D
             {
                 // Rotation is stored in degrees and converted to radians. Yaw comes from the Y
                 // rotation, pitch from X, and roll from Z.
-                Matrix rot = SharpDX.Mathematics.Matrix.RotationYawPitchRoll((float)(Math.PI * m_rotation.m_dY / 180.0), (float)(Math.PI * m_rotation.m_dX / 180.0), (float)(Math.PI * m_rotation.m_dZ / 180.0));
-                Matrix scale = SharpDX.Mathematics.Matrix.Scaling(1f, 1f, 1f);
+                Matrix rot = SharpDX.Matrix.RotationYawPitchRoll((float)(Math.PI * m_rotation.m_dY / 180.0), (float)(Math.PI * m_rotation.m_dX / 180.0), (float)(Math.PI * m_rotation.m_dZ / 180.0));
+                Matrix scale = SharpDX.Matrix.Scaling(1f, 1f, 1f);
 
 
                 // The model is scaled, then rotated about its own center, then moved to its

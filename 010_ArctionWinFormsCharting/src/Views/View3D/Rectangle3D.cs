@@ -1,11 +1,9 @@
 using Arction.Licensing;
 using Arction.RenderingDefinitions;
-using Arction.RenderingDefinitions.DirectX11;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Desktop;
 using Arction.WinForms.Charting.Views.View3D;
-using SharpDX.Mathematics;
+using SharpDX;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

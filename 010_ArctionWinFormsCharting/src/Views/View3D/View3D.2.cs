@@ -1,6 +1,5 @@
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.LCErrors;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.TypeConverters;
 using System;
@@ -611,7 +610,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         #region Point3DToCoordW
 
-        internal SharpDX.Mathematics.Vector3 Point3DToCoordW(double x, double y, double z, SeriesBase3D series)
+        internal SharpDX.Vector3 Point3DToCoordW(double x, double y, double z, SeriesBase3D series)
         {
             // Axes may still be unresolved after CheckAxisValues. In that case the origin is
             // returned instead of throwing.
@@ -624,7 +623,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             //
             if (series.XAxis == null || series.YAxis == null || series.ZAxis == null)
             {
-                return new SharpDX.Mathematics.Vector3(0.0f, 0.0f, 0.0f);
+                return new SharpDX.Vector3(0.0f, 0.0f, 0.0f);
             }
 
             return Point3DToCoordW(x, y, z, series.XAxis, series.YAxis, series.ZAxis);
@@ -1004,7 +1003,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
             // The point is projected to normalized device coordinates, and then scaled to the
             // chart area below.
-            SharpDX.Mathematics.Vector3 meast = SharpDX.Mathematics.Vector3.TransformCoordinate(new SharpDX.Mathematics.Vector3(
+            SharpDX.Vector3 meast = SharpDX.Vector3.TransformCoordinate(new SharpDX.Vector3(
                 (float)series.XAxis.ValueToCoordRelative(x, m_dimensions.m_fX),
                 (float)series.YAxis.ValueToCoordRelative(y, m_dimensions.m_fY),
                 (float)series.ZAxis.ValueToCoordRelative(z, m_dimensions.m_fZ)),
@@ -1048,7 +1047,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             float marginLeft = chartArea.Left;
             float marginTop = chartArea.Top;
 
-            SharpDX.Mathematics.Vector3 meast = SharpDX.Mathematics.Vector3.TransformCoordinate(new SharpDX.Mathematics.Vector3(
+            SharpDX.Vector3 meast = SharpDX.Vector3.TransformCoordinate(new SharpDX.Vector3(
                 (float)axisX.ValueToCoordRelative(x, m_dimensions.m_fX),
                 (float)axisY.ValueToCoordRelative(y, m_dimensions.m_fY),
                 (float)axisZ.ValueToCoordRelative(z, m_dimensions.m_fZ)),
@@ -1308,7 +1307,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
                     // TransformCoordinate divides by w, which leaves X and Y in the -1..1 range
                     // across the chart area.
-                    SharpDX.Mathematics.Vector3 meast = SharpDX.Mathematics.Vector3.TransformCoordinate(new SharpDX.Mathematics.Vector3((float)x1, (float)y1, (float)z1), worldViewProjectionMatrix);
+                    SharpDX.Vector3 meast = SharpDX.Vector3.TransformCoordinate(new SharpDX.Vector3((float)x1, (float)y1, (float)z1), worldViewProjectionMatrix);
 
                     // Normalized X is mapped from -1..1 to 0..width and shifted by the area's left
                     // edge. Y is flipped because screen Y grows downward. For example, with width

@@ -11,8 +11,7 @@ using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.TypeConverters;
-using Arction.WinForms.Charting.Utils;
-using SharpDX.Mathematics;
+using SharpDX;
 
 namespace Arction.WinForms.Charting.Views.View3D {
     /// <summary>

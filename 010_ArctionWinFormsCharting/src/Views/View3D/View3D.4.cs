@@ -9,7 +9,7 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.Titles;
 using Arction.RenderingDefinitions;
-using DXMath = SharpDX.Mathematics;
+using DXMath = SharpDX;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {
@@ -113,7 +113,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
             // This ray from the press point is what IsMouseOverZoomZone intersects with the planes
             // later in this method.
-            MAB = GetWorldSpaceViewRay(new SharpDX.Mathematics.Vector2(m_pnMouseDownCoord.X, m_pnMouseDownCoord.Y));
+            MAB = GetWorldSpaceViewRay(new SharpDX.Vector2(m_pnMouseDownCoord.X, m_pnMouseDownCoord.Y));
             // Despite its name, this holds true when the mouse is outside the graph area, and it
             // is passed wherever the outside-graph flag is expected.
             bool bIsMouseOverGraph = !m_bMouseIsOverGraph;
@@ -228,7 +228,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                 // The radius is the distance from the press point to the centre of the axis
                 // display rectangle.
                 m_bRotationOperationRadius = ExtensionsClass.GetDistance(d2dPnMouseLocation, m_axis3DBaseDisplayRectCenter.RenderRect.Center);
-                m_vPanZoomStartCamTarget = new SharpDX.Mathematics.Vector3(m_camera.m_target.m_fX, m_camera.m_target.m_fY, m_camera.m_target.m_fZ);
+                m_vPanZoomStartCamTarget = new SharpDX.Vector3(m_camera.m_target.m_fX, m_camera.m_target.m_fY, m_camera.m_target.m_fZ);
                 m_vPanZoomStartCamLocation = m_camera.Location;
                 m_vUpStart = m_camera.Up;
                 m_vStartCameraDirectionVector = m_camera.DirectionVector;
@@ -708,7 +708,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
             // The ray is rebuilt for the current cursor position and is shared by every hit test
             // below.
-            m_rayMouseWorldSpace = this.GetWorldSpaceViewRay(new SharpDX.Mathematics.Vector2((float)nMouseX, (float)nMouseY));
+            m_rayMouseWorldSpace = this.GetWorldSpaceViewRay(new SharpDX.Vector2((float)nMouseX, (float)nMouseY));
 
             //Handle mouse moved action within parent class.
             if (base.MouseMoved(eventArguments, eventType, chart))

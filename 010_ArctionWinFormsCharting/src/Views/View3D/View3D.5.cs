@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 
-using SharpDX.Mathematics;
+using SharpDX;
 
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;

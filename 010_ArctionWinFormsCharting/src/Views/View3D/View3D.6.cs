@@ -12,7 +12,6 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Annotations;
-using Arction.WinForms.Charting.Views.ViewLegendBox;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.Titles;
@@ -20,9 +19,9 @@ using Arction.WinForms.Charting.Titles;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
-using SharpDXMathVector3 = SharpDX.Mathematics.Vector3;
-using SharpDXMathPlane = SharpDX.Mathematics.Plane;
-using SharpDXMathRay = SharpDX.Mathematics.Ray;
+using SharpDXMathVector3 = SharpDX.Vector3;
+using SharpDXMathPlane = SharpDX.Plane;
+using SharpDXMathRay = SharpDX.Ray;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {

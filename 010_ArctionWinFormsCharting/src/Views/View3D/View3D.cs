@@ -10,7 +10,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Drawing;
-    using SharpDX.Mathematics;
+    using SharpDX;
     using Arction.WinForms.Charting.Annotations;
     using Arction.WinForms.Charting.Views.View3D;
 

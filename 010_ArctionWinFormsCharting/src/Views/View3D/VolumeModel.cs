@@ -6,7 +6,7 @@ using Arction.RenderingEngine;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.TypeConverters;
-using SharpDX.Mathematics;
+using SharpDX;
 using System;
 using System.ComponentModel;
 using System.Drawing;

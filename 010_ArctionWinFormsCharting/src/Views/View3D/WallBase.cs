@@ -7,7 +7,7 @@ using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.TypeConverters;
 
-using SharpDX.Mathematics;
+using SharpDX;
 
 using Arction.RenderingDefinitions;
 
@@ -85,7 +85,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// Last ray passed to PerformMouseOver, used by IsMouseOver(int, int, bool).
         /// </summary>
         [NonSerialized]
-        private SharpDX.Mathematics.Ray m_cameraRay;
+        private SharpDX.Ray m_cameraRay;
 
         #endregion
 
@@ -1659,7 +1659,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// Stores the ray so the parameterless IsMouseOver override tests against the ray of the
         /// current mouse event. Call this before that override.
         /// </summary>
-        internal bool PerformMouseOver(MouseEventArgs e, MouseEventType eType, SharpDX.Mathematics.Ray camray, Dirty updateMask)
+        internal bool PerformMouseOver(MouseEventArgs e, MouseEventType eType, SharpDX.Ray camray, Dirty updateMask)
         {
             this.m_cameraRay = camray;
             return base.PerformMouseOver(e, eType, updateMask, true, false, false);
@@ -1690,7 +1690,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// fDistance is the distance from the ray origin to the hit point and has meaning only when
         /// true is returned. A zero-size box means no geometry was built.
         /// </summary>
-        internal bool IsMouseOver(int x, int y, SharpDX.Mathematics.Ray ray, out float fDistance)
+        internal bool IsMouseOver(int x, int y, SharpDX.Ray ray, out float fDistance)
         {
             fDistance = float.MaxValue;
             if ((this.m_boundingBox.Maximum - this.m_boundingBox.Minimum).LengthSquared() == 0)

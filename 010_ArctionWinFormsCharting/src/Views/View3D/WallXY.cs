@@ -3,10 +3,9 @@ namespace Arction.WinForms.Charting.Views.View3D
     using System;
     using System.ComponentModel;
 
-    using SharpDX.Mathematics;
+    using SharpDX;
 
     using Arction.WinForms.Charting.Axes;
-    using Arction.WinForms.Charting.Tools;
     using Arction.WinForms.Charting.TypeConverters;
 
     /// <summary>
@@ -164,10 +163,10 @@ namespace Arction.WinForms.Charting.Views.View3D
                 axisY = vw.m_YAxisSecondary3D;
             }
 
-            SharpDX.Mathematics.Vector3[] localVerticesMajorVerticals = null;
-            SharpDX.Mathematics.Vector3[] localVerticesMajorHorizontals = null;
-            SharpDX.Mathematics.Vector3[] localVerticesMinorVerticals = null;
-            SharpDX.Mathematics.Vector3[] localVerticesMinorHorizontals = null;
+            SharpDX.Vector3[] localVerticesMajorVerticals = null;
+            SharpDX.Vector3[] localVerticesMajorHorizontals = null;
+            SharpDX.Vector3[] localVerticesMinorVerticals = null;
+            SharpDX.Vector3[] localVerticesMinorHorizontals = null;
 
             //CALCULATE FRONT/BACK WALL
             float fixedCoord = 0;
@@ -198,7 +197,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     verticesMajorTickIndices = new int[size];
 
                     //alloc and iterate
-                    localVerticesMajorVerticals = new SharpDX.Mathematics.Vector3[size * 2];
+                    localVerticesMajorVerticals = new SharpDX.Vector3[size * 2];
 
                     int cnt1 = 0;
                     float newx1;
@@ -216,8 +215,8 @@ namespace Arction.WinForms.Charting.Views.View3D
                         {
                             // Maps the tick value across the full wall width sizex.
                             newx1 = axisX.MapValueY(ax, sizex);
-                            localVerticesMajorVerticals[cnt1++] = new SharpDX.Mathematics.Vector3(newx1, sizey_2, fixedCoord);
-                            localVerticesMajorVerticals[cnt1++] = new SharpDX.Mathematics.Vector3(newx1, negy, fixedCoord);
+                            localVerticesMajorVerticals[cnt1++] = new SharpDX.Vector3(newx1, sizey_2, fixedCoord);
+                            localVerticesMajorVerticals[cnt1++] = new SharpDX.Vector3(newx1, negy, fixedCoord);
 
                             //Custom tick from axis
                             if (axisX.m_bCustomTicksEnabled)
@@ -255,7 +254,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                         int size2 = axisX.VerticesMinor.Length;
                         // Minor X gridlines are also vertical. They are computed only when the
                         // axis has major ticks.
-                        localVerticesMajorHorizontals = new SharpDX.Mathematics.Vector3[size2 * 2];
+                        localVerticesMajorHorizontals = new SharpDX.Vector3[size2 * 2];
                         cnt1 = 0;
                         for (int i = 0; i < size2; i++)
                         {
@@ -263,8 +262,8 @@ namespace Arction.WinForms.Charting.Views.View3D
                             if (axisX.m_dMinimum <= ax2 && ax2 <= axisX.m_dMaximum)
                             {
                                 newx1 = axisX.MapValueY(ax2, sizex);
-                                localVerticesMajorHorizontals[cnt1++] = new SharpDX.Mathematics.Vector3(newx1, sizey_2, fixedCoord);
-                                localVerticesMajorHorizontals[cnt1++] = new SharpDX.Mathematics.Vector3(newx1, negy, fixedCoord);
+                                localVerticesMajorHorizontals[cnt1++] = new SharpDX.Vector3(newx1, sizey_2, fixedCoord);
+                                localVerticesMajorHorizontals[cnt1++] = new SharpDX.Vector3(newx1, negy, fixedCoord);
                             }
                         }
 
@@ -288,7 +287,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     verticesMinorTickIndices = new int[size];
 
                     //alloc and iterate
-                    localVerticesMinorHorizontals = new SharpDX.Mathematics.Vector3[size * 2];
+                    localVerticesMinorHorizontals = new SharpDX.Vector3[size * 2];
 
                     int cnt1 = 0;
                     float newx1;
@@ -306,8 +305,8 @@ namespace Arction.WinForms.Charting.Views.View3D
                         {
                             // Maps the tick value across the full wall height sizey.
                             newx1 = axisY.MapValueY(ay, sizey);
-                            localVerticesMinorHorizontals[cnt1++] = new SharpDX.Mathematics.Vector3(negx, newx1, fixedCoord);
-                            localVerticesMinorHorizontals[cnt1++] = new SharpDX.Mathematics.Vector3(sizex_2, newx1, fixedCoord);
+                            localVerticesMinorHorizontals[cnt1++] = new SharpDX.Vector3(negx, newx1, fixedCoord);
+                            localVerticesMinorHorizontals[cnt1++] = new SharpDX.Vector3(sizex_2, newx1, fixedCoord);
 
                             //Custom tick from axis
                             if (axisY.m_bCustomTicksEnabled)
@@ -338,7 +337,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     if (axisY.VerticesMinor != null)
                     {
                         int size2 = axisY.VerticesMinor.Length;
-                        localVerticesMinorVerticals = new SharpDX.Mathematics.Vector3[size2 * 2];
+                        localVerticesMinorVerticals = new SharpDX.Vector3[size2 * 2];
                         cnt1 = 0;
                         for (int i = 0; i < size2; i++)
                         {
@@ -346,8 +345,8 @@ namespace Arction.WinForms.Charting.Views.View3D
                             if (axisY.m_dMinimum <= ay2 && ay2 <= axisY.m_dMaximum)
                             {
                                 newx1 = axisY.MapValueY(ay2, sizey);
-                                localVerticesMinorVerticals[cnt1++] = new SharpDX.Mathematics.Vector3(negx, newx1, fixedCoord);
-                                localVerticesMinorVerticals[cnt1++] = new SharpDX.Mathematics.Vector3(sizex_2, newx1, fixedCoord);
+                                localVerticesMinorVerticals[cnt1++] = new SharpDX.Vector3(negx, newx1, fixedCoord);
+                                localVerticesMinorVerticals[cnt1++] = new SharpDX.Vector3(sizex_2, newx1, fixedCoord);
                             }
                         }
 

@@ -3,10 +3,9 @@ namespace Arction.WinForms.Charting.Views.View3D
     using System;
     using System.ComponentModel;
 
-    using SharpDX.Mathematics;
+    using SharpDX;
 
     using Arction.WinForms.Charting.Axes;
-    using Arction.WinForms.Charting.Tools;
     using Arction.WinForms.Charting.TypeConverters;
     
     /// <summary>
@@ -163,10 +162,10 @@ namespace Arction.WinForms.Charting.Views.View3D
                 axisZ = vw.m_ZAxisSecondary3D;
             }
 
-            SharpDX.Mathematics.Vector3[] localVerticesMajorVerticals = null;
-            SharpDX.Mathematics.Vector3[] localVerticesMajorHorizontals = null;
-            SharpDX.Mathematics.Vector3[] localVerticesMinorVerticals = null;
-            SharpDX.Mathematics.Vector3[] localVerticesMinorHorizontals = null;
+            SharpDX.Vector3[] localVerticesMajorVerticals = null;
+            SharpDX.Vector3[] localVerticesMajorHorizontals = null;
+            SharpDX.Vector3[] localVerticesMinorVerticals = null;
+            SharpDX.Vector3[] localVerticesMinorHorizontals = null;
 
             //CALCULATE TOP/BOTTOM WALL
             float fixedCoord = 0;
@@ -197,7 +196,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     verticesMajorTickIndices = new int[size];
 
                     //alloc and iterate
-                    localVerticesMajorVerticals = new SharpDX.Mathematics.Vector3[size * 2];
+                    localVerticesMajorVerticals = new SharpDX.Vector3[size * 2];
 
                     int cnt1 = 0;
                     float newx1;
@@ -216,8 +215,8 @@ namespace Arction.WinForms.Charting.Views.View3D
                         {
                             // Maps the tick value across the full wall width sizex.
                             newx1 = axisX.MapValueY(ax, sizex);
-                            localVerticesMajorVerticals[cnt1++] = new SharpDX.Mathematics.Vector3(newx1, fixedCoord, negy);
-                            localVerticesMajorVerticals[cnt1++] = new SharpDX.Mathematics.Vector3(newx1, fixedCoord, sizey_2);
+                            localVerticesMajorVerticals[cnt1++] = new SharpDX.Vector3(newx1, fixedCoord, negy);
+                            localVerticesMajorVerticals[cnt1++] = new SharpDX.Vector3(newx1, fixedCoord, sizey_2);
 
                             //Custom tick from axis
                             if (axisX.m_bCustomTicksEnabled)
@@ -255,7 +254,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                         int size2 = axisX.VerticesMinor.Length;
                         // Minor X gridlines also run along Z. They are computed only when the axis
                         // has major ticks.
-                        localVerticesMajorHorizontals = new SharpDX.Mathematics.Vector3[size2 * 2];
+                        localVerticesMajorHorizontals = new SharpDX.Vector3[size2 * 2];
                         cnt1 = 0;
                         for (int i = 0; i < size2; i++)
                         {
@@ -263,8 +262,8 @@ namespace Arction.WinForms.Charting.Views.View3D
                             if (axisX.m_dMinimum <= ax2 && ax2 <= axisX.m_dMaximum)
                             {
                                 newx1 = axisX.MapValueY(ax2, sizex);
-                                localVerticesMajorHorizontals[cnt1++] = new SharpDX.Mathematics.Vector3(newx1, fixedCoord, negy);
-                                localVerticesMajorHorizontals[cnt1++] = new SharpDX.Mathematics.Vector3(newx1, fixedCoord, sizey_2);
+                                localVerticesMajorHorizontals[cnt1++] = new SharpDX.Vector3(newx1, fixedCoord, negy);
+                                localVerticesMajorHorizontals[cnt1++] = new SharpDX.Vector3(newx1, fixedCoord, sizey_2);
                             }
                         }
 
@@ -289,7 +288,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     verticesMinorTickIndices = new int[size];
 
                     //alloc and iterate
-                    localVerticesMinorHorizontals = new SharpDX.Mathematics.Vector3[size * 2];
+                    localVerticesMinorHorizontals = new SharpDX.Vector3[size * 2];
 
                     int cnt1 = 0;
                     float newx1;
@@ -307,8 +306,8 @@ namespace Arction.WinForms.Charting.Views.View3D
                         {
                             // The mapped value becomes the Z coordinate of both ends of the line.
                             newx1 = axisZ.MapValueY(ay, sizey);
-                            localVerticesMinorHorizontals[cnt1++] = new SharpDX.Mathematics.Vector3(negx, fixedCoord, newx1);
-                            localVerticesMinorHorizontals[cnt1++] = new SharpDX.Mathematics.Vector3(sizex_2, fixedCoord, newx1);
+                            localVerticesMinorHorizontals[cnt1++] = new SharpDX.Vector3(negx, fixedCoord, newx1);
+                            localVerticesMinorHorizontals[cnt1++] = new SharpDX.Vector3(sizex_2, fixedCoord, newx1);
 
                             //Custom tick from axis
                             if (axisZ.m_bCustomTicksEnabled)
@@ -340,7 +339,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     {
                         int size2 = axisZ.VerticesMinor.Length;
                         // Minor Z gridlines use the same span and mapping as the major Z lines.
-                        localVerticesMinorVerticals = new SharpDX.Mathematics.Vector3[size2 * 2];
+                        localVerticesMinorVerticals = new SharpDX.Vector3[size2 * 2];
                         cnt1 = 0;
                         for (int i = 0; i < size2; i++)
                         {
@@ -348,8 +347,8 @@ namespace Arction.WinForms.Charting.Views.View3D
                             if (axisZ.m_dMinimum <= ay2 && ay2 <= axisZ.m_dMaximum)
                             {
                                 newx1 = axisZ.MapValueY(ay2, sizey);
-                                localVerticesMinorVerticals[cnt1++] = new SharpDX.Mathematics.Vector3(negx, fixedCoord, newx1);
-                                localVerticesMinorVerticals[cnt1++] = new SharpDX.Mathematics.Vector3(sizex_2, fixedCoord, newx1);
+                                localVerticesMinorVerticals[cnt1++] = new SharpDX.Vector3(negx, fixedCoord, newx1);
+                                localVerticesMinorVerticals[cnt1++] = new SharpDX.Vector3(sizex_2, fixedCoord, newx1);
                             }
                         }
 

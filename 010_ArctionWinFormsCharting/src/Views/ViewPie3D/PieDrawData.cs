@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
-using SharpDX.Mathematics;
+using SharpDX;
 
 
 

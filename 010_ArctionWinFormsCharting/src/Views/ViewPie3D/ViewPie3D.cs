@@ -676,7 +676,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         }
       }
       // A pick ray from the cursor is stored in YY because slice handlers read it later.
-      this.YY = this.VVD(new SharpDX.Mathematics.Vector2((float) x, (float) y));
+      this.YY = this.VVD(new SharpDX.Vector2((float) x, (float) y));
       object hitObject = this.XPD(x, y, eventArguments.Button, this.YY);
       if (hitObject is PieSlice)
       {
@@ -765,7 +765,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
             return true;
         }
       }
-      this.YY = this.VVD(new SharpDX.Mathematics.Vector2((float) x, (float) y));
+      this.YY = this.VVD(new SharpDX.Vector2((float) x, (float) y));
       MouseItemBase hitItem = this.XPD(x, y, eventArguments.Button, this.YY) as MouseItemBase;
       if (hitItem != null && this.HandleMouseDownAction(eventArguments, outsideGraph, hitItem))
         return true;
@@ -778,7 +778,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       {
         this.WQD(new Double2((double) x, (double) y));
         this.FBB = new PointInt(x, y);
-        this.m_vPanZoomStartCamTarget = new SharpDX.Mathematics.Vector3(this.m_camera.m_target.m_fX, this.m_camera.m_target.m_fY, this.m_camera.m_target.m_fZ);
+        this.m_vPanZoomStartCamTarget = new SharpDX.Vector3(this.m_camera.m_target.m_fX, this.m_camera.m_target.m_fY, this.m_camera.m_target.m_fZ);
         this.m_vPanZoomStartCamLocation = this.m_camera.VW;
         this.IBB = this.m_camera.TW;
         this.JBB = this.m_camera.XW;
@@ -791,7 +791,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       {
         this.GBB = MouseButtonAction3D.Pan;
         this.FBB = new PointInt(x, y);
-        this.m_vPanZoomStartCamTarget = new SharpDX.Mathematics.Vector3(this.m_camera.m_target.m_fX, this.m_camera.m_target.m_fY, this.m_camera.m_target.m_fZ);
+        this.m_vPanZoomStartCamTarget = new SharpDX.Vector3(this.m_camera.m_target.m_fX, this.m_camera.m_target.m_fY, this.m_camera.m_target.m_fZ);
         this.m_vPanZoomStartCamLocation = this.m_camera.VW;
         this.IBB = this.m_camera.TW;
         this.JBB = this.m_camera.XW;
@@ -895,7 +895,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
           }
         }
       }
-      this.YY = this.VVD(new SharpDX.Mathematics.Vector2((float) x, (float) y));
+      this.YY = this.VVD(new SharpDX.Vector2((float) x, (float) y));
       MouseItemBase hitItem = this.XPD(x, y, eventArguments.Button, this.YY) as MouseItemBase;
       if (hitItem != null)
       {
@@ -975,7 +975,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         foreach (PieSlice slice in this.m_listPieItems)
           this.HandleMouseUpAction(eventArguments, eventType, outsideGraph, ref notHandledYet, ref handled, slice.m_title);
       }
-      this.YY = this.VVD(new SharpDX.Mathematics.Vector2((float) x, (float) y));
+      this.YY = this.VVD(new SharpDX.Vector2((float) x, (float) y));
       MouseItemBase hitItem = this.XPD(x, y, eventArguments.Button, this.YY) as MouseItemBase;
       if (hitItem != null)
       {
@@ -1070,7 +1070,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       this.O.m_viewPie3D.KBB = false;
     }
 
-    internal object XPD(int x, int y, MouseButtons button, SharpDX.Mathematics.Ray ray)
+    internal object XPD(int x, int y, MouseButtons button, SharpDX.Ray ray)
     {
       object hitObject = null;
       // The hit list is created lazily and reused, being cleared on every pick. MouseUp reads it,
@@ -1130,9 +1130,9 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
     /// Adds sampled rim points of every slice to the base scene points so that camera fitting and
     /// bounds include the pie outline.
     /// </summary>
-    internal override List<SharpDX.Mathematics.Vector3> PGC()
+    internal override List<SharpDX.Vector3> PGC()
     {
-      List<SharpDX.Mathematics.Vector3> points = base.PGC();
+      List<SharpDX.Vector3> points = base.PGC();
       float width = this.m_dimensions.m_fX;
       float thickness = this.m_dimensions.m_fY;
       float depth = this.m_dimensions.m_fZ;
@@ -1172,8 +1172,8 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
             float cos = (float) Math.Cos(angle + angleOffset);
             // Both the top and bottom rim points are added (Y = +/- thickness/2), so the bounds
             // cover the full pie height.
-            points.Add(new SharpDX.Mathematics.Vector3(sin * sliceRadius, thickness / 2f, cos * sliceRadius));
-            points.Add(new SharpDX.Mathematics.Vector3(sin * sliceRadius, -thickness / 2f, cos * sliceRadius));
+            points.Add(new SharpDX.Vector3(sin * sliceRadius, thickness / 2f, cos * sliceRadius));
+            points.Add(new SharpDX.Vector3(sin * sliceRadius, -thickness / 2f, cos * sliceRadius));
             angle += angleStep;
             steps--;
           }

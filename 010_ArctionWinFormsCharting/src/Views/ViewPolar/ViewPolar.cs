@@ -17,9 +17,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
 	using Arction.WinForms.Charting.Annotations;
 	using Arction.WinForms.Charting.EventMarkers;
 	using Arction.RenderingDefinitions;
-	using Arction.WinForms.Charting.EventMarkers.RefCounted;
 	using Arction.WinForms.Charting.Titles;
-	using Arction.WinForms.Charting.ColorPalettes;
     using Arction.WinForms.Charting.Fills;
 	using A;
 

@@ -5,11 +5,8 @@ using System.Windows.Forms;
 
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.SeriesBase;
 using Arction.WinForms.Charting.SeriesRound;
-using Arction.WinForms.Charting.LibraryBridge;
 using RenderingDefinitions = Arction.RenderingDefinitions;
-using Arction.WinForms.Charting.Axes.DrawBitmap;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.EventMarkers;
 

@@ -6,12 +6,6 @@ using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.LineStyling;
-using Arction.WinForms.Charting.SeriesXY.Repeaters;
-using Arction.WinForms.Charting.Shapes;
-using Arction.WinForms.Charting.Layouting;
-using Arction.Drawing;
-using Arction.WinForms.Charting.SeriesXY.Tunnel;
 // Forms timer
 using System.Windows.Forms;
 

@@ -6,13 +6,6 @@ using System.Drawing;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.LineStyling;
-using Arction.WinForms.Charting.SeriesXY.Repeaters;
-using Arction.WinForms.Charting.Shapes;
-using Arction.WinForms.Charting.Layouting;
-using Arction.Drawing;
-using Arction.WinForms.Charting.SeriesXY.Tunnel;
-using Arction.WinForms.Charting.AutoCursorModes;
 using Arction.WinForms.Charting.Views.ViewXY;
 
 namespace Arction.WinForms.Charting.Views.ViewXY

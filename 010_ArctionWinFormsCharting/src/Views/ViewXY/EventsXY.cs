@@ -5,7 +5,6 @@ using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesXY;
-using Arction.WinForms.Charting.AutoCursorModes;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Drawing;
-using Arction.Xyz;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.SeriesXY;
 

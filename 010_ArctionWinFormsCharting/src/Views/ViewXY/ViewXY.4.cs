@@ -4,16 +4,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
 
-using Arction.WinForms.Charting.Drawing2D;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Fills;
-using Arction.WinForms.Charting.MouseCursors;
 using Arction.WinForms.Charting.Annotations;
-using Arction.WinForms.Charting.Borders;
-using Arction.WinForms.Charting.Instruments;
-using Arction.WinForms.Charting.Texts;
-using Arction.WinForms.Charting.LicenseComponents;
 using Arction.WinForms.Charting.Maps;
 
 namespace Arction.WinForms.Charting.Views.ViewXY {

@@ -2,22 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Arction.DirectX;
-using Arction.DirectX.Direct2D;
-using Arction.DirectX.Direct2D1;
-using Arction.DirectX.DirectWrite;
 using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.DirectX11;
-using Arction.WinForms.Charting.DirectX9;
 using Arction.WinForms.Charting.TypeConverters;
-using Arction.WinForms.Charting.WmTouch;
-using Arction.WinForms.Charting.Drawing;
 
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
-using Arction.WinForms.Charting.Views.ViewGauges;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {
