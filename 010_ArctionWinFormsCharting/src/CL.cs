@@ -54,7 +54,7 @@ namespace A
             this.C.AddRange(colors);
         }
 
-        public void Q(Arction.WinForms.Charting.PointFloat[] points)
+        public void Q(Arction.RenderingDefinitions.PointFloat[] points)
         {
             int num = points.Length;
             List<PointF> list = new List<PointF>(num);
@@ -88,7 +88,7 @@ namespace A
             this.C.AddRange(colors);
         }
 
-        public void Q(Arction.WinForms.Charting.PointFloat[] points, Color[] colors)
+        public void Q(Arction.RenderingDefinitions.PointFloat[] points, Color[] colors)
         {
             int num = points.Length;
             List<PointF> list = new List<PointF>(num);

@@ -6,6 +6,7 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Arction.WinForms.Charting;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {

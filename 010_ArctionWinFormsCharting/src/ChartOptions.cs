@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {

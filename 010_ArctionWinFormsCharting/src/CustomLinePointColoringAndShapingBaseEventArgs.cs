@@ -1,3 +1,4 @@
+using Arction.RenderingDefinitions;
 namespace Arction.WinForms.Charting
 {
 	#region TYPE CustomLinePointColoringAndShapingBaseEventArgs

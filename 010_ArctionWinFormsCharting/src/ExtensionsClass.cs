@@ -11,6 +11,9 @@ using A;
 using System.Threading.Tasks;
 using System.Collections;
 using SharpDX;
+using Color = System.Drawing.Color;
+using Rectangle = System.Drawing.Rectangle;
+using RectangleF = System.Drawing.RectangleF;
 
 namespace Arction.WinForms.Charting{
     /// <summary>

@@ -4,6 +4,7 @@ using System.Runtime.Serialization;
 
 using A;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {

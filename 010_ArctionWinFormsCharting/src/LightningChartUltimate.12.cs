@@ -12,6 +12,8 @@ using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Views.ViewPie3D;
 using SharpDX;
+using Color = System.Drawing.Color;
+using RectangleF = System.Drawing.RectangleF;
 
 namespace Arction.WinForms.Charting
 {

@@ -6,6 +6,7 @@ using System.Security;
 using System.Timers;
 using System.Windows.Forms;
 using System.Xml.Serialization;
+using Arction.RenderingDefinitions;
 
 
 namespace Arction.WinForms.Charting

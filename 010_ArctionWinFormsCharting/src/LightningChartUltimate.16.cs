@@ -7,6 +7,8 @@ using System.Drawing.Imaging;
 
 using Arction.RenderingDefinitions;
 using SharpDX;
+using Color = System.Drawing.Color;
+using RectangleF = System.Drawing.RectangleF;
 using Point = System.Drawing.Point;
 
 namespace Arction.WinForms.Charting

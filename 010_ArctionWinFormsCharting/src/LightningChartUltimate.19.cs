@@ -9,6 +9,7 @@ using System.Security.Permissions;
 using System.Security.Principal;
 using System.Diagnostics;
 using System.Runtime.Versioning;
+using Arction.RenderingDefinitions;
 namespace Arction.WinForms.Charting {
 	public sealed partial class LightningChartUltimate: System.Windows.Forms.UserControl, IChartNode, System.IDisposable {
 		#region DrawingFunctions

@@ -9,6 +9,7 @@ using Arction.WinForms.Charting.EventMarkers;
 using Arction.WinForms.Charting.Extensions;
 using Arction.WinForms.Charting.SeriesPolar;
 using Arction.WinForms.Charting.Titles;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {

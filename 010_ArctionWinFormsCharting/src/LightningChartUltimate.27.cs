@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {

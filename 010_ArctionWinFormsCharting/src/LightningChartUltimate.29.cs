@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 
 using Arction.WinForms.Charting.Axes;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {

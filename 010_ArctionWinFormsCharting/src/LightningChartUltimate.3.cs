@@ -7,6 +7,7 @@ using Arction.RenderingDefinitions;
 
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.ViewXY;
+using Arction.RenderingEngine;
 
 namespace Arction.WinForms.Charting
 {

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views.ViewXY;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {
@@ -720,7 +721,7 @@ namespace Arction.WinForms.Charting
                     Fill fill = new Fill((IChartNode)null);
                     fill.m_color = highlightColor;
                     fill.m_enumStyle = RectFillStyle.ColorOnly;
-                    fill.m_enumGradientFillType = Arction.WinForms.Charting.GradientFill.Solid;
+                    fill.m_enumGradientFillType = Arction.RenderingDefinitions.GradientFill.Solid;
                     EWC(m_viewXY.ZT, fill, false, RectangleF.Empty);
                     // Each Fill is created for one draw with no parent and disposed right after
                     // use.
@@ -757,7 +758,7 @@ namespace Arction.WinForms.Charting
                 Fill fill = new Fill((IChartNode)null);
                 fill.m_color = highlightColor;
                 fill.m_enumStyle = RectFillStyle.ColorOnly;
-                fill.m_enumGradientFillType = Arction.WinForms.Charting.GradientFill.Solid;
+                fill.m_enumGradientFillType = Arction.RenderingDefinitions.GradientFill.Solid;
                 EWC(m_viewXY.ZT, fill, false, m_viewXY.AU);
                 fill.Dispose();
             }

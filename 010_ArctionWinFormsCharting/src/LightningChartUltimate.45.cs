@@ -9,6 +9,7 @@ namespace Arction.WinForms.Charting {
     using Arction.WinForms.Charting.Titles;
     using Arction.WinForms.Charting.Views;
     using Arction.WinForms.Charting.Views.ViewXY;
+    using Arction.RenderingDefinitions;
 
     public sealed partial class LightningChartUltimate : System.Windows.Forms.UserControl, IChartNode, global::A.JE, System.IDisposable {
         #region Private functions

@@ -4,6 +4,7 @@ using System.Drawing;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesXY;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {

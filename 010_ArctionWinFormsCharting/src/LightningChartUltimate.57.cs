@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
 
 namespace Arction.WinForms.Charting
 {

@@ -22,6 +22,7 @@ namespace Arction.WinForms.Charting
 	using Arction.WinForms.Charting.Views.ViewSmith;
 	using Arction.WinForms.Charting.Titles;
 	using Arction.WinForms.Charting.SeriesXY;
+	using Arction.RenderingDefinitions;
 
     [Serializable]
     [DefaultProperty("Background"), Description("Chart control.")]

@@ -11,6 +11,7 @@ using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Series3D;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {
@@ -673,7 +674,7 @@ namespace Arction.WinForms.Charting
 		/// Gets or sets pattern of line.
 		/// </summary>
 		[Description("Pattern of line.")]
-		[DefaultValue(Arction.WinForms.Charting.LinePattern.Solid)]
+		[DefaultValue(Arction.RenderingDefinitions.LinePattern.Solid)]
 		public LinePattern Pattern
 		{
 			get
@@ -716,7 +717,7 @@ namespace Arction.WinForms.Charting
 		/// Gets and sets anti-aliased line.
 		/// </summary>
 		[Description("Gets and sets anti-aliased line.")]
-		[DefaultValue(Arction.WinForms.Charting.LineAntialias.None)]
+		[DefaultValue(Arction.RenderingDefinitions.LineAntialias.None)]
 		public LineAntialias AntiAliasing
 		{
 			get
@@ -941,7 +942,7 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		/// <returns>Current pattern</returns>
 		[Description("Pattern of line.")]
-		[DefaultValue(Arction.WinForms.Charting.LinePattern.Solid)]
+		[DefaultValue(Arction.RenderingDefinitions.LinePattern.Solid)]
 		public LinePattern Pattern
 		{
 			get
@@ -988,7 +989,7 @@ namespace Arction.WinForms.Charting
 		/// Gets and sets anti-aliased line.
 		/// </summary>
 		[Description("Gets and sets anti-aliased line.")]
-		[DefaultValue(Arction.WinForms.Charting.LineAntialias.None)]
+		[DefaultValue(Arction.RenderingDefinitions.LineAntialias.None)]
 		public LineAntialias AntiAliasing
 		{
 			get
@@ -1127,7 +1128,7 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		/// <returns>Current pattern</returns>
 		[Description("Pattern of line.")]
-		[DefaultValue(Arction.WinForms.Charting.LinePattern.Solid)]
+		[DefaultValue(Arction.RenderingDefinitions.LinePattern.Solid)]
 		public LinePattern Pattern
 		{
 			get
@@ -1174,7 +1175,7 @@ namespace Arction.WinForms.Charting
 		/// Gets and sets anti-aliased line.
 		/// </summary>
 		[Description("Gets and sets anti-aliased line.")]
-		[DefaultValue(Arction.WinForms.Charting.LineAntialias.None)]
+		[DefaultValue(Arction.RenderingDefinitions.LineAntialias.None)]
 		public LineAntialias AntiAliasing
 		{
 			get

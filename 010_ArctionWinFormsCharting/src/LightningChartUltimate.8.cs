@@ -14,6 +14,7 @@ namespace Arction.WinForms.Charting
     using Arction.WinForms.Charting.Views.ViewPolar;
     using Arction.WinForms.Charting.Views.ViewSmith;
     using Arction.WinForms.Charting.Views.ViewXY;
+    using Arction.RenderingDefinitions;
 
     /// <summary>
     /// Chart control.

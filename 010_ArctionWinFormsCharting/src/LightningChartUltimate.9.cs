@@ -13,6 +13,8 @@ using Arction.WinForms.Charting.Views.ViewRound;
 using Arction.WinForms.Charting.Views.ViewSmith;
 using Arction.WinForms.Charting.Titles;
 using SharpDX;
+using Color = System.Drawing.Color;
+using Rectangle = System.Drawing.Rectangle;
 using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting 

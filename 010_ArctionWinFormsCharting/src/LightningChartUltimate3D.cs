@@ -13,9 +13,6 @@ using Arction.RenderingDefinitions;
 using SharpDX.Mathematics.Interop;
 using SharpDX;
 
-using PointF = Arction.RenderingDefinitions.PointF;
-using Graphics = Arction.WinForms.Charting.Backends.GDIPlus.Graphics;
-using Color = Arction.WinForms.Charting.Color;
 
 namespace Arction.WinForms.Charting
 {

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using Arction.RenderingEngine;
 
 namespace Arction.WinForms.Charting
 {

@@ -7,6 +7,7 @@ using Arction.WinForms.Charting.Axes;
 using A;
 using System.Drawing.Imaging;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 #endregion
 
 namespace Arction.WinForms.Charting

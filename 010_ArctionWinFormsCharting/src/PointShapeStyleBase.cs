@@ -8,6 +8,7 @@ using A;
 using System.Drawing.Imaging;
 using System.Runtime.Serialization;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 #endregion
 
 namespace Arction.WinForms.Charting
@@ -162,8 +163,8 @@ namespace Arction.WinForms.Charting
         /// </summary>
         private bool IsBitmapShape(SHAPE shape)
         {
-            if (typeof(SHAPE) == typeof(Arction.WinForms.Charting.Shape))
-                return ( ((Arction.WinForms.Charting.Shape)Enum.ToObject(typeof(Arction.WinForms.Charting.Shape), shape)) == Arction.WinForms.Charting.Shape.Bitmap);
+            if (typeof(SHAPE) == typeof(Arction.RenderingDefinitions.Shape))
+                return ( ((Arction.RenderingDefinitions.Shape)Enum.ToObject(typeof(Arction.RenderingDefinitions.Shape), shape)) == Arction.RenderingDefinitions.Shape.Bitmap);
             else if (typeof(SHAPE) == typeof(SeriesMarkerPointShape))
                 return (((SeriesMarkerPointShape)Enum.ToObject(typeof(SeriesMarkerPointShape), shape)) == SeriesMarkerPointShape.Bitmap);
 

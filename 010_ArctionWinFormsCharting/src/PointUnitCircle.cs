@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using A;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {

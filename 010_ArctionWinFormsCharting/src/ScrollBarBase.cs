@@ -8,6 +8,7 @@ using System.Runtime.Serialization;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views;
 using Arction.RenderingEngine;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting {
 	/// <summary>

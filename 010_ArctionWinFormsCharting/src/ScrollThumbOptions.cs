@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.ComponentModel;
 using Arction.RenderingEngine;
+using Arction.RenderingDefinitions;
 using A = Arction.WinForms.Charting;
 
 

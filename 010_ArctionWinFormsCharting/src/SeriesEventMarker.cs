@@ -11,6 +11,7 @@ using Arction.RenderingEngine;
 using LightningChartUltimate = Arction.WinForms.Charting.LightningChartUltimate;
 using System.Drawing.Imaging;
 using System.Linq;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {

@@ -13,10 +13,8 @@ using Arction.RenderingDefinitions;
 using Arction.Licensing;
 #if NET45
 using Arction.RenderingEngine11;
-using SharedDefinitions = Arction.RenderingDefinitions.SharedDefinitions;
 #else
 using Arction.RenderingEngine9;
-using SharedDefinitions = Arction.WinForms.Charting.SharedDefinitions;
 #endif
 
 #region Using Directives

@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Arction.RenderingDefinitions;
 
 namespace A
 {
@@ -1124,7 +1125,7 @@ namespace A
             
             int count = A.Length;
             
-            Arction.WinForms.Charting.PointFloat[] v = new Arction.WinForms.Charting.PointFloat[count];
+            Arction.RenderingDefinitions.PointFloat[] v = new Arction.RenderingDefinitions.PointFloat[count];
             
             for (int i = 0; i < count; i++)
             {
@@ -1140,7 +1141,7 @@ namespace A
         /// segments (H) or one connected polyline (I). H chooses round caps and joins over flat
         /// caps with clipped mitres.
         /// </summary>
-        internal CL SB(Arction.WinForms.Charting.PointFloat[] A, bool C, Arction.WinForms.Charting.LineStyle F, bool H)
+        internal CL SB(Arction.RenderingDefinitions.PointFloat[] A, bool C, Arction.WinForms.Charting.LineStyle F, bool H)
         {
             if (A == null || A.Length < 2)
                 return null;
@@ -1172,14 +1173,14 @@ namespace A
 
             switch (F.m_enumPattern)
             {
-                case Arction.WinForms.Charting.LinePattern.Solid: cl.I.DashStyle = DashStyle.Solid; break;
+                case Arction.RenderingDefinitions.LinePattern.Solid: cl.I.DashStyle = DashStyle.Solid; break;
                 // GDI+ dash lengths are multiples of the pen width. A dot is one width long,
                 // followed by a gap of width times scale, e.g. width 2 and scale 3 give dashes {2,
                 // 6}, drawn as 4 px on and 12 px off.
-                case Arction.WinForms.Charting.LinePattern.Dot: cl.I.DashPattern = new float[2] { F.m_fWidth, F.m_fWidth * F.m_iPatternScale }; break;
-                case Arction.WinForms.Charting.LinePattern.Dash: cl.I.DashPattern = new float[2] { F.m_iPatternScale * 2, F.m_iPatternScale * 2 }; break;
-                case Arction.WinForms.Charting.LinePattern.DashDot: cl.I.DashPattern = new float[4] { F.m_iPatternScale * 2, F.m_iPatternScale, F.m_iPatternScale,F.m_iPatternScale }; break;
-                case Arction.WinForms.Charting.LinePattern.SmallDot: cl.I.DashPattern = new float[2] { F.m_iPatternScale, F.m_iPatternScale }; break;
+                case Arction.RenderingDefinitions.LinePattern.Dot: cl.I.DashPattern = new float[2] { F.m_fWidth, F.m_fWidth * F.m_iPatternScale }; break;
+                case Arction.RenderingDefinitions.LinePattern.Dash: cl.I.DashPattern = new float[2] { F.m_iPatternScale * 2, F.m_iPatternScale * 2 }; break;
+                case Arction.RenderingDefinitions.LinePattern.DashDot: cl.I.DashPattern = new float[4] { F.m_iPatternScale * 2, F.m_iPatternScale, F.m_iPatternScale,F.m_iPatternScale }; break;
+                case Arction.RenderingDefinitions.LinePattern.SmallDot: cl.I.DashPattern = new float[2] { F.m_iPatternScale, F.m_iPatternScale }; break;
             }
 
             int num = A.Length;
@@ -1323,7 +1324,7 @@ namespace A
             
             int count = A.Length;
             
-            Arction.WinForms.Charting.PointFloat[] v = new Arction.WinForms.Charting.PointFloat[count];
+            Arction.RenderingDefinitions.PointFloat[] v = new Arction.RenderingDefinitions.PointFloat[count];
             
             for (int i = 0; i < count; i++)
             {
@@ -1339,7 +1340,7 @@ namespace A
         /// pen from the style is used. Returns null unless a colour list was set up, so an empty or
         /// missing pcIms gives no item.
         /// </summary>
-        internal CL TB(Arction.WinForms.Charting.PointFloat[] A, bool C, Arction.WinForms.Charting.LineStyle F, bool H, int[] pcIms)
+        internal CL TB(Arction.RenderingDefinitions.PointFloat[] A, bool C, Arction.WinForms.Charting.LineStyle F, bool H, int[] pcIms)
         {
             if (A == null || A.Length < 2)
                 return null;
@@ -1368,11 +1369,11 @@ namespace A
             
             switch (F.m_enumPattern)
             {
-                case Arction.WinForms.Charting.LinePattern.Solid: cl.I.DashStyle = DashStyle.Solid; break;
-                case Arction.WinForms.Charting.LinePattern.Dot: cl.I.DashPattern = new float[2] { F.m_fWidth, F.m_fWidth * F.m_iPatternScale }; break;
-                case Arction.WinForms.Charting.LinePattern.Dash: cl.I.DashPattern = new float[2] { F.m_iPatternScale * 2, F.m_iPatternScale * 2 }; break;
-                case Arction.WinForms.Charting.LinePattern.DashDot: cl.I.DashPattern = new float[4] { F.m_iPatternScale * 2, F.m_iPatternScale, F.m_iPatternScale, F.m_iPatternScale }; break;
-                case Arction.WinForms.Charting.LinePattern.SmallDot: cl.I.DashPattern = new float[2] { F.m_iPatternScale, F.m_iPatternScale }; break;
+                case Arction.RenderingDefinitions.LinePattern.Solid: cl.I.DashStyle = DashStyle.Solid; break;
+                case Arction.RenderingDefinitions.LinePattern.Dot: cl.I.DashPattern = new float[2] { F.m_fWidth, F.m_fWidth * F.m_iPatternScale }; break;
+                case Arction.RenderingDefinitions.LinePattern.Dash: cl.I.DashPattern = new float[2] { F.m_iPatternScale * 2, F.m_iPatternScale * 2 }; break;
+                case Arction.RenderingDefinitions.LinePattern.DashDot: cl.I.DashPattern = new float[4] { F.m_iPatternScale * 2, F.m_iPatternScale, F.m_iPatternScale, F.m_iPatternScale }; break;
+                case Arction.RenderingDefinitions.LinePattern.SmallDot: cl.I.DashPattern = new float[2] { F.m_iPatternScale, F.m_iPatternScale }; break;
             }
 
             int num = A.Length;
@@ -1916,7 +1917,7 @@ namespace A
                 }
             }
             
-            if (C.P == Arction.WinForms.Charting.Shape.Circle)
+            if (C.P == Arction.RenderingDefinitions.Shape.Circle)
             {
                 float outerRadius = C.M;
                 
@@ -1949,7 +1950,7 @@ namespace A
 
                     int totalVertices = array.Length;
 
-                    Arction.WinForms.Charting.PointFloat[] vertex = new Arction.WinForms.Charting.PointFloat[3];
+                    Arction.RenderingDefinitions.PointFloat[] vertex = new Arction.RenderingDefinitions.PointFloat[3];
                     int COLOR_SIZE = totalVertices / num / 3;
 
                     Color[] CVssq = new Color[3];
@@ -1988,7 +1989,7 @@ namespace A
                     }
                 }
             }
-            else if (C.P == Arction.WinForms.Charting.Shape.Rectangle)
+            else if (C.P == Arction.RenderingDefinitions.Shape.Rectangle)
             {
                 // Unrotated rectangles are stored as corner pairs. The border is four separate
                 // strips around the fill, coloured apart from it.
@@ -2132,7 +2133,7 @@ namespace A
                     }
                 }
             }
-            else if (C.P == Arction.WinForms.Charting.Shape.Triangle)
+            else if (C.P == Arction.RenderingDefinitions.Shape.Triangle)
             {
                 cl.H = CL.BL.J;
                 int num = A.Length;
@@ -2279,54 +2280,54 @@ namespace A
                     }
                 }
                 
-                if (C.P == Arction.WinForms.Charting.Shape.Cross)
+                if (C.P == Arction.RenderingDefinitions.Shape.Cross)
                 {
                     verticesj = Arction.RenderingEngine.Tools.TriangulateCrossList(center, C.A, C.C, C.J, fillArr, strokeArr, shadowArr, C.M, C.L);
                 }
-                else if (C.P == Arction.WinForms.Charting.Shape.CrossAim)
+                else if (C.P == Arction.RenderingDefinitions.Shape.CrossAim)
                 {
                     verticesj = Arction.RenderingEngine.Tools.TriangulateCrossAimList(center, C.A, C.C, C.J, fillArr, strokeArr, shadowArr, C.M, C.L);
                 }
-                else if (C.P == Arction.WinForms.Charting.Shape.Flag || C.P == Arction.WinForms.Charting.Shape.FlagLightning)
+                else if (C.P == Arction.RenderingDefinitions.Shape.Flag || C.P == Arction.RenderingDefinitions.Shape.FlagLightning)
                 {
                     verticesj = Arction.RenderingEngine.Tools.TriangulateFlagList(center, C.A, C.C, C.J, fillArr, strokeArr, haloArr, shadowArr, C.M, C.BB, C.P, C.L);
                 }
-                else if (C.P == default(Arction.WinForms.Charting.Shape))
+                else if (C.P == default(Arction.RenderingDefinitions.Shape))
                 {
                     WC(A, C, cl);
                     boolIsOutlineColors = true;
                 }
-                else if (C.P == Arction.WinForms.Charting.Shape.HollowBasic)
+                else if (C.P == Arction.RenderingDefinitions.Shape.HollowBasic)
                 {
                     TC(A, C, cl);
                     boolIsOutlineColors = true;
                 }
-                else if (C.P == Arction.WinForms.Charting.Shape.HollowHarmonic)
+                else if (C.P == Arction.RenderingDefinitions.Shape.HollowHarmonic)
                 {
                     SC(A, C, cl);
                     boolIsOutlineColors = true;
                 }
-                else if (C.P == Arction.WinForms.Charting.Shape.HollowActiveSideband)
+                else if (C.P == Arction.RenderingDefinitions.Shape.HollowActiveSideband)
                 {
                     RC(A, C, cl);
                     boolIsOutlineColors = true;
                 }
-                else if (C.P == Arction.WinForms.Charting.Shape.HollowSideband)
+                else if (C.P == Arction.RenderingDefinitions.Shape.HollowSideband)
                 {
                     QC(A, C, cl);
                     boolIsOutlineColors = true;
                 }
-                else if (C.P == Arction.WinForms.Charting.Shape.HollowTailedActive)
+                else if (C.P == Arction.RenderingDefinitions.Shape.HollowTailedActive)
                 {
                     VC(A, C, cl);
                     boolIsOutlineColors = true;
                 }
-                else if (C.P == Arction.WinForms.Charting.Shape.HollowTailed)
+                else if (C.P == Arction.RenderingDefinitions.Shape.HollowTailed)
                 {
                     UC(A, C, cl);
                     boolIsOutlineColors = true;
                 }
-                else if (C.P == Arction.WinForms.Charting.Shape.Bitmap)
+                else if (C.P == Arction.RenderingDefinitions.Shape.Bitmap)
                 {
                     // With no bitmap set, a warning is reported and the empty item is returned, so
                     // nothing is drawn for these points.
@@ -2334,7 +2335,7 @@ namespace A
                     {
                         if (null != T) // for image data preview
                             T.GJC(
-Arction.WinForms.Charting.MessageSeverity.Warning
+Arction.RenderingDefinitions.MessageSeverity.Warning
                                 , Arction.WinForms.Charting.MessageType.InvalidPropertySetting
                                 , this
                                 , "Bitmap image has not been defined."
@@ -2381,7 +2382,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
                     cl.H = CL.BL.J;
                     int totalVertices = verticesj.Length;
 
-                    Arction.WinForms.Charting.PointFloat[] tempss = new Arction.WinForms.Charting.PointFloat[totalVertices];
+                    Arction.RenderingDefinitions.PointFloat[] tempss = new Arction.RenderingDefinitions.PointFloat[totalVertices];
                     Color[] vertexColors = new Color[totalVertices];
                     for (int j = 0; j < totalVertices; j++)
                     {
@@ -2713,14 +2714,14 @@ Arction.WinForms.Charting.MessageSeverity.Warning
                 return (List<CL>)null;
 
             int count = A.Length * 2;
-            List<Arction.WinForms.Charting.PointFloat> First = (List<Arction.WinForms.Charting.PointFloat>)null;
-            List<Arction.WinForms.Charting.PointFloat> Second = (List<Arction.WinForms.Charting.PointFloat>)null;
+            List<Arction.RenderingDefinitions.PointFloat> First = (List<Arction.RenderingDefinitions.PointFloat>)null;
+            List<Arction.RenderingDefinitions.PointFloat> Second = (List<Arction.RenderingDefinitions.PointFloat>)null;
 
             if (C && H != null && 0.0f < H.m_fWidth)
-                First = new List<Arction.WinForms.Charting.PointFloat>(count * 2);
+                First = new List<Arction.RenderingDefinitions.PointFloat>(count * 2);
 
             if (F && I != null && 0.0f < I.m_fWidth)
-                Second = new List<Arction.WinForms.Charting.PointFloat>(count * 2);
+                Second = new List<Arction.RenderingDefinitions.PointFloat>(count * 2);
 
             if (First == null && Second == null)
                 return (List<CL>)null;
@@ -2734,34 +2735,34 @@ Arction.WinForms.Charting.MessageSeverity.Warning
                     // Each column adds its first value, then its min and max when the span is at
                     // least 2 px, then its last value, so vertical spikes inside a single x stay
                     // visible.
-                    First.Add(new Arction.WinForms.Charting.PointFloat((float)x, A[index].fFirstLowY));
+                    First.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fFirstLowY));
 
                     if (2f <= A[index].fLowMaxY - A[index].fLowMinY)
                     {
-                        First.Add(new Arction.WinForms.Charting.PointFloat((float)x, A[index].fLowMinY));
-                        First.Add(new Arction.WinForms.Charting.PointFloat((float)x, A[index].fLowMaxY));
+                        First.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fLowMinY));
+                        First.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fLowMaxY));
                     }
 
                     if (A[index].fLastLowY != A[index].fFirstLowY)
                     {
-                        First.Add(new Arction.WinForms.Charting.PointFloat((float)x, A[index].fLastLowY));
+                        First.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fLastLowY));
                     }
                 }
                 
                 if (Second != null)
                 {
-                    Second.Add(new Arction.WinForms.Charting.PointFloat((float)x, A[index].fFirstHighY));
+                    Second.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fFirstHighY));
                     
                     if (2f <= A[index].fHighMaxY - A[index].fHighMinY)
                     {
-                        Second.Add(new Arction.WinForms.Charting.PointFloat((float)x, A[index].fHighMinY));
+                        Second.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fHighMinY));
                         // The high edge max is extended by one pixel.
-                        Second.Add(new Arction.WinForms.Charting.PointFloat((float)x, A[index].fHighMaxY + 1f));
+                        Second.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fHighMaxY + 1f));
                     }
                     
                     if (A[index].fLastHighY != A[index].fFirstHighY)
                     {
-                        Second.Add(new Arction.WinForms.Charting.PointFloat((float)x, A[index].fLastHighY));
+                        Second.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fLastHighY));
                     }
                 }
             }
@@ -2934,7 +2935,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
         /// </summary>
         internal void KC(IE A, int C, int F)
         {
-            if (A.P == Arction.WinForms.Charting.Shape.Bitmap)
+            if (A.P == Arction.RenderingDefinitions.Shape.Bitmap)
             {
                 // Only the offset of the current transform is kept; the rotation is applied fresh
                 // each time.
@@ -3021,9 +3022,9 @@ Arction.WinForms.Charting.MessageSeverity.Warning
                         o1s.H = C.m_color;
                         o1s.I = C.m_color;
                         o1s.O = C.m_color;
-                        o1s.L = Arction.WinForms.Charting.GradientFillPoint.Solid;
+                        o1s.L = Arction.RenderingDefinitions.GradientFillPoint.Solid;
                         o1s.K = Arction.WinForms.Charting.Direction.None;
-                        o1s.P = Arction.WinForms.Charting.Shape.Rectangle;
+                        o1s.P = Arction.RenderingDefinitions.Shape.Rectangle;
                         o1s.J = (float)MathRoutines.RadiansAsDegrees(-angle);
                         o1s.BB = 1.0f;
                         o1s.M = 0.0f;
@@ -3050,9 +3051,9 @@ Arction.WinForms.Charting.MessageSeverity.Warning
                 o2s.H = C.m_color;
                 o2s.I = C.m_color;
                 o2s.O = C.m_color;
-                o2s.L = Arction.WinForms.Charting.GradientFillPoint.Solid;
+                o2s.L = Arction.RenderingDefinitions.GradientFillPoint.Solid;
                 o2s.K = Arction.WinForms.Charting.Direction.None;
-                o2s.P = Arction.WinForms.Charting.Shape.Circle;
+                o2s.P = Arction.RenderingDefinitions.Shape.Circle;
                 o2s.J = 0.0f;
                 o2s.BB = 1.0f;
                 o2s.M = 0.0f;
@@ -3077,9 +3078,9 @@ Arction.WinForms.Charting.MessageSeverity.Warning
                 o3s.H = C.m_color;
                 o3s.I = C.m_color;
                 o3s.O = C.m_color;
-                o3s.L = Arction.WinForms.Charting.GradientFillPoint.Solid;
+                o3s.L = Arction.RenderingDefinitions.GradientFillPoint.Solid;
                 o3s.K = Arction.WinForms.Charting.Direction.None;
-                o3s.P = Arction.WinForms.Charting.Shape.Rectangle;
+                o3s.P = Arction.RenderingDefinitions.Shape.Rectangle;
                 o3s.J = 0.0f;
                 o3s.BB = 1.0f;
                 o3s.M = 0.0f;
@@ -3102,7 +3103,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
                 if (ChartTools.M(last, beforeLast, arrowLength, out Out))
                 {
                     endPoint = new Arction.RenderingDefinitions.PointFloat(Out.X, Out.Y);
-                    Arction.WinForms.Charting.PointFloat[] pointFloatArray = new Arction.WinForms.Charting.PointFloat[3];
+                    Arction.RenderingDefinitions.PointFloat[] pointFloatArray = new Arction.RenderingDefinitions.PointFloat[3];
                     pointFloatArray[0].X = 0.0f;
                     pointFloatArray[0].Y = 0.0f;
                     float angle = MathRoutines.EB(last, beforeLast);
@@ -3135,9 +3136,9 @@ Arction.WinForms.Charting.MessageSeverity.Warning
                         o1s.H = C.m_color;
                         o1s.I = C.m_color;
                         o1s.O = C.m_color;
-                        o1s.L = Arction.WinForms.Charting.GradientFillPoint.Solid;
+                        o1s.L = Arction.RenderingDefinitions.GradientFillPoint.Solid;
                         o1s.K = Arction.WinForms.Charting.Direction.None;
-                        o1s.P = Arction.WinForms.Charting.Shape.Rectangle;
+                        o1s.P = Arction.RenderingDefinitions.Shape.Rectangle;
                         o1s.J = (float)MathRoutines.RadiansAsDegrees(-angle) + 180f;
                         o1s.BB = 1.0f;
                         o1s.M = 0.0f;
@@ -3154,7 +3155,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             }
             else if (H == Arction.WinForms.Charting.ArrowStyle.Circle)
             {
-                IE o2s = new IE(C.m_color, Arction.WinForms.Charting.GradientFillPoint.Solid, Arction.WinForms.Charting.Shape.Circle, C.m_fWidth * 3f, C.m_fWidth * 3f);
+                IE o2s = new IE(C.m_color, Arction.RenderingDefinitions.GradientFillPoint.Solid, Arction.RenderingDefinitions.Shape.Circle, C.m_fWidth * 3f, C.m_fWidth * 3f);
                 
                 K = new List<CL>();
                 K.Add(this.BC(new Arction.RenderingDefinitions.PointFloat[1]
@@ -3164,7 +3165,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             }
             else if (H == Arction.WinForms.Charting.ArrowStyle.Square)
             {
-                IE o3s = new IE(C.m_color, Arction.WinForms.Charting.GradientFillPoint.Solid, Arction.WinForms.Charting.Shape.Rectangle, C.m_fWidth * 3f, C.m_fWidth * 3f);
+                IE o3s = new IE(C.m_color, Arction.RenderingDefinitions.GradientFillPoint.Solid, Arction.RenderingDefinitions.Shape.Rectangle, C.m_fWidth * 3f, C.m_fWidth * 3f);
                 
                 K = new List<CL>();
                 K.Add(this.BC(new Arction.RenderingDefinitions.PointFloat[1]
@@ -3180,7 +3181,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             I.Add(this.SB(A, false, C, true));
         }
 
-        internal void MC(Arction.WinForms.Charting.PointFloat A, Arction.WinForms.Charting.PointFloat C, Arction.WinForms.Charting.SizeFloat F, Arction.WinForms.Charting.BitmapFill H, double I, float J)
+        internal void MC(Arction.RenderingDefinitions.PointFloat A, Arction.RenderingDefinitions.PointFloat C, Arction.RenderingDefinitions.SizeFloat F, Arction.WinForms.Charting.BitmapFill H, double I, float J)
         {
             if (H.m_image == null || this.A == null)
                 return;
@@ -3348,13 +3349,13 @@ Arction.WinForms.Charting.MessageSeverity.Warning
         /// Builds two or four triangles for each point for a rectangle of the style's size, rotated
         /// by the style's angle. F is not used here.
         /// </summary>
-        internal CL NC(Arction.WinForms.Charting.PointFloat[] A, Arction.WinForms.Charting.PointShapeStyle C, int[] F)
+        internal CL NC(Arction.RenderingDefinitions.PointFloat[] A, Arction.WinForms.Charting.PointShapeStyle C, int[] F)
         {
             PointF[] temp = null;
             int num = A.Length;
             int k = 4;
             CL cl = new CL(CL.BL.J);
-            Arction.WinForms.Charting.PointFloat[] Size = new Arction.WinForms.Charting.PointFloat[k];
+            Arction.RenderingDefinitions.PointFloat[] Size = new Arction.RenderingDefinitions.PointFloat[k];
             float x1 = C.m_fWidth / 2;
             float y1 = C.m_fHeight / 2;
             Size[0].X = x1;
@@ -3370,7 +3371,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
 
             // For a solid fill, two triangles make the rectangle. Other gradient modes use four
             // triangles fanning from the centre, so a centre colour can be blended.
-            if (C.m_enumGradientFill == Arction.WinForms.Charting.GradientFillPoint.Linear || C.m_enumGradientFill == default(Arction.WinForms.Charting.GradientFillPoint) || C.m_color1 == C.m_color2)
+            if (C.m_enumGradientFill == Arction.RenderingDefinitions.GradientFillPoint.Linear || C.m_enumGradientFill == default(Arction.RenderingDefinitions.GradientFillPoint) || C.m_color1 == C.m_color2)
             {
                 // two triangles per point
                 int res = 2;
@@ -3431,7 +3432,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
         /// Builds per-point coloured ellipse markers. The colour array C must have at least one
         /// entry per point for HB. A null point array gives an empty item.
         /// </summary>
-        internal CL OC(Arction.WinForms.Charting.PointFloat[] A, System.Drawing.Color[] C)
+        internal CL OC(Arction.RenderingDefinitions.PointFloat[] A, System.Drawing.Color[] C)
         {
             // set up data structure for rendering
             CL cl = new CL(CL.BL.F);
@@ -3453,7 +3454,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
         }
 
         // connected line series
-        internal CL PC(int A, Arction.WinForms.Charting.PointFloat[] C, Arction.WinForms.Charting.LineStyle F)
+        internal CL PC(int A, Arction.RenderingDefinitions.PointFloat[] C, Arction.WinForms.Charting.LineStyle F)
         {
             if (C == null || C.Length < 2)
                 return null;
@@ -3468,9 +3469,9 @@ Arction.WinForms.Charting.MessageSeverity.Warning
 
             switch (F.m_enumPattern)
             {
-                case Arction.WinForms.Charting.LinePattern.Solid:
+                case Arction.RenderingDefinitions.LinePattern.Solid:
                     cl.I.DashStyle = DashStyle.Solid; break;
-                case Arction.WinForms.Charting.LinePattern.Dash:
+                case Arction.RenderingDefinitions.LinePattern.Dash:
                     A = (int)Math.Round((double)A / 3.0 / (double)cl.I.Width);
                     cl.I.DashPattern = new float[2]
                     {
@@ -3478,7 +3479,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
                      (float) A
                     }; 
                     break;
-                case Arction.WinForms.Charting.LinePattern.DashDot:
+                case Arction.RenderingDefinitions.LinePattern.DashDot:
                     A = (int)Math.Round((double)A / 2.4 / (double)cl.I.Width);
                     cl.I.DashPattern = new float[4]
                     {
@@ -3488,7 +3489,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
                      (float) A
                     };
                     break;
-                case Arction.WinForms.Charting.LinePattern.Dot:
+                case Arction.RenderingDefinitions.LinePattern.Dot:
                     A = (int)Math.Round((double)A / 5.0 / (double)cl.I.Width);
                     cl.I.DashPattern = new float[2]
                     {
@@ -3496,7 +3497,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
                      (float) A
                     }; 
                     break;
-                case Arction.WinForms.Charting.LinePattern.SmallDot:
+                case Arction.RenderingDefinitions.LinePattern.SmallDot:
                     A = (int)Math.Round((double)A / 7.0 / (double)cl.I.Width);
                     cl.I.DashPattern = new float[2]
                     {
@@ -3531,7 +3532,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateSidebandCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
-            Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
+            Arction.RenderingDefinitions.PointFloat[] points = XC(A, vector2Array, flagArray);
             F.Q(points);
         }
 
@@ -3543,7 +3544,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateActiveSidebandCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
-            Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
+            Arction.RenderingDefinitions.PointFloat[] points = XC(A, vector2Array, flagArray);
             F.Q(points);
         }
 
@@ -3555,8 +3556,8 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateHarmonicCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
-            Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
-            F.Q(System.Linq.Enumerable.ToArray<Arction.WinForms.Charting.PointFloat>((IEnumerable<Arction.WinForms.Charting.PointFloat>)points));
+            Arction.RenderingDefinitions.PointFloat[] points = XC(A, vector2Array, flagArray);
+            F.Q(System.Linq.Enumerable.ToArray<Arction.RenderingDefinitions.PointFloat>((IEnumerable<Arction.RenderingDefinitions.PointFloat>)points));
         }
 
         private static void TC(Arction.RenderingDefinitions.PointFloat[] A, IE C, CL F)
@@ -3567,7 +3568,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateBasicCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
-            Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
+            Arction.RenderingDefinitions.PointFloat[] points = XC(A, vector2Array, flagArray);
             F.Q(points);
         }
 
@@ -3579,7 +3580,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateTailedCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
-            Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
+            Arction.RenderingDefinitions.PointFloat[] points = XC(A, vector2Array, flagArray);
             F.Q(points);
         }
 
@@ -3591,7 +3592,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateTailedActiveCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
-            Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
+            Arction.RenderingDefinitions.PointFloat[] points = XC(A, vector2Array, flagArray);
             F.Q(points);
         }
 
@@ -3603,7 +3604,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
             SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateBasicActiveCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
-            Arction.WinForms.Charting.PointFloat[] points = XC(A, vector2Array, flagArray);
+            Arction.RenderingDefinitions.PointFloat[] points = XC(A, vector2Array, flagArray);
             F.Q(points);
         }
 
@@ -3612,11 +3613,11 @@ Arction.WinForms.Charting.MessageSeverity.Warning
         /// The array is then cut to the number kept, e.g. 2 points with 4 vectors, 3 of them
         /// flagged, give 6 points.
         /// </summary>
-        private static Arction.WinForms.Charting.PointFloat[] XC(Arction.RenderingDefinitions.PointFloat[] A, SharpDX.Vector2[] C, bool[] F)
+        private static Arction.RenderingDefinitions.PointFloat[] XC(Arction.RenderingDefinitions.PointFloat[] A, SharpDX.Vector2[] C, bool[] F)
         {
             int pointCount = A.Length;
             int vectorCount = C.Length;
-            Arction.WinForms.Charting.PointFloat[] array = new Arction.WinForms.Charting.PointFloat[pointCount * vectorCount];
+            Arction.RenderingDefinitions.PointFloat[] array = new Arction.RenderingDefinitions.PointFloat[pointCount * vectorCount];
             int index = 0;
             for (int i = 0; i < pointCount; ++i)
             {
@@ -3630,7 +3631,7 @@ Arction.WinForms.Charting.MessageSeverity.Warning
                     }
                 }
             }
-            Array.Resize<Arction.WinForms.Charting.PointFloat>(ref array, index);
+            Array.Resize<Arction.RenderingDefinitions.PointFloat>(ref array, index);
             return array;
         }
     }

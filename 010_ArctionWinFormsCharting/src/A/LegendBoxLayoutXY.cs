@@ -9,6 +9,7 @@ using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.ViewXY;
+using Arction.RenderingDefinitions;
 
 namespace A
 {

@@ -9,7 +9,6 @@ using System.Windows.Forms;
     using Arction.WinForms.Charting.Views.View3D;
     using RenderingDefinitions = Arction.RenderingDefinitions;
     using Arction.WinForms.Charting.Internal;
-    using Rendering = Arction.RenderingEngine.SharedRendering;
     using Arction.RenderingEngine;
     using Arction.RenderingDefinitions;
 using SharpDX;

@@ -6,6 +6,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Threading;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Annotations
 {

@@ -3,10 +3,12 @@ using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Views.ViewPie3D;
 using SharpDX;
+using Color = System.Drawing.Color;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Arction.RenderingDefinitions;
 using DX=SharpDX;
 
 namespace Arction.WinForms.Charting.Annotations

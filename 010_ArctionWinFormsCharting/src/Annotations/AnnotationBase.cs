@@ -10,6 +10,9 @@ using Arction.WinForms.Charting.Internal;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views;
 using SharpDX;
+using Color = System.Drawing.Color;
+using Rectangle = System.Drawing.Rectangle;
+using RectangleF = System.Drawing.RectangleF;
 
 namespace Arction.WinForms.Charting.Annotations
 {

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views.ViewRound;
+using Arction.RenderingDefinitions;
 
 
 

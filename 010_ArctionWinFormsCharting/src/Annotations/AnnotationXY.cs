@@ -12,6 +12,7 @@ using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.ViewXY;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Annotations
 {

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Text;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Views.ViewSmith;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Axes
 {

@@ -7,6 +7,7 @@ using System.Runtime.Serialization;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Views.ViewRound;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 
 namespace Arction.WinForms.Charting.Axes

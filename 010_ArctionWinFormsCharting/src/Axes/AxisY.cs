@@ -1832,10 +1832,10 @@ namespace Arction.WinForms.Charting.Axes
         /// </summary>
         /// <returns></returns>
         internal float ANE(Arction.WinForms.Charting.Views.ViewXY.AxisLayout layout, LightningChartUltimate.CC measurer, out double leftRatio) {
-            Alignment titleHoriz = Arction.WinForms.Charting.Alignment.Far;
-            Alignment units = Arction.WinForms.Charting.Alignment.Far;
-            Alignment majorTickAlignment = Arction.WinForms.Charting.Alignment.Far;
-            Alignment minorTickAlignment = Arction.WinForms.Charting.Alignment.Far;
+            Alignment titleHoriz = Arction.RenderingDefinitions.Alignment.Far;
+            Alignment units = Arction.RenderingDefinitions.Alignment.Far;
+            Alignment majorTickAlignment = Arction.RenderingDefinitions.Alignment.Far;
+            Alignment minorTickAlignment = Arction.RenderingDefinitions.Alignment.Far;
 
 
             double titleDist, unitsDist;
@@ -1933,7 +1933,7 @@ namespace Arction.WinForms.Charting.Axes
 
 			// For ticks that are not centred, labels and ticks lie on one side, weighted by the
 			// alignment. Centred ticks spread equally to both sides.
-			if ( majorTickAlignment != Arction.WinForms.Charting.Alignment.Center ) {
+			if ( majorTickAlignment != Arction.RenderingDefinitions.Alignment.Center ) {
 	            // Set left and right edge placement
 	            maxSizeLeft = Math.Max(majorLen * tickAlign, minorLen * labelTickAlign) + (m_fLabelTickGap + tickLabelsWidth) * tickAlign;
 				maxSizeRight = Math.Max(majorLen * (1 - tickAlign), minorLen * (1 - labelTickAlign)) + (m_fLabelTickGap + tickLabelsWidth) * (1 - tickAlign);

@@ -12,6 +12,7 @@ namespace Arction.WinForms.Charting.ChartManager
 	using Arction.WinForms.Charting.Views;
 	using Arction.WinForms.Charting.Views.ViewXY;
 	using Arction.WinForms.Charting.SeriesXY;
+	using Arction.RenderingDefinitions;
 
 	/// <summary>
 	/// Chart manager handles charts co-operation.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Collections;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Extensions
 {

@@ -1,5 +1,6 @@
 using System.Drawing;
 using Arction.WinForms.Charting;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Internal
 {

@@ -2,6 +2,7 @@ using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Views;
 using System;
 using System.Drawing;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Internal
 {

@@ -7,6 +7,7 @@ using System.Net;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Maps;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 
 namespace Arction.WinForms.Charting.Maps

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 
 namespace Arction.WinForms.Charting.Maps

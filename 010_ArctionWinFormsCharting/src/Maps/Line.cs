@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Maps
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using Arction.WinForms.Charting;
-using Border = Arction.WinForms.Charting.Borders.Border;
 using Arction.WinForms.Charting.TypeConverters;
 using System.Runtime.Serialization;
 using A;

@@ -3,7 +3,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using Arction.WinForms.Charting.Axes;
-using Border = Arction.WinForms.Charting.Borders.Border;
 using Arction.WinForms.Charting.TypeConverters;
 using A;
 

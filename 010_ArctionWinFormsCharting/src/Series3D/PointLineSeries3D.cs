@@ -12,6 +12,7 @@ using Arction.WinForms.Charting.Axes;
 using RenderingEngine = Arction.RenderingEngine;
 using RenderingDefinitions = Arction.RenderingDefinitions;
 using SharpDX;
+using Arction.RenderingDefinitions;
 using Color = System.Drawing.Color;
 
 namespace Arction.WinForms.Charting.Series3D

@@ -14,6 +14,7 @@ namespace Arction.WinForms.Charting.Series3D
 	using Arction.WinForms.Charting.Views;
 	using Arction.WinForms.Charting.Views.View3D;
 	using SharpDX;
+	using Arction.RenderingDefinitions;
 
 	/// <summary>
 	/// Base class for all series.

@@ -2,6 +2,7 @@ namespace Arction.WinForms.Charting.Series3D
 {
 	using System;
 	using System.Linq;
+	using Arction.RenderingEngine;
 	/// <summary>
 	/// Surface mesh series.
 	/// </summary>

@@ -10,6 +10,7 @@ namespace Arction.WinForms.Charting.Titles
 	using System.ComponentModel;
 
 	using Arction.WinForms.Charting.TypeConverters;
+	using Arction.RenderingDefinitions;
 
 	/// <summary>Mini scale title. Shows text near mini scale axes.</summary>
 	[Serializable]

@@ -10,6 +10,7 @@ using Arction.RenderingEngine11;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views.ViewXY;
 using A;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views
 {

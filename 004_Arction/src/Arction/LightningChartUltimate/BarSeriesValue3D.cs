@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// Bar series value for 3D bars.
@@ -53,7 +53,7 @@ namespace Arction.LightningChartUltimate
         /// </summary>
         [NonSerialized]
         [Description("Series this value belongs to.")]
-        internal Arction.LightningChartUltimate.Series3D.BarSeries3D OwnerSeries;
+        internal Arction.WinForms.Charting.Series3D.BarSeries3D OwnerSeries;
 
         /// <summary>
         /// Constructor.

@@ -2,7 +2,7 @@ using System;
 using global::System.Drawing;
 using System.ComponentModel;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// Clip area. Prevents data owner series data from rendering in this area. 

@@ -8,7 +8,7 @@ using System.Drawing;
 #endregion
 
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
 	/// <summary>
 	/// Default colors.

@@ -3,13 +3,14 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Serialization;
 using A;
+using Arction.RenderingDefinitions;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
   /// <summary>
   /// Fill class that can be applied to a rectangle.
   /// </summary>
-  [Serializable, TypeConverter(typeof(Arction.LightningChartUltimate.TypeConverters.GeneralTypeConverter)), Description("Fill class that can be applied to a rectangle.")]
+  [Serializable, TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter)), Description("Fill class that can be applied to a rectangle.")]
   public class EventMarkerFill : ChartNode, IDisposable
   {
     internal RectFillStyle m_enumStyle = RectFillStyle.ColorOnly;

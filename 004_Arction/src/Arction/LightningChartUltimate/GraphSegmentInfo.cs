@@ -1,10 +1,9 @@
 using System;
-using Arction.LightningChartUltimate.Axes;
-using Arction.LightningChartUltimate.Objects;
+using Arction.WinForms.Charting.Axes;
 using System.ComponentModel;
-using Arction.LightningChartUltimate;
+using Arction.WinForms.Charting;
 
-namespace Arction.LightningChartUltimate {
+namespace Arction.WinForms.Charting {
 	/// <summary>
 	/// Graph segment info. Needed when showing multiple Y axes stacked.
 	/// </summary>

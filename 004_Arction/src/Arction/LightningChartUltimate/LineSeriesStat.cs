@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using A;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
 	/// <summary>
 	/// Line series statistics.

@@ -3,7 +3,7 @@ using System.ComponentModel;
 
 using A;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
     [Description("Math routines")]
     public class MathRoutines

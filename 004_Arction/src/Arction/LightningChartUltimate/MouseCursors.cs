@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Reflection;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
 	/// <summary>
 	/// LightningChart specific mouse cursors.

@@ -3,11 +3,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
-using Arction.LightningChartUltimate.Axes;
-using Arction.LightningChartUltimate.Views.ViewXY;
-using Arction.LightningChartUltimate.Views;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.Views.ViewXY;
+using Arction.WinForms.Charting.Views;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
 	namespace SeriesXY
 	{
@@ -68,7 +68,7 @@ namespace Arction.LightningChartUltimate
 			/// <summary>
 			/// Item object for LegendBox mouse interactivity.
 			/// </summary>
-			[NonSerialized()] internal Arction.LightningChartUltimate.Views.LegendBoxMouseObject m_legendItem = null;
+			[NonSerialized()] internal Arction.WinForms.Charting.Views.LegendBoxMouseObject m_legendItem = null;
 
 			/// <summary>Delegate for event BeforeSeriesRendering.</summary>
 			[Description("Delegate for event BeforeSeriesRendering.")]

@@ -1,12 +1,12 @@
 using System;
 using global::System.Drawing;
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting.TypeConverters;
 using System.ComponentModel;
 using global::System.Drawing.Drawing2D;
 using global::System.Drawing.Imaging;
 using System.Runtime.Serialization;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// Shadow class shows a shadow behind it's master object. 

@@ -1,13 +1,13 @@
 using System;
 using global::System.Drawing;
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting.TypeConverters;
 using System.ComponentModel;
 using global::System.Drawing.Drawing2D;
 using global::System.Drawing.Imaging;
 using System.Runtime.Serialization;
-using Arction.LightningChartUltimate;
+using Arction.WinForms.Charting;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// 2D size

@@ -1,11 +1,11 @@
 using System;
 using global::System.Drawing;
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting.TypeConverters;
 using System.ComponentModel;
 using global::System.Drawing.Drawing2D;
 using global::System.Drawing.Imaging;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// Static X Grid.

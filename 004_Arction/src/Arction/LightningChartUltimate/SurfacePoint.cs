@@ -2,7 +2,7 @@ using System;
 using global::System.Drawing;
 using System.ComponentModel;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// 3D Surface series data point.

@@ -1,4 +1,4 @@
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// Wall grid strip.

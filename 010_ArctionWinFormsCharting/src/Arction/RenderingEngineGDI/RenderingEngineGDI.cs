@@ -590,7 +590,7 @@ namespace Arction.RenderingEngineGDI {
         {
             Arction.WinForms.Charting.BitmapFill newBitmapFill = new Arction.WinForms.Charting.BitmapFill();
 
-            m_Device.DrawRotatedRectangle(Conversions.ToChart(anchor), new Arction.WinForms.Charting.PointFloat(location.X, location.Y), new Arction.WinForms.Charting.SizeFloat(size.Width, size.Height), newBitmapFill, angle, 0f);
+            m_Device.DrawRotatedRectangle(Conversions.ToChart(anchor), new Arction.RenderingDefinitions.PointFloat(location.X, location.Y), new Arction.RenderingDefinitions.SizeFloat(size.Width, size.Height), newBitmapFill, angle, 0f);
             return new RectangleF(location.X, location.Y, size.Width, size.Height);
         }
 
@@ -1989,7 +1989,7 @@ namespace Arction.RenderingEngineGDI {
             DrawData.DisposeAndNull(ref ref_dd);
             // Bitmap shapes keep only the centre points, the size and a texture looked up by ID
             // from this engine's container. The ID must come from CreateTexture here.
-            if(shapeStyle.m_enumShape != Arction.WinForms.Charting.Shape.Bitmap)
+            if(shapeStyle.m_enumShape != Arction.RenderingDefinitions.Shape.Bitmap)
             {
                 var tris =
                     new

@@ -8,6 +8,7 @@ using Double2 = Arction.RenderingDefinitions.Double2;
 using System.Runtime.Serialization;
 using System.ComponentModel;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {

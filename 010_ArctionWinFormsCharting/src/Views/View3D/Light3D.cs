@@ -4,6 +4,7 @@ using System.Drawing;
 
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {

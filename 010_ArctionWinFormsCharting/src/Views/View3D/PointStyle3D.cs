@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.RenderingEngine;
 using SharpDX;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {

@@ -9,6 +9,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Linq;
 using System.Threading.Tasks;
+using Arction.RenderingDefinitions;
 using Rectangle = System.Drawing.Rectangle;
 
 namespace Arction.WinForms.Charting.Views.View3D

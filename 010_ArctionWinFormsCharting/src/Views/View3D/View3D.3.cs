@@ -12,6 +12,7 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.TypeConverters;
 using SharpDX;
+using RectangleF = System.Drawing.RectangleF;
 
 namespace Arction.WinForms.Charting.Views.View3D {
     /// <summary>

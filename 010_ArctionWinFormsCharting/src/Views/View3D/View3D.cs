@@ -11,6 +11,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     using System.ComponentModel;
     using System.Drawing;
     using SharpDX;
+    using Color = System.Drawing.Color;
     using Arction.WinForms.Charting.Annotations;
     using Arction.WinForms.Charting.Views.View3D;
 

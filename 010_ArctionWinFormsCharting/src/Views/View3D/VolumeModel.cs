@@ -7,6 +7,7 @@ using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.TypeConverters;
 using SharpDX;
+using Rectangle = System.Drawing.Rectangle;
 using System;
 using System.ComponentModel;
 using System.Drawing;

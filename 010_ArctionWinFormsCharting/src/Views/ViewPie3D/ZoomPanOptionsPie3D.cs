@@ -9,6 +9,7 @@ using Arction.WinForms.Charting.TypeConverters;
 
 using A;
 using Arction.WinForms.Charting.Series3D;
+using Arction.RenderingDefinitions;
 
 
 namespace Arction.WinForms.Charting.Views.ViewPie3D

@@ -12,6 +12,7 @@ using Arction.WinForms.Charting.EventMarkers;
 
 using System.ComponentModel;
 using System.ComponentModel.Composition;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.ViewSmith
 {

@@ -7,6 +7,7 @@ using Arction.WinForms.Charting.Maps;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.EventMarkers;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.ComponentModel;
 using Arction.WinForms.Charting.Maps;
 using Arction.WinForms.Charting.Axes;
+using Arction.RenderingDefinitions;
 using Region = Arction.WinForms.Charting.Maps.Region;
 
 namespace Arction.WinForms.Charting.Views.ViewXY

@@ -9,6 +9,7 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Fills;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Maps;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.ViewXY {
 	#region ViewXY

@@ -7,6 +7,7 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.EventMarkers;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Titles;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {

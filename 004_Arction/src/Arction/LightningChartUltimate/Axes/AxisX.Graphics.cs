@@ -1,13 +1,14 @@
-namespace Arction.LightningChartUltimate.Axes
+namespace Arction.WinForms.Charting.Axes
 {
 	using System;
 	using System.Collections.Generic;
 	using System.Drawing;
 	using System.Threading;
 
-	using Arction.LightningChartUltimate.SeriesXY;
-	using Arction.LightningChartUltimate.Views.ViewXY;
-	using Arction.LightningChartUltimate.EventMarkers;
+	using Arction.WinForms.Charting.SeriesXY;
+	using Arction.WinForms.Charting.Views.ViewXY;
+	using Arction.WinForms.Charting.EventMarkers;
+	using Arction.RenderingDefinitions;
 	
 	/// <summary>
 	/// X axis class.
@@ -210,7 +211,7 @@ namespace Arction.LightningChartUltimate.Axes
 				}
 			}
 			
-			if(m_scaleType == Arction.LightningChartUltimate.ScaleType.Linear)
+			if(m_scaleType == Arction.WinForms.Charting.ScaleType.Linear)
 			{
 				double step = 0;
 				// The pixel span is width minus one minus margins, so the last pixel maps exactly
@@ -282,7 +283,7 @@ namespace Arction.LightningChartUltimate.Axes
 			double xMax = m_dMaximum;
 			double xMin = m_dMinimum;
 
-			if(m_scaleType == Arction.LightningChartUltimate.ScaleType.Linear)
+			if(m_scaleType == Arction.WinForms.Charting.ScaleType.Linear)
 			{
 				double step = 0;
 				var div = (double) (m_axisOwner.Width - 1 - m_axisOwner.m_viewXY.m_iMarginLeft - m_axisOwner.m_viewXY.m_iMarginRight);
@@ -345,7 +346,7 @@ namespace Arction.LightningChartUltimate.Axes
 				return 0f;
 			}
 
-			if(m_scaleType == Arction.LightningChartUltimate.ScaleType.Logarithmic)
+			if(m_scaleType == Arction.WinForms.Charting.ScaleType.Logarithmic)
 			{
 				// The log range uses the cached m_dZeroMinLog and m_dZeroMaxLog instead of the
 				// current minimum and maximum.
@@ -416,7 +417,7 @@ namespace Arction.LightningChartUltimate.Axes
 				return 0;
 			}
 
-			if(m_scaleType == Arction.LightningChartUltimate.ScaleType.Logarithmic)
+			if(m_scaleType == Arction.WinForms.Charting.ScaleType.Logarithmic)
 			{
 				var temp = (double) ((CalcLogValue(xValue) - this.m_dZeroMinLog) * (m_axisOwner.Width - 1 - m_axisOwner.m_viewXY.m_iMarginLeft - m_axisOwner.m_viewXY.m_iMarginRight) / (m_dZeroMaxLog - m_dZeroMinLog));
 				if(m_bReversed)
@@ -459,7 +460,7 @@ namespace Arction.LightningChartUltimate.Axes
 		{
 			// This overload does not check for a missing owner or view, so callers must have them
 			// set.
-			if(m_scaleType == Arction.LightningChartUltimate.ScaleType.Linear)
+			if(m_scaleType == Arction.WinForms.Charting.ScaleType.Linear)
 			{
 				double step = 0;
 				double range1 = xMax - xMin;
@@ -506,7 +507,7 @@ namespace Arction.LightningChartUltimate.Axes
 			int count = xValues.Length;
 			var xCoords = new float[count];
 
-			if(m_scaleType == Arction.LightningChartUltimate.ScaleType.Linear)
+			if(m_scaleType == Arction.WinForms.Charting.ScaleType.Linear)
 			{
 				double step = 0;
 				double range1 = xMax - xMin;
@@ -563,7 +564,7 @@ namespace Arction.LightningChartUltimate.Axes
 			double oldMax = m_dMaximum;
 			double oldMin = m_dMinimum;
 
-			Arction.LightningChartUltimate.Views.ViewXY.ViewXY view = m_axisOwner.m_viewXY;
+			Arction.WinForms.Charting.Views.ViewXY.ViewXY view = m_axisOwner.m_viewXY;
 			IList<SeriesBaseXY> series = view.GetSeriesOfAxisX(this);
 
 			//Find out min and max
@@ -906,7 +907,7 @@ namespace Arction.LightningChartUltimate.Axes
 							// A temporary axis with only the bar span is used to convert the side
 							// bar widths in pixels into axis units, so the outer bars are not
 							// clipped.
-							var tempAxis = new AxisX((Arction.LightningChartUltimate.Views.ViewXY.ViewXY) null);
+							var tempAxis = new AxisX((Arction.WinForms.Charting.Views.ViewXY.ViewXY) null);
 							tempAxis.m_dMinimum = minBar;
 							tempAxis.m_dMaximum = maxBar;
 							minBar -= view.PixelsToAxisRange(tempAxis, lowSideWidth, 0);
@@ -1788,7 +1789,7 @@ namespace Arction.LightningChartUltimate.Axes
 
 		internal double[] CalculateLabelsStuff(double displayMin, double displayMax, int rangeMode, int axisLength, ref string numberFormat, ref string timeFormat, ref string timeUnitName)
 		{
-			bool enforcedLogScale = m_scaleType == Arction.LightningChartUltimate.ScaleType.Logarithmic;
+			bool enforcedLogScale = m_scaleType == Arction.WinForms.Charting.ScaleType.Logarithmic;
 			double[] aCustomLabelTextPerAxis = null;
 
 			if(m_bAutoDivSpacing && !enforcedLogScale && !m_bCustomTicksEnabled)
@@ -1922,10 +1923,10 @@ namespace Arction.LightningChartUltimate.Axes
 		{
 			if(m_bZoomingEnabled)
 			{
-				var temp = m_owner as Arction.LightningChartUltimate.Views.ViewXY.ViewXY;
+				var temp = m_owner as Arction.WinForms.Charting.Views.ViewXY.ViewXY;
 
 				double range;
-				if(m_scaleType == Arction.LightningChartUltimate.ScaleType.Linear)
+				if(m_scaleType == Arction.WinForms.Charting.ScaleType.Linear)
 				{
 					range = m_dZoomingStartMax - m_dZoomingStartMin;
 				}
@@ -1955,7 +1956,7 @@ namespace Arction.LightningChartUltimate.Axes
 
 				double newPixelWidth = this.m_axisOwner.Width - temp.m_iMarginRight - temp.m_iMarginLeft - 2.0;
 
-				if(m_scaleType == Arction.LightningChartUltimate.ScaleType.Linear)
+				if(m_scaleType == Arction.WinForms.Charting.ScaleType.Linear)
 				{
 					double step = newPixelWidth / newRange;
 

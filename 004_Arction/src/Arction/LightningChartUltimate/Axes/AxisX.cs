@@ -1,4 +1,4 @@
-namespace Arction.LightningChartUltimate.Axes
+namespace Arction.WinForms.Charting.Axes
 {
     using System;
     using System.Collections.Generic;
@@ -6,14 +6,15 @@ namespace Arction.LightningChartUltimate.Axes
     using System.Drawing;
     using System.Runtime.Serialization;
     using System.Threading;
-    using Arction.LightningChartUltimate.SeriesXY;
-    using Arction.LightningChartUltimate.Titles;
+    using Arction.WinForms.Charting.SeriesXY;
+    using Arction.WinForms.Charting.Titles;
+    using Arction.RenderingDefinitions;
 
     /// <summary>
     /// X axis class.
     /// </summary>
     [Serializable]
-    [TypeConverter(typeof(Arction.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+    [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("X axis class.")]
     public partial class AxisX : AxisXYBase
     {
@@ -145,7 +146,7 @@ namespace Arction.LightningChartUltimate.Axes
         /// AxisX constructor.
         /// </summary>
         /// <param name="owner">View where this axis belongs.</param>
-        public AxisX(Arction.LightningChartUltimate.Views.ViewXY.ViewXY owner) : base(owner)
+        public AxisX(Arction.WinForms.Charting.Views.ViewXY.ViewXY owner) : base(owner)
         {
             Construct();
         }
@@ -203,7 +204,7 @@ namespace Arction.LightningChartUltimate.Axes
         /// </summary>
         protected virtual void CreateTitle()
         {
-            m_title = new Arction.LightningChartUltimate.Titles.AxisXTitle(this);			
+            m_title = new Arction.WinForms.Charting.Titles.AxisXTitle(this);			
             m_title.m_strTitleText = "Axis X";
             m_title.m_dAngle = 0;
             m_title.m_font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 12f, System.Drawing.FontStyle.Regular);
@@ -225,7 +226,7 @@ namespace Arction.LightningChartUltimate.Axes
         /// </summary>
         protected virtual void CreateUnits()
         {
-            m_units = new Arction.LightningChartUltimate.Titles.AxisXTitle(this);			
+            m_units = new Arction.WinForms.Charting.Titles.AxisXTitle(this);			
             m_units.m_strTitleText = "Second";
             m_units.m_dAngle = 0;
             m_units.m_bVisible = false;
@@ -429,7 +430,7 @@ namespace Arction.LightningChartUltimate.Axes
                 // Scrolling, stepping, sweeping and triggering all move the range linearly, so
                 // only None is accepted on a logarithmic scale; the check comes before the field
                 // is written, so a rejected value leaves the mode unchanged.
-                if ((value != XAxisScrollMode.None) && (m_scaleType == Arction.LightningChartUltimate.ScaleType.Logarithmic))
+                if ((value != XAxisScrollMode.None) && (m_scaleType == Arction.WinForms.Charting.ScaleType.Logarithmic))
                 {
                     throw new Exception("Unable to set Axis.ScrollMode to non-None value when Axis.ScaleType is logarithmic!");
                 }

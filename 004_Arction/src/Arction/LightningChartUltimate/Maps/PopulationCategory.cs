@@ -2,9 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting.TypeConverters;
 
-namespace Arction.LightningChartUltimate.Maps
+namespace Arction.WinForms.Charting.Maps
 {
 	/// <summary>
 	/// PopulationCategory.

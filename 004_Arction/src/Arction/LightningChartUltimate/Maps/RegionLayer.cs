@@ -1,13 +1,11 @@
 using System;
 using System.Drawing;
 using System.ComponentModel;
-using Arction.LightningChartUltimate;
-using Arction.LightningChartUltimate.TypeConverters;
-using Arction.LightningChartUltimate.Serialization;
-using Arction.LightningChartUltimate.AxisLayout;
+using Arction.WinForms.Charting;
+using Arction.WinForms.Charting.TypeConverters;
 using System.Diagnostics.CodeAnalysis;
 
-namespace Arction.LightningChartUltimate.Maps
+namespace Arction.WinForms.Charting.Maps
 {
 	/// <summary>
 	/// Represents layer which collects regions.

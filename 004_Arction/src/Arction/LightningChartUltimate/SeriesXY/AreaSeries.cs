@@ -3,16 +3,12 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 using System.IO;
-using Arction.LightningChartUltimate.TypeConverters;
-using Arction.LightningChartUltimate.Annotations;
-using Arction.LightningChartUltimate.Axes;
-using Arction.LightningChartUltimate.Views.ViewXY;
-using Arction.LightningChartUltimate.Internal.Drawing;
-using Arction.LightningChartUltimate.Databank;
-using Arction.LightningChartUltimate.Drawing.Interactivity;
-using Arction.LightningChartUltimate.Drawing.Shapes;
+using Arction.WinForms.Charting.TypeConverters;
+using Arction.WinForms.Charting.Annotations;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.Views.ViewXY;
 
-namespace Arction.LightningChartUltimate.SeriesXY
+namespace Arction.WinForms.Charting.SeriesXY
 {
 	/// <summary>
 	/// Area series.

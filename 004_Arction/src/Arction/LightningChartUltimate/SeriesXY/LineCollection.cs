@@ -4,12 +4,13 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-using Arction.LightningChartUltimate.Axes;
-using Arction.LightningChartUltimate.SeriesXY;
-using Arction.LightningChartUltimate.Titles;
-using Arction.LightningChartUltimate.Views.ViewXY;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.SeriesXY;
+using Arction.WinForms.Charting.Titles;
+using Arction.WinForms.Charting.Views.ViewXY;
+using Arction.RenderingDefinitions;
 
-namespace Arction.LightningChartUltimate.SeriesXY
+namespace Arction.WinForms.Charting.SeriesXY
 {
 	#region Line collection class
 	/// <summary>

@@ -1,8 +1,8 @@
 using A;
-using Arction.LightningChartUltimate.Axes;
-using Arction.LightningChartUltimate.EventMarkers;
-using Arction.LightningChartUltimate.TypeConverters;
-using Arction.LightningChartUltimate.Views.ViewXY;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.EventMarkers;
+using Arction.WinForms.Charting.TypeConverters;
+using Arction.WinForms.Charting.Views.ViewXY;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -11,8 +11,9 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows.Forms;
+using Arction.RenderingDefinitions;
 
-namespace Arction.LightningChartUltimate.SeriesXY
+namespace Arction.WinForms.Charting.SeriesXY
 {
     [Serializable]
     [Description("CandleStick series.")]

@@ -1,8 +1,8 @@
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting.TypeConverters;
 using System;
 using System.ComponentModel;
 
-namespace Arction.LightningChartUltimate.Titles
+namespace Arction.WinForms.Charting.Titles
 {
     /// <summary>
     /// Shared base for 3D series titles. MoveByMouse can only be read here.

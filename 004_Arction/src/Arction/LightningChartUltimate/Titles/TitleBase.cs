@@ -2,9 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
-namespace Arction.LightningChartUltimate.Titles
+namespace Arction.WinForms.Charting.Titles
 {
 	/// <summary>
 	/// Base class for titles.

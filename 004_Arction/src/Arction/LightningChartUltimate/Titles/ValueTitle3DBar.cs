@@ -1,8 +1,8 @@
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting.TypeConverters;
 using System;
 using System.ComponentModel;
 
-namespace Arction.LightningChartUltimate.Titles
+namespace Arction.WinForms.Charting.Titles
 {
     /// <summary>
     /// Value title for 3D bars. Text is read-only and not applicable here.

@@ -1,11 +1,12 @@
 using System;
 
-using Arction.LightningChartUltimate.Axes;
+using Arction.WinForms.Charting.Axes;
 using SharpDX;
+using Color = System.Drawing.Color;
 using System.Drawing;
 using System.ComponentModel;
 
-namespace Arction.LightningChartUltimate.Views.View3D
+namespace Arction.WinForms.Charting.Views.View3D
 {
     /// <summary>
     /// Wall in the YZ plane. Left and Right walls sit at opposite X ends of the view box, and any

@@ -1,13 +1,13 @@
 using System;
 
-using Arction.LightningChartUltimate;
-using Arction.LightningChartUltimate.Series3D;
-using Arction.LightningChartUltimate.Views.View2D;
+using Arction.WinForms.Charting;
+using Arction.WinForms.Charting.Series3D;
 using SharpDX;
 using System.ComponentModel;
 using System.Collections.Generic;
+using Arction.RenderingDefinitions;
 
-namespace Arction.LightningChartUltimate.Views.View3D
+namespace Arction.WinForms.Charting.Views.View3D
 {
     /// <summary>
     /// Mouse, wheel and multitouch settings for a 3D view, plus the auto-fit range search over its

@@ -1,10 +1,10 @@
-namespace Arction.LightningChartUltimate.Views.ViewPie3D
+namespace Arction.WinForms.Charting.Views.ViewPie3D
 {
 	using System;
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Runtime.Serialization;
-	using Arction.LightningChartUltimate.TypeConverters;
+	using Arction.WinForms.Charting.TypeConverters;
 	using SharpDX.Direct3D9;
 
 	/// <summary>

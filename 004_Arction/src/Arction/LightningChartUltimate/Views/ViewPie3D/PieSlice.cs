@@ -1,4 +1,4 @@
-namespace Arction.LightningChartUltimate.Views.ViewPie3D
+namespace Arction.WinForms.Charting.Views.ViewPie3D
 {
 	using System;
 	using System.Drawing;
@@ -6,9 +6,8 @@ namespace Arction.LightningChartUltimate.Views.ViewPie3D
 	using System.Windows.Forms;
 	using System.Runtime.Serialization;
 
-	using Arction.LightningChartUltimate.TypeConverters;
-	using Arction.LightningChartUltimate.Titles;
-	using Arction.LightningChartUltimate.Resources.Buffers_ViewPie;
+	using Arction.WinForms.Charting.TypeConverters;
+	using Arction.WinForms.Charting.Titles;
 	using SharpDX;
 	using Color = System.Drawing.Color;
 
@@ -105,7 +104,7 @@ namespace Arction.LightningChartUltimate.Views.ViewPie3D
 		[NonSerialized]
 		internal bool m_disableUpdateMesh;
 		[NonSerialized]
-		internal Arction.LightningChartUltimate.Resources.Buffers_ViewPie.PieArrayCollection m_arrayPies;
+		internal Arction.WinForms.Charting.Resources.Buffers_ViewPie.PieArrayCollection m_arrayPies;
 		[NonSerialized]
 		internal ClassDrawData m_drawData;
 		[NonSerialized]

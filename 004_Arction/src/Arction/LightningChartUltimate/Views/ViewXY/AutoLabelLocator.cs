@@ -4,13 +4,14 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Serialization;
 using System.Threading;
-using Arction.LightningChartUltimate;
-using Arction.LightningChartUltimate.Axes;
-using Arction.LightningChartUltimate.Titles;
-using Arction.LightningChartUltimate.TypeConverters;
-using Arction.LightningChartUltimate.SeriesXY;
+using Arction.WinForms.Charting;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.Titles;
+using Arction.WinForms.Charting.TypeConverters;
+using Arction.WinForms.Charting.SeriesXY;
+using Arction.RenderingDefinitions;
 
-namespace Arction.LightningChartUltimate.Views.ViewXY {
+namespace Arction.WinForms.Charting.Views.ViewXY {
 
 	/// <summary>
 	/// Automatic titles placement.
@@ -48,7 +49,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY {
 		/// Non movable data for title location automatization. Filled in during title location candidate calculation. 
 		/// </summary>
 		[NonSerialized]
-		Dictionary<Arction.LightningChartUltimate.SeriesXY.SeriesBaseXY, PointFloat[]> m_listNonMovableData;
+		Dictionary<Arction.WinForms.Charting.SeriesXY.SeriesBaseXY, PointFloat[]> m_listNonMovableData;
 
 		/// <summary>
 		/// Recalculate title locations.
@@ -216,7 +217,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY {
 		private void Init() {
 			this.m_listTitleLocationData = new List<SWITitleLocationData>(50);
 			this.m_listNonMovableRectData = new List<SWINonMovableRectangleData>(0);
-			this.m_listNonMovableData = new Dictionary<Arction.LightningChartUltimate.SeriesXY.SeriesBaseXY, PointFloat[]>(20);
+			this.m_listNonMovableData = new Dictionary<Arction.WinForms.Charting.SeriesXY.SeriesBaseXY, PointFloat[]>(20);
 		}
 
 		[OnDeserialized()]
@@ -798,14 +799,14 @@ namespace Arction.LightningChartUltimate.Views.ViewXY {
 					lock (data) {
 
 						// Find all non-movable lines
-						foreach (KeyValuePair<Arction.LightningChartUltimate.SeriesXY.SeriesBaseXY, PointFloat[]> dataSet in m_listNonMovableData) {
+						foreach (KeyValuePair<Arction.WinForms.Charting.SeriesXY.SeriesBaseXY, PointFloat[]> dataSet in m_listNonMovableData) {
 							// Here we are testing the locations of just the series data
 							if (this.m_bCheckSeriesDataOverlapping && data.m_listPointCoords != null && 1 < data.m_listPointCoords.Length) {
 								CutAwayIfOverlapsWithData(dataSet.Key, data, dataSet.Value);
 							}
 
 							if (this.m_bSearchCrossingPoint) {
-								foreach (KeyValuePair<Arction.LightningChartUltimate.SeriesXY.SeriesBaseXY, PointFloat[]> anothDataSet in m_listNonMovableData) {
+								foreach (KeyValuePair<Arction.WinForms.Charting.SeriesXY.SeriesBaseXY, PointFloat[]> anothDataSet in m_listNonMovableData) {
 									if (object.ReferenceEquals(dataSet.Key, anothDataSet.Key) == false) {
 										List<PointFloat> crossingPoints = CalculateDataCrossingPoints(dataSet.Value, anothDataSet.Value);
 										foreach (PointFloat point in crossingPoints) {

@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting.TypeConverters;
 
-namespace Arction.LightningChartUltimate.Views.ViewXY
+namespace Arction.WinForms.Charting.Views.ViewXY
 {
     /// <summary>
     /// Miniature pair of dimension lines with an X and a Y label. It is placed by the two

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 
-namespace Arction.LightningChartUltimate.Views.ViewXY
+namespace Arction.WinForms.Charting.Views.ViewXY
 {
    /// <summary>
    /// PersistentSeriesRenderingIntensityLayer. Allows to access intensity (power) values of series.
@@ -40,7 +40,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
       /// </summary>
       /// <param name="ownerView"></param>
       /// <param name="xAxis"></param>
-      public PersistentSeriesRenderingIntensityLayer(ViewXY ownerView, Arction.LightningChartUltimate.Axes.AxisX xAxis)
+      public PersistentSeriesRenderingIntensityLayer(ViewXY ownerView, Arction.WinForms.Charting.Axes.AxisX xAxis)
          : base(ownerView, xAxis)
       {
          Init();
@@ -172,15 +172,15 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
       /// Render series.
       /// </summary>
       /// <param name="seriesList"></param>
-      public PersistentRenderingResult RenderSeries(List<Arction.LightningChartUltimate.SeriesXY.PointLineSeriesBase> seriesList)
+      public PersistentRenderingResult RenderSeries(List<Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase> seriesList)
       {
          // When several series fail, the last result that is not Ok is returned.
          PersistentRenderingResult result = PersistentRenderingResult.Ok;
-         foreach (Arction.LightningChartUltimate.SeriesXY.PointLineSeriesBase pointLineSeriesBase in seriesList)
+         foreach (Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase pointLineSeriesBase in seriesList)
          {
             // Each series is rendered in its own call, one per list of one, instead of all in a
             // single pass.
-            List<Arction.LightningChartUltimate.SeriesXY.PointLineSeriesBase> list = new List<Arction.LightningChartUltimate.SeriesXY.PointLineSeriesBase>();
+            List<Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase> list = new List<Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase>();
             list.Add(pointLineSeriesBase);
             PersistentRenderingResult renderingResult = DoRenderSeries(list);
             if (renderingResult != PersistentRenderingResult.Ok)

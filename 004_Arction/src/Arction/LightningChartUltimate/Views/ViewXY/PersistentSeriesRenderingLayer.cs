@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-namespace Arction.LightningChartUltimate.Views.ViewXY
+namespace Arction.WinForms.Charting.Views.ViewXY
 {
    /// <summary>
    /// PersistentSeriesRenderingLayer class.
@@ -27,7 +27,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
       /// </summary>
       /// <param name="ownerView"></param>
       /// <param name="xAxis"></param>
-      public PersistentSeriesRenderingLayer(ViewXY ownerView, Arction.LightningChartUltimate.Axes.AxisX xAxis)
+      public PersistentSeriesRenderingLayer(ViewXY ownerView, Arction.WinForms.Charting.Axes.AxisX xAxis)
          : base(ownerView, xAxis)
       {
          // The render target is created at once, so a new layer can be drawn into before any
@@ -76,7 +76,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
       /// </summary>
       /// <param name="seriesList"></param>
       /// <returns></returns>
-      public PersistentRenderingResult RenderSeries(List<Arction.LightningChartUltimate.SeriesXY.PointLineSeriesBase> seriesList)
+      public PersistentRenderingResult RenderSeries(List<Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase> seriesList)
       {
          return DoRenderSeries(seriesList);
       }

@@ -6,11 +6,11 @@ using System.IO;
 using System.ComponentModel;
 
 using SharpDX.Direct3D9;
-using Arction.LightningChartUltimate.SeriesXY;
+using Arction.WinForms.Charting.SeriesXY;
 using System.Windows.Forms;
-using Arction.LightningChartUltimate.Axes;
+using Arction.WinForms.Charting.Axes;
 
-namespace Arction.LightningChartUltimate.Views.ViewXY
+namespace Arction.WinForms.Charting.Views.ViewXY
 {
     /// <summary>
     /// Keeps series drawn into a render texture sized to the owner's client area. Each RenderSeries
@@ -229,9 +229,9 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
                     // for the layer's X axis only, then presented.
                     m_viewXY.m_ownerNode.DEngine_PreparePresent_DoForAllViews(this);
 
-                    List<Arction.LightningChartUltimate.SeriesXY.PointLineSeriesBase> allSeries = new List<Arction.LightningChartUltimate.SeriesXY.PointLineSeriesBase>();
+                    List<Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase> allSeries = new List<Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase>();
 
-                    foreach (Arction.LightningChartUltimate.SeriesXY.PointLineSeriesBase s in listSeries)
+                    foreach (Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase s in listSeries)
                     {
                         // Series on another X axis are not drawn into this layer.
                         if (s.m_xaxis == this.m_axisX)

@@ -2,7 +2,7 @@ using System;
 using System.Xml.Serialization;
 using System.ComponentModel;
 
-namespace Arction.LightningChartUltimate.Views.ViewXY
+namespace Arction.WinForms.Charting.Views.ViewXY
 {
 	/// <summary>
 	/// The [Serializable] attribute is paired with OnDeserialized below to restore node owners
