@@ -15,6 +15,7 @@ using Arction.Licensing;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.ViewXY;
+using Light3D = Arction.WinForms.Charting.Views.View3D.Light3D;
 
 #pragma warning disable 1591
 

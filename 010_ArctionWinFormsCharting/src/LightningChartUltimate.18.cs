@@ -17,6 +17,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using Light3D = Arction.RenderingDefinitions.Light3D;
 
 namespace Arction.WinForms.Charting
 {

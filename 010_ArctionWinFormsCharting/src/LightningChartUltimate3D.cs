@@ -12,6 +12,7 @@ using Arction.RenderingDefinitions;
 
 using SharpDX.Mathematics.Interop;
 using SharpDX;
+using Light3D = Arction.RenderingDefinitions.Light3D;
 
 
 namespace Arction.WinForms.Charting

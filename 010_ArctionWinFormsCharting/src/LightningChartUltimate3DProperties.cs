@@ -17,8 +17,8 @@ namespace Arction.WinForms.Charting
 using System.ComponentModel.Composition;
 using System.Xml.Serialization;
     using Arction.WinForms.Charting.Annotations;
-    using Arction.RenderingDefinitions;
     using Arction.RenderingEngine;
+    using Arction.RenderingDefinitions;
 
 	using A = Arction.WinForms.Charting;
 	

@@ -9,6 +9,7 @@ using System.Drawing.Imaging;
 using System.Runtime.Serialization;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.RenderingDefinitions;
+using PixelFormat = System.Drawing.Imaging.PixelFormat;
 #endregion
 
 namespace Arction.WinForms.Charting

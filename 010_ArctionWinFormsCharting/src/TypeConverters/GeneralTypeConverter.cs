@@ -1,5 +1,3 @@
-using System;
-using System.ComponentModel;
 
 namespace Arction.WinForms.Charting.TypeConverters
 {

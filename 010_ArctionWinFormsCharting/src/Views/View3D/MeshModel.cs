@@ -8,8 +8,8 @@ using Arction.RenderingEngine;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
 using SharpDX;
-using Color = System.Drawing.Color;
 using Arction.RenderingDefinitions;
+using Color = System.Drawing.Color;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {

@@ -8,6 +8,7 @@ using Arction.WinForms.Charting.TypeConverters;
 using Arction.RenderingEngine;
 using SharpDX;
 using Arction.RenderingDefinitions;
+using Matrix = SharpDX.Matrix;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using Light3D = Arction.WinForms.Charting.Views.View3D.Light3D;
 
 namespace Arction.WinForms.Charting.Views.ViewPie3D
 {
