@@ -5,6 +5,7 @@ using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Views.ViewXY;
+using Arction.WinForms.Charting.Views;
 
 namespace Arction.WinForms.Charting 
 {

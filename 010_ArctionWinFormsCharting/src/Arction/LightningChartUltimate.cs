@@ -5,6 +5,8 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Runtime.Serialization.Formatters;
 using System.Runtime.CompilerServices;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.Views;
 #pragma warning disable 0618
 
 namespace Arction

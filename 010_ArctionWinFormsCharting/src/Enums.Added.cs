@@ -1,0 +1,1404 @@
+// Enums of the chart that the tree uses and declares nowhere, written for this build from their uses: one member
+// per name the code uses, in the order the code first uses them (None/Off first where used, the default).
+namespace Arction.WinForms.Charting
+{
+    public enum ActiveMouseButtons
+    {
+        None,
+        Left,
+    }
+
+    public enum ActiveView
+    {
+        ViewXY,
+        ViewPolar,
+        ViewSmith,
+        View3D,
+        ViewPie3D,
+    }
+
+    public enum AlignmentHorizontal
+    {
+        Right,
+        Center,
+        Left,
+    }
+
+    public enum AlignmentInSegmentGap
+    {
+        Center,
+        Near,
+    }
+
+    public enum AlignmentInVerticalMargin
+    {
+        Left,
+        Center,
+        Right,
+    }
+
+    public enum AlignmentPie3DTitle
+    {
+        Center,
+        Outside,
+    }
+
+    public enum AlignmentVertical
+    {
+        Bottom,
+        Center,
+        Top,
+    }
+
+    public enum AngularUnits
+    {
+        Degrees,
+        Gradians,
+        Radians,
+    }
+
+    public enum Annotation3DSizing
+    {
+        Automatic,
+        ScreenCoordinates,
+    }
+
+    public enum AnnotationRoundSizing
+    {
+        Automatic,
+        ScreenCoordinates,
+    }
+
+    public enum AspectRatioSetting
+    {
+        None,
+    }
+
+    public enum AxisDragMode
+    {
+        None,
+        ScrollAxis,
+        RotateAxis,
+        ScaleMin,
+        ScaleMax,
+    }
+
+    public enum AxisMouseOverState
+    {
+        None,
+        ScaleNibMin,
+        ScaleNibMax,
+        AmplitudeAxis,
+        AngularAxis,
+    }
+
+    public enum AxisOrientationPlane3D
+    {
+        XY,
+        XZ,
+    }
+
+    public enum AxisScaleType
+    {
+        Linear,
+    }
+
+    public enum AxisScaleType3D
+    {
+        Linear,
+    }
+
+    public enum AxisStyle
+    {
+        Default,
+    }
+
+    public enum AxisTitleMouseHighlight
+    {
+        None,
+    }
+
+    public enum AxisValuesAssignment
+    {
+        Value,
+    }
+
+    public enum BarStacking
+    {
+        NonStacked,
+    }
+
+    public enum BarsStackingMode
+    {
+        None,
+    }
+
+    public enum BitmapLayout
+    {
+        RotateShow,
+    }
+
+    public enum BuildInfo
+    {
+        Revision,
+    }
+
+    public enum CategorizePie3DBy
+    {
+        None,
+    }
+
+    public enum CategorizePolarBy
+    {
+        None,
+    }
+
+    public enum CategorizeSurface3D
+    {
+        None,
+    }
+
+    public enum ChangeAffects_Code_XY
+    {
+        ApplyValueToLayout_AxisX_Y,
+        AddOrRemove_YAxisParams_ToConstraints,
+    }
+
+    public enum ChangeFlagKind
+    {
+        ViewGraphics,
+        ViewAreaAndGraphics,
+    }
+
+    public enum ChangeFlags
+    {
+        None,
+        Visual,
+        Geometry,
+    }
+
+    public enum ChartDataChanged
+    {
+        SeriesPropertyChanged,
+        SeriesPointValuesChanged,
+    }
+
+    public enum ChartMouseButton
+    {
+        Left,
+    }
+
+    public enum ChartNodeType
+    {
+        FontAxisTitleY,
+        FontBarTitle,
+        FontGraphTitle,
+        FontEventMarkerTitle,
+        FontLegendBoxItemTitle,
+        MiniScaleTitle,
+        FontOverlayElementTitle,
+        FontPolygonSeriesTitle,
+    }
+
+    public enum ChartType
+    {
+        ViewXY,
+        Graph,
+    }
+
+    public enum ColorGradientFillType
+    {
+        LinearWithEndColor,
+    }
+
+    public enum ColorSliderType
+    {
+        None,
+    }
+
+    public enum ColorStyleTTVPolar
+    {
+        Series,
+    }
+
+    public enum ColorStyles
+    {
+        SingleColor,
+    }
+
+    public enum ContourLineStyle
+    {
+        None,
+    }
+
+    public enum CustomUsage
+    {
+        TitleReservedBarSeriesValue,
+        TitleReservedBarSeriesTitle,
+    }
+
+    public enum DataArrayType
+    {
+        Grid,
+        Cursor,
+    }
+
+    public enum DefaultFontType
+    {
+        LegendBoxSeriesTitle,
+        LegendBoxUnits,
+        LegendBoxValue,
+    }
+
+    public enum DipConversionMode
+    {
+        Default,
+    }
+
+    public enum DirtySourceType
+    {
+        Axis,
+        Property,
+        All,
+    }
+
+    public enum DrawingPath
+    {
+        ViewPath,
+        SecondaryPath,
+    }
+
+    public enum EventArgsData
+    {
+        EmptyData,
+        NoFullLegendBoxReinit,
+        WidgetCausingFullLegendBoxReinit,
+        PolygonSeriesEvent,
+    }
+
+    public enum FreeformPointLineSeriesPointsType
+    {
+        OnlyPoints,
+    }
+
+    public enum GPDestination
+    {
+        Screen,
+    }
+
+    public enum GraphicsType
+    {
+        Triangles,
+    }
+
+    public enum GridAxis
+    {
+        Primary,
+        Secondary,
+    }
+
+    public enum GridLineSource
+    {
+        Normal,
+        Custom,
+        Both,
+    }
+
+    public enum GridTypeSmith
+    {
+        Distance,
+        TickCount,
+        DivCount,
+    }
+
+    public enum GridVisibilityOrder
+    {
+        FrontOfSeries,
+        BehindSeries,
+        BehindSeriesExceptScaleSweep,
+        BackOfSeries,
+    }
+
+    public enum HighlightManner
+    {
+        None,
+    }
+
+    public enum HighlightStateSource
+    {
+        UserSet,
+        LegendBox,
+        MouseHover,
+    }
+
+    public enum HintsVisible
+    {
+        Always,
+        DesignTime,
+    }
+
+    public enum HorizontalScrollBarAlignment
+    {
+        BelowGraph,
+        AboveGraph,
+    }
+
+    public enum ImageFileFormat
+    {
+        Bmp,
+    }
+
+    public enum ImageSmoothingFilter
+    {
+        None,
+    }
+
+    public enum ImageType
+    {
+        Raster,
+    }
+
+    public enum IntensityGridValuesDataOrder
+    {
+        ColumnsRows,
+        RowsColumns,
+    }
+
+    public enum IntensityRenderMode
+    {
+        Default,
+        PixelUniform,
+        PixelGradient,
+        SurfacePoints,
+        SurfacePointsColorZones,
+        SurfacePointsPalettedZones,
+        SurfacePointsCross,
+        SurfacePointsCrossColorZones,
+        SurfacePointsCrossPalettedZones,
+        PalettedGradient,
+        PalettedGradientColorZones,
+        PalettedGradientPalettedZones,
+        PalettedUniform,
+        PalettedUniformColorZones,
+        PalettedUniformPalettedZones,
+        Toned,
+        TonedColorZones,
+        TonedPalettedZones,
+        NoFill,
+        NoFillColorZones,
+        NoFillPalettedZones,
+    }
+
+    public enum InternalChangeEventMask
+    {
+        ChangeIntensitySeriesDataRange,
+    }
+
+    public enum InvertAngleDirections
+    {
+        AmplitudeAxisOrder,
+    }
+
+    public enum ItemMouseCopy
+    {
+        Over,
+        NotOver,
+        Auto,
+    }
+
+    public enum JoinStyle
+    {
+        Mitered,
+    }
+
+    public enum KeyModifier
+    {
+        None,
+    }
+
+    public enum LatitudePostfix
+    {
+        N,
+    }
+
+    public enum LegendBox3DCategorization
+    {
+        None,
+        SeriesType,
+    }
+
+    public enum LegendBoxCategorization
+    {
+        None,
+        SeriesType,
+        YAxes,
+    }
+
+    public enum LegendBoxLayout
+    {
+        HorizontalRowSpan,
+        Horizontal,
+        VerticalColumnSpan,
+        Vertical,
+        HorizontalRowWrap,
+        HorizontalLine,
+    }
+
+    public enum LegendBoxPosition
+    {
+        TopLeft,
+        TopCenter,
+        TopRight,
+        BottomLeft,
+        BottomCenter,
+        BottomRight,
+        LeftCenter,
+        GraphLeftMarginCenter,
+        RightCenter,
+        GraphRightMarginCenter,
+        GraphTopLeft,
+        GraphTopCenter,
+        GraphTopRight,
+        GraphBottomLeft,
+        GraphBottomCenter,
+        GraphBottomRight,
+        Manual,
+    }
+
+    public enum LegendBoxPositionXY
+    {
+        BottomCenter,
+        BottomLeft,
+        BottomRight,
+        SegmentBottomCenter,
+        SegmentBottomLeft,
+        SegmentBottomRight,
+        SegmentLeftMarginCenter,
+        SegmentRightMarginCenter,
+        SegmentTopCenter,
+        SegmentTopLeft,
+        SegmentTopRight,
+        LeftCenter,
+        Manual,
+        RightCenter,
+        TopCenter,
+        TopLeft,
+        TopRight,
+    }
+
+    public enum LightedSide
+    {
+        Front,
+        Back,
+    }
+
+    public enum LightedSurfaceSide
+    {
+        Top,
+        Bottom,
+    }
+
+    public enum LightingScheme
+    {
+        Default,
+        DarkPointOfLightAndDirectionalFromCamera,
+        DirectionalFromCamera,
+        DiscoCMY,
+        DiscoRGB,
+    }
+
+    public enum LineAntiAliasingType
+    {
+        QLAA,
+        ALAA,
+    }
+
+    public enum LineCapMode
+    {
+        Round,
+        Flat,
+    }
+
+    public enum LineJoinStyle
+    {
+        Miter,
+    }
+
+    public enum LineSeriesCoordinateSolveStatus
+    {
+        Success,
+    }
+
+    public enum LineSeriesSolveStatus
+    {
+        NoPointsFound,
+        OK,
+    }
+
+    public enum LineWidthScaling
+    {
+        None,
+    }
+
+    public enum LogLabelsType
+    {
+        Regular,
+        Log10Exponential,
+        LogE_MultiplesOfNeper,
+    }
+
+    public enum LongitudePostfix
+    {
+        E,
+    }
+
+    public enum MapTypes
+    {
+        None,
+    }
+
+    public enum MeshModelRenderingOrder
+    {
+        BeforeSeries,
+        AfterSeries,
+    }
+
+    public enum MouseActionSorce
+    {
+        Control,
+    }
+
+    public enum MouseButtonAction
+    {
+        None,
+        Zoom,
+        Pan,
+    }
+
+    public enum MouseButtonAction3D
+    {
+        None,
+        Rotate,
+        Pan,
+        PanPrimaryXY,
+        PanPrimaryXZ,
+        PanPrimaryYZ,
+        ZoomXY,
+        ZoomXZ,
+        ZoomYZ,
+        ZoomX,
+        ZoomY,
+        ZoomZ,
+    }
+
+    public enum MouseButtonAction3DPie
+    {
+        Rotate,
+        Pan,
+    }
+
+    public enum MouseCoordinateSpace
+    {
+        Screen,
+        World,
+    }
+
+    public enum MouseDetectionCircle
+    {
+        Off,
+    }
+
+    public enum MouseDownReasonX
+    {
+        RightButtonFlippedZooming,
+        RectangleZooming,
+    }
+
+    public enum MouseEventOverlapCheck3D
+    {
+        IgnoreOverlap,
+        CheckOverlappingItems,
+        DoNotCheck,
+    }
+
+    public enum MouseEventType
+    {
+        None,
+        Moved,
+        Clicked,
+        DoubleClicked,
+        Up,
+        WheelScrolled,
+        Down,
+        ButtonDown,
+        Move,
+        MouseDown,
+        LeftDown,
+        DragMouse,
+        MouseMove,
+    }
+
+    public enum MouseFocusStatus
+    {
+        Nothing,
+    }
+
+    public enum MouseHighlight
+    {
+        None,
+    }
+
+    public enum MouseHighlightStyle
+    {
+        None,
+    }
+
+    public enum MouseInputSource
+    {
+        Item,
+    }
+
+    public enum MouseInteractionModePolar
+    {
+        None,
+    }
+
+    public enum MouseItemState
+    {
+        Idle,
+    }
+
+    public enum MouseOverHighlight
+    {
+        None,
+        Blink,
+        Simple,
+        NoHighlight,
+        Series,
+    }
+
+    public enum MouseOverPointHighlight
+    {
+        None,
+    }
+
+    public enum MouseState
+    {
+        OutSide,
+    }
+
+    public enum MouseWheelZooming
+    {
+        None,
+        HorizontalAndVertical,
+        Horizontal,
+        Vertical,
+    }
+
+    public enum MovementDimension
+    {
+        X,
+        Y,
+        Z,
+    }
+
+    public enum MultiTouchZoomDirection
+    {
+        Rails,
+        XAxis,
+        YAxis,
+        Free,
+    }
+
+    public enum NotifyID
+    {
+        General,
+    }
+
+    public enum OrderChangeAction
+    {
+        BringToFront,
+        MoveBack,
+        MoveFront,
+        SendToBack,
+    }
+
+    public enum OrientationModes
+    {
+        ZXY_Extrinsic,
+        XYZ_Mixed,
+    }
+
+    public enum PaletteType
+    {
+        Gradient,
+        FixedSteps,
+        Uniform,
+        Solid,
+    }
+
+    public enum PaletteWireframeType
+    {
+        None,
+    }
+
+    public enum PanDirection
+    {
+        Both,
+        Horizontal,
+        Vertical,
+    }
+
+    public enum PersistentRenderingResult
+    {
+        Ok,
+        InvalidXAxis,
+        InvalidOwnerView,
+    }
+
+    public enum PieCustomizations
+    {
+        LayoutingRelatedProperties,
+    }
+
+    public enum PieStyle3D
+    {
+        Donut,
+        Pie,
+    }
+
+    public enum PieTitleStyle
+    {
+        Values,
+        Percents,
+        Titles,
+    }
+
+    public enum PlaneXAxis3D
+    {
+        XY,
+    }
+
+    public enum PlaneYAxis3D
+    {
+        XY,
+    }
+
+    public enum PlaneZAxis3D
+    {
+        YZ,
+        XZ,
+    }
+
+    public enum PointsRenderOptimization
+    {
+        None,
+        LotsOfPixels,
+        Pixels,
+    }
+
+    public enum PointsRenderOptimization3D
+    {
+        None,
+        Pixels,
+    }
+
+    public enum PointsType
+    {
+        XY,
+        ErrorPoints,
+        Original,
+        PointsArray,
+        PointsOriginal,
+        Points,
+    }
+
+    public enum PointsType3D
+    {
+        CompactPointsColor,
+        CompactPoints,
+        Points,
+    }
+
+    public enum PolarAxisRotateAction
+    {
+        None,
+        Rotate,
+        RotateAll,
+    }
+
+    public enum PolarColorStyle
+    {
+        LineStyle,
+        PalettedByAmplitude,
+        PalettedByAngle,
+        PalettedByValue,
+    }
+
+    public enum PolarLegendBoxCategorization
+    {
+        None,
+        SeriesType,
+        Axes,
+    }
+
+    public enum PolygonTitleAlignmentHorizontal
+    {
+        Left,
+        Right,
+        Center,
+        CenterOfGravity,
+    }
+
+    public enum PolygonTitleAlignmentVertical
+    {
+        Top,
+        Bottom,
+        Center,
+        CenterOfGravity,
+    }
+
+    public enum PredefinedCamera
+    {
+        Default,
+        TopOrthographicXZ,
+        TopOrthographicZX,
+        UnderOrthographicXZ,
+        UnderOrthographicZX,
+        FrontOrthographic,
+        BackOrthographic,
+        LeftOrthographic,
+        RightOrthographic,
+        TopPerspectiveXZ,
+        TopPerspectiveZX,
+        UnderPerspectiveXZ,
+        UnderPerspectiveZX,
+        FrontPerspective,
+        BackPerspective,
+        LeftPerspective,
+        RightPerspective,
+        PiePerspective,
+    }
+
+    public enum ProjectionType
+    {
+        OrthographicLegacy,
+        Orthographic,
+        Perspective,
+    }
+
+    public enum PropertyFlags
+    {
+        ChartAppearance,
+    }
+
+    public enum PropertyTransferEventFlags
+    {
+        None,
+        LayoutImpact,
+        ToViewDirty,
+    }
+
+    public enum RectFillStyle
+    {
+        None,
+        ColorOnly,
+        Bitmap,
+        NoFill,
+        Transparent,
+    }
+
+    public enum RectangleZoomDirection
+    {
+        Both,
+        Horizontal,
+        Vertical,
+    }
+
+    public enum RectangleZoomMode
+    {
+        HorizontalAndVertical,
+        Horizontal,
+        Vertical,
+        AboutXYZoomOrigin,
+        AboutXAxisZoomOrigin,
+        AboutYAxisZoomOrigin,
+    }
+
+    public enum Regression
+    {
+        None,
+        LineFit,
+        PolynomialFit,
+    }
+
+    public enum RenderDataInvalidation
+    {
+        Default,
+        Release,
+        Selection,
+        Text,
+    }
+
+    public enum RenderDestination
+    {
+        Printer,
+        LC,
+        TM,
+    }
+
+    public enum RenderDeviceChangeState
+    {
+        Inactive,
+        Active,
+    }
+
+    public enum RenderOptionsState
+    {
+        Current,
+    }
+
+    public enum RenderingDeviceState
+    {
+        InvalidRendererDevice,
+        RecreateRenderingDevice,
+        ValidRenderingDevice,
+    }
+
+    public enum RightToLeftZoomAction3D
+    {
+        None,
+        ZoomOut,
+    }
+
+    public enum RightToLeftZoomActionXY
+    {
+        None,
+        ZoomToFit,
+        PopFromZoomStack,
+        RectangleZoomIn,
+        ZoomOut,
+        RevertAxisRanges,
+    }
+
+    public enum RoundGridTickmarkLocation
+    {
+        Outside,
+        Inside,
+    }
+
+    public enum SampleFormat
+    {
+        DoubleFloat,
+        Single,
+    }
+
+    public enum ScaleBreakStyle
+    {
+        Off,
+        Hidden,
+        NoVisibleStyle,
+    }
+
+    public enum ScaleMultipleFlags
+    {
+        Allow2,
+        Allow5,
+        Multiple1,
+        Multiple2,
+        AllMultiples,
+    }
+
+    public enum ScaleType
+    {
+        Linear,
+        Logarithmic,
+    }
+
+    public enum ScalingContinuation
+    {
+        Default,
+    }
+
+    public enum ScrollBarAppearance
+    {
+        Hidden,
+    }
+
+    public enum ScrollBarScrollType
+    {
+        SmallDecrement,
+        SmallIncrement,
+        ScrollDrag,
+        LargeDecrement,
+        LargeIncrement,
+        MouseWheelDecrement,
+        MouseWheelIncrement,
+    }
+
+    public enum ScrollButtonStyle
+    {
+        Oval,
+        Rectangle,
+    }
+
+    public enum SelectDirection
+    {
+        Undefined,
+        Forward,
+        Backward,
+    }
+
+    public enum SeparatorCSV
+    {
+        Semicolon,
+        Comma,
+        Auto,
+    }
+
+    public enum SeriesColorStyle
+    {
+        UseSerieColor,
+    }
+
+    public enum SeriesEventMarkerHorizontalPosition
+    {
+        AtXValue,
+        SnapToPoints,
+    }
+
+    public enum SeriesEventMarkerVerticalPosition
+    {
+        AtYValue,
+        TrackSeries,
+        ZeroLevel,
+        YAxisTop,
+        YAxisCenter,
+        YAxisBottom,
+    }
+
+    public enum SeriesMarkerPointShape
+    {
+        Bitmap,
+        Circle,
+        Cross,
+        CrossAim,
+        Flag,
+        FlagLightning,
+        HollowActiveSideband,
+        HollowBasic,
+        HollowBasicActive,
+        HollowHarmonic,
+        HollowSideband,
+        HollowTailed,
+        HollowTailedActive,
+        HollowYAxis,
+        HollowYAxisActive,
+        Rectangle,
+        Triangle,
+    }
+
+    public enum SeriesPropertyFlags
+    {
+        ShadingStyle,
+        WireframeStyle,
+        FillStyle,
+    }
+
+    public enum SetDirtyFlagType
+    {
+        View,
+    }
+
+    public enum SmithCircleType
+    {
+        Circular,
+        Linear,
+    }
+
+    public enum SolveResult
+    {
+        Ok,
+    }
+
+    public enum StockStyle
+    {
+        Default,
+        Bars,
+        CandleStick,
+        OptimizedCandleStick,
+        Candlestick,
+        Bar,
+    }
+
+    public enum StretchMode
+    {
+        None,
+    }
+
+    public enum Strings3D
+    {
+        DrawingOfAnn3DIsNot3DViewMessage,
+    }
+
+    public enum SurfaceShadeStyle
+    {
+        Waterfall,
+    }
+
+    public enum SurfaceWireframeType3D
+    {
+        None,
+        Dots,
+        DotsPalettedByValue,
+        DotsSourcePointColored,
+        Wireframe,
+        WireframePalettedByValue,
+        WireframeSourcePointColored,
+        WireframePalettedByY,
+        DotsPalettedByY,
+        Surface,
+    }
+
+    public enum TargetCrossHair
+    {
+        Off,
+        Auto,
+        On,
+    }
+
+    public enum TargetImageFormat
+    {
+        Bmp,
+    }
+
+    public enum TextBoxOverride
+    {
+        AutoSizePadding,
+    }
+
+    public enum TextHighlight
+    {
+        None,
+    }
+
+    public enum TextShadowStyle
+    {
+        Off,
+        DropShadow,
+        HighContrast,
+        None,
+    }
+
+    public enum TextureWrapMode
+    {
+        Border,
+    }
+
+    public enum TitleAutoPlacement
+    {
+        None,
+        Custom,
+        AutoLocked,
+        AutoUnlocked,
+        Manual,
+    }
+
+    public enum TitleKind
+    {
+        AxisTitle,
+        AxisUnits,
+    }
+
+    public enum TriggeringEdge
+    {
+        Rising,
+        RisingEdge,
+        Raising,
+    }
+
+    public enum TriggeringSeriesType
+    {
+        SampleDataSeries,
+        PointLineSeries,
+    }
+
+    public enum UIElementMouseState
+    {
+        NormalNoMouse,
+    }
+
+    public enum UpdateMode
+    {
+        Normal,
+    }
+
+    public enum UpdateNotifications
+    {
+        FullUpdate,
+    }
+
+    public enum UserFriendlyScaleCalcCondition
+    {
+        GreaterThan,
+        NearestSmaller,
+        Nearest,
+    }
+
+    public enum VerticalDirection
+    {
+        Up,
+        Center,
+        Top,
+    }
+
+    public enum VerticalScrollBarAlignment
+    {
+        LeftToGraph,
+        RightToGraph,
+        GraphCenter,
+    }
+
+    public enum View3DDirtyFlags
+    {
+        Dimensions,
+    }
+
+    public enum ViewAspectRatio
+    {
+        Off,
+        Manual,
+        AutoLatitude,
+        None,
+    }
+
+    public enum ViewChange
+    {
+        VisualObjectSizeOrLocation,
+        Render,
+    }
+
+    public enum ViewEventIDs
+    {
+        DataUpdated,
+        PropertyChanged,
+    }
+
+    public enum WallGridStripYZ
+    {
+        Both,
+    }
+
+    public enum WallGridStrips
+    {
+        True,
+        XAxis,
+        YAxis,
+    }
+
+    public enum WallType
+    {
+        Left,
+        Right,
+        Bottom,
+        Top,
+        Back,
+        Front,
+    }
+
+    public enum WaterfallContourLineType
+    {
+        FastPalettedZones,
+        FastColorZones,
+    }
+
+    public enum WireframeStyle
+    {
+        None,
+    }
+
+    public enum WireframeType
+    {
+        None,
+    }
+
+    public enum XAxisExplicitAutoPlacementSide
+    {
+        Bottom,
+        Top,
+    }
+
+    public enum XAxisScrollMode
+    {
+        None,
+        Scrolling,
+        Triggering,
+        Sweeping,
+        Stepping,
+    }
+
+    public enum XAxisTitleAlignmentHorizontal
+    {
+        Center,
+        Right,
+        Left,
+    }
+
+    public enum XYAxisGridStrips
+    {
+        None,
+        X,
+        Both,
+        Y,
+    }
+
+    public enum YAxesLayout
+    {
+        Layered,
+        Segmented,
+        Stacked,
+    }
+
+    public enum YAxisExplicitAutoPlacementSide
+    {
+        Right,
+        Left,
+    }
+
+    public enum YAxisTitleAlignmentHorizontal
+    {
+        Left,
+        Center,
+        Right,
+    }
+
+    public enum YAxisTitleAlignmentVertical
+    {
+        Top,
+        Center,
+        Bottom,
+    }
+
+    public enum ZoomArea3D
+    {
+        DataAndLabelsArea,
+    }
+
+    public enum ZoomAreaRound
+    {
+        LabelsArea,
+    }
+
+    public enum ZoomPanStateXY
+    {
+        Panning,
+    }
+
+    public enum ZoomPanStates
+    {
+        None,
+        RectangleZooming,
+        Zoom,
+        Pan,
+    }
+}
