@@ -7,6 +7,7 @@ using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
 using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Extensions;
+using ChartInternals;
 using RenderPointFloat = Arction.RenderingDefinitions.PointFloat;
 
 namespace Arction.WinForms.Charting

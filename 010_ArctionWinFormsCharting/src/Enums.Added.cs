@@ -940,13 +940,6 @@ namespace Arction.WinForms.Charting
         Text,
     }
 
-    public enum RenderDestination
-    {
-        Printer,
-        LC,
-        TM,
-    }
-
     public enum RenderDeviceChangeState
     {
         Inactive,
@@ -1400,5 +1393,59 @@ namespace Arction.WinForms.Charting
         RectangleZooming,
         Zoom,
         Pan,
+    }
+
+    public enum MessageType
+    {
+        DrawingOfImageFailed,
+        InvalidPropertySetting,
+        SaveToFileFailed,
+        InvalidOwnerViewForItem,
+        InvalidAxisIndexForSeries,
+        InvalidLogAxisOperation,
+        DisposedObjectAction,
+        ObjectDestructed,
+        ArgumentInvalid,
+        ParentSharingError,
+        MissingImplementation,
+        NullReference,
+        LicensingError,
+        CancelSVGRendering,
+        RenderDeviceCreateFailed,
+        ShaderLoadingFailed,
+        MemoryAllocationError,
+        EngineReinitialization,
+        Unknown,
+        EventSystemError,
+        InvalidSegmentForYAxis,
+        InvalidSeriesResolverDataWithSeriesEventMarker,
+        SeriesIsNotTrackable,
+        SampleFormatMismatch,
+        DataPointTypeMismatch,
+        VolumeModelNotFound,
+        FrontBufferAvailable,
+        FrontBufferNotAvailable,
+        CopyToClipboardFailed,
+        PerformanceWarning,
+        ShaderModel3NotSupported,
+        BeginUpdateEndUpdateCallCountMismatch,
+        InvalidSaveFileFormat,
+        AssemblyNotFound,
+        DataBindingCollectionMisuse,
+        VolumeModelError,
+        RenderDeviceIsLost,
+        RenderInvalidCall,
+        TextureCreateError,
+        SharpDXBufferCreationError,
+        RequirementsNotMet,
+        ResourceHandlingError,
+        ImagePresentationTimeout,
+        RenderingDeviceBlacklisted,
+        MissingRenderDevice,
+        EngineMessage,
+        LoadingFromFileFailed,
+        CantCompleteOperation,
+        CameraPositioningFailed,
+        ProblematicCameraOrientation,
     }
 }

@@ -7,6 +7,7 @@ using System.Drawing.Imaging;
 
 using Arction.RenderingDefinitions;
 using SharpDX;
+using Arction.RenderingEngine;
 using Color = System.Drawing.Color;
 using RectangleF = System.Drawing.RectangleF;
 using Point = System.Drawing.Point;

@@ -9,6 +9,7 @@ using Arction.WinForms.Charting.SeriesRound;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views.ViewRound;
 using Arction.WinForms.Charting.Views.ViewXY;
+using A;
 
 namespace Arction.WinForms.Charting
 {

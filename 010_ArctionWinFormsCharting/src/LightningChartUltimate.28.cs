@@ -9,6 +9,7 @@ using Arction.RenderingDefinitions;
 using Arction.RenderingEngine11;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Fills;
+using Arction.WinForms.Charting.Views;
 
 namespace Arction.WinForms.Charting
 {

@@ -17,6 +17,7 @@ using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Views;
+using A;
 
 
 namespace Arction.WinForms.Charting

@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesXY;
+using Arction.RenderingDefinitions;
+using ChartInternals;
 
 #pragma warning disable 1591
 namespace Arction.WinForms.Charting

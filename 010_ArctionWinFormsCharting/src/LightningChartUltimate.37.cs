@@ -6,6 +6,7 @@ using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesXY;
+using A;
 
 namespace Arction.WinForms.Charting
 {

@@ -6,6 +6,7 @@ using Arction.RenderingEngine;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.ViewXY;
+using Arction.RenderingDefinitions;
 using Matrix = SharpDX.Matrix;
 using Vector2 = SharpDX.Vector2;
 using Vector4 = SharpDX.Vector4;

@@ -6,6 +6,7 @@ namespace Arction.WinForms.Charting
   using System.Drawing;
   using System.Drawing.Drawing2D;
   using System.Windows.Forms;
+  using Arction.RenderingDefinitions;
   using BatchTextDrawItem = Arction.RenderingDefinitions.BatchTextDrawItem;
 
 

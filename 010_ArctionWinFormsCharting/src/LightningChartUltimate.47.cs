@@ -7,6 +7,7 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.EventMarkers;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.RenderingDefinitions;
+using A;
 
 namespace Arction.WinForms.Charting
 {

@@ -5,6 +5,7 @@ using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.RenderingDefinitions;
+using A;
 
 namespace Arction.WinForms.Charting
 {

@@ -6,6 +6,7 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Views;
+using A;
 
 namespace Arction.WinForms.Charting 
 {

@@ -19,6 +19,7 @@ using System.Windows.Forms.VisualStyles;
 using Arction.WinForms.Charting.EventMarkers;
 using System.ComponentModel.Composition;
 using System.Xml.Serialization;
+using A;
 
 namespace Arction.WinForms.Charting
 {

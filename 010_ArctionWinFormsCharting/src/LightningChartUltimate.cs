@@ -34,6 +34,7 @@ using Arction.WinForms.Charting.Views.ViewRound;
 using Arction.WinForms.Charting.Views.ViewSmith;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.SeriesXY;
+using Arction.RenderingEngineGDI;
 
 namespace Arction.WinForms.Charting
 {

@@ -11,6 +11,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Arction.RenderingDefinitions;
+using Arction.WinForms.Charting.Maps;
 
 namespace A
 {

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Threading;
+using Arction.RenderingDefinitions;
 
 namespace A
 {

@@ -17,6 +17,7 @@ using System.Threading;
 using Timer = System.Threading.Timer;
 using Arction.Licensing;
 using System.Security.Cryptography;
+using Arction.RenderingDefinitions;
 
 namespace A
 {

@@ -10,6 +10,7 @@ using Arction.WinForms.Charting.Internal;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views;
 using SharpDX;
+using Arction.WinForms.Charting.Axes;
 using Color = System.Drawing.Color;
 using Rectangle = System.Drawing.Rectangle;
 using RectangleF = System.Drawing.RectangleF;

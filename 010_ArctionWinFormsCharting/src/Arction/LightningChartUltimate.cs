@@ -7,6 +7,8 @@ using System.Runtime.Serialization.Formatters;
 using System.Runtime.CompilerServices;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Views;
+using A;
+using Arction.RenderingDefinitions;
 #pragma warning disable 0618
 
 namespace Arction

@@ -10,6 +10,7 @@ using System.Globalization;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Maps;
 using Arction.WinForms.Charting.TypeConverters;
+using A;
 
 namespace Arction
 {

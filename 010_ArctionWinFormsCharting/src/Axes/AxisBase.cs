@@ -16,6 +16,7 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Axes
 {

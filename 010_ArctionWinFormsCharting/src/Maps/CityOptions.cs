@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Maps
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
+using A;
 
 namespace Arction.WinForms.Charting.Maps
 {

@@ -1,4 +1,5 @@
 using System.Xml;
+using A;
 
 namespace Arction.WinForms.Charting.Maps
 {

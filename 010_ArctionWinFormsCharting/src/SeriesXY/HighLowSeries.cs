@@ -8,6 +8,7 @@ using System.Drawing.Design;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Axes;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.SeriesXY
 {

@@ -12,6 +12,7 @@ using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Views.ViewPolar;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Views.ViewSmith;
+using Arction.RenderingDefinitions;
 
 
 

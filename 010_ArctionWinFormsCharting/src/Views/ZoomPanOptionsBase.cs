@@ -6,6 +6,7 @@ namespace Arction.WinForms.Charting.Views
 
 	using Arction.WinForms.Charting;
 	using Arction.WinForms.Charting.TypeConverters;
+	using Arction.RenderingDefinitions;
 
 	/// <summary>
 	/// Zoom, pan options base.

@@ -15,7 +15,6 @@ namespace Arction.RenderingEngineGDI {
     using Arction.RenderingEngineGDI.Core;
 
     using SharpDX;
-    using Arction.WinForms.Charting;
     using Matrix = SharpDX.Matrix;
     using Vector3 = SharpDX.Vector3;
 

@@ -10,6 +10,7 @@ using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.TypeConverters;
+using A;
 using Material = Arction.RenderingEngine.RenderingEngineBase.Material;
 using Matrix = SharpDX.Matrix;
 using Plane = SharpDX.Plane;

@@ -9,6 +9,7 @@ using System.Runtime.Serialization;
 using System.ComponentModel;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.RenderingDefinitions;
+using ChartInternals;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {

@@ -8,6 +8,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 	using Arction.WinForms.Charting.Axes;
 	using Arction.WinForms.Charting.Views;
 	using Arction.WinForms.Charting.Views.ViewXY;
+	using Arction.RenderingDefinitions;
 
 	/// <summary>
 	/// Aspect ratio options.

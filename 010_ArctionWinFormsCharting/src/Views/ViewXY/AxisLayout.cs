@@ -5,6 +5,7 @@ using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Axes;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {

@@ -8,6 +8,7 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.RenderingEngine;
 using A;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {

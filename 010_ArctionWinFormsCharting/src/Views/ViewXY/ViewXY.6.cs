@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using Arction.WinForms.Charting.Maps;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {

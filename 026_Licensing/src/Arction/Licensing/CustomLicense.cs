@@ -22,6 +22,31 @@ namespace Arction.Licensing
             get { return m_strKey; }
         }
 
+        /// <summary>
+        /// Licence state the charts read: 1 for a verified full licence, 2 for a trial (0 stays for none).
+        /// </summary>
+        public int Status
+        {
+            get { return m_bTrial ? 2 : 1; }
+        }
+
+        /// <summary>
+        /// An academic licence; the provider issues none.
+        /// </summary>
+        public bool IsAcademic
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// A deployment key lifts the debugger/designer limits of a machine without a developer licence; the
+        /// provider issues no such licence.
+        /// </summary>
+        public bool NoDebugOrDesignerRestrictionWhenDeploymentKeyAndNoDeveloperLicense
+        {
+            get { return false; }
+        }
+
         public override void Dispose()
         {
         }

@@ -9,6 +9,11 @@ namespace Arction.Licensing
 		/// Values are 0 and 1, so an unset field reads as asyncUpdateStarted.
 		/// </summary>
 		asyncUpdateStarted,
-		asyncUpdateCompleted
+		asyncUpdateCompleted,
+		/// <summary>
+		/// A deployment (grace) period started; added for the WinForms chart, which handles these two.
+		/// </summary>
+		DeploymentStarted,
+		DeploymentEnded
 	}
 }

@@ -9,6 +9,7 @@ namespace Arction.WinForms.Charting.Axes
 	using Arction.WinForms.Charting.Views.ViewXY;
 	using Arction.WinForms.Charting.EventMarkers;
 	using Arction.RenderingDefinitions;
+	using Arction.WinForms.Charting.Views;
 	
 	/// <summary>
 	/// X axis class.

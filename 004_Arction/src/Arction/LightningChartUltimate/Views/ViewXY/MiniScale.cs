@@ -3,6 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {
