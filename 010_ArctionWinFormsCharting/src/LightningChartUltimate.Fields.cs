@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Arction.Licensing;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
+using Arction.RenderingEngineGDI;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.View3D;
@@ -30,6 +31,16 @@ namespace Arction.WinForms.Charting
     public sealed partial class LightningChartUltimate
     {
         internal IRenderingEngine m_rd;
+        internal static object DL = new object();
+        internal object BE = new object();
+        internal RenderingEngineGDI m_reGDI;
+        internal A.GC SE;
+        internal IRenderingEngine m_OrgEngine;
+        internal System.Windows.Forms.Timer m_tDrawTimer;
+        internal EventHandler<CustomDataEventArgs> m_OnAppMessage;
+        internal float m_dpiScaleSystem;
+        internal int m_iTotalChartCountOld;
+        internal bool m_bHeadlessMode;
         internal ViewXY m_viewXY;
         internal A.FL GN;
         internal View3D m_view3D;
@@ -63,15 +74,15 @@ namespace Arction.WinForms.Charting
         internal bool ac;
         internal float m_iDrawingAreaLeft;
         internal int ZD;
-        internal int m_iTotalChartCount;
+        internal static int m_iTotalChartCount;
         internal System.Windows.Forms.Timer m_downloadLicenceTimer;
         internal int m_iInternalBeginUpdateCount;
-        internal string BL;
+        internal static string BL;
         internal int DG;
         internal List<VerticalScrollBar> m_listVerticalScrollBars;
         internal List<Annotations.AnnotationXY> ZL;
         internal List<Annotations.AnnotationXY> BM;
-        internal TotalChartCountChangedEventHandler YK;
+        internal static TotalChartCountChangedEventHandler YK;
         internal AfterRenderingEventHandler ZK;
         internal BeforeRenderingEventHandler AL;
         internal int m_iIndendedNextTick;
@@ -88,7 +99,7 @@ namespace Arction.WinForms.Charting
         internal bool m_bGdiActive;
         internal int m_iPublicBeginUpdateCount;
         internal Stopwatch m_stopwatchBeginUpdate;
-        internal bool CL;
+        internal static bool CL;
         internal bool YF;
         internal bool m_bInDelayedDraw;
         internal bool EF;
@@ -122,7 +133,7 @@ namespace Arction.WinForms.Charting
         internal int AE;
         internal bool m_bWaitingForFrame;
         internal bool UF;
-        internal int LG;
+        internal static int LG;
         internal int m_iEnabledDirectionalLightCount;
         internal int m_iEnabledPointLightCount;
         internal Matrix m_mtxIdentity;
@@ -137,7 +148,7 @@ namespace Arction.WinForms.Charting
         internal bool m_bDisposing;
         internal bool UB;
         internal Lazy<uint> ZF;
-        internal int m_iTotalChartInstances;
+        internal static int m_iTotalChartInstances;
         internal float m_renderScalingRatio;
         internal bool m_bFirstRepaint;
         internal System.Windows.Forms.Timer m_tmRender;
@@ -184,7 +195,7 @@ namespace Arction.WinForms.Charting
         internal Color AF;
         internal PointFloat DF;
         internal bool IF;
-        internal float JF;
+        internal static float JF;
         internal float XF;
         internal float NG;
         internal float OG;
@@ -203,7 +214,7 @@ namespace Arction.WinForms.Charting
         internal TargetImageFormat TK;
         internal ClipboardImageFormat UK;
         internal SpinLock UE;
-        internal int m_iSupportedThreadCount;
+        internal static int m_iSupportedThreadCount;
         internal bool m_bIsWin7OS;
         internal EventHandler Chart_MouseEnter;
         internal EventHandler Chart_MouseLeave;

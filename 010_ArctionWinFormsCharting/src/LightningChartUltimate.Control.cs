@@ -1,0 +1,44 @@
+using System;
+using System.Windows.Forms;
+
+namespace Arction.WinForms.Charting
+{
+    /// <summary>
+    /// The chart's constructors and the control overrides that drive its frames, written for this build (the
+    /// tree holds neither): construction runs Construct; each paint renders one frame through RenderFrame (the
+    /// control paints itself opaque, so the background pass is left to the frame); a resize asks for a new frame.
+    /// </summary>
+    public sealed partial class LightningChartUltimate
+    {
+        /// <summary>
+        /// Creates a chart with the default rendering settings.
+        /// </summary>
+        public LightningChartUltimate()
+            : this(null)
+        {
+        }
+
+        /// <summary>
+        /// Creates a chart with the given rendering settings (engine choice, message handler); null for the defaults.
+        /// </summary>
+        public LightningChartUltimate(RenderingSettings renderingSettings)
+        {
+            Construct(renderingSettings);
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            RenderFrame();
+        }
+
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+        }
+
+        protected override void OnResize(EventArgs e)
+        {
+            base.OnResize(e);
+            Invalidate();
+        }
+    }
+}
