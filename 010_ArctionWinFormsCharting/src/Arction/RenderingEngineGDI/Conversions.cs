@@ -1,0 +1,33 @@
+using System.Drawing;
+using Arction.RenderingDefinitions;
+
+namespace Arction.RenderingEngineGDI
+{
+    /// <summary>
+    /// Conversions from the engine's types to the chart's and System.Drawing's that the GDI engine calls, written
+    /// for this build from its calls. The chart and the engines share 022's PointFloat, so points pass unchanged;
+    /// the two BorderType enums have the same members in the same order.
+    /// </summary>
+    internal static class Conversions
+    {
+        internal static PointFloat ToChart(PointFloat point)
+        {
+            return point;
+        }
+
+        internal static PointFloat[] ToChart(PointFloat[] points)
+        {
+            return points;
+        }
+
+        internal static Arction.WinForms.Charting.BorderType ToChart(BorderType borderType)
+        {
+            return (Arction.WinForms.Charting.BorderType)borderType;
+        }
+
+        internal static Color ToColor(int argb)
+        {
+            return Color.FromArgb(argb);
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+
+namespace Arction.RenderingEngineGDI.Core
+{
+    /// <summary>
+    /// Geometry the GDI device draws, written for this build from the engine's and the device's use: a list of
+    /// points with one colour each, read by the kind of store (triangles, a polyline, separate segments, a rotated
+    /// gradient rectangle, or a bitmap at each point), with an optional brush and pen.
+    /// </summary>
+    internal class GdiDrawData : DrawData
+    {
+        internal enum DataStore
+        {
+            TriangleList,
+            LineStrip,
+            LineList,
+            Rectangle,
+            BitmapMeshDrawData
+        }
+
+        internal DataStore Store;
+        internal List<PointF> Points = new List<PointF>();
+        internal List<Color> Colors = new List<Color>();
+        internal Brush Brush;
+        internal Pen Pen;
+        internal float Width;
+        internal float Height;
+        internal GdiTexture Texture;
+        internal RectangleF Rectangle;
+        internal double Angle;
+
+        internal GdiDrawData(DataStore store)
+        {
+            Store = store;
+        }
+
+        /// <summary>
+        /// Makes room for triangleCount triangles (three points each), all at the origin and transparent.
+        /// </summary>
+        internal void Allocate(int triangleCount)
+        {
+            Points.Clear();
+            Colors.Clear();
+            for (int i = 0; i < triangleCount * 3; i++)
+            {
+                Points.Add(PointF.Empty);
+                Colors.Add(Color.Transparent);
+            }
+        }
+
+        internal void Set(int index, PointF point, Color color)
+        {
+            Points[index] = point;
+            Colors[index] = color;
+        }
+
+        /// <summary>
+        /// One point per center (a bitmap is drawn at each).
+        /// </summary>
+        internal void InitPoints(PointFloat[] centers)
+        {
+            Points.Clear();
+            Colors.Clear();
+            foreach (PointFloat center in centers)
+            {
+                Points.Add(new PointF(center.X, center.Y));
+                Colors.Add(Color.White);
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (Brush != null)
+            {
+                Brush.Dispose();
+                Brush = null;
+            }
+            if (Pen != null)
+            {
+                Pen.Dispose();
+                Pen = null;
+            }
+            base.Dispose(disposing);
+        }
+    }
+}
