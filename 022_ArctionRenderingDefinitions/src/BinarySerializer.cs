@@ -233,6 +233,8 @@ namespace Arction.RenderingDefinitions
                 {
                     child.ItemName = property.Name;
                     child = Serialize(property.GetValue(item, null));
+                    child.ItemType = SerializedThings.Properties;
+                    child.ItemName = property.Name;
                     child.Skipped = false;
                 }
                 catch (System.Exception)
@@ -313,6 +315,8 @@ namespace Arction.RenderingDefinitions
                     if (!ok)
                     {
                         child = Serialize(field.GetValue(item));
+                        child.ItemType = SerializedThings.Fields;
+                        child.ItemName = field.Name;
                         child.Skipped = false;
                         ok = true;
                     }
