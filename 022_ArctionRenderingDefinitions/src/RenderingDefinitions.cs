@@ -1550,6 +1550,27 @@ namespace Arction.RenderingDefinitions
 	}
 
 	/// <summary>
+	/// Debug drawing of a rendering engine.
+	/// </summary>
+	public interface IDebugRE
+	{
+		void DrawDebugMark(PointFloat location, int color);
+		void DrawDebugLine(PointFloat p1, PointFloat p2, int color);
+		void DrawDebugRectangle(PointFloat p1, PointFloat p2, int color);
+		void DrawDebugEllipse(PointFloat p, float radiusX, float radiusY, float angle, int color);
+		bool UseD3DImage { get; set; }
+	}
+
+	/// <summary>
+	/// Image type of a print or export.
+	/// </summary>
+	public enum ImageType
+	{
+		[Description("Raster image.")]
+		Raster = 0
+	}
+
+	/// <summary>
 	/// Intensity fill style.
 	/// </summary>
 	[Description("Intensity fill style.")]
@@ -1564,6 +1585,17 @@ namespace Arction.RenderingDefinitions
 	}
 
 	/// <summary>
+	/// Intensity series point in screen coordinates.
+	/// </summary>
+	public struct IntensityRenderingPoint
+	{
+		public float X;
+		public float Y;
+		public float Value;
+		public int Color;
+	}
+
+	/// <summary>
 	/// Intensity series data optimization.
 	/// </summary>
 	[Description("Intensity series data optimization.")]
@@ -1573,17 +1605,6 @@ namespace Arction.RenderingDefinitions
 		DynamicData = 0,
 		[Description("Only the values change, the geometry stays.")]
 		DynamicValuesData = 1
-	}
-
-	/// <summary>
-	/// Intensity series point in screen coordinates.
-	/// </summary>
-	public struct IntensityRenderingPoint
-	{
-		public float X;
-		public float Y;
-		public float Value;
-		public int Color;
 	}
 
 	/// <summary>
@@ -1751,10 +1772,50 @@ namespace Arction.RenderingDefinitions
 		[Description("Y value.")]
 		public float Y;
 
+		public static readonly PointFloat NaN = new PointFloat(float.NaN, float.NaN);
+
 		public PointFloat(float x, float y)
 		{
 			X = x;
 			Y = y;
+		}
+
+		/// <summary>
+		/// Point at the given distance from the origin in the given direction (radians, counter-
+		/// clockwise from the X axis with Y up).
+		/// </summary>
+		public static PointFloat FromAngle(double angle, double length)
+		{
+			return new PointFloat((float)(Math.Cos(angle) * length), (float)(Math.Sin(angle) * length));
+		}
+
+		/// <summary>
+		/// True when either coordinate is NaN.
+		/// </summary>
+		public bool IsNaN
+		{
+			get { return float.IsNaN(X) || float.IsNaN(Y); }
+		}
+
+		public double DistanceTo(PointFloat point)
+		{
+			double dx = point.X - X;
+			double dy = point.Y - Y;
+			return Math.Sqrt(dx * dx + dy * dy);
+		}
+
+		/// <summary>
+		/// Direction from this point to the given one in radians, from -π to π, or from 0 to 2π
+		/// when positive is set.
+		/// </summary>
+		public double AngleToPoint(PointFloat point, bool positive)
+		{
+			double angle = Math.Atan2(point.Y - Y, point.X - X);
+			if (positive && angle < 0)
+			{
+				angle += 2 * Math.PI;
+			}
+			return angle;
 		}
 
 		public static PointFloat operator +(PointFloat p1, PointFloat p2)
@@ -1770,6 +1831,24 @@ namespace Arction.RenderingDefinitions
 		public override string ToString()
 		{
 			return "";
+		}
+	}
+
+	/// <summary>
+	/// 3D point, float format.
+	/// </summary>
+	[Serializable]
+	public struct PointFloat3D
+	{
+		public float X;
+		public float Y;
+		public float Z;
+
+		public PointFloat3D(float x, float y, float z)
+		{
+			X = x;
+			Y = y;
+			Z = z;
 		}
 	}
 
@@ -1854,6 +1933,39 @@ namespace Arction.RenderingDefinitions
 		MIP = 0,
 		[Description("Isosurface.")]
 		Isosurface = 1
+	}
+
+	/// <summary>
+	/// Box in 3D, float format: an origin corner and a size.
+	/// </summary>
+	public struct RectFloat3D
+	{
+		public PointFloat3D Origin;
+		public SizeFloat3D Size;
+
+		public RectFloat3D(PointFloat3D origin, SizeFloat3D size)
+		{
+			Origin = origin;
+			Size = size;
+		}
+
+		/// <summary>
+		/// The eight corners: 0 to 3 around the face at the origin's Z, 4 to 7 the same around the
+		/// far face, so corner i and i + 4 are joined by an edge.
+		/// </summary>
+		public PointFloat3D[] Corners
+		{
+			get
+			{
+				float x1 = Origin.X, y1 = Origin.Y, z1 = Origin.Z;
+				float x2 = x1 + Size.Width, y2 = y1 + Size.Height, z2 = z1 + Size.Depth;
+				return new PointFloat3D[]
+				{
+					new PointFloat3D(x1, y1, z1), new PointFloat3D(x2, y1, z1), new PointFloat3D(x2, y2, z1), new PointFloat3D(x1, y2, z1),
+					new PointFloat3D(x1, y1, z2), new PointFloat3D(x2, y1, z2), new PointFloat3D(x2, y2, z2), new PointFloat3D(x1, y2, z2)
+				};
+			}
+		}
 	}
 
 	/// <summary>
@@ -2250,6 +2362,15 @@ namespace Arction.RenderingDefinitions
 	}
 
 	/// <summary>
+	/// Texture stage argument. The values are those of Direct3D 9.
+	/// </summary>
+	public enum TextureArgument
+	{
+		Diffuse = 0,
+		Texture = 2
+	}
+
+	/// <summary>
 	/// Texture filter. The values are those of Direct3D 9.
 	/// </summary>
 	public enum TextureFilter
@@ -2258,6 +2379,14 @@ namespace Arction.RenderingDefinitions
 		Point = 1,
 		Linear = 2,
 		Anisotropic = 3
+	}
+
+	/// <summary>
+	/// Texture stage operation. The values are those of Direct3D 9.
+	/// </summary>
+	public enum TextureOperation
+	{
+		Modulate = 4
 	}
 
 	/// <summary>
