@@ -1702,8 +1702,10 @@ namespace Arction.RenderingDefinitions
 		Warning = 3,
 		[Description("Error that the component recovers from.")]
 		RecoverableError = 4,
+		[Description("Error.")]
+		Error = 5,
 		[Description("Critical error.")]
-		Critical = 5
+		Critical = 6
 	}
 
 	/// <summary>
@@ -2068,6 +2070,14 @@ namespace Arction.RenderingDefinitions
 				return new RectangleRD(x1, y1, x2 - x1, y2 - y1);
 			}
 			return Empty;
+		}
+
+		/// <summary>
+		/// Replaces this rectangle with its common part with rect.
+		/// </summary>
+		public void Intersect(RectangleRD rect)
+		{
+			this = Intersect(this, rect);
 		}
 
 		public static bool operator ==(RectangleRD r1, RectangleRD r2)
