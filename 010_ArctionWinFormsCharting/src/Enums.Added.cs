@@ -353,11 +353,6 @@ namespace Arction.WinForms.Charting
         None,
     }
 
-    public enum ImageType
-    {
-        Raster,
-    }
-
     public enum IntensityGridValuesDataOrder
     {
         ColumnsRows,

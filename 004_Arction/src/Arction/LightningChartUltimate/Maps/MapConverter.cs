@@ -7,13 +7,13 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 
-namespace Arction.LightningChartUltimate.Maps
+namespace Arction.WinForms.Charting.Maps
 {
     /// <summary>
     /// Map container.
     /// </summary>
     [Description("Map container.")]
-    [TypeConverter(typeof(Arction.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+    [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     public class MapConverter
     {
         #region fields

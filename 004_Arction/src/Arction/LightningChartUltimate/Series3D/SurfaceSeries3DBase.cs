@@ -7,12 +7,12 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Threading;
 using A;
-using Arction.LightningChartUltimate.Titles;
-using Arction.LightningChartUltimate.Views.View3D;
+using Arction.WinForms.Charting.Titles;
+using Arction.WinForms.Charting.Views.View3D;
 using Ray = SharpDX.Ray;
 using Vector3 = SharpDX.Vector3;
 
-namespace Arction.LightningChartUltimate.Series3D
+namespace Arction.WinForms.Charting.Series3D
 {
   /// <summary>
   ///   Surface series base.

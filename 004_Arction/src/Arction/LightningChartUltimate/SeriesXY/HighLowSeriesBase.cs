@@ -4,14 +4,14 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Serialization;
 using System.Threading;
-using Arction.LightningChartUltimate.Axes;
-using Arction.LightningChartUltimate.EventMarkers;
-using Arction.LightningChartUltimate.TypeConverters;
-using Arction.LightningChartUltimate.Views.ViewXY;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.EventMarkers;
+using Arction.WinForms.Charting.TypeConverters;
+using Arction.WinForms.Charting.Views.ViewXY;
 using Color = System.Drawing.Color;
 using Math = System.Math;
 
-namespace Arction.LightningChartUltimate.SeriesXY
+namespace Arction.WinForms.Charting.SeriesXY
 {
 	/// <summary>
 	/// High-low series.

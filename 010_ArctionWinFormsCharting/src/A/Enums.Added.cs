@@ -1,0 +1,60 @@
+namespace A
+{
+    // Internal enums that the tree uses (as A.X.Member) and declares nowhere, written for this build from their
+    // uses: one member per name used, in letter order.
+    internal enum ZK
+    {
+        A,
+        C,
+        F,
+        H,
+        I,
+        J,
+        K,
+        FullLicense,
+    }
+
+    internal enum LB
+    {
+        A,
+        C,
+    }
+
+    internal enum MB
+    {
+        A,
+        C,
+        F,
+    }
+
+    internal enum JB
+    {
+        A,
+        C,
+    }
+
+    internal enum NE
+    {
+        I,
+    }
+
+    internal enum RB
+    {
+        A,
+        C,
+        F,
+    }
+
+    internal enum IB
+    {
+        C,
+        F,
+        H,
+    }
+
+    internal enum HB
+    {
+        C,
+        F,
+    }
+}

@@ -1,0 +1,14 @@
+namespace A
+{
+    /// <summary>
+    /// Accessor of the obfuscated string table that the classes taken from 004 read. The table is not part of the
+    /// source: every text reads as null.
+    /// </summary>
+    internal static class TI
+    {
+        internal static string B(int id)
+        {
+            return null;
+        }
+    }
+}
