@@ -25,6 +25,7 @@ namespace Arction.WinForms.Charting
 	using Arction.WinForms.Charting.Views.ViewXY;
 	using Arction.WinForms.Charting.Views.ViewRound;
 	using Arction.RenderingEngineGDI;
+	using A;
 	/// <summary>
 	/// The LightningChartUltimate control.
 	/// </summary>

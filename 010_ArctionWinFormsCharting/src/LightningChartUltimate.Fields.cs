@@ -30,27 +30,6 @@ namespace Arction.WinForms.Charting
     /// </summary>
     public sealed partial class LightningChartUltimate
     {
-        /// <summary>State of the frame in SE: H while a frame is drawn or the device is reset, A otherwise.</summary>
-        internal enum GC
-        {
-            A,
-            C,
-            F,
-            H,
-        }
-
-        /// <summary>State of the rendering device in ZE (A: to be created again; C: kept while busy).</summary>
-        internal enum HC
-        {
-            A,
-            C,
-            F,
-            H,
-            I,
-            J,
-            K,
-        }
-
         internal IRenderingEngine m_rd;
         internal static object DL = new object();
         internal object BE = new object();

@@ -12,6 +12,7 @@ using LightningChartUltimate = Arction.WinForms.Charting.LightningChartUltimate;
 using System.Drawing.Imaging;
 using System.Linq;
 using Arction.RenderingDefinitions;
+using A;
 
 namespace Arction.WinForms.Charting
 {

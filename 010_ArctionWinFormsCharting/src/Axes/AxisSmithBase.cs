@@ -11,6 +11,7 @@ using System.ComponentModel.Design;
 using Arction.WinForms.Charting.Views.ViewSmith;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
+using A;
 namespace Arction.WinForms.Charting.Axes
 {
     /// <summary>

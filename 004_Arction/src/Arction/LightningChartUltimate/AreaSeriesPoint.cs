@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// Area series point.

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
 using System.Reflection;
+using A;
 
 namespace Arction.WinForms.Charting
 {

@@ -6,6 +6,7 @@ using System.IO.Compression;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using A;
 
 namespace Arction.WinForms.Charting.Maps
 {

@@ -5,10 +5,12 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using Arction.LightningChartUltimate.Markers;
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting.Markers;
+using Arction.WinForms.Charting.TypeConverters;
+using A;
+using Arction.RenderingDefinitions;
 
-namespace Arction.LightningChartUltimate.Maps
+namespace Arction.WinForms.Charting.Maps
 {
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Shape file reader.")]
@@ -365,7 +367,7 @@ namespace Arction.LightningChartUltimate.Maps
 		}
 	}
 }
-namespace Arction.LightningChartUltimate.Maps
+namespace Arction.WinForms.Charting.Maps
 {
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Region.")]

@@ -9,6 +9,8 @@ using System.Threading;
 using A;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Views.View3D;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
 using Ray = SharpDX.Ray;
 using Vector3 = SharpDX.Vector3;
 

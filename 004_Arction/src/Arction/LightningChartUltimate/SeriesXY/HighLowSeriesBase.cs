@@ -8,6 +8,7 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.EventMarkers;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views.ViewXY;
+using Arction.RenderingDefinitions;
 using Color = System.Drawing.Color;
 using Math = System.Math;
 

@@ -1,8 +1,8 @@
-namespace Arction.LightningChartUltimate.Views.ViewPie3D
+namespace Arction.WinForms.Charting.Views.ViewPie3D
 {
 	using System.ComponentModel;
 	using SharpDX;
-	using Arction.LightningChartUltimate.Resources.Buffers_ViewPie;
+	using Arction.WinForms.Charting.Resources.Buffers_ViewPie;
 
 	/// <summary>
 	/// 3D pie draw data.

@@ -1,11 +1,11 @@
-namespace Arction.LightningChartUltimate.Views.ViewPie3D
+namespace Arction.WinForms.Charting.Views.ViewPie3D
 {
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;
 	using SharpDX;
 	using SharpDX.Direct3D9;
-	using Arction.LightningChartUltimate.TypeConverters;
+	using Arction.WinForms.Charting.TypeConverters;
 
 	/// <summary>
 	/// Legend box for 3D Pie chart.
