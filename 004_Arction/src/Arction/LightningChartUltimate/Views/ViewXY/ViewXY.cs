@@ -5,14 +5,15 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Arction.LightningChartUltimate;
-using Arction.LightningChartUltimate.Maps;
-using Arction.LightningChartUltimate.SeriesXY;
-using Arction.LightningChartUltimate.Annotations;
-using Arction.LightningChartUltimate.EventMarkers;
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting;
+using Arction.WinForms.Charting.Maps;
+using Arction.WinForms.Charting.SeriesXY;
+using Arction.WinForms.Charting.Annotations;
+using Arction.WinForms.Charting.EventMarkers;
+using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
-namespace Arction.LightningChartUltimate.Views.ViewXY
+namespace Arction.WinForms.Charting.Views.ViewXY
 {
 	#region XY View
 
@@ -23,7 +24,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[System.ComponentModel.Description("XY graph view. Allows super-fast data visualization in XY graph.")]
 	[Serializable()]
-	public partial class ViewXY : ViewBase
+	public partial class ViewXY : View2D
 	{
 		#region Fields
 
@@ -75,12 +76,12 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 		internal LegendBoxXY m_legendBox;
 		[NonSerialized]
 		private int m_iMapState;
-		internal Arction.LightningChartUltimate.Maps.Map m_map;
+		internal Arction.WinForms.Charting.Maps.Map m_map;
 		internal AutoLabelLocator m_autoLabelLocator;
 		[NonSerialized]
-		internal Arction.LightningChartUltimate.Maps.MapItem[][] m_mapItems;
+		internal Arction.WinForms.Charting.Maps.MapItem[][] m_mapItems;
 		[NonSerialized]
-		internal Arction.LightningChartUltimate.Maps.Line[][] m_mapLines;
+		internal Arction.WinForms.Charting.Maps.Line[][] m_mapLines;
 		[NonSerialized]
 		private SeriesBaseXY m_seriesUnderMouse;
 		[NonSerialized]
@@ -92,9 +93,9 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 		[NonSerialized]
 		private PointFloat m_pointDragPrevious;
 		[NonSerialized]
-		internal Arction.LightningChartUltimate.Axes.AxisY m_axisYUnderMouse;
+		internal Arction.WinForms.Charting.Axes.AxisY m_axisYUnderMouse;
 		[NonSerialized]
-		internal Arction.LightningChartUltimate.Axes.AxisX m_axisXUnderMouse;
+		internal Arction.WinForms.Charting.Axes.AxisX m_axisXUnderMouse;
 		[NonSerialized]
 		private bool m_bDraggingAxisY;
 		[NonSerialized]
@@ -162,8 +163,8 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 
 		#region Axes
 
-		internal List<Arction.LightningChartUltimate.Axes.AxisY> m_listYAxes = new List<Arction.LightningChartUltimate.Axes.AxisY>();
-		internal List<Arction.LightningChartUltimate.Axes.AxisX> m_listXAxes = new List<Arction.LightningChartUltimate.Axes.AxisX>();		
+		internal List<Arction.WinForms.Charting.Axes.AxisY> m_listYAxes = new List<Arction.WinForms.Charting.Axes.AxisY>();
+		internal List<Arction.WinForms.Charting.Axes.AxisX> m_listXAxes = new List<Arction.WinForms.Charting.Axes.AxisX>();		
 
 		#endregion //Axes
 
@@ -245,8 +246,8 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 			InitZoomPan();
 			InitAxisLayout();
 
-			Arction.LightningChartUltimate.Axes.AxisY axisY = AddAxisY();
-			Arction.LightningChartUltimate.Axes.AxisX axisX = AddAxisX();
+			Arction.WinForms.Charting.Axes.AxisY axisY = AddAxisY();
+			Arction.WinForms.Charting.Axes.AxisX axisX = AddAxisX();
 
 			InitLegendBox();
 
@@ -258,10 +259,11 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 			}
 
 			// The map is bound to the first X and Y axis created above, not to axes added later.
-			m_map = new Arction.LightningChartUltimate.Maps.Map(this, axisX, axisY);
+			m_map = new Arction.WinForms.Charting.Maps.Map(this, axisX, axisY);
 		}
 
 
+#if ARCTION_004_VIEWXY_EVENTS // second copies: 010 declares these four events (ViewXY.9.cs), built once from there
 		#region BeforeZooming
 
 		/// <summary>
@@ -305,6 +307,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 		public event PannedHandler Panned;
 
 		#endregion Panned
+#endif
 
 		#endregion //Events
 
@@ -329,11 +332,11 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 		/// <summary>
 		/// Array of all axis minimums at start of panning
 		/// </summary>
-		Dictionary<Arction.LightningChartUltimate.Axes.AxisBase, double>	m_dictPanStartAxisMinimums = new Dictionary<Arction.LightningChartUltimate.Axes.AxisBase, double>();
+		Dictionary<Arction.WinForms.Charting.Axes.AxisBase, double>	m_dictPanStartAxisMinimums = new Dictionary<Arction.WinForms.Charting.Axes.AxisBase, double>();
 		/// <summary>
 		/// Array of all axis maximums at start of panning
 		/// </summary>
-		Dictionary<Arction.LightningChartUltimate.Axes.AxisBase, double>	m_dictPanStartAxisMaximums = new Dictionary<Arction.LightningChartUltimate.Axes.AxisBase, double>();
+		Dictionary<Arction.WinForms.Charting.Axes.AxisBase, double>	m_dictPanStartAxisMaximums = new Dictionary<Arction.WinForms.Charting.Axes.AxisBase, double>();
 
 		/// <summary>
 		/// Current mouse position for panning at start
@@ -475,13 +478,13 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 		/// This creates the list lazily if it is null, then appends, so the new axis always ends up
 		/// last in m_listYAxes.
 		/// </summary>
-		private Arction.LightningChartUltimate.Axes.AxisY AddAxisY()
+		private Arction.WinForms.Charting.Axes.AxisY AddAxisY()
 		{
 			if (m_listYAxes == null)
 			{
-				m_listYAxes = new List<Arction.LightningChartUltimate.Axes.AxisY>();
+				m_listYAxes = new List<Arction.WinForms.Charting.Axes.AxisY>();
 			}
-			Arction.LightningChartUltimate.Axes.AxisY axisY = new Arction.LightningChartUltimate.Axes.AxisY(this);
+			Arction.WinForms.Charting.Axes.AxisY axisY = new Arction.WinForms.Charting.Axes.AxisY(this);
 			m_listYAxes.Add(axisY);
 			return axisY;
 		}
@@ -493,13 +496,13 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 		/// This creates the list lazily if it is null, then appends, so the new axis always ends up
 		/// last in m_listXAxes.
 		/// </summary>
-		private Arction.LightningChartUltimate.Axes.AxisX AddAxisX()
+		private Arction.WinForms.Charting.Axes.AxisX AddAxisX()
 		{
 			if (m_listXAxes == null)
 			{
-				m_listXAxes = new List<Arction.LightningChartUltimate.Axes.AxisX>();
+				m_listXAxes = new List<Arction.WinForms.Charting.Axes.AxisX>();
 			}
-			Arction.LightningChartUltimate.Axes.AxisX axisX = new Arction.LightningChartUltimate.Axes.AxisX(this);
+			Arction.WinForms.Charting.Axes.AxisX axisX = new Arction.WinForms.Charting.Axes.AxisX(this);
 			m_listXAxes.Add(axisX);
 			return axisX;
 		}
@@ -620,7 +623,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 		/// Gets list of series added into LineSeries, PointLineSeries and FreeformPointLineSeries, belonging to given X axis.
 		/// </summary>
 		[System.ComponentModel.Description("Gets list of series added into LineSeries, PointLineSeries and FreeformPointLineSeries, belonging to given X axis.")]
-		public System.Collections.Generic.IList<PointLineSeriesBase> GetLineSeriesOfAxisX(Arction.LightningChartUltimate.Axes.AxisX axisX)
+		public System.Collections.Generic.IList<PointLineSeriesBase> GetLineSeriesOfAxisX(Arction.WinForms.Charting.Axes.AxisX axisX)
 		{
 			System.Collections.Generic.List<PointLineSeriesBase> list = new System.Collections.Generic.List<PointLineSeriesBase>();
 
@@ -706,7 +709,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 		/// <summary>
 		/// Gets list of series added into IntensityGridSeries and IntensityMeshSeries, belonging to given X axis.
 		/// </summary>
-		public System.Collections.Generic.IList<IntensitySeriesBase> GetIntensitySeriesOfAxisX(Arction.LightningChartUltimate.Axes.AxisX axisX)
+		public System.Collections.Generic.IList<IntensitySeriesBase> GetIntensitySeriesOfAxisX(Arction.WinForms.Charting.Axes.AxisX axisX)
 		{
 			System.Collections.Generic.List<IntensitySeriesBase> list = new System.Collections.Generic.List<IntensitySeriesBase>();
 
@@ -814,7 +817,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 		/// Get list of highlow series belonging to given X axis
 		/// </summary>
 		[System.ComponentModel.Description("Get list of highlow series belonging to given X axis")]
-		public System.Collections.Generic.IList<HighLowSeriesBase> GetHighLowSeriesOfAxisX(Arction.LightningChartUltimate.Axes.AxisX axisX)
+		public System.Collections.Generic.IList<HighLowSeriesBase> GetHighLowSeriesOfAxisX(Arction.WinForms.Charting.Axes.AxisX axisX)
 		{
 			System.Collections.Generic.List<HighLowSeriesBase> list = new System.Collections.Generic.List<HighLowSeriesBase>();
 
