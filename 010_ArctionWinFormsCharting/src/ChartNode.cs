@@ -471,6 +471,12 @@ namespace Arction.WinForms.Charting
 		/// <summary>The based chart</summary>
 		[NonSerialized]
 		internal LightningChartUltimate m_chart;
+
+		/// <summary>The chart this node belongs to (written for this build: the nodes read it by this name).</summary>
+		internal LightningChartUltimate O
+		{
+			get { return m_chart; }
+		}
 		#endregion
 
 		/// <summary>
