@@ -608,7 +608,7 @@ namespace Arction.WinForms.Charting.Maps
 			Text = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 			// The default map folder sits under the common application data folder, which is
 			// shared by all users.
-			m_strPath = Text + "\\LorroNix\\LightningChartUltimate\\Maps";
+			m_strPath = Path.Combine(Text, "LorroNix", "LightningChartUltimate", "Maps");
 			m_listMapHeaders = ReadMapHeaders();
 			m_listActiveTileLayers = new List<TileLayer>();
 		}
@@ -983,7 +983,7 @@ namespace Arction.WinForms.Charting.Maps
 			{
 				return;
 			}
-			string Text = m_strPath + "\\" + m_strFileName + ".lcm";
+			string Text = Path.Combine(m_strPath, m_strFileName + ".lcm");
 			// Reloading is skipped only when the same full path is already loaded and layers
 			// exist; a changed Path or FileName builds a different key and forces a reload.
 			if (m_strLoadedMapFile == Text && m_aChartLayers != null)
@@ -1646,13 +1646,13 @@ namespace Arction.WinForms.Charting.Maps
 				List<MapHeader> list = new List<MapHeader>();
 				foreach (string iFile in aFiles)
 				{
-					string sFile = iFile.Substring(iFile.LastIndexOf("\\") + 1);
+					string sFile = Path.GetFileName(iFile);
 					if (sFile == null)
 					{
 						sFile = iFile;
 					}
 
-					if (IsMapFile(m_strPath + "\\" + sFile))
+					if (IsMapFile(Path.Combine(m_strPath, sFile)))
 					{
 						MapHeader header = new MapHeader();
 						System.IO.BinaryReader BR = new System.IO.BinaryReader(System.IO.File.Open(iFile, FileMode.Open));
