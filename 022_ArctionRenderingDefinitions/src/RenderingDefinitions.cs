@@ -1820,6 +1820,44 @@ namespace Arction.RenderingDefinitions
 			return angle;
 		}
 
+		/// <summary>
+		/// The NaN point under the name the WinForms chart uses.
+		/// </summary>
+		public static readonly PointFloat NaNPoint = NaN;
+
+		/// <summary>
+		/// Distance from the origin.
+		/// </summary>
+		public double Length()
+		{
+			return Math.Sqrt(LengthSquared());
+		}
+
+		public double LengthSquared()
+		{
+			return (double)X * X + (double)Y * Y;
+		}
+
+		/// <summary>
+		/// Direction from the origin in radians, from -π to π.
+		/// </summary>
+		public double Angle
+		{
+			get { return Math.Atan2(Y, X); }
+		}
+
+		/// <summary>
+		/// Turns the point about the origin by the angle in radians, counter-clockwise with Y up (as FromAngle).
+		/// </summary>
+		public void Rotate(float angle)
+		{
+			double cos = Math.Cos(angle);
+			double sin = Math.Sin(angle);
+			float x = (float)(X * cos - Y * sin);
+			Y = (float)(X * sin + Y * cos);
+			X = x;
+		}
+
 		public static PointFloat operator +(PointFloat p1, PointFloat p2)
 		{
 			return new PointFloat(p1.X + p2.X, p1.Y + p2.Y);

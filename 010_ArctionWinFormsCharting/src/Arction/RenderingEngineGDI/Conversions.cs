@@ -4,9 +4,9 @@ using Arction.RenderingDefinitions;
 namespace Arction.RenderingEngineGDI
 {
     /// <summary>
-    /// Conversions from the engine's types to the chart's and System.Drawing's that the GDI engine calls, written
-    /// for this build from its calls. The chart and the engines share 022's PointFloat, so points pass unchanged;
-    /// the two BorderType enums have the same members in the same order.
+    /// Conversions from the engine's types to the chart's and System.Drawing's that the GDI engine calls (ToPointF as
+    /// an extension of 022's PointFloat), written for this build from its calls. The chart and the engines share
+    /// 022's PointFloat, so points pass unchanged; the two BorderType enums have the same members in the same order.
     /// </summary>
     internal static class Conversions
     {
@@ -23,6 +23,11 @@ namespace Arction.RenderingEngineGDI
         internal static Arction.WinForms.Charting.BorderType ToChart(BorderType borderType)
         {
             return (Arction.WinForms.Charting.BorderType)borderType;
+        }
+
+        internal static PointF ToPointF(this PointFloat point)
+        {
+            return new PointF(point.X, point.Y);
         }
 
         internal static Color ToColor(int argb)
