@@ -132,6 +132,13 @@ namespace Arction.WinForms.Charting{
         {
             return Color.FromArgb(argb);
         }
+        /// <summary>
+        /// The colour of a packed ARGB value (the series points keep their colour packed).
+        /// </summary>
+        internal static System.Drawing.Color IntToColor(int argb)
+        {
+            return Color.FromArgb(argb);
+        }
         public static int GetItemCount(this Array array)
         {
             return array.Length;
