@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Arction.Licensing;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
-using Arction.RenderingEngineGDI;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.View3D;
@@ -31,9 +30,16 @@ namespace Arction.WinForms.Charting
     public sealed partial class LightningChartUltimate
     {
         internal IRenderingEngine m_rd;
+        internal int au;
+        internal int at;
+        internal int IM;
+        internal int ar;
+        internal int GM;
+        internal int az;
+        internal ZK ak;
         internal static object DL = new object();
         internal object BE = new object();
-        internal RenderingEngineGDI m_reGDI;
+        internal Arction.RenderingEngineGDI.RenderingEngineGDI m_reGDI;
         internal GC SE;
         internal IRenderingEngine m_OrgEngine;
         internal System.Windows.Forms.Timer m_tDrawTimer;
