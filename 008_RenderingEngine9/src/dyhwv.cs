@@ -73,7 +73,7 @@ internal struct dyhwv
     /// </value>
     public static int lryqu
     {
-        get { return Marshal.SizeOf(typeof(dyhwt)); }
+        get { return Marshal.SizeOf(typeof(dyhwv)); }
     }
 
     /// <summary>

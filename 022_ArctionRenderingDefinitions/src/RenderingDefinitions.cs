@@ -2123,6 +2123,8 @@ namespace Arction.RenderingDefinitions
 	public enum SharedFontStyle
 	{
 		Normal = 0,
+		/// <summary>DirectWrite's oblique slot; the Direct3D 9 engine draws it slanted.</summary>
+		Bold = 1,
 		Italic = 2
 	}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using Arction.DirectX;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using SharpDX;

@@ -9,9 +9,7 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using Arction.RenderingEngine;
-using Arction.RenderingEngine._3D;
 using Arction.RenderingDefinitions;
-using Arction.DirectX;
 using Arction.DirectXInit;
 using SharpDX.Direct3D9;
 using System.Threading;
@@ -24,11 +22,9 @@ using hresult = System.Int32;
 using IPTR = System.UInt64;
 using hresult = System.UInt32;
 #endif
-using Arction.RenderingDefinitions._3D;
 using SharpDX;
 using SharpDX.Mathematics.Interop;
 using Rectangle = Arction.RenderingDefinitions.Rectangle;
-using Arction.RenderingDefinitions.Exceptions;
 namespace Arction.RenderingEngine9
 {
     public partial class RenderingEngine9 : RenderingEngineBase

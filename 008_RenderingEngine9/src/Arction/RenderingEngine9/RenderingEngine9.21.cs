@@ -6,7 +6,6 @@ using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition;
 using SharpDX.Direct3D9;
 using SharpDX;
-using SharpDXInit;
 using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
 using ColorRD = Arction.RenderingDefinitions.ColorRD;

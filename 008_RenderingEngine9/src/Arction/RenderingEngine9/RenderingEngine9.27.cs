@@ -1,6 +1,5 @@
 namespace Arction.RenderingEngine9
 {
-    using Arction.DirectX;
     using Arction.RenderingDefinitions;
     using Arction.RenderingEngine;
     using Microsoft.Win32;

@@ -3,7 +3,6 @@ using SharpDX.Mathematics.Interop;
 using SharpDX.DXGI;
 using SharpDX.Direct3D;
 using SharpDX.Direct3D11;
-using SharpDX.D3DCompiler;
 using SharpDX.Direct3D9;
 using Device = SharpDX.Direct3D9.Device;
 using SharpDX;

@@ -17,7 +17,6 @@ using Matrix = SharpDX.Matrix;
 using Rectangle = System.Drawing.Rectangle;
 using RectangleF = System.Drawing.RectangleF;
 
-using Arction.DirectX;
 using Arction.DirectXInit;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Threading;
-using Arction.DirectX;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using SharpDX;

@@ -8,11 +8,9 @@ using System.Windows.Media;
 
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
-using Arction.DirectX;
 
 using SharpDX.Direct3D9;
 using SharpDX.DXGI;
-using SharpDX.Windows;
 
 using Device = SharpDX.Direct3D9.Device;
 using Rectangle = System.Drawing.Rectangle;

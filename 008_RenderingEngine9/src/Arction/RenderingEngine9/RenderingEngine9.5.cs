@@ -6,7 +6,6 @@ using Arction.RenderingDefinitions;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using System.ComponentModel.Composition;
-using Arction.DirectX;
 
 namespace Arction.RenderingEngine9
 {

@@ -2,11 +2,9 @@ namespace Arction.RenderingEngine9
 {
 	using System;
 	using SharpDX.Multimedia;
-	using SharpDX.Windows;
 #if DIRECTX11_1
 	using SharpDX.Direct3D11;
 	using SharpDX.DXGI;
-	using SharpDX.D3DCompiler;
 	using Device = SharpDX.Direct3D11.Device1;
 #else
 	using SharpDX.Direct3D9;

@@ -1,4 +1,3 @@
-using Arction.DirectX;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using SharpDX;

@@ -7,5 +7,14 @@ namespace Arction.RenderingEngine9 {
         internal static string value2 = dyhxh.xrjrf(6256);
         internal static string value3 = dyhxh.xrjrf(6289);
         internal static string value4 = dyhxh.xrjrf(6339);
+
+        /// <summary>
+        /// Reads the engine's obfuscated string table (effect names, parameter names, messages). The table is not
+        /// part of the source, so every text read through it is null.
+        /// </summary>
+        internal static string Get(int id)
+        {
+            return null;
+        }
     }
 }
