@@ -16,7 +16,7 @@ using Vector3 = SharpDX.Vector3;
 /// Holds one kind of vertex data along with its GPU buffers; at most one vertex array is meant to
 /// be set at a time.
 /// </summary>
-internal class DrawData11 : Arction.RenderingEngine.DrawData
+internal partial class DrawData11 : Arction.RenderingEngine.DrawData
 {
     #region Classes
 

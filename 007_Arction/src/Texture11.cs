@@ -1,4 +1,4 @@
-internal class Texture11 : Arction.RenderingEngine.TextureUVBase {
+internal partial class Texture11 : Arction.RenderingEngine.TextureUVBase {
     internal SharpDX.Direct3D11.Texture2D texture;
     internal SharpDX.DXGI.Format format;
     private bool ownsReference;

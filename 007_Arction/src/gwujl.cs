@@ -11,6 +11,7 @@ using SharpDX.Direct3D11;
 using SharpDX.Mathematics.Interop;
 using Buffer = SharpDX.Direct3D11.Buffer;
 using EffectFlags = Arction.RenderingDefinitions.EffectFlags;
+using ShaderFlags = SharpDX.D3DCompiler.ShaderFlags;
 
 internal abstract class gwujl : gwujk, IDisposable
 {

@@ -1,9 +1,5 @@
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
-using Arction.RenderingEngine.Text;
-using Arction.RenderingEngine.Texture;
-using Arction.TextUtils;
-using SLCluster;
 using SharpDX;
 using SharpDX.Direct3D;
 using SharpDX.Direct3D11;
@@ -14,13 +10,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
 using System.Linq;
 using System.Threading.Tasks;
-using Arction.Core;
 using SharpDX.Mathematics.Interop;
-using Arction.Utils3D;
 using System.ComponentModel.Composition;
-using Arction.DirectCompute;
-using Arction.RenderingDefinitions.Extensions;
-using Arction.DirectX;
+using static Arction.RenderingDefinitions.Extensions;
 using System.Windows.Media.Media3D;
 
 namespace Arction.RenderingEngine11

@@ -8,6 +8,7 @@ using SharpDX.Direct3D;
 using SharpDX.Direct3D11;
 using SharpDX.Mathematics.Interop;
 using Buffer = SharpDX.Direct3D11.Buffer;
+using EffectFlags = Arction.RenderingDefinitions.EffectFlags;
 
 namespace Arction.RenderingEngine11
 {
@@ -302,10 +303,10 @@ namespace Arction.RenderingEngine11
         /// <summary>Determine shader compilation flags for the given source file name.</summary>
         /// <param name="_filename">This filename can be used to distinguish source file and/or shader opcode.</param>
         /// <returns>List of ShaderFlags to be combined with an OR operator.</returns>
-        internal override ShaderFlags wpoti( string _filename)
+        internal override SharpDX.D3DCompiler.ShaderFlags wpoti( string _filename)
         {
             // Every shader of this effect is compiled with optimization turned off.
-            return ShaderFlags.SkipOptimization;
+            return SharpDX.D3DCompiler.ShaderFlags.SkipOptimization;
         }
     }
 
@@ -569,16 +570,16 @@ namespace Arction.RenderingEngine11
         /// <summary>Determine shader compilation flags for the given source file name.</summary>
         /// <param name="_filename">This filename can be used to distinguish source file and/or shader opcode.</param>
         /// <returns>List of ShaderFlags to be combined with an OR operator.</returns>
-        internal override ShaderFlags wpoti( string _filename)
+        internal override SharpDX.D3DCompiler.ShaderFlags wpoti( string _filename)
         {
             // Only the sources named "Fxx" and "Fxy" are compiled without optimization. All others
             // use level 3.
             if ( _filename == @"Fxx" || _filename == @"Fxy")
             {
-                return ShaderFlags.SkipOptimization;
+                return SharpDX.D3DCompiler.ShaderFlags.SkipOptimization;
             }
 
-            return ShaderFlags.OptimizationLevel3;
+            return SharpDX.D3DCompiler.ShaderFlags.OptimizationLevel3;
         }
     }
 

@@ -11,7 +11,6 @@ using SharpDX;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using System.ComponentModel.Composition;
-using Resources;
 
 namespace Arction.RenderingEngine11
 {

@@ -199,7 +199,7 @@ namespace Arction.RenderingEngine11
 
 	    internal CompilationResult LoadShader(string filename, string entryPoint, string shaderModel)
 	    {
-            ShaderFlags compilerFlags = ShaderFlags.None;
+            SharpDX.D3DCompiler.ShaderFlags compilerFlags = SharpDX.D3DCompiler.ShaderFlags.None;
             // LoadShader always compiles with the file's default macros, so it can use the
             // "(default)" precompiled resource.
             ShaderMacro[] defines = GetDefaultShaderMacros(filename);
@@ -208,7 +208,7 @@ namespace Arction.RenderingEngine11
 
 	    internal CompilationResult LoadShaderWithDefines(string filename, string entryPoint, string shaderModel, [Optional] ShaderMacro[] defines, [Optional] bool forceNonPrecompiledRead)
 	    {
-            ShaderFlags compilerFlags = ShaderFlags.None;
+            SharpDX.D3DCompiler.ShaderFlags compilerFlags = SharpDX.D3DCompiler.ShaderFlags.None;
             return CompileShader(filename, entryPoint, shaderModel, compilerFlags, forceNonPrecompiledRead, defines, SharpDX.D3DCompiler.EffectFlags.None);
 	    }
 
@@ -238,7 +238,7 @@ namespace Arction.RenderingEngine11
 		    return sColJ;
 	    }
 
-	    internal CompilationResult CompileShader(string filename, string entryPoint, string shaderModel, ShaderFlags compilerFlags, [Optional] bool forceNonPrecompiledRead, [Optional] ShaderMacro[] defines, SharpDX.D3DCompiler.EffectFlags effects = SharpDX.D3DCompiler.EffectFlags.None)
+	    internal CompilationResult CompileShader(string filename, string entryPoint, string shaderModel, SharpDX.D3DCompiler.ShaderFlags compilerFlags, [Optional] bool forceNonPrecompiledRead, [Optional] ShaderMacro[] defines, SharpDX.D3DCompiler.EffectFlags effects = SharpDX.D3DCompiler.EffectFlags.None)
 	    {
 		    string resourceName = "";
 		    bool getCompiledShader = true;
@@ -316,7 +316,7 @@ namespace Arction.RenderingEngine11
 				    // when the retry also fails.
 				    AppendExceptionDetails(ex1, ref details);
 				    try
-				    { reCode = SharpDX.D3DCompiler.ShaderBytecode.Compile(resultNOps, entryPoint, shaderModel, ShaderFlags.SkipOptimization, SharpDX.D3DCompiler.EffectFlags.None, defines, null, filename); }
+				    { reCode = SharpDX.D3DCompiler.ShaderBytecode.Compile(resultNOps, entryPoint, shaderModel, SharpDX.D3DCompiler.ShaderFlags.SkipOptimization, SharpDX.D3DCompiler.EffectFlags.None, defines, null, filename); }
 				    catch (System.Exception ex2)
 				    {
 					    details += "  Trying to use only guaranteed features.";
@@ -332,7 +332,7 @@ namespace Arction.RenderingEngine11
 				    if (noPrecompiledShader != false && reCode != null && reCode.HasErrors == false)
 				    { EmitEngineMessage(MessageSeverity.Significant, EngineMessageType.Initialization, details, string.Format("Shader compilation failed. Probable cause: running software on older computer. Verify program execution on target machines. Shader {0}.{1} flags: {2}. Message: {3}", shaderModel, entryPoint, compilerFlags, ex1), this, this, DateTime.Now); }
 				    else
-				    { EmitEngineMessage(MessageSeverity.Serious, EngineMessageType.Initialization, details, string.Format("Shader compilation failed. Possible cause: running software on old computer. Verify program execution on target machines. Shader {0}.{1} flags: {2}. Message: {3}", shaderModel, entryPoint, ShaderFlags.SkipOptimization, ex1), this, this, DateTime.Now); }
+				    { EmitEngineMessage(MessageSeverity.Serious, EngineMessageType.Initialization, details, string.Format("Shader compilation failed. Possible cause: running software on old computer. Verify program execution on target machines. Shader {0}.{1} flags: {2}. Message: {3}", shaderModel, entryPoint, SharpDX.D3DCompiler.ShaderFlags.SkipOptimization, ex1), this, this, DateTime.Now); }
 			    }
 
 			    // This is reached with null when both compile attempts threw.

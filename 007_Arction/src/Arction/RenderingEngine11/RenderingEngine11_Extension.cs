@@ -12,7 +12,7 @@ using System.Diagnostics;
 
 namespace Arction.RenderingEngine11
 {
-	static class RenderingEngine11_Extension
+	static partial class RenderingEngine11_Extension
 	{
 		/// <summary>
 		/// Returns false when either array is null, even when both are null.
@@ -276,7 +276,7 @@ namespace Arction.RenderingEngine11
 		/// Calls to this method are removed unless QA_CHECKS is defined.
 		/// </summary>
 		[Conditional("QA_CHECKS")]
-		internal static void SetDebugName(this DeviceChild resource, DeviceChild source)
+		internal static void SetDebugName(this SharpDX.Direct3D11.DeviceChild resource, SharpDX.Direct3D11.DeviceChild source)
 		{
 			DebugHelper.SetDebugName(resource, source);
 		}

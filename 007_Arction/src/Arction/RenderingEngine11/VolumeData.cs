@@ -2,8 +2,6 @@ using System;
 using SharpDX;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
-using Arction.RenderingEngine.Statistics;
-using Arction.DirectX;
 using SharpDX.Direct3D11;
 using SharpDX.DXGI;
 using SharpDX.D3DCompiler;

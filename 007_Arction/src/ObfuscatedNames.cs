@@ -1,0 +1,82 @@
+// Some files of the engine call its readable classes by their obfuscated names: tgkww is DrawData11, tgkya is
+// Texture11, tgkxa and gwuih are RenderingEngine11_Extension. Each name is the same class; the obfuscated member
+// names below are the readable members they stand for (fields in declaration order, by reference).
+global using tgkww = DrawData11;
+global using tgkya = Texture11;
+global using tgkxa = Arction.RenderingEngine11.RenderingEngine11_Extension;
+global using gwuih = Arction.RenderingEngine11.RenderingEngine11_Extension;
+
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine11;
+using SharpDX;
+using SharpDX.Direct3D;
+using SharpDX.Direct3D11;
+using Buffer = SharpDX.Direct3D11.Buffer;
+
+internal partial class DrawData11
+{
+    internal static class rwyhg
+    {
+        internal const VertexDataKind ftlby = VertexDataKind.None;
+        internal const VertexDataKind ftlbz = VertexDataKind.Lines;
+        internal const VertexDataKind ftlca = VertexDataKind.Points;
+        internal const VertexDataKind ftlcb = VertexDataKind.Planes;
+        internal const VertexDataKind ftlcc = VertexDataKind.Text;
+        internal const VertexDataKind ftlcd = VertexDataKind.Vector3Color;
+        internal const VertexDataKind ftlce = VertexDataKind.Vector4Color;
+        internal const VertexDataKind ftlcf = VertexDataKind.Vector3Normal;
+    }
+
+    internal ref VertexDataKind xaabz => ref m_dataKind;
+    internal ref InputLayout xaaca => ref m_inputLayout;
+    internal ref tgkxv[] xaacb => ref m_lineVertices;
+    internal ref tgkxw[] xaacc => ref m_pointVertices;
+    internal ref tgkxs[] xaacd => ref m_planeVertices;
+    internal ref Arction.RenderingEngine.Vector3ColorInt[] xaacf => ref m_vector3ColorVertices;
+    internal ref tgkxq[] xaacg => ref m_vector4ColorVertices;
+    internal ref tgkxr[] xaach => ref m_normalVertices;
+    internal ref Arction.RenderingEngine.Vector3Value[] xaaci => ref m_valueVertices;
+    internal ref Vector3[] xaacj => ref m_positions;
+    internal ref PointFloat[] xaack => ref m_points2D;
+    internal ref Vector3[] xaacm => ref m_vectors;
+    internal ref uint[] xaact => ref m_uintIndices;
+    internal ref int xaacu => ref m_colorArgb;
+    internal ref tgkya xaacw => ref m_texture;
+    internal ref tgkwq xaacy => ref m_bufferInfo;
+    internal ref Buffer xaacz => ref m_buffer0;
+    internal ref Buffer xaada => ref m_buffer1;
+    internal ref Buffer xaadb => ref m_buffer2;
+    internal ref Buffer xaadc => ref m_buffer3;
+    internal ref Buffer xaadd => ref m_buffer4;
+    internal ref PrimitiveTopology xaade => ref m_topology;
+    internal ref int xaadf => ref m_vertexCount;
+    internal ref int xaadg => ref m_parameterA;
+    internal ref int xaadh => ref m_parameterB;
+    internal ref int xaadi => ref m_vertexStride;
+    internal ref int xaadj => ref m_parameterC;
+    internal ref ShaderResourceView xaadm => ref m_shaderResourceView;
+
+    internal int lptgg => m_vertexCount;
+
+    internal DrawData11 odnfl() => CloneDrawData();
+}
+
+internal partial class Texture11
+{
+    internal ref SharpDX.Direct3D11.Texture2D wfavo => ref texture;
+    internal bool glcxe => ownsReference;
+}
+
+namespace Arction.RenderingEngine11
+{
+    static partial class RenderingEngine11_Extension
+    {
+        internal static int qgvpa(SharedFont font) => font.GetFontStoreId();
+        internal static int mhvra(SharedFont font) => font.GetFontStoreId();
+        internal static DepthStencilStateDescription mhvrf(DepthStencilState state) => state.GetDescription();
+        internal static RectangleRD mhvqn(RectangleRD rectangle, PointFloat dpiFactor) => rectangle.Divide(dpiFactor);
+        internal static RectangleRD mhvqo(RectangleRD rectangle, PointFloat dpiFactor) => rectangle.Multiply(dpiFactor);
+        internal static float mhvqp(float value, PointFloat dpiFactor, bool horizontal) => value.Multiply(dpiFactor, horizontal);
+        internal static float mhvqr(float value, PointFloat dpiFactor, bool horizontal) => value.Divide(dpiFactor, horizontal);
+    }
+}
