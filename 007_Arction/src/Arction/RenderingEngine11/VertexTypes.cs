@@ -84,8 +84,7 @@ namespace Arction.RenderingEngine11
         public float m_fParameter1;
         public float m_fParameter2;
         public int m_iColor;
-        public float m_fU;
-        public float m_fV;
+        public Vector2 m_texCoord;
 
         public VCTextureColoredPoint2D(float x, float y, float parameter1, float parameter2, int color, float u, float v)
         {
@@ -94,8 +93,7 @@ namespace Arction.RenderingEngine11
             m_fParameter1 = parameter1;
             m_fParameter2 = parameter2;
             m_iColor = color;
-            m_fU = u;
-            m_fV = v;
+            m_texCoord = new Vector2(u, v);
         }
     }
 
@@ -316,5 +314,51 @@ namespace Arction.RenderingEngine11
     {
         public Vector3 Position;
         public Vector3 Normal;
+    }
+
+    /// <summary>3D instance vertex: position, ARGB color and the texture window.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct VCTextureUV
+    {
+        public Vector3 m_V;
+        public int m_iColor;
+        public Vector2 m_UVWindow;
+    }
+
+    /// <summary>Position, normal and ARGB color.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct VertexTypePositionNormalColor
+    {
+        public Vector3 Position;
+        public Vector3 Norm;
+        public int Color;
+    }
+
+    /// <summary>Position, normal and value.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct VertexTypePositionNormalValue
+    {
+        public Vector3 Position;
+        public Vector3 Norm;
+        public float Value;
+    }
+
+    /// <summary>Position, normal, ARGB color and texture coordinates.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct VertexTypePositionColorNormalColorTexture
+    {
+        public Vector3 Position;
+        public Vector3 Norm;
+        public int Color;
+        public Vector2 TexCoord;
+    }
+
+    /// <summary>Position, texture coordinates and ARGB color.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct VPosTex1UI1
+    {
+        public Vector3 pos;
+        public Vector2 tu;
+        public int diff;
     }
 }
