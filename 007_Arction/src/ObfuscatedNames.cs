@@ -1,10 +1,8 @@
 // Some files of the engine call its readable classes by their obfuscated names: tgkww is DrawData11, tgkya is
-// Texture11, tgkxa and gwuih are RenderingEngine11_Extension. Each name is the same class; the obfuscated member
+// Texture11 (tgkxa and gwuih: RenderingEngine11_Extension.2.cs). Each name is the same class; the obfuscated member
 // names below are the readable members they stand for (fields in declaration order, by reference).
 global using tgkww = DrawData11;
 global using tgkya = Texture11;
-global using tgkxa = Arction.RenderingEngine11.RenderingEngine11_Extension;
-global using gwuih = Arction.RenderingEngine11.RenderingEngine11_Extension;
 
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine11;
@@ -65,18 +63,4 @@ internal partial class Texture11
 {
     internal ref SharpDX.Direct3D11.Texture2D wfavo => ref texture;
     internal bool glcxe => ownsReference;
-}
-
-namespace Arction.RenderingEngine11
-{
-    static partial class RenderingEngine11_Extension
-    {
-        internal static int qgvpa(SharedFont font) => font.GetFontStoreId();
-        internal static int mhvra(SharedFont font) => font.GetFontStoreId();
-        internal static DepthStencilStateDescription mhvrf(DepthStencilState state) => state.GetDescription();
-        internal static RectangleRD mhvqn(RectangleRD rectangle, PointFloat dpiFactor) => rectangle.Divide(dpiFactor);
-        internal static RectangleRD mhvqo(RectangleRD rectangle, PointFloat dpiFactor) => rectangle.Multiply(dpiFactor);
-        internal static float mhvqp(float value, PointFloat dpiFactor, bool horizontal) => value.Multiply(dpiFactor, horizontal);
-        internal static float mhvqr(float value, PointFloat dpiFactor, bool horizontal) => value.Divide(dpiFactor, horizontal);
-    }
 }

@@ -1461,7 +1461,13 @@ namespace Arction.RenderingDefinitions
 		[Description("Error originated from SharpDX.")]
 		SharpDXError = 0x17,
 		[Description("Error with concurrency control.")]
-		LockError = 0x18
+		LockError = 0x18,
+		[Description("Engine initialization message.")]
+		Initialization = 0x19,
+		[Description("Creating a resource failed.")]
+		Creating = 0x1A,
+		[Description("Fatal error.")]
+		FATAL = 0x1B
 	}
 
 	public struct EngineWarning

@@ -37,15 +37,15 @@ namespace Arction.RenderingEngine11
 		{
 			switch (quality)
 			{
-				case FontsRenderingQuality.RenderingQualityHigh:
+				case FontsRenderingQuality.High:
 					{
 						return Direct2D1.TextAntialiasMode.Cleartype;
 					}
-				case FontsRenderingQuality.RenderingQualityLow:
+				case FontsRenderingQuality.Low:
 					{
 						return Direct2D1.TextAntialiasMode.Aliased;
 					}
-				case FontsRenderingQuality.RenderingQualityNormal:
+				case FontsRenderingQuality.Mid:
 					{
 						return Direct2D1.TextAntialiasMode.Default;
 					}

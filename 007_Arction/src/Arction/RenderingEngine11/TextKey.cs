@@ -11,7 +11,7 @@ namespace Arction.RenderingEngine11
         /// </summary>
         private const double AngleTolerance = 0.001;
         private const string EmptyText = "";
-        private static readonly SharedFont DefaultFont = new SharedFont("Verdana", 10, global::Arction.RenderingDefinitions.SharedFontStyle.Regular, global::Arction.RenderingDefinitions.SharedFontWeight.Normal, 10f, 16f);
+        private static readonly SharedFont DefaultFont = new SharedFont("Verdana", 10, global::Arction.RenderingDefinitions.SharedFontStyle.Normal, global::Arction.RenderingDefinitions.SharedFontWeight.Normal, 10f, 16f);
         private SharedFont font;
         private string text;
         private int color;
