@@ -14,6 +14,33 @@ namespace Arction.RenderingEngine9 {
 		}
 		private Dictionary<Arction.RenderingDefinitions.SharedFont, SharpDX.Direct3D9.Font> m_dictFonts = new Dictionary<Arction.RenderingDefinitions.SharedFont, SharpDX.Direct3D9.Font>();
 
+		/// <summary>The font dictionary under the names other parts of the engine use.</summary>
+		internal Dictionary<Arction.RenderingDefinitions.SharedFont, SharpDX.Direct3D9.Font> rvdyw {
+			get { return m_dictFonts; }
+		}
+		internal Dictionary<Arction.RenderingDefinitions.SharedFont, SharpDX.Direct3D9.Font> Items {
+			get { return m_dictFonts; }
+		}
+		internal Dictionary<Arction.RenderingDefinitions.SharedFont, SharpDX.Direct3D9.Font> m_RuntimeFonts {
+			get { return m_dictFonts; }
+		}
+
+		/// <summary>Disposes the fonts, as DisposeFonts.</summary>
+		internal void mwohw() {
+			DisposeFonts();
+		}
+
+		/// <summary>Disposes the fonts and empties the dictionary.</summary>
+		internal void DisposeAndClearItems() {
+			DisposeFonts();
+			m_dictFonts.Clear();
+		}
+
+		/// <summary>Drops the cached fonts, so text is measured and drawn with new ones.</summary>
+		internal void ClearTextCaches() {
+			DisposeAndClearItems();
+		}
+
 		/// <summary>For internal use</summary>
 		internal void DisposeFonts() {
 			// Disposes from a copy of the values, so the dictionary is not enumerated while fonts

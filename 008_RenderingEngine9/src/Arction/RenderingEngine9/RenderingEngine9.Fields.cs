@@ -99,6 +99,65 @@ namespace Arction.RenderingEngine9
 
         #endregion
 
+        #region Effects, textures and surfaces of the shader path
+
+        private Effect m_pCurrentEffect;
+        private Effect m_pEffect2D;
+        private Effect m_pEffectCrossSlice2D;
+        private Effect m_pEffectIrregularGridBorder;
+        private Effect m_pEffectSurface;
+        private Effect m_pEffectSurfaceWireframe;
+        private Effect m_pEffectVolume;
+        private Effect m_pEffectBox;
+        private Effect m_pEffectBoxOpaque;
+        private Effect m_pEmptyEffect;
+        private Effect m_currentEffect;
+        private Effect m_previousEffect;
+        private Stream m_lastCompiledShader;
+        private Stream m_compiledShader2D;
+        private Stream m_compiledShaderIGBorder;
+        private Stream m_compiledShader3DTable;
+        private Stream m_compiledShader3DWireframeTable;
+        private Stream m_compiledShader3DVolumeTable;
+        private string m_effect2DErrors;
+        private string m_effectCrossSlice2DErrors;
+        private string m_effectIrregularGridBorderErrors;
+        private string m_effectSurfaceErrors;
+        private string m_effectSurfaceWireframeErrors;
+        private string m_effectVolumeErrors;
+        private int[] m_iEffect2DAllocCouns;
+        private int[] m_iEffect2DAllocCounsMax;
+        private int[] m_iEffectCrossSlice2DAllocCounts;
+        private int[] m_iEffectCrossSlice2DAllocCounsMax;
+        private int m_iEffectSurfaceTableAllocCounts;
+        private int m_iEffectSurfaceTableAllocCounts_Max;
+        private int m_iEffectWireframeSurfaceTableAllocCounts;
+        private int m_iEffectWireframeSurfaceTableAllocCounts_Max;
+        private int m_iEffectVolumeTableAllocCounts;
+        private int m_iEffectVolumeTableAllocCounts_Max;
+        private int m_iViewPortWidth;
+        private int m_iViewPortHeight;
+        private int m_iDepthStencilBufferW;
+        private int m_iDepthStencilBufferH;
+        private Matrix m_worldMatrix = Matrix.Identity;
+        private VertexDeclaration m_dxVertexDeclaration;
+        private VertexDeclaration m_dxVertexDeclarationColored;
+        private Texture m_currentVolumeTexture;
+        private Texture m_pEmptyTexture;
+        private Texture m_pEmptyTexture3D;
+        private Texture m_pHiLightTexture;
+        private Texture m_pLowlightTexture;
+        private Texture m_pColorTableTexture;
+        private Surface m_Surface_anti;
+        private Surface m_Surface_depth_anti;
+        private Surface m_pEmptyDepthSurface;
+        private Surface m_pEmptySurface;
+        private Sprite m_FontSystemDrawer;
+        private Sprite m_FontSystemDrawerPart;
+        private DirectXFontBuffers m_FontSystem { get { return swuhz; } set { swuhz = value; } }
+
+        #endregion
+
         #region Capabilities and flags
 
         private bool swuia;
