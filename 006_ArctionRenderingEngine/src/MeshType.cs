@@ -26,6 +26,8 @@ namespace Arction.RenderingEngine
         /// </summary>
         Face,
         Line,
+        TriangleList = Face,
+        LineList = Line,
         }
     #endregion
 

@@ -881,7 +881,9 @@ namespace Arction.RenderingDefinitions
 		/// Towards positive coordinates from the position.
 		/// </summary>
 		[Description("Towards positive coordinates from the position.")]
-		Far = 3
+		Far = 3,
+		Negative = Near,
+		Positive = Far
 	};
 
 	/// <summary>
@@ -938,7 +940,15 @@ namespace Arction.RenderingDefinitions
 		[Description("Ellipsoid.")]
 		Ellipsoid = 7,  // Ellipsoid.
 		[Description("Beveled.")]
-		Beveled = 8
+		Beveled = 8,
+		Bar = 9,
+		Cube = 10,
+		Ellipse = 11,
+		HollowBar = 12,
+		HollowReverseTriangle = 13,
+		HollowTriangle = 14,
+		ReverseTriangle = 15,
+		Triangle = 16
 	}
 
 	/// <summary>
@@ -993,7 +1003,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Tile images.")]
 		Tile = 0x02,
 		[Description("Fit image to fill area and keep original image aspect ratio.")]
-		Fit = 0x03
+		Fit = 0x03,
+		tiled = Tile
 	}
 
 	public enum BitmapSaveFormat
@@ -1220,7 +1231,8 @@ namespace Arction.RenderingDefinitions
 	public enum Cull {
 		None = 0x01,
 		Clockwise = 0x02,
-		Counterclockwise = 0x03
+		Counterclockwise = 0x03,
+		CCW = Counterclockwise
 	}
 
 	public enum CustomTickAndGridRendering
@@ -1265,7 +1277,8 @@ namespace Arction.RenderingDefinitions
 	public enum DeviceType
 	{
 		Hardware = 0x00,
-		Software = 0x01
+		Software = 0x01,
+		Reference = 2
 	}
 
 	/// <summary>
@@ -1308,7 +1321,23 @@ namespace Arction.RenderingDefinitions
 		/// Horizontal (down).
 		/// </summary>
 		[Description("Horizontal (down).")]
-		Horizontal = 0x06
+		Horizontal = 0x06,
+		Back = 7,
+		BackDiagonal = 8,
+		Bottom2Top = 9,
+		ForwardDiagonal = 10,
+		ForwardHorizontal = 11,
+		Front = 12,
+		LeftRight = 13,
+		LeftUp = 14,
+		MainDiagonal = 15,
+		PerpendicularToMainDiagonal = 16,
+		PerpendicularToSideDiagonals = 17,
+		RightDown = 18,
+		SideDiagonals = 19,
+		Square = 20,
+		Top2Bottom = 21,
+		UpDown = 22
 	}
 
 	/// <summary>
@@ -1356,7 +1385,17 @@ namespace Arction.RenderingDefinitions
 		LineStripDxLine = 8,
 		Dots = 9,
 		DotsValue = 10,
-		Mesh = 11
+		Mesh = 11,
+		LINE_LIST_POSITION = 12,
+		LINE_LIST_POSITION_COLOR = 13,
+		LINE_STRIP_POSITION = 14,
+		LINE_STRIP_POSITION_COLOR = 15,
+		LineList = LineListPrimitives,
+		LineListPointSprites = 17,
+		LineStrip = LineStripPrimitives,
+		TriangleList = TriangleListPrimitives,
+		TriangleStrip = TriangleStripPrimitives,
+		VolumeTexture = 21
 	}
 
 	/// <summary>
@@ -1372,7 +1411,24 @@ namespace Arction.RenderingDefinitions
 		BlurEffect = 0x8,
 		MultiColorLineEffect = 0x10,
 		PersistentIntensityEffect = 0x20,
-		VolumeEffect = 0x40
+		VolumeEffect = 0x40,
+		Alpha = 0x80,
+		AttribAlpha = 0x100,
+		Color = 0x200,
+		ColorPicker = 0x400,
+		Combined = 0x800,
+		Heat = 0x1000,
+		LineCursor = 0x2000,
+		RuntimeCompiler = 0x4000,
+		Simple_2D = 0x8000,
+		Simple_3D = 0x10000,
+		SolidColor = 0x20000,
+		Surface = 0x40000,
+		Texture = 0x80000,
+		Waterfall = 0x100000,
+		k1D = 0x200000,
+		k3D = 0x400000,
+		k3DThickness = 0x800000
 	}
 
 	/// <summary>
@@ -1467,7 +1523,17 @@ namespace Arction.RenderingDefinitions
 		[Description("Creating a resource failed.")]
 		Creating = 0x1A,
 		[Description("Fatal error.")]
-		FATAL = 0x1B
+		FATAL = 0x1B,
+		[Description("Graphics card failure.")]
+		GraphicsCardFailure = 0x1C,
+		[Description("Rendering engine message.")]
+		RenderingEngine = 0x1D,
+		[Description("Rendering issue.")]
+		RenderingIssue = 0x1E,
+		[Description("DsI exception.")]
+		DsI_exception = 0x1F,
+		[Description("Delegated DsI exception.")]
+		Delegated_DsI_exception = 0x20
 	}
 
 	public struct EngineWarning
@@ -1498,7 +1564,8 @@ namespace Arction.RenderingDefinitions
 	{
 		Low=0,
 		Mid = 1,
-		High = 2
+		High = 2,
+		Normal = Mid
 	}
 
 	/// <summary>
@@ -1507,7 +1574,8 @@ namespace Arction.RenderingDefinitions
 	public enum GPUPreference
 	{
 		[Description("Prefer the high performance graphics adapter.")]
-		PreferHighPerformanceGraphics = 0
+		PreferHighPerformanceGraphics = 0,
+		PerformancePreferred = 1
 	}
 
 	/// <summary>
@@ -1525,7 +1593,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Radial gradient.")]
 		Radial = 3,
 		[Description("Radial gradient stretched to the area.")]
-		RadialStretched = 4
+		RadialStretched = 4,
+		Off = Solid
 	}
 
 	/// <summary>
@@ -1539,7 +1608,16 @@ namespace Arction.RenderingDefinitions
 		[Description("Linear gradient from Color1 to Color2.")]
 		Linear = 1,
 		[Description("Gradient from Color1 in the center to Color2 at the edge.")]
-		Edge = 2
+		Edge = 2,
+		BottomCenter = 3,
+		Center = 4,
+		Corners = 5,
+		GradientSecond = 6,
+		Height_Fixed_colors = 7,
+		Primary = 8,
+		Secondary = 9,
+		SolidColor = 10,
+		Width_Fixed_colors = 11
 	}
 
 	/// <summary>
@@ -1631,7 +1709,11 @@ namespace Arction.RenderingDefinitions
 		[Description("Beveled joint.")]
 		Bevel = 2,
 		[Description("Rounded joint.")]
-		Round = 3
+		Round = 3,
+		AutoMiter = 4,
+		Beveled = Bevel,
+		joint = 6,
+		warp = 7
 	}
 
 	/// <summary>
@@ -1668,7 +1750,10 @@ namespace Arction.RenderingDefinitions
 		[Description("Dash-dotted line.")]
 		DashDot = 0x03FFC030,
 		[Description("Small dots.")]
-		SmallDot = 0x55555555
+		SmallDot = 0x55555555,
+		DashAndDot = DashDot,
+		Dashed = Dash,
+		EMPTY = None
 	}
 
 	/// <summary>
@@ -1688,7 +1773,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Error that the component recovers from.")]
 		RecoverableError = 4,
 		[Description("Critical error.")]
-		Critical = 5
+		Critical = 5,
+		Error = RecoverableError
 	}
 
 	/// <summary>
@@ -1731,7 +1817,11 @@ namespace Arction.RenderingDefinitions
 		[Description("Third gradient color (Color3).")]
 		GradientColor3 = 3,
 		[Description("Border color.")]
-		Border = 4
+		Border = 4,
+		Fill01 = 5,
+		Fill02 = 6,
+		Fill03 = 7,
+		UsePointShapeDataColor = 8
 	}
 
 	/// <summary>
@@ -1859,7 +1949,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Maximum intensity projection.")]
 		MIP = 0,
 		[Description("Isosurface.")]
-		Isosurface = 1
+		Isosurface = 1,
+		None = 2
 	}
 
 	/// <summary>
@@ -1878,7 +1969,9 @@ namespace Arction.RenderingDefinitions
 		/// <summary>
 		/// A band one line width thick at the minimum Y edge.
 		/// </summary>
-		MinY = 2
+		MinY = 2,
+		BottomToLeft = 3,
+		RightToLeft = 4
 	}
 
 	/// <summary>
@@ -2022,7 +2115,18 @@ namespace Arction.RenderingDefinitions
 		SeparateAlphaBlendEnable = 206,
 		SourceBlendAlpha = 207,
 		DestinationBlendAlpha = 208,
-		BlendOperationAlpha = 209
+		BlendOperationAlpha = 209,
+		AlphaBlending = AlphaBlendEnable,
+		BLENDENABLE = AlphaBlendEnable,
+		BLENDENABLEALPHA = SeparateAlphaBlendEnable,
+		BLENDOP = BlendOperation,
+		BLENDOPALPHA = BlendOperationAlpha,
+		CULLMODE = CullMode,
+		DESTBLEND = DestinationBlend,
+		DESTBLENDALPHA = DestinationBlendAlpha,
+		SRCBLEND = SourceBlend,
+		SRCBLENDALPHA = SourceBlendAlpha,
+		USE_ANTI_ALIASING = AntialiasedLineEnable
 	}
 
 	/// <summary>
@@ -2111,7 +2215,37 @@ namespace Arction.RenderingDefinitions
 		[Description("Color marker.")]
 		ColorMarker = 15,
 		[Description("Special icon.")]
-		SpecialIcon = 16
+		SpecialIcon = 16,
+		Arrow = 17,
+		Azimuth = 18,
+		Coin = 19,
+		Ellipse = 20,
+		EquilateralTriangle = 21,
+		FlagBitmapTintAlpha = 22,
+		FlagBitmapTintAlphaInput = 23,
+		HorizontalScrollBar = 24,
+		QuadUVBitmapTintMulChannleAlpha = 25,
+		RoundedEllipse = 26,
+		RoundedRectangle = 27,
+		Sphere = 28,
+		TeardropRounded2Corners = 29,
+		TriangleIsosceles = 30,
+		VerticalScrollBar = 31,
+		circle = 32,
+		cross = 33,
+		hPropGapLowerLeft = 34,
+		hPropGapLowerRight = 35,
+		hPropGapUpperLeft = 36,
+		hPropGapUpperRight = 37,
+		hProps = 38,
+		hPropsGapCenter = 39,
+		rectangle = 40,
+		star = 41,
+		textureRectangle = 42,
+		topleftFlag = 43,
+		toprightFlag = 44,
+		triangle = 45,
+		vProps = 46
 	}
 
 	/// <summary>
@@ -2120,7 +2254,8 @@ namespace Arction.RenderingDefinitions
 	public enum ShapeType
 	{
 		Shape2D = 0,
-		Shape3D = 1
+		Shape3D = 1,
+		User = 2
 	}
 
 	/// <summary>
@@ -2241,7 +2376,13 @@ namespace Arction.RenderingDefinitions
 		[Description("Dots colored by the value range palette.")]
 		DotsPaletted = 5,
 		[Description("Dots colored by the source points.")]
-		DotsSourcePointColored = 6
+		DotsSourcePointColored = 6,
+		SurfaceDots = 7,
+		SurfaceDotsWithColoredPoints = 8,
+		SurfaceLines = 9,
+		SurfaceLinesWithColoredPoints = 10,
+		SurfaceMesh = 11,
+		SurfaceMeshWithColoredPoints = 12
 	}
 
 	/// <summary>
@@ -2300,7 +2441,8 @@ namespace Arction.RenderingDefinitions
 	public enum ZBufferType
 	{
 		DontUseZBuffer = 0,
-		UseZBuffer = 1
+		UseZBuffer = 1,
+		No_Write_in_Meshdata = 2
 	}
 
 	/// <summary>
