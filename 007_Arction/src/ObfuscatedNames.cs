@@ -1,8 +1,13 @@
-// Some files of the engine call its readable classes by their obfuscated names: tgkww is DrawData11, tgkya is
-// Texture11 (tgkxa and gwuih: RenderingEngine11_Extension.2.cs). Each name is the same class; the obfuscated member
+// Some files of the engine call its readable classes by other names: tgkww is DrawData11; tgkya, TextureUV11,
+// TextureUVData, TextureUVItem and _RE_TextureUV are Texture11, the engine's texture in its texture container (tgkxa
+// and gwuih: RenderingEngine11_Extension.2.cs). Each name is the same class; the obfuscated member
 // names below are the readable members they stand for (fields in declaration order, by reference).
 global using tgkww = DrawData11;
 global using tgkya = Texture11;
+global using TextureUV11 = Texture11;
+global using TextureUVData = Texture11;
+global using TextureUVItem = Texture11;
+global using _RE_TextureUV = Texture11;
 
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine11;
@@ -62,5 +67,6 @@ internal partial class DrawData11
 internal partial class Texture11
 {
     internal ref SharpDX.Direct3D11.Texture2D wfavo => ref texture;
+    internal ref SharpDX.Direct3D11.Texture2D _Texture => ref texture;
     internal bool glcxe => ownsReference;
 }

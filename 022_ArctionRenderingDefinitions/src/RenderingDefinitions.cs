@@ -1634,6 +1634,18 @@ namespace Arction.RenderingDefinitions
 	}
 
 	/// <summary>
+	/// Debug drawing of a rendering engine: marks, lines, rectangles and ellipses in screen coordinates.
+	/// </summary>
+	public interface IDebugRE
+	{
+		void DrawDebugMark(PointFloat location, int color);
+		void DrawDebugLine(PointFloat p1, PointFloat p2, int color);
+		void DrawDebugRectangle(PointFloat p1, PointFloat p2, int color);
+		void DrawDebugEllipse(PointFloat p, float radiusX, float radiusY, float angle, int color);
+		bool UseD3DImage { get; set; }
+	}
+
+	/// <summary>
 	/// Intensity fill style.
 	/// </summary>
 	[Description("Intensity fill style.")]

@@ -442,13 +442,13 @@ namespace Arction.RenderingEngine11
             }
             // Only the active texture is chosen here; nothing is bound to the shader in this path.
             // An index whose entry is not a _RE_TextureUV leaves the active texture null.
-            kmkiu = m_TextureUVContainer.GetItem(texture) as RenderingEngine11._RE_TextureUV;
+            kmkiu = m_TextureUVContainer.GetItem(texture) as _RE_TextureUV;
         }
 
         public override void SetTextureBytes(int texture, byte[] bytes, int width, int height)
         {
             // Width and height are not used; the size comes from the texture itself.
-            this.ChangeTextureBytes(m_TextureUVContainer.GetItem(texture) as RenderingEngine11._RE_TextureUV, bytes);
+            this.ChangeTextureBytes(m_TextureUVContainer.GetItem(texture) as _RE_TextureUV, bytes);
         }
 
         /// <summary>
@@ -457,7 +457,7 @@ namespace Arction.RenderingEngine11
         /// are ignored. The width and height come from the texture description, not from the
         /// caller.
         /// </summary>
-        private void ChangeTextureBytes(RenderingEngine11._RE_TextureUV texture, byte[] data)
+        private void ChangeTextureBytes(_RE_TextureUV texture, byte[] data)
         {
             // A container entry with no underlying texture is left unchanged. A null entry from
             // the container throws here instead.

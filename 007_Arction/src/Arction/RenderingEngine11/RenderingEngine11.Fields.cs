@@ -23,7 +23,7 @@ namespace Arction.RenderingEngine11
         internal global::System.Collections.Generic.List<tgkye> kmkbc;
         internal global::Arction.RenderingDefinitions.PointFloat kmkbe;
         internal int kmkbl;
-        internal TextureUVItem kmkbr;
+        internal global::Texture11 kmkbr;
         internal int kmkbs;
         internal int kmkbt;
         internal int kmkbu;
@@ -50,8 +50,8 @@ namespace Arction.RenderingEngine11
         internal CompiledEffect11 kmkhl;
         internal Alpha11 kmkhm;
         internal AttribAlpha11 kmkhn;
-        internal global::Texture11 kmkho;
-        internal global::Texture11 kmkhp;
+        internal Texture11 kmkho;
+        internal Texture11 kmkhp;
         internal Combined11 kmkhq;
         internal Combined11 kmkhr;
         internal global::Arction.RenderingDefinitions.EffectFlags kmkhs;
@@ -72,7 +72,7 @@ namespace Arction.RenderingEngine11
         internal bool kmkip;
         internal bool kmkiq;
         internal int kmkir;
-        internal global::Arction.RenderingEngine11.RenderingEngine11._RE_TextureUV kmkiu;
+        internal global::Texture11 kmkiu;
         internal global::DrawData11 kmkiv;
         internal global::System.Threading.SpinLock kmkja;
         internal tgkwe kmkjb;
