@@ -1634,7 +1634,7 @@ namespace Arction.RenderingDefinitions
 	}
 
 	/// <summary>
-	/// Debug drawing of a rendering engine.
+	/// Debug drawing of a rendering engine: marks, lines, rectangles and ellipses in screen coordinates.
 	/// </summary>
 	public interface IDebugRE
 	{
