@@ -22,6 +22,11 @@ namespace Arction.RenderingEngine
 		public EngineMesh Next;
 
 		public bool Clockwise;
+		/// <summary>
+		/// The vertices are shared through the index lists (indexed drawing); false draws the
+		/// vertices in index order without an index buffer.
+		/// </summary>
+		public bool Packed;
 		public bool HasTransparentColors;
 
 		public Vector3 IntersectionPoint;

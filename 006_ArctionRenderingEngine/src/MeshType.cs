@@ -28,6 +28,7 @@ namespace Arction.RenderingEngine
         Line,
         TriangleList = Face,
         LineList = Line,
+        TriangleStrip = Face,
         }
     #endregion
 

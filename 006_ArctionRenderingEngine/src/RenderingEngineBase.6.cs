@@ -110,7 +110,9 @@ namespace Arction.RenderingEngine
 		{
 			NotSet = 0,
 			Enabled,
-			Disabled
+			Disabled,
+			ENABLED = Enabled,
+			Uninitialized = NotSet
 		}
 
 		public static Vector3 CheckIntersectionPoint(EngineMesh mesh, ref Ray pickRay, ref float distance, ref EngineMesh mouseOverMesh, uint uIndexOffset, ref Vector3 vec1, ref Vector3 vec2, ref Vector3 vec3)

@@ -331,6 +331,12 @@ namespace Arction.RenderingEngine
 			public float m_fSpecularPower;
 
 			public ColorRD m_specularColor;
+
+			public ColorRD Ambient { get { return m_ambientColor; } set { m_ambientColor = value; } }
+			public ColorRD Diffuse { get { return m_diffuseColor; } set { m_diffuseColor = value; } }
+			public ColorRD Emissive { get { return m_emissiveColor; } set { m_emissiveColor = value; } }
+			public ColorRD Specular { get { return m_specularColor; } set { m_specularColor = value; } }
+			public float Power { get { return m_fSpecularPower; } set { m_fSpecularPower = value; } }
 		}
 
 		#endregion
@@ -429,6 +435,12 @@ namespace Arction.RenderingEngine
 			/// </summary>
 			[Description( "Fill with bitmap." )]
 			Bitmap,
+			Assigned,
+			Texture_Coords,
+			Photo,
+			Solid,
+			TopValue,
+			Uniform
 		}
 
 		#endregion

@@ -883,7 +883,12 @@ namespace Arction.RenderingDefinitions
 		[Description("Towards positive coordinates from the position.")]
 		Far = 3,
 		Negative = Near,
-		Positive = Far
+		Positive = Far,
+		Left = Near,
+		Top = Near,
+		Right = Far,
+		Bottom = Far,
+		Middle = Center
 	};
 
 	/// <summary>
@@ -915,7 +920,11 @@ namespace Arction.RenderingDefinitions
 		/// Caliper
 		/// </summary>
 		[Description("Caliper")]
-		Caliper = 4
+		Caliper = 4,
+		ArrowOpen = 5,
+		ArrowClosed = 6,
+		ArrowFilled = 7,
+		ArrowFilledGround = 8
 	}
 
 
@@ -948,7 +957,16 @@ namespace Arction.RenderingDefinitions
 		HollowReverseTriangle = 13,
 		HollowTriangle = 14,
 		ReverseTriangle = 15,
-		Triangle = 16
+		Triangle = 16,
+		Step = 17,
+		CylinderUp = 18,
+		CylinderDown = 19,
+		PyramidUp = 20,
+		PyramidDown = 21,
+		PyramidFlat = 22,
+		EndStepUp = 23,
+		EndStepDown = 24,
+		CubeFlat = 25
 	}
 
 	/// <summary>
@@ -1004,7 +1022,8 @@ namespace Arction.RenderingDefinitions
 		Tile = 0x02,
 		[Description("Fit image to fill area and keep original image aspect ratio.")]
 		Fit = 0x03,
-		tiled = Tile
+		tiled = Tile,
+		None = 0x04
 	}
 
 	public enum BitmapSaveFormat
@@ -1137,7 +1156,9 @@ namespace Arction.RenderingDefinitions
 		/// Border is outside the object
 		/// </summary>
 		[Description("Border is outside the object")]
-		Outer = 2
+		Outer = 2,
+		BORDER_INSIDE = Inner,
+		BORDER_OUTSIDE = Outer
 	}
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
@@ -1222,7 +1243,9 @@ namespace Arction.RenderingDefinitions
 		/// The contour lines are made with actual lines. Various colors set by the palette.
 		/// </summary>
 		[Description("The contour lines are made with actual lines. Various colors set by the palette.")]
-		PalettedLine = 4
+		PalettedLine = 4,
+		Join = 5,
+		Spline = 6
 	};
 
 	/// <summary>
@@ -1272,13 +1295,15 @@ namespace Arction.RenderingDefinitions
 		DX_10_0 = 0xa000,
 		DX_10_1 = 0xa100,
 		DX_11_0 = 0xb000,
+		Feature_9_1 = DX_9_1
 	}
 
 	public enum DeviceType
 	{
 		Hardware = 0x00,
 		Software = 0x01,
-		Reference = 2
+		Reference = 2,
+		XNA = 3
 	}
 
 	/// <summary>
@@ -1337,7 +1362,33 @@ namespace Arction.RenderingDefinitions
 		SideDiagonals = 19,
 		Square = 20,
 		Top2Bottom = 21,
-		UpDown = 22
+		UpDown = 22,
+		LeftToRight = Right,
+		RightToLeft = Left,
+		TopToBottom = Down,
+		BottomToTop = Up,
+		LEFT = Left,
+		RIGHT = Right,
+		UP = Up,
+		DOWN = Down,
+		Top = Up,
+		Bottom = Down,
+		AxisX = Horizontal,
+		AxisY = Vertical,
+		FORWARD_DIAGONAL = ForwardDiagonal,
+		BACKWARD_DIAGONAL = BackDiagonal,
+		Invalid = None,
+		BOTH_DIAGONAL = 23,
+		Center = 24,
+		NE = 25,
+		NW = 26,
+		SE = 27,
+		SW = 28,
+		TopLeftToBottomRight = 29,
+		BottomLeftToTopRight = 30,
+		InsideTopLeftAndOutsideBottomRight = 31,
+		InsideBottomRightAndOutsideTopLeft = 32,
+		Angled_Quarter = 33
 	}
 
 	/// <summary>
@@ -1395,7 +1446,49 @@ namespace Arction.RenderingDefinitions
 		LineStrip = LineStripPrimitives,
 		TriangleList = TriangleListPrimitives,
 		TriangleStrip = TriangleStripPrimitives,
-		VolumeTexture = 21
+		VolumeTexture = 21,
+		TRIANGLELIST = TriangleList,
+		TriangleList3D = TriangleList,
+		TriangleStrip3D = TriangleStrip,
+		Line_Strip = LineStrip,
+		LineS3D = LineStrip,
+		Line = LineList,
+		Point = Dots,
+		PointList = Dots,
+		TriangleTextured = TexturedTriangleListPrimitives,
+		GradientTriangleDrawDataArray = 22,
+		Instances3D = 23,
+		LINESKY = 24,
+		Line3DGeometry = 25,
+		Line3DNG = 26,
+		LineStrip3DGeometry = 27,
+		Line_Strip_debug = 28,
+		Lines2 = 29,
+		PerPolygon3D = 30,
+		PointData3D = 31,
+		PointFloat3DArray = 32,
+		PointFloatArray = 33,
+		PointTransformed = 34,
+		Points3DFixedSizeAlphaDisabled = 35,
+		SolidLines = 36,
+		SolidLines2Points = 37,
+		SolidLines2PointsWithVertexTexture = 38,
+		SolidPoints = 39,
+		SolidTriangles = 40,
+		Triangle = 41,
+		TriangleColor = 42,
+		TriangleColorMappedImage = 43,
+		TriangleColorScanlines = 44,
+		TriangleDrawDataArray = 45,
+		TriangleF3D = 46,
+		TriangleFan3D = 47,
+		TriangleListIndexed = 48,
+		TriangleSurface = 49,
+		Triangles = 50,
+		Triangles0 = 51,
+		Triangles2 = 52,
+		VertexIndexDataCountWrong = 53,
+		WireFrame = 54
 	}
 
 	/// <summary>
@@ -1428,7 +1521,13 @@ namespace Arction.RenderingDefinitions
 		Waterfall = 0x100000,
 		k1D = 0x200000,
 		k3D = 0x400000,
-		k3DThickness = 0x800000
+		k3DThickness = 0x800000,
+		Volume = VolumeEffect,
+		Surfaces = Surface,
+		Lines = 0x1000000,
+		Crossplane = 0x2000000,
+		Border = 0x4000000,
+		SurfacesWireframe = 0x8000000
 	}
 
 	/// <summary>
@@ -1533,7 +1632,21 @@ namespace Arction.RenderingDefinitions
 		[Description("DsI exception.")]
 		DsI_exception = 0x1F,
 		[Description("Delegated DsI exception.")]
-		Delegated_DsI_exception = 0x20
+		Delegated_DsI_exception = 0x20,
+		OutOfMemory = MemoryAllocationError,
+		TextureProblem = TextureCreateError,
+		CreatingDeviceFailed = RenderDeviceCreateFailed,
+		DeviceLost = RenderDeviceIsLost,
+		BackBufferSizeChanged = 0x21,
+		CreateDevice = 0x22,
+		DeviceNotFound = 0x23,
+		Direct3D9BeginSceneFailure = 0x24,
+		GenericException = 0x25,
+		MaxAntiAliasFactorSet = 0x26,
+		OptimizationMemoryAllocation = 0x27,
+		RenderingError = 0x28,
+		RenderingFallback = 0x29,
+		ScreenCapturing = 0x2A
 	}
 
 	public struct EngineWarning
@@ -1557,7 +1670,12 @@ namespace Arction.RenderingDefinitions
 		WindowOccluded = 0x04,
 		PresentModeChanged = 0x05,
 		InvalidWindowHandle = 0x06,
-		OtherError = 0x07
+		OtherError = 0x07,
+		Success = OK,
+		Error = OtherError,
+		PresentOccluded = WindowOccluded,
+		InvalidPointer = 0x08,
+		DriverInternalError = 0x09
 	}
 
 	public enum FontsRenderingQuality
@@ -1565,7 +1683,9 @@ namespace Arction.RenderingDefinitions
 		Low=0,
 		Mid = 1,
 		High = 2,
-		Normal = Mid
+		Normal = Mid,
+		HighQuality = High,
+		HighWindows = 3
 	}
 
 	/// <summary>
@@ -1617,7 +1737,15 @@ namespace Arction.RenderingDefinitions
 		Primary = 8,
 		Secondary = 9,
 		SolidColor = 10,
-		Width_Fixed_colors = 11
+		Width_Fixed_colors = 11,
+		None = Solid,
+		AllSame = Solid,
+		Flat = Solid,
+		Middle = Center,
+		RadialCenter = Center,
+		RadialMidPoint = 12,
+		OriginMiddle = 13,
+		OriginCorner = 14
 	}
 
 	/// <summary>
@@ -1665,7 +1793,10 @@ namespace Arction.RenderingDefinitions
 		[Description("One tone color.")]
 		Toned = 1,
 		[Description("Colors from the value range palette.")]
-		Paletted = 2
+		Paletted = 2,
+		SolidColored = 3,
+		Height3D = 4,
+		Intensity = 5
 	}
 
 	/// <summary>
@@ -1688,7 +1819,9 @@ namespace Arction.RenderingDefinitions
 		[Description("Geometry and values change.")]
 		DynamicData = 0,
 		[Description("Only the values change, the geometry stays.")]
-		DynamicValuesData = 1
+		DynamicValuesData = 1,
+		OptimizeSpeed = 2,
+		OptimizeSpeedAndMemory = 3
 	}
 
 	/// <summary>
@@ -1702,7 +1835,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Point of light.")]
 		PointOfLight = 1,
 		[Description("Spot light.")]
-		SpotLight = 2
+		SpotLight = 2,
+		AmbientLight = 3
 	}
 
 	/// <summary>
@@ -1714,7 +1848,11 @@ namespace Arction.RenderingDefinitions
 		[Description("No anti-aliasing.")]
 		None = 0,
 		[Description("Normal anti-aliasing.")]
-		Normal = 1
+		Normal = 1,
+		Enabled = Normal,
+		Full = Normal,
+		Disabled = None,
+		NoAntialiasing = None
 	}
 
 	/// <summary>
@@ -1734,7 +1872,9 @@ namespace Arction.RenderingDefinitions
 		AutoMiter = 4,
 		Beveled = Bevel,
 		joint = 6,
-		warp = 7
+		warp = 7,
+		Full = 8,
+		SoftClip = 9
 	}
 
 	/// <summary>
@@ -1750,7 +1890,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Normal with shading.")]
 		NormalWithShading = 2,
 		[Description("Hairline, one pixel wide.")]
-		Hairline = 3
+		Hairline = 3,
+		Speed = 4
 	}
 
 	/// <summary>
@@ -1774,7 +1915,12 @@ namespace Arction.RenderingDefinitions
 		SmallDot = 0x55555555,
 		DashAndDot = DashDot,
 		Dashed = Dash,
-		EMPTY = None
+		EMPTY = None,
+		NoPattern = Solid,
+		Custom1 = Dash,
+		Custom2 = DashDot,
+		Custom3 = Dot,
+		Custom4 = SmallDot
 	}
 
 	/// <summary>
@@ -1796,7 +1942,10 @@ namespace Arction.RenderingDefinitions
 		[Description("Error.")]
 		Error = 5,
 		[Description("Critical error.")]
-		Critical = 6
+		Critical = 6,
+		Info = Information,
+		Internal = Debug,
+		EngineInternalError = Error
 	}
 
 	/// <summary>
@@ -1810,7 +1959,8 @@ namespace Arction.RenderingDefinitions
 		[Description("32 bits per pixel, A R G B.")]
 		ARGB = 1,
 		[Description("32 bits per pixel, B G R A, normalized.")]
-		BGRA_Un = 2
+		BGRA_Un = 2,
+		Unknown = None
 	}
 
 	/// <summary>
@@ -1843,7 +1993,10 @@ namespace Arction.RenderingDefinitions
 		Fill01 = 5,
 		Fill02 = 6,
 		Fill03 = 7,
-		UsePointShapeDataColor = 8
+		UsePointShapeDataColor = 8,
+		Color = Fill,
+		BorderColor = Border,
+		PointLineZero = 9
 	}
 
 	/// <summary>
@@ -1925,6 +2078,16 @@ namespace Arction.RenderingDefinitions
 			return new PointFloat(p1.X - p2.X, p1.Y - p2.Y);
 		}
 
+		public static bool operator ==(PointFloat p1, PointFloat p2)
+		{
+			return p1.X == p2.X && p1.Y == p2.Y;
+		}
+
+		public static bool operator !=(PointFloat p1, PointFloat p2)
+		{
+			return !(p1 == p2);
+		}
+
 		public override string ToString()
 		{
 			return "";
@@ -1961,6 +2124,10 @@ namespace Arction.RenderingDefinitions
 		public float NY;
 		public float NZ;
 		public int Color;
+
+		public float Nx { get { return NX; } set { NX = value; } }
+		public float Ny { get { return NY; } set { NY = value; } }
+		public float Nz { get { return NZ; } set { NZ = value; } }
 	}
 
 	/// <summary>
@@ -2247,7 +2414,10 @@ namespace Arction.RenderingDefinitions
 		DESTBLENDALPHA = DestinationBlendAlpha,
 		SRCBLEND = SourceBlend,
 		SRCBLENDALPHA = SourceBlendAlpha,
-		USE_ANTI_ALIASING = AntialiasedLineEnable
+		USE_ANTI_ALIASING = AntialiasedLineEnable,
+		Cull = CullMode,
+		DepthTestEnable = ZEnable,
+		DepthWriteEnable = ZWriteEnable
 	}
 
 	/// <summary>
@@ -2271,7 +2441,8 @@ namespace Arction.RenderingDefinitions
 		[Description("DirectX 11 software device only.")]
 		SoftwareOnlyD11 = 6,
 		[Description("DirectX 9 software device only.")]
-		SoftwareOnlyD9 = 7
+		SoftwareOnlyD9 = 7,
+		XNASearch = 8
 	}
 
 	/// <summary>
@@ -2366,7 +2537,32 @@ namespace Arction.RenderingDefinitions
 		topleftFlag = 43,
 		toprightFlag = 44,
 		triangle = 45,
-		vProps = 46
+		vProps = 46,
+		ArrowNull = 47,
+		EllipseVertical = 48,
+		FlagDown = 49,
+		FlagDownRight = 50,
+		FlagInverted = 51,
+		FlagLeft = 52,
+		FlagRight = 53,
+		FlagStraight = 54,
+		FlagUp = 55,
+		FlagUpRight = 56,
+		HalfTriangle = 57,
+		HalfTriangleTip = 58,
+		Line = 59,
+		MultiSpike = 60,
+		Pyramid = 61,
+		PyramidFlat = 62,
+		RectangleRotated = 63,
+		RectangleWide = 64,
+		Round = 65,
+		Spike2Colors = 66,
+		Spike3Colors = 67,
+		Square = 68,
+		TextureMarkerCircle = 69,
+		TriangleRotated = 70,
+		TriangleTip = 71
 	}
 
 	/// <summary>
@@ -2376,7 +2572,8 @@ namespace Arction.RenderingDefinitions
 	{
 		Shape2D = 0,
 		Shape3D = 1,
-		User = 2
+		User = 2,
+		Circle = 3
 	}
 
 	/// <summary>
@@ -2505,7 +2702,13 @@ namespace Arction.RenderingDefinitions
 		SurfaceLines = 9,
 		SurfaceLinesWithColoredPoints = 10,
 		SurfaceMesh = 11,
-		SurfaceMeshWithColoredPoints = 12
+		SurfaceMeshWithColoredPoints = 12,
+		WireframeMesh = 13,
+		WireframeMeshColored = 14,
+		WireframeMeshContour = 15,
+		PerimeterLinesColored = 16,
+		PerimeterLinesSingleColor = 17,
+		PerimeterLinesClosed = 18
 	}
 
 	/// <summary>
@@ -2572,7 +2775,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Wireframe colored by the value range palette.")]
 		WireframePalettedByValue = 3,
 		[Description("Wireframe colored by the source points.")]
-		WireframeSourcePointColored = 4
+		WireframeSourcePointColored = 4,
+		FaceAndEdge = 5
 	}
 
 	/// <summary>

@@ -266,6 +266,34 @@ namespace SharpDX.Direct3D9
         public int Pattern { get; set; }
         public float PatternScale { get; set; }
         public float Width { get; set; }
+
+        private bool begun;
+
+        public void Begin()
+        {
+            if (begun)
+                throw new SharpDXException(ResultCode.InvalidCall);
+            begun = true;
+        }
+
+        public void Draw<T>(T[] vertexList, RawColorBGRA color) where T : struct
+        {
+            if (!begun)
+                throw new SharpDXException(ResultCode.InvalidCall);
+        }
+
+        public void DrawTransform<T>(T[] vertexList, RawMatrix transform, RawColorBGRA color) where T : struct
+        {
+            if (!begun)
+                throw new SharpDXException(ResultCode.InvalidCall);
+        }
+
+        public void End()
+        {
+            if (!begun)
+                throw new SharpDXException(ResultCode.InvalidCall);
+            begun = false;
+        }
     }
 
     /// <summary>A mesh of vertices in the flexible vertex format; its vertex buffer holds them.</summary>

@@ -63,7 +63,7 @@ namespace Arction.RenderingEngine9
 
             bool ret = false;
             if (!swuif)
-                swuif = Arction.DirectXInit.DirectXInit.InitDirectX(out swujm, Arction.DirectXInit.DirectXInit.DxVersion.Direct3D9);
+                swuif = Arction.DirectXInit.DirectXInit.InitDirectX(out swujm, Arction.DirectXInit.DirectXInit.DxVersion.DX9);
 
             swuib = (m_deviceTypeRE == RenderingDefinitions.DeviceType.Hardware)
                    ? DeviceType.Hardware
