@@ -1303,7 +1303,8 @@ namespace Arction.RenderingDefinitions
 		Hardware = 0x00,
 		Software = 0x01,
 		Reference = 2,
-		XNA = 3
+		// Same value as RendererDeviceType.XNASearch: the Direct3D 9 engine keeps the requested kind by casting.
+		XNA = 8
 	}
 
 	/// <summary>
@@ -1447,6 +1448,8 @@ namespace Arction.RenderingDefinitions
 		TriangleList = TriangleListPrimitives,
 		TriangleStrip = TriangleStripPrimitives,
 		VolumeTexture = 21,
+		// Names of the Direct3D 9 engine. Where one names a kind its mesh drawing draws, it is that kind (for example
+		// SolidTriangles and Triangle are TriangleList, WireFrame is Line3DGeometry).
 		TRIANGLELIST = TriangleList,
 		TriangleList3D = TriangleList,
 		TriangleStrip3D = TriangleStrip,
@@ -1463,19 +1466,19 @@ namespace Arction.RenderingDefinitions
 		Line3DNG = 26,
 		LineStrip3DGeometry = 27,
 		Line_Strip_debug = 28,
-		Lines2 = 29,
+		Lines2 = LineStrip3DGeometry,
 		PerPolygon3D = 30,
 		PointData3D = 31,
 		PointFloat3DArray = 32,
 		PointFloatArray = 33,
 		PointTransformed = 34,
-		Points3DFixedSizeAlphaDisabled = 35,
+		Points3DFixedSizeAlphaDisabled = Dots,
 		SolidLines = 36,
 		SolidLines2Points = 37,
 		SolidLines2PointsWithVertexTexture = 38,
-		SolidPoints = 39,
-		SolidTriangles = 40,
-		Triangle = 41,
+		SolidPoints = Line3DNG,
+		SolidTriangles = TriangleList,
+		Triangle = TriangleList,
 		TriangleColor = 42,
 		TriangleColorMappedImage = 43,
 		TriangleColorScanlines = 44,
@@ -1484,11 +1487,11 @@ namespace Arction.RenderingDefinitions
 		TriangleFan3D = 47,
 		TriangleListIndexed = 48,
 		TriangleSurface = 49,
-		Triangles = 50,
+		Triangles = TriangleList,
 		Triangles0 = 51,
 		Triangles2 = 52,
 		VertexIndexDataCountWrong = 53,
-		WireFrame = 54
+		WireFrame = Line3DGeometry
 	}
 
 	/// <summary>

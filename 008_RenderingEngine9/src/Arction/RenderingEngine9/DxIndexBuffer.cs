@@ -7,7 +7,7 @@ namespace Arction.RenderingEngine9 {
 	/// <summary>
 	/// Index buffer that records its owning rendering engine.
 	/// </summary>
-	class DxIndexBuffer : SharpDX.Direct3D9.IndexBuffer {
+	partial class DxIndexBuffer : SharpDX.Direct3D9.IndexBuffer {
 		/// <summary>For internal use</summary>
 		[NonSerialized]
 		internal Arction.RenderingEngine.IRenderingEngine renderingEngine;

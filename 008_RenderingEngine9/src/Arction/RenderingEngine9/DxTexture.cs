@@ -11,7 +11,7 @@ namespace Arction.RenderingEngine9
     /// Wraps either a Texture or a Surface. A ShallowCopy shares the same ReferenceCounter object,
     /// so the native resource is disposed only when the count shows no other holder.
     /// </summary>
-    unsafe internal class DxTexture : TextureUVBase
+    unsafe internal partial class DxTexture : TextureUVBase
     {
         private class ReferenceCounter
         {

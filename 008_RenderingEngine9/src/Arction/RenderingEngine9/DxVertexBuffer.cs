@@ -7,7 +7,7 @@ namespace Arction.RenderingEngine9 {
 	/// <summary>
 	/// For internal use. DirectX 9 Vertex Buffer class that is used in Arction RenderingEngine DirectX 9 version.
 	/// </summary>
-	class DxVertexBuffer : SharpDX.Direct3D9.VertexBuffer {
+	partial class DxVertexBuffer : SharpDX.Direct3D9.VertexBuffer {
 		/// <summary>
 		/// Excluded from serialization; the engine reference must be set again after any
 		/// deserialization.

@@ -413,7 +413,7 @@ namespace Arction.RenderingEngine9
                 list.Add(noInt as DrawData3D);
             }
             for (int index = 1; index < arrNotNull.Count; index++)
-                DrawData3D.Dispose((object)arrNotNull[index]);
+                Arction.RenderingEngine.DrawData.Dispose((object)arrNotNull[index]);
             arrNotNull.Clear();
             arrNotNull = (List<DrawData3D>)null;
             combDD = list[0];

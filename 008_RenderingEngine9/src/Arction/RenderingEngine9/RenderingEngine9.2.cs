@@ -10,6 +10,8 @@ using Device = SharpDX.Direct3D9.Device;
 using DeviceType = SharpDX.Direct3D9.DeviceType;
 using Effect = SharpDX.Direct3D9.Effect;
 using Format = SharpDX.Direct3D9.Format;
+using RenderState = SharpDX.Direct3D9.RenderState;
+using Cull = SharpDX.Direct3D9.Cull;
 
 namespace Arction.RenderingEngine9
 {
@@ -29,7 +31,7 @@ namespace Arction.RenderingEngine9
             m_uiAntiAliasFactor = initSettings.antiAliasFactor;
             m_deviceTypeRE = initSettings.deviceType;
             m_bDesignMode = initSettings.designMode;
-            m_rendererDeviceType = m_deviceTypeRE;
+            m_rendererDeviceType = (RendererDeviceType)m_deviceTypeRE;
             m_bIsWPFControl = initSettings.wpfControl;
 
             // Host handle

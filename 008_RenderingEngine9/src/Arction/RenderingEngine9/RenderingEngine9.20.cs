@@ -15,8 +15,6 @@ namespace Arction.RenderingEngine9
     /// <summary>
     /// DirectX9 Rendering engine for LightningChart.
     /// </summary>
-    [Description("DirectX9 Rendering engine for LightningChart.")]
-    [Export(typeof(IRenderingEngine))]
     public partial class RenderingEngine9 : RenderingEngineBase
     {
         public override void MakeLineAndArrowTips(PointFloat[] coords, float width, LinePattern linePattern, int patternScale, LineAntialias aa, LineJointMitering lineJointMitering, int lineColor, ArrowStyle beginArrowTip, ArrowStyle endArrowTip, float endArrowAspectRatio, ref DrawData ddLineDrawData, ref DrawData ddBeginArrowTip, ref DrawData ddEndArrowTip)

@@ -21,8 +21,6 @@ namespace Arction.RenderingEngine9
     /// <summary>
     /// DirectX9 Rendering engine for LightningChart.
     /// </summary>
-    [Description("DirectX9 Rendering engine for LightningChart.")]
-    [System.ComponentModel.Composition.Export(typeof(IRenderingEngine))]
     public partial class RenderingEngine9 : RenderingEngineBase
     {
         /// <summary>

@@ -274,7 +274,7 @@ namespace Arction.RenderingEngine9
 			{
 				// Returns -1 when no device exists, so callers cannot tell that case apart from a
 				// real state value of -1.
-				return this.device.GetSamplerState(slot, ss);
+				return this.device.GetSamplerState(slot, (SharpDX.Direct3D9.SamplerState)ss);
 			}
 			return -1;
 		}
@@ -308,7 +308,7 @@ namespace Arction.RenderingEngine9
 			Configuration.EnableObjectTracking = enableTrackingReleaseOnFinalizer;
 			Configuration.EnableTrackingReleaseOnFinalizer = enableTrackingReleaseOnFinalizer;
 			// The final argument is false for this first-time initialization path.
-			return this.yegxd(parentControl, initSettings, false);
+			return this.InitD3D9(parentControl, initSettings, false);
 		}
 
 		public unsafe override void SetRenderState(RenderState state, float value)
@@ -317,29 +317,29 @@ namespace Arction.RenderingEngine9
 			// Direct3D 9 takes float render states such as point size or depth bias as raw DWORD
 			// bits. A cast to int would truncate, for example 1.0f would become 1 instead of the
 			// bit pattern 0x3F800000.
-			this.device.SetRenderState(state, *((int*)(&value)));
+			this.device.SetRenderState((SharpDX.Direct3D9.RenderState)state, *((int*)(&value)));
 		}
 
 		public override void SetRenderState(RenderState state, bool value)
 		{
-			this.device.SetRenderState(state, value);
+			this.device.SetRenderState((SharpDX.Direct3D9.RenderState)state, value);
 		}
 
 		public override void SetRenderState(RenderState state, int value)
 		{
-			this.device.SetRenderState(state, value);
+			this.device.SetRenderState((SharpDX.Direct3D9.RenderState)state, value);
 		}
 
 		public override void SetRenderState<T>(RenderState state, T value)
 		{
-			this.device.SetRenderState<T>(state, value);
+			this.device.SetRenderState<T>((SharpDX.Direct3D9.RenderState)state, value);
 		}
 
 		public override void SetSamplerState(int sampler, SamplerState state, TextureFilter value)
 		{
 			if (this.device != null)
 			{
-				this.device.SetSamplerState(sampler, state, value);
+				this.device.SetSamplerState(sampler, (SharpDX.Direct3D9.SamplerState)state, (SharpDX.Direct3D9.TextureFilter)value);
 			}
 		}
 
@@ -347,7 +347,7 @@ namespace Arction.RenderingEngine9
 		{
 			if (this.device != null)
 			{
-				this.device.SetSamplerState(sampler, state, value);
+				this.device.SetSamplerState(sampler, (SharpDX.Direct3D9.SamplerState)state, (SharpDX.Direct3D9.TextureAddress)value);
 			}
 		}
 
@@ -355,7 +355,7 @@ namespace Arction.RenderingEngine9
 		{
 			if (this.device != null)
 			{
-				this.device.SetSamplerState(sampler, state, value);
+				this.device.SetSamplerState(sampler, (SharpDX.Direct3D9.SamplerState)state, value);
 			}
 		}
 
@@ -538,7 +538,7 @@ namespace Arction.RenderingEngine9
 
 		private Surface offscreenSurface;
 
-		internal SharpDXDevice device;
+		internal SharpDXDevice device { get { return swukp; } }
 
 		internal bool samplerStateQuerySupported;
 

@@ -8,7 +8,7 @@ using SharpDX;
 using SharpDX.Mathematics.Interop;
 
 namespace Arction.RenderingEngine9 {
-	class EngineDrawData : Arction.RenderingEngine.DrawData {
+	partial class EngineDrawData : Arction.RenderingEngine.DrawData {
 		internal Arction.RenderingDefinitions.LineAntialias lineAntialias;
 		internal float lineWidth = 1F;//line width
 		internal ushort[] indices16;
@@ -101,7 +101,7 @@ namespace Arction.RenderingEngine9 {
 			target.lineColor = this.lineColor;
 		}
 	}
-	class MeshDrawData : EngineDrawData {
+	partial class MeshDrawData : EngineDrawData {
 		internal Arction.RenderingDefinitions.DrawDataType3D dataType;
 		internal dyhwr[] vertexArray1;
 		internal dyhwn[] vertexArray2;
@@ -280,7 +280,7 @@ namespace Arction.RenderingEngine9 {
 			return result;
 		}
 	}
-	class SeriesDrawData : EngineDrawData {//Line and area series
+	partial class SeriesDrawData : EngineDrawData {//Line and area series
 		internal dyhwc primitiveType;
 		internal dyhwi[] vertexArray1;
 		internal dyhwf[] vertexArray2;

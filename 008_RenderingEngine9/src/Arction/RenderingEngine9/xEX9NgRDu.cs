@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 
 namespace Arction.RenderingEngine9
 {
-    internal static class ParallelSettings
+    internal static partial class ParallelSettings
     {
         public struct ThreadSettings
         {
