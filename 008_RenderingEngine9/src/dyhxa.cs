@@ -46,6 +46,14 @@ internal struct dyhxa
         }
     }
 
+    // The names the 3D point shapes read a textured 2D marker vertex by; the marker lies in the screen plane, so
+    // its normal faces the viewer.
+    public float vertexX { get { return oprcx; } }
+    public float vertexY { get { return oprcy; } }
+    public float textureU { get { return oprdc; } }
+    public float textureV { get { return oprdd; } }
+    public Vector3 normal { get { return new Vector3(0f, 0f, -1f); } }
+
     /// <summary>
     /// Declared vertex size in bytes
     /// </summary>

@@ -1,5 +1,23 @@
+using Arction.RenderingDefinitions;
+
 namespace Arction.RenderingEngine9
 {
+    /// <summary>
+    /// Builds the untransformed vertices of a point list from its points and colors (one vertex per point, the
+    /// color of the same index); BuildVertex is the body of a parallel loop over the points.
+    /// </summary>
+    internal class PointVertexBuilder
+    {
+        internal PointFloat[] Points;
+        internal ColorRD[] Colors;
+        internal dyhwg[] Vertexes;
+
+        internal void BuildVertex(int i)
+        {
+            Vertexes[i] = new dyhwg(Points[i].X, Points[i].Y, Colors[i].ToArgb());
+        }
+    }
+
     /// <summary>
     /// 2D line or triangle draw data whose vertices_0_dx9 holds the untransformed vertices and vertices their
     /// pre-transformed form (which of the two is kept depends on the device's vertex format support).

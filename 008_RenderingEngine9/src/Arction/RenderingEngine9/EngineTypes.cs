@@ -55,7 +55,8 @@ namespace Arction.RenderingEngine9
         LineList = etttr,
         LineStrip = etttu,
         LineList2D = etttt,
-        LineStrip2D = ettts
+        LineStrip2D = ettts,
+        Point = ettty
     }
 
     /// <summary>

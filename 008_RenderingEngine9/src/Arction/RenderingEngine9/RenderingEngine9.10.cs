@@ -6,6 +6,7 @@ using System.IO.Compression;
 using System.Linq;
 
 using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
 
 using SharpDX;
 using System.ComponentModel.Composition;

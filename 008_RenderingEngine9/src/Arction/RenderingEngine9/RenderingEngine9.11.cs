@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using SharpDX;
+using Arction.RenderingEngine;
 
 #pragma warning disable 0169
 #pragma warning disable 0414
@@ -577,8 +578,9 @@ namespace Arction.RenderingEngine9
         /// Emissive value, which persists on the material.
         /// </summary>
         public override void DrawEngineMesh(Arction.RenderingEngine.EngineMesh meshFill, Arction.RenderingEngine.EngineMesh meshWireframe,
-            bool drawFill, bool drawWireframe, Arction.RenderingDefinitions.Cull cull, Arction.RenderingDefinitions.ColorRD HighlightColor)
+            bool drawFill, bool drawWireframe, Arction.RenderingDefinitions.Cull cull, Arction.RenderingDefinitions.ShadeMode shadeMode, Arction.RenderingDefinitions.ColorRD HighlightColor)
         {
+            swukp.SetRenderState(SharpDX.Direct3D9.RenderState.ShadeMode, (SharpDX.Direct3D9.ShadeMode)shadeMode);
 
             bool pushTransparent = false;
             if (drawFill)

@@ -13,6 +13,8 @@ using SDXV4 = SharpDX.Mathematics.Interop.RawVector4;
 using SDXQ = SharpDX.Mathematics.Interop.RawQuaternion;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
+using DrawData = Arction.RenderingEngine9.SeriesDrawData;
+using PrimitiveType = Arction.RenderingEngine9.dyhwc;
 
 namespace Arction.RenderingEngine9
 {

@@ -10,6 +10,7 @@ using SharpDX.Mathematics.Interop;
 using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
 using System.Windows;
+using PrimitiveType = Arction.RenderingEngine9.dyhwc;
 
 namespace Arction.RenderingEngine9
 {

@@ -6,6 +6,7 @@ using Arction.RenderingDefinitions;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using System.ComponentModel.Composition;
+using DrawData = Arction.RenderingEngine9.MeshDrawData;
 
 namespace Arction.RenderingEngine9
 {

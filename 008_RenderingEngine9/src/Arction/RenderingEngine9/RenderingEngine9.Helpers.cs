@@ -157,5 +157,342 @@ namespace Arction.RenderingEngine9
         }
 
         #endregion
+
+        #region Vertex conversion and normals
+
+        /// <summary>
+        /// Turns untransformed 2D vertices into the pre-transformed form the hardware path draws (Z 0, RHW 1).
+        /// Null gives null.
+        /// </summary>
+        private static dyhwi[] ToVertexBuffer(dyhwg[] vertices)
+        {
+            if (vertices == null)
+                return null;
+            var result = new dyhwi[vertices.Length];
+            for (int i = 0; i < vertices.Length; i++)
+            {
+                result[i].X = vertices[i].X;
+                result[i].Y = vertices[i].Y;
+                result[i].Z = 0f;
+                result[i].RHW = 1f;
+                result[i].Color = vertices[i].Color;
+            }
+            return result;
+        }
+
+        // The same conversion under the names of the other files.
+        private static dyhwi[] gVertex_XYZColor_FromVertex_XYZColor2(dyhwg[] vertices) { return ToVertexBuffer(vertices); }
+        private static dyhwi[] ConvertCustom2ToCustom3Array(dyhwg[] vertices) { return ToVertexBuffer(vertices); }
+        private static void yegzz(dyhwg[] vertices, ref dyhwi[] target) { target = ToVertexBuffer(vertices); }
+
+        /// <summary>
+        /// Vertex2D form of untransformed vertices for the hardware path (RHW 1).
+        /// </summary>
+        private static Vertex2D[] ConvertToVertex2D(dyhwg[] vertices)
+        {
+            Vertex2D[] result = null;
+            ConvertToVertex2D(vertices, ref result);
+            return result;
+        }
+
+        /// <summary>
+        /// Fills target from vertices, reusing target when its length matches.
+        /// </summary>
+        private static void ConvertToVertex2D(dyhwg[] vertices, ref Vertex2D[] target)
+        {
+            if (vertices == null)
+            {
+                target = null;
+                return;
+            }
+            if (target == null || target.Length != vertices.Length)
+                target = new Vertex2D[vertices.Length];
+            for (int i = 0; i < vertices.Length; i++)
+            {
+                target[i].X = vertices[i].X;
+                target[i].Y = vertices[i].Y;
+                target[i].Color = vertices[i].Color;
+                target[i].RHW = 1f;
+            }
+        }
+
+        // Index narrowing under the names of the other files (values above 65535 wrap, as in indices32ToUInt16).
+        private static ushort[] ToU16(uint[] indices) { return indices32ToUInt16(indices); }
+        private static ushort[] ToShortIndices(uint[] indices) { return indices32ToUInt16(indices); }
+
+        /// <summary>
+        /// 32-bit copy of 16-bit indices.
+        /// </summary>
+        private static uint[] GetVertexIndexTriangles(ushort[] indices)
+        {
+            var result = new uint[indices.Length];
+            for (int i = 0; i < indices.Length; i++)
+                result[i] = indices[i];
+            return result;
+        }
+
+        /// <summary>
+        /// Normal of the triangle starting at vertex first, normalized; zero for a degenerate triangle.
+        /// </summary>
+        private static Vector3 CalcTupleNormal(ref dyhwr[] vertices, int first)
+        {
+            Vector3 normal = Vector3.Cross(vertices[first + 1].Position - vertices[first].Position, vertices[first + 2].Position - vertices[first].Position);
+            if (normal.X != 0 || normal.Y != 0 || normal.Z != 0)
+                normal.Normalize();
+            return normal;
+        }
+
+        private static Vector3 ComputeMeshNormal(ref dyhwr[] vertices, int first) { return CalcTupleNormal(ref vertices, first); }
+
+        /// <summary>
+        /// Gives every triangle of a triangle list its flat normal; opposite turns the normals around.
+        /// </summary>
+        private static void CalculateNormals(dyhwr[] vertices, bool opposite)
+        {
+            if (vertices == null)
+                return;
+            for (int i = 0; i + 2 < vertices.Length; i += 3)
+            {
+                Vector3 normal = CalcTupleNormal(ref vertices, i);
+                if (opposite)
+                    normal = -normal;
+                vertices[i].Normal = vertices[i + 1].Normal = vertices[i + 2].Normal = normal;
+            }
+        }
+
+        private static void InvertNormals(dyhwr[] vertices)
+        {
+            if (vertices == null)
+                return;
+            for (int i = 0; i < vertices.Length; i++)
+                vertices[i].Normal = -vertices[i].Normal;
+        }
+
+        /// <summary>
+        /// Recomputes the normals of an indexed triangle list after its positions moved: each vertex gets the
+        /// normalized sum of the normals of the triangles that use it.
+        /// </summary>
+        private static void Transfrom3DDrawDataWithTriangles(dyhwr[] vertices, uint[] indices, bool recalculateNormals)
+        {
+            if (!recalculateNormals || vertices == null || indices == null)
+                return;
+            var sums = new Vector3[vertices.Length];
+            for (int i = 0; i + 2 < indices.Length; i += 3)
+            {
+                uint a = indices[i], b = indices[i + 1], c = indices[i + 2];
+                Vector3 normal = Vector3.Cross(vertices[b].Position - vertices[a].Position, vertices[c].Position - vertices[a].Position);
+                sums[a] += normal;
+                sums[b] += normal;
+                sums[c] += normal;
+            }
+            for (int i = 0; i < vertices.Length; i++)
+            {
+                if (sums[i].X != 0 || sums[i].Y != 0 || sums[i].Z != 0)
+                    vertices[i].Normal = Vector3.Normalize(sums[i]);
+            }
+        }
+
+        /// <summary>
+        /// Recomputes the flat normals of a triangle list (three vertices per triangle) after its positions moved.
+        /// </summary>
+        private static void Transfrom3DDrawDataWithSimpleTriangles(dyhwr[] vertices, bool recalculateNormals)
+        {
+            if (recalculateNormals)
+                CalculateNormals(vertices, false);
+        }
+
+        #endregion
+
+        #region 3D meshes
+
+        /// <summary>
+        /// Rotates a mesh and then moves it: positions by rotation and translation, normals by the rotation.
+        /// </summary>
+        private void TransformMesh(ref MeshDrawData mesh, ref Matrix rotation, ref Matrix translation)
+        {
+            if (mesh == null || mesh.vertexArray1 == null)
+                return;
+            Matrix transform = rotation * translation;
+            var vertices = mesh.vertexArray1;
+            for (int i = 0; i < vertices.Length; i++)
+            {
+                vertices[i].Position = Vector3.TransformCoordinate(vertices[i].Position, transform);
+                vertices[i].Normal = Vector3.TransformNormal(vertices[i].Normal, rotation);
+            }
+            mesh.MarkVertexDataDirty();
+        }
+
+        /// <summary>
+        /// Joins meshes (their vertex1 arrays and indices) into one new mesh of the first one's kind; the indices
+        /// of each mesh are moved past the vertices before it, and are 16-bit where the device takes 16-bit
+        /// indices and they fit. The joined meshes, which nothing else holds, are disposed. Null entries are
+        /// skipped; no mesh gives null.
+        /// </summary>
+        private Arction.RenderingEngine.DrawData MergeDrawData(List<MeshDrawData> meshes)
+        {
+            int vertexCount = 0;
+            int indexCount = 0;
+            MeshDrawData first = null;
+            foreach (var mesh in meshes)
+            {
+                if (mesh == null || mesh.vertexArray1 == null)
+                    continue;
+                if (first == null)
+                    first = mesh;
+                vertexCount += mesh.vertexArray1.Length;
+                indexCount += mesh.indices32 != null ? mesh.indices32.Length : (mesh.indices16 != null ? mesh.indices16.Length : mesh.vertexArray1.Length);
+            }
+            if (first == null)
+                return null;
+
+            var result = new MeshDrawData(this);
+            result.dataType = first.dataType;
+            result.vertexArray1 = new dyhwr[vertexCount];
+            var indices = new uint[indexCount];
+            int vertexOffset = 0;
+            int indexOffset = 0;
+            foreach (var mesh in meshes)
+            {
+                if (mesh == null || mesh.vertexArray1 == null)
+                    continue;
+                Array.Copy(mesh.vertexArray1, 0, result.vertexArray1, vertexOffset, mesh.vertexArray1.Length);
+                if (mesh.indices32 != null)
+                    foreach (uint index in mesh.indices32) indices[indexOffset++] = (uint)(index + vertexOffset);
+                else if (mesh.indices16 != null)
+                    foreach (ushort index in mesh.indices16) indices[indexOffset++] = (uint)(index + vertexOffset);
+                else
+                    for (int i = 0; i < mesh.vertexArray1.Length; i++) indices[indexOffset++] = (uint)(i + vertexOffset);
+                vertexOffset += mesh.vertexArray1.Length;
+                mesh.Dispose();
+            }
+            if (swulm == RenderingEngineType.DirectX9_16bit && vertexCount <= ushort.MaxValue + 1)
+                result.indices16 = ToU16(indices);
+            else
+                result.indices32 = indices;
+            result.MarkVertexDataDirty();
+            return result;
+        }
+
+        /// <summary>
+        /// Dashed 3D hair lines: the dash pairs of the pattern as separate lines in the mesh's point-and-line
+        /// vertices, colored from colors (one per point).
+        /// </summary>
+        private void MakePatternedLineVertices(ref MeshDrawData dd, ref Vector3[] coords, int[] colors, LinePattern linePattern, int patternScale, bool separateLines)
+        {
+            var dashes = CreatePatterned3DHairLine(coords, (uint[])null, separateLines, linePattern, patternScale, colors);
+            var vertices = new dyhwo[dashes.Length];
+            for (int i = 0; i < dashes.Length; i++)
+            {
+                vertices[i].Position = dashes[i].Position;
+                vertices[i].Color = dashes[i].Color;
+            }
+            dd.vertices = vertices;
+        }
+
+        #endregion
+
+        #region Triangle normals
+
+        /// <summary>
+        /// Gives each triangle of a list (three vertices each) the flat normal of its winding; without
+        /// recalculateNormals, triangles that already have a normal keep it.
+        /// </summary>
+        private static void CalculateTriangleNormals(dyhwr[] triangles, bool recalculateNormals)
+        {
+            if (triangles == null)
+                return;
+            for (int i = 0; i + 2 < triangles.Length; i += 3)
+            {
+                if (!recalculateNormals && triangles[i].Normal != Vector3.Zero)
+                    continue;
+                Vector3 normal = CalcTupleNormal(ref triangles, i);
+                triangles[i].Normal = triangles[i + 1].Normal = triangles[i + 2].Normal = normal;
+            }
+        }
+
+        private static void CalculateTrianglesNormal(dyhwr[] triangles, bool recalculateNormals) { CalculateTriangleNormals(triangles, recalculateNormals); }
+
+        /// <summary>
+        /// The flat normals of textured triangles (vertexnormal).
+        /// </summary>
+        private static void CalculateTrianglesNormal(dyhwt[] triangles, bool recalculateNormals)
+        {
+            if (triangles == null)
+                return;
+            for (int i = 0; i + 2 < triangles.Length; i += 3)
+            {
+                if (!recalculateNormals && triangles[i].vertexnormal != Vector3.Zero)
+                    continue;
+                Vector3 normal = Vector3.Cross(triangles[i + 1].vertex - triangles[i].vertex, triangles[i + 2].vertex - triangles[i].vertex);
+                if (normal != Vector3.Zero)
+                    normal.Normalize();
+                triangles[i].vertexnormal = triangles[i + 1].vertexnormal = triangles[i + 2].vertexnormal = normal;
+            }
+        }
+
+        /// <summary>
+        /// The 3D polygons and pies are built with zero normals; this gives their triangles the flat normals.
+        /// </summary>
+        private static void FillBufPartOpaque(dyhwr[] triangles, bool recalculateNormals) { CalculateTriangleNormals(triangles, recalculateNormals); }
+
+        /// <summary>
+        /// Reverses the winding of each triangle (swaps its last two corners) and turns its normal around.
+        /// </summary>
+        private static void FlipVerticeOrder3D(dyhwr[] triangles)
+        {
+            if (triangles == null)
+                return;
+            for (int i = 0; i + 2 < triangles.Length; i += 3)
+            {
+                var corner = triangles[i + 1];
+                triangles[i + 1] = triangles[i + 2];
+                triangles[i + 2] = corner;
+                triangles[i].Normal = -triangles[i].Normal;
+                triangles[i + 1].Normal = -triangles[i + 1].Normal;
+                triangles[i + 2].Normal = -triangles[i + 2].Normal;
+            }
+        }
+
+        private static void FlipVerticeOrder3D(dyhwt[] triangles)
+        {
+            if (triangles == null)
+                return;
+            for (int i = 0; i + 2 < triangles.Length; i += 3)
+            {
+                var corner = triangles[i + 1];
+                triangles[i + 1] = triangles[i + 2];
+                triangles[i + 2] = corner;
+                triangles[i].vertexnormal = -triangles[i].vertexnormal;
+                triangles[i + 1].vertexnormal = -triangles[i + 1].vertexnormal;
+                triangles[i + 2].vertexnormal = -triangles[i + 2].vertexnormal;
+            }
+        }
+
+        /// <summary>
+        /// Orders each triangle clockwise as seen along +Z (the view direction): a triangle whose winding
+        /// normal has a negative Z gets its last two corners swapped.
+        /// </summary>
+        private static void ReverseIfCounterClockWise(dyhwr[] triangles)
+        {
+            if (triangles == null)
+                return;
+            for (int i = 0; i + 2 < triangles.Length; i += 3)
+            {
+                Vector3 normal = Vector3.Cross(triangles[i + 1].Position - triangles[i].Position, triangles[i + 2].Position - triangles[i].Position);
+                if (normal.Z < 0)
+                {
+                    var corner = triangles[i + 1];
+                    triangles[i + 1] = triangles[i + 2];
+                    triangles[i + 2] = corner;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The wall points carry their color already packed as ARGB.
+        /// </summary>
+        private static int ColorToArgb(int color) { return color; }
+
+        #endregion
     }
 }

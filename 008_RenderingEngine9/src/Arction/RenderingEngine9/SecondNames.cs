@@ -18,6 +18,8 @@ global using dyhwa = Arction.RenderingEngine9.MeshDrawData;
 global using DrawData3D = Arction.RenderingEngine9.MeshDrawData;
 global using dyhwb = Arction.RenderingEngine9.SeriesDrawData;
 global using DrawData2D = Arction.RenderingEngine9.SeriesDrawData;
+global using HDrawData = Arction.RenderingEngine9.SeriesDrawData;
+global using DrawData3DWithPosNorUv = Arction.RenderingEngine9.DrawVertex3DTextured;
 global using DrawDataType2D = Arction.RenderingEngine9.dyhwc;
 global using PrimitiveType9 = Arction.RenderingEngine9.dyhwc;
 global using DrawDataIndexIntoBuffer = Arction.RenderingEngine9.EngineDrawData;
@@ -46,13 +48,19 @@ global using RenderingOptions = Arction.RenderingEngine9.ParallelSettings;
 global using EngineSettings = Arction.RenderingEngine9.ParallelSettings;
 global using ParallelHelper = Arction.RenderingEngine9.ParallelSettings;
 global using dyhvv = Arction.RenderingEngine9.ParallelSettings;
-global using VertexPositionNormalColor = Arction.RenderingEngine9.dyhwr;
-global using DrawTriangle = Arction.RenderingEngine9.dyhwr;
-global using DrawVertex3D = Arction.RenderingEngine9.dyhwr;
-global using MeshVertex = Arction.RenderingEngine9.dyhwr;
-global using VertexNormal9_3D = Arction.RenderingEngine9.dyhwr;
-global using Vertex9_3D = Arction.RenderingEngine9.dyhwo;
-global using VectorVertex = Arction.RenderingEngine9.dyhwo;
+global using dyhwr = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using dyhwn = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoint;
+global using dyhwo = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
+global using dyhwt = Arction.RenderingEngine9.MeshDrawData.vertexdata3d;
+global using DrawDataPerPoint = Arction.RenderingEngine9.SeriesDrawData;
+global using DrawDataBase = Arction.RenderingEngine9.SeriesDrawData;
+global using VertexPositionNormalColor = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using DrawTriangle = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using DrawVertex3D = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using MeshVertex = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using VertexNormal9_3D = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using Vertex9_3D = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
+global using VectorVertex = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
 global using VertexPosition = Arction.RenderingEngine9.dyhwi;
 global using VerticePosition2 = Arction.RenderingEngine9.dyhwi;
 global using TriangleVertex = Arction.RenderingEngine9.dyhwi;
@@ -71,6 +79,8 @@ global using Vertex_XYZColor2 = Arction.RenderingEngine9.dyhwg;
 global using DrawData3DObject = Arction.RenderingEngine9.MeshDrawData;
 global using DrawDataPrim9_3D = Arction.RenderingEngine9.MeshDrawData;
 global using DrawData3DWith3D = Arction.RenderingEngine9.MeshDrawData;
+global using DrawDataTriangle = Arction.RenderingEngine9.MeshDrawData;
+global using DrawTriangleVertexTextured = Arction.RenderingEngine9.MeshDrawData.vertexdata3d;
 
 using System;
 using System.Threading.Tasks;
@@ -164,6 +174,28 @@ namespace Arction.RenderingEngine9
         internal ref LineAntialias antialias => ref lineAntialias;
         internal ref System.Drawing.Color color => ref lineColor;
         internal ref int patternScale => ref patternFactor;
+
+        // Names of the first draw-data file (RenderingEngine9.5.cs), where DrawData is this class.
+        internal ref DrawDataType3D DrawType => ref dataType;
+        internal ref vertexdata3dPerPolygon[] vertDataPerPolygon => ref vertexArray1;
+        internal ref vertexDataPerPoint[] vertDataPerPoint => ref vertexArray2;
+        internal ref vertexDataPerPoly[] vertPerPoly => ref vertexArray3;
+        internal ref vertexdata3d[] vertData => ref vertexArray4;
+        internal ref vertexdata3d[] TriangleList => ref vertexArray4;
+        internal ref Vector3[] vertVectorData => ref vectorArray1;
+        internal ref Vector3[] postransdata => ref vectorArray3;
+        internal ref Vector3[] vertVector3Data => ref vectorArray4;
+        internal ref Vector2[] vertVector2Data => ref uvArray;
+        internal ref int[] vertColorData => ref intArray;
+        internal ref bool useVertexData => ref flagValue;
+        internal ref TextureUVBase Texture => ref textureUV;
+        internal vertexdata3dTextured[] vertDataTextured;
+        internal vertexdata3dPerPolygon[] vertDataTransparent;
+        // Shader constants of the point shapes.
+        internal float isAutosizedPointShape;
+        internal float hasPointShape;
+        internal float hasTexturedFill;
+
         /// <summary>
         /// Textured triangles of a model mesh with a texture (position, normal and texture coordinate).
         /// </summary>
@@ -237,6 +269,23 @@ namespace Arction.RenderingEngine9
         internal ref dyhxa[] triangleTextures => ref vertexArray4;
         internal ref float lineWeight => ref lineWidth;
         internal ref int textureID => ref textureId;
+
+        // HDrawData names (points and textured rectangles).
+        internal ref dyhwc m_ePrimitiveType => ref primitiveType;
+        internal ref dyhxa[] m_Vertexes => ref vertexArray4;
+        internal ref dyhwi[] m_Vertexes1 => ref vertexArray1;
+        internal ref dyhwg[] m_Vertexes2 => ref vertexArray3;
+        internal ref int m_iPrimitiveCount => ref textureId;
+        internal ref TextureUVBase m_TextureMap => ref textureUV;
+
+        // DrawDataPerPoint names (the 2D point shapes that 3D point shapes are built from).
+        internal ref dyhwi[] vertDataPerPoint => ref vertexArray1;
+        internal ref dyhwf[] colordata => ref vertexArray2;
+        internal ref dyhwg[] postransdata => ref vertexArray3;
+        internal ref dyhxa[] DataPerPolygon => ref vertexArray4;
+        internal ref DrawDataType DrawType => ref type;
+        internal ref TextureUVBase Texture => ref textureUV;
+        internal ref int TextureIndex => ref textureId;
     }
 
     partial class DxVertexBuffer
@@ -277,6 +326,8 @@ namespace Arction.RenderingEngine9
         internal ref Surface ndqea => ref m_surface;
         internal ref Surface m_surfRenderTarget => ref m_surface;
         internal ref Surface m_surfTargetLevel0 => ref m_auxSurface;
+        internal ref Surface Surface => ref m_surface;
+        internal ref Surface TextureSurface => ref m_auxSurface;
     }
 
     static partial class ParallelSettings

@@ -25,6 +25,8 @@ namespace Arction.RenderingEngine9
 
         [FieldOffset(0)] public float x;
         [FieldOffset(4)] public float y;
+        [FieldOffset(8)] public float z;
+        [FieldOffset(16)] public int color;
 
         public static readonly VertexFormat Format = VertexFormat.PositionRhw | VertexFormat.Diffuse;
 
@@ -54,11 +56,14 @@ namespace Arction.RenderingEngine9
         [FieldOffset(4)] public float Y;
         [FieldOffset(8)] public int Color;
         [FieldOffset(8)] public int Z;
+        [FieldOffset(0)] public float x;
+        [FieldOffset(4)] public float y;
+        [FieldOffset(8)] public int color;
 
         public dyhwg(float x, float y, int color)
         {
-            xsqfi = xsqfj = 0f;
-            xsqfk = 0;
+            xsqfi = xsqfj = this.x = this.y = 0f;
+            xsqfk = this.color = 0;
             Z = 0;
             X = x;
             Y = y;
@@ -74,27 +79,108 @@ namespace Arction.RenderingEngine9
     }
 
     /// <summary>
-    /// 3D point and line vertex: position and packed color (16 bytes, Position | Diffuse).
+    /// The vertices of the 3D draw data, nested in it under the names of its readable build (the first draw-data
+    /// file, RenderingEngine9.5.cs). Each is also known by an obfuscated name (SecondNames.cs) and its fields by
+    /// the names the other files use; each set of names lies on the same bytes.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential)]
-    internal struct dyhwn
+    partial class MeshDrawData
     {
-        public Vector3 mkpep;
-        public int mkpeq;
-    }
+        /// <summary>
+        /// Triangle vertex: position, normal and packed color, 28 bytes (Position | Normal | Diffuse). dyhwr.
+        /// </summary>
+        [StructLayout(LayoutKind.Explicit, Size = 28)]
+        internal struct vertexdata3dPerPolygon
+        {
+            [FieldOffset(0)] public Vector3 vertex;
+            [FieldOffset(12)] public Vector3 trianglenormal;
+            [FieldOffset(24)] public int colorHex;
 
-    /// <summary>
-    /// 3D vertex of the colored point and line lists: position and packed color (16 bytes, Position | Diffuse).
-    /// Its position is also read as X, Y and Z (the names of Vertex9_3D and VectorVertex, which are this vertex).
-    /// </summary>
-    [StructLayout(LayoutKind.Explicit, Size = 16)]
-    internal struct dyhwo
-    {
-        [FieldOffset(0)] public Vector3 Position;
-        [FieldOffset(0)] public float X;
-        [FieldOffset(4)] public float Y;
-        [FieldOffset(8)] public float Z;
-        [FieldOffset(12)] public int Color;
+            [FieldOffset(0)] public Vector3 fbadn;
+            [FieldOffset(12)] public Vector3 fbado;
+            [FieldOffset(24)] public int fbadp;
+
+            [FieldOffset(0)] public Vector3 Position;
+            [FieldOffset(12)] public Vector3 Normal;
+            [FieldOffset(24)] public int Color;
+
+            [FieldOffset(0)] public Vector3 Pt;
+            [FieldOffset(0)] public Vector3 PositionValue;
+            [FieldOffset(12)] public Vector3 NormalValue;
+            [FieldOffset(24)] public int ColorValue;
+
+            public vertexdata3dPerPolygon(float x, float y, float z, float normalX, float normalY, float normalZ, int color)
+            {
+                fbadn = Position = Pt = PositionValue = new Vector3(x, y, z);
+                vertex = new Vector3(x, y, z);
+                fbado = Normal = NormalValue = new Vector3(normalX, normalY, normalZ);
+                trianglenormal = new Vector3(normalX, normalY, normalZ);
+                fbadp = Color = ColorValue = colorHex = color;
+            }
+        }
+
+        /// <summary>
+        /// Point vertex: position and packed color, 16 bytes (Position | Diffuse). dyhwn.
+        /// </summary>
+        [StructLayout(LayoutKind.Explicit, Size = 16)]
+        internal struct vertexDataPerPoint
+        {
+            [FieldOffset(0)] public float x;
+            [FieldOffset(4)] public float y;
+            [FieldOffset(8)] public float z;
+            [FieldOffset(12)] public int colorHex;
+
+            [FieldOffset(0)] public Vector3 mkpep;
+            [FieldOffset(12)] public int mkpeq;
+        }
+
+        /// <summary>
+        /// Point and line vertex: position and packed color, 16 bytes (Position | Diffuse). dyhwo.
+        /// </summary>
+        [StructLayout(LayoutKind.Explicit, Size = 16)]
+        internal struct vertexDataPerPoly
+        {
+            [FieldOffset(0)] public float x;
+            [FieldOffset(4)] public float y;
+            [FieldOffset(8)] public float z;
+            [FieldOffset(12)] public int colorHex;
+
+            [FieldOffset(0)] public Vector3 Position;
+            [FieldOffset(0)] public float X;
+            [FieldOffset(4)] public float Y;
+            [FieldOffset(8)] public float Z;
+            [FieldOffset(12)] public int Color;
+        }
+
+        /// <summary>
+        /// Textured triangle vertex: position, normal and texture coordinate, 32 bytes (Position | Normal |
+        /// Texture1). dyhwt.
+        /// </summary>
+        [StructLayout(LayoutKind.Explicit, Size = 32)]
+        internal struct vertexdata3d
+        {
+            [FieldOffset(0)] public Vector3 vertex;
+            [FieldOffset(12)] public Vector3 vertexnormal;
+            [FieldOffset(24)] public Vector2 textCoord;
+
+            [FieldOffset(0)] public Vector3 itmfb;
+            [FieldOffset(12)] public Vector3 itmfc;
+            [FieldOffset(24)] public Vector2 itmfd;
+
+            [FieldOffset(0)] public Vector3 Pt;
+
+            public static readonly int SizeInBytes = 32;
+        }
+
+        /// <summary>
+        /// Vertex of a textured point shape in 3D: position, normal and texture coordinate.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        internal struct vertexdata3dTextured
+        {
+            public Vector3 vertex;
+            public Vector3 vertexnormal;
+            public Vector2 textCoord;
+        }
     }
 
     /// <summary>
@@ -106,6 +192,18 @@ namespace Arction.RenderingEngine9
         public Vector3 Position;
         public Vector3 Normal;
         public Vector2 UV;
+
+        public static readonly int SizeInBytes = Marshal.SizeOf(typeof(DrawVertex3DTextured));
+    }
+
+    /// <summary>
+    /// Vertex of a Direct3D mesh without texture coordinates: position and normal (24 bytes).
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct VertexPositionNormal
+    {
+        public Vector3 Position;
+        public Vector3 Normal;
     }
 
     // Layouts of the engine's vertex declarations (RenderingEngine9.Create_AllInitialized); each gives its

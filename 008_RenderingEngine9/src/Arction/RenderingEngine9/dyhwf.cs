@@ -20,5 +20,9 @@ namespace Arction.RenderingEngine9
 
         [FieldOffset(0)] public float lineVertsXI0;
         [FieldOffset(4)] public float lineVertsXI1;
+
+        [FieldOffset(0)] public float x;
+        [FieldOffset(4)] public float y;
+        [FieldOffset(8)] public int color;
     }
 }

@@ -4,12 +4,16 @@ using SharpDX;
 namespace Arction.RenderingEngine9
 {
     /// <summary>
-    /// 3D vertex of the mesh triangle lists: position and normal (the normal is rebuilt per triangle).
+    /// 3D vertex of the surface triangle lists: position, normal (rebuilt per triangle) and packed color, 28 bytes
+    /// (Position | Normal | Diffuse).
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
     internal struct dyhws
     {
         public Vector3 idhfb;
         public Vector3 idhfc;
+        public int idhfd;
+
+        public static readonly int SizeInBytes = 28;
     }
 }
