@@ -12,6 +12,7 @@ namespace Arction.RenderingEngine9 {
     using Arction.RenderingDefinitions;
     using System.Security;
     using System.Threading.Tasks;
+    using Color = System.Drawing.Color;
 
     public partial class RenderingEngine9 : RenderingEngine.RenderingEngineBase {
 

@@ -494,5 +494,196 @@ namespace Arction.RenderingEngine9
         private static int ColorToArgb(int color) { return color; }
 
         #endregion
+
+        #region Markers
+
+        // Second names of the marker and line builders: yegzo: CreateLineMesh; yegzv: MakeLineArray; yegzt:
+        // CreatePatternedLinesMesh; yehbl: RemoveAlpha85To255; yegyb and yegyc: SetDDUsageEnabled and
+        // SetDDUsageDisabled.
+        private dyhwg[] yegzo(PointFloat[] points, float width, LinePattern pattern, int patternFactor, LineAntialias antialias, LineJointMitering mitering, float[] values) { return CreateLineMesh(points, width, pattern, patternFactor, antialias, mitering, values); }
+        private dyhwg[] yegzv(PointFloat[] points, float width, LinePattern pattern, int patternFactor, LineAntialias antialias, LineJointMitering mitering, bool allowEndJoint, bool forceBeginJoint, float[] values) { return MakeLineArray(points, width, pattern, patternFactor, antialias, mitering, allowEndJoint, forceBeginJoint, values); }
+        private dyhwg[] yegzt(PointFloat[] points, bool separateLines, float width, LinePattern pattern, int patternFactor, LineAntialias antialias, float[] values) { return CreatePatternedLinesMesh(points, separateLines, width, pattern, patternFactor, antialias, values); }
+        private static void yehbl(Texture texture, int alpha) { RemoveAlpha85To255(texture, alpha); }
+        private static void yegyb(DxTexture texture, int uses) { SetDDUsageEnabled(texture, uses); }
+        private static void yegyc(DxTexture texture, int uses) { SetDDUsageDisabled(texture, uses); }
+
+        /// <summary>
+        /// Pre-transformed form of flat marker vertices (Z 0, RHW 1).
+        /// </summary>
+        private static void yegzy(dyhwf[] vertices, ref dyhwi[] target)
+        {
+            if (vertices == null)
+            {
+                target = null;
+                return;
+            }
+            if (target == null || target.Length != vertices.Length)
+                target = new dyhwi[vertices.Length];
+            for (int i = 0; i < vertices.Length; i++)
+            {
+                target[i].X = vertices[i].X;
+                target[i].Y = vertices[i].Y;
+                target[i].Z = 0f;
+                target[i].RHW = 1f;
+                target[i].Color = vertices[i].Color;
+            }
+        }
+
+        /// <summary>
+        /// Moves a marker that only changed its position: every vertex array it holds is shifted by dx, dy.
+        /// </summary>
+        private static void yegxy(SeriesDrawData marker, float dx, float dy)
+        {
+            if (marker == null)
+                return;
+            if (marker.vertexArray1 != null)
+                for (int i = 0; i < marker.vertexArray1.Length; i++) { marker.vertexArray1[i].X += dx; marker.vertexArray1[i].Y += dy; }
+            if (marker.vertexArray2 != null)
+                for (int i = 0; i < marker.vertexArray2.Length; i++) { marker.vertexArray2[i].X += dx; marker.vertexArray2[i].Y += dy; }
+            if (marker.vertexArray3 != null)
+                for (int i = 0; i < marker.vertexArray3.Length; i++) { marker.vertexArray3[i].X += dx; marker.vertexArray3[i].Y += dy; }
+            if (marker.vertexArray4 != null)
+                for (int i = 0; i < marker.vertexArray4.Length; i++) { marker.vertexArray4[i].oprcx += dx; marker.vertexArray4[i].oprcy += dy; }
+            marker.MarkVertexDataDirty();
+        }
+
+        /// <summary>
+        /// Textured marker quads: two triangles (6 vertices) per position, width by height plus the border on
+        /// each side, turned by angle degrees, the whole texture mapped on them and tinted with color.
+        /// </summary>
+        private static dyhxa[] yehaw(PointFloat[] positions, float width, float height, float borderWidth, float angle, int color)
+        {
+            float halfWidth = width / 2f + borderWidth;
+            float halfHeight = height / 2f + borderWidth;
+            var corners = new Vector2[] { new Vector2(-halfWidth, -halfHeight), new Vector2(halfWidth, -halfHeight), new Vector2(halfWidth, halfHeight), new Vector2(-halfWidth, halfHeight) };
+            var uv = new Vector2[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(1f, 1f), new Vector2(0f, 1f) };
+            Matrix rotation = Matrix.RotationZ(-angle * (float)Math.PI / 180f);
+            for (int c = 0; c < 4; c++)
+                corners[c] = Vector2.TransformCoordinate(corners[c], rotation);
+            int[] order = new int[] { 0, 1, 2, 0, 2, 3 };
+            var vertices = new dyhxa[positions.Length * 6];
+            for (int p = 0; p < positions.Length; p++)
+            {
+                for (int k = 0; k < 6; k++)
+                {
+                    int c = order[k];
+                    vertices[p * 6 + k] = new dyhxa(positions[p].X + corners[c].X, positions[p].Y + corners[c].Y, 0f, 1f, color, uv[c].X, uv[c].Y);
+                }
+            }
+            return vertices;
+        }
+
+        /// <summary>
+        /// A flag marker as flat triangles: the flag of the engine base (body and stick, in color) turned by the
+        /// flag's direction plus angle degrees.
+        /// </summary>
+        private static dyhwf[] FlagVertices(PointFloat[] positions, Shape shape, float width, float height, float angle, int color, float direction)
+        {
+            var result = new List<dyhwf>();
+            foreach (var position in positions)
+            {
+                var triangles = TriangulateFlagList(position, shape, width, height, 0f, angle + direction, (ArgbColorArray)color, (ArgbColorArray)color, (ArgbColorArray)color, (ArgbColorArray)color, 1f);
+                foreach (var vertex in triangles)
+                {
+                    var v = new dyhwf();
+                    v.X = vertex.X;
+                    v.Y = vertex.Y;
+                    v.Color = vertex.Color;
+                    result.Add(v);
+                }
+            }
+            return result.ToArray();
+        }
+
+        // The flags by direction (degrees counter-clockwise from a flag pointing right).
+        private static dyhwf[] yehbr(PointFloat[] positions, Shape shape, float width, float height, float angle, int color) { return FlagVertices(positions, shape, width, height, angle, color, 0f); }
+        private static dyhwf[] yehbu(PointFloat[] positions, Shape shape, float width, float height, float angle, int color) { return FlagVertices(positions, shape, width, height, angle, color, 45f); }
+        private static dyhwf[] yehbt(PointFloat[] positions, Shape shape, float width, float height, float angle, int color) { return FlagVertices(positions, shape, width, height, angle, color, 90f); }
+        private static dyhwf[] yehbq(PointFloat[] positions, Shape shape, float width, float height, float angle, int color) { return FlagVertices(positions, shape, width, height, angle, color, 90f); }
+        private static dyhwf[] yehbo(PointFloat[] positions, Shape shape, float width, float height, float angle, int color) { return FlagVertices(positions, shape, width, height, angle, color, 180f); }
+        private static dyhwf[] yehbs(PointFloat[] positions, Shape shape, float width, float height, float angle, int color) { return FlagVertices(positions, shape, width, height, angle, color, 270f); }
+        private static dyhwf[] yehbp(PointFloat[] positions, Shape shape, float width, float height, float angle, int color) { return FlagVertices(positions, shape, width, height, angle, color, 315f); }
+
+        /// <summary>
+        /// Dash state carried from one line segment to the next: the pattern part being drawn, the pixels of it
+        /// already used, and whether that part is drawn (parity) or a gap.
+        /// </summary>
+        internal class RuntimeInfo
+        {
+            internal int currentPatternPart;
+            internal float pixelsSplit;
+            internal bool parity = true;
+        }
+
+        /// <summary>
+        /// Per-point work of the ring marker (yegxn): glovw receives glovt vertices per point, glovu the points,
+        /// glovx and glovz the inner and outer ring, glovy the colors; glowa is the body of the loop.
+        /// </summary>
+        private sealed partial class wnjcf
+        {
+            internal int glovt;
+            internal PointFloat[] glovu;
+            internal int glovv;
+            internal dyhwf[] glovw;
+            internal Vector2[] glovx;
+            internal ArgbColorArray glovy;
+            internal Vector2[] glovz;
+            internal Action<int> glowa;
+        }
+
+        /// <summary>
+        /// Per-point work of the star marker (yegxm): xannp petals of xannq vertices (xanno, centred on the
+        /// point), filled from xannr at the centre to xanns at the tips, with an outline ring (xannm, in xannn)
+        /// when xannj is set. Each point owns xanni vertices of xannk, the outline first.
+        /// </summary>
+        private sealed class wnjce
+        {
+            public int xanni;
+            public bool xannj;
+            public dyhwf[] xannk;
+            public PointFloat[] xannl;
+            public Vector2[] xannm;
+            public ArgbColorArray xannn;
+            public Vector2[] xanno;
+            public int xannp;
+            public int xannq;
+            public ArgbColorArray xannr;
+            public ArgbColorArray xanns;
+
+            internal void vbsbc(int index)
+            {
+                int vertex = index * xanni;
+                PointFloat center = xannl[index];
+                if (xannj)
+                {
+                    int tips = xannq - 1;
+                    for (int petal = 0; petal < xannp; petal++)
+                    {
+                        Vector2 inner1 = xanno[petal * xannq + 1], inner2 = xanno[petal * xannq + 2];
+                        Vector2 outer1 = xannm[petal * tips], outer2 = xannm[petal * tips + 1];
+                        foreach (Vector2 corner in new Vector2[] { outer1, outer2, inner1, inner1, outer2, inner2 })
+                        {
+                            xannk[vertex].ysllo = center.X + corner.X;
+                            xannk[vertex].ysllp = center.Y + corner.Y;
+                            xannk[vertex].ysllq = xannn[index];
+                            vertex++;
+                        }
+                    }
+                }
+                for (int petal = 0; petal < xannp; petal++)
+                {
+                    for (int corner = 0; corner < 3; corner++)
+                    {
+                        Vector2 offset = xanno[petal * xannq + corner];
+                        xannk[vertex].ysllo = center.X + offset.X;
+                        xannk[vertex].ysllp = center.Y + offset.Y;
+                        xannk[vertex].ysllq = corner == 0 ? xannr[index] : xanns[index];
+                        vertex++;
+                    }
+                }
+            }
+        }
+
+        #endregion
     }
 }

@@ -69,6 +69,9 @@ global using VerticePosition = Arction.RenderingEngine9.dyhwg;
 global using VertexPositionColor = Arction.RenderingEngine9.dyhwg;
 global using Vertex9D2 = Arction.RenderingEngine9.dyhwg;
 global using custom2 = Arction.RenderingEngine9.dyhwg;
+global using VerticesPT = Arction.RenderingEngine9.dyhwg;
+global using VerticesPC = Arction.RenderingEngine9.dyhwg;
+global using DotVertex = Arction.RenderingEngine9.dyhwg;
 global using VerticePositionColor = Arction.RenderingEngine9.dyhwf;
 global using Vertex_XYZTex1 = dyhxa;
 global using FVF_VtxTex = dyhxa;
@@ -328,6 +331,7 @@ namespace Arction.RenderingEngine9
         internal ref Surface m_surfTargetLevel0 => ref m_auxSurface;
         internal ref Surface Surface => ref m_surface;
         internal ref Surface TextureSurface => ref m_auxSurface;
+        internal ref Surface ndqeb => ref m_auxSurface;
     }
 
     static partial class ParallelSettings

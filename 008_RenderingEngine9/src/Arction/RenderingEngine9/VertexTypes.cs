@@ -59,6 +59,20 @@ namespace Arction.RenderingEngine9
         [FieldOffset(0)] public float x;
         [FieldOffset(4)] public float y;
         [FieldOffset(8)] public int color;
+        // Where the color slot carries a value for the palette (the line builders of the value-colored
+        // series): the value, or the alpha or color index a builder writes.
+        [FieldOffset(8)] public float Alpha;
+        [FieldOffset(8)] public float index;
+
+        public dyhwg(float x, float y, float value)
+        {
+            xsqfi = xsqfj = this.x = this.y = 0f;
+            xsqfk = color = Z = Color = 0;
+            index = 0f;
+            X = x;
+            Y = y;
+            Alpha = value;
+        }
 
         public dyhwg(float x, float y, int color)
         {
@@ -204,6 +218,17 @@ namespace Arction.RenderingEngine9
     {
         public Vector3 Position;
         public Vector3 Normal;
+    }
+
+    /// <summary>
+    /// Vertex of a textured line strip: position and the texture position along the line.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct DrawVertex
+    {
+        public float x;
+        public float y;
+        public float texturePosition;
     }
 
     // Layouts of the engine's vertex declarations (RenderingEngine9.Create_AllInitialized); each gives its
