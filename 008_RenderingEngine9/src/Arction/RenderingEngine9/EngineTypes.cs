@@ -27,7 +27,8 @@ namespace Arction.RenderingEngine9
     /// Primitive of the 2D series draw data (SeriesDrawData.primitiveType): etttr separate lines, ettts a strip of
     /// thick lines, etttt separate thick line segments, etttu line strip, etttv triangle list, etttw triangle
     /// strip, etttx separate (textured) triangles, ettty points. The engine's files also call it DrawDataType2D,
-    /// PrimitiveType9 and (in the files where DrawData is the series draw data) PrimitiveType, with the names below.
+    /// PrimitiveType9, AnnotationPrimitiveType, PointDataType and (in the files where DrawData is the series draw
+    /// data) PrimitiveType, with the names below.
     /// </summary>
     internal enum dyhwc
     {
@@ -56,23 +57,12 @@ namespace Arction.RenderingEngine9
         LineStrip = etttu,
         LineList2D = etttt,
         LineStrip2D = ettts,
-        Point = ettty
-    }
-
-    /// <summary>
-    /// How the point shapes of a DrawDataInternal are drawn.
-    /// </summary>
-    internal enum PointDataType
-    {
-        PointPaint = 0,
-        ShapePaint = 1,
-        DotPoint = 2,
-        BitmapPoint = 3
-    }
-
-    internal enum AnnotationPrimitiveType
-    {
-        Triangles = 0
+        Point = ettty,
+        Triangles = etttv,
+        BitmapPoint = etttx,
+        DotPoint = ettty,
+        PointPaint = etttv,
+        ShapePaint = etttv
     }
 
     // Names the engine's files use for its index mode (RenderingEngine9.wnjaz): mniuv keeps 16-bit indices,

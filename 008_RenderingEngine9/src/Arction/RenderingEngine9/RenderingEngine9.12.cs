@@ -7,6 +7,9 @@ using Arction.RenderingDefinitions;
 using SharpDX;
 using SharpDX.Direct3D9;
 using SharpDX.Mathematics.Interop;
+using RenderState = SharpDX.Direct3D9.RenderState;
+using SamplerState = SharpDX.Direct3D9.SamplerState;
+using TextureAddress = SharpDX.Direct3D9.TextureAddress;
 
 namespace Arction.RenderingEngine9
 {

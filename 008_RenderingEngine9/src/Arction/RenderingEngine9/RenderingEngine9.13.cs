@@ -3,6 +3,7 @@ using System.Drawing;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using SharpDX;
+using PrimitiveType = Arction.RenderingEngine9.dyhwc;
 
 namespace Arction.RenderingEngine9
 {

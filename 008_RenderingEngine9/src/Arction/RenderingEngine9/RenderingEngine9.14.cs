@@ -11,7 +11,6 @@ using SharpDX;
 using SharpDX.Direct3D9;
 using SharpDX.Mathematics.Interop;
 using Arction.RenderingDefinitions;
-using TextureFormat = Arction.RenderingDefinitions.TextureFormat;
 using Arction.RenderingEngine;
 
 namespace Arction.RenderingEngine9
@@ -286,9 +285,9 @@ namespace Arction.RenderingEngine9
                 DrawData dd = ddi;
                 MakeLineDrawData(lvertices, false, ft, linePattern, linePatternScale, RenderingDefinitions.LineAntialias.NoAntialiasing, c0,
                     LineJointMitering.Miter,
-                    disableAntialiasing: true,
-                    useDirectX11StyleLines: false,
-                    primaryColors: colors,
+                    allowEndJoint: true,
+                    forceBeginJoint: false,
+                    colors: colors,
                     drawData: ref dd );
                 // If the line builder returns another DrawData type, this cast leaves drawData
                 // null.
@@ -304,9 +303,9 @@ namespace Arction.RenderingEngine9
                 DrawData dd = ddi;
                 MakeLineDrawData(vertices, false, ft, linePattern, linePatternScale, RenderingDefinitions.LineAntialias.NoAntialiasing, c0,
                     LineJointMitering.Miter,
-                    disableAntialiasing: true,
-                    useDirectX11StyleLines: false,
-                    primaryColors: colors,
+                    allowEndJoint: true,
+                    forceBeginJoint: false,
+                    colors: colors,
                     drawData: ref dd);
                 drawData = dd as DrawDataInternal;
             }       

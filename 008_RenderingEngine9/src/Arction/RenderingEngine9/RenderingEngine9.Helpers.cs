@@ -89,7 +89,7 @@ namespace Arction.RenderingEngine9
                 return false;
             try
             {
-                direct3D.GetDeviceCaps(0, DeviceType.Hardware);
+                direct3D.GetDeviceCaps(0, SharpDX.Direct3D9.DeviceType.Hardware);
                 return true;
             }
             catch (SharpDXException)
@@ -683,6 +683,53 @@ namespace Arction.RenderingEngine9
                 }
             }
         }
+
+        #endregion
+
+        #region Point shapes
+
+        // The point and annotation shapes keep untransformed vertices (VertexPositionColor) and their
+        // pre-transformed form; the shape builders they name are the marker builders of the engine.
+        private static dyhwi[] HelperVertexPositionColorsDefaultToColored(dyhwg[] vertices) { return ToVertexBuffer(vertices); }
+        private static dyhwi[] PrealloculateTransformedDotData(dyhwg[] vertices) { return ToVertexBuffer(vertices); }
+        private static dyhxa[] MallocBitmapPoints(PointFloat[] positions, float width, float height, float borderWidth, float angle, int colorTint) { return yehaw(positions, width, height, borderWidth, angle, colorTint); }
+
+        /// <summary>
+        /// Untransformed vertices (position and color) of flat marker vertices.
+        /// </summary>
+        private static dyhwg[] ToVertexPositionColor(dyhwf[] vertices)
+        {
+            if (vertices == null)
+                return null;
+            var result = new dyhwg[vertices.Length];
+            for (int i = 0; i < vertices.Length; i++)
+                result[i] = new dyhwg(vertices[i].X, vertices[i].Y, vertices[i].Color);
+            return result;
+        }
+
+        private dyhwg[] MallocSquares(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint, Direction direction) { return ToVertexPositionColor(CreateRectangleVertices(points, shape, texture, antialiasing, width, height, borderWidth, angle, color1, color2, fillPoint, direction)); }
+        private dyhwg[] MallocSquares(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, out Vector2[] innerCorners, ArgbColorArray colors) { return ToVertexPositionColor(CreateRectangleBorderVertices(points, shape, texture, antialiasing, width, height, borderWidth, angle, out innerCorners, colors)); }
+        private dyhwg[] MallocTriangles(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint, Direction direction) { return ToVertexPositionColor(CreateTriangleVertices(points, shape, texture, antialiasing, width, height, borderWidth, angle, color1, color2, fillPoint, direction)); }
+        private dyhwg[] MallocTriangles(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, out Vector2[] innerCorners, ArgbColorArray colors) { return ToVertexPositionColor(CreateTriangleBorderVertices(points, shape, texture, antialiasing, width, height, borderWidth, angle, out innerCorners, colors)); }
+        private dyhwg[] MallocTriangles(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, Vector2[] corners, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint, Direction direction) { return ToVertexPositionColor(CreateTriangleFillVertices(points, shape, texture, antialiasing, width, height, borderWidth, angle, corners, color1, color2, fillPoint, direction)); }
+        private static dyhwg[] MallocPyramids(PointFloat[] points, float width, float height, float outerWidth, float outerHeight, float angle, ArgbColorArray colors, out Vector2[] shapeVertices) { return ToVertexPositionColor(yegxn(points, width, height, outerWidth, outerHeight, angle, colors, out shapeVertices)); }
+        private dyhwg[] MallocTriangleTips(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint) { return ToVertexPositionColor(yegxo(points, shape, texture, antialiasing, width, height, borderWidth, angle, color1, color2, fillPoint)); }
+        private static dyhwg[] MallocHalfTriangleTips(PointFloat[] points, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, ArgbColorArray borderColors, GradientFillPoint fillPoint) { return ToVertexPositionColor(yegxp(points, width, height, borderWidth, angle, color1, color2, borderColors, fillPoint)); }
+        private dyhwg[] MallocHalfTriangles(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, ArgbColorArray borderColors, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint) { return ToVertexPositionColor(yegxm(points, shape, texture, antialiasing, width, height, borderWidth, borderColors, angle, color1, color2, fillPoint)); }
+
+        // The shapes without a border in one color: rectangles and lines as quads, ellipses, circles and rounds
+        // as fans, crosses as the cross marker.
+        private dyhwg[] MallocRectangleOrLine(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocSquares(points, shape, null, false, width, height, 0f, angle, color, color, GradientFillPoint.Solid, Direction.None); }
+        private dyhwg[] MallocRectangle(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocRectangleOrLine(points, shape, width, height, angle, color); }
+        private dyhwg[] MallocLine(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocRectangleOrLine(points, shape, width, height, angle, color); }
+        private dyhwg[] MallocEllipse(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocTriangleTips(points, shape, null, false, width, height, 0f, angle, color, color, GradientFillPoint.Solid); }
+        private dyhwg[] MallocCircle(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocEllipse(points, shape, width, height, angle, color); }
+        private dyhwg[] MallocRounds(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocEllipse(points, shape, width, height, angle, color); }
+        private dyhwg[] MallocCrosses(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocHalfTriangleTips(points, width, height, 0f, angle, color, color, color, GradientFillPoint.Solid); }
+
+        // The pyramid bar shapes are the triangle markers (pointing up, or flat).
+        private dyhwg[] GenerateShapesByWidthHeight(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint, Direction direction) { return MallocTriangles(points, shape, texture, antialiasing, width, height, borderWidth, angle, color1, color2, fillPoint, direction); }
+        private dyhwg[] GenerateFlatShapesByWidthHeight(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint) { return MallocTriangles(points, shape, texture, antialiasing, width, height, borderWidth, angle, color1, color2, fillPoint, Direction.Up); }
 
         #endregion
     }

@@ -22,6 +22,9 @@ global using HDrawData = Arction.RenderingEngine9.SeriesDrawData;
 global using DrawData3DWithPosNorUv = Arction.RenderingEngine9.DrawVertex3DTextured;
 global using DrawDataType2D = Arction.RenderingEngine9.dyhwc;
 global using PrimitiveType9 = Arction.RenderingEngine9.dyhwc;
+global using AnnotationPrimitiveType = Arction.RenderingEngine9.dyhwc;
+global using PointDataType = Arction.RenderingEngine9.dyhwc;
+global using DrawDataInternal = Arction.RenderingEngine9.SeriesDrawData;
 global using DrawDataIndexIntoBuffer = Arction.RenderingEngine9.EngineDrawData;
 global using dyhvx = Arction.RenderingEngine9.DxVertexBuffer;
 global using SD3DVertexBuffer = Arction.RenderingEngine9.DxVertexBuffer;
@@ -75,7 +78,6 @@ global using DotVertex = Arction.RenderingEngine9.dyhwg;
 global using VerticePositionColor = Arction.RenderingEngine9.dyhwf;
 global using Vertex_XYZTex1 = dyhxa;
 global using FVF_VtxTex = dyhxa;
-global using TexturedVertex = dyhxa;
 global using VertexXYZWUV = dyhxa;
 global using Vertex9 = Arction.RenderingEngine9.dyhwg;
 global using Vertex_XYZColor2 = Arction.RenderingEngine9.dyhwg;
@@ -280,6 +282,17 @@ namespace Arction.RenderingEngine9
         internal ref dyhwg[] m_Vertexes2 => ref vertexArray3;
         internal ref int m_iPrimitiveCount => ref textureId;
         internal ref TextureUVBase m_TextureMap => ref textureUV;
+
+        // DrawDataInternal names (annotations and point shapes).
+        internal ref dyhwc PrimitiveType => ref primitiveType;
+        internal ref dyhwc m_pointDataType => ref primitiveType;
+        internal ref dyhwg[] DefaultVertices => ref vertexArray3;
+        internal ref dyhwg[] m_allDotPointsDataUntransformed => ref vertexArray3;
+        internal ref dyhwi[] ColoredVertices => ref vertexArray1;
+        internal ref dyhwi[] m_allDotPointsData => ref vertexArray1;
+        internal ref dyhxa[] m_allBitmapPointsData => ref vertexArray4;
+        internal ref int m_BmpPointTexture => ref textureId;
+        internal ref TextureUVBase m_BmpPointTV => ref textureUV;
 
         // DrawDataPerPoint names (the 2D point shapes that 3D point shapes are built from).
         internal ref dyhwi[] vertDataPerPoint => ref vertexArray1;

@@ -221,6 +221,33 @@ namespace Arction.RenderingEngine9
     }
 
     /// <summary>
+    /// Pre-transformed textured vertex of the bitmap fills: position (X, Y, Z, and A for the RHW), color D and
+    /// texture coordinate U, V (28 bytes, PositionRhw | Diffuse | Texture1).
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct TexturedVertex
+    {
+        public float X;
+        public float Y;
+        public float Z;
+        public float A;
+        public int D;
+        public float U;
+        public float V;
+
+        public TexturedVertex(float x, float y, float z, float rhw, int color, float u, float v)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+            A = rhw;
+            D = color;
+            U = u;
+            V = v;
+        }
+    }
+
+    /// <summary>
     /// Vertex of a textured line strip: position and the texture position along the line.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]

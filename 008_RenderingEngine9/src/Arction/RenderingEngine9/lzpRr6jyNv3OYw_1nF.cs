@@ -185,13 +185,13 @@ namespace Arction.RenderingEngine9 {
 		/// vertexType. Only an index array that already exists is resized, 16-bit first.
 		/// </summary>
 		internal void ResizeArrays(Type vertexType, int vertexCount, int indexCount) {
-			if (vertexType == typeof(Arction.RenderingEngine9.dyhwr))
+			if (vertexType == typeof(dyhwr))
 				Array.Resize(ref this.vertexArray1, vertexCount);
-			else if (vertexType == typeof(Arction.RenderingEngine9.dyhwn))
+			else if (vertexType == typeof(dyhwn))
 				Array.Resize(ref this.vertexArray2, vertexCount);
-			else if (vertexType == typeof(Arction.RenderingEngine9.dyhwo))
+			else if (vertexType == typeof(dyhwo))
 				Array.Resize(ref this.vertexArray3, vertexCount);
-			else if (vertexType == typeof(Arction.RenderingEngine9.dyhwt))
+			else if (vertexType == typeof(dyhwt))
 				Array.Resize(ref this.vertexArray4, vertexCount);
 			else if (vertexType == typeof(Arction.RenderingEngine9.dyhws))
 				Array.Resize(ref this.vertexArray5, vertexCount);
