@@ -42,6 +42,12 @@ namespace SharpDX.Direct3D9
             return CheckDeviceMultisampleType(adapter, deviceType, surfaceFormat, windowed, multisampleType, out qualityLevels);
         }
 
+        public bool CheckDeviceMultisampleType(int adapter, DeviceType deviceType, Format surfaceFormat, bool windowed, MultisampleType multisampleType, out bool supported)
+        {
+            supported = CheckDeviceMultisampleType(adapter, deviceType, surfaceFormat, windowed, multisampleType);
+            return supported;
+        }
+
         public bool CheckDeviceMultisampleType(int adapter, DeviceType deviceType, Format surfaceFormat, bool windowed, MultisampleType multisampleType, out int qualityLevels)
         {
             Result result;

@@ -45,6 +45,6 @@ namespace Arction.RenderingEngine9
         }
 
         internal ref dyhwg[] vertexData => ref vertexArray3;
-        internal new Vertex2D[] vertices;
+        internal new ref Vertex2D[] vertices => ref vertices2D;
     }
 }

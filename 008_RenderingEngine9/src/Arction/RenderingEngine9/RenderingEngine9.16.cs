@@ -12,6 +12,17 @@ using Arction.RenderingDefinitions;
 using System.ComponentModel.Composition;
 using System.Windows.Media;
 using System.ComponentModel;
+using RenderState = SharpDX.Direct3D9.RenderState;
+// The vertex names of the mesh drawing: each is the vertex of the declaration it selects (see
+// RenderingEngine9.Create_AllInitialized).
+using VertexD3PosSpeJpe1 = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+using VertexD3PosNorTe1 = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
+using VertexD3PosSpeGe1 = Arction.RenderingEngine9.dyhws;
+using VertexD3PosNor = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoint;
+using D3PosSpe = Arction.RenderingEngine9.dyhwi;
+using VertexD3PosNorTe2 = Arction.RenderingEngine9.VertexPositionTexture;
+using VertexD3PosNorTe3 = Arction.RenderingEngine9.VertexPositionColorTextureRotated;
+using VertexD3PosSpeNorJpeTe1 = Arction.RenderingEngine9.VertexColoredTextureTransformed;
 using Blend = SharpDX.Direct3D9.Blend;
 using Color = System.Drawing.Color;
 using Matrix = SharpDX.Matrix;

@@ -15,6 +15,8 @@ using PFontStyle = System.Drawing.FontStyle;
 using RectangleRD = Arction.RenderingDefinitions.RectangleRD;
 using PRectangle = System.Drawing.Rectangle;
 using System.Windows.Forms;
+using TextureFilter = SharpDX.Direct3D9.TextureFilter;
+using DeviceType = SharpDX.Direct3D9.DeviceType;
 
 
 

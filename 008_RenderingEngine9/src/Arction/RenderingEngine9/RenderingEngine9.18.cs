@@ -24,7 +24,16 @@ using hresult = System.UInt32;
 #endif
 using SharpDX;
 using SharpDX.Mathematics.Interop;
-using Rectangle = Arction.RenderingDefinitions.Rectangle;
+// The vertex names of the buffer and memory drawing: each is the vertex of the declaration it selects.
+using VertexVX2 = Arction.RenderingEngine9.VertexPositionTexture;
+using VertexV2 = Arction.RenderingEngine9.VertexPositionColorTexture;
+using VertexVXTex = Arction.RenderingEngine9.VertexPositionColorTextureRotated;
+using VertexWA2 = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoint;
+using VertexGeoMap = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
+using VertexSurfaceMap = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+using VertexWA = Arction.RenderingEngine9.dyhws;
+using Vertex3D21 = Arction.RenderingEngine9.VertexJointPoint;
+using Vertex3D2 = Arction.RenderingEngine9.VertexColoredTextureTransformed;
 namespace Arction.RenderingEngine9
 {
     public partial class RenderingEngine9 : RenderingEngineBase

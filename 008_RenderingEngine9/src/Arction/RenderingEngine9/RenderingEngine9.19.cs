@@ -6,6 +6,11 @@ using SharpDX;
 using SharpDX.Direct3D9;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
+// The vertex names of the 3D buffer filling (the vertex arrays of the 3D draw data).
+using _VertexTriangleColor = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+using _VertexTriangleColorTexture = Arction.RenderingEngine9.MeshDrawData.vertexdata3d;
+using _VertexPointLine = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoint;
+using _VertexTriangleSurface = Arction.RenderingEngine9.dyhws;
 
 namespace Arction.RenderingEngine9
 {

@@ -727,9 +727,128 @@ namespace Arction.RenderingEngine9
         private dyhwg[] MallocRounds(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocEllipse(points, shape, width, height, angle, color); }
         private dyhwg[] MallocCrosses(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocHalfTriangleTips(points, width, height, 0f, angle, color, color, color, GradientFillPoint.Solid); }
 
+        private static dyhwg[] FillArrayWithGradientFillForLines(PointFloat[] points, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint, Direction direction, Vector2[] corners) { return ToVertexPositionColor(yegxq(points, color1, color2, fillPoint, direction, corners)); }
+
         // The pyramid bar shapes are the triangle markers (pointing up, or flat).
         private dyhwg[] GenerateShapesByWidthHeight(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint, Direction direction) { return MallocTriangles(points, shape, texture, antialiasing, width, height, borderWidth, angle, color1, color2, fillPoint, direction); }
         private dyhwg[] GenerateFlatShapesByWidthHeight(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint) { return MallocTriangles(points, shape, texture, antialiasing, width, height, borderWidth, angle, color1, color2, fillPoint, Direction.Up); }
+
+        #endregion
+
+        #region Drawing from memory, buffers and textures
+
+        // The draw helpers of the other files are RenDrawMem (vertices from memory) and DrawIndexedSplit (indexed).
+        private void DrawPrimitiveVertices<T>(PrimitiveType primitiveType, T[] vertices, bool setDeclaration) where T : struct { RenDrawMem(primitiveType, vertices, setDeclaration); }
+        private void DrawPrimitives<T>(PrimitiveType primitiveType, T[] vertices, bool setDeclaration) where T : struct { RenDrawMem(primitiveType, vertices, setDeclaration); }
+        private void yegyj<T>(PrimitiveType primitiveType, T[] vertices, bool setDeclaration) where T : struct { RenDrawMem(primitiveType, vertices, setDeclaration); }
+        private void RenderIndexed<T>(PrimitiveType primitiveType, T[] vertices, bool setDeclaration) where T : struct { RenDrawMem(primitiveType, vertices, setDeclaration); }
+        private void DrawIndexedPrimitiveVertices<T, TIndex>(PrimitiveType primitiveType, T[] vertices, TIndex[] indices) where T : struct where TIndex : struct { DrawIndexedSplit(primitiveType, vertices, indices); }
+        /// <summary>
+        /// Draws 3D draw data with the mesh drawing of the engine (DrawData3D); the flag is its draw option
+        /// (drawing from memory when no vertex buffer exists).
+        /// </summary>
+        private void DrawWith3DVNDD(MeshDrawData dd, bool drawOption) { DrawData3D(dd, drawOption); }
+        /// <summary>
+        /// Pre-transformed form of the 2D shape vertices (Z 0, RHW 1).
+        /// </summary>
+        private static dyhwi[] vert2TO3d(Vertex2D[] vertices)
+        {
+            if (vertices == null)
+                return null;
+            var result = new dyhwi[vertices.Length];
+            for (int i = 0; i < vertices.Length; i++)
+            {
+                result[i].X = vertices[i].X;
+                result[i].Y = vertices[i].Y;
+                result[i].Z = 0f;
+                result[i].RHW = 1f;
+                result[i].Color = vertices[i].Color;
+            }
+            return result;
+        }
+
+        private IBitmapData CaptureRenderTarget(ImageFileFormat imageFormat, int texture) { return TakeBitmap(imageFormat, texture); }
+        private static dyhwi[] CvtIndexed32To16(dyhwg[] vertices) { return ToVertexBuffer(vertices); }
+        private MultisampleType GetMultisampleLevel(uint antiAliasFactor) { return GetMultisampleType(antiAliasFactor); }
+
+        // Vertex buffers the engine releases with the device (swuil).
+        private void RegisterVertexBuffer(DxVertexBuffer buffer) { lock (swuks) { swuil.Add(buffer); } }
+        private void vb_created(DxVertexBuffer buffer) { RegisterVertexBuffer(buffer); }
+        private void MaterialChanged(DxVertexBuffer buffer) { RegisterVertexBuffer(buffer); }
+        private void postpone_vb_release_1(DxVertexBuffer buffer) { UnregisterVertexBuffer(buffer); }
+        private void ReleaseVertexBuffer(DxVertexBuffer buffer) { UnregisterVertexBuffer(buffer); }
+        private void ReleaseIndexBuffer(DxIndexBuffer buffer) { UnregisterIndexBuffer(buffer); }
+
+        /// <summary>
+        /// Keeps a device texture in the engine's list (swuij), whose textures are released with the device.
+        /// </summary>
+        private void EnableTexturePool(TextureUVBase texture)
+        {
+            lock (swukr) { swuij.Add(texture); }
+        }
+
+        /// <summary>
+        /// Copies 32-bit pixels (width by height, rows packed) into level 0 of a texture, row by row at the
+        /// texture's pitch.
+        /// </summary>
+        private static void LockTexturePortion(Texture texture, byte[] bytes, int width, int height)
+        {
+            if (texture == null || bytes == null)
+                return;
+            DataStream stream;
+            DataRectangle rectangle = texture.LockRectangle(0, LockFlags.None, out stream);
+            int rowBytes = width * 4;
+            for (int y = 0; y < height && (y + 1) * rowBytes <= bytes.Length; y++)
+            {
+                stream.Position = (long)y * rectangle.Pitch;
+                stream.Write(bytes, y * rowBytes, rowBytes);
+            }
+            texture.UnlockRectangle(0);
+            stream.Dispose();
+        }
+
+        #endregion
+
+        #region Text
+
+        // The text paths: GDI+ text drawn through bitmaps (the "high Windows" quality) and Direct3D font text.
+        private void DrawStringGDI(string text, PointFloat location, SharedFont font, ColorRD color, Alignment horizontalAlign, Alignment verticalAlign) { DrawStringOfText(text, location, font, color, horizontalAlign, verticalAlign); }
+        private void DrawRotatedStringGDI(string text, PointFloat location, PointFloat anchor, SharedFont font, ColorRD color, double angle, ref RectangleRD rectTextMeasured) { DrawStringOfTextsWithOffsetAndAngle(text, location, anchor, font, color, angle, ref rectTextMeasured); }
+        private void DrawRotatedStringDX(string text, PointFloat location, PointFloat anchor, SharedFont font, ColorRD color, double angle, ref RectangleRD rectTextMeasured) { DrawStringOfTextsWithOffsetAndAngle_SharpDXText(text, location, anchor, font, color, angle, ref rectTextMeasured); }
+        private void DrawRotatedStringBatchGDI(List<BatchTextDrawItem> items) { DrawStringOfTexts_BitmapText(items); }
+        private void DrawRotatedStringBatchDX(List<BatchTextDrawItem> items, bool recreateStencilState) { DrawStringOfTexts_SharpDXText(items, recreateStencilState); }
+        private void DrawRotatedContourStringBatchDX(List<BatchTextDrawItem> items, bool recreateStencilState) { DrawStringOfTexts_SharpDXText2(items, recreateStencilState); }
+
+        /// <summary>
+        /// One unrotated string through the Direct3D font path (as DrawStringOfText does for the bitmap path).
+        /// </summary>
+        private void DrawStringDX(string text, PointFloat location, SharedFont font, ColorRD color, Alignment horizontalAlign, Alignment verticalAlign)
+        {
+            RectangleRD rect = default(RectangleRD);
+            var item = new BatchTextDrawItem(null, null, text, location, font, color, horizontalAlign, verticalAlign, 0, ref rect);
+            DrawStringOfTexts_SharpDXText(new List<BatchTextDrawItem>() { item });
+            item.Dispose();
+        }
+
+        /// <summary>
+        /// The Direct3D font of a font description, created once and kept in the engine's font buffers.
+        /// </summary>
+        private Font GetSelectFontContainer(SharedFont font)
+        {
+            if (font == null || swukp == null)
+                return null;
+            if (swuhz == null)
+                swuhz = new DirectXFontBuffers();
+            Font result;
+            if (!swuhz.Fonts.TryGetValue(font, out result) || result == null || result.IsDisposed)
+            {
+                result = new Font(swukp, (System.Drawing.Font)font.ToPlatFont());
+                swuhz.Fonts[font] = result;
+            }
+            return result;
+        }
+
+        private object GetFont(SharedFont font) { return GetSelectFontContainer(font); }
 
         #endregion
     }

@@ -25,6 +25,11 @@ global using PrimitiveType9 = Arction.RenderingEngine9.dyhwc;
 global using AnnotationPrimitiveType = Arction.RenderingEngine9.dyhwc;
 global using PointDataType = Arction.RenderingEngine9.dyhwc;
 global using DrawDataInternal = Arction.RenderingEngine9.SeriesDrawData;
+global using DrawDataD3D9 = Arction.RenderingEngine9.SeriesDrawData;
+global using DrawDataBase3D = Arction.RenderingEngine9.SeriesDrawData;
+global using DrawDataBase3D2 = Arction.RenderingEngine9.MeshDrawData;
+global using ColorVertex2D = Arction.RenderingEngine9.dyhwg;
+global using CustomVertex_NonIndexed = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
 global using DrawDataIndexIntoBuffer = Arction.RenderingEngine9.EngineDrawData;
 global using dyhvx = Arction.RenderingEngine9.DxVertexBuffer;
 global using SD3DVertexBuffer = Arction.RenderingEngine9.DxVertexBuffer;
@@ -193,6 +198,8 @@ namespace Arction.RenderingEngine9
         internal ref Vector2[] vertVector2Data => ref uvArray;
         internal ref int[] vertColorData => ref intArray;
         internal ref bool useVertexData => ref flagValue;
+        internal ref DxVertexBuffer VertexBuffer => ref vertexBuffer;
+        internal ref DxIndexBuffer IndexBuffer => ref indexBuffer;
         internal ref TextureUVBase Texture => ref textureUV;
         internal vertexdata3dTextured[] vertDataTextured;
         internal vertexdata3dPerPolygon[] vertDataTransparent;
@@ -283,6 +290,19 @@ namespace Arction.RenderingEngine9
         internal ref int m_iPrimitiveCount => ref textureId;
         internal ref TextureUVBase m_TextureMap => ref textureUV;
 
+        // DrawDataBase3D names (2D data stored into vertex buffers).
+        internal ref Vertex2D[] Vertices2D => ref vertices2D;
+        internal ref dyhwi[] Vertices2D3D => ref vertexArray1;
+        internal ref DrawDataType DataType => ref type;
+        /// <summary>
+        /// The 2D form the hardware path of the shape makers keeps (X, Y, color and RHW).
+        /// </summary>
+        internal Vertex2D[] vertices2D;
+        /// <summary>
+        /// Pre-transformed textured vertices with normals stored into a vertex buffer.
+        /// </summary>
+        internal VertexColoredTextureTransformed[] Vertices3D2;
+
         // DrawDataInternal names (annotations and point shapes).
         internal ref dyhwc PrimitiveType => ref primitiveType;
         internal ref dyhwc m_pointDataType => ref primitiveType;
@@ -333,6 +353,13 @@ namespace Arction.RenderingEngine9
 
     partial class DxTexture
     {
+        /// <summary>
+        /// How many draw data use the texture (the markers that share it).
+        /// </summary>
+        internal int UsageCount;
+        internal void IncreaseUsageCount() { UsageCount++; }
+        internal void DecreaseUsageCount() { UsageCount--; }
+
         internal ref Texture TextureMap => ref m_texture;
         internal ref Texture Texture => ref m_texture;
         internal ref Texture m_Texture => ref m_texture;

@@ -248,6 +248,16 @@ namespace Arction.RenderingEngine9
     }
 
     /// <summary>
+    /// Vertex of the paletted 3D line strips and filled triangles: position and the value the palette colors.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct Vertex3DPositionPaletted
+    {
+        public Vector3 Position;
+        public float Value;
+    }
+
+    /// <summary>
     /// Vertex of a textured line strip: position and the texture position along the line.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
@@ -380,6 +390,8 @@ namespace Arction.RenderingEngine9
         public int Color;
         public Vector2 TextureCoordinate;
 
+        public static readonly int StrideSize = 36;
+
         public static readonly VertexElement[] Elements = new VertexElement[]
         {
             new VertexElement(0, 0, DeclarationType.Float3, DeclarationMethod.Default, DeclarationUsage.Position, 0),
@@ -397,6 +409,8 @@ namespace Arction.RenderingEngine9
         public Vector3 Position;
         public Vector3 Next;
         public int Color;
+
+        public static readonly int StrideSize = 28;
 
         public static readonly VertexElement[] Elements = new VertexElement[]
         {
