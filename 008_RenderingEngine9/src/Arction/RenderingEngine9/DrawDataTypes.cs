@@ -34,6 +34,35 @@ namespace Arction.RenderingEngine9
     }
 
     /// <summary>
+    /// 3D draw data of the solid shapes and 3D lines (boxes, spheres, cylinders, tori, axes, model meshes), also
+    /// called DrawDataPrim9_3D: its vertices are the point-and-line vertices (the untransformed 3D lines).
+    /// </summary>
+    internal class DrawData3DObject : MeshDrawData
+    {
+        public DrawData3DObject(RenderingEngine9 renderingEngine)
+            : base(renderingEngine)
+        {
+        }
+
+        internal new ref dyhwo[] vertices => ref vertexArray3;
+    }
+
+    /// <summary>
+    /// 2D triangles of the arrow tips, whose type is their primitive; vertices holds the untransformed vertices
+    /// and verticesNonIndexed their pre-transformed form.
+    /// </summary>
+    internal class Direct3DData : SeriesDrawData
+    {
+        public Direct3DData(RenderingEngine9 renderingEngine)
+            : base(renderingEngine)
+        {
+        }
+
+        internal new ref dyhwc type => ref primitiveType;
+        internal ref dyhwi[] verticesNonIndexed => ref vertexArray1;
+    }
+
+    /// <summary>
     /// 2D triangles and polylines of the shape makers: vertexData holds the untransformed vertices; vertices, the
     /// form the hardware path keeps, holds X, Y, color and RHW.
     /// </summary>

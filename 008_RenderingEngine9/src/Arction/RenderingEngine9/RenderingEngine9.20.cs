@@ -9,6 +9,7 @@ using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using SharpDX.Direct3D9;
 using SharpDX.Mathematics.Interop;
+using DeviceType = SharpDX.Direct3D9.DeviceType;
 
 namespace Arction.RenderingEngine9
 {
@@ -548,8 +549,11 @@ namespace Arction.RenderingEngine9
             { foreach (var i in data as IList) DisposeDD(i); }//遍历List中的每个数据并调用DisposeDD方法
         }
 
-        public override void MakeSurfaceSeriesDrawData3D(ref DrawData dd, ref DrawData ddSCache, SurfaceFillStyle fillStyle, int vertexCount, Arction.RenderingDefinitions.ColorRD baseColor, IBitmapData image, int imageAlpha, bool bitmapFlipH, bool bitmapFlipV, int vertexCols, int vertexRows, ref SharpDX.Vector3[][] aGridCoordsW, ref int[] aSurfacePointColors, SharpDX.Vector2[][] aTextureVectors, int triangleCount, int cellRows, int cellCols, bool useVertexBuffers, ref int cacheSurfaceSizeX, ref int cacheSurfaceSizeZ, ref int sizeX, ref int sizeZ, bool primarySurfaceSideLit, bool zAxisReversed, bool suppressLighting, bool useIndexedTriangleList, bool isSmoothShading, ref object vbStaticSurface, ref object ibStaticSurface, ref DrawDataType3D staticSurfaceDrawDataType, float[,] values)
+        public override void MakeSurfaceSeriesDrawData3D(ref DrawData dd, ref DrawData ddSCache, SurfaceFillStyle fillStyle, int vertexCount, Arction.RenderingDefinitions.ColorRD baseColor, IBitmapData image, int imageAlpha, bool bitmapFlipH, bool bitmapFlipV, int vertexCols, int vertexRows, ref SharpDX.Vector3[][] aGridCoordsW, ref int[] aSurfacePointColors, SharpDX.Vector2[][] aTextureVectors, int triangleCount, bool useVertexBuffers, ref int cacheSurfaceSizeX, ref int cacheSurfaceSizeZ, ref int sizeX, ref int sizeZ, bool primarySurfaceSideLit, bool zAxisReversed, bool suppressLighting, bool useIndexedTriangleList, bool isSmoothShading, ref object vbStaticSurface, ref object ibStaticSurface, ref DrawDataType3D staticSurfaceDrawDataType, float[,] values)
         {
+            // The grid has one cell fewer than vertices in each direction.
+            int cellRows = vertexRows - 1;
+            int cellCols = vertexCols - 1;
             Direct3DData3D dd2 = null;
             // Existing Direct3D data is reused. Anything else is replaced with a new triangle
             // list, which the caller sees through ref.

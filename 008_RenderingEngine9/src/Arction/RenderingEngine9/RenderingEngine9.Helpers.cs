@@ -308,7 +308,7 @@ namespace Arction.RenderingEngine9
         /// <summary>
         /// Rotates a mesh and then moves it: positions by rotation and translation, normals by the rotation.
         /// </summary>
-        private void TransformMesh(ref MeshDrawData mesh, ref Matrix rotation, ref Matrix translation)
+        private void TransformMesh(ref DrawData3DObject mesh, ref Matrix rotation, ref Matrix translation)
         {
             if (mesh == null || mesh.vertexArray1 == null)
                 return;
@@ -328,7 +328,7 @@ namespace Arction.RenderingEngine9
         /// indices and they fit. The joined meshes, which nothing else holds, are disposed. Null entries are
         /// skipped; no mesh gives null.
         /// </summary>
-        private Arction.RenderingEngine.DrawData MergeDrawData(List<MeshDrawData> meshes)
+        private Arction.RenderingEngine.DrawData MergeDrawData(List<DrawData3DObject> meshes)
         {
             int vertexCount = 0;
             int indexCount = 0;
@@ -345,7 +345,7 @@ namespace Arction.RenderingEngine9
             if (first == null)
                 return null;
 
-            var result = new MeshDrawData(this);
+            var result = new DrawData3DObject(this);
             result.dataType = first.dataType;
             result.vertexArray1 = new dyhwr[vertexCount];
             var indices = new uint[indexCount];
@@ -377,7 +377,7 @@ namespace Arction.RenderingEngine9
         /// Dashed 3D hair lines: the dash pairs of the pattern as separate lines in the mesh's point-and-line
         /// vertices, colored from colors (one per point).
         /// </summary>
-        private void MakePatternedLineVertices(ref MeshDrawData dd, ref Vector3[] coords, int[] colors, LinePattern linePattern, int patternScale, bool separateLines)
+        private void MakePatternedLineVertices(ref DrawData3DObject dd, ref Vector3[] coords, int[] colors, LinePattern linePattern, int patternScale, bool separateLines)
         {
             var dashes = CreatePatterned3DHairLine(coords, (uint[])null, separateLines, linePattern, patternScale, colors);
             var vertices = new dyhwo[dashes.Length];
@@ -849,6 +849,118 @@ namespace Arction.RenderingEngine9
         }
 
         private object GetFont(SharedFont font) { return GetSelectFontContainer(font); }
+
+        #endregion
+
+        #region Surfaces
+
+        // Static (not dynamic) buffers of the surfaces.
+        private object StoreVertexBufferDataFrom3DVertices(object vertexBuffer, Arction.RenderingEngine.DrawData drawData) { return StoreVertexBufferDataFrom3DVertices(vertexBuffer, drawData, false); }
+        private object StoreIndexBufferDataFromIndices(object indexBuffer, Arction.RenderingEngine.DrawData drawData) { return StoreIndexBufferDataFromIndices(indexBuffer, drawData, false); }
+
+        /// <summary>
+        /// Releases a vertex buffer the engine registered.
+        /// </summary>
+        private void Dispose(DxVertexBuffer buffer) { UnregisterVertexBuffer(buffer); }
+
+        private static dyhwi[] CopyRawVerticesToNonIndexedTriangleList(dyhwg[] vertices) { return ToVertexBuffer(vertices); }
+        private static uint[] GetIndicesUint(ushort[] indices) { return GetVertexIndexTriangles(indices); }
+        private static ushort[] ConvertIndicesToUShort(uint[] indices) { return ToU16(indices); }
+
+        /// <summary>
+        /// A line without joint settings at its ends.
+        /// </summary>
+        private Arction.RenderingEngine.DrawData MakeLineDrawData(PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, LineAntialias aa, int color, LineJointMitering lineJointMitering)
+        {
+            return MakeLineDrawData(points, separateLines, width, linePattern, patternScale, aa, color, lineJointMitering, false, false);
+        }
+
+        /// <summary>
+        /// Smooth normals of an indexed triangle list: each vertex gets the normalized sum of the normals of its
+        /// triangles, turned around when reverse is set (the lit side is the other one).
+        /// </summary>
+        private static Vector3[] IndexedTriangleNormals(Vector3[] positions, uint[] indices, bool reverse)
+        {
+            var sums = new Vector3[positions.Length];
+            if (indices != null)
+            {
+                for (int i = 0; i + 2 < indices.Length; i += 3)
+                {
+                    uint a = indices[i], b = indices[i + 1], c = indices[i + 2];
+                    Vector3 normal = Vector3.Cross(positions[b] - positions[a], positions[c] - positions[a]);
+                    sums[a] += normal;
+                    sums[b] += normal;
+                    sums[c] += normal;
+                }
+            }
+            for (int i = 0; i < sums.Length; i++)
+            {
+                if (sums[i] != Vector3.Zero)
+                    sums[i].Normalize();
+                if (reverse)
+                    sums[i] = -sums[i];
+            }
+            return sums;
+        }
+
+        /// <summary>
+        /// Flat normals of a non-indexed triangle list (three vertices per triangle), turned around when reverse
+        /// is set.
+        /// </summary>
+        private static Vector3[] FlatTriangleNormals(Vector3[] positions, bool reverse)
+        {
+            var normals = new Vector3[positions.Length];
+            for (int i = 0; i + 2 < positions.Length; i += 3)
+            {
+                Vector3 normal = Vector3.Cross(positions[i + 1] - positions[i], positions[i + 2] - positions[i]);
+                if (normal != Vector3.Zero)
+                    normal.Normalize();
+                if (reverse)
+                    normal = -normal;
+                normals[i] = normals[i + 1] = normals[i + 2] = normal;
+            }
+            return normals;
+        }
+
+        private static void GenerateTriangleListNormals(dyhwr[] vertices, uint[] indices, bool reverse)
+        {
+            var normals = IndexedTriangleNormals(Array.ConvertAll(vertices, v => v.Position), indices, reverse);
+            for (int i = 0; i < vertices.Length; i++)
+                vertices[i].Normal = normals[i];
+        }
+
+        private static void GenerateNonIndexedTriangleListSurfaceSeriesFlatNormal(dyhwr[] vertices, bool reverse)
+        {
+            var normals = FlatTriangleNormals(Array.ConvertAll(vertices, v => v.Position), reverse);
+            for (int i = 0; i < vertices.Length; i++)
+                vertices[i].Normal = normals[i];
+        }
+
+        private static void CalculateSurfaceSeriesNormalMap2Dtriangle(dyhwt[] vertices, uint[] indices, bool reverse)
+        {
+            var normals = IndexedTriangleNormals(Array.ConvertAll(vertices, v => v.vertex), indices, reverse);
+            for (int i = 0; i < vertices.Length; i++)
+                vertices[i].vertexnormal = normals[i];
+        }
+
+        private static void CalculateSurfaceSeriesFlatNormalMap(dyhwt[] vertices, bool reverse)
+        {
+            var normals = FlatTriangleNormals(Array.ConvertAll(vertices, v => v.vertex), reverse);
+            for (int i = 0; i < vertices.Length; i++)
+                vertices[i].vertexnormal = normals[i];
+        }
+
+        /// <summary>
+        /// The value-colored surface vertices (position and value) carry no normal, so there is nothing to
+        /// compute for them.
+        /// </summary>
+        private static void CalculateSurfaceSeriesNormalMap2DtrianglePositionN(dyhwn[] vertices, uint[] indices, bool reverse)
+        {
+        }
+
+        private static void CalculateSurfaceSeriesFlatNormalMap2(dyhwn[] vertices, bool reverse)
+        {
+        }
 
         #endregion
     }

@@ -86,8 +86,12 @@ global using FVF_VtxTex = dyhxa;
 global using VertexXYZWUV = dyhxa;
 global using Vertex9 = Arction.RenderingEngine9.dyhwg;
 global using Vertex_XYZColor2 = Arction.RenderingEngine9.dyhwg;
-global using DrawData3DObject = Arction.RenderingEngine9.MeshDrawData;
-global using DrawDataPrim9_3D = Arction.RenderingEngine9.MeshDrawData;
+global using DrawDataPrim9_3D = Arction.RenderingEngine9.DrawData3DObject;
+global using Direct3DData3D = Arction.RenderingEngine9.MeshDrawData;
+global using SurfaceVertex = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using NonIndexedPointFloat = Arction.RenderingEngine9.MeshDrawData.vertexdata3d;
+global using NonIndexedPointFloat1 = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoint;
+global using NonIndexedTriangleList3D = Arction.RenderingEngine9.dyhwg;
 global using DrawData3DWith3D = Arction.RenderingEngine9.MeshDrawData;
 global using DrawDataTriangle = Arction.RenderingEngine9.MeshDrawData;
 global using DrawTriangleVertexTextured = Arction.RenderingEngine9.MeshDrawData.vertexdata3d;
@@ -173,7 +177,7 @@ namespace Arction.RenderingEngine9
         internal ref dyhwr[] Vertices => ref vertexArray1;
         internal ref dyhwr[] vertices3D => ref vertexArray1;
         internal ref dyhwo[] DrawVectorData => ref vertexArray3;
-        internal ref dyhwo[] vertices => ref vertexArray3;
+        internal ref dyhwr[] vertices => ref vertexArray1;
         internal ref Vector3[] verticesForGeometry => ref vectorArray2;
         internal ref ushort[] Indices16Bit => ref indices16;
         internal ref ushort[] ShortIndices => ref indices16;
@@ -199,6 +203,15 @@ namespace Arction.RenderingEngine9
         internal ref int[] vertColorData => ref intArray;
         internal ref bool useVertexData => ref flagValue;
         internal ref DxVertexBuffer VertexBuffer => ref vertexBuffer;
+
+        // Direct3DData3D names (surfaces).
+        internal ref DrawDataType3D type => ref dataType;
+        internal ref dyhwr[] verticesNonIndexed => ref vertexArray1;
+        internal ref dyhwn[] pointFloatData => ref vertexArray2;
+        internal ref dyhwt[] assignedPointFloats => ref vertexArray4;
+        internal ref DxVertexBuffer vb => ref vertexBuffer;
+        internal ref DxIndexBuffer ib => ref indexBuffer;
+        internal ref System.Drawing.Color ColorFill => ref lineColor;
         internal ref DxIndexBuffer IndexBuffer => ref indexBuffer;
         internal ref TextureUVBase Texture => ref textureUV;
         internal vertexdata3dTextured[] vertDataTextured;

@@ -145,6 +145,9 @@ namespace Arction.RenderingEngine9
 
             [FieldOffset(0)] public Vector3 mkpep;
             [FieldOffset(12)] public int mkpeq;
+
+            [FieldOffset(0)] public Vector3 vertex;
+            [FieldOffset(12)] public float hreference;
         }
 
         /// <summary>
@@ -181,6 +184,8 @@ namespace Arction.RenderingEngine9
             [FieldOffset(24)] public Vector2 itmfd;
 
             [FieldOffset(0)] public Vector3 Pt;
+            [FieldOffset(0)] public Vector3 position;
+            [FieldOffset(24)] public Vector2 textureCoords;
 
             public static readonly int SizeInBytes = 32;
         }
