@@ -8,6 +8,7 @@ global using TextureUV11 = Texture11;
 global using TextureUVData = Texture11;
 global using TextureUVItem = Texture11;
 global using _RE_TextureUV = Texture11;
+global using GpuBuffer11 = Arction.RenderingEngine11.GpuBuffer;
 
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine11;

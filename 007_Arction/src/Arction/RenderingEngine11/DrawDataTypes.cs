@@ -1,4 +1,8 @@
+using System;
+using System.Runtime.InteropServices;
+using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
+using SharpDX.Direct3D11;
 using SharpDX;
 using SharpDX.Direct3D;
 using Buffer = SharpDX.Direct3D11.Buffer;
@@ -163,5 +167,272 @@ namespace Arction.RenderingEngine11
         internal override DrawData11 CloneDrawData() => new RenderData11(this);
 
         internal RenderData11 Clone() => new RenderData11(this);
+    }
+
+    /// <summary>Surface grid or point data built in system memory, with standard or extended vertices.</summary>
+    internal class DrawDataLocal : DrawData11
+    {
+        internal enum BuildFlags
+        {
+            fvfVertex,
+            fvfVertexColorInt
+        }
+
+        internal BuildFlags buildFlags;
+        internal PrimitiveTopology InputTopology;
+        internal Vector3[] pointPositions;
+        internal Vector3ColorInt[] colorVertices;
+        internal VertexBuffer[] verticesStd;
+        internal VertexBufferExtended[] verticesEx;
+        internal uint[] indices;
+        internal AlignedBuffer alignedBuffer;
+        internal int colorPointSprite;
+        internal int vertexCount;
+        internal int vertexStride;
+
+        internal DrawDataLocal(RenderingEngine11 re) : base(re)
+        {
+        }
+    }
+
+    /// <summary>Triangles of a 2D or 3D shape, drawn with the shader its ShaderType names, optionally instanced.</summary>
+    internal class TriDD : DrawData11
+    {
+        internal enum ShaderTypes
+        {
+            ColorOnly,
+            Color3D,
+            TintChannel1BitmapWithAlpha
+        }
+
+        internal ShaderTypes ShaderType;
+        internal TriData[] arrTri;
+        internal TriData3D[] arrTri3D;
+        internal BasicVertexPositionTextureNoDistortion[] arrTriTextured;
+        internal PrimitiveTopology dd;
+        internal PointFloat[] InstanceNodeOffset;
+        internal int m_InstanceDataCount;
+        internal int m_InstanceDataStride;
+        internal int DataVertexCount;
+        internal int VertexStride;
+        internal int textureIDBitmapRGBAMulChannelAlphaForShapeDraw = -1;
+
+        internal TriDD(RenderingEngine11 re) : base(re)
+        {
+        }
+    }
+
+    /// <summary>Instanced triangles with one ARGB color per instance.</summary>
+    internal class TriInstanceClrDD : TriDD
+    {
+        internal int[] colors;
+
+        internal TriInstanceClrDD(RenderingEngine11 re) : base(re)
+        {
+        }
+    }
+
+    /// <summary>2D triangle vertex: position and ARGB color.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct TriData
+    {
+        public float X;
+        public float Y;
+        public int Color;
+    }
+
+    /// <summary>3D triangle vertex: position and ARGB color.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct TriData3D
+    {
+        public Vector3 Pos;
+        public int Color;
+    }
+
+    /// <summary>Line triangle vertex: position and the index of the line point it belongs to.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct TriangleD3D
+    {
+        public float x;
+        public float y;
+        public int lidx;
+    }
+
+    /// <summary>3D line triangle vertex: position and value.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct TriangleValueD3D
+    {
+        public Vector3 pos;
+        public float value;
+    }
+
+    /// <summary>Surface vertex: position and normal.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct VertexBuffer
+    {
+        public Vector3 Position;
+        public Vector3 Normal;
+    }
+
+    /// <summary>Surface vertex: position, normal and ARGB color.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct VertexBufferExtended
+    {
+        public Vector3 Position;
+        public Vector3 Normal;
+        public int Color;
+    }
+
+    /// <summary>Vertex data in memory aligned for the GPU copy; freed with EngineHelpers.AlignedFree.</summary>
+    internal sealed class AlignedBuffer
+    {
+        internal IntPtr Pointer;
+        internal int SizeInBytes;
+    }
+
+    /// <summary>Scatter series data: points in one dynamic vertex buffer, uploaded when m_requireUpdate is set.</summary>
+    internal class DrawDataScatter : DrawData11
+    {
+        internal GpuBuffer m_pVertexBuffer;
+        internal bool m_requireUpdate;
+
+        internal DrawDataScatter(RenderingEngine11 re) : base(re)
+        {
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                RenderingEngineBase.DisposeItem(ref m_pVertexBuffer);
+            base.Dispose(disposing);
+        }
+    }
+
+    /// <summary>A GPU buffer and the size and stride it was made with.</summary>
+    internal class GpuBuffer : IDisposable
+    {
+        internal Buffer Buffer;
+        internal int m_iSizeOfBuffer;
+        internal int m_iStride;
+        internal bool m_isInitialized;
+
+        public void Dispose()
+        {
+            RenderingEngineBase.DisposeItem(ref Buffer);
+            m_isInitialized = false;
+        }
+    }
+
+    /// <summary>Creates the engine's GPU buffers on its device.</summary>
+    internal sealed class GpuResourceFactory
+    {
+        private readonly RenderingEngine11 m_engine;
+
+        internal GpuResourceFactory(RenderingEngine11 engine)
+        {
+            m_engine = engine;
+        }
+
+        internal GpuBuffer InternalCreateBuffer(BufferDescription description, int sizeInBytes, int stride, bool structured)
+        {
+            description.SizeInBytes = sizeInBytes;
+            description.StructureByteStride = structured ? stride : 0;
+            return new GpuBuffer
+            {
+                Buffer = new Buffer(m_engine.m_device, description),
+                m_iSizeOfBuffer = sizeInBytes,
+                m_iStride = stride,
+                m_isInitialized = true
+            };
+        }
+    }
+
+    /// <summary>Mesh draw data: its vertices in one of the position, normal, texture or screen-space layouts.</summary>
+    internal class DrawData4ArctionMesh : DrawData11
+    {
+        internal PrimitiveTopology m_primitiveTopology;
+        internal MeshVertex[] m_verticesPosition;
+        internal VertexPositionNormal[] m_verticesPositionNormal;
+        internal VertexPositionNormal[] m_verticesPositionNormalNonTextured;
+        internal VertexPositionNormalTextured[] m_verticesPositionNormalTextured;
+        internal VertexPositionNormalTextured[] m_verticesPositionTextured;
+        internal VertexTransformed[] m_verticesTransformed;
+        internal VertexTransformedColored[] m_verticesTransformedColored;
+        internal VertexTransformed[] m_verticesTransformedTextured;
+        internal PointFloat[] m_referencePoint;
+        internal float m_textureHorizontalStretchingOfRectangle;
+        internal float m_textureVerticalStretchingOfRectangle;
+
+        internal DrawData4ArctionMesh(RenderingEngine11 re) : base(re)
+        {
+        }
+    }
+
+    /// <summary>Clip and fill geometry in one of several vertex formats (DATA_TYPE).</summary>
+    internal class DrawDataClip : DrawData11
+    {
+        internal enum DATA_TYPE
+        {
+            VECTOR3,
+            VECTOR3_WIDTH_COLOR,
+            LINEARGRADIENTRECTANGLE16,
+            LINEARGRADIENTELLIPSE128,
+            TRIANGLERECTANGLE38,
+            TRIANGLEPATTERNCOLOR42,
+            TRIANGLEPATTERNCOLOR46,
+            TRIANGLEPATTERNCOLOR50,
+            TRIANGLEPATTERNPOINTS52
+        }
+
+        /// <summary>Vertex of the width and color format: X, Y, width, two color values.</summary>
+        internal struct VertexWidthColor
+        {
+            public float X;
+            public float Y;
+            public int Width;
+            public Vector2 Color;
+        }
+
+        internal DATA_TYPE m_dataType;
+        internal Vector3[] m_vVertices;
+        internal VertexWidthColor[] m_v3f32c32f;
+        internal float[] m_vVertices16;
+        internal float[] m_vVertices128;
+        internal float[] m_vVertices38;
+        internal float[] m_vVertices42;
+        internal float[] m_vVertices46;
+        internal float[] m_vVertices50;
+        internal float[] m_vVertices52;
+
+        internal DrawDataClip(RenderingEngine11 re) : base(re)
+        {
+        }
+
+        /// <summary>Makes sure the array of the data type exists, so an upload writes no missing array.</summary>
+        internal void CalculateData()
+        {
+            switch (m_dataType)
+            {
+                case DATA_TYPE.VECTOR3: m_vVertices = m_vVertices ?? new Vector3[0]; break;
+                case DATA_TYPE.VECTOR3_WIDTH_COLOR: m_v3f32c32f = m_v3f32c32f ?? new VertexWidthColor[0]; break;
+                case DATA_TYPE.LINEARGRADIENTRECTANGLE16: m_vVertices16 = m_vVertices16 ?? new float[0]; break;
+                case DATA_TYPE.LINEARGRADIENTELLIPSE128: m_vVertices128 = m_vVertices128 ?? new float[0]; break;
+                case DATA_TYPE.TRIANGLERECTANGLE38: m_vVertices38 = m_vVertices38 ?? new float[0]; break;
+                case DATA_TYPE.TRIANGLEPATTERNCOLOR42: m_vVertices42 = m_vVertices42 ?? new float[0]; break;
+                case DATA_TYPE.TRIANGLEPATTERNCOLOR46: m_vVertices46 = m_vVertices46 ?? new float[0]; break;
+                case DATA_TYPE.TRIANGLEPATTERNCOLOR50: m_vVertices50 = m_vVertices50 ?? new float[0]; break;
+                case DATA_TYPE.TRIANGLEPATTERNPOINTS52: m_vVertices52 = m_vVertices52 ?? new float[0]; break;
+            }
+        }
+    }
+
+    /// <summary>Fast line data with one ARGB color per point.</summary>
+    internal class DrawDataFast11 : DrawData11
+    {
+        internal int[] Colors;
+
+        internal DrawDataFast11(RenderingEngine11 re) : base(re)
+        {
+        }
     }
 }

@@ -5,6 +5,7 @@ namespace Arction.RenderingEngine11
 {
     public partial class RenderingEngine11
     {
+        internal GpuResourceFactory m_resourceFactory;
         internal ref global::SharpDX.Direct3D11.Device kmkcn => ref m_device;
         internal ref global::SharpDX.Direct3D11.Device m_d3dDevice => ref m_device;
         internal ref global::SharpDX.Direct3D11.Device m_device11 => ref m_device;
