@@ -1,4 +1,4 @@
-internal class DispatcherTimerTickEventManager : System.Windows.WeakEventManager {
+internal partial class DispatcherTimerTickEventManager : System.Windows.WeakEventManager {
     private DispatcherTimerTickEventManager() {
     }
     public static void AddListener(object source, System.Windows.IWeakEventListener listener) {

@@ -5,6 +5,13 @@ namespace Arction.RenderingEngine11
 {
     public partial class RenderingEngine11
     {
+        /// <summary>Values of <see cref="GpuUpdateType"/>: how buffers are written (0 map, 1 update-subresource).</summary>
+        internal static class RenderingEngine11GpuUpdateType
+        {
+            internal const int Map = 0;
+            internal const int UpdateSubresource = 1;
+        }
+
         internal GpuResourceFactory m_resourceFactory;
         internal ref global::SharpDX.Direct3D11.Device kmkcn => ref m_device;
         internal ref global::SharpDX.Direct3D11.Device m_d3dDevice => ref m_device;
@@ -15,6 +22,7 @@ namespace Arction.RenderingEngine11
         internal ref global::SharpDX.Direct3D11.DeviceContext m_pD3D11DeviceContext => ref m_deviceContext;
         internal ref global::SharpDX.Direct3D11.DeviceContext m_context11Main => ref m_deviceContext;
         internal ref global::SharpDX.Direct3D11.DeviceContext m_immediateContext => ref m_deviceContext;
+        internal ref global::SharpDX.Direct3D11.DeviceContext nfspa => ref m_deviceContext;
 
         internal int MIN_VERTEX_COUNT;
         internal bool kmkay;
@@ -267,7 +275,6 @@ namespace Arction.RenderingEngine11
         internal global::SharpDX.Direct3D11.VertexShader m_vertexShader_PosOnlyFromVS;
         internal global::SharpDX.Direct3D11.VertexShader m_vertexShader_Sprites;
         internal global::SharpDX.Matrix m_worldMatrix;
-        internal global::Arction.RenderingEngine11.DrawDataFloatArray nfspa;
         internal global::SharpDX.Direct3D11.VertexShader nfsrj;
         internal global::SharpDX.Direct3D11.VertexShader nfsrk;
         internal global::SharpDX.Direct3D11.VertexShader nfsrl;
