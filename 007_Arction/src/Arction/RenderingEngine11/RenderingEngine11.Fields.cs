@@ -13,6 +13,9 @@ namespace Arction.RenderingEngine11
         }
 
         internal GpuResourceFactory m_resourceFactory;
+        internal global::SharpDX.Vector3 m_eyePosition;
+        internal global::SharpDX.Matrix m_viewAndProjectionMatrix;
+        internal ConstantBufferPerDraw m_transformDataCache;
         internal ref global::SharpDX.Direct3D11.Device kmkcn => ref m_device;
         internal ref global::SharpDX.Direct3D11.Device m_d3dDevice => ref m_device;
         internal ref global::SharpDX.Direct3D11.Device m_device11 => ref m_device;
