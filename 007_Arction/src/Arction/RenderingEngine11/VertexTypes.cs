@@ -34,7 +34,7 @@ namespace Arction.RenderingEngine11
         public Vector3 Position;
         public int Color;
 
-        public VertexPosition3DColor(float x, float y, float z, int color)
+        public VertexPosition3DColor(float x, float y, float z, ref int color)
         {
             Position = new Vector3(x, y, z);
             Color = color;
@@ -45,17 +45,15 @@ namespace Arction.RenderingEngine11
     [StructLayout(LayoutKind.Sequential)]
     internal struct VCColoredPoint
     {
-        public float m_fX;
-        public float m_fY;
-        public float m_fZ;
+        public Vector3 m_coord;
         public int m_iColor;
+        public Vector3 m_normal;
 
-        public VCColoredPoint(float x, float y, float z, int color)
+        public VCColoredPoint(float x, float y, float z, ref int color)
         {
-            m_fX = x;
-            m_fY = y;
-            m_fZ = z;
+            m_coord = new Vector3(x, y, z);
             m_iColor = color;
+            m_normal = Vector3.Zero;
         }
     }
 
@@ -160,7 +158,7 @@ namespace Arction.RenderingEngine11
         public float Z;
         public int Color;
 
-        public ColoredVertex3D(float x, float y, float z, int color)
+        public ColoredVertex3D(float x, float y, float z, ref int color)
         {
             X = x;
             Y = y;
