@@ -86,13 +86,6 @@ namespace SharpDX.D3DCompiler
         }
     }
 
-    public class CompilationException : SharpDXException
-    {
-        public CompilationException(Result result, string message) : base(result, message)
-        {
-        }
-    }
-
     // The input signature is handed to the device as the whole bytecode, which the device accepts in its place.
     public class ShaderSignature : IDisposable
     {

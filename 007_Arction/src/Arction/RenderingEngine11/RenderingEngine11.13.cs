@@ -10,6 +10,7 @@ using SharpDX.Mathematics.Interop;
 
 using Color = Arction.RenderingDefinitions.ColorRD;
 using Buffer = SharpDX.Direct3D11.Buffer;
+using MessageSeverity = Arction.RenderingDefinitions.MessageSeverity;
 
 namespace Arction.RenderingEngine11
 {

@@ -24,6 +24,7 @@ using Format = SharpDX.DXGI.Format;
 using Rectangle = SharpDX.Mathematics.Interop.RawRectangle;
 using Resource = SharpDX.Direct3D11.Resource;
 using StencilOperation = SharpDX.Direct3D11.StencilOperation;
+using MapFlags = SharpDX.Direct3D11.MapFlags;
 
 namespace Arction.RenderingEngine11
 {

@@ -9,6 +9,8 @@ using SharpDX.Direct3D ;
 using SharpDX.Direct3D11 ;
 using SharpDX.DXGI ;
 using Buffer = SharpDX.Direct3D11.Buffer ;
+using BlendOperation = SharpDX.Direct3D11.BlendOperation;
+using BlendOption = SharpDX.Direct3D11.BlendOption;
 
 namespace Arction.RenderingEngine11
 {

@@ -17,6 +17,9 @@ using SharpDX.Direct3D11;
 using SharpDX.Mathematics.Interop;
 using Alignment = Arction.RenderingDefinitions.Alignment;
 using Vector3 = SharpDX.Vector3;
+using BlendOperation = SharpDX.Direct3D11.BlendOperation;
+using BlendOption = SharpDX.Direct3D11.BlendOption;
+using SamplerState = SharpDX.Direct3D11.SamplerState;
 
 namespace Arction.RenderingEngine11
 {

@@ -20,6 +20,7 @@ using D2DAntialiasMode = SharpDX.Direct2D1.AntialiasMode;
 using D2DTextAntialiasMode = SharpDX.Direct2D1.TextAntialiasMode;
 using DWriteFactory = SharpDX.DirectWrite.Factory;
 using DWriteFactoryType = SharpDX.DirectWrite.FactoryType;
+using MessageSeverity = Arction.RenderingDefinitions.MessageSeverity;
 
 
 namespace Arction.RenderingEngine11

@@ -15,6 +15,7 @@ using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
 using EffectFlags = Arction.RenderingDefinitions.EffectFlags;
+using MessageSeverity = Arction.RenderingDefinitions.MessageSeverity;
 
 namespace Arction.RenderingEngine11
 {
