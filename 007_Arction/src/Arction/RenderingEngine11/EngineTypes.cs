@@ -225,3 +225,46 @@ namespace Arction.RenderingEngine11
         }
     }
 }
+
+namespace Arction.RenderingEngine11
+{
+    /// <summary>Render-state constants of the shaders: clear color, material, fog, alpha and light counts.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct ShaderSettingsConstants
+    {
+        public RawColor4 AmbientColor;
+        public RawColor4 DiffuseColor;
+        public RawColor4 SpecularColor;
+        public float ClearRed;
+        public float ClearGreen;
+        public float ClearBlue;
+        public float SpecularPower;
+        public float SpecularIntensity;
+        public float FogNear;
+        public float FogFar;
+        public float Alpha;
+        public float ColorScale;
+        public int dirLightCount;
+        public int pointLightCount;
+        public int Reserved_for_Win7_Bug1;
+        public int Reserved_for_Win7_Bug2;
+    }
+
+    /// <summary>The six clip planes of a 3D view.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct ClipPlaneVectors
+    {
+        public RawVector4 leftPlane;
+        public RawVector4 rightPlane;
+        public RawVector4 clipPlane;
+        public RawVector4 frontPlane;
+        public RawVector4 rearPlane;
+        public RawVector4 bottomPlane;
+    }
+
+    /// <summary>Frames per second of the engine. The code that counts the frames is not in the source: none are counted.</summary>
+    internal sealed class FpsCounter
+    {
+        internal double GetFps() => 0;
+    }
+}
