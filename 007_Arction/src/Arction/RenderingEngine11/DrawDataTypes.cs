@@ -111,6 +111,9 @@ namespace Arction.RenderingEngine11
         internal PrimitiveTopology m_primitiveType;
         internal DXVertex[] m_VertexData;
         internal DXVertex3D[] m_VertexData3D;
+        internal PointFloat[] m_VertexDataFill;
+        internal Vector3[] InstanceData;
+        internal int InstanceCount;
         internal int m_numVertexData;
         internal int m_Stride;
 

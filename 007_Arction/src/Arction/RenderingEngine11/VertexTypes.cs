@@ -111,11 +111,12 @@ namespace Arction.RenderingEngine11
         }
     }
 
-    /// <summary>3D position and ARGB color.</summary>
+    /// <summary>3D position, normal and ARGB color (28 bytes).</summary>
     [StructLayout(LayoutKind.Sequential)]
     internal struct DXVertex3D
     {
         public Vector3 Vertex;
+        public Vector3 Normal;
         public int Color;
     }
 
