@@ -37,7 +37,7 @@ namespace Arction.RenderingEngine11
             }
         }
 
-        private sealed class CylinderSettings
+        private sealed partial class CylinderSettings
         {
             public int SideCount;
             public fjtpl Context;
