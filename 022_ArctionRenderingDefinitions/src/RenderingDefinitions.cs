@@ -1786,7 +1786,13 @@ namespace Arction.RenderingDefinitions
 		RecoverableError = 4,
 		[Description("Critical error.")]
 		Critical = 5,
-		Error = RecoverableError
+		Error = RecoverableError,
+		[Description("Significant message.")]
+		Significant = 6,
+		[Description("Serious error.")]
+		Serious = 7,
+		[Description("Note for developers.")]
+		DevelopmentNote = 8
 	}
 
 	/// <summary>

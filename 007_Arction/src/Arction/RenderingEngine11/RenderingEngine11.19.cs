@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Composition ;
 using Arction.RenderingDefinitions ;
 using Arction.RenderingEngine ;
-using Rectangle = Arction.RenderingDefinitions.Rectangle ;
 using SharpDX.Mathematics.Interop ;
 using SharpDX ;
 using SharpDX.Direct3D ;
