@@ -883,7 +883,12 @@ namespace Arction.RenderingDefinitions
 		[Description("Towards positive coordinates from the position.")]
 		Far = 3,
 		Negative = Near,
-		Positive = Far
+		Positive = Far,
+		Left = Near,
+		Top = Near,
+		Right = Far,
+		Bottom = Far,
+		Middle = Center
 	};
 
 	/// <summary>
@@ -915,7 +920,11 @@ namespace Arction.RenderingDefinitions
 		/// Caliper
 		/// </summary>
 		[Description("Caliper")]
-		Caliper = 4
+		Caliper = 4,
+		ArrowOpen = 5,
+		ArrowClosed = 6,
+		ArrowFilled = 7,
+		ArrowFilledGround = 8
 	}
 
 
@@ -948,7 +957,16 @@ namespace Arction.RenderingDefinitions
 		HollowReverseTriangle = 13,
 		HollowTriangle = 14,
 		ReverseTriangle = 15,
-		Triangle = 16
+		Triangle = 16,
+		Step = 17,
+		CylinderUp = 18,
+		CylinderDown = 19,
+		PyramidUp = 20,
+		PyramidDown = 21,
+		PyramidFlat = 22,
+		EndStepUp = 23,
+		EndStepDown = 24,
+		CubeFlat = 25
 	}
 
 	/// <summary>
@@ -1004,7 +1022,8 @@ namespace Arction.RenderingDefinitions
 		Tile = 0x02,
 		[Description("Fit image to fill area and keep original image aspect ratio.")]
 		Fit = 0x03,
-		tiled = Tile
+		tiled = Tile,
+		None = 0x04
 	}
 
 	public enum BitmapSaveFormat
@@ -1137,7 +1156,9 @@ namespace Arction.RenderingDefinitions
 		/// Border is outside the object
 		/// </summary>
 		[Description("Border is outside the object")]
-		Outer = 2
+		Outer = 2,
+		BORDER_INSIDE = Inner,
+		BORDER_OUTSIDE = Outer
 	}
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
@@ -1222,7 +1243,9 @@ namespace Arction.RenderingDefinitions
 		/// The contour lines are made with actual lines. Various colors set by the palette.
 		/// </summary>
 		[Description("The contour lines are made with actual lines. Various colors set by the palette.")]
-		PalettedLine = 4
+		PalettedLine = 4,
+		Join = 5,
+		Spline = 6
 	};
 
 	/// <summary>
@@ -1272,13 +1295,16 @@ namespace Arction.RenderingDefinitions
 		DX_10_0 = 0xa000,
 		DX_10_1 = 0xa100,
 		DX_11_0 = 0xb000,
+		Feature_9_1 = DX_9_1
 	}
 
 	public enum DeviceType
 	{
 		Hardware = 0x00,
 		Software = 0x01,
-		Reference = 2
+		Reference = 2,
+		// Same value as RendererDeviceType.XNASearch: the Direct3D 9 engine keeps the requested kind by casting.
+		XNA = 8
 	}
 
 	/// <summary>
@@ -1337,7 +1363,33 @@ namespace Arction.RenderingDefinitions
 		SideDiagonals = 19,
 		Square = 20,
 		Top2Bottom = 21,
-		UpDown = 22
+		UpDown = 22,
+		LeftToRight = Right,
+		RightToLeft = Left,
+		TopToBottom = Down,
+		BottomToTop = Up,
+		LEFT = Left,
+		RIGHT = Right,
+		UP = Up,
+		DOWN = Down,
+		Top = Up,
+		Bottom = Down,
+		AxisX = Horizontal,
+		AxisY = Vertical,
+		FORWARD_DIAGONAL = ForwardDiagonal,
+		BACKWARD_DIAGONAL = BackDiagonal,
+		Invalid = None,
+		BOTH_DIAGONAL = 23,
+		Center = 24,
+		NE = 25,
+		NW = 26,
+		SE = 27,
+		SW = 28,
+		TopLeftToBottomRight = 29,
+		BottomLeftToTopRight = 30,
+		InsideTopLeftAndOutsideBottomRight = 31,
+		InsideBottomRightAndOutsideTopLeft = 32,
+		Angled_Quarter = 33
 	}
 
 	/// <summary>
@@ -1395,7 +1447,51 @@ namespace Arction.RenderingDefinitions
 		LineStrip = LineStripPrimitives,
 		TriangleList = TriangleListPrimitives,
 		TriangleStrip = TriangleStripPrimitives,
-		VolumeTexture = 21
+		VolumeTexture = 21,
+		// Names of the Direct3D 9 engine. Where one names a kind its mesh drawing draws, it is that kind (for example
+		// SolidTriangles and Triangle are TriangleList, WireFrame is Line3DGeometry).
+		TRIANGLELIST = TriangleList,
+		TriangleList3D = TriangleList,
+		TriangleStrip3D = TriangleStrip,
+		Line_Strip = LineStrip,
+		LineS3D = LineStrip,
+		Line = LineList,
+		Point = Dots,
+		PointList = Dots,
+		TriangleTextured = TexturedTriangleListPrimitives,
+		GradientTriangleDrawDataArray = 22,
+		Instances3D = 23,
+		LINESKY = 24,
+		Line3DGeometry = 25,
+		Line3DNG = 26,
+		LineStrip3DGeometry = 27,
+		Line_Strip_debug = 28,
+		Lines2 = LineStrip3DGeometry,
+		PerPolygon3D = 30,
+		PointData3D = 31,
+		PointFloat3DArray = 32,
+		PointFloatArray = 33,
+		PointTransformed = 34,
+		Points3DFixedSizeAlphaDisabled = Dots,
+		SolidLines = 36,
+		SolidLines2Points = 37,
+		SolidLines2PointsWithVertexTexture = 38,
+		SolidPoints = Line3DNG,
+		SolidTriangles = TriangleList,
+		Triangle = TriangleList,
+		TriangleColor = 42,
+		TriangleColorMappedImage = 43,
+		TriangleColorScanlines = 44,
+		TriangleDrawDataArray = 45,
+		TriangleF3D = 46,
+		TriangleFan3D = 47,
+		TriangleListIndexed = 48,
+		TriangleSurface = 49,
+		Triangles = TriangleList,
+		Triangles0 = 51,
+		Triangles2 = 52,
+		VertexIndexDataCountWrong = 53,
+		WireFrame = Line3DGeometry
 	}
 
 	/// <summary>
@@ -1428,7 +1524,13 @@ namespace Arction.RenderingDefinitions
 		Waterfall = 0x100000,
 		k1D = 0x200000,
 		k3D = 0x400000,
-		k3DThickness = 0x800000
+		k3DThickness = 0x800000,
+		Volume = VolumeEffect,
+		Surfaces = Surface,
+		Lines = 0x1000000,
+		Crossplane = 0x2000000,
+		Border = 0x4000000,
+		SurfacesWireframe = 0x8000000
 	}
 
 	/// <summary>
@@ -1533,7 +1635,21 @@ namespace Arction.RenderingDefinitions
 		[Description("DsI exception.")]
 		DsI_exception = 0x1F,
 		[Description("Delegated DsI exception.")]
-		Delegated_DsI_exception = 0x20
+		Delegated_DsI_exception = 0x20,
+		OutOfMemory = MemoryAllocationError,
+		TextureProblem = TextureCreateError,
+		CreatingDeviceFailed = RenderDeviceCreateFailed,
+		DeviceLost = RenderDeviceIsLost,
+		BackBufferSizeChanged = 0x21,
+		CreateDevice = 0x22,
+		DeviceNotFound = 0x23,
+		Direct3D9BeginSceneFailure = 0x24,
+		GenericException = 0x25,
+		MaxAntiAliasFactorSet = 0x26,
+		OptimizationMemoryAllocation = 0x27,
+		RenderingError = 0x28,
+		RenderingFallback = 0x29,
+		ScreenCapturing = 0x2A
 	}
 
 	public struct EngineWarning
@@ -1557,7 +1673,12 @@ namespace Arction.RenderingDefinitions
 		WindowOccluded = 0x04,
 		PresentModeChanged = 0x05,
 		InvalidWindowHandle = 0x06,
-		OtherError = 0x07
+		OtherError = 0x07,
+		Success = OK,
+		Error = OtherError,
+		PresentOccluded = WindowOccluded,
+		InvalidPointer = 0x08,
+		DriverInternalError = 0x09
 	}
 
 	public enum FontsRenderingQuality
@@ -1565,7 +1686,9 @@ namespace Arction.RenderingDefinitions
 		Low=0,
 		Mid = 1,
 		High = 2,
-		Normal = Mid
+		Normal = Mid,
+		HighQuality = High,
+		HighWindows = 3
 	}
 
 	/// <summary>
@@ -1617,7 +1740,15 @@ namespace Arction.RenderingDefinitions
 		Primary = 8,
 		Secondary = 9,
 		SolidColor = 10,
-		Width_Fixed_colors = 11
+		Width_Fixed_colors = 11,
+		None = Solid,
+		AllSame = Solid,
+		Flat = Solid,
+		Middle = Center,
+		RadialCenter = Center,
+		RadialMidPoint = 12,
+		OriginMiddle = 13,
+		OriginCorner = 14
 	}
 
 	/// <summary>
@@ -1665,7 +1796,10 @@ namespace Arction.RenderingDefinitions
 		[Description("One tone color.")]
 		Toned = 1,
 		[Description("Colors from the value range palette.")]
-		Paletted = 2
+		Paletted = 2,
+		SolidColored = 3,
+		Height3D = 4,
+		Intensity = 5
 	}
 
 	/// <summary>
@@ -1688,7 +1822,9 @@ namespace Arction.RenderingDefinitions
 		[Description("Geometry and values change.")]
 		DynamicData = 0,
 		[Description("Only the values change, the geometry stays.")]
-		DynamicValuesData = 1
+		DynamicValuesData = 1,
+		OptimizeSpeed = 2,
+		OptimizeSpeedAndMemory = 3
 	}
 
 	/// <summary>
@@ -1702,7 +1838,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Point of light.")]
 		PointOfLight = 1,
 		[Description("Spot light.")]
-		SpotLight = 2
+		SpotLight = 2,
+		AmbientLight = 3
 	}
 
 	/// <summary>
@@ -1714,7 +1851,11 @@ namespace Arction.RenderingDefinitions
 		[Description("No anti-aliasing.")]
 		None = 0,
 		[Description("Normal anti-aliasing.")]
-		Normal = 1
+		Normal = 1,
+		Enabled = Normal,
+		Full = Normal,
+		Disabled = None,
+		NoAntialiasing = None
 	}
 
 	/// <summary>
@@ -1734,7 +1875,9 @@ namespace Arction.RenderingDefinitions
 		AutoMiter = 4,
 		Beveled = Bevel,
 		joint = 6,
-		warp = 7
+		warp = 7,
+		Full = 8,
+		SoftClip = 9
 	}
 
 	/// <summary>
@@ -1750,7 +1893,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Normal with shading.")]
 		NormalWithShading = 2,
 		[Description("Hairline, one pixel wide.")]
-		Hairline = 3
+		Hairline = 3,
+		Speed = 4
 	}
 
 	/// <summary>
@@ -1774,7 +1918,12 @@ namespace Arction.RenderingDefinitions
 		SmallDot = 0x55555555,
 		DashAndDot = DashDot,
 		Dashed = Dash,
-		EMPTY = None
+		EMPTY = None,
+		NoPattern = Solid,
+		Custom1 = Dash,
+		Custom2 = DashDot,
+		Custom3 = Dot,
+		Custom4 = SmallDot
 	}
 
 	/// <summary>
@@ -1802,7 +1951,10 @@ namespace Arction.RenderingDefinitions
 		[Description("Serious error.")]
 		Serious = 8,
 		[Description("Note for developers.")]
-		DevelopmentNote = 9
+		DevelopmentNote = 9,
+		Info = Information,
+		Internal = Debug,
+		EngineInternalError = Error
 	}
 
 	/// <summary>
@@ -1816,7 +1968,8 @@ namespace Arction.RenderingDefinitions
 		[Description("32 bits per pixel, A R G B.")]
 		ARGB = 1,
 		[Description("32 bits per pixel, B G R A, normalized.")]
-		BGRA_Un = 2
+		BGRA_Un = 2,
+		Unknown = None
 	}
 
 	/// <summary>
@@ -1849,7 +2002,10 @@ namespace Arction.RenderingDefinitions
 		Fill01 = 5,
 		Fill02 = 6,
 		Fill03 = 7,
-		UsePointShapeDataColor = 8
+		UsePointShapeDataColor = 8,
+		Color = Fill,
+		BorderColor = Border,
+		PointLineZero = 9
 	}
 
 	/// <summary>
@@ -1931,6 +2087,16 @@ namespace Arction.RenderingDefinitions
 			return new PointFloat(p1.X - p2.X, p1.Y - p2.Y);
 		}
 
+		public static bool operator ==(PointFloat p1, PointFloat p2)
+		{
+			return p1.X == p2.X && p1.Y == p2.Y;
+		}
+
+		public static bool operator !=(PointFloat p1, PointFloat p2)
+		{
+			return !(p1 == p2);
+		}
+
 		public override string ToString()
 		{
 			return "";
@@ -1967,6 +2133,10 @@ namespace Arction.RenderingDefinitions
 		public float NY;
 		public float NZ;
 		public int Color;
+
+		public float Nx { get { return NX; } set { NX = value; } }
+		public float Ny { get { return NY; } set { NY = value; } }
+		public float Nz { get { return NZ; } set { NZ = value; } }
 	}
 
 	/// <summary>
@@ -2253,7 +2423,10 @@ namespace Arction.RenderingDefinitions
 		DESTBLENDALPHA = DestinationBlendAlpha,
 		SRCBLEND = SourceBlend,
 		SRCBLENDALPHA = SourceBlendAlpha,
-		USE_ANTI_ALIASING = AntialiasedLineEnable
+		USE_ANTI_ALIASING = AntialiasedLineEnable,
+		Cull = CullMode,
+		DepthTestEnable = ZEnable,
+		DepthWriteEnable = ZWriteEnable
 	}
 
 	/// <summary>
@@ -2277,7 +2450,8 @@ namespace Arction.RenderingDefinitions
 		[Description("DirectX 11 software device only.")]
 		SoftwareOnlyD11 = 6,
 		[Description("DirectX 9 software device only.")]
-		SoftwareOnlyD9 = 7
+		SoftwareOnlyD9 = 7,
+		XNASearch = 8
 	}
 
 	/// <summary>
@@ -2372,7 +2546,32 @@ namespace Arction.RenderingDefinitions
 		topleftFlag = 43,
 		toprightFlag = 44,
 		triangle = 45,
-		vProps = 46
+		vProps = 46,
+		ArrowNull = 47,
+		EllipseVertical = 48,
+		FlagDown = 49,
+		FlagDownRight = 50,
+		FlagInverted = 51,
+		FlagLeft = 52,
+		FlagRight = 53,
+		FlagStraight = 54,
+		FlagUp = 55,
+		FlagUpRight = 56,
+		HalfTriangle = 57,
+		HalfTriangleTip = 58,
+		Line = 59,
+		MultiSpike = 60,
+		Pyramid = 61,
+		PyramidFlat = 62,
+		RectangleRotated = 63,
+		RectangleWide = 64,
+		Round = 65,
+		Spike2Colors = 66,
+		Spike3Colors = 67,
+		Square = 68,
+		TextureMarkerCircle = 69,
+		TriangleRotated = 70,
+		TriangleTip = 71
 	}
 
 	/// <summary>
@@ -2382,7 +2581,8 @@ namespace Arction.RenderingDefinitions
 	{
 		Shape2D = 0,
 		Shape3D = 1,
-		User = 2
+		User = 2,
+		Circle = 3
 	}
 
 	/// <summary>
@@ -2391,6 +2591,8 @@ namespace Arction.RenderingDefinitions
 	public enum SharedFontStyle
 	{
 		Normal = 0,
+		/// <summary>DirectWrite's oblique slot; the Direct3D 9 engine draws it slanted.</summary>
+		Bold = 1,
 		Italic = 2
 	}
 
@@ -2509,7 +2711,13 @@ namespace Arction.RenderingDefinitions
 		SurfaceLines = 9,
 		SurfaceLinesWithColoredPoints = 10,
 		SurfaceMesh = 11,
-		SurfaceMeshWithColoredPoints = 12
+		SurfaceMeshWithColoredPoints = 12,
+		WireframeMesh = 13,
+		WireframeMeshColored = 14,
+		WireframeMeshContour = 15,
+		PerimeterLinesColored = 16,
+		PerimeterLinesSingleColor = 17,
+		PerimeterLinesClosed = 18
 	}
 
 	/// <summary>
@@ -2576,7 +2784,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Wireframe colored by the value range palette.")]
 		WireframePalettedByValue = 3,
 		[Description("Wireframe colored by the source points.")]
-		WireframeSourcePointColored = 4
+		WireframeSourcePointColored = 4,
+		FaceAndEdge = 5
 	}
 
 	/// <summary>
