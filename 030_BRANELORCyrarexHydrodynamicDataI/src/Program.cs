@@ -23,7 +23,16 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter
             Settings settings = Settings.Default;
             string converterType = args.Length > 0 ? args[0] : settings.ConverterType;
             string inputPath = args.Length > 1 ? args[1] : settings.InputPath;
-            string outputFolder = (args.Length > 2 ? args[2] : settings.OutputFolder).TrimEnd('/', '\\') + Path.DirectorySeparatorChar;
+            string outputFolder = args.Length > 2 ? args[2] : settings.OutputFolder;
+            // An empty folder is the current one, not the root.
+            outputFolder = (outputFolder.Length == 0 ? "." : outputFolder.TrimEnd('/', '\\')) + Path.DirectorySeparatorChar;
+
+            // The readers only report a missing file and leave their data empty.
+            if (!File.Exists(inputPath))
+            {
+                ErrorHandler.LogError("The input file '" + inputPath + "' does not exist.");
+                return 1;
+            }
 
             try
             {

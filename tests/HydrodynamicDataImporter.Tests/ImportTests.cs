@@ -221,5 +221,33 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.Tests
             Assert.Contains("No wave periods were found in the WAMIT output file.", _errors.ToString());
             Assert.Equal(" TYPE=FREQUENCY", File.ReadAllText(Path.Combine(output, "Added_Mass.dat")).TrimEnd());
         }
+
+        [Fact]
+        public void MissingInputFileStopsTheImportBeforeAnyOutput()
+        {
+            string output = Path.Combine(_tempDir, "out");
+
+            Assert.Equal(1, Program.Main(new[] { "WAMIT", Path.Combine(_tempDir, "missing.out"), output }));
+
+            Assert.Contains("missing.out' does not exist.", _errors.ToString());
+            Assert.False(Directory.Exists(output));
+        }
+
+        [Fact]
+        public void EmptyOutputFolderSettingIsTheCurrentFolder()
+        {
+            string current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = _tempDir;
+            try
+            {
+                Assert.Equal(0, Program.Main(new[] { "WAMIT", Path.Combine(DataDir, "WAMIT", "sample.out") }));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
+
+            Assert.True(File.Exists(Path.Combine(_tempDir, "Force_RAOs.dat")));
+        }
     }
 }
