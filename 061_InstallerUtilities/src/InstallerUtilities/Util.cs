@@ -101,6 +101,14 @@ namespace InstallerUtilities
             return RunTool(SystemToolPath("netsh.exe"), arguments);
         }
 
+        /// <summary>
+        /// Runs the Windows Installer (msiexec.exe); returns its exit code.
+        /// </summary>
+        public static int RunMsiexecTool(string arguments)
+        {
+            return RunTool(SystemToolPath("msiexec.exe"), arguments);
+        }
+
         // Outside Windows (no WINDIR) the tools are taken by name from PATH.
         private static string FrameworkToolPath(Platforms platform, string toolName)
         {

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using ObneRen.Installer.Setup;
 using Util = InstallerUtilities.Util;
 using Platforms = InstallerUtilities.Platforms;
 
@@ -9,7 +12,8 @@ namespace BRANELOR.Cyrarex.Setup
 {
     /// <summary>
     /// The setup dialog: banner, platform choice, components to install and the prerequisites to
-    /// check, each section with its description text. Install logs the choice and closes the dialog.
+    /// check, each section with its description text. Install runs the required prerequisite packages,
+    /// logs the choice and closes the dialog.
     /// </summary>
     internal class SetupDialog : Form
     {
@@ -22,6 +26,7 @@ namespace BRANELOR.Cyrarex.Setup
         private readonly CheckBox _dbmViewer = new CheckBox();
         private readonly CheckBox _plotViewer = new CheckBox();
         private readonly ListBox _prerequisiteList = new ListBox();
+        private readonly List<IPrerequisiteDescriptor> _required = new List<IPrerequisiteDescriptor>();
 
         /// <summary>
         /// Builds the dialog; platforms names the platforms offered, the two flags show the platform
@@ -99,17 +104,34 @@ namespace BRANELOR.Cyrarex.Setup
         protected override void OnLoad(EventArgs e)
         {
             // Filled here, because the setup program ignores prerequisites after building the dialog.
-            _prerequisiteList.Items.AddRange(Prerequisites.Checked.Cast<object>().ToArray());
+            foreach (IPrerequisiteDescriptor prerequisite in Prerequisites.Checked)
+            {
+                bool isUpdate;
+                bool required = prerequisite.IsRequiredCallback(out isUpdate);
+                if (required)
+                {
+                    _required.Add(prerequisite);
+                }
+                _prerequisiteList.Items.Add(prerequisite.PackageDescription + (!required ? ": installed" : isUpdate ? ": update required" : ": required"));
+            }
             base.OnLoad(e);
         }
 
         private void OnInstall(object sender, EventArgs e)
         {
+            // The packages lie in their subfolders beside setup.exe.
+            foreach (IPrerequisiteDescriptor prerequisite in _required)
+            {
+                string package = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, prerequisite.PackageSubfolder, prerequisite.PackageName);
+                int exitCode = Util.RunMsiexecTool(string.Format("/i \"{0}\" {1}", package, prerequisite.PackageInstallationArgs));
+                Util.DebugReport(0 == exitCode ? "Info: {0} installed; after install: {1}" : "Error: {0} not installed (exit code {2})",
+                                 prerequisite.PackageDescription, prerequisite.AfterInstallAction, exitCode);
+            }
             string components = string.Join(", ", new[] { _cyrarex, _excelAddin, _optiWave, _dbmViewer, _plotViewer }
                                                       .Where(box => box.Visible && box.Checked).Select(box => box.Text));
             Util.DebugReport("Info: {0} setup: install for {1}: {2}; prerequisites: {3}", _installerName,
                              _win64.Checked ? Platforms.PLATFORM_x64 : Platforms.PLATFORM_x86, components,
-                             string.Join(", ", Prerequisites.Checked));
+                             string.Join(", ", _required.Select(prerequisite => prerequisite.PackageDescription)));
             Close();
         }
 

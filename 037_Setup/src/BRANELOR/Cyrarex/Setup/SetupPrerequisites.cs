@@ -6,12 +6,13 @@ using ObneRen.Installer.Setup;
 namespace BRANELOR.Cyrarex.Setup
 {
     /// <summary>
-    /// The prerequisites the setup dialog checks: every known prerequisite type except those the
-    /// setup program ignores.
+    /// The prerequisites the setup dialog checks: the descriptors of this setup except those whose
+    /// type the setup program ignores.
     /// </summary>
     internal class SetupPrerequisites
     {
         private readonly List<PrerequisiteTypes> _ignored = new List<PrerequisiteTypes>();
+        private readonly IPrerequisiteDescriptor[] _descriptors = { new PrerequisiteIMKL32(), new PrerequisiteIMKL64() };
 
         public void IgnorePrerequisite(PrerequisiteTypes type)
         {
@@ -21,11 +22,11 @@ namespace BRANELOR.Cyrarex.Setup
             }
         }
 
-        public IEnumerable<PrerequisiteTypes> Checked
+        public IEnumerable<IPrerequisiteDescriptor> Checked
         {
             get
             {
-                return Enum.GetValues(typeof(PrerequisiteTypes)).Cast<PrerequisiteTypes>().Where(type => !_ignored.Contains(type));
+                return _descriptors.Where(descriptor => !_ignored.Contains(descriptor.Type));
             }
         }
     }
