@@ -1,6 +1,7 @@
 // Stand-in for MaterialDesignThemes' DialogHost (not served by any registry): only the members the DSMPS parts call.
 // A DialogHost shows its content; Show puts a dialog over the content of the loaded host whose Identifier matches and
-// returns a task that completes with the parameter of CloseDialogCommand, after the closing handler has seen it.
+// returns a task that completes with the parameter of CloseDialogCommand, after the closing handler has seen it. Only an
+// open host takes CloseDialogCommand; a closed one lets it go on to the host around it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,7 +75,7 @@ namespace MaterialDesignThemes.Wpf
             Template = CreateTemplate();
             Loaded += (s, e) => LoadedInstances.Add(this);
             Unloaded += (s, e) => LoadedInstances.Remove(this);
-            CommandBindings.Add(new CommandBinding(CloseDialogCommand, (s, e) => Close(e.Parameter)));
+            CommandBindings.Add(new CommandBinding(CloseDialogCommand, (s, e) => Close(e.Parameter), (s, e) => e.CanExecute = IsOpen));
         }
 
         public object Identifier
