@@ -35,7 +35,7 @@ namespace BRANELOR.Cyrarex
                 if (Path.GetExtension(argument).Equals(".fcproj", StringComparison.OrdinalIgnoreCase))
                     MainView.OpenProject(argument);
                 else
-                    DocumentHost.Open(argument);
+                    MainView.ShowDocument(DocumentHost.Open(argument));
             }
             MainView.Show();
         }

@@ -8,6 +8,7 @@ namespace BRANELOR.Cyrarex
     using System.Windows.Controls;
     using System.Windows.Data;
     using System.Windows.Media.Imaging;
+    using BRANELOR.Cyrarex.Controls;
     using BRANELOR.Cyrarex.DataModels.FileModels;
     using BRANELOR.Cyrarex.KeywordFileEditor;
     using BRANELOR.Cyrarex.TextEditorView;
@@ -48,7 +49,7 @@ namespace BRANELOR.Cyrarex
             menu.Items.Add(file);
             menu.Items.Add(CreateMenu("_Edit", new ShowFindViewCommand { Name = "Find...", AcceleratorKey = 'f' },
                 new ShowReplaceViewCommand { Name = "Replace...", AcceleratorKey = 'r' }, new DefaultFontSizeCommand { Name = "Default Font Size" }));
-            menu.Items.Add(CreateMenu("_Tools", new DirectoryCleanupCommand(), new ShowLicenceLoggingInfoCommand()));
+            menu.Items.Add(CreateMenu("_Tools", new DirectoryCleanupCommand(FolderToClean), new ShowLicenceLoggingInfoCommand()));
             menu.Items.Add(CreateMenu("_Applications", new LaunchCyrarexWaveCommand(), new LaunchCyrarexWindCommand(),
                 new LaunchHydrodynamicDataImporterCommand(), new LaunchWindFieldGeneratorCommand()));
             menu.Items.Add(CreateMenu("_Help", new ExternalLinkCommand("Cyrarex on the Web", 'w', VersionClass.ProductURL)));
@@ -91,6 +92,20 @@ namespace BRANELOR.Cyrarex
             ProjectManager.LoadProject(projectFile);
             FileView.Refresh();
             Title = string.Format("{0} - Cyrarex", Path.GetFileNameWithoutExtension(projectFile));
+        }
+
+        /// <summary>
+        /// The folder Directory Cleanup cleans (null while no project is open): with the file view
+        /// hidden or nothing selected the project root, otherwise the selected folder itself or the
+        /// selected file's folder.
+        /// </summary>
+        private string FolderToClean()
+        {
+            if (!ProjectManager.IsInitialized)
+                return null;
+            if (!FileView.IsVisible || FileView.SelectedItem == null)
+                return ProjectManager.RootFolder;
+            return FileView.SelectedItem.DataModel.IsDirectory ? FileView.SelectedItem.DataModel.FullName : FileView.SelectedItem.DataModel.Folder;
         }
 
         private void OpenFile()

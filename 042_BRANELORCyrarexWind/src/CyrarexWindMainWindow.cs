@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
 using System.Windows.Media.Imaging;
+using BRANELOR.Cyrarex.Controls;
 using BRANELOR.Cyrarex.Util;
 using BRANELOR.Cyrarex.Util.CommandSystem;
 using BRANELOR.Cyrarex.Wind.Components;
@@ -57,7 +58,8 @@ namespace BRANELOR.Cyrarex.Wind
             menu.Items.Add(CreateMenu("S_ervices", toolBar,
                 new StartServicesCommand { Name = "Start Cyrarex Service", IsVisibleInToolBar = false },
                 new StartServicesInDebugModeCommand(), new RestartServicesCommand(), new ResetServicesCommand()));
-            menu.Items.Add(CreateMenu("_Tools", toolBar, new ShowCyrarexWindSettingsCommand(), new DirectoryCleanupCommand()));
+            menu.Items.Add(CreateMenu("_Tools", toolBar, new ShowCyrarexWindSettingsCommand(),
+                new DirectoryCleanupCommand(() => WindProjectManager.Instance.RootFolder)));
             menu.Items.Add(CreateMenu("_Help", toolBar,
                 new ShowHelpTopicExternalCommand("", "Cyrarex Help"), new ContactSupportCommand(), new AboutCyrarexWindCommand()));
 

@@ -1,4 +1,4 @@
-namespace BRANELOR.Cyrarex
+namespace BRANELOR.Cyrarex.Controls
 {
     using System;
     using System.IO;
