@@ -1,6 +1,3 @@
-using mxGraphEditor;
-using SpreadsheetGear.Shapes;
-
 namespace ComponentAnalysisEditor
 {
     /// <summary>

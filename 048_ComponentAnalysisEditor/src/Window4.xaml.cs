@@ -38,6 +38,8 @@ namespace ComponentAnalysisEditor
 		public Window4()
 		{
             this.InitializeComponent();
+            // The workbook with the seven result sheets ships beside the program.
+            wiz4.ActiveWorkbook = SpreadsheetGear.Factory.GetWorkbook(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ResultTemplate.xlsx"));
             
             TextBox_update.IsEnabled = false;
             TextBox_update.Text = "Result " + DateTime.Now.ToString();
