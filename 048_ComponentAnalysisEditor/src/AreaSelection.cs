@@ -559,10 +559,8 @@ namespace ComponentAnalysisEditor
             // the area-unit scaling below is applied.
             if (to != 0)
             {
-                // The loop stops one short of the last point because the area step reads
-                // SeriesPoints[i + 1].X; the final sample is therefore never examined for max, min
-                // or crossings.
-                for (int i = 0; i < (SeriesPoints.Length) - 1; i++)
+                // The area step reads SeriesPoints[i + 1].X, so the last point adds no area.
+                for (int i = 0; i < SeriesPoints.Length; i++)
                 {
                     if (from <= SeriesPoints[i].X && SeriesPoints[i].X <= to)
                     {
@@ -629,7 +627,7 @@ namespace ComponentAnalysisEditor
                                 // Area is a left Riemann sum: each point's Y times the gap to the
                                 // next X. For points (1.0, 5) and (1.5, 7) this adds 5 × 0.5 =
                                 // 2.5.
-                                ans[2] += SeriesPoints[i].Y * (SeriesPoints[i + 1].X - SeriesPoints[i].X);
+                                if (i + 1 < SeriesPoints.Length) ans[2] += SeriesPoints[i].Y * (SeriesPoints[i + 1].X - SeriesPoints[i].X);
                                 ans[6] = SeriesPoints[i].Y;
                                 ans[9] = SeriesPoints[i].Y;
                             }
@@ -699,7 +697,7 @@ namespace ComponentAnalysisEditor
             double base1 = 0;
             int counter = 0;
             double widt = to - from;
-            for (int i = 0; i < (SeriesPoints.Length) - 1; i++)
+            for (int i = 0; i < SeriesPoints.Length; i++)
             {
                 // Averages points lying within one range-width before the start or after the end,
                 // never inside the range. For 10–12 it uses points with X in (8, 10) and (12, 14);

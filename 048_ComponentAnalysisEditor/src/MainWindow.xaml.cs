@@ -615,9 +615,9 @@ namespace ComponentAnalysisEditor
             {
                 System.IO.StreamReader sg = new System.IO.StreamReader("config.txt",
                 System.Text.Encoding.GetEncoding("ASCII"));
-                String[] kkg = sg.ReadToEnd().ToString().Split(':');
-                // Split drops nothing, so kkg[1] is never null. A file with no ':' throws at the
-                // index and falls through to the empty catch, keeping the default theme.
+                String[] kkg = { "", Regex.Match(sg.ReadToEnd(), @"(?im)^\s*theme\s*:\s*(\d)\s*$").Groups[1].Value };
+                // kkg[1] is the digit of the "theme : N" line, empty when there is none, so the
+                // default theme is kept.
                 if (kkg[1] == null)
                 {
                     chartSingle.ColorTheme = ColorTheme.LightGrayVignetting3D;

@@ -145,7 +145,7 @@ namespace ComponentAnalysisEditor
 
                         if (values_temp[1].Contains("time array"))
                         {
-                            if (values_temp[1].Contains("second"))
+                            if (line_temp.Contains("second"))
                             {
                                 time_unit = 60;
                             }
