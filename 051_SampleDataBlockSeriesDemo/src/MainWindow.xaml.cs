@@ -50,6 +50,7 @@ namespace SampleDataBlockSeriesDemo
 
         public MainWindow()
         {
+            InitializeComponent();
             this._chartWindows = new List<Window>();
             this._dataProvider = new DataProvider();
 
@@ -120,6 +121,7 @@ namespace SampleDataBlockSeriesDemo
             // The radio button is read here, on the UI thread, because it cannot be touched from
             // the new thread.
             bool highFPSMode = this.radioButtonCpuSaving.IsChecked == false;
+            double top = ActualHeight;
             Thread t = new Thread(() =>
             {
                 var cw = new ChartWindow();
@@ -135,8 +137,7 @@ namespace SampleDataBlockSeriesDemo
                 // Each window is offset by 20 px per index, giving a cascade below the main
                 // window; index 3 lands at Left 60.
                 cw.Left = windowIndex * 20;
-                // ActualHeight is read from the new thread on this window's property.
-                cw.Top = ActualHeight + windowIndex * 20;
+                cw.Top = top + windowIndex * 20;
                 cw.Show();
                 // Keeps the thread alive and pumping messages for the chart window until its
                 // dispatcher is shut down.
