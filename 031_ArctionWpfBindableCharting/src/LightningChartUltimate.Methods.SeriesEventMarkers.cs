@@ -9,10 +9,7 @@ using Arction.RenderingDefinitions;
 using Arction.Wpf.BindableCharting.Axes;
 using Arction.Wpf.BindableCharting.EventMarkers;
 using Arction.Wpf.BindableCharting.SeriesXY;
-using Arction.Wpf.BindableCharting.Tools;
 using Arction.Wpf.BindableCharting.Views;
-using Arction.Wpf.BindableCharting.Views.ViewSurface3D;
-using Arction.Wpf.BindableCharting.Views.ViewTernary;
 using Arction.Wpf.BindableCharting.Views.ViewXY;
 
 namespace Arction.Wpf.BindableCharting

@@ -6,14 +6,14 @@ namespace Arction.Wpf.BindableCharting.Internal
   /// </summary>
   internal struct BoxCorners
   {
-    internal SharpDX.Mathematics.Vector3 Corner0;
-    internal SharpDX.Mathematics.Vector3 Corner1;
-    internal SharpDX.Mathematics.Vector3 Corner2;
-    internal SharpDX.Mathematics.Vector3 Corner3;
-    internal SharpDX.Mathematics.Vector3 Corner4;
-    internal SharpDX.Mathematics.Vector3 Corner5;
-    internal SharpDX.Mathematics.Vector3 Corner6;
-    internal SharpDX.Mathematics.Vector3 Corner7;
+    internal SharpDX.Vector3 Corner0;
+    internal SharpDX.Vector3 Corner1;
+    internal SharpDX.Vector3 Corner2;
+    internal SharpDX.Vector3 Corner3;
+    internal SharpDX.Vector3 Corner4;
+    internal SharpDX.Vector3 Corner5;
+    internal SharpDX.Vector3 Corner6;
+    internal SharpDX.Vector3 Corner7;
   };
 
   /// <summary>

@@ -1,6 +1,6 @@
 using System;
 
-namespace Arction.Wpf.BindableCharting.LightningChartUltimate
+namespace Arction.Wpf.BindableCharting
 {
     /// <summary> Holds the embedded string pool and reads length-prefixed strings from it. </summary>
     internal class StringPool

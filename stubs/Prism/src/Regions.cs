@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Microsoft.Practices.ServiceLocation;
 
 namespace Prism.Regions
 {
@@ -79,6 +80,19 @@ namespace Prism.Regions
         public void Deactivate(object view)
         {
             _activeViews.Remove(view);
+        }
+    }
+
+    public static class RegionManagerExtensions
+    {
+        /// <summary>
+        /// Creates the view through the service locator and adds it to the region, which the shell has created
+        /// before the modules are initialised.
+        /// </summary>
+        public static IRegionManager RegisterViewWithRegion(this IRegionManager regionManager, string regionName, Type viewType)
+        {
+            regionManager.Regions[regionName].Add(ServiceLocator.Current.GetInstance(viewType));
+            return regionManager;
         }
     }
 

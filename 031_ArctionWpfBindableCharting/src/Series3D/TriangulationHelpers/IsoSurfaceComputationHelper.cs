@@ -90,7 +90,7 @@ namespace Arction.Wpf.BindableCharting.Series3D.TriangulationHelpers
         /// coordinates are the indices. Curves are then found in index space and mapped back by
         /// Compute.
         /// </summary>
-        internal IsoSurfaceComputationHelper(SharpDX.Mathematics.Vector3[][] surface, double[][] surfaceValues, double offset)
+        internal IsoSurfaceComputationHelper(SharpDX.Vector3[][] surface, double[][] surfaceValues, double offset)
         {
             this.valueOffset = offset;
 

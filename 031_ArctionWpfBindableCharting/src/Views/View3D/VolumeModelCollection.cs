@@ -1,7 +1,4 @@
 using System.Windows;
-using Arction.Wpf.BindableCharting.Common;
-using Arction.Wpf.BindableCharting.Utils;
-using Arction.Wpf.LightningChartUltimate.Views3D;
 
 namespace Arction.Wpf.BindableCharting.Views.View3D
 {

@@ -1,0 +1,18 @@
+namespace Arction.Wpf.BindableCharting.Axes
+{
+    /// <summary>
+    /// Written for this build from its callers (the type is in no part of the tree): how an X axis follows its
+    /// ScrollPosition.
+    /// </summary>
+    public enum XAxisScrollMode
+    {
+        /// <summary>
+        /// The range stays where it is.
+        /// </summary>
+        None,
+        /// <summary>
+        /// The range moves so that it ends at the scroll position, keeping its width.
+        /// </summary>
+        Scrolling,
+    }
+}

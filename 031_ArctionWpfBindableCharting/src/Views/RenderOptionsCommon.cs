@@ -1,0 +1,14 @@
+namespace Arction.Wpf.BindableCharting.Views
+{
+    /// <summary>
+    /// Written for this build from its callers (the type is in no part of the tree): the chart's rendering options
+    /// (LightningChartUltimate.ChartRenderOptions).
+    /// </summary>
+    public class RenderOptionsCommon
+    {
+        /// <summary>
+        /// The rendering device the chart asks its engine for.
+        /// </summary>
+        public RendererDeviceType DeviceType { get; set; }
+    }
+}
