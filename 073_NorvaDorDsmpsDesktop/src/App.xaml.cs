@@ -55,6 +55,9 @@ namespace NorvaDor.Dsmps.Desktop
             container.RegisterInstance<ISerialCommunicationController>(_serialCommunicationController);
             _serialCommunicationController.InitController();
 
+            // The module registers its main view in "MainRegion"; the shell shows it.
+            container.Resolve<UniversalModule.UniversalModule>().Initialize();
+
             MainWindow = container.Resolve<ShellWindow>();
             MainWindow.Show();
         }

@@ -11,11 +11,21 @@ namespace NorvaDor.Dsmps.Desktop.UniversalModule.Models
     {
         private string _name;
         private Point? _coordinatePosition;
+        private bool _plot;
 
         public string Name
         {
             get { return _name; }
             set { SetProperty(ref _name, value); }
+        }
+
+        /// <summary>
+        /// Whether the channel's line is shown in the monitoring chart.
+        /// </summary>
+        public bool Plot
+        {
+            get { return _plot; }
+            set { SetProperty(ref _plot, value); }
         }
 
         public Point? CoordinatePosition

@@ -6,8 +6,7 @@ using Prism.Regions;
 namespace NorvaDor.Dsmps.Desktop.UniversalModule.ViewModels
 {
     /// <summary>
-    /// View model of the GeneralConfigDialog; what the dialog edits belongs to the module's main view model, which waits for
-    /// the chart parts.
+    /// View model of the GeneralConfigDialog; what the dialog edits belongs to the module's main view model (MainViewModel).
     /// </summary>
     public class GeneralConfigDialogViewModel : BaseViewModel
     {

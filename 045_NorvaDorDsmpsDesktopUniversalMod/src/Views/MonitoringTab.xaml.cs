@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Arction.Wpf.BindableCharting;
-using Microsoft.Practices.ObjectBuilder2;
 
 namespace NorvaDor.Dsmps.Desktop.UniversalModule.Views
 {
