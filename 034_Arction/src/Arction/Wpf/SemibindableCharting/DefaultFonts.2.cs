@@ -5,7 +5,7 @@ using Arction.Wpf.SemibindableCharting.Gdi;
 namespace Arction.Wpf.SemibindableCharting
 {
     [Description("Default fonts.")]
-    internal static class DefaultFonts
+    internal static partial class DefaultFonts
     {
         /// <summary>
         /// Maps a chart element to its default font. Every usage gets "Segoe UI", regular weight

@@ -7,7 +7,7 @@ namespace Arction.Wpf.SemibindableCharting
     /// Default fonts.
     /// </summary>
     [Description("Default fonts.")]
-    static class DefaultFonts
+    static partial class DefaultFonts
     {
         /// <summary>
         /// Holds the single table behind both font builders, so editing a size or style here
