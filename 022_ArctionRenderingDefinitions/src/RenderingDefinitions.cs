@@ -1765,7 +1765,7 @@ namespace Arction.RenderingDefinitions
 	}
 
 	/// <summary>
-	/// Debug drawing of a rendering engine: marks, lines, rectangles and ellipses in screen coordinates.
+	/// Debug drawing of a rendering engine.
 	/// </summary>
 	public interface IDebugRE
 	{
@@ -1946,6 +1946,12 @@ namespace Arction.RenderingDefinitions
 		Error = 5,
 		[Description("Critical error.")]
 		Critical = 6,
+		[Description("Significant message.")]
+		Significant = 7,
+		[Description("Serious error.")]
+		Serious = 8,
+		[Description("Note for developers.")]
+		DevelopmentNote = 9,
 		Info = Information,
 		Internal = Debug,
 		EngineInternalError = Error

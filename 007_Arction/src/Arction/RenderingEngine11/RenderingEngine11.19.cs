@@ -2,13 +2,14 @@ using System;
 using System.ComponentModel.Composition ;
 using Arction.RenderingDefinitions ;
 using Arction.RenderingEngine ;
-using Rectangle = Arction.RenderingDefinitions.Rectangle ;
 using SharpDX.Mathematics.Interop ;
 using SharpDX ;
 using SharpDX.Direct3D ;
 using SharpDX.Direct3D11 ;
 using SharpDX.DXGI ;
 using Buffer = SharpDX.Direct3D11.Buffer ;
+using BlendOperation = SharpDX.Direct3D11.BlendOperation;
+using BlendOption = SharpDX.Direct3D11.BlendOption;
 
 namespace Arction.RenderingEngine11
 {

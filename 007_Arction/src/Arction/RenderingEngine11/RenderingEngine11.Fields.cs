@@ -5,6 +5,17 @@ namespace Arction.RenderingEngine11
 {
     public partial class RenderingEngine11
     {
+        /// <summary>Values of <see cref="GpuUpdateType"/>: how buffers are written (0 map, 1 update-subresource).</summary>
+        internal static class RenderingEngine11GpuUpdateType
+        {
+            internal const int Map = 0;
+            internal const int UpdateSubresource = 1;
+        }
+
+        internal GpuResourceFactory m_resourceFactory;
+        internal global::SharpDX.Vector3 m_eyePosition;
+        internal global::SharpDX.Matrix m_viewAndProjectionMatrix;
+        internal ConstantBufferPerDraw m_transformDataCache;
         internal ref global::SharpDX.Direct3D11.Device kmkcn => ref m_device;
         internal ref global::SharpDX.Direct3D11.Device m_d3dDevice => ref m_device;
         internal ref global::SharpDX.Direct3D11.Device m_device11 => ref m_device;
@@ -14,6 +25,7 @@ namespace Arction.RenderingEngine11
         internal ref global::SharpDX.Direct3D11.DeviceContext m_pD3D11DeviceContext => ref m_deviceContext;
         internal ref global::SharpDX.Direct3D11.DeviceContext m_context11Main => ref m_deviceContext;
         internal ref global::SharpDX.Direct3D11.DeviceContext m_immediateContext => ref m_deviceContext;
+        internal ref global::SharpDX.Direct3D11.DeviceContext nfspa => ref m_deviceContext;
 
         internal int MIN_VERTEX_COUNT;
         internal bool kmkay;
@@ -266,7 +278,6 @@ namespace Arction.RenderingEngine11
         internal global::SharpDX.Direct3D11.VertexShader m_vertexShader_PosOnlyFromVS;
         internal global::SharpDX.Direct3D11.VertexShader m_vertexShader_Sprites;
         internal global::SharpDX.Matrix m_worldMatrix;
-        internal global::Arction.RenderingEngine11.DrawDataFloatArray nfspa;
         internal global::SharpDX.Direct3D11.VertexShader nfsrj;
         internal global::SharpDX.Direct3D11.VertexShader nfsrk;
         internal global::SharpDX.Direct3D11.VertexShader nfsrl;
@@ -292,5 +303,92 @@ namespace Arction.RenderingEngine11
         internal global::SharpDX.Direct3D11.PixelShader nfssk;
         internal global::SharpDX.Direct3D11.VertexShader nfsxg;
         internal global::SharpDX.Direct3D11.PixelShader nfsxh;
+
+        // Typed from their uses by hand (the rest above from the inferred types).
+        internal ShaderSettingsConstants kmkcl;
+        internal ClipPlaneVectors kmkcm;
+        internal global::System.Collections.Generic.LinkedList<global::System.WeakReference> kmkbm;
+        internal global::SharpDX.Direct3D11.RenderTargetView kmkbo;
+        internal global::SharpDX.DXGI.SwapChain kmkbv;
+        internal global::SharpDX.Direct3D11.RasterizerStateDescription kmkcd;
+        internal global::SharpDX.DXGI.Format kmkcp;
+        internal global::SharpDX.Direct3D11.Texture2D kmkct;
+        internal global::SharpDX.Direct3D11.ShaderResourceView kmkcv;
+        internal global::SharpDX.Direct3D11.ShaderResourceView kmkcw;
+        internal global::SharpDX.Direct3D11.RenderTargetView kmkcx;
+        internal object kmkdk;
+        internal object kmkdl;
+        internal global::Arction.RenderingDefinitions.IntensityRenderingPoint? kmkdu;
+        internal global::SharpDX.Direct3D11.VertexShader kmkea;
+        internal global::SharpDX.Direct3D11.VertexShader kmkeh;
+        internal global::SharpDX.Direct3D11.PixelShader kmkeo;
+        internal global::SharpDX.Direct3D11.VertexShader kmkeq;
+        internal global::SharpDX.Direct3D11.InputLayout kmkhe;
+        internal global::SharpDX.Direct3D11.DepthStencilView kmkhi;
+        internal int kmkht;
+        internal global::SharpDX.Vector3 kmkhv;
+        internal int kmkik;
+        internal int kmkil;
+        internal object kmkjc;
+        internal global::System.Windows.Threading.Dispatcher kmkjj;
+        internal global::SharpDX.Direct3D11.VertexShader kmkjp;
+        internal global::SharpDX.Direct3D11.PixelShader kmkjq;
+        internal global::SharpDX.Direct3D11.GeometryShader kmkjr;
+        internal global::SharpDX.Direct3D11.SamplerState kmkjs;
+        internal global::SharpDX.Direct3D11.BlendState kmkjt;
+        internal global::SharpDX.Direct3D11.ShaderResourceViewDescription kmkkx;
+        internal global::SharpDX.Direct3D11.BlendState kmkkz;
+        internal fjtoz kmklh;
+        internal bool kmklr;
+        internal int kmklv;
+        internal global::SharpDX.Direct3D11.RasterizerStateDescription m_RasterizerStateDescCache;
+        internal global::System.IDisposable m_adapterDevice;
+        internal bool m_alternativeTriangleQuadValue;
+        internal object m_backgroundLayer, m_axisXMajorLayer, m_axisYMajorLayer, m_gridOverlayMajorLayer, m_axesLayer,
+            m_autoScaleGuideLinesLayer, m_coloringLinesLayer, m_fillBetweenLayer;
+        internal bool m_bClipTestEnable;
+        internal global::SharpDX.Direct3D11.Texture2D m_backBuffer;
+        internal object m_blankPalette, m_blankPaletteGPU, m_colorTexture, m_writableTexture, m_renderingParams, m_resultView,
+            m_sourceView, m_writableTextureView;
+        internal global::System.Collections.Generic.Dictionary<TextCacheKey, TextBufferCache> m_cachedTextBuffers;
+        internal global::SharpDX.Direct3D11.Texture2D m_depthStencilTexture;
+        internal global::System.IDisposable m_device11Factory;
+        internal global::SharpDX.Direct3D9.DeviceEx m_device9;
+        internal global::System.IDisposable m_device9Factory;
+        internal global::System.Collections.Generic.List<global::System.IDisposable> m_drawCallObjects;
+        internal FpsCounter m_fpsCounter;
+        internal bool m_highQualityTextSupported;
+        internal global::SharpDX.Direct3D9.Texture m_interopTexture;
+        internal global::SharpDX.Direct3D11.Texture2D m_interopStagingTexture;
+        internal uint m_maxUnvisitedCacheLifeInFrames = 60;
+        internal global::SharpDX.Direct3D11.UnorderedAccessView m_outputWritableTextureView;
+        internal global::SharpDX.Direct3D11.DepthStencilView m_pDSVTextureStencil;
+        internal global::SharpDX.Direct3D11.ShaderResourceView m_pShaderResourceViewCommon;
+        internal global::SharpDX.Direct3D11.Query m_query11;
+        internal global::SharpDX.Direct3D11.RasterizerState m_rasterizeState;
+        internal global::System.IntPtr m_renderTargetNativePointerCopyForDebuggingPurposeOnly;
+        internal global::SharpDX.Direct3D11.RenderTargetView m_renderTargetView;
+        internal global::SharpDX.Direct3D11.RenderTargetView m_renderTargetViewOld;
+        internal global::SharpDX.Direct3D11.RenderTargetView m_renderTargetViewOld_saturated;
+        internal global::SharpDX.Direct3D11.RenderTargetView[] m_renderTargetViews;
+        internal bool m_renderTargetViewsCreated;
+        internal global::SharpDX.Direct3D11.Texture2D m_resolveTexture;
+        internal global::System.IDisposable m_rootLevelDrawCallObj;
+        internal global::SharpDX.Direct3D11.SamplerState m_samplingState;
+        internal global::SharpDX.Direct3D11.Texture2D m_sharedTexture;
+        internal global::SharpDX.Direct3D9.Surface m_surface9;
+        internal global::SharpDX.Direct2D1.SolidColorBrush m_textBackgroundBrush;
+        internal global::SharpDX.Direct3D11.BlendState m_textBlendState;
+        internal global::SharpDX.Direct2D1.SolidColorBrush m_textBrush;
+        internal global::System.Collections.Generic.Dictionary<global::Arction.RenderingDefinitions.SharedFont, global::SharpDX.DirectWrite.TextFormat> m_textFormats;
+        internal int m_textFormatsLockTimeout = 100;
+        internal TextRenderMode m_textRenderMode;
+        internal global::SharpDX.Direct2D1.RenderTarget m_textRenderTarget;
+        internal bool m_textRenderingEnabled = true;
+        internal global::SharpDX.Direct3D11.Texture2D m_textureDepthBuffer;
+        internal global::SharpDX.Direct3D11.Texture2D m_textureStencil;
+        internal global::SharpDX.Direct3D11.Buffer m_transformationResult;
+        internal BufferPool m_underlyingDraw11;
+        internal global::System.Windows.Forms.Control dummyWindowHandle;
     }
 }
