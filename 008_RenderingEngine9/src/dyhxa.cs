@@ -49,6 +49,8 @@ internal struct dyhxa
     // The names the 3D point shapes read a textured 2D marker vertex by; the marker lies in the screen plane, so
     // its normal faces the viewer.
     public float ModelPosX { get { return oprcx; } set { oprcx = value; } }
+    public float m_x { get { return oprcx; } }
+    public float m_y { get { return oprcy; } }
     public float vertexX { get { return oprcx; } }
     public float vertexY { get { return oprcy; } }
     public float textureU { get { return oprdc; } }

@@ -41,8 +41,6 @@ namespace Arction.RenderingEngine9
         etttx = 6,
         ettty = 7,
         IntensitySeries = 8,
-        Triangles0 = 9,
-        Triangles4 = 10,
 
         LineL = etttr,
         LineS = etttu,
@@ -62,7 +60,9 @@ namespace Arction.RenderingEngine9
         BitmapPoint = etttx,
         DotPoint = ettty,
         PointPaint = etttv,
-        ShapePaint = etttv
+        ShapePaint = etttv,
+        Triangles0 = etttv,
+        Triangles4 = etttx
     }
 
     // Names the engine's files use for its index mode (RenderingEngine9.wnjaz): mniuv keeps 16-bit indices,

@@ -10,6 +10,8 @@ using SharpDX.Direct3D9;
 using SharpDX.Mathematics.Interop;
 using DRData = Arction.RenderingEngine.DrawData;
 using ValueType = System.Single;
+using RenderState = SharpDX.Direct3D9.RenderState;
+using BlendOperation = SharpDX.Direct3D9.BlendOperation;
 
 namespace Arction.RenderingEngine9
 {
@@ -213,13 +215,13 @@ namespace Arction.RenderingEngine9
         /// <param name="surfaceCache"></param>
         /// <param name="vbStaticSurface"></param>
         /// <param name="ibStaticSurface"></param>
-        /// <param name="aCoordsW"></param>
+        /// <param name="aCoordsWY"></param>
         /// <param name="drawDataType"></param>
         /// <param name="aSurfaceData"></param>
         /// <param name="iColCount"></param>
         /// <param name="iRowCount"></param>
         /// <param name="iNewDataCopyCount"></param>
-        public override void UpdateSurfaceGridSeries3DDrawData(ref DRData sourceData, ref DRData surface, ref DRData surfaceCache, ref object vbStaticSurface, ref object ibStaticSurface, ref Vector3[][] aCoordsW, ref DrawDataType3D drawDataType, ref ValueType[,] aSurfaceData, int iColCount, int iRowCount, int iNewDataCopyCount, bool m_bSuppressLighting, bool bOppositeNormals, bool bUseVertexBuffers, bool bUseExistingIndexBuffers)
+        public override void UpdateSurfaceGridSeries3DDrawData(ref DRData sourceData, ref DRData surface, ref DRData surfaceCache, ref object vbStaticSurface, ref object ibStaticSurface, ref float[] aCoordsWY, ref DrawDataType3D drawDataType, ref ValueType[,] aSurfaceData, int iColCount, int iRowCount, int iNewDataCopyCount, bool m_bSuppressLighting, bool bOppositeNormals, bool bUseVertexBuffers, bool bUseExistingIndexBuffers)
         {
             dyhwa srcDD = sourceData as dyhwa;
             dyhwa surfaceDD = surface as dyhwa;
@@ -250,7 +252,7 @@ namespace Arction.RenderingEngine9
                     {
                         // Input and output data is in different orders
                         index = j * iColCount + iColCount - 1;
-                        srcDD.hdrvd[index].fbadn.Y = aCoordsW[0][j].Y;
+                        srcDD.hdrvd[index].fbadn.Y = aCoordsWY[j];
                     }
 
                     // Calculate normals for new surface
@@ -334,16 +336,16 @@ namespace Arction.RenderingEngine9
                         index = ((j * (iColCount - 1)) + iLastHistoricalCol) * 6;
                         // Vertices 0, 2 and 3 keep the previous column's Y values, taken from
                         // aSurfaceData at column iColCount - 2. Vertices 1, 4 and 5 take the new
-                        // values from aCoordsW[0].
+                        // values from aCoordsWY.
                         srcDD.hdrvd[index].fbadn.Y = aSurfaceData[iLastHistoricalCol, j];
-                        srcDD.hdrvd[index + 1].fbadn.Y = aCoordsW[0][j].Y;
+                        srcDD.hdrvd[index + 1].fbadn.Y = aCoordsWY[j];
                         srcDD.hdrvd[index + 2].fbadn.Y = aSurfaceData[iLastHistoricalCol, j + 1];//strip triangle
                         // The second triangle repeats two corners of the first, so index + 3 must
                         // equal index + 2 and index + 4 must equal index + 1. These copies must
                         // come after those slots are written.
                         srcDD.hdrvd[index + 3].fbadn.Y = srcDD.hdrvd[index + 2].fbadn.Y;
                         srcDD.hdrvd[index + 4].fbadn.Y = srcDD.hdrvd[index + 1].fbadn.Y;
-                        srcDD.hdrvd[index + 5].fbadn.Y = aCoordsW[0][j + 1].Y;
+                        srcDD.hdrvd[index + 5].fbadn.Y = aCoordsWY[j + 1];
                     }
 
                     if (!m_bSuppressLighting)

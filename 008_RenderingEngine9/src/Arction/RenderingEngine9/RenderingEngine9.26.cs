@@ -31,7 +31,7 @@ namespace Arction.RenderingEngine9
 			testPoint.Y = y;
 			testPoint.Z = 0;
 
-			switch(data9.DrawType)
+			switch(data9.primitiveType)
 			{
 					#region Triangles 2D Vertices 0, 1 and 2
 				case DrawDataType2D.Triangles0 :

@@ -867,6 +867,46 @@ namespace Arction.RenderingEngine9
         private static uint[] GetIndicesUint(ushort[] indices) { return GetVertexIndexTriangles(indices); }
         private static ushort[] ConvertIndicesToUShort(uint[] indices) { return ToU16(indices); }
 
+        private uint[] yehal(ushort[] indices) { return GetVertexIndexTriangles(indices); }
+        private void yehap(dyhwr[] vertices, uint[] indices, bool reverse) { GenerateTriangleListNormals(vertices, indices, reverse); }
+        private void yehag(dyhwr[] vertices, bool reverse) { GenerateNonIndexedTriangleListSurfaceSeriesFlatNormal(vertices, reverse); }
+        /// <summary>
+        /// Where the ray meets the triangle and how far from the ray's origin (-1 when it misses); the caller has
+        /// already turned away the triangles facing from the camera direction vCamera.
+        /// </summary>
+        private static void DistanceToTriangle(ref Ray ray, ref Vector3 p1, ref Vector3 p2, ref Vector3 p3, ref Vector3 vCamera, out Vector3 collisionPoint, out float collisionDistance)
+        {
+            collisionDistance = ray.Intersects(ref p1, ref p2, ref p3, out collisionPoint) ? Vector3.Distance(ray.Position, collisionPoint) : -1f;
+        }
+
+        private MultisampleType GetMultiSamplingMode(uint antiAliasFactor) { return GetMultisampleType(antiAliasFactor); }
+
+        /// <summary>
+        /// 3D lines without joints (the surface wireframes and contour lines).
+        /// </summary>
+        private Arction.RenderingEngine.DrawData MakeLineDrawData3D(Vector3[] coordsW, bool separateLines, float width, LineOptimization lineOptimization, LinePattern linePattern, int patternScale, LineAntialias aa, ColorRD[] aColors)
+        {
+            return MakeLineDrawData3D(coordsW, separateLines, width, lineOptimization, linePattern, patternScale, aa, aColors, LineJointMitering.None);
+        }
+
+        private Arction.RenderingEngine.DrawData MakeLineDrawData3D(Vector3[] coordsW, bool separateLines, float width, LineOptimization lineOptimization, LinePattern linePattern, int patternScale, LineAntialias aa, ColorRD color)
+        {
+            return MakeLineDrawData3D(coordsW, separateLines, width, lineOptimization, linePattern, patternScale, aa, color, LineJointMitering.None);
+        }
+
+        private Arction.RenderingEngine.DrawData CombineDrawData(List<DrawData3DObject> listData)
+        {
+            return CombineDrawData(listData.ConvertAll(dd => (Arction.RenderingEngine.DrawData)dd), false, true);
+        }
+
+        /// <summary>
+        /// Flat normals of the waterfall triangles, turned to the lit side.
+        /// </summary>
+        private static void setMesh3DWaterfallSurfaceNormalsRD(dyhwr[] vertices, bool primarySurfaceSideLit)
+        {
+            GenerateNonIndexedTriangleListSurfaceSeriesFlatNormal(vertices, !primarySurfaceSideLit);
+        }
+
         /// <summary>
         /// A line without joint settings at its ends.
         /// </summary>

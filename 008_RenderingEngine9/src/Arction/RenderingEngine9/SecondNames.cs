@@ -95,6 +95,17 @@ global using NonIndexedTriangleList3D = Arction.RenderingEngine9.dyhwg;
 global using DrawData3DWith3D = Arction.RenderingEngine9.MeshDrawData;
 global using DrawDataTriangle = Arction.RenderingEngine9.MeshDrawData;
 global using DrawTriangleVertexTextured = Arction.RenderingEngine9.MeshDrawData.vertexdata3d;
+global using DrawData9 = Arction.RenderingEngine9.MeshDrawData;
+global using DrawData2D9 = Arction.RenderingEngine9.SeriesDrawData;
+global using Vertices0 = Arction.RenderingEngine9.dyhwg;
+global using Vertices1 = Arction.RenderingEngine9.dyhwi;
+global using Vertices2 = Arction.RenderingEngine9.dyhwf;
+global using Vertices4 = dyhxa;
+global using DrawDataLogic = Arction.RenderingEngine9.DrawData3DObject;
+global using PointFloat3DColorValue = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoint;
+global using PointFloat3DColored = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
+global using PointRender1V = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using PointRenderValue1V = Arction.RenderingEngine9.dyhws;
 
 using System;
 using System.Threading.Tasks;
@@ -214,6 +225,23 @@ namespace Arction.RenderingEngine9
         internal ref System.Drawing.Color ColorFill => ref lineColor;
         internal ref DxIndexBuffer IndexBuffer => ref indexBuffer;
         internal ref TextureUVBase Texture => ref textureUV;
+
+        // DrawData9 names (hit tests of engine meshes and pie slices).
+        internal int indexCount { get { return IndexCount; } }
+        internal ref dyhwo[] vertices0 => ref vertexArray3;
+        internal ref dyhwr[] vertices3 => ref vertexArray1;
+        internal ref dyhwt[] vertices6 => ref vertexArray4;
+
+        // DrawDataLogic names (surface wireframes, contour lines and waterfalls).
+        internal ref LinePattern m_patternType => ref linePattern;
+        internal ref int m_patternScale => ref patternFactor;
+        internal ref LineAntialias m_patternAntialias => ref lineAntialias;
+        internal ref float m_lineWidth => ref lineWidth;
+        internal ref DrawDataType3D m_drawDataType => ref dataType;
+        internal ref dyhwn[] m_aP_TimeColor => ref vertexArray2;
+        internal ref dyhwo[] m_aPoints => ref vertexArray3;
+        internal ref dyhwr[] m_aPointsPR1V => ref vertexArray1;
+        internal ref dyhws[] m_aPointsPRV1V => ref vertexArray5;
         internal vertexdata3dTextured[] vertDataTextured;
         internal vertexdata3dPerPolygon[] vertDataTransparent;
         // Shader constants of the point shapes.
@@ -326,6 +354,11 @@ namespace Arction.RenderingEngine9
         internal ref dyhxa[] m_allBitmapPointsData => ref vertexArray4;
         internal ref int m_BmpPointTexture => ref textureId;
         internal ref TextureUVBase m_BmpPointTV => ref textureUV;
+
+        // DrawData2D9 names (hit tests of 2D triangles).
+        internal ref dyhwg[] vertices0 => ref vertexArray3;
+        internal ref dyhwi[] vertices1 => ref vertexArray1;
+        internal ref dyhxa[] vertices4 => ref vertexArray4;
 
         // DrawDataPerPoint names (the 2D point shapes that 3D point shapes are built from).
         internal ref dyhwi[] vertDataPerPoint => ref vertexArray1;

@@ -27,6 +27,8 @@ namespace Arction.RenderingEngine9
         [FieldOffset(4)] public float y;
         [FieldOffset(8)] public float z;
         [FieldOffset(16)] public int color;
+        [FieldOffset(0)] public float m_x;
+        [FieldOffset(4)] public float m_y;
 
         public static readonly VertexFormat Format = VertexFormat.PositionRhw | VertexFormat.Diffuse;
 
@@ -63,6 +65,8 @@ namespace Arction.RenderingEngine9
         // series): the value, or the alpha or color index a builder writes.
         [FieldOffset(8)] public float Alpha;
         [FieldOffset(8)] public float index;
+        [FieldOffset(0)] public float m_x;
+        [FieldOffset(4)] public float m_y;
 
         public dyhwg(float x, float y, float value)
         {
@@ -121,6 +125,9 @@ namespace Arction.RenderingEngine9
             [FieldOffset(0)] public Vector3 PositionValue;
             [FieldOffset(12)] public Vector3 NormalValue;
             [FieldOffset(24)] public int ColorValue;
+            [FieldOffset(24)] public int PointValue;
+            [FieldOffset(0)] public Vector3 m_pos;
+            [FieldOffset(12)] public Vector3 m_norm;
 
             public vertexdata3dPerPolygon(float x, float y, float z, float normalX, float normalY, float normalZ, int color)
             {
@@ -128,7 +135,7 @@ namespace Arction.RenderingEngine9
                 vertex = new Vector3(x, y, z);
                 fbado = Normal = NormalValue = new Vector3(normalX, normalY, normalZ);
                 trianglenormal = new Vector3(normalX, normalY, normalZ);
-                fbadp = Color = ColorValue = colorHex = color;
+                fbadp = Color = ColorValue = PointValue = colorHex = color;
             }
         }
 
@@ -148,6 +155,17 @@ namespace Arction.RenderingEngine9
 
             [FieldOffset(0)] public Vector3 vertex;
             [FieldOffset(12)] public float hreference;
+
+            [FieldOffset(0)] public float X;
+            [FieldOffset(4)] public float Y;
+            [FieldOffset(8)] public float Z;
+            [FieldOffset(12)] public float Color;
+
+            public vertexDataPerPoint(Vector3 position, float value)
+            {
+                x = X = position.X; y = Y = position.Y; z = Z = position.Z; colorHex = mkpeq = 0;
+                mkpep = vertex = position; hreference = Color = value;
+            }
         }
 
         /// <summary>
@@ -166,6 +184,13 @@ namespace Arction.RenderingEngine9
             [FieldOffset(4)] public float Y;
             [FieldOffset(8)] public float Z;
             [FieldOffset(12)] public int Color;
+            [FieldOffset(0)] public Vector3 m_pos;
+
+            public vertexDataPerPoly(Vector3 position, int color)
+            {
+                x = X = position.X; y = Y = position.Y; z = Z = position.Z;
+                Position = position; colorHex = Color = color;
+            }
         }
 
         /// <summary>
@@ -186,6 +211,7 @@ namespace Arction.RenderingEngine9
             [FieldOffset(0)] public Vector3 Pt;
             [FieldOffset(0)] public Vector3 position;
             [FieldOffset(24)] public Vector2 textureCoords;
+            [FieldOffset(0)] public Vector3 m_pos;
 
             public static readonly int SizeInBytes = 32;
         }

@@ -24,5 +24,7 @@ namespace Arction.RenderingEngine9
         [FieldOffset(0)] public float x;
         [FieldOffset(4)] public float y;
         [FieldOffset(8)] public int color;
+        [FieldOffset(0)] public float m_x;
+        [FieldOffset(4)] public float m_y;
     }
 }
