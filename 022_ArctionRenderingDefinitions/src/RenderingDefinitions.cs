@@ -1488,8 +1488,8 @@ namespace Arction.RenderingDefinitions
 		TriangleListIndexed = 48,
 		TriangleSurface = 49,
 		Triangles = TriangleList,
-		Triangles0 = 51,
-		Triangles2 = 52,
+		Triangles0 = TriangleList,
+		Triangles2 = TriangleTextured,
 		VertexIndexDataCountWrong = 53,
 		WireFrame = Line3DGeometry
 	}

@@ -74,6 +74,6 @@ namespace Arction.RenderingEngine9
         }
 
         internal ref dyhwg[] vertexData => ref vertexArray3;
-        internal new ref Vertex2D[] vertices => ref vertices2D;
+        internal new ref Vertex2D[] vertices => ref Vertices2D;
     }
 }

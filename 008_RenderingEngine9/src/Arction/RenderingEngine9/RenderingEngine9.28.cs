@@ -15,6 +15,7 @@ using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using DrawData = Arction.RenderingEngine9.SeriesDrawData;
 using PrimitiveType = Arction.RenderingEngine9.dyhwc;
+using MessageSeverity = Arction.RenderingDefinitions.MessageSeverity;
 
 namespace Arction.RenderingEngine9
 {
@@ -33,13 +34,15 @@ namespace Arction.RenderingEngine9
 		public override void MakeIntensityDrawData(double xAxisMin, double xAxisMax, bool xAxisReversed, int sweepPageIndex,
 			float graphSegmentTop, float graphSegmentHeight,
 			int iVertexCols, int iVertexRows, out Arction.RenderingEngine.DrawData ddIntensity, out Arction.RenderingEngine.DrawData ddCross, out Arction.RenderingEngine.DrawData ddNodes,
-			int iCellCols, int iCellRows, int iVertexCount, int iTriangleCount, out int vertexStrideSize, bool mouseInteraction,
+			int iVertexCount, int iTriangleCount, out int vertexStrideSize, bool mouseInteraction,
 			IntensitySeriesOptimization optimization, IntensityFillStyle fillStyle, ContourLineTypeXY contourLineType,
 			SurfaceWireframeType wireframeType, bool columnFirst, bool useCrossTriangulating, bool showNodes, int toneColor,
 			IntensityRenderingPoint[][] renderingPoints,
 			ref object vbStaticSurface0, ref object ibStaticSurface0, ref object vbStaticSurface1, ref object ibStaticSurface1, ref object ibStaticSurfaceCross0, ref object ibStaticSurfaceCross1,
 			ref int staticSurfaceDrawDataType, ref bool intensityGridIsTooBig)
 		{
+			int iCellCols = iVertexCols - 1;
+			int iCellRows = iVertexRows - 1;
 			ddNodes = null;
 			ddCross = null;
 			ddIntensity = null;
@@ -297,7 +300,7 @@ namespace Arction.RenderingEngine9
 			{
 				data.triangleTextures.UpdateFromObject();
 
-				var texMem = data.triangleTextures as Arction.RenderingEngine9.TextureManaged;
+				var texMem = data.triangleTextures as TextureManaged;
 				var tex = texMem.TextureRef;
 				if (tex != null && !tex.IsDisposed)
 				{
@@ -324,10 +327,10 @@ namespace Arction.RenderingEngine9
 		#region InsertRowBackAndScrollToSurfaceGrid3DIndexedDrawData
 		/// <summary>
 		/// Scrolls an indexed grid one row back: each row takes the Y of the row after it. The last
-		/// row then receives up to newDataCopyCount new Y values from coordsW[j][0]. Columns beyond
+		/// row then receives up to newDataCopyCount new Y values from coordsWY[j]. Columns beyond
 		/// newDataCopyCount keep the Y they were copied from the old last row.
 		/// </summary>
-		public override void InsertRowBackAndScrollToSurfaceGrid3DIndexedDrawData(Arction.RenderingEngine.DrawData drawData, int colCount, int rowCount, int newDataCopyCount, bool suppressLighting, bool oppositeNormals, ref SharpDX.Vector3[][] coordsW)
+		public override void InsertRowBackAndScrollToSurfaceGrid3DIndexedDrawData(Arction.RenderingEngine.DrawData drawData, int colCount, int rowCount, int newDataCopyCount, bool suppressLighting, bool oppositeNormals, ref float[] coordsWY)
 		{
 			var data = drawData as MeshDrawData;
 			if (data == null)
@@ -351,7 +354,7 @@ namespace Arction.RenderingEngine9
 			{
 				indexLast = (rowCount - 1) * colCount + j;
 				// Set new Y data
-				data.meshVertices[indexLast].Position.Y = coordsW[j][0].Y;
+				data.meshVertices[indexLast].Position.Y = coordsWY[j];
 			}
 
 
@@ -370,7 +373,7 @@ namespace Arction.RenderingEngine9
 		/// Non-indexed variant: each cell owns six consecutive vertices, so cell (r, c) starts at
 		/// (r * (colCount - 1) + c) * 6. Example with colCount = 5, cell (2, 1): 9 * 6 = 54.
 		/// </summary>
-		public override void InsertRowBackAndScrollToSurfaceGrid3DTriangleDrawData(Arction.RenderingEngine.DrawData drawData, int colCount, int rowCount, int newDataCopyCount, bool suppressLighting, bool oppositeNormals, int cellRow, float[] coordsAtRow, ref SharpDX.Vector3[][] coordsW)
+		public override void InsertRowBackAndScrollToSurfaceGrid3DTriangleDrawData(Arction.RenderingEngine.DrawData drawData, int colCount, int rowCount, int newDataCopyCount, bool suppressLighting, bool oppositeNormals, int cellRow, float[] coordsAtRow, ref float[] coordsWY)
 		{
 			var data = drawData as MeshDrawData;
 			if (data == null)
@@ -396,17 +399,17 @@ namespace Arction.RenderingEngine9
 			for (int j = 0; j < colCount - 1; j++)
 			{
 				// Vertices 0, 1 and 4 take the row edge from coordsAtRow, and 2, 3 and 5 take the
-				// new row from coordsW. The order of the six slots must match how the triangles
+				// new row from coordsWY. The order of the six slots must match how the triangles
 				// were built.
 				indexLast = (cellRow * (colCount - 1) + j) * 6;
 				// Set new Y-values
 				data.meshVertices[indexLast].Position.Y = coordsAtRow[j];
 				data.meshVertices[indexLast + 1].Position.Y = coordsAtRow[j+1];
 
-				data.meshVertices[indexLast + 2].Position.Y = coordsW[j][0].Y;
-				data.meshVertices[indexLast + 3].Position.Y = coordsW[j][0].Y;
+				data.meshVertices[indexLast + 2].Position.Y = coordsWY[j];
+				data.meshVertices[indexLast + 3].Position.Y = coordsWY[j];
 				data.meshVertices[indexLast + 4].Position.Y = data.meshVertices[indexLast + 1].Position.Y;
-				data.meshVertices[indexLast + 5].Position.Y = coordsW[j + 1][0].Y;
+				data.meshVertices[indexLast + 5].Position.Y = coordsWY[j + 1];
 			}
 
 			// Fix normals

@@ -879,6 +879,59 @@ namespace Arction.RenderingEngine9
             collisionDistance = ray.Intersects(ref p1, ref p2, ref p3, out collisionPoint) ? Vector3.Distance(ray.Position, collisionPoint) : -1f;
         }
 
+        private static dyhwi[] makeDynamicLinesFast(dyhwg[] vertices) { return ToVertexBuffer(vertices); }
+        private static Array ConvertRawVertexdToVertexD(Array vertices) { return vertices; }
+
+        // The three surface hit tests of the other build (colored, value and textured vertices) are one test over
+        // the surface's own vertices and indices; the vertex copy they are given is not needed.
+        private void IsMouseOverSurfaceSeries3D_Colored_OLD(MeshDrawData surface, object vertices, Ray pickRay, int iIndicesPerRow, out int mouseHitColumn, out int mouseHitRow, out float distance) { HitTestSurface(surface, pickRay, iIndicesPerRow, out mouseHitColumn, out mouseHitRow, out distance); }
+        private void IsMouseOverSurfaceSeries3D_Gradient_OLD(MeshDrawData surface, object vertices, Ray pickRay, int iIndicesPerRow, out int mouseHitColumn, out int mouseHitRow, out float distance) { HitTestSurface(surface, pickRay, iIndicesPerRow, out mouseHitColumn, out mouseHitRow, out distance); }
+        private void IsMouseOverSurfaceSeries3D_Mesh_OLD(MeshDrawData surface, object vertices, Ray pickRay, int iIndicesPerRow, out int mouseHitColumn, out int mouseHitRow, out float distance) { HitTestSurface(surface, pickRay, iIndicesPerRow, out mouseHitColumn, out mouseHitRow, out distance); }
+
+        /// <summary>
+        /// The nearest triangle of a surface the ray meets: its distance from the ray's origin, and the grid cell
+        /// of its first index (iIndicesPerRow indices per row of cells, six per cell). Without a hit the distance
+        /// is NaN and the cell -1.
+        /// </summary>
+        private static void HitTestSurface(MeshDrawData surface, Ray pickRay, int iIndicesPerRow, out int mouseHitColumn, out int mouseHitRow, out float distance)
+        {
+            mouseHitColumn = mouseHitRow = -1;
+            distance = float.NaN;
+            Vector3[] positions = surface.vertexArray1 != null ? Array.ConvertAll(surface.vertexArray1, v => v.Position)
+                : surface.vertexArray2 != null ? Array.ConvertAll(surface.vertexArray2, v => v.vertex)
+                : surface.vertexArray4 != null ? Array.ConvertAll(surface.vertexArray4, v => v.vertex) : null;
+            if (positions == null)
+                return;
+            int count = surface.indices32 != null ? surface.indices32.Length : surface.indices16 != null ? surface.indices16.Length : positions.Length;
+            for (int i = 0; i + 2 < count; i += 3)
+            {
+                Vector3 p1 = positions[Index(surface, i)], p2 = positions[Index(surface, i + 1)], p3 = positions[Index(surface, i + 2)];
+                Vector3 hit;
+                if (!pickRay.Intersects(ref p1, ref p2, ref p3, out hit))
+                    continue;
+                float d = Vector3.Distance(pickRay.Position, hit);
+                if (float.IsNaN(distance) || d < distance)
+                {
+                    distance = d;
+                    mouseHitRow = iIndicesPerRow > 0 ? i / iIndicesPerRow : 0;
+                    mouseHitColumn = iIndicesPerRow > 0 ? (i % iIndicesPerRow) / 6 : i / 6;
+                }
+            }
+        }
+
+        private static int Index(MeshDrawData mesh, int i)
+        {
+            return mesh.indices32 != null ? (int)mesh.indices32[i] : mesh.indices16 != null ? mesh.indices16[i] : i;
+        }
+
+        /// <summary>
+        /// An intensity grid is drawn indexed when its vertices fit the device's largest vertex index.
+        /// </summary>
+        private bool IntensitySeries_IsIndexedDrawing(int vertexCols, int vertexRows) { return (long)vertexCols * vertexRows <= swuln; }
+        private static uint[] ushort2Uint32(ushort[] indices) { return GetVertexIndexTriangles(indices); }
+        private static void FillGridLightingArray(dyhwr[] vertices, uint[] indices, bool reverse) { GenerateTriangleListNormals(vertices, indices, reverse); }
+        private static void FillGridLightingArray(dyhwr[] vertices, bool reverse) { GenerateNonIndexedTriangleListSurfaceSeriesFlatNormal(vertices, reverse); }
+
         private MultisampleType GetMultiSamplingMode(uint antiAliasFactor) { return GetMultisampleType(antiAliasFactor); }
 
         /// <summary>

@@ -101,6 +101,12 @@ global using Vertices0 = Arction.RenderingEngine9.dyhwg;
 global using Vertices1 = Arction.RenderingEngine9.dyhwi;
 global using Vertices2 = Arction.RenderingEngine9.dyhwf;
 global using Vertices4 = dyhxa;
+global using DrawData_Internal = Arction.RenderingEngine9.SeriesDrawData;
+global using DrawData3D_Internal = Arction.RenderingEngine9.MeshDrawData;
+global using RawVertexD = Arction.RenderingEngine9.dyhwg;
+global using DynamicLine = Arction.RenderingEngine9.dyhwi;
+global using VertexD = Arction.RenderingEngine9.dyhwi;
+global using TextureManaged = Arction.RenderingEngine9.DxTexture;
 global using DrawDataLogic = Arction.RenderingEngine9.DrawData3DObject;
 global using PointFloat3DColorValue = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoint;
 global using PointFloat3DColored = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
@@ -226,11 +232,19 @@ namespace Arction.RenderingEngine9
         internal ref DxIndexBuffer IndexBuffer => ref indexBuffer;
         internal ref TextureUVBase Texture => ref textureUV;
 
+        // DrawData3D_Internal names (hit test of the surfaces): the surface's kind of vertices (colored, value or
+        // textured) and its vertex buffer.
+        internal ref DxVertexBuffer SurfaceTrisDataVertexBuffer9 => ref vertexBuffer;
+        internal MeshDrawData TriangleColorsVertexBuffer { get { return vertexArray1 != null ? this : null; } }
+        internal MeshDrawData gradientTriangleVertexBuffer9 { get { return vertexArray2 != null ? this : null; } }
+        internal MeshDrawData gradientTriangleVertexBuffer10 { get { return vertexArray4 != null ? this : null; } }
+        internal Array vertexArray { get { return (Array)vertexArray1 ?? (Array)vertexArray2 ?? vertexArray4; } }
+
         // DrawData9 names (hit tests of engine meshes and pie slices).
         internal int indexCount { get { return IndexCount; } }
         internal ref dyhwo[] vertices0 => ref vertexArray3;
         internal ref dyhwr[] vertices3 => ref vertexArray1;
-        internal ref dyhwt[] vertices6 => ref vertexArray4;
+        internal ref DrawVertex3DTextured[] vertices6 => ref TwVData;
 
         // DrawDataLogic names (surface wireframes, contour lines and waterfalls).
         internal ref LinePattern m_patternType => ref linePattern;
@@ -319,7 +333,7 @@ namespace Arction.RenderingEngine9
         internal ref dyhwf[] lineVertices5 => ref vertexArray2;
         internal ref dyhwg[] lineVertices3 => ref vertexArray3;
         internal ref SharpDX.Mathematics.Interop.RawVector2[] lineVertices2D => ref points;
-        internal ref dyhxa[] triangleTextures => ref vertexArray4;
+        internal ref TextureUVBase triangleTextures => ref textureUV;
         internal ref float lineWeight => ref lineWidth;
         internal ref int textureID => ref textureId;
 
@@ -332,13 +346,12 @@ namespace Arction.RenderingEngine9
         internal ref TextureUVBase m_TextureMap => ref textureUV;
 
         // DrawDataBase3D names (2D data stored into vertex buffers).
-        internal ref Vertex2D[] Vertices2D => ref vertices2D;
         internal ref dyhwi[] Vertices2D3D => ref vertexArray1;
         internal ref DrawDataType DataType => ref type;
         /// <summary>
         /// The 2D form the hardware path of the shape makers keeps (X, Y, color and RHW).
         /// </summary>
-        internal Vertex2D[] vertices2D;
+        internal Vertex2D[] Vertices2D;
         /// <summary>
         /// Pre-transformed textured vertices with normals stored into a vertex buffer.
         /// </summary>
@@ -354,6 +367,16 @@ namespace Arction.RenderingEngine9
         internal ref dyhxa[] m_allBitmapPointsData => ref vertexArray4;
         internal ref int m_BmpPointTexture => ref textureId;
         internal ref TextureUVBase m_BmpPointTV => ref textureUV;
+
+        // DrawData_Internal names (trims before and after an X, highlighted triangles and intensity wireframes): the
+        // untransformed vertices are vertexArray, the pre-transformed ones dynamicLineVertices (as the engine keeps
+        // them with and without swuia), and the pre-transformed value vertices gradientVertexTripletArray.
+        internal ref DrawDataType drawDataType => ref type;
+        internal ref dyhwg[] vertexArray => ref vertexArray3;
+        internal ref dyhwi[] dynamicLineVertices => ref vertexArray1;
+        internal ref dyhwi[] gradientVertexTripletArray => ref vertexArray1;
+        internal ref SharpDX.Mathematics.Interop.RawVector2[] vertices2D => ref points;
+        internal ref int linePatternScale => ref patternFactor;
 
         // DrawData2D9 names (hit tests of 2D triangles).
         internal ref dyhwg[] vertices0 => ref vertexArray3;
@@ -407,6 +430,7 @@ namespace Arction.RenderingEngine9
         internal void DecreaseUsageCount() { UsageCount--; }
 
         internal ref Texture TextureMap => ref m_texture;
+        internal ref Texture TextureRef => ref m_texture;
         internal ref Texture Texture => ref m_texture;
         internal ref Texture m_Texture => ref m_texture;
         internal ref Texture m_texDirect3D9 => ref m_texture;

@@ -29,7 +29,10 @@ namespace Arction.RenderingEngine9
         [FieldOffset(16)] public int color;
         [FieldOffset(0)] public float m_x;
         [FieldOffset(4)] public float m_y;
+        [FieldOffset(12)] public float W;
+        [FieldOffset(16)] public float Value;
 
+        public static readonly int SizeInBytes = 20;
         public static readonly VertexFormat Format = VertexFormat.PositionRhw | VertexFormat.Diffuse;
 
         public static readonly VertexElement[] VertexElements = new VertexElement[]
@@ -237,6 +240,7 @@ namespace Arction.RenderingEngine9
         public Vector3 Position;
         public Vector3 Normal;
         public Vector2 UV;
+        public Vector3 m_pos { get { return Position; } }
 
         public static readonly int SizeInBytes = Marshal.SizeOf(typeof(DrawVertex3DTextured));
     }
