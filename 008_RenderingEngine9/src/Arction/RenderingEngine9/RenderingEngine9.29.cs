@@ -16,6 +16,8 @@ using Device = SharpDX.Direct3D9.Device;
 using Matrix = SharpDX.Matrix;
 using Rectangle = System.Drawing.Rectangle;
 using RectangleF = System.Drawing.RectangleF;
+using PixelFormat = System.Drawing.Imaging.PixelFormat;
+using RenderState = SharpDX.Direct3D9.RenderState;
 
 using Arction.DirectXInit;
 using Arction.RenderingDefinitions;
@@ -865,7 +867,7 @@ namespace Arction.RenderingEngine9
             }
         }
 
-        public override void UpdateDrawData(ref DrawData ddRef, float[][] aaSamples, int actualPointCount, int startBlockIndex, int endBlockIndex, int usedBlockCount, bool refreshAll)
+        public void UpdateDrawData(ref DrawData ddRef, float[][] aaSamples, int actualPointCount, int startBlockIndex, int endBlockIndex, int usedBlockCount, bool refreshAll)
         {
             System.Diagnostics.Debugger.Break();
         }
@@ -875,7 +877,7 @@ namespace Arction.RenderingEngine9
             System.Diagnostics.Debugger.Break();
         }
 
-        public override void DrawWithDrawDataFloatArray(DrawData dd, int startIndex, int count, int indexOfSeries, float lineWidth, float yAxisMin, float yAxisMax)
+        public void DrawWithDrawDataFloatArray(DrawData dd, int startIndex, int count, int indexOfSeries, float lineWidth, float yAxisMin, float yAxisMax)
         {
             System.Diagnostics.Debugger.Break();
         }

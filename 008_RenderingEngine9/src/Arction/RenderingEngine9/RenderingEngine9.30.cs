@@ -82,7 +82,7 @@ namespace Arction.RenderingEngine9
             return TranslateActiveCursorSegments( vPoints, shape, deltas, useColor1, color );
         }
 
-        private static dyhwf[] TranslateActiveCursorSegments( PointFloat[] vPoints, Shape shape, Vector2[] deltas, bool[] useColor1, int color )
+        private dyhwf[] TranslateActiveCursorSegments( PointFloat[] vPoints, Shape shape, Vector2[] deltas, bool[] useColor1, int color )
         {
             // shape size
             int n = vPoints.Length;

@@ -38,6 +38,7 @@ namespace Arction.RenderingEngine9
         private void yegzg() { Dispose_textureTargetpics(); }
         private static IntPtr yegxc(IntPtr hwnd, uint flags) { return MonitorFromWindow(hwnd, flags); }
         private bool yegzh(Format depthStencilFormat, Format renderTargetFormat, MultisampleType multisampleType, out int qualityLevels, Direct3D direct3D) { return CheckForMultisampling(renderTargetFormat, depthStencilFormat, multisampleType, out qualityLevels, direct3D); }
+        private bool GetRenderTargetNDepthSupportedInfo(Format depthStencilFormat, Format renderTargetFormat, MultisampleType multisampleType, out int qualityLevels, Direct3D direct3D) { return yegzh(depthStencilFormat, renderTargetFormat, multisampleType, out qualityLevels, direct3D); }
 
         // Names of the readable build for the same steps.
         private void DisposeD3D9Device(bool recreateLater) { DisposeDevice(); }
@@ -931,6 +932,69 @@ namespace Arction.RenderingEngine9
         private static uint[] ushort2Uint32(ushort[] indices) { return GetVertexIndexTriangles(indices); }
         private static void FillGridLightingArray(dyhwr[] vertices, uint[] indices, bool reverse) { GenerateTriangleListNormals(vertices, indices, reverse); }
         private static void FillGridLightingArray(dyhwr[] vertices, bool reverse) { GenerateNonIndexedTriangleListSurfaceSeriesFlatNormal(vertices, reverse); }
+
+        private void DrawTextureUV(DxTexture texture, int left, int top, int width, int height) { subDrawTexture(texture, left, top, width, height); }
+        private void ApplyTextureStageStates(int blendOperation, int sourceBlend, int destinationBlend) { SetBlendStates(blendOperation, sourceBlend, destinationBlend); }
+
+        /// <summary>
+        /// The visible segments of a cursor outline (pairs of points) placed at each of the first iPointCount
+        /// centers.
+        /// </summary>
+        private static CursorQuadVertex[] CreateQuadBasedBasicCursorShapesCommon(PointFloat[] centerPoints, Shape shape, Vector2[] points, bool[] visible, int iPointCount)
+        {
+            var segments = new List<CursorQuadVertex>();
+            for (int c = 0; c < iPointCount; c++)
+            {
+                var center = new Vector2(centerPoints[c].X, centerPoints[c].Y);
+                for (int i = 0; i + 1 < points.Length; i += 2)
+                {
+                    if (visible[i])
+                        segments.Add(new CursorQuadVertex { Start = center + points[i], End = center + points[i + 1] });
+                }
+            }
+            return segments.ToArray();
+        }
+
+        // The smoothed normals of a mesh split into parts for parallel work (wnjbb textured, wnjbc colored,
+        // wnjbd surface vertices): each part adds the face normal of each of its triangles to the vertices of the
+        // triangle, in its own array, and signals that it is done; the parts' arrays are then summed per vertex.
+        private static void yehao(wnjbb part) { AddPartNormals(i => part.cnwxw[i].vertex, part.cnwxx, part.cnwxy, part.cnwxz, part.cnwya, part.cnwyb, part.cnwyc); }
+        private static void yehar(wnjbc part) { AddPartNormals(i => part.vmqav[i].Position, part.vmqaw, part.vmqax, part.vmqay, part.vmqaz, part.vmqba, part.vmqbb); }
+        private static void yehas(wnjbd part) { AddPartNormals(i => part.vertices[i].Position, part.indices, part.first, part.end, part.reverse, part.eqleb, part.done); }
+
+        /// <summary>
+        /// Adds the face normals of the triangles whose indices lie in [first, end) to normals, turned around
+        /// when reverse is set, then sets done.
+        /// </summary>
+        private static void AddPartNormals(Func<int, Vector3> position, uint[] indices, int first, int end, bool reverse, Vector3[] normals, System.Threading.ManualResetEvent done)
+        {
+            for (int i = first; i + 2 < Math.Min(end, indices.Length); i += 3)
+            {
+                Vector3 p1 = position((int)indices[i]);
+                Vector3 normal = Vector3.Cross(position((int)indices[i + 1]) - p1, position((int)indices[i + 2]) - p1);
+                if (reverse)
+                    normal = -normal;
+                normals[indices[i]] += normal;
+                normals[indices[i + 1]] += normal;
+                normals[indices[i + 2]] += normal;
+            }
+            if (done != null)
+                done.Set();
+        }
+
+        /// <summary>
+        /// One part of a surface (dyhws vertices) split for parallel normal work, like wnjbb and wnjbc.
+        /// </summary>
+        internal struct wnjbd
+        {
+            internal dyhws[] vertices;
+            internal uint[] indices;
+            internal int first;
+            internal int end;
+            internal bool reverse;
+            internal Vector3[] eqleb;
+            internal System.Threading.ManualResetEvent done;
+        }
 
         private MultisampleType GetMultiSamplingMode(uint antiAliasFactor) { return GetMultisampleType(antiAliasFactor); }
 

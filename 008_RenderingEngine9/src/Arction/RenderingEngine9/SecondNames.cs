@@ -107,6 +107,9 @@ global using RawVertexD = Arction.RenderingEngine9.dyhwg;
 global using DynamicLine = Arction.RenderingEngine9.dyhwi;
 global using VertexD = Arction.RenderingEngine9.dyhwi;
 global using TextureManaged = Arction.RenderingEngine9.DxTexture;
+global using TextureUV = Arction.RenderingEngine9.DxTexture;
+global using DrawDataD9 = Arction.RenderingEngine9.MeshDrawData;
+global using Vertex3D_D9 = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
 global using DrawDataLogic = Arction.RenderingEngine9.DrawData3DObject;
 global using PointFloat3DColorValue = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoint;
 global using PointFloat3DColored = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
@@ -245,6 +248,15 @@ namespace Arction.RenderingEngine9
         internal ref dyhwo[] vertices0 => ref vertexArray3;
         internal ref dyhwr[] vertices3 => ref vertexArray1;
         internal ref DrawVertex3DTextured[] vertices6 => ref TwVData;
+
+        // DrawDataD9 names (transform of the 3D point shapes, 3D hairlines): the line vertices are m_points, the
+        // triangle vertices m_real3DPoints; the quad point shapes of the other build are not made by this engine.
+        internal ref dyhwo[] m_points => ref vertexArray3;
+        internal ref dyhwr[] m_real3DPoints => ref vertexArray1;
+        internal int m_iMaxArrayLength { get { return VertexCount; } }
+        internal QuadCorners[] m_pointsInQuads;
+        internal QuadCorners[] m_pointsInQuads2D;
+        internal QuadCorners[] m_pointsIn3DQuads;
 
         // DrawDataLogic names (surface wireframes, contour lines and waterfalls).
         internal ref LinePattern m_patternType => ref linePattern;
@@ -431,6 +443,7 @@ namespace Arction.RenderingEngine9
 
         internal ref Texture TextureMap => ref m_texture;
         internal ref Texture TextureRef => ref m_texture;
+        internal ref RenderingEngine9.LRTexDispCB m_RemoveCallback => ref m_disposeCallback;
         internal ref Texture Texture => ref m_texture;
         internal ref Texture m_Texture => ref m_texture;
         internal ref Texture m_texDirect3D9 => ref m_texture;

@@ -131,6 +131,9 @@ namespace Arction.RenderingEngine9
             [FieldOffset(24)] public int PointValue;
             [FieldOffset(0)] public Vector3 m_pos;
             [FieldOffset(12)] public Vector3 m_norm;
+            [FieldOffset(0)] public float m_x;
+            [FieldOffset(4)] public float m_y;
+            [FieldOffset(8)] public float m_z;
 
             public vertexdata3dPerPolygon(float x, float y, float z, float normalX, float normalY, float normalZ, int color)
             {
@@ -188,6 +191,11 @@ namespace Arction.RenderingEngine9
             [FieldOffset(8)] public float Z;
             [FieldOffset(12)] public int Color;
             [FieldOffset(0)] public Vector3 m_pos;
+            [FieldOffset(0)] public Vector3 m_position;
+            [FieldOffset(12)] public int m_color;
+            [FieldOffset(0)] public float m_x;
+            [FieldOffset(4)] public float m_y;
+            [FieldOffset(8)] public float m_z;
 
             public vertexDataPerPoly(Vector3 position, int color)
             {
@@ -471,5 +479,34 @@ namespace Arction.RenderingEngine9
             new VertexElement(0, 20, DeclarationType.Float2, DeclarationMethod.Default, DeclarationUsage.TextureCoordinate, 0),
             VertexElement.VertexDeclarationEnd
         };
+    }
+
+    /// <summary>
+    /// Two corners of a quad point shape of the other build (its draw data keeps them for the transform).
+    /// </summary>
+    internal struct QuadCorners
+    {
+        public Vector3 m_pntTopLeft;
+        public Vector3 m_pntBottomRight;
+    }
+
+    /// <summary>
+    /// Wedge point of the other build's 3D pie transform: X is the projected position, Y and Z the coordinates it
+    /// turns.
+    /// </summary>
+    internal struct WedgeCoord
+    {
+        public Vector4 X;
+        public float Y;
+        public float Z;
+    }
+
+    /// <summary>
+    /// One visible segment of a cursor outline at a cursor's center: its two ends in screen pixels.
+    /// </summary>
+    internal struct CursorQuadVertex
+    {
+        public Vector2 Start;
+        public Vector2 End;
     }
 }
