@@ -898,9 +898,7 @@ namespace Arction.RenderingEngine9
         {
             mouseHitColumn = mouseHitRow = -1;
             distance = float.NaN;
-            Vector3[] positions = surface.vertexArray1 != null ? Array.ConvertAll(surface.vertexArray1, v => v.Position)
-                : surface.vertexArray2 != null ? Array.ConvertAll(surface.vertexArray2, v => v.vertex)
-                : surface.vertexArray4 != null ? Array.ConvertAll(surface.vertexArray4, v => v.vertex) : null;
+            Vector3[] positions = MeshPositions(surface);
             if (positions == null)
                 return;
             int count = surface.indices32 != null ? surface.indices32.Length : surface.indices16 != null ? surface.indices16.Length : positions.Length;
