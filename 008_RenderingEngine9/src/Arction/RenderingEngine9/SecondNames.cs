@@ -3,6 +3,8 @@
 // - MeshDrawData (3D meshes, lzpRr6jyNv3OYw_1nF.cs) is dyhwa, DrawData3D, DrawData3DObject, DrawDataPrim9_3D and
 //   DrawData3DWith3D (boxes, spheres, cylinders, tori, axes, 3D lines and model meshes); SeriesDrawData (2D lines, areas and
 //   markers) is dyhwb; their base EngineDrawData is DrawDataIndexIntoBuffer, the data an index buffer is filled from.
+//   The files of other builds call MeshDrawData DrawData9, DrawDataD9 and DrawData3D_Internal (DrawDataLogic is
+//   DrawData3DObject), and SeriesDrawData DrawData2D9 and DrawData_Internal.
 // - DxVertexBuffer and DxIndexBuffer are the vertex and index buffers under every name the files construct them
 //   with; BufferInfo is the size record in their Tag.
 // - DxTexture is the texture item of the texture container under every name the files look it up with.
