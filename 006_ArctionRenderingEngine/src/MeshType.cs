@@ -26,6 +26,9 @@ namespace Arction.RenderingEngine
         /// </summary>
         Face,
         Line,
+        TriangleList = Face,
+        LineList = Line,
+        TriangleStrip = Face,
         }
     #endregion
 

@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
-using Arction.DirectX;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using SharpDX;
+using PrimitiveType = Arction.RenderingEngine9.dyhwc;
 
 namespace Arction.RenderingEngine9
 {

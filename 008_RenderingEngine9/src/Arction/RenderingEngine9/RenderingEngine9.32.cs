@@ -8,11 +8,9 @@ using System.Windows.Media;
 
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
-using Arction.DirectX;
 
 using SharpDX.Direct3D9;
 using SharpDX.DXGI;
-using SharpDX.Windows;
 
 using Device = SharpDX.Direct3D9.Device;
 using Rectangle = System.Drawing.Rectangle;
@@ -23,8 +21,6 @@ namespace Arction.RenderingEngine9
     /// <summary>
     /// DirectX9 Rendering engine for LightningChart.
     /// </summary>
-    [Description("DirectX9 Rendering engine for LightningChart.")]
-    [System.ComponentModel.Composition.Export(typeof(IRenderingEngine))]
     public partial class RenderingEngine9 : RenderingEngineBase
     {
         /// <summary>
