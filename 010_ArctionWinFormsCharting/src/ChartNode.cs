@@ -30,7 +30,7 @@ namespace Arction.WinForms.Charting
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[Description("Chart base node")]
-	public class ChartNode : IChartNode, System.IDisposable, JE
+	public partial class ChartNode : IChartNode, System.IDisposable, JE
     {
 		/// <summary>
 		/// Read from the string table when the type is first used.

@@ -1,0 +1,212 @@
+using System;
+
+namespace Arction.WinForms.Charting
+{
+    /// <summary>
+    /// The other names under which the nodes report a change to their owner (sender, changed item, flags or child
+    /// index, name), written for this build from their calls: files of several builds call ReportChange by these
+    /// names, with the flags as a number or as an enum value, and some leave out the flags and the name.
+    /// </summary>
+    public partial class ChartNode
+    {
+        internal void ChildPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void ChildPropertyChanged(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void WEC(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void WEC(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void OnPropertyValueChanged(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void OnPropertyValueChanged(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void OnPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void OnPropertyChanged(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void Change_(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void Change_(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void NotifyChanged(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void NotifyChanged(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void Invalidate(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void Invalidate(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void RaiseEvent(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void RaiseEvent(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void NotifyChartChanged(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void NotifyChartChanged(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void FireOnPropertyModified(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void FireOnPropertyModified(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void FireChangedEvent(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void FireChangedEvent(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void OnPropertyTreeChange(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void OnPropertyTreeChange(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void InvokeValueChangedIfNotInitializing(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void InvokeValueChangedIfNotInitializing(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void PropChanged(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void PropChanged(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void ViewBaseNotification(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void ViewBaseNotification(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void notifyEvent(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void notifyEvent(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void NotifyChange(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void NotifyChange(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void NodePropertyChanged(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void NodePropertyChanged(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void OnAxisChanged(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void OnAxisChanged(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void OnParamsChanged(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal void OnParamsChanged(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+    }
+}
