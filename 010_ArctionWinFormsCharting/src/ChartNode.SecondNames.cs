@@ -3,12 +3,39 @@ using System;
 namespace Arction.WinForms.Charting
 {
     /// <summary>
-    /// The other names under which the nodes report a change to their owner (sender, changed item, flags or child
-    /// index, name), written for this build from their calls: files of several builds call ReportChange by these
-    /// names, with the flags as a number or as an enum value, and some leave out the flags and the name.
+    /// The other names under which the nodes read their chart and report a change to their owner (sender, changed
+    /// item, flags or child index, name), written for this build from their calls: files of several builds use
+    /// m_chart and ReportChange by these names, with the flags as a number or as an enum value, and some leave out
+    /// the flags and the name.
     /// </summary>
     public partial class ChartNode
     {
+        /// <summary>The chart this node belongs to, under the other names the nodes read it by.</summary>
+        internal LightningChartUltimate ParentChart
+        {
+            get { return m_chart; }
+        }
+
+        internal LightningChartUltimate OwnerChart
+        {
+            get { return m_chart; }
+        }
+
+        internal LightningChartUltimate Chart
+        {
+            get { return m_chart; }
+        }
+
+        internal LightningChartUltimate chartAccessor
+        {
+            get { return m_chart; }
+        }
+
+        internal LightningChartUltimate m_chartEngine
+        {
+            get { return m_chart; }
+        }
+
         internal void ChildPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
