@@ -1431,7 +1431,7 @@ namespace Arction.WinForms.Charting.Axes
 			}
 		}
 
-		internal float GetLabelsHeight(AxisLayout axisLayout, int axisIndex, MeasureTextHandler measureText, int axisLength)
+		internal float GetLabelsHeight(AxisLayout axisLayout, int axisIndex, LightningChartUltimate.MeasureTextHandler measureText, int axisLength)
 		{			
 			Font labelsFont = m_labelsFont;
 			var height = 0f;
@@ -1643,7 +1643,7 @@ namespace Arction.WinForms.Charting.Axes
 			return thickness;
 		}
 
-		internal static float GetLabelLength(string sLabelText, Font drawingFont, double tickAngle, MeasureTextHandler measureText)
+		internal static float GetLabelLength(string sLabelText, Font drawingFont, double tickAngle, LightningChartUltimate.MeasureTextHandler measureText)
 		{
 			Rectangle labelSize = Rectangle.Empty;
 			if(measureText != null)
@@ -1695,7 +1695,7 @@ namespace Arction.WinForms.Charting.Axes
 			return tickTextLength;
 		}
 
-		internal static float GetLabelThickness(string sLabelText, Font drawingFont, double tickAngle, MeasureTextHandler measureText)
+		internal static float GetLabelThickness(string sLabelText, Font drawingFont, double tickAngle, LightningChartUltimate.MeasureTextHandler measureText)
 		{
 			Rectangle labelSize = Rectangle.Empty;
 			if(measureText != null)
