@@ -96,16 +96,7 @@ namespace Arction.WinForms.Charting
     {
         XY,
         XZ,
-    }
-
-    public enum AxisScaleType
-    {
-        Linear,
-    }
-
-    public enum AxisScaleType3D
-    {
-        Linear,
+        YZ,
     }
 
     public enum AxisStyle
@@ -141,21 +132,6 @@ namespace Arction.WinForms.Charting
     public enum BuildInfo
     {
         Revision,
-    }
-
-    public enum CategorizePie3DBy
-    {
-        None,
-    }
-
-    public enum CategorizePolarBy
-    {
-        None,
-    }
-
-    public enum CategorizeSurface3D
-    {
-        None,
     }
 
     public enum ChangeAffects_Code_XY
@@ -767,22 +743,6 @@ namespace Arction.WinForms.Charting
         Values,
         Percents,
         Titles,
-    }
-
-    public enum PlaneXAxis3D
-    {
-        XY,
-    }
-
-    public enum PlaneYAxis3D
-    {
-        XY,
-    }
-
-    public enum PlaneZAxis3D
-    {
-        YZ,
-        XZ,
     }
 
     public enum PointsRenderOptimization

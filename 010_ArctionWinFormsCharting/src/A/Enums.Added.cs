@@ -33,11 +33,6 @@ namespace A
         C,
     }
 
-    internal enum NE
-    {
-        I,
-    }
-
     internal enum RB
     {
         A,
