@@ -36,6 +36,9 @@ namespace Arction.WinForms.Charting
         internal delegate RectangleRD MeasureStringHandler(string text, SharedFont font);
 
         internal IRenderingEngine m_rd;
+        internal Rectangle MD;
+        internal AL FN;
+        internal string OD;
         internal int au;
         internal int at;
         internal int IM;
