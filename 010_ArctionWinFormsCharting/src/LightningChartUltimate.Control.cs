@@ -5,8 +5,9 @@ namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// The chart's constructors and the control overrides that drive its frames, written for this build (the
-    /// tree holds neither): construction runs Construct; each paint renders one frame through RenderFrame (the
-    /// control paints itself opaque, so the background pass is left to the frame); a resize asks for a new frame.
+    /// tree holds neither): construction sets the thread-safe draw delegate (aj) and runs Construct; each paint and
+    /// each DoDraw renders one frame through RenderFrame (the control paints itself opaque, so the background pass is
+    /// left to the frame); a resize asks for a new frame.
     /// </summary>
     public sealed partial class LightningChartUltimate
     {
@@ -23,7 +24,16 @@ namespace Arction.WinForms.Charting
         /// </summary>
         public LightningChartUltimate(RenderingSettings renderingSettings)
         {
+            aj = OnStaDraw;
             Construct(renderingSettings);
+        }
+
+        /// <summary>
+        /// Draws a frame now (the licence handlers and queued draws call it).
+        /// </summary>
+        internal void DoDraw()
+        {
+            RenderFrame();
         }
 
         protected override void OnPaint(PaintEventArgs e)

@@ -36,6 +36,9 @@ namespace Arction.WinForms.Charting
         internal delegate RectangleRD MeasureStringHandler(string text, SharedFont font);
 
         internal IRenderingEngine m_rd;
+        internal Action MG;
+        internal Action aj;
+        internal DrawData ai;
         internal Rectangle MD;
         internal AL FN;
         internal string OD;

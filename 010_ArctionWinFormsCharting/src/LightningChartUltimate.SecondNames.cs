@@ -10,6 +10,12 @@ namespace Arction.WinForms.Charting
     /// </summary>
     public sealed partial class LightningChartUltimate
     {
+        /// <summary>The chart's update type (HQC) under the name the licence handler calls it by.</summary>
+        private ChartUpdateTypes GetChartUpdateType()
+        {
+            return HQC();
+        }
+
         internal void AddMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace, bool forceThrow, Exception internalError = null)
         {
             GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
