@@ -2330,14 +2330,6 @@ namespace Arction.RenderingDefinitions
 		{
 		}
 
-		/// <summary>
-		/// GDI+ integer rectangles as the WinForms chart passes them (clip rectangles); RectangleF converts below.
-		/// </summary>
-		public static implicit operator RectangleRD(System.Drawing.Rectangle rect)
-		{
-			return new RectangleRD(rect.X, rect.Y, rect.Width, rect.Height);
-		}
-
 		public float Left { get { return X; } }
 		public float Top { get { return Y; } }
 		public float Right { get { return X + Width; } }

@@ -98,20 +98,6 @@ namespace Arction.RenderingDefinitions
             Strikeout = false;
         }
 
-        /// <summary>
-        /// A GDI+ font as the WinForms chart passes it: its family, its size (points as device independent pixels,
-        /// 96/72), bold, italic, underline and strikeout; null for none.
-        /// </summary>
-        public static implicit operator SharedFont(System.Drawing.Font font)
-        {
-            if (font == null)
-                return null;
-            SharedFont shared = new SharedFont(font.FontFamily.Name, font.SizeInPoints * 96.0F / 72.0F, font.Bold, font.Italic);
-            shared.Underline = font.Underline;
-            shared.Strikeout = font.Strikeout;
-            return shared;
-        }
-
         public bool Equals(SharedFont sharedFont)
         {
             if ((sharedFont as object) == null)
