@@ -1855,9 +1855,7 @@ namespace Arction.RenderingDefinitions
 		Enabled = Normal,
 		Full = Normal,
 		Disabled = None,
-		NoAntialiasing = None,
-		// The WinForms chart's name for anti-aliasing by transparent edge gradients, the engines' normal kind.
-		TransparentGradient = Normal
+		NoAntialiasing = None
 	}
 
 	/// <summary>

@@ -23,28 +23,28 @@ namespace Arction.Licensing
         }
 
         /// <summary>
-        /// Licence state the charts read: 1 for a verified full licence, 2 for a trial (0 stays for none).
+        /// Licence level the chart reads: 1 trial, 3 full (0, no licence, has no licence object).
         /// </summary>
         public int Status
         {
-            get { return m_bTrial ? 2 : 1; }
+            get { return m_bTrial ? 1 : 3; }
         }
 
         /// <summary>
-        /// An academic licence; the provider issues none.
-        /// </summary>
-        public bool IsAcademic
-        {
-            get { return false; }
-        }
-
-        /// <summary>
-        /// A deployment key lifts the debugger/designer limits of a machine without a developer licence; the
-        /// provider issues no such licence.
+        /// The chart lifts its debugger and designer limits for a deployed trial or academic key only when this is
+        /// set; no licence here sets it.
         /// </summary>
         public bool NoDebugOrDesignerRestrictionWhenDeploymentKeyAndNoDeveloperLicense
         {
             get { return false; }
+        }
+
+        /// <summary>
+        /// Academic licence (Status 2); no licence here is one.
+        /// </summary>
+        public bool IsAcademic
+        {
+            get { return Status == 2; }
         }
 
         public override void Dispose()

@@ -11,7 +11,7 @@ namespace Arction.Licensing
     /// (LicenseException for a refused key; "License core initialization failed." when the native
     /// licence core can't be loaded).
     /// </summary>
-    public static class LicenseChecker
+    public static partial class LicenseChecker
     {
         /// <param name="licenseData">The licence data the component embeds. The provider verifies
         /// keys through the native core and does not read it.</param>
@@ -22,47 +22,39 @@ namespace Arction.Licensing
         }
 
         /// <summary>
-        /// The charts' form of the check: the same request, with the outcome as an error code instead of an
-        /// exception (0 accepted, 1 no licence available). The build date is the component assembly's file time.
-        /// The feature numbers a licence grants are left as the caller has them, and no deployment event is
-        /// raised: no key is accepted without the native licence core.
+        /// The chart's form of the check: instead of throwing, a refusal comes back as null with an error state
+        /// (the chart's AlfErrorLevel numbers: 1 no licence, 8 a key that was refused) unless throwOnError is set.
+        /// The deployment handler is told of a deployment run; none starts without an accepted key.
         /// </summary>
-        public static CustomLicense Validate(Type type, LicenseInstance instance, byte[] licenseData, out int errorCode,
-            out DateTime buildDate, ref byte[] featureNumbers, DeploymentHandler deploymentHandler, bool asynchronous)
+        public static CustomLicense Validate(Type type, LicenseInstance instance, byte[] licenseData, out int errorState,
+            out DateTime expiredTime, ref int[] featureNumbers, DeploymentHandler deploymentHandler, bool throwOnError)
         {
-            string location = type.Assembly.Location;
-            buildDate = string.IsNullOrEmpty(location) ? DateTime.MinValue : System.IO.File.GetLastWriteTime(location);
-            CustomLicense license = null;
+            expiredTime = DateTime.MinValue;
             try
             {
-                license = Validate(type, instance, licenseData);
+                CustomLicense license = Validate(type, instance, licenseData);
+                errorState = license != null ? 0 : 1;
+                return license;
             }
             catch (Exception)
             {
-                license = null;
+                errorState = string.IsNullOrEmpty(instance.m_strEmbeddableKey) ? 1 : 8;
+                if (throwOnError)
+                    throw;
+                return null;
             }
-            errorCode = license == null ? 1 : 0;
-            return license;
         }
 
         /// <summary>
-        /// Whether a deployment key may be used: the native licence core must read it as a valid licence. Where
-        /// the core can't be loaded, no key is.
+        /// True when the licence provider accepts the deployment key.
         /// </summary>
         public static bool IsDeployable(string deploymentKey)
         {
-            try
-            {
-                using (LicCore core = new LicCore())
-                {
-                    LicCore.LicenseInfo info = new LicCore.LicenseInfo();
-                    return core.GetLicenseInfo(deploymentKey, true, ref info) == LicCore.EnumLicCoreVerifyResult.VFY_OK;
-                }
-            }
-            catch (Exception)
-            {
-                return false;
-            }
+            int errorState;
+            DateTime expiredTime;
+            int[] featureNumbers = null;
+            return Validate(typeof(LicenseChecker), new LicenseInstance(null, deploymentKey, false), null,
+                out errorState, out expiredTime, ref featureNumbers, null, false) != null;
         }
     }
 }
