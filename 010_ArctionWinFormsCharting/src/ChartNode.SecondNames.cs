@@ -36,7 +36,18 @@ namespace Arction.WinForms.Charting
             get { return m_chart; }
         }
 
-        internal void ChildPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
+        /// <summary>
+        /// The report under the name the classes taken from 004 override (they add their flags, then call it here).
+        /// </summary>
+        public virtual void ChildPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        /// <summary>
+        /// The report under the name 010's views override (they react to the child, then call it here).
+        /// </summary>
+        internal virtual void OnChildPropertyChanged(object sender, object item, uint flags, string name)
         {
             ReportChange(sender, item, flags, name);
         }
