@@ -1,4 +1,5 @@
 using System;
+using A;
 
 namespace Arction.WinForms.Charting
 {
@@ -34,6 +35,34 @@ namespace Arction.WinForms.Charting
         internal LightningChartUltimate m_chartEngine
         {
             get { return m_chart; }
+        }
+
+        /// <summary>
+        /// Setting the parent under the name the nodes override (they call it here, then take what they need from
+        /// the new parent); the node tree's JE.YEC goes through it.
+        /// </summary>
+        internal virtual bool YEC(JE parent)
+        {
+            return SetParent(parent);
+        }
+
+        internal virtual bool setParent(JE parent)
+        {
+            return YEC(parent);
+        }
+
+        /// <summary>
+        /// Makes ownerNode the owner of this node; the classes taken from 004 override it to pass themselves on to
+        /// their own sub-nodes. Tells whether anything changed.
+        /// </summary>
+        public virtual bool SetSubNodeOwners(IChartNode ownerNode)
+        {
+            return YEC(ownerNode as JE);
+        }
+
+        internal virtual void PropertyWasChanged(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
         }
 
         /// <summary>

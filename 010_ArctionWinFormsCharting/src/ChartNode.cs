@@ -129,7 +129,7 @@ namespace Arction.WinForms.Charting
 
         bool JE.YEC(JE parent)
         {
-            return SetParent(parent);
+            return YEC(parent);
         }
         /// <summary>Sets the parent for chartNode.</summary>
         /// <remarks>Sets new parent node for this node</remarks>
