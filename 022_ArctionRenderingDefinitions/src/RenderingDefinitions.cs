@@ -881,7 +881,14 @@ namespace Arction.RenderingDefinitions
 		/// Towards positive coordinates from the position.
 		/// </summary>
 		[Description("Towards positive coordinates from the position.")]
-		Far = 3
+		Far = 3,
+		Negative = Near,
+		Positive = Far,
+		Left = Near,
+		Top = Near,
+		Right = Far,
+		Bottom = Far,
+		Middle = Center
 	};
 
 	/// <summary>
@@ -913,7 +920,11 @@ namespace Arction.RenderingDefinitions
 		/// Caliper
 		/// </summary>
 		[Description("Caliper")]
-		Caliper = 4
+		Caliper = 4,
+		ArrowOpen = 5,
+		ArrowClosed = 6,
+		ArrowFilled = 7,
+		ArrowFilledGround = 8
 	}
 
 
@@ -938,7 +949,24 @@ namespace Arction.RenderingDefinitions
 		[Description("Ellipsoid.")]
 		Ellipsoid = 7,  // Ellipsoid.
 		[Description("Beveled.")]
-		Beveled = 8
+		Beveled = 8,
+		Bar = 9,
+		Cube = 10,
+		Ellipse = 11,
+		HollowBar = 12,
+		HollowReverseTriangle = 13,
+		HollowTriangle = 14,
+		ReverseTriangle = 15,
+		Triangle = 16,
+		Step = 17,
+		CylinderUp = 18,
+		CylinderDown = 19,
+		PyramidUp = 20,
+		PyramidDown = 21,
+		PyramidFlat = 22,
+		EndStepUp = 23,
+		EndStepDown = 24,
+		CubeFlat = 25
 	}
 
 	/// <summary>
@@ -993,7 +1021,9 @@ namespace Arction.RenderingDefinitions
 		[Description("Tile images.")]
 		Tile = 0x02,
 		[Description("Fit image to fill area and keep original image aspect ratio.")]
-		Fit = 0x03
+		Fit = 0x03,
+		tiled = Tile,
+		None = 0x04
 	}
 
 	public enum BitmapSaveFormat
@@ -1126,7 +1156,9 @@ namespace Arction.RenderingDefinitions
 		/// Border is outside the object
 		/// </summary>
 		[Description("Border is outside the object")]
-		Outer = 2
+		Outer = 2,
+		BORDER_INSIDE = Inner,
+		BORDER_OUTSIDE = Outer
 	}
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
@@ -1211,7 +1243,9 @@ namespace Arction.RenderingDefinitions
 		/// The contour lines are made with actual lines. Various colors set by the palette.
 		/// </summary>
 		[Description("The contour lines are made with actual lines. Various colors set by the palette.")]
-		PalettedLine = 4
+		PalettedLine = 4,
+		Join = 5,
+		Spline = 6
 	};
 
 	/// <summary>
@@ -1220,7 +1254,8 @@ namespace Arction.RenderingDefinitions
 	public enum Cull {
 		None = 0x01,
 		Clockwise = 0x02,
-		Counterclockwise = 0x03
+		Counterclockwise = 0x03,
+		CCW = Counterclockwise
 	}
 
 	public enum CustomTickAndGridRendering
@@ -1260,12 +1295,16 @@ namespace Arction.RenderingDefinitions
 		DX_10_0 = 0xa000,
 		DX_10_1 = 0xa100,
 		DX_11_0 = 0xb000,
+		Feature_9_1 = DX_9_1
 	}
 
 	public enum DeviceType
 	{
 		Hardware = 0x00,
-		Software = 0x01
+		Software = 0x01,
+		Reference = 2,
+		// Same value as RendererDeviceType.XNASearch: the Direct3D 9 engine keeps the requested kind by casting.
+		XNA = 8
 	}
 
 	/// <summary>
@@ -1308,7 +1347,49 @@ namespace Arction.RenderingDefinitions
 		/// Horizontal (down).
 		/// </summary>
 		[Description("Horizontal (down).")]
-		Horizontal = 0x06
+		Horizontal = 0x06,
+		Back = 7,
+		BackDiagonal = 8,
+		Bottom2Top = 9,
+		ForwardDiagonal = 10,
+		ForwardHorizontal = 11,
+		Front = 12,
+		LeftRight = 13,
+		LeftUp = 14,
+		MainDiagonal = 15,
+		PerpendicularToMainDiagonal = 16,
+		PerpendicularToSideDiagonals = 17,
+		RightDown = 18,
+		SideDiagonals = 19,
+		Square = 20,
+		Top2Bottom = 21,
+		UpDown = 22,
+		LeftToRight = Right,
+		RightToLeft = Left,
+		TopToBottom = Down,
+		BottomToTop = Up,
+		LEFT = Left,
+		RIGHT = Right,
+		UP = Up,
+		DOWN = Down,
+		Top = Up,
+		Bottom = Down,
+		AxisX = Horizontal,
+		AxisY = Vertical,
+		FORWARD_DIAGONAL = ForwardDiagonal,
+		BACKWARD_DIAGONAL = BackDiagonal,
+		Invalid = None,
+		BOTH_DIAGONAL = 23,
+		Center = 24,
+		NE = 25,
+		NW = 26,
+		SE = 27,
+		SW = 28,
+		TopLeftToBottomRight = 29,
+		BottomLeftToTopRight = 30,
+		InsideTopLeftAndOutsideBottomRight = 31,
+		InsideBottomRightAndOutsideTopLeft = 32,
+		Angled_Quarter = 33
 	}
 
 	/// <summary>
@@ -1356,7 +1437,61 @@ namespace Arction.RenderingDefinitions
 		LineStripDxLine = 8,
 		Dots = 9,
 		DotsValue = 10,
-		Mesh = 11
+		Mesh = 11,
+		LINE_LIST_POSITION = 12,
+		LINE_LIST_POSITION_COLOR = 13,
+		LINE_STRIP_POSITION = 14,
+		LINE_STRIP_POSITION_COLOR = 15,
+		LineList = LineListPrimitives,
+		LineListPointSprites = 17,
+		LineStrip = LineStripPrimitives,
+		TriangleList = TriangleListPrimitives,
+		TriangleStrip = TriangleStripPrimitives,
+		VolumeTexture = 21,
+		// Names of the Direct3D 9 engine. Where one names a kind its mesh drawing draws, it is that kind (for example
+		// SolidTriangles and Triangle are TriangleList, WireFrame is Line3DGeometry).
+		TRIANGLELIST = TriangleList,
+		TriangleList3D = TriangleList,
+		TriangleStrip3D = TriangleStrip,
+		Line_Strip = LineStrip,
+		LineS3D = LineStrip,
+		Line = LineList,
+		Point = Dots,
+		PointList = Dots,
+		TriangleTextured = TexturedTriangleListPrimitives,
+		GradientTriangleDrawDataArray = 22,
+		Instances3D = 23,
+		LINESKY = 24,
+		Line3DGeometry = 25,
+		Line3DNG = 26,
+		LineStrip3DGeometry = 27,
+		Line_Strip_debug = 28,
+		Lines2 = LineStrip3DGeometry,
+		PerPolygon3D = 30,
+		PointData3D = 31,
+		PointFloat3DArray = 32,
+		PointFloatArray = 33,
+		PointTransformed = 34,
+		Points3DFixedSizeAlphaDisabled = Dots,
+		SolidLines = 36,
+		SolidLines2Points = 37,
+		SolidLines2PointsWithVertexTexture = 38,
+		SolidPoints = Line3DNG,
+		SolidTriangles = TriangleList,
+		Triangle = TriangleList,
+		TriangleColor = 42,
+		TriangleColorMappedImage = 43,
+		TriangleColorScanlines = 44,
+		TriangleDrawDataArray = 45,
+		TriangleF3D = 46,
+		TriangleFan3D = 47,
+		TriangleListIndexed = 48,
+		TriangleSurface = 49,
+		Triangles = TriangleList,
+		Triangles0 = 51,
+		Triangles2 = 52,
+		VertexIndexDataCountWrong = 53,
+		WireFrame = Line3DGeometry
 	}
 
 	/// <summary>
@@ -1372,7 +1507,30 @@ namespace Arction.RenderingDefinitions
 		BlurEffect = 0x8,
 		MultiColorLineEffect = 0x10,
 		PersistentIntensityEffect = 0x20,
-		VolumeEffect = 0x40
+		VolumeEffect = 0x40,
+		Alpha = 0x80,
+		AttribAlpha = 0x100,
+		Color = 0x200,
+		ColorPicker = 0x400,
+		Combined = 0x800,
+		Heat = 0x1000,
+		LineCursor = 0x2000,
+		RuntimeCompiler = 0x4000,
+		Simple_2D = 0x8000,
+		Simple_3D = 0x10000,
+		SolidColor = 0x20000,
+		Surface = 0x40000,
+		Texture = 0x80000,
+		Waterfall = 0x100000,
+		k1D = 0x200000,
+		k3D = 0x400000,
+		k3DThickness = 0x800000,
+		Volume = VolumeEffect,
+		Surfaces = Surface,
+		Lines = 0x1000000,
+		Crossplane = 0x2000000,
+		Border = 0x4000000,
+		SurfacesWireframe = 0x8000000
 	}
 
 	/// <summary>
@@ -1461,7 +1619,37 @@ namespace Arction.RenderingDefinitions
 		[Description("Error originated from SharpDX.")]
 		SharpDXError = 0x17,
 		[Description("Error with concurrency control.")]
-		LockError = 0x18
+		LockError = 0x18,
+		[Description("Engine initialization message.")]
+		Initialization = 0x19,
+		[Description("Creating a resource failed.")]
+		Creating = 0x1A,
+		[Description("Fatal error.")]
+		FATAL = 0x1B,
+		[Description("Graphics card failure.")]
+		GraphicsCardFailure = 0x1C,
+		[Description("Rendering engine message.")]
+		RenderingEngine = 0x1D,
+		[Description("Rendering issue.")]
+		RenderingIssue = 0x1E,
+		[Description("DsI exception.")]
+		DsI_exception = 0x1F,
+		[Description("Delegated DsI exception.")]
+		Delegated_DsI_exception = 0x20,
+		OutOfMemory = MemoryAllocationError,
+		TextureProblem = TextureCreateError,
+		CreatingDeviceFailed = RenderDeviceCreateFailed,
+		DeviceLost = RenderDeviceIsLost,
+		BackBufferSizeChanged = 0x21,
+		CreateDevice = 0x22,
+		DeviceNotFound = 0x23,
+		Direct3D9BeginSceneFailure = 0x24,
+		GenericException = 0x25,
+		MaxAntiAliasFactorSet = 0x26,
+		OptimizationMemoryAllocation = 0x27,
+		RenderingError = 0x28,
+		RenderingFallback = 0x29,
+		ScreenCapturing = 0x2A
 	}
 
 	public struct EngineWarning
@@ -1485,14 +1673,22 @@ namespace Arction.RenderingDefinitions
 		WindowOccluded = 0x04,
 		PresentModeChanged = 0x05,
 		InvalidWindowHandle = 0x06,
-		OtherError = 0x07
+		OtherError = 0x07,
+		Success = OK,
+		Error = OtherError,
+		PresentOccluded = WindowOccluded,
+		InvalidPointer = 0x08,
+		DriverInternalError = 0x09
 	}
 
 	public enum FontsRenderingQuality
 	{
 		Low=0,
 		Mid = 1,
-		High = 2
+		High = 2,
+		Normal = Mid,
+		HighQuality = High,
+		HighWindows = 3
 	}
 
 	/// <summary>
@@ -1501,7 +1697,8 @@ namespace Arction.RenderingDefinitions
 	public enum GPUPreference
 	{
 		[Description("Prefer the high performance graphics adapter.")]
-		PreferHighPerformanceGraphics = 0
+		PreferHighPerformanceGraphics = 0,
+		PerformancePreferred = 1
 	}
 
 	/// <summary>
@@ -1519,7 +1716,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Radial gradient.")]
 		Radial = 3,
 		[Description("Radial gradient stretched to the area.")]
-		RadialStretched = 4
+		RadialStretched = 4,
+		Off = Solid
 	}
 
 	/// <summary>
@@ -1533,7 +1731,24 @@ namespace Arction.RenderingDefinitions
 		[Description("Linear gradient from Color1 to Color2.")]
 		Linear = 1,
 		[Description("Gradient from Color1 in the center to Color2 at the edge.")]
-		Edge = 2
+		Edge = 2,
+		BottomCenter = 3,
+		Center = 4,
+		Corners = 5,
+		GradientSecond = 6,
+		Height_Fixed_colors = 7,
+		Primary = 8,
+		Secondary = 9,
+		SolidColor = 10,
+		Width_Fixed_colors = 11,
+		None = Solid,
+		AllSame = Solid,
+		Flat = Solid,
+		Middle = Center,
+		RadialCenter = Center,
+		RadialMidPoint = 12,
+		OriginMiddle = 13,
+		OriginCorner = 14
 	}
 
 	/// <summary>
@@ -1581,7 +1796,10 @@ namespace Arction.RenderingDefinitions
 		[Description("One tone color.")]
 		Toned = 1,
 		[Description("Colors from the value range palette.")]
-		Paletted = 2
+		Paletted = 2,
+		SolidColored = 3,
+		Height3D = 4,
+		Intensity = 5
 	}
 
 	/// <summary>
@@ -1604,7 +1822,9 @@ namespace Arction.RenderingDefinitions
 		[Description("Geometry and values change.")]
 		DynamicData = 0,
 		[Description("Only the values change, the geometry stays.")]
-		DynamicValuesData = 1
+		DynamicValuesData = 1,
+		OptimizeSpeed = 2,
+		OptimizeSpeedAndMemory = 3
 	}
 
 	/// <summary>
@@ -1618,7 +1838,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Point of light.")]
 		PointOfLight = 1,
 		[Description("Spot light.")]
-		SpotLight = 2
+		SpotLight = 2,
+		AmbientLight = 3
 	}
 
 	/// <summary>
@@ -1630,7 +1851,11 @@ namespace Arction.RenderingDefinitions
 		[Description("No anti-aliasing.")]
 		None = 0,
 		[Description("Normal anti-aliasing.")]
-		Normal = 1
+		Normal = 1,
+		Enabled = Normal,
+		Full = Normal,
+		Disabled = None,
+		NoAntialiasing = None
 	}
 
 	/// <summary>
@@ -1646,7 +1871,13 @@ namespace Arction.RenderingDefinitions
 		[Description("Beveled joint.")]
 		Bevel = 2,
 		[Description("Rounded joint.")]
-		Round = 3
+		Round = 3,
+		AutoMiter = 4,
+		Beveled = Bevel,
+		joint = 6,
+		warp = 7,
+		Full = 8,
+		SoftClip = 9
 	}
 
 	/// <summary>
@@ -1662,7 +1893,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Normal with shading.")]
 		NormalWithShading = 2,
 		[Description("Hairline, one pixel wide.")]
-		Hairline = 3
+		Hairline = 3,
+		Speed = 4
 	}
 
 	/// <summary>
@@ -1683,7 +1915,15 @@ namespace Arction.RenderingDefinitions
 		[Description("Dash-dotted line.")]
 		DashDot = 0x03FFC030,
 		[Description("Small dots.")]
-		SmallDot = 0x55555555
+		SmallDot = 0x55555555,
+		DashAndDot = DashDot,
+		Dashed = Dash,
+		EMPTY = None,
+		NoPattern = Solid,
+		Custom1 = Dash,
+		Custom2 = DashDot,
+		Custom3 = Dot,
+		Custom4 = SmallDot
 	}
 
 	/// <summary>
@@ -1705,7 +1945,16 @@ namespace Arction.RenderingDefinitions
 		[Description("Error.")]
 		Error = 5,
 		[Description("Critical error.")]
-		Critical = 6
+		Critical = 6,
+		[Description("Significant message.")]
+		Significant = 7,
+		[Description("Serious error.")]
+		Serious = 8,
+		[Description("Note for developers.")]
+		DevelopmentNote = 9,
+		Info = Information,
+		Internal = Debug,
+		EngineInternalError = Error
 	}
 
 	/// <summary>
@@ -1719,7 +1968,8 @@ namespace Arction.RenderingDefinitions
 		[Description("32 bits per pixel, A R G B.")]
 		ARGB = 1,
 		[Description("32 bits per pixel, B G R A, normalized.")]
-		BGRA_Un = 2
+		BGRA_Un = 2,
+		Unknown = None
 	}
 
 	/// <summary>
@@ -1748,7 +1998,14 @@ namespace Arction.RenderingDefinitions
 		[Description("Third gradient color (Color3).")]
 		GradientColor3 = 3,
 		[Description("Border color.")]
-		Border = 4
+		Border = 4,
+		Fill01 = 5,
+		Fill02 = 6,
+		Fill03 = 7,
+		UsePointShapeDataColor = 8,
+		Color = Fill,
+		BorderColor = Border,
+		PointLineZero = 9
 	}
 
 	/// <summary>
@@ -1830,6 +2087,16 @@ namespace Arction.RenderingDefinitions
 			return new PointFloat(p1.X - p2.X, p1.Y - p2.Y);
 		}
 
+		public static bool operator ==(PointFloat p1, PointFloat p2)
+		{
+			return p1.X == p2.X && p1.Y == p2.Y;
+		}
+
+		public static bool operator !=(PointFloat p1, PointFloat p2)
+		{
+			return !(p1 == p2);
+		}
+
 		public override string ToString()
 		{
 			return "";
@@ -1866,6 +2133,10 @@ namespace Arction.RenderingDefinitions
 		public float NY;
 		public float NZ;
 		public int Color;
+
+		public float Nx { get { return NX; } set { NX = value; } }
+		public float Ny { get { return NY; } set { NY = value; } }
+		public float Nz { get { return NZ; } set { NZ = value; } }
 	}
 
 	/// <summary>
@@ -1934,7 +2205,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Maximum intensity projection.")]
 		MIP = 0,
 		[Description("Isosurface.")]
-		Isosurface = 1
+		Isosurface = 1,
+		None = 2
 	}
 
 	/// <summary>
@@ -1986,7 +2258,9 @@ namespace Arction.RenderingDefinitions
 		/// <summary>
 		/// A band one line width thick at the minimum Y edge.
 		/// </summary>
-		MinY = 2
+		MinY = 2,
+		BottomToLeft = 3,
+		RightToLeft = 4
 	}
 
 	/// <summary>
@@ -2138,7 +2412,21 @@ namespace Arction.RenderingDefinitions
 		SeparateAlphaBlendEnable = 206,
 		SourceBlendAlpha = 207,
 		DestinationBlendAlpha = 208,
-		BlendOperationAlpha = 209
+		BlendOperationAlpha = 209,
+		AlphaBlending = AlphaBlendEnable,
+		BLENDENABLE = AlphaBlendEnable,
+		BLENDENABLEALPHA = SeparateAlphaBlendEnable,
+		BLENDOP = BlendOperation,
+		BLENDOPALPHA = BlendOperationAlpha,
+		CULLMODE = CullMode,
+		DESTBLEND = DestinationBlend,
+		DESTBLENDALPHA = DestinationBlendAlpha,
+		SRCBLEND = SourceBlend,
+		SRCBLENDALPHA = SourceBlendAlpha,
+		USE_ANTI_ALIASING = AntialiasedLineEnable,
+		Cull = CullMode,
+		DepthTestEnable = ZEnable,
+		DepthWriteEnable = ZWriteEnable
 	}
 
 	/// <summary>
@@ -2162,7 +2450,8 @@ namespace Arction.RenderingDefinitions
 		[Description("DirectX 11 software device only.")]
 		SoftwareOnlyD11 = 6,
 		[Description("DirectX 9 software device only.")]
-		SoftwareOnlyD9 = 7
+		SoftwareOnlyD9 = 7,
+		XNASearch = 8
 	}
 
 	/// <summary>
@@ -2227,7 +2516,62 @@ namespace Arction.RenderingDefinitions
 		[Description("Color marker.")]
 		ColorMarker = 15,
 		[Description("Special icon.")]
-		SpecialIcon = 16
+		SpecialIcon = 16,
+		Arrow = 17,
+		Azimuth = 18,
+		Coin = 19,
+		Ellipse = 20,
+		EquilateralTriangle = 21,
+		FlagBitmapTintAlpha = 22,
+		FlagBitmapTintAlphaInput = 23,
+		HorizontalScrollBar = 24,
+		QuadUVBitmapTintMulChannleAlpha = 25,
+		RoundedEllipse = 26,
+		RoundedRectangle = 27,
+		Sphere = 28,
+		TeardropRounded2Corners = 29,
+		TriangleIsosceles = 30,
+		VerticalScrollBar = 31,
+		circle = 32,
+		cross = 33,
+		hPropGapLowerLeft = 34,
+		hPropGapLowerRight = 35,
+		hPropGapUpperLeft = 36,
+		hPropGapUpperRight = 37,
+		hProps = 38,
+		hPropsGapCenter = 39,
+		rectangle = 40,
+		star = 41,
+		textureRectangle = 42,
+		topleftFlag = 43,
+		toprightFlag = 44,
+		triangle = 45,
+		vProps = 46,
+		ArrowNull = 47,
+		EllipseVertical = 48,
+		FlagDown = 49,
+		FlagDownRight = 50,
+		FlagInverted = 51,
+		FlagLeft = 52,
+		FlagRight = 53,
+		FlagStraight = 54,
+		FlagUp = 55,
+		FlagUpRight = 56,
+		HalfTriangle = 57,
+		HalfTriangleTip = 58,
+		Line = 59,
+		MultiSpike = 60,
+		Pyramid = 61,
+		PyramidFlat = 62,
+		RectangleRotated = 63,
+		RectangleWide = 64,
+		Round = 65,
+		Spike2Colors = 66,
+		Spike3Colors = 67,
+		Square = 68,
+		TextureMarkerCircle = 69,
+		TriangleRotated = 70,
+		TriangleTip = 71
 	}
 
 	/// <summary>
@@ -2236,7 +2580,9 @@ namespace Arction.RenderingDefinitions
 	public enum ShapeType
 	{
 		Shape2D = 0,
-		Shape3D = 1
+		Shape3D = 1,
+		User = 2,
+		Circle = 3
 	}
 
 	/// <summary>
@@ -2245,6 +2591,8 @@ namespace Arction.RenderingDefinitions
 	public enum SharedFontStyle
 	{
 		Normal = 0,
+		/// <summary>DirectWrite's oblique slot; the Direct3D 9 engine draws it slanted.</summary>
+		Bold = 1,
 		Italic = 2
 	}
 
@@ -2357,7 +2705,19 @@ namespace Arction.RenderingDefinitions
 		[Description("Dots colored by the value range palette.")]
 		DotsPaletted = 5,
 		[Description("Dots colored by the source points.")]
-		DotsSourcePointColored = 6
+		DotsSourcePointColored = 6,
+		SurfaceDots = 7,
+		SurfaceDotsWithColoredPoints = 8,
+		SurfaceLines = 9,
+		SurfaceLinesWithColoredPoints = 10,
+		SurfaceMesh = 11,
+		SurfaceMeshWithColoredPoints = 12,
+		WireframeMesh = 13,
+		WireframeMeshColored = 14,
+		WireframeMeshContour = 15,
+		PerimeterLinesColored = 16,
+		PerimeterLinesSingleColor = 17,
+		PerimeterLinesClosed = 18
 	}
 
 	/// <summary>
@@ -2424,7 +2784,8 @@ namespace Arction.RenderingDefinitions
 		[Description("Wireframe colored by the value range palette.")]
 		WireframePalettedByValue = 3,
 		[Description("Wireframe colored by the source points.")]
-		WireframeSourcePointColored = 4
+		WireframeSourcePointColored = 4,
+		FaceAndEdge = 5
 	}
 
 	/// <summary>
@@ -2433,7 +2794,8 @@ namespace Arction.RenderingDefinitions
 	public enum ZBufferType
 	{
 		DontUseZBuffer = 0,
-		UseZBuffer = 1
+		UseZBuffer = 1,
+		No_Write_in_Meshdata = 2
 	}
 
 	/// <summary>

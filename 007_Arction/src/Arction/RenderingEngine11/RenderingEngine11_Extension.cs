@@ -12,7 +12,7 @@ using System.Diagnostics;
 
 namespace Arction.RenderingEngine11
 {
-	static class RenderingEngine11_Extension
+	static partial class RenderingEngine11_Extension
 	{
 		/// <summary>
 		/// Returns false when either array is null, even when both are null.
@@ -37,15 +37,15 @@ namespace Arction.RenderingEngine11
 		{
 			switch (quality)
 			{
-				case FontsRenderingQuality.RenderingQualityHigh:
+				case FontsRenderingQuality.High:
 					{
 						return Direct2D1.TextAntialiasMode.Cleartype;
 					}
-				case FontsRenderingQuality.RenderingQualityLow:
+				case FontsRenderingQuality.Low:
 					{
 						return Direct2D1.TextAntialiasMode.Aliased;
 					}
-				case FontsRenderingQuality.RenderingQualityNormal:
+				case FontsRenderingQuality.Mid:
 					{
 						return Direct2D1.TextAntialiasMode.Default;
 					}
@@ -276,7 +276,7 @@ namespace Arction.RenderingEngine11
 		/// Calls to this method are removed unless QA_CHECKS is defined.
 		/// </summary>
 		[Conditional("QA_CHECKS")]
-		internal static void SetDebugName(this DeviceChild resource, DeviceChild source)
+		internal static void SetDebugName(this SharpDX.Direct3D11.DeviceChild resource, SharpDX.Direct3D11.DeviceChild source)
 		{
 			DebugHelper.SetDebugName(resource, source);
 		}
