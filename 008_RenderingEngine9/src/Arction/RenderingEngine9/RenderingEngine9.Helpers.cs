@@ -38,6 +38,7 @@ namespace Arction.RenderingEngine9
         private void yegzg() { Dispose_textureTargetpics(); }
         private static IntPtr yegxc(IntPtr hwnd, uint flags) { return MonitorFromWindow(hwnd, flags); }
         private bool yegzh(Format depthStencilFormat, Format renderTargetFormat, MultisampleType multisampleType, out int qualityLevels, Direct3D direct3D) { return CheckForMultisampling(renderTargetFormat, depthStencilFormat, multisampleType, out qualityLevels, direct3D); }
+        private bool GetRenderTargetNDepthSupportedInfo(Format depthStencilFormat, Format renderTargetFormat, MultisampleType multisampleType, out int qualityLevels, Direct3D direct3D) { return yegzh(depthStencilFormat, renderTargetFormat, multisampleType, out qualityLevels, direct3D); }
 
         // Names of the readable build for the same steps.
         private void DisposeD3D9Device(bool recreateLater) { DisposeDevice(); }
@@ -89,7 +90,7 @@ namespace Arction.RenderingEngine9
                 return false;
             try
             {
-                direct3D.GetDeviceCaps(0, DeviceType.Hardware);
+                direct3D.GetDeviceCaps(0, SharpDX.Direct3D9.DeviceType.Hardware);
                 return true;
             }
             catch (SharpDXException)
@@ -308,7 +309,7 @@ namespace Arction.RenderingEngine9
         /// <summary>
         /// Rotates a mesh and then moves it: positions by rotation and translation, normals by the rotation.
         /// </summary>
-        private void TransformMesh(ref MeshDrawData mesh, ref Matrix rotation, ref Matrix translation)
+        private void TransformMesh(ref DrawData3DObject mesh, ref Matrix rotation, ref Matrix translation)
         {
             if (mesh == null || mesh.vertexArray1 == null)
                 return;
@@ -328,7 +329,7 @@ namespace Arction.RenderingEngine9
         /// indices and they fit. The joined meshes, which nothing else holds, are disposed. Null entries are
         /// skipped; no mesh gives null.
         /// </summary>
-        private Arction.RenderingEngine.DrawData MergeDrawData(List<MeshDrawData> meshes)
+        private Arction.RenderingEngine.DrawData MergeDrawData(List<DrawData3DObject> meshes)
         {
             int vertexCount = 0;
             int indexCount = 0;
@@ -345,7 +346,7 @@ namespace Arction.RenderingEngine9
             if (first == null)
                 return null;
 
-            var result = new MeshDrawData(this);
+            var result = new DrawData3DObject(this);
             result.dataType = first.dataType;
             result.vertexArray1 = new dyhwr[vertexCount];
             var indices = new uint[indexCount];
@@ -377,7 +378,7 @@ namespace Arction.RenderingEngine9
         /// Dashed 3D hair lines: the dash pairs of the pattern as separate lines in the mesh's point-and-line
         /// vertices, colored from colors (one per point).
         /// </summary>
-        private void MakePatternedLineVertices(ref MeshDrawData dd, ref Vector3[] coords, int[] colors, LinePattern linePattern, int patternScale, bool separateLines)
+        private void MakePatternedLineVertices(ref DrawData3DObject dd, ref Vector3[] coords, int[] colors, LinePattern linePattern, int patternScale, bool separateLines)
         {
             var dashes = CreatePatterned3DHairLine(coords, (uint[])null, separateLines, linePattern, patternScale, colors);
             var vertices = new dyhwo[dashes.Length];
@@ -682,6 +683,438 @@ namespace Arction.RenderingEngine9
                     }
                 }
             }
+        }
+
+        #endregion
+
+        #region Point shapes
+
+        // The point and annotation shapes keep untransformed vertices (VertexPositionColor) and their
+        // pre-transformed form; the shape builders they name are the marker builders of the engine.
+        private static dyhwi[] HelperVertexPositionColorsDefaultToColored(dyhwg[] vertices) { return ToVertexBuffer(vertices); }
+        private static dyhwi[] PrealloculateTransformedDotData(dyhwg[] vertices) { return ToVertexBuffer(vertices); }
+        private static dyhxa[] MallocBitmapPoints(PointFloat[] positions, float width, float height, float borderWidth, float angle, int colorTint) { return yehaw(positions, width, height, borderWidth, angle, colorTint); }
+
+        /// <summary>
+        /// Untransformed vertices (position and color) of flat marker vertices.
+        /// </summary>
+        private static dyhwg[] ToVertexPositionColor(dyhwf[] vertices)
+        {
+            if (vertices == null)
+                return null;
+            var result = new dyhwg[vertices.Length];
+            for (int i = 0; i < vertices.Length; i++)
+                result[i] = new dyhwg(vertices[i].X, vertices[i].Y, vertices[i].Color);
+            return result;
+        }
+
+        private dyhwg[] MallocSquares(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint, Direction direction) { return ToVertexPositionColor(CreateRectangleVertices(points, shape, texture, antialiasing, width, height, borderWidth, angle, color1, color2, fillPoint, direction)); }
+        private dyhwg[] MallocSquares(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, out Vector2[] innerCorners, ArgbColorArray colors) { return ToVertexPositionColor(CreateRectangleBorderVertices(points, shape, texture, antialiasing, width, height, borderWidth, angle, out innerCorners, colors)); }
+        private dyhwg[] MallocTriangles(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint, Direction direction) { return ToVertexPositionColor(CreateTriangleVertices(points, shape, texture, antialiasing, width, height, borderWidth, angle, color1, color2, fillPoint, direction)); }
+        private dyhwg[] MallocTriangles(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, out Vector2[] innerCorners, ArgbColorArray colors) { return ToVertexPositionColor(CreateTriangleBorderVertices(points, shape, texture, antialiasing, width, height, borderWidth, angle, out innerCorners, colors)); }
+        private dyhwg[] MallocTriangles(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, Vector2[] corners, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint, Direction direction) { return ToVertexPositionColor(CreateTriangleFillVertices(points, shape, texture, antialiasing, width, height, borderWidth, angle, corners, color1, color2, fillPoint, direction)); }
+        private static dyhwg[] MallocPyramids(PointFloat[] points, float width, float height, float outerWidth, float outerHeight, float angle, ArgbColorArray colors, out Vector2[] shapeVertices) { return ToVertexPositionColor(yegxn(points, width, height, outerWidth, outerHeight, angle, colors, out shapeVertices)); }
+        private dyhwg[] MallocTriangleTips(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint) { return ToVertexPositionColor(yegxo(points, shape, texture, antialiasing, width, height, borderWidth, angle, color1, color2, fillPoint)); }
+        private static dyhwg[] MallocHalfTriangleTips(PointFloat[] points, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, ArgbColorArray borderColors, GradientFillPoint fillPoint) { return ToVertexPositionColor(yegxp(points, width, height, borderWidth, angle, color1, color2, borderColors, fillPoint)); }
+        private dyhwg[] MallocHalfTriangles(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, ArgbColorArray borderColors, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint) { return ToVertexPositionColor(yegxm(points, shape, texture, antialiasing, width, height, borderWidth, borderColors, angle, color1, color2, fillPoint)); }
+
+        // The shapes without a border in one color: rectangles and lines as quads, ellipses, circles and rounds
+        // as fans, crosses as the cross marker.
+        private dyhwg[] MallocRectangleOrLine(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocSquares(points, shape, null, false, width, height, 0f, angle, color, color, GradientFillPoint.Solid, Direction.None); }
+        private dyhwg[] MallocRectangle(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocRectangleOrLine(points, shape, width, height, angle, color); }
+        private dyhwg[] MallocLine(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocRectangleOrLine(points, shape, width, height, angle, color); }
+        private dyhwg[] MallocEllipse(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocTriangleTips(points, shape, null, false, width, height, 0f, angle, color, color, GradientFillPoint.Solid); }
+        private dyhwg[] MallocCircle(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocEllipse(points, shape, width, height, angle, color); }
+        private dyhwg[] MallocRounds(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocEllipse(points, shape, width, height, angle, color); }
+        private dyhwg[] MallocCrosses(PointFloat[] points, Shape shape, float width, float height, float angle, int color) { return MallocHalfTriangleTips(points, width, height, 0f, angle, color, color, color, GradientFillPoint.Solid); }
+
+        private static dyhwg[] FillArrayWithGradientFillForLines(PointFloat[] points, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint, Direction direction, Vector2[] corners) { return ToVertexPositionColor(yegxq(points, color1, color2, fillPoint, direction, corners)); }
+
+        // The pyramid bar shapes are the triangle markers (pointing up, or flat).
+        private dyhwg[] GenerateShapesByWidthHeight(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint, Direction direction) { return MallocTriangles(points, shape, texture, antialiasing, width, height, borderWidth, angle, color1, color2, fillPoint, direction); }
+        private dyhwg[] GenerateFlatShapesByWidthHeight(PointFloat[] points, Shape shape, TextureUVBase texture, bool antialiasing, float width, float height, float borderWidth, float angle, ArgbColorArray color1, ArgbColorArray color2, GradientFillPoint fillPoint) { return MallocTriangles(points, shape, texture, antialiasing, width, height, borderWidth, angle, color1, color2, fillPoint, Direction.Up); }
+
+        #endregion
+
+        #region Drawing from memory, buffers and textures
+
+        // The draw helpers of the other files are RenDrawMem (vertices from memory) and DrawIndexedSplit (indexed).
+        private void DrawPrimitiveVertices<T>(PrimitiveType primitiveType, T[] vertices, bool setDeclaration) where T : struct { RenDrawMem(primitiveType, vertices, setDeclaration); }
+        private void DrawPrimitives<T>(PrimitiveType primitiveType, T[] vertices, bool setDeclaration) where T : struct { RenDrawMem(primitiveType, vertices, setDeclaration); }
+        private void yegyj<T>(PrimitiveType primitiveType, T[] vertices, bool setDeclaration) where T : struct { RenDrawMem(primitiveType, vertices, setDeclaration); }
+        private void RenderIndexed<T>(PrimitiveType primitiveType, T[] vertices, bool setDeclaration) where T : struct { RenDrawMem(primitiveType, vertices, setDeclaration); }
+        private void DrawIndexedPrimitiveVertices<T, TIndex>(PrimitiveType primitiveType, T[] vertices, TIndex[] indices) where T : struct where TIndex : struct { DrawIndexedSplit(primitiveType, vertices, indices); }
+        /// <summary>
+        /// Draws 3D draw data with the mesh drawing of the engine (DrawData3D); the flag is its draw option
+        /// (drawing from memory when no vertex buffer exists).
+        /// </summary>
+        private void DrawWith3DVNDD(MeshDrawData dd, bool drawOption) { DrawData3D(dd, drawOption); }
+        /// <summary>
+        /// Pre-transformed form of the 2D shape vertices (Z 0, RHW 1).
+        /// </summary>
+        private static dyhwi[] vert2TO3d(Vertex2D[] vertices)
+        {
+            if (vertices == null)
+                return null;
+            var result = new dyhwi[vertices.Length];
+            for (int i = 0; i < vertices.Length; i++)
+            {
+                result[i].X = vertices[i].X;
+                result[i].Y = vertices[i].Y;
+                result[i].Z = 0f;
+                result[i].RHW = 1f;
+                result[i].Color = vertices[i].Color;
+            }
+            return result;
+        }
+
+        private IBitmapData CaptureRenderTarget(ImageFileFormat imageFormat, int texture) { return TakeBitmap(imageFormat, texture); }
+        private static dyhwi[] CvtIndexed32To16(dyhwg[] vertices) { return ToVertexBuffer(vertices); }
+        private MultisampleType GetMultisampleLevel(uint antiAliasFactor) { return GetMultisampleType(antiAliasFactor); }
+
+        // Vertex buffers the engine releases with the device (swuil).
+        private void RegisterVertexBuffer(DxVertexBuffer buffer) { lock (swuks) { swuil.Add(buffer); } }
+        private void vb_created(DxVertexBuffer buffer) { RegisterVertexBuffer(buffer); }
+        private void MaterialChanged(DxVertexBuffer buffer) { RegisterVertexBuffer(buffer); }
+        private void postpone_vb_release_1(DxVertexBuffer buffer) { UnregisterVertexBuffer(buffer); }
+        private void ReleaseVertexBuffer(DxVertexBuffer buffer) { UnregisterVertexBuffer(buffer); }
+        private void ReleaseIndexBuffer(DxIndexBuffer buffer) { UnregisterIndexBuffer(buffer); }
+
+        /// <summary>
+        /// Keeps a device texture in the engine's list (swuij), whose textures are released with the device.
+        /// </summary>
+        private void EnableTexturePool(TextureUVBase texture)
+        {
+            lock (swukr) { swuij.Add(texture); }
+        }
+
+        /// <summary>
+        /// Copies 32-bit pixels (width by height, rows packed) into level 0 of a texture, row by row at the
+        /// texture's pitch.
+        /// </summary>
+        private static void LockTexturePortion(Texture texture, byte[] bytes, int width, int height)
+        {
+            if (texture == null || bytes == null)
+                return;
+            DataStream stream;
+            DataRectangle rectangle = texture.LockRectangle(0, LockFlags.None, out stream);
+            int rowBytes = width * 4;
+            for (int y = 0; y < height && (y + 1) * rowBytes <= bytes.Length; y++)
+            {
+                stream.Position = (long)y * rectangle.Pitch;
+                stream.Write(bytes, y * rowBytes, rowBytes);
+            }
+            texture.UnlockRectangle(0);
+            stream.Dispose();
+        }
+
+        #endregion
+
+        #region Text
+
+        // The text paths: GDI+ text drawn through bitmaps (the "high Windows" quality) and Direct3D font text.
+        private void DrawStringGDI(string text, PointFloat location, SharedFont font, ColorRD color, Alignment horizontalAlign, Alignment verticalAlign) { DrawStringOfText(text, location, font, color, horizontalAlign, verticalAlign); }
+        private void DrawRotatedStringGDI(string text, PointFloat location, PointFloat anchor, SharedFont font, ColorRD color, double angle, ref RectangleRD rectTextMeasured) { DrawStringOfTextsWithOffsetAndAngle(text, location, anchor, font, color, angle, ref rectTextMeasured); }
+        private void DrawRotatedStringDX(string text, PointFloat location, PointFloat anchor, SharedFont font, ColorRD color, double angle, ref RectangleRD rectTextMeasured) { DrawStringOfTextsWithOffsetAndAngle_SharpDXText(text, location, anchor, font, color, angle, ref rectTextMeasured); }
+        private void DrawRotatedStringBatchGDI(List<BatchTextDrawItem> items) { DrawStringOfTexts_BitmapText(items); }
+        private void DrawRotatedStringBatchDX(List<BatchTextDrawItem> items, bool recreateStencilState) { DrawStringOfTexts_SharpDXText(items, recreateStencilState); }
+        private void DrawRotatedContourStringBatchDX(List<BatchTextDrawItem> items, bool recreateStencilState) { DrawStringOfTexts_SharpDXText2(items, recreateStencilState); }
+
+        /// <summary>
+        /// One unrotated string through the Direct3D font path (as DrawStringOfText does for the bitmap path).
+        /// </summary>
+        private void DrawStringDX(string text, PointFloat location, SharedFont font, ColorRD color, Alignment horizontalAlign, Alignment verticalAlign)
+        {
+            RectangleRD rect = default(RectangleRD);
+            var item = new BatchTextDrawItem(null, null, text, location, font, color, horizontalAlign, verticalAlign, 0, ref rect);
+            DrawStringOfTexts_SharpDXText(new List<BatchTextDrawItem>() { item });
+            item.Dispose();
+        }
+
+        /// <summary>
+        /// The Direct3D font of a font description, created once and kept in the engine's font buffers.
+        /// </summary>
+        private Font GetSelectFontContainer(SharedFont font)
+        {
+            if (font == null || swukp == null)
+                return null;
+            if (swuhz == null)
+                swuhz = new DirectXFontBuffers();
+            Font result;
+            if (!swuhz.Fonts.TryGetValue(font, out result) || result == null || result.IsDisposed)
+            {
+                result = new Font(swukp, (System.Drawing.Font)font.ToPlatFont());
+                swuhz.Fonts[font] = result;
+            }
+            return result;
+        }
+
+        private object GetFont(SharedFont font) { return GetSelectFontContainer(font); }
+
+        #endregion
+
+        #region Surfaces
+
+        // Static (not dynamic) buffers of the surfaces.
+        private object StoreVertexBufferDataFrom3DVertices(object vertexBuffer, Arction.RenderingEngine.DrawData drawData) { return StoreVertexBufferDataFrom3DVertices(vertexBuffer, drawData, false); }
+        private object StoreIndexBufferDataFromIndices(object indexBuffer, Arction.RenderingEngine.DrawData drawData) { return StoreIndexBufferDataFromIndices(indexBuffer, drawData, false); }
+
+        /// <summary>
+        /// Releases a vertex buffer the engine registered.
+        /// </summary>
+        private void Dispose(DxVertexBuffer buffer) { UnregisterVertexBuffer(buffer); }
+
+        private static dyhwi[] CopyRawVerticesToNonIndexedTriangleList(dyhwg[] vertices) { return ToVertexBuffer(vertices); }
+        private static uint[] GetIndicesUint(ushort[] indices) { return GetVertexIndexTriangles(indices); }
+        private static ushort[] ConvertIndicesToUShort(uint[] indices) { return ToU16(indices); }
+
+        private uint[] yehal(ushort[] indices) { return GetVertexIndexTriangles(indices); }
+        private void yehap(dyhwr[] vertices, uint[] indices, bool reverse) { GenerateTriangleListNormals(vertices, indices, reverse); }
+        private void yehag(dyhwr[] vertices, bool reverse) { GenerateNonIndexedTriangleListSurfaceSeriesFlatNormal(vertices, reverse); }
+        /// <summary>
+        /// Where the ray meets the triangle and how far from the ray's origin (-1 when it misses); the caller has
+        /// already turned away the triangles facing from the camera direction vCamera.
+        /// </summary>
+        private static void DistanceToTriangle(ref Ray ray, ref Vector3 p1, ref Vector3 p2, ref Vector3 p3, ref Vector3 vCamera, out Vector3 collisionPoint, out float collisionDistance)
+        {
+            collisionDistance = ray.Intersects(ref p1, ref p2, ref p3, out collisionPoint) ? Vector3.Distance(ray.Position, collisionPoint) : -1f;
+        }
+
+        private static dyhwi[] makeDynamicLinesFast(dyhwg[] vertices) { return ToVertexBuffer(vertices); }
+        private static Array ConvertRawVertexdToVertexD(Array vertices) { return vertices; }
+
+        // The three surface hit tests of the other build (colored, value and textured vertices) are one test over
+        // the surface's own vertices and indices; the vertex copy they are given is not needed.
+        private void IsMouseOverSurfaceSeries3D_Colored_OLD(MeshDrawData surface, object vertices, Ray pickRay, int iIndicesPerRow, out int mouseHitColumn, out int mouseHitRow, out float distance) { HitTestSurface(surface, pickRay, iIndicesPerRow, out mouseHitColumn, out mouseHitRow, out distance); }
+        private void IsMouseOverSurfaceSeries3D_Gradient_OLD(MeshDrawData surface, object vertices, Ray pickRay, int iIndicesPerRow, out int mouseHitColumn, out int mouseHitRow, out float distance) { HitTestSurface(surface, pickRay, iIndicesPerRow, out mouseHitColumn, out mouseHitRow, out distance); }
+        private void IsMouseOverSurfaceSeries3D_Mesh_OLD(MeshDrawData surface, object vertices, Ray pickRay, int iIndicesPerRow, out int mouseHitColumn, out int mouseHitRow, out float distance) { HitTestSurface(surface, pickRay, iIndicesPerRow, out mouseHitColumn, out mouseHitRow, out distance); }
+
+        /// <summary>
+        /// The nearest triangle of a surface the ray meets: its distance from the ray's origin, and the grid cell
+        /// of its first index (iIndicesPerRow indices per row of cells, six per cell). Without a hit the distance
+        /// is NaN and the cell -1.
+        /// </summary>
+        private static void HitTestSurface(MeshDrawData surface, Ray pickRay, int iIndicesPerRow, out int mouseHitColumn, out int mouseHitRow, out float distance)
+        {
+            mouseHitColumn = mouseHitRow = -1;
+            distance = float.NaN;
+            Vector3[] positions = MeshPositions(surface);
+            if (positions == null)
+                return;
+            int count = surface.indices32 != null ? surface.indices32.Length : surface.indices16 != null ? surface.indices16.Length : positions.Length;
+            for (int i = 0; i + 2 < count; i += 3)
+            {
+                Vector3 p1 = positions[Index(surface, i)], p2 = positions[Index(surface, i + 1)], p3 = positions[Index(surface, i + 2)];
+                Vector3 hit;
+                if (!pickRay.Intersects(ref p1, ref p2, ref p3, out hit))
+                    continue;
+                float d = Vector3.Distance(pickRay.Position, hit);
+                if (float.IsNaN(distance) || d < distance)
+                {
+                    distance = d;
+                    mouseHitRow = iIndicesPerRow > 0 ? i / iIndicesPerRow : 0;
+                    mouseHitColumn = iIndicesPerRow > 0 ? (i % iIndicesPerRow) / 6 : i / 6;
+                }
+            }
+        }
+
+        private static int Index(MeshDrawData mesh, int i)
+        {
+            return mesh.indices32 != null ? (int)mesh.indices32[i] : mesh.indices16 != null ? mesh.indices16[i] : i;
+        }
+
+        /// <summary>
+        /// An intensity grid is drawn indexed when its vertices fit the device's largest vertex index.
+        /// </summary>
+        private bool IntensitySeries_IsIndexedDrawing(int vertexCols, int vertexRows) { return (long)vertexCols * vertexRows <= swuln; }
+        private static uint[] ushort2Uint32(ushort[] indices) { return GetVertexIndexTriangles(indices); }
+        private static void FillGridLightingArray(dyhwr[] vertices, uint[] indices, bool reverse) { GenerateTriangleListNormals(vertices, indices, reverse); }
+        private static void FillGridLightingArray(dyhwr[] vertices, bool reverse) { GenerateNonIndexedTriangleListSurfaceSeriesFlatNormal(vertices, reverse); }
+
+        private void DrawTextureUV(DxTexture texture, int left, int top, int width, int height) { subDrawTexture(texture, left, top, width, height); }
+        private void ApplyTextureStageStates(int blendOperation, int sourceBlend, int destinationBlend) { SetBlendStates(blendOperation, sourceBlend, destinationBlend); }
+
+        /// <summary>
+        /// The visible segments of a cursor outline (pairs of points) placed at each of the first iPointCount
+        /// centers.
+        /// </summary>
+        private static CursorQuadVertex[] CreateQuadBasedBasicCursorShapesCommon(PointFloat[] centerPoints, Shape shape, Vector2[] points, bool[] visible, int iPointCount)
+        {
+            var segments = new List<CursorQuadVertex>();
+            for (int c = 0; c < iPointCount; c++)
+            {
+                var center = new Vector2(centerPoints[c].X, centerPoints[c].Y);
+                for (int i = 0; i + 1 < points.Length; i += 2)
+                {
+                    if (visible[i])
+                        segments.Add(new CursorQuadVertex { Start = center + points[i], End = center + points[i + 1] });
+                }
+            }
+            return segments.ToArray();
+        }
+
+        // The smoothed normals of a mesh split into parts for parallel work (wnjbb textured, wnjbc colored,
+        // wnjbd surface vertices): each part adds the face normal of each of its triangles to the vertices of the
+        // triangle, in its own array, and signals that it is done; the parts' arrays are then summed per vertex.
+        private static void yehao(wnjbb part) { AddPartNormals(i => part.cnwxw[i].vertex, part.cnwxx, part.cnwxy, part.cnwxz, part.cnwya, part.cnwyb, part.cnwyc); }
+        private static void yehar(wnjbc part) { AddPartNormals(i => part.vmqav[i].Position, part.vmqaw, part.vmqax, part.vmqay, part.vmqaz, part.vmqba, part.vmqbb); }
+        private static void yehas(wnjbd part) { AddPartNormals(i => part.vertices[i].Position, part.indices, part.first, part.end, part.reverse, part.eqleb, part.done); }
+
+        /// <summary>
+        /// Adds the face normals of the triangles whose indices lie in [first, end) to normals, turned around
+        /// when reverse is set, then sets done.
+        /// </summary>
+        private static void AddPartNormals(Func<int, Vector3> position, uint[] indices, int first, int end, bool reverse, Vector3[] normals, System.Threading.ManualResetEvent done)
+        {
+            for (int i = first; i + 2 < Math.Min(end, indices.Length); i += 3)
+            {
+                Vector3 p1 = position((int)indices[i]);
+                Vector3 normal = Vector3.Cross(position((int)indices[i + 1]) - p1, position((int)indices[i + 2]) - p1);
+                if (reverse)
+                    normal = -normal;
+                normals[indices[i]] += normal;
+                normals[indices[i + 1]] += normal;
+                normals[indices[i + 2]] += normal;
+            }
+            if (done != null)
+                done.Set();
+        }
+
+        /// <summary>
+        /// One part of a surface (dyhws vertices) split for parallel normal work, like wnjbb and wnjbc.
+        /// </summary>
+        internal struct wnjbd
+        {
+            internal dyhws[] vertices;
+            internal uint[] indices;
+            internal int first;
+            internal int end;
+            internal bool reverse;
+            internal Vector3[] eqleb;
+            internal System.Threading.ManualResetEvent done;
+        }
+
+        private MultisampleType GetMultiSamplingMode(uint antiAliasFactor) { return GetMultisampleType(antiAliasFactor); }
+
+        /// <summary>
+        /// 3D lines without joints (the surface wireframes and contour lines).
+        /// </summary>
+        private Arction.RenderingEngine.DrawData MakeLineDrawData3D(Vector3[] coordsW, bool separateLines, float width, LineOptimization lineOptimization, LinePattern linePattern, int patternScale, LineAntialias aa, ColorRD[] aColors)
+        {
+            return MakeLineDrawData3D(coordsW, separateLines, width, lineOptimization, linePattern, patternScale, aa, aColors, LineJointMitering.None);
+        }
+
+        private Arction.RenderingEngine.DrawData MakeLineDrawData3D(Vector3[] coordsW, bool separateLines, float width, LineOptimization lineOptimization, LinePattern linePattern, int patternScale, LineAntialias aa, ColorRD color)
+        {
+            return MakeLineDrawData3D(coordsW, separateLines, width, lineOptimization, linePattern, patternScale, aa, color, LineJointMitering.None);
+        }
+
+        private Arction.RenderingEngine.DrawData CombineDrawData(List<DrawData3DObject> listData)
+        {
+            return CombineDrawData(listData.ConvertAll(dd => (Arction.RenderingEngine.DrawData)dd), false, true);
+        }
+
+        /// <summary>
+        /// Flat normals of the waterfall triangles, turned to the lit side.
+        /// </summary>
+        private static void setMesh3DWaterfallSurfaceNormalsRD(dyhwr[] vertices, bool primarySurfaceSideLit)
+        {
+            GenerateNonIndexedTriangleListSurfaceSeriesFlatNormal(vertices, !primarySurfaceSideLit);
+        }
+
+        /// <summary>
+        /// A line without joint settings at its ends.
+        /// </summary>
+        private Arction.RenderingEngine.DrawData MakeLineDrawData(PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, LineAntialias aa, int color, LineJointMitering lineJointMitering)
+        {
+            return MakeLineDrawData(points, separateLines, width, linePattern, patternScale, aa, color, lineJointMitering, false, false);
+        }
+
+        /// <summary>
+        /// Smooth normals of an indexed triangle list: each vertex gets the normalized sum of the normals of its
+        /// triangles, turned around when reverse is set (the lit side is the other one).
+        /// </summary>
+        private static Vector3[] IndexedTriangleNormals(Vector3[] positions, uint[] indices, bool reverse)
+        {
+            var sums = new Vector3[positions.Length];
+            if (indices != null)
+            {
+                for (int i = 0; i + 2 < indices.Length; i += 3)
+                {
+                    uint a = indices[i], b = indices[i + 1], c = indices[i + 2];
+                    Vector3 normal = Vector3.Cross(positions[b] - positions[a], positions[c] - positions[a]);
+                    sums[a] += normal;
+                    sums[b] += normal;
+                    sums[c] += normal;
+                }
+            }
+            for (int i = 0; i < sums.Length; i++)
+            {
+                if (sums[i] != Vector3.Zero)
+                    sums[i].Normalize();
+                if (reverse)
+                    sums[i] = -sums[i];
+            }
+            return sums;
+        }
+
+        /// <summary>
+        /// Flat normals of a non-indexed triangle list (three vertices per triangle), turned around when reverse
+        /// is set.
+        /// </summary>
+        private static Vector3[] FlatTriangleNormals(Vector3[] positions, bool reverse)
+        {
+            var normals = new Vector3[positions.Length];
+            for (int i = 0; i + 2 < positions.Length; i += 3)
+            {
+                Vector3 normal = Vector3.Cross(positions[i + 1] - positions[i], positions[i + 2] - positions[i]);
+                if (normal != Vector3.Zero)
+                    normal.Normalize();
+                if (reverse)
+                    normal = -normal;
+                normals[i] = normals[i + 1] = normals[i + 2] = normal;
+            }
+            return normals;
+        }
+
+        private static void GenerateTriangleListNormals(dyhwr[] vertices, uint[] indices, bool reverse)
+        {
+            var normals = IndexedTriangleNormals(Array.ConvertAll(vertices, v => v.Position), indices, reverse);
+            for (int i = 0; i < vertices.Length; i++)
+                vertices[i].Normal = normals[i];
+        }
+
+        private static void GenerateNonIndexedTriangleListSurfaceSeriesFlatNormal(dyhwr[] vertices, bool reverse)
+        {
+            var normals = FlatTriangleNormals(Array.ConvertAll(vertices, v => v.Position), reverse);
+            for (int i = 0; i < vertices.Length; i++)
+                vertices[i].Normal = normals[i];
+        }
+
+        private static void CalculateSurfaceSeriesNormalMap2Dtriangle(dyhwt[] vertices, uint[] indices, bool reverse)
+        {
+            var normals = IndexedTriangleNormals(Array.ConvertAll(vertices, v => v.vertex), indices, reverse);
+            for (int i = 0; i < vertices.Length; i++)
+                vertices[i].vertexnormal = normals[i];
+        }
+
+        private static void CalculateSurfaceSeriesFlatNormalMap(dyhwt[] vertices, bool reverse)
+        {
+            var normals = FlatTriangleNormals(Array.ConvertAll(vertices, v => v.vertex), reverse);
+            for (int i = 0; i < vertices.Length; i++)
+                vertices[i].vertexnormal = normals[i];
+        }
+
+        /// <summary>
+        /// The value-colored surface vertices (position and value) carry no normal, so there is nothing to
+        /// compute for them.
+        /// </summary>
+        private static void CalculateSurfaceSeriesNormalMap2DtrianglePositionN(dyhwn[] vertices, uint[] indices, bool reverse)
+        {
+        }
+
+        private static void CalculateSurfaceSeriesFlatNormalMap2(dyhwn[] vertices, bool reverse)
+        {
         }
 
         #endregion

@@ -27,7 +27,12 @@ namespace Arction.RenderingEngine9
         [FieldOffset(4)] public float y;
         [FieldOffset(8)] public float z;
         [FieldOffset(16)] public int color;
+        [FieldOffset(0)] public float m_x;
+        [FieldOffset(4)] public float m_y;
+        [FieldOffset(12)] public float W;
+        [FieldOffset(16)] public float Value;
 
+        public static readonly int SizeInBytes = 20;
         public static readonly VertexFormat Format = VertexFormat.PositionRhw | VertexFormat.Diffuse;
 
         public static readonly VertexElement[] VertexElements = new VertexElement[]
@@ -63,6 +68,8 @@ namespace Arction.RenderingEngine9
         // series): the value, or the alpha or color index a builder writes.
         [FieldOffset(8)] public float Alpha;
         [FieldOffset(8)] public float index;
+        [FieldOffset(0)] public float m_x;
+        [FieldOffset(4)] public float m_y;
 
         public dyhwg(float x, float y, float value)
         {
@@ -121,6 +128,12 @@ namespace Arction.RenderingEngine9
             [FieldOffset(0)] public Vector3 PositionValue;
             [FieldOffset(12)] public Vector3 NormalValue;
             [FieldOffset(24)] public int ColorValue;
+            [FieldOffset(24)] public int PointValue;
+            [FieldOffset(0)] public Vector3 m_pos;
+            [FieldOffset(12)] public Vector3 m_norm;
+            [FieldOffset(0)] public float m_x;
+            [FieldOffset(4)] public float m_y;
+            [FieldOffset(8)] public float m_z;
 
             public vertexdata3dPerPolygon(float x, float y, float z, float normalX, float normalY, float normalZ, int color)
             {
@@ -128,7 +141,7 @@ namespace Arction.RenderingEngine9
                 vertex = new Vector3(x, y, z);
                 fbado = Normal = NormalValue = new Vector3(normalX, normalY, normalZ);
                 trianglenormal = new Vector3(normalX, normalY, normalZ);
-                fbadp = Color = ColorValue = colorHex = color;
+                fbadp = Color = ColorValue = PointValue = colorHex = color;
             }
         }
 
@@ -145,6 +158,20 @@ namespace Arction.RenderingEngine9
 
             [FieldOffset(0)] public Vector3 mkpep;
             [FieldOffset(12)] public int mkpeq;
+
+            [FieldOffset(0)] public Vector3 vertex;
+            [FieldOffset(12)] public float hreference;
+
+            [FieldOffset(0)] public float X;
+            [FieldOffset(4)] public float Y;
+            [FieldOffset(8)] public float Z;
+            [FieldOffset(12)] public float Color;
+
+            public vertexDataPerPoint(Vector3 position, float value)
+            {
+                x = X = position.X; y = Y = position.Y; z = Z = position.Z; colorHex = mkpeq = 0;
+                mkpep = vertex = position; hreference = Color = value;
+            }
         }
 
         /// <summary>
@@ -163,6 +190,18 @@ namespace Arction.RenderingEngine9
             [FieldOffset(4)] public float Y;
             [FieldOffset(8)] public float Z;
             [FieldOffset(12)] public int Color;
+            [FieldOffset(0)] public Vector3 m_pos;
+            [FieldOffset(0)] public Vector3 m_position;
+            [FieldOffset(12)] public int m_color;
+            [FieldOffset(0)] public float m_x;
+            [FieldOffset(4)] public float m_y;
+            [FieldOffset(8)] public float m_z;
+
+            public vertexDataPerPoly(Vector3 position, int color)
+            {
+                x = X = position.X; y = Y = position.Y; z = Z = position.Z;
+                Position = position; colorHex = Color = color;
+            }
         }
 
         /// <summary>
@@ -181,6 +220,9 @@ namespace Arction.RenderingEngine9
             [FieldOffset(24)] public Vector2 itmfd;
 
             [FieldOffset(0)] public Vector3 Pt;
+            [FieldOffset(0)] public Vector3 position;
+            [FieldOffset(24)] public Vector2 textureCoords;
+            [FieldOffset(0)] public Vector3 m_pos;
 
             public static readonly int SizeInBytes = 32;
         }
@@ -206,6 +248,7 @@ namespace Arction.RenderingEngine9
         public Vector3 Position;
         public Vector3 Normal;
         public Vector2 UV;
+        public Vector3 m_pos { get { return Position; } }
 
         public static readonly int SizeInBytes = Marshal.SizeOf(typeof(DrawVertex3DTextured));
     }
@@ -218,6 +261,43 @@ namespace Arction.RenderingEngine9
     {
         public Vector3 Position;
         public Vector3 Normal;
+    }
+
+    /// <summary>
+    /// Pre-transformed textured vertex of the bitmap fills: position (X, Y, Z, and A for the RHW), color D and
+    /// texture coordinate U, V (28 bytes, PositionRhw | Diffuse | Texture1).
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct TexturedVertex
+    {
+        public float X;
+        public float Y;
+        public float Z;
+        public float A;
+        public int D;
+        public float U;
+        public float V;
+
+        public TexturedVertex(float x, float y, float z, float rhw, int color, float u, float v)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+            A = rhw;
+            D = color;
+            U = u;
+            V = v;
+        }
+    }
+
+    /// <summary>
+    /// Vertex of the paletted 3D line strips and filled triangles: position and the value the palette colors.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct Vertex3DPositionPaletted
+    {
+        public Vector3 Position;
+        public float Value;
     }
 
     /// <summary>
@@ -353,6 +433,8 @@ namespace Arction.RenderingEngine9
         public int Color;
         public Vector2 TextureCoordinate;
 
+        public static readonly int StrideSize = 36;
+
         public static readonly VertexElement[] Elements = new VertexElement[]
         {
             new VertexElement(0, 0, DeclarationType.Float3, DeclarationMethod.Default, DeclarationUsage.Position, 0),
@@ -370,6 +452,8 @@ namespace Arction.RenderingEngine9
         public Vector3 Position;
         public Vector3 Next;
         public int Color;
+
+        public static readonly int StrideSize = 28;
 
         public static readonly VertexElement[] Elements = new VertexElement[]
         {
@@ -395,5 +479,34 @@ namespace Arction.RenderingEngine9
             new VertexElement(0, 20, DeclarationType.Float2, DeclarationMethod.Default, DeclarationUsage.TextureCoordinate, 0),
             VertexElement.VertexDeclarationEnd
         };
+    }
+
+    /// <summary>
+    /// Two corners of a quad point shape of the other build (its draw data keeps them for the transform).
+    /// </summary>
+    internal struct QuadCorners
+    {
+        public Vector3 m_pntTopLeft;
+        public Vector3 m_pntBottomRight;
+    }
+
+    /// <summary>
+    /// Wedge point of the other build's 3D pie transform: X is the projected position, Y and Z the coordinates it
+    /// turns.
+    /// </summary>
+    internal struct WedgeCoord
+    {
+        public Vector4 X;
+        public float Y;
+        public float Z;
+    }
+
+    /// <summary>
+    /// One visible segment of a cursor outline at a cursor's center: its two ends in screen pixels.
+    /// </summary>
+    internal struct CursorQuadVertex
+    {
+        public Vector2 Start;
+        public Vector2 End;
     }
 }
