@@ -17,6 +17,9 @@ namespace Arction.RenderingEngine
 		#region Private
 
 		protected static int m_iCoreCount = Environment.ProcessorCount;
+
+		/// <summary>Bytes of a pixel in the BGRA_Un format (8 bits per channel).</summary>
+		public const int BytesPerPixelBGRA_Un = 4;
 		/// <summary>
 		/// Item count threshold used to decide when a parallel loop is worth using.
 		/// </summary>
@@ -111,7 +114,11 @@ namespace Arction.RenderingEngine
 			NotSet = 0,
 			Enabled,
 			Disabled,
+			/// <summary>Quincunx anti-aliasing in use.</summary>
+			QLAA,
 			ENABLED = Enabled,
+			EXCLUDING = Enabled,
+			INCLUDING = Disabled,
 			Uninitialized = NotSet
 		}
 

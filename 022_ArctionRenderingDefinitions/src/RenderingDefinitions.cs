@@ -2087,6 +2087,11 @@ namespace Arction.RenderingDefinitions
 			return new PointFloat(p1.X - p2.X, p1.Y - p2.Y);
 		}
 
+		public static PointFloat operator /(PointFloat p, float divisor)
+		{
+			return new PointFloat(p.X / divisor, p.Y / divisor);
+		}
+
 		public static bool operator ==(PointFloat p1, PointFloat p2)
 		{
 			return p1.X == p2.X && p1.Y == p2.Y;
@@ -2148,6 +2153,8 @@ namespace Arction.RenderingDefinitions
 		public float Y;
 		public float Z;
 		public int Index;
+
+		public global::SharpDX.Vector3 Position => new global::SharpDX.Vector3(X, Y, Z);
 	}
 
 	/// <summary>
@@ -2478,25 +2485,25 @@ namespace Arction.RenderingDefinitions
 	}
 
 	/// <summary>
-	/// Point shape.
+	/// Point shape. The engines draw the shapes of values 0 to 6 (the props) as lines and the others as triangles.
 	/// </summary>
 	[Description("Point shape.")]
 	public enum Shape
 	{
 		[Description("Rectangle.")]
-		Rectangle = 0,
+		Rectangle = 34,
 		[Description("Circle.")]
-		Circle = 1,
+		Circle = 35,
 		[Description("Triangle.")]
-		Triangle = 2,
+		Triangle = 36,
 		[Description("Cross.")]
-		Cross = 3,
+		Cross = 37,
 		[Description("Cross aim.")]
-		CrossAim = 4,
+		CrossAim = 38,
 		[Description("Bitmap.")]
-		Bitmap = 5,
+		Bitmap = 39,
 		[Description("Flag.")]
-		Flag = 6,
+		Flag = 46,
 		[Description("Flag with a lightning on it.")]
 		FlagLightning = 7,
 		[Description("Hollow marker, basic.")]
@@ -2534,19 +2541,19 @@ namespace Arction.RenderingDefinitions
 		VerticalScrollBar = 31,
 		circle = 32,
 		cross = 33,
-		hPropGapLowerLeft = 34,
-		hPropGapLowerRight = 35,
-		hPropGapUpperLeft = 36,
-		hPropGapUpperRight = 37,
-		hProps = 38,
-		hPropsGapCenter = 39,
+		hPropGapLowerLeft = 6,
+		hPropGapLowerRight = 5,
+		hPropGapUpperLeft = 3,
+		hPropGapUpperRight = 4,
+		hProps = 0,
+		hPropsGapCenter = 1,
 		rectangle = 40,
 		star = 41,
 		textureRectangle = 42,
 		topleftFlag = 43,
 		toprightFlag = 44,
 		triangle = 45,
-		vProps = 46,
+		vProps = 2,
 		ArrowNull = 47,
 		EllipseVertical = 48,
 		FlagDown = 49,
