@@ -25,3 +25,8 @@ internal static class StringTableRE
 {
     internal static readonly string tableInternalErrorInD11 = null;
 }
+
+internal static class dsusk
+{
+    internal static string ayblu(int id) => null;
+}

@@ -1,5 +1,5 @@
 // Some files of the engine call its readable classes by other names: tgkww is DrawData11; tgkya, TextureUV11,
-// TextureUVData, TextureUVItem and _RE_TextureUV are Texture11, the engine's texture in its texture container (tgkxa
+// TextureUVData, TextureUVItem, _RE_TextureUV and TextureUV are Texture11, the engine's texture in its texture container (tgkxa
 // and gwuih: RenderingEngine11_Extension.2.cs). Each name is the same class; the obfuscated member
 // names below are the readable members they stand for (fields in declaration order, by reference).
 global using tgkww = DrawData11;
@@ -8,6 +8,7 @@ global using TextureUV11 = Texture11;
 global using TextureUVData = Texture11;
 global using TextureUVItem = Texture11;
 global using _RE_TextureUV = Texture11;
+global using TextureUV = Texture11;
 global using GpuBuffer11 = Arction.RenderingEngine11.GpuBuffer;
 
 using Arction.RenderingDefinitions;
@@ -70,4 +71,16 @@ internal partial class Texture11
     internal ref SharpDX.Direct3D11.Texture2D wfavo => ref texture;
     internal ref SharpDX.Direct3D11.Texture2D _Texture => ref texture;
     internal bool glcxe => ownsReference;
+}
+
+internal partial class Texture11
+{
+    internal ref SharpDX.Direct3D11.Texture2D _2Dtex => ref texture;
+    internal ref SharpDX.Direct3D11.Texture2D mwjol => ref texture;
+    internal ref SharpDX.Direct3D11.Texture2D m_texture => ref texture;
+    /// <summary>Texture-coordinate multiplier the shaders apply (1: none).</summary>
+    internal ref float m_fMultiply => ref scaleFactor;
+    /// <summary>Opacity of the texture, 0..1 (the alpha level it was created with).</summary>
+    internal float m_fAlpha = 1f;
+    internal void ReleaseResources(bool disposing) => ReleaseTexture(disposing);
 }

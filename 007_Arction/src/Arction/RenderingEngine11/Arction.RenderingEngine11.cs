@@ -1203,7 +1203,7 @@ namespace Arction.RenderingEngine11
                 // are uploaded again before drawing.
                 this.kmkiv.VertexDataDirty = true;
             }
-            base.DrawWithDrawData(this.kmkiv);
+            DrawWithDrawData(this.kmkiv);
         }
 
         /// <summary>

@@ -332,6 +332,10 @@ namespace Arction.RenderingEngine11
             }
         }
 
+        internal Arction.RenderingDefinitions.BufferStatistics BufferStatsForFrame => FrameStatistics;
+        internal Arction.RenderingDefinitions.BufferStatistics BufferStatsTotal => Statistics;
+        internal Arction.RenderingDefinitions.BufferCountStats GetBufferPoolStatusStrPublic(long oldFrameCount) => GetBufferCountStats(oldFrameCount);
+
         /// <summary>
         /// Gets the buffers count statistics.
         /// </summary>

@@ -244,12 +244,15 @@ namespace Arction.RenderingEngine11
         public int Color;
     }
 
-    /// <summary>3D triangle vertex: position and ARGB color.</summary>
+    /// <summary>3D triangle vertex: position, ARGB color and normal (28 bytes).</summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct TriData3D
+    internal struct TriData3D : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => Pos;
+        public Vector3 whvqb { get => Normal; set => Normal = value; }
         public Vector3 Pos;
         public int Color;
+        public Vector3 Normal;
     }
 
     /// <summary>Line triangle vertex: position and the index of the line point it belongs to.</summary>
@@ -271,16 +274,20 @@ namespace Arction.RenderingEngine11
 
     /// <summary>Surface vertex: position and normal.</summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct VertexBuffer
+    internal struct VertexBuffer : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => Position;
+        public Vector3 whvqb { get => Normal; set => Normal = value; }
         public Vector3 Position;
         public Vector3 Normal;
     }
 
     /// <summary>Surface vertex: position, normal and ARGB color.</summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct VertexBufferExtended
+    internal struct VertexBufferExtended : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => Position;
+        public Vector3 whvqb { get => Normal; set => Normal = value; }
         public Vector3 Position;
         public Vector3 Normal;
         public int Color;
@@ -318,6 +325,7 @@ namespace Arction.RenderingEngine11
         internal int m_iSizeOfBuffer;
         internal int m_iStride;
         internal bool m_isInitialized;
+        internal ref int VertexSize => ref m_iStride;
 
         public void Dispose()
         {
@@ -354,6 +362,7 @@ namespace Arction.RenderingEngine11
     internal class DrawData4ArctionMesh : DrawData11
     {
         internal PrimitiveTopology m_primitiveTopology;
+        internal new uint[] m_indices;
         internal MeshVertex[] m_verticesPosition;
         internal VertexPositionNormal[] m_verticesPositionNormal;
         internal VertexPositionNormal[] m_verticesPositionNormalNonTextured;

@@ -187,6 +187,19 @@ namespace Arction.RenderingEngine11
         internal static ShaderMacro[] ToShaderMacros(int[] flags) => new ShaderMacro[0];
     }
 
+    /// <summary>
+    /// Prepares a shader's source text for the compiler. The shader sources, and the form they are stored in, are not
+    /// part of the source: the text is passed on as it was read (nothing is decoded).
+    /// </summary>
+    internal sealed class ShaderSourceProcessor : IDisposable
+    {
+        internal string Process(string source) => source;
+
+        public void Dispose()
+        {
+        }
+    }
+
     public partial class RenderingEngine11
     {
         /// <summary>The depth-stencil functions under their obfuscated names.</summary>

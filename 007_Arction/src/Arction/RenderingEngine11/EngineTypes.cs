@@ -140,7 +140,7 @@ namespace Arction.RenderingEngine11
     {
         internal SharpDX.DirectWrite.TextLayout m_textLayout;
         internal SharpDX.Direct2D1.Bitmap m_resultBitmap;
-        internal DataStream ImageData;
+        internal DataBuffer ImageData;
         internal bool IsPinned;
         internal uint Visited;
     }

@@ -839,14 +839,14 @@ namespace Arction.RenderingEngine11
                 tdd.VertexStride = 12;
                 tdd.ShaderType = TriDD.ShaderTypes.ColorOnly;
 
-                int iPointCount = centerPoints.Length;
+                int iCenterCount = centerPoints.Length;
                 // centerPoints was checked as non-empty above, so the else branch is not reached
                 // from this method.
-                if (0 < iPointCount)
+                if (0 < iCenterCount)
                 {
                     tdd.InstanceNodeOffset = centerPoints;
                     tdd.InstanceDataDirty = true;
-                    tdd.m_InstanceDataCount = iPointCount;
+                    tdd.m_InstanceDataCount = iCenterCount;
                     tdd.m_InstanceDataStride = 8;
                 }
                 else

@@ -16,7 +16,7 @@ namespace Arction.RenderingEngine11
         {
             // This relies on an implicit conversion from TextureAddress to the Direct3D 11 address
             // mode.
-            SharpDX.Direct3D11.TextureAddressMode ps = value;
+            SharpDX.Direct3D11.TextureAddressMode ps = (SharpDX.Direct3D11.TextureAddressMode)value;
             if (state == Arction.RenderingDefinitions.SamplerState.AddressU)
             {
                 // With no sampler yet, the description starts all zero. That makes the change test
@@ -55,7 +55,7 @@ namespace Arction.RenderingEngine11
                     //Dispose
                     RenderingEngineBase.DisposeItem(ref kmkbx);
                     //Change
-                    d.AddressV = value;
+                    d.AddressV = (SharpDX.Direct3D11.TextureAddressMode)value;
                     if (d.AddressU == 0) d.AddressU = SharpDX.Direct3D11.TextureAddressMode.Clamp;
                     if (d.AddressW == 0) d.AddressW = SharpDX.Direct3D11.TextureAddressMode.Clamp;
                     d.Filter = SharpDX.Direct3D11.Filter.MinMagMipPoint;
@@ -76,7 +76,7 @@ namespace Arction.RenderingEngine11
                     //Dispose
                     RenderingEngineBase.DisposeItem(ref kmkbx);
                     //Change
-                    d.AddressW = value;
+                    d.AddressW = (SharpDX.Direct3D11.TextureAddressMode)value;
                     if (d.AddressU == 0) d.AddressU = SharpDX.Direct3D11.TextureAddressMode.Clamp;
                     if (d.AddressV == 0) d.AddressV = SharpDX.Direct3D11.TextureAddressMode.Clamp;
                     d.Filter = SharpDX.Direct3D11.Filter.MinMagMipPoint;

@@ -706,7 +706,7 @@ namespace Arction.RenderingEngine11
 
                 vertex[pos].X = x;
                 vertex[pos].Y = y;
-                vertex[pos].Col = posIsBkg[i] ? colorMain : s_colorTransparent;
+                vertex[pos].Col = posIsBkg[i] ? colorMain : c_nTransparentColor;
                 pos++;
             }
             return vertex;

@@ -300,7 +300,7 @@ namespace Arction.RenderingEngine11
     /// <summary>
     /// Draw data holding float data that is split into blocks.
     /// </summary>
-    public class DrawDataFloatArray : DrawData
+    public partial class DrawDataFloatArray : DrawData
     {
         /// <summary>
         /// The GPU buffer for the data; it is released in Dispose.
@@ -426,6 +426,8 @@ namespace Arction.RenderingEngine11
             {
                 RenderingEngineBase.DisposeItem(ref m_buffer);
             }
+            if (disposing)
+                RenderingEngineBase.DisposeItem(ref m_vertexBuffer);
 
             // References are cleared even on the finalizer path so the data can be collected.
             m_buffer = null;

@@ -448,7 +448,7 @@ namespace Arction.RenderingEngine11
             }
             else
             {
-                base.DrawWithDrawData(mesh);
+                DrawWithDrawData(mesh as DrawData);
             }
             return;
         }

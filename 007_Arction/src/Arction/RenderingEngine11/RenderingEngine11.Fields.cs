@@ -20,12 +20,24 @@ namespace Arction.RenderingEngine11
         internal ref global::SharpDX.Direct3D11.Device m_d3dDevice => ref m_device;
         internal ref global::SharpDX.Direct3D11.Device m_device11 => ref m_device;
         internal ref global::SharpDX.Direct3D11.Device nfsqc => ref m_device;
+        internal ref global::SharpDX.Direct3D11.Device d3dDevice => ref m_device;
+        internal ref global::SharpDX.Direct3D11.Device wmqga => ref m_device;
         internal ref global::SharpDX.Direct3D11.DeviceContext kmkbn => ref m_deviceContext;
         internal ref global::SharpDX.Direct3D11.DeviceContext m_pDeviceContext => ref m_deviceContext;
         internal ref global::SharpDX.Direct3D11.DeviceContext m_pD3D11DeviceContext => ref m_deviceContext;
         internal ref global::SharpDX.Direct3D11.DeviceContext m_context11Main => ref m_deviceContext;
         internal ref global::SharpDX.Direct3D11.DeviceContext m_immediateContext => ref m_deviceContext;
         internal ref global::SharpDX.Direct3D11.DeviceContext nfspa => ref m_deviceContext;
+        internal ref global::SharpDX.Direct3D11.DeviceContext d3dDeviceContext => ref m_deviceContext;
+        internal ref global::SharpDX.Direct3D11.DeviceContext wmqey => ref m_deviceContext;
+
+        /// <summary>The shaders an effect selected for its next draw (bound and active), under its names.</summary>
+        internal global::SharpDX.Direct3D11.VertexShader BoundVertexShader, ActiveVertexShader;
+        internal global::SharpDX.Direct3D11.PixelShader BoundPixelShader, ActivePixelShader;
+        internal ref global::SharpDX.Direct3D11.VertexShader wmqht => ref BoundVertexShader;
+        internal ref global::SharpDX.Direct3D11.VertexShader wmqhm => ref ActiveVertexShader;
+        internal ref global::SharpDX.Direct3D11.PixelShader wmqig => ref BoundPixelShader;
+        internal ref global::SharpDX.Direct3D11.PixelShader wmqid => ref ActivePixelShader;
 
         internal int MIN_VERTEX_COUNT;
         internal bool kmkay;
@@ -107,10 +119,10 @@ namespace Arction.RenderingEngine11
         internal global::System.Collections.Generic.Dictionary<tgkwv, tgkxz> kmklc;
         internal global::System.Threading.SpinLock kmkld;
         internal int kmkle;
-        internal global::SharpDX.Direct2D1.Factory kmklm;
-        internal global::SharpDX.DirectWrite.Factory kmkln;
+        internal ref global::SharpDX.Direct2D1.Factory kmklm => ref m_factory2D;
+        internal ref global::SharpDX.DirectWrite.Factory kmkln => ref m_factoryDirectWrite;
         internal global::SharpDX.Direct2D1.RenderTargetProperties kmklo;
-        internal global::SharpDX.Direct2D1.RenderTarget kmklp;
+        internal ref global::SharpDX.Direct2D1.RenderTarget kmklp => ref m_renderTarget2D;
         internal bool kmklq;
         internal bool kmkls;
         internal bool kmklt;
@@ -168,7 +180,7 @@ namespace Arction.RenderingEngine11
         internal global::SharpDX.Direct3D.PrimitiveTopology m_d3dImmediatePrimitiveTopology;
         internal global::SharpDX.Direct3D11.DepthStencilState m_depthStencilStateDrawStencil;
         internal global::SharpDX.Direct3D11.DepthStencilState m_depthStencilStateOld;
-        internal global::SharpDX.DirectWrite.Factory m_directWriteFactory;
+        internal ref global::SharpDX.DirectWrite.Factory m_directWriteFactory => ref m_factoryDirectWrite;
         internal float m_fAddHalfLineWidth;
         internal float m_fLinestripPatternScale;
         internal global::Arction.RenderingDefinitions.PointFloat m_fTextureOffset;
@@ -326,7 +338,7 @@ namespace Arction.RenderingEngine11
         internal global::SharpDX.Direct3D11.InputLayout kmkhe;
         internal global::SharpDX.Direct3D11.DepthStencilView kmkhi;
         internal int kmkht;
-        internal global::SharpDX.Vector3 kmkhv;
+        internal global::SharpDX.Matrix kmkhv;
         internal int kmkik;
         internal int kmkil;
         internal object kmkjc;
@@ -380,10 +392,10 @@ namespace Arction.RenderingEngine11
         internal global::SharpDX.Direct2D1.SolidColorBrush m_textBackgroundBrush;
         internal global::SharpDX.Direct3D11.BlendState m_textBlendState;
         internal global::SharpDX.Direct2D1.SolidColorBrush m_textBrush;
-        internal global::System.Collections.Generic.Dictionary<global::Arction.RenderingDefinitions.SharedFont, global::SharpDX.DirectWrite.TextFormat> m_textFormats;
+        internal ref global::System.Collections.Generic.Dictionary<global::Arction.RenderingDefinitions.SharedFont, global::SharpDX.DirectWrite.TextFormat> m_textFormats => ref kmklb;
         internal int m_textFormatsLockTimeout = 100;
         internal TextRenderMode m_textRenderMode;
-        internal global::SharpDX.Direct2D1.RenderTarget m_textRenderTarget;
+        internal ref global::SharpDX.Direct2D1.RenderTarget m_textRenderTarget => ref m_renderTarget2D;
         internal bool m_textRenderingEnabled = true;
         internal global::SharpDX.Direct3D11.Texture2D m_textureDepthBuffer;
         internal global::SharpDX.Direct3D11.Texture2D m_textureStencil;

@@ -43,8 +43,10 @@ namespace Arction.RenderingEngine11
 
     /// <summary>3D colored point.</summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct VCColoredPoint
+    internal struct VCColoredPoint : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => m_coord;
+        public Vector3 whvqb { get => m_normal; set => m_normal = value; }
         public Vector3 m_coord;
         public int m_iColor;
         public Vector3 m_normal;
@@ -113,8 +115,10 @@ namespace Arction.RenderingEngine11
 
     /// <summary>3D position, normal and ARGB color (28 bytes).</summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct DXVertex3D
+    internal struct DXVertex3D : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => Vertex;
+        public Vector3 whvqb { get => Normal; set => Normal = value; }
         public Vector3 Vertex;
         public Vector3 Normal;
         public int Color;
@@ -152,12 +156,15 @@ namespace Arction.RenderingEngine11
 
     /// <summary>3D position and ARGB color.</summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct ColoredVertex3D
+    internal struct ColoredVertex3D : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => new Vector3(X, Y, Z);
+        public Vector3 whvqb { get => Normal; set => Normal = value; }
         public float X;
         public float Y;
         public float Z;
         public int Color;
+        public Vector3 Normal;
 
         public ColoredVertex3D(float x, float y, float z, ref int color)
         {
@@ -165,6 +172,7 @@ namespace Arction.RenderingEngine11
             Y = y;
             Z = z;
             Color = color;
+            Normal = Vector3.Zero;
         }
     }
 
@@ -193,11 +201,15 @@ namespace Arction.RenderingEngine11
     }
 
     [StructLayout(LayoutKind.Sequential)]
-    internal struct PositionColorVertex
+    internal struct PositionColorVertex : Arction.RenderingEngine.RenderingEngineBase.IXYColorContainer
     {
         public float X;
         public float Y;
         public int Color;
+
+        float Arction.RenderingEngine.RenderingEngineBase.IXYColorContainer.X { get => X; set => X = value; }
+        float Arction.RenderingEngine.RenderingEngineBase.IXYColorContainer.Y { get => Y; set => Y = value; }
+        int Arction.RenderingEngine.RenderingEngineBase.IXYColorContainer.Color { get => Color; set => Color = value; }
     }
 
     /// <summary>Cursor vertex: 2D position and ARGB color.</summary>
@@ -240,8 +252,10 @@ namespace Arction.RenderingEngine11
 
     /// <summary>Position, ARGB color and normal.</summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct VPos1UI1Nor3
+    internal struct VPos1UI1Nor3 : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => pos;
+        public Vector3 whvqb { get => nor; set => nor = value; }
         public Vector3 pos;
         public int diff;
         public Vector3 nor;
@@ -274,8 +288,10 @@ namespace Arction.RenderingEngine11
     }
 
     [StructLayout(LayoutKind.Sequential)]
-    internal struct VertexPositionNormalTextured
+    internal struct VertexPositionNormalTextured : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => Position;
+        public Vector3 whvqb { get => Normal; set => Normal = value; }
         public Vector3 Position;
         public Vector3 Normal;
         public Vector2 TextureCoordinate;
@@ -297,8 +313,9 @@ namespace Arction.RenderingEngine11
     }
 
     [StructLayout(LayoutKind.Sequential)]
-    internal struct MeshVertex
+    internal struct MeshVertex : tgkxo
     {
+        public Vector3 qfoyr => Position;
         public Vector3 Position;
     }
 
@@ -326,8 +343,10 @@ namespace Arction.RenderingEngine11
 
     /// <summary>Position, normal and ARGB color.</summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct VertexTypePositionNormalColor
+    internal struct VertexTypePositionNormalColor : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => Position;
+        public Vector3 whvqb { get => Norm; set => Norm = value; }
         public Vector3 Position;
         public Vector3 Norm;
         public int Color;
@@ -344,8 +363,10 @@ namespace Arction.RenderingEngine11
 
     /// <summary>Position, normal, ARGB color and texture coordinates.</summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct VertexTypePositionColorNormalColorTexture
+    internal struct VertexTypePositionColorNormalColorTexture : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => Position;
+        public Vector3 whvqb { get => Norm; set => Norm = value; }
         public Vector3 Position;
         public Vector3 Norm;
         public int Color;
