@@ -92,6 +92,7 @@ internal partial class DrawData11
     internal ref Buffer IndexBuffer => ref m_buffer0;
     internal ref int m_indexCount => ref m_parameterA;
     internal ref int m_textureID => ref m_textureSlot;
+    internal ref int TextureIndex => ref m_textureSlot;
 
     internal DataFormat Format;
     internal DrawFlags PerDrawFlags;
@@ -123,6 +124,22 @@ internal partial class DrawData11
     internal ColoredVertex3D[] VertexData3D;
     internal ColorFillData[] ColorFillData;
     internal VSConstantBuffer[] VSSetConstantBuffer;
+    /// <summary>The rectangle that bounds the 2D vertices (DoCalculateBoundsProxy).</summary>
+    internal RectangleRD Bounds;
+
+    /// <summary>
+    /// What the engine draws of this draw data: the vertex array it holds (the first one set), its topology, its index
+    /// array and its per-instance offsets (null where it has none). Each kind of draw data answers with its own arrays.
+    /// </summary>
+    internal virtual void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+    {
+        vertices = (Array)Data ?? m_vertices ?? (Array)ColorVertices ?? NormalVertices ?? (Array)HairLineVertices ?? LineVertices
+            ?? (Array)SegmentVertices ?? ThickLineVertices ?? (Array)PointVertices ?? PrimitiveVertices ?? (Array)m_verticesFloat ?? aXandY
+            ?? (Array)aPosAndColor ?? positionedPoints ?? (Array)positioned3DPoints ?? VertexData ?? (Array)VertexData3D ?? ColorFillData;
+        topology = m_topology;
+        indices = (Array)m_uintIndices ?? (Array)m_indices ?? IndexData;
+        instances = null;
+    }
 
     /// <summary>Indexes the vertices in order (one index per vertex of positionedPoints or ColorFillData).</summary>
     internal void GenerateIndexBuffer()
@@ -137,8 +154,12 @@ internal partial class DrawData11
 
 namespace Arction.RenderingEngine11
 {
-    /// <summary>A vertex of a 3D bar shape's gradient fill.</summary>
+    /// <summary>A vertex of a 3D bar shape's gradient fill: position and ARGB color.</summary>
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
     internal struct ColorFillData
     {
+        public float X;
+        public float Y;
+        public int Color;
     }
 }

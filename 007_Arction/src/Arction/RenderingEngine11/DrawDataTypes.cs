@@ -44,6 +44,13 @@ namespace Arction.RenderingEngine11
         {
             RenderingEngine = re;
         }
+
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)m_Vertices ?? (Array)m_Vertices0 ?? (Array)ColorVertices ?? (Array)Positions ?? (Array)Vertices ?? (Array)ValueVertices ?? (Array)TexturedVertices ?? vertices;
+            topology = PrimitiveTypeEx;
+        }
     }
 
     internal class DrawDataD3D11 : DrawData11
@@ -91,6 +98,15 @@ namespace Arction.RenderingEngine11
         {
         }
 
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)m_pVertexColors3D ?? (Array)m_textureUVs3D ?? (Array)m_pTexturedPoints3D ?? (Array)m_pColoredPoints2D ?? (Array)m_pTexturedPoints2D ?? (Array)m_vertices ?? (Array)m_pVertices ?? (Array)m_pPoints3D ?? vertices;
+            topology = m_type;
+            indices = (Array)m_pIndices ?? indices;
+            instances = m_bIsThickPoint ? null : m_coordsW;
+        }
+
         /// <summary>The instance buffer is rebuilt from the vertex arrays at the next draw.</summary>
         internal void InvalidateInstanceData()
         {
@@ -120,6 +136,14 @@ namespace Arction.RenderingEngine11
         internal DrawDataGL11(RenderingEngine11 re) : base(re)
         {
         }
+
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)m_VertexData3D ?? (Array)m_VertexData ?? (Array)m_VertexDataFill ?? vertices;
+            topology = m_primitiveType;
+            instances = InstanceData;
+        }
     }
 
     internal class RenderData11 : DrawData11
@@ -148,6 +172,14 @@ namespace Arction.RenderingEngine11
 
         internal RenderData11(RenderingEngine11 re) : base(re)
         {
+        }
+
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)rdVertexArrayPN ?? (Array)rdVertexArrayPTN ?? (Array)rdVertexArrayPT ?? (Array)rdVertexArrayPC ?? (Array)rdVertexArrayP ?? vertices;
+            topology = rdPrimitiveTopology;
+            indices = (Array)rdIndexArray ?? indices;
         }
 
         /// <summary>Copy with its own vertex and index arrays; GPU data is rebuilt (see DrawData11's copy).</summary>
@@ -196,6 +228,14 @@ namespace Arction.RenderingEngine11
         internal DrawDataLocal(RenderingEngine11 re) : base(re)
         {
         }
+
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)verticesEx ?? (Array)verticesStd ?? (Array)colorVertices ?? (Array)pointPositions ?? vertices;
+            topology = InputTopology;
+            indices = (Array)this.indices ?? indices;
+        }
     }
 
     /// <summary>Triangles of a 2D or 3D shape, drawn with the shader its ShaderType names, optionally instanced.</summary>
@@ -222,6 +262,14 @@ namespace Arction.RenderingEngine11
 
         internal TriDD(RenderingEngine11 re) : base(re)
         {
+        }
+
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)arrTriTextured ?? (Array)arrTri3D ?? (Array)arrTri ?? vertices;
+            topology = dd;
+            instances = InstanceNodeOffset;
         }
     }
 
@@ -377,6 +425,15 @@ namespace Arction.RenderingEngine11
 
         internal DrawData4ArctionMesh(RenderingEngine11 re) : base(re)
         {
+        }
+
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)m_verticesPositionNormalTextured ?? (Array)m_verticesPositionNormal ?? (Array)m_verticesPositionNormalNonTextured
+                ?? (Array)m_verticesPositionTextured ?? (Array)m_verticesPosition ?? vertices;
+            topology = m_primitiveTopology;
+            indices = (Array)m_indices ?? indices;
         }
     }
 

@@ -265,6 +265,26 @@ namespace Arction.RenderingEngine11
     /// <summary>Frames per second of the engine. The code that counts the frames is not in the source: none are counted.</summary>
     internal sealed class FpsCounter
     {
-        internal double GetFps() => 0;
+        private readonly System.Diagnostics.Stopwatch m_watch = System.Diagnostics.Stopwatch.StartNew();
+        private int m_frames;
+        private double m_fps;
+
+        /// <summary>A frame was drawn: the rate is the frames of the last full second (or longer).</summary>
+        internal void Frame()
+        {
+            m_frames++;
+            double seconds = m_watch.Elapsed.TotalSeconds;
+            if (seconds >= 1)
+            {
+                m_fps = m_frames / seconds;
+                m_frames = 0;
+                m_watch.Restart();
+            }
+        }
+
+        internal double GetFps() => m_fps;
+
+        /// <summary>The frame rate, under the name the volume sampling reads it by.</summary>
+        internal float IVT4D_FINE => (float)m_fps;
     }
 }

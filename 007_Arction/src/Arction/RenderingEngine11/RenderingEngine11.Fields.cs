@@ -1,6 +1,7 @@
 // Fields of the engine that its files use and no file declares, typed from their uses. The files name the device and its
 // immediate context in several ways (readable names of several builds and obfuscated ones): each of those names is the
-// one device (m_device) or context (m_deviceContext) declared in RenderingEngine11.cs.
+// one device (m_device) or context (m_deviceContext) declared in RenderingEngine11.cs; so are the names of the render target
+// (kmkcr, its view kmkbo), the depth-stencil texture and view, the swap chain, and the Direct2D/DirectWrite objects.
 namespace Arction.RenderingEngine11
 {
     public partial class RenderingEngine11
@@ -68,7 +69,7 @@ namespace Arction.RenderingEngine11
         internal bool kmkds;
         internal bool kmkdt;
         internal global::SharpDX.Direct3D11.PixelShader[] kmkep;
-        internal global::SharpDX.Direct3D11.Texture2D kmkhh;
+        internal ref global::SharpDX.Direct3D11.Texture2D kmkhh => ref m_texture2DDepthStencil;
         internal Effect11 kmkhj;
         internal CompiledEffect11 kmkhk;
         internal CompiledEffect11 kmkhl;
@@ -98,6 +99,8 @@ namespace Arction.RenderingEngine11
         internal int kmkir;
         internal global::Texture11 kmkiu;
         internal global::DrawData11 kmkiv;
+        /// <summary>Textured quads drawn last by DrawTexture, DrawMapTexture and DrawRotatedTexturedRect (disposed with their texture).</summary>
+        internal global::DrawData11 kmkiw, kmkix, kmkiy;
         internal global::System.Threading.SpinLock kmkja;
         internal tgkwe kmkjb;
         internal bool kmkjf;
@@ -321,7 +324,7 @@ namespace Arction.RenderingEngine11
         internal ClipPlaneVectors kmkcm;
         internal global::System.Collections.Generic.LinkedList<global::System.WeakReference> kmkbm;
         internal global::SharpDX.Direct3D11.RenderTargetView kmkbo;
-        internal global::SharpDX.DXGI.SwapChain kmkbv;
+        internal ref global::SharpDX.DXGI.SwapChain kmkbv => ref m_swapChain;
         internal global::SharpDX.Direct3D11.RasterizerStateDescription kmkcd;
         internal global::SharpDX.DXGI.Format kmkcp;
         internal global::SharpDX.Direct3D11.Texture2D kmkct;
@@ -330,13 +333,13 @@ namespace Arction.RenderingEngine11
         internal global::SharpDX.Direct3D11.RenderTargetView kmkcx;
         internal object kmkdk;
         internal object kmkdl;
-        internal global::Arction.RenderingDefinitions.IntensityRenderingPoint? kmkdu;
+        internal ref FpsCounter kmkdu => ref m_fpsCounter;
         internal global::SharpDX.Direct3D11.VertexShader kmkea;
         internal global::SharpDX.Direct3D11.VertexShader kmkeh;
         internal global::SharpDX.Direct3D11.PixelShader kmkeo;
         internal global::SharpDX.Direct3D11.VertexShader kmkeq;
         internal global::SharpDX.Direct3D11.InputLayout kmkhe;
-        internal global::SharpDX.Direct3D11.DepthStencilView kmkhi;
+        internal ref global::SharpDX.Direct3D11.DepthStencilView kmkhi => ref m_depthStencilView;
         internal int kmkht;
         internal global::SharpDX.Matrix kmkhv;
         internal int kmkik;
@@ -359,16 +362,16 @@ namespace Arction.RenderingEngine11
         internal object m_backgroundLayer, m_axisXMajorLayer, m_axisYMajorLayer, m_gridOverlayMajorLayer, m_axesLayer,
             m_autoScaleGuideLinesLayer, m_coloringLinesLayer, m_fillBetweenLayer;
         internal bool m_bClipTestEnable;
-        internal global::SharpDX.Direct3D11.Texture2D m_backBuffer;
+        internal ref global::SharpDX.Direct3D11.Texture2D m_backBuffer => ref kmkcr;
         internal object m_blankPalette, m_blankPaletteGPU, m_colorTexture, m_writableTexture, m_renderingParams, m_resultView,
             m_sourceView, m_writableTextureView;
         internal global::System.Collections.Generic.Dictionary<TextCacheKey, TextBufferCache> m_cachedTextBuffers;
-        internal global::SharpDX.Direct3D11.Texture2D m_depthStencilTexture;
+        internal ref global::SharpDX.Direct3D11.Texture2D m_depthStencilTexture => ref m_texture2DDepthStencil;
         internal global::System.IDisposable m_device11Factory;
         internal global::SharpDX.Direct3D9.DeviceEx m_device9;
         internal global::System.IDisposable m_device9Factory;
         internal global::System.Collections.Generic.List<global::System.IDisposable> m_drawCallObjects;
-        internal FpsCounter m_fpsCounter;
+        internal FpsCounter m_fpsCounter = new FpsCounter();
         internal bool m_highQualityTextSupported;
         internal global::SharpDX.Direct3D9.Texture m_interopTexture;
         internal global::SharpDX.Direct3D11.Texture2D m_interopStagingTexture;
@@ -379,7 +382,7 @@ namespace Arction.RenderingEngine11
         internal global::SharpDX.Direct3D11.Query m_query11;
         internal global::SharpDX.Direct3D11.RasterizerState m_rasterizeState;
         internal global::System.IntPtr m_renderTargetNativePointerCopyForDebuggingPurposeOnly;
-        internal global::SharpDX.Direct3D11.RenderTargetView m_renderTargetView;
+        internal ref global::SharpDX.Direct3D11.RenderTargetView m_renderTargetView => ref kmkbo;
         internal global::SharpDX.Direct3D11.RenderTargetView m_renderTargetViewOld;
         internal global::SharpDX.Direct3D11.RenderTargetView m_renderTargetViewOld_saturated;
         internal global::SharpDX.Direct3D11.RenderTargetView[] m_renderTargetViews;
@@ -397,7 +400,7 @@ namespace Arction.RenderingEngine11
         internal TextRenderMode m_textRenderMode;
         internal ref global::SharpDX.Direct2D1.RenderTarget m_textRenderTarget => ref m_renderTarget2D;
         internal bool m_textRenderingEnabled = true;
-        internal global::SharpDX.Direct3D11.Texture2D m_textureDepthBuffer;
+        internal ref global::SharpDX.Direct3D11.Texture2D m_textureDepthBuffer => ref m_texture2DDepthStencil;
         internal global::SharpDX.Direct3D11.Texture2D m_textureStencil;
         internal global::SharpDX.Direct3D11.Buffer m_transformationResult;
         internal BufferPool m_underlyingDraw11;
