@@ -44,8 +44,19 @@ namespace Arction.RenderingEngine11
             DrawData dd = kmkiw;
             MakeRectangleTextureDrawData(ref dd, texture, left, left + width, top, top + height, mirrorX, mirrorY);
             kmkiw = (DrawData11)dd;
-            kmkiw.TextureIndex = texture;
+            SetQuadTexture(kmkiw, texture);
             DrawWithDrawData(kmkiw);
+        }
+
+        /// <summary>The quad's texture: it holds a reference to it (the one it held before is given back).</summary>
+        private void SetQuadTexture(DrawData11 dd, int texture)
+        {
+            if (dd.TextureIndex == texture)
+                return;
+            if (dd.TextureIndex >= 0)
+                m_TextureUVContainer.DisposeItem(dd.TextureIndex);
+            dd.TextureIndex = texture;
+            m_TextureUVContainer.AddRef(texture, 1);
         }
 
         /// <summary>Draws a map tile's texture over the rectangle (kept in kmkix); the drawn rectangle goes out.</summary>
@@ -56,7 +67,7 @@ namespace Arction.RenderingEngine11
             DrawData dd = kmkix;
             MakeRectangleTextureDrawData(ref dd, texture, left, left + width, top, top + height, false, false);
             kmkix = (DrawData11)dd;
-            kmkix.TextureIndex = texture;
+            SetQuadTexture(kmkix, texture);
             DrawWithDrawData(kmkix);
             rectCopy = new RectangleRD(left, top, width, height);
             return true;
@@ -78,13 +89,7 @@ namespace Arction.RenderingEngine11
             dd.arrTriTextured = FillRectangleTextured(new PointFloat(center.X, center.Y), size.Width - 2 * borderInset, size.Height - 2 * borderInset, 0, (float)angle, bitmapTintColor.ToArgb());
             dd.dd = PrimitiveTopology.TriangleList;
             dd.ShaderType = TriDD.ShaderTypes.TintChannel1BitmapWithAlpha;
-            if (dd.m_textureSlot != texture)
-            {
-                if (dd.m_textureSlot >= 0)
-                    m_TextureUVContainer.DisposeItem(dd.m_textureSlot);
-                dd.m_textureSlot = texture;
-                m_TextureUVContainer.AddRef(texture, 1);
-            }
+            SetQuadTexture(dd, texture);
             dd.MarkVertexDataDirty();
             kmkiy = dd;
             DrawWithDrawData(dd);
