@@ -1467,8 +1467,8 @@ namespace Arction.RenderingDefinitions
 		LineStrip3DGeometry = 27,
 		Line_Strip_debug = 28,
 		Lines2 = LineStrip3DGeometry,
-		PerPolygon3D = 30,
-		PointData3D = 31,
+		PerPolygon3D = TriangleList,
+		PointData3D = Instances3D,
 		PointFloat3DArray = 32,
 		PointFloatArray = 33,
 		PointTransformed = 34,
@@ -1488,8 +1488,8 @@ namespace Arction.RenderingDefinitions
 		TriangleListIndexed = 48,
 		TriangleSurface = 49,
 		Triangles = TriangleList,
-		Triangles0 = 51,
-		Triangles2 = 52,
+		Triangles0 = TriangleList,
+		Triangles2 = TriangleTextured,
 		VertexIndexDataCountWrong = 53,
 		WireFrame = Line3DGeometry
 	}

@@ -3,6 +3,8 @@
 // - MeshDrawData (3D meshes, lzpRr6jyNv3OYw_1nF.cs) is dyhwa, DrawData3D, DrawData3DObject, DrawDataPrim9_3D and
 //   DrawData3DWith3D (boxes, spheres, cylinders, tori, axes, 3D lines and model meshes); SeriesDrawData (2D lines, areas and
 //   markers) is dyhwb; their base EngineDrawData is DrawDataIndexIntoBuffer, the data an index buffer is filled from.
+//   The files of other builds call MeshDrawData DrawData9, DrawDataD9 and DrawData3D_Internal (DrawDataLogic is
+//   DrawData3DObject), and SeriesDrawData DrawData2D9 and DrawData_Internal.
 // - DxVertexBuffer and DxIndexBuffer are the vertex and index buffers under every name the files construct them
 //   with; BufferInfo is the size record in their Tag.
 // - DxTexture is the texture item of the texture container under every name the files look it up with.
@@ -18,8 +20,18 @@ global using dyhwa = Arction.RenderingEngine9.MeshDrawData;
 global using DrawData3D = Arction.RenderingEngine9.MeshDrawData;
 global using dyhwb = Arction.RenderingEngine9.SeriesDrawData;
 global using DrawData2D = Arction.RenderingEngine9.SeriesDrawData;
+global using HDrawData = Arction.RenderingEngine9.SeriesDrawData;
+global using DrawData3DWithPosNorUv = Arction.RenderingEngine9.DrawVertex3DTextured;
 global using DrawDataType2D = Arction.RenderingEngine9.dyhwc;
 global using PrimitiveType9 = Arction.RenderingEngine9.dyhwc;
+global using AnnotationPrimitiveType = Arction.RenderingEngine9.dyhwc;
+global using PointDataType = Arction.RenderingEngine9.dyhwc;
+global using DrawDataInternal = Arction.RenderingEngine9.SeriesDrawData;
+global using DrawDataD3D9 = Arction.RenderingEngine9.SeriesDrawData;
+global using DrawDataBase3D = Arction.RenderingEngine9.SeriesDrawData;
+global using DrawDataBase3D2 = Arction.RenderingEngine9.MeshDrawData;
+global using ColorVertex2D = Arction.RenderingEngine9.dyhwg;
+global using CustomVertex_NonIndexed = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
 global using DrawDataIndexIntoBuffer = Arction.RenderingEngine9.EngineDrawData;
 global using dyhvx = Arction.RenderingEngine9.DxVertexBuffer;
 global using SD3DVertexBuffer = Arction.RenderingEngine9.DxVertexBuffer;
@@ -46,13 +58,19 @@ global using RenderingOptions = Arction.RenderingEngine9.ParallelSettings;
 global using EngineSettings = Arction.RenderingEngine9.ParallelSettings;
 global using ParallelHelper = Arction.RenderingEngine9.ParallelSettings;
 global using dyhvv = Arction.RenderingEngine9.ParallelSettings;
-global using VertexPositionNormalColor = Arction.RenderingEngine9.dyhwr;
-global using DrawTriangle = Arction.RenderingEngine9.dyhwr;
-global using DrawVertex3D = Arction.RenderingEngine9.dyhwr;
-global using MeshVertex = Arction.RenderingEngine9.dyhwr;
-global using VertexNormal9_3D = Arction.RenderingEngine9.dyhwr;
-global using Vertex9_3D = Arction.RenderingEngine9.dyhwo;
-global using VectorVertex = Arction.RenderingEngine9.dyhwo;
+global using dyhwr = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using dyhwn = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoint;
+global using dyhwo = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
+global using dyhwt = Arction.RenderingEngine9.MeshDrawData.vertexdata3d;
+global using DrawDataPerPoint = Arction.RenderingEngine9.SeriesDrawData;
+global using DrawDataBase = Arction.RenderingEngine9.SeriesDrawData;
+global using VertexPositionNormalColor = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using DrawTriangle = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using DrawVertex3D = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using MeshVertex = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using VertexNormal9_3D = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using Vertex9_3D = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
+global using VectorVertex = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
 global using VertexPosition = Arction.RenderingEngine9.dyhwi;
 global using VerticePosition2 = Arction.RenderingEngine9.dyhwi;
 global using TriangleVertex = Arction.RenderingEngine9.dyhwi;
@@ -61,16 +79,44 @@ global using VerticePosition = Arction.RenderingEngine9.dyhwg;
 global using VertexPositionColor = Arction.RenderingEngine9.dyhwg;
 global using Vertex9D2 = Arction.RenderingEngine9.dyhwg;
 global using custom2 = Arction.RenderingEngine9.dyhwg;
+global using VerticesPT = Arction.RenderingEngine9.dyhwg;
+global using VerticesPC = Arction.RenderingEngine9.dyhwg;
+global using DotVertex = Arction.RenderingEngine9.dyhwg;
 global using VerticePositionColor = Arction.RenderingEngine9.dyhwf;
 global using Vertex_XYZTex1 = dyhxa;
 global using FVF_VtxTex = dyhxa;
-global using TexturedVertex = dyhxa;
 global using VertexXYZWUV = dyhxa;
 global using Vertex9 = Arction.RenderingEngine9.dyhwg;
 global using Vertex_XYZColor2 = Arction.RenderingEngine9.dyhwg;
-global using DrawData3DObject = Arction.RenderingEngine9.MeshDrawData;
-global using DrawDataPrim9_3D = Arction.RenderingEngine9.MeshDrawData;
+global using DrawDataPrim9_3D = Arction.RenderingEngine9.DrawData3DObject;
+global using Direct3DData3D = Arction.RenderingEngine9.MeshDrawData;
+global using SurfaceVertex = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using NonIndexedPointFloat = Arction.RenderingEngine9.MeshDrawData.vertexdata3d;
+global using NonIndexedPointFloat1 = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoint;
+global using NonIndexedTriangleList3D = Arction.RenderingEngine9.dyhwg;
 global using DrawData3DWith3D = Arction.RenderingEngine9.MeshDrawData;
+global using DrawDataTriangle = Arction.RenderingEngine9.MeshDrawData;
+global using DrawTriangleVertexTextured = Arction.RenderingEngine9.MeshDrawData.vertexdata3d;
+global using DrawData9 = Arction.RenderingEngine9.MeshDrawData;
+global using DrawData2D9 = Arction.RenderingEngine9.SeriesDrawData;
+global using Vertices0 = Arction.RenderingEngine9.dyhwg;
+global using Vertices1 = Arction.RenderingEngine9.dyhwi;
+global using Vertices2 = Arction.RenderingEngine9.dyhwf;
+global using Vertices4 = dyhxa;
+global using DrawData_Internal = Arction.RenderingEngine9.SeriesDrawData;
+global using DrawData3D_Internal = Arction.RenderingEngine9.MeshDrawData;
+global using RawVertexD = Arction.RenderingEngine9.dyhwg;
+global using DynamicLine = Arction.RenderingEngine9.dyhwi;
+global using VertexD = Arction.RenderingEngine9.dyhwi;
+global using TextureManaged = Arction.RenderingEngine9.DxTexture;
+global using TextureUV = Arction.RenderingEngine9.DxTexture;
+global using DrawDataD9 = Arction.RenderingEngine9.MeshDrawData;
+global using Vertex3D_D9 = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
+global using DrawDataLogic = Arction.RenderingEngine9.DrawData3DObject;
+global using PointFloat3DColorValue = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoint;
+global using PointFloat3DColored = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
+global using PointRender1V = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+global using PointRenderValue1V = Arction.RenderingEngine9.dyhws;
 
 using System;
 using System.Threading.Tasks;
@@ -153,7 +199,7 @@ namespace Arction.RenderingEngine9
         internal ref dyhwr[] Vertices => ref vertexArray1;
         internal ref dyhwr[] vertices3D => ref vertexArray1;
         internal ref dyhwo[] DrawVectorData => ref vertexArray3;
-        internal ref dyhwo[] vertices => ref vertexArray3;
+        internal ref dyhwr[] vertices => ref vertexArray1;
         internal ref Vector3[] verticesForGeometry => ref vectorArray2;
         internal ref ushort[] Indices16Bit => ref indices16;
         internal ref ushort[] ShortIndices => ref indices16;
@@ -164,6 +210,73 @@ namespace Arction.RenderingEngine9
         internal ref LineAntialias antialias => ref lineAntialias;
         internal ref System.Drawing.Color color => ref lineColor;
         internal ref int patternScale => ref patternFactor;
+
+        // Names of the first draw-data file (RenderingEngine9.5.cs), where DrawData is this class.
+        internal ref DrawDataType3D DrawType => ref dataType;
+        internal ref vertexdata3dPerPolygon[] vertDataPerPolygon => ref vertexArray1;
+        internal ref vertexDataPerPoint[] vertDataPerPoint => ref vertexArray2;
+        internal ref vertexDataPerPoly[] vertPerPoly => ref vertexArray3;
+        internal ref vertexdata3d[] vertData => ref vertexArray4;
+        internal ref vertexdata3d[] TriangleList => ref vertexArray4;
+        internal ref Vector3[] vertVectorData => ref vectorArray1;
+        internal ref Vector3[] postransdata => ref vectorArray3;
+        internal ref Vector3[] vertVector3Data => ref vectorArray4;
+        internal ref Vector2[] vertVector2Data => ref uvArray;
+        internal ref int[] vertColorData => ref intArray;
+        internal ref bool useVertexData => ref flagValue;
+        internal ref DxVertexBuffer VertexBuffer => ref vertexBuffer;
+
+        // Direct3DData3D names (surfaces).
+        internal ref DrawDataType3D type => ref dataType;
+        internal ref dyhwr[] verticesNonIndexed => ref vertexArray1;
+        internal ref dyhwn[] pointFloatData => ref vertexArray2;
+        internal ref dyhwt[] assignedPointFloats => ref vertexArray4;
+        internal ref DxVertexBuffer vb => ref vertexBuffer;
+        internal ref DxIndexBuffer ib => ref indexBuffer;
+        internal ref System.Drawing.Color ColorFill => ref lineColor;
+        internal ref DxIndexBuffer IndexBuffer => ref indexBuffer;
+        internal ref TextureUVBase Texture => ref textureUV;
+
+        // DrawData3D_Internal names (hit test of the surfaces): the surface's kind of vertices (colored, value or
+        // textured) and its vertex buffer.
+        internal ref DxVertexBuffer SurfaceTrisDataVertexBuffer9 => ref vertexBuffer;
+        internal MeshDrawData TriangleColorsVertexBuffer { get { return vertexArray1 != null ? this : null; } }
+        internal MeshDrawData gradientTriangleVertexBuffer9 { get { return vertexArray2 != null ? this : null; } }
+        internal MeshDrawData gradientTriangleVertexBuffer10 { get { return vertexArray4 != null ? this : null; } }
+        internal Array vertexArray { get { return (Array)vertexArray1 ?? (Array)vertexArray2 ?? vertexArray4; } }
+
+        // DrawData9 names (hit tests of engine meshes and pie slices).
+        internal int indexCount { get { return IndexCount; } }
+        internal ref dyhwo[] vertices0 => ref vertexArray3;
+        internal ref dyhwr[] vertices3 => ref vertexArray1;
+        internal ref DrawVertex3DTextured[] vertices6 => ref TwVData;
+
+        // DrawDataD9 names (transform of the 3D point shapes, 3D hairlines): the line vertices are m_points, the
+        // triangle vertices m_real3DPoints; the quad point shapes of the other build are not made by this engine.
+        internal ref dyhwo[] m_points => ref vertexArray3;
+        internal ref dyhwr[] m_real3DPoints => ref vertexArray1;
+        internal int m_iMaxArrayLength { get { return VertexCount; } }
+        internal QuadCorners[] m_pointsInQuads;
+        internal QuadCorners[] m_pointsInQuads2D;
+        internal QuadCorners[] m_pointsIn3DQuads;
+
+        // DrawDataLogic names (surface wireframes, contour lines and waterfalls).
+        internal ref LinePattern m_patternType => ref linePattern;
+        internal ref int m_patternScale => ref patternFactor;
+        internal ref LineAntialias m_patternAntialias => ref lineAntialias;
+        internal ref float m_lineWidth => ref lineWidth;
+        internal ref DrawDataType3D m_drawDataType => ref dataType;
+        internal ref dyhwn[] m_aP_TimeColor => ref vertexArray2;
+        internal ref dyhwo[] m_aPoints => ref vertexArray3;
+        internal ref dyhwr[] m_aPointsPR1V => ref vertexArray1;
+        internal ref dyhws[] m_aPointsPRV1V => ref vertexArray5;
+        internal vertexdata3dTextured[] vertDataTextured;
+        internal vertexdata3dPerPolygon[] vertDataTransparent;
+        // Shader constants of the point shapes.
+        internal float isAutosizedPointShape;
+        internal float hasPointShape;
+        internal float hasTexturedFill;
+
         /// <summary>
         /// Textured triangles of a model mesh with a texture (position, normal and texture coordinate).
         /// </summary>
@@ -234,9 +347,64 @@ namespace Arction.RenderingEngine9
         internal ref dyhwf[] lineVertices5 => ref vertexArray2;
         internal ref dyhwg[] lineVertices3 => ref vertexArray3;
         internal ref SharpDX.Mathematics.Interop.RawVector2[] lineVertices2D => ref points;
-        internal ref dyhxa[] triangleTextures => ref vertexArray4;
+        internal ref TextureUVBase triangleTextures => ref textureUV;
         internal ref float lineWeight => ref lineWidth;
         internal ref int textureID => ref textureId;
+
+        // HDrawData names (points and textured rectangles).
+        internal ref dyhwc m_ePrimitiveType => ref primitiveType;
+        internal ref dyhxa[] m_Vertexes => ref vertexArray4;
+        internal ref dyhwi[] m_Vertexes1 => ref vertexArray1;
+        internal ref dyhwg[] m_Vertexes2 => ref vertexArray3;
+        internal ref int m_iPrimitiveCount => ref textureId;
+        internal ref TextureUVBase m_TextureMap => ref textureUV;
+
+        // DrawDataBase3D names (2D data stored into vertex buffers).
+        internal ref dyhwi[] Vertices2D3D => ref vertexArray1;
+        internal ref DrawDataType DataType => ref type;
+        /// <summary>
+        /// The 2D form the hardware path of the shape makers keeps (X, Y, color and RHW).
+        /// </summary>
+        internal Vertex2D[] Vertices2D;
+        /// <summary>
+        /// Pre-transformed textured vertices with normals stored into a vertex buffer.
+        /// </summary>
+        internal VertexColoredTextureTransformed[] Vertices3D2;
+
+        // DrawDataInternal names (annotations and point shapes).
+        internal ref dyhwc PrimitiveType => ref primitiveType;
+        internal ref dyhwc m_pointDataType => ref primitiveType;
+        internal ref dyhwg[] DefaultVertices => ref vertexArray3;
+        internal ref dyhwg[] m_allDotPointsDataUntransformed => ref vertexArray3;
+        internal ref dyhwi[] ColoredVertices => ref vertexArray1;
+        internal ref dyhwi[] m_allDotPointsData => ref vertexArray1;
+        internal ref dyhxa[] m_allBitmapPointsData => ref vertexArray4;
+        internal ref int m_BmpPointTexture => ref textureId;
+        internal ref TextureUVBase m_BmpPointTV => ref textureUV;
+
+        // DrawData_Internal names (trims before and after an X, highlighted triangles and intensity wireframes): the
+        // untransformed vertices are vertexArray, the pre-transformed ones dynamicLineVertices (as the engine keeps
+        // them with and without swuia), and the pre-transformed value vertices gradientVertexTripletArray.
+        internal ref DrawDataType drawDataType => ref type;
+        internal ref dyhwg[] vertexArray => ref vertexArray3;
+        internal ref dyhwi[] dynamicLineVertices => ref vertexArray1;
+        internal ref dyhwi[] gradientVertexTripletArray => ref vertexArray1;
+        internal ref SharpDX.Mathematics.Interop.RawVector2[] vertices2D => ref points;
+        internal ref int linePatternScale => ref patternFactor;
+
+        // DrawData2D9 names (hit tests of 2D triangles).
+        internal ref dyhwg[] vertices0 => ref vertexArray3;
+        internal ref dyhwi[] vertices1 => ref vertexArray1;
+        internal ref dyhxa[] vertices4 => ref vertexArray4;
+
+        // DrawDataPerPoint names (the 2D point shapes that 3D point shapes are built from).
+        internal ref dyhwi[] vertDataPerPoint => ref vertexArray1;
+        internal ref dyhwf[] colordata => ref vertexArray2;
+        internal ref dyhwg[] postransdata => ref vertexArray3;
+        internal ref dyhxa[] DataPerPolygon => ref vertexArray4;
+        internal ref DrawDataType DrawType => ref type;
+        internal ref TextureUVBase Texture => ref textureUV;
+        internal ref int TextureIndex => ref textureId;
     }
 
     partial class DxVertexBuffer
@@ -268,7 +436,16 @@ namespace Arction.RenderingEngine9
 
     partial class DxTexture
     {
+        /// <summary>
+        /// How many draw data use the texture (the markers that share it).
+        /// </summary>
+        internal int UsageCount;
+        internal void IncreaseUsageCount() { UsageCount++; }
+        internal void DecreaseUsageCount() { UsageCount--; }
+
         internal ref Texture TextureMap => ref m_texture;
+        internal ref Texture TextureRef => ref m_texture;
+        internal ref RenderingEngine9.LRTexDispCB m_RemoveCallback => ref m_disposeCallback;
         internal ref Texture Texture => ref m_texture;
         internal ref Texture m_Texture => ref m_texture;
         internal ref Texture m_texDirect3D9 => ref m_texture;
@@ -277,6 +454,9 @@ namespace Arction.RenderingEngine9
         internal ref Surface ndqea => ref m_surface;
         internal ref Surface m_surfRenderTarget => ref m_surface;
         internal ref Surface m_surfTargetLevel0 => ref m_auxSurface;
+        internal ref Surface Surface => ref m_surface;
+        internal ref Surface TextureSurface => ref m_auxSurface;
+        internal ref Surface ndqeb => ref m_auxSurface;
     }
 
     static partial class ParallelSettings
