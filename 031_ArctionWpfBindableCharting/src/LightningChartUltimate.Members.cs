@@ -15,7 +15,7 @@ namespace Arction.Wpf.BindableCharting
     /// (m_rd) needs a Direct3D device, which these machines lack: without it the device info is left at its
     /// defaults.
     /// </summary>
-    public sealed partial class LightningChartUltimate : ContentControl
+    public sealed partial class LightningChartUltimate : ContentControl, IChartNode
     {
         /// <summary>
         /// How many of each licensed feature the licence grants; all zero without a licence.
@@ -101,6 +101,23 @@ namespace Arction.Wpf.BindableCharting
         public bool IsUsingHardwareRendering()
         {
             return m_rd != null && m_rd.IsUsingHardwareRendering();
+        }
+
+        /// <summary>
+        /// A node of the chart's tree has changed: the chart draws again, once the updates in progress end.
+        /// </summary>
+        public void Decomposition(object sender, object o, uint flags, string text)
+        {
+            if (m_iUpdateCount == 0)
+                InvalidateVisual();
+        }
+
+        /// <summary>
+        /// The setting that decides which hints show has changed: they are shown anew with the next frame.
+        /// </summary>
+        internal void InvalidateHintsVisibility()
+        {
+            InvalidateVisual();
         }
 
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 
-namespace A
+namespace Arction.Wpf.BindableCharting
 {
     class StringTable
     {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 
+using Arction.Wpf.BindableCharting.SeriesPolar;
 using Arction.Wpf.BindableCharting.Annotations;
 
 namespace Arction.Wpf.BindableCharting.Views.ViewPolar

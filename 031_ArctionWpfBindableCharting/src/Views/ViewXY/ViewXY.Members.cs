@@ -13,6 +13,7 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
         internal LightningChartUltimate m_chart;
         internal List<AxisX> m_listXAxes;
         internal List<SeriesXY.PointLineSeries> m_listPointLineSeries;
+        internal Maps.Map m_map;
         internal int m_iMarginLeft;
         internal int m_iMarginTop;
         internal int m_iMarginRight;

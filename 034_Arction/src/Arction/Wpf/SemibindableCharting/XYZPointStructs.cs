@@ -5,7 +5,8 @@ using System.Windows.Media;
 /*
  * Structures to hold 3D plot coordinates 
  */
-namespace Arction.Wpf.SemibindableCharting
+// The bindable flavour keeps SeriesPoint3D in Series3D, beside its point classes.
+namespace Arction.Wpf.BindableCharting.Series3D
 {
 	/// <summary>
 	/// Class contains (X,Y,Z) data point plus size factor to enlarge 3D-marker point size
@@ -130,6 +131,10 @@ namespace Arction.Wpf.SemibindableCharting
 		}
 	}
 
+}
+
+namespace Arction.Wpf.BindableCharting
+{
 	/// <summary>
 	/// Class contains (X,Y,Z) data point
 	/// </summary>

@@ -1,18 +1,14 @@
 using System;
 using System.Reflection.Emit;
-using Arction.Wpf.SemibindableCharting.Helpers;
 using System.Reflection;
 using System.Windows.Markup;
 using System.IO;
 using System.Diagnostics;
 using System.ComponentModel;
-using Arction.Wpf.SemibindableCharting.Axes;
-using Arction.Wpf.SemibindableCharting;
-using Arction.Wpf.SemibindableCharting.Designers;
-using Arction.Wpf.SemibindableCharting.Series;
-using Arction.Wpf.SemibindableCharting.Series.Markers;
+using Arction.Wpf.BindableCharting.Axes;
+using Arction.Wpf.BindableCharting;
 
-namespace Arction.Wpf.SemibindableCharting.TypeConverters
+namespace Arction.Wpf.BindableCharting.TypeConverters
 {
     /// <summary>
     /// A <see cref="GeneralTypeConverter"/> for object.

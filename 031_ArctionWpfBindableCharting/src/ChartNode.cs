@@ -1,0 +1,125 @@
+using System;
+using System.Reflection;
+using System.Windows;
+
+namespace Arction.Wpf.BindableCharting
+{
+    /// <summary>
+    /// Written for this build from its callers (the type is in no part of the tree): a node of the chart's object
+    /// tree. A node knows its owner; a change of a node is passed up the owners to the chart, which draws again.
+    /// </summary>
+    public interface IChartNode
+    {
+        /// <summary>
+        /// A node below this one (sender) has changed; o is the changed object, flags say what changed.
+        /// </summary>
+        void Decomposition(object sender, object o, uint flags, string text);
+    }
+
+    /// <summary>
+    /// Written for this build from its callers (the type is in no part of the tree): the base of the chart's
+    /// bindable objects (a Freezable, so that they can be declared and bound in XAML).
+    /// </summary>
+    [Serializable]
+    public abstract class ChartNode : Freezable, IChartNode, IDisposable
+    {
+        [NonSerialized]
+        internal IChartNode m_owner;
+
+        protected ChartNode()
+        {
+        }
+
+        protected ChartNode(IChartNode owner)
+        {
+            m_owner = owner;
+        }
+
+        /// <summary>
+        /// The chart at the root of the node's owners; null while the node is in no chart.
+        /// </summary>
+        internal LightningChartUltimate RootNode
+        {
+            get
+            {
+                IChartNode node = m_owner;
+                while (node != null)
+                {
+                    if (node is LightningChartUltimate chart)
+                        return chart;
+                    ChartNode chartNode = node as ChartNode;
+                    if (chartNode == null)
+                        return null;
+                    node = chartNode.m_owner;
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The chart that shows this node.
+        /// </summary>
+        internal LightningChartUltimate Chart
+        {
+            get { return RootNode; }
+        }
+
+        /// <summary>
+        /// Passes the change on to the owner, with this node as its sender.
+        /// </summary>
+        public virtual void Decomposition(object sender, object o, uint flags, string text)
+        {
+            if (m_owner != null)
+                m_owner.Decomposition(this, o, flags, text);
+        }
+
+        /// <summary>
+        /// Deserialization restores the fields but not the owners: makes node the owner of every node its fields
+        /// hold, down the tree.
+        /// </summary>
+        internal static void HookAfterDeserialization(ChartNode node)
+        {
+            for (Type type = node.GetType(); type != null && type != typeof(ChartNode); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (field.GetValue(node) is ChartNode child && child != node)
+                    {
+                        child.m_owner = node;
+                        HookAfterDeserialization(child);
+                    }
+                }
+            }
+        }
+
+        protected override Freezable CreateInstanceCore()
+        {
+            return (Freezable)Activator.CreateInstance(GetType(), true);
+        }
+
+        protected override void CloneCore(Freezable sourceFreezable)
+        {
+            base.CloneCore(sourceFreezable);
+            ClonePrivates(sourceFreezable);
+        }
+
+        /// <summary>
+        /// Copies what the dependency properties don't hold; the clone keeps the source's owner.
+        /// </summary>
+        protected virtual void ClonePrivates(Freezable sourceFreezable)
+        {
+            m_owner = ((ChartNode)sourceFreezable).m_owner;
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            m_owner = null;
+        }
+    }
+}
