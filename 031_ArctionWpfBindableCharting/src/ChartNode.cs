@@ -21,7 +21,7 @@ namespace Arction.Wpf.BindableCharting
     /// bindable objects (a Freezable, so that they can be declared and bound in XAML).
     /// </summary>
     [Serializable]
-    public abstract class ChartNode : Freezable, IChartNode, IDisposable
+    public abstract class ChartNode : Freezable, IChartNode, global::A.A, IDisposable
     {
         [NonSerialized]
         internal IChartNode m_owner;
@@ -71,6 +71,82 @@ namespace Arction.Wpf.BindableCharting
         {
             if (m_owner != null)
                 m_owner.Decomposition(this, o, flags, text);
+        }
+
+        /// <summary>
+        /// A node below this one has changed (the other naming of Decomposition).
+        /// </summary>
+        internal virtual void WDC(object sender, object o, uint flags, string text)
+        {
+            Decomposition(sender, o, flags, text);
+        }
+
+        void global::A.A.WDC(object sender, object o, uint flags, string text)
+        {
+            WDC(sender, o, flags, text);
+        }
+
+        /// <summary>
+        /// Makes owner the node's owner; returns whether that changed anything.
+        /// </summary>
+        internal virtual bool XDC(global::A.A owner)
+        {
+            IChartNode newOwner = owner as IChartNode;
+            bool changed = m_owner != newOwner;
+            m_owner = newOwner;
+            return changed;
+        }
+
+        /// <summary>
+        /// Drops what the node keeps for drawing and asks for a frame (fortexMapDataOnly: only the texture map
+        /// data).
+        /// </summary>
+        internal virtual void KEC(bool fortexMapDataOnly = false)
+        {
+            InvalidateParent(0, null);
+        }
+
+        /// <summary>
+        /// The node's owner.
+        /// </summary>
+        internal IChartNode owner
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>
+        /// Tells the owner that this node has changed.
+        /// </summary>
+        internal void InvalidateParent(uint flags, string text)
+        {
+            if (m_owner != null)
+                m_owner.Decomposition(this, this, flags, text);
+        }
+
+        /// <summary>
+        /// A property of this node has changed (flags say what): the owner is told, then after runs.
+        /// </summary>
+        internal void CEC(uint flags, Action after)
+        {
+            InvalidateParent(flags, null);
+            if (after != null)
+                after();
+        }
+
+        /// <summary>
+        /// A property of this node has changed: the owner is told, when there is one.
+        /// </summary>
+        internal void UpdateCurrentStateSafeChange(uint flags)
+        {
+            InvalidateParent(flags, null);
+        }
+
+        /// <summary>
+        /// After deserialization: node's children get their owner back.
+        /// </summary>
+        internal void _SetChangedOnDeserialized(ChartNode node)
+        {
+            HookAfterDeserialization(node);
         }
 
         /// <summary>

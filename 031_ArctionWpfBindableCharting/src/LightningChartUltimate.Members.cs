@@ -15,7 +15,7 @@ namespace Arction.Wpf.BindableCharting
     /// (m_rd) needs a Direct3D device, which these machines lack: without it the device info is left at its
     /// defaults.
     /// </summary>
-    public sealed partial class LightningChartUltimate : ContentControl, IChartNode
+    public sealed partial class LightningChartUltimate : ContentControl, IChartNode, IWeakEventListener, IDisposable
     {
         /// <summary>
         /// How many of each licensed feature the licence grants; all zero without a licence.
@@ -118,6 +118,35 @@ namespace Arction.Wpf.BindableCharting
         internal void InvalidateHintsVisibility()
         {
             InvalidateVisual();
+        }
+
+        /// <summary>
+        /// The chart's weak events (ChartWeakEventManager): a redraw timer's tick, or a switch of the user session
+        /// (which loses the rendering device). Either way the chart draws again.
+        /// </summary>
+        public bool ReceiveWeakEvent(Type managerType, object sender, EventArgs e)
+        {
+            if (managerType != typeof(ChartWeakEventManager))
+                return false;
+            InvalidateVisual();
+            return true;
+        }
+
+        /// <summary>
+        /// Releases the rendering engine and the view.
+        /// </summary>
+        public void Dispose()
+        {
+            if (m_rd != null)
+            {
+                m_rd.Dispose();
+                m_rd = null;
+            }
+            if (m_viewXY != null)
+            {
+                m_viewXY.Dispose();
+                m_viewXY = null;
+            }
         }
 
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)

@@ -47,3 +47,40 @@ namespace Arction.Wpf.BindableCharting
         }
     }
 }
+
+namespace Arction.Wpf.BindableCharting
+{
+    /// <summary>
+    /// Written for this build from its callers (the type is in no part of the tree): the chart's own point of two
+    /// integers.
+    /// </summary>
+    [Serializable]
+    public struct PointInt
+    {
+        public int X;
+        public int Y;
+
+        public PointInt(int x, int y)
+        {
+            X = x;
+            Y = y;
+        }
+    }
+
+    /// <summary>
+    /// Written for this build from its callers (the type is in no part of the tree): the chart's own size of two
+    /// integers.
+    /// </summary>
+    [Serializable]
+    public struct SizeInt
+    {
+        public int Width;
+        public int Height;
+
+        public SizeInt(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+    }
+}

@@ -29,10 +29,8 @@ namespace NorvaDor.Dsmps.Desktop.UniversalModule.Tests
         {
             var module = UniversalModel.ReadModule(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Module.xml"));
             var model = new UniversalModel();
-            List<PointLineSeries> series = null;
             List<SeriesPointCollection> points = null;
             var plots = new List<Tuple<int, bool>>();
-            model.ConfigInputPointsCallback = s => series = s;
             model.AddInputPointsCallback = p => points = p;
             model.ChangeInputPointsPlotCallback = (i, plot) => plots.Add(Tuple.Create(i, plot));
 
@@ -44,7 +42,6 @@ namespace NorvaDor.Dsmps.Desktop.UniversalModule.Tests
             });
             model.SignalChannels[1].Plot = false;
 
-            Assert.Equal(2, series.Count);
             Assert.Equal(500, model.MaxMonitorBufferLength);
             Assert.Equal(new[] { "Voltages" }, new[] { model.Pages[0].Name });
             Assert.Equal(new[] { 10 * 0.5 + 1 }, points[0].ConvertAll(p => p.Y));

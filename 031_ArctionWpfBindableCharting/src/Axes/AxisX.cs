@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+
 namespace Arction.Wpf.BindableCharting.Axes
 {
     /// <summary>
@@ -5,29 +9,39 @@ namespace Arction.Wpf.BindableCharting.Axes
     /// maps values of its range to horizontal coordinates of the view's graph area and back, and scrolls the range
     /// to its ScrollPosition.
     /// </summary>
-    public class AxisX
+    [Serializable]
+    public class AxisX : AxisXYBase
     {
-        internal Views.ViewXY.ViewXY m_view;
-        internal double m_dMinimum = 0;
-        internal double m_dMaximum = 10;
-        internal bool m_bReversed;
         internal double m_dScrollPos;
         // 045 sets no scroll mode and moves its X axis through ScrollPosition alone.
         internal XAxisScrollMode m_enumScrollMode = XAxisScrollMode.Scrolling;
 
+        /// <summary>
+        /// The axis' scale breaks, in value order; the gap of each is left empty in pixels.
+        /// </summary>
+        internal List<ScaleBreak> LL;
+
+        /// <summary>
+        /// The section of the axis (between its scale breaks) being drawn; 0 without scale breaks.
+        /// </summary>
+        [NonSerialized]
+        internal int DL;
+
+        /// <summary>
+        /// The part of the graph area the axis covers, with the values at its ends; null while the axis is laid out
+        /// over the whole graph area.
+        /// </summary>
+        internal AxisArea SegmentArea;
+
+        /// <summary>
+        /// The mapping the axis was last drawn with, and the pixels per value it used; null until it is drawn.
+        /// </summary>
+        internal RenderMapping RenderMapping;
+        internal PixelTransform PixelTransform;
+
         public AxisX(Views.ViewXY.ViewXY view)
+            : base(view)
         {
-            m_view = view;
-        }
-
-        public double Minimum
-        {
-            get { return m_dMinimum; }
-        }
-
-        public double Maximum
-        {
-            get { return m_dMaximum; }
         }
 
         public XAxisScrollMode ScrollMode
@@ -54,12 +68,6 @@ namespace Arction.Wpf.BindableCharting.Axes
             }
         }
 
-        public void SetRange(double minimum, double maximum)
-        {
-            m_dMinimum = minimum;
-            m_dMaximum = maximum;
-        }
-
         /// <summary>
         /// The horizontal coordinate of value in the view's graph area; a reversed axis runs from right to left.
         /// The chart lays its graph area out in device-independent units, so useDIP gives the same coordinate either
@@ -67,11 +75,7 @@ namespace Arction.Wpf.BindableCharting.Axes
         /// </summary>
         public float ValueToCoord(double value, bool useDIP)
         {
-            System.Drawing.Rectangle area = m_view.GraphAreaRect;
-            double fraction = (value - m_dMinimum) / (m_dMaximum - m_dMinimum);
-            if (m_bReversed)
-                fraction = 1 - fraction;
-            return (float)(area.Left + fraction * area.Width);
+            return FRC(value, m_dMinimum, m_dMaximum);
         }
 
         /// <summary>
@@ -79,11 +83,110 @@ namespace Arction.Wpf.BindableCharting.Axes
         /// </summary>
         public void CoordToValue(float coord, out double value, bool useDIP)
         {
-            System.Drawing.Rectangle area = m_view.GraphAreaRect;
+            Rectangle area = m_view.GraphAreaRect;
             double fraction = (coord - area.Left) / (double)area.Width;
             if (m_bReversed)
                 fraction = 1 - fraction;
-            value = m_dMinimum + fraction * (m_dMaximum - m_dMinimum);
+            value = RangeValue(fraction, m_dMinimum, m_dMaximum);
         }
+
+        /// <summary>
+        /// The horizontal coordinate of value.
+        /// </summary>
+        internal float FRC(double value, bool useDIP)
+        {
+            return FRC(value, m_dMinimum, m_dMaximum);
+        }
+
+        /// <summary>
+        /// The horizontal coordinate of value when the axis shows minimum to maximum (a scale-break segment or a
+        /// sweeping page shows a part of the range).
+        /// </summary>
+        internal float FRC(double value, double minimum, double maximum)
+        {
+            Rectangle area = m_view.GraphAreaRect;
+            double fraction = RangeFraction(value, minimum, maximum);
+            if (m_bReversed)
+                fraction = 1 - fraction;
+            return (float)(area.Left + fraction * area.Width);
+        }
+
+        /// <summary>
+        /// The horizontal pixel of value.
+        /// </summary>
+        internal float GetPositionPixelXY(double value, bool useDIP)
+        {
+            return FRC(value, useDIP);
+        }
+
+        /// <summary>
+        /// The value at horizontal pixel x.
+        /// </summary>
+        internal double PixelToValue(int x)
+        {
+            double value;
+            CoordToValue(x, out value, false);
+            return value;
+        }
+
+        internal bool HasScaleBreaks()
+        {
+            return LL != null && LL.Count > 0;
+        }
+
+        /// <summary>
+        /// The axis' area that covers horizontal pixel x, or null when x is outside the graph area.
+        /// </summary>
+        internal AxisArea GetAreaAt(int x, int y)
+        {
+            if (SegmentArea != null)
+                return SegmentArea.Bounds.Left <= x && x <= SegmentArea.Bounds.Right ? SegmentArea : null;
+            Rectangle area = m_view.GraphAreaRect;
+            if (x < area.Left || area.Right < x)
+                return null;
+            return new AxisArea(area, m_dMinimum, m_dMaximum);
+        }
+    }
+
+    /// <summary>
+    /// Written for this build from its callers: a horizontal stretch of the graph area and the values at its ends.
+    /// </summary>
+    internal class AxisArea
+    {
+        internal RectangleF Bounds;
+        internal double ValueMin;
+        internal double ValueMax;
+
+        internal AxisArea(RectangleF bounds, double valueMin, double valueMax)
+        {
+            Bounds = bounds;
+            ValueMin = valueMin;
+            ValueMax = valueMax;
+        }
+    }
+
+    /// <summary>
+    /// Written for this build from its callers: pixels per value of an axis as it was drawn.
+    /// </summary>
+    internal class PixelTransform
+    {
+        internal double Factor;
+    }
+
+    /// <summary>
+    /// Written for this build from its callers: how an axis mapped its values when it was drawn.
+    /// </summary>
+    internal class RenderMapping
+    {
+        internal PixelTransform Transform;
+    }
+
+    /// <summary>
+    /// Written for this build from its callers: a break in an axis' scale, drawn as a gap of m_fGap pixels.
+    /// </summary>
+    [Serializable]
+    public class ScaleBreak
+    {
+        internal float m_fGap;
     }
 }

@@ -14,5 +14,13 @@ namespace Arction.Wpf.BindableCharting.Axes
         /// The range moves so that it ends at the scroll position, keeping its width.
         /// </summary>
         Scrolling,
+        /// <summary>
+        /// The range stays; new data overwrites the old from the left, a gap running ahead of it.
+        /// </summary>
+        Sweeping,
+        /// <summary>
+        /// The range moves when a trigger level is crossed.
+        /// </summary>
+        Triggering,
     }
 }

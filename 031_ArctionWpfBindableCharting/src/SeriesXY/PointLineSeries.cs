@@ -1,12 +1,18 @@
+using System;
+
 namespace Arction.Wpf.BindableCharting.SeriesXY
 {
     /// <summary>
     /// Written for this build from its callers (the type is in no part of the tree): a series of X, Y points
-    /// joined by a line.
+    /// joined by a line. Its points are in m_points (m_pointsType 0), or with error values in m_pointsWithErrors.
     /// </summary>
-    public class PointLineSeries
+    [Serializable]
+    public class PointLineSeries : PointLineSeriesBase
     {
-        private SeriesPointCollection m_points = new SeriesPointCollection();
+        internal SeriesPointCollection m_points = new SeriesPointCollection();
+        internal SeriesErrorPoint[] m_pointsWithErrors = new SeriesErrorPoint[0];
+        internal int m_pointsType;
+        internal bool m_bLineVisible = true;
 
         public SeriesPointCollection Points
         {
@@ -17,12 +23,26 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
         /// <summary>
         /// Whether the line between the points is drawn.
         /// </summary>
-        public bool LineVisible { get; set; } = true;
+        public bool LineVisible
+        {
+            get { return m_bLineVisible; }
+            set { m_bLineVisible = value; }
+        }
+
+        internal override int DJB
+        {
+            get { return m_pointsType == 0 ? m_points.Count : m_pointsWithErrors.Length; }
+        }
+
+        internal override double UGC(int index)
+        {
+            return m_pointsType == 0 ? m_points[index].X : m_pointsWithErrors[index].X;
+        }
 
         /// <summary>
         /// Removes every point.
         /// </summary>
-        public void Clear()
+        public override void Clear()
         {
             m_points.Clear();
         }
@@ -38,5 +58,16 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
                 count++;
             m_points.RemoveRange(0, count);
         }
+    }
+
+    /// <summary>
+    /// Written for this build from its callers (the type is in no part of the tree): a point of a point-line series
+    /// with error values.
+    /// </summary>
+    [Serializable]
+    public struct SeriesErrorPoint
+    {
+        public double X;
+        public double Y;
     }
 }

@@ -1,19 +1,38 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Arction.Wpf.BindableCharting.Axes;
+using Arction.Wpf.BindableCharting.SeriesXY;
 
 namespace Arction.Wpf.BindableCharting.Views.ViewXY
 {
     /// <summary>
     /// Written for this build from its callers (the view's field block, constructor and public collections are in
-    /// no part of the tree): the view's chart, axes, point-line series, margins and graph area.
+    /// no part of the tree): the view's chart, axes, series, margins, graph area and its segments.
     /// </summary>
-    public partial class ViewXY
+    [Serializable]
+    public partial class ViewXY : View2D
     {
         internal LightningChartUltimate m_chart;
         internal List<AxisX> m_listXAxes;
+        internal List<AxisY> m_listYAxes;
         internal List<SeriesXY.PointLineSeries> m_listPointLineSeries;
+        internal List<SampleDataSeries> m_listSampleDataSeries = new List<SampleDataSeries>();
+        internal List<FreeformPointLineSeries> m_listFreeformPointLineSeries = new List<FreeformPointLineSeries>();
+        internal List<HighLowSeries> m_listHighLowSeries = new List<HighLowSeries>();
+        internal List<AreaSeries> m_listAreaSeries = new List<AreaSeries>();
+        internal List<BarSeries> m_listBarSeries = new List<BarSeries>();
+        internal List<StockSeries> m_listStockStickSeries = new List<StockSeries>();
+        internal List<IntensityGridSeries> m_listIntensityGridSeries = new List<IntensityGridSeries>();
+        internal List<IntensityMeshSeries> m_listIntensityMeshSeries = new List<IntensityMeshSeries>();
+        internal List<LineCollection> m_listLineCollections = new List<LineCollection>();
+        internal List<ConstantLine> m_listConstantLineSeries = new List<ConstantLine>();
+        internal List<Band> m_listBands = new List<Band>();
+        internal List<PolygonSeries> m_listPolygonSeries = new List<PolygonSeries>();
         internal Maps.Map m_map;
+        internal AxisLayout m_axisLayout;
+        internal ZoomPanOptions m_zoomPanOptions;
+        internal AutoLabelLocator m_autoLabelLocator;
         internal int m_iMarginLeft;
         internal int m_iMarginTop;
         internal int m_iMarginRight;
@@ -25,13 +44,40 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
         internal Rectangle GraphAreaRect;
 
         /// <summary>
-        /// A view of chart with one X axis and no series.
+        /// The vertical segments of the graph area that the Y axes are drawn in (GetGraphSegmentInfo).
+        /// </summary>
+        internal GraphSegmentInfo GraphSegmentInfo;
+
+        /// <summary>
+        /// The series titles drawn in the frame.
+        /// </summary>
+        [NonSerialized]
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> SeriesTitleDrawItems = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+
+        /// <summary>
+        /// True while a zoom is driven from outside the view (it then leaves the synchronizing to its driver).
+        /// </summary>
+        internal bool VCC;
+
+        /// <summary>
+        /// The axis ranges from before the last zoom.
+        /// </summary>
+        [NonSerialized]
+        internal List<KeyValuePair<AxisXYBase, double[]>> m_listRangesBeforeZoom = new List<KeyValuePair<AxisXYBase, double[]>>();
+
+        /// <summary>
+        /// A view of chart with one X axis, one Y axis and no series.
         /// </summary>
         public ViewXY(LightningChartUltimate chart)
+            : base(chart)
         {
             m_chart = chart;
             m_listXAxes = new List<AxisX> { new AxisX(this) };
+            m_listYAxes = new List<AxisY> { new AxisY(this) };
             m_listPointLineSeries = new List<SeriesXY.PointLineSeries>();
+            m_axisLayout = new AxisLayout();
+            m_zoomPanOptions = new ZoomPanOptions();
+            m_autoLabelLocator = new AutoLabelLocator(this);
         }
 
         public LightningChartUltimate LightningChartUltimate
@@ -52,6 +98,58 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
         }
 
         /// <summary>
+        /// The graph area's segments.
+        /// </summary>
+        internal GraphSegmentInfo YCC
+        {
+            get { return GraphSegmentInfo; }
+        }
+
+        /// <summary>
+        /// The graph area (BDC; CDC as a rectangle of floats).
+        /// </summary>
+        internal Rectangle BDC
+        {
+            get { return GraphAreaRect; }
+        }
+
+        internal RectangleF CDC
+        {
+            get { return GraphAreaRect; }
+        }
+
+        /// <summary>
+        /// The pixels of points in a segment of the given top and height, the X axis showing minX to maxX.
+        /// </summary>
+        internal Arction.RenderingDefinitions.PointFloat[] HRC(int stackIndex, PointDouble2D[] points, float top, float height, double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return ValueToInsidePointArray3(points.Length, points, top, height, minX, maxX, axisX, axisY);
+        }
+
+        /// <summary>
+        /// The pixel of point x, y in a segment of the given top and height, the X axis showing minX to maxX.
+        /// </summary>
+        internal PointFloat DRC(double x, double y, float top, float height, double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return ValueToInsidePoint(x, y, top, height, minX, maxX, axisX, axisY);
+        }
+
+        /// <summary>
+        /// The high-low and area series drawn against axisX.
+        /// </summary>
+        internal IList<HighLowSeriesBase> GetHighLowSeriesOfAxisX(AxisX axisX)
+        {
+            List<HighLowSeriesBase> list = new List<HighLowSeriesBase>();
+            foreach (HighLowSeries series in m_listHighLowSeries)
+                if (series.MB == axisX)
+                    list.Add(series);
+            foreach (AreaSeries series in m_listAreaSeries)
+                if (series.MB == axisX)
+                    list.Add(series);
+            return list;
+        }
+
+        /// <summary>
         /// Lays the graph area out inside the margins of a chart of the given size.
         /// </summary>
         internal void SetGraphArea(int width, int height)
@@ -59,6 +157,90 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
             GraphAreaRect = new Rectangle(m_iMarginLeft, m_iMarginTop,
                 System.Math.Max(0, width - m_iMarginLeft - m_iMarginRight),
                 System.Math.Max(0, height - m_iMarginTop - m_iMarginBottom));
+            GraphSegmentInfo = GetGraphSegmentInfo();
+        }
+
+        /// <summary>
+        /// Splits the graph area's height into the Y axes' segments: one for all when they are layered, else one
+        /// of equal height for each Y axis, top to bottom in the list's order.
+        /// </summary>
+        internal GraphSegmentInfo GetGraphSegmentInfo()
+        {
+            GraphSegmentInfo info = new GraphSegmentInfo();
+            int count = m_axisLayout.m_YAxesLayout == YAxesLayout.Layered || m_listYAxes == null ? 1 : Math.Max(1, m_listYAxes.Count);
+            info.GraphHeight = GraphAreaRect.Height;
+            info.FirstSegmentTop = GraphAreaRect.Top;
+            info.SegmentCount = count;
+            info.SegmentTops = new float[count];
+            info.SegmentBottoms = new float[count];
+            float segmentHeight = GraphAreaRect.Height / (float)count;
+            for (int i = 0; i < count; i++)
+            {
+                info.SegmentTops[i] = GraphAreaRect.Top + i * segmentHeight;
+                info.SegmentBottoms[i] = info.SegmentTops[i] + segmentHeight;
+            }
+            return info;
+        }
+
+        /// <summary>
+        /// The Y axes drawn in segment: all of them when they are layered, else the segment's own axis.
+        /// </summary>
+        internal IList<AxisY> GetYAxesInSegment(int segment)
+        {
+            if (m_listYAxes == null)
+                return null;
+            if (m_axisLayout.m_YAxesLayout == YAxesLayout.Layered)
+                return m_listYAxes;
+            List<AxisY> axes = new List<AxisY>();
+            if (0 <= segment && segment < m_listYAxes.Count)
+                axes.Add(m_listYAxes[segment]);
+            return axes;
+        }
+
+        /// <summary>
+        /// Keeps the axes' ranges from before a zoom.
+        /// </summary>
+        internal void StoreAxisRangesBeforeZoom(List<AxisX> xAxes, List<AxisY> yAxes)
+        {
+            m_listRangesBeforeZoom.Clear();
+            foreach (AxisXYBase axis in (IEnumerable<AxisXYBase>)xAxes ?? new AxisXYBase[0])
+                m_listRangesBeforeZoom.Add(new KeyValuePair<AxisXYBase, double[]>(axis, new[] { axis.m_dMinimum, axis.m_dMaximum }));
+            foreach (AxisXYBase axis in (IEnumerable<AxisXYBase>)yAxes ?? new AxisXYBase[0])
+                m_listRangesBeforeZoom.Add(new KeyValuePair<AxisXYBase, double[]>(axis, new[] { axis.m_dMinimum, axis.m_dMaximum }));
+        }
+
+        /// <summary>
+        /// Gives the axes the ranges a zoom has worked out (NewMinimum, NewMaximum). The ranges are set at once;
+        /// applyTransition asks for an animated change, which this build does not draw.
+        /// </summary>
+        internal void ApplyZoomedAxisRanges(List<AxisX> xAxes, List<AxisY> yAxes, bool zoomed, bool applyTransition)
+        {
+            foreach (AxisXYBase axis in (IEnumerable<AxisXYBase>)xAxes ?? new AxisXYBase[0])
+                axis.SetRange(axis.NewMinimum, axis.NewMaximum);
+            foreach (AxisXYBase axis in (IEnumerable<AxisXYBase>)yAxes ?? new AxisXYBase[0])
+                axis.SetRange(axis.NewMinimum, axis.NewMaximum);
+        }
+
+        /// <summary>
+        /// After a zoom, an axis left with no usable range (NaN or not increasing) gets back its range from before
+        /// the zoom, so the axes zoomed together stay usable together.
+        /// </summary>
+        internal void SynchronizeCommmonZoom(List<AxisX> xAxes, List<AxisY> yAxes)
+        {
+            foreach (KeyValuePair<AxisXYBase, double[]> range in m_listRangesBeforeZoom)
+            {
+                AxisXYBase axis = range.Key;
+                if (double.IsNaN(axis.m_dMinimum) || double.IsNaN(axis.m_dMaximum) || !(axis.m_dMinimum < axis.m_dMaximum))
+                    axis.SetRange(range.Value[0], range.Value[1]);
+            }
+        }
+
+        /// <summary>
+        /// Forgets the ranges from before the zoom once the zoom has been taken.
+        /// </summary>
+        internal void DetectZoomingPointsOld()
+        {
+            m_listRangesBeforeZoom.Clear();
         }
     }
 }

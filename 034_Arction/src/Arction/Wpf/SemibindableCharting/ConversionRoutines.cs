@@ -2,12 +2,12 @@ using DRAW = System.Drawing;
 using INT = System.Windows;
 using MED = System.Windows.Media;
 
-namespace Arction.Wpf.SemibindableCharting
+namespace Arction.Wpf.BindableCharting
 {
     /// <summary>
     /// Class of handy conversion routines.
     /// </summary>
-    public static class ConversionRoutines
+    public static partial class ConversionRoutines
     {
         /// <summary>
         /// Converts color to WPF color.

@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 using System.ComponentModel;
 
-namespace Arction.Wpf.SemibindableCharting
+namespace Arction.Wpf.BindableCharting
 {
 	/// <summary>
 	/// Result returned by LineSeries.CoordinateSolver.
@@ -43,7 +43,7 @@ namespace Arction.Wpf.SemibindableCharting
 		/// Solve status (Failed, OK). Use result coordinates only if SolveStatus is OK 
 		/// </summary>
 		[Description("Solve status. Use result coordinates only if SolveStatus is OK.")]
-		public LineSeriesSolveStatus SolveStatus;
+		public LineSeriesCoordinateSolveStatus SolveStatus;
 
 		/// <summary>
 		/// This always returns an empty string, whatever the solve outcome, so the text can't tell

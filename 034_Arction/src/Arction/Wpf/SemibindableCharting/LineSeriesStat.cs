@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace Arction.Wpf.SemibindableCharting
+namespace Arction.Wpf.BindableCharting
 {
     /// <summary>
     /// Line series statistics.

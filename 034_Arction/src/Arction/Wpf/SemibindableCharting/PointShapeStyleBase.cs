@@ -1,9 +1,10 @@
 using System;
+using Arction.RenderingDefinitions;
 using System.Linq;
 using System.Text;
 using System.Windows;
 using System.ComponentModel;
-using Arction.Wpf.SemibindableCharting.TypeConverters;
+using Arction.Wpf.BindableCharting.TypeConverters;
 using System.Runtime.Serialization;
 using System.Windows.Media.Imaging;
 using WpfMedia3D = System.Windows.Media;
@@ -12,7 +13,7 @@ using WpfColor = System.Windows.Media.Color;
 using WinFormsColor = System.Drawing.Color;
 using System.Xml.Serialization;
 
-namespace Arction.Wpf.SemibindableCharting
+namespace Arction.Wpf.BindableCharting
 {
     /// <summary>
     /// Styling for a point marker, generic over the shape enum SHAPE. Each dependency property has
@@ -22,7 +23,7 @@ namespace Arction.Wpf.SemibindableCharting
     [Serializable]
     [Description("Shape style.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class PointShapeStyleBase<SHAPE>:ChartNode
+    public partial class PointShapeStyleBase<SHAPE>:ChartNode
     {
         #region --- Private fields ---
 

@@ -1,4 +1,5 @@
 using System;
+using Arction.RenderingDefinitions;
 using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
@@ -6,10 +7,10 @@ using System.Windows.Media;
 using System.Windows.Resources;
 using System.Windows.Controls;
 using System.ComponentModel;
-using Arction.Wpf.SemibindableCharting.TypeConverters;
+using Arction.Wpf.BindableCharting.TypeConverters;
 using System.Windows.Media.Imaging;
 
-namespace Arction.Wpf.SemibindableCharting
+namespace Arction.Wpf.BindableCharting
 {
 	/// <summary>
 	/// Shape style for <see cref="PointShapeBase"/>.

@@ -7,15 +7,15 @@ using System.Windows.Input;
 using System.Windows.Media;
 using A;
 using Arction.RenderingDefinitions;
-using Arction.Wpf.SemibindableCharting.Axes;
-using Arction.Wpf.SemibindableCharting.Maps;
-using Arction.Wpf.SemibindableCharting.Titles;
-using Arction.Wpf.SemibindableCharting.Views.ViewXY;
+using Arction.Wpf.BindableCharting.Axes;
+using Arction.Wpf.BindableCharting.Maps;
+using Arction.Wpf.BindableCharting.Titles;
+using Arction.Wpf.BindableCharting.Views.ViewXY;
 using RectangleF = System.Drawing.RectangleF;
 using WinColor = System.Drawing.Color;
 using WpfColor = System.Windows.Media.Color;
 
-namespace Arction.Wpf.SemibindableCharting.SeriesXY
+namespace Arction.Wpf.BindableCharting.SeriesXY
 {
     /// <summary>
     ///   Polygon series.

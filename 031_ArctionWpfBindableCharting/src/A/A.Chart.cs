@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Arction.RenderingDefinitions;
+
+namespace A
+{
+    // Written for this build from their callers (the types are in no part of the tree): the chart's internal
+    // helpers whose names are obfuscated; the names are kept.
+
+    /// <summary>
+    /// A series whose points can be coloured one by one: ZGC is the colour of the point style that the points'
+    /// own colours replace.
+    /// </summary>
+    internal interface TG
+    {
+        PointColoringTarget ZGC { get; }
+    }
+
+    /// <summary>
+    /// An empty list of T that can't be changed (A).
+    /// </summary>
+    internal static class XB<T>
+    {
+        internal static readonly IList<T> A = new ReadOnlyCollection<T>(new T[0]);
+    }
+
+    /// <summary>
+    /// Reads the points of a series by index: GetX(i) is the X value of point i.
+    /// </summary>
+    internal class QD
+    {
+        private readonly Func<int, double> m_getX;
+
+        internal QD(Func<int, double> getX)
+        {
+            m_getX = getX;
+        }
+
+        internal double GetX(int index)
+        {
+            return m_getX(index);
+        }
+    }
+}
+
+namespace A
+{
+    /// <summary>
+    /// What the label locator knows of a series title it places (the other naming of TitleLabelData): the text to
+    /// draw (A), where the title should go (H; NaN while not chosen) and at which rotation (J; null for the
+    /// title's own).
+    /// </summary>
+    internal class GK
+    {
+        internal BatchTextDrawItem A;
+        internal Arction.Wpf.BindableCharting.SeriesXY.PointDouble2D H = new Arction.Wpf.BindableCharting.SeriesXY.PointDouble2D(double.NaN, double.NaN);
+        internal double? J;
+
+        internal GK(BatchTextDrawItem item)
+        {
+            A = item;
+        }
+    }
+}
+
+namespace A
+{
+    /// <summary>
+    /// A node of the chart's object tree (the other naming of IChartNode): WDC tells the node that a node below it
+    /// (sender) has changed.
+    /// </summary>
+    internal interface A
+    {
+        void WDC(object sender, object o, uint flags, string text);
+    }
+
+    /// <summary>
+    /// How a series title is placed in a frame: A not by the title pass, C where it was put by hand, F by its
+    /// alignment, H where the label locator put it and locked it, I by the label locator in this frame.
+    /// </summary>
+    internal enum GC
+    {
+        A,
+        C,
+        F,
+        H,
+        I,
+    }
+}
