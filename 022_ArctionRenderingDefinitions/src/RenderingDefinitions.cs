@@ -52,6 +52,26 @@ namespace Arction.RenderingDefinitions
 			m_pnAnchor = new PointFloat(0.5f, 0.5f);
 			m_dRadius = 0;
 		}
+
+		/// <summary>
+		/// The same, with the measured size kept in a System.Drawing rectangle.
+		/// </summary>
+		public BatchTextDrawItem(object related, object titleRelated, string text, PointFloat location, SharedFont font, ColorRD color, Alignment horizontalAlign, Alignment verticalAlign, double angle, ref RectangleF rectFTextMeasured)
+		{
+			RectangleRD measured = rectFTextMeasured;
+			m_objectRelated = related;
+			m_titleRelated = titleRelated;
+			m_strText = text;
+			m_pnLocation = location;
+			m_font = font;
+			m_color = color;
+			m_enumHorizontalAlign = horizontalAlign;
+			m_enumVerticalAlign = verticalAlign;
+			m_dAngle = angle;
+			m_rectFTextMeasured = measured;
+			m_pnAnchor = new PointFloat(0.5f, 0.5f);
+			m_dRadius = 0;
+		}
 		#region IDisposable Members
 		public void Dispose()
 		{
@@ -1897,6 +1917,11 @@ namespace Arction.RenderingDefinitions
 			Y = y;
 		}
 
+		public static explicit operator PointFloat(PointInt point)
+		{
+			return new PointFloat(point.X, point.Y);
+		}
+
 		public override string ToString()
 		{
 			return "";
@@ -2110,6 +2135,11 @@ namespace Arction.RenderingDefinitions
 			return new RectangleRD(rect.X, rect.Y, rect.Width, rect.Height);
 		}
 
+		public static implicit operator RectangleRD(Rectangle rect)
+		{
+			return new RectangleRD(rect.X, rect.Y, rect.Width, rect.Height);
+		}
+
 		public override string ToString()
 		{
 			return "";
@@ -2316,6 +2346,11 @@ namespace Arction.RenderingDefinitions
 		{
 			Width = width;
 			Height = height;
+		}
+
+		public static explicit operator SizeFloat(SizeInt size)
+		{
+			return new SizeFloat(size.Width, size.Height);
 		}
 
 		public override string ToString()

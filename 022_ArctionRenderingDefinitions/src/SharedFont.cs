@@ -116,6 +116,18 @@ namespace Arction.RenderingDefinitions
                 ;
         }
 
+        /// <summary>
+        /// The font of a System.Drawing font (its size taken in points).
+        /// </summary>
+        public static implicit operator SharedFont(System.Drawing.Font font)
+        {
+            if (font == null)
+            {
+                return null;
+            }
+            return new SharedFont(font.FontFamily.Name, font.SizeInPoints, font.Bold, font.Italic) { Underline = font.Underline, Strikeout = font.Strikeout };
+        }
+
         public static bool operator ==(SharedFont font1, SharedFont font2)
         {
             // If both are null, or both are same instance, return true.

@@ -54,6 +54,23 @@ namespace Arction.Wpf.BindableCharting
         }
 
         /// <summary>
+        /// Releases the text items of list and empties it.
+        /// </summary>
+        internal static void ReleaseAndClear(this System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> list)
+        {
+            GB(list);
+        }
+
+        /// <summary>
+        /// A texture of image on the rendering engine, at alpha level alpha; the flag the callers pass (false) is
+        /// not used by the engine.
+        /// </summary>
+        internal static int CreateTexture(this Arction.RenderingEngine.IRenderingEngine rd, Arction.RenderingDefinitions.IBitmapData image, byte alpha, bool flag)
+        {
+            return rd.CreateTexture(image, alpha);
+        }
+
+        /// <summary>
         /// Disposes the items of list and empties it.
         /// </summary>
         internal static void GB<T>(System.Collections.Generic.List<T> list) where T : IDisposable

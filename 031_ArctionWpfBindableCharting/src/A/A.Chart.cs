@@ -88,3 +88,27 @@ namespace A
         I,
     }
 }
+
+namespace A
+{
+    /// <summary>
+    /// Where a text is drawn (F) and how it is aligned there (C across, A up and down).
+    /// </summary>
+    internal class KH
+    {
+        internal Arction.RenderingDefinitions.PointFloat F;
+        internal Alignment C;
+        internal Alignment A;
+    }
+}
+
+namespace A
+{
+    /// <summary>
+    /// An object the mouse can be over: FEC tells it when it becomes, or stops being, the object under the mouse.
+    /// </summary>
+    internal interface H
+    {
+        void FEC(bool mouseOver);
+    }
+}

@@ -89,6 +89,11 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
             return m_points[index].X;
         }
 
+        internal override double YValue(int index)
+        {
+            return m_points[index].YHigh;
+        }
+
         /// <summary>
         /// A run of draw columns between scale breaks.
         /// </summary>

@@ -39,6 +39,11 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
             return m_pointsType == 0 ? m_points[index].X : m_pointsWithErrors[index].X;
         }
 
+        internal override double YValue(int index)
+        {
+            return m_pointsType == 0 ? m_points[index].Y : m_pointsWithErrors[index].Y;
+        }
+
         /// <summary>
         /// Removes every point.
         /// </summary>

@@ -40,6 +40,11 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
         internal abstract double UGC(int index);
 
         /// <summary>
+        /// The Y value of point index.
+        /// </summary>
+        internal abstract double YValue(int index);
+
+        /// <summary>
         /// Whether the series' X axis is cyclic (its points wrap around in sweeping pages).
         /// </summary>
         internal bool MMB

@@ -25,6 +25,11 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
         {
             return m_dFirstSampleTimeStamp + index / m_dSamplingFrequency;
         }
+
+        internal override double YValue(int index)
+        {
+            return m_enumSampleFormat == SampleFormat.DoubleFloat ? SamplesDouble[index] : SamplesSingle[index];
+        }
     }
 
     /// <summary>
@@ -44,6 +49,11 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
         internal override double UGC(int index)
         {
             return m_aPoints[index].X;
+        }
+
+        internal override double YValue(int index)
+        {
+            return m_aPoints[index].Y;
         }
     }
 }

@@ -38,8 +38,22 @@ namespace Arction.Wpf.BindableCharting.Titles
     /// be placed by hand (PositionLocked), or automatically by the view's label locator.
     /// </summary>
     [Serializable]
-    public abstract class BorderedFilledTitle : TitleBase
+    public abstract class BorderedFilledTitle : TitleBase, global::A.H
     {
+        /// <summary>
+        /// Whether the mouse is over the title (it is then drawn highlighted).
+        /// </summary>
+        [NonSerialized]
+        internal bool m_bMouseOver;
+
+        void global::A.H.FEC(bool mouseOver)
+        {
+            if (m_bMouseOver == mouseOver)
+                return;
+            m_bMouseOver = mouseOver;
+            InvalidateParent(0, null);
+        }
+
         internal Fill m_fill;
         internal Border m_border = new Border();
         internal TextShadow m_shadow = new TextShadow();
@@ -79,6 +93,27 @@ namespace Arction.Wpf.BindableCharting.Titles
             : base(owner)
         {
             m_fill = new Fill(this);
+            m_serie = owner;
+        }
+
+        /// <summary>
+        /// The series the title belongs to; the title's order among the titles drawn in the frame and its tag.
+        /// </summary>
+        [NonSerialized]
+        internal object m_serie;
+        [NonSerialized]
+        internal int m_iIndexOfInsertion;
+        [NonSerialized]
+        internal object m_tag;
+
+        /// <summary>
+        /// Tags the title with its series and numbers it among the titles drawn in this frame.
+        /// </summary>
+        internal void SetTitleTagAndIndexOfInsertion()
+        {
+            m_tag = m_serie;
+            SeriesBaseXY series = m_serie as SeriesBaseXY;
+            m_iIndexOfInsertion = series != null && series.F != null ? series.F.SeriesTitleDrawItems.Count : 0;
         }
 
         /// <summary>
@@ -106,8 +141,6 @@ namespace Arction.Wpf.BindableCharting.Titles
     [Serializable]
     public class SeriesTitle : BorderedFilledTitle
     {
-        [NonSerialized]
-        internal object m_serie;
 
         /// <summary>
         /// What the view's label locator knows of the title (LabelData; ETB in the other naming).
@@ -117,13 +150,6 @@ namespace Arction.Wpf.BindableCharting.Titles
         [NonSerialized]
         internal global::A.GK ETB;
 
-        /// <summary>
-        /// The title's order among the titles of its series (SetTitleTagAndIndexOfInsertion).
-        /// </summary>
-        [NonSerialized]
-        internal int m_iIndexOfInsertion;
-        [NonSerialized]
-        internal object m_tag;
 
         public SeriesTitle()
         {
@@ -132,18 +158,8 @@ namespace Arction.Wpf.BindableCharting.Titles
         public SeriesTitle(IChartNode owner)
             : base(owner)
         {
-            m_serie = owner;
         }
 
-        /// <summary>
-        /// Tags the title with its series and numbers it among the titles drawn in this frame.
-        /// </summary>
-        internal void SetTitleTagAndIndexOfInsertion()
-        {
-            m_tag = m_serie;
-            SeriesBaseXY series = m_serie as SeriesBaseXY;
-            m_iIndexOfInsertion = series != null && series.F != null ? series.F.SeriesTitleDrawItems.Count : 0;
-        }
     }
 
     /// <summary>

@@ -33,6 +33,16 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
         internal AxisLayout m_axisLayout;
         internal ZoomPanOptions m_zoomPanOptions;
         internal AutoLabelLocator m_autoLabelLocator;
+
+        /// <summary>
+        /// The series title the mouse is over (m_titleHighlighted; WUB in the other naming).
+        /// </summary>
+        internal MouseObject m_titleHighlighted = new MouseObject();
+
+        internal MouseObject WUB
+        {
+            get { return m_titleHighlighted; }
+        }
         internal int m_iMarginLeft;
         internal int m_iMarginTop;
         internal int m_iMarginRight;
@@ -116,6 +126,72 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
         internal RectangleF CDC
         {
             get { return GraphAreaRect; }
+        }
+
+        /// <summary>
+        /// The area the view draws its series in (the graph area).
+        /// </summary>
+        internal RectangleF ViewAreaRect
+        {
+            get { return GraphAreaRect; }
+        }
+
+        /// <summary>
+        /// The series drawn against axisY (by their Y axis index).
+        /// </summary>
+        internal IList<SeriesBaseXY> GetSeriesOfAxisY(AxisY axisY)
+        {
+            int index = m_listYAxes.IndexOf(axisY);
+            List<SeriesBaseXY> list = new List<SeriesBaseXY>();
+            foreach (SeriesBaseXY series in GetAll2DSeries())
+                if (series.m_iAxisYIndex == index)
+                    list.Add(series);
+            return list;
+        }
+
+        /// <summary>
+        /// Every series of the view.
+        /// </summary>
+        internal IList<SeriesBaseXY> GetAll2DSeries()
+        {
+            List<SeriesBaseXY> list = new List<SeriesBaseXY>();
+            list.AddRange(m_listPointLineSeries);
+            list.AddRange(m_listSampleDataSeries);
+            list.AddRange(m_listFreeformPointLineSeries);
+            list.AddRange(m_listHighLowSeries);
+            list.AddRange(m_listAreaSeries);
+            list.AddRange(m_listBarSeries);
+            list.AddRange(m_listStockStickSeries);
+            list.AddRange(m_listIntensityGridSeries);
+            list.AddRange(m_listIntensityMeshSeries);
+            list.AddRange(m_listLineCollections);
+            list.AddRange(m_listConstantLineSeries);
+            list.AddRange(m_listBands);
+            list.AddRange(m_listPolygonSeries);
+            return list;
+        }
+
+        /// <summary>
+        /// Whether the view has the Y axis (X axis) the series' index chooses (RRE, SRE in the other naming).
+        /// </summary>
+        internal bool IsAxisYIndexValidForViewXYView(SeriesBaseXY series)
+        {
+            return 0 <= series.m_iAxisYIndex && series.m_iAxisYIndex < m_listYAxes.Count;
+        }
+
+        internal bool IsAxisXIndexValidForViewXYView(SeriesBaseXY series)
+        {
+            return 0 <= series.m_iAxisXIndex && series.m_iAxisXIndex < m_listXAxes.Count;
+        }
+
+        internal bool RRE(SeriesBaseXY series)
+        {
+            return IsAxisYIndexValidForViewXYView(series);
+        }
+
+        internal bool SRE(SeriesBaseXY series)
+        {
+            return IsAxisXIndexValidForViewXYView(series);
         }
 
         /// <summary>

@@ -13,6 +13,6 @@ namespace Arction.Wpf.BindableCharting
         /// The ReadOnlyCollection wrapper makes Add, Remove and Clear throw NotSupportedException,
         /// so this shared instance can never gain items.
         /// </summary>
-        internal static readonly IList<T> Value = new ReadOnlyCollection<T>(new ChildObjectCollection<T>());
+        internal static readonly IList<T> Instance = new ReadOnlyCollection<T>(new ChildObjectCollection<T>());
     }
 }

@@ -4,10 +4,9 @@ using System.Windows.Media.Animation;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Linq;
-using Arction.Wpf.SemibindableCharting.Interfaces;
-using Arction.Wpf.SemibindableCharting.TypeConverters;
+using Arction.Wpf.BindableCharting.TypeConverters;
 
-namespace Arction.Wpf.SemibindableCharting
+namespace Arction.Wpf.BindableCharting
 {
 	[Serializable]
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
