@@ -114,6 +114,14 @@ namespace Arction.Wpf.BindableCharting
         }
 
         /// <summary>
+        /// A node below the chart has changed (the other naming of Decomposition).
+        /// </summary>
+        void global::A.A.WDC(object sender, object o, uint flags, string text)
+        {
+            Decomposition(sender, o, flags, text);
+        }
+
+        /// <summary>
         /// The setting that decides which hints show has changed: they are shown anew with the next frame.
         /// </summary>
         internal void InvalidateHintsVisibility()

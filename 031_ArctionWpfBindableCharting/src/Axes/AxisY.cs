@@ -45,6 +45,11 @@ namespace Arction.Wpf.BindableCharting.Axes
             return (float)(top + height - 1 - fraction * (height - 1));
         }
 
+        internal float CPC(double value, float top, float height)
+        {
+            return ValueToCoord(value, top, height);
+        }
+
         /// <summary>
         /// The vertical coordinate of value in the axis' graph segment.
         /// </summary>

@@ -129,9 +129,12 @@ namespace Arction.Wpf.BindableCharting.Titles
             get { return m_bPositionLocked; }
         }
 
-        internal PointDouble2D ZSB
+        /// <summary>
+        /// AutoPlacementPosition, its X value as A and its Y value as C.
+        /// </summary>
+        internal (double A, double C) ZSB
         {
-            get { return AutoPlacementPosition; }
+            get { return (AutoPlacementPosition.X, AutoPlacementPosition.Y); }
         }
     }
 
