@@ -34,6 +34,7 @@ namespace Arction.Wpf.BindableCharting
             m_renderOptions = new RenderOptionsCommon();
             m_viewXY = new Views.ViewXY.ViewXY(this);
             m_title = new Titles.ChartTitle(this);
+            m_chartOptions = new ChartOptions(this);
             try
             {
                 m_license = LicenseChecker.Validate(GetType(), new LicenseInstance(this, string.Empty, DesignerProperties.GetIsInDesignMode(this)), null);

@@ -25,23 +25,6 @@ namespace A
         internal static readonly IList<T> A = new ReadOnlyCollection<T>(new T[0]);
     }
 
-    /// <summary>
-    /// Reads the points of a series by index: GetX(i) is the X value of point i.
-    /// </summary>
-    internal class QD
-    {
-        private readonly Func<int, double> m_getX;
-
-        internal QD(Func<int, double> getX)
-        {
-            m_getX = getX;
-        }
-
-        internal double GetX(int index)
-        {
-            return m_getX(index);
-        }
-    }
 }
 
 namespace A
@@ -110,5 +93,51 @@ namespace A
     internal interface H
     {
         void FEC(bool mouseOver);
+    }
+}
+
+namespace A
+{
+    /// <summary>
+    /// A section of a cycling X axis (a sweeping page, or a part between scale breaks): the pixels it covers (J)
+    /// and the scale break it ends at (I; -1 for none).
+    /// </summary>
+    internal class ZH
+    {
+        internal System.Drawing.RectangleF J;
+        internal int I = -1;
+    }
+}
+
+namespace Arction.Wpf.BindableCharting
+{
+    /// <summary>
+    /// Reads the points of a series by index: GetX(i) is the X value of point i.
+    /// </summary>
+    internal class QD
+    {
+        private readonly Func<int, double> m_getX;
+
+        internal QD(Func<int, double> getX)
+        {
+            m_getX = getX;
+        }
+
+        internal double GetX(int index)
+        {
+            return m_getX(index);
+        }
+    }
+}
+
+namespace A
+{
+    /// <summary>
+    /// How areas filled with a gradient are drawn: J draws each area in its own colour.
+    /// </summary>
+    internal enum PC
+    {
+        A,
+        J,
     }
 }

@@ -39,6 +39,31 @@ namespace Arction.Wpf.BindableCharting.Axes
         internal RenderMapping RenderMapping;
         internal PixelTransform PixelTransform;
 
+        /// <summary>
+        /// The pixel rectangle of the axis' area on the chart's surface (UK) and on the other drawing surfaces
+        /// (VK).
+        /// </summary>
+        [NonSerialized]
+        internal System.Drawing.RectangleF UK;
+        [NonSerialized]
+        internal System.Drawing.RectangleF VK;
+
+        /// <summary>
+        /// The sections a sweeping axis cycles through (ZK) and the one being drawn (WK; -1 for none).
+        /// </summary>
+        [NonSerialized]
+        internal CycleSections ZK = new CycleSections();
+        [NonSerialized]
+        internal int WK = -1;
+
+        /// <summary>
+        /// Whether the axis draws in cycling sections on surface (a sweeping axis does on the chart's surface).
+        /// </summary>
+        internal bool DRC(int surface)
+        {
+            return m_enumScrollMode == XAxisScrollMode.Sweeping && surface == 0;
+        }
+
         public AxisX(Views.ViewXY.ViewXY view)
             : base(view)
         {
@@ -163,6 +188,14 @@ namespace Arction.Wpf.BindableCharting.Axes
             ValueMin = valueMin;
             ValueMax = valueMax;
         }
+    }
+
+    /// <summary>
+    /// Written for this build from its callers: the sections of a cycling X axis (A).
+    /// </summary>
+    internal class CycleSections
+    {
+        internal List<global::A.ZH> A = new List<global::A.ZH>();
     }
 
     /// <summary>

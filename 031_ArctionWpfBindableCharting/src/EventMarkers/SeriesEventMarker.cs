@@ -42,7 +42,7 @@ namespace Arction.Wpf.BindableCharting.EventMarkers
         /// removed on a cyclic axis), Y on the series' Y axis in its segment. False for a hidden marker, or one
         /// outside the segment. A series that gives no iterator over its points can't be tracked.
         /// </summary>
-        internal bool IUC(global::A.QD iterator, Views.ViewXY.ViewXY view, SeriesBaseXY series, Axes.AxisX axisX, double surfaceScale, double segmentScale, int targetSurface, int step,
+        internal bool IUC(QD iterator, Views.ViewXY.ViewXY view, SeriesBaseXY series, Axes.AxisX axisX, double surfaceScale, double segmentScale, int targetSurface, int step,
             int widthGraph, float segmentLeft, float segmentRight, float segmentTop, float segmentHeight, double ratio, double coefA, double coefB,
             bool isCyclicX, ref bool hasInvalidResolverData, ref bool hasInvalidResolverSeries, out bool hasY2, out float xPixel, out float y1Pixel, out float y2Pixel)
         {

@@ -15,7 +15,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
     {
         internal LineStyle m_lineStyle;
         internal SeriesTitle m_title;
-        internal List<SeriesEventMarker> m_listSeriesEventMarkers;
+        internal IList<SeriesEventMarker> m_listSeriesEventMarkers = new List<SeriesEventMarker>();
 
         /// <summary>
         /// How many event markers the series had when the frame began.

@@ -15,19 +15,30 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
     public class BarSeries : SeriesBaseXY
     {
         internal SeriesTitle m_title;
+        internal Fill m_fill;
+        internal BarSeriesValue[] m_aValues = new BarSeriesValue[0];
+
+        /// <summary>
+        /// How thick the bars are drawn, in pixels.
+        /// </summary>
+        internal int m_iBarThickness = 10;
 
         public BarSeries()
         {
             m_title = new SeriesTitle(this);
+            m_fill = new Fill(this);
         }
     }
 
     /// <summary>
-    /// One value of a bar series, gathered into the bar groups that are drawn side by side.
+    /// One value of a bar series: where the bar stands on the X axis and its value, gathered into the bar groups
+    /// that are drawn side by side.
     /// </summary>
     [Serializable]
     public struct BarSeriesValue
     {
+        public double Location;
+        public double Value;
     }
 
     /// <summary>
@@ -37,7 +48,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
     public class StockSeries : SeriesBaseXY
     {
         internal SeriesTitle m_title;
-        internal List<SeriesEventMarker> m_listSeriesEventMarkers;
+        internal IList<SeriesEventMarker> m_listSeriesEventMarkers = new List<SeriesEventMarker>();
         internal bool m_bBehindLineSeries;
         internal double[] m_aX = new double[0];
 

@@ -10,5 +10,10 @@ namespace Arction.Wpf.BindableCharting.Views
         /// The rendering device the chart asks its engine for.
         /// </summary>
         public RendererDeviceType DeviceType { get; set; }
+
+        /// <summary>
+        /// How areas filled with a gradient are drawn.
+        /// </summary>
+        internal global::A.PC A = global::A.PC.A;
     }
 }

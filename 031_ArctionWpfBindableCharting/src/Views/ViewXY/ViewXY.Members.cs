@@ -33,6 +33,7 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
         internal AxisLayout m_axisLayout;
         internal ZoomPanOptions m_zoomPanOptions;
         internal AutoLabelLocator m_autoLabelLocator;
+        internal BarViewOptions m_barViewOptions = new BarViewOptions();
 
         /// <summary>
         /// The series title the mouse is over (m_titleHighlighted; WUB in the other naming).
@@ -88,6 +89,11 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
             m_axisLayout = new AxisLayout();
             m_zoomPanOptions = new ZoomPanOptions();
             m_autoLabelLocator = new AutoLabelLocator(this);
+        }
+
+        public BarViewOptions BarViewOptions
+        {
+            get { return m_barViewOptions; }
         }
 
         public LightningChartUltimate LightningChartUltimate
