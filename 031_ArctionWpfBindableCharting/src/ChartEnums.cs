@@ -130,12 +130,11 @@ namespace Arction.Wpf.BindableCharting
     }
 
     /// <summary>
-    /// How a zoom rectangle is filled (NoFill: not at all).
+    /// The names part of the chart's code gives RectFillStyle's values.
     /// </summary>
-    public enum FillStyle
+    internal static class FillStyle
     {
-        NoFill,
-        ColorOnly,
+        internal const RectFillStyle NoFill = RectFillStyle.None;
     }
 
     /// <summary>
@@ -226,5 +225,11 @@ namespace Arction.Wpf.BindableCharting
         /// The colour a simple highlight blends a series' line towards.
         /// </summary>
         internal static readonly System.Drawing.Color K = System.Drawing.Color.White;
+
+        /// <summary>
+        /// The colour of the border around the graph area (SB; GraphBorderWpf as a WPF colour).
+        /// </summary>
+        internal static readonly System.Drawing.Color SB = System.Drawing.Color.Gray;
+        internal static readonly System.Windows.Media.Color GraphBorderWpf = System.Windows.Media.Color.FromArgb(SB.A, SB.R, SB.G, SB.B);
     }
 }

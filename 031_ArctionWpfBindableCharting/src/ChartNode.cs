@@ -107,6 +107,25 @@ namespace Arction.Wpf.BindableCharting
         }
 
         /// <summary>
+        /// Where the node takes what it shows (its owner) and what it is drawn on (its chart), set by
+        /// InitChartScene; null until then.
+        /// </summary>
+        [NonSerialized]
+        internal object Source;
+        [NonSerialized]
+        internal object Target;
+
+        /// <summary>
+        /// Places the node in the scene of its chart, under owner.
+        /// </summary>
+        internal void InitChartScene(IChartNode owner)
+        {
+            m_owner = owner;
+            Source = owner;
+            Target = RootNode;
+        }
+
+        /// <summary>
         /// The node's owner.
         /// </summary>
         internal IChartNode owner
@@ -126,6 +145,11 @@ namespace Arction.Wpf.BindableCharting
         /// <summary>
         /// A property of this node has changed (flags say what): the owner is told, then after runs.
         /// </summary>
+        internal void CEC()
+        {
+            CEC(0, null);
+        }
+
         internal void CEC(uint flags, Action after)
         {
             InvalidateParent(flags, null);
@@ -197,5 +221,16 @@ namespace Arction.Wpf.BindableCharting
         {
             m_owner = null;
         }
+    }
+}
+
+namespace Arction.Wpf.BindableCharting
+{
+    /// <summary>
+    /// Written for this build from its callers (the type is in no part of the tree): an object that can be asked to
+    /// draw again (the chart); the tree calls no member of it.
+    /// </summary>
+    public interface IInvalidate
+    {
     }
 }

@@ -81,7 +81,7 @@ namespace Arction.Wpf.BindableCharting
             if (flag && (((this.m_viewXY.m_zoomPanOptions != null) && (this.m_viewXY.m_zoomPanOptions.m_aspectRatio != null)) && (this.m_viewXY.m_zoomPanOptions.m_aspectRatio.m_aspectRatio != ViewAspectRatio.Off)))
             {
                 this.m_viewXY.m_zoomPanOptions.m_aspectRatio.m_aspectRatio = ViewAspectRatio.Off;
-                this.m_viewXY.m_zoomPanOptions.m_aspectRatio.SetCurrentValue(ViewXY.AspectRatioOptions.AspectRatioProperty, m_viewXY.m_zoomPanOptions.m_aspectRatio.m_aspectRatio);
+                this.m_viewXY.m_zoomPanOptions.m_aspectRatio.SetCurrentValue(Views.ViewXY.AspectRatioOptions.AspectRatioProperty, m_viewXY.m_zoomPanOptions.m_aspectRatio.m_aspectRatio);
             }
             int sceneWidth = this.RenderWidth;
             int sceneHeight = this.RenderHeight;
@@ -373,7 +373,7 @@ namespace Arction.Wpf.BindableCharting
                         {
                             line.includeInDataLimits = true;
                         }
-                        foreach (ViewXY.LineSeriesCursor cursor in this.m_viewXY.m_listCursors ?? Enumerable.Empty<ViewXY.LineSeriesCursor>())
+                        foreach (Views.ViewXY.LineSeriesCursor cursor in this.m_viewXY.m_listCursors ?? Enumerable.Empty<Views.ViewXY.LineSeriesCursor>())
                         {
                             // A rectangle of -1,-1 with no size means this cursor's vertical line
                             // has not been placed in this frame.

@@ -54,6 +54,14 @@ namespace Arction.Wpf.BindableCharting
         }
 
         /// <summary>
+        /// The System.Drawing colour of a WPF colour.
+        /// </summary>
+        internal static Color ToWinFormsColor(this System.Windows.Media.Color color)
+        {
+            return ConversionRoutines.ToWinFormsColor(color);
+        }
+
+        /// <summary>
         /// Releases the text items of list and empties it.
         /// </summary>
         internal static void ReleaseAndClear(this System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> list)

@@ -25,8 +25,29 @@ namespace Arction.Wpf.BindableCharting.Annotations
     [Serializable]
     public class AnnotationXY : AnnotationBase
     {
+        internal bool m_bVisible = true;
+        internal bool m_bRenderBehindAxes;
+        internal string m_strText = "";
+        internal System.Drawing.Color m_color = System.Drawing.Color.White;
+        internal Fill m_fill;
+        internal double m_dX;
+        internal double m_dY;
+
+        [NonSerialized]
+        internal System.Drawing.Font m_font;
+
+        /// <summary>
+        /// The axes the annotation is placed on; null for the view's first.
+        /// </summary>
+        [NonSerialized]
+        internal Axes.AxisX axisX;
+        [NonSerialized]
+        internal Axes.AxisY axisY;
+
         public AnnotationXY()
         {
+            m_fill = new Fill(this);
+            m_font = new System.Drawing.Font("Segoe UI", 10f);
         }
     }
 

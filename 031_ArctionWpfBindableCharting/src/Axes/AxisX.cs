@@ -22,6 +22,38 @@ namespace Arction.Wpf.BindableCharting.Axes
         internal List<ScaleBreak> LL;
 
         /// <summary>
+        /// Triggering (the static X grids drawn when the axis triggers) and sweeping (the gap left ahead of the new
+        /// data, in percent of the range) options, and the grid segment the axis draws in (-1: the whole area).
+        /// </summary>
+        internal Triggering m_triggering = new Triggering();
+        internal double m_dSweepingGapPercents = 10;
+        internal int m_iGridSegmentIndex = -1;
+
+        /// <summary>
+        /// The frame's layout of the axis: its start pixel (-1 until laid out), the pixels of its range and of the
+        /// second sweeping page (xDataStyleScreenCoord), the screen rectangles of its data and of the sweeping
+        /// gap, the sweeping phase being drawn, and whether the axis has been put to its window once.
+        /// </summary>
+        [NonSerialized]
+        internal float pixelsXAxisStartX = -1f;
+        [NonSerialized]
+        internal AxisScreenCoordinates xDataStyleScreenCoord = new AxisScreenCoordinates();
+        [NonSerialized]
+        internal System.Drawing.Rectangle xAxisScreenRect;
+        [NonSerialized]
+        internal System.Drawing.Rectangle sweepAreaRect;
+        [NonSerialized]
+        internal int m_iSweepingPhase;
+        [NonSerialized]
+        internal bool setToWindowOnce;
+
+        /// <summary>
+        /// The scale breaks laid out for the frame (CreateScaleBreakListForMinMax).
+        /// </summary>
+        [NonSerialized]
+        internal ScaleBreakList Objects;
+
+        /// <summary>
         /// The section of the axis (between its scale breaks) being drawn; 0 without scale breaks.
         /// </summary>
         [NonSerialized]
@@ -154,6 +186,53 @@ namespace Arction.Wpf.BindableCharting.Axes
             return value;
         }
 
+        /// <summary>
+        /// The scale breaks that lie in minimum to maximum (all of them for the double range), with the range they
+        /// span (NaN, NaN for none).
+        /// </summary>
+        internal ScaleBreakList CreateScaleBreakListForMinMax(double minimum, double maximum, out double rangeMin, out double rangeMax, bool includeEdges)
+        {
+            ScaleBreakList list = new ScaleBreakList();
+            rangeMin = rangeMax = double.NaN;
+            if (LL != null)
+            {
+                foreach (ScaleBreak scaleBreak in LL)
+                {
+                    if (scaleBreak.m_dBegin < minimum || maximum < scaleBreak.m_dEnd)
+                        continue;
+                    list.Breaks.Add(scaleBreak);
+                    rangeMin = double.IsNaN(rangeMin) ? scaleBreak.m_dBegin : Math.Min(rangeMin, scaleBreak.m_dBegin);
+                    rangeMax = double.IsNaN(rangeMax) ? scaleBreak.m_dEnd : Math.Max(rangeMax, scaleBreak.m_dEnd);
+                }
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// The pixels of the axis' range on the scene (x), and for a sweeping axis those of the page before it
+        /// (x2).
+        /// </summary>
+        internal void ConvertSourceToScreen(int sceneRight, int sceneBottom, int marginLeft, int marginTop, int marginRight, int marginBottom)
+        {
+            xDataStyleScreenCoord.x = new List<float> { FRC(m_dMinimum, false), FRC(m_dMaximum, false) };
+            xDataStyleScreenCoord.x2 = null;
+            if (m_enumScrollMode == XAxisScrollMode.Sweeping)
+            {
+                double range = m_dMaximum - m_dMinimum;
+                xDataStyleScreenCoord.x2 = new List<float> { FRC(m_dMinimum - range, m_dMinimum - range, m_dMaximum - range), FRC(m_dMaximum - range, m_dMinimum - range, m_dMaximum - range) };
+            }
+        }
+
+        /// <summary>
+        /// The width of text drawn in font, turned by angle (degrees), in pixels of graphics.
+        /// </summary>
+        internal static float MeasureStringWinforms(string text, System.Drawing.Font font, double angle, System.Drawing.Graphics graphics)
+        {
+            System.Drawing.SizeF size = graphics.MeasureString(text ?? "", font);
+            double radians = angle * Math.PI / 180.0;
+            return (float)(Math.Abs(size.Width * Math.Cos(radians)) + Math.Abs(size.Height * Math.Sin(radians)));
+        }
+
         internal bool HasScaleBreaks()
         {
             return LL != null && LL.Count > 0;
@@ -215,11 +294,61 @@ namespace Arction.Wpf.BindableCharting.Axes
     }
 
     /// <summary>
-    /// Written for this build from its callers: a break in an axis' scale, drawn as a gap of m_fGap pixels.
+    /// Written for this build from its callers: a break in an axis' scale from m_dBegin to m_dEnd, drawn as a gap
+    /// of m_fGap pixels.
     /// </summary>
     [Serializable]
     public class ScaleBreak
     {
         internal float m_fGap;
+        internal double m_dBegin;
+        internal double m_dEnd;
+    }
+
+    /// <summary>
+    /// Written for this build from its callers: the scale breaks laid out for a frame.
+    /// </summary>
+    internal class ScaleBreakList
+    {
+        internal List<ScaleBreak> Breaks = new List<ScaleBreak>();
+
+        /// <summary>
+        /// Drops the list's breaks (the axis keeps its own).
+        /// </summary>
+        internal void DisposeObject()
+        {
+            Breaks.Clear();
+        }
+    }
+
+    /// <summary>
+    /// Written for this build from its callers: the pixels of an X axis' range (x) and of the sweeping page before
+    /// it (x2; null when the axis doesn't sweep).
+    /// </summary>
+    internal class AxisScreenCoordinates
+    {
+        internal List<float> x;
+        internal List<float> x2;
+    }
+
+    /// <summary>
+    /// Written for this build from its callers: an X axis' triggering options, its static grids.
+    /// </summary>
+    [Serializable]
+    public class Triggering : ChartNode
+    {
+        internal StaticXGridOptions m_staticXGridMajorOptions = new StaticXGridOptions();
+        internal StaticXGridOptions m_staticXGridMinorOptions = new StaticXGridOptions();
+    }
+
+    /// <summary>
+    /// Written for this build from its callers: a static X grid, drawn behind or in front of the series.
+    /// </summary>
+    [Serializable]
+    public class StaticXGridOptions : ChartNode
+    {
+        internal bool m_bVisible;
+        internal bool m_bBehind = true;
+        internal System.Drawing.Color m_color = System.Drawing.Color.FromArgb(60, System.Drawing.Color.White);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 
 namespace Arction.Wpf.BindableCharting.Axes
@@ -11,6 +12,17 @@ namespace Arction.Wpf.BindableCharting.Axes
     [Serializable]
     public class AxisY : AxisXYBase
     {
+        /// <summary>
+        /// The frame's layout of the axis: whether its screen position is worked out, the segment it starts in (-1
+        /// until laid out), and its custom ticks (kept only while they are enabled).
+        /// </summary>
+        [NonSerialized]
+        internal bool screenPositionValid;
+        [NonSerialized]
+        internal int screenYAxisStartSegment = -1;
+        internal bool m_bCustomTicksEnabled;
+        internal List<double> customTickList;
+
         public AxisY(Views.ViewXY.ViewXY view)
             : base(view)
         {

@@ -14,5 +14,23 @@ namespace Arction.Wpf.BindableCharting.Maps
         /// </summary>
         [NonSerialized]
         internal Action m_animatorCB;
+
+        /// <summary>
+        /// The map layer the intensity series are drawn before (-1: not between the layers).
+        /// </summary>
+        internal int m_iRenderIntensitySeriesBeforeLayerIndex = -1;
+
+        /// <summary>
+        /// The surface, draw data and image the map is drawn from, and whether the frame with the intensity data is
+        /// to be kept as an image.
+        /// </summary>
+        [NonSerialized]
+        internal object mapSurface;
+        [NonSerialized]
+        internal object mapDrawData;
+        [NonSerialized]
+        internal object mapViewImage;
+        [NonSerialized]
+        internal bool saveImageAfterRenderDataIntensity;
     }
 }

@@ -10,5 +10,7 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
     public class AxisLayout : ChartNode
     {
         internal YAxesLayout m_YAxesLayout = YAxesLayout.Layered;
+        internal bool m_bAutoAdjustMargins = true;
+        internal GridVisibilityOrder m_gridVisibilityOrder = GridVisibilityOrder.BehindSeries;
     }
 }

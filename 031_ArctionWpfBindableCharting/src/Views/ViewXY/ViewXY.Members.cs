@@ -34,6 +34,68 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
         internal ZoomPanOptions m_zoomPanOptions;
         internal AutoLabelLocator m_autoLabelLocator;
         internal BarViewOptions m_barViewOptions = new BarViewOptions();
+        internal List<Annotations.AnnotationXY> m_listAnnotations = new List<Annotations.AnnotationXY>();
+        internal List<LineSeriesCursor> m_listCursors = new List<LineSeriesCursor>();
+        internal List<EventMarkers.ChartEventMarker> m_listChartEventMarkers = new List<EventMarkers.ChartEventMarker>();
+
+        /// <summary>
+        /// The margins set for the graph area (the frame's margins in pixels start from them) and the border drawn
+        /// around it.
+        /// </summary>
+        internal System.Windows.Thickness m_margins = new System.Windows.Thickness(60, 20, 20, 40);
+        internal ThinBorder m_tbMarginBorder;
+
+        /// <summary>
+        /// The frame's counts of series, visible series, annotations, cursors and chart event markers, and the
+        /// axis counts of the frame before.
+        /// </summary>
+        [NonSerialized]
+        internal int AllSeriesCount;
+        [NonSerialized]
+        internal int m_iCountVisibleSeries;
+        [NonSerialized]
+        internal int AnnotationCount;
+        [NonSerialized]
+        internal int CursorCount;
+        [NonSerialized]
+        internal int ChartEventMarkerCount;
+        [NonSerialized]
+        internal int m_iPreviousTimerRoundYAxisCount;
+        [NonSerialized]
+        internal int m_iPreviousTimerRoundXAxisCount;
+
+        /// <summary>
+        /// The frame's scene rectangle (the graph area, moved in by a pixel while the series are drawn) and the clip
+        /// rectangle of the series.
+        /// </summary>
+        [NonSerialized]
+        internal Rectangle PreIntTopLeftSceneRect;
+        [NonSerialized]
+        internal Rectangle ComputedSceneClipRectangle;
+
+        /// <summary>
+        /// The screen points each line series was drawn with in the frame.
+        /// </summary>
+        [NonSerialized]
+        internal Dictionary<PointLineSeriesBase, Arction.RenderingDefinitions.PointFloat[]> DsvCache = new Dictionary<PointLineSeriesBase, Arction.RenderingDefinitions.PointFloat[]>();
+
+        /// <summary>
+        /// The zoom rectangles the mouse draws (zooming in, zooming out) and their draw data.
+        /// </summary>
+        [NonSerialized]
+        internal RectangleF zoomInRect;
+        [NonSerialized]
+        internal RectangleF zoomOutRect;
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData zoomInRectFillDD;
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData zoomOutRectStrokeDD;
+
+        /// <summary>
+        /// Set while the chart is being resized; the frame clears it.
+        /// </summary>
+        [NonSerialized]
+        internal bool m_bResizing;
 
         /// <summary>
         /// The series title the mouse is over (m_titleHighlighted; WUB in the other naming).
@@ -89,6 +151,7 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
             m_axisLayout = new AxisLayout();
             m_zoomPanOptions = new ZoomPanOptions();
             m_autoLabelLocator = new AutoLabelLocator(this);
+            m_tbMarginBorder = new ThinBorder(this);
         }
 
         public BarViewOptions BarViewOptions
@@ -132,6 +195,120 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
         internal RectangleF CDC
         {
             get { return GraphAreaRect; }
+        }
+
+        /// <summary>
+        /// How many series are visible.
+        /// </summary>
+        internal int CountVisibleSeries()
+        {
+            int count = 0;
+            foreach (SeriesBaseXY series in GetAll2DSeries())
+                if (series.m_bVisible)
+                    count++;
+            return count;
+        }
+
+        /// <summary>
+        /// The line series (point-line, sample data, freeform) and the high-low series (high-low, area).
+        /// </summary>
+        internal IEnumerable<PointLineSeriesBase> GetAllLineSeries()
+        {
+            List<PointLineSeriesBase> list = new List<PointLineSeriesBase>();
+            list.AddRange(m_listPointLineSeries);
+            list.AddRange(m_listSampleDataSeries);
+            list.AddRange(m_listFreeformPointLineSeries);
+            return list;
+        }
+
+        internal IEnumerable<HighLowSeriesBase> GetAllHighLowSeries()
+        {
+            List<HighLowSeriesBase> list = new List<HighLowSeriesBase>();
+            list.AddRange(m_listHighLowSeries);
+            list.AddRange(m_listAreaSeries);
+            return list;
+        }
+
+        /// <summary>
+        /// The margins back to the ones set (before the axes lay them out again).
+        /// </summary>
+        internal void ResetNonLayoutedAxisMargins(int width, Graphics graphics)
+        {
+            m_iMarginLeft = (int)m_margins.Left;
+            m_iMarginRight = (int)m_margins.Right;
+            m_iMarginTop = (int)m_margins.Top;
+            m_iMarginBottom = (int)m_margins.Bottom;
+        }
+
+        /// <summary>
+        /// With margins adjusted automatically, the left margin makes room for the widest Y axis range value and
+        /// the bottom one for a line of X axis values (in the chart title's font); width is the scene's width
+        /// between the chart's margins.
+        /// </summary>
+        internal void SetAxisMargins(int width, Graphics graphics)
+        {
+            if (!m_axisLayout.m_bAutoAdjustMargins || m_chart == null)
+                return;
+            Font font = m_chart.m_title.m_font.m_fontWinforms ?? SystemFonts.DefaultFont;
+            float widest = 0;
+            foreach (AxisY axis in m_listYAxes)
+            {
+                widest = Math.Max(widest, graphics.MeasureString(axis.m_dMinimum.ToString("G4"), font).Width);
+                widest = Math.Max(widest, graphics.MeasureString(axis.m_dMaximum.ToString("G4"), font).Width);
+            }
+            m_iMarginLeft = Math.Max((int)m_margins.Left, (int)Math.Ceiling(widest) + 10);
+            m_iMarginBottom = Math.Max((int)m_margins.Bottom, (int)Math.Ceiling(graphics.MeasureString("0", font).Height) + 10);
+        }
+
+        /// <summary>
+        /// The first Y axis whose segment has no height (-1 when every segment is usable).
+        /// </summary>
+        internal int SetYAxisMargins()
+        {
+            GraphSegmentInfo info = GraphSegmentInfo;
+            if (info == null)
+                return -1;
+            for (int i = 0; i < info.SegmentCount && i < m_listYAxes.Count; i++)
+                if (!(info.SegmentBottoms[i] > info.SegmentTops[i]))
+                    return i;
+            return -1;
+        }
+
+        /// <summary>
+        /// The top margin makes room for the chart's visible title.
+        /// </summary>
+        internal void SetTitleMargins()
+        {
+            if (m_chart == null || m_chart.m_title == null || !m_chart.m_title.m_bVisible)
+                return;
+            m_iMarginTop = Math.Max(m_iMarginTop, (int)Math.Ceiling(m_chart.m_title.XDB.Height) + 4);
+        }
+
+        /// <summary>
+        /// The scene's graph area: the chart inside the margins.
+        /// </summary>
+        internal RectangleF GetSceneRect()
+        {
+            int width = m_chart != null ? m_chart.KS : 0;
+            int height = m_chart != null ? m_chart.JS : 0;
+            return new RectangleF(m_iMarginLeft, m_iMarginTop, width - m_iMarginLeft - m_iMarginRight, height - m_iMarginTop - m_iMarginBottom);
+        }
+
+        /// <summary>
+        /// Ends the frame's range changes: the axes' ranges are the ones a zoom starts from.
+        /// </summary>
+        internal void FinishDataRangeChange()
+        {
+            foreach (AxisX axis in m_listXAxes)
+            {
+                axis.NewMinimum = axis.m_dMinimum;
+                axis.NewMaximum = axis.m_dMaximum;
+            }
+            foreach (AxisY axis in m_listYAxes)
+            {
+                axis.NewMinimum = axis.m_dMinimum;
+                axis.NewMaximum = axis.m_dMaximum;
+            }
         }
 
         /// <summary>

@@ -1,11 +1,11 @@
-using Arction.Wpf.SemibindableCharting.TypeConverters;
+using Arction.Wpf.BindableCharting.TypeConverters;
 using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 
 
-namespace Arction.Wpf.SemibindableCharting.Views
+namespace Arction.Wpf.BindableCharting.Views
 {
     #region ThinBorder
 
@@ -16,7 +16,7 @@ namespace Arction.Wpf.SemibindableCharting.Views
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Border rendered around graph area.")]
 
-    public class ThinBorder : ChartNode
+    public partial class ThinBorder : ChartNode
     {
         #region Protected class variables
 
