@@ -162,7 +162,10 @@ namespace Arction.Wpf.BindableCharting
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
             base.OnRenderSizeChanged(sizeInfo);
-            m_viewXY.SetGraphArea((int)sizeInfo.NewSize.Width, (int)sizeInfo.NewSize.Height);
+            KS = (int)sizeInfo.NewSize.Width;
+            JS = (int)sizeInfo.NewSize.Height;
+            m_viewXY.m_bResizing = true;
+            m_viewXY.SetGraphArea(KS, JS);
         }
     }
 }
