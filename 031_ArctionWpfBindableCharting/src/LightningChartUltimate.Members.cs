@@ -15,7 +15,7 @@ namespace Arction.Wpf.BindableCharting
     /// (m_rd) needs a Direct3D device, which these machines lack: without it the device info is left at its
     /// defaults.
     /// </summary>
-    public sealed partial class LightningChartUltimate : ContentControl
+    public sealed partial class LightningChartUltimate : ContentControl, IChartNode, IWeakEventListener, IDisposable
     {
         /// <summary>
         /// How many of each licensed feature the licence grants; all zero without a licence.
@@ -33,6 +33,8 @@ namespace Arction.Wpf.BindableCharting
         {
             m_renderOptions = new RenderOptionsCommon();
             m_viewXY = new Views.ViewXY.ViewXY(this);
+            m_title = new Titles.ChartTitle(this);
+            m_chartOptions = new ChartOptions(this);
             try
             {
                 m_license = LicenseChecker.Validate(GetType(), new LicenseInstance(this, string.Empty, DesignerProperties.GetIsInDesignMode(this)), null);
@@ -103,10 +105,67 @@ namespace Arction.Wpf.BindableCharting
             return m_rd != null && m_rd.IsUsingHardwareRendering();
         }
 
+        /// <summary>
+        /// A node of the chart's tree has changed: the chart draws again, once the updates in progress end.
+        /// </summary>
+        public void Decomposition(object sender, object o, uint flags, string text)
+        {
+            if (m_iUpdateCount == 0)
+                InvalidateVisual();
+        }
+
+        /// <summary>
+        /// A node below the chart has changed (the other naming of Decomposition).
+        /// </summary>
+        void global::A.A.WDC(object sender, object o, uint flags, string text)
+        {
+            Decomposition(sender, o, flags, text);
+        }
+
+        /// <summary>
+        /// The setting that decides which hints show has changed: they are shown anew with the next frame.
+        /// </summary>
+        internal void InvalidateHintsVisibility()
+        {
+            InvalidateVisual();
+        }
+
+        /// <summary>
+        /// The chart's weak events (ChartWeakEventManager): a redraw timer's tick, or a switch of the user session
+        /// (which loses the rendering device). Either way the chart draws again.
+        /// </summary>
+        public bool ReceiveWeakEvent(Type managerType, object sender, EventArgs e)
+        {
+            if (managerType != typeof(ChartWeakEventManager))
+                return false;
+            InvalidateVisual();
+            return true;
+        }
+
+        /// <summary>
+        /// Releases the rendering engine and the view.
+        /// </summary>
+        public void Dispose()
+        {
+            if (m_rd != null)
+            {
+                m_rd.Dispose();
+                m_rd = null;
+            }
+            if (m_viewXY != null)
+            {
+                m_viewXY.Dispose();
+                m_viewXY = null;
+            }
+        }
+
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
             base.OnRenderSizeChanged(sizeInfo);
-            m_viewXY.SetGraphArea((int)sizeInfo.NewSize.Width, (int)sizeInfo.NewSize.Height);
+            KS = (int)sizeInfo.NewSize.Width;
+            JS = (int)sizeInfo.NewSize.Height;
+            m_viewXY.m_bResizing = true;
+            m_viewXY.SetGraphArea(KS, JS);
         }
     }
 }

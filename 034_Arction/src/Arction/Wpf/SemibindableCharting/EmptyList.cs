@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-namespace Arction.Wpf.SemibindableCharting
+namespace Arction.Wpf.BindableCharting
 {
     /// <summary>
     /// Shared empty list per element type, so callers can return one instance instead of allocating
@@ -13,6 +13,6 @@ namespace Arction.Wpf.SemibindableCharting
         /// The ReadOnlyCollection wrapper makes Add, Remove and Clear throw NotSupportedException,
         /// so this shared instance can never gain items.
         /// </summary>
-        internal static readonly IList<T> Value = new ReadOnlyCollection<T>(new ChildObjectCollection<T>());
+        internal static readonly IList<T> Instance = new ReadOnlyCollection<T>(new ChildObjectCollection<T>());
     }
 }
