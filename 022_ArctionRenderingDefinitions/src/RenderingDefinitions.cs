@@ -52,6 +52,26 @@ namespace Arction.RenderingDefinitions
 			m_pnAnchor = new PointFloat(0.5f, 0.5f);
 			m_dRadius = 0;
 		}
+
+		/// <summary>
+		/// The same, with the measured size kept in a System.Drawing rectangle.
+		/// </summary>
+		public BatchTextDrawItem(object related, object titleRelated, string text, PointFloat location, SharedFont font, ColorRD color, Alignment horizontalAlign, Alignment verticalAlign, double angle, ref RectangleF rectFTextMeasured)
+		{
+			RectangleRD measured = rectFTextMeasured;
+			m_objectRelated = related;
+			m_titleRelated = titleRelated;
+			m_strText = text;
+			m_pnLocation = location;
+			m_font = font;
+			m_color = color;
+			m_enumHorizontalAlign = horizontalAlign;
+			m_enumVerticalAlign = verticalAlign;
+			m_dAngle = angle;
+			m_rectFTextMeasured = measured;
+			m_pnAnchor = new PointFloat(0.5f, 0.5f);
+			m_dRadius = 0;
+		}
 		#region IDisposable Members
 		public void Dispose()
 		{
@@ -2125,6 +2145,11 @@ namespace Arction.RenderingDefinitions
 			return new PointFloat(p1.X - p2.X, p1.Y - p2.Y);
 		}
 
+		public static PointFloat operator /(PointFloat p, float divisor)
+		{
+			return new PointFloat(p.X / divisor, p.Y / divisor);
+		}
+
 		public static bool operator ==(PointFloat p1, PointFloat p2)
 		{
 			return p1.X == p2.X && p1.Y == p2.Y;
@@ -2186,6 +2211,8 @@ namespace Arction.RenderingDefinitions
 		public float Y;
 		public float Z;
 		public int Index;
+
+		public global::SharpDX.Vector3 Position => new global::SharpDX.Vector3(X, Y, Z);
 	}
 
 	/// <summary>
@@ -2204,6 +2231,11 @@ namespace Arction.RenderingDefinitions
 		{
 			X = x;
 			Y = y;
+		}
+
+		public static explicit operator PointFloat(PointInt point)
+		{
+			return new PointFloat(point.X, point.Y);
 		}
 
 		public override string ToString()
@@ -2422,6 +2454,11 @@ namespace Arction.RenderingDefinitions
 			return new RectangleRD(rect.X, rect.Y, rect.Width, rect.Height);
 		}
 
+		public static implicit operator RectangleRD(Rectangle rect)
+		{
+			return new RectangleRD(rect.X, rect.Y, rect.Width, rect.Height);
+		}
+
 		public override string ToString()
 		{
 			return "";
@@ -2516,25 +2553,25 @@ namespace Arction.RenderingDefinitions
 	}
 
 	/// <summary>
-	/// Point shape.
+	/// Point shape. The engines draw the shapes of values 0 to 6 (the props) as lines and the others as triangles.
 	/// </summary>
 	[Description("Point shape.")]
 	public enum Shape
 	{
 		[Description("Rectangle.")]
-		Rectangle = 0,
+		Rectangle = 34,
 		[Description("Circle.")]
-		Circle = 1,
+		Circle = 35,
 		[Description("Triangle.")]
-		Triangle = 2,
+		Triangle = 36,
 		[Description("Cross.")]
-		Cross = 3,
+		Cross = 37,
 		[Description("Cross aim.")]
-		CrossAim = 4,
+		CrossAim = 38,
 		[Description("Bitmap.")]
-		Bitmap = 5,
+		Bitmap = 39,
 		[Description("Flag.")]
-		Flag = 6,
+		Flag = 46,
 		[Description("Flag with a lightning on it.")]
 		FlagLightning = 7,
 		[Description("Hollow marker, basic.")]
@@ -2572,19 +2609,19 @@ namespace Arction.RenderingDefinitions
 		VerticalScrollBar = 31,
 		circle = 32,
 		cross = 33,
-		hPropGapLowerLeft = 34,
-		hPropGapLowerRight = 35,
-		hPropGapUpperLeft = 36,
-		hPropGapUpperRight = 37,
-		hProps = 38,
-		hPropsGapCenter = 39,
+		hPropGapLowerLeft = 6,
+		hPropGapLowerRight = 5,
+		hPropGapUpperLeft = 3,
+		hPropGapUpperRight = 4,
+		hProps = 0,
+		hPropsGapCenter = 1,
 		rectangle = 40,
 		star = 41,
 		textureRectangle = 42,
 		topleftFlag = 43,
 		toprightFlag = 44,
 		triangle = 45,
-		vProps = 46,
+		vProps = 2,
 		ArrowNull = 47,
 		EllipseVertical = 48,
 		FlagDown = 49,
@@ -2702,6 +2739,11 @@ namespace Arction.RenderingDefinitions
 		{
 			Width = width;
 			Height = height;
+		}
+
+		public static explicit operator SizeFloat(SizeInt size)
+		{
+			return new SizeFloat(size.Width, size.Height);
 		}
 
 		public override string ToString()

@@ -44,6 +44,13 @@ namespace Arction.RenderingEngine11
         {
             RenderingEngine = re;
         }
+
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)m_Vertices ?? (Array)m_Vertices0 ?? (Array)ColorVertices ?? (Array)Positions ?? (Array)Vertices ?? (Array)ValueVertices ?? (Array)TexturedVertices ?? vertices;
+            topology = PrimitiveTypeEx;
+        }
     }
 
     internal class DrawDataD3D11 : DrawData11
@@ -91,6 +98,15 @@ namespace Arction.RenderingEngine11
         {
         }
 
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)m_pVertexColors3D ?? (Array)m_textureUVs3D ?? (Array)m_pTexturedPoints3D ?? (Array)m_pColoredPoints2D ?? (Array)m_pTexturedPoints2D ?? (Array)m_vertices ?? (Array)m_pVertices ?? (Array)m_pPoints3D ?? vertices;
+            topology = m_type;
+            indices = (Array)m_pIndices ?? indices;
+            instances = m_bIsThickPoint ? null : m_coordsW;
+        }
+
         /// <summary>The instance buffer is rebuilt from the vertex arrays at the next draw.</summary>
         internal void InvalidateInstanceData()
         {
@@ -120,6 +136,14 @@ namespace Arction.RenderingEngine11
         internal DrawDataGL11(RenderingEngine11 re) : base(re)
         {
         }
+
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)m_VertexData3D ?? (Array)m_VertexData ?? (Array)m_VertexDataFill ?? vertices;
+            topology = m_primitiveType;
+            instances = InstanceData;
+        }
     }
 
     internal class RenderData11 : DrawData11
@@ -148,6 +172,14 @@ namespace Arction.RenderingEngine11
 
         internal RenderData11(RenderingEngine11 re) : base(re)
         {
+        }
+
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)rdVertexArrayPN ?? (Array)rdVertexArrayPTN ?? (Array)rdVertexArrayPT ?? (Array)rdVertexArrayPC ?? (Array)rdVertexArrayP ?? vertices;
+            topology = rdPrimitiveTopology;
+            indices = (Array)rdIndexArray ?? indices;
         }
 
         /// <summary>Copy with its own vertex and index arrays; GPU data is rebuilt (see DrawData11's copy).</summary>
@@ -196,6 +228,14 @@ namespace Arction.RenderingEngine11
         internal DrawDataLocal(RenderingEngine11 re) : base(re)
         {
         }
+
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)verticesEx ?? (Array)verticesStd ?? (Array)colorVertices ?? (Array)pointPositions ?? vertices;
+            topology = InputTopology;
+            indices = (Array)this.indices ?? indices;
+        }
     }
 
     /// <summary>Triangles of a 2D or 3D shape, drawn with the shader its ShaderType names, optionally instanced.</summary>
@@ -223,6 +263,14 @@ namespace Arction.RenderingEngine11
         internal TriDD(RenderingEngine11 re) : base(re)
         {
         }
+
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)arrTriTextured ?? (Array)arrTri3D ?? (Array)arrTri ?? vertices;
+            topology = dd;
+            instances = InstanceNodeOffset;
+        }
     }
 
     /// <summary>Instanced triangles with one ARGB color per instance.</summary>
@@ -244,12 +292,15 @@ namespace Arction.RenderingEngine11
         public int Color;
     }
 
-    /// <summary>3D triangle vertex: position and ARGB color.</summary>
+    /// <summary>3D triangle vertex: position, ARGB color and normal (28 bytes).</summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct TriData3D
+    internal struct TriData3D : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => Pos;
+        public Vector3 whvqb { get => Normal; set => Normal = value; }
         public Vector3 Pos;
         public int Color;
+        public Vector3 Normal;
     }
 
     /// <summary>Line triangle vertex: position and the index of the line point it belongs to.</summary>
@@ -271,16 +322,20 @@ namespace Arction.RenderingEngine11
 
     /// <summary>Surface vertex: position and normal.</summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct VertexBuffer
+    internal struct VertexBuffer : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => Position;
+        public Vector3 whvqb { get => Normal; set => Normal = value; }
         public Vector3 Position;
         public Vector3 Normal;
     }
 
     /// <summary>Surface vertex: position, normal and ARGB color.</summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct VertexBufferExtended
+    internal struct VertexBufferExtended : tgkxo, tgkxp
     {
+        public Vector3 qfoyr => Position;
+        public Vector3 whvqb { get => Normal; set => Normal = value; }
         public Vector3 Position;
         public Vector3 Normal;
         public int Color;
@@ -318,6 +373,7 @@ namespace Arction.RenderingEngine11
         internal int m_iSizeOfBuffer;
         internal int m_iStride;
         internal bool m_isInitialized;
+        internal ref int VertexSize => ref m_iStride;
 
         public void Dispose()
         {
@@ -354,6 +410,7 @@ namespace Arction.RenderingEngine11
     internal class DrawData4ArctionMesh : DrawData11
     {
         internal PrimitiveTopology m_primitiveTopology;
+        internal new uint[] m_indices;
         internal MeshVertex[] m_verticesPosition;
         internal VertexPositionNormal[] m_verticesPositionNormal;
         internal VertexPositionNormal[] m_verticesPositionNormalNonTextured;
@@ -368,6 +425,15 @@ namespace Arction.RenderingEngine11
 
         internal DrawData4ArctionMesh(RenderingEngine11 re) : base(re)
         {
+        }
+
+        internal override void GetGeometry(out Array vertices, out PrimitiveTopology topology, out Array indices, out Array instances)
+        {
+            base.GetGeometry(out vertices, out topology, out indices, out instances);
+            vertices = (Array)m_verticesPositionNormalTextured ?? (Array)m_verticesPositionNormal ?? (Array)m_verticesPositionNormalNonTextured
+                ?? (Array)m_verticesPositionTextured ?? (Array)m_verticesPosition ?? vertices;
+            topology = m_primitiveTopology;
+            indices = (Array)m_indices ?? indices;
         }
     }
 
