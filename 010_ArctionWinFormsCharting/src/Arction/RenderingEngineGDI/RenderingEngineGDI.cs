@@ -325,7 +325,7 @@ namespace Arction.RenderingEngineGDI {
         {
         }
 
-        public void Initialize3DVertices(int iPointCountMajor, DrawDataType3D ddType, ref object drawData)
+        public void Initialize3DVertices(int iPointCountMajor, DrawDataType3D ddType, ref DrawData drawData)
         {
             drawData = null;
         }
@@ -334,7 +334,7 @@ namespace Arction.RenderingEngineGDI {
 
 
         public void Initialize3DAxisDrawData(int iAxisColor, int iNibColorBegin, int iNibColorEnd, int iAxisVertexCount,
-            bool reversed, out object ddAxis, out object ddNibBegin, out object ddNibEnd)
+            bool reversed, out DrawData ddAxis, out DrawData ddNibBegin, out DrawData ddNibEnd)
         {
             ddAxis = null;
             ddNibBegin = null;
@@ -342,7 +342,7 @@ namespace Arction.RenderingEngineGDI {
         }
 
 
-        public void Clear(Color color, float depth = 1.0F, int stencil = 0)
+        public void Clear(ColorRD color, float depth = 1.0F, int stencil = 0)
         {
             m_Device.UpdatePaintDC(color.ToArgb());
         }
@@ -351,7 +351,7 @@ namespace Arction.RenderingEngineGDI {
         /// Lists are handled recursively, and each mask removal is applied at once. Elements that
         /// are neither lists nor GDI draw data throw.
         /// </summary>
-        public void ClearDataFromStencil(object dd)
+        public void ClearDataFromStencil(DrawData dd)
         {
             if (dd == null)
                 return;
@@ -360,7 +360,7 @@ namespace Arction.RenderingEngineGDI {
             {
                 foreach (object item in dd as System.Collections.IList)
                 {
-                    ClearDataFromStencil(item);
+                    ClearDataFromStencil((DrawData)item);
                 }
                 return;
             }
@@ -374,17 +374,17 @@ namespace Arction.RenderingEngineGDI {
             m_Device.ApplyStencilMask();
         }
 
-        public void ClearStencil(Color color, int stencil = 0)
+        public void ClearStencil(ColorRD color, int stencil = 0)
         {
             m_Device.ClearStencil();
         }
 
-        public void DeleteRenderingDataAfterX(object ddSource, float xLimit)
+        public void DeleteRenderingDataAfterX(DrawData ddSource, float xLimit)
         {
 
         }
 
-        public void DeleteRenderingDataBeforeX(object data, float xLimit)
+        public void DeleteRenderingDataBeforeX(DrawData data, float xLimit)
         {
         }
 
@@ -509,16 +509,16 @@ namespace Arction.RenderingEngineGDI {
             this.m_Device.ResetMask();
         }
 
-        public void DrawCheckBox(int x, int y, int size, int borderWidth, bool isChecked, Color colorCheckBox, Color colorCheckMark)
+        public void DrawCheckBox(int x, int y, int size, int borderWidth, bool isChecked, ColorRD colorCheckBox, ColorRD colorCheckMark)
         {
         }
 
-        public bool DrawData3DContainsPrimitiveVerticesWithNormals(object drawData)
+        public bool DrawData3DContainsPrimitiveVerticesWithNormals(DrawData drawData)
         {
             return false;
         }
 
-        public void DrawDataAsStencil(object dd)
+        public void DrawDataAsStencil(DrawData dd)
         {
             DrawDataAsMaskStencil(dd, true);
         }
@@ -560,7 +560,7 @@ namespace Arction.RenderingEngineGDI {
             
         }
 
-        public void DrawEngineMesh(EngineMesh meshFill, EngineMesh meshWireframe, bool drawFill, bool drawWireframe, Cull cull, Color HighlightColor)
+        public void DrawEngineMesh(EngineMesh meshFill, EngineMesh meshWireframe, bool drawFill, bool drawWireframe, Cull cull, ShadeMode shadeMode, ColorRD HighlightColor)
         {
             
         }
@@ -570,23 +570,23 @@ namespace Arction.RenderingEngineGDI {
         {
         }
 
-        public void DrawRect(System.Drawing.RectangleF rectangle, Color color)
+        public void DrawRect(RectangleRD rectangle, ColorRD color)
         {
         }
 
 
-        public System.Drawing.Rectangle DrawRotatedBorder(System.Drawing.RectangleF rect, PointFloat anchor, double angle,
-            BorderType borderStyle, float borderW, System.Drawing.Color colorBorderStart, System.Drawing.Color colorBorderStop)
+        public RectangleRD DrawRotatedBorder(RectangleRD rect, PointFloat anchor, double angle,
+            BorderType borderStyle, float borderW, ColorRD colorBorderStart, ColorRD colorBorderStop)
         {
             return m_Device.DrawRotatedBorder(rect, Conversions.ToChart(anchor), angle, Conversions.ToChart(borderStyle),
                 borderW, colorBorderStart, colorBorderStop);
         }
 
-        public RectangleF DrawRotatedRectBordered(PointFloat anchor,
+        public RectangleRD DrawRotatedRectBordered(PointFloat anchor,
             PointFloat location, SizeFloat size,
-            Color colorStart, Color colorStop, Direction fillDirection,
+            ColorRD colorStart, ColorRD colorStop, Direction fillDirection,
             double angle, BorderType borderStyle, float borderW,
-            Color colorBorderStart, Color colorBorderStop)
+            ColorRD colorBorderStart, ColorRD colorBorderStop)
         {
             Arction.WinForms.Charting.BitmapFill newBitmapFill = new Arction.WinForms.Charting.BitmapFill();
 
@@ -594,7 +594,7 @@ namespace Arction.RenderingEngineGDI {
             return new RectangleF(location.X, location.Y, size.Width, size.Height);
         }
 
-        public void DrawString(string text, PointFloat location, Font font, Color color, Alignment horizontalAlign, Alignment verticalAlign)
+        public void DrawString(string text, PointFloat location, SharedFont font, ColorRD color, Alignment horizontalAlign, Alignment verticalAlign)
         {
             RectangleF bounds = new RectangleF();
             Arction.RenderingDefinitions.BatchTextDrawItem bt = new Arction.RenderingDefinitions.BatchTextDrawItem
@@ -612,7 +612,7 @@ namespace Arction.RenderingEngineGDI {
         }
 
         public void DrawRotatedString(string text, PointFloat location, PointFloat anchor,
-            Font font, Color color, double angle, ref RectangleF rectTextMeasured)
+            SharedFont font, ColorRD color, double angle, ref RectangleRD rectTextMeasured)
         {
             m_Device.DrawRotatedString(text, location, anchor, font, color, angle, ref rectTextMeasured);
             
@@ -632,13 +632,13 @@ namespace Arction.RenderingEngineGDI {
 
 
         public bool DrawRotatedTexturedRect(PointFloat anchor, PointFloat location, SizeFloat size, int texture,
-            BitmapFillLayout layout, int srcImageWidth, int srcImageHeight, Color bitmapTintColor, double angle, float borderInset)
+            BitmapFillLayout layout, int srcImageWidth, int srcImageHeight, ColorRD bitmapTintColor, double angle, float borderInset)
         {
             return false;
         }
 
-        public bool DrawRotatedTexturedRect(Rectangle rectVisible, RectangleF rectTarget, int texture,
-            BitmapFillLayout layout, int srcImageWidth, int srcImageHeight, Color bitmapTintColor, double angle, float borderInset)
+        public bool DrawRotatedTexturedRect(RectangleRD rectVisible, RectangleRD rectTarget, int texture,
+            BitmapFillLayout layout, int srcImageWidth, int srcImageHeight, ColorRD bitmapTintColor, double angle, float borderInset)
         {
             return false;
         }
@@ -652,12 +652,12 @@ namespace Arction.RenderingEngineGDI {
             
         }
 
-        public bool DrawMapTexture(int texture, int left, int top, int width, int height, ref Rectangle rectCopy)
+        public bool DrawMapTexture(int texture, int left, int top, int width, int height, ref RectangleRD rectCopy)
         {
             return false;
         }
 
-        public void DrawVolume(IVolumeData mesh, bool backFaceRerender)
+        public void DrawVolume(VolumeData mesh, bool backFaceRerender)
         {
             
         }
@@ -665,7 +665,7 @@ namespace Arction.RenderingEngineGDI {
 
         #region DrawData
 
-        public void DrawWith3DDrawData(object dd)
+        public void DrawWith3DDrawData(DrawData dd)
         {
 
         }
@@ -716,12 +716,12 @@ namespace Arction.RenderingEngineGDI {
             return false;
         }
 
-        public bool DrawWithVertexAndIndexBufferData3D(object drawData)
+        public bool DrawWithVertexAndIndexBufferData3D(DrawData drawData)
         {
             return false;
         }
 
-        public bool DrawWithVertexBufferData(object vertexBuffer, object drawDataContainingType, int vertexStrideSize)
+        public bool DrawWithVertexBufferData(object vertexBuffer, DrawData drawDataContainingType, int vertexStrideSize)
         {
             return false;
         }
@@ -739,12 +739,12 @@ namespace Arction.RenderingEngineGDI {
         {
         }
 
-        public void SetClipPlane(int plane, Vector4 planeNormal)
+        public void SetClipPlane(int plane, SharpDX.Mathematics.Interop.RawVector4 planeNormal)
         {
             
         }
 
-        public void SetClipRect(RectangleF value)
+        public void SetClipRect(RectangleRD value)
         {
             this.m_Device.SetClipRect(value);
         }
@@ -874,9 +874,9 @@ namespace Arction.RenderingEngineGDI {
             return true;
         }
 
-        public ulong FrameCount
+        public uint FrameCount
         {
-            get { return m_lFrameCount; }
+            get { return (uint)m_lFrameCount; }
         }
 
         #region Implementation of IRenderingEngine
@@ -898,22 +898,22 @@ namespace Arction.RenderingEngineGDI {
             
         }
 
-        public RectangleF CalcRotatedRectBoundsRect(SizeFloat size, double angle, PointFloat anchor, PointFloat location)
+        public RectangleRD CalcRotatedRectBoundsRect(SizeFloat size, double angle, PointFloat anchor, PointFloat location)
         {
             return RenderingEngineBase.CalcRotatedRectBoundsRectStatic(size, angle, anchor, location);
         }
 
-        public float CalculateWallDistance(object dd, ref Vector3 camLocation, ref float fRefDistance)
+        public float CalculateWallDistance(DrawData dd, ref SharpDX.Vector3 camLocation, ref float fRefDistance)
         {
             return 0;
         }
 
-        public Bitmap CaptureRenderTargetToBitmap(int surface = -1)
+        public IBitmapData CaptureRenderTargetToBitmap(int surface = -1)
         {
             return null;
         }
 
-        public Bitmap CaptureToBitmap(BitmapAntialiasOptions antialiasOptions)
+        public IBitmapData CaptureToBitmap(BitmapAntialiasOptions antialiasOptions)
         {
             return null;
         }
@@ -931,12 +931,12 @@ namespace Arction.RenderingEngineGDI {
             return false;
         }
 
-        public int ChangeVerticeColors2D(object drawData, int colorHighlight)
+        public int ChangeVerticeColors2D(DrawData drawData, int colorHighlight)
         {
             return 0;
         }
 
-        public int ChangeVerticeColors3D(object drawData3DDirectX, Color colorHighlight)
+        public int ChangeVerticeColors3D(object drawData3DDirectX, ColorRD colorHighlight)
         {
             return 0;
         }
@@ -946,12 +946,12 @@ namespace Arction.RenderingEngineGDI {
             return null;
         }
 
-        public DrawData CombineDrawData(List<object> listDD, bool isMiteredThickPolyLine = false, bool disposeOldDDs = true)
+        public DrawData CombineDrawData(System.Collections.Generic.List<DrawData> listDD, bool isMiteredThickPolyLine = false, bool disposeOldDDs = true)
         {
             return null;
         }
 
-        public DrawData CombineDrawData(List<object> listDD, float oldShiftX, bool disposeOldDDs = true)
+        public DrawData CombineDrawData(System.Collections.Generic.List<DrawData> listDD, float oldShiftX, bool disposeOldDDs = true)
         {
             return null;
         }
@@ -961,17 +961,17 @@ namespace Arction.RenderingEngineGDI {
             
         }
 
-        public object ConvertIndexedTriangleListToNonIndexedTriangleList(object ddSrc, bool fastVertexFormat)
+        public DrawData ConvertIndexedTriangleListToNonIndexedTriangleList(DrawData ddSrc, bool fastVertexFormat)
         {
             return null;
         }
 
-        public object ConvertIndexedTriangleListToNonIndexedTriangleList(object drawdata)
+        public DrawData ConvertIndexedTriangleListToNonIndexedTriangleList(DrawData drawdata)
         {
             return null;
         }
 
-        public bool[] CoordsToOnOffPixels(PointFloat[] points, int sweepPageIndex, Rectangle targetRectangle)
+        public bool[] CoordsToOnOffPixels(PointFloat[] points, int sweepPageIndex, RectangleRD targetRectangle)
         {
             return null;
         }
@@ -981,7 +981,7 @@ namespace Arction.RenderingEngineGDI {
             return null;
         }
 
-        public object CreateBox(float width, float height, float depth)
+        public DrawData CreateBox(float width, float height, float depth)
         {
             return null;
         }
@@ -998,8 +998,8 @@ namespace Arction.RenderingEngineGDI {
             return null;
         }
 
-        public EngineMesh CreateMesh(Vector3[] positions, Vector3[] normals, int[] colors, int[] indices,
-            Vector2[] textureCoordinates, Image image)
+        public EngineMesh CreateMesh(SharpDX.Vector3[] positions, SharpDX.Vector3[] normals, int[] colors, int[] indices,
+            SharpDX.Vector2[] textureCoordinates, IBitmapData image)
         {
             return null;
         }
@@ -1011,12 +1011,16 @@ namespace Arction.RenderingEngineGDI {
             aZ = null;
         }
 
-        public void UpdateMeshColors(object mesh, int[] aColor)
+        public void UpdateMeshColors(EngineMesh mesh, int[] aColor)
         {
             
         }
 
-        public void UpdateMeshBitmap(object mesh, Image bitmap)
+        public void UpdateMeshDrawData(EngineMesh rootMesh)
+        {
+        }
+
+        public void UpdateMeshBitmap(EngineMesh mesh, IBitmapData bitmap)
         {
             
         }
@@ -1031,22 +1035,22 @@ namespace Arction.RenderingEngineGDI {
             return -1;
         }
 
-        public object CreateSphere(float width, int slices, int stacks)
+        public DrawData CreateSphere(float width, int slices, int stacks)
         {
             return null;
         }
 
-        public object CreateCylinder(float radius1, float radius2, float length, int slices, int stacks)
+        public DrawData CreateCylinder(float radius1, float radius2, float length, int slices, int stacks)
         {
             return null;
         }
 
-        public object CreateTorus(float innerRadius, float outerRadius, int sides, int rings)
+        public DrawData CreateTorus(float innerRadius, float outerRadius, int sides, int rings)
         {
             return null;
         }
 
-        public int CreateTexture(bool[] pixels, Color color, Rectangle targetRectangle)
+        public int CreateTexture(bool[] pixels, ColorRD color, RectangleRD targetRectangle)
         {
             return -1;
         }
@@ -1056,11 +1060,10 @@ namespace Arction.RenderingEngineGDI {
             return -1;
         }
 
-        public int CreateTexture(Image image, byte alphaLevel, bool force32BppConversion)
+        public int CreateTexture(IBitmapData image, int alphaLevel)
         {
-            // Texture IDs are indices into this engine's container. The alpha and conversion flags
-            // have no effect.
-            return m_TextureUVContainer.AddItem(new GdiTexture(image), true);
+            // Texture IDs are indices into this engine's container. The alpha level has no effect.
+            return m_TextureUVContainer.AddItem(new GdiTexture(BitmapDataWinForms.GetImage(image)), true);
         }
 
         public void CurrentEffectBegin()
@@ -1143,7 +1146,7 @@ namespace Arction.RenderingEngineGDI {
             
         }
 
-        public void Transform3DDrawDataPositions(object mesh, ref Matrix scaling)
+        public void Transform3DDrawDataPositions(DrawData mesh, ref SharpDX.Matrix scaling)
         {
         }
 
@@ -1182,7 +1185,7 @@ namespace Arction.RenderingEngineGDI {
             return default(DrawDataType3D);
         }
 
-        public RectangleF GetClipRect()
+        public RectangleRD GetClipRect()
         {
             return this.m_Device.GetClipRect();
         }
@@ -1207,7 +1210,7 @@ namespace Arction.RenderingEngineGDI {
             return 0;
         }
 
-        public bool GetFirstXCoord(object dd, out float fX)
+        public bool GetFirstXCoord(DrawData dd, out float fX)
         {
             fX = 0;
             return false;
@@ -1238,17 +1241,17 @@ namespace Arction.RenderingEngineGDI {
             return 0;
         }
 
-        public void Update3DAxisPosition(ref object ddAxis, ref int iVertex, ref Vector3 v1, ref Vector3 v2, ref Vector3 v3, ref Vector3 v4, ref Vector3 cameraLoc, bool oppositeNormals)
+        public void Update3DAxisPosition(ref DrawData ddAxis, ref int iVertex, ref SharpDX.Vector3 v1, ref SharpDX.Vector3 v2, ref SharpDX.Vector3 v3, ref SharpDX.Vector3 v4, ref SharpDX.Vector3 cameraLoc, bool oppositeNormals)
         {
             
         }
 
-        public void Update3DAxisNibPosition(ref object ddAxis, ref int iVertex, ref Vector3 v1, ref Vector3 v2, ref Vector3 v3, ref Vector3 v4, ref Vector3 cameraLoc, bool oppositeNormals)
+        public void Update3DAxisNibPosition(ref DrawData ddAxis, ref int iVertex, ref SharpDX.Vector3 v1, ref SharpDX.Vector3 v2, ref SharpDX.Vector3 v3, ref SharpDX.Vector3 v4, ref SharpDX.Vector3 cameraLoc, bool oppositeNormals)
         {
             
         }
 
-        public void Update3DDrawDataPoint(ref object drawData, ref int iPoint, ref SharpDX.Vector3 data, int color)
+        public void Update3DDrawDataPoint(ref DrawData drawData, ref int iPoint, ref SharpDX.Vector3 data, int color)
         {
             
         }
@@ -1257,7 +1260,7 @@ namespace Arction.RenderingEngineGDI {
         /// The device disposes the old data before the shape list is rebuilt at the single given
         /// point. That rebuild also disposes it through DisposeAndNull.
         /// </summary>
-        public void UpdatePointShapeDrawData(ref object dd, int x, int y, PointShapeData shapeData)
+        public void UpdatePointShapeDrawData(ref DrawData dd, int x, int y, PointShapeData shapeData)
         {
             var iDD = dd as GdiDrawData;
             if (iDD == null && dd != null)
@@ -1271,14 +1274,14 @@ namespace Arction.RenderingEngineGDI {
 
 
 
-        public void InsertRowBackAndScrollToSurfaceGrid3DIndexedDrawData(object drawData, int colCount, int rowCount, int newDataCopyCount, bool suppressLighting,
-            bool oppositeNormals, ref Vector3[][] coordsW)
+        public void InsertRowBackAndScrollToSurfaceGrid3DIndexedDrawData(DrawData drawData, int colCount, int rowCount, int newDataCopyCount, bool suppressLighting,
+            bool oppositeNormals, ref float[] coordsW)
         {
 
         }
 
-        public void InsertRowBackAndScrollToSurfaceGrid3DTriangleDrawData(object drawData, int colCount, int rowCount, int newDataCopyCount, bool suppressLighting,
-            bool oppositeNormals, int cellRow, float[] coordsAtRow, ref Vector3[][] coordsW)
+        public void InsertRowBackAndScrollToSurfaceGrid3DTriangleDrawData(DrawData drawData, int colCount, int rowCount, int newDataCopyCount, bool suppressLighting,
+            bool oppositeNormals, int cellRow, float[] coordsAtRow, ref float[] coordsW)
         {
 
         }
@@ -1288,12 +1291,12 @@ namespace Arction.RenderingEngineGDI {
             return false;
         }
 
-        public bool IsDrawData3DIndexed(object drawData)
+        public bool IsDrawData3DIndexed(DrawData drawData)
         {
             return false;
         }
 
-        public bool IsDrawDataTooBigForVertexBuffer(object drawData)
+        public bool IsDrawDataTooBigForVertexBuffer(DrawData drawData)
         {
             return false;
         }
@@ -1303,8 +1306,8 @@ namespace Arction.RenderingEngineGDI {
             return false;
         }
 
-        public float IsMouseOver3DPieSlice(bool explode, Vector3 translation, object pieDrawData, ref Ray pickRay,
-            Vector3 vCamera, out Vector3 vMouseCollisionPoint, out float collisionDistance)
+        public float IsMouseOver3DPieSlice(bool explode, SharpDX.Vector3 translation, DrawData pieDrawData, ref SharpDX.Ray pickRay,
+            SharpDX.Vector3 vCamera, out SharpDX.Vector3 vMouseCollisionPoint, out float collisionDistance)
         {
 
             vMouseCollisionPoint = new Vector3();
@@ -1312,19 +1315,19 @@ namespace Arction.RenderingEngineGDI {
             return 0.0f;            
         }
 
-        public bool IsMouseOverDrawData(object dd, float x, float y)
+        public bool IsMouseOverDrawData(DrawData dd, float x, float y)
         {
                 return false;
         }
 
-        public bool IsMouseOverDrawData(object dd, float x, float y, Ray pickRay, Vector3[] aVectorsNormalTextured,
-            Vector3[] aVectorsNormalNonTextured, out float distance, bool returnFirst)
+        public bool IsMouseOverDrawData(DrawData dd, float x, float y, SharpDX.Ray pickRay, SharpDX.Vector3[] aVectorsNormalTextured,
+            SharpDX.Vector3[] aVectorsNormalNonTextured, out float distance, bool returnFirst)
         {
             distance = 0;
             return false;
         }
 
-        public void IsMouseOverSurfaceSeries3D(object drawData, int x, int y, Ray pickRay, int iIndicesPerRow,
+        public void IsMouseOverSurfaceSeries3D(DrawData drawData, int x, int y, SharpDX.Ray pickRay, int iIndicesPerRow,
             out float distance, out int mouseHitColumn, out int mouseHitRow)
         {
             distance = 0.0f;
@@ -1332,14 +1335,14 @@ namespace Arction.RenderingEngineGDI {
             mouseHitRow = 0;
         }
 
-        public bool IsMouseOverTriangleDrawData(object data, float x, float y, float tolerance, out int triangleHitIndex)
+        public bool IsMouseOverTriangleDrawData(DrawData data, float x, float y, float tolerance, out int triangleHitIndex)
         {
 
             triangleHitIndex = 0;
             return false;
         }
 
-        public bool IsMouseOverVolumeData(object drawData, float x, float y, Ray pickRay, Vector3[] aV3NormalTextured, Vector3[] aV3NormalNonTextured, out float distance, bool returnFirst)
+        public bool IsMouseOverVolumeData(VolumeData drawData, float x, float y, SharpDX.Ray pickRay, SharpDX.Vector3[] aV3NormalTextured, SharpDX.Vector3[] aV3NormalNonTextured, out float distance, bool returnFirst)
         {
             distance = 0;
             return false;
@@ -1378,17 +1381,17 @@ namespace Arction.RenderingEngineGDI {
             return null;
         }
 
-        public object Make3DBarShape2DDrawData(PointFloat centerPoint, SizeFloat size, BarShape3D shape, Color color)
+        public DrawData Make3DBarShape2DDrawData(PointFloat centerPoint, SizeFloat size, BarShape3D shape, ColorRD color)
         {
             return null;
         }
 
-        public object MakeBeveledBoxDrawData3D(float width, float height, float depth, float bevelSize, Vector3 center, Color color)
+        public DrawData MakeBeveledBoxDrawData3D(float width, float height, float depth, float bevelSize, SharpDX.Vector3 center, ColorRD color)
         {
             return null;
         }
 
-        public DrawData MakeBorderRectDrawData(System.Drawing.RectangleF rect, bool separateLines, float width, LinePattern linePattern,
+        public DrawData MakeBorderRectDrawData(RectangleRD rect, bool separateLines, float width, LinePattern linePattern,
           int patternScale, LineAntialias aa, int color, LineJointMitering jointMetering)
         {
             Color c = Color.FromArgb(color);
@@ -1396,12 +1399,12 @@ namespace Arction.RenderingEngineGDI {
 
         }
 
-        public object MakeBoxDrawData3D(float width, float height, float depth, Vector3 center, Color color)
+        public DrawData MakeBoxDrawData3D(float width, float height, float depth, SharpDX.Vector3 center, ColorRD color)
         {
             return null;
         }
 
-        public object MakeCenteredTriangleDrawData(PointFloat center, PointFloat[] pf, Color color, bool clockwise)
+        public DrawData MakeCenteredTriangleDrawData(PointFloat center, PointFloat[] pf, ColorRD color, bool clockwise)
         {
             // The triangle fan around the centre needs at least two points in pf. Winding is set
             // by swapping each pair's order.
@@ -1432,9 +1435,9 @@ namespace Arction.RenderingEngineGDI {
         }
 
         public void MakeArcSectorDrawData(PointFloat center, double beginAngle, double endAngle,
-            double angleIncInner, double angleIncOuter, double radius, Color colorInner, Color colorOuter, double thickness,
+            double angleIncInner, double angleIncOuter, double radius, ColorRD colorInner, ColorRD colorOuter, double thickness,
             bool separateLines, LinePattern linePattern, int linePatternScale,
-            ref PointFloat[] drawDataBorderLinePoints, ref RectangleF drawArea, ref object drawData)
+            ref PointFloat[] drawDataBorderLinePoints, ref RectangleRD drawArea, ref DrawData drawData)
         {
             PointFloat[] arcCoords = MakeArcCoords(new PointFloat(center.X, center.Y), System.Math.Abs(radius), beginAngle, endAngle);
             // The old draw data is disposed before any new data is made. If the arc coordinates
@@ -1448,7 +1451,7 @@ namespace Arction.RenderingEngineGDI {
             if (arcCoords != null)
             {
                 DrawData lineArc = MakeLineDrawData(arcCoords, separateLines,  (float)thickness, linePattern, linePatternScale,
-                    LineAntialias.Fast, colorInner.ToArgb(), LineJointMitering.Regular, false, false);
+                    LineAntialias.Normal, colorInner.ToArgb(), LineJointMitering.None, false, false);
                 drawData = lineArc;
             }
             else drawData = null;
@@ -1456,8 +1459,8 @@ namespace Arction.RenderingEngineGDI {
 
 
         public void MakeCircleSectorDrawData(PointFloat center, double beginAngle, double endAngle,
-            double angleIncInner, double angleIncOuter, double radius, Color colorInner, Color colorOuter, double thickness,
-            ref PointFloat[] drawDataBorderLinePoints, ref RectangleF drawArea, ref object drawData)
+            double angleIncInner, double angleIncOuter, double radius, ColorRD colorInner, ColorRD colorOuter, double thickness,
+            ref PointFloat[] drawDataBorderLinePoints, ref RectangleRD drawArea, ref DrawData drawData)
         {
             GdiDrawData _arcSector = drawData as GdiDrawData;
             // A null input gets a fresh triangle list with a solid brush in the inner colour. A
@@ -1635,30 +1638,30 @@ namespace Arction.RenderingEngineGDI {
             drawArea = new RectangleF(minX, minY, maxX - minX, maxY - minY);
         }
 
-        public object MakeConeDrawData3D(float radius, float height, int sectorCount, Vector3 center, Color color, bool reversed)
+        public DrawData MakeConeDrawData3D(float radius, float height, int sectorCount, SharpDX.Vector3 center, ColorRD color, bool reversed)
         {
             return null;
         }
 
-        public object MakeConeDrawData3D(float radius, float height, int sectorCount, Matrix TransformMatrix, Color color)
+        public DrawData MakeConeDrawData3D(float radius, float height, int sectorCount, SharpDX.Matrix TransformMatrix, ColorRD color)
         {
             return null;
         }
 
         public void MakeCylinder(PointFloat anchor, PointFloat center, float width, float height, float angle,
-            Color colorLeft, Color colorCenter, Color colorRight, ref object drawData)
+            ColorRD colorLeft, ColorRD colorCenter, ColorRD colorRight, ref DrawData drawData)
         {
             drawData = null;
         }
 
-        public object MakeCylinderDrawData3D(float radius, float height, int sectorCount, Vector3 center, Color color)
+        public DrawData MakeCylinderDrawData3D(float radius, float height, int sectorCount, SharpDX.Vector3 center, ColorRD color)
         {
             return null;
         }
 
         public void MakeEllipseSectorDrawData(PointFloat center, double startAngle,
             double endAngle, double axisAngle, float width, float height,
-            Color colorInner, Color colorOuter, float thickness, ref object drawData)
+            ColorRD colorInner, ColorRD colorOuter, float thickness, ref DrawData drawData)
         {
             drawData = null;
         }
@@ -1667,7 +1670,7 @@ namespace Arction.RenderingEngineGDI {
         /// Re-triangulates the source's points in the highlight colour. The overload used assigns a
         /// null result, so only a null reference reaches the caller.
         /// </summary>
-        public object MakeHighlightedTriangleDrawData(object ddSource, Color colorHighlight, double dGradientPositionPercents)
+        public DrawData MakeHighlightedTriangleDrawData(DrawData ddSource, ColorRD colorHighlight, double dGradientPositionPercents)
         {
             GdiDrawData i1DrawData = ddSource as GdiDrawData;
             if (i1DrawData != null)
@@ -1686,7 +1689,7 @@ namespace Arction.RenderingEngineGDI {
         }
 
         public void MakeHighLowAreaStencilDrawData(ref DrawData dd, DrawColumnForArea[] aCoords, float deceedCoordinate,
-            float exceedCoordinate, bool xAxisReversed, bool makeStencil, Color fillColor, Color reverseFillColor,
+            float exceedCoordinate, bool xAxisReversed, bool makeStencil, ColorRD fillColor, ColorRD reverseFillColor,
             ref DrawData reversedDrawData)
         {
             reversedDrawData = null;
@@ -1694,8 +1697,8 @@ namespace Arction.RenderingEngineGDI {
 
         public void MakeIntensityDrawData(double xAxisMin, double xAxisMax, bool xAxisReversed,
             int sweepPageIndex, float graphSegmentTop, float graphSegmentHeight,
-            int iVertexCols, int iVertexRows, out object ddIntensity, out object ddCross,
-            out object ddNodes, int iCellCols, int iCellRows,
+            int iVertexCols, int iVertexRows, out DrawData ddIntensity, out DrawData ddCross,
+            out DrawData ddNodes,
             int iVertexCount, int iTriangleCount, out int vertexStrideSize, bool mouseInteraction,
             IntensitySeriesOptimization optimization, IntensityFillStyle fillStyle,
             ContourLineTypeXY contourLineType, SurfaceWireframeType wireframeType, bool columnFirst,
@@ -1724,7 +1727,7 @@ namespace Arction.RenderingEngineGDI {
         public void MakeLineAndArrowTips(PointFloat[] coords, float width, LinePattern linePattern,
                int patternScale, LineAntialias aa, LineJointMitering joinMitering, int lineColor,
                ArrowStyle beginArrowTip, ArrowStyle endArrowTip, float endArrowAspectRatio,
-               ref object ddLineDrawData, ref object ddBeginArrowTip, ref object ddEndArrowTip)
+               ref DrawData ddLineDrawData, ref DrawData ddBeginArrowTip, ref DrawData ddEndArrowTip)
         {
             LineStyle ls = this.EstablishLSStyle(aa, lineColor, linePattern, patternScale, width);
             List<GdiDrawData> lineData;
@@ -1739,12 +1742,12 @@ namespace Arction.RenderingEngineGDI {
             DrawData.DisposeAndNull(ref ddBeginArrowTip);
             DrawData.DisposeAndNull(ref ddEndArrowTip);
 
-            ddLineDrawData = lineData;
-            ddBeginArrowTip = beginTipData;
-            ddEndArrowTip = endTipData;
+            ddLineDrawData = GdiDrawData.Of(lineData);
+            ddBeginArrowTip = GdiDrawData.Of(beginTipData);
+            ddEndArrowTip = GdiDrawData.Of(endTipData);
         }
 
-        public List<object> MakeLineDrawData(DrawColumnForArea[] aCoords,
+        public System.Collections.Generic.List<DrawData> MakeLineDrawData(DrawColumnForArea[] aCoords,
             bool drawMin, bool drawMax, bool dataBreaking,
             float widthLow, LinePattern linePatternLow, int patternScaleLow,
             LineAntialias aaLow, LineJointMitering joinMiteringLow, int colorLow,
@@ -1810,52 +1813,41 @@ namespace Arction.RenderingEngineGDI {
         {
         }
 
-        public object MakeLineDrawData3D
-            (Vector3[] coordsW, bool separateLines, float width, LineOptimization lineOptimization,
-            LinePattern linePattern, int patternScale, LineAntialias aa, Color color,
+        public DrawData MakeLineDrawData3D(SharpDX.Vector3[] coordsW, bool separateLines, float width, LineOptimization lineOptimization,
+            LinePattern linePattern, int patternScale, LineAntialias aa, ColorRD color,
             LineJointMitering lineJointMitering)
         {
             return null;
         }
 
-        public object MakeLineDrawData3D
-            (Vector3[] coordsW, bool separateLines, float width, LineOptimization lineOptimization,
-            LinePattern linePattern, int patternScale, LineAntialias aa, Color[] aColors, LineJointMitering lineJointMitering)
+        public DrawData MakeLineDrawData3D(SharpDX.Vector3[] coordsW, bool separateLines, float width, LineOptimization lineOptimization,
+            LinePattern linePattern, int patternScale, LineAntialias aa, ColorRD[] aColors, LineJointMitering lineJointMitering)
         {
             return null;
         }
 
-        public void MakePointDrawData3D(ref object drawdata, Vector3[] coordsW, int[] colors,
-            Vector2[] sizes2D, Vector3[] sizes3D, PointShapeData psd, bool useGeometryShader)
+        public void MakePointDrawData3D(ref DrawData drawdata, SharpDX.Vector3[] coordsW, int[] colors,
+            SharpDX.Vector2[] sizes2D, SharpDX.Vector3[] sizes3D, PointShapeData psd, bool useGeometryShader)
         {
         }
 
-        public void MakeRectangleDrawData3D(double width, double height, byte imageAlpha, bool useImage,
-            BitmapFillLayout fillLayout, int imageWidth, int imageHeight, Image image, int tileCountWidth, int tileCountHeight,
-            RenderingEngineBase.Material material, Vector3 cameraLocation, ref int texture, ref object dd)
+        public void MakeRectangleDrawData3D(double width, double height, int imageAlpha, bool useImage,
+            BitmapFillLayout fillLayout, int imageWidth, int imageHeight, IBitmapData image, int tileCountWidth, int tileCountHeight,
+            RenderingEngineBase.Material material, SharpDX.Vector3 cameraLocation, ref int texture, ref DrawData dd)
         {
 
         }
 
-        public object MakeMultiColorRectListDrawData(PointFloat[] centerPoints, float width, float height,
+        public DrawData MakeMultiColorRectListDrawData(PointFloat[] centerPoints, float width, float height,
             float borderWidth, float angle, Shape shape, GradientFillPoint gradientFill,
             Direction linearGradientDirection,
-            Color color1, Color color2, Color color3, Color colorBorder, int[] primaryColors)
+            ColorRD color1, ColorRD color2, ColorRD color3, ColorRD colorBorder, int[] primaryColors)
         {
             return null;
         }
 
-        public object MakePieSliceDrawData3D(float radius, float height, float cornerRadius, int sectorCount, int roundCount,
-            double startAngle, double endAngle, Vector3 center, Color color, out Vector3 vectorCenter, out Vector3 vectorDirectionStart, out Vector3 vectorDirectionEnd)
-        {
-            vectorCenter = new Vector3();
-            vectorDirectionStart = new Vector3();
-            vectorDirectionEnd = new Vector3();
-            return null;
-        }
-
-        public object MakePieSliceDrawData3DTorus(float radiusOuter, float radiusInner, float height, float cornerRadiusOuter, int sectorCount, int roundCount,
-            double startAngle, double endAngle, Vector3 center, Color color, out Vector3 vectorCenter, out Vector3 vectorDirectionStart, out Vector3 vectorDirectionEnd)
+        public DrawData MakePieSliceDrawData3D(float radius, float height, float cornerRadius, int sectorCount, int roundCount,
+            double startAngle, double endAngle, SharpDX.Vector3 center, ColorRD color, out SharpDX.Vector3 vectorCenter, out SharpDX.Vector3 vectorDirectionStart, out SharpDX.Vector3 vectorDirectionEnd)
         {
             vectorCenter = new Vector3();
             vectorDirectionStart = new Vector3();
@@ -1863,33 +1855,42 @@ namespace Arction.RenderingEngineGDI {
             return null;
         }
 
-        public object MakePointDrawData(PointFloat[] points, Color[] color)
+        public DrawData MakePieSliceDrawData3DTorus(float radiusOuter, float radiusInner, float height, float cornerRadiusOuter, int sectorCount, int roundCount,
+            double startAngle, double endAngle, SharpDX.Vector3 center, ColorRD color, out SharpDX.Vector3 vectorCenter, out SharpDX.Vector3 vectorDirectionStart, out SharpDX.Vector3 vectorDirectionEnd)
+        {
+            vectorCenter = new Vector3();
+            vectorDirectionStart = new Vector3();
+            vectorDirectionEnd = new Vector3();
+            return null;
+        }
+
+        public DrawData MakePointDrawData(PointFloat[] points, ColorRD[] color)
         {
             return null;
         }
 
-        public object MakePointDrawData3D(PointFloat3DWithIndex[] coordsW, Color color, int count)
+        public DrawData MakePointDrawData3D(PointFloat3DWithIndex[] coordsW, ColorRD color, int count)
         {
             return null;
         }
 
-        public object MakePointDrawData3D(PointFloat3DWithIndex[] coordsW, Color[] aColor, int count)
+        public DrawData MakePointDrawData3D(PointFloat3DWithIndex[] coordsW, ColorRD[] aColor, int count)
         {
             return null;
         }
 
-        public void MakeInstancedPointDrawData3D(ref object dd, PointFloat3DWithIndex[] aCoords, object m_mesh, Color color, bool dataBreakingEnabled, bool dataBreakIsNaN)
+        public void MakeInstancedPointDrawData3D(ref DrawData dd, PointFloat3DWithIndex[] aCoords, object m_mesh, ColorRD color, bool dataBreakingEnabled, bool dataBreakIsNaN)
         {
             DrawData.DisposeAndNull(ref dd);
         }
 
-        public object MakePolygon3DDrawData(PointDouble3D[] aPointsW, int iColor, RenderingEngineBase.Material material, out object ddClockwise)
+        public DrawData MakePolygon3DDrawData(PointDouble3D[] aPointsW, int iColor, RenderingEngineBase.Material material, out DrawData ddClockwise)
         {
             ddClockwise = null;
             return null;
         }
 
-        public object MakePyramidDrawData3D(float width, float height, float depth, Vector3 center, Color color, bool reversed)
+        public DrawData MakePyramidDrawData3D(float width, float height, float depth, SharpDX.Vector3 center, ColorRD color, bool reversed)
         {
             return null;
         }
@@ -1899,7 +1900,7 @@ namespace Arction.RenderingEngineGDI {
         /// 0.5), width 10 → xOffset = 5, so the rectangle's left edge sits at center.X.
         /// </summary>
         public void MakeRectangle(PointFloat anchor, PointFloat center, float width, float height, float angle,
-            Color colorLeft, Color colorRight, ref object drawData)
+            ColorRD colorLeft, ColorRD colorRight, ref DrawData drawData)
         {
             DrawData.DisposeAndNull(ref drawData);
 
@@ -1911,8 +1912,8 @@ namespace Arction.RenderingEngineGDI {
             drawData = this.m_Device.MakeRectangle(vRect, angle, colorLeft, colorRight, 0);
         }
 
-        public void MakeRectangle(RectangleF rectF, double angle,
-            Color colorLeft, Color colorRight, ref object drawData)
+        public void MakeRectangle(RectangleRD rectF, double angle,
+            ColorRD colorLeft, ColorRD colorRight, ref DrawData drawData)
         {
             if (drawData is DrawData)
                 (drawData as DrawData).Dispose();
@@ -1920,13 +1921,13 @@ namespace Arction.RenderingEngineGDI {
             drawData = this.m_Device.MakeRectangle(rectF, angle, colorLeft, colorRight, 0);
         }
 
-        public object MakeRectangleDrawData(StockSeriesPointCoordinates[] points, Color colorFillUp, Color colorFillUpG,
-            Color colorFillDown, Color colorFillDownG, GradientFill gradientFillTypeUp, GradientFill gradientFillTypeDown)
+        public DrawData MakeRectangleDrawData(StockSeriesPointCoordinates[] points, ColorRD colorFillUp, ColorRD colorFillUpG,
+            ColorRD colorFillDown, ColorRD colorFillDownG, GradientFill gradientFillTypeUp, GradientFill gradientFillTypeDown)
         {
             return null;
         }
 
-        public object MakeRectangleRotatedDrawData(RectangleF rectF, double angle, Color colorRect)
+        public DrawData MakeRectangleRotatedDrawData(RectangleRD rectF, double angle, ColorRD colorRect)
         {
 
 
@@ -1934,7 +1935,7 @@ namespace Arction.RenderingEngineGDI {
         }
 
         #region public void MakeRectangleTextureDrawData(ref DrawData drawData, ...)
-        public object MakeRectangleTextureDrawData(ref object drawData,
+        public DrawData MakeRectangleTextureDrawData(ref DrawData drawData,
             int texture,
             float xMin, float xMax, float yMin, float yMax, bool xAxisReversed, bool yAxisReversed,
             bool transponedTexture = false)
@@ -1945,21 +1946,20 @@ namespace Arction.RenderingEngineGDI {
         }
         #endregion
 
-        #region public void MakeRectListDrawData(RenderingEngineGDI.RectangleF[] rectangles, Color color, Color colorGradient, Direction gradientDirection, float borderWidth, Color borderColor)
-        public object MakeRectListDrawData
-            (RectangleF[] rectangles, Color color, Color colorGradient,
-            Direction gradientDirection, float borderWidth, Color borderColor)
+        #region public DrawData MakeRectListDrawData(RectangleRD[] rectangles, ColorRD color, ColorRD colorGradient, Direction gradientDirection, float borderWidth, ColorRD borderColor)
+        public DrawData MakeRectListDrawData(RectangleRD[] rectangles, ColorRD color, ColorRD colorGradient,
+            Direction gradientDirection, float borderWidth, ColorRD borderColor)
         {
             return null;
         }
         #endregion
 
-        public object MakeRoundedCylinderDrawData3D(float radius, float height, float cornerRadius, int sectorCount, int roundCount, Vector3 center, Color color)
+        public DrawData MakeRoundedCylinderDrawData3D(float radius, float height, float cornerRadius, int sectorCount, int roundCount, SharpDX.Vector3 center, ColorRD color)
         {
             return null;
         }
 
-        public object MakeShapeDrawData(PointFloat centerPoint, float width, float height, PointShape3D shape, Color color)
+        public DrawData MakeShapeDrawData(PointFloat centerPoint, float width, float height, PointShape3D shape, ColorRD color)
         {
             return null;
         }
@@ -1974,7 +1974,7 @@ namespace Arction.RenderingEngineGDI {
         /// <param name="forceDotData"></param>
         /// <param name="colors">If undefined, single color is used, otherwise the color of each point.</param>
         /// <param name="colorsSelector"></param>
-        public void MakeShapeListDrawData(ref object ref_dd, PointFloat[] centerPoints, PointShapeData pointShape,
+        public void MakeShapeListDrawData(ref DrawData ref_dd, PointFloat[] centerPoints, PointShapeData pointShape,
             bool allowDotData, bool forceDotData,  int[] colors = null,
             PointColoringTarget colorsSelector = default(PointColoringTarget))
         {
@@ -1982,7 +1982,7 @@ namespace Arction.RenderingEngineGDI {
                 new PointShapeStyle(null,pointShape.shape, Conversions.ToColor(pointShape.color1)
                     , Conversions.ToColor(pointShape.color2), Conversions.ToColor(pointShape.color3), Conversions.ToColor(pointShape.colorBorder),
                     pointShape.width, pointShape.height, pointShape.borderWidth, pointShape.angle,
-                    pointShape.bodyThickness, pointShape.gradientFillPoint, pointShape.gradientDirection, null);
+                    pointShape.bodyThickness, pointShape.gradientFillPoint, (Arction.WinForms.Charting.Direction)pointShape.gradientDirection, null);
             shapeStyle.Antialiasing = pointShape.antialiasing;
             shapeStyle.BitmapImageTintColor = Conversions.ToColor(pointShape.colorBitmapTint);
 
@@ -2009,16 +2009,16 @@ namespace Arction.RenderingEngineGDI {
                 bitmapDrawData.Width = shapeStyle.m_fWidth;
                 bitmapDrawData.Height = shapeStyle.m_fHeight;
 
-                bitmapDrawData.Texture = this.m_TextureUVContainer.GetItem(pointShape.textureID).t;
+                bitmapDrawData.Texture = this.m_TextureUVContainer.GetItem(pointShape.textureID);
                 ref_dd = bitmapDrawData;
             }
         }
 
-        public void MakeSurfaceSeriesDrawData3D(ref object dd, ref object ddSurfaceCache,
+        public void MakeSurfaceSeriesDrawData3D(ref DrawData dd, ref DrawData ddSurfaceCache,
              RenderingEngineBase.SurfaceFillStyle m_fillStyle, int iVertexCount,
-            Color m_baseColor, Image image, byte imageAlpha, bool bitmapFlipH, bool bitmapFlipV,
+            ColorRD m_baseColor, IBitmapData image, int imageAlpha, bool bitmapFlipH, bool bitmapFlipV,
             int iVertexCols, int iVertexRows, ref Vector3[][] aGridCoordsW, ref int[] aSurfacePointColors,
-            Vector2[][] aTextureVectors, int iTriangleCount, int iCellRows, int iCellCols,
+            Vector2[][] aTextureVectors, int iTriangleCount,
             bool bUseVertexBuffers, ref int m_iCacheSurfaceSizeX, ref int m_iCacheSurfaceSizeZ,
             ref int m_iSizeX, ref int m_iSizeZ, bool m_bPrimarySurfaceSideLit,
             bool m_zAxism_bReversed, bool m_bSuppressLighting, bool bUseIndexedTriangleList, bool bIsSmoothShading,
@@ -2029,39 +2029,39 @@ namespace Arction.RenderingEngineGDI {
         }
 
         public void MakeSurfaceSeriesWireFrameDrawData3D(int iVertexCols, int iVertexRows,
-            ref object m_ddWireframe, ref Vector3[][] aGridCoordsW, ref int[] aSurfacePointColors,
+            ref DrawData m_ddWireframe, ref SharpDX.Vector3[][] aGridCoordsW, ref int[] aSurfacePointColors,
             LineOptimization lineOptimization, int iLineColor, float lineWidth, LinePattern linePattern,
-            int linePatternScale, Vector3 vWireframeOffset, bool bWireframeSourcePointColors,
+            int linePatternScale, SharpDX.Vector3 vWireframeOffset, bool bWireframeSourcePointColors,
             bool bWireframeValuePointColors, float[,] values)
         {
 
         }
 
-        public void MakeSurfaceSeriesContourLineDrawData3D(ref object dd, int lineCount,
-            List<Vector3[]> listRouteVectors, int stepLineColor, double contourLineWidth,
-            Vector3 wireframeOffset,
+        public void MakeSurfaceSeriesContourLineDrawData3D(ref DrawData dd, int lineCount,
+            System.Collections.Generic.List<SharpDX.Vector3[]> listRouteVectors, int stepLineColor, double contourLineWidth,
+            SharpDX.Vector3 wireframeOffset,
             double dLineWidthInWorldCoords = 0.0)
         {
 
         }
 
-        public void MakeWaterfallSeriesDrawData3D(ref object dd, ref object ddSurfaceCache, ref object ddWireframe, RenderingEngineBase.SurfaceFillStyle m_fillStyle,
-            WaterfallWireframeType wireframeType, bool isRegularWireframeStyle, bool isWireframeSourcePointColoring, int wireframeColor, float wireframeWidth, LinePattern wireframeLinePattern, int wireframeLinePatternScale, Vector3 wireframeOffset, LineOptimization wireframeLineOptimization,
-            int iVertexCols, int iVertexRows, ref Vector3[][] aGridCoordsW, ref Vector3[][] aBaseGridCoordsW, ref PointDouble3DColored[,] aPoints, double baseLevel,
-            Color baseColor, bool m_bPrimarySurfaceSideLit, bool m_bSuppressLighting,
-            ref object m_vbStaticSurface, ref object m_ibStaticSurface, ref DrawDataType3D m_staticSurfaceDrawDataType)
+        public void MakeWaterfallSeriesDrawData3D(ref DrawData dd, ref DrawData ddSurfaceCache, ref DrawData ddWireframe, RenderingEngineBase.SurfaceFillStyle m_fillStyle,
+            WaterfallWireframeType wireframeType, bool isRegularWireframeStyle, bool isWireframeSourcePointColoring, int wireframeColor, float wireframeWidth, LinePattern wireframeLinePattern, int wireframeLinePatternScale, SharpDX.Vector3 wireframeOffset, LineOptimization wireframeLineOptimization,
+            int iVertexCols, int iVertexRows, ref SharpDX.Vector3[][] aGridCoordsW, ref SharpDX.Vector3[][] aBaseGridCoordsW, ref PointDouble3DColored[,] aPoints, double baseLevel,
+            ColorRD baseColor, bool m_bPrimarySurfaceSideLit, bool m_bSuppressLighting,
+            ref object m_vbStaticSurface, ref object m_ibStaticSurface, ref Arction.RenderingDefinitions.DrawDataType3D m_staticSurfaceDrawDataType)
         {
 
         }
 
-        public void MakeTriangleDrawData(ref DrawData ddRef, PointFloat[] pf, Color color, bool clockwise)
+        public void MakeTriangleDrawData(ref DrawData ddRef, PointFloat[] pf, ColorRD color, bool clockwise)
         {
 
 
             ddRef = null;
         }
 
-        public void MakeTriangleDrawData(ref DrawData ddRef, PointFloat[] pf, Color[] color, bool clockwise)
+        public void MakeTriangleDrawData(ref DrawData ddRef, PointFloat[] pf, ColorRD[] color, bool clockwise)
         {
 
 
@@ -2083,7 +2083,7 @@ namespace Arction.RenderingEngineGDI {
             int iTriangles = pf.Length / 3;
             if (iTriangles * 3 != iPts)
                 throw new ArgumentException(Strings.Get(607));
-            List<object> listDD = new List<object>(iTriangles);
+            List<DrawData> listDD = new List<DrawData>(iTriangles);
             for (int i = 0; i < iPts; i += 3)
             {
                 DrawData ddT = null;
@@ -2094,18 +2094,18 @@ namespace Arction.RenderingEngineGDI {
             dd = CombineDrawData(listDD, false, true);
         }
 
-        public object MakeWallDrawDataFromTriangleList(PointFloat3DNormal[] aRegularVerts,
+        public DrawData MakeWallDrawDataFromTriangleList(PointFloat3DNormal[] aRegularVerts,
             PointFloat3DNormal[] aGridWallVerts)
         {
             return null;
         }
 
-        public System.Drawing.SizeF MeasureStringTight(string text, Font font)
+        public RectangleRD MeasureStringTight(string text, SharedFont font)
         {
             return m_Device.MeasureStringTight(text, font);
         }
 
-        public Rectangle MeasureString(string text, Font font)
+        public RectangleRD MeasureString(string text, SharedFont font)
         {
             return m_Device.MeasureString(text, font);
         }
@@ -2121,7 +2121,7 @@ namespace Arction.RenderingEngineGDI {
             return 0;
         }
 
-        public void PanDrawData(object drawData, float panX, float panY)
+        public void PanDrawData(DrawData drawData, float panX, float panY)
         {
         }
 
@@ -2133,8 +2133,8 @@ namespace Arction.RenderingEngineGDI {
         {
         }
 
-        public object RebuildWireframeInner(IntensityRenderingPoint[][] renderingPoints,
-            int iVertexCols, int iVertexRows, SurfaceWireframeType wireframeType, Color lineColor, float width, LinePattern linePattern, int linePatternScale,
+        public DrawData RebuildWireframeInner(IntensityRenderingPoint[][] renderingPoints,
+            int iVertexCols, int iVertexRows, SurfaceWireframeType wireframeType, ColorRD lineColor, float width, LinePattern linePattern, int linePatternScale,
             LineAntialias lineAA)
         {
             return null;
@@ -2182,12 +2182,12 @@ namespace Arction.RenderingEngineGDI {
             return false;
         }
 
-        public object ShiftDataX(List<object> listDD, float oldShiftX)
+        public DrawData ShiftDataX(System.Collections.Generic.List<DrawData> listDD, float oldShiftX)
         {
             return null;
         }
 
-        public object ShiftDrawData2D(object dd, float shiftX, float shiftY)
+        public DrawData ShiftDrawData2D(DrawData dd, float shiftX, float shiftY)
         {
             return null;
         }
@@ -2202,17 +2202,17 @@ namespace Arction.RenderingEngineGDI {
             return false;
         }
 
-        public object StoreIndexBufferDataFromIndices(object indexBuffer, object drawData, bool isDynamic)
+        public object StoreIndexBufferDataFromIndices(object indexBuffer, DrawData drawData, bool isDynamic)
         {
             return null;
         }
 
-        public object StoreVertexBufferDataFrom3DVertices(object vertexBuffer, object drawData, bool isDynamic)
+        public object StoreVertexBufferDataFrom3DVertices(object vertexBuffer, DrawData drawData, bool isDynamic)
         {
             return null;
         }
 
-        public object StoreVertexBufferDataFromVertices(object vertexBuffer, object drawData, bool isDynamic, out int vertexStrideSize)
+        public object StoreVertexBufferDataFromVertices(object vertexBuffer, DrawData drawData, bool isDynamic, out int vertexStrideSize)
         {
             vertexStrideSize = 0;
             return null;
@@ -2227,25 +2227,25 @@ namespace Arction.RenderingEngineGDI {
         {
         }
 
-        public void UpdateIntensityGridPixelTexture(object drawData, out int texture, int cols, int rows)
+        public void UpdateIntensityGridPixelTexture(DrawData drawData, out int texture, int cols, int rows)
         {
             texture = -1;
         }
 
-        public void UpdateMapStencilAreaDrawData(ref object[] aDDSource, ref object[] aDD)
+        public void UpdateMapStencilAreaDrawData(ref DrawData[] aDDSource, ref DrawData[] aDD)
         {
             
         }
 
-        public void UpdatePolygon3DMousePoints(object m_dd, ref Matrix worldTransform, ref Vector3[] m_aV3NormalTextured,
-            ref Vector3[] m_aV3NormalNonTextured)
+        public void UpdatePolygon3DMousePoints(DrawData m_dd, ref SharpDX.Matrix worldTransform, ref SharpDX.Vector3[] m_aV3NormalTextured,
+            ref SharpDX.Vector3[] m_aV3NormalNonTextured)
         {
             
         }
 
-        public void UpdateSurfaceGridSeries3DDrawData(ref object sourceData, ref object surface,
-            ref object surfaceCache, ref object vbStaticSurface, ref object ibStaticSurface, ref Vector3[][] aCoordsW,
-            ref DrawDataType3D drawDataType, ref float[,] aSurfaceData, int iColCount, int iRowCount,
+        public void UpdateSurfaceGridSeries3DDrawData(ref DrawData sourceData, ref DrawData surface,
+            ref DrawData surfaceCache, ref object vbStaticSurface, ref object ibStaticSurface, ref float[] aCoordsW,
+            ref Arction.RenderingDefinitions.DrawDataType3D drawDataType, ref float[,] aSurfaceData, int iColCount, int iRowCount,
             int iNewDataCopyCount, bool m_bSuppressLighting, bool bOppositeNormals,
             bool bUseVertexBuffers, bool bUseExistingIndexBuffers)
         {
@@ -2257,39 +2257,42 @@ namespace Arction.RenderingEngineGDI {
         {
         }
 
-        public IVolumeData CreateVolume(byte[] bytes, int width, int height, int AmountOfSlices)
+        public VolumeData CreateVolume(byte[] bytes, int width, int height, int AmountOfSlices)
         {
             return null;
         }
 
-        public void UpdateVolumeSmoothness(IVolumeData volume, float s)
+        public void UpdateVolumeSmoothness(VolumeData volume, float s)
         {
         }
-        public void UpdateVolume(IVolumeData volume, byte[] bytes, int width, int height, int AmountOfSlices)
+        public void UpdateVolume(VolumeData volume, byte[] bytes, int width, int height, int AmountOfSlices)
         {
         }
-        public void UpdateVolumeEmptySpaceSkippingSamplingRate(IVolumeData volume, int s)
+        public void UpdateVolumeEmptySpaceSkippingSamplingRate(VolumeData volume, int s)
         {
         }
-        public void UpdateVolumeBrtightness(IVolumeData volume, float R, float G, float B)
+        public void UpdateVolumeBrtightness(VolumeData volume, float R, float G, float B)
         {
         }
-        public void UpdateVolumeDarkness(IVolumeData volume, float R, float G, float B)
+        public void UpdateVolumeDarkness(VolumeData volume, float R, float G, float B)
         {
         }
-        public void UpdateVolumeSliceRange(IVolumeData volume, float xMin, float yMin, float zMin, float xMax, float yMax, float zMax)
+        public void UpdateVolumeSliceRange(VolumeData volume, float xMin, float yMin, float zMin, float xMax, float yMax, float zMax)
         {
         }
-        public void UpdateVolumeThreashold(IVolumeData volume, float xMin, float yMin, float zMin, float xMax, float yMax, float zMax)
+        public void UpdateVolumeThreashold(VolumeData volume, float xMin, float yMin, float zMin, float xMax, float yMax, float zMax)
         {
         }
-        public void UpdateVolumeSamplingRateOptions(IVolumeData volume, bool enabled, int manualSamplingRate, int targetFPS, int samplingRateMin, int samplingRateMax, int inerthness)
+        public void UpdateVolumeSamplingRateOptions(VolumeData volume, bool enabled, int manualSamplingRate, int targetFPS, int samplingRateMin, int samplingRateMax, int inerthness)
         {
         }
-        public void UpdateVolumeRayFunction(IVolumeData volume, RayFunction rayF)
+        public void UpdateVolumeRayFunction(VolumeData volume, RayFunction rayF)
         {
         }
-        public void UpdateVolumeOpacity(IVolumeData volume, float opacity)
+        public void UpdateVolumeOpacity(VolumeData volume, float opacity)
+        {
+        }
+        public void UpdateColorToClip(VolumeData volume, float rmin, float gmin, float bmin, float rmax, float gmax, float bmax, bool skip)
         {
         }
         #endregion
@@ -2370,6 +2373,12 @@ namespace Arction.RenderingEngineGDI {
 
         public bool HasRenderedImage => false;
 
+        public double FPS => 0;
+
+        public bool IsQLAASupported => false;
+
+        public bool QLAA { get { return false; } set { } }
+
         public bool IsDisposing => m_bDisposing;
 
         public bool HeadlessMode { get; set; } = false;
@@ -2383,9 +2392,31 @@ namespace Arction.RenderingEngineGDI {
 
         #region Unsupported Viewport
 
-        public RectangleF SetViewPort(RectangleF viewPort)
+        public RectangleRD SetViewPort(RectangleRD viewPort)
         {
             return viewPort;
+        }
+
+        public void UpdateColorOffsetAndFactorConstantBuffers(ColorRD[] colors, float[][] aaOffsetsAndFactor)
+        {
+        }
+
+        public void UpdateMultiSeriesDrawData(ref DrawData dd, double[][,] aaData, float[][][] aaaBlockData, double[][][,] aaaBlockDataDouble, MultiSeriesCommonProperties properties)
+        {
+            dd = null;
+        }
+
+        public void RenderMultiSeriesDrawData(DrawData dd, MultiSeriesCommonProperties properties)
+        {
+        }
+
+        public void PrepareRenderRectangles()
+        {
+        }
+
+        public void RenderRectangles(List<double[,]> rectangles, List<ColorRD> colors, List<double[]> factorCoeff, List<RectType[]> rectTypes,
+            List<RectangleRD> listClipRects, List<DrawData> listClipAreas, ColorRD stencilClearColor, DrawData ddFill, ref DrawData drawData)
+        {
         }
 
         #endregion //Unsupported Viewport

@@ -245,6 +245,10 @@ namespace Arction.RenderingEngineGDI.Core
                         foreach (PointF center in p)
                             m_graphics.DrawImage(dd.Texture.Image, center.X - dd.Width / 2, center.Y - dd.Height / 2, dd.Width, dd.Height);
                     break;
+                case GdiDrawData.DataStore.List:
+                    foreach (GdiDrawData item in dd.Items)
+                        Draw(item, false);
+                    break;
             }
             if (dispose)
                 dd.Dispose();
@@ -295,18 +299,45 @@ namespace Arction.RenderingEngineGDI.Core
             return dd;
         }
 
-        internal Rectangle MeasureString(string text, Font font)
+        internal RectangleRD MeasureString(string text, SharedFont sharedFont)
         {
-            Size size = Size.Ceiling(m_graphics.MeasureString(text, font));
-            return new Rectangle(0, 0, size.Width, size.Height);
+            using (Font font = FontOf(sharedFont))
+            {
+                Size size = Size.Ceiling(m_graphics.MeasureString(text, font));
+                return new RectangleRD(0, 0, size.Width, size.Height);
+            }
         }
 
         /// <summary>
         /// The size of the text's glyphs without the padding GDI+ adds around text.
         /// </summary>
-        internal SizeF MeasureStringTight(string text, Font font)
+        internal RectangleRD MeasureStringTight(string text, SharedFont sharedFont)
         {
-            return m_graphics.MeasureString(text, font, PointF.Empty, StringFormat.GenericTypographic);
+            using (Font font = FontOf(sharedFont))
+            {
+                SizeF size = m_graphics.MeasureString(text, font, PointF.Empty, StringFormat.GenericTypographic);
+                return new RectangleRD(0, 0, size.Width, size.Height);
+            }
+        }
+
+        /// <summary>
+        /// The GDI+ font of the engine's font description.
+        /// </summary>
+        internal static Font FontOf(SharedFont font)
+        {
+            FontStyle style = (font.Weight == SharedFontWeight.Bold ? FontStyle.Bold : FontStyle.Regular)
+                | (font.Style == SharedFontStyle.Italic ? FontStyle.Italic : FontStyle.Regular)
+                | (font.Underline ? FontStyle.Underline : FontStyle.Regular)
+                | (font.Strikeout ? FontStyle.Strikeout : FontStyle.Regular);
+            return new Font(font.Family, font.Size, style);
+        }
+
+        internal void DrawRotatedString(string text, PointFloat location, PointFloat anchor, SharedFont sharedFont, Color color, double angle, ref RectangleRD rectTextMeasured)
+        {
+            RectangleF measured = RectangleF.Empty;
+            using (Font font = FontOf(sharedFont))
+                DrawRotatedString(text, location, anchor, font, color, angle, ref measured);
+            rectTextMeasured = measured;
         }
 
         /// <summary>
@@ -337,11 +368,7 @@ namespace Arction.RenderingEngineGDI.Core
             {
                 if (string.IsNullOrEmpty(item.m_strText) || item.m_font == null)
                     continue;
-                FontStyle style = (item.m_font.Weight == SharedFontWeight.Bold ? FontStyle.Bold : FontStyle.Regular)
-                    | (item.m_font.Style == SharedFontStyle.Italic ? FontStyle.Italic : FontStyle.Regular)
-                    | (item.m_font.Underline ? FontStyle.Underline : FontStyle.Regular)
-                    | (item.m_font.Strikeout ? FontStyle.Strikeout : FontStyle.Regular);
-                using (Font font = new Font(item.m_font.Family, item.m_font.Size, style))
+                using (Font font = FontOf(item.m_font))
                 {
                     PointFloat anchor = new PointFloat(AnchorOf(item.m_enumHorizontalAlign), AnchorOf(item.m_enumVerticalAlign));
                     RectangleF measured = RectangleF.Empty;
@@ -362,6 +389,13 @@ namespace Arction.RenderingEngineGDI.Core
             if (store.Store == GdiDrawData.DataStore.Rectangle)
             {
                 path.AddRectangle(store.Rectangle);
+                return path;
+            }
+            if (store.Store == GdiDrawData.DataStore.List)
+            {
+                foreach (GdiDrawData item in store.Items)
+                    using (GraphicsPath itemPath = PathOf(item))
+                        path.AddPath(itemPath, false);
                 return path;
             }
             for (int i = 0; i + 2 < store.Points.Count; i += 3)

@@ -18,7 +18,8 @@ namespace Arction.RenderingEngineGDI.Core
             LineStrip,
             LineList,
             Rectangle,
-            BitmapMeshDrawData
+            BitmapMeshDrawData,
+            List
         }
 
         internal DataStore Store;
@@ -31,6 +32,7 @@ namespace Arction.RenderingEngineGDI.Core
         internal GdiTexture Texture;
         internal RectangleF Rectangle;
         internal double Angle;
+        internal List<GdiDrawData> Items;
 
         internal GdiDrawData(DataStore store)
         {
@@ -49,6 +51,16 @@ namespace Arction.RenderingEngineGDI.Core
                 Points.Add(PointF.Empty);
                 Colors.Add(Color.Transparent);
             }
+        }
+
+        /// <summary>
+        /// Several stores drawn one after the other as one draw data (a line with its arrow tips).
+        /// </summary>
+        internal static GdiDrawData Of(List<GdiDrawData> items)
+        {
+            GdiDrawData dd = new GdiDrawData(DataStore.List);
+            dd.Items = items;
+            return dd;
         }
 
         internal void Set(int index, PointF point, Color color)
@@ -82,6 +94,12 @@ namespace Arction.RenderingEngineGDI.Core
             {
                 Pen.Dispose();
                 Pen = null;
+            }
+            if (Items != null)
+            {
+                foreach (GdiDrawData item in Items)
+                    item.Dispose();
+                Items = null;
             }
             base.Dispose(disposing);
         }

@@ -1,12 +1,13 @@
 using System;
 using System.Drawing;
+using Arction.RenderingEngine;
 
 namespace Arction.RenderingEngineGDI.Core
 {
     /// <summary>
     /// An image the GDI engine draws as a texture (point-shape bitmaps); written for this build from the engine's use.
     /// </summary>
-    internal class GdiTexture : IDisposable
+    internal class GdiTexture : DisposableItem
     {
         internal Image Image;
 
@@ -15,8 +16,9 @@ namespace Arction.RenderingEngineGDI.Core
             Image = image;
         }
 
-        public void Dispose()
+        protected override void Dispose(bool disposing)
         {
+            base.Dispose(disposing);
             if (Image != null)
             {
                 Image.Dispose();
