@@ -1403,4 +1403,24 @@ namespace Arction.WinForms.Charting
         CameraPositioningFailed,
         ProblematicCameraOrientation,
     }
+
+    /// <summary>
+    /// Surface fill style of the chart's surface and intensity series: the members of the engine's
+    /// RenderingEngineBase.SurfaceFillStyle in its order, so that a value passes to the engine by a cast.
+    /// </summary>
+    public enum SurfaceFillStyle
+    {
+        None,
+        FromSurfacePoints,
+        Toned,
+        PalettedByY,
+        PalettedByValue,
+        Bitmap,
+        Assigned,
+        Texture_Coords,
+        Photo,
+        Solid,
+        TopValue,
+        Uniform
+    }
 }

@@ -368,7 +368,7 @@ namespace Arction.WinForms.Charting
 			}
 			this.GJC(msgSeverity, msgType, objSource, sMessage, stackTrace, bForceThrow, internalError);
 		}
-		internal void GJC(MessageSeverity severity, MessageType type, object source, string details, string stackTrace, bool forceThrow, Exception internalError = null)
+		internal void GJC(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, Exception internalError = null)
 		{
 			// With a chart message handler the message goes there. Without one it is stored in the
 			// fields below, and anything of Error severity or higher becomes an exception.

@@ -307,5 +307,64 @@ namespace Arction.WinForms.Charting
         internal double m_dLastZoomFactor3DView;
         internal Size m_panVelocity;
         internal int m_iAnimationIntervalSetPoint;
+
+        // The per-frame caches and the rest of the state that the partial files use (written from their uses):
+        // the visible X axes and their layout values (KM..RM, index-aligned), the Y axes' segment map (EM) and
+        // line locations (YM), the map's city labels (NL..SL), the annotation lists (UL, DM), the strip margins (XL).
+        internal List<AxisX> KM = new List<AxisX>();
+        internal List<float> LM = new List<float>();
+        internal List<Alignment> MM = new List<Alignment>();
+        internal List<XAxisTitleAlignmentVertical> NM = new List<XAxisTitleAlignmentVertical>();
+        internal List<XAxisTitleAlignmentVertical> OM = new List<XAxisTitleAlignmentVertical>();
+        internal List<AlignmentVertical> PM = new List<AlignmentVertical>();
+        internal List<Alignment> QM = new List<Alignment>();
+        internal List<Alignment> RM = new List<Alignment>();
+        internal Dictionary<int, List<int>> EM = new Dictionary<int, List<int>>();
+        internal List<float> YM = new List<float>();
+        internal List<BatchTextDrawItem> NL = new List<BatchTextDrawItem>();
+        internal List<RectangleF> OL = new List<RectangleF>();
+        internal List<double> PL = new List<double>();
+        internal List<TextShadow> QL = new List<TextShadow>();
+        internal List<int> RL = new List<int>();
+        internal List<DrawData> SL = new List<DrawData>();
+        internal List<Annotations.AnnotationXY> UL = new List<Annotations.AnnotationXY>();
+        internal List<BatchTextDrawItem> DM = new List<BatchTextDrawItem>();
+        internal List<RectangleF> XL = new List<RectangleF>();
+        internal List<RectangleF> m_listYBackgroundStripsCache = new List<RectangleF>();
+        internal AxisY[] m_aAxesYGstyle;
+        internal float[] m_aAxesYPos;
+        internal float m_iXAxisDrawWidth;
+        internal float m_iDrawingAreaRight;
+        internal LegendBoxLayoutXY AK = new LegendBoxLayoutXY();
+        internal Annotations.AnnotationXY FM;
+        internal Fill ao;
+        internal QD UD;
+        internal CL IN;
+        internal System.Windows.Forms.Timer GB;
+        internal float FL;
+        internal Matrix m_oldView;
+        internal Matrix m_oldProjection;
+        internal Color m_blinkHighlightColor;
+        internal Bitmap m_cachedBackBuffer;
+        internal MouseEventHandler m_delegateMouseMove;
+        internal MouseEventHandler m_delegateMouseDown;
+
+        /// <summary>Render state, transform state and engine message numbers the draw code casts.</summary>
+        internal const int DH = (int)RenderState.CullMode;
+        internal const int CH = (int)RenderState.DestinationBlend;
+        internal const int ZI = (int)TransformState.World;
+        internal const int MK = (int)EngineMessageType.MemoryAllocationError;
+
+        /// <summary>The active 3D view (second name of RB).</summary>
+        internal View3DBase ActiveView3D
+        {
+            get { return RB; }
+        }
+
+        /// <summary>The GDI engine (second name of m_reGDI).</summary>
+        internal Arction.RenderingEngineGDI.RenderingEngineGDI m_gdiEngine
+        {
+            get { return m_reGDI; }
+        }
     }
 }

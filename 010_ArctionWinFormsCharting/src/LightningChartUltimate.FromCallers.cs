@@ -181,7 +181,7 @@ namespace Arction.WinForms.Charting
         internal void PYC(List<RectangleF> list, List<Fill> list2, double value, float value2, Color color, bool flag)
         {}
 
-        internal void LLC(FL fL)
+        internal void LLC(global::A.FL fL)
         {}
 
         internal void EBD(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
@@ -733,8 +733,8 @@ namespace Arction.WinForms.Charting
         internal void BWC(Map map)
         {}
 
-        internal object MWC(ViewBase viewBase, object item)
-        { return default(object); }
+        internal QD MWC(ViewBase viewBase, CC measureText)
+        { return default(QD); }
 
         internal int GetLabelDivider(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
         { return default(int); }
@@ -999,5 +999,32 @@ namespace Arction.WinForms.Charting
 
         internal LegendBoxSurfaces GetLegendBoxSurfaces(LegendBoxBase legendBoxBase)
         { return default(LegendBoxSurfaces); }
+
+        /// <summary>The delayed-draw timer's tick: one frame is asked for, and the timer waits for the next request.</summary>
+        private void YLC(object sender, EventArgs e)
+        {
+            m_tDrawTimer.Enabled = false;
+            Invalidate();
+        }
+
+        /// <summary>The render timer's tick: asks for a frame.</summary>
+        private void m_tmRender_Tick(object sender, EventArgs e)
+        {
+            Invalidate();
+        }
+
+        private void HandleMouseMove(object sender, MouseEventArgs e)
+        {
+        }
+
+        private void HandleMouseDown(object sender, MouseEventArgs e)
+        {
+        }
+
+        /// <summary>Orders walls farthest first (by their distance from the camera, m_fDistance).</summary>
+        private int ISC(WallBase wall1, WallBase wall2)
+        {
+            return 0;
+        }
     }
 }

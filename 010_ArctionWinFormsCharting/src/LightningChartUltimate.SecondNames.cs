@@ -16,32 +16,32 @@ namespace Arction.WinForms.Charting
             return HQC();
         }
 
-        internal void AddMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace, bool forceThrow, Exception internalError = null)
+        internal void AddMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, Exception internalError = null)
         {
             GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
         }
 
-        internal void AddMessageDebug(MessageSeverity severity, MessageType type, object source, string details, string stackTrace, bool forceThrow, Exception internalError = null)
+        internal void AddMessageDebug(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, Exception internalError = null)
         {
             GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
         }
 
-        internal void internalOnMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace, bool forceThrow, Exception internalError = null)
+        internal void internalOnMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, Exception internalError = null)
         {
             GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
         }
 
-        internal void ReportMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace, bool forceThrow, Exception internalError = null)
+        internal void ReportMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, Exception internalError = null)
         {
             GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
         }
 
-        internal void LogMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace, bool forceThrow, Exception internalError = null)
+        internal void LogMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, Exception internalError = null)
         {
             GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
         }
 
-        internal void InternalPostMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace, bool forceThrow, Exception internalError = null)
+        internal void InternalPostMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, Exception internalError = null)
         {
             GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
         }
