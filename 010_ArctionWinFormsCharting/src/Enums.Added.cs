@@ -1423,4 +1423,10 @@ namespace Arction.WinForms.Charting
         TopValue,
         Uniform
     }
+
+    /// <summary>What a frame is drawn for (the print preview draws through GDI).</summary>
+    internal enum DrawType
+    {
+        doGDIPreview
+    }
 }

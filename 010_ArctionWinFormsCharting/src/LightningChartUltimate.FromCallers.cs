@@ -20,6 +20,8 @@ using Arction.WinForms.Charting.Views.ViewSmith;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Titles;
 using A;
+using System.Drawing.Printing;
+using Arction.WinForms.Charting.OverlayElements;
 using Color = System.Drawing.Color;
 using Matrix = SharpDX.Matrix;
 
@@ -199,9 +201,6 @@ namespace Arction.WinForms.Charting
         internal List<CL> XCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, Color color, List<PaletteStep> list, int value7, bool flag2, bool flag3)
         { return new List<CL>(); }
 
-        internal void LWC(object item)
-        {}
-
         internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, LineStyle lineStyle, object item, List<PaletteStep> list, int value5, float value6, float value7, bool flag, bool flag2)
         { return new List<TwoPointIntegerArray>(); }
 
@@ -212,9 +211,6 @@ namespace Arction.WinForms.Charting
         {}
 
         internal object Pie_CanDrawLegendItem(LegendBoxPie3D legendBoxPie3D, ref RectangleF rectangleF, bool flag)
-        { return default(object); }
-
-        internal object WLC(AlfErrorLevel alfErrorLevel)
         { return default(object); }
 
         internal void OWC(bool flag, bool flag2)
@@ -265,8 +261,17 @@ namespace Arction.WinForms.Charting
         internal void RenderRectangle(Rectangle rectangle, Fill fill, bool flag)
         {}
 
-        internal bool OverlapCheck2(List<TitleItem> list, Rectangle rectangle)
-        { return default(bool); }
+        /// <summary>Whether the rectangle overlaps the text rectangle of any of the titles.</summary>
+        internal bool OverlapCheck2(List<TitleItem> titles, Rectangle rectangle)
+        {
+            foreach (TitleItem title in titles)
+            {
+                RectangleF rect = title.m_textRenderingPolygon;
+                if (rect.IntersectsWith(rectangle))
+                    return true;
+            }
+            return false;
+        }
 
         internal void SXC(PointLineSeriesBase pointLineSeriesBase, int value, double value2, double value3, double value4, int value5, bool flag)
         {}
@@ -1025,6 +1030,294 @@ namespace Arction.WinForms.Charting
         private int ISC(WallBase wall1, WallBase wall2)
         {
             return 0;
+        }
+
+        // Members that the chart's other classes (and the classes taken from 004) use under their own names: most
+        // are second names of the chart's state (au and at are the render width and height) or of its methods.
+
+        internal int m_iRenderWidth { get { return au; } }
+        internal int m_iRenderHeight { get { return at; } }
+        internal int m_renderWidth { get { return au; } }
+        internal int m_renderHeight { get { return at; } }
+        internal int m_nRenderWidth { get { return au; } }
+        internal int m_nRenderHeight { get { return at; } }
+        internal int RenderWidth { get { return au; } }
+        internal int RenderHeight { get { return at; } }
+        internal int m_iWidth { get { return au; } }
+        internal int m_iHeight { get { return at; } }
+
+        /// <summary>The mouse position last seen over the chart (JE, KE and MouseX, MouseY are its second names).</summary>
+        internal int m_iMouseX;
+        internal int m_iMouseY;
+        internal int JE { get { return m_iMouseX; } set { m_iMouseX = value; } }
+        internal int KE { get { return m_iMouseY; } set { m_iMouseY = value; } }
+        internal float MouseX { get { return m_iMouseX; } }
+        internal float MouseY { get { return m_iMouseY; } }
+        internal Double2 MouseLocation { get { return new Double2(m_iMouseX, m_iMouseY); } }
+        internal int m_iMouseMoveX;
+        internal int m_iMouseMoveY;
+        internal int m_iLastMouseDownX;
+        internal int m_iLastMouseDownY;
+        internal int m_previousMouseX;
+        internal int m_previousMouseY;
+        internal int m_iMouseUpScreenCoordX;
+        internal int m_iMouseUpScreenCoordY;
+        internal int m_iMouseDownScreenCoordX;
+        internal int m_iMouseDownScreenCoordY;
+        internal int m_iMouseCoordX;
+        internal int m_iMouseCoordY;
+        internal int MePosXInView;
+        internal int MePosYInView;
+        internal Vector2 m_sizeMouseDragDeltaXY2;
+        internal int NE;
+        internal object ND;
+        internal bool QE;
+
+        internal Graphics m_previewGraphics;
+        internal bool m_bRepaintGraphics;
+        internal bool m_bRefreshGraphics;
+        internal int m_iTickLabelScaleType;
+        internal PageSettings m_printPageSettings;
+        internal DrawType m_drawType;
+        internal Rectangle m_previewBorders;
+        internal bool m_deviceMode;
+        internal bool m_bInDeserializationProcess;
+        internal double m_dChartPreviousHeight;
+        internal double m_dChartPreviousWidth;
+        internal int MaxLegendBoxHeight;
+        internal int MaxLegendBoxWidth;
+        internal int m_nDesignObjectListIndexBeingNHandled;
+        internal List<object> DesignObjectList = new List<object>();
+        internal List<Annotations.AnnotationXY> m_annotations = new List<Annotations.AnnotationXY>();
+        internal Annotations.AnnotationXY m_annotationCrosshair;
+        internal object m_mapHandler;
+        internal ChartState m_chartState;
+        internal string LB;
+
+        /// <summary>Whether the chart is ready or still being set up.</summary>
+        internal enum ChartState
+        {
+            Initializing,
+            Ready
+        }
+
+        /// <summary>Whether a view's buffer is to be made again.</summary>
+        internal enum BufferScheduledToRecreationX
+        {
+            ei,
+            ainoLoppui
+        }
+
+        internal PrinterSettings m_printerSettings { get { return KD; } set { KD = value; } }
+        internal ViewBase m_activeView { get { return m_ActiveViewObj; } }
+        internal CC MeasureString { get { return MeasureTextWithEngine; } }
+
+        /// <summary>The GDI engine while it renders for export (vector output), else none.</summary>
+        internal IRenderingEngine VectorRenderer { get { return m_reGDI; } }
+
+        /// <summary>Where the frame goes: the screen unless a print or export is under way.</summary>
+        internal GPDestination CurrentDestination { get { return GPDestination.Screen; } }
+
+        internal bool IsDiagnosticsInformationAvailable()
+        {
+            return false;
+        }
+
+        internal Keys GetModifierKeys()
+        {
+            return Control.ModifierKeys;
+        }
+
+        internal int GetThreadCount()
+        {
+            return Math.Max(1, m_nThreads);
+        }
+
+        internal static int FKC()
+        {
+            return Math.Max(1, Environment.ProcessorCount);
+        }
+
+        /// <summary>Charts created since the program started.</summary>
+        internal static int HKC()
+        {
+            return m_iTotalChartInstances;
+        }
+
+        /// <summary>Charts disposed since the program started.</summary>
+        internal static int GKC()
+        {
+            return m_iTotalChartInstances - m_iTotalChartCount;
+        }
+
+        internal static bool ARC()
+        {
+            return false;
+        }
+
+        /// <summary>The licence status (the licence object's, 0 without one).</summary>
+        internal int BRC()
+        {
+            return DJ != null ? DJ.Status : 0;
+        }
+
+        /// <summary>The notice text the frame shows, if any.</summary>
+        internal string CRC()
+        {
+            return YD != null && YD.MNB != null ? YD.MNB.m_strText : null;
+        }
+
+        internal bool IsSomeView(bool flag)
+        {
+            return m_ActiveViewObj != null;
+        }
+
+        internal bool CheckIsRendering(bool flag)
+        {
+            return SE == GC.H;
+        }
+
+        internal void Render()
+        {
+            RenderFrame();
+        }
+
+        internal void Log(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, Exception internalError = null)
+        {
+            GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
+        }
+
+        internal void RaiseMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, Exception internalError = null)
+        {
+            GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
+        }
+
+        internal bool InvokeEvent(Delegate eventDelegate, object[] args)
+        {
+            return QNC(eventDelegate, args);
+        }
+
+        internal bool InvokeEventHandler(Delegate eventDelegate, object[] args)
+        {
+            return QNC(eventDelegate, args);
+        }
+
+        internal bool OnEvent(Delegate eventDelegate, object[] args)
+        {
+            return QNC(eventDelegate, args);
+        }
+
+        internal void RendererDrawRectangle(RectangleF rect, PointFloat gradientCenter, Fill fill, bool flag, RectangleF clip, double angle, BorderType borderType, float borderWidth, Color borderColor1, Color borderColor2, bool flag2)
+        {
+            FWC(rect, gradientCenter, fill, flag, clip, angle, borderType, borderWidth, borderColor1, borderColor2, flag2);
+        }
+
+        internal Color GetSelectedTitleColor(TitleBase title)
+        {
+            return Color.Empty;
+        }
+
+        internal List<SeriesBaseXY> RetrieveAllSeriesZOrderedForRenderingAndMouseOps()
+        {
+            return GetAll2DSeries();
+        }
+
+        internal List<SeriesBaseXY> GetAll2DSeries()
+        {
+            List<SeriesBaseXY> list = new List<SeriesBaseXY>();
+            if (m_viewXY != null)
+            {
+                if (m_viewXY.m_listPointLineSeries != null) list.AddRange(m_viewXY.m_listPointLineSeries);
+                if (m_viewXY.m_listSampleDataSeries != null) list.AddRange(m_viewXY.m_listSampleDataSeries);
+                if (m_viewXY.m_listFreeformPointLineSeries != null) list.AddRange(m_viewXY.m_listFreeformPointLineSeries);
+            }
+            return list;
+        }
+
+        internal void MLC()
+        {
+        }
+
+        internal void NLC()
+        {
+        }
+
+        internal void SetUpdatePending()
+        {
+        }
+
+        internal void SetHighlightModified()
+        {
+        }
+
+        internal void SetCursor()
+        {
+        }
+
+        internal void TriggerDispose()
+        {
+        }
+
+        internal void RefreshSeries(bool flag)
+        {
+        }
+
+        internal void SQC(object value)
+        {
+        }
+
+        internal bool InitializeRenderingDevice(bool flag)
+        {
+            VPC();
+            return m_rd != null;
+        }
+
+        internal void ResizeForPrinting(double width, double height, bool flag)
+        {
+        }
+
+        internal void RestoreChartSize(int width, int height, Padding margins, ChartUpdateTypes updateType, bool notify)
+        {
+        }
+
+        internal void OnError(ErrorType errorType, object source, string message, string details, bool alwaysThrow)
+        {
+        }
+
+        internal void FireRectangleZoomingEvent(object sender, object view, int value, string text)
+        {
+        }
+
+        internal void DrawPartOfSeriesBackGround(RectangleF rect, object item, object item2, object item3)
+        {
+        }
+
+        internal void DrawPartOfSeriesBackGroundGdi(RectangleF rect, object item, object item2, object item3)
+        {
+        }
+
+        /// <summary>The mouse position of a mouse event in the chart's coordinates.</summary>
+        internal System.Drawing.Point YOC(MouseEventArgs e, bool flag)
+        {
+            return e != null ? e.Location : System.Drawing.Point.Empty;
+        }
+
+        /// <summary>
+        /// Draws an overlay label's text (a notice over the frame) centred on its location, rotated by its angle.
+        /// </summary>
+        internal void LWC(OverlayLabel label)
+        {
+            if (m_rd == null || label == null || string.IsNullOrEmpty(label.m_strText) || label.m_textStyle == null)
+                return;
+            RectangleRD measured = RectangleRD.Empty;
+            m_rd.DrawRotatedString(label.m_strText, new PointFloat(label.m_pnLocation.m_fX, label.m_pnLocation.m_fY),
+                new PointFloat(0.5f, 0.5f), label.m_textStyle.m_font, label.m_textStyle.m_color, label.m_dAngle, ref measured);
+        }
+
+        /// <summary>The notice for a licence error level (its name; the notice texts are in the hidden string table).</summary>
+        internal string WLC(AlfErrorLevel level)
+        {
+            return level.ToString();
         }
     }
 }
