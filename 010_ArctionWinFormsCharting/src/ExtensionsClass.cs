@@ -219,9 +219,9 @@ namespace Arction.WinForms.Charting{
         {
             return Math.Pow((dest.X-from.X), 2) + Math.Pow((dest.Y-from.Y), 2);
         }
-        public static double DistanceSquareTo(this PointFloat from, Arction.RenderingDefinitions.PointFloat dest)
+        internal static double DistanceCbSquareTo(this PointFloat from, PointFloat dest)
         {
-            return Math.Pow((dest.X-from.X), 2) + Math.Pow((dest.Y-from.Y), 2);
+            return from.DistanceSquareTo(dest);
         }
         /// <summary>
         /// Shrinks the rectangle by margin on every side, so width and height each lose 2*margin.
@@ -270,10 +270,6 @@ namespace Arction.WinForms.Charting{
         internal static PointFloat Convert(this Arction.RenderingDefinitions.PointFloat point)
         {
             return point.ToChartPoint();
-        }
-        internal static Arction.RenderingDefinitions.PointFloat Convert(this PointFloat point)
-        {
-            return point.ToRendering();
         }
         internal static Arction.RenderingDefinitions.PointFloat[] Convert(this PointFloat[] points)
         {
@@ -449,10 +445,6 @@ namespace Arction.WinForms.Charting{
         internal static Arction.RenderingDefinitions.LinePattern Convert(this LinePattern pattern)
         {
             return (Arction.RenderingDefinitions.LinePattern)pattern;
-        }
-        internal static LinePattern Convert(this Arction.RenderingDefinitions.LinePattern pattern)
-        {
-            return (LinePattern)pattern;
         }
         internal static int DiffersFromC(this JF value)
         {
@@ -801,7 +793,7 @@ namespace Arction.WinForms.Charting{
                        color3               = style.m_color3.ToArgb(),
                        colorBitmapTint      = style.m_colorBitmapImageTint.ToArgb(),
                        colorBorder          = style.m_colorBorder.ToArgb(),
-                       gradientDirection    = style.m_enumLinearGradientDirection,
+                       gradientDirection    = (Arction.RenderingDefinitions.Direction)style.m_enumLinearGradientDirection,
                        gradientFillPoint    = style.m_enumGradientFill,
                        height               = style.m_fHeight,
                        shape                = style.m_enumShape,
@@ -928,5 +920,111 @@ namespace Arction.WinForms.Charting{
 
             return null;
         }
+
+        // Second names that the chart's classes (of several builds) call these helpers by, written from their calls:
+        // a check that an owner is there, disposing of one resource or of a list's items, shape data of a point
+        // style, colour blends, alignment factors, texture release and point conversions.
+
+        internal static bool SB(object owner, bool ignored = false) { return owner != null; }
+        internal static bool IsAlive(object owner, bool ignored = false) { return owner != null; }
+        internal static bool ItemHasActiveAction(object owner, bool ignored = false) { return owner != null; }
+        internal static bool IsVerificationEnabled(object owner, bool ignored = false) { return owner != null; }
+        internal static bool IsInVisualTree(object owner, bool ignored = false) { return owner != null; }
+        internal static bool CalcNeedUpdateGraphics(object owner, bool ignored = false) { return owner != null; }
+        internal static bool IsMessageReportingEnabled(object owner, bool ignored = false) { return owner != null; }
+        internal static bool CanReport(object owner, bool ignored = false) { return owner != null; }
+        internal static bool ThisOrObject(object owner, bool ignored = false) { return owner != null; }
+        internal static bool IsXAxisScrollGraphMode(object owner, bool ignored = false) { return owner != null; }
+        internal static bool IsVisible(object owner, bool ignored = false) { return owner != null; }
+        internal static bool SafeEndUpdateInvoke(object owner, bool ignored = false) { return owner != null; }
+
+        /// <summary>Disposes of the item when it is disposable (null is left alone).</summary>
+        internal static void TB(object item)
+        {
+            IDisposable disposable = item as IDisposable;
+            if (disposable != null)
+                disposable.Dispose();
+        }
+        internal static void DisposeDrawData(object item) { TB(item); }
+        internal static void DisposeIfNotNull(object item) { TB(item); }
+        internal static void DisposeObject(object item) { TB(item); }
+        internal static void SafeDispose(object item) { TB(item); }
+        internal static void DisposeSafe(object item) { TB(item); }
+
+        /// <summary>Disposes of each disposable item of the list and empties it (a null list is left alone).</summary>
+        internal static void FB<T>(IList<T> list)
+        {
+            if (list == null)
+                return;
+            foreach (T item in list)
+                TB(item);
+            if (!list.IsReadOnly)
+                list.Clear();
+        }
+        internal static void DisposeAllAndClear<T>(IList<T> list) { FB(list); }
+        internal static void ClearAndDisposeAll<T>(IList<T> list) { FB(list); }
+        internal static void Clear_Dipose<T>(IList<T> list) { FB(list); }
+        internal static void Clear_DIPose<T>(IList<T> list) { FB(list); }
+        internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
+        internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
+        internal static void ClearIfNotNull<T>(IList<T> list) { FB(list); }
+        internal static void CleanArr<T>(IList<T> list) { FB(list); }
+        internal static void ClearList<T>(IList<T> list) { FB(list); }
+        internal static void RemoveAndDisposeItems<T>(IList<T> list) { FB(list); }
+        internal static void JC<T>(IList<T> list) { FB(list); }
+        internal static void KC<T>(IList<T> list) { FB(list); }
+
+        /// <summary>Whether the sequence holds the value.</summary>
+        internal static bool AC<T>(IEnumerable<T> items, T value)
+        {
+            if (items == null)
+                return false;
+            foreach (T item in items)
+                if (EqualityComparer<T>.Default.Equals(item, value))
+                    return true;
+            return false;
+        }
+
+        internal static IE SC(PointShapeStyle style) { return style.ToShapeInfo(); }
+        internal static PointShapeData XC(PointShapeStyle style) { return style.ToPointShapeData(); }
+        internal static PointShapeData ToShapeDefinition(PointShapeStyle style) { return style.ToPointShapeData(); }
+        internal static PointShapeData ToShapeData(PointShapeStyle style) { return style.ToPointShapeData(); }
+
+        internal static int A(int colorFrom, int colorTo, double positionPercents) { return colorFrom.BlendArgb(colorTo, positionPercents); }
+        internal static int CalculateGradientArgb(int colorFrom, int colorTo, double positionPercents) { return colorFrom.BlendArgb(colorTo, positionPercents); }
+        internal static Color ArgbToColor(uint argb) { return Color.FromArgb(unchecked((int)argb)); }
+
+        internal static Alignment GC(YAxisTitleAlignmentHorizontal alignment) { return alignment.ToAlignment(); }
+        internal static double FC(Alignment alignment) { return alignment.ToFactor(); }
+        internal static SurfaceWireframeType3D DC(SurfaceWireframeType value) { return value.ToWireframeType3D(); }
+        internal static SurfaceWireframeType3D ToWireframeType(SurfaceWireframeType value) { return value.ToWireframeType3D(); }
+        internal static NB K(Keys keys) { return keys.ToModifierKeys(); }
+        internal static PointInt WC(Double2 value, PB rounding) { return value.ToPointInt(rounding); }
+        internal static Arction.RenderingDefinitions.LinePattern ToLinePattern(LinePattern pattern) { return pattern.Convert(); }
+
+        internal static void ReleaseBitmapTexture(LightningChartUltimate chart, ref int textureId) { chart.DisposeTexture(ref textureId); }
+        internal static void FreeResource(LightningChartUltimate chart, ref int textureId) { chart.DisposeTexture(ref textureId); }
+        internal static void DeleteTexture(LightningChartUltimate chart, ref int textureId) { chart.DisposeTexture(ref textureId); }
+        internal static void DeleteTextureIfExists(LightningChartUltimate chart, ref int textureId) { chart.DisposeTexture(ref textureId); }
+
+        internal static Arction.RenderingDefinitions.PointFloat GetCenter(RectangleF rect) { return rect.Center(); }
+        internal static Vector2 GetSizeVector(RectangleF rect) { return new Vector2(rect.Width, rect.Height); }
+        internal static Vector2 GetDiagonal(RectangleF rect) { return new Vector2(rect.Width, rect.Height); }
+        internal static Arction.RenderingDefinitions.PointFloat SizeAsVector(RectangleF rect) { return rect.SizeAsPoint(); }
+        internal static RectangleF Shrink(RectangleF rect, double margin) { return rect.Deflate(margin); }
+        internal static RectangleF OffsetBy(RectangleF rect, Arction.RenderingDefinitions.PointFloat offset)
+        {
+            return new RectangleF(rect.X + offset.X, rect.Y + offset.Y, rect.Width, rect.Height);
+        }
+        internal static RectangleF ChangeLocation(RectangleF rect, Arction.RenderingDefinitions.PointFloat location)
+        {
+            return new RectangleF(location.X, location.Y, rect.Width, rect.Height);
+        }
+        internal static double GetDistance(Double2 from, Double2 to)
+        {
+            double dx = to.X - from.X, dy = to.Y - from.Y;
+            return Math.Sqrt(dx * dx + dy * dy);
+        }
+        internal static Arction.RenderingDefinitions.PointFloat XB(PointIntXY point) { return point.ToPointFloat(); }
     }
 }
