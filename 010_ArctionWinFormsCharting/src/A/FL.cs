@@ -1117,27 +1117,6 @@ namespace A
         }
 
         /// <summary>
-        /// Converts to the charting PointFloat type and builds a line item. Returns null for a null
-        /// array; arrays with fewer than two points are rejected by the overload.
-        /// </summary>
-        internal CL SB(Arction.RenderingDefinitions.PointFloat[] A, bool C, Arction.WinForms.Charting.LineStyle F, bool H)
-        {
-            if (A == null) return null;
-            
-            int count = A.Length;
-            
-            Arction.RenderingDefinitions.PointFloat[] v = new Arction.RenderingDefinitions.PointFloat[count];
-            
-            for (int i = 0; i < count; i++)
-            {
-                v[i].X = A[i].X;
-                v[i].Y = A[i].Y;
-            }
-            
-            return SB(v, C, F, H);
-        }
-
-        /// <summary>
         /// Builds a line item with a pen from the line style. C chooses separate point-pair
         /// segments (H) or one connected polyline (I). H chooses round caps and joins over flat
         /// caps with clipped mitres.
@@ -1313,27 +1292,6 @@ namespace A
                 // one list for points and one for colors
                 cl.Q(temp, cl.F);
             }
-        }
-
-        /// <summary>
-        /// Converts the points and forwards to the per-point colour overload below.
-        /// </summary>
-        internal CL TB(Arction.RenderingDefinitions.PointFloat[] A, bool C, Arction.WinForms.Charting.LineStyle F, bool H, int[] pcIms)
-        {
-            if (A == null || A.Length < 2)
-                return null;
-            
-            int count = A.Length;
-            
-            Arction.RenderingDefinitions.PointFloat[] v = new Arction.RenderingDefinitions.PointFloat[count];
-            
-            for (int i = 0; i < count; i++)
-            {
-                v[i].X = A[i].X;
-                v[i].Y = A[i].Y;
-            }
-            
-            return TB(v, C, F, H, pcIms);
         }
 
         /// <summary>
@@ -3634,6 +3592,52 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
             }
             Array.Resize<Arction.RenderingDefinitions.PointFloat>(ref array, index);
             return array;
+        }
+
+        // The names the chart's map, legend and export drawing call these methods by (another build's names),
+        // written from those calls as forwarders.
+
+        internal Graphics GDIGraphics { get { return C; } }
+        internal Graphics m_renderingEngine { get { return C; } }
+
+        internal RectangleF GetValidRegion() { return XB(); }
+        internal void SetValidRegion(RectangleF A) { YB(A); }
+        internal RectangleF GetGraphSegmentRectangleClip() { return XB(); }
+        internal void SetGraphSegmentRectangleClip(RectangleF A) { YB(A); }
+        internal RectangleF GetChipRect() { return XB(); }
+        internal void CalculateBoundingBoxes(RectangleF A) { YB(A); }
+        internal void ResetClipRect() { KB(); }
+        internal void SetClipRect() { LB(); }
+        internal void ResetClipping(CL A) { MB(A); }
+
+        internal void BatchProcessMultipleTextItems(IEnumerable<Arction.RenderingDefinitions.BatchTextDrawItem> A) { WB(A); }
+        internal void BatchDrawText(IEnumerable<Arction.RenderingDefinitions.BatchTextDrawItem> A) { WB(A); }
+        internal void RenderTextBatch(IEnumerable<Arction.RenderingDefinitions.BatchTextDrawItem> A) { WB(A); }
+
+        internal CL CreatePolylineHandleFixedColor(Arction.RenderingDefinitions.PointFloat[] A, bool C, Arction.WinForms.Charting.LineStyle F, bool H) { return SB(A, C, F, H); }
+        internal CL CreateLinePolygon(Arction.RenderingDefinitions.PointFloat[] A, bool C, Arction.WinForms.Charting.LineStyle F, bool H) { return SB(A, C, F, H); }
+        internal CL CreatePolygonHandle(RectangleF A, double C, System.Drawing.Color F, System.Drawing.Color H, double I) { return VB(A, C, F, H, I); }
+        internal CL CreatePointsListHandle(Arction.RenderingDefinitions.PointFloat[] A, IE C, Arction.RenderingDefinitions.PointColoringTarget withColor = Arction.RenderingDefinitions.PointColoringTarget.Nothing, int[] colors = null) { return BC(A, C, withColor, colors); }
+        internal void DrawPolyline(CL A, bool C) { HB(A, C); }
+        internal void RenderPolygon(CL A, bool C) { HB(A, C); }
+        internal void FillPolygon(CL A) { HB(A); }
+
+        /// <summary>A palette grid line: its points joined in black.</summary>
+        internal void RenderPolygon(Arction.WinForms.Charting.TwoPointIntegerArray A, bool C)
+        {
+            if (A == null || A.Points == null || A.Points.Length < 2)
+                return;
+            Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[A.Points.Length];
+            for (int i = 0; i < points.Length; i++)
+                points[i] = new Arction.RenderingDefinitions.PointFloat(A.Points[i].X, A.Points[i].Y);
+            HB(GC(points, System.Drawing.Color.Black, false), C);
+        }
+
+        internal void DrawRectangle(Arction.RenderingDefinitions.PointFloat A, Arction.RenderingDefinitions.PointFloat C, Arction.RenderingDefinitions.SizeFloat F, Arction.WinForms.Charting.BitmapFill H, double I, float J) { MC(A, C, F, H, I, J); }
+
+        internal void DrawText(string A, Arction.RenderingDefinitions.PointFloat C, Arction.RenderingDefinitions.PointFloat F, Arction.RenderingDefinitions.SharedFont H, Arction.RenderingDefinitions.ColorRD I, double J, ref Arction.RenderingDefinitions.RectangleRD K)
+        {
+            WB(new[] { new Arction.RenderingDefinitions.BatchTextDrawItem(null, null, A, C, H, I, Arction.RenderingDefinitions.Alignment.Near, Arction.RenderingDefinitions.Alignment.Near, J, ref K) });
         }
     }
 }
