@@ -2025,7 +2025,13 @@ namespace Arction.RenderingDefinitions
 		UsePointShapeDataColor = 8,
 		Color = Fill,
 		BorderColor = Border,
-		PointLineZero = 9
+		PointLineZero = 9,
+		// Other names the WinForms chart's export drawing uses.
+		Nothing = None,
+		AutoColor = None,
+		Outline = Border,
+		Halo = 10,
+		Everything = 11
 	}
 
 	/// <summary>
