@@ -1429,4 +1429,11 @@ namespace Arction.WinForms.Charting
     {
         doGDIPreview
     }
+
+    /// <summary>Blend factors of the engine's blend render states (the Direct3D numbering).</summary>
+    internal enum Blend
+    {
+        SourceAlpha = 5,
+        InverseSourceAlpha = 6
+    }
 }

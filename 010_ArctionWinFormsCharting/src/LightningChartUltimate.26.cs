@@ -914,11 +914,11 @@ namespace Arction.WinForms.Charting
                 {
                     // ak is forced to Off only while CalculateLocations runs. It is then restored,
                     // so callers see their earlier state afterwards.
-                    AutoShiftLocalizer.AutoShiftLocalizer.StateEnum evrState = ak;
-                    ak = AutoShiftLocalizer.AutoShiftLocalizer.StateEnum.Off;
+                    AutoShiftLocalizer.StateEnum evrState = m_autoShiftState;
+                    m_autoShiftState = AutoShiftLocalizer.StateEnum.Off;
                     m_viewXY.m_autoLabelLocator.m_bXAxisScrolling = X_axis_scrolling;
                     m_viewXY.m_autoLabelLocator.CalculateLocations();
-                    ak = evrState;
+                    m_autoShiftState = evrState;
 
                     //To avoid drawing locked title outside graph-area.
                     RectangleF cur_clipRect = m_rd.GetClipRect();

@@ -348,6 +348,14 @@ namespace Arction.WinForms.Charting
         internal Bitmap m_cachedBackBuffer;
         internal MouseEventHandler m_delegateMouseMove;
         internal MouseEventHandler m_delegateMouseDown;
+        internal Queue<global::A.ID> DD = new Queue<global::A.ID>();
+        internal List<RectangleF> YL = new List<RectangleF>();
+        internal int ZG;
+        internal int RH;
+        internal int m_iEffectAlpha;
+        internal Color m_blinkColor;
+        internal int touchInputSize;
+        internal AutoShiftLocalizer.StateEnum m_autoShiftState;
 
         /// <summary>Render state, transform state and engine message numbers the draw code casts.</summary>
         internal const int DH = (int)RenderState.CullMode;

@@ -1319,5 +1319,17 @@ namespace Arction.WinForms.Charting
         {
             return level.ToString();
         }
+
+        /// <summary>A message of the rendering engine goes out as a chart message.</summary>
+        private void YKC(Arction.RenderingEngine.RenderingEngineBase.EngineMessageInfo engineMessage)
+        {
+            GJC(engineMessage.MessageSeverity, MessageType.RenderDeviceIsLost, this, engineMessage.Description, engineMessage.Details);
+        }
+
+        /// <summary>The session switch timer: after a session switch the chart draws again.</summary>
+        private void OnTimedEvent(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            Invalidate();
+        }
     }
 }
