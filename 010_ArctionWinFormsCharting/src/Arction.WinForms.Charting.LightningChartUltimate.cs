@@ -175,7 +175,7 @@ namespace Arction.WinForms.Charting
                 if (halfTransparent)
                     color = global::System.Drawing.Color.FromArgb(color.A / 2, color.R, color.G, color.B);
 
-                SharpDX.Color4 color4 = new SharpDX.Color4(color);
+                SharpDX.Color4 color4 = ExtensionsClass.ToColor4(color);
                 this.m_rd.CurrentEffectSetValue(global::A.HM.C(23611) + index + global::A.HM.C(1965), color4);
             }
             // The step count is set after all steps, matching the number of indexed values

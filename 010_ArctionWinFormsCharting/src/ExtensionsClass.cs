@@ -6,6 +6,7 @@ using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
 using System.Windows.Forms;
 using A;
 using System.Threading.Tasks;
@@ -1026,5 +1027,105 @@ namespace Arction.WinForms.Charting{
             return Math.Sqrt(dx * dx + dy * dy);
         }
         internal static Arction.RenderingDefinitions.PointFloat XB(PointIntXY point) { return point.ToPointFloat(); }
+
+        // The rendering engine's calls as the chart's drawing code makes them (an image, the chart's own enums,
+        // System.Drawing rectangles and colours, draw data held as object): each converts its arguments and calls
+        // the engine's member of 006's contract.
+
+        internal static int CreateTexture(this IRenderingEngine engine, Image image, byte alphaLevel, bool force32BppConversion)
+        {
+            return engine.CreateTexture(image == null ? null : new BitmapDataWinForms(image), alphaLevel);
+        }
+
+        internal static void MakeShapeListDrawData(this IRenderingEngine engine, ref object drawData, Arction.RenderingDefinitions.PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors = null, PointColoringTarget colorsSelector = PointColoringTarget.None)
+        {
+            DrawData dd = drawData as DrawData;
+            engine.MakeShapeListDrawData(ref dd, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
+            drawData = dd;
+        }
+
+        internal static DrawData MakeRectListDrawData(this IRenderingEngine engine, RectangleF[] rectangles, ColorRD color, ColorRD colorGradient, Direction gradientDirection, float borderWidth, ColorRD borderColor)
+        {
+            RectangleRD[] rects = rectangles == null ? null : Array.ConvertAll(rectangles, r => (RectangleRD)r);
+            return engine.MakeRectListDrawData(rects, color, colorGradient, (Arction.RenderingDefinitions.Direction)gradientDirection, borderWidth, borderColor);
+        }
+
+        internal static void DrawRotatedString(this IRenderingEngine engine, string text, Arction.RenderingDefinitions.PointFloat location, Arction.RenderingDefinitions.PointFloat anchor, SharedFont font, ColorRD color, double angle, ref RectangleF rectTextMeasured)
+        {
+            RectangleRD measured = rectTextMeasured;
+            engine.DrawRotatedString(text, location, anchor, font, color, angle, ref measured);
+            rectTextMeasured = measured;
+        }
+
+        internal static DrawData CombineDrawData(this IRenderingEngine engine, List<object> listDD, float oldShiftX, bool isMiteredThickPolyLine)
+        {
+            return engine.CombineDrawData(listDD.ConvertAll(item => item as DrawData), oldShiftX, isMiteredThickPolyLine);
+        }
+
+        internal static DrawData ShiftDataX(this IRenderingEngine engine, List<object> listDD, float oldShiftX)
+        {
+            return engine.ShiftDataX(listDD.ConvertAll(item => item as DrawData), oldShiftX);
+        }
+
+        internal static void MakeTriangleDrawData(this IRenderingEngine engine, ref DrawData drawData, Arction.RenderingDefinitions.PointFloat[] points, Color[] colors, bool clockwise)
+        {
+            engine.MakeTriangleDrawData(ref drawData, points, colors == null ? null : Array.ConvertAll(colors, c => (ColorRD)c), clockwise);
+        }
+
+        internal static DrawData MakePointDrawData(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points, Color[] colors)
+        {
+            return engine.MakePointDrawData(points, colors == null ? null : Array.ConvertAll(colors, c => (ColorRD)c));
+        }
+
+        internal static void UpdatePointShapeDrawData(this IRenderingEngine engine, ref object drawData, int x, int y, PointShapeData pointShapeData)
+        {
+            DrawData dd = drawData as DrawData;
+            engine.UpdatePointShapeDrawData(ref dd, x, y, pointShapeData);
+            drawData = dd;
+        }
+
+        internal static void Initialize3DAxisDrawData(this IRenderingEngine engine, int axisColor, int nibColorBegin, int nibColorEnd, int axisVertexCount, bool reversed, out object ddAxis, out object ddNibBegin, out object ddNibEnd)
+        {
+            DrawData axis, nibBegin, nibEnd;
+            engine.Initialize3DAxisDrawData(axisColor, nibColorBegin, nibColorEnd, axisVertexCount, reversed, out axis, out nibBegin, out nibEnd);
+            ddAxis = axis;
+            ddNibBegin = nibBegin;
+            ddNibEnd = nibEnd;
+        }
+
+        internal static bool DrawWithVertexBufferData(this IRenderingEngine engine, object vertexBuffer, object drawDataContainingType, int vertexStrideSize)
+        {
+            return engine.DrawWithVertexBufferData(vertexBuffer, drawDataContainingType as DrawData, vertexStrideSize);
+        }
+
+        internal static void SetSamplerState(this IRenderingEngine engine, int sampler, SamplerState state, BitmapSmoothing value)
+        {
+            engine.SetSamplerState(sampler, state, (TextureFilter)(int)value);
+        }
+
+        internal static void MakeCircleSectorDrawData(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat center, double beginAngle, double endAngle, double angleIncInner, double angleIncOuter, double radius, ColorRD colorInner, ColorRD colorOuter, double thickness, ref Arction.RenderingDefinitions.PointFloat[] borderLinePoints, ref RectangleF drawArea, ref object drawData)
+        {
+            RectangleRD area = drawArea;
+            DrawData dd = drawData as DrawData;
+            engine.MakeCircleSectorDrawData(center, beginAngle, endAngle, angleIncInner, angleIncOuter, radius, colorInner, colorOuter, thickness, ref borderLinePoints, ref area, ref dd);
+            drawArea = area;
+            drawData = dd;
+        }
+
+        internal static RectangleRD DrawRotatedBorder(this IRenderingEngine engine, RectangleRD rect, Arction.RenderingDefinitions.PointFloat anchor, double angle, BorderType borderStyle, float borderWidth, ColorRD colorBorderStart, ColorRD colorBorderStop)
+        {
+            return engine.DrawRotatedBorder(rect, anchor, angle, (Arction.RenderingDefinitions.BorderType)borderStyle, borderWidth, colorBorderStart, colorBorderStop);
+        }
+
+        internal static RectangleRD DrawRotatedRectBordered(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat anchor, Arction.RenderingDefinitions.PointFloat location, SizeFloat size, ColorRD colorStart, ColorRD colorStop, Direction fillDirection, double angle, BorderType borderStyle, float borderWidth, ColorRD colorBorderStart, ColorRD colorBorderStop)
+        {
+            return engine.DrawRotatedRectBordered(anchor, location, size, colorStart, colorStop, (Arction.RenderingDefinitions.Direction)fillDirection, angle, (Arction.RenderingDefinitions.BorderType)borderStyle, borderWidth, colorBorderStart, colorBorderStop);
+        }
+
+        /// <summary>The colour as the engine's effect parameters take it (channels 0 to 1).</summary>
+        internal static Color4 ToColor4(Color color)
+        {
+            return new Color4(color.R / 255f, color.G / 255f, color.B / 255f, color.A / 255f);
+        }
     }
 }

@@ -92,9 +92,9 @@ namespace Arction.WinForms.Charting
 				// Set material uniform buffers.
 				if(customShaderLoaded == true)
 				{
-					m_rd.CurrentEffectSetValue("materialDiffuse", new SharpDX.Color4(mat.Diffuse).ToVector4());
-					m_rd.CurrentEffectSetValue("materialEmissive", new SharpDX.Color4(mat.Emissive).ToVector4());
-					m_rd.CurrentEffectSetValue("materialSpecular", new SharpDX.Color4(mat.Specular).ToVector4());
+					m_rd.CurrentEffectSetValue("materialDiffuse", ExtensionsClass.ToColor4(mat.Diffuse).ToVector4());
+					m_rd.CurrentEffectSetValue("materialEmissive", ExtensionsClass.ToColor4(mat.Emissive).ToVector4());
+					m_rd.CurrentEffectSetValue("materialSpecular", ExtensionsClass.ToColor4(mat.Specular).ToVector4());
 					m_rd.CurrentEffectSetValue("materialPower", mat.Power);
 
 					m_rd.CurrentEffectSetValue("viewSpaceT_X", -m_view3D.m_dimensions.m_fX / 2.0f);
@@ -148,7 +148,7 @@ namespace Arction.WinForms.Charting
 
 							this.MSC(series.m_palette);
 
-							m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Color4(series.m_colorContourLine).ToVector4());
+							m_rd.CurrentEffectSetValue("lineColor", ExtensionsClass.ToColor4(series.m_colorContourLine).ToVector4());
 							m_rd.CurrentEffectSetValue("lineWidth", (float)(valueToGradient / 2.0));
 
 							// Technique 16 draws plain bitmap fill, 17 adds fast contour zones,
@@ -235,8 +235,8 @@ namespace Arction.WinForms.Charting
 								m_rd.CurrentEffectSetTechnique("bitmapFill");
 
 								// Perform it basically as the fast contour technique.
-								m_rd.CurrentEffectSetValue("quadTextureColor", new SharpDX.Color4(series.m_toneColor).ToVector4());
-								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Color4(series.m_colorContourLine).ToVector4());
+								m_rd.CurrentEffectSetValue("quadTextureColor", ExtensionsClass.ToColor4(series.m_toneColor).ToVector4());
+								m_rd.CurrentEffectSetValue("lineColor", ExtensionsClass.ToColor4(series.m_colorContourLine).ToVector4());
 								m_rd.CurrentEffectSetValue("lineWidth", (float)(valueToGradient / 2.0));
 
 								this.MSC(series.m_palette);
@@ -291,7 +291,7 @@ namespace Arction.WinForms.Charting
 
 								this.MSC(series.m_palette);
 
-								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Color4(series.m_colorContourLine).ToVector4());
+								m_rd.CurrentEffectSetValue("lineColor", ExtensionsClass.ToColor4(series.m_colorContourLine).ToVector4());
 								m_rd.CurrentEffectSetValue("lineWidth", (float)(valueToGradient / 2.0));
 
 								if (fastContour)
@@ -338,7 +338,7 @@ namespace Arction.WinForms.Charting
 								m_rd.CurrentEffectSetTechnique("bitmapFill");
 								this.MSC(series.m_palette);
 
-								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Color4(series.m_colorContourLine).ToVector4());
+								m_rd.CurrentEffectSetValue("lineColor", ExtensionsClass.ToColor4(series.m_colorContourLine).ToVector4());
 								m_rd.CurrentEffectSetValue("lineWidth", (float)(valueToGradient / 2.0));
 
 								
@@ -410,7 +410,7 @@ namespace Arction.WinForms.Charting
 								m_rd.CurrentEffectSetTechnique("bitmapFill");
 								this.MSC(series.m_palette);
 
-								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Color4(series.m_colorContourLine).ToVector4());
+								m_rd.CurrentEffectSetValue("lineColor", ExtensionsClass.ToColor4(series.m_colorContourLine).ToVector4());
 								m_rd.CurrentEffectSetValue("lineWidth", (float)(valueToGradient / 2.0));
 
 								// This mode stays set until the reset at the end of the method.
@@ -483,7 +483,7 @@ namespace Arction.WinForms.Charting
 
 								this.MSC(series.m_palette);
 
-								m_rd.CurrentEffectSetValue("lineColor", new SharpDX.Color4(series.m_colorContourLine).ToVector4());
+								m_rd.CurrentEffectSetValue("lineColor", ExtensionsClass.ToColor4(series.m_colorContourLine).ToVector4());
 								m_rd.CurrentEffectSetValue("lineWidth", (float)(valueToGradient / 2.0));
 
 								if (!fastContour)
@@ -540,7 +540,7 @@ namespace Arction.WinForms.Charting
 							m_rd.CurrentEffectSetValue("techniqueIndex", 19);
 							m_rd.CurrentEffectSetValue("textureCoordinateMode", 2);
 							m_rd.CurrentEffectSetValue("lineWidth", series.m_lineStyleWireframe.m_fWidth);
-							m_rd.CurrentEffectSetValue("wiredColor", new SharpDX.Color4(series.m_lineStyleWireframe.m_color).ToVector4());
+							m_rd.CurrentEffectSetValue("wiredColor", ExtensionsClass.ToColor4(series.m_lineStyleWireframe.m_color).ToVector4());
 
 							m_rd.SetTransform(TransformState.View, m_view3D.m_camera.TW);
 							m_rd.SetTransform(TransformState.Projection, m_view3D.m_camera.XW);
@@ -711,7 +711,7 @@ namespace Arction.WinForms.Charting
 							m_rd.CurrentEffectSetValue("textureCoordinateMode", 2);
 
 							m_rd.CurrentEffectSetValue("lineWidth", series.m_lineStyleWireframe.m_fWidth);
-							m_rd.CurrentEffectSetValue("wiredColor", new SharpDX.Color4(series.m_lineStyleWireframe.m_color).ToVector4());
+							m_rd.CurrentEffectSetValue("wiredColor", ExtensionsClass.ToColor4(series.m_lineStyleWireframe.m_color).ToVector4());
 						}
 						else
 						{
@@ -797,7 +797,7 @@ namespace Arction.WinForms.Charting
 							m_rd.CurrentEffectSetValue("textureCoordinateMode", 4);
 
 							m_rd.CurrentEffectSetValue("lineWidth", series.m_lineStyleWireframe.m_fWidth);
-							m_rd.CurrentEffectSetValue("wiredColor", new SharpDX.Color4(series.m_lineStyleWireframe.m_color).ToVector4());
+							m_rd.CurrentEffectSetValue("wiredColor", ExtensionsClass.ToColor4(series.m_lineStyleWireframe.m_color).ToVector4());
 						}
 						else
 						{

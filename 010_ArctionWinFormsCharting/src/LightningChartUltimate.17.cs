@@ -338,7 +338,7 @@ namespace Arction.WinForms.Charting {
 				else {
 					m_rd.CurrentEffectSetValue(global::A.HM.C(21829), 0);
 					m_rd.CurrentEffectSetValue(global::A.HM.C(22922), 0);
-					m_rd.CurrentEffectSetValue(global::A.HM.C(21952), new SharpDX.Color4(material.Specular));
+					m_rd.CurrentEffectSetValue(global::A.HM.C(21952), ExtensionsClass.ToColor4(material.Specular));
 				}
 
 				// Each value is minus half of a dimension. For example, m_fX = 100 gives -50.
@@ -351,7 +351,7 @@ namespace Arction.WinForms.Charting {
 				m_rd.CurrentEffectSetValue(global::A.HM.C(23170), new SharpDX.Vector2(1f / au, 1f / at));
 
 				if (series.IsHighlighted()) {
-					m_rd.CurrentEffectSetValue(global::A.HM.C(21925), new SharpDX.Color4(material.Emissive));
+					m_rd.CurrentEffectSetValue(global::A.HM.C(21925), ExtensionsClass.ToColor4(material.Emissive));
 				}
 				else {
 					m_rd.CurrentEffectSetValue(global::A.HM.C(21925), new SharpDX.Color4(0));

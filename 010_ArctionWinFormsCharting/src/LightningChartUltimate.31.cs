@@ -479,7 +479,7 @@ namespace Arction.WinForms.Charting
 					// Alpha is halved with integer division: 255 becomes 127.
 					color = System.Drawing.Color.FromArgb((int)(color.A / 2), (int)color.R, (int)color.G, (int)color.B);
 				}
-				m_rd.CurrentEffectSetValue("data_color" + i.ToString() + ")", new SharpDX.Color4(color));
+				m_rd.CurrentEffectSetValue("data_color" + i.ToString() + ")", ExtensionsClass.ToColor4(color));
 				stepCount++;
 			}
 			m_rd.CurrentEffectSetValue("data_count", stepCount);

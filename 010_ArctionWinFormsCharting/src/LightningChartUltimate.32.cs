@@ -314,8 +314,8 @@ namespace Arction.WinForms.Charting
           if (bContourMapNeedFXEffect)
           {
             m_rd.CurrentEffectSetTechnique("RenderTechnique");
-            m_rd.CurrentEffectSetValue(EffectParameterNames.ToneColor, new SharpDX.Color4(serie.m_toneColor));
-            m_rd.CurrentEffectSetValue(EffectParameterNames.ContourLineColor, new SharpDX.Color4(serie.m_contourLineStyle.m_color));
+            m_rd.CurrentEffectSetValue(EffectParameterNames.ToneColor, ExtensionsClass.ToColor4(serie.m_toneColor));
+            m_rd.CurrentEffectSetValue(EffectParameterNames.ContourLineColor, ExtensionsClass.ToColor4(serie.m_contourLineStyle.m_color));
             // The effect receives half of the fast contour zone range.
             m_rd.CurrentEffectSetValue(EffectParameterNames.ContourZoneHalfRange, (float)(serie.m_dFastContourZoneRange / 2));
           }
@@ -550,7 +550,7 @@ namespace Arction.WinForms.Charting
 
                   if (bContourMapNeedFXEffect)
                   {
-                    m_rd.CurrentEffectSetValue(EffectParameterNames.HighlightColor, new SharpDX.Color4(ad));
+                    m_rd.CurrentEffectSetValue(EffectParameterNames.HighlightColor, ExtensionsClass.ToColor4(ad));
                     m_rd.CurrentEffectSetValue(EffectParameterNames.HighlightAmount, (float)0.5f);
                     m_rd.CurrentEffectCommitChanges();
                     m_rd.CurrentEffectBeginPass(iPassT);
@@ -570,7 +570,7 @@ namespace Arction.WinForms.Charting
                 {
                   if (bContourMapNeedFXEffect)
                   {
-                    m_rd.CurrentEffectSetValue(EffectParameterNames.HighlightColor, new SharpDX.Color4(DefaultColors.SimpleHighlightGradient));
+                    m_rd.CurrentEffectSetValue(EffectParameterNames.HighlightColor, ExtensionsClass.ToColor4(DefaultColors.SimpleHighlightGradient));
                     m_rd.CurrentEffectSetValue(EffectParameterNames.HighlightAmount, (float)0.5f);
                     m_rd.CurrentEffectCommitChanges();
                     m_rd.CurrentEffectBeginPass(iPassT);

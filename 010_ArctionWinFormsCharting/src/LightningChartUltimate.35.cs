@@ -253,7 +253,7 @@ namespace Arction.WinForms.Charting
 										// only the high line is built.
 										if (lineStyleLowInternal != null)
 										{
-											array = m_rd.MakeLineDrawData(columnArray, isLowVisible, isHighVisible, axesChanged, lineStyleLowInternal.m_fWidth, lineStyleLowInternal.m_enumPattern, lineStyleLowInternal.m_iPatternScale, lineStyleLowInternal.m_enumAntiAliasing, lineStyleLowInternal.KO, lineStyleLowInternal.m_color.ToArgb(), lineStyleInternal.m_fWidth, lineStyleInternal.m_enumPattern, lineStyleInternal.m_iPatternScale, lineStyleInternal.m_enumAntiAliasing, lineStyleInternal.KO, lineStyleInternal.m_color.ToArgb(), phase);
+											array = m_rd.MakeLineDrawData(columnArray, isLowVisible, isHighVisible, axesChanged, lineStyleLowInternal.m_fWidth, lineStyleLowInternal.m_enumPattern, lineStyleLowInternal.m_iPatternScale, lineStyleLowInternal.m_enumAntiAliasing, (LineJointMitering)lineStyleLowInternal.KO, lineStyleLowInternal.m_color.ToArgb(), lineStyleInternal.m_fWidth, lineStyleInternal.m_enumPattern, lineStyleInternal.m_iPatternScale, lineStyleInternal.m_enumAntiAliasing, (LineJointMitering)lineStyleInternal.KO, lineStyleInternal.m_color.ToArgb(), phase);
 										}
 										else
 										{
@@ -298,7 +298,7 @@ namespace Arction.WinForms.Charting
 										List<object> array2;
 										if (series.m_lineStyleLow != null)
 										{
-											array2 = m_rd.MakeLineDrawData(columnArray, isLowVisible, isHighVisible, axesChanged, series.m_lineStyleLow.m_fWidth, series.m_lineStyleLow.m_enumPattern, series.m_lineStyleLow.m_iPatternScale, series.m_lineStyleLow.m_enumAntiAliasing, series.m_lineStyleLow.KO, series.m_lineStyleLow.m_color.ToArgb(), series.m_lineStyle.m_fWidth, series.m_lineStyle.m_enumPattern, series.m_lineStyle.m_iPatternScale, series.m_lineStyle.m_enumAntiAliasing, series.m_lineStyle.KO, series.m_lineStyle.m_color.ToArgb(), phase);
+											array2 = m_rd.MakeLineDrawData(columnArray, isLowVisible, isHighVisible, axesChanged, series.m_lineStyleLow.m_fWidth, series.m_lineStyleLow.m_enumPattern, series.m_lineStyleLow.m_iPatternScale, series.m_lineStyleLow.m_enumAntiAliasing, (LineJointMitering)series.m_lineStyleLow.KO, series.m_lineStyleLow.m_color.ToArgb(), series.m_lineStyle.m_fWidth, series.m_lineStyle.m_enumPattern, series.m_lineStyle.m_iPatternScale, series.m_lineStyle.m_enumAntiAliasing, (LineJointMitering)series.m_lineStyle.KO, series.m_lineStyle.m_color.ToArgb(), phase);
 										}
 										else
 										{

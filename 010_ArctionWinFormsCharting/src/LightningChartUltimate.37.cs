@@ -205,7 +205,7 @@ namespace Arction.WinForms.Charting
                                             constantLine.m_lineStyle.m_iPatternScale,
                                             constantLine.m_lineStyle.m_enumAntiAliasing,
                                             constantLine.m_lineStyle.m_color.CalculateGradient(highlightColor, 50d).ToArgb(),
-                                            constantLine.m_lineStyle.KO,
+                                            (LineJointMitering)constantLine.m_lineStyle.KO,
                                             true,
                                             false);
                                     }
@@ -222,7 +222,7 @@ namespace Arction.WinForms.Charting
                                             constantLine.m_lineStyle.m_iPatternScale,
                                             constantLine.m_lineStyle.m_enumAntiAliasing,
                                             constantLine.m_lineStyle.m_color.ToArgb(),
-                                            constantLine.m_lineStyle.KO,
+                                            (LineJointMitering)constantLine.m_lineStyle.KO,
                                             true,
                                             false);
                                     }

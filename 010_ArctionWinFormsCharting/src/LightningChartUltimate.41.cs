@@ -63,7 +63,7 @@ namespace Arction.WinForms.Charting
 							{
 								new Arction.RenderingDefinitions.PointFloat((float)iconX, (float)iconCenterY),
 								new Arction.RenderingDefinitions.PointFloat((float)(iconX + iconWidth), (float)iconCenterY)
-							}, false, pointLineSeriesBase.m_lineStyle.m_fWidth, pointLineSeriesBase.m_lineStyle.m_enumPattern, pointLineSeriesBase.m_lineStyle.m_enumAntiAliasing, pointLineSeriesBase.m_lineStyle.m_color.ToArgb(), pointLineSeriesBase.m_lineStyle.KO, true, false);
+							}, false, pointLineSeriesBase.m_lineStyle.m_fWidth, pointLineSeriesBase.m_lineStyle.m_enumPattern, pointLineSeriesBase.m_lineStyle.m_enumAntiAliasing, pointLineSeriesBase.m_lineStyle.m_color.ToArgb(), (LineJointMitering)pointLineSeriesBase.m_lineStyle.KO, true, false);
 							pointLineSeriesBase.m_lineStyle.KO = savedJoint;
 						}
 						RectangleF legendClip = FZC(legendBox, false);
@@ -169,7 +169,7 @@ namespace Arction.WinForms.Charting
 						{
 							new Arction.RenderingDefinitions.PointFloat((float)iconX, (float)iconCenterY),
 							new Arction.RenderingDefinitions.PointFloat((float)(iconX + iconWidth), (float)iconCenterY)
-						}, false, lineCollection.m_lineStyle.m_fWidth, lineCollection.m_lineStyle.m_enumPattern, lineCollection.m_lineStyle.m_enumAntiAliasing, lineCollection.m_lineStyle.m_color.ToArgb(), lineCollection.m_lineStyle.KO, true, false);
+						}, false, lineCollection.m_lineStyle.m_fWidth, lineCollection.m_lineStyle.m_enumPattern, lineCollection.m_lineStyle.m_enumAntiAliasing, lineCollection.m_lineStyle.m_color.ToArgb(), (LineJointMitering)lineCollection.m_lineStyle.KO, true, false);
 						lineCollection.m_lineStyle.KO = savedJoint;
 					}
 					RectangleF legendClip = FZC(legendBox, false);
@@ -198,7 +198,7 @@ namespace Arction.WinForms.Charting
 						{
 							new Arction.RenderingDefinitions.PointFloat((float)iconX, (float)iconCenterY),
 							new Arction.RenderingDefinitions.PointFloat((float)(iconX + iconWidth), (float)iconCenterY)
-						}, false, constantLine.m_lineStyle.m_fWidth, constantLine.m_lineStyle.m_enumPattern, constantLine.m_lineStyle.m_enumAntiAliasing, constantLine.m_lineStyle.m_color.ToArgb(), constantLine.m_lineStyle.KO, true, false);
+						}, false, constantLine.m_lineStyle.m_fWidth, constantLine.m_lineStyle.m_enumPattern, constantLine.m_lineStyle.m_enumAntiAliasing, constantLine.m_lineStyle.m_color.ToArgb(), (LineJointMitering)constantLine.m_lineStyle.KO, true, false);
 						constantLine.m_lineStyle.KO = savedJoint;
 						constantLine.m_lineStyle.m_fWidth = savedWidth;
 					}
@@ -479,7 +479,7 @@ namespace Arction.WinForms.Charting
 									new Arction.RenderingDefinitions.PointFloat(left, bottom),
 									new Arction.RenderingDefinitions.PointFloat(centerX, lowerQuarter),
 									new Arction.RenderingDefinitions.PointFloat(right, lowerQuarter)
-								}, false, highLowSeriesBase.m_lineStyleLow.m_fWidth, highLowSeriesBase.m_lineStyleLow.m_enumPattern, highLowSeriesBase.m_lineStyleLow.m_iPatternScale, highLowSeriesBase.m_lineStyleLow.m_enumAntiAliasing, highLowSeriesBase.m_lineStyleLow.m_color.ToArgb(), highLowSeriesBase.m_lineStyleLow.KO, true, false);
+								}, false, highLowSeriesBase.m_lineStyleLow.m_fWidth, highLowSeriesBase.m_lineStyleLow.m_enumPattern, highLowSeriesBase.m_lineStyleLow.m_iPatternScale, highLowSeriesBase.m_lineStyleLow.m_enumAntiAliasing, highLowSeriesBase.m_lineStyleLow.m_color.ToArgb(), (LineJointMitering)highLowSeriesBase.m_lineStyleLow.KO, true, false);
 								highLowSeriesBase.m_lineStyleLow.KO = savedJoint;
 								highLowSeriesBase.m_lineStyleLow.m_fWidth = savedWidth;
 							}
@@ -502,7 +502,7 @@ namespace Arction.WinForms.Charting
 									new Arction.RenderingDefinitions.PointFloat(left, upperQuarter),
 									new Arction.RenderingDefinitions.PointFloat(centerX, top),
 									new Arction.RenderingDefinitions.PointFloat(right, middle)
-								}, false, highLowSeriesBase.m_lineStyle.m_fWidth, highLowSeriesBase.m_lineStyle.m_enumPattern, highLowSeriesBase.m_lineStyle.m_iPatternScale, highLowSeriesBase.m_lineStyle.m_enumAntiAliasing, highLowSeriesBase.m_lineStyle.m_color.ToArgb(), highLowSeriesBase.m_lineStyle.KO, true, false);
+								}, false, highLowSeriesBase.m_lineStyle.m_fWidth, highLowSeriesBase.m_lineStyle.m_enumPattern, highLowSeriesBase.m_lineStyle.m_iPatternScale, highLowSeriesBase.m_lineStyle.m_enumAntiAliasing, highLowSeriesBase.m_lineStyle.m_color.ToArgb(), (LineJointMitering)highLowSeriesBase.m_lineStyle.KO, true, false);
 								highLowSeriesBase.m_lineStyle.KO = savedJoint;
 								highLowSeriesBase.m_lineStyle.m_fWidth = savedWidth;
 							}
@@ -690,7 +690,7 @@ namespace Arction.WinForms.Charting
 									new Arction.RenderingDefinitions.PointFloat(right, lowerQuarter),
 									new Arction.RenderingDefinitions.PointFloat(centerX, bottom),
 									new Arction.RenderingDefinitions.PointFloat(left, bottom)
-								}, false, polygonSeries.m_lineStyle.m_fWidth, polygonSeries.m_lineStyle.m_enumPattern, polygonSeries.m_lineStyle.m_iPatternScale, polygonSeries.m_lineStyle.m_enumAntiAliasing, polygonSeries.m_lineStyle.m_color.ToArgb(), polygonSeries.m_lineStyle.KO, true, false);
+								}, false, polygonSeries.m_lineStyle.m_fWidth, polygonSeries.m_lineStyle.m_enumPattern, polygonSeries.m_lineStyle.m_iPatternScale, polygonSeries.m_lineStyle.m_enumAntiAliasing, polygonSeries.m_lineStyle.m_color.ToArgb(), (LineJointMitering)polygonSeries.m_lineStyle.KO, true, false);
 								polygonSeries.m_lineStyle.KO = savedJoint;
 								polygonSeries.m_lineStyle.m_fWidth = savedWidth;
 							}

@@ -682,7 +682,7 @@ namespace Arction.WinForms.Charting
 				endColor = QB[colorIndex + 1];
 				points[0] = new PointFloat(lineX, top);
 				points[1] = new PointFloat(lineX, top - height);
-				drawDataList.Add(m_rd.MakeLineDrawData(points, true, lineStyle.m_fWidth, lineStyle.m_enumPattern, lineStyle.m_iPatternScale, lineStyle.m_enumAntiAliasing, ExtensionsClass.CalculateGradient(startColor, endColor, percent).ToArgb(), lineStyle.KO, true, false));
+				drawDataList.Add(m_rd.MakeLineDrawData(points, true, lineStyle.m_fWidth, lineStyle.m_enumPattern, lineStyle.m_iPatternScale, lineStyle.m_enumAntiAliasing, ExtensionsClass.CalculateGradient(startColor, endColor, percent).ToArgb(), (LineJointMitering)lineStyle.KO, true, false));
 			}
 			float lineY = top;
 			while (top - height < lineY)
@@ -707,7 +707,7 @@ namespace Arction.WinForms.Charting
 					endColor = QB[colorIndex + 1];
 					points[0] = new PointFloat(segmentX, lineY);
 					points[1] = new PointFloat(segmentX + gridWidth, lineY);
-					drawDataList.Add(m_rd.MakeLineDrawData(points, true, lineStyle.m_fWidth, lineStyle.m_enumPattern, lineStyle.m_iPatternScale, lineStyle.m_enumAntiAliasing, ExtensionsClass.CalculateGradient(startColor, endColor, percent).ToArgb(), lineStyle.KO, true, false));
+					drawDataList.Add(m_rd.MakeLineDrawData(points, true, lineStyle.m_fWidth, lineStyle.m_enumPattern, lineStyle.m_iPatternScale, lineStyle.m_enumAntiAliasing, ExtensionsClass.CalculateGradient(startColor, endColor, percent).ToArgb(), (LineJointMitering)lineStyle.KO, true, false));
 				}
 				lineY -= gridHeight;
 			}

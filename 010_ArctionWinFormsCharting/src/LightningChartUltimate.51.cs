@@ -197,7 +197,7 @@ namespace Arction.WinForms.Charting
 									points[1] = new Arction.RenderingDefinitions.PointFloat(lineEndX, lineY);
 
 									lineData = GN.SB(points, false, cl.m_lineStyle.m_fWidth + borderWidthHighlight, cl.m_lineStyle.m_enumPattern, cl.m_lineStyle.m_iPatternScale, cl.m_lineStyle.m_enumAntiAliasing,
-										ExtensionsClass.CalculateGradient(cl.m_lineStyle.m_color, highlightColor, 50d).ToArgb(), cl.m_lineStyle.KO, true, false);
+										ExtensionsClass.CalculateGradient(cl.m_lineStyle.m_color, highlightColor, 50d).ToArgb(), (LineJointMitering)cl.m_lineStyle.KO, true, false);
 								}
 								else
 								{
@@ -208,7 +208,7 @@ namespace Arction.WinForms.Charting
 									points[1] = new Arction.RenderingDefinitions.PointFloat(lineEndX, lineY);
 
 									lineData = GN.SB(points, false, cl.m_lineStyle.m_fWidth, cl.m_lineStyle.m_enumPattern, cl.m_lineStyle.m_iPatternScale, cl.m_lineStyle.m_enumAntiAliasing,
-										cl.m_lineStyle.m_color.ToArgb(), cl.m_lineStyle.KO, true, false);
+										cl.m_lineStyle.m_color.ToArgb(), (LineJointMitering)cl.m_lineStyle.KO, true, false);
 								}
 
 								//Create a clipping rect for the line.

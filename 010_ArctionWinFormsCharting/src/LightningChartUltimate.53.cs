@@ -102,7 +102,7 @@ namespace Arction.WinForms.Charting
 					fY += fLineDist;
 				}
 				//Draw and reset clipping.
-				A.CL sbD = GN.SB(pts, true, jb.m_lineStyle.m_fWidth, jb.m_lineStyle.m_enumPattern, jb.m_lineStyle.m_iPatternScale, jb.m_lineStyle.m_enumAntiAliasing, jb.m_lineStyle.JO, jb.m_lineStyle.KO, false, false);
+				A.CL sbD = GN.SB(pts, true, jb.m_lineStyle.m_fWidth, jb.m_lineStyle.m_enumPattern, jb.m_lineStyle.m_iPatternScale, jb.m_lineStyle.m_enumAntiAliasing, jb.m_lineStyle.JO, (LineJointMitering)jb.m_lineStyle.KO, false, false);
 
 				// Clamped to the view area before clipping. Nothing is drawn when the clamped span
 				// is empty.

@@ -61,7 +61,7 @@ namespace Arction.WinForms.Charting
                 arrayPoint[0] = new PointFloat(left, j);
                 arrayPoint[1] = new PointFloat(left + width, j);
 
-                drawDataList.Add(m_rd.MakeLineDrawData(arrayPoint, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, (colorBegin.CalculateGradient(colorEnd, iPercent)).ToArgb(), m_lineStyle.KO, true, false));
+                drawDataList.Add(m_rd.MakeLineDrawData(arrayPoint, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, (colorBegin.CalculateGradient(colorEnd, iPercent)).ToArgb(), (LineJointMitering)m_lineStyle.KO, true, false));
             }
 
             for (float i = left; i < left + width; i += stepX)
@@ -94,7 +94,7 @@ namespace Arction.WinForms.Charting
                     arrayPoint[0] = new PointFloat(i, j);
                     arrayPoint[1] = new PointFloat(i, j + stepY);
 
-                    drawDataList.Add(m_rd.MakeLineDrawData(arrayPoint, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, (colorBegin.CalculateGradient(colorEnd, iPercent)).ToArgb(), m_lineStyle.KO, true, false));
+                    drawDataList.Add(m_rd.MakeLineDrawData(arrayPoint, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, (colorBegin.CalculateGradient(colorEnd, iPercent)).ToArgb(), (LineJointMitering)m_lineStyle.KO, true, false));
                 }
             }
 
@@ -359,7 +359,7 @@ namespace Arction.WinForms.Charting
                         p[0] = new PointFloat(i, j);
                         p[1] = new PointFloat(i, j - stepY);
 
-                        drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, (endColor.CalculateGradient(bgColor, dPercent)).ToArgb(), m_lineStyle.KO, true, false));
+                        drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, (endColor.CalculateGradient(bgColor, dPercent)).ToArgb(), (LineJointMitering)m_lineStyle.KO, true, false));
                         dCounter++;
                     }
                 }
@@ -368,7 +368,7 @@ namespace Arction.WinForms.Charting
                     p[0] = new PointFloat(i, top);
                     p[1] = new PointFloat(i, top - height);
 
-                    drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, m_lineStyle.m_color.ToArgb(), m_lineStyle.KO, true, false));
+                    drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, m_lineStyle.m_color.ToArgb(), (LineJointMitering)m_lineStyle.KO, true, false));
                 }
             }
             dCounter = 0;
@@ -383,12 +383,12 @@ namespace Arction.WinForms.Charting
                 {
                     double dPercent = 100 * dCounter / stepCount;
 
-                    drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, (endColor.CalculateGradient(bgColor, dPercent)).ToArgb(), m_lineStyle.KO, true, false));
+                    drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, (endColor.CalculateGradient(bgColor, dPercent)).ToArgb(), (LineJointMitering)m_lineStyle.KO, true, false));
                     dCounter++;
                 }
                 else
                 {
-                    drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, m_lineStyle.m_color.ToArgb(), m_lineStyle.KO, true, false));
+                    drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, m_lineStyle.m_color.ToArgb(), (LineJointMitering)m_lineStyle.KO, true, false));
                 }
             }
 
@@ -442,7 +442,7 @@ namespace Arction.WinForms.Charting
 
                         p[0] = new PointFloat(i, j);
                         p[1] = new PointFloat(i + stepX, j);
-                        drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, (endColor.CalculateGradient(bgColor, dPercent)).ToArgb(), m_lineStyle.KO, true, false));
+                        drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, (endColor.CalculateGradient(bgColor, dPercent)).ToArgb(), (LineJointMitering)m_lineStyle.KO, true, false));
                         dCounter++;
                     }
                 }
@@ -451,7 +451,7 @@ namespace Arction.WinForms.Charting
                     p[0] = new PointFloat(left, j);
                     p[1] = new PointFloat(left + width, j);
 
-                    drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, m_lineStyle.m_color.ToArgb(), m_lineStyle.KO, true, false));
+                    drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, m_lineStyle.m_color.ToArgb(), (LineJointMitering)m_lineStyle.KO, true, false));
                 }
             }
 
@@ -466,12 +466,12 @@ namespace Arction.WinForms.Charting
                 {
                     double dPercent = 100 * dCounter / stepCount;
 
-                    drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, (endColor.CalculateGradient(bgColor, dPercent)).ToArgb(), m_lineStyle.KO, true, false));
+                    drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, (endColor.CalculateGradient(bgColor, dPercent)).ToArgb(), (LineJointMitering)m_lineStyle.KO, true, false));
                     dCounter++;
                 }
                 else
                 {
-                    drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, m_lineStyle.m_color.ToArgb(), m_lineStyle.KO, true, false));
+                    drawDataList.Add(m_rd.MakeLineDrawData(p, true, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, m_lineStyle.m_color.ToArgb(), (LineJointMitering)m_lineStyle.KO, true, false));
                 }
             }
 

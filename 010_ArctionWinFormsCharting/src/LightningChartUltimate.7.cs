@@ -142,7 +142,7 @@ namespace Arction.WinForms.Charting
 				// width 2 and outer border 3 move the corner by 4 and make each side 8 longer.
 				verticalScrollBar.WP = m_rd.MakeBorderRectDrawData(new RectangleF(x - lineHalfWidth, y - lineHalfWidth, wid + 2 * borderExtraWid + verticalScrollBar.m_lineStyle.m_fWidth, high + 2 * borderExtraWid + verticalScrollBar.m_lineStyle.m_fWidth),
 					true,
-					verticalScrollBar.m_lineStyle.m_fWidth, verticalScrollBar.m_lineStyle.m_enumPattern, verticalScrollBar.m_lineStyle.m_iPatternScale, verticalScrollBar.m_lineStyle.m_enumAntiAliasing, verticalScrollBar.m_lineStyle.m_color.ToArgb(), verticalScrollBar.m_lineStyle.KO);
+					verticalScrollBar.m_lineStyle.m_fWidth, verticalScrollBar.m_lineStyle.m_enumPattern, verticalScrollBar.m_lineStyle.m_iPatternScale, verticalScrollBar.m_lineStyle.m_enumAntiAliasing, verticalScrollBar.m_lineStyle.m_color.ToArgb(), (LineJointMitering)verticalScrollBar.m_lineStyle.KO);
 			}
 			//Create buttons.
 			if (verticalScrollBar.RP == null || verticalScrollBar.SP == null)

@@ -351,6 +351,8 @@ namespace Arction.WinForms.Charting
         internal Queue<global::A.ID> DD = new Queue<global::A.ID>();
         internal List<RectangleF> YL = new List<RectangleF>();
         internal int ZG;
+        internal int XG;
+        internal Color[] QB = new Color[0];
         internal int RH;
         internal int m_iEffectAlpha;
         internal Color m_blinkColor;

@@ -156,7 +156,7 @@ namespace Arction.WinForms.Charting.Annotations
 				pCoordPoints, true, m_lineStyleTargetCrosshair.m_fWidth,
 				m_lineStyleTargetCrosshair.m_enumPattern, m_lineStyleTargetCrosshair.m_iPatternScale, 
 				m_lineStyleTargetCrosshair.m_enumAntiAliasing, m_lineStyleTargetCrosshair.m_color.ToArgb(), 
-				m_lineStyleTargetCrosshair.KO, false, false);
+				(LineJointMitering)m_lineStyleTargetCrosshair.KO, false, false);
 		}
 
 		/// <summary>
