@@ -624,6 +624,11 @@ namespace Arction.WinForms.Charting
 		internal int JO = DefaultColors.SeriesForBlackBackground[0].ToArgb();
 
 		/// <summary>
+		/// How the line's ends are built (ChartTools.GetLineTessellation reads it; written from that caller).
+		/// </summary>
+		internal LineCapMode CapMode;
+
+		/// <summary>
 		/// Constructor.
 		/// </summary>
 		public LineStyle()
