@@ -12,6 +12,12 @@ namespace Arction.WinForms.Charting
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     public class ChartOptions : ChartNode
     {
+        /// <summary>The chart these options belong to (the node's chart, under the name the setters use).</summary>
+        private LightningChartUltimate baseGraph
+        {
+            get { return m_chart; }
+        }
+
         /// <summary>
         /// The constant is shared by the field initializer and the DefaultValue attribute, so the
         /// designer's default and the real initial value cannot drift apart.

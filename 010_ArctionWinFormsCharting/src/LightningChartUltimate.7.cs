@@ -29,7 +29,7 @@ namespace Arction.WinForms.Charting
 			int wid = verticalScrollBar.m_size.Width;
 			int high = verticalScrollBar.m_size.Height;
 			//calculate scroll bar bounds.
-			if (m_chartType == ChartType.ViewXY)
+			if (m_chartType == ActiveView.ViewXY)
 			{
 				switch (verticalScrollBar.m_alignment)
 				{
@@ -464,7 +464,7 @@ namespace Arction.WinForms.Charting
 			if (sender is Arction.WinForms.Charting.Titles.ChartTitle)
 			{
 				PLC();
-				if (m_chartType == ChartType.ViewXY)
+				if (m_chartType == ActiveView.ViewXY)
 					RFC();
 			}
 			else if (item == m_fillBackground)

@@ -47,7 +47,7 @@ namespace Arction.WinForms.Charting
     /// that no job here reaches (the frame shows no content without a licence) are plain: they draw nothing and
     /// return the empty result.
     /// </summary>
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChartUltimate : IChartNotifier
     {
         /// <summary>
         /// Measures a text in a font: with the rendering engine's MeasureString when there is an engine, else with
@@ -1330,6 +1330,17 @@ namespace Arction.WinForms.Charting
         private void OnTimedEvent(object sender, System.Timers.ElapsedEventArgs e)
         {
             Invalidate();
+        }
+
+        /// <summary>A change in the chart reported as its nodes report theirs (WEC).</summary>
+        void IChartNotifier.NotifyChanged(object sender, object item, uint flags, string name)
+        {
+            ((global::A.JE)this).WEC(sender, item, flags, name);
+        }
+
+        /// <summary>Forgets the messages shown so far (the chart keeps none of its own here).</summary>
+        internal void ResetErrorMessages()
+        {
         }
     }
 }

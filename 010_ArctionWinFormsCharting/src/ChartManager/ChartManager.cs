@@ -612,7 +612,7 @@ namespace Arction.WinForms.Charting.ChartManager
 
 				// The viewXY parameter is overwritten here with the target's view. It is null when
 				// the target chart is not of type ViewXY, and then the axis checks are skipped.
-				viewXY = targetChart.m_chartType == ChartType.ViewXY ? targetChart.m_viewXY : null;
+				viewXY = targetChart.m_chartType == ActiveView.ViewXY ? targetChart.m_viewXY : null;
 				if (viewXY is ViewXY)
 				{
 					ViewXY viewXYtarget = (ViewXY)viewXY;
