@@ -39,7 +39,7 @@ namespace Arction.WinForms.Charting
 		/// <param name="messageType">Message type</param>
 		/// <param name="details">Details of the message</param>
 		/// <param name="gatherInfo">True to gather system and chart info</param>
-		internal ChartException(object sender, MessageType messageType, string details, bool gatherInfo)
+		internal ChartException(object sender, MessageType messageType, string details, bool gatherInfo = false)
 			: base(string.Concat(SharedExtensions.ToString<MessageType>(messageType), StringTable.Get(728), details))
 		{
 			m_exceptionInfo = default(ExceptionInfo);

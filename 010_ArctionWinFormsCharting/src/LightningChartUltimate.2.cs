@@ -278,7 +278,7 @@ namespace Arction.WinForms.Charting
 
 							if (this.m_reGDI == null)
 							{
-								this.m_reGDI = new Arction.RenderingEngineGDI.RenderingEngineGDI(this, destination, this.OD);
+								this.m_reGDI = new Arction.RenderingEngineGDI.RenderingEngineGDI(this, GdiDestinationOf(destination), this.OD);
 
 								EngineInitSettings _engineInitSettings = WQC();
 
@@ -288,7 +288,7 @@ namespace Arction.WinForms.Charting
 							else
 							{
 								this.m_reGDI.fileName = this.OD;
-								this.m_reGDI.destination = destination;
+								this.m_reGDI.destination = GdiDestinationOf(destination);
 							}
 							this.m_reGDI.ClearingColor = m_iColorRenderDeviceClear;
 							this.m_reGDI.PrintOffset = new PointFloat(MD.X, MD.Y);

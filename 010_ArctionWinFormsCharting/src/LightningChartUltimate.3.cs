@@ -24,7 +24,7 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal void JMC(System.Drawing.RectangleF rect, PointFloat relativeCenter, double angle, Fill fill, bool bRectangle, bool bOutlineMask)
 		{
-			if(fill == null || fill.m_enumStyle == Fill.Style.NoFill)
+			if(fill == null || fill.m_enumStyle == RectFillStyle.NoFill)
 			{
 				return;
 			}
@@ -258,7 +258,7 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		internal void JMC(System.Drawing.RectangleF rect, double angle, Fill fill, bool bRectangle, bool bOutlineMask)
 		{
-			if(fill == null || fill.m_enumStyle == Fill.Style.NoFill)
+			if(fill == null || fill.m_enumStyle == RectFillStyle.NoFill)
 			{
 				return;
 			}

@@ -13,7 +13,7 @@ namespace Arction.WinForms.Charting
 {
     public sealed partial class LightningChartUltimate : System.Windows.Forms.UserControl, IChartNode
     {
-		private void PAD<T>(float fPointS, float fPointV, EventMarkerCommonBase<T> markEvent, int iPage, ref List<BatchTextDrawItem> rdTextItems, bool bCheckIfOutToMargin) where T : ChartNode
+		private void PAD<T>(float fPointS, float fPointV, EventMarkerCommonBase<T> markEvent, int iPage, ref List<BatchTextDrawItem> rdTextItems, bool bCheckIfOutToMargin = false) where T : ChartNode
 		{
 			// Nothing is drawn or stored for the marker when either coordinate fails this check.
 			if (ChartTools.IB(fPointS) || ChartTools.IB(fPointV))

@@ -481,7 +481,7 @@ namespace Arction.WinForms.Charting
         /// <summary>
         /// Get color from chart.
         /// </summary>
-        private static Color KNC(object series, List<PaletteStep> paletteSteps, int index)
+        private Color KNC(object series, List<PaletteStep> paletteSteps, int index)
         {
             Color colTemp = Color.White;
 

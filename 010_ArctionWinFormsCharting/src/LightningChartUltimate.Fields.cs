@@ -191,7 +191,7 @@ namespace Arction.WinForms.Charting
         internal float WM;
         internal int SAxesYMultiCount;
         internal float m_iYAxisHeight;
-        internal float HM;
+        internal int HM;
         internal MessageSeverity MF;
         internal object OF = new object();
         internal string PF;
@@ -250,7 +250,7 @@ namespace Arction.WinForms.Charting
         internal Point m_pointGestureLastLocation;
         internal float[] UM;
         internal int aw;
-        internal float JM;
+        internal int JM;
         internal Label MB;
         internal int ba;
         internal bool PE;

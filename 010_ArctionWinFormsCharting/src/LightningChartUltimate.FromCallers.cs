@@ -348,7 +348,7 @@ namespace Arction.WinForms.Charting
         internal void WFC()
         {}
 
-        internal void YYC(float value, float value2, object item, int value3, List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
+        internal void YYC<T>(float value, float value2, object marker, int value3, ref List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
         {}
 
         internal void EOC()
@@ -537,8 +537,8 @@ namespace Arction.WinForms.Charting
         internal Color StepFillColor(object item, List<PaletteStep> list, int value)
         { return default(Color); }
 
-        internal object KXC(PointLineSeriesBase pointLineSeriesBase)
-        { return default(object); }
+        internal bool KXC(PointLineSeriesBase pointLineSeriesBase)
+        { return default(bool); }
 
         internal void HYC(PointLineSeriesBase pointLineSeriesBase, int value, float value2, bool flag)
         {}
@@ -1341,6 +1341,29 @@ namespace Arction.WinForms.Charting
         /// <summary>Forgets the messages shown so far (the chart keeps none of its own here).</summary>
         internal void ResetErrorMessages()
         {
+        }
+
+        /// <summary>
+        /// The GDI engine's destination for a frame drawn through it: C is the printer (the frame path sets the print
+        /// size for it), A the control, the others an image kept for export.
+        /// </summary>
+        private static Arction.RenderingEngineGDI.RenderDestination GdiDestinationOf(global::A.ZK destination)
+        {
+            switch (destination)
+            {
+                case global::A.ZK.A: return Arction.RenderingEngineGDI.RenderDestination.LC;
+                case global::A.ZK.C: return Arction.RenderingEngineGDI.RenderDestination.Printer;
+                default: return Arction.RenderingEngineGDI.RenderDestination.TM;
+            }
+        }
+
+        /// <summary>The handler of the chart's internal event (nothing raises it in this build).</summary>
+        internal delegate void InternalChartEventHandler(object sender, EventArgs e);
+
+        /// <summary>Something that measures text as the engine does (a measurer given in place of the engine's).</summary>
+        internal interface MeasureStringMethod
+        {
+            RectangleRD MeasureString(string text, SharedFont font);
         }
     }
 }

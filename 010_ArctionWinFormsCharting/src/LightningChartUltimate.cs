@@ -115,12 +115,12 @@ namespace Arction.WinForms.Charting
             m_iTotalChartCount = iCount;
 
             // The event is raised only when asked for and when there is at least one subscriber.
-            if ( bRaiseEvent && TotalChartCountChanged != null ) {
+            if ( bRaiseEvent && YK != null ) {
                 TotalChartCountChangedEventArgs eventArgs;
                 eventArgs = new TotalChartCountChangedEventArgs();
                 eventArgs.Count = m_iTotalChartCount;
 
-                this.TotalChartCountChanged( this, eventArgs);
+                YK( this, eventArgs);
             }
         }
 

@@ -894,7 +894,7 @@ namespace Arction
 
 						foreach (int key in keys)
 						{
-							if (yAutoPlacement != Charting.YAxisAutoPlacement.Off)
+							if (yAutoPlacement != YAxisAutoPlacement.Off)
 							{
 								List<int> IAs;
 								this.EM.TryGetValue(key, out IAs);
@@ -942,7 +942,7 @@ namespace Arction
 						double leftArea = area1;
 						double rightArea = area2;
 
-						if (yAutoPlacement != Charting.YAxisAutoPlacement.Off)
+						if (yAutoPlacement != YAxisAutoPlacement.Off)
 						{
 							int m = 0;
 							int n = 0;
@@ -978,7 +978,7 @@ namespace Arction
 						area1 = leftArea;
 						area2 = rightArea;
 					}
-					else if (yAutoPlacement != Charting.YAxisAutoPlacement.Off)
+					else if (yAutoPlacement != YAxisAutoPlacement.Off)
 					{
 						area2 = area1 = 0;
 						for (int i = 2; i < axisLineLoc.Count; i++)
