@@ -59,5 +59,28 @@ namespace Arction.WinForms.Charting.Tests
                 Assert.Equal(Color.Blue.ToArgb(), device.Bitmap.GetPixel(30, 10).ToArgb());
             }
         }
+
+        /// <summary>
+        /// A point-shape list draws the shape at each point, each in its own colour when per-point fill colours are
+        /// given.
+        /// </summary>
+        [Fact]
+        public void ShapeListDrawsEachPointInItsOwnColour()
+        {
+            using (var surface = new Control())
+            using (GdiDevice device = Device(surface))
+            {
+                device.UpdatePaintDC(Color.White.ToArgb());
+                var circle = new PolyColorTriangleDrawData(8, 8, Color.Red, Color.Red, Color.Red, 0, Arction.RenderingDefinitions.Direction.None,
+                    GradientFillPoint.Solid, 0, Color.Black, Shape.Circle, null, 255, Color.White, false, false, 1);
+                GdiDrawData shapes = device.MakeShapeListDrawData(new[] { new PointFloat(10, 10), new PointFloat(30, 10) },
+                    circle, PointColoringTarget.Fill, new[] { Color.Red.ToArgb(), Color.Blue.ToArgb() });
+                device.Draw(shapes, true);
+
+                Assert.Equal(Color.Red.ToArgb(), device.Bitmap.GetPixel(10, 10).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), device.Bitmap.GetPixel(30, 10).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), device.Bitmap.GetPixel(20, 10).ToArgb());
+            }
+        }
     }
 }

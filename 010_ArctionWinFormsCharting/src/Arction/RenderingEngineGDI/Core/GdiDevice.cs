@@ -249,6 +249,11 @@ namespace Arction.RenderingEngineGDI.Core
                     foreach (GdiDrawData item in dd.Items)
                         Draw(item, false);
                     break;
+                case GdiDrawData.DataStore.Polygon:
+                    if (p.Count > 2)
+                        using (SolidBrush brush = new SolidBrush(dd.Colors[0]))
+                            m_graphics.FillPolygon(brush, p.ToArray());
+                    break;
             }
             if (dispose)
                 dd.Dispose();
@@ -389,6 +394,12 @@ namespace Arction.RenderingEngineGDI.Core
             if (store.Store == GdiDrawData.DataStore.Rectangle)
             {
                 path.AddRectangle(store.Rectangle);
+                return path;
+            }
+            if (store.Store == GdiDrawData.DataStore.Polygon)
+            {
+                if (store.Points.Count > 2)
+                    path.AddPolygon(store.Points.ToArray());
                 return path;
             }
             if (store.Store == GdiDrawData.DataStore.List)

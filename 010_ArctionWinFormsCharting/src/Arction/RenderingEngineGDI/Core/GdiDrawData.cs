@@ -19,7 +19,8 @@ namespace Arction.RenderingEngineGDI.Core
             LineList,
             Rectangle,
             BitmapMeshDrawData,
-            List
+            List,
+            Polygon
         }
 
         internal DataStore Store;

@@ -70,42 +70,35 @@ namespace Arction.RenderingEngineGDI.Core
     internal partial class GdiDevice
     {
         /// <summary>
-        /// The shape at each centre point: its outline filled as a fan of triangles and bordered with line segments.
-        /// With colors, point i takes colors[i] for its fill (targets None and Fill and the gradient colours) or for
-        /// its border (target Border).
+        /// The shape at each centre point: its outline filled as one polygon and bordered with a closed line. With
+        /// colors, point i takes colors[i] for its fill (targets None and Fill and the gradient colours) or for its
+        /// border (target Border).
         /// </summary>
         internal GdiDrawData MakeShapeListDrawData(PointFloat[] centers, PolyColorTriangleDrawData shape,
             PointColoringTarget colorsSelector, int[] colors)
         {
-            GdiDrawData fill = new GdiDrawData(GdiDrawData.DataStore.TriangleList);
-            List<GdiDrawData> items = new List<GdiDrawData> { fill };
+            List<GdiDrawData> items = new List<GdiDrawData>();
             PointF[] outline = shape.Outline;
             bool borderColors = colors != null && colorsSelector == PointColoringTarget.Border;
             for (int i = 0; i < centers.Length; i++)
             {
                 PointFloat c = centers[i];
-                Color fillColor = colors != null && !borderColors && i < colors.Length ? Color.FromArgb(colors[i]) : shape.FillColor;
-                for (int k = 1; k + 1 < outline.Length; k++)
-                {
-                    fill.Points.Add(new PointF(c.X + outline[0].X, c.Y + outline[0].Y));
-                    fill.Points.Add(new PointF(c.X + outline[k].X, c.Y + outline[k].Y));
-                    fill.Points.Add(new PointF(c.X + outline[k + 1].X, c.Y + outline[k + 1].Y));
-                    fill.Colors.Add(fillColor);
-                    fill.Colors.Add(fillColor);
-                    fill.Colors.Add(fillColor);
-                }
+                GdiDrawData fill = new GdiDrawData(GdiDrawData.DataStore.Polygon);
+                foreach (PointF p in outline)
+                    fill.Points.Add(new PointF(c.X + p.X, c.Y + p.Y));
+                fill.Colors.Add(colors != null && !borderColors && i < colors.Length ? Color.FromArgb(colors[i]) : shape.FillColor);
+                items.Add(fill);
                 if (shape.BorderWidth > 0)
                 {
                     Color borderColor = borderColors && i < colors.Length ? Color.FromArgb(colors[i]) : shape.BorderColor;
                     GdiDrawData border = new GdiDrawData(GdiDrawData.DataStore.LineStrip);
-                    foreach (PointF p in outline)
-                        border.Points.Add(new PointF(c.X + p.X, c.Y + p.Y));
-                    border.Points.Add(new PointF(c.X + outline[0].X, c.Y + outline[0].Y));
+                    border.Points.AddRange(fill.Points);
+                    border.Points.Add(fill.Points[0]);
                     border.Pen = new Pen(borderColor, shape.BorderWidth);
                     items.Add(border);
                 }
             }
-            return items.Count == 1 ? fill : GdiDrawData.Of(items);
+            return GdiDrawData.Of(items);
         }
     }
 }
