@@ -2197,6 +2197,16 @@ namespace Arction.RenderingEngineGDI {
             m_bFlushedSinceStart = false;
         }
 
+        /// <summary>
+        /// Called by the chart before a frame it draws through this engine on request (export, print): the frame
+        /// starts on a new surface the size the chart has now (written from that call).
+        /// </summary>
+        internal void I()
+        {
+            if (m_Device != null)
+                m_Device.ReCreateBitmap();
+        }
+
         public bool StencilTestOnRenderTargetTextureNeedsDepthStencilSurface()
         {
             return false;
