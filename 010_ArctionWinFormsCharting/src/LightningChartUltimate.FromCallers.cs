@@ -117,8 +117,11 @@ namespace Arction.WinForms.Charting
         internal object XUC(SeriesBaseXY seriesBaseXY, double value, double value2, float value3, float value4)
         { return default(object); }
 
+        /// <summary>The layout is made again with the next frame.</summary>
         internal void InternalRecalculateLayout(bool flag)
-        {}
+        {
+            Invalidate();
+        }
 
         internal List<Arction.RenderingDefinitions.Light3D> JRC(View3DBase view3DBase)
         { return new List<Arction.RenderingDefinitions.Light3D>(); }
@@ -153,8 +156,11 @@ namespace Arction.WinForms.Charting
         internal object UBD(PointFloat[] pointFloats, bool flag)
         { return default(object); }
 
+        /// <summary>Asks for a new frame of the whole chart.</summary>
         internal void FullRepaint()
-        {}
+        {
+            Invalidate();
+        }
 
         internal void GetContext(IntPtr handle)
         {}
@@ -507,11 +513,17 @@ namespace Arction.WinForms.Charting
         internal void ChangeHeadlessMode(bool flag)
         {}
 
+        /// <summary>The rendering device is made again (VPC) before the next frame, which is asked for.</summary>
         internal void InternalInvalidateRenderingDevice()
-        {}
+        {
+            YE = true;
+            Invalidate();
+        }
 
         internal void RefreshChart()
-        {}
+        {
+            Invalidate();
+        }
 
         internal void ConvertNewRenderOptionsToOld(RenderOptionsState renderOptionsState)
         {}
@@ -547,7 +559,9 @@ namespace Arction.WinForms.Charting
         {}
 
         internal bool IsInDesignMode()
-        { return default(bool); }
+        {
+            return DesignMode || IsDesignTime();
+        }
 
         internal void PrepareView3D()
         {}
@@ -948,14 +962,17 @@ namespace Arction.WinForms.Charting
         internal void BZC(int value)
         {}
 
-        internal float GetDpiScale(int value)
-        { return default(float); }
+        /// <summary>The scale of a DPI (1 at 96 DPI).</summary>
+        internal float GetDpiScale(int dpi)
+        {
+            return dpi / 96f;
+        }
 
         internal void RecalculateScalingRatio()
         {}
 
-        internal void SetWindowPos(nint handle, IntPtr handle2, int value, int value2, int value3, int value4, int value5)
-        {}
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags);
 
         internal void CreateDefaultFills()
         {}
@@ -966,8 +983,8 @@ namespace Arction.WinForms.Charting
         internal void InternalLicenseFileValid(out int value)
         { value = default; }
 
-        internal void SetParent(IntPtr handle, IntPtr handle2)
-        {}
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
 
         internal void UpdateActiveViewState()
         {}
