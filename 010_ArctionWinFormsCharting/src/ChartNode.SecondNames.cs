@@ -17,6 +17,11 @@ namespace Arction.WinForms.Charting
             get { return m_chart; }
         }
 
+        internal LightningChartUltimate IFC
+        {
+            get { return m_chart; }
+        }
+
         internal LightningChartUltimate OwnerChart
         {
             get { return m_chart; }
@@ -274,6 +279,18 @@ namespace Arction.WinForms.Charting
         internal void OnParamsChanged(object sender, object item, Enum flags, string name = "")
         {
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        /// <summary>The report under the name AxisBase overrides (it adds its flags, then calls it here).</summary>
+        internal virtual void InvalidateComponentBoundsDown(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        /// <summary>Setting the parent under the name AxisBase uses for its tick styles, grids and custom ticks.</summary>
+        internal virtual bool SetParentPropertyMap(IPropertyMapParent parent)
+        {
+            return YEC(parent);
         }
     }
 }

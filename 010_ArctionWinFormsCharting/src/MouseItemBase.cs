@@ -11,7 +11,7 @@ namespace Arction.WinForms.Charting
     [Serializable]
     [Description("Mouse action base class, handles basic mouse maneuvers.")]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-    public class MouseItemBase : MouseObject
+    public partial class MouseItemBase : MouseObject
     {
         #region public enum ObjectMouseState
         /// <summary>
@@ -25,6 +25,8 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("No action.")]
             Idle = 0,
+            [Description("No action (second name of Idle).")]
+            None = 0,
             /// <summary>
             /// No action, mouse is over.
             /// </summary>

@@ -25,7 +25,7 @@ namespace Arction.WinForms.Charting.Axes
     /// </summary>
     [Serializable]
     [Description("Base class for X- and Y-axes.")]
-    public class AxisBase : HighlightingItemBase, IUpdatableObject
+    public partial class AxisBase : HighlightingItemBase, IUpdatableObject, IPropertyMapParent
     {
         #region Constants
         /// <summary>
@@ -677,7 +677,7 @@ namespace Arction.WinForms.Charting.Axes
                         m_dMinimum = dCheckedMinimum;
 
                         //Invalidate attached series
-                        var arrySeries = m_owner.m_viewXY.GetSeriesOfAxisX(xAxis);
+                        var arrySeries = O.m_viewXY.GetSeriesOfAxisX(xAxis);
                         foreach (SeriesBaseXY serie in arrySeries)
                         {
                             serie.InvalidateCachedReferences(false);
@@ -1102,7 +1102,7 @@ namespace Arction.WinForms.Charting.Axes
             // The event fires only when the licence check passes, the trigger flag is on and a
             // handler is attached. The flag lets SetRange hold the event back during intermediate
             // updates.
-            if (m_owner.CheckLicense(false) && m_bRangeChangedEventTriggered && m_eventOnRangeHasChanged != null)
+            if (O.CheckLicense(false) && m_bRangeChangedEventTriggered && m_eventOnRangeHasChanged != null)
             {
                 double oldMin = m_dMinimum;
                 double oldMax = m_dMaximum;
@@ -1355,8 +1355,8 @@ namespace Arction.WinForms.Charting.Axes
                         recalculatedDivMagnitude = (maxLimit - minLimit) / (double)fAxisLength;
                         // The warning is suppressed when custom ticks are on, because automatic
                         // divisions are not what gets drawn then.
-                        if (m_owner != null && !m_bCustomTicksEnabled)
-                            m_owner.ReportMessage(MessageSeverity.Warning, MessageType.InvalidPropertySetting, this, "Called by createDivisions because labels do not fit for ", null, false, null);
+                        if (O != null && !m_bCustomTicksEnabled)
+                            O.ReportMessage(MessageSeverity.Warning, MessageType.InvalidPropertySetting, this, "Called by createDivisions because labels do not fit for ", null, false, null);
                     }
                 }
             }
@@ -2702,7 +2702,7 @@ namespace Arction.WinForms.Charting.Axes
                 bool bCancel = false;
                 // Unlike SetRange, this raises the event on every assignment, even when the value
                 // is unchanged.
-                if (m_owner.CheckLicense(false))
+                if (O.CheckLicense(false))
                     RaiseRangeHasChangedEvent(ref bCancel);
 
                 uint code = 0;
@@ -2816,7 +2816,7 @@ namespace Arction.WinForms.Charting.Axes
                 m_dCachedMaximum = m_dMaximum;
 
                 bool bCancel = false;
-                if (m_owner.CheckLicense(false))
+                if (O.CheckLicense(false))
                     RaiseRangeHasChangedEvent(ref bCancel);
 
                 uint code = 0;
@@ -2874,8 +2874,8 @@ namespace Arction.WinForms.Charting.Axes
                 // would be undefined. The old clamp is kept.
                 if (value <= 0)
                 {
-                    if (m_owner.CheckLicense(false))
-                        m_owner.ReportMessage(MessageSeverity.Information, MessageType.InvalidLogAxisOperation, this, "Parameter 'dZeroLogClamp' needs to be over 0. In ", "", false, null);
+                    if (O.CheckLicense(false))
+                        O.ReportMessage(MessageSeverity.Information, MessageType.InvalidLogAxisOperation, this, "Parameter 'dZeroLogClamp' needs to be over 0. In ", "", false, null);
                 }
                 else
                     m_dZeroLogClamp = value;
@@ -2913,8 +2913,8 @@ namespace Arction.WinForms.Charting.Axes
                 {
                     // Aspect-ratio locking is turned off for logarithmic scales, because a fixed
                     // ratio between a log axis and a linear axis has no meaning.
-                    if (m_owner != null && m_owner.m_viewXY != null && m_owner.m_viewXY.m_zoomPanOptions != null && m_owner.m_viewXY.m_zoomPanOptions.m_aspectRatio != null)
-                        m_owner.m_viewXY.m_zoomPanOptions.m_aspectRatio.m_aspectRatio = ViewAspectRatio.Off;
+                    if (O != null && O.m_viewXY != null && O.m_viewXY.m_zoomPanOptions != null && O.m_viewXY.m_zoomPanOptions.m_aspectRatio != null)
+                        O.m_viewXY.m_zoomPanOptions.m_aspectRatio.m_aspectRatio = ViewAspectRatio.Off;
 
                     //check min max
                     if (m_dMinimum <= m_dZeroLogClamp)
@@ -3433,7 +3433,7 @@ namespace Arction.WinForms.Charting.Axes
                 CachedScaleCoefficient = 0f;
                 // Measuring needs the owner's MeasureString. A null font is replaced with the
                 // default before measuring.
-                if (m_owner.CheckLicense(false) && m_owner.MeasureString != null)
+                if (O.CheckLicense(false) && O.MeasureString != null)
                 {
                     if (m_labelsFont == null)
                         CreateLabelsFont();
@@ -3441,7 +3441,7 @@ namespace Arction.WinForms.Charting.Axes
                     if (this is AxisY)
                         m_iDefaultMaxDivCount = ((AxisY)this).calculateDefaultMaxDivCountForAxisY(true);
                     else
-                        m_iDefaultMaxDivCount = m_owner.MeasureString("E", m_labelsFont).Height;
+                        m_iDefaultMaxDivCount = O.MeasureString("E", m_labelsFont).Height;
                 }
                 this.InvalidateComponentBoundsDown(this, this, 2, "LabelsFont");
 

@@ -16,7 +16,7 @@ namespace Arction.WinForms.Charting.Axes
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Axis base class for XY view.")]
 	[Serializable()]
-	public class AxisXYBase : AxisBase
+	public partial class AxisXYBase : AxisBase
 	{
 		#region Constructors
 

@@ -17,7 +17,7 @@ namespace Arction.WinForms.Charting.Axes
 	[Serializable]
 	[TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
 	[Description("Y-axis class.")]
-	public class AxisY :
+	public partial class AxisY :
 		AxisXYBase
 	{
         /// <summary>

@@ -87,7 +87,7 @@ namespace Arction.WinForms.Charting.Axes
 
 			if(spriteFontObtained)
 			{
-				maxLabel = m_axisOwner.m_rd.GetTextBoundingRectangle(sLabel, m_labelsFont);
+				maxLabel = System.Drawing.Rectangle.Round(m_axisOwner.m_rd.MeasureString(sLabel, m_labelsFont));
 			}
 			else
 			{

@@ -36,14 +36,12 @@ namespace Arction.WinForms.Charting.Axes
         /// <summary>
         /// Bar layout on the lower side of the bar locations.
         /// </summary>
-        [NonSerialized()]
-        internal BarsLayoutInfo m_barsLayoutLow = null;
+        internal A.OD m_barsLayoutLow { get { return KYB; } }
 
         /// <summary>
         /// Bar layout on the higher side of the bar locations.
         /// </summary>
-        [NonSerialized()]
-        internal BarsLayoutInfo m_barsLayoutHigh = null;
+        internal A.OD m_barsLayoutHigh { get { return LYB; } }
 
         [NonSerialized()]
         internal bool m_bReduceScrollRange = false;
@@ -114,11 +112,9 @@ namespace Arction.WinForms.Charting.Axes
         [NonSerialized()]
         internal List<RenderObject> m_listMinorGrid3rdDim = new List<RenderObject>();
 
-        [NonSerialized()]
-        internal Rectangle m_rectMainInclScrollRegion = new Rectangle();
+        internal Rectangle m_rectMainInclScrollRegion { get { return MYB; } }
 
-        [NonSerialized()]
-        internal Rectangle m_rectScrollRegion = new Rectangle();
+        internal Rectangle m_rectScrollRegion { get { return NYB; } }
 
         internal XAxisScrollMode m_enumScrollMode = XAxisScrollMode.Scrolling;
 

@@ -1,0 +1,429 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.WinForms.Charting.Views.ViewXY;
+
+namespace Arction.WinForms.Charting.Axes
+{
+    /// <summary>
+    /// Written from its callers: the members that 010's views, series and chart use on the X axis taken from 004.
+    /// Most are the newer build's names of 004's members (the value and coordinate conversions, the zoom range,
+    /// the custom ticks); the others hold the layout and drawing state the chart gives the axis.
+    /// </summary>
+    public partial class AxisX
+    {
+        /// <summary>The chart the axis draws on.</summary>
+        internal LightningChartUltimate m_axisOwner
+        {
+            get { return m_chart; }
+        }
+
+        internal LightningChartUltimate m_ownerChart
+        {
+            get { return m_chart; }
+        }
+
+        /// <summary>The view the axis belongs to.</summary>
+        internal ViewXY View
+        {
+            get { return m_owner as ViewXY; }
+        }
+
+        /// <summary>Graph area of the axis, including the sweeping scroll region.</summary>
+        [NonSerialized]
+        internal Rectangle MYB;
+        /// <summary>Scroll region of the sweeping axis.</summary>
+        [NonSerialized]
+        internal Rectangle NYB;
+        [NonSerialized]
+        internal RectangleF m_rectGraphRelative;
+        [NonSerialized]
+        internal RectangleF m_rectScrollClipSweep;
+        [NonSerialized]
+        internal Rectangle m_rectMainInclZoomingNibRegion0;
+        [NonSerialized]
+        internal RectangleF m_rectScaleNib;
+        [NonSerialized]
+        internal RectangleF m_rectScrollNib;
+        [NonSerialized]
+        internal Rectangle HorizontalPlotRectangle;
+        [NonSerialized]
+        internal Rectangle VerticalPlotRectangle;
+        [NonSerialized]
+        internal RectangleF m_rectBoundsFromAxesEnlargedProc;
+        [NonSerialized]
+        internal RectangleF m_rectClipRectBasic;
+
+        /// <summary>Scale segments of the axis (scale breaks) and a copy taken when a nib drag starts.</summary>
+        [NonSerialized]
+        internal A.DE RYB;
+        [NonSerialized]
+        internal A.DE TYB;
+        /// <summary>Transform of the current segment.</summary>
+        [NonSerialized]
+        internal A.EE UYB;
+        [NonSerialized]
+        internal A.FE VYB;
+        /// <summary>Segment and tick set in use.</summary>
+        [NonSerialized]
+        internal int OYB;
+        [NonSerialized]
+        internal int PYB;
+        [NonSerialized]
+        internal int CZB = -1;
+        [NonSerialized]
+        internal int m_iGridSegmentIndex;
+        [NonSerialized]
+        internal int ViewPortIndex = -1;
+        [NonSerialized]
+        internal int m_nCurrentScaleBreakIndex = -1;
+        /// <summary>Scale breaks in value order.</summary>
+        [NonSerialized]
+        internal List<ScaleBreak> DZB;
+        /// <summary>Label sizes measured for the layout.</summary>
+        [NonSerialized]
+        internal List<float> BZB = new List<float>();
+        /// <summary>Bar layouts of the lower and higher side.</summary>
+        [NonSerialized]
+        internal A.OD KYB;
+        [NonSerialized]
+        internal A.OD LYB;
+
+        /// <summary>Draw data of the grid and ticks.</summary>
+        [NonSerialized]
+        internal DrawData GYB;
+        [NonSerialized]
+        internal DrawData HYB;
+        [NonSerialized]
+        internal DrawData IYB;
+        [NonSerialized]
+        internal DrawData JYB;
+        [NonSerialized]
+        internal List<object> CYB = new List<object>();
+        [NonSerialized]
+        internal List<object> DYB = new List<object>();
+        [NonSerialized]
+        internal List<object> EYB = new List<object>();
+        [NonSerialized]
+        internal List<object> FYB = new List<object>();
+
+        /// <summary>Title and units sizes for the layout.</summary>
+        [NonSerialized]
+        internal double YYB;
+        [NonSerialized]
+        internal float ZYB;
+
+        /// <summary>The range changed since the series were last drawn.</summary>
+        [NonSerialized]
+        internal bool XRangeChanged;
+        /// <summary>The scroll position moved since the last frame.</summary>
+        [NonSerialized]
+        internal bool QYB;
+
+        [NonSerialized]
+        internal List<string> m_bandCategoryValues;
+
+        [NonSerialized]
+        internal int m_iLabelTickGap = 5;
+        [NonSerialized]
+        internal float m_fMaxLabelLength;
+        [NonSerialized]
+        internal double m_fEstimatedLabelSize = 50;
+
+        /// <summary>Logarithm of the minimum and of the maximum.</summary>
+        internal double m_dZeroMinLog
+        {
+            get { return RVB; }
+            set { RVB = value; }
+        }
+
+        internal double m_dZeroMaxLog
+        {
+            get { return QVB; }
+            set { QVB = value; }
+        }
+
+        /// <summary>Range of a zoom in progress.</summary>
+        internal double m_dZoomingNewMin
+        {
+            get { return BWB; }
+            set { BWB = value; }
+        }
+
+        internal double m_dZoomingNewMax
+        {
+            get { return CWB; }
+            set { CWB = value; }
+        }
+
+        internal double m_dZoomingStartMin
+        {
+            get { return m_zoomingStartMin; }
+            set { m_zoomingStartMin = value; }
+        }
+
+        internal double m_dZoomingStartMax
+        {
+            get { return m_zoomingStartMax; }
+            set { m_zoomingStartMax = value; }
+        }
+
+        /// <summary>Custom ticks in value order.</summary>
+        internal List<CustomAxisTick> m_customticks
+        {
+            get { return CachedCustomTicks; }
+        }
+
+        /// <summary>Value to coordinate; useDIP gives the coordinate in device independent pixels.</summary>
+        public float ValueToCoord(double xValue, bool useDIP)
+        {
+            float coord = ValueToCoord(xValue);
+            return useDIP ? Extensions.Extensions.PxToDip(coord, true) : coord;
+        }
+
+        internal float XMD(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue, useDIP);
+        }
+
+        internal float XMD(double xValue, double xMin, double xMax)
+        {
+            return ValueToCoord(xValue, xMin, xMax);
+        }
+
+        internal float ValueToPixelPosCoordR(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue, useDIP);
+        }
+
+        internal float ValueToCoordinate(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue, useDIP);
+        }
+
+        internal float GetValueToCoord(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue, useDIP);
+        }
+
+        internal float ValueToCoordRaw(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue, useDIP);
+        }
+
+        /// <summary>Coordinate to value; useDIP takes the coordinate in device independent pixels.</summary>
+        public bool CoordToValue(int xCoord, out double xValue, bool rangeValidation, bool useDIP)
+        {
+            int coord = useDIP ? (int)Extensions.Extensions.DipToPx(xCoord, true) : xCoord;
+            return CoordToValue(coord, out xValue, rangeValidation);
+        }
+
+        internal bool MLE(int xCoord, out double xValue, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        internal bool ScreenToValue(int xCoord, out double xValue, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        internal bool CoordinateToValue(int xCoord, out double xValue, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        /// <summary>Value at a coordinate, without range checks.</summary>
+        internal double HME(int xCoord)
+        {
+            double value;
+            CoordToValue(xCoord, out value, false);
+            return value;
+        }
+
+        internal double PixelToValueLinear(int xCoord)
+        {
+            return HME(xCoord);
+        }
+
+        /// <summary>
+        /// Coordinate of a value between the left and right limits: linear from the minimum with the given pixels
+        /// per value, logarithmic over the plot width between the given logarithms of the range ends.
+        /// </summary>
+        internal double LLE(double minimum, double logMinimum, double logMaximum, double value, double pixelsPerValue, double plotWidth, float leftLimit, float rightLimit)
+        {
+            double offset;
+            if (m_scaleType == ScaleType.Logarithmic)
+                offset = logMaximum == logMinimum ? 0 : (SIE(value) - logMinimum) * plotWidth / (logMaximum - logMinimum);
+            else
+                offset = (value - minimum) * pixelsPerValue;
+            return m_bReversed ? rightLimit - offset : leftLimit + offset;
+        }
+
+        /// <summary>Whether the axis is split into scale segments.</summary>
+        internal bool JLE(int segmentIndex)
+        {
+            return HasScaleBreakSegments(segmentIndex);
+        }
+
+        internal bool HasScaleBreakSegments(int segmentIndex)
+        {
+            return DZB != null && DZB.Count > 0;
+        }
+
+        internal bool TreatStartAndEndAsInfinityForAxisViewport(int drawDataType)
+        {
+            return ViewPortIndex < 0;
+        }
+
+        /// <summary>Whether the value is inside the range of the axis (or clipping is off).</summary>
+        internal static bool KME(AxisX axis, int segmentIndex, double value, bool clipInsideRange)
+        {
+            if (axis == null)
+                return false;
+            if (!clipInsideRange)
+                return true;
+            return axis.m_dMinimum <= value && value <= axis.m_dMaximum;
+        }
+
+        /// <summary>Label text of a custom tick at the value, or null.</summary>
+        internal string GetCustomLabelText(double xValue)
+        {
+            if (!m_bCustomTicksEnabled || CachedCustomTicks == null)
+                return null;
+            foreach (CustomAxisTick tick in CachedCustomTicks)
+            {
+                if (tick != null && tick.m_dValue == xValue)
+                    return tick.m_strText;
+            }
+            return null;
+        }
+
+        internal double[] CalcTickValues(double interval, double min, double max, out string format)
+        {
+            return TIE(interval, min, max, out format);
+        }
+
+        internal double[] CalcLog()
+        {
+            return createLogAxisDiv();
+        }
+
+        internal double[] CalcStraight(int axisLength, double rangeOverride)
+        {
+            double min = m_dMinimum;
+            double max = rangeOverride > 0 ? m_dMinimum + rangeOverride : m_dMaximum;
+            string format;
+            return CalcAxisDiv(axisLength, out format, min, max);
+        }
+
+        internal double[] XHE(int axisLength, int rangeMode, out string format, double min, double max)
+        {
+            return CalcAxisDiv(axisLength, out format, min, max);
+        }
+
+        internal void FormatTimeUnit(double step, ref string format, ref double unit)
+        {
+            UIE(step, ref format, ref unit);
+        }
+
+        /// <summary>Recalculates the labels; changed tells whether their sizes changed.</summary>
+        internal void ReCalcTickParameters(ref bool changedLabels)
+        {
+            float previous = m_fMaxLabelLength;
+            m_fMaxLabelLength = 0;
+            m_listLabelLengths.Clear();
+            changedLabels = previous != 0;
+        }
+
+        internal void SetZoomingTemps()
+        {
+            m_zoomingStartMin = m_dMinimum;
+            m_zoomingStartMax = m_dMaximum;
+        }
+
+        /// <summary>Moves the range to the scroll position.</summary>
+        internal void ReCalculateScroll()
+        {
+            ScrollPosition = m_dScrollPos;
+        }
+
+        /// <summary>Whether bars of the view are stacked.</summary>
+        internal bool GetStackedMode()
+        {
+            ViewXY view = View;
+            return view != null && view.m_barViewOptions != null && view.m_barViewOptions.m_enumStacking != BarsStacking.None;
+        }
+
+        /// <summary>Fits the range to the series of the axis.</summary>
+        internal void Fit(out bool changed, bool forceStatGen)
+        {
+            CalcRangeFromSeries(out changed, forceStatGen);
+        }
+
+        /// <summary>Whether the axis is zoomable by the mouse.</summary>
+        internal bool KLE()
+        {
+            return m_bZoomingEnabled && m_bVisible;
+        }
+
+        /// <summary>Measures the title text for the layout.</summary>
+        internal static float QLE(string text, Font font, double angle, LightningChartUltimate.MeasureTextHandler measureText)
+        {
+            return GetLabelLength(text, font, angle, measureText);
+        }
+
+        internal static float RLE(string text, Font font, double angle, LightningChartUltimate.MeasureTextHandler measureText)
+        {
+            return GetLabelThickness(text, font, angle, measureText);
+        }
+
+        /// <summary>Pans the range by the pixel delta, starting from the existing range.</summary>
+        internal void HIC(ViewXY view, int deltaX, ref int panStart, int leftLimit, int rightLimit, ref double existingMin, ref double existingMax, int existingRange)
+        {
+            if (view == null || m_axisOwner == null)
+                return;
+            int width = m_axisOwner.Width - view.m_iMarginLeft - view.m_iMarginRight - 1;
+            if (width <= 0)
+                return;
+            double valuePerPixel = (existingMax - existingMin) / width;
+            double shift = (m_bReversed ? deltaX : -deltaX) * valuePerPixel;
+            SetRange(existingMin + shift, existingMax + shift);
+        }
+
+        /// <summary>Multi-touch zoom: the range follows the two touch points from their previous places.</summary>
+        internal void MultiTouch_Move(PointFloat previousFirst, PointFloat previousSecond, PointFloat first, PointFloat second)
+        {
+            double a0, a1, b0, b1;
+            CoordToValue((int)previousFirst.X, out a0, false);
+            CoordToValue((int)previousSecond.X, out a1, false);
+            CoordToValue((int)first.X, out b0, false);
+            CoordToValue((int)second.X, out b1, false);
+            if (b1 == b0)
+                return;
+            double scale = (a1 - a0) / (b1 - b0);
+            double min = a0 + (m_dMinimum - b0) * scale;
+            double max = a0 + (m_dMaximum - b0) * scale;
+            SetRange(min, max);
+        }
+
+        /// <summary>Keeps the view's layout sizes for the axis.</summary>
+        internal void WLE(int width, int height, int marginLeft, int marginTop, int marginRight, int marginBottom)
+        {
+            MYB = new Rectangle(marginLeft, marginTop, Math.Max(0, width - marginLeft - marginRight), Math.Max(0, height - marginTop - marginBottom));
+        }
+
+        /// <summary>Grid line colors of the ticks.</summary>
+        internal int[] VLE(PointFloat[] points, int[] colors, bool[] bold, ViewXY view, int height, int width, GridOptions grid)
+        {
+            int count = points == null ? 0 : points.Length / 2;
+            int[] result = new int[count];
+            int color = grid != null ? grid.m_color.ToArgb() : 0;
+            for (int i = 0; i < count; i++)
+                result[i] = colors != null && i < colors.Length && colors[i] != 0 ? colors[i] : color;
+            return result;
+        }
+    }
+}

@@ -1,0 +1,63 @@
+namespace Arction.WinForms.Charting
+{
+    /// <summary>
+    /// Written from its callers: the other names under which the axes, series and markers of the newer build read
+    /// and set the mouse state of an item (the state, the previous state, whether it changed, the mouse position).
+    /// </summary>
+    public partial class MouseItemBase
+    {
+        internal ObjectMouseState LO
+        {
+            get { return stateObject; }
+            set { stateObject = value; }
+        }
+
+        internal ObjectMouseState MouseState
+        {
+            get { return stateObject; }
+            set { stateObject = value; }
+        }
+
+        internal ObjectMouseState MO
+        {
+            get { return stateLastObject; }
+            set { stateLastObject = value; }
+        }
+
+        internal ObjectMouseState PreviousMouseState
+        {
+            get { return stateLastObject; }
+            set { stateLastObject = value; }
+        }
+
+        internal bool NO
+        {
+            get { return m_bObjectChanged; }
+            set { m_bObjectChanged = value; }
+        }
+
+        internal int NE
+        {
+            get { return m_iMouseX; }
+            set { m_iMouseX = value; }
+        }
+
+        internal int OE
+        {
+            get { return m_iMouseY; }
+            set { m_iMouseY = value; }
+        }
+
+        /// <summary>The mouse handling under the name the axes, series and markers override.</summary>
+        internal virtual bool EFC(System.Windows.Forms.MouseEventArgs e, MouseEventType type, A.MB buttons, bool notViewSpecific, bool leftButton, bool dragActive)
+        {
+            return OnMouse(e, type, (ActiveMouseButtons)(int)buttons, notViewSpecific, leftButton, dragActive);
+        }
+
+        /// <summary>Mouse coordinates given in DIPs to pixels.</summary>
+        internal static void SDD(ref int x, ref int y)
+        {
+            DpiTransform(ref x, ref y);
+        }
+    }
+}
