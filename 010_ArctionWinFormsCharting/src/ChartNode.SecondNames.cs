@@ -51,6 +51,12 @@ namespace Arction.WinForms.Charting
             return SetParent(parent);
         }
 
+        /// <summary>Setting the owner under the name the newer series, titles and fills use and override.</summary>
+        internal virtual bool SetOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
         internal virtual bool setParent(JE parent)
         {
             return YEC(parent);
@@ -91,7 +97,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void WEC(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void WEC(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }

@@ -70,6 +70,12 @@ namespace Arction.WinForms.Charting
     [NonSerialized]
     internal bool m_bValueIsNaN = true;
 
+    /// <summary>Whether the line breaks at NaN values (the break value is NaN).</summary>
+    internal bool BreakOnNaN
+    {
+      get { return m_bValueIsNaN; }
+    }
+
     public DataBreakingOptions()
     {
     }

@@ -54,6 +54,12 @@ namespace Arction.WinForms.Charting
             return OnMouse(e, type, (ActiveMouseButtons)(int)buttons, notViewSpecific, leftButton, dragActive);
         }
 
+        /// <summary>The mouse handling under the name the series taken from 004 override.</summary>
+        internal virtual bool HandleMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType type, MouseEventHint hint, bool forceDisableInteraction, bool onlyPropagateState)
+        {
+            return OnMouse(e, type, (ActiveMouseButtons)(int)hint, false, false, false);
+        }
+
         /// <summary>Mouse coordinates given in DIPs to pixels.</summary>
         internal static void SDD(ref int x, ref int y)
         {

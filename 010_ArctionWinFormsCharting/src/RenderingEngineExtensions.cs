@@ -64,5 +64,20 @@ namespace Arction.WinForms.Charting
         {
             return rd.DrawData3DContainsPrimitiveVerticesWithNormals(drawData as DrawData);
         }
+
+        internal static void DeleteRenderingDataAfterX(this IRenderingEngine rd, object drawData, float xLimit)
+        {
+            rd.DeleteRenderingDataAfterX(drawData as DrawData, xLimit);
+        }
+
+        internal static void DeleteRenderingDataBeforeX(this IRenderingEngine rd, object drawData, float xLimit)
+        {
+            rd.DeleteRenderingDataBeforeX(drawData as DrawData, xLimit);
+        }
+
+        internal static bool GetFirstXCoord(this IRenderingEngine rd, object drawData, out float x)
+        {
+            return rd.GetFirstXCoord(drawData as DrawData, out x);
+        }
     }
 }

@@ -132,6 +132,99 @@ namespace Arction.WinForms.Charting.Axes
         [NonSerialized]
         internal double m_fEstimatedLabelSize = 50;
 
+        /// <summary>
+        /// The sub axis being drawn and the sub axes with their scaling; null while the axis is not split (the
+        /// series then draw over the whole range). The freeform series read them as RangeLayout, RangeSolver and
+        /// RangeSegments.
+        /// </summary>
+        [NonSerialized]
+        internal AxisXSub m_currentSubAxis;
+        [NonSerialized]
+        internal AxisXSubAxesLayout m_subAxesLayout;
+        [NonSerialized]
+        internal int m_iSubViewCounter;
+
+        internal AxisXSub RangeLayout
+        {
+            get { return m_currentSubAxis; }
+        }
+
+        internal AxisXSubAxesLayout RangeSolver
+        {
+            get { return m_subAxesLayout; }
+        }
+
+        internal List<AxisXSub> RangeSegments
+        {
+            get { return m_subAxesLayout == null ? null : m_subAxesLayout.SubAxes; }
+        }
+
+        /// <summary>Whether a sub axis gives the range of the drawing pass.</summary>
+        internal bool HasRangeOverride(int drawingPath)
+        {
+            return m_currentSubAxis != null && m_subAxesLayout != null;
+        }
+
+        internal bool IsValueToBreak(int drawPass)
+        {
+            return HasRangeOverride(drawPass);
+        }
+
+        internal List<ScaleBreak> m_scaleBreaks
+        {
+            get
+            {
+                if (DZB == null)
+                    DZB = new List<ScaleBreak>();
+                return DZB;
+            }
+        }
+
+        internal bool IsScaleBreaksEnabledForXAxis(int segmentIndex)
+        {
+            return HasScaleBreaks();
+        }
+
+        internal List<ScaleBreak> ListScaleBreaksPrimary
+        {
+            get { return m_scaleBreaks; }
+        }
+
+        internal bool HasScaleBreaks()
+        {
+            return DZB != null && DZB.Count > 0;
+        }
+
+        /// <summary>The scale break whose range holds the value, or null.</summary>
+        internal ScaleBreak FindScaleBreakAtValue(double value)
+        {
+            if (DZB != null)
+                foreach (ScaleBreak scaleBreak in DZB)
+                    if (scaleBreak != null && scaleBreak.m_dBegin <= value && value <= scaleBreak.m_dEnd)
+                        return scaleBreak;
+            return null;
+        }
+
+        internal double SolveValueAtCoord(int xCoord)
+        {
+            return HME(xCoord);
+        }
+
+        internal double GetLogValue(double value)
+        {
+            return calculateAxisLogarithmicValue(value);
+        }
+
+        internal int ValueToCoordInt(double xValue, bool useDIP)
+        {
+            return (int)Math.Round(ValueToCoord(xValue, useDIP));
+        }
+
+        internal double GetValueToX(double minimum, double logMinimum, double logMaximum, double value, double pixelsPerValue, double plotWidth, double start, double end)
+        {
+            return LLE(minimum, logMinimum, logMaximum, value, pixelsPerValue, plotWidth, (float)start, (float)end);
+        }
+
         /// <summary>Logarithm of the minimum and of the maximum.</summary>
         internal double m_dZeroMinLog
         {

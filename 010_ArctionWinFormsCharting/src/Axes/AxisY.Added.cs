@@ -59,6 +59,37 @@ namespace Arction.WinForms.Charting.Axes
             get { return QVB; }
         }
 
+        internal double m_dLogMin
+        {
+            get { return RVB; }
+        }
+
+        internal double m_dLogMax
+        {
+            get { return QVB; }
+        }
+
+        internal float GetValueToCoord(double value)
+        {
+            return XMD(value);
+        }
+
+        internal int ValueToCoordInt(double value)
+        {
+            return (int)Math.Round(XMD(value));
+        }
+
+        internal double GetLogValue(double value)
+        {
+            return calculateAxisLogarithmicValue(value);
+        }
+
+        /// <summary>Coordinate of a value in the given segment.</summary>
+        internal float ToScreen(double value, float segmentTop, float segmentHeight)
+        {
+            return PJE(value, segmentTop, segmentHeight);
+        }
+
         internal double LogMinimum
         {
             get { return RVB; }

@@ -22,7 +22,7 @@ using Arction.WinForms.Charting.Views.ViewXY;
 ///  Base class for single line series which is progressive by x-value.
 /// </summary>
 	[Serializable(), Description("Base class for single line series which are progressive by X-value.")]
-	public abstract class ProgressiveSingleLineSeriesBase : PointLineSeriesBase, ISingleLineSeriesSolveResultReturningSeries
+	public abstract partial class ProgressiveSingleLineSeriesBase : PointLineSeriesBase, ISingleLineSeriesSolveResultReturningSeries
 	{
 		/// <summary>
 		/// Each derived series supplies its own solve by X-axis value. The coordinate-based solve

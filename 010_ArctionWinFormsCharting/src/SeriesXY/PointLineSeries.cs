@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     /// </summary>
     [System.Serializable]
     [Description("Point line series.")]
-    public class PointLineSeries : ProgressiveSingleLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable, IPointColoringSource, IComputableLineXY
+    public partial class PointLineSeries : ProgressiveSingleLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable, IPointColoringSource, IComputableLineXY
     {
         #region Constructors
 
@@ -2164,7 +2164,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
                         if (useIndividualColors)
                         {
-                            colorCode = ((IndividualColoredSeriesPoint)m_points[n]).IndividualPointColor;
+                            colorCode = ((IColoredPoint)m_points[n]).ColorArgb;
                         }
 
                         if (n > 0)
@@ -2180,7 +2180,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
                         if (useIndividualColors)
                         {
-                            colorCode = ((IndividualColoredSeriesPoint)m_pointsWithErrors[n]).IndividualPointColor;
+                            colorCode = ((IColoredPoint)m_pointsWithErrors[n]).ColorArgb;
                         }
 
                         if (n > 0)

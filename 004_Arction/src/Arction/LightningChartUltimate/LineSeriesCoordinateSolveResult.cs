@@ -25,7 +25,7 @@ namespace Arction.WinForms.Charting
 		/// Nearest X coordinate.
 		/// </summary>
 		[Description("Nearest X coordinate.")]
-		public int NearestX;
+		public float NearestX;
 
 		/// <summary>
 		/// Minimum data point index.

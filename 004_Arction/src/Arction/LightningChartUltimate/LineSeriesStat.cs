@@ -70,6 +70,12 @@ namespace Arction.WinForms.Charting
 		/// Returns string representation.
 		/// </summary>
 		/// <returns>String representation.</returns>
+		/// <summary>Clears the statistics (written from its callers: the series reset them when their points change).</summary>
+		internal void Reset()
+		{
+			this = new LineSeriesStat();
+		}
+
 		public override string ToString()
 		{
 			// The string form is always empty, and StatDataValid must be checked before reading

@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting
 		[TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
 		[Serializable()]
 		[Description("Event marker X or Y value has been changed.")]
-		public abstract class SeriesBaseXY : MouseItemBase, IDisposable
+		public abstract partial class SeriesBaseXY : MouseItemBase, IDisposable
 		{	
 #region member_variables
 			/// <summary>Series rendering is forced to prohibited by user. Series is not rendered, but contributes to fit.</summary>
@@ -103,7 +103,10 @@ namespace Arction.WinForms.Charting
 			/// <summary>Action to clear all data in series.</summary>
 			public abstract void Clear();
 
-			internal abstract void InvalidateCache();
+			internal virtual void InvalidateCache()
+			{
+				QEC();
+			}
 
 			/// <summary>
 			/// Stores the indices of the currently bound axes in the given view.
@@ -597,7 +600,7 @@ namespace Arction.WinForms.Charting
 			/// <summary>
 			/// Function does somekind of a restricted mouse over detection: it determines if the mouse is near to an series graph element that can be found the the mouse coordinates.
 			/// </summary>
-			public override bool IsMouseOver(int x, int y)
+			public override bool IsMouseOver(int x, int y, bool useDIP = false)
 			{
 				// A series without both axes bound can never be under the mouse.
 				if (m_axisX == null || m_axisY == null)

@@ -1,0 +1,18 @@
+namespace A
+{
+    /// <summary>
+    /// The mapping of one part of an X axis (written for this build from its uses): pixels per value (I) and the
+    /// label formats of the part (C the number format, F the time format).
+    /// </summary>
+    internal class EE
+    {
+        internal double I;
+        internal string C;
+        internal string F;
+
+        internal EE O()
+        {
+            return (EE)MemberwiseClone();
+        }
+    }
+}

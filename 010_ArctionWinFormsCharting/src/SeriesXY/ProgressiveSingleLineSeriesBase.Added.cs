@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using Arction.RenderingDefinitions;
+
+namespace Arction.WinForms.Charting.SeriesXY
+{
+    /// <summary>
+    /// Written from its callers: the drawn point bundles the coordinate solve searches (filled while the series
+    /// draws) and the drawing hooks PointLineSeries and SampleDataSeries override under their builds' names.
+    /// </summary>
+    public abstract partial class ProgressiveSingleLineSeriesBase
+    {
+        /// <summary>Bundles of drawn points that run one way in X, and the temporary ones of the frame being drawn.</summary>
+        [NonSerialized]
+        internal List<UnidirectionalBundle<XDataCoordAndIndex>> listUnidirectionalBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+        [NonSerialized]
+        internal List<UnidirectionalBundle<XDataCoordAndIndex>> listTemporaryBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+
+        /// <summary>The screen points of the series for the visible range.</summary>
+        internal virtual PointFloat[] GetGraphPoints(double minXView, double maxXView, int graphWidth, int marginLeft, int marginRight, int drawPass, double minXValue, int lineThickness, double xOffset, out int[] colorTarget)
+        {
+            return GenerateDrawData(minXView, maxXView, graphWidth, marginLeft, marginRight, drawPass, minXValue, lineThickness, xOffset, out colorTarget);
+        }
+
+        internal virtual PointFloat[] GenerateDrawData(double minXView, double maxXView, int graphWidth, int marginLeft, int marginRight, int drawPass, double minXValue, int lineThickness, double xOffset, out int[] colorTarget)
+        {
+            colorTarget = new int[0];
+            return new PointFloat[0];
+        }
+
+        /// <summary>Drops the drawn bundles and the draw data.</summary>
+        internal virtual void ResetRenderingCache(bool fullReset = false)
+        {
+            lock (m_lockCursorResolverData)
+            {
+                listTemporaryBundles.Clear();
+                if (fullReset)
+                    listUnidirectionalBundles.Clear();
+            }
+            XGC();
+        }
+    }
+
+    /// <summary>
+    /// Written from its callers: drawn points of a series that run one way in X, with their X extent.
+    /// </summary>
+    internal class UnidirectionalBundle<T>
+    {
+        internal T[] xDataArray = new T[0];
+        internal float xMin;
+        internal float xMax;
+    }
+
+    /// <summary>
+    /// Written from its callers: one drawn pixel column of a series: its X, the top and bottom Y coordinates of
+    /// the points in it, the index of its first point and how many points it holds.
+    /// </summary>
+    internal struct XDataCoordAndIndex
+    {
+        internal float fX;
+        internal float fCoordTop;
+        internal float fCoordBottom;
+        internal int uiMinIndex;
+        internal int ushPointCount;
+    }
+}

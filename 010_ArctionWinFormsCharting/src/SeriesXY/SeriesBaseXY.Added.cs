@@ -1,0 +1,359 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.Views.ViewXY;
+
+namespace Arction.WinForms.Charting.SeriesXY
+{
+    /// <summary>
+    /// Written from its callers: the members that 010's series, views and chart use on the XY series base taken
+    /// from 004. Most are the newer build's names of its axes, owners and mouse state; the virtual ones are the
+    /// hooks 010's series override.
+    /// </summary>
+    public abstract partial class SeriesBaseXY
+    {
+        /// <summary>Change flags the series adds to its change reports.</summary>
+        internal static class Flags
+        {
+            internal const uint NONE = 0;
+            internal const uint REFRESH = 1;
+            internal const uint DATA_AREAS = 2;
+            internal const uint LEGEND_BOX = 4;
+        }
+
+        /// <summary>The string table the series' messages come from; it is not part of the source, so each text is null.</summary>
+        internal static class Console
+        {
+            internal const string szOutAssignX = null;
+            internal const string szOutAssignY = null;
+
+            internal static string GetResString(string key)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>The X axis of the series.</summary>
+        internal AxisX DP
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        /// <summary>The Y axis of the series.</summary>
+        internal AxisY EP
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX axisX
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal AxisY axisY
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX AssignedAxisX
+        {
+            get { return m_axisX; }
+        }
+
+        internal AxisY AssignedAxisY
+        {
+            get { return m_axisY; }
+        }
+
+        internal AxisX AssignedXAxis
+        {
+            get { return m_axisX; }
+        }
+
+        internal AxisY AssignedYAxis
+        {
+            get { return m_axisY; }
+        }
+
+        internal AxisX mCachedAxisX
+        {
+            get { return m_axisX; }
+        }
+
+        internal AxisY mCachedAxisY
+        {
+            get { return m_axisY; }
+        }
+
+        internal AxisY m_iGrfYAxis
+        {
+            get { return m_axisY; }
+        }
+
+        internal AxisX m_iGrfXAxis
+        {
+            get { return m_axisX; }
+        }
+
+        /// <summary>The chart the series draws on.</summary>
+        internal LightningChartUltimate m_chartOwner
+        {
+            get { return m_chart; }
+        }
+
+        internal LightningChartUltimate B
+        {
+            get { return m_chart; }
+        }
+
+        /// <summary>The view the series belongs to.</summary>
+        internal ViewXY m_viewOwner
+        {
+            get { return m_owner as ViewXY; }
+        }
+
+        /// <summary>Clip areas set with SetClipAreas.</summary>
+        internal ClipArea[] XJB
+        {
+            get { return m_ClipAreas; }
+            set { m_ClipAreas = value; }
+        }
+
+        /// <summary>Chart and Y axis a series is dragged to.</summary>
+        [NonSerialized]
+        internal LightningChartUltimate TargetChart;
+        [NonSerialized]
+        internal AxisY TargetAxisY;
+
+        /// <summary>Legend box the series is listed in.</summary>
+        internal int m_iLegendBoxIndex;
+
+        internal int LegendBoxIndex
+        {
+            get { return m_iLegendBoxIndex; }
+            set { m_iLegendBoxIndex = value; }
+        }
+
+        /// <summary>Highlighting under the mouse, and whether the series is highlighted now.</summary>
+        internal MouseOverHighlight m_mouseHighlight = MouseOverHighlight.None;
+        [NonSerialized]
+        internal bool AB;
+
+        /// <summary>Mouse state of a parent object (a series title) and the effect on the series.</summary>
+        [NonSerialized]
+        internal ObjectMouseState ParentMouseState;
+        [NonSerialized]
+        internal ObjectMouseState m_stateMouseEffect;
+
+        internal ObjectMouseState m_MouseState
+        {
+            get { return stateObject; }
+            set { stateObject = value; }
+        }
+
+        internal ObjectMouseState m_objectMouseState
+        {
+            get { return stateObject; }
+            set { stateObject = value; }
+        }
+
+        internal ObjectMouseState m_MouseStatePrev
+        {
+            get { return stateLastObject; }
+            set { stateLastObject = value; }
+        }
+
+        internal bool m_bMouseStateChange
+        {
+            get { return m_bObjectChanged; }
+            set { m_bObjectChanged = value; }
+        }
+
+        internal bool m_bMouseOver
+        {
+            get { return m_bMouseIsOver; }
+            set { m_bMouseIsOver = value; }
+        }
+
+        internal bool m_bIsMouseOver
+        {
+            get { return m_bMouseIsOver; }
+            set { m_bMouseIsOver = value; }
+        }
+
+        internal int m_iMouseDownX
+        {
+            get { return MouseDownX; }
+            set { MouseDownX = value; }
+        }
+
+        internal int m_iMouseDownY
+        {
+            get { return MouseDownY; }
+            set { MouseDownY = value; }
+        }
+
+        internal void SetMouseIsOverGraphSeries(bool over)
+        {
+            m_bMouseIsOver = over;
+        }
+
+        /// <summary>The title text for the legend box; false when the series is not listed.</summary>
+        internal virtual bool VGC(out string title)
+        {
+            GetToolTipText(out title);
+            return m_bShowInLegendBox;
+        }
+
+        internal bool GetTitle(out string title)
+        {
+            return VGC(out title);
+        }
+
+        internal virtual bool GetLegendBoxEntrySettings(out string title)
+        {
+            return VGC(out title);
+        }
+
+        /// <summary>The color of the series in the legend box.</summary>
+        internal virtual Color WGC()
+        {
+            return GetSeriesColor();
+        }
+
+        internal Color GetColor()
+        {
+            return WGC();
+        }
+
+        internal virtual Color GetLegendBoxEntryTextColor()
+        {
+            return WGC();
+        }
+
+        /// <summary>Whether the series is drawn in the view.</summary>
+        internal bool PAE(ViewXY view)
+        {
+            return m_bVisible && view != null && m_axisX != null && m_axisY != null;
+        }
+
+        /// <summary>Whether the point is in the graph area of the X axis.</summary>
+        internal static bool SAE(int x, int y, AxisX axisX)
+        {
+            if (axisX == null)
+                return false;
+            return axisX.MYB.IsEmpty || axisX.MYB.Contains(x, y);
+        }
+
+        /// <summary>Raises BeforeSeriesRendering; skip tells whether a handler cancelled the drawing.</summary>
+        internal void TAE(ref bool skip)
+        {
+            RaiseBeforeSeriesRendering(ref skip);
+        }
+
+        /// <summary>A CSV number.</summary>
+        internal double UAE(string text)
+        {
+            return StringToDouble(text);
+        }
+
+        /// <summary>Sets the view the series belongs to and takes its axes' indices from it.</summary>
+        internal void OAE(ViewXY owner)
+        {
+            YEC(owner);
+            if (owner != null)
+                UpdateAssignedAxisIndices(owner);
+        }
+
+        /// <summary>Binds the axes by their indices when the series has none yet.</summary>
+        internal void SetDefaultsForUninitializedFields(ViewXY view)
+        {
+            if (view == null)
+                return;
+            if (m_axisX == null && view.m_listXAxes != null && 0 <= m_iAssignXAxisIndex && m_iAssignXAxisIndex < view.m_listXAxes.Count)
+                m_axisX = view.m_listXAxes[m_iAssignXAxisIndex];
+            if (m_axisY == null && view.m_listYAxes != null && 0 <= m_iAssignYAxisIndex && m_iAssignYAxisIndex < view.m_listYAxes.Count)
+                m_axisY = view.m_listYAxes[m_iAssignYAxisIndex];
+        }
+
+        internal void InvalidateCachedReferences(bool all)
+        {
+            InvalidateCache();
+        }
+
+        /// <summary>Reports that the series is to be drawn again.</summary>
+        internal void SetDirty(bool dataAreas)
+        {
+            ChildPropertyChanged(this, this, dataAreas ? Flags.REFRESH | Flags.DATA_AREAS : Flags.REFRESH, "");
+        }
+
+        internal void SetDirtyLegend()
+        {
+            ChildPropertyChanged(this, this, Flags.REFRESH | Flags.LEGEND_BOX, "");
+        }
+
+        internal void SetDirtyVisibleSeries(bool dataAreas)
+        {
+            SetDirty(dataAreas);
+        }
+
+        internal virtual bool UpdateModelViewCache(ViewXY view)
+        {
+            return false;
+        }
+
+        /// <summary>Releases the series' draw data; the series override it.</summary>
+        internal virtual void QEC(bool recursive = false)
+        {
+            XGC();
+        }
+
+        internal virtual void XGC()
+        {
+        }
+
+        internal virtual void RQB()
+        {
+            XGC();
+        }
+
+        internal virtual void OnChange(bool forced = false)
+        {
+            SetDirty(true);
+        }
+
+        internal virtual void OnDispose()
+        {
+            XGC();
+        }
+
+        /// <summary>The mouse handling under the names the newer series override.</summary>
+        internal virtual bool ProcessMouseEvent(MouseEventArgs e, MouseEventType type, MouseEventData data, bool suppressHighlight, bool firstMouseDown, bool needsCursorUpdate)
+        {
+            return EFC(e, type, A.MB.A, suppressHighlight, firstMouseDown, needsCursorUpdate);
+        }
+
+        internal virtual bool UpdateMouseState()
+        {
+            return HandleAppearanceChange();
+        }
+
+        internal virtual bool BQB(MouseEventArgs e, MouseEventType type, object context, bool optionA, bool optionB)
+        {
+            return EFC(e, type, A.MB.A, optionA, optionB, false);
+        }
+
+        internal void CheckSyncGraphYStackingStateChange(ViewXY view)
+        {
+        }
+
+        internal void TryChangeSynchronizeGraphYAxisStacking(ViewXY view)
+        {
+        }
+    }
+}
