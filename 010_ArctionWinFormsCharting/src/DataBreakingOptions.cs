@@ -76,6 +76,16 @@ namespace Arction.WinForms.Charting
       get { return m_bValueIsNaN; }
     }
 
+    internal bool IsValueNaN
+    {
+      get { return m_bValueIsNaN; }
+    }
+
+    internal bool UseNaN
+    {
+      get { return m_bValueIsNaN; }
+    }
+
     public DataBreakingOptions()
     {
     }

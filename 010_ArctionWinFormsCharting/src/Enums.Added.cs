@@ -745,21 +745,6 @@ namespace Arction.WinForms.Charting
         Titles,
     }
 
-    public enum PointColoringTarget
-    {
-        None = 0,
-        Off = 0,
-        Nothing = 0,
-        Everything,
-        Fill,
-        FillColor,
-        Halo,
-        Outline,
-        Point1,
-        PointShape,
-        AutoColor,
-    }
-
     public enum PointsRenderOptimization
     {
         None,

@@ -2025,7 +2025,17 @@ namespace Arction.RenderingDefinitions
 		UsePointShapeDataColor = 8,
 		Color = Fill,
 		BorderColor = Border,
-		PointLineZero = 9
+		PointLineZero = 9,
+		// Names the WinForms chart's files of other builds use (second names, and the targets they add).
+		Nothing = None,
+		Off = None,
+		FillColor = Fill,
+		Outline = Border,
+		Halo = GradientColor2,
+		PointShape = UsePointShapeDataColor,
+		Point1 = Fill01,
+		Everything = 10,
+		AutoColor = 11
 	}
 
 	/// <summary>

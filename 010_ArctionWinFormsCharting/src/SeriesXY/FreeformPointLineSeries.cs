@@ -16,7 +16,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     /// </summary>
     [Serializable]
     [Description("Freeform point-line series.")]
-    public class FreeformPointLineSeries : PointLineSeriesBase, IResultSet
+    public partial class FreeformPointLineSeries : PointLineSeriesBase, IResultSet
     {
         internal PointsType m_pointsType;
         internal ErrorBarSettings m_errorBarSettings;

@@ -1,3 +1,5 @@
+using Arction.RenderingDefinitions;
+
 namespace Arction.WinForms.Charting.SeriesXY
 {
     /// <summary>

@@ -173,6 +173,22 @@ namespace Arction.WinForms.Charting.SeriesXY
             return nearestIndex >= 0;
         }
 
+        internal bool FirstDataPointCoordX(AxisX axisX, out float xCoord)
+        {
+            return GetFirstVisibleXCoordAfterXScaleBreak(axisX, out xCoord);
+        }
+
+        internal void PerformScrollModeOperations(AxisX axisX, double xValue)
+        {
+            DropVisuals(axisX, xValue);
+        }
+
+        /// <summary>After old points are dropped, the line is drawn again from the new first point.</summary>
+        internal void ConnectWithLine(double previousFirstX, double newFirstX)
+        {
+            ResetRenderingCache(false);
+        }
+
         internal SeriesErrorPoint[] AHC(double minXView, double maxXView, int graphWidth, int marginLeft, int marginRight, int drawPass, double minXValue, int lineThickness)
         {
             return GetErrorGraphPoints(minXView, maxXView, graphWidth, marginLeft, marginRight, drawPass, minXValue, lineThickness);

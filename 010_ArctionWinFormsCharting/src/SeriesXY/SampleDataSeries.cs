@@ -35,7 +35,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     /// </example>
     [Serializable]
     [Description("Sample data series class.")]
-    public class SampleDataSeries : ProgressiveSingleLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable, ISampleValueProvider
+    public partial class SampleDataSeries : ProgressiveSingleLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable, ISampleValueProvider
     {
         #region Private variables
         protected const int ciSamplesInitialSize = 0;
