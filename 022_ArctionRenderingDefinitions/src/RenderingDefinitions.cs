@@ -2026,12 +2026,16 @@ namespace Arction.RenderingDefinitions
 		Color = Fill,
 		BorderColor = Border,
 		PointLineZero = 9,
-		// Other names the WinForms chart's export drawing uses.
+		// Names the WinForms chart's files of other builds use (second names, and the targets they add).
 		Nothing = None,
-		AutoColor = None,
+		Off = None,
+		FillColor = Fill,
 		Outline = Border,
-		Halo = 10,
-		Everything = 11
+		Halo = GradientColor2,
+		PointShape = UsePointShapeDataColor,
+		Point1 = Fill01,
+		Everything = 10,
+		AutoColor = 11
 	}
 
 	/// <summary>
