@@ -37,6 +37,18 @@ namespace Arction.WinForms.Charting
             get { return m_chart; }
         }
 
+        /// <summary>The parent node, under the name the view's children read it by.</summary>
+        internal JE M
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>Disposing the node, under the name its owners call.</summary>
+        internal void TB()
+        {
+            Dispose();
+        }
+
         /// <summary>
         /// Setting the parent under the name the nodes override (they call it here, then take what they need from
         /// the new parent); the node tree's JE.YEC goes through it.

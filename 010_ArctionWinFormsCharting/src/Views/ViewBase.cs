@@ -250,6 +250,38 @@ namespace Arction.WinForms.Charting.Views
             CalcMarginEffects();
         }
 
+        /// <summary>
+        /// The steps of the view's frame and mouse cycle that the views override (written for this build from the
+        /// overrides): QEC frees the rendering data, RFC the axes' perishable data, SFC the series' (all of it with
+        /// force), ZFC handles the wheel, OFC the end of an interaction, EGC checks the content and tells whether it
+        /// changed. The base does nothing.
+        /// </summary>
+        internal virtual void QEC()
+        {
+        }
+
+        internal virtual void RFC()
+        {
+        }
+
+        internal virtual void SFC(bool force = false)
+        {
+        }
+
+        internal virtual bool ZFC(MouseEventArgs eventArguments, LightningChartUltimate chart)
+        {
+            return false;
+        }
+
+        internal virtual void OFC()
+        {
+        }
+
+        internal virtual bool EGC()
+        {
+            return false;
+        }
+
         protected abstract Padding GetZoomPadding();
 
         internal abstract void DoPropertySavingLayoutCalcCalls();

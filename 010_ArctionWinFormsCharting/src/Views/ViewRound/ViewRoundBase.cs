@@ -1,0 +1,460 @@
+// Written for this build from its callers (the polar and Smith views that derive from it, the round axes, series and
+// markers, and the main control's round-view drawing and touch zoom): no file of the tree declares it.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Arction.RenderingDefinitions;
+using Arction.WinForms.Charting.Axes;
+
+namespace Arction.WinForms.Charting.Views.ViewRound
+{
+    /// <summary>
+    /// Base class of the round views (polar, Smith). The round axes draw around a unit circle whose origin lies at
+    /// DrawingCenter and whose radius is ZU pixels; the zoom centre (a unit-circle point) is shown at the centre of
+    /// the graph area and the zoom scale enlarges the natural diameter (the largest circle that fits the area).
+    /// </summary>
+    [Serializable]
+    public abstract class ViewRoundBase : View2D
+    {
+        /// <summary>Diameter of the largest circle that fits the graph area, in pixels.</summary>
+        [NonSerialized]
+        internal float m_fDiameterNaturalPx;
+
+        /// <summary>Zoom scale: 1 shows the natural diameter.</summary>
+        internal float m_fZoomScale = 1f;
+
+        /// <summary>Zoomed diameter (natural diameter times the zoom scale), in pixels.</summary>
+        [NonSerialized]
+        internal double XU;
+
+        /// <summary>Diameter of the unit circle as the first axis draws it, in pixels.</summary>
+        [NonSerialized]
+        internal double YU;
+
+        /// <summary>Radius of the unit circle in pixels (half of YU).</summary>
+        [NonSerialized]
+        internal float ZU;
+
+        /// <summary>Square of the zoomed outer radius, for hit tests without a square root.</summary>
+        [NonSerialized]
+        internal double m_dOuterRadSq;
+
+        [NonSerialized]
+        internal bool m_bContentMaskDirty = true;
+
+        [NonSerialized]
+        internal bool m_bZoomScaleDirty = true;
+
+        /// <summary>The unit-circle point shown at the centre of the graph area.</summary>
+        internal PointUnitCircle m_pucZoomCenter;
+
+        /// <summary>Screen position of the unit circle's origin, in pixels.</summary>
+        [NonSerialized]
+        private PointFloat m_drawingCenter;
+
+        /// <summary>The legend box of the view.</summary>
+        internal LegendBoxRound m_legendBox;
+
+        /// <summary>Text items of the axis titles, batched for drawing.</summary>
+        [NonSerialized]
+        internal List<BatchTextDrawItem> KV = new List<BatchTextDrawItem>();
+
+        protected ViewRoundBase()
+        {
+            Construct();
+        }
+
+        protected ViewRoundBase(LightningChartUltimate owner)
+            : base(owner)
+        {
+            Construct();
+        }
+
+        /// <summary>Creates the view's parts; the views override it and call the base first or last.</summary>
+        protected virtual void Construct()
+        {
+            if (m_pucZoomCenter == null)
+            {
+                m_pucZoomCenter = new PointUnitCircle(0, 0, this);
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_pucZoomCenter != null)
+            {
+                m_pucZoomCenter.Dispose();
+            }
+            m_pucZoomCenter = null;
+            base.Dispose(disposing);
+        }
+
+        #region Geometry
+
+        /// <summary>Screen position of the unit circle's origin, in pixels.</summary>
+        internal PointFloat DrawingCenter
+        {
+            get { return m_drawingCenter; }
+            set { m_drawingCenter = value; }
+        }
+
+        /// <summary>Zoomed diameter in pixels.</summary>
+        internal float Diameter
+        {
+            get { return (float)XU; }
+        }
+
+        /// <summary>The largest diameter the graph area holds, in pixels.</summary>
+        internal double MaxDiameter
+        {
+            get { return m_fDiameterNaturalPx; }
+        }
+
+        /// <summary>The graph area (inside the margins), in pixels.</summary>
+        internal RectangleF GraphArea
+        {
+            get
+            {
+                Rectangle r = (O != null) ? GetMarginsRectPixels() : Rectangle.Empty;
+                return new RectangleF(r.X, r.Y, r.Width, r.Height);
+            }
+        }
+
+        /// <summary>The graph area, under the name the Smith grid reads it by.</summary>
+        internal RectangleF ClientArea
+        {
+            get { return GraphArea; }
+        }
+
+        /// <summary>Size of the view (the whole chart area), in pixels.</summary>
+        internal SizeF ViewSize
+        {
+            get { return (O != null) ? new SizeF(O.WB, O.XB) : SizeF.Empty; }
+        }
+
+        /// <summary>The view itself as the unit circle's coordinate mapper (the Smith grid calls it so).</summary>
+        internal ViewRoundBase CoordinateMapper
+        {
+            get { return this; }
+        }
+
+        /// <summary>Radius in pixels that the view has at the given zoom factor.</summary>
+        protected abstract double CalcRadius(double zoomFactor);
+
+        /// <summary>Radius of the given axis's circle at the given zoom factor.</summary>
+        protected double CalcRadius(double zoomFactor, AxisRoundBase axis)
+        {
+            return m_fDiameterNaturalPx * zoomFactor / 2.0;
+        }
+
+        /// <summary>
+        /// Recomputes the natural diameter from the graph area and the drawing centre from the zoom centre: the
+        /// zoom centre lands on the middle of the graph area.
+        /// </summary>
+        protected virtual void HandleViewChanged()
+        {
+            RectangleF area = GraphArea;
+            m_fDiameterNaturalPx = Math.Max(0f, Math.Min(area.Width, area.Height));
+            if (XU <= 0)
+            {
+                XU = m_fDiameterNaturalPx * m_fZoomScale;
+            }
+            if (YU <= 0)
+            {
+                YU = XU;
+                ZU = (float)(YU / 2.0);
+            }
+            double zx = (m_pucZoomCenter != null) ? m_pucZoomCenter.X : 0.0;
+            double zy = (m_pucZoomCenter != null) ? m_pucZoomCenter.Y : 0.0;
+            float cx = area.X + area.Width / 2f;
+            float cy = area.Y + area.Height / 2f;
+            m_drawingCenter = new PointFloat((float)(cx - zx * ZU), (float)(cy + zy * ZU));
+            m_bZoomScaleDirty = false;
+        }
+
+        protected override void HandleMarginsChanged()
+        {
+            base.HandleMarginsChanged();
+            HandleViewChanged();
+        }
+
+        /// <summary>Converts a unit-circle point to screen coordinates (DIPs when useDIP is set).</summary>
+        internal void UCValueToCoord(ref PointFloat coord, bool useDIP)
+        {
+            float x = m_drawingCenter.X + coord.X * ZU;
+            float y = m_drawingCenter.Y - coord.Y * ZU;
+            if (useDIP && O != null && O.GF > 0)
+            {
+                x /= O.GF;
+                y /= O.GF;
+            }
+            coord = new PointFloat(x, y);
+        }
+
+        /// <summary>Converts a unit-circle point to screen coordinates.</summary>
+        internal PointFloat UCValueToCoords(PointFloat coord, bool useDIP)
+        {
+            UCValueToCoord(ref coord, useDIP);
+            return coord;
+        }
+
+        /// <summary>Converts screen coordinates (DIPs when useDIP is set) to a unit-circle point.</summary>
+        internal void CoordsToUCValue(ref PointFloat coord, bool useDIP)
+        {
+            float x = coord.X;
+            float y = coord.Y;
+            if (useDIP && O != null && O.GF > 0)
+            {
+                x *= O.GF;
+                y *= O.GF;
+            }
+            if (ZU == 0)
+            {
+                coord = PointFloat.NaN;
+                return;
+            }
+            coord = new PointFloat((x - m_drawingCenter.X) / ZU, (m_drawingCenter.Y - y) / ZU);
+        }
+
+        /// <summary>The unit-circle point at the given screen coordinates.</summary>
+        internal PointUnitCircle QOD(PointFloat screen, bool useDIP)
+        {
+            CoordsToUCValue(ref screen, useDIP);
+            return new PointUnitCircle(screen);
+        }
+
+        #endregion
+
+        #region Zoom and pan
+
+        /// <summary>Sets the zoom centre (copying the values); false when the centre is not a finite point.</summary>
+        internal bool SetZoomCenter(PointUnitCircle center, bool force = false)
+        {
+            if (center == null || double.IsNaN(center.X) || double.IsNaN(center.Y) || double.IsInfinity(center.X) || double.IsInfinity(center.Y))
+            {
+                return false;
+            }
+            if (!force && m_pucZoomCenter != null && m_pucZoomCenter.X == center.X && m_pucZoomCenter.Y == center.Y)
+            {
+                return true;
+            }
+            PointUnitCircle oldCenter = new PointUnitCircle(m_pucZoomCenter != null ? m_pucZoomCenter.X : 0, m_pucZoomCenter != null ? m_pucZoomCenter.Y : 0, null);
+            if (FireBeforePanningEvent(center))
+            {
+                return false;
+            }
+            if (m_pucZoomCenter == null)
+            {
+                m_pucZoomCenter = new PointUnitCircle(center.X, center.Y, this);
+            }
+            else if (m_pucZoomCenter != center)
+            {
+                m_pucZoomCenter.CopyValues(center);
+            }
+            HandleViewChanged();
+            ZoomCenterChanged();
+            FirePannedEvent(oldCenter);
+            return true;
+        }
+
+        /// <summary>Called after the zoom centre changed.</summary>
+        protected virtual void ZoomCenterChanged()
+        {
+            WEC(this, m_pucZoomCenter, 0u, "");
+        }
+
+        /// <summary>Tells the listeners that the view is about to pan; true cancels.</summary>
+        protected virtual bool FireBeforePanningEvent(PointUnitCircle newCenter)
+        {
+            return false;
+        }
+
+        /// <summary>Tells the listeners that the view panned; true cancels rendering.</summary>
+        protected virtual bool FirePannedEvent(PointUnitCircle oldCenter)
+        {
+            return false;
+        }
+
+        /// <summary>Sets the zoom scale (at least a small positive value) and lays the view out again.</summary>
+        internal void SetZoomScale(float scale)
+        {
+            if (float.IsNaN(scale) || scale <= 0f)
+            {
+                return;
+            }
+            m_fZoomScale = scale;
+            m_bZoomScaleDirty = true;
+            XU = 0;
+            YU = 0;
+            HandleViewChanged();
+        }
+
+        /// <summary>Zooms to the given scale keeping the unit-circle point under the given screen point in place.</summary>
+        internal void MOD(PointInt screenCenter, float zoomScale)
+        {
+            PointFloat before = new PointFloat(screenCenter.X, screenCenter.Y);
+            CoordsToUCValue(ref before, false);
+            SetZoomScale(zoomScale);
+            PointFloat after = new PointFloat(screenCenter.X, screenCenter.Y);
+            CoordsToUCValue(ref after, false);
+            if (m_pucZoomCenter != null && !before.IsNaN && !after.IsNaN)
+            {
+                SetZoomCenter(new PointUnitCircle(m_pucZoomCenter.X + before.X - after.X, m_pucZoomCenter.Y + before.Y - after.Y, null));
+            }
+        }
+
+        /// <summary>Widens or heightens the rectangle so that it has the graph area's aspect ratio.</summary>
+        internal void FixAspectRatio(ref RectangleF rect, bool keepCenter = false)
+        {
+            RectangleF area = GraphArea;
+            if (area.Width <= 0 || area.Height <= 0)
+            {
+                return;
+            }
+            float x = Math.Min(rect.Left, rect.Right);
+            float y = Math.Min(rect.Top, rect.Bottom);
+            float w = Math.Abs(rect.Width);
+            float h = Math.Abs(rect.Height);
+            float aspect = area.Width / area.Height;
+            float cx = x + w / 2f;
+            float cy = y + h / 2f;
+            if (w / Math.Max(h, 1e-6f) < aspect)
+            {
+                w = h * aspect;
+            }
+            else
+            {
+                h = w / aspect;
+            }
+            rect = new RectangleF(cx - w / 2f, cy - h / 2f, w, h);
+        }
+
+        /// <summary>Zooms so that the given screen rectangle fills the graph area.</summary>
+        internal void NOD(RectangleF rect)
+        {
+            RectangleF area = GraphArea;
+            if (rect.Width <= 0 || rect.Height <= 0 || area.Width <= 0)
+            {
+                return;
+            }
+            PointFloat center = new PointFloat(rect.X + rect.Width / 2f, rect.Y + rect.Height / 2f);
+            CoordsToUCValue(ref center, false);
+            SetZoomScale(m_fZoomScale * area.Width / rect.Width);
+            if (!center.IsNaN)
+            {
+                SetZoomCenter(new PointUnitCircle(center.X, center.Y, null));
+            }
+        }
+
+        /// <summary>Shows the whole circle again: zoom scale 1, centre at the origin.</summary>
+        internal void ResetViewDocumentSize()
+        {
+            SetZoomScale(1f);
+            SetZoomCenter(new PointUnitCircle(0, 0, null));
+        }
+
+        /// <summary>The bounds of the view's data in screen coordinates.</summary>
+        protected virtual RectangleF GetDataBounds()
+        {
+            return RectangleF.Empty;
+        }
+
+        #endregion
+
+        #region Mouse
+
+        /// <summary>Called before the view checks its items for a mouse event.</summary>
+        protected virtual void MouseCheckStarting()
+        {
+        }
+
+        /// <summary>Checks the items of one kind for a mouse press; true when one took it.</summary>
+        protected virtual bool MouseDownCheck(ObjectType type, MouseEventArgs eventArguments, bool bIsOutsideGraphArea, bool front = true)
+        {
+            return false;
+        }
+
+        /// <summary>Checks the items of one kind for a mouse release.</summary>
+        protected virtual void MouseUpCheck(ObjectType type, MouseEventArgs eventArguments, MouseEventType eventType, bool bIsOutsideGraphArea, ref bool bMousedObjectFirst, ref bool bExit, bool front = true)
+        {
+        }
+
+        /// <summary>Checks the items of one kind for a click; true when one took it.</summary>
+        protected virtual bool MouseClickCheck(ObjectType type, MouseEventArgs eventArguments, MouseEventType eventType, bool bIsOutsideGraphArea, bool front = true)
+        {
+            return false;
+        }
+
+        /// <summary>Checks the items of one kind for a mouse move; true when one took it.</summary>
+        protected virtual bool HandleMouseMoved(ObjectType type, MouseEventArgs eventArguments, bool bIsOutsideGraphArea, MouseItemBase mibHandled, bool front = true)
+        {
+            return false;
+        }
+
+        protected override bool MouseDown(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        {
+            MouseCheckStarting();
+            bool outside = !GraphArea.Contains(eventArguments.X, eventArguments.Y);
+            if (MouseDownCheck(ObjectType.Axis, eventArguments, outside) || MouseDownCheck(ObjectType.Series, eventArguments, outside))
+            {
+                return true;
+            }
+            return base.MouseDown(eventArguments, eventType, chart);
+        }
+
+        protected override bool MouseUp(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        {
+            bool outside = !GraphArea.Contains(eventArguments.X, eventArguments.Y);
+            bool first = false;
+            bool exit = false;
+            MouseUpCheck(ObjectType.Axis, eventArguments, eventType, outside, ref first, ref exit);
+            if (!exit)
+            {
+                MouseUpCheck(ObjectType.Series, eventArguments, eventType, outside, ref first, ref exit);
+            }
+            return base.MouseUp(eventArguments, eventType, chart) || exit;
+        }
+
+        protected override bool MouseClicked(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        {
+            bool outside = !GraphArea.Contains(eventArguments.X, eventArguments.Y);
+            if (MouseClickCheck(ObjectType.Axis, eventArguments, eventType, outside) || MouseClickCheck(ObjectType.Series, eventArguments, eventType, outside))
+            {
+                return true;
+            }
+            return base.MouseClicked(eventArguments, eventType, chart);
+        }
+
+        protected override bool MouseMoved(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        {
+            MouseCheckStarting();
+            bool outside = !GraphArea.Contains(eventArguments.X, eventArguments.Y);
+            if (HandleMouseMoved(ObjectType.Axis, eventArguments, outside, null) || HandleMouseMoved(ObjectType.Series, eventArguments, outside, null))
+            {
+                return true;
+            }
+            return base.MouseMoved(eventArguments, eventType, chart);
+        }
+
+        #endregion
+
+        /// <summary>Frees the draw data of the view's event markers (all of it when a device is created or the view disposed).</summary>
+        public virtual void FreeMarkersDrawData(bool creatingDeviceOrDisposing = false)
+        {
+        }
+
+        /// <summary>An axis's layout changed: the view lays itself out again.</summary>
+        internal void OnLayoutChanged()
+        {
+            HandleViewChanged();
+        }
+
+        /// <summary>The zoom and pan options of the view.</summary>
+        internal abstract ZoomPanOptionsRound LGC();
+
+        protected override void CreateZoomPanOptions()
+        {
+        }
+    }
+}
