@@ -43,6 +43,12 @@ namespace Arction.WinForms.Charting
             get { return m_owner; }
         }
 
+        /// <summary>Setting the parent under the name the polar axis calls on its parts.</summary>
+        internal virtual bool CascadedEvents(JE parent)
+        {
+            return YEC(parent);
+        }
+
         /// <summary>Disposing the node, under the name its owners call.</summary>
         internal void TB()
         {
@@ -98,7 +104,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void WEC(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void WEC(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -118,7 +124,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void OnPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void OnPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -138,7 +144,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void NotifyChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void NotifyChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -248,7 +254,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void NotifyChange(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void NotifyChange(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }

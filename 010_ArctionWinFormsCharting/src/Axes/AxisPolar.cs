@@ -617,5 +617,30 @@ namespace Arction.WinForms.Charting.Axes
 
             return labelFormatStr;
         }
-    }
+    
+        #region Fields the polar axis's drawing uses, written for this build from their uses
+        /// <summary>The chart whose renderer draws the axis.</summary>
+        internal LightningChartUltimate m_PolarView
+        {
+            get { return Chart; }
+        }
+
+        [NonSerialized]
+        internal double m_dAngleLineLength;
+        [NonSerialized]
+        internal float m_fCalculatedHeight;
+        [NonSerialized]
+        internal List<DrawData> m_radialGridDrawData = new List<DrawData>();
+        [NonSerialized]
+        internal List<DrawData> m_decimalGridDrawData = new List<DrawData>();
+        [NonSerialized]
+        internal DrawData m_amplitudeAxisDrawData;
+        [NonSerialized]
+        internal DrawData m_amplitudeMajorTickDrawData;
+        [NonSerialized]
+        internal DrawData m_amplitudeMinorTickDrawData;
+        [NonSerialized]
+        internal List<BatchTextDrawItem> m_arrAmplitudeLabelDrawData = new List<BatchTextDrawItem>();
+        #endregion
+}
 }

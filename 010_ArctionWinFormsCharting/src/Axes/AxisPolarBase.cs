@@ -1536,5 +1536,55 @@ namespace Arction.WinForms.Charting.Axes
 
 
 		#endregion
-	}
+	
+		#region Fields the polar axis uses, written for this build from their uses
+		/// <summary>Where the mouse is over the axis (this axis tells its parts apart more finely than the base).</summary>
+		[NonSerialized]
+		internal new AxisMouseOverState m_mouseOverState = AxisMouseOverState.None;
+		[NonSerialized]
+		internal AxisMouseOverState m_prevMouseOverState = AxisMouseOverState.None;
+		[NonSerialized]
+		internal MouseItemBase.ObjectMouseState m_prevMouseState;
+		[NonSerialized]
+		internal AxisDragMode m_AxisDragMode = AxisDragMode.None;
+		[NonSerialized]
+		internal bool m_bNewAxisLabelDimensions = true;
+		[NonSerialized]
+		internal bool m_bPal_NewAllAxesBackgrounds = true;
+		[NonSerialized]
+		internal bool m_bPal_NewShared = true;
+		[NonSerialized]
+		internal bool m_bUserInput;
+		[NonSerialized]
+		internal object m_objPal_BatchGrid;
+		[NonSerialized]
+		internal object m_objPal_BatchLines;
+		[NonSerialized]
+		internal List<DrawData> m_objPal_BatchMajorTicks = new List<DrawData>();
+
+		/// <summary>The mouse state under the name this axis reads it by.</summary>
+		internal MouseItemBase.ObjectMouseState m_mouseState
+		{
+			get { return LO; }
+			set { LO = value; }
+		}
+
+		/// <summary>The mouse state changed during the event.</summary>
+		internal bool m_bMouseStateChanged
+		{
+			get { return NO; }
+			set { NO = value; }
+		}
+
+		internal int m_iMouseDownX
+		{
+			get { return MouseDownX; }
+		}
+
+		internal int m_iMouseDownY
+		{
+			get { return MouseDownY; }
+		}
+		#endregion
+}
 }

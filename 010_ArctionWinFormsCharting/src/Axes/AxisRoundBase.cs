@@ -69,7 +69,7 @@ namespace Arction.WinForms.Charting.Axes
         internal DrawData drawDataLine;
 
         [NonSerialized]
-        internal object drawDataCircle;
+        internal DrawData drawDataCircle;
 
         [NonSerialized]
         internal object drawDataAxis;
@@ -255,7 +255,7 @@ namespace Arction.WinForms.Charting.Axes
 			drawDataLine = null;
 		}
 
-		internal override bool SetParent(IChartNodeParent parent)
+		internal override bool SetParent(A.JE parent)
 		{
 			// Capture the chart before reparenting so that a change of chart forces the renderer
 			// data to be rebuilt.
@@ -640,7 +640,7 @@ namespace Arction.WinForms.Charting.Axes
             {
                 Double dRadius = drawDiameter / 2;
                 Arction.RenderingDefinitions.PointFloat[] pointsCirclePart = null;
-                RectangleF executedBoundsDrawRect = new RectangleF();
+                RectangleRD executedBoundsDrawRect = new RectangleRD();
 
                 double radiusIncrease = m_iAxisThickness;
 
@@ -759,18 +759,6 @@ namespace Arction.WinForms.Charting.Axes
             return;
         }
 
-        internal static void RotatePointFloat(Arction.RenderingDefinitions.PointFloat pPivot, ref Arction.RenderingDefinitions.PointFloat pPoint, Double fAngle)
-        {
-            float dx = pPoint.X - pPivot.X;
-            float dy = pPivot.Y - pPoint.Y;
-
-            float outX = (float)(dx * Math.Cos(fAngle) - dy * Math.Sin(fAngle));
-            float outY = (float)(dx * Math.Sin(fAngle) + dy * Math.Cos(fAngle));
-
-            pPoint.X = pPivot.X + outX;
-            pPoint.Y = pPivot.Y - outY;
-            return;
-        }
 		#endregion helper functions
 
 		#region drawing
@@ -1112,11 +1100,27 @@ namespace Arction.WinForms.Charting.Axes
         /// </summary>
         protected abstract void CreateLabelsFont();
 
-        internal abstract Arction.RenderingDefinitions.PointFloat GetTitleLocation(BorderedFilledTitle title);
+        internal Arction.RenderingDefinitions.PointFloat GetTitleLocation(BorderedFilledTitle title)
+        {
+            return DIC(title);
+        }
 
         public abstract PointFloat ValueToCoord(IPointRound value, bool useDIP = true);
 
-        internal abstract TickSettings GetTickSettings();
+        internal TickSettings GetTickSettings()
+        {
+            KL ticks = EIC();
+            return new TickSettings
+            {
+                TicksVisible = ticks.A,
+                TickLineWidth = ticks.C,
+                TickColor = ticks.F,
+                TickLength = ticks.H,
+                GridInnerRadiusFactor = ticks.I,
+                KeepLabelsInside = ticks.J,
+                TickAlignment = ticks.K,
+            };
+        }
 
         #region CreateAxisTitle
         private void CreateAxisTitle()
@@ -1541,5 +1545,208 @@ namespace Arction.WinForms.Charting.Axes
 			public bool KeepLabelsInside;
 			public Alignment TickAlignment;
 		}
-	} //AxisRoundBase
+	
+		#region The axis kinds' hooks under the names of their builds
+		// Written for this build from the overrides in AxisPolarBase and AxisSmithBase (files of two builds name
+		// the same steps differently): the title position is DIC, which the polar axis gives as
+		// CalcTitleScreenPosition; the tick settings are EIC, which the polar axis gives as CoreData.
+
+		/// <summary>The drawn diameter under the names the polar and Smith files use.</summary>
+		internal double m_drawDiam
+		{
+			get { return drawDiameter; }
+			set { drawDiameter = value; }
+		}
+
+		internal double EXB
+		{
+			get { return drawDiameter; }
+			set
+			{
+				if (drawDiameter != value)
+				{
+					drawDiameter = value;
+					m_bRedrawLine = true;
+					m_bRedrawCircle = true;
+					m_bRedrawGrid = true;
+				}
+			}
+		}
+
+		/// <summary>The chart, as the polar axis reads it.</summary>
+		internal LightningChartUltimate m_Chart
+		{
+			get { return Chart; }
+		}
+
+		/// <summary>The axis line and circle must be built again.</summary>
+		internal bool XWB
+		{
+			get { return m_bRedrawLine; }
+			set
+			{
+				m_bRedrawLine = value;
+				m_bRedrawCircle |= value;
+			}
+		}
+
+		/// <summary>The grid must be built again.</summary>
+		internal bool YWB
+		{
+			get { return m_bRedrawGrid; }
+			set { m_bRedrawGrid = value; }
+		}
+
+		/// <summary>Height of the axis labels in pixels, as the view reads it after FJE.</summary>
+		internal double MWB
+		{
+			get { return m_iLabelsHeightInPixels; }
+		}
+
+		/// <summary>Sets the labels' height in pixels (measured by the view).</summary>
+		internal void FJE(double labelHeight)
+		{
+			m_iLabelsHeightInPixels = (int)Math.Ceiling(labelHeight);
+		}
+
+		/// <summary>
+		/// The axis circle's diameter that fits the available diameter: the ticks and the labels (with their gap)
+		/// are kept outside the circle on both sides.
+		/// </summary>
+		internal double YJE(double availableDiameter)
+		{
+			double outside = FIC() + m_fLabelTickGap + (m_bAngularLabelsVisible ? m_iLabelsHeightInPixels : 0);
+			return Math.Max(0.0, availableDiameter - 2.0 * outside);
+		}
+
+		internal bool IsMouseOverRect(RectangleF rect, MouseEventArgs e)
+		{
+			return IsMouseOverScaleNib(rect, e);
+		}
+
+		internal bool CKE(RectangleF rect, MouseEventArgs e)
+		{
+			return IsMouseOverScaleNib(rect, e);
+		}
+
+		internal bool DKE(int x, int y)
+		{
+			return IsMouseOverAmplitudeAxis(x, y);
+		}
+
+		internal bool EKE(int x, int y)
+		{
+			return IsMouseOverAngularAxis(x, y);
+		}
+
+		/// <summary>Screen position of an axis title.</summary>
+		internal virtual Arction.RenderingDefinitions.PointFloat DIC(BorderedFilledTitle title)
+		{
+			return CalcTitleScreenPosition(title);
+		}
+
+		internal virtual Arction.RenderingDefinitions.PointFloat CalcTitleScreenPosition(BorderedFilledTitle title)
+		{
+			return Arction.RenderingDefinitions.PointFloat.NaN;
+		}
+
+		/// <summary>The tick settings of the angular ticks.</summary>
+		internal virtual KL EIC()
+		{
+			AxisInternalInformation info = CoreData();
+			return new KL
+			{
+				A = info.TickMarkEnabled,
+				C = info.WidthInPixels,
+				F = info.ColorARGB,
+				H = info.TickLengthInPixels,
+				I = info.PaddingPixels,
+				J = !info.tickMarkOutward,
+				K = info.TicksAlignment,
+			};
+		}
+
+		internal virtual AxisInternalInformation CoreData()
+		{
+			return new AxisInternalInformation { TickLengthInPixels = 5, WidthInPixels = 1, TicksAlignment = Alignment.Near, tickMarkOutward = true };
+		}
+
+		internal virtual int CoreCalcCalcTickLength()
+		{
+			return GetTickSettings().TickLength;
+		}
+
+		/// <summary>Rotates a point about a pivot (the name the polar axis calls it by).</summary>
+		internal static void RotatePointAroundAnotherPoint(Arction.RenderingDefinitions.PointFloat pivot, ref Arction.RenderingDefinitions.PointFloat point, double angle)
+		{
+			RotatePointFloat(pivot, ref point, angle);
+		}
+
+		/// <summary>Drops the references to other nodes that the axis keeps beyond its children.</summary>
+		internal virtual void RemoveExtraReferences()
+		{
+		}
+
+		/// <summary>A child of the axis changed: the change is reported up.</summary>
+		internal virtual void NotifyChildChanged(object sender, object item, uint flags, string name)
+		{
+			WEC(sender, item, flags, name);
+		}
+
+		/// <summary>Passes the owner view on to the axis's children; tells whether anything changed.</summary>
+		internal virtual bool CascadedEvents(Views.ViewBase view)
+		{
+			return YEC(view);
+		}
+
+		/// <summary>Takes a mouse event: keeps the mouse position and the press position.</summary>
+		internal virtual bool ProcessMouse(MouseEventArgs e, MouseEventType eventType, MouseContext context, bool bSetState, bool bOtherObjectHit, bool bForce)
+		{
+			if (e == null)
+			{
+				return false;
+			}
+			m_iLastMouseX = m_iMouseX;
+			m_iLastMouseY = m_iMouseY;
+			m_iMouseX = e.X;
+			m_iMouseY = e.Y;
+			if (eventType == MouseEventType.ButtonDown)
+			{
+				MouseDownX = e.X;
+				MouseDownY = e.Y;
+			}
+			return false;
+		}
+
+		/// <summary>Tick settings in the form the Smith axis gives them: visible, width, colour, length, grid inner
+		/// radius factor, labels kept inside, alignment.</summary>
+		internal class KL
+		{
+			public bool A;
+			public float C;
+			public int F;
+			public int H;
+			public float I;
+			public bool J;
+			public Alignment K;
+		}
+
+		/// <summary>Where the mouse is over the axis (Smith axis): nothing, scale nib, axis circle, axis line.</summary>
+		internal enum JL
+		{
+			A = 0,
+			C = 1,
+			F = 2,
+			I = 3,
+		}
+
+		/// <summary>What a drag of the axis does (Smith axis): nothing, scales, scales from the line.</summary>
+		internal enum IL
+		{
+			A = 0,
+			C = 1,
+			I = 2,
+		}
+		#endregion
+} //AxisRoundBase
 } //Arction.WinForms.Charting.Axes

@@ -178,5 +178,38 @@ namespace Arction.WinForms.Charting.Axes
         }
 
         #endregion
-    }
+    
+        #region Fields the Smith axis's drawing uses, written for this build from their uses
+        /// <summary>The Smith view the axis belongs to.</summary>
+        internal ViewSmithBase m_ViewSmith
+        {
+            get { return m_viewSmith; }
+        }
+
+        [NonSerialized]
+        internal bool m_bGridPropertyDirty = true;
+        [NonSerialized]
+        internal bool m_bAxisPropertyDirty = true;
+        [NonSerialized]
+        internal System.Collections.Generic.List<BatchTextDrawItem> m_gridLabelsHardKey_DrawData;
+        [NonSerialized]
+        internal System.Collections.Generic.List<BatchTextDrawItem> m_gridLabelsHardKey_DrawData2;
+        [NonSerialized]
+        internal System.Collections.Generic.List<object> m_gridLinesHardKey_DrawData;
+        [NonSerialized]
+        internal System.Collections.Generic.List<object> m_gridLinesHardKey_DrawData2;
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData m_edAxisLineGraphic;
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData m_edAxisArcGraphic;
+        [NonSerialized]
+        internal double m_ModelImpArchRadius;
+
+        /// <summary>The unit-circle point of a Smith point (normalized with the reference value).</summary>
+        internal Arction.RenderingDefinitions.PointFloat ToUnitCirclePoint(PointSmith point)
+        {
+            return ValueToUCValue(point);
+        }
+        #endregion
+}
 }

@@ -977,5 +977,31 @@ namespace Arction.WinForms.Charting.Axes
             if (m_AngularTickStyle == null) return 0;
             return m_AngularTickStyle.m_iLineLength;
         }
-    }
+    
+        #region Fields the Smith axis uses, written for this build from their uses
+        /// <summary>Where the mouse is over the axis (nothing, scale nib, circle, line).</summary>
+        [NonSerialized]
+        internal new AxisRoundBase.JL m_mouseOverState = AxisRoundBase.JL.A;
+
+        /// <summary>Where the mouse was over the axis before the event.</summary>
+        [NonSerialized]
+        internal AxisRoundBase.JL VWB = AxisRoundBase.JL.A;
+
+        /// <summary>What the current drag does.</summary>
+        [NonSerialized]
+        internal AxisRoundBase.IL UWB = AxisRoundBase.IL.A;
+
+        /// <summary>The range-changed event is raised (the change came from the user).</summary>
+        [NonSerialized]
+        internal bool FWB;
+
+        /// <summary>Draw data of the axis line, the ticks and the labels' background.</summary>
+        [NonSerialized]
+        internal DrawData AXB;
+        [NonSerialized]
+        internal DrawData BXB;
+        [NonSerialized]
+        internal DrawData DXB;
+        #endregion
+}
 }
