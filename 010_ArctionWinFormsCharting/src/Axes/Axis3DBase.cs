@@ -1887,5 +1887,141 @@ namespace Arction.WinForms.Charting.Axes
 			OuterClicked = 2,
 			InnerClicked = 3,
 		}
+
+		#region Conversions and ticks under the names the 3D view's files use
+		// Written for this build from their callers: files of several builds name the value <-> world coordinate
+		// mapping (ValueToWorldCoord / WorldCoordToValue, between -scale/2 and scale/2 along the axis) differently.
+
+		/// <summary>Value to world coordinate (the view's walls, models and annotations call it so).</summary>
+		internal float VauleToDisplayCoord3d(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal float transformCoordFromAxisToWorldPos(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal float GetLogicalToPhysicalCoordinate(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal float UHE(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal float GetDimensionValueLog(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal float MapValueY(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal float ValueToCoordinate(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal double ValueToCoordRelative(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		/// <summary>Value (graph coordinate) to world (physical) coordinate.</summary>
+		internal double ConvertGraphRangeCoordinateToPhysicalCoordinate(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		/// <summary>World (physical) coordinate to value (graph coordinate).</summary>
+		internal double ConvertPhysicalRangeCoordinateToGraphCoordinate(double worldCoord, double worldScale)
+		{
+			return WorldCoordToValue(worldCoord, worldScale);
+		}
+
+		/// <summary>Value to the scene coordinate in which the annotations are dragged.</summary>
+		internal float CoordToZeroTo1Range(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		/// <summary>Scene coordinate in which the annotations are dragged back to a value.</summary>
+		internal double ZeroTo1RangeToCoord(double worldCoord, double worldScale)
+		{
+			return WorldCoordToValue(worldCoord, worldScale);
+		}
+
+		/// <summary>A value in data space to the world coordinate (the bar series' name for it).</summary>
+		internal double UnscaleDistanceToWorldCoordinate(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		/// <summary>A value to the world coordinate, with the owning view's dimension along this axis.</summary>
+		internal float ValueTo3DWorldCoord(double value)
+		{
+			Views.View3D.View3D view = M as Views.View3D.View3D;
+			if (view == null || view.m_dimensions == null)
+			{
+				return float.NaN;
+			}
+			double scale = m_dimension == AxisDimension3D.X ? view.m_dimensions.m_fX : (m_dimension == AxisDimension3D.Y ? view.m_dimensions.m_fY : view.m_dimensions.m_fZ);
+			return ValueToWorldCoord(value, scale);
+		}
+
+		/// <summary>The axis keeps no scaling state beyond its range: nothing to reset.</summary>
+		internal void ResetScalingInversingRelatedValues()
+		{
+		}
+
+		/// <summary>The minimum on the axis's own scale (its logarithm on a logarithmic axis).</summary>
+		internal double m_dAxisMinValueInternal
+		{
+			get { return m_scaleType == ScaleType.Linear ? m_dMinimum : calculateAxisLogarithmicValue(m_dMinimum); }
+		}
+
+		/// <summary>The maximum on the axis's own scale (its logarithm on a logarithmic axis).</summary>
+		internal double m_dAxisMaxValueInternal
+		{
+			get { return m_scaleType == ScaleType.Linear ? m_dMaximum : calculateAxisLogarithmicValue(m_dMaximum); }
+		}
+
+		/// <summary>Values of the minor ticks, kept beside the major ones (m_tickValues).</summary>
+		[NonSerialized]
+		internal double[] m_minorTickValues;
+
+		/// <summary>Values of the custom ticks.</summary>
+		[NonSerialized]
+		internal double[] m_customTickValues;
+
+		/// <summary>The major tick values, under the names the walls read them by.</summary>
+		internal double[] m_majorTickValues
+		{
+			get { return m_tickValues; }
+			set { m_tickValues = value; }
+		}
+
+		internal double[] VerticesMajor
+		{
+			get { return m_tickValues; }
+		}
+
+		internal double[] VerticesMinor
+		{
+			get { return m_minorTickValues; }
+		}
+
+		/// <summary>The custom ticks, under the name the walls read them by.</summary>
+		internal List<CustomAxisTick> m_ticksCustom
+		{
+			get { return m_listCustomAxisTicks; }
+		}
+		#endregion
 	}
 }

@@ -617,7 +617,7 @@ namespace Arction.WinForms.Charting.Axes
 
             return labelFormatStr;
         }
-    
+
         #region Fields the polar axis's drawing uses, written for this build from their uses
         /// <summary>The chart whose renderer draws the axis.</summary>
         internal LightningChartUltimate m_PolarView
@@ -642,5 +642,5 @@ namespace Arction.WinForms.Charting.Axes
         [NonSerialized]
         internal List<BatchTextDrawItem> m_arrAmplitudeLabelDrawData = new List<BatchTextDrawItem>();
         #endregion
-}
+    }
 }

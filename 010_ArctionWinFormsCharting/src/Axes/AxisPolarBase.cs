@@ -1536,7 +1536,7 @@ namespace Arction.WinForms.Charting.Axes
 
 
 		#endregion
-	
+
 		#region Fields the polar axis uses, written for this build from their uses
 		/// <summary>Where the mouse is over the axis (this axis tells its parts apart more finely than the base).</summary>
 		[NonSerialized]
@@ -1586,5 +1586,5 @@ namespace Arction.WinForms.Charting.Axes
 			get { return MouseDownY; }
 		}
 		#endregion
-}
+	}
 }

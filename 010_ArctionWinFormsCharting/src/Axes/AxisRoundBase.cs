@@ -1545,7 +1545,7 @@ namespace Arction.WinForms.Charting.Axes
 			public bool KeepLabelsInside;
 			public Alignment TickAlignment;
 		}
-	
+
 		#region The axis kinds' hooks under the names of their builds
 		// Written for this build from the overrides in AxisPolarBase and AxisSmithBase (files of two builds name
 		// the same steps differently): the title position is DIC, which the polar axis gives as
@@ -1748,5 +1748,5 @@ namespace Arction.WinForms.Charting.Axes
 			I = 2,
 		}
 		#endregion
-} //AxisRoundBase
+	} //AxisRoundBase
 } //Arction.WinForms.Charting.Axes

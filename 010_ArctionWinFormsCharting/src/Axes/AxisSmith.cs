@@ -178,7 +178,7 @@ namespace Arction.WinForms.Charting.Axes
         }
 
         #endregion
-    
+
         #region Fields the Smith axis's drawing uses, written for this build from their uses
         /// <summary>The Smith view the axis belongs to.</summary>
         internal ViewSmithBase m_ViewSmith
@@ -211,5 +211,5 @@ namespace Arction.WinForms.Charting.Axes
             return ValueToUCValue(point);
         }
         #endregion
-}
+    }
 }

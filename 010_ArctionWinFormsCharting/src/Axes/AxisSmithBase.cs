@@ -977,7 +977,7 @@ namespace Arction.WinForms.Charting.Axes
             if (m_AngularTickStyle == null) return 0;
             return m_AngularTickStyle.m_iLineLength;
         }
-    
+
         #region Fields the Smith axis uses, written for this build from their uses
         /// <summary>Where the mouse is over the axis (nothing, scale nib, circle, line).</summary>
         [NonSerialized]
@@ -1003,5 +1003,5 @@ namespace Arction.WinForms.Charting.Axes
         [NonSerialized]
         internal DrawData DXB;
         #endregion
-}
+    }
 }

@@ -431,6 +431,79 @@ namespace Arction.WinForms.Charting.Series3D
 
 		#endregion
 
+		/// <summary>The axes the series is bound to, under the names the view and the series read them by.</summary>
+		internal Axis3DBase XAxis
+		{
+			get { return ZY; }
+		}
+
+		internal Axis3DBase YAxis
+		{
+			get { return AZ; }
+		}
+
+		internal Axis3DBase ZAxis
+		{
+			get { return BZ; }
+		}
+
+		internal Axis3DBase AssignedXAxis
+		{
+			get { return ZY; }
+		}
+
+		internal Axis3DBase AssignedYAxis
+		{
+			get { return AZ; }
+		}
+
+		internal Axis3DBase AssignedZAxis
+		{
+			get { return BZ; }
+		}
+
+		internal Axis3DBase m_axisX
+		{
+			get { return ZY; }
+		}
+
+		internal Axis3DBase m_axisY
+		{
+			get { return AZ; }
+		}
+
+		internal Axis3DBase m_axisZ
+		{
+			get { return BZ; }
+		}
+
+		internal Axis3DBase m_AxisBinding3DX
+		{
+			get { return ZY; }
+		}
+
+		internal Axis3DBase m_AxisBinding3DY
+		{
+			get { return AZ; }
+		}
+
+		internal Axis3DBase m_AxisBinding3DZ
+		{
+			get { return BZ; }
+		}
+
+		/// <summary>Binds the series to the axes its bindings select in the owning view.</summary>
+		internal void ConnectToDefaultAxes()
+		{
+			if (!(M is View3D))
+			{
+				return;
+			}
+			ZY = GetXAxis();
+			AZ = GetYAxis();
+			BZ = GetZAxis();
+		}
+
 		/// <summary>
 		/// Returns the x axis on which the series is bound to. This can change according to series properties.
 		/// </summary>

@@ -908,5 +908,34 @@ namespace Arction.WinForms.Charting.Series3D
 		}
 
 		#endregion
+
+		#region Fields the grid's geometry uses, written for this build from their uses
+		/// <summary>Draw data of the surface, and the renderer's cached copy of it.</summary>
+		[NonSerialized]
+		internal DrawData m_drawData;
+		[NonSerialized]
+		internal DrawData m_gpuDrawData;
+
+		/// <summary>The renderer's vertex and index buffers of the surface.</summary>
+		[NonSerialized]
+		internal object m_vertexBufferData;
+		[NonSerialized]
+		internal object m_indexBufferData;
+
+		[NonSerialized]
+		internal DrawDataType3D m_drawDataType;
+
+		/// <summary>Grid size the cached draw data was built for.</summary>
+		[NonSerialized]
+		internal int m_gpuDrawDataSizeX;
+		[NonSerialized]
+		internal int m_gpuDrawDataSizeZ;
+
+		[NonSerialized]
+		internal bool m_bDataChanged = true;
+
+		/// <summary>The light falls on the top side of the surface.</summary>
+		internal bool m_bLightTop = true;
+		#endregion
 	}
 }

@@ -2652,5 +2652,9 @@ namespace Arction.WinForms.Charting.Series3D
     /// </summary>
     [Description("Delegate for MouseTraceCellChanged event.")]
     public delegate void MouseTraceCellChangedHandler(SurfaceSeries3DBase sender, int newColumn, int newRow);
+
+    /// <summary>How the surface is drawn (surface, wireframe, ...); written for this build from the grid and mesh
+    /// series' uses.</summary>
+    internal SurfaceWireframeType3D m_wireframeType = SurfaceWireframeType3D.Surface;
   }
 }
