@@ -43,6 +43,12 @@ namespace Arction.WinForms.Charting
             get { return m_owner; }
         }
 
+        /// <summary>The parent node, under the name the classes taken from 004 read it by.</summary>
+        internal JE _owner
+        {
+            get { return m_owner; }
+        }
+
         /// <summary>Setting the parent under the name the polar axis calls on its parts.</summary>
         internal virtual bool CascadedEvents(JE parent)
         {

@@ -2889,6 +2889,18 @@ namespace Arction.RenderingDefinitions
 		[Description("Edge lines.")]
 		Edge = 1,
 		[Description("Edge lines drawn as a tube.")]
-		EdgeTube = 2
+		EdgeTube = 2,
+		// The states of the 3D view's zoom box that the WinForms chart keeps in the same type (written for it from
+		// its uses).
+		[Description("Zoom box hidden.")]
+		Invisible = 3,
+		[Description("Zoom box over the zoom zone.")]
+		ZoomInZone = 4,
+		[Description("Zoom box in the XY plane.")]
+		ZoomXY = 5,
+		[Description("Cross around the zoom area.")]
+		CrossAroundArea = 6,
+		[Description("Zoom done.")]
+		ZoomDone = 7
 	}
 }

@@ -22,7 +22,7 @@ namespace Arction.WinForms.Charting.Series3D
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Base class for all series.")]
-	public abstract partial class SeriesBase3D : HighlightingItemBase, XE
+	public abstract partial class SeriesBase3D : HighlightingItemBase, XE, IHighlightOnLegendItemMouseHover
 	{
 		#region fields
 
@@ -430,6 +430,24 @@ namespace Arction.WinForms.Charting.Series3D
 		}
 
 		#endregion
+
+		/// <summary>The series is highlighted while the mouse is over its legend box entry.</summary>
+		[NonSerialized]
+		internal bool m_bHighlightOnMouseOver;
+
+		/// <summary>The mouse is over the series' legend box entry.</summary>
+		[NonSerialized]
+		internal bool m_bIsMouseOver;
+
+		void IHighlightOnLegendItemMouseHover.SetHighlightOnMouseOver(bool highlight)
+		{
+			m_bHighlightOnMouseOver = highlight;
+		}
+
+		void IHighlightOnLegendItemMouseHover.IsIHighlightOnLegendOver(bool over)
+		{
+			m_bIsMouseOver = over;
+		}
 
 		/// <summary>The axes the series is bound to, under the names the view and the series read them by.</summary>
 		internal Axis3DBase XAxis

@@ -1853,6 +1853,60 @@ namespace Arction.WinForms.Charting.Views.View3D
 			return zoomPanOptions.m_ppZoomPadding;
 		}
 
+		#region Layout and the steps the 3D views override, written for this build from their uses
+		/// <summary>The view's area and its plot area (inside the margins and the zoom padding), in pixels.</summary>
+		[NonSerialized]
+		internal RectangleF m_rectfView;
+		[NonSerialized]
+		internal RectangleF m_rectfPlot;
+
+		/// <summary>The item the mouse was over at the last mouse event.</summary>
+		[NonSerialized]
+		internal object m_tMouseOverItem;
+
+		/// <summary>The world-space ray under a screen point (the name the 3D axes call it by).</summary>
+		internal Ray VVD(Vector2 point)
+		{
+			return DoCastRayFromScreenPoint(point);
+		}
+
+		/// <summary>The points that the view fits into sight: the eight corners of the dimension box.</summary>
+		internal virtual List<Vector3> PGC()
+		{
+			List<Vector3> corners = new List<Vector3>(8);
+			if (m_dimensions == null)
+			{
+				return corners;
+			}
+			float x = m_dimensions.m_fX / 2f;
+			float y = m_dimensions.m_fY / 2f;
+			float z = m_dimensions.m_fZ / 2f;
+			for (int i = 0; i < 8; i++)
+			{
+				corners.Add(new Vector3((i & 1) == 0 ? -x : x, (i & 2) == 0 ? -y : y, (i & 4) == 0 ? -z : z));
+			}
+			return corners;
+		}
+
+		/// <summary>The view's 3D series (none in the base).</summary>
+		internal virtual List<SeriesBase3D> GetSeriesList()
+		{
+			return new List<SeriesBase3D>();
+		}
+
+		/// <summary>The control was resized.</summary>
+		internal virtual void WFC(int width, int height)
+		{
+			SetControlSize(width, height);
+		}
+
+		/// <summary>Passes a mouse event to an item; true when the item took it. The base passes nothing.</summary>
+		internal virtual bool OGC(MouseEventArgs eventArguments, MouseEventType eventType, MouseItemBase item, A.MB mode)
+		{
+			return false;
+		}
+		#endregion
+
 		internal abstract ZoomPanOptions3DBase GetZoomPanOptions();
 	}
 }

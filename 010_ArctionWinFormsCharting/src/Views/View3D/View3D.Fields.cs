@@ -57,5 +57,142 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal PointDouble3D PAB;
         internal PointDouble3D WAB;
         internal PointDouble3D XAB;
+        #region Mouse geometry, written for this build from its uses
+        /// <summary>The mouse ray at the press, and where it hits the plane of the zoom or pan operation.</summary>
+        internal Ray MAB;
+        internal Vector3 NAB;
+
+        /// <summary>Corners of the zoom box and where the zoom started, in world coordinates.</summary>
+        internal Vector3 m_zoomRectMin;
+        internal Vector3 m_zoomRectMax;
+        internal Vector3 m_vec3MenuPosition;
+
+        /// <summary>The mouse at the press and now, in world coordinates; the zoom box in axis values.</summary>
+        internal Vector3 m_pos3DMouseDown;
+        internal Vector3 m_pos3DCurrent;
+        internal PointDouble3D m_pos3DMouseUp;
+        internal PointDouble3D m_pos3DMouseDownAbsolute;
+
+        /// <summary>Start of a move of an item: the ray, its hit point and the axis values there.</summary>
+        internal Ray m_moveStartRay;
+        internal Vector3 m_moveStartIntersection;
+        internal PointDouble3D m_moveStartAxisValue;
+
+        /// <summary>The mouse ray in world space (the last mouse event's).</summary>
+        internal Ray m_pos3D;
+        internal Ray m_rayMouseWorldSpace;
+        internal Ray m_rayMousePosition;
+
+        /// <summary>The mouse position in the viewport's normalized device coordinates.</summary>
+        internal Vector2 m_pClientToViewportNDC;
+
+        /// <summary>Style of the zoom box drawn now.</summary>
+        internal ZoomBoxStyle JAB = ZoomBoxStyle.Invisible;
+
+        /// <summary>Draw data of the zoom box.</summary>
+        internal DrawData m_drawDataZoomBox;
+        internal DrawData m_drawDataZoomBoxDistortion;
+
+        /// <summary>The camera's target before a mouse drag began (null when no drag is on).</summary>
+        internal Vector3? m_cameraLookAtVectorBeforeMouseDrag;
+
+        /// <summary>Depth buffers of the view's own rendering (disposed with the view's draw data).</summary>
+        internal IDisposable m_depthBuffer;
+        internal IDisposable m_depthBuffer2;
+
+        /// <summary>The items the mouse ray hits, nearest first.</summary>
+        internal List<HitData> m_mouseIntersections = new List<HitData>();
+
+        /// <summary>The item that has the mouse focus, the selected item and the item under a mouse operation.</summary>
+        internal MouseItemHandle mouseItemThatHasFocus = new MouseItemHandle();
+        internal MouseItemHandle m_chartSelection = new MouseItemHandle();
+        internal MouseItemHandle m_mouseItemHandle = new MouseItemHandle();
+
+        /// <summary>The world-space ray under a screen point (pixels relative to the render surface).</summary>
+        internal Ray GetWorldSpaceViewRay(Vector2 point)
+        {
+            return DoCastRayFromScreenPoint(point);
+        }
+
+        internal Ray m_convertScreenPointToPerspectiveViewRay(Vector2 point)
+        {
+            return DoCastRayFromScreenPoint(point);
+        }
+
+        internal Ray ProjectScreenToWorldRayUnscaled(Vector2 point)
+        {
+            return DoCastRayFromScreenPoint(point);
+        }
+
+        /// <summary>A client point in the viewport's normalized device coordinates (-1..1, y up).</summary>
+        internal Vector2 ClientToViewportNDC(Vector2 point)
+        {
+            RectangleF view = m_rectfView;
+            if (view.Width <= 0 || view.Height <= 0)
+            {
+                return Vector2.Zero;
+            }
+            return new Vector2(2f * (point.X - view.Left) / view.Width - 1f, 1f - 2f * (point.Y - view.Top) / view.Height);
+        }
+
+        /// <summary>Where the ray hits the plane x = 0 (the YZ plane through the box's centre).</summary>
+        internal bool GetIntersectionWithXPlane(ref Ray ray, out Vector3 intersection)
+        {
+            Plane plane = new Plane(Vector3.UnitX, 0f);
+            return ray.Intersects(ref plane, out intersection);
+        }
+
+        /// <summary>Where the ray hits the plane y = 0 (the XZ plane through the box's centre).</summary>
+        internal bool GetIntersectionWithYPlane(ref Ray ray, out Vector3 intersection)
+        {
+            Plane plane = new Plane(Vector3.UnitY, 0f);
+            return ray.Intersects(ref plane, out intersection);
+        }
+
+        /// <summary>Where the ray hits the plane z = 0 (the XY plane through the box's centre).</summary>
+        internal bool GetIntersectionWithZPlane(ref Ray ray, out Vector3 intersection)
+        {
+            Plane plane = new Plane(Vector3.UnitZ, 0f);
+            return ray.Intersects(ref plane, out intersection);
+        }
+
+        /// <summary>Where the ray hits the box's front face (z = -depth/2).</summary>
+        internal bool IntersectsFrontPlane(ref Ray ray, out Vector3 intersection)
+        {
+            Plane plane = new Plane(new Vector3(0f, 0f, -m_dimensions.m_fZ / 2f), Vector3.UnitZ);
+            return ray.Intersects(ref plane, out intersection);
+        }
+
+        /// <summary>Where the ray hits the box's bottom face (y = -height/2).</summary>
+        internal bool IntersectsBottomPlane(ref Ray ray, out Vector3 intersection)
+        {
+            Plane plane = new Plane(new Vector3(0f, -m_dimensions.m_fY / 2f, 0f), Vector3.UnitY);
+            return ray.Intersects(ref plane, out intersection);
+        }
+
+        /// <summary>Where the ray hits the box's left face (x = -width/2).</summary>
+        internal bool IntersectsSidePlane(ref Ray ray, out Vector3 intersection)
+        {
+            Plane plane = new Plane(new Vector3(-m_dimensions.m_fX / 2f, 0f, 0f), Vector3.UnitX);
+            return ray.Intersects(ref plane, out intersection);
+        }
+
+        /// <summary>Zooms the axis range about its centre by the factor (above 1 widens it).</summary>
+        internal void m_zoomAxis(Axis3DBase axis, double factor)
+        {
+            if (axis == null || factor <= 0)
+            {
+                return;
+            }
+            double center = (axis.m_dMinimum + axis.m_dMaximum) / 2.0;
+            double half = (axis.m_dMaximum - axis.m_dMinimum) / 2.0 * factor;
+            axis.SetRange(center - half, center + half);
+        }
+        #endregion
+        /// <summary>The view's 3D series (the zoom options fit them).</summary>
+        internal override List<Series3D.SeriesBase3D> GetSeriesList()
+        {
+            return GetAll3DSeries();
+        }
     }
 }

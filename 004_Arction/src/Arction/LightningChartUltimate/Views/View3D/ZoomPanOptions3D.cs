@@ -16,7 +16,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Description("Zoom, pan and rotation options for View3D")]
     [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [Serializable]
-    public class ZoomPanOptions3D : ChartNode
+    public class ZoomPanOptions3D : ZoomPanOptions3DBase
     {
         /// <summary>
         /// Excluded from serialization, so it is null after deserialization until an owner is set
@@ -28,19 +28,10 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal bool m_bAutoFit = false;
         internal MouseButtonAction3D m_mouseButtonActionLeft = MouseButtonAction3D.Rotate;
         internal MouseButtonAction3D m_mouseButtonActionRight = MouseButtonAction3D.Pan;
-        internal double m_dPanSensitivity = 1.0;
-        internal double m_dRotationSensitivity = 1.0;
-        /// <summary>
-        /// Factor applied per zoom step. The setter keeps it at 0.001 or above.
-        /// </summary>
-        internal double m_dZoomFactor = 1.1;
         internal bool m_bAllowZoom = true;
 
         internal AxisMouseWheelAction m_mouseWheelAction = AxisMouseWheelAction.Pan;
         internal float m_fWheelAreaThickness = 2.0f;
-
-        internal bool m_bMultiTouchZoomEnabled = true;
-        internal bool m_bMultiTouchPanEnabled = true;
 
         /// <summary>
         /// Leaves the owner and m_view unset. GetAutoFitRange then returns false with an inverted
