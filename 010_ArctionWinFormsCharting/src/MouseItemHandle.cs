@@ -12,7 +12,7 @@ namespace Arction.WinForms.Charting
     {
         /// <summary>The item (null when there is none).</summary>
         [NonSerialized]
-        internal MouseItemBase Item;
+        internal object Item;
 
         public MouseItemHandle()
         {
@@ -23,7 +23,7 @@ namespace Arction.WinForms.Charting
         {
         }
 
-        public MouseItemHandle(IChartNode owner, MouseItemBase item)
+        public MouseItemHandle(IChartNode owner, object item)
             : base(owner)
         {
             Item = item;

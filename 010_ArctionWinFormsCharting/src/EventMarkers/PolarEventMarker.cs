@@ -344,5 +344,8 @@ namespace Arction.WinForms.Charting.EventMarkers
             }
             return false;
         }
+        /// <summary>The polar axis the marker is placed against (written for this build from its uses).</summary>
+        [NonSerialized]
+        internal AxisPolar FP;
     }
 }

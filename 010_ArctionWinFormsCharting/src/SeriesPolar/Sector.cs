@@ -1017,5 +1017,8 @@ namespace Arction.WinForms.Charting.SeriesPolar
 			return true;
 		}
 		#endregion
+		/// <summary>The polar axis the sector is drawn against (written for this build from its uses).</summary>
+		[NonSerialized]
+		internal AxisPolar FP;
 	}
 }

@@ -26,6 +26,13 @@ namespace Arction.WinForms.Charting.SeriesPolar
         /// the rest is spare capacity left by AddPoints.
         /// </summary>
         internal PolarSeriesPoint[] m_aPoints = new PolarSeriesPoint[0];
+        /// <summary>Number of valid points in m_aPoints (written for this build from its uses).</summary>
+        internal int NZ;
+
+        /// <summary>The polar axis the series is drawn against (written for this build from its uses).</summary>
+        [NonSerialized]
+        internal AxisPolar FP;
+
         private CenterClipping m_CenterClipping = CenterClipping.Center;
 
         protected SeriesBasePolar()

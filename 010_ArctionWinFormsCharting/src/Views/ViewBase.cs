@@ -250,6 +250,10 @@ namespace Arction.WinForms.Charting.Views
             CalcMarginEffects();
         }
 
+        /// <summary>The item that has the mouse focus in the view (written for this build from its uses).</summary>
+        [NonSerialized]
+        internal MouseItemHandle FS = new MouseItemHandle();
+
         /// <summary>
         /// The steps of the view's frame and mouse cycle that the views override (written for this build from the
         /// overrides): QEC frees the rendering data, RFC the axes' perishable data, SFC the series' (all of it with

@@ -1708,5 +1708,137 @@ namespace Arction.WinForms.Charting.Views.View3D
         }
 
         #endregion
+        #region The camera's state under the names the renderer and the views read it by
+        // Written for this build from their uses: files of several builds read the camera's location, view,
+        // projection and combined view-projection matrices under other names.
+
+        /// <summary>Location of the camera in world coordinates.</summary>
+        internal Vector3 VW
+        {
+            get { return m_vCameraLocation; }
+        }
+
+        internal Vector3 EyePosition
+        {
+            get { return m_vCameraLocation; }
+        }
+
+        internal Vector3 Location
+        {
+            get { return m_vCameraLocation; }
+        }
+
+        internal Vector3 Position
+        {
+            get { return m_vCameraLocation; }
+        }
+
+        internal Vector3 m_vLocation
+        {
+            get { return m_vCameraLocation; }
+        }
+
+        internal Vector3 m_posEye
+        {
+            get { return m_vCameraLocation; }
+        }
+
+        internal Vector3 m_v3Position
+        {
+            get { return m_vCameraLocation; }
+        }
+
+        /// <summary>View matrix.</summary>
+        internal Matrix TW
+        {
+            get { return m_ViewMatrix; }
+        }
+
+        internal Matrix m_matViewModelTruck
+        {
+            get { return m_ViewMatrix; }
+        }
+
+        /// <summary>Projection matrix.</summary>
+        internal Matrix XW
+        {
+            get { return m_ProjectionMatrix; }
+        }
+
+        internal Matrix m_matProjection
+        {
+            get { return m_ProjectionMatrix; }
+        }
+
+        /// <summary>Projection matrix of the curve and area nodes.</summary>
+        internal Matrix YW
+        {
+            get { return m_NodeProjectionMatrix; }
+        }
+
+        /// <summary>View × projection of the curve and area nodes.</summary>
+        internal Matrix ZW
+        {
+            get { return m_NodeViewProjection; }
+        }
+
+        /// <summary>View × projection (a caller may put another matrix in its place while it draws, and put it back).</summary>
+        internal Matrix JX
+        {
+            get { return m_ProjectionLE; }
+            set { m_ProjectionLE = value; }
+        }
+
+        internal Matrix WorldViewProjectionMatrix
+        {
+            get { return m_ProjectionLE; }
+        }
+
+        internal Matrix ViewProjection
+        {
+            get { return m_ProjectionLE; }
+        }
+
+        internal Matrix m_viewProjectionMatrix
+        {
+            get { return m_ProjectionLE; }
+        }
+
+        /// <summary>View × projection transposed, as the shaders take it.</summary>
+        internal Matrix TransposeProjectionViewMatrix
+        {
+            get { return Matrix.Transpose(m_ProjectionLE); }
+        }
+
+        /// <summary>The camera's up direction (from the view matrix).</summary>
+        internal Vector3 Up
+        {
+            get { return new Vector3(m_ViewMatrix.M12, m_ViewMatrix.M22, m_ViewMatrix.M32); }
+        }
+
+        /// <summary>The direction the camera looks in (from the view matrix).</summary>
+        internal Vector3 DirectionVector
+        {
+            get { return new Vector3(m_ViewMatrix.M13, m_ViewMatrix.M23, m_ViewMatrix.M33); }
+        }
+
+        /// <summary>From the camera towards the point it looks at (unit length).</summary>
+        internal Vector3 m_cameraToViewPointVector
+        {
+            get { return DirectionVector; }
+        }
+
+        /// <summary>Places the camera at the location, looking at the target.</summary>
+        internal void SetCameraViewState(Vector3 location, Vector3 target, Vector3 up)
+        {
+            PositionCamera(location, target, up);
+        }
+
+        /// <summary>Projects a world point to the screen (viewport of the given size and offset, in pixels).</summary>
+        internal Vector3 ProjectToScreenCoord3(Vector3 point, float width, float height, float left, float top)
+        {
+            return Vector3.Project(point, left, top, width, height, 0f, 1f, m_ProjectionLE);
+        }
+        #endregion
     }
 }
