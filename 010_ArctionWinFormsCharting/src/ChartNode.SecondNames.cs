@@ -55,6 +55,40 @@ namespace Arction.WinForms.Charting
             return YEC(parent);
         }
 
+        /// <summary>
+        /// Setting the parent under the names the files of other builds call and override (their parameter types
+        /// differ from build to build; here all take the owner node).
+        /// </summary>
+        internal virtual bool SetOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool AttachToOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool AttachTo(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetChartLogicalOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetParentShell(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SynchronizeProperties(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
         /// <summary>Disposing the node, under the name its owners call.</summary>
         internal void TB()
         {

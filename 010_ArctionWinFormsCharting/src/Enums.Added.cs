@@ -1237,6 +1237,16 @@ namespace Arction.WinForms.Charting
         Both,
     }
 
+    public enum WallGridStripXY
+    {
+        Both,
+    }
+
+    public enum WallGridStripXZ
+    {
+        Both,
+    }
+
     public enum WallGridStrips
     {
         True,

@@ -158,5 +158,10 @@ namespace Arction.WinForms.Charting
             }
         }
         #endregion
+        /// <summary>The point as a vector (written for this build from its uses).</summary>
+        internal SharpDX.Vector3 GetPointAsVector3()
+        {
+            return new SharpDX.Vector3(m_fX, m_fY, m_fZ);
+        }
     }
 }

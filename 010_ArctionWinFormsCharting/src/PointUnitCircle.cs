@@ -122,6 +122,12 @@ namespace Arction.WinForms.Charting
         }
         #endregion
 
+        /// <summary>The point as a float point (the name the round views call it by).</summary>
+        internal Arction.RenderingDefinitions.PointFloat AED()
+        {
+            return ToPointFloat();
+        }
+
         #region internal PointFloat ToPointFloat()
         internal Arction.RenderingDefinitions.PointFloat ToPointFloat()
         {

@@ -1996,9 +1996,11 @@ namespace Arction.WinForms.Charting.Axes
 		[NonSerialized]
 		internal double[] m_minorTickValues;
 
-		/// <summary>Values of the custom ticks.</summary>
-		[NonSerialized]
-		internal double[] m_customTickValues;
+		/// <summary>The custom ticks, under the name the walls search them by.</summary>
+		internal List<CustomAxisTick> m_customTickValues
+		{
+			get { return m_listCustomAxisTicks; }
+		}
 
 		/// <summary>The major tick values, under the names the walls read them by.</summary>
 		internal double[] m_majorTickValues

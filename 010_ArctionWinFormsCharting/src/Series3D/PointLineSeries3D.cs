@@ -1313,7 +1313,7 @@ namespace Arction.WinForms.Charting.Series3D
         /// Any null sub-object is recreated with defaults; otherwise it is reparented to this
         /// series. The result is true if any of the calls returned true.
         /// </summary>
-        internal override bool SetParentShell(AChartObject aChartObject)
+        internal override bool SetParentShell(IChartNode aChartObject)
         {
             bool bRet = base.SetParentShell(aChartObject);
 

@@ -1642,7 +1642,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             base.OnPropertyChanged(this, changedObject, propertyID, changedPropertyName);
         }
 
-        internal override bool AttachToOwner(IChartNodeOwner owner)
+        internal override bool AttachToOwner(IChartNode owner)
         {
             bool bChange = base.AttachToOwner(owner);
             

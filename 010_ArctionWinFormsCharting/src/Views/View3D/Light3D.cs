@@ -385,7 +385,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             }
         }
 
-        internal override bool AttachTo(ChartNodeParent parent)
+        internal override bool AttachTo(IChartNode parent)
         {
             // Re-attaching the light also re-parents its target and location; the result is true
             // if any of the three changed.

@@ -17,6 +17,11 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         internal PointShape3D m_shape;
         internal SizeFloatXYZ m_size;
+
+        /// <summary>The names under which the size reports a change of its width, height and depth.</summary>
+        const string CN_SIZE_WIDTH = "Width";
+        const string CN_SIZE_HEIGHT = "Height";
+        const string CN_SIZE_DEPTH = "Depth";
         internal PointFloatXYZ m_rotation;
         internal PointShapeStyle m_shape2D;
         internal int m_iDetailLevel = 30;
@@ -177,7 +182,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             base.NotifyChanged(this, source, type, propertyName);
         }
 
-        internal override bool SynchronizeProperties(PropertySynchronizer synchronizer)
+        internal override bool SynchronizeProperties(IChartNode synchronizer)
         {
             // The result ORs together whether this node or any of its child nodes reported a
             // change.

@@ -883,7 +883,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         #region ILogicalOwner Members
 
-        internal override bool SetChartLogicalOwner( ILogicalOwner owner )
+        internal override bool SetChartLogicalOwner( IChartNode owner )
         {
             var b = base.SetChartLogicalOwner( owner );
             // A change of owner also forces a redraw.

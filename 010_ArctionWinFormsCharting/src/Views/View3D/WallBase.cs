@@ -78,6 +78,71 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal bool m_bAutoHide = true;
         internal float m_fThickness = 2;
         internal Material3D m_material;
+        /// <summary>The grid geometry must be built again (written for this build from its uses).</summary>
+        [NonSerialized]
+        internal bool IsPendingGridGeometryUpdate = true;
+
+        /// <summary>The grid geometry must be built again, under the name the YZ wall uses.</summary>
+        internal bool m_bDirty
+        {
+            get { return IsPendingGridGeometryUpdate; }
+            set { IsPendingGridGeometryUpdate = value; }
+        }
+
+        /// <summary>Whether the wall draws the grid strips of the dimension (written for this build from its uses).</summary>
+        [NonSerialized]
+        internal bool m_gridStripsDim1;
+        [NonSerialized]
+        internal bool m_gridStripsDim2;
+
+        internal bool m_gridStripBufferDim1
+        {
+            get { return m_gridStripsDim1; }
+            set { m_gridStripsDim1 = value; }
+        }
+
+        internal bool m_gridStripBufferDim2
+        {
+            get { return m_gridStripsDim2; }
+            set { m_gridStripsDim2 = value; }
+        }
+
+        /// <summary>
+        /// The wall's grid lines from its axes' ticks: the tick indices and the line end points of the major and
+        /// minor vertical and horizontal lines (written for this build from the overrides; the base wall has none).
+        /// </summary>
+        internal virtual void CalculateGridGeometry(out int[] verticesMajorTickIndices, out int[] verticesMinorTickIndices, out Vector3[] verticesMajorVerticals, out Vector3[] verticesMajorHorizontals, out Vector3[] verticesMinorVerticals, out Vector3[] verticesMinorHorizontals)
+        {
+            verticesMajorTickIndices = null;
+            verticesMinorTickIndices = null;
+            verticesMajorVerticals = null;
+            verticesMajorHorizontals = null;
+            verticesMinorVerticals = null;
+            verticesMinorHorizontals = null;
+        }
+
+        /// <summary>The wall's major (grid 1) and minor (grid 2) grid lines, vertical and horizontal.</summary>
+        internal virtual void CalculateWallGrids(out Vector3[] lineVerticalBufferGrid1, out Vector3[] lineVerticalBufferGrid2, out Vector3[] lineHorizontalBufferGrid1, out Vector3[] lineHorizontalBufferGrid2)
+        {
+            int[] majorIndices;
+            int[] minorIndices;
+            CalculateGridGeometry(out majorIndices, out minorIndices, out lineVerticalBufferGrid1, out lineHorizontalBufferGrid1, out lineVerticalBufferGrid2, out lineHorizontalBufferGrid2);
+        }
+
+        /// <summary>
+        /// Whether the wall draws grid strips between the ticks of the axis along the dimension: the strips setting
+        /// takes both dimensions or the one of this axis, and the axis has at least two ticks.
+        /// </summary>
+        internal bool CreateGridStrips(Axis3DBase axis, int tickCount, WallGridStrip dimension)
+        {
+            if (axis == null || tickCount < 2)
+            {
+                return false;
+            }
+            WallGridStrips own = dimension == WallGridStrip.Dim1 ? WallGridStrips.XAxis : WallGridStrips.YAxis;
+            return m_wallGridStrips == WallGridStrips.True || m_wallGridStrips == own;
+        }
+
         internal WallGridStrips m_wallGridStrips = WallGridStrips.True;
         internal global::System.Drawing.Color m_colorWallGridDim1 = DefaultColors.WallGridStrip1;
         internal global::System.Drawing.Color m_colorWallGridDim2 = DefaultColors.WallGridStrip2;

@@ -59,12 +59,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         [DefaultValue(typeof(WallGridStripXY), "Both")]
         public WallGridStripXY GridStrips
         {
-            // The strip setting lives in the shared base field as WallGridStrip. Casting both ways
+            // The strip setting lives in the shared base field as WallGridStrips. Casting both ways
             // relies on the two enums using matching underlying values.
             get { return (WallGridStripXY)m_wallGridStrips; }
             set
             {
-                m_wallGridStrips = (WallGridStrip)value;
+                m_wallGridStrips = (WallGridStrips)value;
                 IsPendingGridGeometryUpdate = true;
                 InvokeValueChangedIfNotInitializing(this, this, 0, "");
             }

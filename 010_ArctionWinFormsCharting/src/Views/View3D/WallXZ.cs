@@ -59,12 +59,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         [DefaultValue(typeof(WallGridStripXZ), "Both")]
         public WallGridStripXZ GridStrips
         {
-            // The strip setting lives in the shared base field as WallGridStrip. Casting both ways
+            // The strip setting lives in the shared base field as WallGridStrips. Casting both ways
             // relies on WallGridStripXZ using matching underlying values.
             get { return (WallGridStripXZ)m_wallGridStrips; }
             set
             {
-                m_wallGridStrips = (WallGridStrip)value;
+                m_wallGridStrips = (WallGridStrips)value;
                 IsPendingGridGeometryUpdate = true;
                 InvokeValueChangedIfNotInitializing(this, this, 0, "");
             }

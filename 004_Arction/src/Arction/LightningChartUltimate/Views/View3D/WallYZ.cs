@@ -329,7 +329,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             }
             set
             {
-                m_wallGridStrips = (WallGridStrip)value;
+                m_wallGridStrips = (WallGridStrips)value;
                 m_bDirty = true;
 
                 ChildPropertyChanged(this, this, 0, "");
