@@ -42,6 +42,64 @@ namespace Arction.WinForms.Charting
             get { return m_chart; }
         }
 
+        /// <summary>The parent node, under the name the view's children read it by.</summary>
+        internal JE M
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>The parent node, under the name the classes taken from 004 read it by.</summary>
+        internal JE _owner
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>Setting the parent under the name the polar axis calls on its parts.</summary>
+        internal virtual bool CascadedEvents(JE parent)
+        {
+            return YEC(parent);
+        }
+
+        /// <summary>
+        /// Setting the parent under the names the files of other builds call and override (their parameter types
+        /// differ from build to build; here all take the owner node).
+        /// </summary>
+        internal virtual bool SetOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool AttachToOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool AttachTo(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetChartLogicalOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetParentShell(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SynchronizeProperties(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        /// <summary>Disposing the node, under the name its owners call.</summary>
+        internal void TB()
+        {
+            Dispose();
+        }
+
         /// <summary>
         /// Setting the parent under the name the nodes override (they call it here, then take what they need from
         /// the new parent); the node tree's JE.YEC goes through it.
@@ -117,7 +175,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void OnPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void OnPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -137,7 +195,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void NotifyChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void NotifyChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -247,7 +305,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void NotifyChange(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void NotifyChange(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
