@@ -9,7 +9,7 @@ namespace Arction.WinForms.Charting
     /// m_chart and ReportChange by these names, with the flags as a number or as an enum value, and some leave out
     /// the flags and the name.
     /// </summary>
-    public partial class ChartNode
+    public partial class ChartNode : IChartNodeInternal, ChartInternals.IOwnerNode, BinaryStorage
     {
         /// <summary>The chart this node belongs to, under the other names the nodes read it by.</summary>
         internal LightningChartUltimate ParentChart
@@ -274,6 +274,40 @@ namespace Arction.WinForms.Charting
         internal void OnParamsChanged(object sender, object item, Enum flags, string name = "")
         {
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        /// <summary>
+        /// Setting the owner under the names other builds' nodes override (they call it here, then pass themselves
+        /// on to their own sub-nodes); each tells whether anything changed.
+        /// </summary>
+        internal virtual bool SetOwnerRecursive(ChartNode owner)
+        {
+            return YEC(owner);
+        }
+
+        internal virtual bool UpdateOwners(ChartInternals.IOwnerNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool InternalObjectHasData(BinaryStorage owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool OnReferencedNodePropertyChanged(IChartNodeInternal owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal void NotifyOwner(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void InternalSetModified(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
         }
     }
 }
