@@ -89,7 +89,7 @@ namespace A
 			Vector2 tV = direction;
 			if (angle != 0)
 			{
-				Matrix tM = Matrix.RotationZ((float)((angle * System.Math.PI) / 180.0));
+				SharpDX.Matrix tM = SharpDX.Matrix.RotationZ((float)((angle * System.Math.PI) / 180.0));
 				tV = Vector2.TransformCoordinate(direction, tM);
 			}
 			Vector2 pV = new Vector2(rect.Width, rect.Height);

@@ -58,6 +58,10 @@ namespace Arction.WinForms.Charting.Titles
 		{
 		}
 
+		internal BorderedFilledTitle(IChartNode owner, global::A.DB defaults) : base(owner, defaults)
+		{
+		}
+
 
 		/// <summary>Destroys the object.</summary>
 		/// <param name="disposing">Denotes as to whether this function was called from

@@ -47,6 +47,19 @@ namespace Arction.WinForms.Charting.Titles
 			;
 		}
 
+		/// <summary>A title of the given kind, with the kind's default font (the constructors this build's titles call).</summary>
+		internal TitleBase(IChartNode owner, ChartNodeType titleType)
+			: base(owner)
+		{
+			m_font = ChartToolkit.CreateFontFromChartFontSettings(titleType);
+		}
+
+		internal TitleBase(IChartNode owner, global::A.DB defaults)
+			: base(owner)
+		{
+			m_font = global::A.EB.C(defaults);
+		}
+
 		#region Construction
 
 		/// <summary>
