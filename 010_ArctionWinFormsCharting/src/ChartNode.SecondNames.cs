@@ -9,7 +9,7 @@ namespace Arction.WinForms.Charting
     /// m_chart and ReportChange by these names, with the flags as a number or as an enum value, and some leave out
     /// the flags and the name.
     /// </summary>
-    public partial class ChartNode : IChartNodeInternal, ChartInternals.IOwnerNode, BinaryStorage
+    public partial class ChartNode : IChartNodeInternal, ChartInternals.IOwnerNode, BinaryStorage, IExType1
     {
         /// <summary>The chart this node belongs to, under the other names the nodes read it by.</summary>
         internal LightningChartUltimate ParentChart
@@ -86,7 +86,11 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void WEC(object sender, object item, uint flags = 0u, string name = "")
+        /// <summary>
+        /// The report under the name the tile layers, maps and map backgrounds override (they react, then call it
+        /// here); the node tree's JE.WEC goes through it so the overrides take part.
+        /// </summary>
+        internal virtual void WEC(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -226,7 +230,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void notifyEvent(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void notifyEvent(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -280,6 +284,18 @@ namespace Arction.WinForms.Charting
         /// Setting the owner under the names other builds' nodes override (they call it here, then pass themselves
         /// on to their own sub-nodes); each tells whether anything changed.
         /// </summary>
+        /// <summary>The owner node, under the name the maps read it by.</summary>
+        internal JE M
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>CheckParentSharing under the name the map tiles call it by.</summary>
+        internal static bool IJC(JE child, JE newParent)
+        {
+            return CheckParentSharing(child, newParent);
+        }
+
         internal virtual bool SetOwnerRecursive(ChartNode owner)
         {
             return YEC(owner);
@@ -291,6 +307,11 @@ namespace Arction.WinForms.Charting
         }
 
         internal virtual bool InternalObjectHasData(BinaryStorage owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool InternalProcededChanges(IExType1 owner)
         {
             return YEC(owner as JE);
         }

@@ -91,7 +91,7 @@ namespace Arction.WinForms.Charting
 
         void JE.WEC(object object_new_Or_changed, object chartNodeElement, uint dimension_uiOrChildIndex, string tag)
 		{
-			ReportChange(object_new_Or_changed, chartNodeElement, dimension_uiOrChildIndex, tag);
+			WEC(object_new_Or_changed, chartNodeElement, dimension_uiOrChildIndex, tag);
 		}
 
 		/// <summary>Reports a change to the owner node</summary>

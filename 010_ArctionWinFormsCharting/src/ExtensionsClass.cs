@@ -20,7 +20,7 @@ namespace Arction.WinForms.Charting{
     /// Extension helpers that convert between chart-side and renderer-side types, blend colours, do
     /// rectangle and vector geometry, and dispose collections of resources.
     /// </summary>
-    public static class ExtensionsClass
+    public static partial class ExtensionsClass
     {
         /// <summary>
         /// Unknown values share the default string with ToShortString.

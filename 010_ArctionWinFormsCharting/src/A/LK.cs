@@ -127,7 +127,7 @@ namespace A
                     // tile.
                     m_failedFolder = m_layerFolder;
                     // Reports the failure only when the layer's message handler allows it.
-                    if (m_layer != null && m_layer.O.SB(false))
+                    if (m_layer != null && ExtensionsClass.SB(m_layer.O, false))
                     {
                         m_layer.O.GJC(MessageSeverity.Information, MessageType.SaveToFileFailed, m_layer, "Failed writing to tile cache file.", ex.StackTrace, false, ex);
                     }

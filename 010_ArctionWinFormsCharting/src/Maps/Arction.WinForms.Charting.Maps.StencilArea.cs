@@ -100,7 +100,7 @@ namespace Arction.WinForms.Charting.Maps
 
 			LightningChartUltimate chart = null;
 			Map map = null;
-			if (IntensitySeriesStencil != null && IntensitySeriesStencil.TGB != null && IntensitySeriesStencil.TGB.O.SB(false))
+			if (IntensitySeriesStencil != null && IntensitySeriesStencil.TGB != null && ExtensionsClass.SB(IntensitySeriesStencil.TGB.O, false))
 			{
 				chart = IntensitySeriesStencil.TGB.O;
 				if (IntensitySeriesStencil.TGB.O.m_viewXY != null)

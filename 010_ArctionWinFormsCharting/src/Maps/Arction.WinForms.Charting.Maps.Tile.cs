@@ -17,7 +17,7 @@ namespace Arction.WinForms.Charting.Maps
     /// </summary>
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Map tile.")]
-    internal class Tile : IChartNode, IDisposable, A.JE, A.YB
+    internal partial class Tile : IChartNode, IDisposable, A.JE, A.YB
     {
         [NonSerialized]
         private A.JE m_owner;
@@ -177,7 +177,7 @@ namespace Arction.WinForms.Charting.Maps
                 LightningChartUltimate chart = (this as A.JE).IFC;
                 if (chart != null)
                 {
-                    chart.BC(ref m_streamIndex);
+                    ExtensionsClass.BC(chart, ref m_streamIndex);
                 }
             }
         }

@@ -17,7 +17,7 @@ namespace Arction.WinForms.Charting.Maps
 	[Serializable]
 	[Description("City.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class City : MapItem
+	public partial class City : MapItem
 	{
 
 		#region Non-serializable members

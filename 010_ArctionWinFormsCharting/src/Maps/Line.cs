@@ -19,7 +19,7 @@ namespace Arction.WinForms.Charting.Maps
     [Serializable()]
     [Description("Line.")]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-    public class Line : MapItem
+    public partial class Line : MapItem
     {
         #region private fields
 

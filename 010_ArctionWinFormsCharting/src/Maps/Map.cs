@@ -21,7 +21,7 @@ namespace Arction.WinForms.Charting.Maps
 	/// Map container.
 	/// </summary>
 	[Serializable, Description("Map container."), TypeConverter(typeof(GeneralTypeConverter))]
-	public class Map : ChartNode
+	public partial class Map : ChartNode
 	{
 		/// <summary>
 		/// Map type.
@@ -299,7 +299,7 @@ namespace Arction.WinForms.Charting.Maps
 			WEC(this, this, 0x400 | 0, "");
 			if (MapChanged != null)
 			{
-				if (O.SB(false))
+				if (ExtensionsClass.SB(O, false))
 				{
 					MapChangedEventArgs eventArgs = new MapChangedEventArgs();
 					eventArgs.NewMapName = m_strFileName;
@@ -608,7 +608,7 @@ namespace Arction.WinForms.Charting.Maps
 			Text = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 			// The default map folder sits under the common application data folder, which is
 			// shared by all users.
-			m_strPath = Path.Combine(Text, "LorroNix", "LightningChartUltimate", "Maps");
+			m_strPath = System.IO.Path.Combine(Text, "LorroNix", "LightningChartUltimate", "Maps");
 			m_listMapHeaders = ReadMapHeaders();
 			m_listActiveTileLayers = new List<TileLayer>();
 		}
@@ -721,7 +721,7 @@ namespace Arction.WinForms.Charting.Maps
 			m_viewXY = M as ViewXY;
 			if (MouseOverOnMapItem != null)
 			{
-				if (O.SB(false))
+				if (ExtensionsClass.SB(O, false))
 				{
 					MapItemMouseActionEventArgs eventArgs = new MapItemMouseActionEventArgs();
 					eventArgs.Layer = layer;
@@ -736,7 +736,7 @@ namespace Arction.WinForms.Charting.Maps
 			m_viewXY = M as ViewXY;
 			if (MouseOverOffMapItem != null)
 			{
-				if (O.SB(false))
+				if (ExtensionsClass.SB(O, false))
 				{
 					MapItemMouseActionEventArgs eventArgs = new MapItemMouseActionEventArgs();
 					eventArgs.Layer = layer;
@@ -751,7 +751,7 @@ namespace Arction.WinForms.Charting.Maps
 			m_viewXY = M as ViewXY;
 			if (MouseDownOnMapItem != null)
 			{
-				if (O.SB(false))
+				if (ExtensionsClass.SB(O, false))
 				{
 					MapItemMouseActionEventArgs eventArgs = new MapItemMouseActionEventArgs();
 					eventArgs.Layer = layer;
@@ -983,7 +983,7 @@ namespace Arction.WinForms.Charting.Maps
 			{
 				return;
 			}
-			string Text = Path.Combine(m_strPath, m_strFileName + ".lcm");
+			string Text = System.IO.Path.Combine(m_strPath, m_strFileName + ".lcm");
 			// Reloading is skipped only when the same full path is already loaded and layers
 			// exist; a changed Path or FileName builds a different key and forces a reload.
 			if (m_strLoadedMapFile == Text && m_aChartLayers != null)
@@ -1067,7 +1067,7 @@ namespace Arction.WinForms.Charting.Maps
 				}
 				// Without a LoadError handler the error is shown in a message box, which blocks
 				// the calling thread until it is closed.
-				if (LoadError != null && O.SB(false))
+				if (LoadError != null && ExtensionsClass.SB(O, false))
 				{
 					LoadErrorEventArgs eventArgs = new LoadErrorEventArgs();
 					eventArgs.Description = str2;
@@ -1302,7 +1302,7 @@ namespace Arction.WinForms.Charting.Maps
 				FileResult.Close();
 				// When the chart's lock can be taken, the layer is cleared inside it and a layer
 				// change is flagged, so rendering does not see a half-updated array.
-				if (O.SB(false))
+				if (ExtensionsClass.SB(O, false))
 				{
 					O.MLC();
 					m_aChartLayers[targetLayerIndex] = null;
@@ -1337,7 +1337,7 @@ namespace Arction.WinForms.Charting.Maps
 			{
 				return;
 			}
-			if (O.SB(false))
+			if (ExtensionsClass.SB(O, false))
 			{
 				O.MLC();
 				m_aChartLayers[layerIndex] = null;
@@ -1453,7 +1453,7 @@ namespace Arction.WinForms.Charting.Maps
 				}
 				// The array is swapped inside the chart lock when it can be taken, so a render
 				// pass sees either the old array or the new one and never a partly built one.
-				if (O.SB(false))
+				if (ExtensionsClass.SB(O, false))
 				{
 					O.MLC();
 					m_aChartLayers = layerArr;
@@ -1555,7 +1555,7 @@ namespace Arction.WinForms.Charting.Maps
 				MapLayer Layer = ReadLayer(BR, dict);
 				BR.Close();
 				Layer.m_iPriority = layerIndex;
-				if (O.SB(false))
+				if (ExtensionsClass.SB(O, false))
 				{
 					O.MLC();
 					// The existing layer at this slot is replaced without releasing its items.
@@ -1646,13 +1646,13 @@ namespace Arction.WinForms.Charting.Maps
 				List<MapHeader> list = new List<MapHeader>();
 				foreach (string iFile in aFiles)
 				{
-					string sFile = Path.GetFileName(iFile);
+					string sFile = System.IO.Path.GetFileName(iFile);
 					if (sFile == null)
 					{
 						sFile = iFile;
 					}
 
-					if (IsMapFile(Path.Combine(m_strPath, sFile)))
+					if (IsMapFile(System.IO.Path.Combine(m_strPath, sFile)))
 					{
 						MapHeader header = new MapHeader();
 						System.IO.BinaryReader BR = new System.IO.BinaryReader(System.IO.File.Open(iFile, FileMode.Open));
@@ -2040,7 +2040,7 @@ namespace Arction.WinForms.Charting.Maps
 				{
 					if (O != null)
 					{
-						O.BC(ref m_iCombinedLayersId);
+						ExtensionsClass.BC(O, ref m_iCombinedLayersId);
 					}
 				}
 			}
@@ -2083,7 +2083,7 @@ namespace Arction.WinForms.Charting.Maps
 			// Dispose combined layers.
 			if (0 <= m_iCombinedLayersId)
 			{
-				O.BC(ref m_iCombinedLayersId);
+				ExtensionsClass.BC(O, ref m_iCombinedLayersId);
 			}
 
 			ExtensionsClass.KC(m_aChartLayers);
@@ -2684,7 +2684,7 @@ namespace Arction.WinForms.Charting.Maps
 				WEC(this, this, 0x400 | 0, "");
 				if (MapChanged != null)
 				{
-					if (O.SB(false))
+					if (ExtensionsClass.SB(O, false))
 					{
 						MapChangedEventArgs eventArgs = new MapChangedEventArgs();
 						eventArgs.NewMapName = m_strFileName;

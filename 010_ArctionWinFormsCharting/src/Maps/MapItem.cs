@@ -10,7 +10,7 @@ namespace Arction.WinForms.Charting.Maps
     [Serializable]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Map item.")]
-    public class MapItem : ChartNode, IExType2
+    public partial class MapItem : ChartNode, IExType2
     {
         #region members
         internal String m_strName;

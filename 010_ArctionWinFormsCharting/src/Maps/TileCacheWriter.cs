@@ -566,6 +566,15 @@ namespace Arction.WinForms.Charting.Maps
         private bool m_bAlive;
         [NonSerialized]
         internal WebProxy m_webProxy;
+
+        /// <summary>The proxy, under the name the tiles lock it by while they take the next server number.</summary>
+        internal WebProxy IRB
+        {
+            get { return m_webProxy; }
+        }
+
+        /// <summary>The tile server the next cache download goes to (the tiles count it on).</summary>
+        internal int QRB = 1;
         //layer for which is written
         [NonSerialized]
         private TileLayer.LayerType m_layerType;

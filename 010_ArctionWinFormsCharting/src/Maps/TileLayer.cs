@@ -20,7 +20,7 @@ namespace Arction.WinForms.Charting.Maps {
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Map tile layer. Get image to front or back of map.")]
-    public class TileLayer : ChartNode, A.YB {
+    public partial class TileLayer : ChartNode, A.YB {
 
         #region Fields
 
@@ -2484,6 +2484,10 @@ namespace Arction.WinForms.Charting.Maps {
         {
             Street = 0,
             Satellite = 1,
+            /// <summary>OpenStreetMap tiles (the tile cache writer and the disk cache take them).</summary>
+            OpenStreetMap = 2,
+            /// <summary>The street map, under the name the node-centre cache uses.</summary>
+            GoogleMap = Street,
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using Arction.WinForms.Charting.Markers;
 using Arction.WinForms.Charting.TypeConverters;
 using A;
 using Arction.RenderingDefinitions;
@@ -372,7 +371,7 @@ namespace Arction.WinForms.Charting.Maps
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Region.")]
 	[Serializable]
-	public class Region : MapItem
+	public partial class Region : MapItem
 	{
 		#region Variables
 

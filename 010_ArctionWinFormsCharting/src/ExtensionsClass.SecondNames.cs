@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using A;
+using Arction.WinForms.Charting.Maps;
+
+namespace Arction.WinForms.Charting
+{
+    /// <summary>
+    /// The helpers above under the names the maps, tile layers and the chart's other builds call them by (written for
+    /// this build from those callers), and the two table helpers of the map layers. Called as ExtensionsClass.X(...)
+    /// where the chart has a field of the same name.
+    /// </summary>
+    public static partial class ExtensionsClass
+    {
+        internal static bool SB(LightningChartUltimate chart, bool ignored = false)
+        {
+            return IsValid(chart, ignored);
+        }
+
+        internal static void BC(LightningChartUltimate chart, ref int textureId)
+        {
+            DisposeTexture(chart, ref textureId);
+        }
+
+        internal static void FB<T>(List<T> list) where T : IDisposable
+        {
+            DisposeItems(list);
+        }
+
+        internal static void JC(object[] array)
+        {
+            DisposeItems(array);
+        }
+
+        internal static void KC<T>(IList<T> items) where T : YB
+        {
+            ApplyAll(items);
+        }
+
+        internal static void CleanArr(object[] array)
+        {
+            DisposeItems(array);
+        }
+
+        /// <summary>Disposes every map item of the table; null entries are skipped.</summary>
+        internal static void DisposeTable(this MapItem[] items)
+        {
+            DisposeItems(items);
+        }
+
+        /// <summary>Frees the draw data of every map item of the table; null entries are skipped.</summary>
+        internal static void FreeTable(this MapItem[] items)
+        {
+            if (items == null)
+                return;
+            foreach (MapItem item in items)
+            {
+                if (item != null)
+                    ((IExType2)item).FreeDrawData();
+            }
+        }
+    }
+}
