@@ -45,5 +45,16 @@ namespace Arction.WinForms.Charting
         {
             GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
         }
+
+        /// <summary>BeginUpdate and EndUpdate under the names the map calls them by.</summary>
+        internal void MLC()
+        {
+            BeginUpdate();
+        }
+
+        internal void NLC()
+        {
+            EndUpdate();
+        }
     }
 }

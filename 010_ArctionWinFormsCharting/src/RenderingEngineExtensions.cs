@@ -10,6 +10,15 @@ namespace Arction.WinForms.Charting
     /// </summary>
     internal static class RenderingEngineExtensions
     {
+        /// <summary>
+        /// A texture from an image, as the chart's callers of the older engines ask for it (image, alpha level, a
+        /// flag): the image goes to the engine as bitmap data; the flag is not looked at.
+        /// </summary>
+        internal static int CreateTexture(this IRenderingEngine rd, System.Drawing.Image image, int alphaLevel, bool flag)
+        {
+            return rd.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
+        }
+
         internal static void DrawWithDrawData(this IRenderingEngine rd, object drawData)
         {
             rd.DrawWithDrawData(drawData as DrawData);

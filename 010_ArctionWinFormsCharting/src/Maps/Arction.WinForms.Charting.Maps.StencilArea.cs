@@ -132,7 +132,7 @@ namespace Arction.WinForms.Charting.Maps
 									int count = region.BQB.Length;
 									if (count > 0)
 									{
-										object[] drawData = new object[count];
+										Arction.RenderingEngine.DrawData[] drawData = new Arction.RenderingEngine.DrawData[count];
 										O.m_rd.UpdateMapStencilAreaDrawData(ref region.BQB, ref drawData);
 										listDrawData.Add(drawData);
 										listDirections.Add(region.CQB);

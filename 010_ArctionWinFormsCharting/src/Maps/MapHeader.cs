@@ -85,6 +85,12 @@ namespace Arction.WinForms.Charting.Maps
             reader.ReadString();
             m_strDescription = reader.ReadString();
         }
+
+        /// <summary>Read under the name the map calls it by.</summary>
+        internal void ReadFromStream(BinaryReader reader)
+        {
+            Read(reader);
+        }
         #endregion
     }
 }

@@ -10,7 +10,7 @@ namespace Arction.WinForms.Charting.Maps
     [Serializable]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Layer.")]
-    public class MapLayer : ChartNode, IExType2
+    public class MapLayer : ChartNode, IExType2, A.YB
     {
         /// <summary>
         /// Layer type.
@@ -233,6 +233,12 @@ namespace Arction.WinForms.Charting.Maps
         }
 
         void IExType2.FreeDrawData()
+        {
+            FreeDrawData();
+        }
+
+        /// <summary>Releasing the layer's rendering resources frees its items' draw data.</summary>
+        void A.YB.QEC()
         {
             FreeDrawData();
         }

@@ -76,6 +76,9 @@ namespace Arction.WinForms.Charting
 		[Description("Blink gradient color 2")]
 		public static Color BlinkGradientStop = Color.Black;
 
+		/// <summary>Text of a map item's title (the map's city and item names).</summary>
+		public static Color MapItemTitle = Color.White;
+
 		[Description("Gradient when blinking is not used, on mouse over.")]
 		public static Color SimpleHighlightGradient = Color.White;
 

@@ -6,7 +6,7 @@ using A;
 namespace Arction.WinForms.Charting
 {
     [Description("Math routines")]
-    public class MathRoutines
+    public partial class MathRoutines
     {
         private const float PI_HALF = (float)Math.PI / 2;
 

@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting.Maps
     /// </summary>
     [Description("Map container.")]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-    public class MapConverter
+    public partial class MapConverter
     {
         #region fields
 

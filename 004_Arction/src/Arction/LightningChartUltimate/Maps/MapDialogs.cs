@@ -726,10 +726,10 @@ namespace Arction.WinForms.Charting.Maps
 			bool bChanged = base.SetSubNodeOwners(ownerNode);
 
 			if (m_fillArea != null)
-				bChanged |= m_fillArea.SetSubNodeOwners(m_owner);
+				bChanged |= m_fillArea.SetSubNodeOwners(m_owner as IChartNode);
 
 			if (m_lineStyleBorder != null)
-				bChanged |= m_lineStyleBorder.SetSubNodeOwners(m_owner);
+				bChanged |= m_lineStyleBorder.SetSubNodeOwners(m_owner as IChartNode);
 
 			return bChanged;
 		}

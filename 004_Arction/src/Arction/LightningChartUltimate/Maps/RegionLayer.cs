@@ -55,6 +55,13 @@ namespace Arction.WinForms.Charting.Maps
 	[SuppressMessage("Microsoft.Naming", "CA1710:IdentifiersShouldHaveCorrectSuffix")]
 	public class RegionOptions : ChartNode, IChartNode
 	{
+		/// <summary>Releases what the fill cached for drawing (the map calls it when its render data goes).</summary>
+		internal void QEC()
+		{
+			if (m_fill != null)
+				m_fill.DisposeThemeCachedResult();
+		}
+
 		internal LineStyle				m_lineStyle					= null;
 		internal Fill					m_fill						= null;
 		internal MapItemTitle			m_itemNameTextStyle			= null;	
