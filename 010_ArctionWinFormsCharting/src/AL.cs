@@ -1,3 +1,5 @@
+using Arction.WinForms.Charting;
+
 namespace A
 {
     internal class AL

@@ -65,29 +65,6 @@ namespace A
             this.A.AddRange(list);
         }
 
-        internal void Q(Arction.RenderingDefinitions.PointFloat[] points)
-        {
-            int num = points.Length;
-            List<PointF> list = new List<PointF>(num);
-            for (int i = 0; i < num; i++)
-            {
-                list.Add(new PointF(points[i].X, points[i].Y));
-            }
-            this.A.AddRange(list);
-        }
-
-        internal void Q(Arction.RenderingDefinitions.PointFloat[] points, Color[] colors)
-        {
-            int num = points.Length;
-            List<PointF> list = new List<PointF>(num);
-            for (int i = 0; i < num; i++)
-            {
-                list.Add(new PointF(points[i].X, points[i].Y));
-            }
-            this.A.AddRange(list);
-            this.C.AddRange(colors);
-        }
-
         public void Q(Arction.RenderingDefinitions.PointFloat[] points, Color[] colors)
         {
             int num = points.Length;

@@ -290,6 +290,11 @@ namespace Arction.WinForms.Charting
             get { return m_owner; }
         }
 
+        internal JE Parent
+        {
+            get { return m_owner; }
+        }
+
         /// <summary>CheckParentSharing under the name the map tiles call it by.</summary>
         internal static bool IJC(JE child, JE newParent)
         {
