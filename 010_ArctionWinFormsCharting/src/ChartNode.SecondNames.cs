@@ -110,7 +110,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void OnPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void OnPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -270,7 +270,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void OnParamsChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void OnParamsChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -299,6 +299,56 @@ namespace Arction.WinForms.Charting
         internal static bool IJC(JE child, JE newParent)
         {
             return CheckParentSharing(child, newParent);
+        }
+
+        /// <summary>
+        /// Setting the owner under the names the nodes of other builds override, one overload for each owner type
+        /// they take (a node of such a build implements its owner type, so its own sub-nodes pick that overload).
+        /// </summary>
+        internal virtual bool SetOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(IChartOwner owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(IChartObject owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(ChartNodeBase owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(INodeOwner owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(OwnedItem owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool AssignOwnerItem(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool ApplyPropertyDependencyChanges(ChartNode owner)
+        {
+            return YEC(owner);
+        }
+
+        /// <summary>The owner node, under the name the fills of another build read it by.</summary>
+        internal JE m_pOwner
+        {
+            get { return m_owner; }
         }
 
         internal virtual bool SetOwnerRecursive(ChartNode owner)

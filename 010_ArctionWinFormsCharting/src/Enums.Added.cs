@@ -6,6 +6,7 @@ namespace Arction.WinForms.Charting
     {
         None,
         Left,
+        Other,
     }
 
     public enum ActiveView
@@ -1402,5 +1403,42 @@ namespace Arction.WinForms.Charting
         CantCompleteOperation,
         CameraPositioningFailed,
         ProblematicCameraOrientation,
+    }
+
+    // The third parameter types of the mouse entry points of other builds (written for this build from those
+    // signatures; the callers pass them on only).
+    public enum MouseKeys
+    {
+        None,
+    }
+
+    public enum MouseEventHint
+    {
+        None,
+    }
+
+    public enum MouseHitType
+    {
+        None,
+    }
+
+    public enum StartClickState
+    {
+        None,
+    }
+
+    public enum MouseHitTestState
+    {
+        None,
+    }
+
+    public enum MouseEventData
+    {
+        None,
+    }
+
+    public enum Dirty
+    {
+        None,
     }
 }

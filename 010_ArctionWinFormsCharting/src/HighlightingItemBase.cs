@@ -43,7 +43,7 @@ namespace Arction.WinForms.Charting
     [Serializable]
     [Description("Base class for all LC objects that can be highlighted.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public abstract class HighlightingItemBase : MouseItemBase, IHighlightingItem, IHighlightingItemInternal
+    public abstract class HighlightingItemBase : MouseItemBase, IHighlightingItem, MouseInteractions
     {
         #region High level highlighting flags. -----------------------------------------------
         /// <summary>
@@ -53,6 +53,8 @@ namespace Arction.WinForms.Charting
         internal bool m_userSetHighlightedPrev = false;
         [NonSerialized]
         internal bool m_userSetHighlighted = false;
+        [NonSerialized]
+        bool m_mouseHighlight_flag = false;
         [NonSerialized]
         bool m_mouseHighlight_flag_legendBox = false;
         #endregion

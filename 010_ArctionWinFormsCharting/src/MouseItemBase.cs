@@ -11,7 +11,7 @@ namespace Arction.WinForms.Charting
     [Serializable]
     [Description("Mouse action base class, handles basic mouse maneuvers.")]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-    public class MouseItemBase : MouseObject
+    public partial class MouseItemBase : MouseObject
     {
         #region public enum ObjectMouseState
         /// <summary>
@@ -414,7 +414,7 @@ namespace Arction.WinForms.Charting
             {
                 if (this is HighlightingItemBase)
                 {
-                    if ((this as HighlightingItemBase).MouseHighlight != HighlightingItemBase.ItemMouseHighlightStyle.None)
+                    if ((this as HighlightingItemBase).MouseHighlight != MouseOverHighlight.NoHighlight)
                         return true;
                     return false;
                 }

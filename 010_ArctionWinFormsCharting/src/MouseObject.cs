@@ -67,6 +67,21 @@ namespace Arction.WinForms.Charting
 		/// Recurses through a chain of nested MouseObject items and returns false as soon as an
 		/// item is not a MouseObject.
 		/// </summary>
+		/// <summary>The chart the object belongs to, under the name the mouse items read it by.</summary>
+		internal LightningChartUltimate Owner
+		{
+			get { return m_chart; }
+		}
+
+		/// <summary>
+		/// Raises the mouse events of the state that the last mouse pass set; tells whether the chart is to be
+		/// redrawn. A plain mouse object has no events.
+		/// </summary>
+		internal virtual bool DoMouseLoop()
+		{
+			return false;
+		}
+
 		internal virtual bool FFC()
 		{
 			return (Item is MouseObject && (Item as MouseObject).FFC());
