@@ -17,6 +17,18 @@ namespace Arction.WinForms.Charting
             return IsValid(chart, ignored);
         }
 
+        /// <summary>Whether the chart takes the item's actions (raises its events): it exists.</summary>
+        internal static bool ItemHasActiveAction(LightningChartUltimate chart, bool ignored = false)
+        {
+            return IsValid(chart, ignored);
+        }
+
+        /// <summary>A point in device independent pixels as a point on the drawing surface (device pixels).</summary>
+        internal static Arction.RenderingDefinitions.PointInt DIPToSurface(System.Drawing.Point point, DipConversionMode mode)
+        {
+            return new Arction.RenderingDefinitions.PointInt((int)DpiHelper.DipToPx(point.X, true), (int)DpiHelper.DipToPx(point.Y, false));
+        }
+
         internal static void BC(LightningChartUltimate chart, ref int textureId)
         {
             DisposeTexture(chart, ref textureId);

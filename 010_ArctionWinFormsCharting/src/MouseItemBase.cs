@@ -105,6 +105,15 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("Other mouse button up.")]
             OtherMouseButtonRelease = 16,
+            /// <summary>The right and other button states under the names the scroll bars use.</summary>
+            RightMouseButtonHover = ContextMenuSelecting,
+            RightMouseButtonClick = ContextMenuSelected,
+            RightMouseButtonDoubleClick = ContextMenuOpen,
+            RightMouseButtonUp = ContextMenuRelease,
+            OtherMouseButtonHover = OtherMouseButtonSelecting,
+            OtherMouseButtonClick = OtherMouseButtonSelected,
+            OtherMouseButtonDoubleClick = OtherMouseButtonOpen,
+            OtherMouseButtonUp = OtherMouseButtonRelease,
         };
         #endregion
 

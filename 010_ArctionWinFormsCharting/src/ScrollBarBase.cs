@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting {
 	[Serializable()]
 	[Description(@"Vertical scroll bar. Values use unsigned 64-bit integer value range.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class ScrollBarBase : MouseMoveItem {		
+	public class ScrollBarBase : MouseMoveItem, OwnedItem {		
 		#region Constructors
 		public ScrollBarBase(LightningChartUltimate owner)
 			: base(owner) { init(); }

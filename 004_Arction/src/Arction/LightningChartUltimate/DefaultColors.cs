@@ -79,6 +79,11 @@ namespace Arction.WinForms.Charting
 		/// <summary>Text of a map item's title (the map's city and item names).</summary>
 		public static Color MapItemTitle = Color.White;
 
+		/// <summary>The scroll bar thumb's border and its two gradient colours (those the older build's thumb has).</summary>
+		public static Color ScrollBar_ScrollThumbOptions_BorderColor = Color.Black;
+		public static Color ScrollBar_ScrollThumbOptions_Color1 = Color.FromArgb(240, 240, 240);
+		public static Color ScrollBar_ScrollThumbOptions_Color2 = Color.FromArgb(100, 100, 100);
+
 		[Description("Gradient when blinking is not used, on mouse over.")]
 		public static Color SimpleHighlightGradient = Color.White;
 
