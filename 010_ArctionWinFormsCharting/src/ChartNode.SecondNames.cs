@@ -351,6 +351,12 @@ namespace Arction.WinForms.Charting
             get { return m_owner; }
         }
 
+        /// <summary>The report under the name the legend boxes override (they react, then call it here).</summary>
+        internal virtual void MouseItemPropertyChanged(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
         internal virtual bool SetOwnerRecursive(ChartNode owner)
         {
             return YEC(owner);

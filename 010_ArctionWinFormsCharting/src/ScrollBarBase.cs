@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting {
 	[Serializable()]
 	[Description(@"Vertical scroll bar. Values use unsigned 64-bit integer value range.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class ScrollBarBase : MouseMoveItem, OwnedItem {		
+	public partial class ScrollBarBase : MouseMoveItem, OwnedItem, A.YB {		
 		#region Constructors
 		public ScrollBarBase(LightningChartUltimate owner)
 			: base(owner) { init(); }
