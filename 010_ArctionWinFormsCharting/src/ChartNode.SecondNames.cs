@@ -351,6 +351,18 @@ namespace Arction.WinForms.Charting
             get { return m_owner; }
         }
 
+        /// <summary>The report under the name the 3D walls override (they react, then call it here).</summary>
+        internal virtual void SetReferenceToChild(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        /// <summary>Setting the owner under the name the 3D walls override; tells whether anything changed.</summary>
+        internal virtual bool Validate(JE owner)
+        {
+            return YEC(owner);
+        }
+
         /// <summary>The report under the name the legend boxes override (they react, then call it here).</summary>
         internal virtual void MouseItemPropertyChanged(object sender, object item, uint flags, string name)
         {

@@ -67,6 +67,66 @@ namespace Arction.WinForms.Charting
             set { stateLastObject = value; }
         }
 
+        /// <summary>True while the mouse is over the item.</summary>
+        internal bool m_bIsMouseOver
+        {
+            get { return m_bMouseIsOver; }
+            set { m_bMouseIsOver = value; }
+        }
+
+        /// <summary>True while the item is dragged.</summary>
+        internal bool m_bIsDraggingState
+        {
+            get { return stateObject == ObjectMouseState.Drag; }
+            set
+            {
+                if (value)
+                    stateObject = ObjectMouseState.Drag;
+                else if (stateObject == ObjectMouseState.Drag)
+                    stateObject = ObjectMouseState.Release;
+            }
+        }
+
+        internal bool m_bMouseCurrentlyOver
+        {
+            get { return m_bMouseIsOver; }
+            set { m_bMouseIsOver = value; }
+        }
+
+        /// <summary>True when the last mouse pass changed the item's state (it is to be drawn again).</summary>
+        internal bool bMouseStateChangedWithAction
+        {
+            get { return m_bObjectChanged; }
+            set { m_bObjectChanged = value; }
+        }
+
+        internal MouseEventArgs m_mouseClickEvent
+        {
+            get { return mouseEventArgs; }
+            set { mouseEventArgs = value; }
+        }
+
+        /// <summary>
+        /// Whether the mouse changed the state of a legend box's scroll bar; the legend boxes override it, other
+        /// items have none.
+        /// </summary>
+        internal virtual bool CheckLegendBoxScrollBarStateChange()
+        {
+            return false;
+        }
+
+        /// <summary>The mouse arguments of the last mouse pass.</summary>
+        internal MouseEventArgs MouseEventArgs
+        {
+            get { return mouseEventArgs; }
+        }
+
+        /// <summary>Asks for the item to be drawn again: a change report to its owner.</summary>
+        internal void Invalidate(bool ignored = false)
+        {
+            ReportChange(this, this, 0u, "");
+        }
+
         /// <summary>The node the item belongs to (a series, axis, view or legend box).</summary>
         internal A.JE Series
         {
@@ -128,7 +188,7 @@ namespace Arction.WinForms.Charting
         /// The mouse pass of OnMouse for an event: with no button the item is hit-tested, a pressed left button
         /// keeps the item's state machine going.
         /// </summary>
-        private bool OnMouseEvent(MouseEventArgs e, MouseEventType type, bool a, bool b, bool c)
+        internal virtual bool OnMouseEvent(MouseEventArgs e, MouseEventType type, bool a, bool b, bool c)
         {
             ActiveMouseButtons button = e == null || e.Button == MouseButtons.None ? ActiveMouseButtons.Other
                 : e.Button == MouseButtons.Left ? ActiveMouseButtons.Left : ActiveMouseButtons.Other;

@@ -105,6 +105,11 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("Other mouse button up.")]
             OtherMouseButtonRelease = 16,
+            /// <summary>The states under the names the views and series of other builds use.</summary>
+            None = Idle,
+            NoAction = Idle,
+            Clicked = Selected,
+            DoubleClicked = Open,
             /// <summary>The right and other button states under the names the scroll bars use.</summary>
             RightMouseButtonHover = ContextMenuSelecting,
             RightMouseButtonClick = ContextMenuSelected,
