@@ -58,7 +58,7 @@ namespace Arction.WinForms.Charting
 		#region IDisposable_IMPLEMENTATION
 
 		/// <summary>Dispose</summary>
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			GC.SuppressFinalize(this);
 			Dispose(true);

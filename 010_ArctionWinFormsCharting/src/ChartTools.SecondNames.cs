@@ -11,6 +11,12 @@ namespace Arction.WinForms.Charting
             return GatherInternalData(exceptionInfo, options, chart);
         }
 
+        /// <summary>The point at the fraction t of the way from a to b.</summary>
+        internal static Arction.RenderingDefinitions.PointFloat Interpolate(Arction.RenderingDefinitions.PointFloat a, Arction.RenderingDefinitions.PointFloat b, float t)
+        {
+            return new Arction.RenderingDefinitions.PointFloat(a.X + (b.X - a.X) * t, a.Y + (b.Y - a.Y) * t);
+        }
+
         internal static string KB(string heading, object dataClass)
         {
             return GatherClassInfo(heading, dataClass);

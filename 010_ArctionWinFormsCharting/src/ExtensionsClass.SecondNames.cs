@@ -54,6 +54,28 @@ namespace Arction.WinForms.Charting
             DisposeItems(array);
         }
 
+        internal static void DisposeDrawData(Arction.RenderingEngine.DrawData drawData)
+        {
+            if (drawData != null)
+                drawData.Dispose();
+        }
+
+        /// <summary>The point as the engine takes it (the chart and the engine share one point type).</summary>
+        internal static Arction.RenderingDefinitions.PointFloat ConvertPoint(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
+        internal static Arction.RenderingDefinitions.PointFloat CB(this Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
+        internal static Arction.RenderingDefinitions.PointFloat ToRenderPoint(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
         /// <summary>Disposes every map item of the table; null entries are skipped.</summary>
         internal static void DisposeTable(this MapItem[] items)
         {

@@ -56,5 +56,8 @@ namespace Arction.WinForms.Charting
         {
             EndUpdate();
         }
+
+        /// <summary>The builder of the shapes of a vector drawing of the chart while one is made; null otherwise.</summary>
+        internal VectorRenderer VectorRenderer { get; set; }
     }
 }

@@ -18,6 +18,23 @@ namespace Arction.WinForms.Charting
             set { stateObject = value; }
         }
 
+        internal ObjectMouseState m_objState
+        {
+            get { return stateObject; }
+            set { stateObject = value; }
+        }
+
+        /// <summary>How far the mouse has moved since the button went down on the item (while it is dragged).</summary>
+        internal int DragOffsetX
+        {
+            get { return grabCoordsX; }
+        }
+
+        internal int DragOffsetY
+        {
+            get { return grabCoordsY; }
+        }
+
         internal ObjectMouseState m_mouseState
         {
             get { return stateObject; }

@@ -31,7 +31,7 @@ namespace Arction.WinForms.Charting.Annotations
 	[Serializable]
 	[Description("Annotation base class.")]
 	[TypeConverterAttribute(typeof(GeneralTypeConverter))]
-	public abstract class AnnotationBase : MouseMoveItem, IRenderablePropertyItem
+	public abstract partial class AnnotationBase : MouseMoveItem, IRenderablePropertyItem, ChartNodeBase
 	{
 		/// <summary>
 		/// Update flag passed to ForceUpdate when the drawing order changes; ChangeOrder sends the
@@ -284,31 +284,34 @@ namespace Arction.WinForms.Charting.Annotations
 		/// Returns the target point in screen pixels. A NaN in either component turns off the arrow
 		/// for that render.
 		/// </summary>
-		internal abstract PointFloat GetTargetCoordinate(double axisValueX, double axisValueY);
+		internal virtual PointFloat GetTargetCoordinate(double axisValueX, double axisValueY) { return KIC(axisValueX, axisValueY); }
 
-		internal abstract PointFloat GetAnnotationCoordinates(double axisValueX, double axisValueY);
+		internal virtual PointFloat GetAnnotationCoordinates(double axisValueX, double axisValueY) { return LIC(axisValueX, axisValueY); }
 
-		internal abstract SizeFloat GetAnnotationSize(double axisValueX, double axisValueY);
+		internal virtual SizeFloat GetAnnotationSize(double axisValueX, double axisValueY) { return NIC(axisValueX, axisValueY); }
 
-		internal abstract SizeFloat GetMaximumAnnotationSize();
+		internal virtual SizeFloat GetMaximumAnnotationSize() { return OIC(); }
 
 		/// <summary>
 		/// Derived classes may set bCancel to suppress rendering after the location was moved by
 		/// mouse to a value position.
 		/// </summary>
-		internal abstract void HandleLocationValueVisibility(ref bool bCancel);
+		internal virtual void HandleLocationValueVisibility(ref bool bCancel) { MIC(ref bCancel); }
 
-		internal abstract void HandleTargetOffsetVisibility(ref bool bCancel);
+		internal virtual void HandleTargetOffsetVisibility(ref bool bCancel) { PIC(ref bCancel); }
 
 		/// <summary>
 		/// The four deltas are signed pixel growth of each side relative to the size at mouse-down.
 		/// byResizeNib is false when the call comes from dragging a box sized by axis-value
 		/// boundaries.
 		/// </summary>
-		internal abstract void ApplyResizeByMouse(PointFloat location, PointFloat[] corners, SizeFloat size, PointFloat center, PointFloat locationOnMouseDown,
-			float deltaTop, float deltaRight, float deltaBottom, float deltaLeft, bool byResizeNib = true);
+		internal virtual void ApplyResizeByMouse(PointFloat location, PointFloat[] corners, SizeFloat size, PointFloat center, PointFloat locationOnMouseDown,
+			float deltaTop, float deltaRight, float deltaBottom, float deltaLeft, bool byResizeNib = true)
+		{
+			QIC(location, corners, size, center, locationOnMouseDown, deltaTop, deltaRight, deltaBottom, deltaLeft, byResizeNib);
+		}
 
-		internal abstract bool IsAutomaticSizing();
+		internal virtual bool IsAutomaticSizing() { return RIC(); }
 
 		#endregion
 
@@ -901,7 +904,7 @@ namespace Arction.WinForms.Charting.Annotations
 		internal bool IsOwnedBy(ViewBase view)
 		{
 			if (OwnerView != null && view != null && OwnerView != view)
-				throw new ChartException(this, MessageType.InvalidOwnerViewForItem, StringTable.Get(72071), true);
+				throw new ChartException(this, MessageType.InvalidOwnerViewForItem, global::A.StringTable.Get(72071), true);
 
 			return OwnerView != null && view != null && OwnerView == view && ExtensionsClass.IsValid(ParentChart, false);
 		}
@@ -1321,10 +1324,7 @@ namespace Arction.WinForms.Charting.Annotations
 		internal virtual void RenderAnnotationLines_Measurements(double axisValueX, double axisValueY, out RenderPoint target, out PointFloat location, out SizeFloat size, out SizeFloat sizeMaximum,
 			bool bAxisValuesBoundaries = false)
 		{
-			target = ExtensionsClass.ToRenderPoint(GetTargetCoordinate(axisValueX, axisValueY));
-			location = GetAnnotationCoordinates(axisValueX, axisValueY);
-			size = GetAnnotationSize(axisValueX, axisValueY);
-			sizeMaximum = size;
+			UIC(axisValueX, axisValueY, out target, out location, out size, out sizeMaximum, bAxisValuesBoundaries);
 		}
 
 		internal bool IsCaretDrawnOnTopOfText()
@@ -3884,7 +3884,7 @@ namespace Arction.WinForms.Charting.Annotations
 						bRejected = true;
 						if (ExtensionsClass.IsValid(ParentChart, false))
 						{
-							ParentChart.ReportMessage(MessageSeverity.Information, MessageType.InvalidPropertySetting, this, StringTable.Get(72182), "", false, null);
+							ParentChart.ReportMessage(MessageSeverity.Information, MessageType.InvalidPropertySetting, this, global::A.StringTable.Get(72182), "", false, null);
 						}
 					}
 				}
@@ -4063,7 +4063,7 @@ namespace Arction.WinForms.Charting.Annotations
 					bRejected = true;
 					if (ExtensionsClass.IsValid(ParentChart, false))
 					{
-						ParentChart.ReportMessage(MessageSeverity.Information, MessageType.InvalidPropertySetting, this, StringTable.Get(72182), "", false, null);
+						ParentChart.ReportMessage(MessageSeverity.Information, MessageType.InvalidPropertySetting, this, global::A.StringTable.Get(72182), "", false, null);
 					}
 				}
 				if (!bRejected)

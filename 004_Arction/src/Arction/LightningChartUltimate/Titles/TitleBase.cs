@@ -21,7 +21,7 @@ namespace Arction.WinForms.Charting.Titles
 
 		internal Rectangle m_rectDraw = Rectangle.Empty;
 		internal Color m_color = Color.Black;
-		internal string m_strTitleText = Chart.c_strTitlePlaceholder;
+		internal string m_strTitleText = "";
 		internal TextShadow m_shadow = null;
 
 		internal Font m_font = new Font(FontFamily.GenericSansSerif, 12);
