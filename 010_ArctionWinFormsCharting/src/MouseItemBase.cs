@@ -112,6 +112,20 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("Other mouse button up.")]
             OtherMouseButtonRelease = 16,
+            /// <summary>The states under the names the views and series of other builds use.</summary>
+            None = Idle,
+            NoAction = Idle,
+            Clicked = Selected,
+            DoubleClicked = Open,
+            /// <summary>The right and other button states under the names the scroll bars use.</summary>
+            RightMouseButtonHover = ContextMenuSelecting,
+            RightMouseButtonClick = ContextMenuSelected,
+            RightMouseButtonDoubleClick = ContextMenuOpen,
+            RightMouseButtonUp = ContextMenuRelease,
+            OtherMouseButtonHover = OtherMouseButtonSelecting,
+            OtherMouseButtonClick = OtherMouseButtonSelected,
+            OtherMouseButtonDoubleClick = OtherMouseButtonOpen,
+            OtherMouseButtonUp = OtherMouseButtonRelease,
         };
         #endregion
 
@@ -421,7 +435,7 @@ namespace Arction.WinForms.Charting
             {
                 if (this is HighlightingItemBase)
                 {
-                    if ((this as HighlightingItemBase).MouseHighlight != HighlightingItemBase.ItemMouseHighlightStyle.None)
+                    if ((this as HighlightingItemBase).MouseHighlight != MouseOverHighlight.NoHighlight)
                         return true;
                     return false;
                 }

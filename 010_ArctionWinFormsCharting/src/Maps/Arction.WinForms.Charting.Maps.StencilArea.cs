@@ -100,7 +100,7 @@ namespace Arction.WinForms.Charting.Maps
 
 			LightningChartUltimate chart = null;
 			Map map = null;
-			if (IntensitySeriesStencil != null && IntensitySeriesStencil.TGB != null && IntensitySeriesStencil.TGB.O.SB(false))
+			if (IntensitySeriesStencil != null && IntensitySeriesStencil.TGB != null && ExtensionsClass.SB(IntensitySeriesStencil.TGB.O, false))
 			{
 				chart = IntensitySeriesStencil.TGB.O;
 				if (IntensitySeriesStencil.TGB.O.m_viewXY != null)
@@ -132,7 +132,7 @@ namespace Arction.WinForms.Charting.Maps
 									int count = region.BQB.Length;
 									if (count > 0)
 									{
-										object[] drawData = new object[count];
+										Arction.RenderingEngine.DrawData[] drawData = new Arction.RenderingEngine.DrawData[count];
 										O.m_rd.UpdateMapStencilAreaDrawData(ref region.BQB, ref drawData);
 										listDrawData.Add(drawData);
 										listDirections.Add(region.CQB);

@@ -21,7 +21,7 @@ namespace Arction.WinForms.Charting.Titles
 
 		internal Rectangle m_rectDraw = Rectangle.Empty;
 		internal Color m_color = Color.Black;
-		internal string m_strTitleText = Chart.c_strTitlePlaceholder;
+		internal string m_strTitleText = "";
 		internal TextShadow m_shadow = null;
 
 		internal Font m_font = new Font(FontFamily.GenericSansSerif, 12);
@@ -45,6 +45,19 @@ namespace Arction.WinForms.Charting.Titles
 			: base(owner)
 		{
 			;
+		}
+
+		/// <summary>A title of the given kind, with the kind's default font (the constructors this build's titles call).</summary>
+		internal TitleBase(IChartNode owner, ChartNodeType titleType)
+			: base(owner)
+		{
+			m_font = ChartToolkit.CreateFontFromChartFontSettings(titleType);
+		}
+
+		internal TitleBase(IChartNode owner, global::A.DB defaults)
+			: base(owner)
+		{
+			m_font = global::A.EB.C(defaults);
 		}
 
 		#region Construction
