@@ -1455,10 +1455,6 @@ namespace Arction.WinForms.Charting
         None,
     }
 
-    public enum MouseEventHint
-    {
-        None,
-    }
 
     public enum MouseHitType
     {
@@ -1475,10 +1471,6 @@ namespace Arction.WinForms.Charting
         None,
     }
 
-    public enum MouseEventData
-    {
-        None,
-    }
 
     public enum Dirty
     {
