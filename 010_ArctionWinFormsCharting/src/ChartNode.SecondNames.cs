@@ -9,10 +9,15 @@ namespace Arction.WinForms.Charting
     /// m_chart and ReportChange by these names, with the flags as a number or as an enum value, and some leave out
     /// the flags and the name.
     /// </summary>
-    public partial class ChartNode
+    public partial class ChartNode : IChartNodeInternal, ChartInternals.IOwnerNode, BinaryStorage, IExType1
     {
         /// <summary>The chart this node belongs to, under the other names the nodes read it by.</summary>
         internal LightningChartUltimate ParentChart
+        {
+            get { return m_chart; }
+        }
+
+        internal LightningChartUltimate IFC
         {
             get { return m_chart; }
         }
@@ -37,6 +42,64 @@ namespace Arction.WinForms.Charting
             get { return m_chart; }
         }
 
+        /// <summary>The parent node, under the name the view's children read it by.</summary>
+        internal JE M
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>The parent node, under the name the classes taken from 004 read it by.</summary>
+        internal JE _owner
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>Setting the parent under the name the polar axis calls on its parts.</summary>
+        internal virtual bool CascadedEvents(JE parent)
+        {
+            return YEC(parent);
+        }
+
+        /// <summary>
+        /// Setting the parent under the names the files of other builds call and override (their parameter types
+        /// differ from build to build; here all take the owner node).
+        /// </summary>
+        internal virtual bool SetOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool AttachToOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool AttachTo(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetChartLogicalOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetParentShell(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SynchronizeProperties(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        /// <summary>Disposing the node, under the name its owners call.</summary>
+        internal void TB()
+        {
+            Dispose();
+        }
+
         /// <summary>
         /// Setting the parent under the name the nodes override (they call it here, then take what they need from
         /// the new parent); the node tree's JE.YEC goes through it.
@@ -44,6 +107,12 @@ namespace Arction.WinForms.Charting
         internal virtual bool YEC(JE parent)
         {
             return SetParent(parent);
+        }
+
+        /// <summary>Setting the owner under the name the newer series, titles and fills use and override.</summary>
+        internal virtual bool SetOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
         }
 
         internal virtual bool setParent(JE parent)
@@ -86,7 +155,11 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void WEC(object sender, object item, uint flags = 0u, string name = "")
+        /// <summary>
+        /// The report under the name the tile layers, maps and map backgrounds override (they react, then call it
+        /// here); the node tree's JE.WEC goes through it so the overrides take part.
+        /// </summary>
+        internal virtual void WEC(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -106,7 +179,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void OnPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void OnPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -126,7 +199,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void NotifyChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void NotifyChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -226,7 +299,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void notifyEvent(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void notifyEvent(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -236,7 +309,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void NotifyChange(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void NotifyChange(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -266,7 +339,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void OnParamsChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void OnParamsChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -274,6 +347,142 @@ namespace Arction.WinForms.Charting
         internal void OnParamsChanged(object sender, object item, Enum flags, string name = "")
         {
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        /// <summary>The report under the name AxisBase overrides (it adds its flags, then calls it here).</summary>
+        internal virtual void InvalidateComponentBoundsDown(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        /// <summary>
+        /// Setting the owner under the names other builds' nodes override (they call it here, then pass themselves
+        /// on to their own sub-nodes); each tells whether anything changed.
+        /// </summary>
+        /// <summary>The owner node, under the name the maps read it by.</summary>
+        internal JE M
+        {
+            get { return m_owner; }
+        }
+
+        internal JE Parent
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>CheckParentSharing under the name the map tiles call it by.</summary>
+        internal static bool IJC(JE child, JE newParent)
+        {
+            return CheckParentSharing(child, newParent);
+        }
+
+        /// <summary>
+        /// Setting the owner under the names the nodes of other builds override, one overload for each owner type
+        /// they take (a node of such a build implements its owner type, so its own sub-nodes pick that overload).
+        /// </summary>
+        internal virtual bool SetOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(IChartOwner owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(IChartObject owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(ChartNodeBase owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(INodeOwner owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(OwnedItem owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool AssignOwnerItem(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool ApplyPropertyDependencyChanges(ChartNode owner)
+        {
+            return YEC(owner);
+        }
+
+        /// <summary>The owner node, under the name the fills of another build read it by.</summary>
+        internal JE m_pOwner
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>The report under the name the 3D walls override (they react, then call it here).</summary>
+        internal virtual void SetReferenceToChild(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        /// <summary>Setting the parent under the name AxisBase uses for its tick styles, grids and custom ticks.</summary>
+        internal virtual bool SetParentPropertyMap(IPropertyMapParent parent)
+        {
+            return YEC(parent);
+        }
+
+        /// <summary>Setting the owner under the name the 3D walls override; tells whether anything changed.</summary>
+        internal virtual bool Validate(JE owner)
+        {
+            return YEC(owner);
+        }
+
+        /// <summary>The report under the name the legend boxes override (they react, then call it here).</summary>
+        internal virtual void MouseItemPropertyChanged(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal virtual bool SetOwnerRecursive(ChartNode owner)
+        {
+            return YEC(owner);
+        }
+
+        internal virtual bool UpdateOwners(ChartInternals.IOwnerNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool InternalObjectHasData(BinaryStorage owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool InternalProcededChanges(IExType1 owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool OnReferencedNodePropertyChanged(IChartNodeInternal owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal void NotifyOwner(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void InternalSetModified(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
         }
     }
 }

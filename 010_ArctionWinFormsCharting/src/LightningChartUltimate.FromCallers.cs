@@ -1129,9 +1129,6 @@ namespace Arction.WinForms.Charting
         internal ViewBase m_activeView { get { return m_ActiveViewObj; } }
         internal CC MeasureString { get { return MeasureTextWithEngine; } }
 
-        /// <summary>The GDI engine while it renders for export (vector output), else none.</summary>
-        internal IRenderingEngine VectorRenderer { get { return m_reGDI; } }
-
         /// <summary>Where the frame goes: the screen unless a print or export is under way.</summary>
         internal GPDestination CurrentDestination { get { return GPDestination.Screen; } }
 
@@ -1249,14 +1246,6 @@ namespace Arction.WinForms.Charting
                 if (m_viewXY.m_listFreeformPointLineSeries != null) list.AddRange(m_viewXY.m_listFreeformPointLineSeries);
             }
             return list;
-        }
-
-        internal void MLC()
-        {
-        }
-
-        internal void NLC()
-        {
         }
 
         internal void SetUpdatePending()

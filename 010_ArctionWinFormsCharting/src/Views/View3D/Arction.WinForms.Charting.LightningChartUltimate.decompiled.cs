@@ -862,7 +862,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			int height = m_owner.m_sizeViewScreenHeightScaled - m_iMarginTop - m_iMarginBottom;
 			float left = m_iMarginLeft;
 			float top = m_iMarginTop;
-			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, ref m_camera.m_matModelView);
+			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, ref m_camera.m_ProjectionLE);
 			float centerX = left + (float)width / 2f;
 			float centerY = top + (float)height / 2f;
 			Vector2 result = new Vector2(centerX + (float)width / 2f * transformed.X, centerY - transformed.Y * (float)height / 2f);
@@ -879,7 +879,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 		/// </summary>
 		internal Vector2 GetScreenFromLocalSpace(Vector3 vPoint3D, bool bDIPCorrected = false)
 		{
-			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, ref m_camera.m_matModelView);
+			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, ref m_camera.m_ProjectionLE);
 			float halfWidth = (float)m_owner.m_sizeViewScreenWidthScaled / 2f;
 			float halfHeight = (float)m_owner.m_sizeViewScreenHeightScaled / 2f;
 			Vector2 result = new Vector2(halfWidth + halfWidth * transformed.X, halfHeight - transformed.Y * halfHeight);
@@ -1185,9 +1185,9 @@ namespace Arction.WinForms.Charting.Views.View3D
 			Vector3 nearScreenPoint = new Vector3(pointInPixelsRelativeToRenderSurface.X, pointInPixelsRelativeToRenderSurface.Y, 0f);
 			Vector3 farScreenPoint = new Vector3(pointInPixelsRelativeToRenderSurface.X, pointInPixelsRelativeToRenderSurface.Y, 1f);
 			Vector3 nearPoint;
-			Vector3.Unproject(ref nearScreenPoint, rectfView.Left, rectfView.Top, rectfView.Width, rectfView.Height, 0f, 1f, ref m_camera.m_matModelView, out nearPoint);
+			Vector3.Unproject(ref nearScreenPoint, rectfView.Left, rectfView.Top, rectfView.Width, rectfView.Height, 0f, 1f, ref m_camera.m_ProjectionLE, out nearPoint);
 			Vector3 farPoint;
-			Vector3.Unproject(ref farScreenPoint, rectfView.Left, rectfView.Top, rectfView.Width, rectfView.Height, 0f, 1f, ref m_camera.m_matModelView, out farPoint);
+			Vector3.Unproject(ref farScreenPoint, rectfView.Left, rectfView.Top, rectfView.Width, rectfView.Height, 0f, 1f, ref m_camera.m_ProjectionLE, out farPoint);
 			return new Ray(nearPoint, farPoint - nearPoint);
 		}
 
@@ -1500,7 +1500,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			m_materialHighLightGreen.Diffuse = Color.White;
 		}
 
-		internal override bool SetOwner(IChartObject owner)
+		internal override bool SetOwner(IChartNode owner)
 		{
 			bool result = base.SetOwner(owner);
 			if (m_listLights != null)
@@ -1852,6 +1852,60 @@ namespace Arction.WinForms.Charting.Views.View3D
 			}
 			return zoomPanOptions.m_ppZoomPadding;
 		}
+
+		#region Layout and the steps the 3D views override, written for this build from their uses
+		/// <summary>The view's area and its plot area (inside the margins and the zoom padding), in pixels.</summary>
+		[NonSerialized]
+		internal RectangleF m_rectfView;
+		[NonSerialized]
+		internal RectangleF m_rectfPlot;
+
+		/// <summary>The item the mouse was over at the last mouse event.</summary>
+		[NonSerialized]
+		internal object m_tMouseOverItem;
+
+		/// <summary>The world-space ray under a screen point (the name the 3D axes call it by).</summary>
+		internal Ray VVD(Vector2 point)
+		{
+			return DoCastRayFromScreenPoint(point);
+		}
+
+		/// <summary>The points that the view fits into sight: the eight corners of the dimension box.</summary>
+		internal virtual List<Vector3> PGC()
+		{
+			List<Vector3> corners = new List<Vector3>(8);
+			if (m_dimensions == null)
+			{
+				return corners;
+			}
+			float x = m_dimensions.m_fX / 2f;
+			float y = m_dimensions.m_fY / 2f;
+			float z = m_dimensions.m_fZ / 2f;
+			for (int i = 0; i < 8; i++)
+			{
+				corners.Add(new Vector3((i & 1) == 0 ? -x : x, (i & 2) == 0 ? -y : y, (i & 4) == 0 ? -z : z));
+			}
+			return corners;
+		}
+
+		/// <summary>The view's 3D series (none in the base).</summary>
+		internal virtual List<SeriesBase3D> GetSeriesList()
+		{
+			return new List<SeriesBase3D>();
+		}
+
+		/// <summary>The control was resized.</summary>
+		internal virtual void WFC(int width, int height)
+		{
+			SetControlSize(width, height);
+		}
+
+		/// <summary>Passes a mouse event to an item; true when the item took it. The base passes nothing.</summary>
+		internal virtual bool OGC(MouseEventArgs eventArguments, MouseEventType eventType, MouseItemBase item, A.MB mode)
+		{
+			return false;
+		}
+		#endregion
 
 		internal abstract ZoomPanOptions3DBase GetZoomPanOptions();
 	}
