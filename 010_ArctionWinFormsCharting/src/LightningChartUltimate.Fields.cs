@@ -335,7 +335,7 @@ namespace Arction.WinForms.Charting
         internal float[] m_aAxesYPos;
         internal float m_iXAxisDrawWidth;
         internal float m_iDrawingAreaRight;
-        internal LegendBoxLayoutXY AK = new LegendBoxLayoutXY();
+        internal LegendBoxAutoSpacing AK = new LegendBoxAutoSpacing();
         internal Annotations.AnnotationXY FM;
         internal Fill ao;
         internal QD UD;

@@ -1,0 +1,10 @@
+namespace Arction.WinForms.Charting
+{
+    /// <summary>
+    /// A chart drawn off screen, as the scale break drawing takes it (written for this build from that method's
+    /// signature; nothing in this build makes one).
+    /// </summary>
+    internal abstract class VirtualChartBase
+    {
+    }
+}
