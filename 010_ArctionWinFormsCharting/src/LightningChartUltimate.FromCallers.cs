@@ -1303,9 +1303,14 @@ namespace Arction.WinForms.Charting
         }
 
         /// <summary>The mouse position of a mouse event in the chart's coordinates.</summary>
-        internal System.Drawing.Point YOC(MouseEventArgs e, bool flag)
+        internal Double2 YOC(MouseEventArgs e, bool flag)
         {
-            return e != null ? e.Location : System.Drawing.Point.Empty;
+            return e != null ? new Double2(e.X, e.Y) : new Double2(0, 0);
+        }
+
+        internal Double2 ZOC(MouseEventArgs e)
+        {
+            return YOC(e, false);
         }
 
         /// <summary>
@@ -1370,6 +1375,89 @@ namespace Arction.WinForms.Charting
         internal interface MeasureStringMethod
         {
             RectangleRD MeasureString(string text, SharedFont font);
+        }
+
+        // More names that the chart's classes of other builds use for the chart's state and calls (written from
+        // those callers).
+
+        internal int m_mouseX { get { return m_iMouseX; } set { m_iMouseX = value; } }
+        internal int m_mouseY { get { return m_iMouseY; } set { m_iMouseY = value; } }
+        internal int m_iHeightPix { get { return at; } }
+        internal float m_rightX { get { return au; } }
+        internal int m_iXYViewDoBatchUpdates { get { return m_iPublicBeginUpdateCount; } }
+        internal float DpiScaleX { get { return DpiHelper.DpiXFactor; } }
+        internal float DpiScaleY { get { return DpiHelper.DpiYFactor; } }
+        internal object ED;
+        internal string KB;
+        internal double LL;
+
+        /// <summary>The graphics the GDI+ export and print drawing draws into while it runs (none otherwise).</summary>
+        internal Graphics al;
+
+        private Graphics m_measureGraphics;
+
+        /// <summary>A graphics to measure texts with (on a 1 x 1 bitmap, made when first asked for).</summary>
+        internal Graphics m_graphicsXA
+        {
+            get
+            {
+                if (m_measureGraphics == null)
+                    m_measureGraphics = Graphics.FromImage(new Bitmap(1, 1));
+                return m_measureGraphics;
+            }
+        }
+
+        internal int GetProcessorCountToUse()
+        {
+            return GetThreadCount();
+        }
+
+        /// <summary>Whether the licence lets the chart raise its events (the licence check decides: 0 is licensed).</summary>
+        internal bool CheckLicense(bool flag)
+        {
+            int errorCode;
+            CheckAlfLibraryCompatibility(out errorCode);
+            return errorCode == 0;
+        }
+
+        internal bool CheckEventsRisingFlag(bool flag)
+        {
+            return true;
+        }
+
+        internal bool IsVisible()
+        {
+            return Visible;
+        }
+
+        internal System.Drawing.Point ScreenToClient(System.Drawing.Point point)
+        {
+            return PointToClient(point);
+        }
+
+        internal bool FireChartNotification(Delegate eventDelegate, object[] args)
+        {
+            return QNC(eventDelegate, args);
+        }
+
+        internal bool PropertyActionExecute(Delegate eventDelegate, object[] args)
+        {
+            return QNC(eventDelegate, args);
+        }
+
+        internal bool RaiseEvent(Delegate eventDelegate, object sender, EventArgs args)
+        {
+            return QNC(eventDelegate, new object[] { sender, args });
+        }
+
+        internal void XBC(ErrorType errorType, object source, string message, string stackTrace, bool forceThrow)
+        {
+            OPC(errorType, source, message, stackTrace, forceThrow);
+        }
+
+        internal void ChartAnnotation(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null)
+        {
+            GJC(severity, type, source, details, stackTrace);
         }
     }
 }
