@@ -965,6 +965,8 @@ namespace Arction.WinForms.Charting{
         internal static void DisposeAllAndClear<T>(IList<T> list) { FB(list); }
         internal static void ClearAndDisposeAll<T>(IList<T> list) { FB(list); }
         internal static void Clear_Dipose<T>(IList<T> list) { FB(list); }
+        internal static void Clear_Dipose(DrawData drawData) { TB(drawData); }
+        internal static int ToIndex(Enum value) { return Convert.ToInt32(value); }
         internal static void Clear_DIPose<T>(IList<T> list) { FB(list); }
         internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
         internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }

@@ -52,4 +52,29 @@ namespace A
         C,
         F,
     }
+
+    /// <summary>Modifier keys held (ExtensionsClass.ToModifierKeys): A none, C Alt, F Control, H Shift, I Windows.</summary>
+    [System.Flags]
+    internal enum NB
+    {
+        A = 0,
+        C = 1,
+        F = 2,
+        H = 4,
+        I = 8,
+    }
+
+    /// <summary>How a point with fractions becomes whole pixels (ExtensionsClass.ToPointInt): A truncated, H rounded.</summary>
+    internal enum PB
+    {
+        A,
+        H,
+    }
+
+    /// <summary>A two-state switch of the chart's helpers (ExtensionsClass.Toggle, DiffersFromA, DiffersFromC).</summary>
+    internal enum JF
+    {
+        A,
+        C,
+    }
 }
