@@ -902,8 +902,14 @@ namespace Arction.WinForms.Charting
         internal void QCD(int value, int value2, int value3, object item, double value4, Color color, SurfaceFillStyle surfaceFillStyle, string text, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
         {}
 
-        internal bool XJC(IntPtr handle, int value, WD[] wDs, object item)
-        { return default(bool); }
+        /// <summary>Reads the touch points of a touch message (its lParam) into inputs (Windows' GetTouchInputInfo).</summary>
+        internal bool XJC(IntPtr touchInput, int count, WD[] inputs, int inputSize)
+        {
+            return GetTouchInputInfo(touchInput, count, inputs, inputSize > 0 ? inputSize : System.Runtime.InteropServices.Marshal.SizeOf(typeof(WD)));
+        }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool GetTouchInputInfo(IntPtr hTouchInput, int cInputs, [System.Runtime.InteropServices.In, System.Runtime.InteropServices.Out] WD[] pInputs, int cbSize);
 
         internal void VLC()
         {}
