@@ -752,8 +752,11 @@ namespace Arction.WinForms.Charting
         internal void BWC(Map map)
         {}
 
-        internal QD MWC(ViewBase viewBase, CC measureText)
-        { return default(QD); }
+        /// <summary>Where the chart's title is drawn in the view (GetChartTitleDrawData).</summary>
+        internal QD MWC(ViewBase view, CC measureText)
+        {
+            return GetChartTitleDrawData(view, measureText);
+        }
 
         internal int GetLabelDivider(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
         { return default(int); }
@@ -863,8 +866,10 @@ namespace Arction.WinForms.Charting
         internal void PvtDetermineLineFormattingUsage(Map map, Arction.WinForms.Charting.Maps.Region region, MapLayer mapLayer, ref bool flag, ref LineStyle lineStyle)
         {}
 
-        internal object PvtCreateUserSetMainTitleTransferables(ViewBase viewBase)
-        { return default(object); }
+        internal QD PvtCreateUserSetMainTitleTransferables(ViewBase view)
+        {
+            return GetChartTitleDrawData(view, BG);
+        }
 
         internal PointFloat CalculateDockedCanvasSizeWithoutMainTitle(BatchTextDrawItem batchTextDrawItem, object item)
         { return default(PointFloat); }
