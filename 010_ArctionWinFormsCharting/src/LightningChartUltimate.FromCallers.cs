@@ -90,20 +90,32 @@ namespace Arction.WinForms.Charting
         internal Action<ChartMessageInfo> FJ;
         internal DPIChangedHandler OnDPIChanged;
 
+        /// <summary>ClipToLegendBoxContent under the name its callers use.</summary>
         internal bool EZC(LegendBoxBase legendBoxBase, ref RectangleF rectangleF, bool flag)
-        { return default(bool); }
+        {
+            return ClipToLegendBoxContent(legendBoxBase, ref rectangleF, flag);
+        }
 
+        /// <summary>DrawFill under the name its callers use.</summary>
         internal void FWC(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
-        {}
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
+        }
 
+        /// <summary>DrawFill under the name its callers use.</summary>
         internal void EWC(RectangleF rectangleF, Fill fill, bool flag, RectangleF rectangleF2)
-        {}
+        {
+            DrawFill(rectangleF, fill, flag, rectangleF2);
+        }
 
         internal PointFloat LQC(BatchTextDrawItem batchTextDrawItem, object item)
         { return default(PointFloat); }
 
+        /// <summary>GetLegendBoxContentRect under the name its callers use.</summary>
         internal RectangleF FZC(LegendBoxBase legendBoxBase, bool flag)
-        { return default(RectangleF); }
+        {
+            return GetLegendBoxContentRect(legendBoxBase, flag);
+        }
 
         internal void GetInsideLabelOffsets(Axis3DBase axis3DBase, out float value, out float value2, AxisAlignment3D axisAlignment3D)
         { value = default; value2 = default; }
@@ -114,8 +126,11 @@ namespace Arction.WinForms.Charting
         internal void GTC(bool flag)
         {}
 
+        /// <summary>CreateClipAreaDrawData under the name its callers use.</summary>
         internal object XUC(SeriesBaseXY seriesBaseXY, double value, double value2, float value3, float value4)
-        { return default(object); }
+        {
+            return CreateClipAreaDrawData(seriesBaseXY, value, value2, value3, value4);
+        }
 
         /// <summary>The layout is made again with the next frame.</summary>
         internal void InternalRecalculateLayout(bool flag)
@@ -126,29 +141,44 @@ namespace Arction.WinForms.Charting
         internal List<Arction.RenderingDefinitions.Light3D> JRC(View3DBase view3DBase)
         { return new List<Arction.RenderingDefinitions.Light3D>(); }
 
+        /// <summary>FitTextToWidth under the name its callers use.</summary>
         internal void CZC(ref string text, Font font, CC cC, ref RectangleF rectangleF, int value)
-        {}
+        {
+            FitTextToWidth(ref text, font, cC, ref rectangleF, value);
+        }
 
         internal PointFloat[] RWC(PointFloat[] pointFloats, float value, float value2)
         { return default(PointFloat[]); }
 
+        /// <summary>CreateAxisDrawData3D under the name its callers use.</summary>
         internal void ZRC(Axis3DBase axis3DBase, out List<BatchTextDrawItem> list, out BatchTextDrawItem batchTextDrawItem, out List<BatchTextDrawItem> list2, out BatchTextDrawItem batchTextDrawItem2, out List<BatchTextDrawItem> list3)
-        { list = default; batchTextDrawItem = default; list2 = default; batchTextDrawItem2 = default; list3 = default; }
+        {
+            CreateAxisDrawData3D(axis3DBase, out list, out batchTextDrawItem, out list2, out batchTextDrawItem2, out list3);
+        }
 
         internal void MSC(ValueRangePalette valueRangePalette)
         {}
 
+        /// <summary>CalculateAndSaveSeriesDrawPointsUnderOrOverXGrid under the name its callers use.</summary>
         internal float ShiftPixelRounding(PointLineSeriesBase pointLineSeriesBase, float value)
-        { return default(float); }
+        {
+            return CalculateAndSaveSeriesDrawPointsUnderOrOverXGrid(pointLineSeriesBase, value);
+        }
 
+        /// <summary>CreatePaletteStepFill under the name its callers use.</summary>
         internal Fill DSC(SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, List<PaletteStep> list, Color color, int value, bool flag, bool flag2)
-        { return default(Fill); }
+        {
+            return CreatePaletteStepFill(surfaceFillStyle, valueRangePalette, list, color, value, flag, flag2);
+        }
 
         internal void PLC()
         {}
 
+        /// <summary>ClipToLegendBoxContent under the name its callers use.</summary>
         internal bool TrimRenderingRectToValidRect(LegendBoxBase legendBoxBase, ref RectangleF rectangleF, bool flag)
-        { return default(bool); }
+        {
+            return ClipToLegendBoxContent(legendBoxBase, ref rectangleF, flag);
+        }
 
         internal void GXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
         {}
@@ -186,20 +216,29 @@ namespace Arction.WinForms.Charting
         internal void DrawNonSteppedLines(HighLowSeriesBase highLowSeriesBase, bool flag)
         {}
 
+        /// <summary>DrawFillRectangles under the name its callers use.</summary>
         internal void PYC(List<RectangleF> list, List<Fill> list2, double value, float value2, Color color, bool flag)
-        {}
+        {
+            DrawFillRectangles(list, list2, value, value2, color, flag);
+        }
 
         internal void LLC(global::A.FL fL)
         {}
 
+        /// <summary>RenderAnnotation under the name its callers use.</summary>
         internal void EBD(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
-        {}
+        {
+            RenderAnnotation(value, value2, value3, value4, rectangle, annotationXY, fE);
+        }
 
         internal void PvtRebuildMapLayers()
         {}
 
+        /// <summary>RenderIntensity under the name its callers use.</summary>
         internal void PvtDrawCurrentAxisXIntensity(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
-        {}
+        {
+            RenderIntensity(axisX, value, value2, value3, value4, value5, flag);
+        }
 
         internal PointFloat TBD(TitleBase titleBase, ref Alignment alignment, ref Alignment alignment2)
         { return default(PointFloat); }
@@ -213,8 +252,11 @@ namespace Arction.WinForms.Charting
         internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, float value5, float value6, LineStyle lineStyle, WaterfallWireframeType waterfallWireframeType, List<PaletteStep> list, int value7, float value8, float value9, bool flag, bool flag2)
         { return new List<TwoPointIntegerArray>(); }
 
+        /// <summary>DrawAnnotationText under the name its callers use.</summary>
         internal void OYC(AnnotationBase annotationBase, PointFloat pointFloat, PointFloat pointFloat2)
-        {}
+        {
+            DrawAnnotationText(annotationBase, pointFloat, pointFloat2);
+        }
 
         internal object Pie_CanDrawLegendItem(LegendBoxPie3D legendBoxPie3D, ref RectangleF rectangleF, bool flag)
         { return default(object); }
@@ -225,8 +267,11 @@ namespace Arction.WinForms.Charting
         internal object VUC(AxisX axisX)
         { return default(object); }
 
+        /// <summary>RenderAnnotation under the name its callers use.</summary>
         internal void NYC(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
-        {}
+        {
+            RenderAnnotation(value, value2, value3, value4, rectangle, annotationXY, fE);
+        }
 
         internal void UWC(AxisX axisX, int value, int value2, double value3, double value4, int value5, FE fE)
         {}
@@ -234,11 +279,17 @@ namespace Arction.WinForms.Charting
         internal void OXC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
         {}
 
+        /// <summary>UpdateHighLowSeriesData under the name its callers use.</summary>
         internal void OXC(IList<HighLowSeriesBase> list, int value, double value2, int value3, double value4, double value5)
-        {}
+        {
+            UpdateHighLowSeriesData(list, value, value2, value3, value4, value5);
+        }
 
+        /// <summary>PositionTitleBD under the name its callers use.</summary>
         internal PointFloat DXC(BorderedFilledTitle borderedFilledTitle, ref Alignment alignment, ref Alignment alignment2)
-        { return default(PointFloat); }
+        {
+            return PositionTitleBD(borderedFilledTitle, ref alignment, ref alignment2);
+        }
 
         internal object CreateGridLinePoints(PointFloat[] pointFloats, bool flag, GridOptions gridOptions)
         { return default(object); }
@@ -249,8 +300,11 @@ namespace Arction.WinForms.Charting
         internal float FYC(HighLowSeriesBase highLowSeriesBase, float value)
         { return default(float); }
 
+        /// <summary>RenderBars under the name its callers use.</summary>
         internal void BBD(List<RectangleF> list, List<Fill> list2, int value, float value2, Color color, bool flag)
-        {}
+        {
+            RenderBars(list, list2, value, value2, color, flag);
+        }
 
         internal List<CL> VCD(float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, List<PaletteStep> list, int value7, LineStyle lineStyle, bool flag)
         { return new List<CL>(); }
@@ -282,8 +336,11 @@ namespace Arction.WinForms.Charting
         internal void SXC(PointLineSeriesBase pointLineSeriesBase, int value, double value2, double value3, double value4, int value5, bool flag)
         {}
 
+        /// <summary>RgraphicsSeriesUpdateDrawData under the name its callers use.</summary>
         internal void VXC(HighLowSeriesBase highLowSeriesBase, int value, double value2, double value3, double value4, int value5)
-        {}
+        {
+            RgraphicsSeriesUpdateDrawData(highLowSeriesBase, value, value2, value3, value4, value5);
+        }
 
         internal void TXC(StockSeries stockSeries, int value, AxisX axisX, double value2, double value3, double value4, int value5)
         {}
@@ -324,8 +381,11 @@ namespace Arction.WinForms.Charting
         internal void DrawLegendBoxSeriesItem(PieSlice pieSlice, int value, int value2, object item, object item2, int value3, int value4, object item3, Font font, int value5, int value6, Color color, List<BatchTextDrawItem> list)
         {}
 
+        /// <summary>GetLegendBoxContentRect under the name its callers use.</summary>
         internal RectangleF GetLegendBoxScreenRectangle(LegendBoxBase legendBoxBase, bool flag)
-        { return default(RectangleF); }
+        {
+            return GetLegendBoxContentRect(legendBoxBase, flag);
+        }
 
         internal void Draw_Polar_DrawSectors(bool flag)
         {}
@@ -336,14 +396,20 @@ namespace Arction.WinForms.Charting
         internal PointFloat GetDrawingPoint(BatchTextDrawItem batchTextDrawItem, object item)
         { return default(PointFloat); }
 
+        /// <summary>DrawFill under the name its callers use.</summary>
         internal void Views_DrawBevelRectVSIMGL(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
-        {}
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
+        }
 
         internal void UOC()
         {}
 
+        /// <summary>IsMouseOver under the name its callers use.</summary>
         internal bool GPC(int value, int value2)
-        { return default(bool); }
+        {
+            return IsMouseOver(value, value2);
+        }
 
         internal EngineInitSettings WQC()
         { return default(EngineInitSettings); }
@@ -363,8 +429,11 @@ namespace Arction.WinForms.Charting
         internal void GUC(bool flag)
         {}
 
+        /// <summary>PrepareView under the name its callers use.</summary>
         internal void RUC(int value, int value2, int value3, int value4, int value5, int value6, YAxesLayout yAxesLayout)
-        {}
+        {
+            PrepareView(value, value2, value3, value4, value5, value6, yAxesLayout);
+        }
 
         internal void AZC()
         {}
@@ -399,8 +468,11 @@ namespace Arction.WinForms.Charting
         internal void LXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
         {}
 
+        /// <summary>UpdateLineSeriesData under the name its callers use.</summary>
         internal void LXC(List<PointLineSeriesBase> list, int value, double value2, int value3, double value4, double value5, bool flag)
-        {}
+        {
+            UpdateLineSeriesData(list, value, value2, value3, value4, value5, flag);
+        }
 
         internal void HVC(AxisX axisX, LB lB, double value, double value2, int value3, RectangleF rectangleF, bool flag)
         {}
@@ -411,8 +483,11 @@ namespace Arction.WinForms.Charting
         internal void IYC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
         {}
 
+        /// <summary>DrawMapLayer under the name its callers use.</summary>
         internal void ZVC(Map map, MapLayer mapLayer, bool flag, bool flag2, bool flag3, Arction.WinForms.Charting.Maps.Region region)
-        {}
+        {
+            DrawMapLayer(map, mapLayer, flag, flag2, flag3, region);
+        }
 
         internal PointFloat[] ClipPointsToRange(PointFloat[] pointFloats, float value, float value2)
         { return default(PointFloat[]); }
@@ -423,8 +498,11 @@ namespace Arction.WinForms.Charting
         internal PointFloat GetTitleCenter(BatchTextDrawItem batchTextDrawItem, object item)
         { return default(PointFloat); }
 
+        /// <summary>DrawFill under the name its callers use.</summary>
         internal void DrawButtonBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
-        {}
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
+        }
 
         internal void ZWC(AxisX axisX, FE fE, ScaleBreak scaleBreak)
         {}
@@ -444,8 +522,11 @@ namespace Arction.WinForms.Charting
         internal void DrawFilledRectangleF(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, int value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
         {}
 
+        /// <summary>DrawBandTitle under the name its callers use.</summary>
         internal void QYC(Band band, int value, Rectangle rectangle)
-        {}
+        {
+            DrawBandTitle(band, value, rectangle);
+        }
 
         internal int RQC(List<BarSeries> list, int value, ref List<OD> list2, double value2, double value3)
         { return default(int); }
@@ -465,11 +546,17 @@ namespace Arction.WinForms.Charting
         internal void OQC(AxisX axisX, AxisY axisY, int value, float value2, List<OD> list, int value3, FE fE)
         {}
 
+        /// <summary>RenderPointLineSeriesTracking under the name its callers use.</summary>
         internal void LZC(AxisX axisX, double value, double value2, LineSeriesCursor lineSeriesCursor, List<PointInt> list, ref bool flag, ref double value3, double value4, ref double value5, PointLineSeriesBase pointLineSeriesBase, ref float value6, ref LineSeriesCoordinateSolveResult lineSeriesCoordinateSolveResult, bool flag2)
-        {}
+        {
+            RenderPointLineSeriesTracking(axisX, value, value2, lineSeriesCursor, list, ref flag, ref value3, value4, ref value5, pointLineSeriesBase, ref value6, ref lineSeriesCoordinateSolveResult, flag2);
+        }
 
+        /// <summary>SolveHighLowCursorCoords under the name its callers use.</summary>
         internal void MZC(HighLowSeriesBase highLowSeriesBase, ref float value, LineSeriesCoordinateSolveResult lineSeriesCoordinateSolveResult, bool flag, ref float value2, ref float value3, double value4, double value5)
-        {}
+        {
+            SolveHighLowCursorCoords(highLowSeriesBase, ref value, lineSeriesCoordinateSolveResult, flag, ref value2, ref value3, value4, value5);
+        }
 
         internal void GAD(AxisX axisX)
         {}
@@ -480,14 +567,20 @@ namespace Arction.WinForms.Charting
         internal void DBD(AxisX axisX, LB lB, double value, double value2, int value3, Rectangle rectangle, int value4)
         {}
 
+        /// <summary>RenderConstantLines under the name its callers use.</summary>
         internal void CBD(AxisX axisX, LB lB, Rectangle rectangle)
-        {}
+        {
+            RenderConstantLines(axisX, lB, rectangle);
+        }
 
         internal PointFloat[] YQC(IE iE, AxisY axisY, int value, float value2, float value3, int[] ints)
         { return default(PointFloat[]); }
 
+        /// <summary>GetAxisXDrawInfo under the name its callers use.</summary>
         internal void ZQC(SeriesBaseXY seriesBaseXY, double value, double value2, int value3, ref int value4, ref float value5, ref float value6, out AxisX axisX, ref double value7, ref double value8, out double value9)
-        { axisX = default; value9 = default; }
+        {
+            GetAxisXDrawInfo(seriesBaseXY, value, value2, value3, ref value4, ref value5, ref value6, out axisX, ref value7, ref value8, out value9);
+        }
 
         internal PointFloat[] QWC(PointFloat[] pointFloats, float value, float value2)
         { return default(PointFloat[]); }
@@ -540,14 +633,23 @@ namespace Arction.WinForms.Charting
         internal void LayoutLegendBoxPointColor(int value, int value2, object item, object item2, object item3, bool flag, int value3, int value4, bool flag2, bool flag3, float value5, Color color, object item4, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, int value6, object item5, object item6, object item7, object item8, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
         {}
 
+        /// <summary>CreatePaletteStepFill under the name its callers use.</summary>
         internal Fill GetPaletteFill(SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, List<PaletteStep> list, Color color, int value, bool flag, bool flag2)
-        { return default(Fill); }
+        {
+            return CreatePaletteStepFill(surfaceFillStyle, valueRangePalette, list, color, value, flag, flag2);
+        }
 
+        /// <summary>NCD under the name its callers use.</summary>
         internal void TryFillRendererBar(SurfaceFillStyle surfaceFillStyle, Rectangle rectangle, Fill fill, Rectangle rectangle2)
-        {}
+        {
+            NCD(surfaceFillStyle, rectangle, fill, rectangle2);
+        }
 
+        /// <summary>KNC under the name its callers use.</summary>
         internal Color StepFillColor(object item, List<PaletteStep> list, int value)
-        { return default(Color); }
+        {
+            return KNC(item, list, value);
+        }
 
         internal bool KXC(PointLineSeriesBase pointLineSeriesBase)
         { return default(bool); }
@@ -578,8 +680,11 @@ namespace Arction.WinForms.Charting
         internal Vector3[] GetSeriesBoundingBoxCorners()
         { return default(Vector3[]); }
 
+        /// <summary>RenderSeries3D under the name its callers use.</summary>
         internal void DrawSeries3D(out List<BatchTextDrawItem> list, int value, int value2, int value3)
-        { list = default; }
+        {
+            RenderSeries3D(out list, value, value2, value3);
+        }
 
         internal void DrawRectangles3D()
         {}
@@ -746,8 +851,11 @@ namespace Arction.WinForms.Charting
         internal void IVC(RectangleF rectangleF, BatchTextDrawItem batchTextDrawItem)
         {}
 
+        /// <summary>DrawChartEventMarkers under the name its callers use.</summary>
         internal void WYC(AxisX axisX, double value, double value2, int value3, FE fE)
-        {}
+        {
+            DrawChartEventMarkers(axisX, value, value2, value3, fE);
+        }
 
         internal void BWC(Map map)
         {}
@@ -761,8 +869,11 @@ namespace Arction.WinForms.Charting
         internal int GetLabelDivider(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
         { return default(int); }
 
+        /// <summary>CalculateYTickPoints under the name its callers use.</summary>
         internal void ComputeYTickPoints(int value, int value2, double[] doubles, AxisY axisY, float value3, float value4, PointFloat[] pointFloats, int value5, double value6, int value7)
-        {}
+        {
+            CalculateYTickPoints(value, value2, doubles, axisY, value3, value4, pointFloats, value5, value6, value7);
+        }
 
         internal PointFloat[] ComputeMinorTicksLinear(double[] doubles, AxisY axisY, double value, double value2, int value3, int value4, int value5, int value6, float value7, float value8)
         { return default(PointFloat[]); }
@@ -770,8 +881,11 @@ namespace Arction.WinForms.Charting
         internal PointFloat[] ComputeMinorTicksLogarithmic(PointFloat[] pointFloats, double[] doubles, bool flag, int value, int value2, int value3, float value4, float value5, bool flag2, double value6, AxisY axisY)
         { return default(PointFloat[]); }
 
+        /// <summary>SetPaletteToEffect under the name its callers use.</summary>
         internal void SetPaletteEffectParameters(AxisY axisY, ValueRangePalette valueRangePalette)
-        {}
+        {
+            SetPaletteToEffect(axisY, valueRangePalette);
+        }
 
         internal void DrawFillRect(RectangleF rectangleF, Fill fill, bool flag, Rectangle rectangle)
         {}
@@ -785,14 +899,23 @@ namespace Arction.WinForms.Charting
         internal void SetWireframePaletteOnEffect(IntensitySeriesBase intensitySeriesBase)
         {}
 
+        /// <summary>UpdateLineSeriesData under the name its callers use.</summary>
         internal void RenderLinesBatch(List<PointLineSeriesBase> list, int value, double value2, int value3, double value4, double value5, bool flag)
-        {}
+        {
+            UpdateLineSeriesData(list, value, value2, value3, value4, value5, flag);
+        }
 
+        /// <summary>SetPointerErrorBarDataStructures under the name its callers use.</summary>
         internal void DrawErrorBars(PointLineSeriesBase pointLineSeriesBase, double value, double value2, int value3, double value4, int value5, int value6)
-        {}
+        {
+            SetPointerErrorBarDataStructures(pointLineSeriesBase, value, value2, value3, value4, value5, value6);
+        }
 
+        /// <summary>CalculateStockSeriesPoints under the name its callers use.</summary>
         internal void CalculateStockSeriesDrawData(StockSeries stockSeries, double value, double value2, int value3, double value4)
-        {}
+        {
+            CalculateStockSeriesPoints(stockSeries, value, value2, value3, value4);
+        }
 
         internal void BindPalette(object item, ValueRangePalette valueRangePalette)
         {}
@@ -803,8 +926,11 @@ namespace Arction.WinForms.Charting
         internal int BYC()
         { return default(int); }
 
+        /// <summary>DrawPointLineSeries under the name its callers use.</summary>
         internal void QXC(List<PointLineSeriesBase> list, int value, AxisX axisX, double value2, double value3, bool flag, int value4, int value5)
-        {}
+        {
+            DrawPointLineSeries(list, value, axisX, value2, value3, flag, value4, value5);
+        }
 
         internal void SetPaletteToShader9x(ValueRangePalette valueRangePalette, bool flag)
         {}
@@ -863,8 +989,11 @@ namespace Arction.WinForms.Charting
         internal void PvtDrawFillInChartRect(Rectangle rectangle, Fill fill, bool flag)
         {}
 
+        /// <summary>PVC under the name its callers use.</summary>
         internal void PvtDetermineLineFormattingUsage(Map map, Arction.WinForms.Charting.Maps.Region region, MapLayer mapLayer, ref bool flag, ref LineStyle lineStyle)
-        {}
+        {
+            PVC(map, region, mapLayer, ref flag, ref lineStyle);
+        }
 
         internal QD PvtCreateUserSetMainTitleTransferables(ViewBase view)
         {
@@ -874,11 +1003,17 @@ namespace Arction.WinForms.Charting
         internal PointFloat CalculateDockedCanvasSizeWithoutMainTitle(BatchTextDrawItem batchTextDrawItem, object item)
         { return default(PointFloat); }
 
+        /// <summary>WBD under the name its callers use.</summary>
         internal void PvtDrawRectangleImpl(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2)
-        {}
+        {
+            WBD(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2);
+        }
 
+        /// <summary>PositionTitleBD under the name its callers use.</summary>
         internal PointFloat DrawTextNoMap(BorderedFilledTitle borderedFilledTitle, ref Alignment alignment, ref Alignment alignment2)
-        { return default(PointFloat); }
+        {
+            return PositionTitleBD(borderedFilledTitle, ref alignment, ref alignment2);
+        }
 
         internal PointFloat GdiPlusPointCompensation(BatchTextDrawItem batchTextDrawItem, object item)
         { return default(PointFloat); }
@@ -895,8 +1030,11 @@ namespace Arction.WinForms.Charting
         internal int SWC(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
         { return default(int); }
 
+        /// <summary>MiniScaleBD under the name its callers use.</summary>
         internal void VBD(AxisY axisY, float value, float value2, int value3, int value4, ref List<BatchTextDrawItem> list)
-        {}
+        {
+            MiniScaleBD(axisY, value, value2, value3, value4, ref list);
+        }
 
         internal void FCD(int value)
         {}
