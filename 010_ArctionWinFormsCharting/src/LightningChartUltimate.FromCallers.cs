@@ -156,8 +156,11 @@ namespace Arction.WinForms.Charting
             CreateAxisDrawData3D(axis3DBase, out list, out batchTextDrawItem, out list2, out batchTextDrawItem2, out list3);
         }
 
+        /// <summary>SetPaletteEffectValues under the name its callers use.</summary>
         internal void MSC(ValueRangePalette valueRangePalette)
-        {}
+        {
+            SetPaletteEffectValues(valueRangePalette);
+        }
 
         /// <summary>CalculateAndSaveSeriesDrawPointsUnderOrOverXGrid under the name its callers use.</summary>
         internal float ShiftPixelRounding(PointLineSeriesBase pointLineSeriesBase, float value)
@@ -411,8 +414,11 @@ namespace Arction.WinForms.Charting
             return IsMouseOver(value, value2);
         }
 
+        /// <summary>CreateEngineInitSettings under the name its callers use.</summary>
         internal EngineInitSettings WQC()
-        { return default(EngineInitSettings); }
+        {
+            return CreateEngineInitSettings();
+        }
 
         internal void KLC()
         {}
@@ -651,8 +657,11 @@ namespace Arction.WinForms.Charting
             return KNC(item, list, value);
         }
 
+        /// <summary>HasVisibleEventMarkers under the name its callers use.</summary>
         internal bool KXC(PointLineSeriesBase pointLineSeriesBase)
-        { return default(bool); }
+        {
+            return HasVisibleEventMarkers(pointLineSeriesBase);
+        }
 
         internal void HYC(PointLineSeriesBase pointLineSeriesBase, int value, float value2, bool flag)
         {}
@@ -1060,38 +1069,65 @@ namespace Arction.WinForms.Charting
         internal void KQC(ColorTheme colorTheme)
         {}
 
+        /// <summary>ResetFillBackground under the name its callers use.</summary>
         internal void ALC(Fill fill)
-        {}
+        {
+            ResetFillBackground(fill);
+        }
 
         internal void QKC()
         {}
 
+        /// <summary>ResetView3D under the name its callers use.</summary>
         internal void FLC(View3D view3D)
-        {}
+        {
+            ResetView3D(view3D);
+        }
 
+        /// <summary>ResetViewXY under the name its callers use.</summary>
         internal void CLC(ViewXY viewXY)
-        {}
+        {
+            ResetViewXY(viewXY);
+        }
 
+        /// <summary>ResetViewPolar under the name its callers use.</summary>
         internal void DLC(ViewPolar viewPolar)
-        {}
+        {
+            ResetViewPolar(viewPolar);
+        }
 
+        /// <summary>ResetViewSmith under the name its callers use.</summary>
         internal void ELC(ViewSmith viewSmith)
-        {}
+        {
+            ResetViewSmith(viewSmith);
+        }
 
+        /// <summary>ResetViewPie3D under the name its callers use.</summary>
         internal void GLC(ViewPie3D viewPie3D)
-        {}
+        {
+            ResetViewPie3D(viewPie3D);
+        }
 
+        /// <summary>ChangeActiveView under the name its callers use.</summary>
         internal void HLC(ActiveView activeView)
-        {}
+        {
+            ChangeActiveView(activeView);
+        }
 
         internal void RKC()
         {}
 
+        /// <summary>ResetRenderOptions under the name its callers use.</summary>
         internal void JLC(RenderOptionsCommon renderOptionsCommon)
-        {}
+        {
+            ResetRenderOptions(renderOptionsCommon);
+        }
 
+        /// <summary>ResetChartOptions under the name its callers use.</summary>
         internal void ILC(ChartOptions chartOptions)
-        {}
+        {
+            ResetChartOptions(chartOptions);
+        }
 
         internal void UQC(Stream stream)
         {}
@@ -1129,8 +1165,11 @@ namespace Arction.WinForms.Charting
         internal void InitializeLayout()
         {}
 
+        /// <summary>CheckAlfLibraryCompatibility under the name its callers use.</summary>
         internal void InternalLicenseFileValid(out int value)
-        { value = default; }
+        {
+            CheckAlfLibraryCompatibility(out value);
+        }
 
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
@@ -1144,8 +1183,11 @@ namespace Arction.WinForms.Charting
         internal void YSC(List<BarSeries3D> list)
         {}
 
+        /// <summary>LMC under the name its callers use.</summary>
         internal void LayoutLegendBox(LegendBoxXY legendBoxXY)
-        {}
+        {
+            LMC(legendBoxXY);
+        }
 
         internal void RenderLegendBoxFrame(LegendBoxXY legendBoxXY, int value, int value2, object item, object item2, int value3, bool flag)
         {}
@@ -1168,8 +1210,11 @@ namespace Arction.WinForms.Charting
         internal void RenderRectangle3D(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, int value2, Color color, Color color2)
         {}
 
+        /// <summary>TMC under the name its callers use.</summary>
         internal LegendBoxSurfaces GetLegendBoxSurfaces(LegendBoxBase legendBoxBase)
-        { return default(LegendBoxSurfaces); }
+        {
+            return TMC(legendBoxBase);
+        }
 
         /// <summary>The delayed-draw timer's tick: one frame is asked for, and the timer waits for the next request.</summary>
         private void YLC(object sender, EventArgs e)
