@@ -390,8 +390,11 @@ namespace Arction.WinForms.Charting
             return GetLegendBoxContentRect(legendBoxBase, flag);
         }
 
-        internal void Draw_Polar_DrawSectors(bool flag)
-        {}
+        /// <summary>DrawPolarSectors under the name its callers use.</summary>
+        internal void Draw_Polar_DrawSectors(bool behind)
+        {
+            DrawPolarSectors(behind);
+        }
 
         internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, List<BatchTextDrawItem> list)
         { return default(BatchTextDrawItem); }
@@ -695,11 +698,17 @@ namespace Arction.WinForms.Charting
             RenderSeries3D(out list, value, value2, value3);
         }
 
+        /// <summary>DrawRectangles (the 3D view's rectangles) under the name its callers use.</summary>
         internal void DrawRectangles3D()
-        {}
+        {
+            DrawRectangles();
+        }
 
+        /// <summary>DrawPolygons (the 3D view's polygons) under the name its callers use.</summary>
         internal void DrawPolygons3D()
-        {}
+        {
+            DrawPolygons();
+        }
 
         internal void DrawAnnotations3D()
         {}
@@ -719,8 +728,11 @@ namespace Arction.WinForms.Charting
         internal PointFloat GetLabelAnchorPoint(PointFloat pointFloat, PointFloat pointFloat2, Rectangle rectangle, float value)
         { return default(PointFloat); }
 
-        internal object CalcSubDiv(object item, Axis3DBase axis3DBase)
-        { return default(object); }
+        /// <summary>CalculateMinorTickValues under the name its callers use.</summary>
+        internal double[] CalcSubDiv(double[] majorValues, Axis3DBase axis)
+        {
+            return CalculateMinorTickValues(majorValues, axis);
+        }
 
         internal object ColorActiveElement(AxisTitle3D axisTitle3D)
         { return default(object); }
@@ -1237,10 +1249,10 @@ namespace Arction.WinForms.Charting
         {
         }
 
-        /// <summary>Orders walls farthest first (by their distance from the camera, m_fDistance).</summary>
+        /// <summary>CompareWallsByDistance under the name its callers use.</summary>
         private int ISC(WallBase wall1, WallBase wall2)
         {
-            return 0;
+            return CompareWallsByDistance(wall1, wall2);
         }
 
         // Members that the chart's other classes (and the classes taken from 004) use under their own names: most
@@ -1519,10 +1531,10 @@ namespace Arction.WinForms.Charting
                 new PointFloat(0.5f, 0.5f), label.m_textStyle.m_font, label.m_textStyle.m_color, label.m_dAngle, ref measured);
         }
 
-        /// <summary>The notice for a licence error level (its name; the notice texts are in the hidden string table).</summary>
+        /// <summary>The notice for a licence error level (HandleFatalLicenseError).</summary>
         internal string WLC(AlfErrorLevel level)
         {
-            return level.ToString();
+            return HandleFatalLicenseError(level);
         }
 
         /// <summary>A message of the rendering engine goes out as a chart message.</summary>
