@@ -381,8 +381,11 @@ namespace Arction.WinForms.Charting
         internal void NRC(View3D view3D)
         {}
 
-        internal void DrawLegendBoxSeriesItem(PieSlice pieSlice, int value, int value2, object item, object item2, int value3, int value4, object item3, Font font, int value5, int value6, Color color, List<BatchTextDrawItem> list)
-        {}
+        /// <summary>Pie_DrawLegendItem under the name its callers use.</summary>
+        internal void DrawLegendBoxSeriesItem(PieSlice slice, int drawX, int drawY, int drawSizeX, int drawSizeY, int drawTextX, int drawTextY, int textMaxLength, Font font, int textMaxSizeX, int textSizeY, Color color, ref List<BatchTextDrawItem> batch)
+        {
+            Pie_DrawLegendItem(slice, drawX, drawY, drawSizeX, drawSizeY, drawTextX, drawTextY, textMaxLength, font, textMaxSizeX, textSizeY, color, ref batch);
+        }
 
         /// <summary>GetLegendBoxContentRect under the name its callers use.</summary>
         internal RectangleF GetLegendBoxScreenRectangle(LegendBoxBase legendBoxBase, bool flag)
@@ -435,8 +438,11 @@ namespace Arction.WinForms.Charting
         internal void EOC()
         {}
 
-        internal void GUC(bool flag)
-        {}
+        /// <summary>DrawSmithGrid (the grid behind, then in front of the series) under the name its callers use.</summary>
+        internal void GUC(bool behindSeries)
+        {
+            DrawSmithGrid(behindSeries);
+        }
 
         /// <summary>PrepareView under the name its callers use.</summary>
         internal void RUC(int value, int value2, int value3, int value4, int value5, int value6, YAxesLayout yAxesLayout)
@@ -806,11 +812,17 @@ namespace Arction.WinForms.Charting
         internal void ERC()
         {}
 
+        /// <summary>Draw_Polar (the polar view's frame) under the name the frame pipeline uses.</summary>
         internal void MTC()
-        {}
+        {
+            Draw_Polar();
+        }
 
+        /// <summary>Draw3DPie (the pie view's frame) under the name the frame pipeline uses.</summary>
         internal void HTC()
-        {}
+        {
+            Draw3DPie();
+        }
 
         internal void KPC(HorizontalScrollBar horizontalScrollBar)
         {}
