@@ -809,8 +809,11 @@ namespace Arction.WinForms.Charting
         internal void IPC(int value, int value2)
         {}
 
+        /// <summary>Render3D (the 3D view's frame) under the name the frame pipeline uses.</summary>
         internal void ERC()
-        {}
+        {
+            Render3D();
+        }
 
         /// <summary>Draw_Polar (the polar view's frame) under the name the frame pipeline uses.</summary>
         internal void MTC()
