@@ -108,8 +108,11 @@ namespace Arction.WinForms.Charting
             DrawFill(rectangleF, fill, flag, rectangleF2);
         }
 
-        internal PointFloat LQC(BatchTextDrawItem batchTextDrawItem, object item)
-        { return default(PointFloat); }
+        /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
+        internal PointFloat LQC(BatchTextDrawItem item, CC measureText)
+        {
+            return PointToPixelHorizontal(item, measureText);
+        }
 
         /// <summary>GetLegendBoxContentRect under the name its callers use.</summary>
         internal RectangleF FZC(LegendBoxBase legendBoxBase, bool flag)
@@ -186,8 +189,11 @@ namespace Arction.WinForms.Charting
         internal void GXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
         {}
 
-        internal object UBD(PointFloat[] pointFloats, bool flag)
-        { return default(object); }
+        /// <summary>ClientCoordinatesToViewXYB under the name its callers use.</summary>
+        internal PointFloat[] UBD(PointFloat[] pointFloats, bool flag)
+        {
+            return ClientCoordinatesToViewXYB(pointFloats, flag);
+        }
 
         /// <summary>Asks for a new frame of the whole chart.</summary>
         internal void FullRepaint()
@@ -213,8 +219,11 @@ namespace Arction.WinForms.Charting
         internal void LVC()
         {}
 
-        internal void SUC(int value, int value2, bool flag, bool flag2, int value3, AxisX axisX, object item)
-        {}
+        /// <summary>PaintViewAxisX_v42 under the name its callers use.</summary>
+        internal void SUC(int iAxis, int iMode, bool bPaintOverlays, bool bSkipScalePaint, int xAxisIndex, AxisX axis, List<FE> yLayouts)
+        {
+            PaintViewAxisX_v42(iAxis, iMode, bPaintOverlays, bSkipScalePaint, xAxisIndex, axis, yLayouts);
+        }
 
         internal void DrawNonSteppedLines(HighLowSeriesBase highLowSeriesBase, bool flag)
         {}
@@ -276,8 +285,11 @@ namespace Arction.WinForms.Charting
             RenderAnnotation(value, value2, value3, value4, rectangle, annotationXY, fE);
         }
 
+        /// <summary>DrawXAxisGrid under the name its callers use.</summary>
         internal void UWC(AxisX axisX, int value, int value2, double value3, double value4, int value5, FE fE)
-        {}
+        {
+            DrawXAxisGrid(axisX, value, value2, value3, value4, value5, fE);
+        }
 
         internal void OXC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
         {}
@@ -354,8 +366,11 @@ namespace Arction.WinForms.Charting
         internal void DrawWalls(bool flag)
         {}
 
+        /// <summary>USC under the name its callers use.</summary>
         internal void DrawMeshModels(MeshModelRenderingOrder meshModelRenderingOrder)
-        {}
+        {
+            USC(meshModelRenderingOrder);
+        }
 
         internal void KSC(WallBase wallBase)
         {}
@@ -402,8 +417,11 @@ namespace Arction.WinForms.Charting
         internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, List<BatchTextDrawItem> list)
         { return default(BatchTextDrawItem); }
 
-        internal PointFloat GetDrawingPoint(BatchTextDrawItem batchTextDrawItem, object item)
-        { return default(PointFloat); }
+        /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
+        internal PointFloat GetDrawingPoint(BatchTextDrawItem item, CC measureText)
+        {
+            return PointToPixelHorizontal(item, measureText);
+        }
 
         /// <summary>DrawFill under the name its callers use.</summary>
         internal void Views_DrawBevelRectVSIMGL(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
@@ -480,8 +498,11 @@ namespace Arction.WinForms.Charting
         internal void XQC()
         {}
 
+        /// <summary>RenderLines under the name its callers use.</summary>
         internal void LXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
-        {}
+        {
+            RenderLines(axisX, value, value2, value3, value4, value5, flag);
+        }
 
         /// <summary>UpdateLineSeriesData under the name its callers use.</summary>
         internal void LXC(List<PointLineSeriesBase> list, int value, double value2, int value3, double value4, double value5, bool flag)
@@ -510,8 +531,11 @@ namespace Arction.WinForms.Charting
         internal BatchTextDrawItem CreateAxisTitleItem(AxisY axisY, AxisYTitle axisYTitle, int value, float value2, float value3, ref List<BatchTextDrawItem> list, ref List<BatchTextDrawItem> list2)
         { return default(BatchTextDrawItem); }
 
-        internal PointFloat GetTitleCenter(BatchTextDrawItem batchTextDrawItem, object item)
-        { return default(PointFloat); }
+        /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
+        internal PointFloat GetTitleCenter(BatchTextDrawItem item, CC measureText)
+        {
+            return PointToPixelHorizontal(item, measureText);
+        }
 
         /// <summary>DrawFill under the name its callers use.</summary>
         internal void DrawButtonBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
@@ -579,8 +603,11 @@ namespace Arction.WinForms.Charting
         internal void NAD(AxisX axisX, double value, double value2, bool flag, int value3)
         {}
 
+        /// <summary>RenderBands under the name its callers use.</summary>
         internal void DBD(AxisX axisX, LB lB, double value, double value2, int value3, Rectangle rectangle, int value4)
-        {}
+        {
+            RenderBands(axisX, lB, value, value2, value3, rectangle, value4);
+        }
 
         /// <summary>RenderConstantLines under the name its callers use.</summary>
         internal void CBD(AxisX axisX, LB lB, Rectangle rectangle)
@@ -603,8 +630,11 @@ namespace Arction.WinForms.Charting
         internal List<CL> WCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6)
         { return new List<CL>(); }
 
+        /// <summary>EditLegendFillsForSurfaceFillStyle under the name its callers use.</summary>
         internal void YCD(SurfaceFillStyle surfaceFillStyle, RectangleF rectangleF, Fill fill, RectangleF rectangleF2)
-        {}
+        {
+            EditLegendFillsForSurfaceFillStyle(surfaceFillStyle, rectangleF, fill, rectangleF2);
+        }
 
         internal int EKC(int value)
         { return default(int); }
@@ -872,8 +902,11 @@ namespace Arction.WinForms.Charting
         internal void XWC()
         {}
 
+        /// <summary>DrawBarSeries under the name its callers use.</summary>
         internal void TYC(AxisX axisX, Rectangle rectangle, bool flag, FE fE)
-        {}
+        {
+            DrawBarSeries(axisX, rectangle, flag, fE);
+        }
 
         internal void CYC(AxisX axisX)
         {}
@@ -1036,8 +1069,11 @@ namespace Arction.WinForms.Charting
             return GetChartTitleDrawData(view, BG);
         }
 
-        internal PointFloat CalculateDockedCanvasSizeWithoutMainTitle(BatchTextDrawItem batchTextDrawItem, object item)
-        { return default(PointFloat); }
+        /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
+        internal PointFloat CalculateDockedCanvasSizeWithoutMainTitle(BatchTextDrawItem item, CC measureText)
+        {
+            return PointToPixelHorizontal(item, measureText);
+        }
 
         /// <summary>WBD under the name its callers use.</summary>
         internal void PvtDrawRectangleImpl(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2)
@@ -1051,8 +1087,11 @@ namespace Arction.WinForms.Charting
             return PositionTitleBD(borderedFilledTitle, ref alignment, ref alignment2);
         }
 
-        internal PointFloat GdiPlusPointCompensation(BatchTextDrawItem batchTextDrawItem, object item)
-        { return default(PointFloat); }
+        /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
+        internal PointFloat GdiPlusPointCompensation(BatchTextDrawItem item, CC measureText)
+        {
+            return PointToPixelHorizontal(item, measureText);
+        }
 
         internal void RenderTitleBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, object item, double value, BorderType borderType, float value2, Color color, Color color2)
         {}
@@ -1060,8 +1099,11 @@ namespace Arction.WinForms.Charting
         internal ColorRD GetMouseHighlightColor(BorderedFilledTitle borderedFilledTitle)
         { return default(ColorRD); }
 
+        /// <summary>RenderBarSeries under the name its callers use.</summary>
         internal void ABD(AxisX axisX, Rectangle rectangle, FE fE)
-        {}
+        {
+            RenderBarSeries(axisX, rectangle, fE);
+        }
 
         internal int SWC(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
         { return default(int); }
@@ -1159,8 +1201,11 @@ namespace Arction.WinForms.Charting
         internal void UQC(Stream stream)
         {}
 
+        /// <summary>DrawSeriesLegendsBG under the name its callers use.</summary>
         internal void GCD(int value, int value2, int value3, int value4, int value5, ref Rectangle rectangle, Shadow shadow, int value6, Color color, Fill fill)
-        {}
+        {
+            DrawSeriesLegendsBG(value, value2, value3, value4, value5, ref rectangle, shadow, value6, color, fill);
+        }
 
         internal void CMC()
         {}
