@@ -429,8 +429,14 @@ namespace Arction.WinForms.Charting
             DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
         }
 
+        /// <summary>
+        /// SwitchRenderingHardwareIfNeeded under the name the frame pipeline and the device set-up use: the GDI engine
+        /// takes over when RenderOptions.ViewXY.GDIRendering asks for it, and hands back when it no longer does.
+        /// </summary>
         internal void UOC()
-        {}
+        {
+            SwitchRenderingHardwareIfNeeded();
+        }
 
         /// <summary>IsMouseOver under the name its callers use.</summary>
         internal bool GPC(int value, int value2)
