@@ -1237,8 +1237,19 @@ namespace Arction.WinForms.Charting
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags);
 
+        /// <summary>
+        /// The fills the chart draws its highlights with (an: map regions and legend icons, ao: polar sectors, ap),
+        /// made once.
+        /// </summary>
         internal void CreateDefaultFills()
-        {}
+        {
+            if (an == null)
+                an = new Fill((IChartNode)null);
+            if (ao == null)
+                ao = new Fill((IChartNode)null);
+            if (ap == null)
+                ap = new Fill((IChartNode)null);
+        }
 
         internal void InitializeLayout()
         {}
