@@ -273,8 +273,11 @@ namespace Arction.WinForms.Charting
         internal object Pie_CanDrawLegendItem(LegendBoxPie3D legendBoxPie3D, ref RectangleF rectangleF, bool flag)
         { return default(object); }
 
+        /// <summary>DrawAxesYMulti under the name its callers use.</summary>
         internal void OWC(bool flag, bool flag2)
-        {}
+        {
+            DrawAxesYMulti(flag, flag2);
+        }
 
         internal object VUC(AxisX axisX)
         { return default(object); }
@@ -489,17 +492,29 @@ namespace Arction.WinForms.Charting
         internal void DVC(bool flag)
         {}
 
+        /// <summary>DrawStaticXMinorGrid under the name its callers use.</summary>
         internal void VWC(AxisX axisX)
-        {}
+        {
+            DrawStaticXMinorGrid(axisX);
+        }
 
+        /// <summary>DrawStaticXMajorGrid under the name its callers use.</summary>
         internal void WWC(AxisX axisX)
-        {}
+        {
+            DrawStaticXMajorGrid(axisX);
+        }
 
+        /// <summary>XAxisOnPreDraw under the name its callers use.</summary>
         internal void AWC(AxisX axisX)
-        {}
+        {
+            XAxisOnPreDraw(axisX);
+        }
 
+        /// <summary>PaintViewAxisY_v42 under the name its callers use.</summary>
         internal void UUC(int value)
-        {}
+        {
+            PaintViewAxisY_v42(value);
+        }
 
         internal void XQC()
         {}
@@ -914,8 +929,11 @@ namespace Arction.WinForms.Charting
             DrawBarSeries(axisX, rectangle, flag, fE);
         }
 
+        /// <summary>RenderTexturesFromLayersThatBelongOnAxis under the name its callers use.</summary>
         internal void CYC(AxisX axisX)
-        {}
+        {
+            RenderTexturesFromLayersThatBelongOnAxis(axisX);
+        }
 
         internal void PZC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
         {}
