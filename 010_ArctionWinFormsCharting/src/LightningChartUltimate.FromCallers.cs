@@ -480,8 +480,11 @@ namespace Arction.WinForms.Charting
         internal void AZC()
         {}
 
+        /// <summary>DrawGraphAreaFill under the name the XY frame uses.</summary>
         internal void CWC()
-        {}
+        {
+            DrawGraphAreaFill();
+        }
 
         internal bool BVC()
         { return default(bool); }
@@ -516,8 +519,11 @@ namespace Arction.WinForms.Charting
             PaintViewAxisY_v42(value);
         }
 
+        /// <summary>PrepareForRendering under the name the XY frame uses.</summary>
         internal void XQC()
-        {}
+        {
+            PrepareForRendering();
+        }
 
         /// <summary>RenderLines under the name its callers use.</summary>
         internal void LXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
@@ -911,8 +917,11 @@ namespace Arction.WinForms.Charting
         internal void OTC(PointFloat pointFloat, float value, int value2, double value3)
         {}
 
+        /// <summary>DrawMarginBorder under the name the XY frame uses.</summary>
         internal void DWC()
-        {}
+        {
+            DrawMarginBorder();
+        }
 
         internal void CVC()
         {}
@@ -920,8 +929,11 @@ namespace Arction.WinForms.Charting
         internal void EVC()
         {}
 
+        /// <summary>DrawXAxes under the name the XY frame uses.</summary>
         internal void XWC()
-        {}
+        {
+            DrawXAxes();
+        }
 
         /// <summary>DrawBarSeries under the name its callers use.</summary>
         internal void TYC(AxisX axisX, Rectangle rectangle, bool flag, FE fE)
