@@ -477,8 +477,11 @@ namespace Arction.WinForms.Charting
             PrepareView(value, value2, value3, value4, value5, value6, yAxesLayout);
         }
 
+        /// <summary>DrawLegendBoxes under the name its callers use.</summary>
         internal void AZC()
-        {}
+        {
+            DrawLegendBoxes();
+        }
 
         /// <summary>DrawGraphAreaFill under the name the XY frame uses.</summary>
         internal void CWC()
@@ -1150,8 +1153,11 @@ namespace Arction.WinForms.Charting
             MiniScaleBD(axisY, value, value2, value3, value4, ref list);
         }
 
+        /// <summary>RenderLegendBox under the name its callers use.</summary>
         internal void FCD(int value)
-        {}
+        {
+            RenderLegendBox(value);
+        }
 
         internal void HCD(int value, int value2, int value3, object item, bool flag, double value4, Color color, SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
         {}
@@ -1252,8 +1258,11 @@ namespace Arction.WinForms.Charting
         internal void EPC()
         {}
 
+        /// <summary>RenderLegendBox under the name its callers use.</summary>
         internal void BZC(int value)
-        {}
+        {
+            RenderLegendBox(value);
+        }
 
         /// <summary>The scale of a DPI (1 at 96 DPI).</summary>
         internal float GetDpiScale(int dpi)
