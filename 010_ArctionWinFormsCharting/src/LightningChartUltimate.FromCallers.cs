@@ -462,8 +462,11 @@ namespace Arction.WinForms.Charting
         internal void YYC<T>(float value, float value2, object marker, int value3, ref List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
         {}
 
+        /// <summary>StoreViewSmithOffset under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void EOC()
-        {}
+        {
+            StoreViewSmithOffset();
+        }
 
         /// <summary>DrawSmithGrid (the grid behind, then in front of the series) under the name its callers use.</summary>
         internal void GUC(bool behindSeries)
@@ -902,20 +905,35 @@ namespace Arction.WinForms.Charting
         internal void FUC()
         {}
 
+        /// <summary>DrawAxisSmithLine under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void JUC()
-        {}
+        {
+            DrawAxisSmithLine();
+        }
 
+        /// <summary>DrawLineSeries under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void KUC()
-        {}
+        {
+            DrawLineSeries();
+        }
 
+        /// <summary>DrawingEventMarkers under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void IUC()
-        {}
+        {
+            DrawingEventMarkers();
+        }
 
+        /// <summary>DrawingAnnotations under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void LUC()
-        {}
+        {
+            DrawingAnnotations();
+        }
 
+        /// <summary>DrawTextItems under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void NUC()
-        {}
+        {
+            DrawTextItems();
+        }
 
         internal void OTC(PointFloat pointFloat, float value, int value2, double value3)
         {}
