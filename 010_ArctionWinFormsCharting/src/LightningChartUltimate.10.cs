@@ -69,7 +69,7 @@ namespace Arction.WinForms.Charting
             EngineInitSettings settings = ExtensionsClass.ToEngineInitSettings(m_renderOptions);
             settings.DpiAware = EF;
             settings.wpfControl = UF;
-            settings.sizeDPIFactor = new SizeF(DpiHelper.DpiXFactor, DpiHelper.DpiYFactor);
+            settings.sizeDPIFactor = new SizeFloat(DpiHelper.DpiXFactor, DpiHelper.DpiYFactor);
             settings.designMode = IsInDesignMode();
             return settings;
         }

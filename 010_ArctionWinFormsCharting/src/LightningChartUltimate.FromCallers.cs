@@ -279,8 +279,8 @@ namespace Arction.WinForms.Charting
             DrawAxesYMulti(flag, flag2);
         }
 
-        internal object VUC(AxisX axisX)
-        { return default(object); }
+        internal Rectangle VUC(AxisX axisX)
+        { return default(Rectangle); }
 
         /// <summary>RenderAnnotation under the name its callers use.</summary>
         internal void NYC(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
