@@ -1,12 +1,7 @@
 using System;
 using Arction.RenderingEngine;
 using System.Windows;
-using Arction.Wpf.Charting.Monitoring;
-using Arction.Wpf.Charting.Events;
-using Arction.Wpf.Charting.Themes;
-using Arction.Wpf.Charting.Labels;
 using System.Drawing.Text;
-using Arction.DirectX.PipeLine;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.EventMarkers;
@@ -14,15 +9,10 @@ using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.VectorGraphics;
 using System.Windows.Interop;
-using Arction.Wpf.Charting.Legends;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
-using Arction.Wpf.Charting.Axes.Indicators;
-using Arction.Wpf.Charting.Tools;
 using Arction.Wpf.Charting.Fills;
-using Arction.Wpf.Charting.SeriesXY.LineSeriesCursorsSpecialized;
 
 namespace Arction.Wpf.Charting
 {

@@ -16,7 +16,6 @@ using Arction.RenderingEngine11;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Maps;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.Views.View2D;
 using Arction.Wpf.Charting.Views.View3D;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;

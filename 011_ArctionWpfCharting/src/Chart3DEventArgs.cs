@@ -1,4 +1,3 @@
-using Arction.Wpf.Charting.Primitives;
 
 namespace Arction.Wpf.Charting
 {

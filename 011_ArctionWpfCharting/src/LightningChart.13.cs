@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using Arction.Wpf.Charting.Views.View3D;
-using Arction.Drawing;
 using systemDrawingBitmap = System.Drawing.Bitmap;
 using System.Linq;
 using System.Collections.Generic;
@@ -19,7 +18,6 @@ using SharpDX;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.LicenseHelper;
 
 namespace Arction.Wpf.Charting
 {

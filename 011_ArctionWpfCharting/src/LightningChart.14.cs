@@ -5,7 +5,6 @@ using Arction.Licensing;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Annotations;
-using Arction.Wpf.Charting.LegendBoxes;
 using System.Collections.Generic;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Views.ViewXY;

@@ -4,16 +4,11 @@ using System.Windows;
 using System.Windows.Controls;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.PaletteColorSteps;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.LicenseValidation;
 using Arction.Wpf.Charting.SeriesPolar;
-using Arction.Wpf.Charting.Views.ViewPie;
 using Arction.Wpf.Charting.Views.ViewPolar;
-using Arction.Wpf.Charting.Views.ViewScene;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.Views.ViewMap;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Views.View3D;
 using Arction.RenderingDefinitions;
@@ -23,7 +18,6 @@ using RectangleRD = Arction.RenderingDefinitions.RectangleRD;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Views.ViewPie3D;
 using Arction.Wpf.Charting.Views;
-using Arction.Wpf.Charting.Series3D.MultiAxis;
 
 namespace Arction.Wpf.Charting
 {	

@@ -3,7 +3,6 @@ using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Maps;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Views.View2D;
 using Arction.Wpf.Charting.Views.ViewXY;
 using System;
 using System.Collections.Generic;
@@ -90,8 +89,8 @@ namespace Arction.Wpf.Charting
 
                 if (baseSeries is PointLineSeriesBase)
                 {
-                    PointLineSeriesBase lineSeries = baseSeries as PointLineSeriesBase;
-                    lineSeries.m_uiMarkerEventsCount = lineSeries.m_listSeriesEventMarkers != null ? lineSeries.m_listSeriesEventMarkers.Count : 0;
+                    PointLineSeriesBase pointLineSeries = baseSeries as PointLineSeriesBase;
+                    pointLineSeries.m_uiMarkerEventsCount = pointLineSeries.m_listSeriesEventMarkers != null ? pointLineSeries.m_listSeriesEventMarkers.Count : 0;
                 }
             }
 

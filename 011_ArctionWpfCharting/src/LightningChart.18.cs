@@ -16,15 +16,11 @@ using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using System.ComponentModel.Composition;
 using System.Resources;
-using Arction.Wpf.Charting.Formatting;
 using Arction.RenderingDefinitions;
 using System.Windows.Documents;
-using Arction.Wpf.Charting.Legends;
-using Arction.Wpf.Charting.RenderingEngines;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.RenderingEngine;
 using WpfColor = System.Windows.Media.Color;
-using Arction.Wpf.Charting.SeriesXY.EventMarkers;
 
 namespace Arction.Wpf.Charting
 {

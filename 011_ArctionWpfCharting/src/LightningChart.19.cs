@@ -8,14 +8,11 @@ using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Maps;
 using Arction.RenderingEngine;
-using Arction.Wpf.Charting.Series2D;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Series;
 using System.ComponentModel.Composition;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.Views.View2D;
 using Arction.Wpf.Charting.Views.View3D;
 
 namespace Arction.Wpf.Charting

@@ -8,25 +8,13 @@ using System.Windows.Threading;
 
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Tools;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.ViewsPolar;
-using Arction.Wpf.Charting.ViewsMap;
-using Arction.Wpf.Charting.ViewsSmith;
-using Arction.Wpf.Charting.ViewsTernary;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
-using Arction.Common;
-using Arction.Wpf.Charting.Analysis;
-using Arction.Wpf.Utility;
 using PointF = Arction.RenderingDefinitions.PointFloat;
 using Microsoft.Win32;
 using Arction.Wpf.Charting.SeriesPolar;
-using Arction.Wpf.Interaction;
-using Arction.Wpf.ChartInterface.ControlsInterface;
-using Arction.Wpf.DataGridView;
-using Arction.Wpf.Tools.Dialogs;
 
 
 namespace Arction.Wpf.Charting

@@ -8,9 +8,7 @@ using Arction.Wpf.Charting.Axes;
 using System.Windows;
 using System.Windows.Controls;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.Markers;
 using Arction.Wpf.Charting.Annotations;
-using Arction.RenderingDefinitions.Fonts;
 using Arction.Wpf.Charting.Views.ViewXY;
 
 namespace Arction.Wpf.Charting

@@ -9,8 +9,6 @@ using Arction.Wpf.Charting.Axes;
 
 namespace Arction.Wpf.Charting
 {
-    [Description("Chart control.")]
-    [DefaultProperty("ChartBackground")]
     public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IChartNodeInt, IDisposable
     {
         #region OPTIMIZED RENDERING - rendering intensity series to render texture

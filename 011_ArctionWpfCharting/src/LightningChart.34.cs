@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Media.Media3D;
 using Arction.RenderingDefinitions;
-using Arction.Wpf.Charting.Legends;
 
 namespace Arction.Wpf.Charting
 {

@@ -13,7 +13,6 @@ namespace Arction.Wpf.Charting
   using Arction.RenderingDefinitions;
 
   using Axes;
-  using Annotations;
   using Titles;
   using Views.ViewXY;
   using Maps;

@@ -8,13 +8,9 @@ using System.Windows.Shapes;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.PaletteRanges;
-using Arction.Wpf.Charting.Views.ViewLinear3D;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.Themes;
 using VisualElement = System.Windows.UIElement;
 using System.Windows.Markup;
-using Arction.Wpf.Charting.Views.ViewWaterfall;
 using Arction.RenderingDefinitions;
 
 using Path = System.IO.Path;

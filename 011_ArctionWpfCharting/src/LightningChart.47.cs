@@ -12,17 +12,10 @@ namespace Arction.Wpf.Charting
     using Arction.RenderingEngine;
     using Arction.Wpf.Charting;
     using Arction.Wpf.Charting.Annotations;
-    using Arction.Wpf.Charting.Areas;
     using Arction.Wpf.Charting.Axes;
-    using Arction.Wpf.Charting.Convertors;
-    using Arction.Wpf.Charting.GDIP;
-    using Arction.Wpf.Charting.Indications;
-    using Arction.Wpf.Charting.Legends;
-    using Arction.Wpf.Charting.RectTools;
     using Arction.Wpf.Charting.SeriesXY;
     using Arction.Wpf.Charting.Views;
     using Arction.Wpf.Charting.Views.ViewXY;
-    using Arction.Wpf.Charting.Views.ViewXY3D;
 
     public sealed partial class LightningChart : System.Windows.Controls.ContentControl, IWeakEventListener, IChartNode, IChartNodeInt,
         IDisposable

@@ -21,8 +21,6 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
     /// </summary>
-    [Description("Chart control.")]
-    [DefaultProperty("ChartBackground")]
     public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IChartNodeInt, IDisposable
     {
         #region Delegates

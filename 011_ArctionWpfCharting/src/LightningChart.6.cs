@@ -24,18 +24,9 @@ using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Views.View3D;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Series;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Tools;
-using Arction.Wpf.Charting.Palettes;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.Callouts;
-using Arction.Wpf.WpfMonitoring;
-using Arction.Wpf.Shaders;
-using Arction.Wpf.LicenseManagement;
-using Arction.Wpf.Reporting;
-using Arction.Wpf.BitmapEditor;
 
 
 using System.Windows.Interop;
@@ -45,34 +36,21 @@ using System.Windows.Media.Media3D;
 using Arction.RenderingEngine;
 using Arction.RenderingEngine9;
 using Arction.RenderingEngine11;
-using Arction.Volumes;
-using Arction.Direct3D;
-using Arction.DirectX;
 using System.IO;
 using System.ComponentModel;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.Callouts;
-using Arction.Wpf.Charting.Tools;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.View3D;
-using Arction.Wpf.Charting.Palettes;
-using Arction.Wpf.Charting.WarningMark;
-using Arction.Wpf.Charting.Legends;
-using Arction.Wpf.Shaders;
 using Arction.Wpf.Charting.Annotations;
-using Arction.Wpf.WpfMonitoring;
-using Arction.Wpf.Charting.ZoomAndPanTable;
 
 namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Chart control.
     /// </summary>
-    [Description("Chart control.")]
-    [DefaultProperty("ChartBackground")]
     public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IChartNodeInt, IDisposable
     {
         #region Themes

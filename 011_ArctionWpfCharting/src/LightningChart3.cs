@@ -16,12 +16,8 @@ namespace Arction.Wpf.Charting
 	using Arction.Wpf.Charting.Views;
 	using Arction.Wpf.Charting.Views.ViewPie3D;
 	using Arction.Wpf.Charting.Views.View3D;
-	using Arction.Wpf.Charting.View3D;
 	using Arction.Wpf.Charting.Titles;
 	using Arction.Wpf.Charting.Views.ViewXY;
-	using Arction.Wpf.Charting.Events.ViewXY;
-	using Arction.Wpf.Charting.Activities;
-	using Arction.Wpf.Charting.ConditionalStyling.ViewXY;
 	using Arction.RenderingEngine;
 	using Arction.RenderingDefinitions;
 

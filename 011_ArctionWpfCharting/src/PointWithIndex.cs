@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using Arction.Wpf.Charting.Axes;
 using Arction.RenderingDefinitions;
-using Arction.RenderingDefinitions.Primitives;
 namespace Arction.Wpf.Charting
 {
 	/// <summary>

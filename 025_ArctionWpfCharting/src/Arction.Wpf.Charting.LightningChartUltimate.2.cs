@@ -3,11 +3,11 @@ using System.ComponentModel;
 
 namespace Arction.Wpf.Charting
 {
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
         private static void SizePropertyChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            LightningChartUltimate chart = d as LightningChartUltimate;
+            LightningChart chart = d as LightningChart;
             // Nothing happens unless ZU is set.
             if (chart != null && chart.ZU)
             {

@@ -5,11 +5,11 @@ using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Views.View3D;
-using SharpDX.Mathematics;
+using SharpDX;
 
 namespace Arction.Wpf.Charting
 {
-    partial class LightningChartUltimate
+    partial class LightningChart
     {
         #region 3D rendering support functions
 

@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, IDisposable
+    public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IDisposable
     {
         #region --- Additional commands ---
         /// <summary>
@@ -143,12 +143,12 @@ namespace Arction.Wpf.Charting
                             m_rd.CurrentEffectSetTechnique("ValueRangePaletteColor");
                             m_rd.CurrentEffectSetValue("shType", (s.m_palette.m_type == PaletteType.Gradient) ?  (6) : (7));
 
-                            SharpDX.Mathematics.Color4[] _arrColors = new SharpDX.Mathematics.Color4[s.m_palette.m_colorStepsDef.Count];
+                            SharpDX.Color4[] _arrColors = new SharpDX.Color4[s.m_palette.m_colorStepsDef.Count];
                             for (int j = 0; j < _arrColors.Length; j++)
                             {
                                 if (s.IsHighlighted() == true)
                                 {
-                                    _arrColors[j] = new SharpDX.Mathematics.Color4(	((s.m_palette.m_colorStepsDef[j].m_color.R <= .50f) ? (s.m_palette.m_colorStepsDef[j].m_color.R / 255 + .50f) : (1.0f)),
+                                    _arrColors[j] = new SharpDX.Color4(	((s.m_palette.m_colorStepsDef[j].m_color.R <= .50f) ? (s.m_palette.m_colorStepsDef[j].m_color.R / 255 + .50f) : (1.0f)),
                                                                         ((s.m_palette.m_colorStepsDef[j].m_color.G <= .50f) ? (s.m_palette.m_colorStepsDef[j].m_color.G / 255 + .50f) : (1.0f)),
                                                                         ((s.m_palette.m_colorStepsDef[j].m_color.B <= .50f) ? (s.m_palette.m_colorStepsDef[j].m_color.B / 255 + .50f) : (1.0f)),
                                                        s.m_palette.m_colorStepsDef[j].m_color.A / 255);
@@ -157,7 +157,7 @@ namespace Arction.Wpf.Charting
                                 {
                                     // Byte channels are scaled to the 0..1 range, e.g. 255 gives
                                     // 1.0 and 128 gives about 0.502.
-                                    _arrColors[j] = new SharpDX.Mathematics.Color4(	(float)s.m_palette.m_colorStepsDef[j].m_color.R / 255,
+                                    _arrColors[j] = new SharpDX.Color4(	(float)s.m_palette.m_colorStepsDef[j].m_color.R / 255,
                                                                         (float)s.m_palette.m_colorStepsDef[j].m_color.G / 255,
                                                                         (float)s.m_palette.m_colorStepsDef[j].m_color.B / 255,
                                                        (float)s.m_palette.m_colorStepsDef[j].m_color.A / 255);

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Drawing;
 namespace Arction.Wpf.Charting
 {
-	public sealed partial class LightningChartUltimate : ContentControl, System.Windows.IWeakEventListener, IChartNode
+	public sealed partial class LightningChart : ContentControl, System.Windows.IWeakEventListener, IChartNode
 	{
         /// <summary>
         /// Draws every visible intensity series bound to axisX into view 0 or 1. This covers
@@ -243,8 +243,8 @@ namespace Arction.Wpf.Charting
 				if (bUsePaletteEffect == true)
 				{
 					m_rd.CurrentEffectSetTechnique("BasicShader");
-					m_rd.CurrentEffectSetValue("g_FocusColor", new SharpDX.Mathematics.Color4(series.m_toneColor));
-					m_rd.CurrentEffectSetValue("g_SelectedContourColor", new SharpDX.Mathematics.Color4(series.m_contourLineStyle.m_color));
+					m_rd.CurrentEffectSetValue("g_FocusColor", new SharpDX.Color4(series.m_toneColor));
+					m_rd.CurrentEffectSetValue("g_SelectedContourColor", new SharpDX.Color4(series.m_contourLineStyle.m_color));
 					// The shader receives half of m_dFastContourZoneRange. For example, 4.0 is
 					// sent as 2.0.
 					m_rd.CurrentEffectSetValue("g_fContourZoneRange", (float)(series.m_dFastContourZoneRange/2.0));
@@ -487,7 +487,7 @@ namespace Arction.Wpf.Charting
 	
 								if (bUsePaletteEffect == true)
 								{
-									m_rd.CurrentEffectSetValue("g_Highlight", new SharpDX.Mathematics.Color4(UR));
+									m_rd.CurrentEffectSetValue("g_Highlight", new SharpDX.Color4(UR));
 									// The highlighted redraw is drawn with color intensity reduced
 									// by half, 0.5, over the normal draw.
 									m_rd.CurrentEffectSetValue("g_ColorIntensityReduction", 0.5f);
@@ -506,7 +506,7 @@ namespace Arction.Wpf.Charting
 							{
 								if (bUsePaletteEffect == true)
 								{
-									m_rd.CurrentEffectSetValue("g_Highlight", new SharpDX.Mathematics.Color4(DefaultColors.SimpleHighlightColor));
+									m_rd.CurrentEffectSetValue("g_Highlight", new SharpDX.Color4(DefaultColors.SimpleHighlightColor));
 									m_rd.CurrentEffectSetValue("g_ColorIntensityReduction", 0.5f);
 									m_rd.CurrentEffectCommitChanges();
 									m_rd.CurrentEffectBeginPass(iHighlightPass);

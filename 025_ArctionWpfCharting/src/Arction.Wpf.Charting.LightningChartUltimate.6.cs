@@ -18,7 +18,7 @@ namespace Arction.Wpf.Charting
     using Arction.RenderingDefinitions;
     using Arction.RenderingEngine;
 
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
         /// <summary>
         /// This method actually goes through the series content and creates the draw data.

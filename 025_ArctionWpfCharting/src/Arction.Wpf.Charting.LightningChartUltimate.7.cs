@@ -10,7 +10,7 @@ using Arction.Wpf.Charting.Views.ViewXY;
 namespace Arction.Wpf.Charting
 {
     /// <summary>LightningChartUltimate</summary>
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
         /// <summary>
         /// Draws the chart event markers bound to AX, plus the unbound ones. Symbols are drawn

@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Linq;
-using Arction.Wpf.Licensing;
 using WPF = System.Windows;
 using SharpDX.Mathematics.Interop;
 using System.Windows.Documents;
@@ -15,9 +14,7 @@ using Arction.Wpf;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Series3D;
 using Point = System.Windows.Point;
-using Arction.Wpf.Charting.Catalogs;
 using System.Windows.Threading;
-using Arction.DirectX.Media;
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
@@ -25,7 +22,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart class.
     /// </summary>
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
         // Legend Box
         void DrawLegendBoxNodeOrIcon(LegendBoxBase legendBox, SeriesBaseXY series, string label, Color colorText, Font font, int iCheckBoxX, int iItemY, int iItemHeight, int ptx, int pty, int iWidthLine, int iHeightLine, int iTextX, int iTextY, bool bShowCheckBox, ref List<BatchTextDrawItem> batchTextDrawItems)
@@ -109,8 +106,8 @@ namespace Arction.Wpf.Charting
                         if (serie.m_pointStyle.m_enumShape == Shape.Flag || serie.m_pointStyle.m_enumShape == Shape.FlagLightning)
                         {
                             float fAngle = (float)MathRoutines.DegreesAsRadians(serie.m_pointStyle.m_fAngle);
-                            SharpDX.Mathematics.Vector2 heightShift = new SharpDX.Mathematics.Vector2(0, (float)iHeightLine);
-                            SharpDX.Mathematics.Vector4 rotatedHeight = SharpDX.Mathematics.Vector2.Transform(heightShift, SharpDX.Mathematics.Matrix.RotationZ(fAngle));
+                            SharpDX.Vector2 heightShift = new SharpDX.Vector2(0, (float)iHeightLine);
+                            SharpDX.Vector4 rotatedHeight = SharpDX.Vector2.Transform(heightShift, SharpDX.Matrix.RotationZ(fAngle));
                             heightShift.X = rotatedHeight.X / 4f;
                             heightShift.Y = rotatedHeight.Y / 4f;
                             x1 -= (int)heightShift.X;
@@ -547,8 +544,8 @@ namespace Arction.Wpf.Charting
                             if (serie.m_pointStyleLow.m_enumShape == Shape.Flag || serie.m_pointStyleLow.m_enumShape == Shape.FlagLightning)
                             {
                                 float fAngle = (float)MathRoutines.DegreesAsRadians(serie.m_pointStyleLow.m_fAngle);
-                                SharpDX.Mathematics.Vector2 heightShift = new SharpDX.Mathematics.Vector2(0, (float)iHeightLine);
-                                SharpDX.Mathematics.Vector4 rotatedHeight = SharpDX.Mathematics.Vector2.Transform(heightShift, SharpDX.Mathematics.Matrix.RotationZ(fAngle));
+                                SharpDX.Vector2 heightShift = new SharpDX.Vector2(0, (float)iHeightLine);
+                                SharpDX.Vector4 rotatedHeight = SharpDX.Vector2.Transform(heightShift, SharpDX.Matrix.RotationZ(fAngle));
                                 heightShift.X = rotatedHeight.X / 4f;
                                 heightShift.Y = rotatedHeight.Y / 4f;
                                 x -= (int)heightShift.X;
@@ -592,8 +589,8 @@ namespace Arction.Wpf.Charting
                             if (serie.m_pointStyleHigh.m_enumShape == Shape.Flag || serie.m_pointStyleHigh.m_enumShape == Shape.FlagLightning)
                             {
                                 float fAngle = (float)MathRoutines.DegreesAsRadians(serie.m_pointStyleHigh.m_fAngle);
-                                SharpDX.Mathematics.Vector2 heightShift = new SharpDX.Mathematics.Vector2(0, (float)iHeightLine);
-                                SharpDX.Mathematics.Vector4 rotatedHeight = SharpDX.Mathematics.Vector2.Transform(heightShift, SharpDX.Mathematics.Matrix.RotationZ(fAngle));
+                                SharpDX.Vector2 heightShift = new SharpDX.Vector2(0, (float)iHeightLine);
+                                SharpDX.Vector4 rotatedHeight = SharpDX.Vector2.Transform(heightShift, SharpDX.Matrix.RotationZ(fAngle));
                                 heightShift.X = rotatedHeight.X / 4f;
                                 heightShift.Y = rotatedHeight.Y / 4f;
                                 x -= (int)heightShift.X;

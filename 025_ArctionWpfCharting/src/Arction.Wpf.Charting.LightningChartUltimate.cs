@@ -11,7 +11,7 @@ namespace Arction.Wpf.Charting
     using Arction.Wpf.Charting.SeriesXY;
     using Arction.Wpf.Charting.Views.ViewXY;
 
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
         /// <summary>
         /// Calculates bounds of vertical bars.

@@ -11,7 +11,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// Chart control.
 	/// </summary>
-	public sealed partial class LightningChartUltimate : ContentControl, System.Windows.IWeakEventListener, Arction.Wpf.Charting.IChartNode, global::A.A, IDisposable
+	public sealed partial class LightningChart : ContentControl, System.Windows.IWeakEventListener, Arction.Wpf.Charting.IChartNode, global::A.A, IDisposable
 	{
 		private System.Drawing.Rectangle JHD(double valueX, double valueY, int part, int index, System.Drawing.Rectangle rect, AnnotationXY annotation, global::A.VH segment = null)
 		{
@@ -478,7 +478,7 @@ namespace Arction.Wpf.Charting
 			float left = centerX - halfWidth;
 			float right = centerX + halfWidth;
 			Arction.RenderingDefinitions.PointFloat textAnchor = new Arction.RenderingDefinitions.PointFloat(0.5f, 0.5f);
-			float angleRadians = SharpDX.Mathematics.MathUtil.DegreesToRadians((float)annotation.m_dAngle);
+			float angleRadians = SharpDX.MathUtil.DegreesToRadians((float)annotation.m_dAngle);
 			System.Drawing.RectangleF rowRect = default(System.Drawing.RectangleF);
 			// rowY starts at the top of the measured text block, and the first row adds half a row
 			// height so that each point is a row center. Example: centerY 100, block height 60,

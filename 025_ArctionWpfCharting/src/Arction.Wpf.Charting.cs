@@ -20,7 +20,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// Chart control.
 	/// </summary>
-	public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, A.A, IDisposable
+	public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, A.A, IDisposable
 	{
 		/// <summary>
 		/// Draws a rotated, filled and bordered rectangle. When rectLimitInsideMargins is set, it

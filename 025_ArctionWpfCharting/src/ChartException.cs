@@ -85,11 +85,11 @@ namespace Arction.Wpf.Charting
         private void GatherExceptionInfo(object source)
         {
             ChartTools.GatherDataOptions options;
-            LightningChartUltimate chart = null;
+            LightningChart chart = null;
 
-            if (source is LightningChartUltimate)
+            if (source is LightningChart)
             {
-                chart = source as LightningChartUltimate;
+                chart = source as LightningChart;
             }
             else if (source is ChartNode)
             {

@@ -9,7 +9,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// Represents XY chart.
 	/// </summary>
-	public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode
+	public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode
     {
         #region RenderingMethodBeforeNginedrawn
 

@@ -35,7 +35,7 @@ namespace Arction.Wpf.Charting
 		/// Chart can be null in some occasions.
 		/// 
 		/// </param>
-		public HorizontalScrollBar(LightningChartUltimate owner) : base (owner)
+		public HorizontalScrollBar(LightningChart owner) : base (owner)
 		{
 			// Every constructor path runs the same defaults, so a bar built with or without an
 			// owner starts identical.

@@ -64,7 +64,7 @@ namespace Arction.Wpf.Charting
         /// Method to be called when the legend box layouting needs to be recalculated.
         /// </summary>
         /// <param name="view">View.</param>
-        public void RecalculateLayouting(Views.ViewXY.ViewXY view, Arction.Wpf.Charting.LightningChartUltimate.BD from, double iSizeX, double iSizeY, int MinTextLinePadding, float dpiScaling)
+        public void RecalculateLayouting(Views.ViewXY.ViewXY view, Arction.Wpf.Charting.LightningChart.BD from, double iSizeX, double iSizeY, int MinTextLinePadding, float dpiScaling)
         {
             m_view = view;
             if (m_view.m_listLegendBoxes == null || m_view.m_listLegendBoxes.Count < 1)
@@ -260,7 +260,7 @@ namespace Arction.Wpf.Charting
         /// the box size, and stores the results in box.TBC. It returns false for a null or hidden
         /// box.
         /// </summary>
-        private bool InternalLayoutItems(int iLegendBoxIndex, LightningChartUltimate.BD from, double iSizeX, double iSizeY, int MinTextLinePadding, float dpiScaling)
+        private bool InternalLayoutItems(int iLegendBoxIndex, LightningChart.BD from, double iSizeX, double iSizeY, int MinTextLinePadding, float dpiScaling)
         {
             m_iSizeX = (int)iSizeX;
             m_iSizeY = (int)iSizeY;
@@ -516,7 +516,7 @@ namespace Arction.Wpf.Charting
         /// Pass two for one box: positions it after all sizes are known and stores the position,
         /// the fonts and the item lists in TBC for drawing.
         /// </summary>
-        private void InternalLayoutItems2(int iLegendBoxIndex, LightningChartUltimate.BD from, double iSizeX, double iSizeY, int MinTextLinePadding)
+        private void InternalLayoutItems2(int iLegendBoxIndex, LightningChart.BD from, double iSizeX, double iSizeY, int MinTextLinePadding)
         {
             m_iSizeX = (int)iSizeX;
             m_iSizeY = (int)iSizeY;
@@ -658,7 +658,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         private void AdjustPositionByChartTitle(LegendBoxXY box, ref int y)
         {
-            LightningChartUltimate chart = m_view.F as LightningChartUltimate;
+            LightningChart chart = m_view.F as LightningChart;
             if (chart != null && chart.m_title != null && chart.m_title.m_bVisible)
             {
                 int iAlign = (int)chart.m_title.m_enumAlign;
@@ -854,7 +854,7 @@ namespace Arction.Wpf.Charting
         /// they fill. The results come back through the ref parameters.
         /// </summary>
         private static void ListSeriesInLegendBox(LegendBoxXY box, Views.ViewXY.ViewXY view, int iSizeX, int iSizeY, IList<SeriesBaseXY> series,
-            LightningChartUltimate.BD from, int iItemWidth, Font fontItemText, Font fontCategoryText, int iEntryHeight,
+            LightningChart.BD from, int iItemWidth, Font fontItemText, Font fontCategoryText, int iEntryHeight,
             List<object> listIntensityAndMasters, int cntIntensities, int iLegendBoxIndex,
             ref int cntColumns, ref int cntRows, ref int iColumnWidth)
         {
@@ -1653,7 +1653,7 @@ namespace Arction.Wpf.Charting
         /// when it is larger, never lowered. The sum differs by layout and title position. Value
         /// texts are measured only when the scale is visible.
         /// </summary>
-        internal static void WidthParameterThing(LegendBoxBase box, LegendBoxSurfaces b, bool boolAllOtherSeriesHaveNoLegendBoxText, int MinTextLinePadding, LightningChartUltimate.BD from, ref int iMaxWidthValues, object obj, ValueRangePalette palette, string strUnitsText, ref System.Drawing.Rectangle sizeRect)
+        internal static void WidthParameterThing(LegendBoxBase box, LegendBoxSurfaces b, bool boolAllOtherSeriesHaveNoLegendBoxText, int MinTextLinePadding, LightningChart.BD from, ref int iMaxWidthValues, object obj, ValueRangePalette palette, string strUnitsText, ref System.Drawing.Rectangle sizeRect)
         {
             int iSize = MinTextLinePadding;
             Font fontValueText = box.m_fontValueText.m_fontWinforms;
@@ -1857,7 +1857,7 @@ namespace Arction.Wpf.Charting
             bool boolAllOtherSeriesHaveNoLegendBoxText, LegendBoxLayout enumLayout,
             int iMinTextLinePadding, Font fontTitle, Font fontUnitsText, Font fontValueText,
             int iScaleBorderSize, object obj, ValueRangePalette palette, BorderedFilledTitle title,
-            string strUnitsText, LightningChartUltimate.BD from,
+            string strUnitsText, LightningChart.BD from,
             ref int iTitleWidth, ref int iTitleHeight, ref int iUnitsWidth, ref int iUnitsHeight,
             ref int iMinValueWidthMax, ref int iValueHeight, ref int iMinValueWidth, ref int iLastValueWidthMax,
             ref int iMinValueHeight, ref int iLastValueWidth, ref int iItemWidth, ref int iItemHeight, ref int iTitleLines)
@@ -2104,7 +2104,7 @@ namespace Arction.Wpf.Charting
             int iMinValueWidthMax, int iValueHeight, int iMinValueWidth, int iLastValueWidthMax,
             int iMinValueHeight, int iLastValueWidth, int iItemWidth, int iItemHeight, bool boolValueTextsExist,
             Font fontUnitsText, int iScaleBorderSize,
-            LightningChartUltimate.BD from, ref PointInt pointTitle,
+            LightningChart.BD from, ref PointInt pointTitle,
             ref PointInt pointScale, ref PointInt pointUnits)
         {
             LegendBoxLayout enumLayout = box.m_layout;
@@ -2296,7 +2296,7 @@ namespace Arction.Wpf.Charting
         /// <param name="iWidth">Width of the last value text.</param>
         /// <param name="iMaxWidth">Maximum width of the value texts.</param>
         /// <returns>True if the palette has value texts to show.</returns>
-        internal static bool GetPaletteValueTextWidths(LightningChartUltimate.BD from, object obj, ValueRangePalette palette, Font fontValueText, ref int iMinMaxWidth, ref int iWidth, ref int iMaxWidth)
+        internal static bool GetPaletteValueTextWidths(LightningChart.BD from, object obj, ValueRangePalette palette, Font fontValueText, ref int iMinMaxWidth, ref int iWidth, ref int iMaxWidth)
         {
             // The return value depends only on the palette's label flags. Widths are measured only
             // when the palette has steps, and widths of hidden labels are left unchanged.
@@ -2457,7 +2457,7 @@ namespace Arction.Wpf.Charting
         /// and its position rules follow pass two, but it uses the chart's stored previous size and
         /// notifies the box on size change.
         /// </summary>
-        internal static void CalculateLegendBoxSizeAndPosition(LightningChartUltimate chart, LegendBoxBase box, int iLegendBoxColumns, int iColumnWidth, int iLegendBoxLines, int itemHeight, out int pointX2, out int pointY2, out int iSizeX, out int iSizeY, int Inset)
+        internal static void CalculateLegendBoxSizeAndPosition(LightningChart chart, LegendBoxBase box, int iLegendBoxColumns, int iColumnWidth, int iLegendBoxLines, int itemHeight, out int pointX2, out int pointY2, out int iSizeX, out int iSizeY, int Inset)
         {
             HandleMouseStateChange(box);
 

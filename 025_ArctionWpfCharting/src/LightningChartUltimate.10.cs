@@ -7,7 +7,7 @@ using System.Windows.Input;
 using Arction.Wpf.Charting.Views;
 
 namespace Arction.Wpf.Charting {
-    public sealed partial class LightningChartUltimate : ContentControl, IChartNode, IWeakEventListener, System.IDisposable {
+    public sealed partial class LightningChart : ContentControl, IChartNode, IWeakEventListener, System.IDisposable {
 
         /// <summary>
         /// unchecked is required because 0x8007000E is above int.MaxValue as a literal. The cast

@@ -25,7 +25,7 @@ using Color = System.Drawing.Color;
 
 namespace Arction.Wpf.Charting
 {
-    public sealed partial class LightningChartUltimate : ContentControl, System.Windows.IWeakEventListener, IChartNode
+    public sealed partial class LightningChart : ContentControl, System.Windows.IWeakEventListener, IChartNode
     {
         void ApplyColorTheme(ColorTheme value)
         {
@@ -745,14 +745,14 @@ namespace Arction.Wpf.Charting
             // Z rotation, so an angle of 90 turns the corners by -90 degrees.
             float fAngleToRotateBy = -(float)((System.Math.PI / 180.0) * mT.m_dAngle);
 
-            SharpDX.Mathematics.Matrix mx;
+            SharpDX.Matrix mx;
 
-            mx = SharpDX.Mathematics.Matrix.RotationZ(fAngleToRotateBy);
+            mx = SharpDX.Matrix.RotationZ(fAngleToRotateBy);
 
             // The corners go around the box in order, top-left, top-right, bottom-right,
             // bottom-left, relative to the box centre.
             const int cornerCount = 4;
-            SharpDX.Mathematics.Vector2[] corners = new SharpDX.Mathematics.Vector2[cornerCount];
+            SharpDX.Vector2[] corners = new SharpDX.Vector2[cornerCount];
             corners[0].X = -fWidthHalf1_2;
             corners[0].Y = -fHeightHalf1_2;
 
@@ -767,7 +767,7 @@ namespace Arction.Wpf.Charting
             // The corners are transformed in place. After this, the array holds the rotated
             // corners of a text box centred on the origin. Example: 80x20 text at 90 degrees
             // starts at (±40, ±10) and ends at about (±10, ±40).
-            SharpDX.Mathematics.Vector2.TransformCoordinate(corners, ref mx, corners);
+            SharpDX.Vector2.TransformCoordinate(corners, ref mx, corners);
 
             // The extremes start at the opposite ends of the float range, so the first corner
             // always sets all four. With four corners there is always a defined bounding box.

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 
 namespace Arction.Wpf.Charting
 {
-	public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, IDisposable
+	public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IDisposable
 	{
 		/// <summary>
 		/// Render rectangles
@@ -62,7 +62,7 @@ namespace Arction.Wpf.Charting
 			}
 
 			//Set lighting
-			List<Arction.RenderingDefinitions.Light3D> listLights = LightningChartUltimate.JAD(m_view3D);
+			List<Arction.RenderingDefinitions.Light3D> listLights = LightningChart.JAD(m_view3D);
 			m_rd.SetLighting(listLights, m_view3D.m_camera.EVB);
 			m_rd.SetTransform(Arction.RenderingDefinitions.TransformState.VIEW, m_view3D.m_camera.CVB);
 			m_rd.SetTransform(Arction.RenderingDefinitions.TransformState.PROJECTION, m_view3D.m_camera.FVB);
@@ -269,7 +269,7 @@ namespace Arction.Wpf.Charting
 			}
 
 			//Set lighting
-			List<Arction.RenderingDefinitions.Light3D> listLights = LightningChartUltimate.JAD(m_view3D);
+			List<Arction.RenderingDefinitions.Light3D> listLights = LightningChart.JAD(m_view3D);
 			m_rd.SetLighting(listLights, m_view3D.m_camera.EVB);
 			m_rd.SetTransform(Arction.RenderingDefinitions.TransformState.VIEW, m_view3D.m_camera.CVB);
 			m_rd.SetTransform(Arction.RenderingDefinitions.TransformState.PROJECTION, m_view3D.m_camera.FVB);
@@ -388,11 +388,11 @@ namespace Arction.Wpf.Charting
 			float fYB = polygonB.DF.DMC(polygonB.GXB.Y, m_view3D.m_dimensions.m_fY);
 			float fZB = polygonB.EF.DMC(polygonB.GXB.Z, m_view3D.m_dimensions.m_fZ);
 
-			SharpDX.Mathematics.Vector3 polygonPosition = new SharpDX.Mathematics.Vector3(fXA, fYA, fZA);
-			SharpDX.Mathematics.Vector3 otherPolygonPosition = new SharpDX.Mathematics.Vector3(fXB, fYB, fZB);
+			SharpDX.Vector3 polygonPosition = new SharpDX.Vector3(fXA, fYA, fZA);
+			SharpDX.Vector3 otherPolygonPosition = new SharpDX.Vector3(fXB, fYB, fZB);
 
-			float fDistanceToCamera = SharpDX.Mathematics.Vector3.Distance(m_view3D.m_camera.EVB, polygonPosition);
-			float fOtherDistanceToCamera = SharpDX.Mathematics.Vector3.Distance(m_view3D.m_camera.EVB, otherPolygonPosition);
+			float fDistanceToCamera = SharpDX.Vector3.Distance(m_view3D.m_camera.EVB, polygonPosition);
+			float fOtherDistanceToCamera = SharpDX.Vector3.Distance(m_view3D.m_camera.EVB, otherPolygonPosition);
 			// If either distance is NaN, both tests fail and the result is -1.
 			if (fDistanceToCamera < fOtherDistanceToCamera)
 			{
@@ -433,12 +433,12 @@ namespace Arction.Wpf.Charting
 			float fOtherRectDistToCamY = fYB;
 			float fOtherRectDistToCamZ = fZB;
 
-			SharpDX.Mathematics.Vector3 rectangleToCamera = new SharpDX.Mathematics.Vector3(fRectDistToCamX, fRectDistToCamY, fRectDistToCamZ);
-			SharpDX.Mathematics.Vector3 otherRectangleToCamera = new SharpDX.Mathematics.Vector3(fOtherRectDistToCamX, fOtherRectDistToCamY, fOtherRectDistToCamZ);
+			SharpDX.Vector3 rectangleToCamera = new SharpDX.Vector3(fRectDistToCamX, fRectDistToCamY, fRectDistToCamZ);
+			SharpDX.Vector3 otherRectangleToCamera = new SharpDX.Vector3(fOtherRectDistToCamX, fOtherRectDistToCamY, fOtherRectDistToCamZ);
 
 			//Non Sq.
-			float _fDistanceToCamera = SharpDX.Mathematics.Vector3.Distance(m_view3D.m_camera.EVB, rectangleToCamera);
-			float _fOtherDistanceToCamera = SharpDX.Mathematics.Vector3.Distance(m_view3D.m_camera.EVB, otherRectangleToCamera);
+			float _fDistanceToCamera = SharpDX.Vector3.Distance(m_view3D.m_camera.EVB, rectangleToCamera);
+			float _fOtherDistanceToCamera = SharpDX.Vector3.Distance(m_view3D.m_camera.EVB, otherRectangleToCamera);
 			if (_fDistanceToCamera < _fOtherDistanceToCamera)
 			{
 				return 1;
@@ -479,7 +479,7 @@ namespace Arction.Wpf.Charting
 					// shader.
 					if (light.m_type == LightType.Directional)
 					{
-						SharpDX.Mathematics.Vector3 vectorLocation = new SharpDX.Mathematics.Vector3((float)light.m_location.X, (float)light.m_location.Y, (float)light.m_location.Z);
+						SharpDX.Vector3 vectorLocation = new SharpDX.Vector3((float)light.m_location.X, (float)light.m_location.Y, (float)light.m_location.Z);
 						//Use camera location.
 						if (light.m_bLocationFromCamera == true)
 						{
@@ -489,20 +489,20 @@ namespace Arction.Wpf.Charting
 						// The direction points from the location, or from the camera, toward the
 						// target. For example, location (0,10,0) and target (0,0,0) give (0,-1,0)
 						// after normalizing.
-						SharpDX.Mathematics.Vector3 lightVec = new SharpDX.Mathematics.Vector3((float)light.m_target.X - vectorLocation.X, (float)light.m_target.Y - vectorLocation.Y, (float)light.m_target.Z - vectorLocation.Z);
+						SharpDX.Vector3 lightVec = new SharpDX.Vector3((float)light.m_target.X - vectorLocation.X, (float)light.m_target.Y - vectorLocation.Y, (float)light.m_target.Z - vectorLocation.Z);
 						lightVec.Normalize();
 
 						m_rd.CurrentEffectSetValue("directLightDirections[" + iDirectLightCount.ToString() + "]", lightVec);
 						m_rd.CurrentEffectSetValue("directLightColors[" + iDirectLightCount.ToString() + "]",
-							new SharpDX.Mathematics.Color4(ConversionRoutines.C(light.DiffuseColor)).ToVector4());
+							new SharpDX.Color4(ConversionRoutines.C(light.DiffuseColor)).ToVector4());
 						m_rd.CurrentEffectSetValue("directLightSpec[" + iDirectLightCount.ToString() + "]",
-							new SharpDX.Mathematics.Color4(ConversionRoutines.C(light.SpecularColor)).ToVector4());
+							new SharpDX.Color4(ConversionRoutines.C(light.SpecularColor)).ToVector4());
 
 						iDirectLightCount++;
 					}
 					else if (light.m_type == LightType.PointOfLight)
 					{
-						SharpDX.Mathematics.Vector3 vectorLocation = new SharpDX.Mathematics.Vector3((float)light.m_location.X, (float)light.m_location.Y, (float)light.m_location.Z);
+						SharpDX.Vector3 vectorLocation = new SharpDX.Vector3((float)light.m_location.X, (float)light.m_location.Y, (float)light.m_location.Z);
 						//Use camera location.
 						if (light.m_bLocationFromCamera == true)
 						{
@@ -512,11 +512,11 @@ namespace Arction.Wpf.Charting
 						m_rd.CurrentEffectSetValue("pointLightLocations[" + iPointLightCount.ToString() + "]",
 							vectorLocation);
 						m_rd.CurrentEffectSetValue("pointLightColors[" + iPointLightCount.ToString() + "]",
-							new SharpDX.Mathematics.Color4(ConversionRoutines.C(light.DiffuseColor)).ToVector4());
+							new SharpDX.Color4(ConversionRoutines.C(light.DiffuseColor)).ToVector4());
 						m_rd.CurrentEffectSetValue("pointLightSpec[" + iPointLightCount.ToString() + "]",
-							new SharpDX.Mathematics.Color4(ConversionRoutines.C(light.SpecularColor)).ToVector4());
+							new SharpDX.Color4(ConversionRoutines.C(light.SpecularColor)).ToVector4());
 						m_rd.CurrentEffectSetValue("pointLightAtt[" + iPointLightCount.ToString() + "]",
-							new SharpDX.Mathematics.Vector3((float)light.m_dAttn0, (float)light.m_dAttn1, (float)light.m_dAttn2));
+							new SharpDX.Vector3((float)light.m_dAttn0, (float)light.m_dAttn1, (float)light.m_dAttn2));
 
 						iPointLightCount++;
 					}
@@ -562,21 +562,21 @@ namespace Arction.Wpf.Charting
 		/// Return the bounding box of 3D space.
 		/// </summary>
 		/// <returns></returns>
-		internal SharpDX.Mathematics.Vector3[] PAD()
+		internal SharpDX.Vector3[] PAD()
 		{
 			// The box is centered on the origin with half the scene dimensions. Indices 0–3 are on
 			// the -Z face and 4–7 on the +Z face, each in the order (-X,+Y), (+X,+Y), (+X,-Y),
 			// (-X,-Y). For example, dimensions 100,50,80 give corner 0 = (-50,25,-40) and corner 6
 			// = (50,-25,40).
-			SharpDX.Mathematics.Vector3[] arrayBoundingBoxPoints = new SharpDX.Mathematics.Vector3[8];
-			arrayBoundingBoxPoints[0] = new SharpDX.Mathematics.Vector3(-MR.m_dimensions.m_fX / 2, MR.m_dimensions.m_fY / 2, -MR.m_dimensions.m_fZ / 2);
-			arrayBoundingBoxPoints[1] = new SharpDX.Mathematics.Vector3(MR.m_dimensions.m_fX / 2, MR.m_dimensions.m_fY / 2, -MR.m_dimensions.m_fZ / 2);
-			arrayBoundingBoxPoints[2] = new SharpDX.Mathematics.Vector3(MR.m_dimensions.m_fX / 2, -MR.m_dimensions.m_fY / 2, -MR.m_dimensions.m_fZ / 2);
-			arrayBoundingBoxPoints[3] = new SharpDX.Mathematics.Vector3(-MR.m_dimensions.m_fX / 2, -MR.m_dimensions.m_fY / 2, -MR.m_dimensions.m_fZ / 2);
-			arrayBoundingBoxPoints[4] = new SharpDX.Mathematics.Vector3(-MR.m_dimensions.m_fX / 2, MR.m_dimensions.m_fY / 2, MR.m_dimensions.m_fZ / 2);
-			arrayBoundingBoxPoints[5] = new SharpDX.Mathematics.Vector3(MR.m_dimensions.m_fX / 2, MR.m_dimensions.m_fY / 2, MR.m_dimensions.m_fZ / 2);
-			arrayBoundingBoxPoints[6] = new SharpDX.Mathematics.Vector3(MR.m_dimensions.m_fX / 2, -MR.m_dimensions.m_fY / 2, MR.m_dimensions.m_fZ / 2);
-			arrayBoundingBoxPoints[7] = new SharpDX.Mathematics.Vector3(-MR.m_dimensions.m_fX / 2, -MR.m_dimensions.m_fY / 2, MR.m_dimensions.m_fZ / 2);
+			SharpDX.Vector3[] arrayBoundingBoxPoints = new SharpDX.Vector3[8];
+			arrayBoundingBoxPoints[0] = new SharpDX.Vector3(-MR.m_dimensions.m_fX / 2, MR.m_dimensions.m_fY / 2, -MR.m_dimensions.m_fZ / 2);
+			arrayBoundingBoxPoints[1] = new SharpDX.Vector3(MR.m_dimensions.m_fX / 2, MR.m_dimensions.m_fY / 2, -MR.m_dimensions.m_fZ / 2);
+			arrayBoundingBoxPoints[2] = new SharpDX.Vector3(MR.m_dimensions.m_fX / 2, -MR.m_dimensions.m_fY / 2, -MR.m_dimensions.m_fZ / 2);
+			arrayBoundingBoxPoints[3] = new SharpDX.Vector3(-MR.m_dimensions.m_fX / 2, -MR.m_dimensions.m_fY / 2, -MR.m_dimensions.m_fZ / 2);
+			arrayBoundingBoxPoints[4] = new SharpDX.Vector3(-MR.m_dimensions.m_fX / 2, MR.m_dimensions.m_fY / 2, MR.m_dimensions.m_fZ / 2);
+			arrayBoundingBoxPoints[5] = new SharpDX.Vector3(MR.m_dimensions.m_fX / 2, MR.m_dimensions.m_fY / 2, MR.m_dimensions.m_fZ / 2);
+			arrayBoundingBoxPoints[6] = new SharpDX.Vector3(MR.m_dimensions.m_fX / 2, -MR.m_dimensions.m_fY / 2, MR.m_dimensions.m_fZ / 2);
+			arrayBoundingBoxPoints[7] = new SharpDX.Vector3(-MR.m_dimensions.m_fX / 2, -MR.m_dimensions.m_fY / 2, MR.m_dimensions.m_fZ / 2);
 
 			return arrayBoundingBoxPoints;
 		}
@@ -600,11 +600,11 @@ namespace Arction.Wpf.Charting
 			if (MR.RXB == null)
 			{
 				//Create box 
-				MR.RXB = m_rd.MakeBoxDrawData3D(2f, 2f, 2f, new SharpDX.Mathematics.Vector3(MR.m_camera.m_target.m_fX, MR.m_camera.m_target.m_fY, MR.m_camera.m_target.m_fZ), System.Drawing.Color.Red);
+				MR.RXB = m_rd.MakeBoxDrawData3D(2f, 2f, 2f, new SharpDX.Vector3(MR.m_camera.m_target.m_fX, MR.m_camera.m_target.m_fY, MR.m_camera.m_target.m_fZ), System.Drawing.Color.Red);
 			}
 
 			//Set lighting
-			List<Arction.RenderingDefinitions.Light3D> listLights = LightningChartUltimate.JAD(MR);
+			List<Arction.RenderingDefinitions.Light3D> listLights = LightningChart.JAD(MR);
 			m_rd.SetLighting(listLights, MR.m_camera.EVB);
 			m_rd.SetTransform(Arction.RenderingDefinitions.TransformState.VIEW, MR.m_camera.CVB);
 			m_rd.SetTransform(Arction.RenderingDefinitions.TransformState.PROJECTION, MR.m_camera.FVB);
@@ -639,7 +639,7 @@ namespace Arction.Wpf.Charting
 			}
 
 			//Set lighting
-			List<Arction.RenderingDefinitions.Light3D> listLights = LightningChartUltimate.JAD(m_view3D);
+			List<Arction.RenderingDefinitions.Light3D> listLights = LightningChart.JAD(m_view3D);
 			m_rd.SetLighting(listLights, m_view3D.m_camera.EVB);
 
 			m_rd.SetRenderState(Arction.RenderingDefinitions.RenderState.LIGHTING, true);

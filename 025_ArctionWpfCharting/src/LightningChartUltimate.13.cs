@@ -11,7 +11,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// Chart control.
 	/// </summary>
-	public sealed partial class LightningChartUltimate
+	public sealed partial class LightningChart
 	{
 		#region Drawing
 
@@ -113,7 +113,7 @@ namespace Arction.Wpf.Charting
 						subViewAnnotation3D.HCE();
 						m_rd.PrepareFor3D(false);
 						m_rd.SetViewAndProjectionMatrix(subViewAnnotation3D.m_camera.MVB);	//Add only camera's view and projection matrixes to identifier matrix
-						m_rd.SetTransform(TransformState.World, SharpDX.Mathematics.Matrix.Identity);
+						m_rd.SetTransform(TransformState.World, SharpDX.Matrix.Identity);
 						m_rd.SetRenderState(RenderState.ZEnable, true);
 						m_rd.SetViewPort(r);
 						m_rd.DrawWithDrawData(annotation.XE);

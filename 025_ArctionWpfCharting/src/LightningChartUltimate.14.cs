@@ -3,28 +3,22 @@ using System.Windows.Controls;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Interaction;
-using Arction.Wpf.Charting.LinearScales;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.SeriesXYZ;
-using Arction.Wpf.Charting.Shapes;
-using Arction.Wpf.Charting.Tools;
 using Arction.Wpf.Charting.Views.View3D;
-using Arction.Wpf.Charting.Views.ViewMap;
 using Arction.Wpf.Charting.Views.ViewPolar;
 using Arction.Wpf.Charting.Views.ViewSmith;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Views;
-using SharpDX.Mathematics;
+using SharpDX;
 
 namespace Arction.Wpf.Charting
 {
-    #region LightningChartUltimate
+    #region LightningChart
 
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate : ContentControl, System.Windows.IWeakEventListener, IChartNode
+    public sealed partial class LightningChart : ContentControl, System.Windows.IWeakEventListener, IChartNode
     {
         #region Internal methods
 

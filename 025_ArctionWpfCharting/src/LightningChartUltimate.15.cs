@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Media;
-using SharpDX.Mathematics;
+using SharpDX;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.Wpf.Charting;
@@ -12,22 +12,15 @@ using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Annotations;
-using Arction.Wpf.Charting.Graphics;
-using Arction.Wpf.Charting.Callouts;
-using Arction.Wpf.Charting.LegendBoxes;
 using System.Windows;
-using Arction.Wpf.Charting.Markers;
-using Arction.Wpf.Charting.Markers.Plot3D;
 using System.Windows.Media.Media3D;
 
 namespace Arction.Wpf.Charting
 {
-    #region LightningChartUltimate
+    #region LightningChart
 
     [global::System.Serializable]
-    [global::System.ComponentModel.Description("Chart control.")]
-    [global::System.ComponentModel.DefaultProperty("ChartBackground")]
-    public sealed partial class LightningChartUltimate : global::System.Windows.Controls.ContentControl,
+    public sealed partial class LightningChart : global::System.Windows.Controls.ContentControl,
         IWeakEventListener, IChartNode, IDisposable,
         global::A.A
     {
@@ -602,8 +595,8 @@ namespace Arction.Wpf.Charting
                     ref MR.m_camera.EVB,
                     bStaticAxis);
                 // The body box spans corners 1 and 4. The label box spans the bounds from WAD.
-                axis.FH = new SharpDX.Mathematics.BoundingBox(axisVertex1, axisVertex4);
-                axis.IH = new SharpDX.Mathematics.BoundingBox(labelBoundsMin, labelBoundsMax);
+                axis.FH = new SharpDX.BoundingBox(axisVertex1, axisVertex4);
+                axis.IH = new SharpDX.BoundingBox(labelBoundsMin, labelBoundsMax);
 
                 //block axis drag nibs
                 if (axis.m_bAllowMouseScaling)
@@ -626,13 +619,13 @@ namespace Arction.Wpf.Charting
                     // corners 1 and 4.
                     if (axis.m_bReversed)
                     {
-                        axis.GH = new SharpDX.Mathematics.BoundingBox(secondNibVertex1, secondNibVertex3);
-                        axis.HH = new SharpDX.Mathematics.BoundingBox(firstNibVertex1, firstNibVertex3);
+                        axis.GH = new SharpDX.BoundingBox(secondNibVertex1, secondNibVertex3);
+                        axis.HH = new SharpDX.BoundingBox(firstNibVertex1, firstNibVertex3);
                     }
                     else
                     {
-                        axis.GH = new SharpDX.Mathematics.BoundingBox(firstNibVertex1, firstNibVertex3);
-                        axis.HH = new SharpDX.Mathematics.BoundingBox(secondNibVertex1, secondNibVertex3);
+                        axis.GH = new SharpDX.BoundingBox(firstNibVertex1, firstNibVertex3);
+                        axis.HH = new SharpDX.BoundingBox(secondNibVertex1, secondNibVertex3);
                     }
 
                     branchIndex = 0;
@@ -714,7 +707,7 @@ namespace Arction.Wpf.Charting
                 // example, with dimensions (200,100,150), a BottomFront X axis gets the origin
                 // (0,-50,-75) and the normal (0,0,1) for the XY orientation. A location matching
                 // no case leaves the origin at zero.
-                axis.PH = new SharpDX.Mathematics.Plane(planeOrigin * centerOfBBLine, planeNormal);
+                axis.PH = new SharpDX.Plane(planeOrigin * centerOfBBLine, planeNormal);
                 #endregion
 
                 #region format

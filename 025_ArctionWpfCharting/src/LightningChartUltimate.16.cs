@@ -13,7 +13,7 @@ using Arction.Wpf.Charting.Views.View3D;
 
 namespace Arction.Wpf.Charting
 {
-	public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, global::A.A, IDisposable
+	public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, global::A.A, IDisposable
 	{
 		/// <summary>
 		/// Draws the 3D view's legend box. It returns before touching render state when there is no

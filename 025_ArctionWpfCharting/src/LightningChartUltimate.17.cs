@@ -9,17 +9,17 @@ using Arction.RenderingEngine;
 using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;
 using RectangleF = System.Drawing.RectangleF;
-using Color4 = SharpDX.Mathematics.Color4;
-using Vector2 = SharpDX.Mathematics.Vector2;
-using Vector4 = SharpDX.Mathematics.Vector4;
-using Matrix = SharpDX.Mathematics.Matrix;
-using Point3D = SharpDX.Mathematics.Vector3;
+using Color4 = SharpDX.Color4;
+using Vector2 = SharpDX.Vector2;
+using Vector4 = SharpDX.Vector4;
+using Matrix = SharpDX.Matrix;
+using Point3D = SharpDX.Vector3;
 
 using A;
 
 namespace Arction.Wpf.Charting
 {
-	public sealed partial class LightningChartUltimate
+	public sealed partial class LightningChart
 	{
 		#region Methods
 

@@ -12,7 +12,7 @@ using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
-	public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode
+	public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode
 	{
 		#region Draw
 
@@ -203,7 +203,7 @@ namespace Arction.Wpf.Charting
 						m_rd.CurrentEffectEnd();
 						// Emissive is zeroed so the next series drawn with this effect does not
 						// inherit the highlight.
-						m_rd.CurrentEffectSetValue(Strings.sector8_Emissive, new SharpDX.Mathematics.Color4(0));
+						m_rd.CurrentEffectSetValue(Strings.sector8_Emissive, new SharpDX.Color4(0));
 					}
 
 					//Restore default cull mode.
@@ -372,7 +372,7 @@ namespace Arction.Wpf.Charting
 				{
 					// The title is anchored at its world offset projected to screen, truncated to
 					// whole pixels.
-					var worldToScreen = m_view3D.ToScreen(new SharpDX.Mathematics.Vector3((float)pls.m_title.m_worldOffset.X, (float)pls.m_title.m_worldOffset.Y, (float)pls.m_title.m_worldOffset.Z), false);
+					var worldToScreen = m_view3D.ToScreen(new SharpDX.Vector3((float)pls.m_title.m_worldOffset.X, (float)pls.m_title.m_worldOffset.Y, (float)pls.m_title.m_worldOffset.Z), false);
 
 					//Draw offsetted
 					System.Drawing.Point pt = new System.Drawing.Point((int)worldToScreen.X, (int)worldToScreen.Y);
@@ -460,7 +460,7 @@ namespace Arction.Wpf.Charting
 				{
 					m_rd.CurrentEffectSetValue(Strings.sector4_EnableTexture, 0);
 					m_rd.CurrentEffectSetValue(Strings.sector3_IterationTriangleCorner, 0);
-					m_rd.CurrentEffectSetValue(Strings.sector8_Specular, new SharpDX.Mathematics.Color4(material.Specular));
+					m_rd.CurrentEffectSetValue(Strings.sector8_Specular, new SharpDX.Color4(material.Specular));
 				}
 
 				// The negative half extent on each axis; a dimension of 200 gives -100.
@@ -469,15 +469,15 @@ namespace Arction.Wpf.Charting
 				m_rd.CurrentEffectSetValue(Strings.sector5_3DCubeBoundingZ, (-m_view3D.m_dimensions.m_fZ) / 2f);
 				m_rd.CurrentEffectSetValue(Strings.sector5_FlatShading, this.MY ? 1 : 0);
 				// The reciprocal of KS and JS; for example 800 gives 0.00125.
-				m_rd.CurrentEffectSetValue(Strings.sector5_HalfPixelOfViewPort, new SharpDX.Mathematics.Vector2(1f / KS, 1f / JS));
+				m_rd.CurrentEffectSetValue(Strings.sector5_HalfPixelOfViewPort, new SharpDX.Vector2(1f / KS, 1f / JS));
 
 				if (pls.IsHighlighted())
 				{
-					m_rd.CurrentEffectSetValue(Strings.sector8_Emissive, new SharpDX.Mathematics.Color4(material.Emissive));
+					m_rd.CurrentEffectSetValue(Strings.sector8_Emissive, new SharpDX.Color4(material.Emissive));
 				}
 				else
 				{
-					m_rd.CurrentEffectSetValue(Strings.sector8_Emissive, new SharpDX.Mathematics.Color4(0));  // clear color into black if no mouse over highlighting
+					m_rd.CurrentEffectSetValue(Strings.sector8_Emissive, new SharpDX.Color4(0));  // clear color into black if no mouse over highlighting
 				}
 				
 				//Update changed values
@@ -608,7 +608,7 @@ namespace Arction.Wpf.Charting
 						m_view3D.GetModelViewTrasformMatrix();
 						// Labels are anchored at the maximum corner of the piece's transformed
 						// bounds.
-						SharpDX.Mathematics.Vector2 worldToScreen = m_view3D.ToScreen(pob.m_pobTransformedBounds.Maximum, false);
+						SharpDX.Vector2 worldToScreen = m_view3D.ToScreen(pob.m_pobTransformedBounds.Maximum, false);
 						// The series style is shared, so each piece overwrites its text before
 						// drawing.
 						bs.m_valueLabelStyle.m_strTitleText = pob.m_strLabelForValue;
@@ -643,7 +643,7 @@ namespace Arction.Wpf.Charting
 					if (pob.m_barLabel != null && pob.m_barLabel.m_bVisible)
 					{
 						m_view3D.GetModelViewTrasformMatrix();
-						SharpDX.Mathematics.Vector2 worldToScreen = m_view3D.ToScreen(pob.m_pobTransformedBounds.Maximum, false);
+						SharpDX.Vector2 worldToScreen = m_view3D.ToScreen(pob.m_pobTransformedBounds.Maximum, false);
 
 						//FlatShading
 						if (m_view3D.m_bUseFlatShading)
@@ -757,7 +757,7 @@ namespace Arction.Wpf.Charting
 
 				// Transparent black border, anisotropic filtering, and no mip filtering, for all
 				// models.
-				m_rd.SetSamplerState(0, Arction.RenderingDefinitions.SamplerState.BorderColor, new SharpDX.Mathematics.Color4(0.0f, 0.0f, 0.0f, 0.0f).ToBgra());
+				m_rd.SetSamplerState(0, Arction.RenderingDefinitions.SamplerState.BorderColor, new SharpDX.Color4(0.0f, 0.0f, 0.0f, 0.0f).ToBgra());
 				m_rd.SetSamplerState(0, Arction.RenderingDefinitions.SamplerState.MagFilter, Arction.RenderingDefinitions.TextureFilter.Anisotropic);
 				m_rd.SetSamplerState(0, Arction.RenderingDefinitions.SamplerState.MinFilter, Arction.RenderingDefinitions.TextureFilter.Anisotropic);
 				m_rd.SetSamplerState(0, Arction.RenderingDefinitions.SamplerState.MipFilter, Arction.RenderingDefinitions.TextureFilter.None);

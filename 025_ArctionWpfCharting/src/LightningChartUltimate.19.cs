@@ -4,12 +4,12 @@ using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Series3D;
 using RectangleF = System.Drawing.RectangleF;
 using Color = System.Drawing.Color;
-using Matrix = SharpDX.Mathematics.Matrix;
-using Vector3 = SharpDX.Mathematics.Vector3;
+using Matrix = SharpDX.Matrix;
+using Vector3 = SharpDX.Vector3;
 
 namespace Arction.Wpf.Charting
 {
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
         #region Internal methods
 

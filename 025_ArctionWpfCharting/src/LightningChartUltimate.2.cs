@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// <para>Chart control.</para>
 	/// </summary>
-	public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode
+	public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode
 	{
 		/// <summary>
 		/// <para>Version information about the product.</para>

@@ -10,7 +10,7 @@ namespace Arction.Wpf.Charting
 	using Arction.Wpf.Charting.Views.ViewPie3D;
 	using Arction.Wpf.Charting.Views.ViewRound;
 
-	public sealed partial class LightningChartUltimate
+	public sealed partial class LightningChart
 	{
 		private void KCD(global::A.QH legendLayout)
 		{

@@ -8,8 +8,8 @@ using RectangleF = System.Drawing.RectangleF;
 
 namespace Arction.Wpf.Charting
 {
-	#region LightningChartUltimate class
-	public sealed partial class LightningChartUltimate : ContentControl,
+	#region LightningChart class
+	public sealed partial class LightningChart : ContentControl,
 		System.Windows.IWeakEventListener, IChartNode,
 		System.IDisposable
     {

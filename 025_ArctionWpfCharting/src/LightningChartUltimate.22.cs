@@ -7,20 +7,11 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.SeriesPie;
 
-using Arction.Wpf.Charting.SeriesZoomable;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Include;
-using Arction.Wpf.Charting.ViewsPolar;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Annotations.Shapes;
 using Arction.Wpf.Charting.Annotations;
-using Arction.Wpf.Charting.RadioButtons;
-using Arction.Wpf.Charting.PositionButtons;
 using System.Windows.Automation.Peers;
-using Arction.Wpf.Charting.Borders;
-using Arction.Wpf.Charting.LayerInfos;
 using Arction.Wpf.Charting.EventMarkers;
 using Arction.Licensing;
 
@@ -32,7 +23,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
 
         private void DrawSmithEventMarker(SmithEventMarker m, List<Arction.RenderingDefinitions.BatchTextDrawItem> batches, PointFloat p0)

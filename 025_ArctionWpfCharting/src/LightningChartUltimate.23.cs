@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Views.View2D;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Annotations;
@@ -16,7 +15,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// Chart control.
 	/// </summary>
-    public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, IDisposable
+    public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IDisposable
 	{
 		#region GDI -render
 

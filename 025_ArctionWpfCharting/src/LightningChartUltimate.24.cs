@@ -5,9 +5,9 @@ using Arction.Wpf.Charting.Annotations;
 
 namespace Arction.Wpf.Charting
 {
-	#region LightningChartUltimate
+	#region LightningChart
 
-	public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode
+	public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode
 	{
 		#region Methods (8) 
 

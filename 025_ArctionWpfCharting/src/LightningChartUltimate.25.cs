@@ -5,7 +5,7 @@ namespace Arction.Wpf.Charting
     using System.Drawing;
     using Arction.Wpf.Charting.Axes;
 
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
         /// <summary>Places the X and Y axes of the XY view and recalculates the view margins. Returns true when the margins changed.</summary>
         private bool UpdateViewXYAxisLayout(YAxesLayout yAxesLayout)

@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Graphically draws data onto display.
     /// </summary>
-    public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, IDisposable
+    public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, IDisposable
     {
         #region Methods
         /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Axes;
 using Arction.RenderingDefinitions;
-using Arction.Wpf.Charting.Views.View2D;
 using Arction.Wpf.Charting.SeriesXY;
 using XLine = Arction.RenderingDefinitions.PointFloat;
 using Arction.RenderingEngine;
@@ -18,7 +17,7 @@ using Arction.Wpf.Charting.Views;
 
 namespace Arction.Wpf.Charting
 {
-	public sealed partial class LightningChartUltimate
+	public sealed partial class LightningChart
 	{
         #region PrivateMethods
         /// <summary>

@@ -18,12 +18,11 @@ using System.Collections.Generic;
 using Microsoft.Win32;
 using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
-using Arction.DirectX;
 using Arction.Licensing;
 
 namespace Arction.Wpf.Charting
 {
-	public sealed  partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, A.A, IDisposable{ 
+	public sealed  partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, A.A, IDisposable{ 
 
 #if !HIDE_MAPS
 		void RenderMapItem(int layerIndex, Arction.Wpf.Charting.Maps.Map map, Arction.Wpf.Charting.Axes.AxisY axisY, float offsetX, float offsetY, double minX, double maxX, double minY, double maxY, List<Arction.Wpf.Charting.Maps.Region> ListMR4Rendering, ref bool gdiRenderingRequiredByTextBounds, Arction.Wpf.Charting.Maps.Region mr)

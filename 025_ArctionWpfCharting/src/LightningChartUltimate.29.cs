@@ -3,10 +3,9 @@ namespace Arction.Wpf.Charting {
     using System.Collections.Generic;
     using System.Drawing;
     using Arction.RenderingDefinitions;
-    using ChartInternals;
-    using SharpDX.Mathematics;
+    using SharpDX;
 
-    public sealed partial class LightningChartUltimate {
+    public sealed partial class LightningChart {
 
         /// <summary>
         /// Writes one horizontal tick as the point pair i and i + 1, so the array must hold index i

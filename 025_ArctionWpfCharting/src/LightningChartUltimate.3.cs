@@ -13,18 +13,14 @@ using System.Windows.Input;
 using System.Xml.Serialization;
 using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
-using Arction.Wpf.Charting.Effects;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Tools;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.View3D;
-using Arction.Wpf.Charting.Views.ViewPie;
 using Arction.Wpf.Charting.Views.ViewPie3D;
 using Arction.Wpf.Charting.Views.ViewPolar;
 using Arction.Wpf.Charting.Views.ViewRound;
 using Arction.Wpf.Charting.Views.ViewSmith;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.VolumeModels;
 using System.Windows.Shell;
 using System.Drawing;
 using System.Windows.Markup;
@@ -41,6 +37,7 @@ using Point = System.Windows.Point;
 using System.Windows.Automation;
 
 using Arction.Wpf.Charting;
+using A;
 
 
 namespace Arction.Wpf.Charting
@@ -48,7 +45,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, IStyleable, IDisposable
+    public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IStyleable, IDisposable
     {
 #region Internals
 

@@ -9,7 +9,7 @@ namespace Arction.Wpf.Charting
     using global::Arction.RenderingDefinitions;
     using System.Drawing;
 
-    public sealed partial class LightningChartUltimate : ContentControl, IChartNode, IWeakEventListener, global::A.A, IDisposable
+    public sealed partial class LightningChart : ContentControl, IChartNode, IWeakEventListener, global::A.A, IDisposable
     {
         /// <summary>
         /// Lays out and draws one X axis. Labels and titles are appended to the lists, not drawn

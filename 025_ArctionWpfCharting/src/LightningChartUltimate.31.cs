@@ -8,7 +8,7 @@ using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
-using SharpDX.Mathematics;
+using SharpDX;
 using A;
 using Rectangle = System.Drawing.Rectangle;
 using RectangleF = System.Drawing.RectangleF;
@@ -16,7 +16,7 @@ using Font = System.Drawing.Font;
 
 namespace Arction.Wpf.Charting
 {
-	public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, IDisposable
+	public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IDisposable
 	{
 		private void DrawXAxisScaleBreakGap(Arction.Wpf.Charting.Axes.AxisX axis, VH segment, Arction.Wpf.Charting.Axes.ScaleBreak scaleBreak)
 		{

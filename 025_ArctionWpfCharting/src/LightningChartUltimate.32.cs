@@ -11,7 +11,6 @@ using System.Windows.Shapes;
 
 using System.Windows.Threading;
 
-using Arction.DirectX;
 
 using System.ComponentModel.Composition;
 
@@ -19,7 +18,6 @@ using PlatformKind =  Arction.RenderingEngine.PlatformKind;
 using IRenderingEngine = Arction.RenderingEngine.IRenderingEngine;
 using Texture2DRendering = Arction.RenderingEngine.Texture2DRendering;
 using VertexBufferRendering = Arction.RenderingEngine.VertexBufferRendering;
-using LcuColor = Arction.Wpf.Charting.Color;
 using ScreenType = Arction.RenderingDefinitions.ScreenType;
 using DrawData = Arction.RenderingEngine.DrawData;
 using TextureFilteringType = Arction.RenderingDefinitions.TextureFilteringType;
@@ -41,7 +39,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate : ContentControl, IChartNode, A.A, IWeakEventListener, IDisposable
+    public sealed partial class LightningChart : ContentControl, IChartNode, A.A, IWeakEventListener, IDisposable
     {
         private bool GGD(SeriesXY.PointLineSeriesBase series) {
             // The marker count is read once, and a null marker list counts as having no markers.
@@ -216,7 +214,7 @@ namespace Arction.Wpf.Charting
                 System.Drawing.Color color = palette.HTB[index].m_color;
                 if (halfAlpha)
                     color = System.Drawing.Color.FromArgb(color.A / 2, color.R, color.G, color.B);
-                SharpDX.Mathematics.Color4 color4 = new SharpDX.Mathematics.Color4(color);
+                SharpDX.Color4 color4 = new SharpDX.Color4(color);
                 m_rd.CurrentEffectSetValue(global::A.DM.C(27826) + indexText + global::A.DM.C(4187), color4);
             }
             // The step count is set after all steps have been written.

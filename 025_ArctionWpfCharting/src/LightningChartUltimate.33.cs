@@ -10,56 +10,31 @@ using System.Xml.Serialization;
 using System.Collections;
 using System.Windows.Interop;
 using System.Security;
-using Arction.Wpf.Charting.Geometries;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Annotations;
-using Arction.Wpf.Charting.Layers;
 using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
-using Arction.Wpf.Charting.Cameras;
 using System.Windows.Forms;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Markers;
-using Arction.Wpf.Charting.Effects;
-using Arction.Wpf.Charting.SeriesXY.Fibonacci;
-using Arction.Wpf.Charting.SeriesXY.HighLow;
-using Arction.Wpf.Charting.Painters;
-using Arction.Wpf.Charting.Interactivity;
-using Arction.Wpf.Charting.Processors;
-using Interop = Arction.Wpf.Charting.Interactivity.Interop;
-using Arction.Wpf.Charting.Interactivity.Interop;
 using System.Windows.Automation.Peers;
-using Arction.Wpf.Charting.Interactivity.Internal;
 using System.Runtime.CompilerServices;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.SeriesXY.CandleSticks;
-using Arction.Wpf.Charting.Entities;
-using Arction.Wpf.Charting.SeriesXY.ShapeSeries;
 using Arction.Wpf.Charting.Views.ViewPie3D;
-using Arction.Wpf.Charting.Views.ViewBar3D;
 using Arction.Wpf.Charting.Views.ViewPolar;
 using Arction.Wpf.Charting.Views.ViewSmith;
-using Arction.Wpf.Charting.Views.ViewWindRose;
 using Arction.Wpf.Charting.Views.View3D;
-using Arction.Wpf.Charting.Views.View3D.LayeredSeries;
 using Draw = System.Drawing;
 using System.Windows.Media.Effects;
 using System.IO.Packaging;
 using System.Windows.Markup;
-using Arction.Wpf.Charting.Views.View3D.GeoMap2D;
-using Arction.Wpf.Charting.RadarServices;
 using System.Windows.Automation;
-using Arction.Wpf.Charting.Licensing;
 using System.Windows.Media.Media3D;
-using Arction.Wpf.SemibindableCharting.Interaction;
-using Arction.Wpf.SemibindableCharting.Interaction.Interfaces;
 using System.Windows.Controls.Primitives;
-using Arction.Wpf.Charting.SeriesXY.ErrorBarSeries;
 using System.ComponentModel.Design;
 
 namespace Arction.Wpf.Charting
 {
-	public sealed partial class LightningChartUltimate
+	public sealed partial class LightningChart
 	{
 
 		#region Methods		

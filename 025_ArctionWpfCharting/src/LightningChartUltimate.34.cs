@@ -9,19 +9,10 @@ using System.Windows.Media;
 using Arction.RenderingEngine9;
 using Arction.RenderingEngine;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Callouts;
-using Arction.Wpf.Charting.Copyright;
-using Arction.Wpf.Charting.Grids;
-using Arction.Wpf.Charting.LegendBoxes;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.Views.ViewXYZ;
-using Arction.Wpf.Charting.ZoomPan;
 using System.Drawing;
-using Arction.Wpf.Charting.Tools;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.Views.ViewMap;
-using Arction.Wpf.Charting.Views.ViewPie;
 using Arction.Wpf.Charting.Views.ViewPolar;
 using Arction.Wpf.Charting.Views.ViewSmith;
 using Color = System.Windows.Media.Color;
@@ -30,13 +21,11 @@ using Rectangle = System.Windows.Shapes.Rectangle;
 using Pen = System.Windows.Media.Pen;
 using RenderingDefinitions = Arction.RenderingDefinitions;
 using Image = System.Windows.Controls.Image;
-using Arction.Wpf.Charting.SeriesXY.FIFO;
-using Arction.Wpf.Charting.SeriesXY.Waterfall;
 using Bitmap = System.Drawing.Bitmap;
 
 namespace Arction.Wpf.Charting
 {
-    public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener
+    public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener
     {
         /// <summary>
         /// Builds fill, line and marker draw data for one data set of a high-low series, then

@@ -11,10 +11,7 @@ using System.Security.Permissions;
 using System.Diagnostics;
 using System.ComponentModel.Design.Serialization;
 using System.Windows.Automation.Peers;
-using Arction.DirectX.Text;
 using Arction.RenderingEngine;
-using Arction.DirectX.Rendering;
-using ArctionLicensing;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
@@ -24,7 +21,7 @@ using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
 		/// <summary>
 		/// Returns the largest palette step count of the PersistentSeriesRenderingIntensityLayers. Also determines the number of effects required

@@ -8,7 +8,7 @@ using Arction.Wpf.Charting.SeriesXY;
 
 namespace Arction.Wpf.Charting
 	{
-		public sealed partial class LightningChartUltimate
+		public sealed partial class LightningChart
 		{
 			#region private void RenderSeriesBar(AxisX xAxis, Rectangle refreshRect, bool refreshData)
 			private void RenderSeriesBar(Axes.AxisX xAxis, Rectangle refreshRect, bool refreshData, global::A.VH xCoordsToCalculateRange = null)
@@ -526,7 +526,7 @@ namespace Arction.Wpf.Charting
 									// Width and height become the extents of the rotated box. For
 									// example, 40x10 at 90 degrees gives 10x40. Multiples of 360,
 									// including negative ones, skip this step.
-									float angleRad = SharpDX.Mathematics.MathUtil.DegreesToRadians((float)barChart.m_labelStyle.m_dAngle);
+									float angleRad = SharpDX.MathUtil.DegreesToRadians((float)barChart.m_labelStyle.m_dAngle);
 
 									float maxX, minX, maxY, minY;
 

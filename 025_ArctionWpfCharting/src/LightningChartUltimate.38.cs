@@ -13,12 +13,9 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.ChartStatistics;
 using Arction.Wpf.Charting.Fills;
 using Arction.Wpf.Charting.Views.ViewPie3D;
-using Arction.Wpf.Charting.Views.ViewXYZ;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.Views.Axis3D;
 using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
 using System.ComponentModel.Composition.Primitives;
@@ -29,7 +26,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control. 
     /// </summary>
-    public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, IChartNode, System.IDisposable, IWeakEventListener
+    public sealed partial class LightningChart : System.Windows.Controls.ContentControl, IChartNode, System.IDisposable, IWeakEventListener
     {
         /// <summary>
         /// Draws every bar series bound to axisX, one Y axis at a time, in three passes: shadows

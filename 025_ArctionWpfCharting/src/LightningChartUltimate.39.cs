@@ -8,7 +8,7 @@ using Arction.Wpf.Charting.Views.ViewXY;
 
 namespace Arction.Wpf.Charting
 {
-	public sealed partial class LightningChartUltimate
+	public sealed partial class LightningChart
 	{
 		/// <summary>
 		/// Draws the content of the given legend box of ViewXY.

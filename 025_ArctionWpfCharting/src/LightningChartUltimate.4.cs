@@ -5,7 +5,7 @@ using Arction.Wpf.Charting.Views.ViewXY;
 
 namespace Arction.Wpf.Charting
 {
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
         #region Private methods
 

@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
     /// Chart control.
 	/// </summary>
-    public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, global::A.A, IDisposable
+    public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, global::A.A, IDisposable
 	{
         /// <summary>
         /// Draws one legend row for a series: the icon for its kind, then the title, then an
@@ -149,9 +149,9 @@ namespace Arction.Wpf.Charting
                                 // The int casts truncate toward zero.
                                 float fRad = Convert.ToSingle(MathRoutines.DegreesAsRadians(Convert.ToDouble(pts.m_pointStyle.m_fAngle)));
 
-                                SharpDX.Mathematics.Vector2 zero = new SharpDX.Mathematics.Vector2(0, iconHeight);
+                                SharpDX.Vector2 zero = new SharpDX.Vector2(0, iconHeight);
 
-                                SharpDX.Mathematics.Vector4 v = SharpDX.Mathematics.Vector2.Transform(zero, SharpDX.Mathematics.Matrix.RotationZ(fRad));
+                                SharpDX.Vector4 v = SharpDX.Vector2.Transform(zero, SharpDX.Matrix.RotationZ(fRad));
 
                                 zero.X = v.X / 4;
                                 zero.Y = v.Y / 4;
@@ -748,9 +748,9 @@ namespace Arction.Wpf.Charting
                                 {
                                     float fRad = Convert.ToSingle(MathRoutines.DegreesAsRadians(Convert.ToDouble(hls.m_pointStyleLow.m_fAngle)));
 
-                                    SharpDX.Mathematics.Vector2 zero = new SharpDX.Mathematics.Vector2(0, iconHeight);
+                                    SharpDX.Vector2 zero = new SharpDX.Vector2(0, iconHeight);
 
-                                    SharpDX.Mathematics.Vector4 v = SharpDX.Mathematics.Vector2.Transform(zero, SharpDX.Mathematics.Matrix.RotationZ(fRad));
+                                    SharpDX.Vector4 v = SharpDX.Vector2.Transform(zero, SharpDX.Matrix.RotationZ(fRad));
 
                                     zero.X = v.X / 4;
                                     zero.Y = v.Y / 4;
@@ -828,8 +828,8 @@ namespace Arction.Wpf.Charting
                                 {
                                     float fRad = Convert.ToSingle(MathRoutines.DegreesAsRadians(Convert.ToDouble(hls.m_pointStyleHigh.m_fAngle)));
 
-                                    SharpDX.Mathematics.Vector2 zero = new SharpDX.Mathematics.Vector2(0, iconHeight);
-                                    SharpDX.Mathematics.Vector4 v = SharpDX.Mathematics.Vector2.Transform(zero, SharpDX.Mathematics.Matrix.RotationZ(fRad));
+                                    SharpDX.Vector2 zero = new SharpDX.Vector2(0, iconHeight);
+                                    SharpDX.Vector4 v = SharpDX.Vector2.Transform(zero, SharpDX.Matrix.RotationZ(fRad));
 
                                     zero.X = v.X / 4;
                                     zero.Y = v.Y / 4;

@@ -10,7 +10,6 @@ using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Annotations;
-using Arction.Wpf.Charting.Tools;
 
 using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
@@ -19,12 +18,12 @@ using Arction.Wpf.Charting.Views;
 
 namespace Arction.Wpf.Charting
 {
-    #region LightningChartUltimate
+    #region LightningChart
 
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, IWeakEventListener, IChartNode, IDisposable
+    public sealed partial class LightningChart : System.Windows.Controls.ContentControl, IWeakEventListener, IChartNode, IDisposable
     {
         #region Methods
 
@@ -1142,5 +1141,5 @@ namespace Arction.Wpf.Charting
         #endregion Methods
     }
 
-    #endregion LightningChartUltimate
+    #endregion LightningChart
 }

@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, IWeakEventListener, IChartNode
+    public sealed partial class LightningChart : System.Windows.Controls.ContentControl, IWeakEventListener, IChartNode
     {
         /// <summary>
         /// Places one series' marker for a line-series cursor. It either draws a horizontal

@@ -8,7 +8,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// <para>Chart control rendering of the 2D XY chart (View) that encapsulates the axes and series</para>
 	/// </summary>
-	public sealed partial class LightningChartUltimate
+	public sealed partial class LightningChart
 	{
 		private void PaintEventCore(global::A.OC paintArgs)
 		{

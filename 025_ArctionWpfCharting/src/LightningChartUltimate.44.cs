@@ -13,7 +13,7 @@ namespace Arction.Wpf.Charting
     using Arction.Wpf.Charting.SeriesXY;
     using A;
 
-    public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, IDisposable
+    public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IDisposable
     {
         private void GJD(ViewBase view)
         {

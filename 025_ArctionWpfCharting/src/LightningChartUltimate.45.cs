@@ -9,15 +9,12 @@ using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Shapes;
 using Arction.Wpf.Charting.EventMarkers;
 using Arction.Wpf.Charting.Views;
 using System.Collections;
 using Arction.Licensing;
 using RenderEngTypes = Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
-using Arction.Wpf.Charting.SeriesXY.ColorPalettes;
-using Arction.Wpf.Charting.LegendBoxes;
 using Color = System.Drawing.Color;
 using RectangleF = System.Drawing.RectangleF;
 
@@ -28,7 +25,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// Chart control.
 	/// </summary>
-	public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode
+	public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode
 	{
 		#region Private methods
 

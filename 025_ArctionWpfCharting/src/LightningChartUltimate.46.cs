@@ -11,7 +11,7 @@ using RED = Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
         #region Private methods
 

@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// Chart control.
 	/// </summary>
-	public sealed partial class LightningChartUltimate : ContentControl, System.Windows.IWeakEventListener, IChartNode, A.A, IDisposable
+	public sealed partial class LightningChart : ContentControl, System.Windows.IWeakEventListener, IChartNode, A.A, IDisposable
 	{
 		/// <summary>
 		/// Draws bar series, their shadows and labels.

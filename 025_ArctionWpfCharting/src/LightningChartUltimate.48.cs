@@ -9,7 +9,7 @@ using Arction.Wpf.Charting.SeriesXY;
 
 namespace Arction.Wpf.Charting
 {
-    public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, A.A, IDisposable
+    public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, A.A, IDisposable
     {
         void WJD(AxisX axisX, Rectangle graphRect, A.VH xRange = null)
         {
@@ -395,7 +395,7 @@ namespace Arction.Wpf.Charting
                             // 360, including negative ones, skips the rotation.
                             if (series.m_labelStyle.m_dAngle % 360.0 != 0.0)
                             {
-                                float angleRadians = SharpDX.Mathematics.MathUtil.DegreesToRadians((float)series.m_labelStyle.m_dAngle);
+                                float angleRadians = SharpDX.MathUtil.DegreesToRadians((float)series.m_labelStyle.m_dAngle);
                                 float maxX;
                                 float minX;
                                 float maxY;

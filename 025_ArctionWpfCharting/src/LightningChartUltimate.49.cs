@@ -8,7 +8,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// LightningChartUltimate, chart control
 	/// </summary>
-	public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, IDisposable
+	public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IDisposable
 	{
 		#region private void ZJD(AxisX axisX, BC layer, double rangeMin, double rangeMax, int sideIndex, Rectangle graphArea, int segmentIndex)
 		private void ZJD(Arction.Wpf.Charting.Axes.AxisX axisX, global::A.BC layer, double rangeMin, double rangeMax, int sideIndex, System.Drawing.Rectangle graphArea, int segmentIndex = -1)
@@ -580,7 +580,7 @@ namespace Arction.Wpf.Charting
 			float left = centerX - halfWidth;
 			float right = centerX + halfWidth;
 			Arction.RenderingDefinitions.PointFloat textAnchor = new Arction.RenderingDefinitions.PointFloat(0.5f, 0.5f);
-			float angleRadians = SharpDX.Mathematics.MathUtil.DegreesToRadians((float)annotation.m_dAngle);
+			float angleRadians = SharpDX.MathUtil.DegreesToRadians((float)annotation.m_dAngle);
 			System.Drawing.RectangleF rowRect;
 			rowRect = default(System.Drawing.RectangleF);
 			float rowY = centerY - textRect.Height / 2;

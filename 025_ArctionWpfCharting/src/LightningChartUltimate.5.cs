@@ -7,7 +7,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, global::A.A, IDisposable
+    public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, global::A.A, IDisposable
     {
         #region PRIVATE MEMBERS
 

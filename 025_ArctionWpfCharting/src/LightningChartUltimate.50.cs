@@ -3,72 +3,27 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using ArctionDirectXDevice;
-using ArctionRenderingDevice11;
-using ArctionRenderingDevice9;
-using ArctionDirectXSurface;
 using System.Drawing;
 using System.Windows.Shapes;
 using Rectangle = System.Drawing.Rectangle;
-using Arction.Wpf.Licensing;
-using Arction.Wpf.Utils;
-using Arction.Wpf.Utils.Threading;
-using Arction.Wpf.Utils.Material;
-using Arction.Wpf.Charting.Tools;
-using Arction.Wpf.Charting.Tools.LineStyles;
-using Arction.Wpf.Charting.GDIPlus;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.View3D;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Views.ViewPolar;
 using Arction.Wpf.Charting.Views.ViewSmith;
-using Arction.Wpf.Charting.Views.View3D.Matrices;
 using Arction.Wpf.Charting.Annotations;
-using Arction.Wpf.Charting.Annotations.View3D;
-using Arction.Wpf.Charting.Annotations.ViewXY;
-using Arction.Wpf.Charting.Annotations.ViewPolar;
-using Arction.Wpf.Charting.Annotations.ViewSmith;
-using Arction.Wpf.Charting.PieSlices;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Series;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.SeriesPolar;
-using Arction.Wpf.Charting.Legends;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.Heatmaps;
-using Arction.Wpf.SemibindableCharting;
 using Arction.Wpf.Charting;
-using Arction.Wpf.Charting.SeriesXY.VolumeBands;
-using Arction.Wpf.Charting.SeriesXY.Fan;
-using Arction.Wpf.Charting.SeriesXY.SweptXY.SweptArea;
-using Arction.Wpf.Charting.SeriesXY.SweptXY.SweptPoint;
-using Arction.Wpf.Charting.VolumeLayouts.Compass;
-using Arction.Wpf.Charting.Views.View3D.Lines;
-using Arction.Wpf.Charting.Lattices;
-using Arction.Wpf.Charting.SeriesXY.Funnel;
-using Arction.Wpf.Charting.SeriesXY.TSPointSeriesLineSegments.LineSegmentsOptimized;
-using Arction.Wpf.Charting.SeriesXY.TSPointSeriesLineSegments.LineSegmentsHighlightOnMouseOver;
-using Arction.Wpf.Charting.Axes.ViewPolar;
-using Arction.Wpf.Charting.SeriesPolar.Lines;
-using Arction.Wpf.Charting.SeriesXY.Lines;
-using Arction.Wpf.Charting.Dashboards;
-using Arction.Wpf.Charting.Bitmaps;
-using Arction.Wpf.Charting.Geometries2D;
-using Arction.Wpf.Charting.Geometries3D;
-using Arction.Wpf.Charting.Tools.Positions;
-using Arction.Wpf.Charting.Annotations.ViewXY.Layouts;
-using Arction.Wpf.Charting.SeriesXY.Lines.SectionsSeparation;
-using Arction.Wpf.Charting.Animations;
-using Arction.Wpf.Charting.Views.View3D.Lines.Layouts;
-using Arction.Wpf.Charting.Tools.UserInteraction;
-using Arction.Wpf.Charting.SeriesPolar.Points;
 
 namespace Arction.Wpf.Charting
 {
 	/// <summary>
 	/// Chart control.
 	/// </summary>
-	public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, IDisposable
+	public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, IDisposable
 	{
         private void RenderBandTitle(Band A, Rectangle C)
         {

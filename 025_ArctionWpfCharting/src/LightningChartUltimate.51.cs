@@ -10,41 +10,26 @@ using System.Windows.Threading;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using System.Linq;
-using A.QPC;
-using A.VIC;
 using Arction.Licensing;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Elements;
-using Arction.Wpf.Charting.LegendBoxes;
-using Arction.Wpf.Charting.PointLineSeriesFormatting;
-using Arction.Wpf.Charting.Series;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Tools;
-using Arction.Wpf.Charting.ViewPie;
-using Arction.Wpf.Charting.ViewPie3D;
-using Arction.Wpf.Charting.ViewXY;
 using MouseButtons = System.Windows.Forms.MouseButtons;
 using Point = System.Windows.Point;
 using Rectangle = System.Drawing.Rectangle;
 using RectangleF = System.Drawing.RectangleF;
 using Font = System.Drawing.Font;
 using Color = System.Drawing.Color;
-using A.PKB;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Views.ViewPolar;
 using Arction.Wpf.Charting.Views.ViewSmith;
-using Arction.Wpf.Charting.Views.ViewMap;
 using Arction.Wpf.Charting.Views.ViewPie3D;
-using Arction.Wpf.Charting.Views.ViewTernary;
 using Arction.Wpf.Charting.Views.View3D;
-using Arction.Wpf.Charting.Views.Data;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
-using A.RAB;
 using System.Security;
 namespace Arction.Wpf.Charting {
-   public sealed partial class LightningChartUltimate : ContentControl, IChartNode, A.A, IWeakEventListener, IDisposable {
+   public sealed partial class LightningChart : ContentControl, IChartNode, A.A, IWeakEventListener, IDisposable {
       /// <summary>
       /// Draws one horizontal X axis for one scale: tick and label positions, grid strips, minor
       /// and major grid, the axis band and ticks, scale-break gaps, and the title and units text.

@@ -14,7 +14,7 @@ using RectangleF = System.Drawing.RectangleF;
 
 namespace Arction.Wpf.Charting
 {
-	public sealed partial class LightningChartUltimate: ContentControl, System.Windows.IWeakEventListener, IChartNode, IDisposable
+	public sealed partial class LightningChart: ContentControl, System.Windows.IWeakEventListener, IChartNode, IDisposable
 	{
 		/// <summary>
 		/// Builds the draw item for an X-axis title, appends its shadow items and then the item to

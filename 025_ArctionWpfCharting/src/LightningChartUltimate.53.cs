@@ -18,11 +18,11 @@ using Arction.RenderingDefinitions;
 using VERTICES = Arction.RenderingDefinitions.PointFloat;
 namespace Arction.Wpf.Charting 
 {
-	#region LightningChartUltimate
+	#region LightningChart
 	/// <summary>
 	/// LightningChartUltimate control for WPF.
 	/// </summary>
-	public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, IUIWPFChart, IDisposable
+	public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IUIWPFChart, IDisposable
 	{
 		#region Methods
 

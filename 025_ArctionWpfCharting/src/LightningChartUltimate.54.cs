@@ -7,7 +7,7 @@ using System.Drawing;
 
 namespace Arction.Wpf.Charting
 {
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
         private void RenderLegendBox(int legendBoxIndex)
         {

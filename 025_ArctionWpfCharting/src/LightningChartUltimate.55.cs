@@ -8,7 +8,7 @@ using Arction.Wpf.Charting.Views;
 
 namespace Arction.Wpf.Charting
 {
-	public sealed partial class LightningChartUltimate
+	public sealed partial class LightningChart
 	{
 		/// <summary>Draws the palette scale of a legend box with its step bars, separators, wireframe and value labels.</summary>
 		private void DrawPaletteLegend( int offsetX, int offsetY, int spacing, object series, bool topDown, double separatorWidth,

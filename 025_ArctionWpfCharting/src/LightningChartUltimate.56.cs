@@ -1,6 +1,6 @@
 namespace Arction.Wpf.Charting
 {
-    public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, global::A.A, System.IDisposable
+    public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, global::A.A, System.IDisposable
     {
         /// <summary>
         /// Lays out one series entry: the title lines, a bounds rect stored on the series, the

@@ -20,7 +20,7 @@ namespace Arction.Wpf.Charting
 
     #endregion
 
-    public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode
+    public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode
     {
         #region Methods
         private void drawPointGridColorBand(int iLeft, int iTop, int iHeight, object oPaletteObj, Arction.Wpf.Charting.Views.LegendBoxBase legendBox, double fLineWidth, string strNumberFormatValueRange, System.Drawing.RectangleF rcfComProp, ValueRangePalette vrPalette, System.Collections.Generic.List<PaletteStep> listPaletteSteps, PointInt pointofComProp, System.Collections.Generic.List<LegendBoxElement.LegendLabelRect> listUsedLabelRectangles, System.Collections.Generic.List<BatchTextDrawItem> aBatchTextDrawItem, System.Collections.Generic.List<System.Drawing.RectangleF> aRectKnownLineRect, System.Collections.Generic.List<Fill> aFillKnownLineColor)

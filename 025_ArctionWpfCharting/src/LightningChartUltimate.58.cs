@@ -12,7 +12,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, IDisposable
+    public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IDisposable
     {
         #region Public properties
 
@@ -445,14 +445,14 @@ namespace Arction.Wpf.Charting
         #region Public routed mouse events
         public event System.Windows.Input.MouseButtonEventHandler MouseDown
         {
-            add { AddHandler(LightningChartUltimate.MouseDownEvent, value); }
-            remove { RemoveHandler(LightningChartUltimate.MouseDownEvent, value); }
+            add { AddHandler(LightningChart.MouseDownEvent, value); }
+            remove { RemoveHandler(LightningChart.MouseDownEvent, value); }
         }
 
         public event System.Windows.Input.MouseButtonEventHandler MouseUp
         {
-            add { AddHandler(LightningChartUltimate.MouseUpEvent, value); }
-            remove { RemoveHandler(LightningChartUltimate.MouseUpEvent, value); }
+            add { AddHandler(LightningChart.MouseUpEvent, value); }
+            remove { RemoveHandler(LightningChart.MouseUpEvent, value); }
         }
 
         /// <summary>
@@ -463,7 +463,7 @@ namespace Arction.Wpf.Charting
         private void _RaiseMouseDown(System.Windows.Input.MouseButtonEventArgs args)
         {
             System.Windows.Input.MouseButtonEventArgs newArgs = new System.Windows.Input.MouseButtonEventArgs(args.MouseDevice, args.Timestamp, args.ChangedButton, args.StylusDevice);
-            newArgs.RoutedEvent = LightningChartUltimate.MouseDownEvent;
+            newArgs.RoutedEvent = LightningChart.MouseDownEvent;
             this.RaiseEvent(newArgs);
         }
 
@@ -473,7 +473,7 @@ namespace Arction.Wpf.Charting
         private void _RaiseMouseUp(System.Windows.Input.MouseButtonEventArgs args)
         {
             System.Windows.Input.MouseButtonEventArgs newArgs = new System.Windows.Input.MouseButtonEventArgs(args.MouseDevice, args.Timestamp, args.ChangedButton, args.StylusDevice);
-            newArgs.RoutedEvent = LightningChartUltimate.MouseUpEvent;
+            newArgs.RoutedEvent = LightningChart.MouseUpEvent;
             this.RaiseEvent(newArgs);
         }
         #endregion // Mouse routed events

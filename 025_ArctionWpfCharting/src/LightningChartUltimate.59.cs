@@ -28,7 +28,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
 	/// </summary>
-	public sealed partial class LightningChartUltimate : ContentControl, System.Windows.IWeakEventListener, IChartNode, IDisposable
+	public sealed partial class LightningChart : ContentControl, System.Windows.IWeakEventListener, IChartNode, IDisposable
 	{
         #region Private classes and structs
         /// <summary>

@@ -7,8 +7,8 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
     /// </summary>
-    #region Класс LightningChartUltimate
-    public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, global::A.A, IDisposable
+    #region Класс LightningChart
+    public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, global::A.A, IDisposable
     {
         private void CWC(int offsetX, int offsetY, int labelOffsetY, object series, double contourLineWidth, Color baseColor, SurfaceFillStyle fillStyle, ValueRangePalette palette, Arction.Wpf.Charting.Views.LegendBoxBase legendBox, PointInt position, List<global::A.ZG> labels, List<Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
         {

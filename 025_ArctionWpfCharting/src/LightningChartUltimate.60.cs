@@ -33,114 +33,34 @@ using Arction.Wpf.Charting.Series3D;
 
 using Arction.RenderingEngine;
 
-using Arction.WpfRenderer;
-using Arction.WpfRenderer.Series3D;
-using Arction.WpfRenderer.Series3D.Native;
-using Arction.WpfRenderer.Views;
 
 
 namespace Arction.Wpf.Charting
 {
     #region FW and WPF chart
 
-    #region LightningChartUltimate
+    #region LightningChart
 
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate : ContentControl, A.A, IWeakEventListener, IChartNode, IDisposable
+    public sealed partial class LightningChart : ContentControl, A.A, IWeakEventListener, IChartNode, IDisposable
     {
         #region Public types
 
         #region Delegates
 
         /// <summary>
-        /// allowWindowResize is passed by reference, so each handler can change it. The raising
-        /// code reads the value left after the last handler runs.
-        /// </summary>
-        [Description("Delegate for DPI changed event.")]
-        public delegate void DPIChangedHandler(LightningChartUltimate chart, float dpix, float dpiy, ref bool allowWindowResize);
-
-        /// <summary>
         /// Any use of this delegate produces a compiler warning. New code uses ChartMessageHandler.
         /// </summary>
         [Obsolete("ChartError is obsolete. Use ChartMessage instead.")]
         [Description("Delegate for ChartError event."), Serializable]
-        public delegate void ChartErrorHandler(ErrorType errorType, string errorDescription, string details, LightningChartUltimate chart, object source, DateTime timeStamp);
+        public delegate void ChartErrorHandler(ErrorType errorType, string errorDescription, string details, LightningChart chart, object source, DateTime timeStamp);
 
-        public delegate void ChartMessageHandler(ChartMessageInfo info);
-
-        [Description("Delegate for ChartError event."), Serializable]
-        public delegate void RenderingEngineChangedHandler(RendererDeviceType rendererDevice, RenderDeviceInfo info, LightningChartUltimate chart, DateTime timeStamp);
-
-        [Description("The delegate to use for handlers that receive the BeforeRendering event.")]
-        public delegate void BeforeRenderingEventHandler(object sender, BeforeRenderingEventArgs e);
-
-        [Description("The delegate to use for handlers that receive the AfterRendering event.")]
-        public delegate void AfterRenderingEventHandler(object sender, AfterRenderingEventArgs e);
-
-        public delegate void TotalChartCountChangedEventHandler(object sender, TotalChartCountChangedEventArgs e);
 
         #endregion Delegates
 
         #region Enums
-
-        /// <summary>
-        /// Helper structure for passing RECT structure to unmanaged code.
-        /// </summary>
-        [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public struct RECT
-        {
-            /// <summary>
-            /// Left
-            /// </summary>
-            public int left;
-            /// <summary>
-            /// Top
-            /// </summary>
-            public int top;
-            /// <summary>
-            /// Right
-            /// </summary>
-            public int right;
-            /// <summary>
-            /// Bottom
-            /// </summary>
-            public int bottom;
-        }
-
-        /// <summary>
-        /// Values are explicit, so each code keeps its number when members are added.
-        /// NotImplemented is int.MaxValue, the largest int, so it stays above every numbered code.
-        /// </summary>
-        public enum AlfErrorLevel
-        {
-            Ok = 0,
-            NoLicenseAvailable = 1,
-            Debugger = 2,
-            Designer = 3,
-            LicenseDataInvalid = 4,
-            UpdateableTillMissing = 5,
-            UpdateableTillInvalid = 6,
-            AssemblyTooNew = 7,
-            InvalidLicenseCode = 8,
-            FloatingFailed = 9,
-            DateExpired = 10,
-            EvaluationExpired = 11,
-            NotActivated = 12,
-            NotActivatedToThisMachine = 13,
-            Deactivated = 14,
-            MonkeyBusiness = 15,
-            InvalidStatus = 16,
-            Revalidate = 17,
-            ArctionServerPingFailed = 18,
-            CustomerServerPingFailed = 19,
-            InternetServerPingFailed = 20,
-
-            AsyncOperStarted = 21,
-
-            NotImplemented = int.MaxValue //0x7fffffff
-        };
 
         private enum CD
         {
@@ -306,7 +226,7 @@ namespace Arction.Wpf.Charting
 
         private sealed class PD
         {
-            public LightningChartUltimate A;
+            public LightningChart A;
             public Arction.Wpf.Charting.Series3D.PointLineSeries3D C;
             public PD()
             {
@@ -315,7 +235,7 @@ namespace Arction.Wpf.Charting
 
         private sealed class QD
         {
-            public LightningChartUltimate.PD A;
+            public LightningChart.PD A;
             public PointInt[] C;
             public QD()
             {
@@ -353,7 +273,7 @@ namespace Arction.Wpf.Charting
 
         private sealed class RD
         {
-            public LightningChartUltimate A;
+            public LightningChart A;
             public List<Arction.Wpf.Charting.SeriesXY.PointLineSeriesBase> C;
             public int F;
             public double H;
@@ -374,7 +294,7 @@ namespace Arction.Wpf.Charting
 
         private sealed class SD
         {
-            public LightningChartUltimate A;
+            public LightningChart A;
             public IList<Arction.Wpf.Charting.SeriesXY.HighLowSeriesBase> C;
             public int F;
             public double H;
@@ -393,7 +313,7 @@ namespace Arction.Wpf.Charting
 
         private sealed class TD
         {
-            public LightningChartUltimate A;
+            public LightningChart A;
             public IList<Arction.Wpf.Charting.SeriesXY.StockSeries> C;
             public int F;
             public double H;
@@ -421,7 +341,7 @@ namespace Arction.Wpf.Charting
 
         private sealed class VD
         {
-            public LightningChartUltimate.UD A;
+            public LightningChart.UD A;
             public int C;
             public VD()
             {
@@ -445,7 +365,7 @@ namespace Arction.Wpf.Charting
 
         private sealed class XD
         {
-            public LightningChartUltimate.WD A;
+            public LightningChart.WD A;
             public int C;
             public XD()
             {
@@ -460,7 +380,7 @@ namespace Arction.Wpf.Charting
 
         private sealed class YD
         {
-            public LightningChartUltimate.WD A;
+            public LightningChart.WD A;
             public int C;
             public YD()
             {

@@ -20,17 +20,9 @@ namespace Arction.Wpf.Charting {
     using System.Windows.Automation.Peers;
     using Arction.Wpf.Charting;
     using Arction.Wpf.Charting.Annotations;
-    using Arction.Wpf.Charting.Animations;
     using Arction.Wpf.Charting.Axes;
     using Arction.Wpf.Charting.ChartManager;
-    using Arction.Wpf.Charting.Icons;
-    using Arction.Wpf.Charting.Lightning.Effects;
-    using Arction.Wpf.Charting.Legends;
     using Arction.Wpf.Charting.Maps;
-    using Arction.Wpf.Charting.ModifierData;
-    using Arction.Wpf.Charting.RenderObjects.Shape;
-    using Arction.Wpf.Charting.Series;
-    using Arction.Wpf.Charting.SimpleTypes;
     using Arction.Wpf.Charting.Views;
     using Arction.Wpf.Charting.Views.View3D;
     using Arction.Wpf.Charting.Views.ViewPie3D;
@@ -40,10 +32,9 @@ namespace Arction.Wpf.Charting {
     using Arction.Wpf.Charting.Titles;
     using Arction.RenderingDefinitions;
     using Arction.RenderingEngine;
-    using Arction.RenderingEngine.DrawTransforms;
 
 
-    public sealed partial class LightningChartUltimate : ContentControl, System.Windows.IWeakEventListener, IChartNode, global::A.A, IDisposable {
+    public sealed partial class LightningChart : ContentControl, System.Windows.IWeakEventListener, IChartNode, global::A.A, IDisposable {
 
         /// <summary>
         /// Disposes the internal objects.

@@ -7,23 +7,10 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Borders;
 using Arction.Wpf.Charting.Fills;
-using Arction.Wpf.Charting.Formatting;
-using Arction.Wpf.Charting.Legend;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Shapes;
-using Arction.Wpf.Charting.Tools;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.SeriesXY.LineSeriesCursors;
-using Arction.Wpf.Charting.SeriesXY.PointSeriesCursors;
-using Arction.Wpf.Charting.SeriesXY.ScatterSeriesCursors;
-using Arction.Wpf.Charting.AreaSeriesCursors;
-using Arction.Wpf.Charting.SeriesXY.ScatterSeries3D;
-using Arction.Wpf.Charting.SeriesXY.ScatterSeries3D.RectSersOfTri3D;
-using Arction.Wpf.Charting.Categories;
 using Arction.Wpf.Charting.EventMarkers;
-using Arction.Wpf.Charting.TabularData;
 
 using System.ComponentModel.Composition;
 
@@ -32,9 +19,7 @@ using System.Runtime.Serialization;
 #pragma warning restore 1591
 
 
-using Arction.Wpf.Charting.SeriesXY.SeriesEdgePoints;
 using Arction.Wpf.Charting.Views.View3D;
-using Arction.Wpf.Charting.Pies;
 
 namespace Arction.Wpf.Charting
 {
@@ -46,7 +31,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, global::A.A, IDisposable
+    public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, global::A.A, IDisposable
     {
         #region private Methods
 
@@ -974,7 +959,7 @@ namespace Arction.Wpf.Charting
         }
 
         private void RaiseChartMessage( MessageSeverity severity, MessageType messageType, String description, String details,
-                          String stackTrace, LightningChartUltimate chart, Object source, DateTime timeStamp, Exception internalError = null)
+                          String stackTrace, LightningChart chart, Object source, DateTime timeStamp, Exception internalError = null)
         {
             if( MW == null )
                 return;
@@ -1128,7 +1113,7 @@ namespace Arction.Wpf.Charting
         /// <summary>
         /// The chart is its own owning chart.
         /// </summary>
-        LightningChartUltimate global::A.A.RDC
+        LightningChart global::A.A.RDC
         {
             get { return this; }
         }

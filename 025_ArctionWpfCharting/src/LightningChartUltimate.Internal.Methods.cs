@@ -7,7 +7,7 @@ using Arction.Wpf.Charting.Maps;
 
 namespace Arction.Wpf.Charting
 {
-  public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode
+  public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode
   {
 
     private void TED(Map map, int FIndex, int LIndex)

@@ -28,7 +28,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// Chart control.
 	/// </summary>
-	public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener
+	public sealed partial class LightningChart : ContentControl, IWeakEventListener
 	{
 		/// <summary>
 		/// Keeps only the low 16 bits of the value. For 0x00780078 the result is 0x0078, which is
@@ -199,7 +199,7 @@ namespace Arction.Wpf.Charting
 			//number of logical CPUs in this PC
 			m_iNumberOfCPUs = Environment.ProcessorCount;
 			//Check if process has been set to run on less CPU cores than what is available
-			int numCoresUsedInProcess = LightningChartUltimate.QTC();
+			int numCoresUsedInProcess = LightningChart.QTC();
 			// The process affinity is used only when it restricts the process to fewer cores than
 			// the machine has. A result of 0 keeps ProcessorCount.
 			if (numCoresUsedInProcess > 0 && numCoresUsedInProcess < m_iNumberOfCPUs)
@@ -238,9 +238,9 @@ namespace Arction.Wpf.Charting
 
 			AUC();
 
-            AS = new LightningChartUltimate.ZC(CVC);
+            AS = new LightningChart.ZC(CVC);
 
-            ZS = new LightningChartUltimate.AD(LYC);
+            ZS = new LightningChart.AD(LYC);
 
 			if (ES == null) 
 			{

@@ -1,19 +1,17 @@
 using System;
 using System.Collections.Generic;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.EventObjects;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Views;
-using Arction.Wpf.Charting.Grids;
 using Arction.RenderingEngine;
 using System.Drawing;
 using System.Windows;
 
 namespace Arction.Wpf.Charting {
-    public sealed partial class LightningChartUltimate {
+    public sealed partial class LightningChart {
 
         private BatchTextDrawItem OKD(AxisY axis, AxisYTitle title, int axisPosition, float top, float bottom, ref List<BatchTextDrawItem> items) {
             float y;

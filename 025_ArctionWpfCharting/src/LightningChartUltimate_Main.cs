@@ -6,20 +6,9 @@ using Arction.RenderingEngine11;
 using Arction.RenderingEngine9;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.CustomAxis;
-using Arction.Wpf.Charting.Displays3D;
-using Arction.Wpf.Charting.Fittings;
-using Arction.Wpf.Charting.Instruments;
-using Arction.Wpf.Charting.Layers;
 using Arction.Wpf.Charting.Maps;
-using Arction.Wpf.Charting.Models;
-using Arction.Wpf.Charting.Pagination;
-using Arction.Wpf.Charting.Series;
 using Arction.Wpf.Charting.Series3D;
-using Arction.Wpf.Charting.Tables;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.Tools;
-using Arction.Wpf.Charting.Views.View2D;
 using Arction.Wpf.Charting.Views.View3D;
 using Arction.Wpf.Charting.Views.ViewPolar;
 using Arction.Wpf.Charting.Views.ViewSmith;
@@ -55,7 +44,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// Chart control.
 	/// </summary>
-	public sealed partial class LightningChartUltimate : ContentControl, IChartNode, IWeakEventListener, IDisposable
+	public sealed partial class LightningChart : ContentControl, IChartNode, IWeakEventListener, IDisposable
 	{
 		/// <summary>
 		/// The current renderer is released and dropped before the new mode is stored. UUC and VID

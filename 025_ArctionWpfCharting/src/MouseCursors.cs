@@ -41,7 +41,7 @@ namespace Arction.Wpf.Charting
         static MouseCursors()
         {
             // to load resources
-            String sNameSpace = typeof(LightningChartUltimate).Namespace;
+            String sNameSpace = typeof(LightningChart).Namespace;
             w_DragDrop = LoadCusor(sNameSpace + ".Resources.DragDrop.cur");
             w_DragDropAdd = LoadCusor(sNameSpace + ".Resources.DragDropA.cur");
             w_ZoomX = LoadCusor(sNameSpace + ".Resources.ZoomX.cur");

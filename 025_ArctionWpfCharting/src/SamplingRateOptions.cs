@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Windows;
+using A;
 namespace Arction.Wpf.Charting
 {
 [Serializable]

@@ -35,7 +35,7 @@ public class VerticalScrollBar : ScrollBarBase
   /// </summary>
   /// <param name="owner">Owner LightningChart instance.</param>
   public
-  VerticalScrollBar(LightningChartUltimate owner)
+  VerticalScrollBar(LightningChart owner)
     : base(owner)
   {
     InitDefaults();

@@ -168,9 +168,9 @@ namespace Arction.Wpf.Charting
 				else if (tb is ChartTitle)
 				{
 					ChartTitle ctitle = tb as ChartTitle;
-					if (ctitle.Owner is LightningChartUltimate)
+					if (ctitle.Owner is LightningChart)
 					{
-						LightningChartUltimate chart = ctitle.Owner as LightningChartUltimate;
+						LightningChart chart = ctitle.Owner as LightningChart;
 						// Clearing the chart's settings forces them to be rebuilt so the title's
 						// new size is taken into account.
 						chart.m_settings = null;

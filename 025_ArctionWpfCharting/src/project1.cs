@@ -1,3 +1,5 @@
+using A;
+
 namespace Arction.Wpf.Charting
 {
 	/// <summary>
@@ -214,7 +216,7 @@ namespace Arction.Wpf.Charting.Internal
 		IChartNode Parent { get; }
 
 		///<exclude/>
-		Arction.Wpf.Charting.LightningChartUltimate Chart { get; }
+		Arction.Wpf.Charting.LightningChart Chart { get; }
 
 		///<exclude/>
 		void OnChanged(object sender, object value, uint flags, string name);
@@ -249,21 +251,21 @@ namespace Arction.Wpf.Charting.Internal
 	internal struct BoxCorners
 	{
 		///<exclude/>
-		internal SharpDX.Mathematics.Vector3 Corner1;
+		internal SharpDX.Vector3 Corner1;
 		///<exclude/>
-		internal SharpDX.Mathematics.Vector3 Corner2;
+		internal SharpDX.Vector3 Corner2;
 		///<exclude/>
-		internal SharpDX.Mathematics.Vector3 Corner3;
+		internal SharpDX.Vector3 Corner3;
 		///<exclude/>
-		internal SharpDX.Mathematics.Vector3 Corner4;
+		internal SharpDX.Vector3 Corner4;
 		///<exclude/>
-		internal SharpDX.Mathematics.Vector3 Corner5;
+		internal SharpDX.Vector3 Corner5;
 		///<exclude/>
-		internal SharpDX.Mathematics.Vector3 Corner6;
+		internal SharpDX.Vector3 Corner6;
 		///<exclude/>
-		internal SharpDX.Mathematics.Vector3 Corner7;
+		internal SharpDX.Vector3 Corner7;
 		///<exclude/>
-		internal SharpDX.Mathematics.Vector3 Corner8;
+		internal SharpDX.Vector3 Corner8;
 	}
 }
 namespace Arction.Wpf.Charting.Internal

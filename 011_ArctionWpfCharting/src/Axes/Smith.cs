@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Arction.Localization;
 using Arction.RenderingDefinitions;
 using AngleConversions = Arction.Wpf.Charting.Extensions.Extensions;
 using PointFloatRD = Arction.RenderingDefinitions.PointFloat;

@@ -6,8 +6,6 @@ namespace Arction.Wpf.Charting.DataCursor
     using Arction.RenderingDefinitions;
     using Arction.RenderingEngine;
     using Arction.Wpf.Charting.Axes;
-    using Arction.Wpf.Charting.LegendBoxes;
-    using Arction.Wpf.Charting.Results;
     using Arction.Wpf.Charting.Series3D;
     using Arction.Wpf.Charting.Views.View3D;
     using Arction.Wpf.Charting.Views.ViewXY;

@@ -4,14 +4,11 @@ using System.ComponentModel;
 
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Annotations;
-using Arction.Wpf.Charting.Series;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Fills;
-using Arction.Wpf.Charting.Palettes;
-using Arction.Wpf.Charting.Shapes;
 using Arction.Wpf.Charting.TypeConverters;
 using System.ComponentModel.Design;
 

@@ -3,8 +3,8 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Windows;
 
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.TypeConverters;
 
 namespace A {
     internal class ChartPrinter {
@@ -12,7 +12,7 @@ namespace A {
         internal const float MinimumMargin = 25f;
         internal const decimal PageUnitsToMillimeters = 0.254m;
 
-        private Arction.WPF.LightningChartUltimate.LightningChartUltimate lcChart;
+        private Arction.Wpf.Charting.LightningChart lcChart;
         private System.Drawing.Bitmap bitmap;
         private System.Windows.Forms.PrintPreviewControl printPreviewControl;
         private System.Drawing.Printing.PageSettings pageSettings;
@@ -48,7 +48,7 @@ namespace A {
 
         internal bool rasterOutput = true;
 
-        internal ChartPrinter(PrintPreviewForm previewForm, System.Windows.Forms.PrintPreviewControl printPreviewControl, Arction.WPF.LightningChartUltimate.LightningChartUltimate chart, System.Drawing.Printing.PageSettings pageSettings, System.Drawing.Printing.PrintDocument printDocument, string headerText, string footerText) {
+        internal ChartPrinter(PrintPreviewForm previewForm, System.Windows.Forms.PrintPreviewControl printPreviewControl, Arction.Wpf.Charting.LightningChart chart, System.Drawing.Printing.PageSettings pageSettings, System.Drawing.Printing.PrintDocument printDocument, string headerText, string footerText) {
             this.previewForm = previewForm;
             this.printPreviewControl = printPreviewControl;
             this.lcChart = chart;
@@ -316,7 +316,7 @@ namespace A {
     }
 }
 
-namespace Arction.WPF.LightningChartUltimate {
+namespace Arction.Wpf.Charting {
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Serializable]
     [Description("3D point")]
@@ -403,7 +403,7 @@ namespace Arction.WPF.LightningChartUltimate {
         /// invalidates the visual.
         /// </summary>
         internal void NotifyChartChanged(uint changeFlags) {
-            LightningChartUltimate lightningChartUltimate = ChartNode.GetOwnerChart(this);
+            LightningChart lightningChartUltimate = ChartNode.GetOwnerChart(this);
             if (lightningChartUltimate != null) {
                 object syncRoot;
                 lock (syncRoot = lightningChartUltimate.m_propertyChangeLock) {
@@ -465,7 +465,7 @@ namespace Arction.WPF.LightningChartUltimate {
     }
 }
 
-namespace Arction.WPF.LightningChartUltimate.Maps {
+namespace Arction.Wpf.Charting.Maps {
     [Description("Mouse over on map item event arguments")]
     public class MouseOverMapItemEventArgs : EventArgs {
         private MapItem m_mapItem;
@@ -494,214 +494,5 @@ namespace Arction.WPF.LightningChartUltimate.Maps {
     }
 }
 
-namespace Arction.WPF.LightningChartUltimate {
-    [TypeConverter(typeof(GeneralTypeConverter))]
-    [Description("Line drawing parameters.")]
-    [Serializable]
-    public class LineStyle : ChartNode {
-        public static readonly DependencyProperty WidthProperty = DependencyProperty.Register(global::A.StringResources.GetString(4744), typeof(float), typeof(LineStyle), new PropertyMetadata(1f, new PropertyChangedCallback(LineStyle.WidthChanged), new CoerceValueCallback(LineStyle.CoerceWidth)));
-
-        public static readonly DependencyProperty PatternProperty = DependencyProperty.Register(global::A.StringResources.GetString(30938), typeof(LinePattern), typeof(LineStyle), new PropertyMetadata(LinePattern.Solid, new PropertyChangedCallback(LineStyle.PatternChanged)));
-
-        /// <summary>
-        /// The validator rejects anything that is not an int of at least 1 before coercion runs, so
-        /// values below 1 throw rather than being clamped.
-        /// </summary>
-        public static readonly DependencyProperty PatternScaleProperty = DependencyProperty.Register(global::A.StringResources.GetString(30953), typeof(int), typeof(LineStyle), new PropertyMetadata(1, new PropertyChangedCallback(LineStyle.PatternScaleChanged), new CoerceValueCallback(LineStyle.CoercePatternScale)), new ValidateValueCallback(LineStyle.IsValidPatternScale));
-
-        public static readonly DependencyProperty AntiAliasingProperty = DependencyProperty.Register(global::A.StringResources.GetString(18011), typeof(LineAntialias), typeof(LineStyle), new PropertyMetadata(LineAntialias.None, new PropertyChangedCallback(LineStyle.AntiAliasingChanged)));
-
-        public static readonly DependencyProperty ColorProperty = DependencyProperty.Register(global::A.StringResources.GetString(1062), typeof(global::System.Windows.Media.Color), typeof(LineStyle), new PropertyMetadata(DefaultColors.SeriesForBlackBackgroundWPF[0], new PropertyChangedCallback(LineStyle.ColorChanged)));
-        internal LineAntialias m_enumAntiAliasing;
-        internal LineJointMitering m_enumJointMitering;
-        internal float m_fWidth = 1f;
-        internal LinePattern m_enumPattern = LinePattern.Solid;
-        internal int m_iPatternScale = 1;
-        internal System.Drawing.Color m_color = DefaultColors.SeriesForBlackBackground[0];
-        public LineStyle() { }
-
-        public LineStyle(IChartNode owner) : base(owner) { }
-
-        [OnDeserialized]
-        protected void OnDeserialized(System.Runtime.Serialization.StreamingContext context) {
-            this.SetSubNodeOwners(this);
-        }
-
-        public override string ToString() {
-            return "";
-        }
-
-        internal static void WidthChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-            LineStyle lineStyle = (LineStyle)d;
-            float value = (float)e.NewValue;
-            if (lineStyle.m_fWidth == value) {
-                return;
-            }
-            lineStyle.m_fWidth = value;
-            lineStyle.NotifyChartChanged();
-        }
-
-        internal static void PatternChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-            LineStyle lineStyle = (LineStyle)d;
-            LinePattern value = (LinePattern)e.NewValue;
-            if (lineStyle.m_enumPattern == value) {
-                return;
-            }
-            lineStyle.m_enumPattern = value;
-            lineStyle.NotifyChartChanged();
-        }
-
-        internal static void PatternScaleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-            LineStyle lineStyle = (LineStyle)d;
-            int value = (int)e.NewValue;
-            if (lineStyle.m_iPatternScale == value) {
-                return;
-            }
-            lineStyle.m_iPatternScale = value;
-            lineStyle.NotifyChartChanged();
-        }
-
-        internal static void AntiAliasingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-            LineStyle lineStyle = (LineStyle)d;
-            LineAntialias value = (LineAntialias)e.NewValue;
-            if (lineStyle.m_enumAntiAliasing == value) {
-                return;
-            }
-            lineStyle.m_enumAntiAliasing = value;
-            // Width is coerced again whenever anti-aliasing changes. The current coercion clamps
-            // width to at least 1 regardless of mode.
-            lineStyle.CoerceValue(WidthProperty);
-            lineStyle.NotifyChartChanged();
-        }
-
-        internal static void ColorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-            LineStyle lineStyle = (LineStyle)d;
-            System.Drawing.Color value = ConversionRoutines.ToDrawingColor((global::System.Windows.Media.Color)e.NewValue);
-            if (lineStyle.m_color == value) {
-                return;
-            }
-            lineStyle.m_color = value;
-            lineStyle.NotifyChartChanged();
-        }
-
-        private static bool IsValidPatternScale(object value) {
-            if (value is int) {
-                int num = (int)value;
-                return 1 <= num;
-            }
-            return false;
-        }
-
-        /// <summary>
-        /// Widths below 1 are raised to 1, e.g. 0.5 becomes 1. Any width of 1 or more is kept.
-        /// </summary>
-        internal static object CoerceWidth(DependencyObject d, object value) {
-            LineStyle lineStyle = (LineStyle)d;
-            float num = (float)value;
-            if (num < 1f) {
-                num = 1f;
-            }
-            return num;
-        }
-
-        internal static object CoercePatternScale(DependencyObject d, object value) {
-            LineStyle lineStyle = (LineStyle)d;
-            int num = (int)value;
-            if (num < 1) {
-                num = 1;
-            }
-            return num;
-        }
-
-        private void NotifyChartChanged() {
-            LightningChartUltimate lightningChartUltimate = ChartNode.GetOwnerChart(this);
-            if (lightningChartUltimate != null) {
-                object syncRoot;
-                lock (syncRoot = lightningChartUltimate.m_propertyChangeLock) {
-                    lightningChartUltimate.m_propertyChangeDepth++;
-                }
-                // Flag 48 is passed to the owner chain for line style changes. The same depth
-                // counting as in PointFloatXYZ keeps nested changes to one invalidation.
-                this.ChildPropertyChanged(this, this, 48u, "");
-                object syncRoot2;
-                lock (syncRoot2 = lightningChartUltimate.m_propertyChangeLock) {
-                    lightningChartUltimate.m_propertyChangeDepth--;
-                }
-                if (lightningChartUltimate.m_propertyChangeDepth == 0) {
-                    lightningChartUltimate.InvalidateVisual();
-                }
-            }
-        }
-
-        [Description("Gets and sets width of line. This is a dependency property.")]
-        [DefaultValue(typeof(float), "1")]
-        public float Width {
-            get {
-                return (float)base.GetValue(WidthProperty);
-            }
-            set {
-                base.SetValue(WidthProperty, value);
-            }
-        }
-
-        [DefaultValue(LinePattern.Solid)]
-        [Description("Gets and sets pattern of line. This is a dependency property.")]
-        public LinePattern Pattern {
-            get {
-                return (LinePattern)base.GetValue(PatternProperty);
-            }
-            set {
-                base.SetValue(PatternProperty, value);
-            }
-        }
-
-        [DefaultValue(1)]
-        [Description("Gets and sets pattern scale. This is a dependency property.")]
-        public int PatternScale {
-            get {
-                return (int)base.GetValue(PatternScaleProperty);
-            }
-            set {
-                base.SetValue(PatternScaleProperty, value);
-            }
-        }
-
-        [Description("Gets and sets anti-aliased line. This is a dependency property.")]
-        [DefaultValue(LineAntialias.None)]
-        public LineAntialias AntiAliasing {
-            get {
-                return (LineAntialias)base.GetValue(AntiAliasingProperty);
-            }
-            set {
-                base.SetValue(AntiAliasingProperty, value);
-            }
-        }
-
-        /// <summary>
-        /// The attribute default names Yellow, while the registered default is the first entry of
-        /// the WPF series palette.
-        /// </summary>
-        [DefaultValue(typeof(global::System.Windows.Media.Color), "Yellow")]
-        [Description("Gets and sets line color. This is a dependency property.")]
-        public global::System.Windows.Media.Color Color {
-            get {
-                return (global::System.Windows.Media.Color)base.GetValue(ColorProperty);
-            }
-            set {
-                base.SetValue(ColorProperty, value);
-            }
-        }
-
-        protected override Freezable CreateInstanceCore() {
-            return new LineStyle();
-        }
-
-        /// <summary>
-        /// Joint mitering has no dependency property, so clones copy it by hand here.
-        /// </summary>
-        protected override void ClonePrivates(Freezable sourceFreezable) {
-            base.ClonePrivates(sourceFreezable);
-            this.m_enumJointMitering = ((LineStyle)sourceFreezable).m_enumJointMitering;
-        }
-    }
+namespace Arction.Wpf.Charting {
 }

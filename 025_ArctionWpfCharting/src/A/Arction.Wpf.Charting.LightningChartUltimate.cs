@@ -1277,7 +1277,7 @@ namespace A
    ///</summary>
    internal class MeasuredTileMessage : SF
    {
-      public MeasuredTileMessage(Arction.Wpf.Charting.LightningChartUltimate chart)
+      public MeasuredTileMessage(Arction.Wpf.Charting.LightningChart chart)
       {
          string text = DM.C(45734);
 
@@ -1336,7 +1336,7 @@ namespace A
    ///</summary>
    internal class MeasuredRedTileMessage : SF
    {
-      public MeasuredRedTileMessage(Arction.Wpf.Charting.LightningChartUltimate chart)
+      public MeasuredRedTileMessage(Arction.Wpf.Charting.LightningChart chart)
       {
          string text = DM.C(46042);
          Arction.Wpf.Charting.WpfFont font = UB.C(TB.J);

@@ -13,7 +13,7 @@ internal class ChartPrintRenderer : System.IDisposable
 /// </summary>
 internal const float PointsToHundredthsOfInch = 1.3888888f;
 internal const float DefaultSpacing = 25f;
-private Arction.Wpf.Charting.LightningChartUltimate m_chart;
+private Arction.Wpf.Charting.LightningChart m_chart;
 private System.Drawing.Bitmap m_chartImage;
 private System.Windows.Forms.PrintPreviewControl m_previewControl;
 private System.Drawing.Printing.PageSettings m_pageSettings;
@@ -46,7 +46,7 @@ private double m_originalHeight;
 private Arction.Wpf.Charting.ChartUpdateTypes m_updateType=Arction.Wpf.Charting.ChartUpdateTypes.Async;
 private XF m_previewForm;
 private bool m_restoreOption;
-internal ChartPrintRenderer(XF previewForm, System.Windows.Forms.PrintPreviewControl previewControl, Arction.Wpf.Charting.LightningChartUltimate chart, System.Drawing.Printing.PageSettings pageSettings, System.Drawing.Printing.PrintDocument printDocument, string header, string footer, Arction.Wpf.Charting.ChartUpdateTypes updateType, bool restoreOption)
+internal ChartPrintRenderer(XF previewForm, System.Windows.Forms.PrintPreviewControl previewControl, Arction.Wpf.Charting.LightningChart chart, System.Drawing.Printing.PageSettings pageSettings, System.Drawing.Printing.PrintDocument printDocument, string header, string footer, Arction.Wpf.Charting.ChartUpdateTypes updateType, bool restoreOption)
 {
 m_previewForm = previewForm;
 m_previewControl = previewControl;

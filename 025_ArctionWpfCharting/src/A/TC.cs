@@ -28,7 +28,7 @@ namespace A
 		RectangleF rect;
 		NC drawingMode;
 		internal bool m_bPending;
-		private LightningChartUltimate m_chart;
+		private LightningChart m_chart;
 		private string tempFile;
 		internal bool m_bDisposed;
 
@@ -42,7 +42,7 @@ namespace A
 		[NonSerialized]
 		private GraphicsPath ExcludingGraphicsPath = new GraphicsPath( FillMode.Winding );
 
-		public TC( OC owner, LightningChartUltimate chart )
+		public TC( OC owner, LightningChart chart )
 		{
 			this.owner = owner;
 			this.m_chart = chart;
@@ -1760,7 +1760,7 @@ namespace A
 						helpArr[i].Y = arrPntTraingles[i].Y;
 					}
 
-					SharpDX.Mathematics.Vector2[] myVectors;
+					SharpDX.Vector2[] myVectors;
 					System.Drawing.Color defaultColor = colorF[0];
 					Arction.RenderingDefinitions.PointFloat[] myVertByte = Arction.RenderingEngine.Tools.TriangulateSector( helpArr, ColorStyle.A, ColorStyle.C, ColorStyle.J, defaultColor.ToArgb(), Size, out myVectors );
 
@@ -2065,28 +2065,28 @@ namespace A
 					//Size > 0
 					int preCount = 3;
 
-					SharpDX.Mathematics.Vector2 vi = new SharpDX.Mathematics.Vector2( 0, -1 );
+					SharpDX.Vector2 vi = new SharpDX.Vector2( 0, -1 );
 					float ssize = ColorStyle.M;
 					float prof = 0.63661975f;
 
-					SharpDX.Mathematics.Matrix GL_OS = SharpDX.Mathematics.Matrix.Scaling( (ColorStyle.A + ssize * 2) * prof, (ColorStyle.C + ssize * 2) * prof, 0 );
-					SharpDX.Mathematics.Matrix GL_IS = SharpDX.Mathematics.Matrix.Scaling( ColorStyle.A * prof, ColorStyle.C * prof, 0 );
+					SharpDX.Matrix GL_OS = SharpDX.Matrix.Scaling( (ColorStyle.A + ssize * 2) * prof, (ColorStyle.C + ssize * 2) * prof, 0 );
+					SharpDX.Matrix GL_IS = SharpDX.Matrix.Scaling( ColorStyle.A * prof, ColorStyle.C * prof, 0 );
 
-					SharpDX.Mathematics.Matrix rotateMatrix = SharpDX.Mathematics.Matrix.RotationZ( -ColorStyle.J * (float)Math.PI / 180.0f );
+					SharpDX.Matrix rotateMatrix = SharpDX.Matrix.RotationZ( -ColorStyle.J * (float)Math.PI / 180.0f );
 
-					SharpDX.Mathematics.Vector2[] vOs = new SharpDX.Mathematics.Vector2[preCount];
-					SharpDX.Mathematics.Vector2[] vIs = new SharpDX.Mathematics.Vector2[preCount];
+					SharpDX.Vector2[] vOs = new SharpDX.Vector2[preCount];
+					SharpDX.Vector2[] vIs = new SharpDX.Vector2[preCount];
 					for ( int j = 0; j < preCount; j++ )
 					{
 						// Three directions 120 degrees apart, starting from straight up (0, -1).
 						// They are scaled for the outer and inner triangles and then turned by the
 						// style angle.
-						SharpDX.Mathematics.Matrix rotateZ = SharpDX.Mathematics.Matrix.RotationZ( (j + 1) * 2 * (float)Math.PI / preCount );
+						SharpDX.Matrix rotateZ = SharpDX.Matrix.RotationZ( (j + 1) * 2 * (float)Math.PI / preCount );
 
-						vOs[j] = SharpDX.Mathematics.Vector2.TransformCoordinate( vi, rotateZ );
-						vOs[j] = SharpDX.Mathematics.Vector2.TransformCoordinate( vOs[j], GL_OS * rotateMatrix );
-						vIs[j] = SharpDX.Mathematics.Vector2.TransformCoordinate( vi, rotateZ );
-						vIs[j] = SharpDX.Mathematics.Vector2.TransformCoordinate( vIs[j], GL_IS * rotateMatrix );
+						vOs[j] = SharpDX.Vector2.TransformCoordinate( vi, rotateZ );
+						vOs[j] = SharpDX.Vector2.TransformCoordinate( vOs[j], GL_OS * rotateMatrix );
+						vIs[j] = SharpDX.Vector2.TransformCoordinate( vi, rotateZ );
+						vIs[j] = SharpDX.Vector2.TransformCoordinate( vIs[j], GL_IS * rotateMatrix );
 					}
 
 					Color[] vertexcolors = new Color[3];
@@ -3573,7 +3573,7 @@ namespace A
 			packet.Brush = new SolidBrush( style.F );
 			packet.Pen = new Pen( style.F );
 			packet.PaintType = PrimitivePaintObject.PrimitiveType.LinesGradient2Point;
-			SharpDX.Mathematics.Vector2[] offsets;
+			SharpDX.Vector2[] offsets;
 			bool[] used;
 			Arction.RenderingEngine.RenderingEngineBase.CreateSidebandCursorCommon( style.A, style.C, style.J, out offsets, out used );
 			PointFloat[] vertices = OffsetCursorVertices( points, offsets, used );
@@ -3585,7 +3585,7 @@ namespace A
 			packet.Brush = new SolidBrush( style.F );
 			packet.Pen = new Pen( style.F );
 			packet.PaintType = PrimitivePaintObject.PrimitiveType.LinesGradient2Point;
-			SharpDX.Mathematics.Vector2[] offsets;
+			SharpDX.Vector2[] offsets;
 			bool[] used;
 			Arction.RenderingEngine.RenderingEngineBase.CreateActiveSidebandCursorCommon( style.A, style.C, style.J, out offsets, out used );
 			PointFloat[] vertices = OffsetCursorVertices( points, offsets, used );
@@ -3597,7 +3597,7 @@ namespace A
 			packet.Brush = new SolidBrush( style.F );
 			packet.Pen = new Pen( style.F );
 			packet.PaintType = PrimitivePaintObject.PrimitiveType.LinesGradient2Point;
-			SharpDX.Mathematics.Vector2[] offsets;
+			SharpDX.Vector2[] offsets;
 			bool[] used;
 			Arction.RenderingEngine.RenderingEngineBase.CreateHarmonicCursorCommon( style.A, style.C, style.J, out offsets, out used );
 			PointFloat[] vertices = OffsetCursorVertices( points, offsets, used );
@@ -3610,7 +3610,7 @@ namespace A
 			packet.Brush = new SolidBrush( style.F );
 			packet.Pen = new Pen( style.F );
 			packet.PaintType = PrimitivePaintObject.PrimitiveType.LinesGradient2Point;
-			SharpDX.Mathematics.Vector2[] offsets;
+			SharpDX.Vector2[] offsets;
 			bool[] used;
 			Arction.RenderingEngine.RenderingEngineBase.CreateBasicCursorCommon( style.A, style.C, style.J, out offsets, out used );
 			PointFloat[] vertices = OffsetCursorVertices( points, offsets, used );
@@ -3622,7 +3622,7 @@ namespace A
 			packet.Brush = new SolidBrush( style.F );
 			packet.Pen = new Pen( style.F );
 			packet.PaintType = PrimitivePaintObject.PrimitiveType.LinesGradient2Point;
-			SharpDX.Mathematics.Vector2[] offsets;
+			SharpDX.Vector2[] offsets;
 			bool[] used;
 			Arction.RenderingEngine.RenderingEngineBase.CreateTailedCursorCommon( style.A, style.C, style.J, out offsets, out used );
 			PointFloat[] vertices = OffsetCursorVertices( points, offsets, used );
@@ -3634,7 +3634,7 @@ namespace A
 			packet.Brush = new SolidBrush( style.F );
 			packet.Pen = new Pen( style.F );
 			packet.PaintType = PrimitivePaintObject.PrimitiveType.LinesGradient2Point;
-			SharpDX.Mathematics.Vector2[] offsets;
+			SharpDX.Vector2[] offsets;
 			bool[] used;
 			Arction.RenderingEngine.RenderingEngineBase.CreateTailedActiveCursorCommon( style.A, style.C, style.J, out offsets, out used );
 			PointFloat[] vertices = OffsetCursorVertices( points, offsets, used );
@@ -3646,7 +3646,7 @@ namespace A
 			packet.Brush = new SolidBrush( style.F );
 			packet.Pen = new Pen( style.F );
 			packet.PaintType = PrimitivePaintObject.PrimitiveType.LinesGradient2Point;
-			SharpDX.Mathematics.Vector2[] offsets;
+			SharpDX.Vector2[] offsets;
 			bool[] used;
 			Arction.RenderingEngine.RenderingEngineBase.CreateBasicActiveCursorCommon( style.A, style.C, style.J, out offsets, out used );
 			PointFloat[] vertices = OffsetCursorVertices( points, offsets, used );
@@ -3656,7 +3656,7 @@ namespace A
 		/// <summary>
 		/// Places every used cursor offset around every point, keeping point order.
 		/// </summary>
-		private static PointFloat[] OffsetCursorVertices( Arction.RenderingDefinitions.PointFloat[] points, SharpDX.Mathematics.Vector2[] offsets, bool[] used )
+		private static PointFloat[] OffsetCursorVertices( Arction.RenderingDefinitions.PointFloat[] points, SharpDX.Vector2[] offsets, bool[] used )
 		{
 			int pointCount = points.Length;
 			int offsetCount = offsets.Length;

@@ -27,7 +27,7 @@ namespace Arction.Wpf.Charting.ChartManager
         [NonSerialized]
         internal SeriesBaseXY m_seriesBaseXYDragged;
         // Charts to be managed
-        internal List<LightningChartUltimate> m_listCharts = new List<LightningChartUltimate>();
+        internal List<LightningChart> m_listCharts = new List<LightningChart>();
         /// <summary>
         /// Set while a cancel is pending and a restart was requested. The completed handler then
         /// starts the worker again.
@@ -43,7 +43,7 @@ namespace Arction.Wpf.Charting.ChartManager
         /// <summary>
         /// The chart that the current drag started from. It is set in BeginSeriesDrag.
         /// </summary>
-        private LightningChartUltimate m_sourceChart;
+        private LightningChart m_sourceChart;
 
         private System.ComponentModel.IContainer components;
         private BackgroundWorker m_garbageCollectWorker;
@@ -203,7 +203,7 @@ namespace Arction.Wpf.Charting.ChartManager
         /// </summary>
         [Category("ChartManager"),
         Description("List of charts to be coordinated.\nDon't add items with form designer.\nInstead, use ChartManager property for each chart to assign the manager.")]
-        public List<LightningChartUltimate> Charts
+        public List<LightningChart> Charts
         {
             // Returns the live list, so changes made by callers take effect directly.
             get
@@ -218,13 +218,13 @@ namespace Arction.Wpf.Charting.ChartManager
         /// Delegate for SeriesDragStarted event.
         /// </summary>
         [Description("Delegate for SeriesDragStarted event.")]
-        public delegate void SeriesDragStartedHandler(LightningChartUltimate chart, SeriesBaseXY series);
+        public delegate void SeriesDragStartedHandler(LightningChart chart, SeriesBaseXY series);
 
         /// <summary>
         /// Delegate for SeriesDragFinished event.
         /// </summary>
         [Description("Delegate for SeriesDragFinished event.")]
-        public delegate void SeriesDragFinishedHandler(SeriesBaseXY series, LightningChartUltimate sourceChart, LightningChartUltimate targetChart, AxisY targetYAxis);
+        public delegate void SeriesDragFinishedHandler(SeriesBaseXY series, LightningChart sourceChart, LightningChart targetChart, AxisY targetYAxis);
 
         /// <summary>
         /// Series dragging has started on a chart.
@@ -247,7 +247,7 @@ namespace Arction.Wpf.Charting.ChartManager
         /// <summary>
         /// A chart is added at most once, so repeated registration does nothing.
         /// </summary>
-        internal void AddChart(LightningChartUltimate chart)
+        internal void AddChart(LightningChart chart)
         {
             if (!m_listCharts.Contains(chart))
             {
@@ -258,7 +258,7 @@ namespace Arction.Wpf.Charting.ChartManager
         /// <summary>
         /// The Contains check makes removing an unregistered chart do nothing.
         /// </summary>
-        internal void RemoveChart(LightningChartUltimate chart)
+        internal void RemoveChart(LightningChart chart)
         {
             if (m_listCharts.Contains(chart))
             {
@@ -270,7 +270,7 @@ namespace Arction.Wpf.Charting.ChartManager
         /// Records the dragged series and its source chart, then raises SeriesDragStarted. A null
         /// chart or series is ignored.
         /// </summary>
-        internal void BeginSeriesDrag(LightningChartUltimate sourceChart, ViewBase sourceView, SeriesBaseXY series)
+        internal void BeginSeriesDrag(LightningChart sourceChart, ViewBase sourceView, SeriesBaseXY series)
         {
             if (sourceChart != null && series != null)
             {
@@ -289,7 +289,7 @@ namespace Arction.Wpf.Charting.ChartManager
         /// the series onto the first permitted axis it lands on in another chart. Y axes are tried
         /// before X axes. Drops onto the source chart itself do nothing here.
         /// </summary>
-        internal void DropSeries(LightningChartUltimate sourceChart, ViewBase sourceView, SeriesBaseXY series, System.Drawing.Point p)
+        internal void DropSeries(LightningChart sourceChart, ViewBase sourceView, SeriesBaseXY series, System.Drawing.Point p)
         {
             if (sourceChart == null || series == null)
             {
@@ -306,7 +306,7 @@ namespace Arction.Wpf.Charting.ChartManager
 
             // Search chartControls
             System.Drawing.Point targetPointInPx;
-            foreach (LightningChartUltimate targetChart in this.m_listCharts)
+            foreach (LightningChart targetChart in this.m_listCharts)
             {
                 // The screen point is reused for every chart, so each chart tests the same
                 // physical location in its own coordinates.
@@ -583,7 +583,7 @@ namespace Arction.Wpf.Charting.ChartManager
         /// The event reports the new chart and Y axis taken from the series. So this must be called
         /// after SetOwnerView and the axis index assignments.
         /// </summary>
-        internal void DroppedByChartManager(LightningChartUltimate sourceChart, ViewBase sourceView, SeriesBaseXY series)
+        internal void DroppedByChartManager(LightningChart sourceChart, ViewBase sourceView, SeriesBaseXY series)
         {
             if (SeriesDragFinished != null)
             {
@@ -597,11 +597,11 @@ namespace Arction.Wpf.Charting.ChartManager
         /// No, and any other position inside a chart gives No or a same-chart move cursor. Nothing
         /// changes when the mouse is outside every chart.
         /// </summary>
-        internal void UpdateDragCursor(LightningChartUltimate sourceChart, ViewBase where, SeriesBaseXY series, PointInt mouseLocationUndraggedInLocalPx)
+        internal void UpdateDragCursor(LightningChart sourceChart, ViewBase where, SeriesBaseXY series, PointInt mouseLocationUndraggedInLocalPx)
         {
             bool sameView = false;
             bool anOtherChartContainsCoords = false;
-            LightningChartUltimate otherChart = null;
+            LightningChart otherChart = null;
 
             if (sourceChart == null || series == null)
             {
@@ -610,7 +610,7 @@ namespace Arction.Wpf.Charting.ChartManager
 
             // The mouse position is converted through screen coordinates into each chart's pixels,
             // the same as in DropSeries.
-            foreach (LightningChartUltimate chartControl in this.m_listCharts)
+            foreach (LightningChart chartControl in this.m_listCharts)
             {
                 // Convert global mouse up position to local chart in pixels.
                 var clientPointLocalSystem = sourceChart.PointToScreen(new System.Windows.Point((System.Double)DpiHelper.PxToDip(mouseLocationUndraggedInLocalPx.X, true), (System.Double)DpiHelper.PxToDip(mouseLocationUndraggedInLocalPx.Y, false)));

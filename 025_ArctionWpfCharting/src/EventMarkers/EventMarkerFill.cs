@@ -6,20 +6,13 @@ using System.Windows.Media;
 using System.Windows;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.LineStyles;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Tools;
 using Arction.Wpf.Charting.Titles;
 
-using Arction.Wpf.Charting.Fonts;
-using Arction.Wpf.Charting.Markers;
-using Arction.Wpf.Charting.Animations;
 
-using Arction.Wpf.Charting.SolidFills;
 using Arction.Wpf.Charting.Annotations;
 using System.ComponentModel.Composition;
-using Arction.Wpf.Charting.LegendBoxes;
 using A;
 
 namespace Arction.Wpf.Charting.EventMarkers

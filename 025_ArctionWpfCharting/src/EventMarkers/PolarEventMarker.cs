@@ -5,8 +5,6 @@ using System.Text;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.Markers;
-using Arction.Wpf.Charting.LineStyles;
 using System.Windows.Shapes;
 using System.Windows.Media;
 using System.Windows;

@@ -8,7 +8,6 @@ namespace Arction.Wpf.Charting.EventMarkers
 	using System.Windows.Media;
 	using System.Windows.Media.Imaging;
 	using System.ComponentModel;
-	using Drawing;
 	using Arction.Wpf.Charting.Titles;
 	using Arction.Wpf.Charting.Axes;
 	using Arction.Wpf.Charting.Views.ViewXY;
@@ -795,7 +794,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 		/// returns false when the marker should not be drawn in this pass. On success it clears
 		/// m_bRepaintNeeded.
 		/// </summary>
-		internal bool EstimateRendering(LightningChartUltimate.SolveCoordinatesHandler solveCoordinates, ViewXY viewXY, SeriesBaseXY series, AxisX xAxis,
+		internal bool EstimateRendering(LightningChart.SolveCoordinatesHandler solveCoordinates, ViewXY viewXY, SeriesBaseXY series, AxisX xAxis,
 			double xMinVal, double xMaxVal, int refSegmentStartIndex,
 			int refSegmentEndIndex, int clipLeft, float seriesLeft, float seriesRight, float seriesTop, float seriesHeight,
 			double valueRangeYMin, double valueRangeYMax, double iMagTimes10YCoord, bool findNeedsToBePerformedFirstNow, ref bool estimateResultsFirstSolved,

@@ -9,15 +9,15 @@ namespace Arction.Wpf.Charting.Internal
 	internal class ImageSaveRequest
 	{
 		internal NC Options;
-		internal LightningChartUltimate Chart;
+		internal LightningChart Chart;
 		internal string FileName;
 
-		public ImageSaveRequest( LightningChartUltimate chart, NC options)
+		public ImageSaveRequest( LightningChart chart, NC options)
 		{
 			this.Options = options;
 			this.Chart = chart;
 		}
-		public ImageSaveRequest( LightningChartUltimate chart, NC options, string fileName)
+		public ImageSaveRequest( LightningChart chart, NC options, string fileName)
 		{
 			this.Options = options;
 			this.Chart = chart;

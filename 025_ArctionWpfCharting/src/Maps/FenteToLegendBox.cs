@@ -243,7 +243,7 @@ namespace Arction.Wpf.Charting.Maps
         /// Rebuilds the scale bitmap, its renderer texture and the label positions. The measure
         /// delegate returns text bounds in pixels for a WinForms font.
         /// </summary>
-        internal void CreateLegendTexture(LightningChartUltimate.MeasureTextDelegate value)
+        internal void CreateLegendTexture(LightningChart.MeasureTextDelegate value)
         {
             if (m_chart == null)
                 return;

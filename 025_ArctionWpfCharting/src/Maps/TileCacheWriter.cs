@@ -526,7 +526,7 @@ namespace Arction.Wpf.Charting.Maps
             return false;
         }
 
-        LightningChartUltimate A.A.RDC
+        LightningChart A.A.RDC
         {
             get
             {

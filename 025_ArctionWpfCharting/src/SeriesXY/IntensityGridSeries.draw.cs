@@ -5,8 +5,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 	using System;
 	using System.Collections.Generic;
 	using Arction.RenderingDefinitions;
-	using Arction.RenderingDefinitions.BindingLists;
-	using Arction.RenderingDefinitions.BindingLists.ListProperty;
 	using Arction.Wpf.Charting.Axes;
 	using Arction.Wpf.Charting.Views.ViewXY;
 	using Arction.Wpf.Charting.TypeConverters;
@@ -14,7 +12,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 	using System.Drawing;
 	using System.Windows;
 	using System.Threading.Tasks;
-	using D = Arction.Wpf.Charting.LightningChartUltimate;
+	using D = Arction.Wpf.Charting.LightningChart;
 	using S = System;
 	using F = System.Math;
 	#endregion 
@@ -233,20 +231,20 @@ namespace Arction.Wpf.Charting.SeriesXY
 				// reversal.
 				if (m_axisX.m_bReversed)
 				{
-					pixel1X += LightningChartUltimate.BV; 
+					pixel1X += LightningChart.BV; 
 				}
 				else
 				{
-					pixel2X += LightningChartUltimate.BV;
+					pixel2X += LightningChart.BV;
 				}
 
 				if (m_axisY.m_bReversed)
 				{
-					pixel2Y += LightningChartUltimate.BV; 
+					pixel2Y += LightningChart.BV; 
 				}
 				else
 				{
-					pixel1Y += LightningChartUltimate.BV;
+					pixel1Y += LightningChart.BV;
 				}
 
 				if (subpixelDevider == 0)

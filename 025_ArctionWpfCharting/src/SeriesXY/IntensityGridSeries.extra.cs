@@ -3,8 +3,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 	#region using
 	using A;
 	using Arction.RenderingDefinitions;
-	using Arction.RenderingDefinitions.BindingLists;
-	using Arction.RenderingDefinitions.BindingLists.ListProperty;
 	using Arction.Wpf.Charting;
 	using Arction.Wpf.Charting.Axes;
 	using Arction.Wpf.Charting.TypeConverters;
@@ -12,7 +10,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 	using System;
 	using System.ComponentModel;
 	using System.Windows;
-	using D = Arction.Wpf.Charting.LightningChartUltimate;
+	using D = Arction.Wpf.Charting.LightningChart;
 	using F = System.Math;
 	#endregion
 

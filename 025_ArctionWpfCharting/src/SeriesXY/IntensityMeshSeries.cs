@@ -5,8 +5,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 	using System;
 	using Arction.RenderingDefinitions;
 	using System.ComponentModel;
-	using Arction.RenderingDefinitions.BindingLists;
-	using Arction.RenderingDefinitions.BindingLists.ListProperty;
 	using Arction.Wpf.Charting.Axes;
 	using Arction.Wpf.Charting.Views.ViewXY;
 	using Arction.Wpf.Charting.TypeConverters;

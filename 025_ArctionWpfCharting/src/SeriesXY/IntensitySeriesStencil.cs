@@ -6,8 +6,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 	using System.Collections.Generic;
 	using Arction.RenderingDefinitions;
 	using System.ComponentModel;
-	using Arction.RenderingDefinitions.BindingLists;
-	using Arction.RenderingDefinitions.BindingLists.ListProperty;
 	using Arction.Wpf.Charting.Axes;
 	using Arction.Wpf.Charting.Views.ViewXY;
 	using Arction.Wpf.Charting.TypeConverters;

@@ -15,16 +15,8 @@ using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Views.ViewPie3D;
 using Arction.Wpf.Charting.Views.ViewSmith;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.DirectX.Direct3D10;
-using Arction.Wpf.Charting.Primitives;
 using Arction.Wpf.Charting.SeriesPolar;
 using Arction.Wpf.Charting.SeriesRound;
-using Arction.Wpf.Charting.Markers;
-using Arction.Wpf.Charting.ConditionalCoding;
-using Arction.Wpf.Charting.Axes.Radial;
-using Arction.Wpf.Charting.Axes.XAndYAxes.CategoryAxes;
-using Arction.Wpf.Charting.Painters;
-using Arction.DirectX;
 using Factory = Arction.RenderingEngine9.Factory;
 
 namespace Arction.Wpf.Charting.Views

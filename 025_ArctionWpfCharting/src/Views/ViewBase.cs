@@ -7,14 +7,12 @@ using System.Diagnostics;
 using System.Drawing;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.LegBox;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.View3D;
 using Arction.Wpf.Charting.Views.ViewPie3D;
 using Arction.Wpf.Charting.Views.ViewPolar;
 using Arction.Wpf.Charting.Views.ViewRound;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.ScrollBars;
 using Arction.Wpf.Charting.Maps;
 using Arction.Wpf.Charting.SeriesRound;
 using System.Windows;
@@ -22,25 +20,13 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.TextFormatting;
 using System.Runtime.Serialization;
-using Arction.Wpf.Charting.Bands;
-using Arction.Wpf.Charting.Bands.Generic;
-using Arction.Wpf.Charting.Observers;
-using Arction.Wpf.Charting.Views.ViewWpfDX;
-using Arction.Wpf.Charting.RectangleSeries;
-using Arction.Wpf.Charting.ContourSeries;
 using Arction.Wpf.Charting.SeriesPolar;
-using Arction.Wpf.Charting.PaletteSteps;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.TypeConverters;
 using Arction.RenderingEngine;
 using System.Windows.Controls.Primitives;
-using Arction.Wpf.Charting.BubblesXY;
-using Arction.Wpf.Charting.Bands.Classified;
-using Arction.Wpf.Charting.AC;
 using RD = Arction.RenderingDefinitions;
 using RE = Arction.RenderingEngine;
-using Arction.Wpf.Charting.ObjectAlignment;
-using Arction.Wpf.Charting.OhlcBandSeries;
 
 namespace Arction.Wpf.Charting.Views
 {
@@ -115,7 +101,7 @@ namespace Arction.Wpf.Charting.Views
             MakeTransient();
         }
 
-        public ViewBase(LightningChartUltimate owner)
+        public ViewBase(LightningChart owner)
             : base(owner)
         {
             m_iViewID = S_ViewBasesCount++;
@@ -323,7 +309,7 @@ namespace Arction.Wpf.Charting.Views
         /// Gets View's owner chart.
         /// </summary>
         [Browsable(false)]
-        public LightningChartUltimate OwnerChart
+        public LightningChart OwnerChart
         {
             get { return m_chart; }
         }
@@ -384,11 +370,11 @@ namespace Arction.Wpf.Charting.Views
         /// <param name="eventType"></param>
         /// <param name="chart"></param>
         /// <returns></returns>
-        internal virtual bool HandleMouseEvents(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        internal virtual bool HandleMouseEvents(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
             // While hardware acceleration is routing its callback through anything other than the
             // mouse path, the view ignores mouse events entirely.
-            if (ExtensionsClass.ObjectReferenceExists(m_chart) && m_chart.m_hwAccelerationCallback != LightningChartUltimate.HardwareAccelerationCallback.Mouse)
+            if (ExtensionsClass.ObjectReferenceExists(m_chart) && m_chart.m_hwAccelerationCallback != LightningChart.HardwareAccelerationCallback.Mouse)
             {
                 return false;
             }
@@ -472,7 +458,7 @@ namespace Arction.Wpf.Charting.Views
                     }
                 }
 
-                if (m_chart.m_chartType == LightningChartUltimate.ChartType.ViewXY)
+                if (m_chart.m_chartType == LightningChart.ChartType.ViewXY)
                 {
                     viewXY = m_chart.m_viewXY;
                     if (viewXY.ZoomPanState == View2D.AxesZoomPanStatus.ZoomBoxStart)
@@ -500,7 +486,7 @@ namespace Arction.Wpf.Charting.Views
                             (m_mibMouseDownObject as AnnotationBase).m_bDrawMouseHighlightLineSides = false;
                         }
                         m_mibMouseDownObject = null;
-                        if (m_chart.m_chartType == LightningChartUltimate.ChartType.ViewXY)
+                        if (m_chart.m_chartType == LightningChart.ChartType.ViewXY)
                         {
                             // Finishing a zoom box on press forces a redraw only when the zoom or
                             // pan state actually changed.
@@ -525,7 +511,7 @@ namespace Arction.Wpf.Charting.Views
                     m_mibMouseDownObject = null;
                 }
 
-                if (m_chart.m_chartType == LightningChartUltimate.ChartType.ViewXY)
+                if (m_chart.m_chartType == LightningChart.ChartType.ViewXY)
                 {
                     viewXY = m_chart.m_viewXY;
                     // A release that ends a zoom or pan redraws only if the axes changed. The zoom
@@ -956,7 +942,7 @@ namespace Arction.Wpf.Charting.Views
             }
         }
 
-        protected virtual bool MouseMoved(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        protected virtual bool MouseMoved(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
             return false;
         }
@@ -1076,14 +1062,14 @@ namespace Arction.Wpf.Charting.Views
             return false;
         }
 
-        protected virtual bool MouseDown(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        protected virtual bool MouseDown(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
             m_pnMouseDownCoord = new PointInt(chart.m_iMouseX, chart.m_iMouseY);
             m_moMouseObject.Item = null;
             return false;
         }
 
-        protected virtual bool MouseUp(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        protected virtual bool MouseUp(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
             return false;
         }
@@ -1132,7 +1118,7 @@ namespace Arction.Wpf.Charting.Views
             }
         }
 
-        protected virtual bool MouseClicked(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        protected virtual bool MouseClicked(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
             m_pnMouseClickedCoord = new PointInt(chart.m_iMouseX, chart.m_iMouseY);
             return false;
@@ -1237,7 +1223,7 @@ namespace Arction.Wpf.Charting.Views
             return false;
         }
 
-        protected virtual bool MouseDoubleClicked(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        protected virtual bool MouseDoubleClicked(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
             // By default a double click runs the same handling as a single click.
             return MouseClicked(eventArguments, eventType, chart);
@@ -1247,7 +1233,7 @@ namespace Arction.Wpf.Charting.Views
         /// Default wheel handling takes no action and reports the event as unhandled; derived views
         /// override it to zoom or scroll.
         /// </summary>
-        internal virtual bool HandleMouseWheel(MouseWheelEventArgs eventArguments, LightningChartUltimate chart)
+        internal virtual bool HandleMouseWheel(MouseWheelEventArgs eventArguments, LightningChart chart)
         {
             return false;
         }
@@ -1674,7 +1660,7 @@ namespace Arction.Wpf.Charting.Views
             Invalidate(this, sender, 0x0U, "");
         }
 
-        internal static Rectangle DelegateMeasureItem(LightningChartUltimate.DelegateMeasureString delegateMeasureString, LegendBoxBase legendBox, StringSizeData sizeData, string text)
+        internal static Rectangle DelegateMeasureItem(LightningChart.DelegateMeasureString delegateMeasureString, LegendBoxBase legendBox, StringSizeData sizeData, string text)
         {
             Rectangle stringSize = delegateMeasureString(text, sizeData.FontIndex);
 
@@ -1701,7 +1687,7 @@ namespace Arction.Wpf.Charting.Views
         /// Counts one more item for the vertical bar. The width of the title text is stored as the
         /// maximum vertical height, because the title is drawn rotated.
         /// </summary>
-        internal static void DelegateMeasureItemForHorOrVerScrollBar(LightningChartUltimate.DelegateMeasureString delegateMeasureString, string title, StringSizeData sizeData, ref bool existsTitle, ref int countOfVerBarItems)
+        internal static void DelegateMeasureItemForHorOrVerScrollBar(LightningChart.DelegateMeasureString delegateMeasureString, string title, StringSizeData sizeData, ref bool existsTitle, ref int countOfVerBarItems)
         {
             // New item for vertical scrol bar
             countOfVerBarItems++;

@@ -5,7 +5,6 @@ using Arction.RenderingEngine;
 using SharpDX;
 using SharpDXColor = SharpDX.Color;
 using SharpDXColor4 = SharpDX.Color4;
-using Arction.DirectX;
 using System.ComponentModel;
 
 

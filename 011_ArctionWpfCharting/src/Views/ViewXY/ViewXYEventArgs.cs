@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Arction.Wpf.Charting.Primitives;
 
-using Arction.Transformations;
 
 namespace Arction.Wpf.Charting.Views.ViewXY
 {

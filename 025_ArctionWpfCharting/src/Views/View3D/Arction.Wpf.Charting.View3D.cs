@@ -5,17 +5,16 @@ using System.Drawing;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using SharpDX.Mathematics;
+using SharpDX;
 using Arction.Wpf.Charting.TypeConverters;
 using A;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.Views.View3DObjects;
 using Point3D = System.Windows.Media.Media3D.Point3D;
-using Ray = SharpDX.Mathematics.Ray;
-using Vector3 = SharpDX.Mathematics.Vector3;
+using Ray = SharpDX.Ray;
+using Vector3 = SharpDX.Vector3;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {
@@ -890,7 +889,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 			return false;
 		}
 
-		protected override bool MouseClicked(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+		protected override bool MouseClicked(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
 		{
 			// The base handler always runs first; after it, items are tested from the front-most
 			// overlay inward, and the first one hit consumes the click.

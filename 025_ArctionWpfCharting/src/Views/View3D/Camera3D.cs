@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using SharpDX.Mathematics;
+using SharpDX;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Extensions;
 
@@ -31,19 +31,19 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal OrientationModes m_eOrientationMode = DefaultOrientationMode;
 
         [NonSerialized]
-        internal SharpDX.Mathematics.Matrix m_WorldViewProjectionMatrix = new Matrix();
+        internal SharpDX.Matrix m_WorldViewProjectionMatrix = new Matrix();
 
         [NonSerialized]
-        internal SharpDX.Mathematics.Matrix m_WorldViewMatrix = new Matrix();
+        internal SharpDX.Matrix m_WorldViewMatrix = new Matrix();
 
         [NonSerialized]
-        internal SharpDX.Mathematics.Matrix m_ProjectionMatrix = new Matrix();
+        internal SharpDX.Matrix m_ProjectionMatrix = new Matrix();
 
         [NonSerialized]
-        internal SharpDX.Mathematics.Matrix m_ProjectionMatrixOrthogonal = new Matrix();
+        internal SharpDX.Matrix m_ProjectionMatrixOrthogonal = new Matrix();
 
         [NonSerialized]
-        internal SharpDX.Mathematics.Matrix m_WorldViewMatrix_Floor = new Matrix();
+        internal SharpDX.Matrix m_WorldViewMatrix_Floor = new Matrix();
 
         /// <summary>
         /// Vertical field of view angle in degrees
@@ -63,7 +63,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// Internal, Camera world coordinate.
         /// </summary>
         [NonSerialized]
-        internal SharpDX.Mathematics.Vector3 m_cameraLocation_;
+        internal SharpDX.Vector3 m_cameraLocation_;
 
         /// <summary>
         /// Legacy size determiner for legacy orthographic camera, Rendering2D3D.
@@ -102,7 +102,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         private Double2 m_initialPointerCoord;
 
         [NonSerialized]
-        private SharpDX.Mathematics.Vector3 m_cameraLookHorizAxis;
+        private SharpDX.Vector3 m_cameraLookHorizAxis;
 
         [NonSerialized]
         private bool m_bNotifiedOrientationProblem;
@@ -932,7 +932,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             switch (m_eOrientationMode)
             {
                 case OrientationModes.XYZ_Mixed:
-                    SharpDX.Mathematics.Quaternion rot1 = SharpDX.Mathematics.Quaternion.RotationAxis(-SharpDX.Mathematics.Vector3.UnitZ, (float)m_dRotationZ.DegToRad());
+                    SharpDX.Quaternion rot1 = SharpDX.Quaternion.RotationAxis(-SharpDX.Vector3.UnitZ, (float)m_dRotationZ.DegToRad());
 
                     Vector3 outUp, outLookTo;
                     MathRoutines.camExtractLookVectors(0, new double[] { m_dRotationX.DegToRad(), m_dRotationY.DegToRad(), m_dRotationZ.DegToRad() }, out outLookTo, out outUp);
@@ -943,9 +943,9 @@ namespace Arction.Wpf.Charting.Views.View3D
                 case OrientationModes.ZXY_Extrinsic:
                     // The up column of the view matrix is read, and its right-hand perpendicular
                     // becomes the horizontal drag axis.
-                    SharpDX.Mathematics.Vector3 up = viewMat.Column2.OB();
+                    SharpDX.Vector3 up = viewMat.Column2.OB();
 
-                    SharpDX.Mathematics.Vector3 rightCamVector = MathRoutines.calcRightHandPerpendicular(up);
+                    SharpDX.Vector3 rightCamVector = MathRoutines.calcRightHandPerpendicular(up);
 
                     m_cameraLookHorizAxis = rightCamVector;
 
@@ -993,23 +993,23 @@ namespace Arction.Wpf.Charting.Views.View3D
             this.m_previousPointerCoord = pointerDeviceCoord;
             float x = (float)diffps.X;
             float y = (float)diffps.Y;
-            SharpDX.Mathematics.Vector3 lookHorizAxis = getLookHorizVector();
+            SharpDX.Vector3 lookHorizAxis = getLookHorizVector();
 
-            SharpDX.Mathematics.Vector3 vRightAxis = (SharpDX.Mathematics.Vector3)camLookMat.Column1;
+            SharpDX.Vector3 vRightAxis = (SharpDX.Vector3)camLookMat.Column1;
 
-            SharpDX.Mathematics.Vector3 lineOfSightLineScreenCross = camLookMat.Column3.OB() * (float)m_dViewDistance;
-            SharpDX.Mathematics.Vector3 vVerticalUpAxis = (SharpDX.Mathematics.Vector3)camLookMat.Column2;
+            SharpDX.Vector3 lineOfSightLineScreenCross = camLookMat.Column3.OB() * (float)m_dViewDistance;
+            SharpDX.Vector3 vVerticalUpAxis = (SharpDX.Vector3)camLookMat.Column2;
 
-            SharpDX.Mathematics.Vector3 targetCoord = m_target.UC();
-            SharpDX.Mathematics.Quaternion xRotateQuaternion = SharpDX.Mathematics.Quaternion.RotationAxis(vRightAxis, y);
-            SharpDX.Mathematics.Quaternion yRotateQuaternion = SharpDX.Mathematics.Quaternion.RotationAxis(lookHorizAxis, x);
+            SharpDX.Vector3 targetCoord = m_target.UC();
+            SharpDX.Quaternion xRotateQuaternion = SharpDX.Quaternion.RotationAxis(vRightAxis, y);
+            SharpDX.Quaternion yRotateQuaternion = SharpDX.Quaternion.RotationAxis(lookHorizAxis, x);
             // The vertical drag (about the camera right axis) is combined with the horizontal drag
             // (about the locked horizontal axis), and both are applied to the line of sight and to
             // the up vector together.
-            SharpDX.Mathematics.Quaternion rotateQuaternion = yRotateQuaternion * xRotateQuaternion;
+            SharpDX.Quaternion rotateQuaternion = yRotateQuaternion * xRotateQuaternion;
 
-            SharpDX.Mathematics.Vector3 inLineOfSightLine = (SharpDX.Mathematics.Vector3.Transform((lineOfSightLineScreenCross), rotateQuaternion)).NB();
-            SharpDX.Mathematics.Vector3 mustBe_m_vUp = SharpDX.Mathematics.Vector3.Transform(vVerticalUpAxis, rotateQuaternion);
+            SharpDX.Vector3 inLineOfSightLine = (SharpDX.Vector3.Transform((lineOfSightLineScreenCross), rotateQuaternion)).NB();
+            SharpDX.Vector3 mustBe_m_vUp = SharpDX.Vector3.Transform(vVerticalUpAxis, rotateQuaternion);
 
             switch (m_eOrientationMode)
             {
@@ -1030,7 +1030,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         }
 
         [System.Diagnostics.DebuggerStepThrough]
-        private SharpDX.Mathematics.Vector3 getLookHorizVector()
+        private SharpDX.Vector3 getLookHorizVector()
         {
             return this.m_cameraLookHorizAxis;
         }
@@ -1041,12 +1041,12 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <param name="cameraLocation"></param>
         /// <param name="targetNew"></param>
         /// <param name="up"></param>
-        internal void setCameraByLocation(SharpDX.Mathematics.Vector3 cameraLocation, SharpDX.Mathematics.Vector3 targetNew, SharpDX.Mathematics.Vector3 up = new SharpDX.Mathematics.Vector3())
+        internal void setCameraByLocation(SharpDX.Vector3 cameraLocation, SharpDX.Vector3 targetNew, SharpDX.Vector3 up = new SharpDX.Vector3())
         {
             m_target.SetValues(targetNew.X, targetNew.Y, targetNew.Z);
             // The look vector points from the camera location toward the target. Its length
             // becomes the view distance, raised to MinimumViewDistance when it is shorter.
-            SharpDX.Mathematics.Vector3 lookVector = -(cameraLocation - targetNew);
+            SharpDX.Vector3 lookVector = -(cameraLocation - targetNew);
 
             float locationTargetDistance = lookVector.Length();
             
@@ -1065,7 +1065,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>
         /// Orient the camera along the given look vector.
         /// </summary>
-        internal bool tryLookToCamera(SharpDX.Mathematics.Vector3 cameraLocation, SharpDX.Mathematics.Vector3 up = new SharpDX.Mathematics.Vector3())
+        internal bool tryLookToCamera(SharpDX.Vector3 cameraLocation, SharpDX.Vector3 up = new SharpDX.Vector3())
         {
             m_target.UC();
 
@@ -1128,18 +1128,18 @@ namespace Arction.Wpf.Charting.Views.View3D
             double angleInRadiansX = m_dRotationX.DegToRad();
             double angleInRadiansZ = m_dRotationZ.DegToRad();
 
-            SharpDX.Mathematics.Vector3 target = m_target.UC();
+            SharpDX.Vector3 target = m_target.UC();
 
-            SharpDX.Mathematics.Vector3 lookVector, up;
+            SharpDX.Vector3 lookVector, up;
             MathRoutines.camExtractLookVectors(m_eOrientationMode, new double[] { angleInRadiansX, angleInRadiansY, angleInRadiansZ }, out lookVector, out up);
 
-            SharpDX.Mathematics.Vector3 cameraLocation = lookVector * (float)(-m_dViewDistance);
+            SharpDX.Vector3 cameraLocation = lookVector * (float)(-m_dViewDistance);
 
             m_cameraLocation_ = cameraLocation + target;
 
-            SharpDX.Mathematics.Matrix full2DView = SharpDX.Mathematics.Matrix.LookAtLH(m_cameraLocation_, target, up);
+            SharpDX.Matrix full2DView = SharpDX.Matrix.LookAtLH(m_cameraLocation_, target, up);
 
-            SharpDX.Mathematics.Vector4 dir = (SharpDX.Mathematics.Vector4)full2DView.Column2;
+            SharpDX.Vector4 dir = (SharpDX.Vector4)full2DView.Column2;
 
             // A look or up vector that is parallel to the up hint gives LookAtLH near-zero axes.
             // Squared lengths below 0.5 are treated as degenerate, because a proper orthonormal
@@ -1150,10 +1150,10 @@ namespace Arction.Wpf.Charting.Views.View3D
                 // ±Z. The sign follows which half of the circle RotationY falls in, so the image
                 // does not flip when the view crosses the pole.
                 double angle = MathRoutines.AngleRadInFirstFullCircle(angleInRadiansY);
-                SharpDX.Mathematics.Vector3 v = ((angle > Math.PI) ? -1 : 1) * SharpDX.Mathematics.Vector3.UnitZ;
-                SharpDX.Mathematics.Vector3 upChange = SharpDX.Mathematics.Vector3.Cross(v, lookVector)
+                SharpDX.Vector3 v = ((angle > Math.PI) ? -1 : 1) * SharpDX.Vector3.UnitZ;
+                SharpDX.Vector3 upChange = SharpDX.Vector3.Cross(v, lookVector)
                     .NB();
-                full2DView = SharpDX.Mathematics.Matrix.LookAtLH(m_cameraLocation_, target, upChange);
+                full2DView = SharpDX.Matrix.LookAtLH(m_cameraLocation_, target, upChange);
                 tryNotifyIfOrientationProblematic(global::A.DM.C(66904));
                 success = false;
             }
@@ -1274,7 +1274,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                 // the perspective framing at the target distance.
                 float height = (float)m_fAspectRatio;
                 SizeFloat gap = getGapBetweenCornersOfOrthView(m_dViewDistance, height, m_dFovAngle.DegToRad());
-                m_ProjectionMatrix = SharpDX.Mathematics.Matrix.OrthoLH(gap.Width,
+                m_ProjectionMatrix = SharpDX.Matrix.OrthoLH(gap.Width,
                     gap.Height, m_fNearClipDist, m_fFarClipDist);
             }
             else if (m_eProjection == ProjectionType.OrthographicLegacy)
@@ -1283,11 +1283,11 @@ namespace Arction.Wpf.Charting.Views.View3D
                 {
                     // The legacy orthographic view is a fixed 200 units on its short side.
                     // Example: aspect 0.5 gives 200 × 400.
-                    m_ProjectionMatrix = SharpDX.Mathematics.Matrix.OrthoLH(frustumRendering2D3D, frustumRendering2D3D / m_fAspectRatio, m_fNearClipDist, m_fFarClipDist);
+                    m_ProjectionMatrix = SharpDX.Matrix.OrthoLH(frustumRendering2D3D, frustumRendering2D3D / m_fAspectRatio, m_fNearClipDist, m_fFarClipDist);
                 }
                 else
                 {
-                    m_ProjectionMatrix = SharpDX.Mathematics.Matrix.OrthoLH(frustumRendering2D3D * m_fAspectRatio, frustumRendering2D3D, m_fNearClipDist, m_fFarClipDist);
+                    m_ProjectionMatrix = SharpDX.Matrix.OrthoLH(frustumRendering2D3D * m_fAspectRatio, frustumRendering2D3D, m_fNearClipDist, m_fFarClipDist);
                 }
             }
             else if (m_eProjection == ProjectionType.Perspective)
@@ -1318,7 +1318,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                 float top = -halfSizeYn;
 
 
-                m_ProjectionMatrix = SharpDX.Mathematics.Matrix.PerspectiveOffCenterLH(left, right, top, bottom, m_fNearClipDist, m_fFarClipDist);
+                m_ProjectionMatrix = SharpDX.Matrix.PerspectiveOffCenterLH(left, right, top, bottom, m_fNearClipDist, m_fFarClipDist);
             }
             else
             {
@@ -1331,9 +1331,9 @@ namespace Arction.Wpf.Charting.Views.View3D
             // Configure text orthographic projection matrix
 
             if (m_fAspectRatio < 1)
-                m_ProjectionMatrixOrthogonal = SharpDX.Mathematics.Matrix.OrthoLH(frustumRendering2D3D, frustumRendering2D3D / m_fAspectRatio, m_fNearClipDist, m_fFarClipDist);
+                m_ProjectionMatrixOrthogonal = SharpDX.Matrix.OrthoLH(frustumRendering2D3D, frustumRendering2D3D / m_fAspectRatio, m_fNearClipDist, m_fFarClipDist);
             else
-                m_ProjectionMatrixOrthogonal = SharpDX.Mathematics.Matrix.OrthoLH(frustumRendering2D3D * m_fAspectRatio, frustumRendering2D3D, m_fNearClipDist, m_fFarClipDist);
+                m_ProjectionMatrixOrthogonal = SharpDX.Matrix.OrthoLH(frustumRendering2D3D * m_fAspectRatio, frustumRendering2D3D, m_fNearClipDist, m_fFarClipDist);
 
             m_WorldViewMatrix_Floor = m_WorldViewMatrix * m_ProjectionMatrixOrthogonal;
         }
@@ -1384,7 +1384,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         private void initCamera()
         {
             m_bSupressUpdate = false;
-            m_cameraLookHorizAxis = SharpDX.Mathematics.Vector3.UnitY;
+            m_cameraLookHorizAxis = SharpDX.Vector3.UnitY;
             m_fZoom = 1;
             m_fAspectRatio = 1;
             m_fViewDistance0 = 1;

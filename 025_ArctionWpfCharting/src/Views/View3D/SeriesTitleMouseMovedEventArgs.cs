@@ -4,7 +4,6 @@ using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Views.ViewXY;
 
-using Arction.Wpf.Charting.Views.ViewPie;
 using System.Windows;
 using Arction.RenderingEngine;
 using Arction.Wpf.Charting.Series3D;

@@ -8,9 +8,7 @@ using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Annotations;
 using System.Collections;
 using System.Drawing;
-using Arction.DirectX;
 using SharpDX;
-using SharpDX.Mathematics;
 using Arction.Wpf.Charting.TypeConverters;
 
 
@@ -390,13 +388,13 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// If the axes still cannot be resolved after the fast preparation, this returns the world
         /// origin (0, 0, 0) instead of throwing.
         /// </summary>
-        internal SharpDX.Mathematics.Vector3 _Value3DToCoord(double valueX, double valueY, double valueZ, SeriesBase3D series)
+        internal SharpDX.Vector3 _Value3DToCoord(double valueX, double valueY, double valueZ, SeriesBase3D series)
         {
             if (series.m_axisX == null || series.m_axisY == null || series.m_axisZ == null)
                 series._Prepare3DAxesFast();
 
             if (series.m_axisX == null || series.m_axisY == null || series.m_axisZ == null)
-                return new SharpDX.Mathematics.Vector3(0f, 0f, 0f);
+                return new SharpDX.Vector3(0f, 0f, 0f);
 
             return Point3DToCoordW(valueX, valueY, valueZ, series.m_axisX, series.m_axisY, series.m_axisZ);
         }
@@ -635,7 +633,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             float dim3DMaxWidth = dim3DMax.Width;
             float dim3DMaxHeight = dim3DMax.Height;
 
-            SharpDX.Mathematics.Vector3 outputV = SharpDX.Mathematics.Vector3.TransformCoordinate(new SharpDX.Mathematics.Vector3(
+            SharpDX.Vector3 outputV = SharpDX.Vector3.TransformCoordinate(new SharpDX.Vector3(
                  series.m_axisX.GetNearestAxisPosition(x, m_dimensions.m_fX),
                  series.m_axisY.GetNearestAxisPosition(y, m_dimensions.m_fY),
                  series.m_axisZ.GetNearestAxisPosition(z, m_dimensions.m_fZ)), m_camera.MVP_Matrix);
@@ -677,7 +675,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             float dim3DMaxWidth = dim3DMax.Width;
             float dim3DMaxHeight = dim3DMax.Height;
 
-            SharpDX.Mathematics.Vector3 outputV = SharpDX.Mathematics.Vector3.TransformCoordinate(new SharpDX.Mathematics.Vector3(
+            SharpDX.Vector3 outputV = SharpDX.Vector3.TransformCoordinate(new SharpDX.Vector3(
                  axisX.GetNearestAxisPosition(valueX, m_dimensions.m_fX),
                  axisY.GetNearestAxisPosition(valueY, m_dimensions.m_fY),
                  axisZ.GetNearestAxisPosition(valueZ, m_dimensions.m_fZ)), m_camera.MVP_Matrix);

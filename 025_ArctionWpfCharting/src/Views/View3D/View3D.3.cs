@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
-using SharpDX.Mathematics;
+using SharpDX;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Titles;
 using Point = System.Windows.Point;
@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting.Views.View3D
     /// </summary>
     public partial class View3D : View3DBase
     {
-        protected override bool MouseUp(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        protected override bool MouseUp(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
             if (F == null)
                 return false;
@@ -368,7 +368,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             }
         }
 
-        protected override bool MouseDown(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        protected override bool MouseDown(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
             // Both F and chart are required; if either is missing, the press is left unhandled.
             if (F == null || chart == null)

@@ -9,12 +9,11 @@ namespace Arction.Wpf.Charting.Views.View3D
 
     using Arction.Wpf.Charting.Annotations;
     using Arction.Wpf.Charting.Axes;
-    using Arction.Wpf.Charting.Painters;
     using Arction.Wpf.Charting.Series3D;
     using Arction.Wpf.Charting.Titles;
     using Arction.Wpf.Charting.TypeConverters;
 
-    using SharpDX.Mathematics;
+    using SharpDX;
 
     /// <summary>
     /// 3D view class.
@@ -334,7 +333,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <param name="eventType">The event type of the mouse event (Moved, wheel scrolled, etc.).</param>
         /// <param name="chart">The chart component that raised the mouse event.</param>
         /// <returns>Returns true when event was handled, otherwise false.</returns>
-        protected override bool MouseMoved(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        protected override bool MouseMoved(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
             if (chart == null || m_view == null)
             {
@@ -782,7 +781,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             }
         }
 
-        internal override bool GHC(MouseWheelEventArgs eventArguments, LightningChartUltimate sender)
+        internal override bool GHC(MouseWheelEventArgs eventArguments, LightningChart sender)
         {
             if (sender == null)
             {

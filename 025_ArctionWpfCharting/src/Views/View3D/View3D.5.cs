@@ -12,15 +12,10 @@ using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Series3D;
-using Arction.Wpf.Charting.Surfaces3D;
-using SharpDX.Mathematics;
-using Arction.Wpf.Charting.Legends3D;
+using SharpDX;
 using Arction.Wpf.Charting.TypeConverters;
 using Arction.Wpf.Charting.Views;
 using A;
-using MeshData = Arction.Wpf.Charting.Models3D.MeshData;
-using ModelType = Arction.Wpf.Charting.Models3D.ModelType;
-using Arction.Wpf.Charting.Models3D;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {

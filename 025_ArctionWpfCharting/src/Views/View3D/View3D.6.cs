@@ -7,14 +7,13 @@ using System.Xml.Serialization;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 
-using LightningChartUltimate = Arction.Wpf.Charting.LightningChartUltimate;
+using LightningChart = Arction.Wpf.Charting.LightningChart;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.TypeConverters;
-using Arction.Wpf.Charting.Groups;
 using Arction.Wpf.Charting.Titles;
 
 namespace Arction.Wpf.Charting.Views.View3D
@@ -24,12 +23,12 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>
         /// Calculates the legend box layout of the 3D view.
         /// </summary>
-        internal LegendBox3DLayout GetLegendBoxLayout(float scale, LightningChartUltimate.ChartGraphics graphics)
+        internal LegendBox3DLayout GetLegendBoxLayout(float scale, LightningChart.ChartGraphics graphics)
         {
             // A layout is always returned. When the owner is not a LightningChartUltimate, it
             // comes back unmeasured.
             LegendBox3DLayout layout = new LegendBox3DLayout(m_legendBox3D, graphics, scale);
-            LightningChartUltimate chart = m_owner as LightningChartUltimate;
+            LightningChart chart = m_owner as LightningChart;
             if (chart == null)
             {
                 return layout;
@@ -253,7 +252,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                             // Each entry is measured starting from EntryWidth. The value kept
                             // after the loop is the one from the last shown entry.
                             columnWidth = layout.EntryWidth;
-                            LightningChartUltimate.MeasureLegendEntry(legendBox, graphics, layout.OnlySurfaceSeries, ref columnWidth, ref entrySize,
+                            LightningChart.MeasureLegendEntry(legendBox, graphics, layout.OnlySurfaceSeries, ref columnWidth, ref entrySize,
                                 ref iconWidth, ref iconHeight, ref maxTextWidth, ref maxTextHeight, ref valueTextWidth, ref unitsHeight, series, ref textRect);
                         }
                     }
@@ -316,7 +315,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                         {
                             System.Drawing.Rectangle textRect = ViewBase.MeasureEntryText(graphics, legendBox, layout, title.m_strTitleText);
                             columnWidth = layout.EntryWidth;
-                            LightningChartUltimate.MeasureLegendEntry(legendBox, graphics, layout.OnlySurfaceSeries, ref columnWidth, ref entrySize,
+                            LightningChart.MeasureLegendEntry(legendBox, graphics, layout.OnlySurfaceSeries, ref columnWidth, ref entrySize,
                                 ref iconWidth, ref iconHeight, ref maxTextWidth, ref maxTextHeight, ref valueTextWidth, ref valueTextWidth, series, ref textRect);
                             // An entry takes at least one full RowHeight. Taller entries add their
                             // own measured size instead.

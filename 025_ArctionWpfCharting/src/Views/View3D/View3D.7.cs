@@ -18,7 +18,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 		/// Delegate for CameraViewChanged event.
 		/// </summary>
 		[Description("Delegate for CameraViewChanged event.")]
-		public delegate void CameraViewChangedHandler(Camera3D newCameraViewPoint, View3D view, LightningChartUltimate chart);
+		public delegate void CameraViewChangedHandler(Camera3D newCameraViewPoint, View3D view, LightningChart chart);
 
 		
 		/// <summary>
@@ -26,7 +26,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 		/// </summary>
 		[Description("Delegate for DimensionsChanged event")]
 #pragma warning disable 1591
-		public delegate void DimensionsChangedHandler(double newWidth, double newHeight, double newDepth, View3D view, LightningChartUltimate chart);
+		public delegate void DimensionsChangedHandler(double newWidth, double newHeight, double newDepth, View3D view, LightningChart chart);
 #pragma warning restore 1591
 
 
@@ -120,7 +120,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                     z3D = P.EMC(z, (float)U);
 
                 //Calculate screen coordinates
-                SharpDX.Mathematics.Vector3 projected = SharpDX.Mathematics.Vector3.TransformCoordinate(new SharpDX.Mathematics.Vector3(x3D, y3D, z3D), ref OB);
+                SharpDX.Vector3 projected = SharpDX.Vector3.TransformCoordinate(new SharpDX.Vector3(x3D, y3D, z3D), ref OB);
 
                 // Projected X runs from -1 to 1 across the view. -1 maps to L and 1 maps to L + J.
                 float screenX = J / 2f * projected.X + L + J / 2f;
@@ -147,13 +147,13 @@ namespace Arction.Wpf.Charting.Views.View3D
             public float viewHeight;
             public float offsetX;
             public float offsetY;
-            public SharpDX.Mathematics.Matrix transform;
+            public SharpDX.Matrix transform;
             public CoordXYZ[] coordinates;
 
             public void Project(int index)
             {
                 float screenX, screenY;
-                SharpDX.Mathematics.Vector3 projected = SharpDX.Mathematics.Vector3.TransformCoordinate(new SharpDX.Mathematics.Vector3(coordinates[index].X, coordinates[index].Y, coordinates[index].Z), ref transform);
+                SharpDX.Vector3 projected = SharpDX.Vector3.TransformCoordinate(new SharpDX.Vector3(coordinates[index].X, coordinates[index].Y, coordinates[index].Z), ref transform);
 
                 screenX = viewWidth / 2f * projected.X + offsetX + viewWidth / 2f;
                 points[index].X = (int)(screenX + 0.5f);
@@ -229,7 +229,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             public double minimumX;
             public double minimumY;
             public double minimumZ;
-            public SharpDX.Mathematics.Vector3[][] vertices;
+            public SharpDX.Vector3[][] vertices;
             public SurfacePoint[,] data;
 
             /// <summary>
@@ -237,8 +237,8 @@ namespace Arction.Wpf.Charting.Views.View3D
             /// </summary>
             public void ConvertRow(int row)
             {
-                SharpDX.Mathematics.Vector3[] rowVertices = new SharpDX.Mathematics.Vector3[columnCount];
-                SharpDX.Mathematics.Vector3 vertex = new SharpDX.Mathematics.Vector3();
+                SharpDX.Vector3[] rowVertices = new SharpDX.Vector3[columnCount];
+                SharpDX.Vector3 vertex = new SharpDX.Vector3();
                 SurfacePoint point;
                 for (int column = 0; column < columnCount; column++)
                 {
@@ -289,7 +289,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             public object obj;
             public View3D rView;
             public MouseEventArgs e;
-            public SharpDX.Mathematics.Ray mouseHitRay;
+            public SharpDX.Ray mouseHitRay;
 
             /// <summary>
             /// Runs once per series, possibly in parallel. The hit list is the only shared state it

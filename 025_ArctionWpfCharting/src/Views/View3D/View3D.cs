@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using SharpDX.Mathematics;
+using SharpDX;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Axes;
@@ -45,7 +45,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             this.Construct();
         }
 
-        public View3D(LightningChartUltimate owner)
+        public View3D(LightningChart owner)
             : base(owner)
         {
             this.Construct();
@@ -251,7 +251,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             // The renderer keeps the FrameBox settings it is given. GetCornerPoints later reads
             // the style from m_frameBoxInt.
             this.m_frameBoxInt = new FrameBox();
-            this.m_frameBox = new FrameBoxRenderer( this, this.m_frameBoxInt );
+            this.m_frameBoxRenderer = new FrameBoxRenderer( this, this.m_frameBoxInt );
         }
 
         /// <summary>
@@ -405,9 +405,9 @@ namespace Arction.Wpf.Charting.Views.View3D
                     this.m_zoomPanOptions.Dispose();
                 } // end if
 
-                if( this.m_frameBox != null )
+                if( this.m_frameBoxRenderer != null )
                 {
-                    this.m_frameBox.Dispose();
+                    this.m_frameBoxRenderer.Dispose();
                 } // end if
 
                 // WallItems holds the walls added by the Construct methods, and InternalWallItems
@@ -477,7 +477,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             this.m_listSurfaceMeshSeries3D = null;
             this.InternalWallItems = null;
             this.WallItems = null;
-            this.m_frameBox = null;
+            this.m_frameBoxRenderer = null;
             this.m_frameBoxInt = null;
 
             // The base class is disposed last, after this class has released everything it owns.
@@ -830,10 +830,10 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// </summary>
         internal float m_fSeriesBoundingBoxClosestDistanceSq = float.MaxValue;
 
-        [NonSerialized] private SharpDX.Mathematics.Vector3 m_rotateStartVector = default( Vector3 );
-        [NonSerialized] private SharpDX.Mathematics.Vector3 m_rotateEndVector = default( Vector3 );
-        [NonSerialized] private SharpDX.Mathematics.Ray m_mouseRay;
-        [NonSerialized] private SharpDX.Mathematics.Vector3 m_mouseHitPoint;
+        [NonSerialized] private SharpDX.Vector3 m_rotateStartVector = default( Vector3 );
+        [NonSerialized] private SharpDX.Vector3 m_rotateEndVector = default( Vector3 );
+        [NonSerialized] private SharpDX.Ray m_mouseRay;
+        [NonSerialized] private SharpDX.Vector3 m_mouseHitPoint;
         [NonSerialized] private MouseButtonAction3D m_mouseButtonAction;
         /// <summary>
         /// Starts at the most negative value on every axis, so the first real mouse position always
@@ -841,11 +841,11 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// </summary>
         [NonSerialized] private PointDouble3D m_lastMousePosition3D = new PointDouble3D( -double.MaxValue, -double.MaxValue, -double.MaxValue );
         [NonSerialized] private PointDouble3D m_panStartPoint;
-        [NonSerialized] private SharpDX.Mathematics.Plane m_dragPlane;
-        [NonSerialized] private SharpDX.Mathematics.Ray m_dragRay;
+        [NonSerialized] private SharpDX.Plane m_dragPlane;
+        [NonSerialized] private SharpDX.Ray m_dragRay;
         [NonSerialized] private float m_dragDistance;
-        [NonSerialized] private SharpDX.Mathematics.Vector3 m_dragPoint;
-        [NonSerialized] private FrameBoxRenderer m_frameBox;
+        [NonSerialized] private SharpDX.Vector3 m_dragPoint;
+        [NonSerialized] private FrameBoxRenderer m_frameBoxRenderer;
         [NonSerialized] private CameraViewChangedHandler m_cameraViewChanged;
         [NonSerialized] private DimensionsChangedHandler m_dimensionsChanged;
 
@@ -868,9 +868,9 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// Collects 3D points that bound everything drawn: the base corners, visible axes, visible
         /// walls, the frame box, and then series and objects.
         /// </summary>
-        internal override List<SharpDX.Mathematics.Vector3> GetCornerPoints()
+        internal override List<SharpDX.Vector3> GetCornerPoints()
         {
-            List<SharpDX.Mathematics.Vector3> cornersList = base.GetCornerPoints();
+            List<SharpDX.Vector3> cornersList = base.GetCornerPoints();
 
             // Axes
             List<Axes.Axis3DBase> axisList = this.GetAxes();
@@ -879,7 +879,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                 // Hidden axes add no points, so they do not widen the bounds.
                 if( axis.Visible )
                 {
-                    foreach( SharpDX.Mathematics.Vector3 point in axis.BoundingBox.GetCorners() )
+                    foreach( SharpDX.Vector3 point in axis.BoundingBox.GetCorners() )
                     {
                         cornersList.Add( point );
                     }
@@ -909,7 +909,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                         Arction.RenderingDefinitions.RectFloat3D mr = new Arction.RenderingDefinitions.RectFloat3D( new Arction.RenderingDefinitions.PointFloat3D(), s3 );
                         for( int i = 0; i < mr.Corners.Length; i++ )
                         {
-                            cornersList.Add( new SharpDX.Mathematics.Vector3( mr.Corners[ i ].X, mr.Corners[ i ].Y, mr.Corners[ i ].Z ) );
+                            cornersList.Add( new SharpDX.Vector3( mr.Corners[ i ].X, mr.Corners[ i ].Y, mr.Corners[ i ].Z ) );
                         }
                         break;
                     // With the frame box off, it contributes nothing, and any other style also

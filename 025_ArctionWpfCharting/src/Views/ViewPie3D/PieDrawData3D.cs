@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using SharpDX.Mathematics;
+using SharpDX;
 using Arction.RenderingEngine;
 namespace Arction.Wpf.Charting.Views.ViewPie3D {
 	/// <summary>

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using Arction.RenderingEngine;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Views.View3D;
-using SharpDX.Mathematics;
+using SharpDX;
 using System.Windows.Input;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Titles;
@@ -27,7 +27,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// Constructor.
 		/// </summary>
 		/// <param name="owner">Owner of the view.</param>
-		public ViewPie3D(LightningChartUltimate owner) : base(owner)
+		public ViewPie3D(LightningChart owner) : base(owner)
 		{
 			Construct();
 		}
@@ -329,7 +329,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// <param name="chart">Chart control.</param>
 		/// <returns>Returns true if processing of object is finished and
 		/// no other objects will be checked.</returns>
-		protected override bool MouseMoved(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+		protected override bool MouseMoved(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
 		{
 			if (this.owner == null)
 				return false;
@@ -550,7 +550,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// <param name="eventType">Event type.</param>
 		/// <param name="chart">Chart control.</param>
 		/// <returns>Returns true if processing of object is finished and no other objects will be checked.</returns>
-		protected override bool MouseDown(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+		protected override bool MouseDown(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
 		{
 			if (this.owner == null)
 				return false;
@@ -703,7 +703,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// <param name="eventType">Event type.</param>
 		/// <param name="chart">Chart control.</param>
 		/// <returns>Returns true if processing of object is finished and no other objects will be checked.</returns>
-		protected override bool MouseClicked(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+		protected override bool MouseClicked(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
 		{
 			base.MouseClicked(eventArguments, eventType, chart);
 
@@ -852,7 +852,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// <param name="eventType">Event type.</param>
 		/// <param name="chart">Chart control.</param>
 		/// <returns>Returns true if processing of object is finished and no other objects will be checked.</returns>
-		protected override bool MouseUp(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+		protected override bool MouseUp(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
 		{
 			if (this.owner == null)
 				return false;
@@ -984,7 +984,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// </summary>
 		/// <param name="chart">Chart control.</param>
 		/// <returns>Returns true if processing of object is finished and no other objects will be checked.</returns>
-		internal override bool MouseWheelScroll(MouseWheelEventArgs eventArguments, LightningChartUltimate chart)
+		internal override bool MouseWheelScroll(MouseWheelEventArgs eventArguments, LightningChart chart)
 		{
 			//Check the mouse over state.
 			bool bMouseEventFired = !this.m_bMouseIsOverGraph;
@@ -1206,7 +1206,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// <param name="view">View where the change is occuring.</param>
 		/// <param name="chart">Chart control where the change is occuring.</param>
 		[Description("Delegate for CameraViewChanged event")]
-		public delegate void CameraViewChangedHandler(Camera3D newCameraViewPoint, ViewPie3D view, LightningChartUltimate chart);
+		public delegate void CameraViewChangedHandler(Camera3D newCameraViewPoint, ViewPie3D view, LightningChart chart);
 
 		/// <summary>
 		/// Delegate used to notify about dimension changes in the view.
@@ -1217,7 +1217,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// <param name="view">View where the change is occuring</param>
 		/// <param name="chart">Chart control where the change is occuring.</param>
 		[Description("Delegate for DimensionsChanged event")]
-		public delegate void DimensionsChangedHandler(double newWidth, double newHeight, double newDepth, ViewPie3D view, LightningChartUltimate chart);
+		public delegate void DimensionsChangedHandler(double newWidth, double newHeight, double newDepth, ViewPie3D view, LightningChart chart);
 
 		/// <summary>
 		/// Camera viewpoint has changed.
@@ -1378,12 +1378,12 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 			OnViewDataChanged();
 		}
 
-		internal LegendBoxLayoutData InitializeLegendBox(float InsetLabelStringSize, LightningChartUltimate.LegendRenderContext renderContext)
+		internal LegendBoxLayoutData InitializeLegendBox(float InsetLabelStringSize, LightningChart.LegendRenderContext renderContext)
 		{
 			// The layout is built before the owner check. When the owner is not a
 			// LightningChartUltimate this method returns null, and callers must handle that.
 			LegendBoxLayoutData layout = new LegendBoxLayoutData(m_legendBox3DPie, renderContext, InsetLabelStringSize);
-			LightningChartUltimate chart = this.owner as LightningChartUltimate;
+			LightningChart chart = this.owner as LightningChart;
 			if (chart == null)
 				return null;
 			LegendBoxBase axis = m_legendBox3DPie;

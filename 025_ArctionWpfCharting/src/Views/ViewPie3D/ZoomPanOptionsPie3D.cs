@@ -4,7 +4,6 @@ using System.Linq;
 using System.ComponentModel;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Views.View3D;
-using Arction.Wpf.Charting.ViewsPie.Pie3D;
 using System.Runtime.Serialization.Formatters;
 
 

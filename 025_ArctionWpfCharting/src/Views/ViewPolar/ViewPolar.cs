@@ -12,14 +12,11 @@ using Arction.Wpf.Charting.EventMarkers;
 using Arction.Wpf.Charting.SeriesPolar;
 using Arction.Wpf.Charting.SeriesRound;
 using Arction.RenderingDefinitions;
-using Arction.Wpf.Charting.Legendbox;
 using Arction.Wpf.Charting.TypeConverters;
 
 using System.Drawing;
 
 using Arction.RenderingEngine;
-using Arction.Wpf.Charting.Views.Layout;
-using Arction.Wpf.Charting.Views.ViewPie;
 
 namespace Arction.Wpf.Charting.Views.ViewPolar
 {
@@ -66,7 +63,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
         /// Constructor.
         /// </summary>
         /// <param name="owner">The LightningChartUltimate owning this ViewPolar.</param>
-        public ViewPolar(LightningChartUltimate owner)
+        public ViewPolar(LightningChart owner)
             : base(owner)
         {
         }
@@ -619,7 +616,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
 
         #region "Mouse wheel handling (zoom/pan)"
 
-        internal override bool GHC(MouseWheelEventArgs A, LightningChartUltimate C)
+        internal override bool GHC(MouseWheelEventArgs A, LightningChart C)
         {
             // With no owner chart there is nothing to zoom or pan, so the wheel event is neither
             // used nor passed on.
@@ -1053,11 +1050,11 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
         /// <param name="A">The size of the indicator.</param>
         /// <param name="C"></param>
         /// <returns></returns>
-        internal A.RH VFE(float A, LightningChartUltimate.BD C)
+        internal A.RH VFE(float A, LightningChart.BD C)
         {
             LegendBoxPolar legendBox = m_legendBox as LegendBoxPolar;
             A.RH A2 = new A.RH(legendBox, C, A);
-            LightningChartUltimate E = F as LightningChartUltimate;
+            LightningChart E = F as LightningChart;
             if (E == null)
             {
                 return null;

@@ -9,8 +9,6 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
     using Arction.Wpf.Charting.Annotations;
     using Arction.Wpf.Charting.Axes;
     using Arction.Wpf.Charting.EventMarkers;
-    using Arction.Wpf.Charting.LegendBoxes;
-    using Arction.Wpf.Charting.Series;
     using Arction.Wpf.Charting.SeriesPolar;
     using Arction.Wpf.Charting.SeriesRound;
     using Arction.Wpf.Charting.TypeConverters;
@@ -59,7 +57,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
         {
         }
 
-        internal ViewPolarBase(LightningChartUltimate chart)
+        internal ViewPolarBase(LightningChart chart)
             : base(chart)
         {
         }

@@ -3,7 +3,6 @@ using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Callouts;
 using Arction.Wpf.Charting.EventMarkers;
 using Arction.Wpf.Charting.SeriesPolar;
 using Arction.Wpf.Charting.SeriesRound;
@@ -11,7 +10,6 @@ using Arction.Wpf.Charting.SeriesSmith;
 using Arction.Wpf.Charting.TypeConverters;
 using System;
 using System.Collections.Generic;
-using View2D;
 
 namespace Arction.Wpf.Charting.Views.ViewSmith
 {
@@ -47,7 +45,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
         {
         }
 
-        public ViewSmith(LightningChartUltimate owner) : base(owner)
+        public ViewSmith(LightningChart owner) : base(owner)
         {
         }
 
@@ -618,10 +616,10 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
         /// counted. Returns null when the owner is not a LightningChartUltimate; note that nh has
         /// already been constructed by then.
         /// </summary>
-        internal global::A.NH VFE(float size, LightningChartUltimate.BD context) //CalculateLegendBoxLayout
+        internal global::A.NH VFE(float size, LightningChart.BD context) //CalculateLegendBoxLayout
         {
             NH nh = new NH(this.m_legendBox, context, size);
-            LightningChartUltimate lightningChartUltimate = this.F as LightningChartUltimate;
+            LightningChart lightningChartUltimate = this.F as LightningChart;
             if (lightningChartUltimate == null)
             {
                 return null;

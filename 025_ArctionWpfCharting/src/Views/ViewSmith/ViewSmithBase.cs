@@ -46,7 +46,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
         }
 
 
-        internal ViewSmithBase(LightningChartUltimate chart) : base(chart)
+        internal ViewSmithBase(LightningChart chart) : base(chart)
         {
         }
 

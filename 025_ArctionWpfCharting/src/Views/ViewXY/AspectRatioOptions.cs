@@ -1,5 +1,4 @@
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Series;
 using Arction.Wpf.Charting.TypeConverters;
 using System;
 using System.ComponentModel;

@@ -1,9 +1,6 @@
 using A;
-using A5;
-using A8;
 using Arction.RenderingEngine;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Markers;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.TypeConverters;
@@ -143,7 +140,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			// missing and cleared, and the previous render target is then restored.
 			if (QB != null && ExtensionsClass.TB(QB.H, false) && QB.H.m_rd != null)
 			{
-				LightningChartUltimate chart = QB.H;
+				LightningChart chart = QB.H;
 				IRenderingEngine rd = chart.m_rd;
 				if (rd.IsValidDevice())
 				{

@@ -1,7 +1,4 @@
-using A.A4;
 using A;
-using A5;
-using A8;
 using Arction.RenderingEngine;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;

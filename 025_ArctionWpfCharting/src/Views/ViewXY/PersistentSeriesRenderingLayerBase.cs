@@ -1,7 +1,4 @@
 using A;
-using A5;
-using A6;
-using A8;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.TypeConverters;

@@ -1,5 +1,4 @@
 using A;
-using A8;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.TypeConverters;

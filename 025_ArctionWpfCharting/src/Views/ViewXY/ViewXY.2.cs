@@ -24,7 +24,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// move. Zoom and pan are only reached when no item claims the move, or when the view is
         /// already zooming or panning.
         /// </summary>
-        protected override bool MouseMoved(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        protected override bool MouseMoved(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
             // The renderer is needed later to build zoom overlay draw data, so without a chart or
             // renderer the move is reported as not handled.

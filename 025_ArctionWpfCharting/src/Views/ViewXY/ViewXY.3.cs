@@ -906,9 +906,9 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 else
                 {
                     H.VV--;
-                    if (H.MU == LightningChartUltimate.FD.C)
+                    if (H.MU == LightningChart.FD.C)
                     {
-                        H.MU = LightningChartUltimate.FD.A;
+                        H.MU = LightningChart.FD.A;
                     }
                 }
             }

@@ -7,7 +7,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
     using Arction.Wpf.Charting.Axes;
     using Arction.Wpf.Charting.EventMarkers;
     using Arction.Wpf.Charting.Maps;
-    using Arction.Wpf.Charting.Primitives;
     using Arction.Wpf.Charting.SeriesXY;
     using System;
     using System.Collections.Generic;

@@ -6,7 +6,6 @@ using System.Windows;
 
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Tools;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.EventMarkers;
 using Arction.Wpf.Charting.TypeConverters;
@@ -997,7 +996,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             return axisApplyingChanges;
         }
 
-        internal void DoAxisXMaxMinLevelling(int iBlockSize, LightningChartUltimate.AxesLayoutMode yAxesLayout)
+        internal void DoAxisXMaxMinLevelling(int iBlockSize, LightningChart.AxesLayoutMode yAxesLayout)
         {
             // The divisor sum is reset on every call and covers only visible X axes. A hidden axis
             // keeps its previous weight and size.
@@ -1023,7 +1022,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             }
         }
 
-        internal void DoAxisYMaxMinLevelling(int iBlockSize, LightningChartUltimate.AxesLayoutMode yAxesLayout)
+        internal void DoAxisYMaxMinLevelling(int iBlockSize, LightningChart.AxesLayoutMode yAxesLayout)
         {
             if (m_listYAxes != null && 0 < m_listYAxes.Count)
             {

@@ -7,8 +7,6 @@ using System.ComponentModel;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Axes.Ticks;
-using Arction.Wpf.Charting.QueryHit;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Maps;
 using Arction.Wpf.Charting.EventMarkers;

@@ -15,7 +15,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 	using Arction.Wpf.Charting.Axes;
 	using Arction.Wpf.Charting.EventMarkers;
     using Arction.Wpf.Charting.SeriesXY;
-	using Arction.Wpf.Charting.Tools;
 	using Arction.Wpf.Charting.TypeConverters;
     using Arction.Wpf.Charting.Maps;
 
@@ -427,7 +426,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		public ViewXY(LightningChartUltimate owner) :
+		public ViewXY(LightningChart owner) :
 			base(owner)
 		{
 			InitializeViewXY();

@@ -5,16 +5,12 @@ using System.Windows.Input;
 
 using Arction.Wpf.Charting;
 
-using Arction.Wpf.Charting.Radar;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Maps;
-using Arction.Wpf.Charting.LegendBoxes;
-using Arction.Wpf.Charting.ConstantLines;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Annotations;
 using System.Xml.Serialization;
-using Arction.Wpf.Charting.SeriesXY.BusinessLayer;
 
 namespace Arction.Wpf.Charting.Views.ViewXY
 {
@@ -1162,7 +1158,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// <param name="ev"></param>
         /// <param name="chart"></param>
         /// <returns></returns>
-        internal override bool OnMouseWheel(MouseWheelEventArgs ev, LightningChartUltimate chart)
+        internal override bool OnMouseWheel(MouseWheelEventArgs ev, LightningChart chart)
         {
             //DX
             if (m_dxaRender == null || m_zoomPanOptions == null)

@@ -1,7 +1,7 @@
-using Arction.WPF.LightningChartUltimate.Series3D;
+using Arction.Wpf.Charting.Series3D;
 using System;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Bar series value for 3D bars.

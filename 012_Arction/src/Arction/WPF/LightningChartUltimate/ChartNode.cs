@@ -1,9 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate {
+namespace Arction.Wpf.Charting {
 
 	/// <summary>
 	///Chart base node
@@ -15,7 +15,7 @@ namespace Arction.WPF.LightningChartUltimate {
 		[NonSerialized]
 		internal IChartNode owner;
 		[NonSerialized]
-		internal LightningChartUltimate CHART;
+		internal LightningChart CHART;
 
 		public ChartNode()
 		{
@@ -61,14 +61,14 @@ namespace Arction.WPF.LightningChartUltimate {
 		/// <summary>
 		///Find top most node by chasing owners. And if top most is LightningChartUltimate then return it.
 		///</summary>
-		internal static LightningChartUltimate FindChart(object o)
+		internal static LightningChart FindChart(object o)
 		{
 			//Descend eventual node chain upto top most node
 			while (o != null && o is ChartNode)
 				o = (o as ChartNode).owner;
 
 			//If top most node is LightningChartUltimate then it is the parent chart instance.
-			return (o != null && o is LightningChartUltimate) ? (o as LightningChartUltimate) : null;
+			return (o != null && o is LightningChart) ? (o as LightningChart) : null;
 		}
 
 		// Freezable

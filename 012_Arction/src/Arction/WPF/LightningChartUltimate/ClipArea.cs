@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
 	#region ClipArea
 	/// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
 	/// Class that implements ObservableCollection. ObservableCollection fires events when list is changed.
 	public class GenericList<T> : ObservableCollection<T>, IChartNode

@@ -1,9 +1,9 @@
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 using System;
 using System.ComponentModel;
 using System.Windows;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Angular axis tick line options.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Intensity series XY data point.

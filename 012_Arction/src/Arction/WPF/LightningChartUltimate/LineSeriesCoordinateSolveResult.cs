@@ -1,4 +1,4 @@
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Line series coordinate solver result.

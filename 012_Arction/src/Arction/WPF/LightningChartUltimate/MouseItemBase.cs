@@ -4,9 +4,9 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     [Serializable()]
     /// <summary>
@@ -270,7 +270,7 @@ namespace Arction.WPF.LightningChartUltimate
             this.m_chart = null;
             // Clearing both references lets the chart be collected. HandleMouse returns false
             // whenever either reference is null.
-            this.LightningChartUltimate = null;
+            this.LightningChart = null;
         }
 
         #endregion
@@ -303,7 +303,7 @@ namespace Arction.WPF.LightningChartUltimate
         {
             // Without an attached chart and its renderer there are no coordinates to read, so the
             // item reports no change.
-            if ((this.m_chart == null) || (this.LightningChartUltimate == null) || (this.LightningChartUltimate.m_rd == null))
+            if ((this.m_chart == null) || (this.LightningChart == null) || (this.LightningChart.m_rd == null))
             {
                 return false;
             }
@@ -313,8 +313,8 @@ namespace Arction.WPF.LightningChartUltimate
             m_mouseEventType = mouseEventType;
 
             //Mouse cordinates
-            int ix = LightningChartUltimate.m_iMouseMoveX;
-            int iy = LightningChartUltimate.m_iMouseMoveY;
+            int ix = LightningChart.m_iMouseMoveX;
+            int iy = LightningChart.m_iMouseMoveY;
             m_internalChanged = false;
 
             // Store last position
@@ -580,14 +580,14 @@ namespace Arction.WPF.LightningChartUltimate
         /// <param name="cursor">New cursor to use</param>
         protected virtual void SetChartCursor(Cursor cursor)
         {
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
                 // The cursor is assigned only when it differs and the chart allows internal
                 // changes. This avoids repeated cursor assignments and respects a cursor the
                 // application has chosen.
-                if (this.LightningChartUltimate.Cursor != cursor && this.LightningChartUltimate.m_bAllowInternalMouseCursorChange)
+                if (this.LightningChart.Cursor != cursor && this.LightningChart.m_bAllowInternalMouseCursorChange)
                 {
-                    this.LightningChartUltimate.Cursor = cursor;
+                    this.LightningChart.Cursor = cursor;
                 }
             }
         }
@@ -691,12 +691,12 @@ namespace Arction.WPF.LightningChartUltimate
         protected virtual bool InvokeMouseOverOnEvent()
         {
 
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
                 // RaiseEvent receives the handler field, which may be null when nothing has
                 // subscribed. Its return value is passed back to the caller as the "event handled"
                 // result.
-                return this.LightningChartUltimate.RaiseEvent(m_MouseOverOn, this, m_mouseEventArguments);
+                return this.LightningChart.RaiseEvent(m_MouseOverOn, this, m_mouseEventArguments);
             }
             return false;
         }
@@ -707,9 +707,9 @@ namespace Arction.WPF.LightningChartUltimate
         protected virtual bool InvokeMouseOverOffEvent()
         {
 
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
-                return this.LightningChartUltimate.RaiseEvent(m_MouseOverOff, this, m_mouseEventArguments);
+                return this.LightningChart.RaiseEvent(m_MouseOverOff, this, m_mouseEventArguments);
             }
             return false;
         }
@@ -720,9 +720,9 @@ namespace Arction.WPF.LightningChartUltimate
         protected virtual bool InvokeMouseDownEvent()
         {
 
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
-                return this.LightningChartUltimate.RaiseEvent(m_MouseDown, this, m_mouseEventArguments);
+                return this.LightningChart.RaiseEvent(m_MouseDown, this, m_mouseEventArguments);
             }
             return false;
         }
@@ -732,9 +732,9 @@ namespace Arction.WPF.LightningChartUltimate
         protected virtual bool InvokeMouseClickEvent()
         {
 
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
-                return this.LightningChartUltimate.RaiseEvent(m_MouseClick, this, m_mouseEventArguments);
+                return this.LightningChart.RaiseEvent(m_MouseClick, this, m_mouseEventArguments);
             }
             return false;
         }
@@ -745,9 +745,9 @@ namespace Arction.WPF.LightningChartUltimate
         protected virtual bool InvokeMouseUpEvent()
         {
 
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
-                return this.LightningChartUltimate.RaiseEvent(m_MouseUp, this, m_mouseEventArguments);
+                return this.LightningChart.RaiseEvent(m_MouseUp, this, m_mouseEventArguments);
             }
             return false;
         }
@@ -758,9 +758,9 @@ namespace Arction.WPF.LightningChartUltimate
         protected virtual bool InvokeMouseDoubleClickEvent()
         {
 
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
-                return this.LightningChartUltimate.RaiseEvent(m_MouseDoubleClick, this, m_mouseEventArguments);
+                return this.LightningChart.RaiseEvent(m_MouseDoubleClick, this, m_mouseEventArguments);
             }
             return false;
         }
@@ -866,7 +866,7 @@ namespace Arction.WPF.LightningChartUltimate
         /// </summary>
         internal void ApplyChanges(uint veto)
         {
-            LightningChartUltimate chart = GetChart(this);
+            LightningChart chart = GetChart(this);
             if (chart != null)
             {
                 BeginChildPropertyChanged(chart);
@@ -886,7 +886,7 @@ namespace Arction.WPF.LightningChartUltimate
         /// Every Begin must be matched by an End. If ChildPropertyChanged throws in between, the
         /// counter stays raised and later changes stop invalidating the chart.
         /// </summary>
-        internal void BeginChildPropertyChanged(LightningChartUltimate chart)
+        internal void BeginChildPropertyChanged(LightningChart chart)
         {
             lock (chart.m_chartThreadLocker)
             {
@@ -894,7 +894,7 @@ namespace Arction.WPF.LightningChartUltimate
             }
         }
 
-        internal void EndChildPropertyChanged(LightningChartUltimate chart)
+        internal void EndChildPropertyChanged(LightningChart chart)
         {
             lock (chart.m_chartThreadLocker)
             {

@@ -4,13 +4,13 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Mouse action base class, handles basic mouse manouvers.
     /// </summary>
     [Serializable]
-    [TypeConverter(typeof(Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+    [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Mouse action base class, handles basic mouse manouvers.")]
     public class MouseMoveItem : MouseItemBase
     {
@@ -98,12 +98,12 @@ namespace Arction.WPF.LightningChartUltimate
         internal PointDouble2D m_pointMovedTo = new PointDouble2D(Double.NaN, Double.NaN);
 
         [NonSerialized]
-        internal Arction.WPF.LightningChartUltimate.Axes.AxisX m_axisX = null;
+        internal Arction.Wpf.Charting.Axes.AxisX m_axisX = null;
         [NonSerialized]
-        internal Arction.WPF.LightningChartUltimate.Axes.AxisY m_axisY = null;
+        internal Arction.Wpf.Charting.Axes.AxisY m_axisY = null;
 
         [NonSerialized]
-        internal Arction.WPF.LightningChartUltimate.Axes.AxisPolar m_axisPolar = null;
+        internal Arction.Wpf.Charting.Axes.AxisPolar m_axisPolar = null;
 
 
         internal override bool HandleMouseActionItem(MouseEventArgs e, MouseEventType mouseEventType, MouseHitInfo hitInfo, bool isGraphPointerInside, bool bIsPartOfDragablePoints)
@@ -190,19 +190,19 @@ namespace Arction.WPF.LightningChartUltimate
             {
                 if (m_ownerViewXY.m_chartType == ActiveView.ViewXY)
                 {
-                    Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY viewXY = m_ownerViewXY.m_viewXY;
+                    Arction.Wpf.Charting.Views.ViewXY.ViewXY viewXY = m_ownerViewXY.m_viewXY;
 
-                    Arction.WPF.LightningChartUltimate.Axes.AxisX axisX = null;
-                    Arction.WPF.LightningChartUltimate.Axes.AxisY axisY = null;
+                    Arction.Wpf.Charting.Axes.AxisX axisX = null;
+                    Arction.Wpf.Charting.Axes.AxisY axisY = null;
 
                     // A Band bound to X1 uses its own X axis. With any other binding it leaves
                     // axisX null, so the first X axis of the view is used instead.
-                    if (this.m_owner is Arction.WPF.LightningChartUltimate.SeriesXY.SeriesBaseXY)
+                    if (this.m_owner is Arction.Wpf.Charting.SeriesXY.SeriesBaseXY)
                     {
-                        Arction.WPF.LightningChartUltimate.SeriesXY.SeriesBaseXY series = (this.m_owner as Arction.WPF.LightningChartUltimate.SeriesXY.SeriesBaseXY);
-                        if (series is Arction.WPF.LightningChartUltimate.SeriesXY.Band)
+                        Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series = (this.m_owner as Arction.Wpf.Charting.SeriesXY.SeriesBaseXY);
+                        if (series is Arction.Wpf.Charting.SeriesXY.Band)
                         {
-                            if ((series as Arction.WPF.LightningChartUltimate.SeriesXY.Band).m_enumBinding == SeriesXBindingType.X1)
+                            if ((series as Arction.Wpf.Charting.SeriesXY.Band).m_enumBinding == SeriesXBindingType.X1)
                                 axisX = series.m_axisX;
 
                             axisY = series.m_axisY;
@@ -213,10 +213,10 @@ namespace Arction.WPF.LightningChartUltimate
                             axisY = series.m_axisY;
                         }
                     }
-                    else if (this.m_owner is Arction.WPF.LightningChartUltimate.Axes.AxisX)
-                        axisX = (this.m_owner as Arction.WPF.LightningChartUltimate.Axes.AxisX);
-                    else if (this.m_owner is Arction.WPF.LightningChartUltimate.Axes.AxisY)
-                        axisY = (this.m_owner as Arction.WPF.LightningChartUltimate.Axes.AxisY);
+                    else if (this.m_owner is Arction.Wpf.Charting.Axes.AxisX)
+                        axisX = (this.m_owner as Arction.Wpf.Charting.Axes.AxisX);
+                    else if (this.m_owner is Arction.Wpf.Charting.Axes.AxisY)
+                        axisY = (this.m_owner as Arction.Wpf.Charting.Axes.AxisY);
                     else
                     {
                         axisX = m_axisX;
@@ -257,16 +257,16 @@ namespace Arction.WPF.LightningChartUltimate
                 }
                 else if (m_ownerViewXY.m_chartType == ActiveView.ViewPolar)
                 {
-                    Arction.WPF.LightningChartUltimate.Axes.AxisPolar axisPolar = this.m_axisPolar;
+                    Arction.Wpf.Charting.Axes.AxisPolar axisPolar = this.m_axisPolar;
 
-                    if (this.m_owner is Arction.WPF.LightningChartUltimate.Axes.AxisPolar)
-                        axisPolar = this.m_owner as Arction.WPF.LightningChartUltimate.Axes.AxisPolar;
-                    else if (this.m_owner is Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar)
-                        axisPolar = (this.m_owner as Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar).axisPolar;
-                    else if (this.m_owner is Arction.WPF.LightningChartUltimate.SeriesPolar.Sector)
-                        axisPolar = (this.m_owner as Arction.WPF.LightningChartUltimate.SeriesPolar.Sector).axisPolar;
-                    else if (this is Arction.WPF.LightningChartUltimate.Axes.AxisPolar)
-                        axisPolar = (this as Arction.WPF.LightningChartUltimate.Axes.AxisPolar);
+                    if (this.m_owner is Arction.Wpf.Charting.Axes.AxisPolar)
+                        axisPolar = this.m_owner as Arction.Wpf.Charting.Axes.AxisPolar;
+                    else if (this.m_owner is Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar)
+                        axisPolar = (this.m_owner as Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar).axisPolar;
+                    else if (this.m_owner is Arction.Wpf.Charting.SeriesPolar.Sector)
+                        axisPolar = (this.m_owner as Arction.Wpf.Charting.SeriesPolar.Sector).axisPolar;
+                    else if (this is Arction.Wpf.Charting.Axes.AxisPolar)
+                        axisPolar = (this as Arction.Wpf.Charting.Axes.AxisPolar);
 
                     if (axisPolar == null && m_ownerViewXY.m_viewPolar.m_listAxesPolar != null && m_ownerViewXY.m_viewPolar.m_listAxesPolar.Count > 0)
                         axisPolar = m_ownerViewXY.m_viewPolar.m_listAxesPolar[0];
@@ -277,9 +277,9 @@ namespace Arction.WPF.LightningChartUltimate
                         // of 400 gives 200.
                         double radius = axisPolar.m_internalRadiusPixelsF / 2.0;
 
-                        if (this is Arction.WPF.LightningChartUltimate.Titles.PolarSectorTitle)
+                        if (this is Arction.Wpf.Charting.Titles.PolarSectorTitle)
                         {
-                            Arction.WPF.LightningChartUltimate.Titles.PolarSectorTitle sectorTitle = this as Arction.WPF.LightningChartUltimate.Titles.PolarSectorTitle;
+                            Arction.Wpf.Charting.Titles.PolarSectorTitle sectorTitle = this as Arction.Wpf.Charting.Titles.PolarSectorTitle;
 
                             // A sector title is drawn offset from its anchor, so the offset is
                             // subtracted first and the anchor, not the title text, follows the
@@ -293,8 +293,8 @@ namespace Arction.WPF.LightningChartUltimate
 
                         // For a sector owner the angle is stored relative to the sector's begin
                         // angle. A pointer at 120 degrees on a sector starting at 90 gives 30.
-                        if (this.m_owner is Arction.WPF.LightningChartUltimate.SeriesPolar.Sector)
-                            updateValueX -= (this.m_owner as Arction.WPF.LightningChartUltimate.SeriesPolar.Sector).m_dBeginAngle;
+                        if (this.m_owner is Arction.Wpf.Charting.SeriesPolar.Sector)
+                            updateValueX -= (this.m_owner as Arction.Wpf.Charting.SeriesPolar.Sector).m_dBeginAngle;
                     }
                 }
             }

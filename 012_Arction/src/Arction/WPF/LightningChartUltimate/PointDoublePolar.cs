@@ -1,13 +1,13 @@
 using System;
 using System.Windows;
 using System.ComponentModel;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 using System.Windows.Controls;
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.TextAndFormat;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.TextAndFormat;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Polar point consists of angle and amplitude (radius).
@@ -174,7 +174,7 @@ namespace Arction.WPF.LightningChartUltimate
         /// </summary>
         internal void FQB(uint flags)
         {
-            LightningChartUltimate chart = ChartNode.EQB(this);
+            LightningChart chart = ChartNode.EQB(this);
             if (chart != null)
             {
                 lock (chart.CBB)

@@ -1,12 +1,12 @@
 using System;
 using System.Windows;
 using System.Runtime.Serialization;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 using System.ComponentModel;
 
 using A;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// XY point
@@ -94,7 +94,7 @@ namespace Arction.WPF.LightningChartUltimate
         {
             // This uses the same counter as PointShapeStyle: only the outermost of nested
             // notifications on one chart calls InvalidateVisual.
-            LightningChartUltimate chart = ChartNode.EQB(this);
+            LightningChart chart = ChartNode.EQB(this);
             if ((object)chart == null) { return; }
             lock (chart.CBB)
             {

@@ -1,4 +1,4 @@
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
 	#region SeriesPoint
 	/// <summary>

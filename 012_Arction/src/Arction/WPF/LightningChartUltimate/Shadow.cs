@@ -1,4 +1,4 @@
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     using System;
     using System.Linq;
@@ -196,7 +196,7 @@ namespace Arction.WPF.LightningChartUltimate
         /// </summary>
         internal void Redraw(uint flags)
         {
-            LightningChartUltimate _owner = (LightningChartUltimate)_GetOwner(this);
+            LightningChart _owner = (LightningChart)_GetOwner(this);
             if (_owner != null)
             {
                 lock (_owner.m_syncRoot) { _owner.m_iLockRedraw++; }
@@ -220,4 +220,4 @@ namespace Arction.WPF.LightningChartUltimate
 #endregion Serialization
 
     }// public class Shadow : ChartNode
-}// namespace Arction.WPF.LightningChartUltimate
+}// namespace Arction.Wpf.Charting

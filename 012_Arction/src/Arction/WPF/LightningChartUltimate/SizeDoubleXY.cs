@@ -4,9 +4,9 @@ using System.Windows;
 using System.Runtime.Serialization;
 
 using System.Threading;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     #region SizeDoubleXY
     /// <summary> Dependency object that holds the width and height of something
@@ -173,7 +173,7 @@ namespace Arction.WPF.LightningChartUltimate
         {
             //this is called by event handler so client should be the owner, however we are double-checking that now
 
-            LightningChartUltimate l = ChartNode.FindOwnerControl(this);
+            LightningChart l = ChartNode.FindOwnerControl(this);
             // When the node is not attached to a chart, the change is neither passed up nor
             // redrawn.
             if (l != null)

@@ -3,13 +3,13 @@ using System.Windows;
 using System.Runtime.Serialization;
 using System.ComponentModel;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
 	/// <summary>
 	/// Represents size in 2D coordinates: width and height.
 	/// </summary>
 	[Serializable]
-	[TypeConverter(typeof(Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+	[TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
 	[Description("2D size")]
 	public class SizeFloatXY : ChartNode
 	{
@@ -121,7 +121,7 @@ namespace Arction.WPF.LightningChartUltimate
 		{
 			// Nodes not attached to a chart only have their fields updated. No invalidation
 			// happens.
-			LightningChartUltimate chart = ChartNode.GetOwnerChart(this);
+			LightningChart chart = ChartNode.GetOwnerChart(this);
 			if (chart != null)
 			{
 				// The update level brackets child notification so nested changes do not each

@@ -1,10 +1,10 @@
 using System;
 using System.Xml.Serialization;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 using System.ComponentModel;
 using System.Windows;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// 3D size
@@ -185,7 +185,7 @@ namespace Arction.WPF.LightningChartUltimate
         /// </summary>
         internal void NotifyChange(uint flags, string propName)
         {
-            LightningChartUltimate chart = ChartNode.GetParentChart(this);
+            LightningChart chart = ChartNode.GetParentChart(this);
             if (chart != null)
             {
                 lock (chart.RefreshLock) { chart.RefreshSuspendCount++; }

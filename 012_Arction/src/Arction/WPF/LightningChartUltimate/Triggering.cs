@@ -3,12 +3,12 @@ using System;
 using System.Drawing;
 using System.Runtime.Serialization;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.SeriesXY;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
 	/// <summary>
 	/// The class describes oscilloscope triggering.
@@ -25,7 +25,7 @@ namespace Arction.WPF.LightningChartUltimate
 		/// </summary>
 		[Description("Delegate for event OnTrigPosChanged.")]
 		public delegate void TrigPositionChangedHandler(bool trigPosFound, double trigLevel,
-			double triggeredXPosition, PointLineSeriesBase triggerSeries, LightningChartUltimate chart);
+			double triggeredXPosition, PointLineSeriesBase triggerSeries, LightningChart chart);
 
 		#endregion
 
@@ -102,7 +102,7 @@ namespace Arction.WPF.LightningChartUltimate
 		/// Constructor.
 		/// </summary>
 		/// <param name="axisX">Assigned X axis.</param>
-		public Triggering(Arction.WPF.LightningChartUltimate.Axes.AxisX axisX)
+		public Triggering(Arction.Wpf.Charting.Axes.AxisX axisX)
 		{
 			m_oAxisX = axisX;
 			Initialize();
@@ -389,7 +389,7 @@ namespace Arction.WPF.LightningChartUltimate
 		/// <param name="flags">Change defining flag.</param>
 		internal void RefreshTriggering(uint flags)
 		{
-			LightningChartUltimate chart = ChartNode.GetOwnerChart(this);
+			LightningChart chart = ChartNode.GetOwnerChart(this);
 			if (chart != null)
 			{
 				lock (chart.m_oUpdateLocker)

@@ -1,13 +1,13 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Axes;
 using A;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.Views.View3D;
+using Arction.Wpf.Charting.TypeConverters;
 using SharpDX;
 
-namespace Arction.WPF.LightningChartUltimate.Annotations
+namespace Arction.Wpf.Charting.Annotations
 {
     /// <summary>
     /// Annotation for 3D views. 
@@ -127,7 +127,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
         /// <param name="xAxis">X axis binding to use.</param>
         /// <param name="yAxis">Y axis binding to use.</param>
         /// <param name="zAxis">Z axis binding to use.</param>
-        public Annotation3D(Arction.WPF.LightningChartUltimate.Views.View3D.View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) : base(owner)
+        public Annotation3D(Arction.Wpf.Charting.Views.View3D.View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) : base(owner)
         {
             this.m_xAxisBinding = xAxis;
             this.m_yAxisBinding = yAxis;
@@ -183,7 +183,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 
             // With no 3D owner yet, only the binding is stored. The axis object is resolved later
             // by UpdateAxesFromOwner when an owner is assigned.
-            Arction.WPF.LightningChartUltimate.Views.View3D.View3D owner = annotation.m_owner as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D owner = annotation.m_owner as Arction.Wpf.Charting.Views.View3D.View3D;
             if (owner != null)
             {
                 if (annotation.m_xAxisBinding == Axis3DBinding.Primary)
@@ -207,7 +207,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 
             // Without a 3D owner, m_yAxis keeps its previous object until SetSubNodeOwners
             // resolves it.
-            Arction.WPF.LightningChartUltimate.Views.View3D.View3D owner = annotation.m_owner as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D owner = annotation.m_owner as Arction.Wpf.Charting.Views.View3D.View3D;
             if (owner != null)
             {
                 if (annotation.m_yAxisBinding == Axis3DBinding.Primary)
@@ -230,7 +230,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 
              // Without a 3D owner, m_zAxis keeps its previous object until SetSubNodeOwners
              // resolves it.
-             Arction.WPF.LightningChartUltimate.Views.View3D.View3D owner = annotation.m_owner as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+             Arction.Wpf.Charting.Views.View3D.View3D owner = annotation.m_owner as Arction.Wpf.Charting.Views.View3D.View3D;
             if (owner != null)
             {
                 if (annotation.m_zAxisBinding == Axis3DBinding.Primary)
@@ -330,7 +330,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 
             // The owner is not null at this point. If it is not a View3D, however, v is null and
             // the member accesses below throw.
-            Arction.WPF.LightningChartUltimate.Views.View3D.View3D v = m_owner as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D v = m_owner as Arction.Wpf.Charting.Views.View3D.View3D;
             if (m_xAxisBinding == Axis3DBinding.Primary)
                 m_xAxis = v.m_XAxisPrimary3D;
             else
@@ -352,11 +352,11 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
         /// </summary>
         [Browsable(false)]
         [DescriptionAttribute("Owner view.")]
-        public Arction.WPF.LightningChartUltimate.Views.View3D.View3D OwnerView
+        public Arction.Wpf.Charting.Views.View3D.View3D OwnerView
         {
             get
             {
-                return this.m_owner as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+                return this.m_owner as Arction.Wpf.Charting.Views.View3D.View3D;
             }
         }
 
@@ -375,7 +375,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
             if (m_targetCoordSystem == AnnotationTargetCoordinates.AxisValues)
             {
                 // Coordinates of 3D point.
-                Arction.WPF.LightningChartUltimate.Views.View3D.View3D v = m_owner as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+                Arction.Wpf.Charting.Views.View3D.View3D v = m_owner as Arction.Wpf.Charting.Views.View3D.View3D;
 
                 // Converts the current target from axis values into 3D world space. The drag plane
                 // is built through this point.
@@ -474,7 +474,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
             m_m3dMouseDirection.Normalize();
 
             // Get target coordinates in 3D world space.
-            Arction.WPF.LightningChartUltimate.Views.View3D.View3D v = m_owner as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D v = m_owner as Arction.Wpf.Charting.Views.View3D.View3D;
             var x_3D = m_xAxis.XTB(m_pnTargetAxisValues.m_dX, v.m_dimensions.m_fX);
             var y_3D = m_yAxis.XTB(m_pnTargetAxisValues.m_dY, v.m_dimensions.m_fY);
             var z_3D = m_zAxis.XTB(m_pnTargetAxisValues.m_dZ, v.m_dimensions.m_fZ);
@@ -525,7 +525,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
         /// </summary>
         internal override void AxisProjectionsLines()
         {
-            Arction.WPF.LightningChartUltimate.Views.View3D.View3D v = m_owner as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D v = m_owner as Arction.Wpf.Charting.Views.View3D.View3D;
             
             // Each axis line runs through the target, from that axis's minimum to its maximum.
             // This gives three segments, six points in all, with each consecutive pair forming one
@@ -564,7 +564,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
                 if (m_owner == null)
                     return new PointFloat(0, 0);
                                 
-                Arction.WPF.LightningChartUltimate.Views.View3D.View3D v = m_owner as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+                Arction.Wpf.Charting.Views.View3D.View3D v = m_owner as Arction.Wpf.Charting.Views.View3D.View3D;
 
                 Vector3 point3D = new Vector3(m_xAxis.XTB(m_pnTargetAxisValues.m_dX, v.m_dimensions.m_fX),
                                               m_yAxis.XTB(m_pnTargetAxisValues.m_dY, v.m_dimensions.m_fY),
@@ -596,9 +596,9 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
             {
                 // Only a View3DBase owner can project. Any other owner leaves the location at (0,
                 // 0).
-                if (m_owner is Arction.WPF.LightningChartUltimate.Views.View3D.View3DBase)
+                if (m_owner is Arction.Wpf.Charting.Views.View3D.View3DBase)
                 {
-                    Arction.WPF.LightningChartUltimate.Views.View3D.View3DBase v = m_owner as Arction.WPF.LightningChartUltimate.Views.View3D.View3DBase;
+                    Arction.Wpf.Charting.Views.View3D.View3DBase v = m_owner as Arction.Wpf.Charting.Views.View3D.View3DBase;
 
                     Vector3 pos = new Vector3(m_xAxis.XTB(m_locationAxisValues.X, v.m_dimensions.m_fX),
                                               m_yAxis.XTB(m_locationAxisValues.Y, v.m_dimensions.m_fY),

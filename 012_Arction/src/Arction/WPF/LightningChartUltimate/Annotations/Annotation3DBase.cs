@@ -1,15 +1,15 @@
 using System;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Views.View3D;
 using A;
-using Arction.WPF.LightningChartUltimate.Views;
+using Arction.Wpf.Charting.Views;
 using System.ComponentModel;
 using System.Windows.Controls;
 using SharpDX;
 
-namespace Arction.WPF.LightningChartUltimate.Annotations
+namespace Arction.Wpf.Charting.Annotations
 {
     /// <summary>
     /// Annotation base class for 3D views.

@@ -1,17 +1,17 @@
 using System;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Views.View3D;
 using SharpDX;
 using A;
-using Arction.WPF.LightningChartUltimate.Views.ViewPie3D;
+using Arction.Wpf.Charting.Views.ViewPie3D;
 using System.Windows.Input;
 using System.Windows.Media.Media3D;
 using System.ComponentModel;
 using System.Windows.Controls;
 
-namespace Arction.WPF.LightningChartUltimate.Annotations
+namespace Arction.Wpf.Charting.Annotations
 {
     /// <summary>
     /// Annotation for 3D views.

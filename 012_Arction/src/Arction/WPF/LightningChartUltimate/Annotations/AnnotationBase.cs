@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.Annotations
+namespace Arction.Wpf.Charting.Annotations
 {
 	/// <summary>
 	/// Summary description for AnnotationBase.
@@ -62,7 +62,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 		}
 
 		#region Render data slots
-		[NonSerialized] internal Arction.WPF.LightningChartUltimate.Views.ViewBase m_multiViewRef;
+		[NonSerialized] internal Arction.Wpf.Charting.Views.ViewBase m_multiViewRef;
 
 		[NonSerialized] internal A.XI m_rdXIMainArrowBegin;
 		[NonSerialized] internal A.XI m_rdXISubArrowBegin;
@@ -287,7 +287,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 		/// Creates annotation owned by given view.
 		/// </summary>
 		/// <param name="owner">Owner view.</param>
-		public AnnotationBase(Arction.WPF.LightningChartUltimate.Views.ViewBase owner)
+		public AnnotationBase(Arction.Wpf.Charting.Views.ViewBase owner)
 			: base((IChartNode)owner)
 		{
 			m_multiViewRef = owner;
@@ -1350,9 +1350,9 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 			m_fill.m_color = System.Drawing.Color.FromArgb(iAlpha, 255, 255, 192);
 			m_fill.m_colorGradient = System.Drawing.Color.FromArgb(iAlpha, 255, 128, 0);
 			m_fill.m_enumGradientFillType = GradientFill.Linear;
-			m_fill.SetCurrentValue(Arction.WPF.LightningChartUltimate.Fill.ColorProperty, ConversionRoutines.A(m_fill.m_color));
-			m_fill.SetCurrentValue(Arction.WPF.LightningChartUltimate.Fill.GradientColorProperty, ConversionRoutines.A(m_fill.m_colorGradient));
-			m_fill.SetCurrentValue(Arction.WPF.LightningChartUltimate.Fill.GradientFillProperty, m_fill.m_enumGradientFillType);
+			m_fill.SetCurrentValue(Arction.Wpf.Charting.Fill.ColorProperty, ConversionRoutines.A(m_fill.m_color));
+			m_fill.SetCurrentValue(Arction.Wpf.Charting.Fill.GradientColorProperty, ConversionRoutines.A(m_fill.m_colorGradient));
+			m_fill.SetCurrentValue(Arction.Wpf.Charting.Fill.GradientFillProperty, m_fill.m_enumGradientFillType);
 			this.SetCurrentValue(FillProperty, m_fill);
 		}
 
@@ -4542,7 +4542,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 			// rejected before any shape is tested.
 			if (this is AnnotationXY && ((AnnotationXY)this).m_bLimitInsideGraphMargins)
 			{
-				Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY view = this.A as Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY;
+				Arction.Wpf.Charting.Views.ViewXY.ViewXY view = this.A as Arction.Wpf.Charting.Views.ViewXY.ViewXY;
 				if (view != null && view.B != null)
 				{
 					if (y < view.m_iMarginTop

@@ -1,6 +1,6 @@
-namespace Arction.WPF.LightningChartUltimate.Annotations
+namespace Arction.Wpf.Charting.Annotations
 {
-    using Arction.WPF.LightningChartUltimate.TypeConverters;
+    using Arction.Wpf.Charting.TypeConverters;
     using System;
     using System.ComponentModel;
     using System.Drawing;
@@ -116,7 +116,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
         // Methods
         internal void FireInvalidateEvent(uint uiEventType)
         {
-            LightningChartUltimate lc = ChartNode.GetParentLightningChart(this);
+            LightningChart lc = ChartNode.GetParentLightningChart(this);
 
             if (lc != null)
             {

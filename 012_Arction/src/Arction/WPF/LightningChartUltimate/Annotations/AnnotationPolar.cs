@@ -1,8 +1,8 @@
-namespace Arction.WPF.LightningChartUltimate.Annotations
+namespace Arction.Wpf.Charting.Annotations
 {
-    using Arction.WPF.LightningChartUltimate.Axes;
-    using Arction.WPF.LightningChartUltimate.TypeConverters;
-    using Arction.WPF.LightningChartUltimate.Views.ViewPolar;
+    using Arction.Wpf.Charting.Axes;
+    using Arction.Wpf.Charting.TypeConverters;
+    using Arction.Wpf.Charting.Views.ViewPolar;
     using SharpDX;
     using System;
     using System.ComponentModel;

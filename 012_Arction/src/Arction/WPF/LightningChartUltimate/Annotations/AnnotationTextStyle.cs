@@ -3,16 +3,16 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
 using System.ComponentModel;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.Annotations
+namespace Arction.Wpf.Charting.Annotations
 {
 	/// <summary>
 	/// Text look of an annotation. Each dependency property is mirrored in an internal m_ field,
 	/// and the change handlers compare against that field. Setting a property to the value it
 	/// already holds therefore raises no change notice.
 	/// </summary>
-	[System.ComponentModel.TypeConverterAttribute(typeof(Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+	[System.ComponentModel.TypeConverterAttribute(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
 	[Description("Annotation text style")]
 	[Serializable]
 	public class AnnotationTextStyle : ChartNode, IDisposable

@@ -2,14 +2,14 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Runtime.Serialization;
-using Arction.WPF.LightningChartUltimate.Types;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Drawing2D;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.Types;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Drawing2D;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.TypeConverters;
 using SharpDX;
 
-namespace Arction.WPF.LightningChartUltimate.Annotations
+namespace Arction.Wpf.Charting.Annotations
 {
     /// <summary>
     /// Annotation for ViewXY.

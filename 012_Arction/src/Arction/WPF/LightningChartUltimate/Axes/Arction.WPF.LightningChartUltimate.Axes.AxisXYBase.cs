@@ -6,14 +6,14 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace Arction.WPF.LightningChartUltimate.Axes
+namespace Arction.Wpf.Charting.Axes
 {
 	/// <summary>
 	/// Axis base class for XY view.
 	/// </summary>
 	[Serializable]
 	[Description("Axis base class for XY view.")]
-	[TypeConverter(typeof(Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+	[TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
 	public class AxisXYBase : AxisBase
 	{
 		internal enum NB
@@ -142,7 +142,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 
 		internal bool m_bReversed;
 
-		internal System.Drawing.Color m_colorGrid = System.Drawing.Color.FromArgb(15, Arction.WPF.LightningChartUltimate.DefaultColors.YB);
+		internal System.Drawing.Color m_colorGrid = System.Drawing.Color.FromArgb(15, Arction.Wpf.Charting.DefaultColors.YB);
 
 		internal double m_dZoomOrigin;
 
@@ -181,11 +181,11 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// </summary>
 		[Description("Gets owner view.")]
 		[Browsable(false)]
-		public Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY OwnerView
+		public Arction.Wpf.Charting.Views.ViewXY.ViewXY OwnerView
 		{
 			get
 			{
-				return this.A as Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY;
+				return this.A as Arction.Wpf.Charting.Views.ViewXY.ViewXY;
 			}
 		}
 
@@ -472,7 +472,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		}
 
 
-		internal AxisXYBase(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner)
+		internal AxisXYBase(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner)
 				: base((IChartNode)owner)
 		{
 			m_valueType = AxisValueType.Number;
@@ -484,7 +484,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// This constructor runs Construct, which also creates the scale nib. The other
 		/// constructors leave that to SetSubNodeOwners.
 		/// </summary>
-		internal AxisXYBase(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner, bool createSubNodes)
+		internal AxisXYBase(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, bool createSubNodes)
 				: base((IChartNode)owner)
 		{
 			XM = true;
@@ -733,7 +733,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			}
 			AxisXYBase.NB previousMouseOverPart = FM;
 			base.LOB(mouseArgs, eventType, hitInfo, skipCursorUpdate, option);
-			Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY viewXY = this.B.m_viewXY;
+			Arction.Wpf.Charting.Views.ViewXY.ViewXY viewXY = this.B.m_viewXY;
 			bool leftPressed = mouseArgs.LeftButton == MouseButtonState.Pressed;
 			bool rightPressed = mouseArgs.RightButton == MouseButtonState.Pressed;
 			bool scalingAllowed = MCC(viewXY);
@@ -774,7 +774,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 					deltaY = m_iNibDragStartY - m_iMouseY;
 				}
 				double valueDelta = 0.0;
-				if (m_scaleType == Arction.WPF.LightningChartUltimate.ScaleType.Linear)
+				if (m_scaleType == Arction.Wpf.Charting.ScaleType.Linear)
 				{
 					if (this is AxisY)
 					{
@@ -989,7 +989,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 				double newMaximum = oldMaximum;
 				double range = m_dMaximum - m_dMinimum;
 				bool clamped = false;
-				if (m_scaleType == Arction.WPF.LightningChartUltimate.ScaleType.Linear)
+				if (m_scaleType == Arction.Wpf.Charting.ScaleType.Linear)
 				{
 					double valueDelta = 0.0;
 					if (this is AxisY)
@@ -1096,7 +1096,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			{
 				if (PE != AxisXYBase.OB.A)
 				{
-					SetChartCursor(Arction.WPF.LightningChartUltimate.MouseCursors.Default);
+					SetChartCursor(Arction.Wpf.Charting.MouseCursors.Default);
 				}
 				PE = AxisXYBase.OB.A;
 				if (FM != AxisXYBase.NB.A)
@@ -1139,7 +1139,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		}
 
 
-		internal bool MCC(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY view)
+		internal bool MCC(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
 		{
 			bool notAspectRatioAxis = true;
 			if (this is AxisX)
@@ -1171,7 +1171,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// screen coordinates of both limits at drag start. All later moves are computed from
 		/// these, not from the previous move.
 		/// </summary>
-		private void BeginNibDrag(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY view)
+		private void BeginNibDrag(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
 		{
 			m_iNibDragStartX = m_iMouseX;
 			m_iNibDragStartY = m_iMouseY;
@@ -1213,13 +1213,13 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 				{
 					// Graph width is SZ minus the left and right margins of the view.
 					int graphWidth = axisX.B.SZ - axisX.B.m_viewXY.m_iMarginLeft - axisX.B.m_viewXY.m_iMarginRight;
-					if (m_bAutoDivSpacing && m_scaleType == Arction.WPF.LightningChartUltimate.ScaleType.Linear)
+					if (m_bAutoDivSpacing && m_scaleType == Arction.Wpf.Charting.ScaleType.Linear)
 					{
 						list.AddRange(axisX.AUB(graphWidth, out text, axisX.m_dMinimum, axisX.m_dMaximum));
 						list = OCC(list, axisX.m_dMinimum, axisX.m_dMaximum);
 						// In sweeping mode, ticks for the next span of the same width are added.
 						// For example, a range of 0 to 10 also gets the ticks between 10 and 20.
-						if (axisX.m_enumScrollMode == Arction.WPF.LightningChartUltimate.XAxisScrollMode.Sweeping)
+						if (axisX.m_enumScrollMode == Arction.Wpf.Charting.XAxisScrollMode.Sweeping)
 						{
 							double range = axisX.m_dMaximum - axisX.m_dMinimum;
 							System.Collections.Generic.List<double> sweepTicks = new System.Collections.Generic.List<double>();
@@ -1227,7 +1227,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 							list.AddRange(OCC(sweepTicks, axisX.m_dMinimum + range, axisX.m_dMaximum + range));
 						}
 					}
-					else if (m_scaleType == Arction.WPF.LightningChartUltimate.ScaleType.Logarithmic)
+					else if (m_scaleType == Arction.Wpf.Charting.ScaleType.Logarithmic)
 					{
 						list.AddRange(axisX.CTB());
 						list = OCC(list, axisX.m_dMinimum, axisX.m_dMaximum);
@@ -1248,12 +1248,12 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 					float height = 0f;
 					axisY.GetGraphSegmentTopAndHeight(out top, out height);
 					float graphHeight = height;
-					if (m_bAutoDivSpacing && m_scaleType == Arction.WPF.LightningChartUltimate.ScaleType.Linear)
+					if (m_bAutoDivSpacing && m_scaleType == Arction.Wpf.Charting.ScaleType.Linear)
 					{
 						list.AddRange(axisY.AUB(graphHeight, out text));
 						list = OCC(list, axisY.m_dMinimum, axisY.m_dMaximum);
 					}
-					else if (m_scaleType == Arction.WPF.LightningChartUltimate.ScaleType.Logarithmic)
+					else if (m_scaleType == Arction.Wpf.Charting.ScaleType.Logarithmic)
 					{
 						list.AddRange(axisY.CTB());
 						list = OCC(list, axisY.m_dMinimum, axisY.m_dMaximum);
@@ -1330,7 +1330,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 				}
 				else
 				{
-					SetChartCursor(Arction.WPF.LightningChartUltimate.MouseCursors.Default);
+					SetChartCursor(Arction.Wpf.Charting.MouseCursors.Default);
 				}
 				return;
 			}
@@ -1351,11 +1351,11 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 					SetChartCursor(m_cursorAxisScroll);
 					return;
 				}
-				SetChartCursor(Arction.WPF.LightningChartUltimate.MouseCursors.Default);
+				SetChartCursor(Arction.Wpf.Charting.MouseCursors.Default);
 			}
 			else
 			{
-				SetChartCursor(Arction.WPF.LightningChartUltimate.MouseCursors.Default);
+				SetChartCursor(Arction.Wpf.Charting.MouseCursors.Default);
 			}
 		}
 

@@ -1,4 +1,4 @@
-namespace Arction.WPF.LightningChartUltimate.Axes
+namespace Arction.Wpf.Charting.Axes
 {
 	using A;
 	using System;
@@ -8,9 +8,9 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 	using System.Windows;
 	using System.Windows.Input;
 	using SharpDX;
-	using Arction.WPF.LightningChartUltimate.Titles;
-	using Arction.WPF.LightningChartUltimate.TypeConverters;
-	using Arction.WPF.LightningChartUltimate.Views.View3D;
+	using Arction.Wpf.Charting.Titles;
+	using Arction.Wpf.Charting.TypeConverters;
+	using Arction.Wpf.Charting.Views.View3D;
 
 	/// <summary>
 	/// 3D axis base class.
@@ -665,7 +665,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			}
 			else if (m_dimension == AxisDimension3D.X)
 			{
-				sValue = FormatAxisValue(m_dMaximum, "", global::Arction.WPF.LightningChartUltimate.Resources.Localization.GetString(StringKeys.MessageAxisX));
+				sValue = FormatAxisValue(m_dMaximum, "", global::Arction.Wpf.Charting.Resources.Localization.GetString(StringKeys.MessageAxisX));
 			}
 			else if (m_dimension == AxisDimension3D.Y)
 			{
@@ -673,7 +673,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			}
 			else if (m_dimension == AxisDimension3D.Z)
 			{
-				sValue = FormatAxisValue(m_dMaximum, "", global::Arction.WPF.LightningChartUltimate.Resources.Localization.GetString(StringKeys.MessageAxisX));
+				sValue = FormatAxisValue(m_dMaximum, "", global::Arction.Wpf.Charting.Resources.Localization.GetString(StringKeys.MessageAxisX));
 			}
 			return sValue;
 		}
@@ -748,13 +748,13 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// Returns the <see cref="WallBase"/>(s) that are placed in given <see cref="Axis3DBase"/>
 		/// </summary>
 		/// <returns></returns>
-		public List<Arction.WPF.LightningChartUltimate.Views.View3D.WallBase> GetGridWalls()
+		public List<Arction.Wpf.Charting.Views.View3D.WallBase> GetGridWalls()
 		{
 			if (Owner == null)
 				return null;
 
 			List<WallBase> axes = new List<WallBase>();
-			foreach (WallBase wall in (Owner as Arction.WPF.LightningChartUltimate.Views.View3D.View3D).m_listWalls)
+			foreach (WallBase wall in (Owner as Arction.Wpf.Charting.Views.View3D.View3D).m_listWalls)
 			{
 				if (wall.GetFirstAxis() == this)
 					axes.Add(wall);

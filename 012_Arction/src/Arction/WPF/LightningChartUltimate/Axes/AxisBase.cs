@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Windows;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
+using Arction.Wpf.Charting.Views.ViewXY;
 using d = System.Drawing;
 using m = System.Windows;
-namespace Arction.WPF.LightningChartUltimate.Axes
+namespace Arction.Wpf.Charting.Axes
 {
 	[Serializable]
 	[Description("Base class for X and Y axes.")]

@@ -4,12 +4,12 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Media;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Views.ViewPolar;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Views.ViewPolar;
 using Color = System.Drawing.Color;
 using Point = System.Windows.Point;
 
-namespace Arction.WPF.LightningChartUltimate.Axes
+namespace Arction.Wpf.Charting.Axes
 {
 	/// <summary>
 	/// Polar axis class.

@@ -1,9 +1,9 @@
 using System;
 
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.Views.ViewPolar;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.Views.ViewPolar;
 
-namespace Arction.WPF.LightningChartUltimate.Axes
+namespace Arction.Wpf.Charting.Axes
 {
     using System.Collections.Generic;
     using System.Runtime.Serialization;
@@ -15,7 +15,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 
     [Serializable]
     [System.ComponentModel.Description("Base class for polar axes.")]
-    [System.ComponentModel.TypeConverter(typeof(Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+    [System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     public class AxisPolarBase : MouseMoveItem
     {
         #region Constructors

@@ -1,4 +1,4 @@
-namespace Arction.WPF.LightningChartUltimate.Axes
+namespace Arction.Wpf.Charting.Axes
 {
     using System;
     using System.Collections.Generic;
@@ -9,10 +9,10 @@ namespace Arction.WPF.LightningChartUltimate.Axes
     using System.Threading;
     using System.Windows;
 
-    using Arction.WPF.LightningChartUltimate.EventMarkers;
-    using Arction.WPF.LightningChartUltimate.SeriesXY;
-    using Arction.WPF.LightningChartUltimate.Titles;
-    using Arction.WPF.LightningChartUltimate.Views.ViewXY;
+    using Arction.Wpf.Charting.EventMarkers;
+    using Arction.Wpf.Charting.SeriesXY;
+    using Arction.Wpf.Charting.Titles;
+    using Arction.Wpf.Charting.Views.ViewXY;
 
     #region AxisX
     /// <summary>
@@ -91,9 +91,9 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 
         internal Alignment m_enumLabelsPos = Alignment.Far;
 
-        internal Arction.WPF.LightningChartUltimate.Titles.AxisXTitle m_title;
+        internal Arction.Wpf.Charting.Titles.AxisXTitle m_title;
 
-        internal Arction.WPF.LightningChartUltimate.Titles.AxisXTitle m_units;
+        internal Arction.Wpf.Charting.Titles.AxisXTitle m_units;
 
         [NonSerialized]
         internal Rectangle m_rcPrimaryArea = Rectangle.Empty;
@@ -517,7 +517,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
         public static readonly DependencyProperty TitleProperty =
           DependencyProperty.Register(
             @"Title",
-            typeof(Arction.WPF.LightningChartUltimate.Titles.AxisXTitle),
+            typeof(Arction.Wpf.Charting.Titles.AxisXTitle),
             typeof(AxisX),
             new PropertyMetadata(
               null,
@@ -528,11 +528,11 @@ namespace Arction.WPF.LightningChartUltimate.Axes
         /// This is a dependency property.
         /// </summary>        
         [Description(@"Gets or sets axis title. This is a dependency property.")]
-        public Arction.WPF.LightningChartUltimate.Titles.AxisXTitle Title
+        public Arction.Wpf.Charting.Titles.AxisXTitle Title
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.Titles.AxisXTitle)this.GetValue(AxisX.TitleProperty);
+                return (Arction.Wpf.Charting.Titles.AxisXTitle)this.GetValue(AxisX.TitleProperty);
             }
 
             set
@@ -544,7 +544,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
         public static readonly DependencyProperty UnitsProperty =
           DependencyProperty.Register(
             @"Units",
-            typeof(Arction.WPF.LightningChartUltimate.Titles.AxisXTitle),
+            typeof(Arction.Wpf.Charting.Titles.AxisXTitle),
             typeof(AxisX),
             new PropertyMetadata(
               null,
@@ -555,11 +555,11 @@ namespace Arction.WPF.LightningChartUltimate.Axes
         /// This is a dependency property.
         /// </summary>        
         [Description(@"Gets or sets axis units. This is a dependency property.")]
-        public Arction.WPF.LightningChartUltimate.Titles.AxisXTitle Units
+        public Arction.Wpf.Charting.Titles.AxisXTitle Units
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.Titles.AxisXTitle)this.GetValue(AxisX.UnitsProperty);
+                return (Arction.Wpf.Charting.Titles.AxisXTitle)this.GetValue(AxisX.UnitsProperty);
             }
 
             set
@@ -997,7 +997,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
           void TitleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var axisX = (AxisX)d;
-            var v2 = (Arction.WPF.LightningChartUltimate.Titles.AxisXTitle)e.NewValue;
+            var v2 = (Arction.Wpf.Charting.Titles.AxisXTitle)e.NewValue;
 
             // Skip if same object is reset
             if ((axisX.m_title == v2) && (v2 != null))
@@ -1014,7 +1014,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
           void UnitsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var axisX = (AxisX)d;
-            var v2 = (Arction.WPF.LightningChartUltimate.Titles.AxisXTitle)e.NewValue;
+            var v2 = (Arction.Wpf.Charting.Titles.AxisXTitle)e.NewValue;
 
             // Skip if same object is reset
             if ((axisX.m_units == v2) && (v2 != null))
@@ -1112,7 +1112,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 
         protected virtual void CreateTitle()
         {
-            this.m_title = new Arction.WPF.LightningChartUltimate.Titles.AxisXTitle((IChartNode)this);
+            this.m_title = new Arction.Wpf.Charting.Titles.AxisXTitle((IChartNode)this);
             this.m_title.m_strTitleText = @"X axis";
             this.m_title.m_dAngle = 0.0;
             this.m_title.m_font = new WPFFont(
@@ -1151,7 +1151,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 
         protected virtual void CreateUnits()
         {
-            this.m_units = new Arction.WPF.LightningChartUltimate.Titles.AxisXTitle((IChartNode)this);
+            this.m_units = new Arction.Wpf.Charting.Titles.AxisXTitle((IChartNode)this);
             this.m_units.m_strTitleText = @"Units";
             this.m_units.m_dAngle = 0.0;
             this.m_units.m_bVisible = false;
@@ -1236,7 +1236,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
             );
         }
 
-        private void internal_SetAxisTitle(Arction.WPF.LightningChartUltimate.Titles.AxisXTitle titleNew)
+        private void internal_SetAxisTitle(Arction.Wpf.Charting.Titles.AxisXTitle titleNew)
         {
             this.m_title = titleNew;
 
@@ -1251,7 +1251,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
             }
         }
 
-        private void internal_SetAxisUnits(Arction.WPF.LightningChartUltimate.Titles.AxisXTitle titleNew)
+        private void internal_SetAxisUnits(Arction.Wpf.Charting.Titles.AxisXTitle titleNew)
         {
             this.m_units = titleNew;
 

@@ -1,27 +1,27 @@
 using System;
 using System.Collections.Generic;
-using Arction.WPF.LightningChartUltimate.RenderEngine;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Titles;
+using Arction.Wpf.Charting.RenderEngine;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Titles;
 using DrawingFont = System.Drawing.Font;
 using DrawingRectangle = System.Drawing.Rectangle;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Collections;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Collections;
 using System.Collections.Specialized;
 using SharpDX;
 using System.Collections;
 using Drawing = System.Drawing;
 using System.ComponentModel;
 using System.Windows;
-namespace Arction.WPF.LightningChartUltimate.Axes
+namespace Arction.Wpf.Charting.Axes
 {
 	/// <summary>
 	/// Y axis class.
 	/// </summary>
 	/// <remarks>
-	///  You can get the instance of the axis by calling <see cref='Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY.YAxes'/>.
+	///  You can get the instance of the axis by calling <see cref='Arction.Wpf.Charting.Views.ViewXY.ViewXY.YAxes'/>.
 	/// </remarks>
 	/// 
 	[System.Serializable]
@@ -66,7 +66,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 
 		
 		/// <summary>
-		/// References <see cref="Arction.WPF.LightningChartUltimate.SeriesXY.PointLineSeriesBase"/> object to extract wanted palette from.
+		/// References <see cref="Arction.Wpf.Charting.SeriesXY.PointLineSeriesBase"/> object to extract wanted palette from.
 		/// </summary>
 		[NonSerialized()]
 		internal PointLineSeriesBase mPalSeries; 
@@ -93,7 +93,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// Specifies reference to the view the axis is attached to.
 		/// </summary>
 		[NonSerialized()]
-		internal Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY m_ownerView;
+		internal Arction.Wpf.Charting.Views.ViewXY.ViewXY m_ownerView;
 
 		/// <summary>
 		/// Specifies Y axis segment in which the axis is displayed in graph area.
@@ -214,7 +214,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// <summary>
 		/// Constructor
 		/// </summary>
-		internal AxisY(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner, bool iZIndex, bool bFrozen) : base(owner, iZIndex)
+		internal AxisY(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, bool iZIndex, bool bFrozen) : base(owner, iZIndex)
 		{
 			// The owner is stored before Construct so child setup can reach the view.
 			m_ownerView = owner;
@@ -234,7 +234,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// Constructor with parent view reference as construction parameter
 		/// </summary>
 		/// <param name="owner"></param>
-		public AxisY(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner)
+		public AxisY(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner)
 			: base(owner)
 		{
 			// XM is set to false on every axis already in the view before this one is built.
@@ -256,7 +256,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// </summary>
 		/// <param name="owner"></param>
 		/// <param name="attachToView"></param>
-		public AxisY(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner, bool attachToView)
+		public AxisY(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, bool attachToView)
 			: base(owner)
 		{
 			m_ownerView = owner;
@@ -614,7 +614,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// <para>Deletes axis instance.</para>
 		/// <para>As the method also modifies axis attachnments,
 		/// all properties of an axis do not become null.</para>
-		/// <para>Member of <see cref='Arction.WPF.LightningChartUltimate.Axes.AxisY'/>.</para>
+		/// <para>Member of <see cref='Arction.Wpf.Charting.Axes.AxisY'/>.</para>
 		/// </summary>		
 		public override void Dispose()
 		{
@@ -925,7 +925,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			//Get Maximum size of axis label
 			if (CD < 0f)
 			{
-				CalculateMaximumLabelSize(fSegmentHeight, new LightningChartUltimate.YC(B.m_rd.FJ));
+				CalculateMaximumLabelSize(fSegmentHeight, new LightningChart.YC(B.m_rd.FJ));
 			}
 
 			//Get automatically calculated label formats
@@ -1725,7 +1725,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 						}
 
 						//Extend the range by the bar widths, measured with a temporary axis
-						AxisY tempAxis = new AxisY((Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY)null);
+						AxisY tempAxis = new AxisY((Arction.Wpf.Charting.Views.ViewXY.ViewXY)null);
 						tempAxis.SetSubNodeOwners(m_ownerView);
 						tempAxis.m_dMinimum = dBarsMin;
 						tempAxis.m_dMaximum = dBarsMax;
@@ -2186,7 +2186,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// <param name="dAngle"></param>
 		/// <param name="fr"></param>
 		/// <returns></returns>
-		internal static float MeasureRotatedStringHeight(string str, DrawingFont font, double dAngle, LightningChartUltimate.YC fr)
+		internal static float MeasureRotatedStringHeight(string str, DrawingFont font, double dAngle, LightningChart.YC fr)
 		{
 			DrawingRectangle szStrBounds = DrawingRectangle.Empty;
 			if (fr != null)
@@ -2245,7 +2245,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// </summary>
 		/// <param name="widthClient"></param>
 		/// <returns></returns>
-		internal float CalculateAxisWidth(float widthClient, Views.ViewXY.AxisLayout layout, bool bIsMainAxis, int iAxisOrderIndex, LightningChartUltimate.YC fr)
+		internal float CalculateAxisWidth(float widthClient, Views.ViewXY.AxisLayout layout, bool bIsMainAxis, int iAxisOrderIndex, LightningChart.YC fr)
 		{
 			//Referesh Total tick array.
 			int iMaxMargins = 0;
@@ -2444,7 +2444,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// </summary>
 		/// <param name="fRange"></param>
 		/// <param name="fr"></param>
-		void CalculateMaximumLabelSize(float fRange, LightningChartUltimate.YC fr)
+		void CalculateMaximumLabelSize(float fRange, LightningChart.YC fr)
 		{
 			if (m_labelsFont.m_fontWinforms == null)
 				m_labelsFont.VLD();
@@ -2899,7 +2899,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// String representation.
 		/// </summary>
 		/// <returns>String representation.</returns>
-		/// <remarks>Member of <see cref="Arction.WPF.LightningChartUltimate.Axes.AxisY"/>.</remarks>
+		/// <remarks>Member of <see cref="Arction.Wpf.Charting.Axes.AxisY"/>.</remarks>
 		public override string ToString()
 		{
 			return "AxisY";

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting;
 
-namespace Arction.WPF.LightningChartUltimate.Internal
+namespace Arction.Wpf.Charting.Internal
 {
     /// <summary>
     /// Bars that share one location. The values and their series sit in parallel lists, and the

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Arction.WPF.LightningChartUltimate;
+using Arction.Wpf.Charting;
 
-namespace Arction.WPF.LightningChartUltimate.Internal
+namespace Arction.Wpf.Charting.Internal
 {
     /// <summary>
     /// 3D bar values that share one location. MinValue and MaxValue hold the value range of the

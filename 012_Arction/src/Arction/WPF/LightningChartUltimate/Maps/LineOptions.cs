@@ -1,9 +1,9 @@
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
-    using Arction.WPF.LightningChartUltimate;
-    using Arction.WPF.LightningChartUltimate.TypeConverters;
-    using Arction.WPF.LightningChartUltimate.Utils;
-    using Arction.WPF.LightningChartUltimate.Views.ViewXY;
+    using Arction.Wpf.Charting;
+    using Arction.Wpf.Charting.TypeConverters;
+    using Arction.Wpf.Charting.Utils;
+    using Arction.Wpf.Charting.Views.ViewXY;
 
     using System;
     using System.ComponentModel;
@@ -229,7 +229,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
         internal void NotifyDependencyPropertyChanged(uint invalidateFlags)
         {
             // Does nothing when the node is not yet attached to a chart.
-            LightningChartUltimate lightningChart = ChartNode.GetLightningChartUltimate(this);
+            LightningChart lightningChart = ChartNode.GetLightningChartUltimate(this);
 
             if (lightningChart != null)
             {

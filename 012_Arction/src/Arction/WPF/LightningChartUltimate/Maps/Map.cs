@@ -5,15 +5,15 @@ using System.IO;
 using System.IO.Compression;
 using System.Runtime.Serialization;
 using System.Windows;
-using AxisX = Arction.WPF.LightningChartUltimate.Axes.AxisX;
-using AxisY = Arction.WPF.LightningChartUltimate.Axes.AxisY;
-using GeneralTypeConverter = Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter;
-using MapBackgroundObservableCollection = Arction.WPF.LightningChartUltimate.Views.ViewXY.MapBackgroundObservableCollection;
-using TileLayerObservableCollection = Arction.WPF.LightningChartUltimate.Views.ViewXY.TileLayerObservableCollection;
-using TitleBase = Arction.WPF.LightningChartUltimate.Titles.TitleBase;
-using ViewXYView = Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY;
+using AxisX = Arction.Wpf.Charting.Axes.AxisX;
+using AxisY = Arction.Wpf.Charting.Axes.AxisY;
+using GeneralTypeConverter = Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter;
+using MapBackgroundObservableCollection = Arction.Wpf.Charting.Views.ViewXY.MapBackgroundObservableCollection;
+using TileLayerObservableCollection = Arction.Wpf.Charting.Views.ViewXY.TileLayerObservableCollection;
+using TitleBase = Arction.Wpf.Charting.Titles.TitleBase;
+using ViewXYView = Arction.Wpf.Charting.Views.ViewXY.ViewXY;
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
     /// <summary>Map container.</summary>
     [Serializable]
@@ -244,7 +244,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             ChildPropertyChanged(this, this, 1024u, "");
             if (MapChanged != null && this.B != null)
             {
-                LightningChartUltimate chart = this.B;
+                LightningChart chart = this.B;
                 MapChangedHandler handler = MapChanged;
                 object[] args = new object[1];
                 args[0] = new MapChangedEventArgs(strOldMapName, m_strFileName);
@@ -629,7 +629,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_view = (object)this.A as ViewXYView;
             if (MouseOverOnMapItem != null && this.B != null)
             {
-                LightningChartUltimate chart = this.B;
+                LightningChart chart = this.B;
                 MouseOverOnMapItemHandler handler = MouseOverOnMapItem;
                 object[] args = new object[1];
                 args[0] = new MouseOverMapItemEventArgs(item, layerIndex);
@@ -643,7 +643,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_view = (object)this.A as ViewXYView;
             if (MouseOverOffMapItem != null && this.B != null)
             {
-                LightningChartUltimate chart = this.B;
+                LightningChart chart = this.B;
                 MouseOverOffMapItemHandler handler = MouseOverOffMapItem;
                 object[] args = new object[1];
                 args[0] = new MouseOverMapItemEventArgs(item, layerIndex);
@@ -657,7 +657,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_view = (object)this.A as ViewXYView;
             if (MouseDownOnMapItem != null && this.B != null)
             {
-                LightningChartUltimate chart = this.B;
+                LightningChart chart = this.B;
                 MouseDownOnMapItemHandler handler = MouseDownOnMapItem;
                 object[] args = new object[1];
                 args[0] = new MouseDownOnMapItemEventArgs(item, layerIndex);
@@ -937,7 +937,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
                 // only; otherwise a message box is shown, which blocks the calling thread.
                 if (LoadError != null && this.B != null)
                 {
-                    LightningChartUltimate chart = this.B;
+                    LightningChart chart = this.B;
                     LoadErrorHandler handler = LoadError;
                     object[] args = new object[1];
                     args[0] = new LoadErrorEventArgs(strTitle, strMessage, strFilePath);
@@ -2237,7 +2237,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             map.m_view = (object)map.A as ViewXYView;
             if (map.MapChanged != null && map.B != null)
             {
-                LightningChartUltimate chart = map.B;
+                LightningChart chart = map.B;
                 MapChangedHandler handler = map.MapChanged;
                 object[] args = new object[1];
                 args[0] = new MapChangedEventArgs(strOldFileName, map.m_strFileName);
@@ -2438,7 +2438,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 
         internal void MapPropertyHandler(uint flags)
         {
-            LightningChartUltimate chart = ChartNode.EQB(this);
+            LightningChart chart = ChartNode.EQB(this);
             if (chart != null)
             {
                 // ACB counts nested property handlers under the CBB lock; the chart repaints only

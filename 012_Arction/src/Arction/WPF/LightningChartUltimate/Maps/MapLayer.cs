@@ -2,9 +2,9 @@ using System;
 using System.Windows;
 using System.ComponentModel;
 
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
 	/// <summary>
 	/// Layer.
@@ -304,7 +304,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 		/// </summary>
 		internal void NotifyChanged(UInt32 dirtyFlag)
         {
-            LightningChartUltimate c = EQB(this);
+            LightningChart c = EQB(this);
             if (c != null)
             {
                 bool lockTaken = false;

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {		
     [Description("Mouse down over map item event arguments")]
     public class MouseDownOnMapItemEventArgs : EventArgs

@@ -12,10 +12,10 @@ using System.Drawing;
 using Microsoft.Win32;
 
 
-using Arction.WPF.LightningChartUltimate.RenderingCore;
+using Arction.Wpf.Charting.RenderingCore;
 
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
 	/// <summary>
 	/// Region.
@@ -275,7 +275,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 		{
 			this.m_fillArea = new Fill((IChartNode)this);
 			this.m_fillArea.m_enumGradientFillType = GradientFill.Radial;
-			this.m_fillArea.SetCurrentValue(Arction.WPF.LightningChartUltimate.Fill.GradientFillProperty, this.m_fillArea.m_enumGradientFillType);
+			this.m_fillArea.SetCurrentValue(Arction.Wpf.Charting.Fill.GradientFillProperty, this.m_fillArea.m_enumGradientFillType);
 			this.SetCurrentValue(Region.FillProperty, this.m_fillArea);
 		}
 		/// <summary>

@@ -1,9 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate;
+using Arction.Wpf.Charting;
 
-namespace Arction.WPF.LightningChartUltimate.Maps {
+namespace Arction.Wpf.Charting.Maps {
     /// <summary>
     /// Region Options
     /// </summary>

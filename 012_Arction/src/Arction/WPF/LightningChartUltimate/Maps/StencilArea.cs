@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.Maps;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
+using Arction.Wpf.Charting.Maps;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Views.ViewXY;
 using A;
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
     /// <summary>
     /// Stencil area, when added to a <see cref="IntensitySeriesStencil"/> object using 
@@ -126,7 +126,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
         {
             JFD();
 
-            LightningChartUltimate chart = null;
+            LightningChart chart = null;
             Map map = null;
             if (RGB != null && RGB.RDB != null && RGB.RDB.B != null)
             {
@@ -466,7 +466,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
         /// </summary>
         internal void FQB(uint flags)
         {
-            LightningChartUltimate chart = ChartNode.EQB(this);
+            LightningChart chart = ChartNode.EQB(this);
             if (chart != null)
             {
                 lock (chart.CBB)

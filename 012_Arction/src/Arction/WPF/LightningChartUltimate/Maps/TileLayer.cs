@@ -9,14 +9,14 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Timers;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Layers;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Layers;
 using SharpDX.Direct3D9;
 using Point = System.Drawing.Point;
 //--cs2js
 // ReSharper disable UnusedParameter.Local
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
 	/// <summary>
 	/// Map tile layer. Get image to front or back of map.
@@ -573,7 +573,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 		internal void FQB(UInt32 flags)
 		{
 			// Some change has occurred.
-			LightningChartUltimate chart = ChartNode.EQB(this);
+			LightningChart chart = ChartNode.EQB(this);
 			if (chart != null) {
 				lock (chart.CBB) {
 					chart.ACB++;
@@ -960,7 +960,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 			// One task is used per processor, minus one, optionally capped by MVC, with a minimum
 			// of 1. On 8 cores with no cap this gives 7 tasks.
 			this.m_activeTaskCount = Environment.ProcessorCount - 1;
-			int m_threads = LightningChartUltimate.MVC();
+			int m_threads = LightningChart.MVC();
 			if (0 < m_threads && m_threads < this.m_activeTaskCount) {
 				this.m_activeTaskCount = m_threads;
 			}
@@ -1606,7 +1606,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 				}
 
 				RectangleF m_rectangle = new RectangleF();
-				LightningChartUltimate m_modelView = ULB.ZH.B;
+				LightningChart m_modelView = ULB.ZH.B;
 				int m_zoomLevel = this.m_iZoomLevel;
 				LayerType m_layerType = this.m_layerType;
 				Point m_top_left_tile = Tile.QLD(m_longitude, m_latitude, m_zoomLevel);
@@ -2012,7 +2012,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 		/// <summary>
 		/// Help function to draw tile bitmap.
 		/// </summary>
-		private  void DrawTileBitmap(RectangleF rectangle, LightningChartUltimate chart, Boolean reversedX, Boolean reversedY, Image image)
+		private  void DrawTileBitmap(RectangleF rectangle, LightningChart chart, Boolean reversedX, Boolean reversedY, Image image)
 		{
 			// Note that the image is flipped in place and, when alpha is applied, disposed.
 			// Callers must pass an image they own.
@@ -2281,7 +2281,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 				lock (ULB.ZH.B.CBB) {
 					// In state VC.F the change is not relayed to the owner map, but the guard must
 					// still be released first.
-					if (ULB.ZH.B.ABB == LightningChartUltimate.VC.F) {
+					if (ULB.ZH.B.ABB == LightningChart.VC.F) {
 						lock (m_oIsInCPC) {
 							m_bIsInCPC = false;
 						}

@@ -1,11 +1,11 @@
-namespace Arction.WPF.LightningChartUltimate.Series3D
+namespace Arction.Wpf.Charting.Series3D
 {
     /// <summary>
     /// 3D Bar series.
     /// </summary>
     [System.ComponentModel.Description("3D Bar series.")]
     [System.Serializable]
-    public class BarSeries3D : Arction.WPF.LightningChartUltimate.Series3D.SeriesBase3D
+    public class BarSeries3D : Arction.Wpf.Charting.Series3D.SeriesBase3D
     {
         /// <summary>
         /// Initial value element count.
@@ -30,8 +30,8 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
         internal BarSeriesValue3D[] m_aValues;
         internal int m_iPointsInArray;
-        internal Arction.WPF.LightningChartUltimate.Titles.ValueTitle3DBar m_valueLabelStyle;
-        internal Arction.WPF.LightningChartUltimate.Titles.SeriesTitle3DBar m_title;
+        internal Arction.Wpf.Charting.Titles.ValueTitle3DBar m_valueLabelStyle;
+        internal Arction.Wpf.Charting.Titles.SeriesTitle3DBar m_title;
         internal double m_dBaseLevel;
         internal BarShape3D m_shape;
         [System.NonSerialized]
@@ -62,7 +62,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// </summary>
         /// <param name="o">Sender.</param>
         /// <param name="args">Event arguments.</param>
-        protected void ValueToString(object o, Arction.WPF.LightningChartUltimate.Series3D.SeriesBase3D.SeriesValueEventArguments args)
+        protected void ValueToString(object o, Arction.Wpf.Charting.Series3D.SeriesBase3D.SeriesValueEventArguments args)
         {
             // A subscribed handler fully replaces the default formatting. With no handler, the
             // value's ToString under the current culture is used.
@@ -95,35 +95,35 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
         private void InitializeValueLabelStyle()
         {
-            m_valueLabelStyle = new Arction.WPF.LightningChartUltimate.Titles.ValueTitle3DBar(this);
+            m_valueLabelStyle = new Arction.Wpf.Charting.Titles.ValueTitle3DBar(this);
             m_valueLabelStyle.m_shadow.SetSubNodeOwners(m_title);
             m_valueLabelStyle.m_bVisible = false;
             m_valueLabelStyle.m_strTitleText = global::A.DK.B(1654);
             m_valueLabelStyle.m_dAngle = 0;
-            m_valueLabelStyle.m_font = new Arction.WPF.LightningChartUltimate.WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
+            m_valueLabelStyle.m_font = new Arction.Wpf.Charting.WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
             m_valueLabelStyle.m_color = System.Drawing.Color.Black;
-            m_valueLabelStyle.m_border.m_style = Arction.WPF.LightningChartUltimate.BorderType.Outer;
+            m_valueLabelStyle.m_border.m_style = Arction.Wpf.Charting.BorderType.Outer;
             m_valueLabelStyle.m_border.m_fWidth = 2;
-            m_valueLabelStyle.m_fill.m_enumStyle = Arction.WPF.LightningChartUltimate.RectFillStyle.ColorOnly;
-            m_valueLabelStyle.m_fill.m_enumGradientFillType = Arction.WPF.LightningChartUltimate.GradientFill.Radial;
+            m_valueLabelStyle.m_fill.m_enumStyle = Arction.Wpf.Charting.RectFillStyle.ColorOnly;
+            m_valueLabelStyle.m_fill.m_enumGradientFillType = Arction.Wpf.Charting.GradientFill.Radial;
             m_valueLabelStyle.m_fill.m_color = System.Drawing.Color.LightGray;
             m_valueLabelStyle.m_fill.m_colorGradient = System.Drawing.Color.DarkGray;
-            m_valueLabelStyle.m_shadow.m_style = Arction.WPF.LightningChartUltimate.TextShadowStyle.Off;
+            m_valueLabelStyle.m_shadow.m_style = Arction.Wpf.Charting.TextShadowStyle.Off;
             m_valueLabelStyle.m_font.SetSubNodeOwners(m_valueLabelStyle);
 
             // SetCurrentValue pushes the field defaults into the dependency properties without
             // replacing bindings or local values.
-            m_valueLabelStyle.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.VisibleProperty, m_valueLabelStyle.m_bVisible);
-            m_valueLabelStyle.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.TextProperty, m_valueLabelStyle.m_strTitleText);
-            m_valueLabelStyle.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.AngleProperty, m_valueLabelStyle.m_dAngle);
-            m_valueLabelStyle.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.FontProperty, m_valueLabelStyle.m_font);
-            m_valueLabelStyle.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.ColorProperty, Arction.WPF.LightningChartUltimate.ConversionRoutines.A(m_valueLabelStyle.m_color));
+            m_valueLabelStyle.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.VisibleProperty, m_valueLabelStyle.m_bVisible);
+            m_valueLabelStyle.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.TextProperty, m_valueLabelStyle.m_strTitleText);
+            m_valueLabelStyle.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.AngleProperty, m_valueLabelStyle.m_dAngle);
+            m_valueLabelStyle.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.FontProperty, m_valueLabelStyle.m_font);
+            m_valueLabelStyle.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.ColorProperty, Arction.Wpf.Charting.ConversionRoutines.A(m_valueLabelStyle.m_color));
             m_valueLabelStyle.m_border.SetCurrentValue(Border.StyleProperty, m_valueLabelStyle.m_border.m_style);
             m_valueLabelStyle.m_border.SetCurrentValue(Border.WidthProperty, m_valueLabelStyle.m_border.m_fWidth);
             m_valueLabelStyle.m_fill.SetCurrentValue(Fill.StyleProperty, m_valueLabelStyle.m_fill.m_enumStyle);
             m_valueLabelStyle.m_fill.SetCurrentValue(Fill.GradientFillProperty, m_valueLabelStyle.m_fill.m_enumGradientFillType);
-            m_valueLabelStyle.m_fill.SetCurrentValue(Fill.ColorProperty, Arction.WPF.LightningChartUltimate.ConversionRoutines.A(m_valueLabelStyle.m_fill.m_color));
-            m_valueLabelStyle.m_fill.SetCurrentValue(Fill.GradientColorProperty, Arction.WPF.LightningChartUltimate.ConversionRoutines.A(m_valueLabelStyle.m_fill.m_colorGradient));
+            m_valueLabelStyle.m_fill.SetCurrentValue(Fill.ColorProperty, Arction.Wpf.Charting.ConversionRoutines.A(m_valueLabelStyle.m_fill.m_color));
+            m_valueLabelStyle.m_fill.SetCurrentValue(Fill.GradientColorProperty, Arction.Wpf.Charting.ConversionRoutines.A(m_valueLabelStyle.m_fill.m_colorGradient));
             m_valueLabelStyle.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_valueLabelStyle.m_shadow.m_style);
 
             // The matching property-change callback sees the same object and returns early.
@@ -132,32 +132,32 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
         private void InitializeTitle()
         {
-            m_title = new Arction.WPF.LightningChartUltimate.Titles.SeriesTitle3DBar(this);
+            m_title = new Arction.Wpf.Charting.Titles.SeriesTitle3DBar(this);
             m_title.m_bVisible = false;
             m_title.m_dAngle = 0;
-            m_title.m_font = new Arction.WPF.LightningChartUltimate.WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
+            m_title.m_font = new Arction.Wpf.Charting.WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
             m_title.m_color = System.Drawing.Color.Red;
             m_title.m_shadow.m_color = System.Drawing.Color.FromArgb(200, System.Drawing.Color.Black);
             m_title.m_shadow.m_offset.m_iX = 1;
             m_title.m_shadow.m_offset.m_iY = 1;
-            m_title.m_shadow.m_style = Arction.WPF.LightningChartUltimate.TextShadowStyle.Off;
+            m_title.m_shadow.m_style = Arction.Wpf.Charting.TextShadowStyle.Off;
             m_title.m_strTitleText = global::A.DK.B(25467);
             m_title.m_font.SetSubNodeOwners(m_title);
 
-            m_title.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.VisibleProperty, m_title.m_bVisible);
-            m_title.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.AngleProperty, m_title.m_dAngle);
-            m_title.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.FontProperty, m_title.m_font);
-            m_title.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.ColorProperty, Arction.WPF.LightningChartUltimate.ConversionRoutines.A(m_title.m_color));
-            m_title.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, Arction.WPF.LightningChartUltimate.ConversionRoutines.A(m_title.m_shadow.m_color));
+            m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.VisibleProperty, m_title.m_bVisible);
+            m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.AngleProperty, m_title.m_dAngle);
+            m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.FontProperty, m_title.m_font);
+            m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.ColorProperty, Arction.Wpf.Charting.ConversionRoutines.A(m_title.m_color));
+            m_title.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, Arction.Wpf.Charting.ConversionRoutines.A(m_title.m_shadow.m_color));
             m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.XProperty, m_title.m_shadow.m_offset.m_iX);
             m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.YProperty, m_title.m_shadow.m_offset.m_iY);
             m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
-            m_title.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
+            m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
 
             SetCurrentValue(TitleProperty, m_title);
         }
 
-        private void SetValueLabelStyle(Arction.WPF.LightningChartUltimate.Titles.ValueTitle3DBar valueLabelStyle)
+        private void SetValueLabelStyle(Arction.Wpf.Charting.Titles.ValueTitle3DBar valueLabelStyle)
         {
             m_valueLabelStyle = valueLabelStyle;
             // Setting null falls back to newly built defaults. A provided style is re-parented to
@@ -166,7 +166,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
             else InitializeValueLabelStyle();
         }
 
-        private void SetTitle(Arction.WPF.LightningChartUltimate.Titles.SeriesTitle3DBar title)
+        private void SetTitle(Arction.Wpf.Charting.Titles.SeriesTitle3DBar title)
         {
             m_title = title;
             // Same rule as for the value label style: null rebuilds the default title.
@@ -180,7 +180,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// <param name="values">Array of BarSeriesValue3D structures to add.</param>
         /// <param name="invalidateChart">Flag stating whether user wants to force redraw the chart.</param>
         /// <returns>New value count.</returns>                
-        public int AddValues(Arction.WPF.LightningChartUltimate.Series3D.BarSeriesValue3D[] values, bool invalidateChart)
+        public int AddValues(Arction.Wpf.Charting.Series3D.BarSeriesValue3D[] values, bool invalidateChart)
         {
             // Array replacement, copying and the count update are done under one lock. Clear uses
             // the same lock, so a concurrent add and clear cannot interleave.
@@ -210,14 +210,14 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
                     //alloc wider array. this is somewhat more time consuming operation
                     int aiNewNumCurrentValues = 3 * (m_iPointsInArray + values.Length) / 2;
 
-                    Arction.WPF.LightningChartUltimate.Series3D.BarSeriesValue3D[] aValues = null;
-                    try { aValues = new Arction.WPF.LightningChartUltimate.Series3D.BarSeriesValue3D[aiNewNumCurrentValues]; } //mult 1.5
+                    Arction.Wpf.Charting.Series3D.BarSeriesValue3D[] aValues = null;
+                    try { aValues = new Arction.Wpf.Charting.Series3D.BarSeriesValue3D[aiNewNumCurrentValues]; } //mult 1.5
                     catch (System.OutOfMemoryException)
                     {
                         // After a failed allocation, a forced collection may free enough memory
                         // for one more try at the same size.
                         System.GC.Collect();
-                        try { aValues = new Arction.WPF.LightningChartUltimate.Series3D.BarSeriesValue3D[aiNewNumCurrentValues]; } //mult 1.5
+                        try { aValues = new Arction.Wpf.Charting.Series3D.BarSeriesValue3D[aiNewNumCurrentValues]; } //mult 1.5
                         catch (System.OutOfMemoryException e)
                         {
                             // If the second try also fails, the error goes to the chart's error
@@ -413,7 +413,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
                         // Only Bar items can be picked. Title and value label items are in the
                         // same list, but their boxes are single points, and they are skipped even
                         // when the ray meets them.
-                        if (drawItem.O == Arction.WPF.LightningChartUltimate.Series3D.BarDrawItemType3D.Bar)
+                        if (drawItem.O == Arction.Wpf.Charting.Series3D.BarDrawItemType3D.Bar)
                         {
                             nearestDistance = itemDistance;
                             nearestIndex = drawItem.M;
@@ -444,7 +444,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
             if (B == null) B = ChartNode.EQB(this.A);
 
-            Arction.WPF.LightningChartUltimate.Views.View3D.View3D aoOwner = this.A as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
             // The axis references are resolved lazily when any of them is still missing.
             if (AJ == null || ZI == null || EL == null) SBC();
 
@@ -488,7 +488,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
             {
                 switch (aoOwner.m_barViewOptions.m_enumViewGrouping)
                 {
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarViewGrouping3D.Manhattan:
+                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.Manhattan:
                         A.IC manhattanTitle = new A.IC(this, BarDrawItemType3D.Title);
                         // In Manhattan mode the title sits at the X maximum, at the center of this
                         // series' row. With row depth 25 and row index 2, that is Z minimum + 12.5
@@ -501,8 +501,8 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
                         MNB.Add(manhattanTitle);
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarViewGrouping3D.StackedIndexed:
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarViewGrouping3D.StackedByXValue:
+                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.StackedIndexed:
+                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.StackedByXValue:
                         A.IC stackedTitle = new A.IC(this, BarDrawItemType3D.Title);
                         // The stacked title is centered on the first bar's segment: base level
                         // plus the stack offset below it, plus half its height. For example, an
@@ -550,14 +550,14 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
                 switch (aoOwner.m_barViewOptions.m_enumViewGrouping)
                 {
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarViewGrouping3D.Manhattan:
+                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.Manhattan:
                         // In Manhattan mode every bar of this series is placed at the center of
                         // its row. The value's own Z is ignored.
                         zValue = (EL.m_dMinimum + dTotalDepth / 2.0 + PNB * dTotalDepth);
                         baseLevel = m_dBaseLevel;
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarViewGrouping3D.GroupedIndexed:
+                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.GroupedIndexed:
                         // A bar slot is the bar width plus the spacing. The spacing is added only
                         // when at least one series is visible.
                         double barWidthPixelsTotal = m_dBarWidth + ((0 < dVisibleCount) ? barSpacingPixels : 0);
@@ -637,7 +637,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
                         }
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarViewGrouping3D.GroupedByXValue:
+                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.GroupedByXValue:
                         double barTotalWidth = m_aValues[i].F.F + (dVisibleCount - 1) * barSpacingPixels;
                         // Centers the group of bars around the value's own X. Each series shifts
                         // by the widths and spacings of the series before it, plus half its own
@@ -660,14 +660,14 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
                         }
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarViewGrouping3D.StackedIndexed:
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarViewGrouping3D.StackedByXValue:
+                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.StackedIndexed:
+                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.StackedByXValue:
                         // Stacked modes lift the bar by the sum of the stack segments below it.
                         // The Y value keeps its own height.
                         baseLevel += m_aValues[i].C;
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarViewGrouping3D.StackedStretchedToSum:
+                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.StackedStretchedToSum:
                         baseLevel += m_aValues[i].C * aoOwner.m_barViewOptions.m_dStackSum / m_aValues[i].F.C;
                         // Both offset and height are scaled by the same factor, so each stack
                         // reaches exactly the target sum.
@@ -679,39 +679,39 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
                 switch (m_shape)
                 {
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarShape3D.Simple:
+                    case Arction.Wpf.Charting.Series3D.BarShape3D.Simple:
                         dsp.G = CreateSimpleBar(yValue, baseLevel, lfBarWidth, lfBarDepth);
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarShape3D.Cone:
+                    case Arction.Wpf.Charting.Series3D.BarShape3D.Cone:
                         dsp.G = CreateConeBar(yValue, baseLevel, lfBarWidth, lfBarDepth, m_iDetailLevel, false);
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarShape3D.ReversedCone:
+                    case Arction.Wpf.Charting.Series3D.BarShape3D.ReversedCone:
                         dsp.G = CreateConeBar(yValue, baseLevel, lfBarWidth, lfBarDepth, m_iDetailLevel, true);
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarShape3D.Cylinder:
+                    case Arction.Wpf.Charting.Series3D.BarShape3D.Cylinder:
                         dsp.G = CreateCylinderBar(yValue, baseLevel, lfBarWidth, lfBarDepth, m_iDetailLevel);
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarShape3D.Beveled:
+                    case Arction.Wpf.Charting.Series3D.BarShape3D.Beveled:
                         dsp.G = CreateBeveledBar(yValue, baseLevel, lfBarWidth, lfBarDepth);
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarShape3D.Pyramid:
+                    case Arction.Wpf.Charting.Series3D.BarShape3D.Pyramid:
                         dsp.G = CreatePyramidBar(yValue, baseLevel, lfBarWidth, lfBarDepth, false);
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarShape3D.ReversedPyramid:
+                    case Arction.Wpf.Charting.Series3D.BarShape3D.ReversedPyramid:
                         dsp.G = CreatePyramidBar(yValue, baseLevel, lfBarWidth, lfBarDepth, true);
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarShape3D.RoundedCylinder:
+                    case Arction.Wpf.Charting.Series3D.BarShape3D.RoundedCylinder:
                         dsp.G = CreateRoundedCylinderBar(yValue, baseLevel, lfBarWidth, lfBarDepth, m_iDetailLevel, (m_iDetailLevel / 4));
                         break;
 
-                    case Arction.WPF.LightningChartUltimate.Series3D.BarShape3D.Ellipsoid:                        
+                    case Arction.Wpf.Charting.Series3D.BarShape3D.Ellipsoid:                        
                         double barYValueScreenTop = ZI.XTB(baseLevel, aoOwner.m_dimensions.m_fY); 
                         double barYValueScreenBottom = ZI.XTB(yValue + baseLevel, aoOwner.m_dimensions.m_fY); 
                         // The midpoint between the screen positions of base and top. For example,
@@ -769,7 +769,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
                     valueItem.I.Maximum = valueLabelPosition;
                     // The shadow is drawn for a value label only when the label style's shadow is
                     // not Off.
-                    valueItem.J = !(m_valueLabelStyle.m_shadow.m_style == Arction.WPF.LightningChartUltimate.TextShadowStyle.Off);
+                    valueItem.J = !(m_valueLabelStyle.m_shadow.m_style == Arction.Wpf.Charting.TextShadowStyle.Off);
 
                     //soft reset value position rectangle
                     m_valueLabelStyle.GC = System.Drawing.RectangleF.Empty;
@@ -787,7 +787,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
         private A.DJ CreateSimpleBar(double yValue, double yBase, float barWidth, float lfBarDepth)
         {
-            Arction.WPF.LightningChartUltimate.Views.View3D.View3D aoOwner = this.A as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
             double barYValueScreenBottom = ZI.XTB(yBase, aoOwner.m_dimensions.m_fY);
             double barYValueScreenTop = ZI.XTB(yValue + yBase, aoOwner.m_dimensions.m_fY);
             // Height is taken in screen units, so bars whose base is above their top still get a
@@ -801,7 +801,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
             // The corner size is a percentage of the bar width. The default 25 on a width of 2
             // gives 0.5.
             float cornerSizePercent = (float)m_dCornerPercentage * barWidth / 100;
-            Arction.WPF.LightningChartUltimate.Views.View3D.View3D aoOwner = this.A as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
             double barYValueScreenBottom = ZI.XTB(yBase, aoOwner.m_dimensions.m_fY);
             double barYValueScreenTop = ZI.XTB(yValue + yBase, aoOwner.m_dimensions.m_fY);
             float lfActualHeight = (float)System.Math.Abs(barYValueScreenTop - barYValueScreenBottom);
@@ -810,7 +810,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
         private A.DJ CreateCylinderBar(double yValue, double yBase, float barWidth, float lfBarDepth, int iDetailLevel)
         {
-            Arction.WPF.LightningChartUltimate.Views.View3D.View3D aoOwner = this.A as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
             double barYValueScreenBottom = ZI.XTB(yBase, aoOwner.m_dimensions.m_fY);
             double barYValueScreenTop = ZI.XTB(yValue + yBase, aoOwner.m_dimensions.m_fY);
             float lfActualHeight = (float)System.Math.Abs(barYValueScreenTop - barYValueScreenBottom);
@@ -820,7 +820,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
         private A.DJ CreateConeBar(double yValue, double yBase, float barWidth, float lfBarDepth, int iDetailLevel, bool bReversed)
         {
-            Arction.WPF.LightningChartUltimate.Views.View3D.View3D aoOwner = this.A as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
             double barYValueScreenBottom = ZI.XTB(yBase, aoOwner.m_dimensions.m_fY);
             double barYValueScreenTop = ZI.XTB(yValue + yBase, aoOwner.m_dimensions.m_fY);
             float lfActualHeight = (float)System.Math.Abs(barYValueScreenTop - barYValueScreenBottom);
@@ -829,7 +829,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
         private A.DJ CreateRoundedCylinderBar(double yValue, double yBase, float barWidth, float lfBarDepth, int iDetailLevel, int pDetailLevel)
         {
-            Arction.WPF.LightningChartUltimate.Views.View3D.View3D aoOwner = this.A as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
             float cornerSizePercent = (float)m_dCornerPercentage * barWidth / 100;
             double barYValueScreenBottom = ZI.XTB(yBase, aoOwner.m_dimensions.m_fY);
             double barYValueScreenTop = ZI.XTB(yValue + yBase, aoOwner.m_dimensions.m_fY);
@@ -839,7 +839,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
         private A.DJ CreatePyramidBar(double yValue, double yBase, float barWidth, float lfBarDepth, bool bReversed)
         {
-            Arction.WPF.LightningChartUltimate.Views.View3D.View3D aoOwner = this.A as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
             double barYValueScreenBottom = ZI.XTB(yBase, aoOwner.m_dimensions.m_fY);
             double barYValueScreenTop = ZI.XTB(yValue + yBase, aoOwner.m_dimensions.m_fY);
             float lfActualHeight = (float)System.Math.Abs(barYValueScreenTop - barYValueScreenBottom);
@@ -966,12 +966,12 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// </summary>
         /// <param name="fileName">String containing csv data to be loaded.</param>
         /// <param name="separator">CSV separation option.</param>        
-        public override bool LoadFromCSV(string fileName, Arction.WPF.LightningChartUltimate.SeparatorCSV separator)
+        public override bool LoadFromCSV(string fileName, Arction.Wpf.Charting.SeparatorCSV separator)
         {
             if (!System.IO.File.Exists(fileName)) return false;
             bool bSuccess = true;
 
-            System.Collections.Generic.List<Arction.WPF.LightningChartUltimate.Series3D.BarSeriesValue3D> values = new System.Collections.Generic.List<BarSeriesValue3D>();
+            System.Collections.Generic.List<Arction.Wpf.Charting.Series3D.BarSeriesValue3D> values = new System.Collections.Generic.List<BarSeriesValue3D>();
 
             try
             {
@@ -998,7 +998,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
                             bSuccess = false;
                             break;
                         }
-                        Arction.WPF.LightningChartUltimate.Series3D.BarSeriesValue3D value = new BarSeriesValue3D();
+                        Arction.Wpf.Charting.Series3D.BarSeriesValue3D value = new BarSeriesValue3D();
                         value.X = TVB(c[0]);
                         value.Y = TVB(c[1]);
                         value.Z = TVB(c[2]);
@@ -1030,7 +1030,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// </summary>
         /// <param name="fileName">String where to save csv data.</param>
         /// <param name="separator">CSV separation option.</param>        
-        public override bool SaveToCSV(string fileName, Arction.WPF.LightningChartUltimate.SeparatorCSV separator)
+        public override bool SaveToCSV(string fileName, Arction.Wpf.Charting.SeparatorCSV separator)
         {
             // Any existing file is removed first, so the new content never mixes with old content.
             if (System.IO.File.Exists(fileName)) System.IO.File.Delete(fileName);
@@ -1043,7 +1043,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
                 // still reports success.
                 if (m_aValues != null)
                 {
-                    Arction.WPF.LightningChartUltimate.Series3D.BarSeriesValue3D value;
+                    Arction.Wpf.Charting.Series3D.BarSeriesValue3D value;
                     char cColumnSeparator;
                     char cDecimalSeparator;
 
@@ -1086,11 +1086,11 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// Gets or sets values array. This is a dependency property.
         /// </summary>
         [System.ComponentModel.Description("Gets or sets values array. This is a dependency property.")]
-        public Arction.WPF.LightningChartUltimate.Series3D.BarSeriesValue3D[] Values
+        public Arction.Wpf.Charting.Series3D.BarSeriesValue3D[] Values
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.Series3D.BarSeriesValue3D[])GetValue(ValuesProperty);
+                return (Arction.Wpf.Charting.Series3D.BarSeriesValue3D[])GetValue(ValuesProperty);
             }
             set
             {
@@ -1101,7 +1101,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// <summary>
         /// Dependency property definition for <see cref="P:BarSeries3D.Values"/> property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty ValuesProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(13598), typeof(Arction.WPF.LightningChartUltimate.Series3D.BarSeriesValue3D[]), typeof(Arction.WPF.LightningChartUltimate.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(null, ValuesChanged));
+        public static readonly System.Windows.DependencyProperty ValuesProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(13598), typeof(Arction.Wpf.Charting.Series3D.BarSeriesValue3D[]), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(null, ValuesChanged));
 
         internal static void ValuesChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
@@ -1134,7 +1134,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// <summary>
         /// Dependency property definition for <see cref="P:BarSeries3D.ValueCount"/> property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty ValueCountProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(54741), typeof(int), typeof(Arction.WPF.LightningChartUltimate.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(0, ValueCountChanged));
+        public static readonly System.Windows.DependencyProperty ValueCountProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(54741), typeof(int), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(0, ValueCountChanged));
 
         internal static void ValueCountChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
@@ -1144,11 +1144,11 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// Gets or sets series value text display properties. This is a dependency property.
         /// </summary>
         [System.ComponentModel.Description("Gets or sets series value text display properties. This is a dependency property.")]
-        public Arction.WPF.LightningChartUltimate.Titles.ValueTitle3DBar ValueLabelSettings
+        public Arction.Wpf.Charting.Titles.ValueTitle3DBar ValueLabelSettings
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.Titles.ValueTitle3DBar)GetValue(ValueLabelSettingsProperty);
+                return (Arction.Wpf.Charting.Titles.ValueTitle3DBar)GetValue(ValueLabelSettingsProperty);
             }
             set
             {
@@ -1159,12 +1159,12 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// <summary>
         /// Dependency property definition for <see cref="P:BarSeries3D.ValueLabelSettings"/> property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty ValueLabelSettingsProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(54762), typeof(Arction.WPF.LightningChartUltimate.Titles.ValueTitle3DBar), typeof(Arction.WPF.LightningChartUltimate.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(null, ValueLabelSettingsChanged));
+        public static readonly System.Windows.DependencyProperty ValueLabelSettingsProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(54762), typeof(Arction.Wpf.Charting.Titles.ValueTitle3DBar), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(null, ValueLabelSettingsChanged));
 
         internal static void ValueLabelSettingsChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
             BarSeries3D barSeries = (BarSeries3D)d;
-            Arction.WPF.LightningChartUltimate.Titles.ValueTitle3DBar newValue = (Arction.WPF.LightningChartUltimate.Titles.ValueTitle3DBar)e.NewValue;
+            Arction.Wpf.Charting.Titles.ValueTitle3DBar newValue = (Arction.Wpf.Charting.Titles.ValueTitle3DBar)e.NewValue;
             // Returns early when the incoming object is already the current style, so the
             // SetCurrentValue made during initialization does not loop back into setup.
             if (barSeries.m_valueLabelStyle == newValue) return;
@@ -1178,11 +1178,11 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// Gets or sets series title. This is a dependency property.
         /// </summary>
         [System.ComponentModel.Description("Gets or sets series title. This is a dependency property.")]
-        public Arction.WPF.LightningChartUltimate.Titles.SeriesTitle3DBar Title
+        public Arction.Wpf.Charting.Titles.SeriesTitle3DBar Title
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.Titles.SeriesTitle3DBar)GetValue(TitleProperty);
+                return (Arction.Wpf.Charting.Titles.SeriesTitle3DBar)GetValue(TitleProperty);
             }
             set
             {
@@ -1193,12 +1193,12 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// <summary>
         /// Dependency property definition for <see cref="P:BarSeries3D.Title"/> property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty TitleProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(1015), typeof(Arction.WPF.LightningChartUltimate.Titles.SeriesTitle3DBar), typeof(Arction.WPF.LightningChartUltimate.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(null, TitleChanged));
+        public static readonly System.Windows.DependencyProperty TitleProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(1015), typeof(Arction.Wpf.Charting.Titles.SeriesTitle3DBar), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(null, TitleChanged));
 
         internal static void TitleChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
             BarSeries3D barSeries = (BarSeries3D)d;
-            Arction.WPF.LightningChartUltimate.Titles.SeriesTitle3DBar newValue = (Arction.WPF.LightningChartUltimate.Titles.SeriesTitle3DBar)e.NewValue;
+            Arction.Wpf.Charting.Titles.SeriesTitle3DBar newValue = (Arction.Wpf.Charting.Titles.SeriesTitle3DBar)e.NewValue;
             if (barSeries.m_title == newValue) return;
             barSeries.SetTitle(newValue);
             barSeries.FQB(0u);
@@ -1224,7 +1224,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// <summary>
         /// Dependency property definition for <see cref="P:BarSeries3D.BaseLevel"/> property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty BaseLevelProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(13517), typeof(double), typeof(Arction.WPF.LightningChartUltimate.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(0.0, BaseLevelChanged));
+        public static readonly System.Windows.DependencyProperty BaseLevelProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(13517), typeof(double), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(0.0, BaseLevelChanged));
 
         internal static void BaseLevelChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
@@ -1241,11 +1241,11 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// </summary>
         [System.ComponentModel.Description("Gets or sets bar shape. This is a dependency property.")]
         [System.ComponentModel.DefaultValue(BarShape3D.Simple)]
-        public Arction.WPF.LightningChartUltimate.Series3D.BarShape3D Shape
+        public Arction.Wpf.Charting.Series3D.BarShape3D Shape
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.Series3D.BarShape3D)GetValue(ShapeProperty);
+                return (Arction.Wpf.Charting.Series3D.BarShape3D)GetValue(ShapeProperty);
             }
             set
             {
@@ -1256,7 +1256,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// <summary>
         /// Dependency property definition for <see cref="P:BarSeries3D.Shape"/> property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty ShapeProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(17513), typeof(Arction.WPF.LightningChartUltimate.Series3D.BarShape3D), typeof(Arction.WPF.LightningChartUltimate.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(BarShape3D.Simple, ShapeChanged));
+        public static readonly System.Windows.DependencyProperty ShapeProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(17513), typeof(Arction.Wpf.Charting.Series3D.BarShape3D), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(BarShape3D.Simple, ShapeChanged));
 
         internal static void ShapeChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
@@ -1288,7 +1288,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// <summary>
         /// Dependency property definition for <see cref="P:BarSeries3D.BarWidth"/> property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty BarWidthProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(54799), typeof(double), typeof(Arction.WPF.LightningChartUltimate.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(2.0, BarWidthChanged));
+        public static readonly System.Windows.DependencyProperty BarWidthProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(54799), typeof(double), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(2.0, BarWidthChanged));
 
         internal static void BarWidthChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
@@ -1320,7 +1320,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// <summary>
         /// Dependency property definition for <see cref="P:BarSeries3D.BarDepth"/> property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty BarDepthProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(54816), typeof(double), typeof(Arction.WPF.LightningChartUltimate.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(2.0, BarDepthChanged));
+        public static readonly System.Windows.DependencyProperty BarDepthProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(54816), typeof(double), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(2.0, BarDepthChanged));
 
         internal static void BarDepthChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
@@ -1352,7 +1352,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// <summary>
         /// Dependency property definition for <see cref="P:BarSeries3D.CornerPercentage"/> property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty CornerPercentageProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(54833), typeof(double), typeof(Arction.WPF.LightningChartUltimate.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(25.0, CornerPercentageChanged, CoerceCornerPercentage), ValidateCornerPercentage);
+        public static readonly System.Windows.DependencyProperty CornerPercentageProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(54833), typeof(double), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(25.0, CornerPercentageChanged, CoerceCornerPercentage), ValidateCornerPercentage);
 
         internal static void CornerPercentageChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
@@ -1384,7 +1384,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// <summary>
         /// Dependency property definition for <see cref="P:BarSeries3D.DetailLevel"/> property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty DetailLevelProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(35465), typeof(int), typeof(Arction.WPF.LightningChartUltimate.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(60, DetailLevelChanged, CoerceDetailLevel), ValidateDetailLevel);
+        public static readonly System.Windows.DependencyProperty DetailLevelProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(35465), typeof(int), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(60, DetailLevelChanged, CoerceDetailLevel), ValidateDetailLevel);
 
         internal static void DetailLevelChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
@@ -1448,7 +1448,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         /// <param name="xAxis">X axis binding.</param>
         /// <param name="yAxis">Y axis binding.</param>
         /// <param name="zAxis">Z axis binding.</param>
-        public BarSeries3D(Arction.WPF.LightningChartUltimate.Views.View3D.View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) : base(owner, xAxis, yAxis, zAxis)
+        public BarSeries3D(Arction.Wpf.Charting.Views.View3D.View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) : base(owner, xAxis, yAxis, zAxis)
         {
             Construct();
         }

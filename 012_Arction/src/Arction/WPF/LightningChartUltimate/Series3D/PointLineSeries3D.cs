@@ -4,13 +4,13 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 
-using Arction.WPF.LightningChartUltimate.Views.View3D;
-using Arction.WPF.LightningChartUltimate.Titles;
+using Arction.Wpf.Charting.Views.View3D;
+using Arction.Wpf.Charting.Titles;
 
 using SharpDX;
 using SharpDX.Direct3D9;
 
-namespace Arction.WPF.LightningChartUltimate.Series3D
+namespace Arction.Wpf.Charting.Series3D
 {
 	[Serializable]
 	[Description("3D Point line series. Allows drawing a line with points, or just line, or just points.")]
@@ -70,9 +70,9 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 		internal Mesh[] m_aMeshPoints = null;//Used only when m_bIndividualPointSizes enabled
 		
 		[NonSerialized]
-		internal Arction.WPF.LightningChartUltimate.Engine.RenderEngine.ClipPlane m_leftClipPlane;
+		internal Arction.Wpf.Charting.Engine.RenderEngine.ClipPlane m_leftClipPlane;
 		[NonSerialized]
-		internal Arction.WPF.LightningChartUltimate.Engine.RenderEngine.ClipPlane m_rightClipPlane;
+		internal Arction.Wpf.Charting.Engine.RenderEngine.ClipPlane m_rightClipPlane;
 
 		[NonSerialized]
 		private BoundingBox[] m_aPointBoundingBoxes;
@@ -153,7 +153,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.XProperty, m_title.m_shadow.m_offset.m_iX);
 			m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.YProperty, m_title.m_shadow.m_offset.m_iY);
-			m_title.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
+			m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
 			SetCurrentValue(TitleProperty, m_title);
 		}
 		

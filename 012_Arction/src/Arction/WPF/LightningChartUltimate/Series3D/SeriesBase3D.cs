@@ -26,23 +26,23 @@ using System.Runtime.Serialization;
 
 using System.Globalization;
 
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Axes;
 
-using Arction.WPF.LightningChartUltimate.MarkersTexts;
+using Arction.Wpf.Charting.MarkersTexts;
 
 using System.IO;
 
-using Arction.WPF.LightningChartUltimate.Annotations;
+using Arction.Wpf.Charting.Annotations;
 
-using Arction.WPF.LightningChartUltimate.Views;
+using Arction.Wpf.Charting.Views;
 
 
 
-using Arction.WPF.LightningChartUltimate.Views.View3D;
+using Arction.Wpf.Charting.Views.View3D;
 
-using Arction.WPF.LightningChartUltimate.Labels;
+using Arction.Wpf.Charting.Labels;
 
 
 
@@ -50,7 +50,7 @@ using Arction.WPF.LightningChartUltimate.Labels;
 
 
 
-namespace Arction.WPF.LightningChartUltimate.Series3D
+namespace Arction.Wpf.Charting.Series3D
 
 {
     /// <summary>

@@ -1,12 +1,12 @@
 using System;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
-using Arction.WPF.LightningChartUltimate.Series3D.SeriesPoints;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Views.View3D;
+using Arction.Wpf.Charting.Series3D.SeriesPoints;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.Axes;
 using SharpDX;
 
-namespace Arction.WPF.LightningChartUltimate.Series3D
+namespace Arction.Wpf.Charting.Series3D
 {
     #pragma warning disable 1591
     

@@ -10,17 +10,17 @@ using System.Windows.Media.Media3D;
 using System.Windows.Markup;
 using System.Xml.Serialization;
 using A;
-using Arction.WPF.LightningChartUltimate.Annotations;
-using Arction.WPF.LightningChartUltimate.Views;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.Views;
+using Arction.Wpf.Charting.Views.View3D;
 using Arction.Utility.Validation;
 using Arction.Utility.ObjectModel;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Legends;
-using Arction.WPF.LightningChartUltimate.PaletteUtils;
-using Arction.WPF.LightningChartUltimate.Geometries;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Legends;
+using Arction.Wpf.Charting.PaletteUtils;
+using Arction.Wpf.Charting.Geometries;
 
-namespace Arction.WPF.LightningChartUltimate.Series3D
+namespace Arction.Wpf.Charting.Series3D
 {
     /// <summary>
     /// Surface mesh series.
@@ -91,7 +91,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         }
 
         // Called by the scene
-        public SurfaceMeshSeries3D(Arction.WPF.LightningChartUltimate.Views.View3D.View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) :
+        public SurfaceMeshSeries3D(Arction.Wpf.Charting.Views.View3D.View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) :
             base(owner, xAxis, yAxis, zAxis)
         {
             Construct();
@@ -117,7 +117,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
             // Keeps the title dependency property in sync with the default text set directly on
             // the field above.
-            m_title.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
+            m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
         }
 
         private void SetBitmapFillInternal(BitmapFill3D bitmapFill3D)

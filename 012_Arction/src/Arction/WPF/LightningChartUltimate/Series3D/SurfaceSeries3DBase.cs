@@ -3,13 +3,13 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using A;
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.InternalUtils;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.InternalUtils;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.Views.View3D;
 
-namespace Arction.WPF.LightningChartUltimate.Series3D
+namespace Arction.Wpf.Charting.Series3D
 {
 	[System.Serializable]
 	[Description("Surface series base.")]

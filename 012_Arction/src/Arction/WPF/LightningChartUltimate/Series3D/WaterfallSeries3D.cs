@@ -3,21 +3,21 @@ using System.Windows;
 using System.Drawing;
 using System.ComponentModel;
 using SharpDX;
-using Arction.WPF.LightningChartUltimate.Internal;
-using Arction.WPF.LightningChartUltimate.MathTransform;
-using Arction.WPF.LightningChartUltimate.Annotations;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Charting;
-using Arction.WPF.LightningChartUltimate.Colorizing;
-using Arction.WPF.LightningChartUltimate.Deformation;
-using Arction.WPF.LightningChartUltimate.LabelFormats;
-using Arction.WPF.LightningChartUltimate.Legends;
-using Arction.WPF.LightningChartUltimate.SeriesBase;
-using Arction.WPF.LightningChartUltimate.Series3D;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
+using Arction.Wpf.Charting.Internal;
+using Arction.Wpf.Charting.MathTransform;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Charting;
+using Arction.Wpf.Charting.Colorizing;
+using Arction.Wpf.Charting.Deformation;
+using Arction.Wpf.Charting.LabelFormats;
+using Arction.Wpf.Charting.Legends;
+using Arction.Wpf.Charting.SeriesBase;
+using Arction.Wpf.Charting.Series3D;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.Views.View3D;
 
-namespace Arction.WPF.LightningChartUltimate.Series3D
+namespace Arction.Wpf.Charting.Series3D
 {
 	/// <summary>
 	/// Waterfall series. Shows multiple waterfall areas stacked in Z direction, each strip reaching down to the base level.
@@ -34,7 +34,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 		{
 			this.Construct();
 		}
-		public WaterfallSeries3D(Arction.WPF.LightningChartUltimate.Views.View3D.View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) : base(owner, xAxis, yAxis, zAxis)
+		public WaterfallSeries3D(Arction.Wpf.Charting.Views.View3D.View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) : base(owner, xAxis, yAxis, zAxis)
 		{
 			this.Construct();
 		}
@@ -83,7 +83,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 		{
 			base.CreateTitle();
 			m_title.m_strTitleText = "Waterfall";
-			m_title.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
+			m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
 		}
 		protected override void CreateWireframeOffset()
 		{
@@ -171,7 +171,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 			if(k < 1)
 				return;
 
-			Arction.WPF.LightningChartUltimate.Views.View3D.View3D v3 = this.A as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+			Arction.Wpf.Charting.Views.View3D.View3D v3 = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
 			// Normals are indexed as [first data index][second data index], matching m_data.
 			Vector3[][] v3Nrm = v3.EAC(m_data, this);
 			// create a surface mapping an array of base level points ("bottom surface") and

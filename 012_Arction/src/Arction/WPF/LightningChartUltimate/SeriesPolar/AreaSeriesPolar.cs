@@ -4,13 +4,13 @@ using System.Windows;
 using System.Windows.Media;
 using System.ComponentModel;
 
-using Arction.WPF.LightningChartUltimate.Views.ViewPolar;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Instruments;
+using Arction.Wpf.Charting.Views.ViewPolar;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Instruments;
 
 using Color = System.Windows.Media.Color;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesPolar
+namespace Arction.Wpf.Charting.SeriesPolar
 {
     /// <summary>
     /// Point line series for polar chart.

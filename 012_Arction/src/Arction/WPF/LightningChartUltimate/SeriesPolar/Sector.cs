@@ -15,9 +15,9 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
 
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesPolar
+namespace Arction.Wpf.Charting.SeriesPolar
 {
     /// <summary>
     /// Sector class.
@@ -864,8 +864,8 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
                 // The radii used for drawing are the distances from the draw center to the
                 // converted begin and end points. These replace the linear values above, so the
                 // axis conversion decides the final ring.
-                m_dMinPixelDist = Arction.WPF.LightningChartUltimate.Axes.AxisPolar.Distance(m_pointCenter, tmpMin);
-                m_dMaxPixelDist = Arction.WPF.LightningChartUltimate.Axes.AxisPolar.Distance(m_pointCenter, tmpMax);
+                m_dMinPixelDist = Arction.Wpf.Charting.Axes.AxisPolar.Distance(m_pointCenter, tmpMin);
+                m_dMaxPixelDist = Arction.Wpf.Charting.Axes.AxisPolar.Distance(m_pointCenter, tmpMax);
             }
 
             double borderdelta1 = 0.0;

@@ -5,13 +5,13 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.Views;
-using Arction.WPF.LightningChartUltimate.Views.ViewPolar;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.Views;
+using Arction.Wpf.Charting.Views.ViewPolar;
 using A;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesPolar
+namespace Arction.Wpf.Charting.SeriesPolar
 {
 	/// <summary>
 	/// PolarSeries base class.
@@ -19,7 +19,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
 	[Description( "PolarSeries base class." )]
 	[Serializable]
 	public abstract class SeriesBasePolar
-		: Arction.WPF.LightningChartUltimate.MouseMoveItem, IDisposable
+		: Arction.Wpf.Charting.MouseMoveItem, IDisposable
 	{
 		#region Members
 
@@ -30,39 +30,39 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
             System.Windows.DependencyProperty.Register(
             DK.B(5172),
                 typeof( bool ),
-                typeof( Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar ),
+                typeof( Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar ),
                 new System.Windows.PropertyMetadata( true, LineVisibleChanged )
             );
 
         public static readonly System.Windows.DependencyProperty LineStyleProperty =
             System.Windows.DependencyProperty.Register(
             DK.B(5068),
-                typeof( Arction.WPF.LightningChartUltimate.LineStyle ),
-                typeof( Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar ),
-                new System.Windows.PropertyMetadata( default(Arction.WPF.LightningChartUltimate.LineStyle), LineStyleChanged )
+                typeof( Arction.Wpf.Charting.LineStyle ),
+                typeof( Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar ),
+                new System.Windows.PropertyMetadata( default(Arction.Wpf.Charting.LineStyle), LineStyleChanged )
             );
 
         public static readonly System.Windows.DependencyProperty PointsVisibleProperty =
             System.Windows.DependencyProperty.Register(
             DK.B(5087),
                 typeof( bool ),
-                typeof( Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar ),
+                typeof( Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar ),
                 new System.Windows.PropertyMetadata( false, PointsVisibleChanged )
             );
 
         public static readonly System.Windows.DependencyProperty PointStyleProperty =
             System.Windows.DependencyProperty.Register(
             DK.B(5114),
-                typeof( Arction.WPF.LightningChartUltimate.PointShapeStyle ),
-                typeof( Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar ),
-                new System.Windows.PropertyMetadata( default(Arction.WPF.LightningChartUltimate.PointShapeStyle), PointStyleChanged )
+                typeof( Arction.Wpf.Charting.PointShapeStyle ),
+                typeof( Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar ),
+                new System.Windows.PropertyMetadata( default(Arction.Wpf.Charting.PointShapeStyle), PointStyleChanged )
             );
 
         public static readonly System.Windows.DependencyProperty PointsProperty =
             System.Windows.DependencyProperty.Register(
             DK.B(16360),
-                typeof( Arction.WPF.LightningChartUltimate.PolarSeriesPoint[] ),
-                typeof( Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar ),
+                typeof( Arction.Wpf.Charting.PolarSeriesPoint[] ),
+                typeof( Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar ),
                 new System.Windows.PropertyMetadata( null, PointsChanged )
             );
 
@@ -70,7 +70,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
             System.Windows.DependencyProperty.Register(
             DK.B(5195),
                 typeof( int ),
-                typeof( Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar ),
+                typeof( Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar ),
                 new System.Windows.PropertyMetadata( 0, PointCountChanged )
             );
 
@@ -78,23 +78,23 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
             System.Windows.DependencyProperty.Register(
             DK.B(31213),
                 typeof( int ),
-                typeof( Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar ),
+                typeof( Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar ),
                 new System.Windows.PropertyMetadata( 0, AssignPolarAxisIndexChanged )
             );
 
         public static readonly System.Windows.DependencyProperty TitleProperty =
             System.Windows.DependencyProperty.Register(
             DK.B(1015),
-                typeof( Arction.WPF.LightningChartUltimate.Titles.PolarSeriesTitle ),
-                typeof( Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar ),
-                new System.Windows.PropertyMetadata( default(Arction.WPF.LightningChartUltimate.Titles.PolarSeriesTitle), TitleChanged )
+                typeof( Arction.Wpf.Charting.Titles.PolarSeriesTitle ),
+                typeof( Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar ),
+                new System.Windows.PropertyMetadata( default(Arction.Wpf.Charting.Titles.PolarSeriesTitle), TitleChanged )
             );
 
         public static readonly System.Windows.DependencyProperty OwnerViewProperty =
             System.Windows.DependencyProperty.Register(
             DK.B(31254),
-                typeof( Arction.WPF.LightningChartUltimate.Views.ViewPolar.ViewPolar ),
-                typeof( Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar ),
+                typeof( Arction.Wpf.Charting.Views.ViewPolar.ViewPolar ),
+                typeof( Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar ),
                 new System.Windows.PropertyMetadata( null, OwnerViewChanged )
             );
 
@@ -102,7 +102,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
             System.Windows.DependencyProperty.Register(
             DK.B(99),
                 typeof( bool ),
-                typeof( Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar ),
+                typeof( Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar ),
                 new System.Windows.PropertyMetadata( true, VisibleChanged )
             );
 
@@ -110,7 +110,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
             System.Windows.DependencyProperty.Register(
             DK.B(4963),
                 typeof( bool ),
-                typeof( Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar ),
+                typeof( Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar ),
                 new System.Windows.PropertyMetadata( true, ShowInLegendBoxChanged )
             );
 
@@ -233,7 +233,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
         internal static void TitleChanged( System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e )
         {
             SeriesBasePolar thisObj = (SeriesBasePolar)d;
-            Arction.WPF.LightningChartUltimate.Titles.PolarSeriesTitle value_ = (Arction.WPF.LightningChartUltimate.Titles.PolarSeriesTitle)e.NewValue;
+            Arction.Wpf.Charting.Titles.PolarSeriesTitle value_ = (Arction.Wpf.Charting.Titles.PolarSeriesTitle)e.NewValue;
 			if( thisObj.m_title == value_ )
 				return;
 			thisObj.SetTitle( value_ );
@@ -286,7 +286,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
 		internal A.XI m_auxPrimitive3;
 
 		[NonSerialized]
-		internal Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject m_legendBoxObject;
+		internal Arction.Wpf.Charting.Views.LegendBoxMouseObject m_legendBoxObject;
 
 		[NonSerialized]
 		internal bool m_bHighlighted;
@@ -313,7 +313,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
 
 		internal int m_iAssignPolarAxisIndex;
 
-		internal Arction.WPF.LightningChartUltimate.Titles.PolarSeriesTitle m_title;
+		internal Arction.Wpf.Charting.Titles.PolarSeriesTitle m_title;
 
 		[NonSerialized]
 		internal PointFloat m_titleCenter;
@@ -408,7 +408,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
         {
             // Fields marked NonSerialized are rebuilt after deserialization, and rendering data is
             // marked dirty.
-            m_legendBoxObject = new Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject( this );
+            m_legendBoxObject = new Arction.Wpf.Charting.Views.LegendBoxMouseObject( this );
 
 			// Assign owner in all sub objects.
             SetSubNodeOwners( this );
@@ -429,7 +429,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
 
 			// Construct original non-dependencyproperty fields.
 
-            m_legendBoxObject = new Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject( this );
+            m_legendBoxObject = new Arction.Wpf.Charting.Views.LegendBoxMouseObject( this );
 		}
 
 		/// <summary>
@@ -518,12 +518,12 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
 
 		private void CreateDefaultTitle()
 		{
-			m_title = new Arction.WPF.LightningChartUltimate.Titles.PolarSeriesTitle( this );
+			m_title = new Arction.Wpf.Charting.Titles.PolarSeriesTitle( this );
 			m_title.m_shadow.A = m_title;
 			m_title.m_bVisible = false;
 			m_title.m_strTitleText = DK.B(31055);
 			m_title.m_dAngle = 0.0;
-			m_title.m_font = new Arction.WPF.LightningChartUltimate.WPFFont( System.Drawing.FontFamily.GenericSansSerif, (double)12, System.Drawing.FontStyle.Regular );
+			m_title.m_font = new Arction.Wpf.Charting.WPFFont( System.Drawing.FontFamily.GenericSansSerif, (double)12, System.Drawing.FontStyle.Regular );
 			m_title.m_color = System.Drawing.Color.Red;
 			m_title.m_shadow.m_color = System.Drawing.Color.FromArgb( 200, System.Drawing.Color.Black );
 			m_title.m_shadow.m_style = TextShadowStyle.DropShadow;
@@ -591,7 +591,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
 				CreateDefaultPointStyle();
 		}
 
-		private void SetTitle( Arction.WPF.LightningChartUltimate.Titles.PolarSeriesTitle title )
+		private void SetTitle( Arction.Wpf.Charting.Titles.PolarSeriesTitle title )
 		{
 			m_title = title;
 			// A null title is replaced by a default one, so rendering and owner propagation can
@@ -1202,11 +1202,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
 		/// Gets or sets line style. This is a dependency property.
 		/// </summary>
 		[Description( "Gets or sets line style. This is a dependency property." )]
-		public Arction.WPF.LightningChartUltimate.LineStyle LineStyle
+		public Arction.Wpf.Charting.LineStyle LineStyle
 		{
 			get
 			{
-				return (Arction.WPF.LightningChartUltimate.LineStyle)GetValue( LineStyleProperty );
+				return (Arction.Wpf.Charting.LineStyle)GetValue( LineStyleProperty );
 			}
 			set
 			{
@@ -1235,11 +1235,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
 		/// Gets or sets point style. This is a dependency property.
 		/// </summary>
 		[Description( "Gets or sets point style. This is a dependency property." )]
-		public Arction.WPF.LightningChartUltimate.PointShapeStyle PointStyle
+		public Arction.Wpf.Charting.PointShapeStyle PointStyle
 		{
 			get
 			{
-				return (Arction.WPF.LightningChartUltimate.PointShapeStyle)GetValue( PointStyleProperty );
+				return (Arction.Wpf.Charting.PointShapeStyle)GetValue( PointStyleProperty );
 			}
 			set
 			{
@@ -1251,11 +1251,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
 		/// Gets or sets series' points. This is a dependency property.
 		/// </summary>
 		[Description( "Gets or sets series points. This is a dependency property." )]
-		public Arction.WPF.LightningChartUltimate.PolarSeriesPoint[] Points
+		public Arction.Wpf.Charting.PolarSeriesPoint[] Points
 		{
 			get
 			{
-				return (Arction.WPF.LightningChartUltimate.PolarSeriesPoint[])GetValue( PointsProperty );
+				return (Arction.Wpf.Charting.PolarSeriesPoint[])GetValue( PointsProperty );
 			}
 			set
 			{
@@ -1315,11 +1315,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
 		/// Gets or sets series title. This is a dependency property.
 		/// </summary>
 		[Description( "Gets or sets series title. This is a dependency property." )]
-		public Arction.WPF.LightningChartUltimate.Titles.PolarSeriesTitle Title
+		public Arction.Wpf.Charting.Titles.PolarSeriesTitle Title
 		{
 			get
 			{
-				return (Arction.WPF.LightningChartUltimate.Titles.PolarSeriesTitle)GetValue( TitleProperty );
+				return (Arction.Wpf.Charting.Titles.PolarSeriesTitle)GetValue( TitleProperty );
 			}
 			set
 			{
@@ -1332,7 +1332,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
 		/// </summary>
 		[Browsable( false )]
 		[Description( "Gets owner view." )]
-		public Arction.WPF.LightningChartUltimate.Views.ViewPolar.ViewPolar OwnerView
+		public Arction.Wpf.Charting.Views.ViewPolar.ViewPolar OwnerView
 		{
 			get
 			{

@@ -1,17 +1,17 @@
 using System;
 using System.Windows;
 using System.ComponentModel;
-using Arction.WPF.LightningChartUltimate;
+using Arction.Wpf.Charting;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Annotations;
-using Arction.WPF.LightningChartUltimate.Series;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.Series;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	/// <summary>
 	/// Area series.
@@ -397,7 +397,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 				using (System.IO.StreamReader sr = new System.IO.StreamReader(fileName))
 				{
 					char charSeparator, charDecimal;
-					Arction.WPF.LightningChartUltimate.TypeConverters.ChartTools.CsvFormatToChars(separator, out charSeparator, out charDecimal);
+					Arction.Wpf.Charting.TypeConverters.ChartTools.CsvFormatToChars(separator, out charSeparator, out charDecimal);
 					// The first line is skipped as a header. Every following line must hold
 					// exactly two fields, or loading stops and reports failure.
 					string sLine = sr.ReadLine(); // First line is header.					
@@ -447,7 +447,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 				{
 					HighLowSeriesPoint point;
 					char charSeparator, charDecimal;
-					Arction.WPF.LightningChartUltimate.TypeConverters.ChartTools.CsvFormatToChars(separator, out charSeparator, out charDecimal);
+					Arction.Wpf.Charting.TypeConverters.ChartTools.CsvFormatToChars(separator, out charSeparator, out charDecimal);
 					// Y is written from YHigh, matching the header that LoadFromCSV skips, so a
 					// saved file can be loaded back.
 					sw.WriteLine("X" + charSeparator + "Y");				// Write header line.

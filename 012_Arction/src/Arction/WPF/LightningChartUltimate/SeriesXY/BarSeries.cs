@@ -9,12 +9,12 @@ using System.Windows.Media;
 
 using System.Runtime.Serialization;
 
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Titles;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Titles;
 
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Axes;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	/// <summary>
 	/// Bars series present the data as vertical column(s).

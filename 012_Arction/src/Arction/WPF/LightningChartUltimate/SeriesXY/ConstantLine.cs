@@ -7,11 +7,11 @@ using System.ComponentModel;
 using System.Windows;
 using System.Runtime.Serialization;
 
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Axes;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	/// <summary>
 	/// Represents a constant horizontal line attached to Y axis value.

@@ -4,11 +4,11 @@ using System.ComponentModel;
 using System.IO;
 using System.Threading;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Axes;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	/// <summary>
 	/// Freeform point-line series is a continuous sequence of points and lines.
@@ -75,8 +75,8 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		/// </summary>
 		/// <value>Points type.</value>
 		public static readonly DependencyProperty PointsTypeProperty = DependencyProperty.Register(
-			StringTable.Get(17220), typeof(Arction.WPF.LightningChartUltimate.PointsType), typeof(FreeformPointLineSeries),
-			new PropertyMetadata((object)Arction.WPF.LightningChartUltimate.PointsType.Points, new PropertyChangedCallback(PointsTypeChanged)));
+			StringTable.Get(17220), typeof(Arction.Wpf.Charting.PointsType), typeof(FreeformPointLineSeries),
+			new PropertyMetadata((object)Arction.Wpf.Charting.PointsType.Points, new PropertyChangedCallback(PointsTypeChanged)));
 
 		/// <summary>
 		/// Points with errors. This is a dependency property - it supports data binding, storyboarding, animations and styles.
@@ -91,7 +91,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		/// </summary>
 		/// <value>The error bars.</value>
 		public static readonly DependencyProperty ErrorBarsProperty = DependencyProperty.Register(
-			StringTable.Get(17274), typeof(Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings), typeof(FreeformPointLineSeries),
+			StringTable.Get(17274), typeof(Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings), typeof(FreeformPointLineSeries),
 			new PropertyMetadata((object)null, new PropertyChangedCallback(ErrorBarsChanged)));
 
 		/// <summary>
@@ -187,7 +187,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		internal static void ErrorBarsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			FreeformPointLineSeries fls = (FreeformPointLineSeries)d as FreeformPointLineSeries;
-			Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings newValue = e.NewValue as Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings;
+			Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings newValue = e.NewValue as Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings;
 
 			if (fls.m_errorBarSettings == newValue)
 				return;
@@ -256,9 +256,9 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		/// Gets or sets points type. This is a dependency property.
 		/// </summary>
 		/// <value>Points type.</value>
-		[DefaultValue(Arction.WPF.LightningChartUltimate.PointsType.Points)]
+		[DefaultValue(Arction.Wpf.Charting.PointsType.Points)]
 		[Description("Gets or sets points type. This is a dependency property.")]
-		public Arction.WPF.LightningChartUltimate.PointsType PointsType
+		public Arction.Wpf.Charting.PointsType PointsType
 		{
 			get { return (PointsType)GetValue(PointsTypeProperty); }
 			set { SetValue(PointsTypeProperty, value); }
@@ -281,9 +281,9 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		/// </summary>
 		/// <value>The error bars.</value>
 		[Description("Gets or sets error bars. This is a dependency property.")]
-		public Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings ErrorBars
+		public Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings ErrorBars
 		{
-			get { return (Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings)GetValue(ErrorBarsProperty); }
+			get { return (Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings)GetValue(ErrorBarsProperty); }
 			set { SetValue(ErrorBarsProperty, value); }
 		}
 
@@ -337,7 +337,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		internal SeriesErrorPoint[] m_aPointsWithErrors = null;
 
 		/// <summary>The error bar settings.</summary>
-		internal Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings m_errorBarSettings;
+		internal Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings m_errorBarSettings;
 
 		/// <summary>Is limit on value of 'PointCount' property enabled.</summary>		
 		internal bool m_bPointCountLimitEnabled = false;
@@ -424,7 +424,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 			base.Construct();
 			// Error bar settings are created per instance and written to the property, so every
 			// series owns its own settings object.
-			m_errorBarSettings = new Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings(this);
+			m_errorBarSettings = new Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings(this);
 			this.SetCurrentValue(FreeformPointLineSeries.ErrorBarsProperty, m_errorBarSettings);
 		}//Construct
 
@@ -518,7 +518,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		/// On 'ErrorBarsChanged' configure fields.
 		/// </summary>
 		/// <param name="newValue">The error bars.</param>
-		private void ErrorBarsChanged(Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings newValue)
+		private void ErrorBarsChanged(Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings newValue)
 		{
 			m_errorBarSettings = newValue;
 			// A null setting is replaced by a fresh default owned by this series, so the drawing
@@ -529,7 +529,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 			}
 			else
 			{
-				m_errorBarSettings = new Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings(this);
+				m_errorBarSettings = new Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings(this);
 			}
 		}
 
@@ -2768,7 +2768,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 				m_errorBarCapsSecondary = new List<ErrorBarSegment>();
 
 			if (m_errorBarSettings == null)
-				m_errorBarSettings = new Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings(this);
+				m_errorBarSettings = new Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings(this);
 
 			// Points made by the designer's randomizer are not kept after loading: the series is
 			// cleared and the flag reset.

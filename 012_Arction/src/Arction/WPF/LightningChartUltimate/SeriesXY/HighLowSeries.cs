@@ -11,18 +11,18 @@ using ns15;
 using ns75;
 using ns92;
 using ns93;
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.Primitives;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.Primitives;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.TypeConverters;
 using System.Windows.Controls;
 using System.IO;
 
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	/// <summary>
 	/// HighLowSeries.

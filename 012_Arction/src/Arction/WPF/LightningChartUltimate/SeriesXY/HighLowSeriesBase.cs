@@ -8,15 +8,15 @@ using System.Diagnostics;
 using System.Threading;
 using System.Runtime.Serialization;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.EventMarkers;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Internal;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.SeriesXY.ManagementSubclasses;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.EventMarkers;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Internal;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.SeriesXY.ManagementSubclasses;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]

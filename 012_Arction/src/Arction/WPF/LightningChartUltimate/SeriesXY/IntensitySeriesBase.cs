@@ -10,7 +10,7 @@ using System.Windows;
 using System.Windows.Media;
 using Color = System.Windows.Media.Color;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
     [Serializable]
     [Description("Intensity series base.")]
@@ -733,11 +733,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         [Description("Gets or sets contour line type. This is a dependency property.")]
         [DefaultValue(ContourLineType.None)]
 
-        public Arction.WPF.LightningChartUltimate.ContourLineType ContourLineType
+        public Arction.Wpf.Charting.ContourLineType ContourLineType
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.ContourLineType)GetValue(ContourLineTypeProperty);
+                return (Arction.Wpf.Charting.ContourLineType)GetValue(ContourLineTypeProperty);
             }
             set
             {
@@ -1103,7 +1103,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         }
         #region SetSubNodeOwners
 
-        private void SetTitle(Arction.WPF.LightningChartUltimate.Titles.SeriesTitle value)
+        private void SetTitle(Arction.Wpf.Charting.Titles.SeriesTitle value)
         {
             m_title = value;
             if (m_title != null) m_title.SetSubNodeOwners(this);

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Windows;
 using System.ComponentModel;
 
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Titles;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Titles;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
   /// <summary>
   /// Line collection. Just a bunch of lines, going from point A to B. This is not a polyline. 

@@ -4,10 +4,10 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows;
 
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Views.ViewXY;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	/// <summary>
 	/// Point line series.
@@ -399,7 +399,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// <summary>
         /// Constructor.
         /// </summary>
-		public PointLineSeries(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner, AxisX axisX, AxisY axisY)
+		public PointLineSeries(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, AxisX axisX, AxisY axisY)
 			: base(owner)
 		{
 			this.JB = axisY;

@@ -1,4 +1,4 @@
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
     using System;
     using System.Collections.Generic;
@@ -31,7 +31,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         [NonSerialized]
         internal int m_iPointsSize;
 
-        internal Arction.WPF.LightningChartUltimate.Titles.SeriesTitle m_title = null;
+        internal Arction.Wpf.Charting.Titles.SeriesTitle m_title = null;
         internal ValueRangePalette m_palette = null;
         internal bool m_bUsePalette = false;
         [NonSerialized]
@@ -142,9 +142,9 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         internal List<HitTestShape> m_listMouseHitPointsShapeLineShadowRuntime = new System.Collections.Generic.List<HitTestShape>();
 
         // Event markers
-        internal Arction.WPF.LightningChartUltimate.Views.ViewXY.SeriesEventMarkerObservableCollection m_listSeriesEventMarkers = new Arction.WPF.LightningChartUltimate.Views.ViewXY.SeriesEventMarkerObservableCollection(); //Markers for the series
+        internal Arction.Wpf.Charting.Views.ViewXY.SeriesEventMarkerObservableCollection m_listSeriesEventMarkers = new Arction.Wpf.Charting.Views.ViewXY.SeriesEventMarkerObservableCollection(); //Markers for the series
 
-        public PointLineSeriesBase(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner)
+        public PointLineSeriesBase(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner)
             : base(owner)
         {
         }
@@ -156,27 +156,27 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 
         // Dependency properties...
         /// <summary> This is a dependency property. </summary>
-        public static readonly DependencyProperty LineStyleProperty = DependencyProperty.Register("LineStyle", typeof(Arction.WPF.LightningChartUltimate.LineStyle), typeof(PointLineSeriesBase), new PropertyMetadata(null, new PropertyChangedCallback(LineStyleChanged)));
+        public static readonly DependencyProperty LineStyleProperty = DependencyProperty.Register("LineStyle", typeof(Arction.Wpf.Charting.LineStyle), typeof(PointLineSeriesBase), new PropertyMetadata(null, new PropertyChangedCallback(LineStyleChanged)));
         /// <summary> This is a dependency property. </summary>
         public static readonly DependencyProperty PointsVisibleProperty = DependencyProperty.Register("PointsVisible", typeof(bool), typeof(PointLineSeriesBase), new PropertyMetadata(false, new PropertyChangedCallback(PointsVisibleChanged)));
         /// <summary> This is a dependency property. </summary>
-        public static readonly DependencyProperty PointStyleProperty = DependencyProperty.Register("PointStyle", typeof(Arction.WPF.LightningChartUltimate.PointShapeStyle), typeof(PointLineSeriesBase), new PropertyMetadata(null, new PropertyChangedCallback(PointStyleChanged)));
+        public static readonly DependencyProperty PointStyleProperty = DependencyProperty.Register("PointStyle", typeof(Arction.Wpf.Charting.PointShapeStyle), typeof(PointLineSeriesBase), new PropertyMetadata(null, new PropertyChangedCallback(PointStyleChanged)));
         /// <summary> This is a dependency property. </summary>
-        public static readonly DependencyProperty PointsOptimizationProperty = DependencyProperty.Register("PointsOptimization", typeof(Arction.WPF.LightningChartUltimate.PointsRenderOptimization), typeof(PointLineSeriesBase), new PropertyMetadata(PointsRenderOptimization.None, new PropertyChangedCallback(PointsOptimizationChanged)));
+        public static readonly DependencyProperty PointsOptimizationProperty = DependencyProperty.Register("PointsOptimization", typeof(Arction.Wpf.Charting.PointsRenderOptimization), typeof(PointLineSeriesBase), new PropertyMetadata(PointsRenderOptimization.None, new PropertyChangedCallback(PointsOptimizationChanged)));
         /// <summary> This is a dependency property. </summary>
         public static readonly DependencyProperty LineVisibleProperty = DependencyProperty.Register("LineVisible", typeof(bool), typeof(PointLineSeriesBase), new PropertyMetadata(true, new PropertyChangedCallback(LineVisibleChanged)));
         /// <summary> This is a dependency property. </summary>
         public static readonly DependencyProperty PointCountProperty = DependencyProperty.Register("PointCount", typeof(int), typeof(PointLineSeriesBase), new PropertyMetadata(0, new PropertyChangedCallback(ReadOnlyChanged)));
         /// <summary> This is a dependency property. </summary>
-        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(Arction.WPF.LightningChartUltimate.Titles.SeriesTitle), typeof(PointLineSeriesBase), new PropertyMetadata(null, new PropertyChangedCallback(TitleChanged)));
+        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(Arction.Wpf.Charting.Titles.SeriesTitle), typeof(PointLineSeriesBase), new PropertyMetadata(null, new PropertyChangedCallback(TitleChanged)));
         /// <summary> This is a dependency property. </summary>
-        public static readonly DependencyProperty SeriesEventMarkersProperty = DependencyProperty.Register("SeriesEventMarkers", typeof(Arction.WPF.LightningChartUltimate.Views.ViewXY.SeriesEventMarkerObservableCollection), typeof(PointLineSeriesBase), new PropertyMetadata(null, new PropertyChangedCallback(SeriesEventMarkersChanged)));
+        public static readonly DependencyProperty SeriesEventMarkersProperty = DependencyProperty.Register("SeriesEventMarkers", typeof(Arction.Wpf.Charting.Views.ViewXY.SeriesEventMarkerObservableCollection), typeof(PointLineSeriesBase), new PropertyMetadata(null, new PropertyChangedCallback(SeriesEventMarkersChanged)));
         /// <summary> This is a dependency property. </summary>
-        public static readonly DependencyProperty ValueRangePaletteProperty = DependencyProperty.Register("ValueRangePalette", typeof(Arction.WPF.LightningChartUltimate.ValueRangePalette), typeof(PointLineSeriesBase), new PropertyMetadata(null, new PropertyChangedCallback(ValueRangePaletteChanged)));
+        public static readonly DependencyProperty ValueRangePaletteProperty = DependencyProperty.Register("ValueRangePalette", typeof(Arction.Wpf.Charting.ValueRangePalette), typeof(PointLineSeriesBase), new PropertyMetadata(null, new PropertyChangedCallback(ValueRangePaletteChanged)));
         /// <summary> This is a dependency property. </summary>
         public static readonly DependencyProperty UsePaletteProperty = DependencyProperty.Register("UsePalette", typeof(bool), typeof(PointLineSeriesBase), new PropertyMetadata(false, new PropertyChangedCallback(UsePaletteChanged)));
         /// <summary> This is a dependency property. </summary>
-        public static readonly DependencyProperty StatisticsProperty = DependencyProperty.Register("Statistics", typeof(Arction.WPF.LightningChartUltimate.SeriesXY.LineSeriesStat), typeof(PointLineSeriesBase), new PropertyMetadata(new LineSeriesStat(), new PropertyChangedCallback(ReadOnlyChanged)));
+        public static readonly DependencyProperty StatisticsProperty = DependencyProperty.Register("Statistics", typeof(Arction.Wpf.Charting.SeriesXY.LineSeriesStat), typeof(PointLineSeriesBase), new PropertyMetadata(new LineSeriesStat(), new PropertyChangedCallback(ReadOnlyChanged)));
 
         /// <exclude />
         protected override void Construct()
@@ -223,7 +223,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// <summary>Create StylePoint </summary>
         void StylePointCreate()
         {
-            m_pointStyle = new Arction.WPF.LightningChartUltimate.PointShapeStyle(this);
+            m_pointStyle = new Arction.Wpf.Charting.PointShapeStyle(this);
 
             m_pointStyle.m_color1 = Color.Red;
             m_pointStyle.m_color2 = Color.Black;
@@ -250,7 +250,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// <summary>Create Title </summary>
         protected virtual void CreateTitle()
         {
-            m_title = new Arction.WPF.LightningChartUltimate.Titles.SeriesTitle(this);
+            m_title = new Arction.Wpf.Charting.Titles.SeriesTitle(this);
 
             //Dependency...
             SetCurrentValue(TitleProperty, m_title);
@@ -281,7 +281,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
             // Subscription is dropped while the step list is swapped, so the replacement raises no
             // change notifications, and is then restored on the new list.
             m_palette.RemoveSubscription();
-            m_palette.m_listSteps = new Arction.WPF.LightningChartUltimate.Views.ViewXY.PaletteStepObservableCollection(listPointPaletteSteps);
+            m_palette.m_listSteps = new Arction.Wpf.Charting.Views.ViewXY.PaletteStepObservableCollection(listPointPaletteSteps);
             m_palette.AddSubscription();
 
             //Update current value
@@ -374,7 +374,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         }
 
         /// <exclude />
-        private void Internal_SetPointStyle(Arction.WPF.LightningChartUltimate.PointShapeStyle pointStyle)
+        private void Internal_SetPointStyle(Arction.Wpf.Charting.PointShapeStyle pointStyle)
         {
             m_pointStyle = pointStyle;
             if (m_pointStyle != null)
@@ -388,7 +388,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         }
 
         /// <exclude />
-        private void Internal_SetTitle(Arction.WPF.LightningChartUltimate.Titles.SeriesTitle title)
+        private void Internal_SetTitle(Arction.Wpf.Charting.Titles.SeriesTitle title)
         {
             m_title = title;
             if (m_title != null)
@@ -481,7 +481,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 
             if (m_listSeriesEventMarkers != null)
             {
-                foreach (Arction.WPF.LightningChartUltimate.EventMarkers.SeriesEventMarker seriesMarker in m_listSeriesEventMarkers)
+                foreach (Arction.Wpf.Charting.EventMarkers.SeriesEventMarker seriesMarker in m_listSeriesEventMarkers)
                 {
                     // Both marker page rectangles are emptied so the symbols get placed again on
                     // the next draw.
@@ -543,7 +543,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// <param name="enumType">PointsType - which array is searched.</param>
         /// <param name="arrayPoints">Points of the series.</param>
         /// <param name="arrayErrorPoints">Error points of the series.</param>
-        internal bool Internal_ResolvePoint(double mouseCoordX, double mouseCoordY, out double distX, out double distY, out int dataIndex, PointsType enumType, Arction.WPF.LightningChartUltimate.SeriesXY.SeriesPoint[] arrayPoints, Arction.WPF.LightningChartUltimate.SeriesXY.SeriesErrorPoint[] arrayErrorPoints)
+        internal bool Internal_ResolvePoint(double mouseCoordX, double mouseCoordY, out double distX, out double distY, out int dataIndex, PointsType enumType, Arction.Wpf.Charting.SeriesXY.SeriesPoint[] arrayPoints, Arction.Wpf.Charting.SeriesXY.SeriesErrorPoint[] arrayErrorPoints)
         {
             dataIndex = -1;
             distX = 0;
@@ -1068,7 +1068,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
             // The marker list is recreated only if deserialization left it null.
             if (m_listSeriesEventMarkers == null)
             {
-                m_listSeriesEventMarkers = new Arction.WPF.LightningChartUltimate.Views.ViewXY.SeriesEventMarkerObservableCollection(this);
+                m_listSeriesEventMarkers = new Arction.Wpf.Charting.Views.ViewXY.SeriesEventMarkerObservableCollection(this);
             }            
 
             // Recreate objects which are not serialized
@@ -1133,7 +1133,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 
                 if (m_listSeriesEventMarkers != null)
                 {
-                    foreach (Arction.WPF.LightningChartUltimate.EventMarkers.SeriesEventMarker seriesMarker in m_listSeriesEventMarkers)
+                    foreach (Arction.Wpf.Charting.EventMarkers.SeriesEventMarker seriesMarker in m_listSeriesEventMarkers)
                     {
                         pointsReinit |= seriesMarker.SetSubNodeOwners(this);
                     }
@@ -1194,7 +1194,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         internal static void LineStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             PointLineSeriesBase item = (PointLineSeriesBase)d;
-            Arction.WPF.LightningChartUltimate.LineStyle value = (Arction.WPF.LightningChartUltimate.LineStyle)e.NewValue;
+            Arction.Wpf.Charting.LineStyle value = (Arction.Wpf.Charting.LineStyle)e.NewValue;
 
             // When the new value equals the field, the callback returns early. This stops the
             // SetCurrentValue calls made by the Create methods from running the setup a second
@@ -1228,7 +1228,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         internal static void PointStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             PointLineSeriesBase item = (PointLineSeriesBase)d;
-            Arction.WPF.LightningChartUltimate.PointShapeStyle value = (Arction.WPF.LightningChartUltimate.PointShapeStyle)e.NewValue;
+            Arction.Wpf.Charting.PointShapeStyle value = (Arction.Wpf.Charting.PointShapeStyle)e.NewValue;
 
             if (item.m_pointStyle == value)
                 return;
@@ -1270,7 +1270,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         internal static void TitleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             PointLineSeriesBase item = (PointLineSeriesBase)d;
-            Arction.WPF.LightningChartUltimate.Titles.SeriesTitle value = (Arction.WPF.LightningChartUltimate.Titles.SeriesTitle)e.NewValue;
+            Arction.Wpf.Charting.Titles.SeriesTitle value = (Arction.Wpf.Charting.Titles.SeriesTitle)e.NewValue;
 
             if (item.m_title == value)
                 return;
@@ -1284,7 +1284,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         internal static void SeriesEventMarkersChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             PointLineSeriesBase item = (PointLineSeriesBase)d;
-            Arction.WPF.LightningChartUltimate.Views.ViewXY.SeriesEventMarkerObservableCollection value = (Arction.WPF.LightningChartUltimate.Views.ViewXY.SeriesEventMarkerObservableCollection)e.NewValue;
+            Arction.Wpf.Charting.Views.ViewXY.SeriesEventMarkerObservableCollection value = (Arction.Wpf.Charting.Views.ViewXY.SeriesEventMarkerObservableCollection)e.NewValue;
 
             // Assigning the same collection again only refreshes its owner and marks no change.
             if (item.m_listSeriesEventMarkers == value && value != null)
@@ -1298,7 +1298,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
             {
                 item.m_listSeriesEventMarkers.SetSubNodeOwners(item);
 
-                foreach (Arction.WPF.LightningChartUltimate.EventMarkers.SeriesEventMarker seriesMarker in item.m_listSeriesEventMarkers)
+                foreach (Arction.Wpf.Charting.EventMarkers.SeriesEventMarker seriesMarker in item.m_listSeriesEventMarkers)
                 {
                     seriesMarker.SetSubNodeOwners(item);
                 }
@@ -1308,7 +1308,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
                 // A null marker collection is replaced with an empty one owned by this series, so
                 // the field is never left null. The property still reports the null that was
                 // assigned.
-                item.m_listSeriesEventMarkers = new Arction.WPF.LightningChartUltimate.Views.ViewXY.SeriesEventMarkerObservableCollection(item);
+                item.m_listSeriesEventMarkers = new Arction.Wpf.Charting.Views.ViewXY.SeriesEventMarkerObservableCollection(item);
             }
 
             item.Internal_PropertyChanged(0);
@@ -1317,7 +1317,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         internal static void ValueRangePaletteChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             PointLineSeriesBase item = (PointLineSeriesBase)d;
-            Arction.WPF.LightningChartUltimate.ValueRangePalette value = (Arction.WPF.LightningChartUltimate.ValueRangePalette)e.NewValue;
+            Arction.Wpf.Charting.ValueRangePalette value = (Arction.Wpf.Charting.ValueRangePalette)e.NewValue;
 
             if (item.m_palette == value)
                 return;
@@ -1346,11 +1346,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// Gets or sets line style. This is a dependency property.
         /// </summary>
         [Description("Gets or sets line style. This is a dependency property.")]
-        public virtual Arction.WPF.LightningChartUltimate.LineStyle LineStyle
+        public virtual Arction.Wpf.Charting.LineStyle LineStyle
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.LineStyle)GetValue(LineStyleProperty);
+                return (Arction.Wpf.Charting.LineStyle)GetValue(LineStyleProperty);
             }
             set
             {
@@ -1379,11 +1379,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// Gets or sets point style. This is a dependency property.
         /// </summary>
         [Description("Gets or sets point style. This is a dependency property.")]
-        public virtual Arction.WPF.LightningChartUltimate.PointShapeStyle PointStyle
+        public virtual Arction.Wpf.Charting.PointShapeStyle PointStyle
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.PointShapeStyle)GetValue(PointStyleProperty);
+                return (Arction.Wpf.Charting.PointShapeStyle)GetValue(PointStyleProperty);
             }
             set
             {
@@ -1396,11 +1396,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// </summary>
         [Description("Gets or sets points rendering optimization. This is a dependency property.")]
         [DefaultValue(PointsRenderOptimization.None)]
-        public Arction.WPF.LightningChartUltimate.PointsRenderOptimization PointsOptimization
+        public Arction.Wpf.Charting.PointsRenderOptimization PointsOptimization
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.PointsRenderOptimization)GetValue(PointsOptimizationProperty);
+                return (Arction.Wpf.Charting.PointsRenderOptimization)GetValue(PointsOptimizationProperty);
             }
             set
             {
@@ -1441,11 +1441,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// Gets or sets series title. This is a dependency property.
         /// </summary>
         [Description("Gets or sets series title. This is a dependency property.")]
-        public Arction.WPF.LightningChartUltimate.Titles.SeriesTitle Title
+        public Arction.Wpf.Charting.Titles.SeriesTitle Title
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.Titles.SeriesTitle)GetValue(TitleProperty);
+                return (Arction.Wpf.Charting.Titles.SeriesTitle)GetValue(TitleProperty);
             }
             set
             {
@@ -1457,11 +1457,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// Gets or sets series event markers. This is a dependency property.
         /// </summary>
         [Description("Gets or sets series event markers. This is a dependency property.")]
-        public Arction.WPF.LightningChartUltimate.Views.ViewXY.SeriesEventMarkerObservableCollection SeriesEventMarkers
+        public Arction.Wpf.Charting.Views.ViewXY.SeriesEventMarkerObservableCollection SeriesEventMarkers
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.Views.ViewXY.SeriesEventMarkerObservableCollection)GetValue(SeriesEventMarkersProperty);
+                return (Arction.Wpf.Charting.Views.ViewXY.SeriesEventMarkerObservableCollection)GetValue(SeriesEventMarkersProperty);
             }
             set
             {
@@ -1473,11 +1473,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// Gets or sets color palette for Y value range. This is a dependency property.
         /// </summary>
         [Description("Gets or sets color palette for Y value range. This is a dependency property.")]
-        public Arction.WPF.LightningChartUltimate.ValueRangePalette ValueRangePalette
+        public Arction.Wpf.Charting.ValueRangePalette ValueRangePalette
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.ValueRangePalette)GetValue(ValueRangePaletteProperty);
+                return (Arction.Wpf.Charting.ValueRangePalette)GetValue(ValueRangePaletteProperty);
             }
             set
             {
@@ -1506,11 +1506,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// Gets statistics of the series. This is a dependency property.
         /// </summary>
         [Description("Gets statistics of the series. This is a dependency property.")]
-        public Arction.WPF.LightningChartUltimate.SeriesXY.LineSeriesStat Statistics
+        public Arction.Wpf.Charting.SeriesXY.LineSeriesStat Statistics
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.SeriesXY.LineSeriesStat)GetValue(StatisticsProperty);
+                return (Arction.Wpf.Charting.SeriesXY.LineSeriesStat)GetValue(StatisticsProperty);
             }
         }
         #endregion

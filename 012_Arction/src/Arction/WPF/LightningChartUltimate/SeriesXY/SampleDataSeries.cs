@@ -9,20 +9,20 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 using System.Threading;
 using A;
-using Arction.WPF.LightningChartUltimate.Series;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Annotations;
-using Arction.WPF.LightningChartUltimate.Shapes;
-using Arction.WPF.LightningChartUltimate.Styling;
-using Arction.WPF.LightningChartUltimate.LCUD;
-using Arction.WPF.LightningChartUltimate.Views.ViewChart;
-using Arction.WPF.LightningChartUltimate.Views.ViewChart3D;
-using Arction.WPF.LightningChartUltimate.Views.ViewPolar;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Views.ViewMap;
-using Arction.WPF.LightningChartUltimate.MapView;
+using Arction.Wpf.Charting.Series;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.Shapes;
+using Arction.Wpf.Charting.Styling;
+using Arction.Wpf.Charting.LCUD;
+using Arction.Wpf.Charting.Views.ViewChart;
+using Arction.Wpf.Charting.Views.ViewChart3D;
+using Arction.Wpf.Charting.Views.ViewPolar;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Views.ViewMap;
+using Arction.Wpf.Charting.MapView;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
   /// <summary>Sample data series class.</summary>
   [Serializable]
@@ -269,7 +269,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
       Construct();
 
     }  // SampleDataSeries()
-    public SampleDataSeries(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner, Arction.WPF.LightningChartUltimate.Axes.AxisX axisX, Arction.WPF.LightningChartUltimate.Axes.AxisY axisY)
+    public SampleDataSeries(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, Arction.Wpf.Charting.Axes.AxisX axisX, Arction.Wpf.Charting.Axes.AxisY axisY)
       : base(owner)
     {
       _axisY = axisY;

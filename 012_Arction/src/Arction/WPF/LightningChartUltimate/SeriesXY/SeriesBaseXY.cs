@@ -7,7 +7,7 @@ using System.Runtime.Serialization;
 using System.ComponentModel;
 using System.Globalization;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
     using Views.ViewXY;
     using Views;
@@ -29,7 +29,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// stored indexes.
         /// </summary>
         [NonSerialized]
-        internal Arction.WPF.LightningChartUltimate.Axes.AxisY m_axisY;
+        internal Arction.Wpf.Charting.Axes.AxisY m_axisY;
         [NonSerialized]
         internal AxisX m_axisX;
 
@@ -82,7 +82,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 
 
         [NonSerialized]
-        internal Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject LBmouse;
+        internal Arction.Wpf.Charting.Views.LegendBoxMouseObject LBmouse;
 
         /// <summary>
         /// Invocation list for BeforeSeriesRendering. It is updated only through compare-and-swap
@@ -290,7 +290,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// </summary>
         protected virtual void Construct()
         {
-            LBmouse = new Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject(this as SeriesBaseXY);
+            LBmouse = new Arction.Wpf.Charting.Views.LegendBoxMouseObject(this as SeriesBaseXY);
         }// protected virtual void Construct()
 
     
@@ -333,7 +333,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         protected void OnDeserialized(StreamingContext context)
         {
             // The legend mouse object is created again here because it is not serialized.
-            LBmouse = new Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject(this as SeriesBaseXY);
+            LBmouse = new Arction.Wpf.Charting.Views.LegendBoxMouseObject(this as SeriesBaseXY);
             // Rebuilds the axis references from the deserialized indexes. This only resolves axes
             // when a chart is already attached.
             SetSubNodeOwners(this);
@@ -795,7 +795,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
                 {
                     flags |= (uint)A.DrawFlags.MouseAppearance;
                 }
-                else if (source is Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings)
+                else if (source is Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings)
                 {
                     flags |= (uint)A.DrawFlags.SeriesAppearance;
                 }
@@ -901,4 +901,4 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
             return false;
         }// private bool _IndexAssignXChanged(int iNewIndexAssign)
     }// public abstract class SeriesBaseXY
-}// namespace Arction.WPF.LightningChartUltimate.SeriesXY
+}// namespace Arction.Wpf.Charting.SeriesXY

@@ -7,15 +7,15 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.EventMarkers;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Rendering;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.EventMarkers;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Rendering;
 using Color = System.Drawing.Color;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	/// <summary>
 	/// CandleStick series.
@@ -193,7 +193,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		/// <summary>
 		/// Constructor for SeriesXY
 		/// </summary>
-		public StockSeries(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner, Arction.WPF.LightningChartUltimate.Axes.AxisX axisX, Arction.WPF.LightningChartUltimate.Axes.AxisY axisY)
+		public StockSeries(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, Arction.Wpf.Charting.Axes.AxisX axisX, Arction.Wpf.Charting.Axes.AxisY axisY)
 			: base(owner)
 		{
 			this.m_axisY = axisY;

@@ -3,14 +3,14 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows;
 
-namespace Arction.WPF.LightningChartUltimate.Titles
+namespace Arction.Wpf.Charting.Titles
 {
 	/// <summary>
 	/// Polar axis title.
 	/// </summary>
 	[Serializable]
 	[Description("Polar axis title.")]
-	[TypeConverter(typeof(Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+	[TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
 	public class PolarAxisTitle : BorderedFilledTitle
 	{
 		#region Fields

@@ -1,11 +1,11 @@
 using System;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 
 
-namespace Arction.WPF.LightningChartUltimate.Titles
+namespace Arction.Wpf.Charting.Titles
 {
     /// <summary>
     /// Polar axis title.

@@ -2,12 +2,12 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Xml.Serialization;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.MicroChart;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.MicroChart;
+using Arction.Wpf.Charting.TypeConverters;
 using System.Windows;
 
-namespace Arction.WPF.LightningChartUltimate.Titles
+namespace Arction.Wpf.Charting.Titles
 {
     /// <summary>
     /// Series title class. It's a base class for most of series titles.

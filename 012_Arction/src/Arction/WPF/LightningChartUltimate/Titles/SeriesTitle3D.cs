@@ -3,14 +3,14 @@ using SharpDX;
 using System.Windows;
 using SharpDX.Direct3D9;
 using SharpDX.Mathematics.Interop;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Annotations;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Annotations;
 using System.Windows.Controls;
 using System.ComponentModel.Design.Serialization;
 using System.ComponentModel;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.Titles
+namespace Arction.Wpf.Charting.Titles
 {
     /// <summary>
     /// Series3D title base class. It's a base class for all 3D-series titles.

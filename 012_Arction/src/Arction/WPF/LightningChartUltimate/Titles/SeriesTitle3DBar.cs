@@ -4,16 +4,16 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.Charts;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.Charts;
 
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
 #endregion
 
 
 
-namespace Arction.WPF.LightningChartUltimate.Titles
+namespace Arction.Wpf.Charting.Titles
 {
 	#region SeriesTitel3DBar
 	/// <summary>

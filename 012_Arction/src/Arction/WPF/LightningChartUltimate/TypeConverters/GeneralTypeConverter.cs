@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Windows.Controls;
 
-namespace Arction.WPF.LightningChartUltimate.TypeConverters
+namespace Arction.Wpf.Charting.TypeConverters
 {
 	/// <summary>
 	/// General type converter.

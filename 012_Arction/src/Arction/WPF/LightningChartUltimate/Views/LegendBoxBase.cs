@@ -6,19 +6,19 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Windows;
 using System.Windows.Media;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.SeriesPolar;
-using Arction.WPF.LightningChartUltimate.Series3D;
-using Arction.WPF.LightningChartUltimate.Views.ViewPie3D;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.SeriesPolar;
+using Arction.Wpf.Charting.Series3D;
+using Arction.Wpf.Charting.Views.ViewPie3D;
+using Arction.Wpf.Charting.Views.ViewXY;
 using System.ComponentModel;
 using System.Windows.Controls;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Views;
-using Arction.WPF.LightningChartUltimate;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Views;
+using Arction.Wpf.Charting;
 
-namespace Arction.WPF.LightningChartUltimate.Views {
+namespace Arction.Wpf.Charting.Views {
 	/// <summary>
 	/// Legend box shows the series names and line/point styles in a box. </summary>
 	[TypeConverter(typeof(GeneralTypeConverter))]

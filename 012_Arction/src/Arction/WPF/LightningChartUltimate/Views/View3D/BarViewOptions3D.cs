@@ -1,13 +1,13 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.IO;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.IO;
 
 
 
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
     /// <summary>
     /// BarViewOptions class defines a parameters for 'Bar' view.
@@ -252,7 +252,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
         {
             // A node not yet attached to a chart has no owner; the change is stored but nothing is
             // notified or redrawn.
-            LightningChartUltimate chart = ChartNode.GetOwnerChart(this);
+            LightningChart chart = ChartNode.GetOwnerChart(this);
             if (chart == null) return;
 
             // The counter is raised for the duration of the child notification so that any nested

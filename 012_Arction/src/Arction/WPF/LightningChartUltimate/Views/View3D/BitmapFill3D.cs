@@ -4,14 +4,14 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Direct3D;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Direct3D;
 using Arction.WPF.Direct3D9;
 using System.Drawing.Imaging;
 
 using Arction.WPF.Direct3D9.Imaging;
 
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
 	/// <summary>
 	/// Bitmap fill for 3D surface mesh.
@@ -351,7 +351,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
 		/// </summary>
 		internal void ChangedProperty(uint flags)
 		{
-			LightningChartUltimate chart = ChartNode.GetParentChart(this);
+			LightningChart chart = ChartNode.GetParentChart(this);
 			if (chart != null)
 			{
 				lock (chart.m_updateLock)

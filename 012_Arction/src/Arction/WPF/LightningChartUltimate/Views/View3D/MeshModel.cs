@@ -2,16 +2,16 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Markers;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Markers;
 using System.Windows.Input;
 using SharpDX;
 using SharpDX.Direct3D9;
 using System.Drawing;
 
 
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
   /// <summary>
   /// Defines 3D mesh model entity.

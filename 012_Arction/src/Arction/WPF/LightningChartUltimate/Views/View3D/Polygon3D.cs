@@ -2,11 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Maps;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Maps;
 using SharpDX;
 
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
     /// <summary>
     /// Rectangle in 3D.

@@ -4,13 +4,13 @@ using System.Windows.Input;
 using System.Runtime.Serialization;
 using System.ComponentModel;
 
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Axes;
 using SharpDX;
-using Arction.WPF.LightningChartUltimate.SeriesPoints;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.RectangleXY;
+using Arction.Wpf.Charting.SeriesPoints;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.RectangleXY;
 
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
 	/// <summary>
 	///	Rectangle in 3D.

@@ -12,14 +12,14 @@ using System.Windows.Shapes;
 using System.Xml.Serialization;
 using System.ComponentModel;
 
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
 	/// <summary>
 	/// Rectangle visual properties.
 	/// </summary>
 	[Serializable]
 	[Description("Rectangle visual properties.")]
-	[System.ComponentModel.TypeConverter(typeof(Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+	[System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
 	public class RectangleFill : ChartNode
 	{
 		#region --- variables ---
@@ -530,7 +530,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
 		{
 			// The same suspend-count pattern as elsewhere: nested renders only notify, and the
 			// outermost one invalidates the control.
-			LightningChartUltimate chart = GetOwnerChart(this);
+			LightningChart chart = GetOwnerChart(this);
 
 			if (chart == null)
 				return;

@@ -4,9 +4,9 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Xml.Serialization;
 using SharpDX;
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Axes;
 
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
     /// <summary>
     /// Wall base class.

@@ -3,27 +3,27 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using SharpDX;
-using Arction.WPF.LightningChartUltimate.Annotations;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Charts;
-using Arction.WPF.LightningChartUltimate.Crosshairs;
-using Arction.WPF.LightningChartUltimate.DataVisualizationWizards;
-using Arction.WPF.LightningChartUltimate.LEGACY;
-using Arction.WPF.LightningChartUltimate.LEGACY.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Series;
-using Arction.WPF.LightningChartUltimate.SeriesCursors;
-using Arction.WPF.LightningChartUltimate.TitleSet;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Util;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Charts;
+using Arction.Wpf.Charting.Crosshairs;
+using Arction.Wpf.Charting.DataVisualizationWizards;
+using Arction.Wpf.Charting.LEGACY;
+using Arction.Wpf.Charting.LEGACY.TypeConverters;
+using Arction.Wpf.Charting.Series;
+using Arction.Wpf.Charting.SeriesCursors;
+using Arction.Wpf.Charting.TitleSet;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Util;
 using Color = System.Windows.Media.Color;
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
     /// <summary>
     /// XZ plane wall.
     /// </summary>
     [Serializable]
     [Description("XZ plane wall.")]
-    [TypeConverter(typeof(Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter))] 
+    [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))] 
     public class WallXZ : WallBase
     {
         /// <summary>

@@ -1,13 +1,13 @@
 using A;
-using Arction.WPF.LightningChartUltimate.AnimationCore;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Generator;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.AnimationCore;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Generator;
+using Arction.Wpf.Charting.TypeConverters;
 using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
 	/// <summary>
 	/// YZ plane wall.

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.ChartEngineWPF;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
-using Arction.WPF.LightningChartUltimate.Series3D;
+using Arction.Wpf.Charting.ChartEngineWPF;
+using Arction.Wpf.Charting.Views.View3D;
+using Arction.Wpf.Charting.Series3D;
 using System.Xaml;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 using System.ComponentModel;
 
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
     /// <summary>
     /// Zoom, pan and rotation options for View3D
@@ -444,7 +444,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
             // The update counter brackets the notification so that a Modify nested inside
             // ChildPropertyChanged finds a non-zero counter and skips redrawing; only the
             // outermost call, or a call with no other update pending, invalidates the chart.
-            LightningChartUltimate chart = ChartNode.GetOwnerChart(this);
+            LightningChart chart = ChartNode.GetOwnerChart(this);
             // A node not yet attached to a chart only updates its own state; nothing is notified
             // or redrawn.
             if ((object)chart != null)

@@ -2,19 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.Primitives;
-using Arction.WPF.LightningChartUltimate.Views.ViewPie3D;
-using Arction.WPF.LightningChartUltimate.ViewManagement;
-using Arction.WPF.LightningChartUltimate.Borders;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Events;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.Primitives;
+using Arction.Wpf.Charting.Views.ViewPie3D;
+using Arction.Wpf.Charting.ViewManagement;
+using Arction.Wpf.Charting.Borders;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Events;
 using ns4;
 using ns10;
 
 
-namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
+namespace Arction.Wpf.Charting.Views.ViewPie3D
 {
 	/// <summary>
 	/// Legend box shows the slice names.

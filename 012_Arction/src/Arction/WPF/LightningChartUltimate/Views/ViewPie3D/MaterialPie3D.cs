@@ -9,14 +9,14 @@ using System.Runtime.Serialization;
 using SharpDX;
 using SharpDX.Direct3D9;
 
-using Arction.WPF.LightningChartUltimate.DataSources;
-using Arction.WPF.LightningChartUltimate.Dialogs;
-using Arction.WPF.LightningChartUltimate.Protocol;
+using Arction.Wpf.Charting.DataSources;
+using Arction.Wpf.Charting.Dialogs;
+using Arction.Wpf.Charting.Protocol;
 
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
+namespace Arction.Wpf.Charting.Views.ViewPie3D
 {
 	/// <summary>
 	/// Material for 3D pie objects.
@@ -266,7 +266,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
 		{
 			// When the material is not attached to a chart, only its own fields and native
 			// material are updated. No notification or redraw follows.
-			LightningChartUltimate lcu = ChartNode.getLCU(this);
+			LightningChart lcu = ChartNode.getLCU(this);
 			if (lcu != null)
 			{
 				// The counter tracks how many child property notifications are in progress on this

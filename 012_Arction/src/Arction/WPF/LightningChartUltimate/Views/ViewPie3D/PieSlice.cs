@@ -1,12 +1,12 @@
-namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
+namespace Arction.Wpf.Charting.Views.ViewPie3D
 {
     using System;
     using System.ComponentModel;
 
     using SharpDX;
 
-    using Arction.WPF.LightningChartUltimate.Titles;
-    using Arction.WPF.LightningChartUltimate.TypeConverters;
+    using Arction.Wpf.Charting.Titles;
+    using Arction.Wpf.Charting.TypeConverters;
 
     using DrawRoutines = A.XF;
     using PrimitiveContainer = A.DJ;
@@ -35,7 +35,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.Titles.SeriesTitle3D)this.GetValue(PieSlice.TitleProperty);
+                return (Arction.Wpf.Charting.Titles.SeriesTitle3D)this.GetValue(PieSlice.TitleProperty);
             }
             set
             {
@@ -44,8 +44,8 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void TitleChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
-            var val = (Arction.WPF.LightningChartUltimate.Titles.SeriesTitle3D)e.NewValue;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
+            var val = (Arction.Wpf.Charting.Titles.SeriesTitle3D)e.NewValue;
             // An unchanged title is ignored, so no change flag is raised.
             if (q.m_title == val)
                 return;
@@ -90,8 +90,8 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void TitleAlignmentChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
-            var val = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.AlignmentPie3DTitle)e.NewValue;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
+            var val = (Arction.Wpf.Charting.Views.ViewPie3D.AlignmentPie3DTitle)e.NewValue;
             if (q.m_titleAlign == val)
                 return;
             q.m_titleAlign = val;
@@ -125,7 +125,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void ColorChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
             // The WPF color is converted because the slice color is stored as a System.Drawing
             // color, which the geometry builder receives.
             var val = ConversionRoutines.getWFColor((System.Windows.Media.Color)e.NewValue);
@@ -163,7 +163,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void ValueChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
             var val = (double)e.NewValue;
             if (q.m_dValue == val)
                 return;
@@ -211,7 +211,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void ShowInLegendBoxChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
             var val = (bool)e.NewValue;
             if (q.m_bShowInLegendBox == val)
                 return;
@@ -250,7 +250,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void ExplodeChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
             var val = (bool)e.NewValue;
             if (q.m_bExplode == val)
                 return;
@@ -285,7 +285,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void BlinkOnMouseOverChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
             var val = (bool)e.NewValue;
             if (q.m_bBlinkOnMouseOver == val)
                 return;

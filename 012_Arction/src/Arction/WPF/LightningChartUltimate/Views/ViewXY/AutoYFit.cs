@@ -26,14 +26,14 @@ using Point = System.Windows.Point;
 using Rectangle = System.Drawing.Rectangle;
 using Size = System.Windows.Size;
 
-namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
+namespace Arction.Wpf.Charting.Views.ViewXY
 {
 	/// <summary>
 	/// Auto Y scale fit option class.
 	/// </summary>
 	[Serializable]
 	[Description("Auto Y scale fit options class.")]
-	[TypeConverter(typeof(Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+	[TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
 	public class AutoYFit : ChartNode
 	{
 		#region --- variable ---
@@ -367,7 +367,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 		/// <param name="flags">Flags to be notified about.</param>
 		internal void Render(uint flags)
 		{
-			LightningChartUltimate owner = GetOwnerChart(this);
+			LightningChart owner = GetOwnerChart(this);
 
 			if (owner != null)
 			{

@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.Windows;
 using System.ComponentModel;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
+namespace Arction.Wpf.Charting.Views.ViewXY
 {
     /// <summary>
     /// Axis layout parameters.
@@ -623,7 +623,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
         /// </summary>
         internal void InvalidateVisualLight(uint invalidateType = 0)
         {
-            LightningChartUltimate chart = ChartNode.GetParentChart(this);
+            LightningChart chart = ChartNode.GetParentChart(this);
             if (chart == null)
                 return;
 
@@ -755,4 +755,4 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
         }
 
     } // end of class AxisLayout
-} // end of namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
+} // end of namespace Arction.Wpf.Charting.Views.ViewXY

@@ -1,10 +1,10 @@
 using System;
 using System.Runtime.Serialization;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 using System.ComponentModel;
 
-namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
+namespace Arction.Wpf.Charting.Views.ViewXY
 {
     /// <summary>
     /// Bar view options.
@@ -261,7 +261,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
         /// </summary>
         internal void NotifyOwnerChart(uint changeId)
         {
-            LightningChartUltimate chart = EQB(this);
+            LightningChart chart = EQB(this);
             if (chart == null) return;
             lock (chart.CBB) chart.ACB++;
             ChildPropertyChanged(this, this, changeId, "");

@@ -2,12 +2,12 @@ using System;
 using System.Runtime.Serialization;
 using System.Windows;
 using System.Windows.Media;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 using System.ComponentModel;
 
 using drw = System.Drawing;
 
-namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
+namespace Arction.Wpf.Charting.Views.ViewXY
 {
     /// <summary>
     /// Error bar settings.
@@ -273,7 +273,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
         /// </summary>
         internal void NotifyOwnerChart(uint changeId)
         {
-            LightningChartUltimate chart = EQB(this);
+            LightningChart chart = EQB(this);
             if (chart == null) return;
             // ACB counts nested notifications under the CBB lock. The increment must come before
             // ChildPropertyChanged so that any notification raised inside it sees a non-zero count

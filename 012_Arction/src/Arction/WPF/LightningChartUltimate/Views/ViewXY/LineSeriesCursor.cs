@@ -1,4 +1,4 @@
-namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
+namespace Arction.Wpf.Charting.Views.ViewXY
 {
 	using System;
 	using System.Collections.Generic;
@@ -9,12 +9,12 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 	using System.Windows.Input;
 	using System.Windows.Media;
 
-	using Arction.WPF.LightningChartUltimate;
-	using Arction.WPF.LightningChartUltimate.Result;
-	using Arction.WPF.LightningChartUltimate.Axes;
-	using Arction.WPF.LightningChartUltimate.Charting;
-	using Arction.WPF.LightningChartUltimate.SeriesXY;
-	using Arction.WPF.LightningChartUltimate.Animations;
+	using Arction.Wpf.Charting;
+	using Arction.Wpf.Charting.Result;
+	using Arction.Wpf.Charting.Axes;
+	using Arction.Wpf.Charting.Charting;
+	using Arction.Wpf.Charting.SeriesXY;
+	using Arction.Wpf.Charting.Animations;
 
 	/// <summary>
 	/// Line series cursor allows tracking and evaluating line series values.

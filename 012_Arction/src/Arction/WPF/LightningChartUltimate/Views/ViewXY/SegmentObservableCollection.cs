@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 
-namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
+namespace Arction.Wpf.Charting.Views.ViewXY
 {
 	#region SegmentObservableCollection
 	

@@ -1,0 +1,20 @@
+// The string table DM reads is not part of the source. This accessor holds only the members its callers
+// use; each returns null.
+namespace A
+{
+    /// <summary>
+    /// Hidden string table by number. The table is not part of the source: returns null.
+    /// </summary>
+    internal static class DM
+    {
+        internal static string C(int id)
+        {
+            return null;
+        }
+
+        internal static string GetString(int id)
+        {
+            return null;
+        }
+    }
+}
