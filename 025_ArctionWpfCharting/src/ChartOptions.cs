@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
+using Arction.RenderingDefinitions;
 namespace Arction.Wpf.Charting
 {
     /// <summary>

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 using Arction.Wpf.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
     {

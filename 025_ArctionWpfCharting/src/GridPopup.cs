@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using Arction.Wpf;
 using Arction.Wpf.Charting;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

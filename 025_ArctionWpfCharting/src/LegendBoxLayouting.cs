@@ -9,6 +9,7 @@ using Arction.Wpf.Charting.Views.ViewPolar;
 using Arction.Wpf.Charting.Titles;
 using System.Drawing;
 using A;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

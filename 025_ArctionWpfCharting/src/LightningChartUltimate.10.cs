@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Arction.Wpf.Charting.Views;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting {
     public sealed partial class LightningChart : ContentControl, IChartNode, IWeakEventListener, System.IDisposable {

@@ -10,6 +10,7 @@ using Arction.Wpf.Charting.Views.ViewSmith;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Views;
 using SharpDX;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

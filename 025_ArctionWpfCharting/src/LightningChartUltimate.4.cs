@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using wd = System.Drawing;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

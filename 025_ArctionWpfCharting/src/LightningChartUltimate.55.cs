@@ -5,6 +5,7 @@ using System.Drawing;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Views;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

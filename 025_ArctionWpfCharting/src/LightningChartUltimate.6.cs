@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Collections.Generic;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

@@ -32,6 +32,7 @@ using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Series3D;
 
 using Arction.RenderingEngine;
+using Arction.RenderingDefinitions;
 
 
 

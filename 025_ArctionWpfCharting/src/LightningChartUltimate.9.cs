@@ -20,6 +20,7 @@ using System.Runtime.Serialization;
 
 
 using Arction.Wpf.Charting.Views.View3D;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

@@ -4,6 +4,7 @@ using System.Drawing;
 
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Maps;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Runtime.Serialization;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

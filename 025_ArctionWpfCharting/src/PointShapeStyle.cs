@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 
 using Arction.Wpf.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 
 

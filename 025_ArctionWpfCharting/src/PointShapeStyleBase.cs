@@ -9,6 +9,7 @@ using System.Windows.Media.Imaging;
 using Arction.Wpf.Charting.TypeConverters;
 
 using Arction.Wpf.Charting;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

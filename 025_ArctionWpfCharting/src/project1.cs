@@ -1,4 +1,5 @@
 using A;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

@@ -10,6 +10,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 using PointF = System.Drawing.PointF;
+using Arction.RenderingDefinitions;
 
 namespace A
 {

@@ -9,6 +9,7 @@ using Arction.Wpf.Charting.Views.ViewXY;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Input;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.ChartManager
 {

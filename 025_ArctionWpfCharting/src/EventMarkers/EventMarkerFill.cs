@@ -14,6 +14,7 @@ using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Annotations;
 using System.ComponentModel.Composition;
 using A;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.EventMarkers
 {

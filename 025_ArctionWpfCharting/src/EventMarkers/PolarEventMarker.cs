@@ -17,6 +17,7 @@ using Arction.Wpf.Charting.Annotations;
 using Extensions = Arction.Wpf.Charting.Extensions.Extensions;
 using LocalizedStrings = A.DM;
 using MathRoutines = A.MathRoutines;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.EventMarkers
 {

@@ -18,6 +18,7 @@ using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.SeriesPolar;
 using Arction.Wpf.Charting.SeriesRound;
 using Factory = Arction.RenderingEngine9.Factory;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Views
 {

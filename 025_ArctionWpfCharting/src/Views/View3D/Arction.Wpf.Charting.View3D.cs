@@ -15,6 +15,7 @@ using Arction.Wpf.Charting.Titles;
 using Point3D = System.Windows.Media.Media3D.Point3D;
 using Ray = SharpDX.Ray;
 using Vector3 = SharpDX.Vector3;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {

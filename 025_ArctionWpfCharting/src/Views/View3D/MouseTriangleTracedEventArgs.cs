@@ -1,4 +1,5 @@
 using System.Windows.Media.Media3D;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using Arction.Wpf.Charting.TypeConverters;
 using System.ComponentModel;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {

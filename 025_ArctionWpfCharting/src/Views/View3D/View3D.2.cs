@@ -10,6 +10,7 @@ using System.Collections;
 using System.Drawing;
 using SharpDX;
 using Arction.Wpf.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 
 namespace Arction.Wpf.Charting.Views.View3D

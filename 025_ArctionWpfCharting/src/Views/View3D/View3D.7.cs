@@ -3,6 +3,7 @@ using Arction.Wpf.Charting.Series3D;
 using System;
 using System.Windows.Input;
 using System.ComponentModel;
+using Arction.RenderingDefinitions;
 
 
 namespace Arction.Wpf.Charting.Views.View3D

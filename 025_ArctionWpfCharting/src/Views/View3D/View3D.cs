@@ -6,6 +6,7 @@ using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {

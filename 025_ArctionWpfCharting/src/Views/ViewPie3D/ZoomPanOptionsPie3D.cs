@@ -5,6 +5,7 @@ using System.ComponentModel;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Views.View3D;
 using System.Runtime.Serialization.Formatters;
+using Arction.RenderingDefinitions;
 
 
 namespace Arction.Wpf.Charting.Views.ViewPie3D

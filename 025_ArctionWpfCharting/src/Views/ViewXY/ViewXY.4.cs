@@ -8,6 +8,7 @@ using Microsoft.Win32;
 
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Axes;
+using Arction.RenderingDefinitions;
 
 
 namespace Arction.Wpf.Charting.Views.ViewXY

@@ -10,7 +10,7 @@ namespace Arction.Wpf.Charting {
 	///</summary>
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[System.ComponentModel.Description("Chart base node")]
-	public class ChartNode : Freezable, IChartNode
+	public class ChartNode : Freezable, IChartNode, global::A.A, IDisposable
 	{
 		[NonSerialized]
 		internal IChartNode owner;
@@ -34,8 +34,9 @@ namespace Arction.Wpf.Charting {
 		public virtual void ChildPropertyChanged(object relayer, object source, uint flags, string param)
 		{
 			// A node with no owner drops the notice silently.
-			if (owner != null)
-				owner.ChildPropertyChanged(relayer, source, flags, param);
+			global::A.A ownerNode = owner as global::A.A;
+			if (ownerNode != null)
+				ownerNode.SDC(relayer, source, flags, param);
 		}
 
 		public virtual bool SetSubNodeOwners(IChartNode ownerNode)
@@ -57,6 +58,65 @@ namespace Arction.Wpf.Charting {
 			return changed;
 		}
 
+
+		// The names 025 and 011 give the two node calls above: a change notice (SDC; 011's yvwgj) and the
+		// owner link (TDC; 011's SetOwner). Overrides of either name take part.
+
+		internal virtual void SDC(object sender, object source, uint flags, string param)
+		{
+			ChildPropertyChanged(sender, source, flags, param);
+		}
+
+		internal virtual bool TDC(global::A.A ownerNode)
+		{
+			return SetSubNodeOwners(ownerNode as IChartNode);
+		}
+
+		internal void yvwgj(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal bool SetOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		void global::A.A.SDC(object sender, object value, uint flags, string name)
+		{
+			SDC(sender, value, flags, name);
+		}
+
+		bool global::A.A.TDC(global::A.A node)
+		{
+			return TDC(node);
+		}
+
+		LightningChart global::A.A.RDC
+		{
+			get { return FindChart(this); }
+		}
+
+		global::A.A global::A.A.QDC
+		{
+			get { return owner as global::A.A; }
+		}
+
+		/// <summary>
+		///Releases the node's resources.
+		///</summary>
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		/// <summary>
+		///Releases the node's resources; the base node holds none.
+		///</summary>
+		protected virtual void Dispose(bool disposing)
+		{
+		}
 
 		/// <summary>
 		///Find top most node by chasing owners. And if top most is LightningChartUltimate then return it.

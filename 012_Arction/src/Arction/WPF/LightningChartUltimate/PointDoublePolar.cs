@@ -5,7 +5,6 @@ using Arction.Wpf.Charting.TypeConverters;
 using System.Windows.Controls;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.TextAndFormat;
 
 namespace Arction.Wpf.Charting
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Arction.Wpf.Charting.RenderEngine;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.TypeConverters;
 using Arction.Wpf.Charting.Views.ViewXY;
@@ -8,7 +7,6 @@ using Arction.Wpf.Charting.Titles;
 using DrawingFont = System.Drawing.Font;
 using DrawingRectangle = System.Drawing.Rectangle;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Collections;
 using System.Collections.Specialized;
 using SharpDX;
 using System.Collections;

@@ -1,4 +1,5 @@
 using System;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.EventMarkers
 {

@@ -2,7 +2,6 @@ namespace Arction.Wpf.Charting.Maps
 {
     using Arction.Wpf.Charting;
     using Arction.Wpf.Charting.TypeConverters;
-    using Arction.Wpf.Charting.Utils;
     using Arction.Wpf.Charting.Views.ViewXY;
 
     using System;

@@ -12,6 +12,7 @@ using MapBackgroundObservableCollection = Arction.Wpf.Charting.Views.ViewXY.MapB
 using TileLayerObservableCollection = Arction.Wpf.Charting.Views.ViewXY.TileLayerObservableCollection;
 using TitleBase = Arction.Wpf.Charting.Titles.TitleBase;
 using ViewXYView = Arction.Wpf.Charting.Views.ViewXY.ViewXY;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Maps
 {

@@ -12,7 +12,6 @@ using System.Drawing;
 using Microsoft.Win32;
 
 
-using Arction.Wpf.Charting.RenderingCore;
 
 
 namespace Arction.Wpf.Charting.Maps

@@ -10,9 +10,8 @@ using System.Runtime.Serialization;
 using System.Timers;
 using System.Windows;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Layers;
-using SharpDX.Direct3D9;
 using Point = System.Drawing.Point;
+using Arction.RenderingDefinitions;
 //--cs2js
 // ReSharper disable UnusedParameter.Local
 

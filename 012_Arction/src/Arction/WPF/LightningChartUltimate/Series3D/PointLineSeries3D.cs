@@ -8,7 +8,7 @@ using Arction.Wpf.Charting.Views.View3D;
 using Arction.Wpf.Charting.Titles;
 
 using SharpDX;
-using SharpDX.Direct3D9;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Series3D
 {

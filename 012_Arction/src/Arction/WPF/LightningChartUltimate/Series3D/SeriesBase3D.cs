@@ -30,7 +30,6 @@ using Arction.Wpf.Charting.TypeConverters;
 
 using Arction.Wpf.Charting.Axes;
 
-using Arction.Wpf.Charting.MarkersTexts;
 
 using System.IO;
 
@@ -41,8 +40,8 @@ using Arction.Wpf.Charting.Views;
 
 
 using Arction.Wpf.Charting.Views.View3D;
+using Arction.RenderingDefinitions;
 
-using Arction.Wpf.Charting.Labels;
 
 
 

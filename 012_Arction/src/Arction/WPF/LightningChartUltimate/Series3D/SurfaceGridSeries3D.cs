@@ -1,10 +1,10 @@
 using System;
 using System.Windows;
 using Arction.Wpf.Charting.Views.View3D;
-using Arction.Wpf.Charting.Series3D.SeriesPoints;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Axes;
 using SharpDX;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Series3D
 {

@@ -13,12 +13,8 @@ using A;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.View3D;
-using Arction.Utility.Validation;
-using Arction.Utility.ObjectModel;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Legends;
-using Arction.Wpf.Charting.PaletteUtils;
-using Arction.Wpf.Charting.Geometries;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Series3D
 {

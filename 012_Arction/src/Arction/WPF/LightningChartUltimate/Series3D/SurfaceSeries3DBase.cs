@@ -5,9 +5,9 @@ using System.Windows.Media;
 using A;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.InternalUtils;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Views.View3D;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Series3D
 {

@@ -4,18 +4,12 @@ using System.Drawing;
 using System.ComponentModel;
 using SharpDX;
 using Arction.Wpf.Charting.Internal;
-using Arction.Wpf.Charting.MathTransform;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Charting;
-using Arction.Wpf.Charting.Colorizing;
-using Arction.Wpf.Charting.Deformation;
-using Arction.Wpf.Charting.LabelFormats;
-using Arction.Wpf.Charting.Legends;
-using Arction.Wpf.Charting.SeriesBase;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Views.View3D;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Series3D
 {

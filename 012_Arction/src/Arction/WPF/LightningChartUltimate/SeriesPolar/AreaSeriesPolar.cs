@@ -6,7 +6,6 @@ using System.ComponentModel;
 
 using Arction.Wpf.Charting.Views.ViewPolar;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Instruments;
 
 using Color = System.Windows.Media.Color;
 

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows.Controls;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Annotations;
-using Arction.Wpf.Charting.Series;
 using Arction.Wpf.Charting.TypeConverters;
 
 namespace Arction.Wpf.Charting.SeriesXY

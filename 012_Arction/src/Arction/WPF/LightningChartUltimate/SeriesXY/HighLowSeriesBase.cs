@@ -14,7 +14,6 @@ using Arction.Wpf.Charting.TypeConverters;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Internal;
 using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.SeriesXY.ManagementSubclasses;
 
 namespace Arction.Wpf.Charting.SeriesXY
 {

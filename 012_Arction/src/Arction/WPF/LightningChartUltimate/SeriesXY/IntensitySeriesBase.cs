@@ -9,6 +9,7 @@ using System.Runtime.Serialization;
 using System.Windows;
 using System.Windows.Media;
 using Color = System.Windows.Media.Color;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.SeriesXY
 {

@@ -9,18 +9,10 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 using System.Threading;
 using A;
-using Arction.Wpf.Charting.Series;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Annotations;
-using Arction.Wpf.Charting.Shapes;
-using Arction.Wpf.Charting.Styling;
-using Arction.Wpf.Charting.LCUD;
-using Arction.Wpf.Charting.Views.ViewChart;
-using Arction.Wpf.Charting.Views.ViewChart3D;
 using Arction.Wpf.Charting.Views.ViewPolar;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.Views.ViewMap;
-using Arction.Wpf.Charting.MapView;
 
 namespace Arction.Wpf.Charting.SeriesXY
 {

@@ -12,8 +12,8 @@ using Arction.Wpf.Charting.EventMarkers;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.TypeConverters;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.Rendering;
 using Color = System.Drawing.Color;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.SeriesXY
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Xml.Serialization;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.MicroChart;
 using Arction.Wpf.Charting.TypeConverters;
 using System.Windows;
 

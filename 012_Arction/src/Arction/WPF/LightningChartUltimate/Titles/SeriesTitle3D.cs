@@ -1,7 +1,6 @@
 using System;
 using SharpDX;
 using System.Windows;
-using SharpDX.Direct3D9;
 using SharpDX.Mathematics.Interop;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Annotations;

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows;
 
 using Arction.Wpf.Charting;
-using Arction.Wpf.Charting.Charts;
 
 using Arction.Wpf.Charting.TypeConverters;
 

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.TypeConverters;
-using Arction.Wpf.Charting.IO;
 
 
 

@@ -5,11 +5,8 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
 using Arction.Wpf.Charting.TypeConverters;
-using Arction.Wpf.Charting.Direct3D;
-using Arction.WPF.Direct3D9;
 using System.Drawing.Imaging;
 
-using Arction.WPF.Direct3D9.Imaging;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {

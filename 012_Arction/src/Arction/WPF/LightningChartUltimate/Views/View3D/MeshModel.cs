@@ -4,10 +4,8 @@ using System.IO;
 using System.Windows;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.TypeConverters;
-using Arction.Wpf.Charting.Markers;
 using System.Windows.Input;
 using SharpDX;
-using SharpDX.Direct3D9;
 using System.Drawing;
 
 

@@ -6,9 +6,7 @@ using System.ComponentModel;
 
 using Arction.Wpf.Charting.Axes;
 using SharpDX;
-using Arction.Wpf.Charting.SeriesPoints;
 using Arction.Wpf.Charting.TypeConverters;
-using Arction.Wpf.Charting.RectangleXY;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {

@@ -5,6 +5,7 @@ using System.Windows.Media;
 using System.Xml.Serialization;
 using SharpDX;
 using Arction.Wpf.Charting.Axes;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {

@@ -5,16 +5,7 @@ using System.Windows.Media;
 using SharpDX;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Charts;
-using Arction.Wpf.Charting.Crosshairs;
-using Arction.Wpf.Charting.DataVisualizationWizards;
-using Arction.Wpf.Charting.LEGACY;
-using Arction.Wpf.Charting.LEGACY.TypeConverters;
-using Arction.Wpf.Charting.Series;
-using Arction.Wpf.Charting.SeriesCursors;
-using Arction.Wpf.Charting.TitleSet;
 using Arction.Wpf.Charting.TypeConverters;
-using Arction.Wpf.Charting.Util;
 using Color = System.Windows.Media.Color;
 namespace Arction.Wpf.Charting.Views.View3D
 {

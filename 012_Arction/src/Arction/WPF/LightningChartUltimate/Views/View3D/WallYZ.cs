@@ -1,7 +1,5 @@
 using A;
-using Arction.Wpf.Charting.AnimationCore;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Generator;
 using Arction.Wpf.Charting.TypeConverters;
 using System;
 using System.ComponentModel;

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using Arction.Wpf.Charting.ChartEngineWPF;
 using Arction.Wpf.Charting.Views.View3D;
 using Arction.Wpf.Charting.Series3D;
 using System.Xaml;
 using Arction.Wpf.Charting.TypeConverters;
 using System.ComponentModel;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {

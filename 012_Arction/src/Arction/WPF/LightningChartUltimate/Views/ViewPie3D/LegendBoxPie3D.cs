@@ -4,14 +4,8 @@ using System.Windows;
 
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Primitives;
 using Arction.Wpf.Charting.Views.ViewPie3D;
-using Arction.Wpf.Charting.ViewManagement;
-using Arction.Wpf.Charting.Borders;
 using Arction.Wpf.Charting.TypeConverters;
-using Arction.Wpf.Charting.Events;
-using ns4;
-using ns10;
 
 
 namespace Arction.Wpf.Charting.Views.ViewPie3D

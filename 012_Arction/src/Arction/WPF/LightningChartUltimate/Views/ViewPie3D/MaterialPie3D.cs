@@ -7,11 +7,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using SharpDX;
-using SharpDX.Direct3D9;
 
-using Arction.Wpf.Charting.DataSources;
-using Arction.Wpf.Charting.Dialogs;
-using Arction.Wpf.Charting.Protocol;
 
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.TypeConverters;

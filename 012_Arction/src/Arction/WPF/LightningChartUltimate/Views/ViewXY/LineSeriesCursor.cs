@@ -10,11 +10,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 	using System.Windows.Media;
 
 	using Arction.Wpf.Charting;
-	using Arction.Wpf.Charting.Result;
 	using Arction.Wpf.Charting.Axes;
-	using Arction.Wpf.Charting.Charting;
 	using Arction.Wpf.Charting.SeriesXY;
-	using Arction.Wpf.Charting.Animations;
 
 	/// <summary>
 	/// Line series cursor allows tracking and evaluating line series values.

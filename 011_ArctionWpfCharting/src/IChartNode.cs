@@ -1,0 +1,10 @@
+namespace Arction.Wpf.Charting
+{
+    /// <summary>
+    /// Node of the chart's object tree (the chart, its views, axes, series and their settings). The work is
+    /// done through the internal node interface (025's A.A).
+    /// </summary>
+    public interface IChartNode
+    {
+    }
+}
