@@ -1509,4 +1509,71 @@ namespace Arction.Wpf.Charting
         None = 0,
         Pan = 1,
     }
+
+    /// <summary>
+    /// Lightning chart status.
+    /// </summary>
+    public enum LightningChartStatus
+    {
+        Idle = 0,
+        Drawing = 1,
+        WaitRender = 2,
+        Suspended = 3,
+    }
+
+    /// <summary>
+    /// Engine state.
+    /// </summary>
+    public enum EngineState
+    {
+        Invalid = 0,
+        PendingInitDelayed = 1,
+        PendingWaitHealthy = 2,
+        Ready = 3,
+        Lost = 4,
+        Disabled = 5,
+    }
+
+    /// <summary>
+    /// Lcu render result.
+    /// </summary>
+    public enum LcuRenderResult
+    {
+        Ready = 0,
+        Waiting = 1,
+        Rendering = 2,
+        Busy = 3,
+    }
+
+    /// <summary>
+    /// Render device state.
+    /// </summary>
+    public enum RenderDeviceState
+    {
+        Unavailable = 0,
+        RenderEngineNotTemporarilyInitialized = 1,
+        Ready = 2,
+        DeviceLost = 3,
+        DeviceInLost = 4,
+        Restored = 5,
+    }
+
+    /// <summary>
+    /// Gui creation mode.
+    /// </summary>
+    public enum GuiCreationMode
+    {
+        Initializing = 0,
+        Ready = 1,
+    }
+
+    /// <summary>
+    /// Render engine type.
+    /// </summary>
+    public enum RenderEngineType
+    {
+        GDI = 0,
+        D2D = 1,
+        Vector = 2,
+    }
 }
