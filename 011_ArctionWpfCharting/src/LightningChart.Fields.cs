@@ -19,11 +19,57 @@ using Arction.Wpf.Charting.Views.ViewXY;
 namespace Arction.Wpf.Charting
 {
     /// <summary>
-    /// The chart's fields, written from their uses in the other parts of this class (011 and 025 use the same
+    /// The chart's constructor and fields, written from their uses in the other parts of this class (011 and 025 use the same
     /// field names). Fields whose type the code does not show are not written yet.
     /// </summary>
     public sealed partial class LightningChart
     {
+        /// <summary>
+        /// Creates the chart: the construction sequence is UEC (025), run without rendering settings.
+        /// </summary>
+        public LightningChart()
+        {
+            UEC(null);
+        }
+
+        #region Licence state (025's names)
+
+        /// <summary>Deployment key set with SetDeploymentKey (JY), its not-yet-checked flag (KY), their lock (LY)
+        /// and the count of key changes (DW).</summary>
+        internal static string JY;
+        internal static bool KY;
+        internal static readonly object LY = new object();
+        internal static int DW;
+
+        /// <summary>Name prefix of the embedded licence data resource; the resource is not part of the source.</summary>
+        internal static string BR;
+
+        /// <summary>The licence the check returned (null: none), read by 011 as m_license and by 025 as m_objectKey.</summary>
+        internal Arction.Licensing.CustomLicense KW;
+        internal Arction.Licensing.CustomLicense m_license
+        {
+            get { return KW; }
+        }
+        internal Arction.Licensing.CustomLicense m_objectKey
+        {
+            get { return KW; }
+        }
+
+        /// <summary>Licensed feature numbers filled by the check.</summary>
+        internal int[] _featureNumbers;
+
+        /// <summary>Last licensing error state (UT) and its lock (WT); evaluation expired (QV); deployment running
+        /// (XT) since tick YT with error code VT; AV: the extra protection is off.</summary>
+        internal int UT;
+        internal readonly object WT = new object();
+        internal bool QV;
+        internal bool XT;
+        internal int YT;
+        internal int VT;
+        internal bool AV;
+
+        #endregion
+
         #region Views
 
         internal ViewBase m_activeView;

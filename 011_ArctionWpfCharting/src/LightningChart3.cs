@@ -21,9 +21,6 @@ namespace Arction.Wpf.Charting
 	using Arction.RenderingEngine;
 	using Arction.RenderingDefinitions;
 
-	using fxpqt = Arction.RenderingEngine.mvojo;
-	using fxplb = Arction.RenderingEngine.mvofc;
-	using fxplq = Arction.RenderingEngine.mvofk;
 
 	public sealed partial class LightningChart : ContentControl, System.Windows.IWeakEventListener, IChartNode, IChartNodeInt, IDisposable
 	{

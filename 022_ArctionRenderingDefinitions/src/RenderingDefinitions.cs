@@ -1609,7 +1609,14 @@ namespace Arction.RenderingDefinitions
 		[Description("No anti-aliasing.")]
 		None = 0,
 		[Description("Normal anti-aliasing.")]
-		Normal = 1
+		Normal = 1,
+		// Other spellings the charts use.
+		Disabled = None,
+		Off = None,
+		MD_ANTIALIAS_NONE = None,
+		On = Normal,
+		Quality = Normal,
+		Default = Normal
 	}
 
 	/// <summary>
@@ -1625,7 +1632,10 @@ namespace Arction.RenderingDefinitions
 		[Description("Beveled joint.")]
 		Bevel = 2,
 		[Description("Rounded joint.")]
-		Round = 3
+		Round = 3,
+		// Other spellings the charts use.
+		Disabled = None,
+		MD_LINE_MITER = Miter
 	}
 
 	/// <summary>
@@ -1641,7 +1651,9 @@ namespace Arction.RenderingDefinitions
 		[Description("Normal with shading.")]
 		NormalWithShading = 2,
 		[Description("Hairline, one pixel wide.")]
-		Hairline = 3
+		Hairline = 3,
+		// Other spelling the charts use.
+		MD_LINE_NONE = None
 	}
 
 	/// <summary>
@@ -1662,7 +1674,10 @@ namespace Arction.RenderingDefinitions
 		[Description("Dash-dotted line.")]
 		DashDot = 0x03FFC030,
 		[Description("Small dots.")]
-		SmallDot = 0x55555555
+		SmallDot = 0x55555555,
+		// Other spellings the charts use.
+		FullLine = Solid,
+		Continuous = Solid
 	}
 
 	/// <summary>

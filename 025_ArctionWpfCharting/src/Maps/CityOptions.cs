@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using System.Xml.Serialization;
+using Arction.Wpf.Charting.Properties;
 
 namespace Arction.Wpf.Charting.Maps
 {

@@ -22,6 +22,31 @@ namespace Arction.Licensing
             get { return m_strKey; }
         }
 
+        /// <summary>
+        /// Licence level the chart reads: 1 trial, 3 full (0, no licence, has no licence object).
+        /// </summary>
+        public int Status
+        {
+            get { return m_bTrial ? 1 : 3; }
+        }
+
+        /// <summary>
+        /// The chart lifts its debugger and designer limits for a deployed trial or academic key only when this is
+        /// set; no licence here sets it.
+        /// </summary>
+        public bool NoDebugOrDesignerRestrictionWhenDeploymentKeyAndNoDeveloperLicense
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Academic licence (Status 2); no licence here is one.
+        /// </summary>
+        public bool IsAcademic
+        {
+            get { return Status == 2; }
+        }
+
         public override void Dispose()
         {
         }

@@ -59,8 +59,8 @@ namespace Arction.Wpf.Charting {
 		}
 
 
-		// The names 025 and 011 give the two node calls above: a change notice (SDC; 011's yvwgj) and the
-		// owner link (TDC; 011's SetOwner). Overrides of either name take part.
+		// The names 025 and 011 give the two node calls above: a change notice (SDC; 011's yvwgj, 025's titles'
+		// SetGraphModified) and the owner link (TDC; 011's SetOwner). Overrides of either name take part.
 
 		internal virtual void SDC(object sender, object source, uint flags, string param)
 		{
@@ -73,6 +73,11 @@ namespace Arction.Wpf.Charting {
 		}
 
 		internal void yvwgj(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void SetGraphModified(object sender, object source, uint flags, string param)
 		{
 			SDC(sender, source, flags, param);
 		}
