@@ -1576,4 +1576,26 @@ namespace Arction.Wpf.Charting
         D2D = 1,
         Vector = 2,
     }
+
+    /// <summary>
+    /// Surface fill style.
+    /// </summary>
+    public enum SurfaceFillStyle
+    {
+        None = 0,
+        FromSurfacePoints = 1,
+        Toned = 2,
+        PalettedByY = 3,
+        PalettedByValue = 4,
+        Bitmap = 5,
+        Paletted = PalettedByY,
+        Plain = None,
+    }
+
+    /// <summary>
+    /// Separator CSV.
+    /// </summary>
+    public enum SeparatorCSV
+    {
+    }
 }

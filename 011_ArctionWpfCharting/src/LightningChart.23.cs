@@ -9,6 +9,7 @@ using Arction.Wpf.Charting.OverlayElements;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.ViewXY;
+using ViewBase = Arction.Wpf.Charting.Views.ViewBase;
 
 namespace Arction.Wpf.Charting
 {

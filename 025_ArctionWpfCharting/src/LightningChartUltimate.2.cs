@@ -13,6 +13,7 @@ using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Views;
 using Color = System.Drawing.Color;
 using RectangleF = System.Drawing.RectangleF;
+using ViewBase = Arction.Wpf.Charting.Views.ViewBase;
 
 namespace Arction.Wpf.Charting
 {

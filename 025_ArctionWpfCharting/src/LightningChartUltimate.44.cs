@@ -1,3 +1,4 @@
+using ViewBase = Arction.Wpf.Charting.Views.ViewBase;
 namespace Arction.Wpf.Charting
 {
     using System;

@@ -9,7 +9,7 @@ using System.Windows.Media;
 using System.Windows.Markup;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Views.View3D;
-using Arction.RenderingDefinitions;
+using BitmapAntialiasOptions = Arction.RenderingDefinitions.BitmapAntialiasOptions;
 
 namespace Arction.Wpf.Charting
 {

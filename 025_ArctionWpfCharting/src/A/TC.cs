@@ -10,7 +10,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 using PointF = System.Drawing.PointF;
-using Arction.RenderingDefinitions;
+using BorderType = Arction.RenderingDefinitions.BorderType;
+using Direction = Arction.RenderingDefinitions.Direction;
 
 namespace A
 {

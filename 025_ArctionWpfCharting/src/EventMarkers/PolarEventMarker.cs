@@ -17,7 +17,7 @@ using Arction.Wpf.Charting.Annotations;
 using Extensions = Arction.Wpf.Charting.Extensions.Extensions;
 using LocalizedStrings = A.DM;
 using MathRoutines = A.MathRoutines;
-using Arction.RenderingDefinitions;
+using PointInt = Arction.RenderingDefinitions.PointInt;
 
 namespace Arction.Wpf.Charting.EventMarkers
 {

@@ -171,16 +171,16 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         private SeriesBaseXY m_renderedSeries = null;
 
 		[NonSerialized]
-		private PointFloat m_pointTemp1;
+		private Arction.RenderingDefinitions.PointFloat m_pointTemp1;
 
 		[NonSerialized]
-		private PointFloat m_pointTemp2;
+		private Arction.RenderingDefinitions.PointFloat m_pointTemp2;
 
         [NonSerialized]
-        private PointFloat m_pointTemp3;
+        private Arction.RenderingDefinitions.PointFloat m_pointTemp3;
 
         [NonSerialized]
-        private PointFloat m_pointTemp4;
+        private Arction.RenderingDefinitions.PointFloat m_pointTemp4;
 
 		/// <summary>
 		/// Holds min and max physical Y values for rendered Y axis during intensity series drawing

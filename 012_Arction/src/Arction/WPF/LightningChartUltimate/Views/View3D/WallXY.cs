@@ -7,6 +7,7 @@ using System.Windows.Media;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.TypeConverters;
+using Color = System.Windows.Media.Color;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {
