@@ -458,7 +458,7 @@ namespace Arction.Wpf.Charting.Views
                     }
                 }
 
-                if (m_chart.m_chartType == LightningChart.ChartType.ViewXY)
+                if (m_chart.m_chartType == ActiveView.ViewXY)
                 {
                     viewXY = m_chart.m_viewXY;
                     if (viewXY.ZoomPanState == View2D.AxesZoomPanStatus.ZoomBoxStart)
@@ -486,7 +486,7 @@ namespace Arction.Wpf.Charting.Views
                             (m_mibMouseDownObject as AnnotationBase).m_bDrawMouseHighlightLineSides = false;
                         }
                         m_mibMouseDownObject = null;
-                        if (m_chart.m_chartType == LightningChart.ChartType.ViewXY)
+                        if (m_chart.m_chartType == ActiveView.ViewXY)
                         {
                             // Finishing a zoom box on press forces a redraw only when the zoom or
                             // pan state actually changed.
@@ -511,7 +511,7 @@ namespace Arction.Wpf.Charting.Views
                     m_mibMouseDownObject = null;
                 }
 
-                if (m_chart.m_chartType == LightningChart.ChartType.ViewXY)
+                if (m_chart.m_chartType == ActiveView.ViewXY)
                 {
                     viewXY = m_chart.m_viewXY;
                     // A release that ends a zoom or pan redraws only if the axes changed. The zoom

@@ -48,8 +48,8 @@ namespace Arction.Wpf.Charting.Annotations
 
 		/* Font */
 		public static readonly DependencyProperty FontProperty =
-			DependencyProperty.Register("Font", typeof(WPFFont), typeof(AnnotationTextStyle), new PropertyMetadata(null, new PropertyChangedCallback(FontChanged)));
-		internal WPFFont m_font;
+			DependencyProperty.Register("Font", typeof(WpfFont), typeof(AnnotationTextStyle), new PropertyMetadata(null, new PropertyChangedCallback(FontChanged)));
+		internal WpfFont m_font;
 
 		/* VertAlign */
 		public static readonly DependencyProperty VerticalAlignProperty =
@@ -105,7 +105,7 @@ namespace Arction.Wpf.Charting.Annotations
 		/// </summary>
 		private void CreateNewWPFFont()
 		{
-			m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12);
+			m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
 			m_font.SetSubNodeOwners(this);
 			this.SetCurrentValue(FontProperty, m_font);
 		}
@@ -118,7 +118,7 @@ namespace Arction.Wpf.Charting.Annotations
 			m_shadow = new TextShadow(this);
 			this.SetCurrentValue(ShadowProperty, m_shadow);
 		}
-		private void SetFont(WPFFont newVal)
+		private void SetFont(WpfFont newVal)
 		{
 			m_font = newVal;
 			if (m_font == null)
@@ -223,7 +223,7 @@ namespace Arction.Wpf.Charting.Annotations
 		internal static void FontChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			AnnotationTextStyle obj = (AnnotationTextStyle)d;
-			WPFFont value = (WPFFont)e.NewValue;
+			WpfFont value = (WpfFont)e.NewValue;
 			// A current font whose m_fontFamily is null gets this style set as its owner again,
 			// even when the same font is assigned.
 			if (obj.m_font != null && obj.m_font.m_fontFamily == null)
@@ -307,9 +307,9 @@ namespace Arction.Wpf.Charting.Annotations
 
 		/// <summary>Gets or sets title font. This is a dependency property. </summary>
 		[Description("Gets or sets title font. This is a dependency property.")]
-		public WPFFont Font
+		public WpfFont Font
 		{
-			get { return (WPFFont)GetValue(FontProperty); }
+			get { return (WpfFont)GetValue(FontProperty); }
 			set { SetValue(FontProperty, value); }
 		}
 

@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting.Axes
 		// Owned.
 		internal CustomAxisTickObservableCollection m_listCustomAxisTicks;
 		// Owned.
-		internal WPFFont m_labelsFont = null;
+		internal WpfFont m_labelsFont = null;
 		/// <summary>
 		/// QC is the label height in pixels that DTB uses to decide how many labels fit.
 		/// </summary>
@@ -1344,7 +1344,7 @@ namespace Arction.Wpf.Charting.Axes
 		private static void LabelsFontChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			var axis = (AxisBase)d;
-			WPFFont value = (WPFFont)e.NewValue;
+			WpfFont value = (WpfFont)e.NewValue;
 			// Assigning the same non-null font only returns early. Any other assignment disposes
 			// the previous font, because the axis owns it. A caller must not keep using a font
 			// after replacing it here.
@@ -1375,14 +1375,14 @@ namespace Arction.Wpf.Charting.Axes
 		/// <summary>Gets or sets labels font.
 		/// This is a dependency property.</summary>
 		[Description("Gets or sets labels font. This is a dependency property.")]
-		public WPFFont LabelsFont
+		public WpfFont LabelsFont
 		{
-			get { return (WPFFont)GetValue(LabelsFontProperty); }
+			get { return (WpfFont)GetValue(LabelsFontProperty); }
 			set { SetValue(LabelsFontProperty, value); }
 		}
 
 		public static readonly DependencyProperty LabelsFontProperty = DependencyProperty.Register("LabelsFont",
-								 typeof(WPFFont),
+								 typeof(WpfFont),
 								 typeof(AxisBase),
 								 new PropertyMetadata(null,
 									 LabelsFontChanged
@@ -1835,7 +1835,7 @@ namespace Arction.Wpf.Charting.Axes
 
 		protected virtual void CreateLabelsFont()
 		{
-			m_labelsFont = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10);
+			m_labelsFont = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
 			m_labelsFont.SetSubNodeOwners(this);
 			this.SetCurrentValue(LabelsFontProperty, m_labelsFont);
 		}

@@ -195,7 +195,7 @@ namespace Arction.Wpf.Charting.Axes
         public static readonly DependencyProperty MinorGridProperty = DependencyProperty.Register(A.DK.B(3000), typeof(GridOptionsPolar), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(MinorGridChanged)));
 
-        public static readonly DependencyProperty LabelsFontProperty = DependencyProperty.Register(A.DK.B(3019), typeof(WPFFont), typeof(AxisPolarBase),
+        public static readonly DependencyProperty LabelsFontProperty = DependencyProperty.Register(A.DK.B(3019), typeof(WpfFont), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(LabelsFontChanged)));
 
         public static readonly DependencyProperty LabelsColorProperty = DependencyProperty.Register(A.DK.B(3063), typeof(System.Windows.Media.Color), typeof(AxisPolarBase),
@@ -796,11 +796,11 @@ namespace Arction.Wpf.Charting.Axes
         /// Gets or sets labels font. This is a dependency property.
         /// </summary>
         [System.ComponentModel.Description("Gets or sets labels font. This is a dependency property.")]
-        public WPFFont LabelsFont
+        public WpfFont LabelsFont
         {
             get
             {
-                return (WPFFont)this.GetValue(LabelsFontProperty);
+                return (WpfFont)this.GetValue(LabelsFontProperty);
             }
             set
             {
@@ -1383,7 +1383,7 @@ namespace Arction.Wpf.Charting.Axes
         internal static void LabelsFontChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             AxisPolarBase axis = (AxisPolarBase)d;
-            WPFFont newValue = (WPFFont)e.NewValue;
+            WpfFont newValue = (WpfFont)e.NewValue;
             // A null value falls through the equality test, so clearing the font still disposes
             // the old one.
             if (axis.m_labelsFont == newValue && newValue != null)
@@ -1825,7 +1825,7 @@ namespace Arction.Wpf.Charting.Axes
         internal bool m_bDesignTime;
 
         // Labels font.
-        internal WPFFont m_labelsFont;
+        internal WpfFont m_labelsFont;
 
         // Labels font height.
         [NonSerialized]
@@ -1969,7 +1969,7 @@ namespace Arction.Wpf.Charting.Axes
         /// </summary>
         private void constructApply_LabelsFont()
         {
-            m_labelsFont = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 9);
+            m_labelsFont = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 9, System.Drawing.FontStyle.Regular);
             m_labelsFont.SetSubNodeOwners(this);
 
             this.SetCurrentValue(LabelsFontProperty, m_labelsFont);
@@ -1987,7 +1987,7 @@ namespace Arction.Wpf.Charting.Axes
             // Angle.
             m_title.m_dAngle = 0;
             // Style.
-            m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10f, System.Drawing.FontStyle.Regular);
+            m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10f, System.Drawing.FontStyle.Regular);
             // Color.
             m_title.m_color = DefaultColors.AxisTitle;
             // Shadow.
@@ -2027,7 +2027,7 @@ namespace Arction.Wpf.Charting.Axes
             // Angle.
             m_units.m_dAngle = 90;
             // Style.
-            m_units.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 9f, System.Drawing.FontStyle.Regular);
+            m_units.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 9f, System.Drawing.FontStyle.Regular);
             // Color.
             m_units.m_color = DefaultColors.AxisUnits;
             // Shadow.

@@ -30,12 +30,12 @@ namespace Arction.Wpf.Charting.Titles {
 		/// <summary>
 		/// Gets or sets title font. This is a dependency property.
 		/// </summary>
-		public static readonly DependencyProperty FontProperty = DependencyProperty.Register("Font", typeof(WPFFont), typeof(TitleBase), 
+		public static readonly DependencyProperty FontProperty = DependencyProperty.Register("Font", typeof(WpfFont), typeof(TitleBase), 
 			new PropertyMetadata(null, FontChanged));
 		[TypeConverter(typeof(WPFFontTypeConverter)), Description("Gets or sets title font. This is a dependency property.")]
-		public WPFFont Font {
+		public WpfFont Font {
 			get {
-				return (WPFFont)GetValue(FontProperty);
+				return (WpfFont)GetValue(FontProperty);
 			}
 			set {
 				SetValue(FontProperty, value);
@@ -132,7 +132,7 @@ namespace Arction.Wpf.Charting.Titles {
 		[NonSerialized]
 		internal System.Drawing.RectangleF m_cachedTextDrawRect = System.Drawing.RectangleF.Empty;
 
-		internal WPFFont m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12);
+		internal WpfFont m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
 		[NonSerialized]
 		internal RectangleXY m_cachedDrawRect = new RectangleXY();
 
@@ -164,7 +164,7 @@ namespace Arction.Wpf.Charting.Titles {
         }
 
 		protected virtual void CreateFont() {
-			m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12);
+			m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
 			m_font.SetSubNodeOwners(this);
 			this.SetCurrentValue(TitleBase.FontProperty, m_font);
 		}
@@ -284,7 +284,7 @@ namespace Arction.Wpf.Charting.Titles {
 		}
 		internal static void FontChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			TitleBase it = (TitleBase)(object)d;
-			WPFFont newVal = (WPFFont)e.NewValue;
+			WpfFont newVal = (WpfFont)e.NewValue;
 			// The same instance being assigned again is only re-owned. Disposing it here would
 			// destroy the font that is still in use.
 			if(newVal == it.m_font && it.m_font != null) {

@@ -25,9 +25,9 @@ namespace Arction.Wpf.Charting.Views {
 	[Serializable]
 	[Description("Legend box shows the series names and line/point styles in a box.")]
 	public class LegendBoxBase : MouseMoveItem, IDisposable {
-		internal WPFFont m_fontSeriesTitle;
-		internal WPFFont m_fontValueText;
-		internal WPFFont m_fontUnitsText;
+		internal WpfFont m_fontSeriesTitle;
+		internal WpfFont m_fontValueText;
+		internal WpfFont m_fontUnitsText;
 
 		#region --- Dependency properties ---------
 
@@ -135,14 +135,14 @@ namespace Arction.Wpf.Charting.Views {
 		/// <summary>
 		/// Gets or sets series title font. This is a dependency property.
 		/// </summary>
-		public static readonly DependencyProperty SeriesTitleFontProperty = DependencyProperty.Register("SeriesTitleFont", typeof(WPFFont), typeof(LegendBoxBase), new PropertyMetadata(null, new PropertyChangedCallback(LegendBoxBase.SeriesTitleFontChanged)));
+		public static readonly DependencyProperty SeriesTitleFontProperty = DependencyProperty.Register("SeriesTitleFont", typeof(WpfFont), typeof(LegendBoxBase), new PropertyMetadata(null, new PropertyChangedCallback(LegendBoxBase.SeriesTitleFontChanged)));
 
 		/// <summary>
 		/// Gets or sets series title font. This is a dependency property.
 		/// </summary>
 		[Description("Gets or sets series title font. This is a dependency property.")]
-		public WPFFont SeriesTitleFont {
-			get { return (WPFFont)GetValue(SeriesTitleFontProperty); }
+		public WpfFont SeriesTitleFont {
+			get { return (WpfFont)GetValue(SeriesTitleFontProperty); }
 			set { SetValue(SeriesTitleFontProperty, value); }
 		}
 
@@ -164,14 +164,14 @@ namespace Arction.Wpf.Charting.Views {
 		/// <summary>
 		/// Gets or sets series value text font. This is a dependency property.
 		/// </summary>
-		public static readonly DependencyProperty ValueLabelFontProperty = DependencyProperty.Register("ValueLabelFont", typeof(WPFFont), typeof(LegendBoxBase), new PropertyMetadata(null, new PropertyChangedCallback(LegendBoxBase.ValueLabelFontChanged)));
+		public static readonly DependencyProperty ValueLabelFontProperty = DependencyProperty.Register("ValueLabelFont", typeof(WpfFont), typeof(LegendBoxBase), new PropertyMetadata(null, new PropertyChangedCallback(LegendBoxBase.ValueLabelFontChanged)));
 
 		/// <summary>
 		/// Gets or sets series value text font. This is a dependency property.
 		/// </summary>
 		[Description("Gets or sets series value text font. This is a dependency property.")]
-		public WPFFont ValueLabelFont {
-			get { return (WPFFont)GetValue(ValueLabelFontProperty); }
+		public WpfFont ValueLabelFont {
+			get { return (WpfFont)GetValue(ValueLabelFontProperty); }
 			set { SetValue(ValueLabelFontProperty, value); }
 		}
 
@@ -193,14 +193,14 @@ namespace Arction.Wpf.Charting.Views {
 		/// <summary>
 		/// Gets or sets units text font. This is a dependency property.
 		/// </summary>
-		public static readonly DependencyProperty UnitsFontProperty = DependencyProperty.Register("UnitsFont", typeof(WPFFont), typeof(LegendBoxBase), new PropertyMetadata(null, new PropertyChangedCallback(LegendBoxBase.UnitsFontChanged)));
+		public static readonly DependencyProperty UnitsFontProperty = DependencyProperty.Register("UnitsFont", typeof(WpfFont), typeof(LegendBoxBase), new PropertyMetadata(null, new PropertyChangedCallback(LegendBoxBase.UnitsFontChanged)));
 
 		/// <summary>
 		/// Gets or sets units text font. This is a dependency property.
 		/// </summary>
 		[Description("Gets or sets units text font. This is a dependency property.")]
-		public WPFFont UnitsFont {
-			get { return (WPFFont)GetValue(UnitsFontProperty); }
+		public WpfFont UnitsFont {
+			get { return (WpfFont)GetValue(UnitsFontProperty); }
 			set { SetValue(UnitsFontProperty, value); }
 		}
 
@@ -459,7 +459,7 @@ namespace Arction.Wpf.Charting.Views {
 
 		internal static void SeriesTitleFontChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			LegendBoxBase legendBoxBase = (LegendBoxBase)d;
-			WPFFont newValue = (WPFFont)e.NewValue;
+			WpfFont newValue = (WpfFont)e.NewValue;
 			// Also runs when the new value is null, so clearing the font always disposes the old
 			// one. Assigning the same instance again skips disposal, so the live font is never
 			// disposed under itself.
@@ -491,7 +491,7 @@ namespace Arction.Wpf.Charting.Views {
 
 		internal static void ValueLabelFontChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			LegendBoxBase legendBoxBase = (LegendBoxBase)d;
-			WPFFont newValue = (WPFFont)e.NewValue;
+			WpfFont newValue = (WpfFont)e.NewValue;
 			// Same rule as the series title font: a null value still disposes the old font, while
 			// the same instance set again is left alone.
 			if (legendBoxBase.m_fontValueText != newValue || newValue == null) {
@@ -520,7 +520,7 @@ namespace Arction.Wpf.Charting.Views {
 
 		internal static void UnitsFontChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			LegendBoxBase legendBoxBase = (LegendBoxBase) d;
-			WPFFont newValue = (WPFFont) e.NewValue;
+			WpfFont newValue = (WpfFont) e.NewValue;
 			// Unlike the other two font handlers, this one does not call SetSubNodeOwners on the
 			// new font, so a replaced units font keeps whatever owner it had before.
 			if (legendBoxBase.m_fontUnitsText != newValue || newValue == null) {
@@ -772,19 +772,19 @@ namespace Arction.Wpf.Charting.Views {
 		/// SetCurrentValue keeps the property in sync without replacing a local value.
 		/// </summary>
 		void CreateSeriesTitleFont() {
-			m_fontSeriesTitle = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
+			m_fontSeriesTitle = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
 			m_fontSeriesTitle.SetSubNodeOwners(this);
 			SetCurrentValue(SeriesTitleFontProperty, m_fontSeriesTitle);
 		}
 
 		void CreateUnitsFont() {
-			m_fontUnitsText = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 8.0, System.Drawing.FontStyle.Regular);
+			m_fontUnitsText = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 8.0, System.Drawing.FontStyle.Regular);
 			m_fontUnitsText.SetSubNodeOwners(this);
 			SetCurrentValue(UnitsFontProperty, m_fontUnitsText);
 		}
 
 		void CreateValueLabelFont() {
-			m_fontValueText = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 8.0, System.Drawing.FontStyle.Regular);
+			m_fontValueText = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 8.0, System.Drawing.FontStyle.Regular);
 			m_fontValueText.SetSubNodeOwners(this);
 			SetCurrentValue(ValueLabelFontProperty, m_fontValueText);
 		}
