@@ -163,9 +163,9 @@ namespace Arction.Wpf.Charting
 		#region DesigntimeProperty stuff below
 
 		/// <inheritdoc/>
-		internal override bool HandleOwnershipArray(IChartNodeInternal node)
+		internal override bool TDC(IChartNodeInternal node)
 		{
-			bool changeState = base.HandleOwnershipArray(node);
+			bool changeState = base.TDC(node);
 			// The palette link is not serialized, so it is rebuilt from Owner after ownership is
 			// restored.
 			m_valueRangePalette = Owner as ValueRangePalette;

@@ -162,12 +162,12 @@ namespace Arction.Wpf.Charting.DataCursor
         /// Sets chart node owner.
         /// </summary>
         /// <param name="iOwner">Owner.</param>
-        internal override bool SetOwner(IChartNodeInt iOwner)
+        internal override bool TDC(IChartNodeInt iOwner)
         {
             // The base call sets m_owner first, and the cached view is taken from it. The results,
             // the tracking point style and the haircross node are then re-parented so they follow
             // the same view. The return value reports a change if any of them changed.
-            bool ret = base.SetOwner(iOwner);
+            bool ret = base.TDC(iOwner);
             m_view = this.m_owner as Views.View3D.View3D;
             if (this.m_results != null)
             {
@@ -1595,9 +1595,9 @@ namespace Arction.Wpf.Charting.DataCursor
             /// Sets chart node owner.
             /// </summary>
             /// <param name="iOwner">Owner.</param>
-            internal override bool SetOwner(IChartNodeInt iOwner)
+            internal override bool TDC(IChartNodeInt iOwner)
             {
-                bool ret = base.SetOwner(iOwner);
+                bool ret = base.TDC(iOwner);
                 SetView((m_owner as DataCursor3D).m_owner as Arction.Wpf.Charting.Views.View3D.View3D);
                 return ret;
             }

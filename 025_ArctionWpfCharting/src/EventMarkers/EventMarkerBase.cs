@@ -182,9 +182,9 @@ namespace Arction.Wpf.Charting.EventMarkers
             return false;
         }
 
-        internal override bool RelinkOwner(INodeOwner owner)
+        internal override bool TDC(INodeOwner owner)
         {
-            var bRet = base.RelinkOwner(owner);
+            var bRet = base.TDC(owner);
 
             {
                 // When linked to a real owner but no chart is reached, a series or view parent

@@ -289,9 +289,9 @@ namespace Arction.Wpf.Charting.EventMarkers
             base.SetItemDragPosition((x + m_iDragOffsetX), (y + m_iDragOffsetY), FinalPosition);
         }
 
-        internal override bool RelinkOwner(INodeOwner owner)
+        internal override bool TDC(INodeOwner owner)
         {
-            bool bRet = base.RelinkOwner(owner);
+            bool bRet = base.TDC(owner);
 
             // The label is dereferenced without a null check, so it must exist before relinking.
             bRet |= m_label.RelinkOwner(this);

@@ -163,9 +163,9 @@ namespace Arction.Wpf.Charting.Maps
             return "";
         }
 
-        internal override bool RelinkOwner(INodeOwner owner)
+        internal override bool TDC(INodeOwner owner)
         {
-            var bRet = base.RelinkOwner(owner);
+            var bRet = base.TDC(owner);
 
             // Becomes null when the parent is not a TileLayer, so setters that invalidate tiles
             // then skip that step.

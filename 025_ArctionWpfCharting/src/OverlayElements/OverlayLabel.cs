@@ -106,12 +106,12 @@ namespace Arction.Wpf.Charting.OverlayElements
 		#region Designtime functionality
 
 		/// <inheritdoc/>
-		internal override bool HandleOwnershipArray(IChartNodeInternal node)
+		internal override bool TDC(IChartNodeInternal node)
 		{
 			// Each ownership pass is ORed in, so a change in either the base or the text style
 			// reports true.
 			bool changeState = false;
-			changeState |= base.HandleOwnershipArray(node);
+			changeState |= base.TDC(node);
 			if (m_textStyle != null) changeState |= m_textStyle.HandleOwnershipArray(this);
 			return changeState;
 		}

@@ -1402,9 +1402,9 @@ namespace Arction.Wpf.Charting.Views.View3D
             base.onDataChanged(this, args, nFlags, description);
         }
 
-        internal override bool linkToOwner(A.A owner)
+        internal override bool TDC(A.A owner)
         {
-            bool result = base.linkToOwner(owner);
+            bool result = base.TDC(owner);
             // The target is relinked to this camera whenever the camera is relinked to its own
             // owner.
             result |= m_target.linkToOwner(this);

@@ -60,7 +60,8 @@ namespace Arction.Wpf.Charting {
 
 
 		// The names 025 and 011 give the two node calls above: a change notice (SDC; 011's yvwgj, 025's titles'
-		// SetGraphModified) and the owner link (TDC; 011's SetOwner). Overrides of either name take part.
+		// SetGraphModified) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
+		// HandleOwnershipArray, linkToOwner). Overrides of either name take part.
 
 		internal virtual void SDC(object sender, object source, uint flags, string param)
 		{
@@ -83,6 +84,21 @@ namespace Arction.Wpf.Charting {
 		}
 
 		internal bool SetOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal bool RelinkOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal bool HandleOwnershipArray(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal bool linkToOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
 		}
