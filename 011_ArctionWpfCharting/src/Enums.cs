@@ -1598,4 +1598,16 @@ namespace Arction.Wpf.Charting
     public enum SeparatorCSV
     {
     }
+
+    /// <summary>
+    /// Mouse over highlight.
+    /// </summary>
+    public enum MouseOverHighlight
+    {
+        None = 0,
+        Simple = 1,
+        Blink = 2,
+        Off = None,
+        Default = None,
+    }
 }
