@@ -17,6 +17,9 @@ namespace Arction.RenderingEngine
 		#region Private
 
 		protected static int m_iCoreCount = Environment.ProcessorCount;
+
+		/// <summary>Bytes of a pixel in the BGRA_Un format (8 bits per channel).</summary>
+		public const int BytesPerPixelBGRA_Un = 4;
 		/// <summary>
 		/// Item count threshold used to decide when a parallel loop is worth using.
 		/// </summary>
@@ -110,7 +113,13 @@ namespace Arction.RenderingEngine
 		{
 			NotSet = 0,
 			Enabled,
-			Disabled
+			Disabled,
+			/// <summary>Quincunx anti-aliasing in use.</summary>
+			QLAA,
+			ENABLED = Enabled,
+			EXCLUDING = Enabled,
+			INCLUDING = Disabled,
+			Uninitialized = NotSet
 		}
 
 		public static Vector3 CheckIntersectionPoint(EngineMesh mesh, ref Ray pickRay, ref float distance, ref EngineMesh mouseOverMesh, uint uIndexOffset, ref Vector3 vec1, ref Vector3 vec2, ref Vector3 vec3)

@@ -37,7 +37,7 @@ namespace PumpControl.Tests
                     WaitFor(() => device.DeviceData.EngineMessagesArray != null, what: "first diagnostic read");
                     pump.SetDiagnosticBit(605, 0, true);
                     pump.SetDm1(700, 0, 100, 1, 2);
-                    WaitFor(() => device.DeviceData.EngineDiagMessages.Count == 1 && device.DeviceData.EngineDM1Messages.Count == 1, what: "messages");
+                    WaitFor(() => device.DeviceData.EngineDiagMessages.Count == 1 && device.DeviceData.EngineDM1MessagesNewOrChanged, what: "messages");
                     Assert.Equal("Engine oil pressure low", device.DeviceData.EngineDiagMessages[0].Text);
                     Assert.True(device.DeviceData.EngineDiagMessagesNewMessage);
                     Assert.Equal("Engine oil pressure / Data valid but below normal operational range - most severe level", device.DeviceData.EngineDM1Messages[0].Text);
@@ -116,7 +116,7 @@ namespace PumpControl.Tests
                 device.Start();
                 try
                 {
-                    WaitFor(() => device.DeviceData.DeviceSettingsLoaded && device.DeviceData.EngineDM1Messages.Count == 1, what: "connection");
+                    WaitFor(() => device.DeviceData.DeviceSettingsLoaded && device.DeviceData.EngineDM1MessagesNewOrChanged, what: "connection");
                     Assert.Equal(60f, device.DeviceData.EngineOilPressure.Value);
                     Assert.Equal(9, device.DeviceData.GearControlMax);
                     Assert.Equal("Engine coolant temperature / Data valid but above normal operational range - most severe level", device.DeviceData.EngineDM1Messages[0].Text);
@@ -201,7 +201,7 @@ namespace PumpControl.Tests
                     commands.SendCommand(new CommandModel(Commands.GearUp));
                     WaitFor(() => sands.Gear == 1 && device.DeviceData.GearControl == 1, what: "gear up");
                     commands.SendCommand(new CommandModel(Commands.OverpressureSetPoint, 8000f));
-                    WaitFor(() => System.BitConverter.ToUInt16(sands.Block(1), 7) == 8000, what: "overpressure set point");
+                    WaitFor(() => System.BitConverter.ToUInt16(sands.Block(1), 7) == 8000 && device.DeviceData.PumpOverpressureSetpoint.Value == 8000, what: "overpressure set point");
                     commands.SendCommand(new CommandModel(Commands.EStop, CommandModes.Set));
                     WaitFor(() => sands.EStop && !sands.EngineRunning && device.DeviceData.EStop, what: "e-stop");
                 }

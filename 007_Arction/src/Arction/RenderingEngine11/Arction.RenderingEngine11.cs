@@ -5,6 +5,7 @@ using SharpDX.Direct3D;
 using SharpDX.Direct3D11;
 using SharpDX.Mathematics.Interop;
 using System;
+using MessageSeverity = Arction.RenderingDefinitions.MessageSeverity;
 
 namespace Arction.RenderingEngine11
 {
@@ -1202,7 +1203,7 @@ namespace Arction.RenderingEngine11
                 // are uploaded again before drawing.
                 this.kmkiv.VertexDataDirty = true;
             }
-            base.DrawWithDrawData(this.kmkiv);
+            DrawWithDrawData(this.kmkiv);
         }
 
         /// <summary>

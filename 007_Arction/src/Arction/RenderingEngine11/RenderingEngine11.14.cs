@@ -16,7 +16,7 @@ namespace Arction.RenderingEngine11
         {
             // This relies on an implicit conversion from TextureAddress to the Direct3D 11 address
             // mode.
-            SharpDX.Direct3D11.TextureAddressMode ps = value;
+            SharpDX.Direct3D11.TextureAddressMode ps = (SharpDX.Direct3D11.TextureAddressMode)value;
             if (state == Arction.RenderingDefinitions.SamplerState.AddressU)
             {
                 // With no sampler yet, the description starts all zero. That makes the change test
@@ -55,7 +55,7 @@ namespace Arction.RenderingEngine11
                     //Dispose
                     RenderingEngineBase.DisposeItem(ref kmkbx);
                     //Change
-                    d.AddressV = value;
+                    d.AddressV = (SharpDX.Direct3D11.TextureAddressMode)value;
                     if (d.AddressU == 0) d.AddressU = SharpDX.Direct3D11.TextureAddressMode.Clamp;
                     if (d.AddressW == 0) d.AddressW = SharpDX.Direct3D11.TextureAddressMode.Clamp;
                     d.Filter = SharpDX.Direct3D11.Filter.MinMagMipPoint;
@@ -76,7 +76,7 @@ namespace Arction.RenderingEngine11
                     //Dispose
                     RenderingEngineBase.DisposeItem(ref kmkbx);
                     //Change
-                    d.AddressW = value;
+                    d.AddressW = (SharpDX.Direct3D11.TextureAddressMode)value;
                     if (d.AddressU == 0) d.AddressU = SharpDX.Direct3D11.TextureAddressMode.Clamp;
                     if (d.AddressV == 0) d.AddressV = SharpDX.Direct3D11.TextureAddressMode.Clamp;
                     d.Filter = SharpDX.Direct3D11.Filter.MinMagMipPoint;
@@ -442,13 +442,13 @@ namespace Arction.RenderingEngine11
             }
             // Only the active texture is chosen here; nothing is bound to the shader in this path.
             // An index whose entry is not a _RE_TextureUV leaves the active texture null.
-            kmkiu = m_TextureUVContainer.GetItem(texture) as RenderingEngine11._RE_TextureUV;
+            kmkiu = m_TextureUVContainer.GetItem(texture) as _RE_TextureUV;
         }
 
         public override void SetTextureBytes(int texture, byte[] bytes, int width, int height)
         {
             // Width and height are not used; the size comes from the texture itself.
-            this.ChangeTextureBytes(m_TextureUVContainer.GetItem(texture) as RenderingEngine11._RE_TextureUV, bytes);
+            this.ChangeTextureBytes(m_TextureUVContainer.GetItem(texture) as _RE_TextureUV, bytes);
         }
 
         /// <summary>
@@ -457,7 +457,7 @@ namespace Arction.RenderingEngine11
         /// are ignored. The width and height come from the texture description, not from the
         /// caller.
         /// </summary>
-        private void ChangeTextureBytes(RenderingEngine11._RE_TextureUV texture, byte[] data)
+        private void ChangeTextureBytes(_RE_TextureUV texture, byte[] data)
         {
             // A container entry with no underlying texture is left unchanged. A null entry from
             // the container throws here instead.

@@ -17,6 +17,9 @@ using SharpDX.Direct3D11;
 using SharpDX.Mathematics.Interop;
 using Alignment = Arction.RenderingDefinitions.Alignment;
 using Vector3 = SharpDX.Vector3;
+using BlendOperation = SharpDX.Direct3D11.BlendOperation;
+using BlendOption = SharpDX.Direct3D11.BlendOption;
+using SamplerState = SharpDX.Direct3D11.SamplerState;
 
 namespace Arction.RenderingEngine11
 {
@@ -703,7 +706,7 @@ namespace Arction.RenderingEngine11
 
                 vertex[pos].X = x;
                 vertex[pos].Y = y;
-                vertex[pos].Col = posIsBkg[i] ? colorMain : s_colorTransparent;
+                vertex[pos].Col = posIsBkg[i] ? colorMain : c_nTransparentColor;
                 pos++;
             }
             return vertex;

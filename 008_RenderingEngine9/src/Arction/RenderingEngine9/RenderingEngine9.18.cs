@@ -9,9 +9,7 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using Arction.RenderingEngine;
-using Arction.RenderingEngine._3D;
 using Arction.RenderingDefinitions;
-using Arction.DirectX;
 using Arction.DirectXInit;
 using SharpDX.Direct3D9;
 using System.Threading;
@@ -24,11 +22,18 @@ using hresult = System.Int32;
 using IPTR = System.UInt64;
 using hresult = System.UInt32;
 #endif
-using Arction.RenderingDefinitions._3D;
 using SharpDX;
 using SharpDX.Mathematics.Interop;
-using Rectangle = Arction.RenderingDefinitions.Rectangle;
-using Arction.RenderingDefinitions.Exceptions;
+// The vertex names of the buffer and memory drawing: each is the vertex of the declaration it selects.
+using VertexVX2 = Arction.RenderingEngine9.VertexPositionTexture;
+using VertexV2 = Arction.RenderingEngine9.VertexPositionColorTexture;
+using VertexVXTex = Arction.RenderingEngine9.VertexPositionColorTextureRotated;
+using VertexWA2 = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoint;
+using VertexGeoMap = Arction.RenderingEngine9.MeshDrawData.vertexDataPerPoly;
+using VertexSurfaceMap = Arction.RenderingEngine9.MeshDrawData.vertexdata3dPerPolygon;
+using VertexWA = Arction.RenderingEngine9.dyhws;
+using Vertex3D21 = Arction.RenderingEngine9.VertexJointPoint;
+using Vertex3D2 = Arction.RenderingEngine9.VertexColoredTextureTransformed;
 namespace Arction.RenderingEngine9
 {
     public partial class RenderingEngine9 : RenderingEngineBase

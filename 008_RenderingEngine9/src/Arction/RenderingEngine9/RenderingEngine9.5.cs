@@ -6,7 +6,7 @@ using Arction.RenderingDefinitions;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using System.ComponentModel.Composition;
-using Arction.DirectX;
+using DrawData = Arction.RenderingEngine9.MeshDrawData;
 
 namespace Arction.RenderingEngine9
 {

@@ -8,7 +8,7 @@ using SharpDX;
 using SharpDX.Mathematics.Interop;
 
 namespace Arction.RenderingEngine9 {
-	class EngineDrawData : Arction.RenderingEngine.DrawData {
+	partial class EngineDrawData : Arction.RenderingEngine.DrawData {
 		internal Arction.RenderingDefinitions.LineAntialias lineAntialias;
 		internal float lineWidth = 1F;//line width
 		internal ushort[] indices16;
@@ -101,7 +101,7 @@ namespace Arction.RenderingEngine9 {
 			target.lineColor = this.lineColor;
 		}
 	}
-	class MeshDrawData : EngineDrawData {
+	partial class MeshDrawData : EngineDrawData {
 		internal Arction.RenderingDefinitions.DrawDataType3D dataType;
 		internal dyhwr[] vertexArray1;
 		internal dyhwn[] vertexArray2;
@@ -185,13 +185,13 @@ namespace Arction.RenderingEngine9 {
 		/// vertexType. Only an index array that already exists is resized, 16-bit first.
 		/// </summary>
 		internal void ResizeArrays(Type vertexType, int vertexCount, int indexCount) {
-			if (vertexType == typeof(Arction.RenderingEngine9.dyhwr))
+			if (vertexType == typeof(dyhwr))
 				Array.Resize(ref this.vertexArray1, vertexCount);
-			else if (vertexType == typeof(Arction.RenderingEngine9.dyhwn))
+			else if (vertexType == typeof(dyhwn))
 				Array.Resize(ref this.vertexArray2, vertexCount);
-			else if (vertexType == typeof(Arction.RenderingEngine9.dyhwo))
+			else if (vertexType == typeof(dyhwo))
 				Array.Resize(ref this.vertexArray3, vertexCount);
-			else if (vertexType == typeof(Arction.RenderingEngine9.dyhwt))
+			else if (vertexType == typeof(dyhwt))
 				Array.Resize(ref this.vertexArray4, vertexCount);
 			else if (vertexType == typeof(Arction.RenderingEngine9.dyhws))
 				Array.Resize(ref this.vertexArray5, vertexCount);
@@ -280,7 +280,7 @@ namespace Arction.RenderingEngine9 {
 			return result;
 		}
 	}
-	class SeriesDrawData : EngineDrawData {//Line and area series
+	partial class SeriesDrawData : EngineDrawData {//Line and area series
 		internal dyhwc primitiveType;
 		internal dyhwi[] vertexArray1;
 		internal dyhwf[] vertexArray2;
