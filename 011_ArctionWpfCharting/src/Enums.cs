@@ -1470,8 +1470,25 @@ namespace Arction.Wpf.Charting
     /// </summary>
     public enum LegendBoxPositionXY
     {
-        BottomLeft = 0,
-        OutsideTopRight = 1,
+        TopLeft = 0,
+        TopCenter = 1,
+        TopRight = 2,
+        BottomLeft = 3,
+        BottomCenter = 4,
+        BottomRight = 5,
+        LeftCenter = 6,
+        RightCenter = 7,
+        SegmentTopLeft = 8,
+        SegmentTopCenter = 9,
+        SegmentTopRight = 10,
+        SegmentBottomLeft = 11,
+        SegmentBottomCenter = 12,
+        SegmentBottomRight = 13,
+        SegmentLeftMarginCenter = 14,
+        SegmentRightMarginCenter = 15,
+        Manual = 16,
+        // The positions in the chart's margins, outside the graph area.
+        OutsideTopRight = TopRight,
     }
 
     /// <summary>
@@ -1609,5 +1626,18 @@ namespace Arction.Wpf.Charting
         Blink = 2,
         Off = None,
         Default = None,
+    }
+
+    /// <summary>
+    /// Palette type: Uniform gives each value its step's colour, Gradient runs the colours between the steps.
+    /// </summary>
+    public enum PaletteType
+    {
+        Uniform = 0,
+        Gradient = 1,
+        Steps = Uniform,
+        Stepped = Uniform,
+        Discrete = Uniform,
+        Linear = Gradient,
     }
 }

@@ -103,6 +103,28 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		// The chart under the names the XY classes give it (012's axes and series B, m_chart, _chart; 025's
+		// OwnerChart).
+		internal LightningChart B
+		{
+			get { return CHART ?? FindChart(this); }
+		}
+
+		internal LightningChart m_chart
+		{
+			get { return B; }
+		}
+
+		internal LightningChart _chart
+		{
+			get { return B; }
+		}
+
+		internal LightningChart OwnerChart
+		{
+			get { return B; }
+		}
+
 		void global::A.A.SDC(object sender, object value, uint flags, string name)
 		{
 			SDC(sender, value, flags, name);

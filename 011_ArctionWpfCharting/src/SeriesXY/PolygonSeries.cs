@@ -1,0 +1,150 @@
+// Written from its callers (the chart's legend, title and rendering code, and the programs that fill a
+// polygon area under a trace): no source of this class is in the tree.
+using System.ComponentModel;
+using System.Windows;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.Views.ViewXY;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    /// <summary>
+    /// Polygon series: a closed area given by its corner points, filled and bordered.
+    /// </summary>
+    [Description("Polygon series: a closed area given by its corner points, filled and bordered.")]
+    public class PolygonSeries : SeriesBaseXY
+    {
+        internal PointDouble2D[] m_points = new PointDouble2D[0];
+        internal Fill m_fill;
+        internal LineStyle m_lineStyle;
+        internal PolygonSeriesTitle m_title;
+        internal bool m_bBehind;
+        internal bool m_bBorderVisible = true;
+        internal bool m_bCursorTrackEnabled = true;
+
+        public PolygonSeries()
+        {
+            Construct();
+        }
+
+        public PolygonSeries(ViewXY owner, AxisX axisX, AxisY axisY)
+            : base((IChartNode)owner)
+        {
+            m_axisX = axisX;
+            m_axisY = axisY;
+            if (owner != null)
+            {
+                // The index is -1 when the axis is not in the owner's list.
+                if (axisX != null)
+                    m_iAssignXAxisIndex = owner.m_listXAxes.IndexOf(axisX);
+                if (axisY != null)
+                    m_iAssignYAxisIndex = owner.m_listYAxes.IndexOf(axisY);
+            }
+            Construct();
+        }
+
+        protected override void Construct()
+        {
+            base.Construct();
+            m_fill = new Fill(this);
+            m_lineStyle = new LineStyle(this);
+            m_title = new PolygonSeriesTitle(this);
+        }
+
+        protected override Freezable CreateInstanceCore()
+        {
+            return new PolygonSeries();
+        }
+
+        /// <summary>
+        /// Corner points of the polygon, in axis values. The last point joins the first.
+        /// </summary>
+        public PointDouble2D[] Points
+        {
+            get { return m_points; }
+            set
+            {
+                m_points = value ?? new PointDouble2D[0];
+                InvalidateData();
+            }
+        }
+
+        public Fill Fill
+        {
+            get { return m_fill; }
+            set
+            {
+                m_fill = value;
+                InvalidateData();
+            }
+        }
+
+        /// <summary>
+        /// Border line style.
+        /// </summary>
+        public LineStyle Border
+        {
+            get { return m_lineStyle; }
+            set
+            {
+                m_lineStyle = value;
+                InvalidateData();
+            }
+        }
+
+        public PolygonSeriesTitle Title
+        {
+            get { return m_title; }
+            set
+            {
+                m_title = value;
+                InvalidateData();
+            }
+        }
+
+        /// <summary>
+        /// Drawn behind the other series when set.
+        /// </summary>
+        public bool Behind
+        {
+            get { return m_bBehind; }
+            set
+            {
+                m_bBehind = value;
+                InvalidateData();
+            }
+        }
+
+        public bool BorderVisible
+        {
+            get { return m_bBorderVisible; }
+            set
+            {
+                m_bBorderVisible = value;
+                InvalidateData();
+            }
+        }
+
+        /// <summary>
+        /// Tracked by the line series cursors when set.
+        /// </summary>
+        public bool CursorTrackEnabled
+        {
+            get { return m_bCursorTrackEnabled; }
+            set
+            {
+                m_bCursorTrackEnabled = value;
+                InvalidateData();
+            }
+        }
+
+        public override void Clear()
+        {
+            Points = new PointDouble2D[0];
+        }
+
+        internal override void _InvalidateCachedData()
+        {
+        }
+    }
+}

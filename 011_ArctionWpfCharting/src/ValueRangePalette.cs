@@ -1,0 +1,167 @@
+// Written from its callers (series that colour by value, the legend-box scales, the palette shaders and the
+// colour themes): no source of this class is in the tree.
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>
+    /// Palette that gives a colour for each value range: each step holds the colour of the values up to its
+    /// MaxValue; values below MinValue take the first step's colour.
+    /// </summary>
+    [Description("Palette that gives a colour for each value range.")]
+    public class ValueRangePalette : ChartNode
+    {
+        internal List<PaletteStep> m_listSteps = new List<PaletteStep>();
+        internal PaletteType m_type = PaletteType.Uniform;
+        internal double m_dMinValue;
+        internal bool m_bShowMinValueLegendLabel = true;
+
+        public ValueRangePalette()
+        {
+        }
+
+        public ValueRangePalette(IChartNode owner)
+            : base(owner)
+        {
+        }
+
+        protected override Freezable CreateInstanceCore()
+        {
+            return new ValueRangePalette();
+        }
+
+        /// <summary>
+        /// The steps, in the order given.
+        /// </summary>
+        public List<PaletteStep> Steps
+        {
+            get { return m_listSteps; }
+            set
+            {
+                m_listSteps = value ?? new List<PaletteStep>();
+                for (int i = 0; i < m_listSteps.Count; i++)
+                    m_listSteps[i].TDC(this);
+                SDC(this, this, 0, "");
+            }
+        }
+
+        /// <summary>
+        /// Uniform: a value takes its step's colour; Gradient: colours run between the steps.
+        /// </summary>
+        public PaletteType Type
+        {
+            get { return m_type; }
+            set
+            {
+                m_type = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        public double MinValue
+        {
+            get { return m_dMinValue; }
+            set
+            {
+                m_dMinValue = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        public bool ShowMinValueLegendLabel
+        {
+            get { return m_bShowMinValueLegendLabel; }
+            set
+            {
+                m_bShowMinValueLegendLabel = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        // The steps under the other names the callers give them (011's cjknd, 025's m_stepsInternal, ...).
+        internal List<PaletteStep> cjknd
+        {
+            get { return m_listSteps; }
+        }
+
+        internal List<PaletteStep> m_stepsInternal
+        {
+            get { return m_listSteps; }
+        }
+
+        internal List<PaletteStep> m_listStepsInternal
+        {
+            get { return m_listSteps; }
+        }
+
+        /// <summary>
+        /// The steps sorted by their MaxValue (a new list; the steps themselves are shared).
+        /// </summary>
+        internal List<PaletteStep> m_listSortedSteps
+        {
+            get
+            {
+                List<PaletteStep> sorted = new List<PaletteStep>(m_listSteps);
+                sorted.Sort((a, b) => a.m_dMaxValue.CompareTo(b.m_dMaxValue));
+                return sorted;
+            }
+        }
+
+        /// <summary>
+        /// Gives the colour of a value: below MinValue, the first step's; above the last step, the last
+        /// step's; in between, the colour of the step whose range holds the value (Uniform) or the colour
+        /// between the two steps around the value (Gradient). False when the palette has no steps.
+        /// </summary>
+        public bool GetColorByValue(double value, out System.Windows.Media.Color color)
+        {
+            System.Drawing.Color c;
+            bool found = GetColorByValue(value, out c);
+            color = System.Windows.Media.Color.FromArgb(c.A, c.R, c.G, c.B);
+            return found;
+        }
+
+        internal bool GetColorByValue(double value, out System.Drawing.Color color)
+        {
+            List<PaletteStep> steps = m_listSortedSteps;
+            color = System.Drawing.Color.Transparent;
+            if (steps.Count == 0)
+                return false;
+            if (value <= steps[0].m_dMaxValue)
+            {
+                color = steps[0].m_color;
+                return true;
+            }
+            for (int i = 1; i < steps.Count; i++)
+            {
+                if (value <= steps[i].m_dMaxValue)
+                {
+                    if (m_type == PaletteType.Gradient)
+                    {
+                        double low = steps[i - 1].m_dMaxValue;
+                        double high = steps[i].m_dMaxValue;
+                        double t = high > low ? (value - low) / (high - low) : 1.0;
+                        color = Blend(steps[i - 1].m_color, steps[i].m_color, t);
+                    }
+                    else
+                    {
+                        color = steps[i].m_color;
+                    }
+                    return true;
+                }
+            }
+            color = steps[steps.Count - 1].m_color;
+            return true;
+        }
+
+        private static System.Drawing.Color Blend(System.Drawing.Color a, System.Drawing.Color b, double t)
+        {
+            return System.Drawing.Color.FromArgb(
+                (int)(a.A + (b.A - a.A) * t + 0.5),
+                (int)(a.R + (b.R - a.R) * t + 0.5),
+                (int)(a.G + (b.G - a.G) * t + 0.5),
+                (int)(a.B + (b.B - a.B) * t + 0.5));
+        }
+    }
+}
