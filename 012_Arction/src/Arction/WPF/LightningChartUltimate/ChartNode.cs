@@ -125,6 +125,23 @@ namespace Arction.Wpf.Charting {
 			get { return B; }
 		}
 
+		// 025's XY view names of the two node calls.
+		internal void ChainInvalidate(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal bool ChainAttach(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		// 012's change notice with flags only.
+		internal void FQB(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
 		void global::A.A.SDC(object sender, object value, uint flags, string name)
 		{
 			SDC(sender, value, flags, name);
