@@ -1640,4 +1640,16 @@ namespace Arction.Wpf.Charting
         Discrete = Uniform,
         Linear = Gradient,
     }
+
+    /// <summary>
+    /// What a series change makes stale: its rendering, its picking (hit-test) data, or both.
+    /// </summary>
+    [Flags]
+    public enum InvalidationFlags
+    {
+        CancelRendering = 0,
+        RenderingIsRequired = 1,
+        PickingIsRequired = 2,
+        RenderingAndPickingAreRequired = RenderingIsRequired | PickingIsRequired,
+    }
 }

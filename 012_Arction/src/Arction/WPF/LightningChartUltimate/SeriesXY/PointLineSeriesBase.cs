@@ -31,6 +31,20 @@ namespace Arction.Wpf.Charting.SeriesXY
         [NonSerialized]
         internal int m_iPointsSize;
 
+        // The point count under the names the derived series give it (PointLineSeries XE, SampleDataSeries
+        // m_iPointCount).
+        internal int XE
+        {
+            get { return m_iPointsSize; }
+            set { m_iPointsSize = value; }
+        }
+
+        internal int m_iPointCount
+        {
+            get { return m_iPointsSize; }
+            set { m_iPointsSize = value; }
+        }
+
         internal Arction.Wpf.Charting.Titles.SeriesTitle m_title = null;
         internal ValueRangePalette m_palette = null;
         internal bool m_bUsePalette = false;

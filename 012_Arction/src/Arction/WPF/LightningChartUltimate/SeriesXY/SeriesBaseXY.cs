@@ -900,5 +900,114 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_iAssignXAxisIndex = iNewIndexAssign;
             return false;
         }// private bool _IndexAssignXChanged(int iNewIndexAssign)
+
+        #region Written from the callers
+        // The assigned axes under the other names the series files give them (012's IB/JB, m_dstAxisX/Y,
+        // _axisX/_axisY, m_xAxis/m_yAxis).
+        internal AxisX IB
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY JB
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX m_dstAxisX
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY m_dstAxisY
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX _axisX
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY _axisY
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX m_xAxis
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY m_yAxis
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        public AxisX XAxis
+        {
+            get { return m_axisX; }
+        }
+
+        public Arction.Wpf.Charting.Axes.AxisY YAxis
+        {
+            get { return m_axisY; }
+        }
+
+        /// <summary>
+        /// The node that holds the series (its view).
+        /// </summary>
+        internal object _owner
+        {
+            get { return owner; }
+        }
+
+        internal int m_iLegendBoxIndex;
+
+        /// <summary>
+        /// Index of the legend box that lists the series.
+        /// </summary>
+        [Description("Index of the legend box that lists the series.")]
+        public int LegendBoxIndex
+        {
+            get { return m_iLegendBoxIndex; }
+            set
+            {
+                if (m_iLegendBoxIndex == value) return;
+                m_iLegendBoxIndex = value;
+                ChildPropertyChanged(this, this, (uint)A.DrawFlags.LegendUpdate, "");
+            }
+        }
+
+        /// <summary>
+        /// Asks the chart to draw again, with the draw flags of what changed.
+        /// </summary>
+        internal void Redraw(uint flags)
+        {
+            ChildPropertyChanged(this, this, flags, "");
+        }
+
+        internal void InvalidateSeries()
+        {
+            InvalidateSeries(InvalidationFlags.RenderingIsRequired);
+        }
+
+        internal void InvalidateSeries(InvalidationFlags flags)
+        {
+            // Picking (hit testing) data goes stale with the geometry, so the mouse appearance is redrawn too.
+            uint drawFlags = (uint)A.DrawFlags.SeriesAppearance;
+            if ((flags & InvalidationFlags.PickingIsRequired) != 0)
+                drawFlags |= (uint)A.DrawFlags.MouseAppearance;
+            Redraw(drawFlags);
+        }
+        #endregion
     }// public abstract class SeriesBaseXY
 }// namespace Arction.Wpf.Charting.SeriesXY
