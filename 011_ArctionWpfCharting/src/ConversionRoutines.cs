@@ -27,6 +27,28 @@ namespace Arction.Wpf.Charting
             return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
         }
 
+        // The two conversions under the names the XY axes and series give them (012's A and B, ConvertColor,
+        // GetColorFromDrawingColor).
+        internal static System.Windows.Media.Color A(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Drawing.Color B(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Windows.Media.Color ConvertColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Windows.Media.Color GetColorFromDrawingColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
         internal static Image ConvertFrameToImage(BitmapFrame frame)
         {
             return ConversionRoutines.ToWinFormsImage(frame);

@@ -51,7 +51,7 @@ namespace Arction.Wpf.Charting
 				base.OnCollectionChanged(e);
 				if(owner != null)
 				{
-					owner.ChildPropertyChanged(this, this, 0, "");
+					(owner as global::A.A)?.SDC(this, this, 0, "");
 				}
 			}
 		}
@@ -63,7 +63,7 @@ namespace Arction.Wpf.Charting
 			{
 				// The incoming relayer, source, flags and param are dropped; the owner always sees
 				// this list as the source.
-				owner.ChildPropertyChanged(this, this, 0, "");
+				(owner as global::A.A)?.SDC(this, this, 0, "");
 			}
 		}
 

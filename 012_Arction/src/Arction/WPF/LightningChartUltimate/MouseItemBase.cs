@@ -121,6 +121,26 @@ namespace Arction.Wpf.Charting
 
         [NonSerialized()]
         internal bool m_internalChanged = false;  // Set to true when the state has changed
+
+        // The mouse state after and before the actions, and the changed flag, under the names the axes,
+        // series and annotations give them (K, L, M).
+        internal ObjectMouseState K
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
+        internal ObjectMouseState L
+        {
+            get { return m_OldMouseState; }
+            set { m_OldMouseState = value; }
+        }
+
+        internal bool M
+        {
+            get { return m_internalChanged; }
+            set { m_internalChanged = value; }
+        }
         /// <summary>
         /// Stays true after a click, double-click or release over the item. It is cleared only when
         /// a button event happens away from the item, and it makes MouseOverOff fire on that leave.

@@ -1383,5 +1383,22 @@ namespace Arction.Wpf.Charting.Axes
 			base.Construct();
 			CreateScaleNib();
 		}
-	}
+	
+		#region Written from the callers
+		/// <summary>
+		/// Releases the GDI objects the axis drew with; the X and Y axes release their own.
+		/// </summary>
+		internal virtual void internal_RemoveGdiResources()
+		{
+		}
+
+		/// <summary>
+		/// Whether the point is on the axis's labels; the X and Y axes test their own areas.
+		/// </summary>
+		internal virtual bool internal_IsHit(int x, int y)
+		{
+			return false;
+		}
+		#endregion
+}
 }

@@ -1855,8 +1855,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_majorTickStyle.m_enumAlignment = Alignment.Near;
 			// Update values to styles must be reflected to dependency properties.
 			m_majorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_majorTickStyle.m_iLineLength);
-			m_majorTickStyle.SetCurrentValue(AxisTickStyle.ColorProperty, ConversionRoutines.A(m_majorTickStyle.m_color));
-			m_majorTickStyle.SetCurrentValue(AxisTickStyle.AlignmentProperty, m_majorTickStyle.m_enumAlignment);
 			this.SetCurrentValue(MajorDivTickStyleProperty, m_majorTickStyle);
 		}
 
@@ -1870,8 +1868,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_minorTickStyle.m_enumAlignment = Alignment.Near;
 			// Update values to styles must be reflected to dependency properties.
 			m_minorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_minorTickStyle.m_iLineLength);
-			m_minorTickStyle.SetCurrentValue(AxisTickStyle.ColorProperty, ConversionRoutines.A(m_minorTickStyle.m_color));
-			m_minorTickStyle.SetCurrentValue(AxisTickStyle.AlignmentProperty, m_minorTickStyle.m_enumAlignment);
 			this.SetCurrentValue(MinorDivTickStyleProperty, m_minorTickStyle);
 		}
 
@@ -1885,9 +1881,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_majorGrid.m_bVisible = true;
 			// Update values to styles must be reflected to dependency properties.
 			m_majorGrid.SetCurrentValue(GridOptions.ColorProperty, ConversionRoutines.A(m_majorGrid.m_color));
-			m_majorGrid.SetCurrentValue(GridOptions.PatternProperty, m_majorGrid.m_enumPattern);
-			m_majorGrid.SetCurrentValue(GridOptions.PatternScaleProperty, m_majorGrid.m_iPatternScale);
-			m_majorGrid.SetCurrentValue(GridOptions.VisibleProperty, m_majorGrid.m_bVisible);
 			this.SetCurrentValue(MajorGridProperty, m_majorGrid);
 		}
 
@@ -1901,9 +1894,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_minorGrid.m_bVisible = false;
 			// Update values to styles must be reflected to dependency properties.
 			m_minorGrid.SetCurrentValue(GridOptions.ColorProperty, ConversionRoutines.A(m_minorGrid.m_color));
-			m_minorGrid.SetCurrentValue(GridOptions.PatternProperty, m_minorGrid.m_enumPattern);
-			m_minorGrid.SetCurrentValue(GridOptions.PatternScaleProperty, m_minorGrid.m_iPatternScale);
-			m_minorGrid.SetCurrentValue(GridOptions.VisibleProperty, m_minorGrid.m_bVisible);
 			this.SetCurrentValue(MinorGridProperty, m_minorGrid);
 		}
 
@@ -3329,5 +3319,89 @@ namespace Arction.Wpf.Charting.Axes
 		}
 
 		#endregion
-	}
+	
+		#region Written from the callers
+		// The owner node (012's A); its change notices go to it.
+		internal ChartNode A
+		{
+			get { return owner as ChartNode; }
+		}
+
+		// The logarithm of a value in the axis's log base, and the log limits, under the X axis's names.
+		internal double ConvertValueToLogOfBase(double value)
+		{
+			return ETB(value);
+		}
+
+		internal double m_dLogMinLimitBase
+		{
+			get { return UC; }
+			set { UC = value; }
+		}
+
+		internal double m_dLogMaxLimitBase
+		{
+			get { return TC; }
+			set { TC = value; }
+		}
+
+		// The custom ticks under the X axis's name.
+		internal CustomAxisTickObservableCollection m_listTicks
+		{
+			get
+			{
+				if (m_listCustomAxisTicks == null)
+					m_listCustomAxisTicks = new CustomAxisTickObservableCollection(this);
+				return m_listCustomAxisTicks;
+			}
+		}
+
+		/// <summary>
+		/// The label text of the custom tick at the value, when custom ticks are on and one is there; else null.
+		/// </summary>
+		internal string GetCustomTickLabel(double value)
+		{
+			if (!m_bCustomTicksEnabled || m_listCustomAxisTicks == null)
+				return null;
+			foreach (CustomAxisTick tick in m_listCustomAxisTicks)
+			{
+				if (tick.m_dValue == value)
+					return tick.m_strText;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Keeps the maximum above the minimum: an empty or inverted range is opened to one unit (or, with
+		/// bKeepMinimum false, around its middle).
+		/// </summary>
+		internal static void UpdateRangesByMode(ref double minimum, ref double maximum, bool bKeepMinimum)
+		{
+			if (maximum > minimum)
+				return;
+			if (bKeepMinimum)
+			{
+				maximum = minimum + 1;
+			}
+			else
+			{
+				double middle = (minimum + maximum) / 2;
+				minimum = middle - 0.5;
+				maximum = middle + 0.5;
+			}
+		}
+
+		/// <summary>
+		/// Time label format for a range of seconds: finer formats for shorter ranges.
+		/// </summary>
+		internal static string GetTimeLabelFormat(double rangeSeconds)
+		{
+			if (rangeSeconds < 10)
+				return "HH:mm:ss.fff";
+			if (rangeSeconds < 24 * 3600)
+				return "HH:mm:ss";
+			return "dd.MM.yyyy HH:mm";
+		}
+		#endregion
+}
 }

@@ -1115,7 +1115,7 @@ namespace Arction.Wpf.Charting.Axes
             this.m_title = new Arction.Wpf.Charting.Titles.AxisXTitle((IChartNode)this);
             this.m_title.m_strTitleText = @"X axis";
             this.m_title.m_dAngle = 0.0;
-            this.m_title.m_font = new WPFFont(
+            this.m_title.m_font = new WpfFont(
                 System.Drawing.FontFamily.GenericSansSerif,
                 12.0,
                 System.Drawing.FontStyle.Regular);
@@ -1138,13 +1138,8 @@ namespace Arction.Wpf.Charting.Axes
             this.m_title.SetCurrentValue(TitleBase.AngleProperty, this.m_title.m_dAngle);
             this.m_title.SetCurrentValue(TitleBase.FontProperty, this.m_title.m_font);
             this.m_title.SetCurrentValue(TitleBase.ColorProperty, ConversionRoutines.ConvertColor(this.m_title.m_color));
-            this.m_title.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, ConversionRoutines.ConvertColor(this.m_title.m_shadow.m_color));
-            this.m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, this.m_title.m_shadow.m_style);
             this.m_title.m_shadow.m_offset.internal_UpdateDependencyProperties();
             this.m_title.SetCurrentValue(TitleBase.VisibleProperty, this.m_title.m_bVisible);
-            this.m_title.SetCurrentValue(AxisXTitle.VerticalAlignProperty, this.m_title.m_enumVertAlign);
-            this.m_title.SetCurrentValue(AxisXTitle.HorizontalAlignProperty, this.m_title.m_enumHorizAlign);
-            this.m_title.SetCurrentValue(AxisTitle.DistanceToAxisProperty, this.m_title.m_iDistanceFromAxis);
 
             this.SetCurrentValue(AxisX.TitleProperty, this.m_title);
         }
@@ -1155,7 +1150,7 @@ namespace Arction.Wpf.Charting.Axes
             this.m_units.m_strTitleText = @"Units";
             this.m_units.m_dAngle = 0.0;
             this.m_units.m_bVisible = false;
-            this.m_units.m_font = new WPFFont(
+            this.m_units.m_font = new WpfFont(
                 System.Drawing.FontFamily.GenericSansSerif,
                 10.0,
                 System.Drawing.FontStyle.Regular);
@@ -1172,10 +1167,6 @@ namespace Arction.Wpf.Charting.Axes
             this.m_units.SetCurrentValue(TitleBase.VisibleProperty, this.m_units.m_bVisible);
             this.m_units.SetCurrentValue(TitleBase.FontProperty, this.m_units.m_font);
             this.m_units.SetCurrentValue(TitleBase.ColorProperty, ConversionRoutines.ConvertColor(this.m_units.m_color));
-            this.m_units.m_shadow.SetCurrentValue(TextShadow.StyleProperty, this.m_units.m_shadow.m_style);
-            this.m_units.SetCurrentValue(AxisXTitle.VerticalAlignProperty, this.m_units.m_enumVertAlign);
-            this.m_units.SetCurrentValue(AxisXTitle.HorizontalAlignProperty, this.m_units.m_enumHorizAlign);
-            this.m_units.SetCurrentValue(AxisTitle.DistanceToAxisProperty, this.m_units.m_iDistanceFromAxis);
 
             this.SetCurrentValue(AxisX.UnitsProperty, this.m_units);
         }
@@ -1194,9 +1185,6 @@ namespace Arction.Wpf.Charting.Axes
             base.CreateMajorGridStyle();
 
             this.m_majorTickStyle.m_enumAlignment = Alignment.Far;
-            this.m_majorTickStyle.SetCurrentValue(
-                AxisTickStyle.AlignmentProperty,
-                this.m_majorTickStyle.m_enumAlignment);
         }
 
         protected override void CreateMinorTickStyle()
@@ -1204,9 +1192,6 @@ namespace Arction.Wpf.Charting.Axes
             base.CreateMinorTickStyle();
 
             this.m_minorTickStyle.m_enumAlignment = Alignment.Far;
-            this.m_minorTickStyle.SetCurrentValue(
-                AxisTickStyle.AlignmentProperty,
-                this.m_minorTickStyle.m_enumAlignment);
         }
 
         private void internal_SetTriggering(Triggering trNew)
@@ -1310,12 +1295,12 @@ namespace Arction.Wpf.Charting.Axes
             // even when max equals min.
             autoDivSpacing = Math.Max(
                 Math.Abs(autoDivSpacing),
-                this.m_cdDIT);
+                m_cdDIT);
 
             numDivs = nLabels;
 
             // check if there is need for extra tick at the end
-            if ((max % autoDivSpacing) < this.m_cdDIT)
+            if ((max % autoDivSpacing) < m_cdDIT)
             {
                 numDivs++;
             }
@@ -2527,8 +2512,8 @@ namespace Arction.Wpf.Charting.Axes
             }
 
             // Check if axis range changed at least by limit governed by minimum_change value
-            if (!(dOldMaximum - this.m_cdDIT < m_dMaximum && m_dMaximum < dOldMaximum + this.m_cdDIT &&
-              dOldMinimum - this.m_cdDIT < m_dMinimum && m_dMinimum < dOldMinimum + this.m_cdDIT))
+            if (!(dOldMaximum - m_cdDIT < m_dMaximum && m_dMaximum < dOldMaximum + m_cdDIT &&
+              dOldMinimum - m_cdDIT < m_dMinimum && m_dMinimum < dOldMinimum + m_cdDIT))
             {
                 bGraphXRangeChanged = true;
             }
@@ -3812,6 +3797,155 @@ namespace Arction.Wpf.Charting.Axes
             }
         }
         #endregion
+
+        #region Written from the callers
+        // The owner node (the view) under the name the mouse code gives it.
+        internal object m_owner
+        {
+            get { return owner; }
+        }
+
+        /// <summary>
+        /// Set on the first X axis of the view only.
+        /// </summary>
+        internal bool IsFirstAxisInView = true;
+
+        /// <summary>
+        /// Scale of a high-quality image export against the screen (1 on screen).
+        /// </summary>
+        internal double m_dImageHQScale = 1;
+
+        // Widest label, measured once per range; the label, title and units areas, for hit tests.
+        internal float m_fWidthOfLabelsMax;
+        internal System.Drawing.RectangleF m_rcLabelsBounds;
+        internal System.Drawing.RectangleF m_rcTitleBounds;
+        internal System.Drawing.RectangleF m_rcUnitsBounds;
+
+        // The range at the start of a mouse or touch scaling, and the range the scaling gives.
+        internal double m_dAxisMouseOriginalMin;
+        internal double m_dAxisMouseOriginalMax;
+        internal double m_dNewMinValue;
+        internal double m_dNewMaxValue;
+
+        /// <summary>
+        /// Tells the chart what changed on the axis (the ChangeFlag bits).
+        /// </summary>
+        internal void internal_UpdateDirtyFlag(uint flags)
+        {
+            FQB(flags);
+        }
+
+        /// <summary>
+        /// Drops the measured label widths, so that they are measured again for the new range.
+        /// </summary>
+        internal void internal_UpdateScaleRotElements()
+        {
+            m_fWidthOfLabelsMax = 0;
+            m_fActualScaleRotWidths.Clear();
+        }
+
+        /// <summary>
+        /// Keeps the range within the numbers a double holds: an infinite or NaN end, or a range that lost its
+        /// width, is set back to the range before. graphXRangeChanged tells whether the range was changed here.
+        /// </summary>
+        internal void internal_AdjustRangeToNumericRange(ref bool graphXRangeChanged)
+        {
+            if (double.IsNaN(m_dMinimum) || double.IsInfinity(m_dMinimum) ||
+                double.IsNaN(m_dMaximum) || double.IsInfinity(m_dMaximum))
+            {
+                double range = m_dAxisMouseOriginalMax - m_dAxisMouseOriginalMin;
+                m_dMinimum = double.IsNaN(m_dMinimum) || double.IsInfinity(m_dMinimum) ? (m_dMaximum - range) : m_dMinimum;
+                m_dMaximum = double.IsNaN(m_dMaximum) || double.IsInfinity(m_dMaximum) ? (m_dMinimum + range) : m_dMaximum;
+                graphXRangeChanged = true;
+            }
+            if (m_dMaximum <= m_dMinimum)
+            {
+                AxisBase.UpdateRangesByMode(ref m_dMinimum, ref m_dMaximum, true);
+                graphXRangeChanged = true;
+            }
+        }
+
+        /// <summary>
+        /// Stores the range a mouse scaling starts from.
+        /// </summary>
+        internal void internal_StoreMouseOriginalRange()
+        {
+            m_dAxisMouseOriginalMin = m_dMinimum;
+            m_dAxisMouseOriginalMax = m_dMaximum;
+        }
+
+        /// <summary>
+        /// Values of the major ticks: count divisions over the range, each shifted by offset.
+        /// </summary>
+        internal double[] CalculateLinearScaleValues(int count, double offset)
+        {
+            if (count < 1)
+                count = 1;
+            double step = (m_dMaximum - m_dMinimum) / count;
+            double[] values = new double[count + 1];
+            for (int i = 0; i <= count; i++)
+                values[i] = m_dMinimum + i * step + offset;
+            return values;
+        }
+
+        /// <summary>
+        /// Values of the major ticks of a logarithmic scale: the powers of the log base within the range.
+        /// </summary>
+        internal double[] CalculateLogarithmicScaleValues()
+        {
+            List<double> values = new List<double>();
+            if (m_dMinimum > 0 && m_dMaximum > m_dMinimum && m_dLogBase > 1)
+            {
+                int first = (int)Math.Ceiling(Math.Log(m_dMinimum, m_dLogBase) - 1e-9);
+                int last = (int)Math.Floor(Math.Log(m_dMaximum, m_dLogBase) + 1e-9);
+                for (int n = first; n <= last; n++)
+                    values.Add(Math.Pow(m_dLogBase, n));
+            }
+            return values.ToArray();
+        }
+
+        /// <summary>
+        /// Number format that shows the difference between two neighbouring labels: as many decimals as the
+        /// difference needs (0.5 needs one, 0.02 two). lowDiff gets the smallest difference the format shows.
+        /// </summary>
+        internal void GetLowDiff(double difference, ref string format, ref double lowDiff)
+        {
+            difference = Math.Abs(difference);
+            int decimals = 0;
+            if (difference > 0 && difference < 1)
+                decimals = Math.Min(15, (int)Math.Ceiling(-Math.Log10(difference) - 1e-9));
+            lowDiff = Math.Pow(10, -decimals);
+            format = decimals == 0 ? "0" : "0." + new string('0', decimals);
+        }
+
+        /// <summary>
+        /// Tick values for an automatic division spacing: the spacing rounded up to 1, 2 or 5 times a power of
+        /// ten, the ticks at its multiples within min..max, and the number format their spacing needs.
+        /// </summary>
+        internal double[] CalcAutoStringFormat(double spacing, double min, double max, out string format)
+        {
+            format = "0";
+            spacing = Math.Abs(spacing);
+            if (!(spacing > 0) || double.IsInfinity(spacing) || !(max >= min))
+                return new double[] { min, max };
+            double magnitude = Math.Pow(10, Math.Floor(Math.Log10(spacing)));
+            double nice = magnitude;
+            if (spacing > magnitude * 5)
+                nice = magnitude * 10;
+            else if (spacing > magnitude * 2)
+                nice = magnitude * 5;
+            else if (spacing > magnitude)
+                nice = magnitude * 2;
+            double lowDiff = 0;
+            GetLowDiff(nice, ref format, ref lowDiff);
+            List<double> values = new List<double>();
+            double first = Math.Ceiling(min / nice) * nice;
+            for (int i = 0; first + i * nice <= max + nice * 1e-9; i++)
+                values.Add(first + i * nice);
+            return values.ToArray();
+        }
+        #endregion
+
     }
     #endregion
 }

@@ -687,7 +687,7 @@ namespace Arction.Wpf.Charting.Axes
 			m_title.m_dAngle = 90;
 
 			//All Drop shadow the default shadow style for all.
-			m_title.m_font = new WPFFont(Drawing.FontFamily.GenericSansSerif,
+			m_title.m_font = new WpfFont(Drawing.FontFamily.GenericSansSerif,
 				12, Drawing.FontStyle.Regular);
 
 			m_title.m_color = DefaultColors.Q;
@@ -709,12 +709,7 @@ namespace Arction.Wpf.Charting.Axes
 			m_title.SetCurrentValue(TitleBase.AngleProperty, m_title.m_dAngle);
 			m_title.SetCurrentValue(TitleBase.FontProperty, m_title.m_font);
 			m_title.SetCurrentValue(TitleBase.ColorProperty, ConversionRoutines.A(m_title.m_color));
-			m_title.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, ConversionRoutines.A(m_title.m_shadow.m_color));
-			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.m_shadow.m_offset.WRB();
-			m_title.SetCurrentValue(AxisTitle.DistanceToAxisProperty, m_title.m_iDistanceFromAxis);
-			m_title.SetCurrentValue(AxisYTitle.HorizontalAlignProperty, m_title.m_enumHorizAlign);
-			m_title.SetCurrentValue(AxisYTitle.VerticalAlignProperty, m_title.m_enumVertAlign);
 
 			SetCurrentValue(AxisY.TitleProperty, m_title);
 		}
@@ -730,7 +725,7 @@ namespace Arction.Wpf.Charting.Axes
 			m_units.m_dAngle = 0;
 
 			//All Drop shadow the default shadow style for all.
-			m_units.m_font = new WPFFont(Drawing.FontFamily.GenericSansSerif,
+			m_units.m_font = new WpfFont(Drawing.FontFamily.GenericSansSerif,
 				10, Drawing.FontStyle.Regular);
 
 			m_units.m_color = DefaultColors.P;
@@ -747,9 +742,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_units.SetCurrentValue(TitleBase.AngleProperty, m_units.m_dAngle);
 			m_units.SetCurrentValue(TitleBase.FontProperty, m_units.m_font);
 			m_units.SetCurrentValue(TitleBase.ColorProperty, ConversionRoutines.A(m_units.m_color));
-			m_units.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_units.m_shadow.m_style);
-			m_units.SetCurrentValue(AxisYTitle.HorizontalAlignProperty, m_units.m_enumHorizAlign);
-			m_units.SetCurrentValue(AxisYTitle.VerticalAlignProperty, m_units.m_enumVertAlign);
 			m_units.SetCurrentValue(TitleBase.TextProperty, m_units.m_strTitleText);
 
 			SetCurrentValue(AxisY.UnitsProperty, m_units);
@@ -779,7 +771,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_miniScale.m_bVisible = false;
 
 
-			m_miniScale.SetCurrentValue(MiniScale.VisibleProperty, m_miniScale.m_bVisible);
 			SetCurrentValue(AxisY.MiniScaleProperty, m_miniScale);
 		}
 

@@ -56,11 +56,9 @@ namespace Arction.Wpf.Charting.EventMarkers
 
             //modify GUI button values here
             SetCurrentValue(XValueProperty, m_dXValue);
-            SetCurrentValue(EventMarkerCommonBase.LabelProperty, m_label);
             SetCurrentValue(BindToXAxisProperty, m_bBindToXAxis);
             SetCurrentValue(AssignXAxisIndexProperty, m_iAssignXAxisIndex);
             SetCurrentValue(ClipInsideXRangeProperty, m_bClipInsideXRange);
-            SetCurrentValue(EventMarkerCommonBase.SymbolProperty, m_symbol);
             SetCurrentValue(VerticalPositionProperty, m_enumVertPosition);
             m_offset.SetCurrentValue(PointIntXY.XProperty, m_offset.m_iX);
             m_offset.SetCurrentValue(PointIntXY.YProperty, m_offset.m_iY);
@@ -286,7 +284,6 @@ namespace Arction.Wpf.Charting.EventMarkers
             base.Construct();
 
             m_bVisible = true;
-            SetCurrentValue(EventMarkerCommonBase.VisibleProperty, m_bVisible);
         }
         #endregion
 

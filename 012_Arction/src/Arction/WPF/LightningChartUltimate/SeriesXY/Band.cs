@@ -590,8 +590,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 			m_fill = new Fill((IChartNode)this);
 			m_fill.m_color = Color.FromArgb(150, Color.Silver);
 			m_fill.m_colorGradient = Color.FromArgb(150, Color.Gray);
-            m_fill.SetCurrentValue(Fill.ColorProperty,ConversionRoutines.GetColorFromDrawingColor(m_fill.m_color));
-			m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.GetColorFromDrawingColor(m_fill.m_colorGradient));
 			this.SetCurrentValue(FillProperty, m_fill);
 		}
 		#endregion
@@ -608,11 +606,10 @@ namespace Arction.Wpf.Charting.SeriesXY
 			m_title.m_strTitleText = "Band";
 			m_title.m_enumHorizAlign = AlignmentHorizontal.Right;
 			m_title.m_enumVertAlign = AlignmentVertical.Top;
-			m_title.m_font = new WPFFont(FontFamily.GenericSansSerif, 10.0d, System.Drawing.FontStyle.Regular);
+			m_title.m_font = new WpfFont(FontFamily.GenericSansSerif, 10.0d, System.Drawing.FontStyle.Regular);
 			m_title.m_color = Color.Black;
 			m_title.m_bMoveByMouse = false;
 			m_title.m_font.SetSubNodeOwners(m_title);
-			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.SetCurrentValue(TitleBase.TextProperty, m_title.m_strTitleText);
             m_title.SetCurrentValue(SeriesTitle.HorizontalAlignProperty, m_title.m_enumHorizAlign);
 			m_title.SetCurrentValue(SeriesTitle.VerticalAlignProperty, m_title.m_enumVertAlign);
@@ -775,8 +772,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 					m_fill = new Fill((IChartNode)this);
 					m_fill.m_color = Color.FromArgb(150, Color.Silver);
 					m_fill.m_colorGradient = Color.FromArgb(150, Color.Gray);
-					m_fill.SetCurrentValue(Fill.ColorProperty,ConversionRoutines.GetColorFromDrawingColor(m_fill.m_color));
-					m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.GetColorFromDrawingColor(m_fill.m_colorGradient));
 				}
 				ret |= m_fill.SetSubNodeOwners(this);
 				ret |= m_title.SetSubNodeOwners(this);

@@ -469,8 +469,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 			m_fill.m_color = DefaultColors.TB;
 			m_fill.m_colorGradient = DefaultColors.UB;
 
-			m_fill.SetCurrentValue( Fill.ColorProperty, ConversionRoutines.A( m_fill.m_color ) );
-			m_fill.SetCurrentValue( Fill.GradientColorProperty, ConversionRoutines.A( m_fill.m_colorGradient ) );
 			// Setting the property after m_fill is assigned makes FillChanged see the same
 			// instance and return. This keeps it from disposing the new fill.
 			SetCurrentValue( BarSeries.FillProperty, m_fill );

@@ -255,7 +255,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 			m_title.m_enumHorizAlign = AlignmentHorizontal.Right;
 			m_title.m_enumVertAlign = AlignmentVertical.Top;
 
-			m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
+			m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
 			m_title.m_color = System.Drawing.Color.Black;
 			m_title.m_font.SetSubNodeOwners( m_title );
 

@@ -538,13 +538,12 @@ namespace Arction.Wpf.Charting.SeriesXY
 			m_title.m_strTitleText = A.DK.B(35247);
 			m_title.m_enumHorizAlign = AlignmentHorizontal.Right;
 			m_title.m_enumVertAlign = AlignmentVertical.Top;
-			m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10.0f, System.Drawing.FontStyle.Regular);
+			m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10.0f, System.Drawing.FontStyle.Regular);
 			m_title.m_color = System.Drawing.Color.Black;
             // The font gets its owner set after assignment so that later font changes reach this
             // title.
             m_title.m_font.SetSubNodeOwners(m_title);
 
-			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.SetCurrentValue(TitleBase.TextProperty, m_title.m_strTitleText);
 			m_title.SetCurrentValue(SeriesTitle.HorizontalAlignProperty, m_title.m_enumHorizAlign);
 			m_title.SetCurrentValue(SeriesTitle.VerticalAlignProperty, m_title.m_enumVertAlign);
@@ -569,7 +568,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 		{
 			m_pointStyleLow = new PointShapeStyle(this);
 			m_pointStyleLow.Shape = Shape.Triangle;
-			m_pointStyleLow.SetCurrentValue(PointShapeStyle.ShapeProperty, m_pointStyleLow.m_enumShape);
 			this.SetCurrentValue(HighLowSeries.PointStyleLowProperty, m_pointStyleLow);
 		}
 
@@ -582,9 +580,6 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_lineStyleLow.m_enumAntiAliasing = LineAntialias.Normal;
             m_lineStyleLow.m_color = System.Drawing.Color.Red;
 
-			m_lineStyleLow.SetCurrentValue(LineStyle.WidthProperty, m_lineStyleLow.m_fWidth);
-			m_lineStyleLow.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyleLow.m_enumAntiAliasing);
-			m_lineStyleLow.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyleLow.m_color));
 			this.SetCurrentValue(HighLowSeries.LineStyleLowProperty, m_lineStyleLow);
 		}
 

@@ -128,7 +128,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 		{
 			m_fill = new Fill(this);
 			m_fill.m_color = System.Drawing.Color.Yellow;
-			m_fill.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.ToColor(m_fill.m_color));
 
 			this.SetCurrentValue(FillProperty, m_fill);
 		}
@@ -137,7 +136,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 		{
 			m_fillReverse = new Fill(this);
 			m_fillReverse.m_color = System.Drawing.Color.Purple;
-			m_fillReverse.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.ToColor(m_fillReverse.m_color));
 		}
 
 		protected override void CreateLineStyle()
@@ -146,9 +144,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 			m_lineStyle.m_fWidth = 2f;
 			m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
 			m_lineStyle.m_color = System.Drawing.Color.Lime;
-			m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_lineStyle.m_fWidth);
-			m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyle.m_enumAntiAliasing);
-			m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.ToColor(m_lineStyle.m_color));
 		}
 
 		protected override void CreateTitle()
@@ -158,10 +153,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 			m_title.m_strTitleText = "";
 			m_title.m_enumHorizAlign = AlignmentHorizontal.Right;
 			m_title.m_enumVertAlign = AlignmentVertical.Top;
-			m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
+			m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
 			m_title.m_color = System.Drawing.Color.Black;
 			m_title.m_font.SetSubNodeOwners(m_title);
-			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.SetCurrentValue(TitleBase.TextProperty, m_title.m_strTitleText);
 			m_title.SetCurrentValue(SeriesTitle.HorizontalAlignProperty, m_title.m_enumHorizAlign);
 			m_title.SetCurrentValue(SeriesTitle.VerticalAlignProperty, m_title.m_enumVertAlign);

@@ -1051,8 +1051,6 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_palette.m_listSteps.Add(new PaletteStep(m_palette, ConversionRoutines.A(System.Drawing.Color.FromArgb(alpha, System.Drawing.Color.Red)), 50));
             m_palette.m_listSteps.Add(new PaletteStep(m_palette, ConversionRoutines.A(System.Drawing.Color.FromArgb(alpha, System.Drawing.Color.White)), 100));
             m_palette.m_listSteps.HJ = true;
-            m_palette.SetCurrentValue(ValueRangePalette.MinValueProperty, m_palette.m_dMinValue);
-            m_palette.SetCurrentValue(ValueRangePalette.StepsProperty, m_palette.m_listSteps);
             SetCurrentValue(ValueRangePaletteProperty, m_palette);
         }
 
@@ -1063,9 +1061,6 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_contourLineStyle.m_enumAntiAliasing = LineAntialias.Normal;
             m_contourLineStyle.m_fWidth = 1.0f;
 
-            m_contourLineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_contourLineStyle.m_color));
-            m_contourLineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_contourLineStyle.m_enumAntiAliasing);
-            m_contourLineStyle.SetCurrentValue(LineStyle.WidthProperty, m_contourLineStyle.m_fWidth);
             SetCurrentValue(ContourLineStyleProperty, m_contourLineStyle);
         }
 
@@ -1076,9 +1071,6 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_lineStyleWireframe.m_enumAntiAliasing = LineAntialias.Normal;
             m_lineStyleWireframe.m_fWidth = 1.0f;
 
-            m_lineStyleWireframe.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyleWireframe.m_color));
-            m_lineStyleWireframe.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyleWireframe.m_enumAntiAliasing);
-            m_lineStyleWireframe.SetCurrentValue(LineStyle.WidthProperty, m_lineStyleWireframe.m_fWidth);
             SetCurrentValue(WireframeLineStyleProperty, m_lineStyleWireframe);
         }
 

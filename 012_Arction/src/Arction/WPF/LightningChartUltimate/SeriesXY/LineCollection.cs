@@ -296,9 +296,6 @@ namespace Arction.Wpf.Charting.SeriesXY
       m_lineStyle.m_color = System.Drawing.Color.Black;
       m_lineStyle.m_fWidth = 2;
       m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
-      m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyle.m_color));
-      m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_lineStyle.m_fWidth);
-      m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyle.m_enumAntiAliasing);
       SetCurrentValue(LineStyleProperty, m_lineStyle);
     }
 

@@ -225,7 +225,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 
             //Set CurrentValue
             m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_lineStyle.m_fWidth);
-            m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyle.m_enumAntiAliasing);
 
             //Dependency...
             SetCurrentValue(LineStyleProperty, m_lineStyle);
@@ -248,11 +247,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 
             //Set CurrentValue
             m_pointStyle.SetCurrentValue(PointShapeStyle.Color1Property, m_pointStyle.m_color1.ToSWCMediaColor());
-            m_pointStyle.SetCurrentValue(PointShapeStyle.Color2Property, m_pointStyle.m_color2.ToSWCMediaColor());
-            m_pointStyle.SetCurrentValue(PointShapeStyle.LinearGradientDirectionProperty, m_pointStyle.m_enumLinearGradientDirection);
-            m_pointStyle.SetCurrentValue(PointShapeStyle.ShapeProperty, m_pointStyle.m_enumShape);
-            m_pointStyle.SetCurrentValue(PointShapeStyle.HeightProperty, m_pointStyle.m_fHeight);
-            m_pointStyle.SetCurrentValue(PointShapeStyle.WidthProperty, m_pointStyle.m_fWidth);
 
             //Dependency...
             SetCurrentValue(PointStyleProperty, m_pointStyle);

@@ -705,10 +705,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 			this.m_fillUp.m_colorGradient = Color.FromArgb(150, ChartTools.CalcGradient(m_colorStickUp, Color.Black, 50));
 			this.m_fillUp.m_enumGradientFillType = GradientFill.Cylindrical;
 			this.m_fillUp.m_dGradientDirection = 0;
-			this.m_fillUp.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.ConvertColor(this.m_fillUp.m_color));
-			m_fillUp.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.ConvertColor(this.m_fillUp.m_colorGradient));
-			this.m_fillUp.SetCurrentValue(Fill.GradientFillProperty, this.m_fillUp.m_enumGradientFillType);
-			this.m_fillUp.SetCurrentValue(Fill.GradientDirectionProperty, this.m_fillUp.m_dGradientDirection);
 			SetCurrentValue(FillUpProperty, this.m_fillUp);
 		}
 
@@ -719,10 +715,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 			m_fillDown.m_colorGradient = Color.FromArgb(150, ChartTools.CalcGradient(m_colorStickDown, Color.Black, 50));
 			m_fillDown.m_enumGradientFillType = GradientFill.Cylindrical;
 			m_fillDown.m_dGradientDirection = 0;
-			m_fillDown.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.ConvertColor(m_fillDown.m_color));
-			m_fillDown.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.ConvertColor(m_fillDown.m_colorGradient));
-			m_fillDown.SetCurrentValue(Fill.GradientFillProperty, m_fillDown.m_enumGradientFillType);
-			m_fillDown.SetCurrentValue(Fill.GradientDirectionProperty, m_fillDown.m_dGradientDirection);
 			SetCurrentValue(FillDownProperty, m_fillDown);
 		}
 

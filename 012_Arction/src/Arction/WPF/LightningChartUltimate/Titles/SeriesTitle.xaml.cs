@@ -138,8 +138,6 @@ namespace Arction.Wpf.Charting.Titles
             m_shadow.m_offset.m_iX = 1;
             m_shadow.m_offset.m_iY = 1;
 
-            m_shadow.SetCurrentValue(TextShadow.DropColorProperty, ConversionRoutines.A(m_shadow.m_color));
-            m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_shadow.m_style);
             m_shadow.m_offset.SetCurrentValue(PointIntXY.XProperty, m_shadow.m_offset.m_iX);
             m_shadow.m_offset.SetCurrentValue(PointIntXY.YProperty, m_shadow.m_offset.m_iY);
         }
@@ -149,7 +147,7 @@ namespace Arction.Wpf.Charting.Titles
         /// </summary>
         protected override void CreateFont()
         {
-            m_font = new WPFFont(FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
+            m_font = new WpfFont(FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
             m_font.SetSubNodeOwners(this);
             this.SetCurrentValue(TitleBase.FontProperty, m_font);
         }

@@ -824,8 +824,6 @@ namespace Arction.Wpf.Charting.Views {
 			m_fill = new Fill(this);
 			m_fill.m_color = DefaultColors.AB;
 			m_fill.m_colorGradient = DefaultColors.BB;
-			m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.A(m_fill.m_color));
-			m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.A(m_fill.m_colorGradient));
 			SetCurrentValue(FillProperty, m_fill);
 		}
 

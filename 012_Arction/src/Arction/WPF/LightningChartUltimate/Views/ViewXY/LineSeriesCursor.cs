@@ -467,7 +467,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			// The backing fields are set first and then mirrored into the dependency properties
 			// with SetCurrentValue, so local values and bindings are not replaced.
 			m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.ToMediaColor(m_lineStyle.m_color));
-			m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_lineStyle.m_fWidth);
 			// This goes through LineStyleChanged, which finds the same instance already stored and
 			// returns without notifying.
 			this.SetCurrentValue(LineStyleProperty, m_lineStyle);
@@ -485,13 +484,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			// over the series.
 			m_pointStyle.m_color1 = System.Drawing.Color.FromArgb(150, System.Drawing.Color.Black);
 			m_pointStyle.m_color2 = System.Drawing.Color.FromArgb(150, System.Drawing.Color.White);
-			m_pointStyle.SetCurrentValue(PointShapeStyle.ShapeProperty, m_pointStyle.m_enumShape);
-			m_pointStyle.SetCurrentValue(PointShapeStyle.AngleProperty, m_pointStyle.m_fAngle);
-			m_pointStyle.SetCurrentValue(PointShapeStyle.BorderWidthProperty, m_pointStyle.m_fBorderWidth);
-			m_pointStyle.SetCurrentValue(PointShapeStyle.HeightProperty, m_pointStyle.m_fHeight);
-			m_pointStyle.SetCurrentValue(PointShapeStyle.WidthProperty, m_pointStyle.m_fWidth);
-			m_pointStyle.SetCurrentValue(PointShapeStyle.Color1Property, ConversionRoutines.ToMediaColor(m_pointStyle.m_color1));
-			m_pointStyle.SetCurrentValue(PointShapeStyle.Color2Property, ConversionRoutines.ToMediaColor(m_pointStyle.m_color2));
 			// This goes through TrackPointChanged, which returns early because the field already
 			// holds this instance.
 			this.SetCurrentValue(TrackPointProperty, m_pointStyle);
