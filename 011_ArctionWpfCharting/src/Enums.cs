@@ -1524,7 +1524,8 @@ namespace Arction.Wpf.Charting
     public enum UserInteractiveDeviceButtonAction
     {
         None = 0,
-        Pan = 1,
+        Zoom = 1,
+        Pan = 2,
     }
 
     /// <summary>

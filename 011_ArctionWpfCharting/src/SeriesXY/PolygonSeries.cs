@@ -65,6 +65,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             set
             {
                 m_points = value ?? new PointDouble2D[0];
+                m_polygonStat.StatDataValid = false;
                 InvalidateData();
             }
         }
@@ -136,6 +137,69 @@ namespace Arction.Wpf.Charting.SeriesXY
                 m_bCursorTrackEnabled = value;
                 InvalidateData();
             }
+        }
+
+        /// <summary>
+        /// Statistics of the points (ranges valid while StatDataValid is set; a change of the points clears it).
+        /// 012's axes call it NS.
+        /// </summary>
+        internal LineSeriesStat m_polygonStat;
+
+        internal LineSeriesStat NS
+        {
+            get { return m_polygonStat; }
+        }
+
+        /// <summary>
+        /// X and Y ranges of the points. False when there are none.
+        /// </summary>
+        internal bool GetMinMaxValues(out double minX, out double maxX, out double minY, out double maxY)
+        {
+            minX = maxX = minY = maxY = 0;
+            PointDouble2D[] points = m_points;
+            if (points == null || points.Length == 0)
+                return false;
+            minX = maxX = points[0].X;
+            minY = maxY = points[0].Y;
+            for (int i = 1; i < points.Length; i++)
+            {
+                if (points[i].X < minX) minX = points[i].X;
+                if (points[i].X > maxX) maxX = points[i].X;
+                if (points[i].Y < minY) minY = points[i].Y;
+                if (points[i].Y > maxY) maxY = points[i].Y;
+            }
+            m_polygonStat.XMin = minX;
+            m_polygonStat.XMax = maxX;
+            m_polygonStat.VisibleYMin = minY;
+            m_polygonStat.VisibleYMax = maxY;
+            m_polygonStat.PointCount = points.Length;
+            m_polygonStat.StatDataValid = true;
+            return true;
+        }
+
+        /// <summary>
+        /// Y range of the points whose X lies within xMin..xMax (zero Y values left out with ignoreZeros). False
+        /// when no point lies there.
+        /// </summary>
+        internal bool OGC(out double minY, out double maxY, double xMin, double xMax, bool ignoreZeros)
+        {
+            minY = double.MaxValue;
+            maxY = double.MinValue;
+            bool found = false;
+            PointDouble2D[] points = m_points;
+            for (int i = 0; points != null && i < points.Length; i++)
+            {
+                if (points[i].X < xMin || points[i].X > xMax)
+                    continue;
+                if (ignoreZeros && points[i].Y == 0)
+                    continue;
+                if (points[i].Y < minY) minY = points[i].Y;
+                if (points[i].Y > maxY) maxY = points[i].Y;
+                found = true;
+            }
+            if (!found)
+                minY = maxY = 0;
+            return found;
         }
 
         public override void Clear()

@@ -28,6 +28,17 @@ namespace Arction.Wpf.Charting.Titles
 
         [NonSerialized]
         internal int m_iDistanceFromAxis_LastAligned = 10;
+
+        // Measured extent of the title across the axis (-1 until measured) and the gap to the scale labels;
+        // the Y axis calls the extent EC.
+        internal float m_fHeightInPixels = -1;
+        internal float m_fScaleLabelGap;
+
+        internal float EC
+        {
+            get { return m_fHeightInPixels; }
+            set { m_fHeightInPixels = value; }
+        }
         #endregion Fields 
 
         #region Constructors (2) 

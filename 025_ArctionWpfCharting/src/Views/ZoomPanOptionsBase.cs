@@ -165,6 +165,40 @@ namespace Arction.Wpf.Charting.Views
   }
   #endregion
 
+  #region DeviceButtons
+  /// <summary>
+  /// Action of the primary button of the pointing device (the left mouse button).
+  /// </summary>
+  [Description("Action of the primary button of the pointing device.")]
+  public UserInteractiveDeviceButtonAction DevicePrimaryButtonAction
+  {
+   get
+   {
+    return (UserInteractiveDeviceButtonAction)m_mouseButtonActionLeft;
+   }
+   set
+   {
+    SetLeftMouseButtonAction((MouseButtonAction)value);
+   }
+  }
+
+  /// <summary>
+  /// Action of the secondary button of the pointing device (the right mouse button).
+  /// </summary>
+  [Description("Action of the secondary button of the pointing device.")]
+  public UserInteractiveDeviceButtonAction DeviceSecondaryButtonAction
+  {
+   get
+   {
+    return (UserInteractiveDeviceButtonAction)m_mouseButtonActionRight;
+   }
+   set
+   {
+    SetRightMouseButtonAction((MouseButtonAction)value);
+   }
+  }
+  #endregion
+
   #region MiddleMouseButton
   /// <summary>
   /// Gets or sets mouse button action.

@@ -1399,6 +1399,16 @@ namespace Arction.Wpf.Charting.Axes
 		{
 			return false;
 		}
+
+		/// <summary>
+		/// Lets the user scroll (pan) the axis range with the mouse; the same setting as MouseScrolling.
+		/// </summary>
+		[Description("Lets the user scroll (pan) the axis range with the mouse.")]
+		public bool AllowScrolling
+		{
+			get { return MouseScrolling; }
+			set { MouseScrolling = value; }
+		}
 		#endregion
 }
 }

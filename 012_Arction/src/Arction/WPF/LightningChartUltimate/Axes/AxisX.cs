@@ -799,6 +799,7 @@ namespace Arction.Wpf.Charting.Axes
                     }
 
                 case XAxisScrollMode.Sweeping:
+                case XAxisScrollMode.SweepingNew:
                     {
                         f = ChangeFlagSeriesScrolled;
 
@@ -3799,6 +3800,15 @@ namespace Arction.Wpf.Charting.Axes
         #endregion
 
         #region Written from the callers
+        /// <summary>
+        /// Converts a value of the axis to an X pixel coordinate in the graph. With useDIP the coordinate is in
+        /// device-independent pixels, which on this chart are the pixels it draws in.
+        /// </summary>
+        public float ValueToCoord(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue);
+        }
+
         // The owner node (the view) under the name the mouse code gives it.
         internal object m_owner
         {

@@ -2907,5 +2907,35 @@ namespace Arction.Wpf.Charting.Axes
 		}
 
 		#endregion
-	}
+	
+		#region Written from the callers
+		// The segment conversions under the names the axis mouse code gives them.
+		internal double HAD(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		internal float YFC(double value, float fSegmentTop, float fSegmentHeight)
+		{
+			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
+		}
+
+		/// <summary>
+		/// Converts a Y pixel coordinate in the graph to a value of the axis. With useDIP the coordinate is in
+		/// device-independent pixels, which on this chart are the pixels it draws in.
+		/// </summary>
+		public bool CoordToValue(int coordY, out double value, bool useDIP)
+		{
+			return CoordToValue((float)coordY, out value);
+		}
+
+		/// <summary>
+		/// Converts a value of the axis to a Y pixel coordinate in the graph (see CoordToValue for useDIP).
+		/// </summary>
+		public float ValueToCoord(double value, bool useDIP)
+		{
+			return ValueToCoord(value);
+		}
+		#endregion
+}
 }
