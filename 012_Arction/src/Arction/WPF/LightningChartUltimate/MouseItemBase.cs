@@ -123,7 +123,7 @@ namespace Arction.Wpf.Charting
         internal bool m_internalChanged = false;  // Set to true when the state has changed
 
         // The mouse state after and before the actions, and the changed flag, under the names the axes,
-        // series and annotations give them (K, L, M).
+        // series and annotations give them (K, L, M; the view and band call the state m_omsObjectMouseState and m_enumState).
         internal ObjectMouseState K
         {
             get { return m_mouseState; }
@@ -134,6 +134,18 @@ namespace Arction.Wpf.Charting
         {
             get { return m_OldMouseState; }
             set { m_OldMouseState = value; }
+        }
+
+        internal ObjectMouseState m_omsObjectMouseState
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
+        internal ObjectMouseState m_enumState
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
         }
 
         internal bool M

@@ -1385,6 +1385,35 @@ namespace Arction.Wpf.Charting.Axes
 		}
 	
 		#region Written from the callers
+		// The range a zoom or pan is about to give the axis (025's m_dTempStoredRange_Min/Max and EG/FG,
+		// 011's cjlxg/cjlxh).
+		internal double m_dTempStoredRange_Min;
+		internal double m_dTempStoredRange_Max;
+
+		internal double EG
+		{
+			get { return m_dTempStoredRange_Min; }
+			set { m_dTempStoredRange_Min = value; }
+		}
+
+		internal double FG
+		{
+			get { return m_dTempStoredRange_Max; }
+			set { m_dTempStoredRange_Max = value; }
+		}
+
+		internal double cjlxg
+		{
+			get { return m_dTempStoredRange_Min; }
+			set { m_dTempStoredRange_Min = value; }
+		}
+
+		internal double cjlxh
+		{
+			get { return m_dTempStoredRange_Max; }
+			set { m_dTempStoredRange_Max = value; }
+		}
+
 		/// <summary>
 		/// Releases the GDI objects the axis drew with; the X and Y axes release their own.
 		/// </summary>

@@ -3321,6 +3321,38 @@ namespace Arction.Wpf.Charting.Axes
 		#endregion
 	
 		#region Written from the callers
+		// Values on the scale: the value itself on a linear axis, its logarithm in the log base on a
+		// logarithmic one; the range ends in the same terms. The series and the view name them so.
+		internal double ToScaledValue(double value)
+		{
+			return m_scaleType == ScaleType.Logarithmic ? ETB(value) : value;
+		}
+
+		internal double ScaledMinimum
+		{
+			get { return m_scaleType == ScaleType.Logarithmic ? UC : m_dMinimum; }
+		}
+
+		internal double ScaledMaximum
+		{
+			get { return m_scaleType == ScaleType.Logarithmic ? TC : m_dMaximum; }
+		}
+
+		internal double GetLogValue(double value)
+		{
+			return ETB(value);
+		}
+
+		internal double m_LogMin
+		{
+			get { return UC; }
+		}
+
+		internal double m_LogMax
+		{
+			get { return TC; }
+		}
+
 		// The owner node (012's A); its change notices go to it.
 		internal ChartNode A
 		{
