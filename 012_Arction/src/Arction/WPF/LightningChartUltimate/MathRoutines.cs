@@ -1,13 +1,13 @@
 using System;
 using System.ComponentModel;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
 	/// <summary>
 	/// Math routines
 	/// </summary>
 	[Description("Math routines")]
-	public class MathRoutines
+	public partial class MathRoutines
 	{
 		#region --- Private structures & Enumerations -------------------------------------------
 		private const float  FloatHalfPi = (float)(System.Math.PI / 2);
