@@ -1597,6 +1597,9 @@ namespace Arction.Wpf.Charting
     /// </summary>
     public enum SeparatorCSV
     {
+        Comma = 0,
+        Semicolon = 1,
+        Tab = 2,
     }
 
     /// <summary>

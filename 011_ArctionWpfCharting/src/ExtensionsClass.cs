@@ -1,0 +1,571 @@
+// Written from the callers in this assembly (011, 025 and the joined 012 classes): the chart's conversion, colour,
+// list and resource helpers, under the names the callers use (011 spells some qiq*, 025 and 012 some with one or two
+// capitals).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+using MediaColor = System.Windows.Media.Color;
+using RDPointFloat = Arction.RenderingDefinitions.PointFloat;
+
+namespace Arction.Wpf.Charting
+{
+    internal static class ExtensionsClass
+    {
+        #region Colour conversions
+
+        internal static ColorRD ToColorRD(this Color color)
+        {
+            return color;
+        }
+
+        internal static ColorRD ToColorRD(this MediaColor color)
+        {
+            return color;
+        }
+
+        internal static ColorRD AsColorRD(Color color)
+        {
+            return color;
+        }
+
+        internal static ColorRD AsRenderingDefinitionsColorRD(this Color color)
+        {
+            return color;
+        }
+
+        /// <summary>011's spelling of ToColorRD.</summary>
+        internal static ColorRD qiqsc(this Color color)
+        {
+            return color;
+        }
+
+        /// <summary>The colour as a WPF colour.</summary>
+        internal static MediaColor ToColor(this ColorRD color)
+        {
+            return color;
+        }
+
+        internal static MediaColor ToColor(this Color color)
+        {
+            return (ColorRD)color;
+        }
+
+        /// <summary>011's spelling of ToColor.</summary>
+        internal static MediaColor qiqsd(ColorRD color)
+        {
+            return color;
+        }
+
+        internal static MediaColor ToWpfColor(this Color color)
+        {
+            return (ColorRD)color;
+        }
+
+        internal static Color ToWinFormsColor(this ColorRD color)
+        {
+            return color;
+        }
+
+        internal static Color ToWinFormsColor(this MediaColor color)
+        {
+            return (ColorRD)color;
+        }
+
+        internal static Color ToWinFormsColor(this Color color)
+        {
+            return color;
+        }
+
+        internal static int ToArgb(Color color)
+        {
+            return color.ToArgb();
+        }
+
+        /// <summary>011's spelling of ToArgb.</summary>
+        internal static int qiqse(Color color)
+        {
+            return color.ToArgb();
+        }
+
+        internal static int BB(Color color)
+        {
+            return color.ToArgb();
+        }
+
+        internal static ColorRD H(int argb)
+        {
+            return ColorRD.FromArgb(argb);
+        }
+
+        internal static SharpDX.Mathematics.Interop.RawColor4 ToRawColor4(ColorRD color)
+        {
+            return new SharpDX.Mathematics.Interop.RawColor4(color.R / 255f, color.G / 255f, color.B / 255f, color.A / 255f);
+        }
+
+        internal static SharpDX.Color4 ColorToVector(ColorRD color)
+        {
+            return new SharpDX.Color4(color.R / 255f, color.G / 255f, color.B / 255f, color.A / 255f);
+        }
+
+        /// <summary>011's spelling of ColorToVector.</summary>
+        internal static SharpDX.Color4 qiqxl(ColorRD color)
+        {
+            return ColorToVector(color);
+        }
+
+        #endregion
+
+        #region Colour gradients
+
+        /// <summary>The colour positionPercents of the way from colorFrom to colorTo (it converts to every colour type).</summary>
+        internal static ColorRD CalculateGradient(this Color colorFrom, Color colorTo, double positionPercents)
+        {
+            return ((ColorRD)colorFrom).CalculateGradient(colorTo, positionPercents);
+        }
+
+        internal static ColorRD CalculateGradient(ColorRD colorFrom, ColorRD colorTo, double positionPercents)
+        {
+            return colorFrom.CalculateGradient(colorTo, positionPercents);
+        }
+
+        internal static ColorRD CalculateGradient2(Color colorFrom, Color colorTo, double positionPercents)
+        {
+            return ((ColorRD)colorFrom).CalculateGradient(colorTo, positionPercents);
+        }
+
+        /// <summary>Gradient between two ARGB values.</summary>
+        internal static int GradientArgb(int argbFrom, int argbTo, double positionPercents)
+        {
+            return ColorRD.FromArgb(argbFrom).CalculateGradient(ColorRD.FromArgb(argbTo), positionPercents).ToArgb();
+        }
+
+        internal static int A(int argbFrom, int argbTo, double positionPercents)
+        {
+            return GradientArgb(argbFrom, argbTo, positionPercents);
+        }
+
+        /// <summary>011's spelling of GradientArgb.</summary>
+        internal static int qiqrw(int argbFrom, int argbTo, double positionPercents)
+        {
+            return GradientArgb(argbFrom, argbTo, positionPercents);
+        }
+
+        #endregion
+
+        #region Enumerations
+
+        /// <summary>The 3D wireframe type of the same name.</summary>
+        internal static SurfaceWireframeType3D EC(SurfaceWireframeType type)
+        {
+            SurfaceWireframeType3D result;
+            return Enum.TryParse(type.ToString(), out result) ? result : SurfaceWireframeType3D.None;
+        }
+
+        /// <summary>011's spelling of EC.</summary>
+        internal static SurfaceWireframeType3D qiqvi(SurfaceWireframeType type)
+        {
+            return EC(type);
+        }
+
+        internal static ShadeMode qiqxm(this ShadeMode mode)
+        {
+            return mode;
+        }
+
+        internal static string ToLongString(this RendererDeviceType type)
+        {
+            return type.ToString();
+        }
+
+        internal static string ToShortString(this RendererDeviceType type)
+        {
+            return type.ToString();
+        }
+
+        /// <summary>True when the device type in use still answers the one asked for (Auto answers any).</summary>
+        internal static bool PC(RendererDeviceType requested, RendererDeviceType current)
+        {
+            return requested == current || requested == RendererDeviceType.Auto && current != RendererDeviceType.None;
+        }
+
+        internal static SmithAxisAnchoring Opposite(SmithAxisAnchoring anchoring)
+        {
+            return anchoring == SmithAxisAnchoring.Real ? SmithAxisAnchoring.Imaginary : SmithAxisAnchoring.Real;
+        }
+
+        internal static int ToIndex(SmithAxisAnchoring anchoring)
+        {
+            return (int)anchoring;
+        }
+
+        internal static int OppositeIndex(SmithAxisAnchoring anchoring)
+        {
+            return (int)Opposite(anchoring);
+        }
+
+        #endregion
+
+        #region Lists and arrays
+
+        private static void DisposeItemsOf(IEnumerable items)
+        {
+            if (items == null)
+                return;
+            foreach (object item in items)
+            {
+                IDisposable disposable = item as IDisposable;
+                if (disposable != null)
+                    disposable.Dispose();
+            }
+        }
+
+        /// <summary>Disposes the items of the list that can be disposed and empties it.</summary>
+        internal static void ClearAndDispose<T>(List<T> list)
+        {
+            if (list == null)
+                return;
+            DisposeItemsOf(list);
+            list.Clear();
+        }
+
+        internal static void GB<T>(List<T> list)
+        {
+            ClearAndDispose(list);
+        }
+
+        /// <summary>011's spelling of ClearAndDispose.</summary>
+        internal static void qiqug<T>(List<T> list)
+        {
+            ClearAndDispose(list);
+        }
+
+        internal static void ClearItems<T>(List<T> list)
+        {
+            ClearAndDispose(list);
+        }
+
+        internal static void CleanAndFree<T>(List<T> list)
+        {
+            ClearAndDispose(list);
+        }
+
+        internal static void ClearResourcesAndDisposeList<T>(List<T> list)
+        {
+            ClearAndDispose(list);
+        }
+
+        internal static void DisposeListItems<T>(List<T> list)
+        {
+            ClearAndDispose(list);
+        }
+
+        internal static void DisposeAll<T>(List<T> list)
+        {
+            ClearAndDispose(list);
+        }
+
+        internal static void Free<T>(List<T> list)
+        {
+            ClearAndDispose(list);
+        }
+
+        internal static void ClearOutImages<T>(List<T> list)
+        {
+            ClearAndDispose(list);
+        }
+
+        internal static void DisposeItems(IEnumerable items)
+        {
+            DisposeItemsOf(items);
+        }
+
+        /// <summary>Disposes an object that can be disposed (null is left alone).</summary>
+        internal static void UB(object item)
+        {
+            IDisposable disposable = item as IDisposable;
+            if (disposable != null)
+                disposable.Dispose();
+        }
+
+        internal static void DisposeDrawData(DrawData drawData)
+        {
+            UB(drawData);
+        }
+
+        internal static void SafeDispose(DrawData drawData)
+        {
+            UB(drawData);
+        }
+
+        internal static void DisposeObj(DrawData drawData)
+        {
+            UB(drawData);
+        }
+
+        internal static bool ContainsValue(double[] array, double value)
+        {
+            return array != null && Array.IndexOf(array, value) >= 0;
+        }
+
+        internal static bool BC(double[] array, double value)
+        {
+            return ContainsValue(array, value);
+        }
+
+        /// <summary>011's spelling of ContainsValue.</summary>
+        internal static bool qiqvf<T>(T[] array, T value)
+        {
+            return array != null && Array.IndexOf(array, value) >= 0;
+        }
+
+        internal static T[] CopyArray<T>(T[] array)
+        {
+            return array == null ? null : (T[])array.Clone();
+        }
+
+        /// <summary>The items as an array of T.</summary>
+        internal static T[] OC<T>(IEnumerable items)
+        {
+            List<T> result = new List<T>();
+            if (items != null)
+                foreach (object item in items)
+                    result.Add((T)item);
+            return result.ToArray();
+        }
+
+        /// <summary>011's spelling of the array view of a list (PointF[] for GDI+).</summary>
+        internal static T[] qiqvy<T>(IEnumerable<T> items)
+        {
+            return items == null ? null : new List<T>(items).ToArray();
+        }
+
+        #endregion
+
+        #region Chart state
+
+        internal static bool ObjectReferenceExists(object item)
+        {
+            return item != null;
+        }
+
+        /// <summary>True when the chart exists and is not disposed.</summary>
+        internal static bool IsValid(LightningChart chart, bool ignored)
+        {
+            return chart != null && !chart.m_bDisposed && !chart.m_bDisposing;
+        }
+
+        internal static bool TB(LightningChart chart, bool ignored)
+        {
+            return IsValid(chart, ignored);
+        }
+
+        internal static bool CheckIsInitialized(LightningChart chart, bool ignored)
+        {
+            return IsValid(chart, ignored) && chart.m_rd != null;
+        }
+
+        internal static bool IsInWPFParentContainer(LightningChart chart, bool ignored)
+        {
+            return chart != null && System.Windows.Media.VisualTreeHelper.GetParent(chart) != null;
+        }
+
+        #endregion
+
+        #region Textures and resources
+
+        /// <summary>Releases the texture (or render target) of the handle through the chart's engine and clears the handle.</summary>
+        internal static void DisposeTexture(LightningChart chart, ref int texture)
+        {
+            if (texture >= 0 && chart != null && chart.m_rd != null && !chart.m_rd.IsTextureDisposed(texture))
+                chart.m_rd.DisposeTexture(texture);
+            texture = -1;
+        }
+
+        internal static void CC(LightningChart chart, ref int texture)
+        {
+            DisposeTexture(chart, ref texture);
+        }
+
+        internal static void DisposeAndNull(LightningChart chart, ref int texture)
+        {
+            DisposeTexture(chart, ref texture);
+        }
+
+        internal static void FreeTextureSafe(LightningChart chart, ref int texture)
+        {
+            DisposeTexture(chart, ref texture);
+        }
+
+        internal static void ReleaseResource(LightningChart chart, ref int texture)
+        {
+            DisposeTexture(chart, ref texture);
+        }
+
+        internal static void ReleaseRenderTarget(LightningChart chart, ref int renderTarget)
+        {
+            DisposeTexture(chart, ref renderTarget);
+        }
+
+        internal static void ReleaseRenderTargetTexture(LightningChart chart, ref int renderTarget)
+        {
+            DisposeTexture(chart, ref renderTarget);
+        }
+
+        /// <summary>011's spelling of ReleaseRenderTarget.</summary>
+        internal static void qiqvg(LightningChart chart, ref int renderTarget)
+        {
+            DisposeTexture(chart, ref renderTarget);
+        }
+
+        internal static void GetNextMaxEnum(LightningChart chart, ref int texture)
+        {
+            DisposeTexture(chart, ref texture);
+        }
+
+        #endregion
+
+        #region Engine settings
+
+        internal static EngineWarning[] ToEngineWarnings(List<EngineWarning> warnings)
+        {
+            return warnings == null ? new EngineWarning[0] : warnings.ToArray();
+        }
+
+        #endregion
+
+        #region Points and rectangles
+
+        internal static PointFloat PointF(RDPointFloat point)
+        {
+            return new PointFloat(point.X, point.Y);
+        }
+
+        internal static PointFloat ToPointFloat(RDPointFloat point)
+        {
+            return new PointFloat(point.X, point.Y);
+        }
+
+        internal static RDPointFloat ToPointFloatRD(RDPointFloat point)
+        {
+            return point;
+        }
+
+        internal static RDPointFloat ToPointFloatRD(PointFloat point)
+        {
+            return new RDPointFloat(point.X, point.Y);
+        }
+
+        internal static RDPointFloat FB(PointFloat point)
+        {
+            return new RDPointFloat(point.X, point.Y);
+        }
+
+        /// <summary>A marker offset (pixels) as a point.</summary>
+        internal static RDPointFloat YB(PointIntXY offset)
+        {
+            return offset == null ? new RDPointFloat() : new RDPointFloat(offset.m_iX, offset.m_iY);
+        }
+
+        internal static RDPointFloat qiqvc(PointIntXY offset)
+        {
+            return YB(offset);
+        }
+
+        internal static RDPointFloat ToPointF(PointIntXY offset)
+        {
+            return YB(offset);
+        }
+
+        internal static RectangleF qiqsa(RectangleRD rect)
+        {
+            return rect;
+        }
+
+        /// <summary>Points of the arc (centre, radius, angles in degrees) where it crosses the edges of the rectangle.</summary>
+        internal static List<RDPointFloat> GetArcIntersections(RectangleRD rect, RDPointFloat center, double radius, double angleStart, double angleEnd)
+        {
+            List<RDPointFloat> result = new List<RDPointFloat>();
+            double[] xs = { rect.Left, rect.Right };
+            double[] ys = { rect.Top, rect.Bottom };
+            foreach (double x in xs)
+            {
+                double d = radius * radius - (x - center.X) * (x - center.X);
+                if (d < 0)
+                    continue;
+                foreach (double sign in new[] { -1.0, 1.0 })
+                {
+                    double y = center.Y + sign * Math.Sqrt(d);
+                    if (y >= rect.Top && y <= rect.Bottom)
+                        AddIfOnArc(result, center, x, y, angleStart, angleEnd);
+                }
+            }
+            foreach (double y in ys)
+            {
+                double d = radius * radius - (y - center.Y) * (y - center.Y);
+                if (d < 0)
+                    continue;
+                foreach (double sign in new[] { -1.0, 1.0 })
+                {
+                    double x = center.X + sign * Math.Sqrt(d);
+                    if (x >= rect.Left && x <= rect.Right)
+                        AddIfOnArc(result, center, x, y, angleStart, angleEnd);
+                }
+            }
+            return result;
+        }
+
+        internal static List<RDPointFloat> KB(RectangleRD rect, RDPointFloat center, double radius, double angleStart, double angleEnd)
+        {
+            return GetArcIntersections(rect, center, radius, angleStart, angleEnd);
+        }
+
+        private static void AddIfOnArc(List<RDPointFloat> result, RDPointFloat center, double x, double y, double angleStart, double angleEnd)
+        {
+            double angle = MathRoutines.RadiansAsDegrees(Math.Atan2(center.Y - y, x - center.X));
+            double sweep = ((angleEnd - angleStart) % 360 + 360) % 360;
+            double offset = ((angle - angleStart) % 360 + 360) % 360;
+            if (sweep == 0 || offset <= sweep)
+                result.Add(new RDPointFloat((float)x, (float)y));
+        }
+
+        #endregion
+
+        #region Point shapes
+
+        /// <summary>The engine's shape data for a point style.</summary>
+        internal static PointShapeData ToShapeData(PointShapeStyle style)
+        {
+            PointShapeData data = new PointShapeData(style.m_enumShape, style.m_fWidth, style.m_fHeight);
+            data.textureID = style.m_iTextureIndex;
+            data.antialiasing = style.m_bAntialiasing;
+            data.color1 = style.m_color1.ToArgb();
+            data.color2 = style.m_color2.ToArgb();
+            data.color3 = style.m_color3.ToArgb();
+            data.gradientFillPoint = style.m_enumGradientFill;
+            data.gradientDirection = style.m_enumLinearGradientDirection;
+            data.borderWidth = style.m_fBorderWidth;
+            data.colorBorder = style.m_colorBorder.ToArgb();
+            data.angle = style.m_fAngle;
+            data.colorBitmapTint = style.m_colorBitmapImageTint.ToArgb();
+            data.bodyThickness = style.m_fBodyThickness;
+            return data;
+        }
+
+        internal static PointShapeData YC(PointShapeStyle style)
+        {
+            return ToShapeData(style);
+        }
+
+        /// <summary>011's spelling of ToShapeData.</summary>
+        internal static PointShapeData qiqwl(PointShapeStyle style)
+        {
+            return ToShapeData(style);
+        }
+
+        #endregion
+    }
+}
