@@ -85,6 +85,8 @@ namespace Arction.Wpf.Charting
         internal static readonly Color ZoomRectFill = Color.FromArgb(60, 255, 255, 255);
         internal static readonly Color WB = Color.FromArgb(255, 60, 60, 60);
         internal static readonly Color XB = Color.FromArgb(255, 80, 80, 80);
+        /// <summary>Base colour of the axis grid lines (012 gives it a low alpha).</summary>
+        internal static readonly Color YB = Color.FromArgb(255, 200, 200, 200);
         internal static readonly Color VB = Color.FromArgb(255, 100, 100, 100);
         internal static readonly MediaColor WallGridStrip1WPF = MediaColor.FromArgb(255, 60, 60, 60);
         internal static readonly MediaColor WallGridStrip2WPF = MediaColor.FromArgb(255, 80, 80, 80);

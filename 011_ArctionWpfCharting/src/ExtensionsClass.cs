@@ -192,6 +192,28 @@ namespace Arction.Wpf.Charting
             return requested == current || requested == RendererDeviceType.Auto && current != RendererDeviceType.None;
         }
 
+        /// <summary>Position factor of an alignment: 1 near, 0.5 centre, 0 far.</summary>
+        internal static double GC(Alignment alignment)
+        {
+            switch (alignment)
+            {
+                case Alignment.Near: return 1.0;
+                case Alignment.Center: return 0.5;
+                default: return 0.0;
+            }
+        }
+
+        /// <summary>The Y axis title alignment that goes with an axis alignment.</summary>
+        internal static YAxisTitleAlignmentHorizontal IC(Alignment alignment)
+        {
+            switch (alignment)
+            {
+                case Alignment.Near: return YAxisTitleAlignmentHorizontal.Left;
+                case Alignment.Center: return YAxisTitleAlignmentHorizontal.Center;
+                default: return YAxisTitleAlignmentHorizontal.Right;
+            }
+        }
+
         internal static SmithAxisAnchoring Opposite(SmithAxisAnchoring anchoring)
         {
             return anchoring == SmithAxisAnchoring.Real ? SmithAxisAnchoring.Imaginary : SmithAxisAnchoring.Real;
@@ -205,6 +227,15 @@ namespace Arction.Wpf.Charting
         internal static int OppositeIndex(SmithAxisAnchoring anchoring)
         {
             return (int)Opposite(anchoring);
+        }
+
+        /// <summary>Angle between two vectors in degrees.</summary>
+        internal static double PB(SharpDX.Vector3 v1, SharpDX.Vector3 v2)
+        {
+            double lengths = v1.Length() * v2.Length();
+            if (lengths == 0)
+                return 0;
+            return MathRoutines.RadiansAsDegrees(Math.Acos(Math.Max(-1, Math.Min(1, SharpDX.Vector3.Dot(v1, v2) / lengths))));
         }
 
         #endregion
@@ -433,6 +464,24 @@ namespace Arction.Wpf.Charting
         internal static EngineWarning[] ToEngineWarnings(List<EngineWarning> warnings)
         {
             return warnings == null ? new EngineWarning[0] : warnings.ToArray();
+        }
+
+        /// <summary>The engine settings the chart's render options ask for.</summary>
+        internal static EngineInitSettings ToEngineInitSettings(Arction.Wpf.Charting.Views.RenderOptionsCommon options)
+        {
+            EngineInitSettings settings = new EngineInitSettings();
+            settings.antiAliasFactor = options.m_uiAntiAliasLevel;
+            settings.waitForVSync = options.m_bVSync;
+            settings.forceDeviceCreateOnResize = options.m_bForceDeviceCreateOnResize;
+            settings.deviceType = options.m_deviceType == RendererDeviceType.SoftwareOnlyD11 || options.m_deviceType == RendererDeviceType.SoftwareOnlyD9
+                ? DeviceType.Software : DeviceType.Hardware;
+            settings.wpfControl = true;
+            settings.fontQuality = options.m_fontsQuality;
+            settings.gpuPreference = (GPUPreference)(int)options.m_gpuPreference;
+            settings.D2DEnabled = options.m_bD2DEnabled;
+            settings.HeadlessMode = options.HeadlessMode;
+            settings.sizeDPIFactor = new Arction.RenderingDefinitions.SizeFloat(1f, 1f);
+            return settings;
         }
 
         #endregion
