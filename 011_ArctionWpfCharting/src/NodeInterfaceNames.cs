@@ -3,3 +3,6 @@
 global using IChartNodeInt = A.A;
 global using IChartNodeInternal = A.A;
 global using INodeOwner = A.A;
+// 025's 3D options and pie view call it IBase and TreeOwner.
+global using IBase = A.A;
+global using TreeOwner = A.A;

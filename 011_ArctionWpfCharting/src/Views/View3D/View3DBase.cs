@@ -1,10 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Input;
+using Arction.RenderingDefinitions;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Series3D;
+using SharpDX;
+
 namespace Arction.Wpf.Charting.Views.View3D
 {
     /// <summary>
-    /// Base of the three-dimensional views (3D, 3D pie).
+    /// Base of the three-dimensional views (3D, 3D pie): the 3D box dimensions, the camera, the lights and the
+    /// viewport the box is projected to. Members written from their callers in the 3D view, the pie view and the
+    /// chart's 3D frame (011 and 025 call some of them by other names; those are forwarders here).
     /// </summary>
     public abstract class View3DBase : ViewBase
     {
+        /// <summary>Size of the 3D box in world units (width X, height Y, depth Z).</summary>
+        internal PointFloatXYZ m_dimensions;
+
+        /// <summary>The view's camera.</summary>
+        internal Camera3D m_camera;
+
+        /// <summary>Lights of the scene.</summary>
+        internal List<Light3D> m_listLights;
+
+        /// <summary>Screen rectangle (pixels) the 3D scene is projected to; the chart sets it when it lays the view out.</summary>
+        [NonSerialized]
+        internal RectangleRD m_viewport;
+
         protected View3DBase()
         {
         }
@@ -13,5 +37,406 @@ namespace Arction.Wpf.Charting.Views.View3D
             : base(owner)
         {
         }
+
+        /// <summary>
+        /// Builds the dimensions, the camera and the default lights. Called by the derived views' constructors.
+        /// </summary>
+        protected virtual void Construct()
+        {
+            CreateDimensions();
+            CreateCamera();
+            if (m_listLights == null)
+            {
+                m_listLights = new List<Light3D>(CreateDefaultLights());
+            }
+        }
+
+        protected virtual void CreateDimensions()
+        {
+            m_dimensions = new PointFloatXYZ(this, 100f, 50f, 100f);
+        }
+
+        protected virtual void CreateCamera()
+        {
+            if (m_camera != null)
+            {
+                m_camera.Dispose();
+            }
+            m_camera = new Camera3D(this);
+        }
+
+        internal virtual void CreateTextures()
+        {
+        }
+
+        /// <summary>
+        /// The default lighting: a light at the camera and a directional light from above.
+        /// </summary>
+        internal static IEnumerable<Light3D> CreateDefaultLights()
+        {
+            List<Light3D> lights = new List<Light3D>();
+            Light3D cameraLight = new Light3D();
+            cameraLight.m_type = LightType.PointOfLight;
+            cameraLight.m_bLocationFromCamera = true;
+            lights.Add(cameraLight);
+            Light3D topLight = new Light3D();
+            topLight.m_type = LightType.Directional;
+            topLight.m_bLocationFromCamera = false;
+            topLight.m_location.SetValues(0f, 100f, 0f);
+            topLight.m_target.SetValues(0f, 0f, 0f);
+            lights.Add(topLight);
+            return lights;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                if (m_camera != null)
+                {
+                    m_camera.Dispose();
+                }
+                if (m_dimensions != null)
+                {
+                    m_dimensions.Dispose();
+                }
+                if (m_listLights != null)
+                {
+                    foreach (Light3D light in m_listLights)
+                    {
+                        if (light != null)
+                        {
+                            light.Dispose();
+                        }
+                    }
+                    m_listLights.Clear();
+                }
+            }
+            m_camera = null;
+            m_dimensions = null;
+            base.Dispose(disposing);
+        }
+
+        #region Dimensions and chart
+
+        /// <summary>
+        /// Dimensions (size) of the 3D box.
+        /// </summary>
+        public virtual PointFloatXYZ Dimensions
+        {
+            get { return m_dimensions; }
+        }
+
+        /// <summary>The chart that owns the view (025's names H, F, Chart and m_chart).</summary>
+        internal LightningChart H
+        {
+            get { return FindChart(this); }
+        }
+
+        internal LightningChart F
+        {
+            get { return FindChart(this); }
+        }
+
+        internal LightningChart Chart
+        {
+            get { return FindChart(this); }
+        }
+
+        internal LightningChart m_chart
+        {
+            get { return FindChart(this); }
+        }
+
+        /// <summary>The viewport rectangle (025's name OUB, 011's cjkou).</summary>
+        internal RectangleRD OUB
+        {
+            get { return m_viewport; }
+        }
+
+        internal RectangleRD cjkou
+        {
+            get { return m_viewport; }
+        }
+
+        #endregion
+
+        #region Projection
+
+        /// <summary>
+        /// Projects a point of the 3D world to the screen (pixels) with the camera's view-projection and the viewport.
+        /// </summary>
+        internal Vector2 ToScreen(Vector3 world, bool useDIP)
+        {
+            Matrix viewProjection = m_camera != null ? m_camera.m_WorldViewProjectionMatrix : Matrix.Identity;
+            Vector3 projected = Vector3.TransformCoordinate(world, viewProjection);
+            RectangleRD viewport = m_viewport;
+            float x = viewport.Width / 2f * projected.X + viewport.Left + viewport.Width / 2f;
+            float y = viewport.Height / 2f + viewport.Top - projected.Y * viewport.Height / 2f;
+            return new Vector2(x, y);
+        }
+
+        /// <summary>
+        /// A ray from the camera through a screen point (pixels) into the 3D world.
+        /// </summary>
+        internal Ray GetRayFromScreenPosition(Vector2 screen)
+        {
+            RectangleRD viewport = m_viewport;
+            if (m_camera == null || viewport.Width <= 0 || viewport.Height <= 0)
+            {
+                return new Ray(Vector3.Zero, Vector3.UnitZ);
+            }
+            float x = (screen.X - viewport.Left) / viewport.Width * 2f - 1f;
+            float y = 1f - (screen.Y - viewport.Top) / viewport.Height * 2f;
+            Matrix inverse = Matrix.Invert(m_camera.m_WorldViewProjectionMatrix);
+            Vector3 near = Vector3.TransformCoordinate(new Vector3(x, y, 0f), inverse);
+            Vector3 far = Vector3.TransformCoordinate(new Vector3(x, y, 1f), inverse);
+            Vector3 direction = far - near;
+            direction.Normalize();
+            return new Ray(near, direction);
+        }
+
+        /// <summary>Projects a world point to the screen (011's names PositionToClient and eljkp, 025's LCE).</summary>
+        internal Vector2 PositionToClient(Vector3 world, bool useDIP)
+        {
+            return ToScreen(world, useDIP);
+        }
+
+        internal Vector2 eljkp(Vector3 world, bool useDIP)
+        {
+            return ToScreen(world, useDIP);
+        }
+
+        internal Vector2 LCE(Vector3 world, bool useDIP)
+        {
+            return ToScreen(world, useDIP);
+        }
+
+        internal Vector2 Project3Dto2D(Vector3 world)
+        {
+            return ToScreen(world, false);
+        }
+
+        /// <summary>A screen point's ray (025's names PCE and GetWorldRay).</summary>
+        internal Ray PCE(Vector2 screen)
+        {
+            return GetRayFromScreenPosition(screen);
+        }
+
+        internal Ray GetWorldRay(Vector2 screen)
+        {
+            return GetRayFromScreenPosition(screen);
+        }
+
+        /// <summary>
+        /// Moves a world point the given distance towards the camera (draws grid lines and markers just in front of
+        /// the walls).
+        /// </summary>
+        internal Vector3 VertexOffsetPosition(Vector3 position, float distance)
+        {
+            if (m_camera == null)
+            {
+                return position;
+            }
+            Vector3 towardsCamera = m_camera.m_cameraLocation_ - position;
+            if (towardsCamera.LengthSquared() == 0f)
+            {
+                return position;
+            }
+            towardsCamera.Normalize();
+            return position + towardsCamera * distance;
+        }
+
+        /// <summary>Moves each point the given distance towards the camera.</summary>
+        internal Vector3[] ApplyShift(Vector3[] positions, float distance)
+        {
+            if (positions == null)
+            {
+                return null;
+            }
+            Vector3[] shifted = new Vector3[positions.Length];
+            for (int i = 0; i < positions.Length; i++)
+            {
+                shifted[i] = VertexOffsetPosition(positions[i], distance);
+            }
+            return shifted;
+        }
+
+        /// <summary>Sets the rendering engine's viewport and view-projection for 3D drawing (025's HCE, 011's eljkh).</summary>
+        internal void HCE()
+        {
+            LightningChart chart = FindChart(this);
+            if (chart == null || chart.m_rd == null || m_camera == null)
+            {
+                return;
+            }
+            chart.m_rd.SetViewPort(m_viewport);
+            chart.m_rd.SetViewAndProjectionMatrix(m_camera.m_WorldViewProjectionMatrix);
+        }
+
+        internal void eljkh()
+        {
+            HCE();
+        }
+
+        /// <summary>Corners of the 3D box in world coordinates.</summary>
+        internal virtual List<Vector3> GetCornerPoints()
+        {
+            List<Vector3> corners = new List<Vector3>(8);
+            if (m_dimensions == null)
+            {
+                return corners;
+            }
+            float x = m_dimensions.m_fX / 2f;
+            float y = m_dimensions.m_fY / 2f;
+            float z = m_dimensions.m_fZ / 2f;
+            for (int i = 0; i < 8; i++)
+            {
+                corners.Add(new Vector3((i & 1) == 0 ? -x : x, (i & 2) == 0 ? -y : y, (i & 4) == 0 ? -z : z));
+            }
+            return corners;
+        }
+
+        internal virtual List<Vector3> GetLocal3DPointsOfInterest()
+        {
+            return GetCornerPoints();
+        }
+
+        #endregion
+
+        #region Layout
+
+        protected override Thickness GetZoomPadding()
+        {
+            return new Thickness(0);
+        }
+
+        /// <summary>The 3D box fills the area inside the margins; the camera's aspect ratio follows it.</summary>
+        internal override void UpdateGraphLayout()
+        {
+            LightningChart chart = FindChart(this);
+            if (chart == null)
+            {
+                return;
+            }
+            HandleBounds(chart.KS, chart.JS);
+        }
+
+        internal override void ResizeGraph(bool bImmediate = false)
+        {
+            UpdateGraphLayout();
+        }
+
+        /// <summary>Sets the viewport from the control size (pixels) and the margins.</summary>
+        internal virtual void HandleBounds(int iWidth, int iHeight)
+        {
+            int width = Math.Max(1, iWidth - m_iMarginLeft - m_iMarginRight);
+            int height = Math.Max(1, iHeight - m_iMarginTop - m_iMarginBottom);
+            m_viewport = new RectangleRD(m_iMarginLeft, m_iMarginTop, width, height);
+            if (m_camera != null)
+            {
+                m_camera.cameraUpdateAspectRatio(1f, (float)width / height, (float)m_camera.m_dViewDistance);
+            }
+        }
+
+        #endregion
+
+        #region Overridables of the derived views
+
+        internal virtual void InvalidateReferences()
+        {
+        }
+
+        internal virtual void ValidateAll(bool bRefreshReferencesToo = false)
+        {
+        }
+
+        protected virtual void FreeAnnotationsDrawData()
+        {
+        }
+
+        protected virtual void RaiseCameraViewChangedEvent()
+        {
+        }
+
+        protected virtual void RaiseDimensionsChangedEvent()
+        {
+        }
+
+        protected virtual void SortingDirty()
+        {
+        }
+
+        internal virtual void StopInteractions()
+        {
+        }
+
+        internal virtual ZoomPanOptions3DBase GetZoomPanOptions()
+        {
+            return _GetZoomPanOptions();
+        }
+
+        internal virtual ZoomPanOptions3DBase _GetZoomPanOptions()
+        {
+            return null;
+        }
+
+        internal virtual List<SeriesBase3D> _GetAllSeriesFor3DAutoFit()
+        {
+            return new List<SeriesBase3D>();
+        }
+
+        /// <summary>The series the zoom options fit and pan.</summary>
+        internal List<SeriesBase3D> GetSeriesList()
+        {
+            return _GetAllSeriesFor3DAutoFit();
+        }
+
+        internal virtual bool MouseWheelScroll(MouseWheelEventArgs eventArguments, LightningChart chart)
+        {
+            return false;
+        }
+
+        internal virtual bool GHC(MouseWheelEventArgs eventArguments, LightningChart sender)
+        {
+            return MouseWheelScroll(eventArguments, sender);
+        }
+
+        internal virtual bool HandleMouseMoveAction_mouseObject(MouseEventArgs eventArguments, MouseEventType eventType, MouseItemBase mouseHit, MouseHitTestHandling handling)
+        {
+            return false;
+        }
+
+        internal virtual void FreeAll(bool bRenewRenderTarget = false)
+        {
+            FreeAnnotationsDrawData();
+        }
+
+        /// <summary>Mouse button released after a zoom, pan or rotation (the derived view finishes the action).</summary>
+        internal virtual void DHC()
+        {
+        }
+
+        /// <summary>Zoom box or zoom action by the mouse, from the mouse-down point to (x, y).</summary>
+        internal virtual void KHC(int x, int y, MouseButtonAction3D action)
+        {
+        }
+
+        /// <summary>Pans the camera by a world delta from the mouse-down point.</summary>
+        internal virtual void LHC(Vector3 delta, int pnMouseDownCoordX, int pnMouseDownCoordY)
+        {
+        }
+
+        /// <summary>Rotates the camera by the mouse.</summary>
+        internal virtual void MHC(int x, int y)
+        {
+        }
+
+        /// <summary>Zooms the camera by the mouse.</summary>
+        internal virtual void CHC(int x, int y)
+        {
+        }
+
+        #endregion
     }
 }

@@ -1393,13 +1393,13 @@ namespace Arction.Wpf.Charting.Views.View3D
 
         }
 
-        internal override void onDataChanged(object sender, object args, uint nFlags, string description)
+        internal override void SDC(object sender, object args, uint nFlags, string description)
         {
             // Changes raised by the target rebuild the view first, so the matrices match the new
             // target before listeners are told.
             if (args == m_target)
                 cameraTryUpdate();
-            base.onDataChanged(this, args, nFlags, description);
+            base.SDC(this, args, nFlags, description);
         }
 
         internal override bool TDC(A.A owner)

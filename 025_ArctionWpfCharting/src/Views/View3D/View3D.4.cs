@@ -1160,11 +1160,11 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// </summary>
         /// <param name="sender">Owner of the view.</param>
         /// <returns>True if anything changed.</returns>
-        internal override bool SetUtilityFields(ChartUtils.Util sender)
+        internal override bool TDC(global::A.A sender)
         {
             // Returns true if the base or any child reports a change. The result is OR-combined,
             // so one true result is enough.
-            bool bChanged = base.SetUtilityFields(sender);
+            bool bChanged = base.TDC(sender);
             if(m_zoomPanOptions != null)
             {
                 bChanged |= m_zoomPanOptions.SetUtilityFields(this);

@@ -1259,7 +1259,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 				NormalizePieValues();
 			}
 		}
-		internal override void OnNeedRedraw(object sender, object originalSender, uint propertyFlags, string propertyName)
+		internal override void SDC(object sender, object originalSender, uint propertyFlags, string propertyName)
 		{
 			// Every redraw except a camera change invalidates all slice draw data. Every property
 			// setter goes through here, so any setting change rebuilds the slices.
@@ -1268,12 +1268,12 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 
 			// Upward, the sender is always reported as this view, while the original sender is
 			// passed on.
-			base.OnNeedRedraw((object)this, originalSender, propertyFlags, propertyName);
+			base.SDC((object)this, originalSender, propertyFlags, propertyName);
 		}
 
-		internal override bool TreeAddOwner(TreeOwner oParent)
+		internal override bool TDC(TreeOwner oParent)
 		{
-			bool bObjectNew = base.TreeAddOwner(oParent);
+			bool bObjectNew = base.TDC(oParent);
 
 			if (m_zoomPanOptions != null)
 			{

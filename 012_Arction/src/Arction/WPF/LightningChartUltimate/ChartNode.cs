@@ -17,6 +17,15 @@ namespace Arction.Wpf.Charting {
 		[NonSerialized]
 		internal LightningChart CHART;
 
+		/// <summary>
+		/// The owner under the name 011's and 025's nodes read it by.
+		/// </summary>
+		internal IChartNode m_owner
+		{
+			get { return owner; }
+			set { owner = value; }
+		}
+
 		public ChartNode()
 		{
 		}
@@ -60,8 +69,9 @@ namespace Arction.Wpf.Charting {
 
 
 		// The names 025 and 011 give the two node calls above: a change notice (SDC; 011's yvwgj, 025's titles'
-		// SetGraphModified) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
-		// HandleOwnershipArray, linkToOwner). Overrides of either name take part.
+		// SetGraphModified, 025's 3D camera's onDataChanged and pie view's OnNeedRedraw) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
+		// HandleOwnershipArray, linkToOwner, the pie view's TreeAddOwner, 025's 3D view's
+		// SetUtilityFields). Overrides of either name take part.
 
 		internal virtual void SDC(object sender, object source, uint flags, string param)
 		{
@@ -101,6 +111,26 @@ namespace Arction.Wpf.Charting {
 		internal bool linkToOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
+		}
+
+		internal bool TreeAddOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal bool SetUtilityFields(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal void onDataChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void OnNeedRedraw(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
 		}
 
 		void global::A.A.SDC(object sender, object value, uint flags, string name)

@@ -101,12 +101,12 @@ namespace Arction.Wpf.Charting.Series3D
             m_valueLabelStyle.m_bVisible = false;
             m_valueLabelStyle.m_strTitleText = global::A.DK.B(1654);
             m_valueLabelStyle.m_dAngle = 0;
-            m_valueLabelStyle.m_font = new Arction.Wpf.Charting.WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
+            m_valueLabelStyle.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
             m_valueLabelStyle.m_color = System.Drawing.Color.Black;
-            m_valueLabelStyle.m_border.m_style = Arction.Wpf.Charting.BorderType.Outer;
+            m_valueLabelStyle.m_border.m_style = BorderType.Outer;
             m_valueLabelStyle.m_border.m_fWidth = 2;
             m_valueLabelStyle.m_fill.m_enumStyle = Arction.Wpf.Charting.RectFillStyle.ColorOnly;
-            m_valueLabelStyle.m_fill.m_enumGradientFillType = Arction.Wpf.Charting.GradientFill.Radial;
+            m_valueLabelStyle.m_fill.m_enumGradientFillType = GradientFill.Radial;
             m_valueLabelStyle.m_fill.m_color = System.Drawing.Color.LightGray;
             m_valueLabelStyle.m_fill.m_colorGradient = System.Drawing.Color.DarkGray;
             m_valueLabelStyle.m_shadow.m_style = Arction.Wpf.Charting.TextShadowStyle.Off;
@@ -136,7 +136,7 @@ namespace Arction.Wpf.Charting.Series3D
             m_title = new Arction.Wpf.Charting.Titles.SeriesTitle3DBar(this);
             m_title.m_bVisible = false;
             m_title.m_dAngle = 0;
-            m_title.m_font = new Arction.Wpf.Charting.WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
+            m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
             m_title.m_color = System.Drawing.Color.Red;
             m_title.m_shadow.m_color = System.Drawing.Color.FromArgb(200, System.Drawing.Color.Black);
             m_title.m_shadow.m_offset.m_iX = 1;
@@ -181,7 +181,7 @@ namespace Arction.Wpf.Charting.Series3D
         /// <param name="values">Array of BarSeriesValue3D structures to add.</param>
         /// <param name="invalidateChart">Flag stating whether user wants to force redraw the chart.</param>
         /// <returns>New value count.</returns>                
-        public int AddValues(Arction.Wpf.Charting.Series3D.BarSeriesValue3D[] values, bool invalidateChart)
+        public int AddValues(BarSeriesValue3D[] values, bool invalidateChart)
         {
             // Array replacement, copying and the count update are done under one lock. Clear uses
             // the same lock, so a concurrent add and clear cannot interleave.
@@ -211,14 +211,14 @@ namespace Arction.Wpf.Charting.Series3D
                     //alloc wider array. this is somewhat more time consuming operation
                     int aiNewNumCurrentValues = 3 * (m_iPointsInArray + values.Length) / 2;
 
-                    Arction.Wpf.Charting.Series3D.BarSeriesValue3D[] aValues = null;
-                    try { aValues = new Arction.Wpf.Charting.Series3D.BarSeriesValue3D[aiNewNumCurrentValues]; } //mult 1.5
+                    BarSeriesValue3D[] aValues = null;
+                    try { aValues = new BarSeriesValue3D[aiNewNumCurrentValues]; } //mult 1.5
                     catch (System.OutOfMemoryException)
                     {
                         // After a failed allocation, a forced collection may free enough memory
                         // for one more try at the same size.
                         System.GC.Collect();
-                        try { aValues = new Arction.Wpf.Charting.Series3D.BarSeriesValue3D[aiNewNumCurrentValues]; } //mult 1.5
+                        try { aValues = new BarSeriesValue3D[aiNewNumCurrentValues]; } //mult 1.5
                         catch (System.OutOfMemoryException e)
                         {
                             // If the second try also fails, the error goes to the chart's error
@@ -414,7 +414,7 @@ namespace Arction.Wpf.Charting.Series3D
                         // Only Bar items can be picked. Title and value label items are in the
                         // same list, but their boxes are single points, and they are skipped even
                         // when the ray meets them.
-                        if (drawItem.O == Arction.Wpf.Charting.Series3D.BarDrawItemType3D.Bar)
+                        if (drawItem.O == BarDrawItemType3D.Bar)
                         {
                             nearestDistance = itemDistance;
                             nearestIndex = drawItem.M;
@@ -489,7 +489,7 @@ namespace Arction.Wpf.Charting.Series3D
             {
                 switch (aoOwner.m_barViewOptions.m_enumViewGrouping)
                 {
-                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.Manhattan:
+                    case BarViewGrouping3D.Manhattan:
                         A.IC manhattanTitle = new A.IC(this, BarDrawItemType3D.Title);
                         // In Manhattan mode the title sits at the X maximum, at the center of this
                         // series' row. With row depth 25 and row index 2, that is Z minimum + 12.5
@@ -502,8 +502,8 @@ namespace Arction.Wpf.Charting.Series3D
                         MNB.Add(manhattanTitle);
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.StackedIndexed:
-                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.StackedByXValue:
+                    case BarViewGrouping3D.StackedIndexed:
+                    case BarViewGrouping3D.StackedByXValue:
                         A.IC stackedTitle = new A.IC(this, BarDrawItemType3D.Title);
                         // The stacked title is centered on the first bar's segment: base level
                         // plus the stack offset below it, plus half its height. For example, an
@@ -551,14 +551,14 @@ namespace Arction.Wpf.Charting.Series3D
 
                 switch (aoOwner.m_barViewOptions.m_enumViewGrouping)
                 {
-                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.Manhattan:
+                    case BarViewGrouping3D.Manhattan:
                         // In Manhattan mode every bar of this series is placed at the center of
                         // its row. The value's own Z is ignored.
                         zValue = (EL.m_dMinimum + dTotalDepth / 2.0 + PNB * dTotalDepth);
                         baseLevel = m_dBaseLevel;
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.GroupedIndexed:
+                    case BarViewGrouping3D.GroupedIndexed:
                         // A bar slot is the bar width plus the spacing. The spacing is added only
                         // when at least one series is visible.
                         double barWidthPixelsTotal = m_dBarWidth + ((0 < dVisibleCount) ? barSpacingPixels : 0);
@@ -638,7 +638,7 @@ namespace Arction.Wpf.Charting.Series3D
                         }
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.GroupedByXValue:
+                    case BarViewGrouping3D.GroupedByXValue:
                         double barTotalWidth = m_aValues[i].F.F + (dVisibleCount - 1) * barSpacingPixels;
                         // Centers the group of bars around the value's own X. Each series shifts
                         // by the widths and spacings of the series before it, plus half its own
@@ -661,14 +661,14 @@ namespace Arction.Wpf.Charting.Series3D
                         }
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.StackedIndexed:
-                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.StackedByXValue:
+                    case BarViewGrouping3D.StackedIndexed:
+                    case BarViewGrouping3D.StackedByXValue:
                         // Stacked modes lift the bar by the sum of the stack segments below it.
                         // The Y value keeps its own height.
                         baseLevel += m_aValues[i].C;
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarViewGrouping3D.StackedStretchedToSum:
+                    case BarViewGrouping3D.StackedStretchedToSum:
                         baseLevel += m_aValues[i].C * aoOwner.m_barViewOptions.m_dStackSum / m_aValues[i].F.C;
                         // Both offset and height are scaled by the same factor, so each stack
                         // reaches exactly the target sum.
@@ -680,39 +680,39 @@ namespace Arction.Wpf.Charting.Series3D
 
                 switch (m_shape)
                 {
-                    case Arction.Wpf.Charting.Series3D.BarShape3D.Simple:
+                    case BarShape3D.Simple:
                         dsp.G = CreateSimpleBar(yValue, baseLevel, lfBarWidth, lfBarDepth);
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarShape3D.Cone:
+                    case BarShape3D.Cone:
                         dsp.G = CreateConeBar(yValue, baseLevel, lfBarWidth, lfBarDepth, m_iDetailLevel, false);
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarShape3D.ReversedCone:
+                    case BarShape3D.ReversedCone:
                         dsp.G = CreateConeBar(yValue, baseLevel, lfBarWidth, lfBarDepth, m_iDetailLevel, true);
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarShape3D.Cylinder:
+                    case BarShape3D.Cylinder:
                         dsp.G = CreateCylinderBar(yValue, baseLevel, lfBarWidth, lfBarDepth, m_iDetailLevel);
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarShape3D.Beveled:
+                    case BarShape3D.Beveled:
                         dsp.G = CreateBeveledBar(yValue, baseLevel, lfBarWidth, lfBarDepth);
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarShape3D.Pyramid:
+                    case BarShape3D.Pyramid:
                         dsp.G = CreatePyramidBar(yValue, baseLevel, lfBarWidth, lfBarDepth, false);
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarShape3D.ReversedPyramid:
+                    case BarShape3D.ReversedPyramid:
                         dsp.G = CreatePyramidBar(yValue, baseLevel, lfBarWidth, lfBarDepth, true);
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarShape3D.RoundedCylinder:
+                    case BarShape3D.RoundedCylinder:
                         dsp.G = CreateRoundedCylinderBar(yValue, baseLevel, lfBarWidth, lfBarDepth, m_iDetailLevel, (m_iDetailLevel / 4));
                         break;
 
-                    case Arction.Wpf.Charting.Series3D.BarShape3D.Ellipsoid:                        
+                    case BarShape3D.Ellipsoid:                        
                         double barYValueScreenTop = ZI.XTB(baseLevel, aoOwner.m_dimensions.m_fY); 
                         double barYValueScreenBottom = ZI.XTB(yValue + baseLevel, aoOwner.m_dimensions.m_fY); 
                         // The midpoint between the screen positions of base and top. For example,
@@ -972,7 +972,7 @@ namespace Arction.Wpf.Charting.Series3D
             if (!System.IO.File.Exists(fileName)) return false;
             bool bSuccess = true;
 
-            System.Collections.Generic.List<Arction.Wpf.Charting.Series3D.BarSeriesValue3D> values = new System.Collections.Generic.List<BarSeriesValue3D>();
+            System.Collections.Generic.List<BarSeriesValue3D> values = new System.Collections.Generic.List<BarSeriesValue3D>();
 
             try
             {
@@ -999,7 +999,7 @@ namespace Arction.Wpf.Charting.Series3D
                             bSuccess = false;
                             break;
                         }
-                        Arction.Wpf.Charting.Series3D.BarSeriesValue3D value = new BarSeriesValue3D();
+                        BarSeriesValue3D value = new BarSeriesValue3D();
                         value.X = TVB(c[0]);
                         value.Y = TVB(c[1]);
                         value.Z = TVB(c[2]);
@@ -1044,7 +1044,7 @@ namespace Arction.Wpf.Charting.Series3D
                 // still reports success.
                 if (m_aValues != null)
                 {
-                    Arction.Wpf.Charting.Series3D.BarSeriesValue3D value;
+                    BarSeriesValue3D value;
                     char cColumnSeparator;
                     char cDecimalSeparator;
 
@@ -1087,11 +1087,11 @@ namespace Arction.Wpf.Charting.Series3D
         /// Gets or sets values array. This is a dependency property.
         /// </summary>
         [System.ComponentModel.Description("Gets or sets values array. This is a dependency property.")]
-        public Arction.Wpf.Charting.Series3D.BarSeriesValue3D[] Values
+        public BarSeriesValue3D[] Values
         {
             get
             {
-                return (Arction.Wpf.Charting.Series3D.BarSeriesValue3D[])GetValue(ValuesProperty);
+                return (BarSeriesValue3D[])GetValue(ValuesProperty);
             }
             set
             {
@@ -1102,7 +1102,7 @@ namespace Arction.Wpf.Charting.Series3D
         /// <summary>
         /// Dependency property definition for <see cref="P:BarSeries3D.Values"/> property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty ValuesProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(13598), typeof(Arction.Wpf.Charting.Series3D.BarSeriesValue3D[]), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(null, ValuesChanged));
+        public static readonly System.Windows.DependencyProperty ValuesProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(13598), typeof(BarSeriesValue3D[]), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(null, ValuesChanged));
 
         internal static void ValuesChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
@@ -1242,11 +1242,11 @@ namespace Arction.Wpf.Charting.Series3D
         /// </summary>
         [System.ComponentModel.Description("Gets or sets bar shape. This is a dependency property.")]
         [System.ComponentModel.DefaultValue(BarShape3D.Simple)]
-        public Arction.Wpf.Charting.Series3D.BarShape3D Shape
+        public BarShape3D Shape
         {
             get
             {
-                return (Arction.Wpf.Charting.Series3D.BarShape3D)GetValue(ShapeProperty);
+                return (BarShape3D)GetValue(ShapeProperty);
             }
             set
             {
@@ -1257,7 +1257,7 @@ namespace Arction.Wpf.Charting.Series3D
         /// <summary>
         /// Dependency property definition for <see cref="P:BarSeries3D.Shape"/> property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty ShapeProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(17513), typeof(Arction.Wpf.Charting.Series3D.BarShape3D), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(BarShape3D.Simple, ShapeChanged));
+        public static readonly System.Windows.DependencyProperty ShapeProperty = System.Windows.DependencyProperty.Register(global::A.DK.B(17513), typeof(BarShape3D), typeof(Arction.Wpf.Charting.Series3D.BarSeries3D), new System.Windows.PropertyMetadata(BarShape3D.Simple, ShapeChanged));
 
         internal static void ShapeChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {

@@ -1272,7 +1272,7 @@ namespace Arction.Wpf.Charting.Series3D
 				if (m_fillStyle == SurfaceFillStyle.Bitmap)
 				{
 					NL.B = null;
-					NL.F = new A.FE[vertexCount];
+					NL.F = new A.FE012[vertexCount];
 					NL.A = global::A.EI.B;
 					textured = true;
 				}
@@ -1998,7 +1998,7 @@ namespace Arction.Wpf.Charting.Series3D
 			}
 		}
 
-		private void HitTestTriangles(A.FE[] vertices, uint[] indices, SharpDX.Ray ray, int indicesPerRow, out int column, out int row, out float distance)
+		private void HitTestTriangles(A.FE012[] vertices, uint[] indices, SharpDX.Ray ray, int indicesPerRow, out int column, out int row, out float distance)
 		{
 			column = -1;
 			row = -1;
@@ -2083,7 +2083,7 @@ namespace Arction.Wpf.Charting.Series3D
 			SharpDX.Ray ray = job.Ray;
 			uint[] indices = job.Indices;
 			int indicesPerRow = job.IndicesPerRow;
-			A.FE[] vertices = job.Vertices;
+			A.FE012[] vertices = job.Vertices;
 			float nearest = float.MaxValue;
 			int column = -1;
 			int row = -1;
@@ -2531,7 +2531,7 @@ namespace Arction.Wpf.Charting.Series3D
 		{
 			internal int StartIndex;
 			internal int Count;
-			internal A.FE[] Vertices;
+			internal A.FE012[] Vertices;
 			internal uint[] Indices;
 			internal SharpDX.Ray Ray;
 			internal int IndicesPerRow;

@@ -91,7 +91,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
         internal static void TitleAlignmentChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
             var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
-            var val = (Arction.Wpf.Charting.Views.ViewPie3D.AlignmentPie3DTitle)e.NewValue;
+            var val = (AlignmentPie3DTitle)e.NewValue;
             if (q.m_titleAlign == val)
                 return;
             q.m_titleAlign = val;

@@ -1,0 +1,673 @@
+// Written from its callers: the fields and small members of the 3D view that 025's View3D partials, 012's 3D
+// series, walls and models and the chart's 3D frame use and no part declares. 025 calls several of them by
+// obfuscated names (SYB, RUB, ...) and 011 by others (cjkyl, gxdpq, ...); those that name one thing are forwarders.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Series3D;
+using SharpDX;
+using Color = System.Drawing.Color;
+using RectangleF = System.Drawing.RectangleF;
+
+namespace Arction.Wpf.Charting.Views.View3D
+{
+    public partial class View3D
+    {
+        #region Mouse interaction state
+
+        /// <summary>Mouse ray at the mouse-down point (RYB), at the current mouse point (UWB), and the ray of a point drag (XYB).</summary>
+        [NonSerialized] internal Ray RYB;
+        [NonSerialized] internal Ray UWB;
+        [NonSerialized] internal Ray XYB;
+
+        /// <summary>Where the mouse-down ray hit the plane of the action.</summary>
+        [NonSerialized] internal Vector3 SYB;
+
+        /// <summary>Zoom box start and end points in axis values.</summary>
+        [NonSerialized] internal PointDouble3D PYB;
+        [NonSerialized] internal PointDouble3D QYB;
+
+        /// <summary>Zoom range minimums and maximums taken from the zoom box.</summary>
+        [NonSerialized] internal PointDouble3D DZB;
+        [NonSerialized] internal PointDouble3D EZB;
+
+        /// <summary>The item that holds the mouse (its Item), and the item that had it before (TUB).</summary>
+        [NonSerialized] internal MouseObject RUB = new MouseObject();
+        [NonSerialized] internal MouseItemBase TUB;
+        [NonSerialized] internal MouseItemBase m_mouseEventItemPrevious;
+
+        /// <summary>Mouse actions: the plane last hit (TYB), the pending action (TXB) and the action being finished (UXB).</summary>
+        [NonSerialized] internal MouseButtonAction3D TYB;
+        [NonSerialized] internal MouseButtonAction3D TXB;
+        [NonSerialized] internal MouseButtonAction3D UXB;
+
+        /// <summary>The zoom box being drawn.</summary>
+        [NonSerialized] internal ZoomBoxStyle OYB;
+
+        /// <summary>Point drag (MovePoint): the start point's axis values (UYB), its world hit (VYB in axis values,
+        /// ZYB in world), the drag plane (WYB) and the start point's camera distance (YYB).</summary>
+        [NonSerialized] internal PointDouble3D UYB = new PointDouble3D(double.MinValue, double.MinValue, double.MinValue);
+        [NonSerialized] internal PointDouble3D VYB;
+        [NonSerialized] internal Vector3 ZYB;
+        [NonSerialized] internal Plane WYB;
+        [NonSerialized] internal float YYB;
+
+        /// <summary>Camera state when a pan, zoom or rotation started.</summary>
+        [NonSerialized] internal PointInt SXB;
+        [NonSerialized] internal Vector3 m_vPanZoomStartCamTarget;
+        [NonSerialized] internal Vector3 m_vPanZoomStartCamLocation;
+        [NonSerialized] internal Vector3 VXB;
+        [NonSerialized] internal Vector3 WXB;
+        [NonSerialized] internal double m_dCamRotationXOnStart;
+        [NonSerialized] internal double m_dCamRotationYOnStart;
+        [NonSerialized] internal double m_dCamRotationZOnStart;
+
+        /// <summary>Hits of the mouse ray, nearest first.</summary>
+        [NonSerialized] internal List<ItemWithPos3D> m_listMouseEventItems;
+
+        /// <summary>Series hit by the parallel picking.</summary>
+        [NonSerialized] internal List<A.IH> FZB = new List<A.IH>();
+
+        [NonSerialized] internal bool m_mouseIsPressed;
+
+        /// <summary>Set when the draw order of transparent items must be sorted again.</summary>
+        [NonSerialized] internal bool m_bSortingDirty = true;
+
+        /// <summary>The zoom box geometry (fill and edges).</summary>
+        [NonSerialized] internal DrawData MYB;
+        [NonSerialized] internal DrawData NYB;
+
+        /// <summary>The matrix that does not change while the camera stands (null: rebuild).</summary>
+        [NonSerialized] internal Matrix? RXB;
+
+        [NonSerialized] internal BoundBoxEnvelope m_boundBoxEnvelope;
+
+        #endregion
+
+        #region Item counts seen at the last frame
+
+        [NonSerialized] internal int HYB;
+        [NonSerialized] internal int GYB;
+        [NonSerialized] internal int EYB;
+        [NonSerialized] internal int DYB;
+        [NonSerialized] internal int FYB;
+        [NonSerialized] internal int LYB;
+        [NonSerialized] internal int IYB;
+        [NonSerialized] internal int JYB;
+        [NonSerialized] internal int KYB;
+        [NonSerialized] internal int QXB;
+        [NonSerialized] internal int m_lastMeshCount;
+        [NonSerialized] internal int m_lastVolumeCount;
+        [NonSerialized] internal int m_lastRectangleCount;
+
+        #endregion
+
+        #region Walls
+
+        [NonSerialized] internal List<WallBase> m_listWalls = new List<WallBase>();
+        [NonSerialized] internal List<WallBase> m_listBackgroundWalls = new List<WallBase>();
+
+        /// <summary>The walls (025's BYB, 011's cjkxa).</summary>
+        internal List<WallBase> BYB
+        {
+            get { return GetWalls(); }
+        }
+
+        internal List<WallBase> cjkxa
+        {
+            get { return GetWalls(); }
+        }
+
+        /// <summary>The six walls (bottom, top, left, right, back, front); missing ones are left out.</summary>
+        internal List<WallBase> GetWalls()
+        {
+            List<WallBase> walls = new List<WallBase>(6);
+            WallBase[] all = { m_wallBottom, m_wallTop, m_wallLeft, m_wallRight, m_wallBack, m_wallFront };
+            foreach (WallBase wall in all)
+            {
+                if (wall != null)
+                {
+                    walls.Add(wall);
+                }
+            }
+            return walls;
+        }
+
+        private void SetWallOnLeft(WallYZ wall)
+        {
+            if (m_wallLeft != null && m_wallLeft != wall)
+            {
+                m_wallLeft.Dispose();
+            }
+            PrivateSetWallLeft(wall);
+        }
+
+        private void SetWallOnRight(WallYZ wall)
+        {
+            if (m_wallRight != null && m_wallRight != wall)
+            {
+                m_wallRight.Dispose();
+            }
+            PrivateSetWallRight(wall);
+        }
+
+        private void SetWallOnBack(WallXY wall)
+        {
+            if (m_wallBack != null && m_wallBack != wall)
+            {
+                m_wallBack.Dispose();
+            }
+            PrivateSetWallBack(wall);
+        }
+
+        private void SetWallOnFront(WallXY wall)
+        {
+            if (m_wallFront != null && m_wallFront != wall)
+            {
+                m_wallFront.Dispose();
+            }
+            PrivateSetWallFront(wall);
+        }
+
+        private void SetWallOnTop(WallXZ wall)
+        {
+            if (m_wallTop != null && m_wallTop != wall)
+            {
+                m_wallTop.Dispose();
+            }
+            PrivateSetWallTop(wall);
+        }
+
+        private void SetWallOnBottom(WallXZ wall)
+        {
+            if (m_wallBottom != null && m_wallBottom != wall)
+            {
+                m_wallBottom.Dispose();
+            }
+            PrivateSetWallBottom(wall);
+        }
+
+        private void SetBarViewOptions3D(BarViewOptions3D options)
+        {
+            PrivateSetBarViewOptions(options);
+        }
+
+        private void SetOrientationArrowsOptions3D(OrientationArrowsOptions3D options)
+        {
+            PrivateSetOrientationArrowsOptions(options);
+        }
+
+        private void SetLegendBox3D(LegendBox3D legendBox)
+        {
+            PrivateSetLegendBox(legendBox);
+        }
+
+        private void SetZoomPanOptions(ZoomPanOptions3D options)
+        {
+            PrivateSetZoomPanOptions(options);
+        }
+
+        /// <summary>Bar shadows are drawn only while the view's options ask for it; replacing the options clears it.</summary>
+        [NonSerialized] internal bool m_bForceDrawingShadow;
+
+        private void SetForceDrawingShadow(bool force)
+        {
+            m_bForceDrawingShadow = force;
+        }
+
+        #endregion
+
+        #region Chart, events and renderers under their other names
+
+        /// <summary>The frame box renderer (025's AZB).</summary>
+        internal FrameBoxRenderer AZB
+        {
+            get { return m_frameBoxRenderer; }
+        }
+
+        /// <summary>The CameraViewChanged (BZB) and DimensionsChanged (CZB) listeners.</summary>
+        internal CameraViewChangedHandler BZB
+        {
+            get { return CameraViewChanged; }
+        }
+
+        internal DimensionsChangedHandler CZB
+        {
+            get { return DimensionsChanged; }
+        }
+
+        /// <summary>The view itself (025's mouse handling checks m_view before it uses the view's state).</summary>
+        internal View3D m_view
+        {
+            get { return this; }
+        }
+
+        /// <summary>The chart's rendering engine; camera matrices are rebuilt only once it exists.</summary>
+        internal IRenderingEngine m_renderTarget
+        {
+            get
+            {
+                LightningChart chart = FindChart(this);
+                return chart != null ? chart.m_rd : null;
+            }
+        }
+
+        internal IRenderingEngine m_rd
+        {
+            get { return m_renderTarget; }
+        }
+
+        /// <summary>The region of the control the 3D view renders to.</summary>
+        internal RectangleF mCachedRenderRegion
+        {
+            get { return m_viewport; }
+        }
+
+        /// <summary>Materials of the 3D frame: default (m_materialDefault, 011's cjkyl), overlay (YXB), wireframe and
+        /// point colours.</summary>
+        [NonSerialized] internal RenderingEngineBase.Material m_materialDefault = new RenderingEngineBase.Material();
+        [NonSerialized] internal RenderingEngineBase.Material YXB = new RenderingEngineBase.Material();
+        [NonSerialized] internal RenderingEngineBase.Material m_wireframeDefaultMaterial = new RenderingEngineBase.Material();
+        [NonSerialized] internal RenderingEngineBase.Material m_diffPointColors = new RenderingEngineBase.Material();
+        [NonSerialized] internal RenderingEngineBase.Material cjkyn = new RenderingEngineBase.Material();
+
+        internal RenderingEngineBase.Material cjkyl
+        {
+            get { return m_materialDefault; }
+        }
+
+        #endregion
+
+        #region Invalidation
+
+        /// <summary>Requests a new frame of the chart.</summary>
+        internal void InvalidateChart()
+        {
+            LightningChart chart = FindChart(this);
+            if (chart != null)
+            {
+                chart.InvalidateVisual();
+            }
+        }
+
+        /// <summary>
+        /// A property of the view changed from outside the chart library: the cached draw data is dropped and a
+        /// frame is requested.
+        /// </summary>
+        internal void ResetAndInvalidateGraphFromOutsideChartLibrary(object sender, object source, uint flags, string propertyName)
+        {
+            SDC(sender, source, flags, propertyName);
+            InvalidateChart();
+        }
+
+        /// <summary>Frees the orientation arrows' draw data.</summary>
+        internal void ZGC(bool bPlayAnimations = false)
+        {
+            if (m_orientationArrowsOptions != null)
+            {
+                m_orientationArrowsOptions.FreeDrawData();
+            }
+        }
+
+        /// <summary>Frees the polygons' cached draw data.</summary>
+        internal void MEE()
+        {
+            foreach (Polygon3D polygon in m_listPolygons ?? _EmptyList<Polygon3D>.Enumeration)
+            {
+                polygon.FreeDrawData();
+            }
+        }
+
+        /// <summary>Frees the mesh models' draw data.</summary>
+        internal void REE()
+        {
+            foreach (MeshModel model in m_listMeshModels ?? _EmptyList<MeshModel>.Enumeration)
+            {
+                model.FreeDrawData();
+            }
+        }
+
+        /// <summary>Frees the volume models' draw data.</summary>
+        internal void SEE()
+        {
+            foreach (VolumeModel model in m_listVolumeModels ?? _EmptyList<VolumeModel>.Enumeration)
+            {
+                model.FreeDrawData();
+            }
+        }
+
+        /// <summary>Frees the walls' draw data.</summary>
+        internal void HFE()
+        {
+            foreach (WallBase wall in GetWalls())
+            {
+                wall.FreeDrawData();
+            }
+        }
+
+        /// <summary>Frees the axes' cached drawing.</summary>
+        private void UEE(Axis3DBase axis)
+        {
+            if (axis != null)
+            {
+                axis.ClearRender();
+            }
+        }
+
+        /// <summary>Makes the axis recalculate its ticks and labels.</summary>
+        private void VEE(Axis3DBase axis)
+        {
+            if (axis != null)
+            {
+                axis.m_bCalcTicks = true;
+            }
+        }
+
+        /// <summary>Re-measures the legend box.</summary>
+        private void QEE()
+        {
+            if (m_legendBox3D != null)
+            {
+                m_legendBox3D.GEC();
+            }
+        }
+
+        /// <summary>A visual property of an annotation changed: its draw data is dropped.</summary>
+        private void DZD(Annotation3D annotation, string propertyName, View3D view)
+        {
+            if (annotation != null)
+            {
+                annotation.GEC();
+            }
+        }
+
+        #endregion
+
+        #region Picking
+
+        /// <summary>Intersects a ray with the XY plane through the box centre.</summary>
+        internal bool RFE(ref Ray ray, out Vector3 intersection)
+        {
+            Plane plane = new Plane(Vector3.Zero, Vector3.UnitZ);
+            return ray.Intersects(ref plane, out intersection);
+        }
+
+        /// <summary>Intersects a ray with the XZ plane through the box centre.</summary>
+        internal bool SFE(ref Ray ray, out Vector3 intersection)
+        {
+            Plane plane = new Plane(Vector3.Zero, Vector3.UnitY);
+            return ray.Intersects(ref plane, out intersection);
+        }
+
+        /// <summary>Intersects a ray with the YZ plane through the box centre.</summary>
+        internal bool TFE(ref Ray ray, out Vector3 intersection)
+        {
+            Plane plane = new Plane(Vector3.Zero, Vector3.UnitX);
+            return ray.Intersects(ref plane, out intersection);
+        }
+
+        /// <summary>Screen point (pixels) of a point given in the values of the primary or secondary axes.</summary>
+        private PointInt XEE(Axis3DBinding axisBinding, double x, double y, double z)
+        {
+            Axis3DBase axisX = axisBinding == Axis3DBinding.Primary ? (Axis3DBase)m_XAxisPrimary3D : m_XAxisSecondary3D;
+            Axis3DBase axisY = axisBinding == Axis3DBinding.Primary ? (Axis3DBase)m_YAxisPrimary3D : m_YAxisSecondary3D;
+            Axis3DBase axisZ = axisBinding == Axis3DBinding.Primary ? (Axis3DBase)m_ZAxisPrimary3D : m_ZAxisSecondary3D;
+            Vector3 world = new Vector3(axisX.EMC(x, m_dimensions.m_fX), axisY.EMC(y, m_dimensions.m_fY), axisZ.EMC(z, m_dimensions.m_fZ));
+            Vector2 screen = ToScreen(world, false);
+            return new PointInt((int)Math.Round(screen.X), (int)Math.Round(screen.Y));
+        }
+
+        /// <summary>World position of a point given in the values of the given axes.</summary>
+        internal Vector3 GetPixelLocation(AxisX3D axisX, AxisY3D axisY, AxisZ3D axisZ, double x, double y, double z)
+        {
+            return new Vector3(axisX.EMC(x, m_dimensions.m_fX), axisY.EMC(y, m_dimensions.m_fY), axisZ.EMC(z, m_dimensions.m_fZ));
+        }
+
+        internal Vector3 GetPixelLocation(AxisX3D axisX, AxisY3D axisY, AxisZ3D axisZ, PointDouble3D point)
+        {
+            return GetPixelLocation(axisX, axisY, axisZ, point.X, point.Y, point.Z);
+        }
+
+        /// <summary>World position of a value point on the series' axes (bars and labels).</summary>
+        internal Vector3 KRB(double x, double y, double z, SeriesBase3D series)
+        {
+            return Point3DToCoordW(x, y, z, series.m_axisX, series.m_axisY, series.m_axisZ);
+        }
+
+        /// <summary>World position of a value point on the given axes.</summary>
+        internal Vector3 Point3DToCoordW(double x, double y, double z, Axis3DBase axisX, Axis3DBase axisY, Axis3DBase axisZ)
+        {
+            return new Vector3(axisX.EMC(x, m_dimensions.m_fX), axisY.EMC(y, m_dimensions.m_fY), axisZ.EMC(z, m_dimensions.m_fZ));
+        }
+
+        /// <summary>World positions of the first count points on the given axes.</summary>
+        internal Vector3[] GetPixels(SeriesPoint3D[] points, Axis3DBase axisX, Axis3DBase axisY, Axis3DBase axisZ, int count)
+        {
+            if (points == null)
+            {
+                return new Vector3[0];
+            }
+            count = Math.Min(count, points.Length);
+            Vector3[] result = new Vector3[Math.Max(0, count)];
+            for (int i = 0; i < result.Length; i++)
+            {
+                result[i] = Point3DToCoordW(points[i].X, points[i].Y, points[i].Z, axisX, axisY, axisZ);
+            }
+            return result;
+        }
+
+        /// <summary>Projects a world point to the screen as a 3D point (screen X, Y and the depth 0).</summary>
+        internal Vector3 ViewToScreen(Vector3 world, float verticalDisplacement)
+        {
+            Vector2 screen = ToScreen(world, false);
+            return new Vector3(screen.X, screen.Y - verticalDisplacement, 0f);
+        }
+
+        /// <summary>
+        /// World positions of the surface points of a series (each row converted on its own, in parallel).
+        /// </summary>
+        internal Vector3[][] EAC(SurfacePoint[,] points, SeriesBase3D series)
+        {
+            return CFE(points, series);
+        }
+
+        #endregion
+
+        #region Parallel point conversions (their fields under 025's letters)
+
+        private sealed partial class SK<T0>
+        {
+            internal IList<SeriesPoint3D> A;
+            internal IList<PointLineSeries3D.Point3DWithIndex> C;
+            internal IList<SeriesPointCompact3D> F;
+            internal IList<SeriesPointCompactColored3D> H;
+            internal PointInt[] I;
+            internal float J;
+            internal float K;
+            internal float L;
+            internal float M;
+            internal AxisX3D O;
+            internal AxisZ3D P;
+            internal double Q;
+            internal double T;
+            internal double U;
+            internal double V;
+            internal double AB;
+            internal double BB;
+            internal double CB;
+            internal double DB;
+            internal double EB;
+            internal bool FB;
+            internal bool GB;
+            internal bool HB;
+            internal bool IB;
+            internal bool JB;
+            internal bool KB;
+            internal bool LB;
+            internal bool MB;
+            internal double NB;
+            internal Matrix OB;
+
+            internal Action<int> PB
+            {
+                get { return ComputeScreenPoint; }
+            }
+        }
+
+        /// <summary>World coordinates to screen points (its fields are CoordinateProjection's under 025's letters).</summary>
+        private sealed class TK
+        {
+            private readonly CoordinateProjection m_projection = new CoordinateProjection();
+
+            internal PointInt[] A { get { return m_projection.points; } set { m_projection.points = value; } }
+            internal float C { get { return m_projection.viewWidth; } set { m_projection.viewWidth = value; } }
+            internal float F { get { return m_projection.viewHeight; } set { m_projection.viewHeight = value; } }
+            internal float H { get { return m_projection.offsetX; } set { m_projection.offsetX = value; } }
+            internal float I { get { return m_projection.offsetY; } set { m_projection.offsetY = value; } }
+            internal Matrix J { get { return m_projection.transform; } set { m_projection.transform = value; } }
+            internal CoordXYZ[] K { get { return m_projection.coordinates; } set { m_projection.coordinates = value; } }
+            internal Action<int> L { get { return m_projection.Project; } }
+        }
+
+        /// <summary>Surface values to world Y coordinates (SurfaceValueConversion under 025's letters).</summary>
+        private sealed class UK
+        {
+            private readonly SurfaceValueConversion m_conversion = new SurfaceValueConversion();
+
+            internal int A { get { return m_conversion.columnCount; } set { m_conversion.columnCount = value; } }
+            internal Axis3DBase C { get { return m_conversion.axis; } set { m_conversion.axis = value; } }
+            internal bool F { get { return m_conversion.inverted; } set { m_conversion.inverted = value; } }
+            internal double H { get { return m_conversion.size; } set { m_conversion.size = value; } }
+            internal double I { get { return m_conversion.minimum; } set { m_conversion.minimum = value; } }
+            internal double J { get { return m_conversion.scale; } set { m_conversion.scale = value; } }
+            internal bool K { get { return m_conversion.linear; } set { m_conversion.linear = value; } }
+            internal float[,] L { get { return m_conversion.values; } set { m_conversion.values = value; } }
+            internal SurfacePoint[,] M { get { return m_conversion.data; } set { m_conversion.data = value; } }
+            internal Action<int> O { get { return m_conversion.ConvertRow; } }
+        }
+
+        /// <summary>Surface points to world vertices (SurfaceVertexConversion under 025's letters).</summary>
+        private sealed class VK
+        {
+            private readonly SurfaceVertexConversion m_conversion = new SurfaceVertexConversion();
+
+            internal Axis3DBase A { get { return m_conversion.axisX; } set { m_conversion.axisX = value; } }
+            internal Axis3DBase C { get { return m_conversion.axisY; } set { m_conversion.axisY = value; } }
+            internal Axis3DBase F { get { return m_conversion.axisZ; } set { m_conversion.axisZ = value; } }
+            internal double H { get { return m_conversion.scaleX; } set { m_conversion.scaleX = value; } }
+            internal double I { get { return m_conversion.scaleY; } set { m_conversion.scaleY = value; } }
+            internal double J { get { return m_conversion.scaleZ; } set { m_conversion.scaleZ = value; } }
+            internal int K { get { return m_conversion.columnCount; } set { m_conversion.columnCount = value; } }
+            internal bool L { get { return m_conversion.invertedX; } set { m_conversion.invertedX = value; } }
+            internal bool M { get { return m_conversion.invertedY; } set { m_conversion.invertedY = value; } }
+            internal bool O { get { return m_conversion.invertedZ; } set { m_conversion.invertedZ = value; } }
+            internal bool P { get { return m_conversion.linearX; } set { m_conversion.linearX = value; } }
+            internal bool Q { get { return m_conversion.linearY; } set { m_conversion.linearY = value; } }
+            internal bool T { get { return m_conversion.linearZ; } set { m_conversion.linearZ = value; } }
+            internal double U { get { return m_conversion.width; } set { m_conversion.width = value; } }
+            internal double V { get { return m_conversion.height; } set { m_conversion.height = value; } }
+            internal double AB { get { return m_conversion.depth; } set { m_conversion.depth = value; } }
+            internal double BB { get { return m_conversion.minimumX; } set { m_conversion.minimumX = value; } }
+            internal double CB { get { return m_conversion.minimumY; } set { m_conversion.minimumY = value; } }
+            internal double DB { get { return m_conversion.minimumZ; } set { m_conversion.minimumZ = value; } }
+            internal Vector3[][] EB { get { return m_conversion.vertices; } set { m_conversion.vertices = value; } }
+            internal SurfacePoint[,] FB { get { return m_conversion.data; } set { m_conversion.data = value; } }
+            internal Action<int> GB { get { return m_conversion.ConvertRow; } }
+        }
+
+        /// <summary>
+        /// Arguments of ConvertSeriesPointsTo3DWorldCoords: the series' axes and box size, and the point list of one of
+        /// three layouts; each index writes only its own coordinate.
+        /// </summary>
+        private sealed class _Convert3DSeriesArguments<TPointType>
+        {
+            internal CoordXYZ[] coords;
+            internal AxisX3D axisX;
+            internal AxisY3D axisY;
+            internal AxisZ3D axisZ;
+            internal double dimLengthX;
+            internal double dimLengthY;
+            internal double dimLengthZ;
+            internal double axisMinX;
+            internal double axisMinY;
+            internal double axisMinZ;
+            internal double valueRateX;
+            internal double valueRateY;
+            internal double valueRateZ;
+            internal bool axisXReversed;
+            internal bool axisYReversed;
+            internal bool axisZReversed;
+            internal bool xLinearScale;
+            internal bool yLinearScale;
+            internal bool zLinearScale;
+            internal SeriesPoint3D[] values;
+            internal SeriesPointCompact3D[] pointValues;
+            internal SeriesPointCompactColored3D[] pointValuesCol;
+            internal bool dataBreaking;
+            internal bool dataBreakingQM;
+            internal double dataBreakingValue;
+
+            internal void _Convert3DSeries_Func(int index)
+            {
+                double x, y, z;
+                if (values != null)
+                {
+                    x = values[index].X;
+                    y = values[index].Y;
+                    z = values[index].Z;
+                }
+                else if (pointValues != null)
+                {
+                    x = pointValues[index].X;
+                    y = pointValues[index].Y;
+                    z = pointValues[index].Z;
+                }
+                else if (pointValuesCol != null)
+                {
+                    x = pointValuesCol[index].X;
+                    y = pointValuesCol[index].Y;
+                    z = pointValuesCol[index].Z;
+                }
+                else
+                {
+                    return;
+                }
+
+                // A break point (NaN in quantize mode, else the break value) gets no world position.
+                if (dataBreaking && ((dataBreakingQM && (double.IsNaN(x) || double.IsNaN(y) || double.IsNaN(z)))
+                    || (!dataBreakingQM && (x == dataBreakingValue || y == dataBreakingValue || z == dataBreakingValue))))
+                {
+                    coords[index].X = float.NaN;
+                    coords[index].Y = float.NaN;
+                    coords[index].Z = float.NaN;
+                    return;
+                }
+
+                coords[index].X = ToWorld(axisX, x, dimLengthX, axisMinX, valueRateX, axisXReversed, xLinearScale);
+                coords[index].Y = ToWorld(axisY, y, dimLengthY, axisMinY, valueRateY, axisYReversed, yLinearScale);
+                coords[index].Z = ToWorld(axisZ, z, dimLengthZ, axisMinZ, valueRateZ, axisZReversed, zLinearScale);
+            }
+
+            private static float ToWorld(Axis3DBase axis, double value, double length, double minimum, double rate, bool reversed, bool linear)
+            {
+                if (!linear)
+                {
+                    return axis.EMC(value, (float)length);
+                }
+                if (reversed)
+                {
+                    return (float)(length / 2d - (value - minimum) * rate);
+                }
+                return (float)(-length / 2d + (value - minimum) * rate);
+            }
+        }
+
+        #endregion
+    }
+}
