@@ -1,7 +1,23 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Input;
+using Arction.RenderingDefinitions;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.EventMarkers;
+using Arction.Wpf.Charting.SeriesRound;
+using RectangleF = System.Drawing.RectangleF;
+using PointFloatRD = Arction.RenderingDefinitions.PointFloat;
+
 namespace Arction.Wpf.Charting.Views.ViewRound
 {
     /// <summary>
-    /// Base of the round views (polar, Smith).
+    /// Base of the round views (polar, Smith). The members below the constructors are written from their
+    /// callers (the polar and Smith views, their axes and the chart's round-view drawing): the graph circle
+    /// (its natural diameter from the graph area, the zoom scale and the zoom center in unit-circle
+    /// coordinates), the legend box, and the overridable steps of the view's mouse handling and layout.
     /// </summary>
     public abstract class ViewRoundBase : View2D
     {
@@ -13,5 +29,359 @@ namespace Arction.Wpf.Charting.Views.ViewRound
             : base(owner)
         {
         }
+
+        #region Graph circle
+
+        /// <summary>Legend box of the view.</summary>
+        internal LegendBoxRound m_legendBox;
+
+        /// <summary>Fill of the graph circle.</summary>
+        internal Fill m_fillGraph;
+
+        /// <summary>Data cursor of the view.</summary>
+        internal Arction.Wpf.Charting.DataCursor.DataCursor m_dataCursor;
+
+        /// <summary>Unit-circle point shown at the middle of the graph area.</summary>
+        internal PointUnitCircle m_pucZoomCenter = new PointUnitCircle(0, 0);
+
+        /// <summary>Zoom scale; 1 shows the whole unit circle in the graph area.</summary>
+        internal float m_fZoomScale = 1f;
+
+        /// <summary>Diameter of the unit circle at zoom scale 1: the shorter side of the graph area.</summary>
+        internal float m_fDiameterNaturalPx;
+
+        /// <summary>Graph area: the view less the margins and the zoom padding.</summary>
+        internal RectangleF PUB;
+
+        /// <summary>Diameter of the first axis in pixels.</summary>
+        internal double SAC;
+
+        /// <summary>Radius of the first axis in pixels.</summary>
+        internal float TAC;
+
+        /// <summary>Zoomed diameter of the unit circle in pixels.</summary>
+        internal double RAC;
+
+        /// <summary>Square of the zoomed radius, for hit tests without a square root.</summary>
+        internal double m_dOuterRadSq;
+
+        /// <summary>Set when the circle's clip mask has to be rebuilt.</summary>
+        internal bool m_bContentMaskDirty = true;
+
+        /// <summary>Clip rectangle of the graph fill.</summary>
+        internal RectangleF GraphClipRect;
+
+        /// <summary>Rectangles of the zoom-in and zoom-out selections; empty when none is being drawn.</summary>
+        internal RectangleF ZoomInRect = RectangleF.Empty;
+        internal RectangleF ZoomOutRect = RectangleF.Empty;
+
+        /// <summary>Draw data of the zoom selection outline and its corner points.</summary>
+        internal Arction.RenderingEngine.DrawData ZoomRectDrawData;
+        internal Arction.RenderingEngine.DrawData ZoomInfoDrawData;
+
+        /// <summary>Text items of the axis titles and of the legend, rebuilt on every frame.</summary>
+        internal List<BatchTextDrawItem> DBC = new List<BatchTextDrawItem>();
+        internal List<BatchTextDrawItem> EBC = new List<BatchTextDrawItem>();
+
+        /// <summary>The object under the mouse, for the highlighting of titles.</summary>
+        internal MouseObject MouseOverItem = new MouseObject();
+
+        [NonSerialized]
+        private PointUnitCircle m_pucGestureStartCenter;
+
+        [NonSerialized]
+        private PointFloatRD m_pfGestureStart;
+
+        /// <summary>
+        /// Center of the unit circle on screen. The zoom center is the unit-circle point at the middle of the
+        /// graph area; unit-circle Y grows upwards, screen Y downwards.
+        /// </summary>
+        internal PointFloatRD DrawingCenter
+        {
+            get
+            {
+                double dRadius = m_fDiameterNaturalPx * m_fZoomScale / 2.0;
+                double dCenterX = PUB.X + PUB.Width / 2.0;
+                double dCenterY = PUB.Y + PUB.Height / 2.0;
+                double dZoomX = m_pucZoomCenter != null ? m_pucZoomCenter.X : 0;
+                double dZoomY = m_pucZoomCenter != null ? m_pucZoomCenter.Y : 0;
+                return new PointFloatRD((float)(dCenterX - dZoomX * dRadius), (float)(dCenterY + dZoomY * dRadius));
+            }
+        }
+
+        /// <summary>Zoomed diameter of the unit circle in pixels.</summary>
+        internal float Diameter
+        {
+            get { return m_fDiameterNaturalPx * m_fZoomScale; }
+        }
+
+        /// <summary>
+        /// Radius of the unit circle in pixels at the given zoom scale.
+        /// </summary>
+        protected virtual double CalcRadius(double zoomFactor)
+        {
+            return m_fDiameterNaturalPx * zoomFactor / 2.0;
+        }
+
+        /// <summary>
+        /// Radius of an axis in pixels at the given zoom scale: the zoomed diameter less the axis' label space.
+        /// </summary>
+        protected double CalcRadius(double zoomFactor, AxisRoundBase axis)
+        {
+            return axis.YMC(m_fDiameterNaturalPx * zoomFactor) / 2.0;
+        }
+
+        /// <summary>
+        /// Recalculates the view after a zoom, pan or resize. The views extend it with their axes.
+        /// </summary>
+        protected virtual void HandleViewChanged()
+        {
+            RAC = Diameter;
+            m_dOuterRadSq = Math.Pow(RAC / 2.0, 2.0);
+            GraphClipRect = PUB;
+            m_bContentMaskDirty = true;
+        }
+
+        internal override void ResizeGraph(bool bImmediate = false)
+        {
+            CalcMarginEffects();
+            m_fDiameterNaturalPx = Math.Max(0f, Math.Min(PUB.Width, PUB.Height));
+            HandleViewChanged();
+        }
+
+        internal override void UpdateGraphLayout()
+        {
+            ResizeGraph(true);
+        }
+
+        #endregion
+
+        #region Zoom and pan
+
+        /// <summary>
+        /// Moves the zoom center. Returns false when a BeforePanning handler cancels the move.
+        /// </summary>
+        internal bool SetZoomCenter(PointUnitCircle center, bool bFireEvents)
+        {
+            if (center == null)
+                return false;
+            if (bFireEvents && FireBeforePanningEvent(center))
+                return false;
+
+            PointUnitCircle oldCenter = new PointUnitCircle(m_pucZoomCenter.X, m_pucZoomCenter.Y);
+            m_pucZoomCenter.ShallowClone(center);
+            ZoomCenterChanged();
+            HandleViewChanged();
+            if (bFireEvents)
+                FirePannedEvent(oldCenter);
+            oldCenter.Dispose();
+            return true;
+        }
+
+        /// <summary>
+        /// Sets the zoom scale; the unit-circle point under the given screen point stays in place.
+        /// </summary>
+        internal void ZoomAt(PointFloatRD point, float fZoomScale)
+        {
+            if (float.IsNaN(fZoomScale) || fZoomScale <= 0f || m_fDiameterNaturalPx <= 0f)
+                return;
+            PointFloatRD center = DrawingCenter;
+            double dOldRadius = Diameter / 2.0;
+            // Unit-circle point under the screen point before the zoom.
+            double dUx = (point.X - center.X) / dOldRadius;
+            double dUy = -(point.Y - center.Y) / dOldRadius;
+            m_fZoomScale = fZoomScale;
+            double dNewRadius = Diameter / 2.0;
+            double dMidX = PUB.X + PUB.Width / 2.0;
+            double dMidY = PUB.Y + PUB.Height / 2.0;
+            // The zoom center that keeps (dUx, dUy) under the screen point.
+            double dZx = dUx - (point.X - dMidX) / dNewRadius;
+            double dZy = dUy + (point.Y - dMidY) / dNewRadius;
+            m_pucZoomCenter.ShallowClone(new PointUnitCircle(dZx, dZy));
+            ZoomCenterChanged();
+            HandleViewChanged();
+        }
+
+        /// <summary>
+        /// Converts a screen point to unit-circle coordinates of the current view.
+        /// </summary>
+        internal PointFloatRD LHE(PointFloatRD coord, bool bUseDip)
+        {
+            PointFloatRD center = DrawingCenter;
+            double dRadius = Diameter / 2.0;
+            if (dRadius <= 0)
+                return new PointFloatRD(float.NaN, float.NaN);
+            return new PointFloatRD((float)((coord.X - center.X) / dRadius), (float)(-(coord.Y - center.Y) / dRadius));
+        }
+
+        /// <summary>
+        /// Converts a unit-circle point to screen coordinates of the current view.
+        /// </summary>
+        internal PointFloatRD UCValueToCoord(PointFloatRD value, bool bUseDip)
+        {
+            PointFloatRD center = DrawingCenter;
+            double dRadius = Diameter / 2.0;
+            return new PointFloatRD((float)(center.X + value.X * dRadius), (float)(center.Y - value.Y * dRadius));
+        }
+
+        internal void MultiTouchZoom(PointInt point, float fZoomScale)
+        {
+            ZoomAt(new PointFloatRD(point.X, point.Y), fZoomScale);
+        }
+
+        internal void MultiTouchStart(float x, float y)
+        {
+            m_pfGestureStart = new PointFloatRD(x, y);
+            m_pucGestureStartCenter = new PointUnitCircle(m_pucZoomCenter.X, m_pucZoomCenter.Y);
+        }
+
+        /// <summary>
+        /// Pans by the total offset since <see cref="MultiTouchStart"/>.
+        /// </summary>
+        internal void MultiTouchTranslate(float dx, float dy)
+        {
+            if (m_pucGestureStartCenter == null || Diameter <= 0f)
+                return;
+            double dRadius = Diameter / 2.0;
+            SetZoomCenter(new PointUnitCircle(m_pucGestureStartCenter.X - dx / dRadius, m_pucGestureStartCenter.Y + dy / dRadius), true);
+        }
+
+        protected virtual bool FireBeforePanningEvent(PointUnitCircle newCenter)
+        {
+            return false;
+        }
+
+        protected virtual bool FirePannedEvent(PointUnitCircle oldCenter)
+        {
+            return false;
+        }
+
+        protected virtual void ZoomCenterChanged()
+        {
+        }
+
+        internal abstract ZoomPanOptionsRound QHC();
+
+        internal ZoomPanOptionsRound GetZoomPanOptions()
+        {
+            return QHC();
+        }
+
+        #endregion
+
+        #region Legend box
+
+        protected virtual void CreateLegendBox()
+        {
+        }
+
+        protected void SetLegendBox(LegendBoxRound value)
+        {
+            if (value == m_legendBox)
+                return;
+            if (m_legendBox != null)
+                m_legendBox.Dispose();
+            m_legendBox = value;
+            if (m_legendBox != null)
+                m_legendBox.TDC(this);
+        }
+
+        #endregion
+
+        #region Contents
+
+        internal virtual IEnumerator<RoundEventMarkerBase> AIC(bool bOption = false)
+        {
+            return null;
+        }
+
+        internal virtual global::A.PF<AnnotationRound> YHC(bool bOption = false)
+        {
+            return new global::A.PF<AnnotationRound>();
+        }
+
+        internal virtual List<SeriesBaseRound> ZHC()
+        {
+            return new List<SeriesBaseRound>();
+        }
+
+        internal virtual IEnumerator XHC()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Nearest point of a series to a screen point, and the squared distance to it.
+        /// </summary>
+        internal virtual PointFloatRD VHC(PointFloatRD point, SeriesBaseRound series, out double distance)
+        {
+            distance = double.NaN;
+            return new PointFloatRD(float.NaN, float.NaN);
+        }
+
+        /// <summary>
+        /// Values of the nearest point of a series to a screen point.
+        /// </summary>
+        internal virtual void WHC(PointFloatRD point, SeriesBaseRound series, out double distance, out double value1, out double value2)
+        {
+            distance = double.NaN;
+            value1 = double.NaN;
+            value2 = double.NaN;
+        }
+
+        /// <summary>
+        /// Checks the view's lists before drawing; true when the contents changed.
+        /// </summary>
+        internal virtual bool UHC()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Clean-up after a frame.
+        /// </summary>
+        internal virtual void JHC()
+        {
+        }
+
+        /// <summary>
+        /// Updates the event markers after the view changed.
+        /// </summary>
+        internal virtual void SHC()
+        {
+        }
+
+        public virtual void FreeMarkersDrawData(bool creatingDeviceOrDisposing = false)
+        {
+        }
+
+        #endregion
+
+        #region Mouse
+
+        protected virtual void MouseCheckStarting()
+        {
+        }
+
+        protected virtual bool MouseDownCheck(View2D.ObjectType type, MouseEventArgs eventArguments, bool bIsOutsideGraphArea, bool front = true)
+        {
+            return false;
+        }
+
+        protected virtual void MouseUpCheck(View2D.ObjectType type, MouseEventArgs eventArguments, MouseEventType eventType, bool bIsOutsideGraphArea, ref bool bMousedObjectFirst, ref bool bExit, bool front = true)
+        {
+        }
+
+        protected virtual bool MouseClickCheck(View2D.ObjectType type, MouseEventArgs eventArguments, MouseEventType eventType, bool bIsOutsideGraphArea, bool front = true)
+        {
+            return false;
+        }
+
+        protected virtual bool HandleMouseMoved(View2D.ObjectType type, MouseEventArgs eventArguments, bool bIsOutsideGraphArea, MouseItemBase mibHandled, bool front = true)
+        {
+            return false;
+        }
+
+        #endregion
     }
 }

@@ -103,6 +103,12 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		// The round-view points' name of the change notice.
+		internal void OnPropertyChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
 		void global::A.A.SDC(object sender, object value, uint flags, string name)
 		{
 			SDC(sender, value, flags, name);

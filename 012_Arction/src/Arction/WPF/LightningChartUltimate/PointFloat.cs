@@ -42,6 +42,20 @@ namespace Arction.Wpf.Charting
             this.Y = point.m_fY;
         }
         /// <summary>
+        /// The rendering definitions' point of the same two values.
+        /// </summary>
+        public static implicit operator Arction.RenderingDefinitions.PointFloat(PointFloat point)
+        {
+            return new Arction.RenderingDefinitions.PointFloat(point.X, point.Y);
+        }
+        /// <summary>
+        /// The chart point of a rendering definitions' point.
+        /// </summary>
+        public static implicit operator PointFloat(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return new PointFloat(point.X, point.Y);
+        }
+        /// <summary>
         /// Always returns an empty string.
         /// </summary>
         public override string ToString() {

@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.Axes
     [Serializable]
     [System.ComponentModel.Description("Base class for polar axes.")]
     [System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-    public class AxisPolarBase : MouseMoveItem
+    public class AxisPolarBase : AxisRoundBase
     {
         #region Constructors
 
@@ -88,117 +88,117 @@ namespace Arction.Wpf.Charting.Axes
 
         #region Dependency property registrations
 
-        public static readonly DependencyProperty AngleOriginProperty = DependencyProperty.Register(A.DK.B(17799), typeof(double), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AngleOriginProperty = DependencyProperty.Register(global::A.DK.B(17799), typeof(double), typeof(AxisPolarBase),
             new PropertyMetadata(0d, new PropertyChangedCallback(AngleOriginChanged)));
 
-        public static readonly DependencyProperty ReversedProperty = DependencyProperty.Register(A.DK.B(3176), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty ReversedProperty = DependencyProperty.Register(global::A.DK.B(3176), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(false, new PropertyChangedCallback(ReversedChanged)));
 
-        public static readonly DependencyProperty MarginOuterProperty = DependencyProperty.Register(A.DK.B(17822), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MarginOuterProperty = DependencyProperty.Register(global::A.DK.B(17822), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(5, new PropertyChangedCallback(MarginOuterChanged)));
 
-        public static readonly DependencyProperty MarginInnerProperty = DependencyProperty.Register(A.DK.B(17845), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MarginInnerProperty = DependencyProperty.Register(global::A.DK.B(17845), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(5, new PropertyChangedCallback(MarginInnerChanged)));
 
-        public static readonly DependencyProperty TickMarkLocationProperty = DependencyProperty.Register(A.DK.B(17868), typeof(PolarGridTickmarkLocation), typeof(AxisPolarBase),
+        public static readonly DependencyProperty TickMarkLocationProperty = DependencyProperty.Register(global::A.DK.B(17868), typeof(PolarGridTickmarkLocation), typeof(AxisPolarBase),
             new PropertyMetadata(PolarGridTickmarkLocation.Outside, new PropertyChangedCallback(TickMarkLocationChanged)));
 
-        public static readonly DependencyProperty AngularUnitDisplayProperty = DependencyProperty.Register(A.DK.B(17901), typeof(AngularUnits), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AngularUnitDisplayProperty = DependencyProperty.Register(global::A.DK.B(17901), typeof(AngularUnits), typeof(AxisPolarBase),
             new PropertyMetadata(AngularUnits.Degrees, new PropertyChangedCallback(AngularUnitDisplayChanged)));
 
-        public static readonly DependencyProperty AngularGridProperty = DependencyProperty.Register(A.DK.B(17938), typeof(GridOptionsPolar), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AngularGridProperty = DependencyProperty.Register(global::A.DK.B(17938), typeof(GridOptionsPolar), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(AngularGridChanged)));
 
-        public static readonly DependencyProperty MinAmplitudeProperty = DependencyProperty.Register(A.DK.B(17961), typeof(double), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MinAmplitudeProperty = DependencyProperty.Register(global::A.DK.B(17961), typeof(double), typeof(AxisPolarBase),
             new PropertyMetadata(0d, new PropertyChangedCallback(MinAmplitudeChanged), new CoerceValueCallback(CoerceMinAmplitude)));
 
-        public static readonly DependencyProperty MaxAmplitudeProperty = DependencyProperty.Register(A.DK.B(17986), typeof(double), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MaxAmplitudeProperty = DependencyProperty.Register(global::A.DK.B(17986), typeof(double), typeof(AxisPolarBase),
             new PropertyMetadata(10d, new PropertyChangedCallback(MaxAmplitudeChanged), new CoerceValueCallback(CoerceMaxAmplitude)));
 
-        public static readonly DependencyProperty AntiAliasingProperty = DependencyProperty.Register(A.DK.B(18011), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AntiAliasingProperty = DependencyProperty.Register(global::A.DK.B(18011), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(AntiAliasingChanged)));
 
-        public static readonly DependencyProperty VisibleProperty = DependencyProperty.Register(A.DK.B(99), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty VisibleProperty = DependencyProperty.Register(global::A.DK.B(99), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(VisibleChanged)));
 
-        public static readonly DependencyProperty AutoFormatLabelsProperty = DependencyProperty.Register(A.DK.B(2480), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AutoFormatLabelsProperty = DependencyProperty.Register(global::A.DK.B(2480), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(AutoFormatLabelsChanged)));
 
-        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(A.DK.B(1015), typeof(PolarAxisTitle), typeof(AxisPolarBase),
+        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(global::A.DK.B(1015), typeof(PolarAxisTitle), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(TitleChanged)));
 
-        public static readonly DependencyProperty UnitsProperty = DependencyProperty.Register(A.DK.B(3134), typeof(PolarAxisTitle), typeof(AxisPolarBase),
+        public static readonly DependencyProperty UnitsProperty = DependencyProperty.Register(global::A.DK.B(3134), typeof(PolarAxisTitle), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(UnitsChanged)));
 
-        public static readonly DependencyProperty AxisColorProperty = DependencyProperty.Register(A.DK.B(2513), typeof(System.Windows.Media.Color), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AxisColorProperty = DependencyProperty.Register(global::A.DK.B(2513), typeof(System.Windows.Media.Color), typeof(AxisPolarBase),
             new PropertyMetadata(Colors.Black, new PropertyChangedCallback(AxisColorChanged)));
 
-        public static readonly DependencyProperty AxisThicknessProperty = DependencyProperty.Register(A.DK.B(2532), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AxisThicknessProperty = DependencyProperty.Register(global::A.DK.B(2532), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(4, new PropertyChangedCallback(AxisThicknessChanged), new CoerceValueCallback(CoerceAxisThickness)));
 
-        public static readonly DependencyProperty TickMarkWidthProperty = DependencyProperty.Register(A.DK.B(18036), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty TickMarkWidthProperty = DependencyProperty.Register(global::A.DK.B(18036), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(2, new PropertyChangedCallback(TickMarkWidthChanged), new CoerceValueCallback(CoerceTickMarkWidth)));
 
-        public static readonly DependencyProperty LabelTicksGapProperty = DependencyProperty.Register(A.DK.B(2559), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty LabelTicksGapProperty = DependencyProperty.Register(global::A.DK.B(2559), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(5, new PropertyChangedCallback(LabelTicksGapChanged), new CoerceValueCallback(CoerceLabelTicksGap)));
 
-        public static readonly DependencyProperty AngularLabelsVisibleProperty = DependencyProperty.Register(A.DK.B(18063), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AngularLabelsVisibleProperty = DependencyProperty.Register(global::A.DK.B(18063), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(AngularLabelsVisibleChanged)));
 
-        public static readonly DependencyProperty InnerCircleRadiusPercentageProperty = DependencyProperty.Register(A.DK.B(18104), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty InnerCircleRadiusPercentageProperty = DependencyProperty.Register(global::A.DK.B(18104), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(0, new PropertyChangedCallback(InnerCircleRadiusPercentageChanged), new CoerceValueCallback(CoerceInnerCircleRadiusPercentage)));
 
-        public static readonly DependencyProperty MouseScalingProperty = DependencyProperty.Register(A.DK.B(3229), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MouseScalingProperty = DependencyProperty.Register(global::A.DK.B(3229), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(MouseScalingChanged)));
 
-        public static readonly DependencyProperty MouseScrollingProperty = DependencyProperty.Register(A.DK.B(3254), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MouseScrollingProperty = DependencyProperty.Register(global::A.DK.B(3254), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(MouseScrollingChanged)));
 
-        public static readonly DependencyProperty AmplitudeAxisLineVisibleProperty = DependencyProperty.Register(A.DK.B(18159), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AmplitudeAxisLineVisibleProperty = DependencyProperty.Register(global::A.DK.B(18159), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(AmplitudeAxisLineVisibleChanged)));
 
-        public static readonly DependencyProperty AmplitudeLabelsVisibleProperty = DependencyProperty.Register(A.DK.B(18208), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AmplitudeLabelsVisibleProperty = DependencyProperty.Register(global::A.DK.B(18208), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(AmplitudeLabelsVisibleChanged)));
 
-        public static readonly DependencyProperty MouseDragSnapToDivProperty = DependencyProperty.Register(A.DK.B(3283), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MouseDragSnapToDivProperty = DependencyProperty.Register(global::A.DK.B(3283), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(false, new PropertyChangedCallback(MouseDragSnapToDivChanged)));
 
-        public static readonly DependencyProperty ScaleNibsProperty = DependencyProperty.Register(A.DK.B(3210), typeof(AxisDragNib), typeof(AxisPolarBase),
+        public static readonly DependencyProperty ScaleNibsProperty = DependencyProperty.Register(global::A.DK.B(3210), typeof(AxisDragNib), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(ScaleNibsChanged)));
 
-        public static readonly DependencyProperty MajorDivTickStyleProperty = DependencyProperty.Register(A.DK.B(2613), typeof(AxisTickStyle), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MajorDivTickStyleProperty = DependencyProperty.Register(global::A.DK.B(2613), typeof(AxisTickStyle), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(MajorDivTickStyleChanged)));
 
-        public static readonly DependencyProperty MinorDivTickStyleProperty = DependencyProperty.Register(A.DK.B(2648), typeof(AxisTickStyle), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MinorDivTickStyleProperty = DependencyProperty.Register(global::A.DK.B(2648), typeof(AxisTickStyle), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(MinorDivTickStyleChanged)));
 
-        public static readonly DependencyProperty MajorDivProperty = DependencyProperty.Register(A.DK.B(2683), typeof(double), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MajorDivProperty = DependencyProperty.Register(global::A.DK.B(2683), typeof(double), typeof(AxisPolarBase),
             new PropertyMetadata(1d, new PropertyChangedCallback(MajorDivChanged), new CoerceValueCallback(CoerceMajorDiv)));
 
-        public static readonly DependencyProperty MajorDivCountProperty = DependencyProperty.Register(A.DK.B(2700), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MajorDivCountProperty = DependencyProperty.Register(global::A.DK.B(2700), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(5, new PropertyChangedCallback(MajorDivCountChanged), new CoerceValueCallback(CoerceMajorDivCount)),
             new ValidateValueCallback(IsPositiveInteger));
 
-        public static readonly DependencyProperty MinorDivCountProperty = DependencyProperty.Register(A.DK.B(2727), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MinorDivCountProperty = DependencyProperty.Register(global::A.DK.B(2727), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(5, new PropertyChangedCallback(MinorDivCountChanged), new CoerceValueCallback(CoerceMinorDivCount)),
             new ValidateValueCallback(IsPositiveInteger));
 
-        public static readonly DependencyProperty KeepDivCountOnRangeChangeProperty = DependencyProperty.Register(A.DK.B(2930), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty KeepDivCountOnRangeChangeProperty = DependencyProperty.Register(global::A.DK.B(2930), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(KeepDivCountOnRangeChangeChanged)));
 
-        public static readonly DependencyProperty AngularAxisCircleVisibleProperty = DependencyProperty.Register(A.DK.B(18253), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AngularAxisCircleVisibleProperty = DependencyProperty.Register(global::A.DK.B(18253), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(AngularAxisCircleVisibleChanged)));
 
-        public static readonly DependencyProperty MajorGridProperty = DependencyProperty.Register(A.DK.B(2981), typeof(GridOptionsPolar), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MajorGridProperty = DependencyProperty.Register(global::A.DK.B(2981), typeof(GridOptionsPolar), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(MajorGridChanged)));
 
-        public static readonly DependencyProperty MinorGridProperty = DependencyProperty.Register(A.DK.B(3000), typeof(GridOptionsPolar), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MinorGridProperty = DependencyProperty.Register(global::A.DK.B(3000), typeof(GridOptionsPolar), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(MinorGridChanged)));
 
-        public static readonly DependencyProperty LabelsFontProperty = DependencyProperty.Register(A.DK.B(3019), typeof(WpfFont), typeof(AxisPolarBase),
+        public static readonly DependencyProperty LabelsFontProperty = DependencyProperty.Register(global::A.DK.B(3019), typeof(WpfFont), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(LabelsFontChanged)));
 
-        public static readonly DependencyProperty LabelsColorProperty = DependencyProperty.Register(A.DK.B(3063), typeof(System.Windows.Media.Color), typeof(AxisPolarBase),
+        public static readonly DependencyProperty LabelsColorProperty = DependencyProperty.Register(global::A.DK.B(3063), typeof(System.Windows.Media.Color), typeof(AxisPolarBase),
             new PropertyMetadata(Colors.White, new PropertyChangedCallback(LabelsColorChanged)));
 
         #endregion
@@ -920,15 +920,15 @@ namespace Arction.Wpf.Charting.Axes
             // text is overwritten here.
             if (axis.m_angularUnitDisplay == AngularUnits.Degrees)
             {
-                axis.m_units.SetValue(Titles.TitleBase.TextProperty, A.DK.B(17752));
+                axis.m_units.SetValue(Titles.TitleBase.TextProperty, global::A.DK.B(17752));
             }
             else if (axis.m_angularUnitDisplay == AngularUnits.Gradians)
             {
-                axis.m_units.SetValue(Titles.TitleBase.TextProperty, A.DK.B(17767));
+                axis.m_units.SetValue(Titles.TitleBase.TextProperty, global::A.DK.B(17767));
             }
             else if (axis.m_angularUnitDisplay == AngularUnits.Radians)
             {
-                axis.m_units.SetValue(Titles.TitleBase.TextProperty, A.DK.B(17784));
+                axis.m_units.SetValue(Titles.TitleBase.TextProperty, global::A.DK.B(17784));
             }
             axis.RaisePropertyChanged(1024u);
         }
@@ -1407,7 +1407,7 @@ namespace Arction.Wpf.Charting.Axes
                     axis.m_labelsFont.UpdateFontWinforms();
                 }
                 // The font height is cached for label layout.
-                axis.m_nLabelsFontHeight = axis.View.m_rd.MeasureText(A.DK.B(1628), axis.m_labelsFont.m_fontWinforms).Height;
+                axis.m_nLabelsFontHeight = axis.View.m_rd.MeasureText(global::A.DK.B(1628), axis.m_labelsFont.m_fontWinforms).Height;
             }
             axis.RaisePropertyChanged(2u);
         }
@@ -1583,7 +1583,7 @@ namespace Arction.Wpf.Charting.Axes
 
             private double m_dAngle;
             private AxisPolarBase m_axis;
-            private string m_strAsString = A.DK.B(13082);
+            private string m_strAsString = global::A.DK.B(13082);
 
             #endregion
 
@@ -1649,7 +1649,7 @@ namespace Arction.Wpf.Charting.Axes
 
             private double m_dValue;
             private AxisPolarBase m_axis;
-            private string m_strAsString = A.DK.B(13082);
+            private string m_strAsString = global::A.DK.B(13082);
 
             #endregion
 
@@ -1983,7 +1983,7 @@ namespace Arction.Wpf.Charting.Axes
             m_title = new PolarAxisTitle(this);
 
             // Title.
-            m_title.m_strTitleText = A.DK.B(17719);
+            m_title.m_strTitleText = global::A.DK.B(17719);
             // Angle.
             m_title.m_dAngle = 0;
             // Style.
@@ -2023,7 +2023,7 @@ namespace Arction.Wpf.Charting.Axes
             m_units = new PolarAxisTitle(this);
 
             // Title.
-            m_units.m_strTitleText = A.DK.B(17752);
+            m_units.m_strTitleText = global::A.DK.B(17752);
             // Angle.
             m_units.m_dAngle = 90;
             // Style.
@@ -2511,7 +2511,7 @@ namespace Arction.Wpf.Charting.Axes
                 this.m_labelsFont.UpdateFontWinforms();
             }
             // Requires a view with a renderer and a non-null label font.
-            m_nLabelsFontHeight = this.View.m_rd.MeasureText(A.DK.B(1628), m_labelsFont.m_fontWinforms).Height;
+            m_nLabelsFontHeight = this.View.m_rd.MeasureText(global::A.DK.B(1628), m_labelsFont.m_fontWinforms).Height;
         }
 
         public override bool IsMouseOver(int x, int y)
@@ -2997,7 +2997,7 @@ namespace Arction.Wpf.Charting.Axes
                 {
                     this.m_labelsFont.UpdateFontWinforms();
                 }
-                m_rectTextMeasured = (System.Drawing.RectangleF)this.View.m_rd.MeasureText(A.DK.B(1651), m_labelsFont.m_fontWinforms);
+                m_rectTextMeasured = (System.Drawing.RectangleF)this.View.m_rd.MeasureText(global::A.DK.B(1651), m_labelsFont.m_fontWinforms);
             }
 
             if (m_tickMarkLocation == PolarGridTickmarkLocation.Outside)
@@ -3024,7 +3024,7 @@ namespace Arction.Wpf.Charting.Axes
 
         public override string ToString()
         {
-            return A.DK.B(17799);
+            return global::A.DK.B(17799);
         }
 
         #endregion

@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
 	[Description( "PolarSeries base class." )]
 	[Serializable]
 	public abstract class SeriesBasePolar
-		: Arction.Wpf.Charting.MouseMoveItem, IDisposable
+		: Arction.Wpf.Charting.SeriesRound.SeriesBaseRound, IDisposable
 	{
 		#region Members
 
