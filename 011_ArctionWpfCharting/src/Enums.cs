@@ -1128,6 +1128,15 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// Whether a round axis' grid is drawn behind or in front of the series.
+    /// </summary>
+    public enum GridVisibilityOrder
+    {
+        BehindSeries = 0,
+        FrontOfSeries = 1,
+    }
+
+    /// <summary>
     /// Wall grid strip XY.
     /// </summary>
     public enum WallGridStripXY

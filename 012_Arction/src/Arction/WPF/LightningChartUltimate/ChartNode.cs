@@ -109,6 +109,12 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
+		// 012's polar axis' name of the change notice with flags only.
+		internal void RaisePropertyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
 		void global::A.A.SDC(object sender, object value, uint flags, string name)
 		{
 			SDC(sender, value, flags, name);

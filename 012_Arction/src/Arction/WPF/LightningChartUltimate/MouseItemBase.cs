@@ -779,7 +779,6 @@ namespace Arction.Wpf.Charting
 
         #region Statics
 
-        internal delegate object CoerceValueCallback(DependencyObject d, object value);
 
         /// <summary>
         /// This mirrors HeightChanged. Only an actual change updates the cached flag that

@@ -1350,9 +1350,6 @@ namespace Arction.Wpf.Charting.Annotations
 			m_fill.m_color = System.Drawing.Color.FromArgb(iAlpha, 255, 255, 192);
 			m_fill.m_colorGradient = System.Drawing.Color.FromArgb(iAlpha, 255, 128, 0);
 			m_fill.m_enumGradientFillType = GradientFill.Linear;
-			m_fill.SetCurrentValue(Arction.Wpf.Charting.Fill.ColorProperty, ConversionRoutines.A(m_fill.m_color));
-			m_fill.SetCurrentValue(Arction.Wpf.Charting.Fill.GradientColorProperty, ConversionRoutines.A(m_fill.m_colorGradient));
-			m_fill.SetCurrentValue(Arction.Wpf.Charting.Fill.GradientFillProperty, m_fill.m_enumGradientFillType);
 			this.SetCurrentValue(FillProperty, m_fill);
 		}
 
@@ -1362,9 +1359,6 @@ namespace Arction.Wpf.Charting.Annotations
 			m_lineStyleBorder.m_color = DefaultColors.ZB;
 			m_lineStyleBorder.m_fWidth = 2f;
 			m_lineStyleBorder.m_enumAntiAliasing = LineAntialias.Normal;
-			m_lineStyleBorder.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyleBorder.m_color));
-			m_lineStyleBorder.SetCurrentValue(LineStyle.WidthProperty, m_lineStyleBorder.m_fWidth);
-			m_lineStyleBorder.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyleBorder.m_enumAntiAliasing);
 			this.SetCurrentValue(BorderLineStyleProperty, m_lineStyleBorder);
 
 			//Default line style for the selection outline
@@ -1378,7 +1372,6 @@ namespace Arction.Wpf.Charting.Annotations
 			m_textStyle.m_shadow.m_style = TextShadowStyle.Off;
 			m_textStyle.m_font.SetSubNodeOwners(m_textStyle);
 			m_textStyle.SetCurrentValue(AnnotationTextStyle.FontProperty, m_textStyle.m_font);
-			m_textStyle.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_textStyle.m_shadow.m_style);
 			this.SetCurrentValue(TextStyleProperty, m_textStyle);
 		}
 
@@ -1394,9 +1387,6 @@ namespace Arction.Wpf.Charting.Annotations
 			m_lineStyleArrow.m_color = DefaultColors.AC;
 			m_lineStyleArrow.m_fWidth = 3f;
 			m_lineStyleArrow.m_enumAntiAliasing = LineAntialias.Normal;
-			m_lineStyleArrow.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyleArrow.m_color));
-			m_lineStyleArrow.SetCurrentValue(LineStyle.WidthProperty, m_lineStyleArrow.m_fWidth);
-			m_lineStyleArrow.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyleArrow.m_enumAntiAliasing);
 			this.SetCurrentValue(ArrowLineStyleProperty, m_lineStyleArrow);
 		}
 

@@ -1,4 +1,5 @@
 using System;
+using Arction.RenderingDefinitions;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
@@ -83,7 +84,7 @@ namespace Arction.Wpf.Charting.Axes
             }
             // Measures a sample string so the label width can bound how many labels fit around the
             // circle.
-            m_rectTextMeasured = (RectangleF)B.m_rd.FJ(global::A.DK.B(37246), m_labelsFont.m_fontWinforms);
+            m_rectTextMeasured = (RectangleF)B.TV(global::A.DK.B(37246), m_labelsFont.m_fontWinforms);
             if (dMaxAmplitude < 1.0)
 			{
 				return;
@@ -332,7 +333,7 @@ namespace Arction.Wpf.Charting.Axes
                             m_labelsFont.VLD();
                         }
                         // The width is measured on the actual label text, not the sample.
-                        m_rectTextMeasured = (RectangleF)B.m_rd.FJ(text1, font1);
+                        m_rectTextMeasured = (RectangleF)B.TV(text1, font1);
 						// Rotating by 270° plus the spoke angle keeps each label tangent to the
 						// circle.
 						global::A.HH strF3 = new global::A.HH(m_majorTickStyle, null, text1, textPoint, font1, m_labelsFontColor, Alignment.Center, Alignment.Center, (270.0 + MathRoutines.RadiansAsDegrees(angle2)), ref m_rectTextMeasured);
@@ -443,7 +444,7 @@ namespace Arction.Wpf.Charting.Axes
 			{
 				m_labelsFont.VLD();
 			}
-			m_rectTextMeasured = (RectangleF)B.m_rd.FJ(global::A.DK.B(27945), m_labelsFont.m_fontWinforms);
+			m_rectTextMeasured = (RectangleF)B.TV(global::A.DK.B(27945), m_labelsFont.m_fontWinforms);
 			CalculateMargin(m_rectTextMeasured.Height);
 			dMaxAmplitude = THC(dMaxAmplitude);
 			if (!m_bVisible || dMaxAmplitude < 1.0)
@@ -622,7 +623,7 @@ namespace Arction.Wpf.Charting.Axes
 							m_labelsFont.VLD();
 					    }
                         Font font = m_labelsFont.m_fontWinforms;
-						m_rectTextMeasured = (RectangleF)B.m_rd.FJ(valueString, font);
+						m_rectTextMeasured = (RectangleF)B.TV(valueString, font);
 						global::A.HH stringValueObject = new global::A.HH(m_majorTickStyle, null, valueString, textPoint, font, m_labelsFontColor, Alignment.Center, Alignment.Center, MathRoutines.RadiansAsDegrees(rAngleAxis), ref m_rectTextMeasured);
 						KU.Add(stringValueObject);
 					}

@@ -1,4 +1,5 @@
 using System;
+using Arction.RenderingDefinitions;
 
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Views.ViewPolar;
@@ -12,11 +13,13 @@ namespace Arction.Wpf.Charting.Axes
     using System.Windows.Media;
 
     using A;
+    using DragTarget = Arction.Wpf.Charting.Axes.AxisRoundBase.m;
+    using MouseOverTarget = Arction.Wpf.Charting.Axes.AxisRoundBase.n;
 
     [Serializable]
     [System.ComponentModel.Description("Base class for polar axes.")]
     [System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-    public class AxisPolarBase : AxisRoundBase
+    public partial class AxisPolarBase : AxisRoundBase
     {
         #region Constructors
 
@@ -1407,7 +1410,7 @@ namespace Arction.Wpf.Charting.Axes
                     axis.m_labelsFont.UpdateFontWinforms();
                 }
                 // The font height is cached for label layout.
-                axis.m_nLabelsFontHeight = axis.View.m_rd.MeasureText(global::A.DK.B(1628), axis.m_labelsFont.m_fontWinforms).Height;
+                axis.m_nLabelsFontHeight = axis.View.TV(global::A.DK.B(1628), axis.m_labelsFont.m_fontWinforms).Height;
             }
             axis.RaisePropertyChanged(2u);
         }
@@ -1733,9 +1736,12 @@ namespace Arction.Wpf.Charting.Axes
         // Amplitude axis min and max are never set to closer than this.
         protected const double cdMinRange = 1e-300;
 
-        [NonSerialized]
-        internal DragTarget m_mouseState = DragTarget.None;
-        internal MouseOverTarget m_mouseOverState = MouseOverTarget.None;
+        // The dragged part and the part under the mouse are the round axis' TH and m_mouseOverState.
+        internal DragTarget m_mouseState
+        {
+            get { return TH; }
+            set { TH = value; }
+        }
         [NonSerialized]
         internal MouseOverTarget m_mouseOverState_prev = MouseOverTarget.None;
         [NonSerialized]
@@ -1755,8 +1761,6 @@ namespace Arction.Wpf.Charting.Axes
         [NonSerialized]
         internal VertexPool m_vertexPoolScaleNibOutline;
         [NonSerialized]
-        internal double m_dDrawDiameter = 0;
-        [NonSerialized]
         internal double m_dDrawDiameterInner = 0;
         [NonSerialized]
         internal List<LabelItem> m_angularLabels;
@@ -1771,9 +1775,6 @@ namespace Arction.Wpf.Charting.Axes
         internal double m_dAngleOriginUI = 0;           // Angle origin as entered. [deg]
         [NonSerialized]
         internal double m_dAngleOrigin_rads = 0;        // Angle origin for drawing circle calculations. [rads]
-
-        //! If true, axis starts spinning to reverse direction.
-        internal bool m_bReversed = false;
 
         //! Specifies the tick mark drawing location.
         internal PolarGridTickmarkLocation m_tickMarkLocation = PolarGridTickmarkLocation.Outside;
@@ -1852,7 +1853,6 @@ namespace Arction.Wpf.Charting.Axes
 
         internal double m_dMaxAmplitude = 10;
         internal bool m_bAntialiasing = true;
-        internal bool m_bVisible = true;
         internal bool m_bAutoFormatLabels = true;
         internal System.Drawing.Color m_axisColor = System.Drawing.Color.Black;
         internal int m_iAxisThickness = 4;
@@ -1876,9 +1876,6 @@ namespace Arction.Wpf.Charting.Axes
         //! Defines if the division count is kept the same while the range changes.
         internal bool m_bKeepDivCount = true;
 
-        //! Defines if the angular axis circle is visible.
-        internal bool m_bAngularAxisCircleVisible = true;
-
         // Labels color.
         internal System.Drawing.Color m_labelsFontColor = DefaultColors.AxisLabels;
 
@@ -1892,8 +1889,6 @@ namespace Arction.Wpf.Charting.Axes
         protected Cursor m_cursorNibScaleDrag = MouseCursors.SizeWE;
         protected Cursor m_cursorAxisDrag = MouseCursors.NoMoveHoriz;
         protected Cursor m_cursorCircDrag = System.Windows.Input.Cursors.SizeAll;
-
-        internal PointFloat m_drawCenter = new PointFloat();
 
         // Measured rectange for text.
         [System.ComponentModel.Description("Measured rectange for text.")]
@@ -2006,8 +2001,6 @@ namespace Arction.Wpf.Charting.Axes
             m_title.SetCurrentValue(Titles.TitleBase.TextProperty, m_title.m_strTitleText);
             m_title.SetCurrentValue(Titles.TitleBase.AngleProperty, m_title.m_dAngle);
             m_title.SetCurrentValue(Titles.TitleBase.FontProperty, m_title.m_font);
-            m_title.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, m_title.m_shadow.m_color.ToColorForWPF());
-            m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
             m_title.m_shadow.m_offset.m_constructApply();
             m_title.SetCurrentValue(PolarAxisTitle.RadialOffsetPercentageProperty, m_title.m_iRadialOffsetPercentage);
             m_title.SetCurrentValue(PolarAxisTitle.VerticalAlignProperty, m_title.m_enumVertAlign);
@@ -2044,7 +2037,6 @@ namespace Arction.Wpf.Charting.Axes
             m_units.SetCurrentValue(Titles.TitleBase.TextProperty, m_units.m_strTitleText);
             m_units.SetCurrentValue(Titles.TitleBase.AngleProperty, m_units.m_dAngle);
             m_units.SetCurrentValue(Titles.TitleBase.FontProperty, m_units.m_font);
-            m_units.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_units.m_shadow.m_style);
             m_units.SetCurrentValue(PolarAxisTitle.RadialOffsetPercentageProperty, m_units.m_iRadialOffsetPercentage);
             m_units.SetCurrentValue(PolarAxisTitle.VerticalAlignProperty, m_units.m_enumVertAlign);
 
@@ -2064,9 +2056,6 @@ namespace Arction.Wpf.Charting.Axes
             // Alignment.
             m_majorTickStyle.m_enumAlignment = Alignment.Near;
 
-            m_majorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_majorTickStyle.m_iLineLength);
-            m_majorTickStyle.SetCurrentValue(AxisTickStyle.ColorProperty, m_majorTickStyle.m_color.ToColorForWPF());
-            m_majorTickStyle.SetCurrentValue(AxisTickStyle.AlignmentProperty, m_majorTickStyle.m_enumAlignment);
 
             this.SetCurrentValue(MajorDivTickStyleProperty, m_majorTickStyle);
         }
@@ -2087,9 +2076,6 @@ namespace Arction.Wpf.Charting.Axes
             // Alignment.
             m_minorTickStyle.m_enumAlignment = Alignment.Near;
 
-            m_minorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_minorTickStyle.m_iLineLength);
-            m_minorTickStyle.SetCurrentValue(AxisTickStyle.ColorProperty, m_minorTickStyle.m_color.ToColorForWPF());
-            m_minorTickStyle.SetCurrentValue(AxisTickStyle.AlignmentProperty, m_minorTickStyle.m_enumAlignment);
 
             this.SetCurrentValue(MinorDivTickStyleProperty, m_minorTickStyle);
         }
@@ -2103,7 +2089,6 @@ namespace Arction.Wpf.Charting.Axes
             // Size.
             m_scaleNib.m_size = new SizeFloatXY(8, 4);
 
-            m_scaleNib.SetCurrentValue(AxisDragNib.SizeProperty, m_scaleNib.m_size);
 
             this.SetCurrentValue(ScaleNibsProperty, m_scaleNib);
         }
@@ -2126,10 +2111,6 @@ namespace Arction.Wpf.Charting.Axes
             // Visible.
             m_majorGrid.m_bVisible = true;
 
-            m_majorGrid.SetCurrentValue(GridOptions.ColorProperty, m_majorGrid.m_color.ToColorForWPF());
-            m_majorGrid.SetCurrentValue(GridOptions.PatternProperty, m_majorGrid.m_enumPattern);
-            m_majorGrid.SetCurrentValue(GridOptions.PatternScaleProperty, m_majorGrid.m_iPatternScale);
-            m_majorGrid.SetCurrentValue(GridOptions.VisibleProperty, m_majorGrid.m_bVisible);
 
             this.SetCurrentValue(MajorGridProperty, m_majorGrid);
         }
@@ -2152,10 +2133,6 @@ namespace Arction.Wpf.Charting.Axes
             // Visible.
             m_minorGrid.m_bVisible = true;
 
-            m_minorGrid.SetCurrentValue(GridOptions.ColorProperty, m_minorGrid.m_color.ToColorForWPF());
-            m_minorGrid.SetCurrentValue(GridOptions.PatternProperty, m_minorGrid.m_enumPattern);
-            m_minorGrid.SetCurrentValue(GridOptions.PatternScaleProperty, m_minorGrid.m_iPatternScale);
-            m_minorGrid.SetCurrentValue(GridOptions.VisibleProperty, m_minorGrid.m_bVisible);
 
             this.SetCurrentValue(MinorGridProperty, m_minorGrid);
         }
@@ -2171,8 +2148,6 @@ namespace Arction.Wpf.Charting.Axes
             m_gridOptionsAngular.m_color = m_majorGrid.m_color;
             m_gridOptionsAngular.m_enumPattern = LinePattern.Solid;
 
-            m_gridOptionsAngular.SetCurrentValue(GridOptions.ColorProperty, m_gridOptionsAngular.m_color.ToColorForWPF());
-            m_gridOptionsAngular.SetCurrentValue(GridOptions.PatternProperty, m_gridOptionsAngular.m_enumPattern);
 
             this.SetCurrentValue(AngularGridProperty, m_gridOptionsAngular);
         }
@@ -2511,7 +2486,7 @@ namespace Arction.Wpf.Charting.Axes
                 this.m_labelsFont.UpdateFontWinforms();
             }
             // Requires a view with a renderer and a non-null label font.
-            m_nLabelsFontHeight = this.View.m_rd.MeasureText(global::A.DK.B(1628), m_labelsFont.m_fontWinforms).Height;
+            m_nLabelsFontHeight = this.View.TV(global::A.DK.B(1628), m_labelsFont.m_fontWinforms).Height;
         }
 
         public override bool IsMouseOver(int x, int y)
@@ -2788,29 +2763,6 @@ namespace Arction.Wpf.Charting.Axes
             }
         }
 
-        /// <summary>
-        /// Part of the axis being dragged.
-        /// </summary>
-        internal enum DragTarget
-        {
-            None,
-            AxisLine,
-            Circle,
-            ScaleNibMin,
-            ScaleNibMax,
-        }
-
-        /// <summary>
-        /// Part of the axis under the mouse.
-        /// </summary>
-        internal enum MouseOverTarget
-        {
-            None,
-            AxisLine,
-            Circle,
-            ScaleNibMin,
-            ScaleNibMax,
-        }
 
         #endregion
 
@@ -2897,7 +2849,11 @@ namespace Arction.Wpf.Charting.Axes
             // a 0..10 range gives 20 + 40 = 60 px.
             double rInner = rad * m_innerCircleRadiusPercentage / 100.0;
             double rAmpl = rad - rInner;
-            ampl = rInner + (ampl - m_dMinAmplitude) * rAmpl / (m_dMaxAmplitude - m_dMinAmplitude);
+            double fraction = (ampl - m_dMinAmplitude) / (m_dMaxAmplitude - m_dMinAmplitude);
+            // A reversed amplitude axis has its minimum on the outer circle.
+            if (m_bAmplitudeReversed)
+                fraction = 1.0 - fraction;
+            ampl = rInner + fraction * rAmpl;
 
             // Transform to local origin.
             if (m_bReversed)
@@ -2968,7 +2924,10 @@ namespace Arction.Wpf.Charting.Axes
             double ampl = r - r2;
             // The inverse of the amplitude mapping. Using the example above, 60 px gives 0 + (60 -
             // 20) × 10 / 80 = 5.
-            amplitude = m_dMinAmplitude + (tLen - r2) * (m_dMaxAmplitude - m_dMinAmplitude) / ampl;
+            double fraction = (tLen - r2) / ampl;
+            if (m_bAmplitudeReversed)
+                fraction = 1.0 - fraction;
+            amplitude = m_dMinAmplitude + fraction * (m_dMaxAmplitude - m_dMinAmplitude);
         }
 
         /// <summary>
@@ -2997,7 +2956,7 @@ namespace Arction.Wpf.Charting.Axes
                 {
                     this.m_labelsFont.UpdateFontWinforms();
                 }
-                m_rectTextMeasured = (System.Drawing.RectangleF)this.View.m_rd.MeasureText(global::A.DK.B(1651), m_labelsFont.m_fontWinforms);
+                m_rectTextMeasured = (System.Drawing.RectangleF)this.View.TV(global::A.DK.B(1651), m_labelsFont.m_fontWinforms);
             }
 
             if (m_tickMarkLocation == PolarGridTickmarkLocation.Outside)

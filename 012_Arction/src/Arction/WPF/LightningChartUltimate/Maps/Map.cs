@@ -543,13 +543,7 @@ namespace Arction.Wpf.Charting.Maps
             // white-to-gray fill.
             m_landOptions.m_lineStyle.m_fWidth = 1.8f;
             m_landOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_landOptions.m_itemNameTextStyle);
-            m_landOptions.m_fill.SetCurrentValue(Fill.GradientFillProperty, m_landOptions.m_fill.m_enumGradientFillType);
-            m_landOptions.m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.A(m_landOptions.m_fill.m_color));
-            m_landOptions.m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.A(m_landOptions.m_fill.m_colorGradient));
             m_landOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_landOptions.m_itemNameTextStyle.m_font);
-            m_landOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_landOptions.m_lineStyle.m_color));
-            m_landOptions.m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_landOptions.m_lineStyle.m_enumAntiAliasing);
-            m_landOptions.m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_landOptions.m_lineStyle.m_fWidth);
             this.SetCurrentValue(LandOptionsProperty, m_landOptions);
         }
 
@@ -565,12 +559,8 @@ namespace Arction.Wpf.Charting.Maps
             m_lakeOptions.m_bShowLine = false;
             m_lakeOptions.m_lineStyle.m_color = DefaultLakeGradientColor;
             m_lakeOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_lakeOptions.m_itemNameTextStyle);
-            m_lakeOptions.m_fill.SetCurrentValue(Fill.GradientFillProperty, m_lakeOptions.m_fill.m_enumGradientFillType);
-            m_lakeOptions.m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.A(m_lakeOptions.m_fill.m_color));
-            m_lakeOptions.m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.A(m_lakeOptions.m_fill.m_colorGradient));
             m_lakeOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_lakeOptions.m_itemNameTextStyle.m_font);
             m_lakeOptions.SetCurrentValue(RegionOptions.LineVisibleProperty, m_lakeOptions.m_bShowLine);
-            m_lakeOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lakeOptions.m_lineStyle.m_color));
             this.SetCurrentValue(LakeOptionsProperty, m_lakeOptions);
         }
 
@@ -582,8 +572,6 @@ namespace Arction.Wpf.Charting.Maps
             m_riverOptions.m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
             m_riverOptions.m_itemNameTextStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 9d, System.Drawing.FontStyle.Italic);
             m_riverOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_riverOptions.m_itemNameTextStyle);
-            m_riverOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_riverOptions.m_lineStyle.m_color));
-            m_riverOptions.m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_riverOptions.m_lineStyle.m_enumAntiAliasing);
             m_riverOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_riverOptions.m_itemNameTextStyle.m_font);
             this.SetCurrentValue(RiverOptionsProperty, m_riverOptions);
         }
@@ -598,11 +586,7 @@ namespace Arction.Wpf.Charting.Maps
             m_roadOptions.m_itemNameTextStyle.m_shadow.m_color = System.Drawing.Color.FromArgb(60, 255, 255, 255);
             m_roadOptions.m_itemNameTextStyle.m_shadow.m_contrastColor = System.Drawing.Color.FromArgb(200, 255, 255, 255);
             m_roadOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_roadOptions.m_itemNameTextStyle);
-            m_roadOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_roadOptions.m_lineStyle.m_color));
-            m_roadOptions.m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_roadOptions.m_lineStyle.m_enumAntiAliasing);
             m_roadOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_roadOptions.m_itemNameTextStyle.m_font);
-            m_roadOptions.m_itemNameTextStyle.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, ConversionRoutines.A(m_roadOptions.m_itemNameTextStyle.m_shadow.m_color));
-            m_roadOptions.m_itemNameTextStyle.m_shadow.SetCurrentValue(TextShadow.ContrastColorProperty, ConversionRoutines.A(m_roadOptions.m_itemNameTextStyle.m_shadow.m_contrastColor));
             this.SetCurrentValue(RoadOptionsProperty, m_roadOptions);
         }
 
@@ -617,10 +601,6 @@ namespace Arction.Wpf.Charting.Maps
             m_otherOptions.m_lineStyle.m_color = DefaultOtherGradientColor;
             m_otherOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_otherOptions.m_itemNameTextStyle);
             m_otherOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_otherOptions.m_itemNameTextStyle.m_font);
-            m_otherOptions.m_fill.SetCurrentValue(Fill.GradientFillProperty, m_otherOptions.m_fill.m_enumGradientFillType);
-            m_otherOptions.m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.A(m_otherOptions.m_fill.m_color));
-            m_otherOptions.m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.A(m_otherOptions.m_fill.m_colorGradient));
-            m_otherOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_otherOptions.m_lineStyle.m_color));
             this.SetCurrentValue(OtherOptionsProperty, m_otherOptions);
         }
 

@@ -274,7 +274,6 @@ namespace Arction.Wpf.Charting.Maps
 		{
 			this.m_fillArea = new Fill((IChartNode)this);
 			this.m_fillArea.m_enumGradientFillType = GradientFill.Radial;
-			this.m_fillArea.SetCurrentValue(Arction.Wpf.Charting.Fill.GradientFillProperty, this.m_fillArea.m_enumGradientFillType);
 			this.SetCurrentValue(Region.FillProperty, this.m_fillArea);
 		}
 		/// <summary>
@@ -310,7 +309,6 @@ namespace Arction.Wpf.Charting.Maps
 			m_ptCenter = new PointFloat(x, y);
 
 			// Update the item name property so that the user does not have to
-			this.SetCurrentValue(MapItem.NameProperty, m_strName);
 		}
 		/// <summary>
 		/// Reads border points from stream.

@@ -555,7 +555,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
         {
             m_lineStyleBorder = new LineStyle(this);
             m_lineStyleBorder.m_fWidth = 1.0f;
-            m_lineStyleBorder.SetCurrentValue(LineStyle.WidthProperty, m_lineStyleBorder.m_fWidth);
             SetCurrentValue(BorderlineStyleProperty, m_lineStyleBorder);
         }
 
@@ -583,8 +582,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
             m_title.SetCurrentValue(Titles.TitleBase.AngleProperty, m_title.m_dAngle);
             m_title.SetCurrentValue(Titles.TitleBase.FontProperty, m_title.m_font);
             m_title.SetCurrentValue(Titles.TitleBase.ColorProperty, ConversionRoutines.Convert(m_title.m_color));
-            m_title.m_shadow.SetCurrentValue(TextShadow.ContrastColorProperty, ConversionRoutines.Convert(m_title.m_shadow.m_color));
-            m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
             m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.XProperty, m_title.m_shadow.m_offset.m_iX);
             m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.YProperty, m_title.m_shadow.m_offset.m_iY);
             SetCurrentValue(TitleProperty, m_title);

@@ -508,10 +508,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
 
 			m_pointStyle.SetCurrentValue( PointShapeStyle.Color1Property, ConversionRoutines.A( m_pointStyle.m_color1 ) );
 			m_pointStyle.SetCurrentValue( PointShapeStyle.Color2Property, ConversionRoutines.A( m_pointStyle.m_color2 ) );
-			m_pointStyle.SetCurrentValue( PointShapeStyle.LinearGradientDirectionProperty, m_pointStyle.m_enumLinearGradientDirection );
-			m_pointStyle.SetCurrentValue( PointShapeStyle.ShapeProperty, m_pointStyle.m_enumShape );
-			m_pointStyle.SetCurrentValue( PointShapeStyle.HeightProperty, m_pointStyle.m_fHeight );
-			m_pointStyle.SetCurrentValue( PointShapeStyle.WidthProperty, m_pointStyle.m_fWidth );
 
 			this.SetCurrentValue( SeriesBasePolar.PointStyleProperty, m_pointStyle );
 		}
@@ -537,8 +533,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
 			m_title.SetCurrentValue( TitleBase.AngleProperty, m_title.m_dAngle );
 			m_title.SetCurrentValue( TitleBase.FontProperty, m_title.m_font );
 			m_title.SetCurrentValue( TitleBase.ColorProperty, ConversionRoutines.A( m_title.m_color ) );
-			m_title.m_shadow.SetCurrentValue( TextShadow.DropColorProperty, ConversionRoutines.A( m_title.m_shadow.m_color ) );
-			m_title.m_shadow.SetCurrentValue( TextShadow.StyleProperty, m_title.m_shadow.m_style );
 			m_title.m_shadow.m_offset.SetCurrentValue( PointIntXY.XProperty, m_title.m_shadow.m_offset.m_iX );
 			m_title.m_shadow.m_offset.SetCurrentValue( PointIntXY.YProperty, m_title.m_shadow.m_offset.m_iY );
 

@@ -1,0 +1,19 @@
+// Written from its callers (012's annotations, polar axis and polar series): a 2D primitive of the chart's
+// geometry, held as its screen points, for drawing and for mouse hit tests (LF.P).
+namespace A
+{
+    internal class XI
+    {
+        /// <summary>Kind of primitive.</summary>
+        internal DI A;
+
+        /// <summary>Points, when the primitive was built from colored vertices.</summary>
+        internal AJ[] B;
+
+        /// <summary>Points.</summary>
+        internal YI[] C;
+
+        /// <summary>Line width or point size in pixels, for the hit test.</summary>
+        internal float D = 1f;
+    }
+}

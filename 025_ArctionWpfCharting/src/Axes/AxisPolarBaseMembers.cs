@@ -1,0 +1,492 @@
+// Members of the polar axis written from their callers (the polar view, its series, sectors, markers and
+// legend box, and the chart's polar drawing in both of its versions), over the axis' own state.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using PointFloat = Arction.Wpf.Charting.PointFloat;
+using PointFloatRD = Arction.RenderingDefinitions.PointFloat;
+
+namespace Arction.Wpf.Charting.Axes
+{
+    public partial class AxisPolarBase
+    {
+        /// <summary>
+        /// Part of the axis hit by the last mouse test.
+        /// </summary>
+        internal enum ObjectType
+        {
+            None,
+            AxisLine,
+            Circle,
+            ScaleNibMin,
+            ScaleNibMax
+        }
+
+        /// <summary>
+        /// Layout the axis' labels are placed in.
+        /// </summary>
+        internal enum LayoutType
+        {
+            LayoutPolar
+        }
+
+        internal bool m_bAmplitudeReversed;
+        private bool m_bUsePreviousAxisDiameter;
+        private GridVisibilityOrder m_gridVisibilityOrder = GridVisibilityOrder.BehindSeries;
+
+        /// <summary>Set while the axis is a secondary axis created by the view.</summary>
+        internal bool XM;
+
+        /// <summary>Set when the axis was rotated from the mouse wheel.</summary>
+        internal bool K;
+
+        internal bool m_bStackscaleVisible;
+
+        /// <summary>Space the angular labels take outside the axis circle (the next axis' diameter shrinks by it).</summary>
+        [NonSerialized]
+        private double m_dAngularGridSize;
+
+        /// <summary>Radial offset of the layout of sector titles.</summary>
+        internal double m_dOffset;
+
+        internal System.Windows.Media.Color m_axisColorUI;
+
+        // Draw data of the grid, circle, ticks and labels (the drawing code's names).
+        [NonSerialized] internal DrawData AI;
+        [NonSerialized] internal DrawData BI;
+        [NonSerialized] internal DrawData CI;
+        [NonSerialized] internal DrawData II;
+        [NonSerialized] internal DrawData LI;
+        [NonSerialized] internal DrawData ZH;
+        [NonSerialized] internal List<DrawData> JI;
+        [NonSerialized] internal List<DrawData> KI;
+        [NonSerialized] internal List<BatchTextDrawItem> EI;
+        [NonSerialized] internal List<BatchTextDrawItem> MI;
+
+        // Primitives and labels of 012's polar axis geometry (grid circles, ticks, axis line, labels), its
+        // margin diameter and its rebuild flags.
+        [NonSerialized] internal List<global::A.XI> AU;
+        [NonSerialized] internal List<global::A.XI> BU;
+        [NonSerialized] internal global::A.XI CU;
+        [NonSerialized] internal global::A.XI DU;
+        [NonSerialized] internal global::A.XI EU;
+        [NonSerialized] internal global::A.XI FU;
+        [NonSerialized] internal global::A.XI GU;
+        [NonSerialized] internal global::A.XI HU;
+        [NonSerialized] internal List<global::A.HH> KU;
+        [NonSerialized] internal List<global::A.HH> LU;
+        [NonSerialized] internal double JU;
+        [NonSerialized] internal bool YT;
+        [NonSerialized] internal bool ZT;
+
+        /// <summary>Angle origin in radians under the name of 012's polar axis geometry.</summary>
+        internal double OU
+        {
+            get { return m_dAngleOrigin_rads; }
+        }
+
+        /// <summary>Drawing diameter of the axis for the given diameter (012's polar axis geometry).</summary>
+        internal double THC(double dDiameter)
+        {
+            return YMC(dDiameter);
+        }
+
+        #region Public properties
+
+        /// <summary>
+        /// Amplitude grows from the outer circle towards the center.
+        /// </summary>
+        [Description("Amplitude grows from the outer circle towards the center.")]
+        public bool AmplitudeReversed
+        {
+            get { return m_bAmplitudeReversed; }
+            set
+            {
+                if (m_bAmplitudeReversed == value)
+                    return;
+                m_bAmplitudeReversed = value;
+                GEC();
+                SDC(this, this, 1024u, "");
+            }
+        }
+
+        /// <summary>
+        /// Angle grows clockwise.
+        /// </summary>
+        [Description("Angle grows clockwise.")]
+        public bool AngularReversed
+        {
+            get { return m_bReversed; }
+            set { Reversed = value; }
+        }
+
+        /// <summary>
+        /// The axis takes the diameter of the previous axis instead of the space left inside it.
+        /// </summary>
+        [Description("The axis takes the diameter of the previous axis.")]
+        public bool UsePreviousAxisDiameter
+        {
+            get { return m_bUsePreviousAxisDiameter; }
+            set
+            {
+                m_bUsePreviousAxisDiameter = value;
+                SDC(this, this, 1024u, "");
+            }
+        }
+
+        /// <summary>
+        /// Whether the grid is drawn behind or in front of the series.
+        /// </summary>
+        [Description("Whether the grid is drawn behind or in front of the series.")]
+        public GridVisibilityOrder GridVisibilityOrder
+        {
+            get { return m_gridVisibilityOrder; }
+            set
+            {
+                m_gridVisibilityOrder = value;
+                SDC(this, this, 0u, "");
+            }
+        }
+
+        #endregion
+
+        #region Angles
+
+        /// <summary>Angle of the amplitude axis line, in radians (set by the view for axis placement).</summary>
+        internal double AngleAxisStart
+        {
+            get { return m_dAngleAxisDraw; }
+            set
+            {
+                m_dAngleAxisDraw = value;
+                WH = true;
+                XH = true;
+            }
+        }
+
+        internal double m_dAmplitudeAxisRenderedAngleRad
+        {
+            get { return m_dAngleAxisDraw; }
+        }
+
+        internal double AmplitudeAxisRenderedAngle
+        {
+            get { return m_dAngleAxisDraw * 180.0 / Math.PI; }
+        }
+
+        internal double m_dAngularAxisRenderedAngleRad
+        {
+            get { return m_dAngleOrigin_rads; }
+        }
+
+        /// <summary>Angle origin in radians.</summary>
+        internal double PI
+        {
+            get { return m_dAngleOrigin_rads; }
+            set { m_dAngleOrigin_rads = value; }
+        }
+
+        /// <summary>Angle origin in degrees.</summary>
+        internal double m_dStartAngle
+        {
+            get { return m_dAngleOriginUI; }
+        }
+
+        /// <summary>
+        /// Applies a rotation made from the mouse wheel: the geometry is rebuilt from the new angle origin.
+        /// </summary>
+        internal void GNC()
+        {
+            GEC();
+            SDC(this, this, 1024u, "");
+        }
+
+        #endregion
+
+        #region Sizes
+
+        internal double HI
+        {
+            get { return m_dAngularGridSize; }
+        }
+
+        /// <summary>Diameter of the axis circle (names of the series and legend box code).</summary>
+        internal double IU
+        {
+            get { return m_dDrawDiameter; }
+        }
+
+        internal double m_dRadius
+        {
+            get { return m_dDrawDiameter; }
+        }
+
+        internal float m_internalRadiusPixelsF
+        {
+            get { return (float)m_dDrawDiameter; }
+        }
+
+        /// <summary>
+        /// Diameter of the axis circle when the given diameter is available for the circle and its labels:
+        /// the labels, ticks, margins and the axis line take their space on both sides.
+        /// </summary>
+        internal override double YMC(double dAvailableDiameter)
+        {
+            double dDiameter = GetTitleOffset(dAvailableDiameter);
+            if (dDiameter < 0)
+                dDiameter = 0;
+            m_dAngularGridSize = dAvailableDiameter - dDiameter;
+            return dDiameter;
+        }
+
+        /// <summary>
+        /// Takes the height of the labels' font, measured by the view.
+        /// </summary>
+        internal void PNC(float fLabelHeight)
+        {
+            m_nLabelsFontHeight = (int)Math.Ceiling(fLabelHeight);
+        }
+
+        internal System.Drawing.RectangleF cjlym
+        {
+            get { return m_rectAxisLine; }
+        }
+
+        internal System.Drawing.RectangleF m_rdNib
+        {
+            get { return m_rectScaleNibMin; }
+        }
+
+        internal System.Drawing.RectangleF m_rdKnob
+        {
+            get { return m_rectScaleNibMax; }
+        }
+
+        internal ColorRD m_fillHover
+        {
+            get { return new ColorRD(m_axisColor.A, m_axisColor.R, m_axisColor.G, m_axisColor.B); }
+        }
+
+        internal bool m_bUserInteraction
+        {
+            get { return m_bMouseInteraction; }
+        }
+
+        /// <summary>
+        /// Part of the axis under the mouse after the last mouse test.
+        /// </summary>
+        internal ObjectType I
+        {
+            get
+            {
+                switch (m_mouseOverState)
+                {
+                    case n.AxisLine:
+                        return ObjectType.AxisLine;
+                    case n.Circle:
+                        return ObjectType.Circle;
+                    case n.ScaleNibMin:
+                        return ObjectType.ScaleNibMin;
+                    case n.ScaleNibMax:
+                        return ObjectType.ScaleNibMax;
+                    default:
+                        return ObjectType.None;
+                }
+            }
+        }
+
+        #endregion
+
+        #region Draw data (the other drawing code's names)
+
+        internal DrawData cjlyg { get { return ZH; } }
+        internal DrawData cjlyi { get { return BI; } }
+        internal DrawData cjlyh { get { return AI; } }
+        internal DrawData cjlxu { get { return LI; } }
+        internal DrawData cjlxt { get { return II; } }
+        internal DrawData cjlyj { get { return CI; } }
+        internal List<DrawData> cjkna { get { return KI; } }
+        internal List<DrawData> cjkmz { get { return JI; } }
+        internal List<BatchTextDrawItem> cjlyl { get { return EI; } }
+        internal List<BatchTextDrawItem> cjlxv { get { return MI; } }
+
+        /// <summary>
+        /// Frees the draw data; it is rebuilt on the next frame.
+        /// </summary>
+        internal override void GEC()
+        {
+            AI = BI = CI = II = LI = ZH = null;
+            JI = KI = null;
+            EI = MI = null;
+            base.GEC();
+        }
+
+        /// <summary>Marks the grid and circle draw data rebuilt.</summary>
+        internal void ONC()
+        {
+            XH = false;
+        }
+
+        internal void ublsj()
+        {
+            ONC();
+        }
+
+        /// <summary>Updates the label draw data before drawing.</summary>
+        internal void XMC(bool bForce)
+        {
+            if (bForce)
+                XH = true;
+        }
+
+        internal void desij(bool bForce)
+        {
+            XMC(bForce);
+        }
+
+        /// <summary>Marks the mouse areas of the axis line and nibs updated.</summary>
+        internal void YEC()
+        {
+            WH = false;
+        }
+
+        internal void ublsm()
+        {
+            YEC();
+        }
+
+        #endregion
+
+        #region Coordinate conversion
+
+        /// <summary>
+        /// Screen point to angle (radians) and amplitude, with the amplitude range over the given radius.
+        /// </summary>
+        internal void NNC(int x, int y, double dRadius, out double dAngle, out double dAmplitude, bool bDegrees)
+        {
+            CoordToValue(x, y, dRadius, out dAngle, out dAmplitude);
+            if (bDegrees)
+                dAngle = dAngle * 180.0 / Math.PI;
+        }
+
+        internal void SHC(int x, int y, double dRadius, out double dAngle, out double dAmplitude)
+        {
+            CoordToValue(x, y, dRadius, out dAngle, out dAmplitude);
+        }
+
+        internal void CartesianToPolarRelative(int x, int y, double dRadius, out double dAngle, out double dAmplitude)
+        {
+            CoordToValue(x, y, dRadius, out dAngle, out dAmplitude);
+        }
+
+        /// <summary>
+        /// Screen point to angle in degrees and amplitude.
+        /// </summary>
+        internal void ConvertPixelsToAngleDegree(int x, int y, double dRadius, out double dAngle, out double dAmplitude)
+        {
+            CoordToValue(x, y, dRadius, out dAngle, out dAmplitude);
+            dAngle = dAngle * 180.0 / Math.PI;
+        }
+
+        /// <summary>
+        /// Angle in degrees and amplitude to a screen point.
+        /// </summary>
+        internal PointFloat PolarToCartesian(double dAngle, double dAmplitude)
+        {
+            return m_ValueToCoord(dAngle * Math.PI / 180.0, dAmplitude);
+        }
+
+        /// <summary>
+        /// Angle in degrees and amplitude to a screen point, with the amplitude range given; false when the
+        /// point falls outside the axis circle.
+        /// </summary>
+        internal bool ConvertPolarCoordinatesToWindowCoordinatesWithClip(double dAngle, double dAmplitude, double dMin, double dMax, out float x, out float y, bool bClip)
+        {
+            double dSavedMin = m_dMinAmplitude;
+            double dSavedMax = m_dMaxAmplitude;
+            m_dMinAmplitude = dMin;
+            m_dMaxAmplitude = dMax;
+            PointFloat p = m_ValueToCoord(dAngle * Math.PI / 180.0, dAmplitude);
+            m_dMinAmplitude = dSavedMin;
+            m_dMaxAmplitude = dSavedMax;
+            x = p.X;
+            y = p.Y;
+            bool bInside = dMin <= dAmplitude && dAmplitude <= dMax;
+            if (bClip && !bInside)
+                return false;
+            return bInside;
+        }
+
+        internal void GetZoomedLimits(out double dMin, out double dMax)
+        {
+            dMin = m_dMinAmplitude;
+            dMax = m_dMaxAmplitude;
+        }
+
+        /// <summary>
+        /// Linear map of the amplitude to the distance from the center: distance = offset + amplitude * scale.
+        /// </summary>
+        internal void bgvwq(out double dOffset, out double dScale)
+        {
+            double dRadius = m_dDrawDiameter / 2.0;
+            double dInner = dRadius * m_innerCircleRadiusPercentage / 100.0;
+            double dRange = m_dMaxAmplitude - m_dMinAmplitude;
+            dScale = dRange != 0 ? (dRadius - dInner) / dRange : 0;
+            if (m_bAmplitudeReversed)
+            {
+                dScale = -dScale;
+                dOffset = dRadius - m_dMinAmplitude * dScale;
+            }
+            else
+            {
+                dOffset = dInner - m_dMinAmplitude * dScale;
+            }
+        }
+
+        /// <summary>
+        /// Angle in degrees and amplitude to a screen point with the map of <see cref="bgvwq"/>.
+        /// </summary>
+        internal void bgvwr(double dAngle, double dAmplitude, double dOffset, double dScale, out float x, out float y)
+        {
+            double dDistance = dOffset + dAmplitude * dScale;
+            double dTheta = dAngle * Math.PI / 180.0;
+            dTheta = m_bReversed ? -dTheta - m_dAngleOrigin_rads : dTheta + m_dAngleOrigin_rads;
+            x = (float)(m_drawCenter.X + dDistance * Math.Cos(dTheta));
+            y = (float)(m_drawCenter.Y - dDistance * Math.Sin(dTheta));
+        }
+
+        /// <summary>
+        /// Polar series point to a screen point.
+        /// </summary>
+        internal PointFloat ValueToCoord(PolarSeriesPoint point, bool bUseDip)
+        {
+            return m_ValueToCoord(point.Angle * Math.PI / 180.0, point.Amplitude);
+        }
+
+        internal PointFloat ValueToCoord(PointPolar point, bool bUseDip)
+        {
+            return m_ValueToCoord(point.Angle * Math.PI / 180.0, point.Amplitude);
+        }
+
+        /// <summary>
+        /// Screen point to a polar point (angle in degrees, amplitude).
+        /// </summary>
+        internal PointPolar CoordToValue(PointFloat coord, bool bUseDip)
+        {
+            double dAngle;
+            double dAmplitude;
+            CoordToValue((int)Math.Round(coord.X), (int)Math.Round(coord.Y), m_dDrawDiameter / 2.0, out dAngle, out dAmplitude);
+            return new PointPolar(dAngle * 180.0 / Math.PI, dAmplitude);
+        }
+
+        /// <summary>Offset of the next sector title layout.</summary>
+        internal double CalculateLayoutOffset(double dOffset)
+        {
+            return dOffset + m_dOffset;
+        }
+
+        #endregion
+    }
+}
