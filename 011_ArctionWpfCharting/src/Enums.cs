@@ -1137,6 +1137,49 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// Where a round series is clipped near the center: at the center, or at the axis' inner circle.
+    /// </summary>
+    public enum CenterClipping
+    {
+        Center = 0,
+        InnerCircle = 1,
+    }
+
+    /// <summary>
+    /// Coloring of a polar series: by its line style, or from its palette by amplitude, angle or value.
+    /// </summary>
+    public enum PolarColorStyle
+    {
+        LineStyle = 0,
+        PalettedByAmplitude = 1,
+        PalettedByAngle = 2,
+        PalettedByValue = 3,
+        Default = LineStyle,
+    }
+
+    /// <summary>
+    /// Result of a sector's mouse hit test.
+    /// </summary>
+    internal enum eEvaluationAreaType
+    {
+        TypeOutside = 0,
+        TypeInside = 1,
+    }
+
+    /// <summary>
+    /// What a change of a polar series invalidates (flags of its change notices).
+    /// </summary>
+    [Flags]
+    internal enum ChartModifications : uint
+    {
+        MChart = 1,
+        MData = 2,
+        MPositionAndSize = 4,
+        MApplication = 8,
+        MProperty = 256,
+    }
+
+    /// <summary>
     /// Wall grid strip XY.
     /// </summary>
     public enum WallGridStripXY

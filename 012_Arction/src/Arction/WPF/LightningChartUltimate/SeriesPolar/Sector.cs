@@ -597,9 +597,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
             m_fill.m_color = System.Drawing.Color.FromArgb(200, 253, 178, 76);
             m_fill.m_colorGradient = System.Drawing.Color.FromArgb(150, System.Drawing.Color.Gray);
             m_fill.m_enumGradientFillType = GradientFill.Solid;
-            m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.Convert(m_fill.m_color));
-            m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.Convert(m_fill.m_colorGradient));
-            m_fill.SetCurrentValue(Fill.GradientFillProperty, m_fill.m_enumGradientFillType);
             SetCurrentValue(FillProperty, m_fill);
         }
 

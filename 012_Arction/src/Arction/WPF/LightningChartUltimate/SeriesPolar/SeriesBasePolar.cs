@@ -1,4 +1,5 @@
 using System;
+using Arction.RenderingDefinitions;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
@@ -18,7 +19,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
 	/// </summary>
 	[Description( "PolarSeries base class." )]
 	[Serializable]
-	public abstract class SeriesBasePolar
+	public abstract partial class SeriesBasePolar
 		: Arction.Wpf.Charting.SeriesRound.SeriesBaseRound, IDisposable
 	{
 		#region Members
@@ -313,7 +314,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
 
 		internal int m_iAssignPolarAxisIndex;
 
-		internal Arction.Wpf.Charting.Titles.PolarSeriesTitle m_title;
 
 		[NonSerialized]
 		internal PointFloat m_titleCenter;
@@ -321,7 +321,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
 		[NonSerialized]
 		internal bool m_bRenderDataDirty = true;
 
-		internal bool m_bShowInLegendBox = true;
 
 		internal bool m_bLineVisible = true;
 
@@ -490,8 +489,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
 			m_lineStyle.m_fWidth = 2.0f;
 			m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
 
-			m_lineStyle.SetCurrentValue( LineStyle.WidthProperty, m_lineStyle.m_fWidth );
-			m_lineStyle.SetCurrentValue( LineStyle.AntiAliasingProperty, m_lineStyle.m_enumAntiAliasing );
 
 			this.SetCurrentValue( SeriesBasePolar.LineStyleProperty, m_lineStyle );
 		}
@@ -506,8 +503,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
 			m_pointStyle.m_fHeight = 10.0f;
 			m_pointStyle.m_fWidth = 10.0f;
 
-			m_pointStyle.SetCurrentValue( PointShapeStyle.Color1Property, ConversionRoutines.A( m_pointStyle.m_color1 ) );
-			m_pointStyle.SetCurrentValue( PointShapeStyle.Color2Property, ConversionRoutines.A( m_pointStyle.m_color2 ) );
 
 			this.SetCurrentValue( SeriesBasePolar.PointStyleProperty, m_pointStyle );
 		}
@@ -519,7 +514,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
 			m_title.m_bVisible = false;
 			m_title.m_strTitleText = DK.B(31055);
 			m_title.m_dAngle = 0.0;
-			m_title.m_font = new Arction.Wpf.Charting.WPFFont( System.Drawing.FontFamily.GenericSansSerif, (double)12, System.Drawing.FontStyle.Regular );
+			m_title.m_font = new Arction.Wpf.Charting.WpfFont( System.Drawing.FontFamily.GenericSansSerif, (double)12, System.Drawing.FontStyle.Regular );
 			m_title.m_color = System.Drawing.Color.Red;
 			m_title.m_shadow.m_color = System.Drawing.Color.FromArgb( 200, System.Drawing.Color.Black );
 			m_title.m_shadow.m_style = TextShadowStyle.DropShadow;

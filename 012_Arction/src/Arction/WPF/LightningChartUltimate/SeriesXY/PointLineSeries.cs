@@ -17,6 +17,14 @@ namespace Arction.Wpf.Charting.SeriesXY
     public class PointLineSeries : PointLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable
 	{
         /// <summary>
+        /// Part of a series hit by a mouse test (the round views' series report None when missed).
+        /// </summary>
+        internal enum ObjectType
+        {
+            None
+        }
+
+        /// <summary>
         /// Dependency property for RegressionFittingProperty.
         /// </summary>
         public static readonly DependencyProperty RegressionFittingProperty = DependencyProperty.Register(global::A.DK.B(35563), typeof(Regression), typeof(PointLineSeries),
