@@ -141,6 +141,12 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
+		// The round-view points' name of the change notice.
+		internal void OnPropertyChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
 		internal bool ChainAttach(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
@@ -153,6 +159,12 @@ namespace Arction.Wpf.Charting {
 
 		// 012's change notice with flags only.
 		internal void FQB(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		// 012's polar axis' name of the change notice with flags only.
+		internal void RaisePropertyChanged(uint flags)
 		{
 			SDC(this, this, flags, "");
 		}

@@ -1,4 +1,5 @@
 using System;
+using Arction.RenderingDefinitions;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
@@ -18,8 +19,8 @@ namespace Arction.Wpf.Charting.SeriesPolar
 	/// </summary>
 	[Description( "PolarSeries base class." )]
 	[Serializable]
-	public abstract class SeriesBasePolar
-		: Arction.Wpf.Charting.MouseMoveItem, IDisposable
+	public abstract partial class SeriesBasePolar
+		: Arction.Wpf.Charting.SeriesRound.SeriesBaseRound, IDisposable
 	{
 		#region Members
 
@@ -313,7 +314,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
 
 		internal int m_iAssignPolarAxisIndex;
 
-		internal Arction.Wpf.Charting.Titles.PolarSeriesTitle m_title;
 
 		[NonSerialized]
 		internal PointFloat m_titleCenter;
@@ -321,7 +321,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
 		[NonSerialized]
 		internal bool m_bRenderDataDirty = true;
 
-		internal bool m_bShowInLegendBox = true;
 
 		internal bool m_bLineVisible = true;
 
@@ -490,8 +489,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
 			m_lineStyle.m_fWidth = 2.0f;
 			m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
 
-			m_lineStyle.SetCurrentValue( LineStyle.WidthProperty, m_lineStyle.m_fWidth );
-			m_lineStyle.SetCurrentValue( LineStyle.AntiAliasingProperty, m_lineStyle.m_enumAntiAliasing );
 
 			this.SetCurrentValue( SeriesBasePolar.LineStyleProperty, m_lineStyle );
 		}
@@ -506,12 +503,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
 			m_pointStyle.m_fHeight = 10.0f;
 			m_pointStyle.m_fWidth = 10.0f;
 
-			m_pointStyle.SetCurrentValue( PointShapeStyle.Color1Property, ConversionRoutines.A( m_pointStyle.m_color1 ) );
-			m_pointStyle.SetCurrentValue( PointShapeStyle.Color2Property, ConversionRoutines.A( m_pointStyle.m_color2 ) );
-			m_pointStyle.SetCurrentValue( PointShapeStyle.LinearGradientDirectionProperty, m_pointStyle.m_enumLinearGradientDirection );
-			m_pointStyle.SetCurrentValue( PointShapeStyle.ShapeProperty, m_pointStyle.m_enumShape );
-			m_pointStyle.SetCurrentValue( PointShapeStyle.HeightProperty, m_pointStyle.m_fHeight );
-			m_pointStyle.SetCurrentValue( PointShapeStyle.WidthProperty, m_pointStyle.m_fWidth );
 
 			this.SetCurrentValue( SeriesBasePolar.PointStyleProperty, m_pointStyle );
 		}
@@ -523,7 +514,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
 			m_title.m_bVisible = false;
 			m_title.m_strTitleText = DK.B(31055);
 			m_title.m_dAngle = 0.0;
-			m_title.m_font = new Arction.Wpf.Charting.WPFFont( System.Drawing.FontFamily.GenericSansSerif, (double)12, System.Drawing.FontStyle.Regular );
+			m_title.m_font = new Arction.Wpf.Charting.WpfFont( System.Drawing.FontFamily.GenericSansSerif, (double)12, System.Drawing.FontStyle.Regular );
 			m_title.m_color = System.Drawing.Color.Red;
 			m_title.m_shadow.m_color = System.Drawing.Color.FromArgb( 200, System.Drawing.Color.Black );
 			m_title.m_shadow.m_style = TextShadowStyle.DropShadow;
@@ -537,8 +528,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
 			m_title.SetCurrentValue( TitleBase.AngleProperty, m_title.m_dAngle );
 			m_title.SetCurrentValue( TitleBase.FontProperty, m_title.m_font );
 			m_title.SetCurrentValue( TitleBase.ColorProperty, ConversionRoutines.A( m_title.m_color ) );
-			m_title.m_shadow.SetCurrentValue( TextShadow.DropColorProperty, ConversionRoutines.A( m_title.m_shadow.m_color ) );
-			m_title.m_shadow.SetCurrentValue( TextShadow.StyleProperty, m_title.m_shadow.m_style );
 			m_title.m_shadow.m_offset.SetCurrentValue( PointIntXY.XProperty, m_title.m_shadow.m_offset.m_iX );
 			m_title.m_shadow.m_offset.SetCurrentValue( PointIntXY.YProperty, m_title.m_shadow.m_offset.m_iY );
 
