@@ -1872,9 +1872,15 @@ namespace Arction.RenderingDefinitions
 		None = 0,
 		[Description("Normal anti-aliasing.")]
 		Normal = 1,
+		// Other spellings the charts use.
+		Disabled = None,
+		Off = None,
+		MD_ANTIALIAS_NONE = None,
+		On = Normal,
+		Quality = Normal,
+		Default = Normal,
 		Enabled = Normal,
 		Full = Normal,
-		Disabled = None,
 		NoAntialiasing = None
 	}
 
@@ -1892,6 +1898,9 @@ namespace Arction.RenderingDefinitions
 		Bevel = 2,
 		[Description("Rounded joint.")]
 		Round = 3,
+		// Other spellings the charts use.
+		Disabled = None,
+		MD_LINE_MITER = Miter,
 		AutoMiter = 4,
 		Beveled = Bevel,
 		joint = 6,
@@ -1914,6 +1923,8 @@ namespace Arction.RenderingDefinitions
 		NormalWithShading = 2,
 		[Description("Hairline, one pixel wide.")]
 		Hairline = 3,
+		// Other spelling the charts use.
+		MD_LINE_NONE = None,
 		Speed = 4
 	}
 
@@ -1936,6 +1947,9 @@ namespace Arction.RenderingDefinitions
 		DashDot = 0x03FFC030,
 		[Description("Small dots.")]
 		SmallDot = 0x55555555,
+		// Other spellings the charts use.
+		FullLine = Solid,
+		Continuous = Solid,
 		DashAndDot = DashDot,
 		Dashed = Dash,
 		EMPTY = None,

@@ -5,9 +5,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Arction.Wpf.Charting.Views;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting {
-    public sealed partial class LightningChartUltimate : ContentControl, IChartNode, IWeakEventListener, System.IDisposable {
+    public sealed partial class LightningChart : ContentControl, IChartNode, IWeakEventListener, System.IDisposable {
 
         /// <summary>
         /// unchecked is required because 0x8007000E is above int.MaxValue as a literal. The cast

@@ -13,13 +13,14 @@ using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Views;
 using Color = System.Drawing.Color;
 using RectangleF = System.Drawing.RectangleF;
+using ViewBase = Arction.Wpf.Charting.Views.ViewBase;
 
 namespace Arction.Wpf.Charting
 {
 	/// <summary>
 	/// <para>Chart control.</para>
 	/// </summary>
-	public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode
+	public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode
 	{
 		/// <summary>
 		/// <para>Version information about the product.</para>

@@ -6,8 +6,6 @@ namespace Arction.Wpf.Charting.DataCursor
     using Arction.RenderingDefinitions;
     using Arction.RenderingEngine;
     using Arction.Wpf.Charting.Axes;
-    using Arction.Wpf.Charting.LegendBoxes;
-    using Arction.Wpf.Charting.Results;
     using Arction.Wpf.Charting.Series3D;
     using Arction.Wpf.Charting.Views.View3D;
     using Arction.Wpf.Charting.Views.ViewXY;
@@ -164,12 +162,12 @@ namespace Arction.Wpf.Charting.DataCursor
         /// Sets chart node owner.
         /// </summary>
         /// <param name="iOwner">Owner.</param>
-        internal override bool SetOwner(IChartNodeInt iOwner)
+        internal override bool TDC(IChartNodeInt iOwner)
         {
             // The base call sets m_owner first, and the cached view is taken from it. The results,
             // the tracking point style and the haircross node are then re-parented so they follow
             // the same view. The return value reports a change if any of them changed.
-            bool ret = base.SetOwner(iOwner);
+            bool ret = base.TDC(iOwner);
             m_view = this.m_owner as Views.View3D.View3D;
             if (this.m_results != null)
             {
@@ -1597,9 +1595,9 @@ namespace Arction.Wpf.Charting.DataCursor
             /// Sets chart node owner.
             /// </summary>
             /// <param name="iOwner">Owner.</param>
-            internal override bool SetOwner(IChartNodeInt iOwner)
+            internal override bool TDC(IChartNodeInt iOwner)
             {
-                bool ret = base.SetOwner(iOwner);
+                bool ret = base.TDC(iOwner);
                 SetView((m_owner as DataCursor3D).m_owner as Arction.Wpf.Charting.Views.View3D.View3D);
                 return ret;
             }

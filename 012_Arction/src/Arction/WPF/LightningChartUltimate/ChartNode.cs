@@ -1,21 +1,30 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate {
+namespace Arction.Wpf.Charting {
 
 	/// <summary>
 	///Chart base node
 	///</summary>
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[System.ComponentModel.Description("Chart base node")]
-	public class ChartNode : Freezable, IChartNode
+	public class ChartNode : Freezable, IChartNode, global::A.A, IDisposable
 	{
 		[NonSerialized]
 		internal IChartNode owner;
 		[NonSerialized]
-		internal LightningChartUltimate CHART;
+		internal LightningChart CHART;
+
+		/// <summary>
+		/// The owner under the name 011's and 025's nodes read it by.
+		/// </summary>
+		internal IChartNode m_owner
+		{
+			get { return owner; }
+			set { owner = value; }
+		}
 
 		public ChartNode()
 		{
@@ -34,8 +43,9 @@ namespace Arction.WPF.LightningChartUltimate {
 		public virtual void ChildPropertyChanged(object relayer, object source, uint flags, string param)
 		{
 			// A node with no owner drops the notice silently.
-			if (owner != null)
-				owner.ChildPropertyChanged(relayer, source, flags, param);
+			global::A.A ownerNode = owner as global::A.A;
+			if (ownerNode != null)
+				ownerNode.SDC(relayer, source, flags, param);
 		}
 
 		public virtual bool SetSubNodeOwners(IChartNode ownerNode)
@@ -58,17 +68,169 @@ namespace Arction.WPF.LightningChartUltimate {
 		}
 
 
+		// The names 025 and 011 give the two node calls above: a change notice (SDC; 011's yvwgj, 025's titles'
+		// SetGraphModified, 025's 3D camera's onDataChanged and pie view's OnNeedRedraw) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
+		// HandleOwnershipArray, linkToOwner, the pie view's TreeAddOwner, 025's 3D view's
+		// SetUtilityFields). Overrides of either name take part.
+
+		internal virtual void SDC(object sender, object source, uint flags, string param)
+		{
+			ChildPropertyChanged(sender, source, flags, param);
+		}
+
+		internal virtual bool TDC(global::A.A ownerNode)
+		{
+			return SetSubNodeOwners(ownerNode as IChartNode);
+		}
+
+		internal void yvwgj(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void SetGraphModified(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal bool SetOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal bool RelinkOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal bool HandleOwnershipArray(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal bool linkToOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		// The chart under the names the XY classes give it (012's axes and series B, m_chart, _chart; 025's
+		// OwnerChart).
+		internal LightningChart B
+		{
+			get { return CHART ?? FindChart(this); }
+		}
+
+		internal LightningChart m_chart
+		{
+			get { return B; }
+		}
+
+		internal LightningChart _chart
+		{
+			get { return B; }
+		}
+
+		internal LightningChart OwnerChart
+		{
+			get { return B; }
+		}
+
+		// 025's XY view names of the two node calls.
+		internal void ChainInvalidate(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		// The round-view points' name of the change notice.
+		internal void OnPropertyChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal bool ChainAttach(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal bool TreeAddOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		// 012's change notice with flags only.
+		internal void FQB(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		// 012's polar axis' name of the change notice with flags only.
+		internal void RaisePropertyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal bool SetUtilityFields(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal void onDataChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void OnNeedRedraw(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		void global::A.A.SDC(object sender, object value, uint flags, string name)
+		{
+			SDC(sender, value, flags, name);
+		}
+
+		bool global::A.A.TDC(global::A.A node)
+		{
+			return TDC(node);
+		}
+
+		LightningChart global::A.A.RDC
+		{
+			get { return FindChart(this); }
+		}
+
+		global::A.A global::A.A.QDC
+		{
+			get { return owner as global::A.A; }
+		}
+
+		/// <summary>
+		///Releases the node's resources.
+		///</summary>
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		/// <summary>
+		///Releases the node's resources; the base node holds none.
+		///</summary>
+		protected virtual void Dispose(bool disposing)
+		{
+		}
+
 		/// <summary>
 		///Find top most node by chasing owners. And if top most is LightningChartUltimate then return it.
 		///</summary>
-		internal static LightningChartUltimate FindChart(object o)
+		internal static LightningChart FindChart(object o)
 		{
 			//Descend eventual node chain upto top most node
 			while (o != null && o is ChartNode)
 				o = (o as ChartNode).owner;
 
 			//If top most node is LightningChartUltimate then it is the parent chart instance.
-			return (o != null && o is LightningChartUltimate) ? (o as LightningChartUltimate) : null;
+			return (o != null && o is LightningChart) ? (o as LightningChart) : null;
 		}
 
 		// Freezable

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.Annotations
+namespace Arction.Wpf.Charting.Annotations
 {
 	/// <summary>
 	/// Summary description for AnnotationBase.
@@ -62,7 +62,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 		}
 
 		#region Render data slots
-		[NonSerialized] internal Arction.WPF.LightningChartUltimate.Views.ViewBase m_multiViewRef;
+		[NonSerialized] internal Arction.Wpf.Charting.Views.ViewBase m_multiViewRef;
 
 		[NonSerialized] internal A.XI m_rdXIMainArrowBegin;
 		[NonSerialized] internal A.XI m_rdXISubArrowBegin;
@@ -287,7 +287,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 		/// Creates annotation owned by given view.
 		/// </summary>
 		/// <param name="owner">Owner view.</param>
-		public AnnotationBase(Arction.WPF.LightningChartUltimate.Views.ViewBase owner)
+		public AnnotationBase(Arction.Wpf.Charting.Views.ViewBase owner)
 			: base((IChartNode)owner)
 		{
 			m_multiViewRef = owner;
@@ -1350,9 +1350,6 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 			m_fill.m_color = System.Drawing.Color.FromArgb(iAlpha, 255, 255, 192);
 			m_fill.m_colorGradient = System.Drawing.Color.FromArgb(iAlpha, 255, 128, 0);
 			m_fill.m_enumGradientFillType = GradientFill.Linear;
-			m_fill.SetCurrentValue(Arction.WPF.LightningChartUltimate.Fill.ColorProperty, ConversionRoutines.A(m_fill.m_color));
-			m_fill.SetCurrentValue(Arction.WPF.LightningChartUltimate.Fill.GradientColorProperty, ConversionRoutines.A(m_fill.m_colorGradient));
-			m_fill.SetCurrentValue(Arction.WPF.LightningChartUltimate.Fill.GradientFillProperty, m_fill.m_enumGradientFillType);
 			this.SetCurrentValue(FillProperty, m_fill);
 		}
 
@@ -1362,9 +1359,6 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 			m_lineStyleBorder.m_color = DefaultColors.ZB;
 			m_lineStyleBorder.m_fWidth = 2f;
 			m_lineStyleBorder.m_enumAntiAliasing = LineAntialias.Normal;
-			m_lineStyleBorder.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyleBorder.m_color));
-			m_lineStyleBorder.SetCurrentValue(LineStyle.WidthProperty, m_lineStyleBorder.m_fWidth);
-			m_lineStyleBorder.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyleBorder.m_enumAntiAliasing);
 			this.SetCurrentValue(BorderLineStyleProperty, m_lineStyleBorder);
 
 			//Default line style for the selection outline
@@ -1378,7 +1372,6 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 			m_textStyle.m_shadow.m_style = TextShadowStyle.Off;
 			m_textStyle.m_font.SetSubNodeOwners(m_textStyle);
 			m_textStyle.SetCurrentValue(AnnotationTextStyle.FontProperty, m_textStyle.m_font);
-			m_textStyle.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_textStyle.m_shadow.m_style);
 			this.SetCurrentValue(TextStyleProperty, m_textStyle);
 		}
 
@@ -1394,9 +1387,6 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 			m_lineStyleArrow.m_color = DefaultColors.AC;
 			m_lineStyleArrow.m_fWidth = 3f;
 			m_lineStyleArrow.m_enumAntiAliasing = LineAntialias.Normal;
-			m_lineStyleArrow.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyleArrow.m_color));
-			m_lineStyleArrow.SetCurrentValue(LineStyle.WidthProperty, m_lineStyleArrow.m_fWidth);
-			m_lineStyleArrow.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyleArrow.m_enumAntiAliasing);
 			this.SetCurrentValue(ArrowLineStyleProperty, m_lineStyleArrow);
 		}
 
@@ -4542,7 +4532,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
 			// rejected before any shape is tested.
 			if (this is AnnotationXY && ((AnnotationXY)this).m_bLimitInsideGraphMargins)
 			{
-				Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY view = this.A as Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY;
+				Arction.Wpf.Charting.Views.ViewXY.ViewXY view = this.A as Arction.Wpf.Charting.Views.ViewXY.ViewXY;
 				if (view != null && view.B != null)
 				{
 					if (y < view.m_iMarginTop

@@ -5,15 +5,16 @@ using System.IO;
 using System.IO.Compression;
 using System.Runtime.Serialization;
 using System.Windows;
-using AxisX = Arction.WPF.LightningChartUltimate.Axes.AxisX;
-using AxisY = Arction.WPF.LightningChartUltimate.Axes.AxisY;
-using GeneralTypeConverter = Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter;
-using MapBackgroundObservableCollection = Arction.WPF.LightningChartUltimate.Views.ViewXY.MapBackgroundObservableCollection;
-using TileLayerObservableCollection = Arction.WPF.LightningChartUltimate.Views.ViewXY.TileLayerObservableCollection;
-using TitleBase = Arction.WPF.LightningChartUltimate.Titles.TitleBase;
-using ViewXYView = Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY;
+using AxisX = Arction.Wpf.Charting.Axes.AxisX;
+using AxisY = Arction.Wpf.Charting.Axes.AxisY;
+using GeneralTypeConverter = Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter;
+using MapBackgroundObservableCollection = Arction.Wpf.Charting.Views.ViewXY.MapBackgroundObservableCollection;
+using TileLayerObservableCollection = Arction.Wpf.Charting.Views.ViewXY.TileLayerObservableCollection;
+using TitleBase = Arction.Wpf.Charting.Titles.TitleBase;
+using ViewXYView = Arction.Wpf.Charting.Views.ViewXY.ViewXY;
+using Arction.RenderingDefinitions;
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
     /// <summary>Map container.</summary>
     [Serializable]
@@ -244,7 +245,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             ChildPropertyChanged(this, this, 1024u, "");
             if (MapChanged != null && this.B != null)
             {
-                LightningChartUltimate chart = this.B;
+                LightningChart chart = this.B;
                 MapChangedHandler handler = MapChanged;
                 object[] args = new object[1];
                 args[0] = new MapChangedEventArgs(strOldMapName, m_strFileName);
@@ -542,13 +543,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             // white-to-gray fill.
             m_landOptions.m_lineStyle.m_fWidth = 1.8f;
             m_landOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_landOptions.m_itemNameTextStyle);
-            m_landOptions.m_fill.SetCurrentValue(Fill.GradientFillProperty, m_landOptions.m_fill.m_enumGradientFillType);
-            m_landOptions.m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.A(m_landOptions.m_fill.m_color));
-            m_landOptions.m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.A(m_landOptions.m_fill.m_colorGradient));
             m_landOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_landOptions.m_itemNameTextStyle.m_font);
-            m_landOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_landOptions.m_lineStyle.m_color));
-            m_landOptions.m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_landOptions.m_lineStyle.m_enumAntiAliasing);
-            m_landOptions.m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_landOptions.m_lineStyle.m_fWidth);
             this.SetCurrentValue(LandOptionsProperty, m_landOptions);
         }
 
@@ -564,12 +559,8 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_lakeOptions.m_bShowLine = false;
             m_lakeOptions.m_lineStyle.m_color = DefaultLakeGradientColor;
             m_lakeOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_lakeOptions.m_itemNameTextStyle);
-            m_lakeOptions.m_fill.SetCurrentValue(Fill.GradientFillProperty, m_lakeOptions.m_fill.m_enumGradientFillType);
-            m_lakeOptions.m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.A(m_lakeOptions.m_fill.m_color));
-            m_lakeOptions.m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.A(m_lakeOptions.m_fill.m_colorGradient));
             m_lakeOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_lakeOptions.m_itemNameTextStyle.m_font);
             m_lakeOptions.SetCurrentValue(RegionOptions.LineVisibleProperty, m_lakeOptions.m_bShowLine);
-            m_lakeOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lakeOptions.m_lineStyle.m_color));
             this.SetCurrentValue(LakeOptionsProperty, m_lakeOptions);
         }
 
@@ -581,8 +572,6 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_riverOptions.m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
             m_riverOptions.m_itemNameTextStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 9d, System.Drawing.FontStyle.Italic);
             m_riverOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_riverOptions.m_itemNameTextStyle);
-            m_riverOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_riverOptions.m_lineStyle.m_color));
-            m_riverOptions.m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_riverOptions.m_lineStyle.m_enumAntiAliasing);
             m_riverOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_riverOptions.m_itemNameTextStyle.m_font);
             this.SetCurrentValue(RiverOptionsProperty, m_riverOptions);
         }
@@ -597,11 +586,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_roadOptions.m_itemNameTextStyle.m_shadow.m_color = System.Drawing.Color.FromArgb(60, 255, 255, 255);
             m_roadOptions.m_itemNameTextStyle.m_shadow.m_contrastColor = System.Drawing.Color.FromArgb(200, 255, 255, 255);
             m_roadOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_roadOptions.m_itemNameTextStyle);
-            m_roadOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_roadOptions.m_lineStyle.m_color));
-            m_roadOptions.m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_roadOptions.m_lineStyle.m_enumAntiAliasing);
             m_roadOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_roadOptions.m_itemNameTextStyle.m_font);
-            m_roadOptions.m_itemNameTextStyle.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, ConversionRoutines.A(m_roadOptions.m_itemNameTextStyle.m_shadow.m_color));
-            m_roadOptions.m_itemNameTextStyle.m_shadow.SetCurrentValue(TextShadow.ContrastColorProperty, ConversionRoutines.A(m_roadOptions.m_itemNameTextStyle.m_shadow.m_contrastColor));
             this.SetCurrentValue(RoadOptionsProperty, m_roadOptions);
         }
 
@@ -616,10 +601,6 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_otherOptions.m_lineStyle.m_color = DefaultOtherGradientColor;
             m_otherOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_otherOptions.m_itemNameTextStyle);
             m_otherOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_otherOptions.m_itemNameTextStyle.m_font);
-            m_otherOptions.m_fill.SetCurrentValue(Fill.GradientFillProperty, m_otherOptions.m_fill.m_enumGradientFillType);
-            m_otherOptions.m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.A(m_otherOptions.m_fill.m_color));
-            m_otherOptions.m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.A(m_otherOptions.m_fill.m_colorGradient));
-            m_otherOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_otherOptions.m_lineStyle.m_color));
             this.SetCurrentValue(OtherOptionsProperty, m_otherOptions);
         }
 
@@ -629,7 +610,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_view = (object)this.A as ViewXYView;
             if (MouseOverOnMapItem != null && this.B != null)
             {
-                LightningChartUltimate chart = this.B;
+                LightningChart chart = this.B;
                 MouseOverOnMapItemHandler handler = MouseOverOnMapItem;
                 object[] args = new object[1];
                 args[0] = new MouseOverMapItemEventArgs(item, layerIndex);
@@ -643,7 +624,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_view = (object)this.A as ViewXYView;
             if (MouseOverOffMapItem != null && this.B != null)
             {
-                LightningChartUltimate chart = this.B;
+                LightningChart chart = this.B;
                 MouseOverOffMapItemHandler handler = MouseOverOffMapItem;
                 object[] args = new object[1];
                 args[0] = new MouseOverMapItemEventArgs(item, layerIndex);
@@ -657,7 +638,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_view = (object)this.A as ViewXYView;
             if (MouseDownOnMapItem != null && this.B != null)
             {
-                LightningChartUltimate chart = this.B;
+                LightningChart chart = this.B;
                 MouseDownOnMapItemHandler handler = MouseDownOnMapItem;
                 object[] args = new object[1];
                 args[0] = new MouseDownOnMapItemEventArgs(item, layerIndex);
@@ -937,7 +918,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
                 // only; otherwise a message box is shown, which blocks the calling thread.
                 if (LoadError != null && this.B != null)
                 {
-                    LightningChartUltimate chart = this.B;
+                    LightningChart chart = this.B;
                     LoadErrorHandler handler = LoadError;
                     object[] args = new object[1];
                     args[0] = new LoadErrorEventArgs(strTitle, strMessage, strFilePath);
@@ -2237,7 +2218,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             map.m_view = (object)map.A as ViewXYView;
             if (map.MapChanged != null && map.B != null)
             {
-                LightningChartUltimate chart = map.B;
+                LightningChart chart = map.B;
                 MapChangedHandler handler = map.MapChanged;
                 object[] args = new object[1];
                 args[0] = new MapChangedEventArgs(strOldFileName, map.m_strFileName);
@@ -2438,7 +2419,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 
         internal void MapPropertyHandler(uint flags)
         {
-            LightningChartUltimate chart = ChartNode.EQB(this);
+            LightningChart chart = ChartNode.EQB(this);
             if (chart != null)
             {
                 // ACB counts nested property handlers under the CBB lock; the chart repaints only

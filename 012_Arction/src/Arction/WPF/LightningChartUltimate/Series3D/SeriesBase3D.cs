@@ -26,23 +26,22 @@ using System.Runtime.Serialization;
 
 using System.Globalization;
 
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Axes;
 
-using Arction.WPF.LightningChartUltimate.MarkersTexts;
 
 using System.IO;
 
-using Arction.WPF.LightningChartUltimate.Annotations;
+using Arction.Wpf.Charting.Annotations;
 
-using Arction.WPF.LightningChartUltimate.Views;
+using Arction.Wpf.Charting.Views;
 
 
 
-using Arction.WPF.LightningChartUltimate.Views.View3D;
+using Arction.Wpf.Charting.Views.View3D;
+using Arction.RenderingDefinitions;
 
-using Arction.WPF.LightningChartUltimate.Labels;
 
 
 
@@ -50,7 +49,7 @@ using Arction.WPF.LightningChartUltimate.Labels;
 
 
 
-namespace Arction.WPF.LightningChartUltimate.Series3D
+namespace Arction.Wpf.Charting.Series3D
 
 {
     /// <summary>

@@ -9,8 +9,9 @@ using System.Runtime.Serialization;
 using System.Windows;
 using System.Windows.Media;
 using Color = System.Windows.Media.Color;
+using Arction.RenderingDefinitions;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
     [Serializable]
     [Description("Intensity series base.")]
@@ -733,11 +734,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         [Description("Gets or sets contour line type. This is a dependency property.")]
         [DefaultValue(ContourLineType.None)]
 
-        public Arction.WPF.LightningChartUltimate.ContourLineType ContourLineType
+        public Arction.Wpf.Charting.ContourLineType ContourLineType
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.ContourLineType)GetValue(ContourLineTypeProperty);
+                return (Arction.Wpf.Charting.ContourLineType)GetValue(ContourLineTypeProperty);
             }
             set
             {
@@ -1050,8 +1051,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
             m_palette.m_listSteps.Add(new PaletteStep(m_palette, ConversionRoutines.A(System.Drawing.Color.FromArgb(alpha, System.Drawing.Color.Red)), 50));
             m_palette.m_listSteps.Add(new PaletteStep(m_palette, ConversionRoutines.A(System.Drawing.Color.FromArgb(alpha, System.Drawing.Color.White)), 100));
             m_palette.m_listSteps.HJ = true;
-            m_palette.SetCurrentValue(ValueRangePalette.MinValueProperty, m_palette.m_dMinValue);
-            m_palette.SetCurrentValue(ValueRangePalette.StepsProperty, m_palette.m_listSteps);
             SetCurrentValue(ValueRangePaletteProperty, m_palette);
         }
 
@@ -1062,9 +1061,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
             m_contourLineStyle.m_enumAntiAliasing = LineAntialias.Normal;
             m_contourLineStyle.m_fWidth = 1.0f;
 
-            m_contourLineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_contourLineStyle.m_color));
-            m_contourLineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_contourLineStyle.m_enumAntiAliasing);
-            m_contourLineStyle.SetCurrentValue(LineStyle.WidthProperty, m_contourLineStyle.m_fWidth);
             SetCurrentValue(ContourLineStyleProperty, m_contourLineStyle);
         }
 
@@ -1075,9 +1071,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
             m_lineStyleWireframe.m_enumAntiAliasing = LineAntialias.Normal;
             m_lineStyleWireframe.m_fWidth = 1.0f;
 
-            m_lineStyleWireframe.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyleWireframe.m_color));
-            m_lineStyleWireframe.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyleWireframe.m_enumAntiAliasing);
-            m_lineStyleWireframe.SetCurrentValue(LineStyle.WidthProperty, m_lineStyleWireframe.m_fWidth);
             SetCurrentValue(WireframeLineStyleProperty, m_lineStyleWireframe);
         }
 
@@ -1103,7 +1096,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         }
         #region SetSubNodeOwners
 
-        private void SetTitle(Arction.WPF.LightningChartUltimate.Titles.SeriesTitle value)
+        private void SetTitle(Arction.Wpf.Charting.Titles.SeriesTitle value)
         {
             m_title = value;
             if (m_title != null) m_title.SetSubNodeOwners(this);

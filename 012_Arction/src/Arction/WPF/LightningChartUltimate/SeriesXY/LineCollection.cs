@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Windows;
 using System.ComponentModel;
 
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Titles;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Titles;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
   /// <summary>
   /// Line collection. Just a bunch of lines, going from point A to B. This is not a polyline. 
@@ -296,9 +296,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
       m_lineStyle.m_color = System.Drawing.Color.Black;
       m_lineStyle.m_fWidth = 2;
       m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
-      m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyle.m_color));
-      m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_lineStyle.m_fWidth);
-      m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyle.m_enumAntiAliasing);
       SetCurrentValue(LineStyleProperty, m_lineStyle);
     }
 

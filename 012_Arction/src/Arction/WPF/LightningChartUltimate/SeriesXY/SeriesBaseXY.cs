@@ -7,7 +7,7 @@ using System.Runtime.Serialization;
 using System.ComponentModel;
 using System.Globalization;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
     using Views.ViewXY;
     using Views;
@@ -29,7 +29,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// stored indexes.
         /// </summary>
         [NonSerialized]
-        internal Arction.WPF.LightningChartUltimate.Axes.AxisY m_axisY;
+        internal Arction.Wpf.Charting.Axes.AxisY m_axisY;
         [NonSerialized]
         internal AxisX m_axisX;
 
@@ -82,7 +82,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 
 
         [NonSerialized]
-        internal Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject LBmouse;
+        internal Arction.Wpf.Charting.Views.LegendBoxMouseObject LBmouse;
 
         /// <summary>
         /// Invocation list for BeforeSeriesRendering. It is updated only through compare-and-swap
@@ -290,7 +290,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// </summary>
         protected virtual void Construct()
         {
-            LBmouse = new Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject(this as SeriesBaseXY);
+            LBmouse = new Arction.Wpf.Charting.Views.LegendBoxMouseObject(this as SeriesBaseXY);
         }// protected virtual void Construct()
 
     
@@ -333,7 +333,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         protected void OnDeserialized(StreamingContext context)
         {
             // The legend mouse object is created again here because it is not serialized.
-            LBmouse = new Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject(this as SeriesBaseXY);
+            LBmouse = new Arction.Wpf.Charting.Views.LegendBoxMouseObject(this as SeriesBaseXY);
             // Rebuilds the axis references from the deserialized indexes. This only resolves axes
             // when a chart is already attached.
             SetSubNodeOwners(this);
@@ -795,7 +795,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
                 {
                     flags |= (uint)A.DrawFlags.MouseAppearance;
                 }
-                else if (source is Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings)
+                else if (source is Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings)
                 {
                     flags |= (uint)A.DrawFlags.SeriesAppearance;
                 }
@@ -900,5 +900,114 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
             m_iAssignXAxisIndex = iNewIndexAssign;
             return false;
         }// private bool _IndexAssignXChanged(int iNewIndexAssign)
+
+        #region Written from the callers
+        // The assigned axes under the other names the series files give them (012's IB/JB, m_dstAxisX/Y,
+        // _axisX/_axisY, m_xAxis/m_yAxis).
+        internal AxisX IB
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY JB
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX m_dstAxisX
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY m_dstAxisY
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX _axisX
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY _axisY
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX m_xAxis
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY m_yAxis
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        public AxisX XAxis
+        {
+            get { return m_axisX; }
+        }
+
+        public Arction.Wpf.Charting.Axes.AxisY YAxis
+        {
+            get { return m_axisY; }
+        }
+
+        /// <summary>
+        /// The node that holds the series (its view).
+        /// </summary>
+        internal object _owner
+        {
+            get { return owner; }
+        }
+
+        internal int m_iLegendBoxIndex;
+
+        /// <summary>
+        /// Index of the legend box that lists the series.
+        /// </summary>
+        [Description("Index of the legend box that lists the series.")]
+        public int LegendBoxIndex
+        {
+            get { return m_iLegendBoxIndex; }
+            set
+            {
+                if (m_iLegendBoxIndex == value) return;
+                m_iLegendBoxIndex = value;
+                ChildPropertyChanged(this, this, (uint)A.DrawFlags.LegendUpdate, "");
+            }
+        }
+
+        /// <summary>
+        /// Asks the chart to draw again, with the draw flags of what changed.
+        /// </summary>
+        internal void Redraw(uint flags)
+        {
+            ChildPropertyChanged(this, this, flags, "");
+        }
+
+        internal void InvalidateSeries()
+        {
+            InvalidateSeries(InvalidationFlags.RenderingIsRequired);
+        }
+
+        internal void InvalidateSeries(InvalidationFlags flags)
+        {
+            // Picking (hit testing) data goes stale with the geometry, so the mouse appearance is redrawn too.
+            uint drawFlags = (uint)A.DrawFlags.SeriesAppearance;
+            if ((flags & InvalidationFlags.PickingIsRequired) != 0)
+                drawFlags |= (uint)A.DrawFlags.MouseAppearance;
+            Redraw(drawFlags);
+        }
+        #endregion
     }// public abstract class SeriesBaseXY
-}// namespace Arction.WPF.LightningChartUltimate.SeriesXY
+}// namespace Arction.Wpf.Charting.SeriesXY
