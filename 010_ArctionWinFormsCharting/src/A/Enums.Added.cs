@@ -27,10 +27,24 @@ namespace A
         F,
     }
 
+    internal enum FC
+    {
+        A,
+        C,
+    }
+
     internal enum JB
     {
         A,
         C,
+    }
+
+    [System.Flags]
+    internal enum QB
+    {
+        A = 0,
+        C = 1,
+        F = 2,
     }
 
     internal enum RB

@@ -244,6 +244,21 @@ namespace Arction.WinForms.Charting.SeriesXY
             return breaks.ToArray();
         }
 
+        /// <summary>The Y coordinates of the series at the X coordinate (the single-line series solve it).</summary>
+        public virtual LineSeriesCoordinateSolveResult SolveYCoordAtXCoord(int x)
+        {
+            ISingleLineSeriesSolveResultReturningSeries line = this as ISingleLineSeriesSolveResultReturningSeries;
+            if (line != null && !(this is HighLowSeriesBase))
+                return line.SolveYCoordAtXCoord((float)x, false);
+            return new LineSeriesCoordinateSolveResult() { SolveStatus = LineSeriesSolveStatus.NoPointsFound };
+        }
+
+        /// <summary>The drawn column nearest the X coordinate; the high-low series override it.</summary>
+        internal virtual LineSeriesCoordinateSolveResult SeekX(int x, int coordIndex)
+        {
+            return SolveYCoordAtXCoord(x);
+        }
+
         /// <summary>Releases the draw data; the series override it to reset their drawing state too.</summary>
         internal virtual void DisposeDrawData(bool disposeAll = false)
         {

@@ -203,8 +203,21 @@ namespace Arction.WinForms.Charting.SeriesXY
             m_bMouseIsOver = over;
         }
 
-        /// <summary>The title text for the legend box; false when the series is not listed.</summary>
+        /// <summary>
+        /// The title text for the legend box; false when the series is not listed. The builds' series override it
+        /// under three names (VGC, GetLegendText, DRB); each calls the next.
+        /// </summary>
         internal virtual bool VGC(out string title)
+        {
+            return GetLegendText(out title);
+        }
+
+        internal virtual bool GetLegendText(out string title)
+        {
+            return DRB(out title);
+        }
+
+        internal virtual bool DRB(out string title)
         {
             GetToolTipText(out title);
             return m_bShowInLegendBox;
@@ -220,10 +233,34 @@ namespace Arction.WinForms.Charting.SeriesXY
             return VGC(out title);
         }
 
-        /// <summary>The color of the series in the legend box.</summary>
+        /// <summary>The color of the series in the legend box (overridden as WGC, GetLegendTextColor, QQB).</summary>
         internal virtual Color WGC()
         {
+            return GetLegendTextColor();
+        }
+
+        internal virtual Color GetLegendTextColor()
+        {
+            return QQB();
+        }
+
+        internal virtual Color QQB()
+        {
             return GetSeriesColor();
+        }
+
+        /// <summary>Resets the series' statistics and cached drawing; the series override it.</summary>
+        internal virtual void CQB()
+        {
+        }
+
+        /// <summary>The view switches the series to a linear chart and back; the base series keeps its state.</summary>
+        internal virtual void OnAboutToBeSetToLinearChart()
+        {
+        }
+
+        internal virtual void OnBackToOriginalSeriesType()
+        {
         }
 
         internal Color GetColor()
@@ -343,7 +380,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             return HandleAppearanceChange();
         }
 
-        internal virtual bool BQB(MouseEventArgs e, MouseEventType type, object context, bool optionA, bool optionB)
+        internal virtual bool BQB(MouseEventArgs e, MouseEventType type, A.FC context, bool optionA, bool optionB)
         {
             return EFC(e, type, A.MB.A, optionA, optionB, false);
         }

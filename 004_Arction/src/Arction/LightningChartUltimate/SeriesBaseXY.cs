@@ -105,6 +105,7 @@ namespace Arction.WinForms.Charting
 
 			internal virtual void InvalidateCache()
 			{
+				CQB();
 				QEC();
 			}
 

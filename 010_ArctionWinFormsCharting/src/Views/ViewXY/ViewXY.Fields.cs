@@ -25,7 +25,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal AxisY NU;
         internal bool m_bAutoSpaceLegendBoxes;
         internal bool QU;
-        internal List<Arction.WinForms.Charting.Maps.MapItem[]> FU;
+        internal Arction.WinForms.Charting.Maps.MapItem[][] FU;
         internal bool TT;
         internal bool PU;
         internal bool UT;

@@ -20,7 +20,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("High-low series.")]
-	public class HighLowSeriesBase : PointLineSeriesBase, ITrackable, IRealtimeShiftable
+	public partial class HighLowSeriesBase : PointLineSeriesBase, ITrackable, IRealtimeShiftable
 	{
 		//***************************//
 		//******** Variables ********//
@@ -541,7 +541,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			ChildPropertyChanged(this, this, ChartPropertyCategories.DataProperty, "");
 		}
 
-		internal override void DisposeDrawData()
+		internal override void DisposeDrawData(bool disposeAll = false)
 		{
 			base.DisposeDrawData();
 			
@@ -1791,7 +1791,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 		/// rejected before any strip is tested. Lines are hit-tested with a one-pixel tolerance.
 		/// Point strips are not tested.
 		/// </summary>
-		public override bool IsMouseOver(int x, int y)
+		public override bool IsMouseOver(int x, int y, bool useDIP = false)
 		{
 			if (m_bLimitYToStackSegment && m_axisY != null)
 			{

@@ -1,0 +1,506 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.WinForms.Charting.Annotations;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.SeriesXY;
+
+namespace Arction.WinForms.Charting.Views.ViewXY
+{
+    /// <summary>
+    /// Written from its callers: the members that ViewXY's partial files, its series and axes and the chart use
+    /// on the XY view and that the view declares nowhere: the chart under the names the view's files read it by,
+    /// the graph area rectangles, the mouse interaction state, the text and map caches, and the helpers the zoom,
+    /// pan and change handling call. Where one of the view's own members does the work, they call it.
+    /// </summary>
+    public partial class ViewXY
+    {
+        /// <summary>An object the mouse handling remembers (the item under the mouse, the active one, ...).</summary>
+        internal class ItemHolder
+        {
+            internal object Item;
+        }
+
+        /// <summary>The chart (the view's files read it by these names).</summary>
+        internal LightningChartUltimate m_graph
+        {
+            get { return m_chart; }
+        }
+
+        internal LightningChartUltimate ownerView
+        {
+            get { return m_chart; }
+        }
+
+        internal LightningChartUltimate m_ownerNode
+        {
+            get { return m_chart; }
+        }
+
+        internal new LightningChartUltimate M
+        {
+            get { return m_chart; }
+        }
+
+        internal LightningChartUltimate Owner
+        {
+            get { return m_chart; }
+        }
+
+        /// <summary>Mouse interaction state of the zoom, pan and selection.</summary>
+        [NonSerialized]
+        internal AXYViewEvents OT = new AXYViewEvents();
+        [NonSerialized]
+        internal ItemHolder m_activeMouseItem = new ItemHolder();
+        [NonSerialized]
+        internal ItemHolder m_objectMousedNow = new ItemHolder();
+        [NonSerialized]
+        internal ItemHolder FS = new ItemHolder();
+        [NonSerialized]
+        internal ItemHolder m_histogram = new ItemHolder();
+        [NonSerialized]
+        internal ItemHolder m_dataSelection = new ItemHolder();
+        [NonSerialized]
+        internal ItemHolder HighlightedObject = new ItemHolder();
+        [NonSerialized]
+        internal ItemHolder m_highlightedTitle = new ItemHolder();
+        [NonSerialized]
+        internal bool m_bMouseIsInControlMouseRect;
+        [NonSerialized]
+        internal bool Dirty;
+
+        internal object ActiveMouseItem
+        {
+            get { return m_activeMouseItem.Item; }
+            set { m_activeMouseItem.Item = value; }
+        }
+
+        /// <summary>Graph areas in pixels (the view's area inside its margins, as the layout last set them).</summary>
+        [NonSerialized]
+        internal Rectangle AU;
+        [NonSerialized]
+        internal Rectangle ZT;
+        [NonSerialized]
+        internal Rectangle m_validRegion;
+        [NonSerialized]
+        internal Rectangle m_rectOuter;
+        [NonSerialized]
+        internal Rectangle m_map_TransposedAxes;
+        [NonSerialized]
+        internal RectangleF m_RectfChartArea;
+        [NonSerialized]
+        internal RectangleF[] m_allRenderingGraphRectangles;
+        [NonSerialized]
+        internal int MT;
+        [NonSerialized]
+        internal int NT;
+        [NonSerialized]
+        internal int DU;
+        [NonSerialized]
+        internal int EU;
+        [NonSerialized]
+        internal A.QB DS;
+
+        internal Rectangle GraphArea
+        {
+            get { return GetMarginsRectPixels(); }
+        }
+
+        internal Rectangle GraphAreaRectangle
+        {
+            get { return GetMarginsRectPixels(); }
+        }
+
+        internal Rectangle VisibleUserPlotting_Rectangle
+        {
+            get { return GetMarginsRectPixels(); }
+        }
+
+        internal Rectangle viewPortRectangle
+        {
+            get { return GetMarginsRectPixels(); }
+        }
+
+        /// <summary>Legend boxes of the view.</summary>
+        internal List<LegendBoxXY> m_listLegendBoxes = new List<LegendBoxXY>();
+
+        /// <summary>Text items of the view, titles and grid labels, made by the last frame.</summary>
+        [NonSerialized]
+        internal List<BatchTextDrawItem> PT = new List<BatchTextDrawItem>();
+        [NonSerialized]
+        internal List<BatchTextDrawItem> ST = new List<BatchTextDrawItem>();
+        [NonSerialized]
+        internal List<BatchTextDrawItem> JS = new List<BatchTextDrawItem>();
+        [NonSerialized]
+        internal List<BatchTextDrawItem> m_listBatchTextDrawItemsView = new List<BatchTextDrawItem>();
+        [NonSerialized]
+        internal List<BatchTextDrawItem> m_listViewTitles = new List<BatchTextDrawItem>();
+        [NonSerialized]
+        internal List<BatchTextDrawItem> mListGridLinesAxisBatchText = new List<BatchTextDrawItem>();
+        [NonSerialized]
+        internal List<BatchTextDrawItem> m_listSecondaryTitleData = new List<BatchTextDrawItem>();
+
+        /// <summary>Map items under the mouse per layer (lines), and the region and line items per layer.</summary>
+        [NonSerialized]
+        internal Arction.WinForms.Charting.Maps.Line[][] GU;
+        [NonSerialized]
+        internal object[][] m_ppGonRegions;
+        [NonSerialized]
+        internal object[][] m_ppLineRegions;
+        [NonSerialized]
+        internal DrawData m_lineDataZoomOut;
+
+        /// <summary>Persistent rendering layers of the view (BU), under the names the callers use.</summary>
+        internal List<PersistentSeriesRenderingLayerBase> m_listLayers
+        {
+            get { return BU; }
+        }
+
+        internal List<PersistentSeriesRenderingLayerBase> m_listSeriesRenderingPersistent
+        {
+            get { return BU; }
+        }
+
+        internal List<PersistentSeriesRenderingLayerBase> m_listPersistentSeriesLayers
+        {
+            get
+            {
+                if (BU == null)
+                    BU = new List<PersistentSeriesRenderingLayerBase>();
+                return BU;
+            }
+        }
+
+        /// <summary>The zoom stack (XT).</summary>
+        internal Stack<List<RangeChangeInfo>> m_stackZooms
+        {
+            get
+            {
+                if (XT == null)
+                    XT = new Stack<List<RangeChangeInfo>>();
+                return XT;
+            }
+        }
+
+        internal GraphSegmentInfo m_graphSegmentContainer
+        {
+            get { return WT; }
+            set { WT = value; }
+        }
+
+        /// <summary>Zoom and pan events (the view raises them through these names).</summary>
+        internal event BeforeZoomingEventHandler SU;
+        internal event ZoomedEventHandler UU;
+        internal event BeforePanningEventHandler TU;
+        internal event PannedEventHandler VU;
+
+        /// <summary>The graph area inside the margins.</summary>
+        internal RectangleF AHD()
+        {
+            return GetMarginsRectPixels();
+        }
+
+        internal RectangleF UpdateViewSegments()
+        {
+            return GetMarginsRectPixels();
+        }
+
+        internal RectangleF[] GetGraphRectangle()
+        {
+            return new RectangleF[] { GetMarginsRectPixels() };
+        }
+
+        internal int MND()
+        {
+            return CountVisibleSeries();
+        }
+
+        /// <summary>Axis value span of a pixel count on the X axis.</summary>
+        internal double PixelsToAxisRange(AxisX axis, int pixels, int offset)
+        {
+            if (axis == null)
+                return 0;
+            int width = GetMarginsRectPixels().Width - 1;
+            if (width <= 0)
+                return 0;
+            return (axis.m_dMaximum - axis.m_dMinimum) * pixels / width;
+        }
+
+        /// <summary>Whether the series' X and Y axes are in the view.</summary>
+        internal bool RND(SeriesBaseXY series)
+        {
+            return series != null && series.m_axisX != null && m_listXAxes != null && m_listXAxes.Contains(series.m_axisX);
+        }
+
+        internal bool SND(SeriesBaseXY series)
+        {
+            return series != null && series.m_axisY != null && m_listYAxes != null && m_listYAxes.Contains(series.m_axisY);
+        }
+
+        internal bool AreAxesAssignedToAxisStyleEnabledXAxes(SeriesBaseXY series)
+        {
+            return RND(series);
+        }
+
+        internal bool AreAxesAssignedToAxisStyleEnabledYAxes(SeriesBaseXY series)
+        {
+            return SND(series);
+        }
+
+        internal bool ContainsAxisX(SeriesBaseXY series)
+        {
+            return RND(series);
+        }
+
+        internal bool ContainsAxisY(SeriesBaseXY series)
+        {
+            return SND(series);
+        }
+
+        internal void CheckXAxisIndex(SeriesBaseXY series)
+        {
+            series.SetDefaultsForUninitializedFields(this);
+        }
+
+        internal void CheckYAxisIndex(SeriesBaseXY series)
+        {
+            series.SetDefaultsForUninitializedFields(this);
+        }
+
+        /// <summary>The intensity series shown in the legend box of the index.</summary>
+        internal IEnumerable<IntensitySeriesBase> YKD(int legendBoxIndex)
+        {
+            foreach (IntensitySeriesBase series in GetAllIntensitySeries())
+                if (series.m_iLegendBoxIndex == legendBoxIndex)
+                    yield return series;
+        }
+
+        /// <summary>Screen point of X and Y values in the graph of the given size and Y range.</summary>
+        internal PointFloat XMD(double x, double y, float width, float height, double yMax, double yMin, AxisX axisX, AxisY axisY)
+        {
+            float px = axisX != null ? axisX.ValueToCoord(x) : 0f;
+            float py = 0f;
+            if (axisY != null)
+            {
+                float top, segmentHeight;
+                axisY.GetGraphSegmentTopAndHeight(out top, out segmentHeight);
+                py = axisY.PJE(y, top, segmentHeight);
+            }
+            return new PointFloat(px, py);
+        }
+
+        internal PointFloat MousePositionXYToCoordinates(double x, double y, float width, float height, double yMax, double yMin, AxisX axisX, AxisY axisY)
+        {
+            return XMD(x, y, width, height, yMax, yMin, axisX, axisY);
+        }
+
+        /// <summary>Screen points of value points, through the axes.</summary>
+        internal PointFloat[] UWB(PointDouble2D[] points, float segmentTop, float segmentHeight, double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            if (points == null || axisX == null || axisY == null)
+                return new PointFloat[0];
+            var result = new PointFloat[points.Length];
+            for (int i = 0; i < points.Length; i++)
+                result[i] = new PointFloat(axisX.ValueToCoord(points[i].X, minX, maxX), axisY.PJE(points[i].Y, segmentTop, segmentHeight));
+            return result;
+        }
+
+        internal void TransformValueCoordsToPixelCoordsForXAxis(PointDouble2D[] points, float segmentTop, float segmentHeight, double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            PointFloat[] coords = UWB(points, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+            for (int i = 0; i < coords.Length; i++)
+                points[i] = new PointDouble2D(coords[i].X, coords[i].Y);
+        }
+
+        /// <summary>Sets the cursor of the chart control.</summary>
+        internal void SetControlCursor(Cursor cursor)
+        {
+            if (m_chart != null && cursor != null && m_chart.Cursor != cursor)
+                m_chart.Cursor = cursor;
+        }
+
+        internal void XFC(Cursor cursor)
+        {
+            SetControlCursor(cursor);
+        }
+
+        internal void SetControlCursorFromViewThreadX(Cursor cursor)
+        {
+            SetControlCursor(cursor);
+        }
+
+        /// <summary>Reports that parts of the view are to be drawn again.</summary>
+        private void ReportViewChange(string name)
+        {
+            ReportChange(this, this, 1u, name);
+        }
+
+        internal void SetDirtyAxes(bool layout)
+        {
+            if (m_listXAxes != null)
+                foreach (AxisX axis in m_listXAxes)
+                    axis.m_bRefreshRequired = true;
+            if (m_listYAxes != null)
+                foreach (AxisY axis in m_listYAxes)
+                    axis.m_bRefreshRequired = true;
+            ReportViewChange("Axes");
+        }
+
+        internal void AdjustAxesMargins()
+        {
+            SetDirtyAxes(true);
+        }
+
+        internal void SetDirtyAllLegendBoxes()
+        {
+            ReportViewChange("LegendBoxes");
+        }
+
+        internal void SetDirtyVisibleBarSeries()
+        {
+            ReportViewChange("BarSeries");
+        }
+
+        internal void SetDirtyAnnotations(DirtySourceType source)
+        {
+            ReportViewChange("Annotations");
+        }
+
+        internal void AxesDataMinMaxChanged(bool layout)
+        {
+            SetDirtyAxes(layout);
+        }
+
+        internal void AxisLayoutChanged()
+        {
+            SetDirtyAxes(true);
+        }
+
+        internal void RecreateGraphAtomics()
+        {
+            ReportViewChange("Graph");
+        }
+
+        internal void InformSeriesOfPossibleWorldPositionChanged()
+        {
+            foreach (SeriesBaseXY series in GetAll2DSeries())
+                series.InvalidateCache();
+        }
+
+        internal void RecalculateStateFromAllAxes()
+        {
+            SetDirtyAxes(false);
+        }
+
+        internal void OnAxisXPropertyChangedConveringAllAxes(AxisX axis, bool layout)
+        {
+            SetDirtyAxes(layout);
+        }
+
+        internal void OnAxisPropertyChangedConveringAllAxes(AxisY axis)
+        {
+            SetDirtyAxes(false);
+        }
+
+        /// <summary>Sets the ranges of the given axes to their target ranges of the zoom.</summary>
+        internal void UpdateXYRange(List<AxisX> xAxes, List<AxisY> yAxes, bool zoom, bool pan)
+        {
+            if (xAxes != null)
+                foreach (AxisX axis in xAxes)
+                    if (zoom && axis.targetMinimum < axis.targetMaximum)
+                        axis.SetRange(axis.targetMinimum, axis.targetMaximum);
+            if (yAxes != null)
+                foreach (AxisY axis in yAxes)
+                    if (zoom && axis.targetMinimum < axis.targetMaximum)
+                        axis.SetRange(axis.targetMinimum, axis.targetMaximum);
+        }
+
+        internal void PrepareXRangeChange(AxisX axis, bool scrolling)
+        {
+            if (axis != null)
+                axis.SaveCurrentRange();
+        }
+
+        internal void PrepareYRangeChange(AxisY axis)
+        {
+            if (axis != null)
+                axis.SaveCurrentRange();
+        }
+
+        internal void DrawImageProcessor()
+        {
+            ReportViewChange("Image");
+        }
+    }
+
+    /// <summary>
+    /// Written from its callers: a range change of an axis (the zoom stack and the zoom and pan events).
+    /// </summary>
+    public class RangeChangeInfo
+    {
+        public AxisXYBase Axis;
+        public double OldMin;
+        public double OldMax;
+        public double NewMin;
+        public double NewMax;
+    }
+
+    /// <summary>
+    /// Written from its callers: the range of an axis after a zoom or pan.
+    /// </summary>
+    public class RangeInfo
+    {
+        public AxisXYBase Axis;
+        public double CurrentMin;
+        public double CurrentMax;
+    }
+
+    /// <summary>
+    /// Written from its callers: the state of the view's rectangle zoom, pan and selection: the four limits,
+    /// the start and stop points, the selected axes and mode (ViewXY.AF), the coordinates and axes the rectangle
+    /// zoom caches, and the reason the mouse went down.
+    /// </summary>
+    internal class AXYViewEvents : ViewXY.AF
+    {
+        internal SelectDirection m_leftRight;
+        internal AxisX m_selectedXAxis;
+        internal AxisY m_selectedYAxis;
+        internal MouseDownReasonX MouseDownReason;
+        internal int m_xMinCoord;
+        internal int m_xMaxCoord;
+        internal int m_yMinCoord;
+        internal int m_yMaxCoord;
+        internal PointFloat m_startPt;
+        internal PointFloat m_stopPt;
+        internal ViewXY.ZE m_mouseMode;
+        internal bool m_bSelectAreaOriginAxesCached;
+        internal int m_iX;
+        internal int m_iY;
+        internal int m_iX2;
+        internal int m_iY2;
+        internal int XPosStart;
+        internal int XPosCurr;
+        internal int YPosStart;
+        internal int YPosCurr;
+        internal AxisY YAxisCurrent;
+
+        /// <summary>Starts a selection: the limits take their extreme values.</summary>
+        internal void Begin()
+        {
+            P();
+        }
+
+        /// <summary>Ends a selection: everything is cleared.</summary>
+        internal void End()
+        {
+            Q();
+            m_selectedXAxis = null;
+            m_selectedYAxis = null;
+            m_bSelectAreaOriginAxesCached = false;
+            m_mouseMode = ViewXY.ZE.A;
+        }
+    }
+}
