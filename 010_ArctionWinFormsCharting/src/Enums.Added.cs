@@ -1218,6 +1218,8 @@ namespace Arction.WinForms.Charting
         Manual,
         AutoLatitude,
         None,
+        Disabled = Off,
+        Null = None,
     }
 
     public enum ViewChange

@@ -6,6 +6,7 @@ using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Axes;
 using Arction.RenderingDefinitions;
+using AspectRatio = Arction.WinForms.Charting.ViewAspectRatio;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {

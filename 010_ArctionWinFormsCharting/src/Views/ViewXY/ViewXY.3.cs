@@ -7,6 +7,8 @@ using Arction.WinForms.Charting.Maps;
 using Arction.WinForms.Charting.Axes;
 using Arction.RenderingDefinitions;
 using Region = Arction.WinForms.Charting.Maps.Region;
+using Axis = Arction.WinForms.Charting;
+using AspectRatio = Arction.WinForms.Charting.ViewAspectRatio;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {

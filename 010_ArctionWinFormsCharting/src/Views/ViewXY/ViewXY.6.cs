@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Arction.WinForms.Charting.Maps;
+using MapType = Arction.WinForms.Charting.Maps.Map.MapType;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {

@@ -434,6 +434,197 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         {
             ReportViewChange("Image");
         }
+
+        /// <summary>The series listed in the legend box of the index.</summary>
+        internal IEnumerable<SeriesBaseXY> ZKD(int legendBoxIndex)
+        {
+            foreach (SeriesBaseXY series in GetAll2DSeries())
+                if (series.m_iLegendBoxIndex == legendBoxIndex)
+                    yield return series;
+        }
+
+        /// <summary>Index of the first Y axis whose segment is not in the view's segments, or -1.</summary>
+        internal int TND()
+        {
+            if (m_listYAxes == null)
+                return -1;
+            int segmentCount = WT != null ? WT.SegmentCount : 1;
+            for (int i = 0; i < m_listYAxes.Count; i++)
+            {
+                AxisY axis = m_listYAxes[i];
+                if (axis != null && (axis.m_iSegmentIndex < 0 || (segmentCount > 0 && axis.m_iSegmentIndex >= segmentCount)))
+                    return i;
+            }
+            return -1;
+        }
+
+        internal bool VND()
+        {
+            return UpdateYAxesLayout();
+        }
+
+        internal void WND(int width, LightningChartUltimate.CC measurer)
+        {
+            UpdateXAxesSizes(width, measurer);
+        }
+
+        internal void XND(int width, LightningChartUltimate.CC measurer)
+        {
+            UpdateYAxesSizes(width, measurer);
+        }
+
+        /// <summary>Multi-touch zoom under the newer build's name.</summary>
+        internal void NMD(PointFloat first, PointFloat second, double angle)
+        {
+            MultiTouchZoom_Move(first, second, angle);
+        }
+
+        /// <summary>The two touch points stay as they are; the axes map them to values themselves.</summary>
+        internal void GetActualAngleAndMouseCoord<T>(ref PointFloat first, ref PointFloat second, List<T> axes)
+        {
+        }
+
+        /// <summary>The axes under the touch points: the first X and Y axes that can zoom.</summary>
+        internal void MouseTouch_DoGetMouseActualRange(PointFloat first, PointFloat second, ref AxisY axisY, ref AxisX axisX)
+        {
+            if (axisX == null && m_listXAxes != null)
+                axisX = m_listXAxes.Find(a => a != null && a.m_bZoomingEnabled);
+            if (axisY == null && m_listYAxes != null)
+                axisY = m_listYAxes.Find(a => a != null && a.m_bZoomingEnabled);
+        }
+
+        /// <summary>Zoom by factor about a point (the builds' names of ZoomByFactorInternal).</summary>
+        internal void WMD(PointInt center, double factor, bool zoomX, bool zoomY, bool exceedCoercion, bool byWheel)
+        {
+            ZoomByFactorInternal(center, factor, zoomX, zoomY, exceedCoercion, byWheel);
+        }
+
+        internal void MouseZoom(PointInt center, double factor, bool zoomX, bool zoomY, bool exceedCoercion, bool byWheel)
+        {
+            ZoomByFactorInternal(center, factor, zoomX, zoomY, exceedCoercion, byWheel);
+        }
+
+        internal void ApplyZoomIn(PointInt center, double factor, bool zoomX, bool zoomY, bool exceedCoercion, bool byWheel)
+        {
+            ZoomByFactorInternal(center, factor, zoomX, zoomY, exceedCoercion, byWheel);
+        }
+
+        /// <summary>Zoom: the new ranges start from the current ones.</summary>
+        internal void OMD(List<AxisX> xAxes, List<AxisY> yAxes)
+        {
+            if (xAxes != null)
+                foreach (AxisX axis in xAxes)
+                {
+                    axis.BWB = axis.m_dMinimum;
+                    axis.CWB = axis.m_dMaximum;
+                }
+            if (yAxes != null)
+                foreach (AxisY axis in yAxes)
+                {
+                    axis.BWB = axis.m_dMinimum;
+                    axis.CWB = axis.m_dMaximum;
+                }
+        }
+
+        /// <summary>Zoom: the computed ranges are applied to the zoomable axes.</summary>
+        internal void IMD(List<AxisX> xAxes, List<AxisY> yAxes)
+        {
+            if (xAxes != null)
+                foreach (AxisX axis in xAxes)
+                    if (axis.m_bZoomingEnabled && axis.BWB < axis.CWB)
+                        axis.SetRange(axis.BWB, axis.CWB);
+            if (yAxes != null)
+                foreach (AxisY axis in yAxes)
+                    if (axis.m_bZoomingEnabled && axis.BWB < axis.CWB)
+                        axis.SetRange(axis.BWB, axis.CWB);
+        }
+
+        /// <summary>Zoom done: the view is drawn again.</summary>
+        internal void MMD()
+        {
+            ReportViewChange("Zoom");
+        }
+
+        /// <summary>Pan: the pan ranges start from the current ones.</summary>
+        internal void GLD()
+        {
+            if (m_listXAxes != null)
+                foreach (AxisX axis in m_listXAxes)
+                {
+                    axis.DWB = axis.m_dMinimum;
+                    axis.EWB = axis.m_dMaximum;
+                }
+            if (m_listYAxes != null)
+                foreach (AxisY axis in m_listYAxes)
+                {
+                    axis.DWB = axis.m_dMinimum;
+                    axis.EWB = axis.m_dMaximum;
+                }
+        }
+
+        /// <summary>Pan: the computed ranges are applied to the panned axes.</summary>
+        internal void KMD(List<AxisX> xAxes, List<AxisY> yAxes)
+        {
+            if (xAxes != null)
+                foreach (AxisX axis in xAxes)
+                    if (axis.m_bPanningEnabled && axis.DWB < axis.EWB)
+                        axis.SetRange(axis.DWB, axis.EWB);
+            if (yAxes != null)
+                foreach (AxisY axis in yAxes)
+                    if (axis.m_bPanningEnabled && axis.DWB < axis.EWB)
+                        axis.SetRange(axis.DWB, axis.EWB);
+        }
+
+        /// <summary>Pans the given axes by the pixel deltas.</summary>
+        internal void XYPan(int deltaX, int deltaY, List<AxisX> xAxes, List<AxisY> yAxes, bool touch)
+        {
+            GLD();
+            CMD(deltaX, deltaY, xAxes, yAxes, touch);
+            KMD(xAxes, yAxes);
+        }
+
+        /// <summary>Default axes when the view is given none.</summary>
+        internal void RKD()
+        {
+            m_listXAxes = CreateDefaultXAxes();
+            foreach (AxisX axis in m_listXAxes)
+                axis.YEC(this);
+        }
+
+        internal void QKD()
+        {
+            m_listYAxes = CreateDefaultYAxes();
+            foreach (AxisY axis in m_listYAxes)
+                axis.YEC(this);
+        }
+
+        /// <summary>The view's option objects, set through their setters.</summary>
+        internal void UKD(BarViewOptions value)
+        {
+            SetBarViewOptions(value);
+        }
+
+        internal void XKD(ZoomPanOptions value)
+        {
+            SetZoomPanOptions(value);
+        }
+
+        internal void TKD(AxisLayout value)
+        {
+            SetAxisLayout(value);
+        }
+
+        internal void WKD(AutoLabelLocator value)
+        {
+            SetAutoLabelLocator(value);
+        }
+
+        internal void VKD(ThinBorderXY value)
+        {
+            if (m_tbMarginBorder != null && !ReferenceEquals(m_tbMarginBorder, value) && m_tbMarginBorder is IDisposable)
+                ((IDisposable)m_tbMarginBorder).Dispose();
+            m_tbMarginBorder = value;
+        }
     }
 
     /// <summary>

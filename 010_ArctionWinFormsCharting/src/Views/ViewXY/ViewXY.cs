@@ -8,6 +8,7 @@ using Arction.WinForms.Charting.EventMarkers;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Titles;
 using Arction.RenderingDefinitions;
+using AspectRatio = Arction.WinForms.Charting.ViewAspectRatio;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {
