@@ -112,6 +112,20 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("Other mouse button up.")]
             OtherMouseButtonRelease = 16,
+            /// <summary>The states under the names the views and series of other builds use.</summary>
+            None = Idle,
+            NoAction = Idle,
+            Clicked = Selected,
+            DoubleClicked = Open,
+            /// <summary>The right and other button states under the names the scroll bars use.</summary>
+            RightMouseButtonHover = ContextMenuSelecting,
+            RightMouseButtonClick = ContextMenuSelected,
+            RightMouseButtonDoubleClick = ContextMenuOpen,
+            RightMouseButtonUp = ContextMenuRelease,
+            OtherMouseButtonHover = OtherMouseButtonSelecting,
+            OtherMouseButtonClick = OtherMouseButtonSelected,
+            OtherMouseButtonDoubleClick = OtherMouseButtonOpen,
+            OtherMouseButtonUp = OtherMouseButtonRelease,
         };
         #endregion
 
@@ -421,7 +435,7 @@ namespace Arction.WinForms.Charting
             {
                 if (this is HighlightingItemBase)
                 {
-                    if ((this as HighlightingItemBase).MouseHighlight != HighlightingItemBase.ItemMouseHighlightStyle.None)
+                    if ((this as HighlightingItemBase).MouseHighlight != MouseOverHighlight.NoHighlight)
                         return true;
                     return false;
                 }
@@ -763,6 +777,38 @@ namespace Arction.WinForms.Charting
         protected virtual bool InvokeMouseDoubleClickEvent()
         {
             return this.Owner.IsValid(false) && this.Owner.RaiseEvent(this.MouseDoubleClick, this, this.mouseEventArgs);
+        }
+
+        /// <summary>The mouse state under the names the 3D, polar and Smith items read it by: LO the state, MO the
+        /// state before, NO whether it changed, ZO whether the mouse is over, PO the last mouse event.</summary>
+        internal ObjectMouseState LO
+        {
+            get { return stateObject; }
+            set { stateObject = value; }
+        }
+
+        internal ObjectMouseState MO
+        {
+            get { return stateLastObject; }
+            set { stateLastObject = value; }
+        }
+
+        internal bool NO
+        {
+            get { return m_bObjectChanged; }
+            set { m_bObjectChanged = value; }
+        }
+
+        internal bool ZO
+        {
+            get { return isMouseOver; }
+            set { isMouseOver = value; }
+        }
+
+        internal MouseEventArgs PO
+        {
+            get { return mouseEventArgs; }
+            set { mouseEventArgs = value; }
         }
 
         public override string ToString()
