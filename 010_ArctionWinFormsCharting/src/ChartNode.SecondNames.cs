@@ -109,12 +109,6 @@ namespace Arction.WinForms.Charting
             return SetParent(parent);
         }
 
-        /// <summary>Setting the owner under the name the newer series, titles and fills use and override.</summary>
-        internal virtual bool SetOwner(IChartNode owner)
-        {
-            return YEC(owner as JE);
-        }
-
         internal virtual bool setParent(JE parent)
         {
             return YEC(parent);

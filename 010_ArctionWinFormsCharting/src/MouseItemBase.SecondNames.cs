@@ -6,34 +6,16 @@ namespace Arction.WinForms.Charting
     /// </summary>
     public partial class MouseItemBase
     {
-        internal ObjectMouseState LO
-        {
-            get { return stateObject; }
-            set { stateObject = value; }
-        }
-
         internal ObjectMouseState MouseState
         {
             get { return stateObject; }
             set { stateObject = value; }
         }
 
-        internal ObjectMouseState MO
-        {
-            get { return stateLastObject; }
-            set { stateLastObject = value; }
-        }
-
         internal ObjectMouseState PreviousMouseState
         {
             get { return stateLastObject; }
             set { stateLastObject = value; }
-        }
-
-        internal bool NO
-        {
-            get { return m_bObjectChanged; }
-            set { m_bObjectChanged = value; }
         }
 
         internal int NE

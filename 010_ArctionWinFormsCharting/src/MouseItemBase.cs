@@ -25,9 +25,6 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("No action.")]
             Idle = 0,
-            [Description("No action (second names of Idle).")]
-            None = 0,
-            NoAction = 0,
             /// <summary>
             /// No action, mouse is over.
             /// </summary>
@@ -43,15 +40,11 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("Clicked once with left.")]
             Selected = 3,
-            [Description("Clicked once with left (second name of Selected).")]
-            Clicked = 3,
             /// <summary>
             /// Clicked twice with left.
             /// </summary>
             [Description("Clicked twice with left.")]
             Open = 4,
-            [Description("Clicked twice with left (second name of Open).")]
-            DoubleClicked = 4,
             /// <summary>
             /// Selecting (left button down) and then moving enough.
             /// </summary>
