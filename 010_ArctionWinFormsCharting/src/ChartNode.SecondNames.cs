@@ -399,6 +399,11 @@ namespace Arction.WinForms.Charting
             return YEC(owner as JE);
         }
 
+        internal virtual bool SetOwner(IChartNodeOwner owner)
+        {
+            return YEC(owner as JE);
+        }
+
         internal virtual bool SetOwner(OwnedItem owner)
         {
             return YEC(owner as JE);

@@ -1220,6 +1220,7 @@ namespace Arction.WinForms.Charting
         AutoLatitude,
         None,
         Disabled = Off,
+        Free = Off,
         Null = None,
     }
 

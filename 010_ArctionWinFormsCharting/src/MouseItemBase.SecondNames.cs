@@ -42,6 +42,12 @@ namespace Arction.WinForms.Charting
             return OnMouse(e, type, (ActiveMouseButtons)(int)hint, false, false, false);
         }
 
+        /// <summary>The mouse handling under the name the cursors of another build override.</summary>
+        internal virtual bool ProcessMouseInteractionEvents(System.Windows.Forms.MouseEventArgs e, MouseEventType type, StartClickState clickState, bool allowStateChange, bool allowDrag, bool rightClickKeepsTracking)
+        {
+            return OnMouse(e, type, ActiveMouseButtons.None, false, allowDrag, false);
+        }
+
         /// <summary>Mouse coordinates given in DIPs to pixels.</summary>
         internal static void SDD(ref int x, ref int y)
         {

@@ -323,6 +323,11 @@ namespace Arction.WinForms.Charting.Axes
             return CoordToValue(xCoord, out xValue, rangeValidation);
         }
 
+        internal bool ConvertScreenCoordinateFromAxis_calculation(int xCoord, out double xValue, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
         internal bool CoordinateToValue(int xCoord, out double xValue, bool rangeValidation)
         {
             return CoordToValue(xCoord, out xValue, rangeValidation);

@@ -40,6 +40,24 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         /// </summary>
         internal List<YAxisSegment> m_listYAxisSegments = new List<YAxisSegment>();
 
+        /// <summary>The chart (this class' code reads it by this name; written from its callers).</summary>
+        internal LightningChartUltimate m_OWNER
+        {
+            get { return m_chart; }
+        }
+
+        /// <summary>Lays the Y axis segments out (the name the view calls it by; written from its callers).</summary>
+        internal bool RJD(ViewXY view)
+        {
+            return _calculateRectSegmentSizes(view);
+        }
+
+        /// <summary>Whether the layout is to be computed again (written from its callers).</summary>
+        internal bool UpdateModelViewCache(ViewXY view)
+        {
+            return false;
+        }
+
         internal XYAxisGridStrips m_axisGridStrips;
 
         /// <summary> Grid visibility order. </summary>

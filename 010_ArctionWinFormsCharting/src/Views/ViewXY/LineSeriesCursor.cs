@@ -17,7 +17,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     /// </summary>
     [Serializable]
     [Description("Line series cursor allows tracking and evaluating line series values.")]
-    public class LineSeriesCursor : MouseMoveItem, IDisposable
+    public partial class LineSeriesCursor : MouseMoveItem, IDisposable
     {
 
         #region Event management
@@ -302,7 +302,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         {
             get
             {
-                return Owner as ViewXY;
+                return m_owner as ViewXY;
             }
         }
 
@@ -472,7 +472,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                                 if (series is ISingleLineSeriesSolveResultReturningSeries)
                                     currentSolveResult = (series as ISingleLineSeriesSolveResultReturningSeries).SolveYCoordAtXCoord(m_iMouseX, false);
 
-                                if (currentSolveResult.SolveStatus == LineSeriesCoordinateSolveStatus.Success)
+                                if (currentSolveResult.SolveStatus == LineSeriesSolveStatus.OK)
                                 {
                                     pointFound = true;
 

@@ -621,6 +621,15 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal int WU;
 
         /// <summary>
+        /// Position and height of the segment as the axis layout lays it out (written from its callers).
+        /// </summary>
+        [NonSerialized]
+        internal int PosX;
+
+        [NonSerialized]
+        internal int PosWidth;
+
+        /// <summary>
         /// A height of 1.0 gives every segment equal weight by default. The value is relative to
         /// the heights of the other segments.
         /// </summary>

@@ -430,6 +430,17 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 axis.SaveCurrentRange();
         }
 
+        /// <summary>The axis layout changed: the axes and the graph area are laid out again with the next frame.</summary>
+        internal void RecalculateAxisLayout()
+        {
+            UpdateYAxesLayout();
+        }
+
+        internal void DoLayout(bool force)
+        {
+            SetDirtyAxes(true);
+        }
+
         internal void DrawImageProcessor()
         {
             ReportViewChange("Image");
