@@ -273,7 +273,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void PropChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void PropChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }

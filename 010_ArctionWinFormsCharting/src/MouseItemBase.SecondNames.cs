@@ -48,6 +48,15 @@ namespace Arction.WinForms.Charting
             return OnMouse(e, type, ActiveMouseButtons.None, false, allowDrag, false);
         }
 
+        /// <summary>No item (the hit item a click passes on when the item itself takes the click).</summary>
+        internal static readonly MouseItemBase None = null;
+
+        /// <summary>A click under the name the event markers override.</summary>
+        internal virtual bool InternalMouseClick(System.Windows.Forms.MouseEventArgs e, MouseEventType type, MouseItemBase hitItem, bool shift, bool ctrl, bool alt)
+        {
+            return OnMouse(e, type, ActiveMouseButtons.None, false, false, false);
+        }
+
         /// <summary>Mouse coordinates given in DIPs to pixels.</summary>
         internal static void SDD(ref int x, ref int y)
         {

@@ -66,6 +66,9 @@ namespace Arction.WinForms.Charting
         internal bool m_bUseImageSize = true;
         internal bool m_bAntialiasing = true;
         internal float m_fBodyThickness = 1;
+        /// <summary>Two extra sizes of the symbol that the drawing takes with the style (written from their callers).</summary>
+        internal float JP;
+        internal float KP;
 
         /// <summary>
         /// Texture indexes and bitmap sizes are runtime-only; after deserialization the indexes are

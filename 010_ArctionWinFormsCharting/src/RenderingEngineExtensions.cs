@@ -97,5 +97,29 @@ namespace Arction.WinForms.Charting
         {
             return rd.GetFirstXCoord(drawData as DrawData, out x);
         }
+
+        /// <summary>Line draw data of a line style (the name the stock series taken from 004 calls it by).</summary>
+        internal static DrawData BG(this IRenderingEngine rd, PointFloat[] points, bool separateLines, LineStyle style, bool allowEndJoint, bool forceBeginJoint)
+        {
+            return rd.MakeLineDrawData(points, separateLines, style.m_fWidth, style.m_enumPattern, style.m_iPatternScale, style.m_enumAntiAliasing, style.m_color.ToArgb(), (LineJointMitering)(int)style.KO, allowEndJoint, forceBeginJoint);
+        }
+
+        /// <summary>Candle body draw data (the stock series' name for MakeRectangleDrawData).</summary>
+        internal static DrawData CG(this IRenderingEngine rd, StockSeriesPointCoordinates[] points, ColorRD fillUp, ColorRD fillUpGradient, ColorRD fillDown, ColorRD fillDownGradient, GradientFill gradientUp, GradientFill gradientDown)
+        {
+            return rd.MakeRectangleDrawData(points, fillUp, fillUpGradient, fillDown, fillDownGradient, gradientUp, gradientDown);
+        }
+
+        /// <summary>Draw data combined into one (the stock series' name).</summary>
+        internal static DrawData WH(this IRenderingEngine rd, System.Collections.Generic.List<DrawData> items)
+        {
+            return rd.CombineDrawData(items, false, true);
+        }
+
+        /// <summary>Draw data combined and shifted in X (the stock series' name).</summary>
+        internal static DrawData XH(this IRenderingEngine rd, System.Collections.Generic.List<DrawData> items, float shiftX)
+        {
+            return rd.ShiftDataX(items, shiftX);
+        }
     }
 }

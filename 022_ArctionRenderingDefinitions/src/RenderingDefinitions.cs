@@ -2774,6 +2774,10 @@ namespace Arction.RenderingDefinitions
 		public PointFloat High;
 		public PointFloat Low;
 		public bool CloseAboveOpen;
+		// Index, transaction and volume of the point (the WinForms chart's stock series keeps them here).
+		public int Index;
+		public double Transaction;
+		public double Volume;
 	}
 
 	/// <summary>

@@ -156,6 +156,11 @@ namespace Arction.WinForms.Charting.Axes
             return calculateAxisLogarithmicValue(value);
         }
 
+        internal double JUB(double value)
+        {
+            return calculateAxisLogarithmicValue(value);
+        }
+
         internal double CalcLogValue(double value)
         {
             return calculateAxisLogarithmicValue(value);

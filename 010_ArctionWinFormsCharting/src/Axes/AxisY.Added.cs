@@ -90,6 +90,16 @@ namespace Arction.WinForms.Charting.Axes
             return PJE(value, segmentTop, segmentHeight);
         }
 
+        internal double ZE
+        {
+            get { return RVB; }
+        }
+
+        internal double YE
+        {
+            get { return QVB; }
+        }
+
         internal double LogMinimum
         {
             get { return RVB; }

@@ -135,7 +135,7 @@ namespace Arction.WinForms.Charting.EventMarkers
 	/// </summary>
 	[Serializable, TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Event marker common base class.")]
-	public abstract class EventMarkerCommonBase<SYMBOL> : MouseMoveItem, IAdvRender
+	public abstract partial class EventMarkerCommonBase<SYMBOL> : MouseMoveItem, IAdvRender
 		where SYMBOL : ChartNode
 	{
 		#region Fields
@@ -203,7 +203,7 @@ namespace Arction.WinForms.Charting.EventMarkers
 
 		#region IAdvRender members
 
-		internal virtual Arction.RenderingEngine.DrawData SymbolData
+		internal virtual A.IE SymbolData
 		{
 			get { return null; }
 		}

@@ -26,11 +26,6 @@ namespace Arction.WinForms.Charting.SeriesXY
             set { m_axisY = value; }
         }
 
-        internal AxisX CB
-        {
-            get { return m_axisX; }
-        }
-
         /// <summary>Number of points in use, and the counts of each point array kept while the other is in use.</summary>
         [NonSerialized]
         internal int m_iPointCount;

@@ -115,11 +115,6 @@ namespace Arction.WinForms.Charting.SeriesXY
             get { return m_pointsWithErrors; }
         }
 
-        internal AxisX CB
-        {
-            get { return axisX; }
-        }
-
         internal double CSVHelper(string text)
         {
             return StringToDouble(text);

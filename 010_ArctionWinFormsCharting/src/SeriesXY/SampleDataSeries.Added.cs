@@ -51,11 +51,6 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal List<object> m_crrpCachedRenderingRenderPolygonAreasForValueMark = new List<object>();
 
-        internal AxisX CB
-        {
-            get { return m_axisX; }
-        }
-
         /// <summary>Reads the owner's settings (the axes are bound by the constructor).</summary>
         internal void SetupFields(ViewXY owner)
         {

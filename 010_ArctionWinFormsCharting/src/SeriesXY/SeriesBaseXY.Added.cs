@@ -48,6 +48,19 @@ namespace Arction.WinForms.Charting.SeriesXY
             set { m_axisY = value; }
         }
 
+        /// <summary>The axes under the names the series taken from 004 read them by.</summary>
+        internal AxisX CB
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal AxisY DB
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
         internal AxisX axisX
         {
             get { return m_axisX; }
@@ -122,6 +135,54 @@ namespace Arction.WinForms.Charting.SeriesXY
         {
             get { return m_ClipAreas; }
             set { m_ClipAreas = value; }
+        }
+
+        /// <summary>The mouse state as a number (0 when idle) and whether the series is highlighted by its owner or a call.</summary>
+        internal int C
+        {
+            get { return (int)stateObject; }
+        }
+
+        internal bool ZZ
+        {
+            get { return m_bHighlight || m_bPermanentHighlight; }
+        }
+
+        /// <summary>Whether the last drawing used the highlight colors.</summary>
+        [NonSerialized]
+        internal bool WZ;
+
+        /// <summary>Hit tests of the series' draw data through the chart's engine.</summary>
+        internal DrawDataHitTest TH
+        {
+            get { return new DrawDataHitTest(m_chart); }
+        }
+
+        internal class DrawDataHitTest
+        {
+            private readonly LightningChartUltimate m_chart;
+
+            internal DrawDataHitTest(LightningChartUltimate chart)
+            {
+                m_chart = chart;
+            }
+
+            /// <summary>Whether the point is on the draw data.</summary>
+            internal bool P(object drawData, int x, int y)
+            {
+                return m_chart != null && m_chart.m_rd != null && drawData is Arction.RenderingEngine.DrawData
+                    && m_chart.m_rd.IsMouseOverDrawData((Arction.RenderingEngine.DrawData)drawData, x, y);
+            }
+        }
+
+        internal double TTC(string text)
+        {
+            return StringToDouble(text);
+        }
+
+        internal void ZUC(ViewXY owner)
+        {
+            OAE(owner);
         }
 
         /// <summary>Chart and Y axis a series is dragged to.</summary>

@@ -150,7 +150,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 		#endregion
 
 		#region Methods
-		public override bool IsMouseOver(int x, int y)
+		public override bool IsMouseOver(int x, int y, bool useDIP = false)
 		{
 			if (m_lvc == null)
 				return false;

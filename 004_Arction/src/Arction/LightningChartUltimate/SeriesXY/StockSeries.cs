@@ -1,4 +1,5 @@
 using A;
+using U = Arction.RenderingEngine.DrawData;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.EventMarkers;
 using Arction.WinForms.Charting.TypeConverters;
@@ -563,21 +564,21 @@ namespace Arction.WinForms.Charting.SeriesXY
                 float spanWidth = 0f;
                 if (CB.m_bReversed)
                 {
-                    spanWidth = CB.BWB(rangeMin, xMin, xMax) - CB.BWB(rangeMax, xMin, xMax);
+                    spanWidth = CB.XMD(rangeMin, xMin, xMax) - CB.XMD(rangeMax, xMin, xMax);
                 }
                 else
                 {
-                    spanWidth = CB.BWB(rangeMax, xMin, xMax) - CB.BWB(rangeMin, xMin, xMax);
+                    spanWidth = CB.XMD(rangeMax, xMin, xMax) - CB.XMD(rangeMin, xMin, xMax);
                 }
                 if (spanWidth < 1f)
                 {
                     if (CB.m_bReversed)
                     {
-                        spanWidth = CB.BWB(xMin, xMin, xMax) - CB.BWB(xMax, xMin, xMax);
+                        spanWidth = CB.XMD(xMin, xMin, xMax) - CB.XMD(xMax, xMin, xMax);
                     }
                     else
                     {
-                        spanWidth = CB.BWB(xMax, xMin, xMax) - CB.BWB(xMin, xMin, xMax);
+                        spanWidth = CB.XMD(xMax, xMin, xMax) - CB.XMD(xMin, xMin, xMax);
                     }
                 }
                 visibleCount = 0;
@@ -1328,7 +1329,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// Hit test: besides the result it records the record index under the mouse, or -1, for
         /// GetItemOnMouseLocation.
         /// </summary>
-        public override bool IsMouseOver(int x, int y)
+        public override bool IsMouseOver(int x, int y, bool useDIP = false)
         {
             m_iMouseOverIndex = -1;
             if (!base.IsMouseOver(x, y))
