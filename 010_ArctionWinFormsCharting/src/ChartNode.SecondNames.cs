@@ -343,6 +343,12 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
+        /// <summary>A change of the node reported to its owner, under the name the titles and fills are told by.</summary>
+        internal virtual void OnChange()
+        {
+            ReportChange(this, this, 0u, "");
+        }
+
         /// <summary>The report under the name AxisBase overrides (it adds its flags, then calls it here).</summary>
         internal virtual void InvalidateComponentBoundsDown(object sender, object item, uint flags, string name)
         {

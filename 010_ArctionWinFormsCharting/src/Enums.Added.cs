@@ -141,6 +141,12 @@ namespace Arction.WinForms.Charting
         AddOrRemove_YAxisParams_ToConstraints,
     }
 
+    public enum ChangeFlag
+    {
+        None = 0,
+        CancelRendering = 0x40000000,
+    }
+
     public enum ChangeFlagKind
     {
         ViewGraphics,

@@ -62,5 +62,10 @@ namespace Arction.WinForms.Charting
         {
             DpiTransform(ref x, ref y);
         }
+
+        internal static void MakeCoordinatesDIPIndependent(ref int x, ref int y)
+        {
+            DpiTransform(ref x, ref y);
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     /// </summary>
     [Serializable]
     [Description("Band series is X or Y axis bound vertical or horizontal rectangular area.")]
-    public class Band : SeriesBaseXY
+    public partial class Band : SeriesBaseXY
     {      
        
         #region Fields
@@ -189,7 +189,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
             // The title created here is on by default with no shadow, placed top right, and cannot
             // be moved by mouse.
-            m_title = new SeriesTitle(this, ChartLicense.Current);
+            m_title = new SeriesTitle(this);
             m_title.m_shadow.m_style = TextShadowStyle.Off;
             m_title.m_strTitleText = "Band";
             m_title.m_enumHorizAlign = AlignmentHorizontal.Right;
@@ -387,7 +387,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             // compares equal, so setting NaN always counts as a change.
             if (prevValueBegin != m_dValueBegin || prevValueEnd != m_dValueEnd)
             {
-                uint changeFlags = ChangeFlagKind.ViewGraphics;
+                uint changeFlags = (uint)ChangeFlagKind.ViewGraphics;
 
                 bool m_bCancelRendering = false;
                 if (ValuesChanged != null)

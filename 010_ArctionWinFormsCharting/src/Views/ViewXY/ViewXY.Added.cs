@@ -315,6 +315,31 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 points[i] = new PointDouble2D(coords[i].X, coords[i].Y);
         }
 
+        /// <summary>Value change on the axis of a pixel move (dx on an X axis, dy on a Y axis).</summary>
+        internal double GetLinearScaleCoordDiff(AxisXYBase axis, int dx, int dy, int segmentTop, int segmentHeight)
+        {
+            if (axis == null)
+                return 0;
+            if (axis is AxisX)
+            {
+                int width = GetMarginsRectPixels().Width - 1;
+                double d = width <= 0 ? 0 : (axis.m_dMaximum - axis.m_dMinimum) * dx / width;
+                return axis.m_bReversed ? -d : d;
+            }
+            float top, height;
+            ((AxisY)axis).GetGraphSegmentTopAndHeight(out top, out height);
+            double dyValue = height <= 1 ? 0 : -(axis.m_dMaximum - axis.m_dMinimum) * dy / (height - 1);
+            return axis.m_bReversed ? -dyValue : dyValue;
+        }
+
+        /// <summary>Screen point of an X value and a Y value in the given Y segment.</summary>
+        internal PointF CartesianYToPixelCoordinates(double x, double y, float segmentTop, float segmentHeight, int dimension, int count, AxisX axisX, AxisY axisY)
+        {
+            float px = axisX != null ? axisX.ValueToCoord(x) : 0f;
+            float py = axisY != null ? axisY.PJE(y, segmentTop, segmentHeight) : 0f;
+            return new PointF(px, py);
+        }
+
         /// <summary>Sets the cursor of the chart control.</summary>
         internal void SetControlCursor(Cursor cursor)
         {
