@@ -70,6 +70,12 @@ namespace Arction.WinForms.Charting
 
 		#region CHARTNODE-RELATED METHODS
 
+		/// <summary>Releases the image resources (the name the chart and the views call it by; written from its callers).</summary>
+		internal void AJC()
+		{
+			DestroyImageInNativeChart();
+		}
+
 		internal void DestroyImageInNativeChart()
 		{
 			// An index of 0 or more means a native image is cached for this fill.

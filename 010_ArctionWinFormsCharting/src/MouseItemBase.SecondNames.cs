@@ -48,6 +48,10 @@ namespace Arction.WinForms.Charting
             return OnMouse(e, type, ActiveMouseButtons.None, false, allowDrag, false);
         }
 
+        /// <summary>The state the mouse gives the item in the view's hit pass (the view and the legend boxes set it).</summary>
+        [System.NonSerialized]
+        internal ObjectMouseState m_stateMouseEffect;
+
         /// <summary>No item (the hit item a click passes on when the item itself takes the click).</summary>
         internal static readonly MouseItemBase None = null;
 

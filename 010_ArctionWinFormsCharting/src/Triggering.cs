@@ -39,7 +39,7 @@ namespace Arction.WinForms.Charting
 	[ Serializable ]
 	[ Description( "Triggered oscilloscope view options." ) ]
 	[ System.ComponentModel.TypeConverter( typeof( GeneralTypeConverter ) ) ]
-	public class Triggering : ChartNode
+	public partial class Triggering : ChartNode
 	{
 		#region Nested Types
 

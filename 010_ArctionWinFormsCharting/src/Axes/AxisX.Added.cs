@@ -479,7 +479,7 @@ namespace Arction.WinForms.Charting.Axes
         }
 
         /// <summary>Pans the range by the pixel delta, starting from the existing range.</summary>
-        internal void HIC(ViewXY view, int deltaX, ref int panStart, int leftLimit, int rightLimit, ref double existingMin, ref double existingMax, int existingRange)
+        internal void HIC(ViewXY view, int deltaX, ref int panStart, int leftLimit, int rightLimit, ref double existingMin, ref double existingMax, double existingRange)
         {
             if (view == null || m_axisOwner == null)
                 return;

@@ -208,8 +208,6 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>Mouse state of a parent object (a series title) and the effect on the series.</summary>
         [NonSerialized]
         internal ObjectMouseState ParentMouseState;
-        [NonSerialized]
-        internal ObjectMouseState m_stateMouseEffect;
 
         internal ObjectMouseState m_MouseState
         {

@@ -42,6 +42,12 @@ namespace Arction.WinForms.Charting.Views
         /// <summary>
         /// The base border has no custom shape; derived borders override this.
         /// </summary>
+        /// <summary>Whether the border is drawn behind the series (written from its callers; the XY border keeps it).</summary>
+        internal virtual bool MFC()
+        {
+            return false;
+        }
+
         internal virtual bool HasCustomBorder()
         {
             return false;

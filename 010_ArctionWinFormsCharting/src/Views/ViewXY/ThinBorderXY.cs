@@ -5,6 +5,19 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     /// </summary>
     public class ThinBorderXY : ThinBorder
     {
+        internal bool m_bBehindSeries;
+
+        /// <summary>Sets whether the border is drawn behind the series.</summary>
+        internal void MKD(bool behindSeries)
+        {
+            m_bBehindSeries = behindSeries;
+        }
+
+        internal override bool MFC()
+        {
+            return m_bBehindSeries;
+        }
+
         public ThinBorderXY()
         {
         }

@@ -686,7 +686,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Zoom, pan options for ViewXY.")]
-    public class ZoomPanOptions : ZoomPanOptionsBase
+    public partial class ZoomPanOptions : ZoomPanOptionsBase
     {
         #region ----- internal data members -----
         internal AutoYFit m_autoYFit;

@@ -92,7 +92,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         [NonSerialized]
         internal RectangleF m_RectfChartArea;
         [NonSerialized]
-        internal RectangleF[] m_allRenderingGraphRectangles;
+        internal RectangleRD[] m_allRenderingGraphRectangles;
         [NonSerialized]
         internal int MT;
         [NonSerialized]
@@ -208,9 +208,50 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return GetMarginsRectPixels();
         }
 
-        internal RectangleF[] GetGraphRectangle()
+        internal GraphRectangles GetGraphRectangle()
         {
-            return new RectangleF[] { GetMarginsRectPixels() };
+            return new GraphRectangles(new RectangleF[] { GetMarginsRectPixels() });
+        }
+
+        /// <summary>The graph area rectangles of the view.</summary>
+        internal class GraphRectangles
+        {
+            private readonly RectangleF[] m_rectangles;
+
+            internal GraphRectangles(RectangleF[] rectangles)
+            {
+                m_rectangles = rectangles;
+            }
+
+            internal RectangleRD[] ToRenderingRectangles()
+            {
+                var result = new RectangleRD[m_rectangles.Length];
+                for (int i = 0; i < m_rectangles.Length; i++)
+                    result[i] = m_rectangles[i];
+                return result;
+            }
+        }
+
+        /// <summary>Modifier keys of the last zoom or pan gesture.</summary>
+        [NonSerialized]
+        internal Keys m_lastKeys;
+
+        internal void ALD(Keys keys)
+        {
+            m_lastKeys = keys;
+        }
+
+        /// <summary>Records the point where the mouse went down.</summary>
+        internal void GIC(int x, int y, bool record)
+        {
+            if (record)
+                ApplyMouseDownOrUpScreenCoordinates(x, y);
+        }
+
+        /// <summary>After restored ranges the axes and series are laid out again.</summary>
+        internal void SetAxesRangeRelatedToSeriesAvailableMinsAndMaxes_GrowOnly(List<AxisX> xAxes, List<AxisY> yAxes, bool x, bool y)
+        {
+            SetDirtyAxes(true);
         }
 
         internal int MND()
@@ -330,6 +371,11 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             ((AxisY)axis).GetGraphSegmentTopAndHeight(out top, out height);
             double dyValue = height <= 1 ? 0 : -(axis.m_dMaximum - axis.m_dMinimum) * dy / (height - 1);
             return axis.m_bReversed ? -dyValue : dyValue;
+        }
+
+        internal double CND(AxisXYBase axis, int dx, int dy, int segmentTop, double segmentHeight)
+        {
+            return Math.Abs(GetLinearScaleCoordDiff(axis, dx, dy, segmentTop, (int)segmentHeight));
         }
 
         /// <summary>Screen point of an X value and a Y value in the given Y segment.</summary>

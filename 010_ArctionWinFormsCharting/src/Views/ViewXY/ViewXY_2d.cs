@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
-using A = Arction.WinForms.Charting;
 using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
@@ -211,7 +210,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 									if(mouseItem != legendBox) { // Do not accept when already on the same...
 										bool bSeriesHighlightedNow = false;
 										if(legendBox.m_bHighlightSeriesWhenMouseOverTitle && legendBox.m_stateMouseEffect == MouseItemBase.ObjectMouseState.IdleMouseOver) {
-											IList<A.SeriesXY.SeriesBaseXY> listSeries = this.GetAll2DSeries();
+											IList<SeriesXY.SeriesBaseXY> listSeries = this.GetAll2DSeries();
 											bool bIsMousedStarted = false;
 
 											// The design-object index is set to -1 while series
@@ -222,12 +221,12 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 											m_chartEngine.m_nDesignObjectListIndexBeingNHandled = -1;
 
 											legendBox.m_bObjectHandledHitTestForState = false;
-											foreach(A.SeriesXY.SeriesBaseXY series in listSeries) {
+											foreach(SeriesXY.SeriesBaseXY series in listSeries) {
 												LegendBoxMouseObject mii = (LegendBoxMouseObject)series;
 
 												bool bStatePrev = false;
 												bool bStateNow = false;
-												A.SeriesXY.SeriesBaseXY seriesStatus = mii.m_objectSource as A.SeriesXY.SeriesBaseXY;
+												SeriesXY.SeriesBaseXY seriesStatus = mii.m_objectSource as SeriesXY.SeriesBaseXY;
 												if(seriesStatus != null) {
 													bStatePrev = seriesStatus.m_bMouseIsOverGraphSeries;
 
@@ -273,8 +272,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
 										// Handle mouse state updates from all series to not to stay on MouseIsOverGraphSeries..
 										if(legendBox.m_bObjectHandledHitTestForState && legendBox.m_stateMouseEffect == MouseItemBase.ObjectMouseState.NoAction) {
-											foreach(A.SeriesXY.SeriesBaseXY series in this.GetAll2DSeries()) {
-												SeriesBaseXY seriesStatus = ((LegendBoxMouseObject)series).m_objectSource as A.SeriesXY.SeriesBaseXY;
+											foreach(SeriesXY.SeriesBaseXY series in this.GetAll2DSeries()) {
+												SeriesBaseXY seriesStatus = ((LegendBoxMouseObject)series).m_objectSource as SeriesXY.SeriesBaseXY;
 												if(seriesStatus != null) {
 													seriesStatus.SetMouseIsOverGraphSeries(false);
 												}
@@ -806,9 +805,9 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 						}
 						// Check is there a need to handle mouse down on band.
 						if(bandFill == null) {
-							if(series is A.SeriesXY.Band) {
-								if(((A.SeriesXY.Band)series).m_listMouse_handledItems != null) {
-									bandFill = series as A.SeriesXY.Band;
+							if(series is SeriesXY.Band) {
+								if(((SeriesXY.Band)series).m_listMouse_handledItems != null) {
+									bandFill = series as SeriesXY.Band;
 									// If no other handled then track band handled mouse reaction
 									// else also allow additional options from axis, title etc..
 									if(mouseItem == null) {

@@ -14,7 +14,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     [Serializable()]
     [Description("Miniscale represents a miniature axes equivalent.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class MiniScale : ChartNode
+    public partial class MiniScale : ChartNode
     {
         #region Private properties
 

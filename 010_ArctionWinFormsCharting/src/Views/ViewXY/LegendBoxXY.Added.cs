@@ -1,0 +1,45 @@
+using System;
+
+namespace Arction.WinForms.Charting.Views.ViewXY
+{
+    /// <summary>
+    /// Written from its callers: the legend box's mouse hit state and the items under the mouse as the XY view's
+    /// mouse handling keeps them, its icon sizes, and the bullet show/hide of a series.
+    /// </summary>
+    public partial class LegendBoxXY
+    {
+        [NonSerialized]
+        internal bool m_bObjectHandledHitTestForState;
+        [NonSerialized]
+        internal bool m_bForceLastHitKnowledgeAbandon;
+        [NonSerialized]
+        internal bool m_bPositionRelativeToAxisPlot;
+        [NonSerialized]
+        internal bool m_bPositionSetLocation;
+        [NonSerialized]
+        internal ObjectMouseState m_stateMouseInteraction;
+        [NonSerialized]
+        internal object m_checkboxSeriesMouseDown;
+        [NonSerialized]
+        internal object m_entrySeriesMouseDown;
+        [NonSerialized]
+        internal object m_drawItemMouseDown;
+        [NonSerialized]
+        internal object m_drawItemMouseMove;
+        internal int m_iIconMargin = 4;
+        internal int m_iIconWidth = 16;
+        internal int m_iIconHeight = 10;
+
+        /// <summary>Shows or hides the series of the legend entry.</summary>
+        internal void ShowHideBulletsOnCollection(bool show, SeriesXY.SeriesBaseXY series)
+        {
+            if (series != null)
+                series.Visible = show;
+        }
+
+        internal bool UpdateModelViewCache(ViewXY view)
+        {
+            return false;
+        }
+    }
+}
