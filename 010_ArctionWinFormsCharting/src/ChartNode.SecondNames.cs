@@ -109,12 +109,6 @@ namespace Arction.WinForms.Charting
             return SetParent(parent);
         }
 
-        /// <summary>Setting the owner under the name the newer series, titles and fills use and override.</summary>
-        internal virtual bool SetOwner(IChartNode owner)
-        {
-            return YEC(owner as JE);
-        }
-
         internal virtual bool setParent(JE parent)
         {
             return YEC(parent);
@@ -279,7 +273,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void PropChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void PropChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -349,6 +343,12 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
+        /// <summary>A change of the node reported to its owner, under the name the titles and fills are told by.</summary>
+        internal virtual void OnChange()
+        {
+            ReportChange(this, this, 0u, "");
+        }
+
         /// <summary>The report under the name AxisBase overrides (it adds its flags, then calls it here).</summary>
         internal virtual void InvalidateComponentBoundsDown(object sender, object item, uint flags, string name)
         {
@@ -401,6 +401,11 @@ namespace Arction.WinForms.Charting
         }
 
         internal virtual bool SetOwner(INodeOwner owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(IChartNodeOwner owner)
         {
             return YEC(owner as JE);
         }

@@ -48,6 +48,19 @@ namespace Arction.WinForms.Charting.SeriesXY
             set { m_axisY = value; }
         }
 
+        /// <summary>The axes under the names the series taken from 004 read them by.</summary>
+        internal AxisX CB
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal AxisY DB
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
         internal AxisX axisX
         {
             get { return m_axisX; }
@@ -124,6 +137,54 @@ namespace Arction.WinForms.Charting.SeriesXY
             set { m_ClipAreas = value; }
         }
 
+        /// <summary>The mouse state as a number (0 when idle) and whether the series is highlighted by its owner or a call.</summary>
+        internal int C
+        {
+            get { return (int)stateObject; }
+        }
+
+        internal bool ZZ
+        {
+            get { return m_bHighlight || m_bPermanentHighlight; }
+        }
+
+        /// <summary>Whether the last drawing used the highlight colors.</summary>
+        [NonSerialized]
+        internal bool WZ;
+
+        /// <summary>Hit tests of the series' draw data through the chart's engine.</summary>
+        internal DrawDataHitTest TH
+        {
+            get { return new DrawDataHitTest(m_chart); }
+        }
+
+        internal class DrawDataHitTest
+        {
+            private readonly LightningChartUltimate m_chart;
+
+            internal DrawDataHitTest(LightningChartUltimate chart)
+            {
+                m_chart = chart;
+            }
+
+            /// <summary>Whether the point is on the draw data.</summary>
+            internal bool P(object drawData, int x, int y)
+            {
+                return m_chart != null && m_chart.m_rd != null && drawData is Arction.RenderingEngine.DrawData
+                    && m_chart.m_rd.IsMouseOverDrawData((Arction.RenderingEngine.DrawData)drawData, x, y);
+            }
+        }
+
+        internal double TTC(string text)
+        {
+            return StringToDouble(text);
+        }
+
+        internal void ZUC(ViewXY owner)
+        {
+            OAE(owner);
+        }
+
         /// <summary>Chart and Y axis a series is dragged to.</summary>
         [NonSerialized]
         internal LightningChartUltimate TargetChart;
@@ -147,8 +208,6 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>Mouse state of a parent object (a series title) and the effect on the series.</summary>
         [NonSerialized]
         internal ObjectMouseState ParentMouseState;
-        [NonSerialized]
-        internal ObjectMouseState m_stateMouseEffect;
 
         internal ObjectMouseState m_MouseState
         {
@@ -203,8 +262,21 @@ namespace Arction.WinForms.Charting.SeriesXY
             m_bMouseIsOver = over;
         }
 
-        /// <summary>The title text for the legend box; false when the series is not listed.</summary>
+        /// <summary>
+        /// The title text for the legend box; false when the series is not listed. The builds' series override it
+        /// under three names (VGC, GetLegendText, DRB); each calls the next.
+        /// </summary>
         internal virtual bool VGC(out string title)
+        {
+            return GetLegendText(out title);
+        }
+
+        internal virtual bool GetLegendText(out string title)
+        {
+            return DRB(out title);
+        }
+
+        internal virtual bool DRB(out string title)
         {
             GetToolTipText(out title);
             return m_bShowInLegendBox;
@@ -220,10 +292,34 @@ namespace Arction.WinForms.Charting.SeriesXY
             return VGC(out title);
         }
 
-        /// <summary>The color of the series in the legend box.</summary>
+        /// <summary>The color of the series in the legend box (overridden as WGC, GetLegendTextColor, QQB).</summary>
         internal virtual Color WGC()
         {
+            return GetLegendTextColor();
+        }
+
+        internal virtual Color GetLegendTextColor()
+        {
+            return QQB();
+        }
+
+        internal virtual Color QQB()
+        {
             return GetSeriesColor();
+        }
+
+        /// <summary>Resets the series' statistics and cached drawing; the series override it.</summary>
+        internal virtual void CQB()
+        {
+        }
+
+        /// <summary>The view switches the series to a linear chart and back; the base series keeps its state.</summary>
+        internal virtual void OnAboutToBeSetToLinearChart()
+        {
+        }
+
+        internal virtual void OnBackToOriginalSeriesType()
+        {
         }
 
         internal Color GetColor()
@@ -343,7 +439,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             return HandleAppearanceChange();
         }
 
-        internal virtual bool BQB(MouseEventArgs e, MouseEventType type, object context, bool optionA, bool optionB)
+        internal virtual bool BQB(MouseEventArgs e, MouseEventType type, A.FC context, bool optionA, bool optionB)
         {
             return EFC(e, type, A.MB.A, optionA, optionB, false);
         }
