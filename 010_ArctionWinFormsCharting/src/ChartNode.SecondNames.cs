@@ -37,12 +37,6 @@ namespace Arction.WinForms.Charting
             get { return m_chart; }
         }
 
-        /// <summary>The parent node, under the name the view's children read it by.</summary>
-        internal JE M
-        {
-            get { return m_owner; }
-        }
-
         /// <summary>The parent node, under the name the classes taken from 004 read it by.</summary>
         internal JE _owner
         {
@@ -59,11 +53,6 @@ namespace Arction.WinForms.Charting
         /// Setting the parent under the names the files of other builds call and override (their parameter types
         /// differ from build to build; here all take the owner node).
         /// </summary>
-        internal virtual bool SetOwner(IChartNode owner)
-        {
-            return YEC(owner as JE);
-        }
-
         internal virtual bool AttachToOwner(IChartNode owner)
         {
             return YEC(owner as JE);
