@@ -78,6 +78,12 @@ namespace Arction.WinForms.Charting
             return YEC(owner as JE);
         }
 
+        /// <summary>The parent node, under the name the 3D rectangles read it by.</summary>
+        internal JE ChartNodeOwner
+        {
+            get { return m_owner; }
+        }
+
         /// <summary>Disposing the node, under the name its owners call.</summary>
         internal void TB()
         {

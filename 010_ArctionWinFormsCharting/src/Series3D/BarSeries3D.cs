@@ -1093,7 +1093,7 @@ namespace Arction.WinForms.Charting.Series3D
         /// </summary>
         /// <param name="parentObject">Associates this with its parent object.</param>
         /// <returns>True if change in association took place.</returns>
-        internal override bool SetParent(object parentObject)
+        internal override bool SetParent(A.JE parentObject)
         {
             bool changed = base.SetParent(parentObject);
 
@@ -1384,6 +1384,27 @@ namespace Arction.WinForms.Charting.Series3D
                 ReleaseResources();
                 InvalidateBase(this, this, 0, "");
             }
+        }
+        #endregion
+        #region Written for this build from their uses
+        /// <summary>The bars' geometry is being built again; the old resources are released when it is done.</summary>
+        [NonSerialized]
+        internal bool m_bPending;
+
+        /// <summary>Draw data of the bars' bounding boxes for the mouse hit test.</summary>
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData mouseBoundingBoxLayer;
+
+        /// <summary>Binds the series to the axes its bindings select.</summary>
+        internal void ReBind()
+        {
+            ConnectToDefaultAxes();
+        }
+
+        /// <summary>A number of a bar value file (invariant culture).</summary>
+        internal static double ParseDouble(string text)
+        {
+            return double.Parse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
         }
         #endregion
     }

@@ -2270,5 +2270,31 @@ namespace Arction.WinForms.Charting.Series3D
         }
 
         #endregion public methods
+        #region Written for this build from their uses
+        /// <summary>The cached geometry of the points must be built again.</summary>
+        [NonSerialized]
+        internal bool m_bGraphicsCacheInvalidated = true;
+
+        /// <summary>Draw data of the points' mesh.</summary>
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData m_dataPointMesh;
+
+        /// <summary>Binds the series to the axes its bindings select.</summary>
+        internal void ensureShortCutPointersForAllAxes()
+        {
+            ConnectToDefaultAxes();
+        }
+
+        /// <summary>A number of a point file, whose decimal separator is the given character.</summary>
+        internal static double StringToDouble(string text, char decimalChar)
+        {
+            return double.Parse(text.Replace(decimalChar, '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        internal static float StringToFloat(string text, char decimalChar)
+        {
+            return (float)StringToDouble(text, decimalChar);
+        }
+        #endregion
     }
 }

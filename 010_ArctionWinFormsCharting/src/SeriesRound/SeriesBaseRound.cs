@@ -754,5 +754,40 @@ namespace Arction.WinForms.Charting.SeriesRound
                     PointsChanged(this, this, 16u, "");
             }
         }
+        #region The series' mouse state and owner under the names its files use (written for this build from their uses)
+        internal ObjectMouseState m_objectMouseState
+        {
+            get { return stateObject; }
+            set { stateObject = value; }
+        }
+
+        internal ObjectMouseState m_objectMouseStatePrevious
+        {
+            get { return stateLastObject; }
+            set { stateLastObject = value; }
+        }
+
+        internal bool m_bMouseStatesChanged
+        {
+            get { return m_bObjectChanged; }
+            set { m_bObjectChanged = value; }
+        }
+
+        /// <summary>The node (view) the series belongs to.</summary>
+        internal A.JE m_chartNode
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>The polar axis of a polar series (null for the other round series).</summary>
+        internal Arction.WinForms.Charting.Axes.AxisPolar m_axisPolar
+        {
+            get
+            {
+                Arction.WinForms.Charting.SeriesPolar.SeriesBasePolar polar = this as Arction.WinForms.Charting.SeriesPolar.SeriesBasePolar;
+                return polar != null ? polar.FP : null;
+            }
+        }
+        #endregion
     }
 }

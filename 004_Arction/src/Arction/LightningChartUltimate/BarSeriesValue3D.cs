@@ -55,6 +55,28 @@ namespace Arction.WinForms.Charting
         [Description("Series this value belongs to.")]
         internal Arction.WinForms.Charting.Series3D.BarSeries3D OwnerSeries;
 
+        /// <summary>The series, under the name the 3D bar series sets it by (written for this build from its uses).</summary>
+        internal Arction.WinForms.Charting.Series3D.BarSeries3D m_owner
+        {
+            get { return OwnerSeries; }
+            set { OwnerSeries = value; }
+        }
+
+        /// <summary>The bar's place in the layout: its stack and group (written for this build from the 3D bar series' uses).</summary>
+        internal global::A.KH m_barInfo
+        {
+            get { return InternalData; }
+            set { InternalData = value; }
+        }
+
+        /// <summary>Where the bar starts in its stack (the values below it), and its index and offset in its group.</summary>
+        [NonSerialized]
+        internal double dBarOffsetY;
+        [NonSerialized]
+        internal int dBarXIndex;
+        [NonSerialized]
+        internal double dBarXOffset;
+
         /// <summary>
         /// Constructor.
         /// </summary>

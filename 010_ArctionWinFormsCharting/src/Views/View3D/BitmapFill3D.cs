@@ -334,5 +334,10 @@ namespace Arction.WinForms.Charting.Views.View3D
         }
 
         #endregion
+        /// <summary>The node the fill belongs to (written for this build from its uses).</summary>
+        internal A.JE chartOwner
+        {
+            get { return m_owner; }
+        }
     }
 }

@@ -1404,5 +1404,17 @@ namespace Arction.WinForms.Charting.Views.View3D
         }
 
         #endregion protected Implementation
+        /// <summary>The node the model belongs to (its view), as the model reads it (written for this build from its uses).</summary>
+        internal new A.JE Owner
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>The model's mouse state.</summary>
+        internal ObjectMouseState State
+        {
+            get { return stateObject; }
+            set { stateObject = value; }
+        }
     }
 }

@@ -766,6 +766,27 @@ namespace Arction.WinForms.Charting.Views.View3D
             return "";
         }
         #endregion
+
+        #region Mouse state, written for this build from its uses
+        /// <summary>The mouse ray hits the rectangle.</summary>
+        [NonSerialized]
+        internal bool m_bMouseHit;
+
+        /// <summary>The mouse state before the current event.</summary>
+        [NonSerialized]
+        internal ObjectMouseState PreviousMouseState;
+
+        /// <summary>The mouse state changed while the event was handled.</summary>
+        [NonSerialized]
+        internal bool Changed_by_MouseState_in_HandleMouse;
+
+        /// <summary>The last mouse event.</summary>
+        internal MouseEventArgs m_mouseEventArgs
+        {
+            get { return mouseEventArgs; }
+            set { mouseEventArgs = value; }
+        }
+        #endregion
     }
 
     /// <summary>

@@ -1195,5 +1195,10 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         #endregion // Transfer function options
         #endregion // Property accessors
+        /// <summary>The view the model belongs to (written for this build from its uses).</summary>
+        internal A.JE OwnerView
+        {
+            get { return m_owner; }
+        }
     }
 }
