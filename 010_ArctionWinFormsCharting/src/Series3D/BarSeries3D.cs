@@ -865,7 +865,7 @@ namespace Arction.WinForms.Charting.Series3D
         /// <summary>
         ///					Local method for creating box data.
         /// </summary>
-        private object CreateBoxData(double height, double offset, float width, float dhDepth)
+        private DrawData CreateBoxData(double height, double offset, float width, float dhDepth)
         {
             View3D view3D = (View3D)m_owner;
 
@@ -875,14 +875,14 @@ namespace Arction.WinForms.Charting.Series3D
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
 
-            object handle = m_chart.m_rd.MakeBoxDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
+            DrawData handle = m_chart.m_rd.MakeBoxDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
             return handle;
         }
 
         /// <summary>
         ///					Local method for creating beveled box data.
         /// </summary>
-        private object CreateBeveledBoxData(double height, double offset, float width, float dhDepth)
+        private DrawData CreateBeveledBoxData(double height, double offset, float width, float dhDepth)
         {
             View3D view3D = (View3D)m_owner;
 
@@ -893,42 +893,42 @@ namespace Arction.WinForms.Charting.Series3D
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            object handle = m_chart.m_rd.MakeBeveledBoxDrawData3D(width, heightMaxAbsolute, dhDepth, cornerBevelX, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
+            DrawData handle = m_chart.m_rd.MakeBeveledBoxDrawData3D(width, heightMaxAbsolute, dhDepth, cornerBevelX, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
             return handle;
         }
 
         /// <summary>
         ///					Local method for creating cylinder data.
         /// </summary>
-        private object CreateCylinderData(double height, double offset, float width, float dhDepth, int iGranularity)
+        private DrawData CreateCylinderData(double height, double offset, float width, float dhDepth, int iGranularity)
         {
             View3D view3D = (View3D)m_owner;
 
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            object handle = m_chart.m_rd.MakeCylinderDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
+            DrawData handle = m_chart.m_rd.MakeCylinderDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
             return handle;
         }
 
         /// <summary>
         /// Local method for creating cone data.
         /// </summary>
-        private object CreateConeData(double height, double offset, float width, float dhDepth, int iGranularity, bool bReversed)
+        private DrawData CreateConeData(double height, double offset, float width, float dhDepth, int iGranularity, bool bReversed)
         {
             View3D view3D = (View3D)m_owner;
 
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            object handle = m_chart.m_rd.MakeConeDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
+            DrawData handle = m_chart.m_rd.MakeConeDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
             return handle;
         }
 
         /// <summary>
         /// Local method for creating rounded cylinder data.
         /// </summary>
-        private object CreateRoundedCylinderData(double height, double offset, float width, float dhDepth, int iGranularityCircle, int iGranularityEdge)
+        private DrawData CreateRoundedCylinderData(double height, double offset, float width, float dhDepth, int iGranularityCircle, int iGranularityEdge)
         {
             View3D view3D = (View3D)m_owner;
             // Edge radius is a percentage of the full width, while the cylinder radius is half the
@@ -938,17 +938,17 @@ namespace Arction.WinForms.Charting.Series3D
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            object handle = m_chart.m_rd.MakeRoundedCylinderDrawData3D(width / 2, heightMaxAbsolute, edgeRadius, iGranularityCircle, iGranularityEdge, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
+            DrawData handle = m_chart.m_rd.MakeRoundedCylinderDrawData3D(width / 2, heightMaxAbsolute, edgeRadius, iGranularityCircle, iGranularityEdge, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
             return handle;
         }
 
-        private object CreatePyramidData(double height, double offset, float width, float dhDepth, bool bReversed)
+        private DrawData CreatePyramidData(double height, double offset, float width, float dhDepth, bool bReversed)
         {
             View3D view3D = (View3D)m_owner;
 
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
-            object handle = m_chart.m_rd.MakePyramidDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
+            DrawData handle = m_chart.m_rd.MakePyramidDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
             return handle;
         }
 		
