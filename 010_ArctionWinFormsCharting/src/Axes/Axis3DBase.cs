@@ -1963,18 +1963,6 @@ namespace Arction.WinForms.Charting.Axes
 			return ValueToWorldCoord(value, worldScale);
 		}
 
-		/// <summary>A value to the world coordinate, with the owning view's dimension along this axis.</summary>
-		internal float ValueTo3DWorldCoord(double value)
-		{
-			Views.View3D.View3D view = M as Views.View3D.View3D;
-			if (view == null || view.m_dimensions == null)
-			{
-				return float.NaN;
-			}
-			double scale = m_dimension == AxisDimension3D.X ? view.m_dimensions.m_fX : (m_dimension == AxisDimension3D.Y ? view.m_dimensions.m_fY : view.m_dimensions.m_fZ);
-			return ValueToWorldCoord(value, scale);
-		}
-
 		/// <summary>The axis keeps no scaling state beyond its range: nothing to reset.</summary>
 		internal void ResetScalingInversingRelatedValues()
 		{

@@ -1864,6 +1864,12 @@ namespace Arction.WinForms.Charting.Views.View3D
 		[NonSerialized]
 		internal object m_tMouseOverItem;
 
+		/// <summary>Brings the camera's projection to the view's current size (before the camera's matrices are used).</summary>
+		internal void CID()
+		{
+			UpdateCamCanvasSize();
+		}
+
 		/// <summary>The world-space ray under a screen point (the name the 3D axes call it by).</summary>
 		internal Ray VVD(Vector2 point)
 		{

@@ -1840,5 +1840,16 @@ namespace Arction.WinForms.Charting.Views.View3D
             return Vector3.Project(point, left, top, width, height, 0f, 1f, m_ProjectionLE);
         }
         #endregion
+        /// <summary>
+        /// The view's canvas changed: the projection takes the viewport's aspect ratio (written for this build from
+        /// its caller, View3DBase.UpdateCamCanvasSize).
+        /// </summary>
+        internal void UpdateDefaultCanvasSizeExternally(float canvasAspect, float viewPortAspect, float defaultCanvasAspect)
+        {
+            if (viewPortAspect > 0 && !float.IsNaN(viewPortAspect) && !float.IsInfinity(viewPortAspect))
+            {
+                UpdateSceneSize(m_fSourceWidth, viewPortAspect, m_fSourceHeight);
+            }
+        }
     }
 }

@@ -1411,5 +1411,32 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       double newDepth,
       ViewPie3D view,
       LightningChartUltimate chart);
+    #region Mouse operation state, written for this build from its uses
+    /// <summary>The mouse ray of the last mouse event (the slices read it when they handle the event).</summary>
+    [NonSerialized]
+    internal SharpDX.Ray YY;
+
+    /// <summary>An item keeps the mouse focus while the button is held.</summary>
+    [NonSerialized]
+    internal bool KBB;
+
+    /// <summary>Where the mouse operation began, what it does, and the camera's view and projection then.</summary>
+    [NonSerialized]
+    internal PointInt FBB;
+    [NonSerialized]
+    internal MouseButtonAction3D GBB = MouseButtonAction3D.None;
+    [NonSerialized]
+    internal SharpDX.Matrix IBB;
+    [NonSerialized]
+    internal SharpDX.Matrix JBB;
+
+    /// <summary>Begins rotating the camera from the given mouse position.</summary>
+    internal void WQD(Double2 mousePosition)
+    {
+      this.GBB = MouseButtonAction3D.Rotate;
+      if (this.m_camera != null)
+        this.m_camera.BeginMouseRotation(mousePosition);
+    }
+    #endregion
   }
 }
