@@ -1430,6 +1430,12 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
     [NonSerialized]
     internal SharpDX.Matrix JBB;
 
+    /// <summary>Sum of the slices' absolute values (the name the slices read it by).</summary>
+    internal double TotalValues
+    {
+      get { return this.MW; }
+    }
+
     /// <summary>Begins rotating the camera from the given mouse position.</summary>
     internal void WQD(Double2 mousePosition)
     {

@@ -113,6 +113,49 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 		private Ray m_touchVector;
 		[NonSerialized]
 		internal bool m_updateMesh = true;
+
+		/// <summary>
+		/// Start and end angle of the slice in radians, as the last CalculatePie set them (NaN before it ran); the
+		/// 3D pie view fits its scene to them. Written for this build from the view's uses, as are the other
+		/// names below.
+		/// </summary>
+		[NonSerialized]
+		internal double CW = double.NaN;
+		[NonSerialized]
+		internal double DW = double.NaN;
+
+		/// <summary>The slice is highlighted.</summary>
+		internal bool AP
+		{
+			get { return m_bHighlight; }
+			set { m_bHighlight = value; }
+		}
+
+		internal bool m_bIsHighlighted
+		{
+			get { return m_bHighlight; }
+			set { m_bHighlight = value; }
+		}
+
+		/// <summary>The mouse is over the slice.</summary>
+		internal bool m_bIsMouseOver
+		{
+			get { return m_bMouseOver; }
+			set { m_bMouseOver = value; }
+		}
+
+		/// <summary>The slice's mesh must be built again.</summary>
+		internal bool FW
+		{
+			get { return m_updateMesh; }
+			set { m_updateMesh = value; }
+		}
+
+		/// <summary>Whether the ray under the pixel hits the slice, and how far.</summary>
+		internal bool NGC(int nPixelX, int nPixelY, Ray touchRay, out float distance)
+		{
+			return DoTouch(nPixelX, nPixelY, touchRay, out distance);
+		}
 		#endregion
 
 		#region Properties
@@ -344,6 +387,8 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 
 			double radianFrom = (Math.PI * 2 * currentValue / totalValue) + fStartAngleDiv;
 			double radianTo = (Math.PI * 2 * m_dValue / totalValue) + radianFrom;
+			CW = radianFrom;
+			DW = radianTo;
 
 			// The radius is half of the smaller of the X and Z dimensions, so the pie fits the
 			// footprint. X 100 and Z 60 gives 30.
