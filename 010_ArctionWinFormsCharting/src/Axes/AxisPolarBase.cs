@@ -1585,6 +1585,31 @@ namespace Arction.WinForms.Charting.Axes
 		{
 			get { return MouseDownY; }
 		}
+
+		/// <summary>The angular axis's own angle (its origin) in radians; JJE applies it.</summary>
+		internal double SWB
+		{
+			get { return m_dAngularAxisAngle; }
+			set { m_dAngularAxisAngle = value; }
+		}
+
+		/// <summary>Applies the axis angles to the rendered angles.</summary>
+		internal void JJE()
+		{
+			UpdatePlotBoxMeasurements();
+		}
+
+		/// <summary>A polar value (angle in radians, amplitude) to screen coordinates.</summary>
+		internal Arction.RenderingDefinitions.PointFloat PJE(double angleRad, double amplitude, bool useDIP = false)
+		{
+			return PointPolarToCoordUI(angleRad, amplitude, useDIP);
+		}
+
+		/// <summary>Screen coordinates to a polar value (angle in radians, amplitude) for the given radius.</summary>
+		internal void QJE(double x, double y, double radius, out double angleRad, out double amplitude, bool useDip = true)
+		{
+			CoordUIToPointPolar(x, y, radius, out angleRad, out amplitude, useDip);
+		}
 		#endregion
 	}
 }

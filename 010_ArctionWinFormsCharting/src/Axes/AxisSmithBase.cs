@@ -987,6 +987,18 @@ namespace Arction.WinForms.Charting.Axes
         [NonSerialized]
         internal AxisRoundBase.JL VWB = AxisRoundBase.JL.A;
 
+        /// <summary>A unit-circle point to a (normalized) Smith point.</summary>
+        internal PointSmith BLE(PointFloat unitCirclePoint)
+        {
+            return UCToSmith(unitCirclePoint);
+        }
+
+        /// <summary>A normalized Smith point to its unit-circle point.</summary>
+        internal PointFloat ALE(PointSmith normalizedPoint)
+        {
+            return SmithToUC(normalizedPoint);
+        }
+
         /// <summary>What the current drag does.</summary>
         [NonSerialized]
         internal AxisRoundBase.IL UWB = AxisRoundBase.IL.A;

@@ -43,6 +43,18 @@ namespace Arction.WinForms.Charting.Views.ViewSmith
             return m_zoomPanOptions;
         }
 
+        /// <summary>Diameter of the unit circle in pixels (NaN before the view was laid out).</summary>
+        internal double CircleDiameter
+        {
+            get { return YU > 0 ? YU : double.NaN; }
+        }
+
+        /// <summary>A unit-circle point to screen coordinates.</summary>
+        internal Arction.RenderingDefinitions.PointFloat ToScreenCoord(Arction.RenderingDefinitions.PointFloat unitCirclePoint, bool useDIP)
+        {
+            return UCValueToCoords(unitCirclePoint, useDIP);
+        }
+
         /// <summary>Marks the content mask for rebuilding after the layout changed.</summary>
         internal void CGC()
         {
