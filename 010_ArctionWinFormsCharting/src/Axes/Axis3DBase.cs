@@ -2013,5 +2013,81 @@ namespace Arction.WinForms.Charting.Axes
 			get { return m_listCustomAxisTicks; }
 		}
 		#endregion
+		#region What the chart draws for the axis, written for this build from the chart's drawing code
+		/// <summary>Parts of the axis that are highlighted.</summary>
+		internal enum HighlightPart
+		{
+			None = 0,
+			Body = 1,
+			Nib1 = 2,
+			Nib2 = 3,
+		}
+
+		/// <summary>Parts of the axis's drag nibs under the mouse.</summary>
+		internal enum NibHighlightPart
+		{
+			None = 0,
+			Body = 1,
+			Nib1 = 2,
+			Nib2 = 3,
+		}
+
+		[NonSerialized]
+		internal HighlightPart m_Highlight = HighlightPart.None;
+		[NonSerialized]
+		internal NibHighlightPart m_NibHighlight = NibHighlightPart.None;
+
+		/// <summary>The axis's body and nib geometry must be built again.</summary>
+		[NonSerialized]
+		internal bool AxisNeedsUpdate = true;
+
+		/// <summary>Draw data of the axis body, its two nibs and its major and minor ticks.</summary>
+		[NonSerialized]
+		internal DrawData m_axisBodyDrawData;
+		[NonSerialized]
+		internal DrawData m_axisNibDrawData1;
+		[NonSerialized]
+		internal DrawData m_axisNibDrawData2;
+		[NonSerialized]
+		internal DrawData m_axisMajorTicksDrawData;
+		[NonSerialized]
+		internal DrawData m_axisMinorTicksDrawData;
+
+		/// <summary>Text items of the title and units (and their shadows), and of the labels.</summary>
+		[NonSerialized]
+		internal BatchTextDrawItem m_axisTitle1DrawItem;
+		[NonSerialized]
+		internal BatchTextDrawItem m_title1ShadowDrawItem;
+		[NonSerialized]
+		internal BatchTextDrawItem m_units1DrawItem;
+		[NonSerialized]
+		internal BatchTextDrawItem m_units1ShadowDrawItem;
+		[NonSerialized]
+		internal List<BatchTextDrawItem> m_labelDrawItems = new List<BatchTextDrawItem>();
+
+		/// <summary>Values of the major and minor divisions as last drawn.</summary>
+		[NonSerialized]
+		internal double[] m_divTickPositions;
+		[NonSerialized]
+		internal double[] m_subDivTickPositions;
+
+		/// <summary>Boxes of the nibs for the mouse.</summary>
+		[NonSerialized]
+		internal BoundingBox m_bboxBoundingBoxMouseNib;
+		[NonSerialized]
+		internal BoundingBox m_bboxMouseNibEnd1BoundingBox;
+
+		/// <summary>The custom ticks, under the name the chart draws them by.</summary>
+		internal List<CustomAxisTick> m_customTicks
+		{
+			get { return m_listCustomAxisTicks; }
+		}
+
+		/// <summary>A tick value to its distance along the axis of the given length.</summary>
+		internal float ConvertUTickToScreenCoordinate(double value, double axisLength)
+		{
+			return ValueToWorldCoord(value, axisLength);
+		}
+		#endregion
 	}
 }
