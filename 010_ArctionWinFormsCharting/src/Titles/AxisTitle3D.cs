@@ -194,5 +194,9 @@ namespace Arction.WinForms.Charting.Titles
 
 		#endregion
 
+		/// <summary>The title's measured size (empty until the chart measures it); written for this build from the
+		/// chart's drawing code.</summary>
+		[NonSerialized]
+		internal System.Drawing.RectangleF m_sizeF = System.Drawing.RectangleF.Empty;
 	}
 }

@@ -17,6 +17,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         [NonSerialized]
         internal Arction.RenderingEngine.RenderingEngineBase.Material m_ReMaterial;
 
+        /// <summary>The rendering material, under the name the chart's drawing code reads and changes it by.</summary>
+        internal ref Arction.RenderingEngine.RenderingEngineBase.Material UV
+        {
+            get { return ref m_ReMaterial; }
+        }
+
         private Color m_ambientColor;
         private Color m_diffuseColor;
         private Color m_emissiveColor;
