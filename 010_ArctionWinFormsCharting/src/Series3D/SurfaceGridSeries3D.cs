@@ -910,20 +910,33 @@ namespace Arction.WinForms.Charting.Series3D
 		#endregion
 
 		#region Fields the grid's geometry uses, written for this build from their uses
-		/// <summary>Draw data of the surface, and the renderer's cached copy of it.</summary>
-		[NonSerialized]
-		internal DrawData m_drawData;
-		[NonSerialized]
-		internal DrawData m_gpuDrawData;
+		/// <summary>Draw data of the surface, and the renderer's cached copy of it (the base's TMB and ANB).</summary>
+		internal ref DrawData m_drawData
+		{
+			get { return ref TMB; }
+		}
 
-		/// <summary>The renderer's vertex and index buffers of the surface.</summary>
-		[NonSerialized]
-		internal object m_vertexBufferData;
-		[NonSerialized]
-		internal object m_indexBufferData;
+		internal ref DrawData m_gpuDrawData
+		{
+			get { return ref ANB; }
+		}
 
-		[NonSerialized]
-		internal DrawDataType3D m_drawDataType;
+		/// <summary>The renderer's vertex and index buffers of the surface, and their draw data type (the base's
+		/// YMB, ZMB, DNB).</summary>
+		internal ref object m_vertexBufferData
+		{
+			get { return ref YMB; }
+		}
+
+		internal ref object m_indexBufferData
+		{
+			get { return ref ZMB; }
+		}
+
+		internal ref DrawDataType3D m_drawDataType
+		{
+			get { return ref DNB; }
+		}
 
 		/// <summary>Grid size the cached draw data was built for.</summary>
 		[NonSerialized]

@@ -2656,5 +2656,162 @@ namespace Arction.WinForms.Charting.Series3D
     /// <summary>How the surface is drawn (surface, wireframe, ...); written for this build from the grid and mesh
     /// series' uses.</summary>
     internal SurfaceWireframeType3D m_wireframeType = SurfaceWireframeType3D.Surface;
+
+    #region The surfaces' steps and draw data under the names of the grid, mesh and waterfall series
+    // Written for this build from the derived series (files of a newer build than this base) and the chart's
+    // drawing code: the derived series answer these questions about their drawing style; the base answers no.
+
+    internal virtual bool AllowSmoothShading()
+    {
+      return false;
+    }
+
+    internal virtual bool IsWireframeOptimized()
+    {
+      return false;
+    }
+
+    internal virtual bool IsSourcePointColored()
+    {
+      return false;
+    }
+
+    internal virtual bool IsDotsOptimized()
+    {
+      return false;
+    }
+
+    internal virtual bool IsFastContourMode()
+    {
+      return false;
+    }
+
+    internal virtual bool IsContourLineMode()
+    {
+      return false;
+    }
+
+    internal virtual bool IsContourLineByY()
+    {
+      return false;
+    }
+
+    internal virtual bool IsPalettedZoneFill()
+    {
+      return false;
+    }
+
+    internal virtual bool ProvideNormals()
+    {
+      return false;
+    }
+
+    internal virtual bool IsDrawLines()
+    {
+      return false;
+    }
+
+    internal virtual bool IsPerPointLinesColor()
+    {
+      return false;
+    }
+
+    internal virtual bool IsDrawDots()
+    {
+      return false;
+    }
+
+    internal virtual bool IsDrawContourLines()
+    {
+      return false;
+    }
+
+    internal virtual bool IsCustomContourLines()
+    {
+      return false;
+    }
+
+    internal virtual bool IsYCustomContourLines()
+    {
+      return false;
+    }
+
+    internal virtual bool IsPalettedContourLines()
+    {
+      return false;
+    }
+
+    internal virtual bool PHC()
+    {
+      return false;
+    }
+
+    internal virtual bool QHC()
+    {
+      return false;
+    }
+
+    internal virtual bool SHC()
+    {
+      return false;
+    }
+
+    internal virtual bool VHC()
+    {
+      return false;
+    }
+
+    /// <summary>Regular wireframe (drawn with wide lines when the line is wider than one pixel).</summary>
+    internal virtual bool RHC()
+    {
+      return PHC();
+    }
+
+    /// <summary>Prepares the data before the geometry is built.</summary>
+    internal virtual void PrepareData()
+    {
+    }
+
+    /// <summary>Builds the surface's geometry.</summary>
+    internal virtual void GHC()
+    {
+    }
+
+    /// <summary>Draw data of the surface, its cached copy and the wireframe.</summary>
+    [NonSerialized]
+    internal DrawData TMB;
+    [NonSerialized]
+    internal DrawData ANB;
+    [NonSerialized]
+    internal DrawData UMB;
+
+    /// <summary>The renderer's vertex and index buffers of the surface, and their draw data type.</summary>
+    [NonSerialized]
+    internal object YMB;
+    [NonSerialized]
+    internal object ZMB;
+    [NonSerialized]
+    internal DrawDataType3D DNB;
+
+    /// <summary>The renderer's vertex buffer of the wireframe, and its draw data type.</summary>
+    [NonSerialized]
+    internal object FNB;
+    [NonSerialized]
+    internal DrawDataType3D GNB;
+
+    /// <summary>Draw data of the contour lines.</summary>
+    [NonSerialized]
+    internal object[] VMB;
+
+    /// <summary>The primary (front) side of the surface is lit.</summary>
+    internal bool ENB = true;
+
+    /// <summary>The wireframe is drawn through the surface (without the depth test).</summary>
+    internal bool HNB
+    {
+      get { return m_bDrawWireframeThrough; }
+      set { m_bDrawWireframeThrough = value; }
+    }
+    #endregion
   }
 }
