@@ -114,6 +114,13 @@ namespace Arction.WinForms.Charting.Series3D
 
 			// mouse interaction object used by legendbox
 			XV = new LegendBoxMouseObject(this);
+
+			Construct();
+		}
+
+		/// <summary>Creates the parts of a derived series (the surfaces' palette, wireframe and title).</summary>
+		protected virtual void Construct()
+		{
 		}
 
 		protected virtual void CreateMaterial()
@@ -216,7 +223,10 @@ namespace Arction.WinForms.Charting.Series3D
 		/// </summary>
 		public abstract void Clear();
 
-		internal abstract void QEC();
+		/// <summary>Frees the series' rendering data (the derived series add theirs).</summary>
+		internal virtual void QEC()
+		{
+		}
 
 		private void SetMaterial(Material3D material)
 		{
@@ -717,6 +727,12 @@ namespace Arction.WinForms.Charting.Series3D
 		internal virtual int MHC()
 		{
 			return 0;
+		}
+
+		/// <summary>The point at the index (the derived series give theirs; the base has none).</summary>
+		internal virtual PointDouble3D NHC(int index)
+		{
+			return new PointDouble3D(double.NaN, double.NaN, double.NaN);
 		}
 
 		/// <summary>

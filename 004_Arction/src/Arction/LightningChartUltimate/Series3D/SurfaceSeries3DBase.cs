@@ -155,7 +155,7 @@ namespace Arction.WinForms.Charting.Series3D
     }
 
 
-    internal override Color QQB()
+    internal override Color WGC()
     {
       return m_title.m_color;
     }
@@ -384,8 +384,9 @@ namespace Arction.WinForms.Charting.Series3D
       ChildPropertyChanged(this, this, 0, "");
     }
 
-    internal override void CQB()
+    public override void InvalidateData()
     {
+      base.InvalidateData();
       XF = true;
       m_bMinMaxCalculated = false;
       // Only vertex buffers are freed here. Index buffers and the cache stay and can be reused
@@ -394,9 +395,9 @@ namespace Arction.WinForms.Charting.Series3D
     }
 
 
-    internal override void RQB()
+    internal override void QEC()
     {
-      base.RQB();
+      base.QEC();
       this.UZ = null;
     }
 
@@ -1436,7 +1437,7 @@ namespace Arction.WinForms.Charting.Series3D
     }
 
 
-    internal override bool SQB(int x, int y, Ray mouseRay, out float hitDistance)
+    internal override bool NGC(int x, int y, Ray mouseRay, out float hitDistance, bool option = false)
     {
       // CAB controls whether the hit is kept in LBB/MBB. When it is set, the indices are thrown
       // away.
@@ -2030,7 +2031,7 @@ namespace Arction.WinForms.Charting.Series3D
     }
 
 
-    internal override int TQB()
+    internal override int MHC()
     {
       if (m_data != null)
       {
@@ -2041,7 +2042,7 @@ namespace Arction.WinForms.Charting.Series3D
     }
 
 
-    internal override PointDouble3D UQB(int index)
+    internal override PointDouble3D NHC(int index)
     {
       if (m_data != null && 0 < m_data.GetLength(0))
       {
