@@ -351,6 +351,17 @@ namespace Arction.WinForms.Charting
             get { return m_owner; }
         }
 
+        /// <summary>Setting the owner under the names the polar and round annotations use; tells whether it changed.</summary>
+        internal virtual bool Update(Events.UpdateArgs args)
+        {
+            return YEC(args == null ? null : args.Owner as JE);
+        }
+
+        internal virtual bool Update(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
         /// <summary>The report under the name the 3D walls override (they react, then call it here).</summary>
         internal virtual void SetReferenceToChild(object sender, object item, uint flags, string name)
         {

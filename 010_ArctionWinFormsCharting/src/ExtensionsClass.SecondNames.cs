@@ -29,6 +29,11 @@ namespace Arction.WinForms.Charting
             return new Arction.RenderingDefinitions.PointInt((int)DpiHelper.DipToPx(point.X, true), (int)DpiHelper.DipToPx(point.Y, false));
         }
 
+        internal static bool IsInVisualTree(LightningChartUltimate chart, bool ignored = false)
+        {
+            return IsValid(chart, ignored);
+        }
+
         internal static void BC(LightningChartUltimate chart, ref int textureId)
         {
             DisposeTexture(chart, ref textureId);

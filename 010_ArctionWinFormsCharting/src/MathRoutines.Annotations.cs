@@ -3,8 +3,8 @@ using Arction.RenderingDefinitions;
 namespace Arction.WinForms.Charting
 {
     /// <summary>
-    /// Whether a line crosses a polyline, for the callouts of the annotations (written for this build from that
-    /// caller).
+    /// Whether a line crosses a polyline (the annotations' callouts) and turning a point (their boxes), written for
+    /// this build from those callers.
     /// </summary>
     public partial class MathRoutines
     {
@@ -19,6 +19,14 @@ namespace Arction.WinForms.Charting
                     return true;
             }
             return false;
+        }
+
+        /// <summary>The point turned about the origin by the angle in radians.</summary>
+        internal static PointFloat Rotate(PointFloat point, double angleRadians)
+        {
+            double cos = System.Math.Cos(angleRadians);
+            double sin = System.Math.Sin(angleRadians);
+            return new PointFloat((float)(point.X * cos - point.Y * sin), (float)(point.X * sin + point.Y * cos));
         }
 
         private static bool SegmentsIntersect(PointFloat p1, PointFloat p2, PointFloat q1, PointFloat q2)

@@ -27,6 +27,9 @@ namespace Arction.WinForms.Charting.Annotations
 		#region Fields (common options and API)
 		internal int m_iAssignYAxisIndex = 0;
 		internal int m_iAssignXAxisIndex = 0;
+		/// <summary>The axes the annotation is assigned to (by the indexes above).</summary>
+		internal AxisX DP;
+		internal AxisY EP;
 		internal PointDoubleXY m_locationAxisValues;
 		internal BoundsDoubleXY m_boundsAxisValues;
 		internal PointDoubleXY m_pnTargetAxisValues;
@@ -272,7 +275,7 @@ namespace Arction.WinForms.Charting.Annotations
 		#region QAE
 		internal bool QAE(int iAxisIndex)
 		{
-			if (O.SB(false))
+			if (ExtensionsClass.SB(O, false))
 			{
 				AxisY axisOld = EP;
 				int ic = O.m_viewXY.m_listYAxes != null ? O.m_viewXY.m_listYAxes.Count : 0;
@@ -299,7 +302,7 @@ namespace Arction.WinForms.Charting.Annotations
 		#region RAE
 		internal bool RAE(int iAxisIndex)
 		{
-			if (O.SB(false))
+			if (ExtensionsClass.SB(O, false))
 			{
 				AxisX axisOld = DP;
 				// -1 explicitly detaches the X-axis. Any other out-of-range index also leaves DP
@@ -407,7 +410,7 @@ namespace Arction.WinForms.Charting.Annotations
 				SharpDX.Matrix s = SharpDX.Matrix.RotationZ(- (float)(Math.PI * m_dAngle / 180.0));
 				r = SharpDX.Vector2.TransformCoordinate(r, s);
 
-				if (m_locationCoordSystem == CoordinateSystem.Screen)
+				if (m_locationCoordSystem == CoordinateSystem.ScreenCoordinates)
 				{
 					m_pnLocationScreenCoords.m_fX = pnScreenLocation.X + r.X;
 					m_pnLocationScreenCoords.m_fY = pnScreenLocation.Y + r.Y;
@@ -584,7 +587,7 @@ namespace Arction.WinForms.Charting.Annotations
 					m_bPartialVisible = visibleRangeMinX <= m_locationAxisValues.m_dX && m_locationAxisValues.m_dX <= visibleRangeMaxX;
 				}
 			}
-			else if (m_locationCoordSystem == CoordinateSystem.Screen)
+			else if (m_locationCoordSystem == CoordinateSystem.ScreenCoordinates)
 			{
                 b.X = m_pnLocationScreenCoords.m_fX;
                 b.Y = m_pnLocationScreenCoords.m_fY;
@@ -602,7 +605,7 @@ namespace Arction.WinForms.Charting.Annotations
 
 			// KeepVisible pushes the location back inside the graph margins with a 1-pixel gap. It
 			// uses the bounding box of the rotated corners, so a rotated box is kept fully inside.
-			if (m_bKeepVisible && O.SB(false) && O.m_viewXY != null)
+			if (m_bKeepVisible && ExtensionsClass.SB(O, false) && O.m_viewXY != null)
 			{
 				// Corners of the annotation box around the anchor, rotated by the annotation angle.
 				SizeFloat size = NIC(visibleRangeMinX, visibleRangeMaxX);
@@ -988,12 +991,12 @@ namespace Arction.WinForms.Charting.Annotations
 			// go through the setters, which notify only on a real change.
 			if (EP == null)
 				AssignYAxisIndex = m_iAssignYAxisIndex;
-			else if (O.SB(false) && O.m_viewXY != null && O.m_viewXY.m_listYAxes != null && O.m_viewXY.m_listYAxes.IndexOf(EP) < 0)
+			else if (ExtensionsClass.SB(O, false) && O.m_viewXY != null && O.m_viewXY.m_listYAxes != null && O.m_viewXY.m_listYAxes.IndexOf(EP) < 0)
 				AssignYAxisIndex = -1;
 
 			if (DP == null)
 				AssignXAxisIndex = m_iAssignXAxisIndex;
-			else if (O.SB(false) && O.m_viewXY != null && O.m_viewXY.m_listXAxes != null && O.m_viewXY.m_listXAxes.IndexOf(DP) < 0)
+			else if (ExtensionsClass.SB(O, false) && O.m_viewXY != null && O.m_viewXY.m_listXAxes != null && O.m_viewXY.m_listXAxes.IndexOf(DP) < 0)
 				AssignXAxisIndex = -1;
 
 			return bChangedOne;
@@ -1250,7 +1253,7 @@ namespace Arction.WinForms.Charting.Annotations
 				if (!bRestoreFromAxisValues)
 				{
 					double dX, dY;
-					if (m_locationCoordSystem == CoordinateSystem.Screen)
+					if (m_locationCoordSystem == CoordinateSystem.ScreenCoordinates)
 					{
 						DP.MLE((int)pnLocation.X, out dX, false);
 						EP.MLE(pnLocation.Y, out dY);
@@ -1267,7 +1270,7 @@ namespace Arction.WinForms.Charting.Annotations
 				}
 				else
 				{
-					if (m_locationCoordSystem == CoordinateSystem.Screen)
+					if (m_locationCoordSystem == CoordinateSystem.ScreenCoordinates)
 					{
 						pnLocation.X = DP.XMD(ZDC.X, false);
 						pnLocation.Y = EP.XMD(ZDC.Y);
@@ -1323,7 +1326,7 @@ namespace Arction.WinForms.Charting.Annotations
 				// When attached, the live position of the axis in the view's list is returned, so
 				// it follows axes being inserted or removed. Otherwise the stored index is
 				// returned.
-				if (O.SB(false) && EP != null)
+				if (ExtensionsClass.SB(O, false) && EP != null)
 				{
 					return O.m_viewXY.m_listYAxes.IndexOf(EP);
 				}
@@ -1345,7 +1348,7 @@ namespace Arction.WinForms.Charting.Annotations
 		{
 			get
 			{
-				if (O.SB(false) && DP != null)
+				if (ExtensionsClass.SB(O, false) && DP != null)
 				{
 					return O.m_viewXY.m_listXAxes.IndexOf(DP);
 				}
@@ -1431,8 +1434,8 @@ namespace Arction.WinForms.Charting.Annotations
 					m_dAngle = 0;
 					m_bAllowRotateByMouse = false;
 
-					if (O.SB(false))
-						O.GJC(MessageSeverity.Warning, MessageType.InvalidPropertySetting, this, "You cannot rotate annotation when Sizing property is set to AxisValuesBoundaries.");
+					if (ExtensionsClass.SB(O, false))
+						O.GJC(MessageSeverity.Warning, MessageType.InvalidPropertySetting, this, "You cannot rotate annotation when Sizing property is set to AxisValuesBoundaries.", null, false);
 				}
 				WEC(this, this, 0, "");
 			}

@@ -1,0 +1,21 @@
+using System;
+using Arction.RenderingDefinitions;
+
+namespace Arction.WinForms.Charting.Annotations
+{
+    /// <summary>
+    /// What the event of an annotation rotated by the mouse tells (written for this build from the annotation that raises it); a handler may
+    /// set CancelRendering.
+    /// </summary>
+    public class RotatedByMouseEventArgs : EventArgs
+    {
+        /// <summary>The annotation.</summary>
+        public AnnotationBase Annotation;
+
+        /// <summary>Set to true to skip drawing the annotation this time.</summary>
+        public bool CancelRendering;
+
+        /// <summary>The new angle.</summary>
+        public double NewAngle;
+    }
+}
