@@ -362,6 +362,24 @@ namespace Arction.WinForms.Charting
             return YEC(owner as JE);
         }
 
+        /// <summary>The report under the name the annotations override (they react, then call it here).</summary>
+        internal virtual void ForceUpdate(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        /// <summary>Asks for the node to be drawn again: a change report to its owner.</summary>
+        internal void Invalidate()
+        {
+            ReportChange(this, this, 0u, "");
+        }
+
+        /// <summary>Setting the owner under the name the annotation text styles override; tells whether it changed.</summary>
+        internal virtual bool OnChartUpdate(DirtyData owner)
+        {
+            return YEC(owner as JE);
+        }
+
         /// <summary>The report under the name the 3D walls override (they react, then call it here).</summary>
         internal virtual void SetReferenceToChild(object sender, object item, uint flags, string name)
         {

@@ -205,6 +205,17 @@ namespace Arction.WinForms.Charting.Annotations
             CreateVectorShapes(iPack, bArrow, bIsBorderPointCoordinate, target, location, size, sizeExtended);
         }
 
+        /// <summary>The axes the annotation's values are in; the XY annotation has them.</summary>
+        internal virtual Arction.WinForms.Charting.Axes.AxisX AxisX
+        {
+            get { return null; }
+        }
+
+        internal virtual Arction.WinForms.Charting.Axes.AxisY AxisY
+        {
+            get { return null; }
+        }
+
         /// <summary>The view the annotation belongs to.</summary>
         internal ViewBase OwnerView
         {

@@ -1231,7 +1231,7 @@ namespace Arction.WinForms.Charting.Annotations
 				m_renderSize0 = size;
 				m_renderSizeExtended0 = sizeExtended;
 				m_renderCorners0 = cornerPoints;
-				m_pnRenderBoxCenter0 = new PointFloat(renderCenter);
+				m_pnRenderBoxCenter0 = renderCenter;
 				m_fillData0 = fillData;
 				// The builders may reuse the passed-in object by ref. Old data is freed only when
 				// a new object replaced it, which avoids disposing data still in use.

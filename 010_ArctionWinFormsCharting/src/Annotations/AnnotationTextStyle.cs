@@ -14,7 +14,7 @@ namespace Arction.WinForms.Charting.Annotations
     [Serializable]
     [Description("Annotation text style.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class AnnotationTextStyle : ChartNode
+    public class AnnotationTextStyle : ChartNode, DirtyData
     {
         #region Fields
         /// <summary>

@@ -30,6 +30,16 @@ namespace Arction.WinForms.Charting.Annotations
 		/// <summary>The axes the annotation is assigned to (by the indexes above).</summary>
 		internal AxisX DP;
 		internal AxisY EP;
+
+		internal override AxisX AxisX
+		{
+			get { return DP; }
+		}
+
+		internal override AxisY AxisY
+		{
+			get { return EP; }
+		}
 		internal PointDoubleXY m_locationAxisValues;
 		internal BoundsDoubleXY m_boundsAxisValues;
 		internal PointDoubleXY m_pnTargetAxisValues;
