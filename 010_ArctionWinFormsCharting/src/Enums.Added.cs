@@ -1238,6 +1238,16 @@ namespace Arction.WinForms.Charting
         Both,
     }
 
+    public enum WallGridStripXY
+    {
+        Both,
+    }
+
+    public enum WallGridStripXZ
+    {
+        Both,
+    }
+
     public enum WallGridStrips
     {
         True,
@@ -1405,6 +1415,39 @@ namespace Arction.WinForms.Charting
         ProblematicCameraOrientation,
     }
 
+    /// <summary>
+    /// Surface fill style of the chart's surface and intensity series: the members of the engine's
+    /// RenderingEngineBase.SurfaceFillStyle in its order, so that a value passes to the engine by a cast.
+    /// </summary>
+    public enum SurfaceFillStyle
+    {
+        None,
+        FromSurfacePoints,
+        Toned,
+        PalettedByY,
+        PalettedByValue,
+        Bitmap,
+        Assigned,
+        Texture_Coords,
+        Photo,
+        Solid,
+        TopValue,
+        Uniform
+    }
+
+    /// <summary>What a frame is drawn for (the print preview draws through GDI).</summary>
+    internal enum DrawType
+    {
+        doGDIPreview
+    }
+
+    /// <summary>Blend factors of the engine's blend render states (the Direct3D numbering).</summary>
+    internal enum Blend
+    {
+        SourceAlpha = 5,
+        InverseSourceAlpha = 6
+    }
+
     // The third parameter types of the mouse entry points of other builds (written for this build from those
     // signatures; the callers pass them on only).
     public enum MouseKeys
@@ -1412,10 +1455,6 @@ namespace Arction.WinForms.Charting
         None,
     }
 
-    public enum MouseEventHint
-    {
-        None,
-    }
 
     public enum MouseHitType
     {
@@ -1432,10 +1471,6 @@ namespace Arction.WinForms.Charting
         None,
     }
 
-    public enum MouseEventData
-    {
-        None,
-    }
 
     public enum Dirty
     {

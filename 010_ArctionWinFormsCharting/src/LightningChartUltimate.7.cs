@@ -29,7 +29,7 @@ namespace Arction.WinForms.Charting
 			int wid = verticalScrollBar.m_size.Width;
 			int high = verticalScrollBar.m_size.Height;
 			//calculate scroll bar bounds.
-			if (m_chartType == ChartType.ViewXY)
+			if (m_chartType == ActiveView.ViewXY)
 			{
 				switch (verticalScrollBar.m_alignment)
 				{
@@ -142,7 +142,7 @@ namespace Arction.WinForms.Charting
 				// width 2 and outer border 3 move the corner by 4 and make each side 8 longer.
 				verticalScrollBar.WP = m_rd.MakeBorderRectDrawData(new RectangleF(x - lineHalfWidth, y - lineHalfWidth, wid + 2 * borderExtraWid + verticalScrollBar.m_lineStyle.m_fWidth, high + 2 * borderExtraWid + verticalScrollBar.m_lineStyle.m_fWidth),
 					true,
-					verticalScrollBar.m_lineStyle.m_fWidth, verticalScrollBar.m_lineStyle.m_enumPattern, verticalScrollBar.m_lineStyle.m_iPatternScale, verticalScrollBar.m_lineStyle.m_enumAntiAliasing, verticalScrollBar.m_lineStyle.m_color.ToArgb(), verticalScrollBar.m_lineStyle.KO);
+					verticalScrollBar.m_lineStyle.m_fWidth, verticalScrollBar.m_lineStyle.m_enumPattern, verticalScrollBar.m_lineStyle.m_iPatternScale, verticalScrollBar.m_lineStyle.m_enumAntiAliasing, verticalScrollBar.m_lineStyle.m_color.ToArgb(), (LineJointMitering)verticalScrollBar.m_lineStyle.KO);
 			}
 			//Create buttons.
 			if (verticalScrollBar.RP == null || verticalScrollBar.SP == null)
@@ -368,7 +368,7 @@ namespace Arction.WinForms.Charting
 			}
 			this.GJC(msgSeverity, msgType, objSource, sMessage, stackTrace, bForceThrow, internalError);
 		}
-		internal void GJC(MessageSeverity severity, MessageType type, object source, string details, string stackTrace, bool forceThrow, Exception internalError = null)
+		internal void GJC(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, Exception internalError = null)
 		{
 			// With a chart message handler the message goes there. Without one it is stored in the
 			// fields below, and anything of Error severity or higher becomes an exception.
@@ -464,7 +464,7 @@ namespace Arction.WinForms.Charting
 			if (sender is Arction.WinForms.Charting.Titles.ChartTitle)
 			{
 				PLC();
-				if (m_chartType == ChartType.ViewXY)
+				if (m_chartType == ActiveView.ViewXY)
 					RFC();
 			}
 			else if (item == m_fillBackground)

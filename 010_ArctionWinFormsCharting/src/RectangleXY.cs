@@ -1,8 +1,8 @@
 namespace Arction.WinForms.Charting
 {
     /// <summary>
-    /// A rectangle in screen pixels as the legend boxes and axes of another build hand it out (written for this
-    /// build from those callers): position, size and whether it is empty (set by whoever fills it).
+    /// Written from its callers: a rectangle in whole pixels that tells whether it is empty (the active area of an
+    /// axis).
     /// </summary>
     public struct RectangleXY
     {

@@ -1,10 +1,10 @@
 namespace A
 {
     /// <summary>
-    /// A receiver of settings change notifications (written for this build from UiSettings and UiSettingsNode):
-    /// OEC is called with the settings that changed.
+    /// A receiver of settings changes (UiSettingsNode implements it; written for this build from the settings'
+    /// calls): OEC is told that the settings changed.
     /// </summary>
-    internal interface F
+    public interface F
     {
         void OEC(K settings);
     }

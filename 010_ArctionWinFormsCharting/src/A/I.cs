@@ -1,10 +1,10 @@
 namespace A
 {
     /// <summary>
-    /// A settings node that passes its settings on to a rendering engine (written for this build from
-    /// UiSettingsRenderNode, which implements it).
+    /// A settings node that applies itself to the rendering engine (UiSettingsRenderNode implements it; written
+    /// for this build from that implementation).
     /// </summary>
-    internal interface I
+    public interface I
     {
         void TEC(Arction.RenderingEngine.IRenderingEngine engine);
     }

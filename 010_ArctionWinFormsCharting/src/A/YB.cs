@@ -1,10 +1,10 @@
 namespace A
 {
     /// <summary>
-    /// A node that holds resources of the chart's rendering engine (written for this build from its uses):
-    /// ChartNode's Dispose and the chart's clean-up call QEC to release them.
+    /// A node that releases its resources on request (written for this build from its callers: ChartNode and
+    /// ExtensionsClass.ApplyAll call QEC on nodes that implement it).
     /// </summary>
-    internal interface YB
+    public interface YB
     {
         void QEC();
     }
