@@ -109,12 +109,6 @@ namespace Arction.WinForms.Charting
             return SetParent(parent);
         }
 
-        /// <summary>Setting the owner under the name the newer series, titles and fills use and override.</summary>
-        internal virtual bool SetOwner(IChartNode owner)
-        {
-            return YEC(owner as JE);
-        }
-
         internal virtual bool setParent(JE parent)
         {
             return YEC(parent);
@@ -359,12 +353,6 @@ namespace Arction.WinForms.Charting
         /// Setting the owner under the names other builds' nodes override (they call it here, then pass themselves
         /// on to their own sub-nodes); each tells whether anything changed.
         /// </summary>
-        /// <summary>The owner node, under the name the maps read it by.</summary>
-        internal JE M
-        {
-            get { return m_owner; }
-        }
-
         internal JE Parent
         {
             get { return m_owner; }
@@ -380,11 +368,6 @@ namespace Arction.WinForms.Charting
         /// Setting the owner under the names the nodes of other builds override, one overload for each owner type
         /// they take (a node of such a build implements its owner type, so its own sub-nodes pick that overload).
         /// </summary>
-        internal virtual bool SetOwner(IChartNode owner)
-        {
-            return YEC(owner as JE);
-        }
-
         internal virtual bool SetOwner(IChartOwner owner)
         {
             return YEC(owner as JE);

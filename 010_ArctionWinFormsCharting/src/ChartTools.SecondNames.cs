@@ -6,20 +6,11 @@ namespace Arction.WinForms.Charting
     /// </summary>
     public partial class ChartTools
     {
-        internal static ExceptionInfo JB(ExceptionInfo exceptionInfo, GatherDataOptions options, LightningChartUltimate chart)
-        {
-            return GatherInternalData(exceptionInfo, options, chart);
-        }
-
         /// <summary>The point at the fraction t of the way from a to b.</summary>
         internal static Arction.RenderingDefinitions.PointFloat Interpolate(Arction.RenderingDefinitions.PointFloat a, Arction.RenderingDefinitions.PointFloat b, float t)
         {
             return new Arction.RenderingDefinitions.PointFloat(a.X + (b.X - a.X) * t, a.Y + (b.Y - a.Y) * t);
         }
 
-        internal static string KB(string heading, object dataClass)
-        {
-            return GatherClassInfo(heading, dataClass);
-        }
     }
 }

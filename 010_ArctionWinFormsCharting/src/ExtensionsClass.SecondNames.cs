@@ -39,24 +39,9 @@ namespace Arction.WinForms.Charting
             DisposeTexture(chart, ref textureId);
         }
 
-        internal static void FB<T>(List<T> list) where T : IDisposable
-        {
-            DisposeItems(list);
-        }
-
-        internal static void JC(object[] array)
-        {
-            DisposeItems(array);
-        }
-
         internal static void KC<T>(IList<T> items) where T : YB
         {
             ApplyAll(items);
-        }
-
-        internal static void CleanArr(object[] array)
-        {
-            DisposeItems(array);
         }
 
         internal static void DisposeDrawData(Arction.RenderingEngine.DrawData drawData)

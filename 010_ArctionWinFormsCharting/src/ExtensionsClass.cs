@@ -973,7 +973,6 @@ namespace Arction.WinForms.Charting{
         internal static void ClearList<T>(IList<T> list) { FB(list); }
         internal static void RemoveAndDisposeItems<T>(IList<T> list) { FB(list); }
         internal static void JC<T>(IList<T> list) { FB(list); }
-        internal static void KC<T>(IList<T> list) { FB(list); }
 
         /// <summary>Whether the sequence holds the value.</summary>
         internal static bool AC<T>(IEnumerable<T> items, T value)

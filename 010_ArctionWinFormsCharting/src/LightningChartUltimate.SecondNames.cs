@@ -45,19 +45,5 @@ namespace Arction.WinForms.Charting
         {
             GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
         }
-
-        /// <summary>BeginUpdate and EndUpdate under the names the map calls them by.</summary>
-        internal void MLC()
-        {
-            BeginUpdate();
-        }
-
-        internal void NLC()
-        {
-            EndUpdate();
-        }
-
-        /// <summary>The builder of the shapes of a vector drawing of the chart while one is made; null otherwise.</summary>
-        internal VectorRenderer VectorRenderer { get; set; }
     }
 }

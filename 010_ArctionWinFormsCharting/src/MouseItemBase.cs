@@ -112,11 +112,6 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("Other mouse button up.")]
             OtherMouseButtonRelease = 16,
-            /// <summary>The states under the names the views and series of other builds use.</summary>
-            None = Idle,
-            NoAction = Idle,
-            Clicked = Selected,
-            DoubleClicked = Open,
             /// <summary>The right and other button states under the names the scroll bars use.</summary>
             RightMouseButtonHover = ContextMenuSelecting,
             RightMouseButtonClick = ContextMenuSelected,
@@ -779,26 +774,8 @@ namespace Arction.WinForms.Charting
             return this.Owner.IsValid(false) && this.Owner.RaiseEvent(this.MouseDoubleClick, this, this.mouseEventArgs);
         }
 
-        /// <summary>The mouse state under the names the 3D, polar and Smith items read it by: LO the state, MO the
-        /// state before, NO whether it changed, ZO whether the mouse is over, PO the last mouse event.</summary>
-        internal ObjectMouseState LO
-        {
-            get { return stateObject; }
-            set { stateObject = value; }
-        }
-
-        internal ObjectMouseState MO
-        {
-            get { return stateLastObject; }
-            set { stateLastObject = value; }
-        }
-
-        internal bool NO
-        {
-            get { return m_bObjectChanged; }
-            set { m_bObjectChanged = value; }
-        }
-
+        /// <summary>The mouse state under the names the 3D, polar and Smith items read it by (LO, MO and NO are in
+        /// MouseItemBase.SecondNames.cs): ZO whether the mouse is over, PO the last mouse event.</summary>
         internal bool ZO
         {
             get { return isMouseOver; }

@@ -10,24 +10,6 @@ namespace Arction.WinForms.Charting
     /// </summary>
     internal static class RenderingEngineExtensions
     {
-        /// <summary>Shape list draw data kept as object: made (or remade) as DrawData and stored back.</summary>
-        internal static void MakeShapeListDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] centerPoints, PointShapeData pointShape,
-            bool allowDotData, bool forceDotData, int[] colors = null, PointColoringTarget colorsSelector = PointColoringTarget.None)
-        {
-            DrawData dd = drawData as DrawData;
-            rd.MakeShapeListDrawData(ref dd, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
-            drawData = dd;
-        }
-
-        /// <summary>
-        /// A texture from an image, as the chart's callers of the older engines ask for it (image, alpha level, a
-        /// flag): the image goes to the engine as bitmap data; the flag is not looked at.
-        /// </summary>
-        internal static int CreateTexture(this IRenderingEngine rd, System.Drawing.Image image, int alphaLevel, bool flag)
-        {
-            return rd.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
-        }
-
         internal static void DrawWithDrawData(this IRenderingEngine rd, object drawData)
         {
             rd.DrawWithDrawData(drawData as DrawData);

@@ -7,18 +7,19 @@ namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// Builds the shapes of a vector drawing of the chart (written for this build from the annotations, which call
-    /// it while the chart has one): filled polygons, lines with the chart's line style, and lines with arrow tips.
+    /// it on the chart's VectorRenderer, the engine of a vector export, while there is one): filled polygons, lines
+    /// with the chart's line style, and lines with arrow tips.
     /// </summary>
-    internal class VectorRenderer
+    internal static class VectorRenderer
     {
-        internal VectorPrimitive CreatePolygon(PointFloat[] points, Color color, bool closed)
+        internal static VectorPrimitive CreatePolygon(this Arction.RenderingEngine.IRenderingEngine engine, PointFloat[] points, Color color, bool closed)
         {
             VectorPrimitive polygon = new VectorPrimitive { Color = color, Filled = true, Closed = closed };
             AddPoints(polygon, points);
             return polygon;
         }
 
-        internal VectorPrimitive CreateLine(PointFloat[] points, bool closed, LineStyle lineStyle, bool useStyle)
+        internal static VectorPrimitive CreateLine(this Arction.RenderingEngine.IRenderingEngine engine, PointFloat[] points, bool closed, LineStyle lineStyle, bool useStyle)
         {
             VectorPrimitive line = new VectorPrimitive { Closed = closed, Color = Color.Black, LineWidth = 1f };
             if (useStyle && lineStyle != null)
@@ -35,10 +36,10 @@ namespace Arction.WinForms.Charting
         /// A line from its first to its last point, with the tip shapes at its begin and end (none for
         /// ArrowStyle.None), sized by the line width.
         /// </summary>
-        internal void CreateLineWithArrowTips(PointFloat[] points, LineStyle lineStyle, ArrowStyle begin, ArrowStyle end,
+        internal static void CreateLineWithArrowTips(this Arction.RenderingEngine.IRenderingEngine engine, PointFloat[] points, LineStyle lineStyle, ArrowStyle begin, ArrowStyle end,
             out List<VectorPrimitive> line, out List<VectorPrimitive> beginTip, out List<VectorPrimitive> endTip)
         {
-            line = new List<VectorPrimitive> { CreateLine(points, false, lineStyle, true) };
+            line = new List<VectorPrimitive> { CreateLine(null, points, false, lineStyle, true) };
             beginTip = new List<VectorPrimitive>();
             endTip = new List<VectorPrimitive>();
             if (points == null || points.Length < 2)
@@ -49,7 +50,7 @@ namespace Arction.WinForms.Charting
             AddTip(endTip, end, points[points.Length - 1], points[points.Length - 2], size, color);
         }
 
-        private void AddTip(List<VectorPrimitive> tip, ArrowStyle style, PointFloat at, PointFloat from, float size, Color color)
+        private static void AddTip(List<VectorPrimitive> tip, ArrowStyle style, PointFloat at, PointFloat from, float size, Color color)
         {
             double dx = at.X - from.X;
             double dy = at.Y - from.Y;
@@ -68,7 +69,7 @@ namespace Arction.WinForms.Charting
                     break;
                 case ArrowStyle.Caliper:
                     shape = new PointFloat[] { new PointFloat(at.X + nx * size, at.Y + ny * size), new PointFloat(at.X - nx * size, at.Y - ny * size) };
-                    tip.Add(CreateLine(shape, false, null, false));
+                    tip.Add(CreateLine(null, shape, false, null, false));
                     tip[tip.Count - 1].Color = color;
                     return;
                 case ArrowStyle.Circle:
@@ -83,7 +84,7 @@ namespace Arction.WinForms.Charting
                     shape = new PointFloat[] { new PointFloat(at.X - size, at.Y - size), new PointFloat(at.X + size, at.Y - size), new PointFloat(at.X + size, at.Y + size), new PointFloat(at.X - size, at.Y + size) };
                     break;
             }
-            tip.Add(CreatePolygon(shape, color, true));
+            tip.Add(CreatePolygon(null, shape, color, true));
         }
 
         private static void AddPoints(VectorPrimitive primitive, PointFloat[] points)
