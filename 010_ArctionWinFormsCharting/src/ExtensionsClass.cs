@@ -835,7 +835,7 @@ namespace Arction.WinForms.Charting{
                        color3               = info.I.ToArgb(),
                        colorBitmapTint      = info.U.ToArgb(),
                        colorBorder          = info.O.ToArgb(),
-                       gradientDirection    = info.K,
+                       gradientDirection    = (Arction.RenderingDefinitions.Direction)info.K,
                        gradientFillPoint    = info.L,
                        height               = info.C,
                        shape                = shape,

@@ -17,7 +17,7 @@ namespace Arction.WinForms.Charting
     [Serializable]
     [Description("Mouse action base class, handles basic mouse maneuvers.")]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-    public class MouseMoveItem : HighlightingItemBase
+    public partial class MouseMoveItem : HighlightingItemBase
     {
         #region Designer readable properties
 

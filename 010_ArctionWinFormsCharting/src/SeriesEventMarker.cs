@@ -49,6 +49,16 @@ namespace Arction.WinForms.Charting
 			[Description("Event marker X or Y value has been changed.")]
 			public event SeriesEventMarker.PositionChangedEventHandler PositionChanged = null;
 
+			/// <summary>The axes of the series the marker belongs to.</summary>
+			[NonSerialized]
+			internal Arction.WinForms.Charting.Axes.AxisX DP;
+			[NonSerialized]
+			internal Arction.WinForms.Charting.Axes.AxisY EP;
+
+			/// <summary>The symbol's look for drawing, reused and refreshed on each read of SymbolData.</summary>
+			[NonSerialized]
+			internal A.IE m_symbolDataStatic;
+
 			[NonSerialized]
 			internal DrawData m_drawDataRectSymbol = null;
 			[NonSerialized]
@@ -344,7 +354,7 @@ namespace Arction.WinForms.Charting
 						return true;
 
 					//Check bounds of symbol drawing
-					if (O.SB(false) && O.m_rd != null)
+					if (ExtensionsClass.SB(O, false) && O.m_rd != null)
 					{
 						return O.m_rd.IsMouseOverDrawData(m_drawDataRectSymbol, x, y);
 					}
@@ -356,7 +366,7 @@ namespace Arction.WinForms.Charting
 			/// Mouse interaction.
 			/// </summary>
 			/// <returns>true,if changed.</returns>
-			override internal bool MouseInteraction(MouseEventArgs e, MouseEventType mouseEventType, A.MB mouseArgs, bool itemMouseMove, bool mouseMovePressed, bool ignoreMouseMoveEvents)
+			override internal bool EFC(MouseEventArgs e, MouseEventType mouseEventType, A.MB mouseArgs, bool itemMouseMove, bool mouseMovePressed, bool ignoreMouseMoveEvents)
 			{
 				double dXOld = m_dXValue;
 				double dYOld = m_dYValue;
@@ -365,7 +375,7 @@ namespace Arction.WinForms.Charting
 				{
 					return false;
 				}
-				bool l_bOutputChanged = base.MouseInteraction(e,
+				bool l_bOutputChanged = base.EFC(e,
 					mouseEventType, mouseArgs, itemMouseMove, mouseMovePressed, ignoreMouseMoveEvents);
 
 				Arction.WinForms.Charting.SeriesXY.SeriesBaseXY l_series = (Arction.WinForms.Charting.SeriesXY.SeriesBaseXY)M;
@@ -660,7 +670,7 @@ namespace Arction.WinForms.Charting
 			/// </summary>
 			protected override void SetItemDragPosition(int x, int y, bool FinalPosition)
 			{
-				if (O.SB(false) && O.m_viewXY != null)
+				if (ExtensionsClass.SB(O, false) && O.m_viewXY != null)
 				{
 					ViewXY vm = O.m_viewXY;
 					// DP and EP are taken from the owner series on first use. The method does
@@ -1077,7 +1087,7 @@ namespace Arction.WinForms.Charting
 						if (value == SeriesEventMarkerVerticalPosition.TrackSeries)
 						{
 							//Not allowed. Do not process.
-							if (O.SB(false))
+							if (ExtensionsClass.SB(O, false))
 							{
 								O.GJC(MessageSeverity.Information, MessageType.InvalidPropertySetting, this, A.HM.C(2199), "");
 							}

@@ -159,16 +159,6 @@ namespace Arction.WinForms.Charting.Annotations
             get { return m_locationOnMouseDown1; }
         }
 
-        internal int SO
-        {
-            get { return DragOffsetX; }
-        }
-
-        internal int TO
-        {
-            get { return DragOffsetY; }
-        }
-
         /// <summary>The location and target as axis values.</summary>
         internal PointDoubleXY ZDC
         {

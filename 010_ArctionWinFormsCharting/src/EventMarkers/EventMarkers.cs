@@ -203,15 +203,23 @@ namespace Arction.WinForms.Charting.EventMarkers
 
 		#region IAdvRender members
 
-		internal virtual Arction.RenderingEngine.DrawData SymbolData
+		/// <summary>The symbol's look for drawing (the chart's marker drawing reads it; the marker kinds fill it).</summary>
+		internal virtual global::A.IE SymbolData
 		{
 			get { return null; }
 		}
 
 		internal virtual Shape SymbolShape()
 		{
-			// Derived types must override this. The base only reports a missing implementation and
-			// returns a placeholder.
+			return ConvertShapeType();
+		}
+
+		/// <summary>
+		/// SymbolShape under the name the series event marker overrides. Derived types must override one of the
+		/// two. The base only reports a missing implementation and returns a placeholder.
+		/// </summary>
+		internal virtual Shape ConvertShapeType()
+		{
 			this.Owner.ChartAnnotation(MessageSeverity.Information, MessageType.MissingImplementation, this, ExceptionTexts.MethodNotImplemented, new System.Diagnostics.StackTrace().ToString());
 			return Shape.Bitmap; //Should never happen.
 		}
@@ -431,20 +439,47 @@ namespace Arction.WinForms.Charting.EventMarkers
 
 		internal virtual bool IsTitleStyle()
 		{
-			this.Owner.ChartAnnotation(MessageSeverity.Information, MessageType.MissingImplementation, this, ExceptionTexts.MethodNotImplemented, new System.Diagnostics.StackTrace().ToString());
-			return false; //Should never happen.
+			return HaveFlag();
 		}
 
 		internal virtual float GetHalfWidth()
 		{
-			this.Owner.ChartAnnotation(MessageSeverity.Information, MessageType.MissingImplementation, this, ExceptionTexts.MethodNotImplemented, new System.Diagnostics.StackTrace().ToString());
-			return 0; //Should never happen.
+			return GetShapeWidth() / 2f;
 		}
 
 		internal virtual float GetHalfHeight()
 		{
+			return GetShapeHeight() / 2f;
+		}
+
+		/// <summary>
+		/// The same under the names the series event marker overrides (whether the symbol is a flag, the full
+		/// symbol size). Derived types must override one of each pair; the base only reports a missing
+		/// implementation.
+		/// </summary>
+		internal virtual bool HaveFlag()
+		{
+			this.Owner.ChartAnnotation(MessageSeverity.Information, MessageType.MissingImplementation, this, ExceptionTexts.MethodNotImplemented, new System.Diagnostics.StackTrace().ToString());
+			return false; //Should never happen.
+		}
+
+		internal virtual float GetShapeWidth()
+		{
 			this.Owner.ChartAnnotation(MessageSeverity.Information, MessageType.MissingImplementation, this, ExceptionTexts.MethodNotImplemented, new System.Diagnostics.StackTrace().ToString());
 			return 0; //Should never happen.
+		}
+
+		internal virtual float GetShapeHeight()
+		{
+			this.Owner.ChartAnnotation(MessageSeverity.Information, MessageType.MissingImplementation, this, ExceptionTexts.MethodNotImplemented, new System.Diagnostics.StackTrace().ToString());
+			return 0; //Should never happen.
+		}
+
+		/// <summary>Forgets where the symbol was drawn, so its bounds are measured again on the next frame.</summary>
+		internal virtual void InvalidateBounds(bool negateSymbolOnly = false)
+		{
+			m_rectSymbolPage0 = RectangleF.Empty;
+			m_rectSymbolPage1 = RectangleF.Empty;
 		}
 
 		public override bool IsMouseOver(int x, int y, bool useDIP = false)

@@ -22,9 +22,6 @@ namespace Arction.WinForms.Charting.Views
         internal static int HR = 20;
         internal static int IR = 20;
 
-        /// <summary>True when the content changed, so the draw data is to be made again.</summary>
-        internal bool CP = true;
-
         /// <summary>The entry the mouse acted on last, and the entry moved or highlighted with it.</summary>
         internal object m_mouseEventTarget;
         internal object m_movedItem;

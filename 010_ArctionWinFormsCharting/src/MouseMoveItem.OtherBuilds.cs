@@ -1,0 +1,45 @@
+namespace Arction.WinForms.Charting
+{
+    /// <summary>
+    /// The moving item's drag state under the names the event markers, legend boxes, titles and annotations of
+    /// other builds use (written for this build from those callers): its location in values (BP), whether the mouse
+    /// has moved it (CP), where in the item it was grabbed (FCB, GCB) and how far it has been dragged (SO, TO).
+    /// </summary>
+    public partial class MouseMoveItem
+    {
+        internal ref PointDouble2D BP
+        {
+            get { return ref dLocation; }
+        }
+
+        internal bool CP
+        {
+            get { return hasBeenMoved; }
+            set { hasBeenMoved = value; }
+        }
+
+        internal float FCB
+        {
+            get { return dragCoordsX; }
+            set { dragCoordsX = (int)value; }
+        }
+
+        internal float GCB
+        {
+            get { return dragCoordsY; }
+            set { dragCoordsY = (int)value; }
+        }
+
+        internal int SO
+        {
+            get { return grabCoordsX; }
+            set { grabCoordsX = value; }
+        }
+
+        internal int TO
+        {
+            get { return grabCoordsY; }
+            set { grabCoordsY = value; }
+        }
+    }
+}
