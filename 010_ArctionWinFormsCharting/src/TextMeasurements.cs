@@ -8,7 +8,7 @@ namespace Arction.WinForms.Charting
     /// </summary>
     internal static class TextMeasurements
     {
-        internal static float GetFontHeightInPixels(Font font, LightningChartUltimate.MeasureTextHandler measure)
+        internal static float GetFontHeightInPixels(Font font, LightningChartUltimate.CC measure)
         {
             if (font == null)
                 return 0f;

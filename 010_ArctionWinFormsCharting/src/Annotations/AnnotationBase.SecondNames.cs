@@ -1,4 +1,5 @@
 using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Views;
 
 namespace Arction.WinForms.Charting.Annotations
@@ -204,6 +205,111 @@ namespace Arction.WinForms.Charting.Annotations
         internal virtual Arction.WinForms.Charting.Axes.AxisY AxisY
         {
             get { return null; }
+        }
+
+        /// <summary>MouseAction and MouseOverPart under the names the chart's annotation drawing uses, member for member.</summary>
+        internal enum XL
+        {
+            A = MouseAction.None,
+            C = MouseAction.Move,
+            F = MouseAction.AdjustAnchor,
+            H = MouseAction.Resize,
+            I = MouseAction.Rotate,
+            J = MouseAction.MoveTarget,
+        }
+
+        internal enum YL
+        {
+            A = MouseOverPart.None,
+            C = MouseOverPart.Body,
+            F = MouseOverPart.AnchorNib,
+            H = MouseOverPart.ResizeNib,
+            I = MouseOverPart.RotateNib,
+            J = MouseOverPart.TargetNib,
+        }
+
+        /// <summary>What the mouse is doing with the annotation, and which part it is over.</summary>
+        internal XL ICC
+        {
+            get { return (XL)m_mouseAction; }
+        }
+
+        internal YL MCC
+        {
+            get { return (YL)m_mouseOverPart; }
+        }
+
+        /// <summary>The resize handle under the mouse (-1 when none).</summary>
+        internal int KCC
+        {
+            get { return m_mouseOverResizeNibIndex; }
+        }
+
+        /// <summary>The annotation's draw data and geometry for render page 0 and 1, as the chart draws them.</summary>
+        internal PointFloat IDC { get { return m_pnRenderBoxCenter0; } }
+        internal PointFloat JDC { get { return m_pnRenderBoxCenter1; } }
+        internal SizeFloat KDC { get { return m_renderSize0; } }
+        internal SizeFloat LDC { get { return m_renderSize1; } }
+        internal PointFloat XCC { get { return m_textLocation0; } }
+        internal PointFloat YCC { get { return m_textLocation1; } }
+        internal PointFloat ZCC { get { return m_textNeutralLocation0; } }
+        internal PointFloat ADC { get { return m_textNeutralLocation1; } }
+        internal object PBC { get { return m_shadowData0; } }
+        internal object QBC { get { return m_shadowData1; } }
+        internal object HBC { get { return m_arrowLine0; } }
+        internal object IBC { get { return m_arrowLine1; } }
+        internal object JBC { get { return m_arrowBegin0; } }
+        internal object KBC { get { return m_arrowBegin1; } }
+        internal object LBC { get { return m_arrowEnd0; } }
+        internal object MBC { get { return m_arrowEnd1; } }
+        internal DrawData KJB { get { return m_fillData0; } }
+        internal DrawData LJB { get { return m_fillData1; } }
+        internal object MJB { get { return m_border0; } }
+        internal object NJB { get { return m_border1; } }
+        internal object NBC { get { return m_shapeAux0; } }
+        internal object OBC { get { return m_shapeAux1; } }
+        internal object YBC { get { return m_targetNib0; } }
+        internal object ZBC { get { return m_targetNib1; } }
+        internal object UBC { get { return m_anchorNib0; } }
+        internal object VBC { get { return m_anchorNib1; } }
+        internal object[] SBC { get { return m_resizeNibs0; } }
+        internal object[] TBC { get { return m_resizeNibs1; } }
+        internal object WBC { get { return m_rotateNib0; } }
+        internal object XBC { get { return m_rotateNib1; } }
+
+        /// <summary>The anchor the box is drawn about (rescaled for callouts).</summary>
+        internal PointFloat MDC { get { return m_adjustedAnchor; } }
+
+        /// <summary>The vector shapes of the shadow, fill, border and arrow parts.</summary>
+        internal VectorPrimitive FCC { get { return m_vectorShadow; } }
+        internal VectorPrimitive ECC { get { return m_vectorFill; } }
+        internal VectorPrimitive DCC { get { return m_vectorBorder; } }
+        internal System.Collections.Generic.List<VectorPrimitive> ACC { get { return m_vectorArrowLine; } }
+        internal System.Collections.Generic.List<VectorPrimitive> BCC { get { return m_vectorArrowBegin; } }
+        internal System.Collections.Generic.List<VectorPrimitive> CCC { get { return m_vectorArrowEnd; } }
+
+        /// <summary>The annotation's texts for the batch of the frame.</summary>
+        internal System.Collections.Generic.List<BatchTextDrawItem> TDC { get { return m_batchDrawTextBufferText0; } }
+
+        /// <summary>True when the whole box is shown (not cut by a scale break); the XY annotation can hide part of it.</summary>
+        internal virtual bool JEC
+        {
+            get { return true; }
+        }
+
+        /// <summary>True when the mouse chose the annotation's closest part (node) on the last button press.</summary>
+        internal bool IsClosestNodeSelected;
+
+        /// <summary>A drag of the annotation starts.</summary>
+        internal void OnDragBegin()
+        {
+            SetItemDragStartPosition();
+        }
+
+        /// <summary>Setting the owner under the name the 3D annotations override; tells whether it changed.</summary>
+        internal virtual bool REFRESH_PROPERTIES(A.JE owner)
+        {
+            return YEC(owner);
         }
 
         /// <summary>The view the annotation belongs to.</summary>

@@ -40,6 +40,21 @@ namespace Arction.WinForms.Charting.Annotations
 		{
 			get { return EP; }
 		}
+
+		/// <summary>Whether the annotation was drawn in each render area (page) of the frame.</summary>
+		internal bool[] HCC = new bool[2];
+
+		/// <summary>The whole box is shown unless a scale break cuts it.</summary>
+		internal override bool JEC
+		{
+			get { return !m_bPartialVisible; }
+		}
+
+		/// <summary>The vector drawing of the annotation for the visible range and render area.</summary>
+		internal void RZD(double axisValueX, double axisValueY, int iPack)
+		{
+			RenderVectorAnnotation(axisValueX, axisValueY, iPack);
+		}
 		internal PointDoubleXY m_locationAxisValues;
 		internal BoundsDoubleXY m_boundsAxisValues;
 		internal PointDoubleXY m_pnTargetAxisValues;
