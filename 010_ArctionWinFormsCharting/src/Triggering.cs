@@ -99,6 +99,13 @@ namespace Arction.WinForms.Charting
 
 		internal int m_iTriggerLineSeriesIndex = -1;
 
+		/// <summary>The draw data of the static grid lines (JQ the minor, KQ the major grid), built once by the chart
+		/// and dropped when the grid changes.</summary>
+		[NonSerialized]
+		internal object JQ;
+		[NonSerialized]
+		internal object KQ;
+
 		internal StaticXGrid m_staticXGridMajorOptions; 
 		internal StaticXGrid m_staticXGridMinorOptions; 
 		//! \brief PointLineSeries used for triggering

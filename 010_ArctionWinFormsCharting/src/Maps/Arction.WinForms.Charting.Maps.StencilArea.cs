@@ -40,6 +40,23 @@ namespace Arction.WinForms.Charting.Maps
 
 		internal List<int> m_listMapLayers;
 
+		/// <summary>The draw data of each area with its holes (GQB), and which of them are holes (HQB), under the names the chart's stencil drawing reads.</summary>
+		internal List<object[]> GQB
+		{
+			get { return listDrawData; }
+		}
+
+		internal List<bool[]> HQB
+		{
+			get { return listDirections; }
+		}
+
+		/// <summary>UpdateDrawData under the name the intensity series' stencil calls.</summary>
+		internal void OZD()
+		{
+			UpdateDrawData();
+		}
+
 		/// <summary>
 		/// Initializes empty stencil area.
 		/// </summary>
