@@ -29,6 +29,12 @@ namespace Arction.WinForms.Charting
             return new PointFloat((float)(point.X * cos - point.Y * sin), (float)(point.X * sin + point.Y * cos));
         }
 
+        /// <summary>Rotate under the name the round axis titles call it by.</summary>
+        internal static PointFloat LB(PointFloat point, double angleRadians)
+        {
+            return Rotate(point, angleRadians);
+        }
+
         private static bool SegmentsIntersect(PointFloat p1, PointFloat p2, PointFloat q1, PointFloat q2)
         {
             double d1 = Cross(q1, q2, p1);

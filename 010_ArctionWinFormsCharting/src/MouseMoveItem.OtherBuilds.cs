@@ -7,6 +7,12 @@ namespace Arction.WinForms.Charting
     /// </summary>
     public partial class MouseMoveItem
     {
+        /// <summary>Where a drag of the item started, and the item's own offset then (the older build's titles set them).</summary>
+        internal int m_iDragStartX;
+        internal int m_iDragStartY;
+        internal int m_iStartWidgetX;
+        internal int m_iStartWidgetY;
+
         internal ref PointDouble2D BP
         {
             get { return ref dLocation; }

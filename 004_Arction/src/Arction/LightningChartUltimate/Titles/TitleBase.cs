@@ -267,7 +267,7 @@ namespace Arction.WinForms.Charting.Titles
 
 		#endregion Events
 
-		public override bool IsMouseOver(int x, int y)
+		public override bool IsMouseOver(int x, int y, bool useDIP = false)
 		{
 			if (m_dAngle != 0)
 			{
