@@ -312,6 +312,16 @@ namespace Arction.WinForms.Charting.Annotations
             return YEC(owner);
         }
 
+        /// <summary>The box location on render page 0, under the name the polar annotation reads it by.</summary>
+        internal PointFloat m_pnRenderLocation
+        {
+            get { return m_renderLocation0; }
+        }
+
+        /// <summary>The origin the render locations are measured from: they are screen coordinates, so 0.</summary>
+        internal int m_iViewRectX;
+        internal int m_iViewRectY;
+
         /// <summary>The view the annotation belongs to.</summary>
         internal ViewBase OwnerView
         {

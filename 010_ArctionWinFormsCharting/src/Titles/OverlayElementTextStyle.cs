@@ -17,6 +17,13 @@ namespace Arction.WinForms.Charting.Titles
 	[Description("Overlay elements title style.")]
 	public class OverlayElementTextStyle : TitleBase
 	{
+		/// <summary>The rectangle the text was drawn in, under the name the overlay label clears it by.</summary>
+		internal System.Drawing.Rectangle m_rectangle
+		{
+			get { return m_rectDraw; }
+			set { m_rectDraw = value; }
+		}
+
 
 		#region Fields
         internal PointIntXY m_offset;
