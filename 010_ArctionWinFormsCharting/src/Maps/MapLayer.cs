@@ -48,6 +48,11 @@ namespace Arction.WinForms.Charting.Maps
             /// </summary>
             [Description("Other. May contain lines or regions.")]
             Other,
+            /// <summary>
+            /// Background (the shape file converter's configuration names it).
+            /// </summary>
+            [Description("Background.")]
+            Background,
         }
 
         #region members

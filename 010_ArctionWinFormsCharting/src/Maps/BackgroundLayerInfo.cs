@@ -1,0 +1,7 @@
+namespace Arction.WinForms.Charting.Maps
+{
+    /// <summary>A layer kind's settings in a conversion configuration (written for this build from MapConverter, which reads them).</summary>
+    internal class BackgroundLayerInfo : LayerInfoBase
+    {
+    }
+}
