@@ -56,6 +56,12 @@ namespace Arction.WinForms.Charting
             return point;
         }
 
+        /// <summary>The shape data for the engine from a point shape's look, with the given shape and texture.</summary>
+        internal static Arction.RenderingDefinitions.PointShapeData XC(this IE info, Arction.RenderingDefinitions.Shape shape, int textureId)
+        {
+            return info.ToPointShapeData(shape, textureId);
+        }
+
         internal static Arction.RenderingDefinitions.PointFloat CB(this Arction.RenderingDefinitions.PointFloat point)
         {
             return point;

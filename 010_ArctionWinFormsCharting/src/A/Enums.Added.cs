@@ -52,4 +52,28 @@ namespace A
         C,
         F,
     }
+
+    internal enum JF
+    {
+        A,
+        C,
+    }
+
+    /// <summary>Modifier keys (ExtensionsClass.ToModifierKeys): none, Alt, Control, Shift, Windows.</summary>
+    [System.Flags]
+    internal enum NB
+    {
+        A = 0,
+        C = 1,
+        F = 2,
+        H = 4,
+        I = 8,
+    }
+
+    /// <summary>Rounding of a point to whole pixels (ExtensionsClass.ToPointInt): A truncates, H rounds.</summary>
+    internal enum PB
+    {
+        A,
+        H,
+    }
 }
