@@ -354,12 +354,6 @@ namespace Arction.WinForms.Charting
         /// Setting the owner under the names other builds' nodes override (they call it here, then pass themselves
         /// on to their own sub-nodes); each tells whether anything changed.
         /// </summary>
-        /// <summary>The owner node, under the name the maps read it by.</summary>
-        internal JE M
-        {
-            get { return m_owner; }
-        }
-
         internal JE Parent
         {
             get { return m_owner; }
@@ -375,11 +369,6 @@ namespace Arction.WinForms.Charting
         /// Setting the owner under the names the nodes of other builds override, one overload for each owner type
         /// they take (a node of such a build implements its owner type, so its own sub-nodes pick that overload).
         /// </summary>
-        internal virtual bool SetOwner(IChartNode owner)
-        {
-            return YEC(owner as JE);
-        }
-
         internal virtual bool SetOwner(IChartOwner owner)
         {
             return YEC(owner as JE);
@@ -424,6 +413,35 @@ namespace Arction.WinForms.Charting
         internal JE m_pOwner
         {
             get { return m_owner; }
+        }
+
+        /// <summary>Setting the owner under the names the polar and round annotations use; tells whether it changed.</summary>
+        internal virtual bool Update(Events.UpdateArgs args)
+        {
+            return YEC(args == null ? null : args.Owner as JE);
+        }
+
+        internal virtual bool Update(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        /// <summary>The report under the name the annotations override (they react, then call it here).</summary>
+        internal virtual void ForceUpdate(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        /// <summary>Asks for the node to be drawn again: a change report to its owner.</summary>
+        internal void Invalidate()
+        {
+            ReportChange(this, this, 0u, "");
+        }
+
+        /// <summary>Setting the owner under the name the annotation text styles override; tells whether it changed.</summary>
+        internal virtual bool OnChartUpdate(DirtyData owner)
+        {
+            return YEC(owner as JE);
         }
 
         /// <summary>The report under the name the 3D walls override (they react, then call it here).</summary>

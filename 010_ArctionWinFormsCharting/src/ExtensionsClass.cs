@@ -835,7 +835,7 @@ namespace Arction.WinForms.Charting{
                        color3               = info.I.ToArgb(),
                        colorBitmapTint      = info.U.ToArgb(),
                        colorBorder          = info.O.ToArgb(),
-                       gradientDirection    = info.K,
+                       gradientDirection    = (Arction.RenderingDefinitions.Direction)info.K,
                        gradientFillPoint    = info.L,
                        height               = info.C,
                        shape                = shape,
@@ -973,6 +973,7 @@ namespace Arction.WinForms.Charting{
         internal static void ClearIfNotNull<T>(IList<T> list) { FB(list); }
         internal static void ClearList<T>(IList<T> list) { FB(list); }
         internal static void RemoveAndDisposeItems<T>(IList<T> list) { FB(list); }
+        internal static void JC<T>(IList<T> list) { FB(list); }
 
         /// <summary>Whether the sequence holds the value.</summary>
         internal static bool AC<T>(IEnumerable<T> items, T value)

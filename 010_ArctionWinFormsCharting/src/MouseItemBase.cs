@@ -105,11 +105,6 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("Other mouse button up.")]
             OtherMouseButtonRelease = 16,
-            /// <summary>The states under the names the views and series of other builds use.</summary>
-            None = Idle,
-            NoAction = Idle,
-            Clicked = Selected,
-            DoubleClicked = Open,
             /// <summary>The right and other button states under the names the scroll bars use.</summary>
             RightMouseButtonHover = ContextMenuSelecting,
             RightMouseButtonClick = ContextMenuSelected,
@@ -774,6 +769,14 @@ namespace Arction.WinForms.Charting
 
         /// <summary>The mouse state under the names the 3D and polar items read it by: ZO whether the mouse is over,
         /// PO the last mouse event.</summary>
+        internal bool ZO
+        {
+            get { return isMouseOver; }
+            set { isMouseOver = value; }
+        }
+
+        /// <summary>The mouse state under the names the 3D, polar and Smith items read it by (LO, MO and NO are in
+        /// MouseItemBase.SecondNames.cs): ZO whether the mouse is over, PO the last mouse event.</summary>
         internal bool ZO
         {
             get { return isMouseOver; }

@@ -78,7 +78,31 @@ namespace A
         I = 8,
     }
 
+    internal enum JF
+    {
+        A,
+        C,
+    }
+
+    /// <summary>Modifier keys (ExtensionsClass.ToModifierKeys): none, Alt, Control, Shift, Windows.</summary>
+    [System.Flags]
+    internal enum NB
+    {
+        A = 0,
+        C = 1,
+        F = 2,
+        H = 4,
+        I = 8,
+    }
+
     /// <summary>How a point with fractions becomes whole pixels (ExtensionsClass.ToPointInt): A truncated, H rounded.</summary>
+    internal enum PB
+    {
+        A,
+        H,
+    }
+
+    /// <summary>Rounding of a point to whole pixels (ExtensionsClass.ToPointInt): A truncates, H rounds.</summary>
     internal enum PB
     {
         A,
