@@ -84,17 +84,6 @@ namespace A
         C,
     }
 
-    /// <summary>Modifier keys (ExtensionsClass.ToModifierKeys): none, Alt, Control, Shift, Windows.</summary>
-    [System.Flags]
-    internal enum NB
-    {
-        A = 0,
-        C = 1,
-        F = 2,
-        H = 4,
-        I = 8,
-    }
-
     /// <summary>How a point with fractions becomes whole pixels (ExtensionsClass.ToPointInt): A truncated, H rounded.</summary>
     internal enum PB
     {
@@ -102,17 +91,4 @@ namespace A
         H,
     }
 
-    /// <summary>Rounding of a point to whole pixels (ExtensionsClass.ToPointInt): A truncates, H rounds.</summary>
-    internal enum PB
-    {
-        A,
-        H,
-    }
-
-    /// <summary>A two-state switch of the chart's helpers (ExtensionsClass.Toggle, DiffersFromA, DiffersFromC).</summary>
-    internal enum JF
-    {
-        A,
-        C,
-    }
 }
