@@ -39,7 +39,7 @@ namespace Arction.WinForms.Charting
 	[ Serializable ]
 	[ Description( "Triggered oscilloscope view options." ) ]
 	[ System.ComponentModel.TypeConverter( typeof( GeneralTypeConverter ) ) ]
-	public class Triggering : ChartNode
+	public partial class Triggering : ChartNode
 	{
 		#region Nested Types
 
@@ -98,6 +98,13 @@ namespace Arction.WinForms.Charting
 		internal double m_dTrigLevel = 10;
 
 		internal int m_iTriggerLineSeriesIndex = -1;
+
+		/// <summary>The draw data of the static grid lines (JQ the minor, KQ the major grid), built once by the chart
+		/// and dropped when the grid changes.</summary>
+		[NonSerialized]
+		internal object JQ;
+		[NonSerialized]
+		internal object KQ;
 
 		internal StaticXGrid m_staticXGridMajorOptions; 
 		internal StaticXGrid m_staticXGridMinorOptions; 

@@ -10,7 +10,7 @@ namespace Arction.WinForms.Charting.Maps
     [Serializable]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Layer.")]
-    public class MapLayer : ChartNode, IExType2
+    public class MapLayer : ChartNode, IExType2, A.YB
     {
         /// <summary>
         /// Layer type.
@@ -48,6 +48,11 @@ namespace Arction.WinForms.Charting.Maps
             /// </summary>
             [Description("Other. May contain lines or regions.")]
             Other,
+            /// <summary>
+            /// Background (the shape file converter's configuration names it).
+            /// </summary>
+            [Description("Background.")]
+            Background,
         }
 
         #region members
@@ -233,6 +238,12 @@ namespace Arction.WinForms.Charting.Maps
         }
 
         void IExType2.FreeDrawData()
+        {
+            FreeDrawData();
+        }
+
+        /// <summary>Releasing the layer's rendering resources frees its items' draw data.</summary>
+        void A.YB.QEC()
         {
             FreeDrawData();
         }

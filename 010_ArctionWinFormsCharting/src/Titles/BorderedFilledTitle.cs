@@ -58,6 +58,10 @@ namespace Arction.WinForms.Charting.Titles
 		{
 		}
 
+		internal BorderedFilledTitle(IChartNode owner, global::A.DB defaults) : base(owner, defaults)
+		{
+		}
+
 
 		/// <summary>Destroys the object.</summary>
 		/// <param name="disposing">Denotes as to whether this function was called from
@@ -232,5 +236,9 @@ namespace Arction.WinForms.Charting.Titles
 			return bChanged;
 		}
 		#endregion
+		/// <summary>The title's measured size (empty until the chart measures it); written for this build from the
+		/// chart's drawing code, which reads it on the 3D series titles and the polar sector titles.</summary>
+		[NonSerialized]
+		internal System.Drawing.RectangleF ICB = System.Drawing.RectangleF.Empty;
 	}
 }

@@ -883,7 +883,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         #region ILogicalOwner Members
 
-        internal override bool SetChartLogicalOwner( ILogicalOwner owner )
+        internal override bool SetChartLogicalOwner( IChartNode owner )
         {
             var b = base.SetChartLogicalOwner( owner );
             // A change of owner also forces a redraw.
@@ -1195,5 +1195,10 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         #endregion // Transfer function options
         #endregion // Property accessors
+        /// <summary>The view the model belongs to (written for this build from its uses).</summary>
+        internal A.JE OwnerView
+        {
+            get { return m_owner; }
+        }
     }
 }

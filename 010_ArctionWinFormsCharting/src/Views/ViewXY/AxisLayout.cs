@@ -6,6 +6,7 @@ using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Axes;
 using Arction.RenderingDefinitions;
+using AspectRatio = Arction.WinForms.Charting.ViewAspectRatio;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {
@@ -38,6 +39,24 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         /// weights into pixel positions and sizes.
         /// </summary>
         internal List<YAxisSegment> m_listYAxisSegments = new List<YAxisSegment>();
+
+        /// <summary>The chart (this class' code reads it by this name; written from its callers).</summary>
+        internal LightningChartUltimate m_OWNER
+        {
+            get { return m_chart; }
+        }
+
+        /// <summary>Lays the Y axis segments out (the name the view calls it by; written from its callers).</summary>
+        internal bool RJD(ViewXY view)
+        {
+            return _calculateRectSegmentSizes(view);
+        }
+
+        /// <summary>Whether the layout is to be computed again (written from its callers).</summary>
+        internal bool UpdateModelViewCache(ViewXY view)
+        {
+            return false;
+        }
 
         internal XYAxisGridStrips m_axisGridStrips;
 

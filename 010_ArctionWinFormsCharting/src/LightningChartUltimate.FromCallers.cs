@@ -1,0 +1,1684 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using System.Drawing;
+using Arction.WinForms.Charting.Axes;
+using System.IO;
+using System.Drawing.Printing;
+using System.Windows.Forms;
+using Arction.Licensing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.WinForms.Charting.Annotations;
+using Arction.WinForms.Charting.Views;
+using Arction.WinForms.Charting.Views.View3D;
+using Arction.WinForms.Charting.Views.ViewPie3D;
+using Arction.WinForms.Charting.Views.ViewPolar;
+using Arction.WinForms.Charting.Views.ViewRound;
+using Arction.WinForms.Charting.Views.ViewSmith;
+using Arction.WinForms.Charting.Views.ViewXY;
+using Arction.WinForms.Charting.Titles;
+using A;
+using System.Drawing.Printing;
+using Arction.WinForms.Charting.OverlayElements;
+using Color = System.Drawing.Color;
+using Matrix = SharpDX.Matrix;
+
+using Arction.WinForms.Charting.SeriesXY;
+using Arction.WinForms.Charting.Series3D;
+using Arction.WinForms.Charting.SeriesPolar;
+using Arction.WinForms.Charting.SeriesSmith;
+using Arction.WinForms.Charting.SeriesRound;
+using Arction.WinForms.Charting.EventMarkers;
+using Arction.WinForms.Charting.Maps;
+using SharpDX;
+using Vector3 = SharpDX.Vector3;
+using RectangleF = System.Drawing.RectangleF;
+using Rectangle = System.Drawing.Rectangle;
+using PointF = System.Drawing.PointF;
+
+namespace Arction.WinForms.Charting
+{
+    /// <summary>
+    /// The chart's methods that its partial files call and the tree declares nowhere, written for this build from
+    /// their calls (the argument and result types the call sites use). The text measurer (BG and its second names)
+    /// measures through the rendering engine, else with GDI+; the drawing and layout helpers of the frame pipeline
+    /// that no job here reaches (the frame shows no content without a licence) are plain: they draw nothing and
+    /// return the empty result.
+    /// </summary>
+    public sealed partial class LightningChartUltimate : IChartNotifier
+    {
+        /// <summary>
+        /// Measures a text in a font: with the rendering engine's MeasureString when there is an engine, else with
+        /// GDI+ (the chart's text measurer, CC).
+        /// </summary>
+        private Rectangle MeasureTextWithEngine(string text, Font font)
+        {
+            if (m_measureStringMethod == null)
+                ResetTextBoundCalculationMethod();
+            if (m_measureStringMethod != null && font != null)
+                return Rectangle.Ceiling(m_measureStringMethod(text ?? string.Empty, font));
+            if (font == null)
+                return Rectangle.Empty;
+            return new Rectangle(System.Drawing.Point.Empty, TextRenderer.MeasureText(text ?? string.Empty, font));
+        }
+
+        internal CC BG
+        {
+            get { return MeasureTextWithEngine; }
+        }
+
+        internal CC m_measureText
+        {
+            get { return MeasureTextWithEngine; }
+        }
+
+        internal CC m_measureTextSize
+        {
+            get { return MeasureTextWithEngine; }
+        }
+
+        internal CC MeasureTextBounds
+        {
+            get { return MeasureTextWithEngine; }
+        }
+
+        internal MultiTouchDownEventHandler GO;
+        internal MultiTouchMoveEventHandler HO;
+        internal Action HJ;
+        internal Action<ChartMessageInfo> FJ;
+        internal DPIChangedHandler OnDPIChanged;
+
+        /// <summary>ClipToLegendBoxContent under the name its callers use.</summary>
+        internal bool EZC(LegendBoxBase legendBoxBase, ref RectangleF rectangleF, bool flag)
+        {
+            return ClipToLegendBoxContent(legendBoxBase, ref rectangleF, flag);
+        }
+
+        /// <summary>DrawFill under the name its callers use.</summary>
+        internal void FWC(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
+        }
+
+        /// <summary>DrawFill under the name its callers use.</summary>
+        internal void EWC(RectangleF rectangleF, Fill fill, bool flag, RectangleF rectangleF2)
+        {
+            DrawFill(rectangleF, fill, flag, rectangleF2);
+        }
+
+        internal PointFloat LQC(BatchTextDrawItem batchTextDrawItem, object item)
+        { return default(PointFloat); }
+
+        /// <summary>GetLegendBoxContentRect under the name its callers use.</summary>
+        internal RectangleF FZC(LegendBoxBase legendBoxBase, bool flag)
+        {
+            return GetLegendBoxContentRect(legendBoxBase, flag);
+        }
+
+        internal void GetInsideLabelOffsets(Axis3DBase axis3DBase, out float value, out float value2, AxisAlignment3D axisAlignment3D)
+        { value = default; value2 = default; }
+
+        internal void GetOutsideLabelOffsets(Axis3DBase axis3DBase, out float value, out float value2, AxisAlignment3D axisAlignment3D)
+        { value = default; value2 = default; }
+
+        internal void GTC(bool flag)
+        {}
+
+        /// <summary>CreateClipAreaDrawData under the name its callers use.</summary>
+        internal object XUC(SeriesBaseXY seriesBaseXY, double value, double value2, float value3, float value4)
+        {
+            return CreateClipAreaDrawData(seriesBaseXY, value, value2, value3, value4);
+        }
+
+        /// <summary>The layout is made again with the next frame.</summary>
+        internal void InternalRecalculateLayout(bool flag)
+        {
+            Invalidate();
+        }
+
+        internal List<Arction.RenderingDefinitions.Light3D> JRC(View3DBase view3DBase)
+        { return new List<Arction.RenderingDefinitions.Light3D>(); }
+
+        /// <summary>FitTextToWidth under the name its callers use.</summary>
+        internal void CZC(ref string text, Font font, CC cC, ref RectangleF rectangleF, int value)
+        {
+            FitTextToWidth(ref text, font, cC, ref rectangleF, value);
+        }
+
+        internal PointFloat[] RWC(PointFloat[] pointFloats, float value, float value2)
+        { return default(PointFloat[]); }
+
+        /// <summary>CreateAxisDrawData3D under the name its callers use.</summary>
+        internal void ZRC(Axis3DBase axis3DBase, out List<BatchTextDrawItem> list, out BatchTextDrawItem batchTextDrawItem, out List<BatchTextDrawItem> list2, out BatchTextDrawItem batchTextDrawItem2, out List<BatchTextDrawItem> list3)
+        {
+            CreateAxisDrawData3D(axis3DBase, out list, out batchTextDrawItem, out list2, out batchTextDrawItem2, out list3);
+        }
+
+        /// <summary>SetPaletteEffectValues under the name its callers use.</summary>
+        internal void MSC(ValueRangePalette valueRangePalette)
+        {
+            SetPaletteEffectValues(valueRangePalette);
+        }
+
+        /// <summary>CalculateAndSaveSeriesDrawPointsUnderOrOverXGrid under the name its callers use.</summary>
+        internal float ShiftPixelRounding(PointLineSeriesBase pointLineSeriesBase, float value)
+        {
+            return CalculateAndSaveSeriesDrawPointsUnderOrOverXGrid(pointLineSeriesBase, value);
+        }
+
+        /// <summary>CreatePaletteStepFill under the name its callers use.</summary>
+        internal Fill DSC(SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, List<PaletteStep> list, Color color, int value, bool flag, bool flag2)
+        {
+            return CreatePaletteStepFill(surfaceFillStyle, valueRangePalette, list, color, value, flag, flag2);
+        }
+
+        internal void PLC()
+        {}
+
+        /// <summary>ClipToLegendBoxContent under the name its callers use.</summary>
+        internal bool TrimRenderingRectToValidRect(LegendBoxBase legendBoxBase, ref RectangleF rectangleF, bool flag)
+        {
+            return ClipToLegendBoxContent(legendBoxBase, ref rectangleF, flag);
+        }
+
+        internal void GXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
+        {}
+
+        internal object UBD(PointFloat[] pointFloats, bool flag)
+        { return default(object); }
+
+        /// <summary>Asks for a new frame of the whole chart.</summary>
+        internal void FullRepaint()
+        {
+            Invalidate();
+        }
+
+        internal void GetContext(IntPtr handle)
+        {}
+
+        internal void GetContext(IntPtr handle, int value)
+        {}
+
+        internal void FOC(int value, AnnotationBase annotationBase, object item)
+        {}
+
+        internal void ORC(bool flag)
+        {}
+
+        internal void JPC(bool flag)
+        {}
+
+        internal void LVC()
+        {}
+
+        internal void SUC(int value, int value2, bool flag, bool flag2, int value3, AxisX axisX, object item)
+        {}
+
+        internal void DrawNonSteppedLines(HighLowSeriesBase highLowSeriesBase, bool flag)
+        {}
+
+        /// <summary>DrawFillRectangles under the name its callers use.</summary>
+        internal void PYC(List<RectangleF> list, List<Fill> list2, double value, float value2, Color color, bool flag)
+        {
+            DrawFillRectangles(list, list2, value, value2, color, flag);
+        }
+
+        internal void LLC(global::A.FL fL)
+        {}
+
+        /// <summary>RenderAnnotation under the name its callers use.</summary>
+        internal void EBD(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
+        {
+            RenderAnnotation(value, value2, value3, value4, rectangle, annotationXY, fE);
+        }
+
+        internal void PvtRebuildMapLayers()
+        {}
+
+        /// <summary>RenderIntensity under the name its callers use.</summary>
+        internal void PvtDrawCurrentAxisXIntensity(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
+        {
+            RenderIntensity(axisX, value, value2, value3, value4, value5, flag);
+        }
+
+        internal PointFloat TBD(TitleBase titleBase, ref Alignment alignment, ref Alignment alignment2)
+        { return default(PointFloat); }
+
+        internal List<CL> XCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, Color color, List<PaletteStep> list, int value7, bool flag2, bool flag3)
+        { return new List<CL>(); }
+
+        internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, LineStyle lineStyle, object item, List<PaletteStep> list, int value5, float value6, float value7, bool flag, bool flag2)
+        { return new List<TwoPointIntegerArray>(); }
+
+        internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, float value5, float value6, LineStyle lineStyle, WaterfallWireframeType waterfallWireframeType, List<PaletteStep> list, int value7, float value8, float value9, bool flag, bool flag2)
+        { return new List<TwoPointIntegerArray>(); }
+
+        /// <summary>DrawAnnotationText under the name its callers use.</summary>
+        internal void OYC(AnnotationBase annotationBase, PointFloat pointFloat, PointFloat pointFloat2)
+        {
+            DrawAnnotationText(annotationBase, pointFloat, pointFloat2);
+        }
+
+        internal object Pie_CanDrawLegendItem(LegendBoxPie3D legendBoxPie3D, ref RectangleF rectangleF, bool flag)
+        { return default(object); }
+
+        internal void OWC(bool flag, bool flag2)
+        {}
+
+        internal object VUC(AxisX axisX)
+        { return default(object); }
+
+        /// <summary>RenderAnnotation under the name its callers use.</summary>
+        internal void NYC(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
+        {
+            RenderAnnotation(value, value2, value3, value4, rectangle, annotationXY, fE);
+        }
+
+        internal void UWC(AxisX axisX, int value, int value2, double value3, double value4, int value5, FE fE)
+        {}
+
+        internal void OXC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
+        {}
+
+        /// <summary>UpdateHighLowSeriesData under the name its callers use.</summary>
+        internal void OXC(IList<HighLowSeriesBase> list, int value, double value2, int value3, double value4, double value5)
+        {
+            UpdateHighLowSeriesData(list, value, value2, value3, value4, value5);
+        }
+
+        /// <summary>PositionTitleBD under the name its callers use.</summary>
+        internal PointFloat DXC(BorderedFilledTitle borderedFilledTitle, ref Alignment alignment, ref Alignment alignment2)
+        {
+            return PositionTitleBD(borderedFilledTitle, ref alignment, ref alignment2);
+        }
+
+        internal object CreateGridLinePoints(PointFloat[] pointFloats, bool flag, GridOptions gridOptions)
+        { return default(object); }
+
+        internal ColorRD GetTitleHighlightColor(AxisTitle axisTitle)
+        { return default(ColorRD); }
+
+        internal float FYC(HighLowSeriesBase highLowSeriesBase, float value)
+        { return default(float); }
+
+        /// <summary>RenderBars under the name its callers use.</summary>
+        internal void BBD(List<RectangleF> list, List<Fill> list2, int value, float value2, Color color, bool flag)
+        {
+            RenderBars(list, list2, value, value2, color, flag);
+        }
+
+        internal List<CL> VCD(float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, List<PaletteStep> list, int value7, LineStyle lineStyle, bool flag)
+        { return new List<CL>(); }
+
+        internal void YJC(IntPtr handle)
+        {}
+
+        internal void ULC()
+        {}
+
+        internal void BPC(bool flag)
+        {}
+
+        internal void RenderRectangle(Rectangle rectangle, Fill fill, bool flag)
+        {}
+
+        /// <summary>Whether the rectangle overlaps the text rectangle of any of the titles.</summary>
+        internal bool OverlapCheck2(List<TitleItem> titles, Rectangle rectangle)
+        {
+            foreach (TitleItem title in titles)
+            {
+                RectangleF rect = title.m_textRenderingPolygon;
+                if (rect.IntersectsWith(rectangle))
+                    return true;
+            }
+            return false;
+        }
+
+        internal void SXC(PointLineSeriesBase pointLineSeriesBase, int value, double value2, double value3, double value4, int value5, bool flag)
+        {}
+
+        /// <summary>RgraphicsSeriesUpdateDrawData under the name its callers use.</summary>
+        internal void VXC(HighLowSeriesBase highLowSeriesBase, int value, double value2, double value3, double value4, int value5)
+        {
+            RgraphicsSeriesUpdateDrawData(highLowSeriesBase, value, value2, value3, value4, value5);
+        }
+
+        internal void TXC(StockSeries stockSeries, int value, AxisX axisX, double value2, double value3, double value4, int value5)
+        {}
+
+        internal void ZUC(AxisY axisY, AxisLayout axisLayout, bool flag)
+        {}
+
+        internal void DrawWalls(bool flag)
+        {}
+
+        internal void DrawMeshModels(MeshModelRenderingOrder meshModelRenderingOrder)
+        {}
+
+        internal void KSC(WallBase wallBase)
+        {}
+
+        internal void LSC(WallBase wallBase)
+        {}
+
+        internal void Set3DSorting(bool flag)
+        {}
+
+        internal void DrawMarker(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, object item, BorderType borderType, float value, Color color, Color color2, bool flag2)
+        {}
+
+        internal bool ATC(SurfaceSeries3DBase surfaceSeries3DBase)
+        { return default(bool); }
+
+        internal bool BTC(SurfaceSeries3DBase surfaceSeries3DBase)
+        { return default(bool); }
+
+        internal void NSC(SurfaceSeries3DBase surfaceSeries3DBase)
+        {}
+
+        internal void NRC(View3D view3D)
+        {}
+
+        /// <summary>Pie_DrawLegendItem under the name its callers use.</summary>
+        internal void DrawLegendBoxSeriesItem(PieSlice slice, int drawX, int drawY, int drawSizeX, int drawSizeY, int drawTextX, int drawTextY, int textMaxLength, Font font, int textMaxSizeX, int textSizeY, Color color, ref List<BatchTextDrawItem> batch)
+        {
+            Pie_DrawLegendItem(slice, drawX, drawY, drawSizeX, drawSizeY, drawTextX, drawTextY, textMaxLength, font, textMaxSizeX, textSizeY, color, ref batch);
+        }
+
+        /// <summary>GetLegendBoxContentRect under the name its callers use.</summary>
+        internal RectangleF GetLegendBoxScreenRectangle(LegendBoxBase legendBoxBase, bool flag)
+        {
+            return GetLegendBoxContentRect(legendBoxBase, flag);
+        }
+
+        /// <summary>DrawPolarSectors under the name its callers use.</summary>
+        internal void Draw_Polar_DrawSectors(bool behind)
+        {
+            DrawPolarSectors(behind);
+        }
+
+        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, List<BatchTextDrawItem> list)
+        { return default(BatchTextDrawItem); }
+
+        internal PointFloat GetDrawingPoint(BatchTextDrawItem batchTextDrawItem, object item)
+        { return default(PointFloat); }
+
+        /// <summary>DrawFill under the name its callers use.</summary>
+        internal void Views_DrawBevelRectVSIMGL(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
+        }
+
+        internal void UOC()
+        {}
+
+        /// <summary>IsMouseOver under the name its callers use.</summary>
+        internal bool GPC(int value, int value2)
+        {
+            return IsMouseOver(value, value2);
+        }
+
+        /// <summary>CreateEngineInitSettings under the name its callers use.</summary>
+        internal EngineInitSettings WQC()
+        {
+            return CreateEngineInitSettings();
+        }
+
+        internal void KLC()
+        {}
+
+        internal void WFC()
+        {}
+
+        internal void YYC<T>(float value, float value2, object marker, int value3, ref List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
+        {}
+
+        internal void EOC()
+        {}
+
+        /// <summary>DrawSmithGrid (the grid behind, then in front of the series) under the name its callers use.</summary>
+        internal void GUC(bool behindSeries)
+        {
+            DrawSmithGrid(behindSeries);
+        }
+
+        /// <summary>PrepareView under the name its callers use.</summary>
+        internal void RUC(int value, int value2, int value3, int value4, int value5, int value6, YAxesLayout yAxesLayout)
+        {
+            PrepareView(value, value2, value3, value4, value5, value6, yAxesLayout);
+        }
+
+        internal void AZC()
+        {}
+
+        internal void CWC()
+        {}
+
+        internal bool BVC()
+        { return default(bool); }
+
+        internal void KVC()
+        {}
+
+        internal void DVC(bool flag)
+        {}
+
+        internal void VWC(AxisX axisX)
+        {}
+
+        internal void WWC(AxisX axisX)
+        {}
+
+        internal void AWC(AxisX axisX)
+        {}
+
+        internal void UUC(int value)
+        {}
+
+        internal void XQC()
+        {}
+
+        internal void LXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
+        {}
+
+        /// <summary>UpdateLineSeriesData under the name its callers use.</summary>
+        internal void LXC(List<PointLineSeriesBase> list, int value, double value2, int value3, double value4, double value5, bool flag)
+        {
+            UpdateLineSeriesData(list, value, value2, value3, value4, value5, flag);
+        }
+
+        internal void HVC(AxisX axisX, LB lB, double value, double value2, int value3, RectangleF rectangleF, bool flag)
+        {}
+
+        internal void JVC(AxisX axisX, double value, double value2, int value3, RectangleF rectangleF, bool flag, bool flag2)
+        {}
+
+        internal void IYC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
+        {}
+
+        /// <summary>DrawMapLayer under the name its callers use.</summary>
+        internal void ZVC(Map map, MapLayer mapLayer, bool flag, bool flag2, bool flag3, Arction.WinForms.Charting.Maps.Region region)
+        {
+            DrawMapLayer(map, mapLayer, flag, flag2, flag3, region);
+        }
+
+        internal PointFloat[] ClipPointsToRange(PointFloat[] pointFloats, float value, float value2)
+        { return default(PointFloat[]); }
+
+        internal BatchTextDrawItem CreateAxisTitleItem(AxisY axisY, AxisYTitle axisYTitle, int value, float value2, float value3, ref List<BatchTextDrawItem> list, ref List<BatchTextDrawItem> list2)
+        { return default(BatchTextDrawItem); }
+
+        internal PointFloat GetTitleCenter(BatchTextDrawItem batchTextDrawItem, object item)
+        { return default(PointFloat); }
+
+        /// <summary>DrawFill under the name its callers use.</summary>
+        internal void DrawButtonBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
+        }
+
+        internal void ZWC(AxisX axisX, FE fE, ScaleBreak scaleBreak)
+        {}
+
+        internal int AXC(AxisX axisX, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, ref int value4, ref int value5)
+        { return default(int); }
+
+        internal BatchTextDrawItem BXC(AxisX axisX, AxisXTitle axisXTitle, float value, ref List<BatchTextDrawItem> list, bool flag)
+        { return default(BatchTextDrawItem); }
+
+        internal object CreateIndicatorsDrawData(HighLowSeriesBase highLowSeriesBase, double value, double value2, float value3, float value4)
+        { return default(object); }
+
+        internal void UXC(IList<HighLowSeriesBase> iList, int value, AxisX axisX, double value2, double value3, bool flag, int value4)
+        {}
+
+        internal void DrawFilledRectangleF(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, int value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
+        {}
+
+        /// <summary>DrawBandTitle under the name its callers use.</summary>
+        internal void QYC(Band band, int value, Rectangle rectangle)
+        {
+            DrawBandTitle(band, value, rectangle);
+        }
+
+        internal int RQC(List<BarSeries> list, int value, ref List<OD> list2, double value2, double value3)
+        { return default(int); }
+
+        internal int NQC(AxisX axisX, int value, List<OD> list, FE fE)
+        { return default(int); }
+
+        internal void MQC(AxisX axisX, float value, float value2, AxisY axisY, int value3, int value4, float value5, List<OD> list)
+        {}
+
+        internal int QQC(List<BarSeries> list, int value, ref List<OD> list2)
+        { return default(int); }
+
+        internal int PQC(AxisY axisY, int value, List<OD> list, int value2)
+        { return default(int); }
+
+        internal void OQC(AxisX axisX, AxisY axisY, int value, float value2, List<OD> list, int value3, FE fE)
+        {}
+
+        /// <summary>RenderPointLineSeriesTracking under the name its callers use.</summary>
+        internal void LZC(AxisX axisX, double value, double value2, LineSeriesCursor lineSeriesCursor, List<PointInt> list, ref bool flag, ref double value3, double value4, ref double value5, PointLineSeriesBase pointLineSeriesBase, ref float value6, ref LineSeriesCoordinateSolveResult lineSeriesCoordinateSolveResult, bool flag2)
+        {
+            RenderPointLineSeriesTracking(axisX, value, value2, lineSeriesCursor, list, ref flag, ref value3, value4, ref value5, pointLineSeriesBase, ref value6, ref lineSeriesCoordinateSolveResult, flag2);
+        }
+
+        /// <summary>SolveHighLowCursorCoords under the name its callers use.</summary>
+        internal void MZC(HighLowSeriesBase highLowSeriesBase, ref float value, LineSeriesCoordinateSolveResult lineSeriesCoordinateSolveResult, bool flag, ref float value2, ref float value3, double value4, double value5)
+        {
+            SolveHighLowCursorCoords(highLowSeriesBase, ref value, lineSeriesCoordinateSolveResult, flag, ref value2, ref value3, value4, value5);
+        }
+
+        internal void GAD(AxisX axisX)
+        {}
+
+        internal void NAD(AxisX axisX, double value, double value2, bool flag, int value3)
+        {}
+
+        internal void DBD(AxisX axisX, LB lB, double value, double value2, int value3, Rectangle rectangle, int value4)
+        {}
+
+        /// <summary>RenderConstantLines under the name its callers use.</summary>
+        internal void CBD(AxisX axisX, LB lB, Rectangle rectangle)
+        {
+            RenderConstantLines(axisX, lB, rectangle);
+        }
+
+        internal PointFloat[] YQC(IE iE, AxisY axisY, int value, float value2, float value3, int[] ints)
+        { return default(PointFloat[]); }
+
+        /// <summary>GetAxisXDrawInfo under the name its callers use.</summary>
+        internal void ZQC(SeriesBaseXY seriesBaseXY, double value, double value2, int value3, ref int value4, ref float value5, ref float value6, out AxisX axisX, ref double value7, ref double value8, out double value9)
+        {
+            GetAxisXDrawInfo(seriesBaseXY, value, value2, value3, ref value4, ref value5, ref value6, out axisX, ref value7, ref value8, out value9);
+        }
+
+        internal PointFloat[] QWC(PointFloat[] pointFloats, float value, float value2)
+        { return default(PointFloat[]); }
+
+        internal List<CL> WCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6)
+        { return new List<CL>(); }
+
+        internal void YCD(SurfaceFillStyle surfaceFillStyle, RectangleF rectangleF, Fill fill, RectangleF rectangleF2)
+        {}
+
+        internal int EKC(int value)
+        { return default(int); }
+
+        internal void VKC()
+        {}
+
+        internal void ResetRenderScalingRatio()
+        {}
+
+        internal void do_notifyLicenseFileDirtyStatusChange()
+        {}
+
+        internal void ChangeHeadlessMode(bool flag)
+        {}
+
+        /// <summary>The rendering device is made again (VPC) before the next frame, which is asked for.</summary>
+        internal void InternalInvalidateRenderingDevice()
+        {
+            YE = true;
+            Invalidate();
+        }
+
+        internal void RefreshChart()
+        {
+            Invalidate();
+        }
+
+        internal void ConvertNewRenderOptionsToOld(RenderOptionsState renderOptionsState)
+        {}
+
+        internal void LayoutLegendBoxValueScale(int value, int value2, int value3, int value4, object item, object item2, bool flag, bool flag2, float value5, Color color, object item3, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, string text2, int value6, object item4, object item5, object item6, object item7, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
+        {}
+
+        internal void RenderLegend(LegendBoxXY legendBoxXY, SeriesBaseXY seriesBaseXY, object item, Color color, object item2, int value, int value2, object item3, int value3, int value4, object item4, object item5, int value5, int value6, bool flag, List<BatchTextDrawItem> list)
+        {}
+
+        internal RectangleF SetCheckValidRect(LegendBoxXY legendBoxXY, bool flag)
+        { return default(RectangleF); }
+
+        internal void LayoutLegendBoxPointColor(int value, int value2, object item, object item2, object item3, bool flag, int value3, int value4, bool flag2, bool flag3, float value5, Color color, object item4, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, int value6, object item5, object item6, object item7, object item8, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
+        {}
+
+        /// <summary>CreatePaletteStepFill under the name its callers use.</summary>
+        internal Fill GetPaletteFill(SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, List<PaletteStep> list, Color color, int value, bool flag, bool flag2)
+        {
+            return CreatePaletteStepFill(surfaceFillStyle, valueRangePalette, list, color, value, flag, flag2);
+        }
+
+        /// <summary>NCD under the name its callers use.</summary>
+        internal void TryFillRendererBar(SurfaceFillStyle surfaceFillStyle, Rectangle rectangle, Fill fill, Rectangle rectangle2)
+        {
+            NCD(surfaceFillStyle, rectangle, fill, rectangle2);
+        }
+
+        /// <summary>KNC under the name its callers use.</summary>
+        internal Color StepFillColor(object item, List<PaletteStep> list, int value)
+        {
+            return KNC(item, list, value);
+        }
+
+        /// <summary>HasVisibleEventMarkers under the name its callers use.</summary>
+        internal bool KXC(PointLineSeriesBase pointLineSeriesBase)
+        {
+            return HasVisibleEventMarkers(pointLineSeriesBase);
+        }
+
+        internal void HYC(PointLineSeriesBase pointLineSeriesBase, int value, float value2, bool flag)
+        {}
+
+        internal void XYC(double value, double value2, PointLineSeriesBase pointLineSeriesBase, int value3, int value4)
+        {}
+
+        internal bool IsInDesignMode()
+        {
+            return DesignMode || IsDesignTime();
+        }
+
+        internal void PrepareView3D()
+        {}
+
+        internal void SetEffectLights(View3D view3D)
+        {}
+
+        internal void DrawView3DBackground()
+        {}
+
+        internal void DrawAxes3D(out List<BatchTextDrawItem> list)
+        { list = default; }
+
+        internal Vector3[] GetSeriesBoundingBoxCorners()
+        { return default(Vector3[]); }
+
+        /// <summary>RenderSeries3D under the name its callers use.</summary>
+        internal void DrawSeries3D(out List<BatchTextDrawItem> list, int value, int value2, int value3)
+        {
+            RenderSeries3D(out list, value, value2, value3);
+        }
+
+        /// <summary>DrawRectangles (the 3D view's rectangles) under the name its callers use.</summary>
+        internal void DrawRectangles3D()
+        {
+            DrawRectangles();
+        }
+
+        /// <summary>DrawPolygons (the 3D view's polygons) under the name its callers use.</summary>
+        internal void DrawPolygons3D()
+        {
+            DrawPolygons();
+        }
+
+        internal void DrawAnnotations3D()
+        {}
+
+        internal void DrawVolumeModels()
+        {}
+
+        internal void DrawView3DOverlays(RectangleF rectangleF)
+        {}
+
+        internal void DrawLegendBoxes3D(object item)
+        {}
+
+        internal void GetTickCalculations(Axis3DBase axis3DBase, Vector3 vector3, Vector3 vector32, Plane3D plane3D, float value, float value2, float value3, float value4, float value5, float value6, out Vector3 vector33, out Vector3 vector34, out Vector3 vector35, out Vector3 vector36, out Vector3 vector37, out Vector3 vector38, out Vector3 vector39, out Vector3 vector310, out Vector3 vector311, out Vector3 vector312, out Vector3 vector313, out Vector3 vector314, out Vector3 vector315, out Vector3 vector316, out Vector3 vector317, out Vector3 vector318, out Vector3 vector319, out Vector3 vector320)
+        { vector33 = default; vector34 = default; vector35 = default; vector36 = default; vector37 = default; vector38 = default; vector39 = default; vector310 = default; vector311 = default; vector312 = default; vector313 = default; vector314 = default; vector315 = default; vector316 = default; vector317 = default; vector318 = default; vector319 = default; vector320 = default; }
+
+        internal PointFloat GetLabelAnchorPoint(PointFloat pointFloat, PointFloat pointFloat2, Rectangle rectangle, float value)
+        { return default(PointFloat); }
+
+        /// <summary>CalculateMinorTickValues under the name its callers use.</summary>
+        internal double[] CalcSubDiv(double[] majorValues, Axis3DBase axis)
+        {
+            return CalculateMinorTickValues(majorValues, axis);
+        }
+
+        internal object ColorActiveElement(AxisTitle3D axisTitle3D)
+        { return default(object); }
+
+        internal void XSC(SurfaceSeries3DBase surfaceSeries3DBase)
+        {}
+
+        internal bool CTC(SurfaceSeries3DBase surfaceSeries3DBase)
+        { return default(bool); }
+
+        internal bool DTC(SurfaceSeries3DBase surfaceSeries3DBase)
+        { return default(bool); }
+
+        internal void EnableMouseMove(bool flag)
+        {}
+
+        internal void DrawMiscellaneousPie()
+        {}
+
+        internal void DrawPieItems(RectangleF rectangleF)
+        {}
+
+        internal List<Arction.RenderingDefinitions.Light3D> GetPointLightSources(ViewPie3D viewPie3D)
+        { return new List<Arction.RenderingDefinitions.Light3D>(); }
+
+        internal void DrawTextBox(PointFloat pointFloat, SeriesTitle3D seriesTitle3D)
+        {}
+
+        internal void DrawLegendBoxBeforeMeasureText(LegendBoxBase legendBoxBase, object item, object item2, object item3, object item4, object item5, bool flag)
+        {}
+
+        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, int value5, int value6, int value7, int value8, int value9, int value10, int value11, int value12, PointInt pointInt)
+        {}
+
+        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, int value5, int value6, int value7, int value8, int value9, int value10, int value11, int value12, PointInt pointInt)
+        {}
+
+        internal void ClipString_Rev3(ref string text, Font font, object item, ref RectangleF rectangleF, int value)
+        {}
+
+        internal void Update_ChartItem()
+        {}
+
+        internal void Draw_Polar_DrawBackground(ViewPolar viewPolar)
+        {}
+
+        internal void Draw_Polar_DrawTitle(ViewPolar viewPolar)
+        {}
+
+        internal void Draw_Polar_DrawBorder()
+        {}
+
+        internal void Draw_Polar_CreateMissingItems()
+        {}
+
+        internal void Draw_Polar_MouseItems_Draw(object item)
+        {}
+
+        internal void HandleMessage(MessageSeverity messageSeverity, MessageType messageType, LightningChartUltimate lightningChartUltimate, string text, string text2, bool flag, Exception exception)
+        {}
+
+        internal void DrawSeriesTitle(AxisPolar axisPolar, SeriesBasePolar seriesBasePolar)
+        {}
+
+        internal void OLC()
+        {}
+
+        internal void IPC(int value, int value2)
+        {}
+
+        /// <summary>Render3D (the 3D view's frame) under the name the frame pipeline uses.</summary>
+        internal void ERC()
+        {
+            Render3D();
+        }
+
+        /// <summary>Draw_Polar (the polar view's frame) under the name the frame pipeline uses.</summary>
+        internal void MTC()
+        {
+            Draw_Polar();
+        }
+
+        /// <summary>Draw3DPie (the pie view's frame) under the name the frame pipeline uses.</summary>
+        internal void HTC()
+        {
+            Draw3DPie();
+        }
+
+        internal void KPC(HorizontalScrollBar horizontalScrollBar)
+        {}
+
+        internal void ZNC()
+        {}
+
+        internal void YNC()
+        {}
+
+        internal void TQC()
+        {}
+
+        internal void FUC()
+        {}
+
+        internal void JUC()
+        {}
+
+        internal void KUC()
+        {}
+
+        internal void IUC()
+        {}
+
+        internal void LUC()
+        {}
+
+        internal void NUC()
+        {}
+
+        internal void OTC(PointFloat pointFloat, float value, int value2, double value3)
+        {}
+
+        internal void DWC()
+        {}
+
+        internal void CVC()
+        {}
+
+        internal void EVC()
+        {}
+
+        internal void XWC()
+        {}
+
+        internal void TYC(AxisX axisX, Rectangle rectangle, bool flag, FE fE)
+        {}
+
+        internal void CYC(AxisX axisX)
+        {}
+
+        internal void PZC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
+        {}
+
+        internal void MXC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
+        {}
+
+        internal void IVC(RectangleF rectangleF, BatchTextDrawItem batchTextDrawItem)
+        {}
+
+        /// <summary>DrawChartEventMarkers under the name its callers use.</summary>
+        internal void WYC(AxisX axisX, double value, double value2, int value3, FE fE)
+        {
+            DrawChartEventMarkers(axisX, value, value2, value3, fE);
+        }
+
+        internal void BWC(Map map)
+        {}
+
+        /// <summary>Where the chart's title is drawn in the view (GetChartTitleDrawData).</summary>
+        internal QD MWC(ViewBase view, CC measureText)
+        {
+            return GetChartTitleDrawData(view, measureText);
+        }
+
+        internal int GetLabelDivider(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
+        { return default(int); }
+
+        /// <summary>CalculateYTickPoints under the name its callers use.</summary>
+        internal void ComputeYTickPoints(int value, int value2, double[] doubles, AxisY axisY, float value3, float value4, PointFloat[] pointFloats, int value5, double value6, int value7)
+        {
+            CalculateYTickPoints(value, value2, doubles, axisY, value3, value4, pointFloats, value5, value6, value7);
+        }
+
+        internal PointFloat[] ComputeMinorTicksLinear(double[] doubles, AxisY axisY, double value, double value2, int value3, int value4, int value5, int value6, float value7, float value8)
+        { return default(PointFloat[]); }
+
+        internal PointFloat[] ComputeMinorTicksLogarithmic(PointFloat[] pointFloats, double[] doubles, bool flag, int value, int value2, int value3, float value4, float value5, bool flag2, double value6, AxisY axisY)
+        { return default(PointFloat[]); }
+
+        /// <summary>SetPaletteToEffect under the name its callers use.</summary>
+        internal void SetPaletteEffectParameters(AxisY axisY, ValueRangePalette valueRangePalette)
+        {
+            SetPaletteToEffect(axisY, valueRangePalette);
+        }
+
+        internal void DrawFillRect(RectangleF rectangleF, Fill fill, bool flag, Rectangle rectangle)
+        {}
+
+        internal object CreateCutGeometryStencilDrawData(IntensitySeriesBase intensitySeriesBase, double value, double value2, float value3, float value4)
+        { return default(object); }
+
+        internal void IntensityGridSeries_SetPaletteOnEffect(ValueRangePalette valueRangePalette, bool flag)
+        {}
+
+        internal void SetWireframePaletteOnEffect(IntensitySeriesBase intensitySeriesBase)
+        {}
+
+        /// <summary>UpdateLineSeriesData under the name its callers use.</summary>
+        internal void RenderLinesBatch(List<PointLineSeriesBase> list, int value, double value2, int value3, double value4, double value5, bool flag)
+        {
+            UpdateLineSeriesData(list, value, value2, value3, value4, value5, flag);
+        }
+
+        /// <summary>SetPointerErrorBarDataStructures under the name its callers use.</summary>
+        internal void DrawErrorBars(PointLineSeriesBase pointLineSeriesBase, double value, double value2, int value3, double value4, int value5, int value6)
+        {
+            SetPointerErrorBarDataStructures(pointLineSeriesBase, value, value2, value3, value4, value5, value6);
+        }
+
+        /// <summary>CalculateStockSeriesPoints under the name its callers use.</summary>
+        internal void CalculateStockSeriesDrawData(StockSeries stockSeries, double value, double value2, int value3, double value4)
+        {
+            CalculateStockSeriesPoints(stockSeries, value, value2, value3, value4);
+        }
+
+        internal void BindPalette(object item, ValueRangePalette valueRangePalette)
+        {}
+
+        internal void EndPointIODraw(double value, double value2, HighLowSeriesBase highLowSeriesBase, int value3, int value4)
+        {}
+
+        internal int BYC()
+        { return default(int); }
+
+        /// <summary>DrawPointLineSeries under the name its callers use.</summary>
+        internal void QXC(List<PointLineSeriesBase> list, int value, AxisX axisX, double value2, double value3, bool flag, int value4, int value5)
+        {
+            DrawPointLineSeries(list, value, axisX, value2, value3, flag, value4, value5);
+        }
+
+        internal void SetPaletteToShader9x(ValueRangePalette valueRangePalette, bool flag)
+        {}
+
+        internal object CreateCircularSegmentOnlyPoints(StockSeries stockSeries, double value, double value2, float value3, float value4)
+        { return default(object); }
+
+        internal void AddToYAxisStackedSegment(double value, double value2, StockSeries stockSeries, int value3, int value4)
+        {}
+
+        internal void JOC(out ChartUpdateTypes chartUpdateTypes)
+        { chartUpdateTypes = default; }
+
+        internal void CAD()
+        {}
+
+        internal void IAD(bool flag)
+        {}
+
+        internal void BAD()
+        {}
+
+        internal void MAD()
+        {}
+
+        internal void JAD()
+        {}
+
+        internal void KAD(ViewXY viewXY)
+        {}
+
+        internal void DOC()
+        {}
+
+        internal void COC()
+        {}
+
+        internal void AOC()
+        {}
+
+        internal void BDD(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
+        {}
+
+        internal void OAD(AxisX axisX, double value, double value2, int value3)
+        {}
+
+        internal void BOC(string text)
+        {}
+
+        internal void PvtDrawIntensitySeriesTexts(object item, object item2, int value, int value2, Rectangle rectangle, object item3, object item4)
+        {}
+
+        internal CL PvtCreateFillHandle2(object item, Fill fill)
+        { return default(CL); }
+
+        internal void PvtDrawFillInChartRect(Rectangle rectangle, Fill fill, bool flag)
+        {}
+
+        /// <summary>PVC under the name its callers use.</summary>
+        internal void PvtDetermineLineFormattingUsage(Map map, Arction.WinForms.Charting.Maps.Region region, MapLayer mapLayer, ref bool flag, ref LineStyle lineStyle)
+        {
+            PVC(map, region, mapLayer, ref flag, ref lineStyle);
+        }
+
+        internal QD PvtCreateUserSetMainTitleTransferables(ViewBase view)
+        {
+            return GetChartTitleDrawData(view, BG);
+        }
+
+        internal PointFloat CalculateDockedCanvasSizeWithoutMainTitle(BatchTextDrawItem batchTextDrawItem, object item)
+        { return default(PointFloat); }
+
+        /// <summary>WBD under the name its callers use.</summary>
+        internal void PvtDrawRectangleImpl(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2)
+        {
+            WBD(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2);
+        }
+
+        /// <summary>PositionTitleBD under the name its callers use.</summary>
+        internal PointFloat DrawTextNoMap(BorderedFilledTitle borderedFilledTitle, ref Alignment alignment, ref Alignment alignment2)
+        {
+            return PositionTitleBD(borderedFilledTitle, ref alignment, ref alignment2);
+        }
+
+        internal PointFloat GdiPlusPointCompensation(BatchTextDrawItem batchTextDrawItem, object item)
+        { return default(PointFloat); }
+
+        internal void RenderTitleBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, object item, double value, BorderType borderType, float value2, Color color, Color color2)
+        {}
+
+        internal ColorRD GetMouseHighlightColor(BorderedFilledTitle borderedFilledTitle)
+        { return default(ColorRD); }
+
+        internal void ABD(AxisX axisX, Rectangle rectangle, FE fE)
+        {}
+
+        internal int SWC(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
+        { return default(int); }
+
+        /// <summary>MiniScaleBD under the name its callers use.</summary>
+        internal void VBD(AxisY axisY, float value, float value2, int value3, int value4, ref List<BatchTextDrawItem> list)
+        {
+            MiniScaleBD(axisY, value, value2, value3, value4, ref list);
+        }
+
+        internal void FCD(int value)
+        {}
+
+        internal void HCD(int value, int value2, int value3, object item, bool flag, double value4, Color color, SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
+        {}
+
+        internal void QCD(int value, int value2, int value3, object item, double value4, Color color, SurfaceFillStyle surfaceFillStyle, string text, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
+        {}
+
+        /// <summary>Reads the touch points of a touch message (its lParam) into inputs (Windows' GetTouchInputInfo).</summary>
+        internal bool XJC(IntPtr touchInput, int count, WD[] inputs, int inputSize)
+        {
+            return GetTouchInputInfo(touchInput, count, inputs, inputSize > 0 ? inputSize : System.Runtime.InteropServices.Marshal.SizeOf(typeof(WD)));
+        }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool GetTouchInputInfo(IntPtr hTouchInput, int cInputs, [System.Runtime.InteropServices.In, System.Runtime.InteropServices.Out] WD[] pInputs, int cbSize);
+
+        internal void VLC()
+        {}
+
+        internal void KQC(ColorTheme colorTheme)
+        {}
+
+        /// <summary>ResetFillBackground under the name its callers use.</summary>
+        internal void ALC(Fill fill)
+        {
+            ResetFillBackground(fill);
+        }
+
+        internal void QKC()
+        {}
+
+        /// <summary>ResetView3D under the name its callers use.</summary>
+        internal void FLC(View3D view3D)
+        {
+            ResetView3D(view3D);
+        }
+
+        /// <summary>ResetViewXY under the name its callers use.</summary>
+        internal void CLC(ViewXY viewXY)
+        {
+            ResetViewXY(viewXY);
+        }
+
+        /// <summary>ResetViewPolar under the name its callers use.</summary>
+        internal void DLC(ViewPolar viewPolar)
+        {
+            ResetViewPolar(viewPolar);
+        }
+
+        /// <summary>ResetViewSmith under the name its callers use.</summary>
+        internal void ELC(ViewSmith viewSmith)
+        {
+            ResetViewSmith(viewSmith);
+        }
+
+        /// <summary>ResetViewPie3D under the name its callers use.</summary>
+        internal void GLC(ViewPie3D viewPie3D)
+        {
+            ResetViewPie3D(viewPie3D);
+        }
+
+        /// <summary>ChangeActiveView under the name its callers use.</summary>
+        internal void HLC(ActiveView activeView)
+        {
+            ChangeActiveView(activeView);
+        }
+
+        internal void RKC()
+        {}
+
+        /// <summary>ResetRenderOptions under the name its callers use.</summary>
+        internal void JLC(RenderOptionsCommon renderOptionsCommon)
+        {
+            ResetRenderOptions(renderOptionsCommon);
+        }
+
+        /// <summary>ResetChartOptions under the name its callers use.</summary>
+        internal void ILC(ChartOptions chartOptions)
+        {
+            ResetChartOptions(chartOptions);
+        }
+
+        internal void UQC(Stream stream)
+        {}
+
+        internal void GCD(int value, int value2, int value3, int value4, int value5, ref Rectangle rectangle, Shadow shadow, int value6, Color color, Fill fill)
+        {}
+
+        internal void CMC()
+        {}
+
+        internal void FMC()
+        {}
+
+        internal void EPC()
+        {}
+
+        internal void BZC(int value)
+        {}
+
+        /// <summary>The scale of a DPI (1 at 96 DPI).</summary>
+        internal float GetDpiScale(int dpi)
+        {
+            return dpi / 96f;
+        }
+
+        internal void RecalculateScalingRatio()
+        {}
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags);
+
+        internal void CreateDefaultFills()
+        {}
+
+        internal void InitializeLayout()
+        {}
+
+        /// <summary>CheckAlfLibraryCompatibility under the name its callers use.</summary>
+        internal void InternalLicenseFileValid(out int value)
+        {
+            CheckAlfLibraryCompatibility(out value);
+        }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
+
+        internal void UpdateActiveViewState()
+        {}
+
+        internal void DeleteTempTexture()
+        {}
+
+        internal void YSC(List<BarSeries3D> list)
+        {}
+
+        /// <summary>LMC under the name its callers use.</summary>
+        internal void LayoutLegendBox(LegendBoxXY legendBoxXY)
+        {
+            LMC(legendBoxXY);
+        }
+
+        internal void RenderLegendBoxFrame(LegendBoxXY legendBoxXY, int value, int value2, object item, object item2, int value3, bool flag)
+        {}
+
+        internal void AddSingleCategoryTypeTitlesToAxisTitles(object item, List<TitleItem> list, List<object> list2, int value)
+        {}
+
+        internal void RenderCategoryTitle(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, object item, object item2, int value5, int value6, int value7, object item3, Color color, List<TitleItem> list, int value8, bool flag, List<BatchTextDrawItem> list2)
+        {}
+
+        internal void GetLegendEntryLayoutHorizontal(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, int value5, int value6, int value7, object item, object item2, object item3, bool flag, bool flag2, int value8, int value9, int value10, int value11, int value12, int value13, int value14, int value15, object item4)
+        {}
+
+        internal void TrimTextToValidWidth(string text, object item, object item2, RectangleF rectangleF, int value)
+        {}
+
+        internal void GetLegendEntryLayoutVertical(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, int value5, int value6, int value7, object item, object item2, object item3, bool flag, bool flag2, int value8, int value9, int value10, int value11, int value12, int value13, int value14, int value15, object item4)
+        {}
+
+        internal void RenderRectangle3D(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, int value2, Color color, Color color2)
+        {}
+
+        /// <summary>TMC under the name its callers use.</summary>
+        internal LegendBoxSurfaces GetLegendBoxSurfaces(LegendBoxBase legendBoxBase)
+        {
+            return TMC(legendBoxBase);
+        }
+
+        /// <summary>The delayed-draw timer's tick: one frame is asked for, and the timer waits for the next request.</summary>
+        private void YLC(object sender, EventArgs e)
+        {
+            m_tDrawTimer.Enabled = false;
+            Invalidate();
+        }
+
+        /// <summary>The render timer's tick: asks for a frame.</summary>
+        private void m_tmRender_Tick(object sender, EventArgs e)
+        {
+            Invalidate();
+        }
+
+        private void HandleMouseMove(object sender, MouseEventArgs e)
+        {
+        }
+
+        private void HandleMouseDown(object sender, MouseEventArgs e)
+        {
+        }
+
+        /// <summary>CompareWallsByDistance under the name its callers use.</summary>
+        private int ISC(WallBase wall1, WallBase wall2)
+        {
+            return CompareWallsByDistance(wall1, wall2);
+        }
+
+        // Members that the chart's other classes (and the classes taken from 004) use under their own names: most
+        // are second names of the chart's state (au and at are the render width and height) or of its methods.
+
+        internal int m_iRenderWidth { get { return au; } }
+        internal int m_iRenderHeight { get { return at; } }
+        internal int m_renderWidth { get { return au; } }
+        internal int m_renderHeight { get { return at; } }
+        internal int m_nRenderWidth { get { return au; } }
+        internal int m_nRenderHeight { get { return at; } }
+        internal int RenderWidth { get { return au; } }
+        internal int RenderHeight { get { return at; } }
+        internal int m_iWidth { get { return au; } }
+        internal int m_iHeight { get { return at; } }
+
+        /// <summary>The mouse position last seen over the chart (JE, KE and MouseX, MouseY are its second names).</summary>
+        internal int m_iMouseX;
+        internal int m_iMouseY;
+        internal int JE { get { return m_iMouseX; } set { m_iMouseX = value; } }
+        internal int KE { get { return m_iMouseY; } set { m_iMouseY = value; } }
+        internal float MouseX { get { return m_iMouseX; } }
+        internal float MouseY { get { return m_iMouseY; } }
+        internal Double2 MouseLocation { get { return new Double2(m_iMouseX, m_iMouseY); } }
+        internal int m_iMouseMoveX;
+        internal int m_iMouseMoveY;
+        internal int m_iLastMouseDownX;
+        internal int m_iLastMouseDownY;
+        internal int m_previousMouseX;
+        internal int m_previousMouseY;
+        internal int m_iMouseUpScreenCoordX;
+        internal int m_iMouseUpScreenCoordY;
+        internal int m_iMouseDownScreenCoordX;
+        internal int m_iMouseDownScreenCoordY;
+        internal int m_iMouseCoordX;
+        internal int m_iMouseCoordY;
+        internal int MePosXInView;
+        internal int MePosYInView;
+        internal Vector2 m_sizeMouseDragDeltaXY2;
+        internal int NE;
+        internal object ND;
+        internal bool QE;
+
+        internal Graphics m_previewGraphics;
+        internal bool m_bRepaintGraphics;
+        internal bool m_bRefreshGraphics;
+        internal int m_iTickLabelScaleType;
+        internal PageSettings m_printPageSettings;
+        internal DrawType m_drawType;
+        internal Rectangle m_previewBorders;
+        internal bool m_deviceMode;
+        internal bool m_bInDeserializationProcess;
+        internal double m_dChartPreviousHeight;
+        internal double m_dChartPreviousWidth;
+        internal int MaxLegendBoxHeight;
+        internal int MaxLegendBoxWidth;
+        internal int m_nDesignObjectListIndexBeingNHandled;
+        internal List<object> DesignObjectList = new List<object>();
+        internal List<Annotations.AnnotationXY> m_annotations = new List<Annotations.AnnotationXY>();
+        internal Annotations.AnnotationXY m_annotationCrosshair;
+        internal object m_mapHandler;
+        internal ChartState m_chartState;
+        internal string LB;
+
+        /// <summary>Whether the chart is ready or still being set up.</summary>
+        internal enum ChartState
+        {
+            Initializing,
+            Ready
+        }
+
+        /// <summary>Whether a view's buffer is to be made again.</summary>
+        internal enum BufferScheduledToRecreationX
+        {
+            ei,
+            ainoLoppui
+        }
+
+        internal PrinterSettings m_printerSettings { get { return KD; } set { KD = value; } }
+        internal ViewBase m_activeView { get { return m_ActiveViewObj; } }
+        internal CC MeasureString { get { return MeasureTextWithEngine; } }
+
+        /// <summary>Where the frame goes: the screen unless a print or export is under way.</summary>
+        internal GPDestination CurrentDestination { get { return GPDestination.Screen; } }
+
+        internal bool IsDiagnosticsInformationAvailable()
+        {
+            return false;
+        }
+
+        internal Keys GetModifierKeys()
+        {
+            return Control.ModifierKeys;
+        }
+
+        internal int GetThreadCount()
+        {
+            return Math.Max(1, m_nThreads);
+        }
+
+        internal static int FKC()
+        {
+            return Math.Max(1, Environment.ProcessorCount);
+        }
+
+        /// <summary>Charts created since the program started.</summary>
+        internal static int HKC()
+        {
+            return m_iTotalChartInstances;
+        }
+
+        /// <summary>Charts disposed since the program started.</summary>
+        internal static int GKC()
+        {
+            return m_iTotalChartInstances - m_iTotalChartCount;
+        }
+
+        internal static bool ARC()
+        {
+            return false;
+        }
+
+        /// <summary>The licence status (the licence object's, 0 without one).</summary>
+        internal int BRC()
+        {
+            return DJ != null ? DJ.Status : 0;
+        }
+
+        /// <summary>The notice text the frame shows, if any.</summary>
+        internal string CRC()
+        {
+            return YD != null && YD.MNB != null ? YD.MNB.m_strText : null;
+        }
+
+        internal bool IsSomeView(bool flag)
+        {
+            return m_ActiveViewObj != null;
+        }
+
+        internal bool CheckIsRendering(bool flag)
+        {
+            return SE == GC.H;
+        }
+
+        internal void Render()
+        {
+            RenderFrame();
+        }
+
+        internal void Log(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, Exception internalError = null)
+        {
+            GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
+        }
+
+        internal void RaiseMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, Exception internalError = null)
+        {
+            GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
+        }
+
+        internal bool InvokeEvent(Delegate eventDelegate, object[] args)
+        {
+            return QNC(eventDelegate, args);
+        }
+
+        internal bool InvokeEventHandler(Delegate eventDelegate, object[] args)
+        {
+            return QNC(eventDelegate, args);
+        }
+
+        internal bool OnEvent(Delegate eventDelegate, object[] args)
+        {
+            return QNC(eventDelegate, args);
+        }
+
+        internal void RendererDrawRectangle(RectangleF rect, PointFloat gradientCenter, Fill fill, bool flag, RectangleF clip, double angle, BorderType borderType, float borderWidth, Color borderColor1, Color borderColor2, bool flag2)
+        {
+            FWC(rect, gradientCenter, fill, flag, clip, angle, borderType, borderWidth, borderColor1, borderColor2, flag2);
+        }
+
+        internal Color GetSelectedTitleColor(TitleBase title)
+        {
+            return Color.Empty;
+        }
+
+        internal List<SeriesBaseXY> RetrieveAllSeriesZOrderedForRenderingAndMouseOps()
+        {
+            return GetAll2DSeries();
+        }
+
+        internal List<SeriesBaseXY> GetAll2DSeries()
+        {
+            List<SeriesBaseXY> list = new List<SeriesBaseXY>();
+            if (m_viewXY != null)
+            {
+                if (m_viewXY.m_listPointLineSeries != null) list.AddRange(m_viewXY.m_listPointLineSeries);
+                if (m_viewXY.m_listSampleDataSeries != null) list.AddRange(m_viewXY.m_listSampleDataSeries);
+                if (m_viewXY.m_listFreeformPointLineSeries != null) list.AddRange(m_viewXY.m_listFreeformPointLineSeries);
+            }
+            return list;
+        }
+
+        internal void SetUpdatePending()
+        {
+        }
+
+        internal void SetHighlightModified()
+        {
+        }
+
+        internal void SetCursor()
+        {
+        }
+
+        internal void TriggerDispose()
+        {
+        }
+
+        internal void RefreshSeries(bool flag)
+        {
+        }
+
+        internal void SQC(object value)
+        {
+        }
+
+        internal bool InitializeRenderingDevice(bool flag)
+        {
+            VPC();
+            return m_rd != null;
+        }
+
+        internal void ResizeForPrinting(double width, double height, bool flag)
+        {
+        }
+
+        internal void RestoreChartSize(int width, int height, Padding margins, ChartUpdateTypes updateType, bool notify)
+        {
+        }
+
+        internal void OnError(ErrorType errorType, object source, string message, string details, bool alwaysThrow)
+        {
+        }
+
+        internal void FireRectangleZoomingEvent(object sender, object view, int value, string text)
+        {
+        }
+
+        internal void DrawPartOfSeriesBackGround(RectangleF rect, object item, object item2, object item3)
+        {
+        }
+
+        internal void DrawPartOfSeriesBackGroundGdi(RectangleF rect, object item, object item2, object item3)
+        {
+        }
+
+        /// <summary>The mouse position of a mouse event in the chart's coordinates.</summary>
+        internal Double2 YOC(MouseEventArgs e, bool flag)
+        {
+            return e != null ? new Double2(e.X, e.Y) : new Double2(0, 0);
+        }
+
+        internal Double2 ZOC(MouseEventArgs e)
+        {
+            return YOC(e, false);
+        }
+
+        /// <summary>
+        /// Draws an overlay label's text (a notice over the frame) centred on its location, rotated by its angle.
+        /// </summary>
+        internal void LWC(OverlayLabel label)
+        {
+            if (m_rd == null || label == null || string.IsNullOrEmpty(label.m_strText) || label.m_textStyle == null)
+                return;
+            RectangleRD measured = RectangleRD.Empty;
+            m_rd.DrawRotatedString(label.m_strText, new PointFloat(label.m_pnLocation.m_fX, label.m_pnLocation.m_fY),
+                new PointFloat(0.5f, 0.5f), label.m_textStyle.m_font, label.m_textStyle.m_color, label.m_dAngle, ref measured);
+        }
+
+        /// <summary>The notice for a licence error level (HandleFatalLicenseError).</summary>
+        internal string WLC(AlfErrorLevel level)
+        {
+            return HandleFatalLicenseError(level);
+        }
+
+        /// <summary>A message of the rendering engine goes out as a chart message.</summary>
+        private void YKC(Arction.RenderingEngine.RenderingEngineBase.EngineMessageInfo engineMessage)
+        {
+            GJC(engineMessage.MessageSeverity, MessageType.RenderDeviceIsLost, this, engineMessage.Description, engineMessage.Details);
+        }
+
+        /// <summary>The session switch timer: after a session switch the chart draws again.</summary>
+        private void OnTimedEvent(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            Invalidate();
+        }
+
+        /// <summary>A change in the chart reported as its nodes report theirs (WEC).</summary>
+        void IChartNotifier.NotifyChanged(object sender, object item, uint flags, string name)
+        {
+            ((global::A.JE)this).WEC(sender, item, flags, name);
+        }
+
+        /// <summary>Forgets the messages shown so far (the chart keeps none of its own here).</summary>
+        internal void ResetErrorMessages()
+        {
+        }
+
+        /// <summary>
+        /// The GDI engine's destination for a frame drawn through it: C is the printer (the frame path sets the print
+        /// size for it), A the control, the others an image kept for export.
+        /// </summary>
+        private static Arction.RenderingEngineGDI.RenderDestination GdiDestinationOf(global::A.ZK destination)
+        {
+            switch (destination)
+            {
+                case global::A.ZK.A: return Arction.RenderingEngineGDI.RenderDestination.LC;
+                case global::A.ZK.C: return Arction.RenderingEngineGDI.RenderDestination.Printer;
+                default: return Arction.RenderingEngineGDI.RenderDestination.TM;
+            }
+        }
+
+        /// <summary>The handler of the chart's internal event (nothing raises it in this build).</summary>
+        internal delegate void InternalChartEventHandler(object sender, EventArgs e);
+
+        /// <summary>Something that measures text as the engine does (a measurer given in place of the engine's).</summary>
+        internal interface MeasureStringMethod
+        {
+            RectangleRD MeasureString(string text, SharedFont font);
+        }
+
+        // More names that the chart's classes of other builds use for the chart's state and calls (written from
+        // those callers).
+
+        internal int m_mouseX { get { return m_iMouseX; } set { m_iMouseX = value; } }
+        internal int m_mouseY { get { return m_iMouseY; } set { m_iMouseY = value; } }
+        internal int m_iHeightPix { get { return at; } }
+        internal float m_rightX { get { return au; } }
+        internal int m_iXYViewDoBatchUpdates { get { return m_iPublicBeginUpdateCount; } }
+        internal float DpiScaleX { get { return DpiHelper.DpiXFactor; } }
+        internal float DpiScaleY { get { return DpiHelper.DpiYFactor; } }
+        internal object ED;
+        internal string KB;
+        internal double LL;
+
+        /// <summary>The graphics the GDI+ export and print drawing draws into while it runs (none otherwise).</summary>
+        internal Graphics al;
+
+        private Graphics m_measureGraphics;
+
+        /// <summary>A graphics to measure texts with (on a 1 x 1 bitmap, made when first asked for).</summary>
+        internal Graphics m_graphicsXA
+        {
+            get
+            {
+                if (m_measureGraphics == null)
+                    m_measureGraphics = Graphics.FromImage(new Bitmap(1, 1));
+                return m_measureGraphics;
+            }
+        }
+
+        internal int GetProcessorCountToUse()
+        {
+            return GetThreadCount();
+        }
+
+        /// <summary>Whether the licence lets the chart raise its events (the licence check decides: 0 is licensed).</summary>
+        internal bool CheckLicense(bool flag)
+        {
+            int errorCode;
+            CheckAlfLibraryCompatibility(out errorCode);
+            return errorCode == 0;
+        }
+
+        internal bool CheckEventsRisingFlag(bool flag)
+        {
+            return true;
+        }
+
+        internal bool IsVisible()
+        {
+            return Visible;
+        }
+
+        internal System.Drawing.Point ScreenToClient(System.Drawing.Point point)
+        {
+            return PointToClient(point);
+        }
+
+        internal bool FireChartNotification(Delegate eventDelegate, object[] args)
+        {
+            return QNC(eventDelegate, args);
+        }
+
+        internal bool PropertyActionExecute(Delegate eventDelegate, object[] args)
+        {
+            return QNC(eventDelegate, args);
+        }
+
+        internal bool RaiseEvent(Delegate eventDelegate, object sender, EventArgs args)
+        {
+            return QNC(eventDelegate, new object[] { sender, args });
+        }
+
+        internal void XBC(ErrorType errorType, object source, string message, string stackTrace, bool forceThrow)
+        {
+            OPC(errorType, source, message, stackTrace, forceThrow);
+        }
+
+        internal void ChartAnnotation(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null)
+        {
+            GJC(severity, type, source, details, stackTrace);
+        }
+    }
+}
