@@ -1180,6 +1180,27 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// Flags of a polar sector's change notices: a visual change (32) makes the polar view rebuild that
+    /// sector's geometry; the image flags tell a change of its bitmap fill from other changes.
+    /// </summary>
+    [Flags]
+    public enum ChildPropertyChangedFlags
+    {
+        VisualProperty = 0x20,
+        Image = 0x100000,
+        ImagelessProperty = 0x200000,
+    }
+
+    /// <summary>
+    /// Whether a polar sector is shown on its axis.
+    /// </summary>
+    public enum AxisPositionPolar
+    {
+        Default = 0,
+        Hidden = 1,
+    }
+
+    /// <summary>
     /// Wall grid strip XY.
     /// </summary>
     public enum WallGridStripXY

@@ -92,6 +92,32 @@ namespace Arction.Wpf.Charting
             rdEnd = end == ArrowStyle.None || points.Length < 2 ? null : Primitive(new[] { points[points.Length - 1] }, A.DI.PointList, width * Math.Max(1f, endSize) * 2f);
         }
 
+        /// <summary>
+        /// Ring sector between the angles (radians) about the center, with the outer radius and the ring width:
+        /// its outline (outer arc, then inner arc back) and bounds are returned, the geometry is the outline.
+        /// </summary>
+        internal static RenderGeometry PolyFillFromArc2(this IRenderingEngine engine, PointFloat center, double beginAngle, double endAngle, double borderDelta1, double borderDelta2, double radius, System.Drawing.Color colorInner, System.Drawing.Color colorOuter, double width, ref PointFloat[] outline, ref System.Drawing.RectangleF bounds)
+        {
+            PointFloat[] outer = null;
+            engine.HI(center, beginAngle + borderDelta2, endAngle - borderDelta2, 0, 0, radius, colorInner, colorOuter, 1, ref outer, ref bounds);
+            double innerRadius = Math.Max(0, radius - width);
+            PointFloat[] inner = null;
+            System.Drawing.RectangleF innerBounds = new System.Drawing.RectangleF();
+            engine.HI(center, beginAngle + borderDelta1, endAngle - borderDelta1, 0, 0, innerRadius, colorInner, colorOuter, 1, ref inner, ref innerBounds);
+            outline = new PointFloat[outer.Length + inner.Length + 1];
+            Array.Copy(outer, outline, outer.Length);
+            for (int i = 0; i < inner.Length; i++)
+                outline[outer.Length + i] = inner[inner.Length - 1 - i];
+            outline[outline.Length - 1] = outer[0];
+            return new RenderGeometry(Primitive(outline, A.DI.LineStrip, 1f));
+        }
+
+        /// <summary>Polyline geometry through the points (pairs of points when bLineList is set).</summary>
+        internal static RenderGeometry PolyLine(this IRenderingEngine engine, PointFloat[] points, bool bLineList, LineStyle style, bool bOption1, bool bOption2)
+        {
+            return new RenderGeometry(engine.ZG(points, bLineList, style, bOption1, bOption2));
+        }
+
         /// <summary>Texture of a bitmap: the bitmap itself stands for it.</summary>
         internal static object JH(this IRenderingEngine engine, object bitmap, int alpha, bool bOption)
         {

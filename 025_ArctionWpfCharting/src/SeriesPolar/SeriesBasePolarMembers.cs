@@ -116,6 +116,14 @@ namespace Arction.Wpf.Charting.SeriesPolar
         }
 
         /// <summary>
+        /// Change notice with the flags of 012's area series.
+        /// </summary>
+        internal void OnInternalPropertyChanged(int flags)
+        {
+            ChildPropertyChanged(this, this, (uint)flags, "");
+        }
+
+        /// <summary>
         /// Amplitude range of the points whose angle is within the range.
         /// </summary>
         public bool GetMinMaxFromAngleRange(out double dMin, out double dMax, double dAngleMin, double dAngleMax)

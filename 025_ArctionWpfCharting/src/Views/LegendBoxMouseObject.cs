@@ -40,6 +40,13 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         [NonSerialized]
         internal Rectangle m_squareRect = Rectangle.Empty;
+
+        // The two rectangles under the names of the round series' and sectors' code (012's A/B, 025's A/C).
+        internal Rectangle A { get { return m_squareRect; } set { m_squareRect = value; } }
+        internal Rectangle B { get { return m_titleRect; } set { m_titleRect = value; } }
+        internal Rectangle C { get { return m_titleRect; } set { m_titleRect = value; } }
+        internal Rectangle m_recLegendBoxIcon { get { return m_squareRect; } set { m_squareRect = value; } }
+        internal Rectangle m_recLegendBoxText { get { return m_titleRect; } set { m_titleRect = value; } }
         #endregion fields
 
         #region ctor
@@ -66,6 +73,13 @@ namespace Arction.Wpf.Charting.Views
         }
 
         #endregion dispose
+
+        // The mouse handlers under the polar view's names: I and K test the symbol square (the check box), J and
+        // L the square or the title.
+        internal bool I(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv) { return OnMouseDown2(xScreen, yScreen, legendBox, mdv); }
+        internal bool J(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv) { return OnMouseDown(xScreen, yScreen, legendBox, mdv); }
+        internal bool K(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv) { return OnMouseClick2(xScreen, yScreen, legendBox, mdv); }
+        internal bool L(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv) { return OnMouseClick(xScreen, yScreen, legendBox, mdv); }
 
         #region methods
 

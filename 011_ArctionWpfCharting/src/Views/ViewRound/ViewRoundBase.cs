@@ -246,6 +246,14 @@ namespace Arction.Wpf.Charting.Views.ViewRound
             SetZoomCenter(new PointUnitCircle(m_pucGestureStartCenter.X - dx / dRadius, m_pucGestureStartCenter.Y + dy / dRadius), true);
         }
 
+        /// <summary>
+        /// Screen bounds of the series' points that take part in fitting the view to its data.
+        /// </summary>
+        protected virtual RectangleF GetDataBounds()
+        {
+            return RectangleF.Empty;
+        }
+
         protected virtual bool FireBeforePanningEvent(PointUnitCircle newCenter)
         {
             return false;

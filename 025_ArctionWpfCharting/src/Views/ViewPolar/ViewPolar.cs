@@ -478,7 +478,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                                 pls.AEC(eventArguments, eventType, global::A.CC.F, false, bIsOutsideGraphArea, false);
 
                                 //SELECTED
-                                if (pls.I != PointLineSeries.ObjectType.None)
+                                if (pls.I != Arction.Wpf.Charting.SeriesXY.PointLineSeries.ObjectType.None)
                                 {
                                     //ABORT REMAINING HIT TEST
                                     RUB.Item = pls;
@@ -504,7 +504,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                                 p.AEC(eventArguments, eventType, global::A.CC.F, false, bIsOutsideGraphArea, false);
 
                                 //SELECTED
-                                if (p.I != PointLineSeries.ObjectType.None)
+                                if (p.I != Arction.Wpf.Charting.SeriesXY.PointLineSeries.ObjectType.None)
                                 {
                                     //ABORT REMAINING HIT TEST
                                     RUB.Item = p;
@@ -1069,7 +1069,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                     // An indicator scale is needed as soon as any point-line series uses a
                     // non-solid palette with at least one step. The loop can stop once the scale
                     // is needed and not every series is palette-based.
-                    if (((B3.m_palette != null) && (B3.m_ColorStyle != ColorStyle.Solid)) && (B3.m_palette.Steps.Count > 0))
+                    if (((B3.m_palette != null) && (B3.m_ColorStyle != PolarColorStyle.LineStyle)) && (B3.m_palette.Steps.Count > 0))
                     {
                         A2.OC = true;
                     }
@@ -1163,7 +1163,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                 PointLineSeriesPolar B3 = B4 as PointLineSeriesPolar;
                 if (B3 != null)
                 {
-                    if (((B3.m_palette != null) && (B3.m_ColorStyle != ColorStyle.Solid)) && (B3.m_palette.Steps.Count > 0))
+                    if (((B3.m_palette != null) && (B3.m_ColorStyle != PolarColorStyle.LineStyle)) && (B3.m_palette.Steps.Count > 0))
                     {
                         continue;
                     }
@@ -1227,7 +1227,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                     {
                         F2++;
                         Rectangle V = C.Invoke(E2, A2.HB);
-                        if ((S as PointLineSeriesPolar != null) && ((S as PointLineSeriesPolar).m_ColorStyle != ColorStyle.Solid) && (S.m_palette != null) && (S.m_palette.Steps.Count > 0))
+                        if ((S as PointLineSeriesPolar != null) && ((S as PointLineSeriesPolar).m_ColorStyle != PolarColorStyle.LineStyle) && (S.m_palette != null) && (S.m_palette.Steps.Count > 0))
                         {
                             PointLineSeriesPolar T = S as PointLineSeriesPolar;
                             global::A.HK.WB(legendBox, legendBox.m_scale, A2.NC, 4, C, ref A2.CB, T, T.m_palette, T.m_strLegendBoxValuesFormat, ref V);
@@ -1284,7 +1284,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                             Rectangle AA = C.Invoke(E2, A2.HB);
                             W += A2.K;
                             bool BA = false;
-                            if ((U as PointLineSeriesPolar != null) && ((U as PointLineSeriesPolar).m_ColorStyle != ColorStyle.Solid) && (U.m_palette != null) && (U.m_palette.Steps.Count > 0))
+                            if ((U as PointLineSeriesPolar != null) && ((U as PointLineSeriesPolar).m_ColorStyle != PolarColorStyle.LineStyle) && (U.m_palette != null) && (U.m_palette.Steps.Count > 0))
                             {
                                 PointLineSeriesPolar CA = U as PointLineSeriesPolar;
                                 global::A.HK.WB(legendBox, legendBox.m_scale, A2.NC, 4, C, ref A2.CB, CA, CA.m_palette, CA.m_strLegendBoxValuesFormat, ref AA);

@@ -261,9 +261,9 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                     {
                         // The first sector that accepts the press ends handling with true, and the
                         // base handler is then not called.
-                        foreach (var sector in m_listSectors ?? Enumerable.Empty<LegendBoxMouseObject>())
+                        foreach (var sector in m_listSectors ?? Enumerable.Empty<Sector>())
                         {
-                            if (sector.I(iMouseX, iMouseY, m_legendBox, this) == true)
+                            if (((LegendBoxMouseObject)sector).I(iMouseX, iMouseY, m_legendBox, this) == true)
                             {
                                 return true;
                             }
@@ -280,9 +280,9 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                         {
                             // When m_bMoveFromSeriesTitle is set, titles are not checked here, and
                             // the press falls through to the base handler.
-                            foreach (var sector in m_listSectors ?? Enumerable.Empty<LegendBoxMouseObject>())
+                            foreach (var sector in m_listSectors ?? Enumerable.Empty<Sector>())
                             {
-                                if (sector.J(iMouseX, iMouseY, m_legendBox, this) == true)
+                                if (((LegendBoxMouseObject)sector).J(iMouseX, iMouseY, m_legendBox, this) == true)
                                 {
                                     return true;
                                 }

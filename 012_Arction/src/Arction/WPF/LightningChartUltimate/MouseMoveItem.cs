@@ -350,5 +350,14 @@ namespace Arction.Wpf.Charting
         }
 
         #endregion
+
+        /// <summary>
+        /// Mouse move over the item with the drag hit of the mouse handling (012's sector's handler); the
+        /// items that handle it override it.
+        /// </summary>
+        internal virtual bool OnMouseMoveItem(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, HitTestMouseDrag hitOnSeriesCursor, bool bOtherObjectInAction, bool bOverlapped)
+        {
+            return false;
+        }
     }
 }

@@ -42,6 +42,44 @@ namespace Arction.Wpf.Charting
             this.Y = point.m_fY;
         }
         /// <summary>
+        /// Difference of two points.
+        /// </summary>
+        public static PointFloat operator -(PointFloat a, PointFloat b)
+        {
+            return new PointFloat(a.X - b.X, a.Y - b.Y);
+        }
+        /// <summary>
+        /// Sum of two points.
+        /// </summary>
+        public static PointFloat operator +(PointFloat a, PointFloat b)
+        {
+            return new PointFloat(a.X + b.X, a.Y + b.Y);
+        }
+        /// <summary>
+        /// Same X and Y.
+        /// </summary>
+        public static bool operator ==(PointFloat a, PointFloat b)
+        {
+            return a.X == b.X && a.Y == b.Y;
+        }
+        /// <summary>
+        /// Different X or Y.
+        /// </summary>
+        public static bool operator !=(PointFloat a, PointFloat b)
+        {
+            return !(a == b);
+        }
+        /// <inheritdoc/>
+        public override bool Equals(object obj)
+        {
+            return obj is PointFloat && this == (PointFloat)obj;
+        }
+        /// <inheritdoc/>
+        public override int GetHashCode()
+        {
+            return X.GetHashCode() ^ (Y.GetHashCode() << 1);
+        }
+        /// <summary>
         /// The rendering definitions' point of the same two values.
         /// </summary>
         public static implicit operator Arction.RenderingDefinitions.PointFloat(PointFloat point)

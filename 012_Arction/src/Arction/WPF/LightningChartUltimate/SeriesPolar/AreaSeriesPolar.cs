@@ -39,7 +39,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
         /// </summary>
         /// <param name="owner">Owner ViewPolar.</param>
         /// <param name="axisPolar">PolarAxis defines how and where the points are drawn.</param>
-        public AreaSeriesPolar(ViewPolar.ViewPolar owner, AxisPolar axisPolar)
+        public AreaSeriesPolar(Views.ViewPolar.ViewPolar owner, AxisPolar axisPolar)
             : base(owner, axisPolar)
         {
             Construct();

@@ -1,4 +1,5 @@
 using System;
+using Arction.RenderingDefinitions;
 using System.Linq;
 using System.Text;
 
@@ -25,7 +26,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
     [Serializable()]
     [System.ComponentModel.Description("Sector class.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class Sector : MouseMoveItem, IDisposable
+    public partial class Sector : MouseMoveItem, IDisposable
     {
         /// <summary>
         /// Edge style.
@@ -569,7 +570,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
             m_title.m_bVisible = false;
             m_title.m_strTitleText = "Title";
             m_title.m_dAngle = 0.0;
-            m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
+            m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
             m_title.m_color = System.Drawing.Color.Black;
             m_title.m_shadow.m_color = System.Drawing.Color.FromArgb(200, System.Drawing.Color.Black);
             m_title.m_shadow.m_style = TextShadowStyle.Off;
@@ -972,7 +973,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
                 m_title.m_font.Update();
             }
 
-            var titleWidth = m_chart.m_rd.MeasureString(m_title.m_strTitleText, m_title.m_font.m_fontWinforms);
+            var titleWidth = m_chart.TV(m_title.m_strTitleText, m_title.m_font.m_fontWinforms);
 
             float x = m_pointCenter.X + (int)((m_dMaxPixelDist * m_title.m_iRadialOffsetPercentage / 100.0) * Math.Cos(tmpAngle));
             // Screen Y grows downward, so the sine term is subtracted to place positive angles

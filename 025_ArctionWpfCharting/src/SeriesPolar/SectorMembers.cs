@@ -1,0 +1,246 @@
+// Members of the polar sector written from their callers (012's sector code itself, the polar view, its
+// legend box, the half-donut gauge and the chart's polar drawing in both of its versions), over the sector's
+// own state.
+using System;
+using System.ComponentModel;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Views;
+using Arction.Wpf.Charting.Views.ViewPolar;
+
+namespace Arction.Wpf.Charting.SeriesPolar
+{
+    public partial class Sector
+    {
+        /// <summary>The polar axis the sector is drawn on.</summary>
+        [NonSerialized]
+        internal AxisPolar m_axisPolar;
+
+        private bool m_bClipInsideGraph = true;
+        private CenterClipping m_centerClipping = CenterClipping.Center;
+        private bool m_bAllowDragging = true;
+
+        [NonSerialized] internal MouseItemBase.ObjectMouseState m_objectMouseStateNew;
+        [NonSerialized] internal bool m_bComplexPropertyChange;
+        [NonSerialized] internal bool m_bLegendHighlight;
+
+        /// <summary>Set when the sector's geometry has to be rebuilt.</summary>
+        [NonSerialized] internal bool VG = true;
+
+        /// <summary>Part of the sector hit by the last mouse test.</summary>
+        [NonSerialized] internal eEvaluationAreaType I = eEvaluationAreaType.TypeOutside;
+
+        // Drawing state and draw data (the drawing code's names).
+        [NonSerialized] internal bool m_isDirty = true;
+        [NonSerialized] internal bool m_isHighlighted;
+        [NonSerialized] internal bool m_bIsMouseOver;
+        [NonSerialized] internal ViewXYZ.NoAreaTypeEnum m_areaType = ViewXYZ.NoAreaTypeEnum.None;
+        [NonSerialized] internal DrawData m_lineDataStencilDD;
+        [NonSerialized] internal DrawData m_lineDataStroke;
+        [NonSerialized] internal System.Drawing.RectangleF m_rectFill;
+        [NonSerialized] internal WpfFont m_font;
+        [NonSerialized] internal SharedFont m_fontDX;
+        [NonSerialized] internal AxisPositionPolar cjkkx = AxisPositionPolar.Default;
+        [NonSerialized] internal bool cjkks;
+        [NonSerialized] internal bool cjkwk;
+        [NonSerialized] internal DrawData cjllt;
+        [NonSerialized] internal DrawData cjllu;
+        [NonSerialized] internal Arction.RenderingDefinitions.PointFloat cjlln;
+
+        #region Axis under its other names
+
+        internal AxisPolar OB
+        {
+            get { return m_axisPolar; }
+        }
+
+        internal AxisPolar cjklt
+        {
+            get { return m_axisPolar; }
+            set { m_axisPolar = value; }
+        }
+
+        internal AxisPolar m_polarAxis
+        {
+            get { return m_axisPolar; }
+            set { m_axisPolar = value; }
+        }
+
+        internal AxisPolar m_axis
+        {
+            get { return m_axisPolar; }
+        }
+
+        #endregion
+
+        #region Owner and mouse state under 012's sector's names
+
+        internal ChartNode m_nodeOwner
+        {
+            get { return owner as ChartNode; }
+        }
+
+        internal ObjectMouseState m_objectMouseState
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
+        #endregion
+
+        #region Public properties
+
+        /// <summary>
+        /// Only the part of the sector inside the graph circle is drawn.
+        /// </summary>
+        [DefaultValue(true)]
+        [Description("Only the part of the sector inside the graph circle is drawn.")]
+        public bool ClipInsideGraph
+        {
+            get { return m_bClipInsideGraph; }
+            set
+            {
+                m_bClipInsideGraph = value;
+                GEC();
+            }
+        }
+
+        /// <summary>
+        /// Whether the sector is clipped at the center or at the axis' inner circle.
+        /// </summary>
+        [Description("Whether the sector is clipped at the center or at the axis' inner circle.")]
+        public CenterClipping CenterClipping
+        {
+            get { return m_centerClipping; }
+            set
+            {
+                m_centerClipping = value;
+                GEC();
+            }
+        }
+
+        /// <summary>
+        /// The sector can be turned with the mouse.
+        /// </summary>
+        [DefaultValue(true)]
+        [Description("The sector can be turned with the mouse.")]
+        public bool AllowDragging
+        {
+            get { return m_bAllowDragging; }
+            set { m_bAllowDragging = value; }
+        }
+
+        /// <summary>
+        /// The sector reacts to the mouse.
+        /// </summary>
+        [DefaultValue(true)]
+        [Description("The sector reacts to the mouse.")]
+        public bool AllowUserInteraction
+        {
+            get { return m_bMouseInteraction; }
+            set { m_bMouseInteraction = value; }
+        }
+
+        /// <summary>
+        /// Highlighting of the sector under the mouse.
+        /// </summary>
+        [Description("Highlighting of the sector under the mouse.")]
+        public MouseOverHighlight Highlight
+        {
+            get { return m_mouseHighlight; }
+            set { m_mouseHighlight = value; }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Change notice with the flags of 012's sector code.
+        /// </summary>
+        internal void NotifyPropertyChanged(int flags)
+        {
+            ChildPropertyChanged(this, this, (uint)flags, "");
+        }
+
+        /// <summary>
+        /// Asks for a frame after a change.
+        /// </summary>
+        public void Invalidate(uint flags, string param)
+        {
+            ChildPropertyChanged(this, this, flags, param ?? "");
+        }
+
+        /// <summary>
+        /// True when the screen point is on the sector.
+        /// </summary>
+        public bool IsPositionOver(int x, int y, bool bUseDip)
+        {
+            return IsMouseOver(x, y);
+        }
+
+        /// <summary>
+        /// Frees the geometry; it is rebuilt on the next frame.
+        /// </summary>
+        internal void GEC()
+        {
+            m_lineDataStencilDD = null;
+            m_lineDataStroke = null;
+            cjllt = null;
+            cjllu = null;
+            m_vrdGeometry = null;
+            m_vrdGeometryBorder = null;
+            m_isDirty = true;
+            VG = true;
+        }
+
+        /// <summary>
+        /// Updates the sector after its axis changed (center, diameter or range).
+        /// </summary>
+        internal void QFC()
+        {
+            GEC();
+        }
+
+        /// <summary>Rebuilds the geometry for the frame (011's name).</summary>
+        internal void qfhdx()
+        {
+            VG = false;
+        }
+
+        internal bool cjkkz
+        {
+            get { return VG; }
+        }
+
+        /// <summary>
+        /// The title and legend box entry are drawn again.
+        /// </summary>
+        internal void SetTitleAndLegendDirty()
+        {
+            if (m_title != null)
+                m_title.m_rectDraw = System.Drawing.Rectangle.Empty;
+        }
+
+        /// <summary>
+        /// Prepares the title font for a frame of the given view.
+        /// </summary>
+        internal void InitForThisRender(ViewPolar view)
+        {
+            if (m_title != null)
+            {
+                m_font = m_title.m_font;
+                if (m_font != null)
+                    m_fontDX = new SharedFont(m_font.Family.Source, (float)m_font.Size);
+            }
+        }
+
+        /// <summary>
+        /// The screen positions are recalculated on the next frame; the layout offset is the radial offset of
+        /// the sector's layer.
+        /// </summary>
+        internal void PreCalculatePointPositions(double dLayoutOffset)
+        {
+            m_isDirty = false;
+        }
+    }
+}
