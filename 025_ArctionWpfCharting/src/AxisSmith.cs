@@ -52,6 +52,26 @@ namespace Arction.Wpf.Charting
 
         }
         #endregion
+        /// <summary>Set by a change of the options; cleared when the grid is checked before a frame.</summary>
+        [NonSerialized]
+        internal bool m_bChangedSinceRender = true;
+
+        /// <summary>
+        /// True when the options changed since the grid was last checked before a frame.
+        /// </summary>
+        internal virtual bool CheckBeforeRender(IChartNode parentAxis)
+        {
+            bool bChanged = m_bChangedSinceRender;
+            m_bChangedSinceRender = false;
+            return bChanged;
+        }
+
+        internal override void OnChange(object sender, object oInitiator, uint mask, string sPathEnd)
+        {
+            m_bChangedSinceRender = true;
+            base.OnChange(sender, oInitiator, mask, sPathEnd);
+        }
+
         #region properties
         /// <summary>
         /// Returns true only when the converted color differs, so LabelsColor raises no change for

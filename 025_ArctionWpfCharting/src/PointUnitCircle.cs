@@ -122,6 +122,24 @@ namespace Arction.Wpf.Charting
 			return m_X.ToString(format) + ", " + m_Y.ToString(format);
 		}
 
+		/// <summary>
+		/// The point's coordinates (the drawing code's names).
+		/// </summary>
+		internal PointDouble YQD()
+		{
+			return new PointDouble(m_X, m_Y);
+		}
+
+		internal PointDouble ufjlk()
+		{
+			return YQD();
+		}
+
+		internal PointDouble GetAxisRatios()
+		{
+			return YQD();
+		}
+
 		internal PointFloat ToPointFloat()
 		{
 			// Narrows to float, so precision beyond single precision is lost.

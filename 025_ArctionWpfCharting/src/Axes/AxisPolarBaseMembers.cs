@@ -53,6 +53,10 @@ namespace Arction.Wpf.Charting.Axes
 
         internal System.Windows.Media.Color m_axisColorUI;
 
+        /// <summary>Set when the axis' grid options changed and its grid lines have to be rebuilt.</summary>
+        [NonSerialized]
+        internal bool m_bIsGridLinesDirty = true;
+
         // Draw data of the grid, circle, ticks and labels (the drawing code's names).
         [NonSerialized] internal DrawData AI;
         [NonSerialized] internal DrawData BI;

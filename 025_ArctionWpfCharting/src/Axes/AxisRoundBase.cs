@@ -208,6 +208,14 @@ namespace Arction.Wpf.Charting.Axes
             return false;
         }
 
+        /// <summary>
+        /// Screen point of a Smith series point; the Smith axes map it, other round axes have none.
+        /// </summary>
+        internal virtual PointFloat ValueToCoord(SmithSeriesPoint point, bool bUseDip)
+        {
+            return new PointFloat(float.NaN, float.NaN);
+        }
+
         #region Rotation
 
         /// <summary>

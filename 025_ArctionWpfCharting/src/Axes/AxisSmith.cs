@@ -1,7 +1,10 @@
-// Written from its callers (the Smith view, series, markers, data cursor and the chart's Smith drawing).
+// Written from its callers (the Smith view, series, grid, markers, data cursor and the chart's Smith drawing).
 using System;
 using System.ComponentModel;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
 using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Views.ViewSmith;
 
 namespace Arction.Wpf.Charting.Axes
 {
@@ -13,13 +16,33 @@ namespace Arction.Wpf.Charting.Axes
     [Description("Smith axis.")]
     public class AxisSmith : AxisSmithBase
     {
+        /// <summary>
+        /// Ring of the Smith chart a value label is drawn on.
+        /// </summary>
+        internal enum RingPosition
+        {
+            Inner,
+            Outer
+        }
+
         public AxisSmith()
         {
         }
 
-        public AxisSmith(IChartNode owner)
+        public AxisSmith(ViewSmith owner)
             : base(owner)
         {
+        }
+
+        /// <summary>
+        /// Small value label of the data cursor on the ring: the draw data of its box, its text item, its angle
+        /// and position are returned; the axis draws nothing itself.
+        /// </summary>
+        internal void DrawSmall(double dValue, RingPosition ring, LineStyle lineStyle, SharedFont font, ColorRD color, RectangleRD viewArea, double dDelta, out DrawData drawData, out BatchTextDrawItem textItem, ref double dAngle, out Arction.RenderingDefinitions.PointFloat position)
+        {
+            drawData = null;
+            textItem = null;
+            position = m_drawCenter;
         }
     }
 }

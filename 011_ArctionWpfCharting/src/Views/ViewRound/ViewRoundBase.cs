@@ -205,13 +205,57 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         /// <summary>
         /// Converts a screen point to unit-circle coordinates of the current view.
         /// </summary>
-        internal PointFloatRD LHE(PointFloatRD coord, bool bUseDip)
+        internal PointFloatRD CoordToUCValue(PointFloatRD coord, bool bUseDip)
         {
             PointFloatRD center = DrawingCenter;
             double dRadius = Diameter / 2.0;
             if (dRadius <= 0)
                 return new PointFloatRD(float.NaN, float.NaN);
             return new PointFloatRD((float)((coord.X - center.X) / dRadius), (float)(-(coord.Y - center.Y) / dRadius));
+        }
+
+        /// <summary>
+        /// The unit-circle point under a screen point (the drawing code's names).
+        /// </summary>
+        internal PointUnitCircle LHE(PointFloatRD coord, bool bUseDip)
+        {
+            return new PointUnitCircle(CoordToUCValue(coord, bUseDip));
+        }
+
+        internal PointUnitCircle jtatk(PointFloatRD coord)
+        {
+            return LHE(coord, false);
+        }
+
+        internal PointUnitCircle UnProject(PointFloatRD coord, bool bUseDip)
+        {
+            return LHE(coord, bUseDip);
+        }
+
+        // The conversions under the Smith grid's names.
+        internal PointFloatRD UCToCoords(PointFloatRD value, bool bUseDip)
+        {
+            return UCValueToCoord(value, bUseDip);
+        }
+
+        internal PointFloatRD MHE(PointFloatRD value, bool bUseDip)
+        {
+            return UCValueToCoord(value, bUseDip);
+        }
+
+        internal void LHE(ref PointFloatRD coord, bool bUseDip)
+        {
+            coord = CoordToUCValue(coord, bUseDip);
+        }
+
+        internal void CoordsToUC(ref PointFloatRD coord, bool bUseDip)
+        {
+            coord = CoordToUCValue(coord, bUseDip);
+        }
+
+        internal void CoordsToUCValue(ref PointFloat coord, bool bUseDip)
+        {
+            coord = CoordToUCValue(coord, bUseDip);
         }
 
         /// <summary>

@@ -109,6 +109,25 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
+		// The grid options' name of the change notice; they override it to mark their owner's grid before
+		// passing the notice on.
+		internal virtual void OnChange(object sender, object oInitiator, uint mask, string sPathEnd)
+		{
+			SDC(sender, oInitiator, mask, sPathEnd);
+		}
+
+		// The grid options' name of the owner link, after deserialization.
+		internal bool SetReferenceToOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		// The grid options' name of their owner node.
+		internal ChartNode m_Owner
+		{
+			get { return owner as ChartNode; }
+		}
+
 		// 012's polar axis' name of the change notice with flags only.
 		internal void RaisePropertyChanged(uint flags)
 		{

@@ -42,6 +42,20 @@ namespace Arction.Wpf.Charting
             this.Y = point.m_dY;
         }
         /// <summary>
+        /// Sum of the squares of X and Y: the squared distance from the origin.
+        /// </summary>
+        public double SqSum()
+        {
+            return X * X + Y * Y;
+        }
+        /// <summary>
+        /// The chart's float point of the same values.
+        /// </summary>
+        public PointFloat FB()
+        {
+            return new PointFloat((float)X, (float)Y);
+        }
+        /// <summary>
         /// Always returns an empty string.
         /// </summary>
         public override string ToString() {
