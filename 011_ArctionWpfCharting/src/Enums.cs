@@ -1543,8 +1543,25 @@ namespace Arction.Wpf.Charting
     /// </summary>
     public enum LegendBoxPositionXY
     {
-        BottomLeft = 0,
-        OutsideTopRight = 1,
+        TopLeft = 0,
+        TopCenter = 1,
+        TopRight = 2,
+        BottomLeft = 3,
+        BottomCenter = 4,
+        BottomRight = 5,
+        LeftCenter = 6,
+        RightCenter = 7,
+        SegmentTopLeft = 8,
+        SegmentTopCenter = 9,
+        SegmentTopRight = 10,
+        SegmentBottomLeft = 11,
+        SegmentBottomCenter = 12,
+        SegmentBottomRight = 13,
+        SegmentLeftMarginCenter = 14,
+        SegmentRightMarginCenter = 15,
+        Manual = 16,
+        // The positions in the chart's margins, outside the graph area.
+        OutsideTopRight = TopRight,
     }
 
     /// <summary>
@@ -1580,7 +1597,8 @@ namespace Arction.Wpf.Charting
     public enum UserInteractiveDeviceButtonAction
     {
         None = 0,
-        Pan = 1,
+        Zoom = 1,
+        Pan = 2,
     }
 
     /// <summary>
@@ -1670,6 +1688,9 @@ namespace Arction.Wpf.Charting
     /// </summary>
     public enum SeparatorCSV
     {
+        Comma = 0,
+        Semicolon = 1,
+        Tab = 2,
     }
 
     /// <summary>
@@ -1682,5 +1703,30 @@ namespace Arction.Wpf.Charting
         Blink = 2,
         Off = None,
         Default = None,
+    }
+
+    /// <summary>
+    /// Palette type: Uniform gives each value its step's colour, Gradient runs the colours between the steps.
+    /// </summary>
+    public enum PaletteType
+    {
+        Uniform = 0,
+        Gradient = 1,
+        Steps = Uniform,
+        Stepped = Uniform,
+        Discrete = Uniform,
+        Linear = Gradient,
+    }
+
+    /// <summary>
+    /// What a series change makes stale: its rendering, its picking (hit-test) data, or both.
+    /// </summary>
+    [Flags]
+    public enum InvalidationFlags
+    {
+        CancelRendering = 0,
+        RenderingIsRequired = 1,
+        PickingIsRequired = 2,
+        RenderingAndPickingAreRequired = RenderingIsRequired | PickingIsRequired,
     }
 }

@@ -1,9 +1,11 @@
-// Written from its callers: the mode passed to the hit test of the chart's mouse items.
+// Written from its callers (the 3D and polar views): how a mouse event is handed to an item (AEC).
 namespace A
 {
     internal enum CC
     {
+        /// <summary>The item was found under the mouse by the view's picking.</summary>
         A,
-        F
+        /// <summary>The item tests the mouse itself.</summary>
+        F = 5
     }
 }

@@ -1,10 +1,8 @@
-// Written from its callers: an empty list that stands in for a list that is null.
-using System.Collections.Generic;
-
+// Written from its callers: the empty list used in place of a missing (null) list.
 namespace A
 {
     internal static class VB<T>
     {
-        internal static readonly IList<T> A = new T[0];
+        internal static readonly T[] A = new T[0];
     }
 }
