@@ -617,6 +617,38 @@ namespace Arction.Wpf.Charting
 		/// result is cached per name, so the first successful lookup for a name is reused after
 		/// that.
 		/// </summary>
+		// The other names the chart's classes give RecreateWinformsFont (each makes the WinForms font of the
+		// current family, size and style).
+		internal void PNE() { RecreateWinformsFont(); }
+		internal void VLD() { RecreateWinformsFont(); }
+		internal void Update() { RecreateWinformsFont(); }
+		internal void Make() { RecreateWinformsFont(); }
+		internal void internal_Update() { RecreateWinformsFont(); }
+		internal void CalculateWinformsFont() { RecreateWinformsFont(); }
+		internal void CreateWinformsFont() { RecreateWinformsFont(); }
+		internal void UpdateFontWinforms() { RecreateWinformsFont(); }
+		internal void UpdateWinformsFont() { RecreateWinformsFont(); }
+		internal void UpdateFontObject() { RecreateWinformsFont(); }
+		internal void UpdateUsedFonts() { RecreateWinformsFont(); }
+		internal void UpdateFontRenderingProperties() { RecreateWinformsFont(); }
+		internal void RefreshWinForms() { RecreateWinformsFont(); }
+		internal void PrepareFontWinforms() { RecreateWinformsFont(); }
+		internal void ConstructFontWinforms() { RecreateWinformsFont(); }
+		internal void GeneratePrivateFont() { RecreateWinformsFont(); }
+		internal void CacheGDIPlusFont() { RecreateWinformsFont(); }
+
+		/// <summary>The WPF family under the annotations' name.</summary>
+		internal System.Windows.Media.FontFamily m_fontFamily
+		{
+			get { return m_ffWpfFontFamily; }
+		}
+
+		/// <summary>The WinForms font under the axes' name.</summary>
+		internal Font m_drawingFont
+		{
+			get { return m_fontWinforms; }
+		}
+
 		internal void RecreateWinformsFont()
 		{
 			//Make winforms font
