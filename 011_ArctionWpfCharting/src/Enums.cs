@@ -1201,6 +1201,14 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// State of a Smith annotation for the drawing of its nibs.
+    /// </summary>
+    internal enum AnnotationState
+    {
+        normal = 0,
+    }
+
+    /// <summary>
     /// Wall grid strip XY.
     /// </summary>
     public enum WallGridStripXY

@@ -44,6 +44,28 @@ namespace Arction.Wpf.Charting
 		}
 
 		/// <summary>
+		/// The same with WinForms colors and the default body thickness (012's annotations and polar series).
+		/// </summary>
+		internal PointShapeStyle(
+		IChartNode owner,
+		Shape shape,
+		System.Drawing.Color color1,
+		System.Drawing.Color color2,
+		System.Drawing.Color color3,
+		System.Drawing.Color borderColor,
+		float width,
+		float height,
+		float borderWidth,
+		float angle,
+		GradientFillPoint gradientFill,
+		Direction linearGradientDirection,
+		System.Drawing.Image bitmapImage)
+			: this(owner, shape, color1.ToColor(), color2.ToColor(), color3.ToColor(), borderColor.ToColor(), width, height,
+			borderWidth, angle, 1f, gradientFill, linearGradientDirection, bitmapImage)
+		{
+		}
+
+		/// <summary>
 		/// Default constructor.
 		/// </summary>
 		public PointShapeStyle()

@@ -9,6 +9,9 @@ namespace A
 {
     internal static class LF
     {
+        /// <summary>The chart's engine takes a primitive's points as they are (not as colored vertices).</summary>
+        internal static readonly bool M = true;
+
         /// <summary>Dot product of two directions.</summary>
         internal static float F(Vector2 a, Vector2 b)
         {

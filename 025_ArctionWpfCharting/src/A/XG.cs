@@ -1,8 +1,12 @@
-// Written from its callers: the GDI shapes of an annotation; the annotations keep them in fields and pass
-// them out, and assign only null.
+// Written from its callers: the GDI shape of an annotation part for the vector output, held as its outline
+// points.
+using System.Collections.Generic;
+
 namespace A
 {
     internal class XG
     {
+        /// <summary>Outline points.</summary>
+        internal List<System.Drawing.PointF> A = new List<System.Drawing.PointF>();
     }
 }

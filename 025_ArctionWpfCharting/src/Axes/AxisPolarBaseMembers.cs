@@ -485,6 +485,22 @@ namespace Arction.Wpf.Charting.Axes
             return new PointPolar(dAngle * 180.0 / Math.PI, dAmplitude);
         }
 
+        // The conversions under 012's polar annotation's names (angles in radians).
+        internal double RadiusPixels
+        {
+            get { return m_dDrawDiameter; }
+        }
+
+        internal void CurveGetAxisValues(int x, int y, double dRadius, out double dAngle, out double dAmplitude)
+        {
+            CoordToValue(x, y, dRadius, out dAngle, out dAmplitude);
+        }
+
+        internal PointFloat CalcCaptureScreenCoordinates(double dAngle, double dAmplitude)
+        {
+            return m_ValueToCoord(dAngle, dAmplitude);
+        }
+
         /// <summary>Offset of the next sector title layout.</summary>
         internal double CalculateLayoutOffset(double dOffset)
         {

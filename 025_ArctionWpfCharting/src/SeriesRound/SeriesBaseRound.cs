@@ -161,12 +161,5 @@ namespace Arction.Wpf.Charting.SeriesRound
                 SDC(this, this, 0u, "");
         }
 
-        /// <summary>
-        /// 012's mouse handler of the series; the base reports no change.
-        /// </summary>
-        internal virtual bool LOB(System.Windows.Input.MouseEventArgs eArgs, MouseEventType tType, global::A.HI rRect, bool bFocused, bool bHandlingOwnerView)
-        {
-            return false;
-        }
     }
 }

@@ -154,10 +154,32 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, oInitiator, mask, sPathEnd);
 		}
 
+		// 012's annotations' names of the change notice of their point and size nodes.
+		internal void WRB()
+		{
+			SDC(this, this, 0, "");
+		}
+
+		internal void RaiseValueChanged()
+		{
+			SDC(this, this, 0, "");
+		}
+
+		internal void UpdateHandlersForAllOwners()
+		{
+			SDC(this, this, 0, "");
+		}
+
 		// The grid options' name of the owner link, after deserialization.
 		internal bool SetReferenceToOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
+		}
+
+		// The owner under the name the 025 nodes read it by.
+		internal IChartNode Owner
+		{
+			get { return owner; }
 		}
 
 		// The grid options' name of their owner node.

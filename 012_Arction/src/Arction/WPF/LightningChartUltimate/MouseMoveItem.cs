@@ -352,6 +352,15 @@ namespace Arction.Wpf.Charting
         #endregion
 
         /// <summary>
+        /// Mouse handler of 012's axes, series and annotations (the hit information tells how to test); the
+        /// items that handle it override it.
+        /// </summary>
+        internal virtual bool LOB(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, global::A.HI hitInfo, bool bSkipCursorChange, bool bOutsideGraphMargins)
+        {
+            return false;
+        }
+
+        /// <summary>
         /// Mouse move over the item with the drag hit of the mouse handling (012's sector's handler); the
         /// items that handle it override it.
         /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using Arction.RenderingDefinitions;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
@@ -12,7 +13,7 @@ namespace Arction.Wpf.Charting.Annotations
 	[Serializable()]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Annotation base class")]
-	public abstract class AnnotationBase : MouseMoveItem
+	public abstract partial class AnnotationBase : MouseMoveItem
 	{
 		/// <summary>Delegate for event PositionChanged.</summary>
 		[Description("Delegate for event PositionChanged.")]
@@ -258,21 +259,24 @@ namespace Arction.Wpf.Charting.Annotations
 		#endregion
 
 		#region Abstract
-		internal abstract PointFloat CalcTargetLocation(double dXValue, double dYValue);
-		internal abstract PointFloat CalcLocation(double dXValue, double dYValue);
+		// The three annotation kinds name these steps differently: the XY annotation overrides GetTargetCoord,
+		// GetLocationCoord, ... and the polar one RetrieveAbsoluteTargetLocation, ...; each step passes on to the
+		// next name (AnnotationBaseMembers.cs).
+		internal virtual PointFloat CalcTargetLocation(double dXValue, double dYValue) { return GetTargetCoord(dXValue, dYValue); }
+		internal virtual PointFloat CalcLocation(double dXValue, double dYValue) { return GetLocationCoord(dXValue, dYValue); }
 		/// <summary>
 		/// The axis-value overload feeds MakeRenderPerView, and the parameterless one feeds
 		/// MakeRenderGraphics.
 		/// </summary>
-		internal abstract SizeFloat CalcSize(double dXValue, double dYValue);
-		internal abstract SizeFloat CalcSize();
-		internal abstract void InvokeLocationAxisValuesChangedByMouse(ref bool cancelRendering);
-		internal abstract void InvokeTargetChangedByMouse(ref bool cancelRendering);
+		internal virtual SizeFloat CalcSize(double dXValue, double dYValue) { return GetRenderSize(dXValue, dYValue); }
+		internal virtual SizeFloat CalcSize() { return GetSize(); }
+		internal virtual void InvokeLocationAxisValuesChangedByMouse(ref bool cancelRendering) { RaiseLocationChangedByMouse(ref cancelRendering); }
+		internal virtual void InvokeTargetChangedByMouse(ref bool cancelRendering) { RaiseTargetChangedByMouse(ref cancelRendering); }
 		/// <summary>
 		/// In every call shown, pnLocation and pnLocationOnMouseDown receive the same mouse-down
 		/// location.
 		/// </summary>
-		internal abstract void ModifyBox(PointFloat pnLocation, PointFloat[] pnRenderBox, SizeFloat size, PointFloat pnRenderCenter, PointFloat pnLocationOnMouseDown, float fTop, float fRight, float fBottom, float fLeft);
+		internal virtual void ModifyBox(PointFloat pnLocation, PointFloat[] pnRenderBox, SizeFloat size, PointFloat pnRenderCenter, PointFloat pnLocationOnMouseDown, float fTop, float fRight, float fBottom, float fLeft) { ApplyResizeByMouse(pnLocation, pnRenderBox, size, pnRenderCenter, pnLocationOnMouseDown, fTop, fRight, fBottom, fLeft); }
 		#endregion
 
 		#region Construct
@@ -1368,7 +1372,7 @@ namespace Arction.Wpf.Charting.Annotations
 		private void InitializeTextStyle()
 		{
 			m_textStyle = new AnnotationTextStyle(this);
-			m_textStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 9.0, System.Drawing.FontStyle.Regular);
+			m_textStyle.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 9.0, System.Drawing.FontStyle.Regular);
 			m_textStyle.m_shadow.m_style = TextShadowStyle.Off;
 			m_textStyle.m_font.SetSubNodeOwners(m_textStyle);
 			m_textStyle.SetCurrentValue(AnnotationTextStyle.FontProperty, m_textStyle.m_font);
@@ -1805,7 +1809,7 @@ namespace Arction.Wpf.Charting.Annotations
 			SharpDX.Matrix mTransform = mAnchor * mRotation * mLocation;
 
 			SharpDX.Vector2[] vCorners = new SharpDX.Vector2[] { vTopLeft, vTopRight, vBottomLeft, vBottomRight };
-			vCorners = SharpDX.Vector2.TransformCoordinate(vCorners, ref mTransform);
+			SharpDX.Vector2.TransformCoordinate(vCorners, ref mTransform, vCorners);
 			PointFloat[] pnRenderBox = new PointFloat[4];
 			for (int i = 0; i < 4; i++)
 				pnRenderBox[i] = new PointFloat(vCorners[i].X, vCorners[i].Y);
@@ -2048,7 +2052,7 @@ namespace Arction.Wpf.Charting.Annotations
 			if (bUseGraphicsRenderer)
 				m_fRowHeight = this.B.HY.WB(global::A.DK.B(14872), fontActual).Height;
 			else
-				m_fRowHeight = this.B.m_rd.FJ(global::A.DK.B(14872), fontActual).Height;
+				m_fRowHeight = this.B.TV(global::A.DK.B(14872), fontActual).Height;
 
 			// A single row reuses the cached width and is remeasured only while the cache is
 			// empty. Several rows are remeasured on every call.
@@ -2078,7 +2082,7 @@ namespace Arction.Wpf.Charting.Annotations
 						if (bUseGraphicsRenderer)
 							rectRow = (System.Drawing.RectangleF)this.B.HY.WB(m_sRowStrings[i], fontActual);
 						else
-							rectRow = (System.Drawing.RectangleF)this.B.m_rd.FJ(m_sRowStrings[i], fontActual);
+							rectRow = (System.Drawing.RectangleF)this.B.TV(m_sRowStrings[i], fontActual);
 
 						m_fRowWidths[i] = rectRow.Width;
 
@@ -2219,7 +2223,7 @@ namespace Arction.Wpf.Charting.Annotations
 			rdAnnotateBottom.B = null;
 			// Exactly one of C and B is set: C takes the vertices as they are, and B takes them
 			// after A.LF.H, depending on this.B.m_rd.M.
-			if (this.B.m_rd.M)
+			if (global::A.LF.M)
 				rdAnnotateBottom.C = pPointsBottom;
 			else
 				rdAnnotateBottom.B = global::A.LF.H(pPointsBottom);
@@ -2305,7 +2309,7 @@ namespace Arction.Wpf.Charting.Annotations
 			SharpDX.Matrix mScale = SharpDX.Matrix.Scaling(size.Width, size.Height, 1f);
 			SharpDX.Matrix mCenter = SharpDX.Matrix.Translation(size.Width / 2f, size.Height / 2f, 0f);
 			SharpDX.Matrix mEllipse = mScale * mCenter * mTransform;
-			vCircle = SharpDX.Vector2.TransformCoordinate(vCircle, ref mEllipse);
+			SharpDX.Vector2.TransformCoordinate(vCircle, ref mEllipse, vCircle);
 
 			//Triangle fan to center
 			int iItemCount = iSegments * 3;
@@ -2330,7 +2334,7 @@ namespace Arction.Wpf.Charting.Annotations
 
 			rdAnnotateBottom.C = null;
 			rdAnnotateBottom.B = null;
-			if (this.B.m_rd.M)
+			if (global::A.LF.M)
 				rdAnnotateBottom.C = pPointsBottom;
 			else
 				rdAnnotateBottom.B = global::A.LF.H(pPointsBottom);
@@ -2377,7 +2381,7 @@ namespace Arction.Wpf.Charting.Annotations
 			rdAnnotateBottom.A = global::A.DI.G;
 			rdAnnotateBottom.C = null;
 			rdAnnotateBottom.B = null;
-			if (this.B.m_rd.M)
+			if (global::A.LF.M)
 				rdAnnotateBottom.C = pPointsBottom;
 			else
 				rdAnnotateBottom.B = global::A.LF.H(pPointsBottom);
@@ -2471,13 +2475,13 @@ namespace Arction.Wpf.Charting.Annotations
 			mTransform.TranslationVector = new SharpDX.Vector3((float)(int)mTransform.TranslationVector.X, (float)(int)mTransform.TranslationVector.Y, mTransform.TranslationVector.Z);
 
 			SharpDX.Matrix mCorner = SharpDX.Matrix.Translation(fRadius, fRadius, 0f) * mTransform;
-			vArcTopLeft = SharpDX.Vector2.TransformCoordinate(vArcTopLeft, ref mCorner);
+			SharpDX.Vector2.TransformCoordinate(vArcTopLeft, ref mCorner, vArcTopLeft);
 			mCorner = SharpDX.Matrix.Translation(fRadius, size.Height - fRadius, 0f) * mTransform;
-			vArcBottomLeft = SharpDX.Vector2.TransformCoordinate(vArcBottomLeft, ref mCorner);
+			SharpDX.Vector2.TransformCoordinate(vArcBottomLeft, ref mCorner, vArcBottomLeft);
 			mCorner = SharpDX.Matrix.Translation(size.Width - fRadius, size.Height - fRadius, 0f) * mTransform;
-			vArcBottomRight = SharpDX.Vector2.TransformCoordinate(vArcBottomRight, ref mCorner);
+			SharpDX.Vector2.TransformCoordinate(vArcBottomRight, ref mCorner, vArcBottomRight);
 			mCorner = SharpDX.Matrix.Translation(size.Width - fRadius, fRadius, 0f) * mTransform;
-			vArcTopRight = SharpDX.Vector2.TransformCoordinate(vArcTopRight, ref mCorner);
+			SharpDX.Vector2.TransformCoordinate(vArcTopRight, ref mCorner, vArcTopRight);
 
 			// In box coordinates before the transform, the arcs run as follows. vArcTopLeft goes
 			// from (0, r) to (r, 0), vArcTopRight from (W − r, 0) to (W, r), vArcBottomRight from
@@ -2761,7 +2765,7 @@ namespace Arction.Wpf.Charting.Annotations
 
 			rdAnnotateBottom.C = null;
 			rdAnnotateBottom.B = null;
-			if (this.B.m_rd.M)
+			if (global::A.LF.M)
 				rdAnnotateBottom.C = pPointsBottom;
 			else
 				rdAnnotateBottom.B = global::A.LF.H(pPointsBottom);
@@ -2945,7 +2949,7 @@ namespace Arction.Wpf.Charting.Annotations
 			SharpDX.Matrix mTransform = mAnchor * mRotation * mLocation;
 
 			SharpDX.Vector2[] vCorners = new SharpDX.Vector2[] { vTopLeft, vTopRight, vBottomLeft, vBottomRight };
-			vCorners = SharpDX.Vector2.TransformCoordinate(vCorners, ref mTransform);
+			SharpDX.Vector2.TransformCoordinate(vCorners, ref mTransform, vCorners);
 
 			vCenter = SharpDX.Vector2.TransformCoordinate(vCenter, mTransform);
 			PointFloat pnCenter = new PointFloat(vCenter.X, vCenter.Y);
@@ -3239,13 +3243,13 @@ namespace Arction.Wpf.Charting.Annotations
 			SharpDX.Vector2 vBottomRight = new SharpDX.Vector2(m_sizMain.Width - fRadius, m_sizMain.Height);
 
 			SharpDX.Matrix mCorner = SharpDX.Matrix.Translation(fRadius, fRadius, 0f) * mTransform;
-			vArcTopLeft = SharpDX.Vector2.TransformCoordinate(vArcTopLeft, ref mCorner);
+			SharpDX.Vector2.TransformCoordinate(vArcTopLeft, ref mCorner, vArcTopLeft);
 			mCorner = SharpDX.Matrix.Translation(fRadius, m_sizMain.Height - fRadius, 0f) * mTransform;
-			vArcBottomLeft = SharpDX.Vector2.TransformCoordinate(vArcBottomLeft, ref mCorner);
+			SharpDX.Vector2.TransformCoordinate(vArcBottomLeft, ref mCorner, vArcBottomLeft);
 			mCorner = SharpDX.Matrix.Translation(m_sizMain.Width - fRadius, m_sizMain.Height - fRadius, 0f) * mTransform;
-			vArcBottomRight = SharpDX.Vector2.TransformCoordinate(vArcBottomRight, ref mCorner);
+			SharpDX.Vector2.TransformCoordinate(vArcBottomRight, ref mCorner, vArcBottomRight);
 			mCorner = SharpDX.Matrix.Translation(m_sizMain.Width - fRadius, fRadius, 0f) * mTransform;
-			vArcTopRight = SharpDX.Vector2.TransformCoordinate(vArcTopRight, ref mCorner);
+			SharpDX.Vector2.TransformCoordinate(vArcTopRight, ref mCorner, vArcTopRight);
 
 			vLeftTop = SharpDX.Vector2.TransformCoordinate(vLeftTop, mTransform);
 			vLeftBottom = SharpDX.Vector2.TransformCoordinate(vLeftBottom, mTransform);
@@ -3615,7 +3619,7 @@ namespace Arction.Wpf.Charting.Annotations
 			SharpDX.Matrix mScale = SharpDX.Matrix.Scaling(m_sizMain.Width, m_sizMain.Height, 1f);
 			SharpDX.Matrix mCenter = SharpDX.Matrix.Translation(m_sizMain.Width / 2f, m_sizMain.Height / 2f, 0f);
 			SharpDX.Matrix mEllipse = mScale * mCenter * mTransform;
-			vCircle = SharpDX.Vector2.TransformCoordinate(vCircle, ref mEllipse);
+			SharpDX.Vector2.TransformCoordinate(vCircle, ref mEllipse, vCircle);
 
 			int iItemCount = iSegments * 3;
 			PointFloat[] pPointsBottom = new PointFloat[iItemCount];

@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting.Annotations
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Annotation for ViewPolar.")]
-    public class AnnotationPolar : AnnotationRound
+    public partial class AnnotationPolar : AnnotationRound
     {
         //////////////////////////////////////////////////////////////////////////////////////////
         // AnnotationPolar

@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting.Annotations
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Annotation for ViewXY.")]
-    public class AnnotationXY : AnnotationBase
+    public partial class AnnotationXY : AnnotationBase
     {
         #region fields
 
