@@ -391,6 +391,12 @@ namespace Arction.Wpf.Charting
         internal System.Windows.UIElement m_windowSurface;
         internal Dictionary<int, List<int>> m_yAxisIndicesBySegment = new Dictionary<int, List<int>>();
         internal float[] m_yAxisPositions;
+        // Nesting counters of the annotation styles' change notices (012): the chart is redrawn when the outermost
+        // notice is done.
+        internal object mutex_PropertyChanged = new object();
+        internal int PropertyChangedEventsSent;
+        internal object m_lockObjInvalidateCounter = new object();
+        internal int m_iPauseInvalidateCounter;
 
         #endregion
     }

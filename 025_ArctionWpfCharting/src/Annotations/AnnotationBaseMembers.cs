@@ -334,12 +334,6 @@ namespace Arction.Wpf.Charting.Annotations
             SetProperCursor();
         }
 
-        /// <summary>Links the annotation to the view (011's drawing code).</summary>
-        internal void yvwgk(ChartNode view)
-        {
-            TDC(view);
-        }
-
         #endregion
     }
 }

@@ -113,6 +113,19 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		// 011's name (the drawing code links series, markers, annotations and their styles to the view with it).
+		internal bool yvwgk(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		// 025's name of the owner (ranges, fills, legend boxes and annotation styles read and set it).
+		internal IChartNode F
+		{
+			get { return owner; }
+			set { owner = value; }
+		}
+
 		// The chart under the names the XY classes give it (012's axes and series B, m_chart, _chart; 025's
 		// OwnerChart).
 		internal LightningChart B
@@ -272,6 +285,27 @@ namespace Arction.Wpf.Charting {
 
 			//If top most node is LightningChartUltimate then it is the parent chart instance.
 			return (o != null && o is LightningChart) ? (o as LightningChart) : null;
+		}
+
+		// The chart under the names the annotation styles, zoom options and map classes give it.
+		internal LightningChart ParentChart
+		{
+			get { return B; }
+		}
+
+		internal static LightningChart EQB(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart GetParentLightningChart(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart GetLightningChartUltimate(object o)
+		{
+			return FindChart(o);
 		}
 
 		// Freezable

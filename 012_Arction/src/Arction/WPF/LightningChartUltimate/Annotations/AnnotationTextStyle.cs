@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting.Annotations
 	[System.ComponentModel.TypeConverterAttribute(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
 	[Description("Annotation text style")]
 	[Serializable]
-	public class AnnotationTextStyle : ChartNode, IDisposable
+	public partial class AnnotationTextStyle : ChartNode, IDisposable
     {
         public AnnotationTextStyle():base()
         {
