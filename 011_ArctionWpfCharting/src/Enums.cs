@@ -1209,6 +1209,13 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// How a node's check (ChartNode.Validate) is run; the callers pass it on and name no member.
+    /// </summary>
+    internal enum VerifyLogic
+    {
+    }
+
+    /// <summary>
     /// Wall grid strip XY.
     /// </summary>
     public enum WallGridStripXY

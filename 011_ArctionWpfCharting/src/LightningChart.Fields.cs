@@ -397,6 +397,9 @@ namespace Arction.Wpf.Charting
         internal int PropertyChangedEventsSent;
         internal object m_lockObjInvalidateCounter = new object();
         internal int m_iPauseInvalidateCounter;
+        // 012's names of the same counter and its lock (tile layers, map layers, line and region options).
+        internal ref int ACB => ref m_iPauseInvalidateCounter;
+        internal object CBB => m_lockObjInvalidateCounter;
 
         #endregion
     }

@@ -8,7 +8,6 @@ using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Fills;
 using Arction.Wpf.Charting.TypeConverters;
 using System.ComponentModel.Design;
 

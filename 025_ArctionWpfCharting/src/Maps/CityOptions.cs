@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Xml.Serialization;
 using Arction.Wpf.Charting.Properties;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Maps
 {

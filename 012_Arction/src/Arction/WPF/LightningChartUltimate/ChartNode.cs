@@ -113,6 +113,43 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		// Other names of the change notice (025's FenteTo options and event markers, which override it; polar
+		// bounds; 011's Smith data cursor).
+		internal virtual void NotifyChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void SendDataChangingMessage(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void DoGlobalOnAttributeChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		// The map classes' names of the two node calls (CityOptions, PopulationCategory).
+		internal bool SetParentChartNode(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal void SetModified(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		/// <summary>
+		/// Checks the node's settings and links; true when something was changed. Nodes with sub-nodes to check
+		/// override it (CityOptions).
+		/// </summary>
+		internal virtual bool Validate(VerifyLogic verifyLogic)
+		{
+			return false;
+		}
+
 		// 011's name (the drawing code links series, markers, annotations and their styles to the view with it).
 		internal bool yvwgk(global::A.A ownerNode)
 		{

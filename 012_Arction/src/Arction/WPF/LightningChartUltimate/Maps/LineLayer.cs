@@ -2,9 +2,9 @@ using System;
 using System.Windows;
 using System.ComponentModel;
 
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
 	/// <summary>
 	/// LineLayer.

@@ -2,10 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Titles;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Titles;
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
     /// <summary>
     /// City title.

@@ -2,12 +2,12 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using System.ComponentModel;
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.Annotations;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Maps;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Maps;
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
 	/// <summary>
 	/// PointLayer.
@@ -34,7 +34,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 			PointLayer depObj = (PointLayer)d;
 			// The WPF color is cached in its System.Drawing form, and equal colors do not raise a
 			// change.
-			System.Drawing.Color value = Arction.WPF.LightningChartUltimate.ConversionRoutines.ConvColorTypeToSysDrawColor((Color)e.NewValue);
+			System.Drawing.Color value = Arction.Wpf.Charting.ConversionRoutines.ConvColorTypeToSysDrawColor((Color)e.NewValue);
 			if (depObj.m_color == value) return;
 			depObj.m_color = value;
 			depObj.NotifyChange(0u);
