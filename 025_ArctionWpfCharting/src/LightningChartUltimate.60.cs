@@ -474,7 +474,7 @@ namespace Arction.Wpf.Charting.Maps
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Map item.")]
-    public class MapItem : ChartNode, A.H
+    public partial class MapItem : ChartNode, A.H
     {
         #region Fields (6) 
 
@@ -615,7 +615,7 @@ namespace Arction.Wpf.Charting.Maps
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("City.")]
-    public class City : MapItem
+    public partial class City : MapItem
     {
         #region Fields (4) 
 

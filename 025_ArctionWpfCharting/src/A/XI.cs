@@ -2,7 +2,7 @@
 // geometry, held as its screen points, for drawing and for mouse hit tests (LF.P).
 namespace A
 {
-    internal class XI
+    internal partial class XI
     {
         /// <summary>Kind of primitive.</summary>
         internal DI A;
@@ -15,5 +15,11 @@ namespace A
 
         /// <summary>Line width or point size in pixels, for the hit test.</summary>
         internal float D = 1f;
+
+        /// <summary>Points, when the primitive was built from plain screen points (intensity wireframes, stencils).</summary>
+        internal SharpDX.Vector2[] F;
+
+        /// <summary>Polygon vertices with colours and values (intensity series, stencils).</summary>
+        internal LE[] H;
     }
 }

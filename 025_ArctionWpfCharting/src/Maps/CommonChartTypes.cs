@@ -38,6 +38,17 @@ namespace Arction.Wpf.Charting.Maps
         /// Map data file name.
         /// </summary>
         public string NewMapName = "";
+
+        public MapChangedEventArgs()
+        {
+        }
+
+        // Written from its callers (012's Map).
+        public MapChangedEventArgs(string oldMapName, string newMapName)
+        {
+            OldMapName = oldMapName;
+            NewMapName = newMapName;
+        }
     }
     #endregion
 
@@ -63,6 +74,18 @@ namespace Arction.Wpf.Charting.Maps
         ///  Map name.
         /// </summary>
         public string MapName = "";
+
+        public LoadErrorEventArgs()
+        {
+        }
+
+        // Written from its callers (012's Map).
+        public LoadErrorEventArgs(string shortError, string description, string mapName)
+        {
+            ShortError = shortError;
+            Description = description;
+            MapName = mapName;
+        }
     }
     #endregion
    

@@ -54,6 +54,12 @@ namespace Arction.Wpf.Charting.Maps
 			}
 		}
 
+		// 012's Map's name of ReadFrom.
+		internal void A(System.IO.BinaryReader reader)
+		{
+			ReadFrom(reader);
+		}
+
 		internal void ReadFrom(System.IO.BinaryReader reader)
 		{
 			// The first string in the stream is read and discarded so the reader lands on the

@@ -120,6 +120,11 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
+		internal void NotifyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
 		internal void SendDataChangingMessage(object sender, object source, uint flags, string param)
 		{
 			SDC(sender, source, flags, param);

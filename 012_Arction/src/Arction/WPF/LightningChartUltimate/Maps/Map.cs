@@ -20,7 +20,7 @@ namespace Arction.Wpf.Charting.Maps
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Map container.")]
-    public class Map : ChartNode, IDisposable
+    public partial class Map : ChartNode, IDisposable
     {
         [NonSerialized]
         private List<LayerImport> m_listPendingImports;
@@ -536,7 +536,7 @@ namespace Arction.Wpf.Charting.Maps
             m_landOptions.m_fill.m_enumGradientFillType = GradientFill.Linear;
             m_landOptions.m_fill.m_color = DefaultLandColor;
             m_landOptions.m_fill.m_colorGradient = DefaultLandGradientColor;
-            m_landOptions.m_itemNameTextStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12d, System.Drawing.FontStyle.Bold);
+            m_landOptions.m_itemNameTextStyle.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 12d, System.Drawing.FontStyle.Bold);
             m_landOptions.m_lineStyle.m_color = DefaultLandLineColor;
             m_landOptions.m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
             // Land outlines default to 1.8 pixel antialiased black lines over a linear
@@ -554,7 +554,7 @@ namespace Arction.Wpf.Charting.Maps
             m_lakeOptions.m_fill.m_enumGradientFillType = GradientFill.Radial;
             m_lakeOptions.m_fill.m_color = DefaultLakeColor;
             m_lakeOptions.m_fill.m_colorGradient = DefaultLakeGradientColor;
-            m_lakeOptions.m_itemNameTextStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10d, System.Drawing.FontStyle.Italic);
+            m_lakeOptions.m_itemNameTextStyle.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10d, System.Drawing.FontStyle.Italic);
             // Lake outlines are hidden by default.
             m_lakeOptions.m_bShowLine = false;
             m_lakeOptions.m_lineStyle.m_color = DefaultLakeGradientColor;
@@ -570,7 +570,7 @@ namespace Arction.Wpf.Charting.Maps
             m_riverOptions = new LineOptions(this);
             m_riverOptions.m_lineStyle.m_color = DefaultRiverColor;
             m_riverOptions.m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
-            m_riverOptions.m_itemNameTextStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 9d, System.Drawing.FontStyle.Italic);
+            m_riverOptions.m_itemNameTextStyle.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 9d, System.Drawing.FontStyle.Italic);
             m_riverOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_riverOptions.m_itemNameTextStyle);
             m_riverOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_riverOptions.m_itemNameTextStyle.m_font);
             this.SetCurrentValue(RiverOptionsProperty, m_riverOptions);
@@ -582,7 +582,7 @@ namespace Arction.Wpf.Charting.Maps
             m_roadOptions = new LineOptions(this);
             m_roadOptions.m_lineStyle.m_color = DefaultRoadColor;
             m_roadOptions.m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
-            m_roadOptions.m_itemNameTextStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 9d, System.Drawing.FontStyle.Italic);
+            m_roadOptions.m_itemNameTextStyle.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 9d, System.Drawing.FontStyle.Italic);
             m_roadOptions.m_itemNameTextStyle.m_shadow.m_color = System.Drawing.Color.FromArgb(60, 255, 255, 255);
             m_roadOptions.m_itemNameTextStyle.m_shadow.m_contrastColor = System.Drawing.Color.FromArgb(200, 255, 255, 255);
             m_roadOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_roadOptions.m_itemNameTextStyle);
@@ -594,7 +594,7 @@ namespace Arction.Wpf.Charting.Maps
         private void InitOtherOptions()
         {
             m_otherOptions = new RegionOptions(this);
-            m_otherOptions.m_itemNameTextStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 8d, System.Drawing.FontStyle.Regular);
+            m_otherOptions.m_itemNameTextStyle.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 8d, System.Drawing.FontStyle.Regular);
             m_otherOptions.m_fill.m_enumGradientFillType = GradientFill.Radial;
             m_otherOptions.m_fill.m_color = DefaultOtherColor;
             m_otherOptions.m_fill.m_colorGradient = DefaultOtherGradientColor;

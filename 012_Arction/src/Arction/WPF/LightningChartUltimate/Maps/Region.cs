@@ -22,7 +22,7 @@ namespace Arction.Wpf.Charting.Maps
     [Serializable] 
 	[Description("Region.")]
 	[TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
-	public class Region : MapItem
+	public partial class Region : MapItem
 	{
 		#region DependencyProperties
 		/// <summary> Identifies the BorderLineStyle dependency property. </summary>
