@@ -1216,6 +1216,15 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// Whether the mouse is over an item (025's FenteTo legend is drawn highlighted then).
+    /// </summary>
+    internal enum MouseOverObjectStatus
+    {
+        None = 0,
+        MouseOver = 1,
+    }
+
+    /// <summary>
     /// Wall grid strip XY.
     /// </summary>
     public enum WallGridStripXY

@@ -118,10 +118,10 @@ namespace Arction.Wpf.Charting
             return new RenderGeometry(engine.ZG(points, bLineList, style, bOption1, bOption2));
         }
 
-        /// <summary>Texture of a bitmap: the bitmap itself stands for it.</summary>
-        internal static object JH(this IRenderingEngine engine, object bitmap, int alpha, bool bOption)
+        /// <summary>Texture of a bitmap (012's engine name; the callers keep it as A.BB).</summary>
+        internal static global::A.BB JH(this IRenderingEngine engine, object bitmap, int alpha, bool bOption)
         {
-            return bitmap;
+            return bitmap == null ? null : new global::A.BB();
         }
 
         /// <summary>True when the texture has to be made again.</summary>

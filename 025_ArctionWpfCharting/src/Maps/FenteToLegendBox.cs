@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.Maps
     [Description("FenteTo LegendBox class.")]
     [System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Serializable]
-    public class FenteToLegendBox : MouseMoveItem
+    public partial class FenteToLegendBox : MouseMoveItem
     {
         #region Public types
         /// <summary>

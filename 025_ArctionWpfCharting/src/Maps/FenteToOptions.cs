@@ -136,6 +136,12 @@ namespace Arction.Wpf.Charting.Maps
         [NonSerialized]
         internal TileLayer m_tileLayer;
 
+        // The FenteTo legend's name of the layer.
+        internal TileLayer m_fenteToLayer
+        {
+            get { return m_tileLayer; }
+        }
+
         #endregion Fields
 
         #region Methods (4)

@@ -135,6 +135,17 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
+		// 025's FenteTo legend's names of the two node calls (it overrides both).
+		internal virtual bool SetParent(ChartNode ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal virtual void ParentChild_ChildPropertyValueChanged(object sender, object child, uint flags, string param)
+		{
+			SDC(sender, child, flags, param);
+		}
+
 		// The map classes' names of the two node calls (CityOptions, PopulationCategory).
 		internal bool SetParentChartNode(global::A.A ownerNode)
 		{
@@ -159,6 +170,12 @@ namespace Arction.Wpf.Charting {
 		internal bool yvwgk(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
+		}
+
+		// 025's other name of the owner (event markers, FenteTo options).
+		internal IChartNode ParentNode
+		{
+			get { return owner; }
 		}
 
 		// 025's name of the owner (ranges, fills, legend boxes and annotation styles read and set it).

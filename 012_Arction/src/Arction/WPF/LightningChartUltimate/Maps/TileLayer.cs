@@ -12,6 +12,7 @@ using System.Windows;
 using Arction.Wpf.Charting.Axes;
 using Point = System.Drawing.Point;
 using Arction.RenderingDefinitions;
+using JC = A.JC;
 //--cs2js
 // ReSharper disable UnusedParameter.Local
 
@@ -23,7 +24,7 @@ namespace Arction.Wpf.Charting.Maps
 	[Serializable]
 	[Description("Map tile layer. Get image to front or back of map.")]
 	[TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
-	public class TileLayer : ChartNode
+	public partial class TileLayer : ChartNode
 	{
 		/// <summary>
 		/// Defines supported map provider changed.
