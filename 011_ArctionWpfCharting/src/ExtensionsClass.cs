@@ -54,6 +54,22 @@ namespace Arction.Wpf.Charting
             return (ColorRD)color;
         }
 
+        /// <summary>A WPF colour as the rendering colour (the data cursors' configurations).</summary>
+        internal static ColorRD ToColor(this MediaColor color)
+        {
+            return color;
+        }
+
+        internal static ColorRD ToRDColor(this MediaColor color)
+        {
+            return color;
+        }
+
+        internal static MediaColor ToMediaColor(this ColorRD color)
+        {
+            return color;
+        }
+
         /// <summary>011's spelling of ToColor.</summary>
         internal static MediaColor qiqsd(ColorRD color)
         {
@@ -409,6 +425,13 @@ namespace Arction.Wpf.Charting
         #region Textures and resources
 
         /// <summary>Releases the texture (or render target) of the handle through the chart's engine and clears the handle.</summary>
+        /// <summary>Disposes draw data when there is any (011's Smith data cursor).</summary>
+        internal static void TryDispose(this DrawData drawData)
+        {
+            if (drawData != null)
+                drawData.Dispose();
+        }
+
         internal static void DisposeTexture(LightningChart chart, ref int texture)
         {
             if (texture >= 0 && chart != null && chart.m_rd != null && !chart.m_rd.IsTextureDisposed(texture))

@@ -1178,7 +1178,9 @@ namespace Arction.RenderingDefinitions
 		[Description("Border is outside the object")]
 		Outer = 2,
 		BORDER_INSIDE = Inner,
-		BORDER_OUTSIDE = Outer
+		BORDER_OUTSIDE = Outer,
+		// Border on the right and bottom sides (011's Smith data cursor labels); the engines draw no border for it.
+		RightBottom = 3
 	}
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
@@ -1409,7 +1411,9 @@ namespace Arction.RenderingDefinitions
 		BottomLeftToTopRight = 30,
 		InsideTopLeftAndOutsideBottomRight = 31,
 		InsideBottomRightAndOutsideTopLeft = 32,
-		Angled_Quarter = 33
+		Angled_Quarter = 33,
+		// 011's Smith data cursor's name of the same direction.
+		LeftTopToRightBottom = TopLeftToBottomRight
 	}
 
 	/// <summary>

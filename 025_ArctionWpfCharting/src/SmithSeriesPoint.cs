@@ -26,5 +26,16 @@ namespace Arction.Wpf.Charting
             RealValue = realValue;
             ImgValue = imgValue;
         }
+
+        // The data cursor's names of the two parts.
+        internal double m_Real
+        {
+            get { return RealValue; }
+        }
+
+        internal double m_Img
+        {
+            get { return ImgValue; }
+        }
     }
 }

@@ -3,10 +3,11 @@
 using System.ComponentModel;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
-using PointFloat = Arction.RenderingDefinitions.PointFloat;
 
 namespace Arction.Wpf.Charting.DataCursor
 {
+    using PointFloat = Arction.RenderingDefinitions.PointFloat;
+
     /// <summary>
     /// Data cursor: follows the mouse over the graph and shows the values of the data point nearest to it, in a
     /// results table beside the point.
@@ -79,9 +80,86 @@ namespace Arction.Wpf.Charting.DataCursor
 
         // What the cursors of each view give differently: links, drawing and the nearest point.
 
-        internal virtual bool BindTo_Override(global::A.A source)
+        internal override bool BindTo_Override(global::A.A source)
         {
             return TDC(source);
+        }
+
+        // The state and steps under the names the Smith cursor gives them: the chart, the label font, the
+        // results table and tracking point switches, and the marker and hair cross steps.
+
+        internal LightningChart viewChart
+        {
+            get { return B; }
+        }
+
+        internal WpfFont m_labelFont = new WpfFont();
+
+        /// <summary>The label font as the rendering engine measures and draws it.</summary>
+        internal SharedFont m_labelFontApproximation
+        {
+            get
+            {
+                if (m_labelFont.m_fontWinforms == null)
+                    m_labelFont.RecreateWinformsFont();
+                return m_labelFont.m_fontWinforms;
+            }
+        }
+
+        internal bool m_bShowResultTable = true;
+        internal bool m_bShowTrackingPoint = true;
+        internal bool m_bShowLabels = true;
+        internal bool m_bShowHaircrossLines = true;
+        internal PointShapeStyle m_trackingPointStyle;
+
+        /// <summary>Row titles of the real and imaginary values in the results table.</summary>
+        internal static readonly string STR_ResultsTableReal = "Real";
+        internal static readonly string STR_ResultsTableImg = "Imaginary";
+
+        public bool ShowLabels
+        {
+            get { return m_bShowLabels; }
+            set
+            {
+                m_bShowLabels = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        public bool ShowHaircrossLines
+        {
+            get { return m_bShowHaircrossLines; }
+            set
+            {
+                m_bShowHaircrossLines = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        /// <summary>Sets the tracking point's style (null hides the point).</summary>
+        internal void SetTrackingPointStyle(PointShapeStyle style)
+        {
+            m_trackingPointStyle = style;
+            m_bShowTrackingPoint = style != null;
+            if (style != null)
+                style.TDC(this);
+        }
+
+        internal void DrawCursorMarker(IRenderingEngine engine, PointFloat point)
+        {
+            DrawTrackingPoint(engine, point);
+        }
+
+        internal void HitTestHairCross(IRenderingEngine engine, PointFloat point)
+        {
+            DrawHaircross(engine, point);
+        }
+
+        /// <summary>Adds a row for a series to the results table: its name, the row title and the values.</summary>
+        internal void SetResultsTable(ChartNode series, string seriesName, string rowTitle, System.Collections.Generic.List<string> values)
+        {
+            if (m_results != null)
+                m_results.AddRow(series, seriesName, rowTitle, values);
         }
 
         internal virtual void FreeAllocatedNativeResources_Override(bool bDeviceResourcesOnlyIfExists)
@@ -220,6 +298,34 @@ namespace Arction.Wpf.Charting.DataCursor
                 m_dataRowFont = value;
                 SDC(this, this, 0, "");
             }
+        }
+
+        /// <summary>One row of the table: the series, its name, the row title and the values.</summary>
+        internal class Row
+        {
+            internal ChartNode Series;
+            internal string SeriesName;
+            internal string Title;
+            internal string[] Values;
+        }
+
+        internal readonly System.Collections.Generic.List<Row> m_rows = new System.Collections.Generic.List<Row>();
+
+        internal void ResetTables()
+        {
+            m_rows.Clear();
+        }
+
+        internal void AddRow(ChartNode series, string seriesName, string title, System.Collections.Generic.IList<string> values)
+        {
+            Row row = new Row();
+            row.Series = series;
+            row.SeriesName = seriesName;
+            row.Title = title;
+            row.Values = new string[values != null ? values.Count : 0];
+            if (values != null)
+                values.CopyTo(row.Values, 0);
+            m_rows.Add(row);
         }
 
         /// <summary>

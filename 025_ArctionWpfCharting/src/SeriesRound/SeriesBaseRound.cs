@@ -122,6 +122,22 @@ namespace Arction.Wpf.Charting.SeriesRound
         /// Coloring of the series: by its line style, or from its palette.
         /// </summary>
         [Description("Coloring of the series: by its line style, or from its palette.")]
+        /// <summary>
+        /// Palette of the series' colouring by value, amplitude or angle.
+        /// </summary>
+        [Description("Value range palette.")]
+        public ValueRangePalette ValueRangePalette
+        {
+            get { return m_palette; }
+            set
+            {
+                m_palette = value;
+                if (m_palette != null)
+                    m_palette.TDC(this);
+                RefreshGraphics(true);
+            }
+        }
+
         public PolarColorStyle ColorStyle
         {
             get { return m_ColorStyle; }

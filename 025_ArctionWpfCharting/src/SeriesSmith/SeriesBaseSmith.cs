@@ -58,6 +58,21 @@ namespace Arction.Wpf.Charting.SeriesSmith
         }
 
         /// <summary>
+        /// Line style of the series.
+        /// </summary>
+        [Description("Line style of the series.")]
+        public LineStyle LineStyle
+        {
+            get { return m_lineStyle; }
+            set
+            {
+                m_lineStyle = value ?? new LineStyle(this);
+                m_lineStyle.TDC(this);
+                RefreshGraphics(true);
+            }
+        }
+
+        /// <summary>
         /// Points of the series: impedances in ohms.
         /// </summary>
         [Description("Points of the series: impedances in ohms.")]

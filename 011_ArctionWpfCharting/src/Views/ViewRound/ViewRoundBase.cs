@@ -53,6 +53,12 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         /// <summary>Graph area: the view less the margins and the zoom padding.</summary>
         internal RectangleF PUB;
 
+        /// <summary>The graph area (the Smith data cursor's name).</summary>
+        internal RectangleRD m_rectBounds
+        {
+            get { return new RectangleRD(PUB.X, PUB.Y, PUB.Width, PUB.Height); }
+        }
+
         /// <summary>Diameter of the first axis in pixels.</summary>
         internal double SAC;
 

@@ -21,7 +21,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
     [System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
     public class ViewSmith : ViewSmithBase
     {
-        private Axes.AxisSmith m_Axis;
+        internal Axes.AxisSmith m_Axis;
 
         private PointSmith m_pointZoomCenter;
 

@@ -146,6 +146,22 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, child, flags, param);
 		}
 
+		// 011's data cursors' name of the owner link (the cursors override it; their results, configurations and
+		// point styles are linked with it).
+		internal virtual bool BindTo_Override(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		/// <summary>Sets a field to a value; true when the value changed (the caller raises the change notice).</summary>
+		internal static bool SetValue<T>(ref T field, T value)
+		{
+			if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(field, value))
+				return false;
+			field = value;
+			return true;
+		}
+
 		// The map classes' names of the two node calls (CityOptions, PopulationCategory).
 		internal bool SetParentChartNode(global::A.A ownerNode)
 		{

@@ -46,6 +46,22 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
+        /// The rendering definitions' size of the same two values.
+        /// </summary>
+        public static implicit operator Arction.RenderingDefinitions.SizeFloat(SizeFloat size)
+        {
+            return new Arction.RenderingDefinitions.SizeFloat(size.Width, size.Height);
+        }
+
+        /// <summary>
+        /// The chart size of a rendering definitions' size.
+        /// </summary>
+        public static implicit operator SizeFloat(Arction.RenderingDefinitions.SizeFloat size)
+        {
+            return new SizeFloat(size.Width, size.Height);
+        }
+
+        /// <summary>
         /// Always returns an empty string.
         /// </summary>
         public override string ToString() {
