@@ -20,7 +20,7 @@ namespace Arction.Wpf.Charting.Maps
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Stencil area used to mask in/out areas when drawing data.")]
     #region public class StencilArea
-    public class StencilArea : ChartNode
+    public partial class StencilArea : ChartNode
     {
         #region Internal members
 
