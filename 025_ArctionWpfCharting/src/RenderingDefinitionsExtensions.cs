@@ -40,6 +40,17 @@ namespace Arction.Wpf.Charting
 			}
 			return result;
 		}
+		/// <summary>Squared distance between two points (the polar and Smith views' hit tests, the touch zoom).</summary>
+		internal static double DistanceSquareTo(this Arction.RenderingDefinitions.PointFloat point, Arction.RenderingDefinitions.PointFloat other)
+		{
+			double dx = point.X - other.X;
+			double dy = point.Y - other.Y;
+			return dx * dx + dy * dy;
+		}
+		internal static double DistanceCbSquareTo(this Arction.RenderingDefinitions.PointFloat point, Arction.RenderingDefinitions.PointFloat other)
+		{
+			return DistanceSquareTo(point, other);
+		}
 		internal static System.Windows.Media.Color ToMediaColor(this int argb)
 		{
 			// System.Drawing.Color.FromArgb reads alpha from the top byte, then red, green and

@@ -394,6 +394,54 @@ namespace Arction.Wpf.Charting.Axes
             dAngle = dAngle * 180.0 / Math.PI;
         }
 
+        /// <summary>The mouse is over the angular axis circle (the view's wheel rotates the axis there).</summary>
+        internal bool DNC(int x, int y)
+        {
+            return MouseOverAngularAxisCircle(x, y);
+        }
+
+        /// <summary>The mouse is over the amplitude axis line (the view's wheel pans or zooms the axis there).</summary>
+        internal bool CNC(int x, int y)
+        {
+            return MouseOverAmplitudeAxisLine(x, y);
+        }
+
+        internal override double RotationRadians
+        {
+            get { return m_dAngleOrigin_rads; }
+        }
+
+        /// <summary>Angle in radians and amplitude to a screen point (012's series name).</summary>
+        internal PointFloat YFC(double dAngleRadians, double dAmplitude)
+        {
+            return m_ValueToCoord(dAngleRadians, dAmplitude);
+        }
+
+        /// <summary>
+        /// Position of a sector's title: in the middle of the sector's angle span, at the title's radial offset
+        /// share between the sector's amplitudes, moved by the title's offset (011 calls it ifduh).
+        /// </summary>
+        internal PointFloat PolarCoordinateToWindowCoordinate(Arction.Wpf.Charting.Titles.PolarSectorTitle title)
+        {
+            Arction.Wpf.Charting.SeriesPolar.Sector sector = title.F as Arction.Wpf.Charting.SeriesPolar.Sector;
+            if (sector == null)
+                return m_drawCenter;
+            double angle = (sector.m_dBeginAngle + sector.m_dEndAngle) / 2.0;
+            double amplitude = sector.m_dMinAmplitude + (sector.m_dMaxAmplitude - sector.m_dMinAmplitude) * title.m_iRadialOffsetPercentage / 100.0;
+            PointFloat p = m_ValueToCoord(angle, amplitude);
+            if (title.m_pointOffset != null)
+            {
+                p.X += title.m_pointOffset.m_iX;
+                p.Y += title.m_pointOffset.m_iY;
+            }
+            return p;
+        }
+
+        internal PointFloat ifduh(Arction.Wpf.Charting.Titles.PolarSectorTitle title)
+        {
+            return PolarCoordinateToWindowCoordinate(title);
+        }
+
         /// <summary>
         /// Angle in degrees and amplitude to a screen point.
         /// </summary>

@@ -93,6 +93,30 @@ namespace Arction.Wpf.Charting.Axes
         [NonSerialized]
         internal double m_dDrawDiameter;
 
+        /// <summary>Angle in radians the axis is turned by (a polar axis: its angle origin); 0 for the other axes.</summary>
+        internal virtual double RotationRadians
+        {
+            get { return 0; }
+        }
+
+        /// <summary>
+        /// Position of a title that follows the axis rotation: on the ray of the axis' rotation angle, the title's
+        /// distance outside the axis circle (025's name; 011 calls it ifduh).
+        /// </summary>
+        internal PointFloat PointIsRotatetedAccordingTo(Arction.Wpf.Charting.Titles.RoundAxisTitle title)
+        {
+            double radius = m_dDrawDiameter / 2.0 + title.m_iDistanceFromAxis;
+            double angle = RotationRadians;
+            float x = (float)(m_drawCenter.X + Math.Cos(angle) * radius);
+            float y = (float)(m_drawCenter.Y - Math.Sin(angle) * radius);
+            return new PointFloat(x, y);
+        }
+
+        internal PointFloat ifduh(Arction.Wpf.Charting.Titles.RoundAxisTitle title)
+        {
+            return PointIsRotatetedAccordingTo(title);
+        }
+
         /// <summary>Set when the mouse areas of the axis have to be recalculated.</summary>
         [NonSerialized]
         internal bool WH = true;

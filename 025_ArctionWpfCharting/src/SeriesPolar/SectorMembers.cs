@@ -39,6 +39,19 @@ namespace Arction.Wpf.Charting.SeriesPolar
         [NonSerialized] internal DrawData m_lineDataStencilDD;
         [NonSerialized] internal DrawData m_lineDataStroke;
         [NonSerialized] internal System.Drawing.RectangleF m_rectFill;
+
+        /// <summary>The sector's fill bounds (011's name).</summary>
+        internal System.Drawing.RectangleF cjllm
+        {
+            get { return m_rectFill; }
+            set { m_rectFill = value; }
+        }
+
+        /// <summary>The sector's axis (the mouse drag code's name).</summary>
+        internal AxisPolar axisPolar
+        {
+            get { return m_axisPolar; }
+        }
         [NonSerialized] internal WpfFont m_font;
         [NonSerialized] internal SharedFont m_fontDX;
         [NonSerialized] internal AxisPositionPolar cjkkx = AxisPositionPolar.Default;

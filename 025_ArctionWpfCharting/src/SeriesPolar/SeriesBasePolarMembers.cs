@@ -34,6 +34,12 @@ namespace Arction.Wpf.Charting.SeriesPolar
         [NonSerialized] internal bool m_bMouseHighlightUpdateDD;
 
         /// <summary>The polar axis under the view's and the drawing code's names.</summary>
+        /// <summary>The series' axis (the mouse drag code's name).</summary>
+        internal AxisPolar axisPolar
+        {
+            get { return KB; }
+        }
+
         internal AxisPolar OB
         {
             get { return KB; }

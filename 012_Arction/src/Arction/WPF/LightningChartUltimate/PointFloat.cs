@@ -79,6 +79,31 @@ namespace Arction.Wpf.Charting
         {
             return X.GetHashCode() ^ (Y.GetHashCode() << 1);
         }
+        /// <summary>Squared distance to another point (the polar and Smith views' hit tests).</summary>
+        internal double DistanceSquareTo(PointFloat other)
+        {
+            double dx = X - other.X;
+            double dy = Y - other.Y;
+            return dx * dx + dy * dy;
+        }
+
+        internal double DistanceCbSquareTo(PointFloat other)
+        {
+            return DistanceSquareTo(other);
+        }
+
+        /// <summary>The point as the rendering definitions' point (025's name).</summary>
+        internal Arction.RenderingDefinitions.PointFloat DB()
+        {
+            return this;
+        }
+
+        /// <summary>A copy of the point (025's name).</summary>
+        internal PointFloat CB()
+        {
+            return this;
+        }
+
         /// <summary>
         /// The rendering definitions' point of the same two values.
         /// </summary>

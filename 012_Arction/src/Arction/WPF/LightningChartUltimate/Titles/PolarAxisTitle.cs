@@ -11,7 +11,7 @@ namespace Arction.Wpf.Charting.Titles
 	[Serializable]
 	[Description("Polar axis title.")]
 	[TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-	public class PolarAxisTitle : BorderedFilledTitle
+	public partial class PolarAxisTitle : BorderedFilledTitle
 	{
 		#region Fields
 
