@@ -31,6 +31,15 @@ namespace Arction.Wpf.Charting
         /// </summary>
         internal System.Drawing.Color m_colLabelColor = System.Drawing.Color.FromName(radarGridDefColor);
         internal float m_fLineWidth = 1;
+
+        // The theme colours as shown to the user (the chart's theme code sets them together with the colours).
+        internal System.Windows.Media.Color m_colorUI;
+        internal System.Windows.Media.Color m_colLabelColorUI;
+
+        internal ref System.Drawing.Color m_colorLabel
+        {
+            get { return ref m_colLabelColor; }
+        }
         #endregion
 
         #region construction

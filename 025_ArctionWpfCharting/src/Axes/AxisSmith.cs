@@ -25,13 +25,34 @@ namespace Arction.Wpf.Charting.Axes
             Outer
         }
 
+        // The grids of the real (resistance) and imaginary (reactance) circles and of the angle ring, the tick
+        // style of the angle ring, the axis line colour and the units title (the chart's theme code sets them).
+        internal GridOptionsRound m_GridOptionsReal;
+        internal GridOptionsRound m_GridOptionsImg;
+        internal GridOptionsRound m_gridOptionsAngular;
+        internal AxisTickStyleRound m_AngularTickStyle;
+        internal System.Drawing.Color m_axisColor = System.Drawing.Color.White;
+        internal System.Windows.Media.Color m_axisColorUI = System.Windows.Media.Colors.White;
+        internal Arction.Wpf.Charting.Titles.RoundAxisTitle m_units;
+
         public AxisSmith()
         {
+            CreateParts();
         }
 
         public AxisSmith(ViewSmith owner)
             : base(owner)
         {
+            CreateParts();
+        }
+
+        private void CreateParts()
+        {
+            m_GridOptionsReal = new GridOptionsRound(this);
+            m_GridOptionsImg = new GridOptionsRound(this);
+            m_gridOptionsAngular = new GridOptionsRound(this);
+            m_AngularTickStyle = new AxisTickStyleRound(this);
+            m_units = new Arction.Wpf.Charting.Titles.RoundAxisTitle(this);
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Arction.Wpf.Charting.Maps
     [Serializable]
     [System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
     [System.ComponentModel.Description("Map background.")]
-    public class MapBackground : ChartNode
+    public partial class MapBackground : ChartNode
 	{
 
 		#region ctors

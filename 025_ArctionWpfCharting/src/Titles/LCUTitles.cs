@@ -660,6 +660,12 @@ namespace Arction.Wpf.Charting.Titles
 			}
 		}
 
+		// Placed on the ray of the axis rotation (the chart's round axis drawing), its last measured text bounds
+		// and its theme colour as shown to the user.
+		internal bool m_bFollowRotationOfAxis;
+		internal Arction.RenderingDefinitions.RectangleRD m_cacheDrawItem;
+		internal System.Windows.Media.Color m_colorUI;
+
 		//CONSTRUCTORS
 		public RoundAxisTitle():base(){}
 		public RoundAxisTitle(IChartNode owner):base(owner){}

@@ -18,6 +18,16 @@ namespace Arction.Wpf.Charting
         // Line width.
         internal float m_fLineWidth = 1f;
 
+        // The label colour and the theme colours as shown to the user (the chart's theme code sets them together).
+        internal System.Drawing.Color m_colLabelColor = System.Drawing.Color.White;
+        internal System.Windows.Media.Color m_colLabelColorUI;
+        internal System.Windows.Media.Color m_colorUI;
+
+        internal ref System.Drawing.Color m_colorLabel
+        {
+            get { return ref m_colLabelColor; }
+        }
+
         #endregion
 
         #region Public methods

@@ -18,6 +18,12 @@ namespace Arction.Wpf.Charting.Maps
 
 		internal bool m_bAutoAdjustLineWidth = false;
 		internal float m_fLineWidthCoeff = 1.0f;
+
+		// 011's drawing's name of the coefficient.
+		internal double m_dLineWidthCoeff
+		{
+			get { return m_fLineWidthCoeff; }
+		}
 		internal Map.DrawStyle m_lineDrawStyle = Map.DrawStyle.Options;
 
 		#endregion

@@ -52,6 +52,12 @@ namespace Arction.Wpf.Charting.Maps
 
 
 
+        /// <summary>Links the title to the population category it belongs to (011's city drawing).</summary>
+        internal bool AttachAssignedItems(global::A.A owner)
+        {
+            return TDC(owner);
+        }
+
         #region Internal construction
         protected override void Construct()
         {

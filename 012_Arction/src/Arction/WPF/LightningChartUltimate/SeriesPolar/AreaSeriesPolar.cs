@@ -23,6 +23,8 @@ namespace Arction.Wpf.Charting.SeriesPolar
         /// FillColorProperty default.
         /// </summary>
         internal System.Drawing.Color m_fillColor = System.Drawing.Color.FromArgb(120, System.Drawing.Color.SteelBlue);
+        // The fill colour as shown to the user (the chart's theme code sets it with m_fillColor).
+        internal System.Windows.Media.Color m_fillColorUI;
 
 
         #region Constructors

@@ -100,5 +100,11 @@ namespace Arction.Wpf.Charting.Titles
         {
             return new PolarSeriesTitle();
         }
+
+        /// <summary>The title changed (its offset): the owner is told.</summary>
+        internal void ChangesMade(uint flags)
+        {
+            SDC(this, this, flags, "");
+        }
     }
 }
