@@ -351,6 +351,66 @@ namespace Arction.Wpf.Charting.Views
 
         internal abstract void UpdateGraphLayout();
 
+        // Steps of the chart's frame that each view takes part in, written from the views that override them:
+        // the base does nothing, or answers that nothing was done.
+
+        /// <summary>
+        /// Drops the series' cached draw data.
+        /// </summary>
+        internal virtual void AHC()
+        {
+        }
+
+        /// <summary>
+        /// Drops the axes' cached draw data.
+        /// </summary>
+        internal virtual void YGC()
+        {
+        }
+
+        /// <summary>
+        /// Frees the view's draw data (all of it with disposeAll).
+        /// </summary>
+        internal virtual void ZGC(bool disposeAll = false)
+        {
+        }
+
+        /// <summary>
+        /// The control's size changed.
+        /// </summary>
+        internal virtual void OnSizeChangedLocal()
+        {
+        }
+
+        /// <summary>
+        /// Disposes the objects the view created.
+        /// </summary>
+        internal virtual void DisposeViewObjects()
+        {
+        }
+
+        /// <summary>
+        /// A property of the view changed.
+        /// </summary>
+        internal virtual void InvokePropertyChanged()
+        {
+        }
+
+        /// <summary>
+        /// Handles the mouse wheel; true when the view used it.
+        /// </summary>
+        internal virtual bool OnMouseWheel(MouseWheelEventArgs ev, LightningChart chart)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Prepares the view for painting a viewport of the given size.
+        /// </summary>
+        internal virtual void ViewPreparePaintBase(int iVPWidth, int iVPHeight)
+        {
+        }
+
         internal abstract void ResizeGraph(bool bImmediate = false);
 
         protected virtual void CalcMarginEffects()

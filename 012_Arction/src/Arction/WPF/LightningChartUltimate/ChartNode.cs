@@ -136,6 +136,23 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		/// <summary>
+		/// Brings the node up to the view's settings; true when something was changed. The nodes that
+		/// follow the view's theme override it.
+		/// </summary>
+		internal virtual bool DoThemeCheck(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// Rebuilds what the node derives from its settings, after it was read back (025's A.H hook);
+		/// the base node derives nothing.
+		/// </summary>
+		internal virtual void GEC()
+		{
+		}
+
 		// 012's change notice with flags only.
 		internal void FQB(uint flags)
 		{
