@@ -351,6 +351,28 @@ namespace Arction.Wpf.Charting.Views
 
         internal abstract void UpdateGraphLayout();
 
+        // The owner node (the chart) under the name the mouse code gives it.
+        internal object m_owner
+        {
+            get { return owner; }
+        }
+
+        // The change notice under the name the mouse code gives it.
+        internal void Invalidate(object sender, object source, uint flags, string param)
+        {
+            SDC(sender, source, flags, param);
+        }
+
+        /// <summary>
+        /// The item the mouse acts on (025's RUB; the XY view's m_activeMouseItem).
+        /// </summary>
+        internal MouseObject RUB = new MouseObject();
+
+        internal MouseObject m_activeMouseItem
+        {
+            get { return RUB; }
+        }
+
         // Steps of the chart's frame that each view takes part in, written from the views that override them:
         // the base does nothing, or answers that nothing was done.
 

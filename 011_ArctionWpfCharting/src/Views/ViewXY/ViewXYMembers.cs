@@ -19,6 +19,29 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             get { return B; }
         }
 
+        // The chart under the names 025's view code gives it (chart, and the render area and target it
+        // draws in: m_dxaRender, _renderTarget).
+        internal LightningChart chart
+        {
+            get { return B; }
+        }
+
+        internal LightningChart m_dxaRender
+        {
+            get { return B; }
+        }
+
+        internal LightningChart _renderTarget
+        {
+            get { return B; }
+        }
+
+        // What the zoom rectangle draws: the rectangle, the mouse track and their draw data.
+        internal System.Drawing.RectangleF m_smallDrawRectangle;
+        internal System.Drawing.RectangleF m_smallMouseTrackRectangle;
+        internal Arction.RenderingEngine.DrawData m_drawDataZoomIn;
+        internal Arction.RenderingEngine.DrawData m_drawDataZoomOutCross;
+
         /// <summary>
         /// Fill of the graph area, inside the margins.
         /// </summary>

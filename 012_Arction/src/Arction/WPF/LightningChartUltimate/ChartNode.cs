@@ -125,6 +125,12 @@ namespace Arction.Wpf.Charting {
 			get { return B; }
 		}
 
+		// 025's name of the chart (the views, render options and rendering layers).
+		internal LightningChart H
+		{
+			get { return B; }
+		}
+
 		// 025's XY view names of the two node calls.
 		internal void ChainInvalidate(object sender, object source, uint flags, string param)
 		{

@@ -122,6 +122,30 @@ namespace Arction.Wpf.Charting
         [NonSerialized()]
         internal bool m_internalChanged = false;  // Set to true when the state has changed
 
+        /// <summary>
+        /// Reads a number of a CSV file (the series' readers call it TVB, ParseDouble and StrToDouble):
+        /// invariant culture, then the current culture; NaN when neither reads it.
+        /// </summary>
+        internal static double TVB(string text)
+        {
+            double value;
+            if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+                return value;
+            if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out value))
+                return value;
+            return double.NaN;
+        }
+
+        internal static double ParseDouble(string text)
+        {
+            return TVB(text);
+        }
+
+        internal static double StrToDouble(string text)
+        {
+            return TVB(text);
+        }
+
         // The mouse state after and before the actions, and the changed flag, under the names the axes,
         // series and annotations give them (K, L, M; the view and band call the state m_omsObjectMouseState and m_enumState).
         internal ObjectMouseState K

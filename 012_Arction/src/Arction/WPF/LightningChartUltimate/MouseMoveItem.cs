@@ -350,5 +350,11 @@ namespace Arction.Wpf.Charting
         }
 
         #endregion
-    }
+    
+        // The owner node under the name the mouse code gives it.
+        internal object m_owner
+        {
+            get { return owner; }
+        }
+}
 }

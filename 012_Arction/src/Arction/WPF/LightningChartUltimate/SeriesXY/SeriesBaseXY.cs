@@ -970,6 +970,12 @@ namespace Arction.Wpf.Charting.SeriesXY
             get { return owner; }
         }
 
+        // The chart under the name StockSeries, FreeformPointLineSeries and ConstantLine give it.
+        internal LightningChart m_owner
+        {
+            get { return B; }
+        }
+
         internal int m_iLegendBoxIndex;
 
         /// <summary>

@@ -754,5 +754,11 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             return ret;
         }
 
-    } // end of class AxisLayout
+    
+        // The owner node (the view) under the name the layout code gives it.
+        internal object m_owner
+        {
+            get { return owner; }
+        }
+} // end of class AxisLayout
 } // end of namespace Arction.Wpf.Charting.Views.ViewXY
