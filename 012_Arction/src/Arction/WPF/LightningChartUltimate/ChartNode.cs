@@ -113,6 +113,7 @@ namespace Arction.Wpf.Charting {
 		internal LightningChart m_chart
 		{
 			get { return B; }
+			set { CHART = value; }
 		}
 
 		internal LightningChart _chart

@@ -136,6 +136,13 @@ namespace Arction.Wpf.Charting
             return double.NaN;
         }
 
+        // The chart under the name the mouse handling gives it.
+        internal LightningChart LightningChart
+        {
+            get { return B; }
+            set { CHART = value; }
+        }
+
         internal static double ParseDouble(string text)
         {
             return TVB(text);

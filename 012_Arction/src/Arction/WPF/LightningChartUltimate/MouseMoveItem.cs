@@ -351,6 +351,47 @@ namespace Arction.Wpf.Charting
 
         #endregion
     
+        // The mouse state now and before, the last mouse position and its change, and the changed flag,
+        // under the names the move handling gives them.
+        internal ObjectMouseState objectMouseState
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
+        internal ObjectMouseState objectMouseStatePrevious
+        {
+            get { return m_OldMouseState; }
+            set { m_OldMouseState = value; }
+        }
+
+        internal int m_iMouseXPrevious
+        {
+            get { return m_iLastMouseX; }
+            set { m_iLastMouseX = value; }
+        }
+
+        internal int m_iMouseYPrevious
+        {
+            get { return m_iLastMouseY; }
+            set { m_iLastMouseY = value; }
+        }
+
+        internal int m_iMouseXChange;
+        internal int m_iMouseYChange;
+
+        internal bool isChangedToInvalidateControl
+        {
+            get { return m_internalChanged; }
+            set { m_internalChanged = value; }
+        }
+
+        // The chart, under the name the move handling gives it.
+        internal LightningChart m_ownerViewXY
+        {
+            get { return B; }
+        }
+
         // The owner node under the name the mouse code gives it.
         internal object m_owner
         {
