@@ -44,6 +44,11 @@ namespace Arction.Wpf.Charting
             return ToWPFColor(color);
         }
 
+        internal static System.Windows.Media.Color ToMediaColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
         internal static System.Windows.Media.Color GetColorFromDrawingColor(System.Drawing.Color color)
         {
             return ToWPFColor(color);

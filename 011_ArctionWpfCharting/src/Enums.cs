@@ -1369,6 +1369,8 @@ namespace Arction.Wpf.Charting
     {
         Off = 0,
         MouseOver = 1,
+        // Not known: the item tests the mouse position itself.
+        Unknown = 2,
     }
 
     /// <summary>
@@ -1652,5 +1654,17 @@ namespace Arction.Wpf.Charting
         RenderingIsRequired = 1,
         PickingIsRequired = 2,
         RenderingAndPickingAreRequired = RenderingIsRequired | PickingIsRequired,
+    }
+
+    /// <summary>
+    /// Keyboard modifier keys held during a mouse action.
+    /// </summary>
+    [Flags]
+    public enum KeyboardModifiers
+    {
+        None = 0,
+        Alt = 1,
+        Control = 2,
+        Shift = 4,
     }
 }

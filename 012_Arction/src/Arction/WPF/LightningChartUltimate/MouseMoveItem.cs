@@ -392,6 +392,16 @@ namespace Arction.Wpf.Charting
             get { return B; }
         }
 
+        /// <summary>
+        /// Takes a mouse event: stores the position and updates the mouse state (the item tests whether
+        /// the mouse is over it). True when the state changed, or always with bForceRender.
+        /// </summary>
+        internal virtual bool ProcessMouse(MouseEventArgs e, MouseEventType type, KeyboardModifiers modifKeys, bool bForceMouse, bool bForceRender)
+        {
+            bool changed = HandleMouse(e, type, OverState.Unknown, false, (modifKeys & KeyboardModifiers.Control) != 0);
+            return changed || bForceRender;
+        }
+
         // The owner node under the name the mouse code gives it.
         internal object m_owner
         {

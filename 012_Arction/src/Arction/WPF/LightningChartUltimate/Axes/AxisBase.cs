@@ -1854,7 +1854,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_majorTickStyle.m_color = DefaultColors.SB;
 			m_majorTickStyle.m_enumAlignment = Alignment.Near;
 			// Update values to styles must be reflected to dependency properties.
-			m_majorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_majorTickStyle.m_iLineLength);
 			this.SetCurrentValue(MajorDivTickStyleProperty, m_majorTickStyle);
 		}
 
@@ -1867,7 +1866,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_minorTickStyle.m_color = d::Color.FromArgb(m_majorTickStyle.m_color.A / 2, m_majorTickStyle.m_color.R, m_majorTickStyle.m_color.G, m_majorTickStyle.m_color.B);
 			m_minorTickStyle.m_enumAlignment = Alignment.Near;
 			// Update values to styles must be reflected to dependency properties.
-			m_minorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_minorTickStyle.m_iLineLength);
 			this.SetCurrentValue(MinorDivTickStyleProperty, m_minorTickStyle);
 		}
 
@@ -1880,7 +1878,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_majorGrid.m_iPatternScale = 2;
 			m_majorGrid.m_bVisible = true;
 			// Update values to styles must be reflected to dependency properties.
-			m_majorGrid.SetCurrentValue(GridOptions.ColorProperty, ConversionRoutines.A(m_majorGrid.m_color));
 			this.SetCurrentValue(MajorGridProperty, m_majorGrid);
 		}
 
@@ -1893,7 +1890,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_minorGrid.m_iPatternScale = 1;
 			m_minorGrid.m_bVisible = false;
 			// Update values to styles must be reflected to dependency properties.
-			m_minorGrid.SetCurrentValue(GridOptions.ColorProperty, ConversionRoutines.A(m_minorGrid.m_color));
 			this.SetCurrentValue(MinorGridProperty, m_minorGrid);
 		}
 

@@ -261,7 +261,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 			// Each SetCurrentValue finds the field already equal, so the title's change callbacks
 			// return without extra work.
-			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.SetCurrentValue(SeriesTitle.HorizontalAlignProperty, m_title.m_enumHorizAlign);
 			m_title.SetCurrentValue(SeriesTitle.VerticalAlignProperty, m_title.m_enumVertAlign);
 			m_title.SetCurrentValue(TitleBase.FontProperty, m_title.m_font);

@@ -560,7 +560,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 			// The shape is written through both the Shape setter and ShapeProperty so the field
 			// and the dependency property hold the same value. The high edge defaults to
 			// rectangles and the low edge to triangles.
-			m_pointStyleHigh.SetCurrentValue(PointShapeStyle.ShapeProperty, m_pointStyleHigh.m_enumShape);
 			this.SetCurrentValue(HighLowSeries.PointStyleHighProperty, m_pointStyleHigh);
 		}
 

@@ -45,6 +45,11 @@ namespace Arction.Wpf.Charting.SeriesXY
             set { m_iPointsSize = value; }
         }
 
+        /// <summary>
+        /// Index of the point the line series cursors' track point was last drawn at.
+        /// </summary>
+        internal int m_nTrackPoint_MinIndex = -1;
+
         internal Arction.Wpf.Charting.Titles.SeriesTitle m_title = null;
         internal ValueRangePalette m_palette = null;
         internal bool m_bUsePalette = false;
@@ -223,8 +228,6 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_lineStyle.m_fWidth = 2;
             m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
 
-            //Set CurrentValue
-            m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_lineStyle.m_fWidth);
 
             //Dependency...
             SetCurrentValue(LineStyleProperty, m_lineStyle);
@@ -245,8 +248,6 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_pointStyle.m_fHeight = 10;
             m_pointStyle.m_fWidth = 10;
 
-            //Set CurrentValue
-            m_pointStyle.SetCurrentValue(PointShapeStyle.Color1Property, m_pointStyle.m_color1.ToSWCMediaColor());
 
             //Dependency...
             SetCurrentValue(PointStyleProperty, m_pointStyle);
@@ -293,7 +294,6 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_palette.AddSubscription();
 
             //Update current value
-            m_palette.SetCurrentValue(ValueRangePalette.StepsProperty, m_palette.m_listSteps);
             SetCurrentValue(ValueRangePaletteProperty, m_palette);
 
             // The type is written to the field only, after the steps are published, so no current

@@ -422,7 +422,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 		/// </summary>
 		[System.ComponentModel.Browsable(false)]
 		[System.ComponentModel.Description("Owner view.")]
-		public ViewXY OwnerView { get { return OwnerChart as ViewXY; } }
+		public ViewXY OwnerView { get { return owner as ViewXY; } }
 		
 
 		#region Constructors
@@ -464,9 +464,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			m_lineStyle = new LineStyle(this);
 			m_lineStyle.m_color = DefaultColors.LineSeriesCursorColor;
 			m_lineStyle.m_fWidth = 5f;
-			// The backing fields are set first and then mirrored into the dependency properties
-			// with SetCurrentValue, so local values and bindings are not replaced.
-			m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.ToMediaColor(m_lineStyle.m_color));
 			// This goes through LineStyleChanged, which finds the same instance already stored and
 			// returns without notifying.
 			this.SetCurrentValue(LineStyleProperty, m_lineStyle);
@@ -475,7 +472,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 		private void InitTrackPointStyle()
 		{
 			m_pointStyle = new PointShapeStyle(this);
-			m_pointStyle.m_enumShape = Shape.Cross;
+			m_pointStyle.m_enumShape = Arction.RenderingDefinitions.Shape.Cross;
 			m_pointStyle.m_fAngle = 45f;
 			m_pointStyle.m_fBorderWidth = 0f;
 			m_pointStyle.m_fHeight = 16f;
@@ -707,7 +704,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 							if ((line is ITrackable) && (line.m_bEnableCursorTracking) && (line.m_axisX == this.m_axisX))
 							{
 								LineSeriesCoordinateSolveResult lsCoordSolveResult = line.SolveYCoordAtXCoord(this.m_iMouseX);
-								if (lsCoordSolveResult.SolveStatus == LineSeriesCoordinateSolveStatus.OK)
+								if (lsCoordSolveResult.SolveStatus == LineSeriesSolveStatus.OK)
 								{
 									bAnyPointFound = true;
 									// Each tracked series remembers its own nearest index, and a
@@ -823,5 +820,38 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 		{
 			return "";
 		}
-	}
+	
+		#region Written from the callers
+		// The chart under the name the axis assignment gives it.
+		internal LightningChart DirectXOwner
+		{
+			get { return B; }
+		}
+
+		internal bool m_bValueAtXAxisChanged;
+
+		/// <summary>
+		/// Set when a mouse action moved the cursor, so that the chart draws it again.
+		/// </summary>
+		internal bool m_bMouseInteraction_AnimateParent;
+
+		internal ObjectMouseState m_enumMouseState
+		{
+			get { return m_mouseState; }
+			set { m_mouseState = value; }
+		}
+
+		internal ObjectMouseState m_enumPrevMouseState
+		{
+			get { return m_OldMouseState; }
+			set { m_OldMouseState = value; }
+		}
+
+		// The change notice under the name the cursor's property callbacks give it.
+		internal void OnNotifyChartPropertyChanged(uint flags)
+		{
+			FQB(flags);
+		}
+		#endregion
+}
 }
