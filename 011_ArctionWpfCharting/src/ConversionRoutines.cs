@@ -44,6 +44,11 @@ namespace Arction.Wpf.Charting
             return ToWPFColor(color);
         }
 
+        internal static System.Drawing.Color GetDrawingColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
         internal static System.Windows.Media.Color ToMediaColor(System.Drawing.Color color)
         {
             return ToWPFColor(color);

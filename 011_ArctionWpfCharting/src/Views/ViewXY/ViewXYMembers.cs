@@ -128,5 +128,28 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 ChainInvalidate(this, this, 0, "");
             }
         }
-    }
+    
+        /// <summary>
+        /// The value span on the axis that a move of dx, dy pixels covers.
+        /// </summary>
+        internal double CalcLengthOnAxis(Arction.Wpf.Charting.Axes.AxisXYBase axis, int dx, int dy)
+        {
+            return ScreenDeltaToUserDelta(axis, dx, dy);
+        }
+
+        /// <summary>
+        /// Screen position of a data point, with Y inside the segment top..top+height and X over the graph
+        /// width from xMin to xMax (log axes by their scale).
+        /// </summary>
+        internal Arction.RenderingDefinitions.PointFloat DataToScreenPixels(double x, double y, float top, float height, double xMin, double xMax, Arction.Wpf.Charting.Axes.AxisX axisX, Arction.Wpf.Charting.Axes.AxisY axisY)
+        {
+            Arction.RenderingDefinitions.PointFloat[] points = CalcXY(new PointDouble2D[] { new PointDouble2D(x, y) }, top, height, xMin, xMax, axisX, axisY);
+            return points != null ? points[0] : new Arction.RenderingDefinitions.PointFloat(float.NaN, float.NaN);
+        }
+
+        internal Arction.RenderingDefinitions.PointFloat CalculatePositionOnDiagram2DWithLog(double x, double y, float top, float height, double xMin, double xMax, Arction.Wpf.Charting.Axes.AxisX axisX, Arction.Wpf.Charting.Axes.AxisY axisY)
+        {
+            return DataToScreenPixels(x, y, top, height, xMin, xMax, axisX, axisY);
+        }
+}
 }

@@ -136,6 +136,31 @@ namespace Arction.Wpf.Charting
             return double.NaN;
         }
 
+        // The press point, the previous state and the changed flag under the names the band gives them.
+        internal int PreviousSelectX
+        {
+            get { return m_mouseDownX; }
+            set { m_mouseDownX = value; }
+        }
+
+        internal int PreviousSelectY
+        {
+            get { return m_mouseDownY; }
+            set { m_mouseDownY = value; }
+        }
+
+        internal ObjectMouseState m_enumStatePrevious
+        {
+            get { return m_OldMouseState; }
+            set { m_OldMouseState = value; }
+        }
+
+        internal bool m_bStateChanged
+        {
+            get { return m_internalChanged; }
+            set { m_internalChanged = value; }
+        }
+
         // The chart under the name the mouse handling gives it.
         internal LightningChart LightningChart
         {
@@ -842,7 +867,6 @@ namespace Arction.Wpf.Charting
 
         #region Statics
 
-        internal delegate object CoerceValueCallback(DependencyObject d, object value);
 
         /// <summary>
         /// This mirrors HeightChanged. Only an actual change updates the cached flag that

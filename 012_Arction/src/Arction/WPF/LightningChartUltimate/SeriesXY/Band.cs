@@ -778,20 +778,20 @@ namespace Arction.Wpf.Charting.SeriesXY
 			}
 
 			//Axis binding
-			if ((owner != null) && (owner.m_viewXY != null))
+			if ((B != null) && (B.m_viewXY != null))
 			{
 				//XAxis
 				if ((m_dstAxisX == null) && (m_enumBinding== AxisBinding.XAxis) && (0 <= m_iAssignXAxisIndex) &&
-					(owner.m_viewXY.m_listXAxes != null) && (m_iAssignXAxisIndex < owner.m_viewXY.m_listXAxes.Count))
+					(B.m_viewXY.m_listXAxes != null) && (m_iAssignXAxisIndex < B.m_viewXY.m_listXAxes.Count))
 				{
-					m_dstAxisX = owner.m_viewXY.m_listXAxes[m_iAssignXAxisIndex];
+					m_dstAxisX = B.m_viewXY.m_listXAxes[m_iAssignXAxisIndex];
 				}
 
 				//YAxis
 				if ((m_dstAxisY == null) && (m_enumBinding == AxisBinding.YAxis) && (0 <= m_iAssignYAxisIndex) &&
-					(owner.m_viewXY.m_listYAxes != null) && (m_iAssignYAxisIndex < owner.m_viewXY.m_listYAxes.Count))
+					(B.m_viewXY.m_listYAxes != null) && (m_iAssignYAxisIndex < B.m_viewXY.m_listYAxes.Count))
 				{
-					m_dstAxisY = owner.m_viewXY.m_listYAxes[m_iAssignYAxisIndex];
+					m_dstAxisY = B.m_viewXY.m_listYAxes[m_iAssignYAxisIndex];
 				}
 			}
 			return ret;
@@ -1241,11 +1241,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 				{
 					if (m_dstAxisY != null)
 					{
-						if (m_dstAxisY.m_scaleType == AxisScaleType.Linear)
+						if (m_dstAxisY.m_scaleType == ScaleType.Linear)
 						{
 							// On the Y axis, screen Y grows downward while values grow upward.
 							// That is why dMoveY is subtracted here, and added on the X axis.
-							double dMoveY = owner.m_viewXY.CalcLengthOnAxis(m_dstAxisY, 0, m_iMouseY - PreviousSelectY);
+							double dMoveY = B.m_viewXY.CalcLengthOnAxis(m_dstAxisY, 0, m_iMouseY - PreviousSelectY);
 							// dLength is signed and is taken from the current values, not the
 							// snapshot. The band keeps its size, and a reversed band (begin > end)
 							// keeps its direction.
@@ -1284,8 +1284,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 							// span changes.
 							float yAxisTop, yAxisHeight;
 							m_dstAxisY.GetGraphSegmentTopAndHeight(out yAxisTop, out yAxisHeight);
-							float dNewPixelBegin = owner.m_viewXY.CalculatePositionOnDiagram2DWithLog(0, m_dValueBeginBeforeMouseDrag, yAxisTop, yAxisHeight, 0, 1, m_dstAxisX, m_dstAxisY).Y;
-							float dNewPixelEnd = owner.m_viewXY.CalculatePositionOnDiagram2DWithLog(0, m_dValueEndBeforeMouseDrag, yAxisTop, yAxisHeight, 0, 1, m_dstAxisX, m_dstAxisY).Y;
+							float dNewPixelBegin = B.m_viewXY.CalculatePositionOnDiagram2DWithLog(0, m_dValueBeginBeforeMouseDrag, yAxisTop, yAxisHeight, 0, 1, m_dstAxisX, m_dstAxisY).Y;
+							float dNewPixelEnd = B.m_viewXY.CalculatePositionOnDiagram2DWithLog(0, m_dValueEndBeforeMouseDrag, yAxisTop, yAxisHeight, 0, 1, m_dstAxisX, m_dstAxisY).Y;
 							int iXMoved = m_iMouseY - PreviousSelectY;
 							if (m_bUseLimits)
 							{
@@ -1293,21 +1293,21 @@ namespace Arction.Wpf.Charting.SeriesXY
 								// edge is pinned to a limit, the other edge is placed that many
 								// pixels away.
 								float fLength = dNewPixelEnd - dNewPixelBegin;
-								double dVB = m_dstAxisY.CalcValueFromCoordLog10(dNewPixelBegin + iXMoved, yAxisTop, yAxisHeight);
-								double dVE = m_dstAxisY.CalcValueFromCoordLog10(dNewPixelEnd + iXMoved, yAxisTop, yAxisHeight);
+								double dVB = m_dstAxisY.CoordToValueInSegment(dNewPixelBegin + iXMoved, yAxisTop, yAxisHeight);
+								double dVE = m_dstAxisY.CoordToValueInSegment(dNewPixelEnd + iXMoved, yAxisTop, yAxisHeight);
 								if (m_dValueBegin < m_dValueEnd)
 								{
 									if (dVB < m_dMinLimit)
 									{
 										dNewValueBegin = m_dMinLimit;
-										float dFirstPixelForBeginValue = owner.m_viewXY.CalculatePositionOnDiagram2DWithLog(0, m_dMinLimit, yAxisTop, yAxisHeight, 0, 1d, m_dstAxisX, m_dstAxisY).Y;
-										dNewValueEnd = m_dstAxisY.CalcValueFromCoordLog10(dFirstPixelForBeginValue + fLength, yAxisTop, yAxisHeight);
+										float dFirstPixelForBeginValue = B.m_viewXY.CalculatePositionOnDiagram2DWithLog(0, m_dMinLimit, yAxisTop, yAxisHeight, 0, 1d, m_dstAxisX, m_dstAxisY).Y;
+										dNewValueEnd = m_dstAxisY.CoordToValueInSegment(dFirstPixelForBeginValue + fLength, yAxisTop, yAxisHeight);
 									}
 									else if (dVE > m_dMaxLimit)
 									{
 										dNewValueEnd = m_dMaxLimit;
-										float dSecondPixelForEndValue = owner.m_viewXY.CalculatePositionOnDiagram2DWithLog(0, m_dMaxLimit, yAxisTop, yAxisHeight, 0, 1d, m_dstAxisX, m_dstAxisY).Y;
-										dNewValueBegin = m_dstAxisY.CalcValueFromCoordLog10(dSecondPixelForEndValue - fLength, yAxisTop, yAxisHeight);
+										float dSecondPixelForEndValue = B.m_viewXY.CalculatePositionOnDiagram2DWithLog(0, m_dMaxLimit, yAxisTop, yAxisHeight, 0, 1d, m_dstAxisX, m_dstAxisY).Y;
+										dNewValueBegin = m_dstAxisY.CoordToValueInSegment(dSecondPixelForEndValue - fLength, yAxisTop, yAxisHeight);
 									}
 									else
 									{
@@ -1321,14 +1321,14 @@ namespace Arction.Wpf.Charting.SeriesXY
 									{
 										dNewValueBegin = m_dMaxLimit;
 										//Get the pixel position for the value m_dMaxLimit
-										float dFirstPixelForBeginValue = m_dstAxisY.CalculatePixelCoordForValueLog(m_dMaxLimit, yAxisTop, yAxisHeight) + fLength;
-										dNewValueEnd = m_dstAxisY.CalcValueFromCoordLog10(dFirstPixelForBeginValue, yAxisTop, yAxisHeight);
+										float dFirstPixelForBeginValue = m_dstAxisY.ValueToCoordInSegment(m_dMaxLimit, yAxisTop, yAxisHeight) + fLength;
+										dNewValueEnd = m_dstAxisY.CoordToValueInSegment(dFirstPixelForBeginValue, yAxisTop, yAxisHeight);
 									}
 									else if (dVE < m_dMinLimit)
 									{
 										dNewValueEnd = m_dMinLimit;
-										float dSecondPixelForEndValue = m_dstAxisY.CalculatePixelCoordForValueLog(m_dMinLimit, yAxisTop, yAxisHeight) - fLength;
-										dNewValueBegin = m_dstAxisY.CalcValueFromCoordLog10(dSecondPixelForEndValue, yAxisTop, yAxisHeight);
+										float dSecondPixelForEndValue = m_dstAxisY.ValueToCoordInSegment(m_dMinLimit, yAxisTop, yAxisHeight) - fLength;
+										dNewValueBegin = m_dstAxisY.CoordToValueInSegment(dSecondPixelForEndValue, yAxisTop, yAxisHeight);
 									}
 									else
 									{
@@ -1339,8 +1339,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 							}
 							else
 							{
-								dNewValueBegin = m_dstAxisY.CalcValueFromCoordLog10(dNewPixelBegin + iXMoved, yAxisTop, yAxisHeight);
-								dNewValueEnd = m_dstAxisY.CalcValueFromCoordLog10(dNewPixelEnd + iXMoved, yAxisTop, yAxisHeight);
+								dNewValueBegin = m_dstAxisY.CoordToValueInSegment(dNewPixelBegin + iXMoved, yAxisTop, yAxisHeight);
+								dNewValueEnd = m_dstAxisY.CoordToValueInSegment(dNewPixelEnd + iXMoved, yAxisTop, yAxisHeight);
 							}
 						}
 					}
@@ -1349,9 +1349,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 				{
 					if (m_dstAxisX != null)
 					{
-						if (m_dstAxisX.m_scaleType == AxisScaleType.Linear)
+						if (m_dstAxisX.m_scaleType == ScaleType.Linear)
 						{
-							double dMoveX = owner.m_viewXY.CalcLengthOnAxis(m_dstAxisX, m_iMouseX - PreviousSelectX, 0);
+							double dMoveX = B.m_viewXY.CalcLengthOnAxis(m_dstAxisX, m_iMouseX - PreviousSelectX, 0);
 							double dLength = m_dValueEnd - m_dValueBegin;
 							if (m_bUseLimits)
 							{
@@ -1479,9 +1479,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 				{
 					if (m_dstAxisY != null)
 					{
-						if (m_dstAxisY.m_scaleType == AxisScaleType.Linear)
+						if (m_dstAxisY.m_scaleType == ScaleType.Linear)
 						{
-							double dMoveY = owner.m_viewXY.CalcLengthOnAxis(m_dstAxisY, 0, m_iMouseY - PreviousSelectY);
+							double dMoveY = B.m_viewXY.CalcLengthOnAxis(m_dstAxisY, 0, m_iMouseY - PreviousSelectY);
 							// In Resize, m_bMouseOnLeftBorder means the begin border and
 							// m_bMouseOnBottomBorder means the end border. Setting the property
 							// runs the changed callback, which applies limits and raises
@@ -1504,11 +1504,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 				{
 					if (m_dstAxisX != null)
 					{
-						if (m_dstAxisX.m_scaleType == AxisScaleType.Linear)
+						if (m_dstAxisX.m_scaleType == ScaleType.Linear)
 						{
 							// The difference is press minus current here, which is the opposite of
 							// the drag path. Subtracting it then gives snapshot + move.
-							double dMoveX = owner.m_viewXY.CalcLengthOnAxis(m_dstAxisX, PreviousSelectX - m_iMouseX, 0);
+							double dMoveX = B.m_viewXY.CalcLengthOnAxis(m_dstAxisX, PreviousSelectX - m_iMouseX, 0);
 							if (m_bMouseOnLeftBorder) ValueBegin = m_dValueBeginBeforeMouseDrag - dMoveX;
 							else if (m_bMouseOnBottomBorder) ValueEnd = m_dValueEndBeforeMouseDrag - dMoveX;
 						}
@@ -1534,10 +1534,10 @@ namespace Arction.Wpf.Charting.SeriesXY
 		#region InvokeMoveByMouseEvent
 		protected virtual bool InvokeMovedByMouseEvent()
 		{
-			if (owner != null)
+			if (B != null)
 			{
 				bool bCancelRendering;
-				bCancelRendering = owner.AsyncInvoke(m_eventMovedByMouse, this, m_mouseEventArguments);
+				bCancelRendering = B.AsyncInvoke(m_eventMovedByMouse, this, m_mouseEventArguments);
 				return bCancelRendering;
 			}
 			return false;
@@ -1553,14 +1553,14 @@ namespace Arction.Wpf.Charting.SeriesXY
 			// cancels rendering.
 			if ((m_dValueBeginPrev != m_dValueBegin) || (m_dValueEndPrev != m_dValueEnd))
 			{
-				if (owner != null)
+				if (B != null)
 				{
 					m_dValueBeginPrev = m_dValueBegin;
 					m_dValueEndPrev = m_dValueEnd;
 					bool bCancelRendering = false;
 					// The cancelRendering argument is passed by value to AsyncInvoke, so the
 					// result comes only from AsyncInvoke's return value.
-					bCancelRendering = owner.AsyncInvoke(m_eventResizedByMouse, this, m_dValueBegin, m_dValueEnd, bCancelRendering);
+					bCancelRendering = B.AsyncInvoke(m_eventResizedByMouse, this, m_dValueBegin, m_dValueEnd, bCancelRendering);
 					return bCancelRendering;
 				}
 				return false;

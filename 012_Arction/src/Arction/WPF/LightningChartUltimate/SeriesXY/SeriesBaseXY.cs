@@ -481,7 +481,10 @@ namespace Arction.Wpf.Charting.SeriesXY
         #region Methods public
         public abstract void Clear();
 
-        internal abstract void _InvalidateCachedData();
+        // Drops what the series cached from its data; the series that cache something override it.
+        internal virtual void _InvalidateCachedData()
+        {
+        }
 
         [Description("Owner view.")]
         [Browsable(false)]
@@ -999,6 +1002,32 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal void Redraw(uint flags)
         {
             ChildPropertyChanged(this, this, flags, "");
+        }
+
+        // What the legend box, the chart's render and the mouse handling ask each series; the base series shows
+        // nothing in the legend, keeps no function or render state, and raises no mouse action event.
+        internal virtual bool GetLegendBoxText(out string strLegendBoxText)
+        {
+            strLegendBoxText = null;
+            return false;
+        }
+
+        internal virtual System.Drawing.Color GetLegendBoxTextColor()
+        {
+            return System.Drawing.Color.Empty;
+        }
+
+        internal virtual void ResetFunctionState()
+        {
+        }
+
+        internal virtual void ResetRenderState()
+        {
+        }
+
+        internal virtual bool InvokeMouseActionsEvent()
+        {
+            return false;
         }
 
         internal void InvalidateSeries()
