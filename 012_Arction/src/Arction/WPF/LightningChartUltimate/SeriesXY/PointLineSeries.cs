@@ -2539,5 +2539,28 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             ClearValue(PointsProperty);
         }
-    }
+    
+        #region Written from the callers
+        // State of the drawing, kept between frames (012's letters): the draw data of the error bars and
+        // regression (OF, PF, SF, TF), the drawn index range and where the next search starts (BF, EF, EG,
+        // FG, YE, ZE), the last drawn X value and its coordinate (AF, XF), the regression cache (CG), and
+        // whether points were added since the last frame and whether the chart was left unrefreshed then
+        // (YF, GF).
+        internal List<global::A.XI> OF = new List<global::A.XI>();
+        internal List<global::A.XI> PF = new List<global::A.XI>();
+        internal List<global::A.XI> SF = new List<global::A.XI>();
+        internal List<global::A.XI> TF = new List<global::A.XI>();
+        internal int BF = -1;
+        internal int EF = -1;
+        internal int EG;
+        internal int FG;
+        internal int YE;
+        internal int ZE;
+        internal double AF;
+        internal float XF;
+        internal IDisposable CG;
+        internal bool YF;
+        internal bool GF;
+        #endregion
+}
 }
