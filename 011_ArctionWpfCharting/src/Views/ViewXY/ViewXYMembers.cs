@@ -8,6 +8,14 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 {
     public partial class ViewXY
     {
+        /// <summary>
+        /// Why a series asks the view to take its settings again.
+        /// </summary>
+        internal enum InvalidationReason
+        {
+            CustomSetting = 0,
+        }
+
         internal Fill m_fillGraph;
         internal Arction.Wpf.Charting.DataCursor.DataCursor m_dataCursor;
         internal List<SampleDataBlockSeries> m_listSampleDataBlockSeries = new List<SampleDataBlockSeries>();

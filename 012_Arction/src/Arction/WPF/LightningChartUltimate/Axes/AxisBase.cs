@@ -3339,6 +3339,21 @@ namespace Arction.Wpf.Charting.Axes
 			return ETB(value);
 		}
 
+		internal double AxisValueToUnscaled(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		internal double m_logMinimum
+		{
+			get { return UC; }
+		}
+
+		internal double m_logMaximum
+		{
+			get { return TC; }
+		}
+
 		internal double m_LogMin
 		{
 			get { return UC; }

@@ -1870,5 +1870,41 @@ namespace Arction.Wpf.Charting.SeriesXY
 
     #endregion
 
+
+    #region Written from the callers
+    // The chart under the name the sample series gives it.
+    internal new LightningChart _owner
+    {
+      get { return B; }
+    }
+
+    // Drawing state kept between frames: the first point of each view page and the last drawn ones,
+    // where the next search starts, how far the random-access samples reach, the last point's time
+    // and coordinate, and the sampled points cached per direction (horizontal/vertical, first/second
+    // page).
+    internal int m_iPointViewStart0;
+    internal int m_iPointViewStart1;
+    internal int m_iDrawnIndex0;
+    internal int m_iDrawnIndex1;
+    internal int m_iStartPointIndexNext = -1;
+    internal int m_iRandomized;
+    internal double m_dTimeStampLastPointInViewMax;
+    internal float _prevSampleCoordX;
+    internal bool m_bHasPointsChangedSinceAxisRangeCalculation;
+    internal bool m_bInvalidateChart;
+    internal IDisposable m_dxVertexBuffer;
+    internal List<SampledPoint> m_aPointsHF = new List<SampledPoint>();
+    internal List<SampledPoint> m_aPointsHS = new List<SampledPoint>();
+    internal List<SampledPoint> m_aPointsVF = new List<SampledPoint>();
+    internal List<SampledPoint> m_aPointsVS = new List<SampledPoint>();
+
+    /// <summary>
+    /// A setting of the series changed that the view has to take into account.
+    /// </summary>
+    internal void InvalidateChartProperties(ViewXY.InvalidationReason reason)
+    {
+      InvalidateData();
+    }
+    #endregion
   }  // SampleDataSeries
 }
