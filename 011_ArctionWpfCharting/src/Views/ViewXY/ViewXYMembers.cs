@@ -159,5 +159,54 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         {
             return DataToScreenPixels(x, y, top, height, xMin, xMax, axisX, axisY);
         }
+
+        // The zoom and pan events' delegates under the names the view's zoom and pan code invokes them by.
+        internal BeforeZoomingEventHandler GBC
+        {
+            get { return BeforeZooming; }
+        }
+
+        internal ZoomedEventHandler HBC
+        {
+            get { return Zoomed; }
+        }
+
+        internal BeforePanningEventHandler IBC
+        {
+            get { return BeforePanning; }
+        }
+
+        internal PannedEventHandler JBC
+        {
+            get { return Panned; }
+        }
+
+        // Zoom and pan state of the view's mouse handling (025's letters): the axes a pan is limited to (KDC,
+        // JDC), the series under the mouse (EDC), whether the pan threshold was passed (WAC), whether a
+        // handler cancelled (SCC), and the zoom engine's update flags (LDC, MDC, QCC, RCC).
+        internal Arction.Wpf.Charting.Axes.AxisX KDC;
+        internal Arction.Wpf.Charting.Axes.AxisY JDC;
+        internal SeriesBaseXY EDC;
+        internal bool WAC;
+        internal bool SCC;
+        internal bool LDC;
+        internal bool MDC;
+        internal bool QCC;
+        internal bool RCC;
+        internal bool m_bForceResetZooming;
+        internal MouseItemBase m_MousedObject;
+
+        // Counts of the items at the last layout, to see whether lists changed.
+        internal int m_previousAnnotationsCount;
+        internal int m_iPreviousTimerRoundSeriesCount;
+        internal int m_iPreviousCursorsCount;
+        internal int m_iPreviousChartEventMarkersCount;
+
+        // Text items of the last frame, by area.
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchYAxisTitleList;
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchXAxisLabelList;
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchYAxisLabelList;
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchXAxisTitleList;
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchListYAxisTextDrawItems;
 }
 }
