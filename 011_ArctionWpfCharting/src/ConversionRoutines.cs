@@ -44,6 +44,51 @@ namespace Arction.Wpf.Charting
             return ToWPFColor(color);
         }
 
+        internal static System.Drawing.Color C(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Drawing.Color ToDrawingColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Drawing.Color ToSystemDrawingColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Drawing.Color MediaColorToWinformsColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Drawing.Color Convert_WBrush_to_DColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Windows.Media.Color Convert_DColor_to_WColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Windows.Media.Color WinformsColorToMediaColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Windows.Media.Color ColorToMediaColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Windows.Media.Color ToSWCMediaColor(this System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
         internal static System.Drawing.Color GetDrawingColor(System.Windows.Media.Color color)
         {
             return ToWinFormsColor(color);

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
+using Arction.Wpf.Charting.Views.ViewXY;
 
 namespace Arction.Wpf.Charting
 {
@@ -13,7 +14,7 @@ namespace Arction.Wpf.Charting
     [Description("Palette that gives a colour for each value range.")]
     public class ValueRangePalette : ChartNode
     {
-        internal List<PaletteStep> m_listSteps = new List<PaletteStep>();
+        internal PaletteStepObservableCollection m_listSteps = new PaletteStepObservableCollection();
         internal PaletteType m_type = PaletteType.Uniform;
         internal double m_dMinValue;
         internal bool m_bShowMinValueLegendLabel = true;
@@ -35,12 +36,13 @@ namespace Arction.Wpf.Charting
         /// <summary>
         /// The steps, in the order given.
         /// </summary>
-        public List<PaletteStep> Steps
+        public PaletteStepObservableCollection Steps
         {
             get { return m_listSteps; }
             set
             {
-                m_listSteps = value ?? new List<PaletteStep>();
+                m_listSteps = value ?? new PaletteStepObservableCollection();
+                m_listSteps.SetSubNodeOwners(this);
                 for (int i = 0; i < m_listSteps.Count; i++)
                     m_listSteps[i].TDC(this);
                 SDC(this, this, 0, "");
@@ -81,19 +83,28 @@ namespace Arction.Wpf.Charting
         }
 
         // The steps under the other names the callers give them (011's cjknd, 025's m_stepsInternal, ...).
-        internal List<PaletteStep> cjknd
+        internal PaletteStepObservableCollection cjknd
         {
             get { return m_listSteps; }
         }
 
-        internal List<PaletteStep> m_stepsInternal
+        internal PaletteStepObservableCollection m_stepsInternal
         {
             get { return m_listSteps; }
         }
 
-        internal List<PaletteStep> m_listStepsInternal
+        internal PaletteStepObservableCollection m_listStepsInternal
         {
             get { return m_listSteps; }
+        }
+
+        /// <summary>
+        /// Stops following changes of the steps list (before the list is replaced).
+        /// </summary>
+        internal void RemoveSubscription()
+        {
+            if (m_listSteps != null)
+                m_listSteps.SetSubNodeOwners(null);
         }
 
         /// <summary>

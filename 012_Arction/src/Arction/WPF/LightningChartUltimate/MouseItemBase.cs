@@ -106,7 +106,17 @@ namespace Arction.Wpf.Charting
             /// Other mouse button up
             /// </summary>
             [Description("Other mouse button up")]
-            OtherMouseButtonRelease
+            OtherMouseButtonRelease,
+            /// <summary>
+            /// Clicked (the series' state after a click)
+            /// </summary>
+            [Description("Clicked")]
+            Clicked,
+            /// <summary>
+            /// Double clicked
+            /// </summary>
+            [Description("Double clicked")]
+            DoubleClicked
         }
 
         /// <summary>

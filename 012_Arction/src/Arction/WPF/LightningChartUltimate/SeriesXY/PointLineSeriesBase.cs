@@ -50,6 +50,12 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// </summary>
         internal int m_nTrackPoint_MinIndex = -1;
 
+        // The change notice under the name the series' property callbacks give it.
+        internal void Internal_PropertyChanged(uint flags)
+        {
+            FQB(flags);
+        }
+
         internal Arction.Wpf.Charting.Titles.SeriesTitle m_title = null;
         internal ValueRangePalette m_palette = null;
         internal bool m_bUsePalette = false;
@@ -195,7 +201,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary> This is a dependency property. </summary>
         public static readonly DependencyProperty UsePaletteProperty = DependencyProperty.Register("UsePalette", typeof(bool), typeof(PointLineSeriesBase), new PropertyMetadata(false, new PropertyChangedCallback(UsePaletteChanged)));
         /// <summary> This is a dependency property. </summary>
-        public static readonly DependencyProperty StatisticsProperty = DependencyProperty.Register("Statistics", typeof(Arction.Wpf.Charting.SeriesXY.LineSeriesStat), typeof(PointLineSeriesBase), new PropertyMetadata(new LineSeriesStat(), new PropertyChangedCallback(ReadOnlyChanged)));
+        public static readonly DependencyProperty StatisticsProperty = DependencyProperty.Register("Statistics", typeof(Arction.Wpf.Charting.LineSeriesStat), typeof(PointLineSeriesBase), new PropertyMetadata(new LineSeriesStat(), new PropertyChangedCallback(ReadOnlyChanged)));
 
         /// <exclude />
         protected override void Construct()
@@ -226,7 +232,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             // Defaults are written to the fields and also pushed as current values, so the
             // dependency properties agree with the fields without counting as local values.
             m_lineStyle.m_fWidth = 2;
-            m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
+            m_lineStyle.m_enumAntiAliasing = Arction.RenderingDefinitions.LineAntialias.Normal;
 
 
             //Dependency...
@@ -243,8 +249,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 
             m_pointStyle.m_color1 = Color.Red;
             m_pointStyle.m_color2 = Color.Black;
-            m_pointStyle.m_enumLinearGradientDirection = Direction.None;
-            m_pointStyle.m_enumShape = Shape.Circle;
+            m_pointStyle.m_enumLinearGradientDirection = Arction.RenderingDefinitions.Direction.None;
+            m_pointStyle.m_enumShape = Arction.RenderingDefinitions.Shape.Circle;
             m_pointStyle.m_fHeight = 10;
             m_pointStyle.m_fWidth = 10;
 
@@ -551,7 +557,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <param name="enumType">PointsType - which array is searched.</param>
         /// <param name="arrayPoints">Points of the series.</param>
         /// <param name="arrayErrorPoints">Error points of the series.</param>
-        internal bool Internal_ResolvePoint(double mouseCoordX, double mouseCoordY, out double distX, out double distY, out int dataIndex, PointsType enumType, Arction.Wpf.Charting.SeriesXY.SeriesPoint[] arrayPoints, Arction.Wpf.Charting.SeriesXY.SeriesErrorPoint[] arrayErrorPoints)
+        internal bool Internal_ResolvePoint(double mouseCoordX, double mouseCoordY, out double distX, out double distY, out int dataIndex, PointsType enumType, Arction.Wpf.Charting.SeriesPoint[] arrayPoints, Arction.Wpf.Charting.SeriesErrorPoint[] arrayErrorPoints)
         {
             dataIndex = -1;
             distX = 0;
@@ -1514,11 +1520,11 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// Gets statistics of the series. This is a dependency property.
         /// </summary>
         [Description("Gets statistics of the series. This is a dependency property.")]
-        public Arction.Wpf.Charting.SeriesXY.LineSeriesStat Statistics
+        public Arction.Wpf.Charting.LineSeriesStat Statistics
         {
             get
             {
-                return (Arction.Wpf.Charting.SeriesXY.LineSeriesStat)GetValue(StatisticsProperty);
+                return (Arction.Wpf.Charting.LineSeriesStat)GetValue(StatisticsProperty);
             }
         }
         #endregion

@@ -838,7 +838,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
                 // Passes the change up with this series as relayer. Changes made before an owner
                 // is set are dropped.
-                _owner.ChildPropertyChanged(this, source, flags, param);
+                (owner as global::A.A)?.SDC(this, source, flags, param);
             }
         }
 
@@ -1029,6 +1029,43 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             return false;
         }
+
+        // The legend data and the point updates the line series give under their own names.
+        internal virtual bool Internal_GetLegendBoxData(out string sText)
+        {
+            return GetLegendBoxText(out sText);
+        }
+
+        internal virtual System.Drawing.Color Internal_GetLegendColor()
+        {
+            return GetLegendBoxTextColor();
+        }
+
+        internal virtual void Internal_ToBeDrawnOnNextUpdate()
+        {
+        }
+
+        internal virtual void Internal_UpdatePoints_SingleBuffered()
+        {
+        }
+
+        // Mouse state of the series' own handling: where the left button went down, the cursor mode over
+        // the series, the state it rose to, and whether the state was changed by the chart above.
+        internal int m_mouseXLeftButtonPressed
+        {
+            get { return m_mouseDownX; }
+            set { m_mouseDownX = value; }
+        }
+
+        internal int m_mouseYLeftButtonPressed
+        {
+            get { return m_mouseDownY; }
+            set { m_mouseDownY = value; }
+        }
+
+        internal int m_mouseOverCursorMode;
+        internal ObjectMouseState m_mouseStateRising;
+        internal bool m_bMouseStateChangedFromAbove;
 
         internal void InvalidateSeries()
         {
