@@ -1,0 +1,46 @@
+// Written from its callers (the line series' mouse hit testing): a drawn line or point shape in screen
+// coordinates that tells whether the mouse is over it.
+using System;
+using System.Collections.Generic;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    internal class HitTestShape
+    {
+        /// <summary>
+        /// The shape's screen points, joined in order (a single point is a dot).
+        /// </summary>
+        internal List<System.Drawing.PointF> Points = new List<System.Drawing.PointF>();
+
+        /// <summary>
+        /// How far from the line the mouse still hits it, in pixels.
+        /// </summary>
+        internal float Tolerance = 3f;
+
+        /// <summary>
+        /// Whether the point x, y lies within Tolerance of the shape.
+        /// </summary>
+        internal bool IsMouseOver(int x, int y)
+        {
+            int count = Points.Count;
+            if (count == 1)
+                return Distance(Points[0], Points[0], x, y) <= Tolerance;
+            for (int i = 1; i < count; i++)
+            {
+                if (Distance(Points[i - 1], Points[i], x, y) <= Tolerance)
+                    return true;
+            }
+            return false;
+        }
+
+        private static double Distance(System.Drawing.PointF a, System.Drawing.PointF b, int x, int y)
+        {
+            double dx = b.X - a.X, dy = b.Y - a.Y;
+            double lengthSquared = dx * dx + dy * dy;
+            double t = lengthSquared > 0 ? ((x - a.X) * dx + (y - a.Y) * dy) / lengthSquared : 0;
+            t = Math.Max(0, Math.Min(1, t));
+            double px = a.X + t * dx - x, py = a.Y + t * dy - y;
+            return Math.Sqrt(px * px + py * py);
+        }
+    }
+}
