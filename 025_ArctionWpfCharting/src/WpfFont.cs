@@ -617,6 +617,27 @@ namespace Arction.Wpf.Charting
 		/// result is cached per name, so the first successful lookup for a name is reused after
 		/// that.
 		/// </summary>
+		// The drawing font and its refresh under the names the axes give them.
+		internal Font A
+		{
+			get { return m_fontWinforms; }
+		}
+
+		internal Font m_drawingFont
+		{
+			get { return m_fontWinforms; }
+		}
+
+		internal void VLD()
+		{
+			RecreateWinformsFont();
+		}
+
+		internal void internal_Update()
+		{
+			RecreateWinformsFont();
+		}
+
 		internal void RecreateWinformsFont()
 		{
 			//Make winforms font

@@ -208,5 +208,48 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchYAxisLabelList;
         internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchXAxisTitleList;
         internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchListYAxisTextDrawItems;
+
+        // The conversions and zoom under the names the axes give them: the value span of a pixel move (DED,
+        // ConvertPixelsToAxisRange), a zoom by factor around a point (CED), the Y segments (BFB).
+        internal double DED(Arction.Wpf.Charting.Axes.AxisXYBase axis, int dx, int dy)
+        {
+            return ScreenDeltaToUserDelta(axis, dx, dy);
+        }
+
+        internal double ConvertPixelsToAxisRange(Arction.Wpf.Charting.Axes.AxisXYBase axis, int dx, int dy)
+        {
+            return ScreenDeltaToUserDelta(axis, dx, dy);
+        }
+
+        internal void CED(Arction.RenderingDefinitions.PointInt center, double dZoomFactor, bool bZoomX, bool bZoomY, bool bActiveSegmentOnly, bool bImmediate)
+        {
+            ZoomToFit(center, dZoomFactor, bZoomX, bZoomY, bActiveSegmentOnly, bImmediate);
+        }
+
+        internal GraphSegmentInfo BFB
+        {
+            get { return GetGraphSegmentInfo(); }
+        }
+
+        /// <summary>
+        /// The graph area: the chart less the view's margins (CFB in the axes' code).
+        /// </summary>
+        internal System.Drawing.Rectangle GraphArea
+        {
+            get
+            {
+                LightningChart chart = B;
+                if (chart == null)
+                    return System.Drawing.Rectangle.Empty;
+                return new System.Drawing.Rectangle(m_iMarginLeft, m_iMarginTop,
+                    System.Math.Max(0, chart.m_iWidth - m_iMarginLeft - m_iMarginRight),
+                    System.Math.Max(0, chart.ChartHeight - m_iMarginTop - m_iMarginBottom));
+            }
+        }
+
+        internal System.Drawing.Rectangle CFB
+        {
+            get { return GraphArea; }
+        }
 }
 }

@@ -937,6 +937,52 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// A segment's height defaults to 1.0.
         /// </summary>
         internal double m_dHeight = 1.0;
+
+        // The segment's place in the graph after layout, under the names the layout code and the axes give
+        // it (top: Y, C and STB; height: PixelHeight, F and ODC), the widths of the Y axes left and right of
+        // it (G, H) and their label offsets (I, J), and the areas a layout pass fills again.
+        [NonSerialized]
+        internal float C;
+        [NonSerialized]
+        internal float F;
+        [NonSerialized]
+        internal float G;
+        [NonSerialized]
+        internal float H;
+        [NonSerialized]
+        internal float I;
+        [NonSerialized]
+        internal float J;
+        [NonSerialized]
+        internal float TitleBounds;
+        [NonSerialized]
+        internal float DividerLineBounds;
+        [NonSerialized]
+        internal float RangeBounds;
+        [NonSerialized]
+        internal float GridStripBounds;
+
+        internal int Y
+        {
+            get { return (int)C; }
+            set { C = value; }
+        }
+
+        internal int PixelHeight
+        {
+            get { return (int)F; }
+            set { F = value; }
+        }
+
+        internal float STB
+        {
+            get { return C; }
+        }
+
+        internal float ODC
+        {
+            get { return F; }
+        }
         /// <summary>
         /// These indexes are not serialized, so they are unset after deserialization.
         /// </summary>

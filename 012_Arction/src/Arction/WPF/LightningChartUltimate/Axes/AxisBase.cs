@@ -1874,7 +1874,7 @@ namespace Arction.Wpf.Charting.Axes
 			m_majorGrid = new GridOptions(this);
 			// Default values //
 			m_majorGrid.m_color = d::Color.FromArgb(m_majorTickStyle.m_color.A / 4, m_majorTickStyle.m_color.R, m_majorTickStyle.m_color.G, m_majorTickStyle.m_color.B);
-			m_majorGrid.m_enumPattern = LinePattern.Dot;
+			m_majorGrid.m_enumPattern = Arction.RenderingDefinitions.LinePattern.Dot;
 			m_majorGrid.m_iPatternScale = 2;
 			m_majorGrid.m_bVisible = true;
 			// Update values to styles must be reflected to dependency properties.
@@ -1886,7 +1886,7 @@ namespace Arction.Wpf.Charting.Axes
 			m_minorGrid = new GridOptions(this);
 			// Default values //
 			m_minorGrid.m_color = d::Color.FromArgb(m_minorTickStyle.m_color.A / 4, m_minorTickStyle.m_color.R, m_minorTickStyle.m_color.G, m_minorTickStyle.m_color.B);
-			m_minorGrid.m_enumPattern = LinePattern.Dot;
+			m_minorGrid.m_enumPattern = Arction.RenderingDefinitions.LinePattern.Dot;
 			m_minorGrid.m_iPatternScale = 1;
 			m_minorGrid.m_bVisible = false;
 			// Update values to styles must be reflected to dependency properties.

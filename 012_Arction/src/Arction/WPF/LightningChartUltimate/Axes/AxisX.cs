@@ -2753,7 +2753,7 @@ namespace Arction.Wpf.Charting.Axes
                         PointLineSeries pls = series as PointLineSeries;
                         if (pls.m_iPointCount > 0)
                         {
-                            if (pls.m_pointsType == ePointsType.SinglePoints)
+                            if (pls.m_pointsType == PointsType.Points)
                             {
                                 // The keep level is in tenths of the range. Example: range 100 and
                                 // level 5 keep data down to min - 50 before dropping.
@@ -2880,7 +2880,7 @@ namespace Arction.Wpf.Charting.Axes
                         PointLineSeries pls = series as PointLineSeries;
                         if (pls.m_iPointCount > 0)
                         {
-                            if (pls.m_pointsType == ePointsType.SinglePoints)
+                            if (pls.m_pointsType == PointsType.Points)
                             {
                                 // Triggering keeps three range widths of history behind the
                                 // minimum, so a trigger can be found in past data.

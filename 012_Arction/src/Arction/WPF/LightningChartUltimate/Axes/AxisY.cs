@@ -1790,7 +1790,7 @@ namespace Arction.Wpf.Charting.Axes
 				//Zoom out around the segment center to leave the pixel margins
 				if (iMarginPixels != 0 && 2f * iMarginPixels < fSegmentHeight)
 				{
-					PointInt center = new PointInt(
+					Arction.RenderingDefinitions.PointInt center = new Arction.RenderingDefinitions.PointInt(
 						(m_ownerView.CFB.Left + m_ownerView.CFB.Left + m_ownerView.CFB.Width) / 2,
 						MathRoutines.RoundToInt(fSegmentTop + fSegmentHeight / 2f));
 					double dZoomFactor = (fSegmentHeight - 2f * iMarginPixels) / fSegmentHeight;

@@ -711,7 +711,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 // Each segment except the last gets its share of the remaining space in proportion
                 // to its m_dHeight weight, rounded to the nearest pixel. Example: weights 1, 1, 2
                 // (sum 4) and remaining 410 give 103 for each of the first two.
-                m_listYAxisSegments[j].Height = (int)(m_listYAxisSegments[j].m_dHeight / sum * remaining + 0.5);
+                m_listYAxisSegments[j].PixelHeight = (int)(m_listYAxisSegments[j].m_dHeight / sum * remaining + 0.5);
 
                 // Bounds are reset on every layout pass so values from an earlier pass never carry
                 // over.
@@ -720,7 +720,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 m_listYAxisSegments[j].RangeBounds = 0.0f;
                 m_listYAxisSegments[j].GridStripBounds = 0.0f;
 
-                y += m_listYAxisSegments[j].Height + m_iSegmentsGap;
+                y += m_listYAxisSegments[j].PixelHeight + m_iSegmentsGap;
             }
             // Last one
             m_listYAxisSegments[count].Y = y;
@@ -728,11 +728,11 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             // of the earlier segments is absorbed here and the segments always reach the bottom
             // margin exactly. Example: y is 30 + 103 + 20 + 103 + 20 = 276, so the height is 500 -
             // 20 - 276 = 204.
-            m_listYAxisSegments[count].Height = m_chart.ChartHeight - viewXY.m_iMarginBottom - y;
+            m_listYAxisSegments[count].PixelHeight = m_chart.ChartHeight - viewXY.m_iMarginBottom - y;
             // Large gaps or margins on a small chart can push y past the bottom margin; clamp to
             // zero so no negative height is stored.
-            if (m_listYAxisSegments[count].Height < 0)
-                m_listYAxisSegments[count].Height = 0;
+            if (m_listYAxisSegments[count].PixelHeight < 0)
+                m_listYAxisSegments[count].PixelHeight = 0;
             m_listYAxisSegments[count].TitleBounds = 0.0f;
             m_listYAxisSegments[count].DividerLineBounds = 0.0f;
             m_listYAxisSegments[count].RangeBounds = 0.0f;
