@@ -373,6 +373,16 @@ namespace Arction.Wpf.Charting.Views
             get { return RUB; }
         }
 
+        internal MouseObject m_mouseItem
+        {
+            get { return RUB; }
+        }
+
+        /// <summary>
+        /// Where the mouse button was last released, in the chart's coordinates.
+        /// </summary>
+        internal System.Drawing.Point m_MouseLocationWhenButtonUp;
+
         // Steps of the chart's frame that each view takes part in, written from the views that override them:
         // the base does nothing, or answers that nothing was done.
 

@@ -171,6 +171,35 @@ namespace Arction.Wpf.Charting
             set { m_internalChanged = value; }
         }
 
+        // What the view's mouse handling keeps on each item: the state before the last pass, whether a mouse
+        // move needs the graphics drawn again, and the arguments of the last click.
+        internal ObjectMouseState m_oosPreviousState
+        {
+            get { return m_OldMouseState; }
+            set { m_OldMouseState = value; }
+        }
+
+        internal bool m_bOnMouseMoveRequireRefreshGraphics;
+        internal MouseEventArgs m_eventArgsMouseClicked;
+
+        /// <summary>
+        /// Takes a mouse event from the view: outside the graph area the item is not under the mouse,
+        /// inside it tests the position itself. True when its mouse state changed.
+        /// </summary>
+        internal virtual bool HandleMouseEvents(MouseEventArgs eventArguments, MouseEventType eventType, MouseEventSource source, bool bTestMouseOver, bool bIsOutsideGraphArea, bool bControlDown)
+        {
+            return HandleMouse(eventArguments, eventType, bIsOutsideGraphArea ? OverState.Off : OverState.Unknown, false, bControlDown);
+        }
+
+        /// <summary>
+        /// Ends a resize or rotate at mouse up; true when the item had one going. The items that resize or
+        /// rotate override it.
+        /// </summary>
+        internal virtual bool CheckOnMouseUpProcess()
+        {
+            return false;
+        }
+
         // The chart under the name the mouse handling gives it.
         internal LightningChart LightningChart
         {

@@ -1064,6 +1064,30 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
 
         internal int m_mouseOverCursorMode;
+
+        /// <summary>
+        /// Set while the series is highlighted from its legend box entry.
+        /// </summary>
+        internal bool m_bLegendHighlight;
+
+        /// <summary>
+        /// The series' title and legend entry are to be laid out again (the chart drawn again too with
+        /// invalidateChart).
+        /// </summary>
+        internal void SeriesSetTitleAndLegendDirty(bool invalidateChart)
+        {
+            if (invalidateChart)
+                Redraw((uint)A.DrawFlags.LegendUpdate);
+        }
+
+        /// <summary>
+        /// The series is to be drawn again (and the chart asked to draw with invalidateChart).
+        /// </summary>
+        internal void RefreshGraphics(bool invalidateChart)
+        {
+            if (invalidateChart)
+                Redraw((uint)A.DrawFlags.SeriesAppearance);
+        }
         internal ObjectMouseState m_mouseStateRising;
         internal bool m_bMouseStateChangedFromAbove;
 

@@ -1108,5 +1108,16 @@ namespace Arction.Wpf.Charting.Views {
 			// An empty string keeps property grids from showing the type name for this object.
 			return "";
 		}
-	}
+	
+		#region Written from the callers
+		// What the view's mouse handling keeps on a legend box: its scroll bars, the series whose entry is
+		// under the mouse, whether the mouse moved to another series' entry, and whether the box used the
+		// mouse event.
+		internal ScrollBarBase m_horizontalScrollBar;
+		internal ScrollBarBase m_verticalScrollBar;
+		internal object m_mouseSeriesOwner;
+		internal bool m_bMouseAssignedToNewSeries;
+		internal bool m_bMouseEventHandled;
+		#endregion
+}
 }
