@@ -33,7 +33,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
 			// A linear axis shifts its range by one percent of its span or of the graph width. A
 			// logarithmic axis multiplies both ends by a power of the log base.
-			if(xAxis.m_scaleType == XAxisScaleType.Linear)
+			if(xAxis.m_scaleType == ScaleType.Linear)
 			{
 				double diff = xAxis.m_dMaximum - xAxis.m_dMinimum;
 
@@ -110,7 +110,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			double clickValue = 0.0;
 			xAxis.CoordToValue(xCoord, out clickValue, true, false);
 
-			if(xAxis.m_scaleType == XAxisScaleType.Linear)
+			if(xAxis.m_scaleType == ScaleType.Linear)
 			{
 				if(!double.IsNaN(clickValue))
 				{
@@ -216,7 +216,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			double yDistTop = yCoord - yOffset;
 			double yDistBottom = yOffset + height - yCoord;
 
-			if(yAxis.m_scaleType == YAxisScaleType.Linear)
+			if(yAxis.m_scaleType == ScaleType.Linear)
 			{
 				double range = yAxis.m_dMaximum - yAxis.m_dMinimum;
 				double adjust = IsOut ? (1 / factor) * range : factor*range;
@@ -694,7 +694,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 						double max = axis.m_dMaximum;
 						double diff = max - min;
 
-						if(axis.m_scaleType == XAxisScaleType.Linear)
+						if(axis.m_scaleType == ScaleType.Linear)
 						{
 							if(ignoreFrame)
 							{
@@ -784,7 +784,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 						axis.DG = 0.0f;
 						axis.KG = false;
 					
-						if(axis.m_scaleType == YAxisScaleType.Linear)
+						if(axis.m_scaleType == ScaleType.Linear)
 						{
 							// For linear Y the offset from the baseline minimum comes from RME.
 							// The current span is kept, so only the position changes.

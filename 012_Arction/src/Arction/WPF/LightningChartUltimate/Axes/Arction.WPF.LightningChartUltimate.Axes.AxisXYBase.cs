@@ -1402,6 +1402,38 @@ namespace Arction.Wpf.Charting.Axes
 			set { m_dTempStoredRange_Max = value; }
 		}
 
+		// A pan's range too (GG, HG), and what it started from: the range (UJ, VJ), the pointer position
+		// (O, P), the pixels moved so far (ZJ, DG), and whether it hit the log scale's clamp (KG).
+		internal double GG
+		{
+			get { return m_dTempStoredRange_Min; }
+			set { m_dTempStoredRange_Min = value; }
+		}
+
+		internal double HG
+		{
+			get { return m_dTempStoredRange_Max; }
+			set { m_dTempStoredRange_Max = value; }
+		}
+
+		internal double UJ;
+		internal double VJ;
+		internal int O;
+		internal int P;
+		internal int ZJ;
+		internal float DG;
+		internal bool KG;
+
+		// The range before the last change made by the view's zoom and pan (QLC stores it).
+		internal double m_dPreviousMinimum;
+		internal double m_dPreviousMaximum;
+
+		internal void QLC(double previousMinimum, double previousMaximum)
+		{
+			m_dPreviousMinimum = previousMinimum;
+			m_dPreviousMaximum = previousMaximum;
+		}
+
 		internal double cjlxg
 		{
 			get { return m_dTempStoredRange_Min; }

@@ -3809,6 +3809,23 @@ namespace Arction.Wpf.Charting.Axes
             return ValueToCoord(xValue);
         }
 
+        /// <summary>
+        /// Converts an X pixel coordinate to a value (see the three-argument form for rangeValidation; useDIP as in
+        /// ValueToCoord).
+        /// </summary>
+        public bool CoordToValue(int xCoord, out double xValue, bool rangeValidation, bool useDIP)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        // The value at an X pixel coordinate, under the name the view's zoom code gives it.
+        internal double IQC(int xCoord)
+        {
+            double value;
+            CoordToValue(xCoord, out value, false);
+            return value;
+        }
+
         // The owner node (the view) under the name the mouse code gives it.
         internal object m_owner
         {

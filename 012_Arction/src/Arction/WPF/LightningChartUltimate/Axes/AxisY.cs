@@ -2920,6 +2920,21 @@ namespace Arction.Wpf.Charting.Axes
 			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
 		}
 
+		internal double NNC(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		internal float MNC(double value, float fSegmentTop, float fSegmentHeight)
+		{
+			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
+		}
+
+		internal float IPC(double value)
+		{
+			return ValueToCoord(value);
+		}
+
 		/// <summary>
 		/// Converts a Y pixel coordinate in the graph to a value of the axis. With useDIP the coordinate is in
 		/// device-independent pixels, which on this chart are the pixels it draws in.
