@@ -1,4 +1,5 @@
 using System;
+using Arction.RenderingDefinitions;
 
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Views.ViewPolar;
@@ -12,11 +13,13 @@ namespace Arction.Wpf.Charting.Axes
     using System.Windows.Media;
 
     using A;
+    using DragTarget = Arction.Wpf.Charting.Axes.AxisRoundBase.m;
+    using MouseOverTarget = Arction.Wpf.Charting.Axes.AxisRoundBase.n;
 
     [Serializable]
     [System.ComponentModel.Description("Base class for polar axes.")]
     [System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-    public class AxisPolarBase : MouseMoveItem
+    public partial class AxisPolarBase : AxisRoundBase
     {
         #region Constructors
 
@@ -88,117 +91,117 @@ namespace Arction.Wpf.Charting.Axes
 
         #region Dependency property registrations
 
-        public static readonly DependencyProperty AngleOriginProperty = DependencyProperty.Register(A.DK.B(17799), typeof(double), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AngleOriginProperty = DependencyProperty.Register(global::A.DK.B(17799), typeof(double), typeof(AxisPolarBase),
             new PropertyMetadata(0d, new PropertyChangedCallback(AngleOriginChanged)));
 
-        public static readonly DependencyProperty ReversedProperty = DependencyProperty.Register(A.DK.B(3176), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty ReversedProperty = DependencyProperty.Register(global::A.DK.B(3176), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(false, new PropertyChangedCallback(ReversedChanged)));
 
-        public static readonly DependencyProperty MarginOuterProperty = DependencyProperty.Register(A.DK.B(17822), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MarginOuterProperty = DependencyProperty.Register(global::A.DK.B(17822), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(5, new PropertyChangedCallback(MarginOuterChanged)));
 
-        public static readonly DependencyProperty MarginInnerProperty = DependencyProperty.Register(A.DK.B(17845), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MarginInnerProperty = DependencyProperty.Register(global::A.DK.B(17845), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(5, new PropertyChangedCallback(MarginInnerChanged)));
 
-        public static readonly DependencyProperty TickMarkLocationProperty = DependencyProperty.Register(A.DK.B(17868), typeof(PolarGridTickmarkLocation), typeof(AxisPolarBase),
+        public static readonly DependencyProperty TickMarkLocationProperty = DependencyProperty.Register(global::A.DK.B(17868), typeof(PolarGridTickmarkLocation), typeof(AxisPolarBase),
             new PropertyMetadata(PolarGridTickmarkLocation.Outside, new PropertyChangedCallback(TickMarkLocationChanged)));
 
-        public static readonly DependencyProperty AngularUnitDisplayProperty = DependencyProperty.Register(A.DK.B(17901), typeof(AngularUnits), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AngularUnitDisplayProperty = DependencyProperty.Register(global::A.DK.B(17901), typeof(AngularUnits), typeof(AxisPolarBase),
             new PropertyMetadata(AngularUnits.Degrees, new PropertyChangedCallback(AngularUnitDisplayChanged)));
 
-        public static readonly DependencyProperty AngularGridProperty = DependencyProperty.Register(A.DK.B(17938), typeof(GridOptionsPolar), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AngularGridProperty = DependencyProperty.Register(global::A.DK.B(17938), typeof(GridOptionsPolar), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(AngularGridChanged)));
 
-        public static readonly DependencyProperty MinAmplitudeProperty = DependencyProperty.Register(A.DK.B(17961), typeof(double), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MinAmplitudeProperty = DependencyProperty.Register(global::A.DK.B(17961), typeof(double), typeof(AxisPolarBase),
             new PropertyMetadata(0d, new PropertyChangedCallback(MinAmplitudeChanged), new CoerceValueCallback(CoerceMinAmplitude)));
 
-        public static readonly DependencyProperty MaxAmplitudeProperty = DependencyProperty.Register(A.DK.B(17986), typeof(double), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MaxAmplitudeProperty = DependencyProperty.Register(global::A.DK.B(17986), typeof(double), typeof(AxisPolarBase),
             new PropertyMetadata(10d, new PropertyChangedCallback(MaxAmplitudeChanged), new CoerceValueCallback(CoerceMaxAmplitude)));
 
-        public static readonly DependencyProperty AntiAliasingProperty = DependencyProperty.Register(A.DK.B(18011), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AntiAliasingProperty = DependencyProperty.Register(global::A.DK.B(18011), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(AntiAliasingChanged)));
 
-        public static readonly DependencyProperty VisibleProperty = DependencyProperty.Register(A.DK.B(99), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty VisibleProperty = DependencyProperty.Register(global::A.DK.B(99), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(VisibleChanged)));
 
-        public static readonly DependencyProperty AutoFormatLabelsProperty = DependencyProperty.Register(A.DK.B(2480), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AutoFormatLabelsProperty = DependencyProperty.Register(global::A.DK.B(2480), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(AutoFormatLabelsChanged)));
 
-        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(A.DK.B(1015), typeof(PolarAxisTitle), typeof(AxisPolarBase),
+        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(global::A.DK.B(1015), typeof(PolarAxisTitle), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(TitleChanged)));
 
-        public static readonly DependencyProperty UnitsProperty = DependencyProperty.Register(A.DK.B(3134), typeof(PolarAxisTitle), typeof(AxisPolarBase),
+        public static readonly DependencyProperty UnitsProperty = DependencyProperty.Register(global::A.DK.B(3134), typeof(PolarAxisTitle), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(UnitsChanged)));
 
-        public static readonly DependencyProperty AxisColorProperty = DependencyProperty.Register(A.DK.B(2513), typeof(System.Windows.Media.Color), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AxisColorProperty = DependencyProperty.Register(global::A.DK.B(2513), typeof(System.Windows.Media.Color), typeof(AxisPolarBase),
             new PropertyMetadata(Colors.Black, new PropertyChangedCallback(AxisColorChanged)));
 
-        public static readonly DependencyProperty AxisThicknessProperty = DependencyProperty.Register(A.DK.B(2532), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AxisThicknessProperty = DependencyProperty.Register(global::A.DK.B(2532), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(4, new PropertyChangedCallback(AxisThicknessChanged), new CoerceValueCallback(CoerceAxisThickness)));
 
-        public static readonly DependencyProperty TickMarkWidthProperty = DependencyProperty.Register(A.DK.B(18036), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty TickMarkWidthProperty = DependencyProperty.Register(global::A.DK.B(18036), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(2, new PropertyChangedCallback(TickMarkWidthChanged), new CoerceValueCallback(CoerceTickMarkWidth)));
 
-        public static readonly DependencyProperty LabelTicksGapProperty = DependencyProperty.Register(A.DK.B(2559), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty LabelTicksGapProperty = DependencyProperty.Register(global::A.DK.B(2559), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(5, new PropertyChangedCallback(LabelTicksGapChanged), new CoerceValueCallback(CoerceLabelTicksGap)));
 
-        public static readonly DependencyProperty AngularLabelsVisibleProperty = DependencyProperty.Register(A.DK.B(18063), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AngularLabelsVisibleProperty = DependencyProperty.Register(global::A.DK.B(18063), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(AngularLabelsVisibleChanged)));
 
-        public static readonly DependencyProperty InnerCircleRadiusPercentageProperty = DependencyProperty.Register(A.DK.B(18104), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty InnerCircleRadiusPercentageProperty = DependencyProperty.Register(global::A.DK.B(18104), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(0, new PropertyChangedCallback(InnerCircleRadiusPercentageChanged), new CoerceValueCallback(CoerceInnerCircleRadiusPercentage)));
 
-        public static readonly DependencyProperty MouseScalingProperty = DependencyProperty.Register(A.DK.B(3229), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MouseScalingProperty = DependencyProperty.Register(global::A.DK.B(3229), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(MouseScalingChanged)));
 
-        public static readonly DependencyProperty MouseScrollingProperty = DependencyProperty.Register(A.DK.B(3254), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MouseScrollingProperty = DependencyProperty.Register(global::A.DK.B(3254), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(MouseScrollingChanged)));
 
-        public static readonly DependencyProperty AmplitudeAxisLineVisibleProperty = DependencyProperty.Register(A.DK.B(18159), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AmplitudeAxisLineVisibleProperty = DependencyProperty.Register(global::A.DK.B(18159), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(AmplitudeAxisLineVisibleChanged)));
 
-        public static readonly DependencyProperty AmplitudeLabelsVisibleProperty = DependencyProperty.Register(A.DK.B(18208), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AmplitudeLabelsVisibleProperty = DependencyProperty.Register(global::A.DK.B(18208), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(AmplitudeLabelsVisibleChanged)));
 
-        public static readonly DependencyProperty MouseDragSnapToDivProperty = DependencyProperty.Register(A.DK.B(3283), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MouseDragSnapToDivProperty = DependencyProperty.Register(global::A.DK.B(3283), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(false, new PropertyChangedCallback(MouseDragSnapToDivChanged)));
 
-        public static readonly DependencyProperty ScaleNibsProperty = DependencyProperty.Register(A.DK.B(3210), typeof(AxisDragNib), typeof(AxisPolarBase),
+        public static readonly DependencyProperty ScaleNibsProperty = DependencyProperty.Register(global::A.DK.B(3210), typeof(AxisDragNib), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(ScaleNibsChanged)));
 
-        public static readonly DependencyProperty MajorDivTickStyleProperty = DependencyProperty.Register(A.DK.B(2613), typeof(AxisTickStyle), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MajorDivTickStyleProperty = DependencyProperty.Register(global::A.DK.B(2613), typeof(AxisTickStyle), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(MajorDivTickStyleChanged)));
 
-        public static readonly DependencyProperty MinorDivTickStyleProperty = DependencyProperty.Register(A.DK.B(2648), typeof(AxisTickStyle), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MinorDivTickStyleProperty = DependencyProperty.Register(global::A.DK.B(2648), typeof(AxisTickStyle), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(MinorDivTickStyleChanged)));
 
-        public static readonly DependencyProperty MajorDivProperty = DependencyProperty.Register(A.DK.B(2683), typeof(double), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MajorDivProperty = DependencyProperty.Register(global::A.DK.B(2683), typeof(double), typeof(AxisPolarBase),
             new PropertyMetadata(1d, new PropertyChangedCallback(MajorDivChanged), new CoerceValueCallback(CoerceMajorDiv)));
 
-        public static readonly DependencyProperty MajorDivCountProperty = DependencyProperty.Register(A.DK.B(2700), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MajorDivCountProperty = DependencyProperty.Register(global::A.DK.B(2700), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(5, new PropertyChangedCallback(MajorDivCountChanged), new CoerceValueCallback(CoerceMajorDivCount)),
             new ValidateValueCallback(IsPositiveInteger));
 
-        public static readonly DependencyProperty MinorDivCountProperty = DependencyProperty.Register(A.DK.B(2727), typeof(int), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MinorDivCountProperty = DependencyProperty.Register(global::A.DK.B(2727), typeof(int), typeof(AxisPolarBase),
             new PropertyMetadata(5, new PropertyChangedCallback(MinorDivCountChanged), new CoerceValueCallback(CoerceMinorDivCount)),
             new ValidateValueCallback(IsPositiveInteger));
 
-        public static readonly DependencyProperty KeepDivCountOnRangeChangeProperty = DependencyProperty.Register(A.DK.B(2930), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty KeepDivCountOnRangeChangeProperty = DependencyProperty.Register(global::A.DK.B(2930), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(KeepDivCountOnRangeChangeChanged)));
 
-        public static readonly DependencyProperty AngularAxisCircleVisibleProperty = DependencyProperty.Register(A.DK.B(18253), typeof(bool), typeof(AxisPolarBase),
+        public static readonly DependencyProperty AngularAxisCircleVisibleProperty = DependencyProperty.Register(global::A.DK.B(18253), typeof(bool), typeof(AxisPolarBase),
             new PropertyMetadata(true, new PropertyChangedCallback(AngularAxisCircleVisibleChanged)));
 
-        public static readonly DependencyProperty MajorGridProperty = DependencyProperty.Register(A.DK.B(2981), typeof(GridOptionsPolar), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MajorGridProperty = DependencyProperty.Register(global::A.DK.B(2981), typeof(GridOptionsPolar), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(MajorGridChanged)));
 
-        public static readonly DependencyProperty MinorGridProperty = DependencyProperty.Register(A.DK.B(3000), typeof(GridOptionsPolar), typeof(AxisPolarBase),
+        public static readonly DependencyProperty MinorGridProperty = DependencyProperty.Register(global::A.DK.B(3000), typeof(GridOptionsPolar), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(MinorGridChanged)));
 
-        public static readonly DependencyProperty LabelsFontProperty = DependencyProperty.Register(A.DK.B(3019), typeof(WpfFont), typeof(AxisPolarBase),
+        public static readonly DependencyProperty LabelsFontProperty = DependencyProperty.Register(global::A.DK.B(3019), typeof(WpfFont), typeof(AxisPolarBase),
             new PropertyMetadata(null, new PropertyChangedCallback(LabelsFontChanged)));
 
-        public static readonly DependencyProperty LabelsColorProperty = DependencyProperty.Register(A.DK.B(3063), typeof(System.Windows.Media.Color), typeof(AxisPolarBase),
+        public static readonly DependencyProperty LabelsColorProperty = DependencyProperty.Register(global::A.DK.B(3063), typeof(System.Windows.Media.Color), typeof(AxisPolarBase),
             new PropertyMetadata(Colors.White, new PropertyChangedCallback(LabelsColorChanged)));
 
         #endregion
@@ -920,15 +923,15 @@ namespace Arction.Wpf.Charting.Axes
             // text is overwritten here.
             if (axis.m_angularUnitDisplay == AngularUnits.Degrees)
             {
-                axis.m_units.SetValue(Titles.TitleBase.TextProperty, A.DK.B(17752));
+                axis.m_units.SetValue(Titles.TitleBase.TextProperty, global::A.DK.B(17752));
             }
             else if (axis.m_angularUnitDisplay == AngularUnits.Gradians)
             {
-                axis.m_units.SetValue(Titles.TitleBase.TextProperty, A.DK.B(17767));
+                axis.m_units.SetValue(Titles.TitleBase.TextProperty, global::A.DK.B(17767));
             }
             else if (axis.m_angularUnitDisplay == AngularUnits.Radians)
             {
-                axis.m_units.SetValue(Titles.TitleBase.TextProperty, A.DK.B(17784));
+                axis.m_units.SetValue(Titles.TitleBase.TextProperty, global::A.DK.B(17784));
             }
             axis.RaisePropertyChanged(1024u);
         }
@@ -1407,7 +1410,7 @@ namespace Arction.Wpf.Charting.Axes
                     axis.m_labelsFont.UpdateFontWinforms();
                 }
                 // The font height is cached for label layout.
-                axis.m_nLabelsFontHeight = axis.View.m_rd.MeasureText(A.DK.B(1628), axis.m_labelsFont.m_fontWinforms).Height;
+                axis.m_nLabelsFontHeight = axis.View.TV(global::A.DK.B(1628), axis.m_labelsFont.m_fontWinforms).Height;
             }
             axis.RaisePropertyChanged(2u);
         }
@@ -1583,7 +1586,7 @@ namespace Arction.Wpf.Charting.Axes
 
             private double m_dAngle;
             private AxisPolarBase m_axis;
-            private string m_strAsString = A.DK.B(13082);
+            private string m_strAsString = global::A.DK.B(13082);
 
             #endregion
 
@@ -1649,7 +1652,7 @@ namespace Arction.Wpf.Charting.Axes
 
             private double m_dValue;
             private AxisPolarBase m_axis;
-            private string m_strAsString = A.DK.B(13082);
+            private string m_strAsString = global::A.DK.B(13082);
 
             #endregion
 
@@ -1733,9 +1736,12 @@ namespace Arction.Wpf.Charting.Axes
         // Amplitude axis min and max are never set to closer than this.
         protected const double cdMinRange = 1e-300;
 
-        [NonSerialized]
-        internal DragTarget m_mouseState = DragTarget.None;
-        internal MouseOverTarget m_mouseOverState = MouseOverTarget.None;
+        // The dragged part and the part under the mouse are the round axis' TH and m_mouseOverState.
+        internal DragTarget m_mouseState
+        {
+            get { return TH; }
+            set { TH = value; }
+        }
         [NonSerialized]
         internal MouseOverTarget m_mouseOverState_prev = MouseOverTarget.None;
         [NonSerialized]
@@ -1755,8 +1761,6 @@ namespace Arction.Wpf.Charting.Axes
         [NonSerialized]
         internal VertexPool m_vertexPoolScaleNibOutline;
         [NonSerialized]
-        internal double m_dDrawDiameter = 0;
-        [NonSerialized]
         internal double m_dDrawDiameterInner = 0;
         [NonSerialized]
         internal List<LabelItem> m_angularLabels;
@@ -1771,9 +1775,6 @@ namespace Arction.Wpf.Charting.Axes
         internal double m_dAngleOriginUI = 0;           // Angle origin as entered. [deg]
         [NonSerialized]
         internal double m_dAngleOrigin_rads = 0;        // Angle origin for drawing circle calculations. [rads]
-
-        //! If true, axis starts spinning to reverse direction.
-        internal bool m_bReversed = false;
 
         //! Specifies the tick mark drawing location.
         internal PolarGridTickmarkLocation m_tickMarkLocation = PolarGridTickmarkLocation.Outside;
@@ -1852,7 +1853,6 @@ namespace Arction.Wpf.Charting.Axes
 
         internal double m_dMaxAmplitude = 10;
         internal bool m_bAntialiasing = true;
-        internal bool m_bVisible = true;
         internal bool m_bAutoFormatLabels = true;
         internal System.Drawing.Color m_axisColor = System.Drawing.Color.Black;
         internal int m_iAxisThickness = 4;
@@ -1876,9 +1876,6 @@ namespace Arction.Wpf.Charting.Axes
         //! Defines if the division count is kept the same while the range changes.
         internal bool m_bKeepDivCount = true;
 
-        //! Defines if the angular axis circle is visible.
-        internal bool m_bAngularAxisCircleVisible = true;
-
         // Labels color.
         internal System.Drawing.Color m_labelsFontColor = DefaultColors.AxisLabels;
 
@@ -1892,8 +1889,6 @@ namespace Arction.Wpf.Charting.Axes
         protected Cursor m_cursorNibScaleDrag = MouseCursors.SizeWE;
         protected Cursor m_cursorAxisDrag = MouseCursors.NoMoveHoriz;
         protected Cursor m_cursorCircDrag = System.Windows.Input.Cursors.SizeAll;
-
-        internal PointFloat m_drawCenter = new PointFloat();
 
         // Measured rectange for text.
         [System.ComponentModel.Description("Measured rectange for text.")]
@@ -1983,7 +1978,7 @@ namespace Arction.Wpf.Charting.Axes
             m_title = new PolarAxisTitle(this);
 
             // Title.
-            m_title.m_strTitleText = A.DK.B(17719);
+            m_title.m_strTitleText = global::A.DK.B(17719);
             // Angle.
             m_title.m_dAngle = 0;
             // Style.
@@ -2006,8 +2001,6 @@ namespace Arction.Wpf.Charting.Axes
             m_title.SetCurrentValue(Titles.TitleBase.TextProperty, m_title.m_strTitleText);
             m_title.SetCurrentValue(Titles.TitleBase.AngleProperty, m_title.m_dAngle);
             m_title.SetCurrentValue(Titles.TitleBase.FontProperty, m_title.m_font);
-            m_title.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, m_title.m_shadow.m_color.ToColorForWPF());
-            m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
             m_title.m_shadow.m_offset.m_constructApply();
             m_title.SetCurrentValue(PolarAxisTitle.RadialOffsetPercentageProperty, m_title.m_iRadialOffsetPercentage);
             m_title.SetCurrentValue(PolarAxisTitle.VerticalAlignProperty, m_title.m_enumVertAlign);
@@ -2023,7 +2016,7 @@ namespace Arction.Wpf.Charting.Axes
             m_units = new PolarAxisTitle(this);
 
             // Title.
-            m_units.m_strTitleText = A.DK.B(17752);
+            m_units.m_strTitleText = global::A.DK.B(17752);
             // Angle.
             m_units.m_dAngle = 90;
             // Style.
@@ -2044,7 +2037,6 @@ namespace Arction.Wpf.Charting.Axes
             m_units.SetCurrentValue(Titles.TitleBase.TextProperty, m_units.m_strTitleText);
             m_units.SetCurrentValue(Titles.TitleBase.AngleProperty, m_units.m_dAngle);
             m_units.SetCurrentValue(Titles.TitleBase.FontProperty, m_units.m_font);
-            m_units.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_units.m_shadow.m_style);
             m_units.SetCurrentValue(PolarAxisTitle.RadialOffsetPercentageProperty, m_units.m_iRadialOffsetPercentage);
             m_units.SetCurrentValue(PolarAxisTitle.VerticalAlignProperty, m_units.m_enumVertAlign);
 
@@ -2064,9 +2056,6 @@ namespace Arction.Wpf.Charting.Axes
             // Alignment.
             m_majorTickStyle.m_enumAlignment = Alignment.Near;
 
-            m_majorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_majorTickStyle.m_iLineLength);
-            m_majorTickStyle.SetCurrentValue(AxisTickStyle.ColorProperty, m_majorTickStyle.m_color.ToColorForWPF());
-            m_majorTickStyle.SetCurrentValue(AxisTickStyle.AlignmentProperty, m_majorTickStyle.m_enumAlignment);
 
             this.SetCurrentValue(MajorDivTickStyleProperty, m_majorTickStyle);
         }
@@ -2087,9 +2076,6 @@ namespace Arction.Wpf.Charting.Axes
             // Alignment.
             m_minorTickStyle.m_enumAlignment = Alignment.Near;
 
-            m_minorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_minorTickStyle.m_iLineLength);
-            m_minorTickStyle.SetCurrentValue(AxisTickStyle.ColorProperty, m_minorTickStyle.m_color.ToColorForWPF());
-            m_minorTickStyle.SetCurrentValue(AxisTickStyle.AlignmentProperty, m_minorTickStyle.m_enumAlignment);
 
             this.SetCurrentValue(MinorDivTickStyleProperty, m_minorTickStyle);
         }
@@ -2103,7 +2089,6 @@ namespace Arction.Wpf.Charting.Axes
             // Size.
             m_scaleNib.m_size = new SizeFloatXY(8, 4);
 
-            m_scaleNib.SetCurrentValue(AxisDragNib.SizeProperty, m_scaleNib.m_size);
 
             this.SetCurrentValue(ScaleNibsProperty, m_scaleNib);
         }
@@ -2126,10 +2111,6 @@ namespace Arction.Wpf.Charting.Axes
             // Visible.
             m_majorGrid.m_bVisible = true;
 
-            m_majorGrid.SetCurrentValue(GridOptions.ColorProperty, m_majorGrid.m_color.ToColorForWPF());
-            m_majorGrid.SetCurrentValue(GridOptions.PatternProperty, m_majorGrid.m_enumPattern);
-            m_majorGrid.SetCurrentValue(GridOptions.PatternScaleProperty, m_majorGrid.m_iPatternScale);
-            m_majorGrid.SetCurrentValue(GridOptions.VisibleProperty, m_majorGrid.m_bVisible);
 
             this.SetCurrentValue(MajorGridProperty, m_majorGrid);
         }
@@ -2152,10 +2133,6 @@ namespace Arction.Wpf.Charting.Axes
             // Visible.
             m_minorGrid.m_bVisible = true;
 
-            m_minorGrid.SetCurrentValue(GridOptions.ColorProperty, m_minorGrid.m_color.ToColorForWPF());
-            m_minorGrid.SetCurrentValue(GridOptions.PatternProperty, m_minorGrid.m_enumPattern);
-            m_minorGrid.SetCurrentValue(GridOptions.PatternScaleProperty, m_minorGrid.m_iPatternScale);
-            m_minorGrid.SetCurrentValue(GridOptions.VisibleProperty, m_minorGrid.m_bVisible);
 
             this.SetCurrentValue(MinorGridProperty, m_minorGrid);
         }
@@ -2171,8 +2148,6 @@ namespace Arction.Wpf.Charting.Axes
             m_gridOptionsAngular.m_color = m_majorGrid.m_color;
             m_gridOptionsAngular.m_enumPattern = LinePattern.Solid;
 
-            m_gridOptionsAngular.SetCurrentValue(GridOptions.ColorProperty, m_gridOptionsAngular.m_color.ToColorForWPF());
-            m_gridOptionsAngular.SetCurrentValue(GridOptions.PatternProperty, m_gridOptionsAngular.m_enumPattern);
 
             this.SetCurrentValue(AngularGridProperty, m_gridOptionsAngular);
         }
@@ -2511,7 +2486,7 @@ namespace Arction.Wpf.Charting.Axes
                 this.m_labelsFont.UpdateFontWinforms();
             }
             // Requires a view with a renderer and a non-null label font.
-            m_nLabelsFontHeight = this.View.m_rd.MeasureText(A.DK.B(1628), m_labelsFont.m_fontWinforms).Height;
+            m_nLabelsFontHeight = this.View.TV(global::A.DK.B(1628), m_labelsFont.m_fontWinforms).Height;
         }
 
         public override bool IsMouseOver(int x, int y)
@@ -2788,29 +2763,6 @@ namespace Arction.Wpf.Charting.Axes
             }
         }
 
-        /// <summary>
-        /// Part of the axis being dragged.
-        /// </summary>
-        internal enum DragTarget
-        {
-            None,
-            AxisLine,
-            Circle,
-            ScaleNibMin,
-            ScaleNibMax,
-        }
-
-        /// <summary>
-        /// Part of the axis under the mouse.
-        /// </summary>
-        internal enum MouseOverTarget
-        {
-            None,
-            AxisLine,
-            Circle,
-            ScaleNibMin,
-            ScaleNibMax,
-        }
 
         #endregion
 
@@ -2897,7 +2849,11 @@ namespace Arction.Wpf.Charting.Axes
             // a 0..10 range gives 20 + 40 = 60 px.
             double rInner = rad * m_innerCircleRadiusPercentage / 100.0;
             double rAmpl = rad - rInner;
-            ampl = rInner + (ampl - m_dMinAmplitude) * rAmpl / (m_dMaxAmplitude - m_dMinAmplitude);
+            double fraction = (ampl - m_dMinAmplitude) / (m_dMaxAmplitude - m_dMinAmplitude);
+            // A reversed amplitude axis has its minimum on the outer circle.
+            if (m_bAmplitudeReversed)
+                fraction = 1.0 - fraction;
+            ampl = rInner + fraction * rAmpl;
 
             // Transform to local origin.
             if (m_bReversed)
@@ -2968,7 +2924,10 @@ namespace Arction.Wpf.Charting.Axes
             double ampl = r - r2;
             // The inverse of the amplitude mapping. Using the example above, 60 px gives 0 + (60 -
             // 20) × 10 / 80 = 5.
-            amplitude = m_dMinAmplitude + (tLen - r2) * (m_dMaxAmplitude - m_dMinAmplitude) / ampl;
+            double fraction = (tLen - r2) / ampl;
+            if (m_bAmplitudeReversed)
+                fraction = 1.0 - fraction;
+            amplitude = m_dMinAmplitude + fraction * (m_dMaxAmplitude - m_dMinAmplitude);
         }
 
         /// <summary>
@@ -2997,7 +2956,7 @@ namespace Arction.Wpf.Charting.Axes
                 {
                     this.m_labelsFont.UpdateFontWinforms();
                 }
-                m_rectTextMeasured = (System.Drawing.RectangleF)this.View.m_rd.MeasureText(A.DK.B(1651), m_labelsFont.m_fontWinforms);
+                m_rectTextMeasured = (System.Drawing.RectangleF)this.View.TV(global::A.DK.B(1651), m_labelsFont.m_fontWinforms);
             }
 
             if (m_tickMarkLocation == PolarGridTickmarkLocation.Outside)
@@ -3024,7 +2983,7 @@ namespace Arction.Wpf.Charting.Axes
 
         public override string ToString()
         {
-            return A.DK.B(17799);
+            return global::A.DK.B(17799);
         }
 
         #endregion
