@@ -3334,6 +3334,22 @@ namespace Arction.Wpf.Charting.Axes
 			get { return m_scaleType == ScaleType.Logarithmic ? TC : m_dMaximum; }
 		}
 
+		// 011's names of the scaled value and the scaled range ends.
+		internal double qtdur(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		internal double cjlws
+		{
+			get { return ScaledMinimum; }
+		}
+
+		internal double cjlwr
+		{
+			get { return ScaledMaximum; }
+		}
+
 		internal double GetLogValue(double value)
 		{
 			return ETB(value);

@@ -3818,6 +3818,17 @@ namespace Arction.Wpf.Charting.Axes
             return CoordToValue(xCoord, out xValue, rangeValidation);
         }
 
+        // 011's names of the two conversions.
+        internal bool cuikh(int xCoord, out double xValue, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        internal float cuike(double xValue, bool useDIP, object unused)
+        {
+            return ValueToCoord(xValue);
+        }
+
         // The value at an X pixel coordinate, under the name the view's zoom code gives it.
         internal double IQC(int xCoord)
         {

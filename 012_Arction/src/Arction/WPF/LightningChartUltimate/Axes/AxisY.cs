@@ -2930,6 +2930,11 @@ namespace Arction.Wpf.Charting.Axes
 			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
 		}
 
+		internal double tgprr(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
 		internal float IPC(double value)
 		{
 			return ValueToCoord(value);
