@@ -85,6 +85,12 @@ namespace Arction.Wpf.Charting
 		/// Release memory holded for bitmap image and restore variables to default state for resource allocation.
 		/// </para>
 		/// </summary>
+		// The view's name of the release of the bitmap.
+		internal void ReleaseBitmap()
+		{
+			DeleteOldBitmap();
+		}
+
 		internal void DeleteOldBitmap()
 		{
 			// Delete old texture stored in rendering engine.

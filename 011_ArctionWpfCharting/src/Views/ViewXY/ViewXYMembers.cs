@@ -54,6 +54,18 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal System.Drawing.RectangleF m_smallDrawRectangle;
         internal System.Drawing.RectangleF m_smallMouseTrackRectangle;
         internal Arction.RenderingEngine.DrawData m_drawDataZoomIn;
+
+        // The zoom rectangle under the name the zoom code gives it.
+        internal System.Drawing.RectangleF WUB
+        {
+            get { return m_smallDrawRectangle; }
+        }
+
+        // The view's name of the chart's mouse pointer change.
+        internal void SetProperMouseCursor(System.Windows.Input.Cursor cursor)
+        {
+            ChangeChartMousePointer(cursor);
+        }
         internal Arction.RenderingEngine.DrawData m_drawDataZoomOutCross;
 
         /// <summary>

@@ -1416,6 +1416,18 @@ namespace Arction.Wpf.Charting.Axes
 			set { m_dTempStoredRange_Max = value; }
 		}
 
+		internal double m_dZoomMinimum
+		{
+			get { return m_dTempStoredRange_Min; }
+			set { m_dTempStoredRange_Min = value; }
+		}
+
+		internal double m_dZoomMaximum
+		{
+			get { return m_dTempStoredRange_Max; }
+			set { m_dTempStoredRange_Max = value; }
+		}
+
 		internal double UJ;
 		internal double VJ;
 		internal int O;

@@ -3824,6 +3824,11 @@ namespace Arction.Wpf.Charting.Axes
             return CoordToValue(xCoord, out xValue, rangeValidation);
         }
 
+        internal bool KPC(int xCoord, out double xValue, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
         internal float cuike(double xValue, bool useDIP, object unused)
         {
             return ValueToCoord(xValue);

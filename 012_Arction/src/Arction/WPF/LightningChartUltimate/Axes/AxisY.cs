@@ -2930,6 +2930,23 @@ namespace Arction.Wpf.Charting.Axes
 			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
 		}
 
+		// The conversions under the view code's other forms: with a range check flag, in a given segment, and
+		// under the name KPC.
+		internal bool CoordToValue(float coordY, out double value, bool rangeValidation)
+		{
+			return CoordToValue(coordY, out value);
+		}
+
+		internal double CoordToValue(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		internal bool KPC(float coordY, out double value)
+		{
+			return CoordToValue(coordY, out value);
+		}
+
 		internal double tgprr(float pixel, float fGraphTop, float fGraphHeight)
 		{
 			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
