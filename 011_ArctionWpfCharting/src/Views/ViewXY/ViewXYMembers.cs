@@ -17,6 +17,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         }
 
         internal Fill m_fillGraph;
+        internal ViewXYState m_viewState = new ViewXYState();
         internal Arction.Wpf.Charting.DataCursor.DataCursor m_dataCursor;
         internal List<SampleDataBlockSeries> m_listSampleDataBlockSeries = new List<SampleDataBlockSeries>();
         internal List<LiteLineSeries> m_listLiteLineSeries = new List<LiteLineSeries>();
