@@ -262,9 +262,9 @@ namespace Arction.Wpf.Charting
         /// The offset is re-parented with the owner; the result is true if either the base or the
         /// offset reports that the change must propagate upwards.
         /// </summary>
-        internal override bool SetPropertiesOwner(ChartNodeBase childObject)
+        internal override bool TDC(INodeOwner childObject)
         {
-            bool bPropagateUpwards = base.SetPropertiesOwner(childObject);
+            bool bPropagateUpwards = base.TDC(childObject);
             if (this.m_offset != null)
             {
                 bPropagateUpwards |= this.m_offset.SetPropertiesOwner(this);

@@ -209,9 +209,9 @@ namespace Arction.Wpf.Charting.Titles
             this.m_iDragOffsetX_mouse = (int)(this.m_rectDraw.X + this.m_rectDraw.Width / 2f) - this.m_iTitleLocation_X;
             this.m_iDragOffsetY_mouse = (int)(this.m_rectDraw.Y + this.m_rectDraw.Height / 2f) - this.m_iTitleLocation_Y;
         }
-        internal override bool SetPropertiesOwner(ChartNodeBase childObject)
+        internal override bool TDC(INodeOwner childObject)
         {
-            bool bPropagateUpwards = base.SetPropertiesOwner(childObject);
+            bool bPropagateUpwards = base.TDC(childObject);
             // A null border is taken to mean the title was never built, for example after the
             // owner constructor or deserialization. It then rebuilds fully and always propagates
             // upwards.

@@ -181,6 +181,33 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		// The titles' and fills' names of the owner link (SetPropertiesOwner) and of the change notice
+		// (SetChanged, SetModified, NotifyChange), and the owner under the name OwnerNode.
+		internal bool SetPropertiesOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal void SetChanged(object sender, object source)
+		{
+			SDC(sender, source, 0, "");
+		}
+
+		internal void SetModified(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void NotifyChange(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal object OwnerNode
+		{
+			get { return owner; }
+		}
+
 		// 012's change notice with flags only.
 		internal void FQB(uint flags)
 		{
