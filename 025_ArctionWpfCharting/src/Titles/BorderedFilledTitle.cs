@@ -268,5 +268,12 @@ namespace Arction.Wpf.Charting.Titles
             }
         }
         #endregion Properties 
-    }
+    
+        // The object the title belongs to (the series of a series title: its owner), under the name the
+        // automatic title placement gives it.
+        internal object m_relatedObject
+        {
+            get { return owner; }
+        }
+}
 }
