@@ -1180,6 +1180,23 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// What a node change modifies (the render options' and legend scales' names of ChartModifications).
+    /// </summary>
+    internal enum ChartModificationFlags : uint
+    {
+        LayoutModified = ChartModifications.MPositionAndSize,
+        PropertyModified = ChartModifications.MProperty,
+    }
+
+    /// <summary>
+    /// Event a node change raises.
+    /// </summary>
+    internal enum FiredEvent
+    {
+        PropertyChanged = 0,
+    }
+
+    /// <summary>
     /// Wall grid strip XY.
     /// </summary>
     public enum WallGridStripXY

@@ -527,9 +527,9 @@ namespace Arction.Wpf.Charting.Views
   /// Sets owner for this and all subnodes.
   /// </summary>
   [Description("Set subnode owners.")]
-  internal override bool SetOwner(IChartNode A)
+  internal override bool TDC(INodeOwner A)
   {
-   bool B = base.SetOwner(A);
+   bool B = base.TDC(A);
    // A null zoom line means the sub-objects were never built, so Construct creates all of them.
    // Construct throws if this instance was already constructed.
    if (m_zoomRectLine == null)

@@ -28,12 +28,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             get { return B; }
         }
 
-        // The view's owner (the chart).
-        internal object Owner
-        {
-            get { return owner; }
-        }
-
         // The chart under the names 025's view code gives it (chart, and the render area and target it
         // draws in: m_dxaRender, _renderTarget).
         internal LightningChart chart

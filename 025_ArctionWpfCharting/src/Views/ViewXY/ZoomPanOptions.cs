@@ -217,10 +217,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 		/// forces true, so the caller does not go on with a tree that has just changed.
 		/// </summary>
 		[Description("Set subnode owners.")]
-        internal override bool SetOwners(AddressOwners owners)
+        internal override bool TDC(INodeOwner owners)
         {
 			bool bAborted = false;
-			bAborted |= base.SetOwners(owners);
+			bAborted |= base.TDC(owners);
 			if (m_autoYFit != null)
 				bAborted |= m_autoYFit.SetOwners(this);
 			else

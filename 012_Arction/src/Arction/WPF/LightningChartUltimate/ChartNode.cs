@@ -208,6 +208,38 @@ namespace Arction.Wpf.Charting {
 			get { return owner; }
 		}
 
+		internal object Owner
+		{
+			get { return owner; }
+		}
+
+		// The zoom options' name of the owner link, and the change notices of the render options, legend
+		// scales and zoom options (PerformAction, FireEvents, NotifyNodeChanged); ParentChart is the chart.
+		internal bool SetOwners(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal void PerformAction(object sender, object source, ChartModificationFlags flags, string param)
+		{
+			SDC(sender, source, (uint)flags, param);
+		}
+
+		internal void FireEvents(object sender, object source, FiredEvent firedEvent, string param)
+		{
+			SDC(sender, source, 0, param);
+		}
+
+		internal void NotifyNodeChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal LightningChart ParentChart
+		{
+			get { return B; }
+		}
+
 		// 012's change notice with flags only.
 		internal void FQB(uint flags)
 		{
