@@ -513,9 +513,9 @@ namespace Arction.Wpf.Charting.Views
         /// SetOwner is called internally after the owner is set and should not be called by user.
         /// </summary>
         [Description("Set subnode owners.")]
-        internal override Boolean SetOwner(IChartNodeOwner c)
+        internal override Boolean TDC(INodeOwner c)
         {
-            Boolean bChanged = base.SetOwner(c);
+            Boolean bChanged = base.TDC(c);
 
             if(bChanged)
             {

@@ -28,7 +28,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         }
 
         [Description("Set subnode owners.")]
-        internal override bool TDC(IChartNode p)
+        internal override bool TDC(INodeOwner p)
         {
             var nodeAssigned = base.TDC(p);
             m_zoomPanOptions = p as ZoomPanOptions;
