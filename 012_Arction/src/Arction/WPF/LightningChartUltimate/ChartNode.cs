@@ -235,6 +235,22 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
+		// The series' names of the change notice with flags only.
+		internal void FireGeneralPropertyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void PropertyChangedInvalidate(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void ScrollPropertyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
 		internal LightningChart ParentChart
 		{
 			get { return B; }

@@ -212,6 +212,11 @@ namespace Arction.Wpf.Charting
             return TVB(text);
         }
 
+        internal static double DoubleParseHelper(string text)
+        {
+            return TVB(text);
+        }
+
         internal static double StrToDouble(string text)
         {
             return TVB(text);

@@ -3360,6 +3360,36 @@ namespace Arction.Wpf.Charting.Axes
 			return ToScaledValue(value);
 		}
 
+		internal double AxisValueToLogarithmicValue(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		internal double ToLogScale(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		internal double m_dLogCurrentMinimum
+		{
+			get { return UC; }
+		}
+
+		internal double m_dLogCurrentMaximum
+		{
+			get { return TC; }
+		}
+
+		internal double LogMinimum
+		{
+			get { return UC; }
+		}
+
+		internal double LogMaximum
+		{
+			get { return TC; }
+		}
+
 		internal double m_logMinimum
 		{
 			get { return UC; }
