@@ -202,6 +202,23 @@ namespace Arction.Wpf.Charting.SeriesXY
             return found;
         }
 
+        /// <summary>
+        /// The corner points in screen coordinates, through the series' axes (empty without axes).
+        /// </summary>
+        internal Arction.Wpf.Charting.PointFloat[] ScreenPoints
+        {
+            get
+            {
+                PointDouble2D[] points = m_points;
+                if (points == null || m_axisX == null || m_axisY == null)
+                    return new Arction.Wpf.Charting.PointFloat[0];
+                Arction.Wpf.Charting.PointFloat[] screen = new Arction.Wpf.Charting.PointFloat[points.Length];
+                for (int i = 0; i < points.Length; i++)
+                    screen[i] = new Arction.Wpf.Charting.PointFloat(m_axisX.ValueToCoord(points[i].X), m_axisY.ValueToCoord(points[i].Y));
+                return screen;
+            }
+        }
+
         public override void Clear()
         {
             Points = new PointDouble2D[0];

@@ -18,6 +18,7 @@ namespace Arction.Wpf.Charting.EventMarkers
         internal Arction.Wpf.Charting.Titles.EventMarkerTitle m_label = null;
 
         internal PointShapeStyle m_symbol;
+        internal bool m_bVisible = true;
 
         internal PointIntXY m_offset = null;
 

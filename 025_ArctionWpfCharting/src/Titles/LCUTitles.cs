@@ -13,6 +13,9 @@ using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Titles
 {
+	// The design-time defaults take the node they are set for (the sources name its type Axis).
+	using Axis = Arction.Wpf.Charting.ChartNode;
+
 	/// <summary>
 	/// Polygon series title class.
 	/// </summary>

@@ -19,6 +19,11 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal LegendBoxSurfaces m_legendBoxIntensityScale;
 
         /// <summary>
+        /// Set while the mouse is over a series entry of the box.
+        /// </summary>
+        internal bool m_bMouseOverSeries;
+
+        /// <summary>
         /// Ranges of positions the layout tests with (positions in the top margin, and in the bottom margin).
         /// </summary>
         internal static class EnumChartLocation_0_13

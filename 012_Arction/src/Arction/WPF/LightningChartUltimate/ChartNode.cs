@@ -251,6 +251,36 @@ namespace Arction.Wpf.Charting {
 			SDC(this, this, flags, "");
 		}
 
+		internal void NotifyPropertyChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void InvalidateParentProperty(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal object ParentNode
+		{
+			get { return owner; }
+		}
+
+		// The fonts' name of the owner link.
+		internal bool AddOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		/// <summary>
+		/// Sets the design-time defaults of the node (for the owner given); true when something changed. The
+		/// titles and offsets override it; the base node has none.
+		/// </summary>
+		internal virtual bool SetDesignTimeDefaults(ChartNode owner)
+		{
+			return false;
+		}
+
 		internal LightningChart ParentChart
 		{
 			get { return B; }

@@ -236,6 +236,12 @@ namespace Arction.Wpf.Charting
             set { m_OldMouseState = value; }
         }
 
+        internal ObjectMouseState MouseState
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
         internal ObjectMouseState m_omsObjectMouseState
         {
             get { return m_mouseState; }

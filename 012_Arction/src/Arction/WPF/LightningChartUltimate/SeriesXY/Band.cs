@@ -1635,5 +1635,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 		#endregion
 
 		#endregion
-	}
+	
+		// The band's drawn rectangle under the name the title placement gives it.
+		internal System.Drawing.RectangleF DrawRectangle
+		{
+			get { return m_rectBand; }
+		}
+}
 }

@@ -955,6 +955,18 @@ namespace Arction.Wpf.Charting.SeriesXY
             set { m_axisY = value; }
         }
 
+        internal AxisX m_assignedXAxis
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY m_assignedYAxis
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
         public AxisX XAxis
         {
             get { return m_axisX; }
