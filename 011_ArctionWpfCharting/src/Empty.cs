@@ -3,6 +3,6 @@ namespace Arction.Wpf.Charting
 {
     internal static class Empty<T>
     {
-        internal static readonly T[] Instance = new T[0];
+        internal static readonly System.Collections.Generic.IList<T> Instance = new T[0];
     }
 }

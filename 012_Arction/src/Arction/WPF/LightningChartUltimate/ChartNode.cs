@@ -256,6 +256,16 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
+		internal void NotifyPropertyChanged()
+		{
+			SDC(this, this, 0, "");
+		}
+
+		internal void NotifyPropertyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
 		internal void InvalidateParentProperty(object sender, object source, uint flags, string param)
 		{
 			SDC(sender, source, flags, param);
