@@ -121,7 +121,7 @@ namespace Arction.Wpf.Charting.EventMarkers
             m_symbol.m_color2 = Color.Black;
             m_symbol.m_color3 = Color.Yellow;
             m_symbol.m_enumLinearGradientDirection = Direction.Right;
-            m_symbol.m_enumShape = Shape.Rectangle;
+            m_symbol.m_enumShape = Arction.RenderingDefinitions.Shape.Rectangle;
             m_symbol.m_fHeight = 10;
             m_symbol.m_fWidth= 10;
         }
@@ -306,10 +306,10 @@ namespace Arction.Wpf.Charting.EventMarkers
             return bRet;
         }
 
-        internal override void NotifyChanged(object sender, object item, uint flags, string propertyName)
+        internal override void SDC(object sender, object item, uint flags, string propertyName)
         {
             // Always forwards this marker as the sender, whatever sender was passed in.
-            base.NotifyChanged(this, item, flags, propertyName);
+            base.SDC(this, item, flags, propertyName);
 
             if (m_drawData is Arction.RenderingEngine.DrawData)
                 (m_drawData as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();

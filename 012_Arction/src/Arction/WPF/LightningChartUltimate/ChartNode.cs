@@ -256,6 +256,16 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
+		internal void NotifyChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void Invalidate(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
 		internal void NotifyPropertyChanged()
 		{
 			SDC(this, this, 0, "");

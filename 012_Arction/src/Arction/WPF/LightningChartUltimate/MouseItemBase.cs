@@ -186,9 +186,37 @@ namespace Arction.Wpf.Charting
         /// Takes a mouse event from the view: outside the graph area the item is not under the mouse,
         /// inside it tests the position itself. True when its mouse state changed.
         /// </summary>
-        internal virtual bool HandleMouseEvents(MouseEventArgs eventArguments, MouseEventType eventType, MouseEventSource source, bool bTestMouseOver, bool bIsOutsideGraphArea, bool bControlDown)
+        internal bool HandleMouseEvents(MouseEventArgs eventArguments, MouseEventType eventType, MouseEventSource source, bool bTestMouseOver, bool bIsOutsideGraphArea, bool bControlDown)
+        {
+            return HandleMouseEvent(eventArguments, eventType, source, bTestMouseOver, bIsOutsideGraphArea, bControlDown);
+        }
+
+        // The same under the name the event markers override.
+        internal virtual bool HandleMouseEvent(MouseEventArgs eventArguments, MouseEventType eventType, MouseEventSource source, bool bTestMouseOver, bool bIsOutsideGraphArea, bool bControlDown)
         {
             return HandleMouse(eventArguments, eventType, bIsOutsideGraphArea ? OverState.Off : OverState.Unknown, false, bControlDown);
+        }
+
+        /// <summary>
+        /// Whether the point is over the item; useDIP as in the axes' conversions (device-independent
+        /// pixels are the chart's pixels here).
+        /// </summary>
+        public virtual bool IsMouseOver(int x, int y, bool useDIP)
+        {
+            return IsMouseOver(x, y);
+        }
+
+        // The press point under the names the markers give it.
+        internal int MouseDownX
+        {
+            get { return m_mouseDownX; }
+            set { m_mouseDownX = value; }
+        }
+
+        internal int MouseDownY
+        {
+            get { return m_mouseDownY; }
+            set { m_mouseDownY = value; }
         }
 
         /// <summary>

@@ -132,7 +132,7 @@ namespace Arction.Wpf.Charting
                 m_iMouseXChange = m_iMouseX - m_iMouseXPrevious;
                 m_iMouseYChange = m_iMouseY - m_iMouseYPrevious;
 
-                SetItemDragPosition(m_iMouseX, m_iMouseY);
+                SetItemDragPosition(m_iMouseX, m_iMouseY, false);
 
                 isMouseOver = true;
             }
@@ -148,7 +148,7 @@ namespace Arction.Wpf.Charting
 
                 // The release position is converted again so that m_pointMovedTo holds the final
                 // drop point and not the last move event.
-                SetItemDragPosition(m_iMouseX, m_iMouseY);
+                SetItemDragPosition(m_iMouseX, m_iMouseY, true);
 
                 isMouseOver = true;
             }
@@ -179,6 +179,16 @@ namespace Arction.Wpf.Charting
         /// Converts a pixel position into axis values and stores the result in m_pointMovedTo. When
         /// no axis can be resolved, the raw pixel coordinates are stored unchanged.
         /// </summary>
+        /// <summary>
+        /// Moves the item to a drag position; FinalPosition is set for the position the button was released
+        /// at. The items that offset the position (025's markers) override this form; the base takes the
+        /// position as it is.
+        /// </summary>
+        protected virtual void SetItemDragPosition(int x, int y, bool FinalPosition)
+        {
+            SetItemDragPosition(x, y);
+        }
+
         protected virtual void SetItemDragPosition(int x, int y)
         {
             double updateValueX = x;
