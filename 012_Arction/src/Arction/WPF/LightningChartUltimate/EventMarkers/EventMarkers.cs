@@ -55,7 +55,6 @@ namespace Arction.Wpf.Charting.EventMarkers
 
 
             //modify GUI button values here
-            SetCurrentValue(XValueProperty, m_dXValue);
             SetCurrentValue(BindToXAxisProperty, m_bBindToXAxis);
             SetCurrentValue(AssignXAxisIndexProperty, m_iAssignXAxisIndex);
             SetCurrentValue(ClipInsideXRangeProperty, m_bClipInsideXRange);
@@ -411,5 +410,29 @@ namespace Arction.Wpf.Charting.EventMarkers
             return "";
         }
         #endregion
-    }
+    
+        #region Written from the callers
+        // The axes the marker is bound to (AssignedXAxis/AssignedYAxis; the X axis calls the field m_xAxis),
+        // where its label was when a drag started, and the grab point within it.
+        internal Axes.AxisX m_xAxis;
+        internal Axes.AxisY m_yAxis;
+        internal System.Drawing.Point m_labelPage0;
+        internal int X;
+        internal int Y;
+        internal int m_iMouseOffsetXStartDrag;
+        internal int m_iMouseOffsetYStartDrag;
+
+        internal Axes.AxisX AssignedXAxis
+        {
+            get { return m_xAxis; }
+            set { m_xAxis = value; }
+        }
+
+        internal Axes.AxisY AssignedYAxis
+        {
+            get { return m_yAxis; }
+            set { m_yAxis = value; }
+        }
+        #endregion
+}
 }
