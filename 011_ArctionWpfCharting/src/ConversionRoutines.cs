@@ -84,6 +84,21 @@ namespace Arction.Wpf.Charting
             return ToWPFColor(color);
         }
 
+        internal static System.Windows.Media.Color ToCurrentPlat(this System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Windows.Size ToWpfSize(this System.Drawing.Size size)
+        {
+            return new System.Windows.Size(size.Width, size.Height);
+        }
+
+        internal static System.Drawing.Size ToWinFormsSize(this System.Windows.Size size)
+        {
+            return new System.Drawing.Size((int)System.Math.Round(size.Width), (int)System.Math.Round(size.Height));
+        }
+
         internal static System.Windows.Media.Color ToSWCMediaColor(this System.Drawing.Color color)
         {
             return ToWPFColor(color);

@@ -1116,6 +1116,7 @@ namespace Arction.Wpf.Charting.Views {
 		internal ScrollBarBase m_horizontalScrollBar;
 		internal ScrollBarBase m_verticalScrollBar;
 		internal object m_mouseSeriesOwner;
+		internal object m_clickedSeriesOwner;
 		internal bool m_bMouseAssignedToNewSeries;
 		internal bool m_bMouseEventHandled;
 		#endregion
