@@ -3360,6 +3360,22 @@ namespace Arction.Wpf.Charting.Axes
 			return ToScaledValue(value);
 		}
 
+		internal double ToScaleValue(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		// The gap between the tick labels and the ticks under the drawing code's names.
+		internal double m_dLabelTickGap
+		{
+			get { return m_iLabelTickGap; }
+		}
+
+		internal float m_fLabelTickGap
+		{
+			get { return m_iLabelTickGap; }
+		}
+
 		internal double AxisValueToLogarithmicValue(double value)
 		{
 			return ToScaledValue(value);

@@ -3824,6 +3824,23 @@ namespace Arction.Wpf.Charting.Axes
             return CoordToValue(xCoord, out xValue, rangeValidation);
         }
 
+        // The value-to-coordinate conversion under the drawing code's names (IPC, ValueToPixelCoord).
+        internal float IPC(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue);
+        }
+
+        internal float ValueToPixelCoord(double xValue, bool useDIP, object unused)
+        {
+            return ValueToCoord(xValue);
+        }
+
+        // The rectangles the axis and its segment were drawn in (RK, SK), and the scale break the
+        // drawing is at (TK, -1 for none).
+        internal System.Drawing.Rectangle RK;
+        internal System.Drawing.Rectangle SK;
+        internal int TK = -1;
+
         internal bool KPC(int xCoord, out double xValue, bool rangeValidation)
         {
             return CoordToValue(xCoord, out xValue, rangeValidation);

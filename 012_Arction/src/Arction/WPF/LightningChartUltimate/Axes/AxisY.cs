@@ -2957,6 +2957,16 @@ namespace Arction.Wpf.Charting.Axes
 			return ValueToCoord(value);
 		}
 
+		internal float IPC(double value, bool useDIP)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float ValueToCoordInternal(double value)
+		{
+			return ValueToCoord(value);
+		}
+
 		/// <summary>
 		/// Converts a Y pixel coordinate in the graph to a value of the axis. With useDIP the coordinate is in
 		/// device-independent pixels, which on this chart are the pixels it draws in.
