@@ -38,7 +38,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <summary>
 		/// HighLowSeries(Owner,IXAxis,IYAxis).
 		/// </summary>
-		public HighLowSeries(ViewXY.ViewXY owner, AxisX axisX, AxisY axisY) :
+		public HighLowSeries(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, AxisX axisX, AxisY axisY) :
 			base(owner, axisX, axisY)
 		{
 			Construct();
@@ -556,7 +556,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		protected virtual void CreatePointStyleHigh()
 		{
 			m_pointStyleHigh = new PointShapeStyle(this);
-			m_pointStyleHigh.Shape = Shape.Rectangle;
+			m_pointStyleHigh.Shape = Arction.RenderingDefinitions.Shape.Rectangle;
 			// The shape is written through both the Shape setter and ShapeProperty so the field
 			// and the dependency property hold the same value. The high edge defaults to
 			// rectangles and the low edge to triangles.
@@ -576,7 +576,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             // The low edge defaults to a 2-pixel red line with normal anti-aliasing; the high edge
             // takes whatever base.CreateLineStyle sets.
             m_lineStyleLow.m_fWidth = 2.0f;
-            m_lineStyleLow.m_enumAntiAliasing = LineAntialias.Normal;
+            m_lineStyleLow.m_enumAntiAliasing = Arction.RenderingDefinitions.LineAntialias.Normal;
             m_lineStyleLow.m_color = System.Drawing.Color.Red;
 
 			this.SetCurrentValue(HighLowSeries.LineStyleLowProperty, m_lineStyleLow);

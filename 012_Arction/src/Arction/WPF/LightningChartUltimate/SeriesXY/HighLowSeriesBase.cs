@@ -1945,5 +1945,37 @@ namespace Arction.Wpf.Charting.SeriesXY
 		}
 
 		#endregion
-	}
+	
+		#region Written from the callers
+		// The chart under the name the series gives it.
+		internal LightningChart m_viewXY
+		{
+			get { return B; }
+		}
+
+		/// <summary>
+		/// Takes the indexes of the series' axes in the owner view's lists (-1 for an axis not in them).
+		/// </summary>
+		private void Init(ViewXY owner)
+		{
+			if (owner == null)
+				return;
+			if (m_axisX != null)
+				m_iAssignXAxisIndex = owner.m_listXAxes.IndexOf(m_axisX);
+			if (m_axisY != null)
+				m_iAssignYAxisIndex = owner.m_listYAxes.IndexOf(m_axisY);
+		}
+
+		// Drawing state kept between frames: the first visible point and where the searches for it start,
+		// the last visible point's value and coordinate, and the point arrays' start counts.
+		internal int m_iVisibleRangeStartPointIndex = -1;
+		internal int m_iVisibleRangeStartPointIndexCached = -1;
+		internal int m_iSearchStartPointIndexRange1;
+		internal int m_iSearchStartPointIndexRange2;
+		internal double m_dLastVisiblePointXValue;
+		internal float m_fLastVisiblePointXCoordinate_px;
+		internal int m_iLinePointHollowStartArrayCount;
+		internal int m_iLinePointFilledStartArrayCount;
+		#endregion
+}
 }

@@ -50,6 +50,12 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// </summary>
         internal int m_nTrackPoint_MinIndex = -1;
 
+        // The coordinate solve for one side of a two-sided series (high-low); one-sided series solve their line.
+        internal virtual LineSeriesCoordinateSolveResult SolveYCoordAtXCoordSide(int x, int side)
+        {
+            return SolveYCoordAtXCoord(x);
+        }
+
         // The change notice under the name the series' property callbacks give it.
         internal void Internal_PropertyChanged(uint flags)
         {

@@ -1017,24 +1017,94 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
 
         // What the legend box, the chart's render and the mouse handling ask each series; the base series shows
-        // nothing in the legend, keeps no function or render state, and raises no mouse action event.
+        // nothing in the legend, keeps no function or render state, and raises no mouse action event. The
+        // chart calls them by 012's letters (VOB, WOB, XOB, YOB, ZOB); the series override them under those or
+        // under the names below, which the letters reach one after another.
+        internal virtual bool VOB(out string strLegendBoxText)
+        {
+            return Internal_GetLegendBoxData(out strLegendBoxText);
+        }
+
+        internal virtual System.Drawing.Color WOB()
+        {
+            return Internal_GetLegendColor();
+        }
+
+        internal virtual void XOB()
+        {
+            ResetFunctionState();
+        }
+
+        internal virtual void YOB()
+        {
+            ResetRenderState();
+        }
+
+        internal virtual void ResetStockValues()
+        {
+        }
+
+        internal virtual void ResetStockValues2()
+        {
+        }
+
+        internal virtual void ZOB()
+        {
+            UpdateDataPointResetDependencyProperties();
+        }
+
+        internal virtual bool GetLegendTitle(out string strTitle)
+        {
+            return GetLegendBoxText(out strTitle);
+        }
+
+        internal virtual System.Drawing.Color GetLegendTitleColor()
+        {
+            return GetLegendBoxTextColor();
+        }
+
         internal virtual bool GetLegendBoxText(out string strLegendBoxText)
         {
-            strLegendBoxText = null;
-            return false;
+            return MakeStockLegend(out strLegendBoxText);
         }
 
         internal virtual System.Drawing.Color GetLegendBoxTextColor()
         {
+            return GetStockLegendColor();
+        }
+
+        internal virtual bool MakeStockLegend(out string text)
+        {
+            text = null;
+            return false;
+        }
+
+        internal virtual System.Drawing.Color GetStockLegendColor()
+        {
             return System.Drawing.Color.Empty;
+        }
+
+        internal virtual void UpdateDataPointResetDependencyProperties()
+        {
+        }
+
+        // Frees the series' draw data and bitmap fills; the series that hold some override these.
+        internal virtual void ReleaseDrawData()
+        {
+        }
+
+        internal virtual void ReleaseBitmapFills()
+        {
         }
 
         internal virtual void ResetFunctionState()
         {
+            ResetStockValues();
         }
 
         internal virtual void ResetRenderState()
         {
+            ResetStockValues2();
         }
 
         internal virtual bool InvokeMouseActionsEvent()
@@ -1045,12 +1115,12 @@ namespace Arction.Wpf.Charting.SeriesXY
         // The legend data and the point updates the line series give under their own names.
         internal virtual bool Internal_GetLegendBoxData(out string sText)
         {
-            return GetLegendBoxText(out sText);
+            return GetLegendTitle(out sText);
         }
 
         internal virtual System.Drawing.Color Internal_GetLegendColor()
         {
-            return GetLegendBoxTextColor();
+            return GetLegendTitleColor();
         }
 
         internal virtual void Internal_ToBeDrawnOnNextUpdate()
