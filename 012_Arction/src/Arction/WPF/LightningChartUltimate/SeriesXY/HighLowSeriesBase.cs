@@ -1966,6 +1966,19 @@ namespace Arction.Wpf.Charting.SeriesXY
 				m_iAssignYAxisIndex = owner.m_listYAxes.IndexOf(m_axisY);
 		}
 
+		// Steps after the data or the properties changed; the area series overrides them.
+		internal virtual void UpdateProperties()
+		{
+		}
+
+		internal virtual void XDataChangedPostProc()
+		{
+		}
+
+		internal virtual void YDataChangedPostProc()
+		{
+		}
+
 		// Drawing state kept between frames: the first visible point and where the searches for it start,
 		// the last visible point's value and coordinate, and the point arrays' start counts.
 		internal int m_iVisibleRangeStartPointIndex = -1;

@@ -50,6 +50,37 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// </summary>
         internal int m_nTrackPoint_MinIndex = -1;
 
+        // The screen points of the data within the view (012's CPB, which the chart calls, and the names the
+        // sample and freeform series override, each reaching the next); the base series has none.
+        internal virtual PointFloat[] CPB(double dPosX, double dRangeEnd, int iGraphSegmentWidth, int iGraphSegmentLeft, int iGraphSegmentRight,
+            int iCurrentPosIsEndOrStart, double pdblCacheXMin, int iLastCalculatedRangeStartPos, double dScreenOffset)
+        {
+            return GetDataPoints(dPosX, dRangeEnd, iGraphSegmentWidth, iGraphSegmentLeft, iGraphSegmentRight, iCurrentPosIsEndOrStart, pdblCacheXMin, iLastCalculatedRangeStartPos, dScreenOffset);
+        }
+
+        internal virtual PointFloat[] GetDataPoints(double xMinViewMargin, double xMaxViewMargin, int iSizeX, int iLeftMargin,
+            int iRightMargin, int iViewIndex, double dStartXShifted, int iPointsBefore, double halfOfMarkerSize)
+        {
+            return GetAnalogUnbufPoints(xMinViewMargin, xMaxViewMargin, iSizeX, iLeftMargin, iRightMargin, iViewIndex, dStartXShifted, iPointsBefore, halfOfMarkerSize);
+        }
+
+        internal virtual PointFloat[] GetAnalogUnbufPoints(double axisStart, double axisEnd, int width, int left, int right, int axisIndex, double meanY, int rangeXDecreasing, double offset)
+        {
+            return null;
+        }
+
+        internal virtual PointFloat[] GetDigitalUnbufPoints(double axisStart, double axisEnd, int width, int left, int right, int axisIndex, double meanY, int rangeXDecreasing, double offset)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Drops what the series cached for the last view arrangement; the freeform series overrides it.
+        /// </summary>
+        internal virtual void ClearAllCacheOnViewArrange()
+        {
+        }
+
         // The coordinate solve for one side of a two-sided series (high-low); one-sided series solve their line.
         internal virtual LineSeriesCoordinateSolveResult SolveYCoordAtXCoordSide(int x, int side)
         {

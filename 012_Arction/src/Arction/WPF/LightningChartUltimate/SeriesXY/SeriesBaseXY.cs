@@ -1070,7 +1070,22 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal virtual System.Drawing.Color GetLegendBoxTextColor()
         {
+            return GetLegendBoxColor();
+        }
+
+        internal virtual System.Drawing.Color GetLegendBoxColor()
+        {
             return GetStockLegendColor();
+        }
+
+        // Drops the series' hit-test shapes (and with them the coordinate transforms they were made with).
+        internal virtual void SeriesInvalidateHitTest()
+        {
+        }
+
+        internal virtual void SeriesInvalidateHitTestAndCoordTransformData()
+        {
+            SeriesInvalidateHitTest();
         }
 
         internal virtual bool MakeStockLegend(out string text)
