@@ -1117,6 +1117,25 @@ namespace Arction.Wpf.Charting.Views {
 		internal ScrollBarBase m_verticalScrollBar;
 		internal object m_mouseSeriesOwner;
 		internal object m_clickedSeriesOwner;
+
+		// The owner node (012's A); change notices go to it.
+		internal ChartNode A
+		{
+			get { return owner as ChartNode; }
+		}
+
+		// Dragging state (012's letters): the box's corner when the drag started (T, U) and the movement
+		// since (V, AB), whether it was moved by the mouse (HB), the axes its position is kept in (IB, JB;
+		// KB in a polar view) and that position in axis values (GB).
+		internal int T;
+		internal int U;
+		internal int V;
+		internal int AB;
+		internal bool HB;
+		internal AxisX IB;
+		internal AxisY JB;
+		internal AxisPolar KB;
+		internal PointDouble2D GB;
 		internal bool m_bMouseAssignedToNewSeries;
 		internal bool m_bMouseEventHandled;
 		#endregion
