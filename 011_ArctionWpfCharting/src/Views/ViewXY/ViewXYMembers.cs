@@ -258,5 +258,24 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         {
             get { return GraphArea; }
         }
+
+        // Rectangles and segment infos of the last layout, which the chart's layout and drawing code set and
+        // read (the names are those code's: 025's letters XCC, WCC, TCC; 011's cjkro, cjkrp, cjkrl).
+        internal System.Drawing.Rectangle XCC;
+        internal System.Drawing.Rectangle WCC;
+        internal System.Drawing.Rectangle m_rectGraph;
+        internal System.Drawing.Rectangle m_rectGraphInner;
+        internal System.Drawing.Rectangle m_rectGraphArea;
+        internal System.Drawing.Rectangle m_rectangleGraphDraw;
+        internal System.Drawing.Rectangle m_rectfViewportChart;
+        internal System.Drawing.Rectangle m_rectLeftTop;
+        internal System.Drawing.Rectangle m_rectLeftTopAllocated;
+        internal System.Drawing.Rectangle m_rectImage;
+        internal Arction.RenderingDefinitions.RectangleRD cjkro;
+        internal Arction.RenderingDefinitions.RectangleRD cjkrp;
+        internal GraphSegmentInfo TCC;
+        internal GraphSegmentInfo cjkrl;
+        internal GraphSegmentInfo m_segments;
+        internal GraphSegmentInfo m_graphSegmentInfo;
 }
 }
