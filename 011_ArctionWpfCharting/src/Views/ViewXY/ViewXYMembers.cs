@@ -277,5 +277,32 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal GraphSegmentInfo cjkrl;
         internal GraphSegmentInfo m_segments;
         internal GraphSegmentInfo m_graphSegmentInfo;
+
+        // The persistent rendering layers under the names the layers and the chart give the list.
+        internal List<PersistentSeriesRenderingLayerBase> YCC
+        {
+            get { return m_listPersistentRenderingLayers; }
+        }
+
+        internal List<PersistentSeriesRenderingLayerBase> m_listBasePersistentSeriesRenderingLayers
+        {
+            get { return m_listPersistentRenderingLayers; }
+        }
+
+        internal GraphSegmentInfo m_GraphSegmentInfo
+        {
+            get { return m_graphSegmentInfo; }
+            set { m_graphSegmentInfo = value; }
+        }
+
+        /// <summary>
+        /// Set while the chart is being resized.
+        /// </summary>
+        internal bool m_bResizing;
+
+        /// <summary>
+        /// Whether the block series are prepared in parallel.
+        /// </summary>
+        internal bool m_bUseMultithreadingForBlockSeries = true;
 }
 }
