@@ -120,6 +120,52 @@ namespace Arction.Wpf.Charting
             }
         }
 
+        // The sorted steps under the names the palette shaders, the legend scales and the intensity series read
+        // them by (025's HTB, ITB, m_colorStepsDef, m_vrpSteps, valueColor; 011's vigjt, cjkne).
+        internal List<PaletteStep> HTB
+        {
+            get { return m_listSortedSteps; }
+        }
+
+        internal List<PaletteStep> ITB
+        {
+            get { return m_listSortedSteps; }
+        }
+
+        internal List<PaletteStep> m_colorStepsDef
+        {
+            get { return m_listSortedSteps; }
+        }
+
+        internal List<PaletteStep> m_vrpSteps
+        {
+            get { return m_listSortedSteps; }
+        }
+
+        internal List<PaletteStep> valueColor
+        {
+            get { return m_listSortedSteps; }
+        }
+
+        internal List<PaletteStep> vigjt
+        {
+            get { return m_listSortedSteps; }
+        }
+
+        internal List<PaletteStep> cjkne
+        {
+            get { return m_listSortedSteps; }
+        }
+
+        // Called before the sorted steps are read (025's TXD, SHD); they are sorted on every read.
+        internal void TXD()
+        {
+        }
+
+        internal void SHD()
+        {
+        }
+
         /// <summary>
         /// Gives the colour of a value: below MinValue, the first step's; above the last step, the last
         /// step's; in between, the colour of the step whose range holds the value (Uniform) or the colour
