@@ -157,6 +157,19 @@ namespace Arction.Wpf.Charting
             get { return m_listSortedSteps; }
         }
 
+        internal List<PaletteStep> m_colors
+        {
+            get { return m_listSortedSteps; }
+        }
+
+        /// <summary>
+        /// Number of steps.
+        /// </summary>
+        public int NumberOfSteps
+        {
+            get { return m_listSteps.Count; }
+        }
+
         // Called before the sorted steps are read (025's TXD, SHD); they are sorted on every read.
         internal void TXD()
         {
