@@ -50,6 +50,17 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// </summary>
         internal int m_nTrackPoint_MinIndex = -1;
 
+        // What the chart's drawing code keeps on a line series between frames: the line, point and error-bar
+        // draw data, the point texture (-1 for none), the count of line values drawn (LLB), whether the
+        // drawing is to be redone (HB), and the data cursor's last point index (-1 for none).
+        internal Arction.RenderingEngine.DrawData m_lineDrawData;
+        internal Arction.RenderingEngine.DrawData m_pointDrawData;
+        internal Arction.RenderingEngine.DrawData BMB;
+        internal int LMB = -1;
+        internal int LLB;
+        internal bool HB;
+        internal int m_lastDataCursorIndex = -1;
+
         // The screen points of the data within the view (012's CPB, which the chart calls, and the names the
         // sample and freeform series override, each reaching the next); the base series has none.
         internal virtual PointFloat[] CPB(double dPosX, double dRangeEnd, int iGraphSegmentWidth, int iGraphSegmentLeft, int iGraphSegmentRight,

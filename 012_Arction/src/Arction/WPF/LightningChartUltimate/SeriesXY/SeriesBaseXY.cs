@@ -955,6 +955,12 @@ namespace Arction.Wpf.Charting.SeriesXY
             set { m_axisY = value; }
         }
 
+        internal AxisX MB
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
         internal AxisX m_assignedXAxis
         {
             get { return m_axisX; }
