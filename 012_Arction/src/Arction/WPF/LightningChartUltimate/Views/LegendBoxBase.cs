@@ -1118,6 +1118,46 @@ namespace Arction.Wpf.Charting.Views {
 		internal object m_mouseSeriesOwner;
 		internal object m_clickedSeriesOwner;
 
+		/// <summary>
+		/// Which scroll bars the box shows when its content does not fit.
+		/// </summary>
+		internal enum LegendBoxScrollBarVisibility
+		{
+			None = 0,
+			Horizontal = 1,
+			Vertical = 2,
+			Both = 3,
+		}
+
+		internal LegendBoxScrollBarVisibility m_scrollBarVisibility = LegendBoxScrollBarVisibility.Both;
+
+		/// <summary>
+		/// Sized to its content when set.
+		/// </summary>
+		internal bool m_bAutoSize = true;
+
+		// The series check box size: the size at 96 DPI (m_iLegendBoxCheckBoxSizeBase, 025's KTB) and the
+		// size scaled to the display (025's MTB, 011's vigkt and cjkoe).
+		internal int m_iLegendBoxCheckBoxSizeBase = 12;
+		internal int MTB = 12;
+
+		internal int KTB
+		{
+			get { return m_iLegendBoxCheckBoxSizeBase; }
+		}
+
+		internal int vigkt
+		{
+			get { return MTB; }
+			set { MTB = value; }
+		}
+
+		internal int cjkoe
+		{
+			get { return MTB; }
+			set { MTB = value; }
+		}
+
 		// The owner node (012's A); change notices go to it.
 		internal ChartNode A
 		{
