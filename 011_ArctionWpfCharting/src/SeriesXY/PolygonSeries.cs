@@ -145,6 +145,11 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// </summary>
         internal LineSeriesStat m_polygonStat;
 
+        /// <summary>
+        /// Draw data of the series' legend box icon (011's name).
+        /// </summary>
+        internal Arction.RenderingEngine.DrawData cjlgw;
+
         internal LineSeriesStat NS
         {
             get { return m_polygonStat; }

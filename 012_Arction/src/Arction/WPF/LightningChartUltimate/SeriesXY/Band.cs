@@ -1636,6 +1636,16 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 		#endregion
 	
+		// The border width under the drawing code's name, the band's rectangle in the graph (YNB) and the
+		// coordinate it started from (COB).
+		internal double m_dBorderWidth
+		{
+			get { return m_fBorderWidth; }
+		}
+
+		internal System.Drawing.RectangleF YNB;
+		internal int COB;
+
 		// The band's drawn rectangle under the name the title placement gives it.
 		internal System.Drawing.RectangleF DrawRectangle
 		{

@@ -955,6 +955,19 @@ namespace Arction.Wpf.Charting.SeriesXY
             set { m_axisY = value; }
         }
 
+        // 011's names of the axes.
+        internal AxisX cjklr
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY cjkls
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
         internal AxisX MB
         {
             get { return m_axisX; }

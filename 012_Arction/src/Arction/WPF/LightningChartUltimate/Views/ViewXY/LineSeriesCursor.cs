@@ -830,6 +830,25 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
 		internal bool m_bValueAtXAxisChanged;
 
+		// The cursor's X axis under the names the chart's cursor code gives it.
+		internal AxisX m_newXAxis
+		{
+			get { return m_axisX; }
+			set { m_axisX = value; }
+		}
+
+		internal AxisX MB
+		{
+			get { return m_axisX; }
+			set { m_axisX = value; }
+		}
+
+		internal AxisX cjklr
+		{
+			get { return m_axisX; }
+			set { m_axisX = value; }
+		}
+
 		/// <summary>
 		/// Set when a mouse action moved the cursor, so that the chart draws it again.
 		/// </summary>
