@@ -3841,6 +3841,25 @@ namespace Arction.Wpf.Charting.Axes
         internal System.Drawing.Rectangle SK;
         internal int TK = -1;
 
+        // Rectangles and indexes the chart's drawing code sets on the X axis while it lays out and draws the
+        // graph, the scroll and sweep areas and the axis (their names are that code's).
+        internal System.Drawing.Rectangle m_rectRender;
+        internal System.Drawing.Rectangle m_rectRenderGap;
+        internal System.Drawing.Rectangle m_rectScroll1;
+        internal System.Drawing.Rectangle m_rectScroll2;
+        internal System.Drawing.Rectangle m_rectOuter;
+        internal System.Drawing.Rectangle m_rectClipRect;
+        internal System.Drawing.Rectangle m_rInnerZero;
+        internal System.Drawing.Rectangle m_rectRenderingTempRectOn;
+        internal System.Drawing.Rectangle PJ;
+        internal int m_iGridSegmentIndex;
+        internal int m_iDrawSegmentIndex;
+
+        /// <summary>
+        /// Set while the series are shifted by scrolling rather than drawn again.
+        /// </summary>
+        internal bool m_bScrollShiftEnabled;
+
         internal bool KPC(int xCoord, out double xValue, bool rangeValidation)
         {
             return CoordToValue(xCoord, out xValue, rangeValidation);
