@@ -2952,6 +2952,41 @@ namespace Arction.Wpf.Charting.Axes
 			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
 		}
 
+		// More names of the two conversions, as the chart's drawing code calls them.
+		internal float tgprl(double value, float fSegmentTop, float fSegmentHeight)
+		{
+			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
+		}
+
+		internal double CoordInAxis(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		internal float GetPx(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float GetCoordByValue(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float CalcPositionY(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float InternalAxisToCoord(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		// Where the layout placed the axis on the screen (top and height).
+		internal int m_iScreenTop;
+		internal float m_fScreenHeight;
+
 		internal float IPC(double value)
 		{
 			return ValueToCoord(value);
