@@ -269,6 +269,15 @@ namespace Arction.Wpf.Charting.Titles
         }
         #endregion Properties 
     
+        // The title's text as the chart's drawing code last measured it (empty until measured), under that
+        // code's names.
+        internal System.Drawing.Rectangle XDB;
+        internal System.Drawing.RectangleF m_rectTextSize;
+        internal Arction.RenderingDefinitions.RectangleRD cjkzk;
+        internal Arction.RenderingDefinitions.RectangleRD m_txttiTitleMeasured;
+        internal Arction.RenderingDefinitions.RectangleRD CurrentRectangle;
+        internal Arction.RenderingDefinitions.RectangleRD m_rectTextBoundsOrig;
+
         // The object the title belongs to (the series of a series title: its owner), under the name the
         // automatic title placement gives it.
         internal object m_relatedObject

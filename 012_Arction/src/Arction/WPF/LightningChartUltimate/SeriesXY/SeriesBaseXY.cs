@@ -968,6 +968,12 @@ namespace Arction.Wpf.Charting.SeriesXY
             set { m_axisY = value; }
         }
 
+        internal Arction.Wpf.Charting.Axes.AxisY NB
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
         internal AxisX MB
         {
             get { return m_axisX; }
