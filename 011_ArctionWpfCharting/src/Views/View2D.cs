@@ -99,6 +99,11 @@ namespace Arction.Wpf.Charting.Views
             Panning = 2,
         }
 
+        /// <summary>
+        /// Bitmap the view is drawn into when drawn through GDI (chart size; the chart's drawing code makes it).
+        /// </summary>
+        internal System.Drawing.Bitmap m_bitmapForm;
+
         private ZoomPanStates m_zoomPanState = ZoomPanStates.None;
 
         /// <summary>
