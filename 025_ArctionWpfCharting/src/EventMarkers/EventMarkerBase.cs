@@ -19,6 +19,9 @@ namespace Arction.Wpf.Charting.EventMarkers
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     public abstract class EventMarkerBase : EventMarkerCommonBase
     {
+        // Written from the callers: set while the marker is dragged.
+        internal bool IsDragging;
+
         #region Delegates and Events (2)
 
         /// <summary>

@@ -13,6 +13,10 @@ namespace Arction.Wpf.Charting.EventMarkers
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     public abstract class EventMarkerCommonBase : MouseMoveItem, IRenderDataOwner
     {
+        // Written from the callers: the mouse position at the last drag step.
+        internal int PreviousMouseX;
+        internal int PreviousMouseY;
+
         #region Fields (13)
 
         internal Arction.Wpf.Charting.Titles.EventMarkerTitle m_label = null;

@@ -24,6 +24,15 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.Description("Polygon series title class.")]
 	public class PolygonSeriesTitle : BorderedFilledTitle
 	{
+		// Written from the callers: dragging and snapping state of the title.
+		internal int m_nMouseDownXOnItem;
+		internal int m_nMouseDownYOnItem;
+		internal int m_nSnapValueX_2;
+		internal int m_nSnapValueY_2;
+		internal int m_nStoredXposition;
+		internal int m_nStoredYposition;
+		internal bool m_bLockAutoPositionInitialized;
+
 		// GETTERS & SETTERS
 
 		[NonSerialized]

@@ -20,6 +20,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 	[Description("Area series.")]
 	public class AreaSeries : HighLowSeriesBase
 	{
+		// Written from the callers: set when the X range was taken from sorted data.
+		internal bool m_bSortedXMinMax;
+
 		internal double m_dBaseValue;
 
 		#region Dependency properties

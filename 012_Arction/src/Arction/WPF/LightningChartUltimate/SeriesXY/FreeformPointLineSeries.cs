@@ -18,6 +18,13 @@ namespace Arction.Wpf.Charting.SeriesXY
 	[Description("Freeform point-line series")]
 	public class FreeformPointLineSeries : PointLineSeriesBase
 	{
+	// Written from the callers: the range of points drawn and cached, and whether the data cache is to be made again.
+	internal int m_iIndexOfFirstDataPointInPointsArray;
+	internal int m_iIndexOfLastDataPointInPointsArray;
+	internal int m_iIndexPointToCacheLinesFrom;
+	internal int m_iIndexPointToCacheLinesTo;
+	internal bool m_bInvalidateDataCacheDirty;
+
 
 	#region Overloaded constructor and destructor
 

@@ -25,6 +25,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 	[System.ComponentModel.Description("HighLow series.")]
 	public class HighLowSeries : HighLowSeriesBase, ITrackable
 	{
+		// Written from the callers: set when points were added since the last frame (012's letter).
+		internal bool YF;
+
 		#region HighLowSeries(), HighLowSeries(Owner,IXAxis,IYAxis)
 
 		/// <summary>

@@ -17,6 +17,9 @@ namespace Arction.Wpf.Charting.SeriesXY
   [Description("Line collection. Just a bunch of lines, going from point A to B. This is not a polyline. ")]
   public class LineCollection : SeriesBaseXY
   {
+    // Written from the callers: set while the collection is highlighted (012's letter).
+    internal bool SE;
+
     #region Variables
 
     //do not serialize this variable.

@@ -25,6 +25,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	public class StockSeries : SeriesBaseXY, IRealtimeShiftable
 	{
+		// Written from the callers: drawing state (another drawing pass wanted, highlight animation steps left, area pointer mode).
+		internal bool RequireAnotherPass;
+		internal int m_iHighlightStepsLeft;
+		internal bool m_bAreaPointerMode;
+
 		#region Fields
 
 		/// <summary>

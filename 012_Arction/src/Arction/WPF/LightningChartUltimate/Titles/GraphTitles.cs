@@ -12,6 +12,12 @@ namespace Arction.Wpf.Charting.Titles {
 	[Description("Base class for titles.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	public abstract class TitleBase : MouseMoveItem, IDisposable {
+		// Written from the callers: dragging offsets from the title and from the press point.
+		internal int offsetDiffX;
+		internal int offsetDiffY;
+		internal int mouseStartDiffX;
+		internal int mouseStartDiffY;
+
 		/// <summary>
 		/// Gets or sets if title is visible or not. This is a dependency property.
 		/// </summary>

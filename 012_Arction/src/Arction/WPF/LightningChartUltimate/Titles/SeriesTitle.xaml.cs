@@ -16,6 +16,15 @@ namespace Arction.Wpf.Charting.Titles
     [Description("Series title class. It's a base class for most of series titles.")]
     public class SeriesTitle : BorderedFilledTitle
     {
+        // Written from the callers: dragging state (position, grab offset and movement) and whether the position is locked.
+        internal int DragPositionX;
+        internal int DragPositionY;
+        internal int DragOffsetX;
+        internal int DragOffsetY;
+        internal int DragMoveX;
+        internal int DragMoveY;
+        internal bool PositionLocked;
+
         /// <summary>
         /// Gets or sets vertical alignment within Y axis. This is a dependency property.
         /// </summary>
