@@ -304,5 +304,82 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// Whether the block series are prepared in parallel.
         /// </summary>
         internal bool m_bUseMultithreadingForBlockSeries = true;
+
+        // The view's sub-objects installed by the property setters and the view's construction: the value
+        // given, or a new default one, linked to the view.
+        internal void InitializeLocalBarViewOptions(BarViewOptions value)
+        {
+            m_barViewOptions = value ?? new BarViewOptions(this);
+            m_barViewOptions.ChainAttach(this);
+        }
+
+        internal void InitializeLocalZoomPanOptions(ZoomPanOptions value)
+        {
+            m_zoomPanOptions = value ?? new ZoomPanOptions(this);
+            m_zoomPanOptions.ChainAttach(this);
+        }
+
+        internal void InitializeLocalAxisLayout(AxisLayout value)
+        {
+            m_axisLayout = value ?? new AxisLayout(this);
+            m_axisLayout.ChainAttach(this);
+        }
+
+        internal void InitializeLocalAutoLabelLocator(AutoLabelLocator value)
+        {
+            m_autoLabelLocator = value ?? new AutoLabelLocator(this);
+            m_autoLabelLocator.ChainAttach(this);
+        }
+
+        internal void InitializeAutoLabelLocator()
+        {
+            InitializeLocalAutoLabelLocator(null);
+        }
+
+        // The default axes the view keeps when it is given none.
+        internal void DefaultObjectXAxes()
+        {
+            m_listXAxes = CreateDefaultXAxes();
+            foreach (Arction.Wpf.Charting.Axes.AxisX axis in m_listXAxes)
+                axis.ChainAttach(this);
+        }
+
+        internal void DefaultObjectYAxes()
+        {
+            m_listYAxes = CreateDefaultYAxes();
+            foreach (Arction.Wpf.Charting.Axes.AxisY axis in m_listYAxes)
+                axis.ChainAttach(this);
+        }
+
+        // Asks the chart to draw the view again.
+        internal void FireInvalidate()
+        {
+            ChainInvalidate(this, this, 0, "");
+        }
+
+        // The zoom history (ranges before each zoom, for right-to-left zoom out; UCC in the zoom code) and the
+        // X ranges kept while the axes are adjusted.
+        internal Stack<List<RangeChangeInfo>> m_zoomHistoryStack = new Stack<List<RangeChangeInfo>>();
+        internal Stack<List<RangeChangeInfo>> XS_stk_SupportXAxisRangeOnAdjust = new Stack<List<RangeChangeInfo>>();
+
+        internal Stack<List<RangeChangeInfo>> UCC
+        {
+            get { return m_zoomHistoryStack; }
+        }
+
+        /// <summary>
+        /// The series a mouse drag is moving.
+        /// </summary>
+        internal SeriesBaseXY m_seriesHandlingDrag;
+
+        /// <summary>
+        /// Number of Y axis segments at the last change check.
+        /// </summary>
+        internal int YAxisSegmentsCount;
+
+        /// <summary>
+        /// Whether the chart's rendering events are raised for this view.
+        /// </summary>
+        internal bool m_chartRenderingEventEnabled = true;
 }
 }
