@@ -1,3 +1,4 @@
+using Arction.RenderingDefinitions;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -1,3 +1,4 @@
+using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.TypeConverters;
 using System;

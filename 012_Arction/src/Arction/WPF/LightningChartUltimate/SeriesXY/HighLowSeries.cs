@@ -1,5 +1,6 @@
 #undef TRACE
 
+using Arction.RenderingDefinitions;
 using System;
 using System.Collections.Generic;
 using System.Windows;
