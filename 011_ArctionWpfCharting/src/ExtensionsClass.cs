@@ -132,6 +132,16 @@ namespace Arction.Wpf.Charting
             return colorFrom.CalculateGradient(colorTo, positionPercents);
         }
 
+        internal static ColorRD CalculateGradient(ColorRD colorFrom, Color colorTo, double positionPercents)
+        {
+            return colorFrom.CalculateGradient(colorTo, positionPercents);
+        }
+
+        internal static ColorRD CalculateGradient(this Color colorFrom, ColorRD colorTo, double positionPercents)
+        {
+            return ((ColorRD)colorFrom).CalculateGradient(colorTo, positionPercents);
+        }
+
         internal static ColorRD CalculateGradient2(Color colorFrom, Color colorTo, double positionPercents)
         {
             return ((ColorRD)colorFrom).CalculateGradient(colorTo, positionPercents);

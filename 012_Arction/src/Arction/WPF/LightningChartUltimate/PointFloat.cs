@@ -42,6 +42,22 @@ namespace Arction.Wpf.Charting
             this.Y = point.m_fY;
         }
         /// <summary>
+        /// The rendering engine's point of the same coordinates (011 and 025 pass the two point types to each other).
+        /// </summary>
+        public static implicit operator Arction.RenderingDefinitions.PointFloat(PointFloat point)
+        {
+            return new Arction.RenderingDefinitions.PointFloat(point.X, point.Y);
+        }
+
+        /// <summary>
+        /// The chart point of a rendering engine point.
+        /// </summary>
+        public static implicit operator PointFloat(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return new PointFloat(point.X, point.Y);
+        }
+
+        /// <summary>
         /// Always returns an empty string.
         /// </summary>
         public override string ToString() {
