@@ -378,10 +378,14 @@ namespace Arction.Wpf.Charting
             return result.ToArray();
         }
 
-        /// <summary>011's spelling of the array view of a list (PointF[] for GDI+).</summary>
-        internal static T[] qiqvy<T>(IEnumerable<T> items)
+        /// <summary>The points as an array of GDI+ points (T is System.Drawing.PointF).</summary>
+        internal static T[] qiqvy<T>(IEnumerable<RDPointFloat> points)
         {
-            return items == null ? null : new List<T>(items).ToArray();
+            List<T> result = new List<T>();
+            if (points != null)
+                foreach (RDPointFloat p in points)
+                    result.Add((T)(object)new PointF(p.X, p.Y));
+            return result.ToArray();
         }
 
         #endregion
@@ -612,6 +616,63 @@ namespace Arction.Wpf.Charting
             data.colorBitmapTint = style.m_colorBitmapImageTint.ToArgb();
             data.bodyThickness = style.m_fBodyThickness;
             return data;
+        }
+
+        /// <summary>The point style as the GDI renderer (fxpqq) reads it.</summary>
+        internal static fxpma qiqwc(PointShapeStyle style)
+        {
+            fxpma result = new fxpma();
+            result.sgenr = style.m_fWidth;
+            result.sgens = style.m_fHeight;
+            result.sgent = style.m_color1;
+            result.sgenu = style.m_color2;
+            result.sgenv = style.m_color3;
+            result.sgeod = style.m_colorBorder;
+            result.sgenz = style.m_fAngle;
+            result.sgeoa = style.m_enumLinearGradientDirection;
+            result.sgeob = style.m_enumGradientFill;
+            result.sgeoc = style.m_fBorderWidth;
+            result.sgeof = style.m_enumShape;
+            result.sgeog = style.m_bitmapImage == null ? null : new BitmapDataWinForms(style.m_bitmapImage);
+            result.sgeoh = style.m_btBitmapAlphaLevel;
+            result.sgeok = style.m_bAntialiasing;
+            result.sgeol = style.m_bUseImageSize;
+            result.sgeom = style.m_fBodyThickness;
+            result.sgeon = style.m_iPointImageWidth;
+            result.sgeoo = style.m_iPointImageHeight;
+            return result;
+        }
+
+        /// <summary>The point style as the GDI painter (TC) reads it.</summary>
+        internal static A.YH TC(PointShapeStyle style)
+        {
+            A.YH result = new A.YH();
+            result.A = style.m_fWidth;
+            result.C = style.m_fHeight;
+            result.F = style.m_color1;
+            result.H = style.m_color2;
+            result.I = style.m_color3;
+            result.O = style.m_colorBorder;
+            result.J = style.m_fAngle;
+            result.K = style.m_enumLinearGradientDirection;
+            result.L = style.m_enumGradientFill;
+            result.M = style.m_fBorderWidth;
+            result.P = style.m_enumShape;
+            result.Q = style.m_bitmapImage;
+            result.T = style.m_btBitmapAlphaLevel;
+            result.U = style.m_colorBitmapImageTint;
+            result.V = style.m_bAntialiasing;
+            result.AB = style.m_bUseImageSize;
+            result.BB = style.m_fBodyThickness;
+            result.CB = style.m_iPointImageWidth;
+            result.DB = style.m_iPointImageHeight;
+            return result;
+        }
+
+        /// <summary>The image of the bitmap data (011's spelling).</summary>
+        internal static Image qiqwu(IBitmapData data)
+        {
+            return data == null ? null : BitmapDataWinForms.GetImage(data);
         }
 
         internal static PointShapeData YC(PointShapeStyle style)

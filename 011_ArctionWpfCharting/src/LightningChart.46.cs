@@ -647,7 +647,7 @@ namespace Arction.Wpf.Charting
                     segments[segmentCount++].Y = end;
                 }
             }
-            gp.tjphs = new List<PointFloat>(segments);
+            gp.tjphs = new List<Arction.RenderingDefinitions.PointFloat>(System.Array.ConvertAll(segments, p => (Arction.RenderingDefinitions.PointFloat)p));
             gp.tjphx = new System.Drawing.SolidBrush(System.Drawing.Color.White);
             return gp;
         }

@@ -1,0 +1,53 @@
+// Written from its callers (TC, ExtensionsClass.TC): a point style as the GDI painter reads it.
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Color = System.Drawing.Color;
+using Image = System.Drawing.Image;
+
+namespace A
+{
+    internal class YH
+    {
+        internal YH()
+        {
+        }
+
+        internal YH(Color color, GradientFillPoint gradientFill, Shape shape, float width, float height)
+        {
+            F = H = I = O = color;
+            L = gradientFill;
+            P = shape;
+            A = width;
+            C = height;
+        }
+
+        /// <summary>Width and height.</summary>
+        internal float A = 5;
+        internal float C = 5;
+        /// <summary>Fill colours 1 to 3 and the border colour.</summary>
+        internal Color F = Color.White;
+        internal Color H = Color.Gray;
+        internal Color I = Color.Black;
+        internal Color O = Color.Black;
+        /// <summary>Angle, degrees.</summary>
+        internal float J;
+        internal Direction K = Direction.Down;
+        internal GradientFillPoint L = GradientFillPoint.Solid;
+        /// <summary>Border width.</summary>
+        internal float M;
+        internal Shape P;
+        /// <summary>Image of image shapes, its alpha level (0..255) and tint.</summary>
+        internal Image Q;
+        internal int T = 255;
+        internal Color U = Color.White;
+        /// <summary>Antialiasing.</summary>
+        internal bool V = true;
+        /// <summary>The image drawn in its own size.</summary>
+        internal bool AB = true;
+        /// <summary>Body thickness of the outline shapes.</summary>
+        internal float BB = 1;
+        /// <summary>Image width and height in pixels.</summary>
+        internal int CB;
+        internal int DB;
+    }
+}
