@@ -42,21 +42,19 @@ namespace Arction.Wpf.Charting
             this.Y = point.m_fY;
         }
         /// <summary>
-        /// The rendering engine's point of the same coordinates (011 and 025 pass the two point types to each other).
+        /// The rendering definitions' point of the same two values.
         /// </summary>
         public static implicit operator Arction.RenderingDefinitions.PointFloat(PointFloat point)
         {
             return new Arction.RenderingDefinitions.PointFloat(point.X, point.Y);
         }
-
         /// <summary>
-        /// The chart point of a rendering engine point.
+        /// The chart point of a rendering definitions' point.
         /// </summary>
         public static implicit operator PointFloat(Arction.RenderingDefinitions.PointFloat point)
         {
             return new PointFloat(point.X, point.Y);
         }
-
         /// <summary>
         /// Always returns an empty string.
         /// </summary>
