@@ -1708,4 +1708,15 @@ namespace Arction.Wpf.Charting
         PickingIsRequired = 2,
         RenderingAndPickingAreRequired = RenderingIsRequired | PickingIsRequired,
     }
+
+    /// <summary>
+    /// How a block series keeps its Y values within its Y axis' segment: not at all, clipped at the segment, or clamped
+    /// to its edges.
+    /// </summary>
+    public enum LimitYToSegment
+    {
+        None = 0,
+        Clip = 1,
+        ClampToSegment = 2,
+    }
 }

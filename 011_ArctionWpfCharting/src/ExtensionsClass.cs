@@ -543,7 +543,7 @@ namespace Arction.Wpf.Charting
             return YB(offset);
         }
 
-        internal static RectangleF qiqsa(RectangleRD rect)
+        internal static RectangleF qiqsa(this RectangleRD rect)
         {
             return rect;
         }
