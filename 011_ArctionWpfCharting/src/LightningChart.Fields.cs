@@ -212,7 +212,7 @@ namespace Arction.Wpf.Charting
         internal int m_statusDuration;
         internal int m_statusLicenseType;
         internal List<float> m_tempAxisDimensions = new List<float>();
-        internal List<float> m_tempAxisLabelsPositions = new List<float>();
+        internal List<Alignment> m_tempAxisLabelsPositions = new List<Alignment>();
         internal float m_topXAxesHeight;
         internal int m_trialRenderToleranceMS;
         internal int m_visibleYAxisCount;

@@ -1,0 +1,516 @@
+// The chart's fields that LightningChart.Fields.cs does not hold yet: the obfuscated ones of 011 (five lower-case
+// letters) and 025 (one to three capitals) and the remaining m_* fields, written from their uses in the other parts of
+// this class. Where 011 and 025 name the same state differently (the chart size, the margins, the axis lists kept over a
+// layout pass, the timers), the second name is a property over the first field, so both halves read one value.
+using System;
+using System.Collections.Generic;
+using System.Windows.Interop;
+using System.Windows.Threading;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Views;
+using Arction.Wpf.Charting.Views.View3D;
+using Arction.Wpf.Charting.Views.ViewXY;
+
+namespace Arction.Wpf.Charting
+{
+    public sealed partial class LightningChart
+    {
+        #region Constants and shared values
+
+        /// <summary>Licence total that stops drawing the chart content (the Windows paint message number).</summary>
+        internal const int WM_PAINT = 0x000F;
+
+        /// <summary>Alpha of a hidden (dimmed) map item highlight (the Windows hide-window flag).</summary>
+        internal const int SWP_HIDEWINDOW = 0x0080;
+
+        /// <summary>Screen coordinates are clamped into this range before they reach the engine.</summary>
+        internal const float MIN_COORDINATE_ON_CLIP = -1000000f;
+        internal const float MAX_COORDINATE_ON_CLIP = 1000000f;
+
+        /// <summary>Angles closer than this (radians) to a full turn count as no rotation.</summary>
+        internal const double FO = 1e-6;
+
+        /// <summary>Indexes of licensed features in the licence's feature numbers.</summary>
+        internal const int FeatureNumberViewSmith = 18;
+        internal const int FeatureIndexSmith = 18;
+        internal const int FeatureNumberViewPie3D = 19;
+        internal const int FeatureIndexPie3D = 19;
+        internal const int FeatureNumberTraderPro = 22;
+
+        /// <summary>Render and transform states 025 names by constant.</summary>
+        internal const RenderState SO = RenderState.DestinationBlend;
+        internal const RenderState TO = RenderState.CullMode;
+        internal const RenderState NO = RenderState.AlphaBlendEnable;
+        internal const TransformState PQ = TransformState.World;
+
+        /// <summary>The engine message that reports running out of (video) memory.</summary>
+        internal const EngineMessageType ZQ = EngineMessageType.ResourceHandlingError;
+
+        /// <summary>The highlight colour of highlighted items (011 wteew, 025 UR).</summary>
+        internal static ColorRD wteew = DefaultColors.Highlight;
+
+        internal static ColorRD UR
+        {
+            get { return wteew; }
+            set { wteew = value; }
+        }
+
+        /// <summary>The colours of the spectrum palette, red to violet.</summary>
+        internal static readonly ColorRD[] ColorSpectrumArray = new ColorRD[]
+        {
+            ColorRD.FromArgb(255, 255, 0, 0), ColorRD.FromArgb(255, 255, 255, 0), ColorRD.FromArgb(255, 0, 255, 0),
+            ColorRD.FromArgb(255, 0, 255, 255), ColorRD.FromArgb(255, 0, 0, 255), ColorRD.FromArgb(255, 255, 0, 255),
+        };
+
+        #endregion
+
+        #region Fields
+
+        internal bool _bIsRendererPreProcessPassNeeded;
+        internal Arction.RenderingEngine.DrawData _stencilMaskGeneral;
+        internal Queue<object> _userEventRegister = new Queue<object>();
+        internal System.Windows.Controls.Panel AALControlContainer;
+        internal AnnotationXY annotationForMovedHit;
+        internal LightningChart.ZC AS;
+        internal System.Drawing.Printing.PageSettings AT;
+        internal List<A.XI> AU = new List<A.XI>();
+        internal int AW;
+        internal float axisSegLeft;
+        internal float axisSegRight;
+        internal float axisSegTopEdge;
+        internal List<TextShadow> AZ = new List<TextShadow>();
+        internal A.NC BS;
+        internal object BT;
+        internal int BW;
+        internal List<int> BZ = new List<int>();
+        internal float chartPanelHeight;
+        internal float chartPanelWidth;
+        internal int CR;
+        internal object CS;
+        internal object CU;
+        internal bool CV;
+        internal int CW;
+        internal List<Arction.RenderingEngine.DrawData> CZ = new List<Arction.RenderingEngine.DrawData>();
+        internal object DBB;
+        internal int DR;
+        internal System.Windows.Threading.DispatcherTimer DS;
+        internal List<Arction.Wpf.Charting.Maps.MapItemTitle> DZ = new List<Arction.Wpf.Charting.Maps.MapItemTitle>();
+        internal int EAB;
+        internal object EBB;
+        internal Fill ES;
+        internal System.Drawing.Printing.PrinterSettings ET;
+        internal Arction.RenderingDefinitions.MessageSeverity EV;
+        internal System.Action EW;
+        internal List<AnnotationXY> EZ = new List<AnnotationXY>();
+        internal List<float> FAB = new List<float>();
+        internal object FBB;
+        internal int fotPaint;
+        internal Fill FS;
+        internal object FT;
+        internal MessageType FV;
+        internal Arction.RenderingEngine.DrawData FZ;
+        internal bool GAB;
+        internal System.Drawing.RectangleF GDIRectFEmpty;
+        internal Fill GS;
+        internal System.Windows.Point GT;
+        internal object GV;
+        internal AfterRenderingEventHandler GY;
+        internal Arction.RenderingEngine.DrawData GZ;
+        internal Arction.RenderingDefinitions.ColorRD highlightColor;
+        internal int highlightRequest;
+        internal int HR;
+        internal System.IDisposable HT;
+        internal string HV;
+        internal object HX;
+        internal BeforeRenderingEventHandler HY;
+        internal List<object> HZ = new List<object>();
+        internal List<AxisY> IAB = new List<AxisY>();
+        internal int IS;
+        internal string IT;
+        internal string IV;
+        internal System.Windows.Input.MouseButtonEventHandler IY;
+        internal List<object> IZ = new List<object>();
+        internal List<object> JAB = new List<object>();
+        internal string JT;
+        internal bool JU;
+        internal System.DateTime JV;
+        internal List<EngineInitResult> JW = new List<EngineInitResult>();
+        internal List<AnnotationXY> JZ = new List<AnnotationXY>();
+        internal int KAB;
+        internal System.IntPtr KR;
+        internal int KT;
+        internal bool KV;
+        internal List<object> KZ = new List<object>();
+        internal List<float> listYAxesPosX = new List<float>();
+        internal System.Drawing.Color[] LR;
+        internal int LS;
+        internal bool LT;
+        internal bool LV;
+        internal object lvgvj;
+        internal object lvgvk;
+        internal object LX;
+        internal List<AnnotationXY> LZ = new List<AnnotationXY>();
+        internal AfterRenderingEventHandler m_actionEventAfterRenderingXaml;
+        internal System.Windows.RoutedEventArgs m_afterRendering;
+        internal List<float> m_arrayAutomaticAxisPosition = new List<float>();
+        internal List<AxisY> m_arrayYAxes = new List<AxisY>();
+        internal bool m_captureSaveResult;
+        internal object m_chartStatus;
+        internal object m_CheckMaxEndPointLabel;
+        internal object m_CheckMinEndPointLabel;
+        internal ErrorType m_enumTimeredErrorType;
+        internal object m_frameCapture;
+        internal System.Action m_frameDoneCallback;
+        internal object m_gdi;
+        internal object m_gdiExportRenderer;
+        internal Arction.RenderingDefinitions.PixelFormat m_lastOutputStreamFormat;
+        internal LCURenderRequestDelayMethod m_LcuRenderRequestDelayMethod;
+        internal object m_legendBoxSpacing;
+        internal object m_marginLayoutOptions;
+        internal System.Drawing.Graphics m_measureGraphics;
+        internal object m_queueBuffer = new object();
+        internal System.Windows.Threading.DispatcherTimer m_refTimeIdle;
+        internal System.Windows.Threading.DispatcherTimer m_refTimerError;
+        internal System.Windows.Threading.DispatcherTimer m_refTimerInitDelayed;
+        internal RenderDelayMode m_renderDelayMode;
+        internal RenderingSource m_renderDestination;
+        internal object m_renderImage;
+        internal object m_renderResources;
+        internal LCURenderRequestDelayMethod m_restrictedRenderRequestDelayMethod;
+        internal System.Diagnostics.Stopwatch m_stopWatchSaveFrameTimeLimiter;
+        internal List<AlignmentVertical> m_tempAxisAlignments = new List<AlignmentVertical>();
+        internal List<XAxisTitleAlignmentVertical> m_tempAxisTitleAlignments = new List<XAxisTitleAlignmentVertical>();
+        internal List<XAxisTitleAlignmentVertical> m_tempAxisUnitsAlignments = new List<XAxisTitleAlignmentVertical>();
+        internal List<Alignment> m_tempMajorTickAlignments = new List<Alignment>();
+        internal List<Alignment> m_tempMinorTickAlignments = new List<Alignment>();
+        internal object m_tooltip;
+        internal RenderDelayMode m_trialDelayMode;
+        internal object m_userCaptureArgs;
+        internal object m_userCaptureExecutor;
+        internal object m_userCaptureFormat;
+        internal int m_userCaptureId;
+        internal object m_userCaptureMethod;
+        internal object m_userCaptureOptions;
+        internal object m_userCaptureState;
+        internal System.Windows.Threading.DispatcherTimer m_watchDogConfigureControl;
+        internal bool MAB;
+        internal View3DBase MR;
+        internal int MS;
+        internal LightningChart.FD MU;
+        internal bool MV;
+        internal bool MY;
+        internal List<object> MZ = new List<object>();
+        internal int NAB;
+        internal ViewBase NR;
+        internal int NS;
+        internal object NU = new object();
+        internal int NV;
+        internal long NX;
+        internal float NY;
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> NZ = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<string> OAB = new List<string>();
+        internal int OQ;
+        internal bool OR;
+        internal bool OU;
+        internal Arction.RenderingDefinitions.RendererDeviceType OV;
+        internal bool OX;
+        internal Arction.RenderingEngine.DrawData OY;
+        internal int phaseHeight;
+        internal int phaseWidth;
+        internal bool PR;
+        internal int PS;
+        internal object ps;
+        internal object PT;
+        internal bool PU;
+        internal int PW;
+        internal System.Diagnostics.Stopwatch PX;
+        internal Arction.RenderingDefinitions.PointFloat PY;
+        internal AnnotationXY PZ;
+        internal A.TC QAB;
+        internal bool QR;
+        internal int QS;
+        internal object QT;
+        internal bool QU;
+        internal System.Threading.ManualResetEvent QX;
+        internal float QY;
+        internal int RR;
+        internal int RS;
+        internal object RT;
+        internal LightningChart.GD RU;
+        internal System.Lazy<uint> RV;
+        internal int RW;
+        internal A.QC SAB;
+        internal object ST;
+        internal Arction.RenderingDefinitions.ColorRD SU;
+        internal object SW;
+        internal double SY;
+        internal System.Windows.Interop.D3DImage TAB;
+        internal PointFloat[] TOUCH_POINTS = new PointFloat[2];
+        internal PointFloat[] TOUCH_POINTS_DOUBLE = new PointFloat[2];
+        internal PointFloat[] TOUCH_POINTS_DOUBLE_TRACK = new PointFloat[2];
+        internal bool TR;
+        internal object TT;
+        internal bool TU;
+        internal object TW;
+        internal double TY;
+        internal System.Windows.Controls.Image UAB;
+        internal bool UU;
+        internal int UV;
+        internal object UW;
+        internal System.Windows.Media.Visual VAB;
+        internal int VQ;
+        internal System.Drawing.Color VR;
+        internal int VV;
+        internal bool VY;
+        internal List<object> VZ = new List<object>();
+        internal System.Drawing.Color WR;
+        internal View3DBase wteem;
+        internal bool wteev;
+        internal Arction.RenderingDefinitions.ColorRD wteex;
+        internal Arction.RenderingDefinitions.ColorRD wteey;
+        internal fxpkg wtefe;
+        internal System.Drawing.Printing.PageSettings wtefh;
+        internal object wtefk;
+        internal int wtefo;
+        internal bool wtefp;
+        internal int wtefq;
+        internal int wtefr;
+        internal int wtefs;
+        internal int wteft;
+        internal int wtefu;
+        internal int wtefv;
+        internal int wtefw;
+        internal int wtefx;
+        internal int wtefz;
+        internal int wtega;
+        internal object wtegd = new object();
+        internal Arction.RenderingDefinitions.RectangleRD wtegj;
+        internal int wtegn;
+        internal object wtegp;
+        internal object wtegs;
+        internal Arction.RenderingDefinitions.RectangleRD wtehi;
+        internal string wtehl;
+        internal Arction.RenderingDefinitions.SharedFont wtehm;
+        internal string wteho;
+        internal bool wtehu;
+        internal object wtehx;
+        internal object wtehy = new object();
+        internal object wteie;
+        internal Arction.RenderingDefinitions.ColorRD wteif;
+        internal float wteik;
+        internal int wteja;
+        internal bool wtejd;
+        internal object wteku;
+        internal bool wtekv;
+        internal bool wtelk;
+        internal bool wtelq;
+        internal Arction.RenderingDefinitions.RectangleRD wtelr;
+        internal Arction.RenderingDefinitions.RectangleRD wtels;
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wtelt = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wtelu = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal object wtelv;
+        internal Arction.RenderingEngine.DrawData wtelx;
+        internal PointFloat wtely;
+        internal float wtelz;
+        internal double wtema;
+        internal double wtemb;
+        internal bool wtemd;
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wteme = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.RectangleRD> wtemf = new List<Arction.RenderingDefinitions.RectangleRD>();
+        internal List<double> wtemg = new List<double>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wtemh = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<int> wtemi = new List<int>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wtemj = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal Arction.RenderingEngine.DrawData wtemm;
+        internal Arction.RenderingEngine.DrawData wtemn;
+        internal AnnotationXY wtemw;
+        internal int wtemx;
+        internal int wtemy;
+        internal int wtemz;
+        internal int wtena;
+        internal int wtenj;
+        internal List<float> wtenk = new List<float>();
+        internal bool wtenl;
+        internal float wtenm;
+        internal List<AxisY> wtenn = new List<AxisY>();
+        internal int wtenp;
+        internal List<float> wtenq = new List<float>();
+        internal bool wtenr;
+        internal Arction.RenderingDefinitions.MultiSeriesCommonProperties wtent;
+        internal List<string> wtenu = new List<string>();
+        internal Arction.RenderingDefinitions.RectangleRD wtenv;
+        internal fxpqq wtenx;
+        internal fxpqn wtenz;
+        internal fxpqn wteoa;
+        internal Arction.RenderingDefinitions.RectangleRD wteob;
+        internal bool WU;
+        internal System.Drawing.Color XR;
+        internal object XS = new object();
+        internal List<AxisY> YAxes = new List<AxisY>();
+        internal int yAxesCount;
+        internal System.Drawing.Color YR;
+        internal string YS;
+        internal double YU;
+        internal List<System.Drawing.RectangleF> YY = new List<System.Drawing.RectangleF>();
+        internal Arction.RenderingEngine.DrawData ZR;
+        internal object ZS;
+        internal System.Windows.Media.Visual ZT;
+        internal bool ZU;
+        internal System.Drawing.Graphics ZX;
+        internal List<double> ZY = new List<double>();
+        internal List<XAxisTitleAlignmentVertical> AAB
+        {
+            get { return m_tempAxisUnitsAlignments; }
+            set { m_tempAxisUnitsAlignments = value; }
+        }
+        internal List<AlignmentVertical> BAB
+        {
+            get { return m_tempAxisAlignments; }
+            set { m_tempAxisAlignments = value; }
+        }
+        internal List<Alignment> CAB
+        {
+            get { return m_tempMajorTickAlignments; }
+            set { m_tempMajorTickAlignments = value; }
+        }
+        internal List<Alignment> DAB
+        {
+            get { return m_tempMinorTickAlignments; }
+            set { m_tempMinorTickAlignments = value; }
+        }
+        internal DispatcherTimer ER
+        {
+            get { return m_timerOwnerChartSetter; }
+            set { m_timerOwnerChartSetter = value; }
+        }
+        internal System.Windows.Interop.HwndSource GBB
+        {
+            get { return m_hwndSourceDispose; }
+            set { m_hwndSourceDispose = value; }
+        }
+        internal HwndSourceHook HBB
+        {
+            get { return m_hwndSourceHook; }
+            set { m_hwndSourceHook = value; }
+        }
+        internal int JS
+        {
+            get { return wtefq; }
+            set { wtefq = value; }
+        }
+        internal int KS
+        {
+            get { return wtefr; }
+            set { wtefr = value; }
+        }
+        internal DispatcherTimer MT
+        {
+            get { return m_timerRenderDeviceRecreater; }
+            set { m_timerRenderDeviceRecreater = value; }
+        }
+        internal DispatcherTimer NT
+        {
+            get { return m_timerResizeUpdate; }
+            set { m_timerResizeUpdate = value; }
+        }
+        internal DispatcherTimer OT
+        {
+            get { return m_timerErrorPending; }
+            set { m_timerErrorPending = value; }
+        }
+        internal int QZ
+        {
+            get { return wtemx; }
+            set { wtemx = value; }
+        }
+        internal int RZ
+        {
+            get { return wtemy; }
+            set { wtemy = value; }
+        }
+        internal int SZ
+        {
+            get { return wtemz; }
+            set { wtemz = value; }
+        }
+        internal int TS
+        {
+            get { return wtefz; }
+            set { wtefz = value; }
+        }
+        internal int TZ
+        {
+            get { return wtena; }
+            set { wtena = value; }
+        }
+        internal int US
+        {
+            get { return wtega; }
+            set { wtega = value; }
+        }
+        internal List<AxisX> UZ
+        {
+            get { return m_tempXAxisList; }
+            set { m_tempXAxisList = value; }
+        }
+        internal List<AxisX> wtenb
+        {
+            get { return m_tempXAxisList; }
+            set { m_tempXAxisList = value; }
+        }
+        internal List<Alignment> wtend
+        {
+            get { return m_tempAxisLabelsPositions; }
+            set { m_tempAxisLabelsPositions = value; }
+        }
+        internal List<XAxisTitleAlignmentVertical> wtene
+        {
+            get { return m_tempAxisTitleAlignments; }
+            set { m_tempAxisTitleAlignments = value; }
+        }
+        internal List<XAxisTitleAlignmentVertical> wtenf
+        {
+            get { return m_tempAxisUnitsAlignments; }
+            set { m_tempAxisUnitsAlignments = value; }
+        }
+        internal List<AlignmentVertical> wteng
+        {
+            get { return m_tempAxisAlignments; }
+            set { m_tempAxisAlignments = value; }
+        }
+        internal List<Alignment> wtenh
+        {
+            get { return m_tempMajorTickAlignments; }
+            set { m_tempMajorTickAlignments = value; }
+        }
+        internal List<Alignment> wteni
+        {
+            get { return m_tempMinorTickAlignments; }
+            set { m_tempMinorTickAlignments = value; }
+        }
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> WY
+        {
+            get { return wteme; }
+            set { wteme = value; }
+        }
+        internal List<Alignment> WZ
+        {
+            get { return m_tempAxisLabelsPositions; }
+            set { m_tempAxisLabelsPositions = value; }
+        }
+        internal float XU
+        {
+            get { return wteik; }
+            set { wteik = value; }
+        }
+        internal List<XAxisTitleAlignmentVertical> ZZ
+        {
+            get { return m_tempAxisTitleAlignments; }
+            set { m_tempAxisTitleAlignments = value; }
+        }
+        #endregion
+    }
+}
