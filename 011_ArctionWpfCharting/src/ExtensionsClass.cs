@@ -119,6 +119,26 @@ namespace Arction.Wpf.Charting
 
         #endregion
 
+        #region Fonts
+
+        /// <summary>The GDI+ font of a shared font (011's spelling).</summary>
+        internal static Font qiqwy(this SharedFont font)
+        {
+            FontStyle style = FontStyle.Regular;
+            if (font.Weight == SharedFontWeight.Bold || font.Style == SharedFontStyle.Bold)
+                style |= FontStyle.Bold;
+            if (font.Style == SharedFontStyle.Italic)
+                style |= FontStyle.Italic;
+            if (font.Underline)
+                style |= FontStyle.Underline;
+            if (font.Strikeout)
+                style |= FontStyle.Strikeout;
+            float size = font.SizeInPoints > 0 ? font.SizeInPoints : font.Size;
+            return new Font(font.Family, size > 0 ? size : 8f, style, GraphicsUnit.Point);
+        }
+
+        #endregion
+
         #region Colour gradients
 
         /// <summary>The colour positionPercents of the way from colorFrom to colorTo (it converts to every colour type).</summary>

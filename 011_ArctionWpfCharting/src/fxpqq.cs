@@ -26,7 +26,7 @@ namespace Arction.Wpf.Charting
     /// recorder (brtwb) for wayrw. Draw calls test which of the two is non-null, so exactly one of
     /// them should be set for the current mode.
     /// </summary>
-    class fxpqq : IDisposable
+    partial class fxpqq : IDisposable
     {
         #region fields
         /// <summary>

@@ -216,6 +216,20 @@ namespace A
 
         #endregion
 
+        #region The chart code's names
+
+        internal System.Drawing.Drawing2D.Matrix XC
+        {
+            get { return myTransformation; }
+            set { myTransformation = value; }
+        }
+
+        internal void O() { PushMatrix(); }
+        internal void Q(float dx, float dy) { TranslateTransform(dx, dy, MatrixOrder.Prepend); }
+        internal void RD(Image image, RectangleF destination, RectangleF source) { DrawImage(image, destination, source, GraphicsUnit.Pixel); }
+
+        #endregion
+
         /// <summary>The recorded document.</summary>
         internal string ToSvgString()
         {

@@ -17,7 +17,7 @@ namespace A
 {
 	// Encapsulates GDI Graphics with a control for drawing chart indicators without a direct 
 	// reference to the GDI Graphics.
-	internal class TC : IDisposable
+	internal partial class TC : IDisposable
 	{
 		private OC owner;
 
