@@ -2039,7 +2039,14 @@ namespace Arction.RenderingDefinitions
 		UsePointShapeDataColor = 8,
 		Color = Fill,
 		BorderColor = Border,
-		PointLineZero = 9
+		PointLineZero = 9,
+		// The charts' other names of the same targets (the GDI painters of 011 and 025).
+		FillColor = Fill,
+		TailColor = GradientColor2,
+		TailFillColor = GradientColor3,
+		LineTop = GradientColor2,
+		LineBottom = GradientColor3,
+		LineLeft = Border
 	}
 
 	/// <summary>

@@ -12,6 +12,10 @@ using System.Runtime.InteropServices;
 using PointF = System.Drawing.PointF;
 using BorderType = Arction.RenderingDefinitions.BorderType;
 using Direction = Arction.RenderingDefinitions.Direction;
+using LinePattern = Arction.RenderingDefinitions.LinePattern;
+using GradientFillPoint = Arction.RenderingDefinitions.GradientFillPoint;
+using MessageSeverity = Arction.RenderingDefinitions.MessageSeverity;
+using BitmapFillLayout = Arction.RenderingDefinitions.BitmapFillLayout;
 
 namespace A
 {
@@ -512,10 +516,10 @@ namespace A
 									// Rotation is applied about the origin, then the image center
 									// is appended, so each image spins about its own center and
 									// ignores any scale or rotation already set.
-									Matrix g = myGraphics.Transform;
+									System.Drawing.Drawing2D.Matrix g = myGraphics.Transform;
 									float x = g.OffsetX;
 									float y = g.OffsetY;
-									myGraphics.Transform = new Matrix();
+									myGraphics.Transform = new System.Drawing.Drawing2D.Matrix();
 									myGraphics.RotateTransform( -packet.ImageRotation );
 									myGraphics.TranslateTransform( packet.Vertices[i].X + x, packet.Vertices[i].Y + y, MatrixOrder.Append );
 									myGraphics.DrawImage( packet.Image, -packet.ImageW / 2, -packet.ImageH / 2, packet.ImageW, packet.ImageH );
@@ -523,7 +527,7 @@ namespace A
 								}
 								else if ( useDirectDrawing )
 								{
-									Matrix g = directDrawing.myTransformation;
+									System.Drawing.Drawing2D.Matrix g = directDrawing.myTransformation;
 									float x = g.OffsetX;
 									float y = g.OffsetY;
 									directDrawing.myTransformation = new System.Drawing.Drawing2D.Matrix();
@@ -1301,7 +1305,7 @@ namespace A
 			foreach ( var drawItem in batchDrawItems )
 			{
 				Brush textBrush = new SolidBrush( drawItem.m_color );
-				SizeF sizeF = MeasureString( drawItem.m_strText, drawItem.m_font );
+				SizeF sizeF = MeasureString( drawItem.m_strText, drawItem.m_font.qiqwy() );
 				float width = sizeF.Width;
 				float height = sizeF.Height;
 
@@ -1368,7 +1372,7 @@ namespace A
 					textDrawingOffsetY = -maxY;
 				}
 
-				Font font = drawItem.m_font;
+				Font font = drawItem.m_font.qiqwy();
 				if ( drawingMode == NC.SVG )
 				{
 					// The transform is saved and restored around each item, so rotations do not
@@ -1678,7 +1682,7 @@ namespace A
 			{
 				// The translation is appended after the rotation, so the border rotates about the
 				// rectangle center before being placed there.
-				Matrix oldMat = this.directDrawing.myTransformation;
+				System.Drawing.Drawing2D.Matrix oldMat = this.directDrawing.myTransformation;
 				// The rotation is applied first and the translation is appended, so the border
 				// turns about its own center before being moved to the rectangle center. The
 				// previous transform is restored afterwards, so later drawing is not affected.
@@ -1691,7 +1695,7 @@ namespace A
 			}
 			else
 			{
-				Matrix oldMat = this.myGraphics.Transform;
+				System.Drawing.Drawing2D.Matrix oldMat = this.myGraphics.Transform;
 				this.myGraphics.RotateTransform( (float)-drawingRotation );
 				this.myGraphics.TranslateTransform( angleRotateCenterPointF.X, angleRotateCenterPointF.Y, MatrixOrder.Append );
 
@@ -1738,7 +1742,7 @@ namespace A
 				}
 			}
 
-			if ( ColorStyle.P == Arction.Wpf.Charting.Shape.Circle )
+			if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.Circle )
 			{
 				float Size = ColorStyle.M;
 				// Circles with no border size stay Circles packets, drawn as ellipses of width A
@@ -1830,7 +1834,7 @@ namespace A
 					}
 				}
 			}
-			else if ( ColorStyle.P == Arction.Wpf.Charting.Shape.Rectangle )
+			else if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.Rectangle )
 			{
 				// Markers turned by a multiple of 360 degrees are built as axis-aligned
 				// rectangles. Any other angle needs rotated quads, so NeighbourPolygons is used.
@@ -2032,7 +2036,7 @@ namespace A
 					}
 				}
 			}
-			else if ( ColorStyle.P == Arction.Wpf.Charting.Shape.Triangle )
+			else if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.Triangle )
 			{
 				packet.PaintType = PrimitivePaintObject.PrimitiveType.Triangles;
 				int PntCount = arrPntTraingles.Length;
@@ -2225,7 +2229,7 @@ namespace A
 					}
 				}
 
-				if ( ColorStyle.P == Arction.Wpf.Charting.Shape.Cross )
+				if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.Cross )
 				{
 					shape_Triangles = Arction.RenderingEngine.Tools.TriangulateCrossList(
 						pfArr,
@@ -2238,7 +2242,7 @@ namespace A
 						ColorStyle.M,
 						ColorStyle.L );
 				}
-				else if ( ColorStyle.P == Arction.Wpf.Charting.Shape.CrossAim )
+				else if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.CrossAim )
 				{
 					shape_Triangles = Arction.RenderingEngine.Tools.TriangulateCrossAimList(
 						pfArr,
@@ -2251,7 +2255,7 @@ namespace A
 						ColorStyle.M,
 						ColorStyle.L );
 				}
-				else if ( ColorStyle.P == Arction.Wpf.Charting.Shape.Flag || ColorStyle.P == Arction.Wpf.Charting.Shape.FlagLightning )
+				else if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.Flag || ColorStyle.P == Arction.RenderingDefinitions.Shape.FlagLightning )
 				{
 					shape_Triangles = Arction.RenderingEngine.Tools.TriangulateFlagList(
 						pfArr,
@@ -2272,37 +2276,37 @@ namespace A
 					BasicActiveCursor( arrPntTraingles, ColorStyle, packet );
 					hasColorRecoded = true;
 				}
-				else if ( ColorStyle.P == Arction.Wpf.Charting.Shape.HollowBasic )
+				else if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.HollowBasic )
 				{
 					BasicCursor( arrPntTraingles, ColorStyle, packet );
 					hasColorRecoded = true;
 				}
-				else if ( ColorStyle.P == Arction.Wpf.Charting.Shape.HollowHarmonic )
+				else if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.HollowHarmonic )
 				{
 					HarmonicCursor( arrPntTraingles, ColorStyle, packet );
 					hasColorRecoded = true;
 				}
-				else if ( ColorStyle.P == Arction.Wpf.Charting.Shape.HollowActiveSideband )
+				else if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.HollowActiveSideband )
 				{
 					ActiveSidebandCursor( arrPntTraingles, ColorStyle, packet );
 					hasColorRecoded = true;
 				}
-				else if ( ColorStyle.P == Arction.Wpf.Charting.Shape.HollowSideband )
+				else if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.HollowSideband )
 				{
 					SidebandCursor( arrPntTraingles, ColorStyle, packet );
 					hasColorRecoded = true;
 				}
-				else if ( ColorStyle.P == Arction.Wpf.Charting.Shape.HollowTailedActive )
+				else if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.HollowTailedActive )
 				{
 					TailedActiveCursor( arrPntTraingles, ColorStyle, packet );
 					hasColorRecoded = true;
 				}
-				else if ( ColorStyle.P == Arction.Wpf.Charting.Shape.HollowTailed )
+				else if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.HollowTailed )
 				{
 					TailedCursor( arrPntTraingles, ColorStyle, packet );
 					hasColorRecoded = true;
 				}
-				else if ( ColorStyle.P == Arction.Wpf.Charting.Shape.Bitmap )
+				else if ( ColorStyle.P == Arction.RenderingDefinitions.Shape.Bitmap )
 				{
 					//Draw image
 					if ( ColorStyle.Q == null )
@@ -2424,7 +2428,7 @@ namespace A
 			Brush textBrush = new SolidBrush( color );
 			if ( drawingMode == NC.SVG )
 			{
-				Matrix oldMatrix = this.directDrawing.myTransformation;
+				System.Drawing.Drawing2D.Matrix oldMatrix = this.directDrawing.myTransformation;
 				this.directDrawing.RotateTransform( (float)-angle );
 				this.directDrawing.TranslateTransform( x, y, MatrixOrder.Append );
 
@@ -2454,7 +2458,7 @@ namespace A
 			}
 			else
 			{
-				Matrix oldMatrix = this.myGraphics.Transform;
+				System.Drawing.Drawing2D.Matrix oldMatrix = this.myGraphics.Transform;
 				this.myGraphics.RotateTransform( (float)-angle );
 				this.myGraphics.TranslateTransform( x, y, MatrixOrder.Append );
 				var typo = StringFormat.GenericTypographic;
@@ -2931,14 +2935,14 @@ namespace A
 
 		internal void DrawPoint( YH pointStyle, int x, int y )
 		{
-			if ( pointStyle.P == Arction.Wpf.Charting.Shape.Bitmap )
+			if ( pointStyle.P == Arction.RenderingDefinitions.Shape.Bitmap )
 			{
 				// Bitmap points are drawn directly with GDI+ graphics. The image is placed from
 				// its top-left corner, not its center.
-				Matrix oldTransform = this.myGraphics.Transform;
+				System.Drawing.Drawing2D.Matrix oldTransform = this.myGraphics.Transform;
 				float offsetX = this.myGraphics.Transform.OffsetX;
 				float offsetY = this.myGraphics.Transform.OffsetY;
-				this.myGraphics.Transform = new Matrix();
+				this.myGraphics.Transform = new System.Drawing.Drawing2D.Matrix();
 				this.myGraphics.RotateTransform( -pointStyle.J );
 				this.myGraphics.TranslateTransform( x + offsetX, y + offsetY, MatrixOrder.Append );
 				this.myGraphics.DrawImage( pointStyle.Q, 0, 0, pointStyle.CB, pointStyle.DB );
@@ -2989,7 +2993,7 @@ namespace A
 					artTriangle[0].X = 0;
 					artTriangle[0].Y = 0;
 					float lineAngle = MathRoutines.GetLineAngle( source, target );
-					Matrix G = new Matrix();
+					System.Drawing.Drawing2D.Matrix G = new System.Drawing.Drawing2D.Matrix();
 					// The triangle is defined pointing along +Y from the origin. The rotation of
 					// the line angle minus 90 degrees turns it onto the line, and the translation
 					// moves its tip to the end point.
@@ -3032,7 +3036,7 @@ namespace A
 
 						tempStyle.L = GradientFillPoint.Solid;
 						tempStyle.K = Direction.None;
-						tempStyle.P = Arction.Wpf.Charting.Shape.Rectangle;
+						tempStyle.P = Arction.RenderingDefinitions.Shape.Rectangle;
 						tempStyle.J = (float)MathRoutines.RadiansAsDegrees( -lineAngle );
 
 						tempStyle.BB = 1;
@@ -3059,7 +3063,7 @@ namespace A
 
 				tempStyle.L = GradientFillPoint.Solid;
 				tempStyle.K = Direction.None;
-				tempStyle.P = Arction.Wpf.Charting.Shape.Circle;
+				tempStyle.P = Arction.RenderingDefinitions.Shape.Circle;
 				tempStyle.J = 0;
 
 				tempStyle.BB = 1;
@@ -3085,7 +3089,7 @@ namespace A
 
 				tempStyle.L = GradientFillPoint.Solid;
 				tempStyle.K = Direction.None;
-				tempStyle.P = Arction.Wpf.Charting.Shape.Rectangle;
+				tempStyle.P = Arction.RenderingDefinitions.Shape.Rectangle;
 				tempStyle.J = 0;
 
 				tempStyle.BB = 1;
@@ -3113,7 +3117,7 @@ namespace A
 					artTriangle[0].X = 0;
 					artTriangle[0].Y = 0;
 					float lineAngle = MathRoutines.GetLineAngle( source, target );
-					Matrix G = new Matrix();
+					System.Drawing.Drawing2D.Matrix G = new System.Drawing.Drawing2D.Matrix();
 					G.Rotate( (float)MathRoutines.RadiansAsDegrees( lineAngle ) - 90 );
 					G.Translate( points[count - 1].X, points[count - 1].Y, MatrixOrder.Append );
 
@@ -3150,7 +3154,7 @@ namespace A
 
 						tempStyle.L = GradientFillPoint.Solid;
 						tempStyle.K = Direction.None;
-						tempStyle.P = Arction.Wpf.Charting.Shape.Rectangle;
+						tempStyle.P = Arction.RenderingDefinitions.Shape.Rectangle;
 						tempStyle.J = (float)MathRoutines.RadiansAsDegrees( -lineAngle ) + 180;
 
 						tempStyle.BB = 1;
@@ -3165,13 +3169,13 @@ namespace A
 			{
 				// This constructor sets color, fill, shape and size in one call, instead of the
 				// field-by-field setup used for the head.
-				YH tempStyle = new YH( lineStyle.m_color, GradientFillPoint.Solid, Arction.Wpf.Charting.Shape.Circle, lineStyle.m_fWidth * 3, lineStyle.m_fWidth * 3 );
+				YH tempStyle = new YH( lineStyle.m_color, GradientFillPoint.Solid, Arction.RenderingDefinitions.Shape.Circle, lineStyle.m_fWidth * 3, lineStyle.m_fWidth * 3 );
 				primitive_Tail = new List<PrimitivePaintObject>();
 				primitive_Tail.Add( this.PointShapes( new Arction.RenderingDefinitions.PointFloat[] { points[count - 1] }, tempStyle, default( Arction.RenderingDefinitions.PointColoringTarget ), null ) );
 			}
 			else if ( tailStyle == ArrowStyle.Square )
 			{
-				YH tempStyle = new YH( lineStyle.m_color, GradientFillPoint.Solid, Arction.Wpf.Charting.Shape.Rectangle, lineStyle.m_fWidth * 3, lineStyle.m_fWidth * 3 );
+				YH tempStyle = new YH( lineStyle.m_color, GradientFillPoint.Solid, Arction.RenderingDefinitions.Shape.Rectangle, lineStyle.m_fWidth * 3, lineStyle.m_fWidth * 3 );
 				primitive_Tail = new List<PrimitivePaintObject>();
 				primitive_Tail.Add( this.PointShapes( new Arction.RenderingDefinitions.PointFloat[] { points[count - 1] }, tempStyle, default( Arction.RenderingDefinitions.PointColoringTarget ), null ) );
 			}
@@ -3217,10 +3221,10 @@ namespace A
 				e = -left.Y * drawingHeight + borderThickness;
 				if ( drawingMode == NC.SVG )
 				{
-					Matrix g = directDrawing.myTransformation;
+					System.Drawing.Drawing2D.Matrix g = directDrawing.myTransformation;
 					float x = directDrawing.myTransformation.OffsetX;
 					float y = directDrawing.myTransformation.OffsetY;
-					directDrawing.myTransformation = new Matrix();
+					directDrawing.myTransformation = new System.Drawing.Drawing2D.Matrix();
 					directDrawing.RotateTransform( -(float)imageAngle );
 
 					directDrawing.TranslateTransform( right.X + x, right.Y + y, MatrixOrder.Append );
@@ -3231,10 +3235,10 @@ namespace A
 				}
 				else
 				{
-					Matrix g = myGraphics.Transform;
+					System.Drawing.Drawing2D.Matrix g = myGraphics.Transform;
 					float x = myGraphics.Transform.OffsetX;
 					float y = myGraphics.Transform.OffsetY;
-					myGraphics.Transform = new Matrix();
+					myGraphics.Transform = new System.Drawing.Drawing2D.Matrix();
 					myGraphics.RotateTransform( -(float)imageAngle );
 
 					myGraphics.TranslateTransform( right.X + x, right.Y + y, MatrixOrder.Append );
@@ -3254,10 +3258,10 @@ namespace A
 
 				if ( drawingMode == NC.SVG )
 				{
-					Matrix g = this.directDrawing.myTransformation;
+					System.Drawing.Drawing2D.Matrix g = this.directDrawing.myTransformation;
 					float x = this.directDrawing.myTransformation.OffsetX;
 					float y = this.directDrawing.myTransformation.OffsetY;
-					this.directDrawing.myTransformation = new Matrix();
+					this.directDrawing.myTransformation = new System.Drawing.Drawing2D.Matrix();
 					this.directDrawing.RotateTransform( -(float)imageAngle );
 					this.directDrawing.TranslateTransform( right.X + x, right.Y + y, MatrixOrder.Append );
 
@@ -3277,10 +3281,10 @@ namespace A
 				}
 				else
 				{
-					Matrix g = this.myGraphics.Transform;
+					System.Drawing.Drawing2D.Matrix g = this.myGraphics.Transform;
 					float x = this.myGraphics.Transform.OffsetX;
 					float y = this.myGraphics.Transform.OffsetY;
-					this.myGraphics.Transform = new Matrix();
+					this.myGraphics.Transform = new System.Drawing.Drawing2D.Matrix();
 					this.myGraphics.RotateTransform( -(float)imageAngle );
 					this.myGraphics.TranslateTransform( right.X + x, right.Y + y, MatrixOrder.Append );
 
@@ -3358,7 +3362,7 @@ namespace A
 						float x = directDrawing.myTransformation.OffsetX;
 						float y = directDrawing.myTransformation.OffsetY;
 
-						directDrawing.myTransformation = new Matrix();
+						directDrawing.myTransformation = new System.Drawing.Drawing2D.Matrix();
 						directDrawing.RotateTransform( -(float)imageAngle );
 						directDrawing.TranslateTransform( right.X + x, right.Y + y, MatrixOrder.Append );
 
@@ -3378,7 +3382,7 @@ namespace A
 						float x = myGraphics.Transform.OffsetX;
 						float y = myGraphics.Transform.OffsetY;
 
-						myGraphics.Transform = new Matrix();
+						myGraphics.Transform = new System.Drawing.Drawing2D.Matrix();
 						myGraphics.RotateTransform( -(float)imageAngle );
 						myGraphics.TranslateTransform( right.X + x, right.Y + y, MatrixOrder.Append );
 
