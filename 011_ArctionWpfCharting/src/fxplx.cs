@@ -1,0 +1,58 @@
+global using GraphSegment_Common = Arction.Wpf.Charting.fxplx;
+global using GridSegment = Arction.Wpf.Charting.fxplx;
+
+// Written from its callers (the chart's XY drawing per axis segment): one part of an X axis, its value range and screen
+// rectangle. The chart code also names it GraphSegment_Common and GridSegment.
+using Arction.RenderingDefinitions;
+
+namespace Arction.Wpf.Charting
+{
+    internal class fxplx
+    {
+        internal fxplx()
+        {
+        }
+
+        internal fxplx(double minimum, double maximum, int index, RectangleRD rect)
+        {
+            jrdug = minimum;
+            jrduh = maximum;
+            jrduk = index;
+            jrdul = rect;
+        }
+
+        /// <summary>Value range of the segment.</summary>
+        internal double jrdug;
+        internal double jrduh;
+
+        /// <summary>Index of the segment (the scale break part).</summary>
+        internal int jrduk;
+
+        /// <summary>Screen rectangle of the segment.</summary>
+        internal RectangleRD jrdul;
+
+        internal RectangleRD segmentClipRect
+        {
+            get { return jrdul; }
+            set { jrdul = value; }
+        }
+
+        internal RectangleRD Rect
+        {
+            get { return jrdul; }
+            set { jrdul = value; }
+        }
+
+        internal double minPlotROI
+        {
+            get { return jrdug; }
+            set { jrdug = value; }
+        }
+
+        internal double maxPlotROI
+        {
+            get { return jrduh; }
+            set { jrduh = value; }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+global using TitleLocationInfo = A.GH;
+
+// Written from its callers (the chart's title placement; 011 names it TitleLocationInfo): where a view title goes.
+using Arction.Wpf.Charting;
+
+namespace A
+{
+    internal class GH
+    {
+        /// <summary>Vertical and horizontal alignment of the title.</summary>
+        internal Alignment A = Alignment.Near;
+        internal Alignment C = Alignment.Center;
+
+        /// <summary>Position relative to the alignment point.</summary>
+        internal Arction.RenderingDefinitions.PointFloat F;
+
+        internal Alignment alignmentVert
+        {
+            get { return A; }
+            set { A = value; }
+        }
+
+        internal Alignment alignmentHoriz
+        {
+            get { return C; }
+            set { C = value; }
+        }
+
+        internal Arction.RenderingDefinitions.PointFloat relativePosition
+        {
+            get { return F; }
+            set { F = value; }
+        }
+    }
+}
