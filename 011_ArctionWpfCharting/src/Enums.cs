@@ -1719,4 +1719,14 @@ namespace Arction.Wpf.Charting
         Clip = 1,
         ClampToSegment = 2,
     }
+
+    /// <summary>
+    /// How the colour of a theme palette step changes towards the next step: not at all, or gradually over a part of the
+    /// step.
+    /// </summary>
+    public enum ColorStepIntensityMode
+    {
+        Uniform = 0,
+        Gradual = 1,
+    }
 }

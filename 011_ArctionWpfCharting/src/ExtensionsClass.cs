@@ -60,6 +60,22 @@ namespace Arction.Wpf.Charting
             return color;
         }
 
+        internal static ColorRD ToRenderingDefinitionsColorRD(this MediaColor color)
+        {
+            return color;
+        }
+
+        /// <summary>The colour as the GDI+ colour the chart draws with on this platform.</summary>
+        internal static Color ToCurrentPlat(this MediaColor color)
+        {
+            return (ColorRD)color;
+        }
+
+        internal static Color ToCurrentPlat(this Color color)
+        {
+            return color;
+        }
+
         internal static MediaColor ToWpfColor(this Color color)
         {
             return (ColorRD)color;
