@@ -1,6 +1,8 @@
 // Written from its callers (TC, which names it PrimitivePaintObject, and the chart's GDI paint path, which names it
 // A.QC): one primitive packet for the GDI painter: its kind, its vertices, colours, pen, brush and image.
 global using PrimitivePaintObject = A.QC;
+global using GLFigure = A.QC;
+global using Graphics2DGL = A.QC;
 
 using System;
 using System.Collections.Generic;
@@ -38,6 +40,52 @@ namespace A
         internal QC(PrimitiveType type)
         {
             PaintType = type;
+        }
+
+        /// <summary>The kinds under the names of the chart's 3D and surface drawing (GLFigure).</summary>
+        internal enum GLPrimitive
+        {
+            Triangles,
+            LineLoops,
+        }
+
+        internal QC(GLPrimitive type)
+            : this(type == GLPrimitive.Triangles ? PrimitiveType.Triangles : PrimitiveType.Line)
+        {
+        }
+
+        /// <summary>What the wireframe drawing builds (Graphics2DGL): filled triangle batches.</summary>
+        internal enum GRPHCS_ENUM
+        {
+            COMPUTE_BATCH_SIZE,
+        }
+
+        internal QC(GRPHCS_ENUM mode)
+            : this(PrimitiveType.Triangles)
+        {
+        }
+
+        internal List<PointF> Positions2D
+        {
+            get { return Vertices; }
+            set { Vertices = value ?? new List<PointF>(); }
+        }
+
+        internal Brush m_brushColorFill
+        {
+            get { return Brush; }
+            set { Brush = value; }
+        }
+
+        internal void SetPositions(Arction.RenderingDefinitions.PointFloat[] points)
+        {
+            Vertices.Clear();
+            AddVertices(points);
+        }
+
+        internal void FillBatch(Arction.Wpf.Charting.PointFloat[] points)
+        {
+            AddVertices(points);
         }
 
         internal PrimitiveType PaintType;

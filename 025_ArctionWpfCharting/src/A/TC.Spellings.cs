@@ -137,7 +137,7 @@ namespace A
         }
 
         internal void HC(int x, int y, int width, int height, bool platformLowEndCase, Color sideA, Color sideB) { Hollow3DRectangle(x, y, width, height, platformLowEndCase, sideA, sideB); }
-        internal RectangleF IC(string text, Font font) { return MeasureStringExtent(text, font); }
+        internal Rectangle IC(string text, Font font) { return MeasureStringExtent(text, font); }
         internal void KC(YH style, int x, int y) { DrawPoint(style, x, y); }
         internal void MC(PointFloat left, PointFloat right, SizeFloat size, BitmapFill fill, double angle, float borderThickness) { imageDrawing(left, right, size, fill, angle, borderThickness); }
         internal void UB(int fillColor) { ClearPixels(fillColor); }

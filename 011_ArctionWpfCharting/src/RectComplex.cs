@@ -1,0 +1,20 @@
+global using BarPlotSegment = Arction.Wpf.Charting.RectComplex;
+
+// Written from its callers (the bar series drawing per axis segment; 011 names it BarPlotSegment): an axis segment's
+// value range, scaled range and screen bounds.
+using Arction.RenderingDefinitions;
+
+namespace Arction.Wpf.Charting
+{
+    internal class RectComplex
+    {
+        internal double Minimum;
+        internal double Maximum;
+
+        /// <summary>The range on the axis' scale (logarithmic axes give the logarithm).</summary>
+        internal double ScaledMinimum;
+        internal double ScaledMaximum;
+
+        internal RectangleRD Bounds;
+    }
+}
