@@ -1581,6 +1581,37 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// Button of a pointing device.
+    /// </summary>
+    public enum UserInteractiveDeviceButton
+    {
+        None = 0,
+        Primary = 1,
+        Secondary = 2,
+        Middle = 3,
+    }
+
+    /// <summary>
+    /// State of a pointing device's button.
+    /// </summary>
+    public enum UserInteractiveDeviceButtonState
+    {
+        Released = 0,
+        Pressed = 1,
+    }
+
+    /// <summary>
+    /// What a pointing device did.
+    /// </summary>
+    public enum UserInteractiveDeviceEventType
+    {
+        Moved = 0,
+        ButtonDown = 1,
+        ButtonUp = 2,
+        Wheel = 3,
+    }
+
+    /// <summary>
     /// Lightning chart status.
     /// </summary>
     public enum LightningChartStatus
