@@ -415,7 +415,7 @@ namespace Arction.Wpf.Charting
         }
 
         // Registers one UI or Pie ChartEventMarker instance to managed rendering with given parameters.
-        private void RegOneChartEventMarker<EventMarkerCommonDataType>(float fx, float fy, EventMarkerCommonBase<EventMarkerCommonDataType> marker, int iMode, ref List<BatchTextDrawItem> listRotatedTexts, bool bChartPointsClipping, bool bChartPointsClippingX, AnimationMovementProperty optAnimMovements = null) where EventMarkerCommonDataType : ChartNode
+        private void RegOneChartEventMarker(float fx, float fy, EventMarkerCommonBase marker, int iMode, ref List<BatchTextDrawItem> listRotatedTexts, bool bChartPointsClipping, bool bChartPointsClippingX, AnimationMovementProperty optAnimMovements = null)
         {
             // Invalid coordinates leave the marker undrawn, its hit bounds unchanged and its label
             // unmeasured.

@@ -137,19 +137,19 @@ namespace Arction.Wpf.Charting
                         if (_tempChartEventMarker.m_bClipInsideGraph)
                         {
                             wtenx.SetClip(rectFClipIntersect);
-                            DrawEventMarker__<PointShapeStyle>(x, y, _tempChartEventMarker, 0, ref listBatchTextOutDrawAreaNOTClippedDrawItems, _tempChartEventMarker.m_bClipInsideXRange || _tempChartEventMarker.m_bClipInsideGraph);
+                            DrawEventMarker__(x, y, _tempChartEventMarker, 0, ref listBatchTextOutDrawAreaNOTClippedDrawItems, _tempChartEventMarker.m_bClipInsideXRange || _tempChartEventMarker.m_bClipInsideGraph);
                             wtenx.SetClip(rectFTemp);
                         }
                         else if (!_tempChartEventMarker.m_bClipInsideXRange)
                         {
                             wtenx.SetClip(Arction.RenderingDefinitions.RectangleRD.Empty);
-                            DrawEventMarker__<PointShapeStyle>(x, y, _tempChartEventMarker, 0, ref listBatchTextInDrawAreaClippedDrawItems, _tempChartEventMarker.m_bClipInsideXRange || _tempChartEventMarker.m_bClipInsideGraph);
+                            DrawEventMarker__(x, y, _tempChartEventMarker, 0, ref listBatchTextInDrawAreaClippedDrawItems, _tempChartEventMarker.m_bClipInsideXRange || _tempChartEventMarker.m_bClipInsideGraph);
                             wtenx.SetClip(rectFTemp);
                         }
                         else
                         {
                             wtenx.SetClip(rectFTemp);
-                            DrawEventMarker__<PointShapeStyle>(x, y, _tempChartEventMarker, 0, ref listBatchTextOutDrawAreaClippedDrawItems, _tempChartEventMarker.m_bClipInsideXRange || _tempChartEventMarker.m_bClipInsideGraph);
+                            DrawEventMarker__(x, y, _tempChartEventMarker, 0, ref listBatchTextOutDrawAreaClippedDrawItems, _tempChartEventMarker.m_bClipInsideXRange || _tempChartEventMarker.m_bClipInsideGraph);
                         }
                     }
                 }
@@ -197,7 +197,7 @@ namespace Arction.Wpf.Charting
         /// <param name="clip">
         /// Whether a marker outside the graph X range is left undrawn.
         /// </param>
-        private void DrawEventMarker__<d>(float newX, float newY, Arction.Wpf.Charting.EventMarkers.EventMarkerCommonBase<d> objectMarker, int middle, ref List<Arction.RenderingDefinitions.BatchTextDrawItem> listBatchTextDrawItems, bool clip) where d : ChartNode
+        private void DrawEventMarker__(float newX, float newY, Arction.Wpf.Charting.EventMarkers.EventMarkerCommonBase objectMarker, int middle, ref List<Arction.RenderingDefinitions.BatchTextDrawItem> listBatchTextDrawItems, bool clip)
         {
             // A NaN coordinate returns before the bounds are written, so the marker keeps the
             // bounds from its previous draw.

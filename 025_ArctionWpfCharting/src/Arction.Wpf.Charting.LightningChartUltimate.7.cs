@@ -17,7 +17,7 @@ namespace Arction.Wpf.Charting
         /// marker by marker, while label text goes into one of three batches chosen by the clipping
         /// mode. The batches are drawn after the loop, so labels lie over every symbol.
         /// </summary>
-        private void DrawEventMarkersX(Arction.Wpf.Charting.Axes.AxisX AX, double dLeftEnd, double dRightEnd, int iPage, Views.ViewsGeneric.ViewBase view = null)
+        private void DrawEventMarkersX(Arction.Wpf.Charting.Axes.AxisX AX, double dLeftEnd, double dRightEnd, int iPage, Views.ViewBase view = null)
         {
             if (m_viewXY.m_listChartEventMarkers == null ||
                m_viewXY.m_listChartEventMarkers.Count < 1)
@@ -348,12 +348,12 @@ namespace Arction.Wpf.Charting
 	    /// label text into listBatchTextDrawItems. Non-finite coordinates skip everything,
 	    /// including the hit rectangle and label.
 	    /// </summary>
-	    private void DrawSymbol<T>(float x, float y , Arction.Wpf.Charting.EventMarkers.EventMarkerCommonBase<T> eventMarker, int iPage, ref List<Arction.RenderingDefinitions.BatchTextDrawItem> listBatchTextDrawItems, bool bClipInsideGraph, bool bUpdateDataAtPlot, Arction.Wpf.Charting.Views.ViewsGeneric.ViewBase view = null) where T : ChartNode
+	    private void DrawSymbol(float x, float y , Arction.Wpf.Charting.EventMarkers.EventMarkerCommonBase eventMarker, int iPage, ref List<Arction.RenderingDefinitions.BatchTextDrawItem> listBatchTextDrawItems, bool bClipInsideGraph, bool bUpdateDataAtPlot, Arction.Wpf.Charting.Views.ViewBase view = null)
 	    {
             if (ChartTools.FloatIsInfOrNan(x) || ChartTools.FloatIsInfOrNan(y))
                 return;
 
-            Arction.Wpf.Charting.SeriesXY.SymbolData symbolData = eventMarker.SymbolData;
+            global::A.YH symbolData = eventMarker.SymbolData;
             float fBorderWidthBruttoHalf = symbolData.m_fOutlineWidth;
 		    // The anti-alias state is left as set here after the method returns.
 		    m_rd.EnableAntiAlias(symbolData.m_bAntiAlias);
@@ -671,7 +671,7 @@ namespace Arction.Wpf.Charting
         /// Builds and draws the line that attaches a series marker. m_iTransparentX keeps -1000
         /// when axisY is null or the marker is not trackable, and is set to iX when a line is made.
         /// </summary>
-        private void MakeSeriesEventMarkerLineWorker(Arction.Wpf.Charting.EventMarkers.SeriesEventMarker seriesEventMarker, Arction.Wpf.Charting.SeriesXY.SymbolData symbolData, Arction.Wpf.Charting.Axes.AxisY axisY, int iX)
+        private void MakeSeriesEventMarkerLineWorker(Arction.Wpf.Charting.EventMarkers.SeriesEventMarker seriesEventMarker, global::A.YH symbolData, Arction.Wpf.Charting.Axes.AxisY axisY, int iX)
         {
             seriesEventMarker.m_iTransparentX = -1000;
             if (axisY != null &&

@@ -45,7 +45,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IStyleable, IDisposable
+    public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IDisposable
     {
 #region Internals
 

@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// Chart control.
 	/// </summary>
-    public sealed partial class LightningChart : ContentControl, IChartNode, IPointPositionSetter, System.Windows.IWeakEventListener, IDisposable
+    public sealed partial class LightningChart : ContentControl, IChartNode, System.Windows.IWeakEventListener, IDisposable
 	{
         #region Render_HorzConstantHeadlines
         /// <summary>

@@ -35,8 +35,7 @@ namespace Arction.Wpf.Charting
 		/// bCheckHorizontalVisibility is true, only the symbol drawing is skipped if it lies wholly
 		/// outside the left and right margins. The hit rectangle and the label are still produced.
 		/// </summary>
-		private void DrawMarkerPlain<T>(float SX, float SY, EventMarkerCommonBase<T> _mark, int iPage, ref List<BatchTextDrawItem> list_tdiLabels, bool bCheckHorizontalVisibility)
-			where T : ChartNode
+		private void DrawMarkerPlain(float SX, float SY, EventMarkerCommonBase _mark, int iPage, ref List<BatchTextDrawItem> list_tdiLabels, bool bCheckHorizontalVisibility)
 		{
 			// If either coordinate fails this check, nothing is drawn and the stored hit
 			// rectangles keep their previous values.

@@ -22,7 +22,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// LightningChartUltimate control for WPF.
 	/// </summary>
-	public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IUIWPFChart, IDisposable
+	public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IDisposable
 	{
 		#region Methods
 
