@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Internal;
 
 namespace Arction.Wpf.Charting
 {

@@ -756,7 +756,7 @@ namespace Arction.Wpf.Charting {
         /// MU and VV are saved, replaced with Async and 0 for the duration of the rendering-thread
         /// call, then restored. All of this happens while the NU lock is held.
         /// </summary>
-        private void internalRenderAsync(RenderingMethod appRenderingMethod, string advancedBitmapFileName) {
+        private void internalRenderAsync(global::A.NC appRenderingMethod, string advancedBitmapFileName) {
             if (Guard_CheckDeviceUnavailability()) {
                 return;
             }

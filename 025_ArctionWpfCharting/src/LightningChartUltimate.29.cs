@@ -89,7 +89,7 @@ namespace Arction.Wpf.Charting {
         /// labels so they do not overlap. maxChars and maxWordHeight are in/out. A non-empty label
         /// for dValueNext replaces their incoming values. After that they only grow.
         /// </summary>
-        private int CalcTickStepForRendering(Arction.Wpf.Charting.Axes.AxisBase axis, double dValuePrev, double dValueNext, string sFormat, string sNumberFormatForAxis, double[] ardTickLocation, int iTickCount2, Font labelFont, MeasureString measureString, float height, ref int maxChars, ref int maxWordHeight) {
+        private int CalcTickStepForRendering(Arction.Wpf.Charting.Axes.AxisBase axis, double dValuePrev, double dValueNext, string sFormat, string sNumberFormatForAxis, double[] ardTickLocation, int iTickCount2, Font labelFont, BD measureString, float height, ref int maxChars, ref int maxWordHeight) {
             int iTickStepForRendering;
             double dTickLocation;
             string signTimerMax;

@@ -1,6 +1,6 @@
-using ViewBase = Arction.Wpf.Charting.Views.ViewBase;
 namespace Arction.Wpf.Charting
 {
+    using ViewBase = Arction.Wpf.Charting.Views.ViewBase;
     using System;
     using System.Collections.Generic;
     using System.Windows;

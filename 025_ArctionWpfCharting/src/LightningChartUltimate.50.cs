@@ -194,7 +194,7 @@ namespace Arction.Wpf.Charting
         /// Draws the major grid of an X axis between the top margin and the graph height. The
         /// shadow, border and fill lists are passed by ref and are not used afterwards here.
         /// </summary>
-        private void RenderXAxisMajorGrid(AxisX A, int C, int F, double H, double I, int J, VolumeRenderingHelper K)
+        private void RenderXAxisMajorGrid(AxisX A, int C, int F, double H, double I, int J, global::A.VH K)
         {
             //no grid to show
             if (A.m_majorGrid == null || !A.m_majorGrid.m_bVisible)

@@ -1,0 +1,44 @@
+global using NeticMethodOptimizer = Arction.Wpf.Charting.fxplq;
+
+// Written from its callers (011's legend box drawing; 011 also names it NeticMethodOptimizer: the layout of a legend box: its place and size, row and column counts, cell sizes, the largest check box, band and text, and what it shows).
+namespace Arction.Wpf.Charting
+{
+    internal class fxplq
+    {
+        internal int esaow;
+        internal int esaox;
+        internal int esaoy;
+        internal int esaoz;
+        internal int esapa;
+        internal int esapb;
+        internal int esapc;
+        internal int esapd;
+        internal int esape;
+        internal int esapf;
+        internal int esapg;
+        internal int esaph;
+        internal int esapi;
+        internal int esapr;
+        internal int esaps;
+        internal Arction.RenderingDefinitions.SizeFloat esapv;
+        internal Arction.RenderingDefinitions.SizeFloat esapw;
+        internal Arction.RenderingDefinitions.SizeFloat esapx;
+        internal int esapy;
+        internal int esapz;
+        internal bool esaqc;
+        internal bool esaqd;
+        internal bool esaqe;
+        internal bool esaqf;
+        internal bool esaqg;
+        internal bool esaqh;
+        internal bool esaqi;
+        internal bool esaqj;
+        internal bool esaqk;
+        internal bool esaql;
+        internal bool esaqm;
+        internal bool esaqn;
+        internal bool esaqo;
+        internal bool esaqp;
+        internal bool esaqr;
+    }
+}
