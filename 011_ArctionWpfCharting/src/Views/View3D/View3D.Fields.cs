@@ -62,8 +62,8 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized] internal PointInt SXB;
         [NonSerialized] internal Vector3 m_vPanZoomStartCamTarget;
         [NonSerialized] internal Vector3 m_vPanZoomStartCamLocation;
-        [NonSerialized] internal Vector3 VXB;
-        [NonSerialized] internal Vector3 WXB;
+        [NonSerialized] internal Matrix VXB;
+        [NonSerialized] internal Matrix WXB;
         [NonSerialized] internal double m_dCamRotationXOnStart;
         [NonSerialized] internal double m_dCamRotationYOnStart;
         [NonSerialized] internal double m_dCamRotationZOnStart;

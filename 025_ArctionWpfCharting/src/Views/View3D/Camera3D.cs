@@ -13,7 +13,7 @@ namespace Arction.Wpf.Charting.Views.View3D
     [Serializable()]
     [System.ComponentModel.Description("Camera in 3D view.")]
     [System.ComponentModel.TypeConverter(typeof(Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-    public class Camera3D : ChartNode
+    public partial class Camera3D : ChartNode
     {
         const OrientationModes DefaultOrientationMode = OrientationModes.ZXY_Extrinsic;
 

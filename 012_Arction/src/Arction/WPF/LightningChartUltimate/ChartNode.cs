@@ -71,7 +71,7 @@ namespace Arction.Wpf.Charting {
 		// The names 025 and 011 give the two node calls above: a change notice (SDC; 011's yvwgj, 025's titles'
 		// SetGraphModified, 025's 3D camera's onDataChanged and pie view's OnNeedRedraw) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
 		// HandleOwnershipArray, linkToOwner, the pie view's TreeAddOwner, 025's 3D view's
-		// SetUtilityFields). Overrides of either name take part.
+		// SetUtilityFields and SetChart). Overrides of either name take part.
 
 		internal virtual void SDC(object sender, object source, uint flags, string param)
 		{
@@ -113,12 +113,30 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		internal void SDC(object sender, object source)
+		{
+			SDC(sender, source, 0u, "");
+		}
+
+		/// <summary>
+		/// Drops what the node has cached for drawing (025's name; the views, axes, legends and annotations override
+		/// it).
+		/// </summary>
+		internal virtual void GEC()
+		{
+		}
+
 		internal bool TreeAddOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
 		}
 
 		internal bool SetUtilityFields(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal bool SetChart(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
 		}

@@ -1,3 +1,4 @@
+using Arction.RenderingDefinitions;
 namespace Arction.Wpf.Charting.Axes
 {
 	using A;
@@ -18,7 +19,7 @@ namespace Arction.Wpf.Charting.Axes
 	[Serializable]
 	[Description("3D axis base class.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class Axis3DBase : AxisBase
+	public partial class Axis3DBase : AxisBase
 	{
 		[NonSerialized]
 		internal LineVertexBuffer m_vertexOutline;
@@ -665,7 +666,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 			else if (m_dimension == AxisDimension3D.X)
 			{
-				sValue = FormatAxisValue(m_dMaximum, "", global::Arction.Wpf.Charting.Resources.Localization.GetString(StringKeys.MessageAxisX));
+				sValue = FormatAxisValue(m_dMaximum, "", Localization.GetString(StringKeys.MessageAxisX));
 			}
 			else if (m_dimension == AxisDimension3D.Y)
 			{
@@ -673,7 +674,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 			else if (m_dimension == AxisDimension3D.Z)
 			{
-				sValue = FormatAxisValue(m_dMaximum, "", global::Arction.Wpf.Charting.Resources.Localization.GetString(StringKeys.MessageAxisX));
+				sValue = FormatAxisValue(m_dMaximum, "", Localization.GetString(StringKeys.MessageAxisX));
 			}
 			return sValue;
 		}

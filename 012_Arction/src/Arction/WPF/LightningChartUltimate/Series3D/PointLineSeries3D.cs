@@ -216,7 +216,7 @@ namespace Arction.Wpf.Charting.Series3D
 		/// Returns color of the title.
 		/// </summary>
 		/// <returns></returns>
-		internal override System.Drawing.Color GetTitleColor()
+		internal override System.Drawing.Color WOB()
 		{
 			return m_title.m_color;
 		}
@@ -718,7 +718,7 @@ namespace Arction.Wpf.Charting.Series3D
 		/// segment is hit are the point bounding boxes tested with the ray. The hit index is kept
 		/// in m_iIndexOfLastMouseHitTest, which is left unchanged when nothing is hit.
 		/// </summary>
-		internal override bool IsMouseOver3DObject(int x, int y, Ray ray, out float fMouseVectorLength)
+		internal override bool FPB(int x, int y, Ray ray, out float fMouseVectorLength)
 		{
 			fMouseVectorLength = float.MaxValue;
 			float fClosestMouseVectorLength = float.MaxValue;
@@ -881,12 +881,12 @@ namespace Arction.Wpf.Charting.Series3D
 		}
 
 
-		internal override int GetPointCount()
+		internal override int GPB()
 		{
 			return m_iPointsInArray;
 		}
 		
-		internal override PointDouble3D GetPoint(int iIndex)
+		internal override PointDouble3D HPB(int iIndex)
 		{
 			PointDouble3D tmp = new PointDouble3D(double.MinValue, double.MinValue, double.MinValue);
 

@@ -952,11 +952,8 @@ namespace Arction.Wpf.Charting.Series3D
 
         {
 
-            // The base class never hits. Derived series override this and set the distance along
-            // the ray when they do hit.
-            distance = -1;
-
-            return false;
+            // The derived series test the ray in FPB and set the distance along the ray when they hit.
+            return FPB(x, y, mouseRay, out distance);
 
         }
 
@@ -1797,7 +1794,10 @@ namespace Arction.Wpf.Charting.Series3D
 
         /// </summary>
 
-        internal abstract void ResetAxisReferences();
+        internal virtual void ResetAxisReferences()
+        {
+            CreateReferences();
+        }
 
         /// <summary>
 
@@ -1809,7 +1809,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         {
 
-            return 0;
+            return GPB();
 
         }
 

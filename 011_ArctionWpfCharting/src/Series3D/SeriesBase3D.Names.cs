@@ -1,0 +1,312 @@
+// Written from its callers: the members of 012's 3D series base that 025's 3D view, 011's data cursor and 012's
+// own series call and the base does not declare. 025 names the axes CF/DF/EF and m_axisX/Y/Z (012's xAxis,
+// yAxis, zAxis) and the series' point access and picking GPB/HPB/FPB (the derived series override those).
+using System.Collections.Generic;
+using System.Windows.Input;
+using Arction.RenderingDefinitions;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Views.View3D;
+using SharpDX;
+
+namespace Arction.Wpf.Charting.Series3D
+{
+    public abstract partial class SeriesBase3D : SeriesMouseInteractions, IDataCursor<PointDouble3D>
+    {
+        #region Axes
+
+        internal Axis3DBase m_axisX
+        {
+            get { return xAxis; }
+        }
+
+        internal Axis3DBase m_axisY
+        {
+            get { return yAxis; }
+        }
+
+        internal Axis3DBase m_axisZ
+        {
+            get { return zAxis; }
+        }
+
+        internal Axis3DBase CF
+        {
+            get { return xAxis; }
+        }
+
+        internal Axis3DBase DF
+        {
+            get { return yAxis; }
+        }
+
+        internal Axis3DBase EF
+        {
+            get { return zAxis; }
+        }
+
+        /// <summary>Resolves the axes from the owner view and the axis bindings (025's names).</summary>
+        internal void _Prepare3DAxesFast()
+        {
+            CreateReferences();
+        }
+
+        internal void _Prepare3DAxes(View3D view)
+        {
+            CreateReferences();
+        }
+
+        internal void JRD()
+        {
+            CreateReferences();
+        }
+
+        internal void UpdateAxisAssignment()
+        {
+            CreateReferences();
+        }
+
+        #endregion
+
+        #region Owner
+
+        /// <summary>The owner node (the view).</summary>
+        internal ChartNode OwnerNode
+        {
+            get { return owner as ChartNode; }
+        }
+
+        internal void NotifyPropertyChanged(uint flags)
+        {
+            ChildPropertyChanged(this, this, flags, "");
+        }
+
+        #endregion
+
+        #region Data
+
+        /// <summary>Set when the data changed and the series' geometry must be rebuilt.</summary>
+        [System.NonSerialized] internal bool SD = true;
+
+        /// <summary>Cached values that derived series build from their data (null: rebuild).</summary>
+        [System.NonSerialized] internal object CH;
+
+        /// <summary>Number of data points.</summary>
+        internal virtual int GPB()
+        {
+            return 0;
+        }
+
+        /// <summary>Data point at the index.</summary>
+        internal virtual PointDouble3D HPB(int index)
+        {
+            return new PointDouble3D(double.MinValue, double.MinValue, double.MinValue);
+        }
+
+        internal PointDouble3D GetRealDataPoint(int index)
+        {
+            return HPB(index);
+        }
+
+        /// <summary>The data changed: cached sums and ranges are dropped.</summary>
+        internal virtual void XOB()
+        {
+            SD = true;
+            m_bMinMaxCalculated = false;
+        }
+
+        /// <summary>Drops the cached values built from the data.</summary>
+        internal virtual void YOB()
+        {
+            CH = null;
+        }
+
+        /// <summary>The series' colour in the legend and titles.</summary>
+        internal virtual System.Drawing.Color WOB()
+        {
+            return GetDefaultSeriesColor();
+        }
+
+        internal ColorRD GetPrimaryColor()
+        {
+            return new ColorRD(WOB().ToArgb());
+        }
+
+        internal ColorRD GetPrimaryFontColor()
+        {
+            return new ColorRD(WOB().ToArgb());
+        }
+
+        internal string GetSeriesName()
+        {
+            return ToString();
+        }
+
+        /// <summary>Drops the draw data built from the series.</summary>
+        internal virtual void FreeDrawData()
+        {
+            SD = true;
+            YOB();
+        }
+
+        internal override void GEC()
+        {
+            FreeDrawData();
+        }
+
+        internal void QFC()
+        {
+            FreeDrawData();
+        }
+
+        internal void ForceToRendererItems()
+        {
+            SD = true;
+        }
+
+        /// <summary>Adds the world corners of the series' data to the list (the view fits its box to them).</summary>
+        internal void AddCornerPoints(ref List<Vector3> corners)
+        {
+            View3D view = OwnerView;
+            if (view == null || view.m_dimensions == null)
+            {
+                return;
+            }
+            CreateReferences();
+            int count = GPB();
+            for (int i = 0; i < count; i++)
+            {
+                PointDouble3D point = HPB(i);
+                corners.Add(view.Point3DToCoordW(point.X, point.Y, point.Z, xAxis, yAxis, zAxis));
+            }
+        }
+
+        #endregion
+
+        #region Mouse
+
+        /// <summary>Whether data cursors track the series.</summary>
+        internal bool m_bEnableCursorTracking = true;
+
+        /// <summary>Set by the view while the mouse is over the series.</summary>
+        internal bool m_bMouseHighlighted;
+
+        /// <summary>Set by the view's parallel picking when the series was tested.</summary>
+        [System.NonSerialized] internal bool IIB;
+
+        /// <summary>The result of the last mouse handling (true: the state changed).</summary>
+        [System.NonSerialized] internal bool m_bMouseInteractionResult;
+
+        internal ObjectMouseState m_ObjectMouseState
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
+        internal ObjectMouseState m_ObjectMouseStateOld
+        {
+            get { return m_OldMouseState; }
+            set { m_OldMouseState = value; }
+        }
+
+        void SeriesMouseInteractions.BEC(bool highlighted)
+        {
+            m_bMouseHighlighted = highlighted;
+        }
+
+        /// <summary>Tests the ray against the series (derived series override it).</summary>
+        internal virtual bool FPB(int x, int y, Ray ray, out float distance)
+        {
+            distance = -1;
+            return false;
+        }
+
+        /// <summary>012's point line series' names of GPB, HPB, WOB and FPB.</summary>
+        internal int GetPointCount()
+        {
+            return GPB();
+        }
+
+        internal PointDouble3D GetPoint(int index)
+        {
+            return HPB(index);
+        }
+
+        internal System.Drawing.Color GetTitleColor()
+        {
+            return WOB();
+        }
+
+        internal bool IsMouseOver3DObject(int x, int y, Ray ray, out float distance)
+        {
+            return FPB(x, y, ray, out distance);
+        }
+
+        /// <summary>A mouse move over the series (012's point line series' name of LOB).</summary>
+        internal virtual bool OnMouseMove(MouseEventArgs eventArgs, MouseEventType eventType, Ray ray, IChartArea area)
+        {
+            return LOB(eventArgs, eventType, ray, A.HI.C);
+        }
+
+        /// <summary>Resources the series keeps while it is drawn (012's point line series releases and rebuilds them).</summary>
+        internal virtual void ManageDynamicResources()
+        {
+        }
+
+        internal virtual void ManageLoadedResources()
+        {
+        }
+
+        internal bool RFC(int x, int y, Ray ray, out float distance, bool useDIP)
+        {
+            return FPB(x, y, ray, out distance);
+        }
+
+        internal bool IntersectionTest(Ray ray, out float distance)
+        {
+            return FPB(0, 0, ray, out distance);
+        }
+
+        /// <summary>A mouse event the view found on the series (012's name; 025's is AEC).</summary>
+        internal virtual bool LOB(MouseEventArgs eventArgs, MouseEventType eventType, Ray ray, A.HI hitTestMode)
+        {
+            return MouseEvent(eventArgs, eventType, ray, (MouseOverMode)(int)hitTestMode);
+        }
+
+        internal bool AEC(MouseEventArgs eventArgs, MouseEventType eventType, Ray ray, A.CC mode)
+        {
+            return LOB(eventArgs, eventType, ray, A.HI.C);
+        }
+
+        /// <summary>The data point nearest to a screen point (data cursor tracking).</summary>
+        PointDouble3D IDataCursor<PointDouble3D>.GetNearestDataPoint(Arction.RenderingDefinitions.PointFloat screenPoint, object cursor, out Arction.RenderingDefinitions.PointFloat nearestScreenPoint, out float pixelDistance)
+        {
+            nearestScreenPoint = Arction.RenderingDefinitions.PointFloat.NaN;
+            pixelDistance = float.MaxValue;
+            PointDouble3D nearest = new PointDouble3D(double.NaN, double.NaN, double.NaN);
+            View3D view = OwnerView;
+            if (view == null || view.m_dimensions == null)
+            {
+                return nearest;
+            }
+            CreateReferences();
+            int count = GPB();
+            for (int i = 0; i < count; i++)
+            {
+                PointDouble3D point = HPB(i);
+                Vector2 screen = view.ToScreen(view.Point3DToCoordW(point.X, point.Y, point.Z, xAxis, yAxis, zAxis), false);
+                float dx = screen.X - screenPoint.X;
+                float dy = screen.Y - screenPoint.Y;
+                float distance = (float)System.Math.Sqrt(dx * dx + dy * dy);
+                if (distance < pixelDistance)
+                {
+                    pixelDistance = distance;
+                    nearest = point;
+                    nearestScreenPoint = new Arction.RenderingDefinitions.PointFloat(screen.X, screen.Y);
+                }
+            }
+            return nearest;
+        }
+
+        #endregion
+    }
+}
