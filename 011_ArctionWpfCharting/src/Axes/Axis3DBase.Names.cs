@@ -206,10 +206,44 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>Major tick values set by the user (null: computed from the range).</summary>
         internal double[] m_dAxisTickMarks;
 
-        /// <summary>The major tick values (025's UD; the walls' grid values).</summary>
-        internal double[] UD
+        /// <summary>The major tick values (the walls' main grid lines).</summary>
+        internal double[] VC
         {
             get { return GetMajorTicks(); }
+        }
+
+        /// <summary>The minor tick values between the major ones (the walls' secondary grid lines).</summary>
+        internal double[] UD
+        {
+            get { return GetMinorTicks(); }
+        }
+
+        /// <summary>m_iMinorDivCount divisions between each two major ticks (the major ticks themselves left out).</summary>
+        internal double[] GetMinorTicks()
+        {
+            double[] majors = GetMajorTicks();
+            List<double> minors = new List<double>();
+            if (majors == null || m_iMinorDivCount < 2)
+            {
+                return minors.ToArray();
+            }
+            for (int i = 0; i + 1 < majors.Length; i++)
+            {
+                for (int j = 1; j < m_iMinorDivCount; j++)
+                {
+                    if (m_scaleType == ScaleType.Logarithmic)
+                    {
+                        double low = ToLogExponent(majors[i]);
+                        double high = ToLogExponent(majors[i + 1]);
+                        minors.Add(Math.Pow(m_dLogBase, low + (high - low) * j / m_iMinorDivCount));
+                    }
+                    else
+                    {
+                        minors.Add(majors[i] + (majors[i + 1] - majors[i]) * j / m_iMinorDivCount);
+                    }
+                }
+            }
+            return minors.ToArray();
         }
 
         internal double[] m_majorGridValues

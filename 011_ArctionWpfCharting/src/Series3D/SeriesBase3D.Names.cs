@@ -44,6 +44,39 @@ namespace Arction.Wpf.Charting.Series3D
             get { return zAxis; }
         }
 
+        /// <summary>012's names of the X (AJ), Y (ZI) and Z (EL) axes; AssignedYAxis is the Y axis too.</summary>
+        internal Axis3DBase AJ
+        {
+            get { return xAxis; }
+        }
+
+        internal Axis3DBase ZI
+        {
+            get { return yAxis; }
+        }
+
+        internal Axis3DBase EL
+        {
+            get { return zAxis; }
+        }
+
+        internal Axis3DBase AssignedYAxis
+        {
+            get
+            {
+                if (yAxis == null)
+                {
+                    CreateReferences();
+                }
+                return yAxis;
+            }
+        }
+
+        internal void SBC()
+        {
+            CreateReferences();
+        }
+
         /// <summary>Resolves the axes from the owner view and the axis bindings (025's names).</summary>
         internal void _Prepare3DAxesFast()
         {
@@ -73,6 +106,52 @@ namespace Arction.Wpf.Charting.Series3D
         internal ChartNode OwnerNode
         {
             get { return owner as ChartNode; }
+        }
+
+        /// <summary>The owner view (012's A, 025's m_ownerView).</summary>
+        internal View3D A
+        {
+            get { return owner as View3D; }
+        }
+
+        internal View3D m_ownerView
+        {
+            get { return owner as View3D; }
+        }
+
+        /// <summary>The chart that owns the view.</summary>
+        internal LightningChart B
+        {
+            get { return FindChart(this); }
+        }
+
+        /// <summary>Puts the series into the view (the view's series list setters).</summary>
+        internal void SetParentView(View3D view)
+        {
+            SetSubNodeOwners(view);
+            CreateReferences();
+        }
+
+        /// <summary>A property of the series changed.</summary>
+        internal void FQB(uint flags)
+        {
+            ChildPropertyChanged(this, this, flags, "");
+        }
+
+        internal void FQB(int flags)
+        {
+            FQB((uint)flags);
+        }
+
+        /// <summary>A value of a CSV line (invariant culture; NaN when it is not a number).</summary>
+        internal double TVB(string text)
+        {
+            double value;
+            if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+            {
+                return value;
+            }
+            return double.NaN;
         }
 
         internal void NotifyPropertyChanged(uint flags)

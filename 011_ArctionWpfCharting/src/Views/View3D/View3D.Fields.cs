@@ -124,21 +124,6 @@ namespace Arction.Wpf.Charting.Views.View3D
             get { return GetWalls(); }
         }
 
-        /// <summary>The six walls (bottom, top, left, right, back, front); missing ones are left out.</summary>
-        internal List<WallBase> GetWalls()
-        {
-            List<WallBase> walls = new List<WallBase>(6);
-            WallBase[] all = { m_wallBottom, m_wallTop, m_wallLeft, m_wallRight, m_wallBack, m_wallFront };
-            foreach (WallBase wall in all)
-            {
-                if (wall != null)
-                {
-                    walls.Add(wall);
-                }
-            }
-            return walls;
-        }
-
         private void SetWallOnLeft(WallYZ wall)
         {
             if (m_wallLeft != null && m_wallLeft != wall)

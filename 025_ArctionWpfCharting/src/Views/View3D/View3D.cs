@@ -173,7 +173,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             if (this.m_wallBottom != null) this.m_wallBottom.Dispose();
             this.m_wallBottom = new WallXZ(this, WallType.Bottom);
             this.m_wallBottom.m_bVisible = true;
-            this.m_wallBottom.m_wallGridStrips = WallGridStrips.Back;
+            this.m_wallBottom.m_wallGridStrips = GridStrips.Both;
             // Every constructed wall is also listed in WallItems, which Dispose walks separately
             // from the wall fields.
             this.WallItems.Add(this.m_wallBottom);
@@ -184,7 +184,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             this.m_wallTop = new WallXZ(this, WallType.Top);
             // The top wall is the only one of the six that starts hidden.
             this.m_wallTop.m_bVisible = false;
-            this.m_wallTop.m_wallGridStrips = WallGridStrips.Back;
+            this.m_wallTop.m_wallGridStrips = GridStrips.Both;
             this.WallItems.Add(this.m_wallTop);
         }
         private void ConstructWallLeft()
@@ -192,7 +192,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             if (this.m_wallLeft != null) this.m_wallLeft.Dispose();
             this.m_wallLeft = new WallYZ(this, WallType.Left);
             this.m_wallLeft.m_bVisible = true;
-            this.m_wallLeft.m_wallGridStrips = WallGridStrips.Left;
+            this.m_wallLeft.m_wallGridStrips = GridStrips.Dimension1;
             this.WallItems.Add(this.m_wallLeft);
         }
         private void ConstructWallRight()
@@ -200,7 +200,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             if (this.m_wallRight != null) this.m_wallRight.Dispose();
             this.m_wallRight = new WallYZ(this, WallType.Right);
             this.m_wallRight.m_bVisible = true;
-            this.m_wallRight.m_wallGridStrips = WallGridStrips.Left;
+            this.m_wallRight.m_wallGridStrips = GridStrips.Dimension1;
             this.WallItems.Add(this.m_wallRight);
         }
         private void ConstructWallBack()
@@ -213,7 +213,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             System.Drawing.Color temp3 = this.m_wallBack.m_colorWallGridDim1;
             this.m_wallBack.m_colorWallGridDim1 = this.m_wallBack.m_colorWallGridDim2;
             this.m_wallBack.m_colorWallGridDim2 = temp3;
-            this.m_wallBack.m_wallGridStrips = WallGridStrips.Front;
+            this.m_wallBack.m_wallGridStrips = GridStrips.Dimension2;
             this.WallItems.Add(this.m_wallBack);
         }
         private void ConstructWallFront()
@@ -229,7 +229,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             temp3 = this.m_wallFront.m_colorWallGridDim1;
             this.m_wallFront.m_colorWallGridDim1 = this.m_wallFront.m_colorWallGridDim2;
             this.m_wallFront.m_colorWallGridDim2 = temp3;
-            this.m_wallFront.m_wallGridStrips = WallGridStrips.Front;
+            this.m_wallFront.m_wallGridStrips = GridStrips.Dimension2;
             this.WallItems.Add(this.m_wallFront);
         }
         private void ConstructLegendBox()

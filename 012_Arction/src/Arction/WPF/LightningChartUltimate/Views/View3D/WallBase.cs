@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting.Views.View3D
     [Serializable]
     [System.ComponentModel.TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [System.ComponentModel.Description("Wall base class.")]
-    public class WallBase : MouseItemBase
+    public partial class WallBase : MouseItemBase
     {
 
         #region Fields (51) 

@@ -101,11 +101,11 @@ namespace Arction.Wpf.Charting.Views.View3D
 		{
 			WallXY w = d as WallXY;
 			WallGridStripXY newValue = (WallGridStripXY) e.NewValue;
-			CI ci = (CI) newValue;
+			Arction.Wpf.Charting.GridStrips ci = (Arction.Wpf.Charting.GridStrips) newValue;
 
 			if (w.m_wallGridStrips != ci)
 			{
-				w.m_wallGridStrips = (CI) newValue;
+				w.m_wallGridStrips = (Arction.Wpf.Charting.GridStrips) newValue;
 				w.SD = true;
 				w.FQB(0);
 			}
@@ -190,7 +190,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 		/// <param name="minorX">Line end points for the X axis minor ticks.</param>
 		/// <param name="majorY">Line end points for the Y axis major ticks.</param>
 		/// <param name="minorY">Line end points for the Y axis minor ticks.</param>
-		internal override void ZPB(out Vector3[] majorX, out Vector3[] minorX,
+		internal override void CalculateGridData(out Vector3[] majorX, out Vector3[] minorX,
 			out Vector3[] majorY, out Vector3[] minorY)
 		{
 			Axes.AxisX3D axisX = null;
@@ -227,7 +227,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 				if (axisX.VC != null)
 				{
 					int length = axisX.VC.Length;
-					OQ = YEC(axisX, length, CI.B);
+					OQ = YEC(axisX, length, Arction.Wpf.Charting.GridStrips.Dimension1);
 					
 					posOX = new Vector3[(int) length*2];
 					int index = 0;
@@ -293,7 +293,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 				if (axisY.VC != null)
 				{
 					int length = axisY.VC.Length;
-					PQ = YEC(axisY, length, CI.C);
+					PQ = YEC(axisY, length, Arction.Wpf.Charting.GridStrips.Dimension2);
 					posOY = new Vector3[(int) length*2];
 					int index = 0;
 					float y = 0;

@@ -84,7 +84,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>
         /// Collects wall grid lines.
         /// </summary>
-        override internal void ZPB(out Vector3[] xLines, out Vector3[] xLinesUD,
+        override internal void CalculateGridData(out Vector3[] xLines, out Vector3[] xLinesUD,
                                    out Vector3[] zLines, out Vector3[] zLinesUD)
         {
 
@@ -119,7 +119,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                 int xTicks = axisX.VC.Length;
                 // YEC receives the full tick count, including ticks that fall outside the axis
                 // range.
-                OQ = YEC(axisX, xTicks, global::A.CI.B);
+                OQ = YEC(axisX, xTicks, Arction.Wpf.Charting.GridStrips.Dimension1);
                 // Two endpoints are allocated per tick, but only ticks within [m_dMinimum,
                 // m_dMaximum] are written. For example, 5 ticks with 2 out of range allocate 10
                 // slots and fill 6.
@@ -179,7 +179,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             if (axisZ != null && axisZ.VC != null)
             {
                 int zTicks = axisZ.VC.Length;
-                PQ = YEC(axisZ, zTicks, global::A.CI.C);
+                PQ = YEC(axisZ, zTicks, Arction.Wpf.Charting.GridStrips.Dimension2);
                 verticesZ = new Vector3[zTicks * 2];
 
                 int vertIndex = 0;
@@ -283,7 +283,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             WallGridStripXZ val = (WallGridStripXZ)e.NewValue;
             // Converted by a direct cast, which relies on WallGridStripXZ and CI sharing the same
             // numeric values.
-            global::A.CI val2 = (global::A.CI)val;
+            Arction.Wpf.Charting.GridStrips val2 = (Arction.Wpf.Charting.GridStrips)val;
             if (owner.m_wallGridStrips == val2) return;
             owner.m_wallGridStrips = val2;
             owner.SD = true;

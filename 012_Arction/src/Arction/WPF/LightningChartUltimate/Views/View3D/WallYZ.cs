@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 	public class WallYZ: WallBase
 	{
         /// <summary>
-        /// These fields mirror YGridAxis and ZGridAxis; ZPB reads them, not the dependency
+        /// These fields mirror YGridAxis and ZGridAxis; CalculateGridData reads them, not the dependency
         /// properties. Their initial Primary must match the PropertyMetadata default, since the
         /// changed callback only runs when the value changes.
         /// </summary>
@@ -130,7 +130,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             WallGridStripYZ value_i = (WallGridStripYZ)e.NewValue;
             // The cast keeps the underlying integer, so each WallGridStripYZ member must have the
             // same numeric value as its CI counterpart.
-            global::A.CI gridStrips_i = (global::A.CI)value_i;
+            Arction.Wpf.Charting.GridStrips gridStrips_i = (Arction.Wpf.Charting.GridStrips)value_i;
             if (txt.m_wallGridStrips == gridStrips_i)
             {
                 return;
@@ -231,7 +231,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 		/// Calculate wall grids.
 		/// </summary>
 		[Description("Calculate wall grids.")]
-		internal override void ZPB(
+		internal override void CalculateGridData(
 			out SharpDX.Vector3[] majorGridLinesY, 
 			out SharpDX.Vector3[] minorGridLinesY, 
 			out SharpDX.Vector3[] majorGridLinesZ, 
@@ -289,7 +289,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 				int i_majorGridValues_Length = yAxis_i.VC.Length;
 				// YEC gets the full count of major values, before values outside the axis range
 				// are dropped.
-				OQ = YEC(yAxis_i, i_majorGridValues_Length, global::A.CI.B);
+				OQ = YEC(yAxis_i, i_majorGridValues_Length, Arction.Wpf.Charting.GridStrips.Dimension1);
 				// Two points per value, sized for the case where every value is in range; the
 				// array is trimmed to the used count afterwards.
 				arr_j_maj = new SharpDX.Vector3[i_majorGridValues_Length * 2];
@@ -357,7 +357,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 				int i_majorGridValues_Length = zAxis_i.VC.Length;
 				// Same scheme as for Y, but lines run vertically from y = +m_fY/2 to -m_fY/2 at
 				// the depth XTB gives over the full m_fZ; with m_fY = 80 that is 40 to -40.
-				PQ = YEC(zAxis_i, i_majorGridValues_Length, global::A.CI.C);
+				PQ = YEC(zAxis_i, i_majorGridValues_Length, Arction.Wpf.Charting.GridStrips.Dimension2);
 				arr_k_maj = new SharpDX.Vector3[i_majorGridValues_Length * 2];
 
 				int z_k = 0;
