@@ -1610,4 +1610,13 @@ namespace Arction.Wpf.Charting
         Off = None,
         Default = None,
     }
+
+    /// <summary>
+    /// What a right-to-left mouse drag does in the 3D view.
+    /// </summary>
+    public enum RightToLeftZoomAction3D
+    {
+        Default = 0,
+        ZoomOut = 1,
+    }
 }

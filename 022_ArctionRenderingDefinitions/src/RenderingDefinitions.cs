@@ -2865,6 +2865,14 @@ namespace Arction.RenderingDefinitions
 		[Description("Edge lines.")]
 		Edge = 1,
 		[Description("Edge lines drawn as a tube.")]
-		EdgeTube = 2
+		EdgeTube = 2,
+		// The charts' 3D views name the styles by the zoom they draw: a box of the new range (Box, Range), a
+		// shrinking cross when zooming out (CrossShrinking, Zoom), none yet (Default, NONE).
+		Box = EdgeTube,
+		Range = EdgeTube,
+		CrossShrinking = Edge,
+		Zoom = Edge,
+		Default = None,
+		NONE = None
 	}
 }

@@ -327,15 +327,6 @@ namespace Arction.Wpf.Charting.Views.View3D
             }
         }
 
-        /// <summary>Frees the walls' draw data.</summary>
-        internal void HFE()
-        {
-            foreach (WallBase wall in GetWalls())
-            {
-                wall.FreeDrawData();
-            }
-        }
-
         /// <summary>Frees the axes' cached drawing.</summary>
         private void UEE(Axis3DBase axis)
         {

@@ -9,6 +9,7 @@ using Arction.Wpf.Charting.Annotations;
 using System.Collections;
 using System.Drawing;
 using SharpDX;
+using RectangleF = System.Drawing.RectangleF;
 using Arction.Wpf.Charting.TypeConverters;
 using Arction.RenderingDefinitions;
 

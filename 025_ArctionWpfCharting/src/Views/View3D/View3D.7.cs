@@ -121,7 +121,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                     z3D = P.EMC(z, (float)U);
 
                 //Calculate screen coordinates
-                SharpDX.Vector3 projected = SharpDX.Vector3.TransformCoordinate(new SharpDX.Vector3(x3D, y3D, z3D), ref OB);
+                SharpDX.Vector3 projected = SharpDX.Vector3.TransformCoordinate(new SharpDX.Vector3(x3D, y3D, z3D), OB);
 
                 // Projected X runs from -1 to 1 across the view. -1 maps to L and 1 maps to L + J.
                 float screenX = J / 2f * projected.X + L + J / 2f;
@@ -154,7 +154,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             public void Project(int index)
             {
                 float screenX, screenY;
-                SharpDX.Vector3 projected = SharpDX.Vector3.TransformCoordinate(new SharpDX.Vector3(coordinates[index].X, coordinates[index].Y, coordinates[index].Z), ref transform);
+                SharpDX.Vector3 projected = SharpDX.Vector3.TransformCoordinate(new SharpDX.Vector3(coordinates[index].X, coordinates[index].Y, coordinates[index].Z), transform);
 
                 screenX = viewWidth / 2f * projected.X + offsetX + viewWidth / 2f;
                 points[index].X = (int)(screenX + 0.5f);

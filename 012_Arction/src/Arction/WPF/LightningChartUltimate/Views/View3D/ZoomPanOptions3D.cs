@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.Views.View3D
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Zoom, pan and rotation options for View3D")]
     [Serializable]
-	public class ZoomPanOptions3D : ChartNode
+	public partial class ZoomPanOptions3D : ZoomPanOptions3DBase
 	{
         /// <summary>
         /// Not a dependency property and excluded from serialization, so after deserialization it
