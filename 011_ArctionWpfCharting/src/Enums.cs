@@ -1128,6 +1128,58 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// Whether a round axis' grid is drawn behind or in front of the series.
+    /// </summary>
+    public enum GridVisibilityOrder
+    {
+        BehindSeries = 0,
+        FrontOfSeries = 1,
+    }
+
+    /// <summary>
+    /// Where a round series is clipped near the center: at the center, or at the axis' inner circle.
+    /// </summary>
+    public enum CenterClipping
+    {
+        Center = 0,
+        InnerCircle = 1,
+    }
+
+    /// <summary>
+    /// Coloring of a polar series: by its line style, or from its palette by amplitude, angle or value.
+    /// </summary>
+    public enum PolarColorStyle
+    {
+        LineStyle = 0,
+        PalettedByAmplitude = 1,
+        PalettedByAngle = 2,
+        PalettedByValue = 3,
+        Default = LineStyle,
+    }
+
+    /// <summary>
+    /// Result of a sector's mouse hit test.
+    /// </summary>
+    internal enum eEvaluationAreaType
+    {
+        TypeOutside = 0,
+        TypeInside = 1,
+    }
+
+    /// <summary>
+    /// What a change of a polar series invalidates (flags of its change notices).
+    /// </summary>
+    [Flags]
+    internal enum ChartModifications : uint
+    {
+        MChart = 1,
+        MData = 2,
+        MPositionAndSize = 4,
+        MApplication = 8,
+        MProperty = 256,
+    }
+
+    /// <summary>
     /// Wall grid strip XY.
     /// </summary>
     public enum WallGridStripXY
@@ -1470,8 +1522,25 @@ namespace Arction.Wpf.Charting
     /// </summary>
     public enum LegendBoxPositionXY
     {
-        BottomLeft = 0,
-        OutsideTopRight = 1,
+        TopLeft = 0,
+        TopCenter = 1,
+        TopRight = 2,
+        BottomLeft = 3,
+        BottomCenter = 4,
+        BottomRight = 5,
+        LeftCenter = 6,
+        RightCenter = 7,
+        SegmentTopLeft = 8,
+        SegmentTopCenter = 9,
+        SegmentTopRight = 10,
+        SegmentBottomLeft = 11,
+        SegmentBottomCenter = 12,
+        SegmentBottomRight = 13,
+        SegmentLeftMarginCenter = 14,
+        SegmentRightMarginCenter = 15,
+        Manual = 16,
+        // The positions in the chart's margins, outside the graph area.
+        OutsideTopRight = TopRight,
     }
 
     /// <summary>
@@ -1507,7 +1576,8 @@ namespace Arction.Wpf.Charting
     public enum UserInteractiveDeviceButtonAction
     {
         None = 0,
-        Pan = 1,
+        Zoom = 1,
+        Pan = 2,
     }
 
     /// <summary>
@@ -1597,6 +1667,9 @@ namespace Arction.Wpf.Charting
     /// </summary>
     public enum SeparatorCSV
     {
+        Comma = 0,
+        Semicolon = 1,
+        Tab = 2,
     }
 
     /// <summary>
@@ -1609,6 +1682,31 @@ namespace Arction.Wpf.Charting
         Blink = 2,
         Off = None,
         Default = None,
+    }
+
+    /// <summary>
+    /// Palette type: Uniform gives each value its step's colour, Gradient runs the colours between the steps.
+    /// </summary>
+    public enum PaletteType
+    {
+        Uniform = 0,
+        Gradient = 1,
+        Steps = Uniform,
+        Stepped = Uniform,
+        Discrete = Uniform,
+        Linear = Gradient,
+    }
+
+    /// <summary>
+    /// What a series change makes stale: its rendering, its picking (hit-test) data, or both.
+    /// </summary>
+    [Flags]
+    public enum InvalidationFlags
+    {
+        CancelRendering = 0,
+        RenderingIsRequired = 1,
+        PickingIsRequired = 2,
+        RenderingAndPickingAreRequired = RenderingIsRequired | PickingIsRequired,
     }
 
     /// <summary>

@@ -126,9 +126,60 @@ namespace Arction.Wpf.Charting {
 		{
 		}
 
+		// The chart under the names the XY classes give it (012's axes and series B, m_chart, _chart; 025's
+		// OwnerChart).
+		internal LightningChart B
+		{
+			get { return CHART ?? FindChart(this); }
+		}
+
+		internal LightningChart m_chart
+		{
+			get { return B; }
+		}
+
+		internal LightningChart _chart
+		{
+			get { return B; }
+		}
+
+		internal LightningChart OwnerChart
+		{
+			get { return B; }
+		}
+
+		// 025's XY view names of the two node calls.
+		internal void ChainInvalidate(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		// The round-view points' name of the change notice.
+		internal void OnPropertyChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal bool ChainAttach(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
 		internal bool TreeAddOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
+		}
+
+		// 012's change notice with flags only.
+		internal void FQB(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		// 012's polar axis' name of the change notice with flags only.
+		internal void RaisePropertyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
 		}
 
 		internal bool SetUtilityFields(global::A.A ownerNode)
