@@ -119,12 +119,6 @@ namespace Arction.Wpf.Charting.Series3D
             get { return owner as View3D; }
         }
 
-        /// <summary>The chart that owns the view.</summary>
-        internal LightningChart B
-        {
-            get { return FindChart(this); }
-        }
-
         /// <summary>Puts the series into the view (the view's series list setters).</summary>
         internal void SetParentView(View3D view)
         {
@@ -132,12 +126,7 @@ namespace Arction.Wpf.Charting.Series3D
             CreateReferences();
         }
 
-        /// <summary>A property of the series changed.</summary>
-        internal void FQB(uint flags)
-        {
-            ChildPropertyChanged(this, this, flags, "");
-        }
-
+        /// <summary>A property of the series changed (ChartNode's FQB with 012's int flags).</summary>
         internal void FQB(int flags)
         {
             FQB((uint)flags);

@@ -3,6 +3,6 @@ namespace A
 {
     internal static class VB<T>
     {
-        internal static readonly T[] A = new T[0];
+        internal static readonly System.Collections.Generic.IList<T> A = new T[0];
     }
 }

@@ -127,7 +127,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             get { return m_dimensions; }
         }
 
-        /// <summary>The chart that owns the view (025's names H, F, Chart and m_chart).</summary>
+        /// <summary>The chart that owns the view (025's names H, F and Chart).</summary>
         internal LightningChart H
         {
             get { return FindChart(this); }
@@ -139,11 +139,6 @@ namespace Arction.Wpf.Charting.Views.View3D
         }
 
         internal LightningChart Chart
-        {
-            get { return FindChart(this); }
-        }
-
-        internal LightningChart m_chart
         {
             get { return FindChart(this); }
         }

@@ -9,12 +9,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 {
     public partial class WallBase
     {
-        /// <summary>The chart and the view that own the wall.</summary>
-        internal LightningChart m_chart
-        {
-            get { return FindChart(this); }
-        }
-
+        /// <summary>The view that owns the wall.</summary>
         internal View3D A
         {
             get { return owner as View3D; }

@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting
     /// </summary>
     [Description("Mouse action base class, handles basic mouse manouvers.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class MouseItemBase : MouseObject 
+    public partial class MouseItemBase : MouseObject 
     {
         /// <summary>
         /// Item mouse states.
@@ -106,7 +106,11 @@ namespace Arction.Wpf.Charting
             /// Other mouse button up
             /// </summary>
             [Description("Other mouse button up")]
-            OtherMouseButtonRelease
+            OtherMouseButtonRelease,
+            /// <summary>
+            /// No action (025's pie view's name of Idle)
+            /// </summary>
+            Undefined = Idle
         }
 
         /// <summary>
