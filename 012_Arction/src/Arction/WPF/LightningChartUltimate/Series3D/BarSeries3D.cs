@@ -457,7 +457,7 @@ namespace Arction.Wpf.Charting.Series3D
                 // The sphere has radius 0.5, so its diameter is 1. Each ellipsoid bar scales it by
                 // width, screen height and depth. Detail level is halved for slices and stacks, so
                 // the default 60 gives 30 of each.
-                ZFB = SharpDX.Direct3D9.Mesh.CreateSphere(B.m_rd.TD, barRelativeHeight / 2, m_iDetailLevel / 2, m_iDetailLevel / 2);
+                ZFB = SharpDX.Direct3D9.Mesh.CreateSphere(B.m_rd.TD(), barRelativeHeight / 2, m_iDetailLevel / 2, m_iDetailLevel / 2);
             }
 
             //calc steps for x-axis

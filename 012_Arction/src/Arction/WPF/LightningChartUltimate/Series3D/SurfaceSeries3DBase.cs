@@ -1298,7 +1298,7 @@ namespace Arction.Wpf.Charting.Series3D
 				{
 					float maxU = 1f;
 					float maxV = 1f;
-					if (B.m_rd.CC)
+					if (B.m_rd.CC())
 					{
 						JJ.WH(m_bitmapFill.m_image.Width, m_bitmapFill.m_image.Height, out maxU, out maxV);
 					}
@@ -1383,9 +1383,9 @@ namespace Arction.Wpf.Charting.Series3D
 					uint[] indices = new uint[indexCount];
 					// Past the device's index limit this only reports a performance warning.
 					// CheckSurfaceSizeForGPU already keeps such grids off the GPU path.
-					if (indexCount > B.m_rd.OE)
+					if (indexCount > B.m_rd.OE())
 					{
-						B.ZYC(ErrorType.PerformanceWarning, this, string.Format(global::A.DK.B(5330), indexCount, B.m_rd.OE), "", false);
+						B.ZYC(ErrorType.PerformanceWarning, this, string.Format(global::A.DK.B(5330), indexCount, B.m_rd.OE()), "", false);
 					}
 					int index = 0;
 					// Each grid cell becomes two triangles: (r,c),(r,c+1),(r+1,c) and
@@ -1407,7 +1407,7 @@ namespace Arction.Wpf.Charting.Series3D
 					}
 					// The index width follows the renderer setting: 32-bit indices are kept as
 					// they are, otherwise they are converted to the short form.
-					if (B.m_rd.NE == global::A.WI.B)
+					if (B.m_rd.NE() == global::A.WI.B)
 					{
 						NL.H = indices;
 					}
@@ -1435,7 +1435,7 @@ namespace Arction.Wpf.Charting.Series3D
 					if (useGpuBuffers)
 					{
 						uint[] lightingIndices = NL.H;
-						if (B.m_rd.NE == global::A.WI.A)
+						if (B.m_rd.NE() == global::A.WI.A)
 						{
 							lightingIndices = XF.U(NL.G);
 						}
@@ -1815,7 +1815,7 @@ namespace Arction.Wpf.Charting.Series3D
 			{
 				return false;
 			}
-			return B.m_rd.OE >= indexCount;
+			return B.m_rd.OE() >= indexCount;
 		}
 
 		public bool IsMouseOver(int x, int y, out int hitColumnIndex, out int hitRowIndex)

@@ -17,7 +17,7 @@ namespace Arction.Wpf.Charting.Views.View3D
   [Serializable]
   [Description("Mesh model.")]
   [TypeConverter(typeof(GeneralTypeConverter))]
-  public class MeshModel: MouseItemBase
+  public partial class MeshModel: MouseItemBase
   {
     #region Private fields
     internal SizeFloatXYZ m_size;
@@ -716,7 +716,7 @@ namespace Arction.Wpf.Charting.Views.View3D
           else
           {
             // The clone must exist before the original is disposed, because it is made from it.
-            SharpDX.Direct3D9.Mesh tempMesh = m_mesh.Clone(B.m_rd.TD, dwFlags, m_mesh.VertexFormat | VertexFormat.Normal);
+            SharpDX.Direct3D9.Mesh tempMesh = m_mesh.Clone(B.m_rd.TD(), dwFlags, m_mesh.VertexFormat | VertexFormat.Normal);
 
             m_mesh.Dispose();
             m_mesh = tempMesh;

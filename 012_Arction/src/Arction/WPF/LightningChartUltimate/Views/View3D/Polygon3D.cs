@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting.Views.View3D
     [global::System.Serializable]
     [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [Description("Rectangle in 3D.")]
-    public class Polygon3D : MouseItemBase
+    public partial class Polygon3D : MouseItemBase
     {
         internal PointDoubleXYZ m_rotation;
         internal Axis3DBinding m_xAxisBinding = Axis3DBinding.Primary;

@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Rectangle in 3D.")]
-	public class Rectangle3D : MouseItemBase
+	public partial class Rectangle3D : MouseItemBase
 	{
 		#region dependency property definitions
 
@@ -583,7 +583,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 				float xCoordLimit1 = 1f;
 				float xCoordLimit2 = 1f;
 
-				if(m_device.m_rd.RequiresPowerOfTwoTextures)
+				if(m_device.m_rd.RequiresPowerOfTwoTextures())
 				{
 					int imageWidth = m_rectangleFill.m_image.Width;
 					int imageHeight = m_rectangleFill.m_image.Height;

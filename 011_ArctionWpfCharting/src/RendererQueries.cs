@@ -1,0 +1,91 @@
+// Written from its callers: 012's 3D series, models and annotations ask their own Direct3D 9 renderer (012's A.JJ,
+// not part of this assembly) for its limits, its device and a few geometry buffers through the chart's m_rd. In this
+// assembly m_rd is the chart's rendering engine, which draws the 3D items from their own draw data; these answer
+// 012's questions for it. 012's property reads (CC, OE, NE, TD, RequiresPowerOfTwoTextures) are called as methods.
+using System.Collections.Generic;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using SharpDX;
+
+namespace Arction.Wpf.Charting
+{
+    internal static class RendererQueries
+    {
+        /// <summary>Whether 32-bit triangle indices are supported (the engine takes them).</summary>
+        internal static bool CC(this IRenderingEngine engine)
+        {
+            return true;
+        }
+
+        /// <summary>Largest number of indices one draw takes (the engine splits nothing: no limit).</summary>
+        internal static int OE(this IRenderingEngine engine)
+        {
+            return int.MaxValue;
+        }
+
+        /// <summary>How vertices are processed (hardware).</summary>
+        internal static A.WI NE(this IRenderingEngine engine)
+        {
+            return A.WI.A;
+        }
+
+        /// <summary>012's Direct3D 9 device (the engine has none to hand out).</summary>
+        internal static SharpDX.Direct3D9.Device TD(this IRenderingEngine engine)
+        {
+            return null;
+        }
+
+        /// <summary>Whether textures must have power-of-two sizes (they need not).</summary>
+        internal static bool RequiresPowerOfTwoTextures(this IRenderingEngine engine)
+        {
+            return false;
+        }
+
+        /// <summary>The vertex buffer of a surface's primitives (a new handle, the old one disposed).</summary>
+        internal static A.PD PK(this IRenderingEngine engine, A.PD previous, A.DJ container, bool dynamic)
+        {
+            if (previous != null)
+            {
+                previous.Dispose();
+            }
+            return container != null ? new A.PD() : null;
+        }
+
+        /// <summary>The index buffer of a surface's primitives (a new handle, the old one disposed).</summary>
+        internal static A.QD QK(this IRenderingEngine engine, A.QD previous, A.DJ container, bool dynamic)
+        {
+            if (previous != null)
+            {
+                previous.Dispose();
+            }
+            return container != null ? new A.QD() : null;
+        }
+
+        /// <summary>012's 3D annotation's target crosshair lines (world positions, in pairs).</summary>
+        internal static A.LineCollection3D Lines3D(this IRenderingEngine engine, Vector3[] positions, bool lineList, LineStyle lineStyle)
+        {
+            return new A.LineCollection3D(positions, lineStyle);
+        }
+
+        /// <summary>012's 3D pie annotation's crosshair lines (screen positions).</summary>
+        internal static RenderedLines RenderLines(this IRenderingEngine engine, PointFloat[] points, bool lineList, LineStyle lineStyle, bool closed, bool antialias)
+        {
+            return new RenderedLines(points, lineStyle);
+        }
+
+        /// <summary>Size of a text in a WinForms font, measured with GDI+.</summary>
+        internal static RectangleRD MeasureString(this IRenderingEngine engine, string text, System.Drawing.Font font)
+        {
+            if (string.IsNullOrEmpty(text) || font == null)
+            {
+                return new RectangleRD(0, 0, 0, 0);
+            }
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(1, 1))
+            using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                System.Drawing.SizeF size = graphics.MeasureString(text, font);
+                return new RectangleRD(0, 0, size.Width, size.Height);
+            }
+        }
+    }
+}
