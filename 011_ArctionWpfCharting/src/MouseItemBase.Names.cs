@@ -7,6 +7,13 @@ namespace Arction.Wpf.Charting
 {
     public partial class MouseItemBase
     {
+        /// <summary>Turns a position in device-independent units into pixels.</summary>
+        internal static void KIC(ref int x, ref int y)
+        {
+            x = (int)System.Math.Round(DpiHelper.DipToPx(x, true));
+            y = (int)System.Math.Round(DpiHelper.DipToPx(y, false));
+        }
+
         /// <summary>The item's mouse state (025's name).</summary>
         internal ObjectMouseState I
         {

@@ -105,10 +105,10 @@ namespace Arction.Wpf.Charting.Axes
             return DetectMouse3DInteractionWall(ray, out distance);
         }
 
-        /// <summary>The axis value where the ray hits the axis' wall area (NaN: no hit).</summary>
-        internal double NMC(Ray ray)
+        /// <summary>The box coordinate along the axis where the ray hits the axis' wall area (NaN: no hit).</summary>
+        internal float NMC(Ray ray)
         {
-            return GetAxisValueAtRay(ray);
+            return GetWallCoordinateAtRay(ray);
         }
 
         /// <summary>The range was scrolled by the mouse.</summary>

@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.Views
     /// over for example when highlighting the series representation.
     /// </para>
     /// </summary>
-    public class LegendBoxMouseObject : IDisposable
+    public partial class LegendBoxMouseObject : IDisposable
     {
         #region fields
 

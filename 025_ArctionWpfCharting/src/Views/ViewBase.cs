@@ -33,7 +33,7 @@ namespace Arction.Wpf.Charting.Views
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [DescriptionAttribute("View base class.")]
-    public abstract class ViewBase : ChartNode, IEngineDependentResources
+    public abstract partial class ViewBase : ChartNode, IEngineDependentResources
     {
         /// <summary>
         /// A shared counter gives each view a unique ID in creation order. It is not protected

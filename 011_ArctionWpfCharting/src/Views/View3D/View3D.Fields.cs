@@ -211,7 +211,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         #region Chart, events and renderers under their other names
 
         /// <summary>The frame box renderer (025's AZB).</summary>
-        internal FrameBoxRenderer AZB
+        internal A.FrameBoxRenderer AZB
         {
             get { return m_frameBoxRenderer; }
         }
@@ -642,6 +642,154 @@ namespace Arction.Wpf.Charting.Views.View3D
                 }
                 return (float)(-length / 2d + (value - minimum) * rate);
             }
+        }
+
+        #endregion
+
+        #region Mouse targets and legend
+
+        /// <summary>Set while the legend box handled the last mouse press.</summary>
+        [NonSerialized] internal bool XXB;
+
+        /// <summary>The titles of the six axes that take mouse events (axes without a title are left out).</summary>
+        internal List<AxisTitle3D> NFE(object filter)
+        {
+            List<AxisTitle3D> titles = new List<AxisTitle3D>(6);
+            foreach (Axis3DBase axis in GetAxes())
+            {
+                if (axis != null && axis.m_title != null && axis.m_bVisible)
+                {
+                    titles.Add(axis.m_title);
+                }
+            }
+            return titles;
+        }
+
+        /// <summary>The item behind the mouse ray (nearest first).</summary>
+        internal object LFE(MouseEventArgs eventArguments, Ray ray)
+        {
+            return GetItemBehindMouse(eventArguments, ray);
+        }
+
+        /// <summary>
+        /// Hands a mouse event to an item the view found: the painter's action says whether the mouse is on the item,
+        /// moved onto it or left it. Returns true when the item's state changed.
+        /// </summary>
+        internal bool PaintAnnotation(MouseEventArgs eventArguments, MouseEventType eventType, MouseItemBase item, PainterBase.ActionType action)
+        {
+            if (item == null)
+            {
+                return false;
+            }
+            if (action == PainterBase.ActionType.MouseNotOverItem)
+            {
+                ViewBase.SetMousedItemToIdle(item);
+                return true;
+            }
+            return item.AEC(eventArguments, eventType, action, true, !m_bMouseIsOverGraph, false);
+        }
+
+        /// <summary>A camera rotation by the mouse starts at the control location.</summary>
+        internal void GAE(System.Windows.Point locationInControl)
+        {
+            m_camera.saveInitialPointerCoord(new Double2(locationInControl.X, locationInControl.Y));
+        }
+
+        /// <summary>A bar series was shown or hidden from the legend: the bars are grouped again.</summary>
+        internal void LEE()
+        {
+            foreach (BarSeries3D series in m_listBarSeries3D ?? _EmptyList<BarSeries3D>.Enumeration)
+            {
+                series.XOB();
+            }
+            InvalidateChart();
+        }
+
+        /// <summary>Whether the legend box must be measured again.</summary>
+        private bool LegendBoxNeedsUpdate()
+        {
+            return m_legendBox3D != null && m_legendBox3D.m_bInvalidated;
+        }
+
+        /// <summary>Measures the legend box again.</summary>
+        private void UpdateLegendBox()
+        {
+            if (m_legendBox3D != null)
+            {
+                m_legendBox3D.m_bInvalidated = false;
+                m_legendBox3D.GEC();
+            }
+        }
+
+        /// <summary>Keeps the legend box inside the view after its size changed.</summary>
+        private void FixLegendBoxSize()
+        {
+            if (m_legendBox3D != null)
+            {
+                m_legendBox3D.m_bInvalidated = true;
+            }
+        }
+
+        /// <summary>Rebuilds the camera's matrices (after the margins changed).</summary>
+        private void _ResetCameraMatrices()
+        {
+            if (m_camera != null)
+            {
+                m_camera.HAE();
+            }
+        }
+
+        /// <summary>The view's queued render items.</summary>
+        internal List<RenderItem> GetRenderCommandLists()
+        {
+            if (m_renderItems == null)
+            {
+                m_renderItems = new List<RenderItem>();
+            }
+            return m_renderItems;
+        }
+
+        #endregion
+
+        #region Other names of the chart and the mouse ray
+
+        /// <summary>The chart under the names 012's models use (m_graphics, m_device) and the helper whose rays 012's
+        /// annotations take (m_d3dMiscRoutines, the view itself).</summary>
+        internal LightningChart m_graphics
+        {
+            get { return FindChart(this); }
+        }
+
+        internal LightningChart m_device
+        {
+            get { return FindChart(this); }
+        }
+
+        internal View3D m_d3dMiscRoutines
+        {
+            get { return this; }
+        }
+
+        /// <summary>The mouse position (pixels) the view handles.</summary>
+        internal int m_iRealMouseX
+        {
+            get { return m_pnLastMouseMove.X; }
+        }
+
+        internal int m_iRealMouseY
+        {
+            get { return m_pnLastMouseMove.Y; }
+        }
+
+        /// <summary>The ray from the camera through a screen point (012's names).</summary>
+        internal Ray Get3DMouseRay(Vector2 screen)
+        {
+            return GetRayFromScreenPosition(screen);
+        }
+
+        internal Ray Screen2Direction(Vector2 screen)
+        {
+            return GetRayFromScreenPosition(screen);
         }
 
         #endregion

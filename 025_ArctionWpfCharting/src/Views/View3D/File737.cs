@@ -22,7 +22,7 @@ namespace Arction.Wpf.Charting.Views.View3D
     [Serializable]
     [Description("LegendBox shows the series names and draw styles in a box.")]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-    public class LegendBox3DBase : LegendBoxBase
+    public partial class LegendBox3DBase : LegendBoxBase
     {
         #region Constructors
 
@@ -144,7 +144,7 @@ namespace Arction.Wpf.Charting.Views.View3D
     [Serializable]
     [Description("Legend box shows the series names and draw styles in a box.")]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-    public class LegendBox3D : LegendBox3DBase
+    public partial class LegendBox3D : LegendBox3DBase
     {
         #region Delegates
 

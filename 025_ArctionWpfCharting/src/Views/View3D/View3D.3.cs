@@ -764,7 +764,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 
                 // AEC reaches the axis even when it is disabled; a disabled axis just does not
                 // claim RUB.Item.
-                if(item.I != MouseState.Disabled)
+                if(item.I != MouseItemBase.ObjectMouseState.Disabled)
                 {
                     // The item becomes RUB.Item only when no other item holds it. Otherwise the
                     // press is not consumed and the search goes on.
@@ -792,7 +792,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             {
                 asRectangle3D.AEC(eventArguments, MouseEventType.Down, UWB, global::A.CC.F);
 
-                if (item.I != MouseState.Disabled)
+                if (item.I != MouseItemBase.ObjectMouseState.Disabled)
                 {
                     if (RUB.Item == null)
                     {
@@ -815,7 +815,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             {
                 asPolygon3D.AEC(eventArguments, MouseEventType.Down, UWB, global::A.CC.F);
 
-                if (item.I != MouseState.Disabled)
+                if (item.I != MouseItemBase.ObjectMouseState.Disabled)
                 {
                     if (RUB.Item == null)
                     {

@@ -114,7 +114,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             object sync = new object();
 
             // Hit test each series.
-            Parallel.ForEach(listSeries3D, RL.I, (series) =>
+            Parallel.ForEach(listSeries3D, global::A.RL.I, (series) =>
             {
                 // Check if series is visible and is 3D.
                 if (series.m_bVisible)

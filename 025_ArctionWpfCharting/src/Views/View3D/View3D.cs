@@ -7,6 +7,7 @@ using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.TypeConverters;
 using Arction.RenderingDefinitions;
+using A;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {

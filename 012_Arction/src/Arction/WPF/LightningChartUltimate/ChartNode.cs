@@ -69,7 +69,8 @@ namespace Arction.Wpf.Charting {
 
 
 		// The names 025 and 011 give the two node calls above: a change notice (SDC; 011's yvwgj, 025's titles'
-		// SetGraphModified, 025's 3D camera's onDataChanged and pie view's OnNeedRedraw) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
+		// SetGraphModified, 025's 3D camera's onDataChanged, pie view's OnNeedRedraw and 3D
+		// lights' and legend's SldChtBase_ValueChanged) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
 		// HandleOwnershipArray, linkToOwner, the pie view's TreeAddOwner, 025's 3D view's
 		// SetUtilityFields and SetChart). Overrides of either name take part.
 
@@ -202,6 +203,11 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
+		internal void SldChtBase_ValueChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
 		void global::A.A.SDC(object sender, object value, uint flags, string name)
 		{
 			SDC(sender, value, flags, name);
@@ -329,6 +335,11 @@ namespace Arction.Wpf.Charting {
 		///Some containing Mouse Object to pass upwards from top most chart component..
 		///</summary>
 		internal object Item;
+
+		/// <summary>
+		/// The state of an item that did not take the mouse (025's 3D view compares an item's state with it).
+		/// </summary>
+		internal const MouseItemBase.ObjectMouseState NONE = MouseItemBase.ObjectMouseState.Idle;
 
 		/// <summary>
 		///Tag. Freely assignable object.

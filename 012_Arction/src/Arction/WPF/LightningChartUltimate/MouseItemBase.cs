@@ -110,7 +110,11 @@ namespace Arction.Wpf.Charting
             /// <summary>
             /// No action (025's pie view's name of Idle)
             /// </summary>
-            Undefined = Idle
+            Undefined = Idle,
+            /// <summary>
+            /// No action: the item takes no mouse input (025's 3D view's name of Idle)
+            /// </summary>
+            Disabled = Idle
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace Arction.Wpf.Charting.Views {
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[Description("Legend box shows the series names and line/point styles in a box.")]
-	public class LegendBoxBase : MouseMoveItem, IDisposable {
+	public partial class LegendBoxBase : MouseMoveItem, IDisposable {
 		internal WpfFont m_fontSeriesTitle;
 		internal WpfFont m_fontValueText;
 		internal WpfFont m_fontUnitsText;

@@ -1,0 +1,57 @@
+// Written from its callers (the 3D view measures its legend box entries with the chart's text measuring).
+using System;
+using System.Drawing;
+
+namespace Arction.Wpf.Charting
+{
+    public sealed partial class LightningChart
+    {
+        /// <summary>
+        /// Text measuring for legend layouts: sizes of texts in the chart's fonts (GDI+ measuring).
+        /// </summary>
+        internal sealed class ChartGraphics : IDisposable
+        {
+            private readonly Bitmap m_bitmap = new Bitmap(1, 1);
+            private readonly Graphics m_graphics;
+
+            internal ChartGraphics()
+            {
+                m_graphics = System.Drawing.Graphics.FromImage(m_bitmap);
+            }
+
+            /// <summary>The size of the text in the font (empty for no text; the default font when none is given).</summary>
+            internal Size MeasureText(string text, WpfFont font)
+            {
+                if (string.IsNullOrEmpty(text))
+                {
+                    return Size.Empty;
+                }
+                Font measureFont = font != null && font.m_fontWinforms != null ? font.m_fontWinforms : SystemFonts.DefaultFont;
+                SizeF size = m_graphics.MeasureString(text, measureFont);
+                return new Size((int)Math.Ceiling(size.Width), (int)Math.Ceiling(size.Height));
+            }
+
+            public void Dispose()
+            {
+                m_graphics.Dispose();
+                m_bitmap.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Measures one series entry of the 3D legend: its icon beside the text; the column width, the entry size and
+        /// the running text maxima grow to fit.
+        /// </summary>
+        internal static void MeasureLegendEntry(LegendBoxBase legendBox, ChartGraphics graphics, bool onlySurfaceSeries, ref int columnWidth, ref int entrySize,
+            ref int iconWidth, ref int iconHeight, ref int maxTextWidth, ref int maxTextHeight, ref int valueTextWidth, ref int unitsHeight, object series, ref Rectangle textRect)
+        {
+            int icon = Math.Max(textRect.Height, 10);
+            iconWidth = Math.Max(iconWidth, icon);
+            iconHeight = Math.Max(iconHeight, icon);
+            maxTextWidth = Math.Max(maxTextWidth, textRect.Width);
+            maxTextHeight = Math.Max(maxTextHeight, textRect.Height);
+            columnWidth = Math.Max(columnWidth, iconWidth + 4 + textRect.Width + 8);
+            entrySize = Math.Max(entrySize, Math.Max(iconHeight, textRect.Height));
+        }
+    }
+}

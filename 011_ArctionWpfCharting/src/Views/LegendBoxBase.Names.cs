@@ -1,0 +1,19 @@
+// Written from their callers (025's 3D legend boxes override them): placing the legend box and whether it groups its
+// entries into categories.
+namespace Arction.Wpf.Charting.Views
+{
+    public partial class LegendBoxBase
+    {
+        /// <summary>Places the legend box at the position.</summary>
+        internal virtual void VGC(LegendBoxPosition position)
+        {
+            m_position = position;
+        }
+
+        /// <summary>Whether the legend box shows its entries in categories (a plain legend box does not).</summary>
+        internal virtual bool UGC()
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,86 @@
+// Written from its callers: the legend entry's mouse tests under the names 025's 3D view (H to L, in the order the
+// entry declares its tests) and 025's pie view call them, the entry's series (m_seriesConnection, Series) and the
+// rectangles 012's 3D series set.
+using System.Drawing;
+using Arction.Wpf.Charting.Views.ViewPie3D;
+
+namespace Arction.Wpf.Charting.Views
+{
+    public partial class LegendBoxMouseObject
+    {
+        /// <summary>The series (or pie slice) the entry stands for.</summary>
+        internal object m_seriesConnection
+        {
+            get { return m_obj; }
+        }
+
+        internal object Series
+        {
+            get { return m_obj; }
+        }
+
+        /// <summary>The entry's check box and label rectangles.</summary>
+        internal Rectangle RectLabelButton
+        {
+            get { return m_squareRect; }
+            set { m_squareRect = value; }
+        }
+
+        internal Rectangle RectLegendBoxLabel
+        {
+            get { return m_titleRect; }
+            set { m_titleRect = value; }
+        }
+
+        internal bool H(int x, int y, LegendBoxBase legendBox, ViewBase view)
+        {
+            return OnMouseOver(x, y, legendBox, view);
+        }
+
+        internal bool I(int x, int y, LegendBoxBase legendBox, ViewBase view)
+        {
+            return OnMouseDown(x, y, legendBox, view);
+        }
+
+        internal bool J(int x, int y, LegendBoxBase legendBox, ViewBase view)
+        {
+            return OnMouseDown2(x, y, legendBox, view);
+        }
+
+        internal bool K(int x, int y, LegendBoxBase legendBox, ViewBase view)
+        {
+            return OnMouseClick(x, y, legendBox, view);
+        }
+
+        internal bool L(int x, int y, LegendBoxBase legendBox, ViewBase view)
+        {
+            return OnMouseClick2(x, y, legendBox, view);
+        }
+
+        /// <summary>The pie view's names: over the entry, in its check box, in its label, and the releases there.</summary>
+        internal bool IsMouseInsideBox(int x, int y, LegendBoxPie3D legendBox, ViewPie3D.ViewPie3D view)
+        {
+            return OnMouseOver(x, y, legendBox, view);
+        }
+
+        internal bool IsMouseInsideCheckbox(int x, int y, LegendBoxPie3D legendBox, ViewPie3D.ViewPie3D view)
+        {
+            return m_squareRect.Contains(x, y);
+        }
+
+        internal bool IsMouseInside(int x, int y, LegendBoxPie3D legendBox, ViewPie3D.ViewPie3D view)
+        {
+            return m_titleRect.Contains(x, y) || m_squareRect.Contains(x, y);
+        }
+
+        internal bool HandleCheckboxMouseUp(int x, int y, LegendBoxPie3D legendBox, ViewPie3D.ViewPie3D view)
+        {
+            return OnMouseClick(x, y, legendBox, view);
+        }
+
+        internal bool HandleMouseUpInside(int x, int y, LegendBoxPie3D legendBox, ViewPie3D.ViewPie3D view)
+        {
+            return OnMouseClick2(x, y, legendBox, view);
+        }
+    }
+}

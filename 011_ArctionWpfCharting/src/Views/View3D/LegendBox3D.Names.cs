@@ -1,0 +1,44 @@
+// Written from their callers (025's 3D view): the 3D legend box's mouse state and category header texts.
+using Arction.Wpf.Charting.Series3D;
+
+namespace Arction.Wpf.Charting.Views.View3D
+{
+    public partial class LegendBox3DBase
+    {
+        /// <summary>Whether the legend box has been placed since it was last moved by hand.</summary>
+        internal bool m_bPositionInitiated;
+    }
+
+    public partial class LegendBox3D
+    {
+        /// <summary>The entry the mouse pressed (PTB) and the entry under the mouse when it was pressed (QTB).</summary>
+        [System.NonSerialized] internal object PTB;
+        [System.NonSerialized] internal object QTB;
+
+        /// <summary>Whether the mouse was over the legend when it was pressed, and whether the state goes back to idle.</summary>
+        [System.NonSerialized] internal bool m_mouseOverSavedForMousePress;
+        [System.NonSerialized] internal bool m_restoreIdle;
+
+        /// <summary>Keys that were down when a series was highlighted through the legend.</summary>
+        [System.NonSerialized] internal object m_highlightKeyPressed;
+        [System.NonSerialized] internal object m_highlightKeyPressed2nd;
+
+        [System.NonSerialized] internal ObjectMouseState m_mouseStatePrevious;
+
+        /// <summary>Category header texts (none by default: headers are shown only when the user sets a text).</summary>
+        internal string PointLineCategoryTitle = "";
+        internal string BarCategoryTitle = "";
+        internal string WaterfallCategoryTitle = "";
+        internal string SurfaceGridCategoryTitle = "";
+        internal string SurfaceMeshCategoryTitle = "";
+
+        /// <summary>A series' highlight changed: the legend is redrawn.</summary>
+        internal void VAE(bool highlightPrevious, SeriesBase3D series)
+        {
+            if (series != null && series.m_bMouseHighlighted != highlightPrevious)
+            {
+                GEC();
+            }
+        }
+    }
+}
