@@ -42,7 +42,7 @@ namespace Arction.Wpf.Charting
         /// Measures one series entry of the 3D legend: its icon beside the text; the column width, the entry size and
         /// the running text maxima grow to fit.
         /// </summary>
-        internal static void MeasureLegendEntry(LegendBoxBase legendBox, ChartGraphics graphics, bool onlySurfaceSeries, ref int columnWidth, ref int entrySize,
+        internal static void MeasureLegendEntry(Views.LegendBoxBase legendBox, ChartGraphics graphics, bool onlySurfaceSeries, ref int columnWidth, ref int entrySize,
             ref int iconWidth, ref int iconHeight, ref int maxTextWidth, ref int maxTextHeight, ref int valueTextWidth, ref int unitsHeight, object series, ref Rectangle textRect)
         {
             int icon = Math.Max(textRect.Height, 10);

@@ -11,6 +11,7 @@ using Arction.RenderingEngine;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Series3D;
+using Arction.Wpf.Charting.Titles;
 using SharpDX;
 using Color = System.Drawing.Color;
 using RectangleF = System.Drawing.RectangleF;
