@@ -5,7 +5,7 @@ using System.Windows.Media.Imaging;
 
 namespace Arction.Wpf.Charting
 {
-    public static class ConversionRoutines
+    public static partial class ConversionRoutines
     {
         /// <summary>
         /// Converts a Windows Forms color into a WPF color.

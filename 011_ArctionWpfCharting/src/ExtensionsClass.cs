@@ -13,7 +13,7 @@ using RDPointFloat = Arction.RenderingDefinitions.PointFloat;
 
 namespace Arction.Wpf.Charting
 {
-    internal static class ExtensionsClass
+    internal static partial class ExtensionsClass
     {
         #region Colour conversions
 

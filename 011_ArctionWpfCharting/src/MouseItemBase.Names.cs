@@ -43,9 +43,21 @@ namespace Arction.Wpf.Charting
             return LOB(eventArgs, eventType, global::A.HI.C, updateIsMouseOver, outsideGraph);
         }
 
+        /// <summary>
+        /// Handles a mouse event; with AlreadyHitTested the caller has found the item under the mouse, otherwise the
+        /// item tests the mouse itself.
+        /// </summary>
         internal bool HandleMouseEvent(MouseEventArgs eventArgs, MouseEventType eventType, MouseHitTestHandling handling, bool updateIsMouseOver, bool outsideGraph, bool handled)
         {
+            if (handling == MouseHitTestHandling.AlreadyHitTested)
+                return HandleMouse(eventArgs, eventType, OverState.MouseOver, false, false);
             return LOB(eventArgs, eventType, global::A.HI.C, updateIsMouseOver, outsideGraph);
+        }
+
+        /// <summary>The pie slice's name for <see cref="LOB"/>.</summary>
+        internal bool ProcessMouseEvents(MouseEventArgs eventArgs, MouseEventType eventType, global::A.HI hitMode, bool updateIsMouseOver, bool outsideGraph)
+        {
+            return LOB(eventArgs, eventType, hitMode, updateIsMouseOver, outsideGraph);
         }
 
         internal bool InitMouseInteraction(MouseEventArgs eventArgs, MouseEventType eventType, MouseHitInfo hitInfo, bool updateIsMouseOver, bool outsideGraph)

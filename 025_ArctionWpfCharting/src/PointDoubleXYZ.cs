@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("XYZ point.")]
-	public class PointDoubleXYZ : ChartNode
+	public partial class PointDoubleXYZ : ChartNode
 	{
 		#region Private member variables
 

@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("XY point.")]
-	public class PointFloatXY : ChartNode
+	public partial class PointFloatXY : ChartNode
 	{
 		#region Private member variables
 

@@ -21,7 +21,7 @@ namespace Arction.Wpf.Charting
 	[Serializable]
 	[Description("WPF font. Converts WPF font to Winforms font.")]
 	[TypeConverter(typeof(WpfFontConverter))]
-	public class WpfFont : ChartNode
+	public partial class WpfFont : ChartNode
 	{
 		/// <summary>
 		/// Device capability constants. 

@@ -15,5 +15,17 @@ namespace Arction.Wpf.Charting.Views
         {
             return false;
         }
+
+        /// <summary>Size (pixels) of an entry's check box.</summary>
+        internal int CheckBoxSize
+        {
+            get { return 14; }
+        }
+
+        /// <summary>Space (pixels) on each side of an entry's check box.</summary>
+        internal int CheckBoxMargin
+        {
+            get { return 4; }
+        }
     }
 }

@@ -73,9 +73,16 @@ namespace Arction.Wpf.Charting.Views
             return m_titleRect.Contains(x, y) || m_squareRect.Contains(x, y);
         }
 
+        /// <summary>
+        /// A release in the entry (pressed there too); a release in its check box also names the slice in the legend
+        /// box's MouseOverPieTitle, so the pie view toggles its explode.
+        /// </summary>
         internal bool HandleCheckboxMouseUp(int x, int y, LegendBoxPie3D legendBox, ViewPie3D.ViewPie3D view)
         {
-            return OnMouseClick(x, y, legendBox, view);
+            bool handled = OnMouseClick(x, y, legendBox, view);
+            if (handled && m_squareRect.Contains(x, y))
+                legendBox.MouseOverPieTitle = m_obj as ViewPie3D.PieSlice;
+            return handled;
         }
 
         internal bool HandleMouseUpInside(int x, int y, LegendBoxPie3D legendBox, ViewPie3D.ViewPie3D view)

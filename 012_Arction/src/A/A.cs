@@ -320,7 +320,7 @@ namespace Arction.Wpf.Charting {
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Serializable]
     [Description("3D point")]
-    public class PointFloatXYZ : ChartNode {
+    public partial class PointFloatXYZ : ChartNode {
         public static readonly DependencyProperty XProperty = DependencyProperty.Register(global::A.StringResources.GetString(1376), typeof(float), typeof(PointFloatXYZ), new PropertyMetadata(0.0f, new PropertyChangedCallback(PointFloatXYZ.XChanged)));
         public static readonly DependencyProperty YProperty = DependencyProperty.Register(global::A.StringResources.GetString(1379), typeof(float), typeof(PointFloatXYZ), new PropertyMetadata(0.0f, new PropertyChangedCallback(PointFloatXYZ.YChanged)));
         public static readonly DependencyProperty ZProperty = DependencyProperty.Register(global::A.StringResources.GetString(32624), typeof(float), typeof(PointFloatXYZ), new PropertyMetadata(0.0f, new PropertyChangedCallback(PointFloatXYZ.ZChanged)));

@@ -59,15 +59,10 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized] internal Plane WYB;
         [NonSerialized] internal float YYB;
 
-        /// <summary>Camera state when a pan, zoom or rotation started.</summary>
+        /// <summary>Camera state when a pan, zoom or rotation started (the rest is in View3DBase).</summary>
         [NonSerialized] internal PointInt SXB;
-        [NonSerialized] internal Vector3 m_vPanZoomStartCamTarget;
-        [NonSerialized] internal Vector3 m_vPanZoomStartCamLocation;
         [NonSerialized] internal Matrix VXB;
         [NonSerialized] internal Matrix WXB;
-        [NonSerialized] internal double m_dCamRotationXOnStart;
-        [NonSerialized] internal double m_dCamRotationYOnStart;
-        [NonSerialized] internal double m_dCamRotationZOnStart;
 
         /// <summary>Hits of the mouse ray, nearest first.</summary>
         [NonSerialized] internal List<ItemWithPos3D> m_listMouseEventItems;
@@ -693,7 +688,26 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>A camera rotation by the mouse starts at the control location.</summary>
         internal void GAE(System.Windows.Point locationInControl)
         {
+            m_lastMouseButtonActionState = MouseButtonAction3D.Rotate;
             m_camera.saveInitialPointerCoord(new Double2(locationInControl.X, locationInControl.Y));
+        }
+
+        /// <summary>The mouse action in progress: the pending pan or zoom action, else the rotation.</summary>
+        internal MouseButtonAction3D m_mouseButtonAction
+        {
+            get { return TXB != MouseButtonAction3D.None ? TXB : m_lastMouseButtonActionState; }
+        }
+
+        /// <summary>The camera is being rotated with the mouse.</summary>
+        internal bool m_bCurrentlyRotatingTheView
+        {
+            get { return m_lastMouseButtonActionState == MouseButtonAction3D.Rotate; }
+        }
+
+        /// <summary>Orders ray hits closest first.</summary>
+        internal static int sortByClosestHit_intersection(RayHitTestResult a, RayHitTestResult b)
+        {
+            return a.HitDistance.CompareTo(b.HitDistance);
         }
 
         /// <summary>A bar series was shown or hidden from the legend: the bars are grouped again.</summary>

@@ -29,6 +29,21 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized]
         internal RectangleRD m_viewport;
 
+        /// <summary>Camera state when a pan, zoom or rotation started with the mouse.</summary>
+        [NonSerialized] internal Vector3 m_vPanZoomStartCamTarget;
+        [NonSerialized] internal Vector3 m_vPanZoomStartCamLocation;
+        [NonSerialized] internal Vector3 m_vPanZoomStartUpVector;
+        [NonSerialized] internal Vector3 m_vPanZoomStartViewDirection;
+        [NonSerialized] internal double m_dCamRotationXOnStart;
+        [NonSerialized] internal double m_dCamRotationYOnStart;
+        [NonSerialized] internal double m_dCamRotationZOnStart;
+
+        /// <summary>Mouse location (pixels) when the pan or rotation started.</summary>
+        [NonSerialized] internal PointInt lastMousePoint;
+
+        /// <summary>The mouse action started by the latest press (None after release).</summary>
+        [NonSerialized] internal MouseButtonAction3D m_lastMouseButtonActionState;
+
         protected View3DBase()
         {
         }
@@ -410,6 +425,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>Mouse button released after a zoom, pan or rotation (the derived view finishes the action).</summary>
         internal virtual void DHC()
         {
+            m_lastMouseButtonActionState = MouseButtonAction3D.None;
         }
 
         /// <summary>Zoom box or zoom action by the mouse, from the mouse-down point to (x, y).</summary>

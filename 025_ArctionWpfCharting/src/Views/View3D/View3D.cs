@@ -836,7 +836,6 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized] private SharpDX.Vector3 m_rotateEndVector = default( Vector3 );
         [NonSerialized] private SharpDX.Ray m_mouseRay;
         [NonSerialized] private SharpDX.Vector3 m_mouseHitPoint;
-        [NonSerialized] private MouseButtonAction3D m_mouseButtonAction;
         /// <summary>
         /// Starts at the most negative value on every axis, so the first real mouse position always
         /// counts as a change.

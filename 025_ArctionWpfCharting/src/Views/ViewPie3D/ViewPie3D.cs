@@ -10,6 +10,7 @@ using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Axes;
+using Light3D = Arction.Wpf.Charting.Views.View3D.Light3D;
 
 namespace Arction.Wpf.Charting.Views.ViewPie3D
 {
@@ -19,7 +20,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 	[Serializable]
 	[Description("3D pie view class.")]
 	[TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-	public class ViewPie3D: View3DBase
+	public partial class ViewPie3D: View3DBase
     {
 		#region Constructors
 

@@ -11,7 +11,7 @@ namespace Arction.Wpf.Charting
 	[Serializable]
 	[TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
 	[Description("2D size")]
-	public class SizeFloatXY : ChartNode
+	public partial class SizeFloatXY : ChartNode
 	{
 		#region -- Constructors -----------------------------------------------------------------
 

@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting.Annotations
     [DescriptionAttribute("Annotation for 3D views.")]
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class Annotation3D : Annotation3DBase
+    public partial class Annotation3D : Annotation3DBase
     {
         #region Delegates
 
@@ -523,7 +523,7 @@ namespace Arction.Wpf.Charting.Annotations
         /// <summary>
         /// Create lines that describe respective axis projection.
         /// </summary>
-        internal override void AxisProjectionsLines()
+        internal override void B3D_AddCrosshairToViewRenderer()
         {
             Arction.Wpf.Charting.Views.View3D.View3D v = m_owner as Arction.Wpf.Charting.Views.View3D.View3D;
             
@@ -555,7 +555,7 @@ namespace Arction.Wpf.Charting.Annotations
         /// <param name="xValue">X value to translate.</param>
         /// <param name="yValue">Y value to translate.</param>
         /// <returns>Translated 2D screen coordinate.</returns>
-        internal override PointFloat GetTranslation(double xValue, double yValue)
+        internal override PointFloat CalcTargetLocation(double xValue, double yValue)
         {
             if (m_targetCoordSystem == AnnotationTargetCoordinates.AxisValues)
             {
@@ -583,7 +583,7 @@ namespace Arction.Wpf.Charting.Annotations
         /// <param name="xValue">X axis value of target in AxisValues target coordinates.</param>
         /// <param name="yValue">Y axis value of target in AxisValues target coordinates.</param>
         /// <returns>Location coordinates in screen coordinates.</returns> 
-        internal override PointFloat GetScreenLocatinCoords(double xValue, double yValue)
+        internal override PointFloat CalcLocation(double xValue, double yValue)
         {
             PointFloat screenCoords = new PointFloat();
 
@@ -618,7 +618,7 @@ namespace Arction.Wpf.Charting.Annotations
             {
                 // The relative location is the target's screen point plus the stored pixel offset.
                 // For example, a target at (100, 50) with an offset of (20, -10) gives (120, 40).
-                screenCoords = GetTranslation(-1, -1);
+                screenCoords = CalcTargetLocation(-1, -1);
                 screenCoords.X += m_pnLocationRelativeOffset.X;
                 screenCoords.Y += m_pnLocationRelativeOffset.Y;
             }
@@ -666,7 +666,7 @@ namespace Arction.Wpf.Charting.Annotations
         /// <summary>
         /// Raise event m_LocationScreenCoordinatesChangedByMouse if such event callback exist.
         /// </summary>
-        internal override void RiseLocationAxisValuesChangedByMouseEvent(ref bool cancelRendering)
+        internal override void InvokeLocationAxisValuesChangedByMouse(ref bool cancelRendering)
         {
             if (this.m_LocationAxisValuesChangedByMouse != null)
             {

@@ -17,7 +17,7 @@ namespace Arction.Wpf.Charting.Annotations
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Annotation base class for 3D views.")]
     [Serializable]
-    public class Annotation3DBase : AnnotationBase
+    public partial class Annotation3DBase : AnnotationBase
     {
         /// <summary>
         /// Owned by this annotation through SetSubNodeOwners. A null assigned through the property
@@ -361,12 +361,12 @@ namespace Arction.Wpf.Charting.Annotations
         /// The 3D base has no 2D mapping and returns the origin. Derived 3D annotations override
         /// both of these methods.
         /// </summary>
-        internal override PointFloat Get2DScreenCoords(double xVal, double yVal)
+        internal override PointFloat CalcLocation(double xVal, double yVal)
         {
             return new PointFloat();
         }
 
-        internal override PointFloat Get2DSubViewOffset(double xVal, double yVal)
+        internal override PointFloat CalcTargetLocation(double xVal, double yVal)
         {
             return new PointFloat();
         }
@@ -378,7 +378,7 @@ namespace Arction.Wpf.Charting.Annotations
         /// stored size, Automatic measures the text, and any other mode gives 0×0. For example, a
         /// 80×14 text with padding 4 and a drop shadow offset of 2,2 gives 90×24.
         /// </summary>
-        internal override SizeFloat GetAutoSize(double xValueMin, double xValueMax)
+        internal override SizeFloat CalcSize(double xValueMin, double xValueMax)
         {
             SizeFloat autoSize = new SizeFloat();
             autoSize.Width = 0.0F;
@@ -423,7 +423,7 @@ namespace Arction.Wpf.Charting.Annotations
         /// This overload differs from the one above. It measures even when the text is invisible,
         /// uses m_textMeasurer, and has no null check on m_chart.
         /// </summary>
-        internal override SizeFloat GetAutoSize()
+        internal override SizeFloat CalcSize()
         {
             SizeFloat autoSize = new SizeFloat();
             autoSize.Width = 0.0F;
@@ -460,7 +460,7 @@ namespace Arction.Wpf.Charting.Annotations
             return autoSize;
         }
 
-        internal override void ApplyChangesByMouseForTargetArrow(ref bool param_cancelRendering)
+        internal override void InvokeTargetChangedByMouse(ref bool param_cancelRendering)
         {
             //Check that event has a subscriber.
             if (TargetChangedByMouse != null)
@@ -468,7 +468,7 @@ namespace Arction.Wpf.Charting.Annotations
                     this.m_pnTargetAxisValues.m_dX, this.m_pnTargetAxisValues.m_dY, this.m_pnTargetAxisValues.m_dZ, ref param_cancelRendering);
         }
 
-        internal override void CalculateStringCoordByMouse(ref bool param_cancelRendering)
+        internal override void InvokeLocationAxisValuesChangedByMouse(ref bool param_cancelRendering)
         {
             //Do nothing.
         }
@@ -478,7 +478,7 @@ namespace Arction.Wpf.Charting.Annotations
         /// result is clamped to 10 px, but a result between 0 and 10 is kept. Resizing always
         /// switches Sizing to ScreenCoordinates so the dragged size is kept.
         /// </summary>
-        internal override void SetSizeToMouseLocation(PointFloat newSize, PointFloat[] ptBorderCoords, SizeFloat oldRect,
+        internal override void ModifyBox(PointFloat newSize, PointFloat[] ptBorderCoords, SizeFloat oldRect,
             PointFloat relativeArrowTipPointCoord, PointFloat renderAnchorPoint,
             float sensitivityAreaTop, float sensitivityAreaRight, float sensitivityAreaBottom, float sensitivityAreaLeft)
         {
@@ -561,7 +561,7 @@ namespace Arction.Wpf.Charting.Annotations
             if (m_sizing == Annotation3DSizing.Automatic)
             {
                 //Set sizing type to be screen coordinates so we dont have to recalculate text bounds every time.
-                SizeFloat autoSize = GetAutoSize(-1, -1);
+                SizeFloat autoSize = CalcSize(-1, -1);
                 m_sizeScreenCoords.m_fWidth = autoSize.Width;
                 m_sizeScreenCoords.m_fHeight = autoSize.Height;
                 m_sizing = Annotation3DSizing.ScreenCoordinates;

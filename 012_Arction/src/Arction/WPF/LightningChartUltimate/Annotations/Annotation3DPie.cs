@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting.Annotations
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Annotation for 3D views.")]
     [Serializable]
-    public class Annotation3DPie : Annotation3DBase
+    public partial class Annotation3DPie : Annotation3DBase
     {
         internal CoordinateSystem3DPie m_locationCoordSystem;
 
@@ -102,7 +102,7 @@ namespace Arction.Wpf.Charting.Annotations
         /// Returns the target position on screen. Axis values are projected through the owner view,
         /// while screen coordinate targets are returned as stored. The arguments are ignored.
         /// </summary>
-        internal override PointFloat Get2DSubViewOffset(double xVal, double yVal)
+        internal override PointFloat CalcTargetLocation(double xVal, double yVal)
         {
             if (m_targetCoordSystem == AnnotationTargetCoordinates.AxisValues)
             {
@@ -117,7 +117,7 @@ namespace Arction.Wpf.Charting.Annotations
                 return new PointFloat(m_targetScreenCoord.m_fX, m_targetScreenCoord.m_fY);
         }
 
-        internal override PointFloat Get2DScreenCoords(double xVal, double yVal)
+        internal override PointFloat CalcLocation(double xVal, double yVal)
         {
             PointFloat ret = new PointFloat();
             ret.X = 0;
@@ -129,7 +129,7 @@ namespace Arction.Wpf.Charting.Annotations
             }
             else if (m_locationCoordSystem == CoordinateSystem3DPie.RelativeCoordinatesToTarget)
             {
-                ret = Get2DSubViewOffset(-1, -1);
+                ret = CalcTargetLocation(-1, -1);
                 ret.X += m_pnLocationRelativeOffset.X;
                 ret.Y += m_pnLocationRelativeOffset.Y;
             }

@@ -1255,7 +1255,7 @@ namespace Arction.Wpf.Charting.Series3D
 					for (int column = 0; column < columnCount; column++)
 					{
 						SurfacePoint surfacePoint = m_data[column, row];
-						pointColors[colorIndex] = ConversionRoutines.C(surfacePoint.Color);
+						pointColors[colorIndex] = ConversionRoutines.ToArgb(surfacePoint.Color);
 						colorIndex++;
 					}
 				}

@@ -225,7 +225,7 @@ namespace Arction.Wpf.Charting.Series3D
 						sp111 = m_data[iix, irz];
 						nu12 = v3BottomNormals[iix][irz];
 						n111 = v3Nrm[iix][irz];
-						Index1Compound = ConversionRoutines.C(sp111.Color);
+						Index1Compound = ConversionRoutines.ToArgb(sp111.Color);
 						if(bFillFromXYZ)
 							c11=Index1Compound;
 						else
@@ -245,7 +245,7 @@ namespace Arction.Wpf.Charting.Series3D
 					sp112 = m_data[iix+1, irz];
 					nu11 = v3BottomNormals[iix + 1][irz];
 					n211 = v3Nrm[iix + 1][irz];
-					Index2Compound = ConversionRoutines.C(sp112.Color);
+					Index2Compound = ConversionRoutines.ToArgb(sp112.Color);
 					if(bFillFromXYZ)
 						c12 = Index2Compound;
 					else

@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 	[Serializable()]
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[System.ComponentModel.Description("Legend box shows the slice names.")]
-	public class LegendBoxPie3D : LegendBoxBase
+	public partial class LegendBoxPie3D : LegendBoxBase
 	{
         #region SeriesTitleMouseMoveOverOnHandler, SeriesTitleMouseMoveOverOffHandler
 

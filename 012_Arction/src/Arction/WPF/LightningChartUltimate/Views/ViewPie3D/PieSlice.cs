@@ -20,7 +20,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
     [Serializable]
     [Description("Pie slice.")]
     [TypeConverterAttribute(typeof(GeneralTypeConverter))]
-    public class PieSlice : MouseItemBase
+    public partial class PieSlice : MouseItemBase
     {
         /// <summary>
         /// Identifies the Title dependency property. 
@@ -435,11 +435,6 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 
         internal void UpdateGeometry(double dPrecedingValues)
         {
-            // The update flag and the cached render data are cleared before rebuilding, so the
-            // next draw uses the new containers.
-            m_bUpdateRequired = false;
-            m_cachedRenderData = null;
-
             double dSum = m_ownerView.m_dValueSum;
             // The start angle is this slice's share of the values before it, turned into radians,
             // plus the view's start angle. For example, with a sum of 100, preceding values of 25
@@ -450,11 +445,27 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             // out of 100 spans π, so the slice ends at 1.5π.
             double dEndAngle = 2.0 * Math.PI * m_dValue / dSum + dStartAngle;
 
+            DGC(dStartAngle, dEndAngle, m_ownerView.m_dimensions.m_fX, m_ownerView.m_dimensions.m_fY, m_ownerView.m_dimensions.m_fZ);
+        }
+
+        /// <summary>
+        /// Builds the slice's geometry between the two angles (radians) for a pie of the given width, height
+        /// (thickness) and depth, and keeps the angles.
+        /// </summary>
+        internal void DGC(double dStartAngle, double dEndAngle, double dWidth, double dHeight, double dDepth)
+        {
+            // The update flag and the cached render data are cleared before rebuilding, so the
+            // next draw uses the new containers.
+            m_bUpdateRequired = false;
+            m_cachedRenderData = null;
+            AngleStart = dStartAngle;
+            AngleEnd = dEndAngle;
+
             // The radius is the smaller of the half-width and half-depth, so the pie fits the
             // view's footprint. For example, X=100 and Z=80 give a radius of 40.
-            float fRadius = m_ownerView.m_dimensions.m_fX / 2f;
-            fRadius = Math.Min(fRadius, m_ownerView.m_dimensions.m_fZ / 2f);
-            float fHeight = (float)m_ownerView.m_dimensions.m_fY;
+            float fRadius = (float)dWidth / 2f;
+            fRadius = Math.Min(fRadius, (float)dDepth / 2f);
+            float fHeight = (float)dHeight;
 
             // The arc gets one segment per whole degree it spans, so a 90° slice gets 90 segments.
             // Very small slices round down to 0 and are raised to 1 so the geometry still has an

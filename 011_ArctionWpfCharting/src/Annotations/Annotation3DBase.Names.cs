@@ -1,0 +1,129 @@
+// Written from its callers (Annotation3DBase, Annotation3D and Annotation3DPie from 012): the owning 3D view, the
+// redraw flags, the change notice and the crosshair step under the names those files use.
+using System;
+using Arction.Wpf.Charting.Views.View3D;
+
+namespace Arction.Wpf.Charting.Annotations
+{
+    /// <summary>The child node change flags the 3D annotations pass with their change notices.</summary>
+    internal static class eChildNodeProperties
+    {
+        /// <summary>No particular property: a general change.</summary>
+        internal const uint None = 0u;
+    }
+
+    public partial class Annotation3DBase
+    {
+        /// <summary>The 3D view that owns the annotation (set from the owner when it is a 3D view).</summary>
+        [NonSerialized]
+        internal View3DBase m_view;
+
+        /// <summary>Redraw flags: [0] is raised on every later owner change; the array is created on the first one.</summary>
+        [NonSerialized]
+        internal bool[] m_abAnimated;
+
+        /// <summary>The pie annotation's name for the owning view.</summary>
+        internal View3DBase m_ownerView
+        {
+            get { return m_view; }
+        }
+
+        /// <summary>The mouse-down point the label is dragged from.</summary>
+        internal PointFloat vMouseDownFromLocationCoords
+        {
+            get { return m_pnMouseDown; }
+        }
+
+        /// <summary>Tells the owners that a property changed.</summary>
+        internal void NotifyChanged(uint flags)
+        {
+            ChildPropertyChanged(this, this, flags, "");
+        }
+
+        /// <summary>
+        /// Works out the annotation's target, location and size on the screen (the graphics render data) for the
+        /// view index.
+        /// </summary>
+        internal void B3D_CalculateCrosshairCoords(double xValue, double yValue, int viewIndex)
+        {
+            MakeRenderGraphics(xValue, yValue, viewIndex);
+        }
+
+        /// <summary>Drops the render data so it is built again on the next draw.</summary>
+        internal virtual void InvalidateReferences()
+        {
+            ClearRenderValues();
+            if (m_abAnimated != null)
+                m_abAnimated[0] = true;
+        }
+    }
+
+    public partial class Annotation3D
+    {
+        /// <summary>Redraw flags: [0] is raised on every later owner change; the array is created on the first one.</summary>
+        [NonSerialized]
+        internal bool[] m_updateFlags;
+
+        /// <summary>The location axis values reported by the mouse events while the mouse is over the annotation.</summary>
+        [NonSerialized]
+        internal PointDoubleXYZ m_mouseOverAxisValues = new PointDoubleXYZ();
+
+        /// <summary>The 3D axes the annotation is bound to, under the view's names.</summary>
+        internal new Axes.Axis3DBase m_axisX
+        {
+            get { return m_xAxis; }
+        }
+
+        internal Axes.Axis3DBase m_axisY
+        {
+            get { return m_yAxis; }
+        }
+
+        internal Axes.Axis3DBase m_axisZ
+        {
+            get { return m_zAxis; }
+        }
+
+        /// <summary>Selected (or being selected) with the mouse.</summary>
+        internal bool m_bIsSelected
+        {
+            get
+            {
+                return m_mouseState == ObjectMouseState.Selected || m_mouseState == ObjectMouseState.Selecting;
+            }
+        }
+
+        /// <summary>Drops the render data and the crosshair lines so they are built again.</summary>
+        internal void FreeDrawData()
+        {
+            ClearRenderValues();
+            m_lineTargetCrosshair = null;
+        }
+
+        /// <summary>Takes the view as owner and binds the annotation to that view's axes.</summary>
+        internal void _Prepare3DAxes(View3D view)
+        {
+            if (view == null)
+                return;
+            if (m_owner == null)
+                SetSubNodeOwners(view);
+            UpdateAxesFromOwner();
+        }
+
+        /// <summary>Sets the view as the annotation's owner.</summary>
+        internal void SetParentView(View3D view)
+        {
+            if (view == null)
+                return;
+            m_view = view;
+            SetSubNodeOwners(view);
+        }
+    }
+
+    public partial class Annotation3DPie
+    {
+        /// <summary>The slice tool tip is shown by this annotation (only one annotation of a pie view shows it).</summary>
+        [NonSerialized]
+        internal bool m_meShowPieToolTip;
+    }
+}

@@ -1,0 +1,93 @@
+// Written from its callers (025's ViewPie3D mouse handling and legend layout, 012's PieSlice and Annotation3DPie, the
+// view base's mouse pointer choice): the pie view's mouse state, its value sum and its helpers under the names those
+// files use.
+using System;
+using System.Collections.Generic;
+using Arction.RenderingDefinitions;
+using Arction.Wpf.Charting.Views.View3D;
+using SharpDX;
+
+namespace Arction.Wpf.Charting.Views.ViewPie3D
+{
+    public partial class ViewPie3D
+    {
+        /// <summary>The item that keeps the mouse while it is pressed, dragged or otherwise active.</summary>
+        [NonSerialized]
+        internal MouseItemReference m_highlightObject_priorityOutOfBorder = new MouseItemReference();
+
+        /// <summary>The mouse ray of the latest mouse event (world coordinates).</summary>
+        [NonSerialized]
+        internal Ray m_localMousePosition;
+
+        /// <summary>An item is being selected with the mouse (the priority item then does not get the events first).</summary>
+        [NonSerialized]
+        internal bool m_isSelecting;
+
+        /// <summary>The mouse action started by the latest press (Rotate or Pan), None after release.</summary>
+        internal MouseButtonAction3D m_mouseButtonAction
+        {
+            get { return m_lastMouseButtonActionState; }
+        }
+
+        /// <summary>The camera is being rotated with the mouse.</summary>
+        internal bool m_bCurrentlyRotatingTheView
+        {
+            get { return m_lastMouseButtonActionState == MouseButtonAction3D.Rotate; }
+        }
+
+        /// <summary>Sum of the absolute slice values (NaN values left out), as NormalizePieValues computes it.</summary>
+        internal double m_dValueSum
+        {
+            get { return totalValue; }
+        }
+
+        /// <summary>Sums the slice values again and attaches new slices.</summary>
+        internal void UpdateSum()
+        {
+            NormalizePieValues();
+        }
+
+        /// <summary>The mouse ray through the control location (pixels).</summary>
+        internal Ray GetLocalMousePosition(Vector2 location)
+        {
+            return GetRayFromScreenPosition(location);
+        }
+
+        /// <summary>Starts a camera rotation from the pointer location.</summary>
+        internal void BeginCameraRotation(Double2 pointerLocation)
+        {
+            m_lastMouseButtonActionState = MouseButtonAction3D.Rotate;
+            if (m_camera != null)
+                m_camera.saveInitialPointerCoord(pointerLocation);
+        }
+
+        /// <summary>The pie has no axes, so there are no custom ticks to rebuild.</summary>
+        internal void InvalidateCustomAxisTicks()
+        {
+        }
+
+        /// <summary>The 3D point's location on the screen (pixels).</summary>
+        internal Vector2 B3D_CalculateScreenCoordsFrom3DValues(Vector3 world)
+        {
+            return ToScreen(world, false);
+        }
+
+        /// <summary>The slice under the mouse, hit-tested with the ray (null when none).</summary>
+        internal object GetObjectUnderMouse(int x, int y, System.Windows.Input.MouseButton button, bool toolTip, Ray ray)
+        {
+            return GetMouseHit(x, y, button, toolTip, ray);
+        }
+
+        /// <summary>
+        /// Replaces the lights with the predefined set of the scheme: DirectionalFromCamera lights the pie from the
+        /// camera (and from above).
+        /// </summary>
+        internal void SetPredefinedLightingScheme(LightingScheme scheme)
+        {
+            ExtensionsClass.DisposeItems(m_listLights);
+            m_listLights = new List<Light3D>(View3DBase.CreateDefaultLights());
+            foreach (Light3D light in m_listLights)
+                light.TDC(this);
+        }
+    }
+}
