@@ -77,6 +77,28 @@ namespace Arction.Wpf.Charting.Series3D
             CreateReferences();
         }
 
+        /// <summary>The axes the series is drawn against (012's point line series' names).</summary>
+        internal Axis3DBase m_xAxisCurrent
+        {
+            get { return xAxis; }
+        }
+
+        internal Axis3DBase m_yAxisCurrent
+        {
+            get { return yAxis; }
+        }
+
+        internal Axis3DBase m_zAxisCurrent
+        {
+            get { return zAxis; }
+        }
+
+        /// <summary>Resolves the axes from the owner view and the axis bindings.</summary>
+        internal void Update3DAxis()
+        {
+            CreateReferences();
+        }
+
         /// <summary>Resolves the axes from the owner view and the axis bindings (025's names).</summary>
         internal void _Prepare3DAxesFast()
         {

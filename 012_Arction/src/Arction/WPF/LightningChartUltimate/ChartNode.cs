@@ -257,6 +257,17 @@ namespace Arction.Wpf.Charting {
 			return (o != null && o is LightningChart) ? (o as LightningChart) : null;
 		}
 
+		/// <summary>The chart at the top of the node's owner chain (null when it is not in a chart); FindChart's other names.</summary>
+		internal static LightningChart GetOwnerChart(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart FindChartNode(object o)
+		{
+			return FindChart(o);
+		}
+
 		// Freezable
 
 		/// <summary>

@@ -273,8 +273,6 @@ namespace Arction.Wpf.Charting.Axes
             m_title.SetCurrentValue(TitleBase.AngleProperty, m_title.m_dAngle);
             m_title.SetCurrentValue(TitleBase.FontProperty, m_title.m_font);
             m_title.SetCurrentValue(TitleBase.ColorProperty, ConversionRoutines.ToMediaColor(m_title.m_color));
-            m_title.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, ConversionRoutines.ToMediaColor(m_title.m_shadow.m_color));
-            m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
             m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.XProperty, m_title.m_shadow.m_offset.m_iX);
             m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.YProperty, m_title.m_shadow.m_offset.m_iY);
             m_title.SetCurrentValue(TitleBase.VisibleProperty, m_title.m_bVisible);
@@ -309,7 +307,6 @@ namespace Arction.Wpf.Charting.Axes
             m_units.SetCurrentValue(AxisTitle3D.AlignmentProperty, m_units.m_alignment);
             m_units.SetCurrentValue(AxisTitle3D.FontProperty, m_units.m_font);
             m_units.SetCurrentValue(AxisTitle3D.ColorProperty, ConversionRoutines.ToMediaColor(m_units.m_color));
-            m_units.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_units.m_shadow.m_style);
 			SetCurrentValue(UnitsProperty, m_units);
 		}
 		#endregion

@@ -125,7 +125,6 @@ namespace Arction.Wpf.Charting.Series3D
             m_valueLabelStyle.m_fill.SetCurrentValue(Fill.GradientFillProperty, m_valueLabelStyle.m_fill.m_enumGradientFillType);
             m_valueLabelStyle.m_fill.SetCurrentValue(Fill.ColorProperty, Arction.Wpf.Charting.ConversionRoutines.A(m_valueLabelStyle.m_fill.m_color));
             m_valueLabelStyle.m_fill.SetCurrentValue(Fill.GradientColorProperty, Arction.Wpf.Charting.ConversionRoutines.A(m_valueLabelStyle.m_fill.m_colorGradient));
-            m_valueLabelStyle.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_valueLabelStyle.m_shadow.m_style);
 
             // The matching property-change callback sees the same object and returns early.
             SetCurrentValue(ValueLabelSettingsProperty, m_valueLabelStyle);
@@ -149,10 +148,8 @@ namespace Arction.Wpf.Charting.Series3D
             m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.AngleProperty, m_title.m_dAngle);
             m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.FontProperty, m_title.m_font);
             m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.ColorProperty, Arction.Wpf.Charting.ConversionRoutines.A(m_title.m_color));
-            m_title.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, Arction.Wpf.Charting.ConversionRoutines.A(m_title.m_shadow.m_color));
             m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.XProperty, m_title.m_shadow.m_offset.m_iX);
             m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.YProperty, m_title.m_shadow.m_offset.m_iY);
-            m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
             m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
 
             SetCurrentValue(TitleProperty, m_title);

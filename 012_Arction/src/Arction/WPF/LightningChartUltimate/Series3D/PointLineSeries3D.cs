@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting.Series3D
 {
 	[Serializable]
 	[Description("3D Point line series. Allows drawing a line with points, or just line, or just points.")]
-	public class PointLineSeries3D : SeriesBase3D
+	public partial class PointLineSeries3D : SeriesBase3D
 	{
 		public static readonly DependencyProperty PointStyleProperty = DependencyProperty.Register("PointStyle", typeof(PointStyle3D), typeof(PointLineSeries3D), new PropertyMetadata(null, new PropertyChangedCallback(PointStyleChanged)));
 
@@ -59,20 +59,16 @@ namespace Arction.Wpf.Charting.Series3D
 		private object m_syncRoot = new Object();
 		
 		[NonSerialized]
-		internal Mesh m_meshPoint = null;
-		[NonSerialized]
 		internal Matrix[] m_aPointTransformations = null;
 		[NonSerialized]
 		internal RenderPrimitive3D m_line = null;
 		[NonSerialized]
 		internal RenderPrimitive3D m_pointsFast = null;
-		[NonSerialized]
-		internal Mesh[] m_aMeshPoints = null;//Used only when m_bIndividualPointSizes enabled
 		
 		[NonSerialized]
-		internal Arction.Wpf.Charting.Engine.RenderEngine.ClipPlane m_leftClipPlane;
+		internal object m_leftClipPlane;
 		[NonSerialized]
-		internal Arction.Wpf.Charting.Engine.RenderEngine.ClipPlane m_rightClipPlane;
+		internal object m_rightClipPlane;
 
 		[NonSerialized]
 		private BoundingBox[] m_aPointBoundingBoxes;
@@ -138,7 +134,7 @@ namespace Arction.Wpf.Charting.Series3D
 			m_title = new SeriesTitle3D(this);
 			m_title.m_bVisible = false;
 			m_title.m_dAngle = 0;
-			m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
+			m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
 			m_title.m_color = System.Drawing.Color.Red;
 			m_title.m_shadow.m_color = System.Drawing.Color.FromArgb(200, System.Drawing.Color.Black);
 			m_title.m_shadow.m_style = TextShadowStyle.DropShadow;
@@ -149,8 +145,6 @@ namespace Arction.Wpf.Charting.Series3D
 			m_title.SetCurrentValue(Titles.TitleBase.VisibleProperty, m_title.m_bVisible);
 			m_title.SetCurrentValue(Titles.TitleBase.AngleProperty, m_title.m_dAngle);
 			m_title.SetCurrentValue(Titles.TitleBase.FontProperty, m_title.m_font);
-			m_title.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, ConversionRoutines.ToMediaColor(m_title.m_shadow.m_color));
-			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.XProperty, m_title.m_shadow.m_offset.m_iX);
 			m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.YProperty, m_title.m_shadow.m_offset.m_iY);
 			m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
@@ -277,12 +271,8 @@ namespace Arction.Wpf.Charting.Series3D
 						}
 						catch (System.OutOfMemoryException ex)
 						{
-							if (m_viewChart == null)
-							{
-								m_viewChart = ChartNode.FindChartNode(this);
-							}
-							if (m_viewChart != null)
-								m_viewChart.RaiseChartError(ErrorType.MemoryAllocationError, this, "AddPoints", ex.StackTrace, false);
+							if (m_chart != null)
+								m_chart.RaiseChartError(ErrorType.MemoryAllocationError, this, "AddPoints", ex.StackTrace, false);
 
 							// On allocation failure the series keeps its old points unchanged and
 							// returns the old count; none of the new points are added.
@@ -352,14 +342,10 @@ namespace Arction.Wpf.Charting.Series3D
 		/// </summary>
 		internal void ManageResources()
 		{
-			if (m_meshPoint != null && (!m_meshPoint.IsDisposed))
-			{
-				m_meshPoint.Dispose();
-				m_meshPoint = null;
-			}
 			// Cleared first so a later early return leaves no stale geometry or hit boxes behind.
 			m_aPointTransformations = null;
 			m_line = null;
+			m_pointsFast = null;
 
 			m_bNeedsResManagement = false;
 			m_aPointBoundingBoxes = null;
@@ -368,19 +354,15 @@ namespace Arction.Wpf.Charting.Series3D
 			if (!m_bLineVisible && !m_bPointsVisible)
 				return;
 
-			
-			if (m_viewChart == null)
-			{
-				m_viewChart = ChartNode.FindChartNode(this.m_chart);
-			}
-			if (m_viewChart == null)
+			View3D view = m_ownerView as View3D;
+			if (view == null)
 				return;
-
-			View3D view = this.m_chart as View3D;
 			if (m_xAxisCurrent == null || m_yAxisCurrent == null || m_zAxisCurrent == null)
 			{
 				Update3DAxis();
 			}
+			if (m_xAxisCurrent == null || m_yAxisCurrent == null || m_zAxisCurrent == null)
+				return;
 
 			Vector3[] pointsInPixels = null;
 
@@ -393,75 +375,26 @@ namespace Arction.Wpf.Charting.Series3D
 				if (m_pointOptimization == PointsRenderOptimization3D.None)
 				{
 					#region Standard point rendering
-					//Update point mesh
-					if (m_pointStyle.m_shape == PointShape3D.Cube)
-					{
-						m_meshPoint = Mesh.CreateBox(m_viewChart.m_renderEngine.m_device,
-							m_pointStyle.m_size.m_fWidth, m_pointStyle.m_size.m_fHeight, m_pointStyle.m_size.m_fDepth);
-					}
-					else if (m_pointStyle.m_shape == PointShape3D.Cylinder)
-					{
-						m_meshPoint = Mesh.CreateCylinder(m_viewChart.m_renderEngine.m_device,
-							m_pointStyle.m_size.m_fWidth / 2, m_pointStyle.m_size.m_fWidth / 2, m_pointStyle.m_size.m_fHeight, m_pointStyle.m_iDetailLevel, 1);
-					}
-					else if (m_pointStyle.m_shape == PointShape3D.Cone)
-					{
-						m_meshPoint = Mesh.CreateCylinder(m_viewChart.m_renderEngine.m_device,
-							0, m_pointStyle.m_size.m_fWidth / 2, m_pointStyle.m_size.m_fHeight, m_pointStyle.m_iDetailLevel, 1);
-					}
-					else if (m_pointStyle.m_shape == PointShape3D.Sphere)
-					{
-						m_meshPoint = Mesh.CreateSphere(m_viewChart.m_renderEngine.m_device,
-							m_pointStyle.m_size.m_fWidth / 2, m_pointStyle.m_iDetailLevel, m_pointStyle.m_iDetailLevel);
-					}
-					else if (m_pointStyle.m_shape == PointShape3D.Torus)
-					{
-						m_meshPoint = Mesh.CreateTorus(m_viewChart.m_renderEngine.m_device,
-							m_pointStyle.m_size.m_fWidth / 4, m_pointStyle.m_size.m_fWidth / 2, m_pointStyle.m_iDetailLevel, m_pointStyle.m_iDetailLevel);
-					}
-					else if (m_pointStyle.m_shape == PointShape3D.Ellipsoid)
-					{
-						//Radius is always 0.5
-						m_meshPoint = Mesh.CreateSphere(m_viewChart.m_renderEngine.m_device,
-							0.5f, m_pointStyle.m_iDetailLevel, m_pointStyle.m_iDetailLevel);
-					}
-
-					//Update individual point rotations
+					// The point shapes themselves are built by the renderer; here each point gets
+					// its world transform (size, rotation, location) and its mouse hit box.
 					Matrix matROTFULL = Matrix.RotationX((float)(Math.PI * m_pointStyle.m_rotation.m_fX / 180.0)) *
 						Matrix.RotationY((float)(Math.PI * m_pointStyle.m_rotation.m_fY / 180.0)) *
 						Matrix.RotationZ((float)(Math.PI * m_pointStyle.m_rotation.m_fZ / 180.0));
-					// The transform array is only grown, never shrunk, so it may be longer than
-					// the point count.
 					if (m_aPointTransformations == null || m_aPointTransformations.Length < m_iPointsInArray)
 					{
 						m_aPointTransformations = new Matrix[m_iPointsInArray];
 					}
 
-					// For ellipsoids the unit sphere of radius 0.5 is stretched by this scaling to
-					// the width, height and depth of the point style.
+					// An ellipsoid is a sphere of radius 0.5 stretched to the width, height and
+					// depth of the point style.
 					Matrix mCUBEKLUDGE = Matrix.Identity;
 					if (m_pointStyle.m_shape == PointShape3D.Ellipsoid)
 						mCUBEKLUDGE = Matrix.Scaling(m_pointStyle.m_size.m_fWidth, m_pointStyle.m_size.m_fHeight, m_pointStyle.m_size.m_fDepth);
-					if (m_bIndividualPointSizes)
+					for (int i = 0; i < m_iPointsInArray; i++)
 					{
-						// Per-point meshes are recreated only when the count changes; otherwise
-						// the existing clones are reused.
-						if (m_aMeshPoints == null || m_aMeshPoints.Length != m_iPointsInArray)
+						Matrix mSIZE = mCUBEKLUDGE;
+						if (m_bIndividualPointSizes)
 						{
-							// Disposes the old per-point meshes before their array is replaced so
-							// the device memory is released.
-							ManageIndividualPointMeshes();
-							m_aMeshPoints = new Mesh[m_iPointsInArray];
-						}
-
-						for (int i = 0; i < m_iPointsInArray; i++)
-						{
-							if (m_aMeshPoints[i] == null)
-								m_aMeshPoints[i] = m_meshPoint.Clone(m_viewChart.m_renderEngine.m_device, MeshFlags.Dynamic, VertexFormat.Position | VertexFormat.Normal);
-
-							m_aMeshPoints[i].ComputeNormals();
-
-							Matrix mSIZE;
 							if (m_pointStyle.m_shape == PointShape3D.Ellipsoid)
 							{
 								mSIZE = m_aPoints[i].SizeFactor * mCUBEKLUDGE;
@@ -473,61 +406,27 @@ namespace Arction.Wpf.Charting.Series3D
 							{
 								mSIZE = Matrix.Scaling(m_aPoints[i].SizeFactor);
 							}
-
-							// The size is baked into the mesh vertices and also included in the
-							// point transform.
-							MeshTools.Transform(m_aMeshPoints[i], mSIZE);
-							m_aPointTransformations[i] = mSIZE * matROTFULL * Matrix.Translation(pointsInPixels[i]);
 						}
-					}
-					else
-					{
-						//Update individual point transformations
-						if (m_pointStyle.m_shape == PointShape3D.Ellipsoid)
-						{
-							for (int i = 0; i < m_iPointsInArray; i++)
-							{
-								m_aPointTransformations[i] = mCUBEKLUDGE * matROTFULL * Matrix.Translation(pointsInPixels[i]);
-							}
-							// The ellipsoid scaling is baked into the shared mesh as well as into
-							// each point transform.
-							MeshTools.Transform(m_meshPoint, mCUBEKLUDGE);
-						}
-						else
-						{
-							for (int i = 0; i < m_iPointsInArray; i++)
-							{
-								m_aPointTransformations[i] = matROTFULL * Matrix.Translation(pointsInPixels[i]);
-							}
-						}
+						m_aPointTransformations[i] = mSIZE * matROTFULL * Matrix.Translation(pointsInPixels[i]);
 					}
 
 					//update point mesh mouse hit test boxes
 					if (m_bMouseInteraction)
 					{
-						// The hit boxes use the base point size only; individual size factors and
-						// rotation of the box corners are not taken into account beyond
-						// transforming the two corners.
+						// The hit boxes use the base point size; only the two corners are
+						// transformed, so with rotation Minimum may end up greater than Maximum on
+						// some axis.
 						m_aPointBoundingBoxes = new BoundingBox[m_iPointsInArray];
+						Vector3 halfSize = new Vector3(m_pointStyle.m_size.m_fWidth / 2, m_pointStyle.m_size.m_fHeight / 2, m_pointStyle.m_size.m_fDepth / 2);
+						if (m_pointStyle.m_shape == PointShape3D.Ellipsoid)
+							halfSize = new Vector3(0.5f, 0.5f, 0.5f);
 						for (int i = 0; i < m_iPointsInArray; i++)
 						{
-							BoundingBox box = m_aPointBoundingBoxes[i];
-							box.Minimum.X = -m_pointStyle.m_size.m_fWidth / 2;
-							box.Minimum.Y = -m_pointStyle.m_size.m_fHeight / 2;
-							box.Minimum.Z = -m_pointStyle.m_size.m_fDepth / 2;
-							box.Maximum.X = m_pointStyle.m_size.m_fWidth / 2;
-							box.Maximum.Y = m_pointStyle.m_size.m_fHeight / 2;
-							box.Maximum.Z = m_pointStyle.m_size.m_fDepth / 2;
-
-							// Only the two corners are transformed, so with rotation Minimum may
-							// end up greater than Maximum on some axis.
-							Vector3 vectorMAX = Vector3.TransformCoordinate(box.Maximum, m_aPointTransformations[i]);
-							Vector3 vectorMIN = Vector3.TransformCoordinate(box.Minimum, m_aPointTransformations[i]);
-
-							m_aPointBoundingBoxes[i].Maximum = vectorMAX;
-							m_aPointBoundingBoxes[i].Minimum = vectorMIN;
+							m_aPointBoundingBoxes[i].Maximum = Vector3.TransformCoordinate(halfSize, m_aPointTransformations[i]);
+							m_aPointBoundingBoxes[i].Minimum = Vector3.TransformCoordinate(-halfSize, m_aPointTransformations[i]);
 						}
 					}
+					m_pointsFast = new RenderPrimitive3D(pointsInPixels, null);
 					#endregion
 				}
 				else
@@ -540,15 +439,12 @@ namespace Arction.Wpf.Charting.Series3D
 						if (m_aPointColorsForShaders == null || m_aPointColorsForShaders.Length != m_iPointsInArray)
 							UpdatePointColors();
 
-						m_pointsFast = m_viewChart.m_renderEngine.CreatePoints3D(pointsInPixels, m_aPointColorsForShaders);
+						m_pointsFast = new RenderPrimitive3D(pointsInPixels, m_aPointColorsForShaders);
 					}
 					else
 					{
-						SharpDX.Color4 shadingColor = m_material.MaterialD3D.Diffuse;
-						// The Direct3D diffuse colour components are in 0..1 and are scaled to
-						// 0..255 bytes, e.g. 0.5 becomes 127.
-						System.Drawing.Color tmpColor = System.Drawing.Color.FromArgb((int)(shadingColor.Alpha * 255), (int)(shadingColor.Red * 255), (int)(shadingColor.Green * 255), (int)(shadingColor.Blue * 255));
-						m_pointsFast = m_viewChart.m_renderEngine.CreatePoints3D(pointsInPixels, tmpColor);
+						System.Drawing.Color tmpColor = ConversionRoutines.C(m_material.DiffuseColor);
+						m_pointsFast = new RenderPrimitive3D(pointsInPixels, tmpColor);
 					}
 					#endregion
 				}
@@ -556,31 +452,19 @@ namespace Arction.Wpf.Charting.Series3D
 
 			if (m_bLineVisible)
 			{
-				// Plain line rendering forces a width of 1 while the line primitive is built; the
-				// user width is restored afterwards so the style itself is not changed.
-				float lineWidthBackup = m_lineStyle.m_fWidth;
-
-				if (m_viewChart.m_bForcePlain3DLineRendering)
-				{
-					m_lineStyle.m_fWidth = 1;
-				}
-
 				if (m_bMultiColorLine)
 				{
 					if (m_aPointColorsForShaders == null)
 						UpdatePointColors();
 
-					m_line = m_viewChart.m_renderEngine.CreateLine3D(pointsInPixels, false, m_lineStyle, m_aPointColorsForShaders);
+					m_line = new RenderPrimitive3D(pointsInPixels, m_aPointColorsForShaders);
 				}
 				else
 				{
-					m_line = m_viewChart.m_renderEngine.CreateLine3D(pointsInPixels, false, m_lineStyle);
+					m_line = new RenderPrimitive3D(pointsInPixels, m_lineStyle.m_color);
 				}
-
-				if (m_viewChart.m_bForcePlain3DLineRendering)
-				{
-					m_lineStyle.m_fWidth = lineWidthBackup;
-				}
+				// A plain line is drawn 1 pixel wide whatever the style says.
+				m_line.LineWidth = m_bForcePlain3DLineRendering ? 1f : m_lineStyle.m_fWidth;
 
 				if (m_bMouseInteraction)
 				{
@@ -591,8 +475,6 @@ namespace Arction.Wpf.Charting.Series3D
 						m_aLineSegmentBoundingBoxes = new BoundingBox[iSegmentCount];
 						for (int i = 0; i < iSegmentCount; i++)
 						{
-							// Segment boxes are built from the segment end points and are left
-							// null when there are fewer than two points.
 							m_aLineSegmentBoundingBoxes[i].Minimum = pointsInPixels[i];
 							m_aLineSegmentBoundingBoxes[i].Maximum = pointsInPixels[i + 1];
 						}
@@ -608,17 +490,8 @@ namespace Arction.Wpf.Charting.Series3D
 		/// </summary>
 		private void ManageIndividualPointMeshes()
 		{
-			if (m_aMeshPoints != null)
-			{
-				for (int i = m_aMeshPoints.Length, j = 0; j < i; j++)
-				{
-					if (m_aMeshPoints[j] != null && (!m_aMeshPoints[j].IsDisposed))
-					{
-						m_aMeshPoints[j].Dispose();
-						m_aMeshPoints[j] = null;
-					}
-				}
-			}
+			// The point shapes are the renderer's; the series keeps only their transforms.
+			m_aPointTransformations = null;
 		}
 
 
@@ -642,12 +515,6 @@ namespace Arction.Wpf.Charting.Series3D
 			ManageDynamicResources();
 
 			ManageIndividualPointMeshes();
-
-			if (m_meshPoint != null && (!m_meshPoint.IsDisposed))
-			{
-				m_meshPoint.Dispose();
-				m_meshPoint = null;
-			}
 		}
 
 		/// <summary>
@@ -657,12 +524,6 @@ namespace Arction.Wpf.Charting.Series3D
 		{
 			ManageDynamicResources();
 			ManageIndividualPointMeshes();
-
-			if (m_meshPoint != null && (!m_meshPoint.IsDisposed))
-			{
-				m_meshPoint.Dispose();
-				m_meshPoint = null;
-			}
 
 			base.Dispose();
 		}
@@ -690,12 +551,12 @@ namespace Arction.Wpf.Charting.Series3D
 			overLine = false;
 			overPoint = false;
 
-			if (m_viewChart == null)
+			if (m_ownerView == null)
 			{
 				return false;
 			}
 
-			Ray mouseRay = m_viewChart.GetMousePositionInRay(new Vector2((float)x, (float)y));
+			Ray mouseRay = m_ownerView.GetRayFromScreenPosition(new Vector2((float)x, (float)y));
 			float fMouseVectorLength;
 			bool bIsMouseOver = IsMouseOver3DObject(x, y, mouseRay, out fMouseVectorLength);
 			if (bIsMouseOver)
@@ -731,7 +592,7 @@ namespace Arction.Wpf.Charting.Series3D
 			if (m_line != null)
 			{
 				//Get lines in world space
-				Vector3[] world = m_viewChart.m_view3D.GetPixels(m_aPoints, m_xAxisCurrent, m_yAxisCurrent, m_zAxisCurrent, m_iPointsInArray);
+				Vector3[] world = ((View3D)m_ownerView).GetPixels(m_aPoints, m_xAxisCurrent, m_yAxisCurrent, m_zAxisCurrent, m_iPointsInArray);
 				
 				//Loop all individual lines
 				for (int i = 0; i < m_iPointsInArray - 1; i++)
@@ -823,8 +684,8 @@ namespace Arction.Wpf.Charting.Series3D
 			fClosestMouseVectorLength = float.NaN;
 			intersectionPoint = default(Vector3);
 
-			Vector2 world2d = m_viewChart.m_view3D.GetPixelCoordinates(lineStart);
-			Vector2 world4d = m_viewChart.m_view3D.GetPixelCoordinates(lineEnd);
+			Vector2 world2d = m_ownerView.ToScreen(lineStart, false);
+			Vector2 world4d = m_ownerView.ToScreen(lineEnd, false);
 			PointFloat L1 = new PointFloat(world2d.X, world2d.Y);
 			PointFloat L2 = new PointFloat(world4d.X, world4d.Y);
 			PointFloat P = new PointFloat(fMouseClickX, fMouseClickY);
@@ -1045,9 +906,7 @@ namespace Arction.Wpf.Charting.Series3D
 					if (m_pointsFast != null && m_pointsFast.Colors != null && 0 < m_pointsFast.Colors.Length)
 					{
 						//for pixel mode, all individual point colors need reset as only one colour set may be applied to whole series
-						SharpDX.Color4 color4 = m_material.MaterialD3D.Diffuse;
-
-						System.Drawing.Color tmpColor = System.Drawing.Color.FromArgb((int)(color4.Alpha * 255), (int)(color4.Red * 255), (int)(color4.Green * 255), (int)(color4.Blue * 255));
+						System.Drawing.Color tmpColor = ConversionRoutines.C(m_material.DiffuseColor);
 						int iColor = tmpColor.ToArgb();
 
 						int iPointsLength = m_pointsFast.Colors.Length;
@@ -1056,7 +915,7 @@ namespace Arction.Wpf.Charting.Series3D
 						{
 							for (int i = 0; i < iPointsLength; i++)
 							{
-								m_pointsFast.Colors[i].ARGB = iColor;
+								m_pointsFast.Colors[i] = iColor;
 							}
 						}
 					}

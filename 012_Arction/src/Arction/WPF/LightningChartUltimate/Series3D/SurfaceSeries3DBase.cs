@@ -799,7 +799,6 @@ namespace Arction.Wpf.Charting.Series3D
 			m_title.m_strTitleText = global::A.DK.B(13089);
 			m_title.m_font.SetSubNodeOwners(m_title);
 			m_title.SetCurrentValue(TitleBase.VisibleProperty, m_title.m_bVisible);
-			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.SetCurrentValue(TitleBase.FontProperty, m_title.m_font);
 			m_title.SetCurrentValue(TitleBase.ColorProperty, ConversionRoutines.A(m_title.m_color));
 			m_title.SetCurrentValue(TitleBase.TextProperty, m_title.m_strTitleText);

@@ -1,0 +1,45 @@
+// Written from its callers (012's PointLineSeries3D): its rebuild flag, redraw request and CSV number parsing under
+// the names the file uses.
+using System;
+using System.Globalization;
+
+namespace Arction.Wpf.Charting.Series3D
+{
+    public partial class PointLineSeries3D
+    {
+        /// <summary>The points' transforms, hit boxes and line have to be built again (ManageResources).</summary>
+        [NonSerialized]
+        internal bool m_bNeedsResManagement = true;
+
+        /// <summary>Cached render data of the renderer (dropped when the data changes).</summary>
+        [NonSerialized]
+        internal object m_renderCache;
+
+        /// <summary>The line is built 1 pixel wide whatever its style says.</summary>
+        [NonSerialized]
+        internal bool m_bForcePlain3DLineRendering;
+
+        /// <summary>Asks the chart to draw the series area again.</summary>
+        internal void InvalidateSeriesAreaRender(uint flags)
+        {
+            m_renderCache = null;
+            ChildPropertyChanged(this, this, flags, "");
+        }
+
+        /// <summary>A number of a CSV file with the file's decimal separator (NaN when it is not a number).</summary>
+        internal static double ParseDoubleValue(string text, char decimalPoint)
+        {
+            double value;
+            NumberFormatInfo format = new NumberFormatInfo();
+            format.NumberDecimalSeparator = decimalPoint.ToString();
+            if (double.TryParse((text ?? "").Trim(), NumberStyles.Float, format, out value))
+                return value;
+            return double.NaN;
+        }
+
+        internal static float ParseFloatValue(string text, char decimalPoint)
+        {
+            return (float)ParseDoubleValue(text, decimalPoint);
+        }
+    }
+}
