@@ -13,11 +13,12 @@ namespace A
         /// <summary>Title of a title item.</summary>
         internal SeriesTitle3DBar B;
         /// <summary>Original (C) and transformed (F) world matrix.</summary>
-        internal Matrix C = Matrix.Identity;
-        internal Matrix F = Matrix.Identity;
+        internal SharpDX.Matrix C = SharpDX.Matrix.Identity;
+        internal SharpDX.Matrix F = SharpDX.Matrix.Identity;
         /// <summary>Bar geometry.</summary>
         internal DJ G;
-        internal SharpDX.Direct3D9.Mesh H;
+        /// <summary>Shared geometry the item is drawn with through its matrices (the ellipsoid bars' unit sphere).</summary>
+        internal DJ H;
         /// <summary>World bounding box.</summary>
         internal BoundingBox I;
         internal bool J;

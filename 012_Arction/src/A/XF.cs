@@ -169,6 +169,45 @@ namespace A
         }
 
         /// <summary>
+        /// A sphere of the given radius around the centre (stacks from pole to pole, slices around), e.g. the unit
+        /// sphere the ellipsoid bars scale.
+        /// </summary>
+        internal static DJ SB(float radius, int slices, int stacks, Vector3 center, System.Drawing.Color color)
+        {
+            slices = Math.Max(3, slices);
+            stacks = Math.Max(2, stacks);
+            int argb = color.ToArgb();
+            List<EE> vertices = new List<EE>();
+            List<uint> indices = new List<uint>();
+            for (int stack = 0; stack < stacks; stack++)
+            {
+                double phi0 = Math.PI * stack / stacks;
+                double phi1 = Math.PI * (stack + 1) / stacks;
+                for (int slice = 0; slice < slices; slice++)
+                {
+                    double theta0 = 2 * Math.PI * slice / slices;
+                    double theta1 = 2 * Math.PI * (slice + 1) / slices;
+                    Vector3 a = center + SpherePoint(radius, phi0, theta0);
+                    Vector3 b = center + SpherePoint(radius, phi0, theta1);
+                    Vector3 c = center + SpherePoint(radius, phi1, theta1);
+                    Vector3 d = center + SpherePoint(radius, phi1, theta0);
+                    if (stack == 0)
+                        AddTriangle(vertices, indices, a, c, d, argb);
+                    else if (stack == stacks - 1)
+                        AddTriangle(vertices, indices, a, b, d, argb);
+                    else
+                        AddQuad(vertices, indices, a, b, c, d, argb);
+                }
+            }
+            return Container(vertices, indices);
+        }
+
+        private static Vector3 SpherePoint(float radius, double phi, double theta)
+        {
+            return new Vector3((float)(radius * Math.Sin(phi) * Math.Cos(theta)), (float)(radius * Math.Cos(phi)), (float)(radius * Math.Sin(phi) * Math.Sin(theta)));
+        }
+
+        /// <summary>
         /// A prism of the given number of sides from bottom radius to top radius (0: a cone or pyramid), centred on
         /// the point in X and Z, standing from its Y; depthScale stretches it along Z.
         /// </summary>

@@ -8,7 +8,7 @@ namespace Arction.Wpf.Charting
     /// </summary>
     [Serializable]
     [System.ComponentModel.Description("Bar series value for 3D bars.")]
-    public class BarSeriesValue3D
+    public partial class BarSeriesValue3D
     {
         /// <summary>
         /// X value.

@@ -204,9 +204,11 @@ namespace Arction.Wpf.Charting.Axes
 		static Axis3DBase()
 		{
 			// Axis 3D classes use 3D mesh maximum property value as default.
-			MaximumProperty.OverrideMetadata(typeof(Axis3DBase), new FrameworkPropertyMetadata(100.0, FrameworkPropertyMetadataOptions.AffectsRender, new PropertyChangedCallback(AxisBase.MaximumChanged), new CoerceValueCallback(new MouseItemBase.CoerceHandler(AxisBase.CoerceMaximum).Invoke)));
-			AxisThicknessProperty.OverrideMetadata(typeof(Axis3DBase), new PropertyMetadata(0.5, new PropertyChangedCallback(AxisBase.AxisThicknessChanged), new CoerceValueCallback(new MouseItemBase.CoerceHandler(AxisBase.CoerceAxisThickness).Invoke)));
-			LabelTicksGapProperty.OverrideMetadata(typeof(Axis3DBase), new PropertyMetadata(3, new PropertyChangedCallback(AxisBase.LabelTicksGapChanged), new CoerceValueCallback(new MouseItemBase.CoerceHandler(AxisBase.CoerceLabelTicksGap).Invoke)));
+			// The base class's change and coerce callbacks are kept (the override gives only the
+			// defaults).
+			MaximumProperty.OverrideMetadata(typeof(Axis3DBase), new FrameworkPropertyMetadata(100.0, FrameworkPropertyMetadataOptions.AffectsRender));
+			AxisThicknessProperty.OverrideMetadata(typeof(Axis3DBase), new PropertyMetadata(0.5));
+			LabelTicksGapProperty.OverrideMetadata(typeof(Axis3DBase), new PropertyMetadata(3));
 		}
 		#endregion
 
@@ -256,7 +258,7 @@ namespace Arction.Wpf.Charting.Axes
 			m_title = new Titles.AxisTitle3D((IChartNode)this);
 			m_title.m_strTitleText = "Axis";
 			m_title.m_dAngle = 0;
-			m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
+			m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
 			m_title.m_color = DefaultColors.DefaultUITitleColor;
 			m_title.m_shadow.m_color = ChartTools.CalcGradient(m_title.m_color, System.Drawing.Color.FromArgb(200, 0, 0, 0), 50);
 			m_title.m_shadow.m_style = TextShadowStyle.Off;
@@ -272,11 +274,10 @@ namespace Arction.Wpf.Charting.Axes
             m_title.SetCurrentValue(TitleBase.TextProperty, m_title.m_strTitleText);
             m_title.SetCurrentValue(TitleBase.AngleProperty, m_title.m_dAngle);
             m_title.SetCurrentValue(TitleBase.FontProperty, m_title.m_font);
-            m_title.SetCurrentValue(TitleBase.ColorProperty, ConversionRoutines.ToMediaColor(m_title.m_color));
+            m_title.SetCurrentValue(TitleBase.ColorProperty, ConversionRoutines.A(m_title.m_color));
             m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.XProperty, m_title.m_shadow.m_offset.m_iX);
             m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.YProperty, m_title.m_shadow.m_offset.m_iY);
             m_title.SetCurrentValue(TitleBase.VisibleProperty, m_title.m_bVisible);
-            m_title.SetCurrentValue(AxisTitle3D.AlignmentProperty, m_title.m_alignment);
 			this.SetCurrentValue(TitleProperty, m_title);
 		}
 		#endregion
@@ -293,7 +294,7 @@ namespace Arction.Wpf.Charting.Axes
 			m_units.m_dDistanceToAxis = 8;
 			m_units.m_strTitleText = "Units";
 			m_units.m_alignment = AxisTitleAlignment3D.OutsideEnd;
-			m_units.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 9, System.Drawing.FontStyle.Regular);
+			m_units.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 9, System.Drawing.FontStyle.Regular);
 			m_units.m_color = DefaultColors.DefaultUITextColor;
 			m_units.m_shadow.m_style = TextShadowStyle.Off;
 
@@ -302,11 +303,9 @@ namespace Arction.Wpf.Charting.Axes
 			//Transfer to current values
             m_units.SetCurrentValue(AxisTitle3D.VisibleProperty, m_units.m_bVisible);
             m_units.SetCurrentValue(AxisTitle3D.AngleProperty, m_units.m_dAngle);
-            m_units.SetCurrentValue(AxisTitle3D.DistanceToAxisProperty, m_units.m_dDistanceToAxis);
             m_units.SetCurrentValue(AxisTitle3D.TextProperty, m_units.m_strTitleText);
-            m_units.SetCurrentValue(AxisTitle3D.AlignmentProperty, m_units.m_alignment);
             m_units.SetCurrentValue(AxisTitle3D.FontProperty, m_units.m_font);
-            m_units.SetCurrentValue(AxisTitle3D.ColorProperty, ConversionRoutines.ToMediaColor(m_units.m_color));
+            m_units.SetCurrentValue(AxisTitle3D.ColorProperty, ConversionRoutines.A(m_units.m_color));
 			SetCurrentValue(UnitsProperty, m_units);
 		}
 		#endregion
@@ -319,9 +318,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_majorTickStyle.m_color = System.Drawing.Color.Black;
 			m_majorTickStyle.m_iLineLength = 2;
 			m_majorTickStyle.m_enumAlignment = Alignment.Far;
-            m_majorTickStyle.SetCurrentValue(AxisTickStyle.ColorProperty, ConversionRoutines.ToMediaColor(m_majorTickStyle.m_color));
-            m_majorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_majorTickStyle.m_iLineLength);
-            m_majorTickStyle.SetCurrentValue(AxisTickStyle.AlignmentProperty, m_majorTickStyle.m_enumAlignment);
 		}
 		#endregion
 
@@ -332,9 +328,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_minorTickStyle.m_color = System.Drawing.Color.DarkGray;
 			m_minorTickStyle.m_iLineLength = 1;
 			m_minorTickStyle.m_enumAlignment = Alignment.Far;
-            m_minorTickStyle.SetCurrentValue(AxisTickStyle.ColorProperty, ConversionRoutines.ToMediaColor(m_minorTickStyle.m_color));
-            m_minorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_minorTickStyle.m_iLineLength);
-            m_minorTickStyle.SetCurrentValue(AxisTickStyle.AlignmentProperty, m_minorTickStyle.m_enumAlignment);
 		}
 		#endregion
 
@@ -345,9 +338,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_majorGrid.m_bVisible = true;
 			m_majorGrid.m_enumPattern = LinePattern.Solid;
 			m_majorGrid.m_color = System.Drawing.Color.FromArgb(40, 40, 40);
-            m_majorGrid.SetCurrentValue(GridOptions.VisibleProperty, m_majorGrid.m_bVisible);
-            m_majorGrid.SetCurrentValue(GridOptions.PatternProperty, m_majorGrid.m_enumPattern);
-            m_majorGrid.SetCurrentValue(GridOptions.ColorProperty, ConversionRoutines.ToMediaColor(m_majorGrid.m_color));
 		}
 		#endregion
 
@@ -358,9 +348,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_minorGrid.m_bVisible = true;
 			m_minorGrid.m_color = System.Drawing.Color.FromArgb(50, System.Drawing.Color.Gray);
 			m_minorGrid.m_enumPattern = LinePattern.Solid;
-            m_minorGrid.SetCurrentValue(GridOptions.VisibleProperty, m_minorGrid.m_bVisible);
-            m_minorGrid.SetCurrentValue(GridOptions.ColorProperty, ConversionRoutines.ToMediaColor(m_minorGrid.m_color));
-            m_minorGrid.SetCurrentValue(GridOptions.PatternProperty, m_minorGrid.m_enumPattern);
 		}
 		#endregion
 		#endregion
@@ -373,9 +360,8 @@ namespace Arction.Wpf.Charting.Axes
 		}
 		#endregion
 
-		internal override void ClearRender()
+		internal virtual void ClearRender()
 		{
-			base.ClearRender();
             UpdateRender = true;
 		}
 
@@ -457,7 +443,6 @@ namespace Arction.Wpf.Charting.Axes
 		/// </summary>
 		internal void ResetPickingMeshes()
 		{
-			base.ClearRender();
 
 			m_vertexIntersectsScaleMinus = null;
 			m_vertexMajorTickWall = null;
@@ -589,7 +574,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 			else if (m_valueType == AxisValueType.Time)
 			{
-				string sFormat = AxisBase.DetermineTimeDateFormat(m_dMaximum - m_dMinimum);
+				string sFormat = AxisBase.HTB(m_dMaximum - m_dMinimum);
 				// Negative maxima are formatted from their absolute value with a leading "-",
 				// since a DateTime cannot hold a negative tick count.
 				if (m_dMaximum >= 0)
@@ -619,7 +604,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 			else if (m_valueType == AxisValueType.DateTime)
 			{
-				string sFormat = AxisBase.DetermineTimeDateFormat(m_dMaximum - m_dMinimum);
+				string sFormat = AxisBase.HTB(m_dMaximum - m_dMinimum);
 				if (m_dMaximum >= 0)
 				{
 					DateTime date = DateTime.MaxValue;
@@ -780,7 +765,8 @@ namespace Arction.Wpf.Charting.Axes
 			AxisDrag3DState oPreviousDrag3DState = _dragState;
 			MouseItemBase.ObjectMouseState oPreviousMouseState = m_oObjectMouseState;
 
-			base.RefreshMouseValues(e, type, MouseInteractionArea.View3D, true, false);
+			// The item's mouse state follows the mouse; IsMouseOver picks with m_rayX.
+			HandleMouse(e, type, (OverState)(int)global::A.HI.C, false, false);
 
 			View3DBase view = Chart.ActiveView3D;
 
@@ -1666,7 +1652,7 @@ namespace Arction.Wpf.Charting.Axes
 			// The drag nib is always created, because the interaction code reads
 			// m_axisDragNib.m_bReversed without a null check.
 			CreateDragNib();
-			this.SetCurrentValue(AxisBase.AxisColorProperty, ConversionRoutines.ToMediaColor(m_axisColor));
+			this.SetCurrentValue(AxisBase.AxisColorProperty, ConversionRoutines.A(m_axisColor));
 			this.SetCurrentValue(AxisBase.AxisThicknessProperty, m_dAxisThickness);
 			this.SetCurrentValue(AxisBase.MinimumProperty, m_dMinimum);
 			this.SetCurrentValue(AxisBase.MaximumProperty, m_dMaximum);

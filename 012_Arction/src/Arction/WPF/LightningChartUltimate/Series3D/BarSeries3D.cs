@@ -36,7 +36,7 @@ namespace Arction.Wpf.Charting.Series3D
         internal double m_dBaseLevel;
         internal BarShape3D m_shape;
         [System.NonSerialized]
-        internal SharpDX.Direct3D9.Mesh ZFB;
+        internal A.DJ ZFB;
         [System.NonSerialized]
         internal int PNB;
         [System.NonSerialized]
@@ -119,12 +119,6 @@ namespace Arction.Wpf.Charting.Series3D
             m_valueLabelStyle.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.AngleProperty, m_valueLabelStyle.m_dAngle);
             m_valueLabelStyle.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.FontProperty, m_valueLabelStyle.m_font);
             m_valueLabelStyle.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.ColorProperty, Arction.Wpf.Charting.ConversionRoutines.A(m_valueLabelStyle.m_color));
-            m_valueLabelStyle.m_border.SetCurrentValue(Border.StyleProperty, m_valueLabelStyle.m_border.m_style);
-            m_valueLabelStyle.m_border.SetCurrentValue(Border.WidthProperty, m_valueLabelStyle.m_border.m_fWidth);
-            m_valueLabelStyle.m_fill.SetCurrentValue(Fill.StyleProperty, m_valueLabelStyle.m_fill.m_enumStyle);
-            m_valueLabelStyle.m_fill.SetCurrentValue(Fill.GradientFillProperty, m_valueLabelStyle.m_fill.m_enumGradientFillType);
-            m_valueLabelStyle.m_fill.SetCurrentValue(Fill.ColorProperty, Arction.Wpf.Charting.ConversionRoutines.A(m_valueLabelStyle.m_fill.m_color));
-            m_valueLabelStyle.m_fill.SetCurrentValue(Fill.GradientColorProperty, Arction.Wpf.Charting.ConversionRoutines.A(m_valueLabelStyle.m_fill.m_colorGradient));
 
             // The matching property-change callback sees the same object and returns early.
             SetCurrentValue(ValueLabelSettingsProperty, m_valueLabelStyle);
@@ -187,7 +181,7 @@ namespace Arction.Wpf.Charting.Series3D
                 int aiCount = values.Length;
                 // Every incoming value gets this series as its owner before it is stored.
                 // SetSubNodeOwners sets the same reference again after deserialization.
-                for (int i = 0; i < aiCount; i++) values[i].G = this;
+                for (int i = 0; i < aiCount; i++) values[i].I = this;
 
                 // Marks the series as needing a rebuild. Clear and XOB set this too, and the
                 // geometry build clears it when it finishes.
@@ -432,7 +426,7 @@ namespace Arction.Wpf.Charting.Series3D
         internal void EPB()
         {
             //free local resources
-            if (ZFB != null && !ZFB.IsDisposed) { ZFB.Dispose(); ZFB = null; }
+            ZFB = null;
 
             // The draw item list is rebuilt from scratch on every geometry build. Stale items from
             // earlier values or settings never survive.
@@ -440,7 +434,6 @@ namespace Arction.Wpf.Charting.Series3D
 
             if (!m_bVisible || m_aValues == null) return;
 
-            if (B == null) B = ChartNode.EQB(this.A);
 
             Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
             // The axis references are resolved lazily when any of them is still missing.
@@ -454,7 +447,7 @@ namespace Arction.Wpf.Charting.Series3D
                 // The sphere has radius 0.5, so its diameter is 1. Each ellipsoid bar scales it by
                 // width, screen height and depth. Detail level is halved for slices and stacks, so
                 // the default 60 gives 30 of each.
-                ZFB = SharpDX.Direct3D9.Mesh.CreateSphere(B.m_rd.TD(), barRelativeHeight / 2, m_iDetailLevel / 2, m_iDetailLevel / 2);
+                ZFB = global::A.XF.SB(barRelativeHeight / 2, m_iDetailLevel / 2, m_iDetailLevel / 2, SharpDX.Vector3.Zero, System.Drawing.Color.White);
             }
 
             //calc steps for x-axis
@@ -505,7 +498,7 @@ namespace Arction.Wpf.Charting.Series3D
                         // The stacked title is centered on the first bar's segment: base level
                         // plus the stack offset below it, plus half its height. For example, an
                         // offset of 30 and Y = 20 give a level of 40.
-                        SharpDX.Vector3 stackedPoint = aoOwner.KRB(AJ.m_dMinimum, m_dBaseLevel + m_aValues[0].C + m_aValues[0].Y / 2.0, (EL.m_dMinimum), this);
+                        SharpDX.Vector3 stackedPoint = aoOwner.KRB(AJ.m_dMinimum, m_dBaseLevel + m_aValues[0].StackLevel + m_aValues[0].Y / 2.0, (EL.m_dMinimum), this);
                         var stackedPosition = new SharpDX.Vector3((float)(stackedPoint.X + m_title.m_worldOffset.X), (float)(stackedPoint.Y + m_title.m_worldOffset.Y), (float)(stackedPoint.Z + m_title.m_worldOffset.Z));
                         stackedTitle.I.Minimum = stackedPosition;
                         stackedTitle.I.Maximum = stackedPosition;
@@ -518,10 +511,10 @@ namespace Arction.Wpf.Charting.Series3D
                         // In stretched-to-sum mode, offsets are scaled by the target sum over the
                         // actual stack total. For example, an offset of 30 in a stack totaling 60,
                         // with a target sum of 100, becomes 50.
-                        double stretchedLevel = m_dBaseLevel + m_aValues[0].C * aoOwner.m_barViewOptions.m_dStackSum / m_aValues[0].F.C;
+                        double stretchedLevel = m_dBaseLevel + m_aValues[0].StackLevel * aoOwner.m_barViewOptions.m_dStackSum / m_aValues[0].H.F;
                         // Adds half of the scaled bar height, so the title sits in the middle of
                         // the first segment.
-                        stretchedLevel += m_aValues[0].Y * aoOwner.m_barViewOptions.m_dStackSum / m_aValues[0].F.C / 2.0;
+                        stretchedLevel += m_aValues[0].Y * aoOwner.m_barViewOptions.m_dStackSum / m_aValues[0].H.F / 2.0;
                         SharpDX.Vector3 stretchedPoint = aoOwner.KRB(AJ.m_dMinimum, stretchedLevel, (EL.m_dMinimum), this);
                         SharpDX.Vector3 stretchedPosition = new SharpDX.Vector3((float)(stretchedPoint.X + m_title.m_worldOffset.X), (float)(stretchedPoint.Y + m_title.m_worldOffset.Y), (float)(stretchedPoint.Z + m_title.m_worldOffset.Z));
                         stretchedTitle.I.Minimum = stretchedPosition;
@@ -566,12 +559,12 @@ namespace Arction.Wpf.Charting.Series3D
                         // 600 / 4 = 150 between groups.
                         indexGroupingFitGroupDistanceWindowCoordX = (aoOwner.m_dimensions.m_fX - aoOwner.m_barViewOptions.m_dBarSeriesTotalWidth) / (dMaxValueCount - 1);
 
-                        double indexSpanWidthPixels = m_aValues[i].F.F + (dVisibleCount - 1) * barSpacingPixels
+                        double indexSpanWidthPixels = m_aValues[i].H.H + (dVisibleCount - 1) * barSpacingPixels
                             + ((0 < dVisibleCount) ? indexGroupingFitGroupDistanceWindowCoordX : 0);
 
                         // The group's start along X is proportional to its index out of the
                         // maximum value count.
-                        double indexSpanSizeRealX = (aoOwner.m_dimensions.m_fX * (m_aValues[i].F.A)) / dMaxValueCount;
+                        double indexSpanSizeRealX = (aoOwner.m_dimensions.m_fX * (m_aValues[i].H.A)) / dMaxValueCount;
 
                         indexSpanRightEdgeMarginWindowCoordX = indexSpanWidthPixels * pixelsPerWindowAxisValue;
 
@@ -579,7 +572,7 @@ namespace Arction.Wpf.Charting.Series3D
                         // to reach the center, plus the widths of the series before this one and
                         // their spacings.
                         double windowCoordPerSpan = (indexGroupingFitGroupDistanceWindowCoordX / 2.0 + m_dBarWidth / 2.0
-                            + m_aValues[i].B + m_aValues[i].A * barSpacingPixels) * pixelsPerWindowAxisValue;
+                            + m_aValues[i].C + m_aValues[i].A * barSpacingPixels) * pixelsPerWindowAxisValue;
 
                         xValue = AJ.m_dMinimum + windowCoordPerSpan + indexSpanSizeRealX * pixelsPerWindowAxisValue;
 
@@ -636,11 +629,11 @@ namespace Arction.Wpf.Charting.Series3D
                         break;
 
                     case BarViewGrouping3D.GroupedByXValue:
-                        double barTotalWidth = m_aValues[i].F.F + (dVisibleCount - 1) * barSpacingPixels;
+                        double barTotalWidth = m_aValues[i].H.H + (dVisibleCount - 1) * barSpacingPixels;
                         // Centers the group of bars around the value's own X. Each series shifts
                         // by the widths and spacings of the series before it, plus half its own
                         // width.
-                        double barSeriesWidth = -barTotalWidth / 2.0 + m_aValues[i].B + (m_aValues[i].A * barSpacingPixels) + m_dBarWidth / 2.0;
+                        double barSeriesWidth = -barTotalWidth / 2.0 + m_aValues[i].C + (m_aValues[i].A * barSpacingPixels) + m_dBarWidth / 2.0;
                         xValue += barSeriesWidth * pixelsPerWindowAxisValue;
 
                         lfBarWidth = (float)m_dBarWidth;
@@ -662,14 +655,14 @@ namespace Arction.Wpf.Charting.Series3D
                     case BarViewGrouping3D.StackedByXValue:
                         // Stacked modes lift the bar by the sum of the stack segments below it.
                         // The Y value keeps its own height.
-                        baseLevel += m_aValues[i].C;
+                        baseLevel += m_aValues[i].StackLevel;
                         break;
 
                     case BarViewGrouping3D.StackedStretchedToSum:
-                        baseLevel += m_aValues[i].C * aoOwner.m_barViewOptions.m_dStackSum / m_aValues[i].F.C;
+                        baseLevel += m_aValues[i].StackLevel * aoOwner.m_barViewOptions.m_dStackSum / m_aValues[i].H.F;
                         // Both offset and height are scaled by the same factor, so each stack
                         // reaches exactly the target sum.
-                        yValue = m_aValues[i].Y * aoOwner.m_barViewOptions.m_dStackSum / m_aValues[i].F.C;
+                        yValue = m_aValues[i].Y * aoOwner.m_barViewOptions.m_dStackSum / m_aValues[i].H.F;
                         break;
                 }
 
@@ -899,7 +892,6 @@ namespace Arction.Wpf.Charting.Series3D
         /// </summary>
         public override void Dispose()
         {
-            if (ZFB != null && !ZFB.IsDisposed) ZFB.Dispose();
             ZFB = null;
             base.Dispose();
         }
@@ -951,7 +943,7 @@ namespace Arction.Wpf.Charting.Series3D
                 // Covers the whole array, including spare capacity slots, so values added later in
                 // place already have an owner.
                 for (int i = 0; i < aoCount; i++)
-                    m_aValues[i].G = this;
+                    m_aValues[i].I = this;
             }
 
             bChange |= m_material.SetSubNodeOwners(this);

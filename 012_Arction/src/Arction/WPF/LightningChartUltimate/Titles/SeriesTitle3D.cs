@@ -72,6 +72,10 @@ namespace Arction.Wpf.Charting.Titles
         /// </summary>
         internal PointFloatXYZ m_worldOffset;
 
+        /// <summary>The measured rectangle of the latest value label (empty until measured again).</summary>
+        [NonSerialized]
+        internal System.Drawing.RectangleF GC = System.Drawing.RectangleF.Empty;
+
         /// <summary>
         /// Constructor
         /// </summary>
