@@ -9,7 +9,7 @@ namespace Arction.Wpf.Charting
         /// <summary>
         /// Text measuring for legend layouts: sizes of texts in the chart's fonts (GDI+ measuring).
         /// </summary>
-        internal sealed class ChartGraphics : IDisposable
+        internal class ChartGraphics : IDisposable
         {
             private readonly Bitmap m_bitmap = new Bitmap(1, 1);
             private readonly Graphics m_graphics;
@@ -36,6 +36,11 @@ namespace Arction.Wpf.Charting
                 m_graphics.Dispose();
                 m_bitmap.Dispose();
             }
+        }
+
+        /// <summary>Text measuring of a legend box layout (the pie view's legend).</summary>
+        internal sealed class LegendRenderContext : ChartGraphics
+        {
         }
 
         /// <summary>

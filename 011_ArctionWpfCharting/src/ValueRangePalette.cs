@@ -11,7 +11,7 @@ namespace Arction.Wpf.Charting
     /// MaxValue; values below MinValue take the first step's colour.
     /// </summary>
     [Description("Palette that gives a colour for each value range.")]
-    public class ValueRangePalette : ChartNode
+    public partial class ValueRangePalette : ChartNode
     {
         internal List<PaletteStep> m_listSteps = new List<PaletteStep>();
         internal PaletteType m_type = PaletteType.Uniform;

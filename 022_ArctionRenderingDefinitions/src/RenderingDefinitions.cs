@@ -1819,7 +1819,9 @@ namespace Arction.RenderingDefinitions
 		Paletted = 2,
 		SolidColored = 3,
 		Height3D = 4,
-		Intensity = 5
+		Intensity = 5,
+		[Description("No fill (the surface's Bitmap and None fill styles map to it).")]
+		None = 6
 	}
 
 	/// <summary>

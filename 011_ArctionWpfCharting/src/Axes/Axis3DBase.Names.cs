@@ -12,6 +12,12 @@ namespace Arction.Wpf.Charting.Axes
 {
     public partial class Axis3DBase
     {
+        /// <summary>The axis range or its data changed: its render data is built again.</summary>
+        internal void XOB()
+        {
+            ClearRender();
+        }
+
         /// <summary>Where a ray hit the axis (the view's picking).</summary>
         internal enum IntersectionPlane
         {

@@ -19,6 +19,20 @@ namespace Arction.Wpf.Charting.Series3D
         [NonSerialized]
         internal bool m_bForcePlain3DLineRendering;
 
+        /// <summary>Data breaking (gaps) of the line.</summary>
+        internal DataBreakingOptions m_dataBreaking = new DataBreakingOptions();
+
+        /// <summary>The line is broken at gap values.</summary>
+        internal bool _DataBreakingEnabled()
+        {
+            return m_dataBreaking != null && m_dataBreaking.m_bEnabled;
+        }
+
+        internal bool CSD()
+        {
+            return _DataBreakingEnabled();
+        }
+
         /// <summary>Asks the chart to draw the series area again.</summary>
         internal void InvalidateSeriesAreaRender(uint flags)
         {

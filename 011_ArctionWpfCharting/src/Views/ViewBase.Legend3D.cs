@@ -30,5 +30,18 @@ namespace Arction.Wpf.Charting.Views
             Size size = graphics != null ? graphics.MeasureText(text, legendBox != null ? legendBox.m_fontSeriesTitle : null) : Size.Empty;
             return new Rectangle(0, 0, size.Width, size.Height);
         }
+
+        /// <summary>
+        /// Measures a pie slice entry of the legend box: its text in the series title font beside its icon; the
+        /// layout's widest label and row height grow to fit.
+        /// </summary>
+        internal static void MeasurePieSeriesLegendEntry(LightningChart.LegendRenderContext renderContext, LegendBoxBase legendBox, LegendBoxLayoutData layout, string text)
+        {
+            Size size = renderContext != null ? renderContext.MeasureText(text, legendBox != null ? legendBox.m_fontSeriesTitle : null) : Size.Empty;
+            int icon = Math.Max(size.Height, 10);
+            int spacing = layout.Spacing;
+            layout.MaxLabelWidth = Math.Max(layout.MaxLabelWidth, icon + spacing + size.Width + 2 * spacing);
+            layout.RowHeight = Math.Max(layout.RowHeight, Math.Max(icon, size.Height) + spacing);
+        }
     }
 }

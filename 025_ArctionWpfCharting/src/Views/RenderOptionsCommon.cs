@@ -29,7 +29,7 @@ namespace Arction.Wpf.Charting.Views
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("View rendering options.")]
-    public class RenderOptionsCommon : ChartNode
+    public partial class RenderOptionsCommon : ChartNode
     {
         #region fields
 

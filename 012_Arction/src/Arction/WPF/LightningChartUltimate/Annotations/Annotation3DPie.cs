@@ -58,7 +58,6 @@ namespace Arction.Wpf.Charting.Annotations
             // The pie crosshair defaults to yellow with alpha 150. The value is set on both the
             // field and the dependency property so the two agree.
             this.m_lineStyleTargetCrosshair.m_color = System.Drawing.Color.FromArgb(150, System.Drawing.Color.Yellow);
-            this.m_lineStyleTargetCrosshair.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.ColorToMediaColor(this.m_lineStyleTargetCrosshair.m_color));
         }
         #endregion
 

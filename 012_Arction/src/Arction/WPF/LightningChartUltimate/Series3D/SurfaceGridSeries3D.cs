@@ -12,7 +12,7 @@ namespace Arction.Wpf.Charting.Series3D
     
     [Serializable]
     [System.ComponentModel.Description("Surface mesh series.")]
-    public class SurfaceGridSeries3D : SurfaceSeries3DBase
+    public partial class SurfaceGridSeries3D : SurfaceSeries3DBase
     {
 		#region Private fields
 
@@ -1066,7 +1066,7 @@ namespace Arction.Wpf.Charting.Series3D
 			// Only the line styles of wireframe count here. The dot styles are reported
 			// separately.
 			if (m_wireframeType == SurfaceWireframeType.Wireframe || 
-				m_wireframeType == SurfaceWireframeType.WireframePaletted ||
+				m_wireframeType == SurfaceWireframeType.WireframePalettedByValue ||
 				m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored)
 			{
 				return true;

@@ -23,7 +23,7 @@ namespace Arction.Wpf.Charting.Series3D
     /// </summary>
     [Serializable()]
     [Description("Surface mesh series.")]
-    public class SurfaceMeshSeries3D : SurfaceSeries3DBase
+    public partial class SurfaceMeshSeries3D : SurfaceSeries3DBase
     {
         /// <summary>
         /// The registered names come from an encoded string table, so they must stay in line with
@@ -125,19 +125,19 @@ namespace Arction.Wpf.Charting.Series3D
         }
 
         // Smooth shading
-        internal override bool IsSmoothShading()
+        internal override bool OPB()
         {
             return m_bSmoothShading;
         }
 
         // Wireframe
-        internal override bool Wireframe()
+        internal override bool IPB()
         {
             // Wireframe, dots and the *SourcePointColored flags each look at one aspect of the
             // same enum value, so WireframeSourcePointColored counts both as wireframe and as
             // colored.
             if (m_wireframeType == SurfaceWireframeType.Wireframe ||
-                m_wireframeType == SurfaceWireframeType.WireframePaletted ||
+                m_wireframeType == SurfaceWireframeType.WireframePalettedByValue ||
                 m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored)
                 return true;
 
@@ -145,7 +145,7 @@ namespace Arction.Wpf.Charting.Series3D
         }
 
         // Wireframe Colored (source point colored)
-        internal override bool WireframeColored()
+        internal override bool JPB()
         {
             if (m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored ||
                 m_wireframeType == SurfaceWireframeType.DotsSourcePointColored)
@@ -155,7 +155,7 @@ namespace Arction.Wpf.Charting.Series3D
         }
 
         // Dots
-        internal override bool DotsMesh()
+        internal override bool KPB()
         {
             if (m_wireframeType == SurfaceWireframeType.Dots ||
                 m_wireframeType == SurfaceWireframeType.DotsPaletted ||
@@ -166,7 +166,7 @@ namespace Arction.Wpf.Charting.Series3D
         }
 
         // Contour: Fast color zones
-        internal override bool ContourFastColorZones()
+        internal override bool LPB()
         {
             // FastPalettedZones is both a fast-zone and a paletted type; the contour queries
             // combine in the same way as the wireframe ones.
@@ -178,7 +178,7 @@ namespace Arction.Wpf.Charting.Series3D
         }
 
         // Contour: Color lines
-        internal override bool ContourColorLines()
+        internal override bool MPB()
         {
             if (m_contourLineType == ContourLineType.ColorLine ||
                 m_contourLineType == ContourLineType.PalettedLine)
@@ -188,7 +188,7 @@ namespace Arction.Wpf.Charting.Series3D
         }
 
         // Contour: paletted
-        internal override bool ContourPaletted()
+        internal override bool NPB()
         {
             if (m_contourLineType == ContourLineType.FastPalettedZones ||
                 m_contourLineType == ContourLineType.PalettedLine)
@@ -247,8 +247,8 @@ namespace Arction.Wpf.Charting.Series3D
 
             m_bRenderDataInvalidated = true;
 
-            if (this.m_owner != null)
-                m_owner.OnSeriesDataChanged();
+            // The owners are told that the series data changed, so the view draws it again.
+            ChildPropertyChanged(this, this, 0u, "");
 
             return true;
         }
@@ -293,8 +293,8 @@ namespace Arction.Wpf.Charting.Series3D
 
             m_bRenderDataInvalidated = true;
 
-            if (this.m_owner != null)
-                m_owner.OnSeriesDataChanged();
+            // The owners are told that the series data changed, so the view draws it again.
+            ChildPropertyChanged(this, this, 0u, "");
 
             return true;
         }

@@ -13,7 +13,7 @@ namespace Arction.Wpf.Charting.Series3D
 {
 	[System.Serializable]
 	[Description("Surface series base.")]
-	public class SurfaceSeries3DBase : SeriesBase3D
+	public partial class SurfaceSeries3DBase : SeriesBase3D
 	{
 		[Description("Delegate for MouseTraceCellChanged event.")]
 		public delegate void MouseTraceCellChangedHandler(SurfaceSeries3DBase sender, int newColumn, int newRow);
@@ -766,7 +766,7 @@ namespace Arction.Wpf.Charting.Series3D
 		protected override void CreateMaterial()
 		{
 			base.CreateMaterial();
-			m_material.KVB(System.Drawing.Color.FromArgb(10, 10, 10));
+			m_material.SetSpecularColorDirect(System.Drawing.Color.FromArgb(10, 10, 10));
 		}
 
 		protected virtual void CreatePalette()
@@ -779,7 +779,6 @@ namespace Arction.Wpf.Charting.Series3D
 		{
 			m_lineStyleWireframe = new LineStyle(this);
 			m_lineStyleWireframe.m_color = System.Drawing.Color.Black;
-			m_lineStyleWireframe.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyleWireframe.m_color));
 			SetCurrentValue(WireframeLineStyleProperty, m_lineStyleWireframe);
 		}
 
@@ -794,7 +793,7 @@ namespace Arction.Wpf.Charting.Series3D
 			m_title = new SeriesTitle3D(this);
 			m_title.m_bVisible = false;
 			m_title.m_shadow.m_style = TextShadowStyle.Off;
-			m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
+			m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
 			m_title.m_color = System.Drawing.Color.Black;
 			m_title.m_strTitleText = global::A.DK.B(13089);
 			m_title.m_font.SetSubNodeOwners(m_title);
@@ -1299,7 +1298,7 @@ namespace Arction.Wpf.Charting.Series3D
 					float maxV = 1f;
 					if (B.m_rd.CC())
 					{
-						JJ.WH(m_bitmapFill.m_image.Width, m_bitmapFill.m_image.Height, out maxU, out maxV);
+						Arction.Wpf.Charting.Views.View3D.TextureUtils.GetSmallestPowerOfTwoDimensionsBiggerThan(m_bitmapFill.m_image.Width, m_bitmapFill.m_image.Height, out maxU, out maxV);
 					}
 					// Texture coordinates span 0..maxU across the columns and 0..maxV across the
 					// rows. With 5 columns and maxU 1, stepU is 0.25. The mirror flags pick which

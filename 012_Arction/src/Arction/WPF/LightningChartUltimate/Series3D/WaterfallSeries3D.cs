@@ -19,11 +19,11 @@ namespace Arction.Wpf.Charting.Series3D
 	/// </summary>
 	[Description("Waterfall series. Shows multiple waterfall areas stacked Z direction. As a specialty, the strips can be freely bent, in X and Z directions.")]
 	[Serializable]
-	public class WaterfallSeries3D : SurfaceSeries3DBase
+	public partial class WaterfallSeries3D : SurfaceSeries3DBase
 	{
 		internal double m_dBaseLevel;
 		internal WaterfallContourLineType m_contourLineStyle = WaterfallContourLineType.FastColorZones;
-		internal WaterfallWireframeType m_wireframeStyle = WaterfallWireframeType.WireframePaletted;
+		internal WaterfallWireframeType m_wireframeStyle = WaterfallWireframeType.WireframePalettedByY;
 		public WaterfallSeries3D() : base(null, Axis3DBinding.Primary, Axis3DBinding.Primary, Axis3DBinding.Primary)
 		{
 			this.Construct();
@@ -49,7 +49,7 @@ namespace Arction.Wpf.Charting.Series3D
 			));
 		public static readonly System.Windows.DependencyProperty WireframeTypeProperty =
 			System.Windows.DependencyProperty.Register("WireframeType",typeof(WaterfallWireframeType),typeof(WaterfallSeries3D),
-			new System.Windows.PropertyMetadata(WaterfallWireframeType.WireframePaletted, WireframeTypeChanged
+			new System.Windows.PropertyMetadata(WaterfallWireframeType.WireframePalettedByY, WireframeTypeChanged
 			));
 		public static readonly System.Windows.DependencyProperty FillProperty =
 			System.Windows.DependencyProperty.Register("Fill",typeof(IntensityFillStyle),typeof(WaterfallSeries3D),
@@ -71,7 +71,6 @@ namespace Arction.Wpf.Charting.Series3D
 			m_palette.m_type = PaletteType.Gradient;
 			// The field and the dependency property are both set so they stay in step without
 			// triggering the change handler.
-			m_palette.SetCurrentValue(ValueRangePalette.TypeProperty, m_palette.m_type);
 		}
 		protected override void CreateTitle()
 		{
@@ -99,7 +98,8 @@ namespace Arction.Wpf.Charting.Series3D
 			// Every wireframe style except the ones listed here counts as no wireframe, and the
 			// wireframe block in EPB is skipped.
 			if(m_wireframeStyle == WaterfallWireframeType.Wireframe ||
-				m_wireframeStyle == WaterfallWireframeType.WireframePaletted ||
+				m_wireframeStyle == WaterfallWireframeType.WireframePalettedByY ||
+				m_wireframeStyle == WaterfallWireframeType.WireframePalettedByValue ||
 				m_wireframeStyle == WaterfallWireframeType.WireframeSourcePointColored)
 				return true;
 			else
@@ -619,7 +619,7 @@ namespace Arction.Wpf.Charting.Series3D
 		/// Gets or sets wireframe style. This is a dependency property.
 		/// </summary>
 		[Description("Gets or sets wireframe style. This is a dependency property.")]
-		[System.ComponentModel.DefaultValue(WaterfallWireframeType.WireframePaletted)]
+		[System.ComponentModel.DefaultValue(WaterfallWireframeType.WireframePalettedByY)]
 		public WaterfallWireframeType WireframeType
 		{
 			get 

@@ -26,8 +26,8 @@ namespace Arction.Wpf.Charting.Views.View3D
 		/// </summary>
 		internal Image m_image;
 
-		bool m_bMirrorHorizontal;
-		bool m_bMirrorVertical;
+		internal bool m_bMirrorHorizontal;
+		internal bool m_bMirrorVertical;
 
 		[NonSerialized]
         internal TextureMap_NORH TT;

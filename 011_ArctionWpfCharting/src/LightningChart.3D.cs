@@ -1,0 +1,110 @@
+// Written from its callers (the 3D views, 3D series, 3D axes, the pie view and the 3D annotations ask the chart for
+// the mouse, the active 3D view's mouse rays, their event and error raising and parallelism under these names).
+using System;
+using System.Windows;
+using Arction.Wpf.Charting.Views.View3D;
+using SharpDX;
+
+namespace Arction.Wpf.Charting
+{
+    public sealed partial class LightningChart
+    {
+        /// <summary>Mouse location in the control (pixels).</summary>
+        internal int MouseX
+        {
+            get { return m_iMouseX; }
+        }
+
+        internal int MouseY
+        {
+            get { return m_iMouseY; }
+        }
+
+        /// <summary>The 3D view (3D or 3D pie) being shown, null when the chart shows a 2D view.</summary>
+        internal View3DBase ActiveView3D
+        {
+            get { return m_activeView3D ?? (m_activeView as View3DBase); }
+        }
+
+        /// <summary>The mouse ray through the control location (pixels) in the active 3D view.</summary>
+        internal Ray Determine3DInteractionLocation(Vector2 location)
+        {
+            View3DBase view = ActiveView3D;
+            if (view == null)
+                return new Ray(Vector3.Zero, Vector3.UnitZ);
+            return view.GetRayFromScreenPosition(location);
+        }
+
+        internal Ray B3D_CalculateMouseCoordsTo3D(Vector2 location)
+        {
+            return Determine3DInteractionLocation(location);
+        }
+
+        internal Ray IUC(Vector2 location)
+        {
+            return Determine3DInteractionLocation(location);
+        }
+
+        /// <summary>Width (pixels) a legend box can take in the control.</summary>
+        internal int LegendAvailableWidth
+        {
+            get { return Math.Max(0, (int)ActualWidth); }
+        }
+
+        /// <summary>Height (pixels) a legend box can take in the control.</summary>
+        internal int LegendAvailableHeight
+        {
+            get { return Math.Max(0, (int)ActualHeight); }
+        }
+
+        /// <summary>Number of threads the parallel loops of the series use.</summary>
+        internal int HWC()
+        {
+            return Math.Max(1, Environment.ProcessorCount);
+        }
+
+        /// <summary>
+        /// Calls the event handler with the arguments (on the chart's thread when called from another one); false when
+        /// there is no handler.
+        /// </summary>
+        internal bool YXC(Delegate handler, object[] args)
+        {
+            if (handler == null)
+                return false;
+            if (Dispatcher != null && !Dispatcher.CheckAccess())
+                Dispatcher.Invoke(new Action(() => handler.DynamicInvoke(args)));
+            else
+                handler.DynamicInvoke(args);
+            return true;
+        }
+
+        internal void InvokeEventHandler(Delegate handler, object[] args)
+        {
+            YXC(handler, args);
+        }
+
+        internal void WWC(Delegate handler, object[] args)
+        {
+            YXC(handler, args);
+        }
+
+        /// <summary>Reports an error or warning of a chart object through the ChartError event.</summary>
+        internal void RaiseChartError(ErrorType errorType, object source, string description, string details, bool showMessage)
+        {
+            ChartErrorHandler handler = ChartError;
+            if (handler != null)
+                YXC(handler, new object[] { errorType, description, details, this, source, DateTime.Now });
+        }
+
+        internal void ZYC(ErrorType errorType, object source, string description, string details, bool showMessage)
+        {
+            RaiseChartError(errorType, source, description, details, showMessage);
+        }
+
+        /// <summary>A series' data changed: the chart is drawn again.</summary>
+        internal void OWC()
+        {
+            InvalidateVisual();
+        }
+    }
+}
