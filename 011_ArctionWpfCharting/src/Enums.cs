@@ -1791,4 +1791,13 @@ namespace Arction.Wpf.Charting
         Uniform = 0,
         Gradual = 1,
     }
+
+    /// <summary>
+    /// What a right-to-left mouse drag does in the 3D view.
+    /// </summary>
+    public enum RightToLeftZoomAction3D
+    {
+        Default = 0,
+        ZoomOut = 1,
+    }
 }

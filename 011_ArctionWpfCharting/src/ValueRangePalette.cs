@@ -12,7 +12,7 @@ namespace Arction.Wpf.Charting
     /// MaxValue; values below MinValue take the first step's colour.
     /// </summary>
     [Description("Palette that gives a colour for each value range.")]
-    public class ValueRangePalette : ChartNode
+    public partial class ValueRangePalette : ChartNode
     {
         internal PaletteStepObservableCollection m_listSteps = new PaletteStepObservableCollection();
         internal PaletteType m_type = PaletteType.Uniform;
