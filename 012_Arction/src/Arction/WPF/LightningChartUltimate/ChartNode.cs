@@ -127,6 +127,94 @@ namespace Arction.Wpf.Charting {
 		{
 		}
 
+		// Other names of the change notice (025's FenteTo options and event markers, which override it; polar
+		// bounds; 011's Smith data cursor).
+		internal virtual void NotifyChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void NotifyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void SendDataChangingMessage(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void DoGlobalOnAttributeChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		// 025's FenteTo legend's names of the two node calls (it overrides both).
+		internal virtual bool SetParent(ChartNode ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal virtual void ParentChild_ChildPropertyValueChanged(object sender, object child, uint flags, string param)
+		{
+			SDC(sender, child, flags, param);
+		}
+
+		// 011's data cursors' name of the owner link (the cursors override it; their results, configurations and
+		// point styles are linked with it).
+		internal virtual bool BindTo_Override(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		/// <summary>Sets a field to a value; true when the value changed (the caller raises the change notice).</summary>
+		internal static bool SetValue<T>(ref T field, T value)
+		{
+			if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(field, value))
+				return false;
+			field = value;
+			return true;
+		}
+
+		// The map classes' names of the two node calls (CityOptions, PopulationCategory).
+		internal bool SetParentChartNode(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal void SetModified(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		/// <summary>
+		/// Checks the node's settings and links; true when something was changed. Nodes with sub-nodes to check
+		/// override it (CityOptions).
+		/// </summary>
+		internal virtual bool Validate(VerifyLogic verifyLogic)
+		{
+			return false;
+		}
+
+		// 011's name (the drawing code links series, markers, annotations and their styles to the view with it).
+		internal bool yvwgk(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		// 025's other name of the owner (event markers, FenteTo options).
+		internal IChartNode ParentNode
+		{
+			get { return owner; }
+		}
+
+		// 025's name of the owner (ranges, fills, legend boxes and annotation styles read and set it).
+		internal IChartNode F
+		{
+			get { return owner; }
+			set { owner = value; }
+		}
+
 		// The chart under the names the XY classes give it (012's axes and series B, m_chart, _chart; 025's
 		// OwnerChart).
 		internal LightningChart B
@@ -166,6 +254,47 @@ namespace Arction.Wpf.Charting {
 		internal void OnPropertyChanged(object sender, object source, uint flags, string param)
 		{
 			SDC(sender, source, flags, param);
+		}
+
+		// The grid options' name of the change notice; they override it to mark their owner's grid before
+		// passing the notice on.
+		internal virtual void OnChange(object sender, object oInitiator, uint mask, string sPathEnd)
+		{
+			SDC(sender, oInitiator, mask, sPathEnd);
+		}
+
+		// 012's annotations' names of the change notice of their point and size nodes.
+		internal void WRB()
+		{
+			SDC(this, this, 0, "");
+		}
+
+		internal void RaiseValueChanged()
+		{
+			SDC(this, this, 0, "");
+		}
+
+		internal void UpdateHandlersForAllOwners()
+		{
+			SDC(this, this, 0, "");
+		}
+
+		// The grid options' name of the owner link, after deserialization.
+		internal bool SetReferenceToOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		// The owner under the name the 025 nodes read it by.
+		internal IChartNode Owner
+		{
+			get { return owner; }
+		}
+
+		// The grid options' name of their owner node.
+		internal ChartNode m_Owner
+		{
+			get { return owner as ChartNode; }
 		}
 
 		internal bool ChainAttach(global::A.A ownerNode)
@@ -412,7 +541,28 @@ namespace Arction.Wpf.Charting {
 			return FindChart(o);
 		}
 
+		// The chart under the names the annotation styles, zoom options and map classes give it.
+		internal LightningChart ParentChart
+		{
+			get { return B; }
+		}
+
+		internal static LightningChart EQB(object o)
+		{
+			return FindChart(o);
+		}
+
 		internal static LightningChart FindChartNode(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart GetParentLightningChart(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart GetLightningChartUltimate(object o)
 		{
 			return FindChart(o);
 		}
