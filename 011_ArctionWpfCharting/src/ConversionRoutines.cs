@@ -5,7 +5,7 @@ using System.Windows.Media.Imaging;
 
 namespace Arction.Wpf.Charting
 {
-    public static class ConversionRoutines
+    public static partial class ConversionRoutines
     {
         /// <summary>
         /// Converts a Windows Forms color into a WPF color.
@@ -40,6 +40,76 @@ namespace Arction.Wpf.Charting
         }
 
         internal static System.Windows.Media.Color ConvertColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Drawing.Color C(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Drawing.Color ToDrawingColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Drawing.Color ToSystemDrawingColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Drawing.Color MediaColorToWinformsColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Drawing.Color Convert_WBrush_to_DColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Windows.Media.Color Convert_DColor_to_WColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Windows.Media.Color WinformsColorToMediaColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Windows.Media.Color ColorToMediaColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Windows.Media.Color ToCurrentPlat(this System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Windows.Size ToWpfSize(this System.Drawing.Size size)
+        {
+            return new System.Windows.Size(size.Width, size.Height);
+        }
+
+        internal static System.Drawing.Size ToWinFormsSize(this System.Windows.Size size)
+        {
+            return new System.Drawing.Size((int)System.Math.Round(size.Width), (int)System.Math.Round(size.Height));
+        }
+
+        internal static System.Windows.Media.Color ToSWCMediaColor(this System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Drawing.Color GetDrawingColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Windows.Media.Color ToMediaColor(System.Drawing.Color color)
         {
             return ToWPFColor(color);
         }

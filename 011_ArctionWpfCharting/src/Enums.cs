@@ -1180,6 +1180,23 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// What a node change modifies (the render options' and legend scales' names of ChartModifications).
+    /// </summary>
+    internal enum ChartModificationFlags : uint
+    {
+        LayoutModified = ChartModifications.MPositionAndSize,
+        PropertyModified = ChartModifications.MProperty,
+    }
+
+    /// <summary>
+    /// Event a node change raises.
+    /// </summary>
+    internal enum FiredEvent
+    {
+        PropertyChanged = 0,
+    }
+
+    /// <summary>
     /// Flags of a polar sector's change notices: a visual change (32) makes the polar view rebuild that
     /// sector's geometry; the image flags tell a change of its bitmap fill from other changes.
     /// </summary>
@@ -1466,6 +1483,8 @@ namespace Arction.Wpf.Charting
     {
         Off = 0,
         MouseOver = 1,
+        // Not known: the item tests the mouse position itself.
+        Unknown = 2,
     }
 
     /// <summary>
@@ -1626,6 +1645,37 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// Button of a pointing device.
+    /// </summary>
+    public enum UserInteractiveDeviceButton
+    {
+        None = 0,
+        Primary = 1,
+        Secondary = 2,
+        Middle = 3,
+    }
+
+    /// <summary>
+    /// State of a pointing device's button.
+    /// </summary>
+    public enum UserInteractiveDeviceButtonState
+    {
+        Released = 0,
+        Pressed = 1,
+    }
+
+    /// <summary>
+    /// What a pointing device did.
+    /// </summary>
+    public enum UserInteractiveDeviceEventType
+    {
+        Moved = 0,
+        ButtonDown = 1,
+        ButtonUp = 2,
+        Wheel = 3,
+    }
+
+    /// <summary>
     /// Lightning chart status.
     /// </summary>
     public enum LightningChartStatus
@@ -1752,5 +1802,47 @@ namespace Arction.Wpf.Charting
         RenderingIsRequired = 1,
         PickingIsRequired = 2,
         RenderingAndPickingAreRequired = RenderingIsRequired | PickingIsRequired,
+    }
+
+    /// <summary>
+    /// Keyboard modifier keys held during a mouse action.
+    /// </summary>
+    [Flags]
+    public enum KeyboardModifiers
+    {
+        None = 0,
+        Alt = 1,
+        Control = 2,
+        Shift = 4,
+    }
+
+    /// <summary>
+    /// How a block series keeps its Y values within its Y axis' segment: not at all, clipped at the segment, or clamped
+    /// to its edges.
+    /// </summary>
+    public enum LimitYToSegment
+    {
+        None = 0,
+        Clip = 1,
+        ClampToSegment = 2,
+    }
+
+    /// <summary>
+    /// How the colour of a theme palette step changes towards the next step: not at all, or gradually over a part of the
+    /// step.
+    /// </summary>
+    public enum ColorStepIntensityMode
+    {
+        Uniform = 0,
+        Gradual = 1,
+    }
+
+    /// <summary>
+    /// What a right-to-left mouse drag does in the 3D view.
+    /// </summary>
+    public enum RightToLeftZoomAction3D
+    {
+        Default = 0,
+        ZoomOut = 1,
     }
 }

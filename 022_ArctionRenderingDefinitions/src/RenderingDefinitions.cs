@@ -1823,7 +1823,9 @@ namespace Arction.RenderingDefinitions
 		Paletted = 2,
 		SolidColored = 3,
 		Height3D = 4,
-		Intensity = 5
+		Intensity = 5,
+		[Description("No fill (the surface's Bitmap and None fill styles map to it).")]
+		None = 6
 	}
 
 	/// <summary>
@@ -2043,7 +2045,14 @@ namespace Arction.RenderingDefinitions
 		UsePointShapeDataColor = 8,
 		Color = Fill,
 		BorderColor = Border,
-		PointLineZero = 9
+		PointLineZero = 9,
+		// The charts' other names of the same targets (the GDI painters of 011 and 025).
+		FillColor = Fill,
+		TailColor = GradientColor2,
+		TailFillColor = GradientColor3,
+		LineTop = GradientColor2,
+		LineBottom = GradientColor3,
+		LineLeft = Border
 	}
 
 	/// <summary>
@@ -2869,6 +2878,14 @@ namespace Arction.RenderingDefinitions
 		[Description("Edge lines.")]
 		Edge = 1,
 		[Description("Edge lines drawn as a tube.")]
-		EdgeTube = 2
+		EdgeTube = 2,
+		// The charts' 3D views name the styles by the zoom they draw: a box of the new range (Box, Range), a
+		// shrinking cross when zooming out (CrossShrinking, Zoom), none yet (Default, NONE).
+		Box = EdgeTube,
+		Range = EdgeTube,
+		CrossShrinking = Edge,
+		Zoom = Edge,
+		Default = None,
+		NONE = None
 	}
 }

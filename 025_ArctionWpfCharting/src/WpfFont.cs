@@ -21,7 +21,7 @@ namespace Arction.Wpf.Charting
 	[Serializable]
 	[Description("WPF font. Converts WPF font to Winforms font.")]
 	[TypeConverter(typeof(WpfFontConverter))]
-	public class WpfFont : ChartNode
+	public partial class WpfFont : ChartNode
 	{
 		/// <summary>
 		/// Device capability constants. 
@@ -617,6 +617,12 @@ namespace Arction.Wpf.Charting
 		/// result is cached per name, so the first successful lookup for a name is reused after
 		/// that.
 		/// </summary>
+		// The drawing font and its refresh under the names the axes give them.
+		internal Font A
+		{
+			get { return m_fontWinforms; }
+		}
+
 		// The other names the chart's classes give RecreateWinformsFont (each makes the WinForms font of the
 		// current family, size and style).
 		internal void PNE() { RecreateWinformsFont(); }

@@ -1,18 +1,16 @@
-// Written from its callers (the 3D and Smith data cursors ask the series that take part for their nearest point).
-
-namespace Arction.Wpf.Charting.DataCursor
+// Written from its callers (the 3D and Smith data cursors ask each tracked object for its data point nearest to the
+// mouse).
+namespace Arction.Wpf.Charting
 {
-    using PointFloat = Arction.RenderingDefinitions.PointFloat;
-
     /// <summary>
-    /// A series the data cursor can track.
+    /// An object a data cursor tracks.
     /// </summary>
-    public interface IDataCursor<T>
+    internal interface IDataCursor<TPoint>
     {
         /// <summary>
-        /// The series' data point nearest to the screen point target: its values, its screen position and its
-        /// distance in pixels. The position is NaN when the series has no point to offer.
+        /// The data point nearest to the screen point (pixels), its screen position and its distance in pixels; a NaN
+        /// point when the object has none.
         /// </summary>
-        T GetNearestDataPoint(PointFloat target, DataCursor cursor, out PointFloat position, out float distance);
+        TPoint GetNearestDataPoint(Arction.RenderingDefinitions.PointFloat screenPoint, object cursor, out Arction.RenderingDefinitions.PointFloat nearestScreenPoint, out float pixelDistance);
     }
 }

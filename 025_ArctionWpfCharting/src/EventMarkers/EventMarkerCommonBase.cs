@@ -1,3 +1,4 @@
+using Arction.RenderingDefinitions;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -13,11 +14,16 @@ namespace Arction.Wpf.Charting.EventMarkers
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     public abstract class EventMarkerCommonBase : MouseMoveItem, IRenderDataOwner
     {
+        // Written from the callers: the mouse position at the last drag step.
+        internal int PreviousMouseX;
+        internal int PreviousMouseY;
+
         #region Fields (13)
 
         internal Arction.Wpf.Charting.Titles.EventMarkerTitle m_label = null;
 
         internal PointShapeStyle m_symbol;
+        internal bool m_bVisible = true;
 
         internal PointIntXY m_offset = null;
 
@@ -120,7 +126,7 @@ namespace Arction.Wpf.Charting.EventMarkers
             m_symbol.m_color2 = Color.Black;
             m_symbol.m_color3 = Color.Yellow;
             m_symbol.m_enumLinearGradientDirection = Direction.Right;
-            m_symbol.m_enumShape = Shape.Rectangle;
+            m_symbol.m_enumShape = Arction.RenderingDefinitions.Shape.Rectangle;
             m_symbol.m_fHeight = 10;
             m_symbol.m_fWidth= 10;
         }
@@ -305,10 +311,10 @@ namespace Arction.Wpf.Charting.EventMarkers
             return bRet;
         }
 
-        internal override void NotifyChanged(object sender, object item, uint flags, string propertyName)
+        internal override void SDC(object sender, object item, uint flags, string propertyName)
         {
             // Always forwards this marker as the sender, whatever sender was passed in.
-            base.NotifyChanged(this, item, flags, propertyName);
+            base.SDC(this, item, flags, propertyName);
 
             if (m_drawData is Arction.RenderingEngine.DrawData)
                 (m_drawData as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();

@@ -29,7 +29,7 @@ namespace Arction.Wpf.Charting.Views
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("View rendering options.")]
-    public class RenderOptionsCommon : ChartNode
+    public partial class RenderOptionsCommon : ChartNode
     {
         #region fields
 
@@ -513,9 +513,9 @@ namespace Arction.Wpf.Charting.Views
         /// SetOwner is called internally after the owner is set and should not be called by user.
         /// </summary>
         [Description("Set subnode owners.")]
-        internal override Boolean SetOwner(IChartNodeOwner c)
+        internal override Boolean TDC(INodeOwner c)
         {
-            Boolean bChanged = base.SetOwner(c);
+            Boolean bChanged = base.TDC(c);
 
             if(bChanged)
             {

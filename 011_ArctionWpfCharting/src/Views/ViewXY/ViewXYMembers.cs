@@ -8,7 +8,16 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 {
     public partial class ViewXY
     {
+        /// <summary>
+        /// Why a series asks the view to take its settings again.
+        /// </summary>
+        internal enum InvalidationReason
+        {
+            CustomSetting = 0,
+        }
+
         internal Fill m_fillGraph;
+        internal ViewXYState m_viewState = new ViewXYState();
         internal Arction.Wpf.Charting.DataCursor.DataCursor m_dataCursor;
         internal List<SampleDataBlockSeries> m_listSampleDataBlockSeries = new List<SampleDataBlockSeries>();
         internal List<LiteLineSeries> m_listLiteLineSeries = new List<LiteLineSeries>();
@@ -18,6 +27,41 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         {
             get { return B; }
         }
+
+        // The chart under the names 025's view code gives it (chart, and the render area and target it
+        // draws in: m_dxaRender, _renderTarget).
+        internal LightningChart chart
+        {
+            get { return B; }
+        }
+
+        internal LightningChart m_dxaRender
+        {
+            get { return B; }
+        }
+
+        internal LightningChart _renderTarget
+        {
+            get { return B; }
+        }
+
+        // What the zoom rectangle draws: the rectangle, the mouse track and their draw data.
+        internal System.Drawing.RectangleF m_smallDrawRectangle;
+        internal System.Drawing.RectangleF m_smallMouseTrackRectangle;
+        internal Arction.RenderingEngine.DrawData m_drawDataZoomIn;
+
+        // The zoom rectangle under the name the zoom code gives it.
+        internal System.Drawing.RectangleF WUB
+        {
+            get { return m_smallDrawRectangle; }
+        }
+
+        // The view's name of the chart's mouse pointer change.
+        internal void SetProperMouseCursor(System.Windows.Input.Cursor cursor)
+        {
+            ChangeChartMousePointer(cursor);
+        }
+        internal Arction.RenderingEngine.DrawData m_drawDataZoomOutCross;
 
         /// <summary>
         /// Fill of the graph area, inside the margins.
@@ -99,5 +143,243 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 ChainInvalidate(this, this, 0, "");
             }
         }
-    }
+    
+        /// <summary>
+        /// The value span on the axis that a move of dx, dy pixels covers.
+        /// </summary>
+        internal double CalcLengthOnAxis(Arction.Wpf.Charting.Axes.AxisXYBase axis, int dx, int dy)
+        {
+            return ScreenDeltaToUserDelta(axis, dx, dy);
+        }
+
+        /// <summary>
+        /// Screen position of a data point, with Y inside the segment top..top+height and X over the graph
+        /// width from xMin to xMax (log axes by their scale).
+        /// </summary>
+        internal Arction.RenderingDefinitions.PointFloat DataToScreenPixels(double x, double y, float top, float height, double xMin, double xMax, Arction.Wpf.Charting.Axes.AxisX axisX, Arction.Wpf.Charting.Axes.AxisY axisY)
+        {
+            Arction.RenderingDefinitions.PointFloat[] points = CalcXY(new PointDouble2D[] { new PointDouble2D(x, y) }, top, height, xMin, xMax, axisX, axisY);
+            return points != null ? points[0] : new Arction.RenderingDefinitions.PointFloat(float.NaN, float.NaN);
+        }
+
+        internal Arction.RenderingDefinitions.PointFloat CalculatePositionOnDiagram2DWithLog(double x, double y, float top, float height, double xMin, double xMax, Arction.Wpf.Charting.Axes.AxisX axisX, Arction.Wpf.Charting.Axes.AxisY axisY)
+        {
+            return DataToScreenPixels(x, y, top, height, xMin, xMax, axisX, axisY);
+        }
+
+        // The zoom and pan events' delegates under the names the view's zoom and pan code invokes them by.
+        internal BeforeZoomingEventHandler GBC
+        {
+            get { return BeforeZooming; }
+        }
+
+        internal ZoomedEventHandler HBC
+        {
+            get { return Zoomed; }
+        }
+
+        internal BeforePanningEventHandler IBC
+        {
+            get { return BeforePanning; }
+        }
+
+        internal PannedEventHandler JBC
+        {
+            get { return Panned; }
+        }
+
+        // Zoom and pan state of the view's mouse handling (025's letters): the axes a pan is limited to (KDC,
+        // JDC), the series under the mouse (EDC), whether the pan threshold was passed (WAC), whether a
+        // handler cancelled (SCC), and the zoom engine's update flags (LDC, MDC, QCC, RCC).
+        internal Arction.Wpf.Charting.Axes.AxisX KDC;
+        internal Arction.Wpf.Charting.Axes.AxisY JDC;
+        internal SeriesBaseXY EDC;
+        internal bool WAC;
+        internal bool SCC;
+        internal bool LDC;
+        internal bool MDC;
+        internal bool QCC;
+        internal bool RCC;
+        internal bool m_bForceResetZooming;
+        internal MouseItemBase m_MousedObject;
+
+        // Counts of the items at the last layout, to see whether lists changed.
+        internal int m_previousAnnotationsCount;
+        internal int m_iPreviousTimerRoundSeriesCount;
+        internal int m_iPreviousCursorsCount;
+        internal int m_iPreviousChartEventMarkersCount;
+
+        // Text items of the last frame, by area.
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchYAxisTitleList;
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchXAxisLabelList;
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchYAxisLabelList;
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchXAxisTitleList;
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchListYAxisTextDrawItems;
+
+        // The conversions and zoom under the names the axes give them: the value span of a pixel move (DED,
+        // ConvertPixelsToAxisRange), a zoom by factor around a point (CED), the Y segments (BFB).
+        internal double DED(Arction.Wpf.Charting.Axes.AxisXYBase axis, int dx, int dy)
+        {
+            return ScreenDeltaToUserDelta(axis, dx, dy);
+        }
+
+        internal double ConvertPixelsToAxisRange(Arction.Wpf.Charting.Axes.AxisXYBase axis, int dx, int dy)
+        {
+            return ScreenDeltaToUserDelta(axis, dx, dy);
+        }
+
+        internal void CED(Arction.RenderingDefinitions.PointInt center, double dZoomFactor, bool bZoomX, bool bZoomY, bool bActiveSegmentOnly, bool bImmediate)
+        {
+            ZoomToFit(center, dZoomFactor, bZoomX, bZoomY, bActiveSegmentOnly, bImmediate);
+        }
+
+        internal GraphSegmentInfo BFB
+        {
+            get { return GetGraphSegmentInfo(); }
+        }
+
+        /// <summary>
+        /// The graph area: the chart less the view's margins (CFB in the axes' code).
+        /// </summary>
+        internal System.Drawing.Rectangle GraphArea
+        {
+            get
+            {
+                LightningChart chart = B;
+                if (chart == null)
+                    return System.Drawing.Rectangle.Empty;
+                return new System.Drawing.Rectangle(m_iMarginLeft, m_iMarginTop,
+                    System.Math.Max(0, chart.m_iWidth - m_iMarginLeft - m_iMarginRight),
+                    System.Math.Max(0, chart.ChartHeight - m_iMarginTop - m_iMarginBottom));
+            }
+        }
+
+        internal System.Drawing.Rectangle CFB
+        {
+            get { return GraphArea; }
+        }
+
+        // Rectangles and segment infos of the last layout, which the chart's layout and drawing code set and
+        // read (the names are those code's: 025's letters XCC, WCC, TCC; 011's cjkro, cjkrp, cjkrl).
+        internal System.Drawing.Rectangle XCC;
+        internal System.Drawing.Rectangle WCC;
+        internal System.Drawing.Rectangle m_rectGraph;
+        internal System.Drawing.Rectangle m_rectGraphInner;
+        internal System.Drawing.Rectangle m_rectGraphArea;
+        internal System.Drawing.Rectangle m_rectangleGraphDraw;
+        internal System.Drawing.Rectangle m_rectfViewportChart;
+        internal System.Drawing.Rectangle m_rectLeftTop;
+        internal System.Drawing.Rectangle m_rectLeftTopAllocated;
+        internal System.Drawing.Rectangle m_rectImage;
+        internal Arction.RenderingDefinitions.RectangleRD cjkro;
+        internal Arction.RenderingDefinitions.RectangleRD cjkrp;
+        internal GraphSegmentInfo TCC;
+        internal GraphSegmentInfo cjkrl;
+        internal GraphSegmentInfo m_segments;
+        internal GraphSegmentInfo m_graphSegmentInfo;
+
+        // The persistent rendering layers under the names the layers and the chart give the list.
+        internal List<PersistentSeriesRenderingLayerBase> YCC
+        {
+            get { return m_listPersistentRenderingLayers; }
+        }
+
+        internal List<PersistentSeriesRenderingLayerBase> m_listBasePersistentSeriesRenderingLayers
+        {
+            get { return m_listPersistentRenderingLayers; }
+        }
+
+        internal GraphSegmentInfo m_GraphSegmentInfo
+        {
+            get { return m_graphSegmentInfo; }
+            set { m_graphSegmentInfo = value; }
+        }
+
+        /// <summary>
+        /// Set while the chart is being resized.
+        /// </summary>
+        internal bool m_bResizing;
+
+        /// <summary>
+        /// Whether the block series are prepared in parallel.
+        /// </summary>
+        internal bool m_bUseMultithreadingForBlockSeries = true;
+
+        // The view's sub-objects installed by the property setters and the view's construction: the value
+        // given, or a new default one, linked to the view.
+        internal void InitializeLocalBarViewOptions(BarViewOptions value)
+        {
+            m_barViewOptions = value ?? new BarViewOptions(this);
+            m_barViewOptions.ChainAttach(this);
+        }
+
+        internal void InitializeLocalZoomPanOptions(ZoomPanOptions value)
+        {
+            m_zoomPanOptions = value ?? new ZoomPanOptions(this);
+            m_zoomPanOptions.ChainAttach(this);
+        }
+
+        internal void InitializeLocalAxisLayout(AxisLayout value)
+        {
+            m_axisLayout = value ?? new AxisLayout(this);
+            m_axisLayout.ChainAttach(this);
+        }
+
+        internal void InitializeLocalAutoLabelLocator(AutoLabelLocator value)
+        {
+            m_autoLabelLocator = value ?? new AutoLabelLocator(this);
+            m_autoLabelLocator.ChainAttach(this);
+        }
+
+        internal void InitializeAutoLabelLocator()
+        {
+            InitializeLocalAutoLabelLocator(null);
+        }
+
+        // The default axes the view keeps when it is given none.
+        internal void DefaultObjectXAxes()
+        {
+            m_listXAxes = CreateDefaultXAxes();
+            foreach (Arction.Wpf.Charting.Axes.AxisX axis in m_listXAxes)
+                axis.ChainAttach(this);
+        }
+
+        internal void DefaultObjectYAxes()
+        {
+            m_listYAxes = CreateDefaultYAxes();
+            foreach (Arction.Wpf.Charting.Axes.AxisY axis in m_listYAxes)
+                axis.ChainAttach(this);
+        }
+
+        // Asks the chart to draw the view again.
+        internal void FireInvalidate()
+        {
+            ChainInvalidate(this, this, 0, "");
+        }
+
+        // The zoom history (ranges before each zoom, for right-to-left zoom out; UCC in the zoom code) and the
+        // X ranges kept while the axes are adjusted.
+        internal Stack<List<RangeChangeInfo>> m_zoomHistoryStack = new Stack<List<RangeChangeInfo>>();
+        internal Stack<List<RangeChangeInfo>> XS_stk_SupportXAxisRangeOnAdjust = new Stack<List<RangeChangeInfo>>();
+
+        internal Stack<List<RangeChangeInfo>> UCC
+        {
+            get { return m_zoomHistoryStack; }
+        }
+
+        /// <summary>
+        /// The series a mouse drag is moving.
+        /// </summary>
+        internal SeriesBaseXY m_seriesHandlingDrag;
+
+        /// <summary>
+        /// Number of Y axis segments at the last change check.
+        /// </summary>
+        internal int YAxisSegmentsCount;
+
+        /// <summary>
+        /// Whether the chart's rendering events are raised for this view.
+        /// </summary>
+        internal bool m_chartRenderingEventEnabled = true;
+}
 }

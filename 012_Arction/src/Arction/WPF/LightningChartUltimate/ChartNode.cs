@@ -69,9 +69,10 @@ namespace Arction.Wpf.Charting {
 
 
 		// The names 025 and 011 give the two node calls above: a change notice (SDC; 011's yvwgj, 025's titles'
-		// SetGraphModified, 025's 3D camera's onDataChanged and pie view's OnNeedRedraw) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
+		// SetGraphModified, 025's 3D camera's onDataChanged, pie view's OnNeedRedraw and 3D
+		// lights' and legend's SldChtBase_ValueChanged) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
 		// HandleOwnershipArray, linkToOwner, the pie view's TreeAddOwner, 025's 3D view's
-		// SetUtilityFields). Overrides of either name take part.
+		// SetUtilityFields and SetChart). Overrides of either name take part.
 
 		internal virtual void SDC(object sender, object source, uint flags, string param)
 		{
@@ -111,6 +112,19 @@ namespace Arction.Wpf.Charting {
 		internal bool linkToOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
+		}
+
+		internal void SDC(object sender, object source)
+		{
+			SDC(sender, source, 0u, "");
+		}
+
+		/// <summary>
+		/// Drops what the node has cached for drawing (025's name; the views, axes, legends and annotations override
+		/// it).
+		/// </summary>
+		internal virtual void GEC()
+		{
 		}
 
 		// Other names of the change notice (025's FenteTo options and event markers, which override it; polar
@@ -211,6 +225,7 @@ namespace Arction.Wpf.Charting {
 		internal LightningChart m_chart
 		{
 			get { return B; }
+			set { CHART = value; }
 		}
 
 		internal LightningChart _chart
@@ -219,6 +234,12 @@ namespace Arction.Wpf.Charting {
 		}
 
 		internal LightningChart OwnerChart
+		{
+			get { return B; }
+		}
+
+		// 025's name of the chart (the views, render options and rendering layers).
+		internal LightningChart H
 		{
 			get { return B; }
 		}
@@ -281,9 +302,151 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		/// <summary>
+		/// Brings the node up to the view's settings; true when something was changed. The nodes that
+		/// follow the view's theme override it.
+		/// </summary>
+		internal virtual bool DoThemeCheck(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// Rebuilds what the node derives from its settings, after it was read back (025's A.H hook);
+		/// the base node derives nothing.
+		/// </summary>
+		internal virtual void GEC()
+		{
+		}
+
 		internal bool TreeAddOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
+		}
+
+		// The titles' and fills' names of the owner link (SetPropertiesOwner) and of the change notice
+		// (SetChanged, SetModified, NotifyChange), and the owner under the name OwnerNode.
+		internal bool SetPropertiesOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal void SetChanged(object sender, object source)
+		{
+			SDC(sender, source, 0, "");
+		}
+
+		internal void SetModified(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void NotifyChange(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal object OwnerNode
+		{
+			get { return owner; }
+		}
+
+		internal object Owner
+		{
+			get { return owner; }
+		}
+
+		// The zoom options' name of the owner link, and the change notices of the render options, legend
+		// scales and zoom options (PerformAction, FireEvents, NotifyNodeChanged); ParentChart is the chart.
+		internal bool SetOwners(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal void PerformAction(object sender, object source, ChartModificationFlags flags, string param)
+		{
+			SDC(sender, source, (uint)flags, param);
+		}
+
+		internal void FireEvents(object sender, object source, FiredEvent firedEvent, string param)
+		{
+			SDC(sender, source, 0, param);
+		}
+
+		internal void NotifyNodeChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		// The series' names of the change notice with flags only.
+		internal void FireGeneralPropertyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void PropertyChangedInvalidate(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void ScrollPropertyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void NotifyPropertyChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void NotifyChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void Invalidate(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void NotifyPropertyChanged()
+		{
+			SDC(this, this, 0, "");
+		}
+
+		internal void NotifyPropertyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void InvalidateParentProperty(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal object ParentNode
+		{
+			get { return owner; }
+		}
+
+		// The fonts' name of the owner link.
+		internal bool AddOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		/// <summary>
+		/// Sets the design-time defaults of the node (for the owner given); true when something changed. The
+		/// titles and offsets override it; the base node has none.
+		/// </summary>
+		internal virtual bool SetDesignTimeDefaults(ChartNode owner)
+		{
+			return false;
+		}
+
+		internal LightningChart ParentChart
+		{
+			get { return B; }
 		}
 
 		// 012's change notice with flags only.
@@ -303,12 +466,22 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		internal bool SetChart(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
 		internal void onDataChanged(object sender, object source, uint flags, string param)
 		{
 			SDC(sender, source, flags, param);
 		}
 
 		internal void OnNeedRedraw(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void SldChtBase_ValueChanged(object sender, object source, uint flags, string param)
 		{
 			SDC(sender, source, flags, param);
 		}
@@ -362,6 +535,12 @@ namespace Arction.Wpf.Charting {
 			return (o != null && o is LightningChart) ? (o as LightningChart) : null;
 		}
 
+		/// <summary>The chart at the top of the node's owner chain (null when it is not in a chart); FindChart's other names.</summary>
+		internal static LightningChart GetOwnerChart(object o)
+		{
+			return FindChart(o);
+		}
+
 		// The chart under the names the annotation styles, zoom options and map classes give it.
 		internal LightningChart ParentChart
 		{
@@ -369,6 +548,11 @@ namespace Arction.Wpf.Charting {
 		}
 
 		internal static LightningChart EQB(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart FindChartNode(object o)
 		{
 			return FindChart(o);
 		}
@@ -461,6 +645,11 @@ namespace Arction.Wpf.Charting {
 		///Some containing Mouse Object to pass upwards from top most chart component..
 		///</summary>
 		internal object Item;
+
+		/// <summary>
+		/// The state of an item that did not take the mouse (025's 3D view compares an item's state with it).
+		/// </summary>
+		internal const MouseItemBase.ObjectMouseState NONE = MouseItemBase.ObjectMouseState.Idle;
 
 		/// <summary>
 		///Tag. Freely assignable object.

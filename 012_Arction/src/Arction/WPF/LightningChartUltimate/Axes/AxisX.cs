@@ -2753,7 +2753,7 @@ namespace Arction.Wpf.Charting.Axes
                         PointLineSeries pls = series as PointLineSeries;
                         if (pls.m_iPointCount > 0)
                         {
-                            if (pls.m_pointsType == ePointsType.SinglePoints)
+                            if (pls.m_pointsType == PointsType.Points)
                             {
                                 // The keep level is in tenths of the range. Example: range 100 and
                                 // level 5 keep data down to min - 50 before dropping.
@@ -2880,7 +2880,7 @@ namespace Arction.Wpf.Charting.Axes
                         PointLineSeries pls = series as PointLineSeries;
                         if (pls.m_iPointCount > 0)
                         {
-                            if (pls.m_pointsType == ePointsType.SinglePoints)
+                            if (pls.m_pointsType == PointsType.Points)
                             {
                                 // Triggering keeps three range widths of history behind the
                                 // minimum, so a trigger can be found in past data.
@@ -3807,6 +3807,75 @@ namespace Arction.Wpf.Charting.Axes
         public float ValueToCoord(double xValue, bool useDIP)
         {
             return ValueToCoord(xValue);
+        }
+
+        /// <summary>
+        /// Converts an X pixel coordinate to a value (see the three-argument form for rangeValidation; useDIP as in
+        /// ValueToCoord).
+        /// </summary>
+        public bool CoordToValue(int xCoord, out double xValue, bool rangeValidation, bool useDIP)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        // 011's names of the two conversions.
+        internal bool cuikh(int xCoord, out double xValue, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        // The value-to-coordinate conversion under the drawing code's names (IPC, ValueToPixelCoord).
+        internal float IPC(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue);
+        }
+
+        internal float ValueToPixelCoord(double xValue, bool useDIP, object unused)
+        {
+            return ValueToCoord(xValue);
+        }
+
+        // The rectangles the axis and its segment were drawn in (RK, SK), and the scale break the
+        // drawing is at (TK, -1 for none).
+        internal System.Drawing.Rectangle RK;
+        internal System.Drawing.Rectangle SK;
+        internal int TK = -1;
+
+        // Rectangles and indexes the chart's drawing code sets on the X axis while it lays out and draws the
+        // graph, the scroll and sweep areas and the axis (their names are that code's).
+        internal System.Drawing.Rectangle m_rectRender;
+        internal System.Drawing.Rectangle m_rectRenderGap;
+        internal System.Drawing.Rectangle m_rectScroll1;
+        internal System.Drawing.Rectangle m_rectScroll2;
+        internal System.Drawing.Rectangle m_rectOuter;
+        internal System.Drawing.Rectangle m_rectClipRect;
+        internal System.Drawing.Rectangle m_rInnerZero;
+        internal System.Drawing.Rectangle m_rectRenderingTempRectOn;
+        internal System.Drawing.Rectangle PJ;
+        internal int m_iGridSegmentIndex;
+        internal int m_iDrawSegmentIndex;
+
+        /// <summary>
+        /// Set while the series are shifted by scrolling rather than drawn again.
+        /// </summary>
+        internal bool m_bScrollShiftEnabled;
+
+        internal bool KPC(int xCoord, out double xValue, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        internal float cuike(double xValue, bool useDIP, object unused)
+        {
+            return ValueToCoord(xValue);
+        }
+
+        // The value at an X pixel coordinate, under the name the view's zoom code gives it.
+        internal double IQC(int xCoord)
+        {
+            double value;
+            CoordToValue(xCoord, out value, false);
+            return value;
         }
 
         // The owner node (the view) under the name the mouse code gives it.

@@ -1790,7 +1790,7 @@ namespace Arction.Wpf.Charting.Axes
 				//Zoom out around the segment center to leave the pixel margins
 				if (iMarginPixels != 0 && 2f * iMarginPixels < fSegmentHeight)
 				{
-					PointInt center = new PointInt(
+					Arction.RenderingDefinitions.PointInt center = new Arction.RenderingDefinitions.PointInt(
 						(m_ownerView.CFB.Left + m_ownerView.CFB.Left + m_ownerView.CFB.Width) / 2,
 						MathRoutines.RoundToInt(fSegmentTop + fSegmentHeight / 2f));
 					double dZoomFactor = (fSegmentHeight - 2f * iMarginPixels) / fSegmentHeight;
@@ -2918,6 +2918,88 @@ namespace Arction.Wpf.Charting.Axes
 		internal float YFC(double value, float fSegmentTop, float fSegmentHeight)
 		{
 			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
+		}
+
+		internal double NNC(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		internal float MNC(double value, float fSegmentTop, float fSegmentHeight)
+		{
+			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
+		}
+
+		// The conversions under the view code's other forms: with a range check flag, in a given segment, and
+		// under the name KPC.
+		internal bool CoordToValue(float coordY, out double value, bool rangeValidation)
+		{
+			return CoordToValue(coordY, out value);
+		}
+
+		internal double CoordToValue(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		internal bool KPC(float coordY, out double value)
+		{
+			return CoordToValue(coordY, out value);
+		}
+
+		internal double tgprr(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		// More names of the two conversions, as the chart's drawing code calls them.
+		internal float tgprl(double value, float fSegmentTop, float fSegmentHeight)
+		{
+			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
+		}
+
+		internal double CoordInAxis(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		internal float GetPx(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float GetCoordByValue(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float CalcPositionY(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float InternalAxisToCoord(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		// Where the layout placed the axis on the screen (top and height).
+		internal int m_iScreenTop;
+		internal float m_fScreenHeight;
+
+		internal float IPC(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float IPC(double value, bool useDIP)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float ValueToCoordInternal(double value)
+		{
+			return ValueToCoord(value);
 		}
 
 		/// <summary>

@@ -481,7 +481,10 @@ namespace Arction.Wpf.Charting.SeriesXY
         #region Methods public
         public abstract void Clear();
 
-        internal abstract void _InvalidateCachedData();
+        // Drops what the series cached from its data; the series that cache something override it.
+        internal virtual void _InvalidateCachedData()
+        {
+        }
 
         [Description("Owner view.")]
         [Browsable(false)]
@@ -835,7 +838,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
                 // Passes the change up with this series as relayer. Changes made before an owner
                 // is set are dropped.
-                _owner.ChildPropertyChanged(this, source, flags, param);
+                (owner as global::A.A)?.SDC(this, source, flags, param);
             }
         }
 
@@ -952,6 +955,43 @@ namespace Arction.Wpf.Charting.SeriesXY
             set { m_axisY = value; }
         }
 
+        // 011's names of the axes.
+        internal AxisX cjklr
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY cjkls
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY NB
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX MB
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal AxisX m_assignedXAxis
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY m_assignedYAxis
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
         public AxisX XAxis
         {
             get { return m_axisX; }
@@ -968,6 +1008,12 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal object _owner
         {
             get { return owner; }
+        }
+
+        // The chart under the name StockSeries, FreeformPointLineSeries and ConstantLine give it.
+        internal LightningChart m_owner
+        {
+            get { return B; }
         }
 
         internal int m_iLegendBoxIndex;
@@ -994,6 +1040,178 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             ChildPropertyChanged(this, this, flags, "");
         }
+
+        // What the legend box, the chart's render and the mouse handling ask each series; the base series shows
+        // nothing in the legend, keeps no function or render state, and raises no mouse action event. The
+        // chart calls them by 012's letters (VOB, WOB, XOB, YOB, ZOB); the series override them under those or
+        // under the names below, which the letters reach one after another.
+        internal virtual bool VOB(out string strLegendBoxText)
+        {
+            return Internal_GetLegendBoxData(out strLegendBoxText);
+        }
+
+        internal virtual System.Drawing.Color WOB()
+        {
+            return Internal_GetLegendColor();
+        }
+
+        internal virtual void XOB()
+        {
+            ResetFunctionState();
+        }
+
+        internal virtual void YOB()
+        {
+            ResetRenderState();
+        }
+
+        internal virtual void ResetStockValues()
+        {
+        }
+
+        internal virtual void ResetStockValues2()
+        {
+        }
+
+        internal virtual void ZOB()
+        {
+            UpdateDataPointResetDependencyProperties();
+        }
+
+        internal virtual bool GetLegendTitle(out string strTitle)
+        {
+            return GetLegendBoxText(out strTitle);
+        }
+
+        internal virtual System.Drawing.Color GetLegendTitleColor()
+        {
+            return GetLegendBoxTextColor();
+        }
+
+        internal virtual bool GetLegendBoxText(out string strLegendBoxText)
+        {
+            return MakeStockLegend(out strLegendBoxText);
+        }
+
+        internal virtual System.Drawing.Color GetLegendBoxTextColor()
+        {
+            return GetLegendBoxColor();
+        }
+
+        internal virtual System.Drawing.Color GetLegendBoxColor()
+        {
+            return GetStockLegendColor();
+        }
+
+        // Drops the series' hit-test shapes (and with them the coordinate transforms they were made with).
+        internal virtual void SeriesInvalidateHitTest()
+        {
+        }
+
+        internal virtual void SeriesInvalidateHitTestAndCoordTransformData()
+        {
+            SeriesInvalidateHitTest();
+        }
+
+        internal virtual bool MakeStockLegend(out string text)
+        {
+            text = null;
+            return false;
+        }
+
+        internal virtual System.Drawing.Color GetStockLegendColor()
+        {
+            return System.Drawing.Color.Empty;
+        }
+
+        internal virtual void UpdateDataPointResetDependencyProperties()
+        {
+        }
+
+        // Frees the series' draw data and bitmap fills; the series that hold some override these.
+        internal virtual void ReleaseDrawData()
+        {
+        }
+
+        internal virtual void ReleaseBitmapFills()
+        {
+        }
+
+        internal virtual void ResetFunctionState()
+        {
+            ResetStockValues();
+        }
+
+        internal virtual void ResetRenderState()
+        {
+            ResetStockValues2();
+        }
+
+        internal virtual bool InvokeMouseActionsEvent()
+        {
+            return false;
+        }
+
+        // The legend data and the point updates the line series give under their own names.
+        internal virtual bool Internal_GetLegendBoxData(out string sText)
+        {
+            return GetLegendTitle(out sText);
+        }
+
+        internal virtual System.Drawing.Color Internal_GetLegendColor()
+        {
+            return GetLegendTitleColor();
+        }
+
+        internal virtual void Internal_ToBeDrawnOnNextUpdate()
+        {
+        }
+
+        internal virtual void Internal_UpdatePoints_SingleBuffered()
+        {
+        }
+
+        // Mouse state of the series' own handling: where the left button went down, the cursor mode over
+        // the series, the state it rose to, and whether the state was changed by the chart above.
+        internal int m_mouseXLeftButtonPressed
+        {
+            get { return m_mouseDownX; }
+            set { m_mouseDownX = value; }
+        }
+
+        internal int m_mouseYLeftButtonPressed
+        {
+            get { return m_mouseDownY; }
+            set { m_mouseDownY = value; }
+        }
+
+        internal int m_mouseOverCursorMode;
+
+        /// <summary>
+        /// Set while the series is highlighted from its legend box entry.
+        /// </summary>
+        internal bool m_bLegendHighlight;
+
+        /// <summary>
+        /// The series' title and legend entry are to be laid out again (the chart drawn again too with
+        /// invalidateChart).
+        /// </summary>
+        internal void SeriesSetTitleAndLegendDirty(bool invalidateChart)
+        {
+            if (invalidateChart)
+                Redraw((uint)A.DrawFlags.LegendUpdate);
+        }
+
+        /// <summary>
+        /// The series is to be drawn again (and the chart asked to draw with invalidateChart).
+        /// </summary>
+        internal void RefreshGraphics(bool invalidateChart)
+        {
+            if (invalidateChart)
+                Redraw((uint)A.DrawFlags.SeriesAppearance);
+        }
+        internal ObjectMouseState m_mouseStateRising;
+        internal bool m_bMouseStateChangedFromAbove;
 
         internal void InvalidateSeries()
         {
