@@ -294,7 +294,7 @@ namespace Arction.Wpf.Charting.Annotations
         /// <summary>
         /// Frees the draw data; it is rebuilt on the next frame.
         /// </summary>
-        internal void GEC()
+        internal override void GEC()
         {
             DC = EC = RB = SB = TB = UB = VB = WB = BC = CC = XB = YB = ZB = AC = null;
             LC = MC = HC = IC = JC = KC = null;

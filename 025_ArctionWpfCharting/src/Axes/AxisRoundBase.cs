@@ -209,7 +209,7 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>
         /// Frees the draw data of the axis; it is rebuilt on the next frame.
         /// </summary>
-        internal virtual void GEC()
+        internal override void GEC()
         {
             XH = true;
             WH = true;

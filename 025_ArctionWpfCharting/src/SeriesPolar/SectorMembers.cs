@@ -194,7 +194,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
         /// <summary>
         /// Frees the geometry; it is rebuilt on the next frame.
         /// </summary>
-        internal void GEC()
+        internal override void GEC()
         {
             m_lineDataStencilDD = null;
             m_lineDataStroke = null;

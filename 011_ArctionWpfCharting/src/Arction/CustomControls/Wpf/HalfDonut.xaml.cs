@@ -3,6 +3,7 @@ using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesPolar;
 using Arction.Wpf.Charting.Views;
+using Arction.RenderingDefinitions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -202,12 +202,6 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
-		// 025's other name of the owner (event markers, FenteTo options).
-		internal IChartNode ParentNode
-		{
-			get { return owner; }
-		}
-
 		// 025's name of the owner (ranges, fills, legend boxes and annotation styles read and set it).
 		internal IChartNode F
 		{
@@ -283,12 +277,6 @@ namespace Arction.Wpf.Charting {
 		internal bool SetReferenceToOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
-		}
-
-		// The owner under the name the 025 nodes read it by.
-		internal IChartNode Owner
-		{
-			get { return owner; }
 		}
 
 		// The grid options' name of their owner node.
@@ -395,11 +383,6 @@ namespace Arction.Wpf.Charting {
 		}
 
 		internal void NotifyPropertyChanged(object sender, object source, uint flags, string param)
-		{
-			SDC(sender, source, flags, param);
-		}
-
-		internal void NotifyChanged(object sender, object source, uint flags, string param)
 		{
 			SDC(sender, source, flags, param);
 		}
@@ -539,12 +522,6 @@ namespace Arction.Wpf.Charting {
 		internal static LightningChart GetOwnerChart(object o)
 		{
 			return FindChart(o);
-		}
-
-		// The chart under the names the annotation styles, zoom options and map classes give it.
-		internal LightningChart ParentChart
-		{
-			get { return B; }
 		}
 
 		internal static LightningChart EQB(object o)

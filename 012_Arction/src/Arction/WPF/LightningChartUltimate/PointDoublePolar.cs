@@ -59,6 +59,15 @@ namespace Arction.Wpf.Charting
         /// <summary>
         /// Constructor
         /// </summary>
+        /// <summary>
+        /// A polar point of the same angle (degrees) and amplitude (the custom controls give the polar annotations
+        /// PointPolar values).
+        /// </summary>
+        public static implicit operator PointDoublePolar(PointPolar point)
+        {
+            return point == null ? null : new PointDoublePolar(point.Angle, point.Amplitude);
+        }
+
         public PointDoublePolar(double angle, double amplitude)
         {
             m_dAngleUI = angle;
