@@ -703,6 +703,13 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The point style as the GDI painter (TC) reads it.</summary>
+        /// <summary>Copies a point style into the symbol data the drawing reads (the polar and Smith markers).</summary>
+        internal static void CopyData(PointShapeStyle style, ref A.YH data)
+        {
+            if (style != null)
+                data = TC(style);
+        }
+
         internal static A.YH TC(PointShapeStyle style)
         {
             A.YH result = new A.YH();

@@ -63,6 +63,11 @@ namespace Arction.Wpf.Charting
     {
         internal static readonly StringList Strings = new StringList();
 
+        internal static string GetString(int id)
+        {
+            return null;
+        }
+
         internal sealed class StringList
         {
             internal string this[int index]

@@ -1160,6 +1160,13 @@ namespace Arction.RenderingDefinitions
 	/// Border type.
 	/// </summary>
 	[Description("Border type.")]
+	/// <summary>
+	/// The renderer as the chart's nodes are prepared for it (the event markers' Init); the callers name no member.
+	/// </summary>
+	public interface CRenderingInterface
+	{
+	}
+
 	public enum BorderType
 	{
 		/// <summary>

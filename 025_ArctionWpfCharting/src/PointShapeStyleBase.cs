@@ -130,6 +130,13 @@ namespace Arction.Wpf.Charting
 		/// </summary>
 		[NonSerialized]
 		internal int m_iTextureIndex = -1;
+
+		// The markers' name of the texture.
+		internal int TextureID
+		{
+			get { return m_iTextureIndex; }
+			set { m_iTextureIndex = value; }
+		}
 		[NonSerialized]
 		internal int m_iTextureIndexMipMapped = -1;
 

@@ -406,6 +406,25 @@ namespace Arction.Wpf.Charting.Axes
             return MouseOverAmplitudeAxisLine(x, y);
         }
 
+        /// <summary>Diameter of the axis circle in pixels (the event markers take half of it as the radius).</summary>
+        internal double AmplitudeInternal
+        {
+            get { return m_dDrawDiameter; }
+        }
+
+        /// <summary>
+        /// Screen point to angle (radians) and amplitude on a circle of the given radius (the event markers' drag).
+        /// </summary>
+        internal void ConvertPointToPolar(int x, int y, double radius, out double angle, out double amplitude, bool bUseDip)
+        {
+            if (bUseDip)
+            {
+                x = (int)Math.Round(DpiHelper.DipToPx((double)x, true));
+                y = (int)Math.Round(DpiHelper.DipToPx((double)y, false));
+            }
+            CoordToValue(x, y, radius, out angle, out amplitude);
+        }
+
         internal override double RotationRadians
         {
             get { return m_dAngleOrigin_rads; }

@@ -18,6 +18,58 @@ namespace Arction.Wpf.Charting.EventMarkers
         internal int PreviousMouseX;
         internal int PreviousMouseY;
 
+        // Written from the callers (the polar and Smith markers override these): the symbol as the drawing reads
+        // it, its texture, its shape and size, and the common mouse handling; the drag offset under the polar
+        // marker's names.
+        internal global::A.YH m_YHandle;
+        internal int m_iSymbolTextureID = -1;
+
+        internal virtual global::A.YH SymbolData
+        {
+            get { return m_YHandle; }
+        }
+
+        internal virtual int SymbolTextureID
+        {
+            get { return m_iSymbolTextureID; }
+            set { m_iSymbolTextureID = value; }
+        }
+
+        internal virtual Arction.RenderingDefinitions.Shape GetShape()
+        {
+            return m_symbol != null ? m_symbol.m_enumShape : Arction.RenderingDefinitions.Shape.Rectangle;
+        }
+
+        internal virtual bool IsFlagType()
+        {
+            return false;
+        }
+
+        internal virtual float GetWidth()
+        {
+            return m_symbol != null ? m_symbol.m_fWidth : 0f;
+        }
+
+        internal virtual float GetHeight()
+        {
+            return m_symbol != null ? m_symbol.m_fHeight : 0f;
+        }
+
+        internal virtual bool MouseEventHandlerCommon(System.Windows.Input.MouseEventArgs e, MouseEventType emType, CMouse mouseLast, bool bLeftButtonDown, bool bShiftDown, bool bCtrlDown)
+        {
+            return false;
+        }
+
+        internal int m_xMouseDragOffset
+        {
+            get { return m_iDragOffsetX; }
+        }
+
+        internal int m_yMouseDragOffset
+        {
+            get { return m_iDragOffsetY; }
+        }
+
         #region Fields (13)
 
         internal Arction.Wpf.Charting.Titles.EventMarkerTitle m_label = null;

@@ -16,7 +16,9 @@ using Arction.Wpf.Charting.SeriesRound;
 using Arction.Wpf.Charting.Annotations;
 using Extensions = Arction.Wpf.Charting.Extensions.Extensions;
 using LocalizedStrings = A.DM;
-using MathRoutines = A.MathRoutines;
+using MathRoutines = Arction.Wpf.Charting.MathRoutines;
+using Arction.RenderingDefinitions;
+using Shape = Arction.RenderingDefinitions.Shape;
 using PointInt = Arction.RenderingDefinitions.PointInt;
 
 namespace Arction.Wpf.Charting.EventMarkers
@@ -25,7 +27,7 @@ namespace Arction.Wpf.Charting.EventMarkers
     /// Base class for round event marker.
     /// </summary>
     [Description("Polar event marker base class."), Serializable]
-    public abstract class RoundEventMarkerBase : EventMarkerCommonBase<PointShapeStyle>
+    public abstract partial class RoundEventMarkerBase : EventMarkerCommonBase
     {
         internal const float UnitFactor = 1f;
 
@@ -68,12 +70,12 @@ namespace Arction.Wpf.Charting.EventMarkers
             return Shape.Rectangle; // should not happen
         }
 
-        internal override YHANDLE SymbolData
+        internal override global::A.YH SymbolData
         {
             get
             {
                 // Reuses one handle object and refreshes it from the symbol on every read.
-                if (m_YHandle == null) m_YHandle = new YHANDLE();
+                if (m_YHandle == null) m_YHandle = new global::A.YH();
                 ExtensionsClass.CopyData(m_symbol, ref m_YHandle);
                 return m_YHandle;
             }
@@ -278,7 +280,7 @@ namespace Arction.Wpf.Charting.EventMarkers
     /// Event marker.
     /// </summary>
     [Description("Polar axis event marker class."), Serializable]
-    public class PolarEventMarker : RoundEventMarkerBase
+    public partial class PolarEventMarker : RoundEventMarkerBase
     {
         /// <summary>
         /// X position in radians.

@@ -10,7 +10,7 @@ namespace Arction.Wpf.Charting.EventMarkers
     /// </summary>
     [Serializable]
     [Description("Smith event marker.")]
-    public class SmithEventMarker : RoundEventMarkerBase
+    public partial class SmithEventMarker : RoundEventMarkerBase
     {
         public SmithEventMarker(ViewSmith owner)
             : base(owner)

@@ -377,6 +377,35 @@ namespace Arction.Wpf.Charting.Views.ViewRound
             return new PointFloatRD(float.NaN, float.NaN);
         }
 
+        /// <summary>Nearest point of a series to a screen point (the event markers' snapping; VHC).</summary>
+        internal PointFloatRD GetClosestPoint(PointFloatRD point, SeriesBaseRound series, out double distance)
+        {
+            return VHC(point, series, out distance);
+        }
+
+        /// <summary>
+        /// Nearest point of the view's series that allow marker snapping to a screen point; result is left as it is
+        /// when no series has a point. True when a point was found.
+        /// </summary>
+        internal bool GetClosestPoint(PointFloatRD point, ref PointFloatRD result)
+        {
+            double best = double.MaxValue;
+            bool found = false;
+            foreach (SeriesBaseRound series in ZHC())
+            {
+                if (series == null || !series.AllowMarkerSnapping)
+                    continue;
+                double distance;
+                PointFloatRD candidate = VHC(point, series, out distance);
+                if (double.IsNaN(distance) || float.IsNaN(candidate.X) || distance >= best)
+                    continue;
+                best = distance;
+                result = candidate;
+                found = true;
+            }
+            return found;
+        }
+
         /// <summary>
         /// Values of the nearest point of a series to a screen point.
         /// </summary>

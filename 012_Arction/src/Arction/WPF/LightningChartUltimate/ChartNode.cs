@@ -149,6 +149,15 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
+		/// <summary>
+		/// Prepares the node for the renderer; true when something was changed (the event markers and their fills
+		/// override it).
+		/// </summary>
+		internal virtual bool Init(Arction.RenderingDefinitions.CRenderingInterface renderer)
+		{
+			return false;
+		}
+
 		// 025's FenteTo legend's names of the two node calls (it overrides both).
 		internal virtual bool SetParent(ChartNode ownerNode)
 		{
