@@ -211,6 +211,12 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		// 025's other name of the owner (event markers, FenteTo options).
+		internal IChartNode ParentNode
+		{
+			get { return owner; }
+		}
+
 		// 025's name of the owner (ranges, fills, legend boxes and annotation styles read and set it).
 		internal IChartNode F
 		{
@@ -288,6 +294,12 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		// The owner under the name the 025 nodes read it by.
+		internal IChartNode Owner
+		{
+			get { return owner; }
+		}
+
 		// The grid options' name of their owner node.
 		internal ChartNode m_Owner
 		{
@@ -306,14 +318,6 @@ namespace Arction.Wpf.Charting {
 		internal virtual bool DoThemeCheck(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
 		{
 			return false;
-		}
-
-		/// <summary>
-		/// Rebuilds what the node derives from its settings, after it was read back (025's A.H hook);
-		/// the base node derives nothing.
-		/// </summary>
-		internal virtual void GEC()
-		{
 		}
 
 		internal bool TreeAddOwner(global::A.A ownerNode)
@@ -344,11 +348,6 @@ namespace Arction.Wpf.Charting {
 		}
 
 		internal object OwnerNode
-		{
-			get { return owner; }
-		}
-
-		internal object Owner
 		{
 			get { return owner; }
 		}
@@ -416,11 +415,6 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
-		internal object ParentNode
-		{
-			get { return owner; }
-		}
-
 		// The fonts' name of the owner link.
 		internal bool AddOwner(global::A.A ownerNode)
 		{
@@ -434,11 +428,6 @@ namespace Arction.Wpf.Charting {
 		internal virtual bool SetDesignTimeDefaults(ChartNode owner)
 		{
 			return false;
-		}
-
-		internal LightningChart ParentChart
-		{
-			get { return B; }
 		}
 
 		// 012's change notice with flags only.
@@ -531,6 +520,12 @@ namespace Arction.Wpf.Charting {
 		internal static LightningChart GetOwnerChart(object o)
 		{
 			return FindChart(o);
+		}
+
+		// The chart under the names the annotation styles, zoom options and map classes give it.
+		internal LightningChart ParentChart
+		{
+			get { return B; }
 		}
 
 		internal static LightningChart EQB(object o)
