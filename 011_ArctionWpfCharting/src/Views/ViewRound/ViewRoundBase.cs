@@ -38,6 +38,22 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         /// <summary>Fill of the graph circle.</summary>
         internal Fill m_fillGraph;
 
+        /// <summary>
+        /// Fill of the graph circle's background.
+        /// </summary>
+        [System.ComponentModel.Description("Fill of the graph background.")]
+        public Fill GraphBackground
+        {
+            get { return m_fillGraph; }
+            set
+            {
+                m_fillGraph = value;
+                if (m_fillGraph != null)
+                    m_fillGraph.TDC(this);
+                SDC(this, this, 0, "");
+            }
+        }
+
         /// <summary>Data cursor of the view.</summary>
         internal Arction.Wpf.Charting.DataCursor.DataCursor m_dataCursor;
 

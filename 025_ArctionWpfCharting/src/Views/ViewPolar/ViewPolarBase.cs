@@ -25,7 +25,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
     [Serializable]
     [Description("Polar chart view's base class.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public abstract class ViewPolarBase : ViewRoundBase
+    public abstract partial class ViewPolarBase : ViewRoundBase
     {
         internal List<PointLineSeriesPolar> m_listPolarLineSeries = new List<PointLineSeriesPolar>();
 
