@@ -24,6 +24,11 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal bool m_bMouseOverSeries;
 
         /// <summary>
+        /// Index of the Y axis segment the box is placed in (for the Segment* positions).
+        /// </summary>
+        internal int m_iSegmentIndex;
+
+        /// <summary>
         /// Ranges of positions the layout tests with (positions in the top margin, and in the bottom margin).
         /// </summary>
         internal static class EnumChartLocation_0_13
@@ -59,6 +64,19 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             set
             {
                 m_position = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        /// <summary>
+        /// Index of the Y axis segment the box is placed in (for the Segment* positions).
+        /// </summary>
+        public int SegmentIndex
+        {
+            get { return m_iSegmentIndex; }
+            set
+            {
+                m_iSegmentIndex = value;
                 SDC(this, this, 0, "");
             }
         }
