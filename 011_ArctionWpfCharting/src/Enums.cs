@@ -1600,6 +1600,37 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// Button of a pointing device.
+    /// </summary>
+    public enum UserInteractiveDeviceButton
+    {
+        None = 0,
+        Primary = 1,
+        Secondary = 2,
+        Middle = 3,
+    }
+
+    /// <summary>
+    /// State of a pointing device's button.
+    /// </summary>
+    public enum UserInteractiveDeviceButtonState
+    {
+        Released = 0,
+        Pressed = 1,
+    }
+
+    /// <summary>
+    /// What a pointing device did.
+    /// </summary>
+    public enum UserInteractiveDeviceEventType
+    {
+        Moved = 0,
+        ButtonDown = 1,
+        ButtonUp = 2,
+        Wheel = 3,
+    }
+
+    /// <summary>
     /// Lightning chart status.
     /// </summary>
     public enum LightningChartStatus
@@ -1738,5 +1769,35 @@ namespace Arction.Wpf.Charting
         Alt = 1,
         Control = 2,
         Shift = 4,
+    }
+
+    /// <summary>
+    /// How a block series keeps its Y values within its Y axis' segment: not at all, clipped at the segment, or clamped
+    /// to its edges.
+    /// </summary>
+    public enum LimitYToSegment
+    {
+        None = 0,
+        Clip = 1,
+        ClampToSegment = 2,
+    }
+
+    /// <summary>
+    /// How the colour of a theme palette step changes towards the next step: not at all, or gradually over a part of the
+    /// step.
+    /// </summary>
+    public enum ColorStepIntensityMode
+    {
+        Uniform = 0,
+        Gradual = 1,
+    }
+
+    /// <summary>
+    /// What a right-to-left mouse drag does in the 3D view.
+    /// </summary>
+    public enum RightToLeftZoomAction3D
+    {
+        Default = 0,
+        ZoomOut = 1,
     }
 }

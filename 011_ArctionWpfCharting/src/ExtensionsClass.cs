@@ -13,7 +13,7 @@ using RDPointFloat = Arction.RenderingDefinitions.PointFloat;
 
 namespace Arction.Wpf.Charting
 {
-    internal static class ExtensionsClass
+    internal static partial class ExtensionsClass
     {
         #region Colour conversions
 
@@ -56,6 +56,22 @@ namespace Arction.Wpf.Charting
 
         /// <summary>011's spelling of ToColor.</summary>
         internal static MediaColor qiqsd(ColorRD color)
+        {
+            return color;
+        }
+
+        internal static ColorRD ToRenderingDefinitionsColorRD(this MediaColor color)
+        {
+            return color;
+        }
+
+        /// <summary>The colour as the GDI+ colour the chart draws with on this platform.</summary>
+        internal static Color ToCurrentPlat(this MediaColor color)
+        {
+            return (ColorRD)color;
+        }
+
+        internal static Color ToCurrentPlat(this Color color)
         {
             return color;
         }
@@ -119,6 +135,26 @@ namespace Arction.Wpf.Charting
 
         #endregion
 
+        #region Fonts
+
+        /// <summary>The GDI+ font of a shared font (011's spelling).</summary>
+        internal static Font qiqwy(this SharedFont font)
+        {
+            FontStyle style = FontStyle.Regular;
+            if (font.Weight == SharedFontWeight.Bold || font.Style == SharedFontStyle.Bold)
+                style |= FontStyle.Bold;
+            if (font.Style == SharedFontStyle.Italic)
+                style |= FontStyle.Italic;
+            if (font.Underline)
+                style |= FontStyle.Underline;
+            if (font.Strikeout)
+                style |= FontStyle.Strikeout;
+            float size = font.SizeInPoints > 0 ? font.SizeInPoints : font.Size;
+            return new Font(font.Family, size > 0 ? size : 8f, style, GraphicsUnit.Point);
+        }
+
+        #endregion
+
         #region Colour gradients
 
         /// <summary>The colour positionPercents of the way from colorFrom to colorTo (it converts to every colour type).</summary>
@@ -130,6 +166,16 @@ namespace Arction.Wpf.Charting
         internal static ColorRD CalculateGradient(ColorRD colorFrom, ColorRD colorTo, double positionPercents)
         {
             return colorFrom.CalculateGradient(colorTo, positionPercents);
+        }
+
+        internal static ColorRD CalculateGradient(ColorRD colorFrom, Color colorTo, double positionPercents)
+        {
+            return colorFrom.CalculateGradient(colorTo, positionPercents);
+        }
+
+        internal static ColorRD CalculateGradient(this Color colorFrom, ColorRD colorTo, double positionPercents)
+        {
+            return ((ColorRD)colorFrom).CalculateGradient(colorTo, positionPercents);
         }
 
         internal static ColorRD CalculateGradient2(Color colorFrom, Color colorTo, double positionPercents)
@@ -368,10 +414,14 @@ namespace Arction.Wpf.Charting
             return result.ToArray();
         }
 
-        /// <summary>011's spelling of the array view of a list (PointF[] for GDI+).</summary>
-        internal static T[] qiqvy<T>(IEnumerable<T> items)
+        /// <summary>The points as an array of GDI+ points (T is System.Drawing.PointF).</summary>
+        internal static T[] qiqvy<T>(IEnumerable<RDPointFloat> points)
         {
-            return items == null ? null : new List<T>(items).ToArray();
+            List<T> result = new List<T>();
+            if (points != null)
+                foreach (RDPointFloat p in points)
+                    result.Add((T)(object)new PointF(p.X, p.Y));
+            return result.ToArray();
         }
 
         #endregion
@@ -529,7 +579,7 @@ namespace Arction.Wpf.Charting
             return YB(offset);
         }
 
-        internal static RectangleF qiqsa(RectangleRD rect)
+        internal static RectangleF qiqsa(this RectangleRD rect)
         {
             return rect;
         }
@@ -602,6 +652,63 @@ namespace Arction.Wpf.Charting
             data.colorBitmapTint = style.m_colorBitmapImageTint.ToArgb();
             data.bodyThickness = style.m_fBodyThickness;
             return data;
+        }
+
+        /// <summary>The point style as the GDI renderer (fxpqq) reads it.</summary>
+        internal static fxpma qiqwc(PointShapeStyle style)
+        {
+            fxpma result = new fxpma();
+            result.sgenr = style.m_fWidth;
+            result.sgens = style.m_fHeight;
+            result.sgent = style.m_color1;
+            result.sgenu = style.m_color2;
+            result.sgenv = style.m_color3;
+            result.sgeod = style.m_colorBorder;
+            result.sgenz = style.m_fAngle;
+            result.sgeoa = style.m_enumLinearGradientDirection;
+            result.sgeob = style.m_enumGradientFill;
+            result.sgeoc = style.m_fBorderWidth;
+            result.sgeof = style.m_enumShape;
+            result.sgeog = style.m_bitmapImage == null ? null : new BitmapDataWinForms(style.m_bitmapImage);
+            result.sgeoh = style.m_btBitmapAlphaLevel;
+            result.sgeok = style.m_bAntialiasing;
+            result.sgeol = style.m_bUseImageSize;
+            result.sgeom = style.m_fBodyThickness;
+            result.sgeon = style.m_iPointImageWidth;
+            result.sgeoo = style.m_iPointImageHeight;
+            return result;
+        }
+
+        /// <summary>The point style as the GDI painter (TC) reads it.</summary>
+        internal static A.YH TC(PointShapeStyle style)
+        {
+            A.YH result = new A.YH();
+            result.A = style.m_fWidth;
+            result.C = style.m_fHeight;
+            result.F = style.m_color1;
+            result.H = style.m_color2;
+            result.I = style.m_color3;
+            result.O = style.m_colorBorder;
+            result.J = style.m_fAngle;
+            result.K = style.m_enumLinearGradientDirection;
+            result.L = style.m_enumGradientFill;
+            result.M = style.m_fBorderWidth;
+            result.P = style.m_enumShape;
+            result.Q = style.m_bitmapImage;
+            result.T = style.m_btBitmapAlphaLevel;
+            result.U = style.m_colorBitmapImageTint;
+            result.V = style.m_bAntialiasing;
+            result.AB = style.m_bUseImageSize;
+            result.BB = style.m_fBodyThickness;
+            result.CB = style.m_iPointImageWidth;
+            result.DB = style.m_iPointImageHeight;
+            return result;
+        }
+
+        /// <summary>The image of the bitmap data (011's spelling).</summary>
+        internal static Image qiqwu(IBitmapData data)
+        {
+            return data == null ? null : BitmapDataWinForms.GetImage(data);
         }
 
         internal static PointShapeData YC(PointShapeStyle style)

@@ -11,6 +11,7 @@ using Arction.RenderingEngine;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Series3D;
+using Arction.Wpf.Charting.Titles;
 using SharpDX;
 using Color = System.Drawing.Color;
 using RectangleF = System.Drawing.RectangleF;
@@ -58,15 +59,10 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized] internal Plane WYB;
         [NonSerialized] internal float YYB;
 
-        /// <summary>Camera state when a pan, zoom or rotation started.</summary>
+        /// <summary>Camera state when a pan, zoom or rotation started (the rest is in View3DBase).</summary>
         [NonSerialized] internal PointInt SXB;
-        [NonSerialized] internal Vector3 m_vPanZoomStartCamTarget;
-        [NonSerialized] internal Vector3 m_vPanZoomStartCamLocation;
-        [NonSerialized] internal Vector3 VXB;
-        [NonSerialized] internal Vector3 WXB;
-        [NonSerialized] internal double m_dCamRotationXOnStart;
-        [NonSerialized] internal double m_dCamRotationYOnStart;
-        [NonSerialized] internal double m_dCamRotationZOnStart;
+        [NonSerialized] internal Matrix VXB;
+        [NonSerialized] internal Matrix WXB;
 
         /// <summary>Hits of the mouse ray, nearest first.</summary>
         [NonSerialized] internal List<ItemWithPos3D> m_listMouseEventItems;
@@ -122,21 +118,6 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal List<WallBase> cjkxa
         {
             get { return GetWalls(); }
-        }
-
-        /// <summary>The six walls (bottom, top, left, right, back, front); missing ones are left out.</summary>
-        internal List<WallBase> GetWalls()
-        {
-            List<WallBase> walls = new List<WallBase>(6);
-            WallBase[] all = { m_wallBottom, m_wallTop, m_wallLeft, m_wallRight, m_wallBack, m_wallFront };
-            foreach (WallBase wall in all)
-            {
-                if (wall != null)
-                {
-                    walls.Add(wall);
-                }
-            }
-            return walls;
         }
 
         private void SetWallOnLeft(WallYZ wall)
@@ -226,7 +207,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         #region Chart, events and renderers under their other names
 
         /// <summary>The frame box renderer (025's AZB).</summary>
-        internal FrameBoxRenderer AZB
+        internal A.FrameBoxRenderer AZB
         {
             get { return m_frameBoxRenderer; }
         }
@@ -339,15 +320,6 @@ namespace Arction.Wpf.Charting.Views.View3D
             foreach (VolumeModel model in m_listVolumeModels ?? _EmptyList<VolumeModel>.Enumeration)
             {
                 model.FreeDrawData();
-            }
-        }
-
-        /// <summary>Frees the walls' draw data.</summary>
-        internal void HFE()
-        {
-            foreach (WallBase wall in GetWalls())
-            {
-                wall.FreeDrawData();
             }
         }
 
@@ -666,6 +638,173 @@ namespace Arction.Wpf.Charting.Views.View3D
                 }
                 return (float)(-length / 2d + (value - minimum) * rate);
             }
+        }
+
+        #endregion
+
+        #region Mouse targets and legend
+
+        /// <summary>Set while the legend box handled the last mouse press.</summary>
+        [NonSerialized] internal bool XXB;
+
+        /// <summary>The titles of the six axes that take mouse events (axes without a title are left out).</summary>
+        internal List<AxisTitle3D> NFE(object filter)
+        {
+            List<AxisTitle3D> titles = new List<AxisTitle3D>(6);
+            foreach (Axis3DBase axis in GetAxes())
+            {
+                if (axis != null && axis.m_title != null && axis.m_bVisible)
+                {
+                    titles.Add(axis.m_title);
+                }
+            }
+            return titles;
+        }
+
+        /// <summary>The item behind the mouse ray (nearest first).</summary>
+        internal object LFE(MouseEventArgs eventArguments, Ray ray)
+        {
+            return GetItemBehindMouse(eventArguments, ray);
+        }
+
+        /// <summary>
+        /// Hands a mouse event to an item the view found: the painter's action says whether the mouse is on the item,
+        /// moved onto it or left it. Returns true when the item's state changed.
+        /// </summary>
+        internal bool PaintAnnotation(MouseEventArgs eventArguments, MouseEventType eventType, MouseItemBase item, PainterBase.ActionType action)
+        {
+            if (item == null)
+            {
+                return false;
+            }
+            if (action == PainterBase.ActionType.MouseNotOverItem)
+            {
+                ViewBase.SetMousedItemToIdle(item);
+                return true;
+            }
+            return item.AEC(eventArguments, eventType, action, true, !m_bMouseIsOverGraph, false);
+        }
+
+        /// <summary>A camera rotation by the mouse starts at the control location.</summary>
+        internal void GAE(System.Windows.Point locationInControl)
+        {
+            m_lastMouseButtonActionState = MouseButtonAction3D.Rotate;
+            m_camera.saveInitialPointerCoord(new Double2(locationInControl.X, locationInControl.Y));
+        }
+
+        /// <summary>The mouse action in progress: the pending pan or zoom action, else the rotation.</summary>
+        internal MouseButtonAction3D m_mouseButtonAction
+        {
+            get { return TXB != MouseButtonAction3D.None ? TXB : m_lastMouseButtonActionState; }
+        }
+
+        /// <summary>The camera is being rotated with the mouse.</summary>
+        internal bool m_bCurrentlyRotatingTheView
+        {
+            get { return m_lastMouseButtonActionState == MouseButtonAction3D.Rotate; }
+        }
+
+        /// <summary>Orders ray hits closest first.</summary>
+        internal static int sortByClosestHit_intersection(RayHitTestResult a, RayHitTestResult b)
+        {
+            return a.HitDistance.CompareTo(b.HitDistance);
+        }
+
+        /// <summary>A bar series was shown or hidden from the legend: the bars are grouped again.</summary>
+        internal void LEE()
+        {
+            foreach (BarSeries3D series in m_listBarSeries3D ?? _EmptyList<BarSeries3D>.Enumeration)
+            {
+                series.XOB();
+            }
+            InvalidateChart();
+        }
+
+        /// <summary>Whether the legend box must be measured again.</summary>
+        private bool LegendBoxNeedsUpdate()
+        {
+            return m_legendBox3D != null && m_legendBox3D.m_bInvalidated;
+        }
+
+        /// <summary>Measures the legend box again.</summary>
+        private void UpdateLegendBox()
+        {
+            if (m_legendBox3D != null)
+            {
+                m_legendBox3D.m_bInvalidated = false;
+                m_legendBox3D.GEC();
+            }
+        }
+
+        /// <summary>Keeps the legend box inside the view after its size changed.</summary>
+        private void FixLegendBoxSize()
+        {
+            if (m_legendBox3D != null)
+            {
+                m_legendBox3D.m_bInvalidated = true;
+            }
+        }
+
+        /// <summary>Rebuilds the camera's matrices (after the margins changed).</summary>
+        private void _ResetCameraMatrices()
+        {
+            if (m_camera != null)
+            {
+                m_camera.HAE();
+            }
+        }
+
+        /// <summary>The view's queued render items.</summary>
+        internal List<RenderItem> GetRenderCommandLists()
+        {
+            if (m_renderItems == null)
+            {
+                m_renderItems = new List<RenderItem>();
+            }
+            return m_renderItems;
+        }
+
+        #endregion
+
+        #region Other names of the chart and the mouse ray
+
+        /// <summary>The chart under the names 012's models use (m_graphics, m_device) and the helper whose rays 012's
+        /// annotations take (m_d3dMiscRoutines, the view itself).</summary>
+        internal LightningChart m_graphics
+        {
+            get { return FindChart(this); }
+        }
+
+        internal LightningChart m_device
+        {
+            get { return FindChart(this); }
+        }
+
+        internal View3D m_d3dMiscRoutines
+        {
+            get { return this; }
+        }
+
+        /// <summary>The mouse position (pixels) the view handles.</summary>
+        internal int m_iRealMouseX
+        {
+            get { return m_pnLastMouseMove.X; }
+        }
+
+        internal int m_iRealMouseY
+        {
+            get { return m_pnLastMouseMove.Y; }
+        }
+
+        /// <summary>The ray from the camera through a screen point (012's names).</summary>
+        internal Ray Get3DMouseRay(Vector2 screen)
+        {
+            return GetRayFromScreenPosition(screen);
+        }
+
+        internal Ray Screen2Direction(Vector2 screen)
+        {
+            return GetRayFromScreenPosition(screen);
         }
 
         #endregion

@@ -69,9 +69,10 @@ namespace Arction.Wpf.Charting {
 
 
 		// The names 025 and 011 give the two node calls above: a change notice (SDC; 011's yvwgj, 025's titles'
-		// SetGraphModified, 025's 3D camera's onDataChanged and pie view's OnNeedRedraw) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
+		// SetGraphModified, 025's 3D camera's onDataChanged, pie view's OnNeedRedraw and 3D
+		// lights' and legend's SldChtBase_ValueChanged) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
 		// HandleOwnershipArray, linkToOwner, the pie view's TreeAddOwner, 025's 3D view's
-		// SetUtilityFields). Overrides of either name take part.
+		// SetUtilityFields and SetChart). Overrides of either name take part.
 
 		internal virtual void SDC(object sender, object source, uint flags, string param)
 		{
@@ -111,6 +112,19 @@ namespace Arction.Wpf.Charting {
 		internal bool linkToOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
+		}
+
+		internal void SDC(object sender, object source)
+		{
+			SDC(sender, source, 0u, "");
+		}
+
+		/// <summary>
+		/// Drops what the node has cached for drawing (025's name; the views, axes, legends and annotations override
+		/// it).
+		/// </summary>
+		internal virtual void GEC()
+		{
 		}
 
 		// The chart under the names the XY classes give it (012's axes and series B, m_chart, _chart; 025's
@@ -323,12 +337,22 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		internal bool SetChart(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
 		internal void onDataChanged(object sender, object source, uint flags, string param)
 		{
 			SDC(sender, source, flags, param);
 		}
 
 		internal void OnNeedRedraw(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void SldChtBase_ValueChanged(object sender, object source, uint flags, string param)
 		{
 			SDC(sender, source, flags, param);
 		}
@@ -380,6 +404,17 @@ namespace Arction.Wpf.Charting {
 
 			//If top most node is LightningChartUltimate then it is the parent chart instance.
 			return (o != null && o is LightningChart) ? (o as LightningChart) : null;
+		}
+
+		/// <summary>The chart at the top of the node's owner chain (null when it is not in a chart); FindChart's other names.</summary>
+		internal static LightningChart GetOwnerChart(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart FindChartNode(object o)
+		{
+			return FindChart(o);
 		}
 
 		// Freezable
@@ -460,6 +495,11 @@ namespace Arction.Wpf.Charting {
 		///Some containing Mouse Object to pass upwards from top most chart component..
 		///</summary>
 		internal object Item;
+
+		/// <summary>
+		/// The state of an item that did not take the mouse (025's 3D view compares an item's state with it).
+		/// </summary>
+		internal const MouseItemBase.ObjectMouseState NONE = MouseItemBase.ObjectMouseState.Idle;
 
 		/// <summary>
 		///Tag. Freely assignable object.

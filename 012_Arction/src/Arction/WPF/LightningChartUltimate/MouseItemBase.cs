@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting
     /// </summary>
     [Description("Mouse action base class, handles basic mouse manouvers.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class MouseItemBase : MouseObject 
+    public partial class MouseItemBase : MouseObject 
     {
         /// <summary>
         /// Item mouse states.
@@ -116,7 +116,15 @@ namespace Arction.Wpf.Charting
             /// Double clicked
             /// </summary>
             [Description("Double clicked")]
-            DoubleClicked
+            DoubleClicked,
+            /// <summary>
+            /// No action (025's pie view's name of Idle)
+            /// </summary>
+            Undefined = Idle,
+            /// <summary>
+            /// No action: the item takes no mouse input (025's 3D view's name of Idle)
+            /// </summary>
+            Disabled = Idle
         }
 
         /// <summary>
