@@ -44,16 +44,6 @@ namespace Arction.Wpf.Charting
             return ToWPFColor(color);
         }
 
-        internal static System.Drawing.Color C(System.Windows.Media.Color color)
-        {
-            return ToWinFormsColor(color);
-        }
-
-        internal static System.Drawing.Color ToDrawingColor(System.Windows.Media.Color color)
-        {
-            return ToWinFormsColor(color);
-        }
-
         internal static System.Drawing.Color ToSystemDrawingColor(System.Windows.Media.Color color)
         {
             return ToWinFormsColor(color);
@@ -75,16 +65,6 @@ namespace Arction.Wpf.Charting
         }
 
         internal static System.Windows.Media.Color WinformsColorToMediaColor(System.Drawing.Color color)
-        {
-            return ToWPFColor(color);
-        }
-
-        internal static System.Windows.Media.Color ColorToMediaColor(System.Drawing.Color color)
-        {
-            return ToWPFColor(color);
-        }
-
-        internal static System.Windows.Media.Color ToCurrentPlat(this System.Drawing.Color color)
         {
             return ToWPFColor(color);
         }

@@ -71,9 +71,10 @@ namespace Arction.Wpf.Charting
             return (ColorRD)color;
         }
 
-        internal static Color ToCurrentPlat(this Color color)
+        /// <summary>A GDI+ colour as the WPF colour the public properties give (025's axes, borders and legends).</summary>
+        internal static MediaColor ToCurrentPlat(this Color color)
         {
-            return color;
+            return MediaColor.FromArgb(color.A, color.R, color.G, color.B);
         }
 
         internal static MediaColor ToWpfColor(this Color color)

@@ -170,12 +170,8 @@ namespace Arction.Wpf.Charting
             get { return m_listSteps.Count; }
         }
 
-        // Called before the sorted steps are read (025's TXD, SHD); they are sorted on every read.
+        // Called before the sorted steps are read (025's TXD; SHD, which caches them, is in ValueRangePalette.3D.cs).
         internal void TXD()
-        {
-        }
-
-        internal void SHD()
         {
         }
 

@@ -182,14 +182,6 @@ namespace Arction.Wpf.Charting {
 			return false;
 		}
 
-		/// <summary>
-		/// Rebuilds what the node derives from its settings, after it was read back (025's A.H hook);
-		/// the base node derives nothing.
-		/// </summary>
-		internal virtual void GEC()
-		{
-		}
-
 		internal bool TreeAddOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
