@@ -53,6 +53,10 @@ namespace Arction.Wpf.Charting.Axes
 
         internal System.Windows.Media.Color m_axisColorUI;
 
+        /// <summary>Set when the axis' grid options changed and its grid lines have to be rebuilt.</summary>
+        [NonSerialized]
+        internal bool m_bIsGridLinesDirty = true;
+
         // Draw data of the grid, circle, ticks and labels (the drawing code's names).
         [NonSerialized] internal DrawData AI;
         [NonSerialized] internal DrawData BI;
@@ -479,6 +483,22 @@ namespace Arction.Wpf.Charting.Axes
             double dAmplitude;
             CoordToValue((int)Math.Round(coord.X), (int)Math.Round(coord.Y), m_dDrawDiameter / 2.0, out dAngle, out dAmplitude);
             return new PointPolar(dAngle * 180.0 / Math.PI, dAmplitude);
+        }
+
+        // The conversions under 012's polar annotation's names (angles in radians).
+        internal double RadiusPixels
+        {
+            get { return m_dDrawDiameter; }
+        }
+
+        internal void CurveGetAxisValues(int x, int y, double dRadius, out double dAngle, out double dAmplitude)
+        {
+            CoordToValue(x, y, dRadius, out dAngle, out dAmplitude);
+        }
+
+        internal PointFloat CalcCaptureScreenCoordinates(double dAngle, double dAmplitude)
+        {
+            return m_ValueToCoord(dAngle, dAmplitude);
         }
 
         /// <summary>Offset of the next sector title layout.</summary>

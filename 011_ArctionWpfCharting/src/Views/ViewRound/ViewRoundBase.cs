@@ -53,6 +53,12 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         /// <summary>Graph area: the view less the margins and the zoom padding.</summary>
         internal RectangleF PUB;
 
+        /// <summary>The graph area (the Smith data cursor's name).</summary>
+        internal RectangleRD m_rectBounds
+        {
+            get { return new RectangleRD(PUB.X, PUB.Y, PUB.Width, PUB.Height); }
+        }
+
         /// <summary>Diameter of the first axis in pixels.</summary>
         internal double SAC;
 
@@ -205,13 +211,57 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         /// <summary>
         /// Converts a screen point to unit-circle coordinates of the current view.
         /// </summary>
-        internal PointFloatRD LHE(PointFloatRD coord, bool bUseDip)
+        internal PointFloatRD CoordToUCValue(PointFloatRD coord, bool bUseDip)
         {
             PointFloatRD center = DrawingCenter;
             double dRadius = Diameter / 2.0;
             if (dRadius <= 0)
                 return new PointFloatRD(float.NaN, float.NaN);
             return new PointFloatRD((float)((coord.X - center.X) / dRadius), (float)(-(coord.Y - center.Y) / dRadius));
+        }
+
+        /// <summary>
+        /// The unit-circle point under a screen point (the drawing code's names).
+        /// </summary>
+        internal PointUnitCircle LHE(PointFloatRD coord, bool bUseDip)
+        {
+            return new PointUnitCircle(CoordToUCValue(coord, bUseDip));
+        }
+
+        internal PointUnitCircle jtatk(PointFloatRD coord)
+        {
+            return LHE(coord, false);
+        }
+
+        internal PointUnitCircle UnProject(PointFloatRD coord, bool bUseDip)
+        {
+            return LHE(coord, bUseDip);
+        }
+
+        // The conversions under the Smith grid's names.
+        internal PointFloatRD UCToCoords(PointFloatRD value, bool bUseDip)
+        {
+            return UCValueToCoord(value, bUseDip);
+        }
+
+        internal PointFloatRD MHE(PointFloatRD value, bool bUseDip)
+        {
+            return UCValueToCoord(value, bUseDip);
+        }
+
+        internal void LHE(ref PointFloatRD coord, bool bUseDip)
+        {
+            coord = CoordToUCValue(coord, bUseDip);
+        }
+
+        internal void CoordsToUC(ref PointFloatRD coord, bool bUseDip)
+        {
+            coord = CoordToUCValue(coord, bUseDip);
+        }
+
+        internal void CoordsToUCValue(ref PointFloat coord, bool bUseDip)
+        {
+            coord = CoordToUCValue(coord, bUseDip);
         }
 
         /// <summary>
@@ -244,6 +294,14 @@ namespace Arction.Wpf.Charting.Views.ViewRound
                 return;
             double dRadius = Diameter / 2.0;
             SetZoomCenter(new PointUnitCircle(m_pucGestureStartCenter.X - dx / dRadius, m_pucGestureStartCenter.Y + dy / dRadius), true);
+        }
+
+        /// <summary>
+        /// Screen bounds of the series' points that take part in fitting the view to its data.
+        /// </summary>
+        protected virtual RectangleF GetDataBounds()
+        {
+            return RectangleF.Empty;
         }
 
         protected virtual bool FireBeforePanningEvent(PointUnitCircle newCenter)

@@ -417,5 +417,23 @@ namespace Arction.Wpf.Charting
         {
             get { return owner; }
         }
-}
+
+        /// <summary>
+        /// Mouse handler of 012's axes, series and annotations (the hit information tells how to test); the
+        /// items that handle it override it.
+        /// </summary>
+        internal virtual bool LOB(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, global::A.HI hitInfo, bool bSkipCursorChange, bool bOutsideGraphMargins)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Mouse move over the item with the drag hit of the mouse handling (012's sector's handler); the
+        /// items that handle it override it.
+        /// </summary>
+        internal virtual bool OnMouseMoveItem(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, HitTestMouseDrag hitOnSeriesCursor, bool bOtherObjectInAction, bool bOverlapped)
+        {
+            return false;
+        }
+    }
 }
