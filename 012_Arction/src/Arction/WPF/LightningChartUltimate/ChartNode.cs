@@ -343,11 +343,6 @@ namespace Arction.Wpf.Charting {
 			get { return owner; }
 		}
 
-		internal object Owner
-		{
-			get { return owner; }
-		}
-
 		// The zoom options' name of the owner link, and the change notices of the render options, legend
 		// scales and zoom options (PerformAction, FireEvents, NotifyNodeChanged); ParentChart is the chart.
 		internal bool SetOwners(global::A.A ownerNode)
@@ -391,11 +386,6 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
-		internal void NotifyChanged(object sender, object source, uint flags, string param)
-		{
-			SDC(sender, source, flags, param);
-		}
-
 		internal void Invalidate(uint flags)
 		{
 			SDC(this, this, flags, "");
@@ -416,11 +406,6 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
-		internal object ParentNode
-		{
-			get { return owner; }
-		}
-
 		// The fonts' name of the owner link.
 		internal bool AddOwner(global::A.A ownerNode)
 		{
@@ -434,11 +419,6 @@ namespace Arction.Wpf.Charting {
 		internal virtual bool SetDesignTimeDefaults(ChartNode owner)
 		{
 			return false;
-		}
-
-		internal LightningChart ParentChart
-		{
-			get { return B; }
 		}
 
 		// 012's change notice with flags only.
