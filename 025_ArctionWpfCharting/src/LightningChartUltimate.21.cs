@@ -448,7 +448,7 @@ namespace Arction.Wpf.Charting
 		void RenderLightningChartUltimateRound(Arction.Wpf.Charting.Views.ViewRound.ViewRoundBase view)
 		{
 			// if zooming rectangle etc is defined, use it to draw that rectangle...
-			if (view.ZoomPanState == Arction.Wpf.Charting.Views.View2D.ZoomPanState.Rectangle)
+			if (view.ZoomPanState == Arction.Wpf.Charting.Views.View2D.ZoomPanStates.ZoomRectangle)
 			{
 				Arction.Wpf.Charting.Views.ViewRound.ZoomPanOptionsRound zoomPanOptions = view.GetZoomPanOptions();
 				// A zoom fill is drawn only when its rectangle is non-empty and its fill style

@@ -17,6 +17,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 
 	using System.Diagnostics.CodeAnalysis;
 	using Arction.RenderingEngine;
+	using ChartView = Arction.Wpf.Charting.Views.ViewBase;
 
 	/// <summary>
 	/// Represents a leading object for a event marker object that can be attached to a series.

@@ -4023,6 +4023,69 @@ namespace Arction.Wpf.Charting.Axes
                 values.Add(first + i * nice);
             return values.ToArray();
         }
+
+        // The series event markers' names of the conversions and of the sweep pages (written from their calls).
+        internal float ValueToCoordInternal(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue);
+        }
+
+        /// <summary>Value to pixel with the given range (min..max) over the graph width.</summary>
+        internal float ValueToCoordInternal(double xValue, double min, double max)
+        {
+            return internal_ValueToCoord(xValue, min, max);
+        }
+
+        internal bool CoordToValueInternal(int xCoord, out double xValue, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        /// <summary>
+        /// Value to pixel inside a segment that starts at segmentMin and spans the pixels left..right with the
+        /// axis' range width.
+        /// </summary>
+        internal double ValueToCoordInSegment(double segmentMin, double rangeMax, double magnitude, double value, double rangeMin, int clipLeft, float left, float right)
+        {
+            double range = m_dMaximum - m_dMinimum;
+            if (range == 0)
+                return left;
+            return left + (value - segmentMin) * (right - left) / range;
+        }
+
+        /// <summary>The sweep page (0: primary, 1: secondary) that holds the pixel; 0 outside both.</summary>
+        internal int GetSweepingScrollingPosition(int xCoord)
+        {
+            return internal_GetAreaIndex(xCoord) == 1 ? 1 : 0;
+        }
+
+        /// <summary>X value ranges (X = min, Y = max) of the first and last slices drawn.</summary>
+        internal List<PositionDouble2D> m_mostfirstSlices = new List<PositionDouble2D>();
+        internal List<PositionDouble2D> m_mostlastSlices = new List<PositionDouble2D>();
+
+        /// <summary>
+        /// The X value range (X = min, Y = max) shown at the pixel on the given sweep page; false when the axis
+        /// has no chart.
+        /// </summary>
+        internal bool RetrieveXYPosCoordslike(int xCoord, int page, out PositionDouble2D range)
+        {
+            range = null;
+            if (m_chart == null || m_chart.m_viewXY == null)
+                return false;
+            double offset = page == 1 ? m_dMaximum - m_dMinimum : 0;
+            range = new PositionDouble2D(m_dMinimum + offset, m_dMaximum + offset);
+            return true;
+        }
+
+        /// <summary>The value is within the axis range (the segment index is not used: one range per axis).</summary>
+        internal static bool CheckIfInsideGraph(AxisX axis, int segmentIndex, double value, bool includeEnds)
+        {
+            if (axis == null)
+                return false;
+            double min = Math.Min(axis.m_dMinimum, axis.m_dMaximum);
+            double max = Math.Max(axis.m_dMinimum, axis.m_dMaximum);
+            return includeEnds ? (value >= min && value <= max) : (value > min && value < max);
+        }
         #endregion
 
     }

@@ -3002,6 +3002,12 @@ namespace Arction.Wpf.Charting.Axes
 			return ValueToCoord(value);
 		}
 
+		// The series event markers' name of the pixel to value conversion.
+		internal bool CoordToValueInternal(float coordY, out double value)
+		{
+			return CoordToValue(coordY, out value);
+		}
+
 		/// <summary>
 		/// Converts a Y pixel coordinate in the graph to a value of the axis. With useDIP the coordinate is in
 		/// device-independent pixels, which on this chart are the pixels it draws in.

@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting.SeriesXY
   /// <summary>Sample data series class.</summary>
   [Serializable]
   [Description("Sample data series class.")]
-  public class SampleDataSeries : PointLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable
+  public class SampleDataSeries : PointLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable, SeriesData
   {
 
     #region  Constants
@@ -1906,5 +1906,40 @@ namespace Arction.Wpf.Charting.SeriesXY
       InvalidateData();
     }
     #endregion
+
+    // The samples by index, as the series event markers snap to them (written from their calls).
+    internal int SampleCount
+    {
+      get { return m_iPointCount; }
+    }
+
+    internal double GetXValue(int index)
+    {
+      return m_dFirstSampleTimeStamp + index / m_dSamplingFrequency;
+    }
+
+    internal double GetYValue(int index)
+    {
+      if (m_enumSampleFormat == SampleFormat.SingleFloat)
+        return m_aSamplesSingle[index];
+      return m_aSamplesDouble[index];
+    }
+
+    /// <summary>Index of the last sample at or before the X value (0 before the first, the last after it).</summary>
+    internal int GetXDistributedIndex(double xValue)
+    {
+      if (m_iPointCount <= 0)
+        return -1;
+      double index = Math.Floor((xValue - m_dFirstSampleTimeStamp) * m_dSamplingFrequency);
+      if (double.IsNaN(index) || index < 0)
+        return 0;
+      if (index > m_iPointCount - 1)
+        return m_iPointCount - 1;
+      return (int)index;
+    }
+
+    double SeriesData.GetXValue(int index) { return GetXValue(index); }
+    double SeriesData.GetYValue(int index) { return GetYValue(index); }
+    int SeriesData.GetMaximumBufferSize() { return m_iPointCount; }
   }  // SampleDataSeries
 }

@@ -1227,5 +1227,26 @@ namespace Arction.Wpf.Charting.SeriesXY
             Redraw(drawFlags);
         }
         #endregion
+        /// <summary>
+        /// Index of the point nearest the X value among the first count points of a series whose X values rise
+        /// (binary search); -1 when it has none.
+        /// </summary>
+        internal static int GetMinimumPointIndexEstimateByBinarySearch(SeriesData series, double xValue, int count)
+        {
+            if (series == null || count <= 0)
+                return -1;
+            int low = 0, high = count - 1;
+            while (low < high)
+            {
+                int mid = (low + high) / 2;
+                if (series.GetXValue(mid) < xValue)
+                    low = mid + 1;
+                else
+                    high = mid;
+            }
+            if (low > 0 && Math.Abs(series.GetXValue(low - 1) - xValue) <= Math.Abs(series.GetXValue(low) - xValue))
+                return low - 1;
+            return low;
+        }
     }// public abstract class SeriesBaseXY
 }// namespace Arction.Wpf.Charting.SeriesXY

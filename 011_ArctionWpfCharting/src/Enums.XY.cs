@@ -1,0 +1,30 @@
+// Enumerations of the XY path (group 1), written from their uses in this assembly: only the members used.
+using System;
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>
+    /// Series event marker symbol shape (the shapes of <see cref="Arction.RenderingDefinitions.Shape"/> a series
+    /// marker draws, and the Y-axis markers drawn with the basic hollow figures).
+    /// </summary>
+    public enum SeriesMarkerPointShape
+    {
+        Rectangle = 0,
+        Circle = 1,
+        Triangle = 2,
+        Cross = 3,
+        CrossAim = 4,
+        Bitmap = 5,
+        Flag = 6,
+        FlagLightning = 7,
+        HollowBasic = 8,
+        HollowBasicActive = 9,
+        HollowTailed = 10,
+        HollowTailedActive = 11,
+        HollowSideband = 12,
+        HollowActiveSideband = 13,
+        HollowHarmonic = 14,
+        HollowYAxis = 15,
+        HollowYAxisActive = 16,
+    }
+}
