@@ -69,6 +69,17 @@ namespace Arction.Wpf.Charting
             return ToWPFColor(color);
         }
 
+        // The event marker fill's names.
+        internal static System.Windows.Media.Color Convert(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Drawing.Color BackConvert(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
         internal static System.Windows.Size ToWpfSize(this System.Drawing.Size size)
         {
             return new System.Windows.Size(size.Width, size.Height);

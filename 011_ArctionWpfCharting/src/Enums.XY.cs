@@ -27,4 +27,12 @@ namespace Arction.Wpf.Charting
         HollowYAxis = 15,
         HollowYAxisActive = 16,
     }
+
+    /// <summary>
+    /// The chart's mouse event a marker's mouse state is evaluated for.
+    /// </summary>
+    public enum ChartMouseEvens
+    {
+        None = 0,
+    }
 }

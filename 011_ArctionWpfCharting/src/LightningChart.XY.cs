@@ -1,6 +1,7 @@
 // Written from its callers (the XY path: series event markers, the XY view's layout): the chart's members under
 // the names those classes use.
 using System;
+using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.SeriesXY;
 
 namespace Arction.Wpf.Charting
@@ -46,6 +47,12 @@ namespace Arction.Wpf.Charting
         internal void CallErrorSystem(MessageSeverity severity, MessageType messageType, object source, string description, string details, bool throwException, Exception internalError)
         {
             RaiseChartMessage(severity, messageType, description, details, null, this, source, DateTime.Now, internalError);
+        }
+    
+        /// <summary>Events may be raised (updates are not suspended).</summary>
+        internal bool CanRaiseEvents(bool duringRender)
+        {
+            return m_iUpdateSuspended == 0;
         }
     }
 }

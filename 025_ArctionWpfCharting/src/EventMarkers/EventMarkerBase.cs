@@ -146,7 +146,7 @@ namespace Arction.Wpf.Charting.EventMarkers
                         }
                         else if (this is SeriesEventMarker)
                         {
-                            SeriesEventMarker tot = (this as SeriesEventMarker);
+                            SeriesEventMarker tot = (SeriesEventMarker)(object)this;
                             xAxis = tot.AssignedXAxis;
                             bClipInsideGraph = tot.m_bClipInsideGraph;
                         }
@@ -172,10 +172,19 @@ namespace Arction.Wpf.Charting.EventMarkers
             return bRet;
         }
 
+        /// <summary>
+        /// A mouse event reached the marker (012's chart event marker's name); true when its mouse state
+        /// changed.
+        /// </summary>
+        internal virtual bool MouseStateEvaluation(System.Windows.Input.MouseEventArgs e, MouseEventType eMouseEventType, ChartMouseEvens eChartEvent, bool bAnnotationGroupHandled, bool bObjectGroupHandled)
+        {
+            return m_OldMouseState != m_mouseState;
+        }
+
         public override bool IsMouseOver(int x, int y, bool useDIP = false)
         {
             if (useDIP)
-                MouseItemBase.ConvertDipToPixels(ref x, ref y);
+                MouseItemBase.KIC(ref x, ref y);
 
             // Bounds are inclusive on all four edges; empty rectangles from invalidation only
             // match at 0,0.

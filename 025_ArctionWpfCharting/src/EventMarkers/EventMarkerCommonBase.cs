@@ -121,7 +121,7 @@ namespace Arction.Wpf.Charting.EventMarkers
         {
             if (m_symbol != null) m_symbol.Dispose();
 
-            m_symbol = new Arction.Wpf.Charting.EventMarkers.PointShapeStyle(this);
+            m_symbol = new Arction.Wpf.Charting.PointShapeStyle(this);
             m_symbol.m_color1 = Color.Red;
             m_symbol.m_color2 = Color.Black;
             m_symbol.m_color3 = Color.Yellow;
@@ -188,9 +188,9 @@ namespace Arction.Wpf.Charting.EventMarkers
             }
 
             // A resource id of -1 means no resource is held, so there is nothing to release.
-            if (dispose && m_symbol != null && m_symbol.m_iResourceId != -1)
+            if (dispose && m_symbol != null && m_symbol.m_iTextureIndex != -1)
             {
-                ExtensionsClass.ReleaseResource(OwnerChart, ref m_symbol.m_iResourceId);
+                ExtensionsClass.ReleaseResource(OwnerChart, ref m_symbol.m_iTextureIndex);
             }
             m_iCachedX = int.MinValue;
             m_iCachedY = int.MinValue;

@@ -82,6 +82,12 @@ namespace Arction.Wpf.Charting.EventMarkers
             set { m_axisY = value; }
         }
 
+        /// <summary>The X axis the marker is on (the chart event markers' name).</summary>
+        internal AxisX AssignedXAxis
+        {
+            get { return m_axisX; }
+        }
+
         /// <summary>Symbol position, pixels, and the symbol offset.</summary>
         internal int X
         {

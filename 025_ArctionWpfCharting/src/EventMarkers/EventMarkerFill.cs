@@ -225,7 +225,7 @@ namespace Arction.Wpf.Charting.EventMarkers
             // instead.
             if (m_bitmapFill != null)
             {
-                m_bitmapFill.Init(this);
+                m_bitmapFill.TDC(this);
             }
             else
             {
@@ -234,15 +234,15 @@ namespace Arction.Wpf.Charting.EventMarkers
         }
 
 
-        internal override bool Init(Arction.RenderingDefinitions.CRenderingInterface renderer)
+        internal override bool TDC(INodeOwner owner)
         {
-            bool bRet = base.Init(renderer);
+            bool bRet = base.TDC(owner);
 
             if (m_bitmapFill != null)
             {
                 // Combines results with OR, so the result is true when either the base or the
                 // bitmap fill reports true.
-                bRet |= m_bitmapFill.Init(this);
+                bRet |= m_bitmapFill.TDC(this);
             }
 
             return bRet;
@@ -255,9 +255,9 @@ namespace Arction.Wpf.Charting.EventMarkers
         [System.Runtime.Serialization.OnDeserialized]
         protected void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
         {
-            // Re-runs initialisation so that a deserialized bitmap fill is attached to this object
-            // again.
-            Init(this);
+            // Attaches a deserialized bitmap fill to this object again.
+            if (m_bitmapFill != null)
+                m_bitmapFill.TDC(this);
         }
 
         #endregion

@@ -651,7 +651,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 			LineSeriesCoordinateSolveResult result = new LineSeriesCoordinateSolveResult();
 			result.CoordBottom = result.CoordTop = float.MinValue;
 			result.MinIndex = -1;
-			result.NearestX = float.MinValue;
+			result.NearestX = int.MinValue;
 			result.PointCount = 0;
 			result.SolveStatus = LineSeriesSolveStatus.NoPointsFound;
 			double nearestX = double.MinValue; // Index number of nearest X-axis data point
@@ -687,7 +687,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 			{
 				result.CoordTop = result.CoordBottom = series.YAxis.ValueToCoord(bottomY, false);
 				result.MinIndex = minimumPointIndex;
-				result.NearestX = series.XAxis.ValueToCoordInternal(nearestX, m_fXValueLastTime, m_fYValueLastTime);
+				result.NearestX = (int)series.XAxis.ValueToCoordInternal(nearestX, m_fXValueLastTime, m_fYValueLastTime);
 				result.PointCount = 1;
 				result.SolveStatus = LineSeriesSolveStatus.OK;
 			}
@@ -837,7 +837,8 @@ namespace Arction.Wpf.Charting.EventMarkers
 
 			LineSeriesCoordinateSolveResult lssResult = new LineSeriesCoordinateSolveResult();
 			lssResult.SolveStatus = LineSeriesSolveStatus.NoPointsFound;
-			lssResult.CoordTop = lssResult.CoordBottom = lssResult.NearestX = float.MinValue;
+			lssResult.CoordTop = lssResult.CoordBottom = float.MinValue;
+			lssResult.NearestX = int.MinValue;
 
 			bool resultsAlreadySolved = false;
 			if (this.m_enumHorizPosition == SeriesEventMarkerHorizontalPosition.SnapToPoints)
@@ -900,7 +901,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 					if (minIndex >= 0)
 					{
 						lssResult.MinIndex = minIndex;
-						lssResult.NearestX = xAxis.ValueToCoordInternal(minX, xMinVal, xMaxVal);
+						lssResult.NearestX = (int)xAxis.ValueToCoordInternal(minX, xMinVal, xMaxVal);
 						lssResult.PointCount = 1;
 						lssResult.SolveStatus = LineSeriesSolveStatus.OK;
 					}

@@ -949,6 +949,12 @@ namespace Arction.Wpf.Charting.Titles
 			base.CreateShadow();
 			m_shadow.m_style = TextShadowStyle.Off;
 		}
+
+		/// <summary>Links the title to the marker that shows it.</summary>
+		internal bool LinkAttachedEventMarker(global::A.A marker)
+		{
+			return RelinkOwner(marker);
+		}
 	}
 
 	/// <summary>

@@ -348,14 +348,17 @@ namespace Arction.Wpf.Charting.EventMarkers
                         if (iNewY < this.OwnerChart.m_viewXY.m_iMarginTop)
                             iNewY = this.OwnerChart.m_viewXY.m_iMarginTop;
                         else
-                            if (this.OwnerChart.Height - this.OwnerChart.m_viewXY.m_iMarginBottom < iNewY)
-                                iNewY = this.OwnerChart.Height - this.OwnerChart.m_viewXY.m_iMarginBottom;
+                            if (this.OwnerChart.ChartHeight - this.OwnerChart.m_viewXY.m_iMarginBottom < iNewY)
+                                iNewY = this.OwnerChart.ChartHeight - this.OwnerChart.m_viewXY.m_iMarginBottom;
                     }
                     axisY.CoordToValue(iNewY, out dy);
                     m_pointDragItem = new PointDouble2D(dx, dy);
                 }
             }
         }
+
+        /// <summary>The drag target, axis values.</summary>
+        internal PointDouble2D m_pointDragItem;
 
         internal override bool MouseStateEvaluation(
            System.Windows.Input.MouseEventArgs e,

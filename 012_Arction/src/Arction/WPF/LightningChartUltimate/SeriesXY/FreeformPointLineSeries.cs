@@ -1545,6 +1545,16 @@ namespace Arction.Wpf.Charting.SeriesXY
 			return SolveNearestDataPoint(xValue, yValue, out nearestPointXValue, out nearestPointYValue, out nearestIndex, m_pointsType, m_aPoints, m_aPointsWithErrors);
 		}//SolveNearestDataPointByValue
 
+		/// <summary>
+		/// The data point nearest the screen position (the series event markers' name): its X and Y values and
+		/// index; false when the series has none. With discardXTrack, the nearest point by screen coordinate is
+		/// taken all the same (the marker keeps its own X).
+		/// </summary>
+		internal bool IsInsideLoop(int xCoordinate, int yCoordinate, out double nearestX, out double nearestY, out int nearestIndex, bool useDIP, bool discardXTrack)
+		{
+			return SolveNearestDataPointByCoord(xCoordinate, yCoordinate, out nearestX, out nearestY, out nearestIndex);
+		}
+
 
 		/// <summary>
 		/// Convert new data points to screen coordinates for analog line drawing.
