@@ -35,4 +35,22 @@ namespace Arction.Wpf.Charting
     {
         None = 0,
     }
+
+    /// <summary>
+    /// Key event kind the views and scroll bars get: a key went down (InsertKeyValues) or up (RemoveKeyValues).
+    /// </summary>
+    public enum ConditionModifier
+    {
+        InsertKeyValues = 0,
+        RemoveKeyValues = 1,
+    }
+
+    /// <summary>
+    /// Shape of the scroll bar buttons and thumb.
+    /// </summary>
+    public enum ScrollButtonStyle
+    {
+        Rectangle = 0,
+        Oval = 1,
+    }
 }

@@ -4,6 +4,7 @@ using Arction.Wpf.Charting.TypeConverters;
 
 using System.ComponentModel;
 using System.Drawing;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
