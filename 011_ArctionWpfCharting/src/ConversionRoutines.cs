@@ -69,6 +69,17 @@ namespace Arction.Wpf.Charting
             return ToWPFColor(color);
         }
 
+        // The high-low series' names.
+        internal static System.Windows.Media.Color ToColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Drawing.Color ToColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
         // The event marker fill's names.
         internal static System.Windows.Media.Color Convert(System.Drawing.Color color)
         {

@@ -54,5 +54,22 @@ namespace Arction.Wpf.Charting
         {
             return m_iUpdateSuspended == 0;
         }
+
+        /// <summary>Control width and height, pixels (the series' names).</summary>
+        internal int ControlWidth
+        {
+            get { return m_iChartWidth; }
+        }
+
+        internal int ControlHeight
+        {
+            get { return m_iChartHeight; }
+        }
+
+        /// <summary>Reports an error of an object of the chart (the series' name).</summary>
+        internal void OnError(ErrorType errorType, object source, string description, string details, bool showMessage)
+        {
+            RaiseChartError(errorType, source, description, details, showMessage);
+        }
     }
 }

@@ -348,6 +348,12 @@ namespace Arction.Wpf.Charting
 		/// </summary>
 		[ NonSerialized() ]
 		internal int m_iTexture = -1;
+
+		/// <summary>
+		/// Rendering resource made of the image and kept for the next drawing (the high-low series' name).
+		/// </summary>
+		[ NonSerialized() ]
+		internal IDisposable CachedHandle;
 		
 		/// <summary>
 		/// <para>

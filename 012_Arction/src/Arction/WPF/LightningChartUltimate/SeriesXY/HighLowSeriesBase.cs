@@ -82,6 +82,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 		internal LineStyle m_lineStyleLow;
 
 		[NonSerialized]
+		internal List<RenderVisual> m_listPointVisualsFilled, m_listPointVisualsHollow, m_listLineVisualsFilled, m_listLineVisualsHollow;
+
+		[NonSerialized]
 		internal List<RenderVisual> m_listPointVisuals1 = new List<RenderVisual>(),
 			m_listPointVisuals2 = new List<RenderVisual>(),
 			m_listPointVisuals3 = new List<RenderVisual>(),
@@ -1562,7 +1565,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 				}
 			}
 
-			Views.ViewXY.ViewXY asViewXY = (m_owner as Views.ViewXY.ViewXY);
+			Views.ViewXY.ViewXY asViewXY = (m_owner != null ? m_owner.m_viewXY : null);
 
 			//if the point is outside the chart margins -> not over.
 			if ((asViewXY != null) && (m_viewXY != null))

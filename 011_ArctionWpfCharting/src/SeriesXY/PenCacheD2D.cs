@@ -1,0 +1,12 @@
+// Written from its callers (HighLowSeriesBase): pens of a series' Direct2D drawing kept between frames.
+using System;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    internal class PenCacheD2D : IDisposable
+    {
+        public void Dispose()
+        {
+        }
+    }
+}
