@@ -1760,4 +1760,30 @@ namespace Arction.Wpf.Charting
         Uniform = 0,
         Gradual = 1,
     }
+
+    /// <summary>
+    /// The error page an XY view has shown (the frame pipeline clears it when the view is drawn).
+    /// </summary>
+    internal enum ErrorPage
+    {
+        None = 0,
+    }
+
+    /// <summary>
+    /// When a mouse move repaints the chart: always, or only when an object is being moved.
+    /// </summary>
+    public enum ForceRepaintOnMouseMoveMode
+    {
+        Auto = 0,
+        AlwaysRepaint = 1,
+    }
+
+    /// <summary>
+    /// How the GDI output of a print is prepared (the printers' m_gTriggerDCRedir).
+    /// </summary>
+    internal enum GDIPreEnableStyle
+    {
+        None = 0,
+        ForImagePrinting = 1,
+    }
 }

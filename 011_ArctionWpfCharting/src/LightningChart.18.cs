@@ -765,7 +765,7 @@ namespace Arction.Wpf.Charting
 
             // True only with the line renderer and a wtenw engine descriptor other than None. It
             // decides whether wtenx receives the clip before or after the stencil setup.
-            bool clearAndPopulateGraphicsState = useLineRenderer && this.wtenw.RenderingEngineDescriptor != CoreGFXRenderingEngineDescriptor.None;
+            bool clearAndPopulateGraphicsState = useLineRenderer && this.wtenw.yphqk != fxpkg.None;
 
             for (int i = 0; i < thi; i++)
             {

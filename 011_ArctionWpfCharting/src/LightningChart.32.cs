@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting
 
         internal void UpdateSeriesRenderingTextureForIntensity(Views.ViewXY.PersistentSeriesRenderingLayerBase layer)
         {
-            if (m_rd != null && m_rd.IsValidDevice() && wteie == RuntimeMode.Optimized)
+            if (m_rd != null && m_rd.IsValidDevice() && wteie == mvkds.vcdup)
             {
                 if (layer is Views.ViewXY.PersistentSeriesRenderingIntensityLayer)
                 {
@@ -159,7 +159,7 @@ namespace Arction.Wpf.Charting
 
         internal void RenderSeriesToPersistentLayer(List<SeriesXY.PointLineSeriesBase> seriesList, AxisX axisX)
         {
-            if (m_rd != null && wteie == RuntimeMode.Optimized && axisX != null)
+            if (m_rd != null && wteie == mvkds.vcdup && axisX != null)
             {
                 // The input mixes high-low and other point-line series. Each kind goes through its
                 // own calculate and render calls over the full X axis range.

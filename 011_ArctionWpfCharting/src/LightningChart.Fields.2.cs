@@ -71,7 +71,7 @@ namespace Arction.Wpf.Charting
 
         internal bool _bIsRendererPreProcessPassNeeded;
         internal Arction.RenderingEngine.DrawData _stencilMaskGeneral;
-        internal Queue<object> _userEventRegister = new Queue<object>();
+        internal Queue<NotificationEventArgs> _userEventRegister = new Queue<NotificationEventArgs>();
         internal System.Windows.Controls.Panel AALControlContainer;
         internal AnnotationXY annotationForMovedHit;
         internal LightningChart.ZC AS;
@@ -153,8 +153,31 @@ namespace Arction.Wpf.Charting
         internal object lvgvk;
         internal object LX;
         internal List<AnnotationXY> LZ = new List<AnnotationXY>();
-        internal AfterRenderingEventHandler m_actionEventAfterRenderingXaml;
-        internal System.Windows.RoutedEventArgs m_afterRendering;
+        /// <summary>025's name of the AfterRendering handlers (kept in GY).</summary>
+        internal AfterRenderingEventHandler m_actionEventAfterRenderingXaml
+        {
+            get { return GY; }
+            set { GY = value; }
+        }
+        /// <summary>011's name of the AfterRendering handlers (025 keeps them in GY).</summary>
+        internal AfterRenderingEventHandler m_afterRendering
+        {
+            get { return GY; }
+            set { GY = value; }
+        }
+
+        /// <summary>011's and 025's names of the BeforeRendering handlers (kept in HY).</summary>
+        internal BeforeRenderingEventHandler m_beforeRendering
+        {
+            get { return HY; }
+            set { HY = value; }
+        }
+
+        internal BeforeRenderingEventHandler m_actionEventRendering
+        {
+            get { return HY; }
+            set { HY = value; }
+        }
         internal List<float> m_arrayAutomaticAxisPosition = new List<float>();
         internal List<AxisY> m_arrayYAxes = new List<AxisY>();
         internal bool m_captureSaveResult;
@@ -162,7 +185,7 @@ namespace Arction.Wpf.Charting
         internal object m_CheckMaxEndPointLabel;
         internal object m_CheckMinEndPointLabel;
         internal ErrorType m_enumTimeredErrorType;
-        internal object m_frameCapture;
+        internal FrameCapture m_frameCapture;
         internal System.Action m_frameDoneCallback;
         internal object m_gdi;
         internal object m_gdiExportRenderer;
@@ -177,8 +200,16 @@ namespace Arction.Wpf.Charting
         internal System.Windows.Threading.DispatcherTimer m_refTimerInitDelayed;
         internal RenderDelayMode m_renderDelayMode;
         internal RenderingSource m_renderDestination;
-        internal object m_renderImage;
-        internal object m_renderResources;
+        /// <summary>The WPF image the engine draws into (011's and 025's names; created by CreateWPFImage).</summary>
+        internal object m_renderImage
+        {
+            get { return m_d3dImage; }
+        }
+
+        internal object m_renderResources
+        {
+            get { return m_d3dImage; }
+        }
         internal LCURenderRequestDelayMethod m_restrictedRenderRequestDelayMethod;
         internal System.Diagnostics.Stopwatch m_stopWatchSaveFrameTimeLimiter;
         internal List<AlignmentVertical> m_tempAxisAlignments = new List<AlignmentVertical>();
@@ -204,7 +235,12 @@ namespace Arction.Wpf.Charting
         internal bool MY;
         internal List<object> MZ = new List<object>();
         internal int NAB;
-        internal ViewBase NR;
+        /// <summary>The view shown (set by MUC as m_viewMainEmulated).</summary>
+        internal ViewBase NR
+        {
+            get { return m_viewMainEmulated; }
+            set { m_viewMainEmulated = value; }
+        }
         internal int NS;
         internal object NU = new object();
         internal int NV;
@@ -286,7 +322,11 @@ namespace Arction.Wpf.Charting
         internal int wtefx;
         internal int wtefz;
         internal int wtega;
-        internal object wtegd = new object();
+        /// <summary>011's name of the queue of event raises made while a frame is drawn (_userEventRegister).</summary>
+        internal Queue<NotificationEventArgs> wtegd
+        {
+            get { return _userEventRegister; }
+        }
         internal Arction.RenderingDefinitions.RectangleRD wtegj;
         internal int wtegn;
         internal object wtegp;
@@ -296,9 +336,9 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingDefinitions.SharedFont wtehm;
         internal string wteho;
         internal bool wtehu;
-        internal object wtehx;
+        internal mvkdr wtehx;
         internal object wtehy = new object();
-        internal object wteie;
+        internal mvkds wteie;
         internal Arction.RenderingDefinitions.ColorRD wteif;
         internal float wteik;
         internal int wteja;

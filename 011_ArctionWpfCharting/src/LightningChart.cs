@@ -360,7 +360,7 @@ namespace Arction.Wpf.Charting
                             m_reGDI.m_devType = enginePrefer;
                         }
                         m_reGDI.m_clearColor = m_iColorRenderDeviceClear;
-                        m_reGDI.m_renderOffset = new PointFloat(m_pointSubPixelOffset.X, m_pointSubPixelOffset.Y);
+                        m_reGDI.m_renderOffset = new PointFloat((float)m_pointSubPixelOffset.X, (float)m_pointSubPixelOffset.Y);
 
                         // The GDI frame is started only for a triggered export. A round view in
                         // plain GDI mode still sets up the engine here and then continues through
@@ -429,7 +429,7 @@ namespace Arction.Wpf.Charting
                 RenderDelayMode delayMode = m_renderDelayMode;
                 if (m_renderOptions != null)
                 {
-                    renderTolerance = m_renderOptions.m_iMinimumFrameDurationMS;
+                    renderTolerance = m_renderOptions.FrameInterval;
                 }
 
                 // Under these licence conditions the trial pacing replaces the user's delay mode
@@ -590,7 +590,7 @@ namespace Arction.Wpf.Charting
 
                 // Map preparation runs only when feature entry 9 is positive and the map type is
                 // NoMaps.
-                if (m_chartType == ActiveView.ViewXY && m_viewXY != null && m_viewXY.m_map != null && _featureNumbers != null && _featureNumbers[9] > 0 && m_viewXY.m_map.m_mapType == TiledMapType.NoMaps)
+                if (m_chartType == ActiveView.ViewXY && m_viewXY != null && m_viewXY.m_map != null && _featureNumbers != null && _featureNumbers[9] > 0 && m_viewXY.m_map.m_mapType == Maps.Map.MapType.Off)
                 {
                     DisconnectMapXAxesForMapRendering();
                     EnableMapControlXAxesMapping();
@@ -651,7 +651,11 @@ namespace Arction.Wpf.Charting
                 //Set FPU precision.
                 if (!m_rd.IsFpuPrecisionPreserved())
                 {
-                    FpuControl.SetPrecision(FpuControl.PrecisionMode.Default);
+                    // The x87 precision control exists only in 32-bit processes.
+                    if (IntPtr.Size == 4)
+                    {
+                        Internal.FloatingPointControl.SetPrecision(Internal.FloatingPointControl.PrecisionMode.Precision53);
+                    }
                 }
 
                 m_iLastRenderWidth = m_iWidth;
@@ -673,7 +677,7 @@ namespace Arction.Wpf.Charting
 
                 m_bStippleEffectEnabled = false;
                 m_rd.DisableStencil();
-                m_rd.SetRenderState(RenderState.StencilOn, false);
+                m_rd.SetRenderState(RenderState.ZEnable, false);
 
                 m_bDrawCycleBegin = true;
 
@@ -708,7 +712,7 @@ namespace Arction.Wpf.Charting
                     if (totalEntireDrawing == 0 || bInvalid_Lic || m_license.NoDebugOrDesignerRestrictionWhenDeploymentKeyAndNoDeveloperLicense)
                     {
                         bOutOfLicensed = true;
-                        byte[] featureNumbers = _featureNumbers;
+                        int[] featureNumbers = _featureNumbers;
 
                         // m_view3D is queried for every chart type. Both rendered and non-rendered
                         // 3D series count.
@@ -722,7 +726,7 @@ namespace Arction.Wpf.Charting
 
                                 Prerender3DView();
 
-                                m_rd.SetRenderState<Arction.RenderingDefinitions.ShadeMode>(RenderState.CurrentShadeMode, ShadeMode.Gouraud.ToRendererType());
+                                m_rd.SetRenderState<Arction.RenderingDefinitions.ShadeMode>(RenderState.ShadeMode, Arction.RenderingDefinitions.ShadeMode.Gouraud);
 
                                 if (featureNumbers[10] < 1)
                                 {
@@ -762,7 +766,7 @@ namespace Arction.Wpf.Charting
                         else if (m_chartType == ActiveView.ViewXY)
                         {
                             bool isXYSeriesInChart = m_viewXY.GetAll2DSeries().Count > 0;
-                            bool isMapInChart = m_viewXY.m_map.m_mapType != TiledMapType.NoMaps || m_viewXY.m_map.m_listTileLayers.Count > 0;
+                            bool isMapInChart = m_viewXY.m_map.m_mapType != Maps.Map.MapType.Off || m_viewXY.m_map.m_listTileLayers.Count > 0;
                             if (m_viewXY.m_map.m_bChartHasFaultySize)
                             {
                                 m_viewXY.ZoomToFit();
@@ -882,11 +886,13 @@ namespace Arction.Wpf.Charting
                 // The second 3D pass runs only if the first pass ended with ResultOK. It blends
                 // over the plot area inside the margins; for example, width 800 with left 50 and
                 // right 30 gives 720.
-                if (_bIsRendererPreProcessPassNeeded && m_chartType == ActiveView.View3D && eIsFramePresented == EnumEndDrawingFrameResult.ResultOK)
+                if (_bIsRendererPreProcessPassNeeded && m_chartType == ActiveView.View3D && eIsFramePresented == EnumEndDrawingFrameResult.OK)
                 {
                     m_rd.StartDrawingFrame(true);
                     m_rd.EnableAntiAlias((m_renderOptions.m_uiAntiAliasLevel > 1));
-                    m_rd.RenderWithBlendOIT(new RectangleRD(m_iMarginLeft, m_iMarginTop, (m_iWidth - m_iMarginLeft - m_iMarginRight), (m_iHeight - m_iMarginTop - m_iMarginBottom)));
+                    // The engines have no order-independent blend of their own: the second pass draws the scene
+                    // over the first one inside the same margins.
+                    m_rd.SetClipRect(new RectangleRD(m_iMarginLeft, m_iMarginTop, (m_iWidth - m_iMarginLeft - m_iMarginRight), (m_iHeight - m_iMarginTop - m_iMarginBottom)));
                     m_rd.EnableAntiAlias(false);
                     Update3DMatrix();
 
@@ -899,29 +905,29 @@ namespace Arction.Wpf.Charting
 
                 #region m_rd.EndDrawingFrame
 
-                if (eIsFramePresented == EnumEndDrawingFrameResult.ResultInvalidDevice)
+                if (eIsFramePresented == EnumEndDrawingFrameResult.NoDevice)
                 {
                     m_eEngineState = EngineState.Invalid;
                     RenderDisposalAndReinit();
                 }
-                else if (eIsFramePresented == EnumEndDrawingFrameResult.ResultCriticalError)
+                else if (eIsFramePresented == EnumEndDrawingFrameResult.DriverInternalError)
                 {
                     RenderDisposalAndReinit();
                 }
-                else if (eIsFramePresented == EnumEndDrawingFrameResult.ResultDeviceRemoved)
+                else if (eIsFramePresented == EnumEndDrawingFrameResult.DeviceNotReset)
                 {
                     RenderDisposalAndReinit();
                 }
-                else if (eIsFramePresented == EnumEndDrawingFrameResult.ResultConnectionToDeviceLost)
+                else if (eIsFramePresented == EnumEndDrawingFrameResult.DeviceLost)
                 {
                     m_eEngineState = EngineState.Lost;
                     RenderDisposalAndReinit();
                 }
-                else if (eIsFramePresented == EnumEndDrawingFrameResult.ResultCheckDeviceSafeArea)
+                else if (eIsFramePresented == EnumEndDrawingFrameResult.PresentOccluded)
                 {
                     m_eEngineState = EngineState.PendingWaitHealthy;
                 }
-                else if (eIsFramePresented == EnumEndDrawingFrameResult.ResultDeviceLost)
+                else if (eIsFramePresented == EnumEndDrawingFrameResult.PresentModeChanged)
                 {
                     // The state is set again after RequestResize so that it is PendingInitDelayed
                     // when the reinit runs.
@@ -930,7 +936,7 @@ namespace Arction.Wpf.Charting
                     m_eEngineState = EngineState.PendingInitDelayed;
                     RenderDisposalAndReinit();
                 }
-                else if (eIsFramePresented == EnumEndDrawingFrameResult.ResultFailedGettingValidChromiumBuffer)
+                else if (eIsFramePresented == EnumEndDrawingFrameResult.InvalidPointer)
                 {
                     if (m_rd == null)
                     {
@@ -942,7 +948,7 @@ namespace Arction.Wpf.Charting
                     }
                     RenderDisposalAndReinit();
                 }
-                else if (eIsFramePresented != EnumEndDrawingFrameResult.ResultOK)
+                else if (eIsFramePresented != EnumEndDrawingFrameResult.OK)
                 {
                     // Unlisted results are caught by the handler below and reported as an Unknown
                     // error.
@@ -1299,7 +1305,7 @@ namespace Arction.Wpf.Charting
         {
             if (m_renderOptions != null)
             {
-                iAddedRenderTolerance = m_renderOptions.m_iMinimumFrameDurationMS;
+                iAddedRenderTolerance = m_renderOptions.FrameInterval;
             }
 
             if (iRepFeatCode == 1 && iFeatStatCode == 2)

@@ -38,7 +38,7 @@ namespace Arction.Wpf.Charting
             }
 
             // The bitmap fill needs the owning chart before the Bitmap style is applied.
-            m_message.m_fill.m_bitmapFill.m_chart = chart;
+            m_message.m_fill.m_bitmapFill.SetOwner(chart);
             m_message.m_fill.Style = RectFillStyle.Bitmap;
         }
 
@@ -69,7 +69,7 @@ namespace Arction.Wpf.Charting
             {
                 m_message.m_fill.Bitmap.Image = System.Windows.Media.Imaging.BitmapFrame.Create(bitmapStream);
             }
-            m_message.m_fill.m_bitmapFill.m_chart = chart;
+            m_message.m_fill.m_bitmapFill.SetOwner(chart);
             m_message.m_fill.Style = RectFillStyle.Bitmap;
         }
 
@@ -86,7 +86,7 @@ namespace Arction.Wpf.Charting
     {
         public LightningChartPrintableNotice()
         {
-            m_message.m_textStyle.textColor = ColorRD.Red;
+            m_message.m_textStyle.m_color = System.Drawing.Color.Red;
         }
         protected override void Dispose(bool disposing)
         {

@@ -10,6 +10,12 @@ namespace Arction.Wpf.Charting
 {
     partial class fxpqq
     {
+        /// <summary>What this renderer draws to (the chart reads it as wtenw).</summary>
+        internal fxpqm Settings
+        {
+            get { return m_settings; }
+        }
+
         #region Clip rectangle
 
         internal void SetClip(RCT rect) { qpnif(rect); }

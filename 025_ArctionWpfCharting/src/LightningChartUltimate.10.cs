@@ -105,7 +105,7 @@ namespace Arction.Wpf.Charting {
                 // If a render is in progress, the engine is not disposed under it. The restart is
                 // postponed to the recreate timer.
                 lock (NU) {
-                    if (MU == AppAsyncState.Rendering) {
+                    if (MU == FD.Rendering) {
                         StartRecreateTimer();
                         return;
                     }
@@ -165,7 +165,7 @@ namespace Arction.Wpf.Charting {
                     if (initialized) {
                         OV = candidate.ToDeviceType();
                         NV = candidate.DeviceIndex;
-                        RU = RenderingSurfaceState.Ready;
+                        RU = GD.Ready;
                         RV = engine.MaxAntiAliasLevel();
                         // m_rd is assigned in this method only when a candidate initialized, and
                         // the loop stops at that first success.
@@ -230,7 +230,7 @@ namespace Arction.Wpf.Charting {
                     InitializeEngineResources();
                     m_rd.EngineMessage += new Arction.RenderingEngine.RenderingEngineBase.EngineMessageHandler(RenderingEngine_EngineMessage);
                     m_rd.ReEmitInitTimeWarnings();
-                    RU = RenderingSurfaceState.Ready;
+                    RU = GD.Ready;
                 } else {
                     NV = 0;
                     OV = RendererDeviceType.None;
@@ -296,7 +296,7 @@ namespace Arction.Wpf.Charting {
             RenderDeviceInfo info = default(RenderDeviceInfo);
 
             if (m_rd != null) {
-                if (RU == RenderingSurfaceState.Ready || RU == RenderingSurfaceState.Resizing) {
+                if (RU == GD.Ready || RU == GD.Resizing) {
                     info = GetEngineRenderDeviceInfo();
                 }
             }
@@ -509,7 +509,7 @@ namespace Arction.Wpf.Charting {
                 return;
             }
             try {
-                if (RU == RenderingSurfaceState.Recreate) {
+                if (RU == GD.Recreate) {
                     if (this.ActualWidth <= 0 || this.ActualHeight <= 0) {
                         return;
                     }
@@ -526,7 +526,7 @@ namespace Arction.Wpf.Charting {
             }
             catch {
                 VisualEventHelp(true);
-                RU = RenderingSurfaceState.NoSurface;
+                RU = GD.NoSurface;
 
             }
         }
@@ -762,7 +762,7 @@ namespace Arction.Wpf.Charting {
             }
 
 
-            AppAsyncState aRenderRequestIndicatorSave;
+            FD aRenderRequestIndicatorSave;
             int visibilityCheckSave;
 
             bool jhg = false;
@@ -770,7 +770,7 @@ namespace Arction.Wpf.Charting {
                 Monitor.Enter(NU, ref jhg);
                 aRenderRequestIndicatorSave = MU;
                 visibilityCheckSave = VV;
-                MU = AppAsyncState.Async;
+                MU = FD.Async;
                 VV = 0;
 
                 PU = true;

@@ -511,7 +511,7 @@ namespace Arction.Wpf.Charting
                 }
 
                 if (!m_rd.IsFpuPrecisionPreserved())
-                    DirectXUtils.SetFpuPrecision(DirectXUtils.FpuPrecision.SinglePrecision);
+                    { if (IntPtr.Size == 4) Arction.Wpf.Charting.Internal.FloatingPointControl.SetPrecision(Arction.Wpf.Charting.Internal.FloatingPointControl.PrecisionMode.Precision24); }
 
                 phaseWidth = m_iRenderWidth;
                 phaseHeight = m_iRenderHeight;
@@ -568,7 +568,7 @@ namespace Arction.Wpf.Charting
                         // Each view is gated on entries of this feature table. When an entry is
                         // zero, a notice is chosen only if the view actually holds content of that
                         // kind.
-                        byte[] numFeats = this._featureNumbers;
+                        int[] numFeats = this._featureNumbers;
 
                         // Computed for every active view, so m_view3D must exist even when another
                         // view is shown.
@@ -613,7 +613,7 @@ namespace Arction.Wpf.Charting
                                 break;
                             case ActiveView.ViewXY:
                                 bool bSeries2DNonVolume = m_viewXY.GetAll2DSeries().Count > 0;
-                                bool bSeries2DMaps = m_viewXY.m_map.m_mapType != MapType.None || m_viewXY.m_map.m_listTileLayers.Count > 0;
+                                bool bSeries2DMaps = m_viewXY.m_map.m_mapType != Maps.Map.MapType.Off || m_viewXY.m_map.m_listTileLayers.Count > 0;
                                 if (numFeats[8] > 0 || numFeats[9] > 0)
                                 {
                                     _ViewXYDrawFirst();
@@ -795,25 +795,25 @@ namespace Arction.Wpf.Charting
                     m_deviceState = RenderDeviceState.DeviceLost;
                     _DestroyCreateRenderDevice3D();
                 }
-                else if (endDrawResult == EnumEndDrawingFrameResult.SceneBeginDrawCallMissing)
+                else if (endDrawResult == EnumEndDrawingFrameResult.NoDevice)
                 {             
                     _DestroyCreateRenderDevice3D();
                 }
-                else if (endDrawResult == EnumEndDrawingFrameResult.DeviceLostCannotManagageDeviceCreation)
+                else if (endDrawResult == EnumEndDrawingFrameResult.DriverInternalError)
                 {
                     _DestroyCreateRenderDevice3D();
                 }
-                else if (endDrawResult == EnumEndDrawingFrameResult.Ok)
+                else if (endDrawResult == EnumEndDrawingFrameResult.DeviceNotReset)
                 {
                     m_deviceState = RenderDeviceState.Ready;
                     _DestroyCreateRenderDevice3D();
                 }
-                else if (endDrawResult == EnumEndDrawingFrameResult.RenderingSuccessfulButNotScreenRefresh)
+                else if (endDrawResult == EnumEndDrawingFrameResult.PresentOccluded)
                 {
                     // The next call sleeps 10 ms and polls the device state before drawing.
                     m_deviceState = RenderDeviceState.DeviceInLost;
                 }
-                else if (endDrawResult == EnumEndDrawingFrameResult.OkButStopPresentingOnNextFrame)
+                else if (endDrawResult == EnumEndDrawingFrameResult.PresentModeChanged)
                 {
                     // Set again after the resize so the resize cannot leave a different state. The
                     // next call then starts the 500 ms recreation timer and drops its frame.
@@ -822,7 +822,7 @@ namespace Arction.Wpf.Charting
                     m_deviceState = RenderDeviceState.RenderEngineNotTemporarilyInitialized;
                     _DestroyCreateRenderDevice3D();
                 }
-                else if (endDrawResult == EnumEndDrawingFrameResult.OkAndStopPresentingNotReady)
+                else if (endDrawResult == EnumEndDrawingFrameResult.InvalidPointer)
                 {
                     if (m_rd == null)
                         m_deviceState = RenderDeviceState.Ready;
@@ -830,7 +830,7 @@ namespace Arction.Wpf.Charting
                         m_deviceState = RenderDeviceState.DeviceLost;
                     _DestroyCreateRenderDevice3D();
                 }
-                else if (endDrawResult != EnumEndDrawingFrameResult.NoDraw)
+                else if (endDrawResult != EnumEndDrawingFrameResult.OK)
                 {
                     throw new Exception("Unknown EndDrawingFrameResult");
                 }

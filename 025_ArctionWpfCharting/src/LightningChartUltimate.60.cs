@@ -98,6 +98,10 @@ namespace Arction.Wpf.Charting
             C,
             F,
             H,
+            /// <summary>StartDevice's name: a frame is being drawn.</summary>
+            Rendering,
+            /// <summary>Forced GDI render's name: the frame runs asynchronously.</summary>
+            Async,
         };
 
         internal enum GD
@@ -108,7 +112,12 @@ namespace Arction.Wpf.Charting
             H = 3,
             I = 4,
             J = 5,
-            K = 6
+            K = 6,
+            // StartDevice's names of the surface states.
+            NoSurface = A,
+            Ready = C,
+            Resizing = F,
+            Recreate = J,
         };
 
         internal enum ID

@@ -874,6 +874,9 @@ namespace Arction.Wpf.Charting
 						m_viewMainEmulated = null;
 						break;
 				}
+				// The 011 half reads the shown view as m_activeView and m_rdGdi.
+				m_activeView = m_viewMainEmulated;
+				m_rdGdi = m_viewMainEmulated;
 
                 //Now active view are known so we can initialize View.AA properly.
 				if (this.m_rd != null && this.m_rd is Arction.RenderingEngine11.RenderingEngine11  )

@@ -82,7 +82,7 @@ namespace Arction.Wpf.Charting.OverlayElements
          m_border.m_color2 = System.Drawing.Color.FromArgb(150, System.Drawing.Color.Black);
          m_border.m_fWidth = 2;
          // Border colors and width are set but not drawn while the style is None.
-         m_border.m_style = BorderType.None;
+         m_border.m_style = Arction.RenderingDefinitions.BorderType.None;
 
          if (m_pnLocation is PointFloatXY)
             m_pnLocation.Dispose();
