@@ -1180,6 +1180,68 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// What a node change modifies (the render options' and legend scales' names of ChartModifications).
+    /// </summary>
+    internal enum ChartModificationFlags : uint
+    {
+        LayoutModified = ChartModifications.MPositionAndSize,
+        PropertyModified = ChartModifications.MProperty,
+    }
+
+    /// <summary>
+    /// Event a node change raises.
+    /// </summary>
+    internal enum FiredEvent
+    {
+        PropertyChanged = 0,
+    }
+
+    /// <summary>
+    /// Flags of a polar sector's change notices: a visual change (32) makes the polar view rebuild that
+    /// sector's geometry; the image flags tell a change of its bitmap fill from other changes.
+    /// </summary>
+    [Flags]
+    public enum ChildPropertyChangedFlags
+    {
+        VisualProperty = 0x20,
+        Image = 0x100000,
+        ImagelessProperty = 0x200000,
+    }
+
+    /// <summary>
+    /// Whether a polar sector is shown on its axis.
+    /// </summary>
+    public enum AxisPositionPolar
+    {
+        Default = 0,
+        Hidden = 1,
+    }
+
+    /// <summary>
+    /// State of a Smith annotation for the drawing of its nibs.
+    /// </summary>
+    internal enum AnnotationState
+    {
+        normal = 0,
+    }
+
+    /// <summary>
+    /// How a node's check (ChartNode.Validate) is run; the callers pass it on and name no member.
+    /// </summary>
+    internal enum VerifyLogic
+    {
+    }
+
+    /// <summary>
+    /// Whether the mouse is over an item (025's FenteTo legend is drawn highlighted then).
+    /// </summary>
+    internal enum MouseOverObjectStatus
+    {
+        None = 0,
+        MouseOver = 1,
+    }
+
+    /// <summary>
     /// Wall grid strip XY.
     /// </summary>
     public enum WallGridStripXY
@@ -1421,6 +1483,8 @@ namespace Arction.Wpf.Charting
     {
         Off = 0,
         MouseOver = 1,
+        // Not known: the item tests the mouse position itself.
+        Unknown = 2,
     }
 
     /// <summary>
@@ -1741,6 +1805,18 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// Keyboard modifier keys held during a mouse action.
+    /// </summary>
+    [Flags]
+    public enum KeyboardModifiers
+    {
+        None = 0,
+        Alt = 1,
+        Control = 2,
+        Shift = 4,
+    }
+
+    /// <summary>
     /// How a block series keeps its Y values within its Y axis' segment: not at all, clipped at the segment, or clamped
     /// to its edges.
     /// </summary>
@@ -1785,5 +1861,14 @@ namespace Arction.Wpf.Charting
     {
         None = 0,
         ForImagePrinting = 1,
+    }
+
+    /// <summary>
+    /// What a right-to-left mouse drag does in the 3D view.
+    /// </summary>
+    public enum RightToLeftZoomAction3D
+    {
+        Default = 0,
+        ZoomOut = 1,
     }
 }

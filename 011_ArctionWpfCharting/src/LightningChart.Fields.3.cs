@@ -14,31 +14,24 @@ namespace Arction.Wpf.Charting
     {
         #region Change notice depth (one counter under the callers' names)
 
-        /// <summary>
-        /// How deep change notices from the chart's children are nested. A child raises it around its notice and the
-        /// chart is redrawn when it is back to 0, so nested notices give one redraw.
-        /// </summary>
-        internal int m_iChildChangeDepth;
+        // The nesting counter of the children's change notices (m_iPauseInvalidateCounter, with 012's ACB and lock CBB,
+        // in LightningChart.Fields.cs) under the other classes' names: the chart is redrawn when it is back to 0.
+        internal int m_iUpdateCounter { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int m_iRenderingSuspendedCount { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int m_iUpdateDepth { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int m_nInvalidateEnabled { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int nChildPropertyChanged { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int m_inChildPropertyChanged { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int m_propertyChangeDepth { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int m_iLockRedraw { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int m_iUpdateLevel { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int RefreshSuspendCount { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int wtejh { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
 
-        internal int ACB { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-        internal int m_iUpdateCounter { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-        internal int m_iRenderingSuspendedCount { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-        internal int m_iPauseInvalidateCounter { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-        internal int m_iUpdateDepth { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-        internal int m_nInvalidateEnabled { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-        internal int nChildPropertyChanged { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-        internal int m_inChildPropertyChanged { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-        internal int m_propertyChangeDepth { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-        internal int m_iLockRedraw { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-        internal int m_iUpdateLevel { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-        internal int RefreshSuspendCount { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-        internal int wtejh { get { return m_iChildChangeDepth; } set { m_iChildChangeDepth = value; } }
-
-        /// <summary>The lock of the notices (m_syncRoot under the callers' names).</summary>
-        internal object CBB { get { return m_syncRoot; } }
-        internal object RefreshLock { get { return m_syncRoot; } }
-        internal object clockSynchronize { get { return m_syncRoot; } }
-        internal object m_propertyChangeLock { get { return m_syncRoot; } set { } }
+        /// <summary>The lock of the counter under the callers' names.</summary>
+        internal object RefreshLock { get { return m_lockObjInvalidateCounter; } }
+        internal object clockSynchronize { get { return m_lockObjInvalidateCounter; } }
+        internal object m_propertyChangeLock { get { return m_lockObjInvalidateCounter; } set { } }
 
         /// <summary>Touch manipulation steps in progress (a pinch or pan raises it while it runs).</summary>
         internal int m_iTransactionCount;
@@ -81,8 +74,6 @@ namespace Arction.Wpf.Charting
         /// <summary>Space left for the legend boxes of the 3D and pie views.</summary>
         internal float MaxLegendBoxWidth { get { return m_iWidth * 0.9f; } }
         internal float MaxLegendBoxHeight { get { return m_iHeight * 0.9f; } }
-        internal float LegendAvailableWidth { get { return m_iWidth * 0.9f; } }
-        internal float LegendAvailableHeight { get { return m_iHeight * 0.9f; } }
 
         /// <summary>Device pixels per WPF unit (the callers' names of the DPI scale).</summary>
         internal float m_fDeviceScaleCoeffX { get { return m_fXDeviceIndependentScale > 0 ? m_fXDeviceIndependentScale : 1f; } }
@@ -101,8 +92,6 @@ namespace Arction.Wpf.Charting
 
         #region Mouse (the last position in the callers' names)
 
-        internal int MouseX { get { return m_iMouseX; } }
-        internal int MouseY { get { return m_iMouseY; } }
         internal int FU { get { return m_iMouseX; } }
         internal int GU { get { return m_iMouseY; } }
         internal int m_nMouseCurrentPosX { get { return m_iMouseX; } }

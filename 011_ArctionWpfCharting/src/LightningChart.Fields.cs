@@ -391,6 +391,19 @@ namespace Arction.Wpf.Charting
         internal System.Windows.UIElement m_windowSurface;
         internal Dictionary<int, List<int>> m_yAxisIndicesBySegment = new Dictionary<int, List<int>>();
         internal float[] m_yAxisPositions;
+        // Nesting counters of the annotation styles' change notices (012): the chart is redrawn when the outermost
+        // notice is done.
+        internal object mutex_PropertyChanged = new object();
+        internal int PropertyChangedEventsSent;
+        internal object m_lockObjInvalidateCounter = new object();
+        internal int m_iPauseInvalidateCounter;
+        // 012's names of the same counter and its lock (tile layers, map layers, line and region options).
+        internal ref int ACB => ref m_iPauseInvalidateCounter;
+        internal object CBB => m_lockObjInvalidateCounter;
+
+        // Measures a text in the given font (011's Smith data cursor measures its labels with it); set by the
+        // rendering setup.
+        internal Func<string, Arction.RenderingDefinitions.SharedFont, Arction.RenderingDefinitions.RectangleRD> m_measureStringFunction;
 
         #endregion
     }

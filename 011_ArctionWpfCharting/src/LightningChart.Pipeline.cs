@@ -94,11 +94,6 @@ namespace Arction.Wpf.Charting
             HandleError(errorType, source, details, stackTrace, throwException, internalError);
         }
 
-        internal void ZYC(ErrorType errorType, object source, string details, string stackTrace, bool throwException)
-        {
-            HandleError(errorType, source, details, stackTrace, throwException, null);
-        }
-
         internal void ShowErrorOrExceptionIfEnabled(ErrorType errorType, object source, string details, string stackTrace, bool throwException)
         {
             HandleError(errorType, source, details, stackTrace, throwException, null);

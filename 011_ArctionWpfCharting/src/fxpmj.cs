@@ -1,12 +1,11 @@
-// Written from its callers (the chart's parallel loops over points and series): the options those loops run with.
-using System;
+// Written from its callers (011's parallel loops of the XY view and the chart): the options their Parallel.For
+// calls share, the same as ParallelSettings.Options.
 using System.Threading.Tasks;
 
 namespace Arction.Wpf.Charting
 {
     internal static class fxpmj
     {
-        /// <summary>At most one worker per processor.</summary>
-        internal static readonly ParallelOptions akidr = new ParallelOptions { MaxDegreeOfParallelism = Environment.ProcessorCount };
+        internal static readonly ParallelOptions akidr = ParallelSettings.Options;
     }
 }

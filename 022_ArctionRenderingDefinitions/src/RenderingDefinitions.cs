@@ -1178,7 +1178,9 @@ namespace Arction.RenderingDefinitions
 		[Description("Border is outside the object")]
 		Outer = 2,
 		BORDER_INSIDE = Inner,
-		BORDER_OUTSIDE = Outer
+		BORDER_OUTSIDE = Outer,
+		// Border on the right and bottom sides (011's Smith data cursor labels); the engines draw no border for it.
+		RightBottom = 3
 	}
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
@@ -1409,7 +1411,9 @@ namespace Arction.RenderingDefinitions
 		BottomLeftToTopRight = 30,
 		InsideTopLeftAndOutsideBottomRight = 31,
 		InsideBottomRightAndOutsideTopLeft = 32,
-		Angled_Quarter = 33
+		Angled_Quarter = 33,
+		// 011's Smith data cursor's name of the same direction.
+		LeftTopToRightBottom = TopLeftToBottomRight
 	}
 
 	/// <summary>
@@ -1819,7 +1823,9 @@ namespace Arction.RenderingDefinitions
 		Paletted = 2,
 		SolidColored = 3,
 		Height3D = 4,
-		Intensity = 5
+		Intensity = 5,
+		[Description("No fill (the surface's Bitmap and None fill styles map to it).")]
+		None = 6
 	}
 
 	/// <summary>
@@ -2872,6 +2878,14 @@ namespace Arction.RenderingDefinitions
 		[Description("Edge lines.")]
 		Edge = 1,
 		[Description("Edge lines drawn as a tube.")]
-		EdgeTube = 2
+		EdgeTube = 2,
+		// The charts' 3D views name the styles by the zoom they draw: a box of the new range (Box, Range), a
+		// shrinking cross when zooming out (CrossShrinking, Zoom), none yet (Default, NONE).
+		Box = EdgeTube,
+		Range = EdgeTube,
+		CrossShrinking = Edge,
+		Zoom = Edge,
+		Default = None,
+		NONE = None
 	}
 }

@@ -33,7 +33,7 @@ namespace Arction.Wpf.Charting.Views
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [DescriptionAttribute("View base class.")]
-    public abstract class ViewBase : ChartNode, IEngineDependentResources
+    public abstract partial class ViewBase : ChartNode, IEngineDependentResources
     {
         /// <summary>
         /// A shared counter gives each view a unique ID in creation order. It is not protected
@@ -350,6 +350,98 @@ namespace Arction.Wpf.Charting.Views
         }
 
         internal abstract void UpdateGraphLayout();
+
+        // The owner node (the chart) under the name the mouse code gives it.
+        internal object m_owner
+        {
+            get { return owner; }
+        }
+
+        // The change notice under the name the mouse code gives it.
+        internal void Invalidate(object sender, object source, uint flags, string param)
+        {
+            SDC(sender, source, flags, param);
+        }
+
+        /// <summary>
+        /// The item the mouse acts on (025's RUB; the XY view's m_activeMouseItem).
+        /// </summary>
+        internal MouseObject RUB = new MouseObject();
+
+        internal MouseObject m_activeMouseItem
+        {
+            get { return RUB; }
+        }
+
+        internal MouseObject m_mouseItem
+        {
+            get { return RUB; }
+        }
+
+        /// <summary>
+        /// Where the mouse button was last released, in the chart's coordinates.
+        /// </summary>
+        internal System.Drawing.Point m_MouseLocationWhenButtonUp;
+
+        // Steps of the chart's frame that each view takes part in, written from the views that override them:
+        // the base does nothing, or answers that nothing was done.
+
+        /// <summary>
+        /// Drops the series' cached draw data.
+        /// </summary>
+        internal virtual void AHC()
+        {
+        }
+
+        /// <summary>
+        /// Drops the axes' cached draw data.
+        /// </summary>
+        internal virtual void YGC()
+        {
+        }
+
+        /// <summary>
+        /// Frees the view's draw data (all of it with disposeAll).
+        /// </summary>
+        internal virtual void ZGC(bool disposeAll = false)
+        {
+        }
+
+        /// <summary>
+        /// The control's size changed.
+        /// </summary>
+        internal virtual void OnSizeChangedLocal()
+        {
+        }
+
+        /// <summary>
+        /// Disposes the objects the view created.
+        /// </summary>
+        internal virtual void DisposeViewObjects()
+        {
+        }
+
+        /// <summary>
+        /// A property of the view changed.
+        /// </summary>
+        internal virtual void InvokePropertyChanged()
+        {
+        }
+
+        /// <summary>
+        /// Handles the mouse wheel; true when the view used it.
+        /// </summary>
+        internal virtual bool OnMouseWheel(MouseWheelEventArgs ev, LightningChart chart)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Prepares the view for painting a viewport of the given size.
+        /// </summary>
+        internal virtual void ViewPreparePaintBase(int iVPWidth, int iVPHeight)
+        {
+        }
 
         internal abstract void ResizeGraph(bool bImmediate = false);
 

@@ -132,7 +132,7 @@ namespace Arction.Wpf.Charting
                 m_iMouseXChange = m_iMouseX - m_iMouseXPrevious;
                 m_iMouseYChange = m_iMouseY - m_iMouseYPrevious;
 
-                SetItemDragPosition(m_iMouseX, m_iMouseY);
+                SetItemDragPosition(m_iMouseX, m_iMouseY, false);
 
                 isMouseOver = true;
             }
@@ -148,7 +148,7 @@ namespace Arction.Wpf.Charting
 
                 // The release position is converted again so that m_pointMovedTo holds the final
                 // drop point and not the last move event.
-                SetItemDragPosition(m_iMouseX, m_iMouseY);
+                SetItemDragPosition(m_iMouseX, m_iMouseY, true);
 
                 isMouseOver = true;
             }
@@ -179,6 +179,16 @@ namespace Arction.Wpf.Charting
         /// Converts a pixel position into axis values and stores the result in m_pointMovedTo. When
         /// no axis can be resolved, the raw pixel coordinates are stored unchanged.
         /// </summary>
+        /// <summary>
+        /// Moves the item to a drag position; FinalPosition is set for the position the button was released
+        /// at. The items that offset the position (025's markers) override this form; the base takes the
+        /// position as it is.
+        /// </summary>
+        protected virtual void SetItemDragPosition(int x, int y, bool FinalPosition)
+        {
+            SetItemDragPosition(x, y);
+        }
+
         protected virtual void SetItemDragPosition(int x, int y)
         {
             double updateValueX = x;
@@ -350,5 +360,80 @@ namespace Arction.Wpf.Charting
         }
 
         #endregion
+    
+        // The mouse state now and before, the last mouse position and its change, and the changed flag,
+        // under the names the move handling gives them.
+        internal ObjectMouseState objectMouseState
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
+        internal ObjectMouseState objectMouseStatePrevious
+        {
+            get { return m_OldMouseState; }
+            set { m_OldMouseState = value; }
+        }
+
+        internal int m_iMouseXPrevious
+        {
+            get { return m_iLastMouseX; }
+            set { m_iLastMouseX = value; }
+        }
+
+        internal int m_iMouseYPrevious
+        {
+            get { return m_iLastMouseY; }
+            set { m_iLastMouseY = value; }
+        }
+
+        internal int m_iMouseXChange;
+        internal int m_iMouseYChange;
+
+        internal bool isChangedToInvalidateControl
+        {
+            get { return m_internalChanged; }
+            set { m_internalChanged = value; }
+        }
+
+        // The chart, under the name the move handling gives it.
+        internal LightningChart m_ownerViewXY
+        {
+            get { return B; }
+        }
+
+        /// <summary>
+        /// Takes a mouse event: stores the position and updates the mouse state (the item tests whether
+        /// the mouse is over it). True when the state changed, or always with bForceRender.
+        /// </summary>
+        internal virtual bool ProcessMouse(MouseEventArgs e, MouseEventType type, KeyboardModifiers modifKeys, bool bForceMouse, bool bForceRender)
+        {
+            bool changed = HandleMouse(e, type, OverState.Unknown, false, (modifKeys & KeyboardModifiers.Control) != 0);
+            return changed || bForceRender;
+        }
+
+        // The owner node under the name the mouse code gives it.
+        internal object m_owner
+        {
+            get { return owner; }
+        }
+
+        /// <summary>
+        /// Mouse handler of 012's axes, series and annotations (the hit information tells how to test); the
+        /// items that handle it override it.
+        /// </summary>
+        internal virtual bool LOB(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, global::A.HI hitInfo, bool bSkipCursorChange, bool bOutsideGraphMargins)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Mouse move over the item with the drag hit of the mouse handling (012's sector's handler); the
+        /// items that handle it override it.
+        /// </summary>
+        internal virtual bool OnMouseMoveItem(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, HitTestMouseDrag hitOnSeriesCursor, bool bOtherObjectInAction, bool bOverlapped)
+        {
+            return false;
+        }
     }
 }

@@ -24,7 +24,7 @@ namespace Arction.Wpf.Charting.Views {
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[Description("Legend box shows the series names and line/point styles in a box.")]
-	public class LegendBoxBase : MouseMoveItem, IDisposable {
+	public partial class LegendBoxBase : MouseMoveItem, IDisposable {
 		internal WpfFont m_fontSeriesTitle;
 		internal WpfFont m_fontValueText;
 		internal WpfFont m_fontUnitsText;
@@ -1108,5 +1108,76 @@ namespace Arction.Wpf.Charting.Views {
 			// An empty string keeps property grids from showing the type name for this object.
 			return "";
 		}
-	}
+	
+		#region Written from the callers
+		// What the view's mouse handling keeps on a legend box: its scroll bars, the series whose entry is
+		// under the mouse, whether the mouse moved to another series' entry, and whether the box used the
+		// mouse event.
+		internal ScrollBarBase m_horizontalScrollBar;
+		internal ScrollBarBase m_verticalScrollBar;
+		internal object m_mouseSeriesOwner;
+		internal object m_clickedSeriesOwner;
+
+		/// <summary>
+		/// Which scroll bars the box shows when its content does not fit.
+		/// </summary>
+		internal enum LegendBoxScrollBarVisibility
+		{
+			None = 0,
+			Horizontal = 1,
+			Vertical = 2,
+			Both = 3,
+		}
+
+		internal LegendBoxScrollBarVisibility m_scrollBarVisibility = LegendBoxScrollBarVisibility.Both;
+
+		/// <summary>
+		/// Sized to its content when set.
+		/// </summary>
+		internal bool m_bAutoSize = true;
+
+		// The series check box size: the size at 96 DPI (m_iLegendBoxCheckBoxSizeBase, 025's KTB) and the
+		// size scaled to the display (025's MTB, 011's vigkt and cjkoe).
+		internal int m_iLegendBoxCheckBoxSizeBase = 12;
+		internal int MTB = 12;
+
+		internal int KTB
+		{
+			get { return m_iLegendBoxCheckBoxSizeBase; }
+		}
+
+		internal int vigkt
+		{
+			get { return MTB; }
+			set { MTB = value; }
+		}
+
+		internal int cjkoe
+		{
+			get { return MTB; }
+			set { MTB = value; }
+		}
+
+		// The owner node (012's A); change notices go to it.
+		internal ChartNode A
+		{
+			get { return owner as ChartNode; }
+		}
+
+		// Dragging state (012's letters): the box's corner when the drag started (T, U) and the movement
+		// since (V, AB), whether it was moved by the mouse (HB), the axes its position is kept in (IB, JB;
+		// KB in a polar view) and that position in axis values (GB).
+		internal int T;
+		internal int U;
+		internal int V;
+		internal int AB;
+		internal bool HB;
+		internal AxisX IB;
+		internal AxisY JB;
+		internal AxisPolar KB;
+		internal PointDouble2D GB;
+		internal bool m_bMouseAssignedToNewSeries;
+		internal bool m_bMouseEventHandled;
+		#endregion
+}
 }
