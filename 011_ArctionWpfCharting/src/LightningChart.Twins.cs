@@ -1121,5 +1121,490 @@ namespace Arction.Wpf.Charting
             UpdateYAxesLayoutIfNeeded(width, height, marginLeft, marginRight, marginTop, marginBottom, layout);
         }
 
+        /// <summary>The callers' name of SetPaletteEffectValues.</summary>
+        internal void AGD(global::Arction.Wpf.Charting.ValueRangePalette palette, bool halfTransparent)
+        {
+            SetPaletteEffectValues(palette, halfTransparent);
+        }
+
+        /// <summary>The callers' name of SetPaletteEffectValues.</summary>
+        internal void SetPaletteEffect(global::Arction.Wpf.Charting.ValueRangePalette palette, bool halfTransparent)
+        {
+            SetPaletteEffectValues(palette, halfTransparent);
+        }
+
+        /// <summary>The callers' name of dmwwx.</summary>
+        internal void PISetPaletteIntensityValues(global::Arction.Wpf.Charting.ValueRangePalette palette, bool halfTransparent)
+        {
+            dmwwx(palette, halfTransparent);
+        }
+
+        /// <summary>The callers' name of dmwwx.</summary>
+        internal void SetCurrentPaletteEffect(global::Arction.Wpf.Charting.ValueRangePalette palette, bool halfTransparent)
+        {
+            dmwwx(palette, halfTransparent);
+        }
+
+        /// <summary>The callers' name of SetWireframePaletteEffectValues.</summary>
+        internal void SetWireframePaletteEffect(global::Arction.Wpf.Charting.SeriesXY.IntensitySeriesBase series)
+        {
+            SetWireframePaletteEffectValues(series);
+        }
+
+        /// <summary>The callers' name of RenderBandTitle.</summary>
+        internal void CKD(global::Arction.Wpf.Charting.SeriesXY.Band A, global::System.Drawing.Rectangle C)
+        {
+            RenderBandTitle(A, C);
+        }
+
+        /// <summary>The callers' name of RenderBandTitle.</summary>
+        internal void dmxbl(global::Arction.Wpf.Charting.SeriesXY.Band A, global::System.Drawing.Rectangle C)
+        {
+            RenderBandTitle(A, C);
+        }
+
+        /// <summary>The callers' name of CoordinateTouchPointToLcuCoordinate.</summary>
+        internal global::Arction.Wpf.Charting.PointDouble ConvertTouchPointToFixedWPFSize(global::System.Windows.Input.TouchPoint p)
+        {
+            return CoordinateTouchPointToLcuCoordinate(p);
+        }
+
+        /// <summary>The callers' name of dmxbu.</summary>
+        internal global::Arction.Wpf.Charting.fxpqn CreateRegionGeometry(global::Arction.Wpf.Charting.PointFloat[] points, global::Arction.Wpf.Charting.Fill fill)
+        {
+            return dmxbu(points, fill);
+        }
+
+        /// <summary>The callers' name of dmxbu.</summary>
+        internal global::Arction.Wpf.Charting.fxpqn LKD(global::Arction.Wpf.Charting.PointFloat[] points, global::Arction.Wpf.Charting.Fill fill)
+        {
+            return dmxbu(points, fill);
+        }
+
+        /// <summary>The callers' name of UpdateViewXYAxisLayout.</summary>
+        internal bool DetectFreeYAxisViewMargins(global::Arction.Wpf.Charting.YAxesLayout yAxesLayout)
+        {
+            return UpdateViewXYAxisLayout(yAxesLayout);
+        }
+
+        /// <summary>The callers' name of UpdateViewXYAxisLayout.</summary>
+        internal bool WDD(global::Arction.Wpf.Charting.YAxesLayout yAxesLayout)
+        {
+            return UpdateViewXYAxisLayout(yAxesLayout);
+        }
+
+        /// <summary>The callers' name of dmxbs.</summary>
+        internal void DisableVolatileBatchingInSeriesSegmentUsingBTI(global::Arction.RenderingDefinitions.RectangleRD rectGraph, global::Arction.RenderingDefinitions.BatchTextDrawItem textItem)
+        {
+            dmxbs(rectGraph, textItem);
+        }
+
+        /// <summary>The callers' name of RenderMeshModels.</summary>
+        internal void Draw3DModels(global::Arction.Wpf.Charting.MeshModelRenderingOrder renderingOrder)
+        {
+            RenderMeshModels(renderingOrder);
+        }
+
+        /// <summary>The callers' name of DrawYPalette.</summary>
+        internal void DrawAllColorFills(global::Arction.Wpf.Charting.Axes.AxisY axisY, global::Arction.Wpf.Charting.ValueRangePalette palette)
+        {
+            DrawYPalette(axisY, palette);
+        }
+
+        /// <summary>The callers' name of DrawYPalette.</summary>
+        internal void applyPaletteToHighLowSeries(global::Arction.Wpf.Charting.Axes.AxisY axisY, global::Arction.Wpf.Charting.ValueRangePalette palette)
+        {
+            DrawYPalette(axisY, palette);
+        }
+
+        /// <summary>The callers' name of DrawYPalette.</summary>
+        internal void _SetPalette(global::Arction.Wpf.Charting.Axes.AxisY axisY, global::Arction.Wpf.Charting.ValueRangePalette palette)
+        {
+            DrawYPalette(axisY, palette);
+        }
+
+        /// <summary>The callers' name of CreateAxes3D.</summary>
+        internal void DrawAxes3D(out global::System.Collections.Generic.List<global::Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
+        {
+            CreateAxes3D(out textItems);
+        }
+
+        /// <summary>The callers' name of CreateMinorDivisions.</summary>
+        internal double[] CalculateMinorGridLines(double[] majorticks, global::Arction.Wpf.Charting.Axes.Axis3DBase axis)
+        {
+            return CreateMinorDivisions(majorticks, axis);
+        }
+
+        /// <summary>The callers' name of GetMinorTickValues.</summary>
+        internal double[] FBD(double[] majorTickValues, global::Arction.Wpf.Charting.Axes.Axis3DBase axis)
+        {
+            return GetMinorTickValues(majorTickValues, axis);
+        }
+
+        /// <summary>The callers' name of DrawFilledRectangle.</summary>
+        internal void DrawFillRectangle(global::Arction.RenderingDefinitions.RectangleRD rect, global::Arction.RenderingDefinitions.PointFloat rotateCenter, global::Arction.Wpf.Charting.Fill fill, bool forMainGraph, global::Arction.RenderingDefinitions.RectangleRD graphAreaRect, double rotationAngle, global::Arction.RenderingDefinitions.BorderType borderShape, float borderWidth, global::Arction.RenderingDefinitions.ColorRD borderColorTopLeft, global::Arction.RenderingDefinitions.ColorRD borderColorBottomRight)
+        {
+            DrawFilledRectangle(rect, rotateCenter, fill, forMainGraph, graphAreaRect, rotationAngle, borderShape, borderWidth, borderColorTopLeft, borderColorBottomRight);
+        }
+
+        /// <summary>The callers' name of DrawFilledRectangle.</summary>
+        internal void FRendererDrawBorderedTitle(global::Arction.RenderingDefinitions.RectangleRD rect, global::Arction.RenderingDefinitions.PointFloat rotateCenter, global::Arction.Wpf.Charting.Fill fill, bool forMainGraph, global::Arction.RenderingDefinitions.RectangleRD graphAreaRect, double rotationAngle, global::Arction.RenderingDefinitions.BorderType borderShape, float borderWidth, global::Arction.RenderingDefinitions.ColorRD borderColorTopLeft, global::Arction.RenderingDefinitions.ColorRD borderColorBottomRight)
+        {
+            DrawFilledRectangle(rect, rotateCenter, fill, forMainGraph, graphAreaRect, rotationAngle, borderShape, borderWidth, borderColorTopLeft, borderColorBottomRight);
+        }
+
+        /// <summary>The callers' name of DrawFilledRectangle.</summary>
+        internal void DrawShapeCore(global::Arction.RenderingDefinitions.RectangleRD rect, global::Arction.RenderingDefinitions.PointFloat rotateCenter, global::Arction.Wpf.Charting.Fill fill, bool forMainGraph, global::Arction.RenderingDefinitions.RectangleRD graphAreaRect, double rotationAngle, global::Arction.RenderingDefinitions.BorderType borderShape, float borderWidth, global::Arction.RenderingDefinitions.ColorRD borderColorTopLeft, global::Arction.RenderingDefinitions.ColorRD borderColorBottomRight)
+        {
+            DrawFilledRectangle(rect, rotateCenter, fill, forMainGraph, graphAreaRect, rotationAngle, borderShape, borderWidth, borderColorTopLeft, borderColorBottomRight);
+        }
+
+        /// <summary>The callers' name of FKD.</summary>
+        internal void DrawScaleBreak(global::Arction.Wpf.Charting.Axes.AxisX axis, global::A.VH segment, global::Arction.Wpf.Charting.Axes.ScaleBreak scaleBreak)
+        {
+            FKD(axis, segment, scaleBreak);
+        }
+
+        /// <summary>The callers' name of FKD.</summary>
+        internal void DrawScaleBreaks(global::Arction.Wpf.Charting.Axes.AxisX axis, global::A.VH segment, global::Arction.Wpf.Charting.Axes.ScaleBreak scaleBreak)
+        {
+            FKD(axis, segment, scaleBreak);
+        }
+
+        /// <summary>The callers' name of m_functionCallsDrawPolygonSeriesTitle.</summary>
+        internal void FED(global::System.Drawing.Rectangle f_clipping, global::Arction.RenderingDefinitions.BatchTextDrawItem itm)
+        {
+            m_functionCallsDrawPolygonSeriesTitle(f_clipping, itm);
+        }
+
+        /// <summary>The callers' name of m_functionCallsDrawPolygonSeriesTitle.</summary>
+        internal void JKD(global::System.Drawing.Rectangle f_clipping, global::Arction.RenderingDefinitions.BatchTextDrawItem itm)
+        {
+            m_functionCallsDrawPolygonSeriesTitle(f_clipping, itm);
+        }
+
+        /// <summary>The callers' name of CalculateTitleHighlightColor.</summary>
+        internal global::Arction.RenderingDefinitions.ColorRD FindColor(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle titlei)
+        {
+            return CalculateTitleHighlightColor(titlei);
+        }
+
+        /// <summary>The callers' name of CalculateTitleHighlightColor.</summary>
+        internal global::Arction.RenderingDefinitions.ColorRD GetActiveMouseColor(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle titlei)
+        {
+            return CalculateTitleHighlightColor(titlei);
+        }
+
+        /// <summary>The callers' name of CalculateTitleHighlightColor.</summary>
+        internal global::Arction.RenderingDefinitions.ColorRD GetHighlightColorForSerieTitle(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle titlei)
+        {
+            return CalculateTitleHighlightColor(titlei);
+        }
+
+        /// <summary>The callers' name of CalculateTitleHighlightColor.</summary>
+        internal global::Arction.RenderingDefinitions.ColorRD GetMouseSolderColorForSeriesTitle(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle titlei)
+        {
+            return CalculateTitleHighlightColor(titlei);
+        }
+
+        /// <summary>The callers' name of CalculateTitleHighlightColor.</summary>
+        internal global::Arction.RenderingDefinitions.ColorRD GetEffectiveMouseHighlightColor(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle titlei)
+        {
+            return CalculateTitleHighlightColor(titlei);
+        }
+
+        /// <summary>The callers' name of CalculateTitleHighlightColor.</summary>
+        internal global::Arction.RenderingDefinitions.ColorRD GetHighlightColor(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle titlei)
+        {
+            return CalculateTitleHighlightColor(titlei);
+        }
+
+        /// <summary>The callers' name of CalculateTitleHighlightColor.</summary>
+        internal global::Arction.RenderingDefinitions.ColorRD ReturnHighlightColor(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle titlei)
+        {
+            return CalculateTitleHighlightColor(titlei);
+        }
+
+        /// <summary>The callers' name of CalculateTitleHighlightColor.</summary>
+        internal global::Arction.RenderingDefinitions.ColorRD GetHighlightedColorForRenderableText(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle titlei)
+        {
+            return CalculateTitleHighlightColor(titlei);
+        }
+
+        /// <summary>The callers' name of CalculateTitleHighlightColor.</summary>
+        internal global::Arction.RenderingDefinitions.ColorRD GetTitleColorShade(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle titlei)
+        {
+            return CalculateTitleHighlightColor(titlei);
+        }
+
+        /// <summary>The callers' name of CalculateTitleHighlightColor.</summary>
+        internal global::Arction.RenderingDefinitions.ColorRD getsHighlightColor(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle titlei)
+        {
+            return CalculateTitleHighlightColor(titlei);
+        }
+
+        /// <summary>The callers' name of CalculateTitleHighlightColor.</summary>
+        internal global::Arction.RenderingDefinitions.ColorRD GetHighlightedColor(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle titlei)
+        {
+            return CalculateTitleHighlightColor(titlei);
+        }
+
+        /// <summary>The callers' name of IntersectsAnyLabel.</summary>
+        internal bool FindOverlappingRectangles(global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxplb> labels, global::Arction.RenderingDefinitions.RectangleRD rect)
+        {
+            return IntersectsAnyLabel(labels, rect);
+        }
+
+        /// <summary>The callers' name of IntersectsAnyLabel.</summary>
+        internal bool dmwkg(global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxplb> labels, global::Arction.RenderingDefinitions.RectangleRD rect)
+        {
+            return IntersectsAnyLabel(labels, rect);
+        }
+
+        /// <summary>The callers' name of dmwlc.</summary>
+        internal bool FireEvent(global::System.Delegate handler, object[] args)
+        {
+            return dmwlc(handler, args);
+        }
+
+        /// <summary>The callers' name of SDC.</summary>
+        internal void FireOnInteractionClientEvent(object sender, object item, uint flags, string details)
+        {
+            SDC(sender, item, flags, details);
+        }
+
+        /// <summary>The callers' name of SDC.</summary>
+        internal void InvokeMouseInteractionEvent(object sender, object item, uint flags, string details)
+        {
+            SDC(sender, item, flags, details);
+        }
+
+        /// <summary>The callers' name of SDC.</summary>
+        internal void SendDataChangingMessage(object sender, object item, uint flags, string details)
+        {
+            SDC(sender, item, flags, details);
+        }
+
+        /// <summary>The callers' name of ReorderWallDepth.</summary>
+        internal global::System.Collections.Generic.List<global::Arction.Wpf.Charting.Views.View3D.WallBase> GetNonFullCoveringWallCenter3Ds(global::System.Collections.Generic.List<global::Arction.Wpf.Charting.Views.View3D.WallBase> walls, float InOrOut)
+        {
+            return ReorderWallDepth(walls, InOrOut);
+        }
+
+        /// <summary>The callers' name of GetDynamicBackgroundImageSource.</summary>
+        internal global::System.Windows.Media.Imaging.BitmapFrame GetThemeImage(global::Arction.Wpf.Charting.DynamicBackgroundImage image)
+        {
+            return GetDynamicBackgroundImageSource(image);
+        }
+
+        /// <summary>The callers' name of ApplyColorTheme.</summary>
+        internal void IZC(global::Arction.Wpf.Charting.ColorTheme colorTheme)
+        {
+            ApplyColorTheme(colorTheme);
+        }
+
+        /// <summary>The callers' name of CreateUnattachedPaletteStep.</summary>
+        internal static global::Arction.Wpf.Charting.PaletteStep ImpVRPS(global::Arction.Wpf.Charting.PaletteStep source)
+        {
+            return CreateUnattachedPaletteStep(source);
+        }
+
+        /// <summary>The callers' name of _LcuUpdateSceneSize.</summary>
+        internal void KVC(double WidthDouble, double HeightDouble)
+        {
+            _LcuUpdateSceneSize(WidthDouble, HeightDouble);
+        }
+
+        /// <summary>The callers' name of GetLegendBoxContentRect.</summary>
+        internal static global::Arction.RenderingDefinitions.RectangleRD LocateTransformApply(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, bool ignoreScrollBars)
+        {
+            return GetLegendBoxContentRect(legendBox, ignoreScrollBars);
+        }
+
+        /// <summary>The callers' name of GetLegendBoxContentRect.</summary>
+        internal static global::Arction.RenderingDefinitions.RectangleRD dmwzd(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, bool ignoreScrollBars = false)
+        {
+            return GetLegendBoxContentRect(legendBox, ignoreScrollBars);
+        }
+
+        /// <summary>The callers' name of GetLegendBoxContentRect.</summary>
+        internal static global::Arction.RenderingDefinitions.RectangleRD BID(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, bool ignoreScrollBars)
+        {
+            return GetLegendBoxContentRect(legendBox, ignoreScrollBars);
+        }
+
+        /// <summary>The callers' name of GetLegendBoxSurfaces.</summary>
+        internal global::Arction.Wpf.Charting.Views.LegendBoxSurfaces ZVC(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox)
+        {
+            return GetLegendBoxSurfaces(legendBox);
+        }
+
+        /// <summary>The callers' name of GetSurfaceScaleFromLegendBoxObject.</summary>
+        internal global::Arction.Wpf.Charting.Views.LegendBoxSurfaces dmwkb(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox)
+        {
+            return GetSurfaceScaleFromLegendBoxObject(legendBox);
+        }
+
+        /// <summary>The callers' name of dmwrz.</summary>
+        internal void MakeSurfaceSeries(global::Arction.Wpf.Charting.Series3D.SurfaceSeries3DBase surfaceSeries, out global::System.Collections.Generic.List<global::Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
+        {
+            dmwrz(surfaceSeries, out textItems);
+        }
+
+        /// <summary>The callers' name of RenderSurfaceSeries3D.</summary>
+        internal void RenderSurfaceSeries(global::Arction.Wpf.Charting.Series3D.SurfaceSeries3DBase theSeries, out global::System.Collections.Generic.List<global::Arction.RenderingDefinitions.BatchTextDrawItem> textsToRender)
+        {
+            RenderSurfaceSeries3D(theSeries, out textsToRender);
+        }
+
+        /// <summary>The callers' name of RoundPointLineSeriesY.</summary>
+        internal float RoundScrollingPixel(global::Arction.Wpf.Charting.SeriesXY.PointLineSeriesBase series, float value)
+        {
+            return RoundPointLineSeriesY(series, value);
+        }
+
+        /// <summary>The callers' name of RoundStockFastLineY.</summary>
+        internal float dmwya(global::Arction.Wpf.Charting.SeriesXY.StockSeries series, float value)
+        {
+            return RoundStockFastLineY(series, value);
+        }
+
+        /// <summary>The callers' name of RoundPointLineSeriesY.</summary>
+        internal float dmwxz(global::Arction.Wpf.Charting.SeriesXY.PointLineSeriesBase series, float value)
+        {
+            return RoundPointLineSeriesY(series, value);
+        }
+
+        /// <summary>The callers' name of ClipMarginFromInfinity.</summary>
+        internal void dmwup(ref float screenMin, ref float screenMax)
+        {
+            ClipMarginFromInfinity(ref screenMin, ref screenMax);
+        }
+
+        /// <summary>The callers' name of outsideXBounds.</summary>
+        internal bool dmwzi(float px)
+        {
+            return outsideXBounds(px);
+        }
+
+        /// <summary>The callers' name of RenderAnnotationText.</summary>
+        internal void dmxbk(global::Arction.Wpf.Charting.Annotations.AnnotationXY annotation, global::Arction.Wpf.Charting.PointFloat location, global::Arction.Wpf.Charting.PointFloat anchor)
+        {
+            RenderAnnotationText(annotation, location, anchor);
+        }
+
+        /// <summary>The callers' name of KHD.</summary>
+        internal void dmwym(global::Arction.Wpf.Charting.Annotations.AnnotationBase annotation, global::Arction.Wpf.Charting.PointFloat position, global::Arction.Wpf.Charting.PointFloat anchor)
+        {
+            KHD(annotation, position, anchor);
+        }
+
+        /// <summary>The callers' name of dmwlt.</summary>
+        internal void dmwtn(global::Arction.Wpf.Charting.Annotations.AnnotationBase annotation, global::System.Collections.Generic.List<global::Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
+        {
+            dmwlt(annotation, textItems);
+        }
+
+        /// <summary>The callers' name of UpdateSeriesRenderingTextureForIntensity.</summary>
+        internal void SGD(global::Arction.Wpf.Charting.Views.ViewXY.PersistentSeriesRenderingLayerBase layer)
+        {
+            UpdateSeriesRenderingTextureForIntensity(layer);
+        }
+
+        /// <summary>The callers' name of EndPersistentLayer.</summary>
+        internal void VGD(global::Arction.Wpf.Charting.Views.ViewXY.PersistentSeriesRenderingLayerBase layer)
+        {
+            EndPersistentLayer(layer);
+        }
+
+        /// <summary>The callers' name of RenderSeriesToPersistentLayer.</summary>
+        internal void WGD(global::System.Collections.Generic.List<global::Arction.Wpf.Charting.SeriesXY.PointLineSeriesBase> seriesList, global::Arction.Wpf.Charting.Axes.AxisX axisX)
+        {
+            RenderSeriesToPersistentLayer(seriesList, axisX);
+        }
+
+        /// <summary>The callers' name of SetOutputStreamInternal.</summary>
+        internal void UZC(global::System.IO.Stream stream)
+        {
+            SetOutputStreamInternal(stream);
+        }
+
+        /// <summary>The callers' name of RotateRect.</summary>
+        internal global::Arction.RenderingDefinitions.PointFloat RotatePoint(global::Arction.RenderingDefinitions.PointFloat center, global::Arction.RenderingDefinitions.PointFloat rHandle, global::System.Drawing.RectangleF rect, double angle)
+        {
+            return RotateRect(center, rHandle, rect, angle);
+        }
+
+        /// <summary>The callers' name of DrawHighLowLimitFills.</summary>
+        internal void _DrawSeries_DrawHighAndLowGeometriesLine(global::Arction.Wpf.Charting.SeriesXY.HighLowSeriesBase series, bool reverse)
+        {
+            DrawHighLowLimitFills(series, reverse);
+        }
+
+        /// <summary>The callers' name of RenderHighLowStencilFill.</summary>
+        internal void drawSliceValues(global::Arction.Wpf.Charting.SeriesXY.HighLowSeriesBase series, bool reverse)
+        {
+            RenderHighLowStencilFill(series, reverse);
+        }
+
+        /// <summary>The callers' name of _DrawOverlayLabel.</summary>
+        internal void dmxdh(global::Arction.Wpf.Charting.OverlayElements.OverlayLabel labeli)
+        {
+            _DrawOverlayLabel(labeli);
+        }
+
+        /// <summary>The callers' name of ZYC.</summary>
+        internal void OnError(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
+        {
+            ZYC(errorType, source, description, details, showMessage);
+        }
+
+        /// <summary>The callers' name of dmwkv.</summary>
+        internal global::Arction.RenderingDefinitions.ColorRD RWC(object series, global::Arction.RenderingDefinitions.ColorRD defaultColor)
+        {
+            return dmwkv(series, defaultColor);
+        }
+
+        /// <summary>The callers' name of DrawTitle.</summary>
+        internal void dmwsg(global::Arction.Wpf.Charting.PointFloat unifiedCoordinates_labelPos, global::Arction.Wpf.Charting.Titles.SeriesTitle3DBase stl)
+        {
+            DrawTitle(unifiedCoordinates_labelPos, stl);
+        }
+
+        /// <summary>The callers' name of AlignSegmentLegendBox.</summary>
+        internal void dmwjt(global::Arction.Wpf.Charting.Views.ViewXY.LegendBoxXY legendBoxXY)
+        {
+            AlignSegmentLegendBox(legendBoxXY);
+        }
+
+        /// <summary>The callers' name of _DrawTitle.</summary>
+        internal void YLD(global::Arction.Wpf.Charting.Views.ViewBase viewBase)
+        {
+            _DrawTitle(viewBase);
+        }
+
+        /// <summary>The callers' name of _DrawTitle.</summary>
+        internal void dmxdj(global::Arction.Wpf.Charting.Views.ViewBase viewBase)
+        {
+            _DrawTitle(viewBase);
+        }
+
+        /// <summary>The callers' name of dmwob.</summary>
+        internal void raiseChartMessage(global::Arction.RenderingDefinitions.MessageSeverity severity, global::Arction.Wpf.Charting.MessageType type, object source, string details, string stackTrace, bool throwException, global::System.Exception internalError)
+        {
+            dmwob(severity, type, source, details, stackTrace, throwException, internalError);
+        }
+
+        /// <summary>The callers' name of dmwob.</summary>
+        internal void setCurMessage(global::Arction.RenderingDefinitions.MessageSeverity severity, global::Arction.Wpf.Charting.MessageType type, object source, string details, string stackTrace, bool throwException, global::System.Exception internalError)
+        {
+            dmwob(severity, type, source, details, stackTrace, throwException, internalError);
+        }
+
+            /// <summary>The intensity series' palette values into the effect (011's name with the series).</summary>
+        internal void PISetPaletteIntensityValues(global::Arction.Wpf.Charting.SeriesXY.IntensitySeriesBase series)
+        {
+            dmwwy(series);
+        }
     }
 }

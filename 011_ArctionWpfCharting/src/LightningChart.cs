@@ -87,6 +87,9 @@ namespace Arction.Wpf.Charting
             {
                 UpdateMapAfterFrame();
             }
+
+            // Captures waiting for this frame (SaveToStream, CopyToClipboard at another size).
+            RaiseDrawFrame();
         }
 
         /// <summary>
