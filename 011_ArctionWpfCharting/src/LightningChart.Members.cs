@@ -744,5 +744,71 @@ namespace Arction.Wpf.Charting
         }
 
         #endregion
+    
+        #region State read by the chart's classes under their names
+
+        /// <summary>TotalChartCountChanged handlers (025's static field).</summary>
+        static TotalChartCountChangedEventHandler EY;
+
+        /// <summary>The vertical DPI last reported by the window (WM_DPICHANGED).</summary>
+        internal float PV = 96f;
+
+        /// <summary>Bar layout state of 025's bar drawing (group width, offset and gap in pixels).</summary>
+        internal int FW;
+        internal int HW;
+        internal int O;
+
+        /// <summary>The GDI target the painter (QAB) draws to: the XY view's GDI renderer.</summary>
+        internal global::A.OC PAB
+        {
+            get { return m_viewXY_GDIRenderer; }
+        }
+
+        /// <summary>The GDI painter of a GDI export (its Graphics is QAB.C).</summary>
+        internal global::A.TC m_gdiExport
+        {
+            get { return QAB; }
+        }
+
+        /// <summary>Widths measured while the Y axes were laid out (the legend box spacing reads them).</summary>
+        internal sealed class PreparePaintCache
+        {
+            internal float[] BatchY2AxisTitleWidth;
+            internal float[] BatchY2AxisLabelWidth;
+        }
+
+        internal PreparePaintCache m_preparePaintCache = new PreparePaintCache();
+
+        /// <summary>Font settings cache of the chart (a font drops it when it changes).</summary>
+        internal object m_settings;
+
+        /// <summary>025's map state of the chart (VC.F: a map change is not passed on while it is applied).</summary>
+        internal VC ABB;
+
+        /// <summary>The chart's own mouse click raise (after OnMouseClick, when not handled).</summary>
+        internal System.Windows.Input.MouseButtonEventHandler Chart_MouseClick
+        {
+            get { return IY; }
+        }
+
+        /// <summary>Bar groups in X order.</summary>
+        int CompareBarGroupsByXValue(Internal.BarGroup a, Internal.BarGroup b)
+        {
+            if (ReferenceEquals(a, b)) return 0;
+            if (a == null) return -1;
+            if (b == null) return 1;
+            return a.Location.CompareTo(b.Location);
+        }
+
+        /// <summary>Bars in X pixel order.</summary>
+        static int CompareBarRenderXPosition(BarRenderData a, BarRenderData b)
+        {
+            if (ReferenceEquals(a, b)) return 0;
+            if (a == null) return -1;
+            if (b == null) return 1;
+            return a.XPixelCoordinate.CompareTo(b.XPixelCoordinate);
+        }
+
+        #endregion
     }
 }

@@ -1606,5 +1606,78 @@ namespace Arction.Wpf.Charting
         {
             dmwwy(series);
         }
+
+        /// <summary>The callers' name of MakeGridDivCoords.</summary>
+        internal global::Arction.RenderingDefinitions.PointFloat[] GetMinorTickLines(double[] valueArray, global::Arction.Wpf.Charting.Axes.AxisXYBase axis, double xMargin, double yMargin, double view, double view2, float ax, float bx, float ay, float by)
+        {
+            return MakeGridDivCoords(valueArray, axis, xMargin, yMargin, view, view2, ax, bx, ay, by);
+        }
+
+        /// <summary>The callers' name of MakeGridDivCoords.</summary>
+        internal global::Arction.RenderingDefinitions.PointFloat[] dmwzf(double[] valueArray, global::Arction.Wpf.Charting.Axes.AxisXYBase axis, double xMargin, double yMargin, double view, double view2, float ax, float bx, float ay, float by)
+        {
+            return MakeGridDivCoords(valueArray, axis, xMargin, yMargin, view, view2, ax, bx, ay, by);
+        }
+
+        /// <summary>The callers' name of ChartAxisLinePoints2D.</summary>
+        internal global::Arction.Wpf.Charting.PointFloat[] DID(double[] fLocations, global::Arction.Wpf.Charting.Axes.AxisXYBase axis, double PlaneZDirection, double PlaneZLocation, double PlaneYDirection, double PlaneYLocation, float fValueXCoord, float fValueYCoord0, float BeginCoord, float EndCoord)
+        {
+            return ChartAxisLinePoints2D(fLocations, axis, PlaneZDirection, PlaneZLocation, PlaneYDirection, PlaneYLocation, fValueXCoord, fValueYCoord0, BeginCoord, EndCoord);
+        }
+
+        /// <summary>The callers' name of ChartAxisLinePoints2D.</summary>
+        internal global::Arction.Wpf.Charting.PointFloat[] GetLinearMinorValues(double[] fLocations, global::Arction.Wpf.Charting.Axes.AxisXYBase axis, double PlaneZDirection, double PlaneZLocation, double PlaneYDirection, double PlaneYLocation, float fValueXCoord, float fValueYCoord0, float BeginCoord, float EndCoord)
+        {
+            return ChartAxisLinePoints2D(fLocations, axis, PlaneZDirection, PlaneZLocation, PlaneYDirection, PlaneYLocation, fValueXCoord, fValueYCoord0, BeginCoord, EndCoord);
+        }
+
+        /// <summary>The callers' name of ChartAxisMinorLinePoints2D.</summary>
+        internal global::Arction.Wpf.Charting.PointFloat[] GetLogPlotMinorValues(global::Arction.Wpf.Charting.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
+        {
+            return ChartAxisMinorLinePoints2D(points0, fLocations, isXAxis, iMinCount, fValueYCoord0, fValueYCoord1, axisLength0, axisLength1, bReversed, axisEndMargin, axis);
+        }
+
+        /// <summary>The callers' name of ChartAxisMinorLinePoints2D.</summary>
+        internal global::Arction.Wpf.Charting.PointFloat[] EID(global::Arction.Wpf.Charting.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
+        {
+            return ChartAxisMinorLinePoints2D(points0, fLocations, isXAxis, iMinCount, fValueYCoord0, fValueYCoord1, axisLength0, axisLength1, bReversed, axisEndMargin, axis);
+        }
+
+        /// <summary>The callers' name of MakeGridMajorLineCoords.</summary>
+        internal global::Arction.RenderingDefinitions.PointFloat[] GetMinorTickValues2(global::Arction.RenderingDefinitions.PointFloat[] coordPoints, double[] valueArray, bool bbHorizontalAxis, int divCount, float a, float b, float minPX, float maxPX, bool bbKeepMajorTicks, double divisor, global::Arction.Wpf.Charting.Axes.AxisBase axis, out double[] majorValues)
+        {
+            return MakeGridMajorLineCoords(coordPoints, valueArray, bbHorizontalAxis, divCount, a, b, minPX, maxPX, bbKeepMajorTicks, divisor, axis, out majorValues);
+        }
+
+        /// <summary>The callers' name of MakeGridMajorLineCoords.</summary>
+        internal global::Arction.RenderingDefinitions.PointFloat[] dmwzg(global::Arction.RenderingDefinitions.PointFloat[] coordPoints, double[] valueArray, bool bbHorizontalAxis, int divCount, float a, float b, float minPX, float maxPX, bool bbKeepMajorTicks, double divisor, global::Arction.Wpf.Charting.Axes.AxisBase axis, out double[] majorValues)
+        {
+            return MakeGridMajorLineCoords(coordPoints, valueArray, bbHorizontalAxis, divCount, a, b, minPX, maxPX, bbKeepMajorTicks, divisor, axis, out majorValues);
+        }
+
+        /// <summary>The callers' name of RenderXAxisMajorGrid.</summary>
+        internal void DKD(global::Arction.Wpf.Charting.Axes.AxisX A, int C, int F, double H, double I, int J, global::A.VH K)
+        {
+            RenderXAxisMajorGrid(A, C, F, H, I, J, K);
+        }
+
+        /// <summary>The callers' name of RenderXAxisMajorGrid.</summary>
+        internal void QFD(global::Arction.Wpf.Charting.Axes.AxisX A, int C, int F, double H, double I, int J, global::A.VH K)
+        {
+            RenderXAxisMajorGrid(A, C, F, H, I, J, K);
+        }
+
+        /// <summary>The callers' name of RenderXAxisMajorGrid.</summary>
+        internal void DrawAxisXTickAndInternalGrid(global::Arction.Wpf.Charting.Axes.AxisX axis, int areaLeft, int areaRight, double minimum, double maximum, int areaIndex, global::Arction.Wpf.Charting.fxplx clipArea)
+        {
+            RenderXAxisMajorGrid(axis, areaLeft, areaRight, minimum, maximum, areaIndex, clipArea);
+        }
+
+        /// <summary>The callers' name of RenderXAxisMajorGrid.</summary>
+        internal void SetMultiSeriesYRange(global::Arction.Wpf.Charting.Axes.AxisX axis, int areaLeft, int areaRight, double minimum, double maximum, int areaIndex, global::Arction.Wpf.Charting.fxplx clipArea)
+        {
+            RenderXAxisMajorGrid(axis, areaLeft, areaRight, minimum, maximum, areaIndex, clipArea);
+        }
+
     }
 }
