@@ -393,5 +393,30 @@ namespace Arction.Wpf.Charting
         internal float[] m_yAxisPositions;
 
         #endregion
+
+        #region Fields the 3D views, 3D series and their settings use (wpf3)
+
+        /// <summary>The mouse item the mouse was over at the previous mouse event (3D views).</summary>
+        internal object m_itemPreviousMouseWasOver;
+
+        /// <summary>Nesting count of change notices in progress (only the outermost one redraws), with its lock.</summary>
+        internal int m_iUpdateCounter;
+        internal readonly object m_objUpdateLock = new object();
+
+        /// <summary>Nesting count of child property notices of the pie material, with its lock.</summary>
+        internal int nChildPropertyChanged;
+        internal readonly object oChildPropertyChanged = new object();
+
+        /// <summary>Nesting count of rendering suspensions (rectangle fills), locked with m_syncRoot.</summary>
+        internal int m_iRenderingSuspendedCount;
+
+        /// <summary>Largest size (pixels) a 3D legend box may take.</summary>
+        internal float MaxLegendBoxWidth = float.MaxValue;
+        internal float MaxLegendBoxHeight = float.MaxValue;
+
+        /// <summary>New 3D axes get their default titles.</summary>
+        internal bool m_bCreateDefaultTitles = true;
+
+        #endregion
     }
 }

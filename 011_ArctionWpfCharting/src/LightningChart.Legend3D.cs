@@ -31,10 +31,43 @@ namespace Arction.Wpf.Charting
                 return new Size((int)Math.Ceiling(size.Width), (int)Math.Ceiling(size.Height));
             }
 
+            /// <summary>The text's bounds (origin 0, 0) in the WinForms font (the default font when none is given).</summary>
+            internal RectangleF MeasureString(string text, Font font)
+            {
+                if (string.IsNullOrEmpty(text))
+                {
+                    return RectangleF.Empty;
+                }
+                SizeF size = m_graphics.MeasureString(text, font ?? SystemFonts.DefaultFont);
+                return new RectangleF(0f, 0f, size.Width, size.Height);
+            }
+
+            /// <summary>The text's bounds in whole pixels.</summary>
+            internal Rectangle MeasureText(string text, Font font)
+            {
+                RectangleF bounds = MeasureString(text, font);
+                return new Rectangle(0, 0, (int)Math.Ceiling(bounds.Width), (int)Math.Ceiling(bounds.Height));
+            }
+
             public void Dispose()
             {
                 m_graphics.Dispose();
                 m_bitmap.Dispose();
+            }
+        }
+
+        private ChartGraphics m_textMeasurerInstance;
+
+        /// <summary>Text measuring of the 3D axes and annotations (GDI+).</summary>
+        internal ChartGraphics m_textMeasurer
+        {
+            get
+            {
+                if (m_textMeasurerInstance == null)
+                {
+                    m_textMeasurerInstance = new ChartGraphics();
+                }
+                return m_textMeasurerInstance;
             }
         }
 

@@ -232,6 +232,9 @@ namespace Arction.RenderingDefinitions
             Tag = tag;
         }
 
+        /// <summary>A point with every coordinate NaN (no point).</summary>
+        public static readonly PointDouble3D NaN = new PointDouble3D(double.NaN, double.NaN, double.NaN);
+
         public override string ToString()
         {
             return "";

@@ -1,12 +1,33 @@
 // Written from its callers (012's PointLineSeries3D): its rebuild flag, redraw request and CSV number parsing under
 // the names the file uses.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Series3D
 {
     public partial class PointLineSeries3D
     {
+        /// <summary>A point of the series with its index and its projection on the screen (pixels).</summary>
+        internal struct Point3DWithIndex
+        {
+            public PointDouble3D Point;
+            public PointInt ProjectedPoint;
+            public int Index;
+
+            public Point3DWithIndex(SeriesPoint3D p, int index)
+            {
+                Point = new PointDouble3D(p.X, p.Y, p.Z);
+                ProjectedPoint = new PointInt(int.MinValue + 1, int.MinValue + 1);
+                Index = index;
+            }
+        }
+
+        /// <summary>The points in drawing order (sorted by the renderer), each with its index and projection.</summary>
+        [NonSerialized]
+        internal List<Point3DWithIndex> m_listPointsSorted = new List<Point3DWithIndex>();
+
         /// <summary>The points' transforms, hit boxes and line have to be built again (ManageResources).</summary>
         [NonSerialized]
         internal bool m_bNeedsResManagement = true;

@@ -303,6 +303,11 @@ namespace Arction.Wpf.Charting.Series3D
             m_bMouseHighlighted = highlighted;
         }
 
+        void SeriesMouseInteractions.CEC(bool highlighted)
+        {
+            m_bMouseHighlighted = highlighted;
+        }
+
         /// <summary>Tests the ray against the series (derived series override it).</summary>
         internal virtual bool FPB(int x, int y, Ray ray, out float distance)
         {

@@ -5,5 +5,8 @@ namespace Arction.Wpf.Charting.Series3D
     {
         /// <summary>Sets or clears the series' mouse-over highlight.</summary>
         void BEC(bool highlighted);
+
+        /// <summary>Sets or clears the series' highlight while the mouse is over its legend box entry.</summary>
+        void CEC(bool highlighted);
     }
 }

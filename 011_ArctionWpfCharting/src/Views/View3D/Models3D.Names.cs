@@ -49,6 +49,20 @@ namespace Arction.Wpf.Charting.Views.View3D
         }
 
         /// <summary>Wireframe drawing of the model and its colour.</summary>
+        /// <summary>The materials of the loaded model's parts, in part order (null before the model is loaded).</summary>
+        internal Arction.RenderingEngine.RenderingEngineBase.Material[] m_materials
+        {
+            get
+            {
+                if (m_mesh == null)
+                    return null;
+                System.Collections.Generic.List<Arction.RenderingEngine.RenderingEngineBase.Material> materials = new System.Collections.Generic.List<Arction.RenderingEngine.RenderingEngineBase.Material>();
+                for (Arction.RenderingEngine.EngineMesh part = m_mesh; part != null; part = part.Next)
+                    materials.Add(part.Material.material);
+                return materials.ToArray();
+            }
+        }
+
         internal bool m_bRenderWireframe;
         internal ColorRD m_wireframeColor = new ColorRD(unchecked((int)0xFF000000));
 

@@ -203,5 +203,11 @@ namespace Arction.Wpf.Charting.Views.View3D
 
         #endregion
 
+
+        /// <summary>The frame box settings changed: the listeners (the views drawing the frame) are told.</summary>
+        internal void L()
+        {
+            NotifyListeners();
+        }
     }
 }

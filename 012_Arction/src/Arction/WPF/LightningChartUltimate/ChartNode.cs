@@ -268,6 +268,16 @@ namespace Arction.Wpf.Charting {
 			return FindChart(o);
 		}
 
+		internal static LightningChart getLCU(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart GetParentChart(object o)
+		{
+			return FindChart(o);
+		}
+
 		// Freezable
 
 		/// <summary>

@@ -52,9 +52,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 
     // Resources.
     [System.NonSerialized]
-    internal SharpDX.Direct3D9.Mesh m_mesh;
-    [System.NonSerialized]
-    internal SharpDX.Direct3D9.ExtendedMaterial[] m_materials;
+    internal Arction.RenderingEngine.EngineMesh m_mesh;
     [System.NonSerialized]
     internal global::A.BB[] m_textures;
     /// <summary>
@@ -604,132 +602,52 @@ namespace Arction.Wpf.Charting.Views.View3D
     /// </summary>
     internal void CreateResources()
     {
-      // Load from file to actual textures.
+      // Load the model (Wavefront OBJ text) into an engine mesh; its materials and textures come with it.
       if (m_mesh == null && B != null && B.m_rd != null)
       {
         bool bCurrentDirectorySet = false;
         String strCurrentDirectory = "";
+        String modelText = null;
+        String modelName = "MeshModel";
         // Stream data takes priority over the file name. Nothing is loaded while a mesh exists, so
         // ReleaseResources must run first for a new model to take effect. For in-memory data the
         // directory is not switched, so relative texture names resolve against the process's
         // current directory.
-        global::A.JJ device = B.m_rd;
-
-        // Form flags.
-        SharpDX.Direct3D9.MeshFlags dwFlags = MeshFlags.Dynamic;
-
-
-        // Give the full path of the model to search for texture files in the same directory.
         if (m_modelData != null)
         {
-          // From memory.
-          m_mesh = Mesh.FromMemory(device.TD, m_modelData, dwFlags);
+          modelText = System.Text.Encoding.UTF8.GetString(m_modelData);
         }
         else
         {
           // Without a file name or an existing file nothing is loaded and m_bDirty stays true.
           // Otherwise the current directory is switched to the model's folder, so relative texture
-          // names in its materials resolve there for File.Exists and Image.FromFile.
+          // names in its materials resolve there.
           if (m_strModelFile == null || m_strModelFile.Length == 0 || (System.IO.File.Exists(m_strModelFile) == false))
             return;
 
-          // Backup directory.
           strCurrentDirectory = Environment.CurrentDirectory;
-
-          // Set this directory temporarily.
-          Environment.CurrentDirectory = System.IO.Path.GetDirectoryName(m_strModelFile);
+          Environment.CurrentDirectory = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(m_strModelFile));
           bCurrentDirectorySet = true;
-
-          // From file.
-          m_mesh = Mesh.FromFile(device.TD, m_strModelFile, dwFlags);
+          modelText = System.IO.File.ReadAllText(m_strModelFile);
+          modelName = System.IO.Path.GetFileNameWithoutExtension(m_strModelFile);
         }
 
-        // Material(s).
-        m_materials = m_mesh.GetMaterials();
-
-        // Texture(s).
-        if (m_materials != null && 0 < m_materials.Length)
+        try
         {
-          // Load textures one by one.
-          m_textures = new global::A.BB[m_materials.Length];
-          // m_textures runs parallel to m_materials: entry i belongs to material i. It stays null
-          // when the material names no texture, when the file is missing or when loading throws. A
-          // failing texture is swallowed so the rest of the mesh still loads.
-          for (Int32 i = 0; i < m_materials.Length; i++)
-          {
-            // Texture file name given?
-            if (m_materials[i].TextureFileName != null && 0 < m_materials[i].TextureFileName.Length)
-            {
-              // Texture file exists?
-              if (System.IO.File.Exists(m_materials[i].TextureFileName))
-              {
-                // Exception handling - we don't want to crash the program in the middle even if we have some troubles with textures...
-                try
-                {
-                  // Load file.
-                  System.Drawing.Image image = System.Drawing.Image.FromFile(m_materials[i].TextureFileName);
-
-                  // Create texture.
-                  m_textures[i] = device.JH(image, 0xFF, false);
-                }
-                catch (Exception)
-                {
-                  // No texture.
-                  m_textures[i] = null;
-                }
-
-              }
-              else
-              {
-                // No texture.
-                m_textures[i] = null;
-              }
-            }
-            else
-            {
-              // No texture.
-              m_textures[i] = null;
-            }
-
-            // Copy material components.
-            SharpDX.Direct3D9.Material materialD3D = new SharpDX.Direct3D9.Material();
-            // Only these five components are copied into a fresh Material. Any other field of the
-            // loaded material goes back to its default.
-            materialD3D.Ambient = m_materials[i].MaterialD3D.Ambient;
-            materialD3D.Diffuse = m_materials[i].MaterialD3D.Diffuse;
-            materialD3D.Emissive = m_materials[i].MaterialD3D.Emissive;
-            materialD3D.Specular = m_materials[i].MaterialD3D.Specular;
-            materialD3D.Power = m_materials[i].MaterialD3D.Power;
-            m_materials[i].MaterialD3D = materialD3D;
-          }
+          m_mesh = new Arction.RenderingEngine.ObjectFileDataBase(0).Parse(modelText, modelName, false);
         }
-
-        // Make sure we have normals available.
-        if (m_mesh != null)
+        catch (Exception)
         {
-          // Both branches end with normals computed. A mesh without a normal channel is first
-          // cloned with one added.
-          if ((m_mesh.VertexFormat & VertexFormat.Normal) == VertexFormat.Normal)
-          {
-            m_mesh.ComputeNormals();
-          }
-          else
-          {
-            // The clone must exist before the original is disposed, because it is made from it.
-            SharpDX.Direct3D9.Mesh tempMesh = m_mesh.Clone(B.m_rd.TD(), dwFlags, m_mesh.VertexFormat | VertexFormat.Normal);
-
-            m_mesh.Dispose();
-            m_mesh = tempMesh;
-
-            m_mesh.ComputeNormals();
-          }
+          // A model that cannot be parsed leaves the mesh empty; nothing is drawn.
+          m_mesh = null;
         }
-
-        // The directory is restored only here, after the textures, because the texture loads above
-        // rely on the switched directory.
-        if (bCurrentDirectorySet == true)
+        finally
         {
-          Environment.CurrentDirectory = strCurrentDirectory;
+          // The directory is restored after the textures named by the model were loaded.
+          if (bCurrentDirectorySet == true)
+          {
+            Environment.CurrentDirectory = strCurrentDirectory;
+          }
         }
       }
 
@@ -776,16 +694,7 @@ namespace Arction.Wpf.Charting.Views.View3D
       // Set matrix.
       m_transform = scaling * mRotation * SharpDX.Matrix.Translation(xTB, yTB, zTB);
 
-      // ComputeNormals first rebuilds the normals from the geometry. The scaling step is then
-      // applied once per call instead of stacking across repeated recalculations.
-      if (m_mesh != null)
-      {
-        // Refresh normals calculated.
-        m_mesh.ComputeNormals();
-
-        // Assign scaling to all the model's normals, otherwise they will give incorrect direction.
-        global::A.XF.IB(m_mesh, scaling);
-      }
+      // The mesh keeps its own normals; the renderer transforms them with m_transform.
     }
 
     /// <summary>
@@ -875,7 +784,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 
       // Intersect ray with mesh.
       float gu = 0;
-      if (m_mesh.Intersects(rayTransformed, out gu) == true)
+      if (IntersectsMesh(m_mesh, rayTransformed, out gu) == true)
       {
         fDistance = gu;
         return true;
@@ -883,6 +792,41 @@ namespace Arction.Wpf.Charting.Views.View3D
 
       // Not found.
       return false;
+    }
+
+    /// <summary>
+    /// Nearest hit of the ray with the triangles of the mesh and its following parts (Next); the distance is along
+    /// the ray.
+    /// </summary>
+    private static bool IntersectsMesh(Arction.RenderingEngine.EngineMesh mesh, SharpDX.Ray ray, out float distance)
+    {
+      distance = float.MaxValue;
+      for (Arction.RenderingEngine.EngineMesh part = mesh; part != null; part = part.Next)
+      {
+        if (part.Vertices == null)
+          continue;
+        int triangleCount = part.VerticeIndex != null && part.VerticeIndex.Count > 0 ? part.VerticeIndex.Count / 3 : part.Vertices.Count / 3;
+        for (int t = 0; t < triangleCount; t++)
+        {
+          int ia = part.VerticeIndex != null && part.VerticeIndex.Count > 0 ? part.VerticeIndex[3 * t] : 3 * t;
+          int ib = part.VerticeIndex != null && part.VerticeIndex.Count > 0 ? part.VerticeIndex[3 * t + 1] : 3 * t + 1;
+          int ic = part.VerticeIndex != null && part.VerticeIndex.Count > 0 ? part.VerticeIndex[3 * t + 2] : 3 * t + 2;
+          if (ia < 0 || ib < 0 || ic < 0 || ia >= part.Vertices.Count || ib >= part.Vertices.Count || ic >= part.Vertices.Count)
+            continue;
+          SharpDX.Vector3 va = part.Vertices[ia];
+          SharpDX.Vector3 vb = part.Vertices[ib];
+          SharpDX.Vector3 vc = part.Vertices[ic];
+          float hit;
+          if (ray.Intersects(ref va, ref vb, ref vc, out hit) && hit < distance)
+            distance = hit;
+        }
+      }
+      if (distance == float.MaxValue)
+      {
+        distance = 0;
+        return false;
+      }
+      return true;
     }
 
     public override string ToString()

@@ -142,13 +142,13 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 			// Fills both the fields and the native material, so the two agree before any property
 			// callback runs.
 			m_ambientColor = System.Drawing.Color.Black;
-			mNativeMaterial.Ambient = new SharpDX.Color4(m_ambientColor);
+			mNativeMaterial.Ambient = ToColor4(m_ambientColor);
 
 			m_emissiveColor = System.Drawing.Color.Black;
-			mNativeMaterial.Emissive = new SharpDX.Color4(m_emissiveColor);
+			mNativeMaterial.Emissive = ToColor4(m_emissiveColor);
 
 			m_specularColor = System.Drawing.Color.LightGray;
-			mNativeMaterial.Specular = new SharpDX.Color4(m_specularColor);
+			mNativeMaterial.Specular = ToColor4(m_specularColor);
 
 			mNativeMaterial.Power = m_power = 5.0f;
 
@@ -166,12 +166,18 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		{			
 		}
 
+		/// <summary>The colour as the native material's colour (components 0..1).</summary>
+		private static SharpDX.Color4 ToColor4(System.Drawing.Color color)
+		{
+			return new SharpDX.Color4(color.R / 255f, color.G / 255f, color.B / 255f, color.A / 255f);
+		}
+
 		#region setAmbientColor
 
 		private void setAmbientColor(System.Drawing.Color color)
 		{
 			m_ambientColor = color;
-			mNativeMaterial.Ambient = new SharpDX.Color4(m_ambientColor);
+			mNativeMaterial.Ambient = ToColor4(m_ambientColor);
 		}
 		#endregion
 
@@ -180,7 +186,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		private void setEmissiveColor(System.Drawing.Color color)
 		{
 			m_emissiveColor = color;
-			mNativeMaterial.Emissive = new SharpDX.Color4(m_emissiveColor);
+			mNativeMaterial.Emissive = ToColor4(m_emissiveColor);
 		}
 		#endregion
 
@@ -189,7 +195,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		private void setSpecularColor(System.Drawing.Color color)
 		{
 			m_specularColor = color;
-			mNativeMaterial.Specular = new SharpDX.Color4(m_specularColor);
+			mNativeMaterial.Specular = ToColor4(m_specularColor);
 		}
 		#endregion
 
@@ -215,7 +221,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		internal static void AmbientColorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			MaterialPie3D cThisObject = (MaterialPie3D)d;
-			System.Drawing.Color color = ConversionRoutines.ConvertColor((System.Windows.Media.Color)e.NewValue);
+			System.Drawing.Color color = ConversionRoutines.B((System.Windows.Media.Color)e.NewValue);
 			// Skips the native update and the redraw notification when the converted colour is
 			// unchanged.
 			if (cThisObject.m_ambientColor == color)
@@ -226,7 +232,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		internal static void EmissiveColorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			MaterialPie3D cThisObject = (MaterialPie3D)d;
-			System.Drawing.Color color = ConversionRoutines.ConvertColor((System.Windows.Media.Color)e.NewValue);
+			System.Drawing.Color color = ConversionRoutines.B((System.Windows.Media.Color)e.NewValue);
 			if (cThisObject.m_emissiveColor == color)
 				return;
 			cThisObject.setEmissiveColor(color);
@@ -235,7 +241,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		internal static void SpecularColorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			MaterialPie3D cThisObject = (MaterialPie3D)d;
-			System.Drawing.Color color = ConversionRoutines.ConvertColor((System.Windows.Media.Color)e.NewValue);
+			System.Drawing.Color color = ConversionRoutines.B((System.Windows.Media.Color)e.NewValue);
 			if (cThisObject.m_specularColor == color)
 				return;
 			cThisObject.setSpecularColor(color);
