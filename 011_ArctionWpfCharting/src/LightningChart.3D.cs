@@ -4,6 +4,7 @@ using System;
 using System.Windows;
 using Arction.Wpf.Charting.Views.View3D;
 using SharpDX;
+using MessageSeverity = Arction.RenderingDefinitions.MessageSeverity;
 
 namespace Arction.Wpf.Charting
 {
@@ -136,6 +137,16 @@ namespace Arction.Wpf.Charting
         internal void ZYC(ErrorType errorType, object source, string description, string details, bool showMessage)
         {
             RaiseChartError(errorType, source, description, details, showMessage);
+        }
+
+        /// <summary>
+        /// A message of a chart object (the camera's positioning notes): traced, and thrown when asked to.
+        /// </summary>
+        internal void setCurMessage(MessageSeverity severity, MessageType type, object source, string message, object details, bool throwException, object tag)
+        {
+            System.Diagnostics.Trace.WriteLine(string.Format("{0} {1}: {2}", severity, type, message));
+            if (throwException)
+                throw new InvalidOperationException(message);
         }
 
         /// <summary>A series' data changed: the chart is drawn again.</summary>

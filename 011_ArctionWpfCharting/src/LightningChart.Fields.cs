@@ -402,6 +402,7 @@ namespace Arction.Wpf.Charting
         /// <summary>Nesting count of change notices in progress (only the outermost one redraws), with its lock.</summary>
         internal int m_iUpdateCounter;
         internal readonly object m_objUpdateLock = new object();
+        internal readonly object m_updateLock = new object();
 
         /// <summary>Nesting count of child property notices of the pie material, with its lock.</summary>
         internal int nChildPropertyChanged;

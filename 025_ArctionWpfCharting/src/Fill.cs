@@ -20,7 +20,7 @@ namespace Arction.Wpf.Charting
 	[ Serializable() ]
 	[ Description ("Bitmap fill.") ]
 	[ TypeConverter( typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter)) ]
-	public class BitmapFill : ChartNode
+	public partial class BitmapFill : ChartNode
 	{
 		#region Constructors.
 

@@ -22,6 +22,24 @@ namespace Arction.Wpf.Charting.Annotations
         [NonSerialized]
         internal bool[] m_abAnimated;
 
+        [NonSerialized]
+        private bool m_bSelectedFlag;
+
+        /// <summary>
+        /// The annotation is selected (clicked; its handles are drawn). The 3D view clears it from the others when
+        /// one is selected.
+        /// </summary>
+        internal new bool L
+        {
+            get { return m_bSelectedFlag || m_mouseState == ObjectMouseState.Selected; }
+            set
+            {
+                m_bSelectedFlag = value;
+                if (!value && m_mouseState == ObjectMouseState.Selected)
+                    m_mouseState = ObjectMouseState.Idle;
+            }
+        }
+
         /// <summary>The pie annotation's name for the owning view.</summary>
         internal View3DBase m_ownerView
         {
@@ -89,7 +107,7 @@ namespace Arction.Wpf.Charting.Annotations
         {
             get
             {
-                return m_mouseState == ObjectMouseState.Selected || m_mouseState == ObjectMouseState.Selecting;
+                return L || m_mouseState == ObjectMouseState.Selecting;
             }
         }
 

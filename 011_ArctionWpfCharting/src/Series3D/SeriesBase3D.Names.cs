@@ -339,7 +339,7 @@ namespace Arction.Wpf.Charting.Series3D
         /// <summary>A mouse move over the series (012's point line series' name of LOB).</summary>
         internal virtual bool OnMouseMove(MouseEventArgs eventArgs, MouseEventType eventType, Ray ray, IChartArea area)
         {
-            return LOB(eventArgs, eventType, ray, A.HI.C);
+            return LOB(eventArgs, eventType, ray, global::A.HI.C);
         }
 
         /// <summary>Resources the series keeps while it is drawn (012's point line series releases and rebuilds them).</summary>
@@ -369,7 +369,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         internal bool AEC(MouseEventArgs eventArgs, MouseEventType eventType, Ray ray, A.CC mode)
         {
-            return LOB(eventArgs, eventType, ray, A.HI.C);
+            return LOB(eventArgs, eventType, ray, global::A.HI.C);
         }
 
         /// <summary>The data point nearest to a screen point (data cursor tracking).</summary>

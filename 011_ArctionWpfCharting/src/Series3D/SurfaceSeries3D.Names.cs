@@ -13,6 +13,12 @@ namespace Arction.Wpf.Charting.Series3D
         [NonSerialized]
         internal bool KL;
 
+        /// <summary>The surface's geometry is built again on the next draw (the view's dimensions or walls changed).</summary>
+        internal void NSD()
+        {
+            SD = true;
+        }
+
         /// <summary>The Y axis was reversed or its range changed: the geometry is built again.</summary>
         internal void _ResetAxisYReversed()
         {

@@ -13,5 +13,13 @@ namespace Arction.Wpf.Charting.Views
         internal virtual void AHC()
         {
         }
+
+        /// <summary>The view's drawing is out of date: the chart is drawn again.</summary>
+        internal void XYD()
+        {
+            LightningChart chart = ChartNode.FindChart(this);
+            if (chart != null)
+                chart.InvalidateVisual();
+        }
     }
 }

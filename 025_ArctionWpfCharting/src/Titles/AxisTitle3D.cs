@@ -67,6 +67,15 @@ namespace Arction.Wpf.Charting.Titles
             base.Dispose(disposing);
         }
 
+        /// <summary>The title keeps the mouse (it is pressed or dragged), so the view does not release it.</summary>
+        internal bool FB
+        {
+            get
+            {
+                return m_mouseState != MouseItemBase.ObjectMouseState.Idle && m_mouseState != MouseItemBase.ObjectMouseState.IdleMouseOver;
+            }
+        }
+
         /// <summary>
         /// Returns true, if "mouse" coordinates (x,y) are over this object.
         /// </summary>

@@ -228,6 +228,10 @@ namespace Arction.Wpf.Charting.Views.View3D
 
     public partial class Rectangle3D
     {
+        /// <summary>The rectangle's render items are built again (its fill changed).</summary>
+        [System.NonSerialized]
+        internal bool m_bMustRecalculateRenderItems = true;
+
         /// <summary>The chart the rectangle draws in (012's name).</summary>
         internal LightningChart m_device
         {

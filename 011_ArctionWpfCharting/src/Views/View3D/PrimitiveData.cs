@@ -16,6 +16,8 @@ namespace Arction.Wpf.Charting.Views.View3D
     internal struct PrimitiveVertexBuffer
     {
         internal Vector3 position;
+        /// <summary>The normal of the vertex's triangle (used to order transparent triangles).</summary>
+        internal Vector3 normal;
         internal int color;
     }
 

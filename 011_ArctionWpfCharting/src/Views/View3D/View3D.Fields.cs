@@ -31,8 +31,8 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized] internal Vector3 SYB;
 
         /// <summary>Zoom box start and end points in axis values.</summary>
-        [NonSerialized] internal PointDouble3D PYB;
-        [NonSerialized] internal PointDouble3D QYB;
+        [NonSerialized] internal Vector3 PYB;
+        [NonSerialized] internal Vector3 QYB;
 
         /// <summary>Zoom range minimums and maximums taken from the zoom box.</summary>
         [NonSerialized] internal PointDouble3D DZB;

@@ -222,6 +222,26 @@ namespace Arction.Wpf.Charting.Views.View3D
             return ToScreen(world, useDIP);
         }
 
+        /// <summary>World positions of the first count points on the given axes (the polygons' name).</summary>
+        internal Vector3[] ConvertToRelative(PointDouble3D[] points, Axis3DBase axisX, Axis3DBase axisY, Axis3DBase axisZ, int count)
+        {
+            if (points == null || axisX == null || axisY == null || axisZ == null || m_dimensions == null)
+                return new Vector3[0];
+            count = Math.Max(0, Math.Min(count, points.Length));
+            Vector3[] result = new Vector3[count];
+            for (int i = 0; i < count; i++)
+            {
+                result[i] = new Vector3(axisX.EMC(points[i].X, m_dimensions.m_fX), axisY.EMC(points[i].Y, m_dimensions.m_fY), axisZ.EMC(points[i].Z, m_dimensions.m_fZ));
+            }
+            return result;
+        }
+
+        /// <summary>The 3D point's location on the screen (pixels); the pie annotation's name of ToScreen.</summary>
+        internal Vector2 B3D_CalculateScreenCoordsFrom3DValues(Vector3 world)
+        {
+            return ToScreen(world, false);
+        }
+
         internal Vector2 Project3Dto2D(Vector3 world)
         {
             return ToScreen(world, false);

@@ -4,6 +4,15 @@ using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {
+    public partial class ZoomPanOptions3DBase
+    {
+        /// <summary>The view the options belong to (025's name).</summary>
+        internal object F
+        {
+            get { return (object)m_view3D ?? m_owner; }
+        }
+    }
+
     public partial class ZoomPanOptions3D
     {
         /// <summary>Action of the middle mouse button.</summary>

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Views.View3D;
 using SharpDX;
+using Light3D = Arction.Wpf.Charting.Views.View3D.Light3D;
 
 namespace Arction.Wpf.Charting.Views.ViewPie3D
 {
@@ -64,12 +65,6 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
         /// <summary>The pie has no axes, so there are no custom ticks to rebuild.</summary>
         internal void InvalidateCustomAxisTicks()
         {
-        }
-
-        /// <summary>The 3D point's location on the screen (pixels).</summary>
-        internal Vector2 B3D_CalculateScreenCoordsFrom3DValues(Vector3 world)
-        {
-            return ToScreen(world, false);
         }
 
         /// <summary>The slice under the mouse, hit-tested with the ray (null when none).</summary>

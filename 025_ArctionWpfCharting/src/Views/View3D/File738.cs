@@ -611,6 +611,29 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized]
         internal Arction.RenderingEngine.RenderingEngineBase.Material m_rd_2D_MaterialProperties;
 
+        /// <summary>The engine material under the names the walls, polygons and data cursor read it with.</summary>
+        internal Arction.RenderingEngine.RenderingEngineBase.Material m_materialAppearance
+        {
+            get { return m_rd_2D_MaterialProperties; }
+        }
+
+        internal Arction.RenderingEngine.RenderingEngineBase.Material m_d3dMaterial
+        {
+            get { return m_rd_2D_MaterialProperties; }
+        }
+
+        /// <summary>The diffuse colour (the data cursor's label colour of a polygon).</summary>
+        internal System.Drawing.Color m_diffuseColorUI
+        {
+            get { return m_diffuseColor; }
+        }
+
+        /// <summary>Sets the diffuse colour (field and engine material) without a change notice.</summary>
+        internal void SetDiffuse(System.Drawing.Color color)
+        {
+            SetDiffuseColorDirect(color);
+        }
+
         #endregion
 
         #region Constructors

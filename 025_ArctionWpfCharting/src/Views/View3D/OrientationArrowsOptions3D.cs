@@ -79,6 +79,35 @@ namespace Arction.Wpf.Charting.Views.View3D
 
         #endregion
 
+        /// <summary>The arrows' draw data the renderer built (released when the view changes).</summary>
+        [NonSerialized]
+        internal object m_drawData;
+
+        /// <summary>Releases the arrows' draw data so it is built again on the next draw.</summary>
+        internal void FreeDrawData()
+        {
+            IDisposable disposable = m_drawData as IDisposable;
+            if (disposable != null)
+                disposable.Dispose();
+            m_drawData = null;
+        }
+
+        /// <summary>The arrows' colours as the renderer takes them.</summary>
+        internal Arction.RenderingDefinitions.ColorRD m_arrowXColor
+        {
+            get { return m_colorArrowX; }
+        }
+
+        internal Arction.RenderingDefinitions.ColorRD m_arrowYColor
+        {
+            get { return m_colorArrowY; }
+        }
+
+        internal Arction.RenderingDefinitions.ColorRD m_arrowZColor
+        {
+            get { return m_colorArrowZ; }
+        }
+
         #region public methods
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Zoom, pan and rotation options for View3D")]
 	[Serializable]
-	public class ZoomPanOptions3DBase : ChartNode
+	public partial class ZoomPanOptions3DBase : ChartNode
 	{
 		#region -- Private fields --
 		[NonSerialized]

@@ -1045,8 +1045,8 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 				// mouse leaves it. Any other item releases priority.
 				if (mouseHit is AnnotationBase)
 				{
-					AnnotationBase annotation = mouseHit as AnnotationBase;
-					if (!annotation.m_meShowPieToolTip)
+					Annotation3DPie annotation = mouseHit as Annotation3DPie;
+					if (annotation == null || !annotation.m_meShowPieToolTip)
 						this.m_highlightObject_priorityOutOfBorder.Item = null;
 				}
 				else

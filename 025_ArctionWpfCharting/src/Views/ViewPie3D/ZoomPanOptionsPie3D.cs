@@ -76,7 +76,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             // With no view the outputs are an inverted range (minimum at Double.MaxValue, maximum
             // at Double.MinValue), so any later min/max merge replaces them; the series are not
             // inspected.
-            if (m_view == null)
+            if (m_view3D == null)
             {
                 minimum = new PointDouble3D(Double.MaxValue, Double.MaxValue, Double.MaxValue);
                 maximum = new PointDouble3D(Double.MinValue, Double.MinValue, Double.MinValue);
@@ -88,7 +88,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 
             // The series list comes from m_owner while the guard above tests m_view; a null
             // m_owner with a non-null m_view would throw here.
-            List<SeriesBase3D> series = m_owner.GetSeriesList();
+            List<SeriesBase3D> series = m_view3D.GetSeriesList();
 
             // With an empty series list the outputs stay at their default (all zero) and false is
             // returned.

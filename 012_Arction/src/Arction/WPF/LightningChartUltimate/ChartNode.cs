@@ -268,6 +268,22 @@ namespace Arction.Wpf.Charting {
 			return FindChart(o);
 		}
 
+		/// <summary>Tells the owners that the node changed (025's titles and shadows, 012's titles and options).</summary>
+		internal void SetChanged(object sender, object source)
+		{
+			ChildPropertyChanged(sender, source, 0u, "");
+		}
+
+		internal void ChangesMade(uint flags)
+		{
+			ChildPropertyChanged(this, this, flags, "");
+		}
+
+		internal void NotifyOwnerChartChanged(uint flags)
+		{
+			ChildPropertyChanged(this, this, flags, "");
+		}
+
 		internal static LightningChart getLCU(object o)
 		{
 			return FindChart(o);

@@ -34,6 +34,12 @@ namespace Arction.Wpf.Charting
         /// </summary>
         [System.ComponentModel.Description("Tag. Freely assignable object.")]
         public object Tag;
+
+        /// <summary>The point's value along the axis a surface is converted on (its height, Y).</summary>
+        internal double Value
+        {
+            get { return Y; }
+        }
         /// <summary>
         /// SurfacePoint object constructor.
         /// </summary>

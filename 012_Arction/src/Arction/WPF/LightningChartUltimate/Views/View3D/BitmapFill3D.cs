@@ -18,6 +18,16 @@ namespace Arction.Wpf.Charting.Views.View3D
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	public class BitmapFill3D : ChartNode
 	{
+		/// <summary>Releases the texture made of the bitmap (it is made again when the fill is drawn).</summary>
+		internal void MRC()
+		{
+			if (TT != null)
+			{
+				TT.Dispose();
+				TT = null;
+			}
+		}
+
 		#region Variables
 
 		/// <summary>
@@ -30,7 +40,8 @@ namespace Arction.Wpf.Charting.Views.View3D
 		internal bool m_bMirrorVertical;
 
 		[NonSerialized]
-        internal TextureMap_NORH TT;
+        /// <summary>The texture the renderer made of the bitmap (released when the bitmap changes).</summary>
+        internal IDisposable TT;
 
 		[NonSerialized]
 		bool m_bDisposeImage;

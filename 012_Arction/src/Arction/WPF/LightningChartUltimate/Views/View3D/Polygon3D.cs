@@ -5,6 +5,7 @@ using System.Windows.Input;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Maps;
 using SharpDX;
+using PointDouble3D = Arction.RenderingDefinitions.PointDouble3D;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {
@@ -641,6 +642,18 @@ namespace Arction.Wpf.Charting.Views.View3D
                 m_primitiveData.VertexBuffer[i].color = diffuseColor;
             }
 
+            // Each triangle's vertices get the triangle's normal.
+            for (int i = 0; i + 2 < iVertexIndex; i += 3)
+            {
+                SharpDX.Vector3 p0 = m_primitiveData.VertexBuffer[i].position;
+                SharpDX.Vector3 normal = SharpDX.Vector3.Cross(m_primitiveData.VertexBuffer[i + 1].position - p0, m_primitiveData.VertexBuffer[i + 2].position - p0);
+                if (normal.LengthSquared() > 0f)
+                    normal.Normalize();
+                m_primitiveData.VertexBuffer[i].normal = normal;
+                m_primitiveData.VertexBuffer[i + 1].normal = normal;
+                m_primitiveData.VertexBuffer[i + 2].normal = normal;
+            }
+
             // The triangles are sorted by the shared helper rather than the private SortTriangles
             // below.
             HelpMethodsForPrimitives.SortTriangles(m_primitiveData.VertexBuffer, true);
@@ -657,7 +670,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             }
 
             // Create solid buffer for user access
-            if (m_material.m_d3dMaterial.Diffuse.Alpha < 1)
+            if (m_material.m_d3dMaterial.Diffuse.A < 255)
             {
                 m_primitiveDataSolid = new PrimitiveData();
 

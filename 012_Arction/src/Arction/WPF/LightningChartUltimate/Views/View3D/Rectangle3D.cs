@@ -926,9 +926,10 @@ namespace Arction.Wpf.Charting.Views.View3D
 				m_bLevelsDirty = true;
 			}
 
-			if(this.m_owner != null)
+			ChartNode ownerNode = this.m_owner as ChartNode;
+			if(ownerNode != null)
 			{
-				this.m_owner.ChildPropertyChanged(relayer, source, flags, param);
+				ownerNode.ChildPropertyChanged(relayer, source, flags, param);
 			}
 		}
 

@@ -22,13 +22,24 @@ namespace Arction.Wpf.Charting.Views.View3D
 	[System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
 	public class RectangleFill : ChartNode
 	{
+		/// <summary>Releases the image handle (texture) made of the image (it is made again when the rectangle is drawn).</summary>
+		internal void MRC()
+		{
+			if (m_imageHandle != null)
+			{
+				m_imageHandle.Dispose();
+				m_imageHandle = null;
+			}
+			m_bRectangleMustRedraw = true;
+		}
+
 		#region --- variables ---
 
 		/// <summary>
 		/// Image handle.
 		/// </summary>
 		[NonSerialized]
-		internal ImageHandle				m_imageHandle;
+		internal IDisposable				m_imageHandle;
 		/// <summary>
 		/// The pixel size of the image behind m_imageHandle, recorded when the image is set.
 		/// </summary>

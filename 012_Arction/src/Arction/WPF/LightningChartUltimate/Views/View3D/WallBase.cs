@@ -413,7 +413,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                     CalculateGridData(out dataGridX1, out dataGridX2, out dataGridY1, out dataGridY2);
 
                     // Data
-                    this.m_renderableWall = Generate3DSubnode_Wall1(fXWall, fYWall, fZWall, m_position, m_material.m_materialAppearance.Diffuse.ToColor(), dataGridX1, dataGridY1);
+                    this.m_renderableWall = Generate3DSubnode_Wall1(fXWall, fYWall, fZWall, m_position, (System.Drawing.Color)m_material.m_materialAppearance.Diffuse, dataGridX1, dataGridY1);
 
                     // Calculate axis for both type of gridlines
                     Axis3DBase axis1 = GetAxisForGrid1();
@@ -1846,7 +1846,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <returns>Gets grid strip color 1.</returns>
         public System.Windows.Media.Color GetGridStripColor1()
         {
-            return ConversionRoutines.ToMediaColor(this.m_colorWallGridDim1);
+            return ConversionRoutines.A(this.m_colorWallGridDim1);
         }
 
         /// <summary>
@@ -1855,7 +1855,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <returns>Gets grid strip color 2.</returns>
         public System.Windows.Media.Color GetGridStripColor2()
         {
-            return ConversionRoutines.ToMediaColor(this.m_colorWallGridDim2);
+            return ConversionRoutines.A(this.m_colorWallGridDim2);
         }
 
         /// <summary>

@@ -421,7 +421,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             m_title.m_strTitleText = "Pie Slice";
             m_title.m_color = System.Drawing.Color.White;
             m_title.m_bVisible = true;
-            m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12D, System.Drawing.FontStyle.Regular);
+            m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 12D, System.Drawing.FontStyle.Regular);
             m_title.m_font.SetSubNodeOwners(this);
 
             m_title.SetCurrentValue(SeriesTitle3D.TextProperty, m_title.m_strTitleText);
