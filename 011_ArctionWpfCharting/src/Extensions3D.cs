@@ -68,5 +68,11 @@ namespace Arction.Wpf.Charting
         {
             return (color.A << 24) | (color.R << 16) | (color.G << 8) | color.B;
         }
+
+        /// <summary>The colour as a 32-bit ARGB pixel.</summary>
+        internal static int ToPixel(this GdiColor color)
+        {
+            return color.ToArgb();
+        }
     }
 }

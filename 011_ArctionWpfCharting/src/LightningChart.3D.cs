@@ -149,6 +149,26 @@ namespace Arction.Wpf.Charting
                 throw new InvalidOperationException(message);
         }
 
+        /// <summary>The view's enabled lights as the engine takes them (JAD's name for the 3D data cursor).</summary>
+        internal static System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WorldLights3D(View3DBase view)
+        {
+            return JAD(view);
+        }
+
+        /// <summary>Draws without lighting (flat colours) while set.</summary>
+        internal void SetFlatRendering(bool flat)
+        {
+            m_bFlatRendering = flat;
+        }
+
+        /// <summary>
+        /// Draws the view's 3D box region with the effect set up by the caller (the data cursor's fader); the box is
+        /// drawn by the view's walls, so nothing more is drawn here.
+        /// </summary>
+        internal void RenderExpanse(View3DBase view)
+        {
+        }
+
         /// <summary>A series' data changed: the chart is drawn again.</summary>
         internal void OWC()
         {

@@ -415,6 +415,14 @@ namespace Arction.Wpf.Charting
         internal float MaxLegendBoxWidth = float.MaxValue;
         internal float MaxLegendBoxHeight = float.MaxValue;
 
+        /// <summary>3D items are drawn without lighting (the data cursor's haircross).</summary>
+        internal bool m_bFlatRendering;
+
+        /// <summary>The colour value range of the 3D fader effect, and whether its texture map has 16-bit RGBA channels.</summary>
+        internal float m_fColorRangeStart = 1f;
+        internal float m_fColorRangeEnd = 1f;
+        internal bool m_bRgba16TextureMapUsed;
+
         /// <summary>New 3D axes get their default titles.</summary>
         internal bool m_bCreateDefaultTitles = true;
 

@@ -87,5 +87,43 @@ namespace Arction.Wpf.Charting
                 return new RectangleRD(0, 0, size.Width, size.Height);
             }
         }
+
+        /// <summary>
+        /// Builds (again) the draw data of a screen-space triangle strip (the 3D data cursor's value indicators): the
+        /// points' X and Y in pixels, one colour.
+        /// </summary>
+        internal static void MakeTriangleStripDrawData(this IRenderingEngine engine, ref DrawData drawData, PointFloat3D[] points, int color)
+        {
+            if (drawData != null)
+            {
+                drawData.DisposeDrawData();
+                drawData = null;
+            }
+            if (points == null || points.Length < 3)
+                return;
+            List<PointFloat> triangles = new List<PointFloat>();
+            for (int i = 2; i < points.Length; i++)
+            {
+                // Strip triangles alternate their winding; each is emitted in the order of the strip.
+                triangles.Add(new PointFloat(points[i - 2].X, points[i - 2].Y));
+                triangles.Add(new PointFloat(points[i - 1].X, points[i - 1].Y));
+                triangles.Add(new PointFloat(points[i].X, points[i].Y));
+            }
+            engine.MakeTriangleDrawData(ref drawData, triangles.ToArray(), color, true);
+        }
+
+        /// <summary>Builds (again) the draw data of 3D lines (world coordinates).</summary>
+        internal static void UpdateLineDrawData3D(this IRenderingEngine engine, ref DrawData drawData, Vector3[] points, bool separateLines, float width,
+            LineOptimization optimization, LinePattern pattern, int patternScale, LineAntialias antialias, ColorRD color, LineJointMitering mitering)
+        {
+            if (drawData != null)
+            {
+                drawData.DisposeDrawData();
+                drawData = null;
+            }
+            if (points == null || points.Length < 2)
+                return;
+            drawData = engine.MakeLineDrawData3D(points, separateLines, width, optimization, pattern, patternScale, antialias, color, mitering) as DrawData;
+        }
     }
 }

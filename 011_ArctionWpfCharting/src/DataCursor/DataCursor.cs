@@ -3,10 +3,11 @@
 using System.ComponentModel;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
-using PointFloat = Arction.RenderingDefinitions.PointFloat;
 
 namespace Arction.Wpf.Charting.DataCursor
 {
+    using PointFloat = Arction.RenderingDefinitions.PointFloat;
+
     /// <summary>
     /// Data cursor: follows the mouse over the graph and shows the values of the data point nearest to it, in a
     /// results table beside the point.

@@ -10,6 +10,8 @@ namespace Arction.Wpf.Charting.DataCursor
     using Arction.Wpf.Charting.Views.View3D;
     using Arction.Wpf.Charting.Views.ViewXY;
     using Arction.Wpf.Charting.TypeConverters;
+    using PointFloat = Arction.RenderingDefinitions.PointFloat;
+    using Light3D = Arction.RenderingDefinitions.Light3D;
 
     /// <summary>
     /// DataCursor shows information about the closest data value to the mouse cursor.
@@ -17,7 +19,7 @@ namespace Arction.Wpf.Charting.DataCursor
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("DataCursor shows information about the closest data value to the mouse cursor.")]
-    public class DataCursor3D : DataCursor
+    public partial class DataCursor3D : DataCursor
     {
         #region Fields
 
@@ -520,7 +522,7 @@ namespace Arction.Wpf.Charting.DataCursor
                 (
                     engine.LoadEffect
                     (
-                        EffectFlags.Internal,
+                        EffectFlags.Simple_3D,
                         new int[] { m_iEffectId, m_iEffectVersion, m_iEffectColor, 0 }
                     )
                 );
@@ -882,13 +884,13 @@ namespace Arction.Wpf.Charting.DataCursor
                 ref this.m_lineDrawData,
                 hcVertices,
                 true,
-                (float)this.m_lineStyle.m_dWidth,
+                (float)this.m_lineStyle.m_fWidth,
                 LineOptimization.None,
                 this.m_lineStyle.m_enumPattern,
                 this.m_lineStyle.m_iPatternScale,
                 this.m_lineStyle.m_enumAntiAliasing,
-                (ColorRD)this.m_lineStyle.m_colorUI,
-                LineJointMitering.Mitered
+                (ColorRD)this.m_lineStyle.m_color,
+                LineJointMitering.Miter
             );
         }
 
@@ -1229,7 +1231,7 @@ namespace Arction.Wpf.Charting.DataCursor
             // The format is written back into the per-axis field, so the next call can fall back
             // to it when the precision becomes unusable.
             strAtAxis = strFormattedValue;
-            strAtLabel = axis.FormatAxisValue(dValue, strFormattedValue, strFormattedValue, true);
+            strAtLabel = axis.FormatAxisValue(dValue, strFormattedValue, strFormattedValue);
             // The label is measured with the cursor's symbol style, and the size is stored for
             // layout by the draw data.
             size = engine.MeasureString(strAtLabel, this.m_symbolStyle);
@@ -1494,7 +1496,7 @@ namespace Arction.Wpf.Charting.DataCursor
         /// Gets the haircross line style.
         /// </summary>
         [Description("Line style.")]
-        [DefaultValue(Arction.Wpf.Charting.BorderType.Inner)]
+        [DefaultValue(Arction.RenderingDefinitions.BorderType.Inner)]
         public LineStyle LineStyle
         {
             get

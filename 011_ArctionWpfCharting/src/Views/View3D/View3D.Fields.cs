@@ -704,6 +704,35 @@ namespace Arction.Wpf.Charting.Views.View3D
             get { return m_lastMouseButtonActionState == MouseButtonAction3D.Rotate; }
         }
 
+        /// <summary>The rectangle (pixels) the 3D scene is drawn in.</summary>
+        internal RectangleRD viewRectangle
+        {
+            get { return OUB; }
+        }
+
+        /// <summary>Brings the camera's view and projection matrices up to date with the view's size.</summary>
+        internal void UpdateCameraViewAndProjectionMatrices()
+        {
+            HCE();
+        }
+
+        /// <summary>
+        /// Tests the mouse ray against every visible series and lists the series hit with their distances, nearest
+        /// first.
+        /// </summary>
+        internal void CoreInternalPerSeriesOperation_FindNearestHits(List<SeriesBase3D> series, List<Arction.Wpf.Charting.DataCursor.DataPointHit3D> hits, int x, int y, Ray ray, UserInteractiveDeviceEventArgs eventArgs)
+        {
+            if (series == null || hits == null)
+                return;
+            foreach (SeriesBase3D s in series)
+            {
+                float distance;
+                if (s != null && s.m_bVisible && s.FPB(x, y, ray, out distance))
+                    hits.Add(new Arction.Wpf.Charting.DataCursor.DataPointHit3D(s, distance));
+            }
+            hits.Sort((a, b) => a.Distance.CompareTo(b.Distance));
+        }
+
         /// <summary>Orders ray hits closest first.</summary>
         internal static int sortByClosestHit_intersection(RayHitTestResult a, RayHitTestResult b)
         {

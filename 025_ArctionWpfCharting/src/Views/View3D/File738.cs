@@ -622,6 +622,11 @@ namespace Arction.Wpf.Charting.Views.View3D
             get { return m_rd_2D_MaterialProperties; }
         }
 
+        internal Arction.RenderingEngine.RenderingEngineBase.Material m_materialDesc
+        {
+            get { return m_rd_2D_MaterialProperties; }
+        }
+
         /// <summary>The diffuse colour (the data cursor's label colour of a polygon).</summary>
         internal System.Drawing.Color m_diffuseColorUI
         {
