@@ -101,13 +101,13 @@ namespace Arction.Wpf.Charting
             }
             if (points == null || points.Length < 3)
                 return;
-            List<PointFloat> triangles = new List<PointFloat>();
+            List<Arction.RenderingDefinitions.PointFloat> triangles = new List<Arction.RenderingDefinitions.PointFloat>();
             for (int i = 2; i < points.Length; i++)
             {
                 // Strip triangles alternate their winding; each is emitted in the order of the strip.
-                triangles.Add(new PointFloat(points[i - 2].X, points[i - 2].Y));
-                triangles.Add(new PointFloat(points[i - 1].X, points[i - 1].Y));
-                triangles.Add(new PointFloat(points[i].X, points[i].Y));
+                triangles.Add(new Arction.RenderingDefinitions.PointFloat(points[i - 2].X, points[i - 2].Y));
+                triangles.Add(new Arction.RenderingDefinitions.PointFloat(points[i - 1].X, points[i - 1].Y));
+                triangles.Add(new Arction.RenderingDefinitions.PointFloat(points[i].X, points[i].Y));
             }
             engine.MakeTriangleDrawData(ref drawData, triangles.ToArray(), color, true);
         }
