@@ -1,107 +1,88 @@
-// Written from its callers (the chart, its views, mouse items, the GDI text painters and the DIP extensions): the
-// system's DPI and the scale between device-independent units (1/96 inch) and pixels.
+// Written from its callers in this assembly (the chart, its GDI painters and the Extensions): the screen's DPI and the
+// scale between device-independent units (1/96 inch) and pixels. The DPI is read once from GDI+ (the screen's device
+// context); while the chart is not DPI aware the scale is 1.
 using System;
-using Arction.RenderingDefinitions;
+using System.Drawing;
 
 namespace Arction.Wpf.Charting
 {
     internal static class DpiHelper
     {
-        /// <summary>Logical DPI of a display at 100 % scaling.</summary>
-        internal const float StandardDpi = 96f;
+        private static readonly Lazy<PointF> s_systemDpi = new Lazy<PointF>(ReadSystemDpi);
 
-        private static PointFloat s_systemDpi = ReadSystemDpi();
-
-        /// <summary>The chart follows the display's DPI (when false, DIPs are pixels).</summary>
+        /// <summary>True when the chart scales with the screen DPI.</summary>
         internal static bool DpiAware = true;
 
-        /// <summary>The system DPI (dots per inch) along X and Y.</summary>
-        internal static PointFloat SystemDpi
+        /// <summary>The screen's DPI (96 at 100 %).</summary>
+        internal static PointF SystemDpi
         {
-            get { return s_systemDpi; }
+            get { return s_systemDpi.Value; }
         }
 
-        /// <summary>Pixels per device-independent unit along X (1 at 96 DPI or when not DPI aware).</summary>
         internal static float DpiXFactor
         {
-            get { return DpiAware ? s_systemDpi.X / StandardDpi : 1f; }
+            get { return DpiAware ? SystemDpi.X / 96f : 1f; }
         }
 
         internal static float DpiYFactor
         {
-            get { return DpiAware ? s_systemDpi.Y / StandardDpi : 1f; }
+            get { return DpiAware ? SystemDpi.Y / 96f : 1f; }
         }
 
-        /// <summary>The device scale (DpiXFactor, DpiYFactor); fonts are scaled with its Y.</summary>
-        internal static PointFloat deviceDpi
+        /// <summary>The scale factors (025's name).</summary>
+        internal static PointF deviceDpi
         {
-            get { return new PointFloat(DpiXFactor, DpiYFactor); }
+            get { return new PointF(DpiXFactor, DpiYFactor); }
         }
 
-        /// <summary>The DPI (dots per inch) text is measured at.</summary>
-        internal static PointFloat physicalDpi
+        /// <summary>The DPI the factors come from (025's name).</summary>
+        internal static PointF physicalDpi
         {
-            get { return DpiAware ? s_systemDpi : new PointFloat(StandardDpi, StandardDpi); }
+            get { return new PointF(96f * DpiXFactor, 96f * DpiYFactor); }
         }
 
         /// <summary>011's names of deviceDpi and physicalDpi.</summary>
-        internal static PointFloat iupxd
+        internal static PointF iupxd
         {
             get { return deviceDpi; }
         }
 
-        internal static PointFloat iupxg
+        internal static PointF iupxg
         {
             get { return physicalDpi; }
         }
 
-        /// <summary>The X factor (the chart keeps it when it is created).</summary>
+        /// <summary>The screen's horizontal DPI.</summary>
         internal static float T()
         {
-            return DpiXFactor;
+            return SystemDpi.X;
         }
 
-        /// <summary>Pixels of a length in device-independent units, along X (or Y).</summary>
-        internal static float DipToPx(float dip, bool useXDirection)
+        internal static double DipToPx(double dip, bool useXDirection = true)
         {
             return dip * (useXDirection ? DpiXFactor : DpiYFactor);
         }
 
-        internal static float DipToPx(double dip, bool useXDirection)
+        internal static float DipToPx(float dip, bool useXDirection = true)
         {
-            return (float)dip * (useXDirection ? DpiXFactor : DpiYFactor);
+            return dip * (useXDirection ? DpiXFactor : DpiYFactor);
         }
 
-        /// <summary>Device-independent units of a length in pixels, along X (or Y).</summary>
-        internal static float PxToDip(float px, bool useXDirection)
+        internal static double PxToDip(double px, bool useXDirection = true)
         {
             return px / (useXDirection ? DpiXFactor : DpiYFactor);
         }
 
-        internal static float PxToDip(double px, bool useXDirection)
-        {
-            return (float)px / (useXDirection ? DpiXFactor : DpiYFactor);
-        }
-
-        /// <summary>Takes the DPI of the screen the chart is shown on (from the chart's presentation source).</summary>
-        internal static void SetSystemDpi(float dpiX, float dpiY)
-        {
-            if (dpiX > 0 && dpiY > 0)
-                s_systemDpi = new PointFloat(dpiX, dpiY);
-        }
-
-        private static PointFloat ReadSystemDpi()
+        private static PointF ReadSystemDpi()
         {
             try
             {
-                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
-                {
-                    return new PointFloat(graphics.DpiX, graphics.DpiY);
-                }
+                using (Graphics graphics = Graphics.FromHwnd(IntPtr.Zero))
+                    return new PointF(graphics.DpiX, graphics.DpiY);
             }
             catch (Exception)
             {
-                return new PointFloat(StandardDpi, StandardDpi);
+                return new PointF(96f, 96f);
             }
         }
     }

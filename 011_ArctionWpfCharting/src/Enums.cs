@@ -1180,6 +1180,68 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// What a node change modifies (the render options' and legend scales' names of ChartModifications).
+    /// </summary>
+    internal enum ChartModificationFlags : uint
+    {
+        LayoutModified = ChartModifications.MPositionAndSize,
+        PropertyModified = ChartModifications.MProperty,
+    }
+
+    /// <summary>
+    /// Event a node change raises.
+    /// </summary>
+    internal enum FiredEvent
+    {
+        PropertyChanged = 0,
+    }
+
+    /// <summary>
+    /// Flags of a polar sector's change notices: a visual change (32) makes the polar view rebuild that
+    /// sector's geometry; the image flags tell a change of its bitmap fill from other changes.
+    /// </summary>
+    [Flags]
+    public enum ChildPropertyChangedFlags
+    {
+        VisualProperty = 0x20,
+        Image = 0x100000,
+        ImagelessProperty = 0x200000,
+    }
+
+    /// <summary>
+    /// Whether a polar sector is shown on its axis.
+    /// </summary>
+    public enum AxisPositionPolar
+    {
+        Default = 0,
+        Hidden = 1,
+    }
+
+    /// <summary>
+    /// State of a Smith annotation for the drawing of its nibs.
+    /// </summary>
+    internal enum AnnotationState
+    {
+        normal = 0,
+    }
+
+    /// <summary>
+    /// How a node's check (ChartNode.Validate) is run; the callers pass it on and name no member.
+    /// </summary>
+    internal enum VerifyLogic
+    {
+    }
+
+    /// <summary>
+    /// Whether the mouse is over an item (025's FenteTo legend is drawn highlighted then).
+    /// </summary>
+    internal enum MouseOverObjectStatus
+    {
+        None = 0,
+        MouseOver = 1,
+    }
+
+    /// <summary>
     /// Wall grid strip XY.
     /// </summary>
     public enum WallGridStripXY
@@ -1421,6 +1483,8 @@ namespace Arction.Wpf.Charting
     {
         Off = 0,
         MouseOver = 1,
+        // Not known: the item tests the mouse position itself.
+        Unknown = 2,
     }
 
     /// <summary>
@@ -1581,6 +1645,37 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// Button of a pointing device.
+    /// </summary>
+    public enum UserInteractiveDeviceButton
+    {
+        None = 0,
+        Primary = 1,
+        Secondary = 2,
+        Middle = 3,
+    }
+
+    /// <summary>
+    /// State of a pointing device's button.
+    /// </summary>
+    public enum UserInteractiveDeviceButtonState
+    {
+        Released = 0,
+        Pressed = 1,
+    }
+
+    /// <summary>
+    /// What a pointing device did.
+    /// </summary>
+    public enum UserInteractiveDeviceEventType
+    {
+        Moved = 0,
+        ButtonDown = 1,
+        ButtonUp = 2,
+        Wheel = 3,
+    }
+
+    /// <summary>
     /// Lightning chart status.
     /// </summary>
     public enum LightningChartStatus
@@ -1707,6 +1802,39 @@ namespace Arction.Wpf.Charting
         RenderingIsRequired = 1,
         PickingIsRequired = 2,
         RenderingAndPickingAreRequired = RenderingIsRequired | PickingIsRequired,
+    }
+
+    /// <summary>
+    /// Keyboard modifier keys held during a mouse action.
+    /// </summary>
+    [Flags]
+    public enum KeyboardModifiers
+    {
+        None = 0,
+        Alt = 1,
+        Control = 2,
+        Shift = 4,
+    }
+
+    /// <summary>
+    /// How a block series keeps its Y values within its Y axis' segment: not at all, clipped at the segment, or clamped
+    /// to its edges.
+    /// </summary>
+    public enum LimitYToSegment
+    {
+        None = 0,
+        Clip = 1,
+        ClampToSegment = 2,
+    }
+
+    /// <summary>
+    /// How the colour of a theme palette step changes towards the next step: not at all, or gradually over a part of the
+    /// step.
+    /// </summary>
+    public enum ColorStepIntensityMode
+    {
+        Uniform = 0,
+        Gradual = 1,
     }
 
     /// <summary>

@@ -52,12 +52,6 @@ namespace Arction.Wpf.Charting.Annotations
             get { return m_pnMouseDown; }
         }
 
-        /// <summary>Tells the owners that a property changed.</summary>
-        internal void NotifyChanged(uint flags)
-        {
-            ChildPropertyChanged(this, this, flags, "");
-        }
-
         /// <summary>
         /// Works out the annotation's target, location and size on the screen (the graphics render data) for the
         /// view index.

@@ -108,6 +108,16 @@ namespace Arction.Wpf.Charting
             [Description("Other mouse button up")]
             OtherMouseButtonRelease,
             /// <summary>
+            /// Clicked (the series' state after a click)
+            /// </summary>
+            [Description("Clicked")]
+            Clicked,
+            /// <summary>
+            /// Double clicked
+            /// </summary>
+            [Description("Double clicked")]
+            DoubleClicked,
+            /// <summary>
             /// No action (025's pie view's name of Idle)
             /// </summary>
             Undefined = Idle,
@@ -130,6 +140,124 @@ namespace Arction.Wpf.Charting
         [NonSerialized()]
         internal bool m_internalChanged = false;  // Set to true when the state has changed
 
+        /// <summary>
+        /// Reads a number of a CSV file (the series' readers call it TVB, ParseDouble and StrToDouble):
+        /// invariant culture, then the current culture; NaN when neither reads it.
+        /// </summary>
+        internal static double TVB(string text)
+        {
+            double value;
+            if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+                return value;
+            if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out value))
+                return value;
+            return double.NaN;
+        }
+
+        // The press point, the previous state and the changed flag under the names the band gives them.
+        internal int PreviousSelectX
+        {
+            get { return m_mouseDownX; }
+            set { m_mouseDownX = value; }
+        }
+
+        internal int PreviousSelectY
+        {
+            get { return m_mouseDownY; }
+            set { m_mouseDownY = value; }
+        }
+
+        internal ObjectMouseState m_enumStatePrevious
+        {
+            get { return m_OldMouseState; }
+            set { m_OldMouseState = value; }
+        }
+
+        internal bool m_bStateChanged
+        {
+            get { return m_internalChanged; }
+            set { m_internalChanged = value; }
+        }
+
+        // What the view's mouse handling keeps on each item: the state before the last pass, whether a mouse
+        // move needs the graphics drawn again, and the arguments of the last click.
+        internal ObjectMouseState m_oosPreviousState
+        {
+            get { return m_OldMouseState; }
+            set { m_OldMouseState = value; }
+        }
+
+        internal bool m_bOnMouseMoveRequireRefreshGraphics;
+        internal MouseEventArgs m_eventArgsMouseClicked;
+
+        /// <summary>
+        /// Takes a mouse event from the view: outside the graph area the item is not under the mouse,
+        /// inside it tests the position itself. True when its mouse state changed.
+        /// </summary>
+        internal bool HandleMouseEvents(MouseEventArgs eventArguments, MouseEventType eventType, MouseEventSource source, bool bTestMouseOver, bool bIsOutsideGraphArea, bool bControlDown)
+        {
+            return HandleMouseEvent(eventArguments, eventType, source, bTestMouseOver, bIsOutsideGraphArea, bControlDown);
+        }
+
+        // The same under the name the event markers override.
+        internal virtual bool HandleMouseEvent(MouseEventArgs eventArguments, MouseEventType eventType, MouseEventSource source, bool bTestMouseOver, bool bIsOutsideGraphArea, bool bControlDown)
+        {
+            return HandleMouse(eventArguments, eventType, bIsOutsideGraphArea ? OverState.Off : OverState.Unknown, false, bControlDown);
+        }
+
+        /// <summary>
+        /// Whether the point is over the item; useDIP as in the axes' conversions (device-independent
+        /// pixels are the chart's pixels here).
+        /// </summary>
+        public virtual bool IsMouseOver(int x, int y, bool useDIP)
+        {
+            return IsMouseOver(x, y);
+        }
+
+        // The press point under the names the markers give it.
+        internal int MouseDownX
+        {
+            get { return m_mouseDownX; }
+            set { m_mouseDownX = value; }
+        }
+
+        internal int MouseDownY
+        {
+            get { return m_mouseDownY; }
+            set { m_mouseDownY = value; }
+        }
+
+        /// <summary>
+        /// Ends a resize or rotate at mouse up; true when the item had one going. The items that resize or
+        /// rotate override it.
+        /// </summary>
+        internal virtual bool CheckOnMouseUpProcess()
+        {
+            return false;
+        }
+
+        // The chart under the name the mouse handling gives it.
+        internal LightningChart LightningChart
+        {
+            get { return B; }
+            set { CHART = value; }
+        }
+
+        internal static double ParseDouble(string text)
+        {
+            return TVB(text);
+        }
+
+        internal static double DoubleParseHelper(string text)
+        {
+            return TVB(text);
+        }
+
+        internal static double StrToDouble(string text)
+        {
+            return TVB(text);
+        }
+
         // The mouse state after and before the actions, and the changed flag, under the names the axes,
         // series and annotations give them (K, L, M; the view and band call the state m_omsObjectMouseState and m_enumState).
         internal ObjectMouseState K
@@ -142,6 +270,12 @@ namespace Arction.Wpf.Charting
         {
             get { return m_OldMouseState; }
             set { m_OldMouseState = value; }
+        }
+
+        internal ObjectMouseState MouseState
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
         }
 
         internal ObjectMouseState m_omsObjectMouseState

@@ -45,6 +45,65 @@ namespace Arction.Wpf.Charting.SeriesXY
             set { m_iPointsSize = value; }
         }
 
+        /// <summary>
+        /// Index of the point the line series cursors' track point was last drawn at.
+        /// </summary>
+        internal int m_nTrackPoint_MinIndex = -1;
+
+        // What the chart's drawing code keeps on a line series between frames: the line, point and error-bar
+        // draw data, the point texture (-1 for none), the count of line values drawn (LLB), whether the
+        // drawing is to be redone (HB), and the data cursor's last point index (-1 for none).
+        internal Arction.RenderingEngine.DrawData m_lineDrawData;
+        internal Arction.RenderingEngine.DrawData m_pointDrawData;
+        internal Arction.RenderingEngine.DrawData BMB;
+        internal int LMB = -1;
+        internal int LLB;
+        internal bool HB;
+        internal int m_lastDataCursorIndex = -1;
+
+        // The screen points of the data within the view (012's CPB, which the chart calls, and the names the
+        // sample and freeform series override, each reaching the next); the base series has none.
+        internal virtual PointFloat[] CPB(double dPosX, double dRangeEnd, int iGraphSegmentWidth, int iGraphSegmentLeft, int iGraphSegmentRight,
+            int iCurrentPosIsEndOrStart, double pdblCacheXMin, int iLastCalculatedRangeStartPos, double dScreenOffset)
+        {
+            return GetDataPoints(dPosX, dRangeEnd, iGraphSegmentWidth, iGraphSegmentLeft, iGraphSegmentRight, iCurrentPosIsEndOrStart, pdblCacheXMin, iLastCalculatedRangeStartPos, dScreenOffset);
+        }
+
+        internal virtual PointFloat[] GetDataPoints(double xMinViewMargin, double xMaxViewMargin, int iSizeX, int iLeftMargin,
+            int iRightMargin, int iViewIndex, double dStartXShifted, int iPointsBefore, double halfOfMarkerSize)
+        {
+            return GetAnalogUnbufPoints(xMinViewMargin, xMaxViewMargin, iSizeX, iLeftMargin, iRightMargin, iViewIndex, dStartXShifted, iPointsBefore, halfOfMarkerSize);
+        }
+
+        internal virtual PointFloat[] GetAnalogUnbufPoints(double axisStart, double axisEnd, int width, int left, int right, int axisIndex, double meanY, int rangeXDecreasing, double offset)
+        {
+            return null;
+        }
+
+        internal virtual PointFloat[] GetDigitalUnbufPoints(double axisStart, double axisEnd, int width, int left, int right, int axisIndex, double meanY, int rangeXDecreasing, double offset)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Drops what the series cached for the last view arrangement; the freeform series overrides it.
+        /// </summary>
+        internal virtual void ClearAllCacheOnViewArrange()
+        {
+        }
+
+        // The coordinate solve for one side of a two-sided series (high-low); one-sided series solve their line.
+        internal virtual LineSeriesCoordinateSolveResult SolveYCoordAtXCoordSide(int x, int side)
+        {
+            return SolveYCoordAtXCoord(x);
+        }
+
+        // The change notice under the name the series' property callbacks give it.
+        internal void Internal_PropertyChanged(uint flags)
+        {
+            FQB(flags);
+        }
+
         internal Arction.Wpf.Charting.Titles.SeriesTitle m_title = null;
         internal ValueRangePalette m_palette = null;
         internal bool m_bUsePalette = false;
@@ -190,7 +249,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary> This is a dependency property. </summary>
         public static readonly DependencyProperty UsePaletteProperty = DependencyProperty.Register("UsePalette", typeof(bool), typeof(PointLineSeriesBase), new PropertyMetadata(false, new PropertyChangedCallback(UsePaletteChanged)));
         /// <summary> This is a dependency property. </summary>
-        public static readonly DependencyProperty StatisticsProperty = DependencyProperty.Register("Statistics", typeof(Arction.Wpf.Charting.SeriesXY.LineSeriesStat), typeof(PointLineSeriesBase), new PropertyMetadata(new LineSeriesStat(), new PropertyChangedCallback(ReadOnlyChanged)));
+        public static readonly DependencyProperty StatisticsProperty = DependencyProperty.Register("Statistics", typeof(Arction.Wpf.Charting.LineSeriesStat), typeof(PointLineSeriesBase), new PropertyMetadata(new LineSeriesStat(), new PropertyChangedCallback(ReadOnlyChanged)));
 
         /// <exclude />
         protected override void Construct()
@@ -221,10 +280,8 @@ namespace Arction.Wpf.Charting.SeriesXY
             // Defaults are written to the fields and also pushed as current values, so the
             // dependency properties agree with the fields without counting as local values.
             m_lineStyle.m_fWidth = 2;
-            m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
+            m_lineStyle.m_enumAntiAliasing = Arction.RenderingDefinitions.LineAntialias.Normal;
 
-            //Set CurrentValue
-            m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_lineStyle.m_fWidth);
 
             //Dependency...
             SetCurrentValue(LineStyleProperty, m_lineStyle);
@@ -240,13 +297,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 
             m_pointStyle.m_color1 = Color.Red;
             m_pointStyle.m_color2 = Color.Black;
-            m_pointStyle.m_enumLinearGradientDirection = Direction.None;
-            m_pointStyle.m_enumShape = Shape.Circle;
+            m_pointStyle.m_enumLinearGradientDirection = Arction.RenderingDefinitions.Direction.None;
+            m_pointStyle.m_enumShape = Arction.RenderingDefinitions.Shape.Circle;
             m_pointStyle.m_fHeight = 10;
             m_pointStyle.m_fWidth = 10;
 
-            //Set CurrentValue
-            m_pointStyle.SetCurrentValue(PointShapeStyle.Color1Property, m_pointStyle.m_color1.ToSWCMediaColor());
 
             //Dependency...
             SetCurrentValue(PointStyleProperty, m_pointStyle);
@@ -293,7 +348,6 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_palette.AddSubscription();
 
             //Update current value
-            m_palette.SetCurrentValue(ValueRangePalette.StepsProperty, m_palette.m_listSteps);
             SetCurrentValue(ValueRangePaletteProperty, m_palette);
 
             // The type is written to the field only, after the steps are published, so no current
@@ -551,7 +605,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <param name="enumType">PointsType - which array is searched.</param>
         /// <param name="arrayPoints">Points of the series.</param>
         /// <param name="arrayErrorPoints">Error points of the series.</param>
-        internal bool Internal_ResolvePoint(double mouseCoordX, double mouseCoordY, out double distX, out double distY, out int dataIndex, PointsType enumType, Arction.Wpf.Charting.SeriesXY.SeriesPoint[] arrayPoints, Arction.Wpf.Charting.SeriesXY.SeriesErrorPoint[] arrayErrorPoints)
+        internal bool Internal_ResolvePoint(double mouseCoordX, double mouseCoordY, out double distX, out double distY, out int dataIndex, PointsType enumType, Arction.Wpf.Charting.SeriesPoint[] arrayPoints, Arction.Wpf.Charting.SeriesErrorPoint[] arrayErrorPoints)
         {
             dataIndex = -1;
             distX = 0;
@@ -1514,11 +1568,11 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// Gets statistics of the series. This is a dependency property.
         /// </summary>
         [Description("Gets statistics of the series. This is a dependency property.")]
-        public Arction.Wpf.Charting.SeriesXY.LineSeriesStat Statistics
+        public Arction.Wpf.Charting.LineSeriesStat Statistics
         {
             get
             {
-                return (Arction.Wpf.Charting.SeriesXY.LineSeriesStat)GetValue(StatisticsProperty);
+                return (Arction.Wpf.Charting.LineSeriesStat)GetValue(StatisticsProperty);
             }
         }
         #endregion
