@@ -21,32 +21,6 @@ namespace Arction.Wpf.Charting
             y = (int)System.Math.Round(DpiHelper.PxToDip(y, false));
         }
 
-        /// <summary>
-        /// Whether the location is over the item; with useDIP the location is in pixels and is turned into
-        /// device-independent units first (025's titles, markers and legends override it).
-        /// </summary>
-        public virtual bool IsMouseOver(int x, int y, bool useDIP)
-        {
-            if (useDIP)
-                ConvertFromPixelSpace(ref x, ref y);
-            // The two forms call each other only when one of them is overridden; the flag stops the
-            // base forms from calling each other without end.
-            if (m_bInMouseOverCheck)
-                return false;
-            m_bInMouseOverCheck = true;
-            try
-            {
-                return IsMouseOver(x, y);
-            }
-            finally
-            {
-                m_bInMouseOverCheck = false;
-            }
-        }
-
-        [System.NonSerialized]
-        private bool m_bInMouseOverCheck;
-
         /// <summary>The item's mouse state (025's name).</summary>
         internal ObjectMouseState I
         {

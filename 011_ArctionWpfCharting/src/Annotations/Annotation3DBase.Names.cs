@@ -22,22 +22,11 @@ namespace Arction.Wpf.Charting.Annotations
         [NonSerialized]
         internal bool[] m_abAnimated;
 
-        [NonSerialized]
-        private bool m_bSelectedFlag;
-
-        /// <summary>
-        /// The annotation is selected (clicked; its handles are drawn). The 3D view clears it from the others when
-        /// one is selected.
-        /// </summary>
-        internal new bool L
+        /// <summary>The 3D annotation's mouse state (the 3D view and the chart's 3D drawing compare it with the item states).</summary>
+        internal new ObjectMouseState I
         {
-            get { return m_bSelectedFlag || m_mouseState == ObjectMouseState.Selected; }
-            set
-            {
-                m_bSelectedFlag = value;
-                if (!value && m_mouseState == ObjectMouseState.Selected)
-                    m_mouseState = ObjectMouseState.Idle;
-            }
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
         }
 
         /// <summary>The pie annotation's name for the owning view.</summary>
@@ -101,7 +90,7 @@ namespace Arction.Wpf.Charting.Annotations
         {
             get
             {
-                return L || m_mouseState == ObjectMouseState.Selecting;
+                return L || m_mouseState == ObjectMouseState.Selected || m_mouseState == ObjectMouseState.Selecting;
             }
         }
 

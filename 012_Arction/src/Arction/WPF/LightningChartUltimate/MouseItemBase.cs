@@ -459,19 +459,9 @@ namespace Arction.Wpf.Charting
         /// <returns>Is mouse over object</returns>
         public virtual bool IsMouseOver(int x, int y)
         {
-            // The base item never reports a hit by itself. Derived shapes override this or the
-            // three-argument form (025's items), and the caller can force the result with OverState.
-            if (m_bInMouseOverCheck)
-                return false;
-            m_bInMouseOverCheck = true;
-            try
-            {
-                return IsMouseOver(x, y, false);
-            }
-            finally
-            {
-                m_bInMouseOverCheck = false;
-            }
+            // The base item never reports a hit. Derived shapes override this, and the caller can
+            // force the result with OverState.
+            return false;
         }
 
         /// <summary>
