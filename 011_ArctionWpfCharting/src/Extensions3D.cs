@@ -74,5 +74,10 @@ namespace Arction.Wpf.Charting
         {
             return color.ToArgb();
         }
+
+        internal static int ToPixel(this MediaColor color)
+        {
+            return (color.A << 24) | (color.R << 16) | (color.G << 8) | color.B;
+        }
     }
 }

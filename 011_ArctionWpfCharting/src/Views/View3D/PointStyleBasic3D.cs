@@ -33,7 +33,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             data.antialiasing = true;
             data.width = m_size != null ? (float)m_size.m_dWidth : 1f;
             data.height = m_size != null ? (float)m_size.m_dHeight : 1f;
-            int color = m_material != null ? m_material.m_diffuseColorUI.ToArgb() : System.Drawing.Color.White.ToArgb();
+            int color = m_material != null ? ConversionRoutines.ToArgb(m_material.m_diffuseColorUI) : System.Drawing.Color.White.ToArgb();
             data.color1 = color;
             data.color2 = color;
             data.color3 = color;

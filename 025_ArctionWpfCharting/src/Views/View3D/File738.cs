@@ -627,11 +627,51 @@ namespace Arction.Wpf.Charting.Views.View3D
             get { return m_rd_2D_MaterialProperties; }
         }
 
-        /// <summary>The diffuse colour (the data cursor's label colour of a polygon).</summary>
-        internal System.Drawing.Color m_diffuseColorUI
+        /// <summary>
+        /// The engine material under the names the chart's 3D drawing reads and themes write it with (a reference to
+        /// the one material, so a theme's colour lands in what is drawn).
+        /// </summary>
+        internal ref Arction.RenderingEngine.RenderingEngineBase.Material m_renderMaterial
         {
-            get { return m_diffuseColor; }
+            get { return ref m_rd_2D_MaterialProperties; }
         }
+
+        internal ref Arction.RenderingEngine.RenderingEngineBase.Material cjkti
+        {
+            get { return ref m_rd_2D_MaterialProperties; }
+        }
+
+        internal ref Arction.RenderingEngine.RenderingEngineBase.Material ZVB
+        {
+            get { return ref m_rd_2D_MaterialProperties; }
+        }
+
+        internal ref Arction.RenderingEngine.RenderingEngineBase.Material EngineMaterial
+        {
+            get { return ref m_rd_2D_MaterialProperties; }
+        }
+
+        internal ref Arction.RenderingEngine.RenderingEngineBase.Material m_materialDef
+        {
+            get { return ref m_rd_2D_MaterialProperties; }
+        }
+
+        internal ref Arction.RenderingEngine.RenderingEngineBase.Material m_material
+        {
+            get { return ref m_rd_2D_MaterialProperties; }
+        }
+
+        internal ref Arction.RenderingEngine.RenderingEngineBase.Material DrawData
+        {
+            get { return ref m_rd_2D_MaterialProperties; }
+        }
+
+        /// <summary>The colours and specular power as a theme sets them (kept with the material's own).</summary>
+        [NonSerialized] internal System.Windows.Media.Color m_ambientColorUI = System.Windows.Media.Colors.Black;
+        [NonSerialized] internal System.Windows.Media.Color m_diffuseColorUI = System.Windows.Media.Colors.LightGray;
+        [NonSerialized] internal System.Windows.Media.Color m_emissiveColorUI = System.Windows.Media.Colors.Black;
+        [NonSerialized] internal System.Windows.Media.Color m_specularColorUI = System.Windows.Media.Colors.Gray;
+        [NonSerialized] internal double m_dSpecularPowerUI = 5.0;
 
         /// <summary>Sets the diffuse colour (field and engine material) without a change notice.</summary>
         internal void SetDiffuse(System.Drawing.Color color)
@@ -743,6 +783,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             // Each BaseSet updates the field and then the engine copy, and finally raises code 0,
             // so listeners only see values that are already applied.
             m_ambientColor = ambientColor;
+            m_ambientColorUI = System.Windows.Media.Color.FromArgb(ambientColor.A, ambientColor.R, ambientColor.G, ambientColor.B);
 
             // Init material setting.
             this.m_rd_2D_MaterialProperties.Ambient = m_ambientColor;
@@ -758,6 +799,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         private void DiffuseColorBaseSet(System.Drawing.Color diffuseColor)
         {
             m_diffuseColor = diffuseColor;
+            m_diffuseColorUI = System.Windows.Media.Color.FromArgb(diffuseColor.A, diffuseColor.R, diffuseColor.G, diffuseColor.B);
 
             // Init material setting.
             this.m_rd_2D_MaterialProperties.Diffuse = m_diffuseColor;
@@ -772,6 +814,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         private void EmissiveColorBaseSet(System.Drawing.Color emissiveColor)
         {
             m_emissiveColor = emissiveColor;
+            m_emissiveColorUI = System.Windows.Media.Color.FromArgb(emissiveColor.A, emissiveColor.R, emissiveColor.G, emissiveColor.B);
 
             // Init material setting.
             this.m_rd_2D_MaterialProperties.Emissive = m_emissiveColor;
@@ -786,6 +829,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         private void SpecularColorBaseSet(System.Drawing.Color specularColor)
         {
             m_specularColor = specularColor;
+            m_specularColorUI = System.Windows.Media.Color.FromArgb(specularColor.A, specularColor.R, specularColor.G, specularColor.B);
 
             // Init material setting.
             this.m_rd_2D_MaterialProperties.Specular = m_specularColor;
@@ -803,6 +847,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             // The Direct setters keep the field and the engine material in sync but raise no
             // change event. Use them when a change notification is not wanted.
             this.m_rd_2D_MaterialProperties.Power = m_fSpecularPower = specularPower;
+            m_dSpecularPowerUI = specularPower;
 
 
 
@@ -811,6 +856,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal void SetEmissiveColorDirect(System.Drawing.Color emissiveColor)
         {
             m_emissiveColor = emissiveColor;
+            m_emissiveColorUI = System.Windows.Media.Color.FromArgb(emissiveColor.A, emissiveColor.R, emissiveColor.G, emissiveColor.B);
             this.m_rd_2D_MaterialProperties.Emissive = emissiveColor;
 
 
@@ -819,6 +865,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal void SetDiffuseColorDirect(System.Drawing.Color diffuseColor)
         {
             m_diffuseColor = diffuseColor;
+            m_diffuseColorUI = System.Windows.Media.Color.FromArgb(diffuseColor.A, diffuseColor.R, diffuseColor.G, diffuseColor.B);
             this.m_rd_2D_MaterialProperties.Diffuse = diffuseColor;
 
 
@@ -827,6 +874,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal void SetSpecularColorDirect(System.Drawing.Color specularColor)
         {
             m_specularColor = specularColor;
+            m_specularColorUI = System.Windows.Media.Color.FromArgb(specularColor.A, specularColor.R, specularColor.G, specularColor.B);
 
             this.m_rd_2D_MaterialProperties.Specular = specularColor;
 
