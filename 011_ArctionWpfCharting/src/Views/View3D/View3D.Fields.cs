@@ -79,8 +79,6 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized] internal DrawData MYB;
         [NonSerialized] internal DrawData NYB;
 
-        /// <summary>The matrix that does not change while the camera stands (null: rebuild).</summary>
-        [NonSerialized] internal Matrix? RXB;
 
         [NonSerialized] internal BoundBoxEnvelope m_boundBoxEnvelope;
 
@@ -253,7 +251,6 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>Materials of the 3D frame: default (m_materialDefault, 011's cjkyl), overlay (YXB), wireframe and
         /// point colours.</summary>
         [NonSerialized] internal RenderingEngineBase.Material m_materialDefault = new RenderingEngineBase.Material();
-        [NonSerialized] internal RenderingEngineBase.Material YXB = new RenderingEngineBase.Material();
         [NonSerialized] internal RenderingEngineBase.Material m_wireframeDefaultMaterial = new RenderingEngineBase.Material();
         [NonSerialized] internal RenderingEngineBase.Material m_diffPointColors = new RenderingEngineBase.Material();
         [NonSerialized] internal RenderingEngineBase.Material cjkyn = new RenderingEngineBase.Material();

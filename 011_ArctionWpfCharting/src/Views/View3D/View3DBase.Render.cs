@@ -1,0 +1,86 @@
+// Written from its callers (the chart's 3D drawing: 011's LightningChart partials under readable names, 025's under
+// letters): the 3D box's corners, positions moved towards the camera, projection to the control, the camera target
+// marker and the overlay material.
+using System;
+using Arction.RenderingEngine;
+using SharpDX;
+
+namespace Arction.Wpf.Charting.Views.View3D
+{
+    /// <summary>The eight corners of a 3D view's box (world coordinates; front is the -Z side).</summary>
+    internal class View3DCorners
+    {
+        internal Vector3 m_topLeftFront;
+        internal Vector3 m_topRightFront;
+        internal Vector3 m_topLeftBack;
+        internal Vector3 m_topRightBack;
+        internal Vector3 m_bottomLeftFront;
+        internal Vector3 m_bottomRightFront;
+        internal Vector3 m_bottomLeftBack;
+        internal Vector3 m_bottomRightBack;
+    }
+
+    public abstract partial class View3DBase
+    {
+        /// <summary>The camera target marker box (built once, dropped when the target moves); 011 calls it cjkye.</summary>
+        [NonSerialized] internal DrawData RXB;
+
+        internal DrawData cjkye
+        {
+            get { return RXB; }
+            set { RXB = value; }
+        }
+
+        /// <summary>Material of the overlay items drawn over the 3D scene.</summary>
+        [NonSerialized] internal RenderingEngineBase.Material YXB = new RenderingEngineBase.Material();
+
+        /// <summary>The item the mouse is over in the view.</summary>
+        [NonSerialized] internal MouseItemReference m_mouseOverProperties = new MouseItemReference();
+
+        /// <summary>The box's corners: the view's dimensions centred on the origin.</summary>
+        internal View3DCorners GetCorners()
+        {
+            float x = m_dimensions != null ? m_dimensions.m_fX / 2f : 50f;
+            float y = m_dimensions != null ? m_dimensions.m_fY / 2f : 25f;
+            float z = m_dimensions != null ? m_dimensions.m_fZ / 2f : 50f;
+            View3DCorners corners = new View3DCorners();
+            corners.m_topLeftFront = new Vector3(-x, y, -z);
+            corners.m_topRightFront = new Vector3(x, y, -z);
+            corners.m_topLeftBack = new Vector3(-x, y, z);
+            corners.m_topRightBack = new Vector3(x, y, z);
+            corners.m_bottomLeftFront = new Vector3(-x, -y, -z);
+            corners.m_bottomRightFront = new Vector3(x, -y, -z);
+            corners.m_bottomLeftBack = new Vector3(-x, -y, z);
+            corners.m_bottomRightBack = new Vector3(x, -y, z);
+            return corners;
+        }
+
+        /// <summary>The same corners under 025's letters.</summary>
+        internal global::A.AH KCE()
+        {
+            View3DCorners corners = GetCorners();
+            global::A.AH vertices = new global::A.AH();
+            vertices.A = corners.m_topLeftFront;
+            vertices.C = corners.m_topRightFront;
+            vertices.I = corners.m_topLeftBack;
+            vertices.J = corners.m_topRightBack;
+            vertices.F = corners.m_bottomLeftFront;
+            vertices.H = corners.m_bottomRightFront;
+            vertices.K = corners.m_bottomLeftBack;
+            vertices.L = corners.m_bottomRightBack;
+            return vertices;
+        }
+
+        /// <summary>The position moved the distance towards the camera (axis lines drawn over the walls).</summary>
+        internal Vector3 JCE(Vector3 position, float distance)
+        {
+            return VertexOffsetPosition(position, distance);
+        }
+
+        /// <summary>The world point's location in the control (pixels, or DIPs).</summary>
+        internal Vector2 ProjectAndScaleTo2DClipped(Vector3 world, bool useDIP)
+        {
+            return ToScreen(world, useDIP);
+        }
+    }
+}
