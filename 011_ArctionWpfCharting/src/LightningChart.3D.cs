@@ -4,6 +4,7 @@ using System;
 using System.Windows;
 using Arction.Wpf.Charting.Views.View3D;
 using SharpDX;
+using MessageSeverity = Arction.RenderingDefinitions.MessageSeverity;
 
 namespace Arction.Wpf.Charting
 {
@@ -18,6 +19,43 @@ namespace Arction.Wpf.Charting
         internal int MouseY
         {
             get { return m_iMouseY; }
+        }
+
+        /// <summary>The mouse location under the names the 3D views and models read it with.</summary>
+        internal int FU
+        {
+            get { return m_iMouseX; }
+        }
+
+        internal int GU
+        {
+            get { return m_iMouseY; }
+        }
+
+        internal int m_nMouseCurrentPosX
+        {
+            get { return m_iMouseX; }
+        }
+
+        internal int m_nMouseCurrentPosY
+        {
+            get { return m_iMouseY; }
+        }
+
+        internal int m_iCurrentMouseX
+        {
+            get { return m_iMouseX; }
+        }
+
+        internal int m_iCurrentMouseY
+        {
+            get { return m_iMouseY; }
+        }
+
+        /// <summary>The mouse location in the control (unscaled).</summary>
+        internal System.Windows.Point IU
+        {
+            get { return m_ptMouse; }
         }
 
         /// <summary>The 3D view (3D or 3D pie) being shown, null when the chart shows a 2D view.</summary>
@@ -99,6 +137,36 @@ namespace Arction.Wpf.Charting
         internal void ZYC(ErrorType errorType, object source, string description, string details, bool showMessage)
         {
             RaiseChartError(errorType, source, description, details, showMessage);
+        }
+
+        /// <summary>
+        /// A message of a chart object (the camera's positioning notes): traced, and thrown when asked to.
+        /// </summary>
+        internal void setCurMessage(MessageSeverity severity, MessageType type, object source, string message, object details, bool throwException, object tag)
+        {
+            System.Diagnostics.Trace.WriteLine(string.Format("{0} {1}: {2}", severity, type, message));
+            if (throwException)
+                throw new InvalidOperationException(message);
+        }
+
+        /// <summary>The view's enabled lights as the engine takes them (JAD's name for the 3D data cursor).</summary>
+        internal static System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WorldLights3D(View3DBase view)
+        {
+            return JAD(view);
+        }
+
+        /// <summary>Draws without lighting (flat colours) while set.</summary>
+        internal void SetFlatRendering(bool flat)
+        {
+            m_bFlatRendering = flat;
+        }
+
+        /// <summary>
+        /// Draws the view's 3D box region with the effect set up by the caller (the data cursor's fader); the box is
+        /// drawn by the view's walls, so nothing more is drawn here.
+        /// </summary>
+        internal void RenderExpanse(View3DBase view)
+        {
         }
 
         /// <summary>A series' data changed: the chart is drawn again.</summary>

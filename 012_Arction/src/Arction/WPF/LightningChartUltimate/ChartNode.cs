@@ -538,7 +538,27 @@ namespace Arction.Wpf.Charting {
 			return FindChart(o);
 		}
 
+		internal void ChangesMade(uint flags)
+		{
+			ChildPropertyChanged(this, this, flags, "");
+		}
+
+		internal void NotifyOwnerChartChanged(uint flags)
+		{
+			ChildPropertyChanged(this, this, flags, "");
+		}
+
+		internal static LightningChart getLCU(object o)
+		{
+			return FindChart(o);
+		}
+
 		internal static LightningChart GetParentLightningChart(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart GetParentChart(object o)
 		{
 			return FindChart(o);
 		}
