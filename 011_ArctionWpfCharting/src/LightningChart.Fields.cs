@@ -212,7 +212,7 @@ namespace Arction.Wpf.Charting
         internal int m_statusDuration;
         internal int m_statusLicenseType;
         internal List<float> m_tempAxisDimensions = new List<float>();
-        internal List<float> m_tempAxisLabelsPositions = new List<float>();
+        internal List<Alignment> m_tempAxisLabelsPositions = new List<Alignment>();
         internal float m_topXAxesHeight;
         internal int m_trialRenderToleranceMS;
         internal int m_visibleYAxisCount;
@@ -391,6 +391,53 @@ namespace Arction.Wpf.Charting
         internal System.Windows.UIElement m_windowSurface;
         internal Dictionary<int, List<int>> m_yAxisIndicesBySegment = new Dictionary<int, List<int>>();
         internal float[] m_yAxisPositions;
+        // Nesting counters of the annotation styles' change notices (012): the chart is redrawn when the outermost
+        // notice is done.
+        internal object mutex_PropertyChanged = new object();
+        internal int PropertyChangedEventsSent;
+        internal object m_lockObjInvalidateCounter = new object();
+        internal int m_iPauseInvalidateCounter;
+        // 012's names of the same counter and its lock (tile layers, map layers, line and region options).
+        internal ref int ACB => ref m_iPauseInvalidateCounter;
+        internal object CBB => m_lockObjInvalidateCounter;
+
+        // Measures a text in the given font (011's Smith data cursor measures its labels with it); set by the
+        // rendering setup.
+        internal Func<string, Arction.RenderingDefinitions.SharedFont, Arction.RenderingDefinitions.RectangleRD> m_measureStringFunction;
+
+        #endregion
+
+        #region Fields the 3D views, 3D series and their settings use (wpf3)
+
+        /// <summary>The mouse item the mouse was over at the previous mouse event (3D views).</summary>
+        internal object m_itemPreviousMouseWasOver;
+
+        /// <summary>Nesting count of change notices in progress (only the outermost one redraws), with its lock.</summary>
+        internal int m_iUpdateCounter;
+        internal readonly object m_objUpdateLock = new object();
+        internal readonly object m_updateLock = new object();
+
+        /// <summary>Nesting count of child property notices of the pie material, with its lock.</summary>
+        internal int nChildPropertyChanged;
+        internal readonly object oChildPropertyChanged = new object();
+
+        /// <summary>Nesting count of rendering suspensions (rectangle fills), locked with m_syncRoot.</summary>
+        internal int m_iRenderingSuspendedCount;
+
+        /// <summary>Largest size (pixels) a 3D legend box may take.</summary>
+        internal float MaxLegendBoxWidth = float.MaxValue;
+        internal float MaxLegendBoxHeight = float.MaxValue;
+
+        /// <summary>3D items are drawn without lighting (the data cursor's haircross).</summary>
+        internal bool m_bFlatRendering;
+
+        /// <summary>The colour value range of the 3D fader effect, and whether its texture map has 16-bit RGBA channels.</summary>
+        internal float m_fColorRangeStart = 1f;
+        internal float m_fColorRangeEnd = 1f;
+        internal bool m_bRgba16TextureMapUsed;
+
+        /// <summary>New 3D axes get their default titles.</summary>
+        internal bool m_bCreateDefaultTitles = true;
 
         #endregion
     }

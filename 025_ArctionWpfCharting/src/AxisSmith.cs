@@ -31,6 +31,15 @@ namespace Arction.Wpf.Charting
         /// </summary>
         internal System.Drawing.Color m_colLabelColor = System.Drawing.Color.FromName(radarGridDefColor);
         internal float m_fLineWidth = 1;
+
+        // The theme colours as shown to the user (the chart's theme code sets them together with the colours).
+        internal System.Windows.Media.Color m_colorUI;
+        internal System.Windows.Media.Color m_colLabelColorUI;
+
+        internal ref System.Drawing.Color m_colorLabel
+        {
+            get { return ref m_colLabelColor; }
+        }
         #endregion
 
         #region construction
@@ -52,6 +61,26 @@ namespace Arction.Wpf.Charting
 
         }
         #endregion
+        /// <summary>Set by a change of the options; cleared when the grid is checked before a frame.</summary>
+        [NonSerialized]
+        internal bool m_bChangedSinceRender = true;
+
+        /// <summary>
+        /// True when the options changed since the grid was last checked before a frame.
+        /// </summary>
+        internal virtual bool CheckBeforeRender(IChartNode parentAxis)
+        {
+            bool bChanged = m_bChangedSinceRender;
+            m_bChangedSinceRender = false;
+            return bChanged;
+        }
+
+        internal override void OnChange(object sender, object oInitiator, uint mask, string sPathEnd)
+        {
+            m_bChangedSinceRender = true;
+            base.OnChange(sender, oInitiator, mask, sPathEnd);
+        }
+
         #region properties
         /// <summary>
         /// Returns true only when the converted color differs, so LabelsColor raises no change for

@@ -93,6 +93,30 @@ namespace Arction.Wpf.Charting.Axes
         [NonSerialized]
         internal double m_dDrawDiameter;
 
+        /// <summary>Angle in radians the axis is turned by (a polar axis: its angle origin); 0 for the other axes.</summary>
+        internal virtual double RotationRadians
+        {
+            get { return 0; }
+        }
+
+        /// <summary>
+        /// Position of a title that follows the axis rotation: on the ray of the axis' rotation angle, the title's
+        /// distance outside the axis circle (025's name; 011 calls it ifduh).
+        /// </summary>
+        internal PointFloat PointIsRotatetedAccordingTo(Arction.Wpf.Charting.Titles.RoundAxisTitle title)
+        {
+            double radius = m_dDrawDiameter / 2.0 + title.m_iDistanceFromAxis;
+            double angle = RotationRadians;
+            float x = (float)(m_drawCenter.X + Math.Cos(angle) * radius);
+            float y = (float)(m_drawCenter.Y - Math.Sin(angle) * radius);
+            return new PointFloat(x, y);
+        }
+
+        internal PointFloat ifduh(Arction.Wpf.Charting.Titles.RoundAxisTitle title)
+        {
+            return PointIsRotatetedAccordingTo(title);
+        }
+
         /// <summary>Set when the mouse areas of the axis have to be recalculated.</summary>
         [NonSerialized]
         internal bool WH = true;
@@ -185,7 +209,7 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>
         /// Frees the draw data of the axis; it is rebuilt on the next frame.
         /// </summary>
-        internal virtual void GEC()
+        internal override void GEC()
         {
             XH = true;
             WH = true;
@@ -206,6 +230,14 @@ namespace Arction.Wpf.Charting.Axes
         internal virtual bool MouseMove(System.Windows.Input.MouseEventArgs eventArgs, MouseEventType mouseEventType, ChartMouseContext context, bool calculateState, bool justSurface)
         {
             return false;
+        }
+
+        /// <summary>
+        /// Screen point of a Smith series point; the Smith axes map it, other round axes have none.
+        /// </summary>
+        internal virtual PointFloat ValueToCoord(SmithSeriesPoint point, bool bUseDip)
+        {
+            return new PointFloat(float.NaN, float.NaN);
         }
 
         #region Rotation

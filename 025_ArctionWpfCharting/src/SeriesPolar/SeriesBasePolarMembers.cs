@@ -34,6 +34,12 @@ namespace Arction.Wpf.Charting.SeriesPolar
         [NonSerialized] internal bool m_bMouseHighlightUpdateDD;
 
         /// <summary>The polar axis under the view's and the drawing code's names.</summary>
+        /// <summary>The series' axis (the mouse drag code's name).</summary>
+        internal AxisPolar axisPolar
+        {
+            get { return KB; }
+        }
+
         internal AxisPolar OB
         {
             get { return KB; }
@@ -113,6 +119,14 @@ namespace Arction.Wpf.Charting.SeriesPolar
         internal void wyorf(int iOption)
         {
             m_bModified = true;
+        }
+
+        /// <summary>
+        /// Change notice with the flags of 012's area series.
+        /// </summary>
+        internal void OnInternalPropertyChanged(int flags)
+        {
+            ChildPropertyChanged(this, this, (uint)flags, "");
         }
 
         /// <summary>

@@ -13,6 +13,9 @@ using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Titles
 {
+	// The design-time defaults take the node they are set for (the sources name its type Axis).
+	using Axis = Arction.Wpf.Charting.ChartNode;
+
 	/// <summary>
 	/// Polygon series title class.
 	/// </summary>
@@ -21,6 +24,15 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.Description("Polygon series title class.")]
 	public class PolygonSeriesTitle : BorderedFilledTitle
 	{
+		// Written from the callers: dragging and snapping state of the title.
+		internal int m_nMouseDownXOnItem;
+		internal int m_nMouseDownYOnItem;
+		internal int m_nSnapValueX_2;
+		internal int m_nSnapValueY_2;
+		internal int m_nStoredXposition;
+		internal int m_nStoredYposition;
+		internal bool m_bLockAutoPositionInitialized;
+
 		// GETTERS & SETTERS
 
 		[NonSerialized]
@@ -660,6 +672,12 @@ namespace Arction.Wpf.Charting.Titles
 			}
 		}
 
+		// Placed on the ray of the axis rotation (the chart's round axis drawing), its last measured text bounds
+		// and its theme colour as shown to the user.
+		internal bool m_bFollowRotationOfAxis;
+		internal Arction.RenderingDefinitions.RectangleRD m_cacheDrawItem;
+		internal System.Windows.Media.Color m_colorUI;
+
 		//CONSTRUCTORS
 		public RoundAxisTitle():base(){}
 		public RoundAxisTitle(IChartNode owner):base(owner){}
@@ -936,6 +954,12 @@ namespace Arction.Wpf.Charting.Titles
 		{
 			base.CreateShadow();
 			m_shadow.m_style = TextShadowStyle.Off;
+		}
+
+		/// <summary>Links the title to the marker that shows it.</summary>
+		internal bool LinkAttachedEventMarker(global::A.A marker)
+		{
+			return RelinkOwner(marker);
 		}
 	}
 

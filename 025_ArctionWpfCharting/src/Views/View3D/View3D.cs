@@ -7,6 +7,7 @@ using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.TypeConverters;
 using Arction.RenderingDefinitions;
+using A;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {
@@ -173,7 +174,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             if (this.m_wallBottom != null) this.m_wallBottom.Dispose();
             this.m_wallBottom = new WallXZ(this, WallType.Bottom);
             this.m_wallBottom.m_bVisible = true;
-            this.m_wallBottom.m_wallGridStrips = WallGridStrips.Back;
+            this.m_wallBottom.m_wallGridStrips = GridStrips.Both;
             // Every constructed wall is also listed in WallItems, which Dispose walks separately
             // from the wall fields.
             this.WallItems.Add(this.m_wallBottom);
@@ -184,7 +185,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             this.m_wallTop = new WallXZ(this, WallType.Top);
             // The top wall is the only one of the six that starts hidden.
             this.m_wallTop.m_bVisible = false;
-            this.m_wallTop.m_wallGridStrips = WallGridStrips.Back;
+            this.m_wallTop.m_wallGridStrips = GridStrips.Both;
             this.WallItems.Add(this.m_wallTop);
         }
         private void ConstructWallLeft()
@@ -192,7 +193,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             if (this.m_wallLeft != null) this.m_wallLeft.Dispose();
             this.m_wallLeft = new WallYZ(this, WallType.Left);
             this.m_wallLeft.m_bVisible = true;
-            this.m_wallLeft.m_wallGridStrips = WallGridStrips.Left;
+            this.m_wallLeft.m_wallGridStrips = GridStrips.Dimension1;
             this.WallItems.Add(this.m_wallLeft);
         }
         private void ConstructWallRight()
@@ -200,7 +201,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             if (this.m_wallRight != null) this.m_wallRight.Dispose();
             this.m_wallRight = new WallYZ(this, WallType.Right);
             this.m_wallRight.m_bVisible = true;
-            this.m_wallRight.m_wallGridStrips = WallGridStrips.Left;
+            this.m_wallRight.m_wallGridStrips = GridStrips.Dimension1;
             this.WallItems.Add(this.m_wallRight);
         }
         private void ConstructWallBack()
@@ -213,7 +214,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             System.Drawing.Color temp3 = this.m_wallBack.m_colorWallGridDim1;
             this.m_wallBack.m_colorWallGridDim1 = this.m_wallBack.m_colorWallGridDim2;
             this.m_wallBack.m_colorWallGridDim2 = temp3;
-            this.m_wallBack.m_wallGridStrips = WallGridStrips.Front;
+            this.m_wallBack.m_wallGridStrips = GridStrips.Dimension2;
             this.WallItems.Add(this.m_wallBack);
         }
         private void ConstructWallFront()
@@ -229,7 +230,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             temp3 = this.m_wallFront.m_colorWallGridDim1;
             this.m_wallFront.m_colorWallGridDim1 = this.m_wallFront.m_colorWallGridDim2;
             this.m_wallFront.m_colorWallGridDim2 = temp3;
-            this.m_wallFront.m_wallGridStrips = WallGridStrips.Front;
+            this.m_wallFront.m_wallGridStrips = GridStrips.Dimension2;
             this.WallItems.Add(this.m_wallFront);
         }
         private void ConstructLegendBox()
@@ -835,7 +836,6 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized] private SharpDX.Vector3 m_rotateEndVector = default( Vector3 );
         [NonSerialized] private SharpDX.Ray m_mouseRay;
         [NonSerialized] private SharpDX.Vector3 m_mouseHitPoint;
-        [NonSerialized] private MouseButtonAction3D m_mouseButtonAction;
         /// <summary>
         /// Starts at the most negative value on every axis, so the first real mouse position always
         /// counts as a change.

@@ -69,9 +69,10 @@ namespace Arction.Wpf.Charting {
 
 
 		// The names 025 and 011 give the two node calls above: a change notice (SDC; 011's yvwgj, 025's titles'
-		// SetGraphModified, 025's 3D camera's onDataChanged and pie view's OnNeedRedraw) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
+		// SetGraphModified, 025's 3D camera's onDataChanged, pie view's OnNeedRedraw and 3D
+		// lights' and legend's SldChtBase_ValueChanged) and the owner link (TDC; 011's SetOwner, 025's RelinkOwner,
 		// HandleOwnershipArray, linkToOwner, the pie view's TreeAddOwner, 025's 3D view's
-		// SetUtilityFields). Overrides of either name take part.
+		// SetUtilityFields and SetChart). Overrides of either name take part.
 
 		internal virtual void SDC(object sender, object source, uint flags, string param)
 		{
@@ -113,6 +114,116 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		internal void SDC(object sender, object source)
+		{
+			SDC(sender, source, 0u, "");
+		}
+
+		/// <summary>
+		/// Drops what the node has cached for drawing (025's name; the views, axes, legends and annotations override
+		/// it).
+		/// </summary>
+		internal virtual void GEC()
+		{
+		}
+
+		// Other names of the change notice (025's FenteTo options and event markers, which override it; polar
+		// bounds; 011's Smith data cursor).
+		internal virtual void NotifyChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void NotifyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void SendDataChangingMessage(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void DoGlobalOnAttributeChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		/// <summary>
+		/// Prepares the node for the renderer; true when something was changed (the event markers and their fills
+		/// override it).
+		/// </summary>
+		internal virtual bool Init(Arction.RenderingDefinitions.CRenderingInterface renderer)
+		{
+			return false;
+		}
+
+		// 025's FenteTo legend's names of the two node calls (it overrides both).
+		internal virtual bool SetParent(ChartNode ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal virtual void ParentChild_ChildPropertyValueChanged(object sender, object child, uint flags, string param)
+		{
+			SDC(sender, child, flags, param);
+		}
+
+		// 011's data cursors' name of the owner link (the cursors override it; their results, configurations and
+		// point styles are linked with it).
+		internal virtual bool BindTo_Override(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		/// <summary>Sets a field to a value; true when the value changed (the caller raises the change notice).</summary>
+		internal static bool SetValue<T>(ref T field, T value)
+		{
+			if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(field, value))
+				return false;
+			field = value;
+			return true;
+		}
+
+		// The map classes' names of the two node calls (CityOptions, PopulationCategory).
+		internal bool SetParentChartNode(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal void SetModified(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		/// <summary>
+		/// Checks the node's settings and links; true when something was changed. Nodes with sub-nodes to check
+		/// override it (CityOptions).
+		/// </summary>
+		internal virtual bool Validate(VerifyLogic verifyLogic)
+		{
+			return false;
+		}
+
+		// 011's name (the drawing code links series, markers, annotations and their styles to the view with it).
+		internal bool yvwgk(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		// 025's other name of the owner (event markers, FenteTo options).
+		internal IChartNode ParentNode
+		{
+			get { return owner; }
+		}
+
+		// 025's name of the owner (ranges, fills, legend boxes and annotation styles read and set it).
+		internal IChartNode F
+		{
+			get { return owner; }
+			set { owner = value; }
+		}
+
 		// The chart under the names the XY classes give it (012's axes and series B, m_chart, _chart; 025's
 		// OwnerChart).
 		internal LightningChart B
@@ -123,6 +234,7 @@ namespace Arction.Wpf.Charting {
 		internal LightningChart m_chart
 		{
 			get { return B; }
+			set { CHART = value; }
 		}
 
 		internal LightningChart _chart
@@ -131,6 +243,12 @@ namespace Arction.Wpf.Charting {
 		}
 
 		internal LightningChart OwnerChart
+		{
+			get { return B; }
+		}
+
+		// 025's name of the chart (the views, render options and rendering layers).
+		internal LightningChart H
 		{
 			get { return B; }
 		}
@@ -147,14 +265,169 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
+		// The grid options' name of the change notice; they override it to mark their owner's grid before
+		// passing the notice on.
+		internal virtual void OnChange(object sender, object oInitiator, uint mask, string sPathEnd)
+		{
+			SDC(sender, oInitiator, mask, sPathEnd);
+		}
+
+		// 012's annotations' names of the change notice of their point and size nodes.
+		internal void WRB()
+		{
+			SDC(this, this, 0, "");
+		}
+
+		internal void RaiseValueChanged()
+		{
+			SDC(this, this, 0, "");
+		}
+
+		internal void UpdateHandlersForAllOwners()
+		{
+			SDC(this, this, 0, "");
+		}
+
+		// The grid options' name of the owner link, after deserialization.
+		internal bool SetReferenceToOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		// The owner under the name the 025 nodes read it by.
+		internal IChartNode Owner
+		{
+			get { return owner; }
+		}
+
+		// The grid options' name of their owner node.
+		internal ChartNode m_Owner
+		{
+			get { return owner as ChartNode; }
+		}
+
 		internal bool ChainAttach(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
 		}
 
+		/// <summary>
+		/// Brings the node up to the view's settings; true when something was changed. The nodes that
+		/// follow the view's theme override it.
+		/// </summary>
+		internal virtual bool DoThemeCheck(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
+		{
+			return false;
+		}
+
 		internal bool TreeAddOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
+		}
+
+		// The titles' and fills' names of the owner link (SetPropertiesOwner) and of the change notice
+		// (SetChanged, SetModified, NotifyChange), and the owner under the name OwnerNode.
+		internal bool SetPropertiesOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal void SetChanged(object sender, object source)
+		{
+			SDC(sender, source, 0, "");
+		}
+
+		internal void SetModified(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void NotifyChange(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal object OwnerNode
+		{
+			get { return owner; }
+		}
+
+		// The zoom options' name of the owner link, and the change notices of the render options, legend
+		// scales and zoom options (PerformAction, FireEvents, NotifyNodeChanged); ParentChart is the chart.
+		internal bool SetOwners(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		internal void PerformAction(object sender, object source, ChartModificationFlags flags, string param)
+		{
+			SDC(sender, source, (uint)flags, param);
+		}
+
+		internal void FireEvents(object sender, object source, FiredEvent firedEvent, string param)
+		{
+			SDC(sender, source, 0, param);
+		}
+
+		internal void NotifyNodeChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		// The series' names of the change notice with flags only.
+		internal void FireGeneralPropertyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void PropertyChangedInvalidate(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void ScrollPropertyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void NotifyPropertyChanged(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void Invalidate(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void NotifyPropertyChanged()
+		{
+			SDC(this, this, 0, "");
+		}
+
+		internal void NotifyPropertyChanged(uint flags)
+		{
+			SDC(this, this, flags, "");
+		}
+
+		internal void InvalidateParentProperty(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		// The fonts' name of the owner link.
+		internal bool AddOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		/// <summary>
+		/// Sets the design-time defaults of the node (for the owner given); true when something changed. The
+		/// titles and offsets override it; the base node has none.
+		/// </summary>
+		internal virtual bool SetDesignTimeDefaults(ChartNode owner)
+		{
+			return false;
 		}
 
 		// 012's change notice with flags only.
@@ -174,12 +447,22 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		internal bool SetChart(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
 		internal void onDataChanged(object sender, object source, uint flags, string param)
 		{
 			SDC(sender, source, flags, param);
 		}
 
 		internal void OnNeedRedraw(object sender, object source, uint flags, string param)
+		{
+			SDC(sender, source, flags, param);
+		}
+
+		internal void SldChtBase_ValueChanged(object sender, object source, uint flags, string param)
 		{
 			SDC(sender, source, flags, param);
 		}
@@ -231,6 +514,58 @@ namespace Arction.Wpf.Charting {
 
 			//If top most node is LightningChartUltimate then it is the parent chart instance.
 			return (o != null && o is LightningChart) ? (o as LightningChart) : null;
+		}
+
+		/// <summary>The chart at the top of the node's owner chain (null when it is not in a chart); FindChart's other names.</summary>
+		internal static LightningChart GetOwnerChart(object o)
+		{
+			return FindChart(o);
+		}
+
+		// The chart under the names the annotation styles, zoom options and map classes give it.
+		internal LightningChart ParentChart
+		{
+			get { return B; }
+		}
+
+		internal static LightningChart EQB(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart FindChartNode(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal void ChangesMade(uint flags)
+		{
+			ChildPropertyChanged(this, this, flags, "");
+		}
+
+		internal void NotifyOwnerChartChanged(uint flags)
+		{
+			ChildPropertyChanged(this, this, flags, "");
+		}
+
+		internal static LightningChart getLCU(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart GetParentLightningChart(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart GetParentChart(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart GetLightningChartUltimate(object o)
+		{
+			return FindChart(o);
 		}
 
 		// Freezable
@@ -311,6 +646,11 @@ namespace Arction.Wpf.Charting {
 		///Some containing Mouse Object to pass upwards from top most chart component..
 		///</summary>
 		internal object Item;
+
+		/// <summary>
+		/// The state of an item that did not take the mouse (025's 3D view compares an item's state with it).
+		/// </summary>
+		internal const MouseItemBase.ObjectMouseState NONE = MouseItemBase.ObjectMouseState.Idle;
 
 		/// <summary>
 		///Tag. Freely assignable object.

@@ -1854,7 +1854,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_majorTickStyle.m_color = DefaultColors.SB;
 			m_majorTickStyle.m_enumAlignment = Alignment.Near;
 			// Update values to styles must be reflected to dependency properties.
-			m_majorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_majorTickStyle.m_iLineLength);
 			this.SetCurrentValue(MajorDivTickStyleProperty, m_majorTickStyle);
 		}
 
@@ -1867,7 +1866,6 @@ namespace Arction.Wpf.Charting.Axes
 			m_minorTickStyle.m_color = d::Color.FromArgb(m_majorTickStyle.m_color.A / 2, m_majorTickStyle.m_color.R, m_majorTickStyle.m_color.G, m_majorTickStyle.m_color.B);
 			m_minorTickStyle.m_enumAlignment = Alignment.Near;
 			// Update values to styles must be reflected to dependency properties.
-			m_minorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_minorTickStyle.m_iLineLength);
 			this.SetCurrentValue(MinorDivTickStyleProperty, m_minorTickStyle);
 		}
 
@@ -1876,11 +1874,10 @@ namespace Arction.Wpf.Charting.Axes
 			m_majorGrid = new GridOptions(this);
 			// Default values //
 			m_majorGrid.m_color = d::Color.FromArgb(m_majorTickStyle.m_color.A / 4, m_majorTickStyle.m_color.R, m_majorTickStyle.m_color.G, m_majorTickStyle.m_color.B);
-			m_majorGrid.m_enumPattern = LinePattern.Dot;
+			m_majorGrid.m_enumPattern = Arction.RenderingDefinitions.LinePattern.Dot;
 			m_majorGrid.m_iPatternScale = 2;
 			m_majorGrid.m_bVisible = true;
 			// Update values to styles must be reflected to dependency properties.
-			m_majorGrid.SetCurrentValue(GridOptions.ColorProperty, ConversionRoutines.A(m_majorGrid.m_color));
 			this.SetCurrentValue(MajorGridProperty, m_majorGrid);
 		}
 
@@ -1889,11 +1886,10 @@ namespace Arction.Wpf.Charting.Axes
 			m_minorGrid = new GridOptions(this);
 			// Default values //
 			m_minorGrid.m_color = d::Color.FromArgb(m_minorTickStyle.m_color.A / 4, m_minorTickStyle.m_color.R, m_minorTickStyle.m_color.G, m_minorTickStyle.m_color.B);
-			m_minorGrid.m_enumPattern = LinePattern.Dot;
+			m_minorGrid.m_enumPattern = Arction.RenderingDefinitions.LinePattern.Dot;
 			m_minorGrid.m_iPatternScale = 1;
 			m_minorGrid.m_bVisible = false;
 			// Update values to styles must be reflected to dependency properties.
-			m_minorGrid.SetCurrentValue(GridOptions.ColorProperty, ConversionRoutines.A(m_minorGrid.m_color));
 			this.SetCurrentValue(MinorGridProperty, m_minorGrid);
 		}
 
@@ -3338,9 +3334,86 @@ namespace Arction.Wpf.Charting.Axes
 			get { return m_scaleType == ScaleType.Logarithmic ? TC : m_dMaximum; }
 		}
 
+		// 011's names of the scaled value and the scaled range ends.
+		internal double qtdur(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		internal double cjlws
+		{
+			get { return ScaledMinimum; }
+		}
+
+		internal double cjlwr
+		{
+			get { return ScaledMaximum; }
+		}
+
 		internal double GetLogValue(double value)
 		{
 			return ETB(value);
+		}
+
+		internal double AxisValueToUnscaled(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		internal double ToScaleValue(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		// The gap between the tick labels and the ticks under the drawing code's names.
+		internal double m_dLabelTickGap
+		{
+			get { return m_iLabelTickGap; }
+		}
+
+		internal float m_fLabelTickGap
+		{
+			get { return m_iLabelTickGap; }
+		}
+
+		internal double AxisValueToLogarithmicValue(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		internal double ToLogScale(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		internal double m_dLogCurrentMinimum
+		{
+			get { return UC; }
+		}
+
+		internal double m_dLogCurrentMaximum
+		{
+			get { return TC; }
+		}
+
+		internal double LogMinimum
+		{
+			get { return UC; }
+		}
+
+		internal double LogMaximum
+		{
+			get { return TC; }
+		}
+
+		internal double m_logMinimum
+		{
+			get { return UC; }
+		}
+
+		internal double m_logMaximum
+		{
+			get { return TC; }
 		}
 
 		internal double m_LogMin

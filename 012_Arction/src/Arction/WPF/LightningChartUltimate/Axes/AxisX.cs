@@ -2753,7 +2753,7 @@ namespace Arction.Wpf.Charting.Axes
                         PointLineSeries pls = series as PointLineSeries;
                         if (pls.m_iPointCount > 0)
                         {
-                            if (pls.m_pointsType == ePointsType.SinglePoints)
+                            if (pls.m_pointsType == PointsType.Points)
                             {
                                 // The keep level is in tenths of the range. Example: range 100 and
                                 // level 5 keep data down to min - 50 before dropping.
@@ -2880,7 +2880,7 @@ namespace Arction.Wpf.Charting.Axes
                         PointLineSeries pls = series as PointLineSeries;
                         if (pls.m_iPointCount > 0)
                         {
-                            if (pls.m_pointsType == ePointsType.SinglePoints)
+                            if (pls.m_pointsType == PointsType.Points)
                             {
                                 // Triggering keeps three range widths of history behind the
                                 // minimum, so a trigger can be found in past data.
@@ -3809,6 +3809,75 @@ namespace Arction.Wpf.Charting.Axes
             return ValueToCoord(xValue);
         }
 
+        /// <summary>
+        /// Converts an X pixel coordinate to a value (see the three-argument form for rangeValidation; useDIP as in
+        /// ValueToCoord).
+        /// </summary>
+        public bool CoordToValue(int xCoord, out double xValue, bool rangeValidation, bool useDIP)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        // 011's names of the two conversions.
+        internal bool cuikh(int xCoord, out double xValue, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        // The value-to-coordinate conversion under the drawing code's names (IPC, ValueToPixelCoord).
+        internal float IPC(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue);
+        }
+
+        internal float ValueToPixelCoord(double xValue, bool useDIP, object unused)
+        {
+            return ValueToCoord(xValue);
+        }
+
+        // The rectangles the axis and its segment were drawn in (RK, SK), and the scale break the
+        // drawing is at (TK, -1 for none).
+        internal System.Drawing.Rectangle RK;
+        internal System.Drawing.Rectangle SK;
+        internal int TK = -1;
+
+        // Rectangles and indexes the chart's drawing code sets on the X axis while it lays out and draws the
+        // graph, the scroll and sweep areas and the axis (their names are that code's).
+        internal System.Drawing.Rectangle m_rectRender;
+        internal System.Drawing.Rectangle m_rectRenderGap;
+        internal System.Drawing.Rectangle m_rectScroll1;
+        internal System.Drawing.Rectangle m_rectScroll2;
+        internal System.Drawing.Rectangle m_rectOuter;
+        internal System.Drawing.Rectangle m_rectClipRect;
+        internal System.Drawing.Rectangle m_rInnerZero;
+        internal System.Drawing.Rectangle m_rectRenderingTempRectOn;
+        internal System.Drawing.Rectangle PJ;
+        internal int m_iGridSegmentIndex;
+        internal int m_iDrawSegmentIndex;
+
+        /// <summary>
+        /// Set while the series are shifted by scrolling rather than drawn again.
+        /// </summary>
+        internal bool m_bScrollShiftEnabled;
+
+        internal bool KPC(int xCoord, out double xValue, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        internal float cuike(double xValue, bool useDIP, object unused)
+        {
+            return ValueToCoord(xValue);
+        }
+
+        // The value at an X pixel coordinate, under the name the view's zoom code gives it.
+        internal double IQC(int xCoord)
+        {
+            double value;
+            CoordToValue(xCoord, out value, false);
+            return value;
+        }
+
         // The owner node (the view) under the name the mouse code gives it.
         internal object m_owner
         {
@@ -3953,6 +4022,69 @@ namespace Arction.Wpf.Charting.Axes
             for (int i = 0; first + i * nice <= max + nice * 1e-9; i++)
                 values.Add(first + i * nice);
             return values.ToArray();
+        }
+
+        // The series event markers' names of the conversions and of the sweep pages (written from their calls).
+        internal float ValueToCoordInternal(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue);
+        }
+
+        /// <summary>Value to pixel with the given range (min..max) over the graph width.</summary>
+        internal float ValueToCoordInternal(double xValue, double min, double max)
+        {
+            return internal_ValueToCoord(xValue, min, max);
+        }
+
+        internal bool CoordToValueInternal(int xCoord, out double xValue, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out xValue, rangeValidation);
+        }
+
+        /// <summary>
+        /// Value to pixel inside a segment that starts at segmentMin and spans the pixels left..right with the
+        /// axis' range width.
+        /// </summary>
+        internal double ValueToCoordInSegment(double segmentMin, double rangeMax, double magnitude, double value, double rangeMin, int clipLeft, float left, float right)
+        {
+            double range = m_dMaximum - m_dMinimum;
+            if (range == 0)
+                return left;
+            return left + (value - segmentMin) * (right - left) / range;
+        }
+
+        /// <summary>The sweep page (0: primary, 1: secondary) that holds the pixel; 0 outside both.</summary>
+        internal int GetSweepingScrollingPosition(int xCoord)
+        {
+            return internal_GetAreaIndex(xCoord) == 1 ? 1 : 0;
+        }
+
+        /// <summary>X value ranges (X = min, Y = max) of the first and last slices drawn.</summary>
+        internal List<PositionDouble2D> m_mostfirstSlices = new List<PositionDouble2D>();
+        internal List<PositionDouble2D> m_mostlastSlices = new List<PositionDouble2D>();
+
+        /// <summary>
+        /// The X value range (X = min, Y = max) shown at the pixel on the given sweep page; false when the axis
+        /// has no chart.
+        /// </summary>
+        internal bool RetrieveXYPosCoordslike(int xCoord, int page, out PositionDouble2D range)
+        {
+            range = null;
+            if (m_chart == null || m_chart.m_viewXY == null)
+                return false;
+            double offset = page == 1 ? m_dMaximum - m_dMinimum : 0;
+            range = new PositionDouble2D(m_dMinimum + offset, m_dMaximum + offset);
+            return true;
+        }
+
+        /// <summary>The value is within the axis range (the segment index is not used: one range per axis).</summary>
+        internal static bool CheckIfInsideGraph(AxisX axis, int segmentIndex, double value, bool includeEnds)
+        {
+            if (axis == null)
+                return false;
+            double min = Math.Min(axis.m_dMinimum, axis.m_dMaximum);
+            double max = Math.Max(axis.m_dMinimum, axis.m_dMaximum);
+            return includeEnds ? (value >= min && value <= max) : (value > min && value < max);
         }
         #endregion
 

@@ -55,7 +55,6 @@ namespace Arction.Wpf.Charting.EventMarkers
 
 
             //modify GUI button values here
-            SetCurrentValue(XValueProperty, m_dXValue);
             SetCurrentValue(BindToXAxisProperty, m_bBindToXAxis);
             SetCurrentValue(AssignXAxisIndexProperty, m_iAssignXAxisIndex);
             SetCurrentValue(ClipInsideXRangeProperty, m_bClipInsideXRange);
@@ -349,14 +348,17 @@ namespace Arction.Wpf.Charting.EventMarkers
                         if (iNewY < this.OwnerChart.m_viewXY.m_iMarginTop)
                             iNewY = this.OwnerChart.m_viewXY.m_iMarginTop;
                         else
-                            if (this.OwnerChart.Height - this.OwnerChart.m_viewXY.m_iMarginBottom < iNewY)
-                                iNewY = this.OwnerChart.Height - this.OwnerChart.m_viewXY.m_iMarginBottom;
+                            if (this.OwnerChart.ChartHeight - this.OwnerChart.m_viewXY.m_iMarginBottom < iNewY)
+                                iNewY = this.OwnerChart.ChartHeight - this.OwnerChart.m_viewXY.m_iMarginBottom;
                     }
                     axisY.CoordToValue(iNewY, out dy);
                     m_pointDragItem = new PointDouble2D(dx, dy);
                 }
             }
         }
+
+        /// <summary>The drag target, axis values.</summary>
+        internal PointDouble2D m_pointDragItem;
 
         internal override bool MouseStateEvaluation(
            System.Windows.Input.MouseEventArgs e,
@@ -411,5 +413,29 @@ namespace Arction.Wpf.Charting.EventMarkers
             return "";
         }
         #endregion
-    }
+    
+        #region Written from the callers
+        // The axes the marker is bound to (AssignedXAxis/AssignedYAxis; the X axis calls the field m_xAxis),
+        // where its label was when a drag started, and the grab point within it.
+        internal Axes.AxisX m_xAxis;
+        internal Axes.AxisY m_yAxis;
+        internal System.Drawing.Point m_labelPage0;
+        internal int X;
+        internal int Y;
+        internal int m_iMouseOffsetXStartDrag;
+        internal int m_iMouseOffsetYStartDrag;
+
+        internal Axes.AxisX AssignedXAxis
+        {
+            get { return m_xAxis; }
+            set { m_xAxis = value; }
+        }
+
+        internal Axes.AxisY AssignedYAxis
+        {
+            get { return m_yAxis; }
+            set { m_yAxis = value; }
+        }
+        #endregion
+}
 }

@@ -1,5 +1,6 @@
 #undef TRACE
 
+using Arction.RenderingDefinitions;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -25,6 +26,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 	[System.ComponentModel.Description("HighLow series.")]
 	public class HighLowSeries : HighLowSeriesBase, ITrackable
 	{
+		// Written from the callers: set when points were added since the last frame (012's letter).
+		internal bool YF;
+
 		#region HighLowSeries(), HighLowSeries(Owner,IXAxis,IYAxis)
 
 		/// <summary>
@@ -38,7 +42,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <summary>
 		/// HighLowSeries(Owner,IXAxis,IYAxis).
 		/// </summary>
-		public HighLowSeries(ViewXY.ViewXY owner, AxisX axisX, AxisY axisY) :
+		public HighLowSeries(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, AxisX axisX, AxisY axisY) :
 			base(owner, axisX, axisY)
 		{
 			Construct();
@@ -556,11 +560,10 @@ namespace Arction.Wpf.Charting.SeriesXY
 		protected virtual void CreatePointStyleHigh()
 		{
 			m_pointStyleHigh = new PointShapeStyle(this);
-			m_pointStyleHigh.Shape = Shape.Rectangle;
+			m_pointStyleHigh.Shape = Arction.RenderingDefinitions.Shape.Rectangle;
 			// The shape is written through both the Shape setter and ShapeProperty so the field
 			// and the dependency property hold the same value. The high edge defaults to
 			// rectangles and the low edge to triangles.
-			m_pointStyleHigh.SetCurrentValue(PointShapeStyle.ShapeProperty, m_pointStyleHigh.m_enumShape);
 			this.SetCurrentValue(HighLowSeries.PointStyleHighProperty, m_pointStyleHigh);
 		}
 
@@ -577,7 +580,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             // The low edge defaults to a 2-pixel red line with normal anti-aliasing; the high edge
             // takes whatever base.CreateLineStyle sets.
             m_lineStyleLow.m_fWidth = 2.0f;
-            m_lineStyleLow.m_enumAntiAliasing = LineAntialias.Normal;
+            m_lineStyleLow.m_enumAntiAliasing = Arction.RenderingDefinitions.LineAntialias.Normal;
             m_lineStyleLow.m_color = System.Drawing.Color.Red;
 
 			this.SetCurrentValue(HighLowSeries.LineStyleLowProperty, m_lineStyleLow);

@@ -18,6 +18,16 @@ namespace Arction.Wpf.Charting.Views.View3D
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	public class BitmapFill3D : ChartNode
 	{
+		/// <summary>Releases the texture made of the bitmap (it is made again when the fill is drawn).</summary>
+		internal void MRC()
+		{
+			if (TT != null)
+			{
+				TT.Dispose();
+				TT = null;
+			}
+		}
+
 		#region Variables
 
 		/// <summary>
@@ -26,11 +36,12 @@ namespace Arction.Wpf.Charting.Views.View3D
 		/// </summary>
 		internal Image m_image;
 
-		bool m_bMirrorHorizontal;
-		bool m_bMirrorVertical;
+		internal bool m_bMirrorHorizontal;
+		internal bool m_bMirrorVertical;
 
 		[NonSerialized]
-        internal TextureMap_NORH TT;
+        /// <summary>The texture the renderer made of the bitmap (released when the bitmap changes).</summary>
+        internal IDisposable TT;
 
 		[NonSerialized]
 		bool m_bDisposeImage;
