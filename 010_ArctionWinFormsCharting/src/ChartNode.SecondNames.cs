@@ -42,12 +42,6 @@ namespace Arction.WinForms.Charting
             get { return m_chart; }
         }
 
-        /// <summary>The parent node, under the name the view's children read it by.</summary>
-        internal JE M
-        {
-            get { return m_owner; }
-        }
-
         /// <summary>The parent node, under the name the classes taken from 004 read it by.</summary>
         internal JE _owner
         {
@@ -64,11 +58,6 @@ namespace Arction.WinForms.Charting
         /// Setting the parent under the names the files of other builds call and override (their parameter types
         /// differ from build to build; here all take the owner node).
         /// </summary>
-        internal virtual bool SetOwner(IChartNode owner)
-        {
-            return YEC(owner as JE);
-        }
-
         internal virtual bool AttachToOwner(IChartNode owner)
         {
             return YEC(owner as JE);
@@ -94,6 +83,12 @@ namespace Arction.WinForms.Charting
             return YEC(owner as JE);
         }
 
+        /// <summary>The parent node, under the name the 3D rectangles read it by.</summary>
+        internal JE ChartNodeOwner
+        {
+            get { return m_owner; }
+        }
+
         /// <summary>Disposing the node, under the name its owners call.</summary>
         internal void TB()
         {
@@ -107,12 +102,6 @@ namespace Arction.WinForms.Charting
         internal virtual bool YEC(JE parent)
         {
             return SetParent(parent);
-        }
-
-        /// <summary>Setting the owner under the name the newer series, titles and fills use and override.</summary>
-        internal virtual bool SetOwner(IChartNode owner)
-        {
-            return YEC(owner as JE);
         }
 
         internal virtual bool setParent(JE parent)
@@ -279,7 +268,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void PropChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void PropChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -349,6 +338,12 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
+        /// <summary>A change of the node reported to its owner, under the name the titles and fills are told by.</summary>
+        internal virtual void OnChange()
+        {
+            ReportChange(this, this, 0u, "");
+        }
+
         /// <summary>The report under the name AxisBase overrides (it adds its flags, then calls it here).</summary>
         internal virtual void InvalidateComponentBoundsDown(object sender, object item, uint flags, string name)
         {
@@ -359,12 +354,6 @@ namespace Arction.WinForms.Charting
         /// Setting the owner under the names other builds' nodes override (they call it here, then pass themselves
         /// on to their own sub-nodes); each tells whether anything changed.
         /// </summary>
-        /// <summary>The owner node, under the name the maps read it by.</summary>
-        internal JE M
-        {
-            get { return m_owner; }
-        }
-
         internal JE Parent
         {
             get { return m_owner; }
@@ -380,11 +369,6 @@ namespace Arction.WinForms.Charting
         /// Setting the owner under the names the nodes of other builds override, one overload for each owner type
         /// they take (a node of such a build implements its owner type, so its own sub-nodes pick that overload).
         /// </summary>
-        internal virtual bool SetOwner(IChartNode owner)
-        {
-            return YEC(owner as JE);
-        }
-
         internal virtual bool SetOwner(IChartOwner owner)
         {
             return YEC(owner as JE);
@@ -401,6 +385,11 @@ namespace Arction.WinForms.Charting
         }
 
         internal virtual bool SetOwner(INodeOwner owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(IChartNodeOwner owner)
         {
             return YEC(owner as JE);
         }
@@ -424,6 +413,35 @@ namespace Arction.WinForms.Charting
         internal JE m_pOwner
         {
             get { return m_owner; }
+        }
+
+        /// <summary>Setting the owner under the names the polar and round annotations use; tells whether it changed.</summary>
+        internal virtual bool Update(Events.UpdateArgs args)
+        {
+            return YEC(args == null ? null : args.Owner as JE);
+        }
+
+        internal virtual bool Update(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        /// <summary>The report under the name the annotations override (they react, then call it here).</summary>
+        internal virtual void ForceUpdate(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        /// <summary>Asks for the node to be drawn again: a change report to its owner.</summary>
+        internal void Invalidate()
+        {
+            ReportChange(this, this, 0u, "");
+        }
+
+        /// <summary>Setting the owner under the name the annotation text styles override; tells whether it changed.</summary>
+        internal virtual bool OnChartUpdate(DirtyData owner)
+        {
+            return YEC(owner as JE);
         }
 
         /// <summary>The report under the name the 3D walls override (they react, then call it here).</summary>

@@ -141,6 +141,12 @@ namespace Arction.WinForms.Charting
         AddOrRemove_YAxisParams_ToConstraints,
     }
 
+    public enum ChangeFlag
+    {
+        None = 0,
+        CancelRendering = 0x40000000,
+    }
+
     public enum ChangeFlagKind
     {
         ViewGraphics,
@@ -1219,6 +1225,9 @@ namespace Arction.WinForms.Charting
         Manual,
         AutoLatitude,
         None,
+        Disabled = Off,
+        Free = Off,
+        Null = None,
     }
 
     public enum ViewChange

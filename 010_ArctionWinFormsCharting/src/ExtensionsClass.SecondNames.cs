@@ -29,29 +29,19 @@ namespace Arction.WinForms.Charting
             return new Arction.RenderingDefinitions.PointInt((int)DpiHelper.DipToPx(point.X, true), (int)DpiHelper.DipToPx(point.Y, false));
         }
 
+        internal static bool IsInVisualTree(LightningChartUltimate chart, bool ignored = false)
+        {
+            return IsValid(chart, ignored);
+        }
+
         internal static void BC(LightningChartUltimate chart, ref int textureId)
         {
             DisposeTexture(chart, ref textureId);
         }
 
-        internal static void FB<T>(List<T> list) where T : IDisposable
-        {
-            DisposeItems(list);
-        }
-
-        internal static void JC(object[] array)
-        {
-            DisposeItems(array);
-        }
-
         internal static void KC<T>(IList<T> items) where T : YB
         {
             ApplyAll(items);
-        }
-
-        internal static void CleanArr(object[] array)
-        {
-            DisposeItems(array);
         }
 
         internal static void DisposeDrawData(Arction.RenderingEngine.DrawData drawData)
@@ -64,6 +54,12 @@ namespace Arction.WinForms.Charting
         internal static Arction.RenderingDefinitions.PointFloat ConvertPoint(Arction.RenderingDefinitions.PointFloat point)
         {
             return point;
+        }
+
+        /// <summary>The shape data for the engine from a point shape's look, with the given shape and texture.</summary>
+        internal static Arction.RenderingDefinitions.PointShapeData XC(this IE info, Arction.RenderingDefinitions.Shape shape, int textureId)
+        {
+            return info.ToPointShapeData(shape, textureId);
         }
 
         internal static Arction.RenderingDefinitions.PointFloat CB(this Arction.RenderingDefinitions.PointFloat point)

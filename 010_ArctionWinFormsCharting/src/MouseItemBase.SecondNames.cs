@@ -6,34 +6,16 @@ namespace Arction.WinForms.Charting
     /// </summary>
     public partial class MouseItemBase
     {
-        internal ObjectMouseState LO
-        {
-            get { return stateObject; }
-            set { stateObject = value; }
-        }
-
         internal ObjectMouseState MouseState
         {
             get { return stateObject; }
             set { stateObject = value; }
         }
 
-        internal ObjectMouseState MO
-        {
-            get { return stateLastObject; }
-            set { stateLastObject = value; }
-        }
-
         internal ObjectMouseState PreviousMouseState
         {
             get { return stateLastObject; }
             set { stateLastObject = value; }
-        }
-
-        internal bool NO
-        {
-            get { return m_bObjectChanged; }
-            set { m_bObjectChanged = value; }
         }
 
         internal int NE
@@ -60,8 +42,32 @@ namespace Arction.WinForms.Charting
             return OnMouse(e, type, (ActiveMouseButtons)(int)hint, false, false, false);
         }
 
+        /// <summary>The mouse handling under the name the cursors of another build override.</summary>
+        internal virtual bool ProcessMouseInteractionEvents(System.Windows.Forms.MouseEventArgs e, MouseEventType type, StartClickState clickState, bool allowStateChange, bool allowDrag, bool rightClickKeepsTracking)
+        {
+            return OnMouse(e, type, ActiveMouseButtons.None, false, allowDrag, false);
+        }
+
+        /// <summary>The state the mouse gives the item in the view's hit pass (the view and the legend boxes set it).</summary>
+        [System.NonSerialized]
+        internal ObjectMouseState m_stateMouseEffect;
+
+        /// <summary>No item (the hit item a click passes on when the item itself takes the click).</summary>
+        internal static readonly MouseItemBase None = null;
+
+        /// <summary>A click under the name the event markers override.</summary>
+        internal virtual bool InternalMouseClick(System.Windows.Forms.MouseEventArgs e, MouseEventType type, MouseItemBase hitItem, bool shift, bool ctrl, bool alt)
+        {
+            return OnMouse(e, type, ActiveMouseButtons.None, false, false, false);
+        }
+
         /// <summary>Mouse coordinates given in DIPs to pixels.</summary>
         internal static void SDD(ref int x, ref int y)
+        {
+            DpiTransform(ref x, ref y);
+        }
+
+        internal static void MakeCoordinatesDIPIndependent(ref int x, ref int y)
         {
             DpiTransform(ref x, ref y);
         }

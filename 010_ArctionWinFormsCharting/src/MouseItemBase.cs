@@ -25,9 +25,6 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("No action.")]
             Idle = 0,
-            [Description("No action (second names of Idle).")]
-            None = 0,
-            NoAction = 0,
             /// <summary>
             /// No action, mouse is over.
             /// </summary>
@@ -43,15 +40,11 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("Clicked once with left.")]
             Selected = 3,
-            [Description("Clicked once with left (second name of Selected).")]
-            Clicked = 3,
             /// <summary>
             /// Clicked twice with left.
             /// </summary>
             [Description("Clicked twice with left.")]
             Open = 4,
-            [Description("Clicked twice with left (second name of Open).")]
-            DoubleClicked = 4,
             /// <summary>
             /// Selecting (left button down) and then moving enough.
             /// </summary>
@@ -112,11 +105,6 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("Other mouse button up.")]
             OtherMouseButtonRelease = 16,
-            /// <summary>The states under the names the views and series of other builds use.</summary>
-            None = Idle,
-            NoAction = Idle,
-            Clicked = Selected,
-            DoubleClicked = Open,
             /// <summary>The right and other button states under the names the scroll bars use.</summary>
             RightMouseButtonHover = ContextMenuSelecting,
             RightMouseButtonClick = ContextMenuSelected,
@@ -779,26 +767,16 @@ namespace Arction.WinForms.Charting
             return this.Owner.IsValid(false) && this.Owner.RaiseEvent(this.MouseDoubleClick, this, this.mouseEventArgs);
         }
 
-        /// <summary>The mouse state under the names the 3D, polar and Smith items read it by: LO the state, MO the
-        /// state before, NO whether it changed, ZO whether the mouse is over, PO the last mouse event.</summary>
-        internal ObjectMouseState LO
+        /// <summary>The mouse state under the names the 3D and polar items read it by: ZO whether the mouse is over,
+        /// PO the last mouse event.</summary>
+        internal bool ZO
         {
-            get { return stateObject; }
-            set { stateObject = value; }
+            get { return isMouseOver; }
+            set { isMouseOver = value; }
         }
 
-        internal ObjectMouseState MO
-        {
-            get { return stateLastObject; }
-            set { stateLastObject = value; }
-        }
-
-        internal bool NO
-        {
-            get { return m_bObjectChanged; }
-            set { m_bObjectChanged = value; }
-        }
-
+        /// <summary>The mouse state under the names the 3D, polar and Smith items read it by (LO, MO and NO are in
+        /// MouseItemBase.SecondNames.cs): ZO whether the mouse is over, PO the last mouse event.</summary>
         internal bool ZO
         {
             get { return isMouseOver; }

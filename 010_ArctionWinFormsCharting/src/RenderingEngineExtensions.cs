@@ -10,24 +10,6 @@ namespace Arction.WinForms.Charting
     /// </summary>
     internal static class RenderingEngineExtensions
     {
-        /// <summary>Shape list draw data kept as object: made (or remade) as DrawData and stored back.</summary>
-        internal static void MakeShapeListDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] centerPoints, PointShapeData pointShape,
-            bool allowDotData, bool forceDotData, int[] colors = null, PointColoringTarget colorsSelector = PointColoringTarget.None)
-        {
-            DrawData dd = drawData as DrawData;
-            rd.MakeShapeListDrawData(ref dd, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
-            drawData = dd;
-        }
-
-        /// <summary>
-        /// A texture from an image, as the chart's callers of the older engines ask for it (image, alpha level, a
-        /// flag): the image goes to the engine as bitmap data; the flag is not looked at.
-        /// </summary>
-        internal static int CreateTexture(this IRenderingEngine rd, System.Drawing.Image image, int alphaLevel, bool flag)
-        {
-            return rd.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
-        }
-
         internal static void DrawWithDrawData(this IRenderingEngine rd, object drawData)
         {
             rd.DrawWithDrawData(drawData as DrawData);
@@ -96,6 +78,30 @@ namespace Arction.WinForms.Charting
         internal static bool GetFirstXCoord(this IRenderingEngine rd, object drawData, out float x)
         {
             return rd.GetFirstXCoord(drawData as DrawData, out x);
+        }
+
+        /// <summary>Line draw data of a line style (the name the stock series taken from 004 calls it by).</summary>
+        internal static DrawData BG(this IRenderingEngine rd, PointFloat[] points, bool separateLines, LineStyle style, bool allowEndJoint, bool forceBeginJoint)
+        {
+            return rd.MakeLineDrawData(points, separateLines, style.m_fWidth, style.m_enumPattern, style.m_iPatternScale, style.m_enumAntiAliasing, style.m_color.ToArgb(), (LineJointMitering)(int)style.KO, allowEndJoint, forceBeginJoint);
+        }
+
+        /// <summary>Candle body draw data (the stock series' name for MakeRectangleDrawData).</summary>
+        internal static DrawData CG(this IRenderingEngine rd, StockSeriesPointCoordinates[] points, ColorRD fillUp, ColorRD fillUpGradient, ColorRD fillDown, ColorRD fillDownGradient, GradientFill gradientUp, GradientFill gradientDown)
+        {
+            return rd.MakeRectangleDrawData(points, fillUp, fillUpGradient, fillDown, fillDownGradient, gradientUp, gradientDown);
+        }
+
+        /// <summary>Draw data combined into one (the stock series' name).</summary>
+        internal static DrawData WH(this IRenderingEngine rd, System.Collections.Generic.List<DrawData> items)
+        {
+            return rd.CombineDrawData(items, false, true);
+        }
+
+        /// <summary>Draw data combined and shifted in X (the stock series' name).</summary>
+        internal static DrawData XH(this IRenderingEngine rd, System.Collections.Generic.List<DrawData> items, float shiftX)
+        {
+            return rd.ShiftDataX(items, shiftX);
         }
     }
 }

@@ -9,13 +9,14 @@ using System.Windows.Media;
 using System.Windows.Markup;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Views.View3D;
+using BitmapAntialiasOptions = Arction.RenderingDefinitions.BitmapAntialiasOptions;
 
 namespace Arction.Wpf.Charting
 {
 	/// <summary>
 	/// Chart control.
 	/// </summary>
-	public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, IChartRenderHost, System.IDisposable
+	public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, System.IDisposable
 	{
 		#region SaveToStream method group...
 

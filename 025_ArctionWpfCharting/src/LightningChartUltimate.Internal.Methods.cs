@@ -4,10 +4,11 @@ using System.Drawing;
 
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Maps;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
-  public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode
+  public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode
   {
 
     private void TED(Map map, int FIndex, int LIndex)

@@ -4,6 +4,7 @@ using Arction.Wpf.Charting.TypeConverters;
 
 using System.ComponentModel;
 using System.Drawing;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
@@ -35,7 +36,7 @@ public class VerticalScrollBar : ScrollBarBase
   /// </summary>
   /// <param name="owner">Owner LightningChart instance.</param>
   public
-  VerticalScrollBar(LightningChartUltimate owner)
+  VerticalScrollBar(LightningChart owner)
     : base(owner)
   {
     InitDefaults();

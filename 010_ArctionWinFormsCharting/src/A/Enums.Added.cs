@@ -27,10 +27,24 @@ namespace A
         F,
     }
 
+    internal enum FC
+    {
+        A,
+        C,
+    }
+
     internal enum JB
     {
         A,
         C,
+    }
+
+    [System.Flags]
+    internal enum QB
+    {
+        A = 0,
+        C = 1,
+        F = 2,
     }
 
     internal enum RB
@@ -64,6 +78,12 @@ namespace A
         I = 8,
     }
 
+    internal enum JF
+    {
+        A,
+        C,
+    }
+
     /// <summary>How a point with fractions becomes whole pixels (ExtensionsClass.ToPointInt): A truncated, H rounded.</summary>
     internal enum PB
     {
@@ -71,10 +91,4 @@ namespace A
         H,
     }
 
-    /// <summary>A two-state switch of the chart's helpers (ExtensionsClass.Toggle, DiffersFromA, DiffersFromC).</summary>
-    internal enum JF
-    {
-        A,
-        C,
-    }
 }

@@ -6,12 +6,12 @@ namespace Arction.Wpf.Charting.DataCursor
     using Arction.RenderingDefinitions;
     using Arction.RenderingEngine;
     using Arction.Wpf.Charting.Axes;
-    using Arction.Wpf.Charting.LegendBoxes;
-    using Arction.Wpf.Charting.Results;
     using Arction.Wpf.Charting.Series3D;
     using Arction.Wpf.Charting.Views.View3D;
     using Arction.Wpf.Charting.Views.ViewXY;
     using Arction.Wpf.Charting.TypeConverters;
+    using PointFloat = Arction.RenderingDefinitions.PointFloat;
+    using Light3D = Arction.RenderingDefinitions.Light3D;
 
     /// <summary>
     /// DataCursor shows information about the closest data value to the mouse cursor.
@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting.DataCursor
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("DataCursor shows information about the closest data value to the mouse cursor.")]
-    public class DataCursor3D : DataCursor
+    public partial class DataCursor3D : DataCursor
     {
         #region Fields
 
@@ -164,12 +164,12 @@ namespace Arction.Wpf.Charting.DataCursor
         /// Sets chart node owner.
         /// </summary>
         /// <param name="iOwner">Owner.</param>
-        internal override bool SetOwner(IChartNodeInt iOwner)
+        internal override bool TDC(IChartNodeInt iOwner)
         {
             // The base call sets m_owner first, and the cached view is taken from it. The results,
             // the tracking point style and the haircross node are then re-parented so they follow
             // the same view. The return value reports a change if any of them changed.
-            bool ret = base.SetOwner(iOwner);
+            bool ret = base.TDC(iOwner);
             m_view = this.m_owner as Views.View3D.View3D;
             if (this.m_results != null)
             {
@@ -522,7 +522,7 @@ namespace Arction.Wpf.Charting.DataCursor
                 (
                     engine.LoadEffect
                     (
-                        EffectFlags.Internal,
+                        EffectFlags.Simple_3D,
                         new int[] { m_iEffectId, m_iEffectVersion, m_iEffectColor, 0 }
                     )
                 );
@@ -884,13 +884,13 @@ namespace Arction.Wpf.Charting.DataCursor
                 ref this.m_lineDrawData,
                 hcVertices,
                 true,
-                (float)this.m_lineStyle.m_dWidth,
+                (float)this.m_lineStyle.m_fWidth,
                 LineOptimization.None,
                 this.m_lineStyle.m_enumPattern,
                 this.m_lineStyle.m_iPatternScale,
                 this.m_lineStyle.m_enumAntiAliasing,
-                (ColorRD)this.m_lineStyle.m_colorUI,
-                LineJointMitering.Mitered
+                (ColorRD)this.m_lineStyle.m_color,
+                LineJointMitering.Miter
             );
         }
 
@@ -1231,7 +1231,7 @@ namespace Arction.Wpf.Charting.DataCursor
             // The format is written back into the per-axis field, so the next call can fall back
             // to it when the precision becomes unusable.
             strAtAxis = strFormattedValue;
-            strAtLabel = axis.FormatAxisValue(dValue, strFormattedValue, strFormattedValue, true);
+            strAtLabel = axis.FormatAxisValue(dValue, strFormattedValue, strFormattedValue);
             // The label is measured with the cursor's symbol style, and the size is stored for
             // layout by the draw data.
             size = engine.MeasureString(strAtLabel, this.m_symbolStyle);
@@ -1496,7 +1496,7 @@ namespace Arction.Wpf.Charting.DataCursor
         /// Gets the haircross line style.
         /// </summary>
         [Description("Line style.")]
-        [DefaultValue(Arction.Wpf.Charting.BorderType.Inner)]
+        [DefaultValue(Arction.RenderingDefinitions.BorderType.Inner)]
         public LineStyle LineStyle
         {
             get
@@ -1597,9 +1597,9 @@ namespace Arction.Wpf.Charting.DataCursor
             /// Sets chart node owner.
             /// </summary>
             /// <param name="iOwner">Owner.</param>
-            internal override bool SetOwner(IChartNodeInt iOwner)
+            internal override bool TDC(IChartNodeInt iOwner)
             {
-                bool ret = base.SetOwner(iOwner);
+                bool ret = base.TDC(iOwner);
                 SetView((m_owner as DataCursor3D).m_owner as Arction.Wpf.Charting.Views.View3D.View3D);
                 return ret;
             }

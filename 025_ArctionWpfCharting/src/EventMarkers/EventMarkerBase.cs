@@ -19,6 +19,9 @@ namespace Arction.Wpf.Charting.EventMarkers
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     public abstract class EventMarkerBase : EventMarkerCommonBase
     {
+        // Written from the callers: set while the marker is dragged.
+        internal bool IsDragging;
+
         #region Delegates and Events (2)
 
         /// <summary>
@@ -143,7 +146,7 @@ namespace Arction.Wpf.Charting.EventMarkers
                         }
                         else if (this is SeriesEventMarker)
                         {
-                            SeriesEventMarker tot = (this as SeriesEventMarker);
+                            SeriesEventMarker tot = (SeriesEventMarker)(object)this;
                             xAxis = tot.AssignedXAxis;
                             bClipInsideGraph = tot.m_bClipInsideGraph;
                         }
@@ -169,10 +172,19 @@ namespace Arction.Wpf.Charting.EventMarkers
             return bRet;
         }
 
+        /// <summary>
+        /// A mouse event reached the marker (012's chart event marker's name); true when its mouse state
+        /// changed.
+        /// </summary>
+        internal virtual bool MouseStateEvaluation(System.Windows.Input.MouseEventArgs e, MouseEventType eMouseEventType, ChartMouseEvens eChartEvent, bool bAnnotationGroupHandled, bool bObjectGroupHandled)
+        {
+            return m_OldMouseState != m_mouseState;
+        }
+
         public override bool IsMouseOver(int x, int y, bool useDIP = false)
         {
             if (useDIP)
-                MouseItemBase.ConvertDipToPixels(ref x, ref y);
+                MouseItemBase.KIC(ref x, ref y);
 
             // Bounds are inclusive on all four edges; empty rectangles from invalidation only
             // match at 0,0.
@@ -182,9 +194,9 @@ namespace Arction.Wpf.Charting.EventMarkers
             return false;
         }
 
-        internal override bool RelinkOwner(INodeOwner owner)
+        internal override bool TDC(INodeOwner owner)
         {
-            var bRet = base.RelinkOwner(owner);
+            var bRet = base.TDC(owner);
 
             {
                 // When linked to a real owner but no chart is reached, a series or view parent

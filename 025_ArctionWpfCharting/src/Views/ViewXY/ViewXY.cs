@@ -15,7 +15,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 	using Arction.Wpf.Charting.Axes;
 	using Arction.Wpf.Charting.EventMarkers;
     using Arction.Wpf.Charting.SeriesXY;
-	using Arction.Wpf.Charting.Tools;
 	using Arction.Wpf.Charting.TypeConverters;
     using Arction.Wpf.Charting.Maps;
 
@@ -172,16 +171,16 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         private SeriesBaseXY m_renderedSeries = null;
 
 		[NonSerialized]
-		private PointFloat m_pointTemp1;
+		private Arction.RenderingDefinitions.PointFloat m_pointTemp1;
 
 		[NonSerialized]
-		private PointFloat m_pointTemp2;
+		private Arction.RenderingDefinitions.PointFloat m_pointTemp2;
 
         [NonSerialized]
-        private PointFloat m_pointTemp3;
+        private Arction.RenderingDefinitions.PointFloat m_pointTemp3;
 
         [NonSerialized]
-        private PointFloat m_pointTemp4;
+        private Arction.RenderingDefinitions.PointFloat m_pointTemp4;
 
 		/// <summary>
 		/// Holds min and max physical Y values for rendered Y axis during intensity series drawing
@@ -427,7 +426,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		public ViewXY(LightningChartUltimate owner) :
+		public ViewXY(LightningChart owner) :
 			base(owner)
 		{
 			InitializeViewXY();

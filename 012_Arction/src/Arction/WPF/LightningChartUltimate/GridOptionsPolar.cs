@@ -1,9 +1,9 @@
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 using System;
 using System.ComponentModel;
 using System.Windows;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Angular axis tick line options.
@@ -17,6 +17,16 @@ namespace Arction.WPF.LightningChartUltimate
 
         // Line width.
         internal float m_fLineWidth = 1f;
+
+        // The label colour and the theme colours as shown to the user (the chart's theme code sets them together).
+        internal System.Drawing.Color m_colLabelColor = System.Drawing.Color.White;
+        internal System.Windows.Media.Color m_colLabelColorUI;
+        internal System.Windows.Media.Color m_colorUI;
+
+        internal ref System.Drawing.Color m_colorLabel
+        {
+            get { return ref m_colLabelColor; }
+        }
 
         #endregion
 

@@ -4,13 +4,13 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Mouse action base class, handles basic mouse manouvers.
     /// </summary>
     [Serializable]
-    [TypeConverter(typeof(Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+    [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Mouse action base class, handles basic mouse manouvers.")]
     public class MouseMoveItem : MouseItemBase
     {
@@ -98,12 +98,12 @@ namespace Arction.WPF.LightningChartUltimate
         internal PointDouble2D m_pointMovedTo = new PointDouble2D(Double.NaN, Double.NaN);
 
         [NonSerialized]
-        internal Arction.WPF.LightningChartUltimate.Axes.AxisX m_axisX = null;
+        internal Arction.Wpf.Charting.Axes.AxisX m_axisX = null;
         [NonSerialized]
-        internal Arction.WPF.LightningChartUltimate.Axes.AxisY m_axisY = null;
+        internal Arction.Wpf.Charting.Axes.AxisY m_axisY = null;
 
         [NonSerialized]
-        internal Arction.WPF.LightningChartUltimate.Axes.AxisPolar m_axisPolar = null;
+        internal Arction.Wpf.Charting.Axes.AxisPolar m_axisPolar = null;
 
 
         internal override bool HandleMouseActionItem(MouseEventArgs e, MouseEventType mouseEventType, MouseHitInfo hitInfo, bool isGraphPointerInside, bool bIsPartOfDragablePoints)
@@ -132,7 +132,7 @@ namespace Arction.WPF.LightningChartUltimate
                 m_iMouseXChange = m_iMouseX - m_iMouseXPrevious;
                 m_iMouseYChange = m_iMouseY - m_iMouseYPrevious;
 
-                SetItemDragPosition(m_iMouseX, m_iMouseY);
+                SetItemDragPosition(m_iMouseX, m_iMouseY, false);
 
                 isMouseOver = true;
             }
@@ -148,7 +148,7 @@ namespace Arction.WPF.LightningChartUltimate
 
                 // The release position is converted again so that m_pointMovedTo holds the final
                 // drop point and not the last move event.
-                SetItemDragPosition(m_iMouseX, m_iMouseY);
+                SetItemDragPosition(m_iMouseX, m_iMouseY, true);
 
                 isMouseOver = true;
             }
@@ -179,6 +179,16 @@ namespace Arction.WPF.LightningChartUltimate
         /// Converts a pixel position into axis values and stores the result in m_pointMovedTo. When
         /// no axis can be resolved, the raw pixel coordinates are stored unchanged.
         /// </summary>
+        /// <summary>
+        /// Moves the item to a drag position; FinalPosition is set for the position the button was released
+        /// at. The items that offset the position (025's markers) override this form; the base takes the
+        /// position as it is.
+        /// </summary>
+        protected virtual void SetItemDragPosition(int x, int y, bool FinalPosition)
+        {
+            SetItemDragPosition(x, y);
+        }
+
         protected virtual void SetItemDragPosition(int x, int y)
         {
             double updateValueX = x;
@@ -190,19 +200,19 @@ namespace Arction.WPF.LightningChartUltimate
             {
                 if (m_ownerViewXY.m_chartType == ActiveView.ViewXY)
                 {
-                    Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY viewXY = m_ownerViewXY.m_viewXY;
+                    Arction.Wpf.Charting.Views.ViewXY.ViewXY viewXY = m_ownerViewXY.m_viewXY;
 
-                    Arction.WPF.LightningChartUltimate.Axes.AxisX axisX = null;
-                    Arction.WPF.LightningChartUltimate.Axes.AxisY axisY = null;
+                    Arction.Wpf.Charting.Axes.AxisX axisX = null;
+                    Arction.Wpf.Charting.Axes.AxisY axisY = null;
 
                     // A Band bound to X1 uses its own X axis. With any other binding it leaves
                     // axisX null, so the first X axis of the view is used instead.
-                    if (this.m_owner is Arction.WPF.LightningChartUltimate.SeriesXY.SeriesBaseXY)
+                    if (this.m_owner is Arction.Wpf.Charting.SeriesXY.SeriesBaseXY)
                     {
-                        Arction.WPF.LightningChartUltimate.SeriesXY.SeriesBaseXY series = (this.m_owner as Arction.WPF.LightningChartUltimate.SeriesXY.SeriesBaseXY);
-                        if (series is Arction.WPF.LightningChartUltimate.SeriesXY.Band)
+                        Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series = (this.m_owner as Arction.Wpf.Charting.SeriesXY.SeriesBaseXY);
+                        if (series is Arction.Wpf.Charting.SeriesXY.Band)
                         {
-                            if ((series as Arction.WPF.LightningChartUltimate.SeriesXY.Band).m_enumBinding == SeriesXBindingType.X1)
+                            if ((series as Arction.Wpf.Charting.SeriesXY.Band).m_enumBinding == SeriesXBindingType.X1)
                                 axisX = series.m_axisX;
 
                             axisY = series.m_axisY;
@@ -213,10 +223,10 @@ namespace Arction.WPF.LightningChartUltimate
                             axisY = series.m_axisY;
                         }
                     }
-                    else if (this.m_owner is Arction.WPF.LightningChartUltimate.Axes.AxisX)
-                        axisX = (this.m_owner as Arction.WPF.LightningChartUltimate.Axes.AxisX);
-                    else if (this.m_owner is Arction.WPF.LightningChartUltimate.Axes.AxisY)
-                        axisY = (this.m_owner as Arction.WPF.LightningChartUltimate.Axes.AxisY);
+                    else if (this.m_owner is Arction.Wpf.Charting.Axes.AxisX)
+                        axisX = (this.m_owner as Arction.Wpf.Charting.Axes.AxisX);
+                    else if (this.m_owner is Arction.Wpf.Charting.Axes.AxisY)
+                        axisY = (this.m_owner as Arction.Wpf.Charting.Axes.AxisY);
                     else
                     {
                         axisX = m_axisX;
@@ -257,16 +267,16 @@ namespace Arction.WPF.LightningChartUltimate
                 }
                 else if (m_ownerViewXY.m_chartType == ActiveView.ViewPolar)
                 {
-                    Arction.WPF.LightningChartUltimate.Axes.AxisPolar axisPolar = this.m_axisPolar;
+                    Arction.Wpf.Charting.Axes.AxisPolar axisPolar = this.m_axisPolar;
 
-                    if (this.m_owner is Arction.WPF.LightningChartUltimate.Axes.AxisPolar)
-                        axisPolar = this.m_owner as Arction.WPF.LightningChartUltimate.Axes.AxisPolar;
-                    else if (this.m_owner is Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar)
-                        axisPolar = (this.m_owner as Arction.WPF.LightningChartUltimate.SeriesPolar.SeriesBasePolar).axisPolar;
-                    else if (this.m_owner is Arction.WPF.LightningChartUltimate.SeriesPolar.Sector)
-                        axisPolar = (this.m_owner as Arction.WPF.LightningChartUltimate.SeriesPolar.Sector).axisPolar;
-                    else if (this is Arction.WPF.LightningChartUltimate.Axes.AxisPolar)
-                        axisPolar = (this as Arction.WPF.LightningChartUltimate.Axes.AxisPolar);
+                    if (this.m_owner is Arction.Wpf.Charting.Axes.AxisPolar)
+                        axisPolar = this.m_owner as Arction.Wpf.Charting.Axes.AxisPolar;
+                    else if (this.m_owner is Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar)
+                        axisPolar = (this.m_owner as Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar).axisPolar;
+                    else if (this.m_owner is Arction.Wpf.Charting.SeriesPolar.Sector)
+                        axisPolar = (this.m_owner as Arction.Wpf.Charting.SeriesPolar.Sector).axisPolar;
+                    else if (this is Arction.Wpf.Charting.Axes.AxisPolar)
+                        axisPolar = (this as Arction.Wpf.Charting.Axes.AxisPolar);
 
                     if (axisPolar == null && m_ownerViewXY.m_viewPolar.m_listAxesPolar != null && m_ownerViewXY.m_viewPolar.m_listAxesPolar.Count > 0)
                         axisPolar = m_ownerViewXY.m_viewPolar.m_listAxesPolar[0];
@@ -277,9 +287,9 @@ namespace Arction.WPF.LightningChartUltimate
                         // of 400 gives 200.
                         double radius = axisPolar.m_internalRadiusPixelsF / 2.0;
 
-                        if (this is Arction.WPF.LightningChartUltimate.Titles.PolarSectorTitle)
+                        if (this is Arction.Wpf.Charting.Titles.PolarSectorTitle)
                         {
-                            Arction.WPF.LightningChartUltimate.Titles.PolarSectorTitle sectorTitle = this as Arction.WPF.LightningChartUltimate.Titles.PolarSectorTitle;
+                            Arction.Wpf.Charting.Titles.PolarSectorTitle sectorTitle = this as Arction.Wpf.Charting.Titles.PolarSectorTitle;
 
                             // A sector title is drawn offset from its anchor, so the offset is
                             // subtracted first and the anchor, not the title text, follows the
@@ -293,8 +303,8 @@ namespace Arction.WPF.LightningChartUltimate
 
                         // For a sector owner the angle is stored relative to the sector's begin
                         // angle. A pointer at 120 degrees on a sector starting at 90 gives 30.
-                        if (this.m_owner is Arction.WPF.LightningChartUltimate.SeriesPolar.Sector)
-                            updateValueX -= (this.m_owner as Arction.WPF.LightningChartUltimate.SeriesPolar.Sector).m_dBeginAngle;
+                        if (this.m_owner is Arction.Wpf.Charting.SeriesPolar.Sector)
+                            updateValueX -= (this.m_owner as Arction.Wpf.Charting.SeriesPolar.Sector).m_dBeginAngle;
                     }
                 }
             }
@@ -350,5 +360,80 @@ namespace Arction.WPF.LightningChartUltimate
         }
 
         #endregion
+    
+        // The mouse state now and before, the last mouse position and its change, and the changed flag,
+        // under the names the move handling gives them.
+        internal ObjectMouseState objectMouseState
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
+        internal ObjectMouseState objectMouseStatePrevious
+        {
+            get { return m_OldMouseState; }
+            set { m_OldMouseState = value; }
+        }
+
+        internal int m_iMouseXPrevious
+        {
+            get { return m_iLastMouseX; }
+            set { m_iLastMouseX = value; }
+        }
+
+        internal int m_iMouseYPrevious
+        {
+            get { return m_iLastMouseY; }
+            set { m_iLastMouseY = value; }
+        }
+
+        internal int m_iMouseXChange;
+        internal int m_iMouseYChange;
+
+        internal bool isChangedToInvalidateControl
+        {
+            get { return m_internalChanged; }
+            set { m_internalChanged = value; }
+        }
+
+        // The chart, under the name the move handling gives it.
+        internal LightningChart m_ownerViewXY
+        {
+            get { return B; }
+        }
+
+        /// <summary>
+        /// Takes a mouse event: stores the position and updates the mouse state (the item tests whether
+        /// the mouse is over it). True when the state changed, or always with bForceRender.
+        /// </summary>
+        internal virtual bool ProcessMouse(MouseEventArgs e, MouseEventType type, KeyboardModifiers modifKeys, bool bForceMouse, bool bForceRender)
+        {
+            bool changed = HandleMouse(e, type, OverState.Unknown, false, (modifKeys & KeyboardModifiers.Control) != 0);
+            return changed || bForceRender;
+        }
+
+        // The owner node under the name the mouse code gives it.
+        internal object m_owner
+        {
+            get { return owner; }
+        }
+
+        /// <summary>
+        /// Mouse handler of 012's axes, series and annotations (the hit information tells how to test); the
+        /// items that handle it override it.
+        /// </summary>
+        internal virtual bool LOB(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, global::A.HI hitInfo, bool bSkipCursorChange, bool bOutsideGraphMargins)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Mouse move over the item with the drag hit of the mouse handling (012's sector's handler); the
+        /// items that handle it override it.
+        /// </summary>
+        internal virtual bool OnMouseMoveItem(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, HitTestMouseDrag hitOnSeriesCursor, bool bOtherObjectInAction, bool bOverlapped)
+        {
+            return false;
+        }
     }
 }

@@ -1,13 +1,12 @@
 using System;
 using System.Windows;
 using System.ComponentModel;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 using System.Windows.Controls;
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.TextAndFormat;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.SeriesXY;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Polar point consists of angle and amplitude (radius).
@@ -60,6 +59,15 @@ namespace Arction.WPF.LightningChartUltimate
         /// <summary>
         /// Constructor
         /// </summary>
+        /// <summary>
+        /// A polar point of the same angle (degrees) and amplitude (the custom controls give the polar annotations
+        /// PointPolar values).
+        /// </summary>
+        public static implicit operator PointDoublePolar(PointPolar point)
+        {
+            return point == null ? null : new PointDoublePolar(point.Angle, point.Amplitude);
+        }
+
         public PointDoublePolar(double angle, double amplitude)
         {
             m_dAngleUI = angle;
@@ -174,7 +182,7 @@ namespace Arction.WPF.LightningChartUltimate
         /// </summary>
         internal void FQB(uint flags)
         {
-            LightningChartUltimate chart = ChartNode.EQB(this);
+            LightningChart chart = ChartNode.EQB(this);
             if (chart != null)
             {
                 lock (chart.CBB)

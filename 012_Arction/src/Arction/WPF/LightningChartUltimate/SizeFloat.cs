@@ -1,6 +1,6 @@
 using System;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Size, float format.
@@ -43,6 +43,22 @@ namespace Arction.WPF.LightningChartUltimate
             // into each other.
             this.Width = size.m_fWidth;
             this.Height = size.m_fHeight;
+        }
+
+        /// <summary>
+        /// The rendering definitions' size of the same two values.
+        /// </summary>
+        public static implicit operator Arction.RenderingDefinitions.SizeFloat(SizeFloat size)
+        {
+            return new Arction.RenderingDefinitions.SizeFloat(size.Width, size.Height);
+        }
+
+        /// <summary>
+        /// The chart size of a rendering definitions' size.
+        /// </summary>
+        public static implicit operator SizeFloat(Arction.RenderingDefinitions.SizeFloat size)
+        {
+            return new SizeFloat(size.Width, size.Height);
         }
 
         /// <summary>

@@ -1,270 +1,8 @@
 using System;
+using Arction.RenderingDefinitions;
 
-namespace Arction.WPF.LightningChartUltimate.EventMarkers
+namespace Arction.Wpf.Charting.EventMarkers
 {
-    /// <summary>
-    /// Event marker base class.
-    /// </summary>
-    [Serializable]
-    [System.ComponentModel.TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
-    [System.ComponentModel.Description("Event marker base class.")]
-    public abstract class EventMarkerBase : EventMarkerCommonBase
-    {
-        /// <summary>
-        /// Backing copy of XValue. Drag and the property callback both write it; the callback
-        /// compares against it to skip redundant work.
-        /// </summary>
-        internal double m_dXValue = 0;
-
-        internal EventMarkerBase() : base()
-        {
-        }
-
-        public EventMarkerBase(IChartNode owner)
-            : base(owner)
-        {
-        }
-
-        public static readonly System.Windows.DependencyProperty XValueProperty =
-            System.Windows.DependencyProperty.Register("XValue",
-                typeof(double),
-                typeof(EventMarkerBase),
-                new System.Windows.PropertyMetadata(0.0,
-                   new System.Windows.PropertyChangedCallback(XValueChanged)));
-
-        /// <summary>
-        /// SeriesEventMarker instances are ignored here, so setting XValue on them only stores the
-        /// dependency value and never updates m_dXValue, raises PositionChanged or invalidates.
-        /// </summary>
-        internal static void XValueChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
-        {
-            if (d is SeriesEventMarker)
-                return;
-
-            EventMarkerBase item = (EventMarkerBase)d;
-            double newValue = (double)e.NewValue;
-
-            // Stops a loop when the drag code has already stored the value in m_dXValue and then
-            // pushes it through SetCurrentValue: the callback sees equal values and returns.
-            if (item.m_dXValue == newValue)
-                return;
-
-            item.m_dXValue = newValue;
-
-            // Handlers can set cancelRendering through the ref argument; the event is raised only
-            // when the marker belongs to a chart.
-            bool cancelRendering = false;
-            if (item.OwnerChart != null && item.PositionChanged != null)
-                item.PositionChanged(item, item.m_dXValue, ref cancelRendering);
-
-            uint uiChanges = 0;
-            // A cancel request adds flag 0x8000 to the invalidation mask, so Invalidate receives
-            // 0x8000 instead of 0.
-            if (cancelRendering)
-                uiChanges |= 0x8000u;
-            item.Invalidate(uiChanges);
-        }
-        /// <summary>
-        /// Gets or sets X value of event. This is a dependency property.
-        /// </summary>
-        [System.ComponentModel.Description("Gets or sets X value of event. This is a dependency property.")]
-        [System.ComponentModel.DefaultValue(typeof(double), "0")]
-        public double XValue
-        {
-            get
-            {
-                return (double)GetValue(XValueProperty);
-            }
-            set
-            {
-                SetValue(XValueProperty, value);
-            }
-        }
-
-        #region Mouse handling
-
-        /// <summary>
-        /// While the marker is dragged, this turns the mouse position into a new position. Markers
-        /// that are hidden or have mouse interaction off never react.
-        /// </summary>
-        internal override bool MouseStateEvaluation(
-           System.Windows.Input.MouseEventArgs e,
-           MouseEventType eMouseEventType,
-           ChartMouseEvens eChartEvent,
-           bool bAnnotationGroupHandled,
-           bool bObjectGroupHandled)
-        {
-            if (!m_bVisible)
-                return false;
-            if (!m_bMouseInteraction)
-                return false;
-
-            // ContinueEvaluation is passed instead of the caller's event so the base evaluation
-            // goes on into this drag handling.
-            bool bMouseStateChanged = base.MouseStateEvaluation(e,
-               eMouseEventType,
-               ChartMouseEvens.ContinueEvaluation,
-               bAnnotationGroupHandled,
-               bObjectGroupHandled);
-
-            if (m_eMouseObjectState == MouseItemBase.ObjectMouseState.Drag)
-            {
-                // Every drag step reports a state change, even when the position does not move.
-                bMouseStateChanged = true;
-
-                try
-                {
-                   #region XValue
-                  
-                   // True when the position comes from the pixel offset and not from an X value,
-                   // so the axis conversion below is skipped.
-                   bool bRendererCalcXValue = false;
-                   if (this is ChartEventMarker) //if owner changes event marker it needs to be supported here
-                   {
-                       ChartEventMarker item = (ChartEventMarker)this;
-                       // An unbound chart marker follows the mouse in screen pixels: the mouse
-                       // point is stored in the offset and XValue stays as it was.
-                       if (!item.m_bBindToXAxis)
-                       {
-                           //attach marker offset here
-                           m_offset.m_iX = m_iMouseX;
-                           m_offset.m_iY = m_iMouseY;
-                           bRendererCalcXValue = true;
-
-
-                           //modify GUI button values here               
-                           if (m_offset != null)
-                           {
-                               m_offset.SetCurrentValue(PointIntXY.XProperty, m_iMouseX);
-                               m_offset.SetCurrentValue(PointIntXY.YProperty, m_iMouseY);
-                           }
-                       }
-                   }
-
-                    // Without an assigned X axis, dX stays 0, so dragging such a marker moves
-                    // XValue to 0.
-                    if (!bRendererCalcXValue)
-                    {
-                       double dX = 0;
-                       Axes.AxisX axisBoundXAxis = null;
-                       bool bClipInsideGraph = false;
-                       if (this is ChartEventMarker)
-                       {
-                           ChartEventMarker item = (ChartEventMarker)this;
-                           axisBoundXAxis = item.AssignedXAxis;
-                           bClipInsideGraph = item.m_bClipInsideGraph;
-                       }
-                       else
-                       if (this is SeriesEventMarker)
-                       {
-                           SeriesEventMarker item = (SeriesEventMarker)this;
-                           axisBoundXAxis = item.AssignedXAxis;
-                           bClipInsideGraph = item.m_bClipInsideGraph;
-                       }
-
-                       if (axisBoundXAxis != null)
-                       {
-                           // With the start-drag offset the grab point is kept: for example, mouse
-                           // at 200 with offset -6 converts pixel 194. The plain path always clips
-                           // to the graph.
-                           if (m_bOffsetDispositionInMouseItemStartDrag)
-                               axisBoundXAxis.CoordToValue(m_iMouseX + m_iMouseOffsetXStartDrag, out dX, bClipInsideGraph);
-                           else
-                               axisBoundXAxis.CoordToValue(m_iMouseX, out dX, true);
-                       }
-
-                       // m_dXValue is set before SetCurrentValue so that XValueChanged sees an
-                       // equal value and returns early.
-                       m_dXValue = dX;
-
-                       //modify GUI button values here                                  
-                       SetCurrentValue(XValueProperty, m_dXValue);
-                    }
-                   #endregion
-                }
-                catch
-                {
-                }
-            }
-
-            return bMouseStateChanged;
-        }
-
-        /// <summary>
-        /// Hit test against the symbol rectangle on either page. Edges count as inside because both
-        /// comparisons include equality.
-        /// </summary>
-        public override bool IsMouseOver(int x, int y)
-        {
-            return
-                  (x >= m_rectSymbolPage0.X && x <= m_rectSymbolPage0.Right && y >= m_rectSymbolPage0.Y && y <= m_rectSymbolPage0.Bottom)
-               || (x >= m_rectSymbolPage1.X && x <= m_rectSymbolPage1.Right && y >= m_rectSymbolPage1.Y && y <= m_rectSymbolPage1.Bottom);
-        }
-        #endregion
-
-        /// <summary>
-        /// When the owner chart is not yet known, it is taken from the series' view or directly
-        /// from the view.
-        /// </summary>
-        public override bool SetSubNodeOwners(IChartNode ownerNode)
-        {
-            bool bSet = base.SetSubNodeOwners(ownerNode);
-
-            if (ownerNode != this && OwnerChart == null)
-            {
-                //take range holder from series if attached
-                if (OwnerNode is SeriesXY.SeriesBaseXY)
-                {
-                    SeriesXY.SeriesBaseXY item = (SeriesXY.SeriesBaseXY)OwnerNode;
-                    // The series' owner node is cast to ViewXY. Any other owner type throws
-                    // InvalidCastException here.
-                    Views.ViewXY.ViewXY chart = (Views.ViewXY.ViewXY)item.OwnerNode;
-                    if (chart != null)
-                    {
-                        OwnerChart = chart.OwnerChart;
-                    }
-                    // Reports success even when the series has no view yet and OwnerChart stays
-                    // null.
-                    bSet = true;
-                }
-                else //take range holder from chart if attached
-                if (OwnerNode is Views.ViewXY.ViewXY)
-                {
-                    Views.ViewXY.ViewXY chart = (Views.ViewXY.ViewXY)OwnerNode;
-                    OwnerChart = chart.OwnerChart;
-                    bSet = true;
-                }
-            }
-
-            return bSet;
-        }
-
-        /// <summary>
-        /// Delegate for event PositionChanged.
-        /// </summary>
-        [System.ComponentModel.Description("Delegate for event PositionChanged.")]
-        public delegate void PositionChangedHandler(EventMarkerBase sender, double newValue, ref bool cancelRendering);
-        /// <summary>
-        /// Event marker position on axis has been changed.
-        /// </summary>
-        [System.ComponentModel.Description("Event marker position on axis has been changed.")]
-        [field: NonSerialized]
-        public event PositionChangedHandler PositionChanged;
-
-        #region Component Model serialization
-        [System.Runtime.Serialization.OnDeserialized]
-        protected void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
-        {
-            // After deserialization, owners are rebuilt from this node because the non-serialized
-            // links and event handlers are not restored.
-            base.OnDeserialized(context);
-
-            //propagate member values to sub nodes
-            SetSubNodeOwners(this);
-        }
-        #endregion
-
-    }
 
 
     /// <summary>
@@ -317,12 +55,9 @@ namespace Arction.WPF.LightningChartUltimate.EventMarkers
 
 
             //modify GUI button values here
-            SetCurrentValue(XValueProperty, m_dXValue);
-            SetCurrentValue(EventMarkerCommonBase.LabelProperty, m_label);
             SetCurrentValue(BindToXAxisProperty, m_bBindToXAxis);
             SetCurrentValue(AssignXAxisIndexProperty, m_iAssignXAxisIndex);
             SetCurrentValue(ClipInsideXRangeProperty, m_bClipInsideXRange);
-            SetCurrentValue(EventMarkerCommonBase.SymbolProperty, m_symbol);
             SetCurrentValue(VerticalPositionProperty, m_enumVertPosition);
             m_offset.SetCurrentValue(PointIntXY.XProperty, m_offset.m_iX);
             m_offset.SetCurrentValue(PointIntXY.YProperty, m_offset.m_iY);
@@ -548,7 +283,6 @@ namespace Arction.WPF.LightningChartUltimate.EventMarkers
             base.Construct();
 
             m_bVisible = true;
-            SetCurrentValue(EventMarkerCommonBase.VisibleProperty, m_bVisible);
         }
         #endregion
 
@@ -614,14 +348,17 @@ namespace Arction.WPF.LightningChartUltimate.EventMarkers
                         if (iNewY < this.OwnerChart.m_viewXY.m_iMarginTop)
                             iNewY = this.OwnerChart.m_viewXY.m_iMarginTop;
                         else
-                            if (this.OwnerChart.Height - this.OwnerChart.m_viewXY.m_iMarginBottom < iNewY)
-                                iNewY = this.OwnerChart.Height - this.OwnerChart.m_viewXY.m_iMarginBottom;
+                            if (this.OwnerChart.ChartHeight - this.OwnerChart.m_viewXY.m_iMarginBottom < iNewY)
+                                iNewY = this.OwnerChart.ChartHeight - this.OwnerChart.m_viewXY.m_iMarginBottom;
                     }
                     axisY.CoordToValue(iNewY, out dy);
                     m_pointDragItem = new PointDouble2D(dx, dy);
                 }
             }
         }
+
+        /// <summary>The drag target, axis values.</summary>
+        internal PointDouble2D m_pointDragItem;
 
         internal override bool MouseStateEvaluation(
            System.Windows.Input.MouseEventArgs e,
@@ -676,5 +413,29 @@ namespace Arction.WPF.LightningChartUltimate.EventMarkers
             return "";
         }
         #endregion
-    }
+    
+        #region Written from the callers
+        // The axes the marker is bound to (AssignedXAxis/AssignedYAxis; the X axis calls the field m_xAxis),
+        // where its label was when a drag started, and the grab point within it.
+        internal Axes.AxisX m_xAxis;
+        internal Axes.AxisY m_yAxis;
+        internal System.Drawing.Point m_labelPage0;
+        internal int X;
+        internal int Y;
+        internal int m_iMouseOffsetXStartDrag;
+        internal int m_iMouseOffsetYStartDrag;
+
+        internal Axes.AxisX AssignedXAxis
+        {
+            get { return m_xAxis; }
+            set { m_xAxis = value; }
+        }
+
+        internal Axes.AxisY AssignedYAxis
+        {
+            get { return m_yAxis; }
+            set { m_yAxis = value; }
+        }
+        #endregion
+}
 }

@@ -2,9 +2,9 @@ using System;
 using System.Windows;
 using System.ComponentModel;
 
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
 	/// <summary>
 	/// LineLayer.
@@ -18,6 +18,12 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 
 		internal bool m_bAutoAdjustLineWidth = false;
 		internal float m_fLineWidthCoeff = 1.0f;
+
+		// 011's drawing's name of the coefficient.
+		internal double m_dLineWidthCoeff
+		{
+			get { return m_fLineWidthCoeff; }
+		}
 		internal Map.DrawStyle m_lineDrawStyle = Map.DrawStyle.Options;
 
 		#endregion

@@ -12,10 +12,9 @@ using System.Drawing;
 using Microsoft.Win32;
 
 
-using Arction.WPF.LightningChartUltimate.RenderingCore;
 
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
 	/// <summary>
 	/// Region.
@@ -23,7 +22,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
     [Serializable] 
 	[Description("Region.")]
 	[TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
-	public class Region : MapItem
+	public partial class Region : MapItem
 	{
 		#region DependencyProperties
 		/// <summary> Identifies the BorderLineStyle dependency property. </summary>
@@ -275,7 +274,6 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 		{
 			this.m_fillArea = new Fill((IChartNode)this);
 			this.m_fillArea.m_enumGradientFillType = GradientFill.Radial;
-			this.m_fillArea.SetCurrentValue(Arction.WPF.LightningChartUltimate.Fill.GradientFillProperty, this.m_fillArea.m_enumGradientFillType);
 			this.SetCurrentValue(Region.FillProperty, this.m_fillArea);
 		}
 		/// <summary>
@@ -311,7 +309,6 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 			m_ptCenter = new PointFloat(x, y);
 
 			// Update the item name property so that the user does not have to
-			this.SetCurrentValue(MapItem.NameProperty, m_strName);
 		}
 		/// <summary>
 		/// Reads border points from stream.

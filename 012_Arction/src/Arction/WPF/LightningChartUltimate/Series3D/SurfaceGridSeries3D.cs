@@ -1,18 +1,18 @@
 using System;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
-using Arction.WPF.LightningChartUltimate.Series3D.SeriesPoints;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Views.View3D;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.Axes;
 using SharpDX;
+using Arction.RenderingDefinitions;
 
-namespace Arction.WPF.LightningChartUltimate.Series3D
+namespace Arction.Wpf.Charting.Series3D
 {
     #pragma warning disable 1591
     
     [Serializable]
     [System.ComponentModel.Description("Surface mesh series.")]
-    public class SurfaceGridSeries3D : SurfaceSeries3DBase
+    public partial class SurfaceGridSeries3D : SurfaceSeries3DBase
     {
 		#region Private fields
 
@@ -1066,7 +1066,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 			// Only the line styles of wireframe count here. The dot styles are reported
 			// separately.
 			if (m_wireframeType == SurfaceWireframeType.Wireframe || 
-				m_wireframeType == SurfaceWireframeType.WireframePaletted ||
+				m_wireframeType == SurfaceWireframeType.WireframePalettedByValue ||
 				m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored)
 			{
 				return true;

@@ -3,21 +3,15 @@ using System.Windows;
 using System.Drawing;
 using System.ComponentModel;
 using SharpDX;
-using Arction.WPF.LightningChartUltimate.Internal;
-using Arction.WPF.LightningChartUltimate.MathTransform;
-using Arction.WPF.LightningChartUltimate.Annotations;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Charting;
-using Arction.WPF.LightningChartUltimate.Colorizing;
-using Arction.WPF.LightningChartUltimate.Deformation;
-using Arction.WPF.LightningChartUltimate.LabelFormats;
-using Arction.WPF.LightningChartUltimate.Legends;
-using Arction.WPF.LightningChartUltimate.SeriesBase;
-using Arction.WPF.LightningChartUltimate.Series3D;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
+using Arction.Wpf.Charting.Internal;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Series3D;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.Views.View3D;
+using Arction.RenderingDefinitions;
 
-namespace Arction.WPF.LightningChartUltimate.Series3D
+namespace Arction.Wpf.Charting.Series3D
 {
 	/// <summary>
 	/// Waterfall series. Shows multiple waterfall areas stacked in Z direction, each strip reaching down to the base level.
@@ -25,16 +19,16 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 	/// </summary>
 	[Description("Waterfall series. Shows multiple waterfall areas stacked Z direction. As a specialty, the strips can be freely bent, in X and Z directions.")]
 	[Serializable]
-	public class WaterfallSeries3D : SurfaceSeries3DBase
+	public partial class WaterfallSeries3D : SurfaceSeries3DBase
 	{
 		internal double m_dBaseLevel;
 		internal WaterfallContourLineType m_contourLineStyle = WaterfallContourLineType.FastColorZones;
-		internal WaterfallWireframeType m_wireframeStyle = WaterfallWireframeType.WireframePaletted;
+		internal WaterfallWireframeType m_wireframeStyle = WaterfallWireframeType.WireframePalettedByY;
 		public WaterfallSeries3D() : base(null, Axis3DBinding.Primary, Axis3DBinding.Primary, Axis3DBinding.Primary)
 		{
 			this.Construct();
 		}
-		public WaterfallSeries3D(Arction.WPF.LightningChartUltimate.Views.View3D.View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) : base(owner, xAxis, yAxis, zAxis)
+		public WaterfallSeries3D(Arction.Wpf.Charting.Views.View3D.View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) : base(owner, xAxis, yAxis, zAxis)
 		{
 			this.Construct();
 		}
@@ -55,7 +49,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 			));
 		public static readonly System.Windows.DependencyProperty WireframeTypeProperty =
 			System.Windows.DependencyProperty.Register("WireframeType",typeof(WaterfallWireframeType),typeof(WaterfallSeries3D),
-			new System.Windows.PropertyMetadata(WaterfallWireframeType.WireframePaletted, WireframeTypeChanged
+			new System.Windows.PropertyMetadata(WaterfallWireframeType.WireframePalettedByY, WireframeTypeChanged
 			));
 		public static readonly System.Windows.DependencyProperty FillProperty =
 			System.Windows.DependencyProperty.Register("Fill",typeof(IntensityFillStyle),typeof(WaterfallSeries3D),
@@ -77,13 +71,12 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 			m_palette.m_type = PaletteType.Gradient;
 			// The field and the dependency property are both set so they stay in step without
 			// triggering the change handler.
-			m_palette.SetCurrentValue(ValueRangePalette.TypeProperty, m_palette.m_type);
 		}
 		protected override void CreateTitle()
 		{
 			base.CreateTitle();
 			m_title.m_strTitleText = "Waterfall";
-			m_title.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
+			m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
 		}
 		protected override void CreateWireframeOffset()
 		{
@@ -105,7 +98,8 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 			// Every wireframe style except the ones listed here counts as no wireframe, and the
 			// wireframe block in EPB is skipped.
 			if(m_wireframeStyle == WaterfallWireframeType.Wireframe ||
-				m_wireframeStyle == WaterfallWireframeType.WireframePaletted ||
+				m_wireframeStyle == WaterfallWireframeType.WireframePalettedByY ||
+				m_wireframeStyle == WaterfallWireframeType.WireframePalettedByValue ||
 				m_wireframeStyle == WaterfallWireframeType.WireframeSourcePointColored)
 				return true;
 			else
@@ -171,7 +165,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 			if(k < 1)
 				return;
 
-			Arction.WPF.LightningChartUltimate.Views.View3D.View3D v3 = this.A as Arction.WPF.LightningChartUltimate.Views.View3D.View3D;
+			Arction.Wpf.Charting.Views.View3D.View3D v3 = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
 			// Normals are indexed as [first data index][second data index], matching m_data.
 			Vector3[][] v3Nrm = v3.EAC(m_data, this);
 			// create a surface mapping an array of base level points ("bottom surface") and
@@ -231,7 +225,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 						sp111 = m_data[iix, irz];
 						nu12 = v3BottomNormals[iix][irz];
 						n111 = v3Nrm[iix][irz];
-						Index1Compound = ConversionRoutines.C(sp111.Color);
+						Index1Compound = ConversionRoutines.ToArgb(sp111.Color);
 						if(bFillFromXYZ)
 							c11=Index1Compound;
 						else
@@ -251,7 +245,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 					sp112 = m_data[iix+1, irz];
 					nu11 = v3BottomNormals[iix + 1][irz];
 					n211 = v3Nrm[iix + 1][irz];
-					Index2Compound = ConversionRoutines.C(sp112.Color);
+					Index2Compound = ConversionRoutines.ToArgb(sp112.Color);
 					if(bFillFromXYZ)
 						c12 = Index2Compound;
 					else
@@ -625,7 +619,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 		/// Gets or sets wireframe style. This is a dependency property.
 		/// </summary>
 		[Description("Gets or sets wireframe style. This is a dependency property.")]
-		[System.ComponentModel.DefaultValue(WaterfallWireframeType.WireframePaletted)]
+		[System.ComponentModel.DefaultValue(WaterfallWireframeType.WireframePalettedByY)]
 		public WaterfallWireframeType WireframeType
 		{
 			get 

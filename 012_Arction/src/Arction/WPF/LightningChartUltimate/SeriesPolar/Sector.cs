@@ -1,4 +1,5 @@
 using System;
+using Arction.RenderingDefinitions;
 using System.Linq;
 using System.Text;
 
@@ -15,9 +16,9 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
 
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesPolar
+namespace Arction.Wpf.Charting.SeriesPolar
 {
     /// <summary>
     /// Sector class.
@@ -25,7 +26,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
     [Serializable()]
     [System.ComponentModel.Description("Sector class.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class Sector : MouseMoveItem, IDisposable
+    public partial class Sector : MouseMoveItem, IDisposable
     {
         /// <summary>
         /// Edge style.
@@ -555,7 +556,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
         {
             m_lineStyleBorder = new LineStyle(this);
             m_lineStyleBorder.m_fWidth = 1.0f;
-            m_lineStyleBorder.SetCurrentValue(LineStyle.WidthProperty, m_lineStyleBorder.m_fWidth);
             SetCurrentValue(BorderlineStyleProperty, m_lineStyleBorder);
         }
 
@@ -570,7 +570,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
             m_title.m_bVisible = false;
             m_title.m_strTitleText = "Title";
             m_title.m_dAngle = 0.0;
-            m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
+            m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
             m_title.m_color = System.Drawing.Color.Black;
             m_title.m_shadow.m_color = System.Drawing.Color.FromArgb(200, System.Drawing.Color.Black);
             m_title.m_shadow.m_style = TextShadowStyle.Off;
@@ -583,8 +583,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
             m_title.SetCurrentValue(Titles.TitleBase.AngleProperty, m_title.m_dAngle);
             m_title.SetCurrentValue(Titles.TitleBase.FontProperty, m_title.m_font);
             m_title.SetCurrentValue(Titles.TitleBase.ColorProperty, ConversionRoutines.Convert(m_title.m_color));
-            m_title.m_shadow.SetCurrentValue(TextShadow.ContrastColorProperty, ConversionRoutines.Convert(m_title.m_shadow.m_color));
-            m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
             m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.XProperty, m_title.m_shadow.m_offset.m_iX);
             m_title.m_shadow.m_offset.SetCurrentValue(PointIntXY.YProperty, m_title.m_shadow.m_offset.m_iY);
             SetCurrentValue(TitleProperty, m_title);
@@ -600,9 +598,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
             m_fill.m_color = System.Drawing.Color.FromArgb(200, 253, 178, 76);
             m_fill.m_colorGradient = System.Drawing.Color.FromArgb(150, System.Drawing.Color.Gray);
             m_fill.m_enumGradientFillType = GradientFill.Solid;
-            m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.Convert(m_fill.m_color));
-            m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.Convert(m_fill.m_colorGradient));
-            m_fill.SetCurrentValue(Fill.GradientFillProperty, m_fill.m_enumGradientFillType);
             SetCurrentValue(FillProperty, m_fill);
         }
 
@@ -864,8 +859,8 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
                 // The radii used for drawing are the distances from the draw center to the
                 // converted begin and end points. These replace the linear values above, so the
                 // axis conversion decides the final ring.
-                m_dMinPixelDist = Arction.WPF.LightningChartUltimate.Axes.AxisPolar.Distance(m_pointCenter, tmpMin);
-                m_dMaxPixelDist = Arction.WPF.LightningChartUltimate.Axes.AxisPolar.Distance(m_pointCenter, tmpMax);
+                m_dMinPixelDist = Arction.Wpf.Charting.Axes.AxisPolar.Distance(m_pointCenter, tmpMin);
+                m_dMaxPixelDist = Arction.Wpf.Charting.Axes.AxisPolar.Distance(m_pointCenter, tmpMax);
             }
 
             double borderdelta1 = 0.0;
@@ -978,7 +973,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
                 m_title.m_font.Update();
             }
 
-            var titleWidth = m_chart.m_rd.MeasureString(m_title.m_strTitleText, m_title.m_font.m_fontWinforms);
+            var titleWidth = m_chart.TV(m_title.m_strTitleText, m_title.m_font.m_fontWinforms);
 
             float x = m_pointCenter.X + (int)((m_dMaxPixelDist * m_title.m_iRadialOffsetPercentage / 100.0) * Math.Cos(tmpAngle));
             // Screen Y grows downward, so the sine term is subtracted to place positive angles

@@ -1,14 +1,15 @@
+using Arction.RenderingDefinitions;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.ComponentModel;
 
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Titles;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Titles;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
   /// <summary>
   /// Line collection. Just a bunch of lines, going from point A to B. This is not a polyline. 
@@ -17,6 +18,9 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
   [Description("Line collection. Just a bunch of lines, going from point A to B. This is not a polyline. ")]
   public class LineCollection : SeriesBaseXY
   {
+    // Written from the callers: set while the collection is highlighted (012's letter).
+    internal bool SE;
+
     #region Variables
 
     //do not serialize this variable.
@@ -296,9 +300,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
       m_lineStyle.m_color = System.Drawing.Color.Black;
       m_lineStyle.m_fWidth = 2;
       m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
-      m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyle.m_color));
-      m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_lineStyle.m_fWidth);
-      m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyle.m_enumAntiAliasing);
       SetCurrentValue(LineStyleProperty, m_lineStyle);
     }
 

@@ -4,10 +4,10 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows;
 
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Views.ViewXY;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	/// <summary>
 	/// Point line series.
@@ -16,6 +16,14 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
     [DescriptionAttribute("Point line series.")]
     public class PointLineSeries : PointLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable
 	{
+        /// <summary>
+        /// Part of a series hit by a mouse test (the round views' series report None when missed).
+        /// </summary>
+        internal enum ObjectType
+        {
+            None
+        }
+
         /// <summary>
         /// Dependency property for RegressionFittingProperty.
         /// </summary>
@@ -399,7 +407,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// <summary>
         /// Constructor.
         /// </summary>
-		public PointLineSeries(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner, AxisX axisX, AxisY axisY)
+		public PointLineSeries(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, AxisX axisX, AxisY axisY)
 			: base(owner)
 		{
 			this.JB = axisY;
@@ -2539,5 +2547,28 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         {
             ClearValue(PointsProperty);
         }
-    }
+    
+        #region Written from the callers
+        // State of the drawing, kept between frames (012's letters): the draw data of the error bars and
+        // regression (OF, PF, SF, TF), the drawn index range and where the next search starts (BF, EF, EG,
+        // FG, YE, ZE), the last drawn X value and its coordinate (AF, XF), the regression cache (CG), and
+        // whether points were added since the last frame and whether the chart was left unrefreshed then
+        // (YF, GF).
+        internal List<global::A.XI> OF = new List<global::A.XI>();
+        internal List<global::A.XI> PF = new List<global::A.XI>();
+        internal List<global::A.XI> SF = new List<global::A.XI>();
+        internal List<global::A.XI> TF = new List<global::A.XI>();
+        internal int BF = -1;
+        internal int EF = -1;
+        internal int EG;
+        internal int FG;
+        internal int YE;
+        internal int ZE;
+        internal double AF;
+        internal float XF;
+        internal IDisposable CG;
+        internal bool YF;
+        internal bool GF;
+        #endregion
+}
 }

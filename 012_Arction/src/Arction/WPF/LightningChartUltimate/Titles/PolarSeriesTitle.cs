@@ -1,11 +1,11 @@
 using System;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 
 
-namespace Arction.WPF.LightningChartUltimate.Titles
+namespace Arction.Wpf.Charting.Titles
 {
     /// <summary>
     /// Polar axis title.
@@ -99,6 +99,12 @@ namespace Arction.WPF.LightningChartUltimate.Titles
         protected override Freezable CreateInstanceCore()
         {
             return new PolarSeriesTitle();
+        }
+
+        /// <summary>The title changed (its offset): the owner is told.</summary>
+        internal void ChangesMade(uint flags)
+        {
+            SDC(this, this, flags, "");
         }
     }
 }

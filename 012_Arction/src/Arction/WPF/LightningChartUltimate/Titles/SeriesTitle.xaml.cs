@@ -2,12 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Xml.Serialization;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.MicroChart;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.TypeConverters;
 using System.Windows;
 
-namespace Arction.WPF.LightningChartUltimate.Titles
+namespace Arction.Wpf.Charting.Titles
 {
     /// <summary>
     /// Series title class. It's a base class for most of series titles.
@@ -17,6 +16,15 @@ namespace Arction.WPF.LightningChartUltimate.Titles
     [Description("Series title class. It's a base class for most of series titles.")]
     public class SeriesTitle : BorderedFilledTitle
     {
+        // Written from the callers: dragging state (position, grab offset and movement) and whether the position is locked.
+        internal int DragPositionX;
+        internal int DragPositionY;
+        internal int DragOffsetX;
+        internal int DragOffsetY;
+        internal int DragMoveX;
+        internal int DragMoveY;
+        internal bool PositionLocked;
+
         /// <summary>
         /// Gets or sets vertical alignment within Y axis. This is a dependency property.
         /// </summary>
@@ -139,8 +147,6 @@ namespace Arction.WPF.LightningChartUltimate.Titles
             m_shadow.m_offset.m_iX = 1;
             m_shadow.m_offset.m_iY = 1;
 
-            m_shadow.SetCurrentValue(TextShadow.DropColorProperty, ConversionRoutines.A(m_shadow.m_color));
-            m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_shadow.m_style);
             m_shadow.m_offset.SetCurrentValue(PointIntXY.XProperty, m_shadow.m_offset.m_iX);
             m_shadow.m_offset.SetCurrentValue(PointIntXY.YProperty, m_shadow.m_offset.m_iY);
         }
@@ -150,7 +156,7 @@ namespace Arction.WPF.LightningChartUltimate.Titles
         /// </summary>
         protected override void CreateFont()
         {
-            m_font = new WPFFont(FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
+            m_font = new WpfFont(FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
             m_font.SetSubNodeOwners(this);
             this.SetCurrentValue(TitleBase.FontProperty, m_font);
         }

@@ -12,23 +12,34 @@ using System.Windows.Shapes;
 using System.Xml.Serialization;
 using System.ComponentModel;
 
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
 	/// <summary>
 	/// Rectangle visual properties.
 	/// </summary>
 	[Serializable]
 	[Description("Rectangle visual properties.")]
-	[System.ComponentModel.TypeConverter(typeof(Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+	[System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
 	public class RectangleFill : ChartNode
 	{
+		/// <summary>Releases the image handle (texture) made of the image (it is made again when the rectangle is drawn).</summary>
+		internal void MRC()
+		{
+			if (m_imageHandle != null)
+			{
+				m_imageHandle.Dispose();
+				m_imageHandle = null;
+			}
+			m_bRectangleMustRedraw = true;
+		}
+
 		#region --- variables ---
 
 		/// <summary>
 		/// Image handle.
 		/// </summary>
 		[NonSerialized]
-		internal ImageHandle				m_imageHandle;
+		internal IDisposable				m_imageHandle;
 		/// <summary>
 		/// The pixel size of the image behind m_imageHandle, recorded when the image is set.
 		/// </summary>
@@ -530,7 +541,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
 		{
 			// The same suspend-count pattern as elsewhere: nested renders only notify, and the
 			// outermost one invalidates the control.
-			LightningChartUltimate chart = GetOwnerChart(this);
+			LightningChart chart = GetOwnerChart(this);
 
 			if (chart == null)
 				return;

@@ -4,9 +4,10 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Xml.Serialization;
 using SharpDX;
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Axes;
+using Arction.RenderingDefinitions;
 
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
     /// <summary>
     /// Wall base class.
@@ -14,7 +15,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
     [Serializable]
     [System.ComponentModel.TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [System.ComponentModel.Description("Wall base class.")]
-    public class WallBase : MouseItemBase
+    public partial class WallBase : MouseItemBase
     {
 
         #region Fields (51) 
@@ -412,7 +413,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
                     CalculateGridData(out dataGridX1, out dataGridX2, out dataGridY1, out dataGridY2);
 
                     // Data
-                    this.m_renderableWall = Generate3DSubnode_Wall1(fXWall, fYWall, fZWall, m_position, m_material.m_materialAppearance.Diffuse.ToColor(), dataGridX1, dataGridY1);
+                    this.m_renderableWall = Generate3DSubnode_Wall1(fXWall, fYWall, fZWall, m_position, (System.Drawing.Color)m_material.m_materialAppearance.Diffuse, dataGridX1, dataGridY1);
 
                     // Calculate axis for both type of gridlines
                     Axis3DBase axis1 = GetAxisForGrid1();
@@ -1845,7 +1846,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
         /// <returns>Gets grid strip color 1.</returns>
         public System.Windows.Media.Color GetGridStripColor1()
         {
-            return ConversionRoutines.ToMediaColor(this.m_colorWallGridDim1);
+            return ConversionRoutines.A(this.m_colorWallGridDim1);
         }
 
         /// <summary>
@@ -1854,7 +1855,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
         /// <returns>Gets grid strip color 2.</returns>
         public System.Windows.Media.Color GetGridStripColor2()
         {
-            return ConversionRoutines.ToMediaColor(this.m_colorWallGridDim2);
+            return ConversionRoutines.A(this.m_colorWallGridDim2);
         }
 
         /// <summary>

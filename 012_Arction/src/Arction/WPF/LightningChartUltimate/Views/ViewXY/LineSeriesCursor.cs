@@ -1,4 +1,4 @@
-namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
+namespace Arction.Wpf.Charting.Views.ViewXY
 {
 	using System;
 	using System.Collections.Generic;
@@ -9,12 +9,9 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 	using System.Windows.Input;
 	using System.Windows.Media;
 
-	using Arction.WPF.LightningChartUltimate;
-	using Arction.WPF.LightningChartUltimate.Result;
-	using Arction.WPF.LightningChartUltimate.Axes;
-	using Arction.WPF.LightningChartUltimate.Charting;
-	using Arction.WPF.LightningChartUltimate.SeriesXY;
-	using Arction.WPF.LightningChartUltimate.Animations;
+	using Arction.Wpf.Charting;
+	using Arction.Wpf.Charting.Axes;
+	using Arction.Wpf.Charting.SeriesXY;
 
 	/// <summary>
 	/// Line series cursor allows tracking and evaluating line series values.
@@ -425,7 +422,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 		/// </summary>
 		[System.ComponentModel.Browsable(false)]
 		[System.ComponentModel.Description("Owner view.")]
-		public ViewXY OwnerView { get { return OwnerChart as ViewXY; } }
+		public ViewXY OwnerView { get { return owner as ViewXY; } }
 		
 
 		#region Constructors
@@ -467,10 +464,6 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 			m_lineStyle = new LineStyle(this);
 			m_lineStyle.m_color = DefaultColors.LineSeriesCursorColor;
 			m_lineStyle.m_fWidth = 5f;
-			// The backing fields are set first and then mirrored into the dependency properties
-			// with SetCurrentValue, so local values and bindings are not replaced.
-			m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.ToMediaColor(m_lineStyle.m_color));
-			m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_lineStyle.m_fWidth);
 			// This goes through LineStyleChanged, which finds the same instance already stored and
 			// returns without notifying.
 			this.SetCurrentValue(LineStyleProperty, m_lineStyle);
@@ -479,7 +472,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 		private void InitTrackPointStyle()
 		{
 			m_pointStyle = new PointShapeStyle(this);
-			m_pointStyle.m_enumShape = Shape.Cross;
+			m_pointStyle.m_enumShape = Arction.RenderingDefinitions.Shape.Cross;
 			m_pointStyle.m_fAngle = 45f;
 			m_pointStyle.m_fBorderWidth = 0f;
 			m_pointStyle.m_fHeight = 16f;
@@ -488,13 +481,6 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 			// over the series.
 			m_pointStyle.m_color1 = System.Drawing.Color.FromArgb(150, System.Drawing.Color.Black);
 			m_pointStyle.m_color2 = System.Drawing.Color.FromArgb(150, System.Drawing.Color.White);
-			m_pointStyle.SetCurrentValue(PointShapeStyle.ShapeProperty, m_pointStyle.m_enumShape);
-			m_pointStyle.SetCurrentValue(PointShapeStyle.AngleProperty, m_pointStyle.m_fAngle);
-			m_pointStyle.SetCurrentValue(PointShapeStyle.BorderWidthProperty, m_pointStyle.m_fBorderWidth);
-			m_pointStyle.SetCurrentValue(PointShapeStyle.HeightProperty, m_pointStyle.m_fHeight);
-			m_pointStyle.SetCurrentValue(PointShapeStyle.WidthProperty, m_pointStyle.m_fWidth);
-			m_pointStyle.SetCurrentValue(PointShapeStyle.Color1Property, ConversionRoutines.ToMediaColor(m_pointStyle.m_color1));
-			m_pointStyle.SetCurrentValue(PointShapeStyle.Color2Property, ConversionRoutines.ToMediaColor(m_pointStyle.m_color2));
 			// This goes through TrackPointChanged, which returns early because the field already
 			// holds this instance.
 			this.SetCurrentValue(TrackPointProperty, m_pointStyle);
@@ -718,7 +704,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 							if ((line is ITrackable) && (line.m_bEnableCursorTracking) && (line.m_axisX == this.m_axisX))
 							{
 								LineSeriesCoordinateSolveResult lsCoordSolveResult = line.SolveYCoordAtXCoord(this.m_iMouseX);
-								if (lsCoordSolveResult.SolveStatus == LineSeriesCoordinateSolveStatus.OK)
+								if (lsCoordSolveResult.SolveStatus == LineSeriesSolveStatus.OK)
 								{
 									bAnyPointFound = true;
 									// Each tracked series remembers its own nearest index, and a
@@ -834,5 +820,57 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 		{
 			return "";
 		}
-	}
+	
+		#region Written from the callers
+		// The chart under the name the axis assignment gives it.
+		internal LightningChart DirectXOwner
+		{
+			get { return B; }
+		}
+
+		internal bool m_bValueAtXAxisChanged;
+
+		// The cursor's X axis under the names the chart's cursor code gives it.
+		internal AxisX m_newXAxis
+		{
+			get { return m_axisX; }
+			set { m_axisX = value; }
+		}
+
+		internal AxisX MB
+		{
+			get { return m_axisX; }
+			set { m_axisX = value; }
+		}
+
+		internal AxisX cjklr
+		{
+			get { return m_axisX; }
+			set { m_axisX = value; }
+		}
+
+		/// <summary>
+		/// Set when a mouse action moved the cursor, so that the chart draws it again.
+		/// </summary>
+		internal bool m_bMouseInteraction_AnimateParent;
+
+		internal ObjectMouseState m_enumMouseState
+		{
+			get { return m_mouseState; }
+			set { m_mouseState = value; }
+		}
+
+		internal ObjectMouseState m_enumPrevMouseState
+		{
+			get { return m_OldMouseState; }
+			set { m_OldMouseState = value; }
+		}
+
+		// The change notice under the name the cursor's property callbacks give it.
+		internal void OnNotifyChartPropertyChanged(uint flags)
+		{
+			FQB(flags);
+		}
+		#endregion
+}
 }
