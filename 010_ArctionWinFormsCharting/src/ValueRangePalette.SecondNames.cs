@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+
+namespace Arction.WinForms.Charting
+{
+    /// <summary>
+    /// The palette's step lists and their update under the names the chart's drawing code uses (written for this
+    /// build from those callers): the valid steps, sorted and unique (NQ, m_rgRanges, m_aSteps), the visible steps,
+    /// sorted from the minimum on (OQ, SortedSteps), and RFD, which makes both again from the steps.
+    /// </summary>
+    public partial class ValueRangePalette
+    {
+        internal List<PaletteStep> NQ
+        {
+            get { return m_listValidSteps; }
+        }
+
+        internal List<PaletteStep> m_rgRanges
+        {
+            get { return m_listValidSteps; }
+        }
+
+        internal List<PaletteStep> m_aSteps
+        {
+            get { return m_listValidSteps; }
+        }
+
+        internal List<PaletteStep> OQ
+        {
+            get { return m_listVisibleSteps; }
+        }
+
+        internal List<PaletteStep> SortedSteps
+        {
+            get { return m_listVisibleSteps; }
+        }
+
+        internal void RFD()
+        {
+            UpdateValidSteps();
+        }
+    }
+}
