@@ -24,6 +24,11 @@ namespace Arction.WinForms.Charting
       return color.ToArgb();
     }
 
+    internal static Color ConvertColor(Color color)
+    {
+      return color;
+    }
+
     // Image
 
     internal static Image ToImage(Image image)

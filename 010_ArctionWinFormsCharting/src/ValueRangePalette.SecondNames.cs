@@ -34,6 +34,12 @@ namespace Arction.WinForms.Charting
             get { return m_listVisibleSteps; }
         }
 
+        /// <summary>The node the palette belongs to (its series).</summary>
+        internal object m_ownerChartNode
+        {
+            get { return m_owner; }
+        }
+
         internal void RFD()
         {
             UpdateValidSteps();
