@@ -19,7 +19,7 @@ namespace Arction.WinForms.Charting
 	[Serializable]
     [Description("Shape style.")]
     [TypeConverterAttribute(typeof(GeneralTypeConverter))]
-    public class PointShapeStyle:PointShapeStyleBase<Shape>
+    public partial class PointShapeStyle:PointShapeStyleBase<Shape>
 	{
         #region PointShapeStyle(IChartNode owner, Shape shape, Color color1, Color color2, Color color3, Color borderColor, float width, float height, float borderWidth, float angle, float bodyThickness, GradientFillPoint gradientFill, Direction linearGradientDirection, Image bitmapImage)
         /// <summary>

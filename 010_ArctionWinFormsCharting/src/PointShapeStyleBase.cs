@@ -21,7 +21,7 @@ namespace Arction.WinForms.Charting
 	[Serializable]
     [TypeConverterAttribute(typeof(GeneralTypeConverter))]
     [Description("Shape style.")]
-    public class PointShapeStyleBase<SHAPE> : ChartNode
+    public partial class PointShapeStyleBase<SHAPE> : ChartNode
 	{
         /// <summary>
         /// Item index which creates the references to every Style object. This reference is used to invalidate the points, if style is modified.
