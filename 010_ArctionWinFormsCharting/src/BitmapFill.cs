@@ -13,7 +13,7 @@ namespace Arction.WinForms.Charting
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Bitmap fill.")]
-	public class BitmapFill : ChartNode
+	public partial class BitmapFill : ChartNode
 	{
 		/// <summary>Image object</summary>
 		internal Image m_image = null;

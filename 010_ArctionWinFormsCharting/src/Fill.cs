@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Fill class that can be applied to a rectangle.")]
-	public class Fill : ChartNode
+	public partial class Fill : ChartNode
 	{
 		#region Fields. ---------------------------------------------------
 		/// <summary>

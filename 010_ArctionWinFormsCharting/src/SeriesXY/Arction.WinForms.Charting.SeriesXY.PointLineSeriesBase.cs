@@ -171,7 +171,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// Point count stored in the Points array.
         /// </summary>
         [DescriptionAttribute("Point count stored in the Points array.")]
-        public int PointCount => NZ;
+        public int PointCount { get { return NZ; } internal set { NZ = value; } }
         internal bool m_bPointsVisible;
         internal PointShapeStyle m_pointStyle;
         internal PointsRenderOptimization m_pointsOptimization;

@@ -77,7 +77,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			// The previous font is disposed before it is replaced, so the base font is not leaked.
 			if (m_title.m_font != null)
 				m_title.m_font.Dispose ();
-			m_title.m_font = ScalableFontCreator.GetScalableFont (PSC.SubTitleSize);
+			m_title.m_font = new Font (FontFamily.GenericSansSerif, 10, FontStyle.Regular);
 			m_title.m_color = Color.Black;
 		}
 
@@ -218,7 +218,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 				// Assigning null recreates the default reverse fill, so the field is never left
 				// empty.
 				if ( m_fillReverse != null )
-					m_fillReverse.OnInternalPropertyChanged (this);
+					m_fillReverse.OnReferencedNodePropertyChanged (this);
 				else
 					CreateReversedFill ();
 			}
@@ -247,7 +247,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 				m_pointStyleHigh = obj;
 				// Null recreates the default high point style instead of keeping a missing style.
 				if ( m_pointStyleHigh != null )
-					m_pointStyleHigh.OnInternalPropertyChanged (this);
+					m_pointStyleHigh.OnReferencedNodePropertyChanged (this);
 				else
 					CreatePointStyleHigh ();
 			}
@@ -334,7 +334,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 							}
 							catch ( System.OutOfMemoryException ex )
 							{
-								m_owner.AddWarning ( MessageSeverity.RecoverableError, MessageType.MemoryAllocationError, this, "AddValues (/*...*/)", ex.StackTrace, false, ex );
+								if ( B != null ) B.GJC ( MessageSeverity.RecoverableError, MessageType.MemoryAllocationError, this, "AddValues (/*...*/)", ex.StackTrace, false, ex );
 							}
 						}
 						// Copy managed array references.

@@ -88,26 +88,6 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal bool m_isClosed;
 
-        internal AxisX DP_X
-        {
-            get { return m_axisX; }
-        }
-
-        internal AxisY DP_Y
-        {
-            get { return m_axisY; }
-        }
-
-        internal AxisX XAxis
-        {
-            get { return m_axisX; }
-        }
-
-        internal AxisY YAxis
-        {
-            get { return m_axisY; }
-        }
-
         internal AxisX m_xaxis
         {
             get { return m_axisX; }

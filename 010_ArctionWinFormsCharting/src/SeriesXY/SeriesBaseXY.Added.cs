@@ -1,4 +1,5 @@
 using System;
+using Arction.WinForms.Charting.Views;
 using System.Drawing;
 using System.Windows.Forms;
 using Arction.WinForms.Charting.Axes;
@@ -262,6 +263,64 @@ namespace Arction.WinForms.Charting.SeriesXY
             m_bMouseIsOver = over;
         }
 
+        internal bool m_bMouseIsOverGraphSeries
+        {
+            get { return m_bMouseIsOver; }
+        }
+
+        /// <summary>The series' legend box entry (check box A, title C).</summary>
+        internal LegendBoxMouseObject XV
+        {
+            get
+            {
+                if (m_legendItem == null)
+                    m_legendItem = new LegendBoxMouseObject(this);
+                return m_legendItem;
+            }
+        }
+
+        /// <summary>Whether the view scrolls while the series is dragged to another chart.</summary>
+        [NonSerialized]
+        internal bool m_bAutoScrollingViewPortDuringDragDrop = true;
+
+        internal void SetAutoScrollingViewPortDuringDragDropToOtherChart(bool enabled)
+        {
+            m_bAutoScrollingViewPortDuringDragDrop = enabled;
+        }
+
+        /// <summary>Moves the series to the view (drag and drop to another chart).</summary>
+        internal void SetTargetViewXY(ViewXY view)
+        {
+            if (view != null)
+                YEC(view);
+        }
+
+        /// <summary>After the series moved to another view its draw data is made again.</summary>
+        internal virtual void Internal_OnOwnerViewChanged()
+        {
+            InvalidateCache();
+        }
+
+        /// <summary>Index of the point of the line whose X is nearest to the value (points in X order); -1 without points.</summary>
+        internal static int WAE(global::A.KI line, double x, int count)
+        {
+            if (line == null || count <= 0)
+                return -1;
+            int low = 0;
+            int high = count - 1;
+            while (low < high)
+            {
+                int mid = (low + high) / 2;
+                if (line.DHC(mid) < x)
+                    low = mid + 1;
+                else
+                    high = mid;
+            }
+            if (low > 0 && Math.Abs(line.DHC(low - 1) - x) <= Math.Abs(line.DHC(low) - x))
+                return low - 1;
+            return low;
+        }
+
         /// <summary>
         /// The title text for the legend box; false when the series is not listed. The builds' series override it
         /// under three names (VGC, GetLegendText, DRB); each calls the next.
@@ -332,10 +391,81 @@ namespace Arction.WinForms.Charting.SeriesXY
             return WGC();
         }
 
-        /// <summary>Whether the series is drawn in the view.</summary>
+        /// <summary>The axes under the names the chart's drawing reads them by.</summary>
+        internal AxisX DP_X
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal AxisY DP_Y
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX XAxis
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal AxisY YAxis
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        /// <summary>Whether the series' axes are the axes of the view at its assigned indices.</summary>
         internal bool PAE(ViewXY view)
         {
-            return m_bVisible && view != null && m_axisX != null && m_axisY != null;
+            if (view == null || view.m_listXAxes == null || view.m_listYAxes == null)
+                return false;
+            if (m_iAssignXAxisIndex < 0 || m_iAssignXAxisIndex >= view.m_listXAxes.Count)
+                return false;
+            if (m_iAssignYAxisIndex < 0 || m_iAssignYAxisIndex >= view.m_listYAxes.Count)
+                return false;
+            return ReferenceEquals(m_axisX, view.m_listXAxes[m_iAssignXAxisIndex])
+                && ReferenceEquals(m_axisY, view.m_listYAxes[m_iAssignYAxisIndex]);
+        }
+
+        internal bool AxisAssigned(ViewXY view)
+        {
+            return PAE(view);
+        }
+
+        internal bool IsAxisBindingValid(ViewXY view)
+        {
+            return PAE(view);
+        }
+
+        /// <summary>Binds the axes of the view at the assigned indices; an index out of range leaves the axis unbound.</summary>
+        internal void AssignAxes(ViewXY view)
+        {
+            if (view == null)
+                return;
+            if (view.m_listXAxes != null)
+                m_axisX = (m_iAssignXAxisIndex >= 0 && m_iAssignXAxisIndex < view.m_listXAxes.Count) ? view.m_listXAxes[m_iAssignXAxisIndex] : null;
+            if (view.m_listYAxes != null)
+                m_axisY = (m_iAssignYAxisIndex >= 0 && m_iAssignYAxisIndex < view.m_listYAxes.Count) ? view.m_listYAxes[m_iAssignYAxisIndex] : null;
+        }
+
+        internal void UpdateAxisBinding(ViewXY view)
+        {
+            AssignAxes(view);
+        }
+
+        /// <summary>Setting the parent; a series given its view also binds the view's axes at its indices.</summary>
+        internal override bool YEC(global::A.JE parent)
+        {
+            bool changed = base.YEC(parent);
+            ViewXY view = parent as ViewXY;
+            if (view != null && !PAE(view))
+            {
+                AssignAxes(view);
+                changed = true;
+            }
+            return changed;
         }
 
         /// <summary>Whether the point is in the graph area of the X axis.</summary>

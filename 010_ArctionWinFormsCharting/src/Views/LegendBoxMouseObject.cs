@@ -14,7 +14,7 @@ namespace Arction.WinForms.Charting.Views
 	/// <summary>
 	/// LegendBoxMouseObject class.
 	/// </summary>
-	public class LegendBoxMouseObject : IDisposable
+	public partial class LegendBoxMouseObject : IDisposable
 	{
 		// Rectangular area for LightningChart object itself for changing position of the legend box.
 		[NonSerialized()]

@@ -373,11 +373,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return axis.m_bReversed ? -dyValue : dyValue;
         }
 
-        internal double CND(AxisXYBase axis, int dx, int dy, int segmentTop, double segmentHeight)
-        {
-            return Math.Abs(GetLinearScaleCoordDiff(axis, dx, dy, segmentTop, (int)segmentHeight));
-        }
-
         /// <summary>Screen point of an X value and a Y value in the given Y segment.</summary>
         internal PointF CartesianYToPixelCoordinates(double x, double y, float segmentTop, float segmentHeight, int dimension, int count, AxisX axisX, AxisY axisY)
         {

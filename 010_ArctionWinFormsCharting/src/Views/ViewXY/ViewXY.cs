@@ -88,7 +88,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 									{
 										foreach (SeriesBaseXY series in legendSeries)
 										{
-											if (((LegendBoxMouseObject)series).HandleLegendBoxCheckboxMouseDown(mouseX, mouseY, legendBox, this))
+											if (series.XV.HandleLegendBoxCheckboxMouseDown(mouseX, mouseY, legendBox, this))
 												return true;
 										}
 									}
@@ -96,7 +96,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 									{
 										foreach (SeriesBaseXY series in legendSeries)
 										{
-											if (((LegendBoxMouseObject)series).HandleLegendBoxEntryMouseDown(mouseX, mouseY, legendBox, this))
+											if (series.XV.HandleLegendBoxEntryMouseDown(mouseX, mouseY, legendBox, this))
 												return true;
 										}
 									}

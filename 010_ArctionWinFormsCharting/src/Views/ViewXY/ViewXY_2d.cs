@@ -222,7 +222,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
 											legendBox.m_bObjectHandledHitTestForState = false;
 											foreach(SeriesXY.SeriesBaseXY series in listSeries) {
-												LegendBoxMouseObject mii = (LegendBoxMouseObject)series;
+												LegendBoxMouseObject mii = series.XV;
 
 												bool bStatePrev = false;
 												bool bStateNow = false;
@@ -273,7 +273,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 										// Handle mouse state updates from all series to not to stay on MouseIsOverGraphSeries..
 										if(legendBox.m_bObjectHandledHitTestForState && legendBox.m_stateMouseEffect == MouseItemBase.ObjectMouseState.NoAction) {
 											foreach(SeriesXY.SeriesBaseXY series in this.GetAll2DSeries()) {
-												SeriesBaseXY seriesStatus = ((LegendBoxMouseObject)series).m_objectSource as SeriesXY.SeriesBaseXY;
+												SeriesBaseXY seriesStatus = series;
 												if(seriesStatus != null) {
 													seriesStatus.SetMouseIsOverGraphSeries(false);
 												}

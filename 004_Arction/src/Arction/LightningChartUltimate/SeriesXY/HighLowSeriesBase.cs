@@ -591,11 +591,11 @@ namespace Arction.WinForms.Charting.SeriesXY
 		/// </summary>
 		internal void DisposeFillTextures()
 		{
-			m_fill.m_bitmapFill.m_texture.Dispose();
+			m_fill.m_bitmapFill.m_texture?.Dispose();
 			m_fill.m_bitmapFill.m_texture = null;
-			m_fillReverse.m_bitmapFill.m_texture.Dispose();
+			m_fillReverse.m_bitmapFill.m_texture?.Dispose();
 			m_fillReverse.m_bitmapFill.m_texture = null;
-			if (m_fillLegendIcon != null) { m_fillLegendIcon.m_bitmapFill.m_texture.Dispose(); m_fillLegendIcon.m_bitmapFill.m_texture = null; }
+			if (m_fillLegendIcon != null) { m_fillLegendIcon.m_bitmapFill.m_texture?.Dispose(); m_fillLegendIcon.m_bitmapFill.m_texture = null; }
 		}
 
 		internal override void ReleaseDrawStrips()

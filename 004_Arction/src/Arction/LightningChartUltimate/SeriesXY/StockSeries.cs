@@ -19,7 +19,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     [Serializable]
     [Description("CandleStick series.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class StockSeries : SeriesBaseXY, IRealtimeShiftable
+    public partial class StockSeries : SeriesBaseXY, IRealtimeShiftable
     {
         protected const int ciDataPointsInitialSize = 0;
 
@@ -373,7 +373,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                         {
                             if (B != null)
                             {
-                                B.XBC(ErrorType.MemoryAllocationError, this, TI.B(38967), ex.StackTrace, false);
+                                B.GJC(MessageSeverity.RecoverableError, MessageType.MemoryAllocationError, this, TI.B(38967), ex.StackTrace, false);
                             }
                             return m_iPointCount;
                         }
@@ -641,7 +641,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                         }
                         // Only items whose body overlaps the horizontal span from the left margin
                         // to the margin plus the plot width are emitted.
-                        if (xCoord + halfItemWidth >= base.B.m_viewXY.m_iMarginLeft && ((float)base.B.QM + (float)base.B.m_viewXY.m_iMarginLeft >= xCoord - halfItemWidth))
+                        if (xCoord + halfItemWidth >= base.B.m_viewXY.m_iMarginLeft && ((float)base.B.au + (float)base.B.m_viewXY.m_iMarginLeft >= xCoord - halfItemWidth))
                         {
                             float yOpen = ValueToCoord(plotAreaTop, plotAreaH, yScale, dMinimum, yReversed, yLogarithmic, data.Open);
                             float yClose = ValueToCoord(plotAreaTop, plotAreaH, yScale, dMinimum, yReversed, yLogarithmic, data.Close);
@@ -922,8 +922,8 @@ namespace Arction.WinForms.Charting.SeriesXY
                     if (m_mouseHighlight == MouseOverHighlight.Blink)
                     {
                         WZ = true;
-                        B.OM++;
-                        lineStyle.m_color = ChartTools.CalcGradient(lineStyle.m_color, B.ZL, 50.0);
+                        B.ar++;
+                        lineStyle.m_color = ChartTools.CalcGradient(lineStyle.m_color, B.ad, 50.0);
                     }
                     else if (m_mouseHighlight == MouseOverHighlight.Simple)
                     {
@@ -1063,13 +1063,13 @@ namespace Arction.WinForms.Charting.SeriesXY
                 if (m_mouseHighlight == MouseOverHighlight.Blink)
                 {
                     WZ = true;
-                    B.OM++;
-                    stickUp = ChartTools.CalcGradient(stickUp, B.ZL, 50.0);
-                    stickDown = ChartTools.CalcGradient(stickDown, B.ZL, 50.0);
-                    fillUp = ChartTools.CalcGradient(fillUp, B.ZL, 50.0);
-                    fillDown = ChartTools.CalcGradient(fillDown, B.ZL, 50.0);
-                    fillUpGradient = ChartTools.CalcGradient(fillUpGradient, B.ZL, 50.0);
-                    fillDownGradient = ChartTools.CalcGradient(fillDownGradient, B.ZL, 50.0);
+                    B.ar++;
+                    stickUp = ChartTools.CalcGradient(stickUp, B.ad, 50.0);
+                    stickDown = ChartTools.CalcGradient(stickDown, B.ad, 50.0);
+                    fillUp = ChartTools.CalcGradient(fillUp, B.ad, 50.0);
+                    fillDown = ChartTools.CalcGradient(fillDown, B.ad, 50.0);
+                    fillUpGradient = ChartTools.CalcGradient(fillUpGradient, B.ad, 50.0);
+                    fillDownGradient = ChartTools.CalcGradient(fillDownGradient, B.ad, 50.0);
                 }
                 else if (m_mouseHighlight == MouseOverHighlight.Simple)
                 {
@@ -1410,7 +1410,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 }
                 if (m_style == StockStyle.CandleStick || m_style == StockStyle.OptimizedCandleStick)
                 {
-                    if (coord.Range.Contains(point))
+                    if (coord.Range.Contains(point.X, point.Y))
                     {
                         m_iMouseOverIndex = coord.Index;
                         return true;
@@ -2056,13 +2056,13 @@ namespace Arction.WinForms.Charting.SeriesXY
                     {
                         string format = TI.B(39014) + separatorChar + TI.B(39021) + separatorChar + TI.B(39028) + separatorChar + TI.B(39035) + separatorChar + TI.B(39074) + separatorChar + TI.B(40048) + separatorChar + TI.B(40458);
                         object[] values = new object[7];
-                        values[0] = ChartTools.Q(stockSeriesData.Date);
-                        values[1] = ChartTools.O(stockSeriesData.Open, decimalSeparator);
-                        values[2] = ChartTools.O(stockSeriesData.Close, decimalSeparator);
-                        values[3] = ChartTools.O(stockSeriesData.High, decimalSeparator);
-                        values[4] = ChartTools.O(stockSeriesData.Low, decimalSeparator);
-                        values[5] = ChartTools.O(stockSeriesData.Volume, decimalSeparator);
-                        values[6] = ChartTools.O(stockSeriesData.Transaction, decimalSeparator);
+                        values[0] = ChartTools.RepDateTime(stockSeriesData.Date);
+                        values[1] = ChartTools.RepDouble(stockSeriesData.Open, decimalSeparator);
+                        values[2] = ChartTools.RepDouble(stockSeriesData.Close, decimalSeparator);
+                        values[3] = ChartTools.RepDouble(stockSeriesData.High, decimalSeparator);
+                        values[4] = ChartTools.RepDouble(stockSeriesData.Low, decimalSeparator);
+                        values[5] = ChartTools.RepDouble(stockSeriesData.Volume, decimalSeparator);
+                        values[6] = ChartTools.RepDouble(stockSeriesData.Transaction, decimalSeparator);
                         string value = string.Format(format, values);
                         streamWriter.WriteLine(value);
                     }

@@ -1,0 +1,23 @@
+using System;
+
+namespace Arction.WinForms.Charting
+{
+    /// <summary>Written from the callers of the XY group (010's HighLowSeries).</summary>
+    public partial class ChartNode
+    {
+        /// <summary>
+        /// Sets a sub-node field: the old node is disposed when another one takes its place, the new one is attached to
+        /// the owner, and null makes a default one through create (010's HighLowSeries sets its styles so).
+        /// </summary>
+        internal static void Set<T>(ref T field, T value, ChartNode owner, Action create) where T : ChartNode
+        {
+            if (field != null && !ReferenceEquals(field, value))
+                field.Dispose();
+            field = value;
+            if (field != null)
+                field.YEC(owner);
+            else if (create != null)
+                create();
+        }
+    }
+}
