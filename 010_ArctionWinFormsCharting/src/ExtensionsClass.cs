@@ -835,7 +835,7 @@ namespace Arction.WinForms.Charting{
                        color3               = info.I.ToArgb(),
                        colorBitmapTint      = info.U.ToArgb(),
                        colorBorder          = info.O.ToArgb(),
-                       gradientDirection    = info.K,
+                       gradientDirection    = (Arction.RenderingDefinitions.Direction)info.K,
                        gradientFillPoint    = info.L,
                        height               = info.C,
                        shape                = shape,
@@ -965,15 +965,15 @@ namespace Arction.WinForms.Charting{
         internal static void DisposeAllAndClear<T>(IList<T> list) { FB(list); }
         internal static void ClearAndDisposeAll<T>(IList<T> list) { FB(list); }
         internal static void Clear_Dipose<T>(IList<T> list) { FB(list); }
+        internal static void Clear_Dipose(DrawData drawData) { TB(drawData); }
+        internal static int ToIndex(Enum value) { return Convert.ToInt32(value); }
         internal static void Clear_DIPose<T>(IList<T> list) { FB(list); }
         internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
         internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
         internal static void ClearIfNotNull<T>(IList<T> list) { FB(list); }
-        internal static void CleanArr<T>(IList<T> list) { FB(list); }
         internal static void ClearList<T>(IList<T> list) { FB(list); }
         internal static void RemoveAndDisposeItems<T>(IList<T> list) { FB(list); }
         internal static void JC<T>(IList<T> list) { FB(list); }
-        internal static void KC<T>(IList<T> list) { FB(list); }
 
         /// <summary>Whether the sequence holds the value.</summary>
         internal static bool AC<T>(IEnumerable<T> items, T value)
@@ -1031,18 +1031,6 @@ namespace Arction.WinForms.Charting{
         // The rendering engine's calls as the chart's drawing code makes them (an image, the chart's own enums,
         // System.Drawing rectangles and colours, draw data held as object): each converts its arguments and calls
         // the engine's member of 006's contract.
-
-        internal static int CreateTexture(this IRenderingEngine engine, Image image, byte alphaLevel, bool force32BppConversion)
-        {
-            return engine.CreateTexture(image == null ? null : new BitmapDataWinForms(image), alphaLevel);
-        }
-
-        internal static void MakeShapeListDrawData(this IRenderingEngine engine, ref object drawData, Arction.RenderingDefinitions.PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors = null, PointColoringTarget colorsSelector = PointColoringTarget.None)
-        {
-            DrawData dd = drawData as DrawData;
-            engine.MakeShapeListDrawData(ref dd, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
-            drawData = dd;
-        }
 
         internal static DrawData MakeRectListDrawData(this IRenderingEngine engine, RectangleF[] rectangles, ColorRD color, ColorRD colorGradient, Direction gradientDirection, float borderWidth, ColorRD borderColor)
         {

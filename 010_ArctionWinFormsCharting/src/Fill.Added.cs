@@ -33,11 +33,6 @@ namespace Arction.WinForms.Charting
             DrawData.DisposeAndNull(ref U);
         }
 
-        internal void InvalidateRenderData()
-        {
-            QEC();
-        }
-
         internal void SetDirty()
         {
             QEC();
@@ -46,25 +41,6 @@ namespace Arction.WinForms.Charting
         internal void DisposeDrawData()
         {
             QEC();
-        }
-
-        internal void ClearFill()
-        {
-            QEC();
-        }
-
-        /// <summary>Drops the draw data and the theme results and releases the bitmap's texture.</summary>
-        internal void ReleaseResources()
-        {
-            QEC();
-            DisposeThemeCachedResult();
-            if (m_bitmapFill != null)
-                m_bitmapFill.RecreateTexture();
-        }
-
-        internal void DestroyStateObjects()
-        {
-            ReleaseResources();
         }
 
         /// <summary>Attaches the fill to the chart (the chart's background fill).</summary>

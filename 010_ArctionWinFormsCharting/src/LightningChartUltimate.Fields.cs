@@ -191,7 +191,7 @@ namespace Arction.WinForms.Charting
         internal float WM;
         internal int SAxesYMultiCount;
         internal float m_iYAxisHeight;
-        internal float HM;
+        internal int HM;
         internal MessageSeverity MF;
         internal object OF = new object();
         internal string PF;
@@ -250,7 +250,7 @@ namespace Arction.WinForms.Charting
         internal Point m_pointGestureLastLocation;
         internal float[] UM;
         internal int aw;
-        internal float JM;
+        internal int JM;
         internal Label MB;
         internal int ba;
         internal bool PE;
@@ -335,7 +335,7 @@ namespace Arction.WinForms.Charting
         internal float[] m_aAxesYPos;
         internal float m_iXAxisDrawWidth;
         internal float m_iDrawingAreaRight;
-        internal LegendBoxLayoutXY AK = new LegendBoxLayoutXY();
+        internal LegendBoxAutoSpacing AK = new LegendBoxAutoSpacing();
         internal Annotations.AnnotationXY FM;
         internal Fill ao;
         internal QD UD;

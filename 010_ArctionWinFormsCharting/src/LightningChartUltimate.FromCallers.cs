@@ -90,20 +90,32 @@ namespace Arction.WinForms.Charting
         internal Action<ChartMessageInfo> FJ;
         internal DPIChangedHandler OnDPIChanged;
 
+        /// <summary>ClipToLegendBoxContent under the name its callers use.</summary>
         internal bool EZC(LegendBoxBase legendBoxBase, ref RectangleF rectangleF, bool flag)
-        { return default(bool); }
+        {
+            return ClipToLegendBoxContent(legendBoxBase, ref rectangleF, flag);
+        }
 
+        /// <summary>DrawFill under the name its callers use.</summary>
         internal void FWC(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
-        {}
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
+        }
 
+        /// <summary>DrawFill under the name its callers use.</summary>
         internal void EWC(RectangleF rectangleF, Fill fill, bool flag, RectangleF rectangleF2)
-        {}
+        {
+            DrawFill(rectangleF, fill, flag, rectangleF2);
+        }
 
         internal PointFloat LQC(BatchTextDrawItem batchTextDrawItem, object item)
         { return default(PointFloat); }
 
+        /// <summary>GetLegendBoxContentRect under the name its callers use.</summary>
         internal RectangleF FZC(LegendBoxBase legendBoxBase, bool flag)
-        { return default(RectangleF); }
+        {
+            return GetLegendBoxContentRect(legendBoxBase, flag);
+        }
 
         internal void GetInsideLabelOffsets(Axis3DBase axis3DBase, out float value, out float value2, AxisAlignment3D axisAlignment3D)
         { value = default; value2 = default; }
@@ -114,38 +126,62 @@ namespace Arction.WinForms.Charting
         internal void GTC(bool flag)
         {}
 
+        /// <summary>CreateClipAreaDrawData under the name its callers use.</summary>
         internal object XUC(SeriesBaseXY seriesBaseXY, double value, double value2, float value3, float value4)
-        { return default(object); }
+        {
+            return CreateClipAreaDrawData(seriesBaseXY, value, value2, value3, value4);
+        }
 
+        /// <summary>The layout is made again with the next frame.</summary>
         internal void InternalRecalculateLayout(bool flag)
-        {}
+        {
+            Invalidate();
+        }
 
         internal List<Arction.RenderingDefinitions.Light3D> JRC(View3DBase view3DBase)
         { return new List<Arction.RenderingDefinitions.Light3D>(); }
 
+        /// <summary>FitTextToWidth under the name its callers use.</summary>
         internal void CZC(ref string text, Font font, CC cC, ref RectangleF rectangleF, int value)
-        {}
+        {
+            FitTextToWidth(ref text, font, cC, ref rectangleF, value);
+        }
 
         internal PointFloat[] RWC(PointFloat[] pointFloats, float value, float value2)
         { return default(PointFloat[]); }
 
+        /// <summary>CreateAxisDrawData3D under the name its callers use.</summary>
         internal void ZRC(Axis3DBase axis3DBase, out List<BatchTextDrawItem> list, out BatchTextDrawItem batchTextDrawItem, out List<BatchTextDrawItem> list2, out BatchTextDrawItem batchTextDrawItem2, out List<BatchTextDrawItem> list3)
-        { list = default; batchTextDrawItem = default; list2 = default; batchTextDrawItem2 = default; list3 = default; }
+        {
+            CreateAxisDrawData3D(axis3DBase, out list, out batchTextDrawItem, out list2, out batchTextDrawItem2, out list3);
+        }
 
+        /// <summary>SetPaletteEffectValues under the name its callers use.</summary>
         internal void MSC(ValueRangePalette valueRangePalette)
-        {}
+        {
+            SetPaletteEffectValues(valueRangePalette);
+        }
 
+        /// <summary>CalculateAndSaveSeriesDrawPointsUnderOrOverXGrid under the name its callers use.</summary>
         internal float ShiftPixelRounding(PointLineSeriesBase pointLineSeriesBase, float value)
-        { return default(float); }
+        {
+            return CalculateAndSaveSeriesDrawPointsUnderOrOverXGrid(pointLineSeriesBase, value);
+        }
 
+        /// <summary>CreatePaletteStepFill under the name its callers use.</summary>
         internal Fill DSC(SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, List<PaletteStep> list, Color color, int value, bool flag, bool flag2)
-        { return default(Fill); }
+        {
+            return CreatePaletteStepFill(surfaceFillStyle, valueRangePalette, list, color, value, flag, flag2);
+        }
 
         internal void PLC()
         {}
 
+        /// <summary>ClipToLegendBoxContent under the name its callers use.</summary>
         internal bool TrimRenderingRectToValidRect(LegendBoxBase legendBoxBase, ref RectangleF rectangleF, bool flag)
-        { return default(bool); }
+        {
+            return ClipToLegendBoxContent(legendBoxBase, ref rectangleF, flag);
+        }
 
         internal void GXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
         {}
@@ -153,8 +189,11 @@ namespace Arction.WinForms.Charting
         internal object UBD(PointFloat[] pointFloats, bool flag)
         { return default(object); }
 
+        /// <summary>Asks for a new frame of the whole chart.</summary>
         internal void FullRepaint()
-        {}
+        {
+            Invalidate();
+        }
 
         internal void GetContext(IntPtr handle)
         {}
@@ -180,20 +219,29 @@ namespace Arction.WinForms.Charting
         internal void DrawNonSteppedLines(HighLowSeriesBase highLowSeriesBase, bool flag)
         {}
 
+        /// <summary>DrawFillRectangles under the name its callers use.</summary>
         internal void PYC(List<RectangleF> list, List<Fill> list2, double value, float value2, Color color, bool flag)
-        {}
+        {
+            DrawFillRectangles(list, list2, value, value2, color, flag);
+        }
 
         internal void LLC(global::A.FL fL)
         {}
 
+        /// <summary>RenderAnnotation under the name its callers use.</summary>
         internal void EBD(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
-        {}
+        {
+            RenderAnnotation(value, value2, value3, value4, rectangle, annotationXY, fE);
+        }
 
         internal void PvtRebuildMapLayers()
         {}
 
+        /// <summary>RenderIntensity under the name its callers use.</summary>
         internal void PvtDrawCurrentAxisXIntensity(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
-        {}
+        {
+            RenderIntensity(axisX, value, value2, value3, value4, value5, flag);
+        }
 
         internal PointFloat TBD(TitleBase titleBase, ref Alignment alignment, ref Alignment alignment2)
         { return default(PointFloat); }
@@ -207,8 +255,11 @@ namespace Arction.WinForms.Charting
         internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, float value5, float value6, LineStyle lineStyle, WaterfallWireframeType waterfallWireframeType, List<PaletteStep> list, int value7, float value8, float value9, bool flag, bool flag2)
         { return new List<TwoPointIntegerArray>(); }
 
+        /// <summary>DrawAnnotationText under the name its callers use.</summary>
         internal void OYC(AnnotationBase annotationBase, PointFloat pointFloat, PointFloat pointFloat2)
-        {}
+        {
+            DrawAnnotationText(annotationBase, pointFloat, pointFloat2);
+        }
 
         internal object Pie_CanDrawLegendItem(LegendBoxPie3D legendBoxPie3D, ref RectangleF rectangleF, bool flag)
         { return default(object); }
@@ -219,8 +270,11 @@ namespace Arction.WinForms.Charting
         internal object VUC(AxisX axisX)
         { return default(object); }
 
+        /// <summary>RenderAnnotation under the name its callers use.</summary>
         internal void NYC(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
-        {}
+        {
+            RenderAnnotation(value, value2, value3, value4, rectangle, annotationXY, fE);
+        }
 
         internal void UWC(AxisX axisX, int value, int value2, double value3, double value4, int value5, FE fE)
         {}
@@ -228,11 +282,17 @@ namespace Arction.WinForms.Charting
         internal void OXC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
         {}
 
+        /// <summary>UpdateHighLowSeriesData under the name its callers use.</summary>
         internal void OXC(IList<HighLowSeriesBase> list, int value, double value2, int value3, double value4, double value5)
-        {}
+        {
+            UpdateHighLowSeriesData(list, value, value2, value3, value4, value5);
+        }
 
+        /// <summary>PositionTitleBD under the name its callers use.</summary>
         internal PointFloat DXC(BorderedFilledTitle borderedFilledTitle, ref Alignment alignment, ref Alignment alignment2)
-        { return default(PointFloat); }
+        {
+            return PositionTitleBD(borderedFilledTitle, ref alignment, ref alignment2);
+        }
 
         internal object CreateGridLinePoints(PointFloat[] pointFloats, bool flag, GridOptions gridOptions)
         { return default(object); }
@@ -243,8 +303,11 @@ namespace Arction.WinForms.Charting
         internal float FYC(HighLowSeriesBase highLowSeriesBase, float value)
         { return default(float); }
 
+        /// <summary>RenderBars under the name its callers use.</summary>
         internal void BBD(List<RectangleF> list, List<Fill> list2, int value, float value2, Color color, bool flag)
-        {}
+        {
+            RenderBars(list, list2, value, value2, color, flag);
+        }
 
         internal List<CL> VCD(float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, List<PaletteStep> list, int value7, LineStyle lineStyle, bool flag)
         { return new List<CL>(); }
@@ -276,8 +339,11 @@ namespace Arction.WinForms.Charting
         internal void SXC(PointLineSeriesBase pointLineSeriesBase, int value, double value2, double value3, double value4, int value5, bool flag)
         {}
 
+        /// <summary>RgraphicsSeriesUpdateDrawData under the name its callers use.</summary>
         internal void VXC(HighLowSeriesBase highLowSeriesBase, int value, double value2, double value3, double value4, int value5)
-        {}
+        {
+            RgraphicsSeriesUpdateDrawData(highLowSeriesBase, value, value2, value3, value4, value5);
+        }
 
         internal void TXC(StockSeries stockSeries, int value, AxisX axisX, double value2, double value3, double value4, int value5)
         {}
@@ -315,14 +381,23 @@ namespace Arction.WinForms.Charting
         internal void NRC(View3D view3D)
         {}
 
-        internal void DrawLegendBoxSeriesItem(PieSlice pieSlice, int value, int value2, object item, object item2, int value3, int value4, object item3, Font font, int value5, int value6, Color color, List<BatchTextDrawItem> list)
-        {}
+        /// <summary>Pie_DrawLegendItem under the name its callers use.</summary>
+        internal void DrawLegendBoxSeriesItem(PieSlice slice, int drawX, int drawY, int drawSizeX, int drawSizeY, int drawTextX, int drawTextY, int textMaxLength, Font font, int textMaxSizeX, int textSizeY, Color color, ref List<BatchTextDrawItem> batch)
+        {
+            Pie_DrawLegendItem(slice, drawX, drawY, drawSizeX, drawSizeY, drawTextX, drawTextY, textMaxLength, font, textMaxSizeX, textSizeY, color, ref batch);
+        }
 
+        /// <summary>GetLegendBoxContentRect under the name its callers use.</summary>
         internal RectangleF GetLegendBoxScreenRectangle(LegendBoxBase legendBoxBase, bool flag)
-        { return default(RectangleF); }
+        {
+            return GetLegendBoxContentRect(legendBoxBase, flag);
+        }
 
-        internal void Draw_Polar_DrawSectors(bool flag)
-        {}
+        /// <summary>DrawPolarSectors under the name its callers use.</summary>
+        internal void Draw_Polar_DrawSectors(bool behind)
+        {
+            DrawPolarSectors(behind);
+        }
 
         internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, List<BatchTextDrawItem> list)
         { return default(BatchTextDrawItem); }
@@ -330,17 +405,26 @@ namespace Arction.WinForms.Charting
         internal PointFloat GetDrawingPoint(BatchTextDrawItem batchTextDrawItem, object item)
         { return default(PointFloat); }
 
+        /// <summary>DrawFill under the name its callers use.</summary>
         internal void Views_DrawBevelRectVSIMGL(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
-        {}
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
+        }
 
         internal void UOC()
         {}
 
+        /// <summary>IsMouseOver under the name its callers use.</summary>
         internal bool GPC(int value, int value2)
-        { return default(bool); }
+        {
+            return IsMouseOver(value, value2);
+        }
 
+        /// <summary>CreateEngineInitSettings under the name its callers use.</summary>
         internal EngineInitSettings WQC()
-        { return default(EngineInitSettings); }
+        {
+            return CreateEngineInitSettings();
+        }
 
         internal void KLC()
         {}
@@ -348,17 +432,23 @@ namespace Arction.WinForms.Charting
         internal void WFC()
         {}
 
-        internal void YYC(float value, float value2, object item, int value3, List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
+        internal void YYC<T>(float value, float value2, object marker, int value3, ref List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
         {}
 
         internal void EOC()
         {}
 
-        internal void GUC(bool flag)
-        {}
+        /// <summary>DrawSmithGrid (the grid behind, then in front of the series) under the name its callers use.</summary>
+        internal void GUC(bool behindSeries)
+        {
+            DrawSmithGrid(behindSeries);
+        }
 
+        /// <summary>PrepareView under the name its callers use.</summary>
         internal void RUC(int value, int value2, int value3, int value4, int value5, int value6, YAxesLayout yAxesLayout)
-        {}
+        {
+            PrepareView(value, value2, value3, value4, value5, value6, yAxesLayout);
+        }
 
         internal void AZC()
         {}
@@ -393,8 +483,11 @@ namespace Arction.WinForms.Charting
         internal void LXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
         {}
 
+        /// <summary>UpdateLineSeriesData under the name its callers use.</summary>
         internal void LXC(List<PointLineSeriesBase> list, int value, double value2, int value3, double value4, double value5, bool flag)
-        {}
+        {
+            UpdateLineSeriesData(list, value, value2, value3, value4, value5, flag);
+        }
 
         internal void HVC(AxisX axisX, LB lB, double value, double value2, int value3, RectangleF rectangleF, bool flag)
         {}
@@ -405,8 +498,11 @@ namespace Arction.WinForms.Charting
         internal void IYC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
         {}
 
+        /// <summary>DrawMapLayer under the name its callers use.</summary>
         internal void ZVC(Map map, MapLayer mapLayer, bool flag, bool flag2, bool flag3, Arction.WinForms.Charting.Maps.Region region)
-        {}
+        {
+            DrawMapLayer(map, mapLayer, flag, flag2, flag3, region);
+        }
 
         internal PointFloat[] ClipPointsToRange(PointFloat[] pointFloats, float value, float value2)
         { return default(PointFloat[]); }
@@ -417,8 +513,11 @@ namespace Arction.WinForms.Charting
         internal PointFloat GetTitleCenter(BatchTextDrawItem batchTextDrawItem, object item)
         { return default(PointFloat); }
 
+        /// <summary>DrawFill under the name its callers use.</summary>
         internal void DrawButtonBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
-        {}
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
+        }
 
         internal void ZWC(AxisX axisX, FE fE, ScaleBreak scaleBreak)
         {}
@@ -438,8 +537,11 @@ namespace Arction.WinForms.Charting
         internal void DrawFilledRectangleF(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, int value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
         {}
 
+        /// <summary>DrawBandTitle under the name its callers use.</summary>
         internal void QYC(Band band, int value, Rectangle rectangle)
-        {}
+        {
+            DrawBandTitle(band, value, rectangle);
+        }
 
         internal int RQC(List<BarSeries> list, int value, ref List<OD> list2, double value2, double value3)
         { return default(int); }
@@ -459,11 +561,17 @@ namespace Arction.WinForms.Charting
         internal void OQC(AxisX axisX, AxisY axisY, int value, float value2, List<OD> list, int value3, FE fE)
         {}
 
+        /// <summary>RenderPointLineSeriesTracking under the name its callers use.</summary>
         internal void LZC(AxisX axisX, double value, double value2, LineSeriesCursor lineSeriesCursor, List<PointInt> list, ref bool flag, ref double value3, double value4, ref double value5, PointLineSeriesBase pointLineSeriesBase, ref float value6, ref LineSeriesCoordinateSolveResult lineSeriesCoordinateSolveResult, bool flag2)
-        {}
+        {
+            RenderPointLineSeriesTracking(axisX, value, value2, lineSeriesCursor, list, ref flag, ref value3, value4, ref value5, pointLineSeriesBase, ref value6, ref lineSeriesCoordinateSolveResult, flag2);
+        }
 
+        /// <summary>SolveHighLowCursorCoords under the name its callers use.</summary>
         internal void MZC(HighLowSeriesBase highLowSeriesBase, ref float value, LineSeriesCoordinateSolveResult lineSeriesCoordinateSolveResult, bool flag, ref float value2, ref float value3, double value4, double value5)
-        {}
+        {
+            SolveHighLowCursorCoords(highLowSeriesBase, ref value, lineSeriesCoordinateSolveResult, flag, ref value2, ref value3, value4, value5);
+        }
 
         internal void GAD(AxisX axisX)
         {}
@@ -474,14 +582,20 @@ namespace Arction.WinForms.Charting
         internal void DBD(AxisX axisX, LB lB, double value, double value2, int value3, Rectangle rectangle, int value4)
         {}
 
+        /// <summary>RenderConstantLines under the name its callers use.</summary>
         internal void CBD(AxisX axisX, LB lB, Rectangle rectangle)
-        {}
+        {
+            RenderConstantLines(axisX, lB, rectangle);
+        }
 
         internal PointFloat[] YQC(IE iE, AxisY axisY, int value, float value2, float value3, int[] ints)
         { return default(PointFloat[]); }
 
+        /// <summary>GetAxisXDrawInfo under the name its callers use.</summary>
         internal void ZQC(SeriesBaseXY seriesBaseXY, double value, double value2, int value3, ref int value4, ref float value5, ref float value6, out AxisX axisX, ref double value7, ref double value8, out double value9)
-        { axisX = default; value9 = default; }
+        {
+            GetAxisXDrawInfo(seriesBaseXY, value, value2, value3, ref value4, ref value5, ref value6, out axisX, ref value7, ref value8, out value9);
+        }
 
         internal PointFloat[] QWC(PointFloat[] pointFloats, float value, float value2)
         { return default(PointFloat[]); }
@@ -507,11 +621,17 @@ namespace Arction.WinForms.Charting
         internal void ChangeHeadlessMode(bool flag)
         {}
 
+        /// <summary>The rendering device is made again (VPC) before the next frame, which is asked for.</summary>
         internal void InternalInvalidateRenderingDevice()
-        {}
+        {
+            YE = true;
+            Invalidate();
+        }
 
         internal void RefreshChart()
-        {}
+        {
+            Invalidate();
+        }
 
         internal void ConvertNewRenderOptionsToOld(RenderOptionsState renderOptionsState)
         {}
@@ -528,17 +648,29 @@ namespace Arction.WinForms.Charting
         internal void LayoutLegendBoxPointColor(int value, int value2, object item, object item2, object item3, bool flag, int value3, int value4, bool flag2, bool flag3, float value5, Color color, object item4, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, int value6, object item5, object item6, object item7, object item8, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
         {}
 
+        /// <summary>CreatePaletteStepFill under the name its callers use.</summary>
         internal Fill GetPaletteFill(SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, List<PaletteStep> list, Color color, int value, bool flag, bool flag2)
-        { return default(Fill); }
+        {
+            return CreatePaletteStepFill(surfaceFillStyle, valueRangePalette, list, color, value, flag, flag2);
+        }
 
+        /// <summary>NCD under the name its callers use.</summary>
         internal void TryFillRendererBar(SurfaceFillStyle surfaceFillStyle, Rectangle rectangle, Fill fill, Rectangle rectangle2)
-        {}
+        {
+            NCD(surfaceFillStyle, rectangle, fill, rectangle2);
+        }
 
+        /// <summary>KNC under the name its callers use.</summary>
         internal Color StepFillColor(object item, List<PaletteStep> list, int value)
-        { return default(Color); }
+        {
+            return KNC(item, list, value);
+        }
 
-        internal object KXC(PointLineSeriesBase pointLineSeriesBase)
-        { return default(object); }
+        /// <summary>HasVisibleEventMarkers under the name its callers use.</summary>
+        internal bool KXC(PointLineSeriesBase pointLineSeriesBase)
+        {
+            return HasVisibleEventMarkers(pointLineSeriesBase);
+        }
 
         internal void HYC(PointLineSeriesBase pointLineSeriesBase, int value, float value2, bool flag)
         {}
@@ -547,7 +679,9 @@ namespace Arction.WinForms.Charting
         {}
 
         internal bool IsInDesignMode()
-        { return default(bool); }
+        {
+            return DesignMode || IsDesignTime();
+        }
 
         internal void PrepareView3D()
         {}
@@ -564,14 +698,23 @@ namespace Arction.WinForms.Charting
         internal Vector3[] GetSeriesBoundingBoxCorners()
         { return default(Vector3[]); }
 
+        /// <summary>RenderSeries3D under the name its callers use.</summary>
         internal void DrawSeries3D(out List<BatchTextDrawItem> list, int value, int value2, int value3)
-        { list = default; }
+        {
+            RenderSeries3D(out list, value, value2, value3);
+        }
 
+        /// <summary>DrawRectangles (the 3D view's rectangles) under the name its callers use.</summary>
         internal void DrawRectangles3D()
-        {}
+        {
+            DrawRectangles();
+        }
 
+        /// <summary>DrawPolygons (the 3D view's polygons) under the name its callers use.</summary>
         internal void DrawPolygons3D()
-        {}
+        {
+            DrawPolygons();
+        }
 
         internal void DrawAnnotations3D()
         {}
@@ -591,8 +734,11 @@ namespace Arction.WinForms.Charting
         internal PointFloat GetLabelAnchorPoint(PointFloat pointFloat, PointFloat pointFloat2, Rectangle rectangle, float value)
         { return default(PointFloat); }
 
-        internal object CalcSubDiv(object item, Axis3DBase axis3DBase)
-        { return default(object); }
+        /// <summary>CalculateMinorTickValues under the name its callers use.</summary>
+        internal double[] CalcSubDiv(double[] majorValues, Axis3DBase axis)
+        {
+            return CalculateMinorTickValues(majorValues, axis);
+        }
 
         internal object ColorActiveElement(AxisTitle3D axisTitle3D)
         { return default(object); }
@@ -663,14 +809,23 @@ namespace Arction.WinForms.Charting
         internal void IPC(int value, int value2)
         {}
 
+        /// <summary>Render3D (the 3D view's frame) under the name the frame pipeline uses.</summary>
         internal void ERC()
-        {}
+        {
+            Render3D();
+        }
 
+        /// <summary>Draw_Polar (the polar view's frame) under the name the frame pipeline uses.</summary>
         internal void MTC()
-        {}
+        {
+            Draw_Polar();
+        }
 
+        /// <summary>Draw3DPie (the pie view's frame) under the name the frame pipeline uses.</summary>
         internal void HTC()
-        {}
+        {
+            Draw3DPie();
+        }
 
         internal void KPC(HorizontalScrollBar horizontalScrollBar)
         {}
@@ -732,20 +887,29 @@ namespace Arction.WinForms.Charting
         internal void IVC(RectangleF rectangleF, BatchTextDrawItem batchTextDrawItem)
         {}
 
+        /// <summary>DrawChartEventMarkers under the name its callers use.</summary>
         internal void WYC(AxisX axisX, double value, double value2, int value3, FE fE)
-        {}
+        {
+            DrawChartEventMarkers(axisX, value, value2, value3, fE);
+        }
 
         internal void BWC(Map map)
         {}
 
-        internal QD MWC(ViewBase viewBase, CC measureText)
-        { return default(QD); }
+        /// <summary>Where the chart's title is drawn in the view (GetChartTitleDrawData).</summary>
+        internal QD MWC(ViewBase view, CC measureText)
+        {
+            return GetChartTitleDrawData(view, measureText);
+        }
 
         internal int GetLabelDivider(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
         { return default(int); }
 
+        /// <summary>CalculateYTickPoints under the name its callers use.</summary>
         internal void ComputeYTickPoints(int value, int value2, double[] doubles, AxisY axisY, float value3, float value4, PointFloat[] pointFloats, int value5, double value6, int value7)
-        {}
+        {
+            CalculateYTickPoints(value, value2, doubles, axisY, value3, value4, pointFloats, value5, value6, value7);
+        }
 
         internal PointFloat[] ComputeMinorTicksLinear(double[] doubles, AxisY axisY, double value, double value2, int value3, int value4, int value5, int value6, float value7, float value8)
         { return default(PointFloat[]); }
@@ -753,8 +917,11 @@ namespace Arction.WinForms.Charting
         internal PointFloat[] ComputeMinorTicksLogarithmic(PointFloat[] pointFloats, double[] doubles, bool flag, int value, int value2, int value3, float value4, float value5, bool flag2, double value6, AxisY axisY)
         { return default(PointFloat[]); }
 
+        /// <summary>SetPaletteToEffect under the name its callers use.</summary>
         internal void SetPaletteEffectParameters(AxisY axisY, ValueRangePalette valueRangePalette)
-        {}
+        {
+            SetPaletteToEffect(axisY, valueRangePalette);
+        }
 
         internal void DrawFillRect(RectangleF rectangleF, Fill fill, bool flag, Rectangle rectangle)
         {}
@@ -768,14 +935,23 @@ namespace Arction.WinForms.Charting
         internal void SetWireframePaletteOnEffect(IntensitySeriesBase intensitySeriesBase)
         {}
 
+        /// <summary>UpdateLineSeriesData under the name its callers use.</summary>
         internal void RenderLinesBatch(List<PointLineSeriesBase> list, int value, double value2, int value3, double value4, double value5, bool flag)
-        {}
+        {
+            UpdateLineSeriesData(list, value, value2, value3, value4, value5, flag);
+        }
 
+        /// <summary>SetPointerErrorBarDataStructures under the name its callers use.</summary>
         internal void DrawErrorBars(PointLineSeriesBase pointLineSeriesBase, double value, double value2, int value3, double value4, int value5, int value6)
-        {}
+        {
+            SetPointerErrorBarDataStructures(pointLineSeriesBase, value, value2, value3, value4, value5, value6);
+        }
 
+        /// <summary>CalculateStockSeriesPoints under the name its callers use.</summary>
         internal void CalculateStockSeriesDrawData(StockSeries stockSeries, double value, double value2, int value3, double value4)
-        {}
+        {
+            CalculateStockSeriesPoints(stockSeries, value, value2, value3, value4);
+        }
 
         internal void BindPalette(object item, ValueRangePalette valueRangePalette)
         {}
@@ -786,8 +962,11 @@ namespace Arction.WinForms.Charting
         internal int BYC()
         { return default(int); }
 
+        /// <summary>DrawPointLineSeries under the name its callers use.</summary>
         internal void QXC(List<PointLineSeriesBase> list, int value, AxisX axisX, double value2, double value3, bool flag, int value4, int value5)
-        {}
+        {
+            DrawPointLineSeries(list, value, axisX, value2, value3, flag, value4, value5);
+        }
 
         internal void SetPaletteToShader9x(ValueRangePalette valueRangePalette, bool flag)
         {}
@@ -846,20 +1025,31 @@ namespace Arction.WinForms.Charting
         internal void PvtDrawFillInChartRect(Rectangle rectangle, Fill fill, bool flag)
         {}
 
+        /// <summary>PVC under the name its callers use.</summary>
         internal void PvtDetermineLineFormattingUsage(Map map, Arction.WinForms.Charting.Maps.Region region, MapLayer mapLayer, ref bool flag, ref LineStyle lineStyle)
-        {}
+        {
+            PVC(map, region, mapLayer, ref flag, ref lineStyle);
+        }
 
-        internal object PvtCreateUserSetMainTitleTransferables(ViewBase viewBase)
-        { return default(object); }
+        internal QD PvtCreateUserSetMainTitleTransferables(ViewBase view)
+        {
+            return GetChartTitleDrawData(view, BG);
+        }
 
         internal PointFloat CalculateDockedCanvasSizeWithoutMainTitle(BatchTextDrawItem batchTextDrawItem, object item)
         { return default(PointFloat); }
 
+        /// <summary>WBD under the name its callers use.</summary>
         internal void PvtDrawRectangleImpl(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2)
-        {}
+        {
+            WBD(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2);
+        }
 
+        /// <summary>PositionTitleBD under the name its callers use.</summary>
         internal PointFloat DrawTextNoMap(BorderedFilledTitle borderedFilledTitle, ref Alignment alignment, ref Alignment alignment2)
-        { return default(PointFloat); }
+        {
+            return PositionTitleBD(borderedFilledTitle, ref alignment, ref alignment2);
+        }
 
         internal PointFloat GdiPlusPointCompensation(BatchTextDrawItem batchTextDrawItem, object item)
         { return default(PointFloat); }
@@ -876,8 +1066,11 @@ namespace Arction.WinForms.Charting
         internal int SWC(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
         { return default(int); }
 
+        /// <summary>MiniScaleBD under the name its callers use.</summary>
         internal void VBD(AxisY axisY, float value, float value2, int value3, int value4, ref List<BatchTextDrawItem> list)
-        {}
+        {
+            MiniScaleBD(axisY, value, value2, value3, value4, ref list);
+        }
 
         internal void FCD(int value)
         {}
@@ -888,8 +1081,14 @@ namespace Arction.WinForms.Charting
         internal void QCD(int value, int value2, int value3, object item, double value4, Color color, SurfaceFillStyle surfaceFillStyle, string text, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
         {}
 
-        internal bool XJC(IntPtr handle, int value, WD[] wDs, object item)
-        { return default(bool); }
+        /// <summary>Reads the touch points of a touch message (its lParam) into inputs (Windows' GetTouchInputInfo).</summary>
+        internal bool XJC(IntPtr touchInput, int count, WD[] inputs, int inputSize)
+        {
+            return GetTouchInputInfo(touchInput, count, inputs, inputSize > 0 ? inputSize : System.Runtime.InteropServices.Marshal.SizeOf(typeof(WD)));
+        }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool GetTouchInputInfo(IntPtr hTouchInput, int cInputs, [System.Runtime.InteropServices.In, System.Runtime.InteropServices.Out] WD[] pInputs, int cbSize);
 
         internal void VLC()
         {}
@@ -897,38 +1096,65 @@ namespace Arction.WinForms.Charting
         internal void KQC(ColorTheme colorTheme)
         {}
 
+        /// <summary>ResetFillBackground under the name its callers use.</summary>
         internal void ALC(Fill fill)
-        {}
+        {
+            ResetFillBackground(fill);
+        }
 
         internal void QKC()
         {}
 
+        /// <summary>ResetView3D under the name its callers use.</summary>
         internal void FLC(View3D view3D)
-        {}
+        {
+            ResetView3D(view3D);
+        }
 
+        /// <summary>ResetViewXY under the name its callers use.</summary>
         internal void CLC(ViewXY viewXY)
-        {}
+        {
+            ResetViewXY(viewXY);
+        }
 
+        /// <summary>ResetViewPolar under the name its callers use.</summary>
         internal void DLC(ViewPolar viewPolar)
-        {}
+        {
+            ResetViewPolar(viewPolar);
+        }
 
+        /// <summary>ResetViewSmith under the name its callers use.</summary>
         internal void ELC(ViewSmith viewSmith)
-        {}
+        {
+            ResetViewSmith(viewSmith);
+        }
 
+        /// <summary>ResetViewPie3D under the name its callers use.</summary>
         internal void GLC(ViewPie3D viewPie3D)
-        {}
+        {
+            ResetViewPie3D(viewPie3D);
+        }
 
+        /// <summary>ChangeActiveView under the name its callers use.</summary>
         internal void HLC(ActiveView activeView)
-        {}
+        {
+            ChangeActiveView(activeView);
+        }
 
         internal void RKC()
         {}
 
+        /// <summary>ResetRenderOptions under the name its callers use.</summary>
         internal void JLC(RenderOptionsCommon renderOptionsCommon)
-        {}
+        {
+            ResetRenderOptions(renderOptionsCommon);
+        }
 
+        /// <summary>ResetChartOptions under the name its callers use.</summary>
         internal void ILC(ChartOptions chartOptions)
-        {}
+        {
+            ResetChartOptions(chartOptions);
+        }
 
         internal void UQC(Stream stream)
         {}
@@ -948,14 +1174,17 @@ namespace Arction.WinForms.Charting
         internal void BZC(int value)
         {}
 
-        internal float GetDpiScale(int value)
-        { return default(float); }
+        /// <summary>The scale of a DPI (1 at 96 DPI).</summary>
+        internal float GetDpiScale(int dpi)
+        {
+            return dpi / 96f;
+        }
 
         internal void RecalculateScalingRatio()
         {}
 
-        internal void SetWindowPos(nint handle, IntPtr handle2, int value, int value2, int value3, int value4, int value5)
-        {}
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags);
 
         internal void CreateDefaultFills()
         {}
@@ -963,11 +1192,14 @@ namespace Arction.WinForms.Charting
         internal void InitializeLayout()
         {}
 
+        /// <summary>CheckAlfLibraryCompatibility under the name its callers use.</summary>
         internal void InternalLicenseFileValid(out int value)
-        { value = default; }
+        {
+            CheckAlfLibraryCompatibility(out value);
+        }
 
-        internal void SetParent(IntPtr handle, IntPtr handle2)
-        {}
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
 
         internal void UpdateActiveViewState()
         {}
@@ -978,8 +1210,11 @@ namespace Arction.WinForms.Charting
         internal void YSC(List<BarSeries3D> list)
         {}
 
+        /// <summary>LMC under the name its callers use.</summary>
         internal void LayoutLegendBox(LegendBoxXY legendBoxXY)
-        {}
+        {
+            LMC(legendBoxXY);
+        }
 
         internal void RenderLegendBoxFrame(LegendBoxXY legendBoxXY, int value, int value2, object item, object item2, int value3, bool flag)
         {}
@@ -1002,8 +1237,11 @@ namespace Arction.WinForms.Charting
         internal void RenderRectangle3D(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, int value2, Color color, Color color2)
         {}
 
+        /// <summary>TMC under the name its callers use.</summary>
         internal LegendBoxSurfaces GetLegendBoxSurfaces(LegendBoxBase legendBoxBase)
-        { return default(LegendBoxSurfaces); }
+        {
+            return TMC(legendBoxBase);
+        }
 
         /// <summary>The delayed-draw timer's tick: one frame is asked for, and the timer waits for the next request.</summary>
         private void YLC(object sender, EventArgs e)
@@ -1026,10 +1264,10 @@ namespace Arction.WinForms.Charting
         {
         }
 
-        /// <summary>Orders walls farthest first (by their distance from the camera, m_fDistance).</summary>
+        /// <summary>CompareWallsByDistance under the name its callers use.</summary>
         private int ISC(WallBase wall1, WallBase wall2)
         {
-            return 0;
+            return CompareWallsByDistance(wall1, wall2);
         }
 
         // Members that the chart's other classes (and the classes taken from 004) use under their own names: most
@@ -1111,9 +1349,6 @@ namespace Arction.WinForms.Charting
         internal PrinterSettings m_printerSettings { get { return KD; } set { KD = value; } }
         internal ViewBase m_activeView { get { return m_ActiveViewObj; } }
         internal CC MeasureString { get { return MeasureTextWithEngine; } }
-
-        /// <summary>The GDI engine while it renders for export (vector output), else none.</summary>
-        internal IRenderingEngine VectorRenderer { get { return m_reGDI; } }
 
         /// <summary>Where the frame goes: the screen unless a print or export is under way.</summary>
         internal GPDestination CurrentDestination { get { return GPDestination.Screen; } }
@@ -1234,14 +1469,6 @@ namespace Arction.WinForms.Charting
             return list;
         }
 
-        internal void MLC()
-        {
-        }
-
-        internal void NLC()
-        {
-        }
-
         internal void SetUpdatePending()
         {
         }
@@ -1297,9 +1524,14 @@ namespace Arction.WinForms.Charting
         }
 
         /// <summary>The mouse position of a mouse event in the chart's coordinates.</summary>
-        internal System.Drawing.Point YOC(MouseEventArgs e, bool flag)
+        internal Double2 YOC(MouseEventArgs e, bool flag)
         {
-            return e != null ? e.Location : System.Drawing.Point.Empty;
+            return e != null ? new Double2(e.X, e.Y) : new Double2(0, 0);
+        }
+
+        internal Double2 ZOC(MouseEventArgs e)
+        {
+            return YOC(e, false);
         }
 
         /// <summary>
@@ -1314,10 +1546,10 @@ namespace Arction.WinForms.Charting
                 new PointFloat(0.5f, 0.5f), label.m_textStyle.m_font, label.m_textStyle.m_color, label.m_dAngle, ref measured);
         }
 
-        /// <summary>The notice for a licence error level (its name; the notice texts are in the hidden string table).</summary>
+        /// <summary>The notice for a licence error level (HandleFatalLicenseError).</summary>
         internal string WLC(AlfErrorLevel level)
         {
-            return level.ToString();
+            return HandleFatalLicenseError(level);
         }
 
         /// <summary>A message of the rendering engine goes out as a chart message.</summary>
@@ -1341,6 +1573,112 @@ namespace Arction.WinForms.Charting
         /// <summary>Forgets the messages shown so far (the chart keeps none of its own here).</summary>
         internal void ResetErrorMessages()
         {
+        }
+
+        /// <summary>
+        /// The GDI engine's destination for a frame drawn through it: C is the printer (the frame path sets the print
+        /// size for it), A the control, the others an image kept for export.
+        /// </summary>
+        private static Arction.RenderingEngineGDI.RenderDestination GdiDestinationOf(global::A.ZK destination)
+        {
+            switch (destination)
+            {
+                case global::A.ZK.A: return Arction.RenderingEngineGDI.RenderDestination.LC;
+                case global::A.ZK.C: return Arction.RenderingEngineGDI.RenderDestination.Printer;
+                default: return Arction.RenderingEngineGDI.RenderDestination.TM;
+            }
+        }
+
+        /// <summary>The handler of the chart's internal event (nothing raises it in this build).</summary>
+        internal delegate void InternalChartEventHandler(object sender, EventArgs e);
+
+        /// <summary>Something that measures text as the engine does (a measurer given in place of the engine's).</summary>
+        internal interface MeasureStringMethod
+        {
+            RectangleRD MeasureString(string text, SharedFont font);
+        }
+
+        // More names that the chart's classes of other builds use for the chart's state and calls (written from
+        // those callers).
+
+        internal int m_mouseX { get { return m_iMouseX; } set { m_iMouseX = value; } }
+        internal int m_mouseY { get { return m_iMouseY; } set { m_iMouseY = value; } }
+        internal int m_iHeightPix { get { return at; } }
+        internal float m_rightX { get { return au; } }
+        internal int m_iXYViewDoBatchUpdates { get { return m_iPublicBeginUpdateCount; } }
+        internal float DpiScaleX { get { return DpiHelper.DpiXFactor; } }
+        internal float DpiScaleY { get { return DpiHelper.DpiYFactor; } }
+        internal object ED;
+        internal string KB;
+        internal double LL;
+
+        /// <summary>The graphics the GDI+ export and print drawing draws into while it runs (none otherwise).</summary>
+        internal Graphics al;
+
+        private Graphics m_measureGraphics;
+
+        /// <summary>A graphics to measure texts with (on a 1 x 1 bitmap, made when first asked for).</summary>
+        internal Graphics m_graphicsXA
+        {
+            get
+            {
+                if (m_measureGraphics == null)
+                    m_measureGraphics = Graphics.FromImage(new Bitmap(1, 1));
+                return m_measureGraphics;
+            }
+        }
+
+        internal int GetProcessorCountToUse()
+        {
+            return GetThreadCount();
+        }
+
+        /// <summary>Whether the licence lets the chart raise its events (the licence check decides: 0 is licensed).</summary>
+        internal bool CheckLicense(bool flag)
+        {
+            int errorCode;
+            CheckAlfLibraryCompatibility(out errorCode);
+            return errorCode == 0;
+        }
+
+        internal bool CheckEventsRisingFlag(bool flag)
+        {
+            return true;
+        }
+
+        internal bool IsVisible()
+        {
+            return Visible;
+        }
+
+        internal System.Drawing.Point ScreenToClient(System.Drawing.Point point)
+        {
+            return PointToClient(point);
+        }
+
+        internal bool FireChartNotification(Delegate eventDelegate, object[] args)
+        {
+            return QNC(eventDelegate, args);
+        }
+
+        internal bool PropertyActionExecute(Delegate eventDelegate, object[] args)
+        {
+            return QNC(eventDelegate, args);
+        }
+
+        internal bool RaiseEvent(Delegate eventDelegate, object sender, EventArgs args)
+        {
+            return QNC(eventDelegate, new object[] { sender, args });
+        }
+
+        internal void XBC(ErrorType errorType, object source, string message, string stackTrace, bool forceThrow)
+        {
+            OPC(errorType, source, message, stackTrace, forceThrow);
+        }
+
+        internal void ChartAnnotation(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null)
+        {
+            GJC(severity, type, source, details, stackTrace);
         }
     }
 }

@@ -5,7 +5,7 @@ using System.Windows.Media.Imaging;
 
 namespace Arction.Wpf.Charting
 {
-    public static class ConversionRoutines
+    public static partial class ConversionRoutines
     {
         /// <summary>
         /// Converts a Windows Forms color into a WPF color.
@@ -25,6 +25,100 @@ namespace Arction.Wpf.Charting
         public static System.Drawing.Color ToWinFormsColor(System.Windows.Media.Color color)
         {
             return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
+        }
+
+        // The two conversions under the names the XY axes and series give them (012's A and B, ConvertColor,
+        // GetColorFromDrawingColor).
+        internal static System.Windows.Media.Color A(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Drawing.Color B(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Windows.Media.Color ConvertColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Drawing.Color ToSystemDrawingColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Drawing.Color MediaColorToWinformsColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Drawing.Color Convert_WBrush_to_DColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Windows.Media.Color Convert_DColor_to_WColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Windows.Media.Color WinformsColorToMediaColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        // The high-low series' names.
+        internal static System.Windows.Media.Color ToColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Drawing.Color ToColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        // The event marker fill's names.
+        internal static System.Windows.Media.Color Convert(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Drawing.Color BackConvert(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Windows.Size ToWpfSize(this System.Drawing.Size size)
+        {
+            return new System.Windows.Size(size.Width, size.Height);
+        }
+
+        internal static System.Drawing.Size ToWinFormsSize(this System.Windows.Size size)
+        {
+            return new System.Drawing.Size((int)System.Math.Round(size.Width), (int)System.Math.Round(size.Height));
+        }
+
+        internal static System.Windows.Media.Color ToSWCMediaColor(this System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Drawing.Color GetDrawingColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Windows.Media.Color ToMediaColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
+        }
+
+        internal static System.Windows.Media.Color GetColorFromDrawingColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
         }
 
         internal static Image ConvertFrameToImage(BitmapFrame frame)

@@ -16,15 +16,11 @@ using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using System.ComponentModel.Composition;
 using System.Resources;
-using Arction.Wpf.Charting.Formatting;
 using Arction.RenderingDefinitions;
 using System.Windows.Documents;
-using Arction.Wpf.Charting.Legends;
-using Arction.Wpf.Charting.RenderingEngines;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.RenderingEngine;
 using WpfColor = System.Windows.Media.Color;
-using Arction.Wpf.Charting.SeriesXY.EventMarkers;
 
 namespace Arction.Wpf.Charting
 {
@@ -769,7 +765,7 @@ namespace Arction.Wpf.Charting
 
             // True only with the line renderer and a wtenw engine descriptor other than None. It
             // decides whether wtenx receives the clip before or after the stencil setup.
-            bool clearAndPopulateGraphicsState = useLineRenderer && this.wtenw.RenderingEngineDescriptor != CoreGFXRenderingEngineDescriptor.None;
+            bool clearAndPopulateGraphicsState = useLineRenderer && this.wtenw.yphqk != fxpkg.None;
 
             for (int i = 0; i < thi; i++)
             {

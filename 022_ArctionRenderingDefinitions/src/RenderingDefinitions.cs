@@ -1160,6 +1160,13 @@ namespace Arction.RenderingDefinitions
 	/// Border type.
 	/// </summary>
 	[Description("Border type.")]
+	/// <summary>
+	/// The renderer as the chart's nodes are prepared for it (the event markers' Init); the callers name no member.
+	/// </summary>
+	public interface CRenderingInterface
+	{
+	}
+
 	public enum BorderType
 	{
 		/// <summary>
@@ -1178,7 +1185,9 @@ namespace Arction.RenderingDefinitions
 		[Description("Border is outside the object")]
 		Outer = 2,
 		BORDER_INSIDE = Inner,
-		BORDER_OUTSIDE = Outer
+		BORDER_OUTSIDE = Outer,
+		// Border on the right and bottom sides (011's Smith data cursor labels); the engines draw no border for it.
+		RightBottom = 3
 	}
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
@@ -1409,7 +1418,9 @@ namespace Arction.RenderingDefinitions
 		BottomLeftToTopRight = 30,
 		InsideTopLeftAndOutsideBottomRight = 31,
 		InsideBottomRightAndOutsideTopLeft = 32,
-		Angled_Quarter = 33
+		Angled_Quarter = 33,
+		// 011's Smith data cursor's name of the same direction.
+		LeftTopToRightBottom = TopLeftToBottomRight
 	}
 
 	/// <summary>
@@ -1819,7 +1830,9 @@ namespace Arction.RenderingDefinitions
 		Paletted = 2,
 		SolidColored = 3,
 		Height3D = 4,
-		Intensity = 5
+		Intensity = 5,
+		[Description("No fill (the surface's Bitmap and None fill styles map to it).")]
+		None = 6
 	}
 
 	/// <summary>
@@ -1872,9 +1885,15 @@ namespace Arction.RenderingDefinitions
 		None = 0,
 		[Description("Normal anti-aliasing.")]
 		Normal = 1,
+		// Other spellings the charts use.
+		Disabled = None,
+		Off = None,
+		MD_ANTIALIAS_NONE = None,
+		On = Normal,
+		Quality = Normal,
+		Default = Normal,
 		Enabled = Normal,
 		Full = Normal,
-		Disabled = None,
 		NoAntialiasing = None
 	}
 
@@ -1892,6 +1911,9 @@ namespace Arction.RenderingDefinitions
 		Bevel = 2,
 		[Description("Rounded joint.")]
 		Round = 3,
+		// Other spellings the charts use.
+		Disabled = None,
+		MD_LINE_MITER = Miter,
 		AutoMiter = 4,
 		Beveled = Bevel,
 		joint = 6,
@@ -1914,6 +1936,8 @@ namespace Arction.RenderingDefinitions
 		NormalWithShading = 2,
 		[Description("Hairline, one pixel wide.")]
 		Hairline = 3,
+		// Other spelling the charts use.
+		MD_LINE_NONE = None,
 		Speed = 4
 	}
 
@@ -1936,6 +1960,9 @@ namespace Arction.RenderingDefinitions
 		DashDot = 0x03FFC030,
 		[Description("Small dots.")]
 		SmallDot = 0x55555555,
+		// Other spellings the charts use.
+		FullLine = Solid,
+		Continuous = Solid,
 		DashAndDot = DashDot,
 		Dashed = Dash,
 		EMPTY = None,
@@ -2035,7 +2062,13 @@ namespace Arction.RenderingDefinitions
 		PointShape = UsePointShapeDataColor,
 		Point1 = Fill01,
 		Everything = 10,
-		AutoColor = 11
+		AutoColor = 11,
+		// The charts' other names of the same targets (the GDI painters of 011 and 025).
+		TailColor = GradientColor2,
+		TailFillColor = GradientColor3,
+		LineTop = GradientColor2,
+		LineBottom = GradientColor3,
+		LineLeft = Border
 	}
 
 	/// <summary>
@@ -2915,6 +2948,14 @@ namespace Arction.RenderingDefinitions
 		[Description("Cross around the zoom area.")]
 		CrossAroundArea = 6,
 		[Description("Zoom done.")]
-		ZoomDone = 7
+		ZoomDone = 7,
+		// The charts' 3D views name the styles by the zoom they draw: a box of the new range (Box, Range), a
+		// shrinking cross when zooming out (CrossShrinking, Zoom), none yet (Default, NONE).
+		Box = EdgeTube,
+		Range = EdgeTube,
+		CrossShrinking = Edge,
+		Zoom = Edge,
+		Default = None,
+		NONE = None
 	}
 }

@@ -1,3 +1,4 @@
+using Arction.RenderingDefinitions;
 namespace Arction.Wpf.Charting
 {
 	using System;
@@ -19,7 +20,7 @@ namespace Arction.Wpf.Charting
 	[ Serializable() ]
 	[ Description ("Bitmap fill.") ]
 	[ TypeConverter( typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter)) ]
-	public class BitmapFill : ChartNode
+	public partial class BitmapFill : ChartNode
 	{
 		#region Constructors.
 
@@ -84,6 +85,12 @@ namespace Arction.Wpf.Charting
 		/// Release memory holded for bitmap image and restore variables to default state for resource allocation.
 		/// </para>
 		/// </summary>
+		// The view's name of the release of the bitmap.
+		internal void ReleaseBitmap()
+		{
+			DeleteOldBitmap();
+		}
+
 		internal void DeleteOldBitmap()
 		{
 			// Delete old texture stored in rendering engine.
@@ -341,6 +348,12 @@ namespace Arction.Wpf.Charting
 		/// </summary>
 		[ NonSerialized() ]
 		internal int m_iTexture = -1;
+
+		/// <summary>
+		/// Rendering resource made of the image and kept for the next drawing (the high-low series' name).
+		/// </summary>
+		[ NonSerialized() ]
+		internal IDisposable CachedHandle;
 		
 		/// <summary>
 		/// <para>

@@ -5,9 +5,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Arction.Wpf.Charting.Views;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting {
-    public sealed partial class LightningChartUltimate : ContentControl, IChartNode, IWeakEventListener, System.IDisposable {
+    public sealed partial class LightningChart : ContentControl, IChartNode, IWeakEventListener, System.IDisposable {
 
         /// <summary>
         /// unchecked is required because 0x8007000E is above int.MaxValue as a literal. The cast
@@ -104,7 +105,7 @@ namespace Arction.Wpf.Charting {
                 // If a render is in progress, the engine is not disposed under it. The restart is
                 // postponed to the recreate timer.
                 lock (NU) {
-                    if (MU == AppAsyncState.Rendering) {
+                    if (MU == FD.Rendering) {
                         StartRecreateTimer();
                         return;
                     }
@@ -164,7 +165,7 @@ namespace Arction.Wpf.Charting {
                     if (initialized) {
                         OV = candidate.ToDeviceType();
                         NV = candidate.DeviceIndex;
-                        RU = RenderingSurfaceState.Ready;
+                        RU = GD.Ready;
                         RV = engine.MaxAntiAliasLevel();
                         // m_rd is assigned in this method only when a candidate initialized, and
                         // the loop stops at that first success.
@@ -229,7 +230,7 @@ namespace Arction.Wpf.Charting {
                     InitializeEngineResources();
                     m_rd.EngineMessage += new Arction.RenderingEngine.RenderingEngineBase.EngineMessageHandler(RenderingEngine_EngineMessage);
                     m_rd.ReEmitInitTimeWarnings();
-                    RU = RenderingSurfaceState.Ready;
+                    RU = GD.Ready;
                 } else {
                     NV = 0;
                     OV = RendererDeviceType.None;
@@ -295,7 +296,7 @@ namespace Arction.Wpf.Charting {
             RenderDeviceInfo info = default(RenderDeviceInfo);
 
             if (m_rd != null) {
-                if (RU == RenderingSurfaceState.Ready || RU == RenderingSurfaceState.Resizing) {
+                if (RU == GD.Ready || RU == GD.Resizing) {
                     info = GetEngineRenderDeviceInfo();
                 }
             }
@@ -508,7 +509,7 @@ namespace Arction.Wpf.Charting {
                 return;
             }
             try {
-                if (RU == RenderingSurfaceState.Recreate) {
+                if (RU == GD.Recreate) {
                     if (this.ActualWidth <= 0 || this.ActualHeight <= 0) {
                         return;
                     }
@@ -525,7 +526,7 @@ namespace Arction.Wpf.Charting {
             }
             catch {
                 VisualEventHelp(true);
-                RU = RenderingSurfaceState.NoSurface;
+                RU = GD.NoSurface;
 
             }
         }
@@ -755,13 +756,13 @@ namespace Arction.Wpf.Charting {
         /// MU and VV are saved, replaced with Async and 0 for the duration of the rendering-thread
         /// call, then restored. All of this happens while the NU lock is held.
         /// </summary>
-        private void internalRenderAsync(RenderingMethod appRenderingMethod, string advancedBitmapFileName) {
+        private void internalRenderAsync(global::A.NC appRenderingMethod, string advancedBitmapFileName) {
             if (Guard_CheckDeviceUnavailability()) {
                 return;
             }
 
 
-            AppAsyncState aRenderRequestIndicatorSave;
+            FD aRenderRequestIndicatorSave;
             int visibilityCheckSave;
 
             bool jhg = false;
@@ -769,7 +770,7 @@ namespace Arction.Wpf.Charting {
                 Monitor.Enter(NU, ref jhg);
                 aRenderRequestIndicatorSave = MU;
                 visibilityCheckSave = VV;
-                MU = AppAsyncState.Async;
+                MU = FD.Async;
                 VV = 0;
 
                 PU = true;

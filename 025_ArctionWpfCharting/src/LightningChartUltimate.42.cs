@@ -9,13 +9,14 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using wd = System.Drawing;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, IWeakEventListener, IChartNode
+    public sealed partial class LightningChart : System.Windows.Controls.ContentControl, IWeakEventListener, IChartNode
     {
         /// <summary>
         /// Places one series' marker for a line-series cursor. It either draws a horizontal

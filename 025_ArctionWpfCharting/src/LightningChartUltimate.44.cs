@@ -1,5 +1,6 @@
 namespace Arction.Wpf.Charting
 {
+    using ViewBase = Arction.Wpf.Charting.Views.ViewBase;
     using System;
     using System.Collections.Generic;
     using System.Windows;
@@ -13,7 +14,7 @@ namespace Arction.Wpf.Charting
     using Arction.Wpf.Charting.SeriesXY;
     using A;
 
-    public sealed partial class LightningChartUltimate : ContentControl, IWeakEventListener, IChartNode, IDisposable
+    public sealed partial class LightningChart : ContentControl, IWeakEventListener, IChartNode, IDisposable
     {
         private void GJD(ViewBase view)
         {

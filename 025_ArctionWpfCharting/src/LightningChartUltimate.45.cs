@@ -9,15 +9,12 @@ using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Shapes;
 using Arction.Wpf.Charting.EventMarkers;
 using Arction.Wpf.Charting.Views;
 using System.Collections;
 using Arction.Licensing;
 using RenderEngTypes = Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
-using Arction.Wpf.Charting.SeriesXY.ColorPalettes;
-using Arction.Wpf.Charting.LegendBoxes;
 using Color = System.Drawing.Color;
 using RectangleF = System.Drawing.RectangleF;
 
@@ -28,7 +25,7 @@ namespace Arction.Wpf.Charting
 	/// <summary>
 	/// Chart control.
 	/// </summary>
-	public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode
+	public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode
 	{
 		#region Private methods
 
@@ -38,8 +35,7 @@ namespace Arction.Wpf.Charting
 		/// bCheckHorizontalVisibility is true, only the symbol drawing is skipped if it lies wholly
 		/// outside the left and right margins. The hit rectangle and the label are still produced.
 		/// </summary>
-		private void DrawMarkerPlain<T>(float SX, float SY, EventMarkerCommonBase<T> _mark, int iPage, ref List<BatchTextDrawItem> list_tdiLabels, bool bCheckHorizontalVisibility)
-			where T : ChartNode
+		private void DrawMarkerPlain(float SX, float SY, EventMarkerCommonBase _mark, int iPage, ref List<BatchTextDrawItem> list_tdiLabels, bool bCheckHorizontalVisibility)
 		{
 			// If either coordinate fails this check, nothing is drawn and the stored hit
 			// rectangles keep their previous values.

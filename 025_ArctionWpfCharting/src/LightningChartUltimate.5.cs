@@ -1,3 +1,4 @@
+using Arction.RenderingDefinitions;
 namespace Arction.Wpf.Charting
 {
     using System;
@@ -7,7 +8,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// Chart control.
     /// </summary>
-    public sealed partial class LightningChartUltimate : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, global::A.A, IDisposable
+    public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, global::A.A, IDisposable
     {
         #region PRIVATE MEMBERS
 

@@ -77,34 +77,6 @@ namespace Arction.WinForms.Charting.EventMarkers
             SDD(ref x, ref y);
         }
 
-        /// <summary>Forgets the symbol rectangles, so the next frame places the marker again.</summary>
-        internal virtual void InvalidateBounds(bool symbolOnly = false)
-        {
-            m_rectSymbolPage0 = System.Drawing.RectangleF.Empty;
-            m_rectSymbolPage1 = System.Drawing.RectangleF.Empty;
-        }
-
-        /// <summary>The symbol's shape, flag state and size; the markers with point-shape symbols override them.</summary>
-        internal virtual Shape ConvertShapeType()
-        {
-            return SymbolShape();
-        }
-
-        internal virtual bool HaveFlag()
-        {
-            return false;
-        }
-
-        internal virtual float GetShapeWidth()
-        {
-            return GetHalfWidth() * 2f;
-        }
-
-        internal virtual float GetShapeHeight()
-        {
-            return GetHalfHeight() * 2f;
-        }
-
         /// <summary>The same hooks under the names the round markers override (each calls the one above).</summary>
         internal virtual Shape YHC()
         {

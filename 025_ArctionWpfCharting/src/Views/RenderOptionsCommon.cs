@@ -15,17 +15,10 @@ using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Views.ViewPie3D;
 using Arction.Wpf.Charting.Views.ViewSmith;
 using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.DirectX.Direct3D10;
-using Arction.Wpf.Charting.Primitives;
 using Arction.Wpf.Charting.SeriesPolar;
 using Arction.Wpf.Charting.SeriesRound;
-using Arction.Wpf.Charting.Markers;
-using Arction.Wpf.Charting.ConditionalCoding;
-using Arction.Wpf.Charting.Axes.Radial;
-using Arction.Wpf.Charting.Axes.XAndYAxes.CategoryAxes;
-using Arction.Wpf.Charting.Painters;
-using Arction.DirectX;
 using Factory = Arction.RenderingEngine9.Factory;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Views
 {
@@ -36,7 +29,7 @@ namespace Arction.Wpf.Charting.Views
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("View rendering options.")]
-    public class RenderOptionsCommon : ChartNode
+    public partial class RenderOptionsCommon : ChartNode
     {
         #region fields
 
@@ -520,9 +513,9 @@ namespace Arction.Wpf.Charting.Views
         /// SetOwner is called internally after the owner is set and should not be called by user.
         /// </summary>
         [Description("Set subnode owners.")]
-        internal override Boolean SetOwner(IChartNodeOwner c)
+        internal override Boolean TDC(INodeOwner c)
         {
-            Boolean bChanged = base.SetOwner(c);
+            Boolean bChanged = base.TDC(c);
 
             if(bChanged)
             {

@@ -1,3 +1,4 @@
+using Arction.RenderingDefinitions;
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
@@ -161,6 +162,40 @@ namespace Arction.Wpf.Charting.Views
    set
    {
     SetLeftMouseButtonAction(value);
+   }
+  }
+  #endregion
+
+  #region DeviceButtons
+  /// <summary>
+  /// Action of the primary button of the pointing device (the left mouse button).
+  /// </summary>
+  [Description("Action of the primary button of the pointing device.")]
+  public UserInteractiveDeviceButtonAction DevicePrimaryButtonAction
+  {
+   get
+   {
+    return (UserInteractiveDeviceButtonAction)m_mouseButtonActionLeft;
+   }
+   set
+   {
+    SetLeftMouseButtonAction((MouseButtonAction)value);
+   }
+  }
+
+  /// <summary>
+  /// Action of the secondary button of the pointing device (the right mouse button).
+  /// </summary>
+  [Description("Action of the secondary button of the pointing device.")]
+  public UserInteractiveDeviceButtonAction DeviceSecondaryButtonAction
+  {
+   get
+   {
+    return (UserInteractiveDeviceButtonAction)m_mouseButtonActionRight;
+   }
+   set
+   {
+    SetRightMouseButtonAction((MouseButtonAction)value);
    }
   }
   #endregion
@@ -493,9 +528,9 @@ namespace Arction.Wpf.Charting.Views
   /// Sets owner for this and all subnodes.
   /// </summary>
   [Description("Set subnode owners.")]
-  internal override bool SetOwner(IChartNode A)
+  internal override bool TDC(INodeOwner A)
   {
-   bool B = base.SetOwner(A);
+   bool B = base.TDC(A);
    // A null zoom line means the sub-objects were never built, so Construct creates all of them.
    // Construct throws if this instance was already constructed.
    if (m_zoomRectLine == null)

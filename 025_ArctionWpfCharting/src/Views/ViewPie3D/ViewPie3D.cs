@@ -4,12 +4,13 @@ using System.ComponentModel;
 using Arction.RenderingEngine;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Views.View3D;
-using SharpDX.Mathematics;
+using SharpDX;
 using System.Windows.Input;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Axes;
+using Light3D = Arction.Wpf.Charting.Views.View3D.Light3D;
 
 namespace Arction.Wpf.Charting.Views.ViewPie3D
 {
@@ -19,7 +20,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 	[Serializable]
 	[Description("3D pie view class.")]
 	[TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-	public class ViewPie3D: View3DBase
+	public partial class ViewPie3D: View3DBase
     {
 		#region Constructors
 
@@ -27,7 +28,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// Constructor.
 		/// </summary>
 		/// <param name="owner">Owner of the view.</param>
-		public ViewPie3D(LightningChartUltimate owner) : base(owner)
+		public ViewPie3D(LightningChart owner) : base(owner)
 		{
 			Construct();
 		}
@@ -329,7 +330,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// <param name="chart">Chart control.</param>
 		/// <returns>Returns true if processing of object is finished and
 		/// no other objects will be checked.</returns>
-		protected override bool MouseMoved(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+		protected override bool MouseMoved(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
 		{
 			if (this.owner == null)
 				return false;
@@ -550,7 +551,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// <param name="eventType">Event type.</param>
 		/// <param name="chart">Chart control.</param>
 		/// <returns>Returns true if processing of object is finished and no other objects will be checked.</returns>
-		protected override bool MouseDown(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+		protected override bool MouseDown(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
 		{
 			if (this.owner == null)
 				return false;
@@ -703,7 +704,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// <param name="eventType">Event type.</param>
 		/// <param name="chart">Chart control.</param>
 		/// <returns>Returns true if processing of object is finished and no other objects will be checked.</returns>
-		protected override bool MouseClicked(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+		protected override bool MouseClicked(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
 		{
 			base.MouseClicked(eventArguments, eventType, chart);
 
@@ -852,7 +853,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// <param name="eventType">Event type.</param>
 		/// <param name="chart">Chart control.</param>
 		/// <returns>Returns true if processing of object is finished and no other objects will be checked.</returns>
-		protected override bool MouseUp(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+		protected override bool MouseUp(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
 		{
 			if (this.owner == null)
 				return false;
@@ -984,7 +985,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// </summary>
 		/// <param name="chart">Chart control.</param>
 		/// <returns>Returns true if processing of object is finished and no other objects will be checked.</returns>
-		internal override bool MouseWheelScroll(MouseWheelEventArgs eventArguments, LightningChartUltimate chart)
+		internal override bool MouseWheelScroll(MouseWheelEventArgs eventArguments, LightningChart chart)
 		{
 			//Check the mouse over state.
 			bool bMouseEventFired = !this.m_bMouseIsOverGraph;
@@ -1044,8 +1045,8 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 				// mouse leaves it. Any other item releases priority.
 				if (mouseHit is AnnotationBase)
 				{
-					AnnotationBase annotation = mouseHit as AnnotationBase;
-					if (!annotation.m_meShowPieToolTip)
+					Annotation3DPie annotation = mouseHit as Annotation3DPie;
+					if (annotation == null || !annotation.m_meShowPieToolTip)
 						this.m_highlightObject_priorityOutOfBorder.Item = null;
 				}
 				else
@@ -1206,7 +1207,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// <param name="view">View where the change is occuring.</param>
 		/// <param name="chart">Chart control where the change is occuring.</param>
 		[Description("Delegate for CameraViewChanged event")]
-		public delegate void CameraViewChangedHandler(Camera3D newCameraViewPoint, ViewPie3D view, LightningChartUltimate chart);
+		public delegate void CameraViewChangedHandler(Camera3D newCameraViewPoint, ViewPie3D view, LightningChart chart);
 
 		/// <summary>
 		/// Delegate used to notify about dimension changes in the view.
@@ -1217,7 +1218,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		/// <param name="view">View where the change is occuring</param>
 		/// <param name="chart">Chart control where the change is occuring.</param>
 		[Description("Delegate for DimensionsChanged event")]
-		public delegate void DimensionsChangedHandler(double newWidth, double newHeight, double newDepth, ViewPie3D view, LightningChartUltimate chart);
+		public delegate void DimensionsChangedHandler(double newWidth, double newHeight, double newDepth, ViewPie3D view, LightningChart chart);
 
 		/// <summary>
 		/// Camera viewpoint has changed.
@@ -1259,7 +1260,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 				NormalizePieValues();
 			}
 		}
-		internal override void OnNeedRedraw(object sender, object originalSender, uint propertyFlags, string propertyName)
+		internal override void SDC(object sender, object originalSender, uint propertyFlags, string propertyName)
 		{
 			// Every redraw except a camera change invalidates all slice draw data. Every property
 			// setter goes through here, so any setting change rebuilds the slices.
@@ -1268,12 +1269,12 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 
 			// Upward, the sender is always reported as this view, while the original sender is
 			// passed on.
-			base.OnNeedRedraw((object)this, originalSender, propertyFlags, propertyName);
+			base.SDC((object)this, originalSender, propertyFlags, propertyName);
 		}
 
-		internal override bool TreeAddOwner(TreeOwner oParent)
+		internal override bool TDC(TreeOwner oParent)
 		{
-			bool bObjectNew = base.TreeAddOwner(oParent);
+			bool bObjectNew = base.TDC(oParent);
 
 			if (m_zoomPanOptions != null)
 			{
@@ -1378,12 +1379,12 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 			OnViewDataChanged();
 		}
 
-		internal LegendBoxLayoutData InitializeLegendBox(float InsetLabelStringSize, LightningChartUltimate.LegendRenderContext renderContext)
+		internal LegendBoxLayoutData InitializeLegendBox(float InsetLabelStringSize, LightningChart.LegendRenderContext renderContext)
 		{
 			// The layout is built before the owner check. When the owner is not a
 			// LightningChartUltimate this method returns null, and callers must handle that.
 			LegendBoxLayoutData layout = new LegendBoxLayoutData(m_legendBox3DPie, renderContext, InsetLabelStringSize);
-			LightningChartUltimate chart = this.owner as LightningChartUltimate;
+			LightningChart chart = this.owner as LightningChart;
 			if (chart == null)
 				return null;
 			LegendBoxBase axis = m_legendBox3DPie;

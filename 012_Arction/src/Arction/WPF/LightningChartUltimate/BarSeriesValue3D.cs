@@ -1,14 +1,14 @@
-using Arction.WPF.LightningChartUltimate.Series3D;
+using Arction.Wpf.Charting.Series3D;
 using System;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Bar series value for 3D bars.
     /// </summary>
     [Serializable]
     [System.ComponentModel.Description("Bar series value for 3D bars.")]
-    public class BarSeriesValue3D
+    public partial class BarSeriesValue3D
     {
         /// <summary>
         /// X value.

@@ -4,9 +4,9 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     [Serializable()]
     /// <summary>
@@ -14,7 +14,7 @@ namespace Arction.WPF.LightningChartUltimate
     /// </summary>
     [Description("Mouse action base class, handles basic mouse manouvers.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class MouseItemBase : MouseObject 
+    public partial class MouseItemBase : MouseObject 
     {
         /// <summary>
         /// Item mouse states.
@@ -106,7 +106,25 @@ namespace Arction.WPF.LightningChartUltimate
             /// Other mouse button up
             /// </summary>
             [Description("Other mouse button up")]
-            OtherMouseButtonRelease
+            OtherMouseButtonRelease,
+            /// <summary>
+            /// Clicked (the series' state after a click)
+            /// </summary>
+            [Description("Clicked")]
+            Clicked,
+            /// <summary>
+            /// Double clicked
+            /// </summary>
+            [Description("Double clicked")]
+            DoubleClicked,
+            /// <summary>
+            /// No action (025's pie view's name of Idle)
+            /// </summary>
+            Undefined = Idle,
+            /// <summary>
+            /// No action: the item takes no mouse input (025's 3D view's name of Idle)
+            /// </summary>
+            Disabled = Idle
         }
 
         /// <summary>
@@ -121,6 +139,162 @@ namespace Arction.WPF.LightningChartUltimate
 
         [NonSerialized()]
         internal bool m_internalChanged = false;  // Set to true when the state has changed
+
+        /// <summary>
+        /// Reads a number of a CSV file (the series' readers call it TVB, ParseDouble and StrToDouble):
+        /// invariant culture, then the current culture; NaN when neither reads it.
+        /// </summary>
+        internal static double TVB(string text)
+        {
+            double value;
+            if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+                return value;
+            if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out value))
+                return value;
+            return double.NaN;
+        }
+
+        // The press point, the previous state and the changed flag under the names the band gives them.
+        internal int PreviousSelectX
+        {
+            get { return m_mouseDownX; }
+            set { m_mouseDownX = value; }
+        }
+
+        internal int PreviousSelectY
+        {
+            get { return m_mouseDownY; }
+            set { m_mouseDownY = value; }
+        }
+
+        internal ObjectMouseState m_enumStatePrevious
+        {
+            get { return m_OldMouseState; }
+            set { m_OldMouseState = value; }
+        }
+
+        internal bool m_bStateChanged
+        {
+            get { return m_internalChanged; }
+            set { m_internalChanged = value; }
+        }
+
+        // What the view's mouse handling keeps on each item: the state before the last pass, whether a mouse
+        // move needs the graphics drawn again, and the arguments of the last click.
+        internal ObjectMouseState m_oosPreviousState
+        {
+            get { return m_OldMouseState; }
+            set { m_OldMouseState = value; }
+        }
+
+        internal bool m_bOnMouseMoveRequireRefreshGraphics;
+        internal MouseEventArgs m_eventArgsMouseClicked;
+
+        /// <summary>
+        /// Takes a mouse event from the view: outside the graph area the item is not under the mouse,
+        /// inside it tests the position itself. True when its mouse state changed.
+        /// </summary>
+        internal bool HandleMouseEvents(MouseEventArgs eventArguments, MouseEventType eventType, MouseEventSource source, bool bTestMouseOver, bool bIsOutsideGraphArea, bool bControlDown)
+        {
+            return HandleMouseEvent(eventArguments, eventType, source, bTestMouseOver, bIsOutsideGraphArea, bControlDown);
+        }
+
+        // The same under the name the event markers override.
+        internal virtual bool HandleMouseEvent(MouseEventArgs eventArguments, MouseEventType eventType, MouseEventSource source, bool bTestMouseOver, bool bIsOutsideGraphArea, bool bControlDown)
+        {
+            return HandleMouse(eventArguments, eventType, bIsOutsideGraphArea ? OverState.Off : OverState.Unknown, false, bControlDown);
+        }
+
+        /// <summary>
+        /// Whether the point is over the item; useDIP as in the axes' conversions (device-independent
+        /// pixels are the chart's pixels here).
+        /// </summary>
+        public virtual bool IsMouseOver(int x, int y, bool useDIP)
+        {
+            return IsMouseOver(x, y);
+        }
+
+        // The press point under the names the markers give it.
+        internal int MouseDownX
+        {
+            get { return m_mouseDownX; }
+            set { m_mouseDownX = value; }
+        }
+
+        internal int MouseDownY
+        {
+            get { return m_mouseDownY; }
+            set { m_mouseDownY = value; }
+        }
+
+        /// <summary>
+        /// Ends a resize or rotate at mouse up; true when the item had one going. The items that resize or
+        /// rotate override it.
+        /// </summary>
+        internal virtual bool CheckOnMouseUpProcess()
+        {
+            return false;
+        }
+
+        // The chart under the name the mouse handling gives it.
+        internal LightningChart LightningChart
+        {
+            get { return B; }
+            set { CHART = value; }
+        }
+
+        internal static double ParseDouble(string text)
+        {
+            return TVB(text);
+        }
+
+        internal static double DoubleParseHelper(string text)
+        {
+            return TVB(text);
+        }
+
+        internal static double StrToDouble(string text)
+        {
+            return TVB(text);
+        }
+
+        // The mouse state after and before the actions, and the changed flag, under the names the axes,
+        // series and annotations give them (K, L, M; the view and band call the state m_omsObjectMouseState and m_enumState).
+        internal ObjectMouseState K
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
+        internal ObjectMouseState L
+        {
+            get { return m_OldMouseState; }
+            set { m_OldMouseState = value; }
+        }
+
+        internal ObjectMouseState MouseState
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
+        internal ObjectMouseState m_omsObjectMouseState
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
+        internal ObjectMouseState m_enumState
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
+        internal bool M
+        {
+            get { return m_internalChanged; }
+            set { m_internalChanged = value; }
+        }
         /// <summary>
         /// Stays true after a click, double-click or release over the item. It is cleared only when
         /// a button event happens away from the item, and it makes MouseOverOff fire on that leave.
@@ -270,7 +444,7 @@ namespace Arction.WPF.LightningChartUltimate
             this.m_chart = null;
             // Clearing both references lets the chart be collected. HandleMouse returns false
             // whenever either reference is null.
-            this.LightningChartUltimate = null;
+            this.LightningChart = null;
         }
 
         #endregion
@@ -303,7 +477,7 @@ namespace Arction.WPF.LightningChartUltimate
         {
             // Without an attached chart and its renderer there are no coordinates to read, so the
             // item reports no change.
-            if ((this.m_chart == null) || (this.LightningChartUltimate == null) || (this.LightningChartUltimate.m_rd == null))
+            if ((this.m_chart == null) || (this.LightningChart == null) || (this.LightningChart.m_rd == null))
             {
                 return false;
             }
@@ -313,8 +487,8 @@ namespace Arction.WPF.LightningChartUltimate
             m_mouseEventType = mouseEventType;
 
             //Mouse cordinates
-            int ix = LightningChartUltimate.m_iMouseMoveX;
-            int iy = LightningChartUltimate.m_iMouseMoveY;
+            int ix = LightningChart.m_iMouseMoveX;
+            int iy = LightningChart.m_iMouseMoveY;
             m_internalChanged = false;
 
             // Store last position
@@ -580,14 +754,14 @@ namespace Arction.WPF.LightningChartUltimate
         /// <param name="cursor">New cursor to use</param>
         protected virtual void SetChartCursor(Cursor cursor)
         {
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
                 // The cursor is assigned only when it differs and the chart allows internal
                 // changes. This avoids repeated cursor assignments and respects a cursor the
                 // application has chosen.
-                if (this.LightningChartUltimate.Cursor != cursor && this.LightningChartUltimate.m_bAllowInternalMouseCursorChange)
+                if (this.LightningChart.Cursor != cursor && this.LightningChart.m_bAllowInternalMouseCursorChange)
                 {
-                    this.LightningChartUltimate.Cursor = cursor;
+                    this.LightningChart.Cursor = cursor;
                 }
             }
         }
@@ -691,12 +865,12 @@ namespace Arction.WPF.LightningChartUltimate
         protected virtual bool InvokeMouseOverOnEvent()
         {
 
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
                 // RaiseEvent receives the handler field, which may be null when nothing has
                 // subscribed. Its return value is passed back to the caller as the "event handled"
                 // result.
-                return this.LightningChartUltimate.RaiseEvent(m_MouseOverOn, this, m_mouseEventArguments);
+                return this.LightningChart.RaiseEvent(m_MouseOverOn, this, m_mouseEventArguments);
             }
             return false;
         }
@@ -707,9 +881,9 @@ namespace Arction.WPF.LightningChartUltimate
         protected virtual bool InvokeMouseOverOffEvent()
         {
 
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
-                return this.LightningChartUltimate.RaiseEvent(m_MouseOverOff, this, m_mouseEventArguments);
+                return this.LightningChart.RaiseEvent(m_MouseOverOff, this, m_mouseEventArguments);
             }
             return false;
         }
@@ -720,9 +894,9 @@ namespace Arction.WPF.LightningChartUltimate
         protected virtual bool InvokeMouseDownEvent()
         {
 
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
-                return this.LightningChartUltimate.RaiseEvent(m_MouseDown, this, m_mouseEventArguments);
+                return this.LightningChart.RaiseEvent(m_MouseDown, this, m_mouseEventArguments);
             }
             return false;
         }
@@ -732,9 +906,9 @@ namespace Arction.WPF.LightningChartUltimate
         protected virtual bool InvokeMouseClickEvent()
         {
 
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
-                return this.LightningChartUltimate.RaiseEvent(m_MouseClick, this, m_mouseEventArguments);
+                return this.LightningChart.RaiseEvent(m_MouseClick, this, m_mouseEventArguments);
             }
             return false;
         }
@@ -745,9 +919,9 @@ namespace Arction.WPF.LightningChartUltimate
         protected virtual bool InvokeMouseUpEvent()
         {
 
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
-                return this.LightningChartUltimate.RaiseEvent(m_MouseUp, this, m_mouseEventArguments);
+                return this.LightningChart.RaiseEvent(m_MouseUp, this, m_mouseEventArguments);
             }
             return false;
         }
@@ -758,9 +932,9 @@ namespace Arction.WPF.LightningChartUltimate
         protected virtual bool InvokeMouseDoubleClickEvent()
         {
 
-            if (this.LightningChartUltimate != null)
+            if (this.LightningChart != null)
             {
-                return this.LightningChartUltimate.RaiseEvent(m_MouseDoubleClick, this, m_mouseEventArguments);
+                return this.LightningChart.RaiseEvent(m_MouseDoubleClick, this, m_mouseEventArguments);
             }
             return false;
         }
@@ -779,7 +953,6 @@ namespace Arction.WPF.LightningChartUltimate
 
         #region Statics
 
-        internal delegate object CoerceValueCallback(DependencyObject d, object value);
 
         /// <summary>
         /// This mirrors HeightChanged. Only an actual change updates the cached flag that
@@ -866,7 +1039,7 @@ namespace Arction.WPF.LightningChartUltimate
         /// </summary>
         internal void ApplyChanges(uint veto)
         {
-            LightningChartUltimate chart = GetChart(this);
+            LightningChart chart = GetChart(this);
             if (chart != null)
             {
                 BeginChildPropertyChanged(chart);
@@ -886,7 +1059,7 @@ namespace Arction.WPF.LightningChartUltimate
         /// Every Begin must be matched by an End. If ChildPropertyChanged throws in between, the
         /// counter stays raised and later changes stop invalidating the chart.
         /// </summary>
-        internal void BeginChildPropertyChanged(LightningChartUltimate chart)
+        internal void BeginChildPropertyChanged(LightningChart chart)
         {
             lock (chart.m_chartThreadLocker)
             {
@@ -894,7 +1067,7 @@ namespace Arction.WPF.LightningChartUltimate
             }
         }
 
-        internal void EndChildPropertyChanged(LightningChartUltimate chart)
+        internal void EndChildPropertyChanged(LightningChart chart)
         {
             lock (chart.m_chartThreadLocker)
             {

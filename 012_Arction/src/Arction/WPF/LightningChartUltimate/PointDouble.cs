@@ -1,6 +1,6 @@
 using System;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
     /// <summary>
     /// Point, double format.
@@ -40,6 +40,20 @@ namespace Arction.WPF.LightningChartUltimate
             // converted into each other.
             this.X = point.m_dX;
             this.Y = point.m_dY;
+        }
+        /// <summary>
+        /// Sum of the squares of X and Y: the squared distance from the origin.
+        /// </summary>
+        public double SqSum()
+        {
+            return X * X + Y * Y;
+        }
+        /// <summary>
+        /// The chart's float point of the same values.
+        /// </summary>
+        public PointFloat FB()
+        {
+            return new PointFloat((float)X, (float)Y);
         }
         /// <summary>
         /// Always returns an empty string.

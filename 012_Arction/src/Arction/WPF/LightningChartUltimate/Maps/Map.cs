@@ -5,21 +5,22 @@ using System.IO;
 using System.IO.Compression;
 using System.Runtime.Serialization;
 using System.Windows;
-using AxisX = Arction.WPF.LightningChartUltimate.Axes.AxisX;
-using AxisY = Arction.WPF.LightningChartUltimate.Axes.AxisY;
-using GeneralTypeConverter = Arction.WPF.LightningChartUltimate.TypeConverters.GeneralTypeConverter;
-using MapBackgroundObservableCollection = Arction.WPF.LightningChartUltimate.Views.ViewXY.MapBackgroundObservableCollection;
-using TileLayerObservableCollection = Arction.WPF.LightningChartUltimate.Views.ViewXY.TileLayerObservableCollection;
-using TitleBase = Arction.WPF.LightningChartUltimate.Titles.TitleBase;
-using ViewXYView = Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY;
+using AxisX = Arction.Wpf.Charting.Axes.AxisX;
+using AxisY = Arction.Wpf.Charting.Axes.AxisY;
+using GeneralTypeConverter = Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter;
+using MapBackgroundObservableCollection = Arction.Wpf.Charting.Views.ViewXY.MapBackgroundObservableCollection;
+using TileLayerObservableCollection = Arction.Wpf.Charting.Views.ViewXY.TileLayerObservableCollection;
+using TitleBase = Arction.Wpf.Charting.Titles.TitleBase;
+using ViewXYView = Arction.Wpf.Charting.Views.ViewXY.ViewXY;
+using Arction.RenderingDefinitions;
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
     /// <summary>Map container.</summary>
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Map container.")]
-    public class Map : ChartNode, IDisposable
+    public partial class Map : ChartNode, IDisposable
     {
         [NonSerialized]
         private List<LayerImport> m_listPendingImports;
@@ -244,7 +245,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             ChildPropertyChanged(this, this, 1024u, "");
             if (MapChanged != null && this.B != null)
             {
-                LightningChartUltimate chart = this.B;
+                LightningChart chart = this.B;
                 MapChangedHandler handler = MapChanged;
                 object[] args = new object[1];
                 args[0] = new MapChangedEventArgs(strOldMapName, m_strFileName);
@@ -535,20 +536,14 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_landOptions.m_fill.m_enumGradientFillType = GradientFill.Linear;
             m_landOptions.m_fill.m_color = DefaultLandColor;
             m_landOptions.m_fill.m_colorGradient = DefaultLandGradientColor;
-            m_landOptions.m_itemNameTextStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12d, System.Drawing.FontStyle.Bold);
+            m_landOptions.m_itemNameTextStyle.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 12d, System.Drawing.FontStyle.Bold);
             m_landOptions.m_lineStyle.m_color = DefaultLandLineColor;
             m_landOptions.m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
             // Land outlines default to 1.8 pixel antialiased black lines over a linear
             // white-to-gray fill.
             m_landOptions.m_lineStyle.m_fWidth = 1.8f;
             m_landOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_landOptions.m_itemNameTextStyle);
-            m_landOptions.m_fill.SetCurrentValue(Fill.GradientFillProperty, m_landOptions.m_fill.m_enumGradientFillType);
-            m_landOptions.m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.A(m_landOptions.m_fill.m_color));
-            m_landOptions.m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.A(m_landOptions.m_fill.m_colorGradient));
             m_landOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_landOptions.m_itemNameTextStyle.m_font);
-            m_landOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_landOptions.m_lineStyle.m_color));
-            m_landOptions.m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_landOptions.m_lineStyle.m_enumAntiAliasing);
-            m_landOptions.m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_landOptions.m_lineStyle.m_fWidth);
             this.SetCurrentValue(LandOptionsProperty, m_landOptions);
         }
 
@@ -559,17 +554,13 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_lakeOptions.m_fill.m_enumGradientFillType = GradientFill.Radial;
             m_lakeOptions.m_fill.m_color = DefaultLakeColor;
             m_lakeOptions.m_fill.m_colorGradient = DefaultLakeGradientColor;
-            m_lakeOptions.m_itemNameTextStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10d, System.Drawing.FontStyle.Italic);
+            m_lakeOptions.m_itemNameTextStyle.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10d, System.Drawing.FontStyle.Italic);
             // Lake outlines are hidden by default.
             m_lakeOptions.m_bShowLine = false;
             m_lakeOptions.m_lineStyle.m_color = DefaultLakeGradientColor;
             m_lakeOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_lakeOptions.m_itemNameTextStyle);
-            m_lakeOptions.m_fill.SetCurrentValue(Fill.GradientFillProperty, m_lakeOptions.m_fill.m_enumGradientFillType);
-            m_lakeOptions.m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.A(m_lakeOptions.m_fill.m_color));
-            m_lakeOptions.m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.A(m_lakeOptions.m_fill.m_colorGradient));
             m_lakeOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_lakeOptions.m_itemNameTextStyle.m_font);
             m_lakeOptions.SetCurrentValue(RegionOptions.LineVisibleProperty, m_lakeOptions.m_bShowLine);
-            m_lakeOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lakeOptions.m_lineStyle.m_color));
             this.SetCurrentValue(LakeOptionsProperty, m_lakeOptions);
         }
 
@@ -579,10 +570,8 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_riverOptions = new LineOptions(this);
             m_riverOptions.m_lineStyle.m_color = DefaultRiverColor;
             m_riverOptions.m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
-            m_riverOptions.m_itemNameTextStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 9d, System.Drawing.FontStyle.Italic);
+            m_riverOptions.m_itemNameTextStyle.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 9d, System.Drawing.FontStyle.Italic);
             m_riverOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_riverOptions.m_itemNameTextStyle);
-            m_riverOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_riverOptions.m_lineStyle.m_color));
-            m_riverOptions.m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_riverOptions.m_lineStyle.m_enumAntiAliasing);
             m_riverOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_riverOptions.m_itemNameTextStyle.m_font);
             this.SetCurrentValue(RiverOptionsProperty, m_riverOptions);
         }
@@ -593,15 +582,11 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_roadOptions = new LineOptions(this);
             m_roadOptions.m_lineStyle.m_color = DefaultRoadColor;
             m_roadOptions.m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
-            m_roadOptions.m_itemNameTextStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 9d, System.Drawing.FontStyle.Italic);
+            m_roadOptions.m_itemNameTextStyle.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 9d, System.Drawing.FontStyle.Italic);
             m_roadOptions.m_itemNameTextStyle.m_shadow.m_color = System.Drawing.Color.FromArgb(60, 255, 255, 255);
             m_roadOptions.m_itemNameTextStyle.m_shadow.m_contrastColor = System.Drawing.Color.FromArgb(200, 255, 255, 255);
             m_roadOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_roadOptions.m_itemNameTextStyle);
-            m_roadOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_roadOptions.m_lineStyle.m_color));
-            m_roadOptions.m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_roadOptions.m_lineStyle.m_enumAntiAliasing);
             m_roadOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_roadOptions.m_itemNameTextStyle.m_font);
-            m_roadOptions.m_itemNameTextStyle.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, ConversionRoutines.A(m_roadOptions.m_itemNameTextStyle.m_shadow.m_color));
-            m_roadOptions.m_itemNameTextStyle.m_shadow.SetCurrentValue(TextShadow.ContrastColorProperty, ConversionRoutines.A(m_roadOptions.m_itemNameTextStyle.m_shadow.m_contrastColor));
             this.SetCurrentValue(RoadOptionsProperty, m_roadOptions);
         }
 
@@ -609,17 +594,13 @@ namespace Arction.WPF.LightningChartUltimate.Maps
         private void InitOtherOptions()
         {
             m_otherOptions = new RegionOptions(this);
-            m_otherOptions.m_itemNameTextStyle.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 8d, System.Drawing.FontStyle.Regular);
+            m_otherOptions.m_itemNameTextStyle.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 8d, System.Drawing.FontStyle.Regular);
             m_otherOptions.m_fill.m_enumGradientFillType = GradientFill.Radial;
             m_otherOptions.m_fill.m_color = DefaultOtherColor;
             m_otherOptions.m_fill.m_colorGradient = DefaultOtherGradientColor;
             m_otherOptions.m_lineStyle.m_color = DefaultOtherGradientColor;
             m_otherOptions.m_itemNameTextStyle.m_font.SetSubNodeOwners(m_otherOptions.m_itemNameTextStyle);
             m_otherOptions.m_itemNameTextStyle.SetCurrentValue(TitleBase.FontProperty, m_otherOptions.m_itemNameTextStyle.m_font);
-            m_otherOptions.m_fill.SetCurrentValue(Fill.GradientFillProperty, m_otherOptions.m_fill.m_enumGradientFillType);
-            m_otherOptions.m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.A(m_otherOptions.m_fill.m_color));
-            m_otherOptions.m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.A(m_otherOptions.m_fill.m_colorGradient));
-            m_otherOptions.m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_otherOptions.m_lineStyle.m_color));
             this.SetCurrentValue(OtherOptionsProperty, m_otherOptions);
         }
 
@@ -629,7 +610,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_view = (object)this.A as ViewXYView;
             if (MouseOverOnMapItem != null && this.B != null)
             {
-                LightningChartUltimate chart = this.B;
+                LightningChart chart = this.B;
                 MouseOverOnMapItemHandler handler = MouseOverOnMapItem;
                 object[] args = new object[1];
                 args[0] = new MouseOverMapItemEventArgs(item, layerIndex);
@@ -643,7 +624,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_view = (object)this.A as ViewXYView;
             if (MouseOverOffMapItem != null && this.B != null)
             {
-                LightningChartUltimate chart = this.B;
+                LightningChart chart = this.B;
                 MouseOverOffMapItemHandler handler = MouseOverOffMapItem;
                 object[] args = new object[1];
                 args[0] = new MouseOverMapItemEventArgs(item, layerIndex);
@@ -657,7 +638,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             m_view = (object)this.A as ViewXYView;
             if (MouseDownOnMapItem != null && this.B != null)
             {
-                LightningChartUltimate chart = this.B;
+                LightningChart chart = this.B;
                 MouseDownOnMapItemHandler handler = MouseDownOnMapItem;
                 object[] args = new object[1];
                 args[0] = new MouseDownOnMapItemEventArgs(item, layerIndex);
@@ -937,7 +918,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
                 // only; otherwise a message box is shown, which blocks the calling thread.
                 if (LoadError != null && this.B != null)
                 {
-                    LightningChartUltimate chart = this.B;
+                    LightningChart chart = this.B;
                     LoadErrorHandler handler = LoadError;
                     object[] args = new object[1];
                     args[0] = new LoadErrorEventArgs(strTitle, strMessage, strFilePath);
@@ -2237,7 +2218,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             map.m_view = (object)map.A as ViewXYView;
             if (map.MapChanged != null && map.B != null)
             {
-                LightningChartUltimate chart = map.B;
+                LightningChart chart = map.B;
                 MapChangedHandler handler = map.MapChanged;
                 object[] args = new object[1];
                 args[0] = new MapChangedEventArgs(strOldFileName, map.m_strFileName);
@@ -2438,7 +2419,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 
         internal void MapPropertyHandler(uint flags)
         {
-            LightningChartUltimate chart = ChartNode.EQB(this);
+            LightningChart chart = ChartNode.EQB(this);
             if (chart != null)
             {
                 // ACB counts nested property handlers under the CBB lock; the chart repaints only

@@ -3,17 +3,17 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using A;
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.InternalUtils;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.Views.View3D;
+using Arction.RenderingDefinitions;
 
-namespace Arction.WPF.LightningChartUltimate.Series3D
+namespace Arction.Wpf.Charting.Series3D
 {
 	[System.Serializable]
 	[Description("Surface series base.")]
-	public class SurfaceSeries3DBase : SeriesBase3D
+	public partial class SurfaceSeries3DBase : SeriesBase3D
 	{
 		[Description("Delegate for MouseTraceCellChanged event.")]
 		public delegate void MouseTraceCellChangedHandler(SurfaceSeries3DBase sender, int newColumn, int newRow);
@@ -766,7 +766,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 		protected override void CreateMaterial()
 		{
 			base.CreateMaterial();
-			m_material.KVB(System.Drawing.Color.FromArgb(10, 10, 10));
+			m_material.SetSpecularColorDirect(System.Drawing.Color.FromArgb(10, 10, 10));
 		}
 
 		protected virtual void CreatePalette()
@@ -779,7 +779,6 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 		{
 			m_lineStyleWireframe = new LineStyle(this);
 			m_lineStyleWireframe.m_color = System.Drawing.Color.Black;
-			m_lineStyleWireframe.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyleWireframe.m_color));
 			SetCurrentValue(WireframeLineStyleProperty, m_lineStyleWireframe);
 		}
 
@@ -794,12 +793,11 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 			m_title = new SeriesTitle3D(this);
 			m_title.m_bVisible = false;
 			m_title.m_shadow.m_style = TextShadowStyle.Off;
-			m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
+			m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
 			m_title.m_color = System.Drawing.Color.Black;
 			m_title.m_strTitleText = global::A.DK.B(13089);
 			m_title.m_font.SetSubNodeOwners(m_title);
 			m_title.SetCurrentValue(TitleBase.VisibleProperty, m_title.m_bVisible);
-			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.SetCurrentValue(TitleBase.FontProperty, m_title.m_font);
 			m_title.SetCurrentValue(TitleBase.ColorProperty, ConversionRoutines.A(m_title.m_color));
 			m_title.SetCurrentValue(TitleBase.TextProperty, m_title.m_strTitleText);
@@ -1255,7 +1253,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 					for (int column = 0; column < columnCount; column++)
 					{
 						SurfacePoint surfacePoint = m_data[column, row];
-						pointColors[colorIndex] = ConversionRoutines.C(surfacePoint.Color);
+						pointColors[colorIndex] = ConversionRoutines.ToArgb(surfacePoint.Color);
 						colorIndex++;
 					}
 				}
@@ -1272,7 +1270,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 				if (m_fillStyle == SurfaceFillStyle.Bitmap)
 				{
 					NL.B = null;
-					NL.F = new A.FE[vertexCount];
+					NL.F = new A.FE012[vertexCount];
 					NL.A = global::A.EI.B;
 					textured = true;
 				}
@@ -1298,9 +1296,9 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 				{
 					float maxU = 1f;
 					float maxV = 1f;
-					if (B.m_rd.CC)
+					if (B.m_rd.CC())
 					{
-						JJ.WH(m_bitmapFill.m_image.Width, m_bitmapFill.m_image.Height, out maxU, out maxV);
+						Arction.Wpf.Charting.Views.View3D.TextureUtils.GetSmallestPowerOfTwoDimensionsBiggerThan(m_bitmapFill.m_image.Width, m_bitmapFill.m_image.Height, out maxU, out maxV);
 					}
 					// Texture coordinates span 0..maxU across the columns and 0..maxV across the
 					// rows. With 5 columns and maxU 1, stepU is 0.25. The mirror flags pick which
@@ -1383,9 +1381,9 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 					uint[] indices = new uint[indexCount];
 					// Past the device's index limit this only reports a performance warning.
 					// CheckSurfaceSizeForGPU already keeps such grids off the GPU path.
-					if (indexCount > B.m_rd.OE)
+					if (indexCount > B.m_rd.OE())
 					{
-						B.ZYC(ErrorType.PerformanceWarning, this, string.Format(global::A.DK.B(5330), indexCount, B.m_rd.OE), "", false);
+						B.ZYC(ErrorType.PerformanceWarning, this, string.Format(global::A.DK.B(5330), indexCount, B.m_rd.OE()), "", false);
 					}
 					int index = 0;
 					// Each grid cell becomes two triangles: (r,c),(r,c+1),(r+1,c) and
@@ -1407,7 +1405,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 					}
 					// The index width follows the renderer setting: 32-bit indices are kept as
 					// they are, otherwise they are converted to the short form.
-					if (B.m_rd.NE == global::A.WI.B)
+					if (B.m_rd.NE() == global::A.WI.B)
 					{
 						NL.H = indices;
 					}
@@ -1435,7 +1433,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 					if (useGpuBuffers)
 					{
 						uint[] lightingIndices = NL.H;
-						if (B.m_rd.NE == global::A.WI.A)
+						if (B.m_rd.NE() == global::A.WI.A)
 						{
 							lightingIndices = XF.U(NL.G);
 						}
@@ -1815,7 +1813,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 			{
 				return false;
 			}
-			return B.m_rd.OE >= indexCount;
+			return B.m_rd.OE() >= indexCount;
 		}
 
 		public bool IsMouseOver(int x, int y, out int hitColumnIndex, out int hitRowIndex)
@@ -1998,7 +1996,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 			}
 		}
 
-		private void HitTestTriangles(A.FE[] vertices, uint[] indices, SharpDX.Ray ray, int indicesPerRow, out int column, out int row, out float distance)
+		private void HitTestTriangles(A.FE012[] vertices, uint[] indices, SharpDX.Ray ray, int indicesPerRow, out int column, out int row, out float distance)
 		{
 			column = -1;
 			row = -1;
@@ -2083,7 +2081,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 			SharpDX.Ray ray = job.Ray;
 			uint[] indices = job.Indices;
 			int indicesPerRow = job.IndicesPerRow;
-			A.FE[] vertices = job.Vertices;
+			A.FE012[] vertices = job.Vertices;
 			float nearest = float.MaxValue;
 			int column = -1;
 			int row = -1;
@@ -2531,7 +2529,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 		{
 			internal int StartIndex;
 			internal int Count;
-			internal A.FE[] Vertices;
+			internal A.FE012[] Vertices;
 			internal uint[] Indices;
 			internal SharpDX.Ray Ray;
 			internal int IndicesPerRow;

@@ -7,11 +7,11 @@ using System.ComponentModel;
 using System.Windows;
 using System.Runtime.Serialization;
 
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Axes;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	/// <summary>
 	/// Represents a constant horizontal line attached to Y axis value.
@@ -255,13 +255,12 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 			m_title.m_enumHorizAlign = AlignmentHorizontal.Right;
 			m_title.m_enumVertAlign = AlignmentVertical.Top;
 
-			m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
+			m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
 			m_title.m_color = System.Drawing.Color.Black;
 			m_title.m_font.SetSubNodeOwners( m_title );
 
 			// Each SetCurrentValue finds the field already equal, so the title's change callbacks
 			// return without extra work.
-			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.SetCurrentValue(SeriesTitle.HorizontalAlignProperty, m_title.m_enumHorizAlign);
 			m_title.SetCurrentValue(SeriesTitle.VerticalAlignProperty, m_title.m_enumVertAlign);
 			m_title.SetCurrentValue(TitleBase.FontProperty, m_title.m_font);

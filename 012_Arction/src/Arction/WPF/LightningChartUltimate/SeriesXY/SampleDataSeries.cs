@@ -9,25 +9,17 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 using System.Threading;
 using A;
-using Arction.WPF.LightningChartUltimate.Series;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Annotations;
-using Arction.WPF.LightningChartUltimate.Shapes;
-using Arction.WPF.LightningChartUltimate.Styling;
-using Arction.WPF.LightningChartUltimate.LCUD;
-using Arction.WPF.LightningChartUltimate.Views.ViewChart;
-using Arction.WPF.LightningChartUltimate.Views.ViewChart3D;
-using Arction.WPF.LightningChartUltimate.Views.ViewPolar;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Views.ViewMap;
-using Arction.WPF.LightningChartUltimate.MapView;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.Views.ViewPolar;
+using Arction.Wpf.Charting.Views.ViewXY;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
   /// <summary>Sample data series class.</summary>
   [Serializable]
   [Description("Sample data series class.")]
-  public class SampleDataSeries : PointLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable
+  public class SampleDataSeries : PointLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable, SeriesData
   {
 
     #region  Constants
@@ -269,7 +261,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
       Construct();
 
     }  // SampleDataSeries()
-    public SampleDataSeries(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner, Arction.WPF.LightningChartUltimate.Axes.AxisX axisX, Arction.WPF.LightningChartUltimate.Axes.AxisY axisY)
+    public SampleDataSeries(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, Arction.Wpf.Charting.Axes.AxisX axisX, Arction.Wpf.Charting.Axes.AxisY axisY)
       : base(owner)
     {
       _axisY = axisY;
@@ -1878,5 +1870,76 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 
     #endregion
 
+
+    #region Written from the callers
+    // The chart under the name the sample series gives it.
+    internal new LightningChart _owner
+    {
+      get { return B; }
+    }
+
+    // Drawing state kept between frames: the first point of each view page and the last drawn ones,
+    // where the next search starts, how far the random-access samples reach, the last point's time
+    // and coordinate, and the sampled points cached per direction (horizontal/vertical, first/second
+    // page).
+    internal int m_iPointViewStart0;
+    internal int m_iPointViewStart1;
+    internal int m_iDrawnIndex0;
+    internal int m_iDrawnIndex1;
+    internal int m_iStartPointIndexNext = -1;
+    internal int m_iRandomized;
+    internal double m_dTimeStampLastPointInViewMax;
+    internal float _prevSampleCoordX;
+    internal bool m_bHasPointsChangedSinceAxisRangeCalculation;
+    internal bool m_bInvalidateChart;
+    internal IDisposable m_dxVertexBuffer;
+    internal List<SampledPoint> m_aPointsHF = new List<SampledPoint>();
+    internal List<SampledPoint> m_aPointsHS = new List<SampledPoint>();
+    internal List<SampledPoint> m_aPointsVF = new List<SampledPoint>();
+    internal List<SampledPoint> m_aPointsVS = new List<SampledPoint>();
+
+    /// <summary>
+    /// A setting of the series changed that the view has to take into account.
+    /// </summary>
+    internal void InvalidateChartProperties(ViewXY.InvalidationReason reason)
+    {
+      InvalidateData();
+    }
+    #endregion
+
+    // The samples by index, as the series event markers snap to them (written from their calls).
+    internal int SampleCount
+    {
+      get { return m_iPointCount; }
+    }
+
+    internal double GetXValue(int index)
+    {
+      return m_dFirstSampleTimeStamp + index / m_dSamplingFrequency;
+    }
+
+    internal double GetYValue(int index)
+    {
+      if (m_enumSampleFormat == SampleFormat.SingleFloat)
+        return m_aSamplesSingle[index];
+      return m_aSamplesDouble[index];
+    }
+
+    /// <summary>Index of the last sample at or before the X value (0 before the first, the last after it).</summary>
+    internal int GetXDistributedIndex(double xValue)
+    {
+      if (m_iPointCount <= 0)
+        return -1;
+      double index = Math.Floor((xValue - m_dFirstSampleTimeStamp) * m_dSamplingFrequency);
+      if (double.IsNaN(index) || index < 0)
+        return 0;
+      if (index > m_iPointCount - 1)
+        return m_iPointCount - 1;
+      return (int)index;
+    }
+
+    double SeriesData.GetXValue(int index) { return GetXValue(index); }
+    double SeriesData.GetYValue(int index) { return GetYValue(index); }
+    int SeriesData.GetMaximumBufferSize() { return m_iPointCount; }
   }  // SampleDataSeries
 }

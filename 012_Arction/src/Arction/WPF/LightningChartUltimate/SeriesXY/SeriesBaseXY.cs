@@ -7,7 +7,7 @@ using System.Runtime.Serialization;
 using System.ComponentModel;
 using System.Globalization;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
     using Views.ViewXY;
     using Views;
@@ -29,7 +29,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// stored indexes.
         /// </summary>
         [NonSerialized]
-        internal Arction.WPF.LightningChartUltimate.Axes.AxisY m_axisY;
+        internal Arction.Wpf.Charting.Axes.AxisY m_axisY;
         [NonSerialized]
         internal AxisX m_axisX;
 
@@ -82,7 +82,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 
 
         [NonSerialized]
-        internal Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject LBmouse;
+        internal Arction.Wpf.Charting.Views.LegendBoxMouseObject LBmouse;
 
         /// <summary>
         /// Invocation list for BeforeSeriesRendering. It is updated only through compare-and-swap
@@ -290,7 +290,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         /// </summary>
         protected virtual void Construct()
         {
-            LBmouse = new Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject(this as SeriesBaseXY);
+            LBmouse = new Arction.Wpf.Charting.Views.LegendBoxMouseObject(this as SeriesBaseXY);
         }// protected virtual void Construct()
 
     
@@ -333,7 +333,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         protected void OnDeserialized(StreamingContext context)
         {
             // The legend mouse object is created again here because it is not serialized.
-            LBmouse = new Arction.WPF.LightningChartUltimate.Views.LegendBoxMouseObject(this as SeriesBaseXY);
+            LBmouse = new Arction.Wpf.Charting.Views.LegendBoxMouseObject(this as SeriesBaseXY);
             // Rebuilds the axis references from the deserialized indexes. This only resolves axes
             // when a chart is already attached.
             SetSubNodeOwners(this);
@@ -481,7 +481,10 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
         #region Methods public
         public abstract void Clear();
 
-        internal abstract void _InvalidateCachedData();
+        // Drops what the series cached from its data; the series that cache something override it.
+        internal virtual void _InvalidateCachedData()
+        {
+        }
 
         [Description("Owner view.")]
         [Browsable(false)]
@@ -795,7 +798,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
                 {
                     flags |= (uint)A.DrawFlags.MouseAppearance;
                 }
-                else if (source is Arction.WPF.LightningChartUltimate.Views.ViewXY.ErrorBarSettings)
+                else if (source is Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings)
                 {
                     flags |= (uint)A.DrawFlags.SeriesAppearance;
                 }
@@ -835,7 +838,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 
                 // Passes the change up with this series as relayer. Changes made before an owner
                 // is set are dropped.
-                _owner.ChildPropertyChanged(this, source, flags, param);
+                (owner as global::A.A)?.SDC(this, source, flags, param);
             }
         }
 
@@ -900,5 +903,350 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
             m_iAssignXAxisIndex = iNewIndexAssign;
             return false;
         }// private bool _IndexAssignXChanged(int iNewIndexAssign)
+
+        #region Written from the callers
+        // The assigned axes under the other names the series files give them (012's IB/JB, m_dstAxisX/Y,
+        // _axisX/_axisY, m_xAxis/m_yAxis).
+        internal AxisX IB
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY JB
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX m_dstAxisX
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY m_dstAxisY
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX _axisX
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY _axisY
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX m_xAxis
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY m_yAxis
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        // 011's names of the axes.
+        internal AxisX cjklr
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY cjkls
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY NB
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        internal AxisX MB
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal AxisX m_assignedXAxis
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Arction.Wpf.Charting.Axes.AxisY m_assignedYAxis
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
+        public AxisX XAxis
+        {
+            get { return m_axisX; }
+        }
+
+        public Arction.Wpf.Charting.Axes.AxisY YAxis
+        {
+            get { return m_axisY; }
+        }
+
+        /// <summary>
+        /// The node that holds the series (its view).
+        /// </summary>
+        internal object _owner
+        {
+            get { return owner; }
+        }
+
+        // The chart under the name StockSeries, FreeformPointLineSeries and ConstantLine give it.
+        internal LightningChart m_owner
+        {
+            get { return B; }
+        }
+
+        internal int m_iLegendBoxIndex;
+
+        /// <summary>
+        /// Index of the legend box that lists the series.
+        /// </summary>
+        [Description("Index of the legend box that lists the series.")]
+        public int LegendBoxIndex
+        {
+            get { return m_iLegendBoxIndex; }
+            set
+            {
+                if (m_iLegendBoxIndex == value) return;
+                m_iLegendBoxIndex = value;
+                ChildPropertyChanged(this, this, (uint)A.DrawFlags.LegendUpdate, "");
+            }
+        }
+
+        /// <summary>
+        /// Asks the chart to draw again, with the draw flags of what changed.
+        /// </summary>
+        internal void Redraw(uint flags)
+        {
+            ChildPropertyChanged(this, this, flags, "");
+        }
+
+        // What the legend box, the chart's render and the mouse handling ask each series; the base series shows
+        // nothing in the legend, keeps no function or render state, and raises no mouse action event. The
+        // chart calls them by 012's letters (VOB, WOB, XOB, YOB, ZOB); the series override them under those or
+        // under the names below, which the letters reach one after another.
+        internal virtual bool VOB(out string strLegendBoxText)
+        {
+            return Internal_GetLegendBoxData(out strLegendBoxText);
+        }
+
+        internal virtual System.Drawing.Color WOB()
+        {
+            return Internal_GetLegendColor();
+        }
+
+        internal virtual void XOB()
+        {
+            ResetFunctionState();
+        }
+
+        internal virtual void YOB()
+        {
+            ResetRenderState();
+        }
+
+        internal virtual void ResetStockValues()
+        {
+        }
+
+        internal virtual void ResetStockValues2()
+        {
+        }
+
+        internal virtual void ZOB()
+        {
+            UpdateDataPointResetDependencyProperties();
+        }
+
+        internal virtual bool GetLegendTitle(out string strTitle)
+        {
+            return GetLegendBoxText(out strTitle);
+        }
+
+        internal virtual System.Drawing.Color GetLegendTitleColor()
+        {
+            return GetLegendBoxTextColor();
+        }
+
+        internal virtual bool GetLegendBoxText(out string strLegendBoxText)
+        {
+            return MakeStockLegend(out strLegendBoxText);
+        }
+
+        internal virtual System.Drawing.Color GetLegendBoxTextColor()
+        {
+            return GetLegendBoxColor();
+        }
+
+        internal virtual System.Drawing.Color GetLegendBoxColor()
+        {
+            return GetStockLegendColor();
+        }
+
+        // Drops the series' hit-test shapes (and with them the coordinate transforms they were made with).
+        internal virtual void SeriesInvalidateHitTest()
+        {
+        }
+
+        internal virtual void SeriesInvalidateHitTestAndCoordTransformData()
+        {
+            SeriesInvalidateHitTest();
+        }
+
+        internal virtual bool MakeStockLegend(out string text)
+        {
+            text = null;
+            return false;
+        }
+
+        internal virtual System.Drawing.Color GetStockLegendColor()
+        {
+            return System.Drawing.Color.Empty;
+        }
+
+        internal virtual void UpdateDataPointResetDependencyProperties()
+        {
+        }
+
+        // Frees the series' draw data and bitmap fills; the series that hold some override these.
+        internal virtual void ReleaseDrawData()
+        {
+        }
+
+        internal virtual void ReleaseBitmapFills()
+        {
+        }
+
+        internal virtual void ResetFunctionState()
+        {
+            ResetStockValues();
+        }
+
+        internal virtual void ResetRenderState()
+        {
+            ResetStockValues2();
+        }
+
+        internal virtual bool InvokeMouseActionsEvent()
+        {
+            return false;
+        }
+
+        // The legend data and the point updates the line series give under their own names.
+        internal virtual bool Internal_GetLegendBoxData(out string sText)
+        {
+            return GetLegendTitle(out sText);
+        }
+
+        internal virtual System.Drawing.Color Internal_GetLegendColor()
+        {
+            return GetLegendTitleColor();
+        }
+
+        internal virtual void Internal_ToBeDrawnOnNextUpdate()
+        {
+        }
+
+        internal virtual void Internal_UpdatePoints_SingleBuffered()
+        {
+        }
+
+        // Mouse state of the series' own handling: where the left button went down, the cursor mode over
+        // the series, the state it rose to, and whether the state was changed by the chart above.
+        internal int m_mouseXLeftButtonPressed
+        {
+            get { return m_mouseDownX; }
+            set { m_mouseDownX = value; }
+        }
+
+        internal int m_mouseYLeftButtonPressed
+        {
+            get { return m_mouseDownY; }
+            set { m_mouseDownY = value; }
+        }
+
+        internal int m_mouseOverCursorMode;
+
+        /// <summary>
+        /// Set while the series is highlighted from its legend box entry.
+        /// </summary>
+        internal bool m_bLegendHighlight;
+
+        /// <summary>
+        /// The series' title and legend entry are to be laid out again (the chart drawn again too with
+        /// invalidateChart).
+        /// </summary>
+        internal void SeriesSetTitleAndLegendDirty(bool invalidateChart)
+        {
+            if (invalidateChart)
+                Redraw((uint)A.DrawFlags.LegendUpdate);
+        }
+
+        /// <summary>
+        /// The series is to be drawn again (and the chart asked to draw with invalidateChart).
+        /// </summary>
+        internal void RefreshGraphics(bool invalidateChart)
+        {
+            if (invalidateChart)
+                Redraw((uint)A.DrawFlags.SeriesAppearance);
+        }
+        internal ObjectMouseState m_mouseStateRising;
+        internal bool m_bMouseStateChangedFromAbove;
+
+        internal void InvalidateSeries()
+        {
+            InvalidateSeries(InvalidationFlags.RenderingIsRequired);
+        }
+
+        internal void InvalidateSeries(InvalidationFlags flags)
+        {
+            // Picking (hit testing) data goes stale with the geometry, so the mouse appearance is redrawn too.
+            uint drawFlags = (uint)A.DrawFlags.SeriesAppearance;
+            if ((flags & InvalidationFlags.PickingIsRequired) != 0)
+                drawFlags |= (uint)A.DrawFlags.MouseAppearance;
+            Redraw(drawFlags);
+        }
+        #endregion
+        /// <summary>
+        /// Index of the point nearest the X value among the first count points of a series whose X values rise
+        /// (binary search); -1 when it has none.
+        /// </summary>
+        internal static int GetMinimumPointIndexEstimateByBinarySearch(SeriesData series, double xValue, int count)
+        {
+            if (series == null || count <= 0)
+                return -1;
+            int low = 0, high = count - 1;
+            while (low < high)
+            {
+                int mid = (low + high) / 2;
+                if (series.GetXValue(mid) < xValue)
+                    low = mid + 1;
+                else
+                    high = mid;
+            }
+            if (low > 0 && Math.Abs(series.GetXValue(low - 1) - xValue) <= Math.Abs(series.GetXValue(low) - xValue))
+                return low - 1;
+            return low;
+        }
     }// public abstract class SeriesBaseXY
-}// namespace Arction.WPF.LightningChartUltimate.SeriesXY
+}// namespace Arction.Wpf.Charting.SeriesXY

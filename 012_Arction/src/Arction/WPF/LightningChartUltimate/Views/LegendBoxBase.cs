@@ -6,28 +6,28 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Windows;
 using System.Windows.Media;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.SeriesPolar;
-using Arction.WPF.LightningChartUltimate.Series3D;
-using Arction.WPF.LightningChartUltimate.Views.ViewPie3D;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.SeriesPolar;
+using Arction.Wpf.Charting.Series3D;
+using Arction.Wpf.Charting.Views.ViewPie3D;
+using Arction.Wpf.Charting.Views.ViewXY;
 using System.ComponentModel;
 using System.Windows.Controls;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Views;
-using Arction.WPF.LightningChartUltimate;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Views;
+using Arction.Wpf.Charting;
 
-namespace Arction.WPF.LightningChartUltimate.Views {
+namespace Arction.Wpf.Charting.Views {
 	/// <summary>
 	/// Legend box shows the series names and line/point styles in a box. </summary>
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[Description("Legend box shows the series names and line/point styles in a box.")]
-	public class LegendBoxBase : MouseMoveItem, IDisposable {
-		internal WPFFont m_fontSeriesTitle;
-		internal WPFFont m_fontValueText;
-		internal WPFFont m_fontUnitsText;
+	public partial class LegendBoxBase : MouseMoveItem, IDisposable {
+		internal WpfFont m_fontSeriesTitle;
+		internal WpfFont m_fontValueText;
+		internal WpfFont m_fontUnitsText;
 
 		#region --- Dependency properties ---------
 
@@ -135,14 +135,14 @@ namespace Arction.WPF.LightningChartUltimate.Views {
 		/// <summary>
 		/// Gets or sets series title font. This is a dependency property.
 		/// </summary>
-		public static readonly DependencyProperty SeriesTitleFontProperty = DependencyProperty.Register("SeriesTitleFont", typeof(WPFFont), typeof(LegendBoxBase), new PropertyMetadata(null, new PropertyChangedCallback(LegendBoxBase.SeriesTitleFontChanged)));
+		public static readonly DependencyProperty SeriesTitleFontProperty = DependencyProperty.Register("SeriesTitleFont", typeof(WpfFont), typeof(LegendBoxBase), new PropertyMetadata(null, new PropertyChangedCallback(LegendBoxBase.SeriesTitleFontChanged)));
 
 		/// <summary>
 		/// Gets or sets series title font. This is a dependency property.
 		/// </summary>
 		[Description("Gets or sets series title font. This is a dependency property.")]
-		public WPFFont SeriesTitleFont {
-			get { return (WPFFont)GetValue(SeriesTitleFontProperty); }
+		public WpfFont SeriesTitleFont {
+			get { return (WpfFont)GetValue(SeriesTitleFontProperty); }
 			set { SetValue(SeriesTitleFontProperty, value); }
 		}
 
@@ -164,14 +164,14 @@ namespace Arction.WPF.LightningChartUltimate.Views {
 		/// <summary>
 		/// Gets or sets series value text font. This is a dependency property.
 		/// </summary>
-		public static readonly DependencyProperty ValueLabelFontProperty = DependencyProperty.Register("ValueLabelFont", typeof(WPFFont), typeof(LegendBoxBase), new PropertyMetadata(null, new PropertyChangedCallback(LegendBoxBase.ValueLabelFontChanged)));
+		public static readonly DependencyProperty ValueLabelFontProperty = DependencyProperty.Register("ValueLabelFont", typeof(WpfFont), typeof(LegendBoxBase), new PropertyMetadata(null, new PropertyChangedCallback(LegendBoxBase.ValueLabelFontChanged)));
 
 		/// <summary>
 		/// Gets or sets series value text font. This is a dependency property.
 		/// </summary>
 		[Description("Gets or sets series value text font. This is a dependency property.")]
-		public WPFFont ValueLabelFont {
-			get { return (WPFFont)GetValue(ValueLabelFontProperty); }
+		public WpfFont ValueLabelFont {
+			get { return (WpfFont)GetValue(ValueLabelFontProperty); }
 			set { SetValue(ValueLabelFontProperty, value); }
 		}
 
@@ -193,14 +193,14 @@ namespace Arction.WPF.LightningChartUltimate.Views {
 		/// <summary>
 		/// Gets or sets units text font. This is a dependency property.
 		/// </summary>
-		public static readonly DependencyProperty UnitsFontProperty = DependencyProperty.Register("UnitsFont", typeof(WPFFont), typeof(LegendBoxBase), new PropertyMetadata(null, new PropertyChangedCallback(LegendBoxBase.UnitsFontChanged)));
+		public static readonly DependencyProperty UnitsFontProperty = DependencyProperty.Register("UnitsFont", typeof(WpfFont), typeof(LegendBoxBase), new PropertyMetadata(null, new PropertyChangedCallback(LegendBoxBase.UnitsFontChanged)));
 
 		/// <summary>
 		/// Gets or sets units text font. This is a dependency property.
 		/// </summary>
 		[Description("Gets or sets units text font. This is a dependency property.")]
-		public WPFFont UnitsFont {
-			get { return (WPFFont)GetValue(UnitsFontProperty); }
+		public WpfFont UnitsFont {
+			get { return (WpfFont)GetValue(UnitsFontProperty); }
 			set { SetValue(UnitsFontProperty, value); }
 		}
 
@@ -459,7 +459,7 @@ namespace Arction.WPF.LightningChartUltimate.Views {
 
 		internal static void SeriesTitleFontChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			LegendBoxBase legendBoxBase = (LegendBoxBase)d;
-			WPFFont newValue = (WPFFont)e.NewValue;
+			WpfFont newValue = (WpfFont)e.NewValue;
 			// Also runs when the new value is null, so clearing the font always disposes the old
 			// one. Assigning the same instance again skips disposal, so the live font is never
 			// disposed under itself.
@@ -491,7 +491,7 @@ namespace Arction.WPF.LightningChartUltimate.Views {
 
 		internal static void ValueLabelFontChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			LegendBoxBase legendBoxBase = (LegendBoxBase)d;
-			WPFFont newValue = (WPFFont)e.NewValue;
+			WpfFont newValue = (WpfFont)e.NewValue;
 			// Same rule as the series title font: a null value still disposes the old font, while
 			// the same instance set again is left alone.
 			if (legendBoxBase.m_fontValueText != newValue || newValue == null) {
@@ -520,7 +520,7 @@ namespace Arction.WPF.LightningChartUltimate.Views {
 
 		internal static void UnitsFontChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			LegendBoxBase legendBoxBase = (LegendBoxBase) d;
-			WPFFont newValue = (WPFFont) e.NewValue;
+			WpfFont newValue = (WpfFont) e.NewValue;
 			// Unlike the other two font handlers, this one does not call SetSubNodeOwners on the
 			// new font, so a replaced units font keeps whatever owner it had before.
 			if (legendBoxBase.m_fontUnitsText != newValue || newValue == null) {
@@ -772,19 +772,19 @@ namespace Arction.WPF.LightningChartUltimate.Views {
 		/// SetCurrentValue keeps the property in sync without replacing a local value.
 		/// </summary>
 		void CreateSeriesTitleFont() {
-			m_fontSeriesTitle = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
+			m_fontSeriesTitle = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
 			m_fontSeriesTitle.SetSubNodeOwners(this);
 			SetCurrentValue(SeriesTitleFontProperty, m_fontSeriesTitle);
 		}
 
 		void CreateUnitsFont() {
-			m_fontUnitsText = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 8.0, System.Drawing.FontStyle.Regular);
+			m_fontUnitsText = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 8.0, System.Drawing.FontStyle.Regular);
 			m_fontUnitsText.SetSubNodeOwners(this);
 			SetCurrentValue(UnitsFontProperty, m_fontUnitsText);
 		}
 
 		void CreateValueLabelFont() {
-			m_fontValueText = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 8.0, System.Drawing.FontStyle.Regular);
+			m_fontValueText = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 8.0, System.Drawing.FontStyle.Regular);
 			m_fontValueText.SetSubNodeOwners(this);
 			SetCurrentValue(ValueLabelFontProperty, m_fontValueText);
 		}
@@ -824,8 +824,6 @@ namespace Arction.WPF.LightningChartUltimate.Views {
 			m_fill = new Fill(this);
 			m_fill.m_color = DefaultColors.AB;
 			m_fill.m_colorGradient = DefaultColors.BB;
-			m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.A(m_fill.m_color));
-			m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.A(m_fill.m_colorGradient));
 			SetCurrentValue(FillProperty, m_fill);
 		}
 
@@ -1110,5 +1108,76 @@ namespace Arction.WPF.LightningChartUltimate.Views {
 			// An empty string keeps property grids from showing the type name for this object.
 			return "";
 		}
-	}
+	
+		#region Written from the callers
+		// What the view's mouse handling keeps on a legend box: its scroll bars, the series whose entry is
+		// under the mouse, whether the mouse moved to another series' entry, and whether the box used the
+		// mouse event.
+		internal ScrollBarBase m_horizontalScrollBar;
+		internal ScrollBarBase m_verticalScrollBar;
+		internal object m_mouseSeriesOwner;
+		internal object m_clickedSeriesOwner;
+
+		/// <summary>
+		/// Which scroll bars the box shows when its content does not fit.
+		/// </summary>
+		internal enum LegendBoxScrollBarVisibility
+		{
+			None = 0,
+			Horizontal = 1,
+			Vertical = 2,
+			Both = 3,
+		}
+
+		internal LegendBoxScrollBarVisibility m_scrollBarVisibility = LegendBoxScrollBarVisibility.Both;
+
+		/// <summary>
+		/// Sized to its content when set.
+		/// </summary>
+		internal bool m_bAutoSize = true;
+
+		// The series check box size: the size at 96 DPI (m_iLegendBoxCheckBoxSizeBase, 025's KTB) and the
+		// size scaled to the display (025's MTB, 011's vigkt and cjkoe).
+		internal int m_iLegendBoxCheckBoxSizeBase = 12;
+		internal int MTB = 12;
+
+		internal int KTB
+		{
+			get { return m_iLegendBoxCheckBoxSizeBase; }
+		}
+
+		internal int vigkt
+		{
+			get { return MTB; }
+			set { MTB = value; }
+		}
+
+		internal int cjkoe
+		{
+			get { return MTB; }
+			set { MTB = value; }
+		}
+
+		// The owner node (012's A); change notices go to it.
+		internal ChartNode A
+		{
+			get { return owner as ChartNode; }
+		}
+
+		// Dragging state (012's letters): the box's corner when the drag started (T, U) and the movement
+		// since (V, AB), whether it was moved by the mouse (HB), the axes its position is kept in (IB, JB;
+		// KB in a polar view) and that position in axis values (GB).
+		internal int T;
+		internal int U;
+		internal int V;
+		internal int AB;
+		internal bool HB;
+		internal AxisX IB;
+		internal AxisY JB;
+		internal AxisPolar KB;
+		internal PointDouble2D GB;
+		internal bool m_bMouseAssignedToNewSeries;
+		internal bool m_bMouseEventHandled;
+		#endregion
+}
 }

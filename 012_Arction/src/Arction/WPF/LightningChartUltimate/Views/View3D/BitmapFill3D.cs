@@ -4,14 +4,11 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Direct3D;
-using Arction.WPF.Direct3D9;
+using Arction.Wpf.Charting.TypeConverters;
 using System.Drawing.Imaging;
 
-using Arction.WPF.Direct3D9.Imaging;
 
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
 	/// <summary>
 	/// Bitmap fill for 3D surface mesh.
@@ -21,6 +18,16 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	public class BitmapFill3D : ChartNode
 	{
+		/// <summary>Releases the texture made of the bitmap (it is made again when the fill is drawn).</summary>
+		internal void MRC()
+		{
+			if (TT != null)
+			{
+				TT.Dispose();
+				TT = null;
+			}
+		}
+
 		#region Variables
 
 		/// <summary>
@@ -29,11 +36,12 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
 		/// </summary>
 		internal Image m_image;
 
-		bool m_bMirrorHorizontal;
-		bool m_bMirrorVertical;
+		internal bool m_bMirrorHorizontal;
+		internal bool m_bMirrorVertical;
 
 		[NonSerialized]
-        internal TextureMap_NORH TT;
+        /// <summary>The texture the renderer made of the bitmap (released when the bitmap changes).</summary>
+        internal IDisposable TT;
 
 		[NonSerialized]
 		bool m_bDisposeImage;
@@ -351,7 +359,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
 		/// </summary>
 		internal void ChangedProperty(uint flags)
 		{
-			LightningChartUltimate chart = ChartNode.GetParentChart(this);
+			LightningChart chart = ChartNode.GetParentChart(this);
 			if (chart != null)
 			{
 				lock (chart.m_updateLock)

@@ -1,12 +1,12 @@
-namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
+namespace Arction.Wpf.Charting.Views.ViewPie3D
 {
     using System;
     using System.ComponentModel;
 
     using SharpDX;
 
-    using Arction.WPF.LightningChartUltimate.Titles;
-    using Arction.WPF.LightningChartUltimate.TypeConverters;
+    using Arction.Wpf.Charting.Titles;
+    using Arction.Wpf.Charting.TypeConverters;
 
     using DrawRoutines = A.XF;
     using PrimitiveContainer = A.DJ;
@@ -20,7 +20,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
     [Serializable]
     [Description("Pie slice.")]
     [TypeConverterAttribute(typeof(GeneralTypeConverter))]
-    public class PieSlice : MouseItemBase
+    public partial class PieSlice : MouseItemBase
     {
         /// <summary>
         /// Identifies the Title dependency property. 
@@ -35,7 +35,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         {
             get
             {
-                return (Arction.WPF.LightningChartUltimate.Titles.SeriesTitle3D)this.GetValue(PieSlice.TitleProperty);
+                return (Arction.Wpf.Charting.Titles.SeriesTitle3D)this.GetValue(PieSlice.TitleProperty);
             }
             set
             {
@@ -44,8 +44,8 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void TitleChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
-            var val = (Arction.WPF.LightningChartUltimate.Titles.SeriesTitle3D)e.NewValue;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
+            var val = (Arction.Wpf.Charting.Titles.SeriesTitle3D)e.NewValue;
             // An unchanged title is ignored, so no change flag is raised.
             if (q.m_title == val)
                 return;
@@ -90,8 +90,8 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void TitleAlignmentChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
-            var val = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.AlignmentPie3DTitle)e.NewValue;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
+            var val = (AlignmentPie3DTitle)e.NewValue;
             if (q.m_titleAlign == val)
                 return;
             q.m_titleAlign = val;
@@ -125,7 +125,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void ColorChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
             // The WPF color is converted because the slice color is stored as a System.Drawing
             // color, which the geometry builder receives.
             var val = ConversionRoutines.getWFColor((System.Windows.Media.Color)e.NewValue);
@@ -163,7 +163,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void ValueChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
             var val = (double)e.NewValue;
             if (q.m_dValue == val)
                 return;
@@ -211,7 +211,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void ShowInLegendBoxChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
             var val = (bool)e.NewValue;
             if (q.m_bShowInLegendBox == val)
                 return;
@@ -250,7 +250,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void ExplodeChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
             var val = (bool)e.NewValue;
             if (q.m_bExplode == val)
                 return;
@@ -285,7 +285,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
         }
         internal static void BlinkOnMouseOverChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-            var q = (Arction.WPF.LightningChartUltimate.Views.ViewPie3D.PieSlice)d;
+            var q = (Arction.Wpf.Charting.Views.ViewPie3D.PieSlice)d;
             var val = (bool)e.NewValue;
             if (q.m_bBlinkOnMouseOver == val)
                 return;
@@ -421,7 +421,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
             m_title.m_strTitleText = "Pie Slice";
             m_title.m_color = System.Drawing.Color.White;
             m_title.m_bVisible = true;
-            m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12D, System.Drawing.FontStyle.Regular);
+            m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 12D, System.Drawing.FontStyle.Regular);
             m_title.m_font.SetSubNodeOwners(this);
 
             m_title.SetCurrentValue(SeriesTitle3D.TextProperty, m_title.m_strTitleText);
@@ -435,11 +435,6 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
 
         internal void UpdateGeometry(double dPrecedingValues)
         {
-            // The update flag and the cached render data are cleared before rebuilding, so the
-            // next draw uses the new containers.
-            m_bUpdateRequired = false;
-            m_cachedRenderData = null;
-
             double dSum = m_ownerView.m_dValueSum;
             // The start angle is this slice's share of the values before it, turned into radians,
             // plus the view's start angle. For example, with a sum of 100, preceding values of 25
@@ -450,11 +445,27 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
             // out of 100 spans π, so the slice ends at 1.5π.
             double dEndAngle = 2.0 * Math.PI * m_dValue / dSum + dStartAngle;
 
+            DGC(dStartAngle, dEndAngle, m_ownerView.m_dimensions.m_fX, m_ownerView.m_dimensions.m_fY, m_ownerView.m_dimensions.m_fZ);
+        }
+
+        /// <summary>
+        /// Builds the slice's geometry between the two angles (radians) for a pie of the given width, height
+        /// (thickness) and depth, and keeps the angles.
+        /// </summary>
+        internal void DGC(double dStartAngle, double dEndAngle, double dWidth, double dHeight, double dDepth)
+        {
+            // The update flag and the cached render data are cleared before rebuilding, so the
+            // next draw uses the new containers.
+            m_bUpdateRequired = false;
+            m_cachedRenderData = null;
+            AngleStart = dStartAngle;
+            AngleEnd = dEndAngle;
+
             // The radius is the smaller of the half-width and half-depth, so the pie fits the
             // view's footprint. For example, X=100 and Z=80 give a radius of 40.
-            float fRadius = m_ownerView.m_dimensions.m_fX / 2f;
-            fRadius = Math.Min(fRadius, m_ownerView.m_dimensions.m_fZ / 2f);
-            float fHeight = (float)m_ownerView.m_dimensions.m_fY;
+            float fRadius = (float)dWidth / 2f;
+            fRadius = Math.Min(fRadius, (float)dDepth / 2f);
+            float fHeight = (float)dHeight;
 
             // The arc gets one segment per whole degree it spans, so a 90° slice gets 90 segments.
             // Very small slices round down to 0 and are raised to 1 so the geometry still has an

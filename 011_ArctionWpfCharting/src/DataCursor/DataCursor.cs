@@ -1,0 +1,349 @@
+// Written from its callers (the 3D and Smith data cursors that derive from it, the XY view that holds one, the
+// colour themes, and the programs that switch it on): no source of this class is in the tree.
+using System.ComponentModel;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+
+namespace Arction.Wpf.Charting.DataCursor
+{
+    using PointFloat = Arction.RenderingDefinitions.PointFloat;
+
+    /// <summary>
+    /// Data cursor: follows the mouse over the graph and shows the values of the data point nearest to it, in a
+    /// results table beside the point.
+    /// </summary>
+    [Description("DataCursor shows information about the closest data value to the mouse cursor.")]
+    public class DataCursor : ChartNode
+    {
+        internal bool m_bVisible;
+        internal bool m_bShowTag = true;
+        internal bool m_bShowColorIndicator = true;
+        internal DataCursorResults m_results;
+
+        public DataCursor()
+        {
+            m_results = new DataCursorResults(this);
+        }
+
+        public DataCursor(IChartNode owner)
+            : base(owner)
+        {
+            m_results = new DataCursorResults(this);
+        }
+
+        /// <summary>
+        /// Shown and following the mouse when set.
+        /// </summary>
+        public bool Visible
+        {
+            get { return m_bVisible; }
+            set
+            {
+                m_bVisible = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        /// <summary>
+        /// Shows the tag line from the point to the results table.
+        /// </summary>
+        public bool ShowTag
+        {
+            get { return m_bShowTag; }
+            set
+            {
+                m_bShowTag = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        /// <summary>
+        /// Shows the series colour beside each row of the results table.
+        /// </summary>
+        public bool ShowColorIndicator
+        {
+            get { return m_bShowColorIndicator; }
+            set
+            {
+                m_bShowColorIndicator = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        /// <summary>
+        /// The results table.
+        /// </summary>
+        public DataCursorResults Results
+        {
+            get { return m_results; }
+        }
+
+        // What the cursors of each view give differently: links, drawing and the nearest point.
+
+        internal override bool BindTo_Override(global::A.A source)
+        {
+            return TDC(source);
+        }
+
+        // The state and steps under the names the Smith cursor gives them: the chart, the label font, the
+        // results table and tracking point switches, and the marker and hair cross steps.
+
+        internal LightningChart viewChart
+        {
+            get { return B; }
+        }
+
+        internal WpfFont m_labelFont = new WpfFont();
+
+        /// <summary>The label font as the rendering engine measures and draws it.</summary>
+        internal SharedFont m_labelFontApproximation
+        {
+            get
+            {
+                if (m_labelFont.m_fontWinforms == null)
+                    m_labelFont.RecreateWinformsFont();
+                return m_labelFont.m_fontWinforms;
+            }
+        }
+
+        internal bool m_bShowResultTable = true;
+        internal bool m_bShowTrackingPoint = true;
+        internal bool m_bShowLabels = true;
+        internal bool m_bShowHaircrossLines = true;
+        internal PointShapeStyle m_trackingPointStyle;
+
+        /// <summary>Row titles of the real and imaginary values in the results table.</summary>
+        internal static readonly string STR_ResultsTableReal = "Real";
+        internal static readonly string STR_ResultsTableImg = "Imaginary";
+
+        public bool ShowLabels
+        {
+            get { return m_bShowLabels; }
+            set
+            {
+                m_bShowLabels = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        public bool ShowHaircrossLines
+        {
+            get { return m_bShowHaircrossLines; }
+            set
+            {
+                m_bShowHaircrossLines = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        /// <summary>Sets the tracking point's style (null hides the point).</summary>
+        internal void SetTrackingPointStyle(PointShapeStyle style)
+        {
+            m_trackingPointStyle = style;
+            m_bShowTrackingPoint = style != null;
+            if (style != null)
+                style.TDC(this);
+        }
+
+        internal void DrawCursorMarker(IRenderingEngine engine, PointFloat point)
+        {
+            DrawTrackingPoint(engine, point);
+        }
+
+        internal void HitTestHairCross(IRenderingEngine engine, PointFloat point)
+        {
+            DrawHaircross(engine, point);
+        }
+
+        /// <summary>Adds a row for a series to the results table: its name, the row title and the values.</summary>
+        internal void SetResultsTable(ChartNode series, string seriesName, string rowTitle, System.Collections.Generic.List<string> values)
+        {
+            if (m_results != null)
+                m_results.AddRow(series, seriesName, rowTitle, values);
+        }
+
+        internal virtual void FreeAllocatedNativeResources_Override(bool bDeviceResourcesOnlyIfExists)
+        {
+        }
+
+        internal virtual void FreeDrawData(RequestedDrawDataType type)
+        {
+        }
+
+        internal virtual void FreeDrawData(ResourceContext context)
+        {
+        }
+
+        internal virtual void FreeData(bool bFinal)
+        {
+        }
+
+        internal virtual PointFloat DataCursorLogic(IRenderingEngine renderingEngine, PointFloat targetCoords, bool bFindOnlyExacts)
+        {
+            return targetCoords;
+        }
+
+        internal virtual ColorRD GetResultsTableLineColor(ChartNode node)
+        {
+            return GetBaseColor(node);
+        }
+
+        internal virtual ColorRD GetResultsTableTextColor(ChartNode node)
+        {
+            return GetBaseFontColor(node);
+        }
+
+        internal virtual ColorRD GetBaseColor(ChartNode node)
+        {
+            return (ColorRD)m_results.m_color;
+        }
+
+        internal virtual ColorRD GetBaseFontColor(ChartNode node)
+        {
+            return (ColorRD)m_results.m_textColor;
+        }
+
+        internal virtual void Draw_Override(IRenderingEngine renderingEngine)
+        {
+        }
+
+        internal virtual void DrawTrackingPoint(IRenderingEngine engine, PointFloat point)
+        {
+        }
+
+        internal virtual void RenderTrackingPoint(IRenderingEngine engine)
+        {
+        }
+
+        internal virtual PointFloat ApplyNearestDataPoint(IRenderingEngine engine, PointFloat pt, bool hit)
+        {
+            return pt;
+        }
+
+        internal virtual void DrawHaircross(IRenderingEngine engine, PointFloat pt)
+        {
+        }
+
+        internal virtual void RenderLabelIndicators(IRenderingEngine engine)
+        {
+        }
+
+        internal virtual void RenderHaircross(IRenderingEngine engine)
+        {
+        }
+
+        internal virtual void OnPropertyChanged(object objSender, object objVariable, uint ulMask, string strName)
+        {
+            SDC(objSender, objVariable, ulMask, strName);
+        }
+
+        public override string ToString()
+        {
+            return m_bVisible ? "Visible" : "Hidden";
+        }
+    }
+
+    /// <summary>
+    /// Results table of the data cursor: title row and data rows, their fonts and colours.
+    /// </summary>
+    [Description("Results table of the data cursor.")]
+    public class DataCursorResults : ChartNode
+    {
+        internal bool m_bUseSeriesTitleColor = true;
+        internal WpfFont m_titleFont;
+        internal WpfFont m_dataRowFont;
+        internal System.Windows.Media.Color m_color = System.Windows.Media.Colors.White;
+        internal System.Windows.Media.Color m_textColor = System.Windows.Media.Colors.Black;
+
+        public DataCursorResults()
+            : this(null)
+        {
+        }
+
+        public DataCursorResults(IChartNode owner)
+            : base(owner)
+        {
+            m_titleFont = new WpfFont();
+            m_dataRowFont = new WpfFont();
+        }
+
+        /// <summary>
+        /// Writes each series' title in the series' colour when set.
+        /// </summary>
+        public bool UseSeriesTitleColor
+        {
+            get { return m_bUseSeriesTitleColor; }
+            set
+            {
+                m_bUseSeriesTitleColor = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        public WpfFont TitleFont
+        {
+            get { return m_titleFont; }
+            set
+            {
+                m_titleFont = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        public WpfFont DataRowFont
+        {
+            get { return m_dataRowFont; }
+            set
+            {
+                m_dataRowFont = value;
+                SDC(this, this, 0, "");
+            }
+        }
+
+        /// <summary>One row of the table: the series, its name, the row title and the values.</summary>
+        internal class Row
+        {
+            internal ChartNode Series;
+            internal string SeriesName;
+            internal string Title;
+            internal string[] Values;
+        }
+
+        internal readonly System.Collections.Generic.List<Row> m_rows = new System.Collections.Generic.List<Row>();
+
+        internal void ResetTables()
+        {
+            m_rows.Clear();
+        }
+
+        internal void AddRow(ChartNode series, string seriesName, string title, System.Collections.Generic.IList<string> values)
+        {
+            Row row = new Row();
+            row.Series = series;
+            row.SeriesName = seriesName;
+            row.Title = title;
+            row.Values = new string[values != null ? values.Count : 0];
+            if (values != null)
+                values.CopyTo(row.Values, 0);
+            m_rows.Add(row);
+        }
+
+        /// <summary>
+        /// Sets the table's background colour.
+        /// </summary>
+        internal void SetColor(System.Windows.Media.Color color)
+        {
+            m_color = color;
+            SDC(this, this, 0, "");
+        }
+
+        /// <summary>
+        /// Sets the table's text colour.
+        /// </summary>
+        internal void SetTextColor(System.Windows.Media.Color color)
+        {
+            m_textColor = color;
+            SDC(this, this, 0, "");
+        }
+    }
+}
