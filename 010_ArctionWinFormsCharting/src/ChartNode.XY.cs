@@ -5,6 +5,12 @@ namespace Arction.WinForms.Charting
     /// <summary>Written from the callers of the XY group (010's HighLowSeries).</summary>
     public partial class ChartNode
     {
+        /// <summary>Attaches the node to the new owner (the axis drag nib and its size override it to pass it on).</summary>
+        internal virtual bool HandleOwnerBackReferences(IChartNode newOwner)
+        {
+            return YEC(newOwner as global::A.JE);
+        }
+
         /// <summary>
         /// Sets a sub-node field: the old node is disposed when another one takes its place, the new one is attached to
         /// the owner, and null makes a default one through create (010's HighLowSeries sets its styles so).

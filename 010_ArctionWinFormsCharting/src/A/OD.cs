@@ -5,11 +5,14 @@ namespace A
 {
     /// <summary>
     /// The bars of several bar series that stand at one X location (written for this build from its uses): the
-    /// location (A; the groups are sorted by it) and the values found there (C).
+    /// location (A; the groups are sorted by it), the values found there (C) and the group width in pixels (J).
     /// </summary>
     internal class OD
     {
         internal double A;
         internal List<BarSeriesValue> C = new List<BarSeriesValue>();
+
+        /// <summary>Width of the group in pixels (the axes add it to their margins; XY group).</summary>
+        internal int J;
     }
 }

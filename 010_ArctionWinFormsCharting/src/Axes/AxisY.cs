@@ -1271,7 +1271,7 @@ namespace Arction.WinForms.Charting.Axes
                                 // In overlap stacking, the bar width grows by one spacing for each
                                 // extra bar in the group.
                                 int barsWidthPx = 0;
-                                if (_barViewOptions.m_enumStacking == BarsStacking.Overlap) {
+                                if (_barViewOptions.m_enumStacking == BarsStacking.None) {
                                     barsWidthPx = axisX.KYB.J + ((axisX.KYB.C.Count - 1) * _barViewOptions.m_iBarSpacing);
                                 }
                                 else {
@@ -1284,7 +1284,7 @@ namespace Arction.WinForms.Charting.Axes
 
                             if (axisX.LYB != null) {
                                 int barsWidthPx = 0;
-                                if (_barViewOptions.m_enumStacking == BarsStacking.Overlap) {
+                                if (_barViewOptions.m_enumStacking == BarsStacking.None) {
                                     barsWidthPx = axisX.LYB.J + ((axisX.LYB.C.Count - 1) * _barViewOptions.m_iBarSpacing);
                                 }
                                 else {
@@ -1496,7 +1496,7 @@ namespace Arction.WinForms.Charting.Axes
                 totalMin = 0;
                 totalMax = ZZB.m_barViewOptions.m_dStackSum;
 			}
-			else if (ZZB.m_barViewOptions.m_enumStacking == BarsStacking.Overlap)	{
+			else if (ZZB.m_barViewOptions.m_enumStacking == BarsStacking.None)	{
                 foreach (SeriesBaseXY seria in seriesOfAxisY) {
                     if (seria is BarSeries && seria.m_bVisible) {
                         // Find values.
@@ -2244,7 +2244,7 @@ namespace Arction.WinForms.Charting.Axes
 					for ( int i2 = 0; i2 < count; i2++ ) {
 						visibility[i2] = WVB[i2].m_bVisible;
 						if ( visibility[i2] ) {
-							if ( WVB[i2].m_style == CustomTickStyle.Normal || WVB[i2].m_style == CustomTickStyle.Tick )  {
+							if ( WVB[i2].m_style == CustomTickStyle.TickAndGrid || WVB[i2].m_style == CustomTickStyle.Tick )  {
 								// The length and the maximum are recorded even for ticks outside
 								// the range. The length slot is then overwritten by the next tick,
 								// because i advances only when a tick is in range.
@@ -2280,7 +2280,7 @@ namespace Arction.WinForms.Charting.Axes
 						if ( this.m_dMinimum <= tickValue && tickValue <= this.m_dMaximum )  {
 
 							if ( visibility[i2] ) {
-								if ( WVB[i2].m_style == CustomTickStyle.Normal || WVB[i2].m_style == CustomTickStyle.Grid ) {
+								if ( WVB[i2].m_style == CustomTickStyle.TickAndGrid || WVB[i2].m_style == CustomTickStyle.Grid ) {
 									colors[i] = WVB[i2].m_color.ToArgb();
 								}
 							}

@@ -113,7 +113,7 @@ namespace Arction.WinForms.Charting.Axes
 			if(m_lineStyle != null)
 			{
 				// The new line style is re-parented here, so its change events reach this break.
-				m_lineStyle.SetOwner(this);
+				m_lineStyle.YEC(this);
 			}
 		}//end SetLineStyle()
 		#endregion
@@ -135,7 +135,7 @@ namespace Arction.WinForms.Charting.Axes
 			//set owner
 			if(m_fill != null)
 			{
-				m_fill.SetOwner(this);
+				m_fill.YEC(this);
 			}
 		}//end SetFill()
 		#endregion
@@ -153,6 +153,23 @@ namespace Arction.WinForms.Charting.Axes
 		}//end OnDeserialized(StreamingContext context)
 
 		#region ScaleBreak Clone()
+		/// <summary>A copy of the line style (owner left unset; the clone's break takes it).</summary>
+		private static LineStyle CopyLineStyle(LineStyle source)
+		{
+			if (source == null)
+				return null;
+			LineStyle copy = new LineStyle();
+			copy.m_color = source.m_color;
+			copy.JO = source.JO;
+			copy.m_fWidth = source.m_fWidth;
+			copy.m_enumPattern = source.m_enumPattern;
+			copy.m_iPatternScale = source.m_iPatternScale;
+			copy.m_enumAntiAliasing = source.m_enumAntiAliasing;
+			copy.KO = source.KO;
+			copy.CapMode = source.CapMode;
+			return copy;
+		}
+
 		internal ScaleBreak Clone()
 		{
 			// The new break already allocates its own fill and line style. These are disposed
@@ -176,11 +193,11 @@ namespace Arction.WinForms.Charting.Axes
 			{
 				b.m_lineStyle.Dispose();
 			}
-			b.m_lineStyle = this.m_lineStyle.Clone();
+			b.m_lineStyle = CopyLineStyle(this.m_lineStyle);
 			b.m_style = this.m_style;
 			b.viewToPixScaleBreaks = this.viewToPixScaleBreaks;
 			// The clone is attached to the same parent node as the source.
-			b.SetOwner(((IChartNodeInternal)this).ParentNode);
+			b.YEC(this.m_owner);
 
 			return b;
 		}
@@ -215,10 +232,10 @@ namespace Arction.WinForms.Charting.Axes
 			isBegin = false;
 
 			// Only breaks owned by an AxisX produce an offset. Any other owner gets 0.
-			if (!(this.Owner is AxisX))
+			if (!(this.m_owner is AxisX))
 				return 0;
 			
-			AxisX axis = this.Owner as AxisX;
+			AxisX axis = this.m_owner as AxisX;
 
 			if (m_dBegin <= x && x <= m_dEnd)
 			{
@@ -262,10 +279,10 @@ namespace Arction.WinForms.Charting.Axes
 			isEnd = false;
 
 
-			if (!(this.Owner is AxisX))
+			if (!(this.m_owner is AxisX))
 				return 0;
 			
-			AxisX axis = this.Owner as AxisX;
+			AxisX axis = this.m_owner as AxisX;
 
 			if (m_dBegin <= x && x <= m_dEnd)
 			{

@@ -110,22 +110,39 @@ namespace Arction.WinForms.Charting.EventMarkers
 			m_symbol.m_fWidth = 10;
 		}
 
-		internal override Arction.RenderingEngine.DrawData SymbolData
+		/// <summary>The symbol's look for drawing, reused and refreshed from the point style on each read.</summary>
+		[NonSerialized]
+		internal global::A.IE m_symbolDataStatic;
+
+		internal override global::A.IE SymbolData
 		{
 			get
 			{
-				// The draw data is created lazily and reused; the fills are reapplied on every
-				// read so they track the current symbol settings.
-				if (m_drawDataSymbol == null)
-				{
-					m_drawDataSymbol = new DrawData();
-				}
-				if (m_symbol != null)
-				{
-					m_symbol.ApplyFills(ref m_drawDataSymbol);
-				}
+				if (m_symbolDataStatic == null)
+					m_symbolDataStatic = new global::A.IE();
+				if (m_symbol == null)
+					return m_symbolDataStatic;
 
-				return m_drawDataSymbol;
+				m_symbolDataStatic.AB = m_symbol.m_bAntialiasing;
+				m_symbolDataStatic.Q = m_symbol.m_bitmapImage;
+				m_symbolDataStatic.T = m_symbol.m_btBitmapAlphaLevel;
+				m_symbolDataStatic.V = m_symbol.m_bUseImageSize;
+				m_symbolDataStatic.F = m_symbol.m_color1;
+				m_symbolDataStatic.H = m_symbol.m_color2;
+				m_symbolDataStatic.I = m_symbol.m_color3;
+				m_symbolDataStatic.U = m_symbol.m_colorBitmapImageTint;
+				m_symbolDataStatic.O = m_symbol.m_colorBorder;
+				m_symbolDataStatic.L = m_symbol.m_enumGradientFill;
+				m_symbolDataStatic.K = m_symbol.m_enumLinearGradientDirection;
+				m_symbolDataStatic.J = m_symbol.m_fAngle;
+				m_symbolDataStatic.BB = m_symbol.m_fBodyThickness;
+				m_symbolDataStatic.M = m_symbol.m_fBorderWidth;
+				m_symbolDataStatic.C = m_symbol.m_fHeight;
+				m_symbolDataStatic.A = m_symbol.m_fWidth;
+				m_symbolDataStatic.CB = m_symbol.JP;
+				m_symbolDataStatic.DB = m_symbol.KP;
+				m_symbolDataStatic.P = m_symbol.m_enumShape;
+				return m_symbolDataStatic;
 			}
 		}
 

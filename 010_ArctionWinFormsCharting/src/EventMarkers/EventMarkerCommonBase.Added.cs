@@ -13,25 +13,6 @@ namespace Arction.WinForms.Charting.EventMarkers
     /// </summary>
     public abstract partial class EventMarkerCommonBase<SYMBOL>
     {
-        /// <summary>Position of the marker in axis values.</summary>
-        [NonSerialized]
-        internal PointDouble2D BP;
-        /// <summary>Whether the marker follows the mouse position (with the FCB, GCB shifts) instead of its values.</summary>
-        [NonSerialized]
-        internal bool CP;
-        [NonSerialized]
-        internal int FCB;
-        [NonSerialized]
-        internal int GCB;
-        /// <summary>Offsets of the symbol from its anchor, and the anchor's pixel position of the last frame.</summary>
-        [NonSerialized]
-        internal int SO;
-        [NonSerialized]
-        internal int TO;
-        [NonSerialized]
-        internal int QO;
-        [NonSerialized]
-        internal int RO;
         [NonSerialized]
         internal int WTB;
         [NonSerialized]

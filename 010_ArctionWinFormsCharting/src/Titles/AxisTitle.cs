@@ -51,6 +51,17 @@ namespace Arction.WinForms.Charting.Titles
 
 		}
 
+		/// <summary>A title of the given kind, with the kind's default font (the axis titles' constructors call it).</summary>
+		internal AxisTitle(IChartNode owner, ChartNodeType titleType)
+			: base(owner, titleType)
+		{
+		}
+
+		internal AxisTitle(IChartNode owner, global::A.DB defaults)
+			: base(owner, defaults)
+		{
+		}
+
 		#region Basics
 
 		#region ToString

@@ -25,6 +25,22 @@ namespace Arction.WinForms.Charting.Titles
 		internal XAxisTitleAlignmentVertical m_enumVertAlign = XAxisTitleAlignmentVertical.Center;
 		internal XAxisTitleAlignmentHorizontal m_enumHorizAlign = XAxisTitleAlignmentHorizontal.Center;
 
+		/// <summary>The measured text length plus the space kept for it (negative: to be measured; 004's axis
+		/// layout), the space itself, and the extra offset of the title from the axis.</summary>
+		[NonSerialized]
+		internal float m_fTitleTextLength = -1f;
+		[NonSerialized]
+		internal float m_fTitleSpaceMagicConstantForAxisPlacement;
+		[NonSerialized]
+		internal int PCB;
+
+		/// <summary>Forgets the measured sizes.</summary>
+		internal override void QEC()
+		{
+			base.QEC();
+			m_fTitleTextLength = -1f;
+		}
+
 		/// <summary>
 		/// Constructor.
 		/// </summary>

@@ -50,6 +50,18 @@ namespace Arction.WinForms.Charting.Titles
 			Construct();
 		}
 
+		/// <summary>A title with the given defaults (the axis's units title).</summary>
+		internal AxisYTitle(IChartNode owner, global::A.DB defaults) : base(owner, defaults)
+		{
+			Construct();
+		}
+
+		/// <summary>Readies a new axis title: its size is measured on the next frame.</summary>
+		internal void WWD()
+		{
+			QEC();
+		}
+
 		/// <summary>Constructs the title.</summary>
 		internal void Construct()
 		{

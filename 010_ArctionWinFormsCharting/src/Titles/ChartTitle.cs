@@ -16,7 +16,16 @@ namespace Arction.WinForms.Charting.Titles
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Chart title. Shows title text for the chart.")]
 	public class ChartTitle : BorderedFilledTitle
-	{
+	{		/// <summary>The measured title rectangle, the bounds it was last drawn in and its text height then
+		/// (the chart measures and places its title with them; written from those callers).</summary>
+		[NonSerialized]
+		internal System.Drawing.RectangleF m_rectfTitleRect;
+		[NonSerialized]
+		internal System.Drawing.RectangleF m_rectLastBounds;
+		[NonSerialized]
+		internal float m_fLastTextHeight = -1f;
+
+
 		#region Fields
 
 		internal PointIntXY m_offset;

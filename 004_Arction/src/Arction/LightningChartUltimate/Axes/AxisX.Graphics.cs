@@ -91,7 +91,7 @@ namespace Arction.WinForms.Charting.Axes
 			}
 			else
 			{
-				maxLabel = m_axisOwner.m_graphicsXA.MeasureString(sLabel, m_labelsFont);
+				maxLabel = new System.Drawing.Rectangle(System.Drawing.Point.Empty, System.Drawing.Size.Ceiling(m_axisOwner.m_graphicsXA.MeasureString(sLabel, m_labelsFont)));
 			}
 
 			float length = ChartYXHelpers.GetTextLengthByAngle(maxLabel, m_dLabelsAngle, scaleDirection);
@@ -877,11 +877,11 @@ namespace Arction.WinForms.Charting.Axes
 								int width;
 								if (barOptions.m_enumStacking == BarsStacking.None)
 								{
-									width = axisY.m_barsLayoutLow.Width + (axisY.m_barsLayoutLow.Series.Count - 1) * barOptions.m_iBarSpacing;
+									width = axisY.m_barsLayoutLow.J + (axisY.m_barsLayoutLow.C.Count - 1) * barOptions.m_iBarSpacing;
 								}
 								else
 								{
-									width = axisY.m_barsLayoutLow.Width;
+									width = axisY.m_barsLayoutLow.J;
 								}
 								if (width > lowSideWidth)
 								{
@@ -893,11 +893,11 @@ namespace Arction.WinForms.Charting.Axes
 								int width;
 								if (barOptions.m_enumStacking == BarsStacking.None)
 								{
-									width = axisY.m_barsLayoutHigh.Width + (axisY.m_barsLayoutHigh.Series.Count - 1) * barOptions.m_iBarSpacing;
+									width = axisY.m_barsLayoutHigh.J + (axisY.m_barsLayoutHigh.C.Count - 1) * barOptions.m_iBarSpacing;
 								}
 								else
 								{
-									width = axisY.m_barsLayoutHigh.Width;
+									width = axisY.m_barsLayoutHigh.J;
 								}
 								if (width > highSideWidth)
 								{

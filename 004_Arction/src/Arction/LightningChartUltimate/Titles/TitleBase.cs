@@ -13,7 +13,7 @@ namespace Arction.WinForms.Charting.Titles
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Base class for titles.")]
 	[Serializable]
-	public abstract class TitleBase : MouseMoveItem, IDisposable
+	public abstract partial class TitleBase : MouseMoveItem, IDisposable
 	{
 		#region Variables
 
