@@ -203,11 +203,6 @@ namespace Arction.WinForms.Charting.EventMarkers
 
 		#region IAdvRender members
 
-		internal virtual A.IE SymbolData
-		{
-			get { return null; }
-		}
-
 		/// <summary>The symbol's look for drawing (the chart's marker drawing reads it; the marker kinds fill it).</summary>
 		internal virtual global::A.IE SymbolData
 		{
