@@ -21,8 +21,8 @@ namespace A
         internal BoundingBox boundingBox;
         internal Boolean highlighted;
         internal BarSeries3D barSeries;
-        internal Matrix worldMatrix = Matrix.Identity;
-        internal Matrix rotationMatrix = Matrix.Identity;
+        internal SharpDX.Matrix worldMatrix = SharpDX.Matrix.Identity;
+        internal SharpDX.Matrix rotationMatrix = SharpDX.Matrix.Identity;
         /// <summary>
         /// The default of MaxValue means an item that has not been measured sorts as the farthest
         /// from the camera.

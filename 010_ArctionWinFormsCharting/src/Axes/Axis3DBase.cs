@@ -2083,6 +2083,20 @@ namespace Arction.WinForms.Charting.Axes
 			get { return m_listCustomAxisTicks; }
 		}
 
+		/// <summary>The axis's location or orientation changed: its body, nibs and labels are placed again.</summary>
+		internal void UpdateAxisPlacement()
+		{
+			AxisNeedsUpdate = true;
+			m_bRenderDataDirty = true;
+		}
+
+		/// <summary>A property of the axis changed: its rendering data is built again before the change is reported.</summary>
+		internal void SendPropChangedEvent()
+		{
+			AxisNeedsUpdate = true;
+			m_bRenderDataDirty = true;
+		}
+
 		/// <summary>A tick value to its distance along the axis of the given length.</summary>
 		internal float ConvertUTickToScreenCoordinate(double value, double axisLength)
 		{

@@ -88,7 +88,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
             return null;
         }
 
-        internal override void GHC(double value = 0)
+        internal override void UpdateDrawData(double value = 0)
         {
             // Nothing is rebuilt without an axis, styles or at least one point; the previous
             // drawing data is then kept as is.

@@ -68,6 +68,12 @@ namespace Arction.WinForms.Charting.SeriesRound
 
         internal abstract void UpdateDrawData(double dummy);
 
+        /// <summary>Rebuilds the draw data (the name the chart's drawing code calls it by).</summary>
+        internal void GHC(double dummy = 0)
+        {
+            UpdateDrawData(dummy);
+        }
+
         internal LineStyle m_lineStyle;
 
         #region Point Visuals

@@ -47,16 +47,22 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 		/// <summary>
 		/// Internal function common for constructors.
 		/// </summary>
+		/// <summary>A colour as SharpDX takes it (SharpDX's Color4 has no constructor from System.Drawing.Color).</summary>
+		private static SharpDX.Color4 ToColor4(Color color)
+		{
+			return new SharpDX.Color4(color.R / 255f, color.G / 255f, color.B / 255f, color.A / 255f);
+		}
+
 		private void Construct()
 		{
 			// Each color field is mirrored into the Direct3D material, and the two must change
 			// together. Defaults are black ambient and emissive, light gray specular and power 5.
 			m_ambientColor = Color.Black;
-			m_material.Ambient = new SharpDX.Color4(m_ambientColor);
+			m_material.Ambient = ToColor4(m_ambientColor);
 			m_emissiveColor = Color.Black;
-			m_material.Emissive = new SharpDX.Color4(m_emissiveColor);
+			m_material.Emissive = ToColor4(m_emissiveColor);
 			m_specularColor = Color.LightGray;
-			m_material.Specular = new SharpDX.Color4(m_specularColor);
+			m_material.Specular = ToColor4(m_specularColor);
 			m_power = 5f;
 			m_material.Power = m_power;
 		}
@@ -174,21 +180,21 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 		private void SetAmbientColor(Color ambientColor)
 		{
 			m_ambientColor = ambientColor;
-			m_material.Ambient = new SharpDX.Color4(m_ambientColor);
+			m_material.Ambient = ToColor4(m_ambientColor);
 		}
 
 		// accessor function for the m_emissiveColor attribute
 		private void SetEmissiveColor(Color emissiveColor)
 		{
 			m_emissiveColor = emissiveColor;
-			m_material.Emissive = new SharpDX.Color4(m_emissiveColor);
+			m_material.Emissive = ToColor4(m_emissiveColor);
 		}
 
 		// accessor function for the m_specularColor attribute
 		private void SetSpecularColor(Color specularColor)
 		{
 			m_specularColor = specularColor;
-			m_material.Specular = new SharpDX.Color4(m_specularColor);
+			m_material.Specular = ToColor4(m_specularColor);
 		}
 		#endregion
 
