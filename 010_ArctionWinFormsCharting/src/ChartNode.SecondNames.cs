@@ -9,10 +9,15 @@ namespace Arction.WinForms.Charting
     /// m_chart and ReportChange by these names, with the flags as a number or as an enum value, and some leave out
     /// the flags and the name.
     /// </summary>
-    public partial class ChartNode
+    public partial class ChartNode : IChartNodeInternal, ChartInternals.IOwnerNode, BinaryStorage, IExType1
     {
         /// <summary>The chart this node belongs to, under the other names the nodes read it by.</summary>
         internal LightningChartUltimate ParentChart
+        {
+            get { return m_chart; }
+        }
+
+        internal LightningChartUltimate IFC
         {
             get { return m_chart; }
         }
@@ -139,6 +144,10 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
+        /// <summary>
+        /// The report under the name the tile layers, maps and map backgrounds override (they react, then call it
+        /// here); the node tree's JE.WEC goes through it so the overrides take part.
+        /// </summary>
         internal virtual void WEC(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
@@ -259,7 +268,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void PropChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void PropChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -279,7 +288,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void notifyEvent(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void notifyEvent(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -319,7 +328,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void OnParamsChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void OnParamsChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -327,6 +336,171 @@ namespace Arction.WinForms.Charting
         internal void OnParamsChanged(object sender, object item, Enum flags, string name = "")
         {
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        /// <summary>A change of the node reported to its owner, under the name the titles and fills are told by.</summary>
+        internal virtual void OnChange()
+        {
+            ReportChange(this, this, 0u, "");
+        }
+
+        /// <summary>The report under the name AxisBase overrides (it adds its flags, then calls it here).</summary>
+        internal virtual void InvalidateComponentBoundsDown(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        /// <summary>
+        /// Setting the owner under the names other builds' nodes override (they call it here, then pass themselves
+        /// on to their own sub-nodes); each tells whether anything changed.
+        /// </summary>
+        internal JE Parent
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>CheckParentSharing under the name the map tiles call it by.</summary>
+        internal static bool IJC(JE child, JE newParent)
+        {
+            return CheckParentSharing(child, newParent);
+        }
+
+        /// <summary>
+        /// Setting the owner under the names the nodes of other builds override, one overload for each owner type
+        /// they take (a node of such a build implements its owner type, so its own sub-nodes pick that overload).
+        /// </summary>
+        internal virtual bool SetOwner(IChartOwner owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(IChartObject owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(ChartNodeBase owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(INodeOwner owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(IChartNodeOwner owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool SetOwner(OwnedItem owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool AssignOwnerItem(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool ApplyPropertyDependencyChanges(ChartNode owner)
+        {
+            return YEC(owner);
+        }
+
+        /// <summary>The owner node, under the name the fills of another build read it by.</summary>
+        internal JE m_pOwner
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>Setting the owner under the names the polar and round annotations use; tells whether it changed.</summary>
+        internal virtual bool Update(Events.UpdateArgs args)
+        {
+            return YEC(args == null ? null : args.Owner as JE);
+        }
+
+        internal virtual bool Update(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        /// <summary>The report under the name the annotations override (they react, then call it here).</summary>
+        internal virtual void ForceUpdate(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        /// <summary>Asks for the node to be drawn again: a change report to its owner.</summary>
+        internal void Invalidate()
+        {
+            ReportChange(this, this, 0u, "");
+        }
+
+        /// <summary>Setting the owner under the name the annotation text styles override; tells whether it changed.</summary>
+        internal virtual bool OnChartUpdate(DirtyData owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        /// <summary>The report under the name the 3D walls override (they react, then call it here).</summary>
+        internal virtual void SetReferenceToChild(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        /// <summary>Setting the parent under the name AxisBase uses for its tick styles, grids and custom ticks.</summary>
+        internal virtual bool SetParentPropertyMap(IPropertyMapParent parent)
+        {
+            return YEC(parent);
+        }
+
+        /// <summary>Setting the owner under the name the 3D walls override; tells whether anything changed.</summary>
+        internal virtual bool Validate(JE owner)
+        {
+            return YEC(owner);
+        }
+
+        /// <summary>The report under the name the legend boxes override (they react, then call it here).</summary>
+        internal virtual void MouseItemPropertyChanged(object sender, object item, uint flags, string name)
+        {
+            ReportChange(sender, item, flags, name);
+        }
+
+        internal virtual bool SetOwnerRecursive(ChartNode owner)
+        {
+            return YEC(owner);
+        }
+
+        internal virtual bool UpdateOwners(ChartInternals.IOwnerNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool InternalObjectHasData(BinaryStorage owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool InternalProcededChanges(IExType1 owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal virtual bool OnReferencedNodePropertyChanged(IChartNodeInternal owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        internal void NotifyOwner(object sender, object item, Enum flags, string name = "")
+        {
+            ReportChange(sender, item, Convert.ToUInt32(flags), name);
+        }
+
+        internal void InternalSetModified(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ReportChange(sender, item, flags, name);
         }
     }
 }

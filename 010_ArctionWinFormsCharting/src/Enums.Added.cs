@@ -6,6 +6,7 @@ namespace Arction.WinForms.Charting
     {
         None,
         Left,
+        Other,
     }
 
     public enum ActiveView
@@ -138,6 +139,12 @@ namespace Arction.WinForms.Charting
     {
         ApplyValueToLayout_AxisX_Y,
         AddOrRemove_YAxisParams_ToConstraints,
+    }
+
+    public enum ChangeFlag
+    {
+        None = 0,
+        CancelRendering = 0x40000000,
     }
 
     public enum ChangeFlagKind
@@ -1218,6 +1225,9 @@ namespace Arction.WinForms.Charting
         Manual,
         AutoLatitude,
         None,
+        Disabled = Off,
+        Free = Off,
+        Null = None,
     }
 
     public enum ViewChange
@@ -1412,5 +1422,67 @@ namespace Arction.WinForms.Charting
         CantCompleteOperation,
         CameraPositioningFailed,
         ProblematicCameraOrientation,
+    }
+
+    /// <summary>
+    /// Surface fill style of the chart's surface and intensity series: the members of the engine's
+    /// RenderingEngineBase.SurfaceFillStyle in its order, so that a value passes to the engine by a cast.
+    /// </summary>
+    public enum SurfaceFillStyle
+    {
+        None,
+        FromSurfacePoints,
+        Toned,
+        PalettedByY,
+        PalettedByValue,
+        Bitmap,
+        Assigned,
+        Texture_Coords,
+        Photo,
+        Solid,
+        TopValue,
+        Uniform
+    }
+
+    /// <summary>What a frame is drawn for (the print preview draws through GDI).</summary>
+    internal enum DrawType
+    {
+        doGDIPreview
+    }
+
+    /// <summary>Blend factors of the engine's blend render states (the Direct3D numbering).</summary>
+    internal enum Blend
+    {
+        SourceAlpha = 5,
+        InverseSourceAlpha = 6
+    }
+
+    // The third parameter types of the mouse entry points of other builds (written for this build from those
+    // signatures; the callers pass them on only).
+    public enum MouseKeys
+    {
+        None,
+    }
+
+
+    public enum MouseHitType
+    {
+        None,
+    }
+
+    public enum StartClickState
+    {
+        None,
+    }
+
+    public enum MouseHitTestState
+    {
+        None,
+    }
+
+
+    public enum Dirty
+    {
+        None,
     }
 }

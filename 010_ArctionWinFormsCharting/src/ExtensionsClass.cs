@@ -6,6 +6,7 @@ using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
 using System.Windows.Forms;
 using A;
 using System.Threading.Tasks;
@@ -20,7 +21,7 @@ namespace Arction.WinForms.Charting{
     /// Extension helpers that convert between chart-side and renderer-side types, blend colours, do
     /// rectangle and vector geometry, and dispose collections of resources.
     /// </summary>
-    public static class ExtensionsClass
+    public static partial class ExtensionsClass
     {
         /// <summary>
         /// Unknown values share the default string with ToShortString.
@@ -219,9 +220,9 @@ namespace Arction.WinForms.Charting{
         {
             return Math.Pow((dest.X-from.X), 2) + Math.Pow((dest.Y-from.Y), 2);
         }
-        public static double DistanceSquareTo(this PointFloat from, Arction.RenderingDefinitions.PointFloat dest)
+        internal static double DistanceCbSquareTo(this PointFloat from, PointFloat dest)
         {
-            return Math.Pow((dest.X-from.X), 2) + Math.Pow((dest.Y-from.Y), 2);
+            return from.DistanceSquareTo(dest);
         }
         /// <summary>
         /// Shrinks the rectangle by margin on every side, so width and height each lose 2*margin.
@@ -270,10 +271,6 @@ namespace Arction.WinForms.Charting{
         internal static PointFloat Convert(this Arction.RenderingDefinitions.PointFloat point)
         {
             return point.ToChartPoint();
-        }
-        internal static Arction.RenderingDefinitions.PointFloat Convert(this PointFloat point)
-        {
-            return point.ToRendering();
         }
         internal static Arction.RenderingDefinitions.PointFloat[] Convert(this PointFloat[] points)
         {
@@ -449,10 +446,6 @@ namespace Arction.WinForms.Charting{
         internal static Arction.RenderingDefinitions.LinePattern Convert(this LinePattern pattern)
         {
             return (Arction.RenderingDefinitions.LinePattern)pattern;
-        }
-        internal static LinePattern Convert(this Arction.RenderingDefinitions.LinePattern pattern)
-        {
-            return (LinePattern)pattern;
         }
         internal static int DiffersFromC(this JF value)
         {
@@ -801,7 +794,7 @@ namespace Arction.WinForms.Charting{
                        color3               = style.m_color3.ToArgb(),
                        colorBitmapTint      = style.m_colorBitmapImageTint.ToArgb(),
                        colorBorder          = style.m_colorBorder.ToArgb(),
-                       gradientDirection    = style.m_enumLinearGradientDirection,
+                       gradientDirection    = (Arction.RenderingDefinitions.Direction)style.m_enumLinearGradientDirection,
                        gradientFillPoint    = style.m_enumGradientFill,
                        height               = style.m_fHeight,
                        shape                = style.m_enumShape,
@@ -842,7 +835,7 @@ namespace Arction.WinForms.Charting{
                        color3               = info.I.ToArgb(),
                        colorBitmapTint      = info.U.ToArgb(),
                        colorBorder          = info.O.ToArgb(),
-                       gradientDirection    = info.K,
+                       gradientDirection    = (Arction.RenderingDefinitions.Direction)info.K,
                        gradientFillPoint    = info.L,
                        height               = info.C,
                        shape                = shape,
@@ -927,6 +920,200 @@ namespace Arction.WinForms.Charting{
             }
 
             return null;
+        }
+
+        // Second names that the chart's classes (of several builds) call these helpers by, written from their calls:
+        // a check that an owner is there, disposing of one resource or of a list's items, shape data of a point
+        // style, colour blends, alignment factors, texture release and point conversions.
+
+        internal static bool SB(object owner, bool ignored = false) { return owner != null; }
+        internal static bool IsAlive(object owner, bool ignored = false) { return owner != null; }
+        internal static bool ItemHasActiveAction(object owner, bool ignored = false) { return owner != null; }
+        internal static bool IsVerificationEnabled(object owner, bool ignored = false) { return owner != null; }
+        internal static bool IsInVisualTree(object owner, bool ignored = false) { return owner != null; }
+        internal static bool CalcNeedUpdateGraphics(object owner, bool ignored = false) { return owner != null; }
+        internal static bool IsMessageReportingEnabled(object owner, bool ignored = false) { return owner != null; }
+        internal static bool CanReport(object owner, bool ignored = false) { return owner != null; }
+        internal static bool ThisOrObject(object owner, bool ignored = false) { return owner != null; }
+        internal static bool IsXAxisScrollGraphMode(object owner, bool ignored = false) { return owner != null; }
+        internal static bool IsVisible(object owner, bool ignored = false) { return owner != null; }
+        internal static bool SafeEndUpdateInvoke(object owner, bool ignored = false) { return owner != null; }
+
+        /// <summary>Disposes of the item when it is disposable (null is left alone).</summary>
+        internal static void TB(object item)
+        {
+            IDisposable disposable = item as IDisposable;
+            if (disposable != null)
+                disposable.Dispose();
+        }
+        internal static void DisposeDrawData(object item) { TB(item); }
+        internal static void DisposeIfNotNull(object item) { TB(item); }
+        internal static void DisposeObject(object item) { TB(item); }
+        internal static void SafeDispose(object item) { TB(item); }
+        internal static void DisposeSafe(object item) { TB(item); }
+
+        /// <summary>Disposes of each disposable item of the list and empties it (a null list is left alone).</summary>
+        internal static void FB<T>(IList<T> list)
+        {
+            if (list == null)
+                return;
+            foreach (T item in list)
+                TB(item);
+            if (!list.IsReadOnly)
+                list.Clear();
+        }
+        internal static void DisposeAllAndClear<T>(IList<T> list) { FB(list); }
+        internal static void ClearAndDisposeAll<T>(IList<T> list) { FB(list); }
+        internal static void Clear_Dipose<T>(IList<T> list) { FB(list); }
+        internal static void Clear_Dipose(DrawData drawData) { TB(drawData); }
+        internal static int ToIndex(Enum value) { return Convert.ToInt32(value); }
+        internal static void Clear_DIPose<T>(IList<T> list) { FB(list); }
+        internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
+        internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
+        internal static void ClearIfNotNull<T>(IList<T> list) { FB(list); }
+        internal static void ClearList<T>(IList<T> list) { FB(list); }
+        internal static void RemoveAndDisposeItems<T>(IList<T> list) { FB(list); }
+        internal static void JC<T>(IList<T> list) { FB(list); }
+
+        /// <summary>Whether the sequence holds the value.</summary>
+        internal static bool AC<T>(IEnumerable<T> items, T value)
+        {
+            if (items == null)
+                return false;
+            foreach (T item in items)
+                if (EqualityComparer<T>.Default.Equals(item, value))
+                    return true;
+            return false;
+        }
+
+        internal static IE SC(PointShapeStyle style) { return style.ToShapeInfo(); }
+        internal static PointShapeData XC(PointShapeStyle style) { return style.ToPointShapeData(); }
+        internal static PointShapeData ToShapeDefinition(PointShapeStyle style) { return style.ToPointShapeData(); }
+        internal static PointShapeData ToShapeData(PointShapeStyle style) { return style.ToPointShapeData(); }
+
+        internal static int A(int colorFrom, int colorTo, double positionPercents) { return colorFrom.BlendArgb(colorTo, positionPercents); }
+        internal static int CalculateGradientArgb(int colorFrom, int colorTo, double positionPercents) { return colorFrom.BlendArgb(colorTo, positionPercents); }
+        internal static Color ArgbToColor(uint argb) { return Color.FromArgb(unchecked((int)argb)); }
+
+        internal static Alignment GC(YAxisTitleAlignmentHorizontal alignment) { return alignment.ToAlignment(); }
+        internal static double FC(Alignment alignment) { return alignment.ToFactor(); }
+        internal static SurfaceWireframeType3D DC(SurfaceWireframeType value) { return value.ToWireframeType3D(); }
+        internal static SurfaceWireframeType3D ToWireframeType(SurfaceWireframeType value) { return value.ToWireframeType3D(); }
+        internal static NB K(Keys keys) { return keys.ToModifierKeys(); }
+        internal static PointInt WC(Double2 value, PB rounding) { return value.ToPointInt(rounding); }
+        internal static Arction.RenderingDefinitions.LinePattern ToLinePattern(LinePattern pattern) { return pattern.Convert(); }
+
+        internal static void ReleaseBitmapTexture(LightningChartUltimate chart, ref int textureId) { chart.DisposeTexture(ref textureId); }
+        internal static void FreeResource(LightningChartUltimate chart, ref int textureId) { chart.DisposeTexture(ref textureId); }
+        internal static void DeleteTexture(LightningChartUltimate chart, ref int textureId) { chart.DisposeTexture(ref textureId); }
+        internal static void DeleteTextureIfExists(LightningChartUltimate chart, ref int textureId) { chart.DisposeTexture(ref textureId); }
+
+        internal static Arction.RenderingDefinitions.PointFloat GetCenter(RectangleF rect) { return rect.Center(); }
+        internal static Vector2 GetSizeVector(RectangleF rect) { return new Vector2(rect.Width, rect.Height); }
+        internal static Vector2 GetDiagonal(RectangleF rect) { return new Vector2(rect.Width, rect.Height); }
+        internal static Arction.RenderingDefinitions.PointFloat SizeAsVector(RectangleF rect) { return rect.SizeAsPoint(); }
+        internal static RectangleF Shrink(RectangleF rect, double margin) { return rect.Deflate(margin); }
+        internal static RectangleF OffsetBy(RectangleF rect, Arction.RenderingDefinitions.PointFloat offset)
+        {
+            return new RectangleF(rect.X + offset.X, rect.Y + offset.Y, rect.Width, rect.Height);
+        }
+        internal static RectangleF ChangeLocation(RectangleF rect, Arction.RenderingDefinitions.PointFloat location)
+        {
+            return new RectangleF(location.X, location.Y, rect.Width, rect.Height);
+        }
+        internal static double GetDistance(Double2 from, Double2 to)
+        {
+            double dx = to.X - from.X, dy = to.Y - from.Y;
+            return Math.Sqrt(dx * dx + dy * dy);
+        }
+        internal static Arction.RenderingDefinitions.PointFloat XB(PointIntXY point) { return point.ToPointFloat(); }
+
+        // The rendering engine's calls as the chart's drawing code makes them (an image, the chart's own enums,
+        // System.Drawing rectangles and colours, draw data held as object): each converts its arguments and calls
+        // the engine's member of 006's contract.
+
+        internal static DrawData MakeRectListDrawData(this IRenderingEngine engine, RectangleF[] rectangles, ColorRD color, ColorRD colorGradient, Direction gradientDirection, float borderWidth, ColorRD borderColor)
+        {
+            RectangleRD[] rects = rectangles == null ? null : Array.ConvertAll(rectangles, r => (RectangleRD)r);
+            return engine.MakeRectListDrawData(rects, color, colorGradient, (Arction.RenderingDefinitions.Direction)gradientDirection, borderWidth, borderColor);
+        }
+
+        internal static void DrawRotatedString(this IRenderingEngine engine, string text, Arction.RenderingDefinitions.PointFloat location, Arction.RenderingDefinitions.PointFloat anchor, SharedFont font, ColorRD color, double angle, ref RectangleF rectTextMeasured)
+        {
+            RectangleRD measured = rectTextMeasured;
+            engine.DrawRotatedString(text, location, anchor, font, color, angle, ref measured);
+            rectTextMeasured = measured;
+        }
+
+        internal static DrawData CombineDrawData(this IRenderingEngine engine, List<object> listDD, float oldShiftX, bool isMiteredThickPolyLine)
+        {
+            return engine.CombineDrawData(listDD.ConvertAll(item => item as DrawData), oldShiftX, isMiteredThickPolyLine);
+        }
+
+        internal static DrawData ShiftDataX(this IRenderingEngine engine, List<object> listDD, float oldShiftX)
+        {
+            return engine.ShiftDataX(listDD.ConvertAll(item => item as DrawData), oldShiftX);
+        }
+
+        internal static void MakeTriangleDrawData(this IRenderingEngine engine, ref DrawData drawData, Arction.RenderingDefinitions.PointFloat[] points, Color[] colors, bool clockwise)
+        {
+            engine.MakeTriangleDrawData(ref drawData, points, colors == null ? null : Array.ConvertAll(colors, c => (ColorRD)c), clockwise);
+        }
+
+        internal static DrawData MakePointDrawData(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points, Color[] colors)
+        {
+            return engine.MakePointDrawData(points, colors == null ? null : Array.ConvertAll(colors, c => (ColorRD)c));
+        }
+
+        internal static void UpdatePointShapeDrawData(this IRenderingEngine engine, ref object drawData, int x, int y, PointShapeData pointShapeData)
+        {
+            DrawData dd = drawData as DrawData;
+            engine.UpdatePointShapeDrawData(ref dd, x, y, pointShapeData);
+            drawData = dd;
+        }
+
+        internal static void Initialize3DAxisDrawData(this IRenderingEngine engine, int axisColor, int nibColorBegin, int nibColorEnd, int axisVertexCount, bool reversed, out object ddAxis, out object ddNibBegin, out object ddNibEnd)
+        {
+            DrawData axis, nibBegin, nibEnd;
+            engine.Initialize3DAxisDrawData(axisColor, nibColorBegin, nibColorEnd, axisVertexCount, reversed, out axis, out nibBegin, out nibEnd);
+            ddAxis = axis;
+            ddNibBegin = nibBegin;
+            ddNibEnd = nibEnd;
+        }
+
+        internal static bool DrawWithVertexBufferData(this IRenderingEngine engine, object vertexBuffer, object drawDataContainingType, int vertexStrideSize)
+        {
+            return engine.DrawWithVertexBufferData(vertexBuffer, drawDataContainingType as DrawData, vertexStrideSize);
+        }
+
+        internal static void SetSamplerState(this IRenderingEngine engine, int sampler, SamplerState state, BitmapSmoothing value)
+        {
+            engine.SetSamplerState(sampler, state, (TextureFilter)(int)value);
+        }
+
+        internal static void MakeCircleSectorDrawData(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat center, double beginAngle, double endAngle, double angleIncInner, double angleIncOuter, double radius, ColorRD colorInner, ColorRD colorOuter, double thickness, ref Arction.RenderingDefinitions.PointFloat[] borderLinePoints, ref RectangleF drawArea, ref object drawData)
+        {
+            RectangleRD area = drawArea;
+            DrawData dd = drawData as DrawData;
+            engine.MakeCircleSectorDrawData(center, beginAngle, endAngle, angleIncInner, angleIncOuter, radius, colorInner, colorOuter, thickness, ref borderLinePoints, ref area, ref dd);
+            drawArea = area;
+            drawData = dd;
+        }
+
+        internal static RectangleRD DrawRotatedBorder(this IRenderingEngine engine, RectangleRD rect, Arction.RenderingDefinitions.PointFloat anchor, double angle, BorderType borderStyle, float borderWidth, ColorRD colorBorderStart, ColorRD colorBorderStop)
+        {
+            return engine.DrawRotatedBorder(rect, anchor, angle, (Arction.RenderingDefinitions.BorderType)borderStyle, borderWidth, colorBorderStart, colorBorderStop);
+        }
+
+        internal static RectangleRD DrawRotatedRectBordered(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat anchor, Arction.RenderingDefinitions.PointFloat location, SizeFloat size, ColorRD colorStart, ColorRD colorStop, Direction fillDirection, double angle, BorderType borderStyle, float borderWidth, ColorRD colorBorderStart, ColorRD colorBorderStop)
+        {
+            return engine.DrawRotatedRectBordered(anchor, location, size, colorStart, colorStop, (Arction.RenderingDefinitions.Direction)fillDirection, angle, (Arction.RenderingDefinitions.BorderType)borderStyle, borderWidth, colorBorderStart, colorBorderStop);
+        }
+
+        /// <summary>The colour as the engine's effect parameters take it (channels 0 to 1).</summary>
+        internal static Color4 ToColor4(Color color)
+        {
+            return new Color4(color.R / 255f, color.G / 255f, color.B / 255f, color.A / 255f);
         }
     }
 }

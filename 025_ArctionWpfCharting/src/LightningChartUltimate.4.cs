@@ -2,10 +2,11 @@ using System;
 using System.Drawing;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
-    public sealed partial class LightningChartUltimate
+    public sealed partial class LightningChart
     {
         #region Private methods
 

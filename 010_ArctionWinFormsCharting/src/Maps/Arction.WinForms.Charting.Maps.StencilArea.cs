@@ -40,6 +40,23 @@ namespace Arction.WinForms.Charting.Maps
 
 		internal List<int> m_listMapLayers;
 
+		/// <summary>The draw data of each area with its holes (GQB), and which of them are holes (HQB), under the names the chart's stencil drawing reads.</summary>
+		internal List<object[]> GQB
+		{
+			get { return listDrawData; }
+		}
+
+		internal List<bool[]> HQB
+		{
+			get { return listDirections; }
+		}
+
+		/// <summary>UpdateDrawData under the name the intensity series' stencil calls.</summary>
+		internal void OZD()
+		{
+			UpdateDrawData();
+		}
+
 		/// <summary>
 		/// Initializes empty stencil area.
 		/// </summary>
@@ -100,7 +117,7 @@ namespace Arction.WinForms.Charting.Maps
 
 			LightningChartUltimate chart = null;
 			Map map = null;
-			if (IntensitySeriesStencil != null && IntensitySeriesStencil.TGB != null && IntensitySeriesStencil.TGB.O.SB(false))
+			if (IntensitySeriesStencil != null && IntensitySeriesStencil.TGB != null && ExtensionsClass.SB(IntensitySeriesStencil.TGB.O, false))
 			{
 				chart = IntensitySeriesStencil.TGB.O;
 				if (IntensitySeriesStencil.TGB.O.m_viewXY != null)
@@ -132,7 +149,7 @@ namespace Arction.WinForms.Charting.Maps
 									int count = region.BQB.Length;
 									if (count > 0)
 									{
-										object[] drawData = new object[count];
+										Arction.RenderingEngine.DrawData[] drawData = new Arction.RenderingEngine.DrawData[count];
 										O.m_rd.UpdateMapStencilAreaDrawData(ref region.BQB, ref drawData);
 										listDrawData.Add(drawData);
 										listDirections.Add(region.CQB);

@@ -1,3 +1,4 @@
+using Arction.RenderingDefinitions;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -13,11 +14,68 @@ namespace Arction.Wpf.Charting.EventMarkers
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     public abstract class EventMarkerCommonBase : MouseMoveItem, IRenderDataOwner
     {
+        // Written from the callers: the mouse position at the last drag step.
+        internal int PreviousMouseX;
+        internal int PreviousMouseY;
+
+        // Written from the callers (the polar and Smith markers override these): the symbol as the drawing reads
+        // it, its texture, its shape and size, and the common mouse handling; the drag offset under the polar
+        // marker's names.
+        internal global::A.YH m_YHandle;
+        internal int m_iSymbolTextureID = -1;
+
+        internal virtual global::A.YH SymbolData
+        {
+            get { return m_YHandle; }
+        }
+
+        internal virtual int SymbolTextureID
+        {
+            get { return m_iSymbolTextureID; }
+            set { m_iSymbolTextureID = value; }
+        }
+
+        internal virtual Arction.RenderingDefinitions.Shape GetShape()
+        {
+            return m_symbol != null ? m_symbol.m_enumShape : Arction.RenderingDefinitions.Shape.Rectangle;
+        }
+
+        internal virtual bool IsFlagType()
+        {
+            return false;
+        }
+
+        internal virtual float GetWidth()
+        {
+            return m_symbol != null ? m_symbol.m_fWidth : 0f;
+        }
+
+        internal virtual float GetHeight()
+        {
+            return m_symbol != null ? m_symbol.m_fHeight : 0f;
+        }
+
+        internal virtual bool MouseEventHandlerCommon(System.Windows.Input.MouseEventArgs e, MouseEventType emType, CMouse mouseLast, bool bLeftButtonDown, bool bShiftDown, bool bCtrlDown)
+        {
+            return false;
+        }
+
+        internal int m_xMouseDragOffset
+        {
+            get { return m_iDragOffsetX; }
+        }
+
+        internal int m_yMouseDragOffset
+        {
+            get { return m_iDragOffsetY; }
+        }
+
         #region Fields (13)
 
         internal Arction.Wpf.Charting.Titles.EventMarkerTitle m_label = null;
 
         internal PointShapeStyle m_symbol;
+        internal bool m_bVisible = true;
 
         internal PointIntXY m_offset = null;
 
@@ -115,12 +173,12 @@ namespace Arction.Wpf.Charting.EventMarkers
         {
             if (m_symbol != null) m_symbol.Dispose();
 
-            m_symbol = new Arction.Wpf.Charting.EventMarkers.PointShapeStyle(this);
+            m_symbol = new Arction.Wpf.Charting.PointShapeStyle(this);
             m_symbol.m_color1 = Color.Red;
             m_symbol.m_color2 = Color.Black;
             m_symbol.m_color3 = Color.Yellow;
             m_symbol.m_enumLinearGradientDirection = Direction.Right;
-            m_symbol.m_enumShape = Shape.Rectangle;
+            m_symbol.m_enumShape = Arction.RenderingDefinitions.Shape.Rectangle;
             m_symbol.m_fHeight = 10;
             m_symbol.m_fWidth= 10;
         }
@@ -182,9 +240,9 @@ namespace Arction.Wpf.Charting.EventMarkers
             }
 
             // A resource id of -1 means no resource is held, so there is nothing to release.
-            if (dispose && m_symbol != null && m_symbol.m_iResourceId != -1)
+            if (dispose && m_symbol != null && m_symbol.m_iTextureIndex != -1)
             {
-                ExtensionsClass.ReleaseResource(OwnerChart, ref m_symbol.m_iResourceId);
+                ExtensionsClass.ReleaseResource(OwnerChart, ref m_symbol.m_iTextureIndex);
             }
             m_iCachedX = int.MinValue;
             m_iCachedY = int.MinValue;
@@ -289,9 +347,9 @@ namespace Arction.Wpf.Charting.EventMarkers
             base.SetItemDragPosition((x + m_iDragOffsetX), (y + m_iDragOffsetY), FinalPosition);
         }
 
-        internal override bool RelinkOwner(INodeOwner owner)
+        internal override bool TDC(INodeOwner owner)
         {
-            bool bRet = base.RelinkOwner(owner);
+            bool bRet = base.TDC(owner);
 
             // The label is dereferenced without a null check, so it must exist before relinking.
             bRet |= m_label.RelinkOwner(this);
@@ -305,10 +363,10 @@ namespace Arction.Wpf.Charting.EventMarkers
             return bRet;
         }
 
-        internal override void NotifyChanged(object sender, object item, uint flags, string propertyName)
+        internal override void SDC(object sender, object item, uint flags, string propertyName)
         {
             // Always forwards this marker as the sender, whatever sender was passed in.
-            base.NotifyChanged(this, item, flags, propertyName);
+            base.SDC(this, item, flags, propertyName);
 
             if (m_drawData is Arction.RenderingEngine.DrawData)
                 (m_drawData as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();

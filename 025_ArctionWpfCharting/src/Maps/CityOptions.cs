@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using System.Xml.Serialization;
+using Arction.Wpf.Charting.Properties;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Maps
 {

@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.Maps
     [Description("FenteTo LegendBox class.")]
     [System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Serializable]
-    public class FenteToLegendBox : MouseMoveItem
+    public partial class FenteToLegendBox : MouseMoveItem
     {
         #region Public types
         /// <summary>
@@ -243,7 +243,7 @@ namespace Arction.Wpf.Charting.Maps
         /// Rebuilds the scale bitmap, its renderer texture and the label positions. The measure
         /// delegate returns text bounds in pixels for a WinForms font.
         /// </summary>
-        internal void CreateLegendTexture(LightningChartUltimate.MeasureTextDelegate value)
+        internal void CreateLegendTexture(LightningChart.MeasureTextDelegate value)
         {
             if (m_chart == null)
                 return;

@@ -136,6 +136,12 @@ namespace Arction.Wpf.Charting.Maps
         [NonSerialized]
         internal TileLayer m_tileLayer;
 
+        // The FenteTo legend's name of the layer.
+        internal TileLayer m_fenteToLayer
+        {
+            get { return m_tileLayer; }
+        }
+
         #endregion Fields
 
         #region Methods (4)
@@ -163,9 +169,9 @@ namespace Arction.Wpf.Charting.Maps
             return "";
         }
 
-        internal override bool RelinkOwner(INodeOwner owner)
+        internal override bool TDC(INodeOwner owner)
         {
-            var bRet = base.RelinkOwner(owner);
+            var bRet = base.TDC(owner);
 
             // Becomes null when the parent is not a TileLayer, so setters that invalidate tiles
             // then skip that step.

@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.Views
     /// over for example when highlighting the series representation.
     /// </para>
     /// </summary>
-    public class LegendBoxMouseObject : IDisposable
+    public partial class LegendBoxMouseObject : IDisposable
     {
         #region fields
 
@@ -40,6 +40,13 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         [NonSerialized]
         internal Rectangle m_squareRect = Rectangle.Empty;
+
+        // The two rectangles under the names of the round series' and sectors' code (012's A/B, 025's A/C).
+        internal Rectangle A { get { return m_squareRect; } set { m_squareRect = value; } }
+        internal Rectangle B { get { return m_titleRect; } set { m_titleRect = value; } }
+        internal Rectangle C { get { return m_titleRect; } set { m_titleRect = value; } }
+        internal Rectangle m_recLegendBoxIcon { get { return m_squareRect; } set { m_squareRect = value; } }
+        internal Rectangle m_recLegendBoxText { get { return m_titleRect; } set { m_titleRect = value; } }
         #endregion fields
 
         #region ctor

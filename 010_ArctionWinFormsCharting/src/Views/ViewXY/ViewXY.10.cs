@@ -621,6 +621,15 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal int WU;
 
         /// <summary>
+        /// Position and height of the segment as the axis layout lays it out (written from its callers).
+        /// </summary>
+        [NonSerialized]
+        internal int PosX;
+
+        [NonSerialized]
+        internal int PosWidth;
+
+        /// <summary>
         /// A height of 1.0 gives every segment equal weight by default. The value is relative to
         /// the heights of the other segments.
         /// </summary>
@@ -677,7 +686,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Zoom, pan options for ViewXY.")]
-    public class ZoomPanOptions : ZoomPanOptionsBase
+    public partial class ZoomPanOptions : ZoomPanOptionsBase
     {
         #region ----- internal data members -----
         internal AutoYFit m_autoYFit;

@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;
-using SharpDX.Mathematics;
+using SharpDX;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Titles;
 using Point = System.Windows.Point;
@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting.Views.View3D
     /// </summary>
     public partial class View3D : View3DBase
     {
-        protected override bool MouseUp(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        protected override bool MouseUp(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
             if (F == null)
                 return false;
@@ -368,7 +368,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             }
         }
 
-        protected override bool MouseDown(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
+        protected override bool MouseDown(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
             // Both F and chart are required; if either is missing, the press is left unhandled.
             if (F == null || chart == null)
@@ -764,7 +764,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 
                 // AEC reaches the axis even when it is disabled; a disabled axis just does not
                 // claim RUB.Item.
-                if(item.I != MouseState.Disabled)
+                if(item.I != MouseItemBase.ObjectMouseState.Disabled)
                 {
                     // The item becomes RUB.Item only when no other item holds it. Otherwise the
                     // press is not consumed and the search goes on.
@@ -792,7 +792,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             {
                 asRectangle3D.AEC(eventArguments, MouseEventType.Down, UWB, global::A.CC.F);
 
-                if (item.I != MouseState.Disabled)
+                if (item.I != MouseItemBase.ObjectMouseState.Disabled)
                 {
                     if (RUB.Item == null)
                     {
@@ -815,7 +815,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             {
                 asPolygon3D.AEC(eventArguments, MouseEventType.Down, UWB, global::A.CC.F);
 
-                if (item.I != MouseState.Disabled)
+                if (item.I != MouseItemBase.ObjectMouseState.Disabled)
                 {
                     if (RUB.Item == null)
                     {

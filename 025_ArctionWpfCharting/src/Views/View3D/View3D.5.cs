@@ -12,15 +12,10 @@ using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Series3D;
-using Arction.Wpf.Charting.Surfaces3D;
-using SharpDX.Mathematics;
-using Arction.Wpf.Charting.Legends3D;
+using SharpDX;
 using Arction.Wpf.Charting.TypeConverters;
 using Arction.Wpf.Charting.Views;
 using A;
-using MeshData = Arction.Wpf.Charting.Models3D.MeshData;
-using ModelType = Arction.Wpf.Charting.Models3D.ModelType;
-using Arction.Wpf.Charting.Models3D;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {
@@ -887,7 +882,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             };
             // Uses H.m_rd, so H must be set. Lines are solid with width 1, antialiased,
             // unoptimized and mitered at joints.
-            Arction.RenderingEngine.DrawData drawData = (Arction.RenderingEngine.DrawData) H.m_rd.MakeLineDrawData3D(points, true, 1f, LineOptimization.None, LinePattern.Solid, 1, LineAntialias.On, lineColor, LineJointMitering.Mitering);
+            Arction.RenderingEngine.DrawData drawData = (Arction.RenderingEngine.DrawData) H.m_rd.MakeLineDrawData3D(points, true, 1f, LineOptimization.None, LinePattern.Solid, 1, LineAntialias.On, lineColor, LineJointMitering.Miter);
             return drawData;
         }
         /// <summary>

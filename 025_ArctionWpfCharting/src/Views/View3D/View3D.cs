@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using SharpDX.Mathematics;
+using SharpDX;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
+using A;
 
 namespace Arction.Wpf.Charting.Views.View3D
 {
@@ -45,7 +47,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             this.Construct();
         }
 
-        public View3D(LightningChartUltimate owner)
+        public View3D(LightningChart owner)
             : base(owner)
         {
             this.Construct();
@@ -172,7 +174,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             if (this.m_wallBottom != null) this.m_wallBottom.Dispose();
             this.m_wallBottom = new WallXZ(this, WallType.Bottom);
             this.m_wallBottom.m_bVisible = true;
-            this.m_wallBottom.m_wallGridStrips = WallGridStrips.Back;
+            this.m_wallBottom.m_wallGridStrips = GridStrips.Both;
             // Every constructed wall is also listed in WallItems, which Dispose walks separately
             // from the wall fields.
             this.WallItems.Add(this.m_wallBottom);
@@ -183,7 +185,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             this.m_wallTop = new WallXZ(this, WallType.Top);
             // The top wall is the only one of the six that starts hidden.
             this.m_wallTop.m_bVisible = false;
-            this.m_wallTop.m_wallGridStrips = WallGridStrips.Back;
+            this.m_wallTop.m_wallGridStrips = GridStrips.Both;
             this.WallItems.Add(this.m_wallTop);
         }
         private void ConstructWallLeft()
@@ -191,7 +193,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             if (this.m_wallLeft != null) this.m_wallLeft.Dispose();
             this.m_wallLeft = new WallYZ(this, WallType.Left);
             this.m_wallLeft.m_bVisible = true;
-            this.m_wallLeft.m_wallGridStrips = WallGridStrips.Left;
+            this.m_wallLeft.m_wallGridStrips = GridStrips.Dimension1;
             this.WallItems.Add(this.m_wallLeft);
         }
         private void ConstructWallRight()
@@ -199,7 +201,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             if (this.m_wallRight != null) this.m_wallRight.Dispose();
             this.m_wallRight = new WallYZ(this, WallType.Right);
             this.m_wallRight.m_bVisible = true;
-            this.m_wallRight.m_wallGridStrips = WallGridStrips.Left;
+            this.m_wallRight.m_wallGridStrips = GridStrips.Dimension1;
             this.WallItems.Add(this.m_wallRight);
         }
         private void ConstructWallBack()
@@ -212,7 +214,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             System.Drawing.Color temp3 = this.m_wallBack.m_colorWallGridDim1;
             this.m_wallBack.m_colorWallGridDim1 = this.m_wallBack.m_colorWallGridDim2;
             this.m_wallBack.m_colorWallGridDim2 = temp3;
-            this.m_wallBack.m_wallGridStrips = WallGridStrips.Front;
+            this.m_wallBack.m_wallGridStrips = GridStrips.Dimension2;
             this.WallItems.Add(this.m_wallBack);
         }
         private void ConstructWallFront()
@@ -228,7 +230,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             temp3 = this.m_wallFront.m_colorWallGridDim1;
             this.m_wallFront.m_colorWallGridDim1 = this.m_wallFront.m_colorWallGridDim2;
             this.m_wallFront.m_colorWallGridDim2 = temp3;
-            this.m_wallFront.m_wallGridStrips = WallGridStrips.Front;
+            this.m_wallFront.m_wallGridStrips = GridStrips.Dimension2;
             this.WallItems.Add(this.m_wallFront);
         }
         private void ConstructLegendBox()
@@ -251,7 +253,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             // The renderer keeps the FrameBox settings it is given. GetCornerPoints later reads
             // the style from m_frameBoxInt.
             this.m_frameBoxInt = new FrameBox();
-            this.m_frameBox = new FrameBoxRenderer( this, this.m_frameBoxInt );
+            this.m_frameBoxRenderer = new FrameBoxRenderer( this, this.m_frameBoxInt );
         }
 
         /// <summary>
@@ -405,9 +407,9 @@ namespace Arction.Wpf.Charting.Views.View3D
                     this.m_zoomPanOptions.Dispose();
                 } // end if
 
-                if( this.m_frameBox != null )
+                if( this.m_frameBoxRenderer != null )
                 {
-                    this.m_frameBox.Dispose();
+                    this.m_frameBoxRenderer.Dispose();
                 } // end if
 
                 // WallItems holds the walls added by the Construct methods, and InternalWallItems
@@ -477,7 +479,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             this.m_listSurfaceMeshSeries3D = null;
             this.InternalWallItems = null;
             this.WallItems = null;
-            this.m_frameBox = null;
+            this.m_frameBoxRenderer = null;
             this.m_frameBoxInt = null;
 
             // The base class is disposed last, after this class has released everything it owns.
@@ -830,22 +832,21 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// </summary>
         internal float m_fSeriesBoundingBoxClosestDistanceSq = float.MaxValue;
 
-        [NonSerialized] private SharpDX.Mathematics.Vector3 m_rotateStartVector = default( Vector3 );
-        [NonSerialized] private SharpDX.Mathematics.Vector3 m_rotateEndVector = default( Vector3 );
-        [NonSerialized] private SharpDX.Mathematics.Ray m_mouseRay;
-        [NonSerialized] private SharpDX.Mathematics.Vector3 m_mouseHitPoint;
-        [NonSerialized] private MouseButtonAction3D m_mouseButtonAction;
+        [NonSerialized] private SharpDX.Vector3 m_rotateStartVector = default( Vector3 );
+        [NonSerialized] private SharpDX.Vector3 m_rotateEndVector = default( Vector3 );
+        [NonSerialized] private SharpDX.Ray m_mouseRay;
+        [NonSerialized] private SharpDX.Vector3 m_mouseHitPoint;
         /// <summary>
         /// Starts at the most negative value on every axis, so the first real mouse position always
         /// counts as a change.
         /// </summary>
         [NonSerialized] private PointDouble3D m_lastMousePosition3D = new PointDouble3D( -double.MaxValue, -double.MaxValue, -double.MaxValue );
         [NonSerialized] private PointDouble3D m_panStartPoint;
-        [NonSerialized] private SharpDX.Mathematics.Plane m_dragPlane;
-        [NonSerialized] private SharpDX.Mathematics.Ray m_dragRay;
+        [NonSerialized] private SharpDX.Plane m_dragPlane;
+        [NonSerialized] private SharpDX.Ray m_dragRay;
         [NonSerialized] private float m_dragDistance;
-        [NonSerialized] private SharpDX.Mathematics.Vector3 m_dragPoint;
-        [NonSerialized] private FrameBoxRenderer m_frameBox;
+        [NonSerialized] private SharpDX.Vector3 m_dragPoint;
+        [NonSerialized] private FrameBoxRenderer m_frameBoxRenderer;
         [NonSerialized] private CameraViewChangedHandler m_cameraViewChanged;
         [NonSerialized] private DimensionsChangedHandler m_dimensionsChanged;
 
@@ -868,9 +869,9 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// Collects 3D points that bound everything drawn: the base corners, visible axes, visible
         /// walls, the frame box, and then series and objects.
         /// </summary>
-        internal override List<SharpDX.Mathematics.Vector3> GetCornerPoints()
+        internal override List<SharpDX.Vector3> GetCornerPoints()
         {
-            List<SharpDX.Mathematics.Vector3> cornersList = base.GetCornerPoints();
+            List<SharpDX.Vector3> cornersList = base.GetCornerPoints();
 
             // Axes
             List<Axes.Axis3DBase> axisList = this.GetAxes();
@@ -879,7 +880,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                 // Hidden axes add no points, so they do not widen the bounds.
                 if( axis.Visible )
                 {
-                    foreach( SharpDX.Mathematics.Vector3 point in axis.BoundingBox.GetCorners() )
+                    foreach( SharpDX.Vector3 point in axis.BoundingBox.GetCorners() )
                     {
                         cornersList.Add( point );
                     }
@@ -909,7 +910,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                         Arction.RenderingDefinitions.RectFloat3D mr = new Arction.RenderingDefinitions.RectFloat3D( new Arction.RenderingDefinitions.PointFloat3D(), s3 );
                         for( int i = 0; i < mr.Corners.Length; i++ )
                         {
-                            cornersList.Add( new SharpDX.Mathematics.Vector3( mr.Corners[ i ].X, mr.Corners[ i ].Y, mr.Corners[ i ].Z ) );
+                            cornersList.Add( new SharpDX.Vector3( mr.Corners[ i ].X, mr.Corners[ i ].Y, mr.Corners[ i ].Z ) );
                         }
                         break;
                     // With the frame box off, it contributes nothing, and any other style also

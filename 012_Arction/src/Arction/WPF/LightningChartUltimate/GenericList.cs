@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 
-namespace Arction.WPF.LightningChartUltimate
+namespace Arction.Wpf.Charting
 {
 	/// Class that implements ObservableCollection. ObservableCollection fires events when list is changed.
 	public class GenericList<T> : ObservableCollection<T>, IChartNode
@@ -51,7 +51,7 @@ namespace Arction.WPF.LightningChartUltimate
 				base.OnCollectionChanged(e);
 				if(owner != null)
 				{
-					owner.ChildPropertyChanged(this, this, 0, "");
+					(owner as global::A.A)?.SDC(this, this, 0, "");
 				}
 			}
 		}
@@ -63,7 +63,7 @@ namespace Arction.WPF.LightningChartUltimate
 			{
 				// The incoming relayer, source, flags and param are dropped; the owner always sees
 				// this list as the source.
-				owner.ChildPropertyChanged(this, this, 0, "");
+				(owner as global::A.A)?.SDC(this, this, 0, "");
 			}
 		}
 

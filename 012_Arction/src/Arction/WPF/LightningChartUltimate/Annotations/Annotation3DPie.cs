@@ -1,17 +1,17 @@
 using System;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Views.View3D;
 using SharpDX;
 using A;
-using Arction.WPF.LightningChartUltimate.Views.ViewPie3D;
+using Arction.Wpf.Charting.Views.ViewPie3D;
 using System.Windows.Input;
 using System.Windows.Media.Media3D;
 using System.ComponentModel;
 using System.Windows.Controls;
 
-namespace Arction.WPF.LightningChartUltimate.Annotations
+namespace Arction.Wpf.Charting.Annotations
 {
     /// <summary>
     /// Annotation for 3D views.
@@ -19,7 +19,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Annotation for 3D views.")]
     [Serializable]
-    public class Annotation3DPie : Annotation3DBase
+    public partial class Annotation3DPie : Annotation3DBase
     {
         internal CoordinateSystem3DPie m_locationCoordSystem;
 
@@ -58,7 +58,6 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
             // The pie crosshair defaults to yellow with alpha 150. The value is set on both the
             // field and the dependency property so the two agree.
             this.m_lineStyleTargetCrosshair.m_color = System.Drawing.Color.FromArgb(150, System.Drawing.Color.Yellow);
-            this.m_lineStyleTargetCrosshair.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.ColorToMediaColor(this.m_lineStyleTargetCrosshair.m_color));
         }
         #endregion
 
@@ -102,7 +101,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
         /// Returns the target position on screen. Axis values are projected through the owner view,
         /// while screen coordinate targets are returned as stored. The arguments are ignored.
         /// </summary>
-        internal override PointFloat Get2DSubViewOffset(double xVal, double yVal)
+        internal override PointFloat CalcTargetLocation(double xVal, double yVal)
         {
             if (m_targetCoordSystem == AnnotationTargetCoordinates.AxisValues)
             {
@@ -117,7 +116,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
                 return new PointFloat(m_targetScreenCoord.m_fX, m_targetScreenCoord.m_fY);
         }
 
-        internal override PointFloat Get2DScreenCoords(double xVal, double yVal)
+        internal override PointFloat CalcLocation(double xVal, double yVal)
         {
             PointFloat ret = new PointFloat();
             ret.X = 0;
@@ -129,7 +128,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
             }
             else if (m_locationCoordSystem == CoordinateSystem3DPie.RelativeCoordinatesToTarget)
             {
-                ret = Get2DSubViewOffset(-1, -1);
+                ret = CalcTargetLocation(-1, -1);
                 ret.X += m_pnLocationRelativeOffset.X;
                 ret.Y += m_pnLocationRelativeOffset.Y;
             }

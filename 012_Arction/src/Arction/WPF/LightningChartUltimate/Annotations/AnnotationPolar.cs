@@ -1,8 +1,8 @@
-namespace Arction.WPF.LightningChartUltimate.Annotations
+namespace Arction.Wpf.Charting.Annotations
 {
-    using Arction.WPF.LightningChartUltimate.Axes;
-    using Arction.WPF.LightningChartUltimate.TypeConverters;
-    using Arction.WPF.LightningChartUltimate.Views.ViewPolar;
+    using Arction.Wpf.Charting.Axes;
+    using Arction.Wpf.Charting.TypeConverters;
+    using Arction.Wpf.Charting.Views.ViewPolar;
     using SharpDX;
     using System;
     using System.ComponentModel;
@@ -19,7 +19,7 @@ namespace Arction.WPF.LightningChartUltimate.Annotations
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Annotation for ViewPolar.")]
-    public class AnnotationPolar : AnnotationBase
+    public partial class AnnotationPolar : AnnotationRound
     {
         //////////////////////////////////////////////////////////////////////////////////////////
         // AnnotationPolar

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Windows;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
+using Arction.Wpf.Charting.Views.ViewXY;
 using d = System.Drawing;
 using m = System.Windows;
-namespace Arction.WPF.LightningChartUltimate.Axes
+namespace Arction.Wpf.Charting.Axes
 {
 	[Serializable]
 	[Description("Base class for X and Y axes.")]
@@ -15,7 +15,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		// Owned.
 		internal CustomAxisTickObservableCollection m_listCustomAxisTicks;
 		// Owned.
-		internal WPFFont m_labelsFont = null;
+		internal WpfFont m_labelsFont = null;
 		/// <summary>
 		/// QC is the label height in pixels that DTB uses to decide how many labels fit.
 		/// </summary>
@@ -1344,7 +1344,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		private static void LabelsFontChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			var axis = (AxisBase)d;
-			WPFFont value = (WPFFont)e.NewValue;
+			WpfFont value = (WpfFont)e.NewValue;
 			// Assigning the same non-null font only returns early. Any other assignment disposes
 			// the previous font, because the axis owns it. A caller must not keep using a font
 			// after replacing it here.
@@ -1375,14 +1375,14 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// <summary>Gets or sets labels font.
 		/// This is a dependency property.</summary>
 		[Description("Gets or sets labels font. This is a dependency property.")]
-		public WPFFont LabelsFont
+		public WpfFont LabelsFont
 		{
-			get { return (WPFFont)GetValue(LabelsFontProperty); }
+			get { return (WpfFont)GetValue(LabelsFontProperty); }
 			set { SetValue(LabelsFontProperty, value); }
 		}
 
 		public static readonly DependencyProperty LabelsFontProperty = DependencyProperty.Register("LabelsFont",
-								 typeof(WPFFont),
+								 typeof(WpfFont),
 								 typeof(AxisBase),
 								 new PropertyMetadata(null,
 									 LabelsFontChanged
@@ -1835,7 +1835,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 
 		protected virtual void CreateLabelsFont()
 		{
-			m_labelsFont = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10);
+			m_labelsFont = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
 			m_labelsFont.SetSubNodeOwners(this);
 			this.SetCurrentValue(LabelsFontProperty, m_labelsFont);
 		}
@@ -1854,9 +1854,6 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			m_majorTickStyle.m_color = DefaultColors.SB;
 			m_majorTickStyle.m_enumAlignment = Alignment.Near;
 			// Update values to styles must be reflected to dependency properties.
-			m_majorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_majorTickStyle.m_iLineLength);
-			m_majorTickStyle.SetCurrentValue(AxisTickStyle.ColorProperty, ConversionRoutines.A(m_majorTickStyle.m_color));
-			m_majorTickStyle.SetCurrentValue(AxisTickStyle.AlignmentProperty, m_majorTickStyle.m_enumAlignment);
 			this.SetCurrentValue(MajorDivTickStyleProperty, m_majorTickStyle);
 		}
 
@@ -1869,9 +1866,6 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			m_minorTickStyle.m_color = d::Color.FromArgb(m_majorTickStyle.m_color.A / 2, m_majorTickStyle.m_color.R, m_majorTickStyle.m_color.G, m_majorTickStyle.m_color.B);
 			m_minorTickStyle.m_enumAlignment = Alignment.Near;
 			// Update values to styles must be reflected to dependency properties.
-			m_minorTickStyle.SetCurrentValue(AxisTickStyle.LineLengthProperty, m_minorTickStyle.m_iLineLength);
-			m_minorTickStyle.SetCurrentValue(AxisTickStyle.ColorProperty, ConversionRoutines.A(m_minorTickStyle.m_color));
-			m_minorTickStyle.SetCurrentValue(AxisTickStyle.AlignmentProperty, m_minorTickStyle.m_enumAlignment);
 			this.SetCurrentValue(MinorDivTickStyleProperty, m_minorTickStyle);
 		}
 
@@ -1880,14 +1874,10 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			m_majorGrid = new GridOptions(this);
 			// Default values //
 			m_majorGrid.m_color = d::Color.FromArgb(m_majorTickStyle.m_color.A / 4, m_majorTickStyle.m_color.R, m_majorTickStyle.m_color.G, m_majorTickStyle.m_color.B);
-			m_majorGrid.m_enumPattern = LinePattern.Dot;
+			m_majorGrid.m_enumPattern = Arction.RenderingDefinitions.LinePattern.Dot;
 			m_majorGrid.m_iPatternScale = 2;
 			m_majorGrid.m_bVisible = true;
 			// Update values to styles must be reflected to dependency properties.
-			m_majorGrid.SetCurrentValue(GridOptions.ColorProperty, ConversionRoutines.A(m_majorGrid.m_color));
-			m_majorGrid.SetCurrentValue(GridOptions.PatternProperty, m_majorGrid.m_enumPattern);
-			m_majorGrid.SetCurrentValue(GridOptions.PatternScaleProperty, m_majorGrid.m_iPatternScale);
-			m_majorGrid.SetCurrentValue(GridOptions.VisibleProperty, m_majorGrid.m_bVisible);
 			this.SetCurrentValue(MajorGridProperty, m_majorGrid);
 		}
 
@@ -1896,14 +1886,10 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			m_minorGrid = new GridOptions(this);
 			// Default values //
 			m_minorGrid.m_color = d::Color.FromArgb(m_minorTickStyle.m_color.A / 4, m_minorTickStyle.m_color.R, m_minorTickStyle.m_color.G, m_minorTickStyle.m_color.B);
-			m_minorGrid.m_enumPattern = LinePattern.Dot;
+			m_minorGrid.m_enumPattern = Arction.RenderingDefinitions.LinePattern.Dot;
 			m_minorGrid.m_iPatternScale = 1;
 			m_minorGrid.m_bVisible = false;
 			// Update values to styles must be reflected to dependency properties.
-			m_minorGrid.SetCurrentValue(GridOptions.ColorProperty, ConversionRoutines.A(m_minorGrid.m_color));
-			m_minorGrid.SetCurrentValue(GridOptions.PatternProperty, m_minorGrid.m_enumPattern);
-			m_minorGrid.SetCurrentValue(GridOptions.PatternScaleProperty, m_minorGrid.m_iPatternScale);
-			m_minorGrid.SetCurrentValue(GridOptions.VisibleProperty, m_minorGrid.m_bVisible);
 			this.SetCurrentValue(MinorGridProperty, m_minorGrid);
 		}
 
@@ -3329,5 +3315,198 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		}
 
 		#endregion
-	}
+	
+		#region Written from the callers
+		// Values on the scale: the value itself on a linear axis, its logarithm in the log base on a
+		// logarithmic one; the range ends in the same terms. The series and the view name them so.
+		internal double ToScaledValue(double value)
+		{
+			return m_scaleType == ScaleType.Logarithmic ? ETB(value) : value;
+		}
+
+		internal double ScaledMinimum
+		{
+			get { return m_scaleType == ScaleType.Logarithmic ? UC : m_dMinimum; }
+		}
+
+		internal double ScaledMaximum
+		{
+			get { return m_scaleType == ScaleType.Logarithmic ? TC : m_dMaximum; }
+		}
+
+		// 011's names of the scaled value and the scaled range ends.
+		internal double qtdur(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		internal double cjlws
+		{
+			get { return ScaledMinimum; }
+		}
+
+		internal double cjlwr
+		{
+			get { return ScaledMaximum; }
+		}
+
+		internal double GetLogValue(double value)
+		{
+			return ETB(value);
+		}
+
+		internal double AxisValueToUnscaled(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		internal double ToScaleValue(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		// The gap between the tick labels and the ticks under the drawing code's names.
+		internal double m_dLabelTickGap
+		{
+			get { return m_iLabelTickGap; }
+		}
+
+		internal float m_fLabelTickGap
+		{
+			get { return m_iLabelTickGap; }
+		}
+
+		internal double AxisValueToLogarithmicValue(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		internal double ToLogScale(double value)
+		{
+			return ToScaledValue(value);
+		}
+
+		internal double m_dLogCurrentMinimum
+		{
+			get { return UC; }
+		}
+
+		internal double m_dLogCurrentMaximum
+		{
+			get { return TC; }
+		}
+
+		internal double LogMinimum
+		{
+			get { return UC; }
+		}
+
+		internal double LogMaximum
+		{
+			get { return TC; }
+		}
+
+		internal double m_logMinimum
+		{
+			get { return UC; }
+		}
+
+		internal double m_logMaximum
+		{
+			get { return TC; }
+		}
+
+		internal double m_LogMin
+		{
+			get { return UC; }
+		}
+
+		internal double m_LogMax
+		{
+			get { return TC; }
+		}
+
+		// The owner node (012's A); its change notices go to it.
+		internal ChartNode A
+		{
+			get { return owner as ChartNode; }
+		}
+
+		// The logarithm of a value in the axis's log base, and the log limits, under the X axis's names.
+		internal double ConvertValueToLogOfBase(double value)
+		{
+			return ETB(value);
+		}
+
+		internal double m_dLogMinLimitBase
+		{
+			get { return UC; }
+			set { UC = value; }
+		}
+
+		internal double m_dLogMaxLimitBase
+		{
+			get { return TC; }
+			set { TC = value; }
+		}
+
+		// The custom ticks under the X axis's name.
+		internal CustomAxisTickObservableCollection m_listTicks
+		{
+			get
+			{
+				if (m_listCustomAxisTicks == null)
+					m_listCustomAxisTicks = new CustomAxisTickObservableCollection(this);
+				return m_listCustomAxisTicks;
+			}
+		}
+
+		/// <summary>
+		/// The label text of the custom tick at the value, when custom ticks are on and one is there; else null.
+		/// </summary>
+		internal string GetCustomTickLabel(double value)
+		{
+			if (!m_bCustomTicksEnabled || m_listCustomAxisTicks == null)
+				return null;
+			foreach (CustomAxisTick tick in m_listCustomAxisTicks)
+			{
+				if (tick.m_dValue == value)
+					return tick.m_strText;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Keeps the maximum above the minimum: an empty or inverted range is opened to one unit (or, with
+		/// bKeepMinimum false, around its middle).
+		/// </summary>
+		internal static void UpdateRangesByMode(ref double minimum, ref double maximum, bool bKeepMinimum)
+		{
+			if (maximum > minimum)
+				return;
+			if (bKeepMinimum)
+			{
+				maximum = minimum + 1;
+			}
+			else
+			{
+				double middle = (minimum + maximum) / 2;
+				minimum = middle - 0.5;
+				maximum = middle + 0.5;
+			}
+		}
+
+		/// <summary>
+		/// Time label format for a range of seconds: finer formats for shorter ranges.
+		/// </summary>
+		internal static string GetTimeLabelFormat(double rangeSeconds)
+		{
+			if (rangeSeconds < 10)
+				return "HH:mm:ss.fff";
+			if (rangeSeconds < 24 * 3600)
+				return "HH:mm:ss";
+			return "dd.MM.yyyy HH:mm";
+		}
+		#endregion
+}
 }

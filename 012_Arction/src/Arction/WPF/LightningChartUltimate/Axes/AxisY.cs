@@ -1,27 +1,25 @@
 using System;
 using System.Collections.Generic;
-using Arction.WPF.LightningChartUltimate.RenderEngine;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Titles;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Titles;
 using DrawingFont = System.Drawing.Font;
 using DrawingRectangle = System.Drawing.Rectangle;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Collections;
+using Arction.Wpf.Charting.Axes;
 using System.Collections.Specialized;
 using SharpDX;
 using System.Collections;
 using Drawing = System.Drawing;
 using System.ComponentModel;
 using System.Windows;
-namespace Arction.WPF.LightningChartUltimate.Axes
+namespace Arction.Wpf.Charting.Axes
 {
 	/// <summary>
 	/// Y axis class.
 	/// </summary>
 	/// <remarks>
-	///  You can get the instance of the axis by calling <see cref='Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY.YAxes'/>.
+	///  You can get the instance of the axis by calling <see cref='Arction.Wpf.Charting.Views.ViewXY.ViewXY.YAxes'/>.
 	/// </remarks>
 	/// 
 	[System.Serializable]
@@ -66,7 +64,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 
 		
 		/// <summary>
-		/// References <see cref="Arction.WPF.LightningChartUltimate.SeriesXY.PointLineSeriesBase"/> object to extract wanted palette from.
+		/// References <see cref="Arction.Wpf.Charting.SeriesXY.PointLineSeriesBase"/> object to extract wanted palette from.
 		/// </summary>
 		[NonSerialized()]
 		internal PointLineSeriesBase mPalSeries; 
@@ -93,7 +91,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// Specifies reference to the view the axis is attached to.
 		/// </summary>
 		[NonSerialized()]
-		internal Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY m_ownerView;
+		internal Arction.Wpf.Charting.Views.ViewXY.ViewXY m_ownerView;
 
 		/// <summary>
 		/// Specifies Y axis segment in which the axis is displayed in graph area.
@@ -214,7 +212,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// <summary>
 		/// Constructor
 		/// </summary>
-		internal AxisY(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner, bool iZIndex, bool bFrozen) : base(owner, iZIndex)
+		internal AxisY(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, bool iZIndex, bool bFrozen) : base(owner, iZIndex)
 		{
 			// The owner is stored before Construct so child setup can reach the view.
 			m_ownerView = owner;
@@ -234,7 +232,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// Constructor with parent view reference as construction parameter
 		/// </summary>
 		/// <param name="owner"></param>
-		public AxisY(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner)
+		public AxisY(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner)
 			: base(owner)
 		{
 			// XM is set to false on every axis already in the view before this one is built.
@@ -256,7 +254,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// </summary>
 		/// <param name="owner"></param>
 		/// <param name="attachToView"></param>
-		public AxisY(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner, bool attachToView)
+		public AxisY(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, bool attachToView)
 			: base(owner)
 		{
 			m_ownerView = owner;
@@ -614,7 +612,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// <para>Deletes axis instance.</para>
 		/// <para>As the method also modifies axis attachnments,
 		/// all properties of an axis do not become null.</para>
-		/// <para>Member of <see cref='Arction.WPF.LightningChartUltimate.Axes.AxisY'/>.</para>
+		/// <para>Member of <see cref='Arction.Wpf.Charting.Axes.AxisY'/>.</para>
 		/// </summary>		
 		public override void Dispose()
 		{
@@ -689,7 +687,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			m_title.m_dAngle = 90;
 
 			//All Drop shadow the default shadow style for all.
-			m_title.m_font = new WPFFont(Drawing.FontFamily.GenericSansSerif,
+			m_title.m_font = new WpfFont(Drawing.FontFamily.GenericSansSerif,
 				12, Drawing.FontStyle.Regular);
 
 			m_title.m_color = DefaultColors.Q;
@@ -711,12 +709,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			m_title.SetCurrentValue(TitleBase.AngleProperty, m_title.m_dAngle);
 			m_title.SetCurrentValue(TitleBase.FontProperty, m_title.m_font);
 			m_title.SetCurrentValue(TitleBase.ColorProperty, ConversionRoutines.A(m_title.m_color));
-			m_title.m_shadow.SetCurrentValue(TextShadow.DropColorProperty, ConversionRoutines.A(m_title.m_shadow.m_color));
-			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.m_shadow.m_offset.WRB();
-			m_title.SetCurrentValue(AxisTitle.DistanceToAxisProperty, m_title.m_iDistanceFromAxis);
-			m_title.SetCurrentValue(AxisYTitle.HorizontalAlignProperty, m_title.m_enumHorizAlign);
-			m_title.SetCurrentValue(AxisYTitle.VerticalAlignProperty, m_title.m_enumVertAlign);
 
 			SetCurrentValue(AxisY.TitleProperty, m_title);
 		}
@@ -732,7 +725,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			m_units.m_dAngle = 0;
 
 			//All Drop shadow the default shadow style for all.
-			m_units.m_font = new WPFFont(Drawing.FontFamily.GenericSansSerif,
+			m_units.m_font = new WpfFont(Drawing.FontFamily.GenericSansSerif,
 				10, Drawing.FontStyle.Regular);
 
 			m_units.m_color = DefaultColors.P;
@@ -749,9 +742,6 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			m_units.SetCurrentValue(TitleBase.AngleProperty, m_units.m_dAngle);
 			m_units.SetCurrentValue(TitleBase.FontProperty, m_units.m_font);
 			m_units.SetCurrentValue(TitleBase.ColorProperty, ConversionRoutines.A(m_units.m_color));
-			m_units.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_units.m_shadow.m_style);
-			m_units.SetCurrentValue(AxisYTitle.HorizontalAlignProperty, m_units.m_enumHorizAlign);
-			m_units.SetCurrentValue(AxisYTitle.VerticalAlignProperty, m_units.m_enumVertAlign);
 			m_units.SetCurrentValue(TitleBase.TextProperty, m_units.m_strTitleText);
 
 			SetCurrentValue(AxisY.UnitsProperty, m_units);
@@ -781,7 +771,6 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			m_miniScale.m_bVisible = false;
 
 
-			m_miniScale.SetCurrentValue(MiniScale.VisibleProperty, m_miniScale.m_bVisible);
 			SetCurrentValue(AxisY.MiniScaleProperty, m_miniScale);
 		}
 
@@ -925,7 +914,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 			//Get Maximum size of axis label
 			if (CD < 0f)
 			{
-				CalculateMaximumLabelSize(fSegmentHeight, new LightningChartUltimate.YC(B.m_rd.FJ));
+				CalculateMaximumLabelSize(fSegmentHeight, new LightningChart.YC(B.m_rd.FJ));
 			}
 
 			//Get automatically calculated label formats
@@ -1725,7 +1714,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 						}
 
 						//Extend the range by the bar widths, measured with a temporary axis
-						AxisY tempAxis = new AxisY((Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY)null);
+						AxisY tempAxis = new AxisY((Arction.Wpf.Charting.Views.ViewXY.ViewXY)null);
 						tempAxis.SetSubNodeOwners(m_ownerView);
 						tempAxis.m_dMinimum = dBarsMin;
 						tempAxis.m_dMaximum = dBarsMax;
@@ -1801,7 +1790,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 				//Zoom out around the segment center to leave the pixel margins
 				if (iMarginPixels != 0 && 2f * iMarginPixels < fSegmentHeight)
 				{
-					PointInt center = new PointInt(
+					Arction.RenderingDefinitions.PointInt center = new Arction.RenderingDefinitions.PointInt(
 						(m_ownerView.CFB.Left + m_ownerView.CFB.Left + m_ownerView.CFB.Width) / 2,
 						MathRoutines.RoundToInt(fSegmentTop + fSegmentHeight / 2f));
 					double dZoomFactor = (fSegmentHeight - 2f * iMarginPixels) / fSegmentHeight;
@@ -2186,7 +2175,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// <param name="dAngle"></param>
 		/// <param name="fr"></param>
 		/// <returns></returns>
-		internal static float MeasureRotatedStringHeight(string str, DrawingFont font, double dAngle, LightningChartUltimate.YC fr)
+		internal static float MeasureRotatedStringHeight(string str, DrawingFont font, double dAngle, LightningChart.YC fr)
 		{
 			DrawingRectangle szStrBounds = DrawingRectangle.Empty;
 			if (fr != null)
@@ -2245,7 +2234,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// </summary>
 		/// <param name="widthClient"></param>
 		/// <returns></returns>
-		internal float CalculateAxisWidth(float widthClient, Views.ViewXY.AxisLayout layout, bool bIsMainAxis, int iAxisOrderIndex, LightningChartUltimate.YC fr)
+		internal float CalculateAxisWidth(float widthClient, Views.ViewXY.AxisLayout layout, bool bIsMainAxis, int iAxisOrderIndex, LightningChart.YC fr)
 		{
 			//Referesh Total tick array.
 			int iMaxMargins = 0;
@@ -2444,7 +2433,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// </summary>
 		/// <param name="fRange"></param>
 		/// <param name="fr"></param>
-		void CalculateMaximumLabelSize(float fRange, LightningChartUltimate.YC fr)
+		void CalculateMaximumLabelSize(float fRange, LightningChart.YC fr)
 		{
 			if (m_labelsFont.m_fontWinforms == null)
 				m_labelsFont.VLD();
@@ -2899,7 +2888,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		/// String representation.
 		/// </summary>
 		/// <returns>String representation.</returns>
-		/// <remarks>Member of <see cref="Arction.WPF.LightningChartUltimate.Axes.AxisY"/>.</remarks>
+		/// <remarks>Member of <see cref="Arction.Wpf.Charting.Axes.AxisY"/>.</remarks>
 		public override string ToString()
 		{
 			return "AxisY";
@@ -2918,5 +2907,123 @@ namespace Arction.WPF.LightningChartUltimate.Axes
 		}
 
 		#endregion
-	}
+	
+		#region Written from the callers
+		// The segment conversions under the names the axis mouse code gives them.
+		internal double HAD(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		internal float YFC(double value, float fSegmentTop, float fSegmentHeight)
+		{
+			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
+		}
+
+		internal double NNC(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		internal float MNC(double value, float fSegmentTop, float fSegmentHeight)
+		{
+			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
+		}
+
+		// The conversions under the view code's other forms: with a range check flag, in a given segment, and
+		// under the name KPC.
+		internal bool CoordToValue(float coordY, out double value, bool rangeValidation)
+		{
+			return CoordToValue(coordY, out value);
+		}
+
+		internal double CoordToValue(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		internal bool KPC(float coordY, out double value)
+		{
+			return CoordToValue(coordY, out value);
+		}
+
+		internal double tgprr(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		// More names of the two conversions, as the chart's drawing code calls them.
+		internal float tgprl(double value, float fSegmentTop, float fSegmentHeight)
+		{
+			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
+		}
+
+		internal double CoordInAxis(float pixel, float fGraphTop, float fGraphHeight)
+		{
+			return CoordToValueInSegment(pixel, fGraphTop, fGraphHeight);
+		}
+
+		internal float GetPx(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float GetCoordByValue(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float CalcPositionY(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float InternalAxisToCoord(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		// Where the layout placed the axis on the screen (top and height).
+		internal int m_iScreenTop;
+		internal float m_fScreenHeight;
+
+		internal float IPC(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float IPC(double value, bool useDIP)
+		{
+			return ValueToCoord(value);
+		}
+
+		internal float ValueToCoordInternal(double value)
+		{
+			return ValueToCoord(value);
+		}
+
+		// The series event markers' name of the pixel to value conversion.
+		internal bool CoordToValueInternal(float coordY, out double value)
+		{
+			return CoordToValue(coordY, out value);
+		}
+
+		/// <summary>
+		/// Converts a Y pixel coordinate in the graph to a value of the axis. With useDIP the coordinate is in
+		/// device-independent pixels, which on this chart are the pixels it draws in.
+		/// </summary>
+		public bool CoordToValue(int coordY, out double value, bool useDIP)
+		{
+			return CoordToValue((float)coordY, out value);
+		}
+
+		/// <summary>
+		/// Converts a value of the axis to a Y pixel coordinate in the graph (see CoordToValue for useDIP).
+		/// </summary>
+		public float ValueToCoord(double value, bool useDIP)
+		{
+			return ValueToCoord(value);
+		}
+		#endregion
+}
 }

@@ -2,10 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Titles;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Titles;
 
-namespace Arction.WPF.LightningChartUltimate.Maps
+namespace Arction.Wpf.Charting.Maps
 {
     /// <summary>
     /// City title.
@@ -51,6 +51,12 @@ namespace Arction.WPF.LightningChartUltimate.Maps
         #endregion
 
 
+
+        /// <summary>Links the title to the population category it belongs to (011's city drawing).</summary>
+        internal bool AttachAssignedItems(global::A.A owner)
+        {
+            return TDC(owner);
+        }
 
         #region Internal construction
         protected override void Construct()

@@ -10,24 +10,20 @@ using System.Windows.Media.Media3D;
 using System.Windows.Markup;
 using System.Xml.Serialization;
 using A;
-using Arction.WPF.LightningChartUltimate.Annotations;
-using Arction.WPF.LightningChartUltimate.Views;
-using Arction.WPF.LightningChartUltimate.Views.View3D;
-using Arction.Utility.Validation;
-using Arction.Utility.ObjectModel;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Legends;
-using Arction.WPF.LightningChartUltimate.PaletteUtils;
-using Arction.WPF.LightningChartUltimate.Geometries;
+using Arction.Wpf.Charting.Annotations;
+using Arction.Wpf.Charting.Views;
+using Arction.Wpf.Charting.Views.View3D;
+using Arction.Wpf.Charting.Axes;
+using Arction.RenderingDefinitions;
 
-namespace Arction.WPF.LightningChartUltimate.Series3D
+namespace Arction.Wpf.Charting.Series3D
 {
     /// <summary>
     /// Surface mesh series.
     /// </summary>
     [Serializable()]
     [Description("Surface mesh series.")]
-    public class SurfaceMeshSeries3D : SurfaceSeries3DBase
+    public partial class SurfaceMeshSeries3D : SurfaceSeries3DBase
     {
         /// <summary>
         /// The registered names come from an encoded string table, so they must stay in line with
@@ -91,7 +87,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         }
 
         // Called by the scene
-        public SurfaceMeshSeries3D(Arction.WPF.LightningChartUltimate.Views.View3D.View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) :
+        public SurfaceMeshSeries3D(Arction.Wpf.Charting.Views.View3D.View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) :
             base(owner, xAxis, yAxis, zAxis)
         {
             Construct();
@@ -117,7 +113,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
             // Keeps the title dependency property in sync with the default text set directly on
             // the field above.
-            m_title.SetCurrentValue(Arction.WPF.LightningChartUltimate.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
+            m_title.SetCurrentValue(Arction.Wpf.Charting.Titles.TitleBase.TextProperty, m_title.m_strTitleText);
         }
 
         private void SetBitmapFillInternal(BitmapFill3D bitmapFill3D)
@@ -129,19 +125,19 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         }
 
         // Smooth shading
-        internal override bool IsSmoothShading()
+        internal override bool OPB()
         {
             return m_bSmoothShading;
         }
 
         // Wireframe
-        internal override bool Wireframe()
+        internal override bool IPB()
         {
             // Wireframe, dots and the *SourcePointColored flags each look at one aspect of the
             // same enum value, so WireframeSourcePointColored counts both as wireframe and as
             // colored.
             if (m_wireframeType == SurfaceWireframeType.Wireframe ||
-                m_wireframeType == SurfaceWireframeType.WireframePaletted ||
+                m_wireframeType == SurfaceWireframeType.WireframePalettedByValue ||
                 m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored)
                 return true;
 
@@ -149,7 +145,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         }
 
         // Wireframe Colored (source point colored)
-        internal override bool WireframeColored()
+        internal override bool JPB()
         {
             if (m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored ||
                 m_wireframeType == SurfaceWireframeType.DotsSourcePointColored)
@@ -159,7 +155,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         }
 
         // Dots
-        internal override bool DotsMesh()
+        internal override bool KPB()
         {
             if (m_wireframeType == SurfaceWireframeType.Dots ||
                 m_wireframeType == SurfaceWireframeType.DotsPaletted ||
@@ -170,7 +166,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         }
 
         // Contour: Fast color zones
-        internal override bool ContourFastColorZones()
+        internal override bool LPB()
         {
             // FastPalettedZones is both a fast-zone and a paletted type; the contour queries
             // combine in the same way as the wireframe ones.
@@ -182,7 +178,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         }
 
         // Contour: Color lines
-        internal override bool ContourColorLines()
+        internal override bool MPB()
         {
             if (m_contourLineType == ContourLineType.ColorLine ||
                 m_contourLineType == ContourLineType.PalettedLine)
@@ -192,7 +188,7 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
         }
 
         // Contour: paletted
-        internal override bool ContourPaletted()
+        internal override bool NPB()
         {
             if (m_contourLineType == ContourLineType.FastPalettedZones ||
                 m_contourLineType == ContourLineType.PalettedLine)
@@ -251,8 +247,8 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
             m_bRenderDataInvalidated = true;
 
-            if (this.m_owner != null)
-                m_owner.OnSeriesDataChanged();
+            // The owners are told that the series data changed, so the view draws it again.
+            ChildPropertyChanged(this, this, 0u, "");
 
             return true;
         }
@@ -297,8 +293,8 @@ namespace Arction.WPF.LightningChartUltimate.Series3D
 
             m_bRenderDataInvalidated = true;
 
-            if (this.m_owner != null)
-                m_owner.OnSeriesDataChanged();
+            // The owners are told that the series data changed, so the view draws it again.
+            ChildPropertyChanged(this, this, 0u, "");
 
             return true;
         }

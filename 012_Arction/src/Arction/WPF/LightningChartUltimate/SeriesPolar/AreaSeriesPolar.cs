@@ -4,13 +4,12 @@ using System.Windows;
 using System.Windows.Media;
 using System.ComponentModel;
 
-using Arction.WPF.LightningChartUltimate.Views.ViewPolar;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Instruments;
+using Arction.Wpf.Charting.Views.ViewPolar;
+using Arction.Wpf.Charting.Axes;
 
 using Color = System.Windows.Media.Color;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesPolar
+namespace Arction.Wpf.Charting.SeriesPolar
 {
     /// <summary>
     /// Point line series for polar chart.
@@ -24,6 +23,8 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
         /// FillColorProperty default.
         /// </summary>
         internal System.Drawing.Color m_fillColor = System.Drawing.Color.FromArgb(120, System.Drawing.Color.SteelBlue);
+        // The fill colour as shown to the user (the chart's theme code sets it with m_fillColor).
+        internal System.Windows.Media.Color m_fillColorUI;
 
 
         #region Constructors
@@ -40,7 +41,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesPolar
         /// </summary>
         /// <param name="owner">Owner ViewPolar.</param>
         /// <param name="axisPolar">PolarAxis defines how and where the points are drawn.</param>
-        public AreaSeriesPolar(ViewPolar.ViewPolar owner, AxisPolar axisPolar)
+        public AreaSeriesPolar(Views.ViewPolar.ViewPolar owner, AxisPolar axisPolar)
             : base(owner, axisPolar)
         {
             Construct();

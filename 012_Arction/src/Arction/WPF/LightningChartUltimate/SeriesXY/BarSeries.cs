@@ -9,12 +9,12 @@ using System.Windows.Media;
 
 using System.Runtime.Serialization;
 
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Titles;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Titles;
 
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Axes;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	/// <summary>
 	/// Bars series present the data as vertical column(s).
@@ -469,8 +469,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 			m_fill.m_color = DefaultColors.TB;
 			m_fill.m_colorGradient = DefaultColors.UB;
 
-			m_fill.SetCurrentValue( Fill.ColorProperty, ConversionRoutines.A( m_fill.m_color ) );
-			m_fill.SetCurrentValue( Fill.GradientColorProperty, ConversionRoutines.A( m_fill.m_colorGradient ) );
 			// Setting the property after m_fill is assigned makes FillChanged see the same
 			// instance and return. This keeps it from disposing the new fill.
 			SetCurrentValue( BarSeries.FillProperty, m_fill );

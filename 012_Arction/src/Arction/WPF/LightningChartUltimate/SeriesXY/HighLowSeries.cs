@@ -1,28 +1,22 @@
 #undef TRACE
 
+using Arction.RenderingDefinitions;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Threading;
 using A;
-using ns4;
-using ns10;
-using ns15;
-using ns75;
-using ns92;
-using ns93;
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.Primitives;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.TypeConverters;
 using System.Windows.Controls;
 using System.IO;
 
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	/// <summary>
 	/// HighLowSeries.
@@ -32,6 +26,9 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 	[System.ComponentModel.Description("HighLow series.")]
 	public class HighLowSeries : HighLowSeriesBase, ITrackable
 	{
+		// Written from the callers: set when points were added since the last frame (012's letter).
+		internal bool YF;
+
 		#region HighLowSeries(), HighLowSeries(Owner,IXAxis,IYAxis)
 
 		/// <summary>
@@ -45,7 +42,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		/// <summary>
 		/// HighLowSeries(Owner,IXAxis,IYAxis).
 		/// </summary>
-		public HighLowSeries(ViewXY.ViewXY owner, AxisX axisX, AxisY axisY) :
+		public HighLowSeries(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, AxisX axisX, AxisY axisY) :
 			base(owner, axisX, axisY)
 		{
 			Construct();
@@ -545,13 +542,12 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 			m_title.m_strTitleText = A.DK.B(35247);
 			m_title.m_enumHorizAlign = AlignmentHorizontal.Right;
 			m_title.m_enumVertAlign = AlignmentVertical.Top;
-			m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10.0f, System.Drawing.FontStyle.Regular);
+			m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10.0f, System.Drawing.FontStyle.Regular);
 			m_title.m_color = System.Drawing.Color.Black;
             // The font gets its owner set after assignment so that later font changes reach this
             // title.
             m_title.m_font.SetSubNodeOwners(m_title);
 
-			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.SetCurrentValue(TitleBase.TextProperty, m_title.m_strTitleText);
 			m_title.SetCurrentValue(SeriesTitle.HorizontalAlignProperty, m_title.m_enumHorizAlign);
 			m_title.SetCurrentValue(SeriesTitle.VerticalAlignProperty, m_title.m_enumVertAlign);
@@ -564,11 +560,10 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		protected virtual void CreatePointStyleHigh()
 		{
 			m_pointStyleHigh = new PointShapeStyle(this);
-			m_pointStyleHigh.Shape = Shape.Rectangle;
+			m_pointStyleHigh.Shape = Arction.RenderingDefinitions.Shape.Rectangle;
 			// The shape is written through both the Shape setter and ShapeProperty so the field
 			// and the dependency property hold the same value. The high edge defaults to
 			// rectangles and the low edge to triangles.
-			m_pointStyleHigh.SetCurrentValue(PointShapeStyle.ShapeProperty, m_pointStyleHigh.m_enumShape);
 			this.SetCurrentValue(HighLowSeries.PointStyleHighProperty, m_pointStyleHigh);
 		}
 
@@ -576,7 +571,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		{
 			m_pointStyleLow = new PointShapeStyle(this);
 			m_pointStyleLow.Shape = Shape.Triangle;
-			m_pointStyleLow.SetCurrentValue(PointShapeStyle.ShapeProperty, m_pointStyleLow.m_enumShape);
 			this.SetCurrentValue(HighLowSeries.PointStyleLowProperty, m_pointStyleLow);
 		}
 
@@ -586,12 +580,9 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
             // The low edge defaults to a 2-pixel red line with normal anti-aliasing; the high edge
             // takes whatever base.CreateLineStyle sets.
             m_lineStyleLow.m_fWidth = 2.0f;
-            m_lineStyleLow.m_enumAntiAliasing = LineAntialias.Normal;
+            m_lineStyleLow.m_enumAntiAliasing = Arction.RenderingDefinitions.LineAntialias.Normal;
             m_lineStyleLow.m_color = System.Drawing.Color.Red;
 
-			m_lineStyleLow.SetCurrentValue(LineStyle.WidthProperty, m_lineStyleLow.m_fWidth);
-			m_lineStyleLow.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyleLow.m_enumAntiAliasing);
-			m_lineStyleLow.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.A(m_lineStyleLow.m_color));
 			this.SetCurrentValue(HighLowSeries.LineStyleLowProperty, m_lineStyleLow);
 		}
 

@@ -1,3 +1,4 @@
+using Arction.RenderingDefinitions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -8,15 +9,14 @@ using System.Diagnostics;
 using System.Threading;
 using System.Runtime.Serialization;
 using System.Windows;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.EventMarkers;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Internal;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.SeriesXY.ManagementSubclasses;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.EventMarkers;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Internal;
+using Arction.Wpf.Charting.Titles;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
@@ -82,6 +82,9 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		internal LineStyle m_lineStyleLow;
 
 		[NonSerialized]
+		internal List<RenderVisual> m_listPointVisualsFilled, m_listPointVisualsHollow, m_listLineVisualsFilled, m_listLineVisualsHollow;
+
+		[NonSerialized]
 		internal List<RenderVisual> m_listPointVisuals1 = new List<RenderVisual>(),
 			m_listPointVisuals2 = new List<RenderVisual>(),
 			m_listPointVisuals3 = new List<RenderVisual>(),
@@ -129,7 +132,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		{
 			m_fill = new Fill(this);
 			m_fill.m_color = System.Drawing.Color.Yellow;
-			m_fill.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.ToColor(m_fill.m_color));
 
 			this.SetCurrentValue(FillProperty, m_fill);
 		}
@@ -138,7 +140,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		{
 			m_fillReverse = new Fill(this);
 			m_fillReverse.m_color = System.Drawing.Color.Purple;
-			m_fillReverse.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.ToColor(m_fillReverse.m_color));
 		}
 
 		protected override void CreateLineStyle()
@@ -147,9 +148,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 			m_lineStyle.m_fWidth = 2f;
 			m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
 			m_lineStyle.m_color = System.Drawing.Color.Lime;
-			m_lineStyle.SetCurrentValue(LineStyle.WidthProperty, m_lineStyle.m_fWidth);
-			m_lineStyle.SetCurrentValue(LineStyle.AntiAliasingProperty, m_lineStyle.m_enumAntiAliasing);
-			m_lineStyle.SetCurrentValue(LineStyle.ColorProperty, ConversionRoutines.ToColor(m_lineStyle.m_color));
 		}
 
 		protected override void CreateTitle()
@@ -159,10 +157,9 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 			m_title.m_strTitleText = "";
 			m_title.m_enumHorizAlign = AlignmentHorizontal.Right;
 			m_title.m_enumVertAlign = AlignmentVertical.Top;
-			m_title.m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
+			m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10.0, System.Drawing.FontStyle.Regular);
 			m_title.m_color = System.Drawing.Color.Black;
 			m_title.m_font.SetSubNodeOwners(m_title);
-			m_title.m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_title.m_shadow.m_style);
 			m_title.SetCurrentValue(TitleBase.TextProperty, m_title.m_strTitleText);
 			m_title.SetCurrentValue(SeriesTitle.HorizontalAlignProperty, m_title.m_enumHorizAlign);
 			m_title.SetCurrentValue(SeriesTitle.VerticalAlignProperty, m_title.m_enumVertAlign);
@@ -1568,7 +1565,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 				}
 			}
 
-			Views.ViewXY.ViewXY asViewXY = (m_owner as Views.ViewXY.ViewXY);
+			Views.ViewXY.ViewXY asViewXY = (m_owner != null ? m_owner.m_viewXY : null);
 
 			//if the point is outside the chart margins -> not over.
 			if ((asViewXY != null) && (m_viewXY != null))
@@ -1952,5 +1949,50 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		}
 
 		#endregion
-	}
+	
+		#region Written from the callers
+		// The chart under the name the series gives it.
+		internal LightningChart m_viewXY
+		{
+			get { return B; }
+		}
+
+		/// <summary>
+		/// Takes the indexes of the series' axes in the owner view's lists (-1 for an axis not in them).
+		/// </summary>
+		private void Init(ViewXY owner)
+		{
+			if (owner == null)
+				return;
+			if (m_axisX != null)
+				m_iAssignXAxisIndex = owner.m_listXAxes.IndexOf(m_axisX);
+			if (m_axisY != null)
+				m_iAssignYAxisIndex = owner.m_listYAxes.IndexOf(m_axisY);
+		}
+
+		// Steps after the data or the properties changed; the area series overrides them.
+		internal virtual void UpdateProperties()
+		{
+		}
+
+		internal virtual void XDataChangedPostProc()
+		{
+		}
+
+		internal virtual void YDataChangedPostProc()
+		{
+		}
+
+		// Drawing state kept between frames: the first visible point and where the searches for it start,
+		// the last visible point's value and coordinate, and the point arrays' start counts.
+		internal int m_iVisibleRangeStartPointIndex = -1;
+		internal int m_iVisibleRangeStartPointIndexCached = -1;
+		internal int m_iSearchStartPointIndexRange1;
+		internal int m_iSearchStartPointIndexRange2;
+		internal double m_dLastVisiblePointXValue;
+		internal float m_fLastVisiblePointXCoordinate_px;
+		internal int m_iLinePointHollowStartArrayCount;
+		internal int m_iLinePointFilledStartArrayCount;
+		#endregion
+}
 }

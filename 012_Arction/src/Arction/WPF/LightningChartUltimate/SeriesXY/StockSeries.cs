@@ -7,15 +7,15 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.EventMarkers;
-using Arction.WPF.LightningChartUltimate.Titles;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Views.ViewXY;
-using Arction.WPF.LightningChartUltimate.Rendering;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.EventMarkers;
+using Arction.Wpf.Charting.Titles;
+using Arction.Wpf.Charting.TypeConverters;
+using Arction.Wpf.Charting.Views.ViewXY;
 using Color = System.Drawing.Color;
+using Arction.RenderingDefinitions;
 
-namespace Arction.WPF.LightningChartUltimate.SeriesXY
+namespace Arction.Wpf.Charting.SeriesXY
 {
 	/// <summary>
 	/// CandleStick series.
@@ -25,6 +25,11 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	public class StockSeries : SeriesBaseXY, IRealtimeShiftable
 	{
+		// Written from the callers: drawing state (another drawing pass wanted, highlight animation steps left, area pointer mode).
+		internal bool RequireAnotherPass;
+		internal int m_iHighlightStepsLeft;
+		internal bool m_bAreaPointerMode;
+
 		#region Fields
 
 		/// <summary>
@@ -193,7 +198,7 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 		/// <summary>
 		/// Constructor for SeriesXY
 		/// </summary>
-		public StockSeries(Arction.WPF.LightningChartUltimate.Views.ViewXY.ViewXY owner, Arction.WPF.LightningChartUltimate.Axes.AxisX axisX, Arction.WPF.LightningChartUltimate.Axes.AxisY axisY)
+		public StockSeries(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, Arction.Wpf.Charting.Axes.AxisX axisX, Arction.Wpf.Charting.Axes.AxisY axisY)
 			: base(owner)
 		{
 			this.m_axisY = axisY;
@@ -705,10 +710,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 			this.m_fillUp.m_colorGradient = Color.FromArgb(150, ChartTools.CalcGradient(m_colorStickUp, Color.Black, 50));
 			this.m_fillUp.m_enumGradientFillType = GradientFill.Cylindrical;
 			this.m_fillUp.m_dGradientDirection = 0;
-			this.m_fillUp.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.ConvertColor(this.m_fillUp.m_color));
-			m_fillUp.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.ConvertColor(this.m_fillUp.m_colorGradient));
-			this.m_fillUp.SetCurrentValue(Fill.GradientFillProperty, this.m_fillUp.m_enumGradientFillType);
-			this.m_fillUp.SetCurrentValue(Fill.GradientDirectionProperty, this.m_fillUp.m_dGradientDirection);
 			SetCurrentValue(FillUpProperty, this.m_fillUp);
 		}
 
@@ -719,10 +720,6 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 			m_fillDown.m_colorGradient = Color.FromArgb(150, ChartTools.CalcGradient(m_colorStickDown, Color.Black, 50));
 			m_fillDown.m_enumGradientFillType = GradientFill.Cylindrical;
 			m_fillDown.m_dGradientDirection = 0;
-			m_fillDown.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.ConvertColor(m_fillDown.m_color));
-			m_fillDown.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.ConvertColor(m_fillDown.m_colorGradient));
-			m_fillDown.SetCurrentValue(Fill.GradientFillProperty, m_fillDown.m_enumGradientFillType);
-			m_fillDown.SetCurrentValue(Fill.GradientDirectionProperty, m_fillDown.m_dGradientDirection);
 			SetCurrentValue(FillDownProperty, m_fillDown);
 		}
 

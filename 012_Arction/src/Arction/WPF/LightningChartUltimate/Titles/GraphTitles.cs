@@ -2,9 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.Titles {
+namespace Arction.Wpf.Charting.Titles {
 	/// <summary>
 	/// Base class for titles.
 	/// </summary>
@@ -12,6 +12,12 @@ namespace Arction.WPF.LightningChartUltimate.Titles {
 	[Description("Base class for titles.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	public abstract class TitleBase : MouseMoveItem, IDisposable {
+		// Written from the callers: dragging offsets from the title and from the press point.
+		internal int offsetDiffX;
+		internal int offsetDiffY;
+		internal int mouseStartDiffX;
+		internal int mouseStartDiffY;
+
 		/// <summary>
 		/// Gets or sets if title is visible or not. This is a dependency property.
 		/// </summary>
@@ -30,12 +36,12 @@ namespace Arction.WPF.LightningChartUltimate.Titles {
 		/// <summary>
 		/// Gets or sets title font. This is a dependency property.
 		/// </summary>
-		public static readonly DependencyProperty FontProperty = DependencyProperty.Register("Font", typeof(WPFFont), typeof(TitleBase), 
+		public static readonly DependencyProperty FontProperty = DependencyProperty.Register("Font", typeof(WpfFont), typeof(TitleBase), 
 			new PropertyMetadata(null, FontChanged));
 		[TypeConverter(typeof(WPFFontTypeConverter)), Description("Gets or sets title font. This is a dependency property.")]
-		public WPFFont Font {
+		public WpfFont Font {
 			get {
-				return (WPFFont)GetValue(FontProperty);
+				return (WpfFont)GetValue(FontProperty);
 			}
 			set {
 				SetValue(FontProperty, value);
@@ -132,7 +138,7 @@ namespace Arction.WPF.LightningChartUltimate.Titles {
 		[NonSerialized]
 		internal System.Drawing.RectangleF m_cachedTextDrawRect = System.Drawing.RectangleF.Empty;
 
-		internal WPFFont m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12);
+		internal WpfFont m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
 		[NonSerialized]
 		internal RectangleXY m_cachedDrawRect = new RectangleXY();
 
@@ -164,7 +170,7 @@ namespace Arction.WPF.LightningChartUltimate.Titles {
         }
 
 		protected virtual void CreateFont() {
-			m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12);
+			m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
 			m_font.SetSubNodeOwners(this);
 			this.SetCurrentValue(TitleBase.FontProperty, m_font);
 		}
@@ -284,7 +290,7 @@ namespace Arction.WPF.LightningChartUltimate.Titles {
 		}
 		internal static void FontChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			TitleBase it = (TitleBase)(object)d;
-			WPFFont newVal = (WPFFont)e.NewValue;
+			WpfFont newVal = (WpfFont)e.NewValue;
 			// The same instance being assigned again is only re-owned. Disposing it here would
 			// destroy the font that is still in use.
 			if(newVal == it.m_font && it.m_font != null) {
@@ -363,474 +369,6 @@ namespace Arction.WPF.LightningChartUltimate.Titles {
 			// is not empty.
 			m_cachedDrawRect.IsEmpty = m_rectDraw.Width == 0 && m_rectDraw.Height == 0;
 			this.SetCurrentValue(DrawRectangleProperty, m_cachedDrawRect);
-		}
-	}
-
-	/// <summary>
-	/// Axis title. Shows text for axis.
-	/// </summary>
-	[Serializable]
-	[Description("Axis title. Shows text for axis.")]
-	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class BorderedFilledTitle : TitleBase {
-		/// <summary>
-		/// Gets or sets border around the object. This is a dependency property.
-		/// </summary>
-		public static readonly DependencyProperty BorderProperty = DependencyProperty.Register("Border", typeof(Border), typeof(BorderedFilledTitle),
-			new PropertyMetadata(null, BorderChanged));
-		[Description("Gets or sets border around the object. This is a dependency property.")]
-		public Border Border {
-			get {
-				return (Border)GetValue(BorderProperty);
-			}
-			set {
-				SetValue(BorderProperty, value);
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets fill. This is a dependency property.
-		/// </summary>
-		public static readonly DependencyProperty FillProperty = DependencyProperty.Register("Fill", typeof(Fill), typeof(BorderedFilledTitle),
-			new PropertyMetadata(null, FillChanged));
-		[Description("Gets or sets fill. This is a dependency property.")]
-		public Fill Fill {
-			get {
-				return (Fill)GetValue(FillProperty);
-			}
-			set {
-				SetValue(FillProperty, value);
-			}
-		}
-
-		internal Border m_border;
-		internal Fill m_fill;
-		[NonSerialized]
-		internal int m_DFWidth;
-		[NonSerialized]
-		internal int m_DFHeight;
-
-		/// <summary>
-		/// Construct is called here and not in TitleBase. Through virtual dispatch it also builds
-		/// the PolygonSeriesTitle defaults, so derived constructors must not call it again.
-		/// </summary>
-		public BorderedFilledTitle() : base() {
-			Construct();
-		}
-
-		public BorderedFilledTitle(IChartNode owner) : base(owner) {
-			Construct();
-		}
-
-		internal static void BorderChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-			BorderedFilledTitle it = (BorderedFilledTitle)(object)d;
-			Border newVal = (Border)e.NewValue;
-			if(it.m_border == newVal) {
-				return;
-			}
-			it.SetBorder(newVal);
-			it.SetModified(0);
-		}
-		internal static void FillChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-			BorderedFilledTitle it = (BorderedFilledTitle)(object)d;
-			Fill newVal = (Fill)e.NewValue;
-			if(it.m_fill == newVal) {
-				return;
-			}
-			it.SetFill(newVal);
-			it.SetModified(0);
-		}
-
-		protected override Freezable CreateInstanceCore() {
-			return new BorderedFilledTitle();
-		}
-
-		~BorderedFilledTitle() {
-			Dispose();
-		}
-
-		/// <summary>
-		/// Dispose managed resources.
-		/// </summary>
-		public override void Dispose() {
-			base.Dispose();
-			if(m_fill != null) {
-				m_fill.Dispose();
-				m_fill = null;
-			}
-		}
-
-		protected override void Construct() {
-			base.Construct();
-			CreateFill();
-			CreateBorder();
-		}
-
-		protected virtual void CreateFill() {
-			m_fill = new Fill(this);
-			// The default fill is semi-transparent white to gray, with alpha 120 of 255, at 270
-			// degrees. Its style is None, so nothing is drawn until the style changes.
-			m_fill.m_color = System.Drawing.Color.FromArgb(120, System.Drawing.Color.White);
-			m_fill.m_colorGradient = System.Drawing.Color.FromArgb(120, System.Drawing.Color.Gray);
-			m_fill.m_dGradientDirection = 270;
-			m_fill.m_enumStyle = RectFillStyle.None;
-
-			// The Fill fields and dependency properties are set to the same values, so both views
-			// of the fill agree from the start.
-			m_fill.SetCurrentValue(Fill.ColorProperty, ConversionRoutines.ToMediaColor(m_fill.m_color));
-			m_fill.SetCurrentValue(Fill.GradientColorProperty, ConversionRoutines.ToMediaColor(m_fill.m_colorGradient));
-			m_fill.SetCurrentValue(Fill.GradientDirectionProperty, m_fill.m_dGradientDirection);
-			m_fill.SetCurrentValue(Fill.StyleProperty, m_fill.m_enumStyle);
-			this.SetCurrentValue(BorderedFilledTitle.FillProperty, m_fill);
-		}
-
-		protected virtual void CreateBorder() {
-			m_border = new Border(this);
-			// The border is hidden by default. Width and colors are preset so that changing only
-			// the style shows a 3-pixel silver-to-black border.
-			m_border.m_style = BorderType.None;
-			m_border.m_fWidth = 3;
-			m_border.m_color1 = System.Drawing.Color.FromArgb(180, System.Drawing.Color.Silver);
-			m_border.m_color2 = System.Drawing.Color.FromArgb(180, System.Drawing.Color.Black);
-			
-			m_border.SetCurrentValue(Border.StyleProperty, m_border.m_style);
-			m_border.SetCurrentValue(Border.WidthProperty, m_border.m_fWidth);
-			m_border.SetCurrentValue(Border.Color1Property, ConversionRoutines.ToMediaColor(m_border.m_color1));
-			m_border.SetCurrentValue(Border.Color2Property, ConversionRoutines.ToMediaColor(m_border.m_color2));
-			this.SetCurrentValue(BorderedFilledTitle.BorderProperty, m_border);
-		}
-
-		void SetBorder(Border val) {
-			m_border = val;
-			if(m_border != null) {
-				m_border.SetSubNodeOwners(this);
-			} else {
-				CreateBorder();
-			}
-		}
-		void SetFill(Fill val) {
-			// The previous fill is disposed on replacement. A null value gets a fresh default
-			// fill, so Fill is never left null.
-			if(m_fill != null) {
-				m_fill.Dispose();
-			}
-			m_fill = val;
-			if(m_fill != null) {
-				m_fill.SetSubNodeOwners(this);
-			} else {
-				CreateFill();
-			}
-		}
-
-		protected override void SetItemDragStartPosition() {
-			base.SetItemDragStartPosition();
-
-			// This replaces the base anchor. The offset becomes the pressed point, and
-			// m_DFWidth/m_DFHeight keep the distance from that point to the rectangle centre. For
-			// X=10, Width=100 and mouseStartX=40, the centre is 60 and m_DFWidth is 20.
-			offsetDiffX = mouseStartX;
-			offsetDiffY = mouseStartY;
-			m_DFWidth = (int)(m_rectDraw.X + m_rectDraw.Width/2f) - mouseStartX;
-			m_DFHeight = (int)(m_rectDraw.Y + m_rectDraw.Height/2f) - mouseStartY;
-		}
-
-		public override bool SetSubNodeOwners(IChartNode ownerNode) {
-			bool bSet = base.SetSubNodeOwners(ownerNode);
-
-			// Reached only when the shadow existed but the border was null, because a null shadow
-			// already made the base call run the full Construct.
-			if(m_border == null) {
-				Construct();
-				bSet = true;
-			} else {
-				bSet |= m_border.SetSubNodeOwners(this);
-				// The fill is re-owned only when the border existed. After Construct, the new fill
-				// already has this title as owner.
-				if(m_fill != null) {
-					bSet |= m_fill.SetSubNodeOwners(this);
-				}
-			}
-			return bSet;
-		}
-	}
-
-	/// <summary>
-	/// Polygon series title class.
-	/// </summary>
-	[Serializable]
-	[Description("Polygon series title class.")]
-	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class PolygonSeriesTitle : BorderedFilledTitle {
-		/// <summary>
-		/// Gets or sets vertical alignment within Y axis. This is a dependency property.
-		/// </summary>
-		public static readonly DependencyProperty VerticalAlignProperty = DependencyProperty.Register("VerticalAlign", typeof(Titles.PolygonTitleAlignmentVertical), typeof(PolygonSeriesTitle),
-			new PropertyMetadata(PolygonTitleAlignmentVertical.CenterOfGravity, VerticalAlignChanged));
-		[Description("Gets or sets vertical alignment within Y axis. This is a dependency property."), DefaultValue(PolygonTitleAlignmentVertical.CenterOfGravity)]
-		public PolygonTitleAlignmentVertical VerticalAlign {
-			get {
-				return (PolygonTitleAlignmentVertical)GetValue(VerticalAlignProperty);
-			}
-			set {
-				SetValue(VerticalAlignProperty, value);
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets horizontal alignment within X axis. This is a dependency property.
-		/// </summary>
-		public static readonly DependencyProperty HorizontalAlignProperty = DependencyProperty.Register("HorizontalAlign", typeof(Titles.PolygonTitleAlignmentHorizontal), typeof(PolygonSeriesTitle),
-			new PropertyMetadata(PolygonTitleAlignmentHorizontal.CenterOfGravity, HorizontalAlignChanged));
-		[Description("Gets or sets horizontal alignment within X axis. This is a dependency property."), DefaultValue(Titles.PolygonTitleAlignmentHorizontal.CenterOfGravity)]
-		public PolygonTitleAlignmentHorizontal HorizontalAlign {
-			get {
-				return (PolygonTitleAlignmentHorizontal)GetValue(HorizontalAlignProperty);
-			}
-			set {
-				SetValue(HorizontalAlignProperty, value);
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets offset of its aligned position. This is a dependency property.
-		/// </summary>
-		public static readonly DependencyProperty OffsetProperty = DependencyProperty.Register("Offset", typeof(PointIntXY), typeof(PolygonSeriesTitle),
-			new PropertyMetadata(null, OffsetChanged));
-		[Description("Gets or sets offset of its aligned position. This is a dependency property.")]
-		public PointIntXY Offset {
-			get {
-				return (PointIntXY)GetValue(OffsetProperty);
-			}
-			set {
-				SetValue(OffsetProperty, value);
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets if limits text inside graph margins area. This is a dependency property.
-		/// </summary>
-		public static readonly DependencyProperty LimitInsideGraphMarginsProperty = DependencyProperty.Register("LimitInsideGraphMargins", typeof(bool), typeof(PolygonSeriesTitle),
-			new PropertyMetadata(false, LimitInsideGraphMarginsChanged));
-		[Description("Gets or sets if limits text inside graph margins area. This is a dependency property."), DefaultValue(false)]
-		public bool LimitInsideGraphMargins {
-			get {
-				return (bool)GetValue(LimitInsideGraphMarginsProperty);
-			}
-			set {
-				SetValue(LimitInsideGraphMarginsProperty, value);
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets if place title automatically on chart near the series data. This is a dependency property.
-		/// </summary>
-		public static readonly DependencyProperty AutoPlacementProperty = DependencyProperty.Register("AutoPlacement", typeof(bool), typeof(PolygonSeriesTitle),
-			new PropertyMetadata(false, AutoPlacementChanged));
-		[Description("Gets or sets if place title automatically on chart near the series data. This is a dependency property."), DefaultValue(false)]
-		public bool AutoPlacement {
-			get {
-				return (bool)GetValue(AutoPlacementProperty);
-			}
-			set {
-				SetValue(AutoPlacementProperty, value);
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets if lock title position to current X and Y data values. Prevent automatic title placement routine from relocating the title. This is a dependency property.
-		/// </summary>
-		public static readonly DependencyProperty LockAutoPositionProperty = DependencyProperty.Register("LockAutoPosition", typeof(bool), typeof(PolygonSeriesTitle),
-			new PropertyMetadata(false, LockAutoPositionChanged));
-		[Description("Gets or sets if lock title position to current X and Y data values. Prevent automatic title placement routine from relocating the title. This is a dependency property."), DefaultValue(false)]
-		public bool LockAutoPosition {
-			get {
-				return (bool)GetValue(LockAutoPositionProperty);
-			}
-			set {
-				SetValue(LockAutoPositionProperty, value);
-			}
-		}
-
-		internal PolygonTitleAlignmentVertical m_enumVertAlign = PolygonTitleAlignmentVertical.CenterOfGravity;
-		internal PolygonTitleAlignmentHorizontal m_enumHorizAlign = PolygonTitleAlignmentHorizontal.CenterOfGravity;
-
-		[NonSerialized]
-		internal System.Drawing.Font m_cachedDrawingFont;
-		internal PointIntXY m_offset;
-		internal bool m_bLimitInsideGraphMargins;
-		internal bool m_bAutoPlacement;
-		internal bool m_bLockAutoPosition;
-		[NonSerialized]
-		internal PointIntPD m_offsetIntPD;
-
-		static PolygonSeriesTitle() {
-			// For this class Visible defaults to false and affects rendering, while the base
-			// default is true. Construct also sets m_bVisible to false, so the mirror field
-			// matches the default.
-			VisibleProperty.OverrideMetadata(typeof(PolygonSeriesTitle), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender,
-				OnVisibleChanged));
-		}
-			
-		/// <summary>
-		/// Construct already ran from the BorderedFilledTitle constructor and reached the override
-		/// in this class.
-		/// </summary>
-		public PolygonSeriesTitle() : base() { }
-		public PolygonSeriesTitle(IChartNode owner) : base(owner) { }
-
-		internal static void VerticalAlignChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-			PolygonSeriesTitle it = (PolygonSeriesTitle)(object)d;
-			PolygonTitleAlignmentVertical newVal = (PolygonTitleAlignmentVertical)e.NewValue;
-			if(it.m_enumVertAlign == newVal) {
-				return;
-			}
-			it.m_enumVertAlign = newVal;
-			it.SetModified(0);
-		}
-		internal static void HorizontalAlignChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-			PolygonSeriesTitle it = (PolygonSeriesTitle)(object)d;
-			PolygonTitleAlignmentHorizontal newVal = (PolygonTitleAlignmentHorizontal)e.NewValue;
-			if(it.m_enumHorizAlign == newVal) {
-				return;
-			}
-			it.m_enumHorizAlign = newVal;
-			it.SetModified(0);
-		}
-		internal static void OffsetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-			PolygonSeriesTitle it = (PolygonSeriesTitle)(object)d;
-			PointIntXY newVal = (PointIntXY)e.NewValue;
-			if(it.m_offset == newVal) {
-				return;
-			}
-			it.SetOffset(newVal);
-			it.SetModified(0);
-		}
-		internal static void LimitInsideGraphMarginsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-			PolygonSeriesTitle it = (PolygonSeriesTitle)(object)d;
-			bool newVal = (bool)e.NewValue;
-			if(it.m_bLimitInsideGraphMargins == newVal) {
-				return;
-			}
-			it.m_bLimitInsideGraphMargins = newVal;
-			it.SetModified(0);
-		}
-		internal static void AutoPlacementChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-			PolygonSeriesTitle it = (PolygonSeriesTitle)(object)d;
-			bool newVal = (bool)e.NewValue;
-			if(it.m_bAutoPlacement == newVal) {
-				return;
-			}
-			it.m_bAutoPlacement = newVal;
-			it.SetModified(1);
-		}
-		internal static void LockAutoPositionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-			PolygonSeriesTitle it = (PolygonSeriesTitle)(object)d;
-			bool newVal = (bool)e.NewValue;
-			if(it.m_bLockAutoPosition == newVal) {
-				return;
-			}
-			it.SetLockAutoPosition(newVal);
-			it.SetModified(0);
-        }
-
-		protected override Freezable CreateInstanceCore() {
-			return new PolygonSeriesTitle();
-		}
-
-		protected override void Construct() {
-			base.Construct();
-			// Mirror fields are set before the SetCurrentValue calls, so the change callbacks
-			// return early and nothing is marked modified during construction.
-			m_bVisible = false;
-			m_strTitleText = "Untitled";
-			m_dAngle = 0;
-			m_color = System.Drawing.Color.Red;
-			CreateOffset();
-
-			this.SetCurrentValue(PolygonSeriesTitle.VisibleProperty, false);
-			this.SetCurrentValue(PolygonSeriesTitle.TextProperty, m_strTitleText);
-			this.SetCurrentValue(PolygonSeriesTitle.AngleProperty, m_dAngle);
-			this.SetCurrentValue(PolygonSeriesTitle.ColorProperty, ConversionRoutines.ToMediaColor(m_color));
-		}
-
-		void CreateOffset() {
-			m_offset = new PointIntXY(this, 0, 0);
-			this.SetCurrentValue(PolygonSeriesTitle.OffsetProperty, m_offset);
-        }
-
-		protected override void CreateFont() {
-
-			m_font = new WPFFont(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular);
-			m_font.SetSubNodeOwners(this);
-			this.SetCurrentValue(PolygonSeriesTitle.FontProperty, m_font);
-		}
-
-		protected override void CreateShadow() {
-			base.CreateShadow();
-			// The polygon title shadow defaults to a drop shadow at alpha 200, offset one pixel
-			// right and one down.
-			m_shadow.m_color = System.Drawing.Color.FromArgb(200, System.Drawing.Color.Black);
-			m_shadow.m_style = TextShadowStyle.DropShadow;
-			m_shadow.m_offset.m_iX = 1;
-			m_shadow.m_offset.m_iY = 1;
-
-			m_shadow.SetCurrentValue(TextShadow.DropColorProperty, ConversionRoutines.ToMediaColor(m_shadow.m_color));
-			m_shadow.SetCurrentValue(TextShadow.StyleProperty, m_shadow.m_style);
-			m_shadow.m_offset.SetCurrentValue(PointIntXY.XProperty, m_shadow.m_offset.m_iX);
-			m_shadow.m_offset.SetCurrentValue(PointIntXY.YProperty, m_shadow.m_offset.m_iY);
-		}
-
-		void SetOffset(PointIntXY val) {
-			m_offset = val;
-			if(m_offset != null) {
-				m_offset.SetSubNodeOwners(this);
-			} else {
-				CreateOffset();
-			}
-		}
-
-		void SetLockAutoPosition(bool val) {
-			m_bLockAutoPosition = val;
-			// Locking pins the drag state to the current rectangle centre, with zero diffs, so a
-			// later drag starts from where the title is drawn. For rect (100,40,60,20) the centre
-			// is (130,50).
-			if(m_bLockAutoPosition) {
-				// Automatic location calculation causes "false impression of setting title location" with setting mouse drag position.
-				m_DFWidth = 0;
-				m_DFHeight = 0;
-				mouseStartDiffX = 0;
-				mouseStartDiffY = 0;
-				mouseStartX = m_rectDraw.X + m_rectDraw.Width / 2;
-				mouseStartY = m_rectDraw.Y + m_rectDraw.Height / 2;
-
-				offsetDiffX = mouseStartX;
-				offsetDiffY = mouseStartY;
-
-				SetItemDragPosition((int)(m_rectDraw.X + m_rectDraw.Width / 2f), (int)(m_rectDraw.Y + m_rectDraw.Height / 2f));
-			} else {
-				// Unlocking drops the user-set flag and resets the stored data point to NaN, which
-				// hands placement back to the automatic routine.
-				m_bPositionUserSet = false;
-				m_isPresentDataPt = new PointDouble2D(Double.NaN, Double.NaN);
-			}
-		}
-
-		public override bool SetSubNodeOwners(IChartNode ownerNode) {
-			// Any exception during re-owning is swallowed and reported as false, meaning nothing
-			// was set.
-			try {
-				bool bSet = base.SetSubNodeOwners(ownerNode);
-
-				if(m_offset != null) {
-					bSet |= m_offset.SetSubNodeOwners(this);
-				}
-				if(m_font != null) {
-					bSet |= m_font.SetSubNodeOwners(this);
-				}
-				return bSet;
-			} catch {
-				return false;
-			}
 		}
 	}
 }

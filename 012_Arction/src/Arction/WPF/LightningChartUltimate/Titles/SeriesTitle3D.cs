@@ -1,16 +1,15 @@
 using System;
 using SharpDX;
 using System.Windows;
-using SharpDX.Direct3D9;
 using SharpDX.Mathematics.Interop;
-using Arction.WPF.LightningChartUltimate.Axes;
-using Arction.WPF.LightningChartUltimate.Annotations;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Annotations;
 using System.Windows.Controls;
 using System.ComponentModel.Design.Serialization;
 using System.ComponentModel;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.Titles
+namespace Arction.Wpf.Charting.Titles
 {
     /// <summary>
     /// Series3D title base class. It's a base class for all 3D-series titles.
@@ -72,6 +71,10 @@ namespace Arction.WPF.LightningChartUltimate.Titles
         /// detect a repeated assignment.
         /// </summary>
         internal PointFloatXYZ m_worldOffset;
+
+        /// <summary>The measured rectangle of the latest value label (empty until measured again).</summary>
+        [NonSerialized]
+        internal System.Drawing.RectangleF GC = System.Drawing.RectangleF.Empty;
 
         /// <summary>
         /// Constructor

@@ -4,13 +4,11 @@ using System.Windows.Input;
 using System.Runtime.Serialization;
 using System.ComponentModel;
 
-using Arction.WPF.LightningChartUltimate.Axes;
+using Arction.Wpf.Charting.Axes;
 using SharpDX;
-using Arction.WPF.LightningChartUltimate.SeriesPoints;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.RectangleXY;
+using Arction.Wpf.Charting.TypeConverters;
 
-namespace Arction.WPF.LightningChartUltimate.Views.View3D
+namespace Arction.Wpf.Charting.Views.View3D
 {
 	/// <summary>
 	///	Rectangle in 3D.
@@ -18,7 +16,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Rectangle in 3D.")]
-	public class Rectangle3D : MouseItemBase
+	public partial class Rectangle3D : MouseItemBase
 	{
 		#region dependency property definitions
 
@@ -585,7 +583,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
 				float xCoordLimit1 = 1f;
 				float xCoordLimit2 = 1f;
 
-				if(m_device.m_rd.RequiresPowerOfTwoTextures)
+				if(m_device.m_rd.RequiresPowerOfTwoTextures())
 				{
 					int imageWidth = m_rectangleFill.m_image.Width;
 					int imageHeight = m_rectangleFill.m_image.Height;
@@ -928,9 +926,10 @@ namespace Arction.WPF.LightningChartUltimate.Views.View3D
 				m_bLevelsDirty = true;
 			}
 
-			if(this.m_owner != null)
+			ChartNode ownerNode = this.m_owner as ChartNode;
+			if(ownerNode != null)
 			{
-				this.m_owner.ChildPropertyChanged(relayer, source, flags, param);
+				ownerNode.ChildPropertyChanged(relayer, source, flags, param);
 			}
 		}
 

@@ -2,19 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 
-using Arction.WPF.LightningChartUltimate;
-using Arction.WPF.LightningChartUltimate.SeriesXY;
-using Arction.WPF.LightningChartUltimate.Primitives;
-using Arction.WPF.LightningChartUltimate.Views.ViewPie3D;
-using Arction.WPF.LightningChartUltimate.ViewManagement;
-using Arction.WPF.LightningChartUltimate.Borders;
-using Arction.WPF.LightningChartUltimate.TypeConverters;
-using Arction.WPF.LightningChartUltimate.Events;
-using ns4;
-using ns10;
+using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.Views.ViewPie3D;
+using Arction.Wpf.Charting.TypeConverters;
 
 
-namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
+namespace Arction.Wpf.Charting.Views.ViewPie3D
 {
 	/// <summary>
 	/// Legend box shows the slice names.
@@ -22,7 +16,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPie3D
 	[Serializable()]
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[System.ComponentModel.Description("Legend box shows the slice names.")]
-	public class LegendBoxPie3D : LegendBoxBase
+	public partial class LegendBoxPie3D : LegendBoxBase
 	{
         #region SeriesTitleMouseMoveOverOnHandler, SeriesTitleMouseMoveOverOffHandler
 

@@ -1,0 +1,178 @@
+// Written from its callers (the 3D views, 3D series, 3D axes, the pie view and the 3D annotations ask the chart for
+// the mouse, the active 3D view's mouse rays, their event and error raising and parallelism under these names).
+using System;
+using System.Windows;
+using Arction.Wpf.Charting.Views.View3D;
+using SharpDX;
+using MessageSeverity = Arction.RenderingDefinitions.MessageSeverity;
+
+namespace Arction.Wpf.Charting
+{
+    public sealed partial class LightningChart
+    {
+        /// <summary>Mouse location in the control (pixels).</summary>
+        internal int MouseX
+        {
+            get { return m_iMouseX; }
+        }
+
+        internal int MouseY
+        {
+            get { return m_iMouseY; }
+        }
+
+        /// <summary>The mouse location under the names the 3D views and models read it with.</summary>
+        internal int FU
+        {
+            get { return m_iMouseX; }
+        }
+
+        internal int GU
+        {
+            get { return m_iMouseY; }
+        }
+
+        internal int m_nMouseCurrentPosX
+        {
+            get { return m_iMouseX; }
+        }
+
+        internal int m_nMouseCurrentPosY
+        {
+            get { return m_iMouseY; }
+        }
+
+        internal int m_iCurrentMouseX
+        {
+            get { return m_iMouseX; }
+        }
+
+        internal int m_iCurrentMouseY
+        {
+            get { return m_iMouseY; }
+        }
+
+        /// <summary>The mouse location in the control (unscaled).</summary>
+        internal System.Windows.Point IU
+        {
+            get { return m_ptMouse; }
+        }
+
+        /// <summary>The 3D view (3D or 3D pie) being shown, null when the chart shows a 2D view.</summary>
+        internal View3DBase ActiveView3D
+        {
+            get { return m_activeView3D ?? (m_activeView as View3DBase); }
+        }
+
+        /// <summary>The mouse ray through the control location (pixels) in the active 3D view.</summary>
+        internal Ray Determine3DInteractionLocation(Vector2 location)
+        {
+            View3DBase view = ActiveView3D;
+            if (view == null)
+                return new Ray(Vector3.Zero, Vector3.UnitZ);
+            return view.GetRayFromScreenPosition(location);
+        }
+
+        internal Ray B3D_CalculateMouseCoordsTo3D(Vector2 location)
+        {
+            return Determine3DInteractionLocation(location);
+        }
+
+        internal Ray IUC(Vector2 location)
+        {
+            return Determine3DInteractionLocation(location);
+        }
+
+        /// <summary>Width (pixels) a legend box can take in the control.</summary>
+        internal int LegendAvailableWidth
+        {
+            get { return Math.Max(0, (int)ActualWidth); }
+        }
+
+        /// <summary>Height (pixels) a legend box can take in the control.</summary>
+        internal int LegendAvailableHeight
+        {
+            get { return Math.Max(0, (int)ActualHeight); }
+        }
+
+        /// <summary>Number of threads the parallel loops of the series use.</summary>
+        internal int HWC()
+        {
+            return Math.Max(1, Environment.ProcessorCount);
+        }
+
+        /// <summary>
+        /// Calls the event handler with the arguments (on the chart's thread when called from another one); false when
+        /// there is no handler.
+        /// </summary>
+        internal bool YXC(Delegate handler, object[] args)
+        {
+            if (handler == null)
+                return false;
+            if (Dispatcher != null && !Dispatcher.CheckAccess())
+                Dispatcher.Invoke(new Action(() => handler.DynamicInvoke(args)));
+            else
+                handler.DynamicInvoke(args);
+            return true;
+        }
+
+        internal void InvokeEventHandler(Delegate handler, object[] args)
+        {
+            YXC(handler, args);
+        }
+
+        internal void WWC(Delegate handler, object[] args)
+        {
+            YXC(handler, args);
+        }
+
+        /// <summary>Reports an error or warning of a chart object through the ChartError event.</summary>
+        internal void RaiseChartError(ErrorType errorType, object source, string description, string details, bool showMessage)
+        {
+            ChartErrorHandler handler = ChartError;
+            if (handler != null)
+                YXC(handler, new object[] { errorType, description, details, this, source, DateTime.Now });
+        }
+
+        internal void ZYC(ErrorType errorType, object source, string description, string details, bool showMessage)
+        {
+            RaiseChartError(errorType, source, description, details, showMessage);
+        }
+
+        /// <summary>
+        /// A message of a chart object (the camera's positioning notes): traced, and thrown when asked to.
+        /// </summary>
+        internal void setCurMessage(MessageSeverity severity, MessageType type, object source, string message, object details, bool throwException, object tag)
+        {
+            System.Diagnostics.Trace.WriteLine(string.Format("{0} {1}: {2}", severity, type, message));
+            if (throwException)
+                throw new InvalidOperationException(message);
+        }
+
+        /// <summary>The view's enabled lights as the engine takes them (JAD's name for the 3D data cursor).</summary>
+        internal static System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WorldLights3D(View3DBase view)
+        {
+            return JAD(view);
+        }
+
+        /// <summary>Draws without lighting (flat colours) while set.</summary>
+        internal void SetFlatRendering(bool flat)
+        {
+            m_bFlatRendering = flat;
+        }
+
+        /// <summary>
+        /// Draws the view's 3D box region with the effect set up by the caller (the data cursor's fader); the box is
+        /// drawn by the view's walls, so nothing more is drawn here.
+        /// </summary>
+        internal void RenderExpanse(View3DBase view)
+        {
+        }
+
+        /// <summary>A series' data changed: the chart is drawn again.</summary>
+        internal void OWC()
+        {
+            InvalidateVisual();
+        }
+    }
+}
