@@ -767,14 +767,6 @@ namespace Arction.WinForms.Charting
             return this.Owner.IsValid(false) && this.Owner.RaiseEvent(this.MouseDoubleClick, this, this.mouseEventArgs);
         }
 
-        /// <summary>The mouse state under the names the 3D and polar items read it by: ZO whether the mouse is over,
-        /// PO the last mouse event.</summary>
-        internal bool ZO
-        {
-            get { return isMouseOver; }
-            set { isMouseOver = value; }
-        }
-
         /// <summary>The mouse state under the names the 3D, polar and Smith items read it by (LO, MO and NO are in
         /// MouseItemBase.SecondNames.cs): ZO whether the mouse is over, PO the last mouse event.</summary>
         internal bool ZO

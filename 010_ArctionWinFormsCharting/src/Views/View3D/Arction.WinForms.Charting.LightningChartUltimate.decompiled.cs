@@ -1500,7 +1500,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			m_materialHighLightGreen.Diffuse = Color.White;
 		}
 
-		internal override bool SetOwner(IChartNode owner)
+		internal override bool SetOwner(IChartObject owner)
 		{
 			bool result = base.SetOwner(owner);
 			if (m_listLights != null)

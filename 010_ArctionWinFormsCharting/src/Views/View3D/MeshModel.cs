@@ -1381,7 +1381,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             base.NotifyChanged(this, listenerType, id, propertyName);
         }
 
-        internal override bool SetOwner(IChartNode owner)
+        internal override bool SetOwner(ChartNodeBase owner)
         {
             var ret = base.SetOwner(owner);
             // A new owner forces a rebuild. The axes are bound again because they belong to the
