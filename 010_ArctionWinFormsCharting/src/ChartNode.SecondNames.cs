@@ -42,6 +42,13 @@ namespace Arction.WinForms.Charting
             get { return m_chart; }
         }
 
+        /// <summary>The parent node, under the name the view's children read it by (after the merges of the helper
+        /// branches no copy was left; written here once).</summary>
+        internal JE M
+        {
+            get { return m_owner; }
+        }
+
         /// <summary>The parent node, under the name the classes taken from 004 read it by.</summary>
         internal JE _owner
         {

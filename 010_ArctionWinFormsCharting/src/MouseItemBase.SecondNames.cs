@@ -18,6 +18,26 @@ namespace Arction.WinForms.Charting
             set { stateLastObject = value; }
         }
 
+        /// <summary>The state (LO), the state before (MO) and whether it changed (NO), under the names the 3D, polar
+        /// and Smith items read them by (after the merges of the helper branches no copy was left; written here once).</summary>
+        internal ObjectMouseState LO
+        {
+            get { return stateObject; }
+            set { stateObject = value; }
+        }
+
+        internal ObjectMouseState MO
+        {
+            get { return stateLastObject; }
+            set { stateLastObject = value; }
+        }
+
+        internal bool NO
+        {
+            get { return m_bObjectChanged; }
+            set { m_bObjectChanged = value; }
+        }
+
         internal int NE
         {
             get { return m_iMouseX; }

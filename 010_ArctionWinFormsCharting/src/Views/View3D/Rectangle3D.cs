@@ -772,10 +772,6 @@ namespace Arction.WinForms.Charting.Views.View3D
         [NonSerialized]
         internal bool m_bMouseHit;
 
-        /// <summary>The mouse state before the current event.</summary>
-        [NonSerialized]
-        internal ObjectMouseState PreviousMouseState;
-
         /// <summary>The mouse state changed while the event was handled.</summary>
         [NonSerialized]
         internal bool Changed_by_MouseState_in_HandleMouse;
