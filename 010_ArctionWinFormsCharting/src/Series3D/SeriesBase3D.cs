@@ -118,6 +118,23 @@ namespace Arction.WinForms.Charting.Series3D
 			Construct();
 		}
 
+		/// <summary>Binds the series to the axes its bindings select in the view (the 3D view's names for it).</summary>
+		internal void FindAxis(View3D view)
+		{
+			ConnectToDefaultAxes();
+		}
+
+		internal void CheckAxisValues()
+		{
+			ConnectToDefaultAxes();
+		}
+
+		/// <summary>Frees the series' draw data (the 3D view's name for QEC).</summary>
+		internal void FreeSeriesDrawData()
+		{
+			QEC();
+		}
+
 		/// <summary>Creates the parts of a derived series (the surfaces' palette, wireframe and title).</summary>
 		protected virtual void Construct()
 		{

@@ -30,6 +30,20 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal MouseButtonAction3D m_mouseButtonActionRight = MouseButtonAction3D.Pan;
         internal bool m_bAllowZoom = true;
 
+        // Settings the 3D view's mouse code reads (written for this build from its uses).
+        internal MouseButtonAction3D m_mouseButtonActionMiddle = MouseButtonAction3D.Pan;
+        /// <summary>Zooming and panning keep the mouse inside the graph.</summary>
+        internal bool m_bLimitZoomInsideGraph = true;
+        /// <summary>What a zoom rectangle drawn from right to left does.</summary>
+        internal RightToLeftZoomAction3D m_rightToLeftZoomAction;
+        /// <summary>The zoom box: its colour, its edge lines when zooming in and out, the cross drawn when zooming out.</summary>
+        internal System.Drawing.Color m_colorZoomBox = System.Drawing.Color.FromArgb(40, 0, 128, 255);
+        internal LineStyle m_lineStyleEdgeZoomIn;
+        internal LineStyle m_lineStyleEdgeZoomOut;
+        internal bool m_bDrawFrontCrossWhenZoomingOut = true;
+        /// <summary>How far (in pixels) the mouse must move before a zoom rectangle starts.</summary>
+        internal PointIntXY m_rectangleZoomingThreshold;
+
         internal AxisMouseWheelAction m_mouseWheelAction = AxisMouseWheelAction.Pan;
         internal float m_fWheelAreaThickness = 2.0f;
 
@@ -46,6 +60,9 @@ namespace Arction.WinForms.Charting.Views.View3D
             : base(owner)
         {
             m_view = owner;
+            m_lineStyleEdgeZoomIn = new LineStyle(this);
+            m_lineStyleEdgeZoomOut = new LineStyle(this);
+            m_rectangleZoomingThreshold = new PointIntXY(this, 4, 4);
         }
 
         ~ZoomPanOptions3D()
