@@ -1605,6 +1605,51 @@ namespace Arction.WinForms.Charting.Axes
 			return PointPolarToCoordUI(angleRad, amplitude, useDIP);
 		}
 
+		/// <summary>The ring's inner radius and pixels per amplitude unit (for PJE).</summary>
+		internal void OJE(out double innerRadius, out double deltaAmplitude)
+		{
+			CalcInnerRadiusAndDeltaAmplitude(out innerRadius, out deltaAmplitude);
+		}
+
+		/// <summary>A polar value (angle in degrees, amplitude) to screen coordinates with the ring from OJE.</summary>
+		internal void PJE(double angle, double amplitude, double innerRadius, double deltaAmplitude, out float x, out float y, bool useDip = true)
+		{
+			PointPolarToCoordUI(angle, amplitude, innerRadius, deltaAmplitude, out x, out y, useDip);
+		}
+
+		/// <summary>The amplitude range.</summary>
+		internal void GetRange(out double minimum, out double maximum)
+		{
+			minimum = m_dMinAmplitude;
+			maximum = m_dMaxAmplitude;
+		}
+
+		/// <summary>A polar value (angle in degrees, amplitude) to screen coordinates (the annotations' name).</summary>
+		internal void GetScreenCoordsFromPolarValues(double angle, double amplitude, double rangeMin, double rangeMax, out float x, out float y, bool useDip = true)
+		{
+			double innerRadius;
+			double deltaAmplitude;
+			CalcInnerRadiusAndDeltaAmplitude(out innerRadius, out deltaAmplitude);
+			PointPolarToCoordUI(angle, amplitude, innerRadius, deltaAmplitude, out x, out y, useDip);
+		}
+
+		/// <summary>Screen coordinates to a polar value (angle in radians, amplitude) for the radius (the annotations' name).</summary>
+		internal void GetPolarValuesFromScreenCoords(int x, int y, double radius, out double angleRad, out double amplitude, bool useDip = true)
+		{
+			CoordUIToPointPolar(x, y, radius, out angleRad, out amplitude, useDip);
+		}
+
+		/// <summary>The drawn diameter in pixels, under the names the chart's drawing code and the annotations read it by.</summary>
+		internal double m_dPixelsRadiusOuter
+		{
+			get { return m_drawDiam; }
+		}
+
+		internal double m_dRadiusDrawingRenderedInPixels
+		{
+			get { return m_drawDiam; }
+		}
+
 		/// <summary>Screen coordinates to a polar value (angle in radians, amplitude) for the given radius.</summary>
 		internal void QJE(double x, double y, double radius, out double angleRad, out double amplitude, bool useDip = true)
 		{

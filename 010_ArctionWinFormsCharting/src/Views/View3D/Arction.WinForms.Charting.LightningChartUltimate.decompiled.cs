@@ -1864,6 +1864,18 @@ namespace Arction.WinForms.Charting.Views.View3D
 		[NonSerialized]
 		internal object m_tMouseOverItem;
 
+		/// <summary>A world point moved the given distance towards the camera (the chart lifts axis labels so).</summary>
+		internal Vector3 Transform(Vector3 point, float distance)
+		{
+			return PointInCameraDirection(point, distance);
+		}
+
+		/// <summary>A world point on the screen, inside the margins (DIPs when asked).</summary>
+		internal Vector2 ToXYCoordinates(Vector3 point, bool dipCorrected = false)
+		{
+			return GetScreenFrom3DWorldSpace(point, dipCorrected);
+		}
+
 		/// <summary>Brings the camera's projection to the view's current size (before the camera's matrices are used).</summary>
 		internal void CID()
 		{

@@ -40,6 +40,18 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
         [NonSerialized]
         internal List<AxisPolar> TV;
 
+        /// <summary>The axes, under the names the chart's drawing code and the annotations read them by (written for
+        /// this build from their uses).</summary>
+        internal List<AxisPolar> m_rgYAxis
+        {
+            get { return TV; }
+        }
+
+        internal List<AxisPolar> polarAxes
+        {
+            get { return TV; }
+        }
+
 		/// <summary>
 		/// Constructors
 		/// </summary>
