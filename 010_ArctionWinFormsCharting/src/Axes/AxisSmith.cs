@@ -180,6 +180,12 @@ namespace Arction.WinForms.Charting.Axes
         #endregion
 
         #region Fields the Smith axis's drawing uses, written for this build from their uses
+        /// <summary>The view that maps the unit circle to the screen (the Smith grid's name for it).</summary>
+        internal ViewSmithBase CoordinateMapper
+        {
+            get { return m_viewSmith; }
+        }
+
         /// <summary>The Smith view the axis belongs to.</summary>
         internal ViewSmithBase m_ViewSmith
         {

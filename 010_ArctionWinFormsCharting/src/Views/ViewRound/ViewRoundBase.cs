@@ -192,6 +192,13 @@ namespace Arction.WinForms.Charting.Views.ViewRound
             coord = new PointFloat(x, y);
         }
 
+        /// <summary>Converts a unit-circle point to screen coordinates (the Smith grid's name).</summary>
+        internal PointFloat UCValueToCoord(PointFloat coord, bool useDIP)
+        {
+            UCValueToCoord(ref coord, useDIP);
+            return coord;
+        }
+
         /// <summary>Converts a unit-circle point to screen coordinates.</summary>
         internal PointFloat UCValueToCoords(PointFloat coord, bool useDIP)
         {
