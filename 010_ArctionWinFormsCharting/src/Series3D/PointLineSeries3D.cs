@@ -2271,6 +2271,15 @@ namespace Arction.WinForms.Charting.Series3D
 
         #endregion public methods
         #region Written for this build from their uses
+        /// <summary>
+        /// The chart, under the name this series' code reads it by (it was written where a node's owner was its
+        /// chart; here the node's owner is its view, so the name reads the chart).
+        /// </summary>
+        internal new LightningChartUltimate m_owner
+        {
+            get { return O; }
+        }
+
         /// <summary>The cached geometry of the points must be built again.</summary>
         [NonSerialized]
         internal bool m_bGraphicsCacheInvalidated = true;
