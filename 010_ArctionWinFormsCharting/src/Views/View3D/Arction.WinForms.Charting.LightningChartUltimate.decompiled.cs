@@ -1500,7 +1500,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			m_materialHighLightGreen.Diffuse = Color.White;
 		}
 
-		internal override bool SetOwner(IChartNode owner)
+		internal override bool SetOwner(IChartObject owner)
 		{
 			bool result = base.SetOwner(owner);
 			if (m_listLights != null)
@@ -1863,6 +1863,18 @@ namespace Arction.WinForms.Charting.Views.View3D
 		/// <summary>The item the mouse was over at the last mouse event.</summary>
 		[NonSerialized]
 		internal object m_tMouseOverItem;
+
+		/// <summary>A world point moved the given distance towards the camera (the chart lifts axis labels so).</summary>
+		internal Vector3 Transform(Vector3 point, float distance)
+		{
+			return PointInCameraDirection(point, distance);
+		}
+
+		/// <summary>A world point on the screen, inside the margins (DIPs when asked).</summary>
+		internal Vector2 ToXYCoordinates(Vector3 point, bool dipCorrected = false)
+		{
+			return GetScreenFrom3DWorldSpace(point, dipCorrected);
+		}
 
 		/// <summary>Brings the camera's projection to the view's current size (before the camera's matrices are used).</summary>
 		internal void CID()
