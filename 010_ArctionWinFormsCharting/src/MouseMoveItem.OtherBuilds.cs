@@ -47,5 +47,29 @@ namespace Arction.WinForms.Charting
             get { return grabCoordsY; }
             set { grabCoordsY = value; }
         }
+
+        /// <summary>Where the item was when a drag started.</summary>
+        internal virtual int QO
+        {
+            get { return m_iStartWidgetX; }
+            set { m_iStartWidgetX = value; }
+        }
+
+        internal virtual int RO
+        {
+            get { return m_iStartWidgetY; }
+            set { m_iStartWidgetY = value; }
+        }
+
+        /// <summary>The dragged place as fractions of the chart's width (UO) and height (YO) less the right and
+        /// bottom margins.</summary>
+        internal float UO;
+        internal float YO;
+
+        /// <summary>The dragged item lies in the left margin (VO), in the right margin (WO), between the top and
+        /// bottom margins (XO).</summary>
+        internal bool VO;
+        internal bool WO;
+        internal bool XO;
     }
 }

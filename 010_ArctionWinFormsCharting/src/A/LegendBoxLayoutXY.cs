@@ -3267,5 +3267,27 @@ namespace A
 		private double m_dPreviousChartHeight = double.MinValue;
 
 		private double m_dPreviousChartWidth = double.MinValue;
+
+		// The main control and the XY view call this layout by its other build's names (written for this build
+		// from their callers).
+
+		/// <summary>Measures and places the XY view's legend boxes (UpdateLegendBoxes).</summary>
+		internal void MB(Arction.WinForms.Charting.Views.ViewXY.ViewXY viewXY, LightningChartUltimate.CC measureText,
+			double chartWidth, double chartHeight, int padding, float scaleFactor)
+		{
+			UpdateLegendBoxes(viewXY, measureText, chartWidth, chartHeight, padding, scaleFactor);
+		}
+
+		/// <summary>Per segment, the tallest legend box docked at the segment's top.</summary>
+		internal float[] JB
+		{
+			get { return m_SegmentedTopAbsMaxHeightArray; }
+		}
+
+		/// <summary>Per segment, the tallest legend box docked at the segment's bottom.</summary>
+		internal float[] KB
+		{
+			get { return m_SegmentedBottomAbsMaxHeightArray; }
+		}
 	}
 }

@@ -44,9 +44,53 @@ namespace Arction.WinForms.Charting.Views
         /// <summary>The box's dragged position in the axes' values.</summary>
         internal PointDouble2D m_pointDragValueOffset;
 
-        internal void KFC(LegendBoxPosition position)
+        internal virtual void KFC(LegendBoxPosition position)
         {
             SetPosition(position);
+        }
+
+        /// <summary>The box's height (CR) and width (BR) have been set, by its content or by the mouse.</summary>
+        internal bool CR;
+        internal bool BR;
+
+        /// <summary>The box's last computed place.</summary>
+        internal int YQ;
+        internal int XQ;
+
+        /// <summary>The box's last measured width and height.</summary>
+        internal int ZQ;
+        internal int AR;
+
+        /// <summary>True when the box lists category headings (the views' legend boxes with categorization say).</summary>
+        internal virtual bool JFC()
+        {
+            return false;
+        }
+
+        /// <summary>The mouse resize switched auto size off: the box gets its scroll bars.</summary>
+        internal void UFD()
+        {
+            InitializeFields_ScrollBars();
+            MouseItemPropertyChanged(this, this, (uint)PropertyTransferEventFlags.LayoutImpact, "");
+        }
+
+        /// <summary>The box's measured size changed: its owner lays out again.</summary>
+        internal void AGD()
+        {
+            MouseItemPropertyChanged(this, this, (uint)PropertyTransferEventFlags.LayoutImpact, "");
+        }
+
+        /// <summary>Where the box was when a drag started.</summary>
+        internal override int QO
+        {
+            get { return m_iDraggingStartPositionX; }
+            set { m_iDraggingStartPositionX = value; }
+        }
+
+        internal override int RO
+        {
+            get { return m_iDraggingStartPositionY; }
+            set { m_iDraggingStartPositionY = value; }
         }
     }
 }

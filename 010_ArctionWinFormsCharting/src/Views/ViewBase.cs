@@ -30,7 +30,7 @@ namespace Arction.WinForms.Charting.Views
     [Serializable]
     [Description("View base class.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public abstract class ViewBase : ChartNode, IViewAndAxisBase
+    public abstract partial class ViewBase : ChartNode, IViewAndAxisBase
     {
         #region Static variables
         /// <summary>

@@ -13,7 +13,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 	[Serializable]
 	[Description("Legend box shows the series names and line/point styles in a box.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class LegendBoxXY : LegendBoxBase
+	public partial class LegendBoxXY : LegendBoxBase
 	{
 		internal LegendBoxCategorization m_enumCategorization;
 		internal LegendBoxSurfaces m_legendBoxIntensityScale;
