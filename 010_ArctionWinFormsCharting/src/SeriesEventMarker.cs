@@ -520,7 +520,7 @@ namespace Arction.WinForms.Charting
 						{
 							// MinIndex indexes m_aPoints for OnlyPoints series and
 							// m_aPointsWithErrors for other point types.
-							if (l_serie.m_pointsType == FreeformPointLineSeriesPointsType.OnlyPoints)
+							if (l_serie.m_pointsType == PointsType.Points)
 							{
 								if (m_enumHorizPosition == SeriesEventMarkerHorizontalPosition.SnapToPoints)
 								{
@@ -855,7 +855,7 @@ namespace Arction.WinForms.Charting
 								if (M is Arction.WinForms.Charting.SeriesXY.FreeformPointLineSeries)
 								{
 									Arction.WinForms.Charting.SeriesXY.FreeformPointLineSeries l_serieFree = (Arction.WinForms.Charting.SeriesXY.FreeformPointLineSeries)M;
-									if (l_serieFree.m_pointsType == FreeformPointLineSeriesPointsType.OnlyPoints)
+									if (l_serieFree.m_pointsType == PointsType.Points)
 									{
 										BP.X = l_serieFree.m_aPoints[pointFound.MinIndex].X;
 									}

@@ -472,10 +472,10 @@ namespace Arction.WinForms.Charting.Annotations
                 // An edge is converted back to an axis value only when that edge moved, so
                 // untouched edges keep their exact values. Otherwise they would round-trip through
                 // integer pixels. An edge whose conversion fails also keeps its old value.
-                if (fLeft != 0 && DP.MLE((int)fX1, out dValXMin))
+                if (fLeft != 0 && DP.MLE((int)fX1, out dValXMin, false))
                     m_boundsAxisValues.m_dXMin = dValXMin;
                 double dValXMax;
-                if (fRight != 0 && DP.MLE((int)fX2, out dValXMax))
+                if (fRight != 0 && DP.MLE((int)fX2, out dValXMax, false))
                     m_boundsAxisValues.m_dXMax = dValXMax;
 
                 double valYMin;
@@ -570,8 +570,8 @@ namespace Arction.WinForms.Charting.Annotations
 						axisMax = DP.VYB.H;
 					}
 
-					float fX1 = (float)DP.LLE(visibleRangeMinX, axisMin, axisMax, m_boundsAxisValues.m_dXMin, trackPos, viewW, viewL, viewR);
-					float fX2 = (float)DP.LLE(visibleRangeMinX, axisMin, axisMax, m_boundsAxisValues.m_dXMax, trackPos, viewW, viewL, viewR);
+					float fX1 = (float)DP.LLE(visibleRangeMinX, axisMin, axisMax, m_boundsAxisValues.m_dXMin, trackPos, viewW, (float)viewL, (float)viewR);
+					float fX2 = (float)DP.LLE(visibleRangeMinX, axisMin, axisMax, m_boundsAxisValues.m_dXMax, trackPos, viewW, (float)viewL, (float)viewR);
 
 					float fY1 = (float)EP.XMD(m_boundsAxisValues.m_dYMax);
 					float fY2 = (float)EP.XMD(m_boundsAxisValues.m_dYMin);
@@ -919,7 +919,7 @@ namespace Arction.WinForms.Charting.Annotations
                     }
                     else
                     {
-                        DP.MLE((int)(pnRenderLocationCoordOnMouseDown.X + (fMouseX - TCC.X)), out m_locationAxisValues.m_dX);
+                        DP.MLE((int)(pnRenderLocationCoordOnMouseDown.X + (fMouseX - TCC.X)), out m_locationAxisValues.m_dX, false);
                     }
                 }
 				if (EP != null)
@@ -939,7 +939,7 @@ namespace Arction.WinForms.Charting.Annotations
 					double dValue;
 					// Each target coordinate is updated only when its conversion succeeds, so
 					// dragging outside the axis range keeps the last valid value.
-					if (DP != null && DP.MLE((int)(fMouseX - vMouseDownFromTargetRenderCenter.X), out dValue))
+					if (DP != null && DP.MLE((int)(fMouseX - vMouseDownFromTargetRenderCenter.X), out dValue, false))
 						m_pnTargetAxisValues.m_dX = dValue;
 					if (EP != null && EP.MLE(fMouseY - vMouseDownFromTargetRenderCenter.Y, out dValue))
 						m_pnTargetAxisValues.m_dY = dValue;
@@ -964,7 +964,7 @@ namespace Arction.WinForms.Charting.Annotations
 				sweepingOffsetPixels = PCC;
 			else if (iMouseOverSweepPageIndex == 1)
 				sweepingOffsetPixels = QCC;
-			if (DP.MLE(SO + (int)sweepingOffsetPixels.X, out valX))
+			if (DP.MLE(SO + (int)sweepingOffsetPixels.X, out valX, false))
 				m_locationAxisValues.m_dX = valX;
 			if (EP.MLE(TO + sweepingOffsetPixels.Y, out valY))
 				m_locationAxisValues.m_dY = valY;

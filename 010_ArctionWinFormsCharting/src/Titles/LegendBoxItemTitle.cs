@@ -42,6 +42,19 @@ namespace Arction.WinForms.Charting.Titles
 		/// </summary>
 		[NonSerialized] internal BorderedFilledTitle m_title;
 
+		/// <summary>The title drawn for the item, under the name the legend layout uses (written for this build from its caller).</summary>
+		internal BorderedFilledTitle JCB
+		{
+			get { return m_title; }
+			set { m_title = value; }
+		}
+
+		/// <summary>The same title under the name the main control's legend drawing uses.</summary>
+		internal BorderedFilledTitle SeriesTitle
+		{
+			get { return m_title; }
+		}
+
 		[NonSerialized] internal RectangleF m_rectTextProximity = RectangleF.Empty;
 
 		#endregion

@@ -39,5 +39,49 @@ namespace Arction.WinForms.Charting.Views
             Rectangle rect = measureText(heading ?? string.Empty, layout.GB ?? layout.HB);
             layout.FB = Math.Max(layout.FB, rect.Width + 8);
         }
+
+        /// <summary>The item the mouse acts on in the view (the legend boxes' mouse objects name it so).</summary>
+        internal MouseItemHandle m_eMouseObjectStatus
+        {
+            get { return FS; }
+        }
+
+        /// <summary>
+        /// With auto-sized margins, reserves the margin a docked legend box needs: the box's width (plus gap) in the
+        /// left or right margin, its height in the top or bottom margin. Boxes inside the graph or placed by hand
+        /// reserve nothing.
+        /// </summary>
+        internal void LHD(int width, int height, LegendBoxBase legendBox)
+        {
+            if (legendBox == null)
+                return;
+            switch (legendBox.m_position)
+            {
+                case LegendBoxPosition.TopLeft:
+                case LegendBoxPosition.TopCenter:
+                case LegendBoxPosition.TopRight:
+                    m_iMarginTop = Math.Max(m_iMarginTop, height);
+                    break;
+                case LegendBoxPosition.BottomLeft:
+                case LegendBoxPosition.BottomCenter:
+                case LegendBoxPosition.BottomRight:
+                    m_iMarginBottom = Math.Max(m_iMarginBottom, height);
+                    break;
+                case LegendBoxPosition.LeftCenter:
+                case LegendBoxPosition.GraphLeftMarginCenter:
+                    m_iMarginLeft = Math.Max(m_iMarginLeft, width);
+                    break;
+                case LegendBoxPosition.RightCenter:
+                case LegendBoxPosition.GraphRightMarginCenter:
+                    m_iMarginRight = Math.Max(m_iMarginRight, width);
+                    break;
+            }
+        }
+
+        /// <summary>The view's layout is to be computed again (a legend box changed its size or place).</summary>
+        internal void SetDirty_Layout()
+        {
+            Invalidate();
+        }
     }
 }
