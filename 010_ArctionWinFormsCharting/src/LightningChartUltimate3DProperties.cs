@@ -39,7 +39,7 @@ using System.Xml.Serialization;
 		/// <param name="ls">ls style</param>
 		/// <param name="bGradientFill">whether if the colors in the list for one grid line are gradient</param>
 		/// <returns>List of LinearFillStyles</returns>
-		private List<A.CL> GenerateWireLinearFills(float startX, float startZ, float lengthX, float lengthZ,
+		private List<global::A.CL> GenerateWireLinearFills(float startX, float startZ, float lengthX, float lengthZ,
 									float gridStepX, float gridStepZ,
 									SurfaceWireframeType3D wireframeType,
 									List<PaletteStep> palette,
@@ -48,7 +48,7 @@ using System.Xml.Serialization;
 									bool bGradientFill)
 		{
 			//Create the list of fill styles for wire from row grid steps
-			List<A.CL> cListFills_a = new List<A.CL>();
+			List<global::A.CL> cListFills_a = new List<global::A.CL>();
 								
 			//Use user palette color (from chart palettes) for wireframe coloring
 			Color color1 = palette[iPaletteIndex].m_color;
@@ -181,12 +181,12 @@ using System.Xml.Serialization;
 		/// Generates 3D projected LinearFillStyles for the specified view3D and axes, and returns the generated list of LinearFillStyles.
 		/// </summary>
 		/// <returns>List of LinearFillStyles</returns>
-		private List<A.CL> GenerateWireLinearFillsProj(bool sideX, float startX, float startZ,
+		private List<global::A.CL> GenerateWireLinearFillsProj(bool sideX, float startX, float startZ,
 									float width, float depth, 
 									float subGridStepX, float subGridStepZ)
 		{
 			//Create the list of fill styles for wire from row grid steps
-			List<A.CL> cListFills_a = new List<A.CL>();
+			List<global::A.CL> cListFills_a = new List<global::A.CL>();
 
 			Color color1 = Color.Red;
 			Color color2 = Color.Violet;
@@ -275,7 +275,7 @@ using System.Xml.Serialization;
 		/// Generates surface LinearFillStyles for 3D surface chart, and returns the generated list of LinearFillStyles.
 		/// </summary>
 		/// <returns>List of LinearFillStyles</returns>
-		private List<A.CL> GenerateSurfaceLinearFills(bool sideX,
+		private List<global::A.CL> GenerateSurfaceLinearFills(bool sideX,
 									float startXCoordinate, float startZCoordinate,
 									float subGridStepX, float subGridStepZ, 
 									float lengthX, float lengthZ,
@@ -287,7 +287,7 @@ using System.Xml.Serialization;
 									bool bPalettedByX)
 		{
 			//Create the list of fill styles for surface dots
-			List<A.CL> cListFills_a = new List<A.CL>();
+			List<global::A.CL> cListFills_a = new List<global::A.CL>();
 
 			//Palette
 			Color color1 = palette[iPaletteIndex].m_color;
