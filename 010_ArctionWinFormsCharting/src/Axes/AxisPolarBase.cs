@@ -19,7 +19,7 @@ namespace Arction.WinForms.Charting.Axes
 	[Serializable]
 	[Description("Base class for polar axes.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class AxisPolarBase : AxisRoundBase
+	public partial class AxisPolarBase : AxisRoundBase
 	{
 		protected ViewPolarBase m_View;
 
