@@ -42,7 +42,7 @@ namespace Arction.WinForms.Charting
 	[ Serializable ]
 	[ Description( "Value range palette." ) ]
 	[ System.ComponentModel.TypeConverter( typeof( GeneralTypeConverter ) ) ]
-	public class ValueRangePalette : ChartNode
+	public partial class ValueRangePalette : ChartNode
 	{
 		#region Nested Types
 

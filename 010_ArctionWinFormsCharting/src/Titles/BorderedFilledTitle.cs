@@ -14,7 +14,7 @@ namespace Arction.WinForms.Charting.Titles
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Bordered, filled title. Used for creating titles with borders and fill.")]
-	public class BorderedFilledTitle : TitleBase
+	public partial class BorderedFilledTitle : TitleBase
 	{
 		#region Fields
 
