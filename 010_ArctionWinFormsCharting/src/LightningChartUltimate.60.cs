@@ -605,7 +605,7 @@ namespace Arction.WinForms.Charting
 	[Serializable]
 	[TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
 	[Description("Line drawing parameters.")]
-	public class LineStyle : ChartNode
+	public partial class LineStyle : ChartNode
 	{
 		internal LineAntialias m_enumAntiAliasing;
 

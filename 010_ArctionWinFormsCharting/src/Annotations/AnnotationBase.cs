@@ -203,11 +203,11 @@ namespace Arction.WinForms.Charting.Annotations
 		internal int m_iRowCount;
 		internal string[] m_sRowStrings;
 		[NonSerialized]
-		private object m_arrowLineData;
+		private DrawData m_arrowLineData;
 		[NonSerialized]
-		private object m_arrowBeginData;
+		private DrawData m_arrowBeginData;
 		[NonSerialized]
-		private object m_arrowEndData;
+		private DrawData m_arrowEndData;
 		private bool m_bConstructed;
 		internal AnnotationNibStyle m_nibStyle;
 		/// <summary>
@@ -1062,7 +1062,7 @@ namespace Arction.WinForms.Charting.Annotations
 				}
 				ParentChart.m_rd.MakeLineAndArrowTips(new RenderPoint[] { new RenderPoint(location.X, location.Y), new RenderPoint(target.X, target.Y) },
 					m_lineStyleArrow.m_fWidth, m_lineStyleArrow.m_enumPattern, m_lineStyleArrow.m_iPatternScale, m_lineStyleArrow.m_enumAntiAliasing,
-					m_lineStyleArrow.RenderScale, m_lineStyleArrow.m_color.ToArgb(), m_arrowStyleBegin, m_arrowStyleEnd, m_fArrowEndScale,
+					m_lineStyleArrow.RenderScale, m_lineStyleArrow.m_color.ToArgb(), (Arction.RenderingDefinitions.ArrowStyle)m_arrowStyleBegin, (Arction.RenderingDefinitions.ArrowStyle)m_arrowStyleEnd, m_fArrowEndScale,
 					ref m_arrowLineData, ref m_arrowBeginData, ref m_arrowEndData);
 			}
 			else if (m_arrowLineData != null || m_arrowBeginData != null || m_arrowEndData != null)
