@@ -1720,8 +1720,6 @@ namespace Arction.WinForms.Charting
         // More names that the chart's classes of other builds use for the chart's state and calls (written from
         // those callers).
 
-        internal int m_mouseX { get { return m_iMouseX; } set { m_iMouseX = value; } }
-        internal int m_mouseY { get { return m_iMouseY; } set { m_iMouseY = value; } }
         internal int m_iHeightPix { get { return at; } }
         internal float m_rightX { get { return au; } }
         internal int m_iXYViewDoBatchUpdates { get { return m_iPublicBeginUpdateCount; } }
@@ -1773,16 +1771,6 @@ namespace Arction.WinForms.Charting
         internal System.Drawing.Point ScreenToClient(System.Drawing.Point point)
         {
             return PointToClient(point);
-        }
-
-        internal bool FireChartNotification(Delegate eventDelegate, object[] args)
-        {
-            return QNC(eventDelegate, args);
-        }
-
-        internal bool PropertyActionExecute(Delegate eventDelegate, object[] args)
-        {
-            return QNC(eventDelegate, args);
         }
 
         internal bool RaiseEvent(Delegate eventDelegate, object sender, EventArgs args)
