@@ -1731,6 +1731,8 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		[Description("Cull counterclockwise defined triangles")]
 		CounterClockwise = 3,
+		// The spelling of the main control's 3D drawing.
+		Counterclockwise = CounterClockwise,
 	}
 
 	/// <summary>

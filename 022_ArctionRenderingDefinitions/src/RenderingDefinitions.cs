@@ -194,6 +194,16 @@ namespace Arction.RenderingDefinitions
 		// additional info
 		public string AllGPUs;
 		public string ActiveObjects;
+		// The chart's own entries (010's GetRenderDeviceInfo): anti-aliasing limit, engine type and names, DPI.
+		public Lazy<uint> MaxAntiAliasLevel;
+		public RendererDeviceType RendererDeviceType;
+		public string EngineName;
+		public string EngineNameShort;
+		public bool DpiAware;
+		public float DpiXFactor;
+		public float DpiYFactor;
+		public int DpiX;
+		public int DpiY;
 		public override string ToString()
 		{
 			// String concatenation treats a null Description, AllGPUs or ActiveObjects as empty,
@@ -908,7 +918,12 @@ namespace Arction.RenderingDefinitions
 		Top = Near,
 		Right = Far,
 		Bottom = Far,
-		Middle = Center
+		Middle = Center,
+		// Spellings of 010's legend drawing (text placed from its top left corner).
+		TopLeft = Near,
+		BottomLeft = Near,
+		left = Near,
+		right = Far
 	};
 
 	/// <summary>
@@ -1187,7 +1202,10 @@ namespace Arction.RenderingDefinitions
 		BORDER_INSIDE = Inner,
 		BORDER_OUTSIDE = Outer,
 		// Border on the right and bottom sides (011's Smith data cursor labels); the engines draw no border for it.
-		RightBottom = 3
+		RightBottom = 3,
+		// Spellings of 010's round axes (a plain border, drawn inside).
+		Normal = Inner,
+		RoundedLine = Inner
 	}
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
@@ -1561,7 +1579,20 @@ namespace Arction.RenderingDefinitions
 		Lines = 0x1000000,
 		Crossplane = 0x2000000,
 		Border = 0x4000000,
-		SurfacesWireframe = 0x8000000
+		SurfacesWireframe = 0x8000000,
+		// Effect names of 010's main control, read as the effect of the same purpose.
+		Phong = BasicEffectPhong,
+		PhongLighting_R4G4 = BasicEffectPhong,
+		Palette = IntensityEffect2D,
+		ValueRangePalette = IntensityEffect2D,
+		IntensityPalette = IntensityEffect2D,
+		Series_PaletteColors = IntensityEffect2D,
+		ExtensionPaletted = IntensityEffect2D,
+		UseDecodeEffectWithinPaletteShader = IntensityEffect2D,
+		FadeOldPoints = PersistentIntensityEffect,
+		EncodeIntensityAndGrayScale = PersistentIntensityEffect,
+		FXAA = BlurEffect,
+		AntiAliasingWithTextureSizeWithoutOriginalAlphaEffect = BlurEffect
 	}
 
 	/// <summary>
@@ -1680,7 +1711,15 @@ namespace Arction.RenderingDefinitions
 		OptimizationMemoryAllocation = 0x27,
 		RenderingError = 0x28,
 		RenderingFallback = 0x29,
-		ScreenCapturing = 0x2A
+		ScreenCapturing = 0x2A,
+		// Spellings of 010's main control.
+		DeviceBlacklisted = RenderingDeviceBlacklisted,
+		InvalidFileFormat = InvalidSaveFileFormat,
+		MemoryAllocationFailed = MemoryAllocationError,
+		RenderInDeviceLost = RenderDeviceIsLost,
+		RequirementsNotMetByHardware = RequirementsNotMet,
+		ShaderLoadError = ShaderLoadingFailed,
+		SharpDXBufferCreationFailed = SharpDXBufferCreationError
 	}
 
 	public struct EngineWarning
@@ -1709,7 +1748,16 @@ namespace Arction.RenderingDefinitions
 		Error = OtherError,
 		PresentOccluded = WindowOccluded,
 		InvalidPointer = 0x08,
-		DriverInternalError = 0x09
+		DriverInternalError = 0x09,
+		// 010's main control names the results A..H in the order above.
+		A = OK,
+		B = DeviceLost,
+		C = NoDevice,
+		D = DeviceNotReset,
+		E = WindowOccluded,
+		F = PresentModeChanged,
+		G = InvalidWindowHandle,
+		H = OtherError
 	}
 
 	public enum FontsRenderingQuality
@@ -1894,7 +1942,11 @@ namespace Arction.RenderingDefinitions
 		Default = Normal,
 		Enabled = Normal,
 		Full = Normal,
-		NoAntialiasing = None
+		NoAntialiasing = None,
+		// Spellings of 010's main control.
+		Aliased = None,
+		No = None,
+		TransparentGradient = Normal
 	}
 
 	/// <summary>
@@ -1919,7 +1971,13 @@ namespace Arction.RenderingDefinitions
 		joint = 6,
 		warp = 7,
 		Full = 8,
-		SoftClip = 9
+		SoftClip = 9,
+		// Spellings of 010's main control.
+		Default = Miter,
+		Standard = Miter,
+		Sharp = Miter,
+		Straight = None,
+		HalfLineWidth = Bevel
 	}
 
 	/// <summary>
@@ -1970,7 +2028,10 @@ namespace Arction.RenderingDefinitions
 		Custom1 = Dash,
 		Custom2 = DashDot,
 		Custom3 = Dot,
-		Custom4 = SmallDot
+		Custom4 = SmallDot,
+		// Spellings of 010's main control (its grid and tick lines are solid).
+		Custom = Solid,
+		NoAaNoRestart = Solid
 	}
 
 	/// <summary>
