@@ -1171,10 +1171,10 @@ namespace Arction.WinForms.Charting
             MiniScaleBD(axisY, value, value2, value3, value4, ref list);
         }
 
-        /// <summary>RenderLegendBox under the name its callers use.</summary>
+        /// <summary>RenderLegendBoxXY under the name its callers use.</summary>
         internal void FCD(int value)
         {
-            RenderLegendBox(value);
+            RenderLegendBoxXY(value);
         }
 
         internal void HCD(int value, int value2, int value3, object item, bool flag, double value4, Color color, SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
@@ -1276,10 +1276,10 @@ namespace Arction.WinForms.Charting
         internal void EPC()
         {}
 
-        /// <summary>RenderLegendBox under the name its callers use.</summary>
+        /// <summary>RenderLegendBoxXY under the name its callers use.</summary>
         internal void BZC(int value)
         {
-            RenderLegendBox(value);
+            RenderLegendBoxXY(value);
         }
 
         /// <summary>The scale of a DPI (1 at 96 DPI).</summary>

@@ -14,6 +14,7 @@ namespace Arction.WinForms.Charting
 {
     public sealed partial class LightningChartUltimate : UserControl, IChartNode
     {
+#if LEGEND_ORGANIZER // the other build's XY legend box drawing, on its layout record m_organizer; this build draws them with RenderLegendBoxXY (layout record A.YD)
         /// <summary>
         /// Draws one XY legend box: its frame, then titles and link objects gathered by
         /// categorization, laid out in grid cells. All queued text is drawn in one batch clipped to
@@ -513,6 +514,7 @@ namespace Arction.WinForms.Charting
                 }
             }
         }
+#endif
 
         /// <summary>
         /// Draws the optional shadow and the filled 3D frame. m_viewXY.m_validRegion is restored,
@@ -571,6 +573,7 @@ namespace Arction.WinForms.Charting
             GN.SetValidRegion(enclosingRectangleTotal);
         }
 
+#if LEGEND_ORGANIZER // the other build's palette scale and wireframe legend layout, called only from its RenderLegendBox above
         /// <summary>
         /// Lays out one vertical palette scale: a bar per sorted palette step, optional separator
         /// strips between steps, value labels to the right, and a border. bVisible picks the
@@ -1069,5 +1072,6 @@ namespace Arction.WinForms.Charting
                 }
             }
         }
+#endif
     }
 }
