@@ -7,7 +7,7 @@ namespace A
     /// The draw data a series made for one stretch of its X axis (written for this build from its uses): I tells
     /// whether it is for the given stretch, H adds draw data, J and K hit-test its triangles, F releases them.
     /// </summary>
-    internal class HE
+    internal partial class HE
     {
         internal FE A;
         internal List<DrawData> L = new List<DrawData>();
