@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     /// </summary>
     [Description("Mesh model."), TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Serializable]
-    public class MeshModel : HighlightingItemBase
+    public partial class MeshModel : HighlightingItemBase
     {
         #region public types
 

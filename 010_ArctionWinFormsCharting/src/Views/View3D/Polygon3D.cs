@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Polygon in 3D.")]
-    public class Polygon3D : HighlightingItemBase
+    public partial class Polygon3D : HighlightingItemBase
     {
         /// <summary>
         /// Rotation of the polygon.

@@ -27,7 +27,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [Description("Wall base class.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class WallBase : MouseItemBase
+    public partial class WallBase : MouseItemBase
     {
         #region private fields
 

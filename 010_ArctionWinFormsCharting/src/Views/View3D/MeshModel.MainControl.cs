@@ -1,0 +1,35 @@
+// Written for this build from its callers: the model's meshes, rebuild, world matrix and texture addressing under
+// the names the main control's 3D frame (LightningChartUltimate.17.cs) uses.
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using SharpDX;
+
+namespace Arction.WinForms.Charting.Views.View3D
+{
+    public partial class MeshModel
+    {
+        internal bool IZ { get { return m_bRecreateGeometryRequired; } }
+
+        internal void GHC()
+        {
+            UpdateGeometry();
+        }
+
+        /// <summary>The fill and the wireframe mesh.</summary>
+        internal EngineMesh CZ { get { return m_engineMeshModel; } }
+        internal EngineMesh DZ { get { return m_engineMeshWireframe; } }
+
+        /// <summary>The wireframe's colours follow the model's settings.</summary>
+        internal void DSD()
+        {
+            UpdateMeshModelWireFrameColor();
+        }
+
+        internal Matrix HZ { get { return m_matrixMesh; } }
+
+        internal TextureAddress UY
+        {
+            get { return m_textureWrapMode == TextureWrapMode.Border ? TextureAddress.Border : TextureAddress.Wrap; }
+        }
+    }
+}
