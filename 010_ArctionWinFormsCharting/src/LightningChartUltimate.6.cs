@@ -738,7 +738,7 @@ namespace Arction.WinForms.Charting
 
                 // Draw data is disposed only for reasons RB.C and RB.F. For any other reason event
                 // marker draw data is kept and only marked dirty.
-                bool disposeDrawData = reason == RB.C || reason == RB.F;
+                bool disposeDrawData = reason == global::A.RB.C || reason == global::A.RB.F;
 
                 if (m_viewXY != null)
                 {

@@ -24,7 +24,7 @@ namespace Arction.WinForms.Charting.Series3D
     //////////////////////////////////////////////////////////
     [Serializable]
     [Description("3D Bar series.")]
-    public class BarSeries3D : SeriesBase3D
+    public partial class BarSeries3D : SeriesBase3D
     {
         /// <summary>
         /// Holds bars, titles and value labels together. DisposeShape rebuilds it, and hit testing

@@ -22,7 +22,7 @@ namespace Arction.WinForms.Charting.Series3D
 	/// </summary>
 	[Serializable()]
     [Description( "3D Point line series. Allows drawing a line with points, or just line, or just points." )]
-	public class PointLineSeries3D : SeriesBase3D
+	public partial class PointLineSeries3D : SeriesBase3D
 	{
         #region constants
 

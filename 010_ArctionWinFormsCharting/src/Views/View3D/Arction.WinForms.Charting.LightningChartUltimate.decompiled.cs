@@ -24,7 +24,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("3D view base class.")]
-	public abstract class View3DBase : ViewBase
+	public abstract partial class View3DBase : ViewBase
 	{
 		internal const float floatAxisBarFillPlaneWidth = 100f;
 

@@ -20,7 +20,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Camera in 3D view.")]
-    public class Camera3D : ChartNode
+    public partial class Camera3D : ChartNode
     {
         #region Definitions
 

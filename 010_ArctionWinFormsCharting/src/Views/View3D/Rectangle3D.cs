@@ -21,7 +21,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [Description("Rectangle in 3D.")]
-    public class Rectangle3D : HighlightingItemBase
+    public partial class Rectangle3D : HighlightingItemBase
     {
         #region properties
 

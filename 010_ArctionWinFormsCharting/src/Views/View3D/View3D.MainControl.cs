@@ -15,11 +15,6 @@ namespace Arction.WinForms.Charting.Views.View3D
 {
     public partial class View3D
     {
-        /// <summary>The material the frame sets to reset what earlier passes set (white, no specular).</summary>
-        internal Material LBB = new Material { Diffuse = System.Drawing.Color.White, Ambient = System.Drawing.Color.White };
-        /// <summary>The material of series coloured per point (white, so the point colours show).</summary>
-        internal Material NBB = new Material { Diffuse = System.Drawing.Color.White, Ambient = System.Drawing.Color.White };
-
         /// <summary>The zoom box's faces and its edges.</summary>
         internal DrawData HAB { get { return m_drawDataZoomBox; } }
         internal DrawData IAB { get { return m_drawDataZoomBoxDistortion; } }

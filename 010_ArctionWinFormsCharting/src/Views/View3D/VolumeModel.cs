@@ -26,7 +26,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [System.ComponentModel.Description("Volume model.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class VolumeModel : HighlightingItemBase
+    public partial class VolumeModel : HighlightingItemBase
     {
         #region Private fields
 

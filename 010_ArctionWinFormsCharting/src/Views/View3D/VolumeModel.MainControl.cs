@@ -1,0 +1,22 @@
+// Written for this build from its callers: the volume's engine data, update and model matrix under the names the
+// main control's volume drawing (LightningChartUltimate3D.cs) uses.
+using Arction.RenderingEngine;
+using SharpDX;
+
+namespace Arction.WinForms.Charting.Views.View3D
+{
+    public partial class VolumeModel
+    {
+        internal bool IZ { get { return m_changed; } }
+
+        internal VolumeData QBB { get { return m_volumeData as VolumeData; } }
+
+        internal Matrix HZ { get { return m_modelMatrix; } }
+
+        /// <summary>Sends the volume's image data to the engine when it changed.</summary>
+        internal void FWD()
+        {
+            ChartD3DDeviceLost();
+        }
+    }
+}
