@@ -11,7 +11,7 @@ namespace Arction.WinForms.Charting.Axes
     [Serializable]
     [System.ComponentModel.TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [System.ComponentModel.Description("Polar axis class.")]
-    public class AxisPolar : AxisPolarBase
+    public partial class AxisPolar : AxisPolarBase
     {
         public AxisPolar(Arction.WinForms.Charting.Views.ViewPolar.ViewPolar owner)
             : base(owner)

@@ -20,7 +20,7 @@ namespace Arction.WinForms.Charting.Axes
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Base class for round axes.")]
-	public abstract class AxisRoundBase : HighlightingItemBase
+	public abstract partial class AxisRoundBase : HighlightingItemBase
 	{
 		#region Fields
 		internal bool m_bReversed = false;
