@@ -19,7 +19,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
     /// and marker drawing data against the assigned polar axis.
     /// </summary>
     [Serializable, Description("PolarSeries base class.")]
-    public abstract class SeriesBasePolar : SeriesBaseRound, IDisposable
+    public abstract partial class SeriesBasePolar : SeriesBaseRound, IDisposable
     {
         /// <summary>
         /// Backing store may be larger than the point count; only the first NZ entries are valid,

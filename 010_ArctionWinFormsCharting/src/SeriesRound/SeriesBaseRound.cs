@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting.SeriesRound
     /// </summary>
     [Serializable]
     [Description("PolarSeries base class.")]
-    public abstract class SeriesBaseRound : MouseMoveItem, IDisposable, IPropertyEventPropagation, ILegendBoxItemSourceB
+    public abstract partial class SeriesBaseRound : MouseMoveItem, IDisposable, IPropertyEventPropagation, ILegendBoxItemSourceB
     {
         /// <summary>
         /// Base for round-view series. It owns its line style, point style, title, palette and
