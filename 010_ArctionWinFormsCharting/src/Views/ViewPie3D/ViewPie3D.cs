@@ -25,7 +25,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
   [Serializable]
   [Description("3D pie view class.")]
   [TypeConverter(typeof (GeneralTypeConverter))]
-  public class ViewPie3D : View3DBase
+  public partial class ViewPie3D : View3DBase
   {
     internal const float IW = 150f;
     internal const float JW = 25f;
