@@ -17,7 +17,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Pie slice.")]
-	public class PieSlice : MouseItemBase
+	public partial class PieSlice : MouseItemBase
 	{
 		#region Construction
 

@@ -1,0 +1,48 @@
+// Written for this build from its callers: what the main control's 3D pie frame and pie legend
+// (LightningChartUltimate.18.cs, .19.cs) read of a slice under the other build's names: its draw item for the depth
+// sort, its geometry state, title places, explode vector, legend rectangles and highlight.
+using System.Drawing;
+using SharpDX;
+
+namespace Arction.WinForms.Charting.Views.ViewPie3D
+{
+    public partial class PieSlice
+    {
+        /// <summary>The rectangles the legend box drew the slice's check box and label in.</summary>
+        internal struct LegendRects
+        {
+            internal System.Drawing.Rectangle CheckBox;
+            internal System.Drawing.Rectangle Label;
+        }
+
+        internal LegendRects m_lastUsedRects;
+
+        /// <summary>The slice's item in the frame's depth sort.</summary>
+        internal DrawItem m_sliceDrawItem;
+
+        /// <summary>The slice's geometry is to be worked out again (CalculateGeometricCoordinates).</summary>
+        internal bool m_bGeometryNeedsRecalculation = true;
+
+        internal Vector3 m_explodeVector;
+        internal Vector3 m_titlePosCenter;
+        internal Vector3 m_titlePosOutSide;
+
+        internal MouseHighlight m_mouseHighlight = MouseHighlight.None;
+
+        internal ObjectMouseState MouseOverState { get { return m_mouseState; } }
+
+        /// <summary>Keeps the slice's angles and makes its draw item (the geometry itself is made by the engine).</summary>
+        internal void CalculateGeometricCoordinates(double startAngle, double endAngle, float radiusX, float radiusY, float radiusZ)
+        {
+            CW = startAngle;
+            DW = endAngle;
+            if (m_sliceDrawItem == null)
+                m_sliceDrawItem = new DrawItem { m_pieSlice = this };
+            m_bGeometryNeedsRecalculation = false;
+        }
+
+        internal void CreatePropertiesChecksums(ViewPie3D view)
+        {
+        }
+    }
+}
