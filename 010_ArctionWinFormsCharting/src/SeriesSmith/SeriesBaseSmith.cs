@@ -16,7 +16,7 @@ namespace Arction.WinForms.Charting.SeriesSmith
     /// </summary>
     [Serializable]
     [Description("PolarSeries base class.")]
-    public abstract class SeriesBaseSmith : SeriesBaseRound, IDisposable
+    public abstract partial class SeriesBaseSmith : SeriesBaseRound, IDisposable
     {
         /// <summary>
         /// Only the first PointCount entries are data; after AddPoints the buffer can be longer

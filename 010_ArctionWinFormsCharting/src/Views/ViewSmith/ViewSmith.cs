@@ -21,7 +21,7 @@ namespace Arction.WinForms.Charting.Views.ViewSmith
     /// </summary>
     [Serializable]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-    public class ViewSmith : ViewSmithBase
+    public partial class ViewSmith : ViewSmithBase
     {
         #region declarations
 

@@ -1,0 +1,24 @@
+// Written for this build from its callers: what the main control's Smith frame (LightningChartUltimate.22.cs) draws
+// of a Smith axis under its names: the real and imaginary grids, the axis line, the grid and axis labels.
+using System.Collections.Generic;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+
+namespace Arction.WinForms.Charting.Axes
+{
+    public partial class AxisSmith
+    {
+        internal List<object> RXB { get { return m_gridDrawItemsReal; } }
+        internal List<object> SXB { get { return m_gridDrawItemsImg; } }
+        internal DrawData PXB { get { return m_gridDrawDataReal; } }
+        internal DrawData QXB { get { return m_gridDrawDataImg; } }
+        internal DrawData CXB { get { return m_edAxisLineGraphic; } }
+        internal List<BatchTextDrawItem> FXB { get { return m_gridLabelsHardKey_DrawData; } }
+        internal List<BatchTextDrawItem> TXB { get { return m_labelItemsReal; } }
+        internal List<BatchTextDrawItem> UXB { get { return m_labelItemsImg; } }
+
+        /// <summary>The grid's draw data is made again by the axis' drawing in this build.</summary>
+        internal void EJE() { }
+        internal void CIC() { }
+    }
+}

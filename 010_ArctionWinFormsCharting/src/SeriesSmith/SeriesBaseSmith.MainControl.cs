@@ -1,0 +1,21 @@
+// Written for this build from its callers: what the main control's Smith frame (LightningChartUltimate.22.cs) reads
+// of a Smith series under its names: its axis, its draw data and its highlight state.
+using Arction.RenderingEngine;
+using Arction.WinForms.Charting.Axes;
+
+namespace Arction.WinForms.Charting.SeriesSmith
+{
+    public abstract partial class SeriesBaseSmith
+    {
+        /// <summary>The series' axis (the view's axis, set when the view lays the series out).</summary>
+        internal AxisSmith GP;
+
+        /// <summary>The line and the points.</summary>
+        internal DrawData GLB { get { return m_DrawDataLine; } }
+        internal DrawData HLB { get { return m_DrawDataPoints as DrawData; } }
+
+        /// <summary>The frame drew the series highlighted (AB), and it was highlighted in the last frame (IZ).</summary>
+        internal bool AB;
+        internal bool IZ;
+    }
+}
