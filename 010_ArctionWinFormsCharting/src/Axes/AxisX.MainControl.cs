@@ -1,0 +1,19 @@
+// Written for this build from its callers: the label and title measures of AxisX taking the chart's text measurer
+// (LightningChartUltimate.CC, which the main control passes) as well as the axis' own measurer type.
+using System.Drawing;
+
+namespace Arction.WinForms.Charting.Axes
+{
+    public partial class AxisX
+    {
+        internal static float QLE(string text, Font font, double angle, LightningChartUltimate.CC measureText)
+        {
+            return QLE(text, font, angle, measureText == null ? null : new LightningChartUltimate.MeasureTextHandler(measureText));
+        }
+
+        internal static float RLE(string text, Font font, double angle, LightningChartUltimate.CC measureText)
+        {
+            return RLE(text, font, angle, measureText == null ? null : new LightningChartUltimate.MeasureTextHandler(measureText));
+        }
+    }
+}
