@@ -8,7 +8,7 @@ namespace Arction.WinForms.Charting
     /// calls): the chart's files keep their draw data untyped, 006's IRenderingEngine takes DrawData; these pass the
     /// object on as DrawData (null when it is none).
     /// </summary>
-    internal static class RenderingEngineExtensions
+    internal static partial class RenderingEngineExtensions
     {
         internal static void DrawWithDrawData(this IRenderingEngine rd, object drawData)
         {

@@ -1,0 +1,91 @@
+// Written for this build from its callers: engine calls the main control makes with its own argument types (an
+// image for a texture, draw data kept as object, the chart's bitmap layout and rectangle types), passed on to
+// 006's IRenderingEngine.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+
+namespace Arction.WinForms.Charting
+{
+    internal static partial class RenderingEngineExtensions
+    {
+        /// <summary>A texture of the image with the alpha level; -1 without an image.</summary>
+        internal static int CreateTexture(this IRenderingEngine rd, Image image, int alphaLevel, bool unused)
+        {
+            if (image == null)
+                return -1;
+            return rd.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
+        }
+
+        internal static void MakeShapeListDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors = null, PointColoringTarget colorsSelector = PointColoringTarget.None)
+        {
+            DrawData typed = drawData as DrawData;
+            rd.MakeShapeListDrawData(ref typed, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
+            drawData = typed;
+        }
+
+        internal static void MakeLineDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, LineAntialias aa, int lineColor, LineJointMitering joint, bool allowEndJoint, bool forceBeginJoint)
+        {
+            DrawData typed = drawData as DrawData;
+            rd.MakeLineDrawData(ref typed, points, separateLines, width, linePattern, patternScale, aa, lineColor, joint, allowEndJoint, forceBeginJoint);
+            drawData = typed;
+        }
+
+        internal static void MakeLineDrawData(this IRenderingEngine rd, PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, LineAntialias aa, int color, LineJointMitering joint, bool allowEndJoint, bool forceBeginJoint, int[] colors, ref object drawData)
+        {
+            DrawData typed = drawData as DrawData;
+            rd.MakeLineDrawData(points, separateLines, width, linePattern, patternScale, aa, color, joint, allowEndJoint, forceBeginJoint, colors, ref typed);
+            drawData = typed;
+        }
+
+        internal static DrawData CombineDrawData(this IRenderingEngine rd, List<object> drawData, bool isMiteredThickPolyLine, bool disposeOld)
+        {
+            return rd.CombineDrawData(drawData.ConvertAll(item => item as DrawData), isMiteredThickPolyLine, disposeOld);
+        }
+
+        internal static void Update3DAxisPosition(this IRenderingEngine rd, ref object drawData, ref int vertex, ref SharpDX.Vector3 v1, ref SharpDX.Vector3 v2, ref SharpDX.Vector3 v3, ref SharpDX.Vector3 v4, ref SharpDX.Vector3 camera, bool oppositeNormals)
+        {
+            DrawData typed = drawData as DrawData;
+            rd.Update3DAxisPosition(ref typed, ref vertex, ref v1, ref v2, ref v3, ref v4, ref camera, oppositeNormals);
+            drawData = typed;
+        }
+
+        internal static void Update3DAxisNibPosition(this IRenderingEngine rd, ref object drawData, ref int vertex, ref SharpDX.Vector3 v1, ref SharpDX.Vector3 v2, ref SharpDX.Vector3 v3, ref SharpDX.Vector3 v4, ref SharpDX.Vector3 camera, bool oppositeNormals)
+        {
+            DrawData typed = drawData as DrawData;
+            rd.Update3DAxisNibPosition(ref typed, ref vertex, ref v1, ref v2, ref v3, ref v4, ref camera, oppositeNormals);
+            drawData = typed;
+        }
+
+        internal static void MakeCircleSectorDrawData(this IRenderingEngine rd, PointFloat center, double beginAngle, double endAngle, double angleIncInner, double angleIncOuter, double radius, ColorRD colorInner, ColorRD colorOuter, double thickness, ref PointFloat[] borderPoints, ref RectangleF drawArea, ref DrawData drawData)
+        {
+            RectangleRD area = drawArea;
+            rd.MakeCircleSectorDrawData(center, beginAngle, endAngle, angleIncInner, angleIncOuter, radius, colorInner, colorOuter, thickness, ref borderPoints, ref area, ref drawData);
+            drawArea = area;
+        }
+
+        internal static bool DrawMapTexture(this IRenderingEngine rd, int texture, int left, int top, int width, int height, ref Rectangle rectCopy)
+        {
+            RectangleRD copy = rectCopy;
+            bool result = rd.DrawMapTexture(texture, left, top, width, height, ref copy);
+            rectCopy = Rectangle.Round(copy);
+            return result;
+        }
+
+        internal static DrawData MakeRectListDrawData(this IRenderingEngine rd, RectangleF[] rectangles, ColorRD color, ColorRD colorGradient, RenderingDefinitions.Direction gradientDirection, float borderWidth, ColorRD borderColor)
+        {
+            return rd.MakeRectListDrawData(System.Array.ConvertAll(rectangles, r => (RectangleRD)r), color, colorGradient, gradientDirection, borderWidth, borderColor);
+        }
+
+        internal static bool DrawRotatedTexturedRect(this IRenderingEngine rd, RectangleRD rectVisible, RectangleRD rectTarget, int texture, Charting.BitmapFillLayout layout, int srcImageWidth, int srcImageHeight, ColorRD tint, double angle, float borderInset)
+        {
+            return rd.DrawRotatedTexturedRect(rectVisible, rectTarget, texture, (RenderingDefinitions.BitmapFillLayout)(int)layout, srcImageWidth, srcImageHeight, tint, angle, borderInset);
+        }
+
+        internal static bool DrawRotatedTexturedRect(this IRenderingEngine rd, PointFloat anchor, PointFloat location, SizeFloat size, int texture, Charting.BitmapFillLayout layout, int srcImageWidth, int srcImageHeight, ColorRD tint, double angle, float borderInset)
+        {
+            return rd.DrawRotatedTexturedRect(anchor, location, size, texture, (RenderingDefinitions.BitmapFillLayout)(int)layout, srcImageWidth, srcImageHeight, tint, angle, borderInset);
+        }
+    }
+}
