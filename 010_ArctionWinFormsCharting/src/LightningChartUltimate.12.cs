@@ -366,7 +366,7 @@ namespace Arction.WinForms.Charting
                 if (displayStencilOutline3D != null)
                 {
                     //Antialias is always needed additionally by some of the shapes. E.g. we end up getting crypted triangle if it's anitaliased when arrow drawn.
-                    if (!isLine || ann.m_fill.m_bitmapSmoothingFilter != ImageSmoothingFilter.None)
+                    if (!isLine || ann.m_fill.m_bitmapSmoothingFilter != BitmapSmoothing.None)
                     {
                         m_rd.EnableAntiAlias(true);
                     }
@@ -385,7 +385,7 @@ namespace Arction.WinForms.Charting
                     }
 
                     //Restore app anti alias setting for texts.
-                    if (!isLine || ann.m_fill.m_bitmapSmoothingFilter == ImageSmoothingFilter.None)
+                    if (!isLine || ann.m_fill.m_bitmapSmoothingFilter == BitmapSmoothing.None)
                     {
                         m_rd.EnableAntiAlias(false);
                     }

@@ -725,7 +725,7 @@ namespace Arction.WinForms.Charting
             // so only the rotation acts on the direction.
             SharpDX.Vector3 direction = new SharpDX.Vector3(directionX, directionY, 1f);
             SharpDX.Matrix inverseView = SharpDX.Matrix.Invert(view);
-            SharpDX.Vector3 origin = SharpDX.Vector3.TransformCoordinate(eye, ref inverseView);
+            SharpDX.Vector3 origin = SharpDX.Vector3.TransformCoordinate(eye, inverseView);
             SharpDX.Vector3 worldDirection = SharpDX.Vector3.TransformNormal(direction, inverseView);
             worldDirection.Normalize();
             return new SharpDX.Ray(origin, worldDirection);

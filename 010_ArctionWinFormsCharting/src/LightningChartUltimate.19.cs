@@ -448,7 +448,7 @@ namespace Arction.WinForms.Charting {
 						this.m_rd.DrawWithDrawData(ser.m_drawDataFill);
 					}
 					// Draw with palette if needed.
-					bool bUsePaletteDraw = (ser.ColorStyle != ColorStyles.SingleColor) && (ser.m_palette != null) && (ser.m_palette.Steps.Count > 0);
+					bool bUsePaletteDraw = (ser.ColorStyle != PolarColorStyle.LineStyle) && (ser.m_palette != null) && (ser.m_palette.Steps.Count > 0);
 					if (bUsePaletteDraw == true) {
 						this.m_rd.SetPrimitiveVerticesPalettedByValue(true);
 						ser.m_palette.UpdateAll();

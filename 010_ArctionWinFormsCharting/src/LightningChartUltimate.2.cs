@@ -599,7 +599,7 @@ namespace Arction.WinForms.Charting
 							else if (this.m_chartType == ActiveView.ViewXY)
 							{
 								bool has2DSeries = m_viewXY.GetAll2DSeries().Count > 0;
-								bool hasMaps = m_viewXY.m_map.m_mapType != MapTypes.None || m_viewXY.m_map.m_listTileLayers.Count > 0;
+								bool hasMaps = m_viewXY.m_map.m_mapType != Maps.Map.MapType.Off || m_viewXY.m_map.m_listTileLayers.Count > 0;
 
 								// Required as after opening file, the chart might not be resized and chart is drawn before timerscan press, 
 								// but we cannot resize chart inside render call.

@@ -50,7 +50,7 @@ namespace Arction.WinForms.Charting
                             bool highlighted = false;
                             // Only the first interactive sector met while FS.Item is empty is
                             // stored there; later sectors never overwrite it.
-                            if (sector.LO != MouseInteractionModePolar.None && this.m_viewPolar.FS.Item == null)
+                            if (sector.LO != MouseItemBase.ObjectMouseState.Idle && this.m_viewPolar.FS.Item == null)
                             {
                                 this.m_viewPolar.FS.Item = sector;
                             }
@@ -433,7 +433,7 @@ namespace Arction.WinForms.Charting
                         // The fill highlight is drawn only when OO is false; when OO is set, the
                         // highlight goes on the handles instead. Every Blink draw increments ar,
                         // so one annotation can add several counts.
-                        if (annotation.LO != MouseInteractionModePolar.None && !annotation.OO)
+                        if (annotation.LO != MouseItemBase.ObjectMouseState.Idle && !annotation.OO)
                         {
                             if (annotation.m_mouseHighlight == MouseOverHighlight.Blink || annotation.m_mouseHighlight == MouseOverHighlight.Simple)
                             {

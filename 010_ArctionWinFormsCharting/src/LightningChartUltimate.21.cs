@@ -244,7 +244,7 @@ namespace Arction.WinForms.Charting
                                 // style is not Series and whose palette has at least one step.
                                 // Such entries draw the palette legend instead of the icon, title
                                 // and check box drawn by BUC.
-                                bool palettedColoring = series_ttv_polar != null && series_ttv_polar.m_ColorStyle != ColorStyleTTVPolar.Series && series_ttv_polar.m_palette != null && series_ttv_polar.m_palette.OQ.Count > 0;
+                                bool palettedColoring = series_ttv_polar != null && series_ttv_polar.m_ColorStyle != PolarColorStyle.LineStyle && series_ttv_polar.m_palette != null && series_ttv_polar.m_palette.OQ.Count > 0;
                                 int iTextX;
                                 int iTextY;
                                 int iCheckBoxX;
@@ -390,7 +390,7 @@ namespace Arction.WinForms.Charting
                                     seriesTitleColor = (item as SeriesPolar.SeriesBasePolar).m_title.m_color;
                                 else if (legendBox.m_bUseSeriesTitlesColors && item is SeriesPolar.Sector)
                                     seriesTitleColor = (item as SeriesPolar.Sector).m_title.m_color;
-                                bool palettedColoring = series_ttv_polar != null && series_ttv_polar.m_ColorStyle != ColorStyleTTVPolar.Series && series_ttv_polar.m_palette != null && series_ttv_polar.m_palette.OQ.Count > 0;
+                                bool palettedColoring = series_ttv_polar != null && series_ttv_polar.m_ColorStyle != PolarColorStyle.LineStyle && series_ttv_polar.m_palette != null && series_ttv_polar.m_palette.OQ.Count > 0;
                                 int iTextX, iTextY;
                                 int iCheckBoxX, iCheckBoxY;
                                 int iIconX;
@@ -854,7 +854,7 @@ namespace Arction.WinForms.Charting
                 orig_position = axis.DIC(title);
             }
             BatchTextDrawItem itemTitle = new BatchTextDrawItem(title, title, title.m_strTitleText, orig_position, title.m_font, title.m_color, vertAlignment, horizAlignment, angle, ref title.ICB);
-            if (view.FS.Item == (object)title && title.m_mouseHighlight != MouseHighlightStyle.None)
+            if (view.FS.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
             {
                 itemTitle.m_color = JWC(title);
             }

@@ -639,7 +639,7 @@ namespace Arction.WinForms.Charting
 					
 					// The translucent overlay is only for hover. Selected annotations (OO true)
 					// get their handles highlighted below instead.
-					if (ann.LO != MouseState.OutSide && ann.OO == false)
+					if (ann.LO != MouseItemBase.ObjectMouseState.Idle && ann.OO == false)
 					{
 						if (ann.m_mouseHighlight == MouseOverHighlight.Blink || ann.m_mouseHighlight == MouseOverHighlight.Simple)
 						{

@@ -666,13 +666,13 @@ void PUC()
 	{
 		if (plse.m_mouseHighlight == MouseOverHighlight.Blink)
 		{
-			if (plse.LO != MouseDetectionCircle.Off || plse.IsHighlighted())
+			if (plse.LO != MouseItemBase.ObjectMouseState.Idle || plse.IsHighlighted())
 				plse.QEC(false);
 		}
 	}
 	foreach (HighLowSeriesBase plse in listOfHighLowSeries)
 	{
-		if (plse.m_mouseHighlight == MouseOverHighlight.Blink && plse.LO != MouseDetectionCircle.Off || plse.IsHighlighted())
+		if (plse.m_mouseHighlight == MouseOverHighlight.Blink && plse.LO != MouseItemBase.ObjectMouseState.Idle || plse.IsHighlighted())
 			plse.QEC(false);
 	}
 

@@ -91,7 +91,7 @@ namespace Arction.WinForms.Charting
                 int iRequiredNumberOfStepsInAnyPalette = 0;
                 if (m_viewXY.m_listYAxes != null)
                 {
-                    foreach (AxisY axisY in m_viewXY.m_listYAxes ?? new AxisY[0])
+                    foreach (AxisY axisY in m_viewXY.m_listYAxes ?? new List<AxisY>())
                     {
                         if (axisY.m_bUsePalette && axisY.YZB != null && axisY.YZB.m_palette != null)
                         {

@@ -743,7 +743,7 @@ namespace Arction.WinForms.Charting
 						axis.CME(ref firstBreak, ref lastBreak, ref firstBreakPos, ref lastBreakPos);
 						// Only the first scale break is drawn here, and only when its style is not
 						// Hidden.
-						if (firstBreak != null && firstBreak.m_style != ScaleBreakStyle.Hidden)
+						if (firstBreak != null && firstBreak.m_style != AxisRangeGapStyle.None)
 						{
 							ZWC(axis, null, firstBreak);
 						}

@@ -822,7 +822,7 @@ namespace Arction.WinForms.Charting
                     if ((axis.JLE(stage) && FE.O(segment, null)) && (0 <= segment.I))
                     {
                         ScaleBreak scaleBreak = axis.DZB[segment.I];
-                        if (scaleBreak.m_style != ScaleBreakStyle.Off)
+                        if (scaleBreak.m_style != AxisRangeGapStyle.None)
                         {
                             this.ZWC(axis, segment, scaleBreak);
                         }
@@ -876,7 +876,7 @@ namespace Arction.WinForms.Charting
                         BatchTextDrawItem titleItem = this.BXC(axis, axis.m_title, titleY, ref titleItems, false);
                         titleDrawItems.Add(titleItem);
                         axis.m_title.m_iDistanceFromAxis = savedDistance;
-                        if ((this.m_viewXY.FS.Item == axis.m_title) && (axis.m_title.m_mouseHighlight != TextHighlight.None))
+                        if ((this.m_viewXY.FS.Item == axis.m_title) && (axis.m_title.m_mouseHighlight != MouseOverHighlight.None))
                         {
                             titleItem.m_color = this.JWC(axis.m_title);
                         }
@@ -919,7 +919,7 @@ namespace Arction.WinForms.Charting
                         BatchTextDrawItem unitsItem = this.BXC(axis, axis.m_units, titleY, ref titleItems, true);
                         titleDrawItems.Add(unitsItem);
                         axis.m_units.m_iDistanceFromAxis = savedUnitsDistance;
-                        if ((this.m_viewXY.FS.Item == axis.m_units) && (axis.m_units.m_mouseHighlight != TextHighlight.None))
+                        if ((this.m_viewXY.FS.Item == axis.m_units) && (axis.m_units.m_mouseHighlight != MouseOverHighlight.None))
                         {
                             unitsItem.m_color = this.JWC(axis.m_units);
                         }

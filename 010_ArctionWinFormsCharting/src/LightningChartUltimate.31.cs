@@ -301,7 +301,7 @@ namespace Arction.WinForms.Charting
 			yAxis.CoordToValue(location.Y, out yValue);
 			title.AxisValuePosition = new PointDouble2D(xValue, yValue);
 			BatchTextDrawItem item = new BatchTextDrawItem(title, title, title.m_strTitleText, location, title.m_font, title.m_color, vertAlign, horizAlign, title.m_dAngle, ref title.m_textBounds);
-			if (((object)title == m_viewXY.HighlightedObject.Item) && (title.m_mouseHighlight != AxisTitleMouseHighlight.None))
+			if (((object)title == m_viewXY.HighlightedObject.Item) && (title.m_mouseHighlight != MouseOverHighlight.None))
 			{
 				item.m_color = GetTitleHighlightColor(title);
 			}

@@ -316,7 +316,7 @@ namespace Arction.WinForms.Charting
                     // This restores the style saved before the ColorOnly switch. It runs whether
                     // or not the switch took place.
                     fill.m_enumStyle = fillStyle;
-                    if (annotation.LO != MouseOverHighlight.None)
+                    if (annotation.LO != MouseItemBase.ObjectMouseState.Idle)
                     {
                         if (annotation.m_mouseHighlight == MouseOverHighlight.Blink || annotation.m_mouseHighlight == MouseOverHighlight.Simple)
                         {

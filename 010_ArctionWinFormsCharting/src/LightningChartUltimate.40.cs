@@ -487,7 +487,7 @@ namespace Arction.WinForms.Charting
                         else
                         {
                             bool atLeftEdge = false;
-                            if (m_viewXY.m_barViewOptions.m_enumStacking == BarStacking.NonStacked)
+                            if (m_viewXY.m_barViewOptions.m_enumStacking == BarsStacking.None)
                             {
                                 // In non-stacked mode a negative value makes the bar grow the
                                 // other way from zero, so the requested side flips for negative

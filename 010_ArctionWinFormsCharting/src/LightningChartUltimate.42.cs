@@ -596,7 +596,7 @@ namespace Arction.WinForms.Charting
 									LineSeriesCoordinateSolveResult solveResult =
 										((ISingleLineSeriesSolveResultReturningSeries)series).SolveYCoordAtXCoord(zaPixel, false);
 
-									if (solveResult.SolveStatus == SolveResult.Ok)
+									if (solveResult.SolveStatus == LineSeriesSolveStatus.OK)
 									{
 										bool singlePoint = false;
 

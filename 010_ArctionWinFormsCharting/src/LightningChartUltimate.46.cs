@@ -568,7 +568,7 @@ namespace Arction.WinForms.Charting
                                     // are generated from batchitem.
                                     if (title == this.m_viewXY.m_highlightedTitle.Item)
                                     {
-                                        if (title.m_mouseHighlight != MouseHighlight.None)
+                                        if (title.m_mouseHighlight != MouseOverHighlight.None)
                                         {
                                             batchitem.m_color = GetMouseHighlightColor(title);
                                         }

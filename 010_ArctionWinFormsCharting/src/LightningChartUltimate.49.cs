@@ -384,7 +384,7 @@ namespace Arction.WinForms.Charting
 								else
 								{
 									bool anchorAtLeft;
-									if (this.m_viewXY.m_barViewOptions.m_enumStacking == BarsStackingMode.None)
+									if (this.m_viewXY.m_barViewOptions.m_enumStacking == BarsStacking.None)
 									{
 										// Without stacking, the anchor side flips with axis
 										// reversal and with the sign of the value. For example,

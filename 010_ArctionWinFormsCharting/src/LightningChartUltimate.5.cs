@@ -40,7 +40,7 @@ namespace Arction.WinForms.Charting
 			}
 			else if (series is SurfaceGridSeries3D)
 			{
-				separatorWidth = (float)((((SurfaceGridSeries3D)series).m_contourLineType == ContourLineType3D.None) ? 0.0 : contourLineWidth);
+				separatorWidth = (float)((((SurfaceGridSeries3D)series).m_contourLineType == Arction.RenderingDefinitions.ContourLineType3D.None) ? 0.0 : contourLineWidth);
 			}
 			else if (series is SurfaceMeshSeries3D)
 			{
@@ -48,7 +48,7 @@ namespace Arction.WinForms.Charting
 			}
 			else if (series is IntensitySeriesBase)
 			{
-				separatorWidth = (float)((((IntensitySeriesBase)series).m_contourLineType == ContourLineType3D.None) ? 0.0 : contourLineWidth);
+				separatorWidth = (float)((((IntensitySeriesBase)series).m_contourLineType == ContourLineTypeXY.None) ? 0.0 : contourLineWidth);
 			}
 			// Rounds the separator width to the nearest whole pixel. Separators are placed on
 			// integer x positions below.
@@ -346,7 +346,7 @@ namespace Arction.WinForms.Charting
 			else if (series is IntensitySeriesBase)
 			{
 				IntensitySeriesBase intensitySeriesBase = series as IntensitySeriesBase;
-				if (intensitySeriesBase.m_wireframeType != PaletteWireframeType.None)
+				if (intensitySeriesBase.m_wireframeType != SurfaceWireframeType.None)
 				{
 					drawDataList = DNC(left, top, width, height, gridWidth, gridHeight, intensitySeriesBase.m_lineStyleWireframe, ExtensionsClass.DC(intensitySeriesBase.m_wireframeType), steps, stepIndex, intensitySeriesBase.m_palette.m_type == PaletteType.Gradient);
 				}
@@ -408,7 +408,7 @@ namespace Arction.WinForms.Charting
 			else if (series is IntensitySeriesBase)
 			{
 				IntensitySeriesBase intensitySeriesBase = series as IntensitySeriesBase;
-				if (intensitySeriesBase.m_wireframeType != PaletteWireframeType.None)
+				if (intensitySeriesBase.m_wireframeType != SurfaceWireframeType.None)
 				{
 					drawDataList = CNC(left, top, width, height, intensitySeriesBase.m_lineStyleWireframe, ExtensionsClass.DC(intensitySeriesBase.m_wireframeType), steps, stepIndex, gridWidth, gridHeight, intensitySeriesBase.m_palette.m_type == PaletteType.Gradient, option);
 				}

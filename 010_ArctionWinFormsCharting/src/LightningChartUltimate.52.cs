@@ -1022,7 +1022,7 @@ namespace Arction.WinForms.Charting
 					if (0 <= stripsRectangle.I)
 					{
 						var tmpScaleBreak = axis.DZB[stripsRectangle.I];
-						if (tmpScaleBreak.m_style != ScaleBreakStyle.Off)
+						if (tmpScaleBreak.m_style != AxisRangeGapStyle.None)
 						{
 							JBD(axis, stripsRectangle, tmpScaleBreak);
 

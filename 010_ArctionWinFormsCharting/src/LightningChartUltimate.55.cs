@@ -1005,7 +1005,7 @@ namespace Arction.WinForms.Charting
                 {
                     glBR = GN.VB(ptdRectangle, dAngle,
                         fillTmp.m_color,
-                        fillTmp.m_enumGradientFillType == ColorGradientFillType.LinearWithEndColor ? fillTmp.m_color: fillTmp.m_colorGradient,
+                        fillTmp.m_enumGradientFillType == GradientFill.Linear ? fillTmp.m_color: fillTmp.m_colorGradient,
                         gradientWithRotation);
                 }
                 else
@@ -1013,7 +1013,7 @@ namespace Arction.WinForms.Charting
                     glBR = this.GN.VB(ptOrigin, ptCenter, (float)rfOutX,
                         (float)rfOutY, (float)dAngle,
                         fillTmp.m_color,
-                        fillTmp.m_enumGradientFillType == ColorGradientFillType.LinearWithEndColor ? fillTmp.m_color : fillTmp.m_colorGradient);
+                        fillTmp.m_enumGradientFillType == GradientFill.Linear ? fillTmp.m_color : fillTmp.m_colorGradient);
                 }
             }
             else
@@ -1021,7 +1021,7 @@ namespace Arction.WinForms.Charting
                 // With bUseOld false, the angle and pivot are ignored except for the gradient
                 // direction.
                 glBR = this.GN.VB(ptdRectangle, 0, fillTmp.m_color,
-                    fillTmp.m_enumGradientFillType == ColorGradientFillType.LinearWithEndColor ? fillTmp.m_color : fillTmp.m_colorGradient,
+                    fillTmp.m_enumGradientFillType == GradientFill.Linear ? fillTmp.m_color : fillTmp.m_colorGradient,
                     gradientWithRotation);
             }
 

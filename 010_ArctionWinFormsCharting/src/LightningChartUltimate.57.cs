@@ -37,7 +37,7 @@ namespace Arction.WinForms.Charting
             }
             else if (series is Series3D.SurfaceGridSeries3D)
             {
-                contourWidth = (float)(((series as Series3D.SurfaceGridSeries3D).m_contourLineType == ContourLineType3D.None) ? 0.0 : contourLineWidth);
+                contourWidth = (float)(((series as Series3D.SurfaceGridSeries3D).m_contourLineType == Arction.RenderingDefinitions.ContourLineType3D.None) ? 0.0 : contourLineWidth);
             }
             else if (series is Series3D.SurfaceMeshSeries3D)
             {
@@ -420,7 +420,7 @@ namespace Arction.WinForms.Charting
             }
             else if (series is Series3D.SurfaceGridSeries3D)
             {
-                contourWidth = (float)(((series as Series3D.SurfaceGridSeries3D).m_contourLineType == ContourLineType3D.None) ? 0.0 : contourLineWidth);
+                contourWidth = (float)(((series as Series3D.SurfaceGridSeries3D).m_contourLineType == Arction.RenderingDefinitions.ContourLineType3D.None) ? 0.0 : contourLineWidth);
             }
             else if (series is Series3D.SurfaceMeshSeries3D)
             {

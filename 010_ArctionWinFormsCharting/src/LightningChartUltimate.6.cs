@@ -574,7 +574,7 @@ namespace Arction.WinForms.Charting
             // back after the background and FGD have used the highlighted colours.
             Color cTemp = legendBox.m_fill.m_color;
             Color cGradTemp = legendBox.m_fill.m_colorGradient;
-            if (legendBox.LO != UIElementMouseState.NormalNoMouse)
+            if (legendBox.LO != MouseItemBase.ObjectMouseState.Idle)
             {
                 if (legendBox.m_mouseHighlight == MouseOverHighlight.Blink)
                 {
@@ -748,7 +748,7 @@ namespace Arction.WinForms.Charting
 
                     if (m_viewXY.m_listChartEventMarkers != null)
                     {
-                        foreach (ChartEventMarker chObj in m_viewXY.m_listChartEventMarkers ?? new ChartEventMarker[] { })
+                        foreach (ChartEventMarker chObj in m_viewXY.m_listChartEventMarkers ?? new List<ChartEventMarker>())
                         {
                             if (disposeDrawData)
                             {

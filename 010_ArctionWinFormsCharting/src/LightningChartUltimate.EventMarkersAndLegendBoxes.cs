@@ -49,7 +49,7 @@ namespace Arction.WinForms.Charting
             if (m_viewXY.m_listChartEventMarkers != null)
             {
                 #region CALCULATE COORDINATES
-                foreach( var m in m_viewXY.m_listChartEventMarkers ?? new ChartEventMarker[0] )
+                foreach( var m in m_viewXY.m_listChartEventMarkers ?? new List<ChartEventMarker>() )
                 {
                     // This runs before the visibility check, so hidden markers bound to the X axis
                     // also get YEC with the view.
@@ -696,7 +696,7 @@ namespace Arction.WinForms.Charting
             bool areLegendBoxesVisible = false;
             if( m_viewXY.m_listLegendBoxes != null )
             {
-                foreach( LegendBoxXY l in m_viewXY.m_listLegendBoxes ?? new LegendBoxXY[0] )
+                foreach( LegendBoxXY l in m_viewXY.m_listLegendBoxes ?? new List<LegendBoxXY>() )
                 {
                    if (l.m_bVisible == true)
                    {

@@ -270,8 +270,11 @@ namespace Arction.WinForms.Charting
             DrawAnnotationText(annotationBase, pointFloat, pointFloat2);
         }
 
-        internal object Pie_CanDrawLegendItem(LegendBoxPie3D legendBoxPie3D, ref RectangleF rectangleF, bool flag)
-        { return default(object); }
+        /// <summary>The pie legend item's rectangle is clipped to the legend box' content; false when nothing shows.</summary>
+        internal bool Pie_CanDrawLegendItem(LegendBoxPie3D legendBoxPie3D, ref RectangleF rectangleF, bool flag)
+        {
+            return ClipToLegendBoxContent(legendBoxPie3D, ref rectangleF, flag);
+        }
 
         /// <summary>DrawAxesYMulti under the name its callers use.</summary>
         internal void OWC(bool flag, bool flag2)
@@ -417,7 +420,7 @@ namespace Arction.WinForms.Charting
             DrawPolarSectors(behind);
         }
 
-        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, List<BatchTextDrawItem> list)
+        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, ref List<BatchTextDrawItem> list)
         { return default(BatchTextDrawItem); }
 
         /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
@@ -648,8 +651,8 @@ namespace Arction.WinForms.Charting
             RenderConstantLines(axisX, lB, rectangle);
         }
 
-        internal PointFloat[] YQC(IE iE, AxisY axisY, int value, float value2, float value3, int[] ints)
-        { return default(PointFloat[]); }
+        internal PointFloat[] YQC(IE iE, AxisY axisY, int value, out float value2, out float value3, out int[] ints)
+        { value2 = default; value3 = default; ints = default;  return default(PointFloat[]); }
 
         /// <summary>GetAxisXDrawInfo under the name its callers use.</summary>
         internal void ZQC(SeriesBaseXY seriesBaseXY, double value, double value2, int value3, ref int value4, ref float value5, ref float value6, out AxisX axisX, ref double value7, ref double value8, out double value9)
@@ -833,11 +836,11 @@ namespace Arction.WinForms.Charting
         internal void DrawLegendBoxBeforeMeasureText(LegendBoxBase legendBoxBase, object item, object item2, object item3, object item4, object item5, bool flag)
         {}
 
-        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, int value5, int value6, int value7, int value8, int value9, int value10, int value11, int value12, PointInt pointInt)
-        {}
+        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
+        { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
 
-        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, int value5, int value6, int value7, int value8, int value9, int value10, int value11, int value12, PointInt pointInt)
-        {}
+        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
+        { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
 
         internal void ClipString_Rev3(ref string text, Font font, object item, ref RectangleF rectangleF, int value)
         {}

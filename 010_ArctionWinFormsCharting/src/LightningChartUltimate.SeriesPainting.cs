@@ -565,7 +565,7 @@ namespace Arction.WinForms.Charting
 				}
 
 				// Same as above, but also skipped when the fill's filter is None.
-				bool bitmapSmoothingFilterSet = fill.m_bitmapSmoothingFilter != Arction.RenderingDefinitions.TextureFilter.None && this.m_renderOptions.m_uiAntiAliasLevel != 0;
+				bool bitmapSmoothingFilterSet = fill.m_bitmapSmoothingFilter != BitmapSmoothing.None && this.m_renderOptions.m_uiAntiAliasLevel != 0;
 
 				if (bitmapSmoothingFilterSet)
 				{

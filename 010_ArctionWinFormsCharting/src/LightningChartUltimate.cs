@@ -330,7 +330,7 @@ namespace Arction.WinForms.Charting
                         x.DoResetAxisScalingIfDirty( m_viewXY );
                     }
 
-                    if ( x.m_bVisible && x.m_scalingContinuation != ScalingContinuation.Default )
+                    if ( x.m_bVisible && x.m_scalingContinuation != AxisXYBase.ScalingOperation.None )
                         x.StartContinuousScaling();
                 }
            }
@@ -344,7 +344,7 @@ namespace Arction.WinForms.Charting
                         y.DoResetAxisScalingIfDirty( m_viewXY );
                     }
 
-                    if ( y.m_bVisible && y.m_scalingContinuation != ScalingContinuation.Default )
+                    if ( y.m_bVisible && y.m_scalingContinuation != AxisXYBase.ScalingOperation.None )
                         y.StartContinuousScaling();
                 }
             }

@@ -51,7 +51,7 @@ namespace Arction.WinForms.Charting
 				if (data.m_bVisible == false)
 					continue;
 
-				bool bIsMouseOver = ((this.m_view3D.FS.Item == data) && (data.m_mouseHighlight != MouseOverPointHighlight.None));
+				bool bIsMouseOver = ((this.m_view3D.FS.Item == data) && (data.m_mouseHighlight != MouseOverHighlight.None));
 
 				// Keep the undarkened value so it can be put back after the volume is rebuilt with
 				// the hover tint, e.g. 0.5 darkens to 0.4 per channel.

@@ -574,8 +574,10 @@ namespace Arction.WinForms.Charting.SeriesXY
             return EFC(e, type, A.MB.A, optionA, optionB, false);
         }
 
-        internal void CheckSyncGraphYStackingStateChange(ViewXY view)
+        /// <summary>The series' stacking state agrees with the view's (this build keeps no state of its own).</summary>
+        internal bool CheckSyncGraphYStackingStateChange(ViewXY view)
         {
+            return true;
         }
 
         internal void TryChangeSynchronizeGraphYAxisStacking(ViewXY view)

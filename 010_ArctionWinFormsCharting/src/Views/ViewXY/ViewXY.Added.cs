@@ -301,14 +301,16 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return SND(series);
         }
 
-        internal void CheckXAxisIndex(SeriesBaseXY series)
+        internal bool CheckXAxisIndex(SeriesBaseXY series)
         {
             series.SetDefaultsForUninitializedFields(this);
+            return series.m_iAssignXAxisIndex >= 0 && m_listXAxes != null && series.m_iAssignXAxisIndex < m_listXAxes.Count;
         }
 
-        internal void CheckYAxisIndex(SeriesBaseXY series)
+        internal bool CheckYAxisIndex(SeriesBaseXY series)
         {
             series.SetDefaultsForUninitializedFields(this);
+            return series.m_iAssignYAxisIndex >= 0 && m_listYAxes != null && series.m_iAssignYAxisIndex < m_listYAxes.Count;
         }
 
         /// <summary>The intensity series shown in the legend box of the index.</summary>
