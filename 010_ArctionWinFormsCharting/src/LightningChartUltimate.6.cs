@@ -734,7 +734,7 @@ namespace Arction.WinForms.Charting
         {
             if (m_rd != null)
             {
-                this.BC(ref QD);
+                ExtensionsClass.BC(this, ref QD);
 
                 // Draw data is disposed only for reasons RB.C and RB.F. For any other reason event
                 // marker draw data is kept and only marked dirty.

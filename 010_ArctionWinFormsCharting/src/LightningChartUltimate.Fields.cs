@@ -85,7 +85,7 @@ namespace Arction.WinForms.Charting
         internal EJ YD;
         internal RendererDeviceType WF;
         internal RenderDeviceChangeState m_renderDeviceChanged;
-        internal ViewRoundBase m_viewRound;
+        internal View3DBase m_viewRound;
         internal CustomLicense DJ;
         internal DJ VD;
         internal CJ WD;

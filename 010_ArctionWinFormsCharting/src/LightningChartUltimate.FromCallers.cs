@@ -84,6 +84,17 @@ namespace Arction.WinForms.Charting
             get { return MeasureTextWithEngine; }
         }
 
+        /// <summary>The ChartError and RenderingEngineChanged handlers under the names the frame raises them by.</summary>
+        internal ChartErrorHandler EJ
+        {
+            get { return ChartError; }
+        }
+
+        internal RenderingEngineChangedHandler GJ
+        {
+            get { return RenderingEngineChanged; }
+        }
+
         internal MultiTouchDownEventHandler GO;
         internal MultiTouchMoveEventHandler HO;
         internal Action HJ;

@@ -58,6 +58,11 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
         }
 
+        /// <summary>A 3D view keeps no document size of its own (the round views reset their zoom).</summary>
+        internal void ResetViewDocumentSize()
+        {
+        }
+
         /// <summary>A touch gesture ended.</summary>
         internal void AGC()
         {
