@@ -1586,7 +1586,7 @@ namespace Arction.WinForms.Charting
                     // The previous tick draw data is disposed before the reference is replaced, so
                     // only the new data stays owned by the axis.
                     ExtensionsClass.DisposeSafe(axis.m_axisMajorTicksDrawData as DrawData);
-                    axis.m_axisMajorTicksDrawData = newData;
+                    axis.m_axisMajorTicksDrawData = newData as DrawData;
                 }
 
                 // Create minor ticks
@@ -1785,9 +1785,9 @@ namespace Arction.WinForms.Charting
                 DrawData.Dispose(axis.m_axisNibDrawData2);
                 // The body and both nibs are always replaced together, even when mouse scaling is
                 // off and the nibs were not positioned.
-                axis.m_axisBodyDrawData = abdd;    // axis Body
-                axis.m_axisNibDrawData1 = andd1;    // nib 1
-                axis.m_axisNibDrawData2 = andd2;
+                axis.m_axisBodyDrawData = abdd as DrawData;    // axis Body
+                axis.m_axisNibDrawData1 = andd1 as DrawData;    // nib 1
+                axis.m_axisNibDrawData2 = andd2 as DrawData;
 
                 if (axis.m_title != null)
                 {

@@ -22,7 +22,7 @@ namespace Arction.WinForms.Charting.Axes
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("3D axis base class.")]
-	public class Axis3DBase : AxisBase
+	public partial class Axis3DBase : AxisBase
 	{
 		[NonSerialized]
 		internal object m_drawData1;
@@ -2057,11 +2057,11 @@ namespace Arction.WinForms.Charting.Axes
 		[NonSerialized]
 		internal BatchTextDrawItem m_axisTitle1DrawItem;
 		[NonSerialized]
-		internal BatchTextDrawItem m_title1ShadowDrawItem;
+		internal List<BatchTextDrawItem> m_title1ShadowDrawItem;
 		[NonSerialized]
 		internal BatchTextDrawItem m_units1DrawItem;
 		[NonSerialized]
-		internal BatchTextDrawItem m_units1ShadowDrawItem;
+		internal List<BatchTextDrawItem> m_units1ShadowDrawItem;
 		[NonSerialized]
 		internal List<BatchTextDrawItem> m_labelDrawItems = new List<BatchTextDrawItem>();
 
