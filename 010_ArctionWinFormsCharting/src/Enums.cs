@@ -557,6 +557,8 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		[Description("Grid line only.")]
 		Grid = 2,
+		// The spelling of the main control's 3D axis ticks.
+		Normal = TickAndGrid,
 	}
 
 	/// <summary>

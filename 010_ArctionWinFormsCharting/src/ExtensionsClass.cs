@@ -996,6 +996,7 @@ namespace Arction.WinForms.Charting{
         internal static int A(int colorFrom, int colorTo, double positionPercents) { return colorFrom.BlendArgb(colorTo, positionPercents); }
         internal static int CalculateGradientArgb(int colorFrom, int colorTo, double positionPercents) { return colorFrom.BlendArgb(colorTo, positionPercents); }
         internal static Color ArgbToColor(uint argb) { return Color.FromArgb(unchecked((int)argb)); }
+        internal static Color ArgbToColor(int argb) { return Color.FromArgb(argb); }
 
         internal static Alignment GC(YAxisTitleAlignmentHorizontal alignment) { return alignment.ToAlignment(); }
         internal static double FC(Alignment alignment) { return alignment.ToFactor(); }

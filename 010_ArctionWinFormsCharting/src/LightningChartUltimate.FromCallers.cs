@@ -817,8 +817,11 @@ namespace Arction.WinForms.Charting
             return CalculateMinorTickValues(majorValues, axis);
         }
 
-        internal object ColorActiveElement(AxisTitle3D axisTitle3D)
-        { return default(object); }
+        /// <summary>The colour of a highlighted title: the blink colour, or the simple highlight's.</summary>
+        internal Color ColorActiveElement(AxisTitle3D axisTitle3D)
+        {
+            return axisTitle3D.m_mouseHighlight == MouseOverHighlight.Blink ? ad : DefaultColors.SimpleHighlightGradient;
+        }
 
         internal void XSC(SurfaceSeries3DBase surfaceSeries3DBase)
         {}

@@ -73,6 +73,11 @@ namespace Arction.WinForms.Charting
             return result;
         }
 
+        internal static DrawData MakeLineDrawData3D(this IRenderingEngine rd, SharpDX.Vector3[] coords, bool separateLines, float width, LineOptimization optimization, LinePattern linePattern, int patternScale, LineAntialias aa, Color[] colors, LineJointMitering joint)
+        {
+            return rd.MakeLineDrawData3D(coords, separateLines, width, optimization, linePattern, patternScale, aa, System.Array.ConvertAll(colors, c => (ColorRD)c), joint);
+        }
+
         internal static DrawData MakeRectListDrawData(this IRenderingEngine rd, RectangleF[] rectangles, ColorRD color, ColorRD colorGradient, RenderingDefinitions.Direction gradientDirection, float borderWidth, ColorRD borderColor)
         {
             return rd.MakeRectListDrawData(System.Array.ConvertAll(rectangles, r => (RectangleRD)r), color, colorGradient, gradientDirection, borderWidth, borderColor);

@@ -1540,7 +1540,9 @@ namespace Arction.RenderingDefinitions
 		Triangles0 = TriangleList,
 		Triangles2 = TriangleTextured,
 		VertexIndexDataCountWrong = 53,
-		WireFrame = Line3DGeometry
+		WireFrame = Line3DGeometry,
+		// The spelling of 010's 3D axis ticks.
+		ArbitraryLine = LineListPrimitives
 	}
 
 	/// <summary>
