@@ -179,7 +179,7 @@ namespace Arction.WinForms.Charting
                 // A segment narrows the horizontal range to its own rectangle. The right limit is
                 // cut to the segment's right edge plus 0.5 only when that edge lies left of the
                 // plot's right edge.
-                if (FE.O(segment, null))
+                if (global::A.FE.O(segment, null))
                 {
                     leftLimit = (int) segment.J.Left;
                     rightLimit = (int) ((rightLimit < segment.J.Right) ? rightLimit : (segment.J.Right + 0.5f));
@@ -206,7 +206,7 @@ namespace Arction.WinForms.Charting
                 int lastLabelEdge = -axis.NVB / 2;
                 if (axis.m_bReversed)
                 {
-                    if (FE.O(segment, null))
+                    if (global::A.FE.O(segment, null))
                     {
                         lastLabelEdge = (int) (segment.J.Right + (axis.NVB / 2));
                     }
@@ -489,7 +489,7 @@ namespace Arction.WinForms.Charting
                         if (0 < this.XL.Count)
                         {
                             RectangleF clipRect = this.m_rd.GetClipRect();
-                            if (FE.O(segment, null))
+                            if (global::A.FE.O(segment, null))
                             {
                                 this.m_rd.SetClipRect(segment.J);
                             }
@@ -531,7 +531,7 @@ namespace Arction.WinForms.Charting
                         {
                             // With a segment, the grid is limited to the segment rectangle through
                             // the stencil, which is disabled again after drawing.
-                            if (FE.O(segment, null))
+                            if (global::A.FE.O(segment, null))
                             {
                                 object stencilData = this.m_rd.MakeRectangleRotatedDrawData(segment.J, 0.0, Color.White);
                                 this.m_rd.DrawDataAsStencil(stencilData);
@@ -543,7 +543,7 @@ namespace Arction.WinForms.Charting
                         {
                             this.m_rd.DrawWithDrawData(axis.IYB);
                         }
-                        if (FE.O(segment, null))
+                        if (global::A.FE.O(segment, null))
                         {
                             this.m_rd.DisableStencil();
                         }
@@ -560,7 +560,7 @@ namespace Arction.WinForms.Charting
                             if (axis.m_bCustomTicksEnabled)
                             {
                                 int[] colorArray = null;
-                                if (FE.O(segment, null))
+                                if (global::A.FE.O(segment, null))
                                 {
                                     colorArray = axis.VLE(majorGridPoints, colorsForSolidPartOfLine, tickIsBolds, this.m_viewXY, at, (int) segment.J.Width, axis.m_majorGrid);
                                 }
@@ -581,28 +581,28 @@ namespace Arction.WinForms.Charting
                         }
                         if (stage == 0)
                         {
-                            if (FE.O(segment, null))
+                            if (global::A.FE.O(segment, null))
                             {
                                 object stencilData = this.m_rd.MakeRectangleRotatedDrawData(segment.J, 0.0, Color.White);
                                 this.m_rd.DrawDataAsStencil(stencilData);
                                 Arction.RenderingEngine.DrawData.DisposeAndNull(ref stencilData);
                             }
                             this.m_rd.DrawWithDrawData(axis.HYB);
-                            if (FE.O(segment, null))
+                            if (global::A.FE.O(segment, null))
                             {
                                 this.m_rd.DisableStencil();
                             }
                         }
                         else
                         {
-                            if (FE.O(segment, null))
+                            if (global::A.FE.O(segment, null))
                             {
                                 object stencilData = this.m_rd.MakeRectangleRotatedDrawData(segment.J, 0.0, Color.White);
                                 this.m_rd.DrawDataAsStencil(stencilData);
                                 Arction.RenderingEngine.DrawData.DisposeAndNull(ref stencilData);
                             }
                             this.m_rd.DrawWithDrawData(axis.JYB);
-                            if (FE.O(segment, null))
+                            if (global::A.FE.O(segment, null))
                             {
                                 this.m_rd.DisableStencil();
                             }
@@ -630,7 +630,7 @@ namespace Arction.WinForms.Charting
                     }
                     axisRect.Width = (float) plotWidth;
                     axisRect.Height = (float) axis.m_dAxisThickness;
-                    if (FE.O(segment, null))
+                    if (global::A.FE.O(segment, null))
                     {
                         RectangleF stencilRect;
                         axisRect.X = segment.J.Left;
@@ -689,7 +689,7 @@ namespace Arction.WinForms.Charting
                         }
                         // Minor tick data is cached per axis index. With a segment it is rebuilt
                         // on every call, because the clip limits change per segment.
-                        if ((dataDrawItemMinorTicks[axisIndex] == null) || FE.O(segment, null))
+                        if ((dataDrawItemMinorTicks[axisIndex] == null) || global::A.FE.O(segment, null))
                         {
                             PointFloat[] clippedMinorTicks = this.RWC(minorTickPoints, leftLimit, rightLimit);
                             if (dataDrawItemMinorTicks[axisIndex] != null)
@@ -741,7 +741,7 @@ namespace Arction.WinForms.Charting
                             Arction.RenderingEngine.DrawData.Dispose(dataDrawItemMajorTicks);
                         }
                     }
-                    if (FE.O(segment, null))
+                    if (global::A.FE.O(segment, null))
                     {
                         this.m_rd.DisableStencil();
                     }
@@ -819,7 +819,7 @@ namespace Arction.WinForms.Charting
                     }
                     // Scale-break marks are drawn only for segments with a non-negative index
                     // whose break style is not Off.
-                    if ((axis.JLE(stage) && FE.O(segment, null)) && (0 <= segment.I))
+                    if ((axis.JLE(stage) && global::A.FE.O(segment, null)) && (0 <= segment.I))
                     {
                         ScaleBreak scaleBreak = axis.DZB[segment.I];
                         if (scaleBreak.m_style != AxisRangeGapStyle.None)

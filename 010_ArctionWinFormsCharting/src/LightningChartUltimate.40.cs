@@ -24,7 +24,7 @@ namespace Arction.WinForms.Charting
 
             double rangeMin = xAxis.m_dMinimum;
             double rangeMax = xAxis.m_dMaximum;
-            // When FE.O(viewRange, null) holds, the X range comes from viewRange instead of the
+            // When global::A.FE.O(viewRange, null) holds, the X range comes from viewRange instead of the
             // axis minimum and maximum.
             if (global::A.FE.O(viewRange, null))
             {

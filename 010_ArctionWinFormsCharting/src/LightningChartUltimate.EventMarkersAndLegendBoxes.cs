@@ -543,7 +543,7 @@ namespace Arction.WinForms.Charting
                 dd.C + 2.0f * flagOffSetValue);
             }
 
-            // Page 1 always stores the rectangle. With a clip area (FE.O(clipArea, null)), page 0
+            // Page 1 always stores the rectangle. With a clip area (global::A.FE.O(clipArea, null)), page 0
             // keeps its previous rectangle unless the new one intersects clipArea.J.
             if (page == 1)
                 marker.m_rectSymbolPage1 = r;
