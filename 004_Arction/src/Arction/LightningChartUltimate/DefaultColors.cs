@@ -14,7 +14,7 @@ namespace Arction.WinForms.Charting
 	/// Default colors.
 	/// </summary>
 	[Description("Default colors.")]
-	public static class DefaultColors
+	public static partial class DefaultColors
 	{
 		/// <summary>
 		/// Default color theme used by LightningChart.
