@@ -114,6 +114,9 @@ namespace Arction.WinForms.Charting
             OtherMouseButtonClick = OtherMouseButtonSelected,
             OtherMouseButtonDoubleClick = OtherMouseButtonOpen,
             OtherMouseButtonUp = OtherMouseButtonRelease,
+            /// <summary>No action, under the names the XY view uses.</summary>
+            None = Idle,
+            NoAction = Idle,
         };
         #endregion
 

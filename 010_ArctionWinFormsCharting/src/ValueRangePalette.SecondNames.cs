@@ -4,16 +4,11 @@ namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// The palette's step lists and their update under the names the chart's drawing code uses (written for this
-    /// build from those callers): the valid steps, sorted and unique (NQ, m_rgRanges, m_aSteps), the visible steps,
-    /// sorted from the minimum on (OQ, SortedSteps), and RFD, which makes both again from the steps.
+    /// build from those callers): the valid steps, sorted and unique (m_rgRanges, m_aSteps), the visible steps,
+    /// sorted from the minimum on (SortedSteps).
     /// </summary>
     public partial class ValueRangePalette
     {
-        internal List<PaletteStep> NQ
-        {
-            get { return m_listValidSteps; }
-        }
-
         internal List<PaletteStep> m_rgRanges
         {
             get { return m_listValidSteps; }
@@ -22,11 +17,6 @@ namespace Arction.WinForms.Charting
         internal List<PaletteStep> m_aSteps
         {
             get { return m_listValidSteps; }
-        }
-
-        internal List<PaletteStep> OQ
-        {
-            get { return m_listVisibleSteps; }
         }
 
         internal List<PaletteStep> SortedSteps
@@ -38,11 +28,6 @@ namespace Arction.WinForms.Charting
         internal object m_ownerChartNode
         {
             get { return m_owner; }
-        }
-
-        internal void RFD()
-        {
-            UpdateValidSteps();
         }
     }
 }

@@ -1,0 +1,146 @@
+// Written for this build from its callers in the XY view, its axis layout, the axes and the XY series: the chart's
+// members they use under their names (the update pair, the graph area's extent, the view's locks and counters).
+using System;
+using System.Windows.Forms;
+using Arction.RenderingDefinitions;
+using Arction.WinForms.Charting.Views.ViewXY;
+
+namespace Arction.WinForms.Charting
+{
+    public partial class LightningChartUltimate
+    {
+        /// <summary>The lock of the XY view's zoom and pan counters.</summary>
+        internal readonly object m_chartDrawOrMouseMutex = new object();
+        internal readonly object EventChainSync = new object();
+
+        /// <summary>Zoom and pan operations under way (the XY view raises it while it zooms).</summary>
+        internal int m_lockCount;
+        /// <summary>Axis fits under way that keep the graph from updating after each axis.</summary>
+        internal int GraphUpdateSuspendCounter;
+        internal BufferScheduledToRecreationX BufferScheduledToRecreation;
+        /// <summary>The layout kept from the last frame; null makes the next frame lay out again.</summary>
+        internal object m_renderLayoutCache;
+        internal bool m_bWholeViewDirty;
+        internal ePerformanceGraphics m_ePerformanceGraphicsActual;
+
+        /// <summary>The internal BeginUpdate / EndUpdate pair.</summary>
+        internal void MLC()
+        {
+            InternalBeginUpdate();
+        }
+
+        internal void NLC()
+        {
+            InternalEndUpdate();
+        }
+
+        /// <summary>The graph area is the control's client area; the view's margins are measured inside it.</summary>
+        internal int GraphAreaRight
+        {
+            get { return ClientSize.Width; }
+        }
+
+        internal int GraphAreaBottom
+        {
+            get { return ClientSize.Height; }
+        }
+
+        internal int GraphAreaHeight
+        {
+            get { return ClientSize.Height; }
+        }
+
+        internal int m_iMasterGraphGridHeight
+        {
+            get { return ClientSize.Height; }
+        }
+
+        /// <summary>The last mouse position over the chart.</summary>
+        internal int axisPixelX
+        {
+            get { return m_iMouseX; }
+        }
+
+        internal int axisPixelY
+        {
+            get { return m_iMouseY; }
+        }
+
+        /// <summary>Device pixels per device independent pixel.</summary>
+        internal float RenderScale
+        {
+            get { return GF; }
+        }
+
+        internal Keys GetLastKeyData()
+        {
+            return GetModifierKeys();
+        }
+
+        internal bool IsActiveViewXY(bool ignored)
+        {
+            return m_chartType == ActiveView.ViewXY;
+        }
+
+        /// <summary>True on the thread that owns the control (where the frames are made).</summary>
+        internal bool CheckIfRenderThread(bool ignored)
+        {
+            return !InvokeRequired;
+        }
+
+        internal void ForceRecalculationOfAxisLayout(bool ignored)
+        {
+            m_renderLayoutCache = null;
+            if (m_viewXY != null)
+                m_viewXY.SetDirtyAxes(false);
+        }
+
+        internal void ClearLabelCache(bool ignored)
+        {
+            m_renderLayoutCache = null;
+        }
+
+        /// <summary>The data extremes changed: the next frame lays the view out again.</summary>
+        internal void OnExtremesChanged()
+        {
+            m_bWholeViewDirty = true;
+        }
+
+        internal void Warning(MessageSeverity severity, MessageType type, object source, string details, string stackTrace, bool forceThrow, Exception internalError)
+        {
+            GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
+        }
+
+        internal bool InvokeSafely(Delegate handler, object[] arguments)
+        {
+            return QNC(handler, arguments);
+        }
+
+        /// <summary>The space the legend boxes take before and after each Y axis segment; the XY view's axis
+        /// layout subtracts it when it sizes the segments.</summary>
+        internal LayoutManagementXY LayoutManagement_XY
+        {
+            get { return new LayoutManagementXY(m_viewXY); }
+        }
+
+        internal class LayoutManagementXY
+        {
+            internal float[] m_floatArray_Y_GapSizeBeforePanel;
+            internal float[] m_floatArray_Y_GapSizeAfterPanel;
+
+            internal LayoutManagementXY(ViewXY view)
+            {
+                int count = view != null && view.m_axisLayout != null && view.m_axisLayout.m_listYAxisSegments != null
+                    ? view.m_axisLayout.m_listYAxisSegments.Count : 0;
+                m_floatArray_Y_GapSizeBeforePanel = new float[Math.Max(1, count)];
+                m_floatArray_Y_GapSizeAfterPanel = new float[Math.Max(1, count)];
+            }
+        }
+    }
+
+    internal enum ePerformanceGraphics
+    {
+        Default,
+        Quality,
+    }
+}
