@@ -19,7 +19,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 	[Serializable()]
 	[TypeConverterAttribute(typeof(GeneralTypeConverter))]
 	[Description("Automatic titles placement.")]
-	public class AutoLabelLocator : ChartNode {
+	public partial class AutoLabelLocator : ChartNode {
 
 		#region Internal variables ------------------------------------------------------------------------------------------------------------------
 
