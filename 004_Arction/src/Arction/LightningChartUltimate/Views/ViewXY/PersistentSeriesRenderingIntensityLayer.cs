@@ -9,7 +9,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
    /// PersistentSeriesRenderingIntensityLayer. Allows to access intensity (power) values of series.
    /// </summary>
    [Serializable]
-   public class PersistentSeriesRenderingIntensityLayer : PersistentSeriesRenderingLayerBase
+   public partial class PersistentSeriesRenderingIntensityLayer : PersistentSeriesRenderingLayerBase
    {
       #region Fields
 

@@ -8,7 +8,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
    /// PersistentSeriesRenderingLayer class.
    /// </summary>
    [Serializable]
-   public class PersistentSeriesRenderingLayer : PersistentSeriesRenderingLayerBase
+   public partial class PersistentSeriesRenderingLayer : PersistentSeriesRenderingLayerBase
    {
       #region Fields
 

@@ -17,7 +17,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     /// adds to what is already there until a clear.
     /// </summary>
     [Serializable()]
-    public class PersistentSeriesRenderingLayerBase : ChartNode
+    public partial class PersistentSeriesRenderingLayerBase : ChartNode
     {
         [NonSerialized()]
         internal ViewXY m_viewXY;
