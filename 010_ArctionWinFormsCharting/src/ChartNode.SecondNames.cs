@@ -255,7 +255,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void OnPropertyTreeChange(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void OnPropertyTreeChange(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }

@@ -6,6 +6,13 @@ namespace Arction.WinForms.Charting
     public partial class ChartNode
     {
         /// <summary>Attaches the node to the new owner (the axis drag nib and its size override it to pass it on).</summary>
+        /// <summary>Setting the owner from a node of this build (the XY nodes pass themselves on to their
+        /// sub-nodes); tells whether anything changed.</summary>
+        internal virtual bool SetOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
         internal virtual bool HandleOwnerBackReferences(IChartNode newOwner)
         {
             return YEC(newOwner as global::A.JE);

@@ -1,5 +1,5 @@
 // Written for this build from its callers (the automatic title placement, the X axis' label work, the surface
-// series): the split of an array's items into one range per thread.
+// series): the split of an array's items into one range per thread; the axes' snap of a dragged log value.
 using System;
 
 namespace Arction.WinForms.Charting
@@ -25,6 +25,15 @@ namespace Arction.WinForms.Charting
                 start += ranges[i].Count;
             }
             return ranges;
+        }
+
+        /// <summary>Snaps a value of a logarithmic axis to the nearest division, a whole power of the log base
+        /// (values that have no logarithm are left as they are).</summary>
+        internal static double H(double value, double logBase)
+        {
+            if (value <= 0 || logBase <= 1 || double.IsNaN(value) || double.IsInfinity(value))
+                return value;
+            return Math.Pow(logBase, Math.Round(Math.Log(value, logBase)));
         }
     }
 }

@@ -4,7 +4,7 @@ using A;
 namespace Arction.WinForms.Charting
 {
   //Used with color and image parameters.
-  public static class ConversionRoutines
+  public static partial class ConversionRoutines
   {
     // Color.
 
