@@ -11,7 +11,7 @@ namespace Arction.WinForms.Charting
     /// </summary>
     [Serializable]
     [Description("Bar series value.")]
-    public struct BarSeriesValue
+    public partial struct BarSeriesValue
 	{
 		/// <summary>
 		/// Location on axis. When BarViewOptions.Orientation is Vertical axis means the X axis. When BarViewOptions.Orientation is Horizontal axis means the Y axis.

@@ -8,6 +8,7 @@ namespace Arction.WinForms.Charting
         internal enum InvalidateFlags : uint
         {
             SeriesData = 1u,
+            Fill = 1u,
             Grids = 1u,
             PreventRendering = 32768u,
         }

@@ -1118,7 +1118,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (bDirtyPalette)
             {
                 // Each iteration writes only its own column, so columns can run in parallel.
-                Parallel.For(0, iTmpSizeX, NE.I, i =>
+                Parallel.For(0, iTmpSizeX, global::A.NE.I, i =>
                 {
                     for (int j = 0; j < iTmpSizeY; j++)
                     {
@@ -1878,7 +1878,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             var contourLines = new List<OI>();
 
             T[][] cells = new T[m_iRenderingColumns][];
-            Parallel.For(0, m_iRenderingColumns, NE.I, i =>
+            Parallel.For(0, m_iRenderingColumns, global::A.NE.I, i =>
             {
                 cells[i] = new T[m_iRenderingRows];
                 for (int j = 0; j < m_iRenderingRows; j++)

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace Arction.WinForms.Charting
+{
+    /// <summary>
+    /// FB (dispose of a list's items and empty it) under the names the axes, the XY axis layout and the polygon
+    /// series call it by (written for this build from those callers).
+    /// </summary>
+    public static partial class ExtensionsClass
+    {
+        internal static void DisposeAndClearList<T>(this IList<T> list) { FB(list); }
+        internal static void DisposeUnmanagedObjectsInList<T>(this IList<T> list) { FB(list); }
+        internal static void DisposeAndClear<T>(this IList<T> list) { FB(list); }
+    }
+}
