@@ -523,5 +523,52 @@ namespace Arction.WinForms.Charting.Axes
                 result[i] = colors != null && i < colors.Length && colors[i] != 0 ? colors[i] : color;
             return result;
         }
+
+        /// <summary>The part of the axis at an X coordinate: 0 the main part, 1 the sweeping part, -1 outside.</summary>
+        internal int HLE(int xCoord)
+        {
+            return GetScrollRegionIndex(xCoord);
+        }
+
+        /// <summary>The rectangles of the main part and of the sweeping part.</summary>
+        internal RectangleF[] SYB
+        {
+            get { return new RectangleF[] { MYB, NYB }; }
+        }
+
+        /// <summary>The stretch (between scale breaks) of the given part that holds the X coordinate.</summary>
+        internal bool ILE(int xCoord, int part, out A.FE range)
+        {
+            range = null;
+            if (RYB == null)
+                return false;
+            List<A.FE> stretches = part == 1 ? RYB.C : RYB.A;
+            foreach (A.FE stretch in stretches)
+            {
+                if (stretch != null && stretch.J.Left <= xCoord && xCoord <= stretch.J.Right)
+                {
+                    range = stretch;
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>The stretch at a point's X coordinate, or null when none is there (an X axis spans the graph's
+        /// height, so the Y coordinate does not choose).</summary>
+        internal A.FE DME(int xCoord, int yCoord)
+        {
+            A.FE range;
+            int part = HLE(xCoord);
+            if (part < 0 || !ILE(xCoord, part, out range))
+                return null;
+            return range;
+        }
+
+        /// <summary>The height the axis' labels take (the chart lays the X axes out with it).</summary>
+        internal float PLE(AxisLayout axisLayout, int axisIndex, double minimum, double maximum, LightningChartUltimate.CC measureText, int axisLength, bool ignored)
+        {
+            return GetLabelsHeight(axisLayout, axisIndex, measureText != null ? new LightningChartUltimate.MeasureTextHandler(measureText) : null, axisLength);
+        }
     }
 }
