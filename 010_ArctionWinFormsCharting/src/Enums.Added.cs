@@ -1357,17 +1357,18 @@ namespace Arction.WinForms.Charting
         LabelsArea,
     }
 
-    public enum ZoomPanStateXY
+    /// <summary>The XY view's zoom and pan states (View2D.YE) under the names its mouse code uses.</summary>
+    internal static class ZoomPanStateXY
     {
-        Panning,
+        internal const Arction.WinForms.Charting.Views.View2D.YE Panning = Arction.WinForms.Charting.Views.View2D.YE.K;
     }
 
-    public enum ZoomPanStates
+    internal static class ZoomPanStates
     {
-        None,
-        RectangleZooming,
-        Zoom,
-        Pan,
+        internal const Arction.WinForms.Charting.Views.View2D.YE None = Arction.WinForms.Charting.Views.View2D.YE.A;
+        internal const Arction.WinForms.Charting.Views.View2D.YE RectangleZooming = Arction.WinForms.Charting.Views.View2D.YE.F;
+        internal const Arction.WinForms.Charting.Views.View2D.YE Zoom = Arction.WinForms.Charting.Views.View2D.YE.I;
+        internal const Arction.WinForms.Charting.Views.View2D.YE Pan = Arction.WinForms.Charting.Views.View2D.YE.K;
     }
 
     public enum MessageType

@@ -415,6 +415,31 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             ReportViewChange("Axes");
         }
 
+        /// <summary>The view's zoom and pan options, made new (the view base calls it).</summary>
+        protected override void CreateZoomPanOptions()
+        {
+            if (m_zoomPanOptions != null)
+                m_zoomPanOptions.Dispose();
+            m_zoomPanOptions = new ZoomPanOptions(this);
+        }
+
+        /// <summary>Margins are pixels from the control's edges: none is negative.</summary>
+        internal override void VerifyMargins(bool bUpdate = false)
+        {
+            m_iMarginLeft = Math.Max(0, m_iMarginLeft);
+            m_iMarginTop = Math.Max(0, m_iMarginTop);
+            m_iMarginRight = Math.Max(0, m_iMarginRight);
+            m_iMarginBottom = Math.Max(0, m_iMarginBottom);
+            if (bUpdate)
+                AdjustAxesMargins();
+        }
+
+        /// <summary>After a margin change the axes and the graph area are laid out again.</summary>
+        internal override void DoPropertySavingLayoutCalcCalls()
+        {
+            AdjustAxesMargins();
+        }
+
         internal void AdjustAxesMargins()
         {
             SetDirtyAxes(true);
