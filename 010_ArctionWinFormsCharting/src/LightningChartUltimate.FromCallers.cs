@@ -1444,10 +1444,10 @@ namespace Arction.WinForms.Charting
         internal int MaxLegendBoxHeight;
         internal int MaxLegendBoxWidth;
         internal int m_nDesignObjectListIndexBeingNHandled;
-        internal List<object> DesignObjectList = new List<object>();
+        internal List<Arction.WinForms.Charting.Annotations.AnnotationXY> DesignObjectList = new List<Arction.WinForms.Charting.Annotations.AnnotationXY>();
         internal List<Annotations.AnnotationXY> m_annotations = new List<Annotations.AnnotationXY>();
         internal Annotations.AnnotationXY m_annotationCrosshair;
-        internal object m_mapHandler;
+        internal Arction.WinForms.Charting.Annotations.AnnotationXY m_mapHandler;
         internal ChartState m_chartState;
         internal string LB;
 

@@ -14,6 +14,17 @@ namespace Arction.WinForms.Charting.SeriesXY
             get { return m_chart; }
         }
 
+        /// <summary>The band shows the indicator of the series under it (the XY view clears it for the others).</summary>
+        internal bool m_bIndicateParentItemOverBand;
+
+        /// <summary>Items of the band under the mouse that it handles itself; none in this build.</summary>
+        internal System.Collections.Generic.List<object> m_listMouse_handledItems;
+
+        internal bool CanResize
+        {
+            get { return m_bMouseResize; }
+        }
+
         internal ObjectMouseState m_mouseState
         {
             get { return stateObject; }

@@ -40,7 +40,9 @@ namespace Arction.WinForms.Charting.Views
             I = 4,
             J = 5,
             K = 6,
-            L = 7
+            L = 7,
+            /// <summary>No zoom or pan (A), under the name the XY view's mouse code uses.</summary>
+            None = A
         }
 
         public enum ObjectType

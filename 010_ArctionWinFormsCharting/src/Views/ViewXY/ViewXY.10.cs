@@ -591,6 +591,9 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             C,
 
             F,
+
+            /// <summary>No zoom rectangle (A), under the name the mouse code uses.</summary>
+            None = A,
         }
         #endregion
         #endregion
