@@ -22,7 +22,7 @@ namespace Arction.WinForms.Charting.Annotations
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Annotation for ViewXY.")]
-	public class AnnotationXY : AnnotationBase
+	public partial class AnnotationXY : AnnotationBase
 	{
 		#region Fields (common options and API)
 		internal int m_iAssignYAxisIndex = 0;
