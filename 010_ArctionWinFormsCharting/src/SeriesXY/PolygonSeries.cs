@@ -21,7 +21,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 	/// </summary>
 	[Serializable]
 	[Description("Polygon series. Points must be in clockwise order.")]
-	public class PolygonSeries : SeriesBaseXY
+	public partial class PolygonSeries : SeriesBaseXY
 	{
 		/// <summary>
 		/// Triangulation conversion progress indication.
