@@ -196,6 +196,11 @@ namespace Arction.WinForms.Charting.Axes
         }
 
         /// <summary>The scale break whose range holds the value, or null.</summary>
+        internal ScaleBreak EME(double value)
+        {
+            return FindScaleBreakAtValue(value);
+        }
+
         internal ScaleBreak FindScaleBreakAtValue(double value)
         {
             if (DZB != null)

@@ -14,6 +14,21 @@ namespace Arction.WinForms.Charting.SeriesXY
             get { return m_chart; }
         }
 
+        /// <summary>The chart's drawing of the band over the X axis' stretches: ADB is set at the start of a
+        /// frame (the first piece starts at its own edge), BDB keeps the edge where the next piece starts, UCB is
+        /// the band's rectangle in the graph, SCB and TCB collect the drawn rectangles of the first and the other
+        /// Y segments.</summary>
+        [NonSerialized]
+        internal bool ADB = true;
+        [NonSerialized]
+        internal float BDB;
+        [NonSerialized]
+        internal System.Drawing.RectangleF UCB;
+        [NonSerialized]
+        internal System.Collections.Generic.List<System.Drawing.RectangleF> SCB = new System.Collections.Generic.List<System.Drawing.RectangleF>();
+        [NonSerialized]
+        internal System.Collections.Generic.List<System.Drawing.RectangleF> TCB = new System.Collections.Generic.List<System.Drawing.RectangleF>();
+
         /// <summary>The band shows the indicator of the series under it (the XY view clears it for the others).</summary>
         internal bool m_bIndicateParentItemOverBand;
 
