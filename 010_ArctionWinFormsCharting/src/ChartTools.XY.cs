@@ -1,5 +1,6 @@
 // Written for this build from its callers (the automatic title placement, the X axis' label work, the surface
-// series): the split of an array's items into one range per thread; the axes' snap of a dragged log value.
+// series): the split of an array's items into one range per thread; the axes' snap of a dragged log value; a
+// freeform series' line drawing style.
 using System;
 
 namespace Arction.WinForms.Charting
@@ -34,6 +35,12 @@ namespace Arction.WinForms.Charting
             if (value <= 0 || logBase <= 1 || double.IsNaN(value) || double.IsInfinity(value))
                 return value;
             return Math.Pow(logBase, Math.Round(Math.Log(value, logBase)));
+        }
+
+        /// <summary>The drawing style of a line style (the freeform series draws with it).</summary>
+        internal static Arction.WinForms.Charting.SeriesXY.LineDrawStyle CalcLineDrawStyle(LineStyle lineStyle)
+        {
+            return new Arction.WinForms.Charting.SeriesXY.LineDrawStyle { Style = lineStyle };
         }
     }
 }
