@@ -117,6 +117,9 @@ namespace Arction.WinForms.Charting
             /// <summary>No action, under the names the XY view uses.</summary>
             None = Idle,
             NoAction = Idle,
+            /// <summary>Clicked once and twice with left, under the names the XY series use.</summary>
+            Clicked = Selected,
+            DoubleClicked = Open,
         };
         #endregion
 

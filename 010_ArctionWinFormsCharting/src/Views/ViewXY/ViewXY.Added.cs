@@ -440,6 +440,17 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             AdjustAxesMargins();
         }
 
+        /// <summary>A new default axis layout (SAC) or legend box (JRB) was set: laid out again with the next frame.</summary>
+        private void SAC()
+        {
+            AxisLayoutChanged();
+        }
+
+        private void JRB()
+        {
+            SetDirtyAllLegendBoxes();
+        }
+
         internal void AdjustAxesMargins()
         {
             SetDirtyAxes(true);
