@@ -16,7 +16,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 	[Serializable]
 	[Description("Area series.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class AreaSeries: HighLowSeriesBase
+	public partial class AreaSeries: HighLowSeriesBase
 	{
 		internal double m_dBaseValue;
                 
