@@ -244,16 +244,14 @@ namespace Arction.WinForms.Charting.Axes
         }
 
         /// <summary>Range of a zoom in progress.</summary>
-        internal double m_dZoomingNewMin
+        internal ref double m_dZoomingNewMin
         {
-            get { return BWB; }
-            set { BWB = value; }
+            get { return ref BWB; }
         }
 
-        internal double m_dZoomingNewMax
+        internal ref double m_dZoomingNewMax
         {
-            get { return CWB; }
-            set { CWB = value; }
+            get { return ref CWB; }
         }
 
         internal double m_dZoomingStartMin
@@ -570,10 +568,10 @@ namespace Arction.WinForms.Charting.Axes
             return range;
         }
 
-        /// <summary>The height the axis' labels take (the chart lays the X axes out with it).</summary>
-        internal float PLE(AxisLayout axisLayout, int axisIndex, double minimum, double maximum, LightningChartUltimate.CC measureText, int axisLength, bool ignored)
+        /// <summary>The height the axis' labels take in whole pixels (the chart lays the X axes out with it).</summary>
+        internal int PLE(AxisLayout axisLayout, int axisIndex, double minimum, double maximum, LightningChartUltimate.CC measureText, int axisLength, bool ignored)
         {
-            return GetLabelsHeight(axisLayout, axisIndex, measureText != null ? new LightningChartUltimate.MeasureTextHandler(measureText) : null, axisLength);
+            return (int)Math.Ceiling(GetLabelsHeight(axisLayout, axisIndex, measureText != null ? new LightningChartUltimate.MeasureTextHandler(measureText) : null, axisLength));
         }
     }
 }

@@ -87,10 +87,9 @@ namespace Arction.WinForms.Charting.Maps
         }
 
         /// <summary>The texture the combined layers are drawn into (-1 when none).</summary>
-        internal int EOB
+        internal ref int EOB
         {
-            get { return m_iCombinedLayersId; }
-            set { m_iCombinedLayersId = value; }
+            get { return ref m_iCombinedLayersId; }
         }
 
         internal List<TileLayer> TOB

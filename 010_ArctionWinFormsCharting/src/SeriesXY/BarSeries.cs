@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     /// </summary>
     [Serializable()]
     [Description("Bars series present the data as vertical column(s).")]
-    public class BarSeries : SeriesBaseXY
+    public partial class BarSeries : SeriesBaseXY
     {
 #region Public type definitions
 
