@@ -8,6 +8,13 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     /// </summary>
     public partial class LegendBoxXY
     {
+        /// <summary>Frees the draw data the box keeps (its fill's); the next frame makes it again.</summary>
+        internal void QEC()
+        {
+            if (m_fill != null)
+                m_fill.QEC();
+        }
+
         [NonSerialized]
         internal bool m_bObjectHandledHitTestForState;
         [NonSerialized]
