@@ -70,9 +70,16 @@ namespace Arction.WinForms.Charting
         ScreenCoordinates,
     }
 
-    public enum AspectRatioSetting
+    /// <summary>The zoom options' aspect ratio settings (ViewAspectRatio) under the names the XY view's zoom code
+    /// uses: None is no fixed ratio (Off), Distance.Automatic the automatic one (AutoLatitude).</summary>
+    internal static class AspectRatioSetting
     {
-        None,
+        internal const ViewAspectRatio None = ViewAspectRatio.Off;
+    }
+
+    internal static class Distance
+    {
+        internal const ViewAspectRatio Automatic = ViewAspectRatio.AutoLatitude;
     }
 
     public enum AxisDragMode

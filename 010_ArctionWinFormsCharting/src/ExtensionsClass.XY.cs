@@ -4,7 +4,7 @@ namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// FB (dispose of a list's items and empty it) under the names the axes, the XY axis layout and the polygon
-    /// series call it by, DisposeAll of untyped items, and RC (written for this build from those callers).
+    /// series call it by, DisposeAll of untyped items, FC of a horizontal alignment, and RC (written for this build from those callers).
     /// </summary>
     public static partial class ExtensionsClass
     {
@@ -20,6 +20,9 @@ namespace Arction.WinForms.Charting
             foreach (object item in items)
                 TB(item);
         }
+
+        /// <summary>The place factor of an axis' horizontal alignment (as for Alignment).</summary>
+        internal static double FC(AlignmentHorizontal alignment) { return alignment.ToFactor(); }
 
         /// <summary>A rectangle in whole pixels (the XY view's graph area).</summary>
         internal static System.Drawing.Rectangle RC(System.Drawing.RectangleF rect) { return System.Drawing.Rectangle.Round(rect); }

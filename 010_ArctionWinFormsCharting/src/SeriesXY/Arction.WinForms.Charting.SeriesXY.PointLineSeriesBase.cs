@@ -11,6 +11,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     using System.ComponentModel;
     using Arction.WinForms.Charting.Views.ViewXY;
     using System.Runtime.Serialization;
+    using Direction = Arction.WinForms.Charting.Direction;
 
     [Serializable]
     [DescriptionAttribute("Base class for point line series.")]
