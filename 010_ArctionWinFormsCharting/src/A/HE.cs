@@ -42,17 +42,18 @@ namespace A
 
         internal bool J(int x, int y, IRenderingEngine engine)
         {
-            return K(x, y, engine, 0, 0);
+            int hit;
+            return K(x, y, engine, 0, out hit);
         }
 
-        /// <summary>Whether a triangle of the draw data is within the tolerance of the point.</summary>
-        internal bool K(int x, int y, IRenderingEngine engine, int tolerance, int unused)
+        /// <summary>Whether a triangle of the draw data is within the tolerance of the point (hit: its index).</summary>
+        internal bool K(int x, int y, IRenderingEngine engine, int tolerance, out int hit)
         {
+            hit = -1;
             if (engine == null)
                 return false;
             foreach (DrawData drawData in L)
             {
-                int hit;
                 if (drawData != null && engine.IsMouseOverTriangleDrawData(drawData, x, y, tolerance, out hit))
                     return true;
             }

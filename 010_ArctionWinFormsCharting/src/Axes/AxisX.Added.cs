@@ -294,6 +294,15 @@ namespace Arction.WinForms.Charting.Axes
             return ValueToCoord(xValue, useDIP);
         }
 
+        /// <summary>The coordinates of the values (device or device independent pixels).</summary>
+        public float[] ValuesToCoords(double[] xValues, bool useDIP)
+        {
+            float[] coords = new float[xValues != null ? xValues.Length : 0];
+            for (int i = 0; i < coords.Length; i++)
+                coords[i] = ValueToCoord(xValues[i], useDIP);
+            return coords;
+        }
+
         internal float ValueToCoordinate(double xValue, bool useDIP)
         {
             return ValueToCoord(xValue, useDIP);

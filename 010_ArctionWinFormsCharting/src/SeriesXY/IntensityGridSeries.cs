@@ -29,9 +29,9 @@ namespace Arction.WinForms.Charting.SeriesXY
 		[NonSerialized]
 		internal List<RectangleF> MFB = new List<RectangleF>();
 		[NonSerialized]
-		internal object GFB = null;
+		internal Arction.RenderingEngine.DrawData GFB = null;
 		[NonSerialized]
-		internal object HFB = null;
+		internal Arction.RenderingEngine.DrawData HFB = null;
 		[NonSerialized]
 		internal global::A.CL IFB = null;
 		[NonSerialized]

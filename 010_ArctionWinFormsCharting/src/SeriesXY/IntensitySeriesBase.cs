@@ -20,7 +20,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     /// </summary>
     [Serializable]
     [Description("Base class for intensity series classes.")]
-    public class IntensitySeriesBase : SeriesBaseXY
+    public partial class IntensitySeriesBase : SeriesBaseXY
     {
         /// <summary>
         /// Bit flags passed to WEC.
