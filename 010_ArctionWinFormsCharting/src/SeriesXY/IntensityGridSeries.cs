@@ -22,7 +22,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 	/// </summary>
 	[Serializable()]
 	[Description("Intensity grid series.")]
-	public unsafe class IntensityGridSeries : IntensitySeriesBase
+	public unsafe partial class IntensityGridSeries : IntensitySeriesBase
 	{
 		[NonSerialized]
 		internal bool FFB = false;
