@@ -5,7 +5,8 @@ namespace A
 {
     /// <summary>
     /// The draw data a series made for one stretch of its X axis (written for this build from its uses): I tells
-    /// whether it is for the given stretch, H adds draw data, J and K hit-test its triangles, F releases them.
+    /// whether it is for the given stretch, H adds draw data, J and K hit-test its triangles, F releases them; the chart keeps
+    /// a combined draw data in place of its parts (StoreCombinedDrawData).
     /// </summary>
     internal class HE
     {
@@ -58,6 +59,20 @@ namespace A
                     return true;
             }
             return false;
+        }
+
+        /// <summary>The draw data list under the name the chart's stock and high-low drawing reads it by.</summary>
+        internal List<DrawData> listDrawData
+        {
+            get { return L; }
+        }
+
+        /// <summary>The chart combined the list into one draw data (the engine released the parts): it takes their
+        /// place.</summary>
+        internal void StoreCombinedDrawData(object combined)
+        {
+            L.Clear();
+            H(combined);
         }
 
         internal void F()

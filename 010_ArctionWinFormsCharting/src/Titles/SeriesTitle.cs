@@ -10,7 +10,7 @@ namespace Arction.WinForms.Charting.Titles
 	[Serializable]
 	[System.ComponentModel.TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
 	[System.ComponentModel.Description("Series title class. It's a base class for most of series titles.")]
-	public class SeriesTitle : BorderedFilledTitle
+	public partial class SeriesTitle : BorderedFilledTitle
 	{
 
 		#region Private fields.

@@ -67,6 +67,12 @@ namespace Arction.WinForms.Charting.Titles
         /// <summary>The place the label locator found for the title, in pixels and in axis values.</summary>
         [NonSerialized]
         internal bool m_internalLocationSet;
+
+        /// <summary>The title is at a place the user set (the chart then places it as set).</summary>
+        internal bool UsesCustomPlacement
+        {
+            get { return m_internalLocationSet; }
+        }
         [NonSerialized]
         internal double m_locationX;
         [NonSerialized]
