@@ -536,6 +536,22 @@ namespace Arction.WinForms.Charting.Axes
             return result;
         }
 
+        /// <summary>The side the chart places the axis on when it places X axes itself.</summary>
+        internal XAxisExplicitAutoPlacementSide m_eExplicitAutoPlacementSide = XAxisExplicitAutoPlacementSide.Bottom;
+
+        /// <summary>The coordinates of values within the given X range (the chart's area and clip drawing).</summary>
+        internal float[] YMD(double[] xValues, double xMin, double xMax)
+        {
+            return ValuesToCoords(xValues, xMin, xMax);
+        }
+
+        /// <summary>The label spacing the axis divides by: the measured one (NVB) when there is one, else the
+        /// default (as the Y axis does).</summary>
+        internal int GLE(bool measure)
+        {
+            return NVB > 0 ? NVB : m_iDefaultMaxDivCount;
+        }
+
         /// <summary>The part of the axis at an X coordinate: 0 the main part, 1 the sweeping part, -1 outside.</summary>
         internal int HLE(int xCoord)
         {
