@@ -70,9 +70,16 @@ namespace Arction.WinForms.Charting
         ScreenCoordinates,
     }
 
-    public enum AspectRatioSetting
+    /// <summary>The zoom options' aspect ratio settings (ViewAspectRatio) under the names the XY view's zoom code
+    /// uses: None is no fixed ratio (Off), Distance.Automatic the automatic one (AutoLatitude).</summary>
+    internal static class AspectRatioSetting
     {
-        None,
+        internal const ViewAspectRatio None = ViewAspectRatio.Off;
+    }
+
+    internal static class Distance
+    {
+        internal const ViewAspectRatio Automatic = ViewAspectRatio.AutoLatitude;
     }
 
     public enum AxisDragMode
@@ -1357,17 +1364,18 @@ namespace Arction.WinForms.Charting
         LabelsArea,
     }
 
-    public enum ZoomPanStateXY
+    /// <summary>The XY view's zoom and pan states (View2D.YE) under the names its mouse code uses.</summary>
+    internal static class ZoomPanStateXY
     {
-        Panning,
+        internal const Arction.WinForms.Charting.Views.View2D.YE Panning = Arction.WinForms.Charting.Views.View2D.YE.K;
     }
 
-    public enum ZoomPanStates
+    internal static class ZoomPanStates
     {
-        None,
-        RectangleZooming,
-        Zoom,
-        Pan,
+        internal const Arction.WinForms.Charting.Views.View2D.YE None = Arction.WinForms.Charting.Views.View2D.YE.A;
+        internal const Arction.WinForms.Charting.Views.View2D.YE RectangleZooming = Arction.WinForms.Charting.Views.View2D.YE.F;
+        internal const Arction.WinForms.Charting.Views.View2D.YE Zoom = Arction.WinForms.Charting.Views.View2D.YE.I;
+        internal const Arction.WinForms.Charting.Views.View2D.YE Pan = Arction.WinForms.Charting.Views.View2D.YE.K;
     }
 
     public enum MessageType
