@@ -54,11 +54,15 @@ namespace A
         F,
     }
 
-    internal enum IB
+    /// <summary>
+    /// The walls' first grid strip setting (the YZ, XY and XZ walls' setting for both dimensions), as constants of
+    /// WallGridStrips.
+    /// </summary>
+    internal static class IB
     {
-        C,
-        F,
-        H,
+        internal const global::Arction.WinForms.Charting.WallGridStrips C = global::Arction.WinForms.Charting.WallGridStrips.True;
+        internal const global::Arction.WinForms.Charting.WallGridStrips F = global::Arction.WinForms.Charting.WallGridStrips.True;
+        internal const global::Arction.WinForms.Charting.WallGridStrips H = global::Arction.WinForms.Charting.WallGridStrips.True;
     }
 
     internal enum HB

@@ -26,7 +26,7 @@ namespace Arction.WinForms.Charting.Series3D
   /// </summary>
   [Serializable]
   [Description("Surface series base.")]
-  public class SurfaceSeries3DBase : SeriesBase3D
+  public class SurfaceSeries3DBase : SeriesBase3D, IChartOwner
   {
     [NonSerialized]
     protected object m_lockData = new object();
@@ -1583,6 +1583,32 @@ namespace Arction.WinForms.Charting.Series3D
     {
       get { return m_bDrawWireframeThrough; }
       set { m_bDrawWireframeThrough = value; }
+    }
+
+    /// <summary>The primary (top) side is lit, under the mesh series' name.</summary>
+    internal bool m_bLightTopSide
+    {
+      get { return m_bPrimarySurfaceSideLit; }
+      set { m_bPrimarySurfaceSideLit = value; }
+    }
+
+    /// <summary>The geometry is built again before the next frame (IZ), under the mesh series' name.</summary>
+    internal bool requireGxUpdatedData
+    {
+      get { return IZ; }
+      set { IZ = value; }
+    }
+
+    /// <summary>The chart, under the mesh series' name.</summary>
+    internal LightningChartUltimate owner
+    {
+      get { return O; }
+    }
+
+    /// <summary>Reports a change of the series, under the mesh series' name.</summary>
+    internal void RaiseChanged(object sender, object item, ChangeFlags flags, string name)
+    {
+      ChildPropertyChanged(sender, item, flags, name);
     }
     #endregion
   }

@@ -75,6 +75,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// </summary>
         [NonSerialized]
         internal Vector3 m_vWallDirection = new Vector3(0.0f, 1.0f, 0.0f);
+
+        /// <summary>The wall's direction (unit vector towards its side of the box) under the view's name.</summary>
+        internal ref Vector3 XBB
+        {
+            get { return ref m_vWallDirection; }
+        }
         internal bool m_bAutoHide = true;
         internal float m_fThickness = 2;
         internal Material3D m_material;
