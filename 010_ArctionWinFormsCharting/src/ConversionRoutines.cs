@@ -29,6 +29,23 @@ namespace Arction.WinForms.Charting
       return color;
     }
 
+    // The colour conversions under the names the series, axes and walls call them by.
+
+    internal static Color A(Color color)
+    {
+      return ToColor(color);
+    }
+
+    internal static Color C(Color color)
+    {
+      return ConvertColor(color);
+    }
+
+    internal static int F(Color color)
+    {
+      return ToArgb(color);
+    }
+
     // Image
 
     internal static Image ToImage(Image image)

@@ -947,7 +947,7 @@ namespace Arction.WinForms.Charting{
                 disposable.Dispose();
         }
         internal static void DisposeDrawData(object item) { TB(item); }
-        internal static void DisposeIfNotNull(object item) { TB(item); }
+        internal static void DisposeIfNotNull(this object item) { TB(item); }
         internal static void DisposeObject(object item) { TB(item); }
         internal static void SafeDispose(object item) { TB(item); }
         internal static void DisposeSafe(object item) { TB(item); }
@@ -969,7 +969,7 @@ namespace Arction.WinForms.Charting{
         /// <summary>Disposes of the list's disposable items and empties it.</summary>
         internal static void FreeMem<T>(this List<T> list) { FB(list); }
         internal static int ToIndex(Enum value) { return Convert.ToInt32(value); }
-        internal static void Clear_DIPose<T>(IList<T> list) { FB(list); }
+        internal static void Clear_DIPose<T>(this IList<T> list) { FB(list); }
         internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
         internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
         internal static void ClearIfNotNull<T>(IList<T> list) { FB(list); }

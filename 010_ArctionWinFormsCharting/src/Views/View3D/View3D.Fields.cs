@@ -194,5 +194,26 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             return GetAll3DSeries();
         }
+
+        /// <summary>
+        /// The vertices moved towards the camera by the given distance in world units (the walls draw their grid
+        /// lines so, above the wall's face).
+        /// </summary>
+        internal Vector3[] PerturbateVertices(Vector3[] vertices, float shiftTowardsCamera)
+        {
+            if (vertices == null || m_camera == null)
+            {
+                return vertices;
+            }
+            Vector3 eye = m_camera.Position;
+            Vector3[] shifted = new Vector3[vertices.Length];
+            for (int i = 0; i < vertices.Length; i++)
+            {
+                Vector3 towardsEye = eye - vertices[i];
+                float distance = towardsEye.Length();
+                shifted[i] = distance > 0 ? vertices[i] + towardsEye * (shiftTowardsCamera / distance) : vertices[i];
+            }
+            return shifted;
+        }
     }
 }
