@@ -46,6 +46,11 @@ namespace Arction.WinForms.Charting
       return ToArgb(color);
     }
 
+    internal static Color ConvertColorToColorAndTransparency(Color color)
+    {
+      return ConvertColor(color);
+    }
+
     // Image
 
     internal static Image ToImage(Image image)

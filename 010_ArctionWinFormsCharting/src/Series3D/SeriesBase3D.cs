@@ -188,7 +188,7 @@ namespace Arction.WinForms.Charting.Series3D
 
 		internal virtual System.Drawing.Color WGC()
 		{
-			return System.Drawing.Color.Gray;
+			return GetDrawColor();
 		}
 
 		/// <summary>
@@ -243,6 +243,7 @@ namespace Arction.WinForms.Charting.Series3D
 		/// <summary>Frees the series' rendering data (the derived series add theirs).</summary>
 		internal virtual void QEC()
 		{
+			ReleaseResources();
 		}
 
 		private void SetMaterial(Material3D material)
@@ -722,9 +723,8 @@ namespace Arction.WinForms.Charting.Series3D
 		internal virtual bool NGC(int x, int y, Ray ray, out float distance, bool option = false)
 		{
 			// The base never hits anything and returns -1 as the distance, and series that can be
-			// picked override this.
-			distance = -1;
-			return false;
+			// picked override this (or its names of the bar and point line series).
+			return IntersectByBoundingBox(x, y, ray, out distance, option);
 		}
 		#endregion
 
@@ -743,13 +743,13 @@ namespace Arction.WinForms.Charting.Series3D
 
 		internal virtual int MHC()
 		{
-			return 0;
+			return GetValuesCount();
 		}
 
 		/// <summary>The point at the index (the derived series give theirs; the base has none).</summary>
 		internal virtual PointDouble3D NHC(int index)
 		{
-			return new PointDouble3D(double.NaN, double.NaN, double.NaN);
+			return GetValues(index);
 		}
 
 		/// <summary>
@@ -912,7 +912,7 @@ namespace Arction.WinForms.Charting.Series3D
 
 		internal override void WEC(object sender, object source, uint propertyId, string info)
 		{
-			base.WEC(this, source, propertyId, info);
+			InvalidateBase(sender, source, propertyId, info);
 		}
 
 		internal override bool YEC(JE context)

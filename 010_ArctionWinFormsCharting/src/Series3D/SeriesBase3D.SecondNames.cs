@@ -1,0 +1,88 @@
+// Written for this build from its callers: the bar and point line series (files of other builds) override the 3D
+// series' steps under other names; the base's steps (WGC, MHC, NHC, NGC, QEC, WEC) go through these, so that the
+// overrides take part.
+using Color = System.Drawing.Color;
+using Arction.RenderingDefinitions;
+using SharpDX;
+
+namespace Arction.WinForms.Charting.Series3D
+{
+    public abstract partial class SeriesBase3D
+    {
+        /// <summary>The series' colour (legend, title): WGC.</summary>
+        internal virtual Color GetDrawColor()
+        {
+            return internalGetColor();
+        }
+
+        internal virtual Color internalGetColor()
+        {
+            return Color.Gray;
+        }
+
+        /// <summary>The number of the series' points: MHC.</summary>
+        internal virtual int GetValuesCount()
+        {
+            return internalGetPointCount();
+        }
+
+        internal virtual int internalGetPointCount()
+        {
+            return 0;
+        }
+
+        /// <summary>The point at the index: NHC (the base has none).</summary>
+        internal virtual PointDouble3D GetValues(int valueIndex)
+        {
+            return internalGetPoint(valueIndex);
+        }
+
+        internal virtual PointDouble3D internalGetPoint(int index)
+        {
+            return new PointDouble3D(double.NaN, double.NaN, double.NaN);
+        }
+
+        /// <summary>The hit test of the mouse ray: NGC.</summary>
+        internal virtual bool IntersectByBoundingBox(int x, int y, Ray ray, out float distance, bool option = false)
+        {
+            return internalGetMouseHitLinePoint(x, y, ray, out distance, option);
+        }
+
+        internal virtual bool internalGetMouseHitLinePoint(int x, int y, Ray ray, out float distance, bool option = false)
+        {
+            distance = -1;
+            return false;
+        }
+
+        /// <summary>Frees the series' rendering data: QEC.</summary>
+        internal virtual void ReleaseResources()
+        {
+            disposeResources();
+        }
+
+        internal virtual void disposeResources()
+        {
+            disposeDirectXResources();
+        }
+
+        internal virtual void disposeDirectXResources()
+        {
+        }
+
+        /// <summary>Resets what the series derives from its rendering data (the base derives nothing).</summary>
+        internal virtual void RestoreResources()
+        {
+        }
+
+        /// <summary>A change of the series or of one of its parts is reported upwards: WEC.</summary>
+        internal virtual void InvalidateBase(object series, object source, uint status, string type)
+        {
+            InvalidateGraphicsParent(series, source, status, type);
+        }
+
+        internal virtual void InvalidateGraphicsParent(object sender, object eventSource, uint hint, string info)
+        {
+            base.WEC(this, eventSource, hint, info);
+        }
+    }
+}
