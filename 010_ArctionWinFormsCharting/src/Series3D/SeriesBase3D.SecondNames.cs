@@ -4,11 +4,25 @@
 using Color = System.Drawing.Color;
 using Arction.RenderingDefinitions;
 using SharpDX;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.Views.View3D;
 
 namespace Arction.WinForms.Charting.Series3D
 {
     public abstract partial class SeriesBase3D
     {
+        /// <summary>The Y axis the series is bound to, where the view reads the series' value units.</summary>
+        internal Axis3DBase ValueAxis
+        {
+            get { return AZ; }
+        }
+
+        /// <summary>The view the series belongs to is set (YEC), under the view's name.</summary>
+        internal void SetView3D(View3D view)
+        {
+            YEC(view);
+        }
+
         /// <summary>The series' colour (legend, title): WGC.</summary>
         internal virtual Color GetDrawColor()
         {

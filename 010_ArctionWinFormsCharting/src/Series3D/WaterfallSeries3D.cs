@@ -171,14 +171,14 @@ namespace Arction.WinForms.Charting.Series3D
 			SharpDX.Vector3 wireOffset = new SharpDX.Vector3(m_wireframeOffset.m_fX, m_wireframeOffset.m_fY, m_wireframeOffset.m_fZ);
 
             O.m_rd.MakeWaterfallSeriesDrawData3D(ref TMB, ref ANB, ref UMB,
-				m_fillStyle, m_wireframeStyle,
+				(Arction.RenderingEngine.RenderingEngineBase.SurfaceFillStyle)m_fillStyle, m_wireframeStyle,
 				PHC(), QHC(),
 				m_lineStyleWireframe.m_color.ToArgb(), m_lineStyleWireframe.m_fWidth, m_lineStyleWireframe.m_enumPattern, m_lineStyleWireframe.m_iPatternScale,
 				wireOffset,
 				m_lineStyleWireframe.m_enumLineOptimization,
 				iStripCount, iCountY,
                 ref normals, ref flatNormals, ref coloredPoints, m_dBaseLevel,
-				m_baseColor.ArgbValue, ENB,
+				m_baseColor.ToArgb(), ENB,
 				m_bSuppressLighting,
                 ref YMB, ref ZMB, ref DNB
 				

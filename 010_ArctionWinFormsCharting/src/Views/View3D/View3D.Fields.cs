@@ -196,6 +196,33 @@ namespace Arction.WinForms.Charting.Views.View3D
         }
 
         /// <summary>
+        /// The surface's points in world coordinates of the view, through the series' axes: one array per column
+        /// (first index of the data), one vector per row.
+        /// </summary>
+        internal Vector3[][] CreateSurfaceVectors(SurfacePoint[,] points, Series3D.SeriesBase3D series)
+        {
+            int columns = points.GetLength(0);
+            int rows = points.GetLength(1);
+            Vector3[][] vectors = new Vector3[columns][];
+            for (int x = 0; x < columns; x++)
+            {
+                vectors[x] = new Vector3[rows];
+                for (int z = 0; z < rows; z++)
+                {
+                    PointDouble3D world = ConvertSeriesValueTo3DWorldCoord(series, points[x, z].X, points[x, z].Y, points[x, z].Z);
+                    vectors[x][z] = new Vector3((float)world.X, (float)world.Y, (float)world.Z);
+                }
+            }
+            return vectors;
+        }
+
+        /// <summary>The surface's points in world coordinates, under the waterfall series' name.</summary>
+        internal Vector3[][] YUD(SurfacePoint[,] points, Series3D.SeriesBase3D series)
+        {
+            return CreateSurfaceVectors(points, series);
+        }
+
+        /// <summary>
         /// The vertices moved towards the camera by the given distance in world units (the walls draw their grid
         /// lines so, above the wall's face).
         /// </summary>

@@ -1,0 +1,12 @@
+// Written for this build from its callers (the waterfall series hands the wireframe's line optimization to the
+// rendering engine).
+using Arction.RenderingDefinitions;
+
+namespace Arction.WinForms.Charting
+{
+    public partial class LineStyle
+    {
+        /// <summary>How the engine optimizes the line's drawing.</summary>
+        internal LineOptimization m_enumLineOptimization = LineOptimization.Normal;
+    }
+}
