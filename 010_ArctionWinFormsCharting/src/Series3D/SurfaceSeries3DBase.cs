@@ -1533,6 +1533,12 @@ namespace Arction.WinForms.Charting.Series3D
       return false;
     }
 
+    /// <summary>Contour lines along the grid lines.</summary>
+    internal virtual bool THC()
+    {
+      return false;
+    }
+
     /// <summary>Regular wireframe (drawn with wide lines when the line is wider than one pixel).</summary>
     internal virtual bool RHC()
     {
@@ -1544,10 +1550,97 @@ namespace Arction.WinForms.Charting.Series3D
     {
     }
 
-    /// <summary>Builds the surface's geometry.</summary>
+    /// <summary>
+    /// Builds the surface's geometry through the rendering engine: the surface (TMB, its cache ANB and static
+    /// buffers) and, where the series draws one, the wireframe or dots (UMB). The points go to the engine in world
+    /// coordinates, one array per column; colours and texture coordinates row by row (column + row * columns).
+    /// </summary>
     internal virtual void GHC()
     {
+      // Static buffers are released before any early return, so empty data leaves nothing stale on screen.
+      DisposeStaticBuffers(true, true, true);
+
+      if (O == null || O.m_rd == null)
+        return;
+
+      if (ZY == null || AZ == null || BZ == null)
+        YEC(M);
+
+      View3D view = M as View3D;
+      if (view == null)
+        return;
+
+      PrepareData();
+
+      if (m_data == null)
+        return;
+
+      int columns = m_data.GetLength(0);
+      int rows = m_data.GetLength(1);
+      m_bMinMaxCalculated = false;
+
+      // Fewer than 2 columns or rows give no cell: nothing is drawn.
+      if (columns < 2 || rows < 2)
+      {
+        IZ = false;
+        return;
+      }
+
+      Vector3[][] gridCoords = view.CreateSurfaceVectors(m_data, this);
+
+      int[] pointColors = null;
+      if (m_fillStyle == SurfaceFillStyle.FromSurfacePoints || IsSourcePointColored() || IsPerPointLinesColor())
+      {
+        pointColors = new int[columns * rows];
+        for (int row = 0; row < rows; row++)
+          for (int column = 0; column < columns; column++)
+            pointColors[column + row * columns] = m_data[column, row].Color.ToArgb();
+      }
+
+      SharpDX.Vector2[][] textureVectors = null;
+      if (m_fillStyle == SurfaceFillStyle.Bitmap && m_bitmapFill != null)
+      {
+        // Texture coordinates span 0..1 across the grid; a mirrored direction is measured from the far edge.
+        textureVectors = new SharpDX.Vector2[columns][];
+        for (int column = 0; column < columns; column++)
+        {
+          textureVectors[column] = new SharpDX.Vector2[rows];
+          for (int row = 0; row < rows; row++)
+          {
+            float u = (float)column / (columns - 1);
+            float v = (float)row / (rows - 1);
+            textureVectors[column][row] = new SharpDX.Vector2(m_bitmapFill.m_bMirrorHorizontal ? 1 - u : u, m_bitmapFill.m_bMirrorVertical ? v : 1 - v);
+          }
+        }
+      }
+
+      bool useVertexBuffers = CheckSurfaceSizeForGPU(columns, rows);
+      int triangleCount = 2 * (columns - 1) * (rows - 1);
+      byte imageAlpha = m_bitmapFill != null ? m_bitmapFill.m_btImageAlpha : (byte)255;
+      O.m_rd.MakeSurfaceSeriesDrawData3D(ref TMB, ref ANB, (RenderingEngineBase.SurfaceFillStyle)m_fillStyle, columns * rows,
+        m_baseColor, null, imageAlpha, false, false, columns, rows, ref gridCoords, ref pointColors, textureVectors,
+        triangleCount, useVertexBuffers, ref m_iCacheSurfaceSizeX, ref m_iCacheSurfaceSizeZ, ref m_iSizeX, ref m_iSizeZ,
+        m_bPrimarySurfaceSideLit, BZ != null && BZ.m_bReversed, m_bSuppressLighting, true, AllowSmoothShading(),
+        ref YMB, ref ZMB, ref DNB, null);
+
+      if (IsWireframeOptimized() || IsDotsOptimized() || IsDrawLines() || IsDrawDots())
+      {
+        SharpDX.Vector3 wireframeOffset = new SharpDX.Vector3(m_wireframeOffset.m_fX, m_wireframeOffset.m_fY, m_wireframeOffset.m_fZ);
+        O.m_rd.MakeSurfaceSeriesWireFrameDrawData3D(columns, rows, ref UMB, ref gridCoords, ref pointColors,
+          m_lineStyleWireframe.m_enumLineOptimization, m_lineStyleWireframe.m_color.ToArgb(), m_lineStyleWireframe.m_fWidth,
+          m_lineStyleWireframe.m_enumPattern, m_lineStyleWireframe.m_iPatternScale, wireframeOffset,
+          IsSourcePointColored() || IsPerPointLinesColor(), false, null);
+      }
+
+      // Cleared only after the draw data is built; the early returns above leave it set.
+      IZ = false;
     }
+
+    /// <summary>Grid size the engine's cached surface was made for.</summary>
+    [NonSerialized]
+    internal int m_iCacheSurfaceSizeX;
+    [NonSerialized]
+    internal int m_iCacheSurfaceSizeZ;
 
     /// <summary>Draw data of the surface, its cached copy and the wireframe.</summary>
     [NonSerialized]
@@ -1574,6 +1667,41 @@ namespace Arction.WinForms.Charting.Series3D
     /// <summary>Draw data of the contour lines.</summary>
     [NonSerialized]
     internal object[] VMB;
+
+    /// <summary>The contour lines' shared mesh along the other grid direction, and its placements per level.</summary>
+    [NonSerialized]
+    internal object WMB;
+    [NonSerialized]
+    internal SharpDX.Matrix[][] XMB;
+
+    /// <summary>The highlight colour was blended into the material on the last draw.</summary>
+    [NonSerialized]
+    internal bool AB;
+
+    /// <summary>The view the series belongs to.</summary>
+    internal View3D View3D
+    {
+      get { return M as View3D; }
+    }
+
+    /// <summary>Frees the contour lines' draw data, which depends on the Y axis.</summary>
+    internal void FreeLightSlice()
+    {
+      if (VMB != null)
+      {
+        for (int i = 0; i < VMB.Length; i++)
+          DrawData.DisposeAndNull(ref VMB[i]);
+        VMB = null;
+      }
+      DrawData.DisposeAndNull(ref WMB);
+      XMB = null;
+    }
+
+    /// <summary>The texture coordinates follow the axes: the geometry is built again before the next frame.</summary>
+    internal void RecalculateTextureCoordinates()
+    {
+      IZ = true;
+    }
 
     /// <summary>The primary (front) side of the surface is lit.</summary>
     internal bool ENB = true;
