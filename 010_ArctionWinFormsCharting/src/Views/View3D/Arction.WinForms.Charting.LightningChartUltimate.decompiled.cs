@@ -1876,6 +1876,23 @@ namespace Arction.WinForms.Charting.Views.View3D
 			return GetScreenFrom3DWorldSpace(point, dipCorrected);
 		}
 
+		internal Vector2 SVD(Vector3 point, bool dipCorrected = false)
+		{
+			return GetScreenFrom3DWorldSpace(point, dipCorrected);
+		}
+
+		internal Vector2 RVD(Vector3 point, bool dipCorrected = false)
+		{
+			return GetScreenFrom3DWorldSpace(point, dipCorrected);
+		}
+
+		/// <summary>
+		/// The view's own material, set on the renderer for what draws in its own colours (white diffuse and ambient
+		/// light, no emission or specular highlight).
+		/// </summary>
+		[NonSerialized]
+		internal Material LBB = new Material { Ambient = Color.White, Diffuse = Color.White, Emissive = Color.Black, Specular = Color.Black, Power = 0 };
+
 		/// <summary>Brings the camera's projection to the view's current size (before the camera's matrices are used).</summary>
 		internal void CID()
 		{
