@@ -24,7 +24,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("3D view base class.")]
-	public abstract class View3DBase : ViewBase
+	public abstract class View3DBase : ViewBase, IChartOwner
 	{
 		internal const float floatAxisBarFillPlaneWidth = 100f;
 

@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     /// </summary>
     [Description("Mesh model."), TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Serializable]
-    public class MeshModel : HighlightingItemBase
+    public class MeshModel : HighlightingItemBase, IChartOwner
     {
         #region public types
 
@@ -589,6 +589,23 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         [NonSerialized]
         internal TextureWrapMode m_textureWrapMode = TextureWrapMode.Border;
+
+        /// <summary>The engine's meshes of the fill and of the wireframe, under the chart's names.</summary>
+        internal EngineMesh CZ
+        {
+            get { return m_engineMeshModel; }
+        }
+
+        internal EngineMesh DZ
+        {
+            get { return m_engineMeshWireframe; }
+        }
+
+        /// <summary>The texture addressing the chart sets for the model (Border, the model's only wrap mode).</summary>
+        internal TextureAddress UY
+        {
+            get { return TextureAddress.Border; }
+        }
         #endregion private constructors and members
 
         #region internal constructors and members

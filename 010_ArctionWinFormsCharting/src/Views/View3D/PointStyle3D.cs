@@ -9,7 +9,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Description("Point style in 3D.")]
     [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [System.Serializable]
-    public class PointStyle3D : ChartNode
+    public class PointStyle3D : ChartNode, IChartOwner
     {
         #region Internal-Variables
 

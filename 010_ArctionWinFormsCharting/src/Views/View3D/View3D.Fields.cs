@@ -216,6 +216,19 @@ namespace Arction.WinForms.Charting.Views.View3D
             return vectors;
         }
 
+        /// <summary>A value of the series' axes as a point in world coordinates of the view.</summary>
+        internal Vector3 TransformDataToFittedSpace(double x, double y, double z, Series3D.SeriesBase3D series)
+        {
+            PointDouble3D world = ConvertSeriesValueTo3DWorldCoord(series, x, y, z);
+            return new Vector3((float)world.X, (float)world.Y, (float)world.Z);
+        }
+
+        /// <summary>Before the 3D drawing: the camera's projection follows the view's current size (CID).</summary>
+        internal void CheckDeviceState()
+        {
+            CID();
+        }
+
         /// <summary>The surface's points in world coordinates, under the waterfall series' name.</summary>
         internal Vector3[][] YUD(SurfacePoint[,] points, Series3D.SeriesBase3D series)
         {

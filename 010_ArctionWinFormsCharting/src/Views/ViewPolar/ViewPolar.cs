@@ -26,7 +26,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
 	/// </summary>
 	[Serializable()]
 	[TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-	public partial class ViewPolar : ViewPolarBase
+	public partial class ViewPolar : ViewPolarBase, IChartOwner
 	{
         /// <summary>
         /// Not serialized cause this is calculated.
