@@ -1886,6 +1886,17 @@ namespace Arction.WinForms.Charting.Views.View3D
 			return GetScreenFrom3DWorldSpace(point, dipCorrected);
 		}
 
+		/// <summary>The first points (values of the given axes) in world coordinates of the view.</summary>
+		internal Vector3[] RUD(PointDouble3D[] points, Axis3DBase xAxis, Axis3DBase yAxis, Axis3DBase zAxis, int count)
+		{
+			Vector3[] coords = new Vector3[count];
+			for (int i = 0; i < count; i++)
+			{
+				coords[i] = new Vector3(xAxis.UHE(points[i].X, m_dimensions.m_fX), yAxis.UHE(points[i].Y, m_dimensions.m_fY), zAxis.UHE(points[i].Z, m_dimensions.m_fZ));
+			}
+			return coords;
+		}
+
 		/// <summary>
 		/// The view's own material, set on the renderer for what draws in its own colours (white diffuse and ambient
 		/// light, no emission or specular highlight).
