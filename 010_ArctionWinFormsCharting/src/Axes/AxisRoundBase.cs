@@ -240,6 +240,12 @@ namespace Arction.WinForms.Charting.Axes
 			base.Dispose(disposing);
 		}
 
+		/// <summary>Frees the axis's draw data (ReleaseRenderingEngineResources), under the Smith axis's name.</summary>
+		internal virtual void QEC()
+		{
+			ReleaseRenderingEngineResources();
+		}
+
 		internal virtual void ReleaseRenderingEngineResources()
 		{
 			DrawData.DisposeAndNull(ref drawDataAxis);

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using System.ComponentModel;
 using System.Drawing;
+using Arction.RenderingDefinitions;
 
 using Arction.WinForms.Charting.Views.ViewSmith;
 

@@ -1935,6 +1935,11 @@ namespace Arction.WinForms.Charting.Views.View3D
 		}
 
 		/// <summary>The view's 3D series (none in the base).</summary>
+		internal List<SeriesBase3D> getSeriesList()
+		{
+			return GetSeriesList();
+		}
+
 		internal virtual List<SeriesBase3D> GetSeriesList()
 		{
 			return new List<SeriesBase3D>();

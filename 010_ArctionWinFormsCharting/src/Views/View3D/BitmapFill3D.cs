@@ -334,10 +334,10 @@ namespace Arction.WinForms.Charting.Views.View3D
         }
 
         #endregion
-        /// <summary>The node the fill belongs to (written for this build from its uses).</summary>
-        internal A.JE chartOwner
+        /// <summary>The chart the fill belongs to, which holds its texture (written for this build from its uses).</summary>
+        internal LightningChartUltimate chartOwner
         {
-            get { return m_owner; }
+            get { return O; }
         }
     }
 }

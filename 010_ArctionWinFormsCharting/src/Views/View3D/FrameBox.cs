@@ -133,5 +133,11 @@ namespace Arction.WinForms.Charting.Views.View3D
             /// </summary>
             AllEdges = 1,
         }
+    
+        /// <summary>The receivers of the settings hear of the change.</summary>
+        private void OnPropertyModified()
+        {
+            NotifyReceivers();
+        }
     }
 }

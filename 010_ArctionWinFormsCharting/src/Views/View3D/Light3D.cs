@@ -5,6 +5,7 @@ using System.Drawing;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.RenderingDefinitions;
+using GeomDef = Arction.WinForms.Charting;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {
