@@ -1,5 +1,7 @@
 // Written for this build from its callers (the 3D series read numbers from their files with the given decimal
-// separator).
+// separator; the 3D axes snap a dragged log minimum to a division).
+using System;
+
 namespace Arction.WinForms.Charting
 {
     public partial class ChartTools
@@ -12,6 +14,12 @@ namespace Arction.WinForms.Charting
         internal static void Q(string text, char decimalChar, out float value)
         {
             value = (float)ParseDouble(text, decimalChar);
+        }
+
+        /// <summary>The value snapped to the nearest whole power of the logarithm's base (a division of a log axis).</summary>
+        internal static double H(double value, double logBase)
+        {
+            return Math.Pow(logBase, Math.Round(Math.Log(value, logBase)));
         }
     }
 }

@@ -1889,6 +1889,39 @@ namespace Arction.WinForms.Charting.Axes
 		}
 
 		#region Conversions and ticks under the names the 3D view's files use
+		/// <summary>The value's logarithm in the axis's base (calculateAxisLogarithmicValue).</summary>
+		internal double SIE(double value)
+		{
+			return calculateAxisLogarithmicValue(value);
+		}
+
+		/// <summary>The major ticks of the log scale (createLogAxisDiv).</summary>
+		internal double[] QIE()
+		{
+			return createLogAxisDiv();
+		}
+
+		/// <summary>
+		/// Tick values at the multiples of the interval within the range; format gets the labels' format (the time
+		/// format for time and date axes, the number format otherwise).
+		/// </summary>
+		internal double[] TIE(double interval, double min, double max, out string format)
+		{
+			List<double> ticks = new List<double>();
+			if (interval > 0)
+			{
+				double first = Math.Ceiling(min / interval) * interval;
+				for (int i = 0; first + i * interval <= max + m_cdDIT && i < 10000; i++)
+					ticks.Add(first + i * interval);
+			}
+			format = (m_valueType == AxisValueType.Time || m_valueType == AxisValueType.DateTime) ? GetDateTimeFormat(interval) : m_strLabelsNumberFormat;
+			return ticks.ToArray();
+		}
+
+		/// <summary>Major tick values set from outside in place of the computed ones (null: computed).</summary>
+		[NonSerialized]
+		internal double[] SVB;
+
 		// Written for this build from their callers: files of several builds name the value <-> world coordinate
 		// mapping (ValueToWorldCoord / WorldCoordToValue, between -scale/2 and scale/2 along the axis) differently.
 

@@ -46,6 +46,15 @@ namespace Arction.WinForms.Charting.Titles
 		}
 
 		/// <summary>
+		/// Constructor with the title's defaults (the 3D axes' title and units; written for this build from those
+		/// callers).
+		/// </summary>
+		internal AxisTitle3D(IChartNode owner, global::A.DB defaults)
+			: base(owner, defaults)
+		{
+		}
+
+		/// <summary>
 		/// Destructor.
 		/// </summary>
 		~AxisTitle3D()

@@ -190,6 +190,9 @@ namespace Arction.WinForms.Charting
 		[Description("Axis major division tick color")]
 		public static Color AxisMajorDivTick = Color.FromArgb(200, 255, 255, 255);
 
+		[Description("Axis major division tick color, 3D")]
+		public static Color AxisMajorDivTick3D = AxisMajorDivTick;
+
 		[Description("Bar series color.")]
 		public static Color Bars = Color.FromArgb(180, Color.Orange);
 

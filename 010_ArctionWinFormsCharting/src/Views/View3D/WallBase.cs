@@ -94,6 +94,17 @@ namespace Arction.WinForms.Charting.Views.View3D
             get { return m_wallDrawData as Arction.RenderingEngine.DrawData; }
         }
 
+        /// <summary>The axes along the wall's two dimensions, under the 3D axes' names.</summary>
+        internal Axis3DBase JWD()
+        {
+            return GetAxisXReferenceByWall();
+        }
+
+        internal Axis3DBase KWD()
+        {
+            return GetAxisYReferenceByWall();
+        }
+
         /// <summary>The wall faces away from the camera (IsWallBehindCamera), under the chart's name.</summary>
         internal bool SWD(Vector3 camera)
         {
