@@ -29,6 +29,28 @@ namespace Arction.WinForms.Charting
       return color;
     }
 
+    // The colour conversions under the names the series, axes and walls call them by.
+
+    internal static Color A(Color color)
+    {
+      return ToColor(color);
+    }
+
+    internal static Color C(Color color)
+    {
+      return ConvertColor(color);
+    }
+
+    internal static int F(Color color)
+    {
+      return ToArgb(color);
+    }
+
+    internal static Color ConvertColorToColorAndTransparency(Color color)
+    {
+      return ConvertColor(color);
+    }
+
     // Image
 
     internal static Image ToImage(Image image)
