@@ -1,5 +1,5 @@
 // Written for this build from its callers: the polar view's axes under the names the annotations and the legend
-// boxes use.
+// boxes use (polarAxes is in ViewPolar.cs).
 using System.Collections.Generic;
 using Arction.WinForms.Charting.Axes;
 
@@ -7,11 +7,6 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
 {
     public partial class ViewPolar
     {
-        internal List<AxisPolar> polarAxes
-        {
-            get { return TV; }
-        }
-
         internal List<AxisPolar> m_listAxisPolars
         {
             get { return TV; }
