@@ -10,17 +10,8 @@ namespace Arction.WinForms.Charting
         /// <summary>Where a drag of the item started, and the item's own offset then (the older build's titles set them).</summary>
         internal int m_iDragStartX;
         internal int m_iDragStartY;
-        internal int m_iStartWidgetX
-        {
-            get { return QO; }
-            set { QO = value; }
-        }
-
-        internal int m_iStartWidgetY
-        {
-            get { return RO; }
-            set { RO = value; }
-        }
+        internal int m_iStartWidgetX;
+        internal int m_iStartWidgetY;
 
         internal ref PointDouble2D BP
         {
@@ -55,6 +46,19 @@ namespace Arction.WinForms.Charting
         {
             get { return grabCoordsY; }
             set { grabCoordsY = value; }
+        }
+
+        /// <summary>Where the item was when a drag started.</summary>
+        internal virtual int QO
+        {
+            get { return m_iStartWidgetX; }
+            set { m_iStartWidgetX = value; }
+        }
+
+        internal virtual int RO
+        {
+            get { return m_iStartWidgetY; }
+            set { m_iStartWidgetY = value; }
         }
 
         /// <summary>The dragged place as fractions of the chart's width (UO) and height (YO) less the right and

@@ -1,10 +1,29 @@
-// Written for this build from its callers: the palette's step operations under the names the legend layouts and the
-// main control's legend drawing use (the step lists NQ, OQ and RFD are in ValueRangePalette.SecondNames.cs).
+// Written for this build from its callers: the palette's step lists and step operations under the names the legend
+// layouts, the main control's legend drawing and the intensity series use.
+using System.Collections.Generic;
 
 namespace Arction.WinForms.Charting
 {
     public partial class ValueRangePalette
     {
+        /// <summary>The valid steps (without empty ones), as UpdateValidSteps (RFD) builds them.</summary>
+        internal List<PaletteStep> NQ
+        {
+            get { return m_listValidSteps; }
+        }
+
+        /// <summary>The steps sorted by value, as UpdateValidSteps (RFD) builds them.</summary>
+        internal List<PaletteStep> OQ
+        {
+            get { return m_listVisibleSteps; }
+        }
+
+        /// <summary>Rebuilds the sorted and valid step lists.</summary>
+        internal void RFD()
+        {
+            UpdateValidSteps();
+        }
+
         /// <summary>Removes (and disposes) every step.</summary>
         internal void QFD()
         {

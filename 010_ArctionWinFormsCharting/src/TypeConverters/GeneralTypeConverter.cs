@@ -1,3 +1,5 @@
+using System;
+using System.ComponentModel;
 
 namespace Arction.WinForms.Charting.TypeConverters
 {

@@ -30,18 +30,8 @@ namespace Arction.WinForms.Charting.Views
         internal bool m_bGraphicsInvalidationNeeded;
 
         /// <summary>Where a drag started and how far it has moved the box.</summary>
-        internal int m_iDraggingStartPositionX
-        {
-            get { return QO; }
-            set { QO = value; }
-        }
-
-        internal int m_iDraggingStartPositionY
-        {
-            get { return RO; }
-            set { RO = value; }
-        }
-
+        internal int m_iDraggingStartPositionX;
+        internal int m_iDraggingStartPositionY;
         internal int m_iOffsetPositionX;
         internal int m_iOffsetPositionY;
         internal bool m_bOffsetPositionChanged;
@@ -88,6 +78,19 @@ namespace Arction.WinForms.Charting.Views
         internal void AGD()
         {
             MouseItemPropertyChanged(this, this, (uint)PropertyTransferEventFlags.LayoutImpact, "");
+        }
+
+        /// <summary>Where the box was when a drag started.</summary>
+        internal override int QO
+        {
+            get { return m_iDraggingStartPositionX; }
+            set { m_iDraggingStartPositionX = value; }
+        }
+
+        internal override int RO
+        {
+            get { return m_iDraggingStartPositionY; }
+            set { m_iDraggingStartPositionY = value; }
         }
     }
 }
