@@ -1,7 +1,7 @@
 namespace Arction.WinForms.Charting
 {
     /// <summary>
-    /// The tools above under the names the chart's exception and message records call them by (written for this
+    /// The tools above under the names the chart's exception and message records, axes and legend boxes call them by (written for this
     /// build from those callers).
     /// </summary>
     public partial class ChartTools
@@ -12,5 +12,42 @@ namespace Arction.WinForms.Charting
             return new Arction.RenderingDefinitions.PointFloat(a.X + (b.X - a.X) * t, a.Y + (b.Y - a.Y) * t);
         }
 
+        /// <summary>The info record's text: the header and the record's public properties (GatherClassInfo).</summary>
+        internal static string KB(string header, object dataClass)
+        {
+            return GatherClassInfo(header, dataClass);
+        }
+
+        /// <summary>Fills the exception record with the requested system and chart info (GatherInternalData).</summary>
+        internal static ExceptionInfo JB(ExceptionInfo exceptionInfo, GatherDataOptions options, LightningChartUltimate chart)
+        {
+            return GatherInternalData(exceptionInfo, options, chart);
+        }
+
+        /// <summary>The value snapped to the nearest division of a logarithmic axis (the nearest whole power of the
+        /// base); values that have no logarithm stay as they are.</summary>
+        internal static double H(double value, double logBase)
+        {
+            if (value <= 0 || logBase <= 0 || logBase == 1)
+                return value;
+            return System.Math.Pow(logBase, System.Math.Round(System.Math.Log(value) / System.Math.Log(logBase)));
+        }
+
+        /// <summary>The highlight colour of a colour (CalculateInvertedGradientColor).</summary>
+        internal static System.Drawing.Color I(System.Drawing.Color color)
+        {
+            return CalculateInvertedGradientColor(color);
+        }
+
+        /// <summary>Parses a number written with the decimal character (ParseDouble, ParseFloat).</summary>
+        internal static bool Q(string value, char decimalChar, out double result)
+        {
+            return ParseDouble(value, decimalChar, out result);
+        }
+
+        internal static bool Q(string value, char decimalChar, out float result)
+        {
+            return ParseFloat(value, decimalChar, out result);
+        }
     }
 }

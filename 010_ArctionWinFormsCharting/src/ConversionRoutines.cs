@@ -40,5 +40,28 @@ namespace Arction.WinForms.Charting
     {
       return image;
     }
+
+    // The same pass-through conversions under the names the series, axes, walls and palettes call (written for this
+    // build from those callers).
+
+    internal static Color A(Color color)
+    {
+      return color;
+    }
+
+    internal static Color C(Color color)
+    {
+      return color;
+    }
+
+    internal static int F(Color color)
+    {
+      return color.ToArgb();
+    }
+
+    internal static Color ConvertColorToColorAndTransparency(Color color)
+    {
+      return color;
+    }
   }
 }

@@ -97,5 +97,68 @@ namespace Arction.WinForms.Charting
             System.Drawing.Bitmap bitmap = image as System.Drawing.Bitmap ?? new System.Drawing.Bitmap(image);
             return engine.CreateTexture(new Arction.RenderingEngine.BitmapDataWinForms(bitmap), alphaLevel);
         }
+
+        /// <summary>The rectangle in whole pixels (rounded).</summary>
+        internal static System.Drawing.Rectangle RC(System.Drawing.RectangleF rect)
+        {
+            return System.Drawing.Rectangle.Round(rect);
+        }
+
+        /// <summary>Disposes of the array's disposable items (a map line's cached items).</summary>
+        internal static void CleanArr(object[] items)
+        {
+            items.DisposeItems();
+        }
+
+        /// <summary>The point as the engine's point (one PointFloat in this build: the same point).</summary>
+        internal static Arction.RenderingDefinitions.PointFloat CastToRF(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
+        internal static Arction.RenderingDefinitions.PointFloat CastRF(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
+        internal static Arction.RenderingDefinitions.PointFloat EB(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
+        internal static Arction.RenderingDefinitions.PointFloat BB(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
+        internal static Arction.RenderingDefinitions.PointFloat ToRenderingPoint(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
+        /// <summary>Where the circle of the radius about the center crosses the rectangle's edges.</summary>
+        internal static List<Arction.RenderingDefinitions.PointFloat> CircleIntersections(System.Drawing.RectangleF rect, Arction.RenderingDefinitions.PointFloat center, double radius)
+        {
+            return rect.GetBoundaryPoints(center, radius);
+        }
+
+        /// <summary>Where the ray from the origin through the point (up to the point) crosses the rectangle's edges.</summary>
+        internal static List<Arction.RenderingDefinitions.PointFloat> IntersectRayWithRect(System.Drawing.RectangleF rect, Arction.RenderingDefinitions.PointFloat origin, Arction.RenderingDefinitions.PointFloat point)
+        {
+            return rect.GetBoundaryPointsBetween(origin, point);
+        }
+
+        /// <summary>The point of the list nearest to the target (the target itself for an empty list).</summary>
+        internal static Arction.RenderingDefinitions.PointFloat NearestPoint(List<Arction.RenderingDefinitions.PointFloat> points, Arction.RenderingDefinitions.PointFloat target)
+        {
+            return points.Nearest(target);
+        }
+
+        /// <summary>Zooms a polar or Smith view back to its whole circle: scale 1 about the circle's center.</summary>
+        internal static void ZoomToFit(this Arction.WinForms.Charting.Views.ViewRound.ViewRoundBase view, ZoomAreaRound area)
+        {
+            view.SetZoomScale(1f);
+            view.SetZoomCenter(new PointUnitCircle(0, 0, null));
+        }
     }
 }

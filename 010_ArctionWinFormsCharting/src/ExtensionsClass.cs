@@ -968,7 +968,7 @@ namespace Arction.WinForms.Charting{
         internal static void Clear_Dipose(DrawData drawData) { TB(drawData); }
         /// <summary>Disposes of the list's disposable items and empties it.</summary>
         internal static void FreeMem<T>(this List<T> list) { FB(list); }
-        internal static int ToIndex(Enum value) { return Convert.ToInt32(value); }
+        internal static int ToIndex(Enum value) { return System.Convert.ToInt32(value); }
         internal static void Clear_DIPose<T>(IList<T> list) { FB(list); }
         internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
         internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
