@@ -157,6 +157,12 @@ namespace A
 
         internal List<PointF> A;
 
+        /// <summary>The points under the name the annotations read them by (their vector shadow).</summary>
+        internal List<PointF> Points
+        {
+            get { return A; }
+        }
+
         internal List<Color> C;
 
         internal List<Color> F;

@@ -49,5 +49,12 @@ namespace Arction.WinForms.Charting
         {
             return ParseFloat(value, decimalChar, out result);
         }
+
+        /// <summary>The point at the distance from point1 toward point2 (SolvePointBetweenPoints); false when the
+        /// points coincide.</summary>
+        internal static bool M(Arction.RenderingDefinitions.PointFloat point1, Arction.RenderingDefinitions.PointFloat point2, float distanceFromP1, out Arction.RenderingDefinitions.PointFloat result)
+        {
+            return SolvePointBetweenPoints(point1, point2, distanceFromP1, out result);
+        }
     }
 }

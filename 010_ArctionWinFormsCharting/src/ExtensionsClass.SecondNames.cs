@@ -160,5 +160,14 @@ namespace Arction.WinForms.Charting
             view.SetZoomScale(1f);
             view.SetZoomCenter(new PointUnitCircle(0, 0, null));
         }
+
+        /// <summary>The engine's shape list drawing into draw data kept as an object (the annotations' nibs).</summary>
+        internal static void MakeShapeListDrawData(this Arction.RenderingEngine.IRenderingEngine engine, ref object drawData, Arction.RenderingDefinitions.PointFloat[] centerPoints,
+            Arction.RenderingDefinitions.PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors, Arction.RenderingDefinitions.PointColoringTarget colorsSelector)
+        {
+            Arction.RenderingEngine.DrawData data = drawData as Arction.RenderingEngine.DrawData;
+            engine.MakeShapeListDrawData(ref data, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
+            drawData = data;
+        }
     }
 }

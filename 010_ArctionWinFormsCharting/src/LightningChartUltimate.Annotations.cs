@@ -1,4 +1,5 @@
-// Written for this build from its callers: the text measuring the annotations use, under their name.
+// Written for this build from its callers: the text measuring and the vector drawing the annotations use, under
+// their names.
 namespace Arction.WinForms.Charting
 {
     public sealed partial class LightningChartUltimate
@@ -7,6 +8,13 @@ namespace Arction.WinForms.Charting
         internal CC m_getMeasuredStrSize
         {
             get { return BG; }
+        }
+
+        /// <summary>The drawing of the GDI+ and vector outputs (GN): the annotations build their vector shapes with it
+        /// while it is there.</summary>
+        internal A.FL VectorRenderer
+        {
+            get { return GN; }
         }
     }
 }

@@ -610,11 +610,11 @@ namespace A
                                         // The current transform's offset is carried into the new
                                         // transform, while its rotation and scale are dropped. The
                                         // original matrix is put back after each image.
-                                        Matrix Transform = this.C.Transform;
+                                        System.Drawing.Drawing2D.Matrix Transform = this.C.Transform;
                                         float xPrev = Transform.OffsetX; // store current translation, so you may translate preserving offset
                                         float yPrev = Transform.OffsetY;
 
-                                        this.C.Transform = new Matrix();
+                                        this.C.Transform = new System.Drawing.Drawing2D.Matrix();
                                         this.C.RotateTransform(-A.L);
                                         this.C.TranslateTransform(A.A[i].X + xPrev, A.A[i].Y + yPrev, MatrixOrder.Append);
 
@@ -627,11 +627,11 @@ namespace A
                                     }
                                     else if (Tablet)
                                     {
-                                        Matrix Transform = F.XC;
+                                        System.Drawing.Drawing2D.Matrix Transform = F.XC;
                                         float xPrev = Transform.OffsetX; // store current translation, so you may translate preserving offset
                                         float yPrev = Transform.OffsetY;
 
-                                        F.XC = new Matrix(); // this resets transformation
+                                        F.XC = new System.Drawing.Drawing2D.Matrix(); // this resets transformation
                                         F.U(-A.L);
                                         // The SVG path centres on the bitmap's own pixel size, not
                                         // on A.M and A.O as the GDI+ path does.
@@ -1505,7 +1505,7 @@ namespace A
                 // brush for string rendering
                 Brush px = new SolidBrush(item.m_color);
                 // need to calculate string dimensions to find out its midpoint
-                SizeF textDimensions = JC(item.m_strText, item.m_font);
+                SizeF textDimensions = JC(item.m_strText, Arction.RenderingEngineGDI.Core.GdiDevice.FontOf(item.m_font));
                 float strSizeX = textDimensions.Width;
                 float strSizeY = textDimensions.Height;
                 double angle = MathRoutines.DegreesAsRadians(item.m_dAngle);
@@ -1548,13 +1548,13 @@ namespace A
                 else if (item.m_enumVerticalAlign == Arction.RenderingDefinitions.Alignment.Far)
                     yC = -yMin;
 
-                Font f = item.m_font;
+                Font f = Arction.RenderingEngineGDI.Core.GdiDevice.FontOf(item.m_font);
 
                 if (O == ZK.J)
                 {
                     // SVG path: text is written with a baseline origin, so the ascent is added to
                     // the Y origin, and the font is scaled by the DPI factor.
-                    Matrix transform = F.XC;
+                    System.Drawing.Drawing2D.Matrix transform = F.XC;
                     F.O();
                     F.U((float)-item.m_dAngle);
                     F.Q(item.m_pnLocation.X + xC, item.m_pnLocation.Y + yC, MatrixOrder.Append);
@@ -1592,7 +1592,7 @@ namespace A
                     // GDI+ path: the rotation is applied to the current transform, then the
                     // translation is appended. The string is drawn centred on the origin, and the
                     // old transform is restored afterwards.
-                    Matrix transform = C.Transform;
+                    System.Drawing.Drawing2D.Matrix transform = C.Transform;
                     C.RotateTransform((float)-item.m_dAngle);
                     C.TranslateTransform(item.m_pnLocation.X + xC, item.m_pnLocation.Y + yC, MatrixOrder.Append);
 
@@ -1819,7 +1819,7 @@ namespace A
             // ring turns about that centre. The original transform is restored afterwards.
             if (O == ZK.J)
             {
-                Matrix transform = this.F.XC;
+                System.Drawing.Drawing2D.Matrix transform = this.F.XC;
                 this.F.U((float)-F);
                 this.F.Q(pos.X, pos.Y, MatrixOrder.Append);
 
@@ -1829,7 +1829,7 @@ namespace A
             }
             else
             {
-                Matrix transform = this.C.Transform;
+                System.Drawing.Drawing2D.Matrix transform = this.C.Transform;
                 this.C.RotateTransform((float)-F);
                 this.C.TranslateTransform(pos.X, pos.Y, MatrixOrder.Append);
 
@@ -2412,7 +2412,7 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
             // SVG text uses baseline placement, so the ascent is added to Y as in WB.
             if (O == ZK.J)
             {
-                Matrix transform = this.F.XC;
+                System.Drawing.Drawing2D.Matrix transform = this.F.XC;
                 this.F.U((float)-J);
                 this.F.Q(x2, y2, MatrixOrder.Append);
 
@@ -2441,7 +2441,7 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
             }
             else
             {
-                Matrix transform = this.C.Transform;
+                System.Drawing.Drawing2D.Matrix transform = this.C.Transform;
                 this.C.RotateTransform((float)-J);
                 this.C.TranslateTransform(x2, y2, MatrixOrder.Append);
 
@@ -3617,6 +3617,9 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
         internal CL CreatePolylineHandleFixedColor(Arction.RenderingDefinitions.PointFloat[] A, bool C, Arction.WinForms.Charting.LineStyle F, bool H) { return SB(A, C, F, H); }
         internal CL CreateLinePolygon(Arction.RenderingDefinitions.PointFloat[] A, bool C, Arction.WinForms.Charting.LineStyle F, bool H) { return SB(A, C, F, H); }
         internal CL CreatePolygonHandle(RectangleF A, double C, System.Drawing.Color F, System.Drawing.Color H, double I) { return VB(A, C, F, H, I); }
+        internal CL CreatePolygon(Arction.RenderingDefinitions.PointFloat[] A, System.Drawing.Color C, bool F) { return GC(A, C, F); }
+        internal CL CreateLine(Arction.RenderingDefinitions.PointFloat[] A, bool C, Arction.WinForms.Charting.LineStyle F, bool H) { return SB(A, C, F, H); }
+        internal void CreateLineWithArrowTips(Arction.RenderingDefinitions.PointFloat[] A, Arction.WinForms.Charting.LineStyle C, Arction.WinForms.Charting.ArrowStyle F, Arction.WinForms.Charting.ArrowStyle H, out List<CL> I, out List<CL> J, out List<CL> K) { LC(A, C, F, H, out I, out J, out K); }
         internal CL CreatePointsListHandle(Arction.RenderingDefinitions.PointFloat[] A, IE C, Arction.RenderingDefinitions.PointColoringTarget withColor = Arction.RenderingDefinitions.PointColoringTarget.Nothing, int[] colors = null) { return BC(A, C, withColor, colors); }
         internal void DrawPolyline(CL A, bool C) { HB(A, C); }
         internal void RenderPolygon(CL A, bool C) { HB(A, C); }

@@ -30,5 +30,22 @@ namespace A
         internal float BB;
         internal float CB;
         internal float DB;
+
+        internal IE()
+        {
+        }
+
+        /// <summary>A one-colour symbol (the line arrows' circle and square tips): the colour fills and borders it.</summary>
+        internal IE(Color color, GradientFillPoint fill, Shape shape, float width, float height)
+        {
+            F = color;
+            H = color;
+            I = color;
+            O = color;
+            L = fill;
+            P = shape;
+            A = width;
+            C = height;
+        }
     }
 }

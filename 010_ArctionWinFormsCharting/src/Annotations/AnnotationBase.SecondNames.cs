@@ -4,6 +4,8 @@ using Arction.WinForms.Charting.Views;
 
 namespace Arction.WinForms.Charting.Annotations
 {
+    using VectorPrimitive = A.CL;
+
     /// <summary>
     /// The annotation's selection and redraw state and its view, written for this build from the annotation's own
     /// uses of them.

@@ -19,6 +19,7 @@ namespace Arction.WinForms.Charting.Annotations
 {
 	using DrawData = Arction.RenderingEngine.DrawData;
 	using RenderPoint = Arction.RenderingDefinitions.PointFloat;
+	using VectorPrimitive = A.CL;
 	using RenderShape = Arction.RenderingDefinitions.Shape;
 	using PointShapeData = Arction.RenderingDefinitions.PointShapeData;
 	using PointColoringTarget = Arction.RenderingDefinitions.PointColoringTarget;

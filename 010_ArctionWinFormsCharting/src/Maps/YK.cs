@@ -51,6 +51,32 @@ namespace Arction.WinForms.Charting.Maps
             return result;
         }
 
+        /// <summary>
+        /// Writes the enhanced metafile recorded in the temporary file as a Windows metafile (WMF) file; false when
+        /// the conversion gives no data. The window handle is not needed for it.
+        /// </summary>
+        public static bool PB(IntPtr windowHandle, string metafileFileName, string fileName)
+        {
+            using (Metafile metafile = new Metafile(metafileFileName))
+            {
+                IntPtr henhmetafile = metafile.GetHenhmetafile();
+                try
+                {
+                    uint size = GdipEmfToWmfBits(henhmetafile, 0, null, MM_ANISOTROPIC, EmfToWmfBitsFlags.Default);
+                    if (size == 0)
+                        return false;
+                    byte[] buffer = new byte[size];
+                    GdipEmfToWmfBits(henhmetafile, size, buffer, MM_ANISOTROPIC, EmfToWmfBitsFlags.Default);
+                    System.IO.File.WriteAllBytes(fileName, buffer);
+                    return true;
+                }
+                finally
+                {
+                    DeleteEnhMetaFile(henhmetafile);
+                }
+            }
+        }
+
         private static int MM_TEXT = 1;
 
         private static int MM_LOMETRIC = 2;
