@@ -24,15 +24,6 @@ namespace Arction.WinForms.Charting
             return GatherInternalData(exceptionInfo, options, chart);
         }
 
-        /// <summary>The value snapped to the nearest division of a logarithmic axis (the nearest whole power of the
-        /// base); values that have no logarithm stay as they are.</summary>
-        internal static double H(double value, double logBase)
-        {
-            if (value <= 0 || logBase <= 0 || logBase == 1)
-                return value;
-            return System.Math.Pow(logBase, System.Math.Round(System.Math.Log(value) / System.Math.Log(logBase)));
-        }
-
         /// <summary>The highlight colour of a colour (CalculateInvertedGradientColor).</summary>
         internal static System.Drawing.Color I(System.Drawing.Color color)
         {

@@ -41,23 +41,8 @@ namespace Arction.WinForms.Charting
       return image;
     }
 
-    // The same pass-through conversions under the names the series, axes, walls and palettes call (written for this
-    // build from those callers).
-
-    internal static Color A(Color color)
-    {
-      return color;
-    }
-
-    internal static Color C(Color color)
-    {
-      return color;
-    }
-
-    internal static int F(Color color)
-    {
-      return color.ToArgb();
-    }
+    // The colour as the bar and 3D shapes take it, under the name the 3D bar series calls (written for this build
+    // from that caller).
 
     internal static Color ConvertColorToColorAndTransparency(Color color)
     {

@@ -953,7 +953,7 @@ namespace Arction.WinForms.Charting{
         internal static void DisposeSafe(object item) { TB(item); }
 
         /// <summary>Disposes of each disposable item of the list and empties it (a null list is left alone).</summary>
-        internal static void FB<T>(IList<T> list)
+        internal static void FB<T>(this IList<T> list)
         {
             if (list == null)
                 return;

@@ -139,6 +139,12 @@ namespace A
                 .Append(" preserveAspectRatio=\"none\" xlink:href=\"data:image/png;base64,").Append(data).Append("\"/>\n");
         }
 
+        /// <summary>Draws the image into the rectangle (a map tile).</summary>
+        internal void CC(Image image, RectangleF rect)
+        {
+            CC(image, rect.X, rect.Y, rect.Width, rect.Height);
+        }
+
         /// <summary>Writes the text with its baseline at the point.</summary>
         internal void XB(string text, Font font, Brush brush, PointF point, StringFormat format)
         {

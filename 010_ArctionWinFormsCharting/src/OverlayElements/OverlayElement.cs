@@ -13,7 +13,7 @@ namespace Arction.WinForms.Charting.OverlayElements {
     [Serializable]
 	[Description("Overlay element base class")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-    public class OverlayElement : ChartNode, IResourceOwner, IDisposable {
+    public class OverlayElement : ChartNode, IResourceOwner, IDisposable, IChartOwner {
 		internal Fill m_fill;
 		internal double m_dAngle;
 		internal PointFloatXY m_pnAnchor;
