@@ -1,5 +1,5 @@
-// Written for this build from its callers: the text measuring and the vector drawing the annotations use, under
-// their names.
+// Written for this build from its callers: the text measuring and the vector drawing the annotations use, and the
+// series' Y under the event markers, under their names.
 namespace Arction.WinForms.Charting
 {
     public sealed partial class LightningChartUltimate
@@ -15,6 +15,12 @@ namespace Arction.WinForms.Charting
         internal A.FL VectorRenderer
         {
             get { return GN; }
+        }
+
+        /// <summary>The Y of a line series at the X coordinate (SolveCursorCoordY), for the series event markers.</summary>
+        internal int MZC(Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase series, ref float coordX, LineSeriesCoordinateSolveResult result, bool interpolate, double dMinimum, double dMaximum)
+        {
+            return SolveCursorCoordY(series, ref coordX, result, interpolate, dMinimum, dMaximum);
         }
     }
 }

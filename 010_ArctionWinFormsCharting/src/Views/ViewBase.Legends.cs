@@ -83,5 +83,11 @@ namespace Arction.WinForms.Charting.Views
         {
             Invalidate();
         }
+
+        /// <summary>SetDirty_Layout under the name the legend layouts and the chart's views call it by.</summary>
+        internal void TFC()
+        {
+            SetDirty_Layout();
+        }
     }
 }

@@ -513,11 +513,13 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         }
 
         /// <summary>The series listed in the legend box of the index.</summary>
-        internal IEnumerable<SeriesBaseXY> ZKD(int legendBoxIndex)
+        internal IList<SeriesBaseXY> ZKD(int legendBoxIndex)
         {
+            List<SeriesBaseXY> list = new List<SeriesBaseXY>();
             foreach (SeriesBaseXY series in GetAll2DSeries())
                 if (series.m_iLegendBoxIndex == legendBoxIndex)
-                    yield return series;
+                    list.Add(series);
+            return list;
         }
 
         /// <summary>Index of the first Y axis whose segment is not in the view's segments, or -1.</summary>

@@ -151,6 +151,12 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 			set { m_updateMesh = value; }
 		}
 
+		internal bool InvalidateSurface
+		{
+			get { return m_updateMesh; }
+			set { m_updateMesh = value; }
+		}
+
 		/// <summary>Whether the ray under the pixel hits the slice, and how far.</summary>
 		internal bool NGC(int nPixelX, int nPixelY, Ray touchRay, out float distance)
 		{
