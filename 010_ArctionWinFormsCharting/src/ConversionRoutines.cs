@@ -40,13 +40,5 @@ namespace Arction.WinForms.Charting
     {
       return image;
     }
-
-    // The colour as the bar and 3D shapes take it, under the name the 3D bar series calls (written for this build
-    // from that caller).
-
-    internal static Color ConvertColorToColorAndTransparency(Color color)
-    {
-      return color;
-    }
   }
 }
