@@ -52,21 +52,19 @@ namespace A
             if (m_layer != null)
             {
                 string sLayer = "";
-                // Only Satellite and OpenStreetMap get a provider\type subfolder; other types
+                // Only Satellite and OpenStreetMap get a provider/type subfolder; other types
                 // write straight into the base folder.
                 if (m_layer.m_layerType == TileLayer.LayerType.Satellite || m_layer.m_layerType == TileLayer.LayerType.OpenStreetMap)
                 {
-                    sLayer = m_layer.m_mapProvider.ToString() + @"\" + m_layer.m_layerType.ToString() + @"\";
+                    sLayer = Path.Combine(m_layer.m_mapProvider.ToString(), m_layer.m_layerType.ToString()) + Path.DirectorySeparatorChar;
                 }
                 if (A == null) { A = Path.GetTempPath(); }
 
-                // Adds a separator only when the base folder lacks one.
-                if (!A.EndsWith(@"\")) { m_layerFolder = A + @"\" + sLayer; }
-                else { m_layerFolder = A + sLayer; }
+                m_layerFolder = Path.Combine(A, sLayer);
             }
         }
 
-        internal string Q(Tile tile) { return m_layerFolder + tile.SQB.ToString() + @"\" + tile.RQB.ToString() + @"\" + tile.QQB.ToString() + ".png"; }
+        internal string Q(Tile tile) { return Path.Combine(m_layerFolder, tile.SQB.ToString(), tile.RQB.ToString(), tile.QQB.ToString() + ".png"); }
 
         public void T(Arction.WinForms.Charting.Maps.Tile tile)
         {

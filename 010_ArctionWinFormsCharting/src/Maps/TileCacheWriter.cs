@@ -35,10 +35,10 @@ namespace Arction.WinForms.Charting.Maps
         public TileCacheWriter(string cacheFolder)
         {
             m_cacheFolder = cacheFolder;
-            // Normalizes the folder to end with a backslash so layer subfolder names can be
+            // Normalizes the folder to end with a directory separator so layer subfolder names can be
             // appended directly.
-            if (!m_cacheFolder.EndsWith(@"\")) { m_cacheFolder = m_cacheFolder + @"\"; }
-            // The parent is taken from the argument as passed, so a trailing backslash makes the
+            if (!m_cacheFolder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) { m_cacheFolder = m_cacheFolder + System.IO.Path.DirectorySeparatorChar; }
+            // The parent is taken from the argument as passed, so a trailing separator makes the
             // folder itself the "parent" and it gets created here.
             string parentFolder = System.IO.Path.GetDirectoryName(cacheFolder);
             if (!System.IO.Directory.Exists(parentFolder)) { System.IO.Directory.CreateDirectory(parentFolder); }
@@ -90,9 +90,7 @@ namespace Arction.WinForms.Charting.Maps
 
             if (layerType != TileLayer.LayerType.Satellite && layerType != TileLayer.LayerType.OpenStreetMap) { return false; }
 
-            // The base folder already ends with a backslash, so this path contains a doubled
-            // separator before the layer name.
-            m_cacheFolderTemp = m_cacheFolder + @"\" + layerType.ToString() + @"\";
+            m_cacheFolderTemp = System.IO.Path.Combine(m_cacheFolder, layerType.ToString()) + System.IO.Path.DirectorySeparatorChar;
             m_layerType = layerType;
 
             // Bounds may arrive in either order; min/max makes the later clamping and tile
@@ -503,8 +501,8 @@ namespace Arction.WinForms.Charting.Maps
 
         internal string GetPath(Tile tile)
         {
-            // Path layout is folder\SQB\RQB\QQB.png.
-            return m_cacheFolderTemp + tile.SQB.ToString() + @"\" + tile.RQB.ToString() + @"\" + tile.QQB.ToString() + ".png";
+            // Path layout is folder/SQB/RQB/QQB.png.
+            return System.IO.Path.Combine(m_cacheFolderTemp, tile.SQB.ToString(), tile.RQB.ToString(), tile.QQB.ToString() + ".png");
         }
 
         #region Private code
