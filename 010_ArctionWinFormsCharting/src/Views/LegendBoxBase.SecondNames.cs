@@ -7,7 +7,7 @@ namespace Arction.WinForms.Charting.Views
     /// (written for this build from those callers): the sizes of its check boxes and series icons, the dragging
     /// state, the item under the mouse, and the axes its position is kept in.
     /// </summary>
-    public partial class LegendBoxBase
+    public partial class LegendBoxBase : IChartOwner
     {
         /// <summary>The check box size before the DPI scale (PQ) and after it (RQ), and its border width (QQ).</summary>
         internal int PQ = 15;
@@ -64,6 +64,17 @@ namespace Arction.WinForms.Charting.Views
         /// <summary>True when the box lists category headings (the views' legend boxes with categorization say).</summary>
         internal virtual bool JFC()
         {
+            return IsAnyCategorization();
+        }
+
+        /// <summary>JFC under the 3D legend box's name (and PropertyJump, the XY legend box's).</summary>
+        internal virtual bool IsAnyCategorization()
+        {
+            return PropertyJump();
+        }
+
+        internal virtual bool PropertyJump()
+        {
             return false;
         }
 
@@ -91,6 +102,104 @@ namespace Arction.WinForms.Charting.Views
         {
             get { return m_iDraggingStartPositionY; }
             set { m_iDraggingStartPositionY = value; }
+        }
+
+        /// <summary>The entries under the mouse when it was pressed on the box: a check box (UQ) or an entry title
+        /// (VQ); the view acts on them when the button is released.</summary>
+        internal object CheckBoxUnderMouse;
+        internal object ItemUnderMouse;
+
+        internal object UQ
+        {
+            get { return CheckBoxUnderMouse; }
+            set { CheckBoxUnderMouse = value; }
+        }
+
+        internal object VQ
+        {
+            get { return ItemUnderMouse; }
+            set { ItemUnderMouse = value; }
+        }
+
+        /// <summary>The entries pressed on while the mouse moves: a check box and an entry title.</summary>
+        internal LegendBoxMouseObject CB_MouseMoveObject;
+        internal LegendBoxMouseObject TitleMouseMoveObject;
+
+        /// <summary>True while a series is highlighted because the mouse is over its title (GR).</summary>
+        internal bool m_bHighlightActive;
+
+        internal bool GR
+        {
+            get { return m_bHighlightActive; }
+            set { m_bHighlightActive = value; }
+        }
+
+        /// <summary>The mouse item's state and redraw flag under the 3D views' names (MO, NO).</summary>
+        internal ObjectMouseState mouseMoveObject
+        {
+            get { return MO; }
+            set { MO = value; }
+        }
+
+        internal bool m_bSetHighlightOffOnly
+        {
+            get { return NO; }
+            set { NO = value; }
+        }
+
+        /// <summary>True when the box was placed by the user (a manual position).</summary>
+        internal bool m_bPositionSet;
+
+        /// <summary>The box's rendered rectangle (setBorderRect), after its border is drawn.</summary>
+        internal void FGD(int x, int y, int width, int height)
+        {
+            setBorderRect(x, y, width, height);
+        }
+
+        /// <summary>Draws the horizontal (HGD) and the vertical (LPC) scroll bar of a fixed-size box.</summary>
+        internal void HGD(Arction.RenderingEngine.IRenderingEngine renderEngine)
+        {
+            DrawFill_scrollBarHorizontal(renderEngine);
+        }
+
+        internal void LPC(Arction.RenderingEngine.IRenderingEngine renderEngine)
+        {
+            DrawFill_scrollBarVertical(renderEngine);
+        }
+
+        /// <summary>Sets the box's defaults; the views' legend boxes add their own (the constructors set the rest).</summary>
+        protected virtual void Construct()
+        {
+        }
+
+        /// <summary>SetPosition under the names the views' legend boxes override.</summary>
+        internal virtual void SetPositionNearMouseLocation(LegendBoxPosition position)
+        {
+            SetPosition(position);
+        }
+
+        internal virtual void SetPropertyMainLegendBoxPosition(LegendBoxPosition position)
+        {
+            SetPosition(position);
+        }
+
+        /// <summary>Releases the box's draw data (its fill's); the next frame makes it again.</summary>
+        internal virtual void QEC()
+        {
+            if (m_fill != null)
+                m_fill.QEC();
+        }
+
+        /// <summary>The font the entries and their check boxes are measured with.</summary>
+        internal System.Drawing.Font Font
+        {
+            get { return m_fontSeriesTitle; }
+        }
+
+        /// <summary>A pie slice's highlight changed: the box draws its entry again.</summary>
+        internal void VJD(bool highlighted, Arction.WinForms.Charting.Views.ViewPie3D.PieSlice slice)
+        {
+            m_bGraphicsInvalidationNeeded = true;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Legend box shows the series names and draw styles in a box.")]
-    public class LegendBox3D : LegendBox3DBase
+    public partial class LegendBox3D : LegendBox3DBase
     {
         internal LegendBox3DCategorization m_enumCategorization;
         /// <summary>

@@ -11,7 +11,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
     [Serializable]
     [Description("LegendBox shows the series names and line/point styles in a box.")]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-    public class LegendBoxPolar : LegendBoxRound
+    public partial class LegendBoxPolar : LegendBoxRound
     {
         #region declarations
         [NonSerialized]
