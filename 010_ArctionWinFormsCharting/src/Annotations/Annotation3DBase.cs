@@ -16,7 +16,7 @@ namespace Arction.WinForms.Charting.Annotations
 	[Serializable]
 	[TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
 	[Description("Annotation base class for 3D views.")]
-	public class Annotation3DBase : AnnotationBase
+	public partial class Annotation3DBase : AnnotationBase
 	{
 		/// <summary>
 		/// Set by the wheel handler to plus or minus WheelChangeStep just before

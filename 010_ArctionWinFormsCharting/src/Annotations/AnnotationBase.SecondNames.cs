@@ -329,5 +329,97 @@ namespace Arction.WinForms.Charting.Annotations
         {
             get { return m_owner as ViewBase; }
         }
+
+        /// <summary>The annotation's selected state under the names the views and the chart read it by.</summary>
+        internal bool OO
+        {
+            get { return m_bSelected; }
+            set { m_bSelected = value; }
+        }
+
+        internal bool IsSelected
+        {
+            get { return m_bSelected; }
+            set { m_bSelected = value; }
+        }
+
+        /// <summary>The per-page "render data to be made again" flags under the chart's and the 3D
+        /// annotations' names.</summary>
+        internal bool[] HCC
+        {
+            get { return m_renderDataDirty; }
+            set { m_renderDataDirty = value; }
+        }
+
+        internal bool[] bRenderingRequiredData
+        {
+            get { return m_renderDataDirty; }
+            set { m_renderDataDirty = value; }
+        }
+
+        internal bool[] triggerUpdate
+        {
+            get { return m_renderDataDirty; }
+            set { m_renderDataDirty = value; }
+        }
+
+        /// <summary>Makes the render data of the page again (RenderAnnotationLines; the round and 3D
+        /// annotations pass -1 for the axis values they do not use).</summary>
+        internal void GHC(double axisValueX, double axisValueY, int pageIndex)
+        {
+            RenderAnnotationLines(axisValueX, axisValueY, pageIndex);
+        }
+
+        internal void GHC()
+        {
+            GHC(-1.0, -1.0, 0);
+        }
+
+        internal void RenderData_HandleLocationUpdate(double axisValueX, double axisValueY, int pageIndex)
+        {
+            GHC(axisValueX, axisValueY, pageIndex);
+        }
+
+        /// <summary>The box rectangles of render pages 0 (RDC) and 1 (SDC).</summary>
+        internal System.Drawing.RectangleF RDC
+        {
+            get { return m_renderRect0; }
+        }
+
+        internal System.Drawing.RectangleF SDC
+        {
+            get { return m_renderRect1; }
+        }
+
+        /// <summary>Whether the annotation already belongs to the view.</summary>
+        internal bool NOE(ViewBase view)
+        {
+            return OwnerView == view;
+        }
+
+        /// <summary>Releases the render data of both pages; it is made again when next drawn.</summary>
+        internal void QEC()
+        {
+            DisposeRenderData(0, true);
+            DisposeRenderData(1, true);
+        }
+
+        /// <summary>The render data is to be made again on both pages (the 3D annotations' update).</summary>
+        internal virtual void UpdateVisualData(UpdateMode updateMode = UpdateMode.Normal)
+        {
+            QEC();
+        }
+
+        /// <summary>A property of the annotation or of a part changed: the annotation reports it (ForceUpdate).</summary>
+        internal virtual void OnAnnotationPropertyChanged(object sender, object triggerSourceProperty, uint updateHintData, string strDebugPropertyName)
+        {
+            ForceUpdate(sender, triggerSourceProperty, updateHintData, strDebugPropertyName);
+        }
+
+        /// <summary>The annotation is attached to its parent (YEC); true when its owner changed.</summary>
+        internal virtual bool AfterAttach(IChartNode parentChartNode)
+        {
+            return YEC(parentChartNode as A.JE);
+        }
     }
 }

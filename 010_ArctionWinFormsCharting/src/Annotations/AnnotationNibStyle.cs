@@ -202,7 +202,7 @@ namespace Arction.WinForms.Charting.Annotations
     [TypeConverterAttribute(typeof(GeneralTypeConverter))]
     [Serializable()]
     [Description("Annotation for ViewPolar.")]
-    public class AnnotationPolar : AnnotationRound
+    public partial class AnnotationPolar : AnnotationRound
     {
 
 
