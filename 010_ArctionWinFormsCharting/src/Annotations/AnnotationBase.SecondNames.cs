@@ -70,38 +70,123 @@ namespace Arction.WinForms.Charting.Annotations
         /// </summary>
         internal virtual PointFloat GetTargetScreenCoords(double axisValueX, double axisValueY)
         {
-            return new PointFloat(float.NaN, float.NaN);
+            return GetTargetScreenPos(axisValueX, axisValueY);
         }
 
         internal virtual PointFloat GetValueLocationScreenCoords(double axisValueX, double axisValueY)
         {
-            return default(PointFloat);
+            return GetLocationScreenPos(axisValueX, axisValueY);
         }
 
         internal virtual SizeFloat MeasureSize(double axisValueX, double axisValueY)
         {
-            return default(SizeFloat);
+            return GetSizeScreenCoords(axisValueX, axisValueY);
         }
 
         internal virtual SizeFloat GetSize()
         {
-            return default(SizeFloat);
+            return GetSizeScreenCoords();
         }
 
         internal virtual void RaiseLocationAxisValuesChangedByMouse(ref bool bCancel)
         {
+            IsLocationCoordinatesChangedByMouse(ref bCancel);
         }
 
         internal virtual void RaiseTargetChangedByMouse(ref bool bCancel)
         {
+            AdjustTargetByGivenEvent(ref bCancel);
         }
 
         internal virtual void PostRenderTextCalculations(PointFloat location, PointFloat[] corners, SizeFloat size, PointFloat center, PointFloat locationOnMouseDown,
             float deltaTop, float deltaRight, float deltaBottom, float deltaLeft, bool byResizeNib = true)
         {
+            AdjustLocationByGivenEvent(location, corners, size, center, locationOnMouseDown, deltaBottom, deltaLeft, deltaTop, deltaRight, byResizeNib);
         }
 
         internal virtual bool SupportsAutomaticSizing()
+        {
+            return AutoSize();
+        }
+
+        /// <summary>
+        /// The same members under the names the 3D and Smith annotations override (their builds' names), at the
+        /// end of the chains above; an annotation that overrides none has no target, box or automatic size.
+        /// </summary>
+        internal virtual PointFloat GetTargetScreenPos(double axisValueX, double axisValueY)
+        {
+            return GetTargetScreenLocation(axisValueX, axisValueY);
+        }
+
+        internal virtual PointFloat GetTargetScreenLocation(double axisValueX, double axisValueY)
+        {
+            return LocateTargetScreenCoords(axisValueX, axisValueY);
+        }
+
+        internal virtual PointFloat LocateTargetScreenCoords(double axisValueX, double axisValueY)
+        {
+            return new PointFloat(float.NaN, float.NaN);
+        }
+
+        internal virtual PointFloat GetLocationScreenPos(double axisValueX, double axisValueY)
+        {
+            return GetLocationScreenCoords(axisValueX, axisValueY);
+        }
+
+        internal virtual PointFloat GetLocationScreenCoords(double axisValueX, double axisValueY)
+        {
+            return LocateLocationScreenCoords(axisValueX, axisValueY);
+        }
+
+        internal virtual PointFloat LocateLocationScreenCoords(double axisValueX, double axisValueY)
+        {
+            return default(PointFloat);
+        }
+
+        internal virtual SizeFloat GetSizeScreenCoords(double axisValueX, double axisValueY)
+        {
+            return default(SizeFloat);
+        }
+
+        internal virtual SizeFloat GetSizeScreenCoords()
+        {
+            return default(SizeFloat);
+        }
+
+        internal virtual void IsLocationCoordinatesChangedByMouse(ref bool bCancel)
+        {
+            AdjustAngleOrDistanceByGivenEvent(ref bCancel);
+        }
+
+        internal virtual void AdjustAngleOrDistanceByGivenEvent(ref bool bCancel)
+        {
+            OnLocationAxisValuesChangedByMouse(ref bCancel);
+        }
+
+        internal virtual void OnLocationAxisValuesChangedByMouse(ref bool bCancel)
+        {
+        }
+
+        internal virtual void AdjustTargetByGivenEvent(ref bool bCancel)
+        {
+            OnTargetChangedByMouse(ref bCancel);
+        }
+
+        internal virtual void OnTargetChangedByMouse(ref bool bCancel)
+        {
+        }
+
+        internal virtual void AdjustLocationByGivenEvent(PointFloat location, PointFloat[] corners, SizeFloat size, PointFloat center, PointFloat locationOnMouseDown,
+            float bottom, float left, float top, float right, bool byResizeNib = true)
+        {
+        }
+
+        internal virtual bool AutoSize()
+        {
+            return CanUseScreenCoordinates();
+        }
+
+        internal virtual bool CanUseScreenCoordinates()
         {
             return false;
         }
