@@ -39,5 +39,8 @@ namespace Arction.WinForms.Charting.Annotations
             QEC();
             DrawData.DisposeAndNull(ref m_lineDataCrosshair3D);
         }
+
+        /// <summary>The location in axis values when the mouse came over a resize nib.</summary>
+        internal PointDoubleXYZ m_vMouseDownFromLocationAxis = new PointDoubleXYZ();
     }
 }

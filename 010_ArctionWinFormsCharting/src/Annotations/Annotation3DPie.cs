@@ -28,9 +28,9 @@ namespace Arction.WinForms.Charting.Annotations
 		internal CoordinateSystem3DPie m_locationCoordSystem = CoordinateSystem3DPie.ScreenCoordinates;
 
 		[NonSerialized]
-		DX.Mathematics.Vector3 screenDiretion;
+		DX.Vector3 screenDiretion;
 		[NonSerialized]
-		DX.Mathematics.Plane planeFromMouse;
+		DX.Plane planeFromMouse;
 
         #region Constructors.
 
@@ -84,7 +84,7 @@ namespace Arction.WinForms.Charting.Annotations
             if (this.m_targetCoordSystem == AnnotationTargetCoordinates.AxisValues)
             {
                 if (this.M == null) return new PointFloat(0, 0);
-                DX.Mathematics.Vector2 p = (this.M as View3DBase).ToScreenCoordinate(new DX.Mathematics.Vector3((float)this.m_pnTargetAxisValues.X, (float)this.m_pnTargetAxisValues.Y, (float)this.m_pnTargetAxisValues.Z), false);
+                DX.Vector2 p = (this.M as View3DBase).ToScreenCoordinate(new DX.Vector3((float)this.m_pnTargetAxisValues.X, (float)this.m_pnTargetAxisValues.Y, (float)this.m_pnTargetAxisValues.Z), false);
                 return new PointFloat(p.X, p.Y);
             }
             else

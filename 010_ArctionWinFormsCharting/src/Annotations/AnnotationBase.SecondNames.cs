@@ -501,10 +501,35 @@ namespace Arction.WinForms.Charting.Annotations
             ForceUpdate(sender, triggerSourceProperty, updateHintData, strDebugPropertyName);
         }
 
-        /// <summary>The annotation is attached to its parent (YEC); true when its owner changed.</summary>
-        internal virtual bool AfterAttach(IChartNode parentChartNode)
+        /// <summary>The triangle box around the text (MeasureTriangleSize), under the 3D annotations' name.</summary>
+        internal void ADJUST(System.Drawing.RectangleF textRect, ref SizeFloat size)
         {
-            return YEC(parentChartNode as A.JE);
+            MeasureTriangleSize(textRect, ref size);
         }
+
+        /// <summary>Where the mouse was pressed, under the 3D and Smith annotations' names.</summary>
+        internal PointFloat mouseDownLocation
+        {
+            get { return m_mouseDownPoint; }
+        }
+
+        internal PointFloat m_pnDragMouseDownCoord
+        {
+            get { return m_mouseDownPoint; }
+        }
+
+        /// <summary>The mouse place the item saw last, under the Smith annotation's names.</summary>
+        internal int m_iMouseMoveX
+        {
+            get { return m_iMouseX; }
+        }
+
+        internal int m_iMouseMoveY
+        {
+            get { return m_iMouseY; }
+        }
+
+        /// <summary>The signed wheel step the 3D annotation moves its target by.</summary>
+        internal float m_fWheelAccumulative;
     }
 }
