@@ -89,5 +89,11 @@ namespace Arction.WinForms.Charting.Views
         {
             SetDirty_Layout();
         }
+
+        /// <summary>The chart's Smith view (the Smith annotations find their axis through it).</summary>
+        internal ViewSmith.ViewSmith m_viewSmith
+        {
+            get { return O != null ? O.m_viewSmith : null; }
+        }
     }
 }
