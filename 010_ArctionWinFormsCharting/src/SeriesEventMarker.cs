@@ -24,7 +24,7 @@ namespace Arction.WinForms.Charting
 		[Serializable]
 		[TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
 		[Description("Event marker that can be attached to a series.")]
-		public class SeriesEventMarker : Arction.WinForms.Charting.EventMarkers.EventMarkerCommonBase<SeriesMarkerPointShapeStyle>
+		public partial class SeriesEventMarker : Arction.WinForms.Charting.EventMarkers.EventMarkerCommonBase<SeriesMarkerPointShapeStyle>
 		{
 			/// <summary>
 			/// The delegate to use for handlers that receive the PositionChanged event.

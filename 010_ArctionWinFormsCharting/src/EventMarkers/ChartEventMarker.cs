@@ -26,7 +26,7 @@ namespace Arction.WinForms.Charting.EventMarkers
 	/// </summary>
 	[Serializable, TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Chart event marker class.")]
-	public class ChartEventMarker : EventMarkerCommonBase<PointShapeStyle>
+	public partial class ChartEventMarker : EventMarkerCommonBase<PointShapeStyle>
 	{
 		/// <summary>
 		/// Index into the owner view's X axis list; -1 means no axis is assigned. Used to

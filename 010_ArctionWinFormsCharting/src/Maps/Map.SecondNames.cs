@@ -224,5 +224,23 @@ namespace Arction.WinForms.Charting.Maps
         {
             return GetTileSourceInfo();
         }
+
+        /// <summary>The rendering optimization under the names the chart's label drawing compares it with (another
+        /// build's names): both Normal and None are no optimization.</summary>
+        internal static class DrawOptimization
+        {
+            internal const RenderingOptimization Normal = RenderingOptimization.None;
+            internal const RenderingOptimization None = RenderingOptimization.None;
+        }
+
+        /// <summary>The map's mouse handling of another build; the chart's options clear it when the mouse
+        /// interaction is turned off (this build handles the map's mouse in its layers).</summary>
+        internal object m_mouseHandlingLogic;
+
+        /// <summary>The map keeps no view-dependent cache of its own: nothing is made dirty.</summary>
+        internal bool UpdateModelViewCache(Arction.WinForms.Charting.Views.ViewXY.ViewXY view)
+        {
+            return false;
+        }
     }
 }
