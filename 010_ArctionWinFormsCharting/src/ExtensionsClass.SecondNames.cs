@@ -169,5 +169,11 @@ namespace Arction.WinForms.Charting
             engine.MakeShapeListDrawData(ref data, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
             drawData = data;
         }
+
+        /// <summary>FillShapeInfo under the name the round event markers call it by.</summary>
+        internal static void SC(this PointShapeStyle style, ref IE info)
+        {
+            style.FillShapeInfo(ref info);
+        }
     }
 }

@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting.EventMarkers
     /// </summary>
     [Serializable()]
     [Description("Polar event marker base class.")]
-    public abstract class RoundEventMarkerBase : EventMarkerCommonBase<PointShapeStyle>
+    public abstract partial class RoundEventMarkerBase : EventMarkerCommonBase<PointShapeStyle>
     {
         #region Fields
         internal const float BUB = 1;
