@@ -175,5 +175,24 @@ namespace Arction.WinForms.Charting
         {
             style.FillShapeInfo(ref info);
         }
+
+        /// <summary>The X, Y and Z of the vector (a matrix column as a direction).</summary>
+        internal static SharpDX.Vector3 ToVector3(this SharpDX.Vector4 vector)
+        {
+            return new SharpDX.Vector3(vector.X, vector.Y, vector.Z);
+        }
+
+        /// <summary>Disposes of the disposable items of a list kept as objects (draw data lists).</summary>
+        internal static void DisposeAll(this IEnumerable<object> items)
+        {
+            if (items == null)
+                return;
+            foreach (object item in items)
+            {
+                IDisposable disposable = item as IDisposable;
+                if (disposable != null)
+                    disposable.Dispose();
+            }
+        }
     }
 }

@@ -989,7 +989,7 @@ namespace Arction.WinForms.Charting{
         }
 
         internal static IE SC(PointShapeStyle style) { return style.ToShapeInfo(); }
-        internal static PointShapeData XC(PointShapeStyle style) { return style.ToPointShapeData(); }
+        internal static PointShapeData XC(this PointShapeStyle style) { return style.ToPointShapeData(); }
         internal static PointShapeData ToShapeDefinition(PointShapeStyle style) { return style.ToPointShapeData(); }
         internal static PointShapeData ToShapeData(PointShapeStyle style) { return style.ToPointShapeData(); }
 
