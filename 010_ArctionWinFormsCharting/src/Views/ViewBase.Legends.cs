@@ -95,5 +95,12 @@ namespace Arction.WinForms.Charting.Views
         {
             get { return O != null ? O.m_viewSmith : null; }
         }
+
+        /// <summary>The chart, under the name the view's code of another build reads it by (there the view's owner
+        /// is the chart).</summary>
+        internal new LightningChartUltimate m_owner
+        {
+            get { return O; }
+        }
     }
 }
