@@ -150,6 +150,9 @@ namespace Arction.WinForms.Charting
 		[Description("Legend box text color")]
 		public static Color LegendBoxText = Color.White;
 
+		// The legend box's value and unit labels take the text color (written for this build from the chart's defaults).
+		public static Color LegendBoxValueLabels = LegendBoxText;
+
 		[Description("Legend box category text color")]
 		public static Color LegendBoxCategory = Color.White;
 
@@ -190,6 +193,9 @@ namespace Arction.WinForms.Charting
 		[Description("Axis major division tick color")]
 		public static Color AxisMajorDivTick = Color.FromArgb(200, 255, 255, 255);
 
+		// The 3D axes' tick color under the chart's name (written for this build from the chart's defaults): the same.
+		public static Color AxisMajorDivTick3D = AxisMajorDivTick;
+
 		[Description("Bar series color.")]
 		public static Color Bars = Color.FromArgb(180, Color.Orange);
 
@@ -217,6 +223,12 @@ namespace Arction.WinForms.Charting
 
 		[Description("Annotation arrow color")]
 		public static Color AnnotationArrow = Color.Goldenrod;
+
+		// The annotations' fill and text colors under the chart's names (written for this build from the
+		// annotation's own defaults: MakeNewFill and the text style's black).
+		public static Color AnnotFill = Color.FromArgb(255, 255, 255, 192);
+		public static Color AnnotFillGradient = Color.FromArgb(255, 255, 128, 0);
+		public static Color Annottext = Color.Black;
 
 		[Description("Line series cursor color")]
 		public static Color LineSeriesCursor = Color.FromArgb(120, Color.Red);
