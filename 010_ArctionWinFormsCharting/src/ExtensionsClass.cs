@@ -947,13 +947,13 @@ namespace Arction.WinForms.Charting{
                 disposable.Dispose();
         }
         internal static void DisposeDrawData(object item) { TB(item); }
-        internal static void DisposeIfNotNull(object item) { TB(item); }
+        internal static void DisposeIfNotNull(this object item) { TB(item); }
         internal static void DisposeObject(object item) { TB(item); }
         internal static void SafeDispose(object item) { TB(item); }
         internal static void DisposeSafe(object item) { TB(item); }
 
         /// <summary>Disposes of each disposable item of the list and empties it (a null list is left alone).</summary>
-        internal static void FB<T>(IList<T> list)
+        internal static void FB<T>(this IList<T> list)
         {
             if (list == null)
                 return;
@@ -969,6 +969,26 @@ namespace Arction.WinForms.Charting{
         /// <summary>Disposes of the list's disposable items and empties it.</summary>
         internal static void FreeMem<T>(this List<T> list) { FB(list); }
         internal static int ToIndex(Enum value) { return Convert.ToInt32(value); }
+        internal static void Clear_DIPose<T>(this IList<T> list) { FB(list); }
+        internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
+        internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
+        internal static void ClearIfNotNull<T>(IList<T> list) { FB(list); }
+        internal static void ClearList<T>(IList<T> list) { FB(list); }
+        internal static void RemoveAndDisposeItems<T>(IList<T> list) { FB(list); }
+        internal static void JC<T>(IList<T> list) { FB(list); }
+
+        /// <summary>Whether the sequence holds the value.</summary>
+        internal static bool AC<T>(IEnumerable<T> items, T value)
+        {
+            if (items == null)
+                return false;
+            foreach (T item in items)
+                if (EqualityComparer<T>.Default.Equals(item, value))
+                    return true;
+            return false;
+        }
+
+        internal static int ToIndex(Enum value) { return System.Convert.ToInt32(value); }
         internal static void Clear_DIPose<T>(IList<T> list) { FB(list); }
         internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
         internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
@@ -989,7 +1009,7 @@ namespace Arction.WinForms.Charting{
         }
 
         internal static IE SC(PointShapeStyle style) { return style.ToShapeInfo(); }
-        internal static PointShapeData XC(PointShapeStyle style) { return style.ToPointShapeData(); }
+        internal static PointShapeData XC(this PointShapeStyle style) { return style.ToPointShapeData(); }
         internal static PointShapeData ToShapeDefinition(PointShapeStyle style) { return style.ToPointShapeData(); }
         internal static PointShapeData ToShapeData(PointShapeStyle style) { return style.ToPointShapeData(); }
 

@@ -196,6 +196,11 @@ namespace Arction.WinForms.Charting.Axes
         }
 
         /// <summary>The scale break whose range holds the value, or null.</summary>
+        internal ScaleBreak EME(double value)
+        {
+            return FindScaleBreakAtValue(value);
+        }
+
         internal ScaleBreak FindScaleBreakAtValue(double value)
         {
             if (DZB != null)
@@ -239,16 +244,14 @@ namespace Arction.WinForms.Charting.Axes
         }
 
         /// <summary>Range of a zoom in progress.</summary>
-        internal double m_dZoomingNewMin
+        internal ref double m_dZoomingNewMin
         {
-            get { return BWB; }
-            set { BWB = value; }
+            get { return ref BWB; }
         }
 
-        internal double m_dZoomingNewMax
+        internal ref double m_dZoomingNewMax
         {
-            get { return CWB; }
-            set { CWB = value; }
+            get { return ref CWB; }
         }
 
         internal double m_dZoomingStartMin
@@ -289,6 +292,15 @@ namespace Arction.WinForms.Charting.Axes
         internal float ValueToPixelPosCoordR(double xValue, bool useDIP)
         {
             return ValueToCoord(xValue, useDIP);
+        }
+
+        /// <summary>The coordinates of the values (device or device independent pixels).</summary>
+        public float[] ValuesToCoords(double[] xValues, bool useDIP)
+        {
+            float[] coords = new float[xValues != null ? xValues.Length : 0];
+            for (int i = 0; i < coords.Length; i++)
+                coords[i] = ValueToCoord(xValues[i], useDIP);
+            return coords;
         }
 
         internal float ValueToCoordinate(double xValue, bool useDIP)
@@ -522,6 +534,69 @@ namespace Arction.WinForms.Charting.Axes
             for (int i = 0; i < count; i++)
                 result[i] = colors != null && i < colors.Length && colors[i] != 0 ? colors[i] : color;
             return result;
+        }
+
+        /// <summary>The side the chart places the axis on when it places X axes itself.</summary>
+        internal XAxisExplicitAutoPlacementSide m_eExplicitAutoPlacementSide = XAxisExplicitAutoPlacementSide.Bottom;
+
+        /// <summary>The coordinates of values within the given X range (the chart's area and clip drawing).</summary>
+        internal float[] YMD(double[] xValues, double xMin, double xMax)
+        {
+            return ValuesToCoords(xValues, xMin, xMax);
+        }
+
+        /// <summary>The label spacing the axis divides by: the measured one (NVB) when there is one, else the
+        /// default (as the Y axis does).</summary>
+        internal int GLE(bool measure)
+        {
+            return NVB > 0 ? NVB : m_iDefaultMaxDivCount;
+        }
+
+        /// <summary>The part of the axis at an X coordinate: 0 the main part, 1 the sweeping part, -1 outside.</summary>
+        internal int HLE(int xCoord)
+        {
+            return GetScrollRegionIndex(xCoord);
+        }
+
+        /// <summary>The rectangles of the main part and of the sweeping part.</summary>
+        internal RectangleF[] SYB
+        {
+            get { return new RectangleF[] { MYB, NYB }; }
+        }
+
+        /// <summary>The stretch (between scale breaks) of the given part that holds the X coordinate.</summary>
+        internal bool ILE(int xCoord, int part, out A.FE range)
+        {
+            range = null;
+            if (RYB == null)
+                return false;
+            List<A.FE> stretches = part == 1 ? RYB.C : RYB.A;
+            foreach (A.FE stretch in stretches)
+            {
+                if (stretch != null && stretch.J.Left <= xCoord && xCoord <= stretch.J.Right)
+                {
+                    range = stretch;
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>The stretch at a point's X coordinate, or null when none is there (an X axis spans the graph's
+        /// height, so the Y coordinate does not choose).</summary>
+        internal A.FE DME(int xCoord, int yCoord)
+        {
+            A.FE range;
+            int part = HLE(xCoord);
+            if (part < 0 || !ILE(xCoord, part, out range))
+                return null;
+            return range;
+        }
+
+        /// <summary>The height the axis' labels take in whole pixels (the chart lays the X axes out with it).</summary>
+        internal int PLE(AxisLayout axisLayout, int axisIndex, double minimum, double maximum, LightningChartUltimate.CC measureText, int axisLength, bool ignored)
+        {
+            return (int)Math.Ceiling(GetLabelsHeight(axisLayout, axisIndex, measureText != null ? new LightningChartUltimate.MeasureTextHandler(measureText) : null, axisLength));
         }
     }
 }

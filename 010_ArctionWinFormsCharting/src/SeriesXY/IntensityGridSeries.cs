@@ -22,16 +22,16 @@ namespace Arction.WinForms.Charting.SeriesXY
 	/// </summary>
 	[Serializable()]
 	[Description("Intensity grid series.")]
-	public unsafe class IntensityGridSeries : IntensitySeriesBase
+	public unsafe partial class IntensityGridSeries : IntensitySeriesBase
 	{
 		[NonSerialized]
 		internal bool FFB = false;
 		[NonSerialized]
 		internal List<RectangleF> MFB = new List<RectangleF>();
 		[NonSerialized]
-		internal object GFB = null;
+		internal Arction.RenderingEngine.DrawData GFB = null;
 		[NonSerialized]
-		internal object HFB = null;
+		internal Arction.RenderingEngine.DrawData HFB = null;
 		[NonSerialized]
 		internal global::A.CL IFB = null;
 		[NonSerialized]

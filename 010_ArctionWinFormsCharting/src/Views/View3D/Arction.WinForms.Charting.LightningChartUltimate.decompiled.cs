@@ -102,6 +102,85 @@ namespace Arction.WinForms.Charting.Views.View3D
 			{
 				return m_dimensions;
 			}
+
+	public abstract class View3DBase : ViewBase, IChartOwner
+	{
+		internal const float floatAxisBarFillPlaneWidth = 100f;
+
+		internal const float floatAxisBarFillPlaneHeight = 50f;
+
+		internal const float floatAxisBarFillPlaneThickness = 100f;
+
+		[NonSerialized]
+		private bool m_bSortingDirtyValue = true;
+
+		internal PointFloatXYZ m_dimensions;
+
+		internal Camera3D m_camera;
+
+		[NonSerialized]
+		internal bool m_bUpdateLightsListDataNeeded = true;
+
+		[NonSerialized]
+		internal int m_iLightsToCalcCount;
+
+		[NonSerialized]
+		internal object m_cachedViewState;
+
+		[NonSerialized]
+		internal PointInt m_pointLastDragPos;
+
+		[NonSerialized]
+		internal MouseButtonAction3D m_enumMouseDragAction;
+
+		[NonSerialized]
+		internal MouseButtonAction3D m_enumMouseWheelAction;
+
+		[NonSerialized]
+		protected Vector3 m_vPanZoomStartCamTarget;
+
+		[NonSerialized]
+		protected Vector3 m_vPanZoomStartCamLocation;
+
+		[NonSerialized]
+		internal Matrix m_matViewStart;
+
+		[NonSerialized]
+		internal Matrix m_matProjectionStart;
+
+		[NonSerialized]
+		protected double m_dCamRotationXOnStart;
+
+		[NonSerialized]
+		protected double m_dCamRotationYOnStart;
+
+		[NonSerialized]
+		protected double m_dCamRotationZOnStart;
+
+		[NonSerialized]
+		internal bool m_bUseCameraMovementAnimation;
+
+		[NonSerialized]
+		internal Ray m_rayMouseMove3D;
+
+		[NonSerialized]
+		internal Material m_materialHighLighting;
+
+		[NonSerialized]
+		internal Material m_materialHighLightRed;
+
+		[NonSerialized]
+		internal Material m_materialHighLightGreen;
+
+		internal List<Light3D> m_listLights;
+
+		[Description("Dimensions (size) of the 3D chart view.")]
+		public virtual PointFloatXYZ Dimensions
+		{
+			get
+			{
+				return m_dimensions;
+			}
 			set
 			{
 				SetDimensionsExt(value);
@@ -1876,6 +1955,34 @@ namespace Arction.WinForms.Charting.Views.View3D
 			return GetScreenFrom3DWorldSpace(point, dipCorrected);
 		}
 
+		internal Vector2 SVD(Vector3 point, bool dipCorrected = false)
+		{
+			return GetScreenFrom3DWorldSpace(point, dipCorrected);
+		}
+
+		internal Vector2 RVD(Vector3 point, bool dipCorrected = false)
+		{
+			return GetScreenFrom3DWorldSpace(point, dipCorrected);
+		}
+
+		/// <summary>The first points (values of the given axes) in world coordinates of the view.</summary>
+		internal Vector3[] RUD(PointDouble3D[] points, Axis3DBase xAxis, Axis3DBase yAxis, Axis3DBase zAxis, int count)
+		{
+			Vector3[] coords = new Vector3[count];
+			for (int i = 0; i < count; i++)
+			{
+				coords[i] = new Vector3(xAxis.UHE(points[i].X, m_dimensions.m_fX), yAxis.UHE(points[i].Y, m_dimensions.m_fY), zAxis.UHE(points[i].Z, m_dimensions.m_fZ));
+			}
+			return coords;
+		}
+
+		/// <summary>
+		/// The view's own material, set on the renderer for what draws in its own colours (white diffuse and ambient
+		/// light, no emission or specular highlight).
+		/// </summary>
+		[NonSerialized]
+		internal Material LBB = new Material { Ambient = Color.White, Diffuse = Color.White, Emissive = Color.Black, Specular = Color.Black, Power = 0 };
+
 		/// <summary>Brings the camera's projection to the view's current size (before the camera's matrices are used).</summary>
 		internal void CID()
 		{
@@ -1907,6 +2014,11 @@ namespace Arction.WinForms.Charting.Views.View3D
 		}
 
 		/// <summary>The view's 3D series (none in the base).</summary>
+		internal List<SeriesBase3D> getSeriesList()
+		{
+			return GetSeriesList();
+		}
+
 		internal virtual List<SeriesBase3D> GetSeriesList()
 		{
 			return new List<SeriesBase3D>();
