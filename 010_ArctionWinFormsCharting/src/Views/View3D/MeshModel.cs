@@ -18,48 +18,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     /// </summary>
     [Description("Mesh model."), TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Serializable]
-    public partial class MeshModel : HighlightingItemBase
-    {
-        #region public types
-
-        /// <summary>
-        /// Return value of various Create() methods.
-        /// </summary>
-        [Description("Return value of various Create() methods.")]
-        public enum CreateReturnCode
-        {
-            /// <summary>
-            /// OK.
-            /// </summary>
-            [Description("OK.")]
-            OK = 0,
-
-            /// <summary>
-            /// No vertexes.
-            /// </summary>
-            [Description("No vertexes.")]
-            NoVertices = 1,
-
-            /// <summary>
-            /// Normal count does not match vertex count.
-            /// </summary>
-            [Description("Normal count does not match vertex count.")]
-            NormalCountMismatchVertexCount = 2,
-
-            /// <summary>
-            /// Texture coordinate count does not match vertex count.
-            /// </summary>
-            [Description("Texture coordinate count does not match vertex count.")]
-            TextureCoordinateCountMismatchVertexCount = 3,
-
-            /// <summary>
-            /// Color count does not match vertex count.
-            /// </summary>
-            [Description("Color count does not match vertex count.")]
-            ColorCountMismatchVertexCount = 4,
-        }
-
-    public class MeshModel : HighlightingItemBase, IChartOwner
+    public partial class MeshModel : HighlightingItemBase, IChartOwner
     {
         #region public types
 
