@@ -90,14 +90,6 @@ namespace Arction.WinForms.Charting
             }
         }
 
-        /// <summary>A texture of the image on the engine at the alpha level (the flag the callers pass, true for map
-        /// tiles, is not used by the engine); the image is read as a bitmap.</summary>
-        internal static int CreateTexture(this Arction.RenderingEngine.IRenderingEngine engine, System.Drawing.Image image, int alphaLevel, bool flag)
-        {
-            System.Drawing.Bitmap bitmap = image as System.Drawing.Bitmap ?? new System.Drawing.Bitmap(image);
-            return engine.CreateTexture(new Arction.RenderingEngine.BitmapDataWinForms(bitmap), alphaLevel);
-        }
-
         /// <summary>The rectangle in whole pixels (rounded).</summary>
         internal static System.Drawing.Rectangle RC(System.Drawing.RectangleF rect)
         {
