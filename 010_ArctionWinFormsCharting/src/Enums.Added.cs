@@ -137,11 +137,6 @@ namespace Arction.WinForms.Charting
         RotateShow,
     }
 
-    public enum BuildInfo
-    {
-        Revision,
-    }
-
     public enum ChangeAffects_Code_XY
     {
         ApplyValueToLayout_AxisX_Y,

@@ -40,7 +40,7 @@ namespace Arction.WinForms.Charting
                     case MapLayer.LayerType.River:
                         // Rivers and roads show lines unless their draw style is Disabled. Land,
                         // lake and other layers follow the options' m_bShowLine.
-                        showLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Disabled;
+                        showLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Off;
                         if ((layer as LineLayer).m_lineDrawStyle == Map.DrawStyle.Options)
                         {
                             lineStyle = map.m_riverOptions.m_lineStyle;
@@ -48,7 +48,7 @@ namespace Arction.WinForms.Charting
                         break;
 
                     case MapLayer.LayerType.Road:
-                        showLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Disabled;
+                        showLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Off;
                         if ((layer as LineLayer).m_lineDrawStyle == Map.DrawStyle.Options)
                         {
                             lineStyle = map.m_roadOptions.m_lineStyle;
@@ -179,7 +179,7 @@ namespace Arction.WinForms.Charting
                 }
                 else
                 {
-                    if (m.m_mapType != Map.MapType.Disabled)
+                    if (m.m_mapType != Map.MapType.Off)
                     {
                         // LVC gets one chance to build the layer array, and GOB is checked again
                         // after it.
@@ -266,7 +266,7 @@ namespace Arction.WinForms.Charting
                 this.ML = true;
                 return;
             }
-            if (m.m_mapType != Map.MapType.Disabled)
+            if (m.m_mapType != Map.MapType.Off)
             {
                 if (m.GOB == null)
                 {
@@ -291,7 +291,7 @@ namespace Arction.WinForms.Charting
                 // Layers before this position in draw order go under the series. The rest are
                 // drawn after the X axis passes below.
                 intensityLayerIndex = m.m_iRenderIntensitySeriesBeforeLayerIndex;
-                bool drawMap = (m.m_mapType != Map.MapType.Disabled) && (m.GOB != null);
+                bool drawMap = (m.m_mapType != Map.MapType.Off) && (m.GOB != null);
                 if (drawMap)
                 {
                     this.m_rd.SetClipRect(this.m_viewXY.AU);
@@ -616,12 +616,12 @@ namespace Arction.WinForms.Charting
                                 break;
 
                             case MapLayer.LayerType.River:
-                                showLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Disabled;
+                                showLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Off;
                                 lineStyle = map.m_riverOptions.m_lineStyle;
                                 break;
 
                             case MapLayer.LayerType.Road:
-                                showLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Disabled;
+                                showLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Off;
                                 lineStyle = map.m_roadOptions.m_lineStyle;
                                 break;
 

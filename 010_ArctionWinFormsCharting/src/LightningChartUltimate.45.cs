@@ -542,7 +542,7 @@ namespace Arction.WinForms.Charting {
             Map map = this.m_viewXY.m_map;
             // For map type Other or a non-Normal optimization, labels are drawn here only when a
             // split index is set; -1 means none.
-            if (map.m_mapType == MapType.Other || map.m_drawOptimization != Map.DrawOptimization.Normal)
+            if (map.m_mapType == Map.MapType.Other || map.m_drawOptimization != Map.DrawOptimization.Normal)
             {
                 if (map.m_iRenderIntensitySeriesBeforeLayerIndex == -1)
                 {
@@ -732,7 +732,7 @@ namespace Arction.WinForms.Charting {
                 return;
             }
             // Map type Other returns without setting ML, unlike the other early exits.
-            if (map.m_mapType == MapType.Other)
+            if (map.m_mapType == Map.MapType.Other)
             {
                 return;
             }
@@ -767,7 +767,7 @@ namespace Arction.WinForms.Charting {
                 this.PvtRebuildMapLayers();
             }
             int iIntensitySeriesIndex = map.m_iRenderIntensitySeriesBeforeLayerIndex;
-            bool areMapLayersAndAxesAvailable2 = (map.m_mapType != MapType.Other) && (map.m_layerInfos != null);
+            bool areMapLayersAndAxesAvailable2 = (map.m_mapType != Map.MapType.Other) && (map.m_layerInfos != null);
             if (areMapLayersAndAxesAvailable2)
             {
                 this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)this.m_viewXY.m_RectfChartArea);

@@ -323,8 +323,11 @@ namespace Arction.WinForms.Charting
             return PositionTitleBD(borderedFilledTitle, ref alignment, ref alignment2);
         }
 
-        internal object CreateGridLinePoints(PointFloat[] pointFloats, bool flag, GridOptions gridOptions)
-        { return default(object); }
+        /// <summary>JZC (the grid lines' points) under the name the Y axis drawing uses.</summary>
+        internal PointFloat[] CreateGridLinePoints(PointFloat[] pointFloats, bool flag, GridOptions gridOptions)
+        {
+            return JZC(pointFloats, flag, gridOptions);
+        }
 
         internal ColorRD GetTitleHighlightColor(AxisTitle axisTitle)
         { return default(ColorRD); }

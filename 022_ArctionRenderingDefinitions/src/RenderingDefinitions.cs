@@ -1798,7 +1798,10 @@ namespace Arction.RenderingDefinitions
 		Radial = 3,
 		[Description("Radial gradient stretched to the area.")]
 		RadialStretched = 4,
-		Off = Solid
+		Off = Solid,
+		// Spellings of 010's fill drawing.
+		None = Solid,
+		Circular = Radial
 	}
 
 	/// <summary>

@@ -1,0 +1,9 @@
+// Written for this build from its caller (the chart's version information, LightningChartUltimate.10.cs): the
+// build's revision is stamped by the vendor's build and is not part of the source, so it is empty here.
+namespace Arction.WinForms.Charting
+{
+    internal static class BuildInfo
+    {
+        internal static readonly string Revision = string.Empty;
+    }
+}
