@@ -171,7 +171,7 @@ namespace Arction.WinForms.Charting
                                 int offsetForNextItemY;
                                 int offsetForNextRowX;
                                 int offsetForNextRowY;
-                                this.OMC(legendBox, layout.A, layout.C, layout.I, offsetX, offsetY, row, column, layout.K, layout.M, layout.O, layout.KC, hasSurfaces, out width, out height, out sizeIcon, out sizeShapeCheckbox, out offsetForNextItemX, out offsetForNextItemY, out offsetForNextRowX, out offsetForNextRowY, ref layout.KB);
+                                OMC(legendBox, layout.A, layout.C, layout.I, offsetX, offsetY, row, column, layout.K, layout.M, layout.O, layout.KC, hasSurfaces, out width, out height, out sizeIcon, out sizeShapeCheckbox, out offsetForNextItemX, out offsetForNextItemY, out offsetForNextRowX, out offsetForNextRowY, ref layout.KB);
                                 if (seriesList[seriesIndex] is PointLineSeries3D || seriesList[seriesIndex] is BarSeries3D)
                                 {
                                     // Arguments go by position, not by name: sizeIcon and
@@ -242,7 +242,7 @@ namespace Arction.WinForms.Charting
                                 int offsetForNextItemY;
                                 int offsetForNextRowX;
                                 int offsetForNextRowY;
-                                this.PMC(legendBox, layout.A, layout.C, layout.I, offsetX, offsetY, row, column, layout.K, layout.M, layout.O, layout.KC, layout.EC, out width, out height, out sizeIcon, out sizeShapeCheckbox, out offsetForNextItemX, out offsetForNextItemY, out offsetForNextRowX, out offsetForNextRowY, ref layout.KB);
+                                PMC(legendBox, layout.A, layout.C, layout.I, offsetX, offsetY, row, column, layout.K, layout.M, layout.O, layout.KC, layout.EC, out width, out height, out sizeIcon, out sizeShapeCheckbox, out offsetForNextItemX, out offsetForNextItemY, out offsetForNextRowX, out offsetForNextRowY, ref layout.KB);
                                 if (seriesList[seriesIndex] is PointLineSeries3D || seriesList[seriesIndex] is BarSeries3D)
                                 {
                                     this.DrawLegendBox3DSeriesItem(legendBox, seriesList[seriesIndex], items[itemIndex].A, colorLegendText, layout.HB, sizeIcon, sizeShapeCheckbox, legendBox.RQ, offsetForNextItemX, offsetForNextItemY, layout.NB, layout.OB, width, height, legendBox.m_bShowCheckboxes, ref textDrawItemList);

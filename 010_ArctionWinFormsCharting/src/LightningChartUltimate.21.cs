@@ -540,9 +540,9 @@ namespace Arction.WinForms.Charting
             {
                 // A scroll bar that is present but Hidden does not force icons to be rebuilt.
                 bool horiVertScrollBarExist = false;
-                if (legendBox.m_horizontalScrollBar != null && legendBox.m_horizontalScrollBar.QP != ScrollBarAppearance.Hidden)
+                if (legendBox.m_horizontalScrollBar != null && legendBox.m_horizontalScrollBar.m_bVisible)
                     horiVertScrollBarExist = true;
-                if (legendBox.m_verticalScrollBar != null && legendBox.m_verticalScrollBar.QP != ScrollBarAppearance.Hidden)
+                if (legendBox.m_verticalScrollBar != null && legendBox.m_verticalScrollBar.m_bVisible)
                     horiVertScrollBarExist = true;
 
                 if (item is SeriesRound.SeriesBaseRound)

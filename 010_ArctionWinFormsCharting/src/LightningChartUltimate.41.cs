@@ -27,11 +27,11 @@ namespace Arction.WinForms.Charting
 				// call. The cached draw data holds absolute positions taken from iconX and
 				// iconCenterY, and scrolling moves them.
 				bool scrollBarsActive = false;
-				if (legendBox.m_horizontalScrollBar != null && legendBox.m_horizontalScrollBar.QP != LegendBoxScrollBarVisibility.Disabled)
+				if (legendBox.m_horizontalScrollBar != null && legendBox.m_horizontalScrollBar.m_bVisible)
 				{
 					scrollBarsActive = true;
 				}
-				if (legendBox.m_verticalScrollBar != null && legendBox.m_verticalScrollBar.QP != LegendBoxScrollBarVisibility.Disabled)
+				if (legendBox.m_verticalScrollBar != null && legendBox.m_verticalScrollBar.m_bVisible)
 				{
 					scrollBarsActive = true;
 				}

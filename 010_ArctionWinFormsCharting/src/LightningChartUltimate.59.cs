@@ -751,9 +751,9 @@ namespace Arction.WinForms.Charting
 					options.ActualPixelWeight = aaOptions.ActualPixelWeight;
 					options.BlurRadius = aaOptions.BlurRadius;
 					options.ResolutionDivider = aaOptions.ResolutionDivider;
-					return this.m_rd.CaptureToBitmap(options);
+					return Arction.RenderingEngine.BitmapDataWinForms.GetImage(this.m_rd.CaptureToBitmap(options));
 				}
-                return this.m_rd.CaptureToBitmap((Arction.RenderingDefinitions.BitmapAntialiasOptions)null);
+                return Arction.RenderingEngine.BitmapDataWinForms.GetImage(this.m_rd.CaptureToBitmap((Arction.RenderingDefinitions.BitmapAntialiasOptions)null));
 			}
 			return null;
 		}

@@ -1080,7 +1080,7 @@ namespace Arction.WinForms.Charting
                             else
                             {
                                 string FEMessage = (iCountAxis1 == 0) ? "XAxis" : "YAxis";
-                                FE = "Add at least one " + FEMessage + HM.C(13196) + FEMessage + "!";
+                                FE = "Add at least one " + FEMessage + global::A.HM.C(13196) + FEMessage + "!";
                             }
                         }
                     }

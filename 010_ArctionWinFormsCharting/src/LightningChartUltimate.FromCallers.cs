@@ -1191,6 +1191,12 @@ namespace Arction.WinForms.Charting
             MiniScaleBD(axisY, value, value2, value3, value4, ref list);
         }
 
+        /// <summary>CCD (fill of a rectangle) without the previous clipping region, as the area series' drawing calls it.</summary>
+        internal void CCD(RectangleF rectangle, Fill fill)
+        {
+            CCD(rectangle, fill, false);
+        }
+
         /// <summary>RenderLegendBoxXY under the name its callers use.</summary>
         internal void FCD(int value)
         {

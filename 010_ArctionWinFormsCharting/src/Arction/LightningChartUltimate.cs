@@ -503,7 +503,7 @@ namespace Arction
 								{
 									if (yAxis.m_bAutoFormatLabels)
 									{
-										string autoFormat = Charting.Axes.AxisBase.WIE(yAxis.m_dMaximum - yAxis.m_dMinimum);
+										string autoFormat = yAxis.WIE(yAxis.m_dMaximum - yAxis.m_dMinimum);
 										maxLabel = yAxis.FormatAxisValue(yAxis.m_dMaximum, autoFormat, yAxis.m_strLabelsNumberFormat);
 									}
 									else
@@ -515,7 +515,7 @@ namespace Arction
 								{
 									if (yAxis.m_bAutoFormatLabels)
 									{
-										string autoFormat = Charting.Axes.AxisBase.WIE(yAxis.m_dMaximum - yAxis.m_dMinimum);
+										string autoFormat = yAxis.WIE(yAxis.m_dMaximum - yAxis.m_dMinimum);
 										minLabel = yAxis.FormatAxisValue(yAxis.m_dMinimum, autoFormat, yAxis.m_strLabelsNumberFormat);
 									}
 									else

@@ -15,10 +15,9 @@ namespace Arction.WinForms.Charting.Views
         internal Rectangle A = Rectangle.Empty;
 
         /// <summary>Title rectangle of the entry.</summary>
-        internal Rectangle C
+        internal ref Rectangle C
         {
-            get { return m_rectangle_for_SeriesName; }
-            set { m_rectangle_for_SeriesName = value; }
+            get { return ref m_rectangle_for_SeriesName; }
         }
 
         internal Rectangle m_rectangle
