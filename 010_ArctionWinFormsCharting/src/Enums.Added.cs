@@ -1093,11 +1093,6 @@ namespace Arction.WinForms.Charting
         None,
     }
 
-    public enum Strings3D
-    {
-        DrawingOfAnn3DIsNot3DViewMessage,
-    }
-
     public enum SurfaceShadeStyle
     {
         Waterfall,

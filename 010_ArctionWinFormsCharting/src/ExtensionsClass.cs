@@ -1029,7 +1029,7 @@ namespace Arction.WinForms.Charting{
             double dx = to.X - from.X, dy = to.Y - from.Y;
             return Math.Sqrt(dx * dx + dy * dy);
         }
-        internal static Arction.RenderingDefinitions.PointFloat XB(PointIntXY point) { return point.ToPointFloat(); }
+        internal static Arction.RenderingDefinitions.PointFloat XB(this PointIntXY point) { return point.ToPointFloat(); }
 
         // The rendering engine's calls as the chart's drawing code makes them (an image, the chart's own enums,
         // System.Drawing rectangles and colours, draw data held as object): each converts its arguments and calls

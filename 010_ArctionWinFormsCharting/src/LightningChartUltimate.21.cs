@@ -32,7 +32,7 @@ namespace Arction.WinForms.Charting
                 RectangleF previousClip;
                 // When KF is set, drawing is clipped to the Smith view's size.
                 if (KF) {
-                    RectangleF rect = new RectangleF(0, 0, m_viewSmith.ViewSize.X, m_viewSmith.ViewSize.Y);
+                    RectangleF rect = new RectangleF(0, 0, m_viewSmith.ViewSize.Width, m_viewSmith.ViewSize.Height);
                     m_rd.SetClipRect(rect);
                 }
                 EOC();

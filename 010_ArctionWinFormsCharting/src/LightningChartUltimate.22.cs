@@ -30,7 +30,7 @@ namespace Arction.WinForms.Charting
 			Padding m = this.m_viewSmith.Margins;
 			// The area is the view size minus the margins. A 400x300 view with margins of 10 gives
 			// (10, 10, 380, 280) and a center of (200, 150).
-			var rect = new RectangleF(m.Left, m.Top, (this.m_viewSmith.ViewSize.X - m.Right) - m.Left, (this.m_viewSmith.ViewSize.Y - m.Bottom) - m.Top);
+			var rect = new RectangleF(m.Left, m.Top, (this.m_viewSmith.ViewSize.Width - m.Right) - m.Left, (this.m_viewSmith.ViewSize.Height - m.Bottom) - m.Top);
 			float centerX = (rect.Width / 2f) + rect.Left;
 			float centerY = (rect.Height / 2f) + rect.Top;
 			this.DrawLineDirect(new PointFloat(centerX, rect.Top), new PointFloat(centerX, rect.Bottom), System.Drawing.Color.Red);

@@ -63,6 +63,18 @@ namespace Arction.WinForms.Charting
             return rd.MakeLineDrawData3D(coords, separateLines, width, optimization, linePattern, patternScale, aa, System.Array.ConvertAll(colors, c => (ColorRD)c), joint);
         }
 
+        /// <summary>An engine mesh drawn with Gouraud shading (the 3D models' shading).</summary>
+        internal static void DrawEngineMesh(this IRenderingEngine rd, EngineMesh fill, EngineMesh wireframe, bool drawFill, bool drawWireframe, Charting.Cull cull, ColorRD highlightColor)
+        {
+            rd.DrawEngineMesh(fill, wireframe, drawFill, drawWireframe, (RenderingDefinitions.Cull)(int)cull, ShadeMode.Gouraud, highlightColor);
+        }
+
+        /// <summary>3D lines of the points in a list.</summary>
+        internal static DrawData MakeLineDrawData3D(this IRenderingEngine rd, IList<SharpDX.Vector3> coords, bool separateLines, float width, LineOptimization optimization, LinePattern linePattern, int patternScale, LineAntialias aa, ColorRD color, LineJointMitering joint)
+        {
+            return rd.MakeLineDrawData3D(new List<SharpDX.Vector3>(coords).ToArray(), separateLines, width, optimization, linePattern, patternScale, aa, color, joint);
+        }
+
         internal static DrawData MakeRectListDrawData(this IRenderingEngine rd, RectangleF[] rectangles, ColorRD color, ColorRD colorGradient, RenderingDefinitions.Direction gradientDirection, float borderWidth, ColorRD borderColor)
         {
             return rd.MakeRectListDrawData(System.Array.ConvertAll(rectangles, r => (RectangleRD)r), color, colorGradient, gradientDirection, borderWidth, borderColor);

@@ -1438,7 +1438,9 @@ namespace Arction.RenderingDefinitions
 		InsideBottomRightAndOutsideTopLeft = 32,
 		Angled_Quarter = 33,
 		// 011's Smith data cursor's name of the same direction.
-		LeftTopToRightBottom = TopLeftToBottomRight
+		LeftTopToRightBottom = TopLeftToBottomRight,
+		// The spelling of 010's Smith axis nibs (drawn as the round axes' nibs).
+		Angular = Horizontal
 	}
 
 	/// <summary>
@@ -1885,7 +1887,9 @@ namespace Arction.RenderingDefinitions
 		Height3D = 4,
 		Intensity = 5,
 		[Description("No fill (the surface's Bitmap and None fill styles map to it).")]
-		None = 6
+		None = 6,
+		// The spelling of 010's intensity drawing.
+		Off = None
 	}
 
 	/// <summary>
@@ -2001,7 +2005,10 @@ namespace Arction.RenderingDefinitions
 		Hairline = 3,
 		// Other spelling the charts use.
 		MD_LINE_NONE = None,
-		Speed = 4
+		Speed = 4,
+		// Spellings of 010's main control.
+		NoJoins = None,
+		LowWithoutShading = Normal
 	}
 
 	/// <summary>
@@ -2921,7 +2928,9 @@ namespace Arction.RenderingDefinitions
 		Wrap = 1,
 		Mirror = 2,
 		Clamp = 3,
-		Border = 4
+		Border = 4,
+		// The spelling of 010's intensity drawing.
+		Repeat = Wrap
 	}
 
 	/// <summary>

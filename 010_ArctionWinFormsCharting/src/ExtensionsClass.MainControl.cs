@@ -1,0 +1,14 @@
+// Written for this build from its callers: the squared length of a point's vector, with which the main control's
+// round-view drawing (LightningChartUltimate.20.cs, .22.cs) tests whether a place lies outside the unit circle.
+using Arction.RenderingDefinitions;
+
+namespace Arction.WinForms.Charting
+{
+    public static partial class ExtensionsClass
+    {
+        internal static float SqSum(this PointFloat point)
+        {
+            return point.X * point.X + point.Y * point.Y;
+        }
+    }
+}
