@@ -19,7 +19,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
 {
 	[ Serializable, TypeConverter( typeof( GeneralTypeConverter ) ) ]
 	[Description( "Sector class." )]
-	public class Sector : MouseMoveItem, IDrawDataDisposable, ILegendBoxMouseObject
+	public partial class Sector : MouseMoveItem, IDrawDataDisposable, ILegendBoxMouseObject
 	{
 		#region Enum BorderStyle
 

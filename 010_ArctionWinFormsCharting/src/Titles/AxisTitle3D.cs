@@ -16,7 +16,7 @@ namespace Arction.WinForms.Charting.Titles
 	[TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
 	[Serializable()]
 	[Description("3D axis title.")]
-	public class AxisTitle3D : BorderedFilledTitle
+	public partial class AxisTitle3D : BorderedFilledTitle
 	{
 
 		/// <summary>

@@ -8,7 +8,7 @@ namespace Arction.WinForms.Charting
     /// </summary>
     [Serializable]
     [Description("Bar series value for 3D bars.")]
-    public class BarSeriesValue3D
+    public partial class BarSeriesValue3D
     {
         /// <summary>
         /// X value.

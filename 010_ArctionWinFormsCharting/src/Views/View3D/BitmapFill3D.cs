@@ -14,7 +14,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Bitmap fill for 3D surface mesh.")]
-    public class BitmapFill3D : ChartNode
+    public partial class BitmapFill3D : ChartNode
     {
         #region Constructor, destructor.
 

@@ -791,7 +791,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [Description("Rectangle visual properties.")]
-    public class RectangleFill : ChartNode
+    public partial class RectangleFill : ChartNode
     {
         #region properties
 

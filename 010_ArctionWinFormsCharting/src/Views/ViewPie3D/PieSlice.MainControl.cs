@@ -32,7 +32,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         internal ObjectMouseState MouseOverState { get { return m_mouseState; } }
 
         /// <summary>Keeps the slice's angles and makes its draw item (the geometry itself is made by the engine).</summary>
-        internal void CalculateGeometricCoordinates(double startAngle, double endAngle, float radiusX, float radiusY, float radiusZ)
+        internal void CalculateGeometricCoordinates(double startAngle, double endAngle, double radiusX, double radiusY, double radiusZ)
         {
             CW = startAngle;
             DW = endAngle;
