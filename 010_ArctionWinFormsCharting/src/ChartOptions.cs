@@ -10,7 +10,7 @@ namespace Arction.WinForms.Charting
     /// </summary>
     [Serializable()]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-    public class ChartOptions : ChartNode
+    public partial class ChartOptions : ChartNode
     {
         /// <summary>The chart these options belong to (the node's chart, under the name the setters use).</summary>
         private LightningChartUltimate baseGraph

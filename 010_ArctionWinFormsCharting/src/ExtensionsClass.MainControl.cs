@@ -1,5 +1,7 @@
 // Written for this build from its callers: the squared length of a point's vector, with which the main control's
-// round-view drawing (LightningChartUltimate.20.cs, .22.cs) tests whether a place lies outside the unit circle.
+// round-view drawing (LightningChartUltimate.20.cs, .22.cs) tests whether a place lies outside the unit circle, and
+// the engine's warnings as the chart's (LightningChartUltimate.7.cs).
+using System.Collections.Generic;
 using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
@@ -9,6 +11,11 @@ namespace Arction.WinForms.Charting
         internal static float SqSum(this PointFloat point)
         {
             return point.X * point.X + point.Y * point.Y;
+        }
+
+        internal static List<EngineWarning> PC(this List<RenderingDefinitions.EngineWarning> warnings)
+        {
+            return warnings == null ? new List<EngineWarning>() : warnings.ConvertAll(warning => (EngineWarning)warning);
         }
     }
 }

@@ -333,7 +333,7 @@ namespace Arction.WinForms.Charting
         internal List<RectangleF> m_listYBackgroundStripsCache = new List<RectangleF>();
         internal AxisY[] m_aAxesYGstyle;
         internal float[] m_aAxesYPos;
-        internal float m_iXAxisDrawWidth;
+        internal int m_iXAxisDrawWidth;
         internal float m_iDrawingAreaRight;
         internal LegendBoxAutoSpacing AK = new LegendBoxAutoSpacing();
         internal Annotations.AnnotationXY FM;

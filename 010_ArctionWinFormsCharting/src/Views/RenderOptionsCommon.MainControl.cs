@@ -1,0 +1,17 @@
+// Written for this build from its callers: the chart attaches its render options (LightningChartUltimate.cs) and,
+// after an engine started, takes over the anti-aliasing level the engine runs at (LightningChartUltimate.7.cs).
+namespace Arction.WinForms.Charting.Views
+{
+    public partial class RenderOptionsCommon
+    {
+        internal void SetLC(LightningChartUltimate chart)
+        {
+            YEC(chart);
+        }
+
+        internal void LGD(uint antiAliasFactor)
+        {
+            m_uiAntiAliasLevel = antiAliasFactor;
+        }
+    }
+}

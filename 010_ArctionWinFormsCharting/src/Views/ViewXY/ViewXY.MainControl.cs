@@ -1,0 +1,25 @@
+// Written for this build from its callers: what the main control asks of the XY view under the other build's
+// names: attaching it to the chart, the map lines' places on screen (ValuesToScreenCoords), and frame steps that
+// have nothing to do in this build (LightningChartUltimate.cs, .23.cs, .45.cs).
+using Arction.RenderingDefinitions;
+using Arction.WinForms.Charting.Axes;
+
+namespace Arction.WinForms.Charting.Views.ViewXY
+{
+    public partial class ViewXY
+    {
+        internal void SetLC(LightningChartUltimate chart)
+        {
+            YEC(chart);
+        }
+
+        internal PointFloat[] MapPointsToScreen(PointFloat[] values, float segmentTop, float segmentHeight, double minX, double maxX, AxisX xAxis, AxisY yAxis)
+        {
+            return ValuesToScreenCoords(values, segmentTop, segmentHeight, minX, maxX, xAxis, yAxis);
+        }
+
+        internal void DoOnCreateMethod() { }
+        internal void ResetViewDocumentSize() { }
+        internal void BHD() { }
+    }
+}
