@@ -90,12 +90,6 @@ namespace Arction.WinForms.Charting
             }
         }
 
-        /// <summary>The rectangle in whole pixels (rounded).</summary>
-        internal static System.Drawing.Rectangle RC(System.Drawing.RectangleF rect)
-        {
-            return System.Drawing.Rectangle.Round(rect);
-        }
-
         /// <summary>Disposes of the array's disposable items (a map line's cached items).</summary>
         internal static void CleanArr(object[] items)
         {

@@ -25,6 +25,6 @@ namespace Arction.WinForms.Charting
         internal static double FC(AlignmentHorizontal alignment) { return alignment.ToFactor(); }
 
         /// <summary>A rectangle in whole pixels (the XY view's graph area).</summary>
-        internal static System.Drawing.Rectangle RC(System.Drawing.RectangleF rect) { return System.Drawing.Rectangle.Round(rect); }
+        internal static System.Drawing.Rectangle RC(this System.Drawing.RectangleF rect) { return System.Drawing.Rectangle.Round(rect); }
     }
 }

@@ -247,7 +247,7 @@ namespace Arction.WinForms.Charting
 												lineStyleLowInternal.m_color = ExtensionsClass.CalculateGradient(series.m_lineStyleLow.m_color, DefaultColors.SimpleHighlightGradient, 50d);
 											}
 										}
-										List<object> array;
+										List<Arction.RenderingEngine.DrawData> array;
 										// Without a low line style, low visibility is passed as
 										// false and the low-line arguments are fixed defaults, so
 										// only the high line is built.
@@ -257,7 +257,7 @@ namespace Arction.WinForms.Charting
 										}
 										else
 										{
-											array = m_rd.MakeLineDrawData(columnArray, false, isHighVisible, axesChanged, 1f, LinePattern.Solid, 1, LineAntialias.Aliased, LineJointMitering.Bevel, 0, lineStyleInternal.m_fWidth, lineStyleInternal.m_enumPattern, lineStyleInternal.m_iPatternScale, lineStyleInternal.m_enumAntiAliasing, lineStyleInternal.KO, lineStyleInternal.m_color.ToArgb(), phase);
+											array = m_rd.MakeLineDrawData(columnArray, false, isHighVisible, axesChanged, 1f, LinePattern.Solid, 1, LineAntialias.Aliased, LineJointMitering.Bevel, 0, lineStyleInternal.m_fWidth, lineStyleInternal.m_enumPattern, lineStyleInternal.m_iPatternScale, lineStyleInternal.m_enumAntiAliasing, (Arction.RenderingDefinitions.LineJointMitering)lineStyleInternal.KO, lineStyleInternal.m_color.ToArgb(), phase);
 										}
 										if (lineStyleInternal != null)
 										{
@@ -295,14 +295,14 @@ namespace Arction.WinForms.Charting
 									else
 									{
 										series.AB = false;
-										List<object> array2;
+										List<Arction.RenderingEngine.DrawData> array2;
 										if (series.m_lineStyleLow != null)
 										{
 											array2 = m_rd.MakeLineDrawData(columnArray, isLowVisible, isHighVisible, axesChanged, series.m_lineStyleLow.m_fWidth, series.m_lineStyleLow.m_enumPattern, series.m_lineStyleLow.m_iPatternScale, series.m_lineStyleLow.m_enumAntiAliasing, (LineJointMitering)series.m_lineStyleLow.KO, series.m_lineStyleLow.m_color.ToArgb(), series.m_lineStyle.m_fWidth, series.m_lineStyle.m_enumPattern, series.m_lineStyle.m_iPatternScale, series.m_lineStyle.m_enumAntiAliasing, (LineJointMitering)series.m_lineStyle.KO, series.m_lineStyle.m_color.ToArgb(), phase);
 										}
 										else
 										{
-											array2 = m_rd.MakeLineDrawData(columnArray, false, isHighVisible, axesChanged, 1f, LinePattern.Solid, 1, LineAntialias.Aliased, LineJointMitering.Bevel, 0, series.m_lineStyle.m_fWidth, series.m_lineStyle.m_enumPattern, series.m_lineStyle.m_iPatternScale, series.m_lineStyle.m_enumAntiAliasing, series.m_lineStyle.KO, series.m_lineStyle.m_color.ToArgb(), phase);
+											array2 = m_rd.MakeLineDrawData(columnArray, false, isHighVisible, axesChanged, 1f, LinePattern.Solid, 1, LineAntialias.Aliased, LineJointMitering.Bevel, 0, series.m_lineStyle.m_fWidth, series.m_lineStyle.m_enumPattern, series.m_lineStyle.m_iPatternScale, series.m_lineStyle.m_enumAntiAliasing, (Arction.RenderingDefinitions.LineJointMitering)series.m_lineStyle.KO, series.m_lineStyle.m_color.ToArgb(), phase);
 										}
 
 										if (drawIndex == 0)

@@ -821,7 +821,7 @@ namespace Arction.WinForms.Charting
 							}, true,
 							cursor.m_lineStyle.m_fWidth, cursor.m_lineStyle.m_enumPattern,
 							cursor.m_lineStyle.m_iPatternScale, cursor.m_lineStyle.m_enumAntiAliasing,
-							myColor.ToArgb(), cursor.m_lineStyle.KO, false, false);
+							myColor.ToArgb(), (Arction.RenderingDefinitions.LineJointMitering)cursor.m_lineStyle.KO, false, false);
 							m_rd.DrawWithDrawData(cursor.VS);
 
 							if (cursor.m_enumStyle == CursorStyle.PointTracking)
@@ -908,7 +908,7 @@ namespace Arction.WinForms.Charting
 							cursor.m_lineStyle.m_enumPattern, cursor.m_lineStyle.m_iPatternScale,
 							cursor.m_lineStyle.m_enumAntiAliasing,
 							cursor.m_lineStyle.m_color.ToArgb(),
-							cursor.m_lineStyle.KO,
+							(Arction.RenderingDefinitions.LineJointMitering)cursor.m_lineStyle.KO,
 							false, false);
 							m_rd.DrawWithDrawData(cursor.VS);
 
