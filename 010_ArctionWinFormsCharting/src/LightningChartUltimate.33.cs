@@ -550,7 +550,7 @@ namespace Arction.WinForms.Charting
             {
                if(drawDataType == 0)
                {
-                  object combinedDrawData = null;
+                  Arction.RenderingEngine.DrawData combinedDrawData = null;
                   if (xAxis.m_enumScrollMode == XAxisScrollMode.Scrolling)
                   {
                      if (axisShifting)
@@ -562,7 +562,7 @@ namespace Arction.WinForms.Charting
                      { 
                         // Mitered joins wider than 1 px pass false as the third argument when data
                         // breaking is enabled. Every other case passes true.
-                        if (seriesBase.m_lineStyle.LineJoin == JoinStyle.Mitered && seriesBase.m_lineStyle.Width > 1)
+                        if (seriesBase.m_lineStyle.LineJoin == LineJointMitering.Miter && seriesBase.m_lineStyle.Width > 1)
                            combinedDrawData = m_rd.CombineDrawData(seriesBase.m_geometryBuffers[usedIndex].xyDrawDatas, lineShift, !seriesBase.m_dataBreaking.m_bEnabled);
                         else
                            combinedDrawData = m_rd.CombineDrawData(seriesBase.m_geometryBuffers[usedIndex].xyDrawDatas, lineShift,  true);
@@ -579,7 +579,7 @@ namespace Arction.WinForms.Charting
                      // with more than one update.
                      bool cacheDataVB = seriesBase.m_lineStyle.m_enumPattern == LinePattern.Solid && xAxis.m_enumScrollMode == XAxisScrollMode.Sweeping && updateCount > 1;
 
-                     object lineDrawDataForVB = null;
+                     Arction.RenderingEngine.DrawData lineDrawDataForVB = null;
                      // Several cached pieces are merged into one, so the buffer holds at most one
                      // piece afterwards and index 0 is that piece.
                      if (seriesBase.m_geometryBuffers[usedIndex].xyDrawDatas.Count > 1)
@@ -621,7 +621,7 @@ namespace Arction.WinForms.Charting
                }
                else
                {
-                  object combinedDrawData = null;
+                  Arction.RenderingEngine.DrawData combinedDrawData = null;
                   if (xAxis.m_enumScrollMode == XAxisScrollMode.Scrolling)
                   {
                      combinedDrawData = m_rd.CombineDrawData(seriesBase.geometry_data_lines_y_drawData, lineShift, true);
@@ -841,7 +841,7 @@ namespace Arction.WinForms.Charting
             {
                if (drawDataType == 0)
                {
-                  object combinedDrawData = null;
+                  Arction.RenderingEngine.DrawData combinedDrawData = null;
                   if (seriesBase.m_pointsDrawDataTemp != null)
                      seriesBase.geometry_markers_data_points_x_drawData[usedIndex].AddDrawData(seriesBase.m_pointsDrawDataTemp);
 
@@ -866,7 +866,7 @@ namespace Arction.WinForms.Charting
                {
                   if (seriesBase.m_pointsDrawDataTemp != null)
                      seriesBase.geometry_data_points_y_drawData.Add(seriesBase.m_pointsDrawDataTemp);
-                  object combinedDrawData = null;
+                  Arction.RenderingEngine.DrawData combinedDrawData = null;
                   if (xAxis.m_enumScrollMode == XAxisScrollMode.Scrolling)
                   {
                      combinedDrawData = m_rd.CombineDrawData(seriesBase.geometry_data_points_y_drawData, lineShift, true);

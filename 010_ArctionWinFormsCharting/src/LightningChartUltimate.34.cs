@@ -402,7 +402,7 @@ namespace Arction.WinForms.Charting
 
                     #region Low & High lines
                     // Only the first draw data item of each edge is drawn in this branch.
-                    object pFirstDrawDataItem = null;
+                    DrawData pFirstDrawDataItem = null;
 
                     //Low Line
                     if (series.m_listsDataLowDisconnected != null && 0 < series.m_listsDataLowDisconnected.Count && 0 < series.m_listsDataLowDisconnected[dataBuffer].listDrawData.Count)

@@ -61,6 +61,12 @@ namespace ChartInternals
             get { return m_defaultOptions; }
         }
 
+        // The default options under the name the chart's point colouring uses.
+        internal static System.Threading.Tasks.ParallelOptions Options
+        {
+            get { return DefaultOptions; }
+        }
+
         internal static System.Threading.Tasks.ParallelOptions CreateOptions()
         {
             return new LimitedParallelOptions();
