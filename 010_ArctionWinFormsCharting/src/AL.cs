@@ -2,7 +2,7 @@ using Arction.WinForms.Charting;
 
 namespace A
 {
-    internal class AL
+    internal partial class AL
     {
         /// <summary>
         /// Links a ZK item to its chart, with an optional text in F.

@@ -64,7 +64,7 @@ namespace Arction.WinForms.Charting
 
             // Screen-space anti-aliasing applies when forced on, or when the option asks for it
             // only if the device reports no hardware anti-aliasing.
-            bool bApplyEFXAA = this.m_renderOptions.m_renderOptionsViewXY.m_enhancedAA == EnhancedAntiAliasing.Active ||
+            bool bApplyEFXAA = this.m_renderOptions.m_renderOptionsViewXY.m_enhancedAA == EnhancedAntiAliasing.On ||
                 (this.m_renderOptions.m_renderOptionsViewXY.m_enhancedAA == EnhancedAntiAliasing.IfNotSupportedByHardware && !this.m_rd.IsAntiAliasSupported());
 
             if (!bApplyEFXAA)

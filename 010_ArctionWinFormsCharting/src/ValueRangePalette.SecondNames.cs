@@ -24,6 +24,23 @@ namespace Arction.WinForms.Charting
             get { return m_listVisibleSteps; }
         }
 
+        /// <summary>The step lists made again from the steps, under the names the main control's palette drawing
+        /// uses.</summary>
+        internal void UpdateAll()
+        {
+            UpdateValidSteps();
+        }
+
+        internal void UpdateSortedSteps()
+        {
+            UpdateValidSteps();
+        }
+
+        internal void RebuildStepArray()
+        {
+            UpdateValidSteps();
+        }
+
         /// <summary>The node the palette belongs to (its series).</summary>
         internal object m_ownerChartNode
         {

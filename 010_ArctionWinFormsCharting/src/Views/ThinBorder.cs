@@ -11,7 +11,7 @@ namespace Arction.WinForms.Charting.Views
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable()]
 	[Description("Border rendered around graph area.")]
-	public class ThinBorder
+	public partial class ThinBorder
 		: ChartNode
 	{
 		#region Members

@@ -3,7 +3,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     /// <summary>
     /// Written from its callers: the border of the XY view's graph area.
     /// </summary>
-    public class ThinBorderXY : ThinBorder
+    public partial class ThinBorderXY : ThinBorder
     {
         internal bool m_bBehindSeries;
 
