@@ -1275,6 +1275,7 @@ namespace Arction.WinForms.Charting
     {
         FastPalettedZones,
         FastColorZones,
+        None,
     }
 
     public enum WireframeStyle

@@ -652,8 +652,8 @@ namespace Arction.WinForms.Charting
 							vLightDirection.Normalize();
 
 							m_rd.CurrentEffectSetValue("_CurLight_Directional_Dir_" + iDirectionalLightsEnabled.ToString() + "_", vLightDirection);
-							m_rd.CurrentEffectSetValue("_CurLight_Directional_Diff_" + iDirectionalLightsEnabled.ToString() + "_", new SharpDX.Color4(ConversionRoutines.C(light3d.DiffuseColor)).ToVector4());
-							m_rd.CurrentEffectSetValue("_CurLight_Directional_Spec_" + iDirectionalLightsEnabled.ToString() + "_", new SharpDX.Color4(ConversionRoutines.C(light3d.SpecularColor)).ToVector4());
+							m_rd.CurrentEffectSetValue("_CurLight_Directional_Diff_" + iDirectionalLightsEnabled.ToString() + "_", ExtensionsClass.ToColor4(ConversionRoutines.C(light3d.DiffuseColor)).ToVector4());
+							m_rd.CurrentEffectSetValue("_CurLight_Directional_Spec_" + iDirectionalLightsEnabled.ToString() + "_", ExtensionsClass.ToColor4(ConversionRoutines.C(light3d.SpecularColor)).ToVector4());
 							++iDirectionalLightsEnabled;
 						}
 
@@ -666,8 +666,8 @@ namespace Arction.WinForms.Charting
 							}
 							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Loc_" + iPointLightsEnabled.ToString() + "_", vLightLocation);
 
-							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Diff_" + iPointLightsEnabled.ToString() + "_", new SharpDX.Color4(ConversionRoutines.C(light3d.DiffuseColor)).ToVector4());
-							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Spec_" + iPointLightsEnabled.ToString() + "_", new SharpDX.Color4(ConversionRoutines.C(light3d.SpecularColor)).ToVector4());
+							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Diff_" + iPointLightsEnabled.ToString() + "_", ExtensionsClass.ToColor4(ConversionRoutines.C(light3d.DiffuseColor)).ToVector4());
+							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Spec_" + iPointLightsEnabled.ToString() + "_", ExtensionsClass.ToColor4(ConversionRoutines.C(light3d.SpecularColor)).ToVector4());
 							m_rd.CurrentEffectSetValue("_CurLight_PointOfLight_Atten_" + iPointLightsEnabled.ToString() + "_", new SharpDX.Vector3((float)light3d.m_dAttn0, (float)light3d.m_dAttn1, (float)light3d.m_dAttn2));
 							++iPointLightsEnabled;
 						}

@@ -506,7 +506,7 @@ namespace Arction.WinForms.Charting
 				for (int i = 0; i < count; i++)
 				{
 					m_rd.CurrentEffectSetValue("data_high" + i.ToString() + ")", (float)series.m_palette.SortedSteps[i].m_dMaxValue);
-					m_rd.CurrentEffectSetValue("data_color" + i.ToString() + ")", new SharpDX.Color4(series.m_palette.SortedSteps[i].m_color));
+					m_rd.CurrentEffectSetValue("data_color" + i.ToString() + ")", ExtensionsClass.ToColor4(series.m_palette.SortedSteps[i].m_color));
 					stepCount++;
 				}
 				m_rd.CurrentEffectSetValue("data_count", stepCount);

@@ -857,7 +857,7 @@ namespace Arction.WinForms.Charting {
                             // 1), clipped from the chart's left edge to the coordinate of scroll
                             // minus range. In the example that is value 30, leaving the 30..40 gap
                             // empty.
-                            System.Drawing.Rectangle oRect1 = this.m_viewXY.m_RectfChartArea;
+                            System.Drawing.Rectangle oRect1 = System.Drawing.Rectangle.Round(this.m_viewXY.m_RectfChartArea);
                             Axis.m_rectScrollClipSweep.X = oRect1.X;
                             Axis.m_rectScrollClipSweep.Y = oRect1.Y;
                             Axis.m_rectScrollClipSweep.Height = oRect1.Height;

@@ -36,7 +36,7 @@ namespace Arction.WinForms.Charting
 			float top = (float)offsetY + y;
 			if (series is WaterfallSeries3D)
 			{
-				separatorWidth = (float)((((WaterfallSeries3D)series).m_contourLineStyle == ContourLineStyle.None) ? 0.0 : contourLineWidth);
+				separatorWidth = (float)((((WaterfallSeries3D)series).m_contourLineStyle == WaterfallContourLineType.None) ? 0.0 : contourLineWidth);
 			}
 			else if (series is SurfaceGridSeries3D)
 			{

@@ -33,7 +33,7 @@ namespace Arction.WinForms.Charting
             // advances get no extra width.
             if (series is Series3D.WaterfallSeries3D)
             {
-                contourWidth = (float)(((series as Series3D.WaterfallSeries3D).m_contourLineStyle == ContourLineType3D.None) ? 0.0 : contourLineWidth);
+                contourWidth = (float)(((series as Series3D.WaterfallSeries3D).m_contourLineStyle == WaterfallContourLineType.None) ? 0.0 : contourLineWidth);
             }
             else if (series is Series3D.SurfaceGridSeries3D)
             {
@@ -416,7 +416,7 @@ namespace Arction.WinForms.Charting
 
             if (series is Series3D.WaterfallSeries3D)
             {
-                contourWidth = (float)(((series as Series3D.WaterfallSeries3D).m_contourLineStyle == ContourLineType3D.None) ? 0.0 : contourLineWidth);
+                contourWidth = (float)(((series as Series3D.WaterfallSeries3D).m_contourLineStyle == WaterfallContourLineType.None) ? 0.0 : contourLineWidth);
             }
             else if (series is Series3D.SurfaceGridSeries3D)
             {

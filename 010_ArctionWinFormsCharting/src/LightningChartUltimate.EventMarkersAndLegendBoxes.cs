@@ -136,7 +136,7 @@ namespace Arction.WinForms.Charting
                         AxisY yaxis = m.EP;
                         if (yaxis == null)
                             yaxis = m_viewXY.m_listYAxes != null ? m_viewXY.m_listYAxes[0] : null;
-                        xaxis.MLE((int)iXPos + m.FCB, out dMouseXPosToClickValue_Start, m.m_bClipInsideGraph);
+                        xaxis.MLE((int)(iXPos + m.FCB), out dMouseXPosToClickValue_Start, m.m_bClipInsideGraph);
                         yaxis.MLE(iYPos, out dMouseYPosToClickValue_Start);
                         m.BP = new PointDouble2D(dMouseXPosToClickValue_Start, dMouseYPosToClickValue_Start);
                     }

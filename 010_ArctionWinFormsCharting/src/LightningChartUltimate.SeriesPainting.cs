@@ -224,7 +224,7 @@ namespace Arction.WinForms.Charting
 			{
 				// Label preparation is skipped for map type None or an active draw optimization,
 				// unless m_iRenderIntensitySeriesBeforeLayerIndex is not -1.
-				if (map.m_mapType == Maps.Map.MapType.None || map.m_drawOptimization != Maps.Map.DrawOptimization.None)
+				if (map.m_mapType == Maps.Map.MapType.Off || map.m_drawOptimization != Maps.Map.DrawOptimization.None)
 				{
 					if (map.m_iRenderIntensitySeriesBeforeLayerIndex == -1)
 					{

@@ -190,7 +190,7 @@ namespace Arction.WinForms.Charting
 				// Shader names are built from the index, so step 2 sets "colorValueStep2_fMaxEnd"
 				// and "colorStep2_fMaxEnd"; iStepCount below tells the shader how many of these
 				// slots are in use.
-				m_rd.CurrentEffectSetValue("colorStep" + step.ToString() + "_fMaxEnd", new Color4(valueRangePalette.NQ[step].m_color).ToVector4());
+				m_rd.CurrentEffectSetValue("colorStep" + step.ToString() + "_fMaxEnd", ExtensionsClass.ToColor4(valueRangePalette.NQ[step].m_color).ToVector4());
 
 				iColorPalletISize++;
 			}
@@ -256,7 +256,7 @@ namespace Arction.WinForms.Charting
 				{
 					//Update shader variables
 					m_rd.CurrentEffectSetValue("colorValueStep" + step.ToString() + "_fMaxEnd", (float)series.m_palette.NQ[step].m_dMaxValue);
-					m_rd.CurrentEffectSetValue("colorStep" + step.ToString() + "_fMaxEnd", new Color4(series.m_palette.NQ[step].m_color).ToVector4());
+					m_rd.CurrentEffectSetValue("colorStep" + step.ToString() + "_fMaxEnd", ExtensionsClass.ToColor4(series.m_palette.NQ[step].m_color).ToVector4());
 
 					iColorPalletISize++;
 				}
