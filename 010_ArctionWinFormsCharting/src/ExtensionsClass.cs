@@ -940,7 +940,7 @@ namespace Arction.WinForms.Charting{
         internal static bool SafeEndUpdateInvoke(object owner, bool ignored = false) { return owner != null; }
 
         /// <summary>Disposes of the item when it is disposable (null is left alone).</summary>
-        internal static void TB(object item)
+        internal static void TB(this object item)
         {
             IDisposable disposable = item as IDisposable;
             if (disposable != null)

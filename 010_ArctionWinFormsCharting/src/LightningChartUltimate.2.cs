@@ -525,7 +525,7 @@ namespace Arction.WinForms.Charting
 
 					this.PE = false;
 					this.m_rd.DisableStencil();
-					this.m_rd.SetRenderState(RenderState.H, false);
+					this.m_rd.SetRenderState(RenderState.ZEnable, false);
 
 					this.ZJ = true;
 					this.m_rd.StartDrawingFrame(true);
@@ -563,7 +563,7 @@ namespace Arction.WinForms.Charting
 								{
 									this.RB = this.m_view3D;
 									this.ERC();
-									this.m_rd.SetRenderState(RenderState.J, ShadeMode.C);
+									this.m_rd.SetRenderState(RenderState.ShadeMode, ShadeMode.Gouraud);
 
 									if (types[3] < 1)
 									{

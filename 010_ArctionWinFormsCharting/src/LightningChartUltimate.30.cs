@@ -334,7 +334,7 @@ namespace Arction.WinForms.Charting
                                     tickPoint.Y = MathRoutines.RoundToInt(labelY);
                                     if (axis.m_bLabelsVisible)
                                     {
-                                        labelItems.Add(new BatchTextDrawItem(axis.m_majorTickStyle, axis.m_title, divisionText, tickPoint, font, fontColor, Alignment.Center, axis.m_enumLabelsPos, axis.m_dLabelsAngle, out labelRect));
+                                        labelItems.Add(new BatchTextDrawItem(axis.m_majorTickStyle, axis.m_title, divisionText, tickPoint, font, fontColor, Alignment.Center, axis.m_enumLabelsPos, axis.m_dLabelsAngle, ref labelRect));
                                     }
                                 }
                             }
@@ -568,7 +568,7 @@ namespace Arction.WinForms.Charting
                                 {
                                     colorArray = axis.VLE(majorGridPoints, colorsForSolidPartOfLine, tickIsBolds, this.m_viewXY, at, au, axis.m_majorGrid);
                                 }
-                                this.m_rd.MakeLineDrawData(this.JZC(majorGridPoints, true, axis.m_majorGrid), true, 1f, LinePattern.Custom, 1, LineAntialias.Off, 0, LineJointMitering.Standard, true, false, colorArray, out axis.HYB);
+                                this.m_rd.MakeLineDrawData(this.JZC(majorGridPoints, true, axis.m_majorGrid), true, 1f, LinePattern.Custom, 1, LineAntialias.Off, 0, LineJointMitering.Standard, true, false, colorArray, ref axis.HYB);
                             }
                             else
                             {
@@ -723,7 +723,7 @@ namespace Arction.WinForms.Charting
                             // cache slot, so it is built on every call and released after drawing.
                             if (axis.m_bCustomTicksEnabled)
                             {
-                                this.m_rd.MakeLineDrawData(clippedMajorTicks, true, 1f, LinePattern.Custom, 1, LineAntialias.Off, 0, LineJointMitering.Standard, true, false, colorsForSolidPartOfLine, out customTickData);
+                                this.m_rd.MakeLineDrawData(clippedMajorTicks, true, 1f, LinePattern.Custom, 1, LineAntialias.Off, 0, LineJointMitering.Standard, true, false, colorsForSolidPartOfLine, ref customTickData);
                             }
                             else
                             {

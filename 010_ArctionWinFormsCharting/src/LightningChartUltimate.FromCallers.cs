@@ -596,8 +596,22 @@ namespace Arction.WinForms.Charting
         internal void ZWC(AxisX axisX, FE fE, ScaleBreak scaleBreak)
         {}
 
-        internal int AXC(AxisX axisX, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, ref int value4, ref int value5)
-        { return default(int); }
+        /// <summary>The number of labelled ticks (of the first count values), with the longest and the thickest label
+        /// text (formatted by the axis, measured by the measurer given).</summary>
+        internal int AXC(AxisX axisX, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, out int value4, out int value5)
+        {
+            value4 = 0;
+            value5 = 0;
+            CC measure = item as CC;
+            int count = doubles == null ? 0 : Math.Min(value3, doubles.Length);
+            for (int i = 0; i < count; i++)
+            {
+                Rectangle size = measure != null ? measure(axisX.FormatAxisValue(doubles[i], text, text2), font) : Rectangle.Empty;
+                value4 = Math.Max(value4, size.Width);
+                value5 = Math.Max(value5, size.Height);
+            }
+            return count;
+        }
 
         internal BatchTextDrawItem BXC(AxisX axisX, AxisXTitle axisXTitle, float value, ref List<BatchTextDrawItem> list, bool flag)
         { return default(BatchTextDrawItem); }
