@@ -4,7 +4,7 @@ namespace A
     /// The mapping of one part of an X axis (written for this build from its uses): pixels per value (I) and the
     /// label formats of the part (C the number format, F the time format).
     /// </summary>
-    internal class EE
+    internal partial class EE
     {
         internal double I;
         internal string C;

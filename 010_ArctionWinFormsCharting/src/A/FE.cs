@@ -7,7 +7,7 @@ namespace A
     /// A..C it shows, the range F..H the axis maps its coordinates by, the index of the scale break that ends it
     /// (I, negative when none) and its rectangle in the graph (J). The static O and M stand for != and ==.
     /// </summary>
-    internal class FE
+    internal partial class FE
     {
         internal double A;
         internal double C;

@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting.ChartManager
 	/// Chart manager handles charts co-operation.
 	/// </summary>
 	[Description("Chart manager handles charts co-operation.")]
-	public sealed class ChartManager : Component
+	public sealed partial class ChartManager : Component
 	{
 
 		#region ChartManager
