@@ -21,5 +21,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal void DoOnCreateMethod() { }
         internal void ResetViewDocumentSize() { }
         internal void BHD() { }
+        /// <summary>A touch gesture starts (the view keeps no gesture state of its own).</summary>
+        internal void SMD() { }
     }
 }
