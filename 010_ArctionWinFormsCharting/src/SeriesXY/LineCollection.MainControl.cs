@@ -1,0 +1,27 @@
+// Written for this build from its callers: what the main control's line collection drawing (LightningChartUltimate.41.cs
+// legend icon, .53.cs GDI painting) keeps on a line collection under its names. This build draws line collections
+// through the engine; the GDI path's curves per tile (YGB, ZGB) are not made here, so that path draws none.
+using Arction.RenderingEngine;
+
+namespace Arction.WinForms.Charting.SeriesXY
+{
+    public partial class LineCollection
+    {
+        /// <summary>The legend box icon.</summary>
+        internal DrawData AHB;
+
+        /// <summary>The GDI curves of the first and the second tile.</summary>
+        internal A.CL YGB;
+        internal A.CL ZGB;
+
+        /// <summary>Makes the GDI curves of a tile (none in this build).</summary>
+        internal void RZD(double xMin, double xMax, int tileIndex)
+        {
+        }
+
+        /// <summary>The blink of a highlighted collection on a tile (drawn by the engine in this build).</summary>
+        internal void QEC(int tileIndex, bool reset)
+        {
+        }
+    }
+}
