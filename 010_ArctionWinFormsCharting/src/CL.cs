@@ -6,7 +6,7 @@ using System.Drawing;
 
 namespace A
 {
-    internal class CL : DrawData
+    internal partial class CL : DrawData
     {
         internal Image K;
 

@@ -13,7 +13,7 @@ namespace Arction.WinForms.Charting.Maps
     [Serializable]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Map background.")]
-    public class MapBackground : ChartNode
+    public partial class MapBackground : ChartNode
     {
         #region Private and internal fields
 
