@@ -35,7 +35,7 @@ namespace Arction.WinForms.Charting
                     int bestIndex = startIndex;
                     // m_pointsType decides whether m_points or m_pointsWithErrors is read. Every
                     // read in this block makes the same choice, so indexes stay aligned.
-                    var bestDistance = pointSeries.m_pointsType == Views.ViewXY.PointsType.Original ?
+                    var bestDistance = pointSeries.m_pointsType == PointsType.Original ?
                     Math.Abs(pointSeries.m_points[startIndex].X - cursor.m_dXValue)
                     : Math.Abs(pointSeries.m_pointsWithErrors[startIndex].X - cursor.m_dXValue);
                     // An exact hit at MinIndex skips the walk.
@@ -47,7 +47,7 @@ namespace Arction.WinForms.Charting
                         // index, and an exact hit ends the walk at once.
                         for (int z = result.MinIndex + 1; z < pointSeries.NZ; z++)
                         {
-                            var distance = pointSeries.m_pointsType == Views.ViewXY.PointsType.Original ?
+                            var distance = pointSeries.m_pointsType == PointsType.Original ?
                             Math.Abs(pointSeries.m_points[z].X - cursor.m_dXValue)
                             : Math.Abs(pointSeries.m_pointsWithErrors[z].X - cursor.m_dXValue);
 
@@ -73,7 +73,7 @@ namespace Arction.WinForms.Charting
                     // solver's own CoordTop and CoordBottom are kept, and they may span several
                     // points.
                     result.MinIndex = bestIndex;
-                    if (pointSeries.m_pointsType == Views.ViewXY.PointsType.Original)
+                    if (pointSeries.m_pointsType == PointsType.Original)
                     {
                         top = bottom = pointSeries.EP.XMD(pointSeries.m_points[bestIndex].Y);
                         result.NearestX = (int)pointSeries.DP.XMD(pointSeries.m_points[bestIndex].X, false);
@@ -89,7 +89,7 @@ namespace Arction.WinForms.Charting
                         result.CoordBottom = bottom;
                         result.PointCount = 1;
                     }
-                    var pointX = pointSeries.m_pointsType == Views.ViewXY.PointsType.Original ?
+                    var pointX = pointSeries.m_pointsType == PointsType.Original ?
                     pointSeries.m_points[result.MinIndex].X
                     : pointSeries.m_pointsWithErrors[result.MinIndex].X;
                     double distanceToTarget = Math.Abs(targetX - pointX);
