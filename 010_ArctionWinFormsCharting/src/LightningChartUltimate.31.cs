@@ -136,7 +136,7 @@ namespace Arction.WinForms.Charting
 				}
 				RenderingEngine.DrawData.DisposeAndNull(ref drawData);
 			}
-			else if (scaleBreak.m_style != AxisRangeGapStyle.NoDraw)
+			else if (scaleBreak.m_style != AxisRangeGapStyle.None)
 			{
 				// Other styles are only reported and not drawn. The clip is still restored below.
 				ReportMessage(MessageSeverity.Information, MessageType.InvalidPropertySetting, this, string.Format("{0}", scaleBreak.m_style), "", false, null);

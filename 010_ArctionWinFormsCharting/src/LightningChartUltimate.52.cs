@@ -420,7 +420,7 @@ namespace Arction.WinForms.Charting
 				strMaxInfo = scaleLabels.F;
 			}
 
-			int labelingDensity = AXC(axis, realStart, realEnd, strMinInfo, strMaxInfo, customTickLocations, tickCount, tempFont, BG, ref longestStringLength, ref measureMWidth);
+			int labelingDensity = AXC(axis, realStart, realEnd, strMinInfo, strMaxInfo, customTickLocations, tickCount, tempFont, BG, out longestStringLength, out measureMWidth);
 
 
 			// Starts half of NVB beyond the start side (the left edge, or the right edge when

@@ -361,7 +361,7 @@ namespace Arction.WinForms.Charting
 
                         if (m_pLeftAxisScaleBreak != null)
                         {
-                            if (m_pLeftAxisScaleBreak.m_style != Axes.ScaleBreakStyle.NoVisibleStyle)
+                            if (m_pLeftAxisScaleBreak.m_style != AxisRangeGapStyle.None)
                             {
                                 JBD(
                                         m_cAxisStateXTemp,

@@ -75,6 +75,12 @@ namespace Arction.WinForms.Charting
             return rd.MakeLineDrawData3D(new List<SharpDX.Vector3>(coords).ToArray(), separateLines, width, optimization, linePattern, patternScale, aa, color, joint);
         }
 
+        /// <summary>A bar shape icon of the chart's bar shape (the same values as the engine's).</summary>
+        internal static DrawData Make3DBarShape2DDrawData(this IRenderingEngine rd, PointFloat center, SizeFloat size, Charting.BarShape3D shape, ColorRD color)
+        {
+            return rd.Make3DBarShape2DDrawData(center, size, (RenderingDefinitions.BarShape3D)(int)shape, color);
+        }
+
         internal static DrawData MakeRectListDrawData(this IRenderingEngine rd, RectangleF[] rectangles, ColorRD color, ColorRD colorGradient, RenderingDefinitions.Direction gradientDirection, float borderWidth, ColorRD borderColor)
         {
             return rd.MakeRectListDrawData(System.Array.ConvertAll(rectangles, r => (RectangleRD)r), color, colorGradient, gradientDirection, borderWidth, borderColor);
