@@ -6,5 +6,7 @@ namespace Arction.WinForms.Charting
     /// </summary>
     internal abstract class VirtualChartBase
     {
+        /// <summary>The inner view's bounds, beside which the scale break gap is drawn.</summary>
+        internal System.Drawing.RectangleF m_innerViewSize;
     }
 }

@@ -1,0 +1,9 @@
+// Enums of group 1 (the main control), written for this build from their uses.
+namespace Arction.WinForms.Charting
+{
+    /// <summary>The chart element a title belongs to (SeriesBaseRound makes its title for a series).</summary>
+    public enum ChartElement
+    {
+        SeriesBase,
+    }
+}
