@@ -774,7 +774,7 @@ namespace Arction.WinForms.Charting
                 orig_position = axis.DIC(title);
             }
             BatchTextDrawItem itemTitle = new BatchTextDrawItem(title, title, title.m_strTitleText, orig_position, title.m_font, title.m_color, horizAlignment, vertAlignment, title.m_dAngle, ref title.ICB);
-            if (viewBase.FS.Item == (object)title && title.m_mouseHighlight != MouseHighlightStyle.None)
+            if (viewBase.FS.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
             {
                 itemTitle.m_color = JWC(title);
             }

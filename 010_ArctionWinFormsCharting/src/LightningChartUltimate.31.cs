@@ -401,7 +401,7 @@ namespace Arction.WinForms.Charting
 				float y = title.BaseY + title.ShiftY;
 				if (title.Owner is SeriesBaseXY)
 				{
-					SeriesBaseXY series = title.Owner as SeriesBaseXY;
+					SeriesBaseXY series = (object)title.Owner as SeriesBaseXY;
 					xAxis = series.AssignedAxisX;
 					yAxis = series.AssignedAxisY;
 					ownedBySeries = true;

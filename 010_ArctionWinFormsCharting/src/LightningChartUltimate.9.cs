@@ -680,7 +680,7 @@ namespace Arction.WinForms.Charting
             // every call.
             if (batchTextDrawItem.m_rectFTextMeasured == Rectangle.Empty)
             {
-                batchTextDrawItem.m_rectFTextMeasured = graphics_MeasureCallback(batchTextDrawItem.m_strText, batchTextDrawItem.m_font);
+                batchTextDrawItem.m_rectFTextMeasured = graphics_MeasureCallback(batchTextDrawItem.m_strText, Arction.RenderingEngineGDI.Core.GdiDevice.FontOf(batchTextDrawItem.m_font));
             }
             #endregion
 

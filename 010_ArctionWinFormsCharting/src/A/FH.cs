@@ -10,7 +10,7 @@ using System.Text;
 
 namespace A
 {
-    internal class FH
+    internal partial class FH
     {
         private readonly float m_width;
         private readonly float m_height;
