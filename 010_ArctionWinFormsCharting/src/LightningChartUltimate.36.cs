@@ -590,7 +590,7 @@ namespace Arction.WinForms.Charting
             }
             // this will calculate draw points and create draw data -
             // after this code, we will just be drawing the structures
-            CalculateStockSeriesPoints(st, dMin, dMax, iLineIndex, dMin);
+            CalculateStockSeriesPoints(st, viewportMaximumIndex, myZoom, iLineIndex, x, dMin, dMax);
 
             // this is necessary to correctly clear data from the corresponding segments on draw
             RectangleF myBounds;
