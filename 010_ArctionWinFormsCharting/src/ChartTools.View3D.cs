@@ -6,16 +6,6 @@ namespace Arction.WinForms.Charting
 {
     public partial class ChartTools
     {
-        internal static void Q(string text, char decimalChar, out double value)
-        {
-            value = ParseDouble(text, decimalChar);
-        }
-
-        internal static void Q(string text, char decimalChar, out float value)
-        {
-            value = (float)ParseDouble(text, decimalChar);
-        }
-
         /// <summary>The value snapped to the nearest whole power of the logarithm's base (a division of a log axis).</summary>
         internal static double H(double value, double logBase)
         {

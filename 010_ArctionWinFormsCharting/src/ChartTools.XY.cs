@@ -28,15 +28,6 @@ namespace Arction.WinForms.Charting
             return ranges;
         }
 
-        /// <summary>Snaps a value of a logarithmic axis to the nearest division, a whole power of the log base
-        /// (values that have no logarithm are left as they are).</summary>
-        internal static double H(double value, double logBase)
-        {
-            if (value <= 0 || logBase <= 1 || double.IsNaN(value) || double.IsInfinity(value))
-                return value;
-            return Math.Pow(logBase, Math.Round(Math.Log(value, logBase)));
-        }
-
         /// <summary>The drawing style of a line style (the freeform series draws with it).</summary>
         internal static Arction.WinForms.Charting.SeriesXY.LineDrawStyle CalcLineDrawStyle(LineStyle lineStyle)
         {

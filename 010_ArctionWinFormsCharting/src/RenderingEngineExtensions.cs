@@ -10,15 +10,6 @@ namespace Arction.WinForms.Charting
     /// </summary>
     internal static partial class RenderingEngineExtensions
     {
-        /// <summary>A texture of an image at the given alpha level (the chart's point, fill and legend images); -1
-        /// without an image. The last argument of the chart's calls is always false and changes nothing here.</summary>
-        internal static int CreateTexture(this IRenderingEngine rd, System.Drawing.Image image, int alphaLevel, bool flag)
-        {
-            if (image == null)
-                return -1;
-            return rd.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
-        }
-
         internal static void DrawWithDrawData(this IRenderingEngine rd, object drawData)
         {
             rd.DrawWithDrawData(drawData as DrawData);

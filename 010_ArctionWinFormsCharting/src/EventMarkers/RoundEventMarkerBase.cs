@@ -54,10 +54,6 @@ namespace Arction.WinForms.Charting.EventMarkers
 
             return Shape.Rectangle;
         }
-        /// <summary>The symbol's data object, made once and refilled on each read.</summary>
-        [NonSerialized]
-        internal A.IE VTB;
-
         /// <summary>
         /// The data object is created once and refilled from the symbol on every read. Callers get
         /// the same instance holding current values.

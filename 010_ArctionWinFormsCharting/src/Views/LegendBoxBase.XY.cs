@@ -6,14 +6,5 @@ namespace Arction.WinForms.Charting.Views
     /// </summary>
     public partial class LegendBoxBase
     {
-        internal virtual void SetPositionNearMouseLocation(LegendBoxPosition position)
-        {
-            m_position = position;
-        }
-
-        internal virtual bool PropertyJump()
-        {
-            return false;
-        }
     }
 }

@@ -150,9 +150,6 @@ namespace Arction.WinForms.Charting
 		[Description("Legend box text color")]
 		public static Color LegendBoxText = Color.White;
 
-		// The legend box's value and unit labels take the text color (written for this build from the chart's defaults).
-		public static Color LegendBoxValueLabels = LegendBoxText;
-
 		[Description("Legend box category text color")]
 		public static Color LegendBoxCategory = Color.White;
 
@@ -193,132 +190,50 @@ namespace Arction.WinForms.Charting
 		[Description("Axis major division tick color")]
 		public static Color AxisMajorDivTick = Color.FromArgb(200, 255, 255, 255);
 
+		[Description("Bar series color.")]
+		public static Color Bars = Color.FromArgb(180, Color.Orange);
+
+		[Description("Bar series gradient color")]
+		public static Color BarsGradient = Color.FromArgb(180, Color.OrangeRed);
+
+		[Description("Walls color")]
+		public static Color Walls = Color.White;
+
+		[Description("Wall grid strip color 1")]
+		public static Color WallGridStrip1 = Color.FromArgb(192, 255, 255);
+
+		[Description("Wall grid strip color 2")]
+		public static Color WallGridStrip2 = Color.Silver;
+
+		/// <summary>
+		/// Alpha 15 keeps the grid strips barely visible, so alternating strips do not compete with
+		/// series colours.
+		/// </summary>
+		[Description("Axis grid strips fill")]
+		public static Color AxisGridStrips = Color.FromArgb(15, 128, 128, 128);
+
+		[Description("Annotation border color")]
+		public static Color AnnotationBorder = Color.Black;
+
+		[Description("Annotation arrow color")]
+		public static Color AnnotationArrow = Color.Goldenrod;
+
+		[Description("Line series cursor color")]
+		public static Color LineSeriesCursor = Color.FromArgb(120, Color.Red);
+
+		// The legend box's value and unit labels take the text color (written for this build from the chart's defaults).
+		public static Color LegendBoxValueLabels = LegendBoxText;
+
 		[Description("Axis major division tick color, 3D")]
 		public static Color AxisMajorDivTick3D = AxisMajorDivTick;
 
-		[Description("Bar series color.")]
-		public static Color Bars = Color.FromArgb(180, Color.Orange);
-
-		[Description("Bar series gradient color")]
-		public static Color BarsGradient = Color.FromArgb(180, Color.OrangeRed);
-
-		[Description("Walls color")]
-		public static Color Walls = Color.White;
-
-		[Description("Wall grid strip color 1")]
-		public static Color WallGridStrip1 = Color.FromArgb(192, 255, 255);
-
-		[Description("Wall grid strip color 2")]
-		public static Color WallGridStrip2 = Color.Silver;
-
-		/// <summary>
-		/// Alpha 15 keeps the grid strips barely visible, so alternating strips do not compete with
-		/// series colours.
-		/// </summary>
-		[Description("Axis grid strips fill")]
-		public static Color AxisGridStrips = Color.FromArgb(15, 128, 128, 128);
-
-		[Description("Annotation border color")]
-		public static Color AnnotationBorder = Color.Black;
-
-		[Description("Annotation arrow color")]
-		public static Color AnnotationArrow = Color.Goldenrod;
-
 		// The annotations' fill and text colors under the chart's names (written for this build from the
 		// annotation's own defaults: MakeNewFill and the text style's black).
 		public static Color AnnotFill = Color.FromArgb(255, 255, 255, 192);
+
 		public static Color AnnotFillGradient = Color.FromArgb(255, 255, 128, 0);
+
 		public static Color Annottext = Color.Black;
-
-		[Description("Line series cursor color")]
-		public static Color LineSeriesCursor = Color.FromArgb(120, Color.Red);
-
-		#region Default Color Options for GUI controls
-
-		/// <summary>
-		/// These GUI defaults are readonly and are set once when the type is initialised, unlike
-		/// the assignable colour fields above.
-		/// </summary>
-		public static readonly Color ScrollBar_BackgroundFill_Color = Color.FromArgb(150, Color.White);
-		public static readonly Color ScrollBar_BackgroundFill_GradientColor = Color.FromArgb(150, Color.Orange);
-
-		/// <summary>
-		/// Both border colours use the same blend of orange toward black with a weight of 70.
-		/// Changing one does not change the other.
-		/// </summary>
-		public static readonly Color ScrollBar_Border_Color1 = ChartTools.CalcGradient(Color.Orange, Color.Black, 70);
-		public static readonly Color ScrollBar_Border_Color2 = ChartTools.CalcGradient(Color.Orange, Color.Black, 70);
-
-		//ScrollBarButtonOption
-		public static readonly Color ScrollBar_ButtonOptions_BorderColor = Color.FromArgb(200, Color.Black);
-		public static readonly Color ScrollBar_ButtonOptions_Color1 = Color.FromArgb(240, 240, 240);
-		public static readonly Color ScrollBar_ButtonOptions_Color2 = Color.FromArgb(100, 100, 100);
-
-		//ScrollBarButtonIconOption Icon
-		public static readonly Color ScrollBar_ButtonOptions_Icon_BorderColor = Color.FromArgb(128, Color.Black);
-		public static readonly Color ScrollBar_ButtonOptions_Icon_Color1 = Color.FromArgb(200, Color.Orange);
-		public static readonly Color ScrollBar_ButtonOptions_Icon_Color2 = Color.FromArgb(200, Color.Black);
-
-		//ScrollBarScrollBoxOption            
-		public static readonly Color ScrollBar_ScrollBoxOptions_BorderColor = Color.FromArgb(200, Color.Black);
-		public static readonly Color ScrollBar_ScrollBoxOptions_Color1 = Color.FromArgb(240, 240, 240);
-		public static readonly Color ScrollBar_ScrollBoxOptions_Color2 = Color.FromArgb(100, 100, 100);
-
-		#endregion
-
-
-		/// <summary>
-		/// Default colors
-		/// </summary>
-		[Description("Default colors")]
-		public static Color[] Series
-		{
-			// The stored array itself is returned, not a copy. Writing an element changes the
-			// default palette for every later caller.
-			get
-			{ return m_colSeriesColors; }
-		}
-
-		// The 3D axes' tick color under the chart's name (written for this build from the chart's defaults): the same.
-		public static Color AxisMajorDivTick3D = AxisMajorDivTick;
-
-		[Description("Bar series color.")]
-		public static Color Bars = Color.FromArgb(180, Color.Orange);
-
-		[Description("Bar series gradient color")]
-		public static Color BarsGradient = Color.FromArgb(180, Color.OrangeRed);
-
-		[Description("Walls color")]
-		public static Color Walls = Color.White;
-
-		[Description("Wall grid strip color 1")]
-		public static Color WallGridStrip1 = Color.FromArgb(192, 255, 255);
-
-		[Description("Wall grid strip color 2")]
-		public static Color WallGridStrip2 = Color.Silver;
-
-		/// <summary>
-		/// Alpha 15 keeps the grid strips barely visible, so alternating strips do not compete with
-		/// series colours.
-		/// </summary>
-		[Description("Axis grid strips fill")]
-		public static Color AxisGridStrips = Color.FromArgb(15, 128, 128, 128);
-
-		[Description("Annotation border color")]
-		public static Color AnnotationBorder = Color.Black;
-
-		[Description("Annotation arrow color")]
-		public static Color AnnotationArrow = Color.Goldenrod;
-
-		// The annotations' fill and text colors under the chart's names (written for this build from the
-		// annotation's own defaults: MakeNewFill and the text style's black).
-		public static Color AnnotFill = Color.FromArgb(255, 255, 255, 192);
-		public static Color AnnotFillGradient = Color.FromArgb(255, 255, 128, 0);
-		public static Color Annottext = Color.Black;
-
-		[Description("Line series cursor color")]
-		public static Color LineSeriesCursor = Color.FromArgb(120, Color.Red);
-
 		#region Default Color Options for GUI controls
 
 		/// <summary>

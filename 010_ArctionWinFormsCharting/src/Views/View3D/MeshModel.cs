@@ -590,22 +590,6 @@ namespace Arction.WinForms.Charting.Views.View3D
         [NonSerialized]
         internal TextureWrapMode m_textureWrapMode = TextureWrapMode.Border;
 
-        /// <summary>The engine's meshes of the fill and of the wireframe, under the chart's names.</summary>
-        internal EngineMesh CZ
-        {
-            get { return m_engineMeshModel; }
-        }
-
-        internal EngineMesh DZ
-        {
-            get { return m_engineMeshWireframe; }
-        }
-
-        /// <summary>The texture addressing the chart sets for the model (Border, the model's only wrap mode).</summary>
-        internal TextureAddress UY
-        {
-            get { return TextureAddress.Border; }
-        }
         #endregion private constructors and members
 
         #region internal constructors and members

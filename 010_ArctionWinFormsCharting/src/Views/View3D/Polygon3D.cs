@@ -79,47 +79,6 @@ namespace Arction.WinForms.Charting.Views.View3D
         [NonSerialized]
         internal DrawData m_drawDataLines;
 
-        /// <summary>The fill is built again before it is drawn (m_bNeedRebuild), under the chart's name.</summary>
-        internal bool IZ
-        {
-            get { return m_bNeedRebuild; }
-            set { m_bNeedRebuild = value; }
-        }
-
-        /// <summary>Builds the fill and lines again (InvalidateAnimated), under the chart's name.</summary>
-        internal void GHC()
-        {
-            InvalidateAnimated();
-        }
-
-        /// <summary>Places the model in the view (CalcModelMatrix), under the chart's name.</summary>
-        internal void SSD(View3D view)
-        {
-            CalcModelMatrix(view);
-        }
-
-        /// <summary>The lines' draw data, under the chart's name.</summary>
-        internal DrawData MZ
-        {
-            get { return m_drawDataLines; }
-        }
-
-        /// <summary>The axes the polygon uses, under the chart's and the view's names.</summary>
-        internal Axis3DBase ZY
-        {
-            get { return m_xAxisUsed; }
-        }
-
-        internal Axis3DBase AZ
-        {
-            get { return m_yAxisUsed; }
-        }
-
-        internal Axis3DBase BZ
-        {
-            get { return m_zAxisUsed; }
-        }
-
         internal Axis3DBase AssignedXAxis
         {
             get { return m_xAxisUsed; }
@@ -145,42 +104,6 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal void FreeSeriesDrawData()
         {
             InvalidateDrawObjects();
-        }
-
-        /// <summary>The model's world matrix, under the chart's name.</summary>
-        internal Matrix HZ
-        {
-            get { return m_currentModelMatrix; }
-        }
-
-        /// <summary>The fill's draw data, under the chart's name.</summary>
-        internal Arction.RenderingEngine.DrawData VS
-        {
-            get { return m_drawDataFill as Arction.RenderingEngine.DrawData; }
-        }
-
-        /// <summary>
-        /// The polygon's position in axis values, by which the chart orders the polygons from the camera: the mean of
-        /// its points in X and Z, the middle of its Y range.
-        /// </summary>
-        internal PointDouble3D QZ
-        {
-            get
-            {
-                double x = 0, z = 0;
-                int count = m_aPoints != null ? m_aPoints.Length : 0;
-                for (int i = 0; i < count; i++)
-                {
-                    x += m_aPoints[i].X;
-                    z += m_aPoints[i].Z;
-                }
-                if (count > 0)
-                {
-                    x /= count;
-                    z /= count;
-                }
-                return new PointDouble3D(x, (m_dYMin + m_dYMax) / 2.0, z);
-            }
         }
 
         [NonSerialized]

@@ -84,7 +84,6 @@ namespace Arction.WinForms.Charting.Views.View3D
         // frame itself, the overlays need no begin and end, and the surfaces are drawn with the other series.
         internal void DoOnCreateMethod() { }
         internal void UpdateCamera() { }
-        internal void CheckDeviceState() { }
         internal void BeginOverlayDraw() { }
         internal void EndOverlayDraw() { }
         internal void SRC() { }

@@ -9,8 +9,6 @@ namespace Arction.WinForms.Charting.Views.View3D
 {
     public abstract partial class View3DBase
     {
-        /// <summary>The material the frame sets to reset what earlier passes set (white, no specular).</summary>
-        internal Material LBB = new Material { Diffuse = System.Drawing.Color.White, Ambient = System.Drawing.Color.White };
         /// <summary>The material of series coloured per point (white, so the point colours show).</summary>
         internal Material NBB = new Material { Diffuse = System.Drawing.Color.White, Ambient = System.Drawing.Color.White };
 
@@ -31,13 +29,6 @@ namespace Arction.WinForms.Charting.Views.View3D
             corners.BottomBackLeft = new Vector3(-x, -y, z);
             corners.BottomBackRight = new Vector3(x, -y, z);
             return corners;
-        }
-
-        /// <summary>The screen place of a world point (views other than View3D place nothing).</summary>
-        internal Vector2 SVD(Vector3 world, bool unused)
-        {
-            View3D view = this as View3D;
-            return view != null ? view.RVD(world, unused) : Vector2.Zero;
         }
 
         internal Vector2 WorldToViewProjection(Vector3 world, bool unused)

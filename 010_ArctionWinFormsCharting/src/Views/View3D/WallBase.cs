@@ -82,18 +82,6 @@ namespace Arction.WinForms.Charting.Views.View3D
             get { return ref m_vWallDirection; }
         }
 
-        /// <summary>The wall's distance from the camera, which the renderer works out for the wall order.</summary>
-        internal ref float WBB
-        {
-            get { return ref m_fCameraDistance; }
-        }
-
-        /// <summary>The wall's draw data, under the chart's name.</summary>
-        internal Arction.RenderingEngine.DrawData RBB
-        {
-            get { return m_wallDrawData as Arction.RenderingEngine.DrawData; }
-        }
-
         /// <summary>The axes along the wall's two dimensions, under the 3D axes' names.</summary>
         internal Axis3DBase JWD()
         {
@@ -105,11 +93,6 @@ namespace Arction.WinForms.Charting.Views.View3D
             return GetAxisYReferenceByWall();
         }
 
-        /// <summary>The wall faces away from the camera (IsWallBehindCamera), under the chart's name.</summary>
-        internal bool SWD(Vector3 camera)
-        {
-            return IsWallBehindCamera(camera);
-        }
         internal bool m_bAutoHide = true;
         internal float m_fThickness = 2;
         internal Material3D m_material;
