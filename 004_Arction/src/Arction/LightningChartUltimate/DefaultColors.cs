@@ -234,6 +234,10 @@ namespace Arction.WinForms.Charting
 		public static Color AnnotFillGradient = Color.FromArgb(255, 255, 128, 0);
 
 		public static Color Annottext = Color.Black;
+
+		[Description("Line series cursor color")]
+		public static Color LineSeriesCursor = Color.FromArgb(120, Color.Red);
+
 		#region Default Color Options for GUI controls
 
 		/// <summary>
