@@ -5,7 +5,8 @@ namespace Arction.WinForms.Charting
     /// <summary>
     /// The palette's step lists and their update under the names the chart's drawing code uses (written for this
     /// build from those callers): the valid steps, sorted and unique (m_rgRanges, m_aSteps), the visible steps,
-    /// sorted from the minimum on (SortedSteps).
+    /// sorted from the minimum on (SortedSteps,
+    /// m_listSortedSteps, PJB), and their update.
     /// </summary>
     public partial class ValueRangePalette
     {
@@ -23,6 +24,23 @@ namespace Arction.WinForms.Charting
         {
             get { return m_listVisibleSteps; }
         }
+
+        internal List<PaletteStep> m_listSortedSteps
+        {
+            get { return m_listVisibleSteps; }
+        }
+
+        internal List<PaletteStep> PJB
+        {
+            get { return m_listVisibleSteps; }
+        }
+
+        /// <summary>Makes the step lists again from the steps (UpdateValidSteps, RFD).</summary>
+        internal void UYC() { UpdateValidSteps(); }
+        internal void UpdateAll() { UpdateValidSteps(); }
+        internal void UpdateSortedSteps() { UpdateValidSteps(); }
+        internal void RebuildStepArray() { UpdateValidSteps(); }
+        internal void RefreshSortedSteps() { UpdateValidSteps(); }
 
         /// <summary>The node the palette belongs to (its series).</summary>
         internal object m_ownerChartNode
