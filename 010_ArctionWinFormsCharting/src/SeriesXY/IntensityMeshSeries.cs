@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 	/// </summary>
 	[Serializable()]
 	[Description("Intensity mesh series.")]
-	public class IntensityMeshSeries : IntensitySeriesBase
+	public partial class IntensityMeshSeries : IntensitySeriesBase
 	{
 		/// <summary>
 		/// Constructor.

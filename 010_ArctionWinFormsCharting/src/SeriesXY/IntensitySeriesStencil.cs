@@ -24,7 +24,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     [Serializable]
     [Description("IntensitySeries stencil. Use to mask drawable regions in/out.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class IntensitySeriesStencil : ChartNode
+    public partial class IntensitySeriesStencil : ChartNode
     {
         /// <summary>
         /// This field is not serialized, so after deserialization it stays null until YEC sets it
