@@ -10,6 +10,12 @@ namespace Arction.WinForms.Charting.SeriesXY
     /// </summary>
     public abstract partial class ProgressiveSingleLineSeriesBase
     {
+        /// <summary>The chart's solve of the series' Y coordinate at an X coordinate (its event markers follow it).</summary>
+        internal LineSeriesCoordinateSolveResult GYD(float x, int pageIndex, int resolvePage = -1)
+        {
+            return SolveYCoordAtXCoord(x, false);
+        }
+
         /// <summary>Bundles of drawn points that run one way in X, and the temporary ones of the frame being drawn.</summary>
         [NonSerialized]
         internal List<UnidirectionalBundle<XDataCoordAndIndex>> listUnidirectionalBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
