@@ -29,6 +29,10 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal System.Collections.Generic.List<System.Drawing.RectangleF> TCB = new System.Collections.Generic.List<System.Drawing.RectangleF>();
 
+        /// <summary>The mouse is over the band's drag point (the view clears it for the items it leaves).</summary>
+        [NonSerialized]
+        internal bool m_bDragPointOver;
+
         /// <summary>The band shows the indicator of the series under it (the XY view clears it for the others).</summary>
         internal bool m_bIndicateParentItemOverBand;
 

@@ -3,7 +3,7 @@ namespace Arction.WinForms.Charting.Views
     /// <summary>
     /// Written for this build from the XY view, which overrides them: whether a zoom or pan is under way (YFC), the
     /// end of a wheel or touch pan (AGC) and the series data change of a frame (UFC); a view without zoom or pan
-    /// state does nothing in them.
+    /// state does nothing in them. The chart's view setters call DoOnCreateMethod and SetLC.
     /// </summary>
     public abstract partial class ViewBase
     {
@@ -18,6 +18,17 @@ namespace Arction.WinForms.Charting.Views
 
         internal virtual void UFC()
         {
+        }
+
+        /// <summary>A view set to the chart: nothing to prepare before it is attached (DoOnCreateMethod), then it
+        /// is attached to the chart with its sub-nodes (SetLC).</summary>
+        internal virtual void DoOnCreateMethod()
+        {
+        }
+
+        internal void SetLC(LightningChartUltimate chart)
+        {
+            YEC(chart);
         }
     }
 }

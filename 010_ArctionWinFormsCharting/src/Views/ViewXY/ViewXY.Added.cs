@@ -451,6 +451,39 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             SetDirtyAllLegendBoxes();
         }
 
+        /// <summary>The legend boxes changed size (TFC) or a resize ended (BHD): the axes and graph area are laid
+        /// out again.</summary>
+        internal void TFC()
+        {
+            AdjustAxesMargins();
+        }
+
+        internal void BHD()
+        {
+            AdjustAxesMargins();
+        }
+
+        /// <summary>The touch input was taken; the view keeps no touch state of its own.</summary>
+        internal void SMD()
+        {
+        }
+
+        /// <summary>The XY view has no document size of its own to reset (the round views have one).</summary>
+        internal void ResetViewDocumentSize()
+        {
+        }
+
+        /// <summary>No zoom or pan cursor is shown for the modifier keys (false: not handled).</summary>
+        internal bool HandleZoomCursor(System.Windows.Forms.Keys modifiers)
+        {
+            return false;
+        }
+
+        internal bool HandlePanCursor(System.Windows.Forms.Keys modifiers)
+        {
+            return false;
+        }
+
         internal void AdjustAxesMargins()
         {
             SetDirtyAxes(true);
