@@ -947,7 +947,7 @@ namespace Arction.WinForms.Charting{
                 disposable.Dispose();
         }
         internal static void DisposeDrawData(object item) { TB(item); }
-        internal static void DisposeIfNotNull(object item) { TB(item); }
+        internal static void DisposeIfNotNull(this object item) { TB(item); }
         internal static void DisposeObject(object item) { TB(item); }
         internal static void SafeDispose(object item) { TB(item); }
         internal static void DisposeSafe(object item) { TB(item); }
@@ -969,6 +969,26 @@ namespace Arction.WinForms.Charting{
         /// <summary>Disposes of the list's disposable items and empties it.</summary>
         internal static void FreeMem<T>(this List<T> list) { FB(list); }
         internal static int ToIndex(Enum value) { return Convert.ToInt32(value); }
+        internal static void Clear_DIPose<T>(this IList<T> list) { FB(list); }
+        internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
+        internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
+        internal static void ClearIfNotNull<T>(IList<T> list) { FB(list); }
+        internal static void ClearList<T>(IList<T> list) { FB(list); }
+        internal static void RemoveAndDisposeItems<T>(IList<T> list) { FB(list); }
+        internal static void JC<T>(IList<T> list) { FB(list); }
+
+        /// <summary>Whether the sequence holds the value.</summary>
+        internal static bool AC<T>(IEnumerable<T> items, T value)
+        {
+            if (items == null)
+                return false;
+            foreach (T item in items)
+                if (EqualityComparer<T>.Default.Equals(item, value))
+                    return true;
+            return false;
+        }
+
+        internal static int ToIndex(Enum value) { return System.Convert.ToInt32(value); }
         internal static void Clear_DIPose<T>(IList<T> list) { FB(list); }
         internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
         internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
@@ -989,13 +1009,14 @@ namespace Arction.WinForms.Charting{
         }
 
         internal static IE SC(PointShapeStyle style) { return style.ToShapeInfo(); }
-        internal static PointShapeData XC(PointShapeStyle style) { return style.ToPointShapeData(); }
+        internal static PointShapeData XC(this PointShapeStyle style) { return style.ToPointShapeData(); }
         internal static PointShapeData ToShapeDefinition(PointShapeStyle style) { return style.ToPointShapeData(); }
         internal static PointShapeData ToShapeData(PointShapeStyle style) { return style.ToPointShapeData(); }
 
         internal static int A(int colorFrom, int colorTo, double positionPercents) { return colorFrom.BlendArgb(colorTo, positionPercents); }
         internal static int CalculateGradientArgb(int colorFrom, int colorTo, double positionPercents) { return colorFrom.BlendArgb(colorTo, positionPercents); }
         internal static Color ArgbToColor(uint argb) { return Color.FromArgb(unchecked((int)argb)); }
+        internal static Color ArgbToColor(int argb) { return Color.FromArgb(argb); }
 
         internal static Alignment GC(YAxisTitleAlignmentHorizontal alignment) { return alignment.ToAlignment(); }
         internal static double FC(Alignment alignment) { return alignment.ToFactor(); }

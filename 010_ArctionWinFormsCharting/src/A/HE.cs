@@ -8,7 +8,7 @@ namespace A
     /// whether it is for the given stretch, H adds draw data, J and K hit-test its triangles, F releases them; the chart keeps
     /// a combined draw data in place of its parts (StoreCombinedDrawData).
     /// </summary>
-    internal class HE
+    internal partial class HE
     {
         internal FE A;
         internal List<DrawData> L = new List<DrawData>();

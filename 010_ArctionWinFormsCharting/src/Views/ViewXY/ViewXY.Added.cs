@@ -301,14 +301,16 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return SND(series);
         }
 
-        internal void CheckXAxisIndex(SeriesBaseXY series)
+        internal bool CheckXAxisIndex(SeriesBaseXY series)
         {
             series.SetDefaultsForUninitializedFields(this);
+            return series.m_iAssignXAxisIndex >= 0 && m_listXAxes != null && series.m_iAssignXAxisIndex < m_listXAxes.Count;
         }
 
-        internal void CheckYAxisIndex(SeriesBaseXY series)
+        internal bool CheckYAxisIndex(SeriesBaseXY series)
         {
             series.SetDefaultsForUninitializedFields(this);
+            return series.m_iAssignYAxisIndex >= 0 && m_listYAxes != null && series.m_iAssignYAxisIndex < m_listYAxes.Count;
         }
 
         /// <summary>The intensity series shown in the legend box of the index.</summary>
@@ -582,11 +584,13 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         }
 
         /// <summary>The series listed in the legend box of the index.</summary>
-        internal IEnumerable<SeriesBaseXY> ZKD(int legendBoxIndex)
+        internal IList<SeriesBaseXY> ZKD(int legendBoxIndex)
         {
+            List<SeriesBaseXY> list = new List<SeriesBaseXY>();
             foreach (SeriesBaseXY series in GetAll2DSeries())
                 if (series.m_iLegendBoxIndex == legendBoxIndex)
-                    yield return series;
+                    list.Add(series);
+            return list;
         }
 
         /// <summary>Index of the first Y axis whose segment is not in the view's segments, or -1.</summary>
