@@ -4,15 +4,33 @@ using Arction.RenderingEngine;
 namespace Arction.WinForms.Charting
 {
     /// <summary>
-    /// Written from the chart's callers: copies under another name, and the ways the callers drop the draw data
-    /// (QEC, Fill.DrawData.cs).
+    /// Written from the chart's callers: the draw data the chart makes of a fill (T: the fill, U: the white base
+    /// of a bitmap or gradient fill), copies under their other names, and the ways the callers drop the draw data.
     /// </summary>
     public partial class Fill
     {
-        /// <summary>A copy of the fill (another name the chart and the series copy fills by).</summary>
+        /// <summary>Draw data of the fill rectangle and of its base, made by the chart.</summary>
+        [NonSerialized]
+        internal DrawData T;
+        [NonSerialized]
+        internal DrawData U;
+
+        /// <summary>A copy of the fill (the names the chart and the series copy fills by).</summary>
+        internal static Fill FJC(Fill source, bool ignoreTheme)
+        {
+            return Copy(source, ignoreTheme);
+        }
+
         internal static Fill Clone(Fill source, bool ignoreTheme)
         {
             return Copy(source, ignoreTheme);
+        }
+
+        /// <summary>Drops the draw data, so that the chart makes it again with the current settings.</summary>
+        internal void QEC()
+        {
+            DrawData.DisposeAndNull(ref T);
+            DrawData.DisposeAndNull(ref U);
         }
 
         internal void SetDirty()

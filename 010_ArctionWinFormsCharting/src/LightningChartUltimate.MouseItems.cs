@@ -1,6 +1,5 @@
 // Written for this build from its callers: how the mouse items, scroll bars and triggering raise their events
-// through the chart (the last mouse place, PropertyActionExecute and FireChartNotification are in
-// LightningChartUltimate.FromCallers.cs).
+// through the chart, and the last mouse place under the mouse items' names.
 using System;
 using System.Drawing;
 using System.Reflection;
@@ -10,6 +9,17 @@ namespace Arction.WinForms.Charting
 {
     public sealed partial class LightningChartUltimate
     {
+        /// <summary>The mouse place the chart saw last (client pixels).</summary>
+        internal int m_mouseX
+        {
+            get { return m_iMouseX; }
+        }
+
+        internal int m_mouseY
+        {
+            get { return m_iMouseY; }
+        }
+
         /// <summary>Raises a mouse item's mouse event with its arguments; true when a handler ran.</summary>
         internal bool RaiseEvent(MouseEventHandler handler, object sender, MouseEventArgs e)
         {
@@ -23,6 +33,18 @@ namespace Arction.WinForms.Charting
         internal bool RaiseMouseEvent(Delegate handler, object sender, EventArgs e)
         {
             return InvokeHandler(handler, new object[] { sender, e });
+        }
+
+        /// <summary>Raises a chart object's property event (scroll bar scrolled, value changed) with its arguments.</summary>
+        internal bool PropertyActionExecute(Delegate handler, object[] arguments)
+        {
+            return InvokeHandler(handler, arguments);
+        }
+
+        /// <summary>Raises a chart notification (triggering position changed) with its arguments.</summary>
+        internal bool FireChartNotification(Delegate handler, object[] arguments)
+        {
+            return InvokeHandler(handler, arguments);
         }
 
         /// <summary>The mouse event's place (screen pixels) in the chart's client pixels.</summary>
