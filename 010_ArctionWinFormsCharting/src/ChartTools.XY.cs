@@ -1,6 +1,6 @@
 // Written for this build from its callers (the automatic title placement, the X axis' label work, the surface
 // series): the split of an array's items into one range per thread; a freeform series'
-// line drawing style.
+// line drawing style; a value as CSV text.
 using System;
 
 namespace Arction.WinForms.Charting
@@ -32,6 +32,12 @@ namespace Arction.WinForms.Charting
         internal static Arction.WinForms.Charting.SeriesXY.LineDrawStyle CalcLineDrawStyle(LineStyle lineStyle)
         {
             return new Arction.WinForms.Charting.SeriesXY.LineDrawStyle { Style = lineStyle };
+        }
+
+        /// <summary>A value as CSV text with the given decimal separator.</summary>
+        internal static string O(double value, char decimalChar)
+        {
+            return value.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace('.', decimalChar);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 	/// </summary>
 	[Serializable]
 	[Description("Line collection. Just a bunch of lines, going from point A to B. This is not a polyline. ")]
-	public class LineCollection : SeriesBaseXY
+	public partial class LineCollection : SeriesBaseXY
 	{
 		#region member variables
 
