@@ -3,6 +3,7 @@
 // reads, the statistics of its segments and their Y range within an X range, and the number parse of its CSV
 // reading.
 using System;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.SeriesXY
 {
@@ -11,6 +12,59 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>The legend box icon's draw data (made by the chart).</summary>
         [NonSerialized]
         internal Arction.RenderingEngine.DrawData AHB;
+
+        /// <summary>What the segments' geometry is made with (m_rd, m_areaRenderer) and the blink highlight colour
+        /// (ZL); null without a chart.</summary>
+        internal LineCollectionContext m_lvc
+        {
+            get { return m_chart != null ? new LineCollectionContext() : null; }
+        }
+
+        internal class LineCollectionContext
+        {
+            internal LineGeometryMaker m_rd = new LineGeometryMaker();
+            internal LineGeometryMaker m_areaRenderer = new LineGeometryMaker();
+            internal System.Drawing.Color ZL = DefaultColors.SimpleHighlightGradient;
+        }
+
+        /// <summary>Makes the segments' line geometry (BG, point pairs in screen pixels) and area geometry (IB) with
+        /// the line style.</summary>
+        internal class LineGeometryMaker
+        {
+            internal RenderGeometryLine BG(PointFloat[] points, bool pointPairs, LineStyle lineStyle, bool roundCaps, bool ignored)
+            {
+                return new RenderGeometryLine(points, lineStyle);
+            }
+
+            internal AreaGeometry IB(PointFloat[] points, bool pointPairs, LineStyle lineStyle, bool roundCaps)
+            {
+                return new AreaGeometry(points, lineStyle);
+            }
+        }
+
+        /// <summary>Makes the segments' geometry of the page (tile) for the X range.</summary>
+        internal void RZD(double limitMinX, double limitMaxX, int index)
+        {
+            UpdateLineGeometry(limitMinX, limitMaxX, index);
+        }
+
+        /// <summary>The segments of the first (YGB) and second (ZGB) page as the GDI renderer's line shape.</summary>
+        internal A.CL YGB
+        {
+            get { return MakeShape(m_renderGeomLine); }
+        }
+
+        internal A.CL ZGB
+        {
+            get { return MakeShape(m_renderGeomLineSelected); }
+        }
+
+        private A.CL MakeShape(RenderGeometryLine geometry)
+        {
+            if (geometry == null || m_chart == null || m_chart.GN == null)
+                return null;
+            return m_chart.GN.SB(geometry.Points, true, geometry.Style, true);
+        }
 
         internal object m_view
         {

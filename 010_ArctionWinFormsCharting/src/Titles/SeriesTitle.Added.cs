@@ -12,6 +12,10 @@ namespace Arction.WinForms.Charting.Titles
 
         [NonSerialized]
         internal AutoShiftLocalizer.ShiftReference LCB;
+
+        /// <summary>The title's measured rectangle (emptied so that the layout measures it again).</summary>
+        [NonSerialized]
+        internal RectangleF XT;
     }
 
     public partial class PolygonSeriesTitle
