@@ -18,6 +18,23 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal bool m_bDragPointOver;
 
+        /// <summary>The band's drawn areas in the graph (the title placement keeps titles inside them): an X bound band
+        /// the pieces of its first and second Y segment (empty when none was drawn), a Y bound band its rectangle.</summary>
+        internal System.Drawing.RectangleF m_rectXBindingArea1
+        {
+            get { return SCB != null && SCB.Count > 0 ? SCB[0] : System.Drawing.RectangleF.Empty; }
+        }
+
+        internal System.Drawing.RectangleF m_rectXBindingArea2
+        {
+            get { return TCB != null && TCB.Count > 0 ? TCB[0] : System.Drawing.RectangleF.Empty; }
+        }
+
+        internal System.Drawing.RectangleF m_rectYBindingArea
+        {
+            get { return UCB; }
+        }
+
         /// <summary>The band shows the indicator of the series under it (the XY view clears it for the others).</summary>
         internal bool m_bIndicateParentItemOverBand;
 

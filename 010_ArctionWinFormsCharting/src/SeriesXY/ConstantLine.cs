@@ -12,7 +12,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     /// </summary>
     [Serializable()]
     [Description("Constant line is a horizontal line attached to a Y-axis value.")]
-    public class ConstantLine : SeriesBaseXY
+    public partial class ConstantLine : SeriesBaseXY
     {
 #region Public type definitions
 
