@@ -351,11 +351,9 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return result;
         }
 
-        internal void TransformValueCoordsToPixelCoordsForXAxis(PointDouble2D[] points, float segmentTop, float segmentHeight, double minX, double maxX, AxisX axisX, AxisY axisY)
+        internal PointFloat[] TransformValueCoordsToPixelCoordsForXAxis(PointDouble2D[] points, float segmentTop, float segmentHeight, double minX, double maxX, AxisX axisX, AxisY axisY)
         {
-            PointFloat[] coords = UWB(points, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
-            for (int i = 0; i < coords.Length; i++)
-                points[i] = new PointDouble2D(coords[i].X, coords[i].Y);
+            return UWB(points, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
         }
 
         /// <summary>Value change on the axis of a pixel move (dx on an X axis, dy on a Y axis).</summary>
