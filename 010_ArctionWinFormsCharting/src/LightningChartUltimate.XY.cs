@@ -116,6 +116,34 @@ namespace Arction.WinForms.Charting
             return QNC(handler, arguments);
         }
 
+        /// <summary>The Direct3D 9 device resources of the persistent layers: none in this build (Direct3D9Init.cs).</summary>
+        internal Direct3D9Init m_dxResources
+        {
+            get { return null; }
+        }
+
+        /// <summary>A persistent layer's series drawing: the engine is prepared for the layer, the series' data is
+        /// made ready, then the layer is presented (the chart draws again); textures are made again with the next
+        /// frame.</summary>
+        internal void DEngine_PreparePresent_DoForAllViews(PersistentSeriesRenderingLayerBase layer)
+        {
+        }
+
+        internal void PrepareDataForMainGraphDrawing_PreCalculate(System.Collections.Generic.List<Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase> series, Arction.WinForms.Charting.Axes.AxisX axisX)
+        {
+        }
+
+        internal void DEngine_Present_DoForAllViews(PersistentSeriesRenderingLayerBase layer)
+        {
+            Invalidate();
+        }
+
+        internal void RecreateTextures()
+        {
+            m_renderLayoutCache = null;
+            Invalidate();
+        }
+
         /// <summary>The space the legend boxes take before and after each Y axis segment; the XY view's axis
         /// layout subtracts it when it sizes the segments.</summary>
         internal LayoutManagementXY LayoutManagement_XY

@@ -10,6 +10,13 @@ namespace Arction.WinForms.Charting
     /// </summary>
     internal static partial class RenderingEngineExtensions
     {
+        /// <summary>A render texture of the given size for a persistent layer (a device stand-in without texture,
+        /// see Views/ViewXY/Direct3D9Init.cs).</summary>
+        internal static Arction.WinForms.Charting.Views.ViewXY.RenderTexture CreateTextureParams(this IRenderingEngine rd, int width, int height)
+        {
+            return new Arction.WinForms.Charting.Views.ViewXY.RenderTexture();
+        }
+
         internal static void DrawWithDrawData(this IRenderingEngine rd, object drawData)
         {
             rd.DrawWithDrawData(drawData as DrawData);

@@ -41,6 +41,8 @@ namespace Arction.WinForms.Charting
         internal void UpdateSortedSteps() { UpdateValidSteps(); }
         internal void RebuildStepArray() { UpdateValidSteps(); }
         internal void RefreshSortedSteps() { UpdateValidSteps(); }
+        /// <summary>The chart makes the gradient texture from the steps; the steps are made ready for it.</summary>
+        internal void CreateGradientTexture() { UpdateValidSteps(); }
 
         /// <summary>The node the palette belongs to (its series).</summary>
         internal object m_ownerChartNode

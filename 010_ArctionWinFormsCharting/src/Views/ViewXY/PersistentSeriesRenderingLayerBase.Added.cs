@@ -36,6 +36,18 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             get { return m_viewXY; }
         }
 
+        /// <summary>The layer's render image of the Direct3D 9 device (none in this build, see Direct3D9Init.cs).</summary>
+        [System.NonSerialized]
+        internal DXRenderImage m_DXRenderImage;
+
+        /// <summary>The chart draws again.</summary>
+        internal void InvalidateChart()
+        {
+            LightningChartUltimate chart = m_ownerNode;
+            if (chart != null)
+                chart.Invalidate();
+        }
+
         /// <summary>Runs before the chart releases the layer's render target.</summary>
         internal virtual void OnBeforeRenderTargetDisposal()
         {
@@ -49,6 +61,15 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
     public partial class PersistentSeriesRenderingLayer
     {
+        /// <summary>Makes the layer's render image on the chart's Direct3D 9 device, when there is one.</summary>
+        internal void CreateRenderTarget()
+        {
+            LightningChartUltimate chart = m_ownerNode;
+            if (chart == null || chart.m_dxResources == null)
+                return;
+            m_DXRenderImage = chart.m_dxResources.GetTemporaryRenderTarget(chart.ClientSize.Width, chart.ClientSize.Height);
+        }
+
         /// <summary>Makes the layer's texture at the chart's size, cleared to the clear colour.</summary>
         internal void IKD()
         {

@@ -1,0 +1,51 @@
+// Stand-in for the Direct3D 9 device resources of the persistent rendering layers (a host device; this build
+// draws through the rendering engine, not a Direct3D 9 device). Written for this build from the layers' calls: the
+// chart has no such device (m_dxResources is null), so the layers' device paths are skipped; a render image made
+// here holds no texture.
+using System;
+
+namespace Arction.WinForms.Charting.Views.ViewXY
+{
+    internal class Direct3D9Init
+    {
+        /// <summary>No Direct3D 9 device.</summary>
+        internal SharpDX.Direct3D9.Device D3dDevice
+        {
+            get { return null; }
+        }
+
+        internal DXRenderImage GetTemporaryRenderTarget(int width, int height)
+        {
+            return new DXRenderImage();
+        }
+
+        internal SharpDX.Direct3D9.Surface GetBackBuffer()
+        {
+            return null;
+        }
+    }
+
+    /// <summary>A render image of the device (stand-in: no texture); Disposed after Dispose.</summary>
+    internal class DXRenderImage : IDisposable
+    {
+        internal SharpDX.Direct3D9.Texture Texture;
+        internal Direct3D9Init DXResources;
+        /// <summary>The device object the image is released with.</summary>
+        internal object m_d3dObj;
+        internal bool Disposed;
+
+        public void Dispose()
+        {
+            Disposed = true;
+        }
+    }
+
+    /// <summary>A render texture of the device (stand-in: no texture), as the engine would make it.</summary>
+    internal class RenderTexture : DXRenderImage
+    {
+        internal bool IsDisposed
+        {
+            get { return Disposed; }
+        }
+    }
+}
