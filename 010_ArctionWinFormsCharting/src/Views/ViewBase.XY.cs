@@ -26,6 +26,17 @@ namespace Arction.WinForms.Charting.Views
         {
         }
 
+        /// <summary>Builds the view's visual model into the cache; true when the cache became dirty (the base view
+        /// has no model of its own). PrepareForRenderThread: nothing to prepare in the base view.</summary>
+        internal virtual bool ToModelVisualInternal(CacheModel cache)
+        {
+            return false;
+        }
+
+        internal virtual void PrepareForRenderThread()
+        {
+        }
+
         internal void SetLC(LightningChartUltimate chart)
         {
             YEC(chart);

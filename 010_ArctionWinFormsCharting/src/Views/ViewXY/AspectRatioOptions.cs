@@ -17,7 +17,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 	[Serializable()]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Aspect ratio options for ViewXY.")]
-	public class AspectRatioOptions : ChartNode
+	public partial class AspectRatioOptions : ChartNode
 	{
 		//Serialized members
 		#region Serialized members

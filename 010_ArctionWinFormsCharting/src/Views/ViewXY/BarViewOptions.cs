@@ -13,7 +13,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     [Serializable]
     [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [Description("Bar view options.")]
-    public class BarViewOptions : ChartNode
+    public partial class BarViewOptions : ChartNode
     {
         internal BarsOrientation m_orientation = BarsOrientation.Vertical;
         internal BarsGrouping m_enumGrouping;

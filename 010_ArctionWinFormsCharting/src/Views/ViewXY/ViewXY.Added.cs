@@ -484,6 +484,17 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return false;
         }
 
+        /// <summary>An annotation's Y location changed: it is drawn again.</summary>
+        private void ChildPropertyChanged_ModifiedAnnotationLocationYRefresh(Arction.WinForms.Charting.Annotations.AnnotationXY annotation, string message, ViewXY view)
+        {
+            annotation.SetDirty(DirtySourceType.Axis);
+        }
+
+        internal void OnAxisXPropertyChangedConveringAllAxes(List<AxisX> xAxes, List<AxisY> yAxes)
+        {
+            SetDirtyAxes(false);
+        }
+
         internal void AdjustAxesMargins()
         {
             SetDirtyAxes(true);

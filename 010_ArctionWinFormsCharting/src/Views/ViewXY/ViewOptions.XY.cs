@@ -1,0 +1,20 @@
+// Written for this build from their caller (the XY view's model cache and render thread preparation): the bar
+// view options keep no drawing cache (UpdateModelViewCache: nothing dirty) and the aspect ratio options keep no
+// counters to reset.
+namespace Arction.WinForms.Charting.Views.ViewXY
+{
+    public partial class BarViewOptions
+    {
+        internal bool UpdateModelViewCache(ViewXY view)
+        {
+            return false;
+        }
+    }
+
+    public partial class AspectRatioOptions
+    {
+        internal void DisableAndResetCounters()
+        {
+        }
+    }
+}
