@@ -111,6 +111,15 @@ namespace Arction.WinForms.Charting
             GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
         }
 
+        /// <summary>An error of a series under the older error types (its one caller, the area series, reports a failed
+        /// memory allocation): reported as a memory allocation error of the chart.</summary>
+#pragma warning disable 618
+        internal void ReportError(ErrorType type, object source, string details, string stackTrace, bool forceThrow)
+#pragma warning restore 618
+        {
+            GJC(MessageSeverity.Error, MessageType.MemoryAllocationError, source, details, stackTrace, forceThrow, null);
+        }
+
         internal bool InvokeSafely(Delegate handler, object[] arguments)
         {
             return QNC(handler, arguments);

@@ -1,4 +1,5 @@
-// Written for this build from its callers (the area series' own code): its X axis under the name it reads it by,
+// Written for this build from its callers (the area series' own code): its chart and X axis under the names it
+// reads them by,
 // the bounding box flag and the number parse of its CSV reading.
 using System;
 using Arction.WinForms.Charting.Axes;
@@ -7,6 +8,12 @@ namespace Arction.WinForms.Charting.SeriesXY
 {
     public partial class AreaSeries
     {
+        /// <summary>The chart (the series reports its errors to it).</summary>
+        internal new LightningChartUltimate m_owner
+        {
+            get { return m_chart; }
+        }
+
         /// <summary>The X axis (the series reads its scroll mode and position from it).</summary>
         internal AxisX m_chartXY
         {

@@ -106,5 +106,10 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         {
             EMD();
         }
+
+        /// <summary>The mouse-down of a laser cursor mode; this build has no laser cursor, nothing is done.</summary>
+        private void HandleMouseDownLaserPoint(MouseEventArgs eventArguments)
+        {
+        }
     }
 }
