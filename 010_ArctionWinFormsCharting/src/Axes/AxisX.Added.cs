@@ -196,6 +196,12 @@ namespace Arction.WinForms.Charting.Axes
         }
 
         /// <summary>The scale break whose range holds the value, or null.</summary>
+        /// <summary>The coordinate of a value (the chart's locked title places take it).</summary>
+        internal float ToScreen(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue, useDIP);
+        }
+
         internal ScaleBreak EME(double value)
         {
             return FindScaleBreakAtValue(value);

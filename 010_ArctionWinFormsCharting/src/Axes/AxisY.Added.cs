@@ -191,5 +191,11 @@ namespace Arction.WinForms.Charting.Axes
             double scale = (a1 - a0) / (b1 - b0);
             SetRange(a0 + (m_dMinimum - b0) * scale, a0 + (m_dMaximum - b0) * scale);
         }
+
+        /// <summary>The pixel coordinate of a value (the map's latitude lines take it).</summary>
+        internal float PerformWorldValueToCoord(double value)
+        {
+            return XMD(value);
+        }
     }
 }

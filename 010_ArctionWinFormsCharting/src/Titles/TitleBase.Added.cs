@@ -68,6 +68,13 @@ namespace Arction.WinForms.Charting.Titles
         [NonSerialized]
         internal bool m_internalLocationSet;
 
+        /// <summary>The title's measured rectangle (ICB) under the name the render options reset it by.</summary>
+        internal RectangleF TitleRectangleF1
+        {
+            get { return ICB; }
+            set { ICB = value; }
+        }
+
         /// <summary>The title is at a place the user set (the chart then places it as set).</summary>
         internal bool UsesCustomPlacement
         {

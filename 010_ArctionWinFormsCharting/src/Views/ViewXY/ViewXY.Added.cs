@@ -351,6 +351,15 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return result;
         }
 
+        /// <summary>Screen points of value points given as floats (the map's line parts).</summary>
+        internal PointFloat[] MapPointsToScreen(PointFloat[] points, float segmentTop, float segmentHeight, double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            PointDouble2D[] values = new PointDouble2D[points != null ? points.Length : 0];
+            for (int i = 0; i < values.Length; i++)
+                values[i] = new PointDouble2D(points[i].X, points[i].Y);
+            return UWB(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
         internal PointFloat[] TransformValueCoordsToPixelCoordsForXAxis(PointDouble2D[] points, float segmentTop, float segmentHeight, double minX, double maxX, AxisX axisX, AxisY axisY)
         {
             return UWB(points, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
