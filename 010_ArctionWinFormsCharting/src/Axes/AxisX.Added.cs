@@ -202,6 +202,42 @@ namespace Arction.WinForms.Charting.Axes
             return ValueToCoord(xValue, useDIP);
         }
 
+        /// <summary>The scale breaks under the name the chart's series clipping reads their gaps by.</summary>
+        internal List<ScaleBreak> m_aScaleBreakRanges
+        {
+            get { return m_scaleBreaks; }
+        }
+
+        /// <summary>The enabled scale breaks (DZB) within min..max, sorted by their start; minBreakValue and
+        /// maxBreakValue are the start of the first and the end of the last (NaN without breaks).</summary>
+        internal List<ScaleBreak> BME(double min, double max, out double minBreakValue, out double maxBreakValue, bool sort)
+        {
+            List<ScaleBreak> breaks = new List<ScaleBreak>();
+            if (DZB != null)
+                foreach (ScaleBreak scaleBreak in DZB)
+                    if (scaleBreak != null && scaleBreak.m_bEnabled && scaleBreak.m_dEnd > min && scaleBreak.m_dBegin < max)
+                        breaks.Add(scaleBreak);
+            if (sort)
+                breaks.Sort((a, b) => a.m_dBegin.CompareTo(b.m_dBegin));
+            minBreakValue = breaks.Count > 0 ? breaks[0].m_dBegin : double.NaN;
+            maxBreakValue = breaks.Count > 0 ? breaks[breaks.Count - 1].m_dEnd : double.NaN;
+            return breaks;
+        }
+
+        /// <summary>The first and the last enabled scale break in the axis' range and the coordinates of their starts
+        /// (left as given when there is none).</summary>
+        internal void CME(ref ScaleBreak firstBreak, ref ScaleBreak lastBreak, ref float firstBreakPos, ref float lastBreakPos)
+        {
+            double first, last;
+            List<ScaleBreak> breaks = BME(m_dMinimum, m_dMaximum, out first, out last, true);
+            if (breaks.Count == 0)
+                return;
+            firstBreak = breaks[0];
+            lastBreak = breaks[breaks.Count - 1];
+            firstBreakPos = ValueToCoord(firstBreak.m_dBegin, false);
+            lastBreakPos = ValueToCoord(lastBreak.m_dBegin, false);
+        }
+
         internal ScaleBreak EME(double value)
         {
             return FindScaleBreakAtValue(value);
