@@ -15,6 +15,8 @@ namespace A
         internal double H;
         internal int I = -1;
         internal RectangleRD J;
+        /// <summary>The tick values of the stretch (none until the axis lays its ticks out).</summary>
+        internal double[] L;
 
         internal static bool M(FE first, FE second)
         {

@@ -238,6 +238,32 @@ namespace Arction.WinForms.Charting.Axes
             lastBreakPos = ValueToCoord(lastBreak.m_dBegin, false);
         }
 
+        /// <summary>The visible custom ticks within minimum..maximum: their values, whether each has a grid line
+        /// (tickIsBold), their lengths and colours, and the longest length.</summary>
+        internal double[] ULE(double minimum, double maximum, out bool[] tickIsBold, out double[] lengths, out int[] colors,
+            bool drawGrid, bool drawAxis, out double maxLength)
+        {
+            List<CustomAxisTick> ticks = new List<CustomAxisTick>();
+            if (m_listCustomAxisTicks != null)
+                foreach (CustomAxisTick tick in m_listCustomAxisTicks)
+                    if (tick != null && tick.m_bVisible && minimum <= tick.m_dValue && tick.m_dValue <= maximum)
+                        ticks.Add(tick);
+            double[] values = new double[ticks.Count];
+            tickIsBold = new bool[ticks.Count];
+            lengths = new double[ticks.Count];
+            colors = new int[ticks.Count];
+            maxLength = 0;
+            for (int i = 0; i < ticks.Count; i++)
+            {
+                values[i] = ticks[i].m_dValue;
+                tickIsBold[i] = ticks[i].m_style != CustomTickStyle.Tick;
+                lengths[i] = ticks[i].m_iLength;
+                colors[i] = ticks[i].m_color.ToArgb();
+                maxLength = Math.Max(maxLength, lengths[i]);
+            }
+            return values;
+        }
+
         internal ScaleBreak EME(double value)
         {
             return FindScaleBreakAtValue(value);
