@@ -666,5 +666,14 @@ namespace Arction.WinForms.Charting.Axes
         {
             return (int)Math.Ceiling(GetLabelsHeight(axisLayout, axisIndex, measureText != null ? new LightningChartUltimate.MeasureTextHandler(measureText) : null, axisLength));
         }
+
+        /// <summary>The axis' view port in the chart (none in this build: the graph area is used).</summary>
+        internal AxisXViewport m_viewport;
+
+        /// <summary>The scale of the axis' two parts (1: values map to pixels through the axis range).</summary>
+        internal AxisXScaleInfoPair m_scaleInfo = new AxisXScaleInfoPair();
+
+        /// <summary>The laid out scale break segments of the axis (none until the axis lays breaks out).</summary>
+        internal AxisXScaleBreakLayout m_scaleBreakLayout = new AxisXScaleBreakLayout();
     }
 }
