@@ -120,6 +120,8 @@ namespace Arction.WinForms.Charting
             /// <summary>Clicked once and twice with left, under the names the XY series use.</summary>
             Clicked = Selected,
             DoubleClicked = Open,
+            /// <summary>An axis a dragged series can be dropped on (the views' series drag and drop).</summary>
+            DropTarget = 17,
         };
         #endregion
 

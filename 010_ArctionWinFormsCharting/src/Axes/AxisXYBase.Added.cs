@@ -32,10 +32,10 @@ namespace Arction.WinForms.Charting.Axes
             H,
         }
 
-        internal enum MouseObjectState
+        internal static class MouseObjectState
         {
-            Idle,
-            DropTarget,
+            internal const MouseItemBase.ObjectMouseState Idle = MouseItemBase.ObjectMouseState.Idle;
+            internal const MouseItemBase.ObjectMouseState DropTarget = MouseItemBase.ObjectMouseState.DropTarget;
         }
 
         internal enum SeriesDropStates
