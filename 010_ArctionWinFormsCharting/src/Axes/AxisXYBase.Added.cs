@@ -71,7 +71,7 @@ namespace Arction.WinForms.Charting.Axes
 
         /// <summary>Axis area (labels, ticks and title) in pixels.</summary>
         [NonSerialized]
-        internal Rectangle HZB;
+        internal RectangleF HZB;
         /// <summary>Near and far scale nib rectangles.</summary>
         [NonSerialized]
         internal RectangleF GZB;
