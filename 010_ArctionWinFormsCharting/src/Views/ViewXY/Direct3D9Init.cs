@@ -33,10 +33,17 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         /// <summary>The device object the image is released with.</summary>
         internal object m_d3dObj;
         internal bool Disposed;
+        /// <summary>The engine texture of the image (-1: none); the chart's layer drawing takes the image as it.</summary>
+        internal int TextureId = -1;
 
         public void Dispose()
         {
             Disposed = true;
+        }
+
+        public static implicit operator int(DXRenderImage image)
+        {
+            return image != null ? image.TextureId : -1;
         }
     }
 
