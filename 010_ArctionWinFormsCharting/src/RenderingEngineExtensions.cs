@@ -17,6 +17,28 @@ namespace Arction.WinForms.Charting
             return new Arction.WinForms.Charting.Views.ViewXY.RenderTexture();
         }
 
+        /// <summary>The intensity series' draw data call with its own argument list: the vertex columns and rows
+        /// and the vertex and triangle counts go to 006's call (the cell counts are not needed there), the draw data
+        /// come back untyped.</summary>
+        internal static void MakeIntensityDrawData(this IRenderingEngine rd, double xAxisMin, double xAxisMax, bool xAxisReversed, int sweepPageIndex,
+            float graphSegmentTop, float graphSegmentHeight, int vertexColumns, int vertexRows, out object intensity, out object cross, out object nodes,
+            int cellColumns, int cellRows, int vertexCount, int triangleCount, out int vertexStrideSize, bool mouseInteraction,
+            IntensitySeriesOptimization optimization, IntensityFillStyle fillStyle, ContourLineTypeXY contourLineType, SurfaceWireframeType wireframeType,
+            bool columnFirst, bool useCrossTriangulating, bool showNodes, int toneColor, IntensityRenderingPoint[][] renderingPoints,
+            ref object vbStaticSurface0, ref object ibStaticSurface0, ref object vbStaticSurface1, ref object ibStaticSurface1,
+            ref object ibStaticSurfaceCross0, ref object ibStaticSurfaceCross1, ref int staticSurfaceDrawDataType, ref bool intensityGridIsTooBig)
+        {
+            DrawData ddIntensity, ddCross, ddNodes;
+            rd.MakeIntensityDrawData(xAxisMin, xAxisMax, xAxisReversed, sweepPageIndex, graphSegmentTop, graphSegmentHeight, vertexColumns, vertexRows,
+                out ddIntensity, out ddCross, out ddNodes, vertexCount, triangleCount, out vertexStrideSize, mouseInteraction, optimization, fillStyle,
+                (Arction.RenderingDefinitions.ContourLineTypeXY)(int)contourLineType, wireframeType, columnFirst, useCrossTriangulating, showNodes, toneColor,
+                renderingPoints, ref vbStaticSurface0, ref ibStaticSurface0, ref vbStaticSurface1, ref ibStaticSurface1, ref ibStaticSurfaceCross0,
+                ref ibStaticSurfaceCross1, ref staticSurfaceDrawDataType, ref intensityGridIsTooBig);
+            intensity = ddIntensity;
+            cross = ddCross;
+            nodes = ddNodes;
+        }
+
         internal static void DrawWithDrawData(this IRenderingEngine rd, object drawData)
         {
             rd.DrawWithDrawData(drawData as DrawData);
