@@ -1979,7 +1979,11 @@ namespace Arction.RenderingDefinitions
 		Standard = Miter,
 		Sharp = Miter,
 		Straight = None,
-		HalfLineWidth = Bevel
+		HalfLineWidth = Bevel,
+		// Spellings of 010's series and axes (contour lines, round and flat joints).
+		Intersect = Miter,
+		MiterRound = Round,
+		Flat = None
 	}
 
 	/// <summary>
