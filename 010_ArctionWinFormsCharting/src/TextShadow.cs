@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting
 	[Serializable]
 	[Description("TextShadow class shows a shadow behind it's master text.")]
 	[TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-	public class TextShadow : ChartNode
+	public partial class TextShadow : ChartNode
 	{
 		public TextShadow() { InitializeOffset(); }
 		public TextShadow(IChartNode owner) : base(owner) { InitializeOffset(); }

@@ -141,7 +141,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         [NonSerialized]
         internal List<BatchTextDrawItem> mListGridLinesAxisBatchText = new List<BatchTextDrawItem>();
         [NonSerialized]
-        internal List<BatchTextDrawItem> m_listSecondaryTitleData = new List<BatchTextDrawItem>();
+        internal List<SWINonMovableRectangleData> m_listSecondaryTitleData = new List<SWINonMovableRectangleData>();
 
         /// <summary>Map items under the mouse per layer (lines), and the region and line items per layer.</summary>
         [NonSerialized]
