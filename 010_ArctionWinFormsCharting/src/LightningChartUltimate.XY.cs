@@ -122,6 +122,26 @@ namespace Arction.WinForms.Charting
             GJC(MessageSeverity.Error, MessageType.MemoryAllocationError, source, details, stackTrace, forceThrow, null);
         }
 
+        /// <summary>A placed title's background (its fill within the outer rectangle), passed to the chart's
+        /// background drawing (the engine path and the GDI path).</summary>
+        internal void DrawPartOfSeriesBackGround(System.Drawing.RectangleF rect, PointFloat anchor, Fill fill, bool clip, System.Drawing.Rectangle outer,
+            double angle, BorderType borderStyle, float borderWidth, System.Drawing.Color borderColor1, System.Drawing.Color borderColor2, bool gdi)
+        {
+            DrawPartOfSeriesBackGround(rect, anchor, fill, outer);
+        }
+
+        internal void DrawPartOfSeriesBackGroundGdi(System.Drawing.RectangleF rect, PointFloat anchor, Fill fill, bool clip, System.Drawing.Rectangle outer,
+            double angle, BorderType borderStyle, float borderWidth, System.Drawing.Color borderColor1, System.Drawing.Color borderColor2)
+        {
+            DrawPartOfSeriesBackGroundGdi(rect, anchor, fill, outer);
+        }
+
+        /// <summary>The GDI path's renderer of the placed titles: the chart's engine (the same text batch drawing).</summary>
+        internal Arction.RenderingEngine.IRenderingEngine m_gdiRenderData
+        {
+            get { return m_rd; }
+        }
+
         internal bool InvokeSafely(Delegate handler, object[] arguments)
         {
             return QNC(handler, arguments);

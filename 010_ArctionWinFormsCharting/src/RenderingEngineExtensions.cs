@@ -39,6 +39,24 @@ namespace Arction.WinForms.Charting
             nodes = ddNodes;
         }
 
+        /// <summary>The automatically placed titles (and their shadow copies) drawn as a text batch at their centres.</summary>
+        internal static void AppendRectData(this IRenderingEngine rd, System.Collections.Generic.List<Arction.WinForms.Charting.Views.ViewXY.SWINonMovableRectangleData> titles)
+        {
+            if (titles == null || titles.Count == 0)
+                return;
+            System.Collections.Generic.List<BatchTextDrawItem> items = new System.Collections.Generic.List<BatchTextDrawItem>(titles.Count);
+            foreach (Arction.WinForms.Charting.Views.ViewXY.SWINonMovableRectangleData title in titles)
+            {
+                if (title == null || string.IsNullOrEmpty(title.m_titleText) || title.m_titleFont == null)
+                    continue;
+                RectangleRD measured = new RectangleRD(0, 0, title.m_size.Width, title.m_size.Height);
+                items.Add(new BatchTextDrawItem(title.m_item, title.m_title, title.m_titleText, title.m_pointCenterCoords, title.m_titleFont,
+                    title.m_titleColor, Alignment.Center, Alignment.Center, title.m_rotationAngleDegrees, ref measured));
+            }
+            if (items.Count > 0)
+                rd.DrawRotatedStringBatch(items, false);
+        }
+
         internal static void DrawWithDrawData(this IRenderingEngine rd, object drawData)
         {
             rd.DrawWithDrawData(drawData as DrawData);
