@@ -57,6 +57,19 @@ namespace Arction.WinForms.Charting
                 rd.DrawRotatedStringBatch(items, false);
         }
 
+        /// <summary>The outline of a rectangle in the border colour (the title placement's candidate places, CreateRectangle)
+        /// and its drawing (DrawRectangle, the draw data released after it).</summary>
+        internal static DrawData CreateRectangle(this IRenderingEngine rd, System.Drawing.RectangleF rect, double angle, System.Drawing.Color fillColor, System.Drawing.Color borderColor)
+        {
+            return rd.MakeBorderRectDrawData(rect, false, 1f, LinePattern.Solid, 1, LineAntialias.Normal, borderColor.ToArgb(), LineJointMitering.Miter);
+        }
+
+        internal static void DrawRectangle(this IRenderingEngine rd, DrawData rectangle)
+        {
+            rd.DrawWithDrawData(rectangle);
+            DrawData.DisposeAndNull(ref rectangle);
+        }
+
         internal static void DrawWithDrawData(this IRenderingEngine rd, object drawData)
         {
             rd.DrawWithDrawData(drawData as DrawData);
