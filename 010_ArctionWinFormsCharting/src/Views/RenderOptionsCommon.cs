@@ -20,7 +20,7 @@ namespace Arction.WinForms.Charting.Views
     [TypeConverter(typeof(GeneralTypeConverter))]
     [System.Serializable()]
     [Description("View rendering options.")]
-    public class RenderOptionsCommon
+    public partial class RenderOptionsCommon
         : ChartNode
     {
         #region Const
