@@ -33,6 +33,21 @@ namespace Arction.WinForms.Charting.SeriesPolar
         [NonSerialized]
         internal AxisPolar FP;
 
+        /// <summary>
+        /// Draw data of the area fill, the line and the points, the title's position (the mean of the points) and
+        /// the rebuild flag (written for this build from the series' drawing and the chart's).
+        /// </summary>
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData FLB;
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData GLB;
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData HLB;
+        [NonSerialized]
+        internal PointFloat JLB;
+        [NonSerialized]
+        internal bool IZ = true;
+
         private CenterClipping m_CenterClipping = CenterClipping.Center;
 
         protected SeriesBasePolar()

@@ -21,6 +21,12 @@ namespace Arction.WinForms.Charting
         [Description("Amplitude.")]
         public double Amplitude;
         /// <summary>
+        /// Value, by which the point is coloured when the series is paletted by value (written for this build from
+        /// the polar series' drawing).
+        /// </summary>
+        [Description("Value for the value palette.")]
+        public double Value;
+        /// <summary>
         /// Tag. Freely assignable object.
         /// </summary>
         [Description("Tag. Freely assignable object.")]

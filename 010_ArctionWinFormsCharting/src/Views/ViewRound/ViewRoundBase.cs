@@ -463,5 +463,35 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         protected override void CreateZoomPanOptions()
         {
         }
+
+        /// <summary>
+        /// The series' point nearest to the screen point: its distance in pixels, its angle and amplitude (NaN when
+        /// the series has no axis or points).
+        /// </summary>
+        internal void GGC(PointFloat coord, SeriesPolar.SeriesBasePolar series, out double distance, out double angle, out double amplitude)
+        {
+            distance = double.NaN;
+            angle = double.NaN;
+            amplitude = double.NaN;
+            if (series == null || series.FP == null || series.m_aPoints == null)
+            {
+                return;
+            }
+            double minimum, maximum;
+            series.FP.GetRange(out minimum, out maximum);
+            int count = Math.Min(series.NZ, series.m_aPoints.Length);
+            for (int i = 0; i < count; i++)
+            {
+                float x, y;
+                series.FP.GetScreenCoordsFromPolarValues(series.m_aPoints[i].Angle, series.m_aPoints[i].Amplitude, minimum, maximum, out x, out y, false);
+                double d = Math.Sqrt((x - coord.X) * (x - coord.X) + (y - coord.Y) * (y - coord.Y));
+                if (double.IsNaN(distance) || d < distance)
+                {
+                    distance = d;
+                    angle = series.m_aPoints[i].Angle;
+                    amplitude = series.m_aPoints[i].Amplitude;
+                }
+            }
+        }
     }
 }
