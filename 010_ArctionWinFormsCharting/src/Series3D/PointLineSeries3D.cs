@@ -103,6 +103,25 @@ namespace Arction.WinForms.Charting.Series3D
 
         [NonSerialized]
         internal object m_lineMesh;
+
+        /// <summary>
+        /// Written for this build from the chart's drawing: the line's and the line joints' meshes under the chart's
+        /// names, and the legend icons' draw data (point shape, line).
+        /// </summary>
+        internal Arction.RenderingEngine.DrawData LDB
+        {
+            get { return m_lineMesh as Arction.RenderingEngine.DrawData; }
+        }
+
+        internal object JMB
+        {
+            get { return m_lineIntersectionPoint; }
+        }
+
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData QIB;
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData MDB;
         [NonSerialized]
         internal object m_pointsDrawData;
         [NonSerialized]

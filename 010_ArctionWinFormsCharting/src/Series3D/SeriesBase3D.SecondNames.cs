@@ -11,6 +11,10 @@ namespace Arction.WinForms.Charting.Series3D
 {
     public abstract partial class SeriesBase3D
     {
+        /// <summary>The highlight was applied on the series' last draw (the chart sets it).</summary>
+        [System.NonSerialized]
+        internal bool AB;
+
         /// <summary>The Y axis the series is bound to, where the view reads the series' value units.</summary>
         internal Axis3DBase ValueAxis
         {

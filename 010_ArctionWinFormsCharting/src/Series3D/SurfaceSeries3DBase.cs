@@ -1674,10 +1674,6 @@ namespace Arction.WinForms.Charting.Series3D
     [NonSerialized]
     internal SharpDX.Matrix[][] XMB;
 
-    /// <summary>The highlight colour was blended into the material on the last draw.</summary>
-    [NonSerialized]
-    internal bool AB;
-
     /// <summary>The view the series belongs to.</summary>
     internal View3D View3D
     {

@@ -34,8 +34,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
         internal AxisPolar FP;
 
         /// <summary>
-        /// Draw data of the area fill, the line and the points, the title's position (the mean of the points) and
-        /// the rebuild flag (written for this build from the series' drawing and the chart's).
+        /// Draw data of the area fill, the line and the points, and the rebuild flag (written for this build from the series' drawing and the chart's).
         /// </summary>
         [NonSerialized]
         internal Arction.RenderingEngine.DrawData FLB;
@@ -43,8 +42,6 @@ namespace Arction.WinForms.Charting.SeriesPolar
         internal Arction.RenderingEngine.DrawData GLB;
         [NonSerialized]
         internal Arction.RenderingEngine.DrawData HLB;
-        [NonSerialized]
-        internal PointFloat JLB;
         [NonSerialized]
         internal bool IZ = true;
 

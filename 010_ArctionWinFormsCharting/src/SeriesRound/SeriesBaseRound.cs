@@ -52,6 +52,26 @@ namespace Arction.WinForms.Charting.SeriesRound
         internal LegendBoxMouseObject m_legendboxMO;
 
         /// <summary>
+        /// Written for this build from the chart's legend and title drawing: the legend box's mouse object under the
+        /// chart's name, the legend icons' draw data (fill, line, point), the title's position and the highlight flag.
+        /// </summary>
+        internal LegendBoxMouseObject XV
+        {
+            get { return m_legendboxMO; }
+        }
+
+        [NonSerialized]
+        internal DrawData ILB;
+        [NonSerialized]
+        internal DrawData MDB;
+        [NonSerialized]
+        internal DrawData QIB;
+        [NonSerialized]
+        internal PointFloat JLB;
+        [NonSerialized]
+        internal bool AB;
+
+        /// <summary>
         /// Owner view.
         /// </summary>
         [NonSerialized]
