@@ -1935,6 +1935,44 @@ namespace Arction.WinForms.Charting.Views.View3D
 		}
 
 		/// <summary>The view's 3D series (none in the base).</summary>
+		/// <summary>A zoom step of the camera by the factor: a negative direction moves it away, a positive one nearer.</summary>
+		internal bool TVD(double zoomFactor, int direction)
+		{
+			return DoMouseWheelZoomSpecific(zoomFactor, direction);
+		}
+
+		/// <summary>The view's area on the chart inside its margins, in pixels.</summary>
+		internal RectangleF ViewportRect
+		{
+			get
+			{
+				return new RectangleF(m_iMarginLeft, m_iMarginTop,
+					m_owner.m_sizeViewScreenWidthScaled - m_iMarginLeft - m_iMarginRight,
+					m_owner.m_sizeViewScreenHeightScaled - m_iMarginTop - m_iMarginBottom);
+			}
+		}
+
+		internal RectangleRD m_viewPortRectangle
+		{
+			get { return ViewportRect; }
+		}
+
+		/// <summary>The camera's projection follows the view's size and its matrices are made again.</summary>
+		internal void UpdateCamera()
+		{
+			UpdateCamCanvasSize();
+			m_camera.UpdateMatrices();
+		}
+
+		/// <summary>
+		/// Draw data the chart keeps for the view: the box at the camera's target (EBB) and the zoom box's cube
+		/// (HAB), made by the chart's drawing code.
+		/// </summary>
+		[NonSerialized]
+		internal Arction.RenderingEngine.DrawData EBB;
+		[NonSerialized]
+		internal Arction.RenderingEngine.DrawData HAB;
+
 		internal List<SeriesBase3D> getSeriesList()
 		{
 			return GetSeriesList();

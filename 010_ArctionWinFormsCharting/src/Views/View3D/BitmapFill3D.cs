@@ -335,6 +335,13 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         #endregion
         /// <summary>The chart the fill belongs to, which holds its texture (written for this build from its uses).</summary>
+        /// <summary>The fill's texture on the renderer (a negative id: none), under the chart's name.</summary>
+        internal int J
+        {
+            get { return m_resourceTexture2dId; }
+            set { m_resourceTexture2dId = value; }
+        }
+
         internal LightningChartUltimate chartOwner
         {
             get { return O; }

@@ -1713,6 +1713,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         // projection and combined view-projection matrices under other names.
 
         /// <summary>Location of the camera in world coordinates.</summary>
+        /// <summary>The camera's location, which the renderer takes by reference.</summary>
+        internal ref Vector3 m_eyePosition
+        {
+            get { return ref m_vCameraLocation; }
+        }
+
         internal Vector3 VW
         {
             get { return m_vCameraLocation; }

@@ -94,6 +94,18 @@ namespace Arction.WinForms.Charting.Views.View3D
             get { return m_wallDrawData as Arction.RenderingEngine.DrawData; }
         }
 
+        /// <summary>The wall's geometry is to be made again (m_bGraphicsDataDirty), under the chart's name.</summary>
+        internal bool IsDirty
+        {
+            get { return m_bGraphicsDataDirty; }
+        }
+
+        /// <summary>Makes the wall's geometry again (UpdateGraphicsData), under the chart's name.</summary>
+        internal void CreateGeometry()
+        {
+            UpdateGraphicsData();
+        }
+
         /// <summary>The axes along the wall's two dimensions, under the 3D axes' names.</summary>
         internal Axis3DBase JWD()
         {
