@@ -1935,6 +1935,12 @@ namespace Arction.WinForms.Charting.Views.View3D
 		}
 
 		/// <summary>The view's 3D series (none in the base).</summary>
+		/// <summary>The chart the view belongs to, under the name this file reads it by.</summary>
+		internal new LightningChartUltimate m_owner
+		{
+			get { return O; }
+		}
+
 		/// <summary>A zoom step of the camera by the factor: a negative direction moves it away, a positive one nearer.</summary>
 		internal bool TVD(double zoomFactor, int direction)
 		{
