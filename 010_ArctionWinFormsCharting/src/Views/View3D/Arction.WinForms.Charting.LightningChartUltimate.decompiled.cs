@@ -1935,6 +1935,12 @@ namespace Arction.WinForms.Charting.Views.View3D
 		}
 
 		/// <summary>The view's 3D series (none in the base).</summary>
+		/// <summary>Reports a problem of the view to the chart (ReportError).</summary>
+		internal bool Complain(MessageSeverity level, MessageType message, string details = "", string stackTrace = null, bool throwError = false, Exception error = null, object sender = null)
+		{
+			return ReportError(level, message, details, stackTrace, throwError, error, sender);
+		}
+
 		/// <summary>The chart the view belongs to, under the name this file reads it by.</summary>
 		internal new LightningChartUltimate m_owner
 		{
