@@ -14,12 +14,6 @@ namespace Arction.WinForms.Charting
             return Vector3.Normalize(vector);
         }
 
-        /// <summary>The X, Y and Z of the vector.</summary>
-        internal static Vector3 ToVector3(this Vector4 vector)
-        {
-            return new Vector3(vector.X, vector.Y, vector.Z);
-        }
-
         /// <summary>The vector's part along the axis.</summary>
         internal static Vector3 ProjectOnAxis(this Vector3 vector, Vector3 axis)
         {

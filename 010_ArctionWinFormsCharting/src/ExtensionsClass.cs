@@ -988,14 +988,16 @@ namespace Arction.WinForms.Charting{
             return false;
         }
 
+
         internal static IE SC(PointShapeStyle style) { return style.ToShapeInfo(); }
-        internal static PointShapeData XC(PointShapeStyle style) { return style.ToPointShapeData(); }
+        internal static PointShapeData XC(this PointShapeStyle style) { return style.ToPointShapeData(); }
         internal static PointShapeData ToShapeDefinition(PointShapeStyle style) { return style.ToPointShapeData(); }
         internal static PointShapeData ToShapeData(PointShapeStyle style) { return style.ToPointShapeData(); }
 
         internal static int A(int colorFrom, int colorTo, double positionPercents) { return colorFrom.BlendArgb(colorTo, positionPercents); }
         internal static int CalculateGradientArgb(int colorFrom, int colorTo, double positionPercents) { return colorFrom.BlendArgb(colorTo, positionPercents); }
         internal static Color ArgbToColor(uint argb) { return Color.FromArgb(unchecked((int)argb)); }
+        internal static Color ArgbToColor(int argb) { return Color.FromArgb(argb); }
 
         internal static Alignment GC(YAxisTitleAlignmentHorizontal alignment) { return alignment.ToAlignment(); }
         internal static double FC(Alignment alignment) { return alignment.ToFactor(); }

@@ -574,7 +574,7 @@ namespace Arction.WinForms.Charting
             // back after the background and FGD have used the highlighted colours.
             Color cTemp = legendBox.m_fill.m_color;
             Color cGradTemp = legendBox.m_fill.m_colorGradient;
-            if (legendBox.LO != UIElementMouseState.NormalNoMouse)
+            if (legendBox.LO != MouseItemBase.ObjectMouseState.Idle)
             {
                 if (legendBox.m_mouseHighlight == MouseOverHighlight.Blink)
                 {
@@ -734,11 +734,11 @@ namespace Arction.WinForms.Charting
         {
             if (m_rd != null)
             {
-                this.BC(ref QD);
+                ExtensionsClass.BC(this, ref QD);
 
                 // Draw data is disposed only for reasons RB.C and RB.F. For any other reason event
                 // marker draw data is kept and only marked dirty.
-                bool disposeDrawData = reason == RB.C || reason == RB.F;
+                bool disposeDrawData = reason == global::A.RB.C || reason == global::A.RB.F;
 
                 if (m_viewXY != null)
                 {
@@ -748,7 +748,7 @@ namespace Arction.WinForms.Charting
 
                     if (m_viewXY.m_listChartEventMarkers != null)
                     {
-                        foreach (ChartEventMarker chObj in m_viewXY.m_listChartEventMarkers ?? new ChartEventMarker[] { })
+                        foreach (ChartEventMarker chObj in m_viewXY.m_listChartEventMarkers ?? new List<ChartEventMarker>())
                         {
                             if (disposeDrawData)
                             {

@@ -84,6 +84,17 @@ namespace Arction.WinForms.Charting
             get { return MeasureTextWithEngine; }
         }
 
+        /// <summary>The ChartError and RenderingEngineChanged handlers under the names the frame raises them by.</summary>
+        internal ChartErrorHandler EJ
+        {
+            get { return ChartError; }
+        }
+
+        internal RenderingEngineChangedHandler GJ
+        {
+            get { return RenderingEngineChanged; }
+        }
+
         internal MultiTouchDownEventHandler GO;
         internal MultiTouchMoveEventHandler HO;
         internal Action HJ;
@@ -270,8 +281,11 @@ namespace Arction.WinForms.Charting
             DrawAnnotationText(annotationBase, pointFloat, pointFloat2);
         }
 
-        internal object Pie_CanDrawLegendItem(LegendBoxPie3D legendBoxPie3D, ref RectangleF rectangleF, bool flag)
-        { return default(object); }
+        /// <summary>The pie legend item's rectangle is clipped to the legend box' content; false when nothing shows.</summary>
+        internal bool Pie_CanDrawLegendItem(LegendBoxPie3D legendBoxPie3D, ref RectangleF rectangleF, bool flag)
+        {
+            return ClipToLegendBoxContent(legendBoxPie3D, ref rectangleF, flag);
+        }
 
         /// <summary>DrawAxesYMulti under the name its callers use.</summary>
         internal void OWC(bool flag, bool flag2)
@@ -417,7 +431,7 @@ namespace Arction.WinForms.Charting
             DrawPolarSectors(behind);
         }
 
-        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, List<BatchTextDrawItem> list)
+        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, ref List<BatchTextDrawItem> list)
         { return default(BatchTextDrawItem); }
 
         /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
@@ -648,8 +662,8 @@ namespace Arction.WinForms.Charting
             RenderConstantLines(axisX, lB, rectangle);
         }
 
-        internal PointFloat[] YQC(IE iE, AxisY axisY, int value, float value2, float value3, int[] ints)
-        { return default(PointFloat[]); }
+        internal PointFloat[] YQC(IE iE, AxisY axisY, int value, out float value2, out float value3, out int[] ints)
+        { value2 = default; value3 = default; ints = default;  return default(PointFloat[]); }
 
         /// <summary>GetAxisXDrawInfo under the name its callers use.</summary>
         internal void ZQC(SeriesBaseXY seriesBaseXY, double value, double value2, int value3, ref int value4, ref float value5, ref float value6, out AxisX axisX, ref double value7, ref double value8, out double value9)
@@ -803,8 +817,11 @@ namespace Arction.WinForms.Charting
             return CalculateMinorTickValues(majorValues, axis);
         }
 
-        internal object ColorActiveElement(AxisTitle3D axisTitle3D)
-        { return default(object); }
+        /// <summary>The colour of a highlighted title: the blink colour, or the simple highlight's.</summary>
+        internal Color ColorActiveElement(AxisTitle3D axisTitle3D)
+        {
+            return axisTitle3D.m_mouseHighlight == MouseOverHighlight.Blink ? ad : DefaultColors.SimpleHighlightGradient;
+        }
 
         internal void XSC(SurfaceSeries3DBase surfaceSeries3DBase)
         {}
@@ -833,11 +850,11 @@ namespace Arction.WinForms.Charting
         internal void DrawLegendBoxBeforeMeasureText(LegendBoxBase legendBoxBase, object item, object item2, object item3, object item4, object item5, bool flag)
         {}
 
-        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, int value5, int value6, int value7, int value8, int value9, int value10, int value11, int value12, PointInt pointInt)
-        {}
+        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
+        { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
 
-        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, int value5, int value6, int value7, int value8, int value9, int value10, int value11, int value12, PointInt pointInt)
-        {}
+        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
+        { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
 
         internal void ClipString_Rev3(ref string text, Font font, object item, ref RectangleF rectangleF, int value)
         {}
@@ -1171,10 +1188,10 @@ namespace Arction.WinForms.Charting
             MiniScaleBD(axisY, value, value2, value3, value4, ref list);
         }
 
-        /// <summary>RenderLegendBox under the name its callers use.</summary>
+        /// <summary>RenderLegendBoxXY under the name its callers use.</summary>
         internal void FCD(int value)
         {
-            RenderLegendBox(value);
+            RenderLegendBoxXY(value);
         }
 
         internal void HCD(int value, int value2, int value3, object item, bool flag, double value4, Color color, SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
@@ -1276,10 +1293,10 @@ namespace Arction.WinForms.Charting
         internal void EPC()
         {}
 
-        /// <summary>RenderLegendBox under the name its callers use.</summary>
+        /// <summary>RenderLegendBoxXY under the name its callers use.</summary>
         internal void BZC(int value)
         {
-            RenderLegendBox(value);
+            RenderLegendBoxXY(value);
         }
 
         /// <summary>The scale of a DPI (1 at 96 DPI).</summary>
@@ -1444,10 +1461,10 @@ namespace Arction.WinForms.Charting
         internal int MaxLegendBoxHeight;
         internal int MaxLegendBoxWidth;
         internal int m_nDesignObjectListIndexBeingNHandled;
-        internal List<object> DesignObjectList = new List<object>();
+        internal List<Arction.WinForms.Charting.Annotations.AnnotationXY> DesignObjectList = new List<Arction.WinForms.Charting.Annotations.AnnotationXY>();
         internal List<Annotations.AnnotationXY> m_annotations = new List<Annotations.AnnotationXY>();
         internal Annotations.AnnotationXY m_annotationCrosshair;
-        internal object m_mapHandler;
+        internal Arction.WinForms.Charting.Annotations.AnnotationXY m_mapHandler;
         internal ChartState m_chartState;
         internal string LB;
 
@@ -1720,8 +1737,6 @@ namespace Arction.WinForms.Charting
         // More names that the chart's classes of other builds use for the chart's state and calls (written from
         // those callers).
 
-        internal int m_mouseX { get { return m_iMouseX; } set { m_iMouseX = value; } }
-        internal int m_mouseY { get { return m_iMouseY; } set { m_iMouseY = value; } }
         internal int m_iHeightPix { get { return at; } }
         internal float m_rightX { get { return au; } }
         internal int m_iXYViewDoBatchUpdates { get { return m_iPublicBeginUpdateCount; } }
@@ -1773,16 +1788,6 @@ namespace Arction.WinForms.Charting
         internal System.Drawing.Point ScreenToClient(System.Drawing.Point point)
         {
             return PointToClient(point);
-        }
-
-        internal bool FireChartNotification(Delegate eventDelegate, object[] args)
-        {
-            return QNC(eventDelegate, args);
-        }
-
-        internal bool PropertyActionExecute(Delegate eventDelegate, object[] args)
-        {
-            return QNC(eventDelegate, args);
         }
 
         internal bool RaiseEvent(Delegate eventDelegate, object sender, EventArgs args)

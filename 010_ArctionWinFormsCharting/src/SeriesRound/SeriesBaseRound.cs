@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting.SeriesRound
     /// </summary>
     [Serializable]
     [Description("PolarSeries base class.")]
-    public abstract class SeriesBaseRound : MouseMoveItem, IDisposable, IPropertyEventPropagation, ILegendBoxItemSourceB
+    public abstract partial class SeriesBaseRound : MouseMoveItem, IDisposable, IPropertyEventPropagation, ILegendBoxItemSourceB
     {
         /// <summary>
         /// Base for round-view series. It owns its line style, point style, title, palette and
@@ -51,23 +51,7 @@ namespace Arction.WinForms.Charting.SeriesRound
         [NonSerialized]
         internal LegendBoxMouseObject m_legendboxMO;
 
-        /// <summary>
-        /// Written for this build from the chart's legend and title drawing: the legend box's mouse object under the
-        /// chart's name, the legend icons' draw data (fill, line, point), the title's position and the highlight flag.
-        /// </summary>
-        internal LegendBoxMouseObject XV
-        {
-            get { return m_legendboxMO; }
-        }
-
-        [NonSerialized]
-        internal DrawData ILB;
-        [NonSerialized]
-        internal DrawData MDB;
-        [NonSerialized]
-        internal DrawData QIB;
-        [NonSerialized]
-        internal PointFloat JLB;
+        /// <summary>The highlight was applied on the series' last draw (the chart sets it; written for this build).</summary>
         [NonSerialized]
         internal bool AB;
 

@@ -24,7 +24,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("3D view base class.")]
-	public abstract class View3DBase : ViewBase, IChartOwner
+	public abstract partial class View3DBase : ViewBase
 	{
 		internal const float floatAxisBarFillPlaneWidth = 100f;
 
@@ -1976,12 +1976,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			m_camera.UpdateMatrices();
 		}
 
-		/// <summary>
-		/// Draw data the chart keeps for the view: the box at the camera's target (EBB) and the zoom box's cube
-		/// (HAB), made by the chart's drawing code.
-		/// </summary>
-		[NonSerialized]
-		internal Arction.RenderingEngine.DrawData EBB;
+		/// <summary>The zoom box's cube the chart draws (made by the chart's drawing code).</summary>
 		[NonSerialized]
 		internal Arction.RenderingEngine.DrawData HAB;
 

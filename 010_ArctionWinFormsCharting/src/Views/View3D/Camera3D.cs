@@ -20,7 +20,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Camera in 3D view.")]
-    public class Camera3D : ChartNode
+    public partial class Camera3D : ChartNode
     {
         #region Definitions
 
@@ -1713,12 +1713,6 @@ namespace Arction.WinForms.Charting.Views.View3D
         // projection and combined view-projection matrices under other names.
 
         /// <summary>Location of the camera in world coordinates.</summary>
-        /// <summary>The camera's location, which the renderer takes by reference.</summary>
-        internal ref Vector3 m_eyePosition
-        {
-            get { return ref m_vCameraLocation; }
-        }
-
         internal Vector3 VW
         {
             get { return m_vCameraLocation; }
