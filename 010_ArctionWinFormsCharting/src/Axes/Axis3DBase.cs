@@ -1889,6 +1889,12 @@ namespace Arction.WinForms.Charting.Axes
 		}
 
 		#region Conversions and ticks under the names the 3D view's files use
+		/// <summary>A mouse event with the mouse's world ray (ProcessMouseEvent with a hit test).</summary>
+		internal override bool HandleMouseEvent(MouseEventArgs e, MouseEventType type, Ray ray, MouseCoordinateSpace space)
+		{
+			return ProcessMouseEvent(e, type, ray, MB.F);
+		}
+
 		/// <summary>The value's logarithm in the axis's base (calculateAxisLogarithmicValue).</summary>
 		internal double SIE(double value)
 		{

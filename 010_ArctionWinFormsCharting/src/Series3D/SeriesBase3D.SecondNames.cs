@@ -11,6 +11,12 @@ namespace Arction.WinForms.Charting.Series3D
 {
     public abstract partial class SeriesBase3D
     {
+        /// <summary>A mouse event with the mouse's world ray (EFC with a hit test).</summary>
+        internal override bool HandleMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType type, Ray ray, MouseCoordinateSpace space)
+        {
+            return EFC(e, type, ray, A.MB.F);
+        }
+
         /// <summary>The highlight was applied on the series' last draw (the chart sets it).</summary>
         [System.NonSerialized]
         internal bool AB;

@@ -897,6 +897,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <param name="ray">The ray from mouse position.</param>
         /// <param name="actionType">Action type.</param>
         /// <returns>True if the mouse state changed.</returns>				
+        /// <summary>A mouse event with the mouse's world ray (with a hit test), under the 3D view's name.</summary>
+        internal override bool HandleMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType mouseEventType, Ray ray, MouseCoordinateSpace space)
+        {
+            return HandleMouseEvent(e, mouseEventType, ray, A.MB.F);
+        }
+
         internal virtual bool HandleMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType mouseEventType, Ray ray, A.MB actionType)
         {
 

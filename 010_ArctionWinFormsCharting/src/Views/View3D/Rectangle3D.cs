@@ -615,6 +615,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <summary>
         /// Handle mouse events, using ray.
         /// </summary>
+        /// <summary>A mouse event with the mouse's world ray (tested against the rectangle), under the 3D view's name.</summary>
+        internal override bool HandleMouseEvent(MouseEventArgs e, MouseEventType eventType, Ray ray, MouseCoordinateSpace space)
+        {
+            return HandleMouse_build_and_test_ray(e, eventType, ray, ItemMouseCopy.Auto);
+        }
+
         internal virtual bool HandleMouse_build_and_test_ray(MouseEventArgs e, MouseEventType eventType, Ray ray, ItemMouseCopy itemMouseCopy)
         {
             // With interaction turned off the state is forced to Idle, so any highlight is

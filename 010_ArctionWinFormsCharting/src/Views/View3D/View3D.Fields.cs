@@ -216,6 +216,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             return vectors;
         }
 
+        /// <summary>Hands a mouse event with the mouse's world ray to the item.</summary>
+        internal bool OnMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType type, MouseItemBase item, MouseEventOverlapCheck3D overlapCheck)
+        {
+            return item != null && item.OnMouseEvent(e, type, m_rayMouseWorldSpace, overlapCheck);
+        }
+
         /// <summary>A value of the series' axes as a point in world coordinates of the view.</summary>
         internal Vector3 TransformDataToFittedSpace(double x, double y, double z, Series3D.SeriesBase3D series)
         {

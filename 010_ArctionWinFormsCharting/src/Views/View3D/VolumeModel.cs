@@ -746,6 +746,12 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         #region User interaction event internals
 
+        /// <summary>A mouse event with the mouse's world ray (with the buttons now down), under the 3D view's name.</summary>
+        internal override bool HandleMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType mouseEventType, Ray mouseRay, MouseCoordinateSpace space)
+        {
+            return VolumeModelMouseEvent(e, mouseEventType, mouseRay, System.Windows.Forms.Control.MouseButtons);
+        }
+
         internal bool VolumeModelMouseEvent( System.Windows.Forms.MouseEventArgs e, MouseEventType mouseEventType, Ray mouseRay, MouseButtons lastMouseButtons )
         {
             // The ray is stored so that IsMouseOver can test against it later.

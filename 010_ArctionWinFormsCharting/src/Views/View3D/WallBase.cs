@@ -1742,6 +1742,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// Stores the ray so the parameterless IsMouseOver override tests against the ray of the
         /// current mouse event. Call this before that override.
         /// </summary>
+        /// <summary>A mouse event with the mouse's world ray (the wall's mouse-over test), under the 3D view's name.</summary>
+        internal override bool HandleMouseEvent(MouseEventArgs e, MouseEventType eType, SharpDX.Ray camray, MouseCoordinateSpace space)
+        {
+            return PerformMouseOver(e, eType, camray, Dirty.None);
+        }
+
         internal bool PerformMouseOver(MouseEventArgs e, MouseEventType eType, SharpDX.Ray camray, Dirty updateMask)
         {
             this.m_cameraRay = camray;

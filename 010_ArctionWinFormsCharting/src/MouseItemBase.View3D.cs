@@ -1,0 +1,22 @@
+// Written for this build from its callers: the 3D view hands a mouse event with the mouse's world ray to the item
+// under the mouse; each 3D item answers through its own handler (the overrides in the 3D classes).
+using System.Windows.Forms;
+using SharpDX;
+
+namespace Arction.WinForms.Charting
+{
+    public partial class MouseItemBase
+    {
+        /// <summary>A mouse event with the mouse's world ray (the overlap check is the view's).</summary>
+        internal bool OnMouseEvent(MouseEventArgs e, MouseEventType type, Ray ray, MouseEventOverlapCheck3D overlapCheck)
+        {
+            return HandleMouseEvent(e, type, ray, MouseCoordinateSpace.World);
+        }
+
+        /// <summary>A mouse event with the mouse's world ray; items that take no 3D mouse events do nothing.</summary>
+        internal virtual bool HandleMouseEvent(MouseEventArgs e, MouseEventType type, Ray ray, MouseCoordinateSpace space)
+        {
+            return false;
+        }
+    }
+}
