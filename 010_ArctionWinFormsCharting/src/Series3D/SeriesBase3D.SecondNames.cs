@@ -27,6 +27,12 @@ namespace Arction.WinForms.Charting.Series3D
             get { return AZ; }
         }
 
+        /// <summary>The bound axes are looked up in the view (CheckAxisValues), under the view's name.</summary>
+        internal void ResolveAxes()
+        {
+            CheckAxisValues();
+        }
+
         /// <summary>The view the series belongs to is set (YEC), under the view's name.</summary>
         internal void SetView3D(View3D view)
         {

@@ -1188,6 +1188,28 @@ namespace Arction.WinForms.Charting.Views.View3D
             m_matrixMesh = mScaling * mRotation * Matrix.Translation(coordX, coordY, coordZ); 
         }
 
+        /// <summary>The axes the model is bound to, under the 3D view's names.</summary>
+        internal Axis3DBase AssignedXAxis
+        {
+            get { return m_axisX; }
+        }
+
+        internal Axis3DBase AssignedYAxis
+        {
+            get { return m_axisY; }
+        }
+
+        internal Axis3DBase AssignedZAxis
+        {
+            get { return m_axisZ; }
+        }
+
+        /// <summary>The bound axes are looked up in the view (GetAxisBindList).</summary>
+        internal void ResolveAxes(View3D view)
+        {
+            GetAxisBindList();
+        }
+
         private void GetAxisBindList()
         {
             if (Owner == null)

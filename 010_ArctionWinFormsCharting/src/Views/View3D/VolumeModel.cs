@@ -712,6 +712,28 @@ namespace Arction.WinForms.Charting.Views.View3D
             m_modelMatrix = rotation * scaleMatrix * Matrix.Translation( pX, pY, pZ );
         }
 
+        /// <summary>The axes the model is bound to, under the 3D view's names.</summary>
+        internal Axis3DBase AssignedXAxis
+        {
+            get { return m_xAxis; }
+        }
+
+        internal Axis3DBase AssignedYAxis
+        {
+            get { return m_yAxis; }
+        }
+
+        internal Axis3DBase AssignedZAxis
+        {
+            get { return m_zAxis; }
+        }
+
+        /// <summary>The bound axes are looked up in the view (GetBindedAxes).</summary>
+        internal void ResolveAxes(View3D view)
+        {
+            GetBindedAxes();
+        }
+
         private void GetBindedAxes()
         {
             // Without an owner view the cached axes stay as they are.
