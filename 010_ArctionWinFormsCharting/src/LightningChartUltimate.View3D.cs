@@ -1,5 +1,5 @@
 // Written for this build from its callers (the 3D surface mesh series' data insertion; the 3D view base's projection
-// and lighting set-up).
+// and lighting set-up; the 3D rectangles' image and mouse position).
 namespace Arction.WinForms.Charting
 {
     public sealed partial class LightningChartUltimate
@@ -8,6 +8,23 @@ namespace Arction.WinForms.Charting
         internal void ScheduleVRequestUpdateAllMembers()
         {
             Invalidate();
+        }
+
+        /// <summary>Frees an image (texture) on the renderer, under the 3D rectangles' name.</summary>
+        internal void FreeImageData(ref int textureId)
+        {
+            this.DisposeTexture(ref textureId);
+        }
+
+        /// <summary>The mouse position on the chart (JE, KE), under the 3D rectangles' names.</summary>
+        internal int CanvasContainerMouseCoordX
+        {
+            get { return JE; }
+        }
+
+        internal int CanvasContainerMouseCoordY
+        {
+            get { return KE; }
         }
 
         /// <summary>The chart's drawing area in pixels.</summary>

@@ -1941,6 +1941,12 @@ namespace Arction.WinForms.Charting.Views.View3D
 			return ReportError(level, message, details, stackTrace, throwError, error, sender);
 		}
 
+		/// <summary>The chart, which holds the renderer, under the name the 3D rectangles read it by.</summary>
+		internal LightningChartUltimate RenderingEngine
+		{
+			get { return O; }
+		}
+
 		/// <summary>The chart the view belongs to, under the name this file reads it by.</summary>
 		internal new LightningChartUltimate m_owner
 		{

@@ -23,6 +23,12 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Description("Rectangle in 3D.")]
     public partial class Rectangle3D : HighlightingItemBase
     {
+        /// <summary>The chart, which holds the renderer and the mouse position (written for this build from its uses).</summary>
+        internal LightningChartUltimate RenderingEngine
+        {
+            get { return O; }
+        }
+
         #region properties
 
         internal PointDoubleXYZ m_center;
@@ -799,6 +805,12 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Description("Rectangle visual properties.")]
     public class RectangleFill : ChartNode
     {
+        /// <summary>The chart, which holds the fill's image on its renderer (written for this build from its uses).</summary>
+        internal LightningChartUltimate RenderingEngine
+        {
+            get { return O; }
+        }
+
         #region properties
 
         [NonSerialized]
