@@ -862,7 +862,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			int height = m_owner.m_sizeViewScreenHeightScaled - m_iMarginTop - m_iMarginBottom;
 			float left = m_iMarginLeft;
 			float top = m_iMarginTop;
-			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, ref m_camera.m_ProjectionLE);
+			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, m_camera.m_ProjectionLE);
 			float centerX = left + (float)width / 2f;
 			float centerY = top + (float)height / 2f;
 			Vector2 result = new Vector2(centerX + (float)width / 2f * transformed.X, centerY - transformed.Y * (float)height / 2f);
@@ -879,7 +879,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 		/// </summary>
 		internal Vector2 GetScreenFromLocalSpace(Vector3 vPoint3D, bool bDIPCorrected = false)
 		{
-			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, ref m_camera.m_ProjectionLE);
+			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, m_camera.m_ProjectionLE);
 			float halfWidth = (float)m_owner.m_sizeViewScreenWidthScaled / 2f;
 			float halfHeight = (float)m_owner.m_sizeViewScreenHeightScaled / 2f;
 			Vector2 result = new Vector2(halfWidth + halfWidth * transformed.X, halfHeight - transformed.Y * halfHeight);

@@ -147,7 +147,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal Axis3DBase ZAxis3D;
 
         [NonSerialized]
-        internal object m_drawDataBuffer_ref = null;
+        internal Arction.RenderingEngine.DrawData m_drawDataBuffer_ref = null;
 
         [NonSerialized]
         internal Matrix m_transformation = Matrix.Identity;
@@ -732,10 +732,10 @@ namespace Arction.WinForms.Charting.Views.View3D
                 // Each corner is rotated about the local origin before the center offset is added.
                 // This is the same order as UpdateTransformationMatrix, so these vertices line up
                 // with the drawn rectangle.
-                vLB = Vector3.TransformCoordinate(vLB, ref m_rotation_matrix);
-                vRB = Vector3.TransformCoordinate(vRB, ref m_rotation_matrix);
-                vRT = Vector3.TransformCoordinate(vRT, ref m_rotation_matrix);
-                vLT = Vector3.TransformCoordinate(vLT, ref m_rotation_matrix);
+                vLB = Vector3.TransformCoordinate(vLB, m_rotation_matrix);
+                vRB = Vector3.TransformCoordinate(vRB, m_rotation_matrix);
+                vRT = Vector3.TransformCoordinate(vRT, m_rotation_matrix);
+                vLT = Vector3.TransformCoordinate(vLT, m_rotation_matrix);
 
                 float posX = (float)XAxis3D.transformCoordFromAxisToWorldPos(Center.X, view3D.m_dimensions.m_fX);
                 float posY = (float)YAxis3D.transformCoordFromAxisToWorldPos(Center.Y, view3D.m_dimensions.m_fY);
