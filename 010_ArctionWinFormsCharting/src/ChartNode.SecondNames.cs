@@ -25,6 +25,7 @@ namespace Arction.WinForms.Charting
         internal LightningChartUltimate OwnerChart
         {
             get { return m_chart; }
+            set { m_chart = value; }
         }
 
         internal LightningChartUltimate Chart

@@ -823,11 +823,11 @@ namespace Arction.WinForms.Charting.Views.View3D
 
             // Transform ray's direction vector
             Vector3 rayDirection = new Vector3( ray.Direction.X, ray.Direction.Y, ray.Direction.Z );
-            rayDirection = Vector3.TransformCoordinate( ref rayDirection, ref invModelMatrix );
+            rayDirection = Vector3.TransformCoordinate( rayDirection, invModelMatrix );
 
             // Transform ray's position vector
             Vector3 rayPosition = new Vector3( ray.Position.X, ray.Position.Y, ray.Position.Z );
-            rayPosition = Vector3.TransformCoordinate( ref rayPosition, ref invModelMatrix );
+            rayPosition = Vector3.TransformCoordinate( rayPosition, invModelMatrix );
 
             Ray transformedRay = new Ray( rayPosition, rayDirection );
 
@@ -888,7 +888,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                 for ( int i = 0; i < volumeCube.Corners.Length; ++i ) {
                     Vector3 volumePhysicalPoint = new Vector3( volumeCube.Corners[ i ].X, volumeCube.Corners[ i ].Y, volumeCube.Corners[ i ].Z );
 
-                    volumePhysicalPoint = Vector3.TransformCoordinate( volumePhysicalPoint, ref rotation );
+                    volumePhysicalPoint = Vector3.TransformCoordinate( volumePhysicalPoint, rotation );
                     volumePhysicalPoint += volumePosition;
 
                     coords.Add( volumePhysicalPoint );
