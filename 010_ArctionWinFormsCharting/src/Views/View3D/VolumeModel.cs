@@ -90,7 +90,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         /// <summary>Model data for the renderer.</summary>
         [NonSerialized]
-        internal IVolumeData m_volumeData = null;
+        internal VolumeData m_volumeData = null;
 
         /// <summary>Scale x rotation, x translation, y translation, z translation.</summary>
         [NonSerialized]
