@@ -1843,6 +1843,23 @@ namespace Arction.WinForms.Charting.Views.View3D
 			}
 		}
 
+		/// <summary>Margins are pixels from the control's edges: none is negative; with an update the margins take effect.</summary>
+		internal override void VerifyMargins(bool bUpdate = false)
+		{
+			m_iMarginLeft = Math.Max(0, m_iMarginLeft);
+			m_iMarginTop = Math.Max(0, m_iMarginTop);
+			m_iMarginRight = Math.Max(0, m_iMarginRight);
+			m_iMarginBottom = Math.Max(0, m_iMarginBottom);
+			if (bUpdate)
+				CalcMarginEffects();
+		}
+
+		/// <summary>After a margin change the plot area follows the margins and the zoom padding.</summary>
+		internal override void DoPropertySavingLayoutCalcCalls()
+		{
+			CalcMarginEffects();
+		}
+
 		protected override Padding GetZoomPadding()
 		{
 			ZoomPanOptions3DBase zoomPanOptions = GetZoomPanOptions();
@@ -2010,5 +2027,11 @@ namespace Arction.WinForms.Charting.Views.View3D
 		#endregion
 
 		internal abstract ZoomPanOptions3DBase GetZoomPanOptions();
+
+		/// <summary>The zoom and pan options (GetZoomPanOptions), under the 3D pie view's name.</summary>
+		internal virtual ZoomPanOptions3DBase LGC()
+		{
+			return GetZoomPanOptions();
+		}
 	}
 }

@@ -216,6 +216,17 @@ namespace Arction.WinForms.Charting.Views.View3D
             return vectors;
         }
 
+        /// <summary>Orders the mouse hits of a pick by their distance from the eye, nearest first.</summary>
+        internal static int GVD(A.SD first, A.SD second)
+        {
+            return first.C.CompareTo(second.C);
+        }
+
+        internal override ZoomPanOptions3DBase GetZoomPanOptions()
+        {
+            return m_zoomPanOptions;
+        }
+
         /// <summary>Hands a mouse event with the mouse's world ray to the item.</summary>
         internal bool OnMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType type, MouseItemBase item, MouseEventOverlapCheck3D overlapCheck)
         {

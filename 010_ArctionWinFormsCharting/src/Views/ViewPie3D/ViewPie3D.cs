@@ -1127,6 +1127,11 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       return this.m_zoomPanOptions;
     }
 
+    internal override ZoomPanOptions3DBase GetZoomPanOptions()
+    {
+      return this.m_zoomPanOptions;
+    }
+
     /// <summary>
     /// Adds sampled rim points of every slice to the base scene points so that camera fitting and
     /// bounds include the pie outline.
