@@ -1,5 +1,6 @@
 // Written for this build from its callers: the 3D view hands a mouse event with the mouse's world ray to the item
-// under the mouse; each 3D item answers through its own handler (the overrides in the 3D classes).
+// under the mouse; each 3D item answers through its own handler (the overrides in the 3D classes). The polar sector
+// scales device independent coordinates to pixels.
 using System.Windows.Forms;
 using SharpDX;
 
@@ -7,6 +8,12 @@ namespace Arction.WinForms.Charting
 {
     public partial class MouseItemBase
     {
+        /// <summary>Device independent coordinates to pixels (SDD), under the polar sector's name.</summary>
+        internal static void ScaleDIPToPixels(ref int x, ref int y)
+        {
+            SDD(ref x, ref y);
+        }
+
         /// <summary>A mouse event with the mouse's world ray (the overlap check is the view's).</summary>
         internal bool OnMouseEvent(MouseEventArgs e, MouseEventType type, Ray ray, MouseEventOverlapCheck3D overlapCheck)
         {

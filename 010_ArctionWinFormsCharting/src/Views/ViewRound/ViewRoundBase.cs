@@ -451,6 +451,12 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         {
         }
 
+        /// <summary>The axes were set anew: the view lays itself out again.</summary>
+        internal void NotifyNewCustomAxes()
+        {
+            HandleViewChanged();
+        }
+
         /// <summary>An axis's layout changed: the view lays itself out again.</summary>
         internal void OnLayoutChanged()
         {
@@ -485,6 +491,65 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         protected override Padding GetZoomPadding()
         {
             return default(Padding);
+        }
+
+        /// <summary>The series whose point the last snap of a marker to all series took (FGC).</summary>
+        [NonSerialized]
+        internal SeriesPolar.SeriesBasePolar seriesFound;
+
+        /// <summary>
+        /// Snaps p to the screen position of the point of the view's polar series nearest to the screen point, and
+        /// keeps that series in seriesFound (p stays as it is when the view has no points).
+        /// </summary>
+        internal void FGC(PointFloat coord, ref PointFloat p)
+        {
+            ViewPolar.ViewPolarBase polarView = this as ViewPolar.ViewPolarBase;
+            if (polarView == null)
+            {
+                return;
+            }
+            double nearest = double.NaN;
+            foreach (SeriesPolar.SeriesBasePolar series in polarView.HPD())
+            {
+                double distanceSquared;
+                PointFloat point = FGC(coord, series, out distanceSquared);
+                if (!double.IsNaN(distanceSquared) && (double.IsNaN(nearest) || distanceSquared < nearest))
+                {
+                    nearest = distanceSquared;
+                    p = point;
+                    seriesFound = series;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The screen position of the series' point nearest to the screen point, and its squared distance in pixels
+        /// (NaN, and the screen point itself, when the series has no axis or points).
+        /// </summary>
+        internal PointFloat FGC(PointFloat coord, SeriesRound.SeriesBaseRound series, out double distanceSquared)
+        {
+            distanceSquared = double.NaN;
+            PointFloat nearestPoint = coord;
+            SeriesPolar.SeriesBasePolar polarSeries = series as SeriesPolar.SeriesBasePolar;
+            if (polarSeries == null || polarSeries.FP == null || polarSeries.m_aPoints == null)
+            {
+                return nearestPoint;
+            }
+            double minimum, maximum;
+            polarSeries.FP.GetRange(out minimum, out maximum);
+            int count = Math.Min(polarSeries.NZ, polarSeries.m_aPoints.Length);
+            for (int i = 0; i < count; i++)
+            {
+                float x, y;
+                polarSeries.FP.GetScreenCoordsFromPolarValues(polarSeries.m_aPoints[i].Angle, polarSeries.m_aPoints[i].Amplitude, minimum, maximum, out x, out y, false);
+                double d = (x - coord.X) * (x - coord.X) + (y - coord.Y) * (y - coord.Y);
+                if (double.IsNaN(distanceSquared) || d < distanceSquared)
+                {
+                    distanceSquared = d;
+                    nearestPoint = new PointFloat(x, y);
+                }
+            }
+            return nearestPoint;
         }
 
         /// <summary>
