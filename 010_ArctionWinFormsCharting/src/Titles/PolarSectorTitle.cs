@@ -47,6 +47,11 @@ namespace Arction.WinForms.Charting.Titles
         {
         }
 
+		/// <summary>Constructor with the title's defaults (the sector's title; written for this build from that caller).</summary>
+		internal PolarSectorTitle(IChartNode owner, global::A.DB defaults) : base(owner, defaults)
+		{
+		}
+
 		/// <summary>Constructs the object.</summary>
 		protected override void Construct()
 		{
