@@ -1903,6 +1903,23 @@ namespace Arction.WinForms.Charting.Views.View3D
 			return GetScreenFrom3DWorldSpace(point, dipCorrected);
 		}
 
+		/// <summary>A world point on the screen, under the 3D annotations' names.</summary>
+		internal Vector2 ToScreenCoordinate(Vector3 point, bool dipCorrected = false)
+		{
+			return GetScreenFrom3DWorldSpace(point, dipCorrected);
+		}
+
+		internal Vector2 ProjectSceneToScreen(Vector3 point, bool dipCorrected = false)
+		{
+			return GetScreenFrom3DWorldSpace(point, dipCorrected);
+		}
+
+		/// <summary>The world ray under a screen point, under the 3D pie annotation's name.</summary>
+		internal Ray ConvertScreenCoordinatesToRay(Vector2 point)
+		{
+			return DoCastRayFromScreenPoint(point);
+		}
+
 		/// <summary>The first points (values of the given axes) in world coordinates of the view.</summary>
 		internal Vector3[] RUD(PointDouble3D[] points, Axis3DBase xAxis, Axis3DBase yAxis, Axis3DBase zAxis, int count)
 		{
