@@ -559,6 +559,8 @@ namespace Arction.WinForms.Charting
 		Grid = 2,
 		// The spelling of the main control's 3D axis ticks.
 		Normal = TickAndGrid,
+		// The spelling of the 3D walls, which draw the grid lines of the custom ticks with a label and a grid line.
+		Label = TickAndGrid,
 	}
 
 	/// <summary>

@@ -2041,6 +2041,20 @@ namespace Arction.WinForms.Charting.Axes
 			get { return m_tickValues; }
 		}
 
+		internal double[] m_ticksMajorRenderingArray
+		{
+			get { return m_tickValues; }
+		}
+
+		/// <summary>
+		/// The walls' grid strip parity along the axis: whether the first strip starts on the axis's tick step (from
+		/// the walls' last measurement), and that step (T).
+		/// </summary>
+		[NonSerialized]
+		internal bool IsTsAlignedToVisibleAxis;
+		[NonSerialized]
+		internal double T;
+
 		internal double[] VerticesMinor
 		{
 			get { return m_minorTickValues; }
