@@ -1889,6 +1889,12 @@ namespace Arction.WinForms.Charting.Axes
 		}
 
 		#region Conversions and ticks under the names the 3D view's files use
+		/// <summary>A mouse event with the mouse's world ray (ProcessMouseEvent with a hit test).</summary>
+		internal override bool HandleMouseEvent(MouseEventArgs e, MouseEventType type, Ray ray, MouseCoordinateSpace space)
+		{
+			return ProcessMouseEvent(e, type, ray, MB.F);
+		}
+
 		/// <summary>The value's logarithm in the axis's base (calculateAxisLogarithmicValue).</summary>
 		internal double SIE(double value)
 		{
@@ -2034,6 +2040,20 @@ namespace Arction.WinForms.Charting.Axes
 		{
 			get { return m_tickValues; }
 		}
+
+		internal double[] m_ticksMajorRenderingArray
+		{
+			get { return m_tickValues; }
+		}
+
+		/// <summary>
+		/// The walls' grid strip parity along the axis: whether the first strip starts on the axis's tick step (from
+		/// the walls' last measurement), and that step (T).
+		/// </summary>
+		[NonSerialized]
+		internal bool IsTsAlignedToVisibleAxis;
+		[NonSerialized]
+		internal double T;
 
 		internal double[] VerticesMinor
 		{
