@@ -20,7 +20,7 @@ using SharpDX;
     [Serializable()]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Annotation for 3D views.")]
-    public class Annotation3D : Annotation3DBase
+    public partial class Annotation3D : Annotation3DBase
     {
         #region Event
         [Description("The delegate to use for handlers that receive the LocationAxisValuesChangedByMouse event.")]

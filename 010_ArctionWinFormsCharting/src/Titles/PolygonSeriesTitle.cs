@@ -16,7 +16,7 @@ namespace Arction.WinForms.Charting.Titles
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Polygon series title class.")]
-	public class PolygonSeriesTitle : BorderedFilledTitle
+	public partial class PolygonSeriesTitle : BorderedFilledTitle
 	{
 		#region Fields
 

@@ -9,7 +9,7 @@ namespace Arction.WinForms.Charting.Titles
 	[Serializable]
 	[System.ComponentModel.TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
 	[System.ComponentModel.Description("Round axes title.")]
-	public class RoundAxisTitle : BorderedFilledTitle
+	public partial class RoundAxisTitle : BorderedFilledTitle
 	{
 		#region Private fields.
 
