@@ -1,5 +1,6 @@
-// Written for this build from its callers: the line style's joint (KO) as the annotations and the legend box
-// scroll bars hand it to the engine, and the width scaling the scroll bars set.
+// Written for this build from its callers: the line style's joint (KO) as the annotations, the legend box scroll
+// bars, the series, scale breaks and zoom rectangles hand it to the engine (other builds' names at the engine's
+// joint argument), its colour as ARGB, and the width scaling the scroll bars set.
 using System;
 using Arction.RenderingDefinitions;
 
@@ -16,6 +17,43 @@ namespace Arction.WinForms.Charting
         internal LineJointMitering m_iLineRenderingSpace
         {
             get { return (LineJointMitering)KO; }
+        }
+
+        internal LineJointMitering m_enumJointMitering
+        {
+            get { return (LineJointMitering)KO; }
+            set { KO = (A.JB)value; }
+        }
+
+        internal LineJointMitering SecondaryColorArgb
+        {
+            get { return (LineJointMitering)KO; }
+        }
+
+        internal LineJointMitering DrawColorSecondary
+        {
+            get { return (LineJointMitering)KO; }
+        }
+
+        internal LineJointMitering m_iAutoAdjustLineWidthRange
+        {
+            get { return (LineJointMitering)KO; }
+        }
+
+        internal LineJointMitering m_iThicknessPatternScale
+        {
+            get { return (LineJointMitering)KO; }
+        }
+
+        /// <summary>The line colour as ARGB, as the engine takes it.</summary>
+        internal int DrawColor
+        {
+            get { return m_color.ToArgb(); }
+        }
+
+        internal int ColorArgb
+        {
+            get { return m_color.ToArgb(); }
         }
 
         /// <summary>How the line width follows the chart's scaling.</summary>
