@@ -1,7 +1,9 @@
-// Written for this build from its callers: the theme a node's OnThemeChanged takes (Fill, GridOptionsSmith); the
-// callers pass it on to the base only and read no member of it.
 namespace Arction.WinForms.Charting
 {
+    /// <summary>
+    /// A theme handed down the nodes when it changes (written for this build from its callers, the nodes that
+    /// override OnThemeChanged; nothing reads a theme's contents in this build).
+    /// </summary>
     internal class PropertyTheme
     {
     }

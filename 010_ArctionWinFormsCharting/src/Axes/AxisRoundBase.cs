@@ -20,7 +20,7 @@ namespace Arction.WinForms.Charting.Axes
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Base class for round axes.")]
-	public abstract class AxisRoundBase : HighlightingItemBase
+	public abstract partial class AxisRoundBase : HighlightingItemBase
 	{
 		#region Fields
 		internal bool m_bReversed = false;
@@ -238,6 +238,12 @@ namespace Arction.WinForms.Charting.Axes
             m_ViewBase = null;
 
 			base.Dispose(disposing);
+		}
+
+		/// <summary>Frees the axis's draw data (ReleaseRenderingEngineResources), under the Smith axis's name.</summary>
+		internal virtual void QEC()
+		{
+			ReleaseRenderingEngineResources();
 		}
 
 		internal virtual void ReleaseRenderingEngineResources()

@@ -18,7 +18,48 @@ namespace Arction.WinForms.Charting.Views.View3D
     /// </summary>
     [Description("Mesh model."), TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Serializable]
-    public class MeshModel : HighlightingItemBase
+    public partial class MeshModel : HighlightingItemBase
+    {
+        #region public types
+
+        /// <summary>
+        /// Return value of various Create() methods.
+        /// </summary>
+        [Description("Return value of various Create() methods.")]
+        public enum CreateReturnCode
+        {
+            /// <summary>
+            /// OK.
+            /// </summary>
+            [Description("OK.")]
+            OK = 0,
+
+            /// <summary>
+            /// No vertexes.
+            /// </summary>
+            [Description("No vertexes.")]
+            NoVertices = 1,
+
+            /// <summary>
+            /// Normal count does not match vertex count.
+            /// </summary>
+            [Description("Normal count does not match vertex count.")]
+            NormalCountMismatchVertexCount = 2,
+
+            /// <summary>
+            /// Texture coordinate count does not match vertex count.
+            /// </summary>
+            [Description("Texture coordinate count does not match vertex count.")]
+            TextureCoordinateCountMismatchVertexCount = 3,
+
+            /// <summary>
+            /// Color count does not match vertex count.
+            /// </summary>
+            [Description("Color count does not match vertex count.")]
+            ColorCountMismatchVertexCount = 4,
+        }
+
+    public class MeshModel : HighlightingItemBase, IChartOwner
     {
         #region public types
 
@@ -589,6 +630,23 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         [NonSerialized]
         internal TextureWrapMode m_textureWrapMode = TextureWrapMode.Border;
+
+        /// <summary>The engine's meshes of the fill and of the wireframe, under the chart's names.</summary>
+        internal EngineMesh CZ
+        {
+            get { return m_engineMeshModel; }
+        }
+
+        internal EngineMesh DZ
+        {
+            get { return m_engineMeshWireframe; }
+        }
+
+        /// <summary>The texture addressing the chart sets for the model (Border, the model's only wrap mode).</summary>
+        internal TextureAddress UY
+        {
+            get { return TextureAddress.Border; }
+        }
         #endregion private constructors and members
 
         #region internal constructors and members

@@ -27,7 +27,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [Description("Wall base class.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class WallBase : MouseItemBase
+    public partial class WallBase : MouseItemBase
     {
         #region private fields
 
@@ -75,6 +75,41 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// </summary>
         [NonSerialized]
         internal Vector3 m_vWallDirection = new Vector3(0.0f, 1.0f, 0.0f);
+
+        /// <summary>The wall's direction (unit vector towards its side of the box) under the view's name.</summary>
+        internal ref Vector3 XBB
+        {
+            get { return ref m_vWallDirection; }
+        }
+
+        /// <summary>The wall's distance from the camera, which the renderer works out for the wall order.</summary>
+        internal ref float WBB
+        {
+            get { return ref m_fCameraDistance; }
+        }
+
+        /// <summary>The wall's draw data, under the chart's name.</summary>
+        internal Arction.RenderingEngine.DrawData RBB
+        {
+            get { return m_wallDrawData as Arction.RenderingEngine.DrawData; }
+        }
+
+        /// <summary>The axes along the wall's two dimensions, under the 3D axes' names.</summary>
+        internal Axis3DBase JWD()
+        {
+            return GetAxisXReferenceByWall();
+        }
+
+        internal Axis3DBase KWD()
+        {
+            return GetAxisYReferenceByWall();
+        }
+
+        /// <summary>The wall faces away from the camera (IsWallBehindCamera), under the chart's name.</summary>
+        internal bool SWD(Vector3 camera)
+        {
+            return IsWallBehindCamera(camera);
+        }
         internal bool m_bAutoHide = true;
         internal float m_fThickness = 2;
         internal Material3D m_material;

@@ -1,6 +1,8 @@
-// Written for this build from its one use (LegendBoxXY's field xyzEvt_SeriesTitleMouseMovedOn, which nothing
-// raises): a handler without arguments.
 namespace Arction.WinForms.Charting.Views.ViewXY
 {
-    internal delegate void xyz_emptysub();
+    /// <summary>
+    /// The handler type of the XY legend box's series title mouse-over event field (written for this build from
+    /// that field; nothing raises it in this build).
+    /// </summary>
+    internal delegate void xyz_emptysub(object sender, System.EventArgs e);
 }
