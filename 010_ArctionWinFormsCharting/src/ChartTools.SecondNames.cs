@@ -30,17 +30,6 @@ namespace Arction.WinForms.Charting
             return CalculateInvertedGradientColor(color);
         }
 
-        /// <summary>Parses a number written with the decimal character (ParseDouble, ParseFloat).</summary>
-        internal static bool Q(string value, char decimalChar, out double result)
-        {
-            return ParseDouble(value, decimalChar, out result);
-        }
-
-        internal static bool Q(string value, char decimalChar, out float result)
-        {
-            return ParseFloat(value, decimalChar, out result);
-        }
-
         /// <summary>The point at the distance from point1 toward point2 (SolvePointBetweenPoints); false when the
         /// points coincide.</summary>
         internal static bool M(Arction.RenderingDefinitions.PointFloat point1, Arction.RenderingDefinitions.PointFloat point2, float distanceFromP1, out Arction.RenderingDefinitions.PointFloat result)

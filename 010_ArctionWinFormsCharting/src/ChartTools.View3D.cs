@@ -1,5 +1,5 @@
 // Written for this build from its callers (the 3D series read numbers from their files with the given decimal
-// separator; the 3D axes snap a dragged log minimum to a division).
+// separator; the 3D axes' log snap is ChartTools.XY.cs' H).
 using System;
 
 namespace Arction.WinForms.Charting
@@ -14,12 +14,6 @@ namespace Arction.WinForms.Charting
         internal static void Q(string text, char decimalChar, out float value)
         {
             value = (float)ParseDouble(text, decimalChar);
-        }
-
-        /// <summary>The value snapped to the nearest whole power of the logarithm's base (a division of a log axis).</summary>
-        internal static double H(double value, double logBase)
-        {
-            return Math.Pow(logBase, Math.Round(Math.Log(value, logBase)));
         }
     }
 }

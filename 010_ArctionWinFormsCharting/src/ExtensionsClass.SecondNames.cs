@@ -90,20 +90,6 @@ namespace Arction.WinForms.Charting
             }
         }
 
-        /// <summary>A texture of the image on the engine at the alpha level (the flag the callers pass, true for map
-        /// tiles, is not used by the engine); the image is read as a bitmap.</summary>
-        internal static int CreateTexture(this Arction.RenderingEngine.IRenderingEngine engine, System.Drawing.Image image, int alphaLevel, bool flag)
-        {
-            System.Drawing.Bitmap bitmap = image as System.Drawing.Bitmap ?? new System.Drawing.Bitmap(image);
-            return engine.CreateTexture(new Arction.RenderingEngine.BitmapDataWinForms(bitmap), alphaLevel);
-        }
-
-        /// <summary>The rectangle in whole pixels (rounded).</summary>
-        internal static System.Drawing.Rectangle RC(System.Drawing.RectangleF rect)
-        {
-            return System.Drawing.Rectangle.Round(rect);
-        }
-
         /// <summary>Disposes of the array's disposable items (a map line's cached items).</summary>
         internal static void CleanArr(object[] items)
         {
@@ -161,15 +147,6 @@ namespace Arction.WinForms.Charting
             view.SetZoomCenter(new PointUnitCircle(0, 0, null));
         }
 
-        /// <summary>The engine's shape list drawing into draw data kept as an object (the annotations' nibs).</summary>
-        internal static void MakeShapeListDrawData(this Arction.RenderingEngine.IRenderingEngine engine, ref object drawData, Arction.RenderingDefinitions.PointFloat[] centerPoints,
-            Arction.RenderingDefinitions.PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors, Arction.RenderingDefinitions.PointColoringTarget colorsSelector)
-        {
-            Arction.RenderingEngine.DrawData data = drawData as Arction.RenderingEngine.DrawData;
-            engine.MakeShapeListDrawData(ref data, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
-            drawData = data;
-        }
-
         /// <summary>FillShapeInfo under the name the round event markers call it by.</summary>
         internal static void SC(this PointShapeStyle style, ref IE info)
         {
@@ -180,19 +157,6 @@ namespace Arction.WinForms.Charting
         internal static SharpDX.Vector3 ToVector3(this SharpDX.Vector4 vector)
         {
             return new SharpDX.Vector3(vector.X, vector.Y, vector.Z);
-        }
-
-        /// <summary>Disposes of the disposable items of a list kept as objects (draw data lists).</summary>
-        internal static void DisposeAll(this IEnumerable<object> items)
-        {
-            if (items == null)
-                return;
-            foreach (object item in items)
-            {
-                IDisposable disposable = item as IDisposable;
-                if (disposable != null)
-                    disposable.Dispose();
-            }
         }
     }
 }

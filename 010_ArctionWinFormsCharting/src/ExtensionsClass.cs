@@ -968,28 +968,8 @@ namespace Arction.WinForms.Charting{
         internal static void Clear_Dipose(DrawData drawData) { TB(drawData); }
         /// <summary>Disposes of the list's disposable items and empties it.</summary>
         internal static void FreeMem<T>(this List<T> list) { FB(list); }
-        internal static int ToIndex(Enum value) { return Convert.ToInt32(value); }
-        internal static void Clear_DIPose<T>(this IList<T> list) { FB(list); }
-        internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
-        internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
-        internal static void ClearIfNotNull<T>(IList<T> list) { FB(list); }
-        internal static void ClearList<T>(IList<T> list) { FB(list); }
-        internal static void RemoveAndDisposeItems<T>(IList<T> list) { FB(list); }
-        internal static void JC<T>(IList<T> list) { FB(list); }
-
-        /// <summary>Whether the sequence holds the value.</summary>
-        internal static bool AC<T>(IEnumerable<T> items, T value)
-        {
-            if (items == null)
-                return false;
-            foreach (T item in items)
-                if (EqualityComparer<T>.Default.Equals(item, value))
-                    return true;
-            return false;
-        }
-
         internal static int ToIndex(Enum value) { return System.Convert.ToInt32(value); }
-        internal static void Clear_DIPose<T>(IList<T> list) { FB(list); }
+        internal static void Clear_DIPose<T>(this IList<T> list) { FB(list); }
         internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
         internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
         internal static void ClearIfNotNull<T>(IList<T> list) { FB(list); }

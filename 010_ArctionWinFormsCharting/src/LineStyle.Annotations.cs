@@ -19,12 +19,6 @@ namespace Arction.WinForms.Charting
             get { return (LineJointMitering)KO; }
         }
 
-        internal LineJointMitering m_enumJointMitering
-        {
-            get { return (LineJointMitering)KO; }
-            set { KO = (A.JB)value; }
-        }
-
         internal LineJointMitering SecondaryColorArgb
         {
             get { return (LineJointMitering)KO; }
@@ -35,23 +29,8 @@ namespace Arction.WinForms.Charting
             get { return (LineJointMitering)KO; }
         }
 
-        internal LineJointMitering m_iAutoAdjustLineWidthRange
-        {
-            get { return (LineJointMitering)KO; }
-        }
-
-        internal LineJointMitering m_iThicknessPatternScale
-        {
-            get { return (LineJointMitering)KO; }
-        }
-
         /// <summary>The line colour as ARGB, as the engine takes it.</summary>
         internal int DrawColor
-        {
-            get { return m_color.ToArgb(); }
-        }
-
-        internal int ColorArgb
         {
             get { return m_color.ToArgb(); }
         }
