@@ -14,15 +14,6 @@ namespace Arction.WinForms.Charting
             get { return m_listValidSteps; }
         }
 
-    /// sorted from the minimum on (SortedSteps).
-    /// </summary>
-    public partial class ValueRangePalette
-    {
-        internal List<PaletteStep> m_rgRanges
-        {
-            get { return m_listValidSteps; }
-        }
-
         internal List<PaletteStep> m_aSteps
         {
             get { return m_listValidSteps; }
