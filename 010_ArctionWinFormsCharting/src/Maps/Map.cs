@@ -49,6 +49,9 @@ namespace Arction.WinForms.Charting.Maps
 			NorthAmericaLow,
 			NorthAmericaMid,
 			NorthAmericaHigh,
+			// The chart's other spellings of Off (written for this build from its callers).
+			None = Off,
+			Disabled = Off,
 		}
 
 		/// <summary>
@@ -113,7 +116,9 @@ namespace Arction.WinForms.Charting.Maps
 			/// <summary>
 			/// Method = Individual, Use item options.
 			/// </summary>
-			Individual
+			Individual,
+			// The chart's other spelling of Off (written for this build from its callers).
+			Disabled = Off
 		}
 
 		private enum ImportAction
