@@ -10,7 +10,7 @@ namespace Arction.WinForms.Charting
         /// sub-nodes); tells whether anything changed.</summary>
         internal virtual bool SetOwner(IChartNode owner)
         {
-            return YEC(owner as JE);
+            return YEC(owner as global::A.JE);
         }
 
         /// <summary>The theme changed: a node passes it to its sub-nodes; tells whether anything changed (a node
