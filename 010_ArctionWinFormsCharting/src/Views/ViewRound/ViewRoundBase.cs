@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting.Views.ViewRound
     /// the graph area and the zoom scale enlarges the natural diameter (the largest circle that fits the area).
     /// </summary>
     [Serializable]
-    public abstract class ViewRoundBase : View2D
+    public abstract partial class ViewRoundBase : View2D
     {
         /// <summary>Diameter of the largest circle that fits the graph area, in pixels.</summary>
         [NonSerialized]
