@@ -1,7 +1,8 @@
-// Written for this build from its callers: the attach to a parent (the annotations and their points).
+// Written for this build from its callers: the attach to a parent (the annotations and their points); a node is a
+// PropertyTheme (the grid options pass themselves as the changed theme).
 namespace Arction.WinForms.Charting
 {
-    public partial class ChartNode
+    public partial class ChartNode : PropertyTheme
     {
         /// <summary>The node is attached to its parent (YEC); true when its owner changed (the annotations and
         /// their points override or call it).</summary>

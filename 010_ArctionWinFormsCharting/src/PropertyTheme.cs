@@ -1,10 +1,9 @@
+// Written for this build from its callers: the theme a node's OnThemeChanged takes (Fill, GridOptionsSmith). The
+// callers pass either a theme or the node whose theme changed (GridOptionsSmith passes itself to its lines), so every
+// node is one; no caller reads a member of it.
 namespace Arction.WinForms.Charting
 {
-    /// <summary>
-    /// A theme handed down the nodes when it changes (written for this build from its callers, the nodes that
-    /// override OnThemeChanged; nothing reads a theme's contents in this build).
-    /// </summary>
-    internal class PropertyTheme
+    internal interface PropertyTheme
     {
     }
 }
