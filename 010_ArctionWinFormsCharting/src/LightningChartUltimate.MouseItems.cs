@@ -81,5 +81,31 @@ namespace Arction.WinForms.Charting
         {
             return QNC(handler, arguments);
         }
+
+        /// <summary>The scroll bar the mouse is working (pressed or dragged on); null when none.</summary>
+        internal ScrollBarBase m_actionedScrollBar;
+
+        /// <summary>How deep the views' mouse event handling is nested (raised on entry, lowered on exit).</summary>
+        internal int m_iMouseEventDepth;
+
+        /// <summary>The cursor the views go back to after a state cursor (null: the state's own default).</summary>
+        internal Cursor OriginalCursor;
+
+        /// <summary>Whether the chart is there to act on (not disposed).</summary>
+        internal bool IsAlive(bool ignored)
+        {
+            return ExtensionsClass.IsValid(this, ignored);
+        }
+
+        /// <summary>The control's size in pixels.</summary>
+        internal int m_iControlWidth
+        {
+            get { return ClientSize.Width; }
+        }
+
+        internal int m_iControlHeight
+        {
+            get { return ClientSize.Height; }
+        }
     }
 }
