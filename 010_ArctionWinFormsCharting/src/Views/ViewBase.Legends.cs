@@ -102,5 +102,10 @@ namespace Arction.WinForms.Charting.Views
         {
             get { return O; }
         }
+
+        internal LightningChartUltimate OwnerNode
+        {
+            get { return O; }
+        }
     }
 }
