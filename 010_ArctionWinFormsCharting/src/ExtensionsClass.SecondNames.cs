@@ -164,5 +164,18 @@ namespace Arction.WinForms.Charting
         {
             return new SharpDX.Vector3(vector.X, vector.Y, vector.Z);
         }
+
+        /// <summary>Disposes of the disposable items of a list kept as objects (draw data lists).</summary>
+        internal static void DisposeAll(this IEnumerable<object> items)
+        {
+            if (items == null)
+                return;
+            foreach (object item in items)
+            {
+                IDisposable disposable = item as IDisposable;
+                if (disposable != null)
+                    disposable.Dispose();
+            }
+        }
     }
 }

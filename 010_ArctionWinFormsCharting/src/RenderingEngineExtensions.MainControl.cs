@@ -1,6 +1,6 @@
-// Written for this build from its callers: engine calls the main control makes with its own argument types (draw
-// data kept as object, the chart's bitmap layout and rectangle types; the image texture is in
-// RenderingEngineExtensions.cs), passed on to 006's IRenderingEngine.
+// Written for this build from its callers: engine calls the main control makes with its own argument types (an
+// image for a texture, draw data kept as object, the chart's bitmap layout and rectangle types), passed on to
+// 006's IRenderingEngine.
 using System.Collections.Generic;
 using System.Drawing;
 using Arction.RenderingDefinitions;
@@ -10,6 +10,14 @@ namespace Arction.WinForms.Charting
 {
     internal static partial class RenderingEngineExtensions
     {
+        /// <summary>A texture of the image with the alpha level; -1 without an image.</summary>
+        internal static int CreateTexture(this IRenderingEngine rd, Image image, int alphaLevel, bool unused)
+        {
+            if (image == null)
+                return -1;
+            return rd.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
+        }
+
         internal static void MakeShapeListDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors = null, PointColoringTarget colorsSelector = PointColoringTarget.None)
         {
             DrawData typed = drawData as DrawData;

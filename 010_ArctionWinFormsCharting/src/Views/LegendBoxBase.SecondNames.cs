@@ -64,7 +64,18 @@ namespace Arction.WinForms.Charting.Views
         /// <summary>True when the box lists category headings (the views' legend boxes with categorization say).</summary>
         internal virtual bool JFC()
         {
-            return IsAnyCategorization() || PropertyJump();
+            return IsAnyCategorization();
+        }
+
+        /// <summary>JFC under the 3D legend box's name (and PropertyJump, the XY legend box's).</summary>
+        internal virtual bool IsAnyCategorization()
+        {
+            return PropertyJump();
+        }
+
+        internal virtual bool PropertyJump()
+        {
+            return false;
         }
 
         /// <summary>The mouse resize switched auto size off: the box gets its scroll bars.</summary>
@@ -136,6 +147,9 @@ namespace Arction.WinForms.Charting.Views
             set { NO = value; }
         }
 
+        /// <summary>True when the box was placed by the user (a manual position).</summary>
+        internal bool m_bPositionSet;
+
         /// <summary>The box's rendered rectangle (setBorderRect), after its border is drawn.</summary>
         internal void FGD(int x, int y, int width, int height)
         {
@@ -151,6 +165,22 @@ namespace Arction.WinForms.Charting.Views
         internal void LPC(Arction.RenderingEngine.IRenderingEngine renderEngine)
         {
             DrawFill_scrollBarVertical(renderEngine);
+        }
+
+        /// <summary>Sets the box's defaults; the views' legend boxes add their own (the constructors set the rest).</summary>
+        protected virtual void Construct()
+        {
+        }
+
+        /// <summary>SetPosition under the names the views' legend boxes override.</summary>
+        internal virtual void SetPositionNearMouseLocation(LegendBoxPosition position)
+        {
+            SetPosition(position);
+        }
+
+        internal virtual void SetPropertyMainLegendBoxPosition(LegendBoxPosition position)
+        {
+            SetPosition(position);
         }
 
         /// <summary>Releases the box's draw data (its fill's); the next frame makes it again.</summary>
