@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting.Axes
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable()]
 	[Description("Exclude range")]
-	public class ScaleBreak : ChartNode, IComparable<ScaleBreak>
+	public partial class ScaleBreak : ChartNode, IComparable<ScaleBreak>
 	{
 		/// <summary>
 		/// The break covers the value range from m_dBegin to m_dEnd. By default it spans 0 to 1 and
