@@ -14,11 +14,10 @@ namespace Arction.WinForms.Charting.Views
         [System.NonSerialized]
         internal Rectangle A = Rectangle.Empty;
 
-        /// <summary>Title rectangle of the entry.</summary>
-        internal Rectangle C
+        /// <summary>Title rectangle of the entry (by reference: the chart sets its place in it).</summary>
+        internal ref Rectangle C
         {
-            get { return m_rectangle_for_SeriesName; }
-            set { m_rectangle_for_SeriesName = value; }
+            get { return ref m_rectangle_for_SeriesName; }
         }
 
         internal Rectangle m_rectangle
