@@ -25,10 +25,10 @@ namespace A
         }
 
         /// <summary>
-        /// The width a 3D legend box entry takes for its palette scale; plain here (the entry keeps its width).
+        /// The width a 3D or polar legend box entry takes for its palette scale; plain here (the entry keeps its width).
         /// </summary>
-        internal static void WB(LegendBox3D legendBox, LegendBoxSurfaces surfaceScale, bool skipIcon, int spacing,
-            LightningChartUltimate.CC measureText, ref int itemWidth, SeriesBase3D series, ValueRangePalette palette,
+        internal static void WB(LegendBoxBase legendBox, LegendBoxSurfaces surfaceScale, bool skipIcon, int spacing,
+            LightningChartUltimate.CC measureText, ref int itemWidth, object series, ValueRangePalette palette,
             string text, ref Rectangle titleRect)
         {
         }
