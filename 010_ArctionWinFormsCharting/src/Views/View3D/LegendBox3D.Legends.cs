@@ -32,6 +32,32 @@ namespace Arction.WinForms.Charting.Views.View3D
             get { return null; }
         }
 
+        /// <summary>The same headings under the names the 3D view's legend layout reads them by.</summary>
+        internal string PointLineTypeTitle
+        {
+            get { return SX; }
+        }
+
+        internal string BarTypeTitle
+        {
+            get { return QX; }
+        }
+
+        internal string WaterfallTypeTitle
+        {
+            get { return PX; }
+        }
+
+        internal string SurfaceGridTypeTitle
+        {
+            get { return TX; }
+        }
+
+        internal string SurfaceMeshTypeTitle
+        {
+            get { return UX; }
+        }
+
         /// <summary>A series was added or removed: the box is measured and laid out again.</summary>
         internal void UpdateLegendBox(bool shouldExpand, Arction.WinForms.Charting.Series3D.SeriesBase3D series)
         {
