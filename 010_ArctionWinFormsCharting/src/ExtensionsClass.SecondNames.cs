@@ -177,5 +177,13 @@ namespace Arction.WinForms.Charting
                     disposable.Dispose();
             }
         }
+
+        /// <summary>The vector scaled to length 1 (a zero vector stays zero).</summary>
+        internal static SharpDX.Vector3 ConvertToNormalized(this SharpDX.Vector3 vector)
+        {
+            SharpDX.Vector3 result = vector;
+            result.Normalize();
+            return result;
+        }
     }
 }
