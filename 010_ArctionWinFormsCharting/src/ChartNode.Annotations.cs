@@ -10,5 +10,12 @@ namespace Arction.WinForms.Charting
         {
             return YEC(parentChartNode as A.JE);
         }
+
+        /// <summary>A 3D view as the owner: it is both a view and an IChartOwner, so it goes the IChartOwner way (the
+        /// owner nodes' overrides take part).</summary>
+        internal bool SetOwner(Views.View3D.View3DBase owner)
+        {
+            return SetOwner((IChartOwner)owner);
+        }
     }
 }
