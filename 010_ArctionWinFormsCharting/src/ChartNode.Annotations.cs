@@ -11,9 +11,9 @@ namespace Arction.WinForms.Charting
             return YEC(parentChartNode as A.JE);
         }
 
-        /// <summary>A 3D view as the owner: it is both a view and an IChartOwner, so it goes the IChartOwner way (the
-        /// owner nodes' overrides take part).</summary>
-        internal bool SetOwner(Views.View3D.View3DBase owner)
+        /// <summary>A view that is also an IChartOwner (the 3D and polar views) as the owner: it goes the IChartOwner
+        /// way (the owner nodes' overrides take part); the call was ambiguous between the two.</summary>
+        internal bool SetOwner<TView>(TView owner) where TView : Views.ViewBase, IChartOwner
         {
             return SetOwner((IChartOwner)owner);
         }
