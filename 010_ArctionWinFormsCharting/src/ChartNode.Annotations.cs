@@ -17,5 +17,18 @@ namespace Arction.WinForms.Charting
         {
             return SetOwner((IChartOwner)owner);
         }
+
+        /// <summary>The node takes the events' node as its owner (YEC) and passes it to its parts (the round series
+        /// override it); true when the owner changed.</summary>
+        internal virtual bool PropagateEvents(EventsState eventState)
+        {
+            return YEC(eventState as A.JE);
+        }
+
+        /// <summary>The node's points changed: reported up (WEC); the round series add their cascade flags first.</summary>
+        internal virtual void PointsChanged(object sender, object child, uint flags, string name)
+        {
+            WEC(sender, child, flags, name);
+        }
     }
 }

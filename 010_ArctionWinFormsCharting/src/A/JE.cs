@@ -7,7 +7,7 @@ namespace A
     /// up to the owner (sender, changed item, flags or child index, name), YEC sets the parent and tells whether
     /// it changed, IFC is the chart the node belongs to and HFC its parent node.
     /// </summary>
-    internal interface JE
+    internal interface JE : Arction.WinForms.Charting.EventsState
     {
         void WEC(object sender, object item, uint flags, string name);
 
