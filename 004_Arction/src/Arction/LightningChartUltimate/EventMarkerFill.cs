@@ -20,6 +20,12 @@ namespace Arction.WinForms.Charting
     internal Direction m_enumGradientDirection;
     internal BitmapFill m_bitmapFill;
 
+    // The fill's owner node, as CreateCopy hands it to the copy (written for this build from that caller).
+    internal IChartNode A
+    {
+      get { return m_owner as IChartNode; }
+    }
+
     /// <summary>
     /// Fill constructor.
     /// </summary>
