@@ -22,5 +22,11 @@ namespace Arction.WinForms.Charting
         {
             return SolveCursorCoordY(series, ref coordX, result, interpolate, dMinimum, dMaximum);
         }
+
+        /// <summary>The chart's engine, under the name the event markers hand it to their labels by.</summary>
+        internal Arction.RenderingEngine.IRenderingEngine EngineWrapper
+        {
+            get { return m_rd; }
+        }
     }
 }

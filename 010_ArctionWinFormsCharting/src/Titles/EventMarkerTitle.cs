@@ -16,7 +16,7 @@ namespace Arction.WinForms.Charting.Titles
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Event marker title. Shows text near an event marker.")]
-	public class EventMarkerTitle : BorderedFilledTitle
+	public partial class EventMarkerTitle : BorderedFilledTitle
 	{
 		#region Fields
 
