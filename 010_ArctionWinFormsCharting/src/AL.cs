@@ -24,13 +24,6 @@ namespace A
 
         internal ZK A;
 
-        /// <summary>The item kind under the name the map drawing compares it with (written for this build from that
-        /// caller); an output kind is never ZK.FullLicense, so the map takes its GDI+ branch.</summary>
-        internal ZK m_enumLicenseState
-        {
-            get { return A; }
-        }
-
         internal LightningChartUltimate C;
     }
 }

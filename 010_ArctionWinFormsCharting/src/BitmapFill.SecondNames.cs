@@ -11,51 +11,6 @@ namespace Arction.WinForms.Charting
     /// </summary>
     public partial class BitmapFill
     {
-        internal IDisposable m_texture;
-        internal int m_iTextureGraphicsBufferAllocationIndex = -1;
-
-        internal int J
-        {
-            get { return m_tmpInternalImgIdxForNativeChart; }
-            set { m_tmpInternalImgIdxForNativeChart = value; }
-        }
-
-        internal int F
-        {
-            get { return m_image != null ? m_image.Width : m_iWidth; }
-        }
-
-        internal int H
-        {
-            get { return m_image != null ? m_image.Height : m_iHeight; }
-        }
-
-        internal void RecreateTexture()
-        {
-            DestroyImageInNativeChart();
-        }
-
-        /// <summary>The owning fill's theme changed; the bitmap fill takes no theme, so nothing changes.</summary>
-        internal bool OnThemeChanged(Fill owner)
-        {
-            return false;
-        }
-
-        internal static BitmapFill Copy(BitmapFill source, bool ignoreTheme)
-        {
-            return Export(source, false);
-        }
-
-        internal static BitmapFill GetCopyOf(BitmapFill source, bool copyAll)
-        {
-            return Export(source, false);
-        }
-
-        internal static BitmapFill FJC(BitmapFill source, bool ignoreTheme)
-        {
-            return Export(source, false);
-        }
-
         internal static BitmapFill VXB(BitmapFill source, object mode)
         {
             return Export(source, false);

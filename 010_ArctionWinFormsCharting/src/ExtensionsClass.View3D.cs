@@ -8,12 +8,6 @@ namespace Arction.WinForms.Charting
 {
     public static partial class ExtensionsClass
     {
-        /// <summary>The vector scaled to unit length (a copy).</summary>
-        internal static Vector3 ConvertToNormalized(this Vector3 vector)
-        {
-            return Vector3.Normalize(vector);
-        }
-
         /// <summary>The vector's part along the axis.</summary>
         internal static Vector3 ProjectOnAxis(this Vector3 vector, Vector3 axis)
         {

@@ -15,7 +15,5 @@ namespace Arction.WinForms.Charting
         /// <summary>The place factor of an axis' horizontal alignment (as for Alignment).</summary>
         internal static double FC(AlignmentHorizontal alignment) { return alignment.ToFactor(); }
 
-        /// <summary>A rectangle in whole pixels (the XY view's graph area).</summary>
-        internal static System.Drawing.Rectangle RC(this System.Drawing.RectangleF rect) { return System.Drawing.Rectangle.Round(rect); }
     }
 }

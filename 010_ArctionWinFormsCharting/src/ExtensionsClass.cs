@@ -988,16 +988,6 @@ namespace Arction.WinForms.Charting{
             return false;
         }
 
-        internal static bool AC<T>(this IEnumerable<T> items, T value)
-        {
-            if (items == null)
-                return false;
-            foreach (T item in items)
-                if (EqualityComparer<T>.Default.Equals(item, value))
-                    return true;
-            return false;
-        }
-
         internal static IE SC(PointShapeStyle style) { return style.ToShapeInfo(); }
         internal static PointShapeData XC(this PointShapeStyle style) { return style.ToPointShapeData(); }
         internal static PointShapeData ToShapeDefinition(PointShapeStyle style) { return style.ToPointShapeData(); }

@@ -9,19 +9,5 @@ namespace Arction.WinForms.Charting
     /// </summary>
     public partial class Fill
     {
-        internal DrawData T;
-        internal DrawData U;
-
-        internal void QEC()
-        {
-            DrawData.DisposeAndNull(ref T);
-            DrawData.DisposeAndNull(ref U);
-            DisposeThemeCachedResult();
-        }
-
-        internal static Fill FJC(Fill source, bool ignoreTheme)
-        {
-            return Copy(source, ignoreTheme);
-        }
     }
 }

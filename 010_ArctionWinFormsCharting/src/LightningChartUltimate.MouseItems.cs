@@ -79,31 +79,6 @@ namespace Arction.WinForms.Charting
             return true;
         }
 
-        /// <summary>The mouse place the chart saw last (client pixels).</summary>
-        internal int m_mouseX
-        {
-            get { return m_iMouseX; }
-            set { m_iMouseX = value; }
-        }
-
-        internal int m_mouseY
-        {
-            get { return m_iMouseY; }
-            set { m_iMouseY = value; }
-        }
-
-        /// <summary>Raises a chart object's property event (scroll bar scrolled, value changed) with its arguments.</summary>
-        internal bool PropertyActionExecute(Delegate handler, object[] arguments)
-        {
-            return QNC(handler, arguments);
-        }
-
-        /// <summary>Raises a chart notification (triggering position changed) with its arguments.</summary>
-        internal bool FireChartNotification(Delegate handler, object[] arguments)
-        {
-            return QNC(handler, arguments);
-        }
-
         /// <summary>The scroll bar the mouse is working (pressed or dragged on); null when none.</summary>
         internal ScrollBarBase m_actionedScrollBar;
 

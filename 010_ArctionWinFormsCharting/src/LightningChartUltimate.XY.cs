@@ -22,9 +22,6 @@ namespace Arction.WinForms.Charting
         internal object m_renderLayoutCache;
         internal bool m_bWholeViewDirty;
         internal ePerformanceGraphics m_ePerformanceGraphicsActual;
-        /// <summary>The scroll bar the mouse acts on (the views set it when a scroll bar takes a mouse move).</summary>
-        internal ScrollBarBase m_actionedScrollBar;
-
         /// <summary>The internal BeginUpdate / EndUpdate pair.</summary>
         internal void MLC()
         {

@@ -60,17 +60,9 @@ namespace Arction.WinForms.Charting
 
         /// <summary>Makes the step lists again from the steps (UpdateValidSteps, RFD).</summary>
         internal void UYC() { UpdateValidSteps(); }
-        internal void UpdateAll() { UpdateValidSteps(); }
-        internal void UpdateSortedSteps() { UpdateValidSteps(); }
-        internal void RebuildStepArray() { UpdateValidSteps(); }
         internal void RefreshSortedSteps() { UpdateValidSteps(); }
         /// <summary>The chart makes the gradient texture from the steps; the steps are made ready for it.</summary>
         internal void CreateGradientTexture() { UpdateValidSteps(); }
 
-        /// <summary>The node the palette belongs to (its series).</summary>
-        internal object m_ownerChartNode
-        {
-            get { return m_owner; }
-        }
     }
 }

@@ -5,7 +5,6 @@ namespace A
 {
     internal partial class FE
     {
-        internal double[] L;
     }
 
     internal partial class EE

@@ -4,9 +4,5 @@ namespace Arction.WinForms.Charting.Axes
 {
     public partial class AxisY
     {
-        internal float PerformWorldValueToCoord(double value)
-        {
-            return ValueToCoordinate(value);
-        }
     }
 }

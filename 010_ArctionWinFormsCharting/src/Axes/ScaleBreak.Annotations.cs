@@ -4,9 +4,5 @@ namespace Arction.WinForms.Charting.Axes
 {
     public partial class ScaleBreak
     {
-        internal bool KNE(double axisMinimum, double axisMaximum)
-        {
-            return m_bEnabled && IsInside(axisMinimum, axisMaximum);
-        }
     }
 }

@@ -95,10 +95,6 @@ namespace Arction.WinForms.Charting.SeriesPolar
 		[ NonSerialized ] internal		object			SLB					= null;
 		[ NonSerialized ] internal		object			TLB					= null;
 
-		[NonSerialized] internal LegendBoxMouseObject XV = null;
-		/// <summary>The highlight was applied on the sector's last draw (the chart sets it; written for this build).</summary>
-		[NonSerialized] internal bool AB;
-
 		#endregion
 	
 		#endregion

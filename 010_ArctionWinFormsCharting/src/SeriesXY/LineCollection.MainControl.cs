@@ -7,18 +7,6 @@ namespace Arction.WinForms.Charting.SeriesXY
 {
     public partial class LineCollection
     {
-        /// <summary>The legend box icon.</summary>
-        internal DrawData AHB;
-
-        /// <summary>The GDI curves of the first and the second tile.</summary>
-        internal A.CL YGB;
-        internal A.CL ZGB;
-
-        /// <summary>Makes the GDI curves of a tile (none in this build).</summary>
-        internal void RZD(double xMin, double xMax, int tileIndex)
-        {
-        }
-
         /// <summary>The blink of a highlighted collection on a tile (drawn by the engine in this build).</summary>
         internal void QEC(int tileIndex, bool reset)
         {

@@ -4,9 +4,5 @@ namespace Arction.WinForms.Charting.SeriesXY
 {
     public abstract partial class ProgressiveSingleLineSeriesBase
     {
-        internal LineSeriesCoordinateSolveResult GYD(float x, int pageIndex, int resolvePage = -1)
-        {
-            return SolveYCoordAtXCoord(x);
-        }
     }
 }

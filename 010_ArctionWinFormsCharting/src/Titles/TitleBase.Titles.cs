@@ -6,10 +6,5 @@ namespace Arction.WinForms.Charting.Titles
 {
     public partial class TitleBase
     {
-        internal RectangleF TitleRectangleF1
-        {
-            get { return m_rectMeasured; }
-            set { m_rectMeasured = value; }
-        }
     }
 }

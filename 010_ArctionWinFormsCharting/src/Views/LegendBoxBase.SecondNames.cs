@@ -14,12 +14,6 @@ namespace Arction.WinForms.Charting.Views
         internal int RQ = 15;
         internal int QQ = 1;
 
-        /// <summary>The check box size (RQ), under the name the pie legend drawing passes it by.</summary>
-        internal int m_lyricsMode
-        {
-            get { return RQ; }
-        }
-
         /// <summary>The size of a series icon.</summary>
         internal int SQ = 20;
         internal int TQ = 10;

@@ -20,12 +20,6 @@ namespace Arction.WinForms.Charting.Views
             get { return ref m_rectangle_for_SeriesName; }
         }
 
-        /// <summary>Title rectangle of the entry (by reference: the chart sets its place in it).</summary>
-        internal ref Rectangle C
-        {
-            get { return ref m_rectangle_for_SeriesName; }
-        }
-
         internal Rectangle m_rectangle
         {
             get { return A; }

@@ -58,12 +58,6 @@ namespace Arction.WinForms.Charting.Views
             return this.m_Visible;
         }
 
-        /// <summary>Whether the border is drawn (IsBorderVisible, under the name the chart's drawing reads).</summary>
-        internal bool NFC()
-        {
-            return IsBorderVisible();
-        }
-
         #endregion
 
         #region Public methods

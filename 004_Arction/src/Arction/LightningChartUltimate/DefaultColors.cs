@@ -218,9 +218,6 @@ namespace Arction.WinForms.Charting
 		[Description("Annotation arrow color")]
 		public static Color AnnotationArrow = Color.Goldenrod;
 
-		[Description("Line series cursor color")]
-		public static Color LineSeriesCursor = Color.FromArgb(120, Color.Red);
-
 		// The legend box's value and unit labels take the text color (written for this build from the chart's defaults).
 		public static Color LegendBoxValueLabels = LegendBoxText;
 

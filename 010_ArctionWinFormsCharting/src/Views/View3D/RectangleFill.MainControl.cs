@@ -10,8 +10,5 @@ namespace Arction.WinForms.Charting.Views.View3D
 
     public partial class BitmapFill3D
     {
-        /// <summary>The texture the main control's 3D drawing (LightningChartUltimate.16.cs) makes of the image.</summary>
-        [System.NonSerialized]
-        internal int J = -1;
     }
 }

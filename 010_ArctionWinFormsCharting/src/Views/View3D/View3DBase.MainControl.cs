@@ -36,12 +36,6 @@ namespace Arction.WinForms.Charting.Views.View3D
             return SVD(world, unused);
         }
 
-        /// <summary>The screen place of a world point.</summary>
-        internal Vector2 WorldToViewProjection(Vector3 world, bool dipCorrected)
-        {
-            return SVD(world, dipCorrected);
-        }
-
         /// <summary>A touch pan starts at the place, as a mouse pan does.</summary>
         internal void RGC(int x, int y, MouseButtonAction3D action)
         {

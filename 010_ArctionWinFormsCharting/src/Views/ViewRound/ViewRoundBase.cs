@@ -470,29 +470,6 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         {
         }
 
-        /// <summary>Margins are pixels from the control's edges: none is negative; with an update the view is laid out again.</summary>
-        internal override void VerifyMargins(bool bUpdate = false)
-        {
-            m_iMarginLeft = Math.Max(0, m_iMarginLeft);
-            m_iMarginTop = Math.Max(0, m_iMarginTop);
-            m_iMarginRight = Math.Max(0, m_iMarginRight);
-            m_iMarginBottom = Math.Max(0, m_iMarginBottom);
-            if (bUpdate)
-                HandleViewChanged();
-        }
-
-        /// <summary>After a margin change the view is laid out again.</summary>
-        internal override void DoPropertySavingLayoutCalcCalls()
-        {
-            HandleViewChanged();
-        }
-
-        /// <summary>The round views keep no zoom padding.</summary>
-        protected override Padding GetZoomPadding()
-        {
-            return default(Padding);
-        }
-
         /// <summary>The series whose point the last snap of a marker to all series took (FGC).</summary>
         [NonSerialized]
         internal SeriesPolar.SeriesBasePolar seriesFound;

@@ -13,15 +13,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             YEC(chart);
         }
 
-        internal PointFloat[] MapPointsToScreen(PointFloat[] values, float segmentTop, float segmentHeight, double minX, double maxX, AxisX xAxis, AxisY yAxis)
-        {
-            return ValuesToScreenCoords(values, segmentTop, segmentHeight, minX, maxX, xAxis, yAxis);
-        }
-
         internal void DoOnCreateMethod() { }
-        internal void ResetViewDocumentSize() { }
-        internal void BHD() { }
-        /// <summary>A touch gesture starts (the view keeps no gesture state of its own).</summary>
-        internal void SMD() { }
     }
 }
