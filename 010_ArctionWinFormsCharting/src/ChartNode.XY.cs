@@ -10,14 +10,7 @@ namespace Arction.WinForms.Charting
         /// sub-nodes); tells whether anything changed.</summary>
         internal virtual bool SetOwner(IChartNode owner)
         {
-            return YEC(owner as JE);
-        }
-
-        /// <summary>The theme changed: a node passes it to its sub-nodes; tells whether anything changed (a node
-        /// without themed parts changes nothing).</summary>
-        internal virtual bool OnThemeChanged(PropertyTheme theme)
-        {
-            return false;
+            return YEC(owner as global::A.JE);
         }
 
         internal virtual bool HandleOwnerBackReferences(IChartNode newOwner)

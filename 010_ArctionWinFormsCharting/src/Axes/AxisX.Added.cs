@@ -196,6 +196,74 @@ namespace Arction.WinForms.Charting.Axes
         }
 
         /// <summary>The scale break whose range holds the value, or null.</summary>
+        /// <summary>The coordinate of a value (the chart's locked title places take it).</summary>
+        internal float ToScreen(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue, useDIP);
+        }
+
+        /// <summary>The scale breaks under the name the chart's series clipping reads their gaps by.</summary>
+        internal List<ScaleBreak> m_aScaleBreakRanges
+        {
+            get { return m_scaleBreaks; }
+        }
+
+        /// <summary>The enabled scale breaks (DZB) within min..max, sorted by their start; minBreakValue and
+        /// maxBreakValue are the start of the first and the end of the last (NaN without breaks).</summary>
+        internal List<ScaleBreak> BME(double min, double max, out double minBreakValue, out double maxBreakValue, bool sort)
+        {
+            List<ScaleBreak> breaks = new List<ScaleBreak>();
+            if (DZB != null)
+                foreach (ScaleBreak scaleBreak in DZB)
+                    if (scaleBreak != null && scaleBreak.m_bEnabled && scaleBreak.m_dEnd > min && scaleBreak.m_dBegin < max)
+                        breaks.Add(scaleBreak);
+            if (sort)
+                breaks.Sort((a, b) => a.m_dBegin.CompareTo(b.m_dBegin));
+            minBreakValue = breaks.Count > 0 ? breaks[0].m_dBegin : double.NaN;
+            maxBreakValue = breaks.Count > 0 ? breaks[breaks.Count - 1].m_dEnd : double.NaN;
+            return breaks;
+        }
+
+        /// <summary>The first and the last enabled scale break in the axis' range and the coordinates of their starts
+        /// (left as given when there is none).</summary>
+        internal void CME(ref ScaleBreak firstBreak, ref ScaleBreak lastBreak, ref float firstBreakPos, ref float lastBreakPos)
+        {
+            double first, last;
+            List<ScaleBreak> breaks = BME(m_dMinimum, m_dMaximum, out first, out last, true);
+            if (breaks.Count == 0)
+                return;
+            firstBreak = breaks[0];
+            lastBreak = breaks[breaks.Count - 1];
+            firstBreakPos = ValueToCoord(firstBreak.m_dBegin, false);
+            lastBreakPos = ValueToCoord(lastBreak.m_dBegin, false);
+        }
+
+        /// <summary>The visible custom ticks within minimum..maximum: their values, whether each has a grid line
+        /// (tickIsBold), their lengths and colours, and the longest length.</summary>
+        internal double[] ULE(double minimum, double maximum, out bool[] tickIsBold, out double[] lengths, out int[] colors,
+            bool drawGrid, bool drawAxis, out double maxLength)
+        {
+            List<CustomAxisTick> ticks = new List<CustomAxisTick>();
+            if (m_listCustomAxisTicks != null)
+                foreach (CustomAxisTick tick in m_listCustomAxisTicks)
+                    if (tick != null && tick.m_bVisible && minimum <= tick.m_dValue && tick.m_dValue <= maximum)
+                        ticks.Add(tick);
+            double[] values = new double[ticks.Count];
+            tickIsBold = new bool[ticks.Count];
+            lengths = new double[ticks.Count];
+            colors = new int[ticks.Count];
+            maxLength = 0;
+            for (int i = 0; i < ticks.Count; i++)
+            {
+                values[i] = ticks[i].m_dValue;
+                tickIsBold[i] = ticks[i].m_style != CustomTickStyle.Tick;
+                lengths[i] = ticks[i].m_iLength;
+                colors[i] = ticks[i].m_color.ToArgb();
+                maxLength = Math.Max(maxLength, lengths[i]);
+            }
+            return values;
+        }
+
         internal ScaleBreak EME(double value)
         {
             return FindScaleBreakAtValue(value);
@@ -598,5 +666,14 @@ namespace Arction.WinForms.Charting.Axes
         {
             return (int)Math.Ceiling(GetLabelsHeight(axisLayout, axisIndex, measureText != null ? new LightningChartUltimate.MeasureTextHandler(measureText) : null, axisLength));
         }
+
+        /// <summary>The axis' view port in the chart (none in this build: the graph area is used).</summary>
+        internal AxisXViewport m_viewport;
+
+        /// <summary>The scale of the axis' two parts (1: values map to pixels through the axis range).</summary>
+        internal AxisXScaleInfoPair m_scaleInfo = new AxisXScaleInfoPair();
+
+        /// <summary>The laid out scale break segments of the axis (none until the axis lays breaks out).</summary>
+        internal AxisXScaleBreakLayout m_scaleBreakLayout = new AxisXScaleBreakLayout();
     }
 }

@@ -11,10 +11,26 @@ namespace Arction.WinForms.Charting.Series3D
 {
     public abstract partial class SeriesBase3D
     {
+        /// <summary>A mouse event with the mouse's world ray (EFC with a hit test).</summary>
+        internal override bool HandleMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType type, Ray ray, MouseCoordinateSpace space)
+        {
+            return EFC(e, type, ray, A.MB.F);
+        }
+
+        /// <summary>The highlight was applied on the series' last draw (the chart sets it).</summary>
+        [System.NonSerialized]
+        internal bool AB;
+
         /// <summary>The Y axis the series is bound to, where the view reads the series' value units.</summary>
         internal Axis3DBase ValueAxis
         {
             get { return AZ; }
+        }
+
+        /// <summary>The bound axes are looked up in the view (CheckAxisValues), under the view's name.</summary>
+        internal void ResolveAxes()
+        {
+            CheckAxisValues();
         }
 
         /// <summary>The view the series belongs to is set (YEC), under the view's name.</summary>

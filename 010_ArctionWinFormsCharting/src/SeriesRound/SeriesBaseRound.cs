@@ -51,6 +51,10 @@ namespace Arction.WinForms.Charting.SeriesRound
         [NonSerialized]
         internal LegendBoxMouseObject m_legendboxMO;
 
+        /// <summary>The highlight was applied on the series' last draw (the chart sets it; written for this build).</summary>
+        [NonSerialized]
+        internal bool AB;
+
         /// <summary>
         /// Owner view.
         /// </summary>

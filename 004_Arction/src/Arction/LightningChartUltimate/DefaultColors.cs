@@ -150,9 +150,6 @@ namespace Arction.WinForms.Charting
 		[Description("Legend box text color")]
 		public static Color LegendBoxText = Color.White;
 
-		// The legend box's value and unit labels take the text color (written for this build from the chart's defaults).
-		public static Color LegendBoxValueLabels = LegendBoxText;
-
 		[Description("Legend box category text color")]
 		public static Color LegendBoxCategory = Color.White;
 
@@ -193,9 +190,6 @@ namespace Arction.WinForms.Charting
 		[Description("Axis major division tick color")]
 		public static Color AxisMajorDivTick = Color.FromArgb(200, 255, 255, 255);
 
-		[Description("Axis major division tick color, 3D")]
-		public static Color AxisMajorDivTick3D = AxisMajorDivTick;
-
 		[Description("Bar series color.")]
 		public static Color Bars = Color.FromArgb(180, Color.Orange);
 
@@ -224,10 +218,18 @@ namespace Arction.WinForms.Charting
 		[Description("Annotation arrow color")]
 		public static Color AnnotationArrow = Color.Goldenrod;
 
+		// The legend box's value and unit labels take the text color (written for this build from the chart's defaults).
+		public static Color LegendBoxValueLabels = LegendBoxText;
+
+		[Description("Axis major division tick color, 3D")]
+		public static Color AxisMajorDivTick3D = AxisMajorDivTick;
+
 		// The annotations' fill and text colors under the chart's names (written for this build from the
 		// annotation's own defaults: MakeNewFill and the text style's black).
 		public static Color AnnotFill = Color.FromArgb(255, 255, 255, 192);
+
 		public static Color AnnotFillGradient = Color.FromArgb(255, 255, 128, 0);
+
 		public static Color Annottext = Color.Black;
 
 		[Description("Line series cursor color")]

@@ -590,22 +590,6 @@ namespace Arction.WinForms.Charting.Views.View3D
         [NonSerialized]
         internal TextureWrapMode m_textureWrapMode = TextureWrapMode.Border;
 
-        /// <summary>The engine's meshes of the fill and of the wireframe, under the chart's names.</summary>
-        internal EngineMesh CZ
-        {
-            get { return m_engineMeshModel; }
-        }
-
-        internal EngineMesh DZ
-        {
-            get { return m_engineMeshWireframe; }
-        }
-
-        /// <summary>The texture addressing the chart sets for the model (Border, the model's only wrap mode).</summary>
-        internal TextureAddress UY
-        {
-            get { return TextureAddress.Border; }
-        }
         #endregion private constructors and members
 
         #region internal constructors and members
@@ -1202,6 +1186,28 @@ namespace Arction.WinForms.Charting.Views.View3D
             // comes from display coordinates scaled by the view dimensions. Mouse picking inverts
             // this matrix, so the two must stay in step.
             m_matrixMesh = mScaling * mRotation * Matrix.Translation(coordX, coordY, coordZ); 
+        }
+
+        /// <summary>The axes the model is bound to, under the 3D view's names.</summary>
+        internal Axis3DBase AssignedXAxis
+        {
+            get { return m_axisX; }
+        }
+
+        internal Axis3DBase AssignedYAxis
+        {
+            get { return m_axisY; }
+        }
+
+        internal Axis3DBase AssignedZAxis
+        {
+            get { return m_axisZ; }
+        }
+
+        /// <summary>The bound axes are looked up in the view (GetAxisBindList).</summary>
+        internal void ResolveAxes(View3D view)
+        {
+            GetAxisBindList();
         }
 
         private void GetAxisBindList()

@@ -31,10 +31,9 @@ namespace Arction.WinForms.Charting.Views.View3D
             return corners;
         }
 
-        /// <summary>The screen place of a world point.</summary>
-        internal Vector2 WorldToViewProjection(Vector3 world, bool dipCorrected)
+        internal Vector2 WorldToViewProjection(Vector3 world, bool unused)
         {
-            return SVD(world, dipCorrected);
+            return SVD(world, unused);
         }
 
         /// <summary>A touch pan starts at the place, as a mouse pan does.</summary>

@@ -82,18 +82,6 @@ namespace Arction.WinForms.Charting.Views.View3D
             get { return ref m_vWallDirection; }
         }
 
-        /// <summary>The wall's distance from the camera, which the renderer works out for the wall order.</summary>
-        internal ref float WBB
-        {
-            get { return ref m_fCameraDistance; }
-        }
-
-        /// <summary>The wall's draw data, under the chart's name.</summary>
-        internal Arction.RenderingEngine.DrawData RBB
-        {
-            get { return m_wallDrawData as Arction.RenderingEngine.DrawData; }
-        }
-
         /// <summary>The axes along the wall's two dimensions, under the 3D axes' names.</summary>
         internal Axis3DBase JWD()
         {
@@ -105,11 +93,6 @@ namespace Arction.WinForms.Charting.Views.View3D
             return GetAxisYReferenceByWall();
         }
 
-        /// <summary>The wall faces away from the camera (IsWallBehindCamera), under the chart's name.</summary>
-        internal bool SWD(Vector3 camera)
-        {
-            return IsWallBehindCamera(camera);
-        }
         internal bool m_bAutoHide = true;
         internal float m_fThickness = 2;
         internal Material3D m_material;
@@ -1759,6 +1742,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// Stores the ray so the parameterless IsMouseOver override tests against the ray of the
         /// current mouse event. Call this before that override.
         /// </summary>
+        /// <summary>A mouse event with the mouse's world ray (the wall's mouse-over test), under the 3D view's name.</summary>
+        internal override bool HandleMouseEvent(MouseEventArgs e, MouseEventType eType, SharpDX.Ray camray, MouseCoordinateSpace space)
+        {
+            return PerformMouseOver(e, eType, camray, Dirty.None);
+        }
+
         internal bool PerformMouseOver(MouseEventArgs e, MouseEventType eType, SharpDX.Ray camray, Dirty updateMask)
         {
             this.m_cameraRay = camray;
