@@ -1,4 +1,4 @@
-// Written for this build from its callers: the model's rebuild, wireframe colours and world matrix under
+// Written for this build from its callers: the model's meshes, rebuild, world matrix and texture addressing under
 // the names the main control's 3D frame (LightningChartUltimate.17.cs) uses.
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
@@ -15,6 +15,10 @@ namespace Arction.WinForms.Charting.Views.View3D
             UpdateGeometry();
         }
 
+        /// <summary>The fill and the wireframe mesh.</summary>
+        internal EngineMesh CZ { get { return m_engineMeshModel; } }
+        internal EngineMesh DZ { get { return m_engineMeshWireframe; } }
+
         /// <summary>The wireframe's colours follow the model's settings.</summary>
         internal void DSD()
         {
@@ -22,5 +26,10 @@ namespace Arction.WinForms.Charting.Views.View3D
         }
 
         internal Matrix HZ { get { return m_matrixMesh; } }
+
+        internal TextureAddress UY
+        {
+            get { return m_textureWrapMode == TextureWrapMode.Border ? TextureAddress.Border : TextureAddress.Wrap; }
+        }
     }
 }

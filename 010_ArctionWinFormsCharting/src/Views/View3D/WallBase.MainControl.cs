@@ -1,6 +1,7 @@
-// Written for this build from its callers: the wall's grid draw data, dirty state and rebuild under the
+// Written for this build from its callers: the wall's draw data, dirty state, rebuild and camera distance under the
 // names the main control's 3D frame (LightningChartUltimate.10/.12/.15.cs, LightningChartUltimate3D.cs) uses.
 using Arction.RenderingEngine;
+using SharpDX;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {
@@ -20,10 +21,19 @@ namespace Arction.WinForms.Charting.Views.View3D
             UpdateGraphicsData();
         }
 
-        /// <summary>The wall's major and minor grid lines of X and Y.</summary>
+        /// <summary>The wall's face, and its major and minor grid lines of X and Y.</summary>
+        internal DrawData RBB { get { return m_wallDrawData as DrawData; } }
         internal DrawData TBB { get { return m_majorGridXDrawData as DrawData; } }
         internal DrawData VBB { get { return m_minorGridXDrawData as DrawData; } }
         internal DrawData SBB { get { return m_majorGridYDrawData as DrawData; } }
         internal DrawData UBB { get { return m_minorGridYDrawData as DrawData; } }
+
+        /// <summary>The wall's distance from the camera, as the engine works it out.</summary>
+        internal ref float WBB { get { return ref m_fCameraDistance; } }
+
+        internal bool SWD(Vector3 camera)
+        {
+            return IsWallBehindCamera(camera);
+        }
     }
 }
