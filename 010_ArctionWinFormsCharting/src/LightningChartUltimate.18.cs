@@ -794,7 +794,7 @@ namespace Arction.WinForms.Charting
                 // Transform slice out!
                 m_rd.SetTransform(TransformState.World, translation);
 
-                RenderingEngineBase.Material mat = m_viewPie3D.m_material.m_material;
+                RenderingEngineBase.Material mat = ToEngineMaterial(m_viewPie3D.m_material.m_material);
                 Color color = mat.Emissive;
                 if (slice.IsHighlighted())
                 {

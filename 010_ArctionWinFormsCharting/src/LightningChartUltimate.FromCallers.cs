@@ -1211,6 +1211,23 @@ namespace Arction.WinForms.Charting
             CCD(rectangle, fill, false);
         }
 
+        /// <summary>The pie's Direct3D 9 material as the engine's material.</summary>
+        internal static RenderingEngineBase.Material ToEngineMaterial(SharpDX.Direct3D9.Material material)
+        {
+            RenderingEngineBase.Material result = new RenderingEngineBase.Material();
+            result.Diffuse = ColorOf(material.Diffuse);
+            result.Ambient = ColorOf(material.Ambient);
+            result.Specular = ColorOf(material.Specular);
+            result.Emissive = ColorOf(material.Emissive);
+            result.Power = material.Power;
+            return result;
+        }
+
+        private static ColorRD ColorOf(SharpDX.Mathematics.Interop.RawColor4 color)
+        {
+            return ColorRD.FromArgb((int)(color.A * 255), (int)(color.R * 255), (int)(color.G * 255), (int)(color.B * 255));
+        }
+
         /// <summary>RenderLegendBoxXY under the name its callers use.</summary>
         internal void FCD(int value)
         {

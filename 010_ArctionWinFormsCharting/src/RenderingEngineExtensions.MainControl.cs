@@ -96,6 +96,13 @@ namespace Arction.WinForms.Charting
             return rd.Make3DBarShape2DDrawData(center, size, (RenderingDefinitions.BarShape3D)(int)shape, color);
         }
 
+        /// <summary>A check box with a one pixel border (the other build passed the legend font, which the engine does
+        /// not take).</summary>
+        internal static void DrawCheckBox(this IRenderingEngine rd, int x, int y, int size, Font font, bool isChecked, ColorRD colorCheckBox, ColorRD colorCheckMark)
+        {
+            rd.DrawCheckBox(x, y, size, 1, isChecked, colorCheckBox, colorCheckMark);
+        }
+
         internal static DrawData MakeRectListDrawData(this IRenderingEngine rd, RectangleF[] rectangles, ColorRD color, ColorRD colorGradient, RenderingDefinitions.Direction gradientDirection, float borderWidth, ColorRD borderColor)
         {
             return rd.MakeRectListDrawData(System.Array.ConvertAll(rectangles, r => (RectangleRD)r), color, colorGradient, gradientDirection, borderWidth, borderColor);

@@ -12,7 +12,7 @@ namespace Arction.WinForms.Charting.EventMarkers
     /// </summary>
     [Serializable]
     [Description("Smith chart event marker class.")]
-    public class SmithEventMarker : RoundEventMarkerBase
+    public partial class SmithEventMarker : RoundEventMarkerBase
     {
         /// <summary>Real part of the position.</summary>
         internal double m_dReal;
