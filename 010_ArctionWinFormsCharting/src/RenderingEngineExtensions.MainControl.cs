@@ -103,6 +103,12 @@ namespace Arction.WinForms.Charting
             rd.DrawCheckBox(x, y, size, 1, isChecked, colorCheckBox, colorCheckMark);
         }
 
+        /// <summary>The other build's pie legend icon into the slice's draw data: this build's slice keeps its 3D
+        /// buffer there (ClassDrawData), which takes no engine draw data, so no icon is made.</summary>
+        internal static void MakeRectangle(this IRenderingEngine rd, PointFloat anchor, PointFloat center, float width, float height, float angle, ColorRD colorLeft, ColorRD colorRight, ref Views.ViewPie3D.ClassDrawData drawData)
+        {
+        }
+
         internal static DrawData MakeRectListDrawData(this IRenderingEngine rd, RectangleF[] rectangles, ColorRD color, ColorRD colorGradient, RenderingDefinitions.Direction gradientDirection, float borderWidth, ColorRD borderColor)
         {
             return rd.MakeRectListDrawData(System.Array.ConvertAll(rectangles, r => (RectangleRD)r), color, colorGradient, gradientDirection, borderWidth, borderColor);
