@@ -6,4 +6,11 @@ namespace Arction.WinForms.Charting
     {
         SeriesBase,
     }
+
+    /// <summary>Which chart errors make the views repaint (ViewBase asks the chart).</summary>
+    public enum ChartErrorReporting
+    {
+        None,
+        All,
+    }
 }

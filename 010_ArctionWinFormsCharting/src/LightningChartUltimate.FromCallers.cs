@@ -1239,6 +1239,44 @@ namespace Arction.WinForms.Charting
             return ColorRD.FromArgb((int)(color.A * 255), (int)(color.R * 255), (int)(color.G * 255), (int)(color.B * 255));
         }
 
+        /// <summary>The 3D line series' wide lines under Direct3D 9 (not used in this build).</summary>
+        internal bool m_bEnhancedLineWidth;
+
+        /// <summary>The active 3D view, through which the 3D series and rectangles turn mouse places into rays.</summary>
+        internal View3DBase m_rb
+        {
+            get { return RB; }
+        }
+
+        internal View3DBase D3dDevice
+        {
+            get { return RB; }
+        }
+
+        /// <summary>The view whose margin border the views' border colour sets (the active view).</summary>
+        internal ViewBase m_chartBorder
+        {
+            get { return m_ActiveViewObj; }
+        }
+
+        /// <summary>The views ask for the layout to be made again.</summary>
+        internal void ForceToRecalculateAreas()
+        {
+            InternalRecalculateLayout(false);
+        }
+
+        /// <summary>Which chart errors repaint the chart (every one in this build), and whether a mouse event left an
+        /// error to report (none are kept).</summary>
+        internal ChartErrorReporting ChrErrorReportingOption
+        {
+            get { return ChartErrorReporting.All; }
+        }
+
+        internal bool CheckChrErrorAfterMouseEvent
+        {
+            get { return false; }
+        }
+
         /// <summary>RenderLegendBoxXY under the name its callers use.</summary>
         internal void FCD(int value)
         {

@@ -36,6 +36,17 @@ namespace Arction.WinForms.Charting.Views.View3D
             return SVD(world, unused);
         }
 
+        /// <summary>The view ray through a screen place (VVD), under the names the 3D series and rectangles use.</summary>
+        internal Ray ProjectPointToRay(Vector2 point)
+        {
+            return VVD(point);
+        }
+
+        internal Ray GetRayFrom2DPoint(Vector2 point)
+        {
+            return VVD(point);
+        }
+
         /// <summary>A touch pan starts at the place, as a mouse pan does.</summary>
         internal void RGC(int x, int y, MouseButtonAction3D action)
         {
