@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting.Views.View3D
     /// viewport the box is projected to. Members written from their callers in the 3D view, the pie view and the
     /// chart's 3D frame (011 and 025 call some of them by other names; those are forwarders here).
     /// </summary>
-    public abstract class View3DBase : ViewBase
+    public abstract partial class View3DBase : ViewBase
     {
         /// <summary>Size of the 3D box in world units (width X, height Y, depth Z).</summary>
         internal PointFloatXYZ m_dimensions;
