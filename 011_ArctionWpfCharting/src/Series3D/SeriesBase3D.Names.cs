@@ -277,6 +277,35 @@ namespace Arction.Wpf.Charting.Series3D
         /// <summary>Whether data cursors track the series.</summary>
         internal bool m_bEnableCursorTracking = true;
 
+        /// <summary>The series' legend box entry (its check box and title bounds; 011's cjktm, 025's GIB).</summary>
+        internal Views.LegendBoxMouseObject cjktm
+        {
+            get { return legendBoxObject; }
+        }
+
+        internal Views.LegendBoxMouseObject GIB
+        {
+            get { return legendBoxObject; }
+        }
+
+        /// <summary>The legend box icon's draw data (built once; 011's cjktn, 025's FIB).</summary>
+        [System.NonSerialized] internal Arction.RenderingEngine.DrawData cjktn;
+
+        internal Arction.RenderingEngine.DrawData FIB
+        {
+            get { return cjktn; }
+            set { cjktn = value; }
+        }
+
+        /// <summary>The series is highlighted from its legend box entry.</summary>
+        [System.NonSerialized] internal bool m_bLegendHighlight;
+
+        /// <summary>The series' title and legend box entry are laid out again.</summary>
+        internal void SetTitleAndLegendDirty()
+        {
+            ChildPropertyChanged(this, this, 0u, "");
+        }
+
         /// <summary>Set by the view while the mouse is over the series.</summary>
         internal bool m_bMouseHighlighted;
 

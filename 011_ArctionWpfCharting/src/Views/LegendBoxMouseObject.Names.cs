@@ -32,6 +32,24 @@ namespace Arction.Wpf.Charting.Views
             set { m_titleRect = value; }
         }
 
+        /// <summary>The check box and title bounds as the 3D legends' drawing sets them (011's names).</summary>
+        internal Arction.RenderingDefinitions.RectangleRD vufjs
+        {
+            get { return new Arction.RenderingDefinitions.RectangleRD(m_squareRect.X, m_squareRect.Y, m_squareRect.Width, m_squareRect.Height); }
+            set { m_squareRect = ToRectangle(value); }
+        }
+
+        internal Arction.RenderingDefinitions.RectangleRD vufjt
+        {
+            get { return new Arction.RenderingDefinitions.RectangleRD(m_titleRect.X, m_titleRect.Y, m_titleRect.Width, m_titleRect.Height); }
+            set { m_titleRect = ToRectangle(value); }
+        }
+
+        private static Rectangle ToRectangle(Arction.RenderingDefinitions.RectangleRD rect)
+        {
+            return new Rectangle((int)System.Math.Round(rect.X), (int)System.Math.Round(rect.Y), (int)System.Math.Round(rect.Width), (int)System.Math.Round(rect.Height));
+        }
+
         internal bool H(int x, int y, LegendBoxBase legendBox, ViewBase view)
         {
             return OnMouseOver(x, y, legendBox, view);

@@ -1,4 +1,7 @@
-// Written from its callers (025's 3D pie drawing): a pie slice's place in the drawing order.
+// Written from its callers (the chart's 3D pie drawing sorts the slices' draw infos by depth and draws them): a pie
+// slice's engine draw data, its middle and rim points, its index and the slice.
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Views.ViewPie3D;
 using SharpDX;
 
 namespace A
@@ -6,22 +9,35 @@ namespace A
     internal class YK
     {
         /// <summary>The slice's draw data.</summary>
-        internal Arction.RenderingEngine.DrawData A;
+        internal DrawData A;
 
-        /// <summary>The slice's middle point and outer rim point (world coordinates).</summary>
+        /// <summary>The slice's middle point (world, explode offset included), as seen from the camera.</summary>
         internal Vector3 F;
+
+        /// <summary>The slice's outer rim point at its middle angle (world, explode offset included).</summary>
         internal Vector3 H;
 
-        /// <summary>How many of the two points lie on the camera's side (0..2), set by L.</summary>
+        /// <summary>The slice's index in the pie (the tie-breaker of the depth order).</summary>
         internal int I;
 
         /// <summary>The slice.</summary>
-        internal Arction.Wpf.Charting.Views.ViewPie3D.PieSlice J;
+        internal PieSlice J;
 
-        /// <summary>Updates I for the camera's viewing vector.</summary>
-        internal void L(Vector3 cameraVector)
+        /// <summary>The middle and rim points without the camera (set when the slice's geometry is built).</summary>
+        internal Vector3 m_middle;
+        internal Vector3 m_rim;
+
+        internal YK(PieSlice slice)
         {
-            I = (Vector3.Dot(F, cameraVector) > 0 ? 1 : 0) + (Vector3.Dot(H, cameraVector) > 0 ? 1 : 0);
+            J = slice;
+        }
+
+        /// <summary>Takes the camera location: the points the depth order compares are made relative to it.</summary>
+        internal void L(Vector3 cameraLocation)
+        {
+            Vector3 offset = J != null && J.m_bExplode ? J.m_exVector : Vector3.Zero;
+            F = m_middle + offset;
+            H = m_rim + offset;
         }
     }
 }

@@ -53,6 +53,105 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             get { return m_colVector; }
         }
 
+        /// <summary>The slice's engine draw info (draw data, middle and rim points) the chart's pie drawing sorts.</summary>
+        [NonSerialized]
+        internal global::A.YK EAC;
+
+        /// <summary>The explode offset shown while highlighted, the label positions and the geometry flag (025's names).</summary>
+        internal bool FAC
+        {
+            get { return m_bUpdateRequired || EAC == null || EAC.A == null; }
+        }
+
+        internal Vector3 ZZB
+        {
+            get { return m_exVector; }
+        }
+
+        internal Vector3 AAC
+        {
+            get { return m_labelPosition; }
+        }
+
+        internal Vector3 BAC
+        {
+            get { return m_outerLabelPosition; }
+        }
+
+        /// <summary>The slice's legend box entry (its check box and title bounds; 011's cjktm, 025's GIB).</summary>
+        internal LegendBoxMouseObject cjktm
+        {
+            get { return m_legendBoxMouseObject; }
+        }
+
+        internal LegendBoxMouseObject GIB
+        {
+            get { return m_legendBoxMouseObject; }
+        }
+
+        /// <summary>The legend box icon's draw data (built once) and its colour.</summary>
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData m_drawDataIcon;
+
+        internal Arction.RenderingEngine.DrawData FIB
+        {
+            get { return m_drawDataIcon; }
+            set { m_drawDataIcon = value; }
+        }
+
+        internal Arction.RenderingDefinitions.ColorRD m_legendIconColor
+        {
+            get { return m_colorPie; }
+        }
+
+        /// <summary>The slice is drawn highlighted in this frame.</summary>
+        [NonSerialized]
+        internal bool HB;
+
+        /// <summary>The slice is highlighted from its legend box entry.</summary>
+        [NonSerialized]
+        internal bool m_bLegendHighlight;
+
+        /// <summary>The legend box is laid out again when the slice's index is set.</summary>
+        [NonSerialized]
+        internal bool m_bInvalidateViewLegendBoxWhenIndexSet;
+
+        /// <summary>The slice colour as a theme sets it (kept with m_colorPie).</summary>
+        internal System.Windows.Media.Color m_colorPieUI
+        {
+            get { return System.Windows.Media.Color.FromArgb(m_colorPie.A, m_colorPie.R, m_colorPie.G, m_colorPie.B); }
+            set { m_colorPie = System.Drawing.Color.FromArgb(value.A, value.R, value.G, value.B); }
+        }
+
+        /// <summary>
+        /// Builds the slice's engine draw data (pie or donut slice) and its middle and rim points; nothing while the
+        /// slice is not in a chart with a renderer.
+        /// </summary>
+        internal void BuildEngineDrawData(float radius, float innerRadius, float height, float rounding, int sectors, int roundSegments, double startAngle, double endAngle)
+        {
+            if (EAC == null)
+                EAC = new global::A.YK(this);
+            if (EAC.A != null)
+            {
+                EAC.A.DisposeDrawData();
+                EAC.A = null;
+            }
+            double middleAngle = (startAngle + endAngle) / 2.0;
+            Matrix rotation = Matrix.RotationY((float)middleAngle);
+            EAC.m_rim = Vector3.TransformCoordinate(new Vector3(radius, 0, 0), rotation);
+            EAC.m_middle = Vector3.TransformCoordinate(new Vector3(innerRadius > 0 ? (radius + innerRadius) / 2f : radius / 2f, 0, 0), rotation);
+            if (m_ownerView != null && m_ownerView.m_listPieItems != null)
+                EAC.I = m_ownerView.m_listPieItems.IndexOf(this);
+            LightningChart chart = m_chart;
+            if (chart == null || chart.m_rd == null)
+                return;
+            Vector3 vectorCenter, vectorStart, vectorEnd;
+            if (innerRadius > 0f)
+                EAC.A = chart.m_rd.MakePieSliceDrawData3DTorus(radius, innerRadius, height, rounding, sectors, roundSegments, startAngle, endAngle, Vector3.Zero, m_colorPie, out vectorCenter, out vectorStart, out vectorEnd);
+            else
+                EAC.A = chart.m_rd.MakePieSliceDrawData3D(radius, height, rounding, sectors, roundSegments, startAngle, endAngle, Vector3.Zero, m_colorPie, out vectorCenter, out vectorStart, out vectorEnd);
+        }
+
         /// <summary>Records a change, marks the geometry for rebuilding and tells the owners.</summary>
         internal void AddChangedFlags(uint flags)
         {

@@ -42,6 +42,34 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             get { return totalValue; }
         }
 
+        /// <summary>The sum of the slice values (MAC) and the slice count (LAC) the chart's pie drawing reads.</summary>
+        internal double MAC
+        {
+            get { return totalValue; }
+        }
+
+        internal int LAC
+        {
+            get { return m_listPieItems != null ? m_listPieItems.Count : 0; }
+        }
+
+        /// <summary>The slice count changed since the previous check (the slices' draw data is then rebuilt by PYC).</summary>
+        internal bool XGE()
+        {
+            return IsCountOfItemsChanged();
+        }
+
+        internal void PYC()
+        {
+            OnViewDataChanged();
+        }
+
+        /// <summary>Sums the slice values again before the slices are drawn.</summary>
+        internal void WGE()
+        {
+            NormalizePieValues();
+        }
+
         /// <summary>Sums the slice values again and attaches new slices.</summary>
         internal void UpdateSum()
         {

@@ -519,6 +519,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
                         int iRoundingSegments = (int)(fRounding * 4f) + 2;
                         m_primitivesModel.m_mainColumnPieContainer = DrawRoutines.CreateDonutSlice(fRadius, fInnerRadius, fHeight, fRounding, iSlices, iRoundingSegments, dStartAngle, dEndAngle, new Vector3(0, 0, 0), m_colorPie,
                             out m_primitivesModel.m_topContainer, out m_primitivesModel.m_sideContainer, out m_primitivesModel.m_bottomContainer);
+                        BuildEngineDrawData(fRadius, fInnerRadius, fHeight, fRounding, iSlices, iRoundingSegments, dStartAngle, dEndAngle);
                         break;
                     }
                 case PieStyle3D.Pie:
@@ -528,6 +529,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
                         int iRoundingSegments = (int)(fRounding * 4f) + 2;
                         m_primitivesModel.m_mainColumnPieContainer = DrawRoutines.CreatePieSlice(fRadius, fHeight, fRounding, iSlices, iRoundingSegments, dStartAngle, dEndAngle, new Vector3(0, 0, 0), m_colorPie,
                             out m_primitivesModel.m_topContainer, out m_primitivesModel.m_sideContainer, out m_primitivesModel.m_bottomContainer);
+                        BuildEngineDrawData(fRadius, 0f, fHeight, fRounding, iSlices, iRoundingSegments, dStartAngle, dEndAngle);
                         break;
                     }
             }
