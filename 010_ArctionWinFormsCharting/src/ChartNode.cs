@@ -16,7 +16,6 @@ using Arction.Licensing;
 using Arction.RenderingEngine;
 using Arction.RenderingEngine9;
 using Arction.RenderingEngine11;
-using Arction.DirectX;
 using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.TypeConverters;
 
@@ -31,7 +30,7 @@ namespace Arction.WinForms.Charting
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[Description("Chart base node")]
-	public class ChartNode : IChartNode, System.IDisposable, JE
+	public partial class ChartNode : IChartNode, System.IDisposable, JE
     {
 		/// <summary>
 		/// Read from the string table when the type is first used.
@@ -59,7 +58,7 @@ namespace Arction.WinForms.Charting
 		#region IDisposable_IMPLEMENTATION
 
 		/// <summary>Dispose</summary>
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			GC.SuppressFinalize(this);
 			Dispose(true);
@@ -92,7 +91,7 @@ namespace Arction.WinForms.Charting
 
         void JE.WEC(object object_new_Or_changed, object chartNodeElement, uint dimension_uiOrChildIndex, string tag)
 		{
-			ReportChange(object_new_Or_changed, chartNodeElement, dimension_uiOrChildIndex, tag);
+			WEC(object_new_Or_changed, chartNodeElement, dimension_uiOrChildIndex, tag);
 		}
 
 		/// <summary>Reports a change to the owner node</summary>
@@ -130,7 +129,7 @@ namespace Arction.WinForms.Charting
 
         bool JE.YEC(JE parent)
         {
-            return SetParent(parent);
+            return YEC(parent);
         }
         /// <summary>Sets the parent for chartNode.</summary>
         /// <remarks>Sets new parent node for this node</remarks>
@@ -472,6 +471,12 @@ namespace Arction.WinForms.Charting
 		/// <summary>The based chart</summary>
 		[NonSerialized]
 		internal LightningChartUltimate m_chart;
+
+		/// <summary>The chart this node belongs to (written for this build: the nodes read it by this name).</summary>
+		internal LightningChartUltimate O
+		{
+			get { return m_chart; }
+		}
 		#endregion
 
 		/// <summary>

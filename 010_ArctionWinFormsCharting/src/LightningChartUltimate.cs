@@ -34,6 +34,7 @@ using Arction.WinForms.Charting.Views.ViewRound;
 using Arction.WinForms.Charting.Views.ViewSmith;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.SeriesXY;
+using Arction.RenderingEngineGDI;
 
 namespace Arction.WinForms.Charting
 {
@@ -114,12 +115,12 @@ namespace Arction.WinForms.Charting
             m_iTotalChartCount = iCount;
 
             // The event is raised only when asked for and when there is at least one subscriber.
-            if ( bRaiseEvent && TotalChartCountChanged != null ) {
+            if ( bRaiseEvent && YK != null ) {
                 TotalChartCountChangedEventArgs eventArgs;
                 eventArgs = new TotalChartCountChangedEventArgs();
                 eventArgs.Count = m_iTotalChartCount;
 
-                this.TotalChartCountChanged( this, eventArgs);
+                YK( this, eventArgs);
             }
         }
 

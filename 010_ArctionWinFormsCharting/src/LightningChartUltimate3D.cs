@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Arction.WinForms.Charting;
-using Arction.WinForms.Charting.ChartTools;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Views.View3D;
@@ -12,11 +11,9 @@ using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
 
 using SharpDX.Mathematics.Interop;
-using SharpDX.Mathematics;
+using SharpDX;
+using Light3D = Arction.RenderingDefinitions.Light3D;
 
-using PointF = Arction.RenderingDefinitions.PointF;
-using Graphics = Arction.WinForms.Charting.Backends.GDIPlus.Graphics;
-using Color = Arction.WinForms.Charting.Color;
 
 namespace Arction.WinForms.Charting
 {

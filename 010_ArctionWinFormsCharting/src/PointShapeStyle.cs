@@ -6,9 +6,8 @@ using System.ComponentModel;
 using Arction.WinForms.Charting.Axes;
 using A;
 using System.Drawing.Imaging;
-using Arction.Utility;
 using Arction.WinForms.Charting.TypeConverters;
-using Arction.WinForms.Charting.ConfigSupport;
+using Arction.RenderingDefinitions;
 #endregion
 
 namespace Arction.WinForms.Charting

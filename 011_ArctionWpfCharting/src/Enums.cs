@@ -1838,6 +1838,32 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
+    /// The error page an XY view has shown (the frame pipeline clears it when the view is drawn).
+    /// </summary>
+    internal enum ErrorPage
+    {
+        None = 0,
+    }
+
+    /// <summary>
+    /// When a mouse move repaints the chart: always, or only when an object is being moved.
+    /// </summary>
+    public enum ForceRepaintOnMouseMoveMode
+    {
+        Auto = 0,
+        AlwaysRepaint = 1,
+    }
+
+    /// <summary>
+    /// How the GDI output of a print is prepared (the printers' m_gTriggerDCRedir).
+    /// </summary>
+    internal enum GDIPreEnableStyle
+    {
+        None = 0,
+        ForImagePrinting = 1,
+    }
+
+    /// <summary>
     /// What a right-to-left mouse drag does in the 3D view.
     /// </summary>
     public enum RightToLeftZoomAction3D

@@ -1160,6 +1160,13 @@ namespace Arction.RenderingDefinitions
 	/// Border type.
 	/// </summary>
 	[Description("Border type.")]
+	/// <summary>
+	/// The renderer as the chart's nodes are prepared for it (the event markers' Init); the callers name no member.
+	/// </summary>
+	public interface CRenderingInterface
+	{
+	}
+
 	public enum BorderType
 	{
 		/// <summary>
@@ -2046,8 +2053,17 @@ namespace Arction.RenderingDefinitions
 		Color = Fill,
 		BorderColor = Border,
 		PointLineZero = 9,
-		// The charts' other names of the same targets (the GDI painters of 011 and 025).
+		// Names the WinForms chart's files of other builds use (second names, and the targets they add).
+		Nothing = None,
+		Off = None,
 		FillColor = Fill,
+		Outline = Border,
+		Halo = GradientColor2,
+		PointShape = UsePointShapeDataColor,
+		Point1 = Fill01,
+		Everything = 10,
+		AutoColor = 11,
+		// The charts' other names of the same targets (the GDI painters of 011 and 025).
 		TailColor = GradientColor2,
 		TailFillColor = GradientColor3,
 		LineTop = GradientColor2,
@@ -2122,6 +2138,44 @@ namespace Arction.RenderingDefinitions
 				angle += 2 * Math.PI;
 			}
 			return angle;
+		}
+
+		/// <summary>
+		/// The NaN point under the name the WinForms chart uses.
+		/// </summary>
+		public static readonly PointFloat NaNPoint = NaN;
+
+		/// <summary>
+		/// Distance from the origin.
+		/// </summary>
+		public double Length()
+		{
+			return Math.Sqrt(LengthSquared());
+		}
+
+		public double LengthSquared()
+		{
+			return (double)X * X + (double)Y * Y;
+		}
+
+		/// <summary>
+		/// Direction from the origin in radians, from -π to π.
+		/// </summary>
+		public double Angle
+		{
+			get { return Math.Atan2(Y, X); }
+		}
+
+		/// <summary>
+		/// Turns the point about the origin by the angle in radians, counter-clockwise with Y up (as FromAngle).
+		/// </summary>
+		public void Rotate(float angle)
+		{
+			double cos = Math.Cos(angle);
+			double sin = Math.Sin(angle);
+			float x = (float)(X * cos - Y * sin);
+			Y = (float)(X * sin + Y * cos);
+			X = x;
 		}
 
 		public static PointFloat operator +(PointFloat p1, PointFloat p2)
@@ -2753,6 +2807,10 @@ namespace Arction.RenderingDefinitions
 		public PointFloat High;
 		public PointFloat Low;
 		public bool CloseAboveOpen;
+		// Index, transaction and volume of the point (the WinForms chart's stock series keeps them here).
+		public int Index;
+		public double Transaction;
+		public double Volume;
 	}
 
 	/// <summary>
@@ -2879,6 +2937,18 @@ namespace Arction.RenderingDefinitions
 		Edge = 1,
 		[Description("Edge lines drawn as a tube.")]
 		EdgeTube = 2,
+		// The states of the 3D view's zoom box that the WinForms chart keeps in the same type (written for it from
+		// its uses).
+		[Description("Zoom box hidden.")]
+		Invisible = 3,
+		[Description("Zoom box over the zoom zone.")]
+		ZoomInZone = 4,
+		[Description("Zoom box in the XY plane.")]
+		ZoomXY = 5,
+		[Description("Cross around the zoom area.")]
+		CrossAroundArea = 6,
+		[Description("Zoom done.")]
+		ZoomDone = 7,
 		// The charts' 3D views name the styles by the zoom they draw: a box of the new range (Box, Range), a
 		// shrinking cross when zooming out (CrossShrinking, Zoom), none yet (Default, NONE).
 		Box = EdgeTube,

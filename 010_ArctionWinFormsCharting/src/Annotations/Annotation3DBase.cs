@@ -1,11 +1,12 @@
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Views.View3D;
-using SharpDX.Mathematics;
+using SharpDX;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Threading;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Annotations
 {

@@ -2,18 +2,15 @@ using System.Runtime.Serialization;
 using A;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
-using Arction.WinForms.Charting.Labels.AxisLabels;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views.View3D;
-using SharpDX.Mathematics;
+using SharpDX;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using AB;
-using AC;
 using Color = System.Drawing.Color;
 using Rectangle = System.Drawing.Rectangle;
 
@@ -1890,5 +1887,207 @@ namespace Arction.WinForms.Charting.Axes
 			OuterClicked = 2,
 			InnerClicked = 3,
 		}
+
+		#region Conversions and ticks under the names the 3D view's files use
+		// Written for this build from their callers: files of several builds name the value <-> world coordinate
+		// mapping (ValueToWorldCoord / WorldCoordToValue, between -scale/2 and scale/2 along the axis) differently.
+
+		/// <summary>Value to world coordinate (the view's walls, models and annotations call it so).</summary>
+		internal float VauleToDisplayCoord3d(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal float transformCoordFromAxisToWorldPos(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal float GetLogicalToPhysicalCoordinate(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal float UHE(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal float GetDimensionValueLog(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal float MapValueY(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal float ValueToCoordinate(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		internal double ValueToCoordRelative(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		/// <summary>Value (graph coordinate) to world (physical) coordinate.</summary>
+		internal double ConvertGraphRangeCoordinateToPhysicalCoordinate(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		/// <summary>World (physical) coordinate to value (graph coordinate).</summary>
+		internal double ConvertPhysicalRangeCoordinateToGraphCoordinate(double worldCoord, double worldScale)
+		{
+			return WorldCoordToValue(worldCoord, worldScale);
+		}
+
+		/// <summary>Value to the scene coordinate in which the annotations are dragged.</summary>
+		internal float CoordToZeroTo1Range(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		/// <summary>Scene coordinate in which the annotations are dragged back to a value.</summary>
+		internal double ZeroTo1RangeToCoord(double worldCoord, double worldScale)
+		{
+			return WorldCoordToValue(worldCoord, worldScale);
+		}
+
+		/// <summary>A value in data space to the world coordinate (the bar series' name for it).</summary>
+		internal double UnscaleDistanceToWorldCoordinate(double value, double worldScale)
+		{
+			return ValueToWorldCoord(value, worldScale);
+		}
+
+		/// <summary>The axis keeps no scaling state beyond its range: nothing to reset.</summary>
+		internal void ResetScalingInversingRelatedValues()
+		{
+		}
+
+		/// <summary>The minimum on the axis's own scale (its logarithm on a logarithmic axis).</summary>
+		internal double m_dAxisMinValueInternal
+		{
+			get { return m_scaleType == ScaleType.Linear ? m_dMinimum : calculateAxisLogarithmicValue(m_dMinimum); }
+		}
+
+		/// <summary>The maximum on the axis's own scale (its logarithm on a logarithmic axis).</summary>
+		internal double m_dAxisMaxValueInternal
+		{
+			get { return m_scaleType == ScaleType.Linear ? m_dMaximum : calculateAxisLogarithmicValue(m_dMaximum); }
+		}
+
+		/// <summary>Values of the minor ticks, kept beside the major ones (m_tickValues).</summary>
+		[NonSerialized]
+		internal double[] m_minorTickValues;
+
+		/// <summary>The custom ticks, under the name the walls search them by.</summary>
+		internal List<CustomAxisTick> m_customTickValues
+		{
+			get { return m_listCustomAxisTicks; }
+		}
+
+		/// <summary>The major tick values, under the names the walls read them by.</summary>
+		internal double[] m_majorTickValues
+		{
+			get { return m_tickValues; }
+			set { m_tickValues = value; }
+		}
+
+		internal double[] VerticesMajor
+		{
+			get { return m_tickValues; }
+		}
+
+		internal double[] VerticesMinor
+		{
+			get { return m_minorTickValues; }
+		}
+
+		/// <summary>The custom ticks, under the name the walls read them by.</summary>
+		internal List<CustomAxisTick> m_ticksCustom
+		{
+			get { return m_listCustomAxisTicks; }
+		}
+		#endregion
+		#region What the chart draws for the axis, written for this build from the chart's drawing code
+		/// <summary>Parts of the axis that are highlighted.</summary>
+		internal enum HighlightPart
+		{
+			None = 0,
+			Body = 1,
+			Nib1 = 2,
+			Nib2 = 3,
+		}
+
+		/// <summary>Parts of the axis's drag nibs under the mouse.</summary>
+		internal enum NibHighlightPart
+		{
+			None = 0,
+			Body = 1,
+			Nib1 = 2,
+			Nib2 = 3,
+		}
+
+		[NonSerialized]
+		internal HighlightPart m_Highlight = HighlightPart.None;
+		[NonSerialized]
+		internal NibHighlightPart m_NibHighlight = NibHighlightPart.None;
+
+		/// <summary>The axis's body and nib geometry must be built again.</summary>
+		[NonSerialized]
+		internal bool AxisNeedsUpdate = true;
+
+		/// <summary>Draw data of the axis body, its two nibs and its major and minor ticks.</summary>
+		[NonSerialized]
+		internal DrawData m_axisBodyDrawData;
+		[NonSerialized]
+		internal DrawData m_axisNibDrawData1;
+		[NonSerialized]
+		internal DrawData m_axisNibDrawData2;
+		[NonSerialized]
+		internal DrawData m_axisMajorTicksDrawData;
+		[NonSerialized]
+		internal DrawData m_axisMinorTicksDrawData;
+
+		/// <summary>Text items of the title and units (and their shadows), and of the labels.</summary>
+		[NonSerialized]
+		internal BatchTextDrawItem m_axisTitle1DrawItem;
+		[NonSerialized]
+		internal BatchTextDrawItem m_title1ShadowDrawItem;
+		[NonSerialized]
+		internal BatchTextDrawItem m_units1DrawItem;
+		[NonSerialized]
+		internal BatchTextDrawItem m_units1ShadowDrawItem;
+		[NonSerialized]
+		internal List<BatchTextDrawItem> m_labelDrawItems = new List<BatchTextDrawItem>();
+
+		/// <summary>Values of the major and minor divisions as last drawn.</summary>
+		[NonSerialized]
+		internal double[] m_divTickPositions;
+		[NonSerialized]
+		internal double[] m_subDivTickPositions;
+
+		/// <summary>Boxes of the nibs for the mouse.</summary>
+		[NonSerialized]
+		internal BoundingBox m_bboxBoundingBoxMouseNib;
+		[NonSerialized]
+		internal BoundingBox m_bboxMouseNibEnd1BoundingBox;
+
+		/// <summary>The custom ticks, under the name the chart draws them by.</summary>
+		internal List<CustomAxisTick> m_customTicks
+		{
+			get { return m_listCustomAxisTicks; }
+		}
+
+		/// <summary>A tick value to its distance along the axis of the given length.</summary>
+		internal float ConvertUTickToScreenCoordinate(double value, double axisLength)
+		{
+			return ValueToWorldCoord(value, axisLength);
+		}
+		#endregion
 	}
 }

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Maps
 {
@@ -18,7 +19,7 @@ namespace Arction.WinForms.Charting.Maps
     [Serializable()]
     [Description("Line.")]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-    public class Line : MapItem
+    public partial class Line : MapItem
     {
         #region private fields
 

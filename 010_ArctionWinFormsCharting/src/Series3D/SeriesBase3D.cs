@@ -13,7 +13,8 @@ namespace Arction.WinForms.Charting.Series3D
 	using Arction.WinForms.Charting.TypeConverters;
 	using Arction.WinForms.Charting.Views;
 	using Arction.WinForms.Charting.Views.View3D;
-	using SharpDX.Mathematics;
+	using SharpDX;
+	using Arction.RenderingDefinitions;
 
 	/// <summary>
 	/// Base class for all series.
@@ -21,7 +22,7 @@ namespace Arction.WinForms.Charting.Series3D
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Base class for all series.")]
-	public abstract partial class SeriesBase3D : HighlightingItemBase, XE
+	public abstract partial class SeriesBase3D : HighlightingItemBase, XE, IHighlightOnLegendItemMouseHover
 	{
 		#region fields
 
@@ -113,6 +114,13 @@ namespace Arction.WinForms.Charting.Series3D
 
 			// mouse interaction object used by legendbox
 			XV = new LegendBoxMouseObject(this);
+
+			Construct();
+		}
+
+		/// <summary>Creates the parts of a derived series (the surfaces' palette, wireframe and title).</summary>
+		protected virtual void Construct()
+		{
 		}
 
 		protected virtual void CreateMaterial()
@@ -215,7 +223,10 @@ namespace Arction.WinForms.Charting.Series3D
 		/// </summary>
 		public abstract void Clear();
 
-		internal abstract void QEC();
+		/// <summary>Frees the series' rendering data (the derived series add theirs).</summary>
+		internal virtual void QEC()
+		{
+		}
 
 		private void SetMaterial(Material3D material)
 		{
@@ -430,6 +441,97 @@ namespace Arction.WinForms.Charting.Series3D
 
 		#endregion
 
+		/// <summary>The series is highlighted while the mouse is over its legend box entry.</summary>
+		[NonSerialized]
+		internal bool m_bHighlightOnMouseOver;
+
+		/// <summary>The mouse is over the series' legend box entry.</summary>
+		[NonSerialized]
+		internal bool m_bIsMouseOver;
+
+		void IHighlightOnLegendItemMouseHover.SetHighlightOnMouseOver(bool highlight)
+		{
+			m_bHighlightOnMouseOver = highlight;
+		}
+
+		void IHighlightOnLegendItemMouseHover.IsIHighlightOnLegendOver(bool over)
+		{
+			m_bIsMouseOver = over;
+		}
+
+		/// <summary>The axes the series is bound to, under the names the view and the series read them by.</summary>
+		internal Axis3DBase XAxis
+		{
+			get { return ZY; }
+		}
+
+		internal Axis3DBase YAxis
+		{
+			get { return AZ; }
+		}
+
+		internal Axis3DBase ZAxis
+		{
+			get { return BZ; }
+		}
+
+		internal Axis3DBase AssignedXAxis
+		{
+			get { return ZY; }
+		}
+
+		internal Axis3DBase AssignedYAxis
+		{
+			get { return AZ; }
+		}
+
+		internal Axis3DBase AssignedZAxis
+		{
+			get { return BZ; }
+		}
+
+		internal Axis3DBase m_axisX
+		{
+			get { return ZY; }
+		}
+
+		internal Axis3DBase m_axisY
+		{
+			get { return AZ; }
+		}
+
+		internal Axis3DBase m_axisZ
+		{
+			get { return BZ; }
+		}
+
+		internal Axis3DBase m_AxisBinding3DX
+		{
+			get { return ZY; }
+		}
+
+		internal Axis3DBase m_AxisBinding3DY
+		{
+			get { return AZ; }
+		}
+
+		internal Axis3DBase m_AxisBinding3DZ
+		{
+			get { return BZ; }
+		}
+
+		/// <summary>Binds the series to the axes its bindings select in the owning view.</summary>
+		internal void ConnectToDefaultAxes()
+		{
+			if (!(M is View3D))
+			{
+				return;
+			}
+			ZY = GetXAxis();
+			AZ = GetYAxis();
+			BZ = GetZAxis();
+		}
+
 		/// <summary>
 		/// Returns the x axis on which the series is bound to. This can change according to series properties.
 		/// </summary>
@@ -625,6 +727,12 @@ namespace Arction.WinForms.Charting.Series3D
 		internal virtual int MHC()
 		{
 			return 0;
+		}
+
+		/// <summary>The point at the index (the derived series give theirs; the base has none).</summary>
+		internal virtual PointDouble3D NHC(int index)
+		{
+			return new PointDouble3D(double.NaN, double.NaN, double.NaN);
 		}
 
 		/// <summary>

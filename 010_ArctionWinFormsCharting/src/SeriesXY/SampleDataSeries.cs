@@ -5,9 +5,9 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using System.IO;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Export;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.RenderingDefinitions;
+using A;
 
 namespace Arction.WinForms.Charting.SeriesXY
 {
@@ -35,7 +35,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     /// </example>
     [Serializable]
     [Description("Sample data series class.")]
-    public class SampleDataSeries : ProgressiveSingleLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable, ISampleValueProvider
+    public partial class SampleDataSeries : ProgressiveSingleLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable, ISampleValueProvider
     {
         #region Private variables
         protected const int ciSamplesInitialSize = 0;

@@ -3,10 +3,10 @@ using System.ComponentModel;
 
 using A;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
     [Description("Math routines")]
-    public class MathRoutines
+    public partial class MathRoutines
     {
         private const float PI_HALF = (float)Math.PI / 2;
 

@@ -3,8 +3,9 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
 using System.Reflection;
+using A;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
 	/// <summary>
 	/// LightningChart specific mouse cursors.

@@ -3,7 +3,6 @@ namespace Arction.WinForms.Charting.Views.View3D
     using System;
     using System.ComponentModel;
     using System.Drawing;
-    using Arction.WinForms.Charting.Drawing;
     using Arction.WinForms.Charting;
     using Arction.RenderingEngine;
     using Arction.WinForms.Charting.TypeConverters;
@@ -335,5 +334,10 @@ namespace Arction.WinForms.Charting.Views.View3D
         }
 
         #endregion
+        /// <summary>The node the fill belongs to (written for this build from its uses).</summary>
+        internal A.JE chartOwner
+        {
+            get { return m_owner; }
+        }
     }
 }

@@ -7,7 +7,9 @@ using System.Reflection;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
-using SharpDX.Mathematics;
+using SharpDX;
+using Arction.RenderingDefinitions;
+using Color = System.Drawing.Color;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {
@@ -1379,7 +1381,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             base.NotifyChanged(this, listenerType, id, propertyName);
         }
 
-        internal override bool SetOwner(ChartNodeBase owner)
+        internal override bool SetOwner(IChartNode owner)
         {
             var ret = base.SetOwner(owner);
             // A new owner forces a rebuild. The axes are bound again because they belong to the
@@ -1402,5 +1404,17 @@ namespace Arction.WinForms.Charting.Views.View3D
         }
 
         #endregion protected Implementation
+        /// <summary>The node the model belongs to (its view), as the model reads it (written for this build from its uses).</summary>
+        internal new A.JE Owner
+        {
+            get { return m_owner; }
+        }
+
+        /// <summary>The model's mouse state.</summary>
+        internal ObjectMouseState State
+        {
+            get { return stateObject; }
+            set { stateObject = value; }
+        }
     }
 }

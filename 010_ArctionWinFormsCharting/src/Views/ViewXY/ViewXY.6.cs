@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using Arction.WinForms.Charting.Maps;
+using MapType = Arction.WinForms.Charting.Maps.Map.MapType;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {
