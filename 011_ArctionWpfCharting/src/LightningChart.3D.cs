@@ -21,43 +21,6 @@ namespace Arction.Wpf.Charting
             get { return m_iMouseY; }
         }
 
-        /// <summary>The mouse location under the names the 3D views and models read it with.</summary>
-        internal int FU
-        {
-            get { return m_iMouseX; }
-        }
-
-        internal int GU
-        {
-            get { return m_iMouseY; }
-        }
-
-        internal int m_nMouseCurrentPosX
-        {
-            get { return m_iMouseX; }
-        }
-
-        internal int m_nMouseCurrentPosY
-        {
-            get { return m_iMouseY; }
-        }
-
-        internal int m_iCurrentMouseX
-        {
-            get { return m_iMouseX; }
-        }
-
-        internal int m_iCurrentMouseY
-        {
-            get { return m_iMouseY; }
-        }
-
-        /// <summary>The mouse location in the control (unscaled).</summary>
-        internal System.Windows.Point IU
-        {
-            get { return m_ptMouse; }
-        }
-
         /// <summary>The 3D view (3D or 3D pie) being shown, null when the chart shows a 2D view.</summary>
         internal View3DBase ActiveView3D
         {

@@ -409,35 +409,15 @@ namespace Arction.Wpf.Charting
 
         #region Fields the 3D views, 3D series and their settings use (wpf3)
 
-        /// <summary>The mouse item the mouse was over at the previous mouse event (3D views).</summary>
-        internal object m_itemPreviousMouseWasOver;
-
-        /// <summary>Nesting count of change notices in progress (only the outermost one redraws), with its lock.</summary>
-        internal int m_iUpdateCounter;
+        /// <summary>Locks of the change-notice nesting counts (only the outermost notice redraws).</summary>
         internal readonly object m_objUpdateLock = new object();
         internal readonly object m_updateLock = new object();
 
-        /// <summary>Nesting count of child property notices of the pie material, with its lock.</summary>
-        internal int nChildPropertyChanged;
+        /// <summary>Lock of the pie material's child property notice count.</summary>
         internal readonly object oChildPropertyChanged = new object();
-
-        /// <summary>Nesting count of rendering suspensions (rectangle fills), locked with m_syncRoot.</summary>
-        internal int m_iRenderingSuspendedCount;
-
-        /// <summary>Largest size (pixels) a 3D legend box may take.</summary>
-        internal float MaxLegendBoxWidth = float.MaxValue;
-        internal float MaxLegendBoxHeight = float.MaxValue;
 
         /// <summary>3D items are drawn without lighting (the data cursor's haircross).</summary>
         internal bool m_bFlatRendering;
-
-        /// <summary>The colour value range of the 3D fader effect, and whether its texture map has 16-bit RGBA channels.</summary>
-        internal float m_fColorRangeStart = 1f;
-        internal float m_fColorRangeEnd = 1f;
-        internal bool m_bRgba16TextureMapUsed;
-
-        /// <summary>New 3D axes get their default titles.</summary>
-        internal bool m_bCreateDefaultTitles = true;
 
         #endregion
     }

@@ -56,21 +56,6 @@ namespace Arction.Wpf.Charting
             }
         }
 
-        private ChartGraphics m_textMeasurerInstance;
-
-        /// <summary>Text measuring of the 3D axes and annotations (GDI+).</summary>
-        internal ChartGraphics m_textMeasurer
-        {
-            get
-            {
-                if (m_textMeasurerInstance == null)
-                {
-                    m_textMeasurerInstance = new ChartGraphics();
-                }
-                return m_textMeasurerInstance;
-            }
-        }
-
         /// <summary>Text measuring of a legend box layout (the pie view's legend).</summary>
         internal sealed class LegendRenderContext : ChartGraphics
         {

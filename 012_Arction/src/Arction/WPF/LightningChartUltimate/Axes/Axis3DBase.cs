@@ -671,7 +671,7 @@ namespace Arction.Wpf.Charting.Axes
 			string sLabelTmp = FormatMaximum();
 			if (m_labelsFont.m_fontWinforms == null)
 				m_labelsFont.ConstructFontWinforms();
-			System.Drawing.Rectangle rcLabel = Chart.m_textMeasurer.MeasureText(sLabelTmp, m_labelsFont.m_fontWinforms);
+			System.Drawing.Rectangle rcLabel = System.Drawing.Rectangle.Ceiling(Chart.m_textMeasurer.MeasureString(sLabelTmp, m_labelsFont.m_fontWinforms));
 
 			double dInterval = CalcScreenAlignedMajorAxisMinMax(p1, p2, out iMajorDivCountReturn, rcLabel);
 			if (double.IsNaN(dInterval))
