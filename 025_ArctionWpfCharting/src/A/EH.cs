@@ -1,6 +1,6 @@
 global using ZIndexer = A.EH;
-
-// Written from its callers (025's XY drawing: axis segment and bar ordering lists; 011 names it ZIndexer): an item
+global using fxplg = A.EH;
+// Written from its callers (025's XY drawing: axis segment and bar ordering lists and bar groups; 011 names it ZIndexer and fxplg): an item
 // sorted by its index.
 namespace A
 {

@@ -1,0 +1,1201 @@
+// Written from their callers' signatures: steps of the chart that the two halves call and that neither half (nor a
+// renamed file) holds under any name or parameter list found. They return the default value (draw nothing) until their
+// drawing is written; /work/gaps-wpf2.md lists them. Parameters are named by position because the callers give only
+// the types.
+using System;
+using System.Collections.Generic;
+using Arction.RenderingDefinitions;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Views;
+using Arction.Wpf.Charting.Views.ViewXY;
+using Arction.Wpf.Charting.Views.View3D;
+using Arction.Wpf.Charting.SeriesXY;
+using Alignment = Arction.RenderingDefinitions.Alignment;
+using PointFloat = Arction.Wpf.Charting.PointFloat;
+
+namespace Arction.Wpf.Charting
+{
+    public sealed partial class LightningChart
+    {
+        /// <summary>The dynamic colour themes kept by the chart (applied through DynamicTheme).</summary>
+        internal ThemeBasics CustomDynamicTheme = forhv.Auroras;
+        internal ThemeBasics RedMagmaTheme = forhv.RedCarbon;
+
+        internal void ApplyCustomTheme(ThemeBasics theme)
+        {
+            if (theme != null)
+            {
+                DynamicTheme(theme);
+            }
+        }
+
+        /// <summary>Queued after the original engine is put back: the chart is drawn again.</summary>
+        void dmxeg()
+        {
+            InvokeRender();
+        }
+
+        internal bool ACD(Series3D.SurfaceSeries3DBase p0)
+        {
+            return default(bool);
+        }
+        internal void ADD(Views.ViewRound.LegendBoxRound p0, object p1, string p2, System.Drawing.Color p3, System.Drawing.Font p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        {
+        }
+        internal void AddLegendBoxItem(Views.ViewRound.LegendBoxRound p0, object p1, object p2, System.Drawing.Color p3, int p4, int p5, int p6, object p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        {
+        }
+        internal void ApplyAndUpdateNewMarginsAfterChartPrint(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
+        {
+        }
+        internal void ApplyPalettes(View3D p0)
+        {
+        }
+        internal PointFloat ApplyTitleShadowOffsetBand(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
+        {
+            return default(PointFloat);
+        }
+        internal void ArcFilledDraw(System.Drawing.RectangleF p0, Fill p1, bool p2, System.Drawing.Rectangle p3)
+        {
+        }
+        internal void ArrangeLegendBoxes()
+        {
+        }
+        internal bool BCD(Series3D.SurfaceSeries3DBase p0)
+        {
+            return default(bool);
+        }
+        internal void BLD(int p0)
+        {
+        }
+        internal void BeginSeriesRendering(AxisX p0)
+        {
+        }
+        internal Arction.RenderingEngine.DrawData BuildAreaSeriesDrawData(PointLineSeriesBase p0, double p1, double p2, float p3, float p4)
+        {
+            return default(Arction.RenderingEngine.DrawData);
+        }
+        internal bool CCD(Series3D.SurfaceSeries3DBase p0)
+        {
+            return default(bool);
+        }
+        internal void CalculateHeatRangeZIndices(bool p0)
+        {
+        }
+        internal void CalculateHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, double p2, int p3, double p4, double p5)
+        {
+        }
+        internal int CalculateLabelInterval(AxisX p0, double p1, double p2, string p3, object p4, double[] p5, int p6, object p7, object p8, ref object p9, ref object p10)
+        {
+            return default(int);
+        }
+        internal void CalculateLegendBox(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref System.Drawing.SizeF p21)
+        {
+            p13 = default(int);
+            p14 = default(int);
+            p15 = default(int);
+            p16 = default(int);
+            p17 = default(int);
+            p18 = default(int);
+            p19 = default(int);
+            p20 = default(int);
+        }
+        internal System.Drawing.RectangleF CalculateLegendBoxTotalSeriesSizeInPixels(Views.ViewPolar.LegendBoxPolar p0, bool p1)
+        {
+            return default(System.Drawing.RectangleF);
+        }
+        internal void CalculateLegendBoxVert(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, int p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref System.Drawing.SizeF p21)
+        {
+            p13 = default(int);
+            p14 = default(int);
+            p15 = default(int);
+            p16 = default(int);
+            p17 = default(int);
+            p18 = default(int);
+            p19 = default(int);
+            p20 = default(int);
+        }
+        internal void CalculateMapGridIndices()
+        {
+        }
+        internal void ClearPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs p0)
+        {
+        }
+        internal PointFloat[] ClipTickPoints(PointFloat[] p0, object p1, object p2)
+        {
+            return default(PointFloat[]);
+        }
+        internal Arction.RenderingDefinitions.PointFloat[] ClipVerticesToRange(object p0, float p1, float p2)
+        {
+            return default(Arction.RenderingDefinitions.PointFloat[]);
+        }
+        internal void ConstructLabel(ref string p0, System.Drawing.Font p1, object p2, ref System.Drawing.RectangleF p3)
+        {
+        }
+        internal object ConvertVertices(object p0, bool p1)
+        {
+            return default(object);
+        }
+        internal fxpqn CreateAxisCutoff(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
+        {
+            return default(fxpqn);
+        }
+        internal void CreateChartAreaBackgroundAndGraphRects(bool p0)
+        {
+        }
+        internal A.QC CreateSeriesShadowDefinition(PointLineSeriesBase p0, double p1, double p2, float p3, float p4)
+        {
+            return default(A.QC);
+        }
+        internal object CreateStencilClearingData(Band p0, double p1, double p2, float p3, float p4)
+        {
+            return default(object);
+        }
+        internal object CreateStencilDrawData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
+        {
+            return default(object);
+        }
+        internal void DAD()
+        {
+        }
+        internal bool DCD(Series3D.SurfaceSeries3DBase p0)
+        {
+            return default(bool);
+        }
+        internal void DMD()
+        {
+        }
+        internal void DXC()
+        {
+        }
+        internal void DYC()
+        {
+        }
+        internal void DisplayFailedAutorunDescriptors(string p0)
+        {
+        }
+        internal void DisposeDXGraphics()
+        {
+        }
+        internal void DisposeTexture(ref int p0)
+        {
+        }
+        internal void DisposeViewCompatibilityDrawer(object p0)
+        {
+        }
+        internal void DoRender()
+        {
+        }
+        internal void Draw3DModelTexts()
+        {
+        }
+        internal void Draw3DOverlays()
+        {
+        }
+        internal void Draw3DSeries(bool p0)
+        {
+        }
+        internal void Draw3DSeriesTexts()
+        {
+        }
+        internal void Draw3DTextureAxis(bool p0)
+        {
+        }
+        internal void DrawAxisRangeSelectorsAndArrows(double p0, double p1, StockSeries p2, int p3)
+        {
+        }
+        internal void DrawBackgroundWinformsWPF(int p0, int p1, int p2, int p3, int p4, ref System.Drawing.Rectangle p5, Shadow p6, int p7, System.Drawing.Color p8, Fill p9)
+        {
+        }
+        internal void DrawBarGraph(AxisX p0)
+        {
+        }
+        internal void DrawBigXValues(double p0, double p1, PointLineSeriesBase p2, int p3)
+        {
+        }
+        internal void DrawBitmapStroke(int p0, Annotations.AnnotationPolar p1, object p2)
+        {
+        }
+        internal void DrawColorLookupStrips(View3D p0)
+        {
+        }
+        internal void DrawEndPointLabel(object p0, object p1, object p2, object p3, object p4, int p5, PointFloat[] p6, PointFloat[] p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisX p10, Titles.AxisXTitle p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
+        {
+        }
+        internal void DrawFill(object p0, Fill p1, bool p2, System.Drawing.Rectangle p3)
+        {
+        }
+        internal void DrawHeatRangeParticles(bool p0)
+        {
+        }
+        internal void DrawLegendBoxItemColorBand(int p0, int p1, int p2, int p3, SeriesPolar.PointLineSeriesPolar p4, int p5, bool p6, bool p7, int p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, bool p15, ref System.Drawing.SizeF p16, ref System.Drawing.SizeF p17, ref System.Drawing.SizeF p18, System.Collections.Generic.List<object> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.ViewPolar.LegendBoxPolar p21)
+        {
+        }
+        internal void DrawLegendBoxItemColorBandVert(int p0, int p1, SeriesPolar.PointLineSeriesPolar p2, int p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, int p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.BorderedFilledTitle p13, ValueRangePalette p14, string p15, int p16, bool p17, ref System.Drawing.SizeF p18, ref System.Drawing.SizeF p19, ref System.Drawing.SizeF p20, System.Collections.Generic.List<object> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.ViewPolar.LegendBoxPolar p23)
+        {
+        }
+        internal void DrawLegendBoxOutlineAndMouseSelection(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, System.Drawing.RectangleF p3, System.Drawing.RectangleF p4, int p5, bool p6)
+        {
+        }
+        internal void DrawPalettedLineSegment(bool p0, AxisX p1, object p2, double p3, double p4, int p5, Arction.RenderingDefinitions.RectangleRD p6, int p7)
+        {
+        }
+        internal void DrawPointLineSeries(object p0, object p1, object p2, object p3, object p4, object p5, object p6)
+        {
+        }
+        internal void DrawPointLineSeriesCustomFooters(double p0, double p1, PointLineSeriesBase p2, int p3, int p4)
+        {
+        }
+        internal void DrawPointShapeByFillStyle(float p0, float p1, EventMarkers.PolarEventMarker p2, int p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4, bool p5, bool p6, object p7)
+        {
+        }
+        internal void DrawSeriesTitle(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)
+        {
+        }
+        internal void DrawTextForAnnotation(Annotations.AnnotationPolar p0, PointFloat p1, PointFloat p2)
+        {
+        }
+        internal void DrawValueLabelsForHighLowSeries(double p0, double p1, HighLowSeriesBase p2, int p3)
+        {
+        }
+        internal void EED(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5, bool p6)
+        {
+        }
+        internal Arction.RenderingDefinitions.PointFloat FCD(PointFloat p0, PointFloat p1, System.Drawing.Rectangle p2, float p3)
+        {
+            return default(Arction.RenderingDefinitions.PointFloat);
+        }
+        internal object FFD(Titles.AxisTitle3D p0)
+        {
+            return default(object);
+        }
+        internal object FilterGridLinePoints(Arction.RenderingDefinitions.PointFloat[] p0, bool p1, StaticXGrid p2)
+        {
+            return default(object);
+        }
+        internal void FreeHeatRangeLevelData()
+        {
+        }
+        internal void GCD(bool p0)
+        {
+        }
+        internal void GVC()
+        {
+        }
+        internal void GXC()
+        {
+        }
+        internal void Get3DLightsRendering(View3D p0)
+        {
+        }
+        internal System.Drawing.Rectangle GetAxisRenderArea(AxisX p0)
+        {
+            return default(System.Drawing.Rectangle);
+        }
+        internal PointFloat[] GetAxisYLinePosition(MemberChartEventMarker p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        {
+            p3 = default(float);
+            p4 = default(float);
+            p5 = default(int[]);
+            return default(PointFloat[]);
+        }
+        internal object GetBgColorOfSeries(object p0, object p1)
+        {
+            return default(object);
+        }
+        internal object GetCursorColors(ThemeBasics p0, int p1)
+        {
+            return default(object);
+        }
+        internal Arction.RenderingDefinitions.PointFloat[] GetDataForAttachLine2(A.YH p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        {
+            p3 = default(float);
+            p4 = default(float);
+            p5 = default(int[]);
+            return default(Arction.RenderingDefinitions.PointFloat[]);
+        }
+        internal object GetGeneratedColors(ThemeBasics p0, object p1, Arction.RenderingDefinitions.ColorRD p2)
+        {
+            return default(object);
+        }
+        internal Arction.RenderingDefinitions.PointFloat GetPositionCoordinatesForTitle(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
+        {
+            return default(Arction.RenderingDefinitions.PointFloat);
+        }
+        internal object GetPresetColors(ThemeBasics p0, object p1)
+        {
+            return default(object);
+        }
+        internal SharpDX.Vector3[] GetSeriesBoundingBoxMouseMoveVertices()
+        {
+            return default(SharpDX.Vector3[]);
+        }
+        internal System.Collections.Generic.List<SeriesBaseXY> GetSeriesByMouseOrder()
+        {
+            return default(System.Collections.Generic.List<SeriesBaseXY>);
+        }
+        internal PointFloat[] GetSymbolOutline(A.YH p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        {
+            p3 = default(float);
+            p4 = default(float);
+            p5 = default(int[]);
+            return default(PointFloat[]);
+        }
+        internal Arction.RenderingDefinitions.PointFloat[] GetTrackLinePoints(MarkerShapeData p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        {
+            p3 = default(float);
+            p4 = default(float);
+            p5 = default(int[]);
+            return default(Arction.RenderingDefinitions.PointFloat[]);
+        }
+        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> GetValidLights(View3D p0)
+        {
+            return default(System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D>);
+        }
+        internal void HHC()
+        {
+        }
+        internal void HHD(AxisX p0, A.BC p1, int p2, System.Drawing.Rectangle p3)
+        {
+        }
+        internal void HKD(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5)
+        {
+        }
+        internal void HXC(string p0)
+        {
+        }
+        internal void IJD()
+        {
+        }
+        internal A.QC IKD(Band p0, double p1, double p2, float p3, float p4)
+        {
+            return default(A.QC);
+        }
+        internal void IXC()
+        {
+        }
+        internal void JXC()
+        {
+        }
+        internal void KBD(WallBase p0)
+        {
+        }
+        internal void KKD(AxisX p0, double p1, double p2, int p3, System.Drawing.Rectangle p4, bool p5, bool p6)
+        {
+        }
+        internal void KXC()
+        {
+        }
+        internal void KZC(AxisX p0, float p1, float p2, AxisY p3, int p4, int p5, float p6, System.Collections.Generic.List<A.EH> p7)
+        {
+        }
+        internal void LBD(WallBase p0)
+        {
+        }
+        internal void LVC()
+        {
+        }
+        internal void LXC(int p0, Annotations.AnnotationSmith p1, object p2)
+        {
+        }
+        internal int LZC(AxisX p0, int p1, System.Collections.Generic.List<A.EH> p2, A.VH p3)
+        {
+            return default(int);
+        }
+        internal Arction.RenderingEngine.DrawData LineCollection_MakeCSTgroundData(LineCollection p0, double p1, double p2, float p3, float p4)
+        {
+            return default(Arction.RenderingEngine.DrawData);
+        }
+        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> LoadLights(View3D p0)
+        {
+            return default(System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D>);
+        }
+        internal void MBD(ValueRangePalette p0)
+        {
+        }
+        internal void MTC(System.IntPtr p0)
+        {
+        }
+        internal void MXC(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
+        {
+        }
+        internal void MZC(AxisX p0, AxisY p1, int p2, float p3, System.Collections.Generic.List<A.EH> p4, int p5, A.VH p6)
+        {
+        }
+        internal void MakeCursor(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref object p13, bool p14)
+        {
+        }
+        internal void MakeCursorForTrackableDataChunk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
+        {
+        }
+        internal void NBD(Series3D.SurfaceSeries3DBase p0)
+        {
+        }
+        internal PointFloat[] NFD(PointFloat[] p0, float p1, float p2)
+        {
+            return default(PointFloat[]);
+        }
+        internal void NKD(bool p0, bool p1)
+        {
+        }
+        internal int NZC(AxisY p0, int p1, System.Collections.Generic.List<A.EH> p2, int p3)
+        {
+            return default(int);
+        }
+        internal void ODD()
+        {
+        }
+        internal void OTC(System.IntPtr p0, System.IntPtr p1, int p2, int p3, int p4, int p5, int p6)
+        {
+        }
+        internal void OVC()
+        {
+        }
+        internal int OZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2)
+        {
+            return default(int);
+        }
+        internal void OffsetChartArea()
+        {
+        }
+        internal void OnRenderTargetChanged()
+        {
+        }
+        internal object PIMakeClearData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
+        {
+            return default(object);
+        }
+        internal int PZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2, double p3, double p4)
+        {
+            return default(int);
+        }
+        internal object PrepareAxisSize(AxisX p0)
+        {
+            return default(object);
+        }
+        internal void PrepareSeriesRendering()
+        {
+        }
+        internal void PrepareViewXY()
+        {
+        }
+        internal void PrintTrace7(string p0)
+        {
+        }
+        internal bool ProceedWithEqualLayout()
+        {
+            return default(bool);
+        }
+        internal void QCD()
+        {
+        }
+        internal void QVC()
+        {
+        }
+        internal void RUC()
+        {
+        }
+        internal void RZC(bool p0)
+        {
+        }
+        internal void RealizeAxisXMarginRightForLegendBox()
+        {
+        }
+        internal void RecalculateView()
+        {
+        }
+        internal void RegLegendBox(int p0)
+        {
+        }
+        internal void RegisterPropertyChangedListeners()
+        {
+        }
+        internal void ReleaseDrawDatas(Arction.RenderingEngine.DrawData[] p0, object p1, object p2)
+        {
+        }
+        internal void RenderAmbientLight(System.Collections.Generic.List<Series3D.BarSeries3D> p0)
+        {
+        }
+        internal void RenderAxes(bool p0, bool p1)
+        {
+        }
+        internal void RenderAxisY(AxisX p0, int p1, int p2, float p3, int p4, int p5, double p6, double p7, bool p8, bool p9, bool p10, bool p11, bool p12, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p13, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15, AxisRange p16)
+        {
+        }
+        internal void RenderBarBatchedText(object p0)
+        {
+        }
+        internal void RenderBarBatchedVolumes(object p0)
+        {
+        }
+        internal void RenderByEffect3D(System.Collections.Generic.List<Series3D.BarSeries3D> p0)
+        {
+        }
+        internal void RenderChartItems()
+        {
+        }
+        internal void RenderErrorUserInfo()
+        {
+        }
+        internal void RenderExpanse(View3D p0)
+        {
+        }
+        internal void RenderForPrint()
+        {
+        }
+        internal void RenderGraphBackground()
+        {
+        }
+        internal void RenderGrids(int p0)
+        {
+        }
+        internal void RenderHeatRangeSurface()
+        {
+        }
+        internal void RenderHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, AxisX p2, double p3, double p4, bool p5, int p6)
+        {
+        }
+        internal void RenderLightningChartUltimateRowColumnTitle(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, System.Drawing.Color p11, System.Collections.Generic.List<object> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        {
+            p14 = default(bool);
+        }
+        internal void RenderMapFloor()
+        {
+        }
+        internal void RenderStaticXGridMajor(AxisX p0)
+        {
+        }
+        internal void RenderStaticXGridMinor(AxisX p0)
+        {
+        }
+        internal void RenderTriggeringAxesItems()
+        {
+        }
+        internal void RenderUserInterfaceItems(bool p0)
+        {
+        }
+        internal void RendererCleanupAfterRemoteDesktopSession()
+        {
+        }
+        internal void ResetCalculatedValues()
+        {
+        }
+        internal void RestoreSize(int p0, int p1, System.Windows.Thickness p2)
+        {
+        }
+        internal void SCD(bool p0)
+        {
+        }
+        internal void SHD(AxisX p0, double p1, double p2, int p3, A.VH p4)
+        {
+        }
+        internal void SUC()
+        {
+        }
+        internal void SWC(LegendBox3D p0, int p1, int p2, int p3, int p4, int p5, bool p6)
+        {
+        }
+        internal void Set3DColors(View3D p0, object p1, object p2, object p3, object p4, float p5, object p6, object p7)
+        {
+        }
+        internal void SetChartWidthAndHeight_according_to_Limits()
+        {
+        }
+        internal void SetFlatRendering(bool p0)
+        {
+        }
+        internal void SetLineShadingMode(bool p0)
+        {
+        }
+        internal void SetPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs p0)
+        {
+        }
+        internal void SetRenderDataDimensions()
+        {
+        }
+        internal void SetRenderSize(int p0, int p1, bool p2)
+        {
+        }
+        internal void SetUpSplit()
+        {
+        }
+        internal void SetXYFill(object p0, Fill p1, bool p2, System.Drawing.Rectangle p3)
+        {
+        }
+        internal void SetZWriteEnable(bool p0)
+        {
+        }
+        internal void SetupMissingSSegmentPath()
+        {
+        }
+        internal void ShowGraphRegion(int p0, int p1)
+        {
+        }
+        internal void TCD()
+        {
+        }
+        internal System.Drawing.Rectangle TDD(AxisX p0)
+        {
+            return default(System.Drawing.Rectangle);
+        }
+        internal void THD(double p0, double p1, StockSeries p2, int p3, int p4)
+        {
+        }
+        internal void TJD(object p0)
+        {
+        }
+        internal void ToggleEffectLights(bool p0)
+        {
+        }
+        internal void UAD(System.Drawing.RectangleF p0)
+        {
+        }
+        internal void UUC()
+        {
+        }
+        internal void UVC(Views.ViewRound.LegendBoxRound p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref object p21)
+        {
+            p13 = default(int);
+            p14 = default(int);
+            p15 = default(int);
+            p16 = default(int);
+            p17 = default(int);
+            p18 = default(int);
+            p19 = default(int);
+            p20 = default(int);
+        }
+        internal void UWC(bool p0)
+        {
+        }
+        internal void UpdateChartFrame()
+        {
+        }
+        internal void UpdateRenderDimensions()
+        {
+        }
+        internal void UpdateSurfaceSeriesRenderState(bool p0)
+        {
+        }
+        internal void UpdateViewLayout()
+        {
+        }
+        internal void VCD()
+        {
+        }
+        internal object VDD(BarSeries p0, double p1, double p2, float p3, float p4)
+        {
+            return default(object);
+        }
+        internal void VVC(Views.ViewRound.LegendBoxRound p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref object p21)
+        {
+            p13 = default(int);
+            p14 = default(int);
+            p15 = default(int);
+            p16 = default(int);
+            p17 = default(int);
+            p18 = default(int);
+            p19 = default(int);
+            p20 = default(int);
+        }
+        internal void VWC()
+        {
+        }
+        internal void WBD(PointFloat p0, Titles.SeriesTitle3D p1)
+        {
+        }
+        internal void WCD(object p0)
+        {
+        }
+        internal void WVC(int p0, int p1, Series3D.SurfaceSeries3DBase p2, int p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, double p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.SeriesTitle3D p13, ValueRangePalette p14, string p15, int p16, int p17, ref System.Drawing.SizeF p18, ref System.Drawing.SizeF p19, ref System.Drawing.SizeF p20, System.Collections.Generic.List<A.ZG> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, LegendBox3D p23)
+        {
+        }
+        internal void WYC()
+        {
+        }
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WorldLights3D(View3D p0)
+        {
+            return default(System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D>);
+        }
+        internal void WpfDraw3DDataCursorsOutsideContainer(object p0, PointFloat p1, bool p2)
+        {
+        }
+        internal object WpfGetLights(View3D p0)
+        {
+            return default(object);
+        }
+        internal void WpfPrepare3DRendering()
+        {
+        }
+        internal void WpfRegister3DView()
+        {
+        }
+        internal void WpfSetDrawingParameters3D(bool p0)
+        {
+        }
+        internal void XBD(Series3D.SurfaceSeries3DBase p0)
+        {
+        }
+        internal void XCD(Views.ViewPolar.ViewPolar p0)
+        {
+        }
+        internal void XVC(int p0, int p1, int p2, int p3, Series3D.SurfaceSeries3DBase p4, int p5, bool p6, bool p7, double p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.SeriesTitle3D p11, ValueRangePalette p12, string p13, int p14, int p15, ref System.Drawing.SizeF p16, ref System.Drawing.SizeF p17, ref System.Drawing.SizeF p18, System.Collections.Generic.List<A.ZG> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, LegendBox3D p21)
+        {
+        }
+        internal void XYC()
+        {
+        }
+        internal void XZC()
+        {
+        }
+        internal void YCD(Views.ViewPolar.ViewPolar p0)
+        {
+        }
+        internal void YDC(LightningChart p0)
+        {
+        }
+        internal void YGC()
+        {
+        }
+        internal void YHD(ref string p0, System.Drawing.Font p1, LightningChart.BD p2, ref System.Drawing.RectangleF p3)
+        {
+        }
+        internal object ZCD(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, Arction.RenderingDefinitions.PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
+        {
+            return default(object);
+        }
+        internal bool ZDD()
+        {
+            return default(bool);
+        }
+        internal PointFloat ZFD(Titles.PolygonSeriesTitle p0, ref Alignment p1, ref Alignment p2)
+        {
+            return default(PointFloat);
+        }
+        internal void ZGC()
+        {
+        }
+        internal void ZUC()
+        {
+        }
+        internal void _AssignQualityRenderingProperties()
+        {
+        }
+        internal PointFloat _CalcTitleLocationForCutOnEdges(Titles.ChartTitle p0, ref Alignment p1, ref Alignment p2)
+        {
+            return default(PointFloat);
+        }
+        internal void _CheckEffectServices()
+        {
+        }
+        internal void _ClearRenderArea()
+        {
+        }
+        internal void _DesignerMode()
+        {
+        }
+        internal object _GetMaskLow(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
+        {
+            return default(object);
+        }
+        internal void _InfoArea_CreateLabel()
+        {
+        }
+        internal void _RenderIntensitySeries(Maps.Map p0)
+        {
+        }
+        internal void _TempDrawingDone(double p0, double p1, HighLowSeriesBase p2, int p3, int p4)
+        {
+        }
+        internal void _randerMapLayers(Maps.Map p0)
+        {
+        }
+        internal void calculateFrameInfo()
+        {
+        }
+        internal int calculateSparsation(AxisY p0, double p1, double p2, string p3, string p4, double[] p5, int p6, object p7, object p8, float p9, ref int p10, ref int p11)
+        {
+            return default(int);
+        }
+        internal System.Drawing.Rectangle calculateTimeRect(AxisX p0)
+        {
+            return default(System.Drawing.Rectangle);
+        }
+        internal void dmwin(fxpqq p0)
+        {
+        }
+        internal void dmwir()
+        {
+        }
+        internal void dmwiw()
+        {
+        }
+        internal void dmwjj()
+        {
+        }
+        internal void dmwjs()
+        {
+        }
+        internal void dmwjw(LegendBox3D p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.SizeFloat p21)
+        {
+            p13 = default(int);
+            p14 = default(int);
+            p15 = default(int);
+            p16 = default(int);
+            p17 = default(int);
+            p18 = default(int);
+            p19 = default(int);
+            p20 = default(int);
+        }
+        internal void dmwjx(LegendBox3D p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, int p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.SizeFloat p21)
+        {
+            p13 = default(int);
+            p14 = default(int);
+            p15 = default(int);
+            p16 = default(int);
+            p17 = default(int);
+            p18 = default(int);
+            p19 = default(int);
+            p20 = default(int);
+        }
+        internal void dmwjy(int p0, int p1, IntensitySeriesBase p2, object p3, object p4, bool p5, int p6, int p7, bool p8, bool p9, object p10, object p11, object p12, Titles.SeriesTitle p13, ValueRangePalette p14, string p15, int p16, object p17, ref object p18, ref object p19, ref object p20, System.Collections.Generic.List<fxplb> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, LegendBoxXY p23)
+        {
+        }
+        internal void dmwjz(int p0, int p1, int p2, int p3, IntensitySeriesBase p4, object p5, bool p6, bool p7, object p8, object p9, object p10, Titles.SeriesTitle p11, ValueRangePalette p12, string p13, int p14, object p15, ref object p16, ref object p17, ref object p18, System.Collections.Generic.List<fxplb> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, LegendBoxXY p21)
+        {
+        }
+        internal void dmwkj(LegendBox3D p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, object p11, System.Collections.Generic.List<fxplb> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        {
+            p14 = default(bool);
+        }
+        internal void dmwnw(bool p0)
+        {
+        }
+        internal object dmwor()
+        {
+            return default(object);
+        }
+        internal bool dmwox()
+        {
+            return default(bool);
+        }
+        internal void dmwpi(AxisX p0, float p1, float p2, AxisY p3, int p4, int p5, float p6, System.Collections.Generic.List<fxplg> p7)
+        {
+        }
+        internal int dmwpj(AxisX p0, int p1, System.Collections.Generic.List<fxplg> p2, fxplx p3)
+        {
+            return default(int);
+        }
+        internal void dmwpk(AxisX p0, AxisY p1, int p2, float p3, System.Collections.Generic.List<fxplg> p4, int p5, fxplx p6)
+        {
+        }
+        internal int dmwpl(AxisY p0, int p1, System.Collections.Generic.List<fxplg> p2, int p3)
+        {
+            return default(int);
+        }
+        internal int dmwpm(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<fxplg> p2)
+        {
+            return default(int);
+        }
+        internal int dmwpn(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<fxplg> p2, double p3, double p4)
+        {
+            return default(int);
+        }
+        internal void dmwqc()
+        {
+        }
+        internal void dmwqg(DataCursor.DataCursor p0, PointFloat p1, bool p2)
+        {
+        }
+        internal object dmwqr(View3D p0)
+        {
+            return default(object);
+        }
+        internal void dmwqv(View3D p0)
+        {
+        }
+        internal void dmwqw(bool p0)
+        {
+        }
+        internal void dmwrs(WallBase p0)
+        {
+        }
+        internal void dmwrt(WallBase p0)
+        {
+        }
+        internal void dmwru(ValueRangePalette p0)
+        {
+        }
+        internal void dmwrv(Series3D.SurfaceSeries3DBase p0)
+        {
+        }
+        internal void dmwry(Series3D.PointLineSeries3D p0)
+        {
+        }
+        internal void dmwsh(Series3D.SurfaceSeries3DBase p0)
+        {
+        }
+        internal bool dmwsk(Series3D.SurfaceSeries3DBase p0)
+        {
+            return default(bool);
+        }
+        internal bool dmwsl(Series3D.SurfaceSeries3DBase p0)
+        {
+            return default(bool);
+        }
+        internal bool dmwsm(Series3D.SurfaceSeries3DBase p0)
+        {
+            return default(bool);
+        }
+        internal bool dmwsn(Series3D.SurfaceSeries3DBase p0)
+        {
+            return default(bool);
+        }
+        internal void dmwsq(bool p0)
+        {
+        }
+        internal float[] dmwtc(ValueRangePalette p0)
+        {
+            return default(float[]);
+        }
+        internal void dmwtd(bool p0)
+        {
+        }
+        internal void dmwte()
+        {
+        }
+        internal void dmwtg()
+        {
+        }
+        internal void dmwth(object p0)
+        {
+        }
+        internal void dmwti(Views.ViewPolar.ViewPolar p0)
+        {
+        }
+        internal void dmwtj(Views.ViewPolar.ViewPolar p0)
+        {
+        }
+        internal Arction.RenderingDefinitions.BatchTextDrawItem dmwtk(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
+        {
+            return default(Arction.RenderingDefinitions.BatchTextDrawItem);
+        }
+        internal void dmwtl(Views.ViewRound.LegendBoxRound p0, object p1, string p2, Arction.RenderingDefinitions.ColorRD p3, int p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        {
+        }
+        internal void dmwtm(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)
+        {
+        }
+        internal void dmwud()
+        {
+        }
+        internal object dmwum(AxisX p0)
+        {
+            return default(object);
+        }
+        internal Arction.RenderingEngine.DrawData dmwuo(BarSeries p0, double p1, double p2, float p3, float p4)
+        {
+            return default(Arction.RenderingEngine.DrawData);
+        }
+        internal void dmwvb()
+        {
+        }
+        internal void dmwvc()
+        {
+        }
+        internal Arction.RenderingDefinitions.ColorRD dmwwb(object p0)
+        {
+            return default(Arction.RenderingDefinitions.ColorRD);
+        }
+        internal object dmwwi(object p0, float p1, float p2)
+        {
+            return default(object);
+        }
+        internal PointFloat[] dmwwj(PointFloat[] p0, float p1, float p2)
+        {
+            return default(PointFloat[]);
+        }
+        internal int dmwwk(AxisY p0, double p1, double p2, string p3, string p4, double[] p5, int p6, object p7, LightningChart.mvkdn p8, float p9, ref int p10, ref int p11)
+        {
+            return default(int);
+        }
+        internal void dmwwq(int p0, PointFloat p1, Arction.RenderingDefinitions.SharedFont p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, PointFloat[] p6, PointFloat[] p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisX p10, Titles.AxisXTitle p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
+        {
+        }
+        internal void dmwyh(bool p0, AxisX p1, fxpkc p2, double p3, double p4, int p5, Arction.RenderingDefinitions.RectangleRD p6, int p7)
+        {
+        }
+        internal Arction.RenderingEngine.DrawData dmwyl(int p0, int p1, Annotations.AnnotationXY p2, fxplx p3, bool p4, ref Arction.RenderingDefinitions.RectangleRD p5, ref Arction.RenderingDefinitions.RectangleRD p6, bool p7)
+        {
+            return default(Arction.RenderingEngine.DrawData);
+        }
+        internal void dmwyn(object p0, object p1, double p2, float p3, object p4, bool p5)
+        {
+        }
+        internal void dmwzk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
+        {
+        }
+        internal void dmwzl(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref object p13, bool p14)
+        {
+        }
+        internal void dmwzu(int p0)
+        {
+        }
+        internal void dmwzv(fxpkg p0, bool p1)
+        {
+        }
+        internal void dmwzy()
+        {
+        }
+        internal void dmwzz(bool p0)
+        {
+        }
+        internal void dmxaa()
+        {
+        }
+        internal void dmxab()
+        {
+        }
+        internal void dmxaf(AxisX p0)
+        {
+        }
+        internal void dmxak()
+        {
+        }
+        internal void dmxaz(Arction.RenderingEngine.DrawData p0)
+        {
+        }
+        internal void dmxbd(object p0, object p1, int p2, float p3, object p4, bool p5)
+        {
+        }
+        internal PointFloat dmxby(Titles.AxisXTitle p0, ref Alignment p1, ref Alignment p2)
+        {
+            return default(PointFloat);
+        }
+        internal Arction.RenderingDefinitions.PointFloat[] dmxbz(object p0, bool p1)
+        {
+            return default(Arction.RenderingDefinitions.PointFloat[]);
+        }
+        internal void dmxcc(AxisX p0)
+        {
+        }
+        internal void dmxcd(AxisX p0)
+        {
+        }
+        internal void dmxce()
+        {
+        }
+        internal void dmxcf()
+        {
+        }
+        internal void dmxcg()
+        {
+        }
+        internal void dmxcj()
+        {
+        }
+        internal System.Collections.Generic.List<fxpqn> dmxda(float p0, float p1, float p2, float p3, float p4, float p5, LineStyle p6, Arction.RenderingDefinitions.SurfaceWireframeType p7, System.Collections.Generic.List<PaletteStep> p8, int p9, bool p10)
+        {
+            return default(System.Collections.Generic.List<fxpqn>);
+        }
+        internal void dmxdg(LegendBoxXY p0, SeriesBaseXY p1, string p2, Arction.RenderingDefinitions.ColorRD p3, object p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        {
+        }
+        internal void drawGridBands(int p0)
+        {
+        }
+        internal void drawSpecialImages(double p0, double p1, HighLowSeriesBase p2, int p3, int p4)
+        {
+        }
+        internal void drawStaticDisplacedXGridNow(AxisX p0)
+        {
+        }
+        internal void drawStaticGrids(bool p0, bool p1)
+        {
+        }
+        internal void drawStaticSeriesDisplacedXGridNow(AxisX p0)
+        {
+        }
+        internal void finishMapRendering()
+        {
+        }
+        internal object getGridLinePoints(object p0, bool p1, GridOptions p2)
+        {
+            return default(object);
+        }
+        internal void lvgvl(double p0, Arction.RenderingDefinitions.BatchTextDrawItem p1, int p2, object p3)
+        {
+        }
+        internal void m_AddEndPointLabel(double p0, Arction.RenderingDefinitions.BatchTextDrawItem p1, int p2, object p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4)
+        {
+        }
+        internal System.Windows.Thickness m_RenderToCoordinateChanged(int p0, int p1, int p2, int p3, bool p4, object p5, TargetImageFormat p6, out bool p7, out ChartUpdateTypes p8, out bool p9)
+        {
+            p7 = default(bool);
+            p8 = default(ChartUpdateTypes);
+            p9 = default(bool);
+            return default(System.Windows.Thickness);
+        }
+        internal void m_RenderToCoordinateChangesRestore(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
+        {
+        }
+        internal void onXGridRenderingFinished(AxisX p0)
+        {
+        }
+        internal void postponed_DrawSegmentDisplacedXStaticGrids()
+        {
+        }
+        internal void postponed_onSeriesAreaMouseMove(DataCursor.DataCursor p0, PointFloat p1, bool p2)
+        {
+        }
+        internal void prepareChartAreaBorderColorRectangles()
+        {
+        }
+        internal void prepareMapMemory()
+        {
+        }
+        internal void prepareScrollingDataContainers()
+        {
+        }
+        internal void renderMapAll()
+        {
+        }
+        internal void renderMapLayers()
+        {
+        }
+        internal void renderMapWithIntensitySeries(bool p0)
+        {
+        }
+        internal void renderXY_Border()
+        {
+        }
+        internal void renderXY_ExtraClippingAreaForBorder()
+        {
+        }
+        internal void renderXY_XYAreaLayout(bool p0)
+        {
+        }
+        internal Arction.RenderingDefinitions.PointFloat[] reverseMajorLineCoordinates(object p0, float p1, float p2)
+        {
+            return default(Arction.RenderingDefinitions.PointFloat[]);
+        }
+        internal void setMapClipping(bool p0)
+        {
+        }
+        internal Arction.RenderingEngine.DrawData shiftDrawDataBetweenAxes(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
+        {
+            return default(Arction.RenderingEngine.DrawData);
+        }
+        internal void tryGenerateExtremumLabel(AxisY p0, double p1, Arction.RenderingDefinitions.BatchTextDrawItem p2, int p3, object p4, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p5, string p6, string p7, Arction.RenderingDefinitions.PointFloat p8, object p9, object p10, int p11, ref Arction.RenderingDefinitions.RectangleRD p12)
+        {
+        }
+        internal void tryToGenExtremeLogLabels(string p0, Arction.RenderingDefinitions.PointFloat p1, object p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, Arction.RenderingDefinitions.PointFloat[] p6, object p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisY p10, Titles.AxisYTitle p11, Alignment p12, Alignment p13)
+        {
+        }
+        internal void updateScrollingInfo(bool p0)
+        {
+        }
+        internal void zoomAnimation()
+        {
+        }
+    }
+}
