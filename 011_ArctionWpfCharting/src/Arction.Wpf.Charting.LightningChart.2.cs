@@ -76,7 +76,7 @@ namespace Arction.Wpf.Charting
 					ColorRD highlightColor;
 					// Blink bumps the shared counter wtefo on each render of a highlighted series
 					// and uses the shared color wteew.
-					if (surfaceSeries.m_mouseHighlight == Highlight.Blink)
+					if (surfaceSeries.m_mouseHighlight == MouseOverHighlight.Blink)
 					{
 						surfaceSeries.cjkks = true;
 						LightningChart.wtefo++;

@@ -469,7 +469,7 @@ namespace Arction.Wpf.Charting
 								bool bBlinking = false;
 								if (polygonSeries.IsHighlighted() && null != this.wtefm)
 								{
-									if (polygonSeries.m_mouseHighlight == Highlight.Blink)
+									if (polygonSeries.m_mouseHighlight == MouseOverHighlight.Blink)
 									{
 										polygonSeries.cjkks = true;
 										this.wtefm.cjkkl = this.wtefb;

@@ -218,7 +218,7 @@ public sealed partial class LightningChart : ContentControl, IWeakEventListener,
 					GradientFill fillType = drawSeries.m_fill.m_enumGradientFillType;
 					if (isHighlighted)
 					{
-						if (drawSeries.m_mouseHighlight == Highlight.Blink)
+						if (drawSeries.m_mouseHighlight == MouseOverHighlight.Blink)
 						{
 							wtefo++;
 							for (int fillIndex = 0; fillIndex < fillCount; fillIndex++)
@@ -229,7 +229,7 @@ public sealed partial class LightningChart : ContentControl, IWeakEventListener,
 								drawSeries.cjlaj.wfikh[fillIndex].m_enumGradientFillType = fillType;
 							}
 						}
-						else if (drawSeries.m_mouseHighlight == Highlight.Simple)
+						else if (drawSeries.m_mouseHighlight == MouseOverHighlight.Simple)
 						{
 							for (int fillIndex = 0; fillIndex < fillCount; fillIndex++)
 							{

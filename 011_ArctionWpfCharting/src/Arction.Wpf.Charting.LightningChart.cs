@@ -383,7 +383,7 @@ namespace Arction.Wpf.Charting
             // colours to put back below.
             if (legendBox.cjkkx != MouseOverState.None)
             {
-                if (legendBox.m_mouseHighlight == Highlight.Blink)
+                if (legendBox.m_mouseHighlight == MouseOverHighlight.Blink)
                 {
                     // This counter goes up once for every paint made while the box is hovered with
                     // Blink highlighting.
@@ -391,7 +391,7 @@ namespace Arction.Wpf.Charting
                     //Create highlight color.
                     legendBox.m_fill.cjkkl = legendBox.m_fill.cjkkl.CalculateGradient(this.wteew, 50);
                 }
-                else if (legendBox.m_mouseHighlight == Highlight.Simple)
+                else if (legendBox.m_mouseHighlight == MouseOverHighlight.Simple)
                 {
                     legendBox.m_fill.cjkkl = Arction.Wpf.Charting.Views.LegendBoxBase.noomm(legendBox.m_fill.cjkkl);
                     legendBox.m_fill.cjkkp = Arction.Wpf.Charting.Views.LegendBoxBase.noomm(legendBox.m_fill.cjkkp);

@@ -162,12 +162,12 @@ namespace Arction.Wpf.Charting
 					Material rectMaterial = rectFill.m_material.cjkti;
 					ColorRD emissiveGradient = rectMaterial.m_emissiveColor;
 
-					if (rect.m_mouseHighlight == Highlight.Blink)
+					if (rect.m_mouseHighlight == MouseOverHighlight.Blink)
 					{
 						wtefo++;
 						emissiveGradient = wteew;
 					}
-					else if (rect.m_mouseHighlight == Highlight.Simple)
+					else if (rect.m_mouseHighlight == MouseOverHighlight.Simple)
 					{
 						emissiveGradient = DefaultColors.gwssh.qiqsc();
 					}
@@ -364,12 +364,12 @@ namespace Arction.Wpf.Charting
 							Material polyMaterial = poly.m_material.cjkti;
 							ColorRD emissiveGradient = polyMaterial.m_emissiveColor;
 
-							if (poly.m_mouseHighlight == Highlight.Blink)
+							if (poly.m_mouseHighlight == MouseOverHighlight.Blink)
 							{
 								wtefo++;
 								emissiveGradient = wteew;
 							}
-							else if (poly.m_mouseHighlight == Highlight.Simple)
+							else if (poly.m_mouseHighlight == MouseOverHighlight.Simple)
 							{
 								emissiveGradient = DefaultColors.gwssh.qiqsc();
 							}

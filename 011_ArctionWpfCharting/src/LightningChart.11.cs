@@ -71,7 +71,7 @@ namespace Arction.Wpf.Charting
                 // Even with a valid cache, Blink highlighting during user interaction rebuilds
                 // every call. The highlight colour and m_deactivationCounter are only touched
                 // inside the rebuild.
-                cacheInvalidated = axis.m_bUserInteraction && axis.m_mouseHighlight == Highlight.Blink;
+                cacheInvalidated = axis.m_bUserInteraction && axis.m_mouseHighlight == MouseOverHighlight.Blink;
             }
             else
             {
@@ -112,7 +112,7 @@ namespace Arction.Wpf.Charting
 
                 // Highlighting is decided from the current drag target and the edge under the
                 // mouse.
-                if (axis.m_mouseHighlight != Highlight.Off)
+                if (axis.m_mouseHighlight != MouseOverHighlight.Off)
                 {
                     // should axis nibs highlight
                     bool nib1HighlightToggle = (axis.m_mouseDragging == Axis3DBase.AxisUnit.ScaleOuterBeginning || axis.m_mouseDraggingEdge == Axis3DBase.AxisDraggingEdge.OuterBeginning);
@@ -121,7 +121,7 @@ namespace Arction.Wpf.Charting
 
                     // Blink uses the chart's highlight colour and counts toward
                     // m_deactivationCounter. Other modes use the default grip highlight colour.
-                    if (axis.m_mouseHighlight == Highlight.Blink)
+                    if (axis.m_mouseHighlight == MouseOverHighlight.Blink)
                     {
                         m_deactivationCounter++;
                         // At most one nib is highlighted, with nib1 winning. Neither is
@@ -1921,7 +1921,7 @@ namespace Arction.Wpf.Charting
             // Units text gets no such recolouring here.
             if ((axis != null) && (axis.m_title != null) && (axis.m_renderCache_title != null))
             {
-                if ((axis.m_title.m_mouseHighlight != Highlight.Off && m_view3D.m_mouseTracker.m_focusObject == (object)axis.m_title))
+                if ((axis.m_title.m_mouseHighlight != MouseOverHighlight.Off && m_view3D.m_mouseTracker.m_focusObject == (object)axis.m_title))
                 {
                     axis.m_renderCache_title.m_color = GetHighlightedColor(axis.m_title);
                 }

@@ -65,13 +65,13 @@ namespace Arction.Wpf.Charting
                     Arction.RenderingDefinitions.ColorRD highlightColor;
                     if (series.IsHighlighted())
                     {
-                        if (series.m_mouseHighlight == Highlight.Blink)
+                        if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                         {
                             series.cjkks = true;
                             wtefo++;
                             highlightColor = wteew;
                         }
-                        else if (series.m_mouseHighlight == Highlight.Simple)
+                        else if (series.m_mouseHighlight == MouseOverHighlight.Simple)
                         {
                             series.cjkks = true;
                             highlightColor = DefaultColors.gwssh.qiqsc();
@@ -208,13 +208,13 @@ namespace Arction.Wpf.Charting
                     // the highlight colour, any other mode leaves it plain.
                     if (series == this.m_view3D.cjkoz.axugp || series.IsHighlighted())
                     {
-                        if (series.m_mouseHighlight == Highlight.Blink)
+                        if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                         {
                             wtefo++;
                             lineColor = wteew;
                             lineHighlighted = true;
                         }
-                        else if (series.m_mouseHighlight == Highlight.Simple)
+                        else if (series.m_mouseHighlight == MouseOverHighlight.Simple)
                         {
                             lineColor = lineColor.CalculateGradient(DefaultColors.gwssh.qiqsc(), (double) 50);
                             lineHighlighted = true;
@@ -494,7 +494,7 @@ namespace Arction.Wpf.Charting
                     if (bar.anurp.IsHighlighted())
                     {
                         Arction.RenderingDefinitions.ColorRD highlightColor;
-                        if (bar.anurp.m_mouseHighlight == Highlight.Blink)
+                        if (bar.anurp.m_mouseHighlight == MouseOverHighlight.Blink)
                         {
                             series.cjkks = true;
                             wtefo++;
@@ -671,7 +671,7 @@ namespace Arction.Wpf.Charting
                 }
                 if (meshModel.IsHighlighted())
                 {
-                    if (meshModel.m_mouseHighlight == Highlight.Blink)
+                    if (meshModel.m_mouseHighlight == MouseOverHighlight.Blink)
                     {
                         wtefo++;
                         highlightColor = wteew;

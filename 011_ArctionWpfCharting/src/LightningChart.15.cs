@@ -406,7 +406,7 @@ namespace Arction.Wpf.Charting
 					ColorRD lFillColor;
 					// The bar is lit while the axis is dragged in the ycsny state, or while the
 					// mouse is over it with no drag active and scrolling is allowed.
-					if (axisPolar.m_bUserInteraction && axisPolar.m_mouseHighlight != Highlight.None
+					if (axisPolar.m_bUserInteraction && axisPolar.m_mouseHighlight != MouseOverHighlight.None
 			            && (
 				            axisPolar.cjlya == AxisRoundBase.awfyp.ycsny
 				            || (axisPolar.m_mouseOverState == AxisRoundBase.awfyq.xoboa && axisPolar.cjlya == default(AxisRoundBase.awfyp) 
@@ -415,7 +415,7 @@ namespace Arction.Wpf.Charting
 			        {
 				        // Simple highlight blends 50% toward white and blink blends toward the
 				        // current blink colour. The idle state blends 50% toward black.
-				        if (axisPolar.m_mouseHighlight == Highlight.Simple)
+				        if (axisPolar.m_mouseHighlight == MouseOverHighlight.Simple)
 			                lFillColor = axisPolar.m_fillHover.CalculateGradient(ColorRD.White, 50);
 			            else 
 			            {
@@ -492,13 +492,13 @@ namespace Arction.Wpf.Charting
 					{
 						addClip = true;
 						highlightFill = series.m_lineStyle.m_fill;
-						if (series.m_mouseHighlight == Highlight.Blink)
+						if (series.m_mouseHighlight == MouseOverHighlight.Blink)
 						{
 							fotPaint++;
 							series.m_bClipForMouseHighlight = true;
 							blinkFill = m_blinkColor;
 						}
-						else if (series.m_mouseHighlight == Highlight.Simple)
+						else if (series.m_mouseHighlight == MouseOverHighlight.Simple)
 						{
 							series.m_bClipForMouseHighlight = true;
 							blinkFill = ExtensionsClass.qiqsc(DefaultColors.SeriesForWhiteChartBackground);

@@ -61,7 +61,7 @@ namespace Arction.Wpf.Charting
                             if (sector.IsHighlighted())
                             {
                                 highlighted = true;
-                                if (sector.m_mouseHighlight == Highlight.Blink)
+                                if (sector.m_mouseHighlight == MouseOverHighlight.Blink)
                                 {
                                     sector.cjkks = true;
                                     // wtefl is one shared fill, overwritten for each highlighted
@@ -193,7 +193,7 @@ namespace Arction.Wpf.Charting
                                                             Alignment.Center, Alignment.Center, title.m_dAngle, ref title.cjkzk);
 
                                                         // check for mouse highlight.
-                                                        if (m_viewPolar.cjkoz.axugp == title && title.m_mouseHighlight != Highlight.None)
+                                                        if (m_viewPolar.cjkoz.axugp == title && title.m_mouseHighlight != MouseOverHighlight.None)
                                                             titleItem.m_color = dmwwb(title);
 
                                                         // Shadow items go in before the title item so they
@@ -763,7 +763,7 @@ namespace Arction.Wpf.Charting
 
 
             // check for mouse highlight.
-            if (view.cjkoz.axugp == title && title.m_mouseHighlight != Highlight.None)
+            if (view.cjkoz.axugp == title && title.m_mouseHighlight != MouseOverHighlight.None)
                 titleItem.m_color = dmwwb(title);
 
             // Use shadow.

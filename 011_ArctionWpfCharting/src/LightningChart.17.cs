@@ -397,7 +397,7 @@ namespace Arction.Wpf.Charting
             {
                 // Line series are only freed in Blink mode. High-low series below are also freed
                 // whenever they are highlighted, whatever the mode.
-                if (series.m_mouseHighlight == Highlight.Blink)
+                if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                 {
                     if (series.m_highlightState != HighlightState.None || series.IsHighlighted())
                         series.FreeDrawData(false);
@@ -405,7 +405,7 @@ namespace Arction.Wpf.Charting
             }
             foreach (HighLowSeriesBase series in hlSeries)
             {
-                if ((series.m_mouseHighlight == Highlight.Blink && series.m_highlightState != HighlightState.None) || series.IsHighlighted())
+                if ((series.m_mouseHighlight == MouseOverHighlight.Blink && series.m_highlightState != HighlightState.None) || series.IsHighlighted())
                     series.FreeDrawData(false);
             }
 

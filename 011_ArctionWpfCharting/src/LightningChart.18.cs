@@ -880,7 +880,7 @@ namespace Arction.Wpf.Charting
                                 // Blink highlighting sets m_highlight, counts the series in wtefo
                                 // and draws with wtefb. Other highlighting uses m_highlightColor.
                                 // Both add two pixels to the width.
-                                if (series.m_mouseHighlight == Highlight.Blink)
+                                if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                                 {
                                     series.m_highlight = true;
                                     this.wtefo++;

@@ -1118,12 +1118,12 @@ namespace Arction.Wpf.Charting
                 {
                     // Blink advances wtefo once per call; Simple uses the map's fixed highlight
                     // colour.
-                    if (prmMap.m_mouseOverHighLight == Highlight.Blink)
+                    if (prmMap.m_mouseOverHighLight == MouseOverHighlight.Blink)
                     {
                         wtefk.m_color = wteey;
                         wtefo++;
                     }
-                    else if (prmMap.m_mouseOverHighLight == Highlight.Simple)
+                    else if (prmMap.m_mouseOverHighLight == MouseOverHighlight.Simple)
                     {
                         wtefk.m_color = prmMap.m_colorSimpleHighlight;
                     }
@@ -1134,7 +1134,7 @@ namespace Arction.Wpf.Charting
 
                 if (prmMap.m_objectUnderMouse is Line)
                 {
-                    if (prmMap.m_mouseOverHighLight == Highlight.Blink)
+                    if (prmMap.m_mouseOverHighLight == MouseOverHighlight.Blink)
                     {
                         wtefo++;
                     }

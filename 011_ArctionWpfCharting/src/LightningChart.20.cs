@@ -380,7 +380,7 @@ namespace Arction.Wpf.Charting
 
                 // The highlight rectangle is drawn only when the caller forces it, and
                 // DrawMapRegions passes false.
-                if (currentMap.m_mouseOverItem == region && map.m_mouseOverHighLight != Highlight.None && bForceLineDraw)
+                if (currentMap.m_mouseOverItem == region && map.m_mouseOverHighLight != MouseOverHighlight.None && bForceLineDraw)
                 {
                     DrawRect(rectMapRegion, wtefk, false, RectangleRD.Empty);
                 }
@@ -437,7 +437,7 @@ namespace Arction.Wpf.Charting
                 int nDrawFrameGfxDataCount = region.m_aLineGfxData.Length;
                 m_rd.EnableAntiAlias(bAntiAliasRegionLineDrawing);
 
-                if (currentMap.m_mouseOverItem == region && map.m_mouseOverHighLight != Highlight.None)
+                if (currentMap.m_mouseOverItem == region && map.m_mouseOverHighLight != MouseOverHighlight.None)
                 {
                     int argb = wtefk.m_fillColor.ToArgb();
                     if (layer.m_layerType == MapLayer.LayerType.Lake)
@@ -585,7 +585,7 @@ namespace Arction.Wpf.Charting
                 if (listShadows.Count > 0) m_rd.DrawRotatedStringBatch(listShadows, false);
                 m_rd.DrawRotatedStringBatch(wteme, false);
             }
-            if (m_viewXY.m_map.m_mouseOverHighLight == Highlight.Blink && m_viewXY.m_map.m_mouseOverItem != null)
+            if (m_viewXY.m_map.m_mouseOverHighLight == MouseOverHighlight.Blink && m_viewXY.m_map.m_mouseOverItem != null)
                 wtefo++;
             m_rd.EnableAntiAlias(false);
         }

@@ -96,7 +96,7 @@ namespace Arction.Wpf.Charting
             // Highlight title if mouse is over it.
             if (viewBase != null &&
                 m_title == viewBase.m_rectangleGraphAreaWithMargins.m_title && 
-                m_title.m_mouseHighlight != Highlight.None)
+                m_title.m_mouseHighlight != MouseOverHighlight.None)
             {
                 tempBti.m_color = CalculateTitleHighlightColor(m_title);
             }
@@ -153,7 +153,7 @@ namespace Arction.Wpf.Charting
             int B = titlei.m_titleColor.B;
 
             // Blink title with white.
-            if (titlei.m_mouseHighlight == Highlight.Blink)
+            if (titlei.m_mouseHighlight == MouseOverHighlight.Blink)
             {
                 // Each Blink call advances wtefo and returns the colour halfway along a gradient
                 // from the title colour toward wteew, so the highlight changes from call to call.

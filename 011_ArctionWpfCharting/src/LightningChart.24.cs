@@ -869,13 +869,13 @@ namespace Arction.Wpf.Charting
 
                             if (axis.IsHighlighted())
                             {
-                                if (axis.m_mouseHighlight == Highlight.Simple)
+                                if (axis.m_mouseHighlight == MouseOverHighlight.Simple)
                                 {
                                     // The highlight is inset by 1 px on every side, so the plain
                                     // bar colour remains as a 1 px outline.
                                     m_rd.DrawRect(new RectangleRD(nibLocation.X + 1, nibLocation.Y + 1, nibLocation.Width - 2, nibLocation.Height - 2), axis.cjlxc.CalculateGradient(ColorRD.White, 50));
                                 }
-                                else if (axis.m_mouseHighlight == Highlight.Blink)
+                                else if (axis.m_mouseHighlight == MouseOverHighlight.Blink)
                                 {
                                     highlightRequest++;
                                     m_rd.DrawRect(new RectangleRD(nibLocation.X + 1, nibLocation.Y + 1, nibLocation.Width - 2, nibLocation.Height - 2), axis.cjlxc.CalculateGradient(highlightColor, 50));
@@ -951,11 +951,11 @@ namespace Arction.Wpf.Charting
                                 var clrOutAx = axis.m_scaleNib.cjkkl.CalculateGradient(ColorRD.Black, 50);
                                 if (axis.cjlwn == AxisXYBase.ipsrr.fhldn || axis.cjmaf == AxisXYBase.ipsrp.mkfhi)
                                 {
-                                    if (axis.m_mouseHighlight == Highlight.Simple)
+                                    if (axis.m_mouseHighlight == MouseOverHighlight.Simple)
                                     {
                                         clrOutAx = axis.m_scaleNib.cjkkl.CalculateGradient(ColorRD.White, 50);
                                     }
-                                    else if (axis.m_mouseHighlight == Highlight.Blink)
+                                    else if (axis.m_mouseHighlight == MouseOverHighlight.Blink)
                                     {
                                         highlightRequest++;
                                         clrOutAx = axis.m_scaleNib.cjkkl.CalculateGradient(highlightColor, 50);
@@ -981,11 +981,11 @@ namespace Arction.Wpf.Charting
                                 if (axis.cjlwn == AxisXYBase.ipsrr.fhldm || axis.cjmaf == AxisXYBase.ipsrp.mkfhh)
                                 {
 
-                                    if (axis.m_mouseHighlight == Highlight.Simple)
+                                    if (axis.m_mouseHighlight == MouseOverHighlight.Simple)
                                     {
                                         clrOutAx = axis.m_scaleNib.cjkkl.CalculateGradient(ColorRD.White, 50);
                                     }
-                                    else if (axis.m_mouseHighlight == Highlight.Blink)
+                                    else if (axis.m_mouseHighlight == MouseOverHighlight.Blink)
                                     {
                                         highlightRequest++;
                                         clrOutAx = axis.m_scaleNib.cjkkl.CalculateGradient(highlightColor, 50);
@@ -1082,7 +1082,7 @@ namespace Arction.Wpf.Charting
                                 // colour, and only if its highlight mode is not None.
                                 if (axis.m_title == m_viewXY.cjkoz.axugp)
                                 {
-                                    if (axis.m_title.m_mouseHighlight != Highlight.None)
+                                    if (axis.m_title.m_mouseHighlight != MouseOverHighlight.None)
                                     {
                                         titleLocation.m_color = getsHighlightColor(axis.m_title);
                                     }
@@ -1156,7 +1156,7 @@ namespace Arction.Wpf.Charting
                                     axis.m_units.m_border.m_style, (float)axis.m_units.m_border.m_dWidth, axis.m_units.m_border.cjkkf, axis.m_units.m_border.cjkkg, false);
                                 if (axis.m_units == m_viewXY.cjkoz.axugp)
                                 {
-                                    if (axis.m_units.m_mouseHighlight != Highlight.None)
+                                    if (axis.m_units.m_mouseHighlight != MouseOverHighlight.None)
                                     {
                                         titleLocation.m_color = getsHighlightColor(axis.m_units);
                                     }

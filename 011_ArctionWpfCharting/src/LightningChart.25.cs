@@ -718,11 +718,11 @@ namespace Arction.Wpf.Charting
 
 				if ((axis.m_mouseOverPart == AxisXYBase.AxisPart.Axis || axis.m_draggedPart == AxisXYBase.DragTarget.Axis) && axis.m_bAllowMouseScrolling && bAllowHighlight)
 				{
-					if (axis.m_mouseHighlight == Highlight.Simple)
+					if (axis.m_mouseHighlight == MouseOverHighlight.Simple)
 					{
 						m_rd.DrawRect(new RectangleRD(axisRect.X + 1f, axisRect.Y + 1f, axisRect.Width - 2f, axisRect.Height - 2f), axis.m_axisColor.CalculateGradient(ColorRD.White, 50));
 					}
-					else if (axis.m_mouseHighlight == Highlight.Blink)
+					else if (axis.m_mouseHighlight == MouseOverHighlight.Blink)
 					{
 						// The blink counter advances once for each highlighted part drawn.
 						m_iBlinkCounter++;
@@ -829,11 +829,11 @@ namespace Arction.Wpf.Charting
 						m_rd.DrawRect(axis.m_rectMaxNib, axis.m_scaleNib.m_lineColor);
 						if (axis.m_mouseOverPart == AxisXYBase.AxisPart.MaximumNib || axis.m_draggedPart == AxisXYBase.DragTarget.MaximumNib)
 						{
-							if (axis.m_mouseHighlight == Highlight.Simple)
+							if (axis.m_mouseHighlight == MouseOverHighlight.Simple)
 							{
 								nibColor = axis.m_scaleNib.m_lineColor.CalculateGradient(ColorRD.White, 50);
 							}
-							else if (axis.m_mouseHighlight == Highlight.Blink)
+							else if (axis.m_mouseHighlight == MouseOverHighlight.Blink)
 							{
 								m_iBlinkCounter++;
 								nibColor = axis.m_scaleNib.m_lineColor.CalculateGradient(m_blinkColor, 50);
@@ -846,11 +846,11 @@ namespace Arction.Wpf.Charting
 						m_rd.DrawRect(axis.m_rectMinNib, axis.m_scaleNib.m_lineColor);
 						if (axis.m_mouseOverPart == AxisXYBase.AxisPart.MinimumNib || axis.m_draggedPart == AxisXYBase.DragTarget.MinimumNib)
 						{
-							if (axis.m_mouseHighlight == Highlight.Simple)
+							if (axis.m_mouseHighlight == MouseOverHighlight.Simple)
 							{
 								nibColor = axis.m_scaleNib.m_lineColor.CalculateGradient(ColorRD.White, 50);
 							}
-							else if (axis.m_mouseHighlight == Highlight.Blink)
+							else if (axis.m_mouseHighlight == MouseOverHighlight.Blink)
 							{
 								m_iBlinkCounter++;
 								nibColor = axis.m_scaleNib.m_lineColor.CalculateGradient(m_blinkColor, 50);
@@ -946,7 +946,7 @@ namespace Arction.Wpf.Charting
 
 						axis.m_title.m_iDistanceFromAxis = distanceFromAxis;
 
-						if (m_viewXY.m_mouseInteraction.m_highlightedObject == (object)axis.m_title && axis.m_title.m_mouseHighlight != Highlight.None)
+						if (m_viewXY.m_mouseInteraction.m_highlightedObject == (object)axis.m_title && axis.m_title.m_mouseHighlight != MouseOverHighlight.None)
 						{
 							titleBatchItem.m_color = GetTitleColorShade(axis.m_title);
 						}
@@ -1001,7 +1001,7 @@ namespace Arction.Wpf.Charting
 
 						axis.m_units.m_iDistanceFromAxis = distanceFromAxis;
 
-						if (m_viewXY.m_mouseInteraction.m_highlightedObject == (object)axis.m_units && axis.m_units.m_mouseHighlight != Highlight.None)
+						if (m_viewXY.m_mouseInteraction.m_highlightedObject == (object)axis.m_units && axis.m_units.m_mouseHighlight != MouseOverHighlight.None)
 						{
 							unitsBatchItem.m_color = GetTitleColorShade(axis.m_units);
 						}

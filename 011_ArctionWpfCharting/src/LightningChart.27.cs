@@ -528,7 +528,7 @@ namespace Arction.Wpf.Charting
 							// Each highlight mode draws the polygons a second time as an overlay
 							// at blend factor 0.5: Blink uses wteew and increments wtefo on every
 							// draw, Simple uses yellow.
-							if (serie.m_mouseHighlight == Highlight.Blink)
+							if (serie.m_mouseHighlight == MouseOverHighlight.Blink)
 							{
 								wtefo++;
 								if (bFastContour)
@@ -546,7 +546,7 @@ namespace Arction.Wpf.Charting
 									m_rd.CurrentEffectEndPass();
 								}
 							}
-							else if (serie.m_mouseHighlight == Highlight.Simple)
+							else if (serie.m_mouseHighlight == MouseOverHighlight.Simple)
 							{
 								if (bFastContour)
 								{

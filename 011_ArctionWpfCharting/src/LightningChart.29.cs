@@ -476,14 +476,14 @@ namespace Arction.Wpf.Charting
                                         // colour and widen the line by 2, for example 1.5 to 3.5.
                                         // Any other mode draws the intensity colour at the normal
                                         // width.
-                                        if (serieBase.m_mouseHighlight == Highlight.Blink)
+                                        if (serieBase.m_mouseHighlight == MouseOverHighlight.Blink)
                                         {
                                             serieBase.m_mouseHovered = true;
                                             wtefo++;
                                             lineColorB4Highlight = serieBase.m_lineStyle.m_color.CalculateGradient(wteew, 50).ToArgb();
                                             lineWidthAfterHighlight = (float)(serieBase.m_lineStyle.m_dWidth + 2);
                                         }
-                                        else if (serieBase.m_mouseHighlight == Highlight.Simple)
+                                        else if (serieBase.m_mouseHighlight == MouseOverHighlight.Simple)
                                         {
                                             serieBase.m_mouseHovered = true;
                                             lineColorB4Highlight = serieBase.m_lineStyle.m_color.CalculateGradient(ExtensionsClass.ToColorRD(DefaultColors.DefaultHighlightColor), 50).ToArgb();
@@ -827,7 +827,7 @@ namespace Arction.Wpf.Charting
                                 var finalTextBorderColor = serieBase.m_pointStyle.m_textBorderColor;
                                 serieBase.m_mouseHovered = true;
                                 ColorRD highlightColorBlinkTmp;
-                                if (serieBase.m_mouseHighlight == Highlight.Blink)
+                                if (serieBase.m_mouseHighlight == MouseOverHighlight.Blink)
                                 {
                                     wtefo++;
                                     highlightColorBlinkTmp = this.wteew;

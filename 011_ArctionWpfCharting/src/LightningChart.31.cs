@@ -239,7 +239,7 @@ namespace Arction.Wpf.Charting
 										}
 
 										// Blink color
-										if (series.m_mouseHighlight == Highlight.Blink)
+										if (series.m_mouseHighlight == MouseOverHighlight.Blink)
 										{
 											// wtefo is incremented once for each blink highlight
 											// built.
@@ -481,7 +481,7 @@ namespace Arction.Wpf.Charting
 									series.cjkks = true;
 
 									Int32 argb = ExtensionsClass.qiqse(DefaultColors.gwssh);
-									if (series.m_mouseHighlight == Highlight.Blink)
+									if (series.m_mouseHighlight == MouseOverHighlight.Blink)
 									{
 										wtefo++;
 										argb = wteew.ToArgb();

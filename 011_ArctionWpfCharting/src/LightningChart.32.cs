@@ -622,7 +622,7 @@ namespace Arction.Wpf.Charting
                             // wtefo.
                             if (series.IsHighlighted())
                             {
-                                if (series.m_mouseHighlight == Highlight.Blink)
+                                if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                                 {
                                     series.m_bHighlightDrawn = true;
                                     wtefo++;
@@ -667,7 +667,7 @@ namespace Arction.Wpf.Charting
                             color = errorBar.m_colorYRD;
                             if (series.IsHighlighted())
                             {
-                                if (series.m_mouseHighlight == Highlight.Blink)
+                                if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                                 {
                                     series.m_bHighlightDrawn = true;
                                     wtefo++;

@@ -294,7 +294,7 @@ namespace Arction.Wpf.Charting
                         // written back once the bars are drawn.
                         if (highlighted)
                         {
-                            if (drawSeries.m_mouseHighlight == Highlight.Blink)
+                            if (drawSeries.m_mouseHighlight == MouseOverHighlight.Blink)
                             {
                                 // This counter is increased once for every draw of a highlighted
                                 // series in Blink mode.
@@ -310,7 +310,7 @@ namespace Arction.Wpf.Charting
                                     drawSeries.cjlaj.wfikh[f].m_enumGradientFillType = gradientType;
                                 }
                             }
-                            else if (drawSeries.m_mouseHighlight == Highlight.Simple)
+                            else if (drawSeries.m_mouseHighlight == MouseOverHighlight.Simple)
                             {
                                 for (int f = 0; f < fillCount; f++)
                                 {

@@ -453,7 +453,7 @@ namespace Arction.Wpf.Charting
                     ColorRD temp1 = settings.color1, temp2 = settings.color2, temp3 = settings.color3, temp4 = settings.colorBorder,temp5=settings.colorBitmapTint;
                     ColorRD color = DefaultColors.HighlightColor.ToColorRD();
 
-                    if (marker.m_mouseHighlight == Highlight.Blink)
+                    if (marker.m_mouseHighlight == MouseOverHighlight.Blink)
                     {
                         wtefo++;// Abusing this variable. Just need something to trigger redraw in animations.
 

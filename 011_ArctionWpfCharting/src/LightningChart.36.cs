@@ -68,7 +68,7 @@ namespace Arction.Wpf.Charting
                             // restored right after. The same style object draws the series in the
                             // plot, so it must come back unchanged.
                             LineJointMode savedJointMode = pointLineSeries.m_lineStyle.cjkkw;
-                            pointLineSeries.m_lineStyle.cjkkw = LineJointMode.Disabled;
+                            pointLineSeries.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                             // This releases the previous draw data before the reference is
                             // replaced.
                             DrawData.DisposeAndNull(ref pointLineSeries.cjlch);
@@ -253,7 +253,7 @@ namespace Arction.Wpf.Charting
                     if ((lineCollection.cjlgv == null || legendBox.cjklq) | scrollBarsUsed)
                     {
                         LineJointMode savedJointMode = lineCollection.m_lineStyle.cjkkw;
-                        lineCollection.m_lineStyle.cjkkw = LineJointMode.Disabled;
+                        lineCollection.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                         DrawData.Dispose(lineCollection.cjlgv);
                         lineCollection.cjlgv = m_rd.MakeLegendIconLineDrawData(iconWidth, new PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
                             false, (float) lineCollection.m_lineStyle.m_dWidth, lineCollection.m_lineStyle.m_enumPattern, lineCollection.m_lineStyle.m_enumAntiAliasing, lineCollection.m_lineStyle.cjkkl.ToArgb(),
@@ -287,7 +287,7 @@ namespace Arction.Wpf.Charting
                         // own width. Integer division applies, so iconHeight 18 gives width 4. The
                         // real width is put back after building the draw data.
                         constantLine.m_lineStyle.m_dWidth = iconHeight/4;
-                        constantLine.m_lineStyle.cjkkw = LineJointMode.Disabled;
+                        constantLine.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                         DrawData.DisposeAndNull(ref constantLine.cjlch);
                         constantLine.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
                             false, (float) constantLine.m_lineStyle.m_dWidth, constantLine.m_lineStyle.m_enumPattern, constantLine.m_lineStyle.m_enumAntiAliasing, constantLine.m_lineStyle.cjkkl.ToArgb(),
@@ -613,7 +613,7 @@ namespace Arction.Wpf.Charting
                             if ((highLowSeries.cjldv == null || legendBox.cjklq) | scrollBarsUsed)
                             {
                                 LineJointMode savedJointMode = highLowSeries.m_lineStyleLow.cjkkw;
-                                highLowSeries.m_lineStyleLow.cjkkw = LineJointMode.Disabled;
+                                highLowSeries.m_lineStyleLow.cjkkw = LineJointMitering.Disabled;
 
                                 float savedWidth = (float) highLowSeries.m_lineStyleLow.m_dWidth;
                                 // The low line is capped at 2 pixels for the icon. Unlike the
@@ -648,7 +648,7 @@ namespace Arction.Wpf.Charting
                                     highLowSeries.m_lineStyle.m_dWidth = 2;
                                 }
 
-                                highLowSeries.m_lineStyle.cjkkw = LineJointMode.Disabled;
+                                highLowSeries.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                                 DrawData.Dispose(highLowSeries.cjlch);
                                 highLowSeries.cjlch = m_rd.MakeLineDrawData(new PointFloat[] {new PointFloat(left, upperQuarter), new PointFloat(middle, top), new PointFloat(right, centerY)}, false, (float) highLowSeries.m_lineStyle.m_dWidth,
                                     highLowSeries.m_lineStyle.m_enumPattern, highLowSeries.m_lineStyle.m_iPatternScale, highLowSeries.m_lineStyle.m_enumAntiAliasing, highLowSeries.m_lineStyle.cjkkl.ToArgb(), highLowSeries.m_lineStyle.cjkkw, true, false);
@@ -888,7 +888,7 @@ namespace Arction.Wpf.Charting
                                 DrawData.Dispose(polygonSeries.cjlgw);
 
                                 LineJointMode savedJointMode = polygonSeries.m_lineStyle.cjkkw;
-                                polygonSeries.m_lineStyle.cjkkw = LineJointMode.Disabled;
+                                polygonSeries.m_lineStyle.cjkkw = LineJointMitering.Disabled;
 
                                 float savedWidth = (float) polygonSeries.m_lineStyle.m_dWidth;
                                 if (savedWidth > 2)

@@ -18,6 +18,7 @@ using System.Diagnostics; // Debug
 using System.Windows.Controls;
 using Vis = System.Windows.Visibility;
 using System.Reflection;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
@@ -902,12 +903,12 @@ namespace Arction.Wpf.Charting
                         {
                             var tmpColor2_2 = bmCursor.m_lineStyle.m_lineColor;
 
-                            if (bmCursor.m_mouseHighlight == Highlight.Simple)
+                            if (bmCursor.m_mouseHighlight == MouseOverHighlight.Simple)
                             {
                                 tmpColor2_2 = bmCursor.m_lineStyle.m_lineColor.CalculateGradient(Rd.ColorRD.FromArgb(
                                     (int)bmCursor.m_lineStyle.m_lineColor.A, Rd.ColorRD.White), 50d);
                             }
-                            else if (bmCursor.m_mouseHighlight == Highlight.Blink)
+                            else if (bmCursor.m_mouseHighlight == MouseOverHighlight.Blink)
                             {
                                 // Each blinking draw advances wtefo, and the line colour is
                                 // blended half way toward wteew.

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
@@ -886,11 +887,11 @@ namespace Arction.Wpf.Charting
                 // is an alpha-100 solid color filled through the same stencil as the fill.
                 if (annotation.cjkkx != 0 && !annotation.cjkla)
                 {
-                    if (annotation.m_mouseHighlight == Highlight.Blink || annotation.m_mouseHighlight == Highlight.Simple)
+                    if (annotation.m_mouseHighlight == MouseOverHighlight.Blink || annotation.m_mouseHighlight == MouseOverHighlight.Simple)
                     {
                         RenderingDefinitions.ColorRD highlightColor = ExtensionsClass.qiqsc(DefaultColors.gwssh);
 
-                        if (annotation.m_mouseHighlight == Highlight.Blink)
+                        if (annotation.m_mouseHighlight == MouseOverHighlight.Blink)
                         {
                             // Blink uses the wteew color and increments wtefo once per highlighted
                             // draw.
@@ -898,7 +899,7 @@ namespace Arction.Wpf.Charting
 
                             this.wtefo++;
                         }
-                        else if (annotation.m_mouseHighlight == Highlight.Simple)
+                        else if (annotation.m_mouseHighlight == MouseOverHighlight.Simple)
                         {
                             highlightColor = ExtensionsClass.qiqsc(DefaultColors.gwssh);
                         }
@@ -1049,11 +1050,11 @@ namespace Arction.Wpf.Charting
                 // The center handle is highlighted when cjmdg is xayjn or cjmdk is ghrbw.
                 if (annotation.cjmdg == Arction.Wpf.Charting.Annotations.AnnotationBase.ksckd.xayjn || annotation.cjmdk == Arction.Wpf.Charting.Annotations.AnnotationBase.kscke.ghrbw)
                 {
-                    if (annotation.m_mouseHighlight == Highlight.Simple)
+                    if (annotation.m_mouseHighlight == MouseOverHighlight.Simple)
                     {
                         highlighted = this.m_rd.MakeHighlightedTriangleDrawData(handleData, ExtensionsClass.qiqsc(DefaultColors.gwssh), highlightAmount);
                     }
-                    else if (annotation.m_mouseHighlight == Highlight.Blink)
+                    else if (annotation.m_mouseHighlight == MouseOverHighlight.Blink)
                     {
                         highlighted = this.m_rd.MakeHighlightedTriangleDrawData(handleData, this.wteew, highlightAmount);
 
@@ -1088,11 +1089,11 @@ namespace Arction.Wpf.Charting
                     // ghrbv.
                     if (annotation.cjmdg == Arction.Wpf.Charting.Annotations.AnnotationBase.ksckd.xayjm || (annotation.cjmdi == handleIndex && annotation.cjmdk == Arction.Wpf.Charting.Annotations.AnnotationBase.kscke.ghrbv))
                     {
-                        if (annotation.m_mouseHighlight == Highlight.Simple)
+                        if (annotation.m_mouseHighlight == MouseOverHighlight.Simple)
                         {
                             highlightedHandle = this.m_rd.MakeHighlightedTriangleDrawData(data, ExtensionsClass.qiqsc(DefaultColors.gwssh), highlightAmount);
                         }
-                        else if (annotation.m_mouseHighlight == Highlight.Blink)
+                        else if (annotation.m_mouseHighlight == MouseOverHighlight.Blink)
                         {
                             highlightedHandle = this.m_rd.MakeHighlightedTriangleDrawData(data, this.wteew, highlightAmount);
 
@@ -1125,11 +1126,11 @@ namespace Arction.Wpf.Charting
 
             if (annotation.cjmdg == Arction.Wpf.Charting.Annotations.AnnotationBase.ksckd.xayjo || annotation.cjmdk == Arction.Wpf.Charting.Annotations.AnnotationBase.kscke.ghrbx)
             {
-                if (annotation.m_mouseHighlight == Highlight.Simple)
+                if (annotation.m_mouseHighlight == MouseOverHighlight.Simple)
                 {
                     highlighted = this.m_rd.MakeHighlightedTriangleDrawData(handleData, ExtensionsClass.qiqsc(DefaultColors.gwssh), highlightAmount);
                 }
-                else if (annotation.m_mouseHighlight == Highlight.Blink)
+                else if (annotation.m_mouseHighlight == MouseOverHighlight.Blink)
                 {
                     highlighted = this.m_rd.MakeHighlightedTriangleDrawData(handleData, this.wteew, highlightAmount);
 
@@ -1158,11 +1159,11 @@ namespace Arction.Wpf.Charting
 
             if (annotation.cjmdg == Arction.Wpf.Charting.Annotations.AnnotationBase.ksckd.xayjl || annotation.cjmdk == Arction.Wpf.Charting.Annotations.AnnotationBase.kscke.ghrbu)
             {
-                if (annotation.m_mouseHighlight == Highlight.Simple)
+                if (annotation.m_mouseHighlight == MouseOverHighlight.Simple)
                 {
                     highlighted = this.m_rd.MakeHighlightedTriangleDrawData(handleData, ExtensionsClass.qiqsc(DefaultColors.gwssh), highlightAmount);
                 }
-                else if (annotation.m_mouseHighlight == Highlight.Blink)
+                else if (annotation.m_mouseHighlight == MouseOverHighlight.Blink)
                 {
                     highlighted = this.m_rd.MakeHighlightedTriangleDrawData(handleData, this.wteew, highlightAmount);
 

@@ -624,9 +624,9 @@ namespace Arction.Wpf.Charting
 							// Simple highlight blends 50 percent toward white, keeping the alpha.
 							// Blink blends toward wteew and advances wtefo once per highlighted
 							// cursor drawn.
-							if (ls.m_mouseHighlight == Highlight.Simple)
+							if (ls.m_mouseHighlight == MouseOverHighlight.Simple)
 								color = ls.m_lineStyle.cjkkl.CalculateGradient(ColorRD.FromArgb(ls.m_lineStyle.cjkkl.A, ColorRD.White), 50d);
-							else if (ls.m_mouseHighlight == Highlight.Blink)
+							else if (ls.m_mouseHighlight == MouseOverHighlight.Blink)
 							{
 								this.wtefo++;
 								color = ls.m_lineStyle.cjkkl.CalculateGradient(this.wteew, 50d);

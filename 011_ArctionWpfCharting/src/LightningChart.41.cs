@@ -604,7 +604,7 @@ namespace Arction.Wpf.Charting
                         lineStyle.cjkkl = errorBarSettings.cjkpl;
                         if (series.IsHighlighted())
                         {
-                            if (series.m_mouseHighlight == Highlight.Blink)
+                            if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                             {
                                 wtefo++;
                                 lineStyle.cjkkl = lineStyle.cjkkl.CalculateGradient(wteew, 50.0);
@@ -649,7 +649,7 @@ namespace Arction.Wpf.Charting
                         lineStyle2.cjkkl = errorBarSettings.cjkpm;
                         if (series.IsHighlighted())
                         {
-                            if (series.m_mouseHighlight == Highlight.Blink)
+                            if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                             {
                                 wtefo++;
                                 lineStyle2.cjkkl = lineStyle2.cjkkl.CalculateGradient(wteew, 50.0);

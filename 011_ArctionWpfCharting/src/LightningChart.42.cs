@@ -433,7 +433,7 @@ namespace Arction.Wpf.Charting
 
 			ColorRD highlightColor = highLowSeries.HighlightColor;
 			bool bHighlighted = highLowSeries.IsHighlighted();
-			if (bHighlighted && highLowSeries.m_mouseHighlight == Highlight.Blink)
+			if (bHighlighted && highLowSeries.m_mouseHighlight == MouseOverHighlight.Blink)
 			{
 				// While blink-highlighted, wtefo is incremented on every call and wteex replaces
 				// HighlightColor.

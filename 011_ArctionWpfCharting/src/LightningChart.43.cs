@@ -254,7 +254,7 @@ namespace Arction.Wpf.Charting
 						// frame. They are reset to the saved colours after drawing.
 						if (highlighted)
 						{
-							if (drawSeries.m_mouseHighlight == Highlight.Blink)
+							if (drawSeries.m_mouseHighlight == MouseOverHighlight.Blink)
 							{
 								// Blink mode advances this counter once for every highlighted
 								// series drawn.
@@ -267,7 +267,7 @@ namespace Arction.Wpf.Charting
 									drawSeries.cjlaj.wfikh[f].m_enumGradientFillType = gradientFillType;
 								}
 							}
-							else if (drawSeries.m_mouseHighlight == Highlight.Simple)
+							else if (drawSeries.m_mouseHighlight == MouseOverHighlight.Simple)
 							{
 								for (int f = 0; f < fillCount; f++)
 								{

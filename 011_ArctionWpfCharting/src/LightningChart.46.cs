@@ -203,7 +203,7 @@ namespace Arction.Wpf.Charting
 
             BatchTextDrawItem itemMain = new BatchTextDrawItem(title, title, title.m_strTitleText, location, title.cjkkm, title.cjkkl, horizAlign, vertAlign, title.m_dAngle, ref title.cjkzk);
             // The highlight colour applies only to the title referenced by cjkoz.axugp.
-            if (title == m_viewXY.cjkoz.axugp && title.m_mouseHighlight != Highlight.None)
+            if (title == m_viewXY.cjkoz.axugp && title.m_mouseHighlight != MouseOverHighlight.None)
                 itemMain.m_color = dmwwb(title);
 
             // Measured draw item rect
@@ -827,7 +827,7 @@ namespace Arction.Wpf.Charting
                         }
 
                         // Check if "mouse over" highlight points blink effect is being requested
-                        if (lineColSec.IsHighlighted() && lineColSec.m_mouseHighlight == Highlight.Blink)
+                        if (lineColSec.IsHighlighted() && lineColSec.m_mouseHighlight == MouseOverHighlight.Blink)
                         {
                             // Blinking collections are counted in wtefo.
                             lineColSec.iyanh(pass, false);

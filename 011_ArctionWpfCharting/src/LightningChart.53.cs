@@ -44,7 +44,7 @@ namespace Arction.Wpf.Charting
                         // Its HardEdgesMode is overridden only while the icon path is built and
                         // restored on the next lines, so any new step inserted here must not
                         // return before the restore.
-                        pointLineSeries.m_lineStyle.cjkkw = HardEdgesMode.Disable;
+                        pointLineSeries.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                         RenderingPath linePath = wtenx.qpniy(iconWidth, new RenderingDefinitions.PointFloat[]
                         {
                             new RenderingDefinitions.PointFloat(iconX, iconCenterY),
@@ -143,7 +143,7 @@ namespace Arction.Wpf.Charting
                         lineStyle.Pattern = LinePattern.Solid;
                         lineStyle.Color = (Color)blockSeries.cjkkl;
                         lineStyle.AntiAliasing = LineAntialias.Normal;
-                        lineStyle.cjkkw = HardEdgesMode.Disable;
+                        lineStyle.cjkkw = LineJointMitering.Disabled;
                         RenderingPath linePath = wtenx.qpniy(iconWidth, new RenderingDefinitions.PointFloat[]
                         {
                             new RenderingDefinitions.PointFloat(iconX, iconCenterY),
@@ -165,7 +165,7 @@ namespace Arction.Wpf.Charting
                 {
                     LineCollection lineCollection = series as LineCollection;
                     HardEdgesMode hardEdges = lineCollection.m_lineStyle.cjkkw;
-                    lineCollection.m_lineStyle.cjkkw = HardEdgesMode.Disable;
+                    lineCollection.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                     RenderingPath linePath = wtenx.qpniy(iconWidth, new RenderingDefinitions.PointFloat[]
                     {
                         new RenderingDefinitions.PointFloat(iconX, iconCenterY),
@@ -187,7 +187,7 @@ namespace Arction.Wpf.Charting
                 {
                     ConstantLine constantLine = series as ConstantLine;
                     HardEdgesMode hardEdges = constantLine.m_lineStyle.cjkkw;
-                    constantLine.m_lineStyle.cjkkw = HardEdgesMode.Disable;
+                    constantLine.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                     float lineWidth = (float)constantLine.m_lineStyle.m_dWidth;
                     // The constant line is drawn a quarter of the icon height thick, using integer
                     // division, so iconHeight 14 gives 3. Its real width and HardEdgesMode are
@@ -427,7 +427,7 @@ namespace Arction.Wpf.Charting
                         if (highLowSeries.m_bLineVisibleLow && series is HighLowSeries)
                         {
                             HardEdgesMode hardEdges = highLowSeries.m_lineStyleLow.cjkkw;
-                            highLowSeries.m_lineStyleLow.cjkkw = HardEdgesMode.Disable;
+                            highLowSeries.m_lineStyleLow.cjkkw = LineJointMitering.Disabled;
                             float lineWidth = (float)highLowSeries.m_lineStyleLow.m_dWidth;
                             // Low-line widths above 2 are capped at 2 for the icon only. The
                             // original width and HardEdgesMode are restored right after the path
@@ -455,7 +455,7 @@ namespace Arction.Wpf.Charting
                             {
                                 highLowSeries.m_lineStyle.m_dWidth = 2.0;
                             }
-                            highLowSeries.m_lineStyle.cjkkw = HardEdgesMode.Disable;
+                            highLowSeries.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                             RenderingPath linePath = wtenx.qpnhv(new RenderingDefinitions.PointFloat[]
                             {
                                 new RenderingDefinitions.PointFloat((float)left, (float)upperY),
@@ -593,7 +593,7 @@ namespace Arction.Wpf.Charting
                         if (polygonSeries.m_bBorderVisible)
                         {
                             HardEdgesMode hardEdges = polygonSeries.m_lineStyle.cjkkw;
-                            polygonSeries.m_lineStyle.cjkkw = HardEdgesMode.Disable;
+                            polygonSeries.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                             float lineWidth = (float)polygonSeries.m_lineStyle.m_dWidth;
                             if ((double)lineWidth > 2.0)
                             {

@@ -10,6 +10,7 @@ using RectD = Arction.RenderingDefinitions.RectangleRD;
 using PointD = Arction.RenderingDefinitions.PointFloat;
 using SizeD = Arction.RenderingDefinitions.SizeFloat;
 using ColorD = Arction.RenderingDefinitions.ColorRD;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
@@ -127,7 +128,7 @@ namespace Arction.Wpf.Charting
 									ColorD highlightColor = ExtensionsClass.qiqsc(DefaultColors.gwssh);
 									float extraWidth = 0;
 
-									if (line.m_mouseHighlight == Highlight.Blink)
+									if (line.m_mouseHighlight == MouseOverHighlight.Blink)
 									{
 										line.cjkks = true;
 										highlightColor = this.wteew;
@@ -747,7 +748,7 @@ namespace Arction.Wpf.Charting
 			if (clipOnScaleBreak == false || annotation.cjmfi)
 			{
 				// Fill/gradient for background. Background is defined (visible or not). Yet it must be visible and enabled to draw.
-				if (annotation.cjmdc != null && annotation.m_fill.m_enumStyle != FillStyle.None && annotation.hxnrs())
+				if (annotation.cjmdc != null && annotation.m_fill.m_enumStyle != RectFillStyle.None && annotation.hxnrs())
 				{
 					this.wtenx.qpnhl();
 					this.dmxaz(annotation.cjmdc);

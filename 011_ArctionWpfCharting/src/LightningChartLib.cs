@@ -1,3 +1,4 @@
+using Arction.RenderingDefinitions;
 namespace Arction.Wpf.Charting {
     public sealed partial class LightningChart : System.Windows.Controls.ContentControl, System.Windows.IWeakEventListener, IChartNode, IChartNodeInt, System.IDisposable {
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
@@ -234,7 +235,7 @@ namespace Arction.Wpf.Charting
                     wtenx.DrawImage(new Arction.RenderingDefinitions.PointFloat(0.5f, 0.5f), new Arction.RenderingDefinitions.PointFloat(newX, newY), new Arction.RenderingDefinitions.SizeFloat((float)eventMarkerShape.m_shapeWidth, (float)eventMarkerShape.m_shapeHeight), pb, (float)eventMarkerShape.m_dAngle, 0);
                     pb.Dispose();
                 }
-                else if (objectMarker.m_mouseHighlight != Highlight.None)
+                else if (objectMarker.m_mouseHighlight != MouseOverHighlight.None)
                 {
                     // The highlight blends the shape's own colors in place. The originals are
                     // saved here and written back after drawing so that the blend does not build
@@ -247,7 +248,7 @@ namespace Arction.Wpf.Charting
                     Arction.RenderingDefinitions.ColorRD colorHighlight = DefaultColors.DefaultLightHighlightColor.AsRenderingDefinitionsColorRD();
                     // Blink advances wtefo and blends toward wteew instead of the default
                     // highlight color.
-                    if (objectMarker.m_mouseHighlight == Highlight.Blink)
+                    if (objectMarker.m_mouseHighlight == MouseOverHighlight.Blink)
                     {
                         wtefo++;
                         colorHighlight = wteew;

@@ -394,7 +394,7 @@ namespace Arction.Wpf.Charting
                 // default highlight colour. Blink also counts wtefo.
                 if (series.IsHighlighted() == true)
                 {
-                    if (series.m_mouseHighlight == Highlight.Blink)
+                    if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                     {
                         series.cjkks = true;
                         wtefo++;
@@ -478,7 +478,7 @@ namespace Arction.Wpf.Charting
                             // Any highlight state, or a difference between cjkkx and cjkky, drops
                             // the cached draw data so it is rebuilt with the current colour and
                             // width.
-                            if (((line.cjkkx != Highlight.None) && (line.m_mouseHighlight != Highlight.None)) || ((line.cjkkx != line.cjkky) || (line.IsHighlighted() == true)))
+                            if (((line.cjkkx != MouseOverHighlight.None) && (line.m_mouseHighlight != MouseOverHighlight.None)) || ((line.cjkkx != line.cjkky) || (line.IsHighlighted() == true)))
                             {
                                 Arction.RenderingEngine.DrawData.DisposeAndNull(ref line.cjlcq);
                             }
@@ -542,7 +542,7 @@ namespace Arction.Wpf.Charting
                                     // A highlight widens the line by 2 and blends its colour 50
                                     // toward the highlight colour. Blink uses wteew and counts
                                     // wtefo.
-                                    if (line.m_mouseHighlight == Highlight.Blink)
+                                    if (line.m_mouseHighlight == MouseOverHighlight.Blink)
                                     {
                                         line.cjkks = true;
                                         highlightColor = wteew;

@@ -109,7 +109,7 @@ namespace Arction.Wpf.Charting
 								//highlighting single series : blink it
 								if (line.IsHighlighted())
 								{
-									if (line.m_mouseHighlight == Highlight.Blink)
+									if (line.m_mouseHighlight == MouseOverHighlight.Blink)
 									{
 										line.MakeBlinkingPassThru(iPass, false);
 										wtefo++;

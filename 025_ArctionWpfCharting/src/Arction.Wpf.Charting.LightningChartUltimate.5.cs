@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Drawing;
+using Arction.RenderingDefinitions;
 namespace Arction.Wpf.Charting
 {
 	public sealed partial class LightningChart : ContentControl, System.Windows.IWeakEventListener, IChartNode

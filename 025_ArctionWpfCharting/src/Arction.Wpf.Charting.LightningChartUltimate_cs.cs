@@ -1,3 +1,4 @@
+using Arction.RenderingDefinitions;
 namespace Arction.Wpf.Charting
 {
 	using System;

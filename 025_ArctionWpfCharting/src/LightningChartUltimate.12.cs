@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

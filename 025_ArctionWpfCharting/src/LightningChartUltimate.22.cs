@@ -14,6 +14,7 @@ using Arction.Wpf.Charting.Annotations;
 using System.Windows.Automation.Peers;
 using Arction.Wpf.Charting.EventMarkers;
 using Arction.Licensing;
+using Arction.RenderingDefinitions;
 
 
 

@@ -8,6 +8,7 @@ using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Annotations;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
@@ -685,14 +686,14 @@ namespace Arction.Wpf.Charting
 				// A zoom-out rectangle draws the zoom rectangle data as well as the zoom-out data.
 				if (m_viewXY.m_rectZoom != RectangleF.Empty)
 				{
-					if (m_viewXY.m_zoomPanOptions.m_zoomRectFill.m_enumStyle != FillStyle.NoFill)
+					if (m_viewXY.m_zoomPanOptions.m_zoomRectFill.m_enumStyle != RectFillStyle.None)
 						DrawFill(m_viewXY.m_rectZoom, m_viewXY.m_zoomPanOptions.m_zoomRectFill, true, m_viewXY.m_rectGraph);
 					m_rd.DrawWithDrawData(m_viewXY.m_zoomRectDrawData);
 				}
 
 				if (m_viewXY.m_rectZoomOut != RectangleF.Empty)
 				{
-					if (m_viewXY.m_zoomPanOptions.m_zoomOutRectFill.m_enumStyle != FillStyle.NoFill)
+					if (m_viewXY.m_zoomPanOptions.m_zoomOutRectFill.m_enumStyle != RectFillStyle.None)
 						DrawFill(m_viewXY.m_rectZoomOut, m_viewXY.m_zoomPanOptions.m_zoomOutRectFill, true, m_viewXY.m_rectGraph);
 					m_rd.DrawWithDrawData(m_viewXY.m_zoomRectDrawData);
 					m_rd.DrawWithDrawData(m_viewXY.m_zoomOutDrawData);

@@ -33,6 +33,7 @@ using GdipColor = System.Drawing.Color;
 using GdipRectangle = System.Drawing.Rectangle;
 using GdipRectangleF = System.Drawing.RectangleF;
 using GdipPointF = System.Drawing.PointF;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

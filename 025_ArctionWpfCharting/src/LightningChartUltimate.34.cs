@@ -22,6 +22,7 @@ using Pen = System.Windows.Media.Pen;
 using RenderingDefinitions = Arction.RenderingDefinitions;
 using Image = System.Windows.Controls.Image;
 using Bitmap = System.Drawing.Bitmap;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

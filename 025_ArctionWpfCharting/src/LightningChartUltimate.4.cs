@@ -18,7 +18,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         internal void RenderBackground(RectangleF rectPic, PointFloat backCenterCoord, double backAngle, Fill fill, bool drawStencilMask, bool offScreenFrameBuffer)
         {
-            if (fill == null || fill.m_enumStyle == FillStyle.NoFill) return;
+            if (fill == null || fill.m_enumStyle == RectFillStyle.None) return;
 
             float width = rectPic.Width;
             float height = rectPic.Height;
@@ -319,7 +319,7 @@ namespace Arction.Wpf.Charting
         {
             // Unlike the overload with a pivot, this always rotates about the middle. No centre
             // offset is applied, and any multiple of 90 degrees takes the rectangle overload.
-            if (fill == null || fill.m_enumStyle == FillStyle.NoFill) return;
+            if (fill == null || fill.m_enumStyle == RectFillStyle.None) return;
 
             float width1 = rectPic.Width;
             float height1 = rectPic.Height;

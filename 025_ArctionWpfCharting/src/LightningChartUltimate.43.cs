@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

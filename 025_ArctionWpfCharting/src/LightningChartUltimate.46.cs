@@ -6,6 +6,7 @@ using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.EventMarkers;
 using RED = Arction.RenderingDefinitions;
+using Arction.RenderingDefinitions;
 
 #pragma warning disable 1591
 

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using RectangleF = System.Drawing.RectangleF;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {

@@ -10,6 +10,8 @@ using System.Windows.Markup;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Views.View3D;
 using BitmapAntialiasOptions = Arction.RenderingDefinitions.BitmapAntialiasOptions;
+using Arction.RenderingDefinitions;
+using PixelFormat = Arction.RenderingDefinitions.PixelFormat;
 
 namespace Arction.Wpf.Charting
 {
@@ -327,7 +329,7 @@ namespace Arction.Wpf.Charting
 			}
 			else
 			{
-				format = PixelFormat.None;
+				format = PixelFormat.PIXELFORMAT_INVALID;
 				width = -1;
 				height = -1;
 				return null;
