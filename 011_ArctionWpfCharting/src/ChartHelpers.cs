@@ -240,3 +240,18 @@ namespace Arction.Wpf.Charting
         internal const LineJointMitering vqubl = LineJointMitering.Disabled;
     }
 }
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>An empty list of T (the main control's EmptyList&lt;T&gt;.Instance).</summary>
+    internal static class EmptyList<T>
+    {
+        internal static readonly System.Collections.Generic.List<T> Instance = new System.Collections.Generic.List<T>(0);
+    }
+
+    /// <summary>011's name of the empty list (fxpjw&lt;T&gt;.fiqbw).</summary>
+    internal static class fxpjw<T>
+    {
+        internal static readonly System.Collections.Generic.List<T> fiqbw = new System.Collections.Generic.List<T>(0);
+    }
+}

@@ -282,5 +282,18 @@ namespace Arction.Wpf.Charting
         }
 
         #endregion
+    
+        #region Lists the drawing fills per frame
+
+        /// <summary>Y axis grid strip rectangles (011's and 025's names).</summary>
+        internal List<RectangleRD> yAxisGridStrips = new List<RectangleRD>();
+        internal List<RectangleRD> wtemo = new List<RectangleRD>();
+        internal List<RectangleRD> wtemp = new List<RectangleRD>();
+        internal List<System.Drawing.RectangleF> listStripRects = new List<System.Drawing.RectangleF>();
+
+        /// <summary>The mouse position a series-area move is replayed at (WPF point in pixels).</summary>
+        internal System.Windows.Point wtehq;
+
+        #endregion
     }
 }
