@@ -491,7 +491,7 @@ namespace Arction.Wpf.Charting
 								// axis scrolls. Otherwise drawMode 0 rebuilds only with an empty
 								// cjljb, drawMode 1 only without cjljc, and any other mode never
 								// does.
-								if (!bBlinking && !polygonSeries.cjkkz && polygonSeries.cjklr.m_enumScrollMode == ScrollMode.None)
+								if (!bBlinking && !polygonSeries.cjkkz && polygonSeries.cjklr.m_enumScrollMode == XAxisScrollMode.None)
 								{
 									if (drawMode != 0 || polygonSeries.cjljb.Count >= 1)
 									{

@@ -35,7 +35,7 @@ namespace Arction.Wpf.Charting
                 return;
             }
             // An empty map returns without setting wtemd, unlike the guards above.
-            if (map.m_mapType == EMapType._Empty_)
+            if (map.m_mapType == Maps.Map.MapType.Off)
             {
                 return;
             }
@@ -67,7 +67,7 @@ namespace Arction.Wpf.Charting
                 dmwvc();
             }
             int intensityLayerIndex = map.m_iRenderIntensitySeriesBeforeLayerIndex;
-            bool renderMap = (map.m_mapType != EMapType._Empty_) && (map.cjlom != null);
+            bool renderMap = (map.m_mapType != Maps.Map.MapType.Off) && (map.cjlom != null);
             if (renderMap)
             {
                 wtenx.qpnif(m_viewXY.cjkrp);

@@ -233,6 +233,20 @@ namespace Arction.Wpf.Charting
         }
     }
 
+    /// <summary>025's name of the projected text extent (see fxpmi.nrfwk).</summary>
+    internal static class Sizing
+    {
+        internal static float ProjectedLength(RectangleRD textRect, double angleDegrees, SharpDX.Vector2 direction)
+        {
+            return fxpmi.nrfwk(textRect, angleDegrees, direction);
+        }
+
+        internal static float ProjectedLength(System.Drawing.Rectangle textRect, double angleDegrees, SharpDX.Vector2 direction)
+        {
+            return fxpmi.nrfwk(textRect, angleDegrees, direction);
+        }
+    }
+
     /// <summary>011's line joint of the generated wireframe and legend lines (fxpka).</summary>
     internal static class fxpka
     {

@@ -760,8 +760,8 @@ namespace Arction.Wpf.Charting
 				// The cached icon draw data is built at iconX and iconY. So whenever either scroll
 				// bar has a scroll mode other than None, it is rebuilt on every draw instead of
 				// being reused.
-				if (legendBox.m_horizontalScrollBar != null && legendBox.m_horizontalScrollBar.cjkmf != AxisScrollMode.None) valueAxisIsVisible = true;
-				if (legendBox.m_verticalScrollBar != null && legendBox.m_verticalScrollBar.cjkmf != AxisScrollMode.None) valueAxisIsVisible = true;
+				if (legendBox.m_horizontalScrollBar != null && legendBox.m_horizontalScrollBar.cjkmf != XAxisScrollMode.None) valueAxisIsVisible = true;
+				if (legendBox.m_verticalScrollBar != null && legendBox.m_verticalScrollBar.cjkmf != XAxisScrollMode.None) valueAxisIsVisible = true;
 
 				// Fixed size icons.
 				if (_series is Arction.Wpf.Charting.Series3D.SeriesBase3D)

@@ -297,9 +297,9 @@ namespace Arction.Wpf.Charting
                     && (marker.m_CenterClipping != CenterClipping.Center || axis.m_bAmplitudeReversed || !(marker.m_dAmplitude < ((axis.cjlyk / 2 / -axisScale) + axis.m_dMaxAmplitude)))
                     && (marker.m_CenterClipping != CenterClipping.Center || !axis.m_bAmplitudeReversed || !(marker.m_dAmplitude > ((axis.cjlyk / 2 / axisScale) + axis.m_dMinAmplitude))))
                 {
-                    dmwyw<PointShapeStyle>(
+                    DrawMarkerPlain(
                         markerPoint.X, markerPoint.Y, marker,
-                        0, ref items);
+                        0, ref items, false);
 
                     // cjlsn and cjlso change only when the marker is drawn. Markers that are
                     // clipped keep their old values.

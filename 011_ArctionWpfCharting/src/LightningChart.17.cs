@@ -316,7 +316,7 @@ namespace Arction.Wpf.Charting
             bool bMapRenderedAtOnce = true;
             if (m_viewXY.m_map != null && _featureNumbers[9] > 0)
             {
-                if (m_viewXY.m_map.m_mapType != MapType.Off)
+                if (m_viewXY.m_map.m_mapType != Maps.Map.MapType.Off)
                 {
                     m_viewXY.m_map.m_bMapProprtyModified |= isRenderingSuspended();
                     m_viewXY.m_map.UpdateLayers();

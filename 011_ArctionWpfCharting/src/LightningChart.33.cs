@@ -287,7 +287,7 @@ namespace Arction.Wpf.Charting
 
                 // The highlight color applies only when this very title is the highlighted object
                 // and its highlight mode is not None.
-                if ( ReferenceEquals(title, m_viewXY.m_axisSharedXYView.m_highlightedObject) && title.m_mouseHighlight != MouseHighlight.None)
+                if ( ReferenceEquals(title, m_viewXY.m_axisSharedXYView.m_highlightedObject) && title.m_mouseHighlight != MouseOverHighlight.None)
                 {
                     bTextItem.m_color = GetEffectiveMouseHighlightColor(title);
                 }

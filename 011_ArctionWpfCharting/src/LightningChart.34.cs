@@ -518,7 +518,7 @@ namespace Arction.Wpf.Charting
                                     // non-reversed axis uses the left edge for value 2 and the
                                     // right edge for value -3. With any other stacking, only
                                     // alignment and reversal decide, and the label is deferred.
-                                    if (m_viewXY.m_barViewOptions.m_enumStacking == BarStacking.Regular)
+                                    if (m_viewXY.m_barViewOptions.m_enumStacking == BarsStacking.Stack)
                                     {
                                         alignLeftEdge = (drawSeries.m_labelStyle.m_enumHorizAlign == BarsTitleHorizontalAlign.BarLeft && !drawSeries.cjklr.m_bReversed && 0.0 <= value) || (drawSeries.m_labelStyle.m_enumHorizAlign == BarsTitleHorizontalAlign.BarLeft && drawSeries.cjklr.m_bReversed && value < 0.0) || (drawSeries.m_labelStyle.m_enumHorizAlign == BarsTitleHorizontalAlign.BarRight && drawSeries.cjklr.m_bReversed && 0.0 <= value) || (drawSeries.m_labelStyle.m_enumHorizAlign == BarsTitleHorizontalAlign.BarRight && !drawSeries.cjklr.m_bReversed && value < 0.0);
                                     }

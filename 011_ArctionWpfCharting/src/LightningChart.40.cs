@@ -259,7 +259,7 @@ namespace Arction.Wpf.Charting
 						// After all segments, the break marks are drawn once, from the minimum
 						// break, unless its style is WithoutBreaks.
 						xAxis.cuila(ref brekMin, ref brekMax, ref dMinimum, ref dMaximum);
-						if (brekMin != null && brekMin.m_style != ScaleBreakStyle.WithoutBreaks)
+						if (brekMin != null && brekMin.m_style != AxisRangeGapStyle.None)
 							this.dmxbo(xAxis, null, brekMin);
 					}
 					else

@@ -763,19 +763,19 @@ namespace Arction.Wpf.Charting
                     if (!item.m_bClipInsideGraph)
                     {
                         wtenx.qpnif(RectangleRD.Empty);
-                        dmxao<SeriesMarkerPointShapeStyle>(x0, y, item, axisPart, ref list, false);
+                        DrawMarkerPlain(x0, y, item, axisPart, ref list, false);
                         if (bUsesTwoPoints)
                         {
-                            dmxao<SeriesMarkerPointShapeStyle>(x0, y2, item, axisPart, ref list, false);
+                            DrawMarkerPlain(x0, y2, item, axisPart, ref list, false);
                         }
                     }
                     else
                     {
                         wtenx.qpnif(rectangleData);
-                        dmxao<SeriesMarkerPointShapeStyle>(x0, y, item, axisPart, ref list2, false);
+                        DrawMarkerPlain(x0, y, item, axisPart, ref list2, false);
                         if (bUsesTwoPoints)
                         {
-                            dmxao<SeriesMarkerPointShapeStyle>(x0, y2, item, axisPart, ref list2, false);
+                            DrawMarkerPlain(x0, y2, item, axisPart, ref list2, false);
                         }
                     }
                 }

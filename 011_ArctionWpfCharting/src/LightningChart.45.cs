@@ -774,7 +774,7 @@ namespace Arction.Wpf.Charting
                 if (axisX.cuikb(gridStripIndex) && sbreak != null && 0 <= sbreak.jrduk)
                 {
                     ScaleBreak scaleBreak = axisX.cjmad[sbreak.jrduk];
-                    if (scaleBreak.m_style != XAxisScalebreakStyle.None)
+                    if (scaleBreak.m_style != AxisRangeGapStyle.None)
                         dmxbo(axisX, sbreak, scaleBreak);
                 }
             }

@@ -802,17 +802,17 @@ namespace Arction.Wpf.Charting
 				// with the shifted centre. A Solid fill passes the start colour for both ends.
 				if (((rotationAngle % 90) == 0) && (scaledCenterPoint.X == 0.5 && scaledCenterPoint.Y == 0.5))
 				{
-					gbFill = wtenx.qpnib(rect, rotationAngle, fill.m_fillColorStart, fill.m_enumGradientFillType == FillStyleGradient.Solid ? fill.m_fillColorStart : fill.m_fillColorEnd,
+					gbFill = wtenx.qpnib(rect, rotationAngle, fill.m_fillColorStart, fill.m_enumGradientFillType == GradientFill.Solid ? fill.m_fillColorStart : fill.m_fillColorEnd,
 					   gradientRotationAngle);
 				}
 				else
 				{
-					gbFill = wtenx.qpnic(rotateCenterForGradientDrawing, rectCenter, width, height, (float)rotationAngle, fill.m_fillColorStart, fill.m_enumGradientFillType == FillStyleGradient.Solid ? fill.m_fillColorStart : fill.m_fillColorEnd);
+					gbFill = wtenx.qpnic(rotateCenterForGradientDrawing, rectCenter, width, height, (float)rotationAngle, fill.m_fillColorStart, fill.m_enumGradientFillType == GradientFill.Solid ? fill.m_fillColorStart : fill.m_fillColorEnd);
 				}
 			}
 			else
 			{ 
-				gbFill = wtenx.qpnib(rect, 0, fill.m_fillColorStart, fill.m_enumGradientFillType == FillStyleGradient.Solid ? fill.m_fillColorStart : fill.m_fillColorEnd, gradientRotationAngle);
+				gbFill = wtenx.qpnib(rect, 0, fill.m_fillColorStart, fill.m_enumGradientFillType == GradientFill.Solid ? fill.m_fillColorStart : fill.m_fillColorEnd, gradientRotationAngle);
 			}
 
 			wtenx.qpnhr(gbFill, true);

@@ -23,12 +23,6 @@ namespace Arction.Wpf.Charting
     {
         #region Delegates of 025's chart
 
-        /// <summary>A call on the chart's thread (AS: a thread-safe frame).</summary>
-        internal delegate void ZC();
-
-        /// <summary>A call without arguments (ZS: the size update).</summary>
-        internal delegate void AD();
-
         /// <summary>Called when a frame has been drawn (capture requests hook it through DrawFrame).</summary>
         internal delegate void RenderTimercCallback();
 

@@ -92,7 +92,7 @@ namespace Arction.Wpf.Charting
                             // On DirectX11 a value-positioned marker always takes both coordinates
                             // from its value. Without an assigned Y axis it uses the first Y axis,
                             // so at least one Y axis must exist.
-                            if (wtefe == RenderingEngineType.DirectX11)
+                            if (wtefe == fxpkg.None)
                             {
                                 AxisY yAxisWith_ = _tempChartEventMarker.m_assignedYAxis;
                                 if (yAxisWith_ == null)
@@ -469,7 +469,7 @@ namespace Arction.Wpf.Charting
             }
             // Engines other than DirectX9 set the rectangle clip before the clip path; DirectX9
             // sets it after.
-            bool id = !(wtenw.EngineType == RenderingEngineType.DirectX9);
+            bool id = !(wtenw.EngineType == fxpkg.None);
             #endregion
 
             foreach (StockSeries _stockSeriesXY in m_viewXY.m_listStockStickSeries)

@@ -296,7 +296,7 @@ namespace Arction.Wpf.Charting
 
                         #region Draw break details
                         // Break marks are drawn only for a left style that is set and not Off.
-                        if (aoLeftBreakStyle != null && aoLeftBreakStyle.m_style != ScaleBreakStyle.Off)
+                        if (aoLeftBreakStyle != null && aoLeftBreakStyle.m_style != AxisRangeGapStyle.None)
                         {
                             DrawScaleBreaks(axis, null, aoLeftBreakStyle);
                         }

@@ -933,7 +933,7 @@ namespace Arction.Wpf.Charting
 
                     // The last argument is always true here because m_bClipInsideGraph is true in
                     // this branch.
-                    LJD<PointShapeStyle>(coordX, yCoordinateTop, eventMarker, 0, ref eventMarkersInnerTBD, eventMarker.m_bClipInsideXRange || eventMarker.m_bClipInsideGraph);
+                    DrawMarkerPlain(coordX, yCoordinateTop, eventMarker, 0, ref eventMarkersInnerTBD, eventMarker.m_bClipInsideXRange || eventMarker.m_bClipInsideGraph);
 
                     //And reset clipping.
                     QAB.YB(rectClipArea);
@@ -946,13 +946,13 @@ namespace Arction.Wpf.Charting
                         QAB.YB(System.Drawing.RectangleF.Empty);
                         // The last argument is always false here because both clip flags are
                         // false.
-                        LJD<PointShapeStyle>(coordX, yCoordinateTop, eventMarker, 0, ref eventMarkersOutsideClip, eventMarker.m_bClipInsideXRange || eventMarker.m_bClipInsideGraph);
+                        DrawMarkerPlain(coordX, yCoordinateTop, eventMarker, 0, ref eventMarkersOutsideClip, eventMarker.m_bClipInsideXRange || eventMarker.m_bClipInsideGraph);
                         QAB.YB(rectClipArea);
                     }
                     else
                     {
                         QAB.YB(rectClipArea);
-                        LJD<PointShapeStyle>(coordX, yCoordinateTop, eventMarker, 0, ref eventMarkersProjectedClip, eventMarker.m_bClipInsideXRange || eventMarker.m_bClipInsideGraph);
+                        DrawMarkerPlain(coordX, yCoordinateTop, eventMarker, 0, ref eventMarkersProjectedClip, eventMarker.m_bClipInsideXRange || eventMarker.m_bClipInsideGraph);
                     }
                 }
                 #endregion

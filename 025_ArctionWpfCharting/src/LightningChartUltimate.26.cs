@@ -621,7 +621,7 @@ namespace Arction.Wpf.Charting
                     // DGC rebuilds the geometry when highlighted, flagged by K, scrolling, or when
                     // the cached data for the current draw mode is missing. With forceUpdate in
                     // mode 0, the flag is also set when TK is not negative.
-                    bool ignoreLimits = highlightedPoly || polygonSeries.K || (polygonSeries.MB.m_enumScrollMode != ScrollMode.None) ||
+                    bool ignoreLimits = highlightedPoly || polygonSeries.K || (polygonSeries.MB.m_enumScrollMode != XAxisScrollMode.None) ||
                                   ((drawMode == 0 && polygonSeries.BC.Count < 1) || (drawMode == 1 && polygonSeries.CC == null));
 
                     if (!ignoreLimits)

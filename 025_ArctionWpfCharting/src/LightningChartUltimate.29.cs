@@ -755,7 +755,7 @@ namespace Arction.Wpf.Charting {
                         float fnStart = 0, fnEnd = 0;
                         Axes.ScaleBreak sbStart = null, sbEnd = null;
                         axis.GetScaleBreaks(ref sbStart, ref sbEnd, ref fnStart, ref fnEnd);
-                        if (sbStart != null && sbStart.m_style != ScaleBreakStyle.NoBreak) {
+                        if (sbStart != null && sbStart.m_style != AxisRangeGapStyle.None) {
                             DrawScaleBreak(axis, null, sbStart);
                         }
                     } else {

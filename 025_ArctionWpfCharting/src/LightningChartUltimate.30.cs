@@ -837,7 +837,7 @@ namespace Arction.Wpf.Charting
                     if (0 <= segment.I)
                     {
                         Axes.ScaleBreak scaleBreak = axis.IL[segment.I];
-                        if (scaleBreak.m_style != ScaleBreakStyle.Line)
+                        if (scaleBreak.m_style != AxisRangeGapStyle.DiagonalLineUp)
                             VFD(axis, segment, scaleBreak);
                     }
                 }
@@ -886,7 +886,7 @@ namespace Arction.Wpf.Charting
                     titleItems.Add(titleItem);
                     axis.m_title.m_iDistanceFromAxis = titleDistance;
 
-                    if (m_viewXY.RUB.Item == (object)axis.m_title && axis.m_title.m_mouseHighlight != MouseHighlight.None)
+                    if (m_viewXY.RUB.Item == (object)axis.m_title && axis.m_title.m_mouseHighlight != MouseOverHighlight.None)
                         titleItem.m_color = FFD(axis.m_title);
 
                     PointFloat titleCenter = JZC(titleItem, TV);
@@ -929,7 +929,7 @@ namespace Arction.Wpf.Charting
                     titleItems.Add(unitsItem);
                     axis.m_units.m_iDistanceFromAxis = unitsDistance;
 
-                    if (m_viewXY.RUB.Item == (object)axis.m_units && axis.m_units.m_mouseHighlight != MouseHighlight.None)
+                    if (m_viewXY.RUB.Item == (object)axis.m_units && axis.m_units.m_mouseHighlight != MouseOverHighlight.None)
                         unitsItem.m_color = FFD(axis.m_units);
 
                     PointFloat unitsCenter = JZC(unitsItem, TV);

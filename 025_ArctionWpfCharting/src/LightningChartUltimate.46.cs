@@ -145,20 +145,20 @@ namespace Arction.Wpf.Charting
                         {
                             QAB.YB(System.Drawing.RectangleF.Empty);
 
-                            LJD<SeriesMarkerPointShapeStyle>(pointSize, pointY, sem, verticalAxisIndex, ref backgroundMarkerData, false);
+                            DrawMarkerPlain(pointSize, pointY, sem, verticalAxisIndex, ref backgroundMarkerData, false);
                             // When CSC reports a second marker, it is drawn with the same size at
                             // pointX2.
                             if (bMarker)
-                                LJD<SeriesMarkerPointShapeStyle>(pointSize, pointX2, sem, verticalAxisIndex, ref backgroundMarkerData, false);
+                                DrawMarkerPlain(pointSize, pointX2, sem, verticalAxisIndex, ref backgroundMarkerData, false);
                         }
                         else
                         {
                             //if clipping enabled, render with clipping
                             QAB.YB(clipRect);
 
-                            LJD<SeriesMarkerPointShapeStyle>(pointSize, pointY, sem, verticalAxisIndex, ref graphMarkerData, false);
+                            DrawMarkerPlain(pointSize, pointY, sem, verticalAxisIndex, ref graphMarkerData, false);
                             if (bMarker)
-                                LJD<SeriesMarkerPointShapeStyle>(pointSize, pointX2, sem, verticalAxisIndex, ref graphMarkerData, false);
+                                DrawMarkerPlain(pointSize, pointX2, sem, verticalAxisIndex, ref graphMarkerData, false);
                         }
                     }
                 }

@@ -461,7 +461,7 @@ namespace Arction.Wpf.Charting
 									else
 									{
 										bool bNearBarStart = false;
-										if(m_viewXY.m_barViewOptions.m_enumStacking == BarStacking.Grouped)
+										if(m_viewXY.m_barViewOptions.m_enumStacking == BarsStacking.None)
 										{
 											// In grouped bars the start of a bar is the zero side,
 											// so which edge counts as near depends on the value's

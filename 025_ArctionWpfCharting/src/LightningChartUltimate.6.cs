@@ -51,11 +51,11 @@ namespace Arction.Wpf.Charting
             }
             else if (series is Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D)
             {
-                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D).m_contourLineType == (int) SurfaceContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
+                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D).m_contourLineType == (int) ContourLineType.None ? (double) ((float) 0.0) : contourLineWidth );
             }
             else if (series is Arction.Wpf.Charting.Series3D.SurfaceMeshSeries3D)
             {
-                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceMeshSeries3D).m_contourLineType == (int) SurfaceContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
+                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceMeshSeries3D).m_contourLineType == (int) ContourLineType.None ? (double) ((float) 0.0) : contourLineWidth );
             }
             else if (series is Arction.Wpf.Charting.SeriesXY.IntensitySeriesBase)
             {

@@ -92,6 +92,16 @@ namespace Arction.Wpf.Charting
             C = 9
         };
 
+        /// <summary>Where a title is placed in 025's title layout (A: nowhere yet, then its place kinds).</summary>
+        internal enum EC
+        {
+            A = 0,
+            C = 1,
+            F = 2,
+            H = 3,
+            I = 4,
+        };
+
         internal enum FD
         {
             A,

@@ -540,12 +540,12 @@ namespace Arction.Wpf.Charting {
             if (rotate) {
                 if ((angle % 90.0 == 0.0) && anchor.X == 0.5f && anchor.Y == 0.5f) {
                     // A Solid gradient type passes the same colour for both ends.
-                    shape = QAB.VB(rect, angle, fill.m_color, (fill.m_enumGradientFillType == GradientFillType.Solid) ? fill.m_color : fill.m_colorGradient, direction);
+                    shape = QAB.VB(rect, angle, fill.m_color, (fill.m_enumGradientFillType == GradientFill.Solid) ? fill.m_color : fill.m_colorGradient, direction);
                 } else {
-                    shape = QAB.VB(centerOrigin, center, width, height, (float)angle, fill.m_color, (fill.m_enumGradientFillType == GradientFillType.Solid) ? fill.m_color : fill.m_colorGradient);
+                    shape = QAB.VB(centerOrigin, center, width, height, (float)angle, fill.m_color, (fill.m_enumGradientFillType == GradientFill.Solid) ? fill.m_color : fill.m_colorGradient);
                 }
             } else {
-                shape = QAB.VB(rect, 0.0, fill.m_color, (fill.m_enumGradientFillType == GradientFillType.Solid) ? fill.m_color : fill.m_colorGradient, direction);
+                shape = QAB.VB(rect, 0.0, fill.m_color, (fill.m_enumGradientFillType == GradientFill.Solid) ? fill.m_color : fill.m_colorGradient, direction);
             }
             QAB.HB(shape, true);
         }
