@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-namespace Arction.WinForms.Charting
+namespace A
 {
     internal class CL : DrawData
     {
@@ -54,7 +54,7 @@ namespace Arction.WinForms.Charting
             this.C.AddRange(colors);
         }
 
-        public void Q(Arction.WinForms.Charting.PointFloat[] points)
+        public void Q(Arction.RenderingDefinitions.PointFloat[] points)
         {
             int num = points.Length;
             List<PointF> list = new List<PointF>(num);
@@ -65,30 +65,7 @@ namespace Arction.WinForms.Charting
             this.A.AddRange(list);
         }
 
-        internal void Q(Arction.RenderingDefinitions.PointFloat[] points)
-        {
-            int num = points.Length;
-            List<PointF> list = new List<PointF>(num);
-            for (int i = 0; i < num; i++)
-            {
-                list.Add(new PointF(points[i].X, points[i].Y));
-            }
-            this.A.AddRange(list);
-        }
-
-        internal void Q(Arction.RenderingDefinitions.PointFloat[] points, Color[] colors)
-        {
-            int num = points.Length;
-            List<PointF> list = new List<PointF>(num);
-            for (int i = 0; i < num; i++)
-            {
-                list.Add(new PointF(points[i].X, points[i].Y));
-            }
-            this.A.AddRange(list);
-            this.C.AddRange(colors);
-        }
-
-        public void Q(Arction.WinForms.Charting.PointFloat[] points, Color[] colors)
+        public void Q(Arction.RenderingDefinitions.PointFloat[] points, Color[] colors)
         {
             int num = points.Length;
             List<PointF> list = new List<PointF>(num);

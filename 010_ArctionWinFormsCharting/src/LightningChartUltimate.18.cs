@@ -1,17 +1,15 @@
-using Arction.DirectX;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
-using Arction.Utilities;
-using Arction.WinForms.Charting.Markers;
-using Arction.WinForms.Charting.Series;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.Titles;
-using Arction.WinForms.Charting.ToolClasses;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Views.ViewPie3D;
 using Arction.WinForms.Charting.Views.ViewXY;
-using SharpDX.Mathematics;
+using SharpDX;
+using Color = System.Drawing.Color;
+using Rectangle = System.Drawing.Rectangle;
+using RectangleF = System.Drawing.RectangleF;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -19,6 +17,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using Light3D = Arction.RenderingDefinitions.Light3D;
 
 namespace Arction.WinForms.Charting
 {

@@ -13,21 +13,11 @@ namespace Arction.WinForms.Charting
 	using System.Threading;
 	using System.Timers;
 	using System.Windows.Forms;
-	using Arction.FFTWrapper;
 	using Arction.RenderingDefinitions;
 	using Arction.RenderingEngine;
-	using Arction.WinForms.Charting.Base3DObjects;
-	using Arction.WinForms.Charting.Converters;
-	using Arction.WinForms.Charting.Designers;
-	using Arction.WinForms.Charting.Irregular;
-	using Arction.WinForms.Charting.LineRenderMarkers;
-	using Arction.WinForms.Charting.Markers;
 	using Arction.WinForms.Charting.Maps;
-	using Arction.WinForms.Charting.Modifiers;
-	using Arction.WinForms.Charting.Peaks;
 	using Arction.WinForms.Charting.Series3D;
 	using Arction.WinForms.Charting.SeriesXY;
-	using Arction.WinForms.Charting.TextOperationHelp;
 	using Arction.WinForms.Charting.Views.View3D;
 	using Arction.WinForms.Charting.Views.ViewPie3D;
 	using Arction.WinForms.Charting.Views.ViewPolar;
@@ -35,7 +25,7 @@ namespace Arction.WinForms.Charting
 	using Arction.WinForms.Charting.Views.ViewXY;
 	using Arction.WinForms.Charting.Views.ViewRound;
 	using Arction.RenderingEngineGDI;
-	using Arction.WinForms.Charting.Views.ViewRound.RoundGaugeView;
+	using A;
 	/// <summary>
 	/// The LightningChartUltimate control.
 	/// </summary>
@@ -288,7 +278,7 @@ namespace Arction.WinForms.Charting
 
 							if (this.m_reGDI == null)
 							{
-								this.m_reGDI = new Arction.RenderingEngineGDI.RenderingEngineGDI(this, destination, this.OD);
+								this.m_reGDI = new Arction.RenderingEngineGDI.RenderingEngineGDI(this, GdiDestinationOf(destination), this.OD);
 
 								EngineInitSettings _engineInitSettings = WQC();
 
@@ -298,7 +288,7 @@ namespace Arction.WinForms.Charting
 							else
 							{
 								this.m_reGDI.fileName = this.OD;
-								this.m_reGDI.destination = destination;
+								this.m_reGDI.destination = GdiDestinationOf(destination);
 							}
 							this.m_reGDI.ClearingColor = m_iColorRenderDeviceClear;
 							this.m_reGDI.PrintOffset = new PointFloat(MD.X, MD.Y);

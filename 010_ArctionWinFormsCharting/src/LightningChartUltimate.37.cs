@@ -6,6 +6,7 @@ using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesXY;
+using A;
 
 namespace Arction.WinForms.Charting
 {
@@ -204,7 +205,7 @@ namespace Arction.WinForms.Charting
                                             constantLine.m_lineStyle.m_iPatternScale,
                                             constantLine.m_lineStyle.m_enumAntiAliasing,
                                             constantLine.m_lineStyle.m_color.CalculateGradient(highlightColor, 50d).ToArgb(),
-                                            constantLine.m_lineStyle.KO,
+                                            (LineJointMitering)constantLine.m_lineStyle.KO,
                                             true,
                                             false);
                                     }
@@ -221,7 +222,7 @@ namespace Arction.WinForms.Charting
                                             constantLine.m_lineStyle.m_iPatternScale,
                                             constantLine.m_lineStyle.m_enumAntiAliasing,
                                             constantLine.m_lineStyle.m_color.ToArgb(),
-                                            constantLine.m_lineStyle.KO,
+                                            (LineJointMitering)constantLine.m_lineStyle.KO,
                                             true,
                                             false);
                                     }

@@ -8,27 +8,18 @@ using System.Collections;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using System.Security;
-using Arction.DirectX;
 using Arction.Licensing;
-using Arction.WinForms.Charting.TableCell;
-using Arction.WinForms.Charting.Views.ViewPie;
-using Arction.WinForms.Charting.Caps;
 using Arction.WinForms.Charting.Views.ViewXY;
-using Arction.WinForms.Charting.TableColumn;
 using Arction.WinForms.Charting.Views;
-using Arction.WinForms.Charting.IntensityGrids;
 using System.Linq;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Instruments;
-using Arction.WinForms.Charting.EventArguments;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Annotations;
 using System.Windows.Forms.VisualStyles;
-using Arction.WinForms.Charting.Palette;
 using Arction.WinForms.Charting.EventMarkers;
-using Arction.WinForms.Charting.PieSlices;
 using System.ComponentModel.Composition;
 using System.Xml.Serialization;
+using A;
 
 namespace Arction.WinForms.Charting
 {

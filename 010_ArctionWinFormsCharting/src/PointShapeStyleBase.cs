@@ -6,10 +6,10 @@ using System.ComponentModel;
 using Arction.WinForms.Charting.Axes;
 using A;
 using System.Drawing.Imaging;
-using Arction.Utility;
 using System.Runtime.Serialization;
 using Arction.WinForms.Charting.TypeConverters;
-using Arction.WinForms.Charting.ConfigSupport;
+using Arction.RenderingDefinitions;
+using PixelFormat = System.Drawing.Imaging.PixelFormat;
 #endregion
 
 namespace Arction.WinForms.Charting
@@ -66,6 +66,9 @@ namespace Arction.WinForms.Charting
         internal bool m_bUseImageSize = true;
         internal bool m_bAntialiasing = true;
         internal float m_fBodyThickness = 1;
+        /// <summary>Two extra sizes of the symbol that the drawing takes with the style (written from their callers).</summary>
+        internal float JP;
+        internal float KP;
 
         /// <summary>
         /// Texture indexes and bitmap sizes are runtime-only; after deserialization the indexes are
@@ -164,8 +167,8 @@ namespace Arction.WinForms.Charting
         /// </summary>
         private bool IsBitmapShape(SHAPE shape)
         {
-            if (typeof(SHAPE) == typeof(Arction.WinForms.Charting.Shape))
-                return ( ((Arction.WinForms.Charting.Shape)Enum.ToObject(typeof(Arction.WinForms.Charting.Shape), shape)) == Arction.WinForms.Charting.Shape.Bitmap);
+            if (typeof(SHAPE) == typeof(Arction.RenderingDefinitions.Shape))
+                return ( ((Arction.RenderingDefinitions.Shape)Enum.ToObject(typeof(Arction.RenderingDefinitions.Shape), shape)) == Arction.RenderingDefinitions.Shape.Bitmap);
             else if (typeof(SHAPE) == typeof(SeriesMarkerPointShape))
                 return (((SeriesMarkerPointShape)Enum.ToObject(typeof(SeriesMarkerPointShape), shape)) == SeriesMarkerPointShape.Bitmap);
 

@@ -492,9 +492,6 @@ namespace Arction.Wpf.Charting
         internal void QVC()
         {
         }
-        internal void RUC()
-        {
-        }
         internal void RZC(bool p0)
         {
         }
@@ -589,9 +586,6 @@ namespace Arction.Wpf.Charting
         internal void SHD(AxisX p0, double p1, double p2, int p3, A.VH p4)
         {
         }
-        internal void SUC()
-        {
-        }
         internal void SWC(LegendBox3D p0, int p1, int p2, int p3, int p4, int p5, bool p6)
         {
         }
@@ -599,9 +593,6 @@ namespace Arction.Wpf.Charting
         {
         }
         internal void SetChartWidthAndHeight_according_to_Limits()
-        {
-        }
-        internal void SetFlatRendering(bool p0)
         {
         }
         internal void SetLineShadingMode(bool p0)

@@ -94,10 +94,6 @@ namespace Arction.Wpf.Charting
             HandleError(errorType, source, details, stackTrace, throwException, internalError);
         }
 
-        internal void ShowErrorOrExceptionIfEnabled(ErrorType errorType, object source, string details, string stackTrace, bool throwException)
-        {
-            HandleError(errorType, source, details, stackTrace, throwException, null);
-        }
 #pragma warning restore 618
 
         /// <summary>The message handler set by the user (ChartMessage).</summary>

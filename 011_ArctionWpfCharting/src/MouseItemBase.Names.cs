@@ -14,6 +14,13 @@ namespace Arction.Wpf.Charting
             y = (int)System.Math.Round(DpiHelper.DipToPx(y, false));
         }
 
+        /// <summary>Turns a location in pixels into device-independent units.</summary>
+        internal static void ConvertFromPixelSpace(ref int x, ref int y)
+        {
+            x = (int)System.Math.Round(DpiHelper.PxToDip(x, true));
+            y = (int)System.Math.Round(DpiHelper.PxToDip(y, false));
+        }
+
         /// <summary>The item's mouse state (025's name).</summary>
         internal ObjectMouseState I
         {

@@ -4,15 +4,13 @@ namespace A
     using System.ComponentModel;
     using Arction.WinForms.Charting;
     using Arction.WinForms.Charting.Axes;
-    using Arction.WinForms.Charting.Axes3D;
     using Arction.WinForms.Charting.Annotations;
     using Arction.WinForms.Charting.Views;
     using Arction.WinForms.Charting.Views.View3D;
     using Arction.WinForms.Charting.Series3D;
     using Arction.WinForms.Charting.Titles;
     using Arction.RenderingEngine;
-    using SharpDX.Mathematics;
-    using Arction.WinForms.Charting.Globalization;
+    using SharpDX;
 
     [Description("3D Bar draw item data.")]
     internal class BarDrawItemData3D
@@ -23,8 +21,8 @@ namespace A
         internal BoundingBox boundingBox;
         internal Boolean highlighted;
         internal BarSeries3D barSeries;
-        internal Matrix worldMatrix = Matrix.Identity;
-        internal Matrix rotationMatrix = Matrix.Identity;
+        internal SharpDX.Matrix worldMatrix = SharpDX.Matrix.Identity;
+        internal SharpDX.Matrix rotationMatrix = SharpDX.Matrix.Identity;
         /// <summary>
         /// The default of MaxValue means an item that has not been measured sorts as the farthest
         /// from the camera.

@@ -6,24 +6,13 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.CustomPalettes;
 using Arction.WinForms.Charting.Fills;
-using Arction.WinForms.Charting.MarkerFilling;
-using Arction.WinForms.Charting.MarkerShapes;
-using Arction.WinForms.Charting.Ranges;
-using Arction.WinForms.Charting.RenderingAdapters;
 using Arction.WinForms.Charting.SeriesXY;
-using Arction.WinForms.Charting.SeriesXY.FOHLC;
-using Arction.WinForms.Charting.SeriesXY.Heatmap;
-using Arction.WinForms.Charting.SeriesXY.LineSeries;
-using Arction.WinForms.Charting.SeriesXY.PointLine;
-using Arction.WinForms.Charting.SurfaceGridAdapters;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views;
-using Arction.WinForms.Charting.Views.Calibration2D;
 using Arction.WinForms.Charting.Views.ViewXY;
-using Arction.WinForms.Charting.Views.ViewXYZ;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Annotations
 {
@@ -38,6 +27,34 @@ namespace Arction.WinForms.Charting.Annotations
 		#region Fields (common options and API)
 		internal int m_iAssignYAxisIndex = 0;
 		internal int m_iAssignXAxisIndex = 0;
+		/// <summary>The axes the annotation is assigned to (by the indexes above).</summary>
+		internal AxisX DP;
+		internal AxisY EP;
+
+		internal override AxisX AxisX
+		{
+			get { return DP; }
+		}
+
+		internal override AxisY AxisY
+		{
+			get { return EP; }
+		}
+
+		/// <summary>Whether the annotation was drawn in each render area (page) of the frame.</summary>
+		internal bool[] HCC = new bool[2];
+
+		/// <summary>The whole box is shown unless a scale break cuts it.</summary>
+		internal override bool JEC
+		{
+			get { return !m_bPartialVisible; }
+		}
+
+		/// <summary>The vector drawing of the annotation for the visible range and render area.</summary>
+		internal void RZD(double axisValueX, double axisValueY, int iPack)
+		{
+			RenderVectorAnnotation(axisValueX, axisValueY, iPack);
+		}
 		internal PointDoubleXY m_locationAxisValues;
 		internal BoundsDoubleXY m_boundsAxisValues;
 		internal PointDoubleXY m_pnTargetAxisValues;
@@ -283,7 +300,7 @@ namespace Arction.WinForms.Charting.Annotations
 		#region QAE
 		internal bool QAE(int iAxisIndex)
 		{
-			if (O.SB(false))
+			if (ExtensionsClass.SB(O, false))
 			{
 				AxisY axisOld = EP;
 				int ic = O.m_viewXY.m_listYAxes != null ? O.m_viewXY.m_listYAxes.Count : 0;
@@ -310,7 +327,7 @@ namespace Arction.WinForms.Charting.Annotations
 		#region RAE
 		internal bool RAE(int iAxisIndex)
 		{
-			if (O.SB(false))
+			if (ExtensionsClass.SB(O, false))
 			{
 				AxisX axisOld = DP;
 				// -1 explicitly detaches the X-axis. Any other out-of-range index also leaves DP
@@ -404,7 +421,7 @@ namespace Arction.WinForms.Charting.Annotations
 				m_sizeScreenCoords.m_fWidth = w;
 				m_sizeScreenCoords.m_fHeight = h;
 
-				SharpDX.Mathematics.Vector2 r;
+				SharpDX.Vector2 r;
 				// This shift keeps the edge opposite the dragged one in place. The location sits
 				// at the anchor fraction of the box, so the part of each edge's growth on that
 				// side is added. With anchor X 0.5 and the right edge dragged 10 pixels, r.X = 5;
@@ -415,10 +432,10 @@ namespace Arction.WinForms.Charting.Annotations
 				// The shift is computed in the box's own frame and rotated by the annotation angle
 				// before being added, so resizing a rotated box still moves the location along the
 				// rotated sides.
-				SharpDX.Mathematics.Matrix s = SharpDX.Mathematics.Matrix.RotationZ(- (float)(Math.PI * m_dAngle / 180.0));
-				r = SharpDX.Mathematics.Vector2.TransformCoordinate(r, s);
+				SharpDX.Matrix s = SharpDX.Matrix.RotationZ(- (float)(Math.PI * m_dAngle / 180.0));
+				r = SharpDX.Vector2.TransformCoordinate(r, s);
 
-				if (m_locationCoordSystem == CoordinateSystem.Screen)
+				if (m_locationCoordSystem == CoordinateSystem.ScreenCoordinates)
 				{
 					m_pnLocationScreenCoords.m_fX = pnScreenLocation.X + r.X;
 					m_pnLocationScreenCoords.m_fY = pnScreenLocation.Y + r.Y;
@@ -595,7 +612,7 @@ namespace Arction.WinForms.Charting.Annotations
 					m_bPartialVisible = visibleRangeMinX <= m_locationAxisValues.m_dX && m_locationAxisValues.m_dX <= visibleRangeMaxX;
 				}
 			}
-			else if (m_locationCoordSystem == CoordinateSystem.Screen)
+			else if (m_locationCoordSystem == CoordinateSystem.ScreenCoordinates)
 			{
                 b.X = m_pnLocationScreenCoords.m_fX;
                 b.Y = m_pnLocationScreenCoords.m_fY;
@@ -613,7 +630,7 @@ namespace Arction.WinForms.Charting.Annotations
 
 			// KeepVisible pushes the location back inside the graph margins with a 1-pixel gap. It
 			// uses the bounding box of the rotated corners, so a rotated box is kept fully inside.
-			if (m_bKeepVisible && O.SB(false) && O.m_viewXY != null)
+			if (m_bKeepVisible && ExtensionsClass.SB(O, false) && O.m_viewXY != null)
 			{
 				// Corners of the annotation box around the anchor, rotated by the annotation angle.
 				SizeFloat size = NIC(visibleRangeMinX, visibleRangeMaxX);
@@ -999,12 +1016,12 @@ namespace Arction.WinForms.Charting.Annotations
 			// go through the setters, which notify only on a real change.
 			if (EP == null)
 				AssignYAxisIndex = m_iAssignYAxisIndex;
-			else if (O.SB(false) && O.m_viewXY != null && O.m_viewXY.m_listYAxes != null && O.m_viewXY.m_listYAxes.IndexOf(EP) < 0)
+			else if (ExtensionsClass.SB(O, false) && O.m_viewXY != null && O.m_viewXY.m_listYAxes != null && O.m_viewXY.m_listYAxes.IndexOf(EP) < 0)
 				AssignYAxisIndex = -1;
 
 			if (DP == null)
 				AssignXAxisIndex = m_iAssignXAxisIndex;
-			else if (O.SB(false) && O.m_viewXY != null && O.m_viewXY.m_listXAxes != null && O.m_viewXY.m_listXAxes.IndexOf(DP) < 0)
+			else if (ExtensionsClass.SB(O, false) && O.m_viewXY != null && O.m_viewXY.m_listXAxes != null && O.m_viewXY.m_listXAxes.IndexOf(DP) < 0)
 				AssignXAxisIndex = -1;
 
 			return bChangedOne;
@@ -1261,7 +1278,7 @@ namespace Arction.WinForms.Charting.Annotations
 				if (!bRestoreFromAxisValues)
 				{
 					double dX, dY;
-					if (m_locationCoordSystem == CoordinateSystem.Screen)
+					if (m_locationCoordSystem == CoordinateSystem.ScreenCoordinates)
 					{
 						DP.MLE((int)pnLocation.X, out dX, false);
 						EP.MLE(pnLocation.Y, out dY);
@@ -1278,7 +1295,7 @@ namespace Arction.WinForms.Charting.Annotations
 				}
 				else
 				{
-					if (m_locationCoordSystem == CoordinateSystem.Screen)
+					if (m_locationCoordSystem == CoordinateSystem.ScreenCoordinates)
 					{
 						pnLocation.X = DP.XMD(ZDC.X, false);
 						pnLocation.Y = EP.XMD(ZDC.Y);
@@ -1334,7 +1351,7 @@ namespace Arction.WinForms.Charting.Annotations
 				// When attached, the live position of the axis in the view's list is returned, so
 				// it follows axes being inserted or removed. Otherwise the stored index is
 				// returned.
-				if (O.SB(false) && EP != null)
+				if (ExtensionsClass.SB(O, false) && EP != null)
 				{
 					return O.m_viewXY.m_listYAxes.IndexOf(EP);
 				}
@@ -1356,7 +1373,7 @@ namespace Arction.WinForms.Charting.Annotations
 		{
 			get
 			{
-				if (O.SB(false) && DP != null)
+				if (ExtensionsClass.SB(O, false) && DP != null)
 				{
 					return O.m_viewXY.m_listXAxes.IndexOf(DP);
 				}
@@ -1442,8 +1459,8 @@ namespace Arction.WinForms.Charting.Annotations
 					m_dAngle = 0;
 					m_bAllowRotateByMouse = false;
 
-					if (O.SB(false))
-						O.GJC(MessageSeverity.Warning, MessageType.InvalidPropertySetting, this, "You cannot rotate annotation when Sizing property is set to AxisValuesBoundaries.");
+					if (ExtensionsClass.SB(O, false))
+						O.GJC(MessageSeverity.Warning, MessageType.InvalidPropertySetting, this, "You cannot rotate annotation when Sizing property is set to AxisValuesBoundaries.", null, false);
 				}
 				WEC(this, this, 0, "");
 			}

@@ -5,6 +5,10 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Runtime.Serialization.Formatters;
 using System.Runtime.CompilerServices;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.Views;
+using A;
+using Arction.RenderingDefinitions;
 #pragma warning disable 0618
 
 namespace Arction
@@ -890,7 +894,7 @@ namespace Arction
 
 						foreach (int key in keys)
 						{
-							if (yAutoPlacement != Charting.YAxisAutoPlacement.Off)
+							if (yAutoPlacement != YAxisAutoPlacement.Off)
 							{
 								List<int> IAs;
 								this.EM.TryGetValue(key, out IAs);
@@ -938,7 +942,7 @@ namespace Arction
 						double leftArea = area1;
 						double rightArea = area2;
 
-						if (yAutoPlacement != Charting.YAxisAutoPlacement.Off)
+						if (yAutoPlacement != YAxisAutoPlacement.Off)
 						{
 							int m = 0;
 							int n = 0;
@@ -974,7 +978,7 @@ namespace Arction
 						area1 = leftArea;
 						area2 = rightArea;
 					}
-					else if (yAutoPlacement != Charting.YAxisAutoPlacement.Off)
+					else if (yAutoPlacement != YAxisAutoPlacement.Off)
 					{
 						area2 = area1 = 0;
 						for (int i = 2; i < axisLineLoc.Count; i++)

@@ -11,6 +11,7 @@ using System.ComponentModel.Design;
 using Arction.WinForms.Charting.Views.ViewSmith;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
+using A;
 namespace Arction.WinForms.Charting.Axes
 {
     /// <summary>
@@ -976,5 +977,43 @@ namespace Arction.WinForms.Charting.Axes
             if (m_AngularTickStyle == null) return 0;
             return m_AngularTickStyle.m_iLineLength;
         }
+
+        #region Fields the Smith axis uses, written for this build from their uses
+        /// <summary>Where the mouse is over the axis (nothing, scale nib, circle, line).</summary>
+        [NonSerialized]
+        internal new AxisRoundBase.JL m_mouseOverState = AxisRoundBase.JL.A;
+
+        /// <summary>Where the mouse was over the axis before the event.</summary>
+        [NonSerialized]
+        internal AxisRoundBase.JL VWB = AxisRoundBase.JL.A;
+
+        /// <summary>A unit-circle point to a (normalized) Smith point.</summary>
+        internal PointSmith BLE(PointFloat unitCirclePoint)
+        {
+            return UCToSmith(unitCirclePoint);
+        }
+
+        /// <summary>A normalized Smith point to its unit-circle point.</summary>
+        internal PointFloat ALE(PointSmith normalizedPoint)
+        {
+            return SmithToUC(normalizedPoint);
+        }
+
+        /// <summary>What the current drag does.</summary>
+        [NonSerialized]
+        internal AxisRoundBase.IL UWB = AxisRoundBase.IL.A;
+
+        /// <summary>The range-changed event is raised (the change came from the user).</summary>
+        [NonSerialized]
+        internal bool FWB;
+
+        /// <summary>Draw data of the axis line, the ticks and the labels' background.</summary>
+        [NonSerialized]
+        internal DrawData AXB;
+        [NonSerialized]
+        internal DrawData BXB;
+        [NonSerialized]
+        internal DrawData DXB;
+        #endregion
     }
 }

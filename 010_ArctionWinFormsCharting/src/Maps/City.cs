@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 
 namespace Arction.WinForms.Charting.Maps
@@ -16,7 +17,7 @@ namespace Arction.WinForms.Charting.Maps
 	[Serializable]
 	[Description("City.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class City : MapItem
+	public partial class City : MapItem
 	{
 
 		#region Non-serializable members

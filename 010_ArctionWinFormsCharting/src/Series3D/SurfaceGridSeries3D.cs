@@ -3,7 +3,7 @@ namespace Arction.WinForms.Charting.Series3D
 	using Arction.RenderingDefinitions;
 	using Arction.RenderingEngine;
 	using Arction.WinForms.Charting.Views.View3D;
-	using SharpDX.Mathematics;
+	using SharpDX;
 	using System;
 	using System.ComponentModel;
 
@@ -907,6 +907,48 @@ namespace Arction.WinForms.Charting.Series3D
 			}
 		}
 
+		#endregion
+
+		#region Fields the grid's geometry uses, written for this build from their uses
+		/// <summary>Draw data of the surface, and the renderer's cached copy of it (the base's TMB and ANB).</summary>
+		internal ref DrawData m_drawData
+		{
+			get { return ref TMB; }
+		}
+
+		internal ref DrawData m_gpuDrawData
+		{
+			get { return ref ANB; }
+		}
+
+		/// <summary>The renderer's vertex and index buffers of the surface, and their draw data type (the base's
+		/// YMB, ZMB, DNB).</summary>
+		internal ref object m_vertexBufferData
+		{
+			get { return ref YMB; }
+		}
+
+		internal ref object m_indexBufferData
+		{
+			get { return ref ZMB; }
+		}
+
+		internal ref DrawDataType3D m_drawDataType
+		{
+			get { return ref DNB; }
+		}
+
+		/// <summary>Grid size the cached draw data was built for.</summary>
+		[NonSerialized]
+		internal int m_gpuDrawDataSizeX;
+		[NonSerialized]
+		internal int m_gpuDrawDataSizeZ;
+
+		[NonSerialized]
+		internal bool m_bDataChanged = true;
+
+		/// <summary>The light falls on the top side of the surface.</summary>
+		internal bool m_bLightTop = true;
 		#endregion
 	}
 }

@@ -8,7 +8,6 @@ using A;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.TypeConverters;
-using Arction.WinForms.Charting.UI;
 using Arction.WinForms.Charting.Views.ViewPolar;
 using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Views;
@@ -1018,5 +1017,8 @@ namespace Arction.WinForms.Charting.SeriesPolar
 			return true;
 		}
 		#endregion
+		/// <summary>The polar axis the sector is drawn against (written for this build from its uses).</summary>
+		[NonSerialized]
+		internal AxisPolar FP;
 	}
 }

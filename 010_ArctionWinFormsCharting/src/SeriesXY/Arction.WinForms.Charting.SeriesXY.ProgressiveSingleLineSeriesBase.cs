@@ -12,19 +12,9 @@ using System.Xml.Serialization;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Fitting;
-using Arction.WinForms.Charting.FunctionGenerators;
-using Arction.WinForms.Charting.ImageProcessors;
-using Arction.WinForms.Charting.LabelFormatters;
-using Arction.WinForms.Charting.Markers;
-using Arction.WinForms.Charting.PointPatterns;
-using Arction.WinForms.Charting.ScaleBreakPlacementPolicies;
-using Arction.WinForms.Charting.TextAlignmentPolicies;
 using Arction.WinForms.Charting.Views.ViewPolar;
 using Arction.WinForms.Charting.Views.ViewSmith;
 using Arction.WinForms.Charting.Views.ViewXY;
-using Arction.WinForms.Charting.Views.ViewXY.Axes;
-using Arction.WinForms.SeriesData;
 
 #endregion
 
@@ -32,7 +22,7 @@ using Arction.WinForms.SeriesData;
 ///  Base class for single line series which is progressive by x-value.
 /// </summary>
 	[Serializable(), Description("Base class for single line series which are progressive by X-value.")]
-	public abstract class ProgressiveSingleLineSeriesBase : PointLineSeriesBase, ISingleLineSeriesSolveResultReturningSeries
+	public abstract partial class ProgressiveSingleLineSeriesBase : PointLineSeriesBase, ISingleLineSeriesSolveResultReturningSeries
 	{
 		/// <summary>
 		/// Each derived series supplies its own solve by X-axis value. The coordinate-based solve

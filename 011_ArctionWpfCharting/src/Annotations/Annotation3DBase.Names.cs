@@ -22,6 +22,13 @@ namespace Arction.Wpf.Charting.Annotations
         [NonSerialized]
         internal bool[] m_abAnimated;
 
+        /// <summary>The 3D annotation's mouse state (the 3D view and the chart's 3D drawing compare it with the item states).</summary>
+        internal new ObjectMouseState I
+        {
+            get { return m_mouseState; }
+            set { m_mouseState = value; }
+        }
+
         /// <summary>The pie annotation's name for the owning view.</summary>
         internal View3DBase m_ownerView
         {
@@ -32,12 +39,6 @@ namespace Arction.Wpf.Charting.Annotations
         internal PointFloat vMouseDownFromLocationCoords
         {
             get { return m_pnMouseDown; }
-        }
-
-        /// <summary>Tells the owners that a property changed.</summary>
-        internal void NotifyChanged(uint flags)
-        {
-            ChildPropertyChanged(this, this, flags, "");
         }
 
         /// <summary>
@@ -89,7 +90,7 @@ namespace Arction.Wpf.Charting.Annotations
         {
             get
             {
-                return m_mouseState == ObjectMouseState.Selected || m_mouseState == ObjectMouseState.Selecting;
+                return L || m_mouseState == ObjectMouseState.Selected || m_mouseState == ObjectMouseState.Selecting;
             }
         }
 

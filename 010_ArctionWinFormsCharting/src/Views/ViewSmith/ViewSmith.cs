@@ -5,16 +5,14 @@ using System.Windows.Forms;
 
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.SeriesBase;
 using Arction.WinForms.Charting.SeriesRound;
-using Arction.WinForms.Charting.LibraryBridge;
 using RenderingDefinitions = Arction.RenderingDefinitions;
-using Arction.WinForms.Charting.Axes.DrawBitmap;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.EventMarkers;
 
 using System.ComponentModel;
 using System.ComponentModel.Composition;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.ViewSmith
 {

@@ -7,6 +7,8 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.EventMarkers;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Titles;
+using Arction.RenderingDefinitions;
+using AspectRatio = Arction.WinForms.Charting.ViewAspectRatio;
 
 namespace Arction.WinForms.Charting.Views.ViewXY
 {

@@ -31,8 +31,8 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized] internal Vector3 SYB;
 
         /// <summary>Zoom box start and end points in axis values.</summary>
-        [NonSerialized] internal PointDouble3D PYB;
-        [NonSerialized] internal PointDouble3D QYB;
+        [NonSerialized] internal Vector3 PYB;
+        [NonSerialized] internal Vector3 QYB;
 
         /// <summary>Zoom range minimums and maximums taken from the zoom box.</summary>
         [NonSerialized] internal PointDouble3D DZB;
@@ -79,8 +79,6 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized] internal DrawData MYB;
         [NonSerialized] internal DrawData NYB;
 
-        /// <summary>The matrix that does not change while the camera stands (null: rebuild).</summary>
-        [NonSerialized] internal Matrix? RXB;
 
         [NonSerialized] internal BoundBoxEnvelope m_boundBoxEnvelope;
 
@@ -253,7 +251,6 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>Materials of the 3D frame: default (m_materialDefault, 011's cjkyl), overlay (YXB), wireframe and
         /// point colours.</summary>
         [NonSerialized] internal RenderingEngineBase.Material m_materialDefault = new RenderingEngineBase.Material();
-        [NonSerialized] internal RenderingEngineBase.Material YXB = new RenderingEngineBase.Material();
         [NonSerialized] internal RenderingEngineBase.Material m_wireframeDefaultMaterial = new RenderingEngineBase.Material();
         [NonSerialized] internal RenderingEngineBase.Material m_diffPointColors = new RenderingEngineBase.Material();
         [NonSerialized] internal RenderingEngineBase.Material cjkyn = new RenderingEngineBase.Material();
@@ -702,6 +699,35 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal bool m_bCurrentlyRotatingTheView
         {
             get { return m_lastMouseButtonActionState == MouseButtonAction3D.Rotate; }
+        }
+
+        /// <summary>The rectangle (pixels) the 3D scene is drawn in.</summary>
+        internal RectangleRD viewRectangle
+        {
+            get { return OUB; }
+        }
+
+        /// <summary>Brings the camera's view and projection matrices up to date with the view's size.</summary>
+        internal void UpdateCameraViewAndProjectionMatrices()
+        {
+            HCE();
+        }
+
+        /// <summary>
+        /// Tests the mouse ray against every visible series and lists the series hit with their distances, nearest
+        /// first.
+        /// </summary>
+        internal void CoreInternalPerSeriesOperation_FindNearestHits(List<SeriesBase3D> series, List<Arction.Wpf.Charting.DataCursor.DataPointHit3D> hits, int x, int y, Ray ray, UserInteractiveDeviceEventArgs eventArgs)
+        {
+            if (series == null || hits == null)
+                return;
+            foreach (SeriesBase3D s in series)
+            {
+                float distance;
+                if (s != null && s.m_bVisible && s.FPB(x, y, ray, out distance))
+                    hits.Add(new Arction.Wpf.Charting.DataCursor.DataPointHit3D(s, distance));
+            }
+            hits.Sort((a, b) => a.Distance.CompareTo(b.Distance));
         }
 
         /// <summary>Orders ray hits closest first.</summary>

@@ -6,15 +6,16 @@ using System.IO.Compression;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using A;
 
-namespace Arction.LightningChartUltimate.Maps
+namespace Arction.WinForms.Charting.Maps
 {
     /// <summary>
     /// Map container.
     /// </summary>
     [Description("Map container.")]
-    [TypeConverter(typeof(Arction.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
-    public class MapConverter
+    [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
+    public partial class MapConverter
     {
         #region fields
 

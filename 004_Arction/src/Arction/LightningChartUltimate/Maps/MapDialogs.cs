@@ -5,10 +5,11 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using Arction.LightningChartUltimate.Markers;
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting.TypeConverters;
+using A;
+using Arction.RenderingDefinitions;
 
-namespace Arction.LightningChartUltimate.Maps
+namespace Arction.WinForms.Charting.Maps
 {
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Shape file reader.")]
@@ -365,12 +366,12 @@ namespace Arction.LightningChartUltimate.Maps
 		}
 	}
 }
-namespace Arction.LightningChartUltimate.Maps
+namespace Arction.WinForms.Charting.Maps
 {
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Region.")]
 	[Serializable]
-	public class Region : MapItem
+	public partial class Region : MapItem
 	{
 		#region Variables
 
@@ -725,10 +726,10 @@ namespace Arction.LightningChartUltimate.Maps
 			bool bChanged = base.SetSubNodeOwners(ownerNode);
 
 			if (m_fillArea != null)
-				bChanged |= m_fillArea.SetSubNodeOwners(m_owner);
+				bChanged |= m_fillArea.SetSubNodeOwners(m_owner as IChartNode);
 
 			if (m_lineStyleBorder != null)
-				bChanged |= m_lineStyleBorder.SetSubNodeOwners(m_owner);
+				bChanged |= m_lineStyleBorder.SetSubNodeOwners(m_owner as IChartNode);
 
 			return bChanged;
 		}

@@ -1,13 +1,11 @@
 using System;
 using System.Drawing;
 using System.ComponentModel;
-using Arction.LightningChartUltimate;
-using Arction.LightningChartUltimate.TypeConverters;
-using Arction.LightningChartUltimate.Serialization;
-using Arction.LightningChartUltimate.AxisLayout;
+using Arction.WinForms.Charting;
+using Arction.WinForms.Charting.TypeConverters;
 using System.Diagnostics.CodeAnalysis;
 
-namespace Arction.LightningChartUltimate.Maps
+namespace Arction.WinForms.Charting.Maps
 {
 	/// <summary>
 	/// Represents layer which collects regions.
@@ -57,6 +55,13 @@ namespace Arction.LightningChartUltimate.Maps
 	[SuppressMessage("Microsoft.Naming", "CA1710:IdentifiersShouldHaveCorrectSuffix")]
 	public class RegionOptions : ChartNode, IChartNode
 	{
+		/// <summary>Releases what the fill cached for drawing (the map calls it when its render data goes).</summary>
+		internal void QEC()
+		{
+			if (m_fill != null)
+				m_fill.DisposeThemeCachedResult();
+		}
+
 		internal LineStyle				m_lineStyle					= null;
 		internal Fill					m_fill						= null;
 		internal MapItemTitle			m_itemNameTextStyle			= null;	

@@ -4,14 +4,15 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Serialization;
 using System.Threading;
-using Arction.LightningChartUltimate.Axes;
-using Arction.LightningChartUltimate.EventMarkers;
-using Arction.LightningChartUltimate.TypeConverters;
-using Arction.LightningChartUltimate.Views.ViewXY;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.EventMarkers;
+using Arction.WinForms.Charting.TypeConverters;
+using Arction.WinForms.Charting.Views.ViewXY;
+using Arction.RenderingDefinitions;
 using Color = System.Drawing.Color;
 using Math = System.Math;
 
-namespace Arction.LightningChartUltimate.SeriesXY
+namespace Arction.WinForms.Charting.SeriesXY
 {
 	/// <summary>
 	/// High-low series.
@@ -19,7 +20,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("High-low series.")]
-	public class HighLowSeriesBase : PointLineSeriesBase, ITrackable, IRealtimeShiftable
+	public partial class HighLowSeriesBase : PointLineSeriesBase, ITrackable, IRealtimeShiftable
 	{
 		//***************************//
 		//******** Variables ********//
@@ -540,7 +541,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
 			ChildPropertyChanged(this, this, ChartPropertyCategories.DataProperty, "");
 		}
 
-		internal override void DisposeDrawData()
+		internal override void DisposeDrawData(bool disposeAll = false)
 		{
 			base.DisposeDrawData();
 			
@@ -1790,7 +1791,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
 		/// rejected before any strip is tested. Lines are hit-tested with a one-pixel tolerance.
 		/// Point strips are not tested.
 		/// </summary>
-		public override bool IsMouseOver(int x, int y)
+		public override bool IsMouseOver(int x, int y, bool useDIP = false)
 		{
 			if (m_bLimitYToStackSegment && m_axisY != null)
 			{

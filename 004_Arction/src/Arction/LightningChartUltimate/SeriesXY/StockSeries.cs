@@ -1,8 +1,9 @@
 using A;
-using Arction.LightningChartUltimate.Axes;
-using Arction.LightningChartUltimate.EventMarkers;
-using Arction.LightningChartUltimate.TypeConverters;
-using Arction.LightningChartUltimate.Views.ViewXY;
+using U = Arction.RenderingEngine.DrawData;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.EventMarkers;
+using Arction.WinForms.Charting.TypeConverters;
+using Arction.WinForms.Charting.Views.ViewXY;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -11,8 +12,9 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows.Forms;
+using Arction.RenderingDefinitions;
 
-namespace Arction.LightningChartUltimate.SeriesXY
+namespace Arction.WinForms.Charting.SeriesXY
 {
     [Serializable]
     [Description("CandleStick series.")]
@@ -562,21 +564,21 @@ namespace Arction.LightningChartUltimate.SeriesXY
                 float spanWidth = 0f;
                 if (CB.m_bReversed)
                 {
-                    spanWidth = CB.BWB(rangeMin, xMin, xMax) - CB.BWB(rangeMax, xMin, xMax);
+                    spanWidth = CB.XMD(rangeMin, xMin, xMax) - CB.XMD(rangeMax, xMin, xMax);
                 }
                 else
                 {
-                    spanWidth = CB.BWB(rangeMax, xMin, xMax) - CB.BWB(rangeMin, xMin, xMax);
+                    spanWidth = CB.XMD(rangeMax, xMin, xMax) - CB.XMD(rangeMin, xMin, xMax);
                 }
                 if (spanWidth < 1f)
                 {
                     if (CB.m_bReversed)
                     {
-                        spanWidth = CB.BWB(xMin, xMin, xMax) - CB.BWB(xMax, xMin, xMax);
+                        spanWidth = CB.XMD(xMin, xMin, xMax) - CB.XMD(xMax, xMin, xMax);
                     }
                     else
                     {
-                        spanWidth = CB.BWB(xMax, xMin, xMax) - CB.BWB(xMin, xMin, xMax);
+                        spanWidth = CB.XMD(xMax, xMin, xMax) - CB.XMD(xMin, xMin, xMax);
                     }
                 }
                 visibleCount = 0;
@@ -1327,7 +1329,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
         /// Hit test: besides the result it records the record index under the mouse, or -1, for
         /// GetItemOnMouseLocation.
         /// </summary>
-        public override bool IsMouseOver(int x, int y)
+        public override bool IsMouseOver(int x, int y, bool useDIP = false)
         {
             m_iMouseOverIndex = -1;
             if (!base.IsMouseOver(x, y))

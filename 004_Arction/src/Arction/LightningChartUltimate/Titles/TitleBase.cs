@@ -2,9 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
-namespace Arction.LightningChartUltimate.Titles
+namespace Arction.WinForms.Charting.Titles
 {
 	/// <summary>
 	/// Base class for titles.
@@ -20,7 +21,7 @@ namespace Arction.LightningChartUltimate.Titles
 
 		internal Rectangle m_rectDraw = Rectangle.Empty;
 		internal Color m_color = Color.Black;
-		internal string m_strTitleText = Chart.c_strTitlePlaceholder;
+		internal string m_strTitleText = "";
 		internal TextShadow m_shadow = null;
 
 		internal Font m_font = new Font(FontFamily.GenericSansSerif, 12);
@@ -44,6 +45,19 @@ namespace Arction.LightningChartUltimate.Titles
 			: base(owner)
 		{
 			;
+		}
+
+		/// <summary>A title of the given kind, with the kind's default font (the constructors this build's titles call).</summary>
+		internal TitleBase(IChartNode owner, ChartNodeType titleType)
+			: base(owner)
+		{
+			m_font = ChartToolkit.CreateFontFromChartFontSettings(titleType);
+		}
+
+		internal TitleBase(IChartNode owner, global::A.DB defaults)
+			: base(owner)
+		{
+			m_font = global::A.EB.C(defaults);
 		}
 
 		#region Construction
@@ -253,7 +267,7 @@ namespace Arction.LightningChartUltimate.Titles
 
 		#endregion Events
 
-		public override bool IsMouseOver(int x, int y)
+		public override bool IsMouseOver(int x, int y, bool useDIP = false)
 		{
 			if (m_dAngle != 0)
 			{

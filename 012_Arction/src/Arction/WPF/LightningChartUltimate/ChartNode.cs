@@ -149,6 +149,15 @@ namespace Arction.Wpf.Charting {
 			SDC(sender, source, flags, param);
 		}
 
+		/// <summary>
+		/// Prepares the node for the renderer; true when something was changed (the event markers and their fills
+		/// override it).
+		/// </summary>
+		internal virtual bool Init(Arction.RenderingDefinitions.CRenderingInterface renderer)
+		{
+			return false;
+		}
+
 		// 025's FenteTo legend's names of the two node calls (it overrides both).
 		internal virtual bool SetParent(ChartNode ownerNode)
 		{
@@ -529,7 +538,27 @@ namespace Arction.Wpf.Charting {
 			return FindChart(o);
 		}
 
+		internal void ChangesMade(uint flags)
+		{
+			ChildPropertyChanged(this, this, flags, "");
+		}
+
+		internal void NotifyOwnerChartChanged(uint flags)
+		{
+			ChildPropertyChanged(this, this, flags, "");
+		}
+
+		internal static LightningChart getLCU(object o)
+		{
+			return FindChart(o);
+		}
+
 		internal static LightningChart GetParentLightningChart(object o)
+		{
+			return FindChart(o);
+		}
+
+		internal static LightningChart GetParentChart(object o)
 		{
 			return FindChart(o);
 		}
