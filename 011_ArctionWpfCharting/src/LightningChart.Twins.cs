@@ -509,12 +509,6 @@ namespace Arction.Wpf.Charting
             _RenderMapRegions(prmiMapLayerIndex, map, prmAxisY, prmfZoomX, prmfZoomY, prmdMinX, prmdMaxX, prmdMinY, prmdMaxY, listRegions, ref bIncreaseSize, region);
         }
 
-        /// <summary>The callers' name of dmwob.</summary>
-        internal void LogMessage(global::Arction.RenderingDefinitions.MessageSeverity severity, global::Arction.Wpf.Charting.MessageType type, object source, string details, string stackTrace, bool throwException, global::System.Exception internalError)
-        {
-            dmwob(severity, type, source, details, stackTrace, throwException, internalError);
-        }
-
         /// <summary>The callers' name of _LineIntersectionTest.</summary>
         internal static bool MED(global::Arction.Wpf.Charting.PointFloat[] lineCoordinates, global::Arction.Wpf.Charting.PointFloat initialPoint, float prmfMinX, float prmfMinY, float prmfMaxX, float prmfMaxY)
         {
@@ -665,12 +659,6 @@ namespace Arction.Wpf.Charting
             RenderHighLowSeriesOfAxisX(refX, minX, maxX, verticalAxisIndex, widthBetweenPixelsForMinMaxDraw, yCustomStackAxisBottom, forceDraw);
         }
 
-        /// <summary>The callers' name of ZYC.</summary>
-        internal void RaiseOnError(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            ZYC(errorType, source, description, details, showMessage);
-        }
-
         /// <summary>The callers' name of DrawRect.</summary>
         internal void RegTextBoxHelper(global::Arction.RenderingDefinitions.RectangleRD rect, global::Arction.Wpf.Charting.PointFloat origin, global::Arction.Wpf.Charting.Fill fill, bool bClip, global::Arction.RenderingDefinitions.RectangleRD rectClip, double angle, global::Arction.RenderingDefinitions.BorderType border, float fBorderThickness, global::Arction.RenderingDefinitions.ColorRD borderInnerColor, global::Arction.RenderingDefinitions.ColorRD borderOuterColor, bool bBorderLinePatternScaling)
         {
@@ -747,18 +735,6 @@ namespace Arction.Wpf.Charting
         internal static void SetupRegSeriesEventMarkers(global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series, double minimum, double maximum, int rangeIndex, ref int width, ref float left, ref float right, out global::Arction.Wpf.Charting.Axes.AxisX axisX, ref double convertedMinimum, ref double convertedMaximum, out double scale)
         {
             PrepareSeriesAxisX(series, minimum, maximum, rangeIndex, ref width, ref left, ref right, out axisX, ref convertedMinimum, ref convertedMaximum, out scale);
-        }
-
-        /// <summary>The callers' name of ZYC.</summary>
-        internal void ShowErrorOverlay(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            ZYC(errorType, source, description, details, showMessage);
-        }
-
-        /// <summary>The callers' name of ZYC.</summary>
-        internal void SignalErrorAndRaiseException(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            ZYC(errorType, source, description, details, showMessage);
         }
 
         /// <summary>The callers' name of drawItemDotsInternal.</summary>
@@ -1551,12 +1527,6 @@ namespace Arction.Wpf.Charting
         internal void dmxdh(global::Arction.Wpf.Charting.OverlayElements.OverlayLabel labeli)
         {
             _DrawOverlayLabel(labeli);
-        }
-
-        /// <summary>The callers' name of ZYC.</summary>
-        internal void OnError(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            ZYC(errorType, source, description, details, showMessage);
         }
 
         /// <summary>The callers' name of dmwkv.</summary>
