@@ -1436,6 +1436,80 @@ namespace Arction.Wpf.Charting.Axes
 		internal float DG;
 		internal bool KG;
 
+		// Two-finger zoom of the XY view: the axis values under the two touches when the gesture started; as the
+		// touches move, the range is set so that those values stay under them.
+		[NonSerialized]
+		internal double m_dTouchValue1 = double.NaN;
+		[NonSerialized]
+		internal double m_dTouchValue2 = double.NaN;
+
+		/// <summary>The touch's pixel along this axis (X for an X axis, Y for a Y axis).</summary>
+		private float TouchPixel(PointFloat touch)
+		{
+			return this is AxisX ? touch.X : touch.Y;
+		}
+
+		private double TouchValue(PointFloat touch)
+		{
+			double value = double.NaN;
+			if (this is AxisX)
+				(this as AxisX).CoordToValue((int)System.Math.Round(touch.X), out value, false);
+			else if (this is AxisY)
+				(this as AxisY).CoordToValue(touch.Y, out value);
+			return value;
+		}
+
+		/// <summary>The axis' graph edges in pixels, along the axis; false when the axis is not laid out.</summary>
+		private bool TouchEdges(out float edge1, out float edge2)
+		{
+			edge1 = edge2 = 0;
+			LightningChart chart = B;
+			if (chart == null || chart.m_viewXY == null)
+				return false;
+			if (this is AxisX)
+			{
+				edge1 = chart.m_viewXY.m_iMarginLeft;
+				edge2 = chart.m_iWidth - chart.m_viewXY.m_iMarginRight;
+			}
+			else
+			{
+				float top, height;
+				(this as AxisY).GetGraphSegmentTopAndHeight(out top, out height);
+				edge1 = top;
+				edge2 = top + height;
+			}
+			return edge2 > edge1;
+		}
+
+		internal void StartMultiTouchZoom(PointFloat firstTouch, PointFloat secondTouch)
+		{
+			m_dTouchValue1 = TouchValue(firstTouch);
+			m_dTouchValue2 = TouchValue(secondTouch);
+		}
+
+		internal void UpdateMultiTouchZoom(PointFloat startFirstTouch, PointFloat startSecondTouch, PointFloat firstTouch, PointFloat secondTouch)
+		{
+			if (double.IsNaN(m_dTouchValue1) || double.IsNaN(m_dTouchValue2) || !m_bZoomingEnabled)
+				return;
+			float p1 = TouchPixel(firstTouch), p2 = TouchPixel(secondTouch);
+			if (System.Math.Abs(p2 - p1) < 1f)
+				return;
+			float edge1, edge2;
+			if (!TouchEdges(out edge1, out edge2))
+				return;
+			double perPixel = (m_dTouchValue2 - m_dTouchValue1) / (p2 - p1);
+			double a = m_dTouchValue1 + (edge1 - p1) * perPixel;
+			double b = m_dTouchValue1 + (edge2 - p1) * perPixel;
+			if (a != b && !double.IsNaN(a) && !double.IsNaN(b) && !double.IsInfinity(a) && !double.IsInfinity(b))
+				SetRange(System.Math.Min(a, b), System.Math.Max(a, b));
+		}
+
+		internal void EndMultiTouchZoom()
+		{
+			m_dTouchValue1 = double.NaN;
+			m_dTouchValue2 = double.NaN;
+		}
+
 		// The range before the last change made by the view's zoom and pan (QLC stores it).
 		internal double m_dPreviousMinimum;
 		internal double m_dPreviousMaximum;
