@@ -1,4 +1,6 @@
-namespace Arction.WinForms.Charting
+using Arction.WinForms.Charting;
+
+namespace A
 {
     internal class AL
     {

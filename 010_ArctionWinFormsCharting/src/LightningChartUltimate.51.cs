@@ -4,6 +4,8 @@ using System.Drawing;
 using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesXY;
+using Arction.RenderingDefinitions;
+using A;
 
 namespace Arction.WinForms.Charting
 {
@@ -195,7 +197,7 @@ namespace Arction.WinForms.Charting
 									points[1] = new Arction.RenderingDefinitions.PointFloat(lineEndX, lineY);
 
 									lineData = GN.SB(points, false, cl.m_lineStyle.m_fWidth + borderWidthHighlight, cl.m_lineStyle.m_enumPattern, cl.m_lineStyle.m_iPatternScale, cl.m_lineStyle.m_enumAntiAliasing,
-										ExtensionsClass.CalculateGradient(cl.m_lineStyle.m_color, highlightColor, 50d).ToArgb(), cl.m_lineStyle.KO, true, false);
+										ExtensionsClass.CalculateGradient(cl.m_lineStyle.m_color, highlightColor, 50d).ToArgb(), (LineJointMitering)cl.m_lineStyle.KO, true, false);
 								}
 								else
 								{
@@ -206,7 +208,7 @@ namespace Arction.WinForms.Charting
 									points[1] = new Arction.RenderingDefinitions.PointFloat(lineEndX, lineY);
 
 									lineData = GN.SB(points, false, cl.m_lineStyle.m_fWidth, cl.m_lineStyle.m_enumPattern, cl.m_lineStyle.m_iPatternScale, cl.m_lineStyle.m_enumAntiAliasing,
-										cl.m_lineStyle.m_color.ToArgb(), cl.m_lineStyle.KO, true, false);
+										cl.m_lineStyle.m_color.ToArgb(), (LineJointMitering)cl.m_lineStyle.KO, true, false);
 								}
 
 								//Create a clipping rect for the line.
@@ -936,7 +938,7 @@ namespace Arction.WinForms.Charting
 			float right = centerX + halfWidth;
 
 			Arction.RenderingDefinitions.PointFloat textAnchor = new Arction.RenderingDefinitions.PointFloat(0.5f, 0.5f);
-			float angleRadians = SharpDX.Mathematics.MathUtil.DegreesToRadians((float)annotation.m_dAngle);
+			float angleRadians = SharpDX.MathUtil.DegreesToRadians((float)annotation.m_dAngle);
 
 			RectangleF rowRect = new RectangleF();
 			// rowY starts at the text's top. The first row adds half a row to reach that row's

@@ -11,6 +11,7 @@ using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Views.View3D;
 using Arction.WinForms.Charting.Series3D;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {
@@ -623,6 +624,11 @@ namespace Arction.WinForms.Charting
 		internal int JO = DefaultColors.SeriesForBlackBackground[0].ToArgb();
 
 		/// <summary>
+		/// How the line's ends are built (ChartTools.GetLineTessellation reads it; written from that caller).
+		/// </summary>
+		internal LineCapMode CapMode;
+
+		/// <summary>
 		/// Constructor.
 		/// </summary>
 		public LineStyle()
@@ -673,7 +679,7 @@ namespace Arction.WinForms.Charting
 		/// Gets or sets pattern of line.
 		/// </summary>
 		[Description("Pattern of line.")]
-		[DefaultValue(Arction.WinForms.Charting.LinePattern.Solid)]
+		[DefaultValue(Arction.RenderingDefinitions.LinePattern.Solid)]
 		public LinePattern Pattern
 		{
 			get
@@ -716,7 +722,7 @@ namespace Arction.WinForms.Charting
 		/// Gets and sets anti-aliased line.
 		/// </summary>
 		[Description("Gets and sets anti-aliased line.")]
-		[DefaultValue(Arction.WinForms.Charting.LineAntialias.None)]
+		[DefaultValue(Arction.RenderingDefinitions.LineAntialias.None)]
 		public LineAntialias AntiAliasing
 		{
 			get
@@ -941,7 +947,7 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		/// <returns>Current pattern</returns>
 		[Description("Pattern of line.")]
-		[DefaultValue(Arction.WinForms.Charting.LinePattern.Solid)]
+		[DefaultValue(Arction.RenderingDefinitions.LinePattern.Solid)]
 		public LinePattern Pattern
 		{
 			get
@@ -988,7 +994,7 @@ namespace Arction.WinForms.Charting
 		/// Gets and sets anti-aliased line.
 		/// </summary>
 		[Description("Gets and sets anti-aliased line.")]
-		[DefaultValue(Arction.WinForms.Charting.LineAntialias.None)]
+		[DefaultValue(Arction.RenderingDefinitions.LineAntialias.None)]
 		public LineAntialias AntiAliasing
 		{
 			get
@@ -1127,7 +1133,7 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		/// <returns>Current pattern</returns>
 		[Description("Pattern of line.")]
-		[DefaultValue(Arction.WinForms.Charting.LinePattern.Solid)]
+		[DefaultValue(Arction.RenderingDefinitions.LinePattern.Solid)]
 		public LinePattern Pattern
 		{
 			get
@@ -1174,7 +1180,7 @@ namespace Arction.WinForms.Charting
 		/// Gets and sets anti-aliased line.
 		/// </summary>
 		[Description("Gets and sets anti-aliased line.")]
-		[DefaultValue(Arction.WinForms.Charting.LineAntialias.None)]
+		[DefaultValue(Arction.RenderingDefinitions.LineAntialias.None)]
 		public LineAntialias AntiAliasing
 		{
 			get

@@ -11,7 +11,7 @@ namespace Arction.WinForms.Charting
     [Serializable]
     [Description("Mouse action base class, handles basic mouse maneuvers.")]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-    public class MouseItemBase : MouseObject
+    public partial class MouseItemBase : MouseObject
     {
         #region public enum ObjectMouseState
         /// <summary>
@@ -105,6 +105,15 @@ namespace Arction.WinForms.Charting
             /// </summary>
             [Description("Other mouse button up.")]
             OtherMouseButtonRelease = 16,
+            /// <summary>The right and other button states under the names the scroll bars use.</summary>
+            RightMouseButtonHover = ContextMenuSelecting,
+            RightMouseButtonClick = ContextMenuSelected,
+            RightMouseButtonDoubleClick = ContextMenuOpen,
+            RightMouseButtonUp = ContextMenuRelease,
+            OtherMouseButtonHover = OtherMouseButtonSelecting,
+            OtherMouseButtonClick = OtherMouseButtonSelected,
+            OtherMouseButtonDoubleClick = OtherMouseButtonOpen,
+            OtherMouseButtonUp = OtherMouseButtonRelease,
         };
         #endregion
 
@@ -414,7 +423,7 @@ namespace Arction.WinForms.Charting
             {
                 if (this is HighlightingItemBase)
                 {
-                    if ((this as HighlightingItemBase).MouseHighlight != HighlightingItemBase.ItemMouseHighlightStyle.None)
+                    if ((this as HighlightingItemBase).MouseHighlight != MouseOverHighlight.NoHighlight)
                         return true;
                     return false;
                 }
@@ -756,6 +765,28 @@ namespace Arction.WinForms.Charting
         protected virtual bool InvokeMouseDoubleClickEvent()
         {
             return this.Owner.IsValid(false) && this.Owner.RaiseEvent(this.MouseDoubleClick, this, this.mouseEventArgs);
+        }
+
+        /// <summary>The mouse state under the names the 3D and polar items read it by: ZO whether the mouse is over,
+        /// PO the last mouse event.</summary>
+        internal bool ZO
+        {
+            get { return isMouseOver; }
+            set { isMouseOver = value; }
+        }
+
+        /// <summary>The mouse state under the names the 3D, polar and Smith items read it by (LO, MO and NO are in
+        /// MouseItemBase.SecondNames.cs): ZO whether the mouse is over, PO the last mouse event.</summary>
+        internal bool ZO
+        {
+            get { return isMouseOver; }
+            set { isMouseOver = value; }
+        }
+
+        internal MouseEventArgs PO
+        {
+            get { return mouseEventArgs; }
+            set { mouseEventArgs = value; }
         }
 
         public override string ToString()

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using A;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {
@@ -120,6 +121,12 @@ namespace Arction.WinForms.Charting
             return m_X.ToString(format) + A.HM.C(30850) + m_Y.ToString(format);
         }
         #endregion
+
+        /// <summary>The point as a float point (the name the round views call it by).</summary>
+        internal Arction.RenderingDefinitions.PointFloat AED()
+        {
+            return ToPointFloat();
+        }
 
         #region internal PointFloat ToPointFloat()
         internal Arction.RenderingDefinitions.PointFloat ToPointFloat()

@@ -10,29 +10,21 @@ using System.Reflection.Emit;
 //native imports
 using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
-using Arction.DirectX;
 using Arction.Licensing;
 #if NET45
 using Arction.RenderingEngine11;
-using SharedDefinitions = Arction.RenderingDefinitions.SharedDefinitions;
 #else
 using Arction.RenderingEngine9;
-using SharedDefinitions = Arction.WinForms.Charting.SharedDefinitions;
 #endif
 
 #region Using Directives
 
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.Series2D;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Views.View3D;
-using Arction.WinForms.Charting.Views.View2D;
-using Arction.WinForms.Charting.ViewsSmith;
-using Arction.WinForms.Charting.ViewsPolar;
-using Arction.WinForms.Charting.ViewsTernary;
 using Arction.WinForms.Charting.TypeConverters;
 
 #endregion
@@ -47,7 +39,7 @@ namespace Arction.WinForms.Charting
 	[ Serializable ]
 	[ Description( "Triggered oscilloscope view options." ) ]
 	[ System.ComponentModel.TypeConverter( typeof( GeneralTypeConverter ) ) ]
-	public class Triggering : ChartNode
+	public partial class Triggering : ChartNode
 	{
 		#region Nested Types
 
@@ -106,6 +98,13 @@ namespace Arction.WinForms.Charting
 		internal double m_dTrigLevel = 10;
 
 		internal int m_iTriggerLineSeriesIndex = -1;
+
+		/// <summary>The draw data of the static grid lines (JQ the minor, KQ the major grid), built once by the chart
+		/// and dropped when the grid changes.</summary>
+		[NonSerialized]
+		internal object JQ;
+		[NonSerialized]
+		internal object KQ;
 
 		internal StaticXGrid m_staticXGridMajorOptions; 
 		internal StaticXGrid m_staticXGridMinorOptions; 

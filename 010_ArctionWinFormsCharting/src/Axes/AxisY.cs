@@ -17,7 +17,7 @@ namespace Arction.WinForms.Charting.Axes
 	[Serializable]
 	[TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
 	[Description("Y-axis class.")]
-	public class AxisY :
+	public partial class AxisY :
 		AxisXYBase
 	{
         /// <summary>
@@ -1696,7 +1696,7 @@ namespace Arction.WinForms.Charting.Axes
                 if (minLabel.Length > longest.Length) {
                     longest = minLabel;
                 }
-                float width = global::A.LE.H(O.BG.Invoke(longest, m_labelsFont), m_dLabelsAngle, new SharpDX.Mathematics.Vector2(0f, 1f));
+                float width = global::A.LE.H(O.BG.Invoke(longest, m_labelsFont), m_dLabelsAngle, new SharpDX.Vector2(0f, 1f));
                 m_iCachedLabelsWidth = (int)Math.Ceiling(width);
             } else {
                 m_iCachedLabelsWidth = 0;
@@ -1754,9 +1754,9 @@ namespace Arction.WinForms.Charting.Axes
 
                 float labelHeight;
                 if (minRect.Height < maxRect.Height) {
-                    labelHeight = global::A.LE.H(maxRect, m_dLabelsAngle, new SharpDX.Mathematics.Vector2(0f, 1f));
+                    labelHeight = global::A.LE.H(maxRect, m_dLabelsAngle, new SharpDX.Vector2(0f, 1f));
                 } else {
-                    labelHeight = global::A.LE.H(minRect, m_dLabelsAngle, new SharpDX.Mathematics.Vector2(0f, 1f));
+                    labelHeight = global::A.LE.H(minRect, m_dLabelsAngle, new SharpDX.Vector2(0f, 1f));
                 }
                 NVB = (int)Math.Ceiling(labelHeight);
             }
@@ -1832,10 +1832,10 @@ namespace Arction.WinForms.Charting.Axes
         /// </summary>
         /// <returns></returns>
         internal float ANE(Arction.WinForms.Charting.Views.ViewXY.AxisLayout layout, LightningChartUltimate.CC measurer, out double leftRatio) {
-            Alignment titleHoriz = Arction.WinForms.Charting.Alignment.Far;
-            Alignment units = Arction.WinForms.Charting.Alignment.Far;
-            Alignment majorTickAlignment = Arction.WinForms.Charting.Alignment.Far;
-            Alignment minorTickAlignment = Arction.WinForms.Charting.Alignment.Far;
+            Alignment titleHoriz = Arction.RenderingDefinitions.Alignment.Far;
+            Alignment units = Arction.RenderingDefinitions.Alignment.Far;
+            Alignment majorTickAlignment = Arction.RenderingDefinitions.Alignment.Far;
+            Alignment minorTickAlignment = Arction.RenderingDefinitions.Alignment.Far;
 
 
             double titleDist, unitsDist;
@@ -1933,7 +1933,7 @@ namespace Arction.WinForms.Charting.Axes
 
 			// For ticks that are not centred, labels and ticks lie on one side, weighted by the
 			// alignment. Centred ticks spread equally to both sides.
-			if ( majorTickAlignment != Arction.WinForms.Charting.Alignment.Center ) {
+			if ( majorTickAlignment != Arction.RenderingDefinitions.Alignment.Center ) {
 	            // Set left and right edge placement
 	            maxSizeLeft = Math.Max(majorLen * tickAlign, minorLen * labelTickAlign) + (m_fLabelTickGap + tickLabelsWidth) * tickAlign;
 				maxSizeRight = Math.Max(majorLen * (1 - tickAlign), minorLen * (1 - labelTickAlign)) + (m_fLabelTickGap + tickLabelsWidth) * (1 - tickAlign);

@@ -14,7 +14,6 @@ using Arction.WinForms.Charting.TypeConverters;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.SeriesXY;
 
-using Arction.ExtensionsClass;
 
 
 namespace Arction.WinForms.Charting.Maps
@@ -40,6 +39,23 @@ namespace Arction.WinForms.Charting.Maps
 		private List<bool> listPolygonDirections;
 
 		internal List<int> m_listMapLayers;
+
+		/// <summary>The draw data of each area with its holes (GQB), and which of them are holes (HQB), under the names the chart's stencil drawing reads.</summary>
+		internal List<object[]> GQB
+		{
+			get { return listDrawData; }
+		}
+
+		internal List<bool[]> HQB
+		{
+			get { return listDirections; }
+		}
+
+		/// <summary>UpdateDrawData under the name the intensity series' stencil calls.</summary>
+		internal void OZD()
+		{
+			UpdateDrawData();
+		}
 
 		/// <summary>
 		/// Initializes empty stencil area.
@@ -101,7 +117,7 @@ namespace Arction.WinForms.Charting.Maps
 
 			LightningChartUltimate chart = null;
 			Map map = null;
-			if (IntensitySeriesStencil != null && IntensitySeriesStencil.TGB != null && IntensitySeriesStencil.TGB.O.SB(false))
+			if (IntensitySeriesStencil != null && IntensitySeriesStencil.TGB != null && ExtensionsClass.SB(IntensitySeriesStencil.TGB.O, false))
 			{
 				chart = IntensitySeriesStencil.TGB.O;
 				if (IntensitySeriesStencil.TGB.O.m_viewXY != null)
@@ -133,7 +149,7 @@ namespace Arction.WinForms.Charting.Maps
 									int count = region.BQB.Length;
 									if (count > 0)
 									{
-										object[] drawData = new object[count];
+										Arction.RenderingEngine.DrawData[] drawData = new Arction.RenderingEngine.DrawData[count];
 										O.m_rd.UpdateMapStencilAreaDrawData(ref region.BQB, ref drawData);
 										listDrawData.Add(drawData);
 										listDirections.Add(region.CQB);

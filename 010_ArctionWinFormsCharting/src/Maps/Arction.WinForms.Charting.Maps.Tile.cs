@@ -7,8 +7,8 @@ using System.Net;
 using Arction.WinForms.Charting;
 using Arction.WinForms.Charting.Maps;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
-using Arction.ExtensionsClass;
 
 namespace Arction.WinForms.Charting.Maps
 {
@@ -17,7 +17,7 @@ namespace Arction.WinForms.Charting.Maps
     /// </summary>
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Map tile.")]
-    internal class Tile : IChartNode, IDisposable, A.JE, A.YB
+    internal partial class Tile : IChartNode, IDisposable, A.JE, A.YB
     {
         [NonSerialized]
         private A.JE m_owner;
@@ -177,7 +177,7 @@ namespace Arction.WinForms.Charting.Maps
                 LightningChartUltimate chart = (this as A.JE).IFC;
                 if (chart != null)
                 {
-                    chart.BC(ref m_streamIndex);
+                    ExtensionsClass.BC(chart, ref m_streamIndex);
                 }
             }
         }

@@ -8,10 +8,9 @@ using System.ComponentModel;
 using Arction.WinForms.Charting.Annotations;
 using Arction.RenderingEngine;
 using System.Diagnostics;
-using SharpData = SharpDX.Mathematics;
-using Vector3 = SharpDX.Mathematics.Vector3;
-using Matrix = SharpDX.Mathematics.Matrix;
-using psvImports;
+using SharpData = SharpDX;
+using Vector3 = SharpDX.Vector3;
+using Matrix = SharpDX.Matrix;
 using Arction.WinForms.Charting.Titles;
 using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Views.View3D;
@@ -797,7 +796,7 @@ namespace Arction.WinForms.Charting.Series3D
                             // exactly the bar's box. The scaling is baked into the vertices, and
                             // the local transform is then reset to Identity, so only the
                             // translation below is applied at draw time.
-                            dd.m_localTransformation = SharpDX.Mathematics.Matrix.Scaling(fBarWidth, ty, fBarDepth);
+                            dd.m_localTransformation = SharpDX.Matrix.Scaling(fBarWidth, ty, fBarDepth);
                             m_chart.m_rd.Transform3DDrawDataPositions(dd.m_dx10Layer, ref dd.m_localTransformation);
 
                             dd.m_positionTransformation = Matrix.Translation(point_f);
@@ -866,7 +865,7 @@ namespace Arction.WinForms.Charting.Series3D
         /// <summary>
         ///					Local method for creating box data.
         /// </summary>
-        private object CreateBoxData(double height, double offset, float width, float dhDepth)
+        private DrawData CreateBoxData(double height, double offset, float width, float dhDepth)
         {
             View3D view3D = (View3D)m_owner;
 
@@ -876,14 +875,14 @@ namespace Arction.WinForms.Charting.Series3D
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
 
-            object handle = m_chart.m_rd.MakeBoxDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
+            DrawData handle = m_chart.m_rd.MakeBoxDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
             return handle;
         }
 
         /// <summary>
         ///					Local method for creating beveled box data.
         /// </summary>
-        private object CreateBeveledBoxData(double height, double offset, float width, float dhDepth)
+        private DrawData CreateBeveledBoxData(double height, double offset, float width, float dhDepth)
         {
             View3D view3D = (View3D)m_owner;
 
@@ -894,42 +893,42 @@ namespace Arction.WinForms.Charting.Series3D
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            object handle = m_chart.m_rd.MakeBeveledBoxDrawData3D(width, heightMaxAbsolute, dhDepth, cornerBevelX, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
+            DrawData handle = m_chart.m_rd.MakeBeveledBoxDrawData3D(width, heightMaxAbsolute, dhDepth, cornerBevelX, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
             return handle;
         }
 
         /// <summary>
         ///					Local method for creating cylinder data.
         /// </summary>
-        private object CreateCylinderData(double height, double offset, float width, float dhDepth, int iGranularity)
+        private DrawData CreateCylinderData(double height, double offset, float width, float dhDepth, int iGranularity)
         {
             View3D view3D = (View3D)m_owner;
 
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            object handle = m_chart.m_rd.MakeCylinderDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
+            DrawData handle = m_chart.m_rd.MakeCylinderDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
             return handle;
         }
 
         /// <summary>
         /// Local method for creating cone data.
         /// </summary>
-        private object CreateConeData(double height, double offset, float width, float dhDepth, int iGranularity, bool bReversed)
+        private DrawData CreateConeData(double height, double offset, float width, float dhDepth, int iGranularity, bool bReversed)
         {
             View3D view3D = (View3D)m_owner;
 
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            object handle = m_chart.m_rd.MakeConeDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
+            DrawData handle = m_chart.m_rd.MakeConeDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
             return handle;
         }
 
         /// <summary>
         /// Local method for creating rounded cylinder data.
         /// </summary>
-        private object CreateRoundedCylinderData(double height, double offset, float width, float dhDepth, int iGranularityCircle, int iGranularityEdge)
+        private DrawData CreateRoundedCylinderData(double height, double offset, float width, float dhDepth, int iGranularityCircle, int iGranularityEdge)
         {
             View3D view3D = (View3D)m_owner;
             // Edge radius is a percentage of the full width, while the cylinder radius is half the
@@ -939,17 +938,17 @@ namespace Arction.WinForms.Charting.Series3D
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            object handle = m_chart.m_rd.MakeRoundedCylinderDrawData3D(width / 2, heightMaxAbsolute, edgeRadius, iGranularityCircle, iGranularityEdge, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
+            DrawData handle = m_chart.m_rd.MakeRoundedCylinderDrawData3D(width / 2, heightMaxAbsolute, edgeRadius, iGranularityCircle, iGranularityEdge, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
             return handle;
         }
 
-        private object CreatePyramidData(double height, double offset, float width, float dhDepth, bool bReversed)
+        private DrawData CreatePyramidData(double height, double offset, float width, float dhDepth, bool bReversed)
         {
             View3D view3D = (View3D)m_owner;
 
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
-            object handle = m_chart.m_rd.MakePyramidDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
+            DrawData handle = m_chart.m_rd.MakePyramidDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
             return handle;
         }
 		
@@ -1094,7 +1093,7 @@ namespace Arction.WinForms.Charting.Series3D
         /// </summary>
         /// <param name="parentObject">Associates this with its parent object.</param>
         /// <returns>True if change in association took place.</returns>
-        internal override bool SetParent(object parentObject)
+        internal override bool SetParent(A.JE parentObject)
         {
             bool changed = base.SetParent(parentObject);
 
@@ -1385,6 +1384,27 @@ namespace Arction.WinForms.Charting.Series3D
                 ReleaseResources();
                 InvalidateBase(this, this, 0, "");
             }
+        }
+        #endregion
+        #region Written for this build from their uses
+        /// <summary>The bars' geometry is being built again; the old resources are released when it is done.</summary>
+        [NonSerialized]
+        internal bool m_bPending;
+
+        /// <summary>Draw data of the bars' bounding boxes for the mouse hit test.</summary>
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData mouseBoundingBoxLayer;
+
+        /// <summary>Binds the series to the axes its bindings select.</summary>
+        internal void ReBind()
+        {
+            ConnectToDefaultAxes();
+        }
+
+        /// <summary>A number of a bar value file (invariant culture).</summary>
+        internal static double ParseDouble(string text)
+        {
+            return double.Parse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
         }
         #endregion
     }

@@ -303,6 +303,11 @@ namespace Arction.Wpf.Charting.Series3D
             m_bMouseHighlighted = highlighted;
         }
 
+        void SeriesMouseInteractions.CEC(bool highlighted)
+        {
+            m_bMouseHighlighted = highlighted;
+        }
+
         /// <summary>Tests the ray against the series (derived series override it).</summary>
         internal virtual bool FPB(int x, int y, Ray ray, out float distance)
         {
@@ -334,7 +339,7 @@ namespace Arction.Wpf.Charting.Series3D
         /// <summary>A mouse move over the series (012's point line series' name of LOB).</summary>
         internal virtual bool OnMouseMove(MouseEventArgs eventArgs, MouseEventType eventType, Ray ray, IChartArea area)
         {
-            return LOB(eventArgs, eventType, ray, A.HI.C);
+            return LOB(eventArgs, eventType, ray, global::A.HI.C);
         }
 
         /// <summary>Resources the series keeps while it is drawn (012's point line series releases and rebuilds them).</summary>
@@ -364,7 +369,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         internal bool AEC(MouseEventArgs eventArgs, MouseEventType eventType, Ray ray, A.CC mode)
         {
-            return LOB(eventArgs, eventType, ray, A.HI.C);
+            return LOB(eventArgs, eventType, ray, global::A.HI.C);
         }
 
         /// <summary>The data point nearest to a screen point (data cursor tracking).</summary>

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
 	/// <summary>
 	/// Line series coordinate solver result.
@@ -25,7 +25,7 @@ namespace Arction.LightningChartUltimate
 		/// Nearest X coordinate.
 		/// </summary>
 		[Description("Nearest X coordinate.")]
-		public int NearestX;
+		public float NearestX;
 
 		/// <summary>
 		/// Minimum data point index.

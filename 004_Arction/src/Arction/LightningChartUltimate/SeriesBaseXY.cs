@@ -3,11 +3,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
-using Arction.LightningChartUltimate.Axes;
-using Arction.LightningChartUltimate.Views.ViewXY;
-using Arction.LightningChartUltimate.Views;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.Views.ViewXY;
+using Arction.WinForms.Charting.Views;
 
-namespace Arction.LightningChartUltimate
+namespace Arction.WinForms.Charting
 {
 	namespace SeriesXY
 	{
@@ -15,7 +15,7 @@ namespace Arction.LightningChartUltimate
 		[TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
 		[Serializable()]
 		[Description("Event marker X or Y value has been changed.")]
-		public abstract class SeriesBaseXY : MouseItemBase, IDisposable
+		public abstract partial class SeriesBaseXY : MouseItemBase, IDisposable
 		{	
 #region member_variables
 			/// <summary>Series rendering is forced to prohibited by user. Series is not rendered, but contributes to fit.</summary>
@@ -68,7 +68,7 @@ namespace Arction.LightningChartUltimate
 			/// <summary>
 			/// Item object for LegendBox mouse interactivity.
 			/// </summary>
-			[NonSerialized()] internal Arction.LightningChartUltimate.Views.LegendBoxMouseObject m_legendItem = null;
+			[NonSerialized()] internal Arction.WinForms.Charting.Views.LegendBoxMouseObject m_legendItem = null;
 
 			/// <summary>Delegate for event BeforeSeriesRendering.</summary>
 			[Description("Delegate for event BeforeSeriesRendering.")]
@@ -103,7 +103,11 @@ namespace Arction.LightningChartUltimate
 			/// <summary>Action to clear all data in series.</summary>
 			public abstract void Clear();
 
-			internal abstract void InvalidateCache();
+			internal virtual void InvalidateCache()
+			{
+				CQB();
+				QEC();
+			}
 
 			/// <summary>
 			/// Stores the indices of the currently bound axes in the given view.
@@ -597,7 +601,7 @@ namespace Arction.LightningChartUltimate
 			/// <summary>
 			/// Function does somekind of a restricted mouse over detection: it determines if the mouse is near to an series graph element that can be found the the mouse coordinates.
 			/// </summary>
-			public override bool IsMouseOver(int x, int y)
+			public override bool IsMouseOver(int x, int y, bool useDIP = false)
 			{
 				// A series without both axes bound can never be under the mouse.
 				if (m_axisX == null || m_axisY == null)

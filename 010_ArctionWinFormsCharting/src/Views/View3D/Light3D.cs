@@ -3,8 +3,8 @@ using System.ComponentModel;
 using System.Drawing;
 
 using Arction.WinForms.Charting.Axes;
-using Arction.WinForms.Charting.GeomDef;
 using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.Views.View3D
 {
@@ -385,7 +385,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             }
         }
 
-        internal override bool AttachTo(ChartNodeParent parent)
+        internal override bool AttachTo(IChartNode parent)
         {
             // Re-attaching the light also re-parents its target and location; the result is true
             // if any of the three changed.

@@ -11,8 +11,8 @@ using Arction.WinForms.Charting.Annotations;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.TypeConverters;
-using Arction.WinForms.Charting.Utils;
-using SharpDX.Mathematics;
+using SharpDX;
+using RectangleF = System.Drawing.RectangleF;
 
 namespace Arction.WinForms.Charting.Views.View3D {
     /// <summary>

@@ -11,7 +11,7 @@ namespace Arction.Licensing
     /// (LicenseException for a refused key; "License core initialization failed." when the native
     /// licence core can't be loaded).
     /// </summary>
-    public static class LicenseChecker
+    public static partial class LicenseChecker
     {
         /// <param name="licenseData">The licence data the component embeds. The provider verifies
         /// keys through the native core and does not read it.</param>

@@ -1,4 +1,4 @@
-namespace Arction.LightningChartUltimate.Axes
+namespace Arction.WinForms.Charting.Axes
 {
     using System;
     using System.Collections.Generic;
@@ -6,14 +6,15 @@ namespace Arction.LightningChartUltimate.Axes
     using System.Drawing;
     using System.Runtime.Serialization;
     using System.Threading;
-    using Arction.LightningChartUltimate.SeriesXY;
-    using Arction.LightningChartUltimate.Titles;
+    using Arction.WinForms.Charting.SeriesXY;
+    using Arction.WinForms.Charting.Titles;
+    using Arction.RenderingDefinitions;
 
     /// <summary>
     /// X axis class.
     /// </summary>
     [Serializable]
-    [TypeConverter(typeof(Arction.LightningChartUltimate.TypeConverters.GeneralTypeConverter))]
+    [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("X axis class.")]
     public partial class AxisX : AxisXYBase
     {
@@ -35,14 +36,12 @@ namespace Arction.LightningChartUltimate.Axes
         /// <summary>
         /// Bar layout on the lower side of the bar locations.
         /// </summary>
-        [NonSerialized()]
-        internal BarsLayoutInfo m_barsLayoutLow = null;
+        internal A.OD m_barsLayoutLow { get { return KYB; } }
 
         /// <summary>
         /// Bar layout on the higher side of the bar locations.
         /// </summary>
-        [NonSerialized()]
-        internal BarsLayoutInfo m_barsLayoutHigh = null;
+        internal A.OD m_barsLayoutHigh { get { return LYB; } }
 
         [NonSerialized()]
         internal bool m_bReduceScrollRange = false;
@@ -113,11 +112,9 @@ namespace Arction.LightningChartUltimate.Axes
         [NonSerialized()]
         internal List<RenderObject> m_listMinorGrid3rdDim = new List<RenderObject>();
 
-        [NonSerialized()]
-        internal Rectangle m_rectMainInclScrollRegion = new Rectangle();
+        internal Rectangle m_rectMainInclScrollRegion { get { return MYB; } }
 
-        [NonSerialized()]
-        internal Rectangle m_rectScrollRegion = new Rectangle();
+        internal Rectangle m_rectScrollRegion { get { return NYB; } }
 
         internal XAxisScrollMode m_enumScrollMode = XAxisScrollMode.Scrolling;
 
@@ -145,7 +142,7 @@ namespace Arction.LightningChartUltimate.Axes
         /// AxisX constructor.
         /// </summary>
         /// <param name="owner">View where this axis belongs.</param>
-        public AxisX(Arction.LightningChartUltimate.Views.ViewXY.ViewXY owner) : base(owner)
+        public AxisX(Arction.WinForms.Charting.Views.ViewXY.ViewXY owner) : base(owner)
         {
             Construct();
         }
@@ -203,7 +200,7 @@ namespace Arction.LightningChartUltimate.Axes
         /// </summary>
         protected virtual void CreateTitle()
         {
-            m_title = new Arction.LightningChartUltimate.Titles.AxisXTitle(this);			
+            m_title = new Arction.WinForms.Charting.Titles.AxisXTitle(this);			
             m_title.m_strTitleText = "Axis X";
             m_title.m_dAngle = 0;
             m_title.m_font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 12f, System.Drawing.FontStyle.Regular);
@@ -225,7 +222,7 @@ namespace Arction.LightningChartUltimate.Axes
         /// </summary>
         protected virtual void CreateUnits()
         {
-            m_units = new Arction.LightningChartUltimate.Titles.AxisXTitle(this);			
+            m_units = new Arction.WinForms.Charting.Titles.AxisXTitle(this);			
             m_units.m_strTitleText = "Second";
             m_units.m_dAngle = 0;
             m_units.m_bVisible = false;
@@ -429,7 +426,7 @@ namespace Arction.LightningChartUltimate.Axes
                 // Scrolling, stepping, sweeping and triggering all move the range linearly, so
                 // only None is accepted on a logarithmic scale; the check comes before the field
                 // is written, so a rejected value leaves the mode unchanged.
-                if ((value != XAxisScrollMode.None) && (m_scaleType == Arction.LightningChartUltimate.ScaleType.Logarithmic))
+                if ((value != XAxisScrollMode.None) && (m_scaleType == Arction.WinForms.Charting.ScaleType.Logarithmic))
                 {
                     throw new Exception("Unable to set Axis.ScrollMode to non-None value when Axis.ScaleType is logarithmic!");
                 }

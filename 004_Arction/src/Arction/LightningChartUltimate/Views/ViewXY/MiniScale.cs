@@ -2,9 +2,10 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Arction.LightningChartUltimate.TypeConverters;
+using Arction.WinForms.Charting.TypeConverters;
+using Arction.RenderingDefinitions;
 
-namespace Arction.LightningChartUltimate.Views.ViewXY
+namespace Arction.WinForms.Charting.Views.ViewXY
 {
     /// <summary>
     /// Miniature pair of dimension lines with an X and a Y label. It is placed by the two
@@ -13,7 +14,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
     [Serializable()]
     [Description("Miniscale represents a miniature axes equivalent.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class MiniScale : ChartNode
+    public partial class MiniScale : ChartNode
     {
         #region Private properties
 
