@@ -74,6 +74,13 @@ namespace Arction.Wpf.Charting.Views
 
         #endregion dispose
 
+        // The mouse handlers under the polar view's names: I and K test the symbol square (the check box), J and
+        // L the square or the title.
+        internal bool I(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv) { return OnMouseDown2(xScreen, yScreen, legendBox, mdv); }
+        internal bool J(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv) { return OnMouseDown(xScreen, yScreen, legendBox, mdv); }
+        internal bool K(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv) { return OnMouseClick2(xScreen, yScreen, legendBox, mdv); }
+        internal bool L(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv) { return OnMouseClick(xScreen, yScreen, legendBox, mdv); }
+
         #region methods
 
         /// <summary>
