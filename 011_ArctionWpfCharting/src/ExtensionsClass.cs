@@ -357,7 +357,7 @@ namespace Arction.Wpf.Charting
             ClearAndDispose(list);
         }
 
-        internal static void DisposeAll<T>(List<T> list)
+        internal static void DisposeAll<T>(this List<T> list)
         {
             ClearAndDispose(list);
         }

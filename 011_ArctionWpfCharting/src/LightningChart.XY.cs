@@ -14,12 +14,6 @@ namespace Arction.Wpf.Charting
         /// </summary>
         internal delegate LineSeriesCoordinateSolveResult SolveCoordinatesHandler(float xCoord, int segmentIndex, int startIndex);
 
-        /// <summary>Chart height, pixels.</summary>
-        internal int ChartHeight
-        {
-            get { return m_iChartHeight; }
-        }
-
         /// <summary>
         /// The Y coordinates where a marker on a high-low series meets the series at the solved X: the low
         /// (bottom) one in markerPosY, the high (top) one in markerPosYT.
@@ -48,192 +42,9 @@ namespace Arction.Wpf.Charting
         {
             RaiseChartMessage(severity, messageType, description, details, null, this, source, DateTime.Now, internalError);
         }
-    
-        /// <summary>Events may be raised (updates are not suspended).</summary>
-        internal bool CanRaiseEvents(bool duringRender)
-        {
-            return m_iUpdateSuspended == 0;
-        }
-
-        /// <summary>Control width and height, pixels (the series' names).</summary>
-        internal int ControlWidth
-        {
-            get { return m_iChartWidth; }
-        }
-
-        internal int ControlHeight
-        {
-            get { return m_iChartHeight; }
-        }
-
-        /// <summary>Reports an error of an object of the chart (the series' name).</summary>
-        internal void OnError(ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            RaiseChartError(errorType, source, description, details, showMessage);
-        }
-
-        // Sizes under the XY view's and series' names: the control and its drawing area, pixels.
-        internal int ActualWidthInt
-        {
-            get { return m_iChartWidth; }
-        }
-
-        internal int ActualHeightInt
-        {
-            get { return m_iChartHeight; }
-        }
-
-        internal int RenderWidthInt
-        {
-            get { return m_iRenderWidth; }
-        }
-
-        internal int MarginLeft
-        {
-            get { return m_iMarginLeft; }
-        }
-
-        internal int MarginRight
-        {
-            get { return m_iMarginRight; }
-        }
-
-        internal int m_pxWidth
-        {
-            get { return m_iChartWidth; }
-        }
-
-        internal int m_pxHeight
-        {
-            get { return m_iChartHeight; }
-        }
-
-        internal int ViewWidth
-        {
-            get { return m_iChartWidth; }
-        }
-
-        internal int ViewHeight
-        {
-            get { return m_iChartHeight; }
-        }
-
-        internal int ViewPixelWidth
-        {
-            get { return m_iChartWidth; }
-        }
-
-        internal int m_iDrawWidth
-        {
-            get { return m_iChartWidth; }
-        }
-
-        internal int m_iDrawHeight
-        {
-            get { return m_iChartHeight; }
-        }
-
-        /// <summary>Mouse location in the control, pixels (the zooming code's names).</summary>
-        internal int m_pxMouseCoordX
-        {
-            get { return m_iMouseX; }
-        }
-
-        internal int m_pxMouseCoordY
-        {
-            get { return m_iMouseY; }
-        }
-
-        /// <summary>Device pixels per device-independent unit.</summary>
-        internal float m_fDeviceScaleCoeffX
-        {
-            get { return m_dpiScaleX > 0 ? (float)m_dpiScaleX : 1f; }
-        }
-
-        internal float m_fDeviceScaleCoeffY
-        {
-            get { return m_dpiScaleY > 0 ? (float)m_dpiScaleY : 1f; }
-        }
-
-        /// <summary>Modifier keys down now (the views' names).</summary>
-        internal System.Windows.Input.ModifierKeys GetKeyboardModifiers()
-        {
-            return System.Windows.Input.Keyboard.Modifiers;
-        }
-
-        internal System.Windows.Input.ModifierKeys GetModifierKeys()
-        {
-            return System.Windows.Input.Keyboard.Modifiers;
-        }
-
-        internal System.Windows.Input.ModifierKeys GetKeysPressed()
-        {
-            return System.Windows.Input.Keyboard.Modifiers;
-        }
-
-        internal System.Windows.Input.ModifierKeys BZC()
-        {
-            return System.Windows.Input.Keyboard.Modifiers;
-        }
-
-        // Error reports under the series' and layouts' names.
-        internal void ShowErrorOverlay(ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            RaiseChartError(errorType, source, description, details, showMessage);
-        }
-
-        internal void SignalErrorAndRaiseException(ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            RaiseChartError(errorType, source, description, details, showMessage);
-        }
-
-        internal void RaiseOnError(ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            RaiseChartError(errorType, source, description, details, showMessage);
-        }
-
-        internal void ShowErrorOrExceptionIfEnabled(ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            RaiseChartError(errorType, source, description, details, showMessage);
-        }
-
-        internal void LogMessage(MessageSeverity severity, MessageType messageType, object source, string description, string details, bool throwException, Exception internalError)
-        {
-            CallErrorSystem(severity, messageType, source, description, details, throwException, internalError);
-        }
 
         /// <summary>Lock of the XY view's update counting.</summary>
         internal readonly object _monitor = new object();
-
-        // Nesting counters the XY classes count up and down around their updates, renderings, transactions,
-        // moving objects and highlight animations, and the edit state (0: not editing).
-        internal int m_iBeginUpdates;
-        internal int m_iUpdateDepth;
-        internal int m_iRenderingSuspendedCount;
-        internal int m_iTransactionCount;
-        internal int m_movingObjectTransitionCount;
-        internal int m_iHighlightAnimationCount;
-        internal int m_iEditState;
-        internal int wtejh;
-        internal int PendingUpdateCount;
-
-        /// <summary>Index of the highlighted series (-1: none).</summary>
-        internal int m_iHighlightedSeriesIndex = -1;
-
-        /// <summary>The scroll bar being dragged.</summary>
-        internal ScrollBarBase MovingScrollBar;
-
-        /// <summary>The XY view's annotations (the XY view's name on the chart).</summary>
-        internal System.Collections.Generic.List<Arction.Wpf.Charting.Annotations.AnnotationXY> m_listAnnotations
-        {
-            get { return m_viewXY != null ? m_viewXY.m_listAnnotations : new System.Collections.Generic.List<Arction.Wpf.Charting.Annotations.AnnotationXY>(); }
-        }
-
-        /// <summary>The update nesting begun by the XY view ends (EndUpdate).</summary>
-        internal void EndingUpdate()
-        {
-            EndUpdate();
-        }
 
         // The XY view's names of the update nesting around its zooming.
         internal void RUC()
@@ -245,5 +56,6 @@ namespace Arction.Wpf.Charting
         {
             EndUpdate();
         }
+    
     }
 }
