@@ -29,13 +29,6 @@ namespace Arction.Wpf.Charting
             m_enumShape = SeriesMarkerPointShape.Rectangle;
         }
 
-        /// <summary>The texture of a bitmap symbol (-1: none).</summary>
-        internal int TextureID
-        {
-            get { return m_iTextureIndex; }
-            set { m_iTextureIndex = value; }
-        }
-
         /// <summary>Links the style to the marker that shows it.</summary>
         internal bool LinkAttachedEventMarker(global::A.A marker)
         {

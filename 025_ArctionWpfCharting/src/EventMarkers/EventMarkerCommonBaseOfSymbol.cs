@@ -122,8 +122,8 @@ namespace Arction.Wpf.Charting.EventMarkers
             set { m_iDragOffsetY = value; }
         }
 
-        /// <summary>Symbol settings for the drawing.</summary>
-        internal virtual SymbolData SymbolData
+        /// <summary>Symbol settings for the drawing (under the symbol's own settings type).</summary>
+        internal new virtual SymbolData SymbolData
         {
             get { return m_symbolData ?? (m_symbolData = new SymbolData()); }
         }
@@ -149,11 +149,25 @@ namespace Arction.Wpf.Charting.EventMarkers
             return 0;
         }
 
-        /// <summary>Texture of a bitmap symbol (-1: none).</summary>
-        internal virtual int SymbolTextureID
+        // The base's shape and size queries (the chart's marker drawing) answer with this symbol's.
+        internal override Shape GetShape()
         {
-            get { return -1; }
-            set { }
+            return GetSymbolShape();
+        }
+
+        internal override bool IsFlagType()
+        {
+            return IsPikeType();
+        }
+
+        internal override float GetWidth()
+        {
+            return GetSymbolWidth();
+        }
+
+        internal override float GetHeight()
+        {
+            return GetSymbolHeight();
         }
 
         /// <summary>Frees the symbol's draw data; with disposeTexture also its texture.</summary>
