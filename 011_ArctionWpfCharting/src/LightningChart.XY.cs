@@ -46,6 +46,13 @@ namespace Arction.Wpf.Charting
         /// <summary>Lock of the XY view's update counting.</summary>
         internal readonly object _monitor = new object();
 
+        /// <summary>Measures a text in one of the legend's fonts (by index), pixels.</summary>
+        internal delegate System.Drawing.Rectangle DelegateMeasureString(string text, int fontIndex);
+
+        /// <summary>Locks of the views' run-time data and of the XY view's touch zoom.</summary>
+        internal readonly object m_runtimeDataLock = new object();
+        internal readonly object m_objSyncRoot = new object();
+
         // The XY view's names of the update nesting around its zooming.
         internal void RUC()
         {

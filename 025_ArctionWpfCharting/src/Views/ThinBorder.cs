@@ -95,6 +95,12 @@ namespace Arction.Wpf.Charting.Views
             }
         }
 
+        /// <summary>The border has a colour that shows (not fully transparent).</summary>
+        internal bool HasColor()
+        {
+            return m_Color.A != 0;
+        }
+
         #endregion properties
     }
 }

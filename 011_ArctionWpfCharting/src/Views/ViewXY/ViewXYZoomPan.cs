@@ -215,6 +215,30 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal PointFloat HDC;
         internal PointFloat IDC;
 
+        /// <summary>The zoom or pan state changed since the last drawing (the views' mouse handling reads it).</summary>
+        internal bool ZoomAndPanStateChanged;
+
+        /// <summary>Panning is allowed by the mouse.</summary>
+        internal bool m_bAllowPan = true;
+
+        /// <summary>Shows the zoom pointer (a cross); false when the view does not zoom with these keys.</summary>
+        internal bool SetZoomCursor(System.Windows.Input.ModifierKeys keysPressed)
+        {
+            if (m_zoomPanOptions == null)
+                return false;
+            SetProperMouseCursor(System.Windows.Input.Cursors.Cross);
+            return true;
+        }
+
+        /// <summary>Shows the pan pointer (all directions); false when panning is not allowed.</summary>
+        internal bool SetPanCursor(System.Windows.Input.ModifierKeys keysPressed)
+        {
+            if (!m_bAllowPan)
+                return false;
+            SetProperMouseCursor(System.Windows.Input.Cursors.SizeAll);
+            return true;
+        }
+
         // Steps of the view's layout and notifications that the chart's drawing does itself as it lays out and
         // draws the view (the callers' names; nothing more to do here).
         internal void tfacz(List<AxisX> xAxes, List<AxisY> yAxes)

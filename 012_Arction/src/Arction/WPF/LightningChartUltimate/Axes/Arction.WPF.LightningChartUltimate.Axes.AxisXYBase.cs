@@ -1436,6 +1436,24 @@ namespace Arction.Wpf.Charting.Axes
 		internal float DG;
 		internal bool KG;
 
+		// What a mouse drag on the axis does (the views' names): drawing mode (ChartBuilding: a series is being
+		// dragged onto the axis) and move mode.
+		internal enum drawingMode
+		{
+			None = 0,
+			ChartBuilding = 1,
+		}
+
+		internal enum moveMode
+		{
+			None = 0,
+		}
+
+		[NonSerialized]
+		internal drawingMode m_drawingMode = drawingMode.None;
+		[NonSerialized]
+		internal moveMode m_mmMoveMode = moveMode.None;
+
 		// Two-finger zoom of the XY view: the axis values under the two touches when the gesture started; as the
 		// touches move, the range is set so that those values stay under them.
 		[NonSerialized]

@@ -21,6 +21,10 @@ namespace Arction.Wpf.Charting.SeriesXY
 	[Description("Band series is X or Y axis bound vertical or horizontal rectangular area.")]
 	public class Band : SeriesBaseXY
 	{
+		/// <summary>The band is being dragged with the mouse (the views' mouse handling reads it).</summary>
+		[NonSerialized]
+		internal bool m_bBandBeingDragged;
+
 		
 		#region Dependency properties
 

@@ -1158,6 +1158,16 @@ namespace Arction.Wpf.Charting.Views {
 			set { MTB = value; }
 		}
 
+		// The views' legend measuring: the check box size and its margin, and the series icon width (pixels).
+		internal int m_iCheckBoxSize
+		{
+			get { return MTB; }
+			set { MTB = value; }
+		}
+
+		internal int m_iCheckBoxMargin = 2;
+		internal int m_iIconWidth = 16;
+
 		// The owner node (012's A); change notices go to it.
 		internal ChartNode A
 		{
