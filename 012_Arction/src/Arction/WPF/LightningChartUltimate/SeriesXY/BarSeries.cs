@@ -801,6 +801,12 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// Deletes values before xValue.
 		/// </summary>
 		/// <param name="xValue"></param>
+		// The X axis' scrolling step after old values were dropped: the bars' X offsets are computed anew when they
+		// are drawn (nothing kept here to move).
+		internal void internal_RecalculateOffsetsXAfterDeletion(double firstXBefore, double xMin)
+		{
+		}
+
 		public void DeleteValuesBeforeX( double xValue )
 		{
 			lock ( m_lockValues )

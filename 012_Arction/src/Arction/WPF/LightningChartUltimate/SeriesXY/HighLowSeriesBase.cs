@@ -1465,6 +1465,12 @@ namespace Arction.Wpf.Charting.SeriesXY
 		}
 
 
+		// The X axis' name of dropping the points before an X value (scrolling with old data dropped).
+		internal void internal_DeleteHighLowsBeforeX(double xValue)
+		{
+			DropBefore(xValue);
+		}
+
 		internal void DropBefore(double tLowerDropLimit)
 		{
 			//use lock for whole data access, whole method

@@ -681,6 +681,12 @@ namespace Arction.Wpf.Charting.SeriesXY
 
     #region Statistics
 
+    // The X axis' name of the statistics refresh.
+    internal void internal_RecalculateStats()
+    {
+      HGD();
+    }
+
     internal void HGD()
     {
       m_stat.PointCount = 0;

@@ -1576,5 +1576,24 @@ namespace Arction.Wpf.Charting.SeriesXY
             }
         }
         #endregion
-    }
+    
+        // The X axis' scrolling steps (written from its calls): the pixel of the last point, and the X offsets of
+        // the drawn data, which the drawing computes anew when it draws (nothing kept here to move).
+        internal bool internal_GetLastPointCoordinate(Arction.Wpf.Charting.Axes.AxisX axis, out float xPixel)
+        {
+            xPixel = 0;
+            if (axis == null || m_iPointCount <= 0 || m_stat == null)
+                return false;
+            xPixel = axis.ValueToCoord(m_stat.XMax);
+            return true;
+        }
+
+        internal void internal_CalculateOffsetsX(Arction.Wpf.Charting.Axes.AxisX axis, double xMin)
+        {
+        }
+
+        internal void internal_RecalculateOffsetsXAfterDeletion(double firstXBefore, double xMin)
+        {
+        }
+}
 }

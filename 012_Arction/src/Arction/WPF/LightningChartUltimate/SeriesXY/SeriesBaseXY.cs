@@ -1248,5 +1248,13 @@ namespace Arction.Wpf.Charting.SeriesXY
                 return low - 1;
             return low;
         }
+
+        /// <summary>
+        /// The axes' ranges changed so that the series' cached minimum and maximum must be found again (the X
+        /// axis' name); the series that cache them override it.
+        /// </summary>
+        internal virtual void internal_ReintializeMinMaxs()
+        {
+        }
     }// public abstract class SeriesBaseXY
 }// namespace Arction.Wpf.Charting.SeriesXY
