@@ -64,5 +64,140 @@ namespace Arction.Wpf.Charting
             EndUpdate();
         }
     
+
+        // The members below were written by both this group and the main control's (wpf2); each merge kept the
+        // other's and both were dropped: they are kept here once.
+
+        /// <summary>Chart height, pixels.</summary>
+        internal int ChartHeight
+        {
+            get { return m_iChartHeight; }
+        }
+
+        /// <summary>Events are raised unless the chart is being disposed or a frame holds them back.</summary>
+        internal bool CanRaiseEvents(bool duringFrame)
+        {
+            return !m_bDisposed && !m_bDisposing && (duringFrame || m_iDrawingLockCounter == 0);
+        }
+
+        /// <summary>Reports an error of an object of the chart (the series' name).</summary>
+        internal void OnError(ErrorType errorType, object source, string description, string details, bool showMessage)
+        {
+            RaiseChartError(errorType, source, description, details, showMessage);
+        }
+
+        // Sizes under the XY view's and series' names: the control and its drawing area, pixels.
+        internal int ControlWidth { get { return m_iChartWidth; } }
+        internal int ControlHeight { get { return m_iChartHeight; } }
+        internal int ActualWidthInt { get { return m_iChartWidth; } }
+        internal int ActualHeightInt { get { return m_iChartHeight; } }
+        internal int RenderWidthInt { get { return m_iRenderWidth; } }
+        internal int MarginLeft { get { return m_viewXY != null ? m_viewXY.m_iMarginLeft : 0; } }
+        internal int MarginRight { get { return m_viewXY != null ? m_viewXY.m_iMarginRight : 0; } }
+        internal int m_pxWidth { get { return m_iChartWidth; } }
+        internal int m_pxHeight { get { return m_iChartHeight; } }
+        internal int ViewWidth { get { return m_iChartWidth; } }
+        internal int ViewHeight { get { return m_iChartHeight; } }
+        internal int ViewPixelWidth { get { return m_iChartWidth; } }
+        internal int m_iDrawWidth { get { return m_iChartWidth; } }
+        internal int m_iDrawHeight { get { return m_iChartHeight; } }
+
+        // Mouse location in the control, pixels (the zooming code's and the views' names).
+        internal int m_pxMouseCoordX { get { return m_iMouseX; } }
+        internal int m_pxMouseCoordY { get { return m_iMouseY; } }
+        internal int m_iCurrentMouseX { get { return m_iMouseX; } }
+        internal int m_iCurrentMouseY { get { return m_iMouseY; } }
+
+        /// <summary>Device pixels per device-independent unit.</summary>
+        internal float m_fDeviceScaleCoeffX
+        {
+            get { return m_dpiScaleX > 0 ? (float)m_dpiScaleX : 1f; }
+        }
+
+        internal float m_fDeviceScaleCoeffY
+        {
+            get { return m_dpiScaleY > 0 ? (float)m_dpiScaleY : 1f; }
+        }
+
+        // Modifier keys down now (the views' names).
+        internal System.Windows.Input.ModifierKeys GetKeyboardModifiers() { return System.Windows.Input.Keyboard.Modifiers; }
+        internal System.Windows.Input.ModifierKeys GetModifierKeys() { return System.Windows.Input.Keyboard.Modifiers; }
+        internal System.Windows.Input.ModifierKeys GetKeysPressed() { return System.Windows.Input.Keyboard.Modifiers; }
+        internal System.Windows.Input.ModifierKeys BZC() { return System.Windows.Input.Keyboard.Modifiers; }
+
+        // Error reports under the series' and layouts' names.
+        internal void ShowErrorOverlay(ErrorType errorType, object source, string description, string details, bool showMessage)
+        {
+            RaiseChartError(errorType, source, description, details, showMessage);
+        }
+
+        internal void SignalErrorAndRaiseException(ErrorType errorType, object source, string description, string details, bool showMessage)
+        {
+            RaiseChartError(errorType, source, description, details, showMessage);
+        }
+
+        internal void RaiseOnError(ErrorType errorType, object source, string description, string details, bool showMessage)
+        {
+            RaiseChartError(errorType, source, description, details, showMessage);
+        }
+
+        internal void ShowErrorOrExceptionIfEnabled(ErrorType errorType, object source, string description, string details, bool showMessage)
+        {
+            RaiseChartError(errorType, source, description, details, showMessage);
+        }
+
+        internal void LogMessage(MessageSeverity severity, MessageType messageType, object source, string description, string details, bool throwException, Exception internalError)
+        {
+            CallErrorSystem(severity, messageType, source, description, details, throwException, internalError);
+        }
+
+        /// <summary>Nested updates begun by the XY view (the chart's update suspension).</summary>
+        internal int m_iBeginUpdates
+        {
+            get { return m_iUpdateSuspended; }
+            set { m_iUpdateSuspended = value; }
+        }
+
+        internal int PendingUpdateCount
+        {
+            get { return m_iUpdateSuspended; }
+            set { m_iUpdateSuspended = value; }
+        }
+
+        /// <summary>0 while the chart is not being edited (a series' change notices then redraw it).</summary>
+        internal int m_iEditState
+        {
+            get { return m_iUpdateSuspended; }
+        }
+
+        /// <summary>The last EndUpdate of the XY view: one frame for everything changed in between.</summary>
+        internal void EndingUpdate()
+        {
+            InvokeRender();
+        }
+
+        // Nesting counters the XY classes count up and down around their updates, renderings, transactions,
+        // moving objects and highlight animations.
+        internal int m_iUpdateDepth;
+        internal int m_iRenderingSuspendedCount;
+        internal int m_iTransactionCount;
+        internal int m_movingObjectTransitionCount;
+        internal int m_iHighlightAnimationCount;
+        internal int wtejh;
+
+        /// <summary>Index of the highlighted series (-1: none).</summary>
+        internal int m_iHighlightedSeriesIndex = -1;
+
+        /// <summary>The scroll bar being dragged.</summary>
+        internal ScrollBarBase MovingScrollBar;
+
+        /// <summary>New 3D axes get their default titles.</summary>
+        internal bool m_bCreateDefaultTitles = true;
+
+        /// <summary>The XY view's annotations (the XY view's name on the chart).</summary>
+        internal System.Collections.Generic.List<Arction.Wpf.Charting.Annotations.AnnotationXY> m_listAnnotations
+        {
+            get { return m_viewXY != null ? m_viewXY.m_listAnnotations : new System.Collections.Generic.List<Arction.Wpf.Charting.Annotations.AnnotationXY>(); }
+        }
     }
 }
