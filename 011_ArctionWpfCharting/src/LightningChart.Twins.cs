@@ -90,7 +90,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwww.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat CalcLocationCoordinatesForText_FromMinima(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.Wpf.Charting.Alignment vertAlign, ref global::Arction.Wpf.Charting.Alignment horizAlign)
+        internal global::Arction.Wpf.Charting.PointFloat CalcLocationCoordinatesForText_FromMinima(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.RenderingDefinitions.Alignment vertAlign, ref global::Arction.RenderingDefinitions.Alignment horizAlign)
         {
             return dmwww(title, ref vertAlign, ref horizAlign);
         }
@@ -360,7 +360,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwww.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat FindSeriesTitlePositionOnSeriesLegend(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.Wpf.Charting.Alignment vertAlign, ref global::Arction.Wpf.Charting.Alignment horizAlign)
+        internal global::Arction.Wpf.Charting.PointFloat FindSeriesTitlePositionOnSeriesLegend(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.RenderingDefinitions.Alignment vertAlign, ref global::Arction.RenderingDefinitions.Alignment horizAlign)
         {
             return dmwww(title, ref vertAlign, ref horizAlign);
         }
@@ -396,7 +396,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwww.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat GetManualTitlePosition(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.Wpf.Charting.Alignment vertAlign, ref global::Arction.Wpf.Charting.Alignment horizAlign)
+        internal global::Arction.Wpf.Charting.PointFloat GetManualTitlePosition(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.RenderingDefinitions.Alignment vertAlign, ref global::Arction.RenderingDefinitions.Alignment horizAlign)
         {
             return dmwww(title, ref vertAlign, ref horizAlign);
         }

@@ -1067,9 +1067,9 @@ namespace Arction.Wpf.Charting.Internal
 		///<exclude/>
 		public Arction.Wpf.Charting.AlignmentHorizontal HorizontalAlignment;
 		///<exclude/>
-		public Arction.Wpf.Charting.Alignment NearAlignment;
+		public Arction.RenderingDefinitions.Alignment NearAlignment;
 		///<exclude/>
-		public Arction.Wpf.Charting.Alignment FarAlignment;
+		public Arction.RenderingDefinitions.Alignment FarAlignment;
 		///<exclude/>
 		public double Margin;
 	}
@@ -1688,31 +1688,6 @@ namespace Arction.Wpf.Charting
 		/// </summary>
 		[System.ComponentModel.Description("3D pie chart view.")]
 		ViewPie3D = 4
-	}
-}
-namespace Arction.Wpf.Charting
-{
-	/// <summary>
-	/// General alignment.
-	/// </summary>
-	[System.ComponentModel.Description("General alignment.")]
-	public enum Alignment
-	{
-		/// <summary>
-		/// Alignment near.
-		/// </summary>
-		[System.ComponentModel.Description("Near.")]
-		Near = 1,
-		/// <summary>
-		/// Alignment center.
-		/// </summary>
-		[System.ComponentModel.Description("Center.")]
-		Center = 2,
-		/// <summary>
-		/// Alignment far.
-		/// </summary>
-		[System.ComponentModel.Description("Far.")]
-		Far = 3
 	}
 }
 namespace Arction.Wpf.Charting

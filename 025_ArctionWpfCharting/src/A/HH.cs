@@ -1,7 +1,7 @@
 // Written from its callers (012's polar axis and annotations): a text to draw, with its owner, position,
 // font, color, alignment and angle, and the measured rectangle.
 using System.Drawing;
-using Alignment = Arction.Wpf.Charting.Alignment;
+using Alignment = Arction.RenderingDefinitions.Alignment;
 
 namespace A
 {
