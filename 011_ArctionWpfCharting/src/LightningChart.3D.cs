@@ -102,16 +102,6 @@ namespace Arction.Wpf.Charting
             RaiseChartError(errorType, source, description, details, showMessage);
         }
 
-        /// <summary>
-        /// A message of a chart object (the camera's positioning notes): traced, and thrown when asked to.
-        /// </summary>
-        internal void setCurMessage(MessageSeverity severity, MessageType type, object source, string message, object details, bool throwException, object tag)
-        {
-            System.Diagnostics.Trace.WriteLine(string.Format("{0} {1}: {2}", severity, type, message));
-            if (throwException)
-                throw new InvalidOperationException(message);
-        }
-
         /// <summary>The view's enabled lights as the engine takes them (JAD's name for the 3D data cursor).</summary>
         internal static System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WorldLights3D(View3DBase view)
         {

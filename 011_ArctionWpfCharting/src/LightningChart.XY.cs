@@ -209,7 +209,6 @@ namespace Arction.Wpf.Charting
         // moving objects and highlight animations, and the edit state (0: not editing).
         internal int m_iBeginUpdates;
         internal int m_iUpdateDepth;
-        internal int m_iRenderingSuspendedCount;
         internal int m_iTransactionCount;
         internal int m_movingObjectTransitionCount;
         internal int m_iHighlightAnimationCount;
