@@ -179,7 +179,6 @@ namespace Arction.Wpf.Charting
         // Nesting counters the XY classes count up and down around their updates, renderings, transactions,
         // moving objects and highlight animations.
         internal int m_iUpdateDepth;
-        internal int m_iRenderingSuspendedCount;
         internal int m_iTransactionCount;
         internal int m_movingObjectTransitionCount;
         internal int m_iHighlightAnimationCount;
