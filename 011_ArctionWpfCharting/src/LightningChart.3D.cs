@@ -21,43 +21,6 @@ namespace Arction.Wpf.Charting
             get { return m_iMouseY; }
         }
 
-        /// <summary>The mouse location under the names the 3D views and models read it with.</summary>
-        internal int FU
-        {
-            get { return m_iMouseX; }
-        }
-
-        internal int GU
-        {
-            get { return m_iMouseY; }
-        }
-
-        internal int m_nMouseCurrentPosX
-        {
-            get { return m_iMouseX; }
-        }
-
-        internal int m_nMouseCurrentPosY
-        {
-            get { return m_iMouseY; }
-        }
-
-        internal int m_iCurrentMouseX
-        {
-            get { return m_iMouseX; }
-        }
-
-        internal int m_iCurrentMouseY
-        {
-            get { return m_iMouseY; }
-        }
-
-        /// <summary>The mouse location in the control (unscaled).</summary>
-        internal System.Windows.Point IU
-        {
-            get { return m_ptMouse; }
-        }
-
         /// <summary>The 3D view (3D or 3D pie) being shown, null when the chart shows a 2D view.</summary>
         internal View3DBase ActiveView3D
         {
@@ -137,16 +100,6 @@ namespace Arction.Wpf.Charting
         internal void ZYC(ErrorType errorType, object source, string description, string details, bool showMessage)
         {
             RaiseChartError(errorType, source, description, details, showMessage);
-        }
-
-        /// <summary>
-        /// A message of a chart object (the camera's positioning notes): traced, and thrown when asked to.
-        /// </summary>
-        internal void setCurMessage(MessageSeverity severity, MessageType type, object source, string message, object details, bool throwException, object tag)
-        {
-            System.Diagnostics.Trace.WriteLine(string.Format("{0} {1}: {2}", severity, type, message));
-            if (throwException)
-                throw new InvalidOperationException(message);
         }
 
         /// <summary>The view's enabled lights as the engine takes them (JAD's name for the 3D data cursor).</summary>

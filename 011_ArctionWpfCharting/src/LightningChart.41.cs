@@ -604,7 +604,7 @@ namespace Arction.Wpf.Charting
                         lineStyle.cjkkl = errorBarSettings.cjkpl;
                         if (series.IsHighlighted())
                         {
-                            if (series.m_mouseHighlight == Highlight.Blink)
+                            if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                             {
                                 wtefo++;
                                 lineStyle.cjkkl = lineStyle.cjkkl.CalculateGradient(wteew, 50.0);
@@ -649,7 +649,7 @@ namespace Arction.Wpf.Charting
                         lineStyle2.cjkkl = errorBarSettings.cjkpm;
                         if (series.IsHighlighted())
                         {
-                            if (series.m_mouseHighlight == Highlight.Blink)
+                            if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                             {
                                 wtefo++;
                                 lineStyle2.cjkkl = lineStyle2.cjkkl.CalculateGradient(wteew, 50.0);
@@ -763,19 +763,19 @@ namespace Arction.Wpf.Charting
                     if (!item.m_bClipInsideGraph)
                     {
                         wtenx.qpnif(RectangleRD.Empty);
-                        dmxao<SeriesMarkerPointShapeStyle>(x0, y, item, axisPart, ref list, false);
+                        DrawMarkerPlain(x0, y, item, axisPart, ref list, false);
                         if (bUsesTwoPoints)
                         {
-                            dmxao<SeriesMarkerPointShapeStyle>(x0, y2, item, axisPart, ref list, false);
+                            DrawMarkerPlain(x0, y2, item, axisPart, ref list, false);
                         }
                     }
                     else
                     {
                         wtenx.qpnif(rectangleData);
-                        dmxao<SeriesMarkerPointShapeStyle>(x0, y, item, axisPart, ref list2, false);
+                        DrawMarkerPlain(x0, y, item, axisPart, ref list2, false);
                         if (bUsesTwoPoints)
                         {
-                            dmxao<SeriesMarkerPointShapeStyle>(x0, y2, item, axisPart, ref list2, false);
+                            DrawMarkerPlain(x0, y2, item, axisPart, ref list2, false);
                         }
                     }
                 }

@@ -23,12 +23,6 @@ namespace Arction.Wpf.Charting
     {
         #region Delegates of 025's chart
 
-        /// <summary>A call on the chart's thread (AS: a thread-safe frame).</summary>
-        internal delegate void ZC();
-
-        /// <summary>A call without arguments (ZS: the size update).</summary>
-        internal delegate void AD();
-
         /// <summary>Called when a frame has been drawn (capture requests hook it through DrawFrame).</summary>
         internal delegate void RenderTimercCallback();
 
@@ -140,16 +134,11 @@ namespace Arction.Wpf.Charting
 
         ChartTextMeasurer m_chartTextMeasurer;
 
-        internal ChartTextMeasurer m_textMeasurer
-        {
-            get { return m_chartTextMeasurer ?? (m_chartTextMeasurer = new ChartTextMeasurer(this)); }
-        }
-
-        internal ChartTextMeasurer TextMeasurer { get { return m_textMeasurer; } }
-        internal ChartTextMeasurer m_renderEngineUtils { get { return m_textMeasurer; } }
+        internal ChartTextMeasurer TextMeasurer { get { return m_chartTextMeasurer ?? (m_chartTextMeasurer = new ChartTextMeasurer(this)); } }
+        internal ChartTextMeasurer m_renderEngineUtils { get { return TextMeasurer; } }
 
         /// <summary>Something to measure and draw text with (an engine or the GDI+ measuring).</summary>
-        internal object RenderContext { get { return (object)m_rd ?? m_textMeasurer; } }
+        internal object RenderContext { get { return (object)m_rd ?? TextMeasurer; } }
 
         #endregion
 
@@ -478,31 +467,6 @@ namespace Arction.Wpf.Charting
         {
         }
 
-        /// <summary>Nested BeginUpdate calls (the views' names).</summary>
-        internal int m_iBeginUpdates
-        {
-            get { return m_iUpdateSuspended; }
-            set { m_iUpdateSuspended = value; }
-        }
-
-        internal int PendingUpdateCount
-        {
-            get { return m_iUpdateSuspended; }
-            set { m_iUpdateSuspended = value; }
-        }
-
-        /// <summary>0 while the chart is not being edited (a series' change notices then redraw it).</summary>
-        internal int m_iEditState
-        {
-            get { return m_iUpdateSuspended; }
-        }
-
-        /// <summary>The last EndUpdate: one frame for everything changed in between.</summary>
-        internal void EndingUpdate()
-        {
-            InvokeRender();
-        }
-
         /// <summary>Rendering is held while updates are suspended.</summary>
         bool isRenderingSuspended()
         {
@@ -523,12 +487,6 @@ namespace Arction.Wpf.Charting
         internal bool TB(bool requireFrame)
         {
             return IsValidAndLive(requireFrame);
-        }
-
-        /// <summary>Events are raised unless the chart is being disposed or a frame holds them back.</summary>
-        internal bool CanRaiseEvents(bool duringFrame)
-        {
-            return !m_bDisposed && !m_bDisposing && (duringFrame || m_iDrawingLockCounter == 0);
         }
 
         /// <summary>Raises a handler with the arguments (queued after the frame when the options ask so); never cancels.</summary>
@@ -599,23 +557,7 @@ namespace Arction.Wpf.Charting
 
         #region Sizes, margins, input state
 
-        internal int ActualWidthInt { get { return (int)ActualWidth; } }
-        internal int ActualHeightInt { get { return (int)ActualHeight; } }
-        internal int RenderWidthInt { get { return m_iWidth; } }
-        internal int MarginLeft { get { return m_viewXY != null ? m_viewXY.m_iMarginLeft : 0; } }
-        internal int MarginRight { get { return m_viewXY != null ? m_viewXY.m_iMarginRight : 0; } }
-        internal double ViewWidth { get { return m_iWidth; } }
-        internal double ViewHeight { get { return m_iHeight; } }
-        internal int ViewPixelWidth { get { return m_iWidth; } }
-        internal int m_pxWidth { get { return m_iWidth; } }
-        internal int m_pxHeight { get { return m_iHeight; } }
-        internal int m_iCurrentMouseX { get { return m_iMouseX; } }
-        internal int m_iCurrentMouseY { get { return m_iMouseY; } }
 
-        internal ModifierKeys GetModifierKeys() { return Keyboard.Modifiers; }
-        internal ModifierKeys GetKeysPressed() { return Keyboard.Modifiers; }
-        internal ModifierKeys GetKeyboardModifiers() { return Keyboard.Modifiers; }
-        internal ModifierKeys BZC() { return Keyboard.Modifiers; }
         internal ModifierKeys DZC() { return Keyboard.Modifiers; }
 
         /// <summary>The mouse position of a wheel event in the chart's pixels.</summary>
@@ -641,11 +583,7 @@ namespace Arction.Wpf.Charting
         /// <summary>The chart may change the mouse cursor over its items.</summary>
         internal bool m_bAllowInternalMouseCursorChange = true;
 
-        /// <summary>New 3D axes get their default titles.</summary>
-        internal bool m_bCreateDefaultTitles = true;
 
-        /// <summary>Blinking highlight steps drawn (the series count them).</summary>
-        internal int m_iHighlightAnimationCount;
 
         internal void ResetMouseWheelState()
         {

@@ -90,7 +90,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwww.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat CalcLocationCoordinatesForText_FromMinima(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.Wpf.Charting.Alignment vertAlign, ref global::Arction.Wpf.Charting.Alignment horizAlign)
+        internal global::Arction.Wpf.Charting.PointFloat CalcLocationCoordinatesForText_FromMinima(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.RenderingDefinitions.Alignment vertAlign, ref global::Arction.RenderingDefinitions.Alignment horizAlign)
         {
             return dmwww(title, ref vertAlign, ref horizAlign);
         }
@@ -360,7 +360,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwww.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat FindSeriesTitlePositionOnSeriesLegend(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.Wpf.Charting.Alignment vertAlign, ref global::Arction.Wpf.Charting.Alignment horizAlign)
+        internal global::Arction.Wpf.Charting.PointFloat FindSeriesTitlePositionOnSeriesLegend(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.RenderingDefinitions.Alignment vertAlign, ref global::Arction.RenderingDefinitions.Alignment horizAlign)
         {
             return dmwww(title, ref vertAlign, ref horizAlign);
         }
@@ -396,7 +396,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwww.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat GetManualTitlePosition(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.Wpf.Charting.Alignment vertAlign, ref global::Arction.Wpf.Charting.Alignment horizAlign)
+        internal global::Arction.Wpf.Charting.PointFloat GetManualTitlePosition(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.RenderingDefinitions.Alignment vertAlign, ref global::Arction.RenderingDefinitions.Alignment horizAlign)
         {
             return dmwww(title, ref vertAlign, ref horizAlign);
         }
@@ -507,12 +507,6 @@ namespace Arction.Wpf.Charting
         internal void LineCollection_DoWork_Regions(int prmiMapLayerIndex, global::Arction.Wpf.Charting.Maps.Map map, global::Arction.Wpf.Charting.Axes.AxisY prmAxisY, float prmfZoomX, float prmfZoomY, double prmdMinX, double prmdMaxX, double prmdMinY, double prmdMaxY, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.Maps.Region> listRegions, ref bool bIncreaseSize, global::Arction.Wpf.Charting.Maps.Region region)
         {
             _RenderMapRegions(prmiMapLayerIndex, map, prmAxisY, prmfZoomX, prmfZoomY, prmdMinX, prmdMaxX, prmdMinY, prmdMaxY, listRegions, ref bIncreaseSize, region);
-        }
-
-        /// <summary>The callers' name of dmwob.</summary>
-        internal void LogMessage(global::Arction.RenderingDefinitions.MessageSeverity severity, global::Arction.Wpf.Charting.MessageType type, object source, string details, string stackTrace, bool throwException, global::System.Exception internalError)
-        {
-            dmwob(severity, type, source, details, stackTrace, throwException, internalError);
         }
 
         /// <summary>The callers' name of _LineIntersectionTest.</summary>
@@ -665,12 +659,6 @@ namespace Arction.Wpf.Charting
             RenderHighLowSeriesOfAxisX(refX, minX, maxX, verticalAxisIndex, widthBetweenPixelsForMinMaxDraw, yCustomStackAxisBottom, forceDraw);
         }
 
-        /// <summary>The callers' name of ZYC.</summary>
-        internal void RaiseOnError(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            ZYC(errorType, source, description, details, showMessage);
-        }
-
         /// <summary>The callers' name of DrawRect.</summary>
         internal void RegTextBoxHelper(global::Arction.RenderingDefinitions.RectangleRD rect, global::Arction.Wpf.Charting.PointFloat origin, global::Arction.Wpf.Charting.Fill fill, bool bClip, global::Arction.RenderingDefinitions.RectangleRD rectClip, double angle, global::Arction.RenderingDefinitions.BorderType border, float fBorderThickness, global::Arction.RenderingDefinitions.ColorRD borderInnerColor, global::Arction.RenderingDefinitions.ColorRD borderOuterColor, bool bBorderLinePatternScaling)
         {
@@ -747,18 +735,6 @@ namespace Arction.Wpf.Charting
         internal static void SetupRegSeriesEventMarkers(global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series, double minimum, double maximum, int rangeIndex, ref int width, ref float left, ref float right, out global::Arction.Wpf.Charting.Axes.AxisX axisX, ref double convertedMinimum, ref double convertedMaximum, out double scale)
         {
             PrepareSeriesAxisX(series, minimum, maximum, rangeIndex, ref width, ref left, ref right, out axisX, ref convertedMinimum, ref convertedMaximum, out scale);
-        }
-
-        /// <summary>The callers' name of ZYC.</summary>
-        internal void ShowErrorOverlay(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            ZYC(errorType, source, description, details, showMessage);
-        }
-
-        /// <summary>The callers' name of ZYC.</summary>
-        internal void SignalErrorAndRaiseException(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            ZYC(errorType, source, description, details, showMessage);
         }
 
         /// <summary>The callers' name of drawItemDotsInternal.</summary>
@@ -1551,12 +1527,6 @@ namespace Arction.Wpf.Charting
         internal void dmxdh(global::Arction.Wpf.Charting.OverlayElements.OverlayLabel labeli)
         {
             _DrawOverlayLabel(labeli);
-        }
-
-        /// <summary>The callers' name of ZYC.</summary>
-        internal void OnError(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            ZYC(errorType, source, description, details, showMessage);
         }
 
         /// <summary>The callers' name of dmwkv.</summary>

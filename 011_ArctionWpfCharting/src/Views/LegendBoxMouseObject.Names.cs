@@ -32,9 +32,47 @@ namespace Arction.Wpf.Charting.Views
             set { m_titleRect = value; }
         }
 
+        /// <summary>The check box and title bounds as the 3D legends' drawing sets them (011's names).</summary>
+        internal Arction.RenderingDefinitions.RectangleRD vufjs
+        {
+            get { return new Arction.RenderingDefinitions.RectangleRD(m_squareRect.X, m_squareRect.Y, m_squareRect.Width, m_squareRect.Height); }
+            set { m_squareRect = ToRectangle(value); }
+        }
+
+        internal Arction.RenderingDefinitions.RectangleRD vufjt
+        {
+            get { return new Arction.RenderingDefinitions.RectangleRD(m_titleRect.X, m_titleRect.Y, m_titleRect.Width, m_titleRect.Height); }
+            set { m_titleRect = ToRectangle(value); }
+        }
+
+        private static Rectangle ToRectangle(Arction.RenderingDefinitions.RectangleRD rect)
+        {
+            return new Rectangle((int)System.Math.Round(rect.X), (int)System.Math.Round(rect.Y), (int)System.Math.Round(rect.Width), (int)System.Math.Round(rect.Height));
+        }
+
         internal bool H(int x, int y, LegendBoxBase legendBox, ViewBase view)
         {
             return OnMouseOver(x, y, legendBox, view);
+        }
+
+        internal bool I(int x, int y, LegendBoxBase legendBox, ViewBase view)
+        {
+            return OnMouseDown(x, y, legendBox, view);
+        }
+
+        internal bool J(int x, int y, LegendBoxBase legendBox, ViewBase view)
+        {
+            return OnMouseDown2(x, y, legendBox, view);
+        }
+
+        internal bool K(int x, int y, LegendBoxBase legendBox, ViewBase view)
+        {
+            return OnMouseClick(x, y, legendBox, view);
+        }
+
+        internal bool L(int x, int y, LegendBoxBase legendBox, ViewBase view)
+        {
+            return OnMouseClick2(x, y, legendBox, view);
         }
 
         /// <summary>The pie view's names: over the entry, in its check box, in its label, and the releases there.</summary>
