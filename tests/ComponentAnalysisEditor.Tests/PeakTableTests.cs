@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ComponentAnalysisEditor.Tests
 {
-    public class PeakTableTests : IDisposable
+    public partial class PeakTableTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "cae-" + Guid.NewGuid().ToString("N"));
 
@@ -90,23 +90,6 @@ namespace ComponentAnalysisEditor.Tests
                 Assert.Equal(new double[] { 1, 2, 8, 5, 1010, 2250 }, new[] { 0, 1, 2, 3, 4, 5 }.Select(c => Math.Round(row.GetCell(c).NumericCellValue, 9)));
                 Assert.Equal("SRM SIC Q1=500 Q3=200", row.GetCell(9).StringCellValue);
             }
-        }
-
-        [Fact]
-        public void ProjectIsSavedAndLoadedBack()
-        {
-            string file = Path.Combine(folder, "run01.mcatproj");
-            ProjectIO.SaveToFile(ProjectIO.BuildFromApp(new List<Sample> { ReadTraceWithPeak() }, null, null), file);
-
-            var samples = new List<Sample>();
-            ProjectIO.ApplyToApp(ProjectIO.LoadFromFile(file), samples, null, null);
-
-            CompoundData peak = samples[0].GetCompoundData(1);
-            Assert.Equal("run01", samples[0].Name);
-            Assert.Equal(11, peak.SeriesPoints.Length);
-            Assert.Equal(1010, peak.SeriesPoints[5].Y);
-            Assert.Equal(2250, peak.Integral, 9);
-            Assert.Single(peak.Areas);
         }
     }
 }
