@@ -6,6 +6,20 @@ namespace Arction.WinForms.Charting
     public partial class ChartNode
     {
         /// <summary>Attaches the node to the new owner (the axis drag nib and its size override it to pass it on).</summary>
+        /// <summary>Setting the owner from a node of this build (the XY nodes pass themselves on to their
+        /// sub-nodes); tells whether anything changed.</summary>
+        internal virtual bool SetOwner(IChartNode owner)
+        {
+            return YEC(owner as JE);
+        }
+
+        /// <summary>The theme changed: a node passes it to its sub-nodes; tells whether anything changed (a node
+        /// without themed parts changes nothing).</summary>
+        internal virtual bool OnThemeChanged(PropertyTheme theme)
+        {
+            return false;
+        }
+
         internal virtual bool HandleOwnerBackReferences(IChartNode newOwner)
         {
             return YEC(newOwner as global::A.JE);

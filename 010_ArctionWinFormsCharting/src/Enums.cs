@@ -557,6 +557,8 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		[Description("Grid line only.")]
 		Grid = 2,
+		// The spelling of the main control's 3D axis ticks.
+		Normal = TickAndGrid,
 	}
 
 	/// <summary>
@@ -1731,6 +1733,8 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		[Description("Cull counterclockwise defined triangles")]
 		CounterClockwise = 3,
+		// The spelling of the main control's 3D drawing.
+		Counterclockwise = CounterClockwise,
 	}
 
 	/// <summary>

@@ -89,5 +89,110 @@ namespace Arction.WinForms.Charting
                     ((IExType2)item).FreeDrawData();
             }
         }
+
+        /// <summary>A texture of the image on the engine at the alpha level (the flag the callers pass, true for map
+        /// tiles, is not used by the engine); the image is read as a bitmap.</summary>
+        internal static int CreateTexture(this Arction.RenderingEngine.IRenderingEngine engine, System.Drawing.Image image, int alphaLevel, bool flag)
+        {
+            System.Drawing.Bitmap bitmap = image as System.Drawing.Bitmap ?? new System.Drawing.Bitmap(image);
+            return engine.CreateTexture(new Arction.RenderingEngine.BitmapDataWinForms(bitmap), alphaLevel);
+        }
+
+        /// <summary>The rectangle in whole pixels (rounded).</summary>
+        internal static System.Drawing.Rectangle RC(System.Drawing.RectangleF rect)
+        {
+            return System.Drawing.Rectangle.Round(rect);
+        }
+
+        /// <summary>Disposes of the array's disposable items (a map line's cached items).</summary>
+        internal static void CleanArr(object[] items)
+        {
+            items.DisposeItems();
+        }
+
+        /// <summary>The point as the engine's point (one PointFloat in this build: the same point).</summary>
+        internal static Arction.RenderingDefinitions.PointFloat CastToRF(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
+        internal static Arction.RenderingDefinitions.PointFloat CastRF(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
+        internal static Arction.RenderingDefinitions.PointFloat EB(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
+        internal static Arction.RenderingDefinitions.PointFloat BB(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
+        internal static Arction.RenderingDefinitions.PointFloat ToRenderingPoint(Arction.RenderingDefinitions.PointFloat point)
+        {
+            return point;
+        }
+
+        /// <summary>Where the circle of the radius about the center crosses the rectangle's edges.</summary>
+        internal static List<Arction.RenderingDefinitions.PointFloat> CircleIntersections(System.Drawing.RectangleF rect, Arction.RenderingDefinitions.PointFloat center, double radius)
+        {
+            return rect.GetBoundaryPoints(center, radius);
+        }
+
+        /// <summary>Where the ray from the origin through the point (up to the point) crosses the rectangle's edges.</summary>
+        internal static List<Arction.RenderingDefinitions.PointFloat> IntersectRayWithRect(System.Drawing.RectangleF rect, Arction.RenderingDefinitions.PointFloat origin, Arction.RenderingDefinitions.PointFloat point)
+        {
+            return rect.GetBoundaryPointsBetween(origin, point);
+        }
+
+        /// <summary>The point of the list nearest to the target (the target itself for an empty list).</summary>
+        internal static Arction.RenderingDefinitions.PointFloat NearestPoint(List<Arction.RenderingDefinitions.PointFloat> points, Arction.RenderingDefinitions.PointFloat target)
+        {
+            return points.Nearest(target);
+        }
+
+        /// <summary>Zooms a polar or Smith view back to its whole circle: scale 1 about the circle's center.</summary>
+        internal static void ZoomToFit(this Arction.WinForms.Charting.Views.ViewRound.ViewRoundBase view, ZoomAreaRound area)
+        {
+            view.SetZoomScale(1f);
+            view.SetZoomCenter(new PointUnitCircle(0, 0, null));
+        }
+
+        /// <summary>The engine's shape list drawing into draw data kept as an object (the annotations' nibs).</summary>
+        internal static void MakeShapeListDrawData(this Arction.RenderingEngine.IRenderingEngine engine, ref object drawData, Arction.RenderingDefinitions.PointFloat[] centerPoints,
+            Arction.RenderingDefinitions.PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors, Arction.RenderingDefinitions.PointColoringTarget colorsSelector)
+        {
+            Arction.RenderingEngine.DrawData data = drawData as Arction.RenderingEngine.DrawData;
+            engine.MakeShapeListDrawData(ref data, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
+            drawData = data;
+        }
+
+        /// <summary>FillShapeInfo under the name the round event markers call it by.</summary>
+        internal static void SC(this PointShapeStyle style, ref IE info)
+        {
+            style.FillShapeInfo(ref info);
+        }
+
+        /// <summary>The X, Y and Z of the vector (a matrix column as a direction).</summary>
+        internal static SharpDX.Vector3 ToVector3(this SharpDX.Vector4 vector)
+        {
+            return new SharpDX.Vector3(vector.X, vector.Y, vector.Z);
+        }
+
+        /// <summary>Disposes of the disposable items of a list kept as objects (draw data lists).</summary>
+        internal static void DisposeAll(this IEnumerable<object> items)
+        {
+            if (items == null)
+                return;
+            foreach (object item in items)
+            {
+                IDisposable disposable = item as IDisposable;
+                if (disposable != null)
+                    disposable.Dispose();
+            }
+        }
     }
 }

@@ -8,8 +8,17 @@ namespace Arction.WinForms.Charting
     /// calls): the chart's files keep their draw data untyped, 006's IRenderingEngine takes DrawData; these pass the
     /// object on as DrawData (null when it is none).
     /// </summary>
-    internal static class RenderingEngineExtensions
+    internal static partial class RenderingEngineExtensions
     {
+        /// <summary>A texture of an image at the given alpha level (the chart's point, fill and legend images); -1
+        /// without an image. The last argument of the chart's calls is always false and changes nothing here.</summary>
+        internal static int CreateTexture(this IRenderingEngine rd, System.Drawing.Image image, int alphaLevel, bool flag)
+        {
+            if (image == null)
+                return -1;
+            return rd.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
+        }
+
         internal static void DrawWithDrawData(this IRenderingEngine rd, object drawData)
         {
             rd.DrawWithDrawData(drawData as DrawData);

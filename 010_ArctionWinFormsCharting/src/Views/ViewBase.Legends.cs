@@ -83,5 +83,24 @@ namespace Arction.WinForms.Charting.Views
         {
             Invalidate();
         }
+
+        /// <summary>SetDirty_Layout under the name the legend layouts and the chart's views call it by.</summary>
+        internal void TFC()
+        {
+            SetDirty_Layout();
+        }
+
+        /// <summary>The chart's Smith view (the Smith annotations find their axis through it).</summary>
+        internal ViewSmith.ViewSmith m_viewSmith
+        {
+            get { return O != null ? O.m_viewSmith : null; }
+        }
+
+        /// <summary>The chart, under the name the view's code of another build reads it by (there the view's owner
+        /// is the chart).</summary>
+        internal new LightningChartUltimate m_owner
+        {
+            get { return O; }
+        }
     }
 }
