@@ -20,7 +20,7 @@ namespace Arction.Wpf.Charting
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Shape style.")]
-	public class PointShapeStyleBase<SHAPE> : ChartNode
+	public partial class PointShapeStyleBase<SHAPE> : ChartNode
 	{
 		#region fields
 
@@ -184,7 +184,7 @@ namespace Arction.Wpf.Charting
 			: base(owner)
 		{
 			// Colors arrive as WPF colors and are converted before storing.
-			SetProperties(shape, color1.C(), color2.C(), color3.C(), borderColor.C(), width, height, borderWidth, angle, bodyThickness, gradientFill, linearGradientDirection, bitmapImage);
+			SetProperties(shape, ConversionRoutines.C(color1), ConversionRoutines.C(color2), ConversionRoutines.C(color3), ConversionRoutines.C(borderColor), width, height, borderWidth, angle, bodyThickness, gradientFill, linearGradientDirection, bitmapImage);
 		}
 
 		#endregion
@@ -247,7 +247,7 @@ namespace Arction.Wpf.Charting
 			if (typeof(SHAPE) == typeof(Shape))
 			{
 				Shape s = (Shape)Enum.ToObject(typeof(Shape), shape);
-				return s == Arction.Wpf.Charting.Shape.Bitmap;
+				return s == Arction.RenderingDefinitions.Shape.Bitmap;
 			}
 			else if (typeof(SHAPE) == typeof(SeriesMarkerPointShape))
 			{
@@ -440,11 +440,11 @@ namespace Arction.Wpf.Charting
 			get
 			{
 
-				return m_color1.A();
+				return ConversionRoutines.A(m_color1);
 			}
 			set
 			{
-				m_color1 = value.C();
+				m_color1 = ConversionRoutines.C(value);
 				OnPropertyChanged(this, this, 0, "");
 			}
 		}
@@ -463,11 +463,11 @@ namespace Arction.Wpf.Charting
 			get
 			{
 
-				return m_color2.A();
+				return ConversionRoutines.A(m_color2);
 			}
 			set
 			{
-				m_color2 = value.C();
+				m_color2 = ConversionRoutines.C(value);
 				OnPropertyChanged(this, this, 0, "");
 			}
 		}
@@ -486,11 +486,11 @@ namespace Arction.Wpf.Charting
 			get
 			{
 
-				return m_color3.A();
+				return ConversionRoutines.A(m_color3);
 			}
 			set
 			{
-				m_color3 = value.C();
+				m_color3 = ConversionRoutines.C(value);
 				OnPropertyChanged(this, this, 0, "");
 			}
 		}
@@ -597,10 +597,10 @@ namespace Arction.Wpf.Charting
 		[Description("Border color.")]
 		public System.Windows.Media.Color BorderColor
 		{
-			get { return m_colorBorder.A(); }
+			get { return ConversionRoutines.A(m_colorBorder); }
 			set
 			{
-				m_colorBorder = value.C();
+				m_colorBorder = ConversionRoutines.C(value);
 				OnPropertyChanged(this, this, 0, "");
 			}
 		}
@@ -634,11 +634,11 @@ namespace Arction.Wpf.Charting
 		[Description("Bitmap image, which is used when Shape is set to 'Bitmap'.")]
 		public BitmapFrame BitmapImage
 		{
-			get { return m_bitmapImage.H(); }
+			get { return ConversionRoutines.ToWPFImage(m_bitmapImage); }
 			set
 			{
 				// The WPF frame is converted to a drawing image; a null frame clears the image.
-				Image img = value.I();
+				Image img = ConversionRoutines.ConvertFrameToImage(value);
 				ImplSetBitmapImage(img);
 				// A redraw is requested as well as the property notice so the new texture is
 				// built.
@@ -682,10 +682,10 @@ namespace Arction.Wpf.Charting
 		[DefaultValue(typeof(System.Windows.Media.Color), "White")]
 		public System.Windows.Media.Color BitmapImageTintColor
 		{
-			get { return m_colorBitmapImageTint.A(); }
+			get { return ConversionRoutines.A(m_colorBitmapImageTint); }
 			set
 			{
-				m_colorBitmapImageTint = value.C();
+				m_colorBitmapImageTint = ConversionRoutines.C(value);
 				OnPropertyChanged(this, this, 0, "");
 
 			}
