@@ -28,6 +28,9 @@ namespace Arction.Wpf.Charting
         /// <summary>Index of the segment (the scale break part).</summary>
         internal int jrduk;
 
+        /// <summary>Tick values of the segment.</summary>
+        internal double[] jrdun;
+
         /// <summary>Screen rectangle of the segment.</summary>
         internal RectangleRD jrdul;
 

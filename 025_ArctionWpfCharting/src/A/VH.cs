@@ -13,6 +13,9 @@ namespace A
         /// <summary>Index of the segment (the scale break part).</summary>
         internal int I;
 
+        /// <summary>Tick values of the segment.</summary>
+        internal double[] L;
+
         /// <summary>Screen rectangle of the segment.</summary>
         internal RectangleF J;
 

@@ -526,6 +526,11 @@ namespace Arction.Wpf.Charting.Axes
 		internal bool m_bEnabled = true;
 
 		internal float m_fGap = 10f;
+		// 011's drawing's name of the gap (pixels).
+		internal double m_dGap
+		{
+			get { return m_fGap; }
+		}
 
 		internal float m_fDiagonalLineSpacing = 10f;
 

@@ -22,7 +22,7 @@ namespace Arction.Wpf.Charting.Axes
     [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [Description(@"X axis class.")]
     [Serializable()]
-    public class AxisX : AxisXYBase
+    public partial class AxisX : AxisXYBase
     {
         #region Fields
         /// <summary>

@@ -1,0 +1,262 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): the X axis' segments (one per scale break part and
+// sweep page), the rectangles, indexes and flags the drawing keeps on the axis, and its value-to-pixel steps, under
+// the names that code uses (011's cj*/cui* and 025's two-letter names).
+using System.Collections.Generic;
+using Arction.RenderingDefinitions;
+using Arction.Wpf.Charting.Views.ViewXY;
+using MediaColor = System.Windows.Media.Color;
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>
+    /// Labels of a set of X axis segments (011's drawing): time format, time units and pixels per axis value.
+    /// </summary>
+    internal class fxplw
+    {
+        internal string mkfmn = "";
+        internal int mkfmo;
+        internal double mkfmq;
+    }
+}
+
+namespace Arction.Wpf.Charting.Axes
+{
+    public partial class AxisX
+    {
+        /// <summary>
+        /// Scale of a set of segments (025's drawing): label format (C), exponent text (F) and pixels per axis
+        /// value (I).
+        /// </summary>
+        internal class UH
+        {
+            internal string C = "";
+            internal string F = "";
+            internal double I;
+        }
+
+        /// <summary>025's segments: A on the primary sweep page, C on the secondary; F and H their scales.</summary>
+        internal class SegmentSet
+        {
+            internal List<global::A.VH> A = new List<global::A.VH>();
+            internal List<global::A.VH> C = new List<global::A.VH>();
+            internal UH F = new UH();
+            internal UH H = new UH();
+        }
+
+        /// <summary>011's segments: nwegk on the primary sweep page, nwegl on the secondary; nwegm and nwegn their labels.</summary>
+        internal class SegmentLayout
+        {
+            internal List<fxplx> nwegk = new List<fxplx>();
+            internal List<fxplx> nwegl = new List<fxplx>();
+            internal fxplw nwegm = new fxplw();
+            internal fxplw nwegn = new fxplw();
+        }
+
+        internal SegmentSet WK = new SegmentSet();
+        internal SegmentLayout cjlzr = new SegmentLayout();
+
+        /// <summary>The segment and scale being drawn (025: AL, ZK; 011: cjlzv) and the secondary page's segment index.</summary>
+        internal global::A.VH AL;
+        internal UH ZK;
+        internal fxplx cjlzv;
+        internal int UK;
+
+        internal int cjlzo
+        {
+            get { return TK; }
+            set { TK = value; }
+        }
+
+        internal int cjlzp
+        {
+            get { return UK; }
+            set { UK = value; }
+        }
+
+        /// <summary>The scale breaks active in the axis range (none unless the drawing sets them).</summary>
+        internal List<ScaleBreak> IL = new List<ScaleBreak>();
+
+        internal List<ScaleBreak> cjmad
+        {
+            get { return IL; }
+            set { IL = value; }
+        }
+
+        internal List<ScaleBreak> m_listScaleBreaks
+        {
+            get { return IL; }
+            set { IL = value; }
+        }
+
+        internal List<ScaleBreak> m_listActiveScaleBreaks
+        {
+            get { return IL; }
+            set { IL = value; }
+        }
+
+        /// <summary>Graph and axis rectangles the drawing lays out (011).</summary>
+        internal RectangleRD cjlzm;
+        internal RectangleRD cjlzn;
+        internal System.Drawing.RectangleF MJ;
+
+        /// <summary>The series of the axis are shifted by scrolling (011: cjlzq).</summary>
+        internal bool VK;
+
+        internal bool cjlzq
+        {
+            get { return VK; }
+            set { VK = value; }
+        }
+
+        /// <summary>Widest label (pixels), the tick value being searched, title and units offsets.</summary>
+        internal int RF;
+        internal double YJ;
+        internal double DL;
+        internal double EL;
+
+        /// <summary>End point labels are drawn while the major ticks are fewer than the threshold (-1: always).</summary>
+        internal int m_iEndPointMajorTickThreshold = -1;
+        internal bool m_bEndPointLabelsVisible;
+
+        /// <summary>Theme colours (WPF) of the labels and the axis line.</summary>
+        internal MediaColor m_labelsFontColorUI;
+        internal MediaColor m_axisColorUI;
+
+        /// <summary>First and last bar groups (011: cjlzk, cjlzl) and Y limits (025: PK, QK) of the drawing.</summary>
+        internal global::A.EH cjlzk;
+        internal global::A.EH cjlzl;
+        internal global::A.EH PK;
+        internal global::A.EH QK;
+
+        internal List<CustomAxisTick> AG
+        {
+            get { return ZC; }
+        }
+
+        /// <summary>The axis has scale breaks in its range (the drawing splits it in segments).</summary>
+        internal bool GPC(int index)
+        {
+            return IL != null && IL.Count > 0;
+        }
+
+        internal bool cuikb(int index)
+        {
+            return GPC(index);
+        }
+
+        internal bool HasScaleBreaks(int index)
+        {
+            return GPC(index);
+        }
+
+        /// <summary>The active scale breaks that overlap min..max; the range is returned as it is.</summary>
+        internal List<ScaleBreak> GetScaleBreaks(double min, double max, out double adjustedMin, out double adjustedMax, bool includeEnds)
+        {
+            adjustedMin = min;
+            adjustedMax = max;
+            List<ScaleBreak> list = new List<ScaleBreak>();
+            if (IL != null)
+            {
+                foreach (ScaleBreak scaleBreak in IL)
+                {
+                    if (includeEnds ? (scaleBreak.m_dEnd >= min && scaleBreak.m_dBegin <= max) : (scaleBreak.m_dEnd > min && scaleBreak.m_dBegin < max))
+                        list.Add(scaleBreak);
+                }
+            }
+            return list;
+        }
+
+        /// <summary>The value on the axis' scale (its logarithm on a logarithmic axis).</summary>
+        internal double ILC(double value)
+        {
+            return qtdur(value);
+        }
+
+        /// <summary>
+        /// Pixel of a value in a segment left..right (width pixels): linear with scale pixels per value from
+        /// minimum, logarithmic between logMin and logMax.
+        /// </summary>
+        internal double JPC(double minimum, double logMin, double logMax, double value, double scale, int width, float left, float right)
+        {
+            double offset;
+            if (m_scaleType == ScaleType.Logarithmic)
+                offset = logMax == logMin ? 0 : (qtdur(value) - logMin) * width / (logMax - logMin);
+            else
+                offset = (value - minimum) * scale;
+            return m_bReversed ? right - offset : left + offset;
+        }
+
+        internal double cuikf(double minimum, double logMin, double logMax, double value, double scale, int width, float left, float right)
+        {
+            return JPC(minimum, logMin, logMax, value, scale, width, left, right);
+        }
+
+        internal float ValueToCoordInRange(double value, double min, double max)
+        {
+            return internal_ValueToCoord(value, min, max);
+        }
+
+        internal float[] LPC(double[] values, double min, double max)
+        {
+            return internal_ValuesToCoords(values, min, max);
+        }
+
+        /// <summary>Label text of a value.</summary>
+        internal string RLC(double value)
+        {
+            return FormatAxisValue(value, m_strLabelsTimeFormat, m_strLabelsNumberFormat);
+        }
+
+        /// <summary>Widest label (pixels) as last measured by the drawing.</summary>
+        internal int DPC(bool primary)
+        {
+            return RF;
+        }
+
+        /// <summary>
+        /// Custom tick values in min..max with their major flags, lengths and colours, and the longest tick.
+        /// </summary>
+        internal double[] VPC(double min, double max, ref bool[] majorFlags, ref double[] lengths, ref int[] colors, bool drawGrid, bool drawAxis, ref double maxLength)
+        {
+            List<CustomAxisTick> ticks = new List<CustomAxisTick>();
+            foreach (CustomAxisTick tick in ZC)
+            {
+                if (tick.m_bVisible && tick.m_dValue >= min && tick.m_dValue <= max)
+                    ticks.Add(tick);
+            }
+            double[] values = new double[ticks.Count];
+            majorFlags = new bool[ticks.Count];
+            lengths = new double[ticks.Count];
+            colors = new int[ticks.Count];
+            maxLength = 0;
+            for (int i = 0; i < ticks.Count; i++)
+            {
+                values[i] = ticks[i].m_dValue;
+                majorFlags[i] = true;
+                lengths[i] = ticks[i].m_iLength;
+                colors[i] = ((ColorRD)ticks[i].m_color).ToArgb();
+                if (lengths[i] > maxLength)
+                    maxLength = lengths[i];
+            }
+            return values;
+        }
+
+        /// <summary>Grid line colours of the ticks: the custom tick's colour where given, else the grid's.</summary>
+        internal int[] WPC(PointFloat[] points, int[] customColors, bool[] majorFlags, ViewXY view, int top, int height, GridOptions grid)
+        {
+            if (points == null)
+                return null;
+            int[] colors = new int[points.Length];
+            for (int i = 0; i < colors.Length; i++)
+                colors[i] = customColors != null && i < customColors.Length ? customColors[i] : grid.m_color.ToArgb();
+            return colors;
+        }
+
+        /// <summary>The drawing's per-axis data is rebuilt on the next frame.</summary>
+        internal void FreeDrawData()
+        {
+            AL = null;
+            cjlzv = null;
+        }
+    }
+}
