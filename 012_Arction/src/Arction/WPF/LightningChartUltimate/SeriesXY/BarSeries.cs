@@ -20,7 +20,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 	/// Bars series present the data as vertical column(s).
 	/// </summary>
 	[Serializable, Description("Bars series present the data as vertical column(s).")]
-	public class BarSeries : SeriesBaseXY
+	public partial class BarSeries : SeriesBaseXY
 	{
 		#region Events
 

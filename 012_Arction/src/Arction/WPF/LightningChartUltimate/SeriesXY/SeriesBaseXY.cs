@@ -80,6 +80,32 @@ namespace Arction.Wpf.Charting.SeriesXY
         [NonSerialized]
         internal ClipArea[] ClipAreas;
 
+        // The drawing's names of the clip areas (025: ZKB, 011: cjljn), of the stencil draw data built from them
+        // (011: cjljo) and of the highlight state the drawing applied (025: HB, 011: cjkks).
+        internal ClipArea[] ZKB
+        {
+            get { return ClipAreas; }
+            set { ClipAreas = value; }
+        }
+
+        internal ClipArea[] cjljn
+        {
+            get { return ClipAreas; }
+            set { ClipAreas = value; }
+        }
+
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData cjljo;
+
+        [NonSerialized]
+        internal bool HB;
+
+        internal bool cjkks
+        {
+            get { return HB; }
+            set { HB = value; }
+        }
+
 
         [NonSerialized]
         internal Arction.Wpf.Charting.Views.LegendBoxMouseObject LBmouse;
