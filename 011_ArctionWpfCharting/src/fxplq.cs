@@ -3,7 +3,7 @@ global using NeticMethodOptimizer = Arction.Wpf.Charting.fxplq;
 // Written from its callers (011's legend box drawing; 011 also names it NeticMethodOptimizer: the layout of a legend box: its place and size, row and column counts, cell sizes, the largest check box, band and text, and what it shows).
 namespace Arction.Wpf.Charting
 {
-    internal class fxplq
+    internal partial class fxplq
     {
         internal int esaow;
         internal int esaox;

@@ -1964,5 +1964,21 @@ namespace Arction.Wpf.Charting.Views
         [Description("The delegate to use for handlers that receive the Margins changed event.")]
         public delegate void MarginsChangedEventHandler(object sender, MarginsChangedEventArgs e);
         #endregion
+
+        /// <summary>
+        /// A series kind found in the box when it is categorised by series type: its category title (text) is
+        /// counted once (025's legend layout: FZD; 011's: pckfl).
+        /// </summary>
+        internal static void FZD(LightningChart.BD measureText, string text, OH layout, ref bool kindPresent, ref int itemCount)
+        {
+            kindPresent = true;
+            itemCount++;
+        }
+
+        internal static void pckfl(System.Delegate measureText, string text, nhvds layout, ref bool kindPresent, ref int itemCount)
+        {
+            kindPresent = true;
+            itemCount++;
+        }
     }
 }

@@ -29,6 +29,13 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal int m_iSegmentIndex;
 
         /// <summary>
+        /// Layout of the box made by the last layout pass (011's drawing: cjkpo and vigmd; 025's: TBC).
+        /// </summary>
+        internal fxplq cjkpo = new fxplq();
+        internal nhvds vigmd;
+        internal OH TBC;
+
+        /// <summary>
         /// Ranges of positions the layout tests with (positions in the top margin, and in the bottom margin).
         /// </summary>
         internal static class EnumChartLocation_0_13
