@@ -90,6 +90,9 @@ namespace Arction.Wpf.Charting.SeriesXY
             get { return m_renderData ?? (m_renderData = new BarRenderData(this)); }
         }
 
+        /// <summary>Level the bars rise from (011's bar drawing).</summary>
+        internal double m_dBaseLevel;
+
         /// <summary>Shadow draw data (025: HOB, 011: cjlai).</summary>
         [System.NonSerialized]
         internal DrawData HOB;

@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting.SeriesXY
     /// series): a line colour and width, a title, and the series event markers.
     /// </summary>
     [Description("Base of the series that keep their data in blocks of samples.")]
-    public abstract class BlockSeriesBase : SeriesBaseXY
+    public abstract partial class BlockSeriesBase : SeriesBaseXY
     {
         internal ColorRD m_color = new ColorRD(255, 255, 255, 0);
         internal double m_dLineWidth = 1;

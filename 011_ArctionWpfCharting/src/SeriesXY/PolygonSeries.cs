@@ -12,7 +12,7 @@ namespace Arction.Wpf.Charting.SeriesXY
     /// Polygon series: a closed area given by its corner points, filled and bordered.
     /// </summary>
     [Description("Polygon series: a closed area given by its corner points, filled and bordered.")]
-    public class PolygonSeries : SeriesBaseXY
+    public partial class PolygonSeries : SeriesBaseXY
     {
         internal PointDouble2D[] m_points = new PointDouble2D[0];
         internal Fill m_fill;

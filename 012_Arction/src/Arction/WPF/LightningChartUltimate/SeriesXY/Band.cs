@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 {
 	[Serializable]
 	[Description("Band series is X or Y axis bound vertical or horizontal rectangular area.")]
-	public class Band : SeriesBaseXY
+	public partial class Band : SeriesBaseXY
 	{
 		/// <summary>The band is being dragged with the mouse (the views' mouse handling reads it).</summary>
 		[NonSerialized]

@@ -18,7 +18,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 	/// </summary>
 	[Serializable]
 	[Description("Constant line is a horizontal line attached to a Y axis value.")]
-	public class ConstantLine : SeriesBaseXY
+	public partial class ConstantLine : SeriesBaseXY
 	{
 		public ConstantLine()
 			: base()

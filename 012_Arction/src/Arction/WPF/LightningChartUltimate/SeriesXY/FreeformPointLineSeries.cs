@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 	/// </summary>
 	[Serializable]
 	[Description("Freeform point-line series")]
-	public class FreeformPointLineSeries : PointLineSeriesBase
+	public partial class FreeformPointLineSeries : PointLineSeriesBase
 	{
 	// Written from the callers: the range of points drawn and cached, and whether the data cache is to be made again.
 	internal int m_iIndexOfFirstDataPointInPointsArray;

@@ -21,7 +21,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[Description("High-low series.")]
-	public class HighLowSeriesBase : PointLineSeriesBase, ITrackable, IRealtimeShiftable
+	public partial class HighLowSeriesBase : PointLineSeriesBase, ITrackable, IRealtimeShiftable
 	{
 		[Description("Delegate for event OldDataDroppedHandler.")]
 		public delegate void OldDataDroppedHandler(HighLowSeriesBase series, double existingDataPointMinX, double droppedBeforeX);

@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 {
     [Serializable]
     [Description("Intensity series base.")]
-    public class IntensitySeriesBase : SeriesBaseXY
+    public partial class IntensitySeriesBase : SeriesBaseXY
     {
 
         #region Definitions

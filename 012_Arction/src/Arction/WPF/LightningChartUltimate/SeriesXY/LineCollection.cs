@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.SeriesXY
   /// </summary>
   [Serializable]
   [Description("Line collection. Just a bunch of lines, going from point A to B. This is not a polyline. ")]
-  public class LineCollection : SeriesBaseXY
+  public partial class LineCollection : SeriesBaseXY
   {
     // Written from the callers: set while the collection is highlighted (012's letter).
     internal bool SE;

@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 	/// </summary>
     [Serializable()]
     [DescriptionAttribute("Point line series.")]
-    public class PointLineSeries : PointLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable
+    public partial class PointLineSeries : PointLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable
 	{
         /// <summary>
         /// Part of a series hit by a mouse test (the round views' series report None when missed).

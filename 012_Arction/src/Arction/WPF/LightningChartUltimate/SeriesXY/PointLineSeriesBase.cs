@@ -9,7 +9,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
     [Serializable]
     [Description("This is base class for all sorts of point line series.")]
-    public class PointLineSeriesBase : SeriesBaseXY
+    public partial class PointLineSeriesBase : SeriesBaseXY
     {
         //Data
         [NonSerialized]

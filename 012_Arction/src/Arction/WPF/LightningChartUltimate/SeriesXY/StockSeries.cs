@@ -23,7 +23,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 	[Serializable]
 	[Description("CandleStick series.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class StockSeries : SeriesBaseXY, IRealtimeShiftable
+	public partial class StockSeries : SeriesBaseXY, IRealtimeShiftable
 	{
 		// Written from the callers: drawing state (another drawing pass wanted, highlight animation steps left, area pointer mode).
 		internal bool RequireAnotherPass;

@@ -1,0 +1,22 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): what the drawing keeps on the series between
+// frames (draw data, vertex buffers, cached indexes, offsets and flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class Band
+    {
+        internal object cjklw;
+        internal bool m_bCaptureDragging;
+        internal RectangleRD m_rectValueRange;
+        internal RectangleF m_timeRectangle;
+        internal IEnumerable<RectangleF> PrimaryRectangles;
+        internal IEnumerable<RectangleF> SecondaryRectangles;
+        internal bool m_bOverlapsOtherSeries;
+
+    }
+}

@@ -1,0 +1,18 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): what the drawing keeps on the series between
+// frames (draw data, vertex buffers, cached indexes, offsets and flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class BlockSeriesBase
+    {
+        internal LimitYToSegment m_eLimitYToSegment;
+        internal int m_realPointCount;
+        internal int cjlas;
+
+    }
+}

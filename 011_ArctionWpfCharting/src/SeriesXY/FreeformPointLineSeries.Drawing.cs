@@ -1,0 +1,22 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): what the drawing keeps on the series between
+// frames (draw data, vertex buffers, cached indexes, offsets and flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class FreeformPointLineSeries
+    {
+        internal int cjlcu;
+        internal int cjlcy;
+        internal int OOB;
+        internal int SOB;
+        internal int m_iRenderedPointCount;
+        internal int cjlcw;
+        internal int QOB;
+
+    }
+}

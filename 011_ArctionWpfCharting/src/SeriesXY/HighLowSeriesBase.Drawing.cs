@@ -1,0 +1,66 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): what the drawing keeps on the series between
+// frames (draw data, vertex buffers, cached indexes, offsets and flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class HighLowSeriesBase
+    {
+        internal float m_dataOffset_X;
+        internal object m_vertexBufferDataLow;
+        internal object m_vertexBufferDataHigh;
+        internal float m_fShiftAmountX;
+        internal object m_vertexBufferLLineGeometryLo_te;
+        internal object m_vertexBufferHLineGeometryLo_te;
+        internal DrawData cjlec;
+        internal DrawData cjleb;
+        internal DrawData NNB;
+        internal DrawData MNB;
+        internal int m_baseVertex;
+        internal float m_dataOffset_Y;
+        internal DrawData cjldv;
+        internal int m_vertexBufferLLineGeometryLo_tec;
+        internal float m_fLocalShiftAmountX;
+        internal float PNB;
+        internal float ONB;
+        internal DrawData GNB;
+        internal float cjlcm;
+        internal DrawData cjldw;
+        internal bool TNB;
+        internal bool UNB;
+        internal DrawData HNB;
+        internal bool cjliy;
+        internal float cjlil;
+        internal float LowLimitCoord;
+        internal float HighLimitCoord;
+        internal bool m_bRibbonStyle;
+        internal bool m_bOpacityGradient;
+        internal ColorRD HighLimitColor;
+        internal ColorRD LowLimitColor;
+        internal bool m_bVisibleOnScrollAxisOnly;
+        internal bool m_bShiftDataX;
+        internal bool m_bMaskLowLine;
+        internal bool m_bMaskHighLine;
+        internal float cjlee;
+        internal float cjled;
+        internal bool cjlej;
+        internal bool cjlek;
+        internal bool cjlef;
+        internal float cjleg;
+        internal float cjleh;
+        internal bool m_bHideWhenYAxisNotVisible;
+        internal ColorRD HighlightColor;
+        internal bool NoPoints;
+        internal bool NeedToShiftDrawdataAlongX;
+        internal bool m_bHighAreaLimited;
+        internal bool m_bHighLineLimited;
+        internal bool QNB;
+        internal float RNB;
+        internal float SNB;
+
+    }
+}

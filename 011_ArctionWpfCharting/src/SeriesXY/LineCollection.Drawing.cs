@@ -1,0 +1,28 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): what the drawing keeps on the series between
+// frames (draw data, vertex buffers, cached indexes, offsets and flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class LineCollection
+    {
+        internal DrawData cjlgv;
+        internal DrawData UQB;
+        internal fxpqn cjlgt;
+        internal fxpqn cjlgu;
+        internal bool m_bMouseHighlight;
+        internal DrawData m_drawDataOverlap;
+        internal object RQB;
+        internal global::A.QC SQB;
+        internal global::A.QC TQB;
+        internal bool m_bFill;
+        internal bool m_bFillFront;
+        internal bool WQB;
+        internal bool XQB;
+
+    }
+}

@@ -1,0 +1,76 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): what the drawing keeps on the series between
+// frames (draw data, vertex buffers, cached indexes, offsets and flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class PointLineSeriesBase
+    {
+        internal bool m_bContinuousOverScaleBreak;
+        internal bool m_bUserInteraction;
+        internal double GMB;
+        internal DrawData CMB;
+        internal int OLB;
+        internal float HMB;
+        internal object NMB;
+        internal bool VMB;
+        internal bool m_mouseHovered;
+        internal double KLB;
+        internal DrawData cjlii;
+        internal DrawData VIB;
+        internal double m_lastAxisVisibleXAtUpdate;
+        internal double m_lastXLeftMostValue;
+        internal float m_lastXLeftMostPixels;
+        internal bool m_alwaysUpdateTranslationX;
+        internal object m_lineVertexBuffer;
+        internal bool m_bHighlightDrawn;
+        internal int cjlhu;
+        internal float IMB;
+        internal int m_iPointTextureNdx;
+        internal double m_lastAxisVisibleXAtUpdatePoints;
+        internal double NLB;
+        internal bool cjlib;
+        internal double cjlik;
+        internal double cjlhr;
+        internal int m_pointCount;
+        internal int m_lastDataCursorIndexPoints;
+        internal float m_lastXTopYValue;
+        internal float m_lastLineCombinedDataXValue;
+        internal float m_lastValueXPixelsInAdd;
+        internal int m_pointTextureId;
+        internal float FMB;
+        internal double m_dPrevMinX;
+        internal int m_iPrevStartIndex;
+        internal double m_dPrevDrawMinX;
+        internal int m_iPrevDrawStartIndex;
+        internal bool m_forceLineDrawdataRecalculation;
+        internal double m_lastXLeftMostValuePoints;
+        internal bool[] m_pointTextureData;
+        internal ObjectMouseState m_enumMouseState;
+        internal int OMB;
+        internal bool[] SMB;
+        internal PointFloat MMB;
+        internal int m_iPrevFirstIndex;
+        internal int m_iPrevLastIndex;
+        internal float cjlim;
+        internal int m_uiMarkerEventsCount;
+        internal bool m_allPointsMissing;
+        internal PointFloat m_pointTextureOffset;
+        internal int[] backupPointlineOutIndecies;
+        internal int[] pointLinesOutIndecies;
+        internal int m_lineVertexBufferPrimitiveCount;
+        internal int m_textureWidth;
+        internal bool m_bNoRepetition;
+        internal int TMB;
+        internal bool m_bOnlyShowMarkersWhenNotFull;
+        internal int m_iEventMarkerCount;
+        internal bool JMB;
+
+        internal int cjlce { get { return LLB; } set { LLB = value; } }
+        internal AxisY m_assignedAxisY { get { return m_axisY; } }
+    }
+}

@@ -1,0 +1,48 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): what the drawing keeps on the series between
+// frames (draw data, vertex buffers, cached indexes, offsets and flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class SeriesBaseXY
+    {
+        internal bool BOB;
+        internal DrawData cjlch;
+        internal float cjlad;
+        internal int CJB;
+        internal bool WLB;
+        internal DrawData UIB;
+        internal bool cjlac;
+        internal double MLB;
+        internal float KMB;
+        internal MouseOverHighlight cjkkx;
+        internal bool m_shouldUpdateAllDrawDataInAddFilter;
+        internal int m_drawMode;
+        internal object m_vertexBufferData;
+        internal float m_fMovingOffY;
+        internal bool m_bMouseIsOverSeries;
+        internal DrawData m_staticAreaDrawData;
+        internal ObjectMouseState m_resolvedMouseState;
+        internal bool m_bBoundsChanged;
+        internal DrawData m_staticDataAreaDrawData;
+        internal bool cjlck;
+        internal bool m_bNeedsRender;
+
+        // The axes and the chart under the names the drawing gives them.
+        internal AxisX AxisX { get { return m_axisX; } }
+        internal AxisX AxisXRef { get { return m_axisX; } }
+        internal AxisX RelatedAxisX { get { return m_axisX; } }
+        internal AxisX m_AxisX { get { return m_axisX; } }
+        internal AxisX m_axisx { get { return m_axisX; } }
+        internal AxisY RelatedAxisY { get { return m_axisY; } }
+        internal AxisY m_AxisY { get { return m_axisY; } }
+        internal LightningChart Chart { get { return B; } }
+        internal ClipArea[] m_clipAreas { get { return ClipAreas; } set { ClipAreas = value; } }
+        internal int cjkws { get { return CJB; } set { CJB = value; } }
+        internal double cjlhs { get { return MLB; } set { MLB = value; } }
+    }
+}
