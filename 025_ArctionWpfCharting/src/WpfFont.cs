@@ -628,7 +628,6 @@ namespace Arction.Wpf.Charting
 		internal void PNE() { RecreateWinformsFont(); }
 		internal void VLD() { RecreateWinformsFont(); }
 		internal void Update() { RecreateWinformsFont(); }
-		internal void Make() { RecreateWinformsFont(); }
 		internal void internal_Update() { RecreateWinformsFont(); }
 		internal void CalculateWinformsFont() { RecreateWinformsFont(); }
 		internal void CreateWinformsFont() { RecreateWinformsFont(); }
@@ -639,8 +638,6 @@ namespace Arction.Wpf.Charting
 		internal void UpdateFontRenderingProperties() { RecreateWinformsFont(); }
 		internal void RefreshWinForms() { RecreateWinformsFont(); }
 		internal void PrepareFontWinforms() { RecreateWinformsFont(); }
-		internal void ConstructFontWinforms() { RecreateWinformsFont(); }
-		internal void GeneratePrivateFont() { RecreateWinformsFont(); }
 		internal void CacheGDIPlusFont() { RecreateWinformsFont(); }
 
 		/// <summary>The WPF family under the annotations' name.</summary>
