@@ -3,8 +3,8 @@
 // the names that code uses (011's cj*/cui* and 025's two-letter names).
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
 using Arction.Wpf.Charting.Views.ViewXY;
-using MediaColor = System.Windows.Media.Color;
 
 namespace Arction.Wpf.Charting
 {
@@ -108,25 +108,13 @@ namespace Arction.Wpf.Charting.Axes
             set { VK = value; }
         }
 
-        /// <summary>Widest label (pixels), the tick value being searched, title and units offsets.</summary>
-        internal int RF;
+        /// <summary>The tick value being searched, title and units offsets.</summary>
         internal double YJ;
         internal double DL;
         internal double EL;
 
-        /// <summary>End point labels are drawn while the major ticks are fewer than the threshold (-1: always).</summary>
-        internal int m_iEndPointMajorTickThreshold = -1;
-        internal bool m_bEndPointLabelsVisible;
 
-        /// <summary>Theme colours (WPF) of the labels and the axis line.</summary>
-        internal MediaColor m_labelsFontColorUI;
-        internal MediaColor m_axisColorUI;
 
-        /// <summary>First and last bar groups (011: cjlzk, cjlzl) and Y limits (025: PK, QK) of the drawing.</summary>
-        internal global::A.EH cjlzk;
-        internal global::A.EH cjlzl;
-        internal global::A.EH PK;
-        internal global::A.EH QK;
 
         internal List<CustomAxisTick> AG
         {
@@ -258,5 +246,71 @@ namespace Arction.Wpf.Charting.Axes
             AL = null;
             cjlzv = null;
         }
+
+        // What the drawing keeps on the axis between frames (draw data, rectangles, indexes, sizes, flags).
+        internal double m_dGridEvenOddFirstValue;
+        internal int m_iLabelMaxWidth;
+        internal DrawData m_minorGridDrawDataPrimary;
+        internal DrawData m_majorGridDrawDataPrimary;
+        internal int m_iOutlinedSegmentID;
+        internal DrawData KK;
+        internal DrawData LK;
+        internal RectangleRD m_colorBand_InnerRectangle;
+        internal double m_dMaxLabelHeight;
+        internal ColorRD m_gridStripFill;
+        internal DrawData m_minorGridDrawDataSecondary;
+        internal DrawData m_majorGridDrawDataSecondary;
+        internal RectangleRD m_rectangle1;
+        internal RectangleRD m_rectangle0;
+        internal int iActiveScaleBreakOnPrimaryAxis;
+        internal int m_iSegmentIndex;
+        internal int m_iStepIndexForScaleBreakStyleChecking;
+        internal int m_iStackSegmentIndex;
+        internal DrawData MK;
+        internal DrawData NK;
+        internal float m_fSizeWeight;
+        internal int m_iEdgePointIndex1;
+        internal SharedFont m_font;
+        internal int m_iMaxLabelHeight;
+        internal DrawData cjlzh;
+        internal DrawData cjlzj;
+        internal DrawData m_xValuesDrawData;
+        internal DrawData m_xExtremumDrawData;
+        internal int m_axisIndex;
+        internal bool m_bGridNeedsUpdate;
+        internal int m_iEdgePointIndex2;
+        internal int m_iBandSeriesLoopSegmentIndex;
+        internal bool m_bCustomTicksChanged;
+        internal RectangleRD m_rectAxis;
+        internal List<DrawData> m_minorTickDrawDatasPrimary;
+        internal List<DrawData> m_minorTickDrawDatasSecondary;
+        internal List<DrawData> m_majorTickDrawDatasPrimary;
+        internal List<DrawData> m_majorTickDrawDatasSecondary;
+        internal double m_maxHeatmapLabelHeight;
+        internal double m_unitsHeight;
+        internal int m_recordingsCount;
+        internal RectangleRD rcSegment;
+        internal RectangleRD rcSegment2;
+        internal RectangleRD m_rdOldClip_SeriesX;
+        internal RectangleRD m_rdOldClip_SeriesY;
+        internal RectangleRD GraphSegmentMinMax;
+        internal RectangleRD GraphSegmentLimitMinMax;
+        internal double cjlzy;
+        internal double cjlzz;
+        internal RectangleRD m_rectFGraphAreaClipMinMax;
+        internal RectangleRD m_rectFGraphAreaClipMinMaxStack;
+        internal int m_iTempLeftTick;
+        internal int m_iSegmentNumberActive;
+        internal int m_max_preceding_fillLT;
+        internal ViewXY ParentView;
+        internal fxplw cjlzu;
+        internal ViewXY m_viewRelated;
+        internal float m_fLabelAreaSize;
+        internal int m_iRenderPass;
+        internal bool m_bRenderPending;
+        internal float MeasuredHeight;
+        internal int m_iState;
+        internal int m_currentStateIndex;
+        internal int m_selectedPage;
     }
 }

@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting.Axes
 	[Serializable]
 	[Description("Axis base class for XY view.")]
 	[TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-	public class AxisXYBase : AxisBase
+	public partial class AxisXYBase : AxisBase
 	{
 		internal enum NB
 		{

@@ -10,7 +10,7 @@ namespace Arction.Wpf.Charting.Axes
 {
 	[Serializable]
 	[Description("Base class for X and Y axes.")]
-	public class AxisBase : MouseItemBase
+	public partial class AxisBase : MouseItemBase
 	{
 		// Owned.
 		internal CustomAxisTickObservableCollection m_listCustomAxisTicks;

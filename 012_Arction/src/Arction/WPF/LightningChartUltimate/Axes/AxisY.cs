@@ -25,7 +25,7 @@ namespace Arction.Wpf.Charting.Axes
 	[System.Serializable]
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Y axis class.")]
-	public class AxisY : AxisXYBase
+	public partial class AxisY : AxisXYBase
 	{
 		#region fields
 

@@ -1,0 +1,16 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): what the drawing keeps on the axis between frames
+// (draw data, rectangles, indexes, sizes, label formats, flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using MediaColor = System.Windows.Media.Color;
+
+namespace Arction.Wpf.Charting.Axes
+{
+    public partial class AxisBase
+    {
+        internal bool m_bEndPointLabelsVisible;
+        internal float m_fThicknessPix;
+    }
+}

@@ -1,0 +1,40 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): what the drawing keeps on the axis between frames
+// (draw data, rectangles, indexes, sizes, label formats, flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using MediaColor = System.Windows.Media.Color;
+
+namespace Arction.Wpf.Charting.Axes
+{
+    public partial class AxisXYBase
+    {
+        /// <summary>Widest label (pixels) as last measured by the drawing.</summary>
+        internal int RF;
+
+        /// <summary>End point labels are drawn while the major ticks are fewer than the threshold (-1: always).</summary>
+        internal int m_iEndPointMajorTickThreshold = -1;
+
+        /// <summary>Theme colours (WPF) of the labels and the axis line.</summary>
+        internal MediaColor m_labelsFontColorUI;
+        internal MediaColor m_axisColorUI;
+
+        /// <summary>First and last bar groups (011: cjlzk, cjlzl) and Y limits (025: PK, QK) of the drawing.</summary>
+        internal global::A.EH cjlzk;
+        internal global::A.EH cjlzl;
+        internal global::A.EH PK;
+        internal global::A.EH QK;
+
+        // Other values the drawing keeps on the axis.
+        internal double cjmap;
+        internal double cjlxf;
+        internal int cjlwo;
+        internal ColorRD cjmar;
+        internal RectangleRD cjlym;
+        internal int m_fSize;
+        internal bool DrawLayered;
+        internal double m_dRangeMinimum;
+        internal double m_dRangeMaximum;
+    }
+}

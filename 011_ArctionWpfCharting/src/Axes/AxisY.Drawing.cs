@@ -1,0 +1,48 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): what the drawing keeps on the axis between frames
+// (draw data, rectangles, indexes, sizes, label formats, flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using MediaColor = System.Windows.Media.Color;
+
+namespace Arction.Wpf.Charting.Axes
+{
+    public partial class AxisY
+    {
+        internal double[] cjmbr;
+        internal double m_strip1_temp;
+        internal float m_fThicknessLabelsDrawnSpecial;
+        internal DrawData cjkna;
+        internal DrawData cjmba;
+        internal List<global::A.EH> NL;
+        internal List<global::A.EH> cjmbb;
+        internal DrawData cjkmz;
+        internal DrawData cjlxt;
+        internal double[] m_pValues;
+        internal float BM;
+        internal float AM;
+        internal bool m_bValidSize;
+        internal string cjmbu;
+        internal string cjmbt;
+        internal string cjmbs;
+        internal double[] cjlwt;
+        internal string cjlwv;
+        internal string cjlww;
+        internal bool ZL;
+        internal bool m_bScaleBreakNeedsUpdate;
+        internal int m_iPreviousHeight;
+        internal bool m_bCustomTicksDirty;
+        internal bool cjmbo;
+        internal bool m_bAutoScaleLayoutValid;
+        internal int m_iPixelMappingSize;
+        internal string m_pTimeFormatCodes;
+        internal string m_pFormatCodes;
+        internal string m_pJustification;
+        internal double[] m_arrayValuesForticks;
+        internal string m_arrayStringFormatCodesForTicks;
+        internal string m_arrayTimeFormatCodesForTicks;
+        internal RectangleF m_drawingBoundsForAxisLine;
+        internal DrawData m_majorTicksDrawData;
+    }
+}
