@@ -53,4 +53,15 @@ namespace Arction.Wpf.Charting
         Rectangle = 0,
         Oval = 1,
     }
+
+    /// <summary>
+    /// How an XY legend box groups its entries (Axes is the layout code's other name of YAxes).
+    /// </summary>
+    public enum LegendBoxCategorization
+    {
+        None = 0,
+        SeriesType = 1,
+        YAxes = 2,
+        Axes = YAxes,
+    }
 }

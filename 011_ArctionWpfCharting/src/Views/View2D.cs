@@ -3,7 +3,7 @@ namespace Arction.Wpf.Charting.Views
     /// <summary>
     /// Base of the two-dimensional views (XY, polar, Smith).
     /// </summary>
-    public abstract class View2D : ViewBase
+    public abstract partial class View2D : ViewBase
     {
         /// <summary>
         /// Kind of object a mouse action hits.

@@ -13,7 +13,7 @@ namespace Arction.Wpf.Charting.Titles
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("X-axis title.")]
-    public class AxisXTitle : AxisTitle
+    public partial class AxisXTitle : AxisTitle
     {
         #region Fields (2) 
 

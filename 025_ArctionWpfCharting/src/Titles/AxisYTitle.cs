@@ -13,7 +13,7 @@ namespace Arction.Wpf.Charting.Titles
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Y-axis title.")]
-    public class AxisYTitle : AxisTitle
+    public partial class AxisYTitle : AxisTitle
     {
         #region Fields (2) 
 

@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting.Titles
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Bordered, filled title. Used for creating titles with borders and fill.")]
-    public class BorderedFilledTitle : TitleBase
+    public partial class BorderedFilledTitle : TitleBase
     {
         #region Fields (5) 
 

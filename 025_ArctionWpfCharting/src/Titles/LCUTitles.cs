@@ -725,7 +725,7 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[System.ComponentModel.Description("Chart title. Shows title text for the chart.")]
-	public class ChartTitle : BorderedFilledTitle
+	public partial class ChartTitle : BorderedFilledTitle
 	{
 		// GETTERS & SETTERS
 

@@ -9,7 +9,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
     /// Legend box of the XY view: lists the series titles, and the intensity series' value scales.
     /// </summary>
     [Description("Legend box of the XY view.")]
-    public class LegendBoxXY : LegendBoxBase
+    public partial class LegendBoxXY : LegendBoxBase
     {
         internal new LegendBoxPositionXY m_position = LegendBoxPositionXY.TopRight;
 

@@ -11,7 +11,7 @@ namespace Arction.Wpf.Charting.Titles {
 	[Serializable]
 	[Description("Base class for titles.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-	public abstract class TitleBase : MouseMoveItem, IDisposable {
+	public abstract partial class TitleBase : MouseMoveItem, IDisposable {
 		// Written from the callers: dragging offsets from the title and from the press point.
 		internal int offsetDiffX;
 		internal int offsetDiffY;

@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting.Titles
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Series title class. It's a base class for most of series titles.")]
-    public class SeriesTitle : BorderedFilledTitle
+    public partial class SeriesTitle : BorderedFilledTitle
     {
         // Written from the callers: dragging state (position, grab offset and movement) and whether the position is locked.
         internal int DragPositionX;

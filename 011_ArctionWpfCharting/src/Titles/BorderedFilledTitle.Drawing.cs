@@ -1,0 +1,41 @@
+// Written from its callers (the chart's drawing and layout in 011 and 025): what the drawing keeps on the title
+// between frames (draw data, rectangles, counts, fonts, flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.SeriesXY;
+
+namespace Arction.Wpf.Charting.Titles
+{
+    public partial class BorderedFilledTitle
+    {
+        internal float UDB;
+        internal float AB;
+        internal float cjkli;
+        internal float cjkzr;
+        internal RectangleRD CurrentCustomFrame;
+        internal Rectangle m_rectDrawWhenAutoPlace;
+        internal AxisX cjklr;
+        internal SharedFont TitleFont;
+        internal SeriesBaseXY cjkki;
+        internal bool cjklj;
+        internal bool cjklk;
+        internal SeriesBaseXY m_attachedTrackedObject;
+        internal int m_iTitleLocation_X;
+        internal int m_iTitleLocation_Y;
+        internal bool UsesFixedLocation;
+        internal AxisY cjkls;
+        internal float cjklm;
+        internal float cjkzh;
+        internal float cjkzi;
+        internal int m_rectDistanceFromRectBottom;
+        internal bool m_bBelowMarginTop;
+        internal bool m_bAboveMarginBottom;
+        internal float TM;
+        internal float UM;
+        internal RectangleF m_rectFDraw;
+        internal Rectangle m_rectBorder;
+    }
+}

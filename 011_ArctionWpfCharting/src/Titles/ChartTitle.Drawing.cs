@@ -1,0 +1,26 @@
+// Written from its callers (the chart's drawing and layout in 011 and 025): what the drawing keeps on the title
+// between frames (draw data, rectangles, counts, fonts, flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.SeriesXY;
+
+namespace Arction.Wpf.Charting.Titles
+{
+    public partial class ChartTitle
+    {
+        internal float CachedHeight;
+        internal bool IsDetached;
+        internal SharedFont m_titleFontI;
+        internal float m_iTitleHeight;
+        internal float m_fTextWidth;
+        internal bool m_bFixedSpace;
+        internal PointDouble2D m_locationInAxisValues;
+        internal bool m_bCutOnEdges;
+        internal RectangleF DrawBoundsDrawArea;
+        internal float FontLayoutHeight;
+        internal bool m_bFixedSize;
+    }
+}

@@ -1,0 +1,47 @@
+// Written from its callers (the chart's drawing and layout in 011 and 025): what the drawing keeps on the legend box
+// between frames (draw data, rectangles, counts, fonts, flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.SeriesXY;
+
+namespace Arction.Wpf.Charting.Views
+{
+    public partial class LegendBoxBase
+    {
+        internal ColorRD cjknk;
+        internal ColorRD cjknh;
+        internal int NTB;
+        internal int m_iWidth;
+        internal SharedFont cjkoh;
+        internal bool vigko;
+        internal bool vigkn;
+        internal int vigkk;
+        internal int vigkj;
+        internal bool XTB;
+        internal bool WTB;
+        internal int TTB;
+        internal int STB;
+        internal int cjkno;
+        internal ColorRD cjknl;
+        internal SharedFont cjkoi;
+        internal ColorRD cjkni;
+        internal ColorRD cjknj;
+        internal int LTB;
+        internal bool vigif;
+        internal int vigkl;
+        internal int vigkm;
+        internal int vigke;
+        internal int UTB;
+        internal int VTB;
+        internal RectangleRD cjknn;
+        internal SharedFont vigkw;
+        internal bool m_bAllowMouseResize;
+        internal ColorRD cjklw;
+        internal SharedFont cjkog;
+        internal SharedFont vigkx;
+        internal object m_backStyleCheckBox;
+    }
+}

@@ -1,0 +1,51 @@
+// Written from its callers (the chart's drawing and layout in 011 and 025): what the drawing keeps on the view
+// between frames (draw data, rectangles, counts, fonts, flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.SeriesXY;
+
+namespace Arction.Wpf.Charting.Views.ViewXY
+{
+    public partial class ViewXY
+    {
+        internal RectangleRD m_rectMainViewArea;
+        internal Rectangle m_rectBoundsForXY;
+        internal DrawData m_zoomRectDrawData;
+        internal DrawData m_volumeData_2DRects;
+        internal RectangleRD m_rectFDrawingArea;
+        internal int m_uiSeriesCount;
+        internal int m_uiCountSegmentsLayeredYAxes;
+        internal int m_uiCountSegmentsXAxes;
+        internal RectangleRD m_rectZoomRect;
+        internal RectangleRD m_rectZoomIn;
+        internal RectangleRD m_rdClientRectangle;
+        internal Rectangle m_rectGraphOuter;
+        internal RectangleRD ClipAreaRect;
+        internal RectangleF m_rectZoom;
+        internal RectangleF m_rectZoomOut;
+        internal bool m_bInteractionDone;
+        internal RectangleRD m_rdAreaGraphs;
+        internal int m_uiCountAnnotations;
+        internal int m_uiCursorsCount;
+        internal int m_uiEventMarkersCount;
+        internal DrawData m_zoomInRectDrawData;
+        internal DrawData m_volumeData_2DChartSampleData;
+        internal DrawData m_volumeData_2DChartLiteLine;
+        internal DrawData m_volumeData_2DChartLiteFreeformLine;
+        internal RectangleRD m_rectangleGraphArea;
+        internal RectangleRD m_rectangleViewArea;
+        internal RectangleRD m_recLastBoundsRect;
+        internal RectangleRD m_recGraphClipRect;
+        internal ErrorPage m_emittedErrorPage;
+        internal bool cjkri;
+        internal int m_iSeriesCount;
+        internal int m_iAnnotationCount;
+        internal int m_iCursorCount;
+        internal int m_iChartEventMarkerCount;
+        internal DrawData m_zoomOutDrawData;
+        internal RectangleF m_rectGraphMarginsF;
+    }
+}
