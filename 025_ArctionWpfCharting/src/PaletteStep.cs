@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Palette step.")]
-	public class PaletteStep : ChartNode
+	public partial class PaletteStep : ChartNode
 	{
 		#region fields
 

@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting
     [Serializable]
     [Description("Shadow class shows a shadow behind it's master object.")]
     [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
-    public class Shadow : ChartNode
+    public partial class Shadow : ChartNode
     {
         internal PointIntXY m_offset;
         /// <summary>

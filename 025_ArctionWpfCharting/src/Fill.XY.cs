@@ -1,0 +1,143 @@
+// Written from its callers (the chart's drawing in 011 and 025): the fill's and the border's colours, theme colours,
+// widths and cached draw data under the names those callers use, and the fill copy under 011's name.
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using MediaColor = System.Windows.Media.Color;
+
+namespace Arction.Wpf.Charting
+{
+    public partial class Fill
+    {
+        /// <summary>Theme colours (WPF) of the colour and the gradient colour.</summary>
+        internal MediaColor m_colorUI;
+        internal MediaColor m_colorGradientUI;
+
+        /// <summary>Draw data the drawing caches for the fill.</summary>
+        internal DrawData KN;
+        internal DrawData LN;
+        internal DrawData cjkko;
+        internal DrawData cjkkq;
+
+        internal ColorRD cjkkl
+        {
+            get { return m_color; }
+            set { m_color = value; }
+        }
+
+        internal ColorRD cjkkp
+        {
+            get { return m_colorGradient; }
+            set { m_colorGradient = value; }
+        }
+
+        internal ColorRD m_color1
+        {
+            get { return cjkkl; }
+            set { cjkkl = value; }
+        }
+
+        internal ColorRD m_fillColorStart
+        {
+            get { return cjkkl; }
+            set { cjkkl = value; }
+        }
+
+        internal ColorRD m_gradientColor
+        {
+            get { return cjkkp; }
+            set { cjkkp = value; }
+        }
+
+        internal ColorRD m_fillColorEnd
+        {
+            get { return cjkkp; }
+            set { cjkkp = value; }
+        }
+
+        /// <summary>A copy of the fill without owner (025: DRC, 011: ctbrg).</summary>
+        internal static Fill DRC(Fill source, bool isClearFilter)
+        {
+            return CreateCopy(source, isClearFilter);
+        }
+
+        internal static Fill ctbrg(Fill source, bool isClearFilter)
+        {
+            return CreateCopy(source, isClearFilter);
+        }
+
+        /// <summary>Drops the fill's render caches.</summary>
+        internal void CleanUp()
+        {
+            m_renderCache = null;
+            m_renderCache2 = null;
+        }
+    }
+
+    public partial class Border
+    {
+        /// <summary>Theme colours (WPF) of the two border colours.</summary>
+        internal MediaColor m_color1UI;
+        internal MediaColor m_color2UI;
+
+        internal double m_dWidth
+        {
+            get { return m_fWidth; }
+            set { m_fWidth = (float)value; }
+        }
+
+        internal ColorRD cjkkf
+        {
+            get { return m_color1; }
+            set { m_color1 = value; }
+        }
+
+        internal ColorRD cjkkg
+        {
+            get { return m_color2; }
+            set { m_color2 = value; }
+        }
+    }
+
+    public partial class BitmapFill
+    {
+        /// <summary>Texture of the image (-1: none) and its tint colour under the drawing's names.</summary>
+        internal int OM
+        {
+            get { return m_iTexture; }
+            set { m_iTexture = value; }
+        }
+
+        internal int cjkkd
+        {
+            get { return m_iTexture; }
+            set { m_iTexture = value; }
+        }
+
+        internal ColorRD cjkjz
+        {
+            get { return m_imageTintColor; }
+            set { m_imageTintColor = value; }
+        }
+    }
+
+    public partial class Shadow
+    {
+        /// <summary>Theme colour (WPF) of the shadow.</summary>
+        internal MediaColor m_colorUI;
+
+        internal ColorRD cjkkl
+        {
+            get { return m_color; }
+            set { m_color = value; }
+        }
+    }
+
+    public partial class PaletteStep
+    {
+        internal ColorRD cjkkl
+        {
+            get { return m_color; }
+            set { m_color = value; }
+        }
+    }
+}
