@@ -147,6 +147,23 @@ namespace Arction.Wpf.Charting
             set { m_ulValue = (ulong)Math.Max(0, value); }
         }
 
+        /// <summary>
+        /// Scroll position, kept between the minimum and the last full page.
+        /// </summary>
+        [Description("Scroll position.")]
+        public ulong Value
+        {
+            get { return m_ulValue; }
+            set
+            {
+                ulong newValue = Math.Min(Math.Max(value, m_ulMinimum), MaximumValue);
+                if (newValue == m_ulValue)
+                    return;
+                m_ulValue = newValue;
+                SDC(this, this, 0, "");
+            }
+        }
+
         /// <summary>The bar's orientation, by its class.</summary>
         internal Orientation m_orientation
         {

@@ -13,5 +13,24 @@ namespace Arction.Wpf.Charting.Views
     {
         internal RectangleF m_rectBoundsClipMax;
         internal object SUB;
+
+        /// <summary>The object the mouse highlights in the view (011: cjkoz.axugp, 025: m_mouseInteraction.m_highlightedObject).</summary>
+        internal class MouseInteraction
+        {
+            internal object axugp;
+
+            internal object m_highlightedObject
+            {
+                get { return axugp; }
+                set { axugp = value; }
+            }
+        }
+
+        internal MouseInteraction cjkoz = new MouseInteraction();
+
+        internal MouseInteraction m_mouseInteraction
+        {
+            get { return cjkoz; }
+        }
     }
 }

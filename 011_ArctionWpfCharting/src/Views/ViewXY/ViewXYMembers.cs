@@ -381,5 +381,59 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// Whether the chart's rendering events are raised for this view.
         /// </summary>
         internal bool m_chartRenderingEventEnabled = true;
+
+        /// <summary>
+        /// The series' X axis index points at an axis of the view (025: DNE, 011: tfaei); the drawing refuses the
+        /// series otherwise.
+        /// </summary>
+        internal bool DNE(SeriesBaseXY series)
+        {
+            return series != null && series.m_iAssignXAxisIndex >= 0 && series.m_iAssignXAxisIndex < m_listXAxes.Count;
+        }
+
+        /// <summary>The series' Y axis index points at an axis of the view (025: ENE, 011: tfaej).</summary>
+        internal bool ENE(SeriesBaseXY series)
+        {
+            return series != null && series.m_iAssignYAxisIndex >= 0 && series.m_iAssignYAxisIndex < m_listYAxes.Count;
+        }
+
+        internal bool tfaei(SeriesBaseXY series)
+        {
+            return DNE(series);
+        }
+
+        internal bool tfaej(SeriesBaseXY series)
+        {
+            return ENE(series);
+        }
+
+        internal bool IsXAxisIndexValid(SeriesBaseXY series)
+        {
+            return DNE(series);
+        }
+
+        internal bool IsYAxisIndexValid(SeriesBaseXY series)
+        {
+            return ENE(series);
+        }
+
+        /// <summary>The persistent rendering layers under the drawing's names.</summary>
+        internal List<PersistentSeriesRenderingLayerBase> vigog
+        {
+            get { return m_listPersistentRenderingLayers; }
+        }
+
+        internal List<PersistentSeriesRenderingLayerBase> cjkrr
+        {
+            get { return m_listPersistentRenderingLayers; }
+        }
+
+        /// <summary>Texts the drawing gathers per frame: X axes' texts, units, polygon titles, axis titles, rotated texts.</summary>
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_xAxesText = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchUnitsItems = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> MCC = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> cjkrg = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> axisTitlesStorage = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_listRotatedTextBatch = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
 }
 }
