@@ -170,6 +170,12 @@ namespace Arction.Wpf.Charting
             get { return m_listSteps.Count; }
         }
 
+        /// <summary>Removes the steps (before a series sets its own).</summary>
+        internal void SXD()
+        {
+            m_listSteps.Clear();
+        }
+
         // Called before the sorted steps are read (025's TXD; SHD, which caches them, is in ValueRangePalette.3D.cs).
         internal void TXD()
         {

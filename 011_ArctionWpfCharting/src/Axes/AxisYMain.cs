@@ -1,3 +1,5 @@
+using Arction.RenderingDefinitions;
+
 namespace Arction.Wpf.Charting.Axes
 {
 	/// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 
-using A = global::A.A;
 
 namespace Arction.Wpf.Charting.Axes
 {
@@ -110,7 +109,7 @@ namespace Arction.Wpf.Charting.Axes
 
         #region System overrides
 
-        internal override bool TDC(A a)
+        internal override bool TDC(global::A.A a)
         {
             bool bChanged = base.TDC(a);
 

@@ -95,6 +95,12 @@ namespace Arction.Wpf.Charting.Views
             }
         }
 
+        /// <summary>The border is drawn behind the series (the XY view's border overrides it); false here.</summary>
+        internal virtual bool WGC()
+        {
+            return false;
+        }
+
         /// <summary>The border has a colour that shows (not fully transparent).</summary>
         internal bool HasColor()
         {

@@ -1,4 +1,5 @@
 using A;
+using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Titles;
 using System;
 using System.ComponentModel;

@@ -1032,6 +1032,15 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
 
         /// <summary>
+        /// The default palette of a series made for a view (none without one: the grid and mesh series' name).
+        /// </summary>
+        internal void ConfigureDefaultPalette(Views.ViewXY.ViewXY owner)
+        {
+            if (owner != null)
+                CreateDefaultPalette();
+        }
+
+        /// <summary>
         /// Default palette with steps at -10, 10, 20, 30, 50 and 100 running from blue to white,
         /// and a minimum of -50.
         /// </summary>

@@ -73,6 +73,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 		public static readonly DependencyProperty UpdateIntervalProperty = DependencyProperty.Register("UpdateInterval", typeof(uint), typeof(AutoYFit),
 			new PropertyMetadata((uint)100, UpdateIntervalChanged));
 		internal uint							m_uiUpdateIntervalMS = 100;
+		// The zoom-pan options' spelling.
+		internal uint m_uiUpdateIntervalMs
+		{
+			get { return m_uiUpdateIntervalMS; }
+			set { m_uiUpdateIntervalMS = value; }
+		}
 
 		public static readonly DependencyProperty ThoroughProperty = DependencyProperty.Register("Thorough", typeof(bool), typeof(AutoYFit),
 			new PropertyMetadata(true, ThoroughChanged));
