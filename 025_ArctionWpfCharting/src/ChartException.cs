@@ -36,6 +36,19 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
+        /// The older form the series and views throw: an error type, its details and the caller's time stamp.
+        /// </summary>
+        internal ChartException(ErrorType errorType, string details, DateTime timeStamp)
+            : base(errorType + ChartStrings.MessageSeparator + details)
+        {
+            m_exceptionInfo = new ExceptionInfo();
+            ChartMessageInfo messageInfo = new ChartMessageInfo();
+            messageInfo.Details = details;
+            messageInfo.TimeStamp = timeStamp;
+            m_exceptionInfo.ChartMessageInfo = messageInfo;
+        }
+
+        /// <summary>
         /// Overload for when no ChartMessageInfo exists yet. It builds one and stamps it with the
         /// local time. This overload sets no inner exception.
         /// </summary>

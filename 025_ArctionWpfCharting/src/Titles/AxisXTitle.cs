@@ -64,7 +64,7 @@ namespace Arction.Wpf.Charting.Titles
             this.m_color = DefaultColors.BlueDk;
             // The shadow color is derived from the title color, so it has to be computed after
             // m_color is set. This needs m_shadow and its offset to exist already.
-            this.m_shadow.m_color = ExtensionsClass.CalculateGradient(this.m_color, Color.FromArgb(200, 0, 0, 0), 90);
+            this.m_shadow.m_color = ExtensionsClass.CalculateGradient(this.m_color, System.Drawing.Color.FromArgb(200, 0, 0, 0), 90);
             this.m_shadow.m_style = TextShadowStyle.DropShadow;
             this.m_shadow.m_offset.m_iX = 1;
             this.m_shadow.m_offset.m_iY = 1;

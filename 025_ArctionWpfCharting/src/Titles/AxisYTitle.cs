@@ -63,7 +63,7 @@ namespace Arction.Wpf.Charting.Titles
             this.m_font = FontHelper.CloneOrNew(Fonts.V_FONT_axisY);
             this.m_color = DefaultColors.BlueDk;
             // The shadow color is derived after m_color is set, the same way as for AxisXTitle.
-            this.m_shadow.m_color = ExtensionsClass.CalculateGradient(this.m_color, Color.FromArgb(200, 0, 0, 0), 90);
+            this.m_shadow.m_color = ExtensionsClass.CalculateGradient(this.m_color, System.Drawing.Color.FromArgb(200, 0, 0, 0), 90);
             this.m_shadow.m_style = TextShadowStyle.DropShadow;
             this.m_shadow.m_offset.m_iX = 1;
             this.m_shadow.m_offset.m_iY = 1;

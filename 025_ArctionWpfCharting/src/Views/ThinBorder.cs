@@ -101,6 +101,11 @@ namespace Arction.Wpf.Charting.Views
             return false;
         }
 
+        internal bool IsRenderedBehindSeries()
+        {
+            return WGC();
+        }
+
         /// <summary>The border has a colour that shows (not fully transparent).</summary>
         internal bool HasColor()
         {

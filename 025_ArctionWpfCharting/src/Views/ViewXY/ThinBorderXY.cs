@@ -52,6 +52,11 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             m_RenderBehindSeries = value;
         }
 
+        internal void SetRenderBehindSerie(bool value)
+        {
+            SKE(value);
+        }
+
         /* Properties */
 
         public bool RenderBehindSeries

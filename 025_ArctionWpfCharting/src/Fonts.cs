@@ -1,0 +1,9 @@
+// Written from its callers (the axis titles' defaults): the default fonts the axis titles copy.
+namespace Arction.Wpf.Charting
+{
+    internal static class Fonts
+    {
+        internal static readonly WpfFont V_FONT_axisX = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Bold);
+        internal static readonly WpfFont V_FONT_axisY = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Bold);
+    }
+}
