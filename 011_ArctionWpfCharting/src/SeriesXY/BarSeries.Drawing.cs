@@ -117,26 +117,10 @@ namespace Arction.Wpf.Charting.SeriesXY
             get { return m_fBorderWidth; }
         }
 
-        /// <summary>The series is linked to the view (else the drawing links it).</summary>
-        internal bool GTD(ViewXY view)
-        {
-            return _owner == view;
-        }
-
-        internal bool ompaj(ViewXY view)
-        {
-            return GTD(view);
-        }
-
         /// <summary>The series has no values to draw.</summary>
-        internal void ITD(ref bool skip)
+        internal override void ITD(ref bool skip)
         {
             skip = m_aValues == null || m_aValues.Length == 0;
-        }
-
-        internal void ompas(ref bool skip)
-        {
-            ITD(ref skip);
         }
 
         internal void OUD(RectangleF refreshRect)

@@ -44,5 +44,47 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal ClipArea[] m_clipAreas { get { return ClipAreas; } set { ClipAreas = value; } }
         internal int cjkws { get { return CJB; } set { CJB = value; } }
         internal double cjlhs { get { return MLB; } set { MLB = value; } }
+
+        /// <summary>The series' legend box entry (011: cjktm, 025: GIB).</summary>
+        internal Arction.Wpf.Charting.Views.LegendBoxMouseObject cjktm
+        {
+            get { return LBmouse; }
+        }
+
+        internal Arction.Wpf.Charting.Views.LegendBoxMouseObject GIB
+        {
+            get { return LBmouse; }
+        }
+
+        internal AxisY AxisY
+        {
+            get { return m_axisY; }
+        }
+
+        /// <summary>The series is linked to the view (else the drawing links it: Bind).</summary>
+        internal bool GTD(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
+        {
+            return _owner == view;
+        }
+
+        internal bool ompaj(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
+        {
+            return GTD(view);
+        }
+
+        internal void Bind(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
+        {
+            TDC(view);
+        }
+
+        /// <summary>The drawing's check of the series before it is drawn; the flag is left as it is here.</summary>
+        internal virtual void ITD(ref bool flag)
+        {
+        }
+
+        internal void ompas(ref bool flag)
+        {
+            ITD(ref flag);
+        }
     }
 }
