@@ -107,6 +107,12 @@ namespace Arction.Wpf.Charting.SeriesXY
         [System.NonSerialized]
         internal RectangleF m_rectRefresh;
 
+        /// <summary>The bars' fills under the series' element name.</summary>
+        internal List<Fill> ElementFillStyles
+        {
+            get { return m_listFill; }
+        }
+
         internal ColorRD cjklw
         {
             get { return m_colorBorder; }

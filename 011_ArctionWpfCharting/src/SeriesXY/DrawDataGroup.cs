@@ -105,6 +105,39 @@ namespace Arction.Wpf.Charting.SeriesXY
 			}
 		}
 
+		// The draw data list and its add step under the other names the drawing gives them (011: bwbgt, hxvel;
+		// 025: L, H; and segmentList, m_listVertices, m_lstDrawData, Items), and the draw data combined from the
+		// list (setDrawData, Set).
+		internal List<DrawData> bwbgt { get { return this.drawDataList; } }
+		internal List<DrawData> L { get { return this.drawDataList; } }
+		internal List<DrawData> segmentList { get { return this.drawDataList; } }
+		internal List<DrawData> m_listVertices { get { return this.drawDataList; } }
+		internal List<DrawData> m_lstDrawData { get { return this.drawDataList; } }
+		internal List<DrawData> Items { get { return this.drawDataList; } }
+
+		internal void hxvel(DrawData drawData)
+		{
+			AddDrawData(drawData);
+		}
+
+		internal void H(DrawData drawData)
+		{
+			AddDrawData(drawData);
+		}
+
+		[NonSerialized]
+		internal DrawData m_combinedDrawData;
+
+		internal void setDrawData(DrawData drawData)
+		{
+			this.m_combinedDrawData = drawData;
+		}
+
+		internal void Set(DrawData drawData)
+		{
+			setDrawData(drawData);
+		}
+
 		/// <summary>
 		/// Disposes the draw data through the shared helper; unlike ClearDrawData, it has no
 		/// separate null check here.

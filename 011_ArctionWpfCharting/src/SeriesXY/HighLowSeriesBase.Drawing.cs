@@ -62,5 +62,43 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal float RNB;
         internal float SNB;
 
+        // Draw data lists the drawing keeps per segment or page.
+        internal List<DrawDataGroup> m_linesConventional = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_drawDataHighLineHXListP = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_linesLow = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_drawDataLowLineHXListP = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_pointListsLow = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_pointListsHigh = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_drawDataLowPointHXList = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_drawDataHighPointHXList = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_segmentLists = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_segmentLists2 = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_drawDataHXListP = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_drawDataHighAreaHXListP = new List<DrawDataGroup>();
+        internal List<DrawData> m_linesConventionalCombined = new List<DrawData>();
+        internal List<DrawData> m_linesLowCombined = new List<DrawData>();
+        internal List<DrawData> m_drawDataHighLineList = new List<DrawData>();
+        internal List<DrawData> m_drawDataLowLineList = new List<DrawData>();
+        internal List<DrawData> m_segmentListsHigh = new List<DrawData>();
+        internal List<DrawData> m_segmentListsLow = new List<DrawData>();
+        internal List<DrawData> m_pointListsLowCombined = new List<DrawData>();
+        internal List<DrawData> m_pointListsHighCombined = new List<DrawData>();
+        internal List<DrawDataGroup> cjldp = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjldl = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjldn = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjlig = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjldx = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjldz = new List<DrawDataGroup>();
+        internal List<DrawData> m_drawDataHighAreaList = new List<DrawData>();
+        internal List<DrawData> m_drawDataLowAreaList = new List<DrawData>();
+        internal List<DrawData> m_drawDataLowPointList = new List<DrawData>();
+        internal List<DrawData> m_drawDataHighPointList = new List<DrawData>();
+        internal List<DrawDataGroup> ANB = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> INB = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> KNB = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjldr = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> CNB = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> WMB = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> YMB = new List<DrawDataGroup>();
     }
 }

@@ -18,5 +18,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal DrawData m_drawData;
         internal DrawData m_drawDataWireframe;
 
+        // Draw data lists the drawing keeps per segment or page.
+        internal List<bool> m_unallocateDrawData = new List<bool>();
     }
 }

@@ -35,5 +35,21 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal DrawData m_surfaceDrawDataCrossView1;
 
         internal AxisX m_axisXReference { get { return m_axisX; } }
+
+        // Draw data lists the drawing keeps per segment or page.
+        internal List<DrawDataGroup> m_trianglePathsFill = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_listWireframeDrawDataView0 = new List<DrawDataGroup>();
+        internal List<BatchTextDrawItem> m_contourStringInfo = new List<BatchTextDrawItem>();
+        internal List<BatchTextDrawItem> m_contourStringInfoBottom = new List<BatchTextDrawItem>();
+        internal List<BatchTextDrawItem> m_listContourLabelsDraw = new List<BatchTextDrawItem>();
+        internal List<BatchTextDrawItem> m_listContourLabelsDraw2 = new List<BatchTextDrawItem>();
+        internal List<bool> m_isStencilUpdateNeeded = new List<bool>();
+        internal List<bool> m_bArrayRebuildRenderData = new List<bool>();
+        internal List<DrawDataGroup> m_listSurfaceDrawDataView0 = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_trianglePathsContour = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_trianglePathsFLine = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_listContourDrawDataView0 = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_listOverlayDrawDataView0 = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_listSurfaceDrawDataCrossView0 = new List<DrawDataGroup>();
     }
 }

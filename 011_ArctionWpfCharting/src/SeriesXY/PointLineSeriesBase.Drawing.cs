@@ -72,5 +72,17 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal int cjlce { get { return LLB; } set { LLB = value; } }
         internal AxisY m_assignedAxisY { get { return m_axisY; } }
+
+        // Draw data lists the drawing keeps per segment or page.
+        internal List<DrawDataGroup> ZLB = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_sampleValuesForLine = new List<DrawDataGroup>();
+        internal List<DrawData> AMB = new List<DrawData>();
+        internal List<DrawData> m_sampleDrawDataListLine = new List<DrawData>();
+        internal List<DrawDataGroup> m_sampleValuesForPoints = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> DMB = new List<DrawDataGroup>();
+        internal List<DrawData> EMB = new List<DrawData>();
+        internal List<DrawData> m_sampleDrawDataListPoints = new List<DrawData>();
+        internal List<DrawData> m_lineDrawDataRotated = new List<DrawData>();
+        internal List<DrawData> m_vertexTextureDataRotated = new List<DrawData>();
     }
 }

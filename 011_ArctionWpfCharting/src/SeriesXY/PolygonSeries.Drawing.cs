@@ -25,5 +25,14 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal Color m_colorSimpleHighlight;
         internal DrawData IRB;
 
+        // Draw data lists the drawing keeps per segment or page.
+        internal List<RectangleRD> cjljh = new List<RectangleRD>();
+        internal List<RectangleF> JRB = new List<RectangleF>();
+        internal List<DrawDataGroup> cjljb = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> BC = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjljf = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjljd = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> HRB = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> XB = new List<DrawDataGroup>();
     }
 }

@@ -25,5 +25,24 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal double cjlkx;
         internal double NSB;
 
+        // Draw data lists the drawing keeps per segment or page.
+        internal List<DrawDataGroup> cjlki = new List<DrawDataGroup>();
+        internal List<List<DrawData>> cjlkm = new List<List<DrawData>>();
+        internal List<DrawDataGroup> YRB = new List<DrawDataGroup>();
+        internal List<List<DrawData>> CSB = new List<List<DrawData>>();
+        internal List<DrawDataGroup> cjlkh = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjlkg = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> XRB = new List<DrawDataGroup>();
+        internal List<StockSeriesPointCoordinates[]> cjlkn = new List<StockSeriesPointCoordinates[]>();
+        internal List<StockSeriesPointCoordinates[]> DSB = new List<StockSeriesPointCoordinates[]>();
+        internal List<DrawData> cjlkk = new List<DrawData>();
+        internal List<DrawData> cjlkj = new List<DrawData>();
+        internal List<DrawData> cjlkl = new List<DrawData>();
+        internal List<DrawData> ASB = new List<DrawData>();
+        internal List<DrawData> ZRB = new List<DrawData>();
+        internal List<DrawData> BSB = new List<DrawData>();
+        internal List<bool> cjlcj = new List<bool>();
+        internal List<bool> DPB = new List<bool>();
+        internal List<float> OSB = new List<float>();
     }
 }
