@@ -312,5 +312,13 @@ namespace Arction.Wpf.Charting.Axes
         internal int m_iState;
         internal int m_currentStateIndex;
         internal int m_selectedPage;
+
+        /// <summary>Widths of the labels last drawn (pixels).</summary>
+        internal List<float> LabelWidths = new List<float>();
+
+        internal List<CustomAxisTick> m_arrCustomTicks
+        {
+            get { return ZC; }
+        }
     }
 }

@@ -36,5 +36,11 @@ namespace Arction.Wpf.Charting.Axes
         internal bool DrawLayered;
         internal double m_dRangeMinimum;
         internal double m_dRangeMaximum;
+
+        /// <summary>The custom ticks under the drawing's names.</summary>
+        internal List<CustomAxisTick> cjlwz
+        {
+            get { return ZC; }
+        }
     }
 }

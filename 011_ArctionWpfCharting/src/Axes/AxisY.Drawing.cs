@@ -44,5 +44,10 @@ namespace Arction.Wpf.Charting.Axes
         internal string m_arrayTimeFormatCodesForTicks;
         internal RectangleF m_drawingBoundsForAxisLine;
         internal DrawData m_majorTicksDrawData;
+
+        internal List<CustomAxisTick> m_advancedCustomTicks
+        {
+            get { return ZC; }
+        }
     }
 }

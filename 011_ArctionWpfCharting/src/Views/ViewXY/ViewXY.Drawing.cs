@@ -47,5 +47,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal int m_iChartEventMarkerCount;
         internal DrawData m_zoomOutDrawData;
         internal RectangleF m_rectGraphMarginsF;
+
+        /// <summary>The view's series as the drawing lists them.</summary>
+        internal List<SeriesBaseXY> m_listSeries2D = new List<SeriesBaseXY>();
     }
 }
