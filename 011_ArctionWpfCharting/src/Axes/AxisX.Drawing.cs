@@ -320,5 +320,36 @@ namespace Arction.Wpf.Charting.Axes
         {
             get { return ZC; }
         }
+
+        // Value to pixel under the other names the drawing gives it (with the range given: in that range).
+        internal float GetPx(double value, bool useDIP, object unused = null)
+        {
+            return ValueToCoord(value);
+        }
+
+        internal float GetPx(double value, double min, double max)
+        {
+            return internal_ValueToCoord(value, min, max);
+        }
+
+        internal float GetCoordByValueXY(double value, bool useDIP)
+        {
+            return ValueToCoord(value);
+        }
+
+        internal float GetCoordByValueXY(double value, double min, double max)
+        {
+            return internal_ValueToCoord(value, min, max);
+        }
+
+        internal float perFromVal(double value, bool useDIP, object unused = null)
+        {
+            return ValueToCoord(value);
+        }
+
+        internal float CalcScaleToScreen(double value, bool useDIP)
+        {
+            return ValueToCoord(value);
+        }
     }
 }

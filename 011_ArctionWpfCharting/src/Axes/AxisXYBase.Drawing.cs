@@ -42,5 +42,41 @@ namespace Arction.Wpf.Charting.Axes
         {
             get { return ZC; }
         }
+
+        /// <summary>The value's pixel on the axis (X or Y), not rounded.</summary>
+        internal float GetScreenPositionNotRounded(double value, object unused = null)
+        {
+            AxisX axisX = this as AxisX;
+            if (axisX != null)
+                return axisX.ValueToCoord(value);
+            AxisY axisY = this as AxisY;
+            return axisY != null ? axisY.ValueToCoord(value) : 0;
+        }
+
+        internal float ValueToCoordinate(double value, bool useDIP, object unused = null)
+        {
+            return GetScreenPositionNotRounded(value);
+        }
+
+        /// <summary>The point is over the axis (its line, labels or title area).</summary>
+        internal bool IsMouseOverAxis(int x, int y)
+        {
+            return IsMouseOver(x, y);
+        }
+
+        internal bool IsPositionOverAxisLine(int x, int y)
+        {
+            return IsMouseOver(x, y);
+        }
+
+        internal bool IsPositionOverAxisArea(int x, int y)
+        {
+            return IsMouseOver(x, y);
+        }
+
+        internal bool IsPointOverAxis(int x, int y)
+        {
+            return IsMouseOver(x, y);
+        }
     }
 }

@@ -49,5 +49,16 @@ namespace Arction.Wpf.Charting.Axes
         {
             get { return ZC; }
         }
+
+        // Value to pixel under the other names the drawing gives it (in a segment: top and height given).
+        internal float tgprq(double value)
+        {
+            return ValueToCoord(value);
+        }
+
+        internal float OnCalculatePositionForValueAtAxis(double value, float segmentTop, float segmentHeight)
+        {
+            return ValueToCoordInSegment(value, segmentTop, segmentHeight);
+        }
     }
 }
