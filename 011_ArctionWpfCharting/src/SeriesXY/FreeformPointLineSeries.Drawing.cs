@@ -18,5 +18,11 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal int cjlcw;
         internal int QOB;
 
+        /// <summary>A change of the points or their looks: the drawing caches are dropped and the change is told.</summary>
+        internal void DropAll(uint flags)
+        {
+            ClearAllCacheOnViewArrange();
+            SDC(this, this, flags, "");
+        }
     }
 }

@@ -51,5 +51,10 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<DrawDataGroup> m_listContourDrawDataView0 = new List<DrawDataGroup>();
         internal List<DrawDataGroup> m_listOverlayDrawDataView0 = new List<DrawDataGroup>();
         internal List<DrawDataGroup> m_listSurfaceDrawDataCrossView0 = new List<DrawDataGroup>();
+
+        internal int GetCurrentBufferIndex()
+        {
+            return MGC();
+        }
     }
 }

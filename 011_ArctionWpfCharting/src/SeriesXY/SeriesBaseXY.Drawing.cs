@@ -86,5 +86,43 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             ITD(ref flag);
         }
+
+        /// <summary>The legend text and its colour under 011's names (012's VOB and WOB).</summary>
+        internal bool yvwgm(out string text)
+        {
+            return VOB(out text);
+        }
+
+        internal ColorRD yvwgn()
+        {
+            return WOB();
+        }
+
+        /// <summary>Index of the draw data buffer (page) the drawing fills.</summary>
+        [System.NonSerialized]
+        internal int m_iBufferIndex;
+
+        internal int MGC()
+        {
+            return m_iBufferIndex;
+        }
+
+        /// <summary>The mouse is over the series' legend entry: the series is highlighted while it is.</summary>
+        internal void HighLightSeriesN(bool mouseOver)
+        {
+            m_bMouseIsOverSeries = mouseOver;
+            m_bMouseHighlighted = mouseOver;
+        }
+
+        /// <summary>Moves the series to another view (the chart manager's step).</summary>
+        internal void SetOwnerView(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
+        {
+            TDC(view);
+        }
+
+        internal void ResetRenderData()
+        {
+            ReleaseDrawData();
+        }
     }
 }
