@@ -351,5 +351,14 @@ namespace Arction.Wpf.Charting.Axes
         {
             return ValueToCoord(value);
         }
+
+        internal RectangleRD m_rectRenderingTempRectOff1;
+        internal RectangleRD renderRect;
+        internal RectangleRD m_colorBand_OuterRectangle;
+        internal RectangleRD actualRenderRect;
+        internal RectangleRD m_rectMaxNib;
+        internal RectangleRD m_rectMinNib;
+        internal System.Drawing.RectangleF OJ;
+        internal System.Drawing.RectangleF NJ;
     }
 }

@@ -60,5 +60,9 @@ namespace Arction.Wpf.Charting.Axes
         {
             return ValueToCoordInSegment(value, segmentTop, segmentHeight);
         }
+
+        internal RectangleRD cjlyo;
+        internal RectangleRD cjlyn;
+        internal float m_labelsLinesPerLabel;
     }
 }

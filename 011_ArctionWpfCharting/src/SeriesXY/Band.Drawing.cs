@@ -18,5 +18,6 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal IEnumerable<RectangleF> SecondaryRectangles;
         internal bool m_bOverlapsOtherSeries;
 
+        internal RectangleRD cjkzw;
     }
 }

@@ -17,5 +17,6 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal ObjectMouseState J;
         internal Rectangle LineRectangle;
 
+        internal Rectangle KOB;
     }
 }

@@ -20,5 +20,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         // Draw data lists the drawing keeps per segment or page.
         internal List<bool> m_unallocateDrawData = new List<bool>();
+
+        internal RectangleF CLB;
+        internal RectangleF DLB;
     }
 }

@@ -13,5 +13,7 @@ namespace Arction.Wpf.Charting.Titles
     {
         internal RectangleRD m_textBoundingBoxSize;
         internal bool m_bCustomDraw;
+
+        internal RectangleF m_rectFTextMeasured;
     }
 }

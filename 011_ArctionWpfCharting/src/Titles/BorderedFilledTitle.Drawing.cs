@@ -37,5 +37,18 @@ namespace Arction.Wpf.Charting.Titles
         internal float UM;
         internal RectangleF m_rectFDraw;
         internal Rectangle m_rectBorder;
+
+        internal RectangleRD CurrentTextRectangleCoordinates;
+        internal RectangleRD m_reusableSizeFloat;
+        internal RectangleRD m_rdaDamaged;
+        internal int m_iDragAnchor_pixels_X;
+        internal int m_iDragAnchor_pixels_Y;
+
+        /// <summary>Colour of the title's text.</summary>
+        internal ColorRD cjkkl
+        {
+            get { return m_color; }
+            set { m_color = value; }
+        }
     }
 }

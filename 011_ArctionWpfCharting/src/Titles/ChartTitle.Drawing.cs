@@ -22,5 +22,8 @@ namespace Arction.Wpf.Charting.Titles
         internal RectangleF DrawBoundsDrawArea;
         internal float FontLayoutHeight;
         internal bool m_bFixedSize;
+
+        internal RectangleRD m_locatorBmpText;
+        internal RectangleRD m_rectTitleActual;
     }
 }

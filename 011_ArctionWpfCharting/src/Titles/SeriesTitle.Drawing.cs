@@ -24,5 +24,9 @@ namespace Arction.Wpf.Charting.Titles
         internal int PreviousDragPositionY;
         internal Rectangle WDB;
         internal bool ObjectOutsideGraphs;
+
+        internal RectangleF m_rectFTitleMeasuredSize;
+        internal RectangleRD _textRectangle;
+        internal RectangleRD _titleRectangle;
     }
 }

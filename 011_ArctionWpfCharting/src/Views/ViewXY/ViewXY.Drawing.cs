@@ -50,5 +50,15 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         /// <summary>The view's series as the drawing lists them.</summary>
         internal List<SeriesBaseXY> m_listSeries2D = new List<SeriesBaseXY>();
+
+        internal RectangleRD virtualRenderRect;
+        internal RectangleRD virtualClipRect;
+        internal RectangleRD m_rectangleClip;
+        internal RectangleRD m_rectMargins;
+        internal RectangleF GraphAreaRect;
+        internal RectangleRD m_viewPort;
+        internal RectangleRD m_rdAxesBoundingBox;
+        internal RectangleRD MarginBorderRect_;
+        internal Rectangle m_rectGraphMargins;
     }
 }
