@@ -14,8 +14,8 @@ namespace Arction.Wpf.Charting.Views
         internal RectangleF m_rectBoundsClipMax;
         internal object SUB;
 
-        /// <summary>The object the mouse highlights in the view (011: cjkoz.axugp, 025: m_mouseInteraction.m_highlightedObject).</summary>
-        internal class MouseInteraction
+        /// <summary>The object the mouse highlights in the view (011: cjkoz.axugp, 025: m_mouseInteraction.m_highlightedObject and MouseInteraction.Item).</summary>
+        internal class HighlightTarget
         {
             internal object axugp;
 
@@ -24,11 +24,22 @@ namespace Arction.Wpf.Charting.Views
                 get { return axugp; }
                 set { axugp = value; }
             }
+
+            internal object Item
+            {
+                get { return axugp; }
+                set { axugp = value; }
+            }
         }
 
-        internal MouseInteraction cjkoz = new MouseInteraction();
+        internal HighlightTarget cjkoz = new HighlightTarget();
 
-        internal MouseInteraction m_mouseInteraction
+        internal HighlightTarget m_mouseInteraction
+        {
+            get { return cjkoz; }
+        }
+
+        internal HighlightTarget MouseInteraction
         {
             get { return cjkoz; }
         }
