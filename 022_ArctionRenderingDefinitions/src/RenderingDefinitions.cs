@@ -1153,7 +1153,10 @@ namespace Arction.RenderingDefinitions
 		/// <summary>
 		///  Blend factor is the inverse of the second source alpha. 
 		/// </summary>
-		InverseSecondarySourceAlpha = 0x13
+		InverseSecondarySourceAlpha = 0x13,
+		SrcAlpha = SourceAlpha,
+		InvSrcAlpha = InverseSourceAlpha,
+		InvSourceAlpha = InverseSourceAlpha
 	}
 
 	/// <summary>
@@ -1284,7 +1287,11 @@ namespace Arction.RenderingDefinitions
 		None = 0x01,
 		Clockwise = 0x02,
 		Counterclockwise = 0x03,
-		CCW = Counterclockwise
+		CCW = Counterclockwise,
+		CounterClockwise = Counterclockwise,
+		CounterClockWise = Counterclockwise,
+		CW = Clockwise,
+		NONE = None
 	}
 
 	public enum CustomTickAndGridRendering
@@ -2544,7 +2551,26 @@ namespace Arction.RenderingDefinitions
 		USE_ANTI_ALIASING = AntialiasedLineEnable,
 		Cull = CullMode,
 		DepthTestEnable = ZEnable,
-		DepthWriteEnable = ZWriteEnable
+		DepthWriteEnable = ZWriteEnable,
+		// The WPF chart's spellings. STENCILENABLE, TEXTUREFACTOR and COLORVERTEX carry Direct3D 9's values; the
+		// colour operation and arguments are Direct3D 9's texture stage states (no engine handles them as render states).
+		ZENABLE = ZEnable,
+		ZBufferType = ZEnable,
+		DepthBufferType = ZEnable,
+		SHADEMODE = ShadeMode,
+		SPECULARENABLE = SpecularEnable,
+		LIGHTING = Lighting,
+		AMBIENT = Ambient,
+		ALPHABLENDENABLE = AlphaBlendEnable,
+		SrcBlendAlpha = SourceBlendAlpha,
+		DestBlendAlpha = DestinationBlendAlpha,
+		BlendOpAlpha = BlendOperationAlpha,
+		ENABLE_STENCIL = 52,
+		TINTCOLOR = 60,
+		COLORVERTEX = 141,
+		COLOROP = 1,
+		COLORARG1 = 2,
+		COLORARG2 = 3
 	}
 
 	/// <summary>
@@ -2583,7 +2609,16 @@ namespace Arction.RenderingDefinitions
 		BorderColor = 4,
 		MagFilter = 5,
 		MinFilter = 6,
-		MipFilter = 7
+		MipFilter = 7,
+		ADDRESSU = AddressU,
+		ADDRESSV = AddressV,
+		ADDRESSW = AddressW,
+		BORDERCOLOR = BorderColor,
+		MAGFILTER = MagFilter,
+		MINFILTER = MinFilter,
+		MIPFILTER = MipFilter,
+		D3DSAMP_MAGFILTER = MagFilter,
+		D3DSAMP_MINFILTER = MinFilter
 	}
 
 	/// <summary>
@@ -2855,7 +2890,8 @@ namespace Arction.RenderingDefinitions
 		Wrap = 1,
 		Mirror = 2,
 		Clamp = 3,
-		Border = 4
+		Border = 4,
+		WRAP = Wrap
 	}
 
 	/// <summary>
@@ -2864,7 +2900,9 @@ namespace Arction.RenderingDefinitions
 	public enum TextureArgument
 	{
 		Diffuse = 0,
-		Texture = 2
+		Texture = 2,
+		DIFFUSE = Diffuse,
+		TEXTURE = Texture
 	}
 
 	/// <summary>
@@ -2875,7 +2913,11 @@ namespace Arction.RenderingDefinitions
 		None = 0,
 		Point = 1,
 		Linear = 2,
-		Anisotropic = 3
+		Anisotropic = 3,
+		NONE = None,
+		LINEAR = Linear,
+		D3DTEXF_NONE = None,
+		D3DTEXF_LINEAR = Linear
 	}
 
 	/// <summary>
@@ -2883,7 +2925,8 @@ namespace Arction.RenderingDefinitions
 	/// </summary>
 	public enum TextureOperation
 	{
-		Modulate = 4
+		Modulate = 4,
+		MODULATE = Modulate
 	}
 
 	/// <summary>
@@ -2893,7 +2936,10 @@ namespace Arction.RenderingDefinitions
 	{
 		View = 2,
 		Projection = 3,
-		World = 256
+		World = 256,
+		VIEW = View,
+		PROJECTION = Projection,
+		WORLD = World
 	}
 
 	/// <summary>
@@ -2922,7 +2968,13 @@ namespace Arction.RenderingDefinitions
 	{
 		DontUseZBuffer = 0,
 		UseZBuffer = 1,
-		No_Write_in_Meshdata = 2
+		No_Write_in_Meshdata = 2,
+		// The WPF chart's spellings (Direct3D 9's depth buffer types: off, on, W buffer).
+		False = DontUseZBuffer,
+		True = UseZBuffer,
+		DepthBufferDisable = DontUseZBuffer,
+		NoZBufferCulling = DontUseZBuffer,
+		DepthBufferUseWBuffer = 2
 	}
 
 	/// <summary>

@@ -387,7 +387,7 @@ namespace Arction.Wpf.Charting
         /// <summary>
         /// Creates the line points of a Y axis: the axis line, the major ticks and the minor ticks.
         /// </summary>
-        private Arction.RenderingDefinitions.PointFloat[] CreateAxisYLinePoints(AxisDrawInfo drawInfo, Arction.Wpf.Charting.Axes.AxisY axisY, int x, out float top, out float height, out int[] colors)
+        private Arction.RenderingDefinitions.PointFloat[] CreateAxisYLinePoints(Internal.AxisDrawInfo drawInfo, Arction.Wpf.Charting.Axes.AxisY axisY, int x, out float top, out float height, out int[] colors)
         {
             axisY.GetGraphSegmentTopAndHeight(out top, out height);
             int color = drawInfo.Color.ToArgb();

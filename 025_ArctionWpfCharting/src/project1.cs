@@ -334,6 +334,9 @@ namespace Arction.Wpf.Charting.Internal
 		internal static System.Collections.Generic.Dictionary<string, int> IndexMap1;
 		///<exclude/>
 		internal static System.Collections.Generic.Dictionary<string, int> IndexMap2;
+		// The look the Y axis line drawing reads (written from that caller).
+		internal System.Drawing.Color Color;
+		internal float Width = 1;
 	}
 }
 namespace Arction.Wpf.Charting.Internal
