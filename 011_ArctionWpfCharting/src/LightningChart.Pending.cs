@@ -222,9 +222,6 @@ namespace Arction.Wpf.Charting
         internal void DrawEndPointLabel(object p0, object p1, object p2, object p3, object p4, int p5, PointFloat[] p6, PointFloat[] p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisX p10, Titles.AxisXTitle p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
         {
         }
-        internal void DrawFill(object p0, Fill p1, bool p2, System.Drawing.Rectangle p3)
-        {
-        }
         internal void DrawHeatRangeParticles(bool p0)
         {
         }
@@ -287,10 +284,6 @@ namespace Arction.Wpf.Charting
         }
         internal void Get3DLightsRendering(View3D p0)
         {
-        }
-        internal System.Drawing.Rectangle GetAxisRenderArea(AxisX p0)
-        {
-            return default(System.Drawing.Rectangle);
         }
         internal PointFloat[] GetAxisYLinePosition(MemberChartEventMarker p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
         {
@@ -476,15 +469,8 @@ namespace Arction.Wpf.Charting
         internal void PrepareSeriesRendering()
         {
         }
-        internal void PrepareViewXY()
-        {
-        }
         internal void PrintTrace7(string p0)
         {
-        }
-        internal bool ProceedWithEqualLayout()
-        {
-            return default(bool);
         }
         internal void QCD()
         {
@@ -498,9 +484,6 @@ namespace Arction.Wpf.Charting
         internal void RealizeAxisXMarginRightForLegendBox()
         {
         }
-        internal void RecalculateView()
-        {
-        }
         internal void RegLegendBox(int p0)
         {
         }
@@ -511,9 +494,6 @@ namespace Arction.Wpf.Charting
         {
         }
         internal void RenderAmbientLight(System.Collections.Generic.List<Series3D.BarSeries3D> p0)
-        {
-        }
-        internal void RenderAxes(bool p0, bool p1)
         {
         }
         internal void RenderAxisY(AxisX p0, int p1, int p2, float p3, int p4, int p5, double p6, double p7, bool p8, bool p9, bool p10, bool p11, bool p12, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p13, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15, AxisRange p16)
@@ -540,12 +520,6 @@ namespace Arction.Wpf.Charting
         internal void RenderForPrint()
         {
         }
-        internal void RenderGraphBackground()
-        {
-        }
-        internal void RenderGrids(int p0)
-        {
-        }
         internal void RenderHeatRangeSurface()
         {
         }
@@ -559,12 +533,6 @@ namespace Arction.Wpf.Charting
         internal void RenderMapFloor()
         {
         }
-        internal void RenderStaticXGridMajor(AxisX p0)
-        {
-        }
-        internal void RenderStaticXGridMinor(AxisX p0)
-        {
-        }
         internal void RenderTriggeringAxesItems()
         {
         }
@@ -572,9 +540,6 @@ namespace Arction.Wpf.Charting
         {
         }
         internal void RendererCleanupAfterRemoteDesktopSession()
-        {
-        }
-        internal void ResetCalculatedValues()
         {
         }
         internal void RestoreSize(int p0, int p1, System.Windows.Thickness p2)
@@ -608,9 +573,6 @@ namespace Arction.Wpf.Charting
         {
         }
         internal void SetUpSplit()
-        {
-        }
-        internal void SetXYFill(object p0, Fill p1, bool p2, System.Drawing.Rectangle p3)
         {
         }
         internal void SetZWriteEnable(bool p0)
@@ -665,9 +627,6 @@ namespace Arction.Wpf.Charting
         {
         }
         internal void UpdateSurfaceSeriesRenderState(bool p0)
-        {
-        }
-        internal void UpdateViewLayout()
         {
         }
         internal void VCD()
@@ -1091,19 +1050,7 @@ namespace Arction.Wpf.Charting
         internal void dmxdg(LegendBoxXY p0, SeriesBaseXY p1, string p2, Arction.RenderingDefinitions.ColorRD p3, object p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
         }
-        internal void drawGridBands(int p0)
-        {
-        }
         internal void drawSpecialImages(double p0, double p1, HighLowSeriesBase p2, int p3, int p4)
-        {
-        }
-        internal void drawStaticDisplacedXGridNow(AxisX p0)
-        {
-        }
-        internal void drawStaticGrids(bool p0, bool p1)
-        {
-        }
-        internal void drawStaticSeriesDisplacedXGridNow(AxisX p0)
         {
         }
         internal void finishMapRendering()
@@ -1154,15 +1101,6 @@ namespace Arction.Wpf.Charting
         {
         }
         internal void renderMapWithIntensitySeries(bool p0)
-        {
-        }
-        internal void renderXY_Border()
-        {
-        }
-        internal void renderXY_ExtraClippingAreaForBorder()
-        {
-        }
-        internal void renderXY_XYAreaLayout(bool p0)
         {
         }
         internal Arction.RenderingDefinitions.PointFloat[] reverseMajorLineCoordinates(object p0, float p1, float p2)

@@ -12,7 +12,7 @@ namespace Arction.Wpf.Charting.Views
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Border rendered around graph area.")]
-    public class ThinBorder : ChartNode
+    public partial class ThinBorder : ChartNode
     {
         #region fields
 

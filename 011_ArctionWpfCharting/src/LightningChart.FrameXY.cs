@@ -1,0 +1,161 @@
+// Written from their callers (025's RenderGDI and its 011 twin in LightningChart.17): the steps of the XY frame. Each is
+// made of the chart's own drawing methods that draw that part of the frame through the engine (m_rd) and that nothing
+// called; both halves' names of a step run the same code.
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.Wpf.Charting.Axes;
+
+namespace Arction.Wpf.Charting
+{
+    public sealed partial class LightningChart
+    {
+        /// <summary>The frame draws the XY view.</summary>
+        internal void PrepareViewXY()
+        {
+            m_viewCurrent = m_viewXY;
+        }
+
+        /// <summary>
+        /// The clip the graph background and its border are drawn in: the graph rectangle, one pixel larger on every
+        /// side when the margin border is shown, so that the border lies inside the allocated rectangle.
+        /// </summary>
+        internal void UpdateViewLayout()
+        {
+            Rectangle rect = m_viewXY.m_rectGraph;
+            if (m_viewXY.m_tbMarginBorder.IsVisible())
+            {
+                rect.Inflate(1, 1);
+            }
+            m_rd.SetClipRect(rect);
+        }
+
+        /// <summary>011's name of UpdateViewLayout.</summary>
+        internal void renderXY_ExtraClippingAreaForBorder()
+        {
+            UpdateViewLayout();
+        }
+
+        /// <summary>The graph background fill, then the margin border over it.</summary>
+        internal void RenderGraphBackground()
+        {
+            DrawIntermediateFillRect();
+            DrawMarginBorders();
+        }
+
+        /// <summary>011's name of RenderGraphBackground.</summary>
+        internal void renderXY_Border()
+        {
+            RenderGraphBackground();
+        }
+
+        /// <summary>
+        /// After the Y axis count changed under a stacked or segmented layout: the view's layout is evaluated again and
+        /// the Y axes are laid out in the new graph segments.
+        /// </summary>
+        internal void RecalculateView()
+        {
+            YAxesLayout layout = m_viewXY.m_axisLayout != null ? m_viewXY.m_axisLayout.m_YAxesLayout : YAxesLayout.Layered;
+            m_viewXY.YGC();
+            m_viewXY.m_graphSegmentInfo = m_viewXY.GetGraphSegmentInfo();
+            WDD(layout);
+            m_viewXY.m_graphSegmentInfo = m_viewXY.GetGraphSegmentInfo();
+        }
+
+        /// <summary>011's name of RecalculateView (its callers all pass false).</summary>
+        internal void renderXY_XYAreaLayout(bool p0)
+        {
+            RecalculateView();
+        }
+
+        /// <summary>True while rendering is suspended: the frame then ends after the background.</summary>
+        internal bool ProceedWithEqualLayout()
+        {
+            return isRenderingSuspended();
+        }
+
+        /// <summary>At every end of the XY frame: the pending updates of the chart's items are applied.</summary>
+        internal void ResetCalculatedValues()
+        {
+            renderXY_Complete();
+        }
+
+        /// <summary>The major grid lines of the first count X axes, each clipped to its graph segment.</summary>
+        internal void RenderGrids(int count)
+        {
+            DrawChartGridLine(count);
+        }
+
+        /// <summary>011's name of RenderGrids.</summary>
+        internal void drawGridBands(int count)
+        {
+            RenderGrids(count);
+        }
+
+        /// <summary>
+        /// The axes: with labels, the Y axes' lines, ticks, labels, titles and mini scales and the X axes' ticks and
+        /// labels; with grids, the Y axes' grid lines and strips.
+        /// </summary>
+        internal void RenderAxes(bool labels, bool grids)
+        {
+            DrawYAxes(labels, grids);
+            if (labels)
+            {
+                RenderXAxesLabels();
+            }
+        }
+
+        /// <summary>011's name of RenderAxes.</summary>
+        internal void drawStaticGrids(bool labels, bool grids)
+        {
+            RenderAxes(labels, grids);
+        }
+
+        /// <summary>The area a non-sweeping X axis draws its series in: the inner graph rectangle, one pixel larger on every
+        /// side when the margin border is shown (as the sweeping axes' first pass).</summary>
+        internal Rectangle GetAxisRenderArea(AxisX axis)
+        {
+            Rectangle rect = m_viewXY.m_rectGraphInner;
+            if (m_viewXY.m_tbMarginBorder.IsVisible())
+            {
+                rect.Inflate(1, 1);
+            }
+            return rect;
+        }
+
+        /// <summary>A rectangle filled with a fill (the zoom rectangles), clipped to clipRect when clip is set.</summary>
+        internal void DrawFill(RectangleRD rect, Fill fill, bool clip, RectangleRD clipRect)
+        {
+            DrawRect(rect, fill, clip, clipRect);
+        }
+
+        /// <summary>011's name of DrawFill.</summary>
+        internal void SetXYFill(RectangleRD rect, Fill fill, bool clip, RectangleRD clipRect)
+        {
+            DrawRect(rect, fill, clip, clipRect);
+        }
+
+        /// <summary>The static major grid of a triggering X axis.</summary>
+        internal void RenderStaticXGridMajor(AxisX axis)
+        {
+            RenderStaticXMajorGrid(axis);
+        }
+
+        /// <summary>The static minor grid of a triggering X axis.</summary>
+        internal void RenderStaticXGridMinor(AxisX axis)
+        {
+            RenderStaticXMinorGrid(axis);
+        }
+
+        /// <summary>011's name of RenderStaticXGridMajor.</summary>
+        internal void drawStaticDisplacedXGridNow(AxisX axis)
+        {
+            RenderStaticXMajorGrid(axis);
+        }
+
+        /// <summary>011's name of RenderStaticXGridMinor.</summary>
+        internal void drawStaticSeriesDisplacedXGridNow(AxisX axis)
+        {
+            RenderStaticXMinorGrid(axis);
+        }
+    }
+}
