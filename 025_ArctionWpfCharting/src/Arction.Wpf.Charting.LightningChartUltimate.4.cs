@@ -546,24 +546,24 @@ namespace Arction.Wpf.Charting
                     _annoTmp.CalculateVisualAttachments(-1.0, -1.0, (int)Axes.AxisPolar.LayoutType.LayoutPolar);
                 }
 
-                object _ddProxy = null;
+                DrawData _ddProxy = null;
                 // The clip rectangle is reset for each annotation, so no clip carries over from
                 // earlier drawing.
                 m_rd.SetClipRect(System.Drawing.RectangleF.Empty);
                 bool _dataIsBoxBitmapDirty = false;
 
-                object _ddShadow = null;
-                object _ddArrow = null;
-                object _ddArrowHeadLeft = null;
-                object _ddArrowHeadRight = null;
-                object _ddBox = null;
+                DrawData _ddShadow = null;
+                DrawData _ddArrow = null;
+                DrawData _ddArrowHeadLeft = null;
+                DrawData _ddArrowHeadRight = null;
+                DrawData _ddBox = null;
                 object _ddBoxBitmap = null;
-                object _ddArrowMask = null;
+                DrawData _ddArrowMask = null;
 
-                object _triangleLeft = null;
-                object _triangleRight = null;
+                DrawData _triangleLeft = null;
+                DrawData _triangleRight = null;
                 object[] _circles = null;
-                object _connectionLine = null;
+                DrawData _connectionLine = null;
 
                 PointFloat _pointBoxDraw = _annoTmp.m_pointBoxDraw;
                 SizeFloat _BoxSize = _annoTmp.m_sizeBox;
@@ -770,7 +770,7 @@ namespace Arction.Wpf.Charting
                         // A highlighted copy is made only when an attachment state is Triangle. It
                         // is disposed right after drawing; the annotation's own draw data is only
                         // released from the local variable.
-                        object _triangleLeftProxy = null;
+                        DrawData _triangleLeftProxy = null;
 
                         if ((_annoTmp.m_eStateNodeAttachment == Annotations.AnnotationBase.NodeAttachmentState.Triangle)
                         ||  (_annoTmp.m_eStateArrowAttachment == Annotations.AnnotationBase.ArrowAttachmentState.Triangle))
@@ -800,7 +800,7 @@ namespace Arction.Wpf.Charting
 
                     if (_triangleRight != null)
                     {
-                        object _triangleRightProxy = null;
+                        DrawData _triangleRightProxy = null;
 
                         if ((_annoTmp.m_eStateNodeAttachment == Annotations.AnnotationBase.NodeAttachmentState.InvertedTriangle)
                         ||  (_annoTmp.m_eStateArrowAttachment == Annotations.AnnotationBase.ArrowAttachmentState.InvertedTriangle))
@@ -831,9 +831,9 @@ namespace Arction.Wpf.Charting
                     if (_circles != null)
                     {
                         int _numberOfArrows = 0;
-                        foreach (object _ddCircle in _circles)
+                        foreach (DrawData _ddCircle in _circles)
                         {
-                            object _ddCircleProxy = null;
+                            DrawData _ddCircleProxy = null;
 
                             // A circle is highlighted when the node state is Circle or when its
                             // position in the array equals m_iArrowIndex. _numberOfArrows counts
@@ -869,7 +869,7 @@ namespace Arction.Wpf.Charting
 
                     if (_connectionLine != null)
                     {
-                        object _ddConnectionLineProxy = null;
+                        DrawData _ddConnectionLineProxy = null;
 
                         // The connection line is highlighted only for the Rectangle attachment
                         // states; the copy is disposed after drawing, as with the triangles.

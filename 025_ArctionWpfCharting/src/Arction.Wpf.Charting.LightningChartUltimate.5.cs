@@ -203,7 +203,7 @@ namespace Arction.Wpf.Charting
 				//Custom geommetry
 				if(series.m_intensityStencil != null)
 				{
-					object stencilData = CreateStencilDrawData(series, dMin, dMax, fClipRectYPixelTT, fClipRectHeight);
+					Arction.RenderingEngine.DrawData stencilData = CreateStencilDrawData(series, dMin, dMax, fClipRectYPixelTT, fClipRectHeight);
 					// When no additive area was loaded, the stencil is first drawn from FZ so the
 					// custom geometry has something to be cleared from. Otherwise the geometry is
 					// cleared from the additive areas already in the stencil.
@@ -602,7 +602,7 @@ namespace Arction.Wpf.Charting
 						m_rd.EnableAntiAlias(series.m_contourLineStyle.m_enumAntiAliasing == LineAntialias.Normal);
 
 						//Contour labels
-						object objCorrectTextStencil = null;
+						Arction.RenderingEngine.DrawData objCorrectTextStencil = null;
 						int iLength = 0;
 						// Contour lines must not be drawn under their labels. When the series has
 						// no additive or subtractive stencil areas, the stencil is filled from FZ
@@ -638,7 +638,7 @@ namespace Arction.Wpf.Charting
 							// items are ignored.
 							if(arrayObject is object[])
 							{
-								foreach(object drawData in (object[])arrayObject)
+								foreach(Arction.RenderingEngine.DrawData drawData in (object[])arrayObject)
 								{
 									m_rd.DrawWithDrawData(drawData);
 								}
@@ -679,7 +679,7 @@ namespace Arction.Wpf.Charting
 					{
 						m_rd.EnableAntiAlias(series.m_contourLineStyle.m_enumAntiAliasing == LineAntialias.Normal);
 						//Contour labels
-						object objCorrectTextStencil = null;
+						Arction.RenderingEngine.DrawData objCorrectTextStencil = null;
 						int iLength = 0;
 						if (series.m_contourLabelsOptions.m_bVisible == true && series.m_listContourLabelsDraw2 != null)
 						{
@@ -709,7 +709,7 @@ namespace Arction.Wpf.Charting
 						}
 						Arction.RenderingEngine.DrawData.DisposeAndNull(ref objCorrectTextStencil);
 
-						foreach(object drawData in series.m_listContourDrawDataView1)
+						foreach(Arction.RenderingEngine.DrawData drawData in series.m_listContourDrawDataView1)
 						{
 							m_rd.DrawWithDrawData(drawData);
 						}
@@ -790,7 +790,7 @@ namespace Arction.Wpf.Charting
 					bool bIgnoreHoles = listData[iST].m_bIgnoreHoles;
 					for(int iHL = 0; iHL < iSizeHoles; iHL++)
 					{
-						object[] arrayDo = listData[iST].m_listRingDrawData[iHL];
+						Arction.RenderingEngine.DrawData[] arrayDo = listData[iST].m_listRingDrawData[iHL];
 						if(arrayDo != null && 0 < arrayDo.Length)
 						{
 							bLoaded = true;
@@ -849,7 +849,7 @@ namespace Arction.Wpf.Charting
 
 					for(int iHL = 0; iHL < iSizeHoles; iHL++)
 					{
-						object[] arrayDo = listData[iST].m_listRingDrawData[iHL];
+						Arction.RenderingEngine.DrawData[] arrayDo = listData[iST].m_listRingDrawData[iHL];
 						if(arrayDo != null && 0 < arrayDo.Length)
 						{
 							bool[] bArraySign = listData[iST].m_listRingSigns[iHL];

@@ -697,7 +697,7 @@ namespace Arction.Wpf.Charting
                             // sweeping mode with intUnitOffsetX above 1.
                             bool storeToVertexBuffer = series.m_lineStyle.m_enumPattern == LinePattern.Solid
                                && (xax.m_enumScrollMode == XAxisScrollMode.Sweeping && intUnitOffsetX > 1);
-                            object vertexBufferData = null;
+                            DrawData vertexBufferData = null;
 
                             //join if more than one data point
                             if (series.ZLB[seriesBufferIndex].L.Count > 1)

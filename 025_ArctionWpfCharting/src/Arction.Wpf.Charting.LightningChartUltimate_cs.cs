@@ -107,17 +107,17 @@ namespace Arction.Wpf.Charting
 					}
 				}
 			}
-			object shadowData = null;
-			object arrowData = null;
-			object arrowData2 = null;
-			object arrowData3 = null;
-			object bodyData = null;
+			Arction.RenderingEngine.DrawData shadowData = null;
+			Arction.RenderingEngine.DrawData arrowData = null;
+			Arction.RenderingEngine.DrawData arrowData2 = null;
+			Arction.RenderingEngine.DrawData arrowData3 = null;
+			Arction.RenderingEngine.DrawData bodyData = null;
 			object borderData = null;
-			object roundedData = null;
-			object handleData1 = null;
-			object handleData2 = null;
+			Arction.RenderingEngine.DrawData roundedData = null;
+			Arction.RenderingEngine.DrawData handleData1 = null;
+			Arction.RenderingEngine.DrawData handleData2 = null;
 			object[] handleDataArray = null;
-			object handleData3 = null;
+			Arction.RenderingEngine.DrawData handleData3 = null;
 			PointFloat center;
 			SizeFloat size;
 			PointFloat textPosition, textAnchor;
@@ -333,7 +333,7 @@ namespace Arction.Wpf.Charting
 					m_rd.SetClipRect((System.Drawing.RectangleF)arrowClipRect);
 					if (handleData1 != null)
 					{
-						object highlighted = null;
+						Arction.RenderingEngine.DrawData highlighted = null;
 						if (annotation.VC == Arction.Wpf.Charting.Annotations.AnnotationBase.c.J || annotation.ZC == Arction.Wpf.Charting.Annotations.AnnotationBase.f.J)
 						{
 							if (annotation.m_mouseHighlight == MouseOverHighlight.Simple)
@@ -361,7 +361,7 @@ namespace Arction.Wpf.Charting
 					m_rd.SetClipRect((System.Drawing.RectangleF)clipRect);
 					if (handleData2 != null)
 					{
-						object highlighted = null;
+						Arction.RenderingEngine.DrawData highlighted = null;
 						if (annotation.VC == Arction.Wpf.Charting.Annotations.AnnotationBase.c.I || annotation.ZC == Arction.Wpf.Charting.Annotations.AnnotationBase.f.I)
 						{
 							if (annotation.m_mouseHighlight == MouseOverHighlight.Simple)
@@ -387,9 +387,9 @@ namespace Arction.Wpf.Charting
 					if (handleDataArray != null)
 					{
 						int handleIndex = 0;
-						foreach (object handle in handleDataArray)
+						foreach (Arction.RenderingEngine.DrawData handle in handleDataArray)
 						{
-							object highlighted = null;
+							Arction.RenderingEngine.DrawData highlighted = null;
 							// && binds tighter than ||, so a handle is highlighted either for
 							// every handle in the array when VC equals c.H, or only for the handle
 							// whose position equals XC when ZC equals f.H.
@@ -419,7 +419,7 @@ namespace Arction.Wpf.Charting
 					}
 					if (handleData3 != null)
 					{
-						object highlighted = null;
+						Arction.RenderingEngine.DrawData highlighted = null;
 						if (annotation.VC == Arction.Wpf.Charting.Annotations.AnnotationBase.c.F || annotation.ZC == Arction.Wpf.Charting.Annotations.AnnotationBase.f.F)
 						{
 							if (annotation.m_mouseHighlight == MouseOverHighlight.Simple)

@@ -134,17 +134,17 @@ namespace Arction.Wpf.Charting
 				PointFloat textBottomRight = annotation.MD;
 
 				//Create annotation range position & text rectangles
-				object shadowStencil = annotation.DC;
-				object arrowLine = annotation.RB;
-				object arrowHead1 = annotation.TB;
-				object arrowHead2 = annotation.VB;
-				object fillStencil = annotation.BC;
+				Arction.RenderingEngine.DrawData shadowStencil = annotation.DC;
+				Arction.RenderingEngine.DrawData arrowLine = annotation.RB;
+				Arction.RenderingEngine.DrawData arrowHead1 = annotation.TB;
+				Arction.RenderingEngine.DrawData arrowHead2 = annotation.VB;
+				Arction.RenderingEngine.DrawData fillStencil = annotation.BC;
 				object border = annotation.XB;
-				object roundedStencil = annotation.ZB;
-				object handle1 = annotation.LC;
-				object handle2 = annotation.HC;
+				Arction.RenderingEngine.DrawData roundedStencil = annotation.ZB;
+				Arction.RenderingEngine.DrawData handle1 = annotation.LC;
+				Arction.RenderingEngine.DrawData handle2 = annotation.HC;
 				object[] handles = annotation.FC;
-				object handle3 = annotation.JC;
+				Arction.RenderingEngine.DrawData handle3 = annotation.JC;
 
 				//Shadow
 				if (annotation.m_shadow.m_bVisible == true)
@@ -308,7 +308,7 @@ namespace Arction.Wpf.Charting
 					//Draw arrowheads
 					if (handle1 != null)
 					{
-						object highlighted = null;
+						Arction.RenderingEngine.DrawData highlighted = null;
 						if (annotation.VC == AnnotationBase.c.J || annotation.ZC == AnnotationBase.f.J)
 						{
 							if (annotation.m_mouseHighlight == MouseOverHighlight.Simple)
@@ -332,7 +332,7 @@ namespace Arction.Wpf.Charting
 					}
 					if (handle2 != null)
 					{
-						object highlighted = null;
+						Arction.RenderingEngine.DrawData highlighted = null;
 						if (annotation.VC == AnnotationBase.c.I || annotation.ZC == AnnotationBase.f.I)
 						{
 							if (annotation.m_mouseHighlight == MouseOverHighlight.Simple)
@@ -358,9 +358,9 @@ namespace Arction.Wpf.Charting
 					if (handles != null)
 					{
 						int handleIndex = 0;
-						foreach (object handle in handles)
+						foreach (Arction.RenderingEngine.DrawData handle in handles)
 						{
-							object highlighted = null;
+							Arction.RenderingEngine.DrawData highlighted = null;
 							// A handle in the list is highlighted when it is the one at index XC,
 							// or when VC is H, which highlights all of them.
 							if (annotation.VC == AnnotationBase.c.H || annotation.XC == handleIndex)
@@ -390,7 +390,7 @@ namespace Arction.Wpf.Charting
 
 					if (handle3 != null)
 					{
-						object highlighted = null;
+						Arction.RenderingEngine.DrawData highlighted = null;
 						if (annotation.VC == AnnotationBase.c.F || annotation.ZC == AnnotationBase.f.F)
 						{
 							if (annotation.m_mouseHighlight == MouseOverHighlight.Simple)

@@ -69,9 +69,9 @@ namespace Arction.Wpf.Charting
                 // stay null and the drawing steps below skip them instead of drawing stale items.
                 axis.YG = null; axis.AH = null;
                 axis.ZG = null; axis.BH = null;
-                object axisDrawData = new object();
-                object firstNibDrawData = new object();
-                object secondNibDrawData = new object();
+                DrawData axisDrawData = null;
+                DrawData firstNibDrawData = null;
+                DrawData secondNibDrawData = null;
 
                 // The label list is refilled for every visible tick. Without clearing it, labels
                 // would pile up on each rebuild.

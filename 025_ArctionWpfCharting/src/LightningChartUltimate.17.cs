@@ -701,7 +701,7 @@ namespace Arction.Wpf.Charting
 
             for (int i=0; i<theSeries.PJB.Length; i++)
             {
-              object drawModifier = theSeries.PJB[i];
+              DrawData drawModifier = theSeries.PJB[i];
               m_rd.DrawWith3DDrawData(drawModifier);					
             }
 

@@ -79,7 +79,7 @@ namespace Arction.Wpf.Charting
                 if (annotationSmith.UC[0])
                     annotationSmith.DGC(-1, -1, 0);
 
-                object plottingPointDrawData = null;
+                Arction.RenderingEngine.DrawData plottingPointDrawData = null;
                 // The clip is set to empty before each annotation, so a clip left from earlier
                 // drawing does not carry over.
                 m_rd.SetClipRect(System.Drawing.RectangleF.Empty);
@@ -88,17 +88,17 @@ namespace Arction.Wpf.Charting
 
                 //Draw geometry (if there is need to leave holes to geometry, use stencil bit)
 
-                object arrowAndImg = null;
-                object spikeWithAnnotationBit = null;
-                object areaSmallWithStencilBit = null;
+                Arction.RenderingEngine.DrawData arrowAndImg = null;
+                Arction.RenderingEngine.DrawData spikeWithAnnotationBit = null;
+                Arction.RenderingEngine.DrawData areaSmallWithStencilBit = null;
                 object geometryAndStencilBit = null;
-                object geometry = null;
-                object shadowGeometry = null;
-                object highLightArrowGeometry = null;
-                object trianlges = null;
-                object trianlgeSelectedT = null;
+                Arction.RenderingEngine.DrawData geometry = null;
+                Arction.RenderingEngine.DrawData shadowGeometry = null;
+                Arction.RenderingEngine.DrawData highLightArrowGeometry = null;
+                Arction.RenderingEngine.DrawData trianlges = null;
+                Arction.RenderingEngine.DrawData trianlgeSelectedT = null;
                 object[] trianlgesSelectedB = null;
-                object trianlgeSelectedR = null;
+                Arction.RenderingEngine.DrawData trianlgeSelectedR = null;
 
                 PointFloat location = annotationSmith.VD;
                 SizeFloat size = annotationSmith.XD;
@@ -335,7 +335,7 @@ namespace Arction.Wpf.Charting
 
                     if (trianlges != null)
                     {
-                        object tempDrawData = null;
+                        Arction.RenderingEngine.DrawData tempDrawData = null;
                         if (annotationSmith.VC == Arction.Wpf.Charting.Annotations.AnnotationBase.c.J || annotationSmith.ZC == Arction.Wpf.Charting.Annotations.AnnotationBase.f.J)
                         {
                             if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Simple)
@@ -366,7 +366,7 @@ namespace Arction.Wpf.Charting
                     }
                     if (trianlgeSelectedT != null)
                     {
-                        object tempDrawData = null;
+                        Arction.RenderingEngine.DrawData tempDrawData = null;
                         if (annotationSmith.VC == Arction.Wpf.Charting.Annotations.AnnotationBase.c.I || annotationSmith.ZC == Arction.Wpf.Charting.Annotations.AnnotationBase.f.I)
                         {
                             if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Simple)
@@ -394,9 +394,9 @@ namespace Arction.Wpf.Charting
                     if (trianlgesSelectedB != null)
                     {
                         int triangleIndex = 0;
-                        foreach (object triangle in trianlgesSelectedB)
+                        foreach (Arction.RenderingEngine.DrawData triangle in trianlgesSelectedB)
                         {
-                            object tempDrawData = null;
+                            Arction.RenderingEngine.DrawData tempDrawData = null;
                             // A bottom handle lights up when VC is c.H, or when XC equals its
                             // position in the array, starting at 0.
                             if (annotationSmith.VC == Arction.Wpf.Charting.Annotations.AnnotationBase.c.H || annotationSmith.XC == triangleIndex)
@@ -427,7 +427,7 @@ namespace Arction.Wpf.Charting
 
                     if (trianlgeSelectedR != null)
                     {
-                        object tempDrawData = null;
+                        Arction.RenderingEngine.DrawData tempDrawData = null;
                         if (annotationSmith.VC == Arction.Wpf.Charting.Annotations.AnnotationBase.c.F || annotationSmith.ZC == Arction.Wpf.Charting.Annotations.AnnotationBase.f.F)
                         {
                             if (annotationSmith.m_mouseHighlight == MouseOverHighlight.Simple)

@@ -648,7 +648,7 @@ namespace Arction.Wpf.Charting
 
                         bool highlighted = polygonSeries.IsHighlighted();
 
-                        object objThresholdHolder = null;
+                        Arction.RenderingEngine.DrawData objThresholdHolder = null;
                         if (polygonSeries.ZKB != null)
                         {
                             objThresholdHolder = VDD(
@@ -710,7 +710,7 @@ namespace Arction.Wpf.Charting
 
                         // Draw border
                         polygonSeries.HB = highlighted;
-                        object objBorderDrawData = null;
+                        Arction.RenderingEngine.DrawData objBorderDrawData = null;
                         if ((drawMode == 0) && polygonSeries.XB != null && polygonSeries.XB.Count > 0 && polygonSeries.XB[polFigureIndex].L.Count > 0)
                         {
                             objBorderDrawData = polygonSeries.XB[polFigureIndex].L[0];

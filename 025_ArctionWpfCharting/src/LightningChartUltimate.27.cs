@@ -160,7 +160,7 @@ namespace Arction.Wpf.Charting
 
                                 if (!bOutsideVisibleRange)
                                 {
-                                    object drawData = null;
+                                    DrawData drawData = null;
                                     if (iDrawPass == 0 && lineColl.QQB != null)
                                     {
                                         foreach (global::A.XH drawDataSet in lineColl.QQB)
@@ -189,7 +189,7 @@ namespace Arction.Wpf.Charting
                                         {
                                             m_rd.ClearStencil(SU, 0);
                                             m_rd.DrawDataAsStencil(FZ);
-                                            object stencilData = VDD(lineColl, visibleMinX, visibleMaxX, fYGraphSegmentTop, fYGraphSegmentHeight);
+                                            DrawData stencilData = VDD(lineColl, visibleMinX, visibleMaxX, fYGraphSegmentTop, fYGraphSegmentHeight);
                                             m_rd.ClearDataFromStencil(stencilData);
                                             Arction.RenderingEngine.DrawData.Dispose(stencilData);
                                         }
@@ -460,7 +460,7 @@ namespace Arction.Wpf.Charting
                     // when every category has points.
                     if (0 < categoryPoints[categoryIndex].Count)
                     {
-                        object cache = null;
+                        DrawData cache = null;
                         // Point shapes take part in mouse interaction only when the map allows it.
                         m_rd.MakeShapeListDrawData(ref cache, categoryPoints[categoryIndex].ToArray(), Charting.ExtensionsClass.YC(pointStyle), !m_viewXY.m_map.m_bMouseInteraction, false, null, 0);
                         CZ.Add(cache);

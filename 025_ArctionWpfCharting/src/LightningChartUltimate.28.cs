@@ -419,7 +419,7 @@ namespace Arction.Wpf.Charting
 			}
 		}
 
-		void PanDrawData(object vertices, float offsetX, float offsetY)
+		void PanDrawData(DrawData vertices, float offsetX, float offsetY)
 		{
 			if (vertices == null || m_rd == null)
 			{

@@ -488,7 +488,7 @@ namespace Arction.Wpf.Charting {
             if (axisX.m_customRectangles.m_customRectangles != null &&
                 0 < axisX.m_customRectangles.m_customRectangles.Count) {
                 hasVisibleCustomTicks = true;
-                object locationForDraw;
+                Arction.RenderingEngine.DrawData locationForDraw;
                 foreach (AxisRange range in axisX.m_customRectangles.m_customRectangles) {
                     locationForDraw = m_rd.MakeRectangleRotatedDrawData(range.m_rectBounds, 0d, System.Drawing.Color.White);
                     m_rd.DrawDataAsStencil(locationForDraw);

@@ -501,7 +501,7 @@ namespace Arction.Wpf.Charting
                                 m_rd.SetClipRect(new RectangleF(QZ, RZ, axisWidth, JS - RZ - TZ));
 
                             // Stripe fill and both edge colours all use the axis grid colour.
-                            object stripData = m_rd.MakeRectListDrawData(HZ.ToArray(), axis.m_colorGrid, axis.m_colorGrid, global::Arction.RenderingDefinitions.Direction.Up, 0, axis.m_colorGrid);
+                            Arction.RenderingEngine.DrawData stripData = m_rd.MakeRectListDrawData(HZ.ToArray(), axis.m_colorGrid, axis.m_colorGrid, global::Arction.RenderingDefinitions.Direction.Up, 0, axis.m_colorGrid);
                             m_rd.DrawWithDrawData(stripData);
                             m_rd.SetClipRect(oldClip);
                             DrawData.Dispose(stripData);
@@ -538,7 +538,7 @@ namespace Arction.Wpf.Charting
                         if (global::A.VH.O(segment, null))
                         {
                             //If scalebreaks used then use stencil to clip out breaks
-                            object minorStencil = m_rd.MakeRectangleRotatedDrawData(segment.J, 0, Color.White);
+                            Arction.RenderingEngine.DrawData minorStencil = m_rd.MakeRectangleRotatedDrawData(segment.J, 0, Color.White);
                             m_rd.DrawDataAsStencil(minorStencil);
                             DrawData.DisposeAndNull(ref minorStencil);
                         }
@@ -585,7 +585,7 @@ namespace Arction.Wpf.Charting
                         if (global::A.VH.O(segment, null))
                         {
                             //If scalebreaks used then use stencil to clip out breaks
-                            object majorStencil = m_rd.MakeRectangleRotatedDrawData(segment.J, 0, Color.White);
+                            Arction.RenderingEngine.DrawData majorStencil = m_rd.MakeRectangleRotatedDrawData(segment.J, 0, Color.White);
                             m_rd.DrawDataAsStencil(majorStencil);
                             DrawData.DisposeAndNull(ref majorStencil);
                         }
@@ -600,7 +600,7 @@ namespace Arction.Wpf.Charting
                         if (global::A.VH.O(segment, null))
                         {
                             //If scalebreaks used then use stencil to clip out breaks
-                            object secondaryStencil = m_rd.MakeRectangleRotatedDrawData(segment.J, 0, Color.White);
+                            Arction.RenderingEngine.DrawData secondaryStencil = m_rd.MakeRectangleRotatedDrawData(segment.J, 0, Color.White);
                             m_rd.DrawDataAsStencil(secondaryStencil);
                             DrawData.DisposeAndNull(ref secondaryStencil);
                         }
@@ -654,7 +654,7 @@ namespace Arction.Wpf.Charting
                     stencilRect.Height = LS;
 
                     //If scalebreaks used then use stencil to clip out breaks
-                    object axisStencil = m_rd.MakeRectangleRotatedDrawData(stencilRect, 0, Color.White);
+                    Arction.RenderingEngine.DrawData axisStencil = m_rd.MakeRectangleRotatedDrawData(stencilRect, 0, Color.White);
                     m_rd.DrawDataAsStencil(axisStencil);
                     DrawData.DisposeAndNull(ref axisStencil);
                 }

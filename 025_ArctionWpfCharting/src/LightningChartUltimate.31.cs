@@ -128,7 +128,7 @@ namespace Arction.Wpf.Charting
 					}
 					xStart += sbDLSpacing;
 				}
-				object scaleBreakDD = m_rd.MakeLineDrawData(points, true, scaleBreak.m_lineStyle.m_fWidth,
+				DrawData scaleBreakDD = m_rd.MakeLineDrawData(points, true, scaleBreak.m_lineStyle.m_fWidth,
 					scaleBreak.m_lineStyle.m_enumPattern, scaleBreak.m_lineStyle.m_iPatternScale, scaleBreak.m_lineStyle.m_enumAntiAliasing
 					, scaleBreak.m_lineStyle.JBB, scaleBreak.m_lineStyle.KBB, false, false);
 

@@ -255,7 +255,7 @@ namespace Arction.Wpf.Charting
 							//[Series Paging 2D]
 							if (iIndex == 0)
 							{
-								object rd_DrawData = null;
+								DrawData rd_DrawData = null;
 
 								// The page index selects which per-page draw-data entry is
 								// combined, shifted and stored for this frame.
@@ -282,7 +282,7 @@ namespace Arction.Wpf.Charting
 								}
 
 								//Mask Data Low									
-								object rd_MaskLow = null;
+								DrawData rd_MaskLow = null;
 								// The low mask exists only when m_vertexesMaskHigh is set. A null
 								// mask skips every stencil cut below.
 								if (series.m_vertexesMaskHigh != null)
@@ -488,7 +488,7 @@ namespace Arction.Wpf.Charting
 										//Vertex buffers are used only with solid line in sweeping mode
 										bool lowLineVisibleBell_3 = series.m_lineStyle.m_enumPattern == LinePattern.Solid &&
 											(_axisX.m_enumScrollMode == XAxisScrollMode.Sweeping && _iViewIndex > 1);
-										object vboMaskGeometry_5 = null;
+										DrawData vboMaskGeometry_5 = null;
 
 										if (series.m_drawDataLowLineHXListP != null && series.m_drawDataLowLineHXListP.Count > 0 && series.m_drawDataLowLineHXListP[seriesPageIndex].m_listVertices.Count > 0)
 										{
@@ -615,8 +615,8 @@ namespace Arction.Wpf.Charting
 								{
 									// Points are shifted by m_fLocalShiftAmountX, not the
 									// m_fShiftAmountX used for areas and lines.
-									object low_DrawData = null;
-									object high_DrawData = null;
+									DrawData low_DrawData = null;
+									DrawData high_DrawData = null;
 
 									if (_axisX.m_enumScrollMode == XAxisScrollMode.Scrolling)
 									{
@@ -717,7 +717,7 @@ namespace Arction.Wpf.Charting
 							{
 								/////////////////// iIndex > 0 execute here /////////////////////////
 
-								object rd_MaskLow = null;
+								DrawData rd_MaskLow = null;
 								// Segments other than 0 have no paging or scrolling shift. They
 								// combine the plain draw-data lists.
 								if (series.m_vertexesMaskHigh != null)
@@ -726,7 +726,7 @@ namespace Arction.Wpf.Charting
 								}
 
 								//Area Color Filling
-								object rd_DrawData = null;
+								DrawData rd_DrawData = null;
 								
 
 								//m_drawDataHighArea MUST have "Combine= true"
@@ -836,7 +836,7 @@ namespace Arction.Wpf.Charting
 									}
 
 									//High Points
-									object drdHi = m_rd.CombineDrawData(series.m_drawDataHighPointList, false, true);
+									DrawData drdHi = m_rd.CombineDrawData(series.m_drawDataHighPointList, false, true);
 									if (drdHi != null)
 									{
 										series.m_drawDataHighPointList.Add(drdHi);

@@ -490,7 +490,7 @@ namespace Arction.Wpf.Charting
 
                                     if (highlightLow != null)
                                     {
-                                        object lowDrawData = null;
+                                        DrawData lowDrawData = null;
                                         m_rd.MakeShapeListDrawData(ref lowDrawData, lowPoints, ExtensionsClass.YC(highlightLow), !series.m_bMouseInteraction, false, colorData.A, coloringTarget);
                                         if (dataSetIndex == 0)
                                         {
@@ -503,7 +503,7 @@ namespace Arction.Wpf.Charting
                                     }
                                     if (highlightHigh != null)
                                     {
-                                        object highDrawData = null;
+                                        DrawData highDrawData = null;
                                         m_rd.MakeShapeListDrawData(ref highDrawData, highPoints, ExtensionsClass.YC(highlightHigh), !series.m_bMouseInteraction, false, colorData.C, coloringTarget);
                                         if (dataSetIndex == 0)
                                         {
@@ -530,7 +530,7 @@ namespace Arction.Wpf.Charting
 
                                     if (lowStyle != null)
                                     {
-                                        object lowDrawData = null;
+                                        DrawData lowDrawData = null;
                                         m_rd.MakeShapeListDrawData(ref lowDrawData, lowPoints, ExtensionsClass.YC(lowStyle), !series.m_bMouseInteraction, false, pointColors, coloringTarget);
                                         if (dataSetIndex == 0)
                                         {
@@ -543,7 +543,7 @@ namespace Arction.Wpf.Charting
                                     }
                                     if (highStyle != null)
                                     {
-                                        object highDrawData = null;
+                                        DrawData highDrawData = null;
                                         m_rd.MakeShapeListDrawData(ref highDrawData, highPoints, ExtensionsClass.YC(highStyle), !series.m_bMouseInteraction, false, pointColors, coloringTarget);
                                         if (dataSetIndex == 0)
                                         {

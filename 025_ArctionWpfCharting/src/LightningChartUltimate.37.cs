@@ -157,7 +157,7 @@ namespace Arction.Wpf.Charting
 						// OUD runs again here with the refresh rect even if it already ran during
 						// collection.
 						barChart.OUD((RectangleF)refreshRect);
-						object stencilShapeData = null;
+						DrawData stencilShapeData = null;
 
 						bool needUseBarStencil = barChart.ZKB != null;
 						if (needUseBarStencil)
@@ -283,7 +283,7 @@ namespace Arction.Wpf.Charting
 					{
 						var barChart = listYAxesCharts[barCounter];
 
-						object stencilShapeData = null;
+						DrawData stencilShapeData = null;
 						bool needUseBarStencil = barChart.ZKB != null;
 						if (needUseBarStencil)
 						{
@@ -948,7 +948,7 @@ namespace Arction.Wpf.Charting
 							RectangleF saveRefreshRect = batchLabelClippingRects[i2];
 
 
-							object stencilShapeData = null;
+							DrawData stencilShapeData = null;
 							bool needUseBarStencil = barChart.ZKB != null;
 							if (needUseBarStencil)
 							{

@@ -151,7 +151,7 @@ namespace Arction.Wpf.Charting
                     // This gives the same values as for axisY, because only series whose NB is
                     // axisY were added to listSeries.
                     barSeries.NB.GetGraphSegmentTopAndHeight(out fSegmentTop, out fSegmentHeight);
-                    object drawData = null;
+                    DrawData drawData = null;
                     bool hasBarClipping = barSeries.ZKB != null;
                     if (hasBarClipping)
                         drawData = this.VDD(barSeries, dMin, dMax, fSegmentTop, fSegmentHeight);
@@ -206,7 +206,7 @@ namespace Arction.Wpf.Charting
                                         // the clip rectangle, and then VDD's draw data is cleared
                                         // from it. Swapping the two calls would overwrite the
                                         // cleared area.
-                                        object stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { rect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
+                                        DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { rect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
                                         this.m_rd.DrawDataAsStencil(stencilDrawData);
                                         this.m_rd.ClearDataFromStencil(drawData);
                                         DrawData.Dispose(stencilDrawData);
@@ -217,7 +217,7 @@ namespace Arction.Wpf.Charting
                                     this.m_rd.SetClipRect(graphRect);
                                     if (hasBarClipping)
                                     {
-                                        object stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { graphRect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
+                                        DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { graphRect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
                                         this.m_rd.DrawDataAsStencil(stencilDrawData);
                                         this.m_rd.ClearDataFromStencil(drawData);
                                         DrawData.Dispose(stencilDrawData);
@@ -229,7 +229,7 @@ namespace Arction.Wpf.Charting
                                 this.m_rd.SetClipRect(graphRect);
                                 if (hasBarClipping)
                                 {
-                                    object stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { graphRect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
+                                    DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { graphRect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
                                     this.m_rd.DrawDataAsStencil(stencilDrawData);
                                     this.m_rd.ClearDataFromStencil(drawData);
                                     DrawData.Dispose(stencilDrawData);
@@ -265,7 +265,7 @@ namespace Arction.Wpf.Charting
 
                         barSeries.NB.GetGraphSegmentTopAndHeight(out fSegmentTop, out fSegmentHeight);
 
-                        object drawData = null;
+                        DrawData drawData = null;
                         bool hasBarClipping = barSeries.ZKB != null;
                         if (hasBarClipping)
                             drawData = VDD(barSeries, dMin, dMax, fSegmentTop, fSegmentHeight);
@@ -356,7 +356,7 @@ namespace Arction.Wpf.Charting
                                             // fill pass it is built from the bar rectangles plus
                                             // border width, not from the clip rectangle.
                                             this.m_rd.ClearStencil(this.SU, 0);
-                                            object stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
+                                            DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
                                             this.m_rd.DrawDataAsStencil(stencilDrawData);
                                             this.m_rd.ClearDataFromStencil(drawData);
                                             DrawData.Dispose(stencilDrawData);
@@ -368,7 +368,7 @@ namespace Arction.Wpf.Charting
                                         if (hasBarClipping)
                                         {
                                             this.m_rd.ClearStencil(this.SU, 0);
-                                            object stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
+                                            DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
                                             this.m_rd.DrawDataAsStencil(stencilDrawData);
                                             this.m_rd.ClearDataFromStencil(drawData);
                                             DrawData.Dispose(stencilDrawData);
@@ -381,7 +381,7 @@ namespace Arction.Wpf.Charting
                                     if (hasBarClipping)
                                     {
                                         this.m_rd.ClearStencil(this.SU, 0);
-                                        object stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
+                                        DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
                                         this.m_rd.DrawDataAsStencil(stencilDrawData);
                                         this.m_rd.ClearDataFromStencil(drawData);
                                         DrawData.Dispose(stencilDrawData);

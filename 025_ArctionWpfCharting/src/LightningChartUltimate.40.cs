@@ -481,7 +481,7 @@ namespace Arction.Wpf.Charting
 							}
                             // The up tick runs from near the bottom on the left to rowY + 9 on the
                             // right. The down tick further on runs the opposite way.
-                            object lineDataUp = m_rd.MakeLineDrawData(new PointFloat[]{
+                            DrawData lineDataUp = m_rd.MakeLineDrawData(new PointFloat[]{
                                     new PointFloat(x - 3, rowY + iconHeight - 6),
                                     new PointFloat(x, rowY + iconHeight - 6),
                                     new PointFloat(x + 1, rowY + 9),
@@ -508,7 +508,7 @@ namespace Arction.Wpf.Charting
 
                             // This mirrors the up tick: high on the left at rowY + 3, low on the
                             // right.
-                            object lineDataDown = m_rd.MakeLineDrawData(new PointFloat[]{
+                            DrawData lineDataDown = m_rd.MakeLineDrawData(new PointFloat[]{
                                     new PointFloat(x2 - 3, rowY + 3),
                                     new PointFloat(x2, rowY + 3),
                                     new PointFloat(x2 + 1, rowY + iconHeight - 6),
@@ -612,7 +612,7 @@ namespace Arction.Wpf.Charting
                         // state is restored only after the points are drawn.
                         bool aa = m_rd.AntiAliasActive();
                         m_rd.EnableAntiAlias(true);
-                        object outData = m_rd.MakeTriangleDrawData(pf, ColorArray, false);
+                        DrawData outData = m_rd.MakeTriangleDrawData(pf, ColorArray, false);
                         m_rd.DrawWithDrawData(outData);
                         // The triangle data is rebuilt on every call and disposed immediately.
                         DrawData.Dispose(outData);
@@ -926,7 +926,7 @@ namespace Arction.Wpf.Charting
 
                             bool aa = m_rd.AntiAliasActive();
                             m_rd.EnableAntiAlias(true);
-                            object outData = m_rd.MakeTriangleDrawData(pf, ColorArray, false);
+                            DrawData outData = m_rd.MakeTriangleDrawData(pf, ColorArray, false);
                             m_rd.DrawWithDrawData(outData);
                             DrawData.Dispose(outData);
 

@@ -323,7 +323,7 @@ namespace Arction.Wpf.Charting
                 RectangleF savedClip = this.m_rd.GetClipRect();
                 Arction.RenderingEngine.IRenderingEngine engine = this.m_rd;
 
-                object drawData;
+                Arction.RenderingEngine.DrawData drawData;
                 Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[8];
 
                 // The top and bottom edges reach half a border width past the left and right
@@ -392,7 +392,7 @@ namespace Arction.Wpf.Charting
             }
             if (drawDataList != null)
             {
-                object combined = this.m_rd.CombineDrawData(drawDataList, false, true);
+                Arction.RenderingEngine.DrawData combined = this.m_rd.CombineDrawData(drawDataList, false, true);
                 this.m_rd.DrawWithDrawData(combined);
                 Arction.RenderingEngine.DrawData.Dispose(combined);
             }
@@ -461,7 +461,7 @@ namespace Arction.Wpf.Charting
             }
             if (drawDataList != null)
             {
-                object combined = this.m_rd.CombineDrawData(drawDataList, false, true);
+                Arction.RenderingEngine.DrawData combined = this.m_rd.CombineDrawData(drawDataList, false, true);
                 this.m_rd.DrawWithDrawData(combined);
                 Arction.RenderingEngine.DrawData.Dispose(combined);
             }

@@ -585,7 +585,7 @@ namespace Arction.Wpf.Charting
 			points[7] = new Arction.RenderingDefinitions.PointFloat(rectGraph.Right - fPixelOffset, rectGraph.Bottom - fPixelOffset);
 
 			m_rd.EnableAntiAlias(false);
-			object drawData = m_rd.MakeLineDrawData(points, true, 1f, Arction.RenderingDefinitions.LinePattern.Solid, 1,
+			Arction.RenderingEngine.DrawData drawData = m_rd.MakeLineDrawData(points, true, 1f, Arction.RenderingDefinitions.LinePattern.Solid, 1,
 				Arction.RenderingDefinitions.LineAntialias.None, m_viewXY.m_tbMarginBorder.m_Color.ToArgb(),
 				Arction.RenderingDefinitions.LineJointMitering.None, true, false);
 			m_rd.DrawWithDrawData(drawData);
