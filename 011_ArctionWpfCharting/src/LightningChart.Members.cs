@@ -681,6 +681,32 @@ namespace Arction.Wpf.Charting
             return value < 0 ? 0 : value > 255 ? 255 : value;
         }
 
+        /// <summary>A theme's preset colours for count items: the theme series colours in turn.</summary>
+        internal List<ColorRD> GetPresetColors(ThemeBasics theme, int count)
+        {
+            List<ColorRD> colors = new List<ColorRD>(count);
+            for (int i = 0; i < count; i++)
+            {
+                colors.Add(DefaultColors.ThemeLineSeriesColors[i % DefaultColors.ThemeLineSeriesColors.Length]);
+            }
+            return colors;
+        }
+
+        /// <summary>
+        /// Colours generated from a theme's hue, saturation and strength for count items: hues spread evenly round the
+        /// colour circle from the master hue; a theme that is not multi-coloured gives every item its one colour.
+        /// </summary>
+        internal List<ColorRD> GetGeneratedColors(ThemeBasics theme, int count, ColorRD singleColor)
+        {
+            List<ColorRD> colors = new List<ColorRD>(count);
+            for (int i = 0; i < count; i++)
+            {
+                double hue = (theme.MasterHueDeg + 360.0 * i / count) % 360.0;
+                colors.Add(theme.MultiColorSeries ? (ColorRD)ChartTools.ColorHSVA(hue, theme.ColorSaturation, theme.ColorStrength, 1) : singleColor);
+            }
+            return colors;
+        }
+
         #endregion
     
         #region State read by the chart's classes under their names

@@ -147,13 +147,13 @@ namespace Arction.Wpf.Charting
         {
             return default(A.QC);
         }
-        internal object CreateStencilClearingData(Band p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(Band p0, double p1, double p2, float p3, float p4)
         {
-            return default(object);
+            return null;
         }
-        internal object CreateStencilDrawData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilDrawData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
         {
-            return default(object);
+            return null;
         }
         internal void DAD()
         {
@@ -307,17 +307,9 @@ namespace Arction.Wpf.Charting
             p5 = default(int[]);
             return default(Arction.RenderingDefinitions.PointFloat[]);
         }
-        internal object GetGeneratedColors(ThemeBasics p0, object p1, Arction.RenderingDefinitions.ColorRD p2)
-        {
-            return default(object);
-        }
         internal Arction.RenderingDefinitions.PointFloat GetPositionCoordinatesForTitle(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
         {
             return default(Arction.RenderingDefinitions.PointFloat);
-        }
-        internal object GetPresetColors(ThemeBasics p0, object p1)
-        {
-            return default(object);
         }
         internal SharpDX.Vector3[] GetSeriesBoundingBoxMouseMoveVertices()
         {
@@ -454,9 +446,9 @@ namespace Arction.Wpf.Charting
         internal void OnRenderTargetChanged()
         {
         }
-        internal object PIMakeClearData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData PIMakeClearData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
         {
-            return default(object);
+            return null;
         }
         internal int PZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2, double p3, double p4)
         {
@@ -632,9 +624,9 @@ namespace Arction.Wpf.Charting
         internal void VCD()
         {
         }
-        internal object VDD(BarSeries p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData VDD(BarSeries p0, double p1, double p2, float p3, float p4)
         {
-            return default(object);
+            return null;
         }
         internal void VVC(Views.ViewRound.LegendBoxRound p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref object p21)
         {
@@ -669,9 +661,9 @@ namespace Arction.Wpf.Charting
         internal void WpfDraw3DDataCursorsOutsideContainer(object p0, PointFloat p1, bool p2)
         {
         }
-        internal object WpfGetLights(View3D p0)
+        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
         {
-            return default(object);
+            return null;
         }
         internal void WpfPrepare3DRendering()
         {
@@ -743,9 +735,9 @@ namespace Arction.Wpf.Charting
         internal void _DesignerMode()
         {
         }
-        internal object _GetMaskLow(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData _GetMaskLow(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
         {
-            return default(object);
+            return null;
         }
         internal void _InfoArea_CreateLabel()
         {
