@@ -1053,7 +1053,14 @@ namespace Arction.RenderingDefinitions
 		Jpg = 0x02,
 		Png = 0x03,
 		Tif = 0x04,
-		Wmf = 0x05
+		Wmf = 0x05,
+		// The WPF chart's spellings (its bitmap data saves with the WPF encoders in this order).
+		BSF_Bmp = Bmp,
+		BSF_Gif = Gif,
+		BSF_Jpeg = Jpg,
+		BSF_Png = Png,
+		BSF_Tiff = Tif,
+		BSF_Wmp = Wmf
 	}
 
 	/// <summary>

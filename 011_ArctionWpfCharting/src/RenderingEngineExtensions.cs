@@ -1,0 +1,59 @@
+// Written from its callers: the chart's classes ask the rendering engine (m_rd) to measure a GDI+ text and to make a
+// texture of a GDI+ image; 006's engine takes neither (it measures its own fonts and takes bitmap data). These measure
+// with GDI+ and hand the image's pixels to the engine as bitmap data.
+using System.Drawing;
+using System.IO;
+using Arction.RenderingEngine;
+
+namespace Arction.Wpf.Charting
+{
+    internal static class RenderingEngineExtensions
+    {
+        static readonly object s_measureLock = new object();
+        static Bitmap s_measureBitmap;
+        static Graphics s_measureGraphics;
+
+        /// <summary>The pixel rectangle (at the origin) a text takes in a GDI+ font.</summary>
+        internal static Rectangle MeasureText(this IRenderingEngine engine, string text, Font font)
+        {
+            if (string.IsNullOrEmpty(text) || font == null)
+            {
+                return Rectangle.Empty;
+            }
+            lock (s_measureLock)
+            {
+                if (s_measureGraphics == null)
+                {
+                    s_measureBitmap = new Bitmap(1, 1);
+                    s_measureGraphics = Graphics.FromImage(s_measureBitmap);
+                }
+                SizeF size = s_measureGraphics.MeasureString(text, font);
+                return Rectangle.Ceiling(new RectangleF(0, 0, size.Width, size.Height));
+            }
+        }
+
+        /// <summary>The axes' name of MeasureText.</summary>
+        internal static Rectangle FJ(this IRenderingEngine engine, string text, Font font)
+        {
+            return MeasureText(engine, text, font);
+        }
+
+        /// <summary>
+        /// A texture of a GDI+ image at an alpha level (0..255); -1 without an image. The callers' last argument is
+        /// always false.
+        /// </summary>
+        internal static int CreateTexture(this IRenderingEngine engine, Image image, int alphaLevel, bool p2)
+        {
+            if (image == null)
+            {
+                return -1;
+            }
+            using (MemoryStream stream = new MemoryStream())
+            {
+                image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                stream.Position = 0;
+                return engine.CreateTexture(new WpfBitmapData(stream), alphaLevel);
+            }
+        }
+    }
+}
