@@ -14,5 +14,11 @@ namespace Arction.Wpf.Charting
         {
             this.Image = image;
         }
+
+        // Written from the texture base it derives from: the copy holds the same image.
+        public override TextureUVBase ShallowCopy()
+        {
+            return new ImageTexture(Image);
+        }
     }
 }

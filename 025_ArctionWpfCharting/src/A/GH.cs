@@ -2,6 +2,7 @@ global using TitleLocationInfo = A.GH;
 
 // Written from its callers (the chart's title placement; 011 names it TitleLocationInfo): where a view title goes.
 using Arction.Wpf.Charting;
+using Arction.RenderingDefinitions;
 
 namespace A
 {
