@@ -151,7 +151,8 @@ namespace Arction.Wpf.Charting
         internal bool LV;
         internal object lvgvj;
         internal object lvgvk;
-        internal object LX;
+        /// <summary>The legend box arranger (025 creates it as A.HK; 011 names it wteku).</summary>
+        internal global::A.HK LX;
         internal List<AnnotationXY> LZ = new List<AnnotationXY>();
         /// <summary>025's name of the AfterRendering handlers (kept in GY).</summary>
         internal AfterRenderingEventHandler m_actionEventAfterRenderingXaml
@@ -343,7 +344,7 @@ namespace Arction.Wpf.Charting
         internal float wteik;
         internal int wteja;
         internal bool wtejd;
-        internal object wteku;
+        internal nhven wteku { get { return LX; } }
         internal bool wtekv;
         internal bool wtelk;
         internal bool wtelq;
