@@ -404,12 +404,12 @@ namespace Arction.Wpf.Charting
                             colorHighlightMarker = UR;
                         }
         
-                        symbolData.m_color1 = Arction.ExtensionsClass.CalculateGradient(symbolData.m_color1, colorHighlightMarker, 50);
+                        symbolData.m_color1 = ExtensionsClass.CalculateGradient(symbolData.m_color1, colorHighlightMarker, 50);
 
-                        symbolData.m_color2 = Arction.ExtensionsClass.CalculateGradient(symbolData.m_color2, colorHighlightMarker, 50);
-                        symbolData.m_color3 = Arction.ExtensionsClass.CalculateGradient(symbolData.m_color3, colorHighlightMarker, 50);
-                        symbolData.m_colorOutline = Arction.ExtensionsClass.CalculateGradient(symbolData.m_colorOutline, colorHighlightMarker, 50);
-                        symbolData.m_colorBitmapTint = Arction.ExtensionsClass.CalculateGradient(symbolData.m_colorBitmapTint, colorHighlightMarker, 50);
+                        symbolData.m_color2 = ExtensionsClass.CalculateGradient(symbolData.m_color2, colorHighlightMarker, 50);
+                        symbolData.m_color3 = ExtensionsClass.CalculateGradient(symbolData.m_color3, colorHighlightMarker, 50);
+                        symbolData.m_colorOutline = ExtensionsClass.CalculateGradient(symbolData.m_colorOutline, colorHighlightMarker, 50);
+                        symbolData.m_colorBitmapTint = ExtensionsClass.CalculateGradient(symbolData.m_colorBitmapTint, colorHighlightMarker, 50);
 
 
                         PointShapeData dd = ExtensionsClass.ConstructPointShapeData(symbolData, shape, eventMarker.SymbolTextureID);
