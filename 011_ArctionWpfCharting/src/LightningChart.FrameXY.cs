@@ -152,6 +152,30 @@ namespace Arction.Wpf.Charting
             RenderStaticXMajorGrid(axis);
         }
 
+        /// <summary>The map of the XY view under the series: every map layer through the engine (025's step).</summary>
+        internal void RenderMapFloor()
+        {
+            RenderAllMapLayers();
+        }
+
+        /// <summary>011's name of RenderMapFloor.</summary>
+        internal void renderMapAll()
+        {
+            RenderAllMapLayers();
+        }
+
+        /// <summary>Before the map is drawn: its layers are reset after an axis was inverted.</summary>
+        internal void prepareMapMemory()
+        {
+            PrepareMapToRendering();
+        }
+
+        /// <summary>The map's draw data, computed again where needed.</summary>
+        internal void renderMapLayers()
+        {
+            PrepareMapToRendering_DoWork();
+        }
+
         /// <summary>011's name of RenderStaticXGridMinor.</summary>
         internal void drawStaticSeriesDisplacedXGridNow(AxisX axis)
         {

@@ -522,9 +522,6 @@ namespace Arction.Wpf.Charting
         {
             p14 = default(bool);
         }
-        internal void RenderMapFloor()
-        {
-        }
         internal void RenderTriggeringAxesItems()
         {
         }
@@ -1080,16 +1077,7 @@ namespace Arction.Wpf.Charting
         internal void prepareChartAreaBorderColorRectangles()
         {
         }
-        internal void prepareMapMemory()
-        {
-        }
         internal void prepareScrollingDataContainers()
-        {
-        }
-        internal void renderMapAll()
-        {
-        }
-        internal void renderMapLayers()
         {
         }
         internal void renderMapWithIntensitySeries(bool p0)
