@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Line drawing parameters.")]
-    public class LineStyle : ChartNode
+    public partial class LineStyle : ChartNode
     {
         #region Fields (6) 
         internal LineAntialias m_enumAntiAliasing;
