@@ -20,7 +20,7 @@ namespace Arction.Wpf.Charting
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Shape style.")]
-	public class PointShapeStyleBase<SHAPE> : ChartNode
+	public partial class PointShapeStyleBase<SHAPE> : ChartNode
 	{
 		#region fields
 
