@@ -22,7 +22,7 @@ namespace Arction.Wpf.Charting
     [Serializable()]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Fill class that can be applied to a rectangle.")]
-    public class Fill : ChartNode
+    public partial class Fill : ChartNode
         {
 
         #region Variables
