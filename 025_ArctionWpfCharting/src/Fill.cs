@@ -390,7 +390,7 @@ namespace Arction.Wpf.Charting
 	[ Serializable() ]
 	[ Description ("Border class.") ]
 	[ TypeConverter( typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter)) ]
-	public class Border : ChartNode
+	public partial class Border : ChartNode
 	{
 		#region Constructors.
 
