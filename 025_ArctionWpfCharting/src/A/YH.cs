@@ -49,5 +49,21 @@ namespace A
         /// <summary>Image width and height in pixels.</summary>
         internal int CB;
         internal int DB;
+
+        // 025's event marker drawing reads the style under these names.
+        internal int m_iWidth { get { return (int)A; } set { A = value; } }
+        internal int m_iHeight { get { return (int)C; } set { C = value; } }
+        internal Color m_color1 { get { return F; } set { F = value; } }
+        internal Color m_color2 { get { return H; } set { H = value; } }
+        internal Color m_color3 { get { return I; } set { I = value; } }
+        internal Color m_colorOutline { get { return O; } set { O = value; } }
+        internal Color m_colorBitmapTint { get { return U; } set { U = value; } }
+        internal float m_fOutlineWidth { get { return M; } set { M = value; } }
+        internal float m_fOutlineBrushWidth { get { return BB; } set { BB = value; } }
+        internal Shape m_shape { get { return P; } set { P = value; } }
+        internal Image m_bitmap { get { return Q; } set { Q = value; } }
+        /// <summary>The image's alpha level as the texture is made with it.</summary>
+        internal int m_TextureFormat { get { return T; } set { T = value; } }
+        internal bool m_bAntiAlias { get { return V; } set { V = value; } }
     }
 }
