@@ -1,8 +1,10 @@
-// Written from its callers: the chart's classes ask the rendering engine (m_rd) to measure a GDI+ text and to make a
-// texture of a GDI+ image; 006's engine takes neither (it measures its own fonts and takes bitmap data). These measure
-// with GDI+ and hand the image's pixels to the engine as bitmap data.
+// Written from its callers: the chart's classes ask the rendering engine (m_rd) to measure a GDI+ text, to make a
+// texture of a GDI+ image and to draw transparent 3D surfaces without ordering; 006's engine takes none of these (it
+// measures its own fonts, takes bitmap data, and has render states only). These measure with GDI+, hand the image's
+// pixels to the engine as bitmap data, and set the depth writes around the transparent surfaces.
 using System.Drawing;
 using System.IO;
+using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
 namespace Arction.Wpf.Charting
@@ -54,6 +56,33 @@ namespace Arction.Wpf.Charting
                 stream.Position = 0;
                 return engine.CreateTexture(new WpfBitmapData(stream), alphaLevel);
             }
+        }
+
+        /// <summary>
+        /// Before transparent surfaces drawn without ordering (shader approximation): they blend and write no depth, so
+        /// none hides another. Without the approximation the states stay as the caller sets them.
+        /// </summary>
+        internal static void PrepareRenderWithBlendOIT(this IRenderingEngine engine, RectangleRD area, bool shaderApproximation)
+        {
+            if (shaderApproximation)
+            {
+                engine.SetRenderState(RenderState.AlphaBlendEnable, true);
+                engine.SetRenderState(RenderState.ZWriteEnable, false);
+            }
+        }
+
+        /// <summary>After the transparent surfaces: depth writes on again.</summary>
+        internal static void RestoreFromBlendOITRendering(this IRenderingEngine engine)
+        {
+            engine.SetRenderState(RenderState.ZWriteEnable, true);
+        }
+
+        /// <summary>
+        /// Transparent triangles ordered from the camera: the engine draws draw data in the order it holds its
+        /// triangles and offers no reordering, so they are drawn as they are.
+        /// </summary>
+        internal static void Order3DTriangles(this IRenderingEngine engine, DrawData triangles, SharpDX.Vector3 cameraLocation)
+        {
         }
     }
 }
