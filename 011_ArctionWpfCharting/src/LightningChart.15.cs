@@ -264,7 +264,7 @@ namespace Arction.Wpf.Charting
 				|| wtemb != centerY
 				)
 			{
-				PointFloat[] circleOutlinePointsArray = null;
+				Arction.RenderingDefinitions.PointFloat[] circleOutlinePointsArray = null;
 				RectangleRD bbox = new RectangleRD();
 				m_rd.MakeCircleSectorDrawData(center, centerX, centerY, 0, 0, radius, ColorRD.White, ColorRD.White, radius,
 					ref circleOutlinePointsArray, ref bbox, ref wtelx);

@@ -223,7 +223,7 @@ namespace Arction.Wpf.Charting
                                 _LineIntersectionTest(coordsCurve, intersectA, minX, maxY, maxX, minY))
                             {
 
-                                PointFloat[] coordsCurveInPixels = null;
+                                Arction.RenderingDefinitions.PointFloat[] coordsCurveInPixels = null;
 
                                 // Inside a rebuild drawdataF1 has just been set to null, so this
                                 // conversion always runs here.
@@ -376,7 +376,7 @@ namespace Arction.Wpf.Charting
                     fXmax = float.MinValue;
                     fYmax = float.MinValue;
 
-                    PointFloat[] coordsInPixels = m_viewXY.PointFromViewXYToClient(pointsPixCoords, prmfZoomX, prmfZoomY,
+                    Arction.RenderingDefinitions.PointFloat[] coordsInPixels = m_viewXY.PointFromViewXYToClient(pointsPixCoords, prmfZoomX, prmfZoomY,
                         prmdMinX, prmdMaxX, prmAxisX, prmAxisY);
 
 

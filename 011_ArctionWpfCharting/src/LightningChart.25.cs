@@ -768,7 +768,7 @@ namespace Arction.Wpf.Charting
 
 					if (majorTickDrawDatas[axisOrderIndex] == null)
 					{
-						PointFloat[] majorTickLinePoints = ClipTickPoints(arrPoints, context.PlotLeft, context.PlotRight);
+						Arction.RenderingDefinitions.PointFloat[] majorTickLinePoints = ClipTickPoints(arrPoints, context.PlotLeft, context.PlotRight);
 						if (axis.m_bCustomTicksEnabled)
 						{
 							m_rd.MakeLineDrawData(majorTickLinePoints, true, 1f, ~default(Arction.RenderingDefinitions.LinePattern), 1, default(Arction.RenderingDefinitions.LineAntialias), 0, default(Arction.RenderingDefinitions.LineJointMitering), true, false, customTickDirX, ref customTickDrawData);

@@ -377,7 +377,7 @@ namespace Arction.Wpf.Charting
                         bool twoPointsAdded = false;
                         for (int i = 0; i < lineDataList.Count; i++)
                         {
-                            PointFloat[] pointDatas = lineDataList[i];
+                            Arction.RenderingDefinitions.PointFloat[] pointDatas = lineDataList[i];
                             // Even without new points, a two-point segment is still rebuilt while
                             // the axis is in discontinuous points.
                             if (hasPixelScrollingChanged || (isXAxisInDiscontinousPoints && pointDatas.Length == 2))
@@ -503,7 +503,7 @@ namespace Arction.Wpf.Charting
                                         }
                                         else
                                         {
-                                            PointFloat[] pointDatas2 = ArrayHelper.CopyPoints(pointDatas);
+                                            Arction.RenderingDefinitions.PointFloat[] pointDatas2 = ArrayHelper.CopyPoints(pointDatas);
                                             int[] pointLineOutData2 = ArrayHelper.CopyIndices(backupPointlineOutData);
 
                                             m_rd.MakeLineDrawData(pointDatas2, isDashedLine, lineWidthAfterHighlight,
@@ -523,7 +523,7 @@ namespace Arction.Wpf.Charting
                                         }
                                         else
                                         {
-                                            PointFloat[] pointDatas2 = ArrayHelper.CopyPoints(pointDatas);
+                                            Arction.RenderingDefinitions.PointFloat[] pointDatas2 = ArrayHelper.CopyPoints(pointDatas);
                                             int[] pointLineOutData2 = ArrayHelper.CopyIndices(backupPointlineOutData);
 
                                             m_rd.MakeLineDrawData(pointDatas2, isDashedLine, (float)serieBase.m_lineStyle.m_dWidth,
@@ -751,7 +751,7 @@ namespace Arction.Wpf.Charting
                 {
                     int[] pointColors;
                     int highlightColor = 0;
-                    PointFloat[] pointDatas;
+                    Arction.RenderingDefinitions.PointFloat[] pointDatas;
 
                     int bWasMemoryAllocationSuccessful = 0;
                     if (renderingListIndex == 0)

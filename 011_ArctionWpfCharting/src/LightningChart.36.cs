@@ -539,7 +539,7 @@ namespace Arction.Wpf.Charting
                         Rectangle oldClipRect = m_rd.GetClipRect();
                         m_rd.SetClipRect(iconRect);
 
-                        PointFloat[] triangles = new PointFloat[0];
+                        Arction.RenderingDefinitions.PointFloat[] triangles = new PointFloat[0];
                         if (series is HighLowSeries)
                         {
                             // There are four triangles, three vertices each. They fill the band
@@ -846,7 +846,7 @@ namespace Arction.Wpf.Charting
                         m_rd.SetClipRect(iconRect);
 
                         //Main area.
-                        PointFloat[] triangles = new PointFloat[]
+                        Arction.RenderingDefinitions.PointFloat[] triangles = new Arction.RenderingDefinitions.PointFloat[]
                             {
                                 new PointFloat(left, upperQuarter),
                                 new PointFloat(left, bottom),

@@ -189,7 +189,7 @@ namespace Arction.Wpf.Charting
                         }
                         for (int i = 0; i < list2.Count; i++)
                         {
-                            PointFloat[] array = list2[i];
+                            Arction.RenderingDefinitions.PointFloat[] array = list2[i];
                             // An array with fewer than two points cannot form a line segment.
                             if (array == null || array.Length < 2)
                             {
@@ -267,7 +267,7 @@ namespace Arction.Wpf.Charting
                             (item as FreeformPointLineSeries).cjlcw = 0;
                         }
                         int[] batches2 = null;
-                        PointFloat[] floats2 = item.wcwmr(minX, maxX, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, 0, minX, 1, item.cjlim, out batches2);
+                        Arction.RenderingDefinitions.PointFloat[] floats2 = item.wcwmr(minX, maxX, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, 0, minX, 1, item.cjlim, out batches2);
                         if (clipFirst)
                         {
                             wtenx.qpnif(clipRect);
@@ -573,7 +573,7 @@ namespace Arction.Wpf.Charting
                     }
                     if (errorBarSettings.m_bShowXError && 0 < num)
                     {
-                        PointFloat[] array2 = new PointFloat[num * 6];
+                        Arction.RenderingDefinitions.PointFloat[] array2 = new PointFloat[num * 6];
                         float num2 = errorBarSettings.m_iXThickness / 2f;
                         for (int i = 0; i < num; i++)
                         {
@@ -619,7 +619,7 @@ namespace Arction.Wpf.Charting
                     }
                     if (errorBarSettings.m_bShowYError && array != null && 0 < num)
                     {
-                        PointFloat[] array3 = new PointFloat[num * 6];
+                        Arction.RenderingDefinitions.PointFloat[] array3 = new PointFloat[num * 6];
                         float num3 = errorBarSettings.m_iYThickness / 2f;
                         // On a reversed Y axis the half-thickness offset is negated, so it is
                         // applied in the opposite pixel direction.

@@ -186,7 +186,7 @@ namespace Arction.Wpf.Charting
                 iCount = dAxisTickValues.Length;
 
             // Init arrays to be batched.
-            PointFloat[] tickXLocations = new PointFloat[iCount * 2];
+            Arction.RenderingDefinitions.PointFloat[] tickXLocations = new PointFloat[iCount * 2];
             PointFloat lpfTextPos = new PointFloat();
             // Labels use 0.9 of the axis font size, the same scale used to measure the title and
             // units.
@@ -746,7 +746,7 @@ namespace Arction.Wpf.Charting
                     fp_line.m_dWidth = 1.0;
 
                     fxpqn fxp_line = null;
-                    PointFloat[] fps = dmwwj(tickXLocations, wtemx, wtefr - wtemz);
+                    Arction.RenderingDefinitions.PointFloat[] fps = dmwwj(tickXLocations, wtemx, wtefr - wtemz);
                     // Custom major ticks are built with per-tick division values. The line data
                     // comes back by reference and is disposed only if it was created.
                     if (axisX.m_bCustomTicksEnabled)

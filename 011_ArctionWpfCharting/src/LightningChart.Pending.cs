@@ -416,9 +416,9 @@ namespace Arction.Wpf.Charting
         internal void NBD(Series3D.SurfaceSeries3DBase p0)
         {
         }
-        internal PointFloat[] NFD(PointFloat[] p0, float p1, float p2)
+        internal Arction.RenderingDefinitions.PointFloat[] NFD(Arction.RenderingDefinitions.PointFloat[] p0, float p1, float p2)
         {
-            return default(PointFloat[]);
+            return null;
         }
         internal void NKD(bool p0, bool p1)
         {
@@ -949,9 +949,9 @@ namespace Arction.Wpf.Charting
         {
             return default(object);
         }
-        internal PointFloat[] dmwwj(PointFloat[] p0, float p1, float p2)
+        internal Arction.RenderingDefinitions.PointFloat[] dmwwj(Arction.RenderingDefinitions.PointFloat[] p0, float p1, float p2)
         {
-            return default(PointFloat[]);
+            return null;
         }
         internal int dmwwk(AxisY p0, double p1, double p2, string p3, string p4, double[] p5, int p6, object p7, LightningChart.mvkdn p8, float p9, ref int p10, ref int p11)
         {

@@ -400,7 +400,7 @@ namespace Arction.Wpf.Charting
 
                         for (int i2 = 0; i2 < lineSegments.Count; i2++)
                         {
-                            PointFloat[] points = lineSegments[i2];
+                            Arction.RenderingDefinitions.PointFloat[] points = lineSegments[i2];
 
                             // Without a recalculation, only two-point segments on a
                             // scrolling-enabled axis are built. Others go to the restore branch.
@@ -536,7 +536,7 @@ namespace Arction.Wpf.Charting
                                         }
                                         else
                                         {
-                                            PointFloat[] ar = global::A.DK.M(points);
+                                            Arction.RenderingDefinitions.PointFloat[] ar = global::A.DK.M(points);
                                             int[] separationPointIdxClone = global::A.DK.P(separationPointIndexes);
 
                                             m_rd.MakeLineDrawData(ar, invertValues, lineWidth, series.m_lineStyle.m_enumPattern,
@@ -557,7 +557,7 @@ namespace Arction.Wpf.Charting
                                         }
                                         else
                                         {
-                                            PointFloat[] ar = global::A.DK.M(points);
+                                            Arction.RenderingDefinitions.PointFloat[] ar = global::A.DK.M(points);
                                             int[] separationPointIdxClone = global::A.DK.P(separationPointIndexes);
 
                                             m_rd.MakeLineDrawData(ar, invertValues, series.m_lineStyle.m_fWidth,
@@ -794,7 +794,7 @@ namespace Arction.Wpf.Charting
                         }
                     }
 
-                    PointFloat[] pointCoords = series.KGC(fTransitionX, pAxisXMax,
+                    Arction.RenderingDefinitions.PointFloat[] pointCoords = series.KGC(fTransitionX, pAxisXMax,
                         KS, this.m_viewXY.m_iMarginLeft,
                         this.m_viewXY.m_iMarginRight, iAssignXAxis, dNegativeBarBase, iPntHasDataChanged, (double)minSizeUsefull,
                         out pointsCalcPack.A);

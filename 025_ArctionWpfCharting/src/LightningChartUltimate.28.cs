@@ -155,7 +155,7 @@ namespace Arction.Wpf.Charting
 				if (showLine && line != null)
 				{
 					int neededLinesCount = mr.AEB.Length;
-					PointFloat[] singleLine = null;
+					Arction.RenderingDefinitions.PointFloat[] singleLine = null;
 
 					// Initialize, clear bounds
 					minMapPartX = float.MaxValue;
@@ -180,7 +180,7 @@ namespace Arction.Wpf.Charting
 								&& ((minY1 <= linePoint.Y) && (linePoint.Y <= maxY1))
 								|| LineIntersectsRect(singleLine, linePoint, minX1, maxY1, maxX1, minY1))
 							{
-								PointFloat[] LineToRender = null;
+								Arction.RenderingDefinitions.PointFloat[] LineToRender = null;
 								int numberOfDrawnLines = 0;
 								if (mr.BEB == null)
 								{
@@ -271,7 +271,7 @@ namespace Arction.Wpf.Charting
 				// Go through each polygon coordinate
 				for (int i = 0; i < counterPolygonCoordinates; i++)
 				{
-					PointFloat[] singleShape = polygonCoordinates[i];
+					Arction.RenderingDefinitions.PointFloat[] singleShape = polygonCoordinates[i];
 					if (singleShape.Length >= 3)
 					{
 						// Check the area where the item is

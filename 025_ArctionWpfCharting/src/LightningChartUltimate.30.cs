@@ -703,7 +703,7 @@ namespace Arction.Wpf.Charting
                     // different points; the old entry is disposed first.
                     if (minorTickCache[axisIndex] == null || global::A.VH.O(segment, null))
                     {
-                        PointFloat[] minorTickPoints = NFD(minorPoints, axisLeft, axisRight);
+                        Arction.RenderingDefinitions.PointFloat[] minorTickPoints = NFD(minorPoints, axisLeft, axisRight);
                         if (minorTickCache[axisIndex] != null)
                             DrawData.Dispose(minorTickCache[axisIndex]);
 
@@ -723,7 +723,7 @@ namespace Arction.Wpf.Charting
 
                     if (majorTickCache[axisIndex] == null)
                     {
-                        PointFloat[] majorTickPoints = NFD(majorPoints, axisLeft, axisRight);
+                        Arction.RenderingDefinitions.PointFloat[] majorTickPoints = NFD(majorPoints, axisLeft, axisRight);
                         // Custom ticks never go into the cache, so the slot stays null and their
                         // data is rebuilt on every call and released with UB after drawing.
                         if (axis.m_bCustomTicksEnabled)

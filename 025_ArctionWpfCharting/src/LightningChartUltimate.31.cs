@@ -103,7 +103,7 @@ namespace Arction.Wpf.Charting
 				float xStart = top - scaleBreak.m_fGap;
 
 
-				PointFloat[] points =
+				Arction.RenderingDefinitions.PointFloat[] points =
 					new PointFloat[(int)((bottom - xStart) / sbDLSpacing + 1) * 2];
 				if (scaleBreak.m_style == AxisRangeGapStyle.DiagonalLineUp)
 				{
