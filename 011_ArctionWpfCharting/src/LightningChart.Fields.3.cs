@@ -81,6 +81,12 @@ namespace Arction.Wpf.Charting
         internal float WAB { get { return m_iMouseY; } }
         internal int m_nMouseCurrentPosX { get { return m_iMouseX; } }
         internal int m_nMouseCurrentPosY { get { return m_iMouseY; } }
+        internal int FU { get { return m_iMouseX; } }
+        internal int GU { get { return m_iMouseY; } }
+
+        /// <summary>The largest size a legend box may take: the chart's size (the 3D legend wraps its entries to it).</summary>
+        internal int MaxLegendBoxWidth { get { return m_iWidth; } }
+        internal int MaxLegendBoxHeight { get { return m_iHeight; } }
 
         /// <summary>The item the mouse was over at the last move (the 3D view's mouse handling reads and clears it).</summary>
         internal object m_itemPreviousMouseWasOver;
