@@ -21,6 +21,36 @@ namespace Arction.Wpf.Charting
             get { return m_iMouseY; }
         }
 
+        /// <summary>The mouse location under the names the 3D views and the polar view read it with.</summary>
+        internal int FU { get { return m_iMouseX; } }
+        internal int GU { get { return m_iMouseY; } }
+        internal int m_nMouseCurrentPosX { get { return m_iMouseX; } }
+        internal int m_nMouseCurrentPosY { get { return m_iMouseY; } }
+
+        /// <summary>The mouse position in WPF units (before the DPI scale).</summary>
+        internal System.Windows.Point IU { get { return m_mousePosition; } }
+
+        /// <summary>The item the mouse was over at the previous move (3D views).</summary>
+        internal object m_itemPreviousMouseWasOver;
+
+        // The nesting counter of the children's change notices (m_iPauseInvalidateCounter) under the 3D classes'
+        // names: the chart is redrawn when it is back to 0.
+        internal int m_iUpdateCounter { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int m_iRenderingSuspendedCount { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int nChildPropertyChanged { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+
+        /// <summary>Largest size (pixels) a 3D legend box may take.</summary>
+        internal float MaxLegendBoxWidth { get { return m_iWidth * 0.9f; } }
+        internal float MaxLegendBoxHeight { get { return m_iHeight * 0.9f; } }
+
+        /// <summary>The colour value range of the 3D fader effect, and whether its texture map has 16-bit RGBA channels.</summary>
+        internal bool m_bRgba16TextureMapUsed;
+        internal float m_fColorRangeStart = 1f;
+        internal float m_fColorRangeEnd = 1f;
+
+        /// <summary>The text measuring of the 3D axes and annotations.</summary>
+        internal ChartTextMeasurer m_textMeasurer { get { return TextMeasurer; } }
+
         /// <summary>The 3D view (3D or 3D pie) being shown, null when the chart shows a 2D view.</summary>
         internal View3DBase ActiveView3D
         {
