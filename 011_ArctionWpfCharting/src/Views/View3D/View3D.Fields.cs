@@ -834,5 +834,154 @@ namespace Arction.Wpf.Charting.Views.View3D
         }
 
         #endregion
+        #region The chart's 3D frame under its callers' names (011's and 025's drawing code)
+
+        /// <summary>Requests of the frame: the axis tick positions are computed again on the next frame.</summary>
+        [NonSerialized] internal View3DState bits = View3DState.NeedRecalcAxisTicks;
+
+        /// <summary>The frame searches the series' bounding box vertex closest to the camera (and the walls in front of it).</summary>
+        [NonSerialized] internal bool m_bHandleSeriesBoundingBoxClosestMousePosition = true;
+
+        /// <summary>The walls not fully covering the series, closest first (set by the frame).</summary>
+        [NonSerialized] internal List<WallBase> m_listWallCenter3DsClosestFirst;
+
+        /// <summary>The zoom box's surfaces and wireframe (engine draw data, built by the frame).</summary>
+        [NonSerialized] internal DrawData m_zoomBoxStylingData;
+        [NonSerialized] internal DrawData m_zoomBoxWireframeStylingData;
+
+        /// <summary>The zoom box being drawn (OYB).</summary>
+        internal ZoomBoxStyle m_boxZoom
+        {
+            get { return OYB; }
+        }
+
+        /// <summary>The item that holds the mouse (RUB).</summary>
+        internal MouseObject m_mouseHighlight
+        {
+            get { return RUB; }
+        }
+
+        /// <summary>The rectangle (pixels) the 3D scene is drawn in, in the engine's and in GDI+ form.</summary>
+        internal RectangleRD m_axesRect3DScreenRelative
+        {
+            get { return OUB; }
+        }
+
+        internal RectangleF m_rectAreaOfViewportOnScreen
+        {
+            get { return new RectangleF(OUB.X, OUB.Y, OUB.Width, OUB.Height); }
+        }
+
+        /// <summary>Camera matrices brought up to date with the view's size (the frame's names).</summary>
+        internal void ResetViewMatrix()
+        {
+            _ResetCameraMatrices();
+        }
+
+        internal void GetModelViewTrasformMatrix()
+        {
+            UpdateCameraViewAndProjectionMatrices();
+        }
+
+        internal void UpdateProjectionMatrixCache()
+        {
+            UpdateCameraViewAndProjectionMatrices();
+        }
+
+        /// <summary>Assigns the series their axes before the frame draws them.</summary>
+        internal void PrepareSeries3DContent(LightningChart chart)
+        {
+            UpdateSeriesAxisAssignments();
+        }
+
+        /// <summary>Tick positions of the primary axes computed again.</summary>
+        internal void RecalcAxisTickPositions()
+        {
+            foreach (Axis3DBase axis in new Axis3DBase[] { m_XAxisPrimary3D, m_YAxisPrimary3D, m_ZAxisPrimary3D })
+            {
+                if (axis != null)
+                    axis.m_bCalcTicks = true;
+            }
+        }
+
+        /// <summary>The frame has been drawn: no render request is pending.</summary>
+        internal void ClearNeedRender()
+        {
+            bits &= ~View3DState.NeedRender;
+        }
+
+        /// <summary>Series of the view (the frame's names of the series and model lists).</summary>
+        internal List<SeriesBase3D> GetNonRenderedSeries()
+        {
+            return GetAll3DSeries().FindAll(s => !s.m_bVisible);
+        }
+
+        internal List<BarSeries3D> GetAllVisibleBarSeries()
+        {
+            return _GetAllBarSeries3D().FindAll(s => s.m_bVisible);
+        }
+
+        internal List<BarSeries3D> GetAllByEffect3D()
+        {
+            return _GetAllBarSeries3D();
+        }
+
+        internal List<VolumeModel> GetAllVolumeModels()
+        {
+            return _GetAllVolumeModels();
+        }
+
+        internal List<VolumeModel> GetAllVisibleVolumes()
+        {
+            return _GetAllVolumeModels().FindAll(m => m.m_bVisible);
+        }
+
+        internal List<MeshModel> GetAll3DModels()
+        {
+            return _GetAllMeshModels();
+        }
+
+        internal List<MeshModel> ModelList()
+        {
+            return _GetAllMeshModels();
+        }
+
+        internal List<MeshModel> gxdpq()
+        {
+            return _GetAllMeshModels();
+        }
+
+        /// <summary>The chart frees its draw data: the series' and annotations' (gxdpu), the models', polygons' and
+        /// rectangles' (gxdrl) in every mode, and the models' bound data when data is released (gxdpv).</summary>
+        internal void gxdpu()
+        {
+            FreeAll();
+        }
+
+        internal void gxdrl()
+        {
+            FreeMeshModelDrawData();
+            FreeVolumeModelDrawData();
+            FreePolygonDrawData();
+            FreeRectanglesDrawData();
+        }
+
+        internal void gxdpv()
+        {
+            MeshModel3DBinding_FreeDrawData();
+            VolumeModel3DBinding_FreeDrawData();
+        }
+
+        /// <summary>The walls' draw data is built again on the next frame.</summary>
+        internal void gxdrm()
+        {
+            foreach (WallBase wall in GetWalls())
+            {
+                if (wall != null)
+                    wall.FreeDrawData();
+            }
+        }
+
+        #endregion
     }
 }

@@ -82,5 +82,14 @@ namespace Arction.Wpf.Charting.Views.View3D
         {
             return ToScreen(world, useDIP);
         }
+        /// <summary>A pinch on a touch screen: the camera moves away by the factor (direction -1, pinch in) or closer
+        /// (direction 1).</summary>
+        internal void ZoomViewMultiTouch(double factor, int direction)
+        {
+            if (m_camera == null || factor <= 0)
+                return;
+            double distance = direction < 0 ? m_camera.m_dViewDistance * factor : m_camera.m_dViewDistance / factor;
+            m_camera.ViewDistance = distance;
+        }
     }
 }
