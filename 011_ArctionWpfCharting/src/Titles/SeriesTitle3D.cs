@@ -1,5 +1,6 @@
 // Written from its callers (012's 3D series and pie slices create it with their own node as owner): the title of
-// a 3D series or pie slice, the plain form of the 3D series titles.
+// a 3D series or pie slice, the plain form of the 3D series titles. The chart's 3D frame places it at its world offset
+// and keeps its measured text rectangle.
 using System;
 using System.ComponentModel;
 using System.Windows;
@@ -15,13 +16,40 @@ namespace Arction.Wpf.Charting.Titles
     [Description("Series3D title class.")]
     public class SeriesTitle3D : SeriesTitle3DBase
     {
+        /// <summary>Where the title is drawn, in 3D world units (not pixels).</summary>
+        internal PointFloatXYZ m_worldOffset;
+
+        /// <summary>The measured text rectangle (empty until measured; emptied when the text must be measured again).</summary>
+        internal System.Drawing.RectangleF m_rect = System.Drawing.RectangleF.Empty;
+
         public SeriesTitle3D()
         {
+            m_worldOffset = new PointFloatXYZ(this, 0f, 0f, 0f);
         }
 
         public SeriesTitle3D(IChartNode owner)
             : base(owner)
         {
+            m_worldOffset = new PointFloatXYZ(this, 0f, 0f, 0f);
+        }
+
+        /// <summary>The font as the rendering engine takes it.</summary>
+        internal Arction.RenderingDefinitions.SharedFont cjkkm
+        {
+            get
+            {
+                if (m_font == null)
+                    return null;
+                if (m_font.m_fontWinforms == null)
+                    m_font.RecreateWinformsFont();
+                return m_font.m_fontWinforms;
+            }
+        }
+
+        /// <summary>The text colour as the rendering engine takes it.</summary>
+        internal Arction.RenderingDefinitions.ColorRD cjkkl
+        {
+            get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_color.ToArgb()); }
         }
 
         protected override Freezable CreateInstanceCore()

@@ -32,6 +32,44 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal string SurfaceGridCategoryTitle = "";
         internal string SurfaceMeshCategoryTitle = "";
 
+        /// <summary>The category header texts under the drawing code's names (point line, bar, waterfall, surface
+        /// grid, surface mesh; 025's UVB..WVB, 011's cjkuy..cjkva).</summary>
+        internal string UVB { get { return PointLineCategoryTitle; } }
+        internal string TVB { get { return BarCategoryTitle; } }
+        internal string SVB { get { return WaterfallCategoryTitle; } }
+        internal string VVB { get { return SurfaceGridCategoryTitle; } }
+        internal string WVB { get { return SurfaceMeshCategoryTitle; } }
+        internal string cjkuy { get { return PointLineCategoryTitle; } }
+        internal string cjkux { get { return BarCategoryTitle; } }
+        internal string cjkuw { get { return WaterfallCategoryTitle; } }
+        internal string cjkuz { get { return SurfaceGridCategoryTitle; } }
+        internal string cjkva { get { return SurfaceMeshCategoryTitle; } }
+
+        /// <summary>The category headers' font, handed to the header drawing.</summary>
+        internal WpfFont cjkpn
+        {
+            get { return m_fontCategory; }
+        }
+
+        /// <summary>The palette value labels' font as the rendering engine takes it.</summary>
+        internal Arction.RenderingDefinitions.SharedFont cjkoh
+        {
+            get
+            {
+                if (m_fontValueText == null)
+                    return null;
+                if (m_fontValueText.m_fontWinforms == null)
+                    m_fontValueText.RecreateWinformsFont();
+                return m_fontValueText.m_fontWinforms;
+            }
+        }
+
+        /// <summary>An entry's icon colour when the series' title colours are not used.</summary>
+        internal Arction.RenderingDefinitions.ColorRD cjknk
+        {
+            get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_colorSeriesTitle.ToArgb()); }
+        }
+
         /// <summary>A series' highlight changed: the legend is redrawn.</summary>
         internal void VAE(bool highlightPrevious, SeriesBase3D series)
         {
