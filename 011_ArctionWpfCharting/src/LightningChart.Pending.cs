@@ -703,16 +703,12 @@ namespace Arction.Wpf.Charting
         internal void WYC()
         {
         }
-        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WorldLights3D(View3D p0)
-        {
-            return default(System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D>);
-        }
         internal void WpfDraw3DDataCursorsOutsideContainer(object p0, PointFloat p1, bool p2)
         {
         }
-        internal object WpfGetLights(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
         {
-            return default(object);
+            return CreateLights(p0);
         }
         internal void WpfPrepare3DRendering()
         {

@@ -25,6 +25,26 @@ namespace Arction.Wpf.Charting.Titles
         [NonSerialized]
         internal double m_dAngle_deg_mouse = 0;
 
+        // The chart's 3D frame keeps the title's drawing: whether it must be built again, the measured text size, the
+        // drawn rectangle and angle (025's YSB); the axis empties them when its drawing is cleared.
+        [NonSerialized]
+        internal bool m_dataCacheInvalidated = true;
+        [NonSerialized]
+        internal RectangleRD m_dataCacheSize = RectangleRD.Empty;
+        [NonSerialized]
+        internal RectangleRD m_dataCacheDrawnRect;
+        [NonSerialized]
+        internal double m_dataCacheAngle;
+
+        internal double YSB
+        {
+            get { return m_dataCacheAngle; }
+            set { m_dataCacheAngle = value; }
+        }
+
+        /// <summary>Theme colour as shown to the user; the theme code sets it together with m_color.</summary>
+        internal System.Windows.Media.Color m_colorUI;
+
         #endregion Fields 
 
         #region Constructors (2) 

@@ -120,6 +120,27 @@ namespace Arction.Wpf.Charting.Views.View3D
 
         #region Building
 
+        /// <summary>Theme grid colours as shown to the user; the theme code sets them together with m_colorWallGridDim1/2.</summary>
+        internal System.Windows.Media.Color m_colorWallGridDim1UI;
+        internal System.Windows.Media.Color m_colorWallGridDim2UI;
+
+        /// <summary>
+        /// Whether the wall's faces are wound the other way round (012's Direct3D 9 vertex buffers). The engine builds
+        /// the box with its own winding, so the flag stays false and there is nothing to reverse.
+        /// </summary>
+        [NonSerialized] internal bool m_bReversedVertexOrder;
+
+        internal void ReverseShapeVertexOrder()
+        {
+            m_bReversedVertexOrder = false;
+        }
+
+        /// <summary>The wall's geometry (box and grid renderables) computed for the view before the frame sorts the walls.</summary>
+        internal void PrepareSeries3DContent(View3D view)
+        {
+            Generate3DSubnode_Wall();
+        }
+
         /// <summary>Builds the wall's geometry for the view and its draw data.</summary>
         internal void PrepareRender(View3D view)
         {

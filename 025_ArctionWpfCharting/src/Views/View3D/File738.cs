@@ -581,6 +581,28 @@ namespace Arction.Wpf.Charting.Views.View3D
         // Lighting attenuation quadratic factor.
         internal double m_dAttn2 = 0.05;
 
+        // The ambient, diffuse and specular colours as the rendering engine takes them.
+        internal Arction.RenderingDefinitions.ColorRD cjkvb
+        {
+            get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_ambientColor.ToArgb()); }
+        }
+
+        internal Arction.RenderingDefinitions.ColorRD cjkvc
+        {
+            get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_diffuseColor.ToArgb()); }
+        }
+
+        internal Arction.RenderingDefinitions.ColorRD cjkvd
+        {
+            get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_specularColor.ToArgb()); }
+        }
+
+        // Called by the frame before it counts the lights. A light's location and target are taken as they are
+        // when the engine's lights are made (CreateLights), so there is nothing to prepare.
+        internal void PrepareSeries3DContent(Arction.Wpf.Charting.Views.View3D.View3D view)
+        {
+        }
+
 
 
 

@@ -363,6 +363,11 @@ namespace Arction.Wpf.Charting.Axes
 		internal virtual void ClearRender()
 		{
             UpdateRender = true;
+            if (m_title != null)
+            {
+                m_title.m_dataCacheInvalidated = true;
+                m_title.m_dataCacheSize = RectangleRD.Empty;
+            }
 		}
 
 		#region OnDeserialized()
