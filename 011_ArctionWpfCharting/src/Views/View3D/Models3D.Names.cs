@@ -173,6 +173,123 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>Set when the polygon's drawing must be rebuilt.</summary>
         [System.NonSerialized] internal bool m_bNeedsToUpdateGraphics = true;
 
+        /// <summary>The polygon's engine draw data: its faces, and the faces turned inside out when the material is
+        /// transparent (drawn first, so the back shows through; null otherwise). 011 names them cjkpu, cjkwr, 025
+        /// XM, DXB.</summary>
+        [System.NonSerialized] internal DrawData cjkpu;
+        [System.NonSerialized] internal DrawData cjkwr;
+
+        internal DrawData XM
+        {
+            get { return cjkpu; }
+        }
+
+        internal DrawData DXB
+        {
+            get { return cjkwr; }
+        }
+
+        /// <summary>The drawing must be rebuilt before the next frame (011's cjkwk, 025's VG).</summary>
+        internal bool cjkwk
+        {
+            get { return m_bNeedsToUpdateGraphics; }
+        }
+
+        internal bool VG
+        {
+            get { return m_bNeedsToUpdateGraphics; }
+        }
+
+        /// <summary>Builds the polygon's triangles (around its centre) and their engine draw data.</summary>
+        internal void ubivw()
+        {
+            FreeDrawData();
+            EnsureThatPrimitiveDataIsValid();
+            LightningChart chart = m_graphics;
+            if (chart == null || chart.m_rd == null || m_primitiveData == null || m_primitiveData.VertexBuffer == null)
+                return;
+            PrimitiveVertexBuffer[] vertices = m_primitiveData.VertexBuffer;
+            PointDouble3D[] points = new PointDouble3D[vertices.Length];
+            for (int i = 0; i < vertices.Length; i++)
+                points[i] = new PointDouble3D(vertices[i].position.X, vertices[i].position.Y, vertices[i].position.Z);
+            RenderingEngineBase.Material material = m_material.m_renderMaterial;
+            cjkpu = chart.m_rd.MakePolygon3DDrawData(points, material.m_diffuseColor.ToArgb(), material, out cjkwr);
+            m_bNeedsToUpdateGraphics = false;
+        }
+
+        internal void DGC()
+        {
+            ubivw();
+        }
+
+        /// <summary>Places the polygon in the view: its world matrix (rotation, then the centre's place).</summary>
+        internal void ubivz(View3D view)
+        {
+            RecalculatePositions(view);
+        }
+
+        internal void ZBE(View3D view)
+        {
+            RecalculatePositions(view);
+        }
+
+        internal Matrix cjkwj
+        {
+            get { return m_matrix; }
+        }
+
+        internal Matrix ZWB
+        {
+            get { return m_matrix; }
+        }
+
+        /// <summary>The axes the polygon is bound to (011's names).</summary>
+        internal Axis3DBase cjkwb
+        {
+            get { return m_axisX; }
+        }
+
+        internal Axis3DBase cjkwc
+        {
+            get { return m_axisY; }
+        }
+
+        internal Axis3DBase cjkwd
+        {
+            get { return m_axisZ; }
+        }
+
+        /// <summary>The polygon's centre in axis values: the middle of its points' X and Z ranges and of its Y range
+        /// (the frame sorts transparent polygons by its distance to the camera). 011's cjkwv, 025's GXB.</summary>
+        internal PointDouble3D cjkwv
+        {
+            get
+            {
+                if (m_aPoints == null || m_aPoints.Length == 0)
+                    return new PointDouble3D(0, (m_dYMin + m_dYMax) / 2.0, 0);
+                double minX = double.MaxValue, maxX = double.MinValue, minZ = double.MaxValue, maxZ = double.MinValue;
+                foreach (Polygon3DPoint point in m_aPoints)
+                {
+                    minX = System.Math.Min(minX, point.X);
+                    maxX = System.Math.Max(maxX, point.X);
+                    minZ = System.Math.Min(minZ, point.Z);
+                    maxZ = System.Math.Max(maxZ, point.Z);
+                }
+                return new PointDouble3D((minX + maxX) / 2.0, (m_dYMin + m_dYMax) / 2.0, (minZ + maxZ) / 2.0);
+            }
+        }
+
+        internal PointDouble3D GXB
+        {
+            get { return cjkwv; }
+        }
+
+        /// <summary>The mouse is over the polygon (or acts on it).</summary>
+        internal bool IsHighlighted()
+        {
+            return m_mouseState != ObjectMouseState.Idle;
+        }
+
         /// <summary>A property changed: the view is told.</summary>
         internal void NotifyViewOfChanges(uint flags)
         {
@@ -185,6 +302,8 @@ namespace Arction.Wpf.Charting.Views.View3D
             m_primitiveData = null;
             m_primitiveDataSolid = null;
             m_bNeedsToUpdateGraphics = true;
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref cjkpu);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref cjkwr);
         }
 
         internal void SetParentView(View3D view)
@@ -247,6 +366,114 @@ namespace Arction.Wpf.Charting.Views.View3D
 
         [System.NonSerialized] internal bool m_bMouseStateChanged;
 
+        /// <summary>The rectangle's engine draw data (011's cjkpu, 025's XM).</summary>
+        [System.NonSerialized] internal DrawData cjkpu;
+
+        internal DrawData XM
+        {
+            get { return cjkpu; }
+        }
+
+        /// <summary>The drawing must be rebuilt before the next frame (011's cjkwk, 025's VG).</summary>
+        internal bool cjkwk
+        {
+            get { return m_bLevelsDirty || m_bMustRecalculateRenderItems || cjkpu == null; }
+        }
+
+        internal bool VG
+        {
+            get { return cjkwk; }
+        }
+
+        /// <summary>
+        /// Builds the rectangle's two triangles (around its centre) and their engine draw data in the fill's colour or
+        /// material. The engine's 3D triangles carry no texture coordinates, so an image fill shows its texture as the
+        /// engine maps it.
+        /// </summary>
+        internal void rhuyr()
+        {
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref cjkpu);
+            RecalculateCircleChartPositions();
+            LightningChart chart = m_device;
+            if (chart == null || chart.m_rd == null || m_rectangle == null)
+                return;
+            PointDouble3D[] points = new PointDouble3D[6];
+            for (int i = 0; i < 6; i++)
+            {
+                Vector3 position = m_rectangle.m_vertexFormat == View3DVertexFormat.Colored ? m_rectangle.m_vertices2[i].position : m_rectangle.m_vertices[i].position;
+                points[i] = new PointDouble3D(position.X, position.Y, position.Z);
+            }
+            RenderingEngineBase.Material material = m_rectangleFill.m_material.m_renderMaterial;
+            int color = m_rectangleFill.m_bUseImage ? material.m_diffuseColor.ToArgb() : m_rectangleFill.m_color.ToArgb();
+            DrawData back;
+            cjkpu = chart.m_rd.MakePolygon3DDrawData(points, color, material, out back);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref back);
+            m_bMustRecalculateRenderItems = false;
+        }
+
+        internal void DGC()
+        {
+            rhuyr();
+        }
+
+        /// <summary>Places the rectangle in the view: its world matrix (rotation, then the centre's place).</summary>
+        internal void rhuys(View3D view)
+        {
+            RecalculatePrimitiveLevels(view);
+        }
+
+        internal void ZBE(View3D view)
+        {
+            RecalculatePrimitiveLevels(view);
+        }
+
+        internal Matrix cjkwj
+        {
+            get { return m_worldMatrix; }
+        }
+
+        internal Matrix ZWB
+        {
+            get { return m_worldMatrix; }
+        }
+
+        /// <summary>The axes the rectangle is bound to (011's cjkwb..cjkwd, 025's CF, DF, EF).</summary>
+        internal Axis3DBase cjkwb
+        {
+            get { return m_xAxis; }
+        }
+
+        internal Axis3DBase cjkwc
+        {
+            get { return m_yAxis; }
+        }
+
+        internal Axis3DBase cjkwd
+        {
+            get { return m_zAxis; }
+        }
+
+        internal Axis3DBase CF
+        {
+            get { return m_xAxis; }
+        }
+
+        internal Axis3DBase DF
+        {
+            get { return m_yAxis; }
+        }
+
+        internal Axis3DBase EF
+        {
+            get { return m_zAxis; }
+        }
+
+        /// <summary>The mouse is over the rectangle (or acts on it).</summary>
+        internal bool IsHighlighted()
+        {
+            return m_mouseState != ObjectMouseState.Idle;
+        }
+
         /// <summary>A property changed: the view is told.</summary>
         internal void OnPropertyChangedLight(int flags)
         {
@@ -256,6 +483,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal void FreeDrawData()
         {
             m_rectangle = null;
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref cjkpu);
         }
 
         internal void SetParentView(View3D view)

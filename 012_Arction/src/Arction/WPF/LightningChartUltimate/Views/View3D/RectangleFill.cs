@@ -93,6 +93,29 @@ namespace Arction.Wpf.Charting.Views.View3D
 		/// </summary>
 		[NonSerialized]
 		internal bool                       m_bRectangleMustRedraw = true;
+
+		/// <summary>
+		/// The image's texture in the rendering engine (-1: not made yet; 025's OM, 011's cjkkd), the image as the engine
+		/// takes it (cjkke) and the image's alpha (011's m_iImageAlpha).
+		/// </summary>
+		[NonSerialized]
+		internal int                        OM = -1;
+
+		internal int cjkkd
+		{
+			get { return OM; }
+			set { OM = value; }
+		}
+
+		internal Arction.RenderingDefinitions.IBitmapData cjkke
+		{
+			get { return m_image == null ? null : new Arction.RenderingEngine.BitmapDataWinForms(m_image); }
+		}
+
+		internal int m_iImageAlpha
+		{
+			get { return m_btImageAlpha; }
+		}
 		
 		/// <summary>
 		/// The last frame passed to ImageChanged, compared by reference to drop repeated callbacks
