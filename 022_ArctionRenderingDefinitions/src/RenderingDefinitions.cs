@@ -1153,7 +1153,11 @@ namespace Arction.RenderingDefinitions
 		/// <summary>
 		///  Blend factor is the inverse of the second source alpha. 
 		/// </summary>
-		InverseSecondarySourceAlpha = 0x13
+		InverseSecondarySourceAlpha = 0x13,
+		// The chart's spellings of the same values.
+		SrcAlpha = SourceAlpha,
+		InvSrcAlpha = InverseSourceAlpha,
+		InvSourceAlpha = InverseSourceAlpha
 	}
 
 	/// <summary>
@@ -1284,7 +1288,12 @@ namespace Arction.RenderingDefinitions
 		None = 0x01,
 		Clockwise = 0x02,
 		Counterclockwise = 0x03,
-		CCW = Counterclockwise
+		CCW = Counterclockwise,
+		// The chart's spellings of the same values.
+		NONE = None,
+		CW = Clockwise,
+		CounterClockwise = Counterclockwise,
+		CounterClockWise = Counterclockwise
 	}
 
 	public enum CustomTickAndGridRendering
@@ -2544,7 +2553,17 @@ namespace Arction.RenderingDefinitions
 		USE_ANTI_ALIASING = AntialiasedLineEnable,
 		Cull = CullMode,
 		DepthTestEnable = ZEnable,
-		DepthWriteEnable = ZWriteEnable
+		DepthWriteEnable = ZWriteEnable,
+		// The chart's spellings of the same values.
+		SPECULARENABLE = SpecularEnable,
+		SHADEMODE = ShadeMode,
+		LIGHTING = Lighting,
+		ZENABLE = ZEnable,
+		AMBIENT = Ambient,
+		ALPHABLENDENABLE = AlphaBlendEnable,
+		SrcBlendAlpha = SourceBlendAlpha,
+		DestBlendAlpha = DestinationBlendAlpha,
+		BlendOpAlpha = BlendOperationAlpha
 	}
 
 	/// <summary>
@@ -2583,7 +2602,17 @@ namespace Arction.RenderingDefinitions
 		BorderColor = 4,
 		MagFilter = 5,
 		MinFilter = 6,
-		MipFilter = 7
+		MipFilter = 7,
+		// The chart's spellings of the same values.
+		ADDRESSU = AddressU,
+		ADDRESSV = AddressV,
+		ADDRESSW = AddressW,
+		BORDERCOLOR = BorderColor,
+		MAGFILTER = MagFilter,
+		MINFILTER = MinFilter,
+		MIPFILTER = MipFilter,
+		D3DSAMP_MAGFILTER = MagFilter,
+		D3DSAMP_MINFILTER = MinFilter
 	}
 
 	/// <summary>
@@ -2875,7 +2904,12 @@ namespace Arction.RenderingDefinitions
 		None = 0,
 		Point = 1,
 		Linear = 2,
-		Anisotropic = 3
+		Anisotropic = 3,
+		// The chart's spellings of the same values.
+		NONE = None,
+		LINEAR = Linear,
+		D3DTEXF_NONE = None,
+		D3DTEXF_LINEAR = Linear
 	}
 
 	/// <summary>
@@ -2893,7 +2927,11 @@ namespace Arction.RenderingDefinitions
 	{
 		View = 2,
 		Projection = 3,
-		World = 256
+		World = 256,
+		// The chart's spellings of the same values.
+		VIEW = View,
+		PROJECTION = Projection,
+		WORLD = World
 	}
 
 	/// <summary>

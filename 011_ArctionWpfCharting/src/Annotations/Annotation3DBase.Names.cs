@@ -14,6 +14,59 @@ namespace Arction.Wpf.Charting.Annotations
 
     public partial class Annotation3DBase
     {
+        /// <summary>The target crosshair's engine draw data (011's cjmcc, 025's XE; null: built again by mvyrx/TEC).</summary>
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData cjmcc;
+
+        internal Arction.RenderingEngine.DrawData XE
+        {
+            get { return cjmcc; }
+            set { cjmcc = value; }
+        }
+
+        /// <summary>The redraw flags under 011's name (UC: [0] the coordinates are to be computed again).</summary>
+        internal bool[] cjmdf
+        {
+            get { return UC; }
+        }
+
+        /// <summary>The annotation's coordinates computed again from its target and location.</summary>
+        internal void aqsid()
+        {
+            UC[0] = false;
+            B3D_CalculateTargetCrosshairScreenCoords();
+        }
+
+        internal void DGC()
+        {
+            aqsid();
+        }
+
+        /// <summary>
+        /// The target crosshair computed again and made into engine draw data: three lines through the target along the
+        /// axes, in the crosshair's line style (an annotation of the 3D view; the pie's crosshair is drawn as screen lines).
+        /// </summary>
+        internal void mvyrx()
+        {
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref cjmcc);
+            B3D_CalculateTargetCrosshairScreenCoords();
+            Annotation3D annotation = this as Annotation3D;
+            LightningChart chart = ChartNode.FindChart(this);
+            if (annotation == null || annotation.m_lineTargetCrosshair == null || chart == null || chart.m_rd == null)
+                return;
+            LineStyle style = annotation.m_lineTargetCrosshair.LineStyle ?? m_lineStyleTargetCrosshair;
+            if (style == null)
+                return;
+            cjmcc = chart.m_rd.MakeLineDrawData3D(annotation.m_lineTargetCrosshair.Positions, true, style.m_fWidth,
+                Arction.RenderingDefinitions.LineOptimization.Normal, style.m_enumPattern, style.m_iPatternScale, style.m_enumAntiAliasing,
+                Arction.RenderingDefinitions.ColorRD.FromArgb(style.m_color.ToArgb()), Arction.RenderingDefinitions.LineJointMitering.None);
+        }
+
+        internal void TEC()
+        {
+            mvyrx();
+        }
+
         /// <summary>The 3D view that owns the annotation (set from the owner when it is a 3D view).</summary>
         [NonSerialized]
         internal View3DBase m_view;
@@ -99,6 +152,7 @@ namespace Arction.Wpf.Charting.Annotations
         {
             ClearRenderValues();
             m_lineTargetCrosshair = null;
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref cjmcc);
         }
 
         /// <summary>Takes the view as owner and binds the annotation to that view's axes.</summary>
