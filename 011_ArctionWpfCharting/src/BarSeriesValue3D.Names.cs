@@ -14,6 +14,11 @@ namespace Arction.Wpf.Charting
         [NonSerialized]
         internal double C;
 
+        /// <summary>Stack base set by the chart's bar grouping (the summed Y values below the bar in its group; 0 when
+        /// the bars are not stacked).</summary>
+        [NonSerialized]
+        internal double F;
+
         /// <summary>The group the value belongs to (null before grouping).</summary>
         [NonSerialized]
         internal global::A.FH H;

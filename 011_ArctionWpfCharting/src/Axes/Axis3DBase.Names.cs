@@ -169,6 +169,11 @@ namespace Arction.Wpf.Charting.Axes
             return CalcPixelPositionFromAxisValue(value, dimension);
         }
 
+        internal float deugy(double value, float dimension)
+        {
+            return CalcPixelPositionFromAxisValue(value, dimension);
+        }
+
         internal float XTB(double value, float dimension)
         {
             return CalcPixelPositionFromAxisValue(value, dimension);

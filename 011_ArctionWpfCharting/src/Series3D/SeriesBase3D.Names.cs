@@ -216,6 +216,42 @@ namespace Arction.Wpf.Charting.Series3D
             return GetDefaultSeriesColor();
         }
 
+        /// <summary>The series' colour in the legend under the drawing code's names (engine colour, GDI+ colour).</summary>
+        internal ColorRD yvwgn()
+        {
+            return GetPrimaryColor();
+        }
+
+        internal System.Drawing.Color OFC()
+        {
+            return WOB();
+        }
+
+        /// <summary>The axes the series is bound to (011's names).</summary>
+        internal Axis3DBase cjkwb
+        {
+            get { return m_axisX; }
+        }
+
+        internal Axis3DBase cjkwc
+        {
+            get { return m_axisY; }
+        }
+
+        internal Axis3DBase cjkwd
+        {
+            get { return m_axisZ; }
+        }
+
+        /// <summary>How the series' transparent triangles are ordered when drawn.</summary>
+        internal TransparencyRenderMode m_transparencyRenderMode = TransparencyRenderMode.Unordered;
+
+        /// <summary>The series is bound to the view's axes before the frame draws it.</summary>
+        internal void updateData(View3D view)
+        {
+            _Prepare3DAxes(view);
+        }
+
         internal ColorRD GetPrimaryColor()
         {
             return new ColorRD(WOB().ToArgb());

@@ -13,6 +13,18 @@ namespace Arction.Wpf.Charting.Series3D
         [NonSerialized]
         internal bool KL;
 
+        /// <summary>The surface's base colour as the rendering engine takes it (011's cjlnz).</summary>
+        internal Arction.RenderingDefinitions.ColorRD cjlnz
+        {
+            get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_baseColor.ToArgb()); }
+        }
+
+        /// <summary>The surface is filled from its palette (by Y or by value).</summary>
+        internal bool pwwtw()
+        {
+            return m_fillStyle == SurfaceFillStyle.PalettedByY || m_fillStyle == SurfaceFillStyle.PalettedByValue;
+        }
+
         /// <summary>The surface's geometry is built again on the next draw (the view's dimensions or walls changed).</summary>
         internal void NSD()
         {

@@ -45,6 +45,25 @@ namespace Arction.Wpf.Charting.Titles
             return new SeriesTitle3DBase();
         }
 
+        /// <summary>The font as the rendering engine takes it.</summary>
+        internal Arction.RenderingDefinitions.SharedFont cjkkm
+        {
+            get
+            {
+                if (m_font == null)
+                    return null;
+                if (m_font.m_fontWinforms == null)
+                    m_font.RecreateWinformsFont();
+                return m_font.m_fontWinforms;
+            }
+        }
+
+        /// <summary>The text colour as the rendering engine takes it.</summary>
+        internal Arction.RenderingDefinitions.ColorRD cjkkl
+        {
+            get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_color.ToArgb()); }
+        }
+
         /// <summary>
         /// Allow move by mouse.
         /// </summary>

@@ -36,6 +36,24 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		private System.Drawing.Color m_specularColor;
 		private float m_power = 5.0f;
 
+		/// <summary>
+		/// The material as the rendering engine takes it (025's ZVB): the pie's ambient, emissive and specular colours
+		/// and power; the diffuse colour is white, as the slices carry their own colours.
+		/// </summary>
+		internal Arction.RenderingEngine.RenderingEngineBase.Material ZVB
+		{
+			get
+			{
+				Arction.RenderingEngine.RenderingEngineBase.Material material = new Arction.RenderingEngine.RenderingEngineBase.Material();
+				material.Ambient = Arction.RenderingDefinitions.ColorRD.FromArgb(m_ambientColor.ToArgb());
+				material.Diffuse = Arction.RenderingDefinitions.ColorRD.FromArgb(System.Drawing.Color.White.ToArgb());
+				material.Emissive = Arction.RenderingDefinitions.ColorRD.FromArgb(m_emissiveColor.ToArgb());
+				material.Specular = Arction.RenderingDefinitions.ColorRD.FromArgb(m_specularColor.ToArgb());
+				material.Power = m_power;
+				return material;
+			}
+		}
+
 		#region Constructor
 		/// <summary>
 		/// Constructor used to create a material that is used also internally.
