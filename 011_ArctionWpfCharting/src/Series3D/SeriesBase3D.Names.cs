@@ -243,6 +243,32 @@ namespace Arction.Wpf.Charting.Series3D
             get { return m_axisZ; }
         }
 
+        /// <summary>The series' drawing must be rebuilt before the next frame (SD under the drawing code's names).</summary>
+        internal bool cjkwk
+        {
+            get { return SD; }
+            set { SD = value; }
+        }
+
+        internal bool VG
+        {
+            get { return SD; }
+            set { SD = value; }
+        }
+
+        /// <summary>The frame drew the series highlighted (011's cjkks, 025's HB).</summary>
+        [System.NonSerialized] internal bool HB;
+
+        internal bool cjkks
+        {
+            get { return HB; }
+            set { HB = value; }
+        }
+
+        /// <summary>The transparent triangles are to be ordered again by their distance to the camera (set when the
+        /// drawing is rebuilt; the frame clears it after ordering).</summary>
+        [System.NonSerialized] internal bool cjlmx = true;
+
         /// <summary>How the series' transparent triangles are ordered when drawn.</summary>
         internal TransparencyRenderMode m_transparencyRenderMode = TransparencyRenderMode.Unordered;
 

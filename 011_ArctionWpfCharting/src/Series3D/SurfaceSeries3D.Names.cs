@@ -19,10 +19,10 @@ namespace Arction.Wpf.Charting.Series3D
             get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_baseColor.ToArgb()); }
         }
 
-        /// <summary>The surface is filled from its palette (by Y or by value).</summary>
+        /// <summary>The contour lines are coloured by the palette (the legend then shows the palette's colours).</summary>
         internal bool pwwtw()
         {
-            return m_fillStyle == SurfaceFillStyle.PalettedByY || m_fillStyle == SurfaceFillStyle.PalettedByValue;
+            return NPB();
         }
 
         /// <summary>The surface's geometry is built again on the next draw (the view's dimensions or walls changed).</summary>
