@@ -74,6 +74,89 @@ namespace Arction.Wpf.Charting.Views.View3D
             get { return m_strModelFile; }
         }
 
+        /// <summary>How the chart's frame draws the model: fill on, no culling (both faces of the model's triangles),
+        /// wrapped texture addressing, smooth shading, after the series.</summary>
+        internal bool m_bRenderFill = true;
+        internal Cull m_cull = Cull.None;
+        internal TextureAddress m_addressU = TextureAddress.Wrap;
+        internal ShadeMode m_shadeMode = ShadeMode.Gouraud;
+        internal MeshModelRenderingOrder m_meshModelRenderingOrder = MeshModelRenderingOrder.AfterSeries;
+
+        internal TextureAddress cjkvx
+        {
+            get { return m_addressU; }
+        }
+
+        /// <summary>The loaded model as the engine draws it: the fill (011's cjkwe, 025's m_engineMesh) and the
+        /// wireframe, which is the same mesh drawn as lines (cjkwf, m_positionOnlyInverted; null without wireframe).</summary>
+        internal EngineMesh cjkwe
+        {
+            get { return m_mesh; }
+        }
+
+        internal EngineMesh m_engineMesh
+        {
+            get { return m_mesh; }
+        }
+
+        internal EngineMesh cjkwf
+        {
+            get { return m_bRenderWireframe ? m_mesh : null; }
+        }
+
+        internal EngineMesh m_positionOnlyInverted
+        {
+            get { return cjkwf; }
+        }
+
+        /// <summary>The model is to be loaded or placed again (011's cjkwk, 025's NeedToBuild).</summary>
+        internal bool cjkwk
+        {
+            get { return m_bDirty; }
+        }
+
+        internal bool NeedToBuild
+        {
+            get { return m_bDirty; }
+        }
+
+        /// <summary>Loads the model (once) and places it on the view's axes (011's imtyj, 025's DoOperation).</summary>
+        internal void imtyj()
+        {
+            if (m_xAxis == null || m_yAxis == null || m_zAxis == null)
+                SetAxes();
+            CreateResources();
+        }
+
+        internal void DoOperation()
+        {
+            imtyj();
+        }
+
+        /// <summary>The wireframe is the loaded mesh: it is loaded if it is not yet.</summary>
+        internal void imtyn()
+        {
+            if (m_mesh == null)
+                CreateResources();
+        }
+
+        /// <summary>The model's world matrix: size, rotation, then the position on the axes.</summary>
+        internal Matrix cjkwj
+        {
+            get { return m_transform; }
+        }
+
+        internal Matrix m_positionOnly
+        {
+            get { return m_transform; }
+        }
+
+        /// <summary>The mouse is over the model (or acts on it).</summary>
+        internal bool IsHighlighted()
+        {
+            return m_mouseState != ObjectMouseState.Idle;
+        }
+
         /// <summary>The engine's mesh of the model (built by the chart's 3D frame).</summary>
         [System.NonSerialized] internal EngineMesh NIB;
 
