@@ -25,3 +25,16 @@ namespace Arction.Wpf.Charting
         ShaderApproximation = 2,
     }
 }
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>How a 3D point-line series keeps its points: full 3D points (025 calls it DefaultPointsRange), compact
+    /// points, or compact points with a colour each.</summary>
+    public enum PointsType3D
+    {
+        Points3D = 0,
+        CompactPoints = 1,
+        CompactPointsColor = 2,
+        DefaultPointsRange = Points3D,
+    }
+}
