@@ -6,7 +6,7 @@ namespace Arction.Wpf.Charting.Series3D
     /// </summary>
     [System.ComponentModel.Description("3D Bar series.")]
     [System.Serializable]
-    public class BarSeries3D : Arction.Wpf.Charting.Series3D.SeriesBase3D
+    public partial class BarSeries3D : Arction.Wpf.Charting.Series3D.SeriesBase3D
     {
         /// <summary>
         /// Initial value element count.
