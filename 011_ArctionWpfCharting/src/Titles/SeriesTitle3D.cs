@@ -1,6 +1,6 @@
 // Written from its callers (012's 3D series and pie slices create it with their own node as owner): the title of
 // a 3D series or pie slice, the plain form of the 3D series titles. The chart's 3D frame places it at its world offset
-// and keeps its measured text rectangle.
+// (its measured text rectangle is kept by SeriesTitle3DBase).
 using System;
 using System.ComponentModel;
 using System.Windows;
@@ -18,9 +18,6 @@ namespace Arction.Wpf.Charting.Titles
     {
         /// <summary>Where the title is drawn, in 3D world units (not pixels).</summary>
         internal PointFloatXYZ m_worldOffset;
-
-        /// <summary>The measured text rectangle (empty until measured; emptied when the text must be measured again).</summary>
-        internal System.Drawing.RectangleF m_rect = System.Drawing.RectangleF.Empty;
 
         public SeriesTitle3D()
         {

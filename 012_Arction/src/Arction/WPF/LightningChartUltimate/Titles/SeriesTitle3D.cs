@@ -45,6 +45,9 @@ namespace Arction.Wpf.Charting.Titles
             return new SeriesTitle3DBase();
         }
 
+        /// <summary>The measured text rectangle (empty until measured; emptied when the text must be measured again).</summary>
+        internal System.Drawing.RectangleF m_rect = System.Drawing.RectangleF.Empty;
+
         /// <summary>The font as the rendering engine takes it.</summary>
         internal Arction.RenderingDefinitions.SharedFont cjkkm
         {

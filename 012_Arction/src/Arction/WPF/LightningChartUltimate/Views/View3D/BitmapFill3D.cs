@@ -53,6 +53,29 @@ namespace Arction.Wpf.Charting.Views.View3D
 		BitmapFrame m_lastChangedImage;
 
 		internal byte m_btImageAlpha = 255;
+
+		/// <summary>
+		/// The image's texture in the rendering engine (-1: not made yet; 025's OM, 011's cjkkd), the image as the engine
+		/// takes it (cjkke) and the image's alpha (011's m_iImageAlpha).
+		/// </summary>
+		[NonSerialized]
+		internal int OM = -1;
+
+		internal int cjkkd
+		{
+			get { return OM; }
+			set { OM = value; }
+		}
+
+		internal Arction.RenderingDefinitions.IBitmapData cjkke
+		{
+			get { return m_image == null ? null : new Arction.RenderingEngine.BitmapDataWinForms(m_image); }
+		}
+
+		internal int m_iImageAlpha
+		{
+			get { return m_btImageAlpha; }
+		}
 		internal bool m_bAntialias = true;
 
 		#endregion
