@@ -651,16 +651,17 @@ namespace Arction.Wpf.Charting
         internal void WYC()
         {
         }
-        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WorldLights3D(View3D p0)
-        {
-            return default(System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D>);
-        }
         internal void WpfDraw3DDataCursorsOutsideContainer(object p0, PointFloat p1, bool p2)
         {
         }
         internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
         {
             return null;
+        }
+
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
+        {
+            return CreateLights(p0);
         }
         internal void WpfPrepare3DRendering()
         {
