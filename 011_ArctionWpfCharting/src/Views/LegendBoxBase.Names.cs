@@ -10,6 +10,17 @@ namespace Arction.Wpf.Charting.Views
             m_position = position;
         }
 
+        /// <summary>Places the legend box at the position (the round legend boxes' and 011's spellings).</summary>
+        internal virtual void ApplyPosition(LegendBoxPosition position)
+        {
+            VGC(position);
+        }
+
+        internal void wdlfn(LegendBoxPosition position)
+        {
+            ApplyPosition(position);
+        }
+
         /// <summary>Whether the legend box shows its entries in categories (a plain legend box does not).</summary>
         internal virtual bool UGC()
         {

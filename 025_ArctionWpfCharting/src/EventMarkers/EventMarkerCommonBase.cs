@@ -12,7 +12,7 @@ namespace Arction.Wpf.Charting.EventMarkers
     [Serializable]
     [Description("Event marker common base class.")]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-    public abstract class EventMarkerCommonBase : MouseMoveItem, IRenderDataOwner
+    public abstract partial class EventMarkerCommonBase : MouseMoveItem, IRenderDataOwner
     {
         // Written from the callers: the mouse position at the last drag step.
         internal int PreviousMouseX;

@@ -11,8 +11,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
     [Description("Legend box of the XY view.")]
     public class LegendBoxXY : LegendBoxBase
     {
-        internal new LegendBoxPositionXY m_position = LegendBoxPositionXY.TopRight;
-
         /// <summary>
         /// Scale settings of the intensity series' palettes shown in the box.
         /// </summary>
@@ -33,10 +31,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// </summary>
         internal static class EnumChartLocation_0_13
         {
-            internal const LegendBoxPositionXY TopHorizontal = LegendBoxPositionXY.TopLeft;
-            internal const LegendBoxPositionXY TopVertical = LegendBoxPositionXY.TopRight;
-            internal const LegendBoxPositionXY BottomHorizontal = LegendBoxPositionXY.BottomLeft;
-            internal const LegendBoxPositionXY BottomVertical = LegendBoxPositionXY.BottomRight;
+            internal const LegendBoxPosition TopHorizontal = LegendBoxPosition.TopLeft;
+            internal const LegendBoxPosition TopVertical = LegendBoxPosition.TopRight;
+            internal const LegendBoxPosition BottomHorizontal = LegendBoxPosition.BottomLeft;
+            internal const LegendBoxPosition BottomVertical = LegendBoxPosition.BottomRight;
         }
 
         public LegendBoxXY()
@@ -48,6 +46,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             : base(owner)
         {
             m_legendBoxIntensityScale = new LegendBoxSurfaces(this);
+            m_position = LegendBoxPosition.TopRight;
         }
 
         protected override Freezable CreateInstanceCore()
@@ -56,14 +55,15 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         }
 
         /// <summary>
-        /// Position of the box.
+        /// Position of the box. The layout and drawing read it as the base's position (m_position): a segment
+        /// position is the graph-area position of the box's segment.
         /// </summary>
         public new LegendBoxPositionXY Position
         {
-            get { return m_position; }
+            get { return ToPositionXY(m_position); }
             set
             {
-                m_position = value;
+                m_position = ToPosition(value);
                 SDC(this, this, 0, "");
             }
         }
@@ -79,6 +79,34 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 m_iSegmentIndex = value;
                 SDC(this, this, 0, "");
             }
+        }
+
+        /// <summary>The base's position of an XY position.</summary>
+        internal static LegendBoxPosition ToPosition(LegendBoxPositionXY position)
+        {
+            switch (position)
+            {
+                case LegendBoxPositionXY.RightCenter: return LegendBoxPosition.RightCenter;
+                case LegendBoxPositionXY.SegmentTopLeft: return LegendBoxPosition.GraphTopLeft;
+                case LegendBoxPositionXY.SegmentTopCenter: return LegendBoxPosition.GraphTopCenter;
+                case LegendBoxPositionXY.SegmentTopRight: return LegendBoxPosition.GraphTopRight;
+                case LegendBoxPositionXY.SegmentBottomLeft: return LegendBoxPosition.GraphBottomLeft;
+                case LegendBoxPositionXY.SegmentBottomCenter: return LegendBoxPosition.GraphBottomCenter;
+                case LegendBoxPositionXY.SegmentBottomRight: return LegendBoxPosition.GraphBottomRight;
+                case LegendBoxPositionXY.SegmentLeftMarginCenter: return LegendBoxPosition.GraphLeftMarginCenter;
+                case LegendBoxPositionXY.SegmentRightMarginCenter: return LegendBoxPosition.GraphRightMarginCenter;
+                case LegendBoxPositionXY.Manual: return LegendBoxPosition.Manual;
+                default: return (LegendBoxPosition)(int)position;
+            }
+        }
+
+        /// <summary>The XY position of a base's position.</summary>
+        internal static LegendBoxPositionXY ToPositionXY(LegendBoxPosition position)
+        {
+            foreach (LegendBoxPositionXY xy in System.Enum.GetValues(typeof(LegendBoxPositionXY)))
+                if (ToPosition(xy) == position)
+                    return xy;
+            return LegendBoxPositionXY.TopRight;
         }
 
         public LegendBoxSurfaces IntensityScales
