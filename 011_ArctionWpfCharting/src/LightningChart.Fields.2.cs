@@ -151,7 +151,7 @@ namespace Arction.Wpf.Charting
         internal bool LV;
         internal object lvgvj;
         internal object lvgvk;
-        internal object LX;
+        internal global::A.HK LX;
         internal List<AnnotationXY> LZ = new List<AnnotationXY>();
         /// <summary>025's name of the AfterRendering handlers (kept in GY).</summary>
         internal AfterRenderingEventHandler m_actionEventAfterRenderingXaml

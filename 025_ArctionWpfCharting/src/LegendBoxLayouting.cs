@@ -587,11 +587,11 @@ namespace Arction.Wpf.Charting
                 // between top and bottom.
                 if (box.I == MouseItemBase.ObjectMouseState.Drag)
                 {
-                    point = new PointInt(box.Q + box.U, box.T + box.V);
+                    point = new PointInt(box.T + box.V, box.U + box.AB);
                     // This divides by the width left after the right margin. If the margin equals
                     // the chart width, the float division yields infinity or NaN, not an
                     // exception.
-                    box.AB = (float)box.m_borderRect.X / (float)(m_iSizeX - m_view.m_iMarginRight);
+                    box.vighx = (float)box.m_borderRect.X / (float)(m_iSizeX - m_view.m_iMarginRight);
                     box.EB = (float)box.m_borderRect.Y / (float)(m_iSizeY - m_view.m_iMarginBottom);
                     box.BB = box.m_borderRect.X <= m_view.m_iMarginLeft;
                     box.CB = m_iSizeX - m_view.m_iMarginRight <= box.m_borderRect.X;
@@ -638,10 +638,10 @@ namespace Arction.Wpf.Charting
                 axisX = m_view.m_listXAxes != null ? m_view.m_listXAxes[0] : null;
             if (axisY == null)
                 axisY = m_view.m_listYAxes != null ? m_view.m_listYAxes[0] : null;
-            // The box's pixel position is turned into axis values and kept in box.KB.
+            // The box's pixel position is turned into axis values and kept in box.GB.
             axisX.KPC(x, out dValueX, false);
             axisY.KPC((float)y, out dValueY);
-            box.KB = new PointDouble2D(dValueX, dValueY);
+            box.GB = new PointDouble2D(dValueX, dValueY);
 
             box.TBC.A = x;
             box.TBC.C = y;
@@ -2535,7 +2535,7 @@ namespace Arction.Wpf.Charting
             {
                 if (box.I == MouseItemBase.ObjectMouseState.Drag)
                 {
-                    pt = new PointInt(box.Q + box.U, box.T + box.V);
+                    pt = new PointInt(box.T + box.V, box.U + box.AB);
                     // Counter bumped once for each drag update.
                     ++chart.IS;
                     pointX2 = pt.X;

@@ -24,6 +24,12 @@ namespace Arction.Wpf.Charting.Views
         /// <summary>Whether the legend box shows its entries in categories (a plain legend box does not).</summary>
         internal virtual bool UGC()
         {
+            return IsCategorized();
+        }
+
+        /// <summary>Whether the legend box shows its entries in categories (the round legend boxes' name).</summary>
+        internal virtual bool IsCategorized()
+        {
             return false;
         }
 

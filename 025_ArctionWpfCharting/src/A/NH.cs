@@ -1,7 +1,7 @@
 // Written from its callers (025's Smith legend box drawing: the Smith legend box layout).
 namespace A
 {
-    internal class NH
+    internal partial class NH
     {
         internal int A;
         internal int C;
@@ -14,7 +14,6 @@ namespace A
         internal int M;
         internal int O;
         internal int CB;
-        internal int PC;
         internal System.Drawing.Font HB;
     }
 }

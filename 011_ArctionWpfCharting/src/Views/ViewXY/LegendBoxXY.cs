@@ -26,6 +26,54 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// </summary>
         internal int m_iSegmentIndex;
 
+        /// <summary>How the box groups its entries; the font and colour of the group titles.</summary>
+        internal LegendBoxCategorization m_enumCategorization = LegendBoxCategorization.None;
+        internal WpfFont m_fontCategory = DefaultFonts.LegendBoxCategoryFont;
+        internal System.Drawing.Color m_colorCategory = DefaultColors.LegendBoxCategoryColor;
+        internal System.Windows.Media.Color m_colorCategoryUI;
+
+        /// <summary>Where a box in a vertical margin aligns, and a box between segments.</summary>
+        internal AlignmentInVerticalMargin m_alignmentInVerticalMargin;
+        internal AlignmentInSegmentGap m_alignmentInSegmentGap;
+
+        /// <summary>The box's measured layout (025's layout, TBC; the layout 011's drawing reads, cjkpo).</summary>
+        internal global::A.OH TBC;
+        internal fxplq cjkpo = new fxplq();
+
+        /// <summary>Set by the mouse handling when the box's layout may have changed.</summary>
+        internal bool MayNeedRelayouting;
+
+        /// <summary>The box's mouse state while the mouse is over a series entry.</summary>
+        internal ObjectMouseState ObjectMouseStateVertical;
+
+        /// <summary>Draw areas the placement measured against; cleared before each hit test.</summary>
+        internal object m_rectDrawAreaReference;
+        internal object m_drawArea2D;
+
+        /// <summary>Group title colour as the drawing takes it (011's name).</summary>
+        internal Arction.RenderingDefinitions.ColorRD cjkpn
+        {
+            get { return m_colorCategory; }
+        }
+
+        /// <summary>Size (pixels) of a series icon as the drawing takes it (011's names).</summary>
+        internal int cjknp
+        {
+            get { return m_iIconWidth; }
+        }
+
+        internal int cjknq
+        {
+            get { return m_iIconWidth; }
+        }
+
+        /// <summary>Highlights a series' entry (or ends it).</summary>
+        internal void ToggleSeriesHighlight(bool highlight, SeriesXY.SeriesBaseXY series)
+        {
+            m_bMouseOverSeries = highlight;
+            m_mouseSeriesOwner = highlight ? series : null;
+        }
+
         /// <summary>
         /// Ranges of positions the layout tests with (positions in the top margin, and in the bottom margin).
         /// </summary>

@@ -22,6 +22,8 @@ namespace Arction.Wpf.Charting.Views.ViewRound
     {
         #region Data members
         internal PolarLegendBoxCategorization m_enumCategorization = PolarLegendBoxCategorization.None;
+        // Written from its caller (Position): whether the box is placed by its position (not dragged to a place).
+        internal bool m_bPositionAuto = true;
         #endregion
 
         #region Events

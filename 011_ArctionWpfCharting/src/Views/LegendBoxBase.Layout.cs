@@ -1,0 +1,364 @@
+// Written from its callers (the legend box layouts LegendBoxLayouting and 011's, the main control's legend drawing and
+// theme code, under 011's and 025's names): what the layout keeps on a legend box (its last place and size, whether it
+// was moved or sized by hand, its manual size and minimum size, the drag start and movement, the box's place in axis
+// values), the drawing's colours and fonts, and the box's theme colours.
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+using MediaColor = System.Windows.Media.Color;
+
+namespace Arction.Wpf.Charting.Views
+{
+    public partial class LegendBoxBase
+    {
+        /// <summary>Smallest size (pixels) a box is laid out with.</summary>
+        internal const int CUB = 10;
+        internal const int DUB = 10;
+        internal const int MinWidth = CUB;
+        internal const int MinHeight = DUB;
+
+        /// <summary>Place (pixels) the layout last gave the box (025's TTB, STB; 011's vigkk, vigkj).</summary>
+        internal int TTB;
+        internal int STB;
+
+        /// <summary>Size (pixels) last reported to the view (025's UTB, VTB; 011's vigkl, vigkm).</summary>
+        internal int UTB;
+        internal int VTB;
+
+        /// <summary>Size (pixels) of a box that is not sized to its content, and whether each is set.</summary>
+        internal int m_iWidth;
+        internal int m_iHeight;
+        internal bool WTB;
+        internal bool XTB;
+
+        /// <summary>Whether the user may size the box with the mouse.</summary>
+        internal bool m_bAllowMouseResize = true;
+
+        /// <summary>Border width (pixels) of an entry's check box.</summary>
+        internal int LTB = 1;
+
+        /// <summary>Background style of the check boxes (the renderer facade's default when null).</summary>
+        internal object m_backStyleCheckBox;
+
+        /// <summary>Where the box's corner lies in the graph: fractions of the graph's width and height (vighx,
+        /// vigib), and whether it lies left of the graph (vighy), right of it (vighz), between its top and bottom
+        /// (vigia).</summary>
+        internal float vighx;
+        internal float vigib;
+        internal bool vighy;
+        internal bool vighz;
+        internal bool vigia;
+
+        /// <summary>Border and shadow geometry of the drawn box.</summary>
+        internal RectangleRD cjknn;
+
+        /// <summary>Series icon width (025's NTB, 011's vigke).</summary>
+        internal int NTB
+        {
+            get { return m_iIconWidth; }
+        }
+
+        internal int vigke
+        {
+            get { return m_iIconWidth; }
+        }
+
+        /// <summary>Moved by the mouse: placed where it was dropped (025's LB, 011's vigif and cjklq).</summary>
+        internal bool LB
+        {
+            get { return HB; }
+            set { HB = value; }
+        }
+
+        internal bool vigif
+        {
+            get { return HB; }
+            set { HB = value; }
+        }
+
+        internal bool cjklq
+        {
+            get { return HB; }
+            set { HB = value; }
+        }
+
+        internal int vigkk
+        {
+            get { return TTB; }
+            set { TTB = value; }
+        }
+
+        internal int vigkj
+        {
+            get { return STB; }
+            set { STB = value; }
+        }
+
+        internal int vigkl
+        {
+            get { return UTB; }
+            set { UTB = value; }
+        }
+
+        internal int vigkm
+        {
+            get { return VTB; }
+            set { VTB = value; }
+        }
+
+        internal bool vigko
+        {
+            get { return XTB; }
+            set { XTB = value; }
+        }
+
+        internal bool vigkn
+        {
+            get { return WTB; }
+            set { WTB = value; }
+        }
+
+        /// <summary>Drag start corner (011's vight, vighu) and movement since (vighv, vighw).</summary>
+        internal int vight
+        {
+            get { return T; }
+        }
+
+        internal int vighu
+        {
+            get { return U; }
+        }
+
+        internal int vighv
+        {
+            get { return V; }
+        }
+
+        internal int vighw
+        {
+            get { return AB; }
+        }
+
+        /// <summary>The 025 layout's names of the corner's place in the graph.</summary>
+        internal float EB
+        {
+            get { return vigib; }
+            set { vigib = value; }
+        }
+
+        internal bool BB
+        {
+            get { return vighy; }
+            set { vighy = value; }
+        }
+
+        internal bool CB
+        {
+            get { return vighz; }
+            set { vighz = value; }
+        }
+
+        internal bool DB
+        {
+            get { return vigia; }
+            set { vigia = value; }
+        }
+
+        /// <summary>Axes the box's place is kept in (025's MB, NB; 011's vigig, vigih) and that place (vigie).</summary>
+        internal AxisX MB
+        {
+            get { return IB; }
+        }
+
+        internal AxisY NB
+        {
+            get { return JB; }
+        }
+
+        internal AxisX vigig
+        {
+            get { return IB; }
+        }
+
+        internal AxisY vigih
+        {
+            get { return JB; }
+        }
+
+        internal PointDouble2D vigie
+        {
+            get { return GB; }
+            set { GB = value; }
+        }
+
+        /// <summary>The view the box is in.</summary>
+        internal IChartNode viggx
+        {
+            get { return F; }
+        }
+
+        /// <summary>The mouse state of the box.</summary>
+        internal ObjectMouseState vighm
+        {
+            get { return m_mouseState; }
+        }
+
+        /// <summary>A box sized by hand keeps the size it had (025's WXD, 011's tahho).</summary>
+        internal void WXD()
+        {
+            m_iWidth = m_borderRect.Width;
+            m_iHeight = m_borderRect.Height;
+            WTB = true;
+            XTB = true;
+        }
+
+        internal void tahho()
+        {
+            WXD();
+        }
+
+        /// <summary>The box's size changed: its scroll bars start again from the top left (025's ZXD, 011's tahhu).</summary>
+        internal void ZXD()
+        {
+            if (m_horizontalScrollBar != null)
+                m_horizontalScrollBar.m_ulValue = 0;
+            if (m_verticalScrollBar != null)
+                m_verticalScrollBar.m_ulValue = 0;
+        }
+
+        internal void tahhu()
+        {
+            ZXD();
+        }
+
+        /// <summary>Whether the box shows a scroll bar.</summary>
+        internal bool tahim()
+        {
+            return !m_bAutoSize && m_scrollBarVisibility != LegendBoxScrollBarVisibility.None;
+        }
+
+        /// <summary>Keeps the drawn rectangle of the box.</summary>
+        internal void noomh(int x, int y, int width, int height)
+        {
+            SetRenderedRect(x, y, width, height);
+        }
+
+        /// <summary>The scroll bars of a box not sized to its content; they have no drawing of their own yet.</summary>
+        internal void noomk(IRenderingEngine renderer)
+        {
+        }
+
+        internal void nooml(IRenderingEngine renderer)
+        {
+        }
+
+        /// <summary>A fill colour of a highlighted box: half way to the highlight colour.</summary>
+        internal static ColorRD noomm(ColorRD color)
+        {
+            return color.CalculateGradient(DefaultColors.HighlightColor.ToColorRD(), 50);
+        }
+
+        // The drawing's colours (011's names): border, series titles, highlighted title, check box, check mark,
+        // values.
+        internal ColorRD cjklw
+        {
+            get { return m_colorBorder; }
+        }
+
+        internal ColorRD cjknk
+        {
+            get { return m_colorSeriesTitle; }
+        }
+
+        internal ColorRD m_fillStyle
+        {
+            get { return m_colorSeriesTitle; }
+        }
+
+        internal ColorRD cjknh
+        {
+            get { return m_colorHighlightSeriesTitle; }
+        }
+
+        internal ColorRD cjkni
+        {
+            get { return m_colorCheckBox; }
+        }
+
+        internal ColorRD cjknj
+        {
+            get { return m_colorCheckMark; }
+        }
+
+        internal ColorRD cjknl
+        {
+            get { return m_colorSeriesValue; }
+        }
+
+        internal ColorRD cjknm
+        {
+            get { return m_colorSeriesValue; }
+        }
+
+        internal int cjkno
+        {
+            get { return LTB; }
+        }
+
+        // The drawing's fonts (011's names): series titles, values, units.
+        internal SharedFont cjkog
+        {
+            get { return SharedFontOf(m_fontSeriesTitle); }
+        }
+
+        internal SharedFont vigkv
+        {
+            get { return SharedFontOf(m_fontSeriesTitle); }
+        }
+
+        internal SharedFont cjkoh
+        {
+            get { return SharedFontOf(m_fontValueText); }
+        }
+
+        internal SharedFont cjkoi
+        {
+            get { return SharedFontOf(m_fontValueText); }
+        }
+
+        internal SharedFont vigkw
+        {
+            get { return SharedFontOf(m_fontValueText); }
+        }
+
+        internal SharedFont vigkx
+        {
+            get { return SharedFontOf(m_fontUnitsText); }
+        }
+
+        internal static SharedFont SharedFontOf(WpfFont font)
+        {
+            if (font == null)
+                return null;
+            if (font.m_fontWinforms == null)
+                font.CalculateWinformsFont();
+            return font.m_fontWinforms;
+        }
+
+        /// <summary>Change notice of the box (the round legend boxes' name).</summary>
+        internal void NotifyChange(object sender, object item, uint flags, string propertyName)
+        {
+            SDC(sender, item, flags, propertyName);
+        }
+
+        // Theme colours as shown to the user; the theme code sets them with the drawing's colours.
+        internal MediaColor m_colorBorderUI;
+        internal MediaColor m_colorCategoryUI;
+        internal MediaColor m_colorSeriesTitleUI;
+        internal MediaColor m_colorSeriesValueUI;
+        internal MediaColor m_colorUnitsUI;
+        internal MediaColor m_colorCheckBoxUI;
+        internal MediaColor m_colorCheckMarkUI;
+    }
+}
