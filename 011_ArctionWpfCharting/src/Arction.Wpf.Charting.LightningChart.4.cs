@@ -126,7 +126,7 @@ namespace Arction.Wpf.Charting
 			double newStationaryAxisRange = axisY.m_dMaximum - axisY.m_dMinimum;
 			double centerTransformAxisValue = (axisX.m_dMaximum + axisX.m_dMinimum) / 2.0;
 			Map map = m_viewXY.m_map;
-			bool mapChangedView = null != map && map.m_mapType != MAP_PROJECTION.None && map.cjlow;
+			bool mapChangedView = null != map && map.m_mapType != Map.MapType.Off && map.cjlow;
 			double transformRange = newTransformAxisRange;
 			double stationaryRange = newStationaryAxisRange;
 			// Both operands of the non-short-circuit | are evaluated. With a map, a view change

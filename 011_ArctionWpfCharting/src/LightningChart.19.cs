@@ -764,7 +764,7 @@ namespace Arction.Wpf.Charting
             }
 
             // MapType None returns without setting wtemd, unlike the missing prerequisites above.
-            if (map.m_mapType == Map.MapType.None)
+            if (map.m_mapType == Map.MapType.Off)
             {
                 return;
             }
@@ -856,7 +856,7 @@ namespace Arction.Wpf.Charting
                 return;
             }
 
-            if (map.m_mapType == Map.MapType.None)
+            if (map.m_mapType == Map.MapType.Off)
             {
                 return;
             }
@@ -884,7 +884,7 @@ namespace Arction.Wpf.Charting
             // Layers below this index are drawn before the line series and the rest after them, so
             // the series appear between map layers.
             int irenderIntensitySeriesBeforeLayerIndex = map.m_iRenderIntensitySeriesBeforeLayerIndex;
-            bool bRenderMap = map.m_mapType != Map.MapType.None && map.m_MapLayers != null;
+            bool bRenderMap = map.m_mapType != Map.MapType.Off && map.m_MapLayers != null;
 
             //Render map
             if (bRenderMap)

@@ -480,7 +480,7 @@ namespace Arction.Wpf.Charting
             {
                 // The heat map is skipped when no map type is set or draw optimization is on,
                 // unless an intensity series layer index is set.
-                if ((currentMap.m_mapType == Map.MapTypes.None || currentMap.m_drawOptimization != Map.DrawOptimization.None) && currentMap.m_iRenderIntensitySeriesBeforeLayerIndex == -1)
+                if ((currentMap.m_mapType == Map.MapType.Off || currentMap.m_drawOptimization != Map.RenderingOptimization.None) && currentMap.m_iRenderIntensitySeriesBeforeLayerIndex == -1)
                 {
                     return;
                 }

@@ -767,7 +767,7 @@ namespace Arction.Wpf.Charting
       Map map = m_viewXY.m_map;
       // Returns unless the map type is not None and Speed optimization is chosen, or an intensity
       // series layer index is set. Extra layers are drawn only for the map's own X axis.
-      if (((map.m_mapType == Map.MapType.None) || (map.m_drawOptimization != Map.DrawOptimization.Speed)) &&
+      if (((map.m_mapType == Map.MapType.Off) || (map.m_drawOptimization != Map.RenderingOptimization.None)) &&
          (map.m_iRenderIntensitySeriesBeforeLayerIndex == -1))
         return;
 

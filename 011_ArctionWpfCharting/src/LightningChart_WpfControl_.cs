@@ -258,7 +258,7 @@ namespace Arction.Wpf.Charting
 			}
 
 			// The map's items are attached before this test, even when the work is then skipped.
-			if (map == null || map.m_mapType == Arction.Wpf.Charting.Maps.Map.MapType.Nothing || wtemd == false)
+			if (map == null || map.m_mapType == Arction.Wpf.Charting.Maps.Map.MapType.Off || wtemd == false)
 			{
 				return;
 			}

@@ -148,7 +148,7 @@ namespace Arction.Wpf.Charting
             double dZL = (boL.m_dMaximum + boL.m_dMinimum) / 2;
 
             var map = m_viewXY.m_map;
-            bool boRL = (map != null) && (map.m_mapType != MapType.CoordinateSystem) && (map.TCB);
+            bool boRL = (map != null) && (map.m_mapType != Map.MapType.Off) && (map.TCB);
 
             double dWidthL = dPL;
             double dHeightL = dIL;

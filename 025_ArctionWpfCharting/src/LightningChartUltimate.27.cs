@@ -223,7 +223,7 @@ namespace Arction.Wpf.Charting
 					map.TDC(m_viewXY);
 				}
 			}
-			if(map == null || map.m_mapType == Maps.Map.MapType.None || VY == false)
+			if(map == null || map.m_mapType == Maps.Map.MapType.Off || VY == false)
 			{
 				return;
 			}

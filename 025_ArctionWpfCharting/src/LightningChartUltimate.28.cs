@@ -580,7 +580,7 @@ namespace Arction.Wpf.Charting
 				VY = true;
 				return;
 			}
-			if (owner.m_mapType == Arction.Wpf.Charting.Maps.Map.MapType.BlankMap)
+			if (owner.m_mapType == Arction.Wpf.Charting.Maps.Map.MapType.Off)
 			{
 				return;
 			}
@@ -662,7 +662,7 @@ namespace Arction.Wpf.Charting
 			}
 			/////////////// Global conditional checks [END] ///////////////
 
-			if (owner.m_mapType == Arction.Wpf.Charting.Maps.Map.MapType.BlankMap)
+			if (owner.m_mapType == Arction.Wpf.Charting.Maps.Map.MapType.Off)
 			{
 				return;
 			}
@@ -687,7 +687,7 @@ namespace Arction.Wpf.Charting
 				return;
 			}
 			int end = owner.m_iRenderIntensitySeriesBeforeLayerIndex;
-			bool canDrawPre = (owner.m_mapType != Arction.Wpf.Charting.Maps.Map.MapType.BlankMap) && (owner.NCB != null);
+			bool canDrawPre = (owner.m_mapType != Arction.Wpf.Charting.Maps.Map.MapType.Off) && (owner.NCB != null);
 
 			/////////////// Draw maps that were before render intensity series [START] ///////////////
 			if (canDrawPre)

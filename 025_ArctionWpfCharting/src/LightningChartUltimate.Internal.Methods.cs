@@ -440,7 +440,7 @@ namespace Arction.Wpf.Charting
 		{
             // On a normal map, or with draw optimization on, labels here are skipped when no
             // intensity-series insert index is set.
-            if (map.m_mapType == Map.MapType.NormalMap || map.m_drawOptimization != Map.DrawOptimization.Off)
+            if (map.m_mapType == Map.MapType.Off || map.m_drawOptimization != Map.RenderingOptimization.None)
             {
                 if (map.m_iRenderIntensitySeriesBeforeLayerIndex == -1)
                     return;

@@ -692,7 +692,7 @@ namespace Arction.Wpf.Charting
 			Map map = this.m_viewXY.m_map;
 			// Cities and labels are drawn here only for the map's own X axis, and only when the
 			// intensity index is set or a non-OSM map uses ImageTiles.
-			if ((map.m_mapType == MapType.OSM || map.m_drawOptimization != Map.DrawOptimization.ImageTiles) && map.m_iRenderIntensitySeriesBeforeLayerIndex == -1)
+			if ((map.m_mapType == Map.MapType.Off || map.m_drawOptimization != Map.RenderingOptimization.None) && map.m_iRenderIntensitySeriesBeforeLayerIndex == -1)
 			{
 				return;
 			}
@@ -814,7 +814,7 @@ namespace Arction.Wpf.Charting
 				this.VY = true;
 				return;
 			}
-			if (map.m_mapType == MapType.OSM)
+			if (map.m_mapType == Map.MapType.Off)
 			{
 				return;
 			}
@@ -848,7 +848,7 @@ namespace Arction.Wpf.Charting
 				this.HED();
 			}
 			int iRenderIntensitySeriesBeforeLayerIndex = map.m_iRenderIntensitySeriesBeforeLayerIndex;
-			bool vectorMap = map.m_mapType != MapType.OSM && map.NCB != null;
+			bool vectorMap = map.m_mapType != Map.MapType.Off && map.NCB != null;
 			// Layers at order positions below m_iRenderIntensitySeriesBeforeLayerIndex are drawn
 			// under the series. The rest are drawn after them.
 			if (vectorMap)

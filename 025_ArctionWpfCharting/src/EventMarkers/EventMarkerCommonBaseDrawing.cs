@@ -86,6 +86,75 @@ namespace Arction.Wpf.Charting.EventMarkers
             get { return m_axisY; }
         }
 
+        /// <summary>The engine's draw data of the marker's track line (011's drawDataLine, 025's m_dd2).</summary>
+        [System.NonSerialized]
+        internal DrawData drawDataLine;
+
+        [System.NonSerialized]
+        internal DrawData m_dd2;
+
+        /// <summary>X (pixels) the track line was last drawn at; -1000 when none.</summary>
+        [System.NonSerialized]
+        internal int xPreviousLine = -1000;
+
+        internal int GN
+        {
+            get { return xPreviousLine; }
+            set { xPreviousLine = value; }
+        }
+
+        internal int m_iTransparentX
+        {
+            get { return xPreviousLine; }
+            set { xPreviousLine = value; }
+        }
+
+        internal int m_markerPositionCursorOffsetScreenYLineIndex
+        {
+            get { return xPreviousLine; }
+            set { xPreviousLine = value; }
+        }
+
+        /// <summary>Top left corner (pixels) of the drawn symbol and of its measured bounds.</summary>
+        internal int m_iDrawStartX
+        {
+            get { return m_iSymbolX; }
+            set { m_iSymbolX = value; }
+        }
+
+        internal int m_iDrawStartY
+        {
+            get { return m_iSymbolY; }
+            set { m_iSymbolY = value; }
+        }
+
+        [System.NonSerialized]
+        internal int m_iMeasuredObjectBoundsLeft;
+
+        [System.NonSerialized]
+        internal int m_iMeasuredObjectBoundsTop;
+
+        /// <summary>The X axis the marker is placed by.</summary>
+        internal AxisX AxisXRef
+        {
+            get { return m_axisX; }
+        }
+
+        internal AxisX m_assignedXAxis
+        {
+            get { return m_axisX; }
+        }
+
+        internal AxisX m_axisx
+        {
+            get { return m_axisX; }
+        }
+
+        internal AxisX MB
+        {
+            get { return m_axisX; }
+        }
+
         /// <summary>Whether the marker is drawn highlighted: the mouse is over it and it highlights.</summary>
         public virtual bool IsHighlighted()
         {

@@ -291,7 +291,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 				return false;
 			}
 
-			if(m_map.m_mapType != MapType.NoMap)
+			if(m_map.m_mapType != Map.MapType.Off)
 			{
 				if(this.BDC != null)
 				{

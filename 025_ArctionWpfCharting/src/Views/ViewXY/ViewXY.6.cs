@@ -161,7 +161,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 this.H.RUC();
                 // Series drawing data is freed before the axes are refitted.
                 this.ZGC(false);
-                if ((null == this.m_map) || (MapType.None == this.m_map.m_mapType))
+                if ((null == this.m_map) || (Map.MapType.Off == this.m_map.m_mapType))
                 {
                     bool fitChanged;
                     // With no aspect ratio, every X axis and every Y axis is fitted on its own,
