@@ -222,6 +222,11 @@ namespace Arction.Wpf.Charting.Axes
             get { return m_dDrawDiameter; }
         }
 
+        /// <summary>The axis' clip circles as the polar view made them for the stencil (graph circle, inner circle,
+        /// ring between).</summary>
+        [System.NonSerialized]
+        internal Arction.RenderingEngine.DrawData[] m_clipCircles;
+
         internal double m_dRadius
         {
             get { return m_dDrawDiameter; }

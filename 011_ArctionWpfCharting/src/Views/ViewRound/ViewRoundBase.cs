@@ -137,6 +137,17 @@ namespace Arction.Wpf.Charting.Views.ViewRound
             get { return m_fDiameterNaturalPx * m_fZoomScale; }
         }
 
+        /// <summary>The graph circle's centre and diameter (011's drawing's names).</summary>
+        internal PointFloatRD khcbz
+        {
+            get { return DrawingCenter; }
+        }
+
+        internal float khcca
+        {
+            get { return Diameter; }
+        }
+
         /// <summary>
         /// Radius of the unit circle in pixels at the given zoom scale.
         /// </summary>

@@ -27,7 +27,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
     /// </summary>
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class ViewPolar : ViewPolarBase
+    public partial class ViewPolar : ViewPolarBase
     {
         #region "class variables"
 
