@@ -306,6 +306,23 @@ namespace Arction.Wpf.Charting.Views
             get { return LTB; }
         }
 
+        /// <summary>Category title colour (the kinds with categories have their own).</summary>
+        internal virtual ColorRD cjkpn
+        {
+            get { return m_colorSeriesTitle; }
+        }
+
+        /// <summary>Size (pixels) of a series icon as the drawing takes it.</summary>
+        internal int cjknp
+        {
+            get { return m_iIconWidth; }
+        }
+
+        internal int cjknq
+        {
+            get { return m_iIconWidth; }
+        }
+
         // The drawing's fonts (011's names): series titles, values, units.
         internal SharedFont cjkog
         {

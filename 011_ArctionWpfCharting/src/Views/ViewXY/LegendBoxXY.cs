@@ -51,20 +51,9 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal object m_drawArea2D;
 
         /// <summary>Group title colour as the drawing takes it (011's name).</summary>
-        internal Arction.RenderingDefinitions.ColorRD cjkpn
+        internal override Arction.RenderingDefinitions.ColorRD cjkpn
         {
             get { return m_colorCategory; }
-        }
-
-        /// <summary>Size (pixels) of a series icon as the drawing takes it (011's names).</summary>
-        internal int cjknp
-        {
-            get { return m_iIconWidth; }
-        }
-
-        internal int cjknq
-        {
-            get { return m_iIconWidth; }
         }
 
         /// <summary>Highlights a series' entry (or ends it).</summary>

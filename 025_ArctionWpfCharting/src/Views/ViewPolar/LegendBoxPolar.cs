@@ -28,6 +28,58 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
         internal string m_strColorSettingCategory = "";
         [NonSerialized]
         internal string m_strPropertyScales = "";
+
+        // Written from their callers (the polar legend layout and drawing, 011's and 025's names): the category
+        // header texts (none by default: a header shows the text the user sets), the margins and widths of the box,
+        // and its measured bounds and entry rectangle.
+        internal string m_strAreaSeriesCategoryText = "";
+        internal string m_strPolarLineSeriesCategoryText = "";
+        internal string m_strSectorCategoryText = "";
+        internal int m_iLegendBoxMarginX = 4;
+        internal int m_iLegendBoxMarginY = 4;
+        internal int m_iTotalWidth;
+        internal int m_iWidthMax;
+        internal Arction.RenderingDefinitions.RectangleRD? m_rectangleLegendBoxBounds;
+        internal Arction.RenderingDefinitions.RectangleRD? m_rectEntry;
+
+        internal string OAC
+        {
+            get { return m_strAreaSeriesCategoryText; }
+        }
+
+        internal string PAC
+        {
+            get { return m_strPolarLineSeriesCategoryText; }
+        }
+
+        internal string QAC
+        {
+            get { return m_strSectorCategoryText; }
+        }
+
+        internal string cjktc
+        {
+            get { return m_strAreaSeriesCategoryText; }
+        }
+
+        internal string cjktd
+        {
+            get { return m_strPolarLineSeriesCategoryText; }
+        }
+
+        internal string cjkte
+        {
+            get { return m_strSectorCategoryText; }
+        }
+
+        /// <summary>Takes the box's drawn rectangle as its bounds and entry area.</summary>
+        internal void NeedsCalculationOfTextRects(ViewPolar view)
+        {
+            System.Drawing.Rectangle rect = GetRenderedRect();
+            m_rectangleLegendBoxBounds = new Arction.RenderingDefinitions.RectangleRD(rect.X, rect.Y, rect.Width, rect.Height);
+            m_rectEntry = new Arction.RenderingDefinitions.RectangleRD(rect.X + m_iLegendBoxMarginX, rect.Y + m_iLegendBoxMarginY,
+                System.Math.Max(0, rect.Width - 2 * m_iLegendBoxMarginX), System.Math.Max(0, rect.Height - 2 * m_iLegendBoxMarginY));
+        }
         #endregion
 
         #region Series category

@@ -24,6 +24,12 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         internal PolarLegendBoxCategorization m_enumCategorization = PolarLegendBoxCategorization.None;
         // Written from its caller (Position): whether the box is placed by its position (not dragged to a place).
         internal bool m_bPositionAuto = true;
+
+        // Written from its callers (011's drawing): the category title colour as the drawing takes it.
+        internal override Arction.RenderingDefinitions.ColorRD cjkpn
+        {
+            get { return m_colorCategory; }
+        }
         #endregion
 
         #region Events
