@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("TextShadow class shows a shadow behind it's master text.")]
-    public class TextShadow : ChartNode
+    public partial class TextShadow : ChartNode
     {
         #region Fields (4) 
 
