@@ -450,7 +450,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of FitRectangleToLegendBox.</summary>
-        internal static bool IsCCoordinateInVisibleArea(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, ref global::Arction.RenderingDefinitions.RectangleRD rectangle, bool ignoreScrollBars)
+        internal bool IsCCoordinateInVisibleArea(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, ref global::Arction.RenderingDefinitions.RectangleRD rectangle, bool ignoreScrollBars)
         {
             return FitRectangleToLegendBox(legendBox, ref rectangle, ignoreScrollBars);
         }
@@ -918,7 +918,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of FitRectangleToLegendBox.</summary>
-        internal static bool dmwzc(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, ref global::Arction.RenderingDefinitions.RectangleRD rectangle, bool ignoreScrollBars)
+        internal bool dmwzc(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, ref global::Arction.RenderingDefinitions.RectangleRD rectangle, bool ignoreScrollBars = false)
         {
             return FitRectangleToLegendBox(legendBox, ref rectangle, ignoreScrollBars);
         }
@@ -1398,7 +1398,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of GetLegendBoxContentRect.</summary>
-        internal static global::Arction.RenderingDefinitions.RectangleRD dmwzd(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, bool ignoreScrollBars = false)
+        internal global::Arction.RenderingDefinitions.RectangleRD dmwzd(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, bool ignoreScrollBars = false)
         {
             return GetLegendBoxContentRect(legendBox, ignoreScrollBars);
         }

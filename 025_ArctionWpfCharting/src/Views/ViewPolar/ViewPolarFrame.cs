@@ -89,7 +89,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
         /// The axis' clip circle made by jtatr: inside the graph its graph circle (the ring outside the inner circle
         /// when that is clipped too), otherwise its inner circle.
         /// </summary>
-        internal static DrawData jtatu(AxisPolar axis, bool clipInsideGraph, bool innerCircle)
+        internal DrawData jtatu(AxisPolar axis, bool clipInsideGraph, bool innerCircle)
         {
             if (axis == null || axis.m_clipCircles == null)
                 return null;
