@@ -101,6 +101,37 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         internal Arction.RenderingEngine.DrawData ZoomRectDrawData;
         internal Arction.RenderingEngine.DrawData ZoomInfoDrawData;
 
+        // The zoom selection and the view's zoom options, bounds and graph circle under 011's drawing's names.
+        internal RectangleRD cjkoo
+        {
+            get { return ZoomInRect.IsEmpty ? RectangleRD.Empty : new RectangleRD(ZoomInRect.X, ZoomInRect.Y, ZoomInRect.Width, ZoomInRect.Height); }
+        }
+
+        internal RectangleRD cjkop
+        {
+            get { return ZoomOutRect.IsEmpty ? RectangleRD.Empty : new RectangleRD(ZoomOutRect.X, ZoomOutRect.Y, ZoomOutRect.Width, ZoomOutRect.Height); }
+        }
+
+        internal Arction.RenderingEngine.DrawData cjkoq
+        {
+            get { return ZoomRectDrawData; }
+        }
+
+        internal Arction.RenderingEngine.DrawData cjkor
+        {
+            get { return ZoomInfoDrawData; }
+        }
+
+        internal RectangleRD cjkou
+        {
+            get { return m_rectBounds; }
+        }
+
+        internal ZoomPanOptionsRound vwhvh()
+        {
+            return QHC();
+        }
+
         /// <summary>Text items of the axis titles and of the legend, rebuilt on every frame.</summary>
         internal List<BatchTextDrawItem> DBC = new List<BatchTextDrawItem>();
         internal List<BatchTextDrawItem> EBC = new List<BatchTextDrawItem>();
