@@ -1219,7 +1219,7 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[System.ComponentModel.Description("LegendBox item title.")]
-	public class LegendBoxItemTitle : ChartNode
+	public partial class LegendBoxItemTitle : ChartNode
 	{
 		// Construct and Dispose
 

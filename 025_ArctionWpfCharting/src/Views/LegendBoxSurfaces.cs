@@ -24,6 +24,11 @@ namespace Arction.Wpf.Charting.Views
         internal Int32 m_iScaleSizeDim2 = 40;
         internal Drawing.Color m_scaleBorderColor = Drawing.Color.Black;
         internal Int32 m_iScaleBorderWidth = 1;
+        // Written from its callers (011's legend scale drawing): the scale border colour as the engine takes it.
+        internal Arction.RenderingDefinitions.ColorRD cjkoj
+        {
+            get { return m_scaleBorderColor; }
+        }
         /// <summary>
         /// Grid cell size in pixels, stored as a System.Drawing size and converted to WPF Size in
         /// the property.
