@@ -282,6 +282,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal List<PersistentSeriesRenderingLayerBase> YCC
         {
             get { return m_listPersistentRenderingLayers; }
+            set { m_listPersistentRenderingLayers = value; }
         }
 
         internal List<PersistentSeriesRenderingLayerBase> m_listBasePersistentSeriesRenderingLayers

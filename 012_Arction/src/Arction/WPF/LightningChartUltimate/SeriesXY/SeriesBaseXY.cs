@@ -21,7 +21,7 @@ namespace Arction.Wpf.Charting.SeriesXY
     [Serializable]
     [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [Description("Event marker X or Y value has been changed.")]
-    public abstract class SeriesBaseXY : MouseItemBase, IDisposable
+    public abstract partial class SeriesBaseXY : MouseItemBase, IDisposable
     {
         #region Fields
         /// <summary>
