@@ -91,6 +91,36 @@ namespace Arction.Wpf.Charting.EventMarkers
         {
             get { return m_dAngleX; }
         }
+
+        /// <summary>The label's font and that font as the engine takes it (025's polar marker drawing).</summary>
+        internal WpfFont m_font
+        {
+            get { return m_label != null ? m_label.m_font : null; }
+        }
+
+        internal Arction.RenderingDefinitions.SharedFont m_fontDX
+        {
+            get
+            {
+                WpfFont font = m_font;
+                if (font == null)
+                    return null;
+                if (font.m_fontWinforms == null)
+                    font.CalculateWinformsFont();
+                return font.m_fontWinforms;
+            }
+        }
+
+        /// <summary>Gives the label its font when it has none, before the marker is drawn in the view.</summary>
+        internal void InitForThisRender(Views.ViewPolar.ViewPolar view)
+        {
+            if (m_label == null)
+                return;
+            if (m_label.m_font == null)
+                m_label.m_font = FontFactory.CreateFont(ChartDefaults.FontSize);
+            if (m_label.m_font.m_fontWinforms == null)
+                m_label.m_font.CalculateWinformsFont();
+        }
     }
 
     public partial class SmithEventMarker
