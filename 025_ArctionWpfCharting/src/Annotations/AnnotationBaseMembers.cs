@@ -335,5 +335,12 @@ namespace Arction.Wpf.Charting.Annotations
         }
 
         #endregion
+
+        /// <summary>The polar axis the annotation is drawn by (011's drawing's name); none for an annotation of
+        /// another view.</summary>
+        internal virtual Axes.AxisPolar cjklt
+        {
+            get { return null; }
+        }
     }
 }

@@ -60,6 +60,11 @@ namespace Arction.Wpf.Charting.Annotations
         }
 
         /// <summary>The polar axis under the view's and the drawing code's names.</summary>
+        internal override AxisPolar cjklt
+        {
+            get { return m_axis; }
+        }
+
         internal AxisPolar OB
         {
             get { return m_axis; }

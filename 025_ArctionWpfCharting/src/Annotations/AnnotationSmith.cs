@@ -20,5 +20,15 @@ namespace Arction.Wpf.Charting.Annotations
             : base(owner)
         {
         }
+
+        /// <summary>The Smith axis of the annotation's view (none when the annotation is in no Smith view).</summary>
+        internal Axes.AxisSmith PB
+        {
+            get
+            {
+                ViewSmith view = F as ViewSmith;
+                return view != null ? view.m_Axis : null;
+            }
+        }
     }
 }

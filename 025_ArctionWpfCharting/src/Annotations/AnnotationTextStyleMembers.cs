@@ -21,12 +21,18 @@ namespace Arction.Wpf.Charting.Annotations
                     m_font.RecreateWinformsFont();
                 return m_font.m_fontWinforms;
             }
+            set { m_font = value != null ? new WpfFont(value.qiqwy()) : null; }
         }
 
         /// <summary>The text colour as the rendering engine takes it.</summary>
         internal ColorRD cjkkl
         {
             get { return ColorRD.FromArgb(m_color.ToArgb()); }
+            set { m_color = System.Drawing.Color.FromArgb(value.ToArgb()); }
         }
+
+        /// <summary>The engine's font resource made of the font (011's chart message annotation keeps it here).</summary>
+        [System.NonSerialized]
+        internal System.IDisposable mohtf;
     }
 }

@@ -200,5 +200,15 @@ namespace Arction.Wpf.Charting.Annotations
         {
             DGC(segment, iPart, bOption);
         }
+
+        /// <summary>Whether the user may move the annotation and use it with the mouse (011's chart message
+        /// annotation turns both off).</summary>
+        internal bool m_bAllowDragging = true;
+
+        internal bool m_bUserInteraction
+        {
+            get { return m_bMouseInteraction; }
+            set { m_bMouseInteraction = value; }
+        }
     }
 }
