@@ -44,6 +44,17 @@ namespace Arction.Wpf.Charting.EventMarkers
         /// </summary>
         internal System.Drawing.Color m_colorGradient = System.Drawing.Color.FromArgb(255, 140, 140, 140);
 
+        // Written from its callers (011's marker fill drawing): the fill's start and end colours as the engine takes them.
+        internal Arction.RenderingDefinitions.ColorRD m_fillColorStart
+        {
+            get { return m_color; }
+        }
+
+        internal Arction.RenderingDefinitions.ColorRD m_fillColorEnd
+        {
+            get { return m_colorGradient; }
+        }
+
         internal GradientFill m_enumGradientFillType = GradientFill.Linear;
 
         #endregion

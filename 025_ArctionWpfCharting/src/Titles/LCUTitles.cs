@@ -846,7 +846,7 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[System.ComponentModel.Description("Event marker title. Shows text near an event marker.")]
-	public class EventMarkerTitle : BorderedFilledTitle
+	public partial class EventMarkerTitle : BorderedFilledTitle
 	{
 		// GETTERS & SETTERS
 
@@ -969,7 +969,7 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[System.ComponentModel.Description("Polar sector title.")]
-	public class PolarSectorTitle : BorderedFilledTitle
+	public partial class PolarSectorTitle : BorderedFilledTitle
 	{
 		// GETTERS & SETTERS
 
