@@ -323,6 +323,31 @@ namespace Arction.Wpf.Charting.Views
             get { return m_iIconWidth; }
         }
 
+        internal int OTB
+        {
+            get { return m_iIconWidth; }
+        }
+
+        /// <summary>The entry tree and drop-down parts of the box; a legend box shows its entries flat, so it has none
+        /// and their mouse checks have nothing to do.</summary>
+        internal object ItemTreeParentToggleButtonParent
+        {
+            get { return null; }
+        }
+
+        internal object ItemDropDownToggleButtonParent
+        {
+            get { return null; }
+        }
+
+        internal void CheckForExpandingAndCollapsingTheItemTreeParentInItemLegend(MouseEventType eventType)
+        {
+        }
+
+        internal void CheckForDropDownItemsInItemLegend()
+        {
+        }
+
         // The drawing's fonts (011's names): series titles, values, units.
         internal SharedFont cjkog
         {

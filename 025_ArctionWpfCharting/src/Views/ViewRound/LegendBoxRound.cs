@@ -25,6 +25,13 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         // Written from its caller (Position): whether the box is placed by its position (not dragged to a place).
         internal bool m_bPositionAuto = true;
 
+        // Written from its caller (the polar view's legend click): a clicked entry toggles its series only when the
+        // box shows check boxes.
+        internal object PTB
+        {
+            get { return m_bShowCheckboxes ? this : null; }
+        }
+
         // Written from its callers (011's drawing): the category title colour as the drawing takes it.
         internal override Arction.RenderingDefinitions.ColorRD cjkpn
         {
