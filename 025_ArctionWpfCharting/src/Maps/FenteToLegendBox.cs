@@ -243,7 +243,7 @@ namespace Arction.Wpf.Charting.Maps
         /// Rebuilds the scale bitmap, its renderer texture and the label positions. The measure
         /// delegate returns text bounds in pixels for a WinForms font.
         /// </summary>
-        internal void CreateLegendTexture(LightningChart.MeasureTextDelegate value)
+        internal void CreateLegendTexture(LightningChart.BD value)
         {
             if (m_chart == null)
                 return;
@@ -701,7 +701,7 @@ namespace Arction.Wpf.Charting.Maps
             // The texture is rebuilt when the bitmap was dropped, for example by a property change
             // or an export, or when the renderer disposed the texture.
             if (m_bitmapTexture == null || m_iTextureID == -1 || m_chart.m_rd.IsTextureDisposed(m_iTextureID))
-                CreateLegendTexture(m_chart.m_measureText);
+                CreateLegendTexture(m_chart.TV);
 
             int width = m_rectangleIntValues.Width;
             int height = m_rectangleIntValues.Height;
@@ -852,7 +852,7 @@ namespace Arction.Wpf.Charting.Maps
 
             // Render the texture.
             DisposeBitmap();
-            CreateLegendTexture(m_chart.m_measureText);
+            CreateLegendTexture(m_chart.TV);
 
             int width = m_rectangleIntValues.Width;
             int height = m_rectangleIntValues.Height;
@@ -1004,7 +1004,7 @@ namespace Arction.Wpf.Charting.Maps
                 AxisY axisyLeft = m_axisyReference;
 
                 // Search axes.
-                if (m_chart.m_chartType == ChartType.ViewXY)
+                if (m_chart.m_chartType == ActiveView.ViewXY)
                 {
                     ViewXY viewxy = m_chart.m_viewXY;
                     if (axis == null)
