@@ -267,6 +267,59 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         }
 
         /// <summary>
+        /// Makes a zoom rectangle square (the graph is a circle) with non-negative sides: the larger side is kept, around
+        /// the rectangle's centre when asked, otherwise from its first corner.
+        /// </summary>
+        internal static void FixAspectRatio(ref RectangleF rect, bool bKeepCenter)
+        {
+            float fSide = Math.Max(Math.Abs(rect.Width), Math.Abs(rect.Height));
+            if (bKeepCenter)
+            {
+                float fCenterX = rect.X + rect.Width / 2f;
+                float fCenterY = rect.Y + rect.Height / 2f;
+                rect = new RectangleF(fCenterX - fSide / 2f, fCenterY - fSide / 2f, fSide, fSide);
+            }
+            else
+            {
+                float fX = rect.Width < 0 ? rect.X - fSide : rect.X;
+                float fY = rect.Height < 0 ? rect.Y - fSide : rect.Y;
+                rect = new RectangleF(fX, fY, fSide, fSide);
+            }
+        }
+
+        /// <summary>
+        /// Mouse wheel over the view: with wheel zooming on, zooms in (wheel forward) or out by the zoom factor, keeping
+        /// the point under the mouse in place. True when the view zoomed.
+        /// </summary>
+        internal virtual bool GHC(System.Windows.Input.MouseWheelEventArgs eventArguments, LightningChart chart)
+        {
+            ZoomPanOptionsRound options = QHC();
+            if (chart == null || options == null || !options.m_mouseWheelZooming || eventArguments.Delta == 0)
+                return false;
+            double dFactor = options.m_dZoomFactor > 1.0 ? options.m_dZoomFactor : 2.0;
+            System.Windows.Point point = eventArguments.GetPosition(chart);
+            float fScale = (float)(eventArguments.Delta > 0 ? m_fZoomScale * dFactor : m_fZoomScale / dFactor);
+            ZoomAt(new PointFloatRD((float)point.X, (float)point.Y), fScale);
+            return true;
+        }
+
+        /// <summary>
+        /// Zooms to a screen rectangle: its centre becomes the zoom centre and it fills the graph area.
+        /// </summary>
+        internal void IHE(RectangleF rect)
+        {
+            if (rect.Width <= 0 || rect.Height <= 0 || PUB.Width <= 0 || PUB.Height <= 0)
+                return;
+            PointFloatRD center = CoordToUCValue(new PointFloatRD(rect.X + rect.Width / 2f, rect.Y + rect.Height / 2f), false);
+            if (float.IsNaN(center.X) || float.IsNaN(center.Y))
+                return;
+            m_fZoomScale *= Math.Min(PUB.Width / rect.Width, PUB.Height / rect.Height);
+            m_pucZoomCenter.ShallowClone(new PointUnitCircle(center.X, center.Y));
+            ZoomCenterChanged();
+            HandleViewChanged();
+        }
+
+        /// <summary>
         /// Converts a screen point to unit-circle coordinates of the current view.
         /// </summary>
         internal PointFloatRD CoordToUCValue(PointFloatRD coord, bool bUseDip)

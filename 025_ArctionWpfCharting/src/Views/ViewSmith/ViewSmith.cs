@@ -268,7 +268,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
 
         protected override bool HandleMouseMoved(ObjectType type, System.Windows.Input.MouseEventArgs eventArguments, bool bIsOutsideGraphArea, MouseItemBase mibHandled, bool front = true)
         {
-            if (type == ObjectType.F)
+            if (type == ObjectType.Axis)
             {
                 AxisSmithBase axis = this.m_Axis;
                 if (axis != mibHandled && this.HandleMouseMoveAction(eventArguments, bIsOutsideGraphArea, axis))
@@ -283,7 +283,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
         {
             // The axis handles mouse-down when it is visible, or when both its diameter line and
             // angular circle are hidden.
-            if (type == ObjectType.F)
+            if (type == ObjectType.Axis)
             {
                 AxisSmithBase axis = this.m_Axis;
                 if (axis.m_bVisible || (!axis.m_bDiamAxisLineVisible && !axis.m_bAngularAxisCircleVisible))
@@ -299,7 +299,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
 
         protected override void MouseUpCheck(ObjectType type, System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, bool bIsOutsideGraphArea, ref bool bMousedObjectFirst, ref bool bExit,  bool front = true)
         {
-            if (type == ObjectType.F)
+            if (type == ObjectType.Axis)
             {
                 AxisSmithBase axis = this.m_Axis;
                 if (axis.m_bVisible || (!axis.m_bDiamAxisLineVisible && !axis.m_bAngularAxisCircleVisible))
@@ -324,7 +324,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
             {
                 return true;
             }
-            if (type == ObjectType.F)
+            if (type == ObjectType.Axis)
             {
                 this.m_Axis.AEC(eventArguments, eventType, CC.F, false, bIsOutsideGraphArea, false);
                 if (this.m_Axis.I != AxisSmithBase.EDC.F)
