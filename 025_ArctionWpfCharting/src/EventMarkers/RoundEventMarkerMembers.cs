@@ -111,6 +111,12 @@ namespace Arction.Wpf.Charting.EventMarkers
             }
         }
 
+        /// <summary>The view asks the marker to be worked out again (the animation flag changes nothing here).</summary>
+        internal void GEC(bool bPlayAnimations)
+        {
+            GEC();
+        }
+
         /// <summary>Gives the label its font when it has none, before the marker is drawn in the view.</summary>
         internal void InitForThisRender(Views.ViewPolar.ViewPolar view)
         {

@@ -910,7 +910,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
             AxisPolar axis = m_listAxesPolar[AxisIndex];
 
             leftTopCorner = axis.CoordToValue(new PointFloat(0.0f, 0.0f), false);
-            rightBottomCorner = axis.CoordToValue(new PointFloat(ViewSize), false);
+            rightBottomCorner = axis.CoordToValue(ViewSize, false);
         }
 
         /// <summary>

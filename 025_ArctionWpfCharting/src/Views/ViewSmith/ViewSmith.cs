@@ -470,7 +470,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
         public void GetViewCornerValues(out PointSmith leftTopCorner, out PointSmith rightBottomCorner)
         {
             leftTopCorner = this.m_Axis.CoordToValue(new PointFloat(0f, 0f), false);
-            rightBottomCorner = this.m_Axis.CoordToValue(new PointFloat(ViewSize), false);
+            rightBottomCorner = this.m_Axis.CoordToValue(ViewSize, false);
         }
 
         public void GetViewCornerValues(out PointSmith leftTopCorner, out PointSmith rightTopCorner, out PointSmith rightBottomCorner, out PointSmith leftBottomCorner)
