@@ -11,8 +11,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
     [Description("Legend box of the XY view.")]
     public partial class LegendBoxXY : LegendBoxBase
     {
-        internal new LegendBoxPositionXY m_position = LegendBoxPositionXY.TopRight;
-
         /// <summary>
         /// Scale settings of the intensity series' palettes shown in the box.
         /// </summary>
@@ -28,6 +26,43 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// </summary>
         internal int m_iSegmentIndex;
 
+        /// <summary>How the box groups its entries; the font and colour of the group titles.</summary>
+        internal LegendBoxCategorization m_enumCategorization = LegendBoxCategorization.None;
+        internal WpfFont m_fontCategory = DefaultFonts.LegendBoxCategoryFont;
+        internal System.Drawing.Color m_colorCategory = DefaultColors.LegendBoxCategoryColor;
+        internal System.Windows.Media.Color m_colorCategoryUI;
+
+        /// <summary>Where a box in a vertical margin aligns, and a box between segments.</summary>
+        internal AlignmentInVerticalMargin m_alignmentInVerticalMargin;
+        internal AlignmentInSegmentGap m_alignmentInSegmentGap;
+
+        /// <summary>The box's measured layout (025's layout, TBC; the layout 011's drawing reads, cjkpo).</summary>
+        internal global::A.OH TBC;
+        internal fxplq cjkpo = new fxplq();
+
+        /// <summary>Set by the mouse handling when the box's layout may have changed.</summary>
+        internal bool MayNeedRelayouting;
+
+        /// <summary>The box's mouse state while the mouse is over a series entry.</summary>
+        internal ObjectMouseState ObjectMouseStateVertical;
+
+        /// <summary>Draw areas the placement measured against; cleared before each hit test.</summary>
+        internal object m_rectDrawAreaReference;
+        internal object m_drawArea2D;
+
+        /// <summary>Group title colour as the drawing takes it (011's name).</summary>
+        internal override Arction.RenderingDefinitions.ColorRD cjkpn
+        {
+            get { return m_colorCategory; }
+        }
+
+        /// <summary>Highlights a series' entry (or ends it).</summary>
+        internal void ToggleSeriesHighlight(bool highlight, SeriesXY.SeriesBaseXY series)
+        {
+            m_bMouseOverSeries = highlight;
+            m_mouseSeriesOwner = highlight ? series : null;
+        }
+
         /// <summary>
         /// Layout of the box made by the last layout pass (011's drawing: cjkpo and vigmd; 025's: TBC).
         /// </summary>
@@ -40,10 +75,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// </summary>
         internal static class EnumChartLocation_0_13
         {
-            internal const LegendBoxPositionXY TopHorizontal = LegendBoxPositionXY.TopLeft;
-            internal const LegendBoxPositionXY TopVertical = LegendBoxPositionXY.TopRight;
-            internal const LegendBoxPositionXY BottomHorizontal = LegendBoxPositionXY.BottomLeft;
-            internal const LegendBoxPositionXY BottomVertical = LegendBoxPositionXY.BottomRight;
+            internal const LegendBoxPosition TopHorizontal = LegendBoxPosition.TopLeft;
+            internal const LegendBoxPosition TopVertical = LegendBoxPosition.TopRight;
+            internal const LegendBoxPosition BottomHorizontal = LegendBoxPosition.BottomLeft;
+            internal const LegendBoxPosition BottomVertical = LegendBoxPosition.BottomRight;
         }
 
         public LegendBoxXY()
@@ -55,6 +90,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             : base(owner)
         {
             m_legendBoxIntensityScale = new LegendBoxSurfaces(this);
+            m_position = LegendBoxPosition.TopRight;
         }
 
         protected override Freezable CreateInstanceCore()
@@ -63,14 +99,15 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         }
 
         /// <summary>
-        /// Position of the box.
+        /// Position of the box. The layout and drawing read it as the base's position (m_position): a segment
+        /// position is the graph-area position of the box's segment.
         /// </summary>
         public new LegendBoxPositionXY Position
         {
-            get { return m_position; }
+            get { return ToPositionXY(m_position); }
             set
             {
-                m_position = value;
+                m_position = ToPosition(value);
                 SDC(this, this, 0, "");
             }
         }
@@ -86,6 +123,34 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 m_iSegmentIndex = value;
                 SDC(this, this, 0, "");
             }
+        }
+
+        /// <summary>The base's position of an XY position.</summary>
+        internal static LegendBoxPosition ToPosition(LegendBoxPositionXY position)
+        {
+            switch (position)
+            {
+                case LegendBoxPositionXY.RightCenter: return LegendBoxPosition.RightCenter;
+                case LegendBoxPositionXY.SegmentTopLeft: return LegendBoxPosition.GraphTopLeft;
+                case LegendBoxPositionXY.SegmentTopCenter: return LegendBoxPosition.GraphTopCenter;
+                case LegendBoxPositionXY.SegmentTopRight: return LegendBoxPosition.GraphTopRight;
+                case LegendBoxPositionXY.SegmentBottomLeft: return LegendBoxPosition.GraphBottomLeft;
+                case LegendBoxPositionXY.SegmentBottomCenter: return LegendBoxPosition.GraphBottomCenter;
+                case LegendBoxPositionXY.SegmentBottomRight: return LegendBoxPosition.GraphBottomRight;
+                case LegendBoxPositionXY.SegmentLeftMarginCenter: return LegendBoxPosition.GraphLeftMarginCenter;
+                case LegendBoxPositionXY.SegmentRightMarginCenter: return LegendBoxPosition.GraphRightMarginCenter;
+                case LegendBoxPositionXY.Manual: return LegendBoxPosition.Manual;
+                default: return (LegendBoxPosition)(int)position;
+            }
+        }
+
+        /// <summary>The XY position of a base's position.</summary>
+        internal static LegendBoxPositionXY ToPositionXY(LegendBoxPosition position)
+        {
+            foreach (LegendBoxPositionXY xy in System.Enum.GetValues(typeof(LegendBoxPositionXY)))
+                if (ToPosition(xy) == position)
+                    return xy;
+            return LegendBoxPositionXY.TopRight;
         }
 
         public LegendBoxSurfaces IntensityScales
