@@ -12,17 +12,6 @@ namespace Arction.Wpf.Charting
 
 namespace Arction.Wpf.Charting
 {
-    /// <summary>How an XY legend box groups its entries: not at all, by series kind, or by Y axis.</summary>
-    public enum LegendBoxCategorization
-    {
-        None = 0,
-        SeriesType = 1,
-        YAxes = 2
-    }
-}
-
-namespace Arction.Wpf.Charting
-{
     /// <summary>What a change of a chart object asks of the chart (flags of the change notice): 1 = lay out again.</summary>
     [System.Flags]
     internal enum ChartSurfaceChange : uint

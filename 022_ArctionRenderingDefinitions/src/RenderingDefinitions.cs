@@ -1161,7 +1161,6 @@ namespace Arction.RenderingDefinitions
 		///  Blend factor is the inverse of the second source alpha. 
 		/// </summary>
 		InverseSecondarySourceAlpha = 0x13,
-		// The chart's spellings of the same values.
 		SrcAlpha = SourceAlpha,
 		InvSrcAlpha = InverseSourceAlpha,
 		InvSourceAlpha = InverseSourceAlpha
@@ -1300,13 +1299,6 @@ namespace Arction.RenderingDefinitions
 		CounterClockWise = Counterclockwise,
 		CW = Clockwise,
 		NONE = None
-	}
-
-		// The chart's spellings of the same values.
-		NONE = None,
-		CW = Clockwise,
-		CounterClockwise = Counterclockwise,
-		CounterClockWise = Counterclockwise
 	}
 
 	public enum CustomTickAndGridRendering
@@ -2588,27 +2580,6 @@ namespace Arction.RenderingDefinitions
 		COLORARG2 = 3
 	}
 
-		// The chart's spellings of the same values.
-		SPECULARENABLE = SpecularEnable,
-		SHADEMODE = ShadeMode,
-		LIGHTING = Lighting,
-		ZENABLE = ZEnable,
-		AMBIENT = Ambient,
-		ALPHABLENDENABLE = AlphaBlendEnable,
-		SrcBlendAlpha = SourceBlendAlpha,
-		DestBlendAlpha = DestinationBlendAlpha,
-		BlendOpAlpha = BlendOperationAlpha,
-		ENABLE_STENCIL = 52,
-		TINTCOLOR = 60,
-		COLORVERTEX = 141,
-		COLOROP = 1,
-		COLORARG1 = 2,
-		COLORARG2 = 3
-	}
-
-		BlendOpAlpha = BlendOperationAlpha
-	}
-
 	/// <summary>
 	/// Rendering device type.
 	/// </summary>
@@ -2646,7 +2617,6 @@ namespace Arction.RenderingDefinitions
 		MagFilter = 5,
 		MinFilter = 6,
 		MipFilter = 7,
-		// The chart's spellings of the same values.
 		ADDRESSU = AddressU,
 		ADDRESSV = AddressV,
 		ADDRESSW = AddressW,
@@ -2951,7 +2921,6 @@ namespace Arction.RenderingDefinitions
 		Point = 1,
 		Linear = 2,
 		Anisotropic = 3,
-		// The chart's spellings of the same values.
 		NONE = None,
 		LINEAR = Linear,
 		D3DTEXF_NONE = None,
@@ -2975,7 +2944,6 @@ namespace Arction.RenderingDefinitions
 		View = 2,
 		Projection = 3,
 		World = 256,
-		// The chart's spellings of the same values.
 		VIEW = View,
 		PROJECTION = Projection,
 		WORLD = World
