@@ -83,13 +83,13 @@ namespace Arction.Wpf.Charting
         internal float axisSegTopEdge;
         internal List<TextShadow> AZ = new List<TextShadow>();
         internal A.NC BS;
-        internal object BT;
+        internal System.Drawing.Printing.PageSettings BT;
         internal int BW;
         internal List<int> BZ = new List<int>();
         internal float chartPanelHeight;
         internal float chartPanelWidth;
         internal int CR;
-        internal object CS;
+        internal System.Drawing.Graphics CS;
         internal object CU;
         internal bool CV;
         internal int CW;
@@ -106,7 +106,7 @@ namespace Arction.Wpf.Charting
         internal System.Action EW;
         internal List<AnnotationXY> EZ = new List<AnnotationXY>();
         internal List<float> FAB = new List<float>();
-        internal object FBB;
+        internal System.Windows.SizeChangedInfo FBB;
         internal int fotPaint;
         internal Fill FS;
         internal object FT;
@@ -151,7 +151,8 @@ namespace Arction.Wpf.Charting
         internal bool LV;
         internal object lvgvj;
         internal object lvgvk;
-        internal object LX;
+        /// <summary>The legend box arranger (025 creates it as A.HK; 011 names it wteku).</summary>
+        internal global::A.HK LX;
         internal List<AnnotationXY> LZ = new List<AnnotationXY>();
         /// <summary>025's name of the AfterRendering handlers (kept in GY).</summary>
         internal AfterRenderingEventHandler m_actionEventAfterRenderingXaml
@@ -259,7 +260,7 @@ namespace Arction.Wpf.Charting
         internal bool PR;
         internal int PS;
         internal object ps;
-        internal object PT;
+        internal global::A.GH PT;
         internal bool PU;
         internal int PW;
         internal System.Diagnostics.Stopwatch PX;
@@ -268,18 +269,18 @@ namespace Arction.Wpf.Charting
         internal A.TC QAB;
         internal bool QR;
         internal int QS;
-        internal object QT;
+        internal global::A.H QT;
         internal bool QU;
         internal System.Threading.ManualResetEvent QX;
         internal float QY;
         internal int RR;
         internal int RS;
-        internal object RT;
+        internal global::A.H RT;
         internal LightningChart.GD RU;
         internal System.Lazy<uint> RV;
         internal int RW;
         internal A.QC SAB;
-        internal object ST;
+        internal global::A.H ST;
         internal Arction.RenderingDefinitions.ColorRD SU;
         internal object SW;
         internal double SY;
@@ -288,7 +289,7 @@ namespace Arction.Wpf.Charting
         internal PointFloat[] TOUCH_POINTS_DOUBLE = new PointFloat[2];
         internal PointFloat[] TOUCH_POINTS_DOUBLE_TRACK = new PointFloat[2];
         internal bool TR;
-        internal object TT;
+        internal global::A.H TT;
         internal bool TU;
         internal object TW;
         internal double TY;
@@ -309,7 +310,7 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingDefinitions.ColorRD wteey;
         internal fxpkg wtefe;
         internal System.Drawing.Printing.PageSettings wtefh;
-        internal object wtefk;
+        internal Fill wtefk;
         internal int wtefo;
         internal bool wtefp;
         internal int wtefq;
@@ -330,7 +331,7 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingDefinitions.RectangleRD wtegj;
         internal int wtegn;
         internal object wtegp;
-        internal object wtegs;
+        internal global::A.GH wtegs;
         internal Arction.RenderingDefinitions.RectangleRD wtehi;
         internal string wtehl;
         internal Arction.RenderingDefinitions.SharedFont wtehm;
@@ -343,7 +344,7 @@ namespace Arction.Wpf.Charting
         internal float wteik;
         internal int wteja;
         internal bool wtejd;
-        internal object wteku;
+        internal nhven wteku { get { return LX; } }
         internal bool wtekv;
         internal bool wtelk;
         internal bool wtelq;
@@ -396,7 +397,7 @@ namespace Arction.Wpf.Charting
         internal double YU;
         internal List<System.Drawing.RectangleF> YY = new List<System.Drawing.RectangleF>();
         internal Arction.RenderingEngine.DrawData ZR;
-        internal object ZS;
+        private AD ZS;
         internal System.Windows.Media.Visual ZT;
         internal bool ZU;
         internal System.Drawing.Graphics ZX;

@@ -1068,7 +1068,14 @@ namespace Arction.RenderingDefinitions
 		Jpg = 0x02,
 		Png = 0x03,
 		Tif = 0x04,
-		Wmf = 0x05
+		Wmf = 0x05,
+		// The WPF chart's spellings (its bitmap data saves with the WPF encoders in this order).
+		BSF_Bmp = Bmp,
+		BSF_Gif = Gif,
+		BSF_Jpeg = Jpg,
+		BSF_Png = Png,
+		BSF_Tiff = Tif,
+		BSF_Wmp = Wmf
 	}
 
 	/// <summary>
@@ -1168,7 +1175,10 @@ namespace Arction.RenderingDefinitions
 		/// <summary>
 		///  Blend factor is the inverse of the second source alpha. 
 		/// </summary>
-		InverseSecondarySourceAlpha = 0x13
+		InverseSecondarySourceAlpha = 0x13,
+		SrcAlpha = SourceAlpha,
+		InvSrcAlpha = InverseSourceAlpha,
+		InvSourceAlpha = InverseSourceAlpha
 	}
 
 	/// <summary>
@@ -1302,7 +1312,11 @@ namespace Arction.RenderingDefinitions
 		None = 0x01,
 		Clockwise = 0x02,
 		Counterclockwise = 0x03,
-		CCW = Counterclockwise
+		CCW = Counterclockwise,
+		CounterClockwise = Counterclockwise,
+		CounterClockWise = Counterclockwise,
+		CW = Clockwise,
+		NONE = None
 	}
 
 	public enum CustomTickAndGridRendering
@@ -2607,7 +2621,26 @@ namespace Arction.RenderingDefinitions
 		USE_ANTI_ALIASING = AntialiasedLineEnable,
 		Cull = CullMode,
 		DepthTestEnable = ZEnable,
-		DepthWriteEnable = ZWriteEnable
+		DepthWriteEnable = ZWriteEnable,
+		// The WPF chart's spellings. STENCILENABLE, TEXTUREFACTOR and COLORVERTEX carry Direct3D 9's values; the
+		// colour operation and arguments are Direct3D 9's texture stage states (no engine handles them as render states).
+		ZENABLE = ZEnable,
+		ZBufferType = ZEnable,
+		DepthBufferType = ZEnable,
+		SHADEMODE = ShadeMode,
+		SPECULARENABLE = SpecularEnable,
+		LIGHTING = Lighting,
+		AMBIENT = Ambient,
+		ALPHABLENDENABLE = AlphaBlendEnable,
+		SrcBlendAlpha = SourceBlendAlpha,
+		DestBlendAlpha = DestinationBlendAlpha,
+		BlendOpAlpha = BlendOperationAlpha,
+		ENABLE_STENCIL = 52,
+		TINTCOLOR = 60,
+		COLORVERTEX = 141,
+		COLOROP = 1,
+		COLORARG1 = 2,
+		COLORARG2 = 3
 	}
 
 	/// <summary>
@@ -2646,7 +2679,16 @@ namespace Arction.RenderingDefinitions
 		BorderColor = 4,
 		MagFilter = 5,
 		MinFilter = 6,
-		MipFilter = 7
+		MipFilter = 7,
+		ADDRESSU = AddressU,
+		ADDRESSV = AddressV,
+		ADDRESSW = AddressW,
+		BORDERCOLOR = BorderColor,
+		MAGFILTER = MagFilter,
+		MINFILTER = MinFilter,
+		MIPFILTER = MipFilter,
+		D3DSAMP_MAGFILTER = MagFilter,
+		D3DSAMP_MINFILTER = MinFilter
 	}
 
 	/// <summary>
@@ -2918,7 +2960,8 @@ namespace Arction.RenderingDefinitions
 		Wrap = 1,
 		Mirror = 2,
 		Clamp = 3,
-		Border = 4
+		Border = 4,
+		WRAP = Wrap
 	}
 
 	/// <summary>
@@ -2927,7 +2970,9 @@ namespace Arction.RenderingDefinitions
 	public enum TextureArgument
 	{
 		Diffuse = 0,
-		Texture = 2
+		Texture = 2,
+		DIFFUSE = Diffuse,
+		TEXTURE = Texture
 	}
 
 	/// <summary>
@@ -2938,7 +2983,11 @@ namespace Arction.RenderingDefinitions
 		None = 0,
 		Point = 1,
 		Linear = 2,
-		Anisotropic = 3
+		Anisotropic = 3,
+		NONE = None,
+		LINEAR = Linear,
+		D3DTEXF_NONE = None,
+		D3DTEXF_LINEAR = Linear
 	}
 
 	/// <summary>
@@ -2946,7 +2995,8 @@ namespace Arction.RenderingDefinitions
 	/// </summary>
 	public enum TextureOperation
 	{
-		Modulate = 4
+		Modulate = 4,
+		MODULATE = Modulate
 	}
 
 	/// <summary>
@@ -2956,7 +3006,10 @@ namespace Arction.RenderingDefinitions
 	{
 		View = 2,
 		Projection = 3,
-		World = 256
+		World = 256,
+		VIEW = View,
+		PROJECTION = Projection,
+		WORLD = World
 	}
 
 	/// <summary>
@@ -2985,7 +3038,13 @@ namespace Arction.RenderingDefinitions
 	{
 		DontUseZBuffer = 0,
 		UseZBuffer = 1,
-		No_Write_in_Meshdata = 2
+		No_Write_in_Meshdata = 2,
+		// The WPF chart's spellings (Direct3D 9's depth buffer types: off, on, W buffer).
+		False = DontUseZBuffer,
+		True = UseZBuffer,
+		DepthBufferDisable = DontUseZBuffer,
+		NoZBufferCulling = DontUseZBuffer,
+		DepthBufferUseWBuffer = 2
 	}
 
 	/// <summary>

@@ -148,7 +148,7 @@ namespace Arction.Wpf.Charting
             double dZL = (boL.m_dMaximum + boL.m_dMinimum) / 2;
 
             var map = m_viewXY.m_map;
-            bool boRL = (map != null) && (map.m_mapType != MapType.CoordinateSystem) && (map.TCB);
+            bool boRL = (map != null) && (map.m_mapType != Map.MapType.Off) && (map.TCB);
 
             double dWidthL = dPL;
             double dHeightL = dIL;
@@ -648,7 +648,7 @@ namespace Arction.Wpf.Charting
 
                         bool highlighted = polygonSeries.IsHighlighted();
 
-                        object objThresholdHolder = null;
+                        Arction.RenderingEngine.DrawData objThresholdHolder = null;
                         if (polygonSeries.ZKB != null)
                         {
                             objThresholdHolder = VDD(
@@ -710,7 +710,7 @@ namespace Arction.Wpf.Charting
 
                         // Draw border
                         polygonSeries.HB = highlighted;
-                        object objBorderDrawData = null;
+                        Arction.RenderingEngine.DrawData objBorderDrawData = null;
                         if ((drawMode == 0) && polygonSeries.XB != null && polygonSeries.XB.Count > 0 && polygonSeries.XB[polFigureIndex].L.Count > 0)
                         {
                             objBorderDrawData = polygonSeries.XB[polFigureIndex].L[0];
