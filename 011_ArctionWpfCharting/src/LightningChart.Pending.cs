@@ -659,10 +659,6 @@ namespace Arction.Wpf.Charting
             return null;
         }
 
-        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
-        {
-            return CreateLights(p0);
-        }
         internal void WpfPrepare3DRendering()
         {
         }

@@ -75,49 +75,10 @@ namespace Arction.Wpf.Charting
 
     public partial class Border
     {
-        /// <summary>Theme colours (WPF) of the two border colours.</summary>
-        internal MediaColor m_color1UI;
-        internal MediaColor m_color2UI;
-
-        internal double m_dWidth
-        {
-            get { return m_fWidth; }
-            set { m_fWidth = (float)value; }
-        }
-
-        internal ColorRD cjkkf
-        {
-            get { return m_color1; }
-            set { m_color1 = value; }
-        }
-
-        internal ColorRD cjkkg
-        {
-            get { return m_color2; }
-            set { m_color2 = value; }
-        }
     }
 
     public partial class BitmapFill
     {
-        /// <summary>Texture of the image (-1: none) and its tint colour under the drawing's names.</summary>
-        internal int OM
-        {
-            get { return m_iTexture; }
-            set { m_iTexture = value; }
-        }
-
-        internal int cjkkd
-        {
-            get { return m_iTexture; }
-            set { m_iTexture = value; }
-        }
-
-        internal ColorRD cjkjz
-        {
-            get { return m_imageTintColor; }
-            set { m_imageTintColor = value; }
-        }
     }
 
     public partial class Shadow

@@ -8,26 +8,6 @@ namespace Arction.Wpf.Charting
 {
     public partial class Fill
     {
-        internal System.Windows.Media.Color m_colorUI;
-        internal System.Windows.Media.Color m_colorGradientUI;
-
-        [System.NonSerialized]
-        internal DrawData KN;
-        [System.NonSerialized]
-        internal DrawData LN;
-        [System.NonSerialized]
-        internal DrawData cjkko;
-        [System.NonSerialized]
-        internal DrawData cjkkq;
-
-        /// <summary>The first colour.</summary>
-        internal ColorRD cjkkl { get { return m_color; } set { m_color = value; } }
         internal ColorRD m_fillColor { get { return m_color; } set { m_color = value; } }
-        internal ColorRD m_fillColorStart { get { return m_color; } set { m_color = value; } }
-
-        /// <summary>The gradient's second colour.</summary>
-        internal ColorRD cjkkp { get { return m_colorGradient; } set { m_colorGradient = value; } }
-        internal ColorRD m_gradientColor { get { return m_colorGradient; } set { m_colorGradient = value; } }
-        internal ColorRD m_fillColorEnd { get { return m_colorGradient; } set { m_colorGradient = value; } }
     }
 }

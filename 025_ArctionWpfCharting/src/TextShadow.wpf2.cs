@@ -6,27 +6,9 @@ namespace Arction.Wpf.Charting
 {
     public partial class TextShadow
     {
-        /// <summary>The drop shadow's colour and the high contrast colour.</summary>
-        internal ColorRD cjkkl { get { return m_color; } set { m_color = value; } }
-        internal ColorRD cjkmx { get { return m_contrastColor; } set { m_contrastColor = value; } }
         internal ColorRD m_color2 { get { return m_contrastColor; } set { m_contrastColor = value; } }
 
-        internal BatchTextDrawItem[] FXD(BatchTextDrawItem item)
-        {
-            return Process_TextShadow(item);
-        }
-
-        internal BatchTextDrawItem[] gwxpa(BatchTextDrawItem item)
-        {
-            return Process_TextShadow(item);
-        }
-
         internal BatchTextDrawItem[] Render(BatchTextDrawItem item)
-        {
-            return Process_TextShadow(item);
-        }
-
-        internal BatchTextDrawItem[] MakeShadowItems(BatchTextDrawItem item)
         {
             return Process_TextShadow(item);
         }
@@ -67,11 +49,6 @@ namespace Arction.Wpf.Charting
         }
 
         internal BatchTextDrawItem[] GetBatchTextDrawItems(BatchTextDrawItem item)
-        {
-            return Process_TextShadow(item);
-        }
-
-        internal BatchTextDrawItem[] CalcShadowTask(BatchTextDrawItem item)
         {
             return Process_TextShadow(item);
         }

@@ -18,29 +18,7 @@ namespace Arction.Wpf.Charting.Views
         internal const int MinWidth = CUB;
         internal const int MinHeight = DUB;
 
-        /// <summary>Place (pixels) the layout last gave the box (025's TTB, STB; 011's vigkk, vigkj).</summary>
-        internal int TTB;
-        internal int STB;
-
-        /// <summary>Size (pixels) last reported to the view (025's UTB, VTB; 011's vigkl, vigkm).</summary>
-        internal int UTB;
-        internal int VTB;
-
-        /// <summary>Size (pixels) of a box that is not sized to its content, and whether each is set.</summary>
-        internal int m_iWidth;
         internal int m_iHeight;
-        internal bool WTB;
-        internal bool XTB;
-
-        /// <summary>Whether the user may size the box with the mouse.</summary>
-        internal bool m_bAllowMouseResize = true;
-
-        /// <summary>Border width (pixels) of an entry's check box.</summary>
-        internal int LTB = 1;
-
-        /// <summary>Background style of the check boxes (the renderer facade's default when null).</summary>
-        internal object m_backStyleCheckBox;
-
         /// <summary>Where the box's corner lies in the graph: fractions of the graph's width and height (vighx,
         /// vigib), and whether it lies left of the graph (vighy), right of it (vighz), between its top and bottom
         /// (vigia).</summary>
@@ -50,28 +28,8 @@ namespace Arction.Wpf.Charting.Views
         internal bool vighz;
         internal bool vigia;
 
-        /// <summary>Border and shadow geometry of the drawn box.</summary>
-        internal RectangleRD cjknn;
-
-        /// <summary>Series icon width (025's NTB, 011's vigke).</summary>
-        internal int NTB
-        {
-            get { return m_iIconWidth; }
-        }
-
-        internal int vigke
-        {
-            get { return m_iIconWidth; }
-        }
-
         /// <summary>Moved by the mouse: placed where it was dropped (025's LB, 011's vigif and cjklq).</summary>
         internal bool LB
-        {
-            get { return HB; }
-            set { HB = value; }
-        }
-
-        internal bool vigif
         {
             get { return HB; }
             set { HB = value; }
@@ -81,42 +39,6 @@ namespace Arction.Wpf.Charting.Views
         {
             get { return HB; }
             set { HB = value; }
-        }
-
-        internal int vigkk
-        {
-            get { return TTB; }
-            set { TTB = value; }
-        }
-
-        internal int vigkj
-        {
-            get { return STB; }
-            set { STB = value; }
-        }
-
-        internal int vigkl
-        {
-            get { return UTB; }
-            set { UTB = value; }
-        }
-
-        internal int vigkm
-        {
-            get { return VTB; }
-            set { VTB = value; }
-        }
-
-        internal bool vigko
-        {
-            get { return XTB; }
-            set { XTB = value; }
-        }
-
-        internal bool vigkn
-        {
-            get { return WTB; }
-            set { WTB = value; }
         }
 
         /// <summary>Drag start corner (011's vight, vighu) and movement since (vighv, vighw).</summary>
@@ -261,49 +183,14 @@ namespace Arction.Wpf.Charting.Views
 
         // The drawing's colours (011's names): border, series titles, highlighted title, check box, check mark,
         // values.
-        internal ColorRD cjklw
-        {
-            get { return m_colorBorder; }
-        }
-
-        internal ColorRD cjknk
-        {
-            get { return m_colorSeriesTitle; }
-        }
-
         internal ColorRD m_fillStyle
         {
             get { return m_colorSeriesTitle; }
         }
 
-        internal ColorRD cjknh
-        {
-            get { return m_colorHighlightSeriesTitle; }
-        }
-
-        internal ColorRD cjkni
-        {
-            get { return m_colorCheckBox; }
-        }
-
-        internal ColorRD cjknj
-        {
-            get { return m_colorCheckMark; }
-        }
-
-        internal ColorRD cjknl
-        {
-            get { return m_colorSeriesValue; }
-        }
-
         internal ColorRD cjknm
         {
             get { return m_colorSeriesValue; }
-        }
-
-        internal int cjkno
-        {
-            get { return LTB; }
         }
 
         /// <summary>Category title colour (the kinds with categories have their own).</summary>
@@ -349,34 +236,9 @@ namespace Arction.Wpf.Charting.Views
         }
 
         // The drawing's fonts (011's names): series titles, values, units.
-        internal SharedFont cjkog
-        {
-            get { return SharedFontOf(m_fontSeriesTitle); }
-        }
-
         internal SharedFont vigkv
         {
             get { return SharedFontOf(m_fontSeriesTitle); }
-        }
-
-        internal SharedFont cjkoh
-        {
-            get { return SharedFontOf(m_fontValueText); }
-        }
-
-        internal SharedFont cjkoi
-        {
-            get { return SharedFontOf(m_fontValueText); }
-        }
-
-        internal SharedFont vigkw
-        {
-            get { return SharedFontOf(m_fontValueText); }
-        }
-
-        internal SharedFont vigkx
-        {
-            get { return SharedFontOf(m_fontUnitsText); }
         }
 
         internal static SharedFont SharedFontOf(WpfFont font)

@@ -44,46 +44,5 @@ namespace Arction.Wpf.Charting.Views
         {
             get { return 4; }
         }
-        /// <summary>Theme colours as shown to the user; the theme code sets them together with the drawing colours
-        /// (m_colorBorder, m_colorCategory, ...).</summary>
-        internal System.Windows.Media.Color m_colorBorderUI;
-        internal System.Windows.Media.Color m_colorCategoryUI;
-        internal System.Windows.Media.Color m_colorSeriesTitleUI;
-        internal System.Windows.Media.Color m_colorCheckBoxUI;
-        internal System.Windows.Media.Color m_colorCheckMarkUI;
-        internal System.Windows.Media.Color m_colorSeriesValueUI;
-        internal System.Windows.Media.Color m_colorUnitsUI;
-        /// <summary>Width (pixels) of an entry's series icon under the drawing code's names.</summary>
-        internal int cjknp
-        {
-            get { return m_iIconWidth; }
-        }
-
-        internal int NTB
-        {
-            get { return m_iIconWidth; }
-        }
-
-        /// <summary>Border width (pixels) of an entry's check box.</summary>
-        internal int cjkno
-        {
-            get { return 1; }
-        }
-
-        internal int LTB
-        {
-            get { return 1; }
-        }
-
-        /// <summary>Check box and check mark colours as the rendering engine takes them.</summary>
-        internal Arction.RenderingDefinitions.ColorRD cjkni
-        {
-            get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_colorCheckBox.ToArgb()); }
-        }
-
-        internal Arction.RenderingDefinitions.ColorRD cjknj
-        {
-            get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_colorCheckMark.ToArgb()); }
-        }
     }
 }

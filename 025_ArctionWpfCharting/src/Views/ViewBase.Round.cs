@@ -3,9 +3,5 @@ namespace Arction.Wpf.Charting.Views
 {
     public partial class ViewBase
     {
-        internal MouseObject cjkoz
-        {
-            get { return RUB; }
-        }
     }
 }

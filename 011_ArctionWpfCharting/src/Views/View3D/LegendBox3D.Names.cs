@@ -32,19 +32,6 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal string SurfaceGridCategoryTitle = "";
         internal string SurfaceMeshCategoryTitle = "";
 
-        /// <summary>The category header texts under the drawing code's names (point line, bar, waterfall, surface
-        /// grid, surface mesh; 025's UVB..WVB, 011's cjkuy..cjkva).</summary>
-        internal string UVB { get { return PointLineCategoryTitle; } }
-        internal string TVB { get { return BarCategoryTitle; } }
-        internal string SVB { get { return WaterfallCategoryTitle; } }
-        internal string VVB { get { return SurfaceGridCategoryTitle; } }
-        internal string WVB { get { return SurfaceMeshCategoryTitle; } }
-        internal string cjkuy { get { return PointLineCategoryTitle; } }
-        internal string cjkux { get { return BarCategoryTitle; } }
-        internal string cjkuw { get { return WaterfallCategoryTitle; } }
-        internal string cjkuz { get { return SurfaceGridCategoryTitle; } }
-        internal string cjkva { get { return SurfaceMeshCategoryTitle; } }
-
         /// <summary>The category headers' font, handed to the header drawing.</summary>
         internal WpfFont cjkpn
         {

@@ -26,8 +26,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// </summary>
         internal int m_iSegmentIndex;
 
-        /// <summary>How the box groups its entries; the font and colour of the group titles.</summary>
-        internal LegendBoxCategorization m_enumCategorization = LegendBoxCategorization.None;
         internal WpfFont m_fontCategory = DefaultFonts.LegendBoxCategoryFont;
         internal System.Drawing.Color m_colorCategory = DefaultColors.LegendBoxCategoryColor;
         internal System.Windows.Media.Color m_colorCategoryUI;
@@ -40,21 +38,9 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal global::A.OH TBC;
         internal fxplq cjkpo = new fxplq();
 
-        /// <summary>Set by the mouse handling when the box's layout may have changed.</summary>
-        internal bool MayNeedRelayouting;
-
-        /// <summary>The box's mouse state while the mouse is over a series entry.</summary>
-        internal ObjectMouseState ObjectMouseStateVertical;
-
         /// <summary>Draw areas the placement measured against; cleared before each hit test.</summary>
         internal object m_rectDrawAreaReference;
         internal object m_drawArea2D;
-
-        /// <summary>Group title colour as the drawing takes it (011's name).</summary>
-        internal override Arction.RenderingDefinitions.ColorRD cjkpn
-        {
-            get { return m_colorCategory; }
-        }
 
         /// <summary>Highlights a series' entry (or ends it).</summary>
         internal void ToggleSeriesHighlight(bool highlight, SeriesXY.SeriesBaseXY series)
@@ -63,13 +49,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             m_mouseSeriesOwner = highlight ? series : null;
         }
 
-        /// <summary>
-        /// Layout of the box made by the last layout pass (011's drawing: cjkpo and vigmd; 025's: TBC).
-        /// </summary>
-        internal fxplq cjkpo = new fxplq();
         internal nhvds vigmd;
-        internal OH TBC;
-
         /// <summary>
         /// Ranges of positions the layout tests with (positions in the top margin, and in the bottom margin).
         /// </summary>
