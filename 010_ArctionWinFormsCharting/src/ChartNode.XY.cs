@@ -10,7 +10,7 @@ namespace Arction.WinForms.Charting
         /// sub-nodes); tells whether anything changed.</summary>
         internal virtual bool SetOwner(IChartNode owner)
         {
-            return YEC(owner as JE);
+            return YEC(owner as global::A.JE);
         }
 
         internal virtual bool HandleOwnerBackReferences(IChartNode newOwner)

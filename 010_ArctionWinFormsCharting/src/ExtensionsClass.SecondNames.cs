@@ -90,14 +90,6 @@ namespace Arction.WinForms.Charting
             }
         }
 
-        /// <summary>A texture of the image on the engine at the alpha level (the flag the callers pass, true for map
-        /// tiles, is not used by the engine); the image is read as a bitmap.</summary>
-        internal static int CreateTexture(this Arction.RenderingEngine.IRenderingEngine engine, System.Drawing.Image image, int alphaLevel, bool flag)
-        {
-            System.Drawing.Bitmap bitmap = image as System.Drawing.Bitmap ?? new System.Drawing.Bitmap(image);
-            return engine.CreateTexture(new Arction.RenderingEngine.BitmapDataWinForms(bitmap), alphaLevel);
-        }
-
         /// <summary>The rectangle in whole pixels (rounded).</summary>
         internal static System.Drawing.Rectangle RC(System.Drawing.RectangleF rect)
         {
@@ -161,15 +153,6 @@ namespace Arction.WinForms.Charting
             view.SetZoomCenter(new PointUnitCircle(0, 0, null));
         }
 
-        /// <summary>The engine's shape list drawing into draw data kept as an object (the annotations' nibs).</summary>
-        internal static void MakeShapeListDrawData(this Arction.RenderingEngine.IRenderingEngine engine, ref object drawData, Arction.RenderingDefinitions.PointFloat[] centerPoints,
-            Arction.RenderingDefinitions.PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors, Arction.RenderingDefinitions.PointColoringTarget colorsSelector)
-        {
-            Arction.RenderingEngine.DrawData data = drawData as Arction.RenderingEngine.DrawData;
-            engine.MakeShapeListDrawData(ref data, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
-            drawData = data;
-        }
-
         /// <summary>FillShapeInfo under the name the round event markers call it by.</summary>
         internal static void SC(this PointShapeStyle style, ref IE info)
         {
@@ -193,6 +176,14 @@ namespace Arction.WinForms.Charting
                 if (disposable != null)
                     disposable.Dispose();
             }
+        }
+
+        /// <summary>The vector scaled to length 1 (a zero vector stays zero).</summary>
+        internal static SharpDX.Vector3 ConvertToNormalized(this SharpDX.Vector3 vector)
+        {
+            SharpDX.Vector3 result = vector;
+            result.Normalize();
+            return result;
         }
     }
 }

@@ -940,7 +940,7 @@ namespace Arction.WinForms.Charting{
         internal static bool SafeEndUpdateInvoke(object owner, bool ignored = false) { return owner != null; }
 
         /// <summary>Disposes of the item when it is disposable (null is left alone).</summary>
-        internal static void TB(object item)
+        internal static void TB(this object item)
         {
             IDisposable disposable = item as IDisposable;
             if (disposable != null)
@@ -968,7 +968,7 @@ namespace Arction.WinForms.Charting{
         internal static void Clear_Dipose(DrawData drawData) { TB(drawData); }
         /// <summary>Disposes of the list's disposable items and empties it.</summary>
         internal static void FreeMem<T>(this List<T> list) { FB(list); }
-        internal static int ToIndex(Enum value) { return Convert.ToInt32(value); }
+        internal static int ToIndex(Enum value) { return System.Convert.ToInt32(value); }
         internal static void Clear_DIPose<T>(this IList<T> list) { FB(list); }
         internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
         internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
@@ -987,7 +987,6 @@ namespace Arction.WinForms.Charting{
                     return true;
             return false;
         }
-
 
         internal static IE SC(PointShapeStyle style) { return style.ToShapeInfo(); }
         internal static PointShapeData XC(this PointShapeStyle style) { return style.ToPointShapeData(); }
@@ -1030,7 +1029,7 @@ namespace Arction.WinForms.Charting{
             double dx = to.X - from.X, dy = to.Y - from.Y;
             return Math.Sqrt(dx * dx + dy * dy);
         }
-        internal static Arction.RenderingDefinitions.PointFloat XB(PointIntXY point) { return point.ToPointFloat(); }
+        internal static Arction.RenderingDefinitions.PointFloat XB(this PointIntXY point) { return point.ToPointFloat(); }
 
         // The rendering engine's calls as the chart's drawing code makes them (an image, the chart's own enums,
         // System.Drawing rectangles and colours, draw data held as object): each converts its arguments and calls

@@ -323,8 +323,11 @@ namespace Arction.WinForms.Charting
             return PositionTitleBD(borderedFilledTitle, ref alignment, ref alignment2);
         }
 
-        internal object CreateGridLinePoints(PointFloat[] pointFloats, bool flag, GridOptions gridOptions)
-        { return default(object); }
+        /// <summary>JZC (the grid lines' points) under the name the Y axis drawing uses.</summary>
+        internal PointFloat[] CreateGridLinePoints(PointFloat[] pointFloats, bool flag, GridOptions gridOptions)
+        {
+            return JZC(pointFloats, flag, gridOptions);
+        }
 
         internal ColorRD GetTitleHighlightColor(AxisTitle axisTitle)
         { return default(ColorRD); }
@@ -593,8 +596,22 @@ namespace Arction.WinForms.Charting
         internal void ZWC(AxisX axisX, FE fE, ScaleBreak scaleBreak)
         {}
 
-        internal int AXC(AxisX axisX, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, ref int value4, ref int value5)
-        { return default(int); }
+        /// <summary>The number of labelled ticks (of the first count values), with the longest and the thickest label
+        /// text (formatted by the axis, measured by the measurer given).</summary>
+        internal int AXC(AxisX axisX, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, out int value4, out int value5)
+        {
+            value4 = 0;
+            value5 = 0;
+            CC measure = item as CC;
+            int count = doubles == null ? 0 : Math.Min(value3, doubles.Length);
+            for (int i = 0; i < count; i++)
+            {
+                Rectangle size = measure != null ? measure(axisX.FormatAxisValue(doubles[i], text, text2), font) : Rectangle.Empty;
+                value4 = Math.Max(value4, size.Width);
+                value5 = Math.Max(value5, size.Height);
+            }
+            return count;
+        }
 
         internal BatchTextDrawItem BXC(AxisX axisX, AxisXTitle axisXTitle, float value, ref List<BatchTextDrawItem> list, bool flag)
         { return default(BatchTextDrawItem); }
@@ -1186,6 +1203,12 @@ namespace Arction.WinForms.Charting
         internal void VBD(AxisY axisY, float value, float value2, int value3, int value4, ref List<BatchTextDrawItem> list)
         {
             MiniScaleBD(axisY, value, value2, value3, value4, ref list);
+        }
+
+        /// <summary>CCD (fill of a rectangle) without the previous clipping region, as the area series' drawing calls it.</summary>
+        internal void CCD(RectangleF rectangle, Fill fill)
+        {
+            CCD(rectangle, fill, false);
         }
 
         /// <summary>RenderLegendBoxXY under the name its callers use.</summary>

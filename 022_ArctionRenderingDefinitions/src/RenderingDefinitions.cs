@@ -1452,7 +1452,9 @@ namespace Arction.RenderingDefinitions
 		InsideBottomRightAndOutsideTopLeft = 32,
 		Angled_Quarter = 33,
 		// 011's Smith data cursor's name of the same direction.
-		LeftTopToRightBottom = TopLeftToBottomRight
+		LeftTopToRightBottom = TopLeftToBottomRight,
+		// The spelling of 010's Smith axis nibs (drawn as the round axes' nibs).
+		Angular = Horizontal
 	}
 
 	/// <summary>
@@ -1812,7 +1814,10 @@ namespace Arction.RenderingDefinitions
 		Radial = 3,
 		[Description("Radial gradient stretched to the area.")]
 		RadialStretched = 4,
-		Off = Solid
+		Off = Solid,
+		// Spellings of 010's fill drawing.
+		None = Solid,
+		Circular = Radial
 	}
 
 	/// <summary>
@@ -1896,7 +1901,9 @@ namespace Arction.RenderingDefinitions
 		Height3D = 4,
 		Intensity = 5,
 		[Description("No fill (the surface's Bitmap and None fill styles map to it).")]
-		None = 6
+		None = 6,
+		// The spelling of 010's intensity drawing.
+		Off = None
 	}
 
 	/// <summary>
@@ -1993,7 +2000,11 @@ namespace Arction.RenderingDefinitions
 		Standard = Miter,
 		Sharp = Miter,
 		Straight = None,
-		HalfLineWidth = Bevel
+		HalfLineWidth = Bevel,
+		// Spellings of 010's series and axes (contour lines, round and flat joints).
+		Intersect = Miter,
+		MiterRound = Round,
+		Flat = None
 	}
 
 	/// <summary>
@@ -2012,7 +2023,10 @@ namespace Arction.RenderingDefinitions
 		Hairline = 3,
 		// Other spelling the charts use.
 		MD_LINE_NONE = None,
-		Speed = 4
+		Speed = 4,
+		// Spellings of 010's main control.
+		NoJoins = None,
+		LowWithoutShading = Normal
 	}
 
 	/// <summary>
@@ -2961,7 +2975,9 @@ namespace Arction.RenderingDefinitions
 		Mirror = 2,
 		Clamp = 3,
 		Border = 4,
-		WRAP = Wrap
+		WRAP = Wrap,
+		// The spelling of 010's intensity drawing.
+		Repeat = Wrap
 	}
 
 	/// <summary>

@@ -24,7 +24,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("3D view base class.")]
-	public abstract partial class View3DBase : ViewBase, IChartOwner
+	public abstract partial class View3DBase : ViewBase
 	{
 		internal const float floatAxisBarFillPlaneWidth = 100f;
 
@@ -862,7 +862,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			int height = m_owner.m_sizeViewScreenHeightScaled - m_iMarginTop - m_iMarginBottom;
 			float left = m_iMarginLeft;
 			float top = m_iMarginTop;
-			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, ref m_camera.m_ProjectionLE);
+			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, m_camera.m_ProjectionLE);
 			float centerX = left + (float)width / 2f;
 			float centerY = top + (float)height / 2f;
 			Vector2 result = new Vector2(centerX + (float)width / 2f * transformed.X, centerY - transformed.Y * (float)height / 2f);
@@ -879,7 +879,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 		/// </summary>
 		internal Vector2 GetScreenFromLocalSpace(Vector3 vPoint3D, bool bDIPCorrected = false)
 		{
-			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, ref m_camera.m_ProjectionLE);
+			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, m_camera.m_ProjectionLE);
 			float halfWidth = (float)m_owner.m_sizeViewScreenWidthScaled / 2f;
 			float halfHeight = (float)m_owner.m_sizeViewScreenHeightScaled / 2f;
 			Vector2 result = new Vector2(halfWidth + halfWidth * transformed.X, halfHeight - transformed.Y * halfHeight);
@@ -1843,6 +1843,23 @@ namespace Arction.WinForms.Charting.Views.View3D
 			}
 		}
 
+		/// <summary>Margins are pixels from the control's edges: none is negative; with an update the margins take effect.</summary>
+		internal override void VerifyMargins(bool bUpdate = false)
+		{
+			m_iMarginLeft = Math.Max(0, m_iMarginLeft);
+			m_iMarginTop = Math.Max(0, m_iMarginTop);
+			m_iMarginRight = Math.Max(0, m_iMarginRight);
+			m_iMarginBottom = Math.Max(0, m_iMarginBottom);
+			if (bUpdate)
+				CalcMarginEffects();
+		}
+
+		/// <summary>After a margin change the plot area follows the margins and the zoom padding.</summary>
+		internal override void DoPropertySavingLayoutCalcCalls()
+		{
+			CalcMarginEffects();
+		}
+
 		protected override Padding GetZoomPadding()
 		{
 			ZoomPanOptions3DBase zoomPanOptions = GetZoomPanOptions();
@@ -1884,6 +1901,23 @@ namespace Arction.WinForms.Charting.Views.View3D
 		internal Vector2 RVD(Vector3 point, bool dipCorrected = false)
 		{
 			return GetScreenFrom3DWorldSpace(point, dipCorrected);
+		}
+
+		/// <summary>A world point on the screen, under the 3D annotations' names.</summary>
+		internal Vector2 ToScreenCoordinate(Vector3 point, bool dipCorrected = false)
+		{
+			return GetScreenFrom3DWorldSpace(point, dipCorrected);
+		}
+
+		internal Vector2 ProjectSceneToScreen(Vector3 point, bool dipCorrected = false)
+		{
+			return GetScreenFrom3DWorldSpace(point, dipCorrected);
+		}
+
+		/// <summary>The world ray under a screen point, under the 3D pie annotation's name.</summary>
+		internal Ray ConvertScreenCoordinatesToRay(Vector2 point)
+		{
+			return DoCastRayFromScreenPoint(point);
 		}
 
 		/// <summary>The first points (values of the given axes) in world coordinates of the view.</summary>
@@ -1935,6 +1969,57 @@ namespace Arction.WinForms.Charting.Views.View3D
 		}
 
 		/// <summary>The view's 3D series (none in the base).</summary>
+		/// <summary>Reports a problem of the view to the chart (ReportError).</summary>
+		internal bool Complain(MessageSeverity level, MessageType message, string details = "", string stackTrace = null, bool throwError = false, Exception error = null, object sender = null)
+		{
+			return ReportError(level, message, details, stackTrace, throwError, error, sender);
+		}
+
+		/// <summary>The chart, which holds the renderer, under the name the 3D rectangles read it by.</summary>
+		internal LightningChartUltimate RenderingEngine
+		{
+			get { return O; }
+		}
+
+		/// <summary>The chart the view belongs to, under the name this file reads it by.</summary>
+		internal new LightningChartUltimate m_owner
+		{
+			get { return O; }
+		}
+
+		/// <summary>A zoom step of the camera by the factor: a negative direction moves it away, a positive one nearer.</summary>
+		internal bool TVD(double zoomFactor, int direction)
+		{
+			return DoMouseWheelZoomSpecific(zoomFactor, direction);
+		}
+
+		/// <summary>The view's area on the chart inside its margins, in pixels.</summary>
+		internal RectangleF ViewportRect
+		{
+			get
+			{
+				return new RectangleF(m_iMarginLeft, m_iMarginTop,
+					m_owner.m_sizeViewScreenWidthScaled - m_iMarginLeft - m_iMarginRight,
+					m_owner.m_sizeViewScreenHeightScaled - m_iMarginTop - m_iMarginBottom);
+			}
+		}
+
+		internal RectangleRD m_viewPortRectangle
+		{
+			get { return ViewportRect; }
+		}
+
+		/// <summary>The camera's projection follows the view's size and its matrices are made again.</summary>
+		internal void UpdateCamera()
+		{
+			UpdateCamCanvasSize();
+			m_camera.UpdateMatrices();
+		}
+
+		/// <summary>The zoom box's cube the chart draws (made by the chart's drawing code).</summary>
+		[NonSerialized]
+		internal Arction.RenderingEngine.DrawData HAB;
+
 		internal List<SeriesBase3D> getSeriesList()
 		{
 			return GetSeriesList();
@@ -1959,5 +2044,11 @@ namespace Arction.WinForms.Charting.Views.View3D
 		#endregion
 
 		internal abstract ZoomPanOptions3DBase GetZoomPanOptions();
+
+		/// <summary>The zoom and pan options (GetZoomPanOptions), under the 3D pie view's name.</summary>
+		internal virtual ZoomPanOptions3DBase LGC()
+		{
+			return GetZoomPanOptions();
+		}
 	}
 }
