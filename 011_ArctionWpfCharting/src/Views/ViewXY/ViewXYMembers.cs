@@ -2,6 +2,7 @@
 // that fill the view): the graph background, the data cursor and the block-series lists.
 using System.Collections.Generic;
 using System.ComponentModel;
+using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
 
 namespace Arction.Wpf.Charting.Views.ViewXY
@@ -446,6 +447,80 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             m_tbMarginBorder = border;
             if (border != null)
                 border.TDC(this);
+        }
+
+        /// <summary>The graph rectangle: the chart area inside the view's margins.</summary>
+        internal Arction.RenderingDefinitions.RectangleRD xotnx()
+        {
+            LightningChart chart = m_chart;
+            if (chart == null)
+                return new Arction.RenderingDefinitions.RectangleRD();
+            return new Arction.RenderingDefinitions.RectangleRD(m_iMarginLeft, m_iMarginTop,
+                System.Math.Max(0, chart.m_iWidth - m_iMarginLeft - m_iMarginRight),
+                System.Math.Max(0, chart.m_iHeight - m_iMarginTop - m_iMarginBottom));
+        }
+
+        /// <summary>
+        /// Axis values to pixels: X on the X axis in the range minX..maxX, Y on the Y axis in the segment that starts
+        /// at segmentTop and is segmentHeight high (025: LPC; 011: PointFromViewXYToClient, UserCoordToPixelCoord,
+        /// tfadj).
+        /// </summary>
+        internal Arction.RenderingDefinitions.PointFloat[] LPC(Arction.RenderingDefinitions.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            if (values == null)
+                return null;
+            Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[values.Length];
+            for (int i = 0; i < values.Length; i++)
+                points[i] = new Arction.RenderingDefinitions.PointFloat(axisX.internal_ValueToCoord(values[i].X, minX, maxX),
+                    axisY.ValueToCoordInSegment(values[i].Y, segmentTop, segmentHeight));
+            return points;
+        }
+
+        internal Arction.RenderingDefinitions.PointFloat[] ZFC(PointDouble2D[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            if (values == null)
+                return null;
+            Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[values.Length];
+            for (int i = 0; i < values.Length; i++)
+                points[i] = new Arction.RenderingDefinitions.PointFloat(axisX.internal_ValueToCoord(values[i].X, minX, maxX),
+                    axisY.ValueToCoordInSegment(values[i].Y, segmentTop, segmentHeight));
+            return points;
+        }
+
+        internal Arction.RenderingDefinitions.PointFloat[] PointFromViewXYToClient(Arction.RenderingDefinitions.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        internal Arction.RenderingDefinitions.PointFloat[] UserCoordToPixelCoord(Arction.RenderingDefinitions.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        internal Arction.RenderingDefinitions.PointFloat[] tfadj(Arction.RenderingDefinitions.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        // Layout steps the drawing calls; the layout is placed by PlaceLayout.
+        internal void LayoutAxes()
+        {
+            PlaceLayout(false);
+        }
+
+        internal void LayoutChart()
+        {
+            PlaceLayout(false);
+        }
+
+        internal void RefreshLayout()
+        {
+            PlaceLayout(true);
         }
 }
 }
