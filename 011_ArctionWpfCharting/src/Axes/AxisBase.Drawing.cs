@@ -12,5 +12,10 @@ namespace Arction.Wpf.Charting.Axes
     {
         internal bool m_bEndPointLabelsVisible;
         internal float m_fThicknessPix;
+
+        /// <summary>The axis' region on screen is to be worked out again (margins adjusted); the X axis frees its drawing data.</summary>
+        internal virtual void SetSeriesRegionOfInterest()
+        {
+        }
     }
 }

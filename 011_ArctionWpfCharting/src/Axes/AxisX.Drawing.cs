@@ -360,5 +360,10 @@ namespace Arction.Wpf.Charting.Axes
         internal RectangleRD m_rectMinNib;
         internal System.Drawing.RectangleF OJ;
         internal System.Drawing.RectangleF NJ;
+
+        internal override void SetSeriesRegionOfInterest()
+        {
+            FreeDrawData();
+        }
     }
 }

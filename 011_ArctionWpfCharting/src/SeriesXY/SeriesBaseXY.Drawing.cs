@@ -124,5 +124,14 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             ReleaseDrawData();
         }
+
+        /// <summary>
+        /// The series' region on screen is to be worked out again (after a change of its data or its axes): its
+        /// draw data is freed and built again on the next frame.
+        /// </summary>
+        internal void SetSeriesRegionOfInterest(bool immediate)
+        {
+            ReleaseDrawData();
+        }
     }
 }
