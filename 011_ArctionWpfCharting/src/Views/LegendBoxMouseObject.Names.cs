@@ -55,26 +55,6 @@ namespace Arction.Wpf.Charting.Views
             return OnMouseOver(x, y, legendBox, view);
         }
 
-        internal bool I(int x, int y, LegendBoxBase legendBox, ViewBase view)
-        {
-            return OnMouseDown(x, y, legendBox, view);
-        }
-
-        internal bool J(int x, int y, LegendBoxBase legendBox, ViewBase view)
-        {
-            return OnMouseDown2(x, y, legendBox, view);
-        }
-
-        internal bool K(int x, int y, LegendBoxBase legendBox, ViewBase view)
-        {
-            return OnMouseClick(x, y, legendBox, view);
-        }
-
-        internal bool L(int x, int y, LegendBoxBase legendBox, ViewBase view)
-        {
-            return OnMouseClick2(x, y, legendBox, view);
-        }
-
         /// <summary>The pie view's names: over the entry, in its check box, in its label, and the releases there.</summary>
         internal bool IsMouseInsideBox(int x, int y, LegendBoxPie3D legendBox, ViewPie3D.ViewPie3D view)
         {

@@ -47,6 +47,14 @@ namespace Arction.Wpf.Charting.Views
         internal Rectangle C { get { return m_titleRect; } set { m_titleRect = value; } }
         internal Rectangle m_recLegendBoxIcon { get { return m_squareRect; } set { m_squareRect = value; } }
         internal Rectangle m_recLegendBoxText { get { return m_titleRect; } set { m_titleRect = value; } }
+        internal Rectangle LegendBoxRectangleBounds { get { return m_squareRect; } set { m_squareRect = value; } }
+        internal Rectangle LegendBoxTextBounds { get { return m_titleRect; } set { m_titleRect = value; } }
+
+        /// <summary>The series (or other object) the entry stands for, under the XY view's name.</summary>
+        internal object ReferencedObject { get { return m_obj; } }
+
+        /// <summary>The mouse is over the entry (its symbol or title): the XY view's name of OnMouseOver.</summary>
+        internal bool IsMouseOverSeriesData(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv) { return OnMouseOver(xScreen, yScreen, legendBox, mdv); }
         #endregion fields
 
         #region ctor
