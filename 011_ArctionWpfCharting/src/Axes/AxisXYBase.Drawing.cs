@@ -78,5 +78,8 @@ namespace Arction.Wpf.Charting.Axes
         {
             return IsMouseOver(x, y);
         }
+
+        /// <summary>Rectangle of the axis' labels the drawing moves along the axis.</summary>
+        internal RectangleRD cjmag;
     }
 }

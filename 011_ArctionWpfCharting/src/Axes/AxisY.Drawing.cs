@@ -64,5 +64,11 @@ namespace Arction.Wpf.Charting.Axes
         internal RectangleRD cjlyo;
         internal RectangleRD cjlyn;
         internal float m_labelsLinesPerLabel;
+
+        /// <summary>Pixel to value (011's name of CoordToValue).</summary>
+        internal bool tgprj(float coordY, out double value)
+        {
+            return CoordToValue(coordY, out value);
+        }
     }
 }

@@ -43,5 +43,20 @@ namespace Arction.Wpf.Charting.Views
         internal SharedFont cjkog;
         internal SharedFont vigkx;
         internal object m_backStyleCheckBox;
+
+        /// <summary>Height of the box as laid out (pixels; with m_iWidth).</summary>
+        internal int m_iHeight;
+
+        /// <summary>Colour of the category titles.</summary>
+        internal System.Drawing.Color m_colorCategory = DefaultColors.GB;
+
+        /// <summary>Theme colours (WPF) of the border, category titles, series titles, check box, check mark, values and units.</summary>
+        internal System.Windows.Media.Color m_colorBorderUI;
+        internal System.Windows.Media.Color m_colorCategoryUI;
+        internal System.Windows.Media.Color m_colorSeriesTitleUI;
+        internal System.Windows.Media.Color m_colorCheckBoxUI;
+        internal System.Windows.Media.Color m_colorCheckMarkUI;
+        internal System.Windows.Media.Color m_colorSeriesValueUI;
+        internal System.Windows.Media.Color m_colorUnitsUI;
     }
 }
