@@ -9,60 +9,12 @@ namespace Arction.Wpf.Charting
 {
     public partial class PointShapeStyleBase<SHAPE>
     {
-        /// <summary>Theme colours (WPF) of colour 1, colour 2 and the border.</summary>
-        internal MediaColor m_color1UI;
-        internal MediaColor m_color2UI;
-        internal MediaColor m_colorBorderUI;
-
         // The redraw request of the bitmap image setter: a change notice.
         void TriggerRedraw(uint flags, string param)
         {
             SDC(this, this, flags, param ?? "");
         }
 
-        internal double m_dWidth
-        {
-            get { return m_fWidth; }
-            set { m_fWidth = (float)value; }
-        }
-
-        internal double m_dHeight
-        {
-            get { return m_fHeight; }
-            set { m_fHeight = (float)value; }
-        }
-
-        internal double m_dBorderWidth
-        {
-            get { return m_fBorderWidth; }
-            set { m_fBorderWidth = (float)value; }
-        }
-
-        internal double m_dAngle
-        {
-            get { return m_fAngle; }
-            set { m_fAngle = (float)value; }
-        }
-
-        internal double m_dBodyThickness
-        {
-            get { return m_fBodyThickness; }
-            set { m_fBodyThickness = (float)value; }
-        }
-
-        /// <summary>Texture of the bitmap image (-1: none).</summary>
-        internal int OM
-        {
-            get { return m_iTextureIndex; }
-            set { m_iTextureIndex = value; }
-        }
-
-        internal int cjkkd { get { return OM; } set { OM = value; } }
-        internal int cjkmc { get { return OM; } set { OM = value; } }
-        internal int DIB { get { return OM; } set { OM = value; } }
-        internal int m_iBitmapTextureId { get { return OM; } set { OM = value; } }
-        internal int _bitmapHandle { get { return OM; } set { OM = value; } }
-        internal int m_iBitmapImageTextureId { get { return OM; } set { OM = value; } }
         internal int m_texture_surface3d { get { return OM; } set { OM = value; } }
 
         /// <summary>Pixel size of the bitmap image.</summary>
@@ -74,34 +26,6 @@ namespace Arction.Wpf.Charting
         /// <summary>The bitmap image is a copy owned by this style.</summary>
         internal bool cjkmb { get { return m_bIsBitmapImageOwned; } set { m_bIsBitmapImageOwned = value; } }
         internal bool CIB { get { return cjkmb; } set { cjkmb = value; } }
-
-        internal int m_iBitmapAlphaLevel
-        {
-            get { return m_btBitmapAlphaLevel; }
-        }
-
-        /// <summary>The bitmap image as the rendering engine's bitmap data (null: no image).</summary>
-        internal IBitmapData cjkke
-        {
-            get { return m_bitmapImage == null ? null : new BitmapDataWinForms(m_bitmapImage); }
-        }
-
-        internal IBitmapData m_bitmap
-        {
-            get { return cjkke; }
-        }
-
-        /// <summary>Colours as the rendering definitions' colours.</summary>
-        internal ColorRD cjkkf { get { return m_color1; } set { m_color1 = value; } }
-        internal ColorRD cjkkg { get { return m_color2; } set { m_color2 = value; } }
-        internal ColorRD cjklx { get { return m_color3; } set { m_color3 = value; } }
-        internal ColorRD cjklw { get { return m_colorBorder; } set { m_colorBorder = value; } }
-        internal ColorRD cjkly { get { return m_colorBitmapImageTint; } set { m_colorBitmapImageTint = value; } }
-        internal ColorRD m_pointColor { get { return cjkkf; } set { cjkkf = value; } }
-        internal ColorRD _pointColor2 { get { return cjkkg; } set { cjkkg = value; } }
-        internal ColorRD m_borderColor { get { return cjklw; } set { cjklw = value; } }
-        internal ColorRD _borderColor2 { get { return cjklw; } set { cjklw = value; } }
-        internal ColorRD _colorShade { get { return cjkly; } set { cjkly = value; } }
 
         /// <summary>The shape as the rendering definitions' shape (matched by name for other shape enumerations).</summary>
         internal Shape ToRenderingShape()

@@ -14,32 +14,13 @@ namespace Arction.Wpf.Charting.Views
         internal RectangleF m_rectBoundsClipMax;
         internal object SUB;
 
-        /// <summary>The object the mouse highlights in the view (011: cjkoz.axugp, 025: m_mouseInteraction.m_highlightedObject and MouseInteraction.Item).</summary>
-        internal class HighlightTarget
-        {
-            internal object axugp;
-
-            internal object m_highlightedObject
-            {
-                get { return axugp; }
-                set { axugp = value; }
-            }
-
-            internal object Item
-            {
-                get { return axugp; }
-                set { axugp = value; }
-            }
-        }
-
-        internal HighlightTarget cjkoz = new HighlightTarget();
-
-        internal HighlightTarget m_mouseInteraction
+        /// <summary>The item the mouse acts on (cjkoz) under 025's XY view's names.</summary>
+        internal MouseObject m_mouseInteraction
         {
             get { return cjkoz; }
         }
 
-        internal HighlightTarget MouseInteraction
+        internal MouseObject MouseInteraction
         {
             get { return cjkoz; }
         }
