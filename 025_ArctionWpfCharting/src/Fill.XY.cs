@@ -1,5 +1,5 @@
-// Written from its callers (the chart's drawing in 011 and 025): the fill's first colour, copy and cache release under
-// the names those callers use.
+// Written from its callers (the chart's drawing in 011 and 025): the fill's first colour, copy and cache release, the
+// shadow's and palette step's colour under the names those callers use.
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
@@ -28,6 +28,27 @@ namespace Arction.Wpf.Charting
         {
             m_renderCache = null;
             m_renderCache2 = null;
+        }
+    }
+
+    public partial class Shadow
+    {
+        /// <summary>Theme colour (WPF) of the shadow.</summary>
+        internal System.Windows.Media.Color m_colorUI;
+
+        internal ColorRD cjkkl
+        {
+            get { return m_color; }
+            set { m_color = value; }
+        }
+    }
+
+    public partial class PaletteStep
+    {
+        internal ColorRD cjkkl
+        {
+            get { return m_color; }
+            set { m_color = value; }
         }
     }
 }

@@ -19,7 +19,11 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal bool cjlac;
         internal double MLB;
         internal float KMB;
-        internal MouseOverHighlight cjkkx;
+        /// <summary>The series' mouse state (011's name).</summary>
+        internal ObjectMouseState cjkkx
+        {
+            get { return m_mouseState; }
+        }
         internal bool m_shouldUpdateAllDrawDataInAddFilter;
         internal int m_drawMode;
         internal object m_vertexBufferData;
