@@ -365,5 +365,65 @@ namespace Arction.Wpf.Charting.Axes
         {
             FreeDrawData();
         }
+
+        // Pixel to value and the scale's kind under the other names the views give them.
+        internal bool PixelToValue(int xCoord, out double value, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out value, rangeValidation);
+        }
+
+        internal double CoordToValueAt(int xCoord)
+        {
+            double value;
+            CoordToValue(xCoord, out value, false);
+            return value;
+        }
+
+        internal double cuilf(int xCoord)
+        {
+            return CoordToValueAt(xCoord);
+        }
+
+        /// <summary>The axis runs from right to left (011's name).</summary>
+        internal bool cuikc()
+        {
+            return m_bReversed;
+        }
+
+        internal bool IsLog10Mode()
+        {
+            return m_scaleType == ScaleType.Logarithmic && m_dLogBase == 10;
+        }
+
+        internal float YFC(double value, double min, double max)
+        {
+            return internal_ValueToCoord(value, min, max);
+        }
+
+        internal float PixelsFromAxisvalues(double value, bool useDIP, object unused)
+        {
+            return ValueToCoord(value);
+        }
+
+        internal float ValueToPixelPositionForaxisX(double value, bool useDIP, object unused)
+        {
+            return ValueToCoord(value);
+        }
+
+        /// <summary>The axis' rectangle as the drawing laid it out.</summary>
+        internal RectangleRD GetBoundsRect()
+        {
+            return cjlzm;
+        }
+
+        /// <summary>Height of a text rotated by the angle (degrees), as the graphics measures it.</summary>
+        internal static float MeasureTextHeight(string text, System.Drawing.Font font, double angle, System.Drawing.Graphics graphics)
+        {
+            if (string.IsNullOrEmpty(text) || font == null || graphics == null)
+                return 0;
+            System.Drawing.SizeF size = graphics.MeasureString(text, font);
+            double radians = angle * System.Math.PI / 180.0;
+            return (float)(System.Math.Abs(size.Width * System.Math.Sin(radians)) + System.Math.Abs(size.Height * System.Math.Cos(radians)));
+        }
     }
 }
