@@ -3,6 +3,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Serialization;
+using Alignment = Arction.RenderingDefinitions.Alignment;
 
 namespace Arction.Wpf.Charting.Axes
 {

@@ -525,5 +525,16 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         {
             PlaceLayout(true);
         }
+
+        // The view's resize and layout update (ViewBase's abstract steps): the layout is placed again.
+        internal override void ResizeGraph(bool bImmediate = false)
+        {
+            PlaceLayout(bImmediate);
+        }
+
+        internal override void UpdateGraphLayout()
+        {
+            ResizeGraph(true);
+        }
 }
 }

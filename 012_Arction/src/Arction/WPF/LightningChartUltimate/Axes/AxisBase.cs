@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using Arction.Wpf.Charting.Views.ViewXY;
 using d = System.Drawing;
 using m = System.Windows;
+using Alignment = Arction.RenderingDefinitions.Alignment;
 namespace Arction.Wpf.Charting.Axes
 {
 	[Serializable]

@@ -10,6 +10,7 @@ namespace Arction.Wpf.Charting.Axes
     using System.Windows;
 
     using Arction.Wpf.Charting.EventMarkers;
+    using Alignment = Arction.RenderingDefinitions.Alignment;
     using Arction.Wpf.Charting.SeriesXY;
     using Arction.Wpf.Charting.Titles;
     using Arction.Wpf.Charting.Views.ViewXY;
