@@ -100,5 +100,11 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<DrawDataGroup> CNB = new List<DrawDataGroup>();
         internal List<DrawDataGroup> WMB = new List<DrawDataGroup>();
         internal List<DrawDataGroup> YMB = new List<DrawDataGroup>();
+
+        /// <summary>The series' X axis (the area series' name).</summary>
+        internal AxisX m_parentAxisX
+        {
+            get { return m_axisX; }
+        }
     }
 }

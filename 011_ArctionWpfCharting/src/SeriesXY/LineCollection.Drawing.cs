@@ -24,5 +24,11 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal bool WQB;
         internal bool XQB;
 
+        /// <summary>The collection's Y axis (its constructor's name).</summary>
+        internal AxisY m_axisYbottom
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
     }
 }
