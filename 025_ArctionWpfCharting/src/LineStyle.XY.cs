@@ -7,10 +7,40 @@ namespace Arction.Wpf.Charting
 {
     public partial class LineStyle
     {
+        /// <summary>Joint mitering of the line's segments.</summary>
+        internal LineJointMitering cjkkw = LineJointMitering.None;
+
+        /// <summary>Theme colour of the line (WPF).</summary>
+        internal MediaColor m_colorUI;
+
+        /// <summary>Width of the line as a double.</summary>
+        internal double m_dWidth
+        {
+            get { return this.m_fWidth; }
+            set { this.m_fWidth = (float)value; }
+        }
+
+        /// <summary>Colour of the line.</summary>
+        internal ColorRD cjkkl
+        {
+            get { return this.m_color; }
+            set { this.m_color = value; this.JBB = this.m_color.ToArgb(); }
+        }
+
+        internal ColorRD ACol
+        {
+            get { return this.cjkkl; }
+        }
+
         internal ColorRD m_fill
         {
             get { return this.cjkkl; }
             set { this.cjkkl = value; }
+        }
+
+        internal System.Drawing.Color m_lineColor
+        {
+            get { return this.m_color; }
         }
 
         internal System.Drawing.Color m_colorLine
@@ -19,9 +49,37 @@ namespace Arction.Wpf.Charting
             set { this.cjkkl = value; }
         }
 
+        /// <summary>Colour of the line as ARGB.</summary>
+        internal int cjkkv
+        {
+            get { return this.JBB; }
+        }
+
         internal int m_argbIntensity
         {
             get { return this.JBB; }
+        }
+
+        internal LineJointMitering m_enumJointMitering
+        {
+            get { return this.cjkkw; }
+            set { this.cjkkw = value; }
+        }
+
+        internal LineJointMitering m_enumThickness
+        {
+            get { return this.cjkkw; }
+        }
+
+        internal LineJointMitering m_clrEnd
+        {
+            get { return this.cjkkw; }
+        }
+
+        internal LineJointMitering m_enumLineCap
+        {
+            get { return this.cjkkw; }
+            set { this.cjkkw = value; }
         }
 
         internal LineJointMitering m_lineSmooth
@@ -30,6 +88,11 @@ namespace Arction.Wpf.Charting
         }
 
         internal LineJointMitering m_panAndZoomIndependence
+        {
+            get { return this.cjkkw; }
+        }
+
+        internal LineJointMitering m_enumPatternLineCaps
         {
             get { return this.cjkkw; }
         }
