@@ -170,6 +170,12 @@ namespace Arction.Wpf.Charting
             get { return m_listSteps.Count; }
         }
 
+        /// <summary>Rebuilds the sorted steps after the steps changed (011's name).</summary>
+        internal void vrfsk()
+        {
+            SHD();
+        }
+
         /// <summary>Removes the steps (before a series sets its own).</summary>
         internal void SXD()
         {

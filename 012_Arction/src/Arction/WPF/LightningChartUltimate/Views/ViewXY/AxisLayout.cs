@@ -165,6 +165,9 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal Int32 m_iYGridAxisIndex = 0;
         internal Int32 m_iXGridAxisIndex = 0;
         internal XYAxisGridStrips m_axisGridStrips = XYAxisGridStrips.None;
+
+        /// <summary>Whether the grid is drawn behind the series or in front of them (the drawing reads it).</summary>
+        internal GridVisibilityOrder m_gridVisibilityOrder = GridVisibilityOrder.BehindSeries;
         [NonSerialized]
         internal RectangleF fullViewPortRect = new RectangleF();
         [NonSerialized]
