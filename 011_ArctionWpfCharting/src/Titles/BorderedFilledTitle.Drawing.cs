@@ -50,5 +50,18 @@ namespace Arction.Wpf.Charting.Titles
             get { return m_color; }
             set { m_color = value; }
         }
+
+        /// <summary>The title's font as the engine's shared font (011's name; the WinForms font is made when missing).</summary>
+        internal SharedFont cjkkm
+        {
+            get
+            {
+                if (m_font == null)
+                    return null;
+                if (m_font.m_fontWinforms == null)
+                    m_font.CalculateWinformsFont();
+                return m_font.m_fontWinforms;
+            }
+        }
     }
 }
