@@ -536,5 +536,44 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         {
             ResizeGraph(true);
         }
+
+        // The same conversions for the chart's own point type (the 011 and 012 callers pass and take it).
+        internal Arction.Wpf.Charting.PointFloat[] LPC(Arction.Wpf.Charting.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            if (values == null)
+                return null;
+            Arction.Wpf.Charting.PointFloat[] points = new Arction.Wpf.Charting.PointFloat[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                points[i].X = axisX.internal_ValueToCoord(values[i].X, minX, maxX);
+                points[i].Y = axisY.ValueToCoordInSegment(values[i].Y, segmentTop, segmentHeight);
+            }
+            return points;
+        }
+
+        internal Arction.Wpf.Charting.PointFloat[] ZFC(Arction.Wpf.Charting.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        internal Arction.Wpf.Charting.PointFloat[] PointFromViewXYToClient(Arction.Wpf.Charting.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        internal Arction.Wpf.Charting.PointFloat[] UserCoordToPixelCoord(Arction.Wpf.Charting.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        internal Arction.Wpf.Charting.PointFloat[] tfadj(Arction.Wpf.Charting.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
 }
 }
