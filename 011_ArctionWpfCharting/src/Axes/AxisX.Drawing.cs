@@ -23,15 +23,9 @@ namespace Arction.Wpf.Charting.Axes
 {
     public partial class AxisX
     {
-        /// <summary>
-        /// Scale of a set of segments (025's drawing): label format (C), exponent text (F) and pixels per axis
-        /// value (I).
-        /// </summary>
-        internal class UH
+        /// <summary>Scale of a set of segments (025's drawing names it A.UH and AxisX.UH).</summary>
+        internal class UH : global::A.UH
         {
-            internal string C = "";
-            internal string F = "";
-            internal double I;
         }
 
         /// <summary>025's segments: A on the primary sweep page, C on the secondary; F and H their scales.</summary>

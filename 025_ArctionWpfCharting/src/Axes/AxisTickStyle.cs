@@ -30,6 +30,13 @@ namespace Arction.Wpf.Charting.Axes
         internal Alignment m_enumAlignment = Alignment.Near;
         internal System.Drawing.Color m_color = System.Drawing.Color.Red;
 
+        // The tick colour as the drawing takes it (011's name).
+        internal Arction.RenderingDefinitions.ColorRD cjkkl
+        {
+            get { return m_color; }
+            set { m_color = value; }
+        }
+
         #endregion
 
         #region Constructor
