@@ -38,6 +38,25 @@ namespace Arction.Wpf.Charting
         [NonSerialized]
         internal float ScreenValue;
 
+        // The value's label text as last measured by the drawing and the font size it was measured with (025: A, C;
+        // 011: nrtbs, nrtbt); an empty rectangle means not measured.
+        [NonSerialized]
+        internal global::System.Drawing.RectangleF A;
+        [NonSerialized]
+        internal float C;
+
+        internal Arction.RenderingDefinitions.RectangleRD nrtbs
+        {
+            get { return new Arction.RenderingDefinitions.RectangleRD(A.X, A.Y, A.Width, A.Height); }
+            set { A = new global::System.Drawing.RectangleF(value.X, value.Y, value.Width, value.Height); }
+        }
+
+        internal float nrtbt
+        {
+            get { return C; }
+            set { C = value; }
+        }
+
         /// <summary>
         /// BarSeriesValue object constructor.
         /// </summary>
