@@ -14,8 +14,21 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal bool m_bCaptureDragging;
         internal RectangleRD m_rectValueRange;
         internal RectangleF m_timeRectangle;
-        internal IEnumerable<RectangleF> PrimaryRectangles;
-        internal IEnumerable<RectangleF> SecondaryRectangles;
+
+        /// <summary>The band's rectangles drawn on the primary and the secondary sweep page (025: WNB, XNB).</summary>
+        internal List<RectangleF> WNB = new List<RectangleF>();
+        internal List<RectangleF> XNB = new List<RectangleF>();
+
+        internal IEnumerable<RectangleF> PrimaryRectangles
+        {
+            get { return WNB; }
+        }
+
+        internal IEnumerable<RectangleF> SecondaryRectangles
+        {
+            get { return XNB; }
+        }
+
         internal bool m_bOverlapsOtherSeries;
 
         internal RectangleRD cjkzw;
