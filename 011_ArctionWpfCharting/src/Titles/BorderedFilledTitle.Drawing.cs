@@ -63,5 +63,8 @@ namespace Arction.Wpf.Charting.Titles
                 return m_font.m_fontWinforms;
             }
         }
+
+        /// <summary>The title's rectangle as last drawn (011's name).</summary>
+        internal RectangleRD cjkzq;
     }
 }

@@ -439,6 +439,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_listRotatedTextBatch = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
         internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_listTitlesY = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
         internal List<Arction.RenderingDefinitions.BatchTextDrawItem> PCC = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> cjkre = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
 
         /// <summary>Replaces the graph border (the old one is disposed, the new one linked to the view).</summary>
         internal void SetBorder(ThinBorderXY border)
