@@ -64,4 +64,13 @@ namespace Arction.Wpf.Charting
         YAxes = 2,
         Axes = YAxes,
     }
+
+    /// <summary>
+    /// What changed in an intensity series' or stencil's appearance (passed with the change notice).
+    /// </summary>
+    internal enum AppearanceChangeKind
+    {
+        None = 0,
+        BoundsChanged = 1,
+    }
 }

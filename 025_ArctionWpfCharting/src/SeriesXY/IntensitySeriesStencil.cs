@@ -232,6 +232,12 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
+		// A change of the stencil's areas: a change notice with the kind as its flags.
+		internal void TriggerAppearanceEvent(object sender, object source, AppearanceChangeKind kind, string param)
+		{
+			SDC(sender, source, (uint)kind, param);
+		}
+
 		protected virtual void ItemListChanged(object sender, ListChangedEventArgs e)
 		{
 			this.TriggerAppearanceEvent(this, sender, AppearanceChangeKind.None, "");
