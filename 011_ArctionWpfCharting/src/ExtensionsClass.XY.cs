@@ -16,5 +16,19 @@ namespace Arction.Wpf.Charting
                     item.Dispose();
             list.Clear();
         }
+
+        /// <summary>Disposes the items that are disposable and empties the list.</summary>
+        internal static void ClearAndDisposeContentIfIDispose<T>(this List<T> list)
+        {
+            if (list == null)
+                return;
+            foreach (T item in list)
+            {
+                System.IDisposable disposable = item as System.IDisposable;
+                if (disposable != null)
+                    disposable.Dispose();
+            }
+            list.Clear();
+        }
     }
 }
