@@ -1,4 +1,4 @@
-// Written from its callers (ViewBase's disposal): disposes the text items of a drawing's text list.
+// Written from its callers (ViewBase's disposal, the intensity stencil's areas): disposes the items of a drawing's lists.
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;
 
