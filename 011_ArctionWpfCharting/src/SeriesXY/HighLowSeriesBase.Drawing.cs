@@ -106,5 +106,11 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             get { return m_axisX; }
         }
+
+        /// <summary>The chart (the area series reports errors through it).</summary>
+        internal LightningChart ChartOwner
+        {
+            get { return B; }
+        }
     }
 }
