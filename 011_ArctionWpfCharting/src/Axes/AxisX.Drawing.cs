@@ -419,5 +419,9 @@ namespace Arction.Wpf.Charting.Axes
             double radians = angle * System.Math.PI / 180.0;
             return (float)(System.Math.Abs(size.Width * System.Math.Sin(radians)) + System.Math.Abs(size.Height * System.Math.Cos(radians)));
         }
+
+        /// <summary>First and last bar group on the axis (null without bars; the Y axis measures its margins with them).</summary>
+        internal global::A.KH AS;
+        internal global::A.KH BS;
     }
 }

@@ -70,5 +70,16 @@ namespace Arction.Wpf.Charting.Axes
         {
             return CoordToValue(coordY, out value);
         }
+
+        /// <summary>First and last bar group on the axis under the X axis' measuring names.</summary>
+        internal global::A.KH m_barLayoutLeft
+        {
+            get { return m_barGroupA; }
+        }
+
+        internal global::A.KH m_barLayoutRight
+        {
+            get { return m_barGroupB; }
+        }
     }
 }
