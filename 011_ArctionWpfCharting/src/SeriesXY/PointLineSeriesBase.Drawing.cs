@@ -84,5 +84,46 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<DrawData> m_sampleDrawDataListPoints = new List<DrawData>();
         internal List<DrawData> m_lineDrawDataRotated = new List<DrawData>();
         internal List<DrawData> m_vertexTextureDataRotated = new List<DrawData>();
+
+        /// <summary>
+        /// The data point nearest to the axis values (x, y) among the series' points (the error points when the series
+        /// keeps those), distances taken relative to the axes' ranges; false when the series has no points.
+        /// </summary>
+        internal bool SolveNearestDataPoint(double x, double y, out double nearestX, out double nearestY, out int nearestIndex,
+            PointsType pointsType, SeriesPoint[] points, SeriesErrorPoint[] pointsWithErrors)
+        {
+            nearestX = 0;
+            nearestY = 0;
+            nearestIndex = -1;
+            bool errorPoints = pointsType == PointsType.ErrorPoints && pointsWithErrors != null;
+            int count = System.Math.Min(m_iPointCount, errorPoints ? pointsWithErrors.Length : (points != null ? points.Length : 0));
+            double xRange = m_axisX != null ? System.Math.Abs(m_axisX.m_dMaximum - m_axisX.m_dMinimum) : 1;
+            double yRange = m_axisY != null ? System.Math.Abs(m_axisY.m_dMaximum - m_axisY.m_dMinimum) : 1;
+            if (xRange == 0) xRange = 1;
+            if (yRange == 0) yRange = 1;
+            double best = double.MaxValue;
+            for (int i = 0; i < count; i++)
+            {
+                double px = errorPoints ? pointsWithErrors[i].X : points[i].X;
+                double py = errorPoints ? pointsWithErrors[i].Y : points[i].Y;
+                double dx = (px - x) / xRange;
+                double dy = (py - y) / yRange;
+                double distance = dx * dx + dy * dy;
+                if (distance < best)
+                {
+                    best = distance;
+                    nearestX = px;
+                    nearestY = py;
+                    nearestIndex = i;
+                }
+            }
+            return nearestIndex >= 0;
+        }
+
+        internal bool CWB(double x, double y, out double nearestX, out double nearestY, out int nearestIndex,
+            PointsType pointsType, SeriesPoint[] points, SeriesErrorPoint[] pointsWithErrors)
+        {
+            return SolveNearestDataPoint(x, y, out nearestX, out nearestY, out nearestIndex, pointsType, points, pointsWithErrors);
+        }
     }
 }
