@@ -423,5 +423,11 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>First and last bar group on the axis (null without bars; the Y axis measures its margins with them).</summary>
         internal global::A.KH AS;
         internal global::A.KH BS;
+
+        /// <summary>The XY view that holds the axis (null when the axis is not in a view).</summary>
+        internal ViewXY m_ownerView
+        {
+            get { return owner as ViewXY; }
+        }
     }
 }
