@@ -182,9 +182,9 @@ namespace Arction.Wpf.Charting
         {
             if (m_viewXY.m_autoLabelLocator.m_bEnableSeriesTitleAutoPlacement && m_viewXY.m_autoLabelLocator.m_locatorPoints.Count > 0)
             {
-                RenderState stateBefore = wtefe;
+                fxpkg stateBefore = wtefe;
                 // wtefe is switched only for CalculateLocations and is restored before drawing.
-                wtefe = RenderState.device2DXBatch_OptimizedForDynamicContent;
+                wtefe = fxpkg.None;
 
                 m_viewXY.m_autoLabelLocator.m_bXAxisScrolling = isXAxisScrolling;
                 m_viewXY.m_autoLabelLocator.CalculateLocations();

@@ -68,7 +68,7 @@ namespace Arction.Wpf.Charting
       }
     }
 
-    private void ResetInternals(RenderingImplementation renderingImplementation, bool trace)
+    private void ResetInternals(fxpkg renderingImplementation, bool trace)
     {
       if (trace)
       {
@@ -179,7 +179,7 @@ namespace Arction.Wpf.Charting
       Matrix matrixSave;
       // The current transform and clip are saved, and tile fetching runs with the plot clip and a
       // reset transform. Both are restored afterwards so later drawing keeps the previous state.
-      if (wtenw.yphqk == RenderingImplementation.GDIPlus1_1)
+      if (wtenw.yphqk == fxpkg.wayrw)
       {
         matrixSave = wtenx.brtwb.xtadd;
       }
@@ -188,9 +188,9 @@ namespace Arction.Wpf.Charting
         matrixSave = wtenx.brtwa.Transform;
       }
 
-      if (wtenw.yphqk != RenderingImplementation.None)
+      if (wtenw.yphqk != fxpkg.None)
       {
-        if (wtenw.yphqk == RenderingImplementation.GDIPlus1_1)
+        if (wtenw.yphqk == fxpkg.wayrw)
         {
           wtenx.brtwb.rscbt();
         }
@@ -211,7 +211,7 @@ namespace Arction.Wpf.Charting
       }
 
       //Restore to previous transform.
-      if (wtenw.yphqk == RenderingImplementation.GDIPlus1_1)
+      if (wtenw.yphqk == fxpkg.wayrw)
       {
         wtenx.brtwb.xtadd = matrixSave;
       }
@@ -226,7 +226,7 @@ namespace Arction.Wpf.Charting
     private void RenderBuildVersionOnGraph()
     {
       Matrix matrixSave = null;
-      if (wtenw.yphqk == RenderingImplementation.GDIPlus1_1)
+      if (wtenw.yphqk == fxpkg.wayrw)
       {
         matrixSave = wtenx.brtwb.xtadd;
       }
@@ -316,7 +316,7 @@ namespace Arction.Wpf.Charting
         RenderAnnotation(wtemw.cjklr.m_dMinimum, wtemw.cjklr.m_dMaximum, 0, 1, RectangleRD.Empty, wtemw, null);
       }
 
-      if (wtenw.yphqk == RenderingImplementation.GDIPlus1_1)
+      if (wtenw.yphqk == fxpkg.wayrw)
       {
         wtenx.brtwb.xtadd = matrixSave;
       }
@@ -689,7 +689,7 @@ namespace Arction.Wpf.Charting
         for (int k = 0; k < polygonCount; k++)
         {
           geometry = CreateRegionGeometry(region.cjlqh[k], maskFill);
-          if (wtenw.yphqk == RenderingImplementation.GDIPlus1_1)
+          if (wtenw.yphqk == fxpkg.wayrw)
           {
             geometries.Add(geometry);
           }
@@ -708,7 +708,7 @@ namespace Arction.Wpf.Charting
 
         // On GDI+ 1.1 the exclusion list is not applied. Every polygon is painted with one solid
         // brush in the region's own fill color, not the option fill.
-        if (wtenw.yphqk == RenderingImplementation.GDIPlus1_1)
+        if (wtenw.yphqk == fxpkg.wayrw)
         {
           wtenx.ApplyClipRegion();
           System.Drawing.Brush brush = geometry.tjphx = new SolidBrush(ExtensionsClass.ToWinFormsColor(region.m_fillArea.cjkkl));

@@ -721,7 +721,7 @@ namespace Arction.Wpf.Charting
 				RectangleRD rectBackgroundFill = new RectangleRD(-1, -1, (int)(rectChart.Width + 1), (int)(rectChart.Height + 1));
 				// cjkrp is saved here and written back after the fill.
 				RectangleRD rectMainGraph = new RectangleRD(this.m_viewXY.cjkrp.X, this.m_viewXY.cjkrp.Y, this.m_viewXY.cjkrp.Width, this.m_viewXY.cjkrp.Height);
-				if (wtefe == RenderingSurfaceType.wayrs)
+				if (wtefe == fxpkg.wayrs)
 				{
 					// On this surface type, the GDI transform is cleared while wtegj is filled and
 					// then restored.
