@@ -20,5 +20,58 @@ namespace Arction.Wpf.Charting
 
         /// <summary>The measuring method of the GDI painter or engine in use (025's name).</summary>
         internal BD TV;
+
+        // Written from their users (the intensity and surface drawing): what the palette effect draws, handed to the
+        // effect as its g_SurfaceType and techID values; one member per name the code uses, in the order it first uses
+        // them (the effect's numbering is not in the source).
+        internal enum SurfaceType
+        {
+            None,
+            FlatShadedFromPaletted_IntensityGrid,
+            SmoothContourPaletted_IntensityGrid,
+            ContourFromMesh_Vertexbuffer00,
+            FastContourColorBetween_Vertexbuffer00,
+            FastContourPalettedBetween_Vertexbuffer00,
+            ContourFromMesh_Vertexbuffer01,
+            FastContourColorBetween_Vertexbuffer01,
+            FastContourPalettedBetween_Vertexbuffer01,
+            ContourFromGrid_PalettedGradients,
+            FastContourColorBetween_ContourFromGrid_PalettedGradients,
+            FastContourPalettedBetween_ContourFromGrid_PalettedGradients,
+            ContourFromGrid_PalettedSteps,
+            FastContourColorBetween_ContourFromGrid_PalettedSteps,
+            FastContourPalettedBetween_ContourFromGrid_PalettedSteps,
+            ContourFromGrid_tone,
+            FastContourColorBetween_ContourFromGrid_tone,
+            FastContourPalettedBetween_ContourFromGrid_tone,
+            ContourFromGrid_flatshaded,
+            FastContourColorBetween_ContourFromGrid_flatshaded,
+            FastContourPalettedBetween_ContourFromGrid_flatshaded,
+        }
+
+        internal enum Pass
+        {
+            IntensityGrid,
+            IntensityGridPalettedMain_Steps,
+            IntensityGridPalettedMain_Gradation,
+            Solid_QuadsTexture,
+            Solid_QuadsTextureZones,
+            Solid_QuadsTexturePaletted,
+            IntensityGridTonedMain,
+            IntensityGridTonedMainZones,
+            IntensityGridTonedMainPaletted,
+            IntensityGridPalettedMainGradation,
+            IntensityGridPalettedMainGradationZones,
+            IntensityGridPalettedMainGradationPaletted,
+            IntensityGridPalettedMainSteps,
+            IntensityGridPalettedMainStepsZones,
+            IntensityGridPalettedMainStepsPaletted,
+            IntensityGridToned,
+            IntensityGridTonedZones,
+            IntensityGridTonedPaletted,
+            Solid,
+            SolidZones,
+            SolidPaletted,
+        }
     }
 }
