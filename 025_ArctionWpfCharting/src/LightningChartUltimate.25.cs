@@ -4,6 +4,7 @@ namespace Arction.Wpf.Charting
     using System.Collections.Generic;
     using System.Drawing;
     using Arction.Wpf.Charting.Axes;
+    using Arction.RenderingDefinitions;
 
     public sealed partial class LightningChart
     {

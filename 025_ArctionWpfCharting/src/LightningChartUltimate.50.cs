@@ -17,6 +17,7 @@ using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.SeriesPolar;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
