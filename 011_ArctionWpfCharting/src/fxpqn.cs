@@ -1,5 +1,7 @@
 global using GraphicsItem = Arction.Wpf.Charting.fxpqn;
 global using LineFillDrawData = Arction.Wpf.Charting.fxpqn;
+global using RenderingPath = Arction.Wpf.Charting.fxpqn;
+global using RenderPath = Arction.Wpf.Charting.fxpqn;
 
 // Written from its callers (fxpqq and the chart's GDI paint path): one primitive for the GDI renderer: its kind, its
 // points, colours, pen, brush and image. It is draw data, so the renderer's items pass where the chart keeps DrawData.
