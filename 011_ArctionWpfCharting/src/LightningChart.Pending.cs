@@ -225,10 +225,10 @@ namespace Arction.Wpf.Charting
         internal void DrawHeatRangeParticles(bool p0)
         {
         }
-        internal void DrawLegendBoxItemColorBand(int p0, int p1, int p2, int p3, SeriesPolar.PointLineSeriesPolar p4, int p5, bool p6, bool p7, int p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, bool p15, ref System.Drawing.SizeF p16, ref System.Drawing.SizeF p17, ref System.Drawing.SizeF p18, System.Collections.Generic.List<object> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.ViewPolar.LegendBoxPolar p21)
+        internal void DrawLegendBoxItemColorBand(int p0, int p1, int p2, int p3, SeriesPolar.PointLineSeriesPolar p4, int p5, bool p6, bool p7, int p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, bool p15, ref System.Drawing.SizeF p16, ref System.Drawing.SizeF p17, ref System.Drawing.SizeF p18, System.Collections.Generic.List<ContentEntry> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.ViewPolar.LegendBoxPolar p21)
         {
         }
-        internal void DrawLegendBoxItemColorBandVert(int p0, int p1, SeriesPolar.PointLineSeriesPolar p2, int p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, int p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.BorderedFilledTitle p13, ValueRangePalette p14, string p15, int p16, bool p17, ref System.Drawing.SizeF p18, ref System.Drawing.SizeF p19, ref System.Drawing.SizeF p20, System.Collections.Generic.List<object> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.ViewPolar.LegendBoxPolar p23)
+        internal void DrawLegendBoxItemColorBandVert(int p0, int p1, SeriesPolar.PointLineSeriesPolar p2, int p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, int p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.BorderedFilledTitle p13, ValueRangePalette p14, string p15, int p16, bool p17, ref System.Drawing.SizeF p18, ref System.Drawing.SizeF p19, ref System.Drawing.SizeF p20, System.Collections.Generic.List<ContentEntry> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.ViewPolar.LegendBoxPolar p23)
         {
         }
         internal void DrawLegendBoxOutlineAndMouseSelection(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, System.Drawing.RectangleF p3, System.Drawing.RectangleF p4, int p5, bool p6)
@@ -518,7 +518,7 @@ namespace Arction.Wpf.Charting
         internal void RenderHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, AxisX p2, double p3, double p4, bool p5, int p6)
         {
         }
-        internal void RenderLightningChartUltimateRowColumnTitle(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, System.Drawing.Color p11, System.Collections.Generic.List<object> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        internal void RenderLightningChartUltimateRowColumnTitle(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, System.Drawing.Color p11, System.Collections.Generic.List<ContentEntry> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
             p14 = default(bool);
         }
