@@ -13,6 +13,18 @@ namespace Arction.Wpf.Charting.Series3D
         [NonSerialized]
         internal bool KL;
 
+        /// <summary>The surface's base colour as the rendering engine takes it (011's cjlnz).</summary>
+        internal Arction.RenderingDefinitions.ColorRD cjlnz
+        {
+            get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_baseColor.ToArgb()); }
+        }
+
+        /// <summary>The contour lines are coloured by the palette (the legend then shows the palette's colours).</summary>
+        internal bool pwwtw()
+        {
+            return NPB();
+        }
+
         /// <summary>The surface's geometry is built again on the next draw (the view's dimensions or walls changed).</summary>
         internal void NSD()
         {

@@ -1,0 +1,21 @@
+// Written from their callers (group of the round views, maps, annotations and legend boxes).
+namespace Arction.Wpf.Charting
+{
+    /// <summary>Kinds of the chart's default fonts (DefaultFonts.CreateFont).</summary>
+    internal enum DefaultFontType
+    {
+        UiDefault,
+        UiValue,
+        UiTitle
+    }
+}
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>What a change of a chart object asks of the chart (flags of the change notice): 1 = lay out again.</summary>
+    [System.Flags]
+    internal enum ChartSurfaceChange : uint
+    {
+        Layout = 1
+    }
+}

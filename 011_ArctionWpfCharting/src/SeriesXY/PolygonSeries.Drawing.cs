@@ -1,0 +1,38 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): what the drawing keeps on the series between
+// frames (draw data, vertex buffers, cached indexes, offsets and flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class PolygonSeries
+    {
+        internal DrawData VQB;
+        internal DrawData cjljc;
+        internal bool cjljj;
+        internal RectangleRD cjlji;
+        internal DrawData CC;
+        internal bool LRB;
+        internal RectangleF KRB;
+        internal bool m_bAntialias;
+        internal bool cjkkz;
+        internal DrawData cjlje;
+        internal object YB;
+        internal DrawData cjljg;
+        internal Color m_colorSimpleHighlight;
+        internal DrawData IRB;
+
+        // Draw data lists the drawing keeps per segment or page.
+        internal List<RectangleRD> cjljh = new List<RectangleRD>();
+        internal List<RectangleF> JRB = new List<RectangleF>();
+        internal List<DrawDataGroup> cjljb = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> BC = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjljf = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjljd = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> HRB = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> XB = new List<DrawDataGroup>();
+    }
+}
