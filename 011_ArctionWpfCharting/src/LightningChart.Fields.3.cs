@@ -21,9 +21,6 @@ namespace Arction.Wpf.Charting
         internal int m_propertyChangeDepth { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
         internal int m_iLockRedraw { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
         internal int m_iUpdateLevel { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
-        internal int m_iUpdateCounter { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
-        internal int m_iRenderingSuspendedCount { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
-        internal int nChildPropertyChanged { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
         internal int RefreshSuspendCount { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
 
         /// <summary>The lock of the counter under the callers' names.</summary>
@@ -79,17 +76,8 @@ namespace Arction.Wpf.Charting
         internal int ms_iTmpMouseY { get { return m_iMouseY; } }
         /// <summary>The mouse Y of the last move (025's name used by annotations).</summary>
         internal float WAB { get { return m_iMouseY; } }
-        internal int m_nMouseCurrentPosX { get { return m_iMouseX; } }
-        internal int m_nMouseCurrentPosY { get { return m_iMouseY; } }
-        internal int FU { get { return m_iMouseX; } }
-        internal int GU { get { return m_iMouseY; } }
 
-        /// <summary>The largest size a legend box may take: the chart's size (the 3D legend wraps its entries to it).</summary>
-        internal int MaxLegendBoxWidth { get { return m_iWidth; } }
-        internal int MaxLegendBoxHeight { get { return m_iHeight; } }
 
-        /// <summary>The item the mouse was over at the last move (the 3D view's mouse handling reads and clears it).</summary>
-        internal object m_itemPreviousMouseWasOver;
 
         /// <summary>The last mouse position over any chart (mouse items read it without a chart).</summary>
         internal static int m_iMouseMoveX;

@@ -136,7 +136,6 @@ namespace Arction.Wpf.Charting
 
         internal ChartTextMeasurer TextMeasurer { get { return m_chartTextMeasurer ?? (m_chartTextMeasurer = new ChartTextMeasurer(this)); } }
         internal ChartTextMeasurer m_renderEngineUtils { get { return TextMeasurer; } }
-        internal ChartTextMeasurer m_textMeasurer { get { return TextMeasurer; } }
 
         /// <summary>Something to measure and draw text with (an engine or the GDI+ measuring).</summary>
         internal object RenderContext { get { return (object)m_rd ?? TextMeasurer; } }

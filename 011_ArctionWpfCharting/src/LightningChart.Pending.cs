@@ -654,10 +654,6 @@ namespace Arction.Wpf.Charting
         internal void WpfDraw3DDataCursorsOutsideContainer(object p0, PointFloat p1, bool p2)
         {
         }
-        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
-        {
-            return null;
-        }
 
         internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
         {

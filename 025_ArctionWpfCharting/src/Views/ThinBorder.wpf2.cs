@@ -9,10 +9,6 @@ namespace Arction.Wpf.Charting.Views
             return m_Visible;
         }
 
-        internal virtual bool WGC()
-        {
-            return false;
-        }
 
         /// <summary>The callers' other names of IsVisible.</summary>
         internal bool IsPresent()
@@ -35,10 +31,5 @@ namespace Arction.Wpf.Charting.Views
             return IsVisible();
         }
 
-        /// <summary>The callers' other name of WGC.</summary>
-        internal bool IsRenderedBehindSeries()
-        {
-            return WGC();
-        }
     }
 }
