@@ -908,7 +908,14 @@ namespace Arction.RenderingDefinitions
 		Top = Near,
 		Right = Far,
 		Bottom = Far,
-		Middle = Center
+		Middle = Center,
+		// The WPF chart's spellings that mean the same on both axes (it passes them as the horizontal and the
+		// vertical alignment alike).
+		Centre = Center,
+		Centered = Center,
+		MiddleCenter = Center,
+		NearNear = Near,
+		TopLeft = Near
 	};
 
 	/// <summary>
