@@ -1940,7 +1940,11 @@ namespace Arction.RenderingDefinitions
 		joint = 6,
 		warp = 7,
 		Full = 8,
-		SoftClip = 9
+		SoftClip = 9,
+		// The WPF chart's spellings.
+		Sharp = Miter,
+		MITER = Miter,
+		Radial = Round
 	}
 
 	/// <summary>
@@ -2089,7 +2093,9 @@ namespace Arction.RenderingDefinitions
 		TailFillColor = GradientColor3,
 		LineTop = GradientColor2,
 		LineBottom = GradientColor3,
-		LineLeft = Border
+		LineLeft = Border,
+		// The WPF chart's scroll bar buttons: one shape in its style's colours, no colours per point.
+		Single = None
 	}
 
 	/// <summary>
