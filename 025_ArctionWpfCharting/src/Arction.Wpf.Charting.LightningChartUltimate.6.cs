@@ -664,7 +664,7 @@ namespace Arction.Wpf.Charting
                 {
                     if (iAssignXAxis == 0)
                     {
-                        object combined = null;
+                        DrawData combined = null;
 
                         if (xax.m_enumScrollMode == XAxisScrollMode.Scrolling)
                         {
@@ -735,7 +735,7 @@ namespace Arction.Wpf.Charting
                     }
                     else
                     {
-                        object combinedSecondary = null;
+                        DrawData combinedSecondary = null;
 
                         if (xax.m_enumScrollMode == XAxisScrollMode.Scrolling)
                         {
@@ -959,7 +959,7 @@ namespace Arction.Wpf.Charting
                     {
                         if (iAssignXAxis == 0)
                         {
-                            object combinedPoints = null;
+                            DrawData combinedPoints = null;
                             if (series.CMB != null)
                             {
                                 series.DMB[seriesBufferIndex].H(series.CMB);
@@ -993,7 +993,7 @@ namespace Arction.Wpf.Charting
                                 series.EMB.Add(series.CMB);
                             }
 
-                            object combinedPointsSecondary = null;
+                            DrawData combinedPointsSecondary = null;
                             if (xax.m_enumScrollMode == XAxisScrollMode.Scrolling)
                             {
                                 combinedPointsSecondary = m_rd.CombineDrawData(series.EMB, fUnitXScrollSpeed, true);
