@@ -382,7 +382,7 @@ namespace Arction.Wpf.Charting
                 // Each step i sets the shader variables named m_colorIntensity{i}[0] and
                 // m_palette{i}[0]. For example, step 2 sets m_colorIntensity2[0].
                 m_rd.CurrentEffectSetValue("m_colorIntensity" + i.ToString() + "[0]", (float)val.m_vrpSteps[i].m_dMaxValue);
-                m_rd.CurrentEffectSetValue("m_palette" + i.ToString() + "[0]", new Color4(val.m_vrpSteps[i].m_color).ToVector4());
+                m_rd.CurrentEffectSetValue("m_palette" + i.ToString() + "[0]", ExtensionsClass.ColorToVector(val.m_vrpSteps[i].m_color).ToVector4());
 
                 steps++;
             }
@@ -425,7 +425,7 @@ namespace Arction.Wpf.Charting
                 for (int i = 0; i < surface.m_palette.m_vrpSteps.Count; i++)
                 {
                     m_rd.CurrentEffectSetValue("m_colorIntensity" + i.ToString() + "[0]", (float)surface.m_palette.m_vrpSteps[i].m_dMaxValue);
-                    m_rd.CurrentEffectSetValue("m_palette" + i.ToString() + "[0]", new Color4(surface.m_palette.m_vrpSteps[i].m_color).ToVector4());
+                    m_rd.CurrentEffectSetValue("m_palette" + i.ToString() + "[0]", ExtensionsClass.ColorToVector(surface.m_palette.m_vrpSteps[i].m_color).ToVector4());
 
                     steps++;
                 }

@@ -244,8 +244,8 @@ namespace Arction.Wpf.Charting
 				if (bUsePaletteEffect == true)
 				{
 					m_rd.CurrentEffectSetTechnique("BasicShader");
-					m_rd.CurrentEffectSetValue("g_FocusColor", new SharpDX.Color4(series.m_toneColor));
-					m_rd.CurrentEffectSetValue("g_SelectedContourColor", new SharpDX.Color4(series.m_contourLineStyle.m_color));
+					m_rd.CurrentEffectSetValue("g_FocusColor", ExtensionsClass.ColorToVector(series.m_toneColor));
+					m_rd.CurrentEffectSetValue("g_SelectedContourColor", ExtensionsClass.ColorToVector(series.m_contourLineStyle.m_color));
 					// The shader receives half of m_dFastContourZoneRange. For example, 4.0 is
 					// sent as 2.0.
 					m_rd.CurrentEffectSetValue("g_fContourZoneRange", (float)(series.m_dFastContourZoneRange/2.0));

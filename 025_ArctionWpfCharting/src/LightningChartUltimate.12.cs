@@ -495,9 +495,9 @@ namespace Arction.Wpf.Charting
 
 						m_rd.CurrentEffectSetValue("directLightDirections[" + iDirectLightCount.ToString() + "]", lightVec);
 						m_rd.CurrentEffectSetValue("directLightColors[" + iDirectLightCount.ToString() + "]",
-							new SharpDX.Color4(ConversionRoutines.C(light.DiffuseColor)).ToVector4());
+							ExtensionsClass.ColorToVector(ConversionRoutines.C(light.DiffuseColor)).ToVector4());
 						m_rd.CurrentEffectSetValue("directLightSpec[" + iDirectLightCount.ToString() + "]",
-							new SharpDX.Color4(ConversionRoutines.C(light.SpecularColor)).ToVector4());
+							ExtensionsClass.ColorToVector(ConversionRoutines.C(light.SpecularColor)).ToVector4());
 
 						iDirectLightCount++;
 					}
@@ -513,9 +513,9 @@ namespace Arction.Wpf.Charting
 						m_rd.CurrentEffectSetValue("pointLightLocations[" + iPointLightCount.ToString() + "]",
 							vectorLocation);
 						m_rd.CurrentEffectSetValue("pointLightColors[" + iPointLightCount.ToString() + "]",
-							new SharpDX.Color4(ConversionRoutines.C(light.DiffuseColor)).ToVector4());
+							ExtensionsClass.ColorToVector(ConversionRoutines.C(light.DiffuseColor)).ToVector4());
 						m_rd.CurrentEffectSetValue("pointLightSpec[" + iPointLightCount.ToString() + "]",
-							new SharpDX.Color4(ConversionRoutines.C(light.SpecularColor)).ToVector4());
+							ExtensionsClass.ColorToVector(ConversionRoutines.C(light.SpecularColor)).ToVector4());
 						m_rd.CurrentEffectSetValue("pointLightAtt[" + iPointLightCount.ToString() + "]",
 							new SharpDX.Vector3((float)light.m_dAttn0, (float)light.m_dAttn1, (float)light.m_dAttn2));
 

@@ -147,7 +147,7 @@ namespace Arction.Wpf.Charting
                 m_rd.CurrentEffectSetTechnique(DM.C(25815));
                 MBD(theSeries.m_palette);
 
-                m_rd.CurrentEffectSetValue<Vector4>(DM.C(26989), new Color4(theSeries.m_colorContourLine).ToVector4());
+                m_rd.CurrentEffectSetValue<Vector4>(DM.C(26989), ExtensionsClass.ColorToVector(theSeries.m_colorContourLine).ToVector4());
                 // The effect gets half the colours-per-zone value. For example, m_fY = 100, a zone
                 // range of 10 and a DF range of 0..50 give 100 * 10 / 50 = 20, so 10 is sent.
                 m_rd.CurrentEffectSetValue<float>(DM.C(27022), (float)(dColorsInFastContourArea / 2.0));
@@ -218,8 +218,8 @@ namespace Arction.Wpf.Charting
               m_rd.CurrentEffectSetTechnique(DM.C(25815));
 
               //	Set Color for Toned.
-              m_rd.CurrentEffectSetValue<Vector4>(DM.C(27129), new Color4(theSeries.m_toneColor).ToVector4());
-              m_rd.CurrentEffectSetValue<Vector4>(DM.C(26989), new Color4(theSeries.m_colorContourLine).ToVector4());
+              m_rd.CurrentEffectSetValue<Vector4>(DM.C(27129), ExtensionsClass.ColorToVector(theSeries.m_toneColor).ToVector4());
+              m_rd.CurrentEffectSetValue<Vector4>(DM.C(26989), ExtensionsClass.ColorToVector(theSeries.m_colorContourLine).ToVector4());
               m_rd.CurrentEffectSetValue<float>(DM.C(27022), (float)(dColorsInFastContourArea / 2.0));
 
               MBD(theSeries.m_palette);
@@ -265,7 +265,7 @@ namespace Arction.Wpf.Charting
             {
               m_rd.CurrentEffectSetTechnique(DM.C(25815));
               MBD(theSeries.m_palette);
-              m_rd.CurrentEffectSetValue<Vector4>(DM.C(26989), new Color4(theSeries.m_colorContourLine).ToVector4());
+              m_rd.CurrentEffectSetValue<Vector4>(DM.C(26989), ExtensionsClass.ColorToVector(theSeries.m_colorContourLine).ToVector4());
               m_rd.CurrentEffectSetValue<float>(DM.C(27022), (float)(dColorsInFastContourArea / 2.0));
 
               if (bGridEnabled)
@@ -303,7 +303,7 @@ namespace Arction.Wpf.Charting
               m_rd.CurrentEffectSetTechnique(DM.C(25815));
               MBD(theSeries.m_palette);
 
-              m_rd.CurrentEffectSetValue<Vector4>(DM.C(26989), new Color4(theSeries.m_colorContourLine).ToVector4());
+              m_rd.CurrentEffectSetValue<Vector4>(DM.C(26989), ExtensionsClass.ColorToVector(theSeries.m_colorContourLine).ToVector4());
               m_rd.CurrentEffectSetValue<float>(DM.C(27022), (float)(dColorsInFastContourArea / 2.0));
             
               // An empty palette picks mode 1. Contour palettes use 10-12, and other palette types
@@ -353,7 +353,7 @@ namespace Arction.Wpf.Charting
               m_rd.CurrentEffectSetTechnique(DM.C(25815));
               MBD(theSeries.m_palette);
 
-              m_rd.CurrentEffectSetValue<Vector4>(DM.C(26989), new Color4(theSeries.m_colorContourLine).ToVector4());
+              m_rd.CurrentEffectSetValue<Vector4>(DM.C(26989), ExtensionsClass.ColorToVector(theSeries.m_colorContourLine).ToVector4());
               m_rd.CurrentEffectSetValue<float>(DM.C(27022), (float)(dColorsInFastContourArea / 2.0));
 
               // This value at DM.C(26962) is the only setting that differs from PalettedByY.
@@ -403,7 +403,7 @@ namespace Arction.Wpf.Charting
             {
               m_rd.CurrentEffectSetTechnique(DM.C(25815));
               MBD(theSeries.m_palette);
-              m_rd.CurrentEffectSetValue<Vector4>(DM.C(26989), new Color4(theSeries.m_colorContourLine).ToVector4());
+              m_rd.CurrentEffectSetValue<Vector4>(DM.C(26989), ExtensionsClass.ColorToVector(theSeries.m_colorContourLine).ToVector4());
               m_rd.CurrentEffectSetValue<float>(DM.C(27022), (float)(dColorsInFastContourArea / 2.0));
 
               if (!bGridEnabled)
@@ -450,7 +450,7 @@ namespace Arction.Wpf.Charting
               // Set line width.
               m_rd.CurrentEffectSetValue<float>(DM.C(27158), theSeries.m_lineStyleWireframe.m_fWidth);
               // Color	of	the lines.
-              m_rd.CurrentEffectSetValue<Vector4>(DM.C(27183), new Color4(theSeries.m_lineStyleWireframe.m_color).ToVector4());
+              m_rd.CurrentEffectSetValue<Vector4>(DM.C(27183), ExtensionsClass.ColorToVector(theSeries.m_lineStyleWireframe.m_color).ToVector4());
 
               m_rd.SetTransform(TransformState.View, m_view3D.m_camera.CVB);
               m_rd.SetTransform(TransformState.Projection, m_view3D.m_camera.FVB);
@@ -575,7 +575,7 @@ namespace Arction.Wpf.Charting
               // Set line width.
               m_rd.CurrentEffectSetValue<float>(DM.C(27158), theSeries.m_lineStyleWireframe.m_fWidth);
               // Color	of	the lines.
-              m_rd.CurrentEffectSetValue<Vector4>(DM.C(27183), new Color4(theSeries.m_lineStyleWireframe.m_color).ToVector4());
+              m_rd.CurrentEffectSetValue<Vector4>(DM.C(27183), ExtensionsClass.ColorToVector(theSeries.m_lineStyleWireframe.m_color).ToVector4());
             }
             else
             {
@@ -639,7 +639,7 @@ namespace Arction.Wpf.Charting
               // Set line width.
               m_rd.CurrentEffectSetValue<float>(DM.C(27158), theSeries.m_lineStyleWireframe.m_fWidth);
               // Color of the lines.
-              m_rd.CurrentEffectSetValue<Vector4>(DM.C(27183), new Color4(theSeries.m_lineStyleWireframe.m_color).ToVector4());
+              m_rd.CurrentEffectSetValue<Vector4>(DM.C(27183), ExtensionsClass.ColorToVector(theSeries.m_lineStyleWireframe.m_color).ToVector4());
             }
             else
             {

@@ -601,7 +601,7 @@ namespace Arction.Wpf.Charting
 						(int)colItem.R, (int)colItem.G, (int)colItem.B);
 				}
 				m_rd.CurrentEffectSetValue(DM.C(26726) + i.ToString() + DM.C(4187)
-					, new Color4(colItem));
+					, ExtensionsClass.ColorToVector(colItem));
 				stepCount++;
 			}
 			// The step count is written after the loop and equals the number of steps set above.
@@ -631,7 +631,7 @@ namespace Arction.Wpf.Charting
 																   , (float)series.m_palette.HTB[i].m_dMaxValue);
 
 					m_rd.CurrentEffectSetValue(DM.C(26726) + i.ToString() + DM.C(4187)
-						, new Color4(series.m_palette.HTB[i].m_color));
+						, ExtensionsClass.ColorToVector(series.m_palette.HTB[i].m_color));
 
 					stepCount++;
 				}

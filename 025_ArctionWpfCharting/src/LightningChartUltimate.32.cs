@@ -215,7 +215,7 @@ namespace Arction.Wpf.Charting
                 System.Drawing.Color color = palette.HTB[index].m_color;
                 if (halfAlpha)
                     color = System.Drawing.Color.FromArgb(color.A / 2, color.R, color.G, color.B);
-                SharpDX.Color4 color4 = new SharpDX.Color4(color);
+                SharpDX.Color4 color4 = ExtensionsClass.ColorToVector(color);
                 m_rd.CurrentEffectSetValue(global::A.DM.C(27826) + indexText + global::A.DM.C(4187), color4);
             }
             // The step count is set after all steps have been written.
