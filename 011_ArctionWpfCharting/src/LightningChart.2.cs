@@ -665,7 +665,7 @@ namespace Arction.Wpf.Charting
                 // The points form four segments in pairs: top, right, bottom, left. Top and bottom
                 // are stretched half a thickness past the corners so the corners are filled within
                 // the clip.
-                var legendBySliceLinesDrawData = m_rd.MakeLineDrawData(new PointFloat[]{
+                var legendBySliceLinesDrawData = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[]{
                                     new PointFloat(legendBySliceStartX-scaleBorderThickness/2, legendBySliceStartY),
                                     new PointFloat(legendBySliceEndX+scaleBorderThickness/2, legendBySliceStartY),
                                     new PointFloat(legendBySliceEndX, legendBySliceStartY),

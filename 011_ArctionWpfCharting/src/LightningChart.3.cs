@@ -307,7 +307,7 @@ namespace Arction.Wpf.Charting
                 var savedFrameClip = this.m_rd.GetClipRect();
                 // Taken in pairs, the points give the top, right, bottom and left edges. Top and
                 // bottom run half a border past each end so the corners are filled.
-                DrawData frameDrawData = this.m_rd.MakeLineDrawData(new PointFloat[] {
+                DrawData frameDrawData = this.m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[] {
                         new PointFloat(frameLeft - borderWidth / 2, frameTop), new PointFloat(frameRight + borderWidth / 2, frameTop), new PointFloat(frameRight, frameTop),
                         new PointFloat(frameRight, frameBottom), new PointFloat(frameLeft - borderWidth / 2, frameBottom), new PointFloat(frameRight + borderWidth / 2, frameBottom),
                         new PointFloat(frameLeft, frameBottom), new PointFloat(frameLeft, frameTop)},

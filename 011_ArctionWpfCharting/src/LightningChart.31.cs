@@ -434,9 +434,9 @@ namespace Arction.Wpf.Charting
 							pointsLayerDataCount = 1;
 						}
 
-						PointFloat[] lowPoints = null;
+						Arction.RenderingDefinitions.PointFloat[] lowPoints = null;
 						int[] pointColors;
-						PointFloat[] highPoints = series.xaysu(visibleXMin, visibleXMax, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight,
+						Arction.RenderingDefinitions.PointFloat[] highPoints = series.xaysu(visibleXMin, visibleXMax, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight,
 							intensityIndex, visibleYMin, pointsLayerDataCount, out lowPoints, newYOffset, out pointColors);
 
 						bool bPointsLayoutChanged = (currentPointsBuildIndex != series.cjlhu);

@@ -739,7 +739,7 @@ namespace Arction.Wpf.Charting
 
                 float fTop, fHeight;
                 int[] breakXs;
-                PointFloat[] arrPoss = GetAxisYLinePosition(settings, axisY, iPointXScreenCoord, out fTop, out fHeight, out breakXs);
+                Arction.RenderingDefinitions.PointFloat[] arrPoss = GetAxisYLinePosition(settings, axisY, iPointXScreenCoord, out fTop, out fHeight, out breakXs);
 
                 #endregion
 

@@ -74,7 +74,7 @@ namespace Arction.Wpf.Charting
                             DrawData.DisposeAndNull(ref pointLineSeries.cjlch);
                             // Two points span the icon horizontally at its vertical centre. For
                             // example, iconX 10 and iconWidth 30 give a segment from x 10 to x 40.
-                            pointLineSeries.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
+                            pointLineSeries.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
                                 false, (float) pointLineSeries.m_lineStyle.m_dWidth, pointLineSeries.m_lineStyle.m_enumPattern,
                                 pointLineSeries.m_lineStyle.m_enumAntiAliasing, pointLineSeries.m_lineStyle.cjkkl.ToArgb(), pointLineSeries.m_lineStyle.cjkkw, true, false);
                             pointLineSeries.m_lineStyle.cjkkw = savedJointMode;
@@ -225,7 +225,7 @@ namespace Arction.Wpf.Charting
                             DrawData.DisposeAndNull(ref blockSeries.cjlch);
                             // The block icon uses a fixed solid, normally anti-aliased, mitred
                             // line. Only the width and colour come from the series.
-                            blockSeries.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
+                            blockSeries.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
                                 false, (float) blockSeries.m_dLineWidth, LinePattern.Solid, LineAntialias.Normal, blockSeries.cjkkl.ToArgb(), LineJointMitering.Miter, true, false);
                         }
                         //Render.
@@ -255,7 +255,7 @@ namespace Arction.Wpf.Charting
                         LineJointMode savedJointMode = lineCollection.m_lineStyle.cjkkw;
                         lineCollection.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                         DrawData.Dispose(lineCollection.cjlgv);
-                        lineCollection.cjlgv = m_rd.MakeLegendIconLineDrawData(iconWidth, new PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
+                        lineCollection.cjlgv = m_rd.MakeLegendIconLineDrawData(iconWidth, new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
                             false, (float) lineCollection.m_lineStyle.m_dWidth, lineCollection.m_lineStyle.m_enumPattern, lineCollection.m_lineStyle.m_enumAntiAliasing, lineCollection.m_lineStyle.cjkkl.ToArgb(),
                             lineCollection.m_lineStyle.cjkkw, true, false);
                         lineCollection.m_lineStyle.cjkkw = savedJointMode;
@@ -289,7 +289,7 @@ namespace Arction.Wpf.Charting
                         constantLine.m_lineStyle.m_dWidth = iconHeight/4;
                         constantLine.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                         DrawData.DisposeAndNull(ref constantLine.cjlch);
-                        constantLine.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
+                        constantLine.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
                             false, (float) constantLine.m_lineStyle.m_dWidth, constantLine.m_lineStyle.m_enumPattern, constantLine.m_lineStyle.m_enumAntiAliasing, constantLine.m_lineStyle.cjkkl.ToArgb(),
                             constantLine.m_lineStyle.cjkkw, true, false);
                         constantLine.m_lineStyle.cjkkw = savedJointMode;
@@ -625,7 +625,7 @@ namespace Arction.Wpf.Charting
                                 }
 
                                 DrawData.Dispose(highLowSeries.cjldv);
-                                highLowSeries.cjldv = m_rd.MakeLineDrawData(new PointFloat[] {new PointFloat(left, bottom), new PointFloat(middle, lowerQuarter), new PointFloat(right, lowerQuarter)}, false,
+                                highLowSeries.cjldv = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(left, bottom), new PointFloat(middle, lowerQuarter), new PointFloat(right, lowerQuarter)}, false,
                                     (float) highLowSeries.m_lineStyleLow.m_dWidth, highLowSeries.m_lineStyleLow.m_enumPattern, highLowSeries.m_lineStyleLow.m_iPatternScale, highLowSeries.m_lineStyleLow.m_enumAntiAliasing, highLowSeries.m_lineStyleLow.cjkkl.ToArgb(),
                                     highLowSeries.m_lineStyleLow.cjkkw, true, false);
                                 highLowSeries.m_lineStyleLow.cjkkw = savedJointMode;
@@ -650,7 +650,7 @@ namespace Arction.Wpf.Charting
 
                                 highLowSeries.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                                 DrawData.Dispose(highLowSeries.cjlch);
-                                highLowSeries.cjlch = m_rd.MakeLineDrawData(new PointFloat[] {new PointFloat(left, upperQuarter), new PointFloat(middle, top), new PointFloat(right, centerY)}, false, (float) highLowSeries.m_lineStyle.m_dWidth,
+                                highLowSeries.cjlch = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(left, upperQuarter), new PointFloat(middle, top), new PointFloat(right, centerY)}, false, (float) highLowSeries.m_lineStyle.m_dWidth,
                                     highLowSeries.m_lineStyle.m_enumPattern, highLowSeries.m_lineStyle.m_iPatternScale, highLowSeries.m_lineStyle.m_enumAntiAliasing, highLowSeries.m_lineStyle.cjkkl.ToArgb(), highLowSeries.m_lineStyle.cjkkw, true, false);
                                 highLowSeries.m_lineStyle.cjkkw = savedJointMode;
                                 highLowSeries.m_lineStyle.m_dWidth = savedWidth;
@@ -899,7 +899,7 @@ namespace Arction.Wpf.Charting
                                 // The border is a closed polyline around the fill, ending back at
                                 // (left, bottom). It is capped at 2 pixels with joints disabled
                                 // and is restored afterwards.
-                                polygonSeries.cjlgw = m_rd.MakeLineDrawData(new PointFloat[]
+                                polygonSeries.cjlgw = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[]
                                 {
                                     new PointFloat(left, bottom),
                                     new PointFloat(left, upperQuarter),

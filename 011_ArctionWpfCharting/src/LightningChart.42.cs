@@ -155,10 +155,10 @@ namespace Arction.Wpf.Charting
                                 {
                                     if (highLowSeries.m_pointStyleHigh != null || highLowSeries.m_pointStyleLow != null)
                                     {
-                                        PointFloat[] arLocationYLow = null;
+                                        Arction.RenderingDefinitions.PointFloat[] arLocationYLow = null;
                                         int[] arYIndexes = null;
 
-                                        PointFloat[] arLocationYHigh = highLowSeries.CreatePointArray(
+                                        Arction.RenderingDefinitions.PointFloat[] arLocationYHigh = highLowSeries.CreatePointArray(
                                             axX1, axX2, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, 0, axX1, 1,
                                             out arLocationYLow, 0, out arYIndexes);
 

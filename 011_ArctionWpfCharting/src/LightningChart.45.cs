@@ -377,7 +377,7 @@ namespace Arction.Wpf.Charting
             }
 
             // Minor ticks.
-            PointFloat[] minor_divs = null;
+            Arction.RenderingDefinitions.PointFloat[] minor_divs = null;
             double[] dLogMinorValues = null;
             // Minor divisions are computed when either the minor grid or the minor ticks are
             // visible. Log axes derive them from the major tick points, and linear axes from

@@ -714,7 +714,7 @@ namespace Arction.Wpf.Charting
                 wtenx.qpnif(frameClip);
                 // The points on the horizontal edges reach half a border width beyond the vertical
                 // edges, which fills the corners.
-                wtenx.qpnhr(wtenx.qpnhv(new PointFloat[]
+                wtenx.qpnhr(wtenx.qpnhv(new Arction.RenderingDefinitions.PointFloat[]
                     {
                         new PointFloat(lineLeft - borderWidth / 2, lineTop),
                         new PointFloat(lineRight + borderWidth / 2, lineTop),

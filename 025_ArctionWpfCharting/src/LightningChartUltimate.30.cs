@@ -179,7 +179,7 @@ namespace Arction.Wpf.Charting
             // line segments.
             int pointCount = divisionCount * 2;
 
-            PointFloat[] majorPoints = new PointFloat[pointCount];
+            Arction.RenderingDefinitions.PointFloat[] majorPoints = new PointFloat[pointCount];
             PointFloat labelPosition = new PointFloat();
 
             // The WinForms font is created on demand before label measuring uses it.
@@ -325,7 +325,7 @@ namespace Arction.Wpf.Charting
                 pointIndex += 2;
             }
 
-            PointFloat[] minorPoints = null;
+            Arction.RenderingDefinitions.PointFloat[] minorPoints = null;
             if ((axis.m_minorGrid != null && axis.m_minorGrid.m_bVisible) ||
                 (axis.m_minorTickStyle != null && axis.m_minorTickStyle.m_bVisible))
             {

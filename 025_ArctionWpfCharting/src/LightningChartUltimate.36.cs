@@ -161,7 +161,7 @@ namespace Arction.Wpf.Charting
                             // The line spans from QZ to KS - SZ. The clip rectangle set below
                             // limits it to the x-axis range.
                             cs.JJB = m_rd.MakeLineDrawData(
-                                new PointFloat[] { new PointFloat((float)QZ, fGraphY), new PointFloat((float)(KS - SZ), fGraphY) },
+                                new Arction.RenderingDefinitions.PointFloat[] { new PointFloat((float)QZ, fGraphY), new PointFloat((float)(KS - SZ), fGraphY) },
                                 false, cs.m_lineStyle.m_fWidth + fLineWidth, cs.m_lineStyle.m_enumPattern, cs.m_lineStyle.m_iPatternScale,
                                 cs.m_lineStyle.m_enumAntiAliasing,
                                 DrawColor.FromArgb(cs.m_lineStyle.m_color.A, cs.m_lineStyle.m_color).CalculateGradient(mouseOverColor, 50).ToArgb(),
@@ -171,7 +171,7 @@ namespace Arction.Wpf.Charting
                         {
                             cs.HB = false;
                             cs.JJB = m_rd.MakeLineDrawData(
-                                new PointFloat[] { new PointFloat((float)QZ, fGraphY), new PointFloat((float)(KS - SZ), fGraphY) },
+                                new Arction.RenderingDefinitions.PointFloat[] { new PointFloat((float)QZ, fGraphY), new PointFloat((float)(KS - SZ), fGraphY) },
                                 false, cs.m_lineStyle.m_fWidth, cs.m_lineStyle.m_enumPattern, cs.m_lineStyle.m_iPatternScale,
                                 cs.m_lineStyle.m_enumAntiAliasing,
                                 cs.m_lineStyle.m_color.ToArgb(), cs.m_lineStyle.KBB, true, false);

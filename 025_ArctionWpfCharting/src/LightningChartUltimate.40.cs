@@ -60,7 +60,7 @@ namespace Arction.Wpf.Charting
                             DrawData.DisposeAndNull(ref pts.UIB);
                             pts.UIB = m_rd.MakeLegendIconLineDrawData(
                                 iconWidth,
-                                new PointFloat[]{
+                                new Arction.RenderingDefinitions.PointFloat[]{
                                     new PointFloat(iconX, iconCenterY),
                                     new PointFloat(iconX + iconWidth, iconCenterY)},
                                 false,
@@ -167,7 +167,7 @@ namespace Arction.Wpf.Charting
 
                             // The single point sits at the horizontal centre of the icon, iconX +
                             // iconWidth/2 with integer division, on the icon's centre line.
-                            m_rd.MakeShapeListDrawData(ref pts.VIB, new PointFloat[] { new PointFloat(origoX + iconWidth / 2, origoY) },
+                            m_rd.MakeShapeListDrawData(ref pts.VIB, new Arction.RenderingDefinitions.PointFloat[] { new PointFloat(origoX + iconWidth / 2, origoY) },
                                 ExtensionsClass.YC(pts.m_pointStyle), true, false, null, Arction.RenderingDefinitions.PointColoringTarget.Fill);
 
                             // restore width and height state
@@ -214,7 +214,7 @@ namespace Arction.Wpf.Charting
 
                         DrawData.Dispose(line.UQB);
                         line.UQB = m_rd.MakeLegendIconLineDrawData(iconWidth,
-                            new PointFloat[]{
+                            new Arction.RenderingDefinitions.PointFloat[]{
                             new PointFloat(iconX, iconCenterY),
                             new PointFloat(iconX + iconWidth, iconCenterY)},
                         false,
@@ -264,7 +264,7 @@ namespace Arction.Wpf.Charting
                         DrawData.DisposeAndNull(ref cline.UIB);
                         cline.UIB = m_rd.MakeLegendIconLineDrawData(
                             iconWidth,
-                            new PointFloat[]{
+                            new Arction.RenderingDefinitions.PointFloat[]{
                             new PointFloat(iconX, iconCenterY),
                             new PointFloat(iconX + iconWidth, iconCenterY)},
                         false,
@@ -481,7 +481,7 @@ namespace Arction.Wpf.Charting
 							}
                             // The up tick runs from near the bottom on the left to rowY + 9 on the
                             // right. The down tick further on runs the opposite way.
-                            DrawData lineDataUp = m_rd.MakeLineDrawData(new PointFloat[]{
+                            DrawData lineDataUp = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[]{
                                     new PointFloat(x - 3, rowY + iconHeight - 6),
                                     new PointFloat(x, rowY + iconHeight - 6),
                                     new PointFloat(x + 1, rowY + 9),
@@ -508,7 +508,7 @@ namespace Arction.Wpf.Charting
 
                             // This mirrors the up tick: high on the left at rowY + 3, low on the
                             // right.
-                            DrawData lineDataDown = m_rd.MakeLineDrawData(new PointFloat[]{
+                            DrawData lineDataDown = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[]{
                                     new PointFloat(x2 - 3, rowY + 3),
                                     new PointFloat(x2, rowY + 3),
                                     new PointFloat(x2 + 1, rowY + iconHeight - 6),
@@ -639,7 +639,7 @@ namespace Arction.Wpf.Charting
 
                                 DrawData.Dispose(hls.GNB);
                                 hls.GNB = m_rd.MakeLineDrawData(
-                                    new PointFloat[]{
+                                    new Arction.RenderingDefinitions.PointFloat[]{
                                     new PointFloat(left, bottom),
                                     new PointFloat(center, bottomQ),
                                     new PointFloat(right, bottomQ)},
@@ -676,7 +676,7 @@ namespace Arction.Wpf.Charting
 
                                 DrawData.Dispose(hls.UIB);
                                 hls.UIB = m_rd.MakeLineDrawData(
-                                    new PointFloat[]{
+                                    new Arction.RenderingDefinitions.PointFloat[]{
                                     new PointFloat(left, topQ),
                                     new PointFloat(center, top),
                                     new PointFloat(right, middle)},
@@ -770,7 +770,7 @@ namespace Arction.Wpf.Charting
 
                                 // The low point sits at the bottom edge of the icon, at origoY +
                                 // iconHeight/2, horizontally centred.
-                                m_rd.MakeShapeListDrawData(ref hls.HNB, new PointFloat[] { new PointFloat((origoX + (iconWidth / 2)), origoY + (iconHeight / 2)) },
+                                m_rd.MakeShapeListDrawData(ref hls.HNB, new Arction.RenderingDefinitions.PointFloat[] { new PointFloat((origoX + (iconWidth / 2)), origoY + (iconHeight / 2)) },
                                     ExtensionsClass.YC(hls.m_pointStyleLow), true, false, null, Arction.RenderingDefinitions.PointColoringTarget.Fill);
 
                                 // restore width and height state
@@ -845,7 +845,7 @@ namespace Arction.Wpf.Charting
                                 }
 
                                 // The high point sits at the top edge, at origoY - iconHeight/2.
-                                m_rd.MakeShapeListDrawData(ref hls.VIB, new PointFloat[] { new PointFloat((origoX + (iconWidth / 2)), origoY - (iconHeight / 2)) },
+                                m_rd.MakeShapeListDrawData(ref hls.VIB, new Arction.RenderingDefinitions.PointFloat[] { new PointFloat((origoX + (iconWidth / 2)), origoY - (iconHeight / 2)) },
                                     ExtensionsClass.YC(hls.m_pointStyleHigh), true, false, null, Arction.RenderingDefinitions.PointColoringTarget.Fill);
 
                                 // restore width and height state
@@ -952,7 +952,7 @@ namespace Arction.Wpf.Charting
                                     // The outline repeats its first point at the end so the shape
                                     // is closed.
                                     ps.VQB = m_rd.MakeLineDrawData(
-                                        new PointFloat[]{
+                                        new Arction.RenderingDefinitions.PointFloat[]{
                                             new PointFloat(left,   bottom),
                                             new PointFloat(left,   topQ),
                                             new PointFloat(center, top),
