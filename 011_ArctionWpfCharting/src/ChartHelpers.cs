@@ -74,9 +74,9 @@ namespace Arction.Wpf.Charting
     /// <summary>Copies of the point and index arrays the series drawing keeps.</summary>
     internal static class ArrayHelper
     {
-        internal static PointFloat[] CopyPoints(PointFloat[] points)
+        internal static Arction.RenderingDefinitions.PointFloat[] CopyPoints(Arction.RenderingDefinitions.PointFloat[] points)
         {
-            return points == null ? null : (PointFloat[])points.Clone();
+            return points == null ? null : (Arction.RenderingDefinitions.PointFloat[])points.Clone();
         }
 
         internal static int[] CopyIndices(int[] indices)

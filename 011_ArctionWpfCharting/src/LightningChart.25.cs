@@ -562,7 +562,7 @@ namespace Arction.Wpf.Charting
 			{
 				if (axis.m_minorGrid != null && axis.m_minorGrid.m_bVisible && axis.m_bCustomTicksEnabled == false)
 				{
-					PointFloat[] arrPointMinorDatas = ClipTickPoints(minorTickPoints, context.PlotLeft, context.PlotRight);
+					Arction.RenderingDefinitions.PointFloat[] arrPointMinorDatas = ClipTickPoints(minorTickPoints, context.PlotLeft, context.PlotRight);
 
 					if (tickLevel == 0)
 					{
@@ -605,7 +605,7 @@ namespace Arction.Wpf.Charting
 				{
 					// The 0.5 px tolerance keeps grid lines whose rounded position sits exactly on
 					// the plot edge.
-					PointFloat[] arrPointMajorDatas = ClipTickPoints(arrPoints, context.PlotLeft - 0.5f, context.PlotRight + 0.5f);
+					Arction.RenderingDefinitions.PointFloat[] arrPointMajorDatas = ClipTickPoints(arrPoints, context.PlotLeft - 0.5f, context.PlotRight + 0.5f);
 
 					if (tickLevel == 0 && axis.m_majorGridDrawDataPrimary == null)
 					{

@@ -605,7 +605,7 @@ namespace Arction.Wpf.Charting
                     lineStyle.m_iPatternScale = axisX.m_minorGrid.m_iPatternScale;
                     lineStyle.m_dWidth = 1.0;
 
-                    PointFloat[] polyline = dmwwj(minor_divs, ctrLeft, ctrRight);
+                    Arction.RenderingDefinitions.PointFloat[] polyline = dmwwj(minor_divs, ctrLeft, ctrRight);
                     fxpqn initialData = wtenx.qpnhw(dmwzh(polyline, true, axisX.m_minorGrid), true, 1.0f, (RenderLinePattern)(-1), 1, default(RenderLineAntialias), axisX.m_minorGrid.cjkkl.ToArgb(), default(RenderLineJointMitering), true, false);
 
                     if (sbreak != null)
@@ -634,7 +634,7 @@ namespace Arction.Wpf.Charting
                 if (axisX.m_majorGrid != null && axisX.m_majorGrid.m_bVisible)
                 {
                     // The range is widened by half a pixel on each side for the grid points.
-                    PointFloat[] gridPoints = dmwwj(tickXLocations, ctrLeft - 0.5f, ctrRight + 0.5f);
+                    Arction.RenderingDefinitions.PointFloat[] gridPoints = dmwwj(tickXLocations, ctrLeft - 0.5f, ctrRight + 0.5f);
 
                     LineStyle lineStyle = new LineStyle(null);
                     lineStyle.m_enumAntiAliasing = LineAntialias.None;
@@ -724,7 +724,7 @@ namespace Arction.Wpf.Charting
                 if (minor_divs != null && minor_divs.Length > 0 &&
                     axisX.m_minorTickStyle != null && axisX.m_minorTickStyle.m_bVisible && !axisX.m_bCustomTicksEnabled)
                 {
-                    PointFloat[] fps = dmwwj(minor_divs, wtemx, wtefr - wtemz);
+                    Arction.RenderingDefinitions.PointFloat[] fps = dmwwj(minor_divs, wtemx, wtefr - wtemz);
 
                     var initialData = wtenx.qpnhw(fps, true, 1f, (RenderLinePattern)(-1), 1,
                     default(RenderLineAntialias),

@@ -330,7 +330,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartTickMarkingPoints.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] FID(global::Arction.Wpf.Charting.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
+        internal global::Arction.RenderingDefinitions.PointFloat[] FID(global::Arction.RenderingDefinitions.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
         {
             return ChartTickMarkingPoints(points0, isXAxis, gridProperties);
         }
@@ -384,7 +384,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartTickMarkingPoints.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] GetArrayOfNumbers(global::Arction.Wpf.Charting.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
+        internal global::Arction.RenderingDefinitions.PointFloat[] GetArrayOfNumbers(global::Arction.RenderingDefinitions.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
         {
             return ChartTickMarkingPoints(points0, isXAxis, gridProperties);
         }
@@ -924,7 +924,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartTickMarkingPoints.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] dmwzh(global::Arction.Wpf.Charting.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
+        internal global::Arction.RenderingDefinitions.PointFloat[] dmwzh(global::Arction.RenderingDefinitions.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
         {
             return ChartTickMarkingPoints(points0, isXAxis, gridProperties);
         }
@@ -1602,13 +1602,13 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartAxisMinorLinePoints2D.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] GetLogPlotMinorValues(global::Arction.Wpf.Charting.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
+        internal global::Arction.RenderingDefinitions.PointFloat[] GetLogPlotMinorValues(global::Arction.RenderingDefinitions.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
         {
             return ChartAxisMinorLinePoints2D(points0, fLocations, isXAxis, iMinCount, fValueYCoord0, fValueYCoord1, axisLength0, axisLength1, bReversed, axisEndMargin, axis);
         }
 
         /// <summary>The callers' name of ChartAxisMinorLinePoints2D.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] EID(global::Arction.Wpf.Charting.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
+        internal global::Arction.RenderingDefinitions.PointFloat[] EID(global::Arction.RenderingDefinitions.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
         {
             return ChartAxisMinorLinePoints2D(points0, fLocations, isXAxis, iMinCount, fValueYCoord0, fValueYCoord1, axisLength0, axisLength1, bReversed, axisEndMargin, axis);
         }

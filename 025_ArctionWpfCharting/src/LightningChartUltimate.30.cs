@@ -514,7 +514,7 @@ namespace Arction.Wpf.Charting
             {
                 if (axis.m_minorGrid != null && axis.m_minorGrid.m_bVisible && !axis.m_bCustomTicksEnabled)
                 {
-                    PointFloat[] minorGridPoints = NFD(minorPoints, axisLeft, axisRight);
+                    Arction.RenderingDefinitions.PointFloat[] minorGridPoints = NFD(minorPoints, axisLeft, axisRight);
 
                     if (passIndex == 0)
                     {
@@ -558,7 +558,7 @@ namespace Arction.Wpf.Charting
                 {
                     // The half-pixel tolerance keeps grid lines that fall exactly on the axis
                     // ends.
-                    PointFloat[] majorGridPoints = NFD(majorPoints, axisLeft - 0.5f, axisRight + 0.5f);
+                    Arction.RenderingDefinitions.PointFloat[] majorGridPoints = NFD(majorPoints, axisLeft - 0.5f, axisRight + 0.5f);
 
                     // LK is built once and then reused until it is cleared. Custom ticks get a
                     // colour per line from WPC.

@@ -34,7 +34,7 @@ namespace Arction.Wpf.Charting
         /// between neighbouring majors; end divisions extend beyond the first and last majors and
         /// are clipped to the axis. Returns null for no locations.
         /// </summary>
-        private PointFloat[] ChartAxisLinePoints2D(double[] fLocations, Arction.Wpf.Charting.Axes.AxisXYBase axis,
+        private Arction.RenderingDefinitions.PointFloat[] ChartAxisLinePoints2D(double[] fLocations, Arction.Wpf.Charting.Axes.AxisXYBase axis,
                             double PlaneZDirection, double PlaneZLocation, double PlaneYDirection, double PlaneYLocation,
                             float fValueXCoord, float fValueYCoord0, float BeginCoord, float EndCoord)
         {
@@ -66,7 +66,7 @@ namespace Arction.Wpf.Charting
             // Example: 3 majors, 5 minor divisions gives 40 slots, at most 32 of them filled; the
             // array is trimmed at the end.
             int iPointCount = (iCount - 1) * iMinCount + (2 * iMinCount);
-            PointFloat[] points = new PointFloat[iPointCount * 2];
+            Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[iPointCount * 2];
 
             int iPointIndex = 0;
             double valueMajor = fLocations[0];
@@ -261,8 +261,8 @@ namespace Arction.Wpf.Charting
         /// Like ChartAxisLinePoints2D, but every block includes its major location. The end blocks
         /// are spaced by axisEndMargin, and clipping uses axisLength0 to axisLength1.
         /// </summary>
-        private PointFloat[] ChartAxisMinorLinePoints2D(
-                           PointFloat[] points0,
+        private Arction.RenderingDefinitions.PointFloat[] ChartAxisMinorLinePoints2D(
+                           Arction.RenderingDefinitions.PointFloat[] points0,
                            double[] fLocations,
                            bool isXAxis,
                            int iMinCount,
@@ -283,7 +283,7 @@ namespace Arction.Wpf.Charting
             // iMinCount lines. (iCount + 1) * iMinCount lines therefore fit exactly when nothing
             // is clipped.
             int iPointCount = (iCount - 1) * iMinCount + (2 * iMinCount);
-            PointFloat[] points = new PointFloat[iPointCount * 2];
+            Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[iPointCount * 2];
 
             int iPointIndex = 0;
             float fVal0, fVal1;
@@ -494,7 +494,7 @@ namespace Arction.Wpf.Charting
         /// Splits every grid line in points0 into dash segments for the grid pattern, two points
         /// per segment.
         /// </summary>
-        private PointFloat[] ChartTickMarkingPoints(PointFloat[] points0, bool isXAxis, GridOptions gridProperties)
+        private Arction.RenderingDefinitions.PointFloat[] ChartTickMarkingPoints(Arction.RenderingDefinitions.PointFloat[] points0, bool isXAxis, GridOptions gridProperties)
         {
             // Null when there are no source lines or when KS or JS is zero or less.
             if (points0 == null || KS <= 0 || JS <= 0)
@@ -586,7 +586,7 @@ namespace Arction.Wpf.Charting
             // negative. That happens when the span is zero or less, or when the product wrapped
             // negative.
             if (iPointCount1 == 0 || iPointCount1 * iPointCount * 2 <= 0) { return null; }
-            PointFloat[] points = new PointFloat[iPointCount1 * iPointCount * 2];
+            Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[iPointCount1 * iPointCount * 2];
 
             int iPointIndex = 0;
             // Only the first point of each pair in points0 is read. For an X axis its X fixes the
@@ -982,9 +982,9 @@ namespace Arction.Wpf.Charting
                                 float centerXOfLineToHighlight = lineSeriesCursor.m_rectVerticalLine.Left + lineSeriesCursor.m_lineStyle.m_fWidth / 2.0f;
                                 m_rd.MakeLineDrawData(
                                     ref lineSeriesCursor.m_verticalLineDrawData,
-                                    new PointFloat[] {
-                                        new PointFloat(centerXOfLineToHighlight, lineSeriesCursor.m_rectVerticalLine.Top),
-                                        new PointFloat(centerXOfLineToHighlight, lineSeriesCursor.m_rectVerticalLine.Bottom)
+                                    new Arction.RenderingDefinitions.PointFloat[] {
+                                        new Arction.RenderingDefinitions.PointFloat(centerXOfLineToHighlight, lineSeriesCursor.m_rectVerticalLine.Top),
+                                        new Arction.RenderingDefinitions.PointFloat(centerXOfLineToHighlight, lineSeriesCursor.m_rectVerticalLine.Bottom)
                                     },
                                     true,
                                     lineSeriesCursor.m_lineStyle.m_fWidth, lineSeriesCursor.m_lineStyle.m_enumPattern, lineSeriesCursor.m_lineStyle.m_iPatternScale, lineSeriesCursor.m_lineStyle.m_enumAntiAliasing, color.ToArgb(), lineSeriesCursor.m_lineStyle.m_panAndZoomIndependence, false, false);
@@ -1050,9 +1050,9 @@ namespace Arction.Wpf.Charting
                                 float centerXOfLineToHighlight = lineSeriesCursor.m_rectVerticalLine.Left + lineSeriesCursor.m_lineStyle.m_fWidth / 2.0f;
                                 m_rd.MakeLineDrawData(
                                     ref lineSeriesCursor.m_verticalLineDrawData,
-                                    new PointFloat[] {
-                                        new PointFloat(centerXOfLineToHighlight, lineSeriesCursor.m_rectVerticalLine.Top),
-                                        new PointFloat(centerXOfLineToHighlight, lineSeriesCursor.m_rectVerticalLine.Bottom)
+                                    new Arction.RenderingDefinitions.PointFloat[] {
+                                        new Arction.RenderingDefinitions.PointFloat(centerXOfLineToHighlight, lineSeriesCursor.m_rectVerticalLine.Top),
+                                        new Arction.RenderingDefinitions.PointFloat(centerXOfLineToHighlight, lineSeriesCursor.m_rectVerticalLine.Bottom)
                                     },
                                     true,
                                     lineSeriesCursor.m_lineStyle.m_fWidth, lineSeriesCursor.m_lineStyle.m_enumPattern, lineSeriesCursor.m_lineStyle.m_iPatternScale, lineSeriesCursor.m_lineStyle.m_enumAntiAliasing, lineSeriesCursor.m_lineStyle.m_color.ToArgb(), lineSeriesCursor.m_lineStyle.m_panAndZoomIndependence, false, false);
