@@ -344,7 +344,7 @@ namespace Arction.Wpf.Charting
         internal float wteik;
         internal int wteja;
         internal bool wtejd;
-        internal nhven wteku { get { return LX; } }
+        internal global::A.HK wteku { get { return LX; } }
         internal bool wtekv;
         internal bool wtelk;
         internal bool wtelq;

@@ -10,7 +10,7 @@ using Arction.Wpf.Charting.Views.ViewXY;
 using System;
 using System.Collections.Generic;
 
-internal partial class nhven
+internal class nhven
 {
 	private ViewXY m_view;
 
@@ -68,7 +68,7 @@ internal partial class nhven
 
 	internal float jlmty;
 
-	public void ksajt(Arction.Wpf.Charting.Views.ViewXY.ViewXY view, LightningChart.mvkdn measureText, double width, double height, int padding, float scale)
+	public void ksajt(Arction.Wpf.Charting.Views.ViewXY.ViewXY view, LightningChart.fejoh measureText, double width, double height, int padding, float scale)
 	{
 		m_view = view;
 		// With no legend boxes nothing is measured, and m_view stays set until ksaju clears it.
@@ -257,7 +257,7 @@ internal partial class nhven
 		return 0;
 	}
 
-	private bool MeasureLegendBox(int index, LightningChart.mvkdn measureText, double width, double height, int padding, float scale)
+	private bool MeasureLegendBox(int index, LightningChart.fejoh measureText, double width, double height, int padding, float scale)
 	{
 		m_width = (int)width;
 		m_height = (int)height;
@@ -555,7 +555,7 @@ internal partial class nhven
 		return true;
 	}
 
-	private void PlaceLegendBox(int index, LightningChart.mvkdn measureText, double width, double height, int padding)
+	private void PlaceLegendBox(int index, LightningChart.fejoh measureText, double width, double height, int padding)
 	{
 		m_width = (int)width;
 		m_height = (int)height;
@@ -704,7 +704,7 @@ internal partial class nhven
 	/// Vertical layouts stack rows and spill into columns only for VerticalColumnSpan. Heading
 	/// counts for SeriesType come from pckfl, which updates the vigmd field passed by reference.
 	/// </summary>
-	private static void CalculateItemLayout(LegendBoxXY legendBox, ViewXY view, int width, int height, IList<SeriesBaseXY> series, LightningChart.mvkdn measureText, int minColumnWidth, SharedFont valueFont, SharedFont titleFont, int rowHeight, List<object> scaleItems, int layerCount, int legendBoxIndex, ref int columns, ref int rows, ref int columnWidth)
+	private static void CalculateItemLayout(LegendBoxXY legendBox, ViewXY view, int width, int height, IList<SeriesBaseXY> series, LightningChart.fejoh measureText, int minColumnWidth, SharedFont valueFont, SharedFont titleFont, int rowHeight, List<object> scaleItems, int layerCount, int legendBoxIndex, ref int columns, ref int rows, ref int columnWidth)
 	{
 		// itemWidth and axisTitleWidth start at their type minimums, so the first measured entry
 		// always replaces them. The vigmd.djgsj floor and the column maximums then apply.
@@ -1813,7 +1813,7 @@ internal partial class nhven
 	/// Multi-line titles are split on '\n' and their height is the first line's height times the
 	/// line count. Example: 3 lines of 14 give 42.
 	/// </summary>
-	internal static void ksaka(LegendBoxBase legendBox, LegendBoxSurfaces scale, bool onlyIntensitySeries, LegendBoxLayout layout, int spacing, SharedFont titleFont, SharedFont unitsFont, SharedFont labelFont, int scaleBorder, object item, ValueRangePalette palette, BorderedFilledTitle title, string unitsText, LightningChart.mvkdn measureText, ref int titleWidth, ref int titleHeight, ref int unitsWidth, ref int unitsHeight, ref int widestMinLabel, ref int labelHeight, ref int minLabelWidth, ref int widestMaxLabel, ref int minLabelHeight, ref int lastLabelWidth, ref float itemWidth, ref int itemHeight, ref int titleLineCount)
+	internal static void ksaka(LegendBoxBase legendBox, LegendBoxSurfaces scale, bool onlyIntensitySeries, LegendBoxLayout layout, int spacing, SharedFont titleFont, SharedFont unitsFont, SharedFont labelFont, int scaleBorder, object item, ValueRangePalette palette, BorderedFilledTitle title, string unitsText, LightningChart.fejoh measureText, ref int titleWidth, ref int titleHeight, ref int unitsWidth, ref int unitsHeight, ref int widestMinLabel, ref int labelHeight, ref int minLabelWidth, ref int widestMaxLabel, ref int minLabelHeight, ref int lastLabelWidth, ref float itemWidth, ref int itemHeight, ref int titleLineCount)
 	{
 		int textSize = 0;
 		string[] titleLines = title.m_strTitleText.Split(new char[1]
@@ -2097,7 +2097,7 @@ internal partial class nhven
 	/// Positions the title, scale and units inside the box, relative to its top-left corner. Every
 	/// point is shifted by the border width at the end.
 	/// </summary>
-	internal static void ksakb(LegendBoxBase legendBox, LegendBoxSurfaces scale, int titleWidth, int titleHeight, int unitsWidth, int unitsHeight, int widestMinLabel, int labelHeight, int minLabelWidth, int widestMaxLabel, int minLabelHeight, int lastLabelWidth, float itemWidth, int itemHeight, bool showLabels, SharedFont unitsFont, int scaleBorder, LightningChart.mvkdn measureText, ref PointInt titleLocation, ref PointInt scaleLocation, ref PointInt unitsLocation)
+	internal static void ksakb(LegendBoxBase legendBox, LegendBoxSurfaces scale, int titleWidth, int titleHeight, int unitsWidth, int unitsHeight, int widestMinLabel, int labelHeight, int minLabelWidth, int widestMaxLabel, int minLabelHeight, int lastLabelWidth, float itemWidth, int itemHeight, bool showLabels, SharedFont unitsFont, int scaleBorder, LightningChart.fejoh measureText, ref PointInt titleLocation, ref PointInt scaleLocation, ref PointInt unitsLocation)
 	{
 		int scaleHeight = 0;
 		int scaleWidth = 0;
@@ -2506,7 +2506,7 @@ internal partial class nhven
 	/// separated by spacing. A top title in a horizontal layout is counted by its height, as it is
 	/// rotated.
 	/// </summary>
-	internal static void ksakd(LegendBoxBase legendBox, LegendBoxSurfaces scale, bool onlyIntensitySeries, int spacing, LightningChart.mvkdn measureText, ref float itemWidth, object item, ValueRangePalette palette, string unitsText, ref RectangleRD titleBounds)
+	internal static void ksakd(LegendBoxBase legendBox, LegendBoxSurfaces scale, bool onlyIntensitySeries, int spacing, LightningChart.fejoh measureText, ref float itemWidth, object item, ValueRangePalette palette, string unitsText, ref RectangleRD titleBounds)
 	{
 		int width = spacing;
 		SharedFont labelFont = legendBox.vigkw;
@@ -2680,7 +2680,7 @@ internal partial class nhven
 	/// Measures the min, max and widest value labels of a palette, and returns whether the palette
 	/// shows any label. The widths stay unchanged when the palette has no steps.
 	/// </summary>
-	internal static bool ksake(LightningChart.mvkdn measureText, object item, ValueRangePalette palette, SharedFont font, ref int minLabelWidth, ref int maxLabelWidth, ref int widestLabel)
+	internal static bool ksake(LightningChart.fejoh measureText, object item, ValueRangePalette palette, SharedFont font, ref int minLabelWidth, ref int maxLabelWidth, ref int widestLabel)
 	{
 		bool hasLabels = ksakf(palette);
 		if (hasLabels && palette != null && 0 < palette.vigjt.Count)

@@ -1,79 +1,78 @@
-// Written from its callers (025's chart, legend boxes and polar view): 025's name of the legend box arranger 011 holds
-// as nhven (the chart's LX, 011's wteku): MB/NB/OB arrange the XY view's legend boxes, forget the view and record the
-// space they take (nhven's ksajt, ksaju, ksajv); the static steps measure and place the value range scale of an item
-// (nhven's ksaka, ksakb, ksakd, ksakf, ksakg, ksakh). 025 measures with its BD delegate (GDI+ font, Rectangle), which
-// is handed on as 011's measuring delegate.
+// Written from its callers (the main control's legend layout and legend drawing, the polar and Smith legend boxes):
+// the legend box layouter under the drawing's names; the work is LegendBoxLayouting's.
 using System.Drawing;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Views;
-using Arction.Wpf.Charting.Views.ViewXY;
 
 namespace A
 {
-    internal class HK : global::nhven
+    internal partial class HK : LegendBoxLayouting
     {
-        static LightningChart.mvkdn Measure(LightningChart.BD measure)
+        /// <summary>Lays the XY view's legend boxes out in a chart of the size.</summary>
+        internal void MB(Arction.Wpf.Charting.Views.ViewXY.ViewXY view, LightningChart.BD from, double sizeX, double sizeY, int minTextLinePadding, float dpiScaling)
         {
-            if (measure == null)
-            {
-                return null;
-            }
-            return (text, font) =>
-            {
-                Rectangle rect = measure(text, font != null ? font.qiqwy() : null);
-                return new RectangleRD(rect.X, rect.Y, rect.Width, rect.Height);
-            };
-        }
-
-        internal void MB(ViewXY view, LightningChart.BD measure, double width, double height, int padding, float scale)
-        {
-            ksajt(view, Measure(measure), width, height, padding, scale);
+            RecalculateLayouting(view, from, sizeX, sizeY, minTextLinePadding, dpiScaling);
         }
 
         internal void NB()
         {
-            ksaju();
+            DetachView();
         }
 
         internal void OB()
         {
-            ksajv();
+            AutoLayoutLegendBoxes();
+        }
+
+        /// <summary>Text of a palette step's maximum (the palette's minimum for index -1).</summary>
+        internal static string ZB(object series, ValueRangePalette palette, int stepIndex)
+        {
+            return GetPaletteValueText(series, palette, stepIndex);
         }
 
         internal static bool YB(ValueRangePalette palette)
         {
-            return ksakf(palette);
+            return PaletteHasValueTexts(palette);
         }
 
-        internal static string ZB(object item, ValueRangePalette palette, int stepIndex)
+        internal static void WB(LegendBoxBase box, LegendBoxSurfaces scale, bool allOtherSeriesHaveNoLegendBoxText, int minTextLinePadding, LightningChart.BD from, ref int maxWidthValues, object series, ValueRangePalette palette, string unitsText, ref Rectangle sizeRect)
         {
-            return ksakg(item, palette, stepIndex);
+            WidthParameterThing(box, scale, allOtherSeriesHaveNoLegendBoxText, minTextLinePadding, from, ref maxWidthValues, series, palette, unitsText, ref sizeRect);
         }
 
-        internal static void WB(LegendBoxBase legendBox, LegendBoxSurfaces scale, bool onlyIntensitySeries, int spacing, LightningChart.BD measure, ref int itemWidth, object item, ValueRangePalette palette, string unitsText, ref Rectangle titleBounds)
+        internal static void TB(LegendBoxBase box, LegendBoxSurfaces scale, bool allOtherSeriesHaveNoLegendBoxText, LegendBoxLayout layout,
+            int minTextLinePadding, Font fontTitle, Font fontUnitsText, Font fontValueText,
+            int scaleBorderSize, object series, ValueRangePalette palette, BorderedFilledTitle title,
+            string unitsText, LightningChart.BD from,
+            ref int titleWidth, ref int titleHeight, ref int unitsWidth, ref int unitsHeight,
+            ref int minValueWidthMax, ref int valueHeight, ref int minValueWidth, ref int lastValueWidthMax,
+            ref int minValueHeight, ref int lastValueWidth, ref int itemWidth, ref int itemHeight, ref int titleLines)
         {
-            float width = itemWidth;
-            RectangleRD bounds = titleBounds;
-            ksakd(legendBox, scale, onlyIntensitySeries, spacing, Measure(measure), ref width, item, palette, unitsText, ref bounds);
-            itemWidth = (int)width;
-            titleBounds = new Rectangle((int)bounds.X, (int)bounds.Y, (int)bounds.Width, (int)bounds.Height);
+            LegendBoxIntensityScaleLayout(box, scale, allOtherSeriesHaveNoLegendBoxText, layout, minTextLinePadding, fontTitle, fontUnitsText, fontValueText,
+                scaleBorderSize, series, palette, title, unitsText, from, ref titleWidth, ref titleHeight, ref unitsWidth, ref unitsHeight,
+                ref minValueWidthMax, ref valueHeight, ref minValueWidth, ref lastValueWidthMax, ref minValueHeight, ref lastValueWidth,
+                ref itemWidth, ref itemHeight, ref titleLines);
         }
 
-        internal static void TB(LegendBoxBase legendBox, LegendBoxSurfaces scale, bool onlyIntensitySeries, LegendBoxLayout layout, int spacing, SharedFont titleFont, SharedFont unitsFont, SharedFont labelFont, int scaleBorder, object item, ValueRangePalette palette, BorderedFilledTitle title, string unitsText, LightningChart.BD measure, ref int titleWidth, ref int titleHeight, ref int unitsWidth, ref int unitsHeight, ref int widestMinLabel, ref int labelHeight, ref int minLabelWidth, ref int widestMaxLabel, ref int minLabelHeight, ref int lastLabelWidth, ref float itemWidth, ref int itemHeight, ref int titleLineCount)
+        internal static void UB(LegendBoxBase box, LegendBoxSurfaces scale,
+            int titleWidth, int titleHeight, int unitsWidth, int unitsHeight,
+            int minValueWidthMax, int valueHeight, int minValueWidth, int lastValueWidthMax,
+            int minValueHeight, int lastValueWidth, int itemWidth, int itemHeight, bool valueTextsExist,
+            Font fontUnitsText, int scaleBorderSize,
+            LightningChart.BD from, ref PointInt pointTitle,
+            ref PointInt pointScale, ref PointInt pointUnits)
         {
-            ksaka(legendBox, scale, onlyIntensitySeries, layout, spacing, titleFont, unitsFont, labelFont, scaleBorder, item, palette, title, unitsText, Measure(measure), ref titleWidth, ref titleHeight, ref unitsWidth, ref unitsHeight, ref widestMinLabel, ref labelHeight, ref minLabelWidth, ref widestMaxLabel, ref minLabelHeight, ref lastLabelWidth, ref itemWidth, ref itemHeight, ref titleLineCount);
+            LegendBoxIntensityScaleLayout2(box, scale, titleWidth, titleHeight, unitsWidth, unitsHeight, minValueWidthMax, valueHeight,
+                minValueWidth, lastValueWidthMax, minValueHeight, lastValueWidth, itemWidth, itemHeight, valueTextsExist, fontUnitsText,
+                scaleBorderSize, from, ref pointTitle, ref pointScale, ref pointUnits);
         }
 
-        internal static void UB(LegendBoxBase legendBox, LegendBoxSurfaces scale, int titleWidth, int titleHeight, int unitsWidth, int unitsHeight, int widestMinLabel, int labelHeight, int minLabelWidth, int widestMaxLabel, int minLabelHeight, int lastLabelWidth, float itemWidth, int itemHeight, bool showLabels, SharedFont unitsFont, int scaleBorder, LightningChart.BD measure, ref PointInt titleLocation, ref PointInt scaleLocation, ref PointInt unitsLocation)
+        /// <summary>Size and place of a box of the columns and lines.</summary>
+        internal static void AC(LightningChart chart, LegendBoxBase box, int columns, int columnWidth, int lines, int itemHeight, out int x, out int y, out int sizeX, out int sizeY, int inset)
         {
-            ksakb(legendBox, scale, titleWidth, titleHeight, unitsWidth, unitsHeight, widestMinLabel, labelHeight, minLabelWidth, widestMaxLabel, minLabelHeight, lastLabelWidth, itemWidth, itemHeight, showLabels, unitsFont, scaleBorder, Measure(measure), ref titleLocation, ref scaleLocation, ref unitsLocation);
-        }
-
-        internal static void AC(LightningChart chart, LegendBoxBase legendBox, int columns, int columnWidth, int rows, int rowHeight, out int x, out int y, out int width, out int height, int padding)
-        {
-            ksakh(chart, legendBox, columns, columnWidth, rows, rowHeight, out x, out y, out width, out height, padding);
+            CalculateLegendBoxSizeAndPosition(chart, box, columns, columnWidth, lines, itemHeight, out x, out y, out sizeX, out sizeY, inset);
         }
     }
 }
