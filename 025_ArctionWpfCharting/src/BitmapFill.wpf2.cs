@@ -13,5 +13,15 @@ namespace Arction.Wpf.Charting
         /// <summary>The engine texture made of the image (-1 while none), also OM and cjkkd (Fill.XY.cs).</summary>
         internal int m_iImage { get { return m_iTexture; } set { m_iTexture = value; } }
         internal int m_iRenderingEngineID { get { return m_iTexture; } set { m_iTexture = value; } }
+        internal int m_iImageLicensedHandle { get { return m_iTexture; } set { m_iTexture = value; } }
+
+        /// <summary>The image's size in pixels and its tint as the textured rectangle is drawn with them.</summary>
+        internal int LM { get { return m_iImageWidth; } set { m_iImageWidth = value; } }
+        internal int MM { get { return m_iImageHeight; } set { m_iImageHeight = value; } }
+        internal int fOffsetX { get { return m_iImageWidth; } set { m_iImageWidth = value; } }
+        internal int fOffsetY { get { return m_iImageHeight; } set { m_iImageHeight = value; } }
+        internal int bitmapWidth { get { return m_iImageWidth; } set { m_iImageWidth = value; } }
+        internal int bitmapHeight { get { return m_iImageHeight; } set { m_iImageHeight = value; } }
+        internal ColorRD fCoeff { get { return m_imageTintColor; } set { m_imageTintColor = value; } }
     }
 }
