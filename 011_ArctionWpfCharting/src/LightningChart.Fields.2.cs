@@ -188,7 +188,6 @@ namespace Arction.Wpf.Charting
         internal ErrorType m_enumTimeredErrorType;
         internal FrameCapture m_frameCapture;
         internal System.Action m_frameDoneCallback;
-        internal object m_gdi;
         internal object m_gdiExportRenderer;
         internal Arction.RenderingDefinitions.PixelFormat m_lastOutputStreamFormat;
         internal LCURenderRequestDelayMethod m_LcuRenderRequestDelayMethod;
