@@ -657,6 +657,37 @@ namespace Arction.Wpf.Charting
 
         #endregion
 
+        #region Rectangles and points of the views (025's names)
+
+        /// <summary>A rectangle in whole pixels (the fractions cut off).</summary>
+        internal static System.Drawing.Rectangle ToRectangle(System.Drawing.RectangleF rect)
+        {
+            return new System.Drawing.Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+        }
+
+        internal static System.Drawing.Rectangle ToRectangle(RectangleRD rect)
+        {
+            return new System.Drawing.Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+        }
+
+        internal static System.Drawing.Rectangle SC(System.Drawing.RectangleF rect)
+        {
+            return ToRectangle(rect);
+        }
+
+        internal static System.Drawing.Rectangle SC(RectangleRD rect)
+        {
+            return ToRectangle(rect);
+        }
+
+        /// <summary>A screen position of the 3D view as a point.</summary>
+        internal static RDPointFloat FC(SharpDX.Vector2 point)
+        {
+            return new RDPointFloat(point.X, point.Y);
+        }
+
+        #endregion
+
         #region Point shapes
 
         /// <summary>The engine's shape data for a point style.</summary>
@@ -675,6 +706,25 @@ namespace Arction.Wpf.Charting
             data.angle = style.m_fAngle;
             data.colorBitmapTint = style.m_colorBitmapImageTint.ToArgb();
             data.bodyThickness = style.m_fBodyThickness;
+            return data;
+        }
+
+        /// <summary>The engine's shape data for an event marker's symbol (A.YH) in a shape, with its texture.</summary>
+        internal static PointShapeData ConstructPointShapeData(A.YH symbol, Shape shape, int textureId)
+        {
+            PointShapeData data = new PointShapeData(shape, symbol.A, symbol.C);
+            data.textureID = textureId;
+            data.antialiasing = symbol.V;
+            data.color1 = symbol.F.ToArgb();
+            data.color2 = symbol.H.ToArgb();
+            data.color3 = symbol.I.ToArgb();
+            data.gradientFillPoint = symbol.L;
+            data.gradientDirection = symbol.K;
+            data.borderWidth = symbol.M;
+            data.colorBorder = symbol.O.ToArgb();
+            data.angle = symbol.J;
+            data.colorBitmapTint = symbol.U.ToArgb();
+            data.bodyThickness = symbol.BB;
             return data;
         }
 
