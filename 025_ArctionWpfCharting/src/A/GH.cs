@@ -1,4 +1,6 @@
 global using TitleLocationInfo = A.GH;
+// 011 keeps a saved copy of a title's place in the same class (fxpli).
+global using fxpli = A.GH;
 
 // Written from its callers (the chart's title placement; 011 names it TitleLocationInfo): where a view title goes.
 using Arction.Wpf.Charting;
@@ -14,6 +16,11 @@ namespace A
 
         /// <summary>Position relative to the alignment point.</summary>
         internal Arction.RenderingDefinitions.PointFloat F;
+
+        /// <summary>011's names: the position (rllrb), the horizontal (rllra) and vertical (rllqz) alignment.</summary>
+        internal Arction.RenderingDefinitions.PointFloat rllrb { get { return F; } set { F = value; } }
+        internal Alignment rllra { get { return C; } set { C = value; } }
+        internal Alignment rllqz { get { return A; } set { A = value; } }
 
         internal Alignment alignmentVert
         {
