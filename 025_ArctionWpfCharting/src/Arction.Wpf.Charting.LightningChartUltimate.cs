@@ -29,7 +29,7 @@ namespace Arction.Wpf.Charting
             {
                 BarRenderData brd = barData[j];
                 int count = brd.SeriesReferences.Count;
-                if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
                 {
                     if (j == 0)
                     {
@@ -42,9 +42,9 @@ namespace Arction.Wpf.Charting
                     }
                 }
 
-                if (m_viewXY.m_barViewOptions.m_enumStacking == Views.ViewXY.BarsStacking.Side2Side)
+                if (m_viewXY.m_barViewOptions.m_enumStacking == BarsStacking.Side2Side)
                 {
-                    if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                    if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
                     {
                         if (axis.m_bReversed)
                         {
@@ -104,7 +104,7 @@ namespace Arction.Wpf.Charting
                         float valueScreen = axis2.MNC(valueX, screenMax, screenMin);
 
                         float barWidth;
-                        if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                        if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
                         {
                             barWidth = groupWidth;
                         }
@@ -177,7 +177,7 @@ namespace Arction.Wpf.Charting
                         brd.SeriesReferences[i].BarGraphicNodeBounds.Ypos.Add(brd.ByIndexValues[i]);
                     }
                 }
-                else if (m_viewXY.m_barViewOptions.m_enumStacking == Views.ViewXY.BarsStacking.Stack)
+                else if (m_viewXY.m_barViewOptions.m_enumStacking == BarsStacking.Stack)
                 {
                     // Positive and negative parts keep separate running edges, both starting at
                     // the whole-pixel base, so each stack grows away from the base on its own side
@@ -190,7 +190,7 @@ namespace Arction.Wpf.Charting
                     for (int i = 0; i < count; i++)
                     {
                         float barWidth;
-                        if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                        if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
                         {
                             // In fit-width grouping a stacked group is one bar that fills the
                             // whole axisRange, centred on the group; a reversed axis shifts it
@@ -273,7 +273,7 @@ namespace Arction.Wpf.Charting
                         brd.SeriesReferences[i].BarGraphicNodeBounds.Ypos.Add(brd.ByIndexValues[i]);
                     }
                 }
-                else if (m_viewXY.m_barViewOptions.m_enumStacking == Views.ViewXY.BarsStacking.StackStretchToSum)
+                else if (m_viewXY.m_barViewOptions.m_enumStacking == BarsStacking.StackStretchToSum)
                 {
                     // Starts one pixel past the base for a normal axis and at the whole-pixel base
                     // for a reversed one.
@@ -288,7 +288,7 @@ namespace Arction.Wpf.Charting
                     for (int i = 0; i < count; i++)
                     {
                         float barWidth;
-                        if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                        if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
                         {
                             position = brd.XPixelCoordinate - (int)(axisRange / 2f);
                             if (axis.m_bReversed)
@@ -366,7 +366,7 @@ namespace Arction.Wpf.Charting
         {
             // Builds one group per distinct location across all series, in ascending order of
             // location.
-            if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByLocation)
+            if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByLocation)
             {
                 List<double> locations = new List<double>();
                 foreach (BarSeries series in barSeries)
@@ -538,7 +538,7 @@ namespace Arction.Wpf.Charting
             List<double> locations;
             int seriesCount;
 
-            if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByLocation)
+            if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByLocation)
             {
                 locations = new List<double>();
                 foreach (BarSeries series in barSeries)
@@ -623,7 +623,7 @@ namespace Arction.Wpf.Charting
                         }
 
                         double dx = i;
-                        if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByLocation)
+                        if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByLocation)
                         {
                             dx = series.m_aValues[i].Location;
                         }
@@ -701,7 +701,7 @@ namespace Arction.Wpf.Charting
                 axisRange = (int)axisRectangle.Bounds.Right;
             }
 
-            if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByLocation)
+            if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByLocation)
             {
                 Comparison<BarRenderData> comparison = CompareBarRenderXPosition;
                 // Groups are sorted before the coordinates are set, so indices in barData no
@@ -735,7 +735,7 @@ namespace Arction.Wpf.Charting
                     }
                 }
             }
-            else if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndex)
+            else if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndex)
             {
                 if (barCount > 0)
                 {
@@ -756,7 +756,7 @@ namespace Arction.Wpf.Charting
                     }
                 }
             }
-            else if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+            else if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
             {
                 if (barCount > 0)
                 {
@@ -815,7 +815,7 @@ namespace Arction.Wpf.Charting
             {
                 BarRenderData brd = barData[j];
                 int count = brd.SeriesReferences.Count;
-                if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
                 {
                     if (j == 0)
                     {
@@ -831,9 +831,9 @@ namespace Arction.Wpf.Charting
                     minX = axisRectangle.Minimum;
                 }
 
-                if (m_viewXY.m_barViewOptions.m_enumStacking == Views.ViewXY.BarsStacking.Side2Side)
+                if (m_viewXY.m_barViewOptions.m_enumStacking == BarsStacking.Side2Side)
                 {
-                    if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                    if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
                     {
                         if (axis2.m_bReversed)
                         {
@@ -881,7 +881,7 @@ namespace Arction.Wpf.Charting
                         }
 
                         float barWidth;
-                        if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                        if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
                         {
                             barWidth = groupWidth;
                         }
@@ -928,7 +928,7 @@ namespace Arction.Wpf.Charting
 
                             if (axis2.m_bReversed)
                             {
-                                if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                                if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
                                 {
                                     position -= groupWidth + m_viewXY.m_barViewOptions.m_iBarSpacing;
                                 }
@@ -959,7 +959,7 @@ namespace Arction.Wpf.Charting
 
                             if (axis2.m_bReversed)
                             {
-                                if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                                if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
                                 {
                                     position -= groupWidth + m_viewXY.m_barViewOptions.m_iBarSpacing;
                                 }
@@ -978,7 +978,7 @@ namespace Arction.Wpf.Charting
                         brd.SeriesReferences[i].BarGraphicNodeBounds.Ypos.Add(brd.ByIndexValues[i]);
                     }
                 }
-                else if (m_viewXY.m_barViewOptions.m_enumStacking == Views.ViewXY.BarsStacking.Stack)
+                else if (m_viewXY.m_barViewOptions.m_enumStacking == BarsStacking.Stack)
                 {
                     double sum = 0;
                     double sumn = 0;
@@ -1003,7 +1003,7 @@ namespace Arction.Wpf.Charting
                         }
                     }
 
-                    if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                    if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
                     {
                         position = brd.XPixelCoordinate - axisRange / 2f;
                         barWidth = axisRange;
@@ -1011,7 +1011,7 @@ namespace Arction.Wpf.Charting
 
                     for (int i = 0; i < count; i++)
                     {
-                        if (m_viewXY.m_barViewOptions.m_enumGrouping != Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                        if (m_viewXY.m_barViewOptions.m_enumGrouping != BarsGrouping.ByIndexFitWidth)
                         {
                             position = brd.XPixelCoordinate - brd.SeriesReferences[i].m_iBarThickness / 2f;
                             barWidth = brd.SeriesReferences[i].m_iBarThickness;
@@ -1143,7 +1143,7 @@ namespace Arction.Wpf.Charting
                         brd.SeriesReferences[i].BarGraphicNodeBounds.Xpos.Add(valueX);
                     }
                 }
-                else if (m_viewXY.m_barViewOptions.m_enumStacking == Views.ViewXY.BarsStacking.StackStretchToSum)
+                else if (m_viewXY.m_barViewOptions.m_enumStacking == BarsStacking.StackStretchToSum)
                 {
                     // The offset starts one pixel past the base, or at the whole-pixel base when
                     // axis2 is reversed; that is the Y axis, not the axis the widths are measured
@@ -1159,14 +1159,14 @@ namespace Arction.Wpf.Charting
                     double sumPos = 0;
                     float barWidth = 0f;
 
-                    if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                    if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
                     {
                         position = brd.XPixelCoordinate - axisRange / 2f;
                         barWidth = axisRange;
                     }
                     for (int i = 0; i < count; i++)
                     {
-                        if (m_viewXY.m_barViewOptions.m_enumGrouping != Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+                        if (m_viewXY.m_barViewOptions.m_enumGrouping != BarsGrouping.ByIndexFitWidth)
                         {
                             position = brd.XPixelCoordinate - brd.SeriesReferences[i].m_iBarThickness / 2f;
                             barWidth = brd.SeriesReferences[i].m_iBarThickness;
@@ -1246,7 +1246,7 @@ namespace Arction.Wpf.Charting
         private int PositionBarsYTouch(Axes.AxisY axis, int barCount, List<BarRenderData> barData, int axisRange)
         {
             int groupWidth = -1;
-            if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByLocation)
+            if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByLocation)
             {
                 Comparison<BarRenderData> comparison = CompareBarRenderXPosition;
                 barData.Sort(comparison);
@@ -1255,7 +1255,7 @@ namespace Arction.Wpf.Charting
                     barData[i].XPixelCoordinate = MathRoutines.RoundToInt(axis.IPC(barData[i].BarAxisType));
                 }
             }
-            else if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndex)
+            else if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndex)
             {
                 if (barCount > 0)
                 {
@@ -1268,7 +1268,7 @@ namespace Arction.Wpf.Charting
                     }
                 }
             }
-            else if (m_viewXY.m_barViewOptions.m_enumGrouping == Views.ViewXY.BarsGrouping.ByIndexFitWidth)
+            else if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
             {
                 if (barCount > 0)
                 {

@@ -297,7 +297,7 @@ namespace Arction.Wpf.Charting
 									bool bOuterBorder = title.m_border.m_style == BorderType.Outer;
 									float borderWidth = title.m_border.m_fWidth;
 									float x = 0.0f, y = 0.0f;
-									if (title.m_enumHorizAlign == Titles.PolygonTitleAlignmentHorizontal.Left)
+									if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Left)
 									{
 										// Edge alignments keep Center alignment and put the anchor
 										// on the chosen edge of JRB[iActualDrawCount]. An outer
@@ -308,7 +308,7 @@ namespace Arction.Wpf.Charting
 											x += borderWidth;
 										}
 									}
-									else if (title.m_enumHorizAlign == Titles.PolygonTitleAlignmentHorizontal.Right)
+									else if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Right)
 									{
 										x = series.JRB[iActualDrawCount].Left + series.JRB[iActualDrawCount].Width;
 										if (bOuterBorder)
@@ -316,18 +316,18 @@ namespace Arction.Wpf.Charting
 											x -= borderWidth;
 										}
 									}
-									else if (title.m_enumHorizAlign == Titles.PolygonTitleAlignmentHorizontal.Center)
+									else if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Center)
 									{
 										x = series.JRB[iActualDrawCount].Left + series.JRB[iActualDrawCount].Width / 2.0f;
 										xAlign = Alignment.Center;
 									}
-									else if (title.m_enumHorizAlign == Titles.PolygonTitleAlignmentHorizontal.CenterOfGravity)
+									else if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.CenterOfGravity)
 									{
 										x = series.MRB.X;
 										xAlign = Alignment.Center;
 									}
 
-									if (title.m_enumVertAlign == Titles.PolygonTitleAlignmentVertical.Top)
+									if (title.m_enumVertAlign == PolygonTitleAlignmentVertical.Top)
 									{
 										y = series.JRB[iActualDrawCount].Top;
 										if (bOuterBorder)
@@ -335,7 +335,7 @@ namespace Arction.Wpf.Charting
 											y += borderWidth;
 										}
 									}
-									else if (title.m_enumVertAlign == Titles.PolygonTitleAlignmentVertical.Bottom)
+									else if (title.m_enumVertAlign == PolygonTitleAlignmentVertical.Bottom)
 									{
 										y = series.JRB[iActualDrawCount].Top + series.JRB[iActualDrawCount].Height;
 										if (bOuterBorder)
@@ -343,12 +343,12 @@ namespace Arction.Wpf.Charting
 											y -= borderWidth;
 										}
 									}
-									else if (title.m_enumVertAlign == Titles.PolygonTitleAlignmentVertical.Center)
+									else if (title.m_enumVertAlign == PolygonTitleAlignmentVertical.Center)
 									{
 										y = series.JRB[iActualDrawCount].Top + series.JRB[iActualDrawCount].Height / 2.0f;
 										yAlign = Alignment.Center;
 									}
-									else if (title.m_enumVertAlign == Titles.PolygonTitleAlignmentVertical.CenterOfGravity)
+									else if (title.m_enumVertAlign == PolygonTitleAlignmentVertical.CenterOfGravity)
 									{
 										y = series.MRB.Y;
 										yAlign = Alignment.Center;
