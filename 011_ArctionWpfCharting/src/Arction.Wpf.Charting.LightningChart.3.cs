@@ -12,7 +12,6 @@ using Arction.Wpf.Charting.Titles;
 using System.Windows.Interop;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
-using Arction.Wpf.Charting.Fills;
 
 namespace Arction.Wpf.Charting
 {

@@ -13,7 +13,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Fills;
 using Arction.Wpf.Charting.Views.ViewPie3D;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.RenderingEngine;
@@ -301,7 +300,7 @@ namespace Arction.Wpf.Charting
                                 // Pads IOB.H with fills made by DRC until there is at least one
                                 // fill per rectangle in IOB.C.
                                 while (barSeries.IOB.H.Count < barRectCount)
-                                    barSeries.IOB.H.Add(Fills.Fill.DRC(barSeries.m_fill, true));
+                                    barSeries.IOB.H.Add(Fill.DRC(barSeries.m_fill, true));
                                 // When there are more fills than rectangles, PUD is called with
                                 // the first surplus index and the surplus count.
                                 if (barSeries.IOB.H.Count > barSeries.IOB.C.Count)

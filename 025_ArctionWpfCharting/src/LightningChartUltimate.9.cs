@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Fills;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.EventMarkers;
