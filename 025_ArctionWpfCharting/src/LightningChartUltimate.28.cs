@@ -263,7 +263,7 @@ namespace Arction.Wpf.Charting
 				mr.DrawMinY = int.MaxValue;
 				mr.DrawMaxX = int.MinValue;
 				mr.DrawMaxY = int.MinValue;
-				var listDraws = new System.Collections.Generic.List<object>(counterPolygonCoordinates);
+				var listDraws = new System.Collections.Generic.List<Arction.RenderingEngine.DrawData>(counterPolygonCoordinates);
 				var listFilledHolesAreas = new System.Collections.Generic.List<bool>(counterPolygonCoordinates);
 				var listBoundsRectangleF = new System.Collections.Generic.List<System.Drawing.RectangleF>(counterPolygonCoordinates);
 				bool containsViewNotIntersectedRegion = false;
@@ -384,7 +384,7 @@ namespace Arction.Wpf.Charting
 			{
 				PanDrawData(mr.CEB, (float)map.FDB, (float)map.GDB);
 
-				var listCombined = new System.Collections.Generic.List<object>(mr.CEB);
+				var listCombined = new System.Collections.Generic.List<Arction.RenderingEngine.DrawData>(mr.CEB);
 				mr.EEB = m_rd.CombineDrawData(listCombined, false, false);
 				listCombined.Clear();
 

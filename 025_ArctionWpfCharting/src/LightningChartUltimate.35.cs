@@ -540,8 +540,8 @@ namespace Arction.Wpf.Charting
 			Object m_drawData_ = null;
 
 			
-			List<Object> m_similarObjects_ = null;
-			List<Object> m_otherObjects_ = null;
+			List<Arction.RenderingEngine.DrawData> m_similarObjects_ = null;
+			List<Arction.RenderingEngine.DrawData> m_otherObjects_ = null;
 			ErrorBarSettings m_settings_ = null;
 			if((object)series is PointLineSeries)
 			{

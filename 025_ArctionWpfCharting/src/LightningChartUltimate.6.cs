@@ -357,7 +357,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         private void DWC(object series, float left, float top, float gridWidth, float gridHeight, float width, float height, List<PaletteStep> steps, int stepIndex)
         {
-            List<object> drawDataList = null;
+            List<Arction.RenderingEngine.DrawData> drawDataList = null;
             if (series is Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D)
             {
                 Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D grid = series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D;
@@ -426,7 +426,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         private void FWC(object series, float left, float top, float gridWidth, float gridHeight, float width, float height, List<PaletteStep> steps, int stepIndex, bool option)
         {
-            List<object> drawDataList = null;
+            List<Arction.RenderingEngine.DrawData> drawDataList = null;
             if (series is Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D)
             {
                 Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D grid = series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D;
