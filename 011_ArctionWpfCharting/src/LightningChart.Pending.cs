@@ -655,10 +655,6 @@ namespace Arction.Wpf.Charting
         {
         }
 
-        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
-        {
-            return CreateLights(p0);
-        }
         internal void WpfPrepare3DRendering()
         {
         }

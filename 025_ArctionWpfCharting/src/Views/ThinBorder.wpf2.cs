@@ -9,7 +9,6 @@ namespace Arction.Wpf.Charting.Views
             return m_Visible;
         }
 
-
         /// <summary>The callers' other names of IsVisible.</summary>
         internal bool IsPresent()
         {
