@@ -10,7 +10,10 @@ namespace Arction.Wpf.Charting
         internal Image m_bitmap { get { return m_image; } set { m_image = value; } }
         internal int m_iImageAlpha { get { return m_btImageAlpha; } set { m_btImageAlpha = (byte)value; } }
 
-        /// <summary>The engine texture made of the image (-1 while none), also OM and cjkkd (Fill.XY.cs).</summary>
+        /// <summary>The engine texture made of the image (-1 while none), .</summary>
+        internal int OM { get { return m_iTexture; } set { m_iTexture = value; } }
+        internal int cjkkd { get { return m_iTexture; } set { m_iTexture = value; } }
+        internal ColorRD cjkjz { get { return m_imageTintColor; } set { m_imageTintColor = value; } }
         internal int m_iImage { get { return m_iTexture; } set { m_iTexture = value; } }
         internal int m_iRenderingEngineID { get { return m_iTexture; } set { m_iTexture = value; } }
         internal int m_iImageLicensedHandle { get { return m_iTexture; } set { m_iTexture = value; } }
