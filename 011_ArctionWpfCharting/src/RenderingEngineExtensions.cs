@@ -59,6 +59,37 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
+        /// Line draw data without the joint flags (the callers' shorter form): end joints allowed, no forced begin joint,
+        /// as most of the drawing passes them.
+        /// </summary>
+        internal static DrawData MakeLineDrawData(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, LineAntialias antialias, int color, LineJointMitering jointMitering)
+        {
+            return engine.MakeLineDrawData(points, separateLines, width, linePattern, patternScale, antialias, color, jointMitering, true, false);
+        }
+
+        /// <summary>Triangle draw data made new (the engine fills a reference; the callers take the result).</summary>
+        internal static DrawData MakeTriangleDrawData(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points, ColorRD color, bool clockwise)
+        {
+            DrawData drawData = null;
+            engine.MakeTriangleDrawData(ref drawData, points, color, clockwise);
+            return drawData;
+        }
+
+        internal static DrawData MakeTriangleDrawData(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points, ColorRD[] colors, bool clockwise)
+        {
+            DrawData drawData = null;
+            engine.MakeTriangleDrawData(ref drawData, points, colors, clockwise);
+            return drawData;
+        }
+
+        internal static DrawData MakeTriangleDrawData(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points, int color, bool clockwise)
+        {
+            DrawData drawData = null;
+            engine.MakeTriangleDrawData(ref drawData, points, color, clockwise);
+            return drawData;
+        }
+
+        /// <summary>
         /// Before transparent surfaces drawn without ordering (shader approximation): they blend and write no depth, so
         /// none hides another. Without the approximation the states stay as the caller sets them.
         /// </summary>
