@@ -188,7 +188,6 @@ namespace Arction.Wpf.Charting
         internal ErrorType m_enumTimeredErrorType;
         internal FrameCapture m_frameCapture;
         internal System.Action m_frameDoneCallback;
-        internal object m_gdi;
         internal object m_gdiExportRenderer;
         internal Arction.RenderingDefinitions.PixelFormat m_lastOutputStreamFormat;
         internal LCURenderRequestDelayMethod m_LcuRenderRequestDelayMethod;
@@ -344,7 +343,7 @@ namespace Arction.Wpf.Charting
         internal float wteik;
         internal int wteja;
         internal bool wtejd;
-        internal nhven wteku { get { return LX; } }
+        internal global::A.HK wteku { get { return LX; } }
         internal bool wtekv;
         internal bool wtelk;
         internal bool wtelq;

@@ -1,5 +1,5 @@
-// Written from its callers (the chart's drawing code, 011's and 025's): the shadow items of a text item under the
-// names the code asks for them by (Process_TextShadow makes them), and the shadow's colours under the obfuscated names.
+// Written from its callers (the chart's drawing code, 011's and 025's): the shadow items of a text item under more names
+// the code asks for them by (Process_TextShadow makes them), and the contrast colour under 011's name.
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
