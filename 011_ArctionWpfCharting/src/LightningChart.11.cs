@@ -251,7 +251,7 @@ namespace Arction.Wpf.Charting
                         // Whether the alignment named Inside or Outside shifts the axis depends on
                         // the edge and plane. Each branch applies the shift to the side it treats
                         // as outward.
-                        if (axisDim.m_orientationPlane == AxisOrientation3D.XY)
+                        if (axisDim.m_orientationPlane == PlaneXAxis3D.XY)
                         {
                             axisPlane = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Inside)
@@ -331,7 +331,7 @@ namespace Arction.Wpf.Charting
                         tickY = axisDImpl.m_topLeftBack.Y;
                         tickZ = axisDImpl.m_topLeftBack.Z;
 
-                        if (axisDim.m_orientationPlane == AxisOrientation3D.XY)
+                        if (axisDim.m_orientationPlane == PlaneXAxis3D.XY)
                         {
                             axisPlane = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Inside)
@@ -405,7 +405,7 @@ namespace Arction.Wpf.Charting
                         tickY = axisDImpl.m_bottomLeftFront.Y;
                         tickZ = axisDImpl.m_bottomLeftFront.Z;
 
-                        if (axisDim.m_orientationPlane == AxisOrientation3D.XY)
+                        if (axisDim.m_orientationPlane == PlaneXAxis3D.XY)
                         {
                             axisPlane = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Outside)
@@ -479,7 +479,7 @@ namespace Arction.Wpf.Charting
                         tickY = axisDImpl.m_bottomLeftBack.Y;
                         tickZ = axisDImpl.m_bottomLeftBack.Z;
 
-                        if (axisDim.m_orientationPlane == AxisOrientation3D.XY)
+                        if (axisDim.m_orientationPlane == PlaneXAxis3D.XY)
                         {
                             axisPlane = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Outside)
@@ -562,7 +562,7 @@ namespace Arction.Wpf.Charting
                         tickX = axisDImpl.m_topLeftFront.X;
                         tickZ = axisDImpl.m_topLeftFront.Z;
 
-                        if (axisDim.m_orientationPlane == AxisOrientation3D.XY)
+                        if (axisDim.m_orientationPlane == PlaneYAxis3D.XY)
                         {
                             axisPlane = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Outside)
@@ -638,7 +638,7 @@ namespace Arction.Wpf.Charting
                         tickX = axisDImpl.m_topRightFront.X;
                         tickZ = axisDImpl.m_topRightFront.Z;
 
-                        if (axisDim.m_orientationPlane == AxisOrientation3D.XY)
+                        if (axisDim.m_orientationPlane == PlaneYAxis3D.XY)
                         {
                             axisPlane = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Inside)
@@ -712,7 +712,7 @@ namespace Arction.Wpf.Charting
                         tickX = axisDImpl.m_topLeftBack.X;
                         tickZ = axisDImpl.m_topLeftBack.Z;
 
-                        if (axisDim.m_orientationPlane == AxisOrientation3D.XY)
+                        if (axisDim.m_orientationPlane == PlaneYAxis3D.XY)
                         {
                             axisPlane = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Outside)
@@ -786,7 +786,7 @@ namespace Arction.Wpf.Charting
                         tickX = axisDImpl.m_topRightBack.X;
                         tickZ = axisDImpl.m_topRightBack.Z;
 
-                        if (axisDim.m_orientationPlane == AxisOrientation3D.XY)
+                        if (axisDim.m_orientationPlane == PlaneYAxis3D.XY)
                         {
                             axisPlane = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Inside)
@@ -869,7 +869,7 @@ namespace Arction.Wpf.Charting
                         tickX = axisDImpl.m_topLeftFront.X;
                         tickY = axisDImpl.m_topLeftFront.Y;
 
-                        if (axisDim.m_orientationPlane == AxisOrientation3D.XZ)
+                        if (axisDim.m_orientationPlane == PlaneZAxis3D.XZ)
                         {
                             axisPlane = Plane3D.XZ;
                             if (axis.m_alignment == AxisAlignment3D.Outside)
@@ -945,7 +945,7 @@ namespace Arction.Wpf.Charting
                         tickX = axisDImpl.m_topRightFront.X;
                         tickY = axisDImpl.m_topRightFront.Y;
 
-                        if (axisDim.m_orientationPlane == AxisOrientation3D.XZ)
+                        if (axisDim.m_orientationPlane == PlaneZAxis3D.XZ)
                         {
                             axisPlane = Plane3D.XZ;
                             if (axis.m_alignment == AxisAlignment3D.Inside)
@@ -1019,7 +1019,7 @@ namespace Arction.Wpf.Charting
                         tickX = axisDImpl.m_bottomLeftFront.X;
                         tickY = axisDImpl.m_bottomLeftFront.Y;
 
-                        if (axisDim.m_orientationPlane == AxisOrientation3D.XZ)
+                        if (axisDim.m_orientationPlane == PlaneZAxis3D.XZ)
                         {
                             axisPlane = Plane3D.XZ;
                             if (axis.m_alignment == AxisAlignment3D.Outside)
@@ -1093,7 +1093,7 @@ namespace Arction.Wpf.Charting
                         tickX = axisDImpl.m_bottomRightFront.X;
                         tickY = axisDImpl.m_bottomRightFront.Y;
 
-                        if (axisDim.m_orientationPlane == AxisOrientation3D.XZ)
+                        if (axisDim.m_orientationPlane == PlaneZAxis3D.XZ)
                         {
                             axisPlane = Plane3D.XZ;
                             if (axis.m_alignment == AxisAlignment3D.Inside)
@@ -1230,7 +1230,7 @@ namespace Arction.Wpf.Charting
                 {
                     AxisX3D axisImpl = axis as AxisX3D;
                     // An XY-oriented X axis clips along Z. Otherwise it clips along Y.
-                    gridClipNormal = (axis as AxisX3D).m_orientationPlane == AxisOrientation3D.XY ? new Vector3(0, 0, 1) : new Vector3(0, 1, 0);
+                    gridClipNormal = (axis as AxisX3D).m_orientationPlane == PlaneXAxis3D.XY ? new Vector3(0, 0, 1) : new Vector3(0, 1, 0);
                     // Each offset component is -1, 0 or +1 and picks the box side the axis lies
                     // on. A location not listed leaves the offset at zero.
                     switch (axisImpl.m_location)
@@ -1253,7 +1253,7 @@ namespace Arction.Wpf.Charting
                 {
                     AxisY3D axisImpl = axis as AxisY3D;
                     // An XY-oriented Y axis clips along Z. Otherwise it clips along X.
-                    gridClipNormal = (axis as AxisY3D).m_orientationPlane == AxisOrientation3D.XY ? new Vector3(0, 0, 1) : new Vector3(1, 0, 0);
+                    gridClipNormal = (axis as AxisY3D).m_orientationPlane == PlaneYAxis3D.XY ? new Vector3(0, 0, 1) : new Vector3(1, 0, 0);
                     switch (axisImpl.m_location)
                     {
                         case AxisYLocation3D.FrontLeft:
@@ -1274,7 +1274,7 @@ namespace Arction.Wpf.Charting
                 {
                     AxisZ3D axisImpl = axis as AxisZ3D;
                     // An XZ-oriented Z axis clips along Y. Otherwise it clips along X.
-                    gridClipNormal = (axis as AxisZ3D).m_orientationPlane == AxisOrientation3D.XZ ? new Vector3(0, 1, 0) : new Vector3(1, 0, 0);
+                    gridClipNormal = (axis as AxisZ3D).m_orientationPlane == PlaneZAxis3D.XZ ? new Vector3(0, 1, 0) : new Vector3(1, 0, 0);
                     switch (axisImpl.m_location)
                     {
                         case AxisZLocation3D.BottomRight:

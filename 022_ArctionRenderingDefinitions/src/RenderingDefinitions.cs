@@ -2884,7 +2884,9 @@ namespace Arction.RenderingDefinitions
 		Wrap = 1,
 		Mirror = 2,
 		Clamp = 3,
-		Border = 4
+		Border = 4,
+		// The chart's spelling of the same value.
+		WRAP = Wrap
 	}
 
 	/// <summary>
@@ -2960,7 +2962,11 @@ namespace Arction.RenderingDefinitions
 	{
 		DontUseZBuffer = 0,
 		UseZBuffer = 1,
-		No_Write_in_Meshdata = 2
+		No_Write_in_Meshdata = 2,
+		// The chart's spellings of the same values.
+		False = DontUseZBuffer,
+		True = UseZBuffer,
+		DepthBufferDisable = DontUseZBuffer
 	}
 
 	/// <summary>
