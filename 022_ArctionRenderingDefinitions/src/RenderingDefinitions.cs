@@ -1531,7 +1531,10 @@ namespace Arction.RenderingDefinitions
 		Triangles0 = TriangleList,
 		Triangles2 = TriangleTextured,
 		VertexIndexDataCountWrong = 53,
-		WireFrame = Line3DGeometry
+		WireFrame = Line3DGeometry,
+		// The chart's spellings of a list of line segments (grid and tick lines).
+		GridData = LineList,
+		LinearList = LineList
 	}
 
 	/// <summary>

@@ -5,9 +5,10 @@ using System;
 using Arction.RenderingEngine;
 using SharpDX;
 
-namespace Arction.Wpf.Charting.Views.View3D
+namespace Arction.Wpf.Charting
 {
-    /// <summary>The eight corners of a 3D view's box (world coordinates; front is the -Z side).</summary>
+    /// <summary>The eight corners of a 3D view's box (world coordinates; front is the -Z side). In the chart's
+    /// namespace, where the chart's axis drawing reads them.</summary>
     internal class View3DCorners
     {
         internal Vector3 m_topLeftFront;
@@ -19,7 +20,10 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal Vector3 m_bottomLeftBack;
         internal Vector3 m_bottomRightBack;
     }
+}
 
+namespace Arction.Wpf.Charting.Views.View3D
+{
     public abstract partial class View3DBase
     {
         /// <summary>The camera target marker box (built once, dropped when the target moves); 011 calls it cjkye.</summary>
