@@ -706,7 +706,7 @@ namespace Arction.Wpf.Charting
         internal void WpfDraw3DDataCursorsOutsideContainer(object p0, PointFloat p1, bool p2)
         {
         }
-        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3DBase p0)
         {
             return CreateLights(p0);
         }
@@ -893,9 +893,9 @@ namespace Arction.Wpf.Charting
         internal void dmwqg(DataCursor.DataCursor p0, PointFloat p1, bool p2)
         {
         }
-        internal object dmwqr(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> dmwqr(View3D p0)
         {
-            return default(object);
+            return CreateLights(p0);
         }
         internal void dmwqv(View3D p0)
         {

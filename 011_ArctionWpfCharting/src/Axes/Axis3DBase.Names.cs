@@ -169,9 +169,9 @@ namespace Arction.Wpf.Charting.Axes
             return CalcPixelPositionFromAxisValue(value, dimension);
         }
 
-        internal float deugy(double value, float dimension)
+        internal float deugy(double value, double dimension)
         {
-            return CalcPixelPositionFromAxisValue(value, dimension);
+            return CalcPixelPositionFromAxisValue(value, (float)dimension);
         }
 
         internal float XTB(double value, float dimension)
