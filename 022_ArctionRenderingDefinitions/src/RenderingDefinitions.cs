@@ -1053,7 +1053,14 @@ namespace Arction.RenderingDefinitions
 		Jpg = 0x02,
 		Png = 0x03,
 		Tif = 0x04,
-		Wmf = 0x05
+		Wmf = 0x05,
+		// The WPF chart's spellings (its bitmap data saves with the WPF encoders in this order).
+		BSF_Bmp = Bmp,
+		BSF_Gif = Gif,
+		BSF_Jpeg = Jpg,
+		BSF_Png = Png,
+		BSF_Tiff = Tif,
+		BSF_Wmp = Wmf
 	}
 
 	/// <summary>
@@ -1154,7 +1161,6 @@ namespace Arction.RenderingDefinitions
 		///  Blend factor is the inverse of the second source alpha. 
 		/// </summary>
 		InverseSecondarySourceAlpha = 0x13,
-		// The chart's spellings of the same values.
 		SrcAlpha = SourceAlpha,
 		InvSrcAlpha = InverseSourceAlpha,
 		InvSourceAlpha = InverseSourceAlpha
@@ -1289,11 +1295,10 @@ namespace Arction.RenderingDefinitions
 		Clockwise = 0x02,
 		Counterclockwise = 0x03,
 		CCW = Counterclockwise,
-		// The chart's spellings of the same values.
-		NONE = None,
-		CW = Clockwise,
 		CounterClockwise = Counterclockwise,
-		CounterClockWise = Counterclockwise
+		CounterClockWise = Counterclockwise,
+		CW = Clockwise,
+		NONE = None
 	}
 
 	public enum CustomTickAndGridRendering
@@ -2557,16 +2562,25 @@ namespace Arction.RenderingDefinitions
 		Cull = CullMode,
 		DepthTestEnable = ZEnable,
 		DepthWriteEnable = ZWriteEnable,
-		// The chart's spellings of the same values.
-		SPECULARENABLE = SpecularEnable,
-		SHADEMODE = ShadeMode,
-		LIGHTING = Lighting,
+		// The WPF chart's spellings. STENCILENABLE, TEXTUREFACTOR and COLORVERTEX carry Direct3D 9's values; the
+		// colour operation and arguments are Direct3D 9's texture stage states (no engine handles them as render states).
 		ZENABLE = ZEnable,
+		ZBufferType = ZEnable,
+		DepthBufferType = ZEnable,
+		SHADEMODE = ShadeMode,
+		SPECULARENABLE = SpecularEnable,
+		LIGHTING = Lighting,
 		AMBIENT = Ambient,
 		ALPHABLENDENABLE = AlphaBlendEnable,
 		SrcBlendAlpha = SourceBlendAlpha,
 		DestBlendAlpha = DestinationBlendAlpha,
-		BlendOpAlpha = BlendOperationAlpha
+		BlendOpAlpha = BlendOperationAlpha,
+		ENABLE_STENCIL = 52,
+		TINTCOLOR = 60,
+		COLORVERTEX = 141,
+		COLOROP = 1,
+		COLORARG1 = 2,
+		COLORARG2 = 3
 	}
 
 	/// <summary>
@@ -2606,7 +2620,6 @@ namespace Arction.RenderingDefinitions
 		MagFilter = 5,
 		MinFilter = 6,
 		MipFilter = 7,
-		// The chart's spellings of the same values.
 		ADDRESSU = AddressU,
 		ADDRESSV = AddressV,
 		ADDRESSW = AddressW,
@@ -2888,7 +2901,6 @@ namespace Arction.RenderingDefinitions
 		Mirror = 2,
 		Clamp = 3,
 		Border = 4,
-		// The chart's spelling of the same value.
 		WRAP = Wrap
 	}
 
@@ -2898,7 +2910,9 @@ namespace Arction.RenderingDefinitions
 	public enum TextureArgument
 	{
 		Diffuse = 0,
-		Texture = 2
+		Texture = 2,
+		DIFFUSE = Diffuse,
+		TEXTURE = Texture
 	}
 
 	/// <summary>
@@ -2910,7 +2924,6 @@ namespace Arction.RenderingDefinitions
 		Point = 1,
 		Linear = 2,
 		Anisotropic = 3,
-		// The chart's spellings of the same values.
 		NONE = None,
 		LINEAR = Linear,
 		D3DTEXF_NONE = None,
@@ -2922,7 +2935,8 @@ namespace Arction.RenderingDefinitions
 	/// </summary>
 	public enum TextureOperation
 	{
-		Modulate = 4
+		Modulate = 4,
+		MODULATE = Modulate
 	}
 
 	/// <summary>
@@ -2933,7 +2947,6 @@ namespace Arction.RenderingDefinitions
 		View = 2,
 		Projection = 3,
 		World = 256,
-		// The chart's spellings of the same values.
 		VIEW = View,
 		PROJECTION = Projection,
 		WORLD = World
@@ -2966,10 +2979,12 @@ namespace Arction.RenderingDefinitions
 		DontUseZBuffer = 0,
 		UseZBuffer = 1,
 		No_Write_in_Meshdata = 2,
-		// The chart's spellings of the same values.
+		// The WPF chart's spellings (Direct3D 9's depth buffer types: off, on, W buffer).
 		False = DontUseZBuffer,
 		True = UseZBuffer,
-		DepthBufferDisable = DontUseZBuffer
+		DepthBufferDisable = DontUseZBuffer,
+		NoZBufferCulling = DontUseZBuffer,
+		DepthBufferUseWBuffer = 2
 	}
 
 	/// <summary>

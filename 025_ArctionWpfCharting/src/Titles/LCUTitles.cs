@@ -725,7 +725,7 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[System.ComponentModel.Description("Chart title. Shows title text for the chart.")]
-	public class ChartTitle : BorderedFilledTitle
+	public partial class ChartTitle : BorderedFilledTitle
 	{
 		// GETTERS & SETTERS
 
@@ -846,7 +846,7 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[System.ComponentModel.Description("Event marker title. Shows text near an event marker.")]
-	public class EventMarkerTitle : BorderedFilledTitle
+	public partial class EventMarkerTitle : BorderedFilledTitle
 	{
 		// GETTERS & SETTERS
 
@@ -969,7 +969,7 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[System.ComponentModel.Description("Polar sector title.")]
-	public class PolarSectorTitle : BorderedFilledTitle
+	public partial class PolarSectorTitle : BorderedFilledTitle
 	{
 		// GETTERS & SETTERS
 
@@ -1219,7 +1219,7 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[System.ComponentModel.Description("LegendBox item title.")]
-	public class LegendBoxItemTitle : ChartNode
+	public partial class LegendBoxItemTitle : ChartNode
 	{
 		// Construct and Dispose
 
