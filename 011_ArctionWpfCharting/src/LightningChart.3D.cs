@@ -21,6 +21,18 @@ namespace Arction.Wpf.Charting
             get { return m_iMouseY; }
         }
 
+        /// <summary>Raises a mouse item's event with the item and the event arguments (see RaiseEvent(handler, args)).</summary>
+        internal bool RaiseEvent(Delegate handler, object sender, object eventArgs)
+        {
+            return RaiseEvent(handler, new object[] { sender, eventArgs });
+        }
+
+        /// <summary>The lock of the change-notice counter under the mouse items' name.</summary>
+        internal object m_chartThreadLocker
+        {
+            get { return m_lockObjInvalidateCounter; }
+        }
+
         /// <summary>The mouse position in WPF units (before the DPI scale).</summary>
         internal System.Windows.Point IU { get { return m_mousePosition; } }
 

@@ -563,6 +563,11 @@ namespace Arction.Wpf.Charting {
 			return FindChart(o);
 		}
 
+		internal static LightningChart GetChart(object o)
+		{
+			return FindChart(o);
+		}
+
 		internal static LightningChart GetLightningChartUltimate(object o)
 		{
 			return FindChart(o);
@@ -661,6 +666,16 @@ namespace Arction.Wpf.Charting {
 		internal MouseObject()
 		{
 		}
+
+		/// <summary>
+		/// Raises the item's pending mouse events after a mouse pass; true when one was handled. A plain mouse object
+		/// has no events (the mouse items override it).
+		/// </summary>
+		internal virtual bool DoItemEvents()
+		{
+			return false;
+		}
+
 		internal MouseObject(IChartNode owner)
 			: base(owner)
 		{
