@@ -863,7 +863,7 @@ namespace Arction.Wpf.Charting
         internal void dmwrv(Series3D.SurfaceSeries3DBase p0)
         {
         }
-        internal void dmwry(Series3D.PointLineSeries3D p0)
+        internal void dmwry(Series3D.SeriesBase3D p0)
         {
         }
         internal void dmwsh(Series3D.SurfaceSeries3DBase p0)

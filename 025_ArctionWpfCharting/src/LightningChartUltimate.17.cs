@@ -14,6 +14,7 @@ using Vector2 = SharpDX.Vector2;
 using Vector4 = SharpDX.Vector4;
 using Matrix = SharpDX.Matrix;
 using Point3D = SharpDX.Vector3;
+using Light3D = Arction.RenderingDefinitions.Light3D;
 
 using A;
 

@@ -9,6 +9,7 @@ using Arction.Wpf.Charting.Titles;
 using Arction.Wpf.Charting.Views.View3D;
 using Arction.RenderingEngine;
 using Arction.RenderingDefinitions;
+using Light3D = Arction.RenderingDefinitions.Light3D;
 
 namespace Arction.Wpf.Charting
 {
