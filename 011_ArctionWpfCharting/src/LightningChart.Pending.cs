@@ -1028,7 +1028,7 @@ namespace Arction.Wpf.Charting
         internal void dmxcj()
         {
         }
-        internal System.Collections.Generic.List<fxpqn> dmxda(float p0, float p1, float p2, float p3, float p4, float p5, LineStyle p6, Arction.RenderingDefinitions.SurfaceWireframeType p7, System.Collections.Generic.List<PaletteStep> p8, int p9, bool p10)
+        internal System.Collections.Generic.List<fxpqn> dmxda(float p0, float p1, float p2, float p3, float p4, float p5, LineStyle p6, SurfaceWireframeType3D p7, System.Collections.Generic.List<PaletteStep> p8, int p9, bool p10)
         {
             return default(System.Collections.Generic.List<fxpqn>);
         }

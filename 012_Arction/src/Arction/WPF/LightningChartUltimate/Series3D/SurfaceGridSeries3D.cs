@@ -34,7 +34,7 @@ namespace Arction.Wpf.Charting.Series3D
 		internal Double m_dZMax = 100.0;
 
 		// Wireframe type.
-		internal SurfaceWireframeType m_wireframeType = SurfaceWireframeType.Wireframe;
+		internal SurfaceWireframeType3D m_wireframeType = SurfaceWireframeType3D.Wireframe;
 
 		// Smooth shading.
 		internal Boolean m_bSmoothShading = true;
@@ -419,7 +419,7 @@ namespace Arction.Wpf.Charting.Series3D
         internal static void WireframeTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             SurfaceGridSeries3D grid = (SurfaceGridSeries3D)d;
-            SurfaceWireframeType newValue = (SurfaceWireframeType)e.NewValue;
+            SurfaceWireframeType3D newValue = ToWireframeType3D((SurfaceWireframeType)e.NewValue);
 
             if (grid.m_wireframeType == newValue)
                 return;
@@ -609,7 +609,7 @@ namespace Arction.Wpf.Charting.Series3D
 
             // The wireframe and contour-line checks run before anything is changed, so a rejected
             // insert leaves the data, the ranges and the axis untouched.
-            if (m_wireframeType != SurfaceWireframeType.None)
+            if (m_wireframeType != SurfaceWireframeType3D.None)
                 return SurfaceGridInsertResult.WireframeInUse;
 
             if (m_contourLineType == ContourLineType.ColorLine ||
@@ -845,7 +845,7 @@ namespace Arction.Wpf.Charting.Series3D
             if (m_data == null)
                 return SurfaceGridInsertResult.NoData;            
 
-            if (m_wireframeType != SurfaceWireframeType.None)
+            if (m_wireframeType != SurfaceWireframeType3D.None)
                 return SurfaceGridInsertResult.WireframeInUse;
 
             if (m_contourLineType == ContourLineType.ColorLine ||
@@ -1065,9 +1065,9 @@ namespace Arction.Wpf.Charting.Series3D
 		{
 			// Only the line styles of wireframe count here. The dot styles are reported
 			// separately.
-			if (m_wireframeType == SurfaceWireframeType.Wireframe || 
-				m_wireframeType == SurfaceWireframeType.WireframePalettedByValue ||
-				m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored)
+			if (m_wireframeType == SurfaceWireframeType3D.Wireframe || 
+				m_wireframeType == SurfaceWireframeType3D.WireframePalettedByValue ||
+				m_wireframeType == SurfaceWireframeType3D.WireframeSourcePointColored)
 			{
 				return true;
 			}
@@ -1082,8 +1082,8 @@ namespace Arction.Wpf.Charting.Series3D
 		internal override Boolean JPB()
 		{
 			// This is true for both the wireframe and the dot style that use source point colors.
-			if (m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored || 
-				m_wireframeType == SurfaceWireframeType.DotsSourcePointColored)
+			if (m_wireframeType == SurfaceWireframeType3D.WireframeSourcePointColored || 
+				m_wireframeType == SurfaceWireframeType3D.DotsSourcePointColored)
 			{
 				return true;
 			}
@@ -1097,9 +1097,9 @@ namespace Arction.Wpf.Charting.Series3D
 		/// <returns>Boolean.</returns>
 		internal override Boolean KPB()
 		{
-			if (m_wireframeType == SurfaceWireframeType.Dots || 
-				m_wireframeType == SurfaceWireframeType.DotsPaletted ||
-				m_wireframeType == SurfaceWireframeType.DotsSourcePointColored)
+			if (m_wireframeType == SurfaceWireframeType3D.Dots || 
+				m_wireframeType == SurfaceWireframeType3D.DotsPalettedByY ||
+				m_wireframeType == SurfaceWireframeType3D.DotsSourcePointColored)
 			{
 				return true;
 			}

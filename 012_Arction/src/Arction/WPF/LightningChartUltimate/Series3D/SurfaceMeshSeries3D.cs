@@ -73,7 +73,7 @@ namespace Arction.Wpf.Charting.Series3D
         /// </summary>
         internal ContourLineType m_contourLineType = ContourLineType.FastColorZones;
 
-        internal SurfaceWireframeType m_wireframeType = SurfaceWireframeType.Wireframe;
+        internal SurfaceWireframeType3D m_wireframeType = SurfaceWireframeType3D.Wireframe;
 
         internal bool m_bSmoothShading = true;
 
@@ -136,9 +136,9 @@ namespace Arction.Wpf.Charting.Series3D
             // Wireframe, dots and the *SourcePointColored flags each look at one aspect of the
             // same enum value, so WireframeSourcePointColored counts both as wireframe and as
             // colored.
-            if (m_wireframeType == SurfaceWireframeType.Wireframe ||
-                m_wireframeType == SurfaceWireframeType.WireframePalettedByValue ||
-                m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored)
+            if (m_wireframeType == SurfaceWireframeType3D.Wireframe ||
+                m_wireframeType == SurfaceWireframeType3D.WireframePalettedByValue ||
+                m_wireframeType == SurfaceWireframeType3D.WireframeSourcePointColored)
                 return true;
 
             return false;
@@ -147,8 +147,8 @@ namespace Arction.Wpf.Charting.Series3D
         // Wireframe Colored (source point colored)
         internal override bool JPB()
         {
-            if (m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored ||
-                m_wireframeType == SurfaceWireframeType.DotsSourcePointColored)
+            if (m_wireframeType == SurfaceWireframeType3D.WireframeSourcePointColored ||
+                m_wireframeType == SurfaceWireframeType3D.DotsSourcePointColored)
                 return true;
 
             return false;
@@ -157,9 +157,9 @@ namespace Arction.Wpf.Charting.Series3D
         // Dots
         internal override bool KPB()
         {
-            if (m_wireframeType == SurfaceWireframeType.Dots ||
-                m_wireframeType == SurfaceWireframeType.DotsPaletted ||
-                m_wireframeType == SurfaceWireframeType.DotsSourcePointColored)
+            if (m_wireframeType == SurfaceWireframeType3D.Dots ||
+                m_wireframeType == SurfaceWireframeType3D.DotsPalettedByY ||
+                m_wireframeType == SurfaceWireframeType3D.DotsSourcePointColored)
                 return true;
 
             return false;
@@ -357,7 +357,7 @@ namespace Arction.Wpf.Charting.Series3D
         internal static void WireframeTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var g = (SurfaceMeshSeries3D)d;
-            var newValue = (SurfaceWireframeType)e.NewValue;
+            var newValue = ToWireframeType3D((SurfaceWireframeType)e.NewValue);
             if (g.m_wireframeType == newValue)
                 return;
             g.m_wireframeType = newValue;
