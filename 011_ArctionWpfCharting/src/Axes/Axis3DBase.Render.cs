@@ -175,8 +175,8 @@ namespace Arction.Wpf.Charting.Axes
         internal object RG { get { return m_renderCache_drawAxis; } set { m_renderCache_drawAxis = value as DrawData; } }
         internal object PG { get { return m_renderCache_drawNib1; } set { m_renderCache_drawNib1 = value as DrawData; } }
         internal object QG { get { return m_renderCache_drawNib2; } set { m_renderCache_drawNib2 = value as DrawData; } }
-        internal DrawData SG { get { return m_renderCache_gridLines; } set { m_renderCache_gridLines = value; } }
-        internal DrawData TG { get { return m_renderCache_gridLinesMinor; } set { m_renderCache_gridLinesMinor = value; } }
+        internal ref DrawData SG { get { return ref m_renderCache_gridLines; } }
+        internal ref DrawData TG { get { return ref m_renderCache_gridLinesMinor; } }
         internal BatchTextDrawItem YG { get { return m_renderCache_title; } set { m_renderCache_title = value; } }
         internal BatchTextDrawItem ZG { get { return m_renderCache_units; } set { m_renderCache_units = value; } }
         internal List<BatchTextDrawItem> AH { get { return m_renderCache_titleShadow; } set { m_renderCache_titleShadow = value; } }
@@ -198,18 +198,10 @@ namespace Arction.Wpf.Charting.Axes
             get { return m_labelsFontColor; }
         }
 
-        /// <summary>The axis and label colours a theme sets.</summary>
-        internal ColorRD m_axisColorUI
-        {
-            get { return m_axisColor; }
-            set { m_axisColor = value; }
-        }
-
-        internal ColorRD m_labelsFontColorUI
-        {
-            get { return m_labelsFontColor; }
-            set { m_labelsFontColor = value; }
-        }
+        /// <summary>The axis and label colours as shown to the user; the theme code sets them together with
+        /// m_axisColor and m_labelsFontColor.</summary>
+        internal System.Windows.Media.Color m_axisColorUI;
+        internal System.Windows.Media.Color m_labelsFontColorUI;
 
         /// <summary>The axis line colour.</summary>
         internal System.Drawing.Color m_color

@@ -12,9 +12,9 @@ namespace Arction.Wpf.Charting.Views.View3D
         #region Location
 
         /// <summary>Camera location in world coordinates.</summary>
-        internal Vector3 EVB
+        internal ref Vector3 EVB
         {
-            get { return m_cameraLocation_; }
+            get { return ref m_cameraLocation_; }
         }
 
         internal Vector3 cjkuh

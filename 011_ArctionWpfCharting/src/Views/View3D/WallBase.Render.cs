@@ -81,10 +81,9 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>Distance from the camera (the engine's wall distance), by which the walls are drawn farthest first.</summary>
         [NonSerialized] internal float Distance;
 
-        internal float m_z
+        internal ref float m_z
         {
-            get { return Distance; }
-            set { Distance = value; }
+            get { return ref Distance; }
         }
 
         internal float cjkyv

@@ -116,12 +116,8 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
         [NonSerialized]
         internal bool m_bInvalidateViewLegendBoxWhenIndexSet;
 
-        /// <summary>The slice colour as a theme sets it (kept with m_colorPie).</summary>
-        internal System.Windows.Media.Color m_colorPieUI
-        {
-            get { return System.Windows.Media.Color.FromArgb(m_colorPie.A, m_colorPie.R, m_colorPie.G, m_colorPie.B); }
-            set { m_colorPie = System.Drawing.Color.FromArgb(value.A, value.R, value.G, value.B); }
-        }
+        /// <summary>The slice colour as shown to the user; the theme code sets it together with m_colorPie.</summary>
+        internal System.Windows.Media.Color m_colorPieUI;
 
         /// <summary>
         /// Builds the slice's engine draw data (pie or donut slice) and its middle and rim points; nothing while the
