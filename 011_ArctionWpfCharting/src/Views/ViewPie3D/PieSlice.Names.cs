@@ -93,10 +93,9 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
         [NonSerialized]
         internal Arction.RenderingEngine.DrawData m_drawDataIcon;
 
-        internal Arction.RenderingEngine.DrawData FIB
+        internal ref Arction.RenderingEngine.DrawData FIB
         {
-            get { return m_drawDataIcon; }
-            set { m_drawDataIcon = value; }
+            get { return ref m_drawDataIcon; }
         }
 
         internal Arction.RenderingDefinitions.ColorRD m_legendIconColor
