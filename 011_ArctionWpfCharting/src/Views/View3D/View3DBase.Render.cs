@@ -95,5 +95,16 @@ namespace Arction.Wpf.Charting.Views.View3D
             double distance = direction < 0 ? m_camera.m_dViewDistance * factor : m_camera.m_dViewDistance / factor;
             m_camera.ViewDistance = distance;
         }
+        /// <summary>
+        /// The chart's X axis segment steps (dmwky calls vwhve, dmwkz vwhvf on every view before it draws the XY view's
+        /// segments): a 3D view has no X axis segments, so there is nothing to do.
+        /// </summary>
+        internal void vwhve()
+        {
+        }
+
+        internal void vwhvf(bool releaseData)
+        {
+        }
     }
 }

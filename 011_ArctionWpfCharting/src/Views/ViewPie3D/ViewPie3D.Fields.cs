@@ -112,5 +112,24 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             foreach (Light3D light in m_listLights)
                 light.TDC(this);
         }
+        /// <summary>The chart's X axis segment step for the pie view (it has no segments).</summary>
+        internal void vwhuv()
+        {
+        }
+
+        /// <summary>The chart releases the pie view's resources: its slices' and annotations' draw data (built again on
+        /// the next frame).</summary>
+        internal void vwhuz()
+        {
+            foreach (PieSlice slice in m_listPieItems ?? new System.Collections.Generic.List<PieSlice>())
+            {
+                if (slice.EAC != null && slice.EAC.A != null)
+                {
+                    slice.EAC.A.DisposeDrawData();
+                    slice.EAC.A = null;
+                }
+            }
+            FreeAll();
+        }
     }
 }
