@@ -256,6 +256,18 @@ namespace Arction.Wpf.Charting.Series3D
             set { SD = value; }
         }
 
+        /// <summary>The mouse state of the series' entry in its view's legend box (011's cjkkx): the legend box's state
+        /// while the mouse is over this series' entry, idle otherwise.</summary>
+        internal MouseItemBase.ObjectMouseState cjkkx
+        {
+            get
+            {
+                View3D view = OwnerView;
+                Views.LegendBoxBase legendBox = view != null ? view.m_legendBox3D : null;
+                return legendBox != null && legendBox.m_mouseSeriesOwner == (object)this ? legendBox.m_mouseState : MouseItemBase.ObjectMouseState.Idle;
+            }
+        }
+
         /// <summary>The frame drew the series highlighted (011's cjkks, 025's HB).</summary>
         [System.NonSerialized] internal bool HB;
 

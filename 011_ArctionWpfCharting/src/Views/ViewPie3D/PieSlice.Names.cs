@@ -89,6 +89,17 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             get { return m_legendBoxMouseObject; }
         }
 
+        /// <summary>The mouse state of the slice's entry in the pie view's legend box: the legend box's state while the
+        /// mouse is over this slice's entry, idle otherwise.</summary>
+        internal MouseItemBase.ObjectMouseState m_legendBoxMouseState
+        {
+            get
+            {
+                LegendBoxBase legendBox = m_ownerView != null ? m_ownerView.m_legendBox3DPie : null;
+                return legendBox != null && legendBox.m_mouseSeriesOwner == (object)this ? legendBox.m_mouseState : MouseItemBase.ObjectMouseState.Idle;
+            }
+        }
+
         /// <summary>The legend box icon's draw data (built once) and its colour.</summary>
         [NonSerialized]
         internal Arction.RenderingEngine.DrawData m_drawDataIcon;
