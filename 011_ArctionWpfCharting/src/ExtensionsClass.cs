@@ -145,7 +145,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>011's spelling of ColorToVector.</summary>
-        internal static SharpDX.Color4 qiqxl(ColorRD color)
+        internal static SharpDX.Color4 qiqxl(this ColorRD color)
         {
             return ColorToVector(color);
         }
