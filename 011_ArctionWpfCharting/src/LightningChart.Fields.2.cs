@@ -52,7 +52,7 @@ namespace Arction.Wpf.Charting
         /// <summary>The highlight colour of highlighted items (011 wteew, 025 UR).</summary>
         internal static ColorRD wteew = DefaultColors.Highlight;
 
-        internal static ColorRD UR
+        internal ColorRD UR
         {
             get { return wteew; }
             set { wteew = value; }
