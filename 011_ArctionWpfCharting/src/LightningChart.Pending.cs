@@ -333,9 +333,9 @@ namespace Arction.Wpf.Charting
             p5 = default(int[]);
             return default(Arction.RenderingDefinitions.PointFloat[]);
         }
-        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> GetValidLights(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> GetValidLights(View3D p0)
         {
-            return default(System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D>);
+            return CreateLights(p0);
         }
         internal void HHC()
         {
