@@ -37,7 +37,7 @@ namespace Arction.Wpf.Charting
 
         internal bool ACD(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.Wireframe;
         }
         internal void ADD(Views.ViewRound.LegendBoxRound p0, object p1, string p2, System.Drawing.Color p3, System.Drawing.Font p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
@@ -63,7 +63,7 @@ namespace Arction.Wpf.Charting
         }
         internal bool BCD(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframeSourcePointColored;
         }
         internal void BLD(int p0)
         {
@@ -77,7 +77,7 @@ namespace Arction.Wpf.Charting
         }
         internal bool CCD(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByY;
         }
         internal void CalculateHeatRangeZIndices(bool p0)
         {
@@ -160,7 +160,7 @@ namespace Arction.Wpf.Charting
         }
         internal bool DCD(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByValue;
         }
         internal void DMD()
         {
@@ -391,9 +391,9 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingEngine.DrawData);
         }
-        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> LoadLights(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> LoadLights(View3D p0)
         {
-            return default(System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D>);
+            return CreateLights(p0);
         }
         internal void MBD(ValueRangePalette p0)
         {
@@ -871,19 +871,19 @@ namespace Arction.Wpf.Charting
         }
         internal bool dmwsk(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.Wireframe;
         }
         internal bool dmwsl(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframeSourcePointColored;
         }
         internal bool dmwsm(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByY;
         }
         internal bool dmwsn(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByValue;
         }
         internal void dmwsq(bool p0)
         {

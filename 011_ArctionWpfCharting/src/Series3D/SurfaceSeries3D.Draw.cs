@@ -59,6 +59,37 @@ namespace Arction.Wpf.Charting.Series3D
             get { return m_axisY; }
         }
 
+        /// <summary>The surface's wireframe as the chart's 3D drawing chooses its path (grid and mesh: their wireframe
+        /// type; waterfall: its wireframe style, the face-and-edge style drawn as a plain wireframe).</summary>
+        internal SurfaceWireframeType3D WireframeType3D
+        {
+            get
+            {
+                SurfaceGridSeries3D grid = this as SurfaceGridSeries3D;
+                if (grid != null)
+                    return grid.m_wireframeType;
+                SurfaceMeshSeries3D mesh = this as SurfaceMeshSeries3D;
+                if (mesh != null)
+                    return mesh.m_wireframeType;
+                WaterfallSeries3D waterfall = this as WaterfallSeries3D;
+                if (waterfall == null)
+                    return SurfaceWireframeType3D.None;
+                switch (waterfall.m_wireframeStyle)
+                {
+                    case WaterfallWireframeType.None:
+                        return SurfaceWireframeType3D.None;
+                    case WaterfallWireframeType.WireframePalettedByY:
+                        return SurfaceWireframeType3D.WireframePalettedByY;
+                    case WaterfallWireframeType.WireframePalettedByValue:
+                        return SurfaceWireframeType3D.WireframePalettedByValue;
+                    case WaterfallWireframeType.WireframeSourcePointColored:
+                        return SurfaceWireframeType3D.WireframeSourcePointColored;
+                    default:
+                        return SurfaceWireframeType3D.Wireframe;
+                }
+            }
+        }
+
         /// <summary>Thick wireframe lines are drawn with the line shader (the caller tests the width; any wireframe
         /// line style takes it).</summary>
         internal bool XFC()
