@@ -1,4 +1,5 @@
-// Written from its callers (the round legend boxes' and others' colour properties): the WPF colour of a GDI+ colour.
+// Written from its callers (the round legend boxes', polar series', map layers' colour properties and the map
+// background's image): colour and image conversions under those callers' names.
 namespace Arction.Wpf.Charting
 {
     public static partial class ConversionRoutines
@@ -6,6 +7,27 @@ namespace Arction.Wpf.Charting
         internal static System.Windows.Media.Color ToWpfColor(System.Drawing.Color color)
         {
             return ToWPFColor(color);
+        }
+
+        internal static System.Drawing.Color ConvertFromColorToColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Drawing.Color ConvColorTypeToSysDrawColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        /// <summary>The WPF image of a GDI+ image (H) and back (I).</summary>
+        internal static System.Windows.Media.Imaging.BitmapFrame H(System.Drawing.Image image)
+        {
+            return ToWPFImage(image);
+        }
+
+        internal static System.Drawing.Image I(System.Windows.Media.Imaging.BitmapFrame frame)
+        {
+            return ToWinFormsImage(frame);
         }
     }
 }

@@ -47,9 +47,9 @@ namespace Arction.Wpf.Charting.Views.ViewRound
   /// Sets owner for this and all subnodes.
   /// </summary>
   [Description("Set subnode owners.")]
-  internal override bool SetOwner(IChartNode A)
+  internal override bool TDC(INodeOwner A)
   {
-   bool B = base.SetOwner(A);
+   bool B = base.TDC(A);
    return B;
   }
   #endregion
