@@ -145,6 +145,12 @@ namespace Arction.Wpf.Charting
             DeserNotify(this);
         }
 
+        // Written from its caller above: tells the owner that the node's values changed.
+        private static void DeserNotify(ChartNode node)
+        {
+            node.SendDataChangingMessage(node, node, 0, "");
+        }
+
         #region Overrides
 
         public override string ToString()

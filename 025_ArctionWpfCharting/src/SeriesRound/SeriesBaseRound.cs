@@ -119,10 +119,6 @@ namespace Arction.Wpf.Charting.SeriesRound
         }
 
         /// <summary>
-        /// Coloring of the series: by its line style, or from its palette.
-        /// </summary>
-        [Description("Coloring of the series: by its line style, or from its palette.")]
-        /// <summary>
         /// Palette of the series' colouring by value, amplitude or angle.
         /// </summary>
         [Description("Value range palette.")]
