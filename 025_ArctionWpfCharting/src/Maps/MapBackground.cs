@@ -188,7 +188,7 @@ namespace Arction.Wpf.Charting.Maps
 		}
 
 
-        internal override bool TDC(A.A target)
+        internal override bool TDC(INodeOwner target)
         {
             bool result = base.TDC(target);
             // The first call without an owner takes it from F and always reports true.

@@ -31,6 +31,12 @@ namespace Arction.Wpf.Charting.Maps
             get { return m_imageBothFlips; }
         }
 
+        /// <summary>The background's data changed (a new image): the owner is told.</summary>
+        internal void YDC(uint flags, string param)
+        {
+            SendDataChangingMessage(this, this, flags, param ?? "");
+        }
+
         internal void GOD()
         {
             PrepareVerticalFlip();

@@ -42,7 +42,7 @@ namespace Arction.Wpf.Charting.SeriesSmith
         /// The point nearest to the screen point target (for the data cursor): real (X) and imaginary (Y) part, and
         /// its index (Z); the position is NaN when the series has no point on the axis.
         /// </summary>
-        PointDouble3D IDataCursor<PointDouble3D>.GetNearestDataPoint(RD.PointFloat target, DataCursor.DataCursor cursor, out RD.PointFloat position, out float distance)
+        PointDouble3D IDataCursor<PointDouble3D>.GetNearestDataPoint(RD.PointFloat target, object cursor, out RD.PointFloat position, out float distance)
         {
             position = new RD.PointFloat(float.NaN, float.NaN);
             distance = float.MaxValue;

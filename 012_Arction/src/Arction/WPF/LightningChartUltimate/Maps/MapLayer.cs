@@ -12,7 +12,7 @@ namespace Arction.Wpf.Charting.Maps
 	[Serializable]
 	[DescriptionAttribute("Layer.")]
 	[TypeConverterAttribute(typeof(GeneralTypeConverter))]
-	public class MapLayer : ChartNode
+	public partial class MapLayer : ChartNode
 	{
 		/// <summary>
 		/// Layer type.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Security;
 using System.Windows;
 using System.Windows.Controls;
-
+using Arction.RenderingDefinitions;
 using System.IO;
 using System.Drawing;
 
