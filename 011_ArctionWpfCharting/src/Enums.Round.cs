@@ -30,3 +30,13 @@ namespace Arction.Wpf.Charting
         Layout = 1
     }
 }
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>What a map option's change asks of the chart (flags of the change notice): 1 = new data, lay out again.</summary>
+    [System.Flags]
+    internal enum InvalidateFlags : uint
+    {
+        UpdateData = 1
+    }
+}

@@ -195,6 +195,11 @@ namespace Arction.Wpf.Charting.Maps {
         /// brings it back to zero redraws. With no chart found, the change is neither relayed nor
         /// drawn.
         /// </summary>
+        // Written from its caller below: the chart the options belong to.
+        private static LightningChart GetLightningChartBase(object node) {
+            return ChartNode.GetLightningChartUltimate(node);
+        }
+
         internal void OptionsChanged(uint flags) {
             var chart = GetLightningChartBase(this);
             if (chart != null) {
