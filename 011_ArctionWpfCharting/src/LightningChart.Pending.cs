@@ -147,13 +147,13 @@ namespace Arction.Wpf.Charting
         {
             return default(A.QC);
         }
-        internal object CreateStencilClearingData(Band p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(Band p0, double p1, double p2, float p3, float p4)
         {
-            return default(object);
+            return null;
         }
-        internal object CreateStencilDrawData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilDrawData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
         {
-            return default(object);
+            return null;
         }
         internal void DAD()
         {
@@ -222,9 +222,6 @@ namespace Arction.Wpf.Charting
         internal void DrawEndPointLabel(object p0, object p1, object p2, object p3, object p4, int p5, PointFloat[] p6, PointFloat[] p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisX p10, Titles.AxisXTitle p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
         {
         }
-        internal void DrawFill(object p0, Fill p1, bool p2, System.Drawing.Rectangle p3)
-        {
-        }
         internal void DrawHeatRangeParticles(bool p0)
         {
         }
@@ -288,10 +285,6 @@ namespace Arction.Wpf.Charting
         internal void Get3DLightsRendering(View3D p0)
         {
         }
-        internal System.Drawing.Rectangle GetAxisRenderArea(AxisX p0)
-        {
-            return default(System.Drawing.Rectangle);
-        }
         internal PointFloat[] GetAxisYLinePosition(MemberChartEventMarker p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
         {
             p3 = default(float);
@@ -314,17 +307,9 @@ namespace Arction.Wpf.Charting
             p5 = default(int[]);
             return default(Arction.RenderingDefinitions.PointFloat[]);
         }
-        internal object GetGeneratedColors(ThemeBasics p0, object p1, Arction.RenderingDefinitions.ColorRD p2)
-        {
-            return default(object);
-        }
         internal Arction.RenderingDefinitions.PointFloat GetPositionCoordinatesForTitle(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
         {
             return default(Arction.RenderingDefinitions.PointFloat);
-        }
-        internal object GetPresetColors(ThemeBasics p0, object p1)
-        {
-            return default(object);
         }
         internal SharpDX.Vector3[] GetSeriesBoundingBoxMouseMoveVertices()
         {
@@ -431,9 +416,9 @@ namespace Arction.Wpf.Charting
         internal void NBD(Series3D.SurfaceSeries3DBase p0)
         {
         }
-        internal PointFloat[] NFD(PointFloat[] p0, float p1, float p2)
+        internal Arction.RenderingDefinitions.PointFloat[] NFD(Arction.RenderingDefinitions.PointFloat[] p0, float p1, float p2)
         {
-            return default(PointFloat[]);
+            return null;
         }
         internal void NKD(bool p0, bool p1)
         {
@@ -461,9 +446,9 @@ namespace Arction.Wpf.Charting
         internal void OnRenderTargetChanged()
         {
         }
-        internal object PIMakeClearData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData PIMakeClearData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
         {
-            return default(object);
+            return null;
         }
         internal int PZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2, double p3, double p4)
         {
@@ -476,15 +461,8 @@ namespace Arction.Wpf.Charting
         internal void PrepareSeriesRendering()
         {
         }
-        internal void PrepareViewXY()
-        {
-        }
         internal void PrintTrace7(string p0)
         {
-        }
-        internal bool ProceedWithEqualLayout()
-        {
-            return default(bool);
         }
         internal void QCD()
         {
@@ -498,9 +476,6 @@ namespace Arction.Wpf.Charting
         internal void RealizeAxisXMarginRightForLegendBox()
         {
         }
-        internal void RecalculateView()
-        {
-        }
         internal void RegLegendBox(int p0)
         {
         }
@@ -511,9 +486,6 @@ namespace Arction.Wpf.Charting
         {
         }
         internal void RenderAmbientLight(System.Collections.Generic.List<Series3D.BarSeries3D> p0)
-        {
-        }
-        internal void RenderAxes(bool p0, bool p1)
         {
         }
         internal void RenderAxisY(AxisX p0, int p1, int p2, float p3, int p4, int p5, double p6, double p7, bool p8, bool p9, bool p10, bool p11, bool p12, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p13, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15, AxisRange p16)
@@ -540,12 +512,6 @@ namespace Arction.Wpf.Charting
         internal void RenderForPrint()
         {
         }
-        internal void RenderGraphBackground()
-        {
-        }
-        internal void RenderGrids(int p0)
-        {
-        }
         internal void RenderHeatRangeSurface()
         {
         }
@@ -556,15 +522,6 @@ namespace Arction.Wpf.Charting
         {
             p14 = default(bool);
         }
-        internal void RenderMapFloor()
-        {
-        }
-        internal void RenderStaticXGridMajor(AxisX p0)
-        {
-        }
-        internal void RenderStaticXGridMinor(AxisX p0)
-        {
-        }
         internal void RenderTriggeringAxesItems()
         {
         }
@@ -572,9 +529,6 @@ namespace Arction.Wpf.Charting
         {
         }
         internal void RendererCleanupAfterRemoteDesktopSession()
-        {
-        }
-        internal void ResetCalculatedValues()
         {
         }
         internal void RestoreSize(int p0, int p1, System.Windows.Thickness p2)
@@ -608,9 +562,6 @@ namespace Arction.Wpf.Charting
         {
         }
         internal void SetUpSplit()
-        {
-        }
-        internal void SetXYFill(object p0, Fill p1, bool p2, System.Drawing.Rectangle p3)
         {
         }
         internal void SetZWriteEnable(bool p0)
@@ -667,15 +618,12 @@ namespace Arction.Wpf.Charting
         internal void UpdateSurfaceSeriesRenderState(bool p0)
         {
         }
-        internal void UpdateViewLayout()
-        {
-        }
         internal void VCD()
         {
         }
-        internal object VDD(BarSeries p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData VDD(BarSeries p0, double p1, double p2, float p3, float p4)
         {
-            return default(object);
+            return null;
         }
         internal void VVC(Views.ViewRound.LegendBoxRound p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref object p21)
         {
@@ -703,16 +651,17 @@ namespace Arction.Wpf.Charting
         internal void WYC()
         {
         }
-        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WorldLights3D(View3D p0)
-        {
-            return default(System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D>);
-        }
         internal void WpfDraw3DDataCursorsOutsideContainer(object p0, PointFloat p1, bool p2)
         {
         }
-        internal object WpfGetLights(View3D p0)
+        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
         {
-            return default(object);
+            return null;
+        }
+
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
+        {
+            return CreateLights(p0);
         }
         internal void WpfPrepare3DRendering()
         {
@@ -784,9 +733,9 @@ namespace Arction.Wpf.Charting
         internal void _DesignerMode()
         {
         }
-        internal object _GetMaskLow(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData _GetMaskLow(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
         {
-            return default(object);
+            return null;
         }
         internal void _InfoArea_CreateLabel()
         {
@@ -1001,9 +950,9 @@ namespace Arction.Wpf.Charting
         {
             return default(object);
         }
-        internal PointFloat[] dmwwj(PointFloat[] p0, float p1, float p2)
+        internal Arction.RenderingDefinitions.PointFloat[] dmwwj(Arction.RenderingDefinitions.PointFloat[] p0, float p1, float p2)
         {
-            return default(PointFloat[]);
+            return null;
         }
         internal int dmwwk(AxisY p0, double p1, double p2, string p3, string p4, double[] p5, int p6, object p7, LightningChart.mvkdn p8, float p9, ref int p10, ref int p11)
         {
@@ -1091,19 +1040,7 @@ namespace Arction.Wpf.Charting
         internal void dmxdg(LegendBoxXY p0, SeriesBaseXY p1, string p2, Arction.RenderingDefinitions.ColorRD p3, object p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
         }
-        internal void drawGridBands(int p0)
-        {
-        }
         internal void drawSpecialImages(double p0, double p1, HighLowSeriesBase p2, int p3, int p4)
-        {
-        }
-        internal void drawStaticDisplacedXGridNow(AxisX p0)
-        {
-        }
-        internal void drawStaticGrids(bool p0, bool p1)
-        {
-        }
-        internal void drawStaticSeriesDisplacedXGridNow(AxisX p0)
         {
         }
         internal void finishMapRendering()
@@ -1141,28 +1078,10 @@ namespace Arction.Wpf.Charting
         internal void prepareChartAreaBorderColorRectangles()
         {
         }
-        internal void prepareMapMemory()
-        {
-        }
         internal void prepareScrollingDataContainers()
         {
         }
-        internal void renderMapAll()
-        {
-        }
-        internal void renderMapLayers()
-        {
-        }
         internal void renderMapWithIntensitySeries(bool p0)
-        {
-        }
-        internal void renderXY_Border()
-        {
-        }
-        internal void renderXY_ExtraClippingAreaForBorder()
-        {
-        }
-        internal void renderXY_XYAreaLayout(bool p0)
         {
         }
         internal Arction.RenderingDefinitions.PointFloat[] reverseMajorLineCoordinates(object p0, float p1, float p2)

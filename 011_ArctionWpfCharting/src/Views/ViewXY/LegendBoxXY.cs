@@ -9,7 +9,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
     /// Legend box of the XY view: lists the series titles, and the intensity series' value scales.
     /// </summary>
     [Description("Legend box of the XY view.")]
-    public class LegendBoxXY : LegendBoxBase
+    public partial class LegendBoxXY : LegendBoxBase
     {
         /// <summary>
         /// Scale settings of the intensity series' palettes shown in the box.
@@ -62,6 +62,13 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             m_bMouseOverSeries = highlight;
             m_mouseSeriesOwner = highlight ? series : null;
         }
+
+        /// <summary>
+        /// Layout of the box made by the last layout pass (011's drawing: cjkpo and vigmd; 025's: TBC).
+        /// </summary>
+        internal fxplq cjkpo = new fxplq();
+        internal nhvds vigmd;
+        internal OH TBC;
 
         /// <summary>
         /// Ranges of positions the layout tests with (positions in the top margin, and in the bottom margin).

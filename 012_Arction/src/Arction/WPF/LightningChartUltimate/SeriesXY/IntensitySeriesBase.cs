@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 {
     [Serializable]
     [Description("Intensity series base.")]
-    public class IntensitySeriesBase : SeriesBaseXY
+    public partial class IntensitySeriesBase : SeriesBaseXY
     {
 
         #region Definitions
@@ -1029,6 +1029,15 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             m_title = new Titles.SeriesTitle(this);
             SetCurrentValue(TitleProperty, m_title);
+        }
+
+        /// <summary>
+        /// The default palette of a series made for a view (none without one: the grid and mesh series' name).
+        /// </summary>
+        internal void ConfigureDefaultPalette(Views.ViewXY.ViewXY owner)
+        {
+            if (owner != null)
+                CreateDefaultPalette();
         }
 
         /// <summary>
