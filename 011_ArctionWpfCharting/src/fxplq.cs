@@ -40,8 +40,5 @@ namespace Arction.Wpf.Charting
         internal bool esaqo;
         internal bool esaqp;
         internal bool esaqr;
-        /// <summary>The series listed (esaqa) and the intensity scales shown (esaqb).</summary>
-        internal System.Collections.IList esaqa;
-        internal System.Collections.Generic.List<object> esaqb;
     }
 }

@@ -164,13 +164,6 @@ namespace Arction.Wpf.Charting
             }
         }
 
-        /// <summary>The bar's value (the legend drawing's name).</summary>
-        internal ulong Value
-        {
-            get { return m_ulValue; }
-            set { m_ulValue = value; }
-        }
-
         /// <summary>The bar's orientation, by its class.</summary>
         internal Orientation m_orientation
         {

@@ -35,9 +35,6 @@ namespace Arction.Wpf.Charting.Views
         /// <summary>Whether the user may size the box with the mouse.</summary>
         internal bool m_bAllowMouseResize = true;
 
-        /// <summary>Border width (pixels) of an entry's check box.</summary>
-        internal int LTB = 1;
-
         /// <summary>Background style of the check boxes (the renderer facade's default when null).</summary>
         internal object m_backStyleCheckBox;
 
@@ -53,12 +50,7 @@ namespace Arction.Wpf.Charting.Views
         /// <summary>Border and shadow geometry of the drawn box.</summary>
         internal RectangleRD cjknn;
 
-        /// <summary>Series icon width (025's NTB, 011's vigke).</summary>
-        internal int NTB
-        {
-            get { return m_iIconWidth; }
-        }
-
+        /// <summary>Series icon width (011's vigke; 025's NTB is in LegendBoxBase.Names.cs).</summary>
         internal int vigke
         {
             get { return m_iIconWidth; }
@@ -281,16 +273,6 @@ namespace Arction.Wpf.Charting.Views
             get { return m_colorHighlightSeriesTitle; }
         }
 
-        internal ColorRD cjkni
-        {
-            get { return m_colorCheckBox; }
-        }
-
-        internal ColorRD cjknj
-        {
-            get { return m_colorCheckMark; }
-        }
-
         internal ColorRD cjknl
         {
             get { return m_colorSeriesValue; }
@@ -301,21 +283,10 @@ namespace Arction.Wpf.Charting.Views
             get { return m_colorSeriesValue; }
         }
 
-        internal int cjkno
-        {
-            get { return LTB; }
-        }
-
         /// <summary>Category title colour (the kinds with categories have their own).</summary>
         internal virtual ColorRD cjkpn
         {
             get { return m_colorSeriesTitle; }
-        }
-
-        /// <summary>Size (pixels) of a series icon as the drawing takes it.</summary>
-        internal int cjknp
-        {
-            get { return m_iIconWidth; }
         }
 
         internal int cjknq
@@ -394,13 +365,5 @@ namespace Arction.Wpf.Charting.Views
             SDC(sender, item, flags, propertyName);
         }
 
-        // Theme colours as shown to the user; the theme code sets them with the drawing's colours.
-        internal MediaColor m_colorBorderUI;
-        internal MediaColor m_colorCategoryUI;
-        internal MediaColor m_colorSeriesTitleUI;
-        internal MediaColor m_colorSeriesValueUI;
-        internal MediaColor m_colorUnitsUI;
-        internal MediaColor m_colorCheckBoxUI;
-        internal MediaColor m_colorCheckMarkUI;
     }
 }

@@ -1967,14 +1967,8 @@ namespace Arction.Wpf.Charting.Views
 
         /// <summary>
         /// A series kind found in the box when it is categorised by series type: its category title (text) is
-        /// counted once (025's legend layout: FZD; 011's: pckfl).
+        /// counted once (011's legend layout).
         /// </summary>
-        internal static void FZD(LightningChart.BD measureText, string text, OH layout, ref bool kindPresent, ref int itemCount)
-        {
-            kindPresent = true;
-            itemCount++;
-        }
-
         internal static void pckfl(System.Delegate measureText, string text, nhvds layout, ref bool kindPresent, ref int itemCount)
         {
             kindPresent = true;

@@ -64,11 +64,9 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         }
 
         /// <summary>
-        /// Layout of the box made by the last layout pass (011's drawing: cjkpo and vigmd; 025's: TBC).
+        /// Layout of the box made by 011's layout pass (nhven, not built).
         /// </summary>
-        internal fxplq cjkpo = new fxplq();
         internal nhvds vigmd;
-        internal OH TBC;
 
         /// <summary>
         /// Ranges of positions the layout tests with (positions in the top margin, and in the bottom margin).

@@ -640,7 +640,7 @@ namespace Arction.Wpf.Charting {
 	///</summary>
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
-	public partial class MouseObject : ChartNode
+	public class MouseObject : ChartNode
 	{
 		/// <summary>
 		///Some containing Mouse Object to pass upwards from top most chart component..
