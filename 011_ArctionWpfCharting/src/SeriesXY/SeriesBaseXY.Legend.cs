@@ -7,5 +7,10 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             return VOB(out legendBoxText);
         }
+
+        internal bool ybndz(out string legendBoxText)
+        {
+            return VOB(out legendBoxText);
+        }
     }
 }

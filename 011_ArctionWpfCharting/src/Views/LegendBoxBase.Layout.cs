@@ -47,6 +47,22 @@ namespace Arction.Wpf.Charting.Views
         internal bool vighz;
         internal bool vigia;
 
+        /// <summary>The box's corner as last placed (011's layout's name).</summary>
+        internal System.Drawing.Point vigkc
+        {
+            get { return m_borderRect.Location; }
+        }
+
+        /// <summary>Makes the box's fonts ready for measuring before a layout pass (011's layout).</summary>
+        internal void yxkbj(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
+        {
+            foreach (WpfFont font in new[] { m_fontSeriesTitle, m_fontValueText, m_fontUnitsText })
+            {
+                if (font != null && font.m_fontWinforms == null)
+                    font.CalculateWinformsFont();
+            }
+        }
+
         /// <summary>Border and shadow geometry of the drawn box.</summary>
         internal RectangleRD cjknn;
 

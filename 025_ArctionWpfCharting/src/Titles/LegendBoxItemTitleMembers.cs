@@ -16,6 +16,11 @@ namespace Arction.Wpf.Charting.Titles
             get { return m_titleItem; }
         }
 
+        internal BorderedFilledTitle vigvu
+        {
+            get { return m_titleItem; }
+        }
+
         internal ColorRD cjkkl
         {
             get { return m_color; }

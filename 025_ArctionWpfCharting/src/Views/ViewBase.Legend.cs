@@ -52,5 +52,10 @@ namespace Arction.Wpf.Charting.Views
         internal void GZD(int width, int height, LegendBoxBase box)
         {
         }
+
+        internal void pckfm(int width, int height, LegendBoxBase box)
+        {
+            GZD(width, height, box);
+        }
     }
 }

@@ -422,6 +422,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal List<PersistentSeriesRenderingLayerBase> vigog
         {
             get { return m_listPersistentRenderingLayers; }
+            set { m_listPersistentRenderingLayers = value; }
         }
 
         internal List<PersistentSeriesRenderingLayerBase> cjkrr

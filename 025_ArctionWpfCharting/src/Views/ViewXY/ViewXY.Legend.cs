@@ -1,4 +1,5 @@
-// Written from its callers (025's XY legend layout): the series and the intensity series a legend box shows.
+// Written from its callers (025's and 011's XY legend layouts): the series and the intensity series a legend box
+// shows, and the layouts' other names of the view's state.
 using System.Collections.Generic;
 using Arction.Wpf.Charting.SeriesXY;
 
@@ -14,6 +15,28 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal IList<SeriesBaseXY> BLE(int legendBoxIndex)
         {
             return GetSeriesInLegendBox(legendBoxIndex);
+        }
+
+        // 011's layout's names: the same lists (jeuay, jeuaz), the persistent layers (vigog), the chart (viggx) and the
+        // view's re-layout after a box changed size (pckfr).
+        internal IList<IntensitySeriesBase> jeuay(int legendBoxIndex)
+        {
+            return ALE(legendBoxIndex);
+        }
+
+        internal IList<SeriesBaseXY> jeuaz(int legendBoxIndex)
+        {
+            return BLE(legendBoxIndex);
+        }
+
+        internal IChartNode viggx
+        {
+            get { return F; }
+        }
+
+        internal void pckfr()
+        {
+            AHC();
         }
     }
 }
