@@ -11,6 +11,12 @@ namespace Arction.Wpf.Charting.SeriesPolar
 {
     public abstract partial class SeriesBasePolar
     {
+        /// <summary>The series' mouse state (011's drawing's name).</summary>
+        internal ObjectMouseState cjkkx
+        {
+            get { return m_mouseState; }
+        }
+
         /// <summary>The polar axis the series is drawn on (012's name).</summary>
         [NonSerialized]
         internal AxisPolar KB;

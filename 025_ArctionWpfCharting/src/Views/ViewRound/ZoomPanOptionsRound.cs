@@ -105,6 +105,37 @@ namespace Arction.Wpf.Charting.Views.ViewRound
   }
   #endregion
 
+  #region WheelZooming, DeviceTertiaryButtonAction
+  // Written from their caller (the half-donut control sets them): the newer names of mouse wheel zooming and of
+  // the middle button's action.
+  [Description("Mouse wheel zooming")]
+  [DefaultValue(true)]
+  public bool WheelZooming
+  {
+   get
+   {
+    return m_mouseWheelZooming;
+   }
+   set
+   {
+    m_mouseWheelZooming = value;
+   }
+  }
+
+  [Description("Action of the tertiary button of the pointing device.")]
+  public UserInteractiveDeviceButtonAction DeviceTertiaryButtonAction
+  {
+   get
+   {
+    return (UserInteractiveDeviceButtonAction)m_mouseButtonActionMiddle;
+   }
+   set
+   {
+    m_mouseButtonActionMiddle = (MouseButtonAction)value;
+   }
+  }
+  #endregion
+
   #region RightToLeftZoomAction
   [Description("Right-to-left zoom action.")]
   [DefaultValue(RightToLeftZoomActionRound.ZoomToLabelsArea)]
