@@ -595,7 +595,7 @@ namespace Arction.Wpf.Charting
         internal void UUC()
         {
         }
-        internal void UVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref object p21)
+        internal void UVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
             p13 = default(int);
             p14 = default(int);
@@ -625,7 +625,7 @@ namespace Arction.Wpf.Charting
         {
             return null;
         }
-        internal void VVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref object p21)
+        internal void VVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
             p13 = default(int);
             p14 = default(int);
@@ -775,7 +775,7 @@ namespace Arction.Wpf.Charting
         internal void dmwjs()
         {
         }
-        internal void dmwjw(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.SizeFloat p21)
+        internal void dmwjw(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
             p13 = default(int);
             p14 = default(int);
@@ -786,7 +786,7 @@ namespace Arction.Wpf.Charting
             p19 = default(int);
             p20 = default(int);
         }
-        internal void dmwjx(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, int p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.SizeFloat p21)
+        internal void dmwjx(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
             p13 = default(int);
             p14 = default(int);
@@ -803,7 +803,7 @@ namespace Arction.Wpf.Charting
         internal void dmwjz(int p0, int p1, int p2, int p3, IntensitySeriesBase p4, object p5, bool p6, bool p7, object p8, object p9, object p10, Titles.SeriesTitle p11, ValueRangePalette p12, string p13, int p14, object p15, ref object p16, ref object p17, ref object p18, System.Collections.Generic.List<fxplb> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.LegendBoxBase p21)
         {
         }
-        internal void dmwkj(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, object p11, System.Collections.Generic.List<fxplb> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        internal void dmwkj(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, Arction.RenderingDefinitions.SharedFont p10, Arction.RenderingDefinitions.ColorRD p11, System.Collections.Generic.List<fxplb> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
             p14 = default(bool);
         }
