@@ -797,13 +797,13 @@ namespace Arction.Wpf.Charting
             p19 = default(int);
             p20 = default(int);
         }
-        internal void dmwjy(int p0, int p1, IntensitySeriesBase p2, object p3, object p4, bool p5, int p6, int p7, bool p8, bool p9, object p10, object p11, object p12, Titles.SeriesTitle p13, ValueRangePalette p14, string p15, int p16, object p17, ref object p18, ref object p19, ref object p20, System.Collections.Generic.List<fxplb> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.LegendBoxBase p23)
+        internal void dmwjy(int p0, int p1, object p2, object p3, object p4, bool p5, int p6, int p7, bool p8, bool p9, object p10, object p11, object p12, Titles.BorderedFilledTitle p13, ValueRangePalette p14, string p15, int p16, object p17, ref Arction.RenderingDefinitions.PointInt p18, ref Arction.RenderingDefinitions.PointInt p19, ref Arction.RenderingDefinitions.PointInt p20, System.Collections.Generic.List<fxplb> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.LegendBoxBase p23)
         {
         }
-        internal void dmwjz(int p0, int p1, int p2, int p3, IntensitySeriesBase p4, object p5, bool p6, bool p7, object p8, object p9, object p10, Titles.SeriesTitle p11, ValueRangePalette p12, string p13, int p14, object p15, ref object p16, ref object p17, ref object p18, System.Collections.Generic.List<fxplb> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.LegendBoxBase p21)
+        internal void dmwjz(int p0, int p1, int p2, int p3, object p4, object p5, bool p6, bool p7, object p8, object p9, object p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, object p15, ref Arction.RenderingDefinitions.PointInt p16, ref Arction.RenderingDefinitions.PointInt p17, ref Arction.RenderingDefinitions.PointInt p18, System.Collections.Generic.List<fxplb> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.LegendBoxBase p21)
         {
         }
-        internal void dmwkj(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, Arction.RenderingDefinitions.SharedFont p10, Arction.RenderingDefinitions.ColorRD p11, System.Collections.Generic.List<fxplb> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        internal void dmwkj(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, Arction.RenderingDefinitions.SharedFont p10, object p11, System.Collections.Generic.List<fxplb> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
             p14 = default(bool);
         }
@@ -919,7 +919,7 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.BatchTextDrawItem);
         }
-        internal void dmwtl(Views.ViewRound.LegendBoxRound p0, object p1, string p2, Arction.RenderingDefinitions.ColorRD p3, int p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        internal void dmwtl(Views.ViewRound.LegendBoxRound p0, object p1, string p2, Arction.RenderingDefinitions.ColorRD p3, Arction.RenderingDefinitions.SharedFont p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
         }
         internal void dmwtm(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)

@@ -7,7 +7,7 @@ namespace Arction.Wpf.Charting
         internal bool esaqt;
         internal bool esaqu;
         internal bool esaqv;
-        internal int esaqw;
-        internal int esaqq;
+        internal bool esaqw;
+        internal bool esaqq;
     }
 }

@@ -6,7 +6,7 @@ namespace Arction.Wpf.Charting
         internal bool esaqs;
         internal bool esaqx;
         internal bool esaqy;
-        internal int esaqz;
-        internal int esara;
+        internal bool esaqz;
+        internal bool esara;
     }
 }
