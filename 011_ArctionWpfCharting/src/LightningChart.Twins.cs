@@ -1476,7 +1476,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwlt.</summary>
-        internal void dmwtn(global::Arction.Wpf.Charting.Annotations.AnnotationBase annotation, global::System.Collections.Generic.List<global::Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
+        internal void dmwtn(global::Arction.Wpf.Charting.Annotations.AnnotationBase annotation, ref global::System.Collections.Generic.List<global::Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
         {
             dmwlt(annotation, textItems);
         }
