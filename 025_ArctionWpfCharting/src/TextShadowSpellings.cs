@@ -1,4 +1,7 @@
-// Written from its callers (012's polar series links its title's shadow to the title under 012's name of the owner).
+// Written from its callers (the drawings of titles, labels and markers, in 011, 025 and 012, give the shadow of a text
+// item many names): the shadow items of a text item (Process_TextShadow), and the shadow colours as the engine takes them.
+using Arction.RenderingDefinitions;
+
 namespace Arction.Wpf.Charting
 {
     public partial class TextShadow
@@ -9,5 +12,6 @@ namespace Arction.Wpf.Charting
             get { return Owner; }
             set { SetOwner(value as global::A.A); }
         }
+
     }
 }
