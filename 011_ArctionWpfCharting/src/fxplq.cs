@@ -1,6 +1,8 @@
 global using NeticMethodOptimizer = Arction.Wpf.Charting.fxplq;
 
-// Written from its callers (011's legend box drawing; 011 also names it NeticMethodOptimizer: the layout of a legend box: its place and size, row and column counts, cell sizes, the largest check box, band and text, and what it shows).
+// Written from its callers (011's legend box drawing; 011 also names it NeticMethodOptimizer: the layout of a legend box: its place and size, row and column counts, cell sizes, the largest check box, band and text, and what it shows). The
+// fonts (esapr, esaps) and the scale's title, scale and units places (esapv, esapw, esapx) are typed by the drawing
+// steps they are handed to (dmxcv, dmxcu).
 namespace Arction.Wpf.Charting
 {
     internal partial class fxplq
@@ -18,11 +20,11 @@ namespace Arction.Wpf.Charting
         internal int esapg;
         internal int esaph;
         internal int esapi;
-        internal int esapr;
-        internal int esaps;
-        internal Arction.RenderingDefinitions.SizeFloat esapv;
-        internal Arction.RenderingDefinitions.SizeFloat esapw;
-        internal Arction.RenderingDefinitions.SizeFloat esapx;
+        internal Arction.RenderingDefinitions.SharedFont esapr;
+        internal Arction.RenderingDefinitions.SharedFont esaps;
+        internal Arction.RenderingDefinitions.PointInt esapv;
+        internal Arction.RenderingDefinitions.PointInt esapw;
+        internal Arction.RenderingDefinitions.PointInt esapx;
         internal int esapy;
         internal int esapz;
         internal bool esaqc;
