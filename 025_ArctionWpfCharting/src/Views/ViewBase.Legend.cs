@@ -11,7 +11,7 @@ namespace Arction.Wpf.Charting.Views
         /// Measures a category title in the layout's category font into <paramref name="item"/>, counts it as an
         /// entry, and widens the layout's widest category title.
         /// </summary>
-        internal static void FZD(LightningChart.BD from, string title, OH layout, ref Rectangle item, ref int count)
+        internal static void FZD(LightningChart.BD from, string title, global::A.OH layout, ref Rectangle item, ref int count)
         {
             item = from != null && title != null ? from(title, layout.GB ?? layout.HB) : Rectangle.Empty;
             count++;
@@ -20,7 +20,7 @@ namespace Arction.Wpf.Charting.Views
         }
 
         /// <summary>Measures an entry's text into the layout: the widest entry and an entry's height.</summary>
-        internal static void EZD(LightningChart.BD from, LegendBoxBase box, OH layout, string text)
+        internal static void EZD(LightningChart.BD from, LegendBoxBase box, global::A.OH layout, string text)
         {
             Rectangle bounds = from != null && text != null ? from(text, layout.HB) : Rectangle.Empty;
             layout.CB = System.Math.Max(layout.CB, EntryWidth(box, bounds.Width));
