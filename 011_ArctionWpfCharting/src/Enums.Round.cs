@@ -29,3 +29,17 @@ namespace Arction.Wpf.Charting
         UpdateData = 1
     }
 }
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>The polar drawings' names of the polar series' colour style that uses no palette (LineStyle).</summary>
+    internal static class ColorStyleInLegendBox
+    {
+        internal const PolarColorStyle Solid = PolarColorStyle.LineStyle;
+    }
+
+    internal static class PolarColorBySeriesValueStyle
+    {
+        internal const PolarColorStyle DoesNotParticipate = PolarColorStyle.LineStyle;
+    }
+}
