@@ -17,6 +17,8 @@ namespace A
         internal Alignment H;
         internal double I;
         internal RectangleF J;
+        /// <summary>The object a map label cache entry was made for (the map clears it with the cache).</summary>
+        internal object K;
 
         internal HH(object owner, object item, string text, Arction.Wpf.Charting.PointFloat point, Font font, Color color, Alignment horizontal, Alignment vertical, double angle, ref RectangleF rectMeasured)
         {
