@@ -301,7 +301,7 @@ namespace Arction.Wpf.Charting
         /// Picks the contour-line colour for a series. It falls back to white when the type is not
         /// listed.
         /// </summary>
-        static Arction.RenderingDefinitions.ColorRD dmwku(object series, System.Collections.Generic.List<Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
+        Arction.RenderingDefinitions.ColorRD dmwku(object series, System.Collections.Generic.List<Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
         {
             Arction.RenderingDefinitions.ColorRD color1 = Arction.RenderingDefinitions.ColorRD.White;
             // The specific surface types are tested before SurfaceSeries3DBase. If they derive

@@ -414,7 +414,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwku.</summary>
-        internal static global::Arction.RenderingDefinitions.ColorRD GetSeriesColor(object series, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
+        internal global::Arction.RenderingDefinitions.ColorRD GetSeriesColor(object series, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
         {
             return dmwku(series, palette, paletteIndex);
         }
@@ -642,7 +642,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwku.</summary>
-        internal static global::Arction.RenderingDefinitions.ColorRD QWC(object series, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
+        internal global::Arction.RenderingDefinitions.ColorRD QWC(object series, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
         {
             return dmwku(series, palette, paletteIndex);
         }
@@ -858,7 +858,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of CreateSurfaceScaleFill.</summary>
-        internal static global::Arction.Wpf.Charting.Fill dmwrl(global::Arction.Wpf.Charting.SurfaceFillStyle style, global::Arction.Wpf.Charting.ValueRangePalette palette, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> paletteSteps, global::Arction.RenderingDefinitions.ColorRD toneColor, int stepIndex, bool isHorizontal, bool isZlegendbox)
+        internal global::Arction.Wpf.Charting.Fill dmwrl(global::Arction.Wpf.Charting.SurfaceFillStyle style, global::Arction.Wpf.Charting.ValueRangePalette palette, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> paletteSteps, global::Arction.RenderingDefinitions.ColorRD toneColor, int stepIndex, bool isHorizontal, bool isZlegendbox)
         {
             return CreateSurfaceScaleFill(style, palette, paletteSteps, toneColor, stepIndex, isHorizontal, isZlegendbox);
         }
