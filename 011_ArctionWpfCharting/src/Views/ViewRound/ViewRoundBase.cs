@@ -23,10 +23,20 @@ namespace Arction.Wpf.Charting.Views.ViewRound
     {
         internal ViewRoundBase()
         {
+            Construct();
         }
 
         internal ViewRoundBase(LightningChart owner)
             : base(owner)
+        {
+            Construct();
+        }
+
+        /// <summary>
+        /// The view's own construction steps, called by the constructors (the polar and Smith views make their default
+        /// axes and zoom centre in theirs).
+        /// </summary>
+        protected virtual void Construct()
         {
         }
 
