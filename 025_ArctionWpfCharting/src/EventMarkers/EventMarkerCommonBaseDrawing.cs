@@ -155,6 +155,143 @@ namespace Arction.Wpf.Charting.EventMarkers
             get { return m_axisX; }
         }
 
+        // The chart marker's place, as the three drawings keep it: whether it is kept in axis values (position by
+        // value; 025: simulate clipping; 011: user position set) and that place, and otherwise its screen place made of
+        // a base, the drag offset and the pan offset (025: static origin and mutable origin offset; 011: move offset,
+        // member delta and user position offset).
+        [System.NonSerialized]
+        internal bool m_bPositionByValue;
+
+        [System.NonSerialized]
+        internal PointDouble2D m_valuePosition;
+
+        [System.NonSerialized]
+        internal float m_fPositionX;
+
+        [System.NonSerialized]
+        internal float m_fPositionY;
+
+        [System.NonSerialized]
+        internal float m_fDragOffsetX;
+
+        [System.NonSerialized]
+        internal float m_fDragOffsetY;
+
+        [System.NonSerialized]
+        internal float m_fPanOffsetX;
+
+        [System.NonSerialized]
+        internal float m_fPanOffsetY;
+
+        /// <summary>025's size terms of the screen place (none).</summary>
+        [System.NonSerialized]
+        internal int m_iWidth;
+
+        [System.NonSerialized]
+        internal int m_iHeight;
+
+        internal bool m_bSimulateClipping
+        {
+            get { return m_bPositionByValue; }
+            set { m_bPositionByValue = value; }
+        }
+
+        internal bool m_bUserPositionSet
+        {
+            get { return m_bPositionByValue; }
+            set { m_bPositionByValue = value; }
+        }
+
+        internal PointDouble2D m_pntdblClipOriginInAxisValues
+        {
+            get { return m_valuePosition; }
+            set { m_valuePosition = value; }
+        }
+
+        internal PointDouble2D UserPositionOffsetValueXAxis
+        {
+            get { return m_valuePosition; }
+            set { m_valuePosition = value; }
+        }
+
+        internal int m_iStaticOriginX
+        {
+            get { return (int)m_fPositionX; }
+            set { m_fPositionX = value; }
+        }
+
+        internal int m_iStaticOriginY
+        {
+            get { return (int)m_fPositionY; }
+            set { m_fPositionY = value; }
+        }
+
+        internal int m_iMutableOriginOffsetX
+        {
+            get { return (int)m_fPanOffsetX; }
+            set { m_fPanOffsetX = value; }
+        }
+
+        internal int m_iMutableOriginOffsetY
+        {
+            get { return (int)m_fPanOffsetY; }
+            set { m_fPanOffsetY = value; }
+        }
+
+        internal float MoveOffsetX
+        {
+            get { return m_fPositionX; }
+            set { m_fPositionX = value; }
+        }
+
+        internal float MoveOffsetY
+        {
+            get { return m_fPositionY; }
+            set { m_fPositionY = value; }
+        }
+
+        internal float m_memberDeltaX
+        {
+            get { return m_fDragOffsetX; }
+            set { m_fDragOffsetX = value; }
+        }
+
+        internal float m_memberDeltaY
+        {
+            get { return m_fDragOffsetY; }
+            set { m_fDragOffsetY = value; }
+        }
+
+        internal float m_dUserPositionOffset
+        {
+            get { return m_fPanOffsetX; }
+            set { m_fPanOffsetX = value; }
+        }
+
+        internal float m_dUserPositionOffset2
+        {
+            get { return m_fPanOffsetY; }
+            set { m_fPanOffsetY = value; }
+        }
+
+        /// <summary>A marker bound to the X axis without one takes the view's first X axis (025: SetReferences;
+        /// 011: BindToDefaultXAxis, AssignDefaultXAxis).</summary>
+        internal void SetReferences(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
+        {
+            if (view != null && view.m_listXAxes != null && view.m_listXAxes.Count > 0)
+                m_axisX = view.m_listXAxes[0];
+        }
+
+        internal void BindToDefaultXAxis(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
+        {
+            SetReferences(view);
+        }
+
+        internal void AssignDefaultXAxis(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
+        {
+            SetReferences(view);
+        }
+
         /// <summary>Whether the marker is drawn highlighted: the mouse is over it and it highlights.</summary>
         public virtual bool IsHighlighted()
         {
