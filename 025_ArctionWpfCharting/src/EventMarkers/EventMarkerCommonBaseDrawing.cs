@@ -274,6 +274,60 @@ namespace Arction.Wpf.Charting.EventMarkers
             set { m_fPanOffsetY = value; }
         }
 
+        // The same place under ChartXY's letters: LB (kept in axis values), KB (that place), Q/T (screen base),
+        // U/V (drag offset), TM/UM (pan offset).
+        internal bool LB
+        {
+            get { return m_bPositionByValue; }
+            set { m_bPositionByValue = value; }
+        }
+
+        internal PointDouble2D KB
+        {
+            get { return m_valuePosition; }
+            set { m_valuePosition = value; }
+        }
+
+        internal float Q
+        {
+            get { return m_fPositionX; }
+            set { m_fPositionX = value; }
+        }
+
+        internal float T
+        {
+            get { return m_fPositionY; }
+            set { m_fPositionY = value; }
+        }
+
+        internal float U
+        {
+            get { return m_fDragOffsetX; }
+            set { m_fDragOffsetX = value; }
+        }
+
+        internal float V
+        {
+            get { return m_fDragOffsetY; }
+            set { m_fDragOffsetY = value; }
+        }
+
+        internal float TM
+        {
+            get { return m_fPanOffsetX; }
+            set { m_fPanOffsetX = value; }
+        }
+
+        internal float UM
+        {
+            get { return m_fPanOffsetY; }
+            set { m_fPanOffsetY = value; }
+        }
+
+        /// <summary>The engine's draw data of a chart marker as 011's resource release names it.</summary>
+        [System.NonSerialized]
+        internal DrawData cjkpu;
+
         /// <summary>A marker bound to the X axis without one takes the view's first X axis (025: SetReferences;
         /// 011: BindToDefaultXAxis, AssignDefaultXAxis).</summary>
         internal void SetReferences(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
