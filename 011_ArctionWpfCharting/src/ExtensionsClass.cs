@@ -709,25 +709,6 @@ namespace Arction.Wpf.Charting
             return data;
         }
 
-        /// <summary>The engine's shape data for an event marker's symbol (A.YH) in a shape, with its texture.</summary>
-        internal static PointShapeData ConstructPointShapeData(A.YH symbol, Shape shape, int textureId)
-        {
-            PointShapeData data = new PointShapeData(shape, symbol.A, symbol.C);
-            data.textureID = textureId;
-            data.antialiasing = symbol.V;
-            data.color1 = symbol.F.ToArgb();
-            data.color2 = symbol.H.ToArgb();
-            data.color3 = symbol.I.ToArgb();
-            data.gradientFillPoint = symbol.L;
-            data.gradientDirection = symbol.K;
-            data.borderWidth = symbol.M;
-            data.colorBorder = symbol.O.ToArgb();
-            data.angle = symbol.J;
-            data.colorBitmapTint = symbol.U.ToArgb();
-            data.bodyThickness = symbol.BB;
-            return data;
-        }
-
         /// <summary>The point style as the GDI renderer (fxpqq) reads it.</summary>
         internal static fxpma qiqwc(PointShapeStyle style)
         {
