@@ -923,7 +923,13 @@ namespace Arction.RenderingDefinitions
 		TopLeft = Near,
 		BottomLeft = Near,
 		left = Near,
-		right = Far
+		right = Far,
+		// The WPF chart's spellings that mean the same on both axes (it passes them as the horizontal and the
+		// vertical alignment alike).
+		Centre = Center,
+		Centered = Center,
+		MiddleCenter = Center,
+		NearNear = Near
 	};
 
 	/// <summary>
@@ -1558,7 +1564,10 @@ namespace Arction.RenderingDefinitions
 		VertexIndexDataCountWrong = 53,
 		WireFrame = Line3DGeometry,
 		// The spelling of 010's 3D axis ticks.
-		ArbitraryLine = LineListPrimitives
+		ArbitraryLine = LineListPrimitives,
+		// The chart's spellings of a list of line segments (grid and tick lines).
+		GridData = LineList,
+		LinearList = LineList
 	}
 
 	/// <summary>
@@ -2004,7 +2013,10 @@ namespace Arction.RenderingDefinitions
 		// Spellings of 010's series and axes (contour lines, round and flat joints).
 		Intersect = Miter,
 		MiterRound = Round,
-		Flat = None
+		Flat = None,
+		// The WPF chart's spellings.
+		MITER = Miter,
+		Radial = Round
 	}
 
 	/// <summary>
@@ -2159,7 +2171,9 @@ namespace Arction.RenderingDefinitions
 		TailFillColor = GradientColor3,
 		LineTop = GradientColor2,
 		LineBottom = GradientColor3,
-		LineLeft = Border
+		LineLeft = Border,
+		// The WPF chart's scroll bar buttons: one shape in its style's colours, no colours per point.
+		Single = None
 	}
 
 	/// <summary>

@@ -64,5 +64,22 @@ namespace Arction.Wpf.Charting.Axes
         internal RectangleRD cjlyo;
         internal RectangleRD cjlyn;
         internal float m_labelsLinesPerLabel;
+
+        /// <summary>Pixel to value (011's name of CoordToValue).</summary>
+        internal bool tgprj(float coordY, out double value)
+        {
+            return CoordToValue(coordY, out value);
+        }
+
+        /// <summary>First and last bar group on the axis under the X axis' measuring names.</summary>
+        internal global::A.KH m_barLayoutLeft
+        {
+            get { return m_barGroupA; }
+        }
+
+        internal global::A.KH m_barLayoutRight
+        {
+            get { return m_barGroupB; }
+        }
     }
 }

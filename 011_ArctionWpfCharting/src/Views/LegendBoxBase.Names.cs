@@ -1,5 +1,5 @@
 // Written from their callers (025's 3D legend boxes override them): placing the legend box and whether it groups its
-// entries into categories; the theme code keeps the colours shown to the user beside the drawing colours).
+// entries into categories.
 namespace Arction.Wpf.Charting.Views
 {
     public partial class LegendBoxBase

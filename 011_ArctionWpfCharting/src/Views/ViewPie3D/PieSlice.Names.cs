@@ -89,14 +89,24 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             get { return m_legendBoxMouseObject; }
         }
 
+        /// <summary>The mouse state of the slice's entry in the pie view's legend box: the legend box's state while the
+        /// mouse is over this slice's entry, idle otherwise.</summary>
+        internal MouseItemBase.ObjectMouseState m_legendBoxMouseState
+        {
+            get
+            {
+                LegendBoxBase legendBox = m_ownerView != null ? m_ownerView.m_legendBox3DPie : null;
+                return legendBox != null && legendBox.m_mouseSeriesOwner == (object)this ? legendBox.m_mouseState : MouseItemBase.ObjectMouseState.Idle;
+            }
+        }
+
         /// <summary>The legend box icon's draw data (built once) and its colour.</summary>
         [NonSerialized]
         internal Arction.RenderingEngine.DrawData m_drawDataIcon;
 
-        internal Arction.RenderingEngine.DrawData FIB
+        internal ref Arction.RenderingEngine.DrawData FIB
         {
-            get { return m_drawDataIcon; }
-            set { m_drawDataIcon = value; }
+            get { return ref m_drawDataIcon; }
         }
 
         internal Arction.RenderingDefinitions.ColorRD m_legendIconColor
@@ -116,12 +126,8 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
         [NonSerialized]
         internal bool m_bInvalidateViewLegendBoxWhenIndexSet;
 
-        /// <summary>The slice colour as a theme sets it (kept with m_colorPie).</summary>
-        internal System.Windows.Media.Color m_colorPieUI
-        {
-            get { return System.Windows.Media.Color.FromArgb(m_colorPie.A, m_colorPie.R, m_colorPie.G, m_colorPie.B); }
-            set { m_colorPie = System.Drawing.Color.FromArgb(value.A, value.R, value.G, value.B); }
-        }
+        /// <summary>The slice colour as shown to the user; the theme code sets it together with m_colorPie.</summary>
+        internal System.Windows.Media.Color m_colorPieUI;
 
         /// <summary>
         /// Builds the slice's engine draw data (pie or donut slice) and its middle and rim points; nothing while the
