@@ -126,7 +126,7 @@ namespace Arction.Wpf.Charting
 			double newStationaryAxisRange = axisY.m_dMaximum - axisY.m_dMinimum;
 			double centerTransformAxisValue = (axisX.m_dMaximum + axisX.m_dMinimum) / 2.0;
 			Map map = m_viewXY.m_map;
-			bool mapChangedView = null != map && map.m_mapType != MAP_PROJECTION.None && map.cjlow;
+			bool mapChangedView = null != map && map.m_mapType != Map.MapType.Off && map.cjlow;
 			double transformRange = newTransformAxisRange;
 			double stationaryRange = newStationaryAxisRange;
 			// Both operands of the non-short-circuit | are evaluated. With a map, a view change
@@ -469,7 +469,7 @@ namespace Arction.Wpf.Charting
 								bool bBlinking = false;
 								if (polygonSeries.IsHighlighted() && null != this.wtefm)
 								{
-									if (polygonSeries.m_mouseHighlight == Highlight.Blink)
+									if (polygonSeries.m_mouseHighlight == MouseOverHighlight.Blink)
 									{
 										polygonSeries.cjkks = true;
 										this.wtefm.cjkkl = this.wtefb;
@@ -491,7 +491,7 @@ namespace Arction.Wpf.Charting
 								// axis scrolls. Otherwise drawMode 0 rebuilds only with an empty
 								// cjljb, drawMode 1 only without cjljc, and any other mode never
 								// does.
-								if (!bBlinking && !polygonSeries.cjkkz && polygonSeries.cjklr.m_enumScrollMode == ScrollMode.None)
+								if (!bBlinking && !polygonSeries.cjkkz && polygonSeries.cjklr.m_enumScrollMode == XAxisScrollMode.None)
 								{
 									if (drawMode != 0 || polygonSeries.cjljb.Count >= 1)
 									{

@@ -68,13 +68,13 @@ namespace Arction.Wpf.Charting
                             // restored right after. The same style object draws the series in the
                             // plot, so it must come back unchanged.
                             LineJointMode savedJointMode = pointLineSeries.m_lineStyle.cjkkw;
-                            pointLineSeries.m_lineStyle.cjkkw = LineJointMode.Disabled;
+                            pointLineSeries.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                             // This releases the previous draw data before the reference is
                             // replaced.
                             DrawData.DisposeAndNull(ref pointLineSeries.cjlch);
                             // Two points span the icon horizontally at its vertical centre. For
                             // example, iconX 10 and iconWidth 30 give a segment from x 10 to x 40.
-                            pointLineSeries.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
+                            pointLineSeries.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
                                 false, (float) pointLineSeries.m_lineStyle.m_dWidth, pointLineSeries.m_lineStyle.m_enumPattern,
                                 pointLineSeries.m_lineStyle.m_enumAntiAliasing, pointLineSeries.m_lineStyle.cjkkl.ToArgb(), pointLineSeries.m_lineStyle.cjkkw, true, false);
                             pointLineSeries.m_lineStyle.cjkkw = savedJointMode;
@@ -225,7 +225,7 @@ namespace Arction.Wpf.Charting
                             DrawData.DisposeAndNull(ref blockSeries.cjlch);
                             // The block icon uses a fixed solid, normally anti-aliased, mitred
                             // line. Only the width and colour come from the series.
-                            blockSeries.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
+                            blockSeries.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
                                 false, (float) blockSeries.m_dLineWidth, LinePattern.Solid, LineAntialias.Normal, blockSeries.cjkkl.ToArgb(), LineJointMitering.Miter, true, false);
                         }
                         //Render.
@@ -253,9 +253,9 @@ namespace Arction.Wpf.Charting
                     if ((lineCollection.cjlgv == null || legendBox.cjklq) | scrollBarsUsed)
                     {
                         LineJointMode savedJointMode = lineCollection.m_lineStyle.cjkkw;
-                        lineCollection.m_lineStyle.cjkkw = LineJointMode.Disabled;
+                        lineCollection.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                         DrawData.Dispose(lineCollection.cjlgv);
-                        lineCollection.cjlgv = m_rd.MakeLegendIconLineDrawData(iconWidth, new PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
+                        lineCollection.cjlgv = m_rd.MakeLegendIconLineDrawData(iconWidth, new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
                             false, (float) lineCollection.m_lineStyle.m_dWidth, lineCollection.m_lineStyle.m_enumPattern, lineCollection.m_lineStyle.m_enumAntiAliasing, lineCollection.m_lineStyle.cjkkl.ToArgb(),
                             lineCollection.m_lineStyle.cjkkw, true, false);
                         lineCollection.m_lineStyle.cjkkw = savedJointMode;
@@ -287,9 +287,9 @@ namespace Arction.Wpf.Charting
                         // own width. Integer division applies, so iconHeight 18 gives width 4. The
                         // real width is put back after building the draw data.
                         constantLine.m_lineStyle.m_dWidth = iconHeight/4;
-                        constantLine.m_lineStyle.cjkkw = LineJointMode.Disabled;
+                        constantLine.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                         DrawData.DisposeAndNull(ref constantLine.cjlch);
-                        constantLine.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
+                        constantLine.cjlch = m_rd.MakeLegendIconLineDrawData(iconWidth, new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(iconX, iconCenterY), new PointFloat(iconX + iconWidth, iconCenterY)},
                             false, (float) constantLine.m_lineStyle.m_dWidth, constantLine.m_lineStyle.m_enumPattern, constantLine.m_lineStyle.m_enumAntiAliasing, constantLine.m_lineStyle.cjkkl.ToArgb(),
                             constantLine.m_lineStyle.cjkkw, true, false);
                         constantLine.m_lineStyle.cjkkw = savedJointMode;
@@ -539,7 +539,7 @@ namespace Arction.Wpf.Charting
                         Rectangle oldClipRect = m_rd.GetClipRect();
                         m_rd.SetClipRect(iconRect);
 
-                        PointFloat[] triangles = new PointFloat[0];
+                        Arction.RenderingDefinitions.PointFloat[] triangles = new PointFloat[0];
                         if (series is HighLowSeries)
                         {
                             // There are four triangles, three vertices each. They fill the band
@@ -613,7 +613,7 @@ namespace Arction.Wpf.Charting
                             if ((highLowSeries.cjldv == null || legendBox.cjklq) | scrollBarsUsed)
                             {
                                 LineJointMode savedJointMode = highLowSeries.m_lineStyleLow.cjkkw;
-                                highLowSeries.m_lineStyleLow.cjkkw = LineJointMode.Disabled;
+                                highLowSeries.m_lineStyleLow.cjkkw = LineJointMitering.Disabled;
 
                                 float savedWidth = (float) highLowSeries.m_lineStyleLow.m_dWidth;
                                 // The low line is capped at 2 pixels for the icon. Unlike the
@@ -625,7 +625,7 @@ namespace Arction.Wpf.Charting
                                 }
 
                                 DrawData.Dispose(highLowSeries.cjldv);
-                                highLowSeries.cjldv = m_rd.MakeLineDrawData(new PointFloat[] {new PointFloat(left, bottom), new PointFloat(middle, lowerQuarter), new PointFloat(right, lowerQuarter)}, false,
+                                highLowSeries.cjldv = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(left, bottom), new PointFloat(middle, lowerQuarter), new PointFloat(right, lowerQuarter)}, false,
                                     (float) highLowSeries.m_lineStyleLow.m_dWidth, highLowSeries.m_lineStyleLow.m_enumPattern, highLowSeries.m_lineStyleLow.m_iPatternScale, highLowSeries.m_lineStyleLow.m_enumAntiAliasing, highLowSeries.m_lineStyleLow.cjkkl.ToArgb(),
                                     highLowSeries.m_lineStyleLow.cjkkw, true, false);
                                 highLowSeries.m_lineStyleLow.cjkkw = savedJointMode;
@@ -648,9 +648,9 @@ namespace Arction.Wpf.Charting
                                     highLowSeries.m_lineStyle.m_dWidth = 2;
                                 }
 
-                                highLowSeries.m_lineStyle.cjkkw = LineJointMode.Disabled;
+                                highLowSeries.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                                 DrawData.Dispose(highLowSeries.cjlch);
-                                highLowSeries.cjlch = m_rd.MakeLineDrawData(new PointFloat[] {new PointFloat(left, upperQuarter), new PointFloat(middle, top), new PointFloat(right, centerY)}, false, (float) highLowSeries.m_lineStyle.m_dWidth,
+                                highLowSeries.cjlch = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(left, upperQuarter), new PointFloat(middle, top), new PointFloat(right, centerY)}, false, (float) highLowSeries.m_lineStyle.m_dWidth,
                                     highLowSeries.m_lineStyle.m_enumPattern, highLowSeries.m_lineStyle.m_iPatternScale, highLowSeries.m_lineStyle.m_enumAntiAliasing, highLowSeries.m_lineStyle.cjkkl.ToArgb(), highLowSeries.m_lineStyle.cjkkw, true, false);
                                 highLowSeries.m_lineStyle.cjkkw = savedJointMode;
                                 highLowSeries.m_lineStyle.m_dWidth = savedWidth;
@@ -846,7 +846,7 @@ namespace Arction.Wpf.Charting
                         m_rd.SetClipRect(iconRect);
 
                         //Main area.
-                        PointFloat[] triangles = new PointFloat[]
+                        Arction.RenderingDefinitions.PointFloat[] triangles = new Arction.RenderingDefinitions.PointFloat[]
                             {
                                 new PointFloat(left, upperQuarter),
                                 new PointFloat(left, bottom),
@@ -888,7 +888,7 @@ namespace Arction.Wpf.Charting
                                 DrawData.Dispose(polygonSeries.cjlgw);
 
                                 LineJointMode savedJointMode = polygonSeries.m_lineStyle.cjkkw;
-                                polygonSeries.m_lineStyle.cjkkw = LineJointMode.Disabled;
+                                polygonSeries.m_lineStyle.cjkkw = LineJointMitering.Disabled;
 
                                 float savedWidth = (float) polygonSeries.m_lineStyle.m_dWidth;
                                 if (savedWidth > 2)
@@ -899,7 +899,7 @@ namespace Arction.Wpf.Charting
                                 // The border is a closed polyline around the fill, ending back at
                                 // (left, bottom). It is capped at 2 pixels with joints disabled
                                 // and is restored afterwards.
-                                polygonSeries.cjlgw = m_rd.MakeLineDrawData(new PointFloat[]
+                                polygonSeries.cjlgw = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[]
                                 {
                                     new PointFloat(left, bottom),
                                     new PointFloat(left, upperQuarter),

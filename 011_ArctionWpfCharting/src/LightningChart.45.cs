@@ -186,7 +186,7 @@ namespace Arction.Wpf.Charting
                 iCount = dAxisTickValues.Length;
 
             // Init arrays to be batched.
-            PointFloat[] tickXLocations = new PointFloat[iCount * 2];
+            Arction.RenderingDefinitions.PointFloat[] tickXLocations = new PointFloat[iCount * 2];
             PointFloat lpfTextPos = new PointFloat();
             // Labels use 0.9 of the axis font size, the same scale used to measure the title and
             // units.
@@ -377,7 +377,7 @@ namespace Arction.Wpf.Charting
             }
 
             // Minor ticks.
-            PointFloat[] minor_divs = null;
+            Arction.RenderingDefinitions.PointFloat[] minor_divs = null;
             double[] dLogMinorValues = null;
             // Minor divisions are computed when either the minor grid or the minor ticks are
             // visible. Log axes derive them from the major tick points, and linear axes from
@@ -605,7 +605,7 @@ namespace Arction.Wpf.Charting
                     lineStyle.m_iPatternScale = axisX.m_minorGrid.m_iPatternScale;
                     lineStyle.m_dWidth = 1.0;
 
-                    PointFloat[] polyline = dmwwj(minor_divs, ctrLeft, ctrRight);
+                    Arction.RenderingDefinitions.PointFloat[] polyline = dmwwj(minor_divs, ctrLeft, ctrRight);
                     fxpqn initialData = wtenx.qpnhw(dmwzh(polyline, true, axisX.m_minorGrid), true, 1.0f, (RenderLinePattern)(-1), 1, default(RenderLineAntialias), axisX.m_minorGrid.cjkkl.ToArgb(), default(RenderLineJointMitering), true, false);
 
                     if (sbreak != null)
@@ -634,7 +634,7 @@ namespace Arction.Wpf.Charting
                 if (axisX.m_majorGrid != null && axisX.m_majorGrid.m_bVisible)
                 {
                     // The range is widened by half a pixel on each side for the grid points.
-                    PointFloat[] gridPoints = dmwwj(tickXLocations, ctrLeft - 0.5f, ctrRight + 0.5f);
+                    Arction.RenderingDefinitions.PointFloat[] gridPoints = dmwwj(tickXLocations, ctrLeft - 0.5f, ctrRight + 0.5f);
 
                     LineStyle lineStyle = new LineStyle(null);
                     lineStyle.m_enumAntiAliasing = LineAntialias.None;
@@ -724,7 +724,7 @@ namespace Arction.Wpf.Charting
                 if (minor_divs != null && minor_divs.Length > 0 &&
                     axisX.m_minorTickStyle != null && axisX.m_minorTickStyle.m_bVisible && !axisX.m_bCustomTicksEnabled)
                 {
-                    PointFloat[] fps = dmwwj(minor_divs, wtemx, wtefr - wtemz);
+                    Arction.RenderingDefinitions.PointFloat[] fps = dmwwj(minor_divs, wtemx, wtefr - wtemz);
 
                     var initialData = wtenx.qpnhw(fps, true, 1f, (RenderLinePattern)(-1), 1,
                     default(RenderLineAntialias),
@@ -746,7 +746,7 @@ namespace Arction.Wpf.Charting
                     fp_line.m_dWidth = 1.0;
 
                     fxpqn fxp_line = null;
-                    PointFloat[] fps = dmwwj(tickXLocations, wtemx, wtefr - wtemz);
+                    Arction.RenderingDefinitions.PointFloat[] fps = dmwwj(tickXLocations, wtemx, wtefr - wtemz);
                     // Custom major ticks are built with per-tick division values. The line data
                     // comes back by reference and is disposed only if it was created.
                     if (axisX.m_bCustomTicksEnabled)
@@ -774,7 +774,7 @@ namespace Arction.Wpf.Charting
                 if (axisX.cuikb(gridStripIndex) && sbreak != null && 0 <= sbreak.jrduk)
                 {
                     ScaleBreak scaleBreak = axisX.cjmad[sbreak.jrduk];
-                    if (scaleBreak.m_style != XAxisScalebreakStyle.None)
+                    if (scaleBreak.m_style != AxisRangeGapStyle.None)
                         dmxbo(axisX, sbreak, scaleBreak);
                 }
             }

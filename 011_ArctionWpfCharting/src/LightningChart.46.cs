@@ -81,7 +81,7 @@ namespace Arction.Wpf.Charting
 
                 // Two points per line, one line per spacing step from y down to bottom. Example:
                 // top 10, gap 20, bottom 110 and spacing 10 give 13 lines and 26 points.
-                PointFloat[] arrPoints = new PointFloat[(int)(((bottom - y) / spacing) + 1f) * 2];
+                Arction.RenderingDefinitions.PointFloat[] arrPoints = new PointFloat[(int)(((bottom - y) / spacing) + 1f) * 2];
                 if (scaleBreak.m_style == AxisRangeGapStyle.DiagonalLineUp)
                     y = y + width;
 
@@ -203,7 +203,7 @@ namespace Arction.Wpf.Charting
 
             BatchTextDrawItem itemMain = new BatchTextDrawItem(title, title, title.m_strTitleText, location, title.cjkkm, title.cjkkl, horizAlign, vertAlign, title.m_dAngle, ref title.cjkzk);
             // The highlight colour applies only to the title referenced by cjkoz.axugp.
-            if (title == m_viewXY.cjkoz.axugp && title.m_mouseHighlight != Highlight.None)
+            if (title == m_viewXY.cjkoz.axugp && title.m_mouseHighlight != MouseOverHighlight.None)
                 itemMain.m_color = dmwwb(title);
 
             // Measured draw item rect
@@ -827,7 +827,7 @@ namespace Arction.Wpf.Charting
                         }
 
                         // Check if "mouse over" highlight points blink effect is being requested
-                        if (lineColSec.IsHighlighted() && lineColSec.m_mouseHighlight == Highlight.Blink)
+                        if (lineColSec.IsHighlighted() && lineColSec.m_mouseHighlight == MouseOverHighlight.Blink)
                         {
                             // Blinking collections are counted in wtefo.
                             lineColSec.iyanh(pass, false);
@@ -919,7 +919,7 @@ namespace Arction.Wpf.Charting
                 return null;
             }
             fxpqn gpath = new fxpqn(fxpqn.pfljl.spctt);
-            PointFloat[] validPoints = dmxbv(points);
+            Arction.RenderingDefinitions.PointFloat[] validPoints = dmxbv(points);
             gpath.bloof(validPoints);
             gpath.tjphx = new System.Drawing.SolidBrush(fill.cjkkl.ToWinFormsColor());
             return gpath;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Drawing;
+using Arction.RenderingDefinitions;
 namespace Arction.Wpf.Charting
 {
 	public sealed partial class LightningChart : ContentControl, System.Windows.IWeakEventListener, IChartNode
@@ -202,7 +203,7 @@ namespace Arction.Wpf.Charting
 				//Custom geommetry
 				if(series.m_intensityStencil != null)
 				{
-					object stencilData = CreateStencilDrawData(series, dMin, dMax, fClipRectYPixelTT, fClipRectHeight);
+					Arction.RenderingEngine.DrawData stencilData = CreateStencilDrawData(series, dMin, dMax, fClipRectYPixelTT, fClipRectHeight);
 					// When no additive area was loaded, the stencil is first drawn from FZ so the
 					// custom geometry has something to be cleared from. Otherwise the geometry is
 					// cleared from the additive areas already in the stencil.
@@ -243,8 +244,8 @@ namespace Arction.Wpf.Charting
 				if (bUsePaletteEffect == true)
 				{
 					m_rd.CurrentEffectSetTechnique("BasicShader");
-					m_rd.CurrentEffectSetValue("g_FocusColor", new SharpDX.Color4(series.m_toneColor));
-					m_rd.CurrentEffectSetValue("g_SelectedContourColor", new SharpDX.Color4(series.m_contourLineStyle.m_color));
+					m_rd.CurrentEffectSetValue("g_FocusColor", ExtensionsClass.ColorToVector(series.m_toneColor));
+					m_rd.CurrentEffectSetValue("g_SelectedContourColor", ExtensionsClass.ColorToVector(series.m_contourLineStyle.m_color));
 					// The shader receives half of m_dFastContourZoneRange. For example, 4.0 is
 					// sent as 2.0.
 					m_rd.CurrentEffectSetValue("g_fContourZoneRange", (float)(series.m_dFastContourZoneRange/2.0));
@@ -601,7 +602,7 @@ namespace Arction.Wpf.Charting
 						m_rd.EnableAntiAlias(series.m_contourLineStyle.m_enumAntiAliasing == LineAntialias.Normal);
 
 						//Contour labels
-						object objCorrectTextStencil = null;
+						Arction.RenderingEngine.DrawData objCorrectTextStencil = null;
 						int iLength = 0;
 						// Contour lines must not be drawn under their labels. When the series has
 						// no additive or subtractive stencil areas, the stencil is filled from FZ
@@ -637,7 +638,7 @@ namespace Arction.Wpf.Charting
 							// items are ignored.
 							if(arrayObject is object[])
 							{
-								foreach(object drawData in (object[])arrayObject)
+								foreach(Arction.RenderingEngine.DrawData drawData in (object[])arrayObject)
 								{
 									m_rd.DrawWithDrawData(drawData);
 								}
@@ -678,7 +679,7 @@ namespace Arction.Wpf.Charting
 					{
 						m_rd.EnableAntiAlias(series.m_contourLineStyle.m_enumAntiAliasing == LineAntialias.Normal);
 						//Contour labels
-						object objCorrectTextStencil = null;
+						Arction.RenderingEngine.DrawData objCorrectTextStencil = null;
 						int iLength = 0;
 						if (series.m_contourLabelsOptions.m_bVisible == true && series.m_listContourLabelsDraw2 != null)
 						{
@@ -708,7 +709,7 @@ namespace Arction.Wpf.Charting
 						}
 						Arction.RenderingEngine.DrawData.DisposeAndNull(ref objCorrectTextStencil);
 
-						foreach(object drawData in series.m_listContourDrawDataView1)
+						foreach(Arction.RenderingEngine.DrawData drawData in series.m_listContourDrawDataView1)
 						{
 							m_rd.DrawWithDrawData(drawData);
 						}
@@ -789,7 +790,7 @@ namespace Arction.Wpf.Charting
 					bool bIgnoreHoles = listData[iST].m_bIgnoreHoles;
 					for(int iHL = 0; iHL < iSizeHoles; iHL++)
 					{
-						object[] arrayDo = listData[iST].m_listRingDrawData[iHL];
+						Arction.RenderingEngine.DrawData[] arrayDo = listData[iST].m_listRingDrawData[iHL];
 						if(arrayDo != null && 0 < arrayDo.Length)
 						{
 							bLoaded = true;
@@ -848,7 +849,7 @@ namespace Arction.Wpf.Charting
 
 					for(int iHL = 0; iHL < iSizeHoles; iHL++)
 					{
-						object[] arrayDo = listData[iST].m_listRingDrawData[iHL];
+						Arction.RenderingEngine.DrawData[] arrayDo = listData[iST].m_listRingDrawData[iHL];
 						if(arrayDo != null && 0 < arrayDo.Length)
 						{
 							bool[] bArraySign = listData[iST].m_listRingSigns[iHL];

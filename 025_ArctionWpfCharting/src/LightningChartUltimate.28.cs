@@ -155,7 +155,7 @@ namespace Arction.Wpf.Charting
 				if (showLine && line != null)
 				{
 					int neededLinesCount = mr.AEB.Length;
-					PointFloat[] singleLine = null;
+					Arction.RenderingDefinitions.PointFloat[] singleLine = null;
 
 					// Initialize, clear bounds
 					minMapPartX = float.MaxValue;
@@ -180,7 +180,7 @@ namespace Arction.Wpf.Charting
 								&& ((minY1 <= linePoint.Y) && (linePoint.Y <= maxY1))
 								|| LineIntersectsRect(singleLine, linePoint, minX1, maxY1, maxX1, minY1))
 							{
-								PointFloat[] LineToRender = null;
+								Arction.RenderingDefinitions.PointFloat[] LineToRender = null;
 								int numberOfDrawnLines = 0;
 								if (mr.BEB == null)
 								{
@@ -263,7 +263,7 @@ namespace Arction.Wpf.Charting
 				mr.DrawMinY = int.MaxValue;
 				mr.DrawMaxX = int.MinValue;
 				mr.DrawMaxY = int.MinValue;
-				var listDraws = new System.Collections.Generic.List<object>(counterPolygonCoordinates);
+				var listDraws = new System.Collections.Generic.List<Arction.RenderingEngine.DrawData>(counterPolygonCoordinates);
 				var listFilledHolesAreas = new System.Collections.Generic.List<bool>(counterPolygonCoordinates);
 				var listBoundsRectangleF = new System.Collections.Generic.List<System.Drawing.RectangleF>(counterPolygonCoordinates);
 				bool containsViewNotIntersectedRegion = false;
@@ -271,7 +271,7 @@ namespace Arction.Wpf.Charting
 				// Go through each polygon coordinate
 				for (int i = 0; i < counterPolygonCoordinates; i++)
 				{
-					PointFloat[] singleShape = polygonCoordinates[i];
+					Arction.RenderingDefinitions.PointFloat[] singleShape = polygonCoordinates[i];
 					if (singleShape.Length >= 3)
 					{
 						// Check the area where the item is
@@ -384,7 +384,7 @@ namespace Arction.Wpf.Charting
 			{
 				PanDrawData(mr.CEB, (float)map.FDB, (float)map.GDB);
 
-				var listCombined = new System.Collections.Generic.List<object>(mr.CEB);
+				var listCombined = new System.Collections.Generic.List<Arction.RenderingEngine.DrawData>(mr.CEB);
 				mr.EEB = m_rd.CombineDrawData(listCombined, false, false);
 				listCombined.Clear();
 
@@ -419,7 +419,7 @@ namespace Arction.Wpf.Charting
 			}
 		}
 
-		void PanDrawData(object vertices, float offsetX, float offsetY)
+		void PanDrawData(DrawData vertices, float offsetX, float offsetY)
 		{
 			if (vertices == null || m_rd == null)
 			{
@@ -580,7 +580,7 @@ namespace Arction.Wpf.Charting
 				VY = true;
 				return;
 			}
-			if (owner.m_mapType == Arction.Wpf.Charting.Maps.Map.MapType.BlankMap)
+			if (owner.m_mapType == Arction.Wpf.Charting.Maps.Map.MapType.Off)
 			{
 				return;
 			}
@@ -662,7 +662,7 @@ namespace Arction.Wpf.Charting
 			}
 			/////////////// Global conditional checks [END] ///////////////
 
-			if (owner.m_mapType == Arction.Wpf.Charting.Maps.Map.MapType.BlankMap)
+			if (owner.m_mapType == Arction.Wpf.Charting.Maps.Map.MapType.Off)
 			{
 				return;
 			}
@@ -687,7 +687,7 @@ namespace Arction.Wpf.Charting
 				return;
 			}
 			int end = owner.m_iRenderIntensitySeriesBeforeLayerIndex;
-			bool canDrawPre = (owner.m_mapType != Arction.Wpf.Charting.Maps.Map.MapType.BlankMap) && (owner.NCB != null);
+			bool canDrawPre = (owner.m_mapType != Arction.Wpf.Charting.Maps.Map.MapType.Off) && (owner.NCB != null);
 
 			/////////////// Draw maps that were before render intensity series [START] ///////////////
 			if (canDrawPre)

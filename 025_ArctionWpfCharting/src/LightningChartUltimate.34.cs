@@ -22,6 +22,7 @@ using Pen = System.Windows.Media.Pen;
 using RenderingDefinitions = Arction.RenderingDefinitions;
 using Image = System.Windows.Controls.Image;
 using Bitmap = System.Drawing.Bitmap;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
@@ -489,7 +490,7 @@ namespace Arction.Wpf.Charting
 
                                     if (highlightLow != null)
                                     {
-                                        object lowDrawData = null;
+                                        DrawData lowDrawData = null;
                                         m_rd.MakeShapeListDrawData(ref lowDrawData, lowPoints, ExtensionsClass.YC(highlightLow), !series.m_bMouseInteraction, false, colorData.A, coloringTarget);
                                         if (dataSetIndex == 0)
                                         {
@@ -502,7 +503,7 @@ namespace Arction.Wpf.Charting
                                     }
                                     if (highlightHigh != null)
                                     {
-                                        object highDrawData = null;
+                                        DrawData highDrawData = null;
                                         m_rd.MakeShapeListDrawData(ref highDrawData, highPoints, ExtensionsClass.YC(highlightHigh), !series.m_bMouseInteraction, false, colorData.C, coloringTarget);
                                         if (dataSetIndex == 0)
                                         {
@@ -529,7 +530,7 @@ namespace Arction.Wpf.Charting
 
                                     if (lowStyle != null)
                                     {
-                                        object lowDrawData = null;
+                                        DrawData lowDrawData = null;
                                         m_rd.MakeShapeListDrawData(ref lowDrawData, lowPoints, ExtensionsClass.YC(lowStyle), !series.m_bMouseInteraction, false, pointColors, coloringTarget);
                                         if (dataSetIndex == 0)
                                         {
@@ -542,7 +543,7 @@ namespace Arction.Wpf.Charting
                                     }
                                     if (highStyle != null)
                                     {
-                                        object highDrawData = null;
+                                        DrawData highDrawData = null;
                                         m_rd.MakeShapeListDrawData(ref highDrawData, highPoints, ExtensionsClass.YC(highStyle), !series.m_bMouseInteraction, false, pointColors, coloringTarget);
                                         if (dataSetIndex == 0)
                                         {

@@ -13,7 +13,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Fills;
 using Arction.Wpf.Charting.Views.ViewPie3D;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.RenderingEngine;
@@ -151,7 +150,7 @@ namespace Arction.Wpf.Charting
                     // This gives the same values as for axisY, because only series whose NB is
                     // axisY were added to listSeries.
                     barSeries.NB.GetGraphSegmentTopAndHeight(out fSegmentTop, out fSegmentHeight);
-                    object drawData = null;
+                    DrawData drawData = null;
                     bool hasBarClipping = barSeries.ZKB != null;
                     if (hasBarClipping)
                         drawData = this.VDD(barSeries, dMin, dMax, fSegmentTop, fSegmentHeight);
@@ -206,7 +205,7 @@ namespace Arction.Wpf.Charting
                                         // the clip rectangle, and then VDD's draw data is cleared
                                         // from it. Swapping the two calls would overwrite the
                                         // cleared area.
-                                        object stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { rect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
+                                        DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { rect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
                                         this.m_rd.DrawDataAsStencil(stencilDrawData);
                                         this.m_rd.ClearDataFromStencil(drawData);
                                         DrawData.Dispose(stencilDrawData);
@@ -217,7 +216,7 @@ namespace Arction.Wpf.Charting
                                     this.m_rd.SetClipRect(graphRect);
                                     if (hasBarClipping)
                                     {
-                                        object stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { graphRect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
+                                        DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { graphRect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
                                         this.m_rd.DrawDataAsStencil(stencilDrawData);
                                         this.m_rd.ClearDataFromStencil(drawData);
                                         DrawData.Dispose(stencilDrawData);
@@ -229,7 +228,7 @@ namespace Arction.Wpf.Charting
                                 this.m_rd.SetClipRect(graphRect);
                                 if (hasBarClipping)
                                 {
-                                    object stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { graphRect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
+                                    DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { graphRect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
                                     this.m_rd.DrawDataAsStencil(stencilDrawData);
                                     this.m_rd.ClearDataFromStencil(drawData);
                                     DrawData.Dispose(stencilDrawData);
@@ -265,7 +264,7 @@ namespace Arction.Wpf.Charting
 
                         barSeries.NB.GetGraphSegmentTopAndHeight(out fSegmentTop, out fSegmentHeight);
 
-                        object drawData = null;
+                        DrawData drawData = null;
                         bool hasBarClipping = barSeries.ZKB != null;
                         if (hasBarClipping)
                             drawData = VDD(barSeries, dMin, dMax, fSegmentTop, fSegmentHeight);
@@ -301,7 +300,7 @@ namespace Arction.Wpf.Charting
                                 // Pads IOB.H with fills made by DRC until there is at least one
                                 // fill per rectangle in IOB.C.
                                 while (barSeries.IOB.H.Count < barRectCount)
-                                    barSeries.IOB.H.Add(Fills.Fill.DRC(barSeries.m_fill, true));
+                                    barSeries.IOB.H.Add(Fill.DRC(barSeries.m_fill, true));
                                 // When there are more fills than rectangles, PUD is called with
                                 // the first surplus index and the surplus count.
                                 if (barSeries.IOB.H.Count > barSeries.IOB.C.Count)
@@ -356,7 +355,7 @@ namespace Arction.Wpf.Charting
                                             // fill pass it is built from the bar rectangles plus
                                             // border width, not from the clip rectangle.
                                             this.m_rd.ClearStencil(this.SU, 0);
-                                            object stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
+                                            DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
                                             this.m_rd.DrawDataAsStencil(stencilDrawData);
                                             this.m_rd.ClearDataFromStencil(drawData);
                                             DrawData.Dispose(stencilDrawData);
@@ -368,7 +367,7 @@ namespace Arction.Wpf.Charting
                                         if (hasBarClipping)
                                         {
                                             this.m_rd.ClearStencil(this.SU, 0);
-                                            object stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
+                                            DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
                                             this.m_rd.DrawDataAsStencil(stencilDrawData);
                                             this.m_rd.ClearDataFromStencil(drawData);
                                             DrawData.Dispose(stencilDrawData);
@@ -381,7 +380,7 @@ namespace Arction.Wpf.Charting
                                     if (hasBarClipping)
                                     {
                                         this.m_rd.ClearStencil(this.SU, 0);
-                                        object stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
+                                        DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
                                         this.m_rd.DrawDataAsStencil(stencilDrawData);
                                         this.m_rd.ClearDataFromStencil(drawData);
                                         DrawData.Dispose(stencilDrawData);

@@ -51,11 +51,11 @@ namespace Arction.Wpf.Charting
             }
             else if (series is Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D)
             {
-                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D).m_contourLineType == (int) SurfaceContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
+                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D).m_contourLineType == (int) ContourLineType.None ? (double) ((float) 0.0) : contourLineWidth );
             }
             else if (series is Arction.Wpf.Charting.Series3D.SurfaceMeshSeries3D)
             {
-                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceMeshSeries3D).m_contourLineType == (int) SurfaceContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
+                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceMeshSeries3D).m_contourLineType == (int) ContourLineType.None ? (double) ((float) 0.0) : contourLineWidth );
             }
             else if (series is Arction.Wpf.Charting.SeriesXY.IntensitySeriesBase)
             {
@@ -323,7 +323,7 @@ namespace Arction.Wpf.Charting
                 RectangleF savedClip = this.m_rd.GetClipRect();
                 Arction.RenderingEngine.IRenderingEngine engine = this.m_rd;
 
-                object drawData;
+                Arction.RenderingEngine.DrawData drawData;
                 Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[8];
 
                 // The top and bottom edges reach half a border width past the left and right
@@ -357,7 +357,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         private void DWC(object series, float left, float top, float gridWidth, float gridHeight, float width, float height, List<PaletteStep> steps, int stepIndex)
         {
-            List<object> drawDataList = null;
+            List<Arction.RenderingEngine.DrawData> drawDataList = null;
             if (series is Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D)
             {
                 Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D grid = series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D;
@@ -392,7 +392,7 @@ namespace Arction.Wpf.Charting
             }
             if (drawDataList != null)
             {
-                object combined = this.m_rd.CombineDrawData(drawDataList, false, true);
+                Arction.RenderingEngine.DrawData combined = this.m_rd.CombineDrawData(drawDataList, false, true);
                 this.m_rd.DrawWithDrawData(combined);
                 Arction.RenderingEngine.DrawData.Dispose(combined);
             }
@@ -426,7 +426,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         private void FWC(object series, float left, float top, float gridWidth, float gridHeight, float width, float height, List<PaletteStep> steps, int stepIndex, bool option)
         {
-            List<object> drawDataList = null;
+            List<Arction.RenderingEngine.DrawData> drawDataList = null;
             if (series is Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D)
             {
                 Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D grid = series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D;
@@ -461,7 +461,7 @@ namespace Arction.Wpf.Charting
             }
             if (drawDataList != null)
             {
-                object combined = this.m_rd.CombineDrawData(drawDataList, false, true);
+                Arction.RenderingEngine.DrawData combined = this.m_rd.CombineDrawData(drawDataList, false, true);
                 this.m_rd.DrawWithDrawData(combined);
                 Arction.RenderingEngine.DrawData.Dispose(combined);
             }

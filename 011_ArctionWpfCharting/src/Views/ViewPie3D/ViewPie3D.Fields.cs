@@ -42,6 +42,34 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             get { return totalValue; }
         }
 
+        /// <summary>The sum of the slice values (MAC) and the slice count (LAC) the chart's pie drawing reads.</summary>
+        internal double MAC
+        {
+            get { return totalValue; }
+        }
+
+        internal int LAC
+        {
+            get { return m_listPieItems != null ? m_listPieItems.Count : 0; }
+        }
+
+        /// <summary>The slice count changed since the previous check (the slices' draw data is then rebuilt by PYC).</summary>
+        internal bool XGE()
+        {
+            return IsCountOfItemsChanged();
+        }
+
+        internal void PYC()
+        {
+            OnViewDataChanged();
+        }
+
+        /// <summary>Sums the slice values again before the slices are drawn.</summary>
+        internal void WGE()
+        {
+            NormalizePieValues();
+        }
+
         /// <summary>Sums the slice values again and attaches new slices.</summary>
         internal void UpdateSum()
         {
@@ -83,6 +111,25 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             m_listLights = new List<Light3D>(View3DBase.CreateDefaultLights());
             foreach (Light3D light in m_listLights)
                 light.TDC(this);
+        }
+        /// <summary>The chart's X axis segment step for the pie view (it has no segments).</summary>
+        internal void vwhuv()
+        {
+        }
+
+        /// <summary>The chart releases the pie view's resources: its slices' and annotations' draw data (built again on
+        /// the next frame).</summary>
+        internal void vwhuz()
+        {
+            foreach (PieSlice slice in m_listPieItems ?? new System.Collections.Generic.List<PieSlice>())
+            {
+                if (slice.EAC != null && slice.EAC.A != null)
+                {
+                    slice.EAC.A.DisposeDrawData();
+                    slice.EAC.A = null;
+                }
+            }
+            FreeAll();
         }
     }
 }
