@@ -1071,17 +1071,6 @@ namespace Arction.WinForms.Charting
             SetPointerErrorBarDataStructures(pointLineSeriesBase, value, value2, value3, value4, value5, value6);
         }
 
-        /// <summary>The points of each stock series of the list on the X axis, from the view's X minimum (the
-        /// five-argument CalculateStockSeriesPoints for each series).</summary>
-        private void CalculateStockSeriesPoints(IList<StockSeries> series, int viewportMaximumIndex, double zoom, int lineIndex, AxisX axisX, double minimum, double maximum)
-        {
-            foreach (StockSeries stockSeries in series)
-            {
-                if (stockSeries.DP_X == null || stockSeries.DP_X == axisX)
-                    CalculateStockSeriesPoints(stockSeries, minimum, maximum, lineIndex, minimum);
-            }
-        }
-
         /// <summary>CalculateStockSeriesPoints under the name its callers use.</summary>
         internal void CalculateStockSeriesDrawData(StockSeries stockSeries, double value, double value2, int value3, double value4)
         {

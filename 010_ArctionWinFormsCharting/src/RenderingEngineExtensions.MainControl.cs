@@ -10,21 +10,6 @@ namespace Arction.WinForms.Charting
 {
     internal static partial class RenderingEngineExtensions
     {
-        /// <summary>A texture of the image with the alpha level; -1 without an image.</summary>
-        internal static int CreateTexture(this IRenderingEngine rd, Image image, int alphaLevel, bool unused)
-        {
-            if (image == null)
-                return -1;
-            return rd.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
-        }
-
-        internal static void MakeShapeListDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors = null, PointColoringTarget colorsSelector = PointColoringTarget.None)
-        {
-            DrawData typed = drawData as DrawData;
-            rd.MakeShapeListDrawData(ref typed, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
-            drawData = typed;
-        }
-
         internal static void MakeLineDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, LineAntialias aa, int lineColor, LineJointMitering joint, bool allowEndJoint, bool forceBeginJoint)
         {
             DrawData typed = drawData as DrawData;
