@@ -1,6 +1,7 @@
 // Written for this build from its callers: the squared length of a point's vector, with which the main control's
 // round-view drawing (LightningChartUltimate.20.cs, .22.cs) tests whether a place lies outside the unit circle, and
-// the engine's warnings as the chart's (LightningChartUltimate.7.cs).
+// the engine's warnings as the chart's (LightningChartUltimate.7.cs), and the emptying of the views' text lists
+// (ViewBase).
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;
 
@@ -11,6 +12,12 @@ namespace Arction.WinForms.Charting
         internal static float SqSum(this PointFloat point)
         {
             return point.X * point.X + point.Y * point.Y;
+        }
+
+        /// <summary>Disposes of the list's items and empties it (the views' text item lists).</summary>
+        internal static void Clear_WithDispose<T>(this IList<T> list)
+        {
+            FB(list);
         }
 
         internal static List<EngineWarning> PC(this List<RenderingDefinitions.EngineWarning> warnings)

@@ -1228,6 +1228,9 @@ namespace Arction.WinForms.Charting
             return ColorRD.FromArgb((int)(color.A * 255), (int)(color.R * 255), (int)(color.G * 255), (int)(color.B * 255));
         }
 
+        /// <summary>The lock the views take while they change what the frame draws.</summary>
+        internal readonly object m_vLock = new object();
+
         /// <summary>The 3D line series' wide lines under Direct3D 9 (not used in this build).</summary>
         internal bool m_bEnhancedLineWidth;
 

@@ -9,6 +9,12 @@ namespace Arction.WinForms.Charting.Views
         {
             return IsBorderVisible();
         }
+
+        /// <summary>The view draws its frame border when the border is shown.</summary>
+        internal bool RenderInternal()
+        {
+            return IsBorderVisible();
+        }
     }
 }
 
