@@ -2298,7 +2298,6 @@ namespace Arction.RenderingDefinitions
 			return new PointFloat(p.X / divisor, p.Y / divisor);
 		}
 
-		// Scaling by a factor (010's pie title placement).
 		public static PointFloat operator *(PointFloat p, float factor)
 		{
 			return new PointFloat(p.X * factor, p.Y * factor);
