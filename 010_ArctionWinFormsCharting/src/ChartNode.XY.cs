@@ -13,6 +13,13 @@ namespace Arction.WinForms.Charting
             return YEC(owner as global::A.JE);
         }
 
+        /// <summary>The theme changed: a node passes it to its sub-nodes; tells whether anything changed (a node
+        /// without themed parts changes nothing).</summary>
+        internal virtual bool OnThemeChanged(PropertyTheme theme)
+        {
+            return false;
+        }
+
         internal virtual bool HandleOwnerBackReferences(IChartNode newOwner)
         {
             return YEC(newOwner as global::A.JE);

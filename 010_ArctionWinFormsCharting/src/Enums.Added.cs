@@ -328,11 +328,6 @@ namespace Arction.WinForms.Charting
         AboveGraph,
     }
 
-    public enum ImageFileFormat
-    {
-        Bmp,
-    }
-
     public enum ImageSmoothingFilter
     {
         None,

@@ -1404,7 +1404,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         {
             int samples = contourLine.Length;
             Font labelFont = m_contourLabelsOptions.m_font;
-            SizeF labelSize = O.m_rd.MeasureStringTight(value.ToString(m_contourLabelsOptions.m_strLabelsNumberFormat), labelFont);
+            SizeF labelSize = ((RectangleF)O.m_rd.MeasureStringTight(value.ToString(m_contourLabelsOptions.m_strLabelsNumberFormat), labelFont)).Size;
             int gouSi = 0;
             int gouSamples = contourLine.Length - 1;  //Last repeated point is pruned
 

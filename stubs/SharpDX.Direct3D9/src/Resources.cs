@@ -70,6 +70,36 @@ namespace SharpDX.Direct3D9
         }
 
         public abstract int LevelCount { get; }
+
+        /// <summary>Writes the first level of a 32-bit ARGB texture as a picture (BMP, PNG or JPEG) into a new stream,
+        /// read from its start (the persistent layers take their picture this way).</summary>
+        public static Stream ToStream(BaseTexture texture, ImageFileFormat format)
+        {
+            var source = (Texture)texture;
+            SurfaceDescription description = source.GetLevelDescription(0);
+            var stream = new MemoryStream();
+            using (var bitmap = new System.Drawing.Bitmap(description.Width, description.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+            {
+                var bits = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height),
+                    System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                DataStream data;
+                DataRectangle rectangle = source.LockRectangle(0, LockFlags.ReadOnly, out data);
+                byte[] row = new byte[bitmap.Width * 4];
+                for (int y = 0; y < bitmap.Height; y++)
+                {
+                    data.Position = y * rectangle.Pitch;
+                    data.Read(row, 0, row.Length);
+                    Marshal.Copy(row, 0, bits.Scan0 + y * bits.Stride, row.Length);
+                }
+                source.UnlockRectangle(0);
+                data.Dispose();
+                bitmap.UnlockBits(bits);
+                bitmap.Save(stream, format == ImageFileFormat.Png ? System.Drawing.Imaging.ImageFormat.Png
+                    : format == ImageFileFormat.Jpg ? System.Drawing.Imaging.ImageFormat.Jpeg : System.Drawing.Imaging.ImageFormat.Bmp);
+            }
+            stream.Position = 0;
+            return stream;
+        }
     }
 
     public struct SurfaceDescription

@@ -152,7 +152,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                   dx.D3dDevice.SetRenderTarget(0, newBackBuffer);
                   // Only the color target is cleared; the depth and stencil values passed are
                   // ignored with this flag.
-                  dx.D3dDevice.Clear(SharpDX.Direct3D9.ClearFlags.Target, new SharpDX.ColorBGRA(m_clearColor), 1.0f, 0);
+                  dx.D3dDevice.Clear(SharpDX.Direct3D9.ClearFlags.Target, new SharpDX.ColorBGRA(m_clearColor.ToArgb()), 1.0f, 0);
 
                   // Restore backbuffer.
                   dx.D3dDevice.SetRenderTarget(0, oldBackBuffer);

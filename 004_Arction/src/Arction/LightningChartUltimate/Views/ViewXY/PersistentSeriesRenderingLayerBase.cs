@@ -201,7 +201,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                         {
                             //Old texture cloning check
 
-                            bool rebuildTexture = (!m_viewXY.m_ownerNode.m_rd.m_bDeviceLost && m_viewXY.m_ownerNode.m_rd.m_bDeviceReady && m_viewXY.m_ownerNode.m_rd.m_uFrameCount != 0);
+                            bool rebuildTexture = (m_viewXY.m_ownerNode.m_rd.FrameCount != 0);
 
                             if (rebuildTexture)
                             {
