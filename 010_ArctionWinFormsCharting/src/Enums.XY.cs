@@ -11,7 +11,7 @@ namespace Arction.WinForms.Charting
     {
         internal const Arction.WinForms.Charting.Views.View2D.YE None = Arction.WinForms.Charting.Views.View2D.YE.A;
         internal const Arction.WinForms.Charting.Views.View2D.YE RectangleZooming = Arction.WinForms.Charting.Views.View2D.YE.F;
-        internal const Arction.WinForms.Charting.Views.View2D.YE Zoom = Arction.WinForms.Charting.Views.View2D.YE.I;
+        internal const Arction.WinForms.Charting.Views.View2D.YE Zoom = Arction.WinForms.Charting.Views.View2D.YE.F;
         internal const Arction.WinForms.Charting.Views.View2D.YE Pan = Arction.WinForms.Charting.Views.View2D.YE.K;
     }
 }

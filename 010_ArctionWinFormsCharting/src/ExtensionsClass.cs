@@ -978,7 +978,7 @@ namespace Arction.WinForms.Charting{
         internal static void JC<T>(IList<T> list) { FB(list); }
 
         /// <summary>Whether the sequence holds the value.</summary>
-        internal static bool AC<T>(IEnumerable<T> items, T value)
+        internal static bool AC<T>(this IEnumerable<T> items, T value)
         {
             if (items == null)
                 return false;

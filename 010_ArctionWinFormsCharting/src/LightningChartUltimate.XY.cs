@@ -9,6 +9,17 @@ namespace Arction.WinForms.Charting
 {
     public partial class LightningChartUltimate
     {
+        /// <summary>The stock series of the list that belong to the X axis x get their points and draw data, each from
+        /// the range's start (the per-series step; it takes no zoom or viewport index).</summary>
+        private void CalculateStockSeriesPoints(System.Collections.Generic.IList<SeriesXY.StockSeries> list, int viewportMaximumIndex, double zoom, int iLineIndex, Axes.AxisX x, double dMin, double dMax)
+        {
+            foreach (SeriesXY.StockSeries series in list)
+            {
+                if (series.DP_X == x || series.DP_X == null)
+                    CalculateStockSeriesPoints(series, dMin, dMax, iLineIndex, dMin);
+            }
+        }
+
         /// <summary>The lock of the XY view's zoom and pan counters.</summary>
         internal readonly object m_chartDrawOrMouseMutex = new object();
         internal readonly object EventChainSync = new object();

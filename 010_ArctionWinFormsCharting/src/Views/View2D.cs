@@ -28,7 +28,7 @@ namespace Arction.WinForms.Charting.Views
     [Serializable]
     [DescriptionAttribute("XY graph view. Allows super-fast data visualization in XY graph.")]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-    public abstract class View2D : ViewBase
+    public abstract partial class View2D : ViewBase
     {
         #region Private variables
         internal enum YE
