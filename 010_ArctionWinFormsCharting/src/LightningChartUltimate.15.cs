@@ -453,7 +453,7 @@ namespace Arction.WinForms.Charting
                     fill.m_colorGradient = fill.m_color;
                     fill.m_enumGradientFillType = GradientFill.Solid;
                 }
-                else if (palette.m_type == AxisValuesAssignment.Value || steps.Count < 2 || stepIndex == 0)
+                else if (palette.m_type == PaletteType.Uniform || steps.Count < 2 || stepIndex == 0)
                 {
                     fill.m_color = steps[stepIndex].m_color;
                     fill.m_colorGradient = steps[stepIndex].m_color;

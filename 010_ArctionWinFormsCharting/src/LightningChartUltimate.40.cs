@@ -376,7 +376,7 @@ namespace Arction.WinForms.Charting
                         int labelX = 0;
                         float labelY = 0f;
                         bool segmentAligned = false;
-                        if (series.m_labelStyle.m_enumVertAlign == BarsTitleVerticalAlign.HighestGraph)
+                        if (series.m_labelStyle.m_enumVertAlign == BarsTitleVerticalAlign.BarTop)
                         {
                             // Outside labels go up from the bar top, inside labels go down, each
                             // by the distance plus the width of an outer border. For example, Y =

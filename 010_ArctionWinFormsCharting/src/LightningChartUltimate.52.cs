@@ -242,7 +242,7 @@ namespace Arction.WinForms.Charting
 
 			if (axis.m_bCustomTicksEnabled)
 			{
-				customTickLocations = axis.ULE(realStart, realEnd, ref customTickMajorness, ref customTickLineLengths, ref customTickMajorCustomTickIdxs, bMainRenderGrid, bMainRenderTicks, ref customTickMaxLength);
+				customTickLocations = axis.ULE(realStart, realEnd, out customTickMajorness, out customTickLineLengths, out customTickMajorCustomTickIdxs, bMainRenderGrid, bMainRenderTicks, out customTickMaxLength);
 			}
 			#endregion
 

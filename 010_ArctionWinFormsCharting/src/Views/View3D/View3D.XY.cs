@@ -1,5 +1,6 @@
 // Written for this build from its callers: the value range palette of a surface series compares the view's primary
 // Y axis values with its steps (ValueRangePalette).
+using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Series3D;
 
 namespace Arction.WinForms.Charting.Views.View3D
