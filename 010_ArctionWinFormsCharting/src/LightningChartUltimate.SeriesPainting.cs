@@ -579,7 +579,7 @@ namespace Arction.WinForms.Charting
 					borderWidthAsInner = borderWidth;
 				}
 
-				if (fill.m_bitmapFill.m_enumLayout == Arction.RenderingDefinitions.StretchMode.None)
+				if (fill.m_bitmapFill.m_enumLayout == BitmapFillLayout.Center)
 				{
 					Arction.RenderingDefinitions.PointFloat location = new Arction.RenderingDefinitions.PointFloat(rect.X + rect.Width / 2, rect.Y + rect.Height / 2);
 
@@ -655,7 +655,7 @@ namespace Arction.WinForms.Charting
 			PointInt viewPosition,
 			PointFloat bitmapViewPosition,
 			SizeInt bitmapSize,
-			Arction.WinForms.Charting.EventMarkers.EventMarkerFill fill,
+			Arction.WinForms.Charting.Fills.EventMarkerFill fill,
 			bool clipToChart,
 			double rotation,
 			BorderType border,

@@ -2270,6 +2270,11 @@ namespace Arction.RenderingDefinitions
 			return new PointFloat(p.X / divisor, p.Y / divisor);
 		}
 
+		public static PointFloat operator *(PointFloat p, float factor)
+		{
+			return new PointFloat(p.X * factor, p.Y * factor);
+		}
+
 		public static bool operator ==(PointFloat p1, PointFloat p2)
 		{
 			return p1.X == p2.X && p1.Y == p2.Y;

@@ -12,7 +12,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     /// its draw strips of the base line and points, its owner view, and the coordinate solve under the name of
     /// 010's single-line series.
     /// </summary>
-    public partial class HighLowSeriesBase : ISingleLineSeriesSolveResultReturningSeries
+    public partial class HighLowSeriesBase : ISingleLineSeriesSolveResultReturningSeries, global::A.RI
     {
         /// <summary>Change categories the series reports.</summary>
         internal static class ChartPropertyCategories
@@ -364,6 +364,20 @@ namespace Arction.WinForms.Charting.SeriesXY
         internal PointFloat[] GetSeriesPolygonPointsFromLeftToRight(double xMin, double xMax, int width, int marginLeft, int marginRight, int storageIndex, double xMinLimit, int indexAdjust, out PointFloat[] lowPoints, double xPixelOffset)
         {
             return ConvertPointsToScreenCoords(xMin, xMax, width, marginLeft, marginRight, storageIndex, xMinLimit, indexAdjust, out lowPoints, xPixelOffset);
+        }
+
+        /// <summary>The high and low points' screen coordinates as ZGC gives them to the chart's point shapes; the
+        /// points carry no colours of their own, so there are no per-point colours (null).</summary>
+        internal PointFloat[] ZGC(double xMin, double xMax, int width, int marginLeft, int marginRight, int storageIndex, double xMinLimit, int indexAdjust, out PointFloat[] lowPoints, double xPixelOffset, out int[] pointColors)
+        {
+            pointColors = null;
+            return ConvertPointsToScreenCoords(xMin, xMax, width, marginLeft, marginRight, storageIndex, xMinLimit, indexAdjust, out lowPoints, xPixelOffset);
+        }
+
+        /// <summary>The point shapes take no per-point colours (the points have none).</summary>
+        PointColoringTarget global::A.RI.IHC
+        {
+            get { return PointColoringTarget.None; }
         }
 
         /// <summary>The Y coordinates at the X coordinate (the chart's OC solver for cursors and markers).</summary>
