@@ -684,7 +684,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
                 }
                 // While zoom or pan follows a pressed button, a repaint is needed whenever the XY
                 // view turned dirty, even if no item handled the move.
-                if (m_owner.m_chartType == ChartType.Graph)
+                if (m_owner.m_chartType == ActiveView.ViewXY)
                 {
                     if (m_owner.m_viewXY.ZoomPanState == View2D.ViewStates.ZoomPanningOnMouseDown)
                     {
@@ -717,7 +717,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
                         }
                         m_mouseDownItem = null;
 
-                        if (m_owner.m_chartType == ChartType.Graph)
+                        if (m_owner.m_chartType == ActiveView.ViewXY)
                         {
                             bRePaint |= (m_owner.m_viewXY.ZoomPanState == View2D.ViewStates.ZoomPanningOnMouseMove && m_owner.m_viewXY.Dirty);
                         }
@@ -745,7 +745,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
 
                 // Any zoom or pan ends on button release. If the pan was only pending, a repaint
                 // happens only if the view actually changed.
-                if (m_owner.m_chartType == ChartType.Graph)
+                if (m_owner.m_chartType == ActiveView.ViewXY)
                 {
                     //Force mouse view movement to stop after mouse up
                     ViewXY.ViewXY view = m_owner.m_viewXY;
