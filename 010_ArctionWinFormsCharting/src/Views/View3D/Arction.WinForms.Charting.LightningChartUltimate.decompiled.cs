@@ -1975,6 +1975,17 @@ namespace Arction.WinForms.Charting.Views.View3D
 			return ReportError(level, message, details, stackTrace, throwError, error, sender);
 		}
 
+		/// <summary>The mouse drag's action (m_enumMouseDragAction), and whether it rotates, under the view base's names.</summary>
+		internal MouseButtonAction3D m_ZoomMode
+		{
+			get { return m_enumMouseDragAction; }
+		}
+
+		internal bool m_MovedRotated
+		{
+			get { return m_enumMouseDragAction == MouseButtonAction3D.Rotate; }
+		}
+
 		/// <summary>The chart, which holds the renderer, under the name the 3D rectangles read it by.</summary>
 		internal LightningChartUltimate RenderingEngine
 		{

@@ -216,6 +216,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             return vectors;
         }
 
+        /// <summary>Not 0 while the zoom box is shown (JAB not Invisible), under the view base's name.</summary>
+        internal int m_iZoomBoxState
+        {
+            get { return JAB == ZoomBoxStyle.Invisible ? 0 : 1; }
+        }
+
         /// <summary>Orders the mouse hits of a pick by their distance from the eye, nearest first.</summary>
         internal static int GVD(A.SD first, A.SD second)
         {
