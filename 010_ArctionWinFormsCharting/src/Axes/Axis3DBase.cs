@@ -2047,6 +2047,27 @@ namespace Arction.WinForms.Charting.Axes
 		}
 
 		/// <summary>
+		/// The mouse state of the axis's two end handles and whether the mouse is outside the axis (the view resets
+		/// them when the mouse leaves the axis; written for this build from that caller).
+		/// </summary>
+		internal enum Side1HandleState
+		{
+			Normal
+		}
+
+		internal enum Side2HandleState
+		{
+			Normal
+		}
+
+		[NonSerialized]
+		internal Side1HandleState m_side1HandleState;
+		[NonSerialized]
+		internal Side2HandleState m_side2HandleState;
+		[NonSerialized]
+		internal bool mouse_outside = true;
+
+		/// <summary>
 		/// The walls' grid strip parity along the axis: whether the first strip starts on the axis's tick step (from
 		/// the walls' last measurement), and that step (T).
 		/// </summary>

@@ -55,6 +55,12 @@ namespace Arction.WinForms.Charting.SeriesRound
         [NonSerialized]
         internal bool AB;
 
+        /// <summary>The series reports a change, so that it is drawn again (the view's name; written for this build).</summary>
+        internal void SetDirty(bool dataAreas)
+        {
+            ChildPropertyChanged(this, this, 0u, "");
+        }
+
         /// <summary>
         /// Owner view.
         /// </summary>
