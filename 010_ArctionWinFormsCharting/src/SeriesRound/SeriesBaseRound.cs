@@ -12,6 +12,8 @@ namespace Arction.WinForms.Charting.SeriesRound
     using Arction.WinForms.Charting.Views.ViewPolar;
     using Arction.WinForms.Charting.Views.ViewRound;
     using Arction.WinForms.Charting.Views.ViewSmith;
+    using EventsState = A.JE;
+    using Direction = Arction.WinForms.Charting.Direction;
 
     /// <summary>
     /// PolarSeries base class.
@@ -54,6 +56,10 @@ namespace Arction.WinForms.Charting.SeriesRound
         /// <summary>The highlight was applied on the series' last draw (the chart sets it; written for this build).</summary>
         [NonSerialized]
         internal bool AB;
+
+        /// <summary>Keeps a drag across a click or button release (unset: the drag ends there; written for this build).</summary>
+        [NonSerialized]
+        internal bool m_bMOH;
 
         /// <summary>The series reports a change, so that it is drawn again (the view's name; written for this build).</summary>
         internal void SetDirty(bool dataAreas)

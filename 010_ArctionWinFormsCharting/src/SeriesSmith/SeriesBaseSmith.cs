@@ -10,6 +10,7 @@ namespace Arction.WinForms.Charting.SeriesSmith
     using Arction.WinForms.Charting.Views;
     using Arction.WinForms.Charting.Views.ViewRound;
     using Arction.WinForms.Charting.Views.ViewSmith;
+    using EventsState = A.JE;
 
     /// <summary>
     /// PolarSeries base class.

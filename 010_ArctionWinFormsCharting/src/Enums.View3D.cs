@@ -1,0 +1,9 @@
+// Written for this build from their callers (the 3D, round and pie views' group).
+namespace Arction.WinForms.Charting
+{
+    /// <summary>The chart element a title belongs to (the round series' titles).</summary>
+    public enum ChartElement
+    {
+        SeriesBase,
+    }
+}
