@@ -137,11 +137,6 @@ namespace Arction.WinForms.Charting
         RotateShow,
     }
 
-    public enum BuildInfo
-    {
-        Revision,
-    }
-
     public enum ChangeAffects_Code_XY
     {
         ApplyValueToLayout_AxisX_Y,
@@ -1098,11 +1093,6 @@ namespace Arction.WinForms.Charting
         None,
     }
 
-    public enum Strings3D
-    {
-        DrawingOfAnn3DIsNot3DViewMessage,
-    }
-
     public enum SurfaceShadeStyle
     {
         Waterfall,
@@ -1285,6 +1275,7 @@ namespace Arction.WinForms.Charting
     {
         FastPalettedZones,
         FastColorZones,
+        None,
     }
 
     public enum WireframeStyle

@@ -4,7 +4,7 @@ namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// FB (dispose of a list's items and empty it) under the names the axes, the XY axis layout and the polygon
-    /// series call it by and FC of a horizontal alignment (written for this build from those callers).
+    /// series call it by, and FC of a horizontal alignment (written for this build from those callers).
     /// </summary>
     public static partial class ExtensionsClass
     {

@@ -136,7 +136,7 @@ namespace Arction.WinForms.Charting
                         AxisY yaxis = m.EP;
                         if (yaxis == null)
                             yaxis = m_viewXY.m_listYAxes != null ? m_viewXY.m_listYAxes[0] : null;
-                        xaxis.MLE((int)iXPos + m.FCB, out dMouseXPosToClickValue_Start, m.m_bClipInsideGraph);
+                        xaxis.MLE((int)(iXPos + m.FCB), out dMouseXPosToClickValue_Start, m.m_bClipInsideGraph);
                         yaxis.MLE(iYPos, out dMouseYPosToClickValue_Start);
                         m.BP = new PointDouble2D(dMouseXPosToClickValue_Start, dMouseYPosToClickValue_Start);
                     }
@@ -543,7 +543,7 @@ namespace Arction.WinForms.Charting
                 dd.C + 2.0f * flagOffSetValue);
             }
 
-            // Page 1 always stores the rectangle. With a clip area (FE.O(clipArea, null)), page 0
+            // Page 1 always stores the rectangle. With a clip area (global::A.FE.O(clipArea, null)), page 0
             // keeps its previous rectangle unless the new one intersects clipArea.J.
             if (page == 1)
                 marker.m_rectSymbolPage1 = r;

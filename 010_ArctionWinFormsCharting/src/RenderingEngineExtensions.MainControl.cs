@@ -10,21 +10,6 @@ namespace Arction.WinForms.Charting
 {
     internal static partial class RenderingEngineExtensions
     {
-        /// <summary>A texture of the image with the alpha level; -1 without an image.</summary>
-        internal static int CreateTexture(this IRenderingEngine rd, Image image, int alphaLevel, bool unused)
-        {
-            if (image == null)
-                return -1;
-            return rd.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
-        }
-
-        internal static void MakeShapeListDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors = null, PointColoringTarget colorsSelector = PointColoringTarget.None)
-        {
-            DrawData typed = drawData as DrawData;
-            rd.MakeShapeListDrawData(ref typed, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
-            drawData = typed;
-        }
-
         internal static void MakeLineDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, LineAntialias aa, int lineColor, LineJointMitering joint, bool allowEndJoint, bool forceBeginJoint)
         {
             DrawData typed = drawData as DrawData;
@@ -76,6 +61,24 @@ namespace Arction.WinForms.Charting
         internal static DrawData MakeLineDrawData3D(this IRenderingEngine rd, SharpDX.Vector3[] coords, bool separateLines, float width, LineOptimization optimization, LinePattern linePattern, int patternScale, LineAntialias aa, Color[] colors, LineJointMitering joint)
         {
             return rd.MakeLineDrawData3D(coords, separateLines, width, optimization, linePattern, patternScale, aa, System.Array.ConvertAll(colors, c => (ColorRD)c), joint);
+        }
+
+        /// <summary>An engine mesh drawn with Gouraud shading (the 3D models' shading).</summary>
+        internal static void DrawEngineMesh(this IRenderingEngine rd, EngineMesh fill, EngineMesh wireframe, bool drawFill, bool drawWireframe, Charting.Cull cull, ColorRD highlightColor)
+        {
+            rd.DrawEngineMesh(fill, wireframe, drawFill, drawWireframe, (RenderingDefinitions.Cull)(int)cull, ShadeMode.Gouraud, highlightColor);
+        }
+
+        /// <summary>3D lines of the points in a list.</summary>
+        internal static DrawData MakeLineDrawData3D(this IRenderingEngine rd, IList<SharpDX.Vector3> coords, bool separateLines, float width, LineOptimization optimization, LinePattern linePattern, int patternScale, LineAntialias aa, ColorRD color, LineJointMitering joint)
+        {
+            return rd.MakeLineDrawData3D(new List<SharpDX.Vector3>(coords).ToArray(), separateLines, width, optimization, linePattern, patternScale, aa, color, joint);
+        }
+
+        /// <summary>A bar shape icon of the chart's bar shape (the same values as the engine's).</summary>
+        internal static DrawData Make3DBarShape2DDrawData(this IRenderingEngine rd, PointFloat center, SizeFloat size, Charting.BarShape3D shape, ColorRD color)
+        {
+            return rd.Make3DBarShape2DDrawData(center, size, (RenderingDefinitions.BarShape3D)(int)shape, color);
         }
 
         internal static DrawData MakeRectListDrawData(this IRenderingEngine rd, RectangleF[] rectangles, ColorRD color, ColorRD colorGradient, RenderingDefinitions.Direction gradientDirection, float borderWidth, ColorRD borderColor)

@@ -1,5 +1,7 @@
 // Written for this build from its callers: the label and title measures of AxisX taking the chart's text measurer
-// (LightningChartUltimate.CC, which the main control passes) as well as the axis' own measurer type.
+// (LightningChartUltimate.CC, which the main control passes) as well as the axis' own measurer type; the scale breaks
+// (DZB) under the names of the main control's break drawing, and a value's screen coordinate (ToScreen).
+using System.Collections.Generic;
 using System.Drawing;
 
 namespace Arction.WinForms.Charting.Axes

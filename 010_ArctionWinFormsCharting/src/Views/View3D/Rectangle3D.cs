@@ -803,7 +803,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [Description("Rectangle visual properties.")]
-    public class RectangleFill : ChartNode
+    public partial class RectangleFill : ChartNode
     {
         /// <summary>The chart, which holds the fill's image on its renderer (written for this build from its uses).</summary>
         internal LightningChartUltimate RenderingEngine

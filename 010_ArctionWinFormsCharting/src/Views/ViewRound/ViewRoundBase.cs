@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting.Views.ViewRound
     /// the graph area and the zoom scale enlarges the natural diameter (the largest circle that fits the area).
     /// </summary>
     [Serializable]
-    public abstract class ViewRoundBase : View2D
+    public abstract partial class ViewRoundBase : View2D
     {
         /// <summary>Diameter of the largest circle that fits the graph area, in pixels.</summary>
         [NonSerialized]
@@ -468,29 +468,6 @@ namespace Arction.WinForms.Charting.Views.ViewRound
 
         protected override void CreateZoomPanOptions()
         {
-        }
-
-        /// <summary>Margins are pixels from the control's edges: none is negative; with an update the view is laid out again.</summary>
-        internal override void VerifyMargins(bool bUpdate = false)
-        {
-            m_iMarginLeft = Math.Max(0, m_iMarginLeft);
-            m_iMarginTop = Math.Max(0, m_iMarginTop);
-            m_iMarginRight = Math.Max(0, m_iMarginRight);
-            m_iMarginBottom = Math.Max(0, m_iMarginBottom);
-            if (bUpdate)
-                HandleViewChanged();
-        }
-
-        /// <summary>After a margin change the view is laid out again.</summary>
-        internal override void DoPropertySavingLayoutCalcCalls()
-        {
-            HandleViewChanged();
-        }
-
-        /// <summary>The round views keep no zoom padding.</summary>
-        protected override Padding GetZoomPadding()
-        {
-            return default(Padding);
         }
 
         /// <summary>The series whose point the last snap of a marker to all series took (FGC).</summary>
