@@ -10,11 +10,5 @@ namespace Arction.WinForms.Charting
         {
             return YEC(owner);
         }
-
-        /// <summary>The node's points changed: the change is reported upwards.</summary>
-        internal virtual void PointsChanged(object sender, object item, uint flags, string name)
-        {
-            ReportChange(sender, item, flags, name);
-        }
     }
 }
