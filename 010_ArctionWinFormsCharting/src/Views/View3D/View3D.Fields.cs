@@ -216,6 +216,54 @@ namespace Arction.WinForms.Charting.Views.View3D
             return vectors;
         }
 
+        /// <summary>After loading, the view's axes, walls, series, models, annotations and legend box are attached to it again.</summary>
+        internal void RestoreAxes()
+        {
+            foreach (ChartNode axis in new ChartNode[] { m_XAxisPrimary3D, m_XAxisSecondary3D, m_YAxisPrimary3D, m_YAxisSecondary3D, m_ZAxisPrimary3D, m_ZAxisSecondary3D })
+                RestoreNode(axis);
+        }
+
+        internal void RestoreWalls()
+        {
+            foreach (ChartNode wall in new ChartNode[] { m_wallLeft, m_wallRight, m_wallBack, m_wallFront, m_wallTop, m_wallBottom })
+                RestoreNode(wall);
+        }
+
+        internal void RestoreSeries()
+        {
+            foreach (Series3D.SeriesBase3D series in GetAll3DSeries())
+                RestoreNode(series);
+        }
+
+        internal void RestoreModels()
+        {
+            foreach (ChartNode model in m_listMeshModels ?? Enumerable<MeshModel>.Empty)
+                RestoreNode(model);
+            foreach (ChartNode model in m_listVolumeModels ?? Enumerable<VolumeModel>.Empty)
+                RestoreNode(model);
+            foreach (ChartNode model in m_listRectangles ?? Enumerable<Rectangle3D>.Empty)
+                RestoreNode(model);
+            foreach (ChartNode model in m_listPolygons ?? Enumerable<Polygon3D>.Empty)
+                RestoreNode(model);
+        }
+
+        internal void RestoreAnnotations()
+        {
+            foreach (ChartNode annotation in m_listAnnotations ?? Enumerable<Annotations.Annotation3D>.Empty)
+                RestoreNode(annotation);
+        }
+
+        internal void RestoreLegendBox()
+        {
+            RestoreNode(m_legendBox3D);
+        }
+
+        private void RestoreNode(ChartNode node)
+        {
+            if (node != null)
+                node.YEC(this);
+        }
+
         /// <summary>Not 0 while the zoom box is shown (JAB not Invisible), under the view base's name.</summary>
         internal int m_iZoomBoxState
         {
