@@ -14,6 +14,12 @@ namespace Arction.WinForms.Charting
             SDD(ref x, ref y);
         }
 
+        /// <summary>The mouse pass of an item (OnMouseEvent) under the volume model's name; the buttons come from the event.</summary>
+        internal virtual bool HighlightingItemMouseEvent(MouseEventArgs e, MouseEventType type, MouseButtons lastMouseButtons, bool a, bool b, bool c)
+        {
+            return OnMouseEvent(e, type, a, b, c);
+        }
+
         /// <summary>A mouse event with the mouse's world ray (the overlap check is the view's).</summary>
         internal bool OnMouseEvent(MouseEventArgs e, MouseEventType type, Ray ray, MouseEventOverlapCheck3D overlapCheck)
         {

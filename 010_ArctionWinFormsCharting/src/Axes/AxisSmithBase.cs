@@ -385,6 +385,27 @@ namespace Arction.WinForms.Charting.Axes
             base.Dispose(disposing);
         }
 
+        /// <summary>
+        /// The radius of the real circle of the normalized value, as a part of the chart circle's radius (the
+        /// reference value is the chart's normalizing value): 1 for 0, towards 0 for large values.
+        /// </summary>
+        internal static double TransformValue(double value, double referenceValue)
+        {
+            return referenceValue / (value + referenceValue);
+        }
+
+        /// <summary>The normalized value of the real circle of the given part of the chart circle's radius.</summary>
+        internal static double InvTransformValue(double transformed, double referenceValue)
+        {
+            return referenceValue * (1 - transformed) / transformed;
+        }
+
+        /// <summary>The signed radius of the imaginary arc of the normalized value, as a part of the chart circle's radius.</summary>
+        internal static double TransformImgValue(double value, double referenceValue)
+        {
+            return referenceValue / value;
+        }
+
         protected override void CreateLabelsFont()
         {
             if (m_labelsFont != null) m_labelsFont.Dispose();
