@@ -1013,9 +1013,10 @@ namespace Arction.WinForms.Charting
         Auto,
     }
 
-    public enum SeriesColorStyle
+    /// <summary>The polar series' colour style under the name the polar view compares it by (the series' own line colour).</summary>
+    public static class SeriesColorStyle
     {
-        UseSerieColor,
+        public const PolarColorStyle UseSerieColor = PolarColorStyle.LineStyle;
     }
 
     public enum SeriesEventMarkerHorizontalPosition

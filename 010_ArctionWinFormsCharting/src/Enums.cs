@@ -1330,6 +1330,9 @@ namespace Arction.WinForms.Charting
         /// Pan all axes with same direction.
         /// </summary>
         PanAll = 4,
+        // Other spellings the polar and 3D views use.
+        Off = None,
+        Nothing = None,
     }
 
 	/// <summary>

@@ -1945,6 +1945,7 @@ namespace Arction.RenderingDefinitions
 		// Other spellings the charts use.
 		Disabled = None,
 		Off = None,
+		Disable = None,
 		MD_ANTIALIAS_NONE = None,
 		On = Normal,
 		Quality = Normal,

@@ -240,6 +240,16 @@ namespace Arction.WinForms.Charting.Axes
 			base.Dispose(disposing);
 		}
 
+		/// <summary>Turns the point about the centre by the angle (radians, counterclockwise on the screen).</summary>
+		internal static void RotatePoint(Arction.RenderingDefinitions.PointFloat center, ref Arction.RenderingDefinitions.PointFloat point, double angle)
+		{
+			double cos = Math.Cos(angle);
+			double sin = Math.Sin(angle);
+			double dx = point.X - center.X;
+			double dy = point.Y - center.Y;
+			point = new Arction.RenderingDefinitions.PointFloat((float)(center.X + dx * cos + dy * sin), (float)(center.Y - dx * sin + dy * cos));
+		}
+
 		/// <summary>Frees the axis's draw data (ReleaseRenderingEngineResources), under the Smith axis's name.</summary>
 		internal virtual void QEC()
 		{

@@ -95,6 +95,8 @@ namespace Arction.WinForms.Charting.SeriesPolar
 		[ NonSerialized ] internal		object			SLB					= null;
 		[ NonSerialized ] internal		object			TLB					= null;
 
+		[NonSerialized] internal LegendBoxMouseObject XV = null;
+
 		#endregion
 	
 		#endregion
@@ -238,6 +240,12 @@ namespace Arction.WinForms.Charting.SeriesPolar
 		{
 			DisposeDrawData();
 		}
+		/// <summary>Frees the sector's draw data (DisposeDrawData), under the polar view's name.</summary>
+		internal void QEC()
+		{
+			DisposeDrawData();
+		}
+
 		internal void DisposeDrawData()
 		{
 			DrawData.DisposeAndNull( ref SLB );

@@ -15,6 +15,6 @@ namespace Arction.WinForms.Charting.SeriesRound
         internal DrawData MDB;
         internal DrawData QIB;
 
-        internal PointFloat JLB { get { return m_pointFTitleCoord; } }
+        internal PointFloat JLB { get { return m_pointFTitleCoord; } set { m_pointFTitleCoord = value; } }
     }
 }
