@@ -1968,6 +1968,7 @@ namespace Arction.RenderingDefinitions
 		// Other spellings the charts use.
 		Disabled = None,
 		Off = None,
+		Disable = None,
 		MD_ANTIALIAS_NONE = None,
 		On = Normal,
 		Quality = Normal,
