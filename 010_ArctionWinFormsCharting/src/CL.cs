@@ -163,6 +163,13 @@ namespace A
             get { return A; }
         }
 
+        /// <summary>The fill brush under the name the map's region drawing sets it by (one brush for several shapes).</summary>
+        internal Brush m_brushStyleHandle
+        {
+            get { return J; }
+            set { J = value; }
+        }
+
         internal List<Color> C;
 
         internal List<Color> F;
