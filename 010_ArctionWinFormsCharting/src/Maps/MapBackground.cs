@@ -45,6 +45,11 @@ namespace Arction.WinForms.Charting.Maps
         [NonSerialized]
         internal bool RPB = false;
 
+        /// <summary>The Y axis is reversed, as the chart's map drawing last saw it (written for this build from that
+        /// caller; RPB keeps the reversal the texture was made with).</summary>
+        [NonSerialized]
+        internal bool m_bFlippedVerticallyHint;
+
         [NonSerialized]
         internal Int32 F = 0;		//Image width.
         [NonSerialized]

@@ -149,7 +149,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         [NonSerialized]
         internal object[][] m_ppGonRegions;
         [NonSerialized]
-        internal object[][] m_ppLineRegions;
+        internal Arction.WinForms.Charting.Maps.Line[][] m_ppLineRegions;
         [NonSerialized]
         internal DrawData m_lineDataZoomOut;
 
