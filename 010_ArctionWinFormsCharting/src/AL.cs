@@ -2,7 +2,7 @@ using Arction.WinForms.Charting;
 
 namespace A
 {
-    internal class AL
+    internal partial class AL
     {
         /// <summary>
         /// Links a ZK item to its chart, with an optional text in F.
@@ -23,13 +23,6 @@ namespace A
         internal string F;
 
         internal ZK A;
-
-        /// <summary>The item kind under the name the map drawing compares it with (written for this build from that
-        /// caller); an output kind is never ZK.FullLicense, so the map takes its GDI+ branch.</summary>
-        internal ZK m_enumLicenseState
-        {
-            get { return A; }
-        }
 
         internal LightningChartUltimate C;
     }

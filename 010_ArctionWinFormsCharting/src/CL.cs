@@ -6,7 +6,7 @@ using System.Drawing;
 
 namespace A
 {
-    internal class CL : DrawData
+    internal partial class CL : DrawData
     {
         internal Image K;
 
@@ -161,13 +161,6 @@ namespace A
         internal List<PointF> Points
         {
             get { return A; }
-        }
-
-        /// <summary>The fill brush under the name the map's region drawing sets it by (one brush for several shapes).</summary>
-        internal Brush m_brushStyleHandle
-        {
-            get { return J; }
-            set { J = value; }
         }
 
         internal List<Color> C;

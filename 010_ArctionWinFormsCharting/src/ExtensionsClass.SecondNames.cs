@@ -185,5 +185,25 @@ namespace Arction.WinForms.Charting
             result.Normalize();
             return result;
         }
+
+        /// <summary>A texture of the image on the engine at the alpha level (-1 without an image; the flag the callers
+        /// pass, true for map tiles, is not used by the engine); the image is read as a bitmap.</summary>
+        internal static int CreateTexture(this Arction.RenderingEngine.IRenderingEngine engine, System.Drawing.Image image, int alphaLevel, bool flag)
+        {
+            if (image == null)
+                return -1;
+            System.Drawing.Bitmap bitmap = image as System.Drawing.Bitmap ?? new System.Drawing.Bitmap(image);
+            return engine.CreateTexture(new Arction.RenderingEngine.BitmapDataWinForms(bitmap), alphaLevel);
+        }
+
+        /// <summary>The engine's shape list drawing into draw data kept as an object (the annotations' nibs).</summary>
+        internal static void MakeShapeListDrawData(this Arction.RenderingEngine.IRenderingEngine engine, ref object drawData, Arction.RenderingDefinitions.PointFloat[] centerPoints,
+            Arction.RenderingDefinitions.PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors = null,
+            Arction.RenderingDefinitions.PointColoringTarget colorsSelector = Arction.RenderingDefinitions.PointColoringTarget.None)
+        {
+            Arction.RenderingEngine.DrawData data = drawData as Arction.RenderingEngine.DrawData;
+            engine.MakeShapeListDrawData(ref data, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
+            drawData = data;
+        }
     }
 }

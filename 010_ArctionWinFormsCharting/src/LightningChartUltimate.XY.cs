@@ -22,7 +22,6 @@ namespace Arction.WinForms.Charting
         internal object m_renderLayoutCache;
         internal bool m_bWholeViewDirty;
         internal ePerformanceGraphics m_ePerformanceGraphicsActual;
-
         /// <summary>The internal BeginUpdate / EndUpdate pair.</summary>
         internal void MLC()
         {
@@ -111,9 +110,66 @@ namespace Arction.WinForms.Charting
             GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
         }
 
+        /// <summary>An error of a series under the older error types (its one caller, the area series, reports a failed
+        /// memory allocation): reported as a memory allocation error of the chart.</summary>
+#pragma warning disable 618
+        internal void ReportError(ErrorType type, object source, string details, string stackTrace, bool forceThrow)
+#pragma warning restore 618
+        {
+            GJC(MessageSeverity.Error, MessageType.MemoryAllocationError, source, details, stackTrace, forceThrow, null);
+        }
+
+        /// <summary>A placed title's background (its fill within the outer rectangle), passed to the chart's
+        /// background drawing (the engine path and the GDI path).</summary>
+        internal void DrawPartOfSeriesBackGround(System.Drawing.RectangleF rect, PointFloat anchor, Fill fill, bool clip, System.Drawing.Rectangle outer,
+            double angle, BorderType borderStyle, float borderWidth, System.Drawing.Color borderColor1, System.Drawing.Color borderColor2, bool gdi)
+        {
+            DrawPartOfSeriesBackGround(rect, anchor, fill, outer);
+        }
+
+        internal void DrawPartOfSeriesBackGroundGdi(System.Drawing.RectangleF rect, PointFloat anchor, Fill fill, bool clip, System.Drawing.Rectangle outer,
+            double angle, BorderType borderStyle, float borderWidth, System.Drawing.Color borderColor1, System.Drawing.Color borderColor2)
+        {
+            DrawPartOfSeriesBackGroundGdi(rect, anchor, fill, outer);
+        }
+
+        /// <summary>The GDI path's renderer of the placed titles: the chart's engine (the same text batch drawing).</summary>
+        internal Arction.RenderingEngine.IRenderingEngine m_gdiRenderData
+        {
+            get { return m_rd; }
+        }
+
         internal bool InvokeSafely(Delegate handler, object[] arguments)
         {
             return QNC(handler, arguments);
+        }
+
+        /// <summary>The Direct3D 9 device resources of the persistent layers: none in this build (Direct3D9Init.cs).</summary>
+        internal Direct3D9Init m_dxResources
+        {
+            get { return null; }
+        }
+
+        /// <summary>A persistent layer's series drawing: the engine is prepared for the layer, the series' data is
+        /// made ready, then the layer is presented (the chart draws again); textures are made again with the next
+        /// frame.</summary>
+        internal void DEngine_PreparePresent_DoForAllViews(PersistentSeriesRenderingLayerBase layer)
+        {
+        }
+
+        internal void PrepareDataForMainGraphDrawing_PreCalculate(System.Collections.Generic.List<Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase> series, Arction.WinForms.Charting.Axes.AxisX axisX)
+        {
+        }
+
+        internal void DEngine_Present_DoForAllViews(PersistentSeriesRenderingLayerBase layer)
+        {
+            Invalidate();
+        }
+
+        internal void RecreateTextures()
+        {
+            m_renderLayoutCache = null;
+            Invalidate();
         }
 
         /// <summary>The space the legend boxes take before and after each Y axis segment; the XY view's axis

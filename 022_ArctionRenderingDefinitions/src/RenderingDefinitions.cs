@@ -1438,7 +1438,9 @@ namespace Arction.RenderingDefinitions
 		InsideBottomRightAndOutsideTopLeft = 32,
 		Angled_Quarter = 33,
 		// 011's Smith data cursor's name of the same direction.
-		LeftTopToRightBottom = TopLeftToBottomRight
+		LeftTopToRightBottom = TopLeftToBottomRight,
+		// The spelling of 010's Smith axis nibs (drawn as the round axes' nibs).
+		Angular = Horizontal
 	}
 
 	/// <summary>
@@ -1798,7 +1800,10 @@ namespace Arction.RenderingDefinitions
 		Radial = 3,
 		[Description("Radial gradient stretched to the area.")]
 		RadialStretched = 4,
-		Off = Solid
+		Off = Solid,
+		// Spellings of 010's fill drawing.
+		None = Solid,
+		Circular = Radial
 	}
 
 	/// <summary>
@@ -1882,7 +1887,9 @@ namespace Arction.RenderingDefinitions
 		Height3D = 4,
 		Intensity = 5,
 		[Description("No fill (the surface's Bitmap and None fill styles map to it).")]
-		None = 6
+		None = 6,
+		// The spelling of 010's intensity drawing.
+		Off = None
 	}
 
 	/// <summary>
@@ -1979,7 +1986,11 @@ namespace Arction.RenderingDefinitions
 		Standard = Miter,
 		Sharp = Miter,
 		Straight = None,
-		HalfLineWidth = Bevel
+		HalfLineWidth = Bevel,
+		// Spellings of 010's series and axes (contour lines, round and flat joints).
+		Intersect = Miter,
+		MiterRound = Round,
+		Flat = None
 	}
 
 	/// <summary>
@@ -1998,7 +2009,10 @@ namespace Arction.RenderingDefinitions
 		Hairline = 3,
 		// Other spelling the charts use.
 		MD_LINE_NONE = None,
-		Speed = 4
+		Speed = 4,
+		// Spellings of 010's main control.
+		NoJoins = None,
+		LowWithoutShading = Normal
 	}
 
 	/// <summary>
@@ -2918,7 +2932,9 @@ namespace Arction.RenderingDefinitions
 		Wrap = 1,
 		Mirror = 2,
 		Clamp = 3,
-		Border = 4
+		Border = 4,
+		// The spelling of 010's intensity drawing.
+		Repeat = Wrap
 	}
 
 	/// <summary>

@@ -13,7 +13,7 @@ namespace Arction.WinForms.Charting.Maps
     [Serializable]
     [TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Map background.")]
-    public class MapBackground : ChartNode
+    public partial class MapBackground : ChartNode
     {
         #region Private and internal fields
 
@@ -44,11 +44,6 @@ namespace Arction.WinForms.Charting.Maps
         internal bool QPB = false;
         [NonSerialized]
         internal bool RPB = false;
-
-        /// <summary>The Y axis is reversed, as the chart's map drawing last saw it (written for this build from that
-        /// caller; RPB keeps the reversal the texture was made with).</summary>
-        [NonSerialized]
-        internal bool m_bFlippedVerticallyHint;
 
         [NonSerialized]
         internal Int32 F = 0;		//Image width.

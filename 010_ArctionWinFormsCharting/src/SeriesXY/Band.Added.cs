@@ -14,6 +14,10 @@ namespace Arction.WinForms.Charting.SeriesXY
             get { return m_chart; }
         }
 
+        /// <summary>The mouse is over the band's drag point (the view clears it for the items it leaves).</summary>
+        [NonSerialized]
+        internal bool m_bDragPointOver;
+
         /// <summary>The chart's drawing of the band over the X axis' stretches: ADB is set at the start of a
         /// frame (the first piece starts at its own edge), BDB keeps the edge where the next piece starts, UCB is
         /// the band's rectangle in the graph, SCB and TCB collect the drawn rectangles of the first and the other
@@ -28,6 +32,23 @@ namespace Arction.WinForms.Charting.SeriesXY
         internal System.Collections.Generic.List<System.Drawing.RectangleF> SCB = new System.Collections.Generic.List<System.Drawing.RectangleF>();
         [NonSerialized]
         internal System.Collections.Generic.List<System.Drawing.RectangleF> TCB = new System.Collections.Generic.List<System.Drawing.RectangleF>();
+
+        /// <summary>The band's drawn areas in the graph (the title placement keeps titles inside them): an X bound band
+        /// the pieces of its first and second Y segment (empty when none was drawn), a Y bound band its rectangle.</summary>
+        internal System.Drawing.RectangleF m_rectXBindingArea1
+        {
+            get { return SCB != null && SCB.Count > 0 ? SCB[0] : System.Drawing.RectangleF.Empty; }
+        }
+
+        internal System.Drawing.RectangleF m_rectXBindingArea2
+        {
+            get { return TCB != null && TCB.Count > 0 ? TCB[0] : System.Drawing.RectangleF.Empty; }
+        }
+
+        internal System.Drawing.RectangleF m_rectYBindingArea
+        {
+            get { return UCB; }
+        }
 
         /// <summary>The band shows the indicator of the series under it (the XY view clears it for the others).</summary>
         internal bool m_bIndicateParentItemOverBand;

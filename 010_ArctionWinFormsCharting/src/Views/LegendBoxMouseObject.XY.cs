@@ -14,7 +14,7 @@ namespace Arction.WinForms.Charting.Views
         [System.NonSerialized]
         internal Rectangle A = Rectangle.Empty;
 
-        /// <summary>Title rectangle of the entry (by reference: the chart sets its place in it).</summary>
+        /// <summary>Title rectangle of the entry.</summary>
         internal ref Rectangle C
         {
             get { return ref m_rectangle_for_SeriesName; }

@@ -90,7 +90,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         /// <summary>Model data for the renderer.</summary>
         [NonSerialized]
-        internal IVolumeData m_volumeData = null;
+        internal VolumeData m_volumeData = null;
 
         /// <summary>Scale x rotation, x translation, y translation, z translation.</summary>
         [NonSerialized]
@@ -712,6 +712,28 @@ namespace Arction.WinForms.Charting.Views.View3D
             m_modelMatrix = rotation * scaleMatrix * Matrix.Translation( pX, pY, pZ );
         }
 
+        /// <summary>The axes the model is bound to, under the 3D view's names.</summary>
+        internal Axis3DBase AssignedXAxis
+        {
+            get { return m_xAxis; }
+        }
+
+        internal Axis3DBase AssignedYAxis
+        {
+            get { return m_yAxis; }
+        }
+
+        internal Axis3DBase AssignedZAxis
+        {
+            get { return m_zAxis; }
+        }
+
+        /// <summary>The bound axes are looked up in the view (GetBindedAxes).</summary>
+        internal void ResolveAxes(View3D view)
+        {
+            GetBindedAxes();
+        }
+
         private void GetBindedAxes()
         {
             // Without an owner view the cached axes stay as they are.
@@ -745,6 +767,12 @@ namespace Arction.WinForms.Charting.Views.View3D
 
 
         #region User interaction event internals
+
+        /// <summary>A mouse event with the mouse's world ray (with the buttons now down), under the 3D view's name.</summary>
+        internal override bool HandleMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType mouseEventType, Ray mouseRay, MouseCoordinateSpace space)
+        {
+            return VolumeModelMouseEvent(e, mouseEventType, mouseRay, System.Windows.Forms.Control.MouseButtons);
+        }
 
         internal bool VolumeModelMouseEvent( System.Windows.Forms.MouseEventArgs e, MouseEventType mouseEventType, Ray mouseRay, MouseButtons lastMouseButtons )
         {
@@ -795,11 +823,11 @@ namespace Arction.WinForms.Charting.Views.View3D
 
             // Transform ray's direction vector
             Vector3 rayDirection = new Vector3( ray.Direction.X, ray.Direction.Y, ray.Direction.Z );
-            rayDirection = Vector3.TransformCoordinate( ref rayDirection, ref invModelMatrix );
+            rayDirection = Vector3.TransformCoordinate( rayDirection, invModelMatrix );
 
             // Transform ray's position vector
             Vector3 rayPosition = new Vector3( ray.Position.X, ray.Position.Y, ray.Position.Z );
-            rayPosition = Vector3.TransformCoordinate( ref rayPosition, ref invModelMatrix );
+            rayPosition = Vector3.TransformCoordinate( rayPosition, invModelMatrix );
 
             Ray transformedRay = new Ray( rayPosition, rayDirection );
 
@@ -860,7 +888,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                 for ( int i = 0; i < volumeCube.Corners.Length; ++i ) {
                     Vector3 volumePhysicalPoint = new Vector3( volumeCube.Corners[ i ].X, volumeCube.Corners[ i ].Y, volumeCube.Corners[ i ].Z );
 
-                    volumePhysicalPoint = Vector3.TransformCoordinate( volumePhysicalPoint, ref rotation );
+                    volumePhysicalPoint = Vector3.TransformCoordinate( volumePhysicalPoint, rotation );
                     volumePhysicalPoint += volumePosition;
 
                     coords.Add( volumePhysicalPoint );

@@ -141,7 +141,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         [NonSerialized]
         internal List<BatchTextDrawItem> mListGridLinesAxisBatchText = new List<BatchTextDrawItem>();
         [NonSerialized]
-        internal List<BatchTextDrawItem> m_listSecondaryTitleData = new List<BatchTextDrawItem>();
+        internal List<SWINonMovableRectangleData> m_listSecondaryTitleData = new List<SWINonMovableRectangleData>();
 
         /// <summary>Map items under the mouse per layer (lines), and the region and line items per layer.</summary>
         [NonSerialized]
@@ -149,7 +149,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         [NonSerialized]
         internal object[][] m_ppGonRegions;
         [NonSerialized]
-        internal Arction.WinForms.Charting.Maps.Line[][] m_ppLineRegions;
+        internal Maps.Line[][] m_ppLineRegions;
         [NonSerialized]
         internal DrawData m_lineDataZoomOut;
 
@@ -351,11 +351,18 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return result;
         }
 
-        internal void TransformValueCoordsToPixelCoordsForXAxis(PointDouble2D[] points, float segmentTop, float segmentHeight, double minX, double maxX, AxisX axisX, AxisY axisY)
+        /// <summary>Screen points of value points given as floats (the map's line parts).</summary>
+        internal PointFloat[] MapPointsToScreen(PointFloat[] points, float segmentTop, float segmentHeight, double minX, double maxX, AxisX axisX, AxisY axisY)
         {
-            PointFloat[] coords = UWB(points, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
-            for (int i = 0; i < coords.Length; i++)
-                points[i] = new PointDouble2D(coords[i].X, coords[i].Y);
+            PointDouble2D[] values = new PointDouble2D[points != null ? points.Length : 0];
+            for (int i = 0; i < values.Length; i++)
+                values[i] = new PointDouble2D(points[i].X, points[i].Y);
+            return UWB(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        internal PointFloat[] TransformValueCoordsToPixelCoordsForXAxis(PointDouble2D[] points, float segmentTop, float segmentHeight, double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return UWB(points, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
         }
 
         /// <summary>Value change on the axis of a pixel move (dx on an X axis, dy on a Y axis).</summary>
@@ -451,6 +458,50 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         private void JRB()
         {
             SetDirtyAllLegendBoxes();
+        }
+
+        /// <summary>The legend boxes changed size (TFC) or a resize ended (BHD): the axes and graph area are laid
+        /// out again.</summary>
+        internal void TFC()
+        {
+            AdjustAxesMargins();
+        }
+
+        internal void BHD()
+        {
+            AdjustAxesMargins();
+        }
+
+        /// <summary>The touch input was taken; the view keeps no touch state of its own.</summary>
+        internal void SMD()
+        {
+        }
+
+        /// <summary>The XY view has no document size of its own to reset (the round views have one).</summary>
+        internal void ResetViewDocumentSize()
+        {
+        }
+
+        /// <summary>No zoom or pan cursor is shown for the modifier keys (false: not handled).</summary>
+        internal bool HandleZoomCursor(System.Windows.Forms.Keys modifiers)
+        {
+            return false;
+        }
+
+        internal bool HandlePanCursor(System.Windows.Forms.Keys modifiers)
+        {
+            return false;
+        }
+
+        /// <summary>An annotation's Y location changed: it is drawn again.</summary>
+        private void ChildPropertyChanged_ModifiedAnnotationLocationYRefresh(Arction.WinForms.Charting.Annotations.AnnotationXY annotation, string message, ViewXY view)
+        {
+            annotation.SetDirty(DirtySourceType.Axis);
+        }
+
+        internal void OnAxisXPropertyChangedConveringAllAxes(List<AxisX> xAxes, List<AxisY> yAxes)
+        {
+            SetDirtyAxes(false);
         }
 
         internal void AdjustAxesMargins()
