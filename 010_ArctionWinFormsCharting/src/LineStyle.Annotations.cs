@@ -35,6 +35,10 @@ namespace Arction.WinForms.Charting
             get { return m_color.ToArgb(); }
         }
 
+        /// <summary>The colour slider the line is drawn with (the Smith axis's grid lines set None).</summary>
+        [NonSerialized]
+        internal ColorSliderType m_colorSliderType;
+
         /// <summary>How the line width follows the chart's scaling.</summary>
         [NonSerialized]
         internal LineWidthScaling m_enumWidthScaling = LineWidthScaling.None;
