@@ -294,7 +294,7 @@ namespace Arction.Wpf.Charting
                         // written back once the bars are drawn.
                         if (highlighted)
                         {
-                            if (drawSeries.m_mouseHighlight == Highlight.Blink)
+                            if (drawSeries.m_mouseHighlight == MouseOverHighlight.Blink)
                             {
                                 // This counter is increased once for every draw of a highlighted
                                 // series in Blink mode.
@@ -310,7 +310,7 @@ namespace Arction.Wpf.Charting
                                     drawSeries.cjlaj.wfikh[f].m_enumGradientFillType = gradientType;
                                 }
                             }
-                            else if (drawSeries.m_mouseHighlight == Highlight.Simple)
+                            else if (drawSeries.m_mouseHighlight == MouseOverHighlight.Simple)
                             {
                                 for (int f = 0; f < fillCount; f++)
                                 {
@@ -518,7 +518,7 @@ namespace Arction.Wpf.Charting
                                     // non-reversed axis uses the left edge for value 2 and the
                                     // right edge for value -3. With any other stacking, only
                                     // alignment and reversal decide, and the label is deferred.
-                                    if (m_viewXY.m_barViewOptions.m_enumStacking == BarStacking.Regular)
+                                    if (m_viewXY.m_barViewOptions.m_enumStacking == BarsStacking.Stack)
                                     {
                                         alignLeftEdge = (drawSeries.m_labelStyle.m_enumHorizAlign == BarsTitleHorizontalAlign.BarLeft && !drawSeries.cjklr.m_bReversed && 0.0 <= value) || (drawSeries.m_labelStyle.m_enumHorizAlign == BarsTitleHorizontalAlign.BarLeft && drawSeries.cjklr.m_bReversed && value < 0.0) || (drawSeries.m_labelStyle.m_enumHorizAlign == BarsTitleHorizontalAlign.BarRight && drawSeries.cjklr.m_bReversed && 0.0 <= value) || (drawSeries.m_labelStyle.m_enumHorizAlign == BarsTitleHorizontalAlign.BarRight && !drawSeries.cjklr.m_bReversed && value < 0.0);
                                     }

@@ -148,7 +148,7 @@ namespace Arction.Wpf.Charting
             double dZL = (boL.m_dMaximum + boL.m_dMinimum) / 2;
 
             var map = m_viewXY.m_map;
-            bool boRL = (map != null) && (map.m_mapType != MapType.CoordinateSystem) && (map.TCB);
+            bool boRL = (map != null) && (map.m_mapType != Map.MapType.Off) && (map.TCB);
 
             double dWidthL = dPL;
             double dHeightL = dIL;
@@ -621,7 +621,7 @@ namespace Arction.Wpf.Charting
                     // DGC rebuilds the geometry when highlighted, flagged by K, scrolling, or when
                     // the cached data for the current draw mode is missing. With forceUpdate in
                     // mode 0, the flag is also set when TK is not negative.
-                    bool ignoreLimits = highlightedPoly || polygonSeries.K || (polygonSeries.MB.m_enumScrollMode != ScrollMode.None) ||
+                    bool ignoreLimits = highlightedPoly || polygonSeries.K || (polygonSeries.MB.m_enumScrollMode != XAxisScrollMode.None) ||
                                   ((drawMode == 0 && polygonSeries.BC.Count < 1) || (drawMode == 1 && polygonSeries.CC == null));
 
                     if (!ignoreLimits)
@@ -648,7 +648,7 @@ namespace Arction.Wpf.Charting
 
                         bool highlighted = polygonSeries.IsHighlighted();
 
-                        object objThresholdHolder = null;
+                        Arction.RenderingEngine.DrawData objThresholdHolder = null;
                         if (polygonSeries.ZKB != null)
                         {
                             objThresholdHolder = VDD(
@@ -710,7 +710,7 @@ namespace Arction.Wpf.Charting
 
                         // Draw border
                         polygonSeries.HB = highlighted;
-                        object objBorderDrawData = null;
+                        Arction.RenderingEngine.DrawData objBorderDrawData = null;
                         if ((drawMode == 0) && polygonSeries.XB != null && polygonSeries.XB.Count > 0 && polygonSeries.XB[polFigureIndex].L.Count > 0)
                         {
                             objBorderDrawData = polygonSeries.XB[polFigureIndex].L[0];

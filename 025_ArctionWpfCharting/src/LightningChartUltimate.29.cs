@@ -488,7 +488,7 @@ namespace Arction.Wpf.Charting {
             if (axisX.m_customRectangles.m_customRectangles != null &&
                 0 < axisX.m_customRectangles.m_customRectangles.Count) {
                 hasVisibleCustomTicks = true;
-                object locationForDraw;
+                Arction.RenderingEngine.DrawData locationForDraw;
                 foreach (AxisRange range in axisX.m_customRectangles.m_customRectangles) {
                     locationForDraw = m_rd.MakeRectangleRotatedDrawData(range.m_rectBounds, 0d, System.Drawing.Color.White);
                     m_rd.DrawDataAsStencil(locationForDraw);
@@ -755,7 +755,7 @@ namespace Arction.Wpf.Charting {
                         float fnStart = 0, fnEnd = 0;
                         Axes.ScaleBreak sbStart = null, sbEnd = null;
                         axis.GetScaleBreaks(ref sbStart, ref sbEnd, ref fnStart, ref fnEnd);
-                        if (sbStart != null && sbStart.m_style != ScaleBreakStyle.NoBreak) {
+                        if (sbStart != null && sbStart.m_style != AxisRangeGapStyle.None) {
                             DrawScaleBreak(axis, null, sbStart);
                         }
                     } else {

@@ -216,6 +216,80 @@ namespace Arction.Wpf.Charting.Series3D
             return GetDefaultSeriesColor();
         }
 
+        /// <summary>The series' colour in the legend under the drawing code's names (engine colour, GDI+ colour).</summary>
+        internal ColorRD yvwgn()
+        {
+            return GetPrimaryColor();
+        }
+
+        internal System.Drawing.Color OFC()
+        {
+            return WOB();
+        }
+
+        /// <summary>The axes the series is bound to (011's names).</summary>
+        internal Axis3DBase cjkwb
+        {
+            get { return m_axisX; }
+        }
+
+        internal Axis3DBase cjkwc
+        {
+            get { return m_axisY; }
+        }
+
+        internal Axis3DBase cjkwd
+        {
+            get { return m_axisZ; }
+        }
+
+        /// <summary>The series' drawing must be rebuilt before the next frame (SD under the drawing code's names).</summary>
+        internal bool cjkwk
+        {
+            get { return SD; }
+            set { SD = value; }
+        }
+
+        internal bool VG
+        {
+            get { return SD; }
+            set { SD = value; }
+        }
+
+        /// <summary>The mouse state of the series' entry in its view's legend box (011's cjkkx): the legend box's state
+        /// while the mouse is over this series' entry, idle otherwise.</summary>
+        internal MouseItemBase.ObjectMouseState cjkkx
+        {
+            get
+            {
+                View3D view = OwnerView;
+                Views.LegendBoxBase legendBox = view != null ? view.m_legendBox3D : null;
+                return legendBox != null && legendBox.m_mouseSeriesOwner == (object)this ? legendBox.m_mouseState : MouseItemBase.ObjectMouseState.Idle;
+            }
+        }
+
+        /// <summary>The frame drew the series highlighted (011's cjkks, 025's HB).</summary>
+        [System.NonSerialized] internal bool HB;
+
+        internal bool cjkks
+        {
+            get { return HB; }
+            set { HB = value; }
+        }
+
+        /// <summary>The transparent triangles are to be ordered again by their distance to the camera (set when the
+        /// drawing is rebuilt; the frame clears it after ordering).</summary>
+        [System.NonSerialized] internal bool cjlmx = true;
+
+        /// <summary>How the series' transparent triangles are ordered when drawn.</summary>
+        internal TransparencyRenderMode m_transparencyRenderMode = TransparencyRenderMode.Unordered;
+
+        /// <summary>The series is bound to the view's axes before the frame draws it.</summary>
+        internal void updateData(View3D view)
+        {
+            _Prepare3DAxes(view);
+        }
+
         internal ColorRD GetPrimaryColor()
         {
             return new ColorRD(WOB().ToArgb());
@@ -276,6 +350,35 @@ namespace Arction.Wpf.Charting.Series3D
 
         /// <summary>Whether data cursors track the series.</summary>
         internal bool m_bEnableCursorTracking = true;
+
+        /// <summary>The series' legend box entry (its check box and title bounds; 011's cjktm, 025's GIB).</summary>
+        internal Views.LegendBoxMouseObject cjktm
+        {
+            get { return legendBoxObject; }
+        }
+
+        internal Views.LegendBoxMouseObject GIB
+        {
+            get { return legendBoxObject; }
+        }
+
+        /// <summary>The legend box icon's draw data (built once; 011's cjktn, 025's FIB).</summary>
+        [System.NonSerialized] internal Arction.RenderingEngine.DrawData cjktn;
+
+        internal Arction.RenderingEngine.DrawData FIB
+        {
+            get { return cjktn; }
+            set { cjktn = value; }
+        }
+
+        /// <summary>The series is highlighted from its legend box entry.</summary>
+        [System.NonSerialized] internal bool m_bLegendHighlight;
+
+        /// <summary>The series' title and legend box entry are laid out again.</summary>
+        internal void SetTitleAndLegendDirty()
+        {
+            ChildPropertyChanged(this, this, 0u, "");
+        }
 
         /// <summary>Set by the view while the mouse is over the series.</summary>
         internal bool m_bMouseHighlighted;

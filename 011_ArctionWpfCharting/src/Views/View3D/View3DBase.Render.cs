@@ -5,9 +5,10 @@ using System;
 using Arction.RenderingEngine;
 using SharpDX;
 
-namespace Arction.Wpf.Charting.Views.View3D
+namespace Arction.Wpf.Charting
 {
-    /// <summary>The eight corners of a 3D view's box (world coordinates; front is the -Z side).</summary>
+    /// <summary>The eight corners of a 3D view's box (world coordinates; front is the -Z side). In the chart's
+    /// namespace, where the chart's axis drawing reads them.</summary>
     internal class View3DCorners
     {
         internal Vector3 m_topLeftFront;
@@ -19,7 +20,10 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal Vector3 m_bottomLeftBack;
         internal Vector3 m_bottomRightBack;
     }
+}
 
+namespace Arction.Wpf.Charting.Views.View3D
+{
     public abstract partial class View3DBase
     {
         /// <summary>The camera target marker box (built once, dropped when the target moves); 011 calls it cjkye.</summary>
@@ -81,6 +85,26 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal Vector2 ProjectAndScaleTo2DClipped(Vector3 world, bool useDIP)
         {
             return ToScreen(world, useDIP);
+        }
+        /// <summary>A pinch on a touch screen: the camera moves away by the factor (direction -1, pinch in) or closer
+        /// (direction 1).</summary>
+        internal void ZoomViewMultiTouch(double factor, int direction)
+        {
+            if (m_camera == null || factor <= 0)
+                return;
+            double distance = direction < 0 ? m_camera.m_dViewDistance * factor : m_camera.m_dViewDistance / factor;
+            m_camera.ViewDistance = distance;
+        }
+        /// <summary>
+        /// The chart's X axis segment steps (dmwky calls vwhve, dmwkz vwhvf on every view before it draws the XY view's
+        /// segments): a 3D view has no X axis segments, so there is nothing to do.
+        /// </summary>
+        internal void vwhve()
+        {
+        }
+
+        internal void vwhvf(bool releaseData)
+        {
         }
     }
 }

@@ -2,6 +2,7 @@
 // that fill the view): the graph background, the data cursor and the block-series lists.
 using System.Collections.Generic;
 using System.ComponentModel;
+using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
 
 namespace Arction.Wpf.Charting.Views.ViewXY
@@ -282,6 +283,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal List<PersistentSeriesRenderingLayerBase> YCC
         {
             get { return m_listPersistentRenderingLayers; }
+            set { m_listPersistentRenderingLayers = value; }
         }
 
         internal List<PersistentSeriesRenderingLayerBase> m_listBasePersistentSeriesRenderingLayers
@@ -381,5 +383,199 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// Whether the chart's rendering events are raised for this view.
         /// </summary>
         internal bool m_chartRenderingEventEnabled = true;
+
+        /// <summary>
+        /// The series' X axis index points at an axis of the view (025: DNE, 011: tfaei); the drawing refuses the
+        /// series otherwise.
+        /// </summary>
+        internal bool DNE(SeriesBaseXY series)
+        {
+            return series != null && series.m_iAssignXAxisIndex >= 0 && series.m_iAssignXAxisIndex < m_listXAxes.Count;
+        }
+
+        /// <summary>The series' Y axis index points at an axis of the view (025: ENE, 011: tfaej).</summary>
+        internal bool ENE(SeriesBaseXY series)
+        {
+            return series != null && series.m_iAssignYAxisIndex >= 0 && series.m_iAssignYAxisIndex < m_listYAxes.Count;
+        }
+
+        internal bool tfaei(SeriesBaseXY series)
+        {
+            return DNE(series);
+        }
+
+        internal bool tfaej(SeriesBaseXY series)
+        {
+            return ENE(series);
+        }
+
+        internal bool IsXAxisIndexValid(SeriesBaseXY series)
+        {
+            return DNE(series);
+        }
+
+        internal bool IsYAxisIndexValid(SeriesBaseXY series)
+        {
+            return ENE(series);
+        }
+
+        /// <summary>The persistent rendering layers under the drawing's names.</summary>
+        internal List<PersistentSeriesRenderingLayerBase> vigog
+        {
+            get { return m_listPersistentRenderingLayers; }
+            set { m_listPersistentRenderingLayers = value; }
+        }
+
+        internal List<PersistentSeriesRenderingLayerBase> cjkrr
+        {
+            get { return m_listPersistentRenderingLayers; }
+        }
+
+        /// <summary>Texts the drawing gathers per frame: X axes' texts, units, polygon titles, axis titles, rotated texts.</summary>
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_xAxesText = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_batchUnitsItems = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> MCC = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> cjkrg = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> axisTitlesStorage = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_listRotatedTextBatch = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> m_listTitlesY = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> PCC = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> cjkre = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+
+        /// <summary>Replaces the graph border (the old one is disposed, the new one linked to the view).</summary>
+        internal void SetBorder(ThinBorderXY border)
+        {
+            if (border == m_tbMarginBorder)
+                return;
+            if (m_tbMarginBorder != null)
+                m_tbMarginBorder.Dispose();
+            m_tbMarginBorder = border;
+            if (border != null)
+                border.TDC(this);
+        }
+
+        /// <summary>The graph rectangle: the chart area inside the view's margins.</summary>
+        internal Arction.RenderingDefinitions.RectangleRD xotnx()
+        {
+            LightningChart chart = m_chart;
+            if (chart == null)
+                return new Arction.RenderingDefinitions.RectangleRD();
+            return new Arction.RenderingDefinitions.RectangleRD(m_iMarginLeft, m_iMarginTop,
+                System.Math.Max(0, chart.m_iWidth - m_iMarginLeft - m_iMarginRight),
+                System.Math.Max(0, chart.m_iHeight - m_iMarginTop - m_iMarginBottom));
+        }
+
+        /// <summary>
+        /// Axis values to pixels: X on the X axis in the range minX..maxX, Y on the Y axis in the segment that starts
+        /// at segmentTop and is segmentHeight high (025: LPC; 011: PointFromViewXYToClient, UserCoordToPixelCoord,
+        /// tfadj).
+        /// </summary>
+        internal Arction.RenderingDefinitions.PointFloat[] LPC(Arction.RenderingDefinitions.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            if (values == null)
+                return null;
+            Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[values.Length];
+            for (int i = 0; i < values.Length; i++)
+                points[i] = new Arction.RenderingDefinitions.PointFloat(axisX.internal_ValueToCoord(values[i].X, minX, maxX),
+                    axisY.ValueToCoordInSegment(values[i].Y, segmentTop, segmentHeight));
+            return points;
+        }
+
+        internal Arction.RenderingDefinitions.PointFloat[] ZFC(PointDouble2D[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            if (values == null)
+                return null;
+            Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[values.Length];
+            for (int i = 0; i < values.Length; i++)
+                points[i] = new Arction.RenderingDefinitions.PointFloat(axisX.internal_ValueToCoord(values[i].X, minX, maxX),
+                    axisY.ValueToCoordInSegment(values[i].Y, segmentTop, segmentHeight));
+            return points;
+        }
+
+        internal Arction.RenderingDefinitions.PointFloat[] PointFromViewXYToClient(Arction.RenderingDefinitions.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        internal Arction.RenderingDefinitions.PointFloat[] UserCoordToPixelCoord(Arction.RenderingDefinitions.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        internal Arction.RenderingDefinitions.PointFloat[] tfadj(Arction.RenderingDefinitions.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        // Layout steps the drawing calls; the layout is placed by PlaceLayout.
+        internal void LayoutAxes()
+        {
+            PlaceLayout(false);
+        }
+
+        internal void LayoutChart()
+        {
+            PlaceLayout(false);
+        }
+
+        internal void RefreshLayout()
+        {
+            PlaceLayout(true);
+        }
+
+        // The view's resize and layout update (ViewBase's abstract steps): the layout is placed again.
+        internal override void ResizeGraph(bool bImmediate = false)
+        {
+            PlaceLayout(bImmediate);
+        }
+
+        internal override void UpdateGraphLayout()
+        {
+            ResizeGraph(true);
+        }
+
+        // The same conversions for the chart's own point type (the 011 and 012 callers pass and take it).
+        internal Arction.Wpf.Charting.PointFloat[] LPC(Arction.Wpf.Charting.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            if (values == null)
+                return null;
+            Arction.Wpf.Charting.PointFloat[] points = new Arction.Wpf.Charting.PointFloat[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                points[i].X = axisX.internal_ValueToCoord(values[i].X, minX, maxX);
+                points[i].Y = axisY.ValueToCoordInSegment(values[i].Y, segmentTop, segmentHeight);
+            }
+            return points;
+        }
+
+        internal Arction.Wpf.Charting.PointFloat[] ZFC(Arction.Wpf.Charting.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        internal Arction.Wpf.Charting.PointFloat[] PointFromViewXYToClient(Arction.Wpf.Charting.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        internal Arction.Wpf.Charting.PointFloat[] UserCoordToPixelCoord(Arction.Wpf.Charting.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        internal Arction.Wpf.Charting.PointFloat[] tfadj(Arction.Wpf.Charting.PointFloat[] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
 }
 }

@@ -6,11 +6,12 @@ using System.Runtime.Serialization;
 using Arction.Wpf.Charting.Views.ViewXY;
 using d = System.Drawing;
 using m = System.Windows;
+using Alignment = Arction.RenderingDefinitions.Alignment;
 namespace Arction.Wpf.Charting.Axes
 {
 	[Serializable]
 	[Description("Base class for X and Y axes.")]
-	public class AxisBase : MouseItemBase
+	public partial class AxisBase : MouseItemBase
 	{
 		// Owned.
 		internal CustomAxisTickObservableCollection m_listCustomAxisTicks;
