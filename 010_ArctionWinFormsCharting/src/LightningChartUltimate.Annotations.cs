@@ -4,6 +4,10 @@ namespace Arction.WinForms.Charting
 {
     public sealed partial class LightningChartUltimate
     {
+        /// <summary>The start of the chart's resource names (the root namespace and a dot), which the mouse cursors load
+        /// their files under (the older build's static SL; SL is the main control's list of draw data in this one).</summary>
+        internal static readonly string ResourceNamePrefix = typeof(LightningChartUltimate).Namespace + ".";
+
         /// <summary>Measures a text in a font (the chart's text measuring, BG).</summary>
         internal CC m_getMeasuredStrSize
         {

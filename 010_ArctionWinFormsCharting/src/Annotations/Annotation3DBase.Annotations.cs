@@ -14,6 +14,12 @@ namespace Arction.WinForms.Charting.Annotations
             set { m_owner = value; }
         }
 
+        /// <summary>The annotation's Visible under the name the 3D view's target nudge reads.</summary>
+        internal bool m_bIsVisible
+        {
+            get { return m_bVisible; }
+        }
+
         /// <summary>The target crosshair's lines (DBC, the chart's name); made by JIC.</summary>
         internal DrawData m_lineDataCrosshair3D;
 

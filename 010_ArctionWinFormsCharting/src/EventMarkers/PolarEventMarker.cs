@@ -140,7 +140,7 @@ namespace Arction.WinForms.Charting.EventMarkers
                             if (snapSeries.AllowMarkerSnapping)
                             {
                                 this.m_iAssignPolarAxisIndex = snapSeries.m_iAssignPolarAxisIndex;
-                                this.FP = snapSeries.FP;
+                                this.FP = snapSeries.m_axisPolar;
                                 double distSq;
                                 p = this.FP.m_ViewBase.FGC(new PointFloat(x, y), snapSeries, out distSq);
                             }

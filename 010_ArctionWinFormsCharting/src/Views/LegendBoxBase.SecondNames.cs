@@ -18,6 +18,22 @@ namespace Arction.WinForms.Charting.Views
         internal int SQ = 20;
         internal int TQ = 10;
 
+        /// <summary>
+        /// The scrollers of another build's legend box (a check box scroller and an item scroller) that the view's mouse
+        /// handling gives an event to first. This build's box scrolls with its scroll bars, mouse items of their own,
+        /// so it has neither: these stay null and the view handles the box as any other item.
+        /// </summary>
+        internal object m_CheckBoxScroller;
+        internal object m_itemScroller;
+
+        internal void HandleMouseOveredItemInCheckBoxScrollerClick(MouseEventType eventType)
+        {
+        }
+
+        internal void HandleMouseOveredItemInScroller()
+        {
+        }
+
         /// <summary>Smallest size the box can be given by the mouse.</summary>
         internal static int HR = 20;
         internal static int IR = 20;

@@ -1972,6 +1972,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
         #endregion
 
         #region - LegendBox handling -
+#if LEGEND_ORGANIZER // the other build's legend entry measuring, on its entry record LegendEntryLayout; nothing calls it in this build (its legend layouts measure entries in A.LegendBoxLayoutXY and the views)
 
         /// <summary>
         /// The entry is widened to fit: 4 of padding, an optional checkbox with its margins plus 4,
@@ -2018,6 +2019,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
 
             bEntryAutoAdjustedAndReqMoreHeight = true;
         }
+#endif
         #endregion
 
         #region Private methods
