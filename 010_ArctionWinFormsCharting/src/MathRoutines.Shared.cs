@@ -1,5 +1,5 @@
 // Written for this build from its callers (the chart's touch zoom and 3D clipping, the round views, the pie and
-// polar drawing, the 3D camera fit and the 3D line hit test). CalcTwoLinesIntersection, DistanceOfPoints,
+// polar drawing, the 3D camera fit and orientation and the 3D line hit test). CalcTwoLinesIntersection, DistanceOfPoints,
 // PointDistanceFromLine and CalcAngleOfLineVectorDouble are the project's own (004's WelveLio ChartTools, not in
 // this build) taken over as they are.
 using System;
@@ -163,6 +163,75 @@ namespace Arction.WinForms.Charting
             }
             distance = SharpDX.Vector3.Dot(planeNormal, planePoint - origin) / denominator;
             return origin + direction * distance;
+        }
+
+        /// <summary>
+        /// The camera's forward (from the camera to its target) and up vectors for the rotation angles (radians, X, Y,
+        /// Z). Yaw (Y) and pitch (X) turn the forward vector from +Z as the older build's camera did. In the mixed mode
+        /// the roll (Z) turns the up vector in the world's XY plane (Z = 0 gives +Y), as that camera did; in the
+        /// extrinsic mode the roll turns about the forward axis first, then pitch about X and yaw about Y (world axes).
+        /// </summary>
+        internal static void OrientationToVectors(OrientationModes mode, double[] anglesRad, out SharpDX.Vector3 forward, out SharpDX.Vector3 up)
+        {
+            float pitch = (float)anglesRad[0], yaw = (float)anglesRad[1], roll = (float)anglesRad[2];
+            if (mode == OrientationModes.ZXY_Extrinsic)
+            {
+                SharpDX.Matrix rotation = SharpDX.Matrix.RotationYawPitchRoll(yaw, pitch, roll);
+                forward = SharpDX.Vector3.TransformNormal(SharpDX.Vector3.UnitZ, rotation);
+                up = SharpDX.Vector3.TransformNormal(SharpDX.Vector3.UnitY, rotation);
+            }
+            else
+            {
+                forward = SharpDX.Vector3.TransformNormal(SharpDX.Vector3.UnitZ, SharpDX.Matrix.RotationYawPitchRoll(yaw, pitch, 0));
+                up = new SharpDX.Vector3((float)-Math.Sin(anglesRad[2]), (float)Math.Cos(anglesRad[2]), 0);
+            }
+        }
+
+        /// <summary>
+        /// The rotation angles (radians, X, Y, Z) that OrientationToVectors turns into the forward vector (need not be
+        /// of unit length) and the up vector: pitch and yaw from the forward vector, roll from the up vector's turn
+        /// away from the up (and right) vector of no roll.
+        /// </summary>
+        internal static double[] VectorsToOrientation(OrientationModes mode, SharpDX.Vector3 forward, SharpDX.Vector3 up)
+        {
+            SharpDX.Vector3 f = forward;
+            f.Normalize();
+            double pitch = Math.Asin(Math.Max(-1.0, Math.Min(1.0, -f.Y)));
+            double yaw = Math.Atan2(f.X, f.Z);
+            SharpDX.Vector3 upNoRoll = SharpDX.Vector3.UnitY, rightNoRoll = SharpDX.Vector3.UnitX;
+            if (mode == OrientationModes.ZXY_Extrinsic)
+            {
+                SharpDX.Matrix rotation = SharpDX.Matrix.RotationYawPitchRoll((float)yaw, (float)pitch, 0);
+                upNoRoll = SharpDX.Vector3.TransformNormal(SharpDX.Vector3.UnitY, rotation);
+                rightNoRoll = SharpDX.Vector3.TransformNormal(SharpDX.Vector3.UnitX, rotation);
+            }
+            double roll = Math.Atan2(-SharpDX.Vector3.Dot(up, rightNoRoll), SharpDX.Vector3.Dot(up, upNoRoll));
+            return new double[] { pitch, yaw, roll };
+        }
+
+        /// <summary>The vector with the components that are only rounding noise (below 1e-6 in size) set to 0.</summary>
+        internal static SharpDX.Vector3 CleanVector(SharpDX.Vector3 vector)
+        {
+            const float noise = 1e-6f;
+            return new SharpDX.Vector3(Math.Abs(vector.X) < noise ? 0 : vector.X, Math.Abs(vector.Y) < noise ? 0 : vector.Y,
+                Math.Abs(vector.Z) < noise ? 0 : vector.Z);
+        }
+
+        /// <summary>
+        /// For each direction, how far the points reach along it from the origin (the largest dot product of a point
+        /// with the direction): the 3D view fits the camera to its spaces' corners with the sides' directions.
+        /// </summary>
+        internal static float[] GetDirVectorsAndRemaindedDistToZAxis(SharpDX.Vector3[] directions, System.Collections.Generic.List<SharpDX.Vector3> points)
+        {
+            float[] distances = new float[directions.Length];
+            for (int i = 0; i < directions.Length; i++)
+            {
+                float max = float.MinValue;
+                foreach (SharpDX.Vector3 point in points)
+                    max = Math.Max(max, SharpDX.Vector3.Dot(point, directions[i]));
+                distances[i] = max;
+            }
+            return distances;
         }
 
         /// <summary>

@@ -212,6 +212,14 @@ namespace ChartInternals
         {
         }
 
+        /// <summary>A debug-build failure report (the 3D camera's unknown orientation mode); nothing in a release
+        /// build (written for this build from that caller).</summary>
+        [System.Diagnostics.Conditional("ARCTION_DEBUG")]
+        internal static void Fail(string message)
+        {
+            WriteInternal(message);
+        }
+
 	    #pragma warning disable 162
 	    [System.Diagnostics.Conditional("DEBUG_OUT_ZoomToFit_3D")]
         internal static void WriteZoomToFit(string message)
@@ -220,6 +228,15 @@ namespace ChartInternals
 	    #pragma warning restore
     }
 
+    /// <summary>The debug trace under the name the 3D camera calls it by (written for this build from that caller).</summary>
+    internal static class Helper
+    {
+        [System.Diagnostics.Conditional("ARCTION_DEBUG")]
+        internal static void Debug(string format, params object[] args)
+        {
+            DebugTrace.WriteFormatInternal(format, args);
+        }
+    }
     internal static class DebugFileLog
     {
         public static string FilePath = @"PDxAQTxVcz0mIkNwXiZ5e0ctJjhRYztuWVYhPjI7PUUlKjRSfGgxfFhuXkxoK35WWU5JWjFAWXRvIjk2JyY2cUA2RXZZdGI1NSFVcEg+Z35dfi9LYTg1YjJAMD4+LG8jLEtpSllTKy5iV2ZdNGt9WV8qM0FKNl4zY39aZ10uZUtrQm5mPWhlMjkmaSo3Y3F+ZWU6JUNVYGJxLio3ey5rQlVkVnU6XzZSZFFePEQ1LEx8cWBsMjc6ZWlsYzVpdT09RUdfS3g8S3olMjIxT09LS3IvSDoqe0c0ODglS0IgUytFIWkhfV9NaUZKWUktPk0uMFhaQScmLSpZbDU7NWx3dnZsOlN1ekUpXmRLMGQ5Zk81alNDfWM5I15LX2g6ODt8cTRuckw3O1lzTDpqQlVwSElXPGMjOl4nKyQkIyIlISEmODEtfS5LVSQpPDF5QzQqKVR8azsyYSM0X39hQGs0QC9AYUFByCRrPnIwYmYsJjV8c0N5X0MneXlXdEg6K1plIG9/SitSJ0l5K2spVX5aNldTeFZTfn9cLXs5TjE1JSojYltBKF8lZzdObUNQXSskTGN0I3RSaEx+b09jWyttRGBSdkchaV9gJUMtb0csdno4MTxbNyxBdlRddXk8JCokLmV0eWE7PX1Yck4zIUYlWkFwRX9WZjleN0lrRiRATly5VFhwSFRyTnZzYmo8XnA5QTwhXDw4WklJVHctVy1rdytZdyN4cUt9RjpwQUJTWHpbdF8/fUYua2shfiVRN2ZjW3VfM0QjYlNiM1EpaWAkc0NiNiA/eT5+LWgsO2syTEtbUU9+d3ZCIkBqKGNIIWtQVUY4aDc1PFQ/eDhfLXVePlRONyRfSyE7JS4tVlBkWGw/PUonanxPST89YiZrKHwpYUp4Vi0pNy9ZU1g9IVQ9elA8SUJvIlBuIil0Q2R2bD10Li1dZCxnZndjPlgrSCFSe0dhJEQxbVorXG51fyd0blFGTH5XdTFyOVtrcVYrOWtMblBPImdqIWBcaF9samhqKD0+JjszR1pCW3wvMmBlIzk4IzZfZjcyVDVyeWAzO2tvazRpV1t1c14uR15ZWDJzMEhpV1B7UVFtbUBpRXUpJysiQDM+RSFrTDRvJCFGPW5jOH1PS1oqPyMyblsldyAlcXFjJyZ4bidyZyAiSWchJVczcFhMZkA+XkJpI0djYmo7aHoiIl5penZ1JUw3MCE1WGIhJC9XMEE4JCtUcnJ8alxGP3RKfFxHWmE0LH1oXkVLQSRjQVh3ZVNhQFN1XlVrSW51dF5rUWhMeEk+fiYpQj5TcWdSPyV6c1BmayEkVWlgZ2csOndGV3h/dWwwej4oaUpdJSd3emJsVkxDIn0lSHV9JHJnJVVbKiVrbytdcyFJISpBSCghcT8gVlU1KVJzIlJnZm1nJSwwWHV8WFo3SUx5aERBLkdocH8teXlCI2lJcDdSfW97fHZsY05FZH56P3loLVlTdUREfyFhJkBlVWN1eXRKeXJUQG1ybW9uSG4wc09mXiN2Ynh+JiN6LXAsdGEkXHAvTCMhXyRcLyA7IDk1b2xjeYU2ZT1EVTk3bFhcciokKlw2e0w0cl5UbGZwaiVYSD9kVW1MV30tflhUN1NRYll7Z3k5X1hzX0NZZGNlcyNkITlKcyl9VHRzcGMqQWAxS0N+f2ZowF9aNm1zRjhANDdRRGFEPDArTURjTEBPdVdyYnlBZWd0aTlObSBPbkNtZVlEXzk5XCRSSXslKUxqQTBlO0hNVUY2QUZwQmpLYCFgKy9bIzZdemE9YWhcaSYzX0s1WTZyX35qfWdgdDI9c2s2Zl1jSDJfflxQeHFOSCR9X25RSThzRjJydl9NcWI2Tk1aMyR6eSFySWBOPCNgR35zX0Y0QUdOfTRpZi8rUy1EcFthX1YtMn9XXlQzIjFtL0xHWXl/WkVJflV8QmRpaH5hXUAidGMkIlRZXV9LV3ZaVS4hYHZzRiVGJ0IvdzZRPTlhfUtGI0wlYX14Xi5Cb28lY3pgdlNWSX45IzIhMiI1JiVqMD1PckhdcENNLS43aX47SDl4enYuUy9ZNDh8cW87eGVrczlmTl57d0g9aTZRXlN1RSM3YzEiMCIkJj5oRkg4XytSZmo1UT46fFtLWjMoWWIuLw==";
