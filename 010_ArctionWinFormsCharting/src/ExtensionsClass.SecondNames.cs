@@ -165,6 +165,23 @@ namespace Arction.WinForms.Charting
             return new SharpDX.Vector3(vector.X, vector.Y, vector.Z);
         }
 
+        /// <summary>The X, Y and Z of the vector (a matrix column as a direction) scaled to length 1; a zero vector
+        /// stays zero (the camera's up vectors).</summary>
+        internal static SharpDX.Vector3 NormalizedSafe(this SharpDX.Vector4 vector)
+        {
+            return vector.ToVector3().ConvertToNormalized();
+        }
+
+        /// <summary>The angle between the two vectors in degrees (0 to 180; 0 when one is zero).</summary>
+        internal static double AngleBetween(this SharpDX.Vector3 vector, SharpDX.Vector3 other)
+        {
+            double lengths = (double)vector.Length() * other.Length();
+            if (lengths == 0)
+                return 0;
+            double cosine = Math.Max(-1.0, Math.Min(1.0, SharpDX.Vector3.Dot(vector, other) / lengths));
+            return Math.Acos(cosine) * 180.0 / Math.PI;
+        }
+
         /// <summary>Disposes of the disposable items of a list kept as objects (draw data lists).</summary>
         internal static void DisposeAll(this IEnumerable<object> items)
         {
@@ -184,6 +201,26 @@ namespace Arction.WinForms.Charting
             SharpDX.Vector3 result = vector;
             result.Normalize();
             return result;
+        }
+
+        /// <summary>A texture of the image on the engine at the alpha level (-1 without an image; the flag the callers
+        /// pass, true for map tiles, is not used by the engine); the image is read as a bitmap.</summary>
+        internal static int CreateTexture(this Arction.RenderingEngine.IRenderingEngine engine, System.Drawing.Image image, int alphaLevel, bool flag)
+        {
+            if (image == null)
+                return -1;
+            System.Drawing.Bitmap bitmap = image as System.Drawing.Bitmap ?? new System.Drawing.Bitmap(image);
+            return engine.CreateTexture(new Arction.RenderingEngine.BitmapDataWinForms(bitmap), alphaLevel);
+        }
+
+        /// <summary>The engine's shape list drawing into draw data kept as an object (the annotations' nibs).</summary>
+        internal static void MakeShapeListDrawData(this Arction.RenderingEngine.IRenderingEngine engine, ref object drawData, Arction.RenderingDefinitions.PointFloat[] centerPoints,
+            Arction.RenderingDefinitions.PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors = null,
+            Arction.RenderingDefinitions.PointColoringTarget colorsSelector = Arction.RenderingDefinitions.PointColoringTarget.None)
+        {
+            Arction.RenderingEngine.DrawData data = drawData as Arction.RenderingEngine.DrawData;
+            engine.MakeShapeListDrawData(ref data, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
+            drawData = data;
         }
     }
 }
