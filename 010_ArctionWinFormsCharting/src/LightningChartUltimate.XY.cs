@@ -23,9 +23,6 @@ namespace Arction.WinForms.Charting
         /// <summary>The lock of the XY view's zoom and pan counters.</summary>
         internal readonly object m_chartDrawOrMouseMutex = new object();
         internal readonly object EventChainSync = new object();
-        /// <summary>The lock of the views' mouse event nesting depth (m_iMouseEventDepth).</summary>
-        internal readonly object m_vLock = new object();
-
         /// <summary>Zoom and pan operations under way (the XY view raises it while it zooms).</summary>
         internal int m_lockCount;
         /// <summary>Axis fits under way that keep the graph from updating after each axis.</summary>

@@ -10,24 +10,6 @@ namespace Arction.WinForms.Charting
     /// </summary>
     internal static partial class RenderingEngineExtensions
     {
-        /// <summary>A texture of the image at the alpha level (the flag the callers pass, true for map tiles, is not
-        /// used by the engine); -1 without an image.</summary>
-        internal static int CreateTexture(this IRenderingEngine rd, System.Drawing.Image image, int alphaLevel, bool flag)
-        {
-            if (image == null)
-                return -1;
-            return rd.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
-        }
-
-        /// <summary>The engine's shape list drawing into draw data kept as an object (scroll bar buttons, nibs).</summary>
-        internal static void MakeShapeListDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] centerPoints,
-            PointShapeData pointShape, bool allowDotData, bool forceDotData, int[] colors, PointColoringTarget colorsSelector)
-        {
-            DrawData data = drawData as DrawData;
-            rd.MakeShapeListDrawData(ref data, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
-            drawData = data;
-        }
-
         /// <summary>A render texture of the given size for a persistent layer (a device stand-in without texture,
         /// see Views/ViewXY/Direct3D9Init.cs).</summary>
         internal static Arction.WinForms.Charting.Views.ViewXY.RenderTexture CreateTextureParams(this IRenderingEngine rd, int width, int height)

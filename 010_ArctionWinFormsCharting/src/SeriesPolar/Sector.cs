@@ -95,8 +95,6 @@ namespace Arction.WinForms.Charting.SeriesPolar
 		[ NonSerialized ] internal		object			SLB					= null;
 		[ NonSerialized ] internal		object			TLB					= null;
 
-		[NonSerialized] internal LegendBoxMouseObject XV = null;
-
 		#endregion
 	
 		#endregion

@@ -7,13 +7,5 @@ namespace Arction.WinForms.Charting.SeriesXY
 {
     public partial class HighLowSeriesBase
     {
-        internal PointFloat[] ZGC(double xMin, double xMax, int width, int marginLeft, int marginRight, int storageIndex, double xMinLimit, int indexAdjust, out PointFloat[] otherPoints, double xPixelOffset, out int[] pointIndices)
-        {
-            PointFloat[] points = ConvertPointsToScreenCoords(xMin, xMax, width, marginLeft, marginRight, storageIndex, xMinLimit, indexAdjust, out otherPoints, xPixelOffset);
-            pointIndices = new int[points != null ? points.Length : 0];
-            for (int i = 0; i < pointIndices.Length; i++)
-                pointIndices[i] = i;
-            return points;
-        }
     }
 }
