@@ -1230,6 +1230,10 @@ namespace Arction.WinForms.Charting
 
         /// <summary>The lock the views take while they change what the frame draws.</summary>
         internal readonly object m_vLock = new object();
+        internal object m_lock { get { return m_vLock; } }
+
+        /// <summary>How many series updates are going on (a 3D view counts its axis range changes here).</summary>
+        internal int m_iSeriesUpdateLocks;
 
         /// <summary>The 3D line series' wide lines under Direct3D 9 (not used in this build).</summary>
         internal bool m_bEnhancedLineWidth;

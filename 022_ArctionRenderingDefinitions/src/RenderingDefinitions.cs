@@ -2039,7 +2039,9 @@ namespace Arction.RenderingDefinitions
 		Speed = 4,
 		// Spellings of 010's main control.
 		NoJoins = None,
-		LowWithoutShading = Normal
+		LowWithoutShading = Normal,
+		// Spelling of 010's 3D view.
+		Disabled = None
 	}
 
 	/// <summary>

@@ -49,5 +49,49 @@ namespace Arction.WinForms.Charting.Axes
         {
             YEC(view);
         }
-    }
+    
+        /// <summary>The part of the axis the mouse is over (AxisPart3D).</summary>
+        internal enum HitSide
+        {
+            None = 0,
+            Body = 1,
+            Outer = 2,
+            Inner = 3,
+        }
+
+        /// <summary>The mouse hit test of the axis (HitTest), its part as HitSide.</summary>
+        internal bool HittestBoundingBox(int x, int y, Ray ray, out float depth, out HitSide side)
+        {
+            AxisPart3D part;
+            bool hit = HitTest(x, y, ray, out depth, out part);
+            side = (HitSide)part;
+            return hit;
+        }
+
+        /// <summary>The ray hit test along the whole axis with its ticks (HitTestFullAxis).</summary>
+        internal bool HittestMajorTickBoxes(Ray ray, out float depth)
+        {
+            return HitTestFullAxis(ray, out depth);
+        }
+
+        /// <summary>The axis the view found under the mouse is hit; the place along it is its centre.</summary>
+        internal bool Hit(Vector2 mouseViewportNDC, out float axisCoordinate)
+        {
+            axisCoordinate = GetAxisCoordinate(mouseViewportNDC);
+            return true;
+        }
+
+        /// <summary>The place along the axis (physical coordinate, -length/2 .. length/2) a wheel zoom keeps: the
+        /// axis' centre.</summary>
+        internal float GetAxisCoordinate(Vector2 mouseViewportNDC)
+        {
+            return 0f;
+        }
+
+        /// <summary>A mouse pan or zoom set the range: the chart is told of the change.</summary>
+        internal void FireZoomPanChangeEvent(double oldMinimum, double oldMaximum)
+        {
+            WEC(this, this, 0u, "");
+        }
+}
 }

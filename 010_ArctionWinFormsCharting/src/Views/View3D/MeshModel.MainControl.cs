@@ -31,5 +31,11 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             get { return m_textureWrapMode == TextureWrapMode.Border ? TextureAddress.Border : TextureAddress.Wrap; }
         }
-    }
+    
+        /// <summary>The mouse hit test under the view's name.</summary>
+        internal bool HittestBoundingBox(int x, int y, Ray ray, out float depth)
+        {
+            return IsMouseOver_Modified(x, y, ray, out depth);
+        }
+}
 }

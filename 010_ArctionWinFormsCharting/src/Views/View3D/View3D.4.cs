@@ -527,8 +527,8 @@ namespace Arction.WinForms.Charting.Views.View3D
         object GetMouseOverObject(MouseEventArgs eventArguments, DXMath.Ray WorldSpaceViewRay)
         {
             object mouseOverItem = null;
-            int nScreenPointX = m_chart.MouseX;
-            int nScreenPointY = m_chart.MouseY;
+            int nScreenPointX = (int)m_chart.MouseX;
+            int nScreenPointY = (int)m_chart.MouseY;
 
             System.Collections.Generic.List<SeriesBase3D> series3D = this.GetAll3DSeries();
 

@@ -31,6 +31,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     public partial class View3D : View3DBase
     {
 
+#if VIEW3D_OTHER_BUILD // the other build's zoom box drawn on the mouse planes (Create3DBoxTube with its line style); nothing calls it in this build
         internal override void UpdateZoomBox(int xPos, int yPos)
         {
             // Cleared first so any early return below leaves no zoom box drawn for this mouse
@@ -425,7 +426,9 @@ namespace Arction.WinForms.Charting.Views.View3D
 
             return planeYZ.Intersects(ref ray, out vec3IntersectYZ);
         }
+#endif
 
+#if VIEW3D_OTHER_BUILD // the other build's own 3D frame (ChartArea3D, m_viewMain3D.DoRender3D, textures rebuilt after a device reset, view resize); nothing calls it in this build (the chart draws the 3D view in LightningChartUltimate.10.cs)
         /// <summary>
         /// Called after the device reset, when earlier textures are no longer usable. Each bitmap
         /// fill rebuilds its texture, and fills are marked dirty so they are regenerated on the
@@ -590,6 +593,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             RefreshContent();
             UpdateMarkers();
         }
+#endif
 
         #region Properties
 
@@ -650,6 +654,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         #endregion
 
         #region Legendbox functions
+#if VIEW3D_OTHER_BUILD // the other build's legend box layout (ChooseLegendBoxLayout, LegendBoxCalculations); nothing calls it in this build (its 3D legend box lays itself out in LegendBox3D)
 
         /// <summary>
         /// Works out the legend box size: palette scales for surface series first, then the series
@@ -1077,6 +1082,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
             return result;
         }
+#endif
 
         public override String ToString()
         {

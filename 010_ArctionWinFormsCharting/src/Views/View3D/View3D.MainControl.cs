@@ -6,7 +6,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
+using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Series3D;
+using Arction.WinForms.Charting.Titles;
 using SharpDX;
 using Material = Arction.RenderingEngine.RenderingEngineBase.Material;
 using RectangleF = System.Drawing.RectangleF;
@@ -91,5 +93,125 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <summary>Releases the series' draw data (the frame's dispose step).</summary>
         internal void KUD() { FreeSeriesDrawData(true); }
         internal void MVD() { }
-    }
+    
+        // What the view's mouse handling (View3D.4/.5.cs) asks under the other build's names.
+
+        /// <summary>The camera and dimension change events (CameraViewChanged, DimensionsChanged).</summary>
+        internal CameraViewChangedHandler QW { get { return CameraViewChanged; } }
+        internal DimensionsChangedHandler RW { get { return DimensionsChanged; } }
+
+        /// <summary>The chart, whose lock guards the series updates while an axis range is set.</summary>
+        internal LightningChartUltimate Internal { get { return m_chart; } }
+
+        /// <summary>State of a camera operation started with the mouse: the operation, the camera's up and direction
+        /// vectors at the start and, for a rotation, the distance of the press from the centre of the graph area.</summary>
+        internal MouseButtonAction3D m_eMouseButtonOperation;
+        internal Vector3 m_vUpStart;
+        internal Vector3 m_vStartCameraDirectionVector;
+        internal double m_bRotationOperationRadius;
+        internal RotationArea3D m_axis3DBaseDisplayRectCenter = new RotationArea3D();
+
+        /// <summary>The screen area a mouse rotation turns about.</summary>
+        internal sealed class RotationArea3D
+        {
+            internal Area RenderRect;
+
+            internal struct Area
+            {
+                internal RectangleF Bounds;
+                internal Double2 Center { get { return new Double2(Bounds.X + Bounds.Width / 2.0, Bounds.Y + Bounds.Height / 2.0); } }
+            }
+        }
+
+        /// <summary>A rotation turns about the centre of the view's graph area.</summary>
+        internal void SetSelectedAxisForMouseOperation(Double2 mouseLocation)
+        {
+            m_axis3DBaseDisplayRectCenter.RenderRect.Bounds = ViewportBounds;
+        }
+
+        /// <summary>Starts a pan or zoom: the operation is kept with the camera's place, then the ranges it works
+        /// from (MouseButtonActionPanZoomStarted).</summary>
+        internal void StartPanZoomRotationOperation(int x, int y, MouseButtonAction3D action)
+        {
+            m_eMouseButtonOperation = m_eMouseButtonAction = m_currentMouseButtonAction = action;
+            m_vPanZoomStartCamTarget = new Vector3(m_camera.m_target.m_fX, m_camera.m_target.m_fY, m_camera.m_target.m_fZ);
+            m_vPanZoomStartCamLocation = m_camera.Location;
+            MouseButtonActionPanZoomStarted(x, y, action);
+        }
+
+        /// <summary>The titles of the visible axes that are shown, but the one given.</summary>
+        internal List<AxisTitle3D> GetAllVisibleAxisTitles(MouseItemBase except)
+        {
+            List<AxisTitle3D> titles = new List<AxisTitle3D>();
+            foreach (Axis3DBase axis in GetAxes())
+            {
+                if (axis != null && axis.m_bVisible && axis.m_title != null && axis.m_title.m_bVisible && axis.m_title != except)
+                    titles.Add(axis.m_title);
+            }
+            return titles;
+        }
+
+        /// <summary>The item under the mouse (the nearest one along the mouse's view ray).</summary>
+        internal object GetMouseHitInternal(System.Windows.Forms.MouseEventArgs e, Vector2 mouseViewportNDC)
+        {
+            return GetMouseOverObject(e, GetWorldSpaceViewRay(new Vector2(m_chart.MouseX, m_chart.MouseY)));
+        }
+
+        /// <summary>Where the mouse's view ray meets the plane through the view's centre (XZ, XY or YZ).</summary>
+        internal bool GetXZPlaneHitPoint(ref Vector2 mouseViewportNDC, out Vector3 hit)
+        {
+            return MousePlaneHitPoint(Vector3.UnitY, out hit);
+        }
+
+        internal bool GetXYPlaneHitPoint(ref Vector2 mouseViewportNDC, out Vector3 hit)
+        {
+            return MousePlaneHitPoint(Vector3.UnitZ, out hit);
+        }
+
+        internal bool GetYZPlaneHitPoint(ref Vector2 mouseViewportNDC, out Vector3 hit)
+        {
+            return MousePlaneHitPoint(Vector3.UnitX, out hit);
+        }
+
+        private bool MousePlaneHitPoint(Vector3 normal, out Vector3 hit)
+        {
+            Ray ray = GetWorldSpaceViewRay(new Vector2(m_chart.MouseX, m_chart.MouseY));
+            Plane plane = new Plane(Vector3.Zero, normal);
+            return ray.Intersects(ref plane, out hit);
+        }
+
+        /// <summary>A series' highlight changed under the mouse: the chart is drawn again.</summary>
+        internal void OnHighlightChanged(bool highlighted, SeriesBase3D series)
+        {
+            SortingDirty();
+        }
+
+        // The legend box lays out its items when it is drawn in this build; loading a chart has nothing to prepare.
+        internal void BuildLegendBoxItems() { }
+        internal void CalculateFreePlaceMarginsForLegendBox() { }
+        internal void CalculateMarginsAutomatically(bool unused) { }
+
+        /// <summary>The axis setters under the property grid's names.</summary>
+        internal void SetAxisPrimaryX3D(AxisX3D axis) { SetXAxisPrimary(axis); }
+        internal void SetAxisSecondaryX3D(AxisX3D axis) { SetXAxisSecondary(axis); }
+        internal void SetAxisPrimaryY3D(AxisY3D axis) { SetYAxisPrimary(axis); }
+        internal void SetAxisSecondaryY3D(AxisY3D axis) { SetYAxisSecondary(axis); }
+        /// <summary>The chart the view draws on (its engine m_rd).</summary>
+        internal LightningChartUltimate ChartArea3D { get { return m_chart; } }
+
+        /// <summary>The view's scene as the other build kept it apart from the view: the frame box and whether the
+        /// drawing order must be sorted again. This build draws the view from the chart's frame.</summary>
+        internal readonly MainView3D m_viewMain3D = new MainView3D();
+
+        internal sealed class MainView3D
+        {
+            internal FrameBox m_frameBox;
+            internal bool m_bSortingDirty = true;
+
+            internal void SortingDirty()
+            {
+                m_bSortingDirty = true;
+            }
+        }
+}
 }

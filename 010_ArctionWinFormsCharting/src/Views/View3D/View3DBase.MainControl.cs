@@ -69,5 +69,21 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal void AGC()
         {
         }
-    }
+    
+        /// <summary>The wheel over the view: the base zooms the camera (OnMouseWheel).</summary>
+        internal virtual bool OnMouseWheelScrolledLocal(System.Windows.Forms.MouseEventArgs e, LightningChartUltimate chart)
+        {
+            return OnMouseWheel(e, chart);
+        }
+
+        /// <summary>A mouse pan or zoom started; the 3D view keeps the ranges it works from.</summary>
+        internal virtual void MouseButtonActionPanZoomStarted(int xClientCoord, int yClientCoord, MouseButtonAction3D panZoomAction)
+        {
+        }
+
+        /// <summary>The mouse moved while panning or zooming; the 3D view moves its camera or axes.</summary>
+        internal virtual void OnMouseMoveForPanAndZoom(Vector3 mouseDelta, int xClientCoord, int yClientCoord)
+        {
+        }
+}
 }

@@ -35,5 +35,17 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             return IsWallBehindCamera(camera);
         }
-    }
+    
+        /// <summary>The mouse hit test under the view's name.</summary>
+        internal bool HittestBoundingBox(int x, int y, Ray ray, out float depth)
+        {
+            return IsMouseOver(x, y, ray, out depth);
+        }
+
+        /// <summary>The wall lies on the camera's side of the graph (it is not drawn there, so it is not hit).</summary>
+        internal bool IsWallOppositeToCameraDirection(Vector3 cameraLocation)
+        {
+            return Vector3.Dot(m_vWallCenter, cameraLocation - m_vWallCenter) > 0f;
+        }
+}
 }
