@@ -13,5 +13,35 @@ namespace Arction.WinForms.Charting.Views
         {
             FS = new MouseItemHandle();
         }
-    }
+    
+        /// <summary>A change reported by a part of the view (its ChartNode.WEC): the view reacts (ItemPropertyChanged),
+        /// then passes the report on to the chart.</summary>
+        internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+        {
+            ItemPropertyChanged(sender, item, flags, name);
+        }
+
+        internal virtual void ItemPropertyChanged(object sourceObject, object item, uint propertyId, string propertyName)
+        {
+            ReportChange(sourceObject, item, propertyId, propertyName);
+        }
+
+        /// <summary>The wheel zoom of the view; a plain view has none (the XY view zooms in ZFC).</summary>
+        internal virtual bool OnMouseWheel(System.Windows.Forms.MouseEventArgs eventArguments, LightningChartUltimate chart)
+        {
+            return false;
+        }
+
+        /// <summary>Forgets which items the mouse was over; the 3D views also stop their camera operation.</summary>
+        internal virtual void ResetAlreadyMouseOverPropertyForItems()
+        {
+            m_ObjectUnderMouse = null;
+        }
+
+        /// <summary>Whether the mouse works the camera rather than a chart item (only the 3D views do).</summary>
+        internal virtual bool IsNonModelInteractionInProgress()
+        {
+            return false;
+        }
+}
 }

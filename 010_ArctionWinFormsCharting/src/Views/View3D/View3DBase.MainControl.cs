@@ -85,5 +85,11 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal virtual void OnMouseMoveForPanAndZoom(Vector3 mouseDelta, int xClientCoord, int yClientCoord)
         {
         }
+
+        /// <summary>The view's wheel handling (ViewBase.ZFC) is the 3D views' OnMouseWheelScrolledLocal.</summary>
+        internal override bool ZFC(System.Windows.Forms.MouseEventArgs eventArguments, LightningChartUltimate chart)
+        {
+            return OnMouseWheelScrolledLocal(eventArguments, chart);
+        }
 }
 }
