@@ -137,5 +137,16 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             ReleaseDrawData();
         }
+
+        /// <summary>The series' axes under the series title's names.</summary>
+        internal AxisX AssignedXAxis
+        {
+            get { return m_axisX; }
+        }
+
+        internal AxisY AssignedYAxis
+        {
+            get { return m_axisY; }
+        }
     }
 }
