@@ -37,7 +37,7 @@ namespace Arction.Wpf.Charting
 
         internal bool ACD(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.Wireframe;
         }
         internal void ADD(Views.ViewRound.LegendBoxRound p0, object p1, string p2, System.Drawing.Color p3, System.Drawing.Font p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
@@ -63,7 +63,7 @@ namespace Arction.Wpf.Charting
         }
         internal bool BCD(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframeSourcePointColored;
         }
         internal void BLD(int p0)
         {
@@ -77,7 +77,7 @@ namespace Arction.Wpf.Charting
         }
         internal bool CCD(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByY;
         }
         internal void CalculateHeatRangeZIndices(bool p0)
         {
@@ -160,7 +160,7 @@ namespace Arction.Wpf.Charting
         }
         internal bool DCD(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByValue;
         }
         internal void DMD()
         {
@@ -225,10 +225,10 @@ namespace Arction.Wpf.Charting
         internal void DrawHeatRangeParticles(bool p0)
         {
         }
-        internal void DrawLegendBoxItemColorBand(int p0, int p1, int p2, int p3, SeriesPolar.PointLineSeriesPolar p4, int p5, bool p6, bool p7, int p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, bool p15, ref System.Drawing.SizeF p16, ref System.Drawing.SizeF p17, ref System.Drawing.SizeF p18, System.Collections.Generic.List<object> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.ViewPolar.LegendBoxPolar p21)
+        internal void DrawLegendBoxItemColorBand(int p0, int p1, int p2, int p3, SeriesPolar.PointLineSeriesPolar p4, int p5, bool p6, bool p7, int p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, bool p15, ref System.Drawing.SizeF p16, ref System.Drawing.SizeF p17, ref System.Drawing.SizeF p18, System.Collections.Generic.List<ContentEntry> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.ViewPolar.LegendBoxPolar p21)
         {
         }
-        internal void DrawLegendBoxItemColorBandVert(int p0, int p1, SeriesPolar.PointLineSeriesPolar p2, int p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, int p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.BorderedFilledTitle p13, ValueRangePalette p14, string p15, int p16, bool p17, ref System.Drawing.SizeF p18, ref System.Drawing.SizeF p19, ref System.Drawing.SizeF p20, System.Collections.Generic.List<object> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.ViewPolar.LegendBoxPolar p23)
+        internal void DrawLegendBoxItemColorBandVert(int p0, int p1, SeriesPolar.PointLineSeriesPolar p2, int p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, int p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.BorderedFilledTitle p13, ValueRangePalette p14, string p15, int p16, bool p17, ref System.Drawing.SizeF p18, ref System.Drawing.SizeF p19, ref System.Drawing.SizeF p20, System.Collections.Generic.List<ContentEntry> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.ViewPolar.LegendBoxPolar p23)
         {
         }
         internal void DrawLegendBoxOutlineAndMouseSelection(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, System.Drawing.RectangleF p3, System.Drawing.RectangleF p4, int p5, bool p6)
@@ -333,9 +333,9 @@ namespace Arction.Wpf.Charting
             p5 = default(int[]);
             return default(Arction.RenderingDefinitions.PointFloat[]);
         }
-        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> GetValidLights(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> GetValidLights(View3D p0)
         {
-            return default(System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D>);
+            return CreateLights(p0);
         }
         internal void HHC()
         {
@@ -391,9 +391,9 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingEngine.DrawData);
         }
-        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> LoadLights(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> LoadLights(View3D p0)
         {
-            return default(System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D>);
+            return CreateLights(p0);
         }
         internal void MBD(ValueRangePalette p0)
         {
@@ -518,7 +518,7 @@ namespace Arction.Wpf.Charting
         internal void RenderHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, AxisX p2, double p3, double p4, bool p5, int p6)
         {
         }
-        internal void RenderLightningChartUltimateRowColumnTitle(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, System.Drawing.Color p11, System.Collections.Generic.List<object> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        internal void RenderLightningChartUltimateRowColumnTitle(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, System.Drawing.Color p11, System.Collections.Generic.List<ContentEntry> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
             p14 = default(bool);
         }
@@ -540,7 +540,7 @@ namespace Arction.Wpf.Charting
         internal void SHD(AxisX p0, double p1, double p2, int p3, A.VH p4)
         {
         }
-        internal void SWC(LegendBox3D p0, int p1, int p2, int p3, int p4, int p5, bool p6)
+        internal void SWC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, bool p6)
         {
         }
         internal void Set3DColors(View3D p0, object p1, object p2, object p3, object p4, float p5, object p6, object p7)
@@ -595,7 +595,7 @@ namespace Arction.Wpf.Charting
         internal void UUC()
         {
         }
-        internal void UVC(Views.ViewRound.LegendBoxRound p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref object p21)
+        internal void UVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
             p13 = default(int);
             p14 = default(int);
@@ -625,7 +625,7 @@ namespace Arction.Wpf.Charting
         {
             return null;
         }
-        internal void VVC(Views.ViewRound.LegendBoxRound p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref object p21)
+        internal void VVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
             p13 = default(int);
             p14 = default(int);
@@ -654,11 +654,10 @@ namespace Arction.Wpf.Charting
         internal void WpfDraw3DDataCursorsOutsideContainer(object p0, PointFloat p1, bool p2)
         {
         }
-        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3DBase p0)
         {
-            return null;
+            return CreateLights(p0);
         }
-
         internal void WpfPrepare3DRendering()
         {
         }
@@ -771,7 +770,7 @@ namespace Arction.Wpf.Charting
         internal void dmwjs()
         {
         }
-        internal void dmwjw(LegendBox3D p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.SizeFloat p21)
+        internal void dmwjw(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
             p13 = default(int);
             p14 = default(int);
@@ -782,7 +781,7 @@ namespace Arction.Wpf.Charting
             p19 = default(int);
             p20 = default(int);
         }
-        internal void dmwjx(LegendBox3D p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, int p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.SizeFloat p21)
+        internal void dmwjx(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
             p13 = default(int);
             p14 = default(int);
@@ -793,13 +792,13 @@ namespace Arction.Wpf.Charting
             p19 = default(int);
             p20 = default(int);
         }
-        internal void dmwjy(int p0, int p1, IntensitySeriesBase p2, object p3, object p4, bool p5, int p6, int p7, bool p8, bool p9, object p10, object p11, object p12, Titles.SeriesTitle p13, ValueRangePalette p14, string p15, int p16, object p17, ref object p18, ref object p19, ref object p20, System.Collections.Generic.List<fxplb> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, LegendBoxXY p23)
+        internal void dmwjy(int p0, int p1, object p2, object p3, object p4, bool p5, int p6, int p7, bool p8, bool p9, object p10, object p11, object p12, Titles.BorderedFilledTitle p13, ValueRangePalette p14, string p15, int p16, object p17, ref Arction.RenderingDefinitions.PointInt p18, ref Arction.RenderingDefinitions.PointInt p19, ref Arction.RenderingDefinitions.PointInt p20, System.Collections.Generic.List<fxplb> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.LegendBoxBase p23)
         {
         }
-        internal void dmwjz(int p0, int p1, int p2, int p3, IntensitySeriesBase p4, object p5, bool p6, bool p7, object p8, object p9, object p10, Titles.SeriesTitle p11, ValueRangePalette p12, string p13, int p14, object p15, ref object p16, ref object p17, ref object p18, System.Collections.Generic.List<fxplb> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, LegendBoxXY p21)
+        internal void dmwjz(int p0, int p1, int p2, int p3, object p4, object p5, bool p6, bool p7, object p8, object p9, object p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, object p15, ref Arction.RenderingDefinitions.PointInt p16, ref Arction.RenderingDefinitions.PointInt p17, ref Arction.RenderingDefinitions.PointInt p18, System.Collections.Generic.List<fxplb> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.LegendBoxBase p21)
         {
         }
-        internal void dmwkj(LegendBox3D p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, object p11, System.Collections.Generic.List<fxplb> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        internal void dmwkj(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, Arction.RenderingDefinitions.SharedFont p10, object p11, System.Collections.Generic.List<fxplb> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
             p14 = default(bool);
         }
@@ -842,9 +841,9 @@ namespace Arction.Wpf.Charting
         internal void dmwqg(DataCursor.DataCursor p0, PointFloat p1, bool p2)
         {
         }
-        internal object dmwqr(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> dmwqr(View3D p0)
         {
-            return default(object);
+            return CreateLights(p0);
         }
         internal void dmwqv(View3D p0)
         {
@@ -864,7 +863,7 @@ namespace Arction.Wpf.Charting
         internal void dmwrv(Series3D.SurfaceSeries3DBase p0)
         {
         }
-        internal void dmwry(Series3D.PointLineSeries3D p0)
+        internal void dmwry(Series3D.SeriesBase3D p0)
         {
         }
         internal void dmwsh(Series3D.SurfaceSeries3DBase p0)
@@ -872,19 +871,19 @@ namespace Arction.Wpf.Charting
         }
         internal bool dmwsk(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.Wireframe;
         }
         internal bool dmwsl(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframeSourcePointColored;
         }
         internal bool dmwsm(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByY;
         }
         internal bool dmwsn(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByValue;
         }
         internal void dmwsq(bool p0)
         {
@@ -915,7 +914,7 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.BatchTextDrawItem);
         }
-        internal void dmwtl(Views.ViewRound.LegendBoxRound p0, object p1, string p2, Arction.RenderingDefinitions.ColorRD p3, int p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        internal void dmwtl(Views.ViewRound.LegendBoxRound p0, object p1, string p2, Arction.RenderingDefinitions.ColorRD p3, Arction.RenderingDefinitions.SharedFont p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
         }
         internal void dmwtm(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)
@@ -1029,7 +1028,7 @@ namespace Arction.Wpf.Charting
         internal void dmxcj()
         {
         }
-        internal System.Collections.Generic.List<fxpqn> dmxda(float p0, float p1, float p2, float p3, float p4, float p5, LineStyle p6, Arction.RenderingDefinitions.SurfaceWireframeType p7, System.Collections.Generic.List<PaletteStep> p8, int p9, bool p10)
+        internal System.Collections.Generic.List<fxpqn> dmxda(float p0, float p1, float p2, float p3, float p4, float p5, LineStyle p6, SurfaceWireframeType3D p7, System.Collections.Generic.List<PaletteStep> p8, int p9, bool p10)
         {
             return default(System.Collections.Generic.List<fxpqn>);
         }

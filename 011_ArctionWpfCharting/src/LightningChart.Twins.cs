@@ -330,7 +330,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartTickMarkingPoints.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] FID(global::Arction.Wpf.Charting.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
+        internal global::Arction.RenderingDefinitions.PointFloat[] FID(global::Arction.RenderingDefinitions.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
         {
             return ChartTickMarkingPoints(points0, isXAxis, gridProperties);
         }
@@ -384,7 +384,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartTickMarkingPoints.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] GetArrayOfNumbers(global::Arction.Wpf.Charting.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
+        internal global::Arction.RenderingDefinitions.PointFloat[] GetArrayOfNumbers(global::Arction.RenderingDefinitions.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
         {
             return ChartTickMarkingPoints(points0, isXAxis, gridProperties);
         }
@@ -414,7 +414,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwku.</summary>
-        internal static global::Arction.RenderingDefinitions.ColorRD GetSeriesColor(object series, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
+        internal global::Arction.RenderingDefinitions.ColorRD GetSeriesColor(object series, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
         {
             return dmwku(series, palette, paletteIndex);
         }
@@ -642,7 +642,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwku.</summary>
-        internal static global::Arction.RenderingDefinitions.ColorRD QWC(object series, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
+        internal global::Arction.RenderingDefinitions.ColorRD QWC(object series, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
         {
             return dmwku(series, palette, paletteIndex);
         }
@@ -858,7 +858,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of CreateSurfaceScaleFill.</summary>
-        internal static global::Arction.Wpf.Charting.Fill dmwrl(global::Arction.Wpf.Charting.SurfaceFillStyle style, global::Arction.Wpf.Charting.ValueRangePalette palette, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> paletteSteps, global::Arction.RenderingDefinitions.ColorRD toneColor, int stepIndex, bool isHorizontal, bool isZlegendbox)
+        internal global::Arction.Wpf.Charting.Fill dmwrl(global::Arction.Wpf.Charting.SurfaceFillStyle style, global::Arction.Wpf.Charting.ValueRangePalette palette, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> paletteSteps, global::Arction.RenderingDefinitions.ColorRD toneColor, int stepIndex, bool isHorizontal, bool isZlegendbox)
         {
             return CreateSurfaceScaleFill(style, palette, paletteSteps, toneColor, stepIndex, isHorizontal, isZlegendbox);
         }
@@ -924,7 +924,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartTickMarkingPoints.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] dmwzh(global::Arction.Wpf.Charting.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
+        internal global::Arction.RenderingDefinitions.PointFloat[] dmwzh(global::Arction.RenderingDefinitions.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
         {
             return ChartTickMarkingPoints(points0, isXAxis, gridProperties);
         }
@@ -1476,7 +1476,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwlt.</summary>
-        internal void dmwtn(global::Arction.Wpf.Charting.Annotations.AnnotationBase annotation, global::System.Collections.Generic.List<global::Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
+        internal void dmwtn(global::Arction.Wpf.Charting.Annotations.AnnotationBase annotation, ref global::System.Collections.Generic.List<global::Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
         {
             dmwlt(annotation, textItems);
         }
@@ -1602,13 +1602,13 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartAxisMinorLinePoints2D.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] GetLogPlotMinorValues(global::Arction.Wpf.Charting.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
+        internal global::Arction.RenderingDefinitions.PointFloat[] GetLogPlotMinorValues(global::Arction.RenderingDefinitions.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
         {
             return ChartAxisMinorLinePoints2D(points0, fLocations, isXAxis, iMinCount, fValueYCoord0, fValueYCoord1, axisLength0, axisLength1, bReversed, axisEndMargin, axis);
         }
 
         /// <summary>The callers' name of ChartAxisMinorLinePoints2D.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] EID(global::Arction.Wpf.Charting.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
+        internal global::Arction.RenderingDefinitions.PointFloat[] EID(global::Arction.RenderingDefinitions.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
         {
             return ChartAxisMinorLinePoints2D(points0, fLocations, isXAxis, iMinCount, fValueYCoord0, fValueYCoord1, axisLength0, axisLength1, bReversed, axisEndMargin, axis);
         }
