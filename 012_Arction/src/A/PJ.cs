@@ -14,5 +14,11 @@ namespace A
             Y = y;
             Value = value;
         }
+
+        // 012's intensity series: a grid point from a data point.
+        internal PJ(Arction.Wpf.Charting.IntensityPoint point)
+            : this(point.X, point.Y, point.Value)
+        {
+        }
     }
 }

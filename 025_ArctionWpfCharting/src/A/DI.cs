@@ -7,6 +7,15 @@ namespace A
         PointList,
         LineList,
         LineStrip,
-        G
+        G,
+        // 012's letters for the same kinds (its device draws A as a line list, B as a line strip, I as points).
+        A = LineList,
+        B = LineStrip,
+        I = PointList,
+        /// <summary>Patterned lines (segments, polyline): the points are kept for the pattern.</summary>
+        C,
+        F,
+        /// <summary>Indexed triangle list of coloured vertices with values (A.XI.H with J or K indices).</summary>
+        H
     }
 }

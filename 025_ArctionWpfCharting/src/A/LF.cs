@@ -124,6 +124,41 @@ namespace A
             }
         }
 
+        /// <summary>
+        /// Mouse hit test of a triangle mesh of coloured vertices (A.XI.H, triangles by the J or K indices, else
+        /// three vertices each), 012's intensity series: inside a triangle or within the tolerance of its corners;
+        /// index is the first vertex of the triangle hit, else -1.
+        /// </summary>
+        internal static bool Q(XI primitive, double x, double y, double tolerance, out int index)
+        {
+            index = -1;
+            if (primitive == null || primitive.H == null)
+                return false;
+            LE[] vertices = primitive.H;
+            int count = primitive.K != null ? primitive.K.Length : (primitive.J != null ? primitive.J.Length : vertices.Length);
+            Func<int, int> vertex = i => primitive.K != null ? (int)primitive.K[i] : (primitive.J != null ? primitive.J[i] : i);
+            for (int i = 0; i + 2 < count; i += 3)
+            {
+                int a = vertex(i), b = vertex(i + 1), c = vertex(i + 2);
+                if (a >= vertices.Length || b >= vertices.Length || c >= vertices.Length)
+                    continue;
+                bool near = false;
+                foreach (int k in new[] { a, b, c })
+                {
+                    double dx = x - vertices[k].B;
+                    double dy = y - vertices[k].C;
+                    if (dx * dx + dy * dy <= tolerance * tolerance)
+                        near = true;
+                }
+                if (near || InTriangle(x, y, vertices[a].B, vertices[a].C, vertices[b].B, vertices[b].C, vertices[c].B, vertices[c].C))
+                {
+                    index = a;
+                    return true;
+                }
+            }
+            return false;
+        }
+
         private static bool InTriangle(double x, double y, double x1, double y1, double x2, double y2, double x3, double y3)
         {
             double d1 = (x - x2) * (y1 - y2) - (x1 - x2) * (y - y2);

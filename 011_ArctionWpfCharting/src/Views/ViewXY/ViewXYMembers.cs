@@ -577,5 +577,23 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         {
             return LPC(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
         }
+
+        // An intensity series' grid of points to screen points (the 012 intensity series' fill, wireframe and nodes).
+        internal Arction.Wpf.Charting.PointFloat[,] ZFC(IntensityPoint[,] values, float segmentTop, float segmentHeight,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            if (values == null)
+                return null;
+            int columns = values.GetLength(0);
+            int rows = values.GetLength(1);
+            Arction.Wpf.Charting.PointFloat[,] points = new Arction.Wpf.Charting.PointFloat[columns, rows];
+            for (int i = 0; i < columns; i++)
+                for (int j = 0; j < rows; j++)
+                {
+                    points[i, j].X = axisX.internal_ValueToCoord(values[i, j].X, minX, maxX);
+                    points[i, j].Y = axisY.ValueToCoordInSegment(values[i, j].Y, segmentTop, segmentHeight);
+                }
+            return points;
+        }
 }
 }

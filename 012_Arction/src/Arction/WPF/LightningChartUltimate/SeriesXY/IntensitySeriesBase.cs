@@ -814,7 +814,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             {
                 // Only the value fields are rewritten; positions, colors and the index buffers
                 // stay as they are.
-                UpdateVertexBufferValues(WG);
+                UpdateVertexBufferValues(WG.Buffer);
 
                 //Update contour lines.
                 float graphSegmentTop;
@@ -824,7 +824,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                 if (contourLines != null) SG = contourLines;
 
                 //Update wireframe.
-                if ((m_wireframeType == SurfaceWireframeType.WireframePaletted) || (m_wireframeType == SurfaceWireframeType.DotsPaletted))
+                if ((m_wireframeType == SurfaceWireframeType.WireframePalettedByValue) || (m_wireframeType == SurfaceWireframeType.DotsPaletted))
                 {
                     PointFloat[,] surfacePointsScreenSpace = B.m_viewXY.ZFC(m_data, graphSegmentTop, graphSegmentHeight, IB.m_dMinimum, IB.m_dMaximum, IB, JB);
                     QG = CreateWireframe(surfacePointsScreenSpace, m_data.GetLength(0), m_data.GetLength(1), null);
@@ -834,7 +834,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             //Second sweep page.
             if (XG != null)
             {
-                UpdateVertexBufferValues(XG);
+                UpdateVertexBufferValues(XG.Buffer);
                 float graphSegmentTop;
                 float graphSegmentHeight;
                 JB.GetGraphSegmentTopAndHeight(out graphSegmentTop, out graphSegmentHeight);
@@ -847,7 +847,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                 if (contourLines != null) TG = contourLines;
 
                 //Update wireframe.
-                if ((m_wireframeType == SurfaceWireframeType.WireframePaletted) || (m_wireframeType == SurfaceWireframeType.DotsPaletted))
+                if ((m_wireframeType == SurfaceWireframeType.WireframePalettedByValue) || (m_wireframeType == SurfaceWireframeType.DotsPaletted))
                 {
                     PointFloat[,] surfacePointsScreenSpace = B.m_viewXY.ZFC(m_data, graphSegmentTop, graphSegmentHeight, JB.m_dMinimum + range, JB.m_dMaximum + range, IB, JB);
                     RG = CreateWireframe(surfacePointsScreenSpace, m_data.GetLength(0), m_data.GetLength(1), null);
@@ -892,10 +892,10 @@ namespace Arction.Wpf.Charting.SeriesXY
             DH = null;
 
             //Fill.
-            if (WG != null) UpdateVertexBufferColors(WG);
+            if (WG != null) UpdateVertexBufferColors(WG.Buffer);
 
             //Second sweep page.
-            if (XG != null) UpdateVertexBufferColors(XG);
+            if (XG != null) UpdateVertexBufferColors(XG.Buffer);
 
             LG[0] = false;
             LG[1] = false;
@@ -981,7 +981,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                             else
                                 C = LH[iY][iX];
                         }
-                        else C = ConversionRoutines.C(m_data[iX, iY].Color);
+                        else C = ConversionRoutines.C(m_data[iX, iY].Color).ToArgb();
 
                         //Jump to color byte offset.
                         dataStream.Seek(byteOffset, System.IO.SeekOrigin.Begin);
@@ -1052,14 +1052,14 @@ namespace Arction.Wpf.Charting.SeriesXY
             int alpha = 255;
             // Step-list notifications are turned off while the six steps are added and turned back
             // on afterwards.
-            m_palette.m_listSteps.HJ = false;
+            m_palette.m_listSteps.RaiseListChangedEvents = false;
             m_palette.m_listSteps.Add(new PaletteStep(m_palette, ConversionRoutines.A(System.Drawing.Color.FromArgb(alpha, System.Drawing.Color.Blue)), -10));
             m_palette.m_listSteps.Add(new PaletteStep(m_palette, ConversionRoutines.A(System.Drawing.Color.FromArgb(alpha, System.Drawing.Color.Teal)), 10));
             m_palette.m_listSteps.Add(new PaletteStep(m_palette, ConversionRoutines.A(System.Drawing.Color.FromArgb(alpha, System.Drawing.Color.Green)), 20));
             m_palette.m_listSteps.Add(new PaletteStep(m_palette, ConversionRoutines.A(System.Drawing.Color.FromArgb(alpha, System.Drawing.Color.Gold)), 30));
             m_palette.m_listSteps.Add(new PaletteStep(m_palette, ConversionRoutines.A(System.Drawing.Color.FromArgb(alpha, System.Drawing.Color.Red)), 50));
             m_palette.m_listSteps.Add(new PaletteStep(m_palette, ConversionRoutines.A(System.Drawing.Color.FromArgb(alpha, System.Drawing.Color.White)), 100));
-            m_palette.m_listSteps.HJ = true;
+            m_palette.m_listSteps.RaiseListChangedEvents = true;
             SetCurrentValue(ValueRangePaletteProperty, m_palette);
         }
 
@@ -1943,7 +1943,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                             else
                                 barsSourcePointColors[pointIndex] = LH[z][x];
                         }
-                        else barsSourcePointColors[pointIndex] = ConversionRoutines.C(sp.Color);
+                        else barsSourcePointColors[pointIndex] = ConversionRoutines.C(sp.Color).ToArgb();
                         pointIndex++;
                     }
             }
@@ -2014,7 +2014,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                 // The warning is only raised here; the CPU split below handles surfaces above the
                 // device's index limit.
                 if ((m_optimization == IntensitySeriesOptimization.StaticData || m_optimization == IntensitySeriesOptimization.DynamicValuesData))
-                { if (indexValue2 > B.m_rd.OE) B.ZYC(ErrorType.PerformanceWarning, this, string.Format(DK.B(5330), indexValue2, B.m_rd.OE), "", false); }
+                { if (indexValue2 > B.m_rd.OE()) B.ZYC(ErrorType.PerformanceWarning, this, string.Format(DK.B(5330), indexValue2, B.m_rd.OE()), "", false); }
                 //Create index data.
 
 
@@ -2084,7 +2084,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
                 // Depending on renderer mode, the indices are either kept as is or converted by
                 // XF.T.
-                if (B.m_rd.NE == WI.B)
+                if (B.m_rd.NE() == WI.B)
                     graphic.K = polygonIndices;
                 else
                     graphic.J = XF.T(polygonIndices);
@@ -2106,7 +2106,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                     illuminationGraphic.H = immutableGraphicVertexData;
                     illuminationGraphic.A = DI.H;
 
-                    if (B.m_rd.NE == WI.B)
+                    if (B.m_rd.NE() == WI.B)
                         illuminationGraphic.K = crossIndices;
                     else
                         illuminationGraphic.J = XF.T(crossIndices);
@@ -2216,7 +2216,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         public void InvalidateStencil()
         {
-            if (m_intensitySeriesStencil != null) m_intensitySeriesStencil.JBD();
+            if (m_intensitySeriesStencil != null) m_intensitySeriesStencil.UnallocateDrawYasBufferData();
         }
 
         /// <summary>
@@ -2234,7 +2234,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
             XI graphicW = null;
 
-            if ((m_wireframeType == SurfaceWireframeType.Wireframe) || (m_wireframeType == SurfaceWireframeType.WireframePaletted) || (m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored))
+            if ((m_wireframeType == SurfaceWireframeType.Wireframe) || (m_wireframeType == SurfaceWireframeType.WireframePalettedByValue) || (m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored))
             {
                 int lineColor = m_lineStyleWireframe.m_color.ToArgb();
                 // Wide or patterned lines need the styled line path, which uses one color from the
@@ -2277,7 +2277,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                             pointCount3 += 2;
                         }
                 }
-                else if ((m_wireframeType == SurfaceWireframeType.WireframePaletted))
+                else if ((m_wireframeType == SurfaceWireframeType.WireframePalettedByValue))
                 {
                     //Create wireframe lines.
                     graphicW = new XI();
@@ -2373,7 +2373,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                             pointCount3 += 2;
                         }
 
-                    if (this.B.m_rd.M)
+                    if (this.B.m_rd.M())
                         graphicW.C = wireframeVertices;
                     else
                         graphicW.B = LF.H(wireframeVertices);
@@ -2432,7 +2432,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                             pointCount3++;
                         }
 
-                    if (this.B.m_rd.M)
+                    if (this.B.m_rd.M())
                         graphicW.C = wireframeVertices;
                     else
                         graphicW.B = LF.H(wireframeVertices);
@@ -2465,7 +2465,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                 {
                     foreach (PointDouble2D[] polyline in level.B)
                     {
-                        PointFloat[] screenPoints = B.m_viewXY.ZFC(polyline, graphSegmentTop, graphSegmentHeight, axisMin, axisMax, IB, JB);
+                        PointFloat[] screenPoints = B.m_viewXY.ZFC(polyline, graphSegmentTop, graphSegmentHeight, axisMin, axisMax, IB, JB).ToChartPoints();
                         // Each polyline gets its own style: the level color plus the width,
                         // pattern and antialiasing of the contour line style.
                         LineStyle lineStyle = new LineStyle(null);
@@ -2546,7 +2546,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             flags = flags | 32u;
             flags = flags | 64u;
 
-            if (A != null) A.ChildPropertyChanged(this, source, flags, param);
+            base.ChildPropertyChanged(this, source, flags, param);
         }
 
         public override bool SetSubNodeOwners(IChartNode ownerNode)
@@ -2593,7 +2593,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             int trianglesCount = ((2 * (gridSizeX - 1) * (gridSizeZ - 1)));
             int indexCount = trianglesCount * 3;
             if (B == null || B.m_rd == null) return false;
-            if (B.m_rd.OE < indexCount) return false;
+            if (B.m_rd.OE() < indexCount) return false;
             return true;
         }
 
@@ -2823,7 +2823,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                         float heightGraphSegment = 0;
                         JB.GetGraphSegmentTopAndHeight(out topYCoordinate, out heightGraphSegment);
 
-                        PointFloat[] screenSpaceCoordinates = B.m_viewXY.ZFC(pointsSelected, topYCoordinate, heightGraphSegment, minRelativeX, maxRelativeX, IB, JB);
+                        PointFloat[] screenSpaceCoordinates = B.m_viewXY.ZFC(pointsSelected, topYCoordinate, heightGraphSegment, minRelativeX, maxRelativeX, IB, JB).ToChartPoints();
 
                         Single xTest = m_iMouseX;
                         Single yTest = m_iMouseY;
@@ -2911,7 +2911,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             }
 
             if ((bHandleCellChanged) && (MouseTraceCellChanged != null) && (B != null))
-                B.YXC(MouseTraceCellChanged, this, m_iMouseX, m_iMouseY, EH, FH, GH, HH, nearestPoint, iCellCoordX, iCellCoordY);
+                B.YXC(MouseTraceCellChanged, new object[] { this, m_iMouseX, m_iMouseY, EH, FH, GH, HH, nearestPoint, iCellCoordX, iCellCoordY });
 
             //Abort event chain if handled.
             if (regularMouseOver) return true;
