@@ -7,5 +7,11 @@ namespace Arction.Wpf.Charting
         {
             return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
         }
+
+        // The intensity grid series' pixel texture: a WPF colour as one ARGB integer.
+        internal static int ConvertArgbColorToInt32(System.Windows.Media.Color color)
+        {
+            return (color.A << 24) | (color.R << 16) | (color.G << 8) | color.B;
+        }
     }
 }

@@ -10,6 +10,12 @@ namespace Arction.Wpf.Charting.Axes
 {
     public partial class AxisY
     {
+        // The intensity grid series' name of the value-to-pixel conversion.
+        internal float GetCoordByValueY(double value)
+        {
+            return ValueToCoord(value);
+        }
+
         internal double[] cjmbr;
         internal double m_strip1_temp;
         internal float m_fThicknessLabelsDrawnSpecial;

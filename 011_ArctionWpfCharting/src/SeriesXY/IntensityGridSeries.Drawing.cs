@@ -11,7 +11,6 @@ namespace Arction.Wpf.Charting.SeriesXY
     public partial class IntensityGridSeries
     {
         internal bool VKB;
-        internal IntensityGridValuesDataOrder m_yValuesTableDataOrder;
         internal DrawData m_staticGridDrawData;
         internal DrawData m_pixelDrawDataView0;
         internal DrawData m_pixelDrawDataView1;

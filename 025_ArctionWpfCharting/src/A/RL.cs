@@ -7,5 +7,11 @@ namespace A
     {
         /// <summary>Options of the chart's Parallel.For loops (default scheduler, all processors).</summary>
         internal static readonly ParallelOptions I = new ParallelOptions();
+
+        /// <summary>The same options under the intensity grid series' name.</summary>
+        internal static ParallelOptions Outside
+        {
+            get { return I; }
+        }
     }
 }

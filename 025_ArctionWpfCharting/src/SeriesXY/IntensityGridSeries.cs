@@ -264,13 +264,13 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// Texture drawdata.
 		/// </summary>
 		[NonSerialized]
-		internal object m_pixelTextureDrawData = null;
+		internal Arction.RenderingEngine.DrawData m_pixelTextureDrawData = null;
 
 		/// <summary>
 		/// Texture drawdata.
 		/// </summary>
 		[NonSerialized]
-		internal object m_subPixelTextureDrawData = null;
+		internal Arction.RenderingEngine.DrawData m_subPixelTextureDrawData = null;
 
 		/// <summary>
 		/// Range update pending.

@@ -222,10 +222,10 @@ namespace Arction.Wpf.Charting.SeriesXY
 			{
 				// Pixel corners are rounded to the nearest whole pixel by adding 0.5 and flooring,
 				// so cell edges fall on pixel boundaries.
-				float pixel1X = (float)F.Floor(m_axisX.GetCoordByValueX(viewMinXValue, m_axisX.m_axisYAndIntensityGridSeriesData.m_min, m_axisX.m_axisYAndIntensityGridSeriesData.m_max, m_dXMin, m_axisX.m_axisXAndIntensityGridSeriesData.m_dblAxisRangeLength, m_axisX.m_axisYAndIntensityGridSeriesData.m_availableCoordRange.Width, m_axisX.m_axisYAndIntensityGridSeriesData.m_availableCoordRange.Left, m_axisX.m_axisYAndIntensityGridSeriesData.m_availableCoordRange.Right) + 0.5);
-				float pixel2X = (float)F.Floor(m_axisX.GetCoordByValueX(viewMinXValue, m_axisX.m_axisYAndIntensityGridSeriesData.m_min, m_axisX.m_axisYAndIntensityGridSeriesData.m_max, m_dXMax, m_axisX.m_axisXAndIntensityGridSeriesData.m_dblAxisRangeLength, m_axisX.m_axisYAndIntensityGridSeriesData.m_availableCoordRange.Width, m_axisX.m_axisYAndIntensityGridSeriesData.m_availableCoordRange.Left, m_axisX.m_axisYAndIntensityGridSeriesData.m_availableCoordRange.Right) + 0.5);
-				float pixel1Y = (float)F.Floor(m_axisY.GetCoordByValueY(m_dYMin) + 0.5f);
-				float pixel2Y = (float)F.Floor(m_axisY.GetCoordByValueY(m_dYMax) + 0.5f);
+				float pixel1X = (float)Math.Floor(m_axisX.GetCoordByValueX(viewMinXValue, m_axisX.m_axisYAndIntensityGridSeriesData.m_min, m_axisX.m_axisYAndIntensityGridSeriesData.m_max, m_dXMin, m_axisX.m_axisXAndIntensityGridSeriesData.m_dblAxisRangeLength, m_axisX.m_axisYAndIntensityGridSeriesData.m_availableCoordRange.Width, m_axisX.m_axisYAndIntensityGridSeriesData.m_availableCoordRange.Left, m_axisX.m_axisYAndIntensityGridSeriesData.m_availableCoordRange.Right) + 0.5);
+				float pixel2X = (float)Math.Floor(m_axisX.GetCoordByValueX(viewMinXValue, m_axisX.m_axisYAndIntensityGridSeriesData.m_min, m_axisX.m_axisYAndIntensityGridSeriesData.m_max, m_dXMax, m_axisX.m_axisXAndIntensityGridSeriesData.m_dblAxisRangeLength, m_axisX.m_axisYAndIntensityGridSeriesData.m_availableCoordRange.Width, m_axisX.m_axisYAndIntensityGridSeriesData.m_availableCoordRange.Left, m_axisX.m_axisYAndIntensityGridSeriesData.m_availableCoordRange.Right) + 0.5);
+				float pixel1Y = (float)Math.Floor(m_axisY.GetCoordByValueY(m_dYMin) + 0.5f);
+				float pixel2Y = (float)Math.Floor(m_axisY.GetCoordByValueY(m_dYMax) + 0.5f);
 
 				// The extra BV offset goes on the far edge in screen terms, which flips with axis
 				// reversal.
@@ -381,8 +381,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 				return;
 			}
 
-			PointFloat corner1 = m_yAS.m_viewXY.GetCoordinatesByValues(m_dXMin, m_dYMin, subpixelX, subpixelY, viewMinXValue, viewMaxXValue, m_axisX, m_axisY);
-			PointFloat corner2 = m_yAS.m_viewXY.GetCoordinatesByValues(m_dXMax, m_dYMax, subpixelX, subpixelY, viewMinXValue, viewMaxXValue, m_axisX, m_axisY);
+			Arction.RenderingDefinitions.PointFloat corner1 = m_yAS.m_viewXY.GetCoordinatesByValues(m_dXMin, m_dYMin, subpixelX, subpixelY, viewMinXValue, viewMaxXValue, m_axisX, m_axisY);
+			Arction.RenderingDefinitions.PointFloat corner2 = m_yAS.m_viewXY.GetCoordinatesByValues(m_dXMax, m_dYMax, subpixelX, subpixelY, viewMinXValue, viewMaxXValue, m_axisX, m_axisY);
 
 			// The corners are ordered independently on each axis, so reversed axes still give a
 			// rectangle with non-negative width and height.

@@ -595,5 +595,13 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 }
             return points;
         }
+
+        // A point of values to the screen, moved by the subpixel offset (the intensity grid series' clip bounds).
+        internal Arction.RenderingDefinitions.PointFloat GetCoordinatesByValues(double x, double y, float subpixelX, float subpixelY,
+            double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return new Arction.RenderingDefinitions.PointFloat(axisX.internal_ValueToCoord(x, minX, maxX) + subpixelX,
+                axisY.ValueToCoord(y) + subpixelY);
+        }
 }
 }
