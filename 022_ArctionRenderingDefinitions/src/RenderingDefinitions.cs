@@ -1868,6 +1868,11 @@ namespace Arction.RenderingDefinitions
 		public float Y;
 		public float Value;
 		public int Color;
+
+		// The chart's XY view fills the points under these names (screen position and value).
+		public float XPos { get { return X; } set { X = value; } }
+		public float YPos { get { return Y; } set { Y = value; } }
+		public float YInd { get { return Value; } set { Value = value; } }
 	}
 
 	/// <summary>

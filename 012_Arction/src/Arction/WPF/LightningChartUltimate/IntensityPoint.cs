@@ -24,6 +24,12 @@ namespace Arction.Wpf.Charting
         /// </summary>
         [System.ComponentModel.Description("Value")]
         public double Value;
+
+        // The XY view's name of the value it hands to the rendering points.
+        internal float YInd
+        {
+            get { return (float)Value; }
+        }
         /// <summary>
         /// Color.
         /// </summary>
