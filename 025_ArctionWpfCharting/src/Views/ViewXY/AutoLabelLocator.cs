@@ -2267,5 +2267,63 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         }
         #endregion
         #endregion
+
+        #region The view's names
+        // The XY view (011 and 025 partials) calls the locator under these names; each is one of the steps above.
+
+        /// <summary>Label positions are to be worked out again (at the next drawing).</summary>
+        internal void PIE()
+        {
+            Reset();
+        }
+
+        internal void UpdateLabels()
+        {
+            Reset();
+        }
+
+        internal void obqjg()
+        {
+            Reset();
+        }
+
+        internal void SetHintsDirty()
+        {
+            Reset();
+        }
+
+        internal void ResetState()
+        {
+            Reset();
+        }
+
+        internal void RestoreDefaultsLazy()
+        {
+            Reset();
+        }
+
+        /// <summary>The titles are dropped and placed again from their defaults (draw data freed, series count changed).</summary>
+        internal void QIE()
+        {
+            ClearListAndAllocateNew();
+        }
+
+        internal void TitleProperties_Restore()
+        {
+            ClearListAndAllocateNew();
+        }
+
+        /// <summary>A series title is placed by the locator again.</summary>
+        internal void ConstructTitles(SeriesTitle title)
+        {
+            UpdateTitleToOptimizer(title);
+        }
+
+        /// <summary>A series title the user places is no longer moved by the locator.</summary>
+        internal void DisableSeriesTitle(SeriesTitle title)
+        {
+            RemoveTitleFromOptimizer(title);
+        }
+        #endregion
     }
 }
