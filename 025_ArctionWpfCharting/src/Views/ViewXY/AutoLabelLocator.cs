@@ -81,12 +81,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         [OnDeserialized()]
         protected void OnDeserialized(StreamingContext context)
         {
-            SetAllReferences(this);
+            TDC(this);
         }
         [Description("Set subnode owners.")]
-        internal override bool SetAllReferences(IChartNodeOwner owner)
+        internal override bool TDC(INodeOwner owner)
         {
-            bool bResult = base.SetAllReferences(owner);
+            bool bResult = base.TDC(owner);
 
             // After deserialization the non-serialized collections are null, so they are rebuilt
             // here.
