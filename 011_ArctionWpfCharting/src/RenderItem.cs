@@ -1,7 +1,7 @@
 // Written from its callers (the 3D view keeps a list of queued render items and clears it when it is disposed).
 namespace Arction.Wpf.Charting
 {
-    internal class RenderItem
+    internal partial class RenderItem
     {
     }
 }

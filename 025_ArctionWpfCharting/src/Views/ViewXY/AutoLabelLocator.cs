@@ -447,7 +447,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             // Each title's candidates are reordered on its own task through
             // ParallelSettings.LoopOptions. Each task locks only its own union. Other titles'
             // Intervals are read without their locks.
-            Parallel.For(0, (int)m_iCountListItems, ParallelSettings.LoopOptions, RecalculateMaxDistanceWorker);
+            Parallel.For(0, (int)m_iCountListItems, ParallelSettings.Options, RecalculateMaxDistanceWorker);
         }
         /// <summary>
         /// Tries the title's candidate locations in order and keeps the first one that overlaps no other title.

@@ -1989,7 +1989,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 				if (m_style == StockStyle.CandleStick || m_style == StockStyle.OptimizedCandleStick)
 				{
-					if (item.Range.Contains(point))
+					if (item.Range.Contains(point.X, point.Y))
 					{
 						m_iSelectedIndex = item.Index;
 						return true;
