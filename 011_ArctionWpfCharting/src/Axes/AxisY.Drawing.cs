@@ -10,6 +10,15 @@ namespace Arction.Wpf.Charting.Axes
 {
     public partial class AxisY
     {
+        /// <summary>Screen points of the minor ticks (the main control's Y axis drawing fills and reads them).</summary>
+        internal Arction.RenderingDefinitions.PointFloat[] cjmbv;
+
+        /// <summary>The series whose palette colours the axis (PaletteSeries).</summary>
+        internal Arction.Wpf.Charting.SeriesXY.PointLineSeriesBase cjmay
+        {
+            get { return mPalSeries; }
+        }
+
         // The intensity grid series' name of the value-to-pixel conversion.
         internal float GetCoordByValueY(double value)
         {
