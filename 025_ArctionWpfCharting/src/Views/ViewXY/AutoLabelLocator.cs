@@ -2319,6 +2319,18 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             UpdateTitleToOptimizer(title);
         }
 
+        /// <summary>A title leaves the locator (hidden series, or before it is placed again).</summary>
+        internal void YJE(BorderedFilledTitle title)
+        {
+            RemoveTitleFromOptimizer(title);
+        }
+
+        /// <summary>A line series' points are kept for the title placement (titles avoid them).</summary>
+        internal void VIE(PointLineSeriesBase series)
+        {
+            AddGDIpointData(series);
+        }
+
         /// <summary>A series title the user places is no longer moved by the locator.</summary>
         internal void DisableSeriesTitle(SeriesTitle title)
         {
