@@ -645,6 +645,16 @@ namespace Arction.Wpf.Charting
 
         #endregion
 
+        #region Fills (025's shorter call)
+
+        /// <summary>A rectangle filled with a fill, clipped to the rectangle itself when clip is set (the legend icons).</summary>
+        private void DrawRect(RectangleRD rect, Fill fill, bool clip)
+        {
+            DrawRect(rect, fill, clip, rect);
+        }
+
+        #endregion
+
         #region Theme colour helpers
 
         /// <summary>A colour from its channels (red, green, blue, alpha).</summary>
