@@ -191,7 +191,8 @@ namespace Arction.Wpf.Charting
         internal object m_gdiExportRenderer;
         internal Arction.RenderingDefinitions.PixelFormat m_lastOutputStreamFormat;
         internal LCURenderRequestDelayMethod m_LcuRenderRequestDelayMethod;
-        internal object m_legendBoxSpacing;
+        /// <summary>The space the legend boxes take on each side of the graph (none while null).</summary>
+        internal System.Drawing.Printing.Margins m_legendBoxSpacing;
         internal object m_marginLayoutOptions;
         internal System.Drawing.Graphics m_measureGraphics;
         internal object m_queueBuffer = new object();
