@@ -195,7 +195,8 @@ namespace Arction.Wpf.Charting
         internal System.Drawing.Printing.Margins m_legendBoxSpacing;
         internal object m_marginLayoutOptions;
         internal System.Drawing.Graphics m_measureGraphics;
-        internal object m_queueBuffer = new object();
+        /// <summary>025's name of the queue of event raises made while a frame is drawn (_userEventRegister).</summary>
+        internal Queue<NotificationEventArgs> m_queueBuffer { get { return _userEventRegister; } }
         internal System.Windows.Threading.DispatcherTimer m_refTimeIdle;
         internal System.Windows.Threading.DispatcherTimer m_refTimerError;
         internal System.Windows.Threading.DispatcherTimer m_refTimerInitDelayed;

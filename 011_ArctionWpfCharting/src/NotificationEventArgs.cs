@@ -1,5 +1,8 @@
 // Written from its callers: an event raise queued by the chart while a frame is drawn (011's dmwlc queues it, the frame
 // pipeline invokes the queued raises after drawing; line series cursors queue their position changes the same way).
+// 025 calls a queued raise AfterRenderEvent.
+global using AfterRenderEvent = Arction.Wpf.Charting.NotificationEventArgs;
+
 using System;
 
 namespace Arction.Wpf.Charting
@@ -16,6 +19,10 @@ namespace Arction.Wpf.Charting
             m_method = method;
             m_args = args;
         }
+
+        /// <summary>025's names of the raise and its arguments (its after-render events).</summary>
+        internal Delegate m_eventDelegate { get { return m_method; } }
+        internal object[] m_eventArgs { get { return m_args; } }
     }
 
     /// <summary>011's name of the queued raise.</summary>
