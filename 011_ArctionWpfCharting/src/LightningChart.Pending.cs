@@ -654,6 +654,11 @@ namespace Arction.Wpf.Charting
         internal void WpfDraw3DDataCursorsOutsideContainer(object p0, PointFloat p1, bool p2)
         {
         }
+        /// <summary>The lights of a 3D view as the engine takes them (the view's lights, or its preset).</summary>
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
+        {
+            return CreateLights(p0);
+        }
 
         internal void WpfPrepare3DRendering()
         {
