@@ -363,7 +363,10 @@ namespace Arction.Wpf.Charting
         internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wteme = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
         internal List<Arction.RenderingDefinitions.RectangleRD> wtemf = new List<Arction.RenderingDefinitions.RectangleRD>();
         internal List<double> wtemg = new List<double>();
-        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wtemh = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        /// <summary>The map labels' shadows, parallel to wteme (one per label).</summary>
+        internal List<TextShadow> wtemh = new List<TextShadow>();
+        /// <summary>The city titles of the map, in the order their labels were made.</summary>
+        internal List<Maps.MapItemTitle> wtemk = new List<Maps.MapItemTitle>();
         internal List<int> wtemi = new List<int>();
         internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wtemj = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
         internal Arction.RenderingEngine.DrawData wtemm;

@@ -77,5 +77,15 @@ namespace Arction.Wpf.Charting
         {
             return Process_TextShadow(item);
         }
+
+        internal BatchTextDrawItem[] BatchTextDrawItem(BatchTextDrawItem item)
+        {
+            return Process_TextShadow(item);
+        }
+
+        internal BatchTextDrawItem[] CreateShadowDrawItems(BatchTextDrawItem item)
+        {
+            return Process_TextShadow(item);
+        }
     }
 }
