@@ -134,6 +134,18 @@ namespace Arction.Wpf.Charting
             DrawRect(rect, fill, clip, clipRect);
         }
 
+        /// <summary>011's name of the grid lines' dash segments (FID).</summary>
+        internal Arction.RenderingDefinitions.PointFloat[] getGridLinePoints(Arction.RenderingDefinitions.PointFloat[] points, bool isXAxis, GridOptions gridOptions)
+        {
+            return FID(points, isXAxis, gridOptions);
+        }
+
+        /// <summary>011's name of the 3D view's lights (CreateLights).</summary>
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> dmwqr(Views.View3D.View3D view)
+        {
+            return CreateLights(view);
+        }
+
         /// <summary>The static major grid of a triggering X axis.</summary>
         internal void RenderStaticXGridMajor(AxisX axis)
         {

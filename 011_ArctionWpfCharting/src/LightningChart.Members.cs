@@ -702,6 +702,20 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
+        /// A theme's colours for count cursors or markers: from its first to its second cursor colour in even steps.
+        /// </summary>
+        internal List<ColorRD> GetCursorColors(ThemeBasics theme, int count)
+        {
+            List<ColorRD> colors = new List<ColorRD>(count);
+            for (int i = 0; i < count; i++)
+            {
+                double percent = count > 1 ? 100.0 * i / (count - 1) : 0;
+                colors.Add(ExtensionsClass.CalculateGradient(theme.ExtendedCursorColorFirst, (ColorRD)theme.ExtendedCursorColorSecond, percent));
+            }
+            return colors;
+        }
+
+        /// <summary>
         /// Colours generated from a theme's hue, saturation and strength for count items: hues spread evenly round the
         /// colour circle from the master hue; a theme that is not multi-coloured gives every item its one colour.
         /// </summary>
