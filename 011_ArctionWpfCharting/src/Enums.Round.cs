@@ -19,3 +19,27 @@ namespace Arction.Wpf.Charting
         Layout = 1
     }
 }
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>What a map option's change asks of the chart (flags of the change notice): 1 = new data, lay out again.</summary>
+    [System.Flags]
+    internal enum InvalidateFlags : uint
+    {
+        UpdateData = 1
+    }
+}
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>The polar drawings' names of the polar series' colour style that uses no palette (LineStyle).</summary>
+    internal static class ColorStyleInLegendBox
+    {
+        internal const PolarColorStyle Solid = PolarColorStyle.LineStyle;
+    }
+
+    internal static class PolarColorBySeriesValueStyle
+    {
+        internal const PolarColorStyle DoesNotParticipate = PolarColorStyle.LineStyle;
+    }
+}

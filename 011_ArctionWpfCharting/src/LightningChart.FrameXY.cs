@@ -140,12 +140,6 @@ namespace Arction.Wpf.Charting
             return FID(points, isXAxis, gridOptions);
         }
 
-        /// <summary>011's name of the 3D view's lights (CreateLights).</summary>
-        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> dmwqr(Views.View3D.View3D view)
-        {
-            return CreateLights(view);
-        }
-
         /// <summary>The static major grid of a triggering X axis.</summary>
         internal void RenderStaticXGridMajor(AxisX axis)
         {

@@ -3,6 +3,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Serialization;
+using Alignment = Arction.RenderingDefinitions.Alignment;
 
 namespace Arction.Wpf.Charting.Axes
 {
@@ -28,6 +29,13 @@ namespace Arction.Wpf.Charting.Axes
 
         internal Alignment m_enumAlignment = Alignment.Near;
         internal System.Drawing.Color m_color = System.Drawing.Color.Red;
+
+        // The tick colour as the drawing takes it (011's name).
+        internal Arction.RenderingDefinitions.ColorRD cjkkl
+        {
+            get { return m_color; }
+            set { m_color = value; }
+        }
 
         #endregion
 
