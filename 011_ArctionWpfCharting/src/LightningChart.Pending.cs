@@ -296,10 +296,6 @@ namespace Arction.Wpf.Charting
         {
             return default(object);
         }
-        internal object GetCursorColors(ThemeBasics p0, int p1)
-        {
-            return default(object);
-        }
         internal Arction.RenderingDefinitions.PointFloat[] GetDataForAttachLine2(A.YH p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
         {
             p3 = default(float);
@@ -1040,10 +1036,6 @@ namespace Arction.Wpf.Charting
         }
         internal void finishMapRendering()
         {
-        }
-        internal object getGridLinePoints(object p0, bool p1, GridOptions p2)
-        {
-            return default(object);
         }
         internal void lvgvl(double p0, Arction.RenderingDefinitions.BatchTextDrawItem p1, int p2, object p3)
         {
