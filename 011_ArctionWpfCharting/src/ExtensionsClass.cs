@@ -326,7 +326,18 @@ namespace Arction.Wpf.Charting
             list.Clear();
         }
 
-        internal static void GB<T>(List<T> list)
+        internal static void GB<T>(this List<T> list)
+        {
+            ClearAndDispose(list);
+        }
+
+        /// <summary>011's names of ClearAndDispose for the text item lists after they are drawn.</summary>
+        internal static void qiqug<T>(this List<T> list)
+        {
+            ClearAndDispose(list);
+        }
+
+        internal static void releaseResurces<T>(this List<T> list)
         {
             ClearAndDispose(list);
         }
