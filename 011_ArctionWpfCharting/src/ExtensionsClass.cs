@@ -342,11 +342,6 @@ namespace Arction.Wpf.Charting
             ClearAndDispose(list);
         }
 
-        /// <summary>011's spelling of ClearAndDispose.</summary>
-        internal static void qiqug<T>(List<T> list)
-        {
-            ClearAndDispose(list);
-        }
 
         internal static void ClearItems<T>(List<T> list)
         {
