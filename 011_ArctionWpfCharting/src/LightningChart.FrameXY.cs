@@ -122,6 +122,17 @@ namespace Arction.Wpf.Charting
             return rect;
         }
 
+        /// <summary>011's names of GetAxisRenderArea (the axis' render rectangle, cjlzm).</summary>
+        internal RectangleRD dmwum(AxisX axis)
+        {
+            return GetAxisRenderArea(axis);
+        }
+
+        internal RectangleRD PrepareAxisSize(AxisX axis)
+        {
+            return GetAxisRenderArea(axis);
+        }
+
         /// <summary>A rectangle filled with a fill (the zoom rectangles), clipped to clipRect when clip is set.</summary>
         internal void DrawFill(RectangleRD rect, Fill fill, bool clip, RectangleRD clipRect)
         {

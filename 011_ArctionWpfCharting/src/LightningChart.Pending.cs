@@ -450,10 +450,6 @@ namespace Arction.Wpf.Charting
         {
             return default(int);
         }
-        internal object PrepareAxisSize(AxisX p0)
-        {
-            return default(object);
-        }
         internal void PrepareSeriesRendering()
         {
         }
@@ -918,10 +914,6 @@ namespace Arction.Wpf.Charting
         }
         internal void dmwud()
         {
-        }
-        internal object dmwum(AxisX p0)
-        {
-            return default(object);
         }
         internal Arction.RenderingEngine.DrawData dmwuo(BarSeries p0, double p1, double p2, float p3, float p4)
         {
