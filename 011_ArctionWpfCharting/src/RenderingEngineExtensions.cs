@@ -1,3 +1,8 @@
+// The legend icon drawing keeps a line style's joint (cjkkw, the engine's LineJointMitering) in locals it types with
+// these two names.
+global using LineJointMode = Arction.RenderingDefinitions.LineJointMitering;
+global using HardEdgesMode = Arction.RenderingDefinitions.LineJointMitering;
+
 // Written from its callers: the chart's classes ask the rendering engine (m_rd) to measure a GDI+ text, to make a
 // texture of a GDI+ image and to draw transparent 3D surfaces without ordering; 006's engine takes none of these (it
 // measures its own fonts, takes bitmap data, and has render states only). These measure with GDI+, hand the image's
