@@ -271,7 +271,7 @@ namespace Arction.Wpf.Charting.Titles
     
         // The title's text as the chart's drawing code last measured it (empty until measured), under that
         // code's names.
-        internal System.Drawing.Rectangle XDB;
+        internal System.Drawing.RectangleF XDB;
         internal System.Drawing.RectangleF m_rectTextSize;
         internal Arction.RenderingDefinitions.RectangleRD cjkzk;
         internal Arction.RenderingDefinitions.RectangleRD m_txttiTitleMeasured;
