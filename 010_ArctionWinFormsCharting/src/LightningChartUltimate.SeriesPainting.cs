@@ -224,7 +224,7 @@ namespace Arction.WinForms.Charting
 			{
 				// Label preparation is skipped for map type None or an active draw optimization,
 				// unless m_iRenderIntensitySeriesBeforeLayerIndex is not -1.
-				if (map.m_mapType == Maps.Map.MapType.None || map.m_drawOptimization != Maps.Map.DrawOptimization.None)
+				if (map.m_mapType == Maps.Map.MapType.Off || map.m_drawOptimization != Maps.Map.DrawOptimization.None)
 				{
 					if (map.m_iRenderIntensitySeriesBeforeLayerIndex == -1)
 					{
@@ -565,7 +565,7 @@ namespace Arction.WinForms.Charting
 				}
 
 				// Same as above, but also skipped when the fill's filter is None.
-				bool bitmapSmoothingFilterSet = fill.m_bitmapSmoothingFilter != Arction.RenderingDefinitions.TextureFilter.None && this.m_renderOptions.m_uiAntiAliasLevel != 0;
+				bool bitmapSmoothingFilterSet = fill.m_bitmapSmoothingFilter != BitmapSmoothing.None && this.m_renderOptions.m_uiAntiAliasLevel != 0;
 
 				if (bitmapSmoothingFilterSet)
 				{

@@ -18,6 +18,26 @@ namespace Arction.WinForms.Charting
             set { stateLastObject = value; }
         }
 
+        /// <summary>The state (LO), the state before (MO) and whether it changed (NO), under the names the 3D, polar
+        /// and Smith items read them by (after the merges of the helper branches no copy was left; written here once).</summary>
+        internal ObjectMouseState LO
+        {
+            get { return stateObject; }
+            set { stateObject = value; }
+        }
+
+        internal ObjectMouseState MO
+        {
+            get { return stateLastObject; }
+            set { stateLastObject = value; }
+        }
+
+        internal bool NO
+        {
+            get { return m_bObjectChanged; }
+            set { m_bObjectChanged = value; }
+        }
+
         internal int NE
         {
             get { return m_iMouseX; }
@@ -42,32 +62,8 @@ namespace Arction.WinForms.Charting
             return OnMouse(e, type, (ActiveMouseButtons)(int)hint, false, false, false);
         }
 
-        /// <summary>The mouse handling under the name the cursors of another build override.</summary>
-        internal virtual bool ProcessMouseInteractionEvents(System.Windows.Forms.MouseEventArgs e, MouseEventType type, StartClickState clickState, bool allowStateChange, bool allowDrag, bool rightClickKeepsTracking)
-        {
-            return OnMouse(e, type, ActiveMouseButtons.None, false, allowDrag, false);
-        }
-
-        /// <summary>The state the mouse gives the item in the view's hit pass (the view and the legend boxes set it).</summary>
-        [System.NonSerialized]
-        internal ObjectMouseState m_stateMouseEffect;
-
-        /// <summary>No item (the hit item a click passes on when the item itself takes the click).</summary>
-        internal static readonly MouseItemBase None = null;
-
-        /// <summary>A click under the name the event markers override.</summary>
-        internal virtual bool InternalMouseClick(System.Windows.Forms.MouseEventArgs e, MouseEventType type, MouseItemBase hitItem, bool shift, bool ctrl, bool alt)
-        {
-            return OnMouse(e, type, ActiveMouseButtons.None, false, false, false);
-        }
-
         /// <summary>Mouse coordinates given in DIPs to pixels.</summary>
         internal static void SDD(ref int x, ref int y)
-        {
-            DpiTransform(ref x, ref y);
-        }
-
-        internal static void MakeCoordinatesDIPIndependent(ref int x, ref int y)
         {
             DpiTransform(ref x, ref y);
         }

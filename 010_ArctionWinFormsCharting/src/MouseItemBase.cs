@@ -114,6 +114,14 @@ namespace Arction.WinForms.Charting
             OtherMouseButtonClick = OtherMouseButtonSelected,
             OtherMouseButtonDoubleClick = OtherMouseButtonOpen,
             OtherMouseButtonUp = OtherMouseButtonRelease,
+            /// <summary>No action, under the names the XY view uses.</summary>
+            None = Idle,
+            NoAction = Idle,
+            /// <summary>Clicked once and twice with left, under the names the XY series use.</summary>
+            Clicked = Selected,
+            DoubleClicked = Open,
+            /// <summary>An axis a dragged series can be dropped on (the views' series drag and drop).</summary>
+            DropTarget = 17,
         };
         #endregion
 
@@ -765,14 +773,6 @@ namespace Arction.WinForms.Charting
         protected virtual bool InvokeMouseDoubleClickEvent()
         {
             return this.Owner.IsValid(false) && this.Owner.RaiseEvent(this.MouseDoubleClick, this, this.mouseEventArgs);
-        }
-
-        /// <summary>The mouse state under the names the 3D and polar items read it by: ZO whether the mouse is over,
-        /// PO the last mouse event.</summary>
-        internal bool ZO
-        {
-            get { return isMouseOver; }
-            set { isMouseOver = value; }
         }
 
         /// <summary>The mouse state under the names the 3D, polar and Smith items read it by (LO, MO and NO are in

@@ -8,8 +8,68 @@ namespace Arction.WinForms.Charting
     /// calls): the chart's files keep their draw data untyped, 006's IRenderingEngine takes DrawData; these pass the
     /// object on as DrawData (null when it is none).
     /// </summary>
-    internal static class RenderingEngineExtensions
+    internal static partial class RenderingEngineExtensions
     {
+        /// <summary>A render texture of the given size for a persistent layer (a device stand-in without texture,
+        /// see Views/ViewXY/Direct3D9Init.cs).</summary>
+        internal static Arction.WinForms.Charting.Views.ViewXY.RenderTexture CreateTextureParams(this IRenderingEngine rd, int width, int height)
+        {
+            return new Arction.WinForms.Charting.Views.ViewXY.RenderTexture();
+        }
+
+        /// <summary>The intensity series' draw data call with its own argument list: the vertex columns and rows
+        /// and the vertex and triangle counts go to 006's call (the cell counts are not needed there), the draw data
+        /// come back untyped.</summary>
+        internal static void MakeIntensityDrawData(this IRenderingEngine rd, double xAxisMin, double xAxisMax, bool xAxisReversed, int sweepPageIndex,
+            float graphSegmentTop, float graphSegmentHeight, int vertexColumns, int vertexRows, out object intensity, out object cross, out object nodes,
+            int cellColumns, int cellRows, int vertexCount, int triangleCount, out int vertexStrideSize, bool mouseInteraction,
+            IntensitySeriesOptimization optimization, IntensityFillStyle fillStyle, ContourLineTypeXY contourLineType, SurfaceWireframeType wireframeType,
+            bool columnFirst, bool useCrossTriangulating, bool showNodes, int toneColor, IntensityRenderingPoint[][] renderingPoints,
+            ref object vbStaticSurface0, ref object ibStaticSurface0, ref object vbStaticSurface1, ref object ibStaticSurface1,
+            ref object ibStaticSurfaceCross0, ref object ibStaticSurfaceCross1, ref int staticSurfaceDrawDataType, ref bool intensityGridIsTooBig)
+        {
+            DrawData ddIntensity, ddCross, ddNodes;
+            rd.MakeIntensityDrawData(xAxisMin, xAxisMax, xAxisReversed, sweepPageIndex, graphSegmentTop, graphSegmentHeight, vertexColumns, vertexRows,
+                out ddIntensity, out ddCross, out ddNodes, vertexCount, triangleCount, out vertexStrideSize, mouseInteraction, optimization, fillStyle,
+                (Arction.RenderingDefinitions.ContourLineTypeXY)(int)contourLineType, wireframeType, columnFirst, useCrossTriangulating, showNodes, toneColor,
+                renderingPoints, ref vbStaticSurface0, ref ibStaticSurface0, ref vbStaticSurface1, ref ibStaticSurface1, ref ibStaticSurfaceCross0,
+                ref ibStaticSurfaceCross1, ref staticSurfaceDrawDataType, ref intensityGridIsTooBig);
+            intensity = ddIntensity;
+            cross = ddCross;
+            nodes = ddNodes;
+        }
+
+        /// <summary>The automatically placed titles (and their shadow copies) drawn as a text batch at their centres.</summary>
+        internal static void AppendRectData(this IRenderingEngine rd, System.Collections.Generic.List<Arction.WinForms.Charting.Views.ViewXY.SWINonMovableRectangleData> titles)
+        {
+            if (titles == null || titles.Count == 0)
+                return;
+            System.Collections.Generic.List<BatchTextDrawItem> items = new System.Collections.Generic.List<BatchTextDrawItem>(titles.Count);
+            foreach (Arction.WinForms.Charting.Views.ViewXY.SWINonMovableRectangleData title in titles)
+            {
+                if (title == null || string.IsNullOrEmpty(title.m_titleText) || title.m_titleFont == null)
+                    continue;
+                RectangleRD measured = new RectangleRD(0, 0, title.m_size.Width, title.m_size.Height);
+                items.Add(new BatchTextDrawItem(title.m_item, title.m_title, title.m_titleText, title.m_pointCenterCoords, title.m_titleFont,
+                    title.m_titleColor, Alignment.Center, Alignment.Center, title.m_rotationAngleDegrees, ref measured));
+            }
+            if (items.Count > 0)
+                rd.DrawRotatedStringBatch(items, false);
+        }
+
+        /// <summary>The outline of a rectangle in the border colour (the title placement's candidate places, CreateRectangle)
+        /// and its drawing (DrawRectangle, the draw data released after it).</summary>
+        internal static DrawData CreateRectangle(this IRenderingEngine rd, System.Drawing.RectangleF rect, double angle, System.Drawing.Color fillColor, System.Drawing.Color borderColor)
+        {
+            return rd.MakeBorderRectDrawData(rect, false, 1f, LinePattern.Solid, 1, LineAntialias.Normal, borderColor.ToArgb(), LineJointMitering.Miter);
+        }
+
+        internal static void DrawRectangle(this IRenderingEngine rd, DrawData rectangle)
+        {
+            rd.DrawWithDrawData(rectangle);
+            DrawData.DisposeAndNull(ref rectangle);
+        }
+
         internal static void DrawWithDrawData(this IRenderingEngine rd, object drawData)
         {
             rd.DrawWithDrawData(drawData as DrawData);

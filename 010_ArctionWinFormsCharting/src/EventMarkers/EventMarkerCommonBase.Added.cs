@@ -13,25 +13,6 @@ namespace Arction.WinForms.Charting.EventMarkers
     /// </summary>
     public abstract partial class EventMarkerCommonBase<SYMBOL>
     {
-        /// <summary>Position of the marker in axis values.</summary>
-        [NonSerialized]
-        internal PointDouble2D BP;
-        /// <summary>Whether the marker follows the mouse position (with the FCB, GCB shifts) instead of its values.</summary>
-        [NonSerialized]
-        internal bool CP;
-        [NonSerialized]
-        internal int FCB;
-        [NonSerialized]
-        internal int GCB;
-        /// <summary>Offsets of the symbol from its anchor, and the anchor's pixel position of the last frame.</summary>
-        [NonSerialized]
-        internal int SO;
-        [NonSerialized]
-        internal int TO;
-        [NonSerialized]
-        internal int QO;
-        [NonSerialized]
-        internal int RO;
         [NonSerialized]
         internal int WTB;
         [NonSerialized]
@@ -75,34 +56,6 @@ namespace Arction.WinForms.Charting.EventMarkers
         internal static void ToDIP(ref int x, ref int y)
         {
             SDD(ref x, ref y);
-        }
-
-        /// <summary>Forgets the symbol rectangles, so the next frame places the marker again.</summary>
-        internal virtual void InvalidateBounds(bool symbolOnly = false)
-        {
-            m_rectSymbolPage0 = System.Drawing.RectangleF.Empty;
-            m_rectSymbolPage1 = System.Drawing.RectangleF.Empty;
-        }
-
-        /// <summary>The symbol's shape, flag state and size; the markers with point-shape symbols override them.</summary>
-        internal virtual Shape ConvertShapeType()
-        {
-            return SymbolShape();
-        }
-
-        internal virtual bool HaveFlag()
-        {
-            return false;
-        }
-
-        internal virtual float GetShapeWidth()
-        {
-            return GetHalfWidth() * 2f;
-        }
-
-        internal virtual float GetShapeHeight()
-        {
-            return GetHalfHeight() * 2f;
         }
 
         /// <summary>The same hooks under the names the round markers override (each calls the one above).</summary>

@@ -19,7 +19,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
 {
 	[ Serializable, TypeConverter( typeof( GeneralTypeConverter ) ) ]
 	[Description( "Sector class." )]
-	public class Sector : MouseMoveItem, IDrawDataDisposable, ILegendBoxMouseObject
+	public partial class Sector : MouseMoveItem, IDrawDataDisposable, ILegendBoxMouseObject
 	{
 		#region Enum BorderStyle
 
@@ -94,8 +94,6 @@ namespace Arction.WinForms.Charting.SeriesPolar
 
 		[ NonSerialized ] internal		object			SLB					= null;
 		[ NonSerialized ] internal		object			TLB					= null;
-
-		[NonSerialized] internal LegendBoxMouseObject XV = null;
 
 		#endregion
 	

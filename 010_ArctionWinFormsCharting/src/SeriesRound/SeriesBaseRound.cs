@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting.SeriesRound
     /// </summary>
     [Serializable]
     [Description("PolarSeries base class.")]
-    public abstract class SeriesBaseRound : MouseMoveItem, IDisposable, IPropertyEventPropagation, ILegendBoxItemSourceB
+    public abstract partial class SeriesBaseRound : MouseMoveItem, IDisposable, IPropertyEventPropagation, ILegendBoxItemSourceB
     {
         /// <summary>
         /// Base for round-view series. It owns its line style, point style, title, palette and
@@ -51,6 +51,10 @@ namespace Arction.WinForms.Charting.SeriesRound
         [NonSerialized]
         internal LegendBoxMouseObject m_legendboxMO;
 
+        /// <summary>The highlight was applied on the series' last draw (the chart sets it; written for this build).</summary>
+        [NonSerialized]
+        internal bool AB;
+
         /// <summary>
         /// Owner view.
         /// </summary>
@@ -67,6 +71,12 @@ namespace Arction.WinForms.Charting.SeriesRound
         public abstract bool GetMinMaxFromXRange(out double yMin, out double yMax, double xRangeMin, double xRangeMax);
 
         internal abstract void UpdateDrawData(double dummy);
+
+        /// <summary>Rebuilds the draw data (the name the chart's drawing code calls it by).</summary>
+        internal void GHC(double dummy = 0)
+        {
+            UpdateDrawData(dummy);
+        }
 
         internal LineStyle m_lineStyle;
 

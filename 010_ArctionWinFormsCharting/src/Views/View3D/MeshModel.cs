@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     /// </summary>
     [Description("Mesh model."), TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
     [Serializable]
-    public class MeshModel : HighlightingItemBase
+    public partial class MeshModel : HighlightingItemBase, IChartOwner
     {
         #region public types
 
@@ -589,6 +589,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         [NonSerialized]
         internal TextureWrapMode m_textureWrapMode = TextureWrapMode.Border;
+
         #endregion private constructors and members
 
         #region internal constructors and members
@@ -1187,6 +1188,28 @@ namespace Arction.WinForms.Charting.Views.View3D
             m_matrixMesh = mScaling * mRotation * Matrix.Translation(coordX, coordY, coordZ); 
         }
 
+        /// <summary>The axes the model is bound to, under the 3D view's names.</summary>
+        internal Axis3DBase AssignedXAxis
+        {
+            get { return m_axisX; }
+        }
+
+        internal Axis3DBase AssignedYAxis
+        {
+            get { return m_axisY; }
+        }
+
+        internal Axis3DBase AssignedZAxis
+        {
+            get { return m_axisZ; }
+        }
+
+        /// <summary>The bound axes are looked up in the view (GetAxisBindList).</summary>
+        internal void ResolveAxes(View3D view)
+        {
+            GetAxisBindList();
+        }
+
         private void GetAxisBindList()
         {
             if (Owner == null)
@@ -1381,7 +1404,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             base.NotifyChanged(this, listenerType, id, propertyName);
         }
 
-        internal override bool SetOwner(IChartNode owner)
+        internal override bool SetOwner(ChartNodeBase owner)
         {
             var ret = base.SetOwner(owner);
             // A new owner forces a rebuild. The axes are bound again because they belong to the
