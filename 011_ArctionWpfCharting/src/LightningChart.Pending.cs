@@ -296,10 +296,6 @@ namespace Arction.Wpf.Charting
         {
             return default(object);
         }
-        internal object GetCursorColors(ThemeBasics p0, int p1)
-        {
-            return default(object);
-        }
         internal Arction.RenderingDefinitions.PointFloat[] GetDataForAttachLine2(A.YH p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
         {
             p3 = default(float);
@@ -453,10 +449,6 @@ namespace Arction.Wpf.Charting
         internal int PZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2, double p3, double p4)
         {
             return default(int);
-        }
-        internal object PrepareAxisSize(AxisX p0)
-        {
-            return default(object);
         }
         internal void PrepareSeriesRendering()
         {
@@ -923,10 +915,6 @@ namespace Arction.Wpf.Charting
         internal void dmwud()
         {
         }
-        internal object dmwum(AxisX p0)
-        {
-            return default(object);
-        }
         internal Arction.RenderingEngine.DrawData dmwuo(BarSeries p0, double p1, double p2, float p3, float p4)
         {
             return default(Arction.RenderingEngine.DrawData);
@@ -1040,10 +1028,6 @@ namespace Arction.Wpf.Charting
         }
         internal void finishMapRendering()
         {
-        }
-        internal object getGridLinePoints(object p0, bool p1, GridOptions p2)
-        {
-            return default(object);
         }
         internal void lvgvl(double p0, Arction.RenderingDefinitions.BatchTextDrawItem p1, int p2, object p3)
         {
