@@ -51,6 +51,13 @@ namespace Arction.Wpf.Charting.Series3D
             m_v3SecondSize = size;
         }
 
+        /// <summary>A multi-colour line drawn highlighted gets its own colours back: its draw data is built again on the
+        /// next frame (011's drawing frees it at the same place).</summary>
+        internal void SoftMouseOverHighlight()
+        {
+            FreeDrawData();
+        }
+
         /// <summary>The draw data is to be built again (025's names of SD and xales).</summary>
         internal bool NeedToBuild
         {
