@@ -58,6 +58,13 @@ namespace Arction.Wpf.Charting.Series3D
             FreeDrawData();
         }
 
+        /// <summary>The series' owner node under 025's drawing name (tested with m_placement before the series is
+        /// built).</summary>
+        internal IChartNode m_valueLabelStyle
+        {
+            get { return F; }
+        }
+
         /// <summary>The draw data is to be built again (025's names of SD and xales).</summary>
         internal bool NeedToBuild
         {

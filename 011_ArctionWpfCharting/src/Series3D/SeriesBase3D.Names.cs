@@ -281,6 +281,19 @@ namespace Arction.Wpf.Charting.Series3D
         /// drawing is rebuilt; the frame clears it after ordering).</summary>
         [System.NonSerialized] internal bool cjlmx = true;
 
+        /// <summary>025's point-line and bar drawing tests the series' owner node and chart under these names before it
+        /// builds the series, and sets the view as owner when one is missing (as it does with F, H and TDC for the
+        /// surfaces).</summary>
+        internal LightningChart m_placement
+        {
+            get { return H; }
+        }
+
+        internal void BuildDefaultsForNulls(View3D view)
+        {
+            TDC(view);
+        }
+
         /// <summary>How the series' transparent triangles are ordered when drawn.</summary>
         internal TransparencyRenderMode m_transparencyRenderMode = TransparencyRenderMode.Unordered;
 

@@ -133,11 +133,33 @@ namespace Arction.Wpf.Charting.Views.View3D
             imtyj();
         }
 
-        /// <summary>The wireframe is the loaded mesh: it is loaded if it is not yet.</summary>
+        /// <summary>The wireframe is the loaded mesh: it is loaded if it is not yet (025's RenderQuadNormals).</summary>
         internal void imtyn()
         {
             if (m_mesh == null)
                 CreateResources();
+        }
+
+        internal void RenderQuadNormals()
+        {
+            imtyn();
+        }
+
+        /// <summary>025's drawing tests the model's owner node and chart under these names before it builds the model,
+        /// and sets the view as owner when one is missing.</summary>
+        internal IChartNode m_valueLabelStyle
+        {
+            get { return F; }
+        }
+
+        internal LightningChart m_placement
+        {
+            get { return H; }
+        }
+
+        internal void BuildDefaultsForNulls(View3D view)
+        {
+            TDC(view);
         }
 
         /// <summary>The model's world matrix: size, rotation, then the position on the axes.</summary>
