@@ -51,6 +51,42 @@ namespace Arction.Wpf.Charting.Series3D
             m_v3SecondSize = size;
         }
 
+        /// <summary>The points' places on the screen for the mouse test of flat (2D) point shapes: the points in
+        /// drawing order with their projections (pixels).</summary>
+        internal void CalculateBoundsForMouse(Arction.Wpf.Charting.Views.View3D.View3D view)
+        {
+            m_listPointsSorted.Clear();
+            if (view == null || m_pointsFast == null)
+                return;
+            for (int i = 0; i < m_pointsFast.Positions.Length && i < m_iPointsInArray; i++)
+            {
+                Vector2 screen = view.ToScreen(m_pointsFast.Positions[i], false);
+                Point3DWithIndex point = new Point3DWithIndex(m_aPoints[i], i);
+                point.ProjectedPoint = new PointInt((int)screen.X, (int)screen.Y);
+                m_listPointsSorted.Add(point);
+            }
+        }
+
+        /// <summary>The mouse test of one projected point: a hit when the mouse is inside the point's flat shape
+        /// (centred on the point); the hit point's index is kept.</summary>
+        internal void FindMouseHitPoint(Point3DWithIndex point, Arction.Wpf.Charting.Views.View3D.View3D view, bool useShapeSize)
+        {
+            LightningChart chart = view != null ? view.m_graphics : null;
+            if (chart == null)
+                return;
+            float halfWidth = 2f, halfHeight = 2f;
+            if (useShapeSize && m_pointStyle != null && m_pointStyle.m_shape2D != null)
+            {
+                halfWidth = Math.Max(halfWidth, m_pointStyle.m_shape2D.m_fWidth / 2f);
+                halfHeight = Math.Max(halfHeight, m_pointStyle.m_shape2D.m_fHeight / 2f);
+            }
+            if (Math.Abs(chart.MouseX - point.ProjectedPoint.X) <= halfWidth && Math.Abs(chart.MouseY - point.ProjectedPoint.Y) <= halfHeight)
+            {
+                m_bPointMouseHit = true;
+                m_iIndexOfLastMouseHitTest = point.Index;
+            }
+        }
+
         /// <summary>A multi-colour line drawn highlighted gets its own colours back: its draw data is built again on the
         /// next frame (011's drawing frees it at the same place).</summary>
         internal void SoftMouseOverHighlight()

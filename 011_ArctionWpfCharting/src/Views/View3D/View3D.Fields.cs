@@ -910,6 +910,12 @@ namespace Arction.Wpf.Charting.Views.View3D
             bits &= ~View3DState.NeedRender;
         }
 
+        /// <summary>The projected points of a point-line series the mouse is tested against (null when there are none).</summary>
+        internal PointLineSeries3D.Point3DWithIndex[] GetAbsoluteBounds(PointLineSeries3D series, List<PointLineSeries3D.Point3DWithIndex> points)
+        {
+            return series == null || points == null || points.Count == 0 ? null : points.ToArray();
+        }
+
         /// <summary>Series of the view (the frame's names of the series and model lists).</summary>
         internal List<SeriesBase3D> GetNonRenderedSeries()
         {
