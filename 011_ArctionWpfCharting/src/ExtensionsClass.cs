@@ -657,6 +657,37 @@ namespace Arction.Wpf.Charting
 
         #endregion
 
+        #region Rectangles and points of the views (025's names)
+
+        /// <summary>A rectangle in whole pixels (the fractions cut off).</summary>
+        internal static System.Drawing.Rectangle ToRectangle(System.Drawing.RectangleF rect)
+        {
+            return new System.Drawing.Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+        }
+
+        internal static System.Drawing.Rectangle ToRectangle(RectangleRD rect)
+        {
+            return new System.Drawing.Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+        }
+
+        internal static System.Drawing.Rectangle SC(System.Drawing.RectangleF rect)
+        {
+            return ToRectangle(rect);
+        }
+
+        internal static System.Drawing.Rectangle SC(RectangleRD rect)
+        {
+            return ToRectangle(rect);
+        }
+
+        /// <summary>A screen position of the 3D view as a point.</summary>
+        internal static RDPointFloat FC(SharpDX.Vector2 point)
+        {
+            return new RDPointFloat(point.X, point.Y);
+        }
+
+        #endregion
+
         #region Point shapes
 
         /// <summary>The engine's shape data for a point style.</summary>

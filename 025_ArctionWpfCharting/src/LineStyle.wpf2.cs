@@ -1,11 +1,14 @@
-// Written from its callers (the chart's drawing code and the element classes): the line style's width, colour and
-// joint under the other names the code reads them by; each is the one value the style keeps (m_fWidth, m_color with
-// its ARGB copy JBB, the joint effect KBB). m_colorUI is the UI colour the theme helpers keep beside m_color.
-using Arction.RenderingDefinitions;
-
+// Written from its callers (025's legend icon drawing): the band a line style is drawn in; the legend icons set it to
+// Undefined while their line is made and put the series' own band back after.
 namespace Arction.Wpf.Charting
 {
+    internal enum LineBand
+    {
+        Undefined = 0,
+    }
+
     public partial class LineStyle
     {
+        internal LineBand m_bandLocal1;
     }
 }

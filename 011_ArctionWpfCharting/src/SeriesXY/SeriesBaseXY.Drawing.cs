@@ -19,7 +19,11 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal bool cjlac;
         internal double MLB;
         internal float KMB;
-        internal MouseOverHighlight cjkkx;
+        /// <summary>The series' mouse state (011's name).</summary>
+        internal ObjectMouseState cjkkx
+        {
+            get { return m_mouseState; }
+        }
         internal bool m_shouldUpdateAllDrawDataInAddFilter;
         internal int m_drawMode;
         internal object m_vertexBufferData;
@@ -121,6 +125,15 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
 
         internal void ResetRenderData()
+        {
+            ReleaseDrawData();
+        }
+
+        /// <summary>
+        /// The series' region on screen is to be worked out again (after a change of its data or its axes): its
+        /// draw data is freed and built again on the next frame.
+        /// </summary>
+        internal void SetSeriesRegionOfInterest(bool immediate)
         {
             ReleaseDrawData();
         }
