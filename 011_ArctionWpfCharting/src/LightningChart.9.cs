@@ -24,7 +24,6 @@ using Color = System.Windows.Media.Color;
 using DashStyle = System.Drawing.Drawing2D.DashStyle;
 using Point = System.Windows.Point;
 using Colors = System.Windows.Media.Colors;
-using Orientation = Arction.RenderingDefinitions.Orientation;
 using SizeB = SharpDX.Size2;
 using Image = System.Windows.Controls.Image;
 using RectangleB = SharpDX.Rectangle;
