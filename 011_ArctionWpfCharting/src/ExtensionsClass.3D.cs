@@ -1,5 +1,5 @@
-// Written from its callers (View3D.3 mouse picking, ViewPolar wheel handling): a control location as a vector and as
-// whole pixels.
+// Written from its callers (View3D.3 mouse picking, ViewPolar wheel handling, the chart's 3D drawing): a control location
+// as a vector and as whole pixels; colours and the shading mode as the 3D drawing hands them to the engine.
 using System;
 using Arction.RenderingDefinitions;
 
@@ -17,6 +17,28 @@ namespace Arction.Wpf.Charting
         internal static PointInt XC(System.Windows.Point location, global::A.FC rounding)
         {
             return new PointInt((int)Math.Round(location.X, MidpointRounding.AwayFromZero), (int)Math.Round(location.Y, MidpointRounding.AwayFromZero));
+        }
+        /// <summary>The shading mode as the engine takes it (the chart uses the engine's enumeration).</summary>
+        internal static ShadeMode ToRenderingShadeMode(this ShadeMode mode)
+        {
+            return mode;
+        }
+
+        /// <summary>A WPF colour as ARGB, and as the engine's colour.</summary>
+        internal static int ToArgb(this System.Windows.Media.Color color)
+        {
+            return (color.A << 24) | (color.R << 16) | (color.G << 8) | color.B;
+        }
+
+        internal static ColorRD qiqsc(this System.Windows.Media.Color color)
+        {
+            return ColorRD.FromArgb(color.A, color.R, color.G, color.B);
+        }
+
+        /// <summary>A GDI+ colour as the effect's colour value.</summary>
+        internal static SharpDX.Mathematics.Interop.RawColor4 ToRawColor4(this System.Drawing.Color color)
+        {
+            return ColorRD.FromArgb(color.ToArgb()).ToRawColor4();
         }
     }
 }
