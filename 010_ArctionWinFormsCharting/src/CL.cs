@@ -6,7 +6,7 @@ using System.Drawing;
 
 namespace A
 {
-    internal class CL : DrawData
+    internal partial class CL : DrawData
     {
         internal Image K;
 
@@ -156,6 +156,12 @@ namespace A
         }
 
         internal List<PointF> A;
+
+        /// <summary>The points under the name the annotations read them by (their vector shadow).</summary>
+        internal List<PointF> Points
+        {
+            get { return A; }
+        }
 
         internal List<Color> C;
 

@@ -25,6 +25,7 @@ namespace Arction.WinForms.Charting
         internal LightningChartUltimate OwnerChart
         {
             get { return m_chart; }
+            set { m_chart = value; }
         }
 
         internal LightningChartUltimate Chart
@@ -40,6 +41,13 @@ namespace Arction.WinForms.Charting
         internal LightningChartUltimate m_chartEngine
         {
             get { return m_chart; }
+        }
+
+        /// <summary>The parent node, under the name the view's children read it by (after the merges of the helper
+        /// branches no copy was left; written here once).</summary>
+        internal JE M
+        {
+            get { return m_owner; }
         }
 
         /// <summary>The parent node, under the name the classes taken from 004 read it by.</summary>
@@ -248,7 +256,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void OnPropertyTreeChange(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void OnPropertyTreeChange(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }
@@ -308,7 +316,7 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, Convert.ToUInt32(flags), name);
         }
 
-        internal void NodePropertyChanged(object sender, object item, uint flags = 0u, string name = "")
+        internal virtual void NodePropertyChanged(object sender, object item, uint flags = 0u, string name = "")
         {
             ReportChange(sender, item, flags, name);
         }

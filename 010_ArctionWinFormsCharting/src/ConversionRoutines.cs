@@ -4,7 +4,7 @@ using A;
 namespace Arction.WinForms.Charting
 {
   //Used with color and image parameters.
-  public static class ConversionRoutines
+  public static partial class ConversionRoutines
   {
     // Color.
 
@@ -22,6 +22,33 @@ namespace Arction.WinForms.Charting
     internal static int ToArgb(Color color)
     {
       return color.ToArgb();
+    }
+
+    internal static Color ConvertColor(Color color)
+    {
+      return color;
+    }
+
+    // The colour conversions under the names the series, axes and walls call them by.
+
+    internal static Color A(Color color)
+    {
+      return ToColor(color);
+    }
+
+    internal static Color C(Color color)
+    {
+      return ConvertColor(color);
+    }
+
+    internal static int F(Color color)
+    {
+      return ToArgb(color);
+    }
+
+    internal static Color ConvertColorToColorAndTransparency(Color color)
+    {
+      return ConvertColor(color);
     }
 
     // Image

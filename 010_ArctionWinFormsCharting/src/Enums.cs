@@ -557,6 +557,10 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		[Description("Grid line only.")]
 		Grid = 2,
+		// The spelling of the main control's 3D axis ticks.
+		Normal = TickAndGrid,
+		// The spelling of the 3D walls, which draw the grid lines of the custom ticks with a label and a grid line.
+		Label = TickAndGrid,
 	}
 
 	/// <summary>
@@ -1731,6 +1735,8 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		[Description("Cull counterclockwise defined triangles")]
 		CounterClockwise = 3,
+		// The spelling of the main control's 3D drawing.
+		Counterclockwise = CounterClockwise,
 	}
 
 	/// <summary>

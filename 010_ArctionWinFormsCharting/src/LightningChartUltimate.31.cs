@@ -136,7 +136,7 @@ namespace Arction.WinForms.Charting
 				}
 				RenderingEngine.DrawData.DisposeAndNull(ref drawData);
 			}
-			else if (scaleBreak.m_style != AxisRangeGapStyle.NoDraw)
+			else if (scaleBreak.m_style != AxisRangeGapStyle.None)
 			{
 				// Other styles are only reported and not drawn. The clip is still restored below.
 				ReportMessage(MessageSeverity.Information, MessageType.InvalidPropertySetting, this, string.Format("{0}", scaleBreak.m_style), "", false, null);
@@ -301,7 +301,7 @@ namespace Arction.WinForms.Charting
 			yAxis.CoordToValue(location.Y, out yValue);
 			title.AxisValuePosition = new PointDouble2D(xValue, yValue);
 			BatchTextDrawItem item = new BatchTextDrawItem(title, title, title.m_strTitleText, location, title.m_font, title.m_color, vertAlign, horizAlign, title.m_dAngle, ref title.m_textBounds);
-			if (((object)title == m_viewXY.HighlightedObject.Item) && (title.m_mouseHighlight != AxisTitleMouseHighlight.None))
+			if (((object)title == m_viewXY.HighlightedObject.Item) && (title.m_mouseHighlight != MouseOverHighlight.None))
 			{
 				item.m_color = GetTitleHighlightColor(title);
 			}
@@ -506,7 +506,7 @@ namespace Arction.WinForms.Charting
 				for (int i = 0; i < count; i++)
 				{
 					m_rd.CurrentEffectSetValue("data_high" + i.ToString() + ")", (float)series.m_palette.SortedSteps[i].m_dMaxValue);
-					m_rd.CurrentEffectSetValue("data_color" + i.ToString() + ")", new SharpDX.Color4(series.m_palette.SortedSteps[i].m_color));
+					m_rd.CurrentEffectSetValue("data_color" + i.ToString() + ")", ExtensionsClass.ToColor4(series.m_palette.SortedSteps[i].m_color));
 					stepCount++;
 				}
 				m_rd.CurrentEffectSetValue("data_count", stepCount);

@@ -84,6 +84,17 @@ namespace Arction.WinForms.Charting
             get { return MeasureTextWithEngine; }
         }
 
+        /// <summary>The ChartError and RenderingEngineChanged handlers under the names the frame raises them by.</summary>
+        internal ChartErrorHandler EJ
+        {
+            get { return ChartError; }
+        }
+
+        internal RenderingEngineChangedHandler GJ
+        {
+            get { return RenderingEngineChanged; }
+        }
+
         internal MultiTouchDownEventHandler GO;
         internal MultiTouchMoveEventHandler HO;
         internal Action HJ;
@@ -108,8 +119,11 @@ namespace Arction.WinForms.Charting
             DrawFill(rectangleF, fill, flag, rectangleF2);
         }
 
-        internal PointFloat LQC(BatchTextDrawItem batchTextDrawItem, object item)
-        { return default(PointFloat); }
+        /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
+        internal PointFloat LQC(BatchTextDrawItem item, CC measureText)
+        {
+            return PointToPixelHorizontal(item, measureText);
+        }
 
         /// <summary>GetLegendBoxContentRect under the name its callers use.</summary>
         internal RectangleF FZC(LegendBoxBase legendBoxBase, bool flag)
@@ -186,8 +200,11 @@ namespace Arction.WinForms.Charting
         internal void GXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
         {}
 
-        internal object UBD(PointFloat[] pointFloats, bool flag)
-        { return default(object); }
+        /// <summary>ClientCoordinatesToViewXYB under the name its callers use.</summary>
+        internal PointFloat[] UBD(PointFloat[] pointFloats, bool flag)
+        {
+            return ClientCoordinatesToViewXYB(pointFloats, flag);
+        }
 
         /// <summary>Asks for a new frame of the whole chart.</summary>
         internal void FullRepaint()
@@ -213,8 +230,11 @@ namespace Arction.WinForms.Charting
         internal void LVC()
         {}
 
-        internal void SUC(int value, int value2, bool flag, bool flag2, int value3, AxisX axisX, object item)
-        {}
+        /// <summary>PaintViewAxisX_v42 under the name its callers use.</summary>
+        internal void SUC(int iAxis, int iMode, bool bPaintOverlays, bool bSkipScalePaint, int xAxisIndex, AxisX axis, List<FE> yLayouts)
+        {
+            PaintViewAxisX_v42(iAxis, iMode, bPaintOverlays, bSkipScalePaint, xAxisIndex, axis, yLayouts);
+        }
 
         internal void DrawNonSteppedLines(HighLowSeriesBase highLowSeriesBase, bool flag)
         {}
@@ -261,14 +281,20 @@ namespace Arction.WinForms.Charting
             DrawAnnotationText(annotationBase, pointFloat, pointFloat2);
         }
 
-        internal object Pie_CanDrawLegendItem(LegendBoxPie3D legendBoxPie3D, ref RectangleF rectangleF, bool flag)
-        { return default(object); }
+        /// <summary>The pie legend item's rectangle is clipped to the legend box' content; false when nothing shows.</summary>
+        internal bool Pie_CanDrawLegendItem(LegendBoxPie3D legendBoxPie3D, ref RectangleF rectangleF, bool flag)
+        {
+            return ClipToLegendBoxContent(legendBoxPie3D, ref rectangleF, flag);
+        }
 
+        /// <summary>DrawAxesYMulti under the name its callers use.</summary>
         internal void OWC(bool flag, bool flag2)
-        {}
+        {
+            DrawAxesYMulti(flag, flag2);
+        }
 
-        internal object VUC(AxisX axisX)
-        { return default(object); }
+        internal Rectangle VUC(AxisX axisX)
+        { return default(Rectangle); }
 
         /// <summary>RenderAnnotation under the name its callers use.</summary>
         internal void NYC(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
@@ -276,8 +302,11 @@ namespace Arction.WinForms.Charting
             RenderAnnotation(value, value2, value3, value4, rectangle, annotationXY, fE);
         }
 
+        /// <summary>DrawXAxisGrid under the name its callers use.</summary>
         internal void UWC(AxisX axisX, int value, int value2, double value3, double value4, int value5, FE fE)
-        {}
+        {
+            DrawXAxisGrid(axisX, value, value2, value3, value4, value5, fE);
+        }
 
         internal void OXC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
         {}
@@ -294,8 +323,11 @@ namespace Arction.WinForms.Charting
             return PositionTitleBD(borderedFilledTitle, ref alignment, ref alignment2);
         }
 
-        internal object CreateGridLinePoints(PointFloat[] pointFloats, bool flag, GridOptions gridOptions)
-        { return default(object); }
+        /// <summary>JZC (the grid lines' points) under the name the Y axis drawing uses.</summary>
+        internal PointFloat[] CreateGridLinePoints(PointFloat[] pointFloats, bool flag, GridOptions gridOptions)
+        {
+            return JZC(pointFloats, flag, gridOptions);
+        }
 
         internal ColorRD GetTitleHighlightColor(AxisTitle axisTitle)
         { return default(ColorRD); }
@@ -354,8 +386,11 @@ namespace Arction.WinForms.Charting
         internal void DrawWalls(bool flag)
         {}
 
+        /// <summary>USC under the name its callers use.</summary>
         internal void DrawMeshModels(MeshModelRenderingOrder meshModelRenderingOrder)
-        {}
+        {
+            USC(meshModelRenderingOrder);
+        }
 
         internal void KSC(WallBase wallBase)
         {}
@@ -399,11 +434,14 @@ namespace Arction.WinForms.Charting
             DrawPolarSectors(behind);
         }
 
-        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, List<BatchTextDrawItem> list)
+        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, ref List<BatchTextDrawItem> list)
         { return default(BatchTextDrawItem); }
 
-        internal PointFloat GetDrawingPoint(BatchTextDrawItem batchTextDrawItem, object item)
-        { return default(PointFloat); }
+        /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
+        internal PointFloat GetDrawingPoint(BatchTextDrawItem item, CC measureText)
+        {
+            return PointToPixelHorizontal(item, measureText);
+        }
 
         /// <summary>DrawFill under the name its callers use.</summary>
         internal void Views_DrawBevelRectVSIMGL(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
@@ -411,8 +449,14 @@ namespace Arction.WinForms.Charting
             DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
         }
 
+        /// <summary>
+        /// SwitchRenderingHardwareIfNeeded under the name the frame pipeline and the device set-up use: the GDI engine
+        /// takes over when RenderOptions.ViewXY.GDIRendering asks for it, and hands back when it no longer does.
+        /// </summary>
         internal void UOC()
-        {}
+        {
+            SwitchRenderingHardwareIfNeeded();
+        }
 
         /// <summary>IsMouseOver under the name its callers use.</summary>
         internal bool GPC(int value, int value2)
@@ -435,8 +479,11 @@ namespace Arction.WinForms.Charting
         internal void YYC<T>(float value, float value2, object marker, int value3, ref List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
         {}
 
+        /// <summary>StoreViewSmithOffset under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void EOC()
-        {}
+        {
+            StoreViewSmithOffset();
+        }
 
         /// <summary>DrawSmithGrid (the grid behind, then in front of the series) under the name its callers use.</summary>
         internal void GUC(bool behindSeries)
@@ -450,11 +497,17 @@ namespace Arction.WinForms.Charting
             PrepareView(value, value2, value3, value4, value5, value6, yAxesLayout);
         }
 
+        /// <summary>DrawLegendBoxes under the name its callers use.</summary>
         internal void AZC()
-        {}
+        {
+            DrawLegendBoxes();
+        }
 
+        /// <summary>DrawGraphAreaFill under the name the XY frame uses.</summary>
         internal void CWC()
-        {}
+        {
+            DrawGraphAreaFill();
+        }
 
         internal bool BVC()
         { return default(bool); }
@@ -465,23 +518,41 @@ namespace Arction.WinForms.Charting
         internal void DVC(bool flag)
         {}
 
+        /// <summary>DrawStaticXMinorGrid under the name its callers use.</summary>
         internal void VWC(AxisX axisX)
-        {}
+        {
+            DrawStaticXMinorGrid(axisX);
+        }
 
+        /// <summary>DrawStaticXMajorGrid under the name its callers use.</summary>
         internal void WWC(AxisX axisX)
-        {}
+        {
+            DrawStaticXMajorGrid(axisX);
+        }
 
+        /// <summary>XAxisOnPreDraw under the name its callers use.</summary>
         internal void AWC(AxisX axisX)
-        {}
+        {
+            XAxisOnPreDraw(axisX);
+        }
 
+        /// <summary>PaintViewAxisY_v42 under the name its callers use.</summary>
         internal void UUC(int value)
-        {}
+        {
+            PaintViewAxisY_v42(value);
+        }
 
+        /// <summary>PrepareForRendering under the name the XY frame uses.</summary>
         internal void XQC()
-        {}
+        {
+            PrepareForRendering();
+        }
 
+        /// <summary>RenderLines under the name its callers use.</summary>
         internal void LXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
-        {}
+        {
+            RenderLines(axisX, value, value2, value3, value4, value5, flag);
+        }
 
         /// <summary>UpdateLineSeriesData under the name its callers use.</summary>
         internal void LXC(List<PointLineSeriesBase> list, int value, double value2, int value3, double value4, double value5, bool flag)
@@ -510,8 +581,11 @@ namespace Arction.WinForms.Charting
         internal BatchTextDrawItem CreateAxisTitleItem(AxisY axisY, AxisYTitle axisYTitle, int value, float value2, float value3, ref List<BatchTextDrawItem> list, ref List<BatchTextDrawItem> list2)
         { return default(BatchTextDrawItem); }
 
-        internal PointFloat GetTitleCenter(BatchTextDrawItem batchTextDrawItem, object item)
-        { return default(PointFloat); }
+        /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
+        internal PointFloat GetTitleCenter(BatchTextDrawItem item, CC measureText)
+        {
+            return PointToPixelHorizontal(item, measureText);
+        }
 
         /// <summary>DrawFill under the name its callers use.</summary>
         internal void DrawButtonBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
@@ -522,8 +596,22 @@ namespace Arction.WinForms.Charting
         internal void ZWC(AxisX axisX, FE fE, ScaleBreak scaleBreak)
         {}
 
-        internal int AXC(AxisX axisX, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, ref int value4, ref int value5)
-        { return default(int); }
+        /// <summary>The number of labelled ticks (of the first count values), with the longest and the thickest label
+        /// text (formatted by the axis, measured by the measurer given).</summary>
+        internal int AXC(AxisX axisX, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, out int value4, out int value5)
+        {
+            value4 = 0;
+            value5 = 0;
+            CC measure = item as CC;
+            int count = doubles == null ? 0 : Math.Min(value3, doubles.Length);
+            for (int i = 0; i < count; i++)
+            {
+                Rectangle size = measure != null ? measure(axisX.FormatAxisValue(doubles[i], text, text2), font) : Rectangle.Empty;
+                value4 = Math.Max(value4, size.Width);
+                value5 = Math.Max(value5, size.Height);
+            }
+            return count;
+        }
 
         internal BatchTextDrawItem BXC(AxisX axisX, AxisXTitle axisXTitle, float value, ref List<BatchTextDrawItem> list, bool flag)
         { return default(BatchTextDrawItem); }
@@ -579,8 +667,11 @@ namespace Arction.WinForms.Charting
         internal void NAD(AxisX axisX, double value, double value2, bool flag, int value3)
         {}
 
+        /// <summary>RenderBands under the name its callers use.</summary>
         internal void DBD(AxisX axisX, LB lB, double value, double value2, int value3, Rectangle rectangle, int value4)
-        {}
+        {
+            RenderBands(axisX, lB, value, value2, value3, rectangle, value4);
+        }
 
         /// <summary>RenderConstantLines under the name its callers use.</summary>
         internal void CBD(AxisX axisX, LB lB, Rectangle rectangle)
@@ -588,8 +679,8 @@ namespace Arction.WinForms.Charting
             RenderConstantLines(axisX, lB, rectangle);
         }
 
-        internal PointFloat[] YQC(IE iE, AxisY axisY, int value, float value2, float value3, int[] ints)
-        { return default(PointFloat[]); }
+        internal PointFloat[] YQC(IE iE, AxisY axisY, int value, out float value2, out float value3, out int[] ints)
+        { value2 = default; value3 = default; ints = default;  return default(PointFloat[]); }
 
         /// <summary>GetAxisXDrawInfo under the name its callers use.</summary>
         internal void ZQC(SeriesBaseXY seriesBaseXY, double value, double value2, int value3, ref int value4, ref float value5, ref float value6, out AxisX axisX, ref double value7, ref double value8, out double value9)
@@ -603,8 +694,11 @@ namespace Arction.WinForms.Charting
         internal List<CL> WCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6)
         { return new List<CL>(); }
 
+        /// <summary>EditLegendFillsForSurfaceFillStyle under the name its callers use.</summary>
         internal void YCD(SurfaceFillStyle surfaceFillStyle, RectangleF rectangleF, Fill fill, RectangleF rectangleF2)
-        {}
+        {
+            EditLegendFillsForSurfaceFillStyle(surfaceFillStyle, rectangleF, fill, rectangleF2);
+        }
 
         internal int EKC(int value)
         { return default(int); }
@@ -740,8 +834,11 @@ namespace Arction.WinForms.Charting
             return CalculateMinorTickValues(majorValues, axis);
         }
 
-        internal object ColorActiveElement(AxisTitle3D axisTitle3D)
-        { return default(object); }
+        /// <summary>The colour of a highlighted title: the blink colour, or the simple highlight's.</summary>
+        internal Color ColorActiveElement(AxisTitle3D axisTitle3D)
+        {
+            return axisTitle3D.m_mouseHighlight == MouseOverHighlight.Blink ? ad : DefaultColors.SimpleHighlightGradient;
+        }
 
         internal void XSC(SurfaceSeries3DBase surfaceSeries3DBase)
         {}
@@ -770,11 +867,11 @@ namespace Arction.WinForms.Charting
         internal void DrawLegendBoxBeforeMeasureText(LegendBoxBase legendBoxBase, object item, object item2, object item3, object item4, object item5, bool flag)
         {}
 
-        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, int value5, int value6, int value7, int value8, int value9, int value10, int value11, int value12, PointInt pointInt)
-        {}
+        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
+        { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
 
-        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, int value5, int value6, int value7, int value8, int value9, int value10, int value11, int value12, PointInt pointInt)
-        {}
+        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
+        { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
 
         internal void ClipString_Rev3(ref string text, Font font, object item, ref RectangleF rectangleF, int value)
         {}
@@ -842,26 +939,44 @@ namespace Arction.WinForms.Charting
         internal void FUC()
         {}
 
+        /// <summary>DrawAxisSmithLine under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void JUC()
-        {}
+        {
+            DrawAxisSmithLine();
+        }
 
+        /// <summary>DrawLineSeries under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void KUC()
-        {}
+        {
+            DrawLineSeries();
+        }
 
+        /// <summary>DrawingEventMarkers under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void IUC()
-        {}
+        {
+            DrawingEventMarkers();
+        }
 
+        /// <summary>DrawingAnnotations under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void LUC()
-        {}
+        {
+            DrawingAnnotations();
+        }
 
+        /// <summary>DrawTextItems under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void NUC()
-        {}
+        {
+            DrawTextItems();
+        }
 
         internal void OTC(PointFloat pointFloat, float value, int value2, double value3)
         {}
 
+        /// <summary>DrawMarginBorder under the name the XY frame uses.</summary>
         internal void DWC()
-        {}
+        {
+            DrawMarginBorder();
+        }
 
         internal void CVC()
         {}
@@ -869,14 +984,23 @@ namespace Arction.WinForms.Charting
         internal void EVC()
         {}
 
+        /// <summary>DrawXAxes under the name the XY frame uses.</summary>
         internal void XWC()
-        {}
+        {
+            DrawXAxes();
+        }
 
+        /// <summary>DrawBarSeries under the name its callers use.</summary>
         internal void TYC(AxisX axisX, Rectangle rectangle, bool flag, FE fE)
-        {}
+        {
+            DrawBarSeries(axisX, rectangle, flag, fE);
+        }
 
+        /// <summary>RenderTexturesFromLayersThatBelongOnAxis under the name its callers use.</summary>
         internal void CYC(AxisX axisX)
-        {}
+        {
+            RenderTexturesFromLayersThatBelongOnAxis(axisX);
+        }
 
         internal void PZC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
         {}
@@ -1036,8 +1160,11 @@ namespace Arction.WinForms.Charting
             return GetChartTitleDrawData(view, BG);
         }
 
-        internal PointFloat CalculateDockedCanvasSizeWithoutMainTitle(BatchTextDrawItem batchTextDrawItem, object item)
-        { return default(PointFloat); }
+        /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
+        internal PointFloat CalculateDockedCanvasSizeWithoutMainTitle(BatchTextDrawItem item, CC measureText)
+        {
+            return PointToPixelHorizontal(item, measureText);
+        }
 
         /// <summary>WBD under the name its callers use.</summary>
         internal void PvtDrawRectangleImpl(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, float value2, Color color, Color color2)
@@ -1051,8 +1178,11 @@ namespace Arction.WinForms.Charting
             return PositionTitleBD(borderedFilledTitle, ref alignment, ref alignment2);
         }
 
-        internal PointFloat GdiPlusPointCompensation(BatchTextDrawItem batchTextDrawItem, object item)
-        { return default(PointFloat); }
+        /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
+        internal PointFloat GdiPlusPointCompensation(BatchTextDrawItem item, CC measureText)
+        {
+            return PointToPixelHorizontal(item, measureText);
+        }
 
         internal void RenderTitleBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, object item, double value, BorderType borderType, float value2, Color color, Color color2)
         {}
@@ -1060,8 +1190,11 @@ namespace Arction.WinForms.Charting
         internal ColorRD GetMouseHighlightColor(BorderedFilledTitle borderedFilledTitle)
         { return default(ColorRD); }
 
+        /// <summary>RenderBarSeries under the name its callers use.</summary>
         internal void ABD(AxisX axisX, Rectangle rectangle, FE fE)
-        {}
+        {
+            RenderBarSeries(axisX, rectangle, fE);
+        }
 
         internal int SWC(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
         { return default(int); }
@@ -1072,8 +1205,17 @@ namespace Arction.WinForms.Charting
             MiniScaleBD(axisY, value, value2, value3, value4, ref list);
         }
 
+        /// <summary>CCD (fill of a rectangle) without the previous clipping region, as the area series' drawing calls it.</summary>
+        internal void CCD(RectangleF rectangle, Fill fill)
+        {
+            CCD(rectangle, fill, false);
+        }
+
+        /// <summary>RenderLegendBoxXY under the name its callers use.</summary>
         internal void FCD(int value)
-        {}
+        {
+            RenderLegendBoxXY(value);
+        }
 
         internal void HCD(int value, int value2, int value3, object item, bool flag, double value4, Color color, SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
         {}
@@ -1159,8 +1301,11 @@ namespace Arction.WinForms.Charting
         internal void UQC(Stream stream)
         {}
 
+        /// <summary>DrawSeriesLegendsBG under the name its callers use.</summary>
         internal void GCD(int value, int value2, int value3, int value4, int value5, ref Rectangle rectangle, Shadow shadow, int value6, Color color, Fill fill)
-        {}
+        {
+            DrawSeriesLegendsBG(value, value2, value3, value4, value5, ref rectangle, shadow, value6, color, fill);
+        }
 
         internal void CMC()
         {}
@@ -1171,8 +1316,11 @@ namespace Arction.WinForms.Charting
         internal void EPC()
         {}
 
+        /// <summary>RenderLegendBoxXY under the name its callers use.</summary>
         internal void BZC(int value)
-        {}
+        {
+            RenderLegendBoxXY(value);
+        }
 
         /// <summary>The scale of a DPI (1 at 96 DPI).</summary>
         internal float GetDpiScale(int dpi)
@@ -1186,8 +1334,19 @@ namespace Arction.WinForms.Charting
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags);
 
+        /// <summary>
+        /// The fills the chart draws its highlights with (an: map regions and legend icons, ao: polar sectors, ap),
+        /// made once.
+        /// </summary>
         internal void CreateDefaultFills()
-        {}
+        {
+            if (an == null)
+                an = new Fill((IChartNode)null);
+            if (ao == null)
+                ao = new Fill((IChartNode)null);
+            if (ap == null)
+                ap = new Fill((IChartNode)null);
+        }
 
         internal void InitializeLayout()
         {}
@@ -1325,10 +1484,10 @@ namespace Arction.WinForms.Charting
         internal int MaxLegendBoxHeight;
         internal int MaxLegendBoxWidth;
         internal int m_nDesignObjectListIndexBeingNHandled;
-        internal List<object> DesignObjectList = new List<object>();
+        internal List<Arction.WinForms.Charting.Annotations.AnnotationXY> DesignObjectList = new List<Arction.WinForms.Charting.Annotations.AnnotationXY>();
         internal List<Annotations.AnnotationXY> m_annotations = new List<Annotations.AnnotationXY>();
         internal Annotations.AnnotationXY m_annotationCrosshair;
-        internal object m_mapHandler;
+        internal Arction.WinForms.Charting.Annotations.AnnotationXY m_mapHandler;
         internal ChartState m_chartState;
         internal string LB;
 
@@ -1601,8 +1760,6 @@ namespace Arction.WinForms.Charting
         // More names that the chart's classes of other builds use for the chart's state and calls (written from
         // those callers).
 
-        internal int m_mouseX { get { return m_iMouseX; } set { m_iMouseX = value; } }
-        internal int m_mouseY { get { return m_iMouseY; } set { m_iMouseY = value; } }
         internal int m_iHeightPix { get { return at; } }
         internal float m_rightX { get { return au; } }
         internal int m_iXYViewDoBatchUpdates { get { return m_iPublicBeginUpdateCount; } }
@@ -1654,16 +1811,6 @@ namespace Arction.WinForms.Charting
         internal System.Drawing.Point ScreenToClient(System.Drawing.Point point)
         {
             return PointToClient(point);
-        }
-
-        internal bool FireChartNotification(Delegate eventDelegate, object[] args)
-        {
-            return QNC(eventDelegate, args);
-        }
-
-        internal bool PropertyActionExecute(Delegate eventDelegate, object[] args)
-        {
-            return QNC(eventDelegate, args);
         }
 
         internal bool RaiseEvent(Delegate eventDelegate, object sender, EventArgs args)

@@ -51,7 +51,7 @@ namespace Arction.WinForms.Charting
 				if (data.m_bVisible == false)
 					continue;
 
-				bool bIsMouseOver = ((this.m_view3D.FS.Item == data) && (data.m_mouseHighlight != MouseOverPointHighlight.None));
+				bool bIsMouseOver = ((this.m_view3D.FS.Item == data) && (data.m_mouseHighlight != MouseOverHighlight.None));
 
 				// Keep the undarkened value so it can be put back after the volume is rebuilt with
 				// the hover tint, e.g. 0.5 darkens to 0.4 per channel.
@@ -190,7 +190,7 @@ namespace Arction.WinForms.Charting
 				// Shader names are built from the index, so step 2 sets "colorValueStep2_fMaxEnd"
 				// and "colorStep2_fMaxEnd"; iStepCount below tells the shader how many of these
 				// slots are in use.
-				m_rd.CurrentEffectSetValue("colorStep" + step.ToString() + "_fMaxEnd", new Color4(valueRangePalette.NQ[step].m_color).ToVector4());
+				m_rd.CurrentEffectSetValue("colorStep" + step.ToString() + "_fMaxEnd", ExtensionsClass.ToColor4(valueRangePalette.NQ[step].m_color).ToVector4());
 
 				iColorPalletISize++;
 			}
@@ -256,7 +256,7 @@ namespace Arction.WinForms.Charting
 				{
 					//Update shader variables
 					m_rd.CurrentEffectSetValue("colorValueStep" + step.ToString() + "_fMaxEnd", (float)series.m_palette.NQ[step].m_dMaxValue);
-					m_rd.CurrentEffectSetValue("colorStep" + step.ToString() + "_fMaxEnd", new Color4(series.m_palette.NQ[step].m_color).ToVector4());
+					m_rd.CurrentEffectSetValue("colorStep" + step.ToString() + "_fMaxEnd", ExtensionsClass.ToColor4(series.m_palette.NQ[step].m_color).ToVector4());
 
 					iColorPalletISize++;
 				}

@@ -7,7 +7,7 @@ namespace A
     /// A..C it shows, the range F..H the axis maps its coordinates by, the index of the scale break that ends it
     /// (I, negative when none) and its rectangle in the graph (J). The static O and M stand for != and ==.
     /// </summary>
-    internal class FE
+    internal partial class FE
     {
         internal double A;
         internal double C;
@@ -15,6 +15,8 @@ namespace A
         internal double H;
         internal int I = -1;
         internal RectangleRD J;
+        /// <summary>The tick values of the stretch (none until the axis lays its ticks out).</summary>
+        internal double[] L;
 
         internal static bool M(FE first, FE second)
         {

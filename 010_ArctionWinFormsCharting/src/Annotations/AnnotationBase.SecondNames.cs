@@ -4,6 +4,8 @@ using Arction.WinForms.Charting.Views;
 
 namespace Arction.WinForms.Charting.Annotations
 {
+    using VectorPrimitive = A.CL;
+
     /// <summary>
     /// The annotation's selection and redraw state and its view, written for this build from the annotation's own
     /// uses of them.
@@ -68,38 +70,123 @@ namespace Arction.WinForms.Charting.Annotations
         /// </summary>
         internal virtual PointFloat GetTargetScreenCoords(double axisValueX, double axisValueY)
         {
-            return new PointFloat(float.NaN, float.NaN);
+            return GetTargetScreenPos(axisValueX, axisValueY);
         }
 
         internal virtual PointFloat GetValueLocationScreenCoords(double axisValueX, double axisValueY)
         {
-            return default(PointFloat);
+            return GetLocationScreenPos(axisValueX, axisValueY);
         }
 
         internal virtual SizeFloat MeasureSize(double axisValueX, double axisValueY)
         {
-            return default(SizeFloat);
+            return GetSizeScreenCoords(axisValueX, axisValueY);
         }
 
         internal virtual SizeFloat GetSize()
         {
-            return default(SizeFloat);
+            return GetSizeScreenCoords();
         }
 
         internal virtual void RaiseLocationAxisValuesChangedByMouse(ref bool bCancel)
         {
+            IsLocationCoordinatesChangedByMouse(ref bCancel);
         }
 
         internal virtual void RaiseTargetChangedByMouse(ref bool bCancel)
         {
+            AdjustTargetByGivenEvent(ref bCancel);
         }
 
         internal virtual void PostRenderTextCalculations(PointFloat location, PointFloat[] corners, SizeFloat size, PointFloat center, PointFloat locationOnMouseDown,
             float deltaTop, float deltaRight, float deltaBottom, float deltaLeft, bool byResizeNib = true)
         {
+            AdjustLocationByGivenEvent(location, corners, size, center, locationOnMouseDown, deltaBottom, deltaLeft, deltaTop, deltaRight, byResizeNib);
         }
 
         internal virtual bool SupportsAutomaticSizing()
+        {
+            return AutoSize();
+        }
+
+        /// <summary>
+        /// The same members under the names the 3D and Smith annotations override (their builds' names), at the
+        /// end of the chains above; an annotation that overrides none has no target, box or automatic size.
+        /// </summary>
+        internal virtual PointFloat GetTargetScreenPos(double axisValueX, double axisValueY)
+        {
+            return GetTargetScreenLocation(axisValueX, axisValueY);
+        }
+
+        internal virtual PointFloat GetTargetScreenLocation(double axisValueX, double axisValueY)
+        {
+            return LocateTargetScreenCoords(axisValueX, axisValueY);
+        }
+
+        internal virtual PointFloat LocateTargetScreenCoords(double axisValueX, double axisValueY)
+        {
+            return new PointFloat(float.NaN, float.NaN);
+        }
+
+        internal virtual PointFloat GetLocationScreenPos(double axisValueX, double axisValueY)
+        {
+            return GetLocationScreenCoords(axisValueX, axisValueY);
+        }
+
+        internal virtual PointFloat GetLocationScreenCoords(double axisValueX, double axisValueY)
+        {
+            return LocateLocationScreenCoords(axisValueX, axisValueY);
+        }
+
+        internal virtual PointFloat LocateLocationScreenCoords(double axisValueX, double axisValueY)
+        {
+            return default(PointFloat);
+        }
+
+        internal virtual SizeFloat GetSizeScreenCoords(double axisValueX, double axisValueY)
+        {
+            return default(SizeFloat);
+        }
+
+        internal virtual SizeFloat GetSizeScreenCoords()
+        {
+            return default(SizeFloat);
+        }
+
+        internal virtual void IsLocationCoordinatesChangedByMouse(ref bool bCancel)
+        {
+            AdjustAngleOrDistanceByGivenEvent(ref bCancel);
+        }
+
+        internal virtual void AdjustAngleOrDistanceByGivenEvent(ref bool bCancel)
+        {
+            OnLocationAxisValuesChangedByMouse(ref bCancel);
+        }
+
+        internal virtual void OnLocationAxisValuesChangedByMouse(ref bool bCancel)
+        {
+        }
+
+        internal virtual void AdjustTargetByGivenEvent(ref bool bCancel)
+        {
+            OnTargetChangedByMouse(ref bCancel);
+        }
+
+        internal virtual void OnTargetChangedByMouse(ref bool bCancel)
+        {
+        }
+
+        internal virtual void AdjustLocationByGivenEvent(PointFloat location, PointFloat[] corners, SizeFloat size, PointFloat center, PointFloat locationOnMouseDown,
+            float bottom, float left, float top, float right, bool byResizeNib = true)
+        {
+        }
+
+        internal virtual bool AutoSize()
+        {
+            return CanUseScreenCoordinates();
+        }
+
+        internal virtual bool CanUseScreenCoordinates()
         {
             return false;
         }
@@ -327,5 +414,122 @@ namespace Arction.WinForms.Charting.Annotations
         {
             get { return m_owner as ViewBase; }
         }
+
+        /// <summary>The annotation's selected state under the names the views and the chart read it by.</summary>
+        internal bool OO
+        {
+            get { return m_bSelected; }
+            set { m_bSelected = value; }
+        }
+
+        internal bool IsSelected
+        {
+            get { return m_bSelected; }
+            set { m_bSelected = value; }
+        }
+
+        /// <summary>The per-page "render data to be made again" flags under the chart's and the 3D
+        /// annotations' names.</summary>
+        internal bool[] HCC
+        {
+            get { return m_renderDataDirty; }
+            set { m_renderDataDirty = value; }
+        }
+
+        internal bool[] bRenderingRequiredData
+        {
+            get { return m_renderDataDirty; }
+            set { m_renderDataDirty = value; }
+        }
+
+        internal bool[] triggerUpdate
+        {
+            get { return m_renderDataDirty; }
+            set { m_renderDataDirty = value; }
+        }
+
+        /// <summary>Makes the render data of the page again (RenderAnnotationLines; the round and 3D
+        /// annotations pass -1 for the axis values they do not use).</summary>
+        internal void GHC(double axisValueX, double axisValueY, int pageIndex)
+        {
+            RenderAnnotationLines(axisValueX, axisValueY, pageIndex);
+        }
+
+        internal void GHC()
+        {
+            GHC(-1.0, -1.0, 0);
+        }
+
+        internal void RenderData_HandleLocationUpdate(double axisValueX, double axisValueY, int pageIndex)
+        {
+            GHC(axisValueX, axisValueY, pageIndex);
+        }
+
+        /// <summary>The box rectangles of render pages 0 (RDC) and 1 (SDC).</summary>
+        internal System.Drawing.RectangleF RDC
+        {
+            get { return m_renderRect0; }
+        }
+
+        internal System.Drawing.RectangleF SDC
+        {
+            get { return m_renderRect1; }
+        }
+
+        /// <summary>Whether the annotation already belongs to the view.</summary>
+        internal bool NOE(ViewBase view)
+        {
+            return OwnerView == view;
+        }
+
+        /// <summary>Releases the render data of both pages; it is made again when next drawn.</summary>
+        internal void QEC()
+        {
+            DisposeRenderData(0, true);
+            DisposeRenderData(1, true);
+        }
+
+        /// <summary>The render data is to be made again on both pages (the 3D annotations' update).</summary>
+        internal virtual void UpdateVisualData(UpdateMode updateMode = UpdateMode.Normal)
+        {
+            QEC();
+        }
+
+        /// <summary>A property of the annotation or of a part changed: the annotation reports it (ForceUpdate).</summary>
+        internal virtual void OnAnnotationPropertyChanged(object sender, object triggerSourceProperty, uint updateHintData, string strDebugPropertyName)
+        {
+            ForceUpdate(sender, triggerSourceProperty, updateHintData, strDebugPropertyName);
+        }
+
+        /// <summary>The triangle box around the text (MeasureTriangleSize), under the 3D annotations' name.</summary>
+        internal void ADJUST(System.Drawing.RectangleF textRect, ref SizeFloat size)
+        {
+            MeasureTriangleSize(textRect, ref size);
+        }
+
+        /// <summary>Where the mouse was pressed, under the 3D and Smith annotations' names.</summary>
+        internal PointFloat mouseDownLocation
+        {
+            get { return m_mouseDownPoint; }
+        }
+
+        internal PointFloat m_pnDragMouseDownCoord
+        {
+            get { return m_mouseDownPoint; }
+        }
+
+        /// <summary>The mouse place the item saw last, under the Smith annotation's names.</summary>
+        internal int m_iMouseMoveX
+        {
+            get { return m_iMouseX; }
+        }
+
+        internal int m_iMouseMoveY
+        {
+            get { return m_iMouseY; }
+        }
+
+        /// <summary>The signed wheel step the 3D annotation moves its target by.</summary>
+        internal float m_fWheelAccumulative;
     }
 }

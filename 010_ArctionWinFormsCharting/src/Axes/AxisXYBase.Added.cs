@@ -32,10 +32,10 @@ namespace Arction.WinForms.Charting.Axes
             H,
         }
 
-        internal enum MouseObjectState
+        internal static class MouseObjectState
         {
-            Idle,
-            DropTarget,
+            internal const MouseItemBase.ObjectMouseState Idle = MouseItemBase.ObjectMouseState.Idle;
+            internal const MouseItemBase.ObjectMouseState DropTarget = MouseItemBase.ObjectMouseState.DropTarget;
         }
 
         internal enum SeriesDropStates
@@ -71,7 +71,7 @@ namespace Arction.WinForms.Charting.Axes
 
         /// <summary>Axis area (labels, ticks and title) in pixels.</summary>
         [NonSerialized]
-        internal Rectangle HZB;
+        internal RectangleF HZB;
         /// <summary>Near and far scale nib rectangles.</summary>
         [NonSerialized]
         internal RectangleF GZB;

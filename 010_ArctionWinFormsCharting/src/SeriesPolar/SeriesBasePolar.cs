@@ -19,7 +19,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
     /// and marker drawing data against the assigned polar axis.
     /// </summary>
     [Serializable, Description("PolarSeries base class.")]
-    public abstract class SeriesBasePolar : SeriesBaseRound, IDisposable
+    public abstract partial class SeriesBasePolar : SeriesBaseRound, IDisposable
     {
         /// <summary>
         /// Backing store may be larger than the point count; only the first NZ entries are valid,
@@ -32,6 +32,18 @@ namespace Arction.WinForms.Charting.SeriesPolar
         /// <summary>The polar axis the series is drawn against (written for this build from its uses).</summary>
         [NonSerialized]
         internal AxisPolar FP;
+
+        /// <summary>
+        /// Draw data of the area fill, the line and the points, and the rebuild flag (written for this build from the series' drawing and the chart's).
+        /// </summary>
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData FLB;
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData GLB;
+        [NonSerialized]
+        internal Arction.RenderingEngine.DrawData HLB;
+        [NonSerialized]
+        internal bool IZ = true;
 
         private CenterClipping m_CenterClipping = CenterClipping.Center;
 
@@ -88,7 +100,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
             return null;
         }
 
-        internal override void GHC(double value = 0)
+        internal override void UpdateDrawData(double value = 0)
         {
             // Nothing is rebuilt without an axis, styles or at least one point; the previous
             // drawing data is then kept as is.

@@ -16,7 +16,7 @@ namespace Arction.WinForms.Charting.Titles
 	[TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
 	[Serializable()]
 	[Description("3D axis title.")]
-	public class AxisTitle3D : BorderedFilledTitle
+	public partial class AxisTitle3D : BorderedFilledTitle
 	{
 
 		/// <summary>
@@ -43,6 +43,15 @@ namespace Arction.WinForms.Charting.Titles
 			: base(owner)
 		{
 
+		}
+
+		/// <summary>
+		/// Constructor with the title's defaults (the 3D axes' title and units; written for this build from those
+		/// callers).
+		/// </summary>
+		internal AxisTitle3D(IChartNode owner, global::A.DB defaults)
+			: base(owner, defaults)
+		{
 		}
 
 		/// <summary>

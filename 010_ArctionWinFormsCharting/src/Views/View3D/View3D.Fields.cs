@@ -194,5 +194,83 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             return GetAll3DSeries();
         }
+
+        /// <summary>
+        /// The surface's points in world coordinates of the view, through the series' axes: one array per column
+        /// (first index of the data), one vector per row.
+        /// </summary>
+        internal Vector3[][] CreateSurfaceVectors(SurfacePoint[,] points, Series3D.SeriesBase3D series)
+        {
+            int columns = points.GetLength(0);
+            int rows = points.GetLength(1);
+            Vector3[][] vectors = new Vector3[columns][];
+            for (int x = 0; x < columns; x++)
+            {
+                vectors[x] = new Vector3[rows];
+                for (int z = 0; z < rows; z++)
+                {
+                    PointDouble3D world = ConvertSeriesValueTo3DWorldCoord(series, points[x, z].X, points[x, z].Y, points[x, z].Z);
+                    vectors[x][z] = new Vector3((float)world.X, (float)world.Y, (float)world.Z);
+                }
+            }
+            return vectors;
+        }
+
+        /// <summary>Orders the mouse hits of a pick by their distance from the eye, nearest first.</summary>
+        internal static int GVD(A.SD first, A.SD second)
+        {
+            return first.C.CompareTo(second.C);
+        }
+
+        internal override ZoomPanOptions3DBase GetZoomPanOptions()
+        {
+            return m_zoomPanOptions;
+        }
+
+        /// <summary>Hands a mouse event with the mouse's world ray to the item.</summary>
+        internal bool OnMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType type, MouseItemBase item, MouseEventOverlapCheck3D overlapCheck)
+        {
+            return item != null && item.OnMouseEvent(e, type, m_rayMouseWorldSpace, overlapCheck);
+        }
+
+        /// <summary>A value of the series' axes as a point in world coordinates of the view.</summary>
+        internal Vector3 TransformDataToFittedSpace(double x, double y, double z, Series3D.SeriesBase3D series)
+        {
+            PointDouble3D world = ConvertSeriesValueTo3DWorldCoord(series, x, y, z);
+            return new Vector3((float)world.X, (float)world.Y, (float)world.Z);
+        }
+
+        /// <summary>Before the 3D drawing: the camera's projection follows the view's current size (CID).</summary>
+        internal void CheckDeviceState()
+        {
+            CID();
+        }
+
+        /// <summary>The surface's points in world coordinates, under the waterfall series' name.</summary>
+        internal Vector3[][] YUD(SurfacePoint[,] points, Series3D.SeriesBase3D series)
+        {
+            return CreateSurfaceVectors(points, series);
+        }
+
+        /// <summary>
+        /// The vertices moved towards the camera by the given distance in world units (the walls draw their grid
+        /// lines so, above the wall's face).
+        /// </summary>
+        internal Vector3[] PerturbateVertices(Vector3[] vertices, float shiftTowardsCamera)
+        {
+            if (vertices == null || m_camera == null)
+            {
+                return vertices;
+            }
+            Vector3 eye = m_camera.Position;
+            Vector3[] shifted = new Vector3[vertices.Length];
+            for (int i = 0; i < vertices.Length; i++)
+            {
+                Vector3 towardsEye = eye - vertices[i];
+                float distance = towardsEye.Length();
+                shifted[i] = distance > 0 ? vertices[i] + towardsEye * (shiftTowardsCamera / distance) : vertices[i];
+            }
+            return shifted;
+        }
     }
 }

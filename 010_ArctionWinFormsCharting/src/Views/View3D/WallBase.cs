@@ -27,7 +27,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [Description("Wall base class.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class WallBase : MouseItemBase
+    public partial class WallBase : MouseItemBase
     {
         #region private fields
 
@@ -75,6 +75,24 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// </summary>
         [NonSerialized]
         internal Vector3 m_vWallDirection = new Vector3(0.0f, 1.0f, 0.0f);
+
+        /// <summary>The wall's direction (unit vector towards its side of the box) under the view's name.</summary>
+        internal ref Vector3 XBB
+        {
+            get { return ref m_vWallDirection; }
+        }
+
+        /// <summary>The axes along the wall's two dimensions, under the 3D axes' names.</summary>
+        internal Axis3DBase JWD()
+        {
+            return GetAxisXReferenceByWall();
+        }
+
+        internal Axis3DBase KWD()
+        {
+            return GetAxisYReferenceByWall();
+        }
+
         internal bool m_bAutoHide = true;
         internal float m_fThickness = 2;
         internal Material3D m_material;
@@ -1724,6 +1742,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// Stores the ray so the parameterless IsMouseOver override tests against the ray of the
         /// current mouse event. Call this before that override.
         /// </summary>
+        /// <summary>A mouse event with the mouse's world ray (the wall's mouse-over test), under the 3D view's name.</summary>
+        internal override bool HandleMouseEvent(MouseEventArgs e, MouseEventType eType, SharpDX.Ray camray, MouseCoordinateSpace space)
+        {
+            return PerformMouseOver(e, eType, camray, Dirty.None);
+        }
+
         internal bool PerformMouseOver(MouseEventArgs e, MouseEventType eType, SharpDX.Ray camray, Dirty updateMask)
         {
             this.m_cameraRay = camray;
