@@ -36,6 +36,27 @@ namespace Arction.Wpf.Charting
 
         #endregion Fields 
 
+        // The names 011's 3D drawing and theme code give the width, colour (as the engine takes it, and as ARGB) and
+        // the colour shown to the user (the theme code sets it together with m_color).
+        internal double m_dWidth
+        {
+            get { return m_fWidth; }
+            set { m_fWidth = (float)value; }
+        }
+
+        internal ColorRD cjkkl
+        {
+            get { return ColorRD.FromArgb(m_color.ToArgb()); }
+        }
+
+        internal int cjkkv
+        {
+            get { return JBB; }
+        }
+
+        [NonSerialized]
+        internal System.Windows.Media.Color m_colorUI;
+
         #region Constructors (2) 
 
         /// <summary>

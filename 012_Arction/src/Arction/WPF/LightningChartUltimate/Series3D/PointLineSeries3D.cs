@@ -22,7 +22,7 @@ namespace Arction.Wpf.Charting.Series3D
 
 		public static readonly DependencyProperty PointsVisibleProperty = DependencyProperty.Register("PointsVisible", typeof(bool), typeof(PointLineSeries3D), new PropertyMetadata(true, new PropertyChangedCallback(PointsVisibleChanged)));
 		
-		public static readonly DependencyProperty LineStyleProperty = DependencyProperty.Register("LineStyle", typeof(LineStyle), typeof(PointLineSeries3D), new PropertyMetadata(null, new PropertyChangedCallback(LineStyleChanged)));
+		public static readonly DependencyProperty LineStyleProperty = DependencyProperty.Register("LineStyle", typeof(LineStyle3D), typeof(PointLineSeries3D), new PropertyMetadata(null, new PropertyChangedCallback(LineStyleChanged)));
 
 		public static new readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(SeriesTitle3D), typeof(PointLineSeries3D), new PropertyMetadata(null, new PropertyChangedCallback(TitleChanged)));
 
@@ -44,7 +44,7 @@ namespace Arction.Wpf.Charting.Series3D
 		internal bool m_bLineVisible = true;
 		internal bool m_bPointsVisible = true;
 		internal PointStyle3D m_pointStyle = null;
-		internal LineStyle m_lineStyle = null;
+		internal LineStyle3D m_lineStyle = null;
 		internal SeriesTitle3D m_title = null;
 		internal PointsRenderOptimization3D m_pointOptimization = PointsRenderOptimization3D.None;
 		internal SeriesPoint3D[] m_aPoints = new SeriesPoint3D[0];
@@ -125,7 +125,7 @@ namespace Arction.Wpf.Charting.Series3D
 
 		private void CreateLineStyle()
 		{
-			m_lineStyle = new LineStyle(this);
+			m_lineStyle = new LineStyle3D(this);
 			SetCurrentValue(LineStyleProperty, m_lineStyle);
 		}
 
@@ -167,7 +167,7 @@ namespace Arction.Wpf.Charting.Series3D
 
 		}
 
-		private void SetLineStyle(LineStyle value)
+		private void SetLineStyle(LineStyle3D value)
 		{
 			m_lineStyle = value;
 			if (m_lineStyle != null)
@@ -991,7 +991,7 @@ namespace Arction.Wpf.Charting.Series3D
 		internal static void LineStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			PointLineSeries3D element = (PointLineSeries3D)d;
-			LineStyle newValue = (LineStyle)e.NewValue;
+			LineStyle3D newValue = (LineStyle3D)e.NewValue;
 			if (element.m_lineStyle == newValue)
 				return;
 
@@ -1113,9 +1113,9 @@ namespace Arction.Wpf.Charting.Series3D
 
 
         [Description("Gets or sets line style. This is a dependency property.")]
-        public LineStyle LineStyle
+        public LineStyle3D LineStyle
         {
-            get { return (LineStyle)GetValue(LineStyleProperty); }
+            get { return (LineStyle3D)GetValue(LineStyleProperty); }
             set { SetValue(LineStyleProperty, value); }
         }
 

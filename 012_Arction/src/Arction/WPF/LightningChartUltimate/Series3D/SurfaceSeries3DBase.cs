@@ -26,7 +26,7 @@ namespace Arction.Wpf.Charting.Series3D
 
 		public static readonly DependencyProperty SuppressLightingProperty = DependencyProperty.Register(global::A.DK.B(13234), typeof(bool), typeof(SurfaceSeries3DBase), new PropertyMetadata(false, SuppressLightingChanged));
 
-		public static readonly DependencyProperty WireframeLineStyleProperty = DependencyProperty.Register(global::A.DK.B(5942), typeof(LineStyle), typeof(SurfaceSeries3DBase), new PropertyMetadata(null, WireframeLineStyleChanged));
+		public static readonly DependencyProperty WireframeLineStyleProperty = DependencyProperty.Register(global::A.DK.B(5942), typeof(LineStyle3D), typeof(SurfaceSeries3DBase), new PropertyMetadata(null, WireframeLineStyleChanged));
 
 		public static readonly DependencyProperty DisableDepthTestProperty = DependencyProperty.Register(global::A.DK.B(13267), typeof(bool), typeof(SurfaceSeries3DBase), new PropertyMetadata(false, DisableDepthTestChanged));
 
@@ -62,7 +62,7 @@ namespace Arction.Wpf.Charting.Series3D
 
 		internal bool m_bSuppressLighting;
 
-		internal LineStyle m_lineStyleWireframe;
+		internal LineStyle3D m_lineStyleWireframe;
 
 		internal bool m_bDisableZTest;
 
@@ -207,7 +207,7 @@ namespace Arction.Wpf.Charting.Series3D
 		internal static void WireframeLineStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			SurfaceSeries3DBase series = (SurfaceSeries3DBase)d;
-			LineStyle newValue = (LineStyle)e.NewValue;
+			LineStyle3D newValue = (LineStyle3D)e.NewValue;
 			if (series.m_lineStyleWireframe == newValue)
 			{
 				return;
@@ -541,11 +541,11 @@ namespace Arction.Wpf.Charting.Series3D
 		}
 
 		[Description("Gets or sets wireframe line style. This is a dependency property.")]
-		public LineStyle WireframeLineStyle
+		public LineStyle3D WireframeLineStyle
 		{
 			get
 			{
-				return (LineStyle)GetValue(WireframeLineStyleProperty);
+				return (LineStyle3D)GetValue(WireframeLineStyleProperty);
 			}
 			set
 			{
@@ -777,7 +777,7 @@ namespace Arction.Wpf.Charting.Series3D
 
 		private void Init_LineStyleWireframe()
 		{
-			m_lineStyleWireframe = new LineStyle(this);
+			m_lineStyleWireframe = new LineStyle3D(this);
 			m_lineStyleWireframe.m_color = System.Drawing.Color.Black;
 			SetCurrentValue(WireframeLineStyleProperty, m_lineStyleWireframe);
 		}
@@ -827,7 +827,7 @@ namespace Arction.Wpf.Charting.Series3D
 			SetSubNodeOwners(this);
 		}
 
-		private void SetWireframeLineStyle(LineStyle lineStyle)
+		private void SetWireframeLineStyle(LineStyle3D lineStyle)
 		{
 			m_lineStyleWireframe = lineStyle;
 			if (m_lineStyleWireframe != null)
