@@ -166,7 +166,7 @@ namespace Arction.Wpf.Charting.Series3D
                 {
                     colors[i] = ColorRD.FromArgb(m_line.Colors[i]);
                 }
-                cjlcq = engine.MakeLineDrawData3D(m_line.Positions, false, m_line.LineWidth, LineOptimization.Normal, m_lineStyle.m_enumPattern,
+                cjlcq = engine.MakeLineDrawData3D(m_line.Positions, false, m_line.LineWidth, m_lineStyle.m_enumLineOptimization, m_lineStyle.m_enumPattern,
                     m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, colors, LineJointMitering.None);
             }
             if (m_pointsFast != null && m_pointsFast.Positions.Length > 0)

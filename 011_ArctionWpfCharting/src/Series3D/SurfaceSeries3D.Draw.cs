@@ -195,7 +195,7 @@ namespace Arction.Wpf.Charting.Series3D
             {
                 Vector3 offset = m_wireframeOffset != null ? new Vector3(m_wireframeOffset.m_fX, m_wireframeOffset.m_fY, m_wireframeOffset.m_fZ) : Vector3.Zero;
                 engine.MakeSurfaceSeriesWireFrameDrawData3D(columnCount, rowCount, ref OJB, ref positions, ref pointColors,
-                    LineOptimization.Normal, m_lineStyleWireframe.m_color.ToArgb(), m_lineStyleWireframe.m_fWidth,
+                    m_lineStyleWireframe.m_enumLineOptimization, m_lineStyleWireframe.m_color.ToArgb(), m_lineStyleWireframe.m_fWidth,
                     m_lineStyleWireframe.m_enumPattern, m_lineStyleWireframe.m_iPatternScale, offset, wireframeFromPoints,
                     !wireframeFromPoints && NPB(), values);
             }
