@@ -79,7 +79,7 @@ namespace Arction.Wpf.Charting
 					if (surfaceSeries.m_mouseHighlight == MouseOverHighlight.Blink)
 					{
 						surfaceSeries.cjkks = true;
-						LightningChart.wtefo++;
+						this.wtefo++;
 						highlightColor = LightningChart.wteew;
 					}
 					else
