@@ -563,6 +563,40 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         {
         }
 
+        /// <summary>
+        /// The view taken by the chart (025's view setters call it before TDC): a round view has nothing to do here.
+        /// </summary>
+        internal void BHC()
+        {
+        }
+
+        /// <summary>
+        /// 011's free step for the view's axes (the chart's resource release): drops the axes' cached draw data (YGC).
+        /// </summary>
+        internal void xotob()
+        {
+            YGC();
+        }
+
+        /// <summary>
+        /// 011's free step for the view's draw data (the chart's resource release and its sweep-page drawing): the view
+        /// drops its draw data (ZGC), which is rebuilt on the next frame; releaseData does not change what a round view
+        /// drops (its markers are freed by FreeMarkersDrawData).
+        /// </summary>
+        internal void vwhvf(bool releaseData)
+        {
+            ZGC();
+        }
+
+        /// <summary>
+        /// 011's step after the margins change in the sweep-page drawing: the series' and sectors' drawing coordinates are
+        /// updated (AHC).
+        /// </summary>
+        internal void vwhve()
+        {
+            AHC();
+        }
+
         #endregion
 
         #region Mouse

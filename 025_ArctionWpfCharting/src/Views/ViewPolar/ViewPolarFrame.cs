@@ -162,7 +162,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
         }
 
         // Steps of the frame with nothing for the view to do: frame start (025's NHE, 011's jtatp), after the series
-        // (YYD, qhtbh), after the data cursor (THC, jtaug), the view taken by the chart (BHC), the items in front of the
+        // (YYD, qhtbh), after the data cursor (THC, jtaug), the items in front of the
         // series (wnaiv).
         internal void NHE()
         {
@@ -189,10 +189,6 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
         internal void jtaug()
         {
             THC();
-        }
-
-        internal void BHC()
-        {
         }
 
         internal void wnaiv()

@@ -327,6 +327,15 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
         }
 
         /// <summary>
+        /// The view's point-line series, as the chart's colour themes colour them (written from that caller); an empty
+        /// list when there is none.
+        /// </summary>
+        internal List<PointLineSeriesSmith> GetSmithResultDataSeries()
+        {
+            return m_listSmithLineSeries ?? new List<PointLineSeriesSmith>();
+        }
+
+        /// <summary>
         /// Returns null rather than an empty enumerator when there is no marker list. Callers must
         /// check for null.
         /// </summary>
