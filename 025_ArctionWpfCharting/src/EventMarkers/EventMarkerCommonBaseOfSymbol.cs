@@ -63,6 +63,12 @@ namespace Arction.Wpf.Charting.EventMarkers
             get { return Owner; }
         }
 
+        /// <summary>The owner series as 025's chart reads it (null while the marker is not yet bound; the chart then calls SetReferences).</summary>
+        internal IChartNode m_ownerSeries
+        {
+            get { return Owner; }
+        }
+
         /// <summary>The chart.</summary>
         internal LightningChart m_owner
         {

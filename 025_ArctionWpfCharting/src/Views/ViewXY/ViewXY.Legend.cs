@@ -38,5 +38,20 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         {
             AHC();
         }
+
+        /// <summary>
+        /// The view's layout was made again (its size changed): each legend box is laid out again on the next draw, after the
+        /// series' new screen coordinates.
+        /// </summary>
+        internal void LegendBoxUpdateStructure()
+        {
+            foreach (LegendBoxXY legendBox in m_listLegendBoxes ?? global::A.VB<LegendBoxXY>.A)
+            {
+                if (legendBox != null)
+                {
+                    legendBox.m_bInvalidated = true;
+                }
+            }
+        }
     }
 }
