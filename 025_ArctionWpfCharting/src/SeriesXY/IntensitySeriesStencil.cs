@@ -247,6 +247,19 @@ namespace Arction.Wpf.Charting.SeriesXY
 		internal IntensitySeriesBase m_intensitySeriesBase;
 
 		/// <summary>
+		/// The owner series under the names 012's stencil area reads it by (RDB for the chart, A for the series' axes).
+		/// </summary>
+		internal IntensitySeriesBase RDB
+		{
+			get { return m_intensitySeriesBase; }
+		}
+
+		internal IntensitySeriesBase A
+		{
+			get { return m_intensitySeriesBase; }
+		}
+
+		/// <summary>
 		/// Additive stencil areas.
 		/// </summary>
 		internal List<StencilArea> m_listAdditiveStencilData;

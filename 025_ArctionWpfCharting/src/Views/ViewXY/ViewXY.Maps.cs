@@ -1,0 +1,23 @@
+// Written from its caller (012's stencil area, which builds a stencil from the map's layers and its own polygons): the
+// view's map items per layer and its conversion of value points to screen points under the stencil area's names.
+using Arction.RenderingDefinitions;
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Maps;
+
+namespace Arction.Wpf.Charting.Views.ViewXY
+{
+    public partial class ViewXY
+    {
+        /// <summary>The map items of each map layer, as kept during drawing (m_mapItems).</summary>
+        internal MapItem[][] LFB
+        {
+            get { return m_mapItems; }
+        }
+
+        /// <summary>Value points to screen points (DoublePointsToScreen).</summary>
+        internal PointFloat[] ZFC(PointDouble2D[] array, float startY, float height, double xMin, double xMax, AxisX axisX, AxisY axisY)
+        {
+            return DoublePointsToScreen(array, startY, height, xMin, xMax, axisX, axisY);
+        }
+    }
+}
