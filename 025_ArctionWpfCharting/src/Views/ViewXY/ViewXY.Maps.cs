@@ -1,5 +1,6 @@
-// Written from its caller (012's stencil area, which builds a stencil from the map's layers and its own polygons): the
-// view's map items per layer and its conversion of value points to screen points under the stencil area's names.
+// Written from its callers (012's stencil area, which builds a stencil from the map's layers and its own polygons, and
+// 012's map): the view's map items per layer, its conversion of value points to screen points, and its zoom to fit,
+// under the names those callers use.
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Maps;
@@ -12,6 +13,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal MapItem[][] LFB
         {
             get { return m_mapItems; }
+        }
+
+        /// <summary>The map's fit: the view zooms to fit (ZoomToFit; the WinForms chart's map calls that here).</summary>
+        internal void FitView()
+        {
+            ZoomToFit();
         }
 
         /// <summary>Value points to screen points (DoublePointsToScreen).</summary>
