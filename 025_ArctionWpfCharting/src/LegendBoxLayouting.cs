@@ -272,7 +272,7 @@ namespace Arction.Wpf.Charting
             }
             // A fresh TBC is made before the visibility test, so a hidden box still has a new TBC,
             // but its fields are not filled.
-            box.TBC = new OH(box, from, dpiScaling);
+            box.TBC = new global::A.OH(box, from, dpiScaling);
 
             if (!box.m_bVisible)
             {
