@@ -50,5 +50,11 @@ namespace Arction.Wpf.Charting.Titles
             get { return m_color; }
             set { m_color = value; }
         }
+
+        /// <summary>The same colour as the Smith data cursor's results table reads it.</summary>
+        internal ColorRD ACol
+        {
+            get { return m_color; }
+        }
     }
 }
