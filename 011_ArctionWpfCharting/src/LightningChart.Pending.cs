@@ -207,6 +207,10 @@ namespace Arction.Wpf.Charting
         internal void DrawBackgroundWinformsWPF(int p0, int p1, int p2, int p3, int p4, ref System.Drawing.Rectangle p5, Shadow p6, int p7, System.Drawing.Color p8, Fill p9)
         {
         }
+        internal void DrawBackground(int p0, int p1, int p2, int p3, int p4, ref System.Drawing.Rectangle p5, Shadow p6, int p7, System.Drawing.Color p8, Fill p9)
+        {
+            DrawBackgroundWinformsWPF(p0, p1, p2, p3, p4, ref p5, p6, p7, p8, p9);
+        }
         internal void DrawBarGraph(AxisX p0)
         {
         }

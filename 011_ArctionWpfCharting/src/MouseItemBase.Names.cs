@@ -14,6 +14,12 @@ namespace Arction.Wpf.Charting
             y = (int)System.Math.Round(DpiHelper.DipToPx(y, false));
         }
 
+        /// <summary>The same, under the name the map legend and the chart titles' hit tests call.</summary>
+        internal static void ConvertDipToPixels(ref int x, ref int y)
+        {
+            KIC(ref x, ref y);
+        }
+
         /// <summary>Turns a location in pixels into device-independent units.</summary>
         internal static void ConvertFromPixelSpace(ref int x, ref int y)
         {
