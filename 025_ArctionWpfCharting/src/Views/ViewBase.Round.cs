@@ -1,7 +1,12 @@
-// Written from its callers (011's drawing of the views' titles and sectors): the item the mouse acts on under 011's name.
+// Written from its callers (025's round views' zoom options, whose zoom padding setter asks the view to apply it).
 namespace Arction.Wpf.Charting.Views
 {
     public partial class ViewBase
     {
+        /// <summary>The zoom padding changed: the view lays its graph out again.</summary>
+        internal void HandleZoomRestriction()
+        {
+            ResizeGraph(false);
+        }
     }
 }
