@@ -21,10 +21,5 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             ZoomToFit();
         }
 
-        /// <summary>Value points to screen points (DoublePointsToScreen).</summary>
-        internal PointFloat[] ZFC(PointDouble2D[] array, float startY, float height, double xMin, double xMax, AxisX axisX, AxisY axisY)
-        {
-            return DoublePointsToScreen(array, startY, height, xMin, xMax, axisX, axisY);
-        }
     }
 }
