@@ -191,10 +191,12 @@ namespace Arction.Wpf.Charting
         internal object m_gdiExportRenderer;
         internal Arction.RenderingDefinitions.PixelFormat m_lastOutputStreamFormat;
         internal LCURenderRequestDelayMethod m_LcuRenderRequestDelayMethod;
-        internal object m_legendBoxSpacing;
+        /// <summary>The space the legend boxes take on each side of the graph (none while null).</summary>
+        internal System.Drawing.Printing.Margins m_legendBoxSpacing;
         internal object m_marginLayoutOptions;
         internal System.Drawing.Graphics m_measureGraphics;
-        internal object m_queueBuffer = new object();
+        /// <summary>025's name of the queue of event raises made while a frame is drawn (_userEventRegister).</summary>
+        internal Queue<NotificationEventArgs> m_queueBuffer { get { return _userEventRegister; } }
         internal System.Windows.Threading.DispatcherTimer m_refTimeIdle;
         internal System.Windows.Threading.DispatcherTimer m_refTimerError;
         internal System.Windows.Threading.DispatcherTimer m_refTimerInitDelayed;
@@ -361,7 +363,10 @@ namespace Arction.Wpf.Charting
         internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wteme = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
         internal List<Arction.RenderingDefinitions.RectangleRD> wtemf = new List<Arction.RenderingDefinitions.RectangleRD>();
         internal List<double> wtemg = new List<double>();
-        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wtemh = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        /// <summary>The map labels' shadows, parallel to wteme (one per label).</summary>
+        internal List<TextShadow> wtemh = new List<TextShadow>();
+        /// <summary>The city titles of the map, in the order their labels were made.</summary>
+        internal List<Maps.MapItemTitle> wtemk = new List<Maps.MapItemTitle>();
         internal List<int> wtemi = new List<int>();
         internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wtemj = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
         internal Arction.RenderingEngine.DrawData wtemm;

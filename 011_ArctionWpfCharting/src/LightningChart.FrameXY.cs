@@ -122,6 +122,17 @@ namespace Arction.Wpf.Charting
             return rect;
         }
 
+        /// <summary>011's names of GetAxisRenderArea (the axis' render rectangle, cjlzm).</summary>
+        internal RectangleRD dmwum(AxisX axis)
+        {
+            return GetAxisRenderArea(axis);
+        }
+
+        internal RectangleRD PrepareAxisSize(AxisX axis)
+        {
+            return GetAxisRenderArea(axis);
+        }
+
         /// <summary>A rectangle filled with a fill (the zoom rectangles), clipped to clipRect when clip is set.</summary>
         internal void DrawFill(RectangleRD rect, Fill fill, bool clip, RectangleRD clipRect)
         {
@@ -132,6 +143,12 @@ namespace Arction.Wpf.Charting
         internal void SetXYFill(RectangleRD rect, Fill fill, bool clip, RectangleRD clipRect)
         {
             DrawRect(rect, fill, clip, clipRect);
+        }
+
+        /// <summary>011's name of the grid lines' dash segments (FID).</summary>
+        internal Arction.RenderingDefinitions.PointFloat[] getGridLinePoints(Arction.RenderingDefinitions.PointFloat[] points, bool isXAxis, GridOptions gridOptions)
+        {
+            return FID(points, isXAxis, gridOptions);
         }
 
         /// <summary>The static major grid of a triggering X axis.</summary>

@@ -645,6 +645,16 @@ namespace Arction.Wpf.Charting
 
         #endregion
 
+        #region Fills (025's shorter call)
+
+        /// <summary>A rectangle filled with a fill, clipped to the rectangle itself when clip is set (the legend icons).</summary>
+        private void DrawRect(RectangleRD rect, Fill fill, bool clip)
+        {
+            DrawRect(rect, fill, clip, rect);
+        }
+
+        #endregion
+
         #region Theme colour helpers
 
         /// <summary>A colour from its channels (red, green, blue, alpha).</summary>
@@ -687,6 +697,20 @@ namespace Arction.Wpf.Charting
             for (int i = 0; i < count; i++)
             {
                 colors.Add(DefaultColors.ThemeLineSeriesColors[i % DefaultColors.ThemeLineSeriesColors.Length]);
+            }
+            return colors;
+        }
+
+        /// <summary>
+        /// A theme's colours for count cursors or markers: from its first to its second cursor colour in even steps.
+        /// </summary>
+        internal List<ColorRD> GetCursorColors(ThemeBasics theme, int count)
+        {
+            List<ColorRD> colors = new List<ColorRD>(count);
+            for (int i = 0; i < count; i++)
+            {
+                double percent = count > 1 ? 100.0 * i / (count - 1) : 0;
+                colors.Add(ExtensionsClass.CalculateGradient(theme.ExtendedCursorColorFirst, (ColorRD)theme.ExtendedCursorColorSecond, percent));
             }
             return colors;
         }
