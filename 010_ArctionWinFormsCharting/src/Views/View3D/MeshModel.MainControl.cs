@@ -37,5 +37,11 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             return IsMouseOver_Modified(x, y, ray, out depth);
         }
+
+        /// <summary>The view the item belongs to (its owner).</summary>
+        internal void SetView3D(View3D view)
+        {
+            YEC(view);
+        }
 }
 }

@@ -33,5 +33,11 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             return IsMouseOver_hittest(x, y, ray, out depth);
         }
+
+        /// <summary>The view the item belongs to (its owner).</summary>
+        internal void Instance_SetView3D(View3D view)
+        {
+            YEC(view);
+        }
 }
 }

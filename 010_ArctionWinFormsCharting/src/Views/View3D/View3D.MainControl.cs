@@ -213,5 +213,22 @@ namespace Arction.WinForms.Charting.Views.View3D
                 m_bSortingDirty = true;
             }
         }
+        internal void SetAxisPrimaryZ(AxisZ3D axis) { SetZAxisPrimary(axis); }
+        internal void SetAxisSecondaryZ(AxisZ3D axis) { SetZAxisSecondary(axis); }
+
+        /// <summary>Clipping to the axis ranges changes what is drawn and how it is ordered.</summary>
+        internal void OnClipDrawingChanged()
+        {
+            m_bSortingDirty = true;
+        }
+
+        /// <summary>The bar options changed: the bar series make their bars again.</summary>
+        internal void OnNeedForBarCacheRebuild(bool unused)
+        {
+            foreach (BarSeries3D series in GetAll3DBarSeries())
+            {
+                series.InvalidateData();
+            }
+        }
 }
 }

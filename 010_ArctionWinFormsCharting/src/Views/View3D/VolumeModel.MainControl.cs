@@ -26,5 +26,11 @@ namespace Arction.WinForms.Charting.Views.View3D
             depth = ray.Position.Length();
             return IsMouseOver(x, y);
         }
+
+        /// <summary>The view the item belongs to (its owner).</summary>
+        internal void SetView3D(View3D view)
+        {
+            YEC(view);
+        }
 }
 }
