@@ -1,5 +1,6 @@
 // Written for this build from its callers: the camera's place and matrices under the names the main control's 3D
 // and 3D pie frames (LightningChartUltimate.14.cs, .18.cs) read them by.
+using Arction.RenderingDefinitions;
 using SharpDX;
 
 namespace Arction.WinForms.Charting.Views.View3D
@@ -13,5 +14,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal Matrix m_viewMatrix { get { return m_ViewMatrix; } }
         internal Matrix m_projection { get { return m_ProjectionMatrix; } }
         internal Matrix m_projectionMatrix { get { return m_ProjectionMatrix; } }
-    }
+    
+        /// <summary>A message of the camera, given to its chart's messages (none without a chart).</summary>
+        internal void RaiseMessage(MessageSeverity severity, MessageType type, string details, string stackTrace, bool forceThrow, object source, System.Exception internalError)
+        {
+            if (OwnerChart != null)
+                OwnerChart.RaiseMessage(severity, type, source ?? this, details, stackTrace, forceThrow, internalError);
+        }
+}
 }
