@@ -21,5 +21,11 @@ namespace Arction.WinForms.Charting.Views.View3D
             if (OwnerChart != null)
                 OwnerChart.RaiseMessage(severity, type, source ?? this, details, stackTrace, forceThrow, internalError);
         }
+
+        /// <summary>Sets a predefined camera without a change report (a view making its camera): SetPredefinedCamera_i.</summary>
+        internal void TQD(PredefinedCamera type)
+        {
+            SetPredefinedCamera_i(type);
+        }
 }
 }
