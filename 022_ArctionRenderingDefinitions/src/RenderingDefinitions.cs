@@ -2046,7 +2046,9 @@ namespace Arction.RenderingDefinitions
 		NoJoins = None,
 		LowWithoutShading = Normal,
 		// Spelling of 010's 3D view.
-		Disabled = None
+		Disabled = None,
+		// Spelling of 010's 3D annotations (the crosshair's lines are optimized one by one).
+		AllowIndividualSegmentOptimization = Normal
 	}
 
 	/// <summary>

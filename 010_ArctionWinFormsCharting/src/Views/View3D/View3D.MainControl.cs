@@ -230,5 +230,14 @@ namespace Arction.WinForms.Charting.Views.View3D
                 series.InvalidateData();
             }
         }
+
+        /// <summary>The chart area the view draws in (the chart, with its engine m_rd); the 3D annotations' name.</summary>
+        internal LightningChartUltimate m_drawingArea { get { return m_chart; } }
+
+        /// <summary>Brings the world rotation and scaling up to date before a ray is cast; this build casts the rays with
+        /// the camera's current matrices, so there is nothing to update.</summary>
+        internal void GetWorldRotationAndScaling()
+        {
+        }
 }
 }
