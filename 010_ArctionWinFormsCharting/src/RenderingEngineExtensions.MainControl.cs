@@ -24,6 +24,16 @@ namespace Arction.WinForms.Charting
             drawData = typed;
         }
 
+        /// <summary>The arc sector of the polar and Smith grids, with its area as a rectangle and its draw data kept as object.</summary>
+        internal static void MakeArcSectorDrawData(this IRenderingEngine rd, PointFloat center, double beginAngle, double endAngle, double angleIncInner, double angleIncOuter, double radius, ColorRD colorInner, ColorRD colorOuter, double thickness, bool separateLines, LinePattern linePattern, int linePatternScale, ref PointFloat[] borderLinePoints, ref RectangleF drawArea, ref object drawData)
+        {
+            RectangleRD area = drawArea;
+            DrawData typed = drawData as DrawData;
+            rd.MakeArcSectorDrawData(center, beginAngle, endAngle, angleIncInner, angleIncOuter, radius, colorInner, colorOuter, thickness, separateLines, linePattern, linePatternScale, ref borderLinePoints, ref area, ref typed);
+            drawArea = area;
+            drawData = typed;
+        }
+
         internal static DrawData CombineDrawData(this IRenderingEngine rd, List<object> drawData, bool isMiteredThickPolyLine, bool disposeOld)
         {
             return rd.CombineDrawData(drawData.ConvertAll(item => item as DrawData), isMiteredThickPolyLine, disposeOld);

@@ -2889,6 +2889,12 @@ namespace Arction.RenderingDefinitions
 			Height = height;
 		}
 
+		// The charts' casts of a System.Drawing size (text and rotated label sizes).
+		public static explicit operator SizeFloat(SizeF size)
+		{
+			return new SizeFloat(size.Width, size.Height);
+		}
+
 		public override string ToString()
 		{
 			return "";
