@@ -6,5 +6,7 @@ namespace Arction.WinForms.Charting
     /// </summary>
     internal abstract class VirtualChartBase
     {
+        /// <summary>The inner view's rectangle (the scale break gap sits just outside it).</summary>
+        internal System.Drawing.RectangleF m_innerViewSize;
     }
 }
