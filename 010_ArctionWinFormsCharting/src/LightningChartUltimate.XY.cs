@@ -23,6 +23,10 @@ namespace Arction.WinForms.Charting
         /// <summary>The lock of the XY view's zoom and pan counters.</summary>
         internal readonly object m_chartDrawOrMouseMutex = new object();
         internal readonly object EventChainSync = new object();
+        /// <summary>The start of the chart's cursor resource names (MouseCursors reads it; the chart's instance field
+        /// SL has the name the other build gave it). The rest of each name is a hidden string.</summary>
+        internal static readonly string CursorResourcePrefix = typeof(LightningChartUltimate).Namespace + ".";
+
         /// <summary>The lock of the views' mouse event nesting depth (m_iMouseEventDepth).</summary>
         internal readonly object m_vLock = new object();
 

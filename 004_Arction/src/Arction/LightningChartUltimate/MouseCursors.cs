@@ -24,18 +24,18 @@ namespace Arction.WinForms.Charting
         /// These run during type initialization, in textual order. A cursor whose resource cannot
         /// be loaded stays null, and the matching property below then returns null.
         /// </summary>
-        private static Cursor m_curDragDrop = LoadCursorFromAssembly(LightningChartUltimate.SL + TI.B(37072));
-        private static Cursor m_curDragDropAdd = LoadCursorFromAssembly(LightningChartUltimate.SL + TI.B(37119));
-        private static Cursor m_curZoomX = LoadCursorFromAssembly(LightningChartUltimate.SL + TI.B(37172));
-        private static Cursor m_curZoomY = LoadCursorFromAssembly(LightningChartUltimate.SL + TI.B(37213));
-        private static Cursor m_curZoomXY = LoadCursorFromAssembly(LightningChartUltimate.SL + TI.B(37254));
-        private static Cursor m_curPan = LoadCursorFromAssembly(LightningChartUltimate.SL + TI.B(37297));
-        private static Cursor m_curPanX = LoadCursorFromAssembly(LightningChartUltimate.SL + TI.B(37334));
-        private static Cursor m_curPanY = LoadCursorFromAssembly(LightningChartUltimate.SL + TI.B(37373));
-        private static Cursor m_curRotate = LoadCursorFromAssembly(LightningChartUltimate.SL + TI.B(37412));
-        private static Cursor m_curVSplit = LoadCursorFromAssembly(LightningChartUltimate.SL + TI.B(37459));
-        private static Cursor m_curHSplit = LoadCursorFromAssembly(LightningChartUltimate.SL + TI.B(37502));
-        private static Cursor m_curScroll3D = LoadCursorFromAssembly(LightningChartUltimate.SL + TI.B(37545));
+        private static Cursor m_curDragDrop = LoadCursorFromAssembly(LightningChartUltimate.CursorResourcePrefix + TI.B(37072));
+        private static Cursor m_curDragDropAdd = LoadCursorFromAssembly(LightningChartUltimate.CursorResourcePrefix + TI.B(37119));
+        private static Cursor m_curZoomX = LoadCursorFromAssembly(LightningChartUltimate.CursorResourcePrefix + TI.B(37172));
+        private static Cursor m_curZoomY = LoadCursorFromAssembly(LightningChartUltimate.CursorResourcePrefix + TI.B(37213));
+        private static Cursor m_curZoomXY = LoadCursorFromAssembly(LightningChartUltimate.CursorResourcePrefix + TI.B(37254));
+        private static Cursor m_curPan = LoadCursorFromAssembly(LightningChartUltimate.CursorResourcePrefix + TI.B(37297));
+        private static Cursor m_curPanX = LoadCursorFromAssembly(LightningChartUltimate.CursorResourcePrefix + TI.B(37334));
+        private static Cursor m_curPanY = LoadCursorFromAssembly(LightningChartUltimate.CursorResourcePrefix + TI.B(37373));
+        private static Cursor m_curRotate = LoadCursorFromAssembly(LightningChartUltimate.CursorResourcePrefix + TI.B(37412));
+        private static Cursor m_curVSplit = LoadCursorFromAssembly(LightningChartUltimate.CursorResourcePrefix + TI.B(37459));
+        private static Cursor m_curHSplit = LoadCursorFromAssembly(LightningChartUltimate.CursorResourcePrefix + TI.B(37502));
+        private static Cursor m_curScroll3D = LoadCursorFromAssembly(LightningChartUltimate.CursorResourcePrefix + TI.B(37545));
 
         /// <summary>
         /// Drag'n'drop cursor.
