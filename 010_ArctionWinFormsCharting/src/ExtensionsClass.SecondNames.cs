@@ -91,7 +91,7 @@ namespace Arction.WinForms.Charting
         }
 
         /// <summary>The rectangle in whole pixels (rounded).</summary>
-        internal static System.Drawing.Rectangle RC(System.Drawing.RectangleF rect)
+        internal static System.Drawing.Rectangle RC(this System.Drawing.RectangleF rect)
         {
             return System.Drawing.Rectangle.Round(rect);
         }

@@ -691,7 +691,7 @@ namespace Arction.WinForms.Charting
                     fBorderThkOffset = fBorderThickness;
                 }
 
-                if (fill.m_bitmapFill.m_enumLayout == BitmapLayout.RotateShow)
+                if (fill.m_bitmapFill.m_enumLayout == BitmapFillLayout.Center)
                 {
 
                     //calculate true center coordinates wo rotation, for drawing of Inner Fill Bitmap

@@ -46,7 +46,7 @@ namespace A
         }
 
         /// <summary>Translates the transform.</summary>
-        internal void Q(float dx, float dy, MatrixOrder order)
+        internal void Q(float dx, float dy, MatrixOrder order = MatrixOrder.Prepend)
         {
             m_transform.Translate(dx, dy, order);
         }
