@@ -259,7 +259,7 @@ namespace Arction.Wpf.Charting
 						// After all segments, the break marks are drawn once, from the minimum
 						// break, unless its style is WithoutBreaks.
 						xAxis.cuila(ref brekMin, ref brekMax, ref dMinimum, ref dMaximum);
-						if (brekMin != null && brekMin.m_style != ScaleBreakStyle.WithoutBreaks)
+						if (brekMin != null && brekMin.m_style != AxisRangeGapStyle.None)
 							this.dmxbo(xAxis, null, brekMin);
 					}
 					else
@@ -624,9 +624,9 @@ namespace Arction.Wpf.Charting
 							// Simple highlight blends 50 percent toward white, keeping the alpha.
 							// Blink blends toward wteew and advances wtefo once per highlighted
 							// cursor drawn.
-							if (ls.m_mouseHighlight == Highlight.Simple)
+							if (ls.m_mouseHighlight == MouseOverHighlight.Simple)
 								color = ls.m_lineStyle.cjkkl.CalculateGradient(ColorRD.FromArgb(ls.m_lineStyle.cjkkl.A, ColorRD.White), 50d);
-							else if (ls.m_mouseHighlight == Highlight.Blink)
+							else if (ls.m_mouseHighlight == MouseOverHighlight.Blink)
 							{
 								this.wtefo++;
 								color = ls.m_lineStyle.cjkkl.CalculateGradient(this.wteew, 50d);

@@ -189,7 +189,7 @@ namespace Arction.Wpf.Charting
                         }
                         for (int i = 0; i < list2.Count; i++)
                         {
-                            PointFloat[] array = list2[i];
+                            Arction.RenderingDefinitions.PointFloat[] array = list2[i];
                             // An array with fewer than two points cannot form a line segment.
                             if (array == null || array.Length < 2)
                             {
@@ -267,7 +267,7 @@ namespace Arction.Wpf.Charting
                             (item as FreeformPointLineSeries).cjlcw = 0;
                         }
                         int[] batches2 = null;
-                        PointFloat[] floats2 = item.wcwmr(minX, maxX, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, 0, minX, 1, item.cjlim, out batches2);
+                        Arction.RenderingDefinitions.PointFloat[] floats2 = item.wcwmr(minX, maxX, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, 0, minX, 1, item.cjlim, out batches2);
                         if (clipFirst)
                         {
                             wtenx.qpnif(clipRect);
@@ -573,7 +573,7 @@ namespace Arction.Wpf.Charting
                     }
                     if (errorBarSettings.m_bShowXError && 0 < num)
                     {
-                        PointFloat[] array2 = new PointFloat[num * 6];
+                        Arction.RenderingDefinitions.PointFloat[] array2 = new PointFloat[num * 6];
                         float num2 = errorBarSettings.m_iXThickness / 2f;
                         for (int i = 0; i < num; i++)
                         {
@@ -604,7 +604,7 @@ namespace Arction.Wpf.Charting
                         lineStyle.cjkkl = errorBarSettings.cjkpl;
                         if (series.IsHighlighted())
                         {
-                            if (series.m_mouseHighlight == Highlight.Blink)
+                            if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                             {
                                 wtefo++;
                                 lineStyle.cjkkl = lineStyle.cjkkl.CalculateGradient(wteew, 50.0);
@@ -619,7 +619,7 @@ namespace Arction.Wpf.Charting
                     }
                     if (errorBarSettings.m_bShowYError && array != null && 0 < num)
                     {
-                        PointFloat[] array3 = new PointFloat[num * 6];
+                        Arction.RenderingDefinitions.PointFloat[] array3 = new PointFloat[num * 6];
                         float num3 = errorBarSettings.m_iYThickness / 2f;
                         // On a reversed Y axis the half-thickness offset is negated, so it is
                         // applied in the opposite pixel direction.
@@ -649,7 +649,7 @@ namespace Arction.Wpf.Charting
                         lineStyle2.cjkkl = errorBarSettings.cjkpm;
                         if (series.IsHighlighted())
                         {
-                            if (series.m_mouseHighlight == Highlight.Blink)
+                            if (series.m_mouseHighlight == MouseOverHighlight.Blink)
                             {
                                 wtefo++;
                                 lineStyle2.cjkkl = lineStyle2.cjkkl.CalculateGradient(wteew, 50.0);
@@ -763,19 +763,19 @@ namespace Arction.Wpf.Charting
                     if (!item.m_bClipInsideGraph)
                     {
                         wtenx.qpnif(RectangleRD.Empty);
-                        dmxao<SeriesMarkerPointShapeStyle>(x0, y, item, axisPart, ref list, false);
+                        DrawMarkerPlain(x0, y, item, axisPart, ref list, false);
                         if (bUsesTwoPoints)
                         {
-                            dmxao<SeriesMarkerPointShapeStyle>(x0, y2, item, axisPart, ref list, false);
+                            DrawMarkerPlain(x0, y2, item, axisPart, ref list, false);
                         }
                     }
                     else
                     {
                         wtenx.qpnif(rectangleData);
-                        dmxao<SeriesMarkerPointShapeStyle>(x0, y, item, axisPart, ref list2, false);
+                        DrawMarkerPlain(x0, y, item, axisPart, ref list2, false);
                         if (bUsesTwoPoints)
                         {
-                            dmxao<SeriesMarkerPointShapeStyle>(x0, y2, item, axisPart, ref list2, false);
+                            DrawMarkerPlain(x0, y2, item, axisPart, ref list2, false);
                         }
                     }
                 }

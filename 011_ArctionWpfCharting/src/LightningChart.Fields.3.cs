@@ -16,44 +16,30 @@ namespace Arction.Wpf.Charting
 
         // The nesting counter of the children's change notices (m_iPauseInvalidateCounter, with 012's ACB and lock CBB,
         // in LightningChart.Fields.cs) under the other classes' names: the chart is redrawn when it is back to 0.
-        internal int m_iUpdateCounter { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
-        internal int m_iRenderingSuspendedCount { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
-        internal int m_iUpdateDepth { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
         internal int m_nInvalidateEnabled { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
-        internal int nChildPropertyChanged { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
         internal int m_inChildPropertyChanged { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
         internal int m_propertyChangeDepth { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
         internal int m_iLockRedraw { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
         internal int m_iUpdateLevel { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
         internal int RefreshSuspendCount { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
-        internal int wtejh { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
 
         /// <summary>The lock of the counter under the callers' names.</summary>
         internal object RefreshLock { get { return m_lockObjInvalidateCounter; } }
         internal object clockSynchronize { get { return m_lockObjInvalidateCounter; } }
         internal object m_propertyChangeLock { get { return m_lockObjInvalidateCounter; } set { } }
 
-        /// <summary>Touch manipulation steps in progress (a pinch or pan raises it while it runs).</summary>
-        internal int m_iTransactionCount;
 
-        /// <summary>Objects being moved by the mouse (annotations, markers, scroll bars).</summary>
-        internal int m_movingObjectTransitionCount;
 
         #endregion
 
         #region Sizes (the render size in the callers' names)
 
-        internal int ControlWidth { get { return m_iWidth; } }
-        internal int ControlHeight { get { return m_iHeight; } }
         internal int WidthInt { get { return m_iWidth; } }
         internal int HeightInt { get { return m_iHeight; } }
         internal int RenderWidth { get { return m_iWidth; } }
         internal int RenderHeight { get { return m_iHeight; } }
-        internal int ChartHeight { get { return m_iHeight; } }
         internal int PixelWidth { get { return m_iWidth; } }
         internal int PixelHeight { get { return m_iHeight; } }
-        internal int m_iDrawWidth { get { return m_iWidth; } }
-        internal int m_iDrawHeight { get { return m_iHeight; } }
         /// <summary>011's legend layout names of the chart's width and height.</summary>
         internal int mlayt { get { return wtefr; } }
         internal int mlays { get { return wtefq; } }
@@ -71,13 +57,7 @@ namespace Arction.Wpf.Charting
         /// <summary>025's name of the height stored when a print layout is applied.</summary>
         internal int SR;
 
-        /// <summary>Space left for the legend boxes of the 3D and pie views.</summary>
-        internal float MaxLegendBoxWidth { get { return m_iWidth * 0.9f; } }
-        internal float MaxLegendBoxHeight { get { return m_iHeight * 0.9f; } }
 
-        /// <summary>Device pixels per WPF unit (the callers' names of the DPI scale).</summary>
-        internal float m_fDeviceScaleCoeffX { get { return m_fXDeviceIndependentScale > 0 ? m_fXDeviceIndependentScale : 1f; } }
-        internal float m_fDeviceScaleCoeffY { get { return m_fYDeviceIndependentScale > 0 ? m_fYDeviceIndependentScale : 1f; } }
 
         /// <summary>The pixel offset added to intensity grid cell edges.</summary>
         internal static float BV = 0f;
@@ -92,28 +72,15 @@ namespace Arction.Wpf.Charting
 
         #region Mouse (the last position in the callers' names)
 
-        internal int FU { get { return m_iMouseX; } }
-        internal int GU { get { return m_iMouseY; } }
-        internal int m_nMouseCurrentPosX { get { return m_iMouseX; } }
-        internal int m_nMouseCurrentPosY { get { return m_iMouseY; } }
         internal int ms_iTmpMouseX { get { return m_iMouseX; } }
         internal int ms_iTmpMouseY { get { return m_iMouseY; } }
-        internal int m_pxMouseCoordX { get { return m_iMouseX; } }
-        internal int m_pxMouseCoordY { get { return m_iMouseY; } }
-        /// <summary>The mouse position in WPF units (before the DPI scale).</summary>
-        internal System.Windows.Point IU { get { return m_mousePosition; } }
         /// <summary>The mouse Y of the last move (025's name used by annotations).</summary>
         internal float WAB { get { return m_iMouseY; } }
-
         /// <summary>The last mouse position over any chart (mouse items read it without a chart).</summary>
         internal static int m_iMouseMoveX;
         internal static int m_iMouseMoveY;
 
-        /// <summary>The item the mouse was over at the previous move.</summary>
-        internal object m_itemPreviousMouseWasOver;
 
-        /// <summary>The scroll bar being dragged.</summary>
-        internal ScrollBarBase MovingScrollBar;
 
         /// <summary>The cursor shown when no item asks for another.</summary>
         internal Cursor m_cursorDefault { get { return m_savedMouseCursor; } set { m_savedMouseCursor = value; } }
@@ -141,14 +108,10 @@ namespace Arction.Wpf.Charting
         internal ViewBase m_viewBase { get { return m_viewMainEmulated; } }
         internal ViewBase m_objView { get { return m_viewMainEmulated; } }
 
-        /// <summary>The annotations of the XY view.</summary>
-        internal List<Annotations.AnnotationXY> m_listAnnotations { get { return m_viewXY != null ? m_viewXY.m_listAnnotations : null; } }
 
         /// <summary>The annotation that measures the view (the "surveyor"), when one is set.</summary>
         internal Annotations.AnnotationXY m_objUltimateSurveyor;
 
-        /// <summary>The series highlighted by the mouse (-1 = none).</summary>
-        internal int m_iHighlightedSeriesIndex = -1;
 
         /// <summary>The highlight colour (011's names).</summary>
         internal ColorRD m_csHighlightColor { get { return highlightColor; } }
@@ -167,10 +130,6 @@ namespace Arction.Wpf.Charting
         /// <summary>Synchronisation state of the map legend (0/1).</summary>
         internal int m_iSynchronize;
 
-        /// <summary>Palette colours of the intensity legend (3D data cursor).</summary>
-        internal bool m_bRgba16TextureMapUsed;
-        internal float m_fColorRangeStart = 1f;
-        internal float m_fColorRangeEnd = 1f;
 
         /// <summary>The licence notice overlays (011's names).</summary>
         internal fxppg wtegt;
@@ -280,6 +239,19 @@ namespace Arction.Wpf.Charting
             A = 0,
             F = 1,
         }
+
+        #endregion
+    
+        #region Lists the drawing fills per frame
+
+        /// <summary>Y axis grid strip rectangles (011's and 025's names).</summary>
+        internal List<RectangleRD> yAxisGridStrips = new List<RectangleRD>();
+        internal List<RectangleRD> wtemo = new List<RectangleRD>();
+        internal List<RectangleRD> wtemp = new List<RectangleRD>();
+        internal List<System.Drawing.RectangleF> listStripRects = new List<System.Drawing.RectangleF>();
+
+        /// <summary>The mouse position a series-area move is replayed at (WPF point in pixels).</summary>
+        internal System.Windows.Point wtehq;
 
         #endregion
     }

@@ -179,7 +179,7 @@ namespace Arction.Wpf.Charting
             // line segments.
             int pointCount = divisionCount * 2;
 
-            PointFloat[] majorPoints = new PointFloat[pointCount];
+            Arction.RenderingDefinitions.PointFloat[] majorPoints = new PointFloat[pointCount];
             PointFloat labelPosition = new PointFloat();
 
             // The WinForms font is created on demand before label measuring uses it.
@@ -325,7 +325,7 @@ namespace Arction.Wpf.Charting
                 pointIndex += 2;
             }
 
-            PointFloat[] minorPoints = null;
+            Arction.RenderingDefinitions.PointFloat[] minorPoints = null;
             if ((axis.m_minorGrid != null && axis.m_minorGrid.m_bVisible) ||
                 (axis.m_minorTickStyle != null && axis.m_minorTickStyle.m_bVisible))
             {
@@ -501,7 +501,7 @@ namespace Arction.Wpf.Charting
                                 m_rd.SetClipRect(new RectangleF(QZ, RZ, axisWidth, JS - RZ - TZ));
 
                             // Stripe fill and both edge colours all use the axis grid colour.
-                            object stripData = m_rd.MakeRectListDrawData(HZ.ToArray(), axis.m_colorGrid, axis.m_colorGrid, global::Arction.RenderingDefinitions.Direction.Up, 0, axis.m_colorGrid);
+                            Arction.RenderingEngine.DrawData stripData = m_rd.MakeRectListDrawData(HZ.ToArray(), axis.m_colorGrid, axis.m_colorGrid, global::Arction.RenderingDefinitions.Direction.Up, 0, axis.m_colorGrid);
                             m_rd.DrawWithDrawData(stripData);
                             m_rd.SetClipRect(oldClip);
                             DrawData.Dispose(stripData);
@@ -514,7 +514,7 @@ namespace Arction.Wpf.Charting
             {
                 if (axis.m_minorGrid != null && axis.m_minorGrid.m_bVisible && !axis.m_bCustomTicksEnabled)
                 {
-                    PointFloat[] minorGridPoints = NFD(minorPoints, axisLeft, axisRight);
+                    Arction.RenderingDefinitions.PointFloat[] minorGridPoints = NFD(minorPoints, axisLeft, axisRight);
 
                     if (passIndex == 0)
                     {
@@ -538,7 +538,7 @@ namespace Arction.Wpf.Charting
                         if (global::A.VH.O(segment, null))
                         {
                             //If scalebreaks used then use stencil to clip out breaks
-                            object minorStencil = m_rd.MakeRectangleRotatedDrawData(segment.J, 0, Color.White);
+                            Arction.RenderingEngine.DrawData minorStencil = m_rd.MakeRectangleRotatedDrawData(segment.J, 0, Color.White);
                             m_rd.DrawDataAsStencil(minorStencil);
                             DrawData.DisposeAndNull(ref minorStencil);
                         }
@@ -558,7 +558,7 @@ namespace Arction.Wpf.Charting
                 {
                     // The half-pixel tolerance keeps grid lines that fall exactly on the axis
                     // ends.
-                    PointFloat[] majorGridPoints = NFD(majorPoints, axisLeft - 0.5f, axisRight + 0.5f);
+                    Arction.RenderingDefinitions.PointFloat[] majorGridPoints = NFD(majorPoints, axisLeft - 0.5f, axisRight + 0.5f);
 
                     // LK is built once and then reused until it is cleared. Custom ticks get a
                     // colour per line from WPC.
@@ -585,7 +585,7 @@ namespace Arction.Wpf.Charting
                         if (global::A.VH.O(segment, null))
                         {
                             //If scalebreaks used then use stencil to clip out breaks
-                            object majorStencil = m_rd.MakeRectangleRotatedDrawData(segment.J, 0, Color.White);
+                            Arction.RenderingEngine.DrawData majorStencil = m_rd.MakeRectangleRotatedDrawData(segment.J, 0, Color.White);
                             m_rd.DrawDataAsStencil(majorStencil);
                             DrawData.DisposeAndNull(ref majorStencil);
                         }
@@ -600,7 +600,7 @@ namespace Arction.Wpf.Charting
                         if (global::A.VH.O(segment, null))
                         {
                             //If scalebreaks used then use stencil to clip out breaks
-                            object secondaryStencil = m_rd.MakeRectangleRotatedDrawData(segment.J, 0, Color.White);
+                            Arction.RenderingEngine.DrawData secondaryStencil = m_rd.MakeRectangleRotatedDrawData(segment.J, 0, Color.White);
                             m_rd.DrawDataAsStencil(secondaryStencil);
                             DrawData.DisposeAndNull(ref secondaryStencil);
                         }
@@ -654,7 +654,7 @@ namespace Arction.Wpf.Charting
                     stencilRect.Height = LS;
 
                     //If scalebreaks used then use stencil to clip out breaks
-                    object axisStencil = m_rd.MakeRectangleRotatedDrawData(stencilRect, 0, Color.White);
+                    Arction.RenderingEngine.DrawData axisStencil = m_rd.MakeRectangleRotatedDrawData(stencilRect, 0, Color.White);
                     m_rd.DrawDataAsStencil(axisStencil);
                     DrawData.DisposeAndNull(ref axisStencil);
                 }
@@ -703,7 +703,7 @@ namespace Arction.Wpf.Charting
                     // different points; the old entry is disposed first.
                     if (minorTickCache[axisIndex] == null || global::A.VH.O(segment, null))
                     {
-                        PointFloat[] minorTickPoints = NFD(minorPoints, axisLeft, axisRight);
+                        Arction.RenderingDefinitions.PointFloat[] minorTickPoints = NFD(minorPoints, axisLeft, axisRight);
                         if (minorTickCache[axisIndex] != null)
                             DrawData.Dispose(minorTickCache[axisIndex]);
 
@@ -723,7 +723,7 @@ namespace Arction.Wpf.Charting
 
                     if (majorTickCache[axisIndex] == null)
                     {
-                        PointFloat[] majorTickPoints = NFD(majorPoints, axisLeft, axisRight);
+                        Arction.RenderingDefinitions.PointFloat[] majorTickPoints = NFD(majorPoints, axisLeft, axisRight);
                         // Custom ticks never go into the cache, so the slot stays null and their
                         // data is rebuilt on every call and released with UB after drawing.
                         if (axis.m_bCustomTicksEnabled)
@@ -837,7 +837,7 @@ namespace Arction.Wpf.Charting
                     if (0 <= segment.I)
                     {
                         Axes.ScaleBreak scaleBreak = axis.IL[segment.I];
-                        if (scaleBreak.m_style != ScaleBreakStyle.Line)
+                        if (scaleBreak.m_style != AxisRangeGapStyle.DiagonalLineUp)
                             VFD(axis, segment, scaleBreak);
                     }
                 }
@@ -886,7 +886,7 @@ namespace Arction.Wpf.Charting
                     titleItems.Add(titleItem);
                     axis.m_title.m_iDistanceFromAxis = titleDistance;
 
-                    if (m_viewXY.RUB.Item == (object)axis.m_title && axis.m_title.m_mouseHighlight != MouseHighlight.None)
+                    if (m_viewXY.RUB.Item == (object)axis.m_title && axis.m_title.m_mouseHighlight != MouseOverHighlight.None)
                         titleItem.m_color = FFD(axis.m_title);
 
                     PointFloat titleCenter = JZC(titleItem, TV);
@@ -929,7 +929,7 @@ namespace Arction.Wpf.Charting
                     titleItems.Add(unitsItem);
                     axis.m_units.m_iDistanceFromAxis = unitsDistance;
 
-                    if (m_viewXY.RUB.Item == (object)axis.m_units && axis.m_units.m_mouseHighlight != MouseHighlight.None)
+                    if (m_viewXY.RUB.Item == (object)axis.m_units && axis.m_units.m_mouseHighlight != MouseOverHighlight.None)
                         unitsItem.m_color = FFD(axis.m_units);
 
                     PointFloat unitsCenter = JZC(unitsItem, TV);

@@ -382,7 +382,7 @@ namespace Arction.Wpf.Charting
 							
 							// Six vertices per point, in pairs: the bar, the left cap, then the
 							// right cap.
-							PointFloat[] m_points_ = new PointFloat[m_iPointsToShow_ * 6];
+							Arction.RenderingDefinitions.PointFloat[] m_points_ = new PointFloat[m_iPointsToShow_ * 6];
 							Single m_fXThickness_Half_ = m_settings_.m_iXThickness / 2f;
 							for(int m_index_ = 0; m_index_ < m_iPointsToShow_; m_index_++)
 							{
@@ -443,7 +443,7 @@ namespace Arction.Wpf.Charting
 						//Y
 						if(m_settings_.m_bShowYError && m_result_ != null && 0 < m_iPointsToShow_)
 						{
-							PointFloat[] m_points_ = new PointFloat[m_iPointsToShow_ * 6];
+							Arction.RenderingDefinitions.PointFloat[] m_points_ = new PointFloat[m_iPointsToShow_ * 6];
 							Single m_fYThickness_Half_ = m_settings_.m_iYThickness / 2f;
 							if(series.NB.m_bReversed)
 								m_fYThickness_Half_ = -m_fYThickness_Half_;
@@ -540,8 +540,8 @@ namespace Arction.Wpf.Charting
 			Object m_drawData_ = null;
 
 			
-			List<Object> m_similarObjects_ = null;
-			List<Object> m_otherObjects_ = null;
+			List<Arction.RenderingEngine.DrawData> m_similarObjects_ = null;
+			List<Arction.RenderingEngine.DrawData> m_otherObjects_ = null;
 			ErrorBarSettings m_settings_ = null;
 			if((object)series is PointLineSeries)
 			{

@@ -12,7 +12,7 @@ namespace Arction.Wpf.Charting.Views
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Border rendered around graph area.")]
-    public class ThinBorder : ChartNode
+    public partial class ThinBorder : ChartNode
     {
         #region fields
 
@@ -93,6 +93,23 @@ namespace Arction.Wpf.Charting.Views
                 this.m_Color = value.ToWinFormsColor();
                 PerformAction(this, this, ChartModificationFlags.PropertyModified, "");
             }
+        }
+
+        /// <summary>The border is drawn behind the series (the XY view's border overrides it); false here.</summary>
+        internal virtual bool WGC()
+        {
+            return false;
+        }
+
+        internal bool IsRenderedBehindSeries()
+        {
+            return WGC();
+        }
+
+        /// <summary>The border has a colour that shows (not fully transparent).</summary>
+        internal bool HasColor()
+        {
+            return m_Color.A != 0;
         }
 
         #endregion properties

@@ -23,10 +23,20 @@ namespace Arction.Wpf.Charting.Views.ViewRound
     {
         internal ViewRoundBase()
         {
+            Construct();
         }
 
         internal ViewRoundBase(LightningChart owner)
             : base(owner)
+        {
+            Construct();
+        }
+
+        /// <summary>
+        /// The view's own construction steps, called by the constructors (the polar and Smith views make their default
+        /// axes and zoom centre in theirs).
+        /// </summary>
+        protected virtual void Construct()
         {
         }
 
@@ -101,6 +111,37 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         internal Arction.RenderingEngine.DrawData ZoomRectDrawData;
         internal Arction.RenderingEngine.DrawData ZoomInfoDrawData;
 
+        // The zoom selection and the view's zoom options, bounds and graph circle under 011's drawing's names.
+        internal RectangleRD cjkoo
+        {
+            get { return ZoomInRect.IsEmpty ? RectangleRD.Empty : new RectangleRD(ZoomInRect.X, ZoomInRect.Y, ZoomInRect.Width, ZoomInRect.Height); }
+        }
+
+        internal RectangleRD cjkop
+        {
+            get { return ZoomOutRect.IsEmpty ? RectangleRD.Empty : new RectangleRD(ZoomOutRect.X, ZoomOutRect.Y, ZoomOutRect.Width, ZoomOutRect.Height); }
+        }
+
+        internal Arction.RenderingEngine.DrawData cjkoq
+        {
+            get { return ZoomRectDrawData; }
+        }
+
+        internal Arction.RenderingEngine.DrawData cjkor
+        {
+            get { return ZoomInfoDrawData; }
+        }
+
+        internal RectangleRD cjkou
+        {
+            get { return m_rectBounds; }
+        }
+
+        internal ZoomPanOptionsRound vwhvh()
+        {
+            return QHC();
+        }
+
         /// <summary>Text items of the axis titles and of the legend, rebuilt on every frame.</summary>
         internal List<BatchTextDrawItem> DBC = new List<BatchTextDrawItem>();
         internal List<BatchTextDrawItem> EBC = new List<BatchTextDrawItem>();
@@ -135,6 +176,17 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         internal float Diameter
         {
             get { return m_fDiameterNaturalPx * m_fZoomScale; }
+        }
+
+        /// <summary>The graph circle's centre and diameter (011's drawing's names).</summary>
+        internal PointFloatRD khcbz
+        {
+            get { return DrawingCenter; }
+        }
+
+        internal float khcca
+        {
+            get { return Diameter; }
         }
 
         /// <summary>
@@ -220,6 +272,59 @@ namespace Arction.Wpf.Charting.Views.ViewRound
             double dZx = dUx - (point.X - dMidX) / dNewRadius;
             double dZy = dUy + (point.Y - dMidY) / dNewRadius;
             m_pucZoomCenter.ShallowClone(new PointUnitCircle(dZx, dZy));
+            ZoomCenterChanged();
+            HandleViewChanged();
+        }
+
+        /// <summary>
+        /// Makes a zoom rectangle square (the graph is a circle) with non-negative sides: the larger side is kept, around
+        /// the rectangle's centre when asked, otherwise from its first corner.
+        /// </summary>
+        internal static void FixAspectRatio(ref RectangleF rect, bool bKeepCenter)
+        {
+            float fSide = Math.Max(Math.Abs(rect.Width), Math.Abs(rect.Height));
+            if (bKeepCenter)
+            {
+                float fCenterX = rect.X + rect.Width / 2f;
+                float fCenterY = rect.Y + rect.Height / 2f;
+                rect = new RectangleF(fCenterX - fSide / 2f, fCenterY - fSide / 2f, fSide, fSide);
+            }
+            else
+            {
+                float fX = rect.Width < 0 ? rect.X - fSide : rect.X;
+                float fY = rect.Height < 0 ? rect.Y - fSide : rect.Y;
+                rect = new RectangleF(fX, fY, fSide, fSide);
+            }
+        }
+
+        /// <summary>
+        /// Mouse wheel over the view: with wheel zooming on, zooms in (wheel forward) or out by the zoom factor, keeping
+        /// the point under the mouse in place. True when the view zoomed.
+        /// </summary>
+        internal virtual bool GHC(System.Windows.Input.MouseWheelEventArgs eventArguments, LightningChart chart)
+        {
+            ZoomPanOptionsRound options = QHC();
+            if (chart == null || options == null || !options.m_mouseWheelZooming || eventArguments.Delta == 0)
+                return false;
+            double dFactor = options.m_dZoomFactor > 1.0 ? options.m_dZoomFactor : 2.0;
+            System.Windows.Point point = eventArguments.GetPosition(chart);
+            float fScale = (float)(eventArguments.Delta > 0 ? m_fZoomScale * dFactor : m_fZoomScale / dFactor);
+            ZoomAt(new PointFloatRD((float)point.X, (float)point.Y), fScale);
+            return true;
+        }
+
+        /// <summary>
+        /// Zooms to a screen rectangle: its centre becomes the zoom centre and it fills the graph area.
+        /// </summary>
+        internal void IHE(RectangleF rect)
+        {
+            if (rect.Width <= 0 || rect.Height <= 0 || PUB.Width <= 0 || PUB.Height <= 0)
+                return;
+            PointFloatRD center = CoordToUCValue(new PointFloatRD(rect.X + rect.Width / 2f, rect.Y + rect.Height / 2f), false);
+            if (float.IsNaN(center.X) || float.IsNaN(center.Y))
+                return;
+            m_fZoomScale *= Math.Min(PUB.Width / rect.Width, PUB.Height / rect.Height);
+            m_pucZoomCenter.ShallowClone(new PointUnitCircle(center.X, center.Y));
             ZoomCenterChanged();
             HandleViewChanged();
         }

@@ -21,7 +21,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[Description("High-low series.")]
-	public class HighLowSeriesBase : PointLineSeriesBase, ITrackable, IRealtimeShiftable
+	public partial class HighLowSeriesBase : PointLineSeriesBase, ITrackable, IRealtimeShiftable
 	{
 		[Description("Delegate for event OldDataDroppedHandler.")]
 		public delegate void OldDataDroppedHandler(HighLowSeriesBase series, double existingDataPointMinX, double droppedBeforeX);
@@ -1464,6 +1464,12 @@ namespace Arction.Wpf.Charting.SeriesXY
 			return ret;
 		}
 
+
+		// The X axis' name of dropping the points before an X value (scrolling with old data dropped).
+		internal void internal_DeleteHighLowsBeforeX(double xValue)
+		{
+			DropBefore(xValue);
+		}
 
 		internal void DropBefore(double tLowerDropLimit)
 		{

@@ -1,0 +1,48 @@
+// Written from its callers (the chart's XY drawing in 011 and 025): what the drawing keeps on the series between
+// frames (draw data, vertex buffers, cached indexes, offsets and flags), under the names that code uses.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class StockSeries
+    {
+        internal double ISB;
+        internal bool cjlkw;
+        internal double cjlks;
+        internal int QRB;
+        internal double m_dCachedViewMinimum;
+        internal int m_iCachedFirstIndex;
+        internal bool MSB;
+        internal int KSB;
+        internal int cjljy;
+        internal double cjlkt;
+        internal double JSB;
+        internal int m_iBlinesStyle;
+        internal double cjlkx;
+        internal double NSB;
+
+        // Draw data lists the drawing keeps per segment or page.
+        internal List<DrawDataGroup> cjlki = new List<DrawDataGroup>();
+        internal List<List<DrawData>> cjlkm = new List<List<DrawData>>();
+        internal List<DrawDataGroup> YRB = new List<DrawDataGroup>();
+        internal List<List<DrawData>> CSB = new List<List<DrawData>>();
+        internal List<DrawDataGroup> cjlkh = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjlkg = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> XRB = new List<DrawDataGroup>();
+        internal List<StockSeriesPointCoordinates[]> cjlkn = new List<StockSeriesPointCoordinates[]>();
+        internal List<StockSeriesPointCoordinates[]> DSB = new List<StockSeriesPointCoordinates[]>();
+        internal List<DrawData> cjlkk = new List<DrawData>();
+        internal List<DrawData> cjlkj = new List<DrawData>();
+        internal List<DrawData> cjlkl = new List<DrawData>();
+        internal List<DrawData> ASB = new List<DrawData>();
+        internal List<DrawData> ZRB = new List<DrawData>();
+        internal List<DrawData> BSB = new List<DrawData>();
+        internal List<bool> cjlcj = new List<bool>();
+        internal List<bool> DPB = new List<bool>();
+        internal List<float> OSB = new List<float>();
+    }
+}
