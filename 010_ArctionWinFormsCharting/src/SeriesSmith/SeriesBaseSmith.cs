@@ -26,6 +26,13 @@ namespace Arction.WinForms.Charting.SeriesSmith
         /// </summary>
         internal SmithSeriesPoint[] m_aPoints = new SmithSeriesPoint[0];
 
+        /// <summary>The series' Smith axis (GP), under the name this file uses.</summary>
+        internal AxisSmith m_axisSmith
+        {
+            get { return GP; }
+            set { GP = value; }
+        }
+
         /// <summary>
         /// Constructor
         /// </summary>

@@ -470,6 +470,34 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         {
         }
 
+        /// <summary>
+        /// The Smith series' point nearest to the screen point: its distance in pixels and its real and imaginary
+        /// values (NaN when the series has no axis or points).
+        /// </summary>
+        internal void SolveNearestDataPoint(PointFloat coord, SeriesSmith.SeriesBaseSmith series, out double distance, out double real, out double imaginary)
+        {
+            distance = double.NaN;
+            real = double.NaN;
+            imaginary = double.NaN;
+            if (series == null || series.m_axisSmith == null || series.m_aPoints == null)
+            {
+                return;
+            }
+            int count = Math.Min(series.PointCount, series.m_aPoints.Length);
+            for (int i = 0; i < count; i++)
+            {
+                SmithSeriesPoint point = series.m_aPoints[i];
+                PointFloat screen = series.m_axisSmith.ValueToCoord(new PointSmith(point.RealValue, point.ImgValue), false);
+                double d = Math.Sqrt((screen.X - coord.X) * (screen.X - coord.X) + (screen.Y - coord.Y) * (screen.Y - coord.Y));
+                if (double.IsNaN(distance) || d < distance)
+                {
+                    distance = d;
+                    real = point.RealValue;
+                    imaginary = point.ImgValue;
+                }
+            }
+        }
+
         /// <summary>The series whose point the last snap of a marker to all series took (FGC).</summary>
         [NonSerialized]
         internal SeriesPolar.SeriesBasePolar seriesFound;
