@@ -1,6 +1,7 @@
 // Written for this build from its callers (the round and Smith series and their line, point and title styles; the
 // 3D view re-attaching its parts after loading).
 using A;
+using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting
 {
@@ -10,6 +11,12 @@ namespace Arction.WinForms.Charting
         internal virtual bool PropagateEvents(JE owner)
         {
             return YEC(owner);
+        }
+
+        /// <summary>Reports a message of the node to the chart (ReportError), under the camera's name.</summary>
+        internal bool RaiseMessage(MessageSeverity level, MessageType message, string details = "", string stackTrace = null, bool throwError = false, System.Exception error = null, object sender = null)
+        {
+            return ReportError(level, message, details, stackTrace, throwError, error, sender);
         }
 
         /// <summary>After loading, the node is attached to its owner again; true reports a failure (none here).</summary>
