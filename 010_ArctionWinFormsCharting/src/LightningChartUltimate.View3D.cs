@@ -1,7 +1,5 @@
 // Written for this build from its callers (the 3D surface mesh series' data insertion; the 3D view base's projection
 // and lighting set-up; the 3D rectangles' image and mouse position).
-using Arction.RenderingDefinitions;
-
 namespace Arction.WinForms.Charting
 {
     public sealed partial class LightningChartUltimate
@@ -27,12 +25,6 @@ namespace Arction.WinForms.Charting
         internal int CanvasContainerMouseCoordY
         {
             get { return KE; }
-        }
-
-        /// <summary>Reports a message (GJC), under the camera's name.</summary>
-        internal void RaiseMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace = null, bool forceThrow = false, System.Exception internalError = null)
-        {
-            GJC(severity, type, source, details, stackTrace, forceThrow, internalError);
         }
 
         /// <summary>The chart's drawing area in pixels.</summary>
