@@ -2309,6 +2309,11 @@ namespace Arction.RenderingDefinitions
 			return new PointFloat(p.X * factor, p.Y * factor);
 		}
 
+		public static explicit operator System.Drawing.PointF(PointFloat point)
+		{
+			return new System.Drawing.PointF(point.X, point.Y);
+		}
+
 		public static bool operator ==(PointFloat p1, PointFloat p2)
 		{
 			return p1.X == p2.X && p1.Y == p2.Y;
@@ -2883,6 +2888,11 @@ namespace Arction.RenderingDefinitions
 		{
 			Width = width;
 			Height = height;
+		}
+
+		public static explicit operator SizeFloat(System.Drawing.SizeF size)
+		{
+			return new SizeFloat(size.Width, size.Height);
 		}
 
 		public override string ToString()

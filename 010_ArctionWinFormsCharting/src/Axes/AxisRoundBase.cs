@@ -596,8 +596,8 @@ namespace Arction.WinForms.Charting.Axes
 				if (m_labelsFont == null)
 					CreateLabelsFont();
 
-				if (Owner != null && Chart.MeasureText != null)
-					m_iLabelsHeightInPixels = Chart.MeasureText("", m_labelsFont).Height;
+				if (Owner != null && Chart.m_measureText != null)
+					m_iLabelsHeightInPixels = Chart.m_measureText("", m_labelsFont).Height;
 
 				NotifyChange(this, this, InvalidateAxesFlag, "");
 			}
@@ -814,7 +814,7 @@ namespace Arction.WinForms.Charting.Axes
             double labelSlots = 1.0;
             Font font = m_labelsFont;
 
-            m_rectTextMeasured = (RectangleF)Chart.MeasureText("", font);
+            m_rectTextMeasured = (RectangleF)Chart.m_measureText("", font);
 
             if (m_tickMarkLocation == RoundGridTickmarkLocation.Inside)
             {
@@ -1021,7 +1021,7 @@ namespace Arction.WinForms.Charting.Axes
                                 labelAngle = args.LabelAngle;
                         }
 
-                        RectangleF textRect = (RectangleF)Chart.MeasureText(labelText, font);
+                        RectangleF textRect = (RectangleF)Chart.m_measureText(labelText, font);
                         Arction.RenderingDefinitions.SizeFloat textSize = (Arction.RenderingDefinitions.SizeFloat)textRect.Size;
                         RectangleF rotatedBounds = Chart.m_rd.CalcRotatedRectBoundsRect(textSize, labelAngle,
                             new Arction.RenderingDefinitions.PointFloat(0.5f, 0.5f), labelPosition);
@@ -1388,7 +1388,7 @@ namespace Arction.WinForms.Charting.Axes
 
 		internal void UpdateLabelsHeight()
 		{
-			m_iLabelsHeightInPixels = Chart.MeasureText("", m_labelsFont).Height;
+			m_iLabelsHeightInPixels = Chart.m_measureText("", m_labelsFont).Height;
 		}
 
 		#region FireAmplitudeAxisAngleChanged
@@ -1479,9 +1479,9 @@ namespace Arction.WinForms.Charting.Axes
 			// measured once, and the measurement is left empty when there is no font or measurer.
 			if (this.m_rectTextMeasured.Height == 0)
 			{
-				if (m_labelsFont != null && Chart.m_rd != null && Chart.MeasureText != null)
+				if (m_labelsFont != null && Chart.m_rd != null && Chart.m_measureText != null)
 				{
-					this.m_rectTextMeasured = (RectangleF) Chart.MeasureText("W", m_labelsFont);
+					this.m_rectTextMeasured = (RectangleF) Chart.m_measureText("W", m_labelsFont);
 				}
 				else
 				{

@@ -730,7 +730,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
 			{
 				if( !FP.m_bAmplitudeReversed && m_dMaxAmplitude >= dRadiusMax || FP.m_bAmplitudeReversed && m_dMinAmplitude <= dRadiusMax )
 				{
-					TLB = O.m_rd.MakeLineDrawData( points, false, (float)dBorderWidth, m_lineStyleBorder.m_enumPattern, m_lineStyleBorder.m_iPatternScale, m_lineStyleBorder.m_enumAntiAliasing, m_lineStyleBorder.m_color.ToArgb(), m_lineStyleBorder.KO, true, false );
+					TLB = O.m_rd.MakeLineDrawData( points, false, (float)dBorderWidth, m_lineStyleBorder.m_enumPattern, m_lineStyleBorder.m_iPatternScale, m_lineStyleBorder.m_enumAntiAliasing, m_lineStyleBorder.m_color.ToArgb(), (LineJointMitering)m_lineStyleBorder.KO, true, false );
 				}
 				else
 					TLB = null;

@@ -241,20 +241,20 @@ namespace Arction.WinForms.Charting.SeriesPolar
                     Arction.RenderingEngine.DrawData dst = null;
                     if (flag5)
                     {
-                        this.O.m_rd.MakeLineDrawData(floatArray, false, this.m_lineStyle.m_fWidth, this.m_lineStyle.m_enumPattern, this.m_lineStyle.m_iPatternScale, this.m_lineStyle.m_enumAntiAliasing, this.m_lineStyle.m_color.ToArgb(), this.m_lineStyle.KO, false, false, numArray3, ref dst);
+                        this.O.m_rd.MakeLineDrawData(floatArray, false, this.m_lineStyle.m_fWidth, this.m_lineStyle.m_enumPattern, this.m_lineStyle.m_iPatternScale, this.m_lineStyle.m_enumAntiAliasing, this.m_lineStyle.m_color.ToArgb(), (LineJointMitering)this.m_lineStyle.KO, false, false, numArray3, ref dst);
                     }
                     else
                     {
                         PointFloat[] points = global::A.KE.M(floatArray);
                         int[] numArray2 = global::A.KE.P(numArray3);
-                        this.O.m_rd.MakeLineDrawData(points, false, this.m_lineStyle.m_fWidth, this.m_lineStyle.m_enumPattern, this.m_lineStyle.m_iPatternScale, this.m_lineStyle.m_enumAntiAliasing, this.m_lineStyle.m_color.ToArgb(), this.m_lineStyle.KO, true, false, numArray2, ref dst);
+                        this.O.m_rd.MakeLineDrawData(points, false, this.m_lineStyle.m_fWidth, this.m_lineStyle.m_enumPattern, this.m_lineStyle.m_iPatternScale, this.m_lineStyle.m_enumAntiAliasing, this.m_lineStyle.m_color.ToArgb(), (LineJointMitering)this.m_lineStyle.KO, true, false, numArray2, ref dst);
                     }
                     this.GLB = dst;
                 }
             }
             else if (this.m_bLineVisible)
             {
-                this.O.m_rd.MakeLineDrawData(ref this.GLB, floatArray, false, this.m_lineStyle.m_fWidth, this.m_lineStyle.m_enumPattern, this.m_lineStyle.m_iPatternScale, this.m_lineStyle.m_enumAntiAliasing, this.m_lineStyle.m_color.ToArgb(), this.m_lineStyle.KO, true, false, values);
+                this.O.m_rd.MakeLineDrawData(ref this.GLB, floatArray, false, this.m_lineStyle.m_fWidth, this.m_lineStyle.m_enumPattern, this.m_lineStyle.m_iPatternScale, this.m_lineStyle.m_enumAntiAliasing, this.m_lineStyle.m_color.ToArgb(), (LineJointMitering)this.m_lineStyle.KO, true, false, values);
             }
             if (this.m_bPointsVisible)
             {

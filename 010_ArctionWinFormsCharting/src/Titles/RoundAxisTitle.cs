@@ -68,6 +68,11 @@ namespace Arction.WinForms.Charting.Titles
 		{
 		}
 
+		/// <summary>An axis title or units title with the default font of the axis titles (DB.T) or units (DB.U).</summary>
+		internal RoundAxisTitle(IChartNode owner, TitleKind kind) : this(owner, kind == TitleKind.AxisTitle ? global::A.DB.T : global::A.DB.U)
+		{
+		}
+
 		/// <summary>
 		/// Checks whether title is under mouse cursor.
 		/// </summary>
