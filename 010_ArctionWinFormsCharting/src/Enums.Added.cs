@@ -613,11 +613,6 @@ namespace Arction.WinForms.Charting
         MouseMove,
     }
 
-    public enum MouseFocusStatus
-    {
-        Nothing,
-    }
-
     public enum MouseHighlight
     {
         None,

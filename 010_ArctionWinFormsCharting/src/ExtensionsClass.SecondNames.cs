@@ -113,12 +113,12 @@ namespace Arction.WinForms.Charting
             return point;
         }
 
-        internal static Arction.RenderingDefinitions.PointFloat EB(Arction.RenderingDefinitions.PointFloat point)
+        internal static Arction.RenderingDefinitions.PointFloat EB(this Arction.RenderingDefinitions.PointFloat point)
         {
             return point;
         }
 
-        internal static Arction.RenderingDefinitions.PointFloat BB(Arction.RenderingDefinitions.PointFloat point)
+        internal static Arction.RenderingDefinitions.PointFloat BB(this Arction.RenderingDefinitions.PointFloat point)
         {
             return point;
         }

@@ -15,5 +15,11 @@ namespace Arction.WinForms.Charting
         /// <summary>The place factor of an axis' horizontal alignment (as for Alignment).</summary>
         internal static double FC(AlignmentHorizontal alignment) { return alignment.ToFactor(); }
 
+        /// <summary>The size's width and height as a point (a round view's far corner).</summary>
+        internal static Arction.RenderingDefinitions.PointFloat BB(this System.Drawing.SizeF size)
+        {
+            return new Arction.RenderingDefinitions.PointFloat(size);
+        }
+
     }
 }

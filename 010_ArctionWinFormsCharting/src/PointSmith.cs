@@ -52,6 +52,14 @@ namespace Arction.WinForms.Charting
             m_Img = img;
         }
 
+        /// <summary>A Smith point whose values are already divided by the reference value (normalized) or not (the
+        /// Smith axis's grid drawing; written for this build from that caller).</summary>
+        internal PointSmith(double real, double img, bool normalized, IChartNode owner)
+            : this(real, img, owner)
+        {
+            m_bNormalized = normalized;
+        }
+
         /// <summary>
         /// Creates a detached copy of a Smith point (a PointSmith keeps its normalized state).
         /// </summary>

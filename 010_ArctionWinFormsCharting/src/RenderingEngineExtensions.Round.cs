@@ -1,5 +1,6 @@
-// Written for this build from its callers (the polar axis's grid circles, the Smith axis's grid arcs): the arc
-// sector call with the bounds as RectangleF and the draw data kept as object, passed on to 006's IRenderingEngine.
+// Written for this build from its callers (the polar axis's grid circles, the Smith axis's grid arcs, the Smith
+// series' points): the arc sector call with the bounds as RectangleF and the draw data kept as object, and the shape
+// list call without dot forcing or per-point colours, passed on to 006's IRenderingEngine.
 using System.Drawing;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
@@ -15,6 +16,11 @@ namespace Arction.WinForms.Charting
             rd.MakeArcSectorDrawData(center, beginAngle, endAngle, angleIncInner, angleIncOuter, radius, colorInner, colorOuter, thickness, separateLines, linePattern, linePatternScale, ref borderLinePoints, ref area, ref typed);
             drawArea = area;
             drawData = typed;
+        }
+
+        internal static void MakeShapeListDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData)
+        {
+            rd.MakeShapeListDrawData(ref drawData, centerPoints, pointShape, allowDotData, false);
         }
     }
 }

@@ -2214,6 +2214,15 @@ namespace Arction.RenderingDefinitions
 		}
 
 		/// <summary>
+		/// Point at the size's width and height (a view's far corner).
+		/// </summary>
+		public PointFloat(System.Drawing.SizeF size)
+		{
+			X = size.Width;
+			Y = size.Height;
+		}
+
+		/// <summary>
 		/// Point at the given distance from the origin in the given direction (radians, counter-
 		/// clockwise from the X axis with Y up).
 		/// </summary>

@@ -1751,6 +1751,7 @@ namespace Arction.WinForms.Charting.Axes
 		internal enum JL
 		{
 			A = 0,
+			Nothing = A,
 			C = 1,
 			F = 2,
 			I = 3,

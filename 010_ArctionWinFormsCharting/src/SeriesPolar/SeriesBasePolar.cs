@@ -45,8 +45,9 @@ namespace Arction.WinForms.Charting.SeriesPolar
         [NonSerialized]
         internal bool IZ = true;
 
-        /// <summary>Frees the series' draw data; it is made again before the next frame (the polar view's name).</summary>
-        internal void QEC()
+        /// <summary>Frees the series' draw data; it is made again before the next frame (the polar view's name; the polar view passes
+        /// whether the device is being made or the chart disposed, which frees the same).</summary>
+        internal void QEC(bool creatingDeviceOrDisposing = false)
         {
             Arction.RenderingEngine.DrawData.DisposeAndNull(ref FLB);
             Arction.RenderingEngine.DrawData.DisposeAndNull(ref GLB);

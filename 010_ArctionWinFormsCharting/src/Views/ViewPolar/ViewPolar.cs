@@ -425,7 +425,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
 								// An axis claims the click only when it reports a hit and its
 								// hover state was set during this check. MouseCheckStarting resets
 								// that state before each check.
-								if ((ax.LO != 0) && (ax.m_mouseOverState != AxisRoundBase.JL.A))
+								if ((ax.LO != 0) && (ax.m_mouseOverState != AxisMouseOverState.None))
 								{
 									FS.Item = ax;
 									return true;
@@ -483,7 +483,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
         {
             foreach (AxisPolar ax in TV)
             {
-                ax.m_mouseOverState = AxisRoundBase.JL.A;
+                ax.m_mouseOverState = AxisMouseOverState.None;
             }
         }
 
