@@ -46,7 +46,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
         internal bool IZ = true;
 
         /// <summary>Frees the series' draw data; it is made again before the next frame (the polar view's name).</summary>
-        internal void QEC()
+        internal void QEC(bool disposing = false)
         {
             Arction.RenderingEngine.DrawData.DisposeAndNull(ref FLB);
             Arction.RenderingEngine.DrawData.DisposeAndNull(ref GLB);

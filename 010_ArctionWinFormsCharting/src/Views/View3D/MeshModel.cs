@@ -842,6 +842,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             base.Dispose(disposing);
         }
 
+        /// <summary>Frees the model's engine meshes (DisposeGeometry), under the 3D view's name.</summary>
+        internal void QEC()
+        {
+            DisposeGeometry();
+        }
+
         internal void DisposeGeometry()
         {
             if (m_engineMeshModel != null)

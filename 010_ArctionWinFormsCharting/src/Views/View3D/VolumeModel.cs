@@ -575,6 +575,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             }
         }
 
+        /// <summary>Frees the model's volume on the renderer (ReleasePlatformResources), under the 3D view's name.</summary>
+        internal void QEC()
+        {
+            ReleasePlatformResources();
+        }
+
         internal void ReleasePlatformResources()
         {
             if ( m_volumeData != null ) {
