@@ -27,6 +27,12 @@ namespace Arction.WinForms.Charting.Series3D
             get { return AZ; }
         }
 
+        /// <summary>The series' points in world coordinates are added to the list (HSD), under the view's name for the point line series.</summary>
+        internal void JCE(ref System.Collections.Generic.List<Vector3> corners)
+        {
+            HSD(ref corners);
+        }
+
         /// <summary>The bound axes are looked up in the view (CheckAxisValues), under the view's name.</summary>
         internal void ResolveAxes()
         {

@@ -82,6 +82,18 @@ namespace Arction.WinForms.Charting.Views.View3D
             get { return ref m_vWallDirection; }
         }
 
+        /// <summary>The eight corners of the wall's box (its centre and size in world coordinates) are added to the list, for the view's camera fit.</summary>
+        internal void HSD(ref List<Vector3> corners)
+        {
+            float halfX = (float)m_pnBoxSize.X / 2f;
+            float halfY = (float)m_pnBoxSize.Y / 2f;
+            float halfZ = (float)m_pnBoxSize.Z / 2f;
+            for (int i = 0; i < 8; i++)
+            {
+                corners.Add(new Vector3(m_vWallCenter.X + ((i & 1) == 0 ? -halfX : halfX), m_vWallCenter.Y + ((i & 2) == 0 ? -halfY : halfY), m_vWallCenter.Z + ((i & 4) == 0 ? -halfZ : halfZ)));
+            }
+        }
+
         /// <summary>The axes along the wall's two dimensions, under the 3D axes' names.</summary>
         internal Axis3DBase JWD()
         {
