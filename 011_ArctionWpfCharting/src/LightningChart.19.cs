@@ -223,7 +223,7 @@ namespace Arction.Wpf.Charting
                                 _LineIntersectionTest(coordsCurve, intersectA, minX, maxY, maxX, minY))
                             {
 
-                                PointFloat[] coordsCurveInPixels = null;
+                                Arction.RenderingDefinitions.PointFloat[] coordsCurveInPixels = null;
 
                                 // Inside a rebuild drawdataF1 has just been set to null, so this
                                 // conversion always runs here.
@@ -376,7 +376,7 @@ namespace Arction.Wpf.Charting
                     fXmax = float.MinValue;
                     fYmax = float.MinValue;
 
-                    PointFloat[] coordsInPixels = m_viewXY.PointFromViewXYToClient(pointsPixCoords, prmfZoomX, prmfZoomY,
+                    Arction.RenderingDefinitions.PointFloat[] coordsInPixels = m_viewXY.PointFromViewXYToClient(pointsPixCoords, prmfZoomX, prmfZoomY,
                         prmdMinX, prmdMaxX, prmAxisX, prmAxisY);
 
 
@@ -764,7 +764,7 @@ namespace Arction.Wpf.Charting
             }
 
             // MapType None returns without setting wtemd, unlike the missing prerequisites above.
-            if (map.m_mapType == Map.MapType.None)
+            if (map.m_mapType == Map.MapType.Off)
             {
                 return;
             }
@@ -856,7 +856,7 @@ namespace Arction.Wpf.Charting
                 return;
             }
 
-            if (map.m_mapType == Map.MapType.None)
+            if (map.m_mapType == Map.MapType.Off)
             {
                 return;
             }
@@ -884,7 +884,7 @@ namespace Arction.Wpf.Charting
             // Layers below this index are drawn before the line series and the rest after them, so
             // the series appear between map layers.
             int irenderIntensitySeriesBeforeLayerIndex = map.m_iRenderIntensitySeriesBeforeLayerIndex;
-            bool bRenderMap = map.m_mapType != Map.MapType.None && map.m_MapLayers != null;
+            bool bRenderMap = map.m_mapType != Map.MapType.Off && map.m_MapLayers != null;
 
             //Render map
             if (bRenderMap)
@@ -1118,12 +1118,12 @@ namespace Arction.Wpf.Charting
                 {
                     // Blink advances wtefo once per call; Simple uses the map's fixed highlight
                     // colour.
-                    if (prmMap.m_mouseOverHighLight == Highlight.Blink)
+                    if (prmMap.m_mouseOverHighLight == MouseOverHighlight.Blink)
                     {
                         wtefk.m_color = wteey;
                         wtefo++;
                     }
-                    else if (prmMap.m_mouseOverHighLight == Highlight.Simple)
+                    else if (prmMap.m_mouseOverHighLight == MouseOverHighlight.Simple)
                     {
                         wtefk.m_color = prmMap.m_colorSimpleHighlight;
                     }
@@ -1134,7 +1134,7 @@ namespace Arction.Wpf.Charting
 
                 if (prmMap.m_objectUnderMouse is Line)
                 {
-                    if (prmMap.m_mouseOverHighLight == Highlight.Blink)
+                    if (prmMap.m_mouseOverHighLight == MouseOverHighlight.Blink)
                     {
                         wtefo++;
                     }

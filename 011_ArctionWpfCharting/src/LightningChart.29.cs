@@ -377,7 +377,7 @@ namespace Arction.Wpf.Charting
                         bool twoPointsAdded = false;
                         for (int i = 0; i < lineDataList.Count; i++)
                         {
-                            PointFloat[] pointDatas = lineDataList[i];
+                            Arction.RenderingDefinitions.PointFloat[] pointDatas = lineDataList[i];
                             // Even without new points, a two-point segment is still rebuilt while
                             // the axis is in discontinuous points.
                             if (hasPixelScrollingChanged || (isXAxisInDiscontinousPoints && pointDatas.Length == 2))
@@ -476,14 +476,14 @@ namespace Arction.Wpf.Charting
                                         // colour and widen the line by 2, for example 1.5 to 3.5.
                                         // Any other mode draws the intensity colour at the normal
                                         // width.
-                                        if (serieBase.m_mouseHighlight == Highlight.Blink)
+                                        if (serieBase.m_mouseHighlight == MouseOverHighlight.Blink)
                                         {
                                             serieBase.m_mouseHovered = true;
                                             wtefo++;
                                             lineColorB4Highlight = serieBase.m_lineStyle.m_color.CalculateGradient(wteew, 50).ToArgb();
                                             lineWidthAfterHighlight = (float)(serieBase.m_lineStyle.m_dWidth + 2);
                                         }
-                                        else if (serieBase.m_mouseHighlight == Highlight.Simple)
+                                        else if (serieBase.m_mouseHighlight == MouseOverHighlight.Simple)
                                         {
                                             serieBase.m_mouseHovered = true;
                                             lineColorB4Highlight = serieBase.m_lineStyle.m_color.CalculateGradient(ExtensionsClass.ToColorRD(DefaultColors.DefaultHighlightColor), 50).ToArgb();
@@ -503,7 +503,7 @@ namespace Arction.Wpf.Charting
                                         }
                                         else
                                         {
-                                            PointFloat[] pointDatas2 = ArrayHelper.CopyPoints(pointDatas);
+                                            Arction.RenderingDefinitions.PointFloat[] pointDatas2 = ArrayHelper.CopyPoints(pointDatas);
                                             int[] pointLineOutData2 = ArrayHelper.CopyIndices(backupPointlineOutData);
 
                                             m_rd.MakeLineDrawData(pointDatas2, isDashedLine, lineWidthAfterHighlight,
@@ -523,7 +523,7 @@ namespace Arction.Wpf.Charting
                                         }
                                         else
                                         {
-                                            PointFloat[] pointDatas2 = ArrayHelper.CopyPoints(pointDatas);
+                                            Arction.RenderingDefinitions.PointFloat[] pointDatas2 = ArrayHelper.CopyPoints(pointDatas);
                                             int[] pointLineOutData2 = ArrayHelper.CopyIndices(backupPointlineOutData);
 
                                             m_rd.MakeLineDrawData(pointDatas2, isDashedLine, (float)serieBase.m_lineStyle.m_dWidth,
@@ -751,7 +751,7 @@ namespace Arction.Wpf.Charting
                 {
                     int[] pointColors;
                     int highlightColor = 0;
-                    PointFloat[] pointDatas;
+                    Arction.RenderingDefinitions.PointFloat[] pointDatas;
 
                     int bWasMemoryAllocationSuccessful = 0;
                     if (renderingListIndex == 0)
@@ -827,7 +827,7 @@ namespace Arction.Wpf.Charting
                                 var finalTextBorderColor = serieBase.m_pointStyle.m_textBorderColor;
                                 serieBase.m_mouseHovered = true;
                                 ColorRD highlightColorBlinkTmp;
-                                if (serieBase.m_mouseHighlight == Highlight.Blink)
+                                if (serieBase.m_mouseHighlight == MouseOverHighlight.Blink)
                                 {
                                     wtefo++;
                                     highlightColorBlinkTmp = this.wteew;

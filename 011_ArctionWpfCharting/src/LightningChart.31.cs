@@ -239,7 +239,7 @@ namespace Arction.Wpf.Charting
 										}
 
 										// Blink color
-										if (series.m_mouseHighlight == Highlight.Blink)
+										if (series.m_mouseHighlight == MouseOverHighlight.Blink)
 										{
 											// wtefo is incremented once for each blink highlight
 											// built.
@@ -434,9 +434,9 @@ namespace Arction.Wpf.Charting
 							pointsLayerDataCount = 1;
 						}
 
-						PointFloat[] lowPoints = null;
+						Arction.RenderingDefinitions.PointFloat[] lowPoints = null;
 						int[] pointColors;
-						PointFloat[] highPoints = series.xaysu(visibleXMin, visibleXMax, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight,
+						Arction.RenderingDefinitions.PointFloat[] highPoints = series.xaysu(visibleXMin, visibleXMax, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight,
 							intensityIndex, visibleYMin, pointsLayerDataCount, out lowPoints, newYOffset, out pointColors);
 
 						bool bPointsLayoutChanged = (currentPointsBuildIndex != series.cjlhu);
@@ -481,7 +481,7 @@ namespace Arction.Wpf.Charting
 									series.cjkks = true;
 
 									Int32 argb = ExtensionsClass.qiqse(DefaultColors.gwssh);
-									if (series.m_mouseHighlight == Highlight.Blink)
+									if (series.m_mouseHighlight == MouseOverHighlight.Blink)
 									{
 										wtefo++;
 										argb = wteew.ToArgb();

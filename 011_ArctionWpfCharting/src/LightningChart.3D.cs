@@ -21,42 +21,54 @@ namespace Arction.Wpf.Charting
             get { return m_iMouseY; }
         }
 
-        /// <summary>The mouse location under the names the 3D views and models read it with.</summary>
-        internal int FU
+        /// <summary>Draws the 3D view's annotations in the view's viewport (the 3D frame draws them after the series).</summary>
+        private void DrawAnnotations3D()
         {
-            get { return m_iMouseX; }
+            if (m_view3D != null)
+                DrawAnnotations3D(m_view3D.OUB);
         }
 
-        internal int GU
+        /// <summary>Raises a mouse item's event with the item and the event arguments (see RaiseEvent(handler, args)).</summary>
+        internal bool RaiseEvent(Delegate handler, object sender, object eventArgs)
         {
-            get { return m_iMouseY; }
+            return RaiseEvent(handler, new object[] { sender, eventArgs });
         }
 
-        internal int m_nMouseCurrentPosX
+        /// <summary>The lock of the change-notice counter under the mouse items' name.</summary>
+        internal object m_chartThreadLocker
         {
-            get { return m_iMouseX; }
+            get { return m_lockObjInvalidateCounter; }
         }
 
-        internal int m_nMouseCurrentPosY
-        {
-            get { return m_iMouseY; }
-        }
+        /// <summary>The mouse location under the names the 3D views and the polar view read it with.</summary>
+        internal int FU { get { return m_iMouseX; } }
+        internal int GU { get { return m_iMouseY; } }
+        internal int m_nMouseCurrentPosX { get { return m_iMouseX; } }
+        internal int m_nMouseCurrentPosY { get { return m_iMouseY; } }
 
-        internal int m_iCurrentMouseX
-        {
-            get { return m_iMouseX; }
-        }
+        /// <summary>The mouse position in WPF units (before the DPI scale).</summary>
+        internal System.Windows.Point IU { get { return m_mousePosition; } }
 
-        internal int m_iCurrentMouseY
-        {
-            get { return m_iMouseY; }
-        }
+        /// <summary>The item the mouse was over at the previous move (3D views).</summary>
+        internal object m_itemPreviousMouseWasOver;
 
-        /// <summary>The mouse location in the control (unscaled).</summary>
-        internal System.Windows.Point IU
-        {
-            get { return m_ptMouse; }
-        }
+        // The nesting counter of the children's change notices (m_iPauseInvalidateCounter) under the 3D classes'
+        // names: the chart is redrawn when it is back to 0.
+        internal int m_iUpdateCounter { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int m_iRenderingSuspendedCount { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+        internal int nChildPropertyChanged { get { return m_iPauseInvalidateCounter; } set { m_iPauseInvalidateCounter = value; } }
+
+        /// <summary>Largest size (pixels) a 3D legend box may take.</summary>
+        internal float MaxLegendBoxWidth { get { return m_iWidth * 0.9f; } }
+        internal float MaxLegendBoxHeight { get { return m_iHeight * 0.9f; } }
+
+        /// <summary>The text measuring of the 3D axes and annotations.</summary>
+        internal ChartTextMeasurer m_textMeasurer { get { return TextMeasurer; } }
+
+        /// <summary>The colour value range of the 3D fader effect, and whether its texture map has 16-bit RGBA channels.</summary>
+        internal bool m_bRgba16TextureMapUsed;
+        internal float m_fColorRangeStart = 1f;
+        internal float m_fColorRangeEnd = 1f;
 
         /// <summary>The 3D view (3D or 3D pie) being shown, null when the chart shows a 2D view.</summary>
         internal View3DBase ActiveView3D
@@ -137,16 +149,6 @@ namespace Arction.Wpf.Charting
         internal void ZYC(ErrorType errorType, object source, string description, string details, bool showMessage)
         {
             RaiseChartError(errorType, source, description, details, showMessage);
-        }
-
-        /// <summary>
-        /// A message of a chart object (the camera's positioning notes): traced, and thrown when asked to.
-        /// </summary>
-        internal void setCurMessage(MessageSeverity severity, MessageType type, object source, string message, object details, bool throwException, object tag)
-        {
-            System.Diagnostics.Trace.WriteLine(string.Format("{0} {1}: {2}", severity, type, message));
-            if (throwException)
-                throw new InvalidOperationException(message);
         }
 
         /// <summary>The view's enabled lights as the engine takes them (JAD's name for the 3D data cursor).</summary>

@@ -721,7 +721,7 @@ namespace Arction.Wpf.Charting
 				RectangleRD rectBackgroundFill = new RectangleRD(-1, -1, (int)(rectChart.Width + 1), (int)(rectChart.Height + 1));
 				// cjkrp is saved here and written back after the fill.
 				RectangleRD rectMainGraph = new RectangleRD(this.m_viewXY.cjkrp.X, this.m_viewXY.cjkrp.Y, this.m_viewXY.cjkrp.Width, this.m_viewXY.cjkrp.Height);
-				if (wtefe == RenderingSurfaceType.wayrs)
+				if (wtefe == fxpkg.wayrs)
 				{
 					// On this surface type, the GDI transform is cleared while wtegj is filled and
 					// then restored.
@@ -802,17 +802,17 @@ namespace Arction.Wpf.Charting
 				// with the shifted centre. A Solid fill passes the start colour for both ends.
 				if (((rotationAngle % 90) == 0) && (scaledCenterPoint.X == 0.5 && scaledCenterPoint.Y == 0.5))
 				{
-					gbFill = wtenx.qpnib(rect, rotationAngle, fill.m_fillColorStart, fill.m_enumGradientFillType == FillStyleGradient.Solid ? fill.m_fillColorStart : fill.m_fillColorEnd,
+					gbFill = wtenx.qpnib(rect, rotationAngle, fill.m_fillColorStart, fill.m_enumGradientFillType == GradientFill.Solid ? fill.m_fillColorStart : fill.m_fillColorEnd,
 					   gradientRotationAngle);
 				}
 				else
 				{
-					gbFill = wtenx.qpnic(rotateCenterForGradientDrawing, rectCenter, width, height, (float)rotationAngle, fill.m_fillColorStart, fill.m_enumGradientFillType == FillStyleGradient.Solid ? fill.m_fillColorStart : fill.m_fillColorEnd);
+					gbFill = wtenx.qpnic(rotateCenterForGradientDrawing, rectCenter, width, height, (float)rotationAngle, fill.m_fillColorStart, fill.m_enumGradientFillType == GradientFill.Solid ? fill.m_fillColorStart : fill.m_fillColorEnd);
 				}
 			}
 			else
 			{ 
-				gbFill = wtenx.qpnib(rect, 0, fill.m_fillColorStart, fill.m_enumGradientFillType == FillStyleGradient.Solid ? fill.m_fillColorStart : fill.m_fillColorEnd, gradientRotationAngle);
+				gbFill = wtenx.qpnib(rect, 0, fill.m_fillColorStart, fill.m_enumGradientFillType == GradientFill.Solid ? fill.m_fillColorStart : fill.m_fillColorEnd, gradientRotationAngle);
 			}
 
 			wtenx.qpnhr(gbFill, true);

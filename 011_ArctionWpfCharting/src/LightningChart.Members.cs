@@ -23,12 +23,6 @@ namespace Arction.Wpf.Charting
     {
         #region Delegates of 025's chart
 
-        /// <summary>A call on the chart's thread (AS: a thread-safe frame).</summary>
-        internal delegate void ZC();
-
-        /// <summary>A call without arguments (ZS: the size update).</summary>
-        internal delegate void AD();
-
         /// <summary>Called when a frame has been drawn (capture requests hook it through DrawFrame).</summary>
         internal delegate void RenderTimercCallback();
 
@@ -140,16 +134,10 @@ namespace Arction.Wpf.Charting
 
         ChartTextMeasurer m_chartTextMeasurer;
 
-        internal ChartTextMeasurer m_textMeasurer
-        {
-            get { return m_chartTextMeasurer ?? (m_chartTextMeasurer = new ChartTextMeasurer(this)); }
-        }
-
-        internal ChartTextMeasurer TextMeasurer { get { return m_textMeasurer; } }
-        internal ChartTextMeasurer m_renderEngineUtils { get { return m_textMeasurer; } }
-
+        internal ChartTextMeasurer TextMeasurer { get { return m_chartTextMeasurer ?? (m_chartTextMeasurer = new ChartTextMeasurer(this)); } }
+        internal ChartTextMeasurer m_renderEngineUtils { get { return TextMeasurer; } }
         /// <summary>Something to measure and draw text with (an engine or the GDI+ measuring).</summary>
-        internal object RenderContext { get { return (object)m_rd ?? m_textMeasurer; } }
+        internal object RenderContext { get { return (object)m_rd ?? TextMeasurer; } }
 
         #endregion
 
@@ -478,31 +466,6 @@ namespace Arction.Wpf.Charting
         {
         }
 
-        /// <summary>Nested BeginUpdate calls (the views' names).</summary>
-        internal int m_iBeginUpdates
-        {
-            get { return m_iUpdateSuspended; }
-            set { m_iUpdateSuspended = value; }
-        }
-
-        internal int PendingUpdateCount
-        {
-            get { return m_iUpdateSuspended; }
-            set { m_iUpdateSuspended = value; }
-        }
-
-        /// <summary>0 while the chart is not being edited (a series' change notices then redraw it).</summary>
-        internal int m_iEditState
-        {
-            get { return m_iUpdateSuspended; }
-        }
-
-        /// <summary>The last EndUpdate: one frame for everything changed in between.</summary>
-        internal void EndingUpdate()
-        {
-            InvokeRender();
-        }
-
         /// <summary>Rendering is held while updates are suspended.</summary>
         bool isRenderingSuspended()
         {
@@ -523,12 +486,6 @@ namespace Arction.Wpf.Charting
         internal bool TB(bool requireFrame)
         {
             return IsValidAndLive(requireFrame);
-        }
-
-        /// <summary>Events are raised unless the chart is being disposed or a frame holds them back.</summary>
-        internal bool CanRaiseEvents(bool duringFrame)
-        {
-            return !m_bDisposed && !m_bDisposing && (duringFrame || m_iDrawingLockCounter == 0);
         }
 
         /// <summary>Raises a handler with the arguments (queued after the frame when the options ask so); never cancels.</summary>
@@ -599,23 +556,7 @@ namespace Arction.Wpf.Charting
 
         #region Sizes, margins, input state
 
-        internal int ActualWidthInt { get { return (int)ActualWidth; } }
-        internal int ActualHeightInt { get { return (int)ActualHeight; } }
-        internal int RenderWidthInt { get { return m_iWidth; } }
-        internal int MarginLeft { get { return m_viewXY != null ? m_viewXY.m_iMarginLeft : 0; } }
-        internal int MarginRight { get { return m_viewXY != null ? m_viewXY.m_iMarginRight : 0; } }
-        internal double ViewWidth { get { return m_iWidth; } }
-        internal double ViewHeight { get { return m_iHeight; } }
-        internal int ViewPixelWidth { get { return m_iWidth; } }
-        internal int m_pxWidth { get { return m_iWidth; } }
-        internal int m_pxHeight { get { return m_iHeight; } }
-        internal int m_iCurrentMouseX { get { return m_iMouseX; } }
-        internal int m_iCurrentMouseY { get { return m_iMouseY; } }
 
-        internal ModifierKeys GetModifierKeys() { return Keyboard.Modifiers; }
-        internal ModifierKeys GetKeysPressed() { return Keyboard.Modifiers; }
-        internal ModifierKeys GetKeyboardModifiers() { return Keyboard.Modifiers; }
-        internal ModifierKeys BZC() { return Keyboard.Modifiers; }
         internal ModifierKeys DZC() { return Keyboard.Modifiers; }
 
         /// <summary>The mouse position of a wheel event in the chart's pixels.</summary>
@@ -641,11 +582,7 @@ namespace Arction.Wpf.Charting
         /// <summary>The chart may change the mouse cursor over its items.</summary>
         internal bool m_bAllowInternalMouseCursorChange = true;
 
-        /// <summary>New 3D axes get their default titles.</summary>
-        internal bool m_bCreateDefaultTitles = true;
 
-        /// <summary>Blinking highlight steps drawn (the series count them).</summary>
-        internal int m_iHighlightAnimationCount;
 
         internal void ResetMouseWheelState()
         {
@@ -708,6 +645,16 @@ namespace Arction.Wpf.Charting
 
         #endregion
 
+        #region Fills (025's shorter call)
+
+        /// <summary>A rectangle filled with a fill, clipped to the rectangle itself when clip is set (the legend icons).</summary>
+        private void DrawRect(RectangleRD rect, Fill fill, bool clip)
+        {
+            DrawRect(rect, fill, clip, rect);
+        }
+
+        #endregion
+
         #region Theme colour helpers
 
         /// <summary>A colour from its channels (red, green, blue, alpha).</summary>
@@ -741,6 +688,46 @@ namespace Arction.Wpf.Charting
         static int ClampByte(int value)
         {
             return value < 0 ? 0 : value > 255 ? 255 : value;
+        }
+
+        /// <summary>A theme's preset colours for count items: the theme series colours in turn.</summary>
+        internal List<ColorRD> GetPresetColors(ThemeBasics theme, int count)
+        {
+            List<ColorRD> colors = new List<ColorRD>(count);
+            for (int i = 0; i < count; i++)
+            {
+                colors.Add(DefaultColors.ThemeLineSeriesColors[i % DefaultColors.ThemeLineSeriesColors.Length]);
+            }
+            return colors;
+        }
+
+        /// <summary>
+        /// A theme's colours for count cursors or markers: from its first to its second cursor colour in even steps.
+        /// </summary>
+        internal List<ColorRD> GetCursorColors(ThemeBasics theme, int count)
+        {
+            List<ColorRD> colors = new List<ColorRD>(count);
+            for (int i = 0; i < count; i++)
+            {
+                double percent = count > 1 ? 100.0 * i / (count - 1) : 0;
+                colors.Add(ExtensionsClass.CalculateGradient(theme.ExtendedCursorColorFirst, (ColorRD)theme.ExtendedCursorColorSecond, percent));
+            }
+            return colors;
+        }
+
+        /// <summary>
+        /// Colours generated from a theme's hue, saturation and strength for count items: hues spread evenly round the
+        /// colour circle from the master hue; a theme that is not multi-coloured gives every item its one colour.
+        /// </summary>
+        internal List<ColorRD> GetGeneratedColors(ThemeBasics theme, int count, ColorRD singleColor)
+        {
+            List<ColorRD> colors = new List<ColorRD>(count);
+            for (int i = 0; i < count; i++)
+            {
+                double hue = (theme.MasterHueDeg + 360.0 * i / count) % 360.0;
+                colors.Add(theme.MultiColorSeries ? (ColorRD)ChartTools.ColorHSVA(hue, theme.ColorSaturation, theme.ColorStrength, 1) : singleColor);
+            }
+            return colors;
         }
 
         #endregion

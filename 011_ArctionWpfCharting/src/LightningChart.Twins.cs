@@ -90,7 +90,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwww.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat CalcLocationCoordinatesForText_FromMinima(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.Wpf.Charting.Alignment vertAlign, ref global::Arction.Wpf.Charting.Alignment horizAlign)
+        internal global::Arction.Wpf.Charting.PointFloat CalcLocationCoordinatesForText_FromMinima(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.RenderingDefinitions.Alignment vertAlign, ref global::Arction.RenderingDefinitions.Alignment horizAlign)
         {
             return dmwww(title, ref vertAlign, ref horizAlign);
         }
@@ -330,7 +330,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartTickMarkingPoints.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] FID(global::Arction.Wpf.Charting.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
+        internal global::Arction.RenderingDefinitions.PointFloat[] FID(global::Arction.RenderingDefinitions.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
         {
             return ChartTickMarkingPoints(points0, isXAxis, gridProperties);
         }
@@ -360,7 +360,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwww.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat FindSeriesTitlePositionOnSeriesLegend(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.Wpf.Charting.Alignment vertAlign, ref global::Arction.Wpf.Charting.Alignment horizAlign)
+        internal global::Arction.Wpf.Charting.PointFloat FindSeriesTitlePositionOnSeriesLegend(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.RenderingDefinitions.Alignment vertAlign, ref global::Arction.RenderingDefinitions.Alignment horizAlign)
         {
             return dmwww(title, ref vertAlign, ref horizAlign);
         }
@@ -384,7 +384,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartTickMarkingPoints.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] GetArrayOfNumbers(global::Arction.Wpf.Charting.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
+        internal global::Arction.RenderingDefinitions.PointFloat[] GetArrayOfNumbers(global::Arction.RenderingDefinitions.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
         {
             return ChartTickMarkingPoints(points0, isXAxis, gridProperties);
         }
@@ -396,7 +396,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwww.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat GetManualTitlePosition(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.Wpf.Charting.Alignment vertAlign, ref global::Arction.Wpf.Charting.Alignment horizAlign)
+        internal global::Arction.Wpf.Charting.PointFloat GetManualTitlePosition(global::Arction.Wpf.Charting.Titles.BorderedFilledTitle title, ref global::Arction.RenderingDefinitions.Alignment vertAlign, ref global::Arction.RenderingDefinitions.Alignment horizAlign)
         {
             return dmwww(title, ref vertAlign, ref horizAlign);
         }
@@ -414,7 +414,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwku.</summary>
-        internal static global::Arction.RenderingDefinitions.ColorRD GetSeriesColor(object series, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
+        internal global::Arction.RenderingDefinitions.ColorRD GetSeriesColor(object series, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
         {
             return dmwku(series, palette, paletteIndex);
         }
@@ -450,7 +450,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of FitRectangleToLegendBox.</summary>
-        internal static bool IsCCoordinateInVisibleArea(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, ref global::Arction.RenderingDefinitions.RectangleRD rectangle, bool ignoreScrollBars)
+        internal bool IsCCoordinateInVisibleArea(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, ref global::Arction.RenderingDefinitions.RectangleRD rectangle, bool ignoreScrollBars)
         {
             return FitRectangleToLegendBox(legendBox, ref rectangle, ignoreScrollBars);
         }
@@ -507,12 +507,6 @@ namespace Arction.Wpf.Charting
         internal void LineCollection_DoWork_Regions(int prmiMapLayerIndex, global::Arction.Wpf.Charting.Maps.Map map, global::Arction.Wpf.Charting.Axes.AxisY prmAxisY, float prmfZoomX, float prmfZoomY, double prmdMinX, double prmdMaxX, double prmdMinY, double prmdMaxY, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.Maps.Region> listRegions, ref bool bIncreaseSize, global::Arction.Wpf.Charting.Maps.Region region)
         {
             _RenderMapRegions(prmiMapLayerIndex, map, prmAxisY, prmfZoomX, prmfZoomY, prmdMinX, prmdMaxX, prmdMinY, prmdMaxY, listRegions, ref bIncreaseSize, region);
-        }
-
-        /// <summary>The callers' name of dmwob.</summary>
-        internal void LogMessage(global::Arction.RenderingDefinitions.MessageSeverity severity, global::Arction.Wpf.Charting.MessageType type, object source, string details, string stackTrace, bool throwException, global::System.Exception internalError)
-        {
-            dmwob(severity, type, source, details, stackTrace, throwException, internalError);
         }
 
         /// <summary>The callers' name of _LineIntersectionTest.</summary>
@@ -648,7 +642,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwku.</summary>
-        internal static global::Arction.RenderingDefinitions.ColorRD QWC(object series, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
+        internal global::Arction.RenderingDefinitions.ColorRD QWC(object series, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> palette, int paletteIndex)
         {
             return dmwku(series, palette, paletteIndex);
         }
@@ -663,12 +657,6 @@ namespace Arction.Wpf.Charting
         internal void RJD(global::Arction.Wpf.Charting.Axes.AxisX refX, double minX, double maxX, int verticalAxisIndex, double widthBetweenPixelsForMinMaxDraw, int yCustomStackAxisBottom, bool forceDraw)
         {
             RenderHighLowSeriesOfAxisX(refX, minX, maxX, verticalAxisIndex, widthBetweenPixelsForMinMaxDraw, yCustomStackAxisBottom, forceDraw);
-        }
-
-        /// <summary>The callers' name of ZYC.</summary>
-        internal void RaiseOnError(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            ZYC(errorType, source, description, details, showMessage);
         }
 
         /// <summary>The callers' name of DrawRect.</summary>
@@ -747,18 +735,6 @@ namespace Arction.Wpf.Charting
         internal static void SetupRegSeriesEventMarkers(global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series, double minimum, double maximum, int rangeIndex, ref int width, ref float left, ref float right, out global::Arction.Wpf.Charting.Axes.AxisX axisX, ref double convertedMinimum, ref double convertedMaximum, out double scale)
         {
             PrepareSeriesAxisX(series, minimum, maximum, rangeIndex, ref width, ref left, ref right, out axisX, ref convertedMinimum, ref convertedMaximum, out scale);
-        }
-
-        /// <summary>The callers' name of ZYC.</summary>
-        internal void ShowErrorOverlay(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            ZYC(errorType, source, description, details, showMessage);
-        }
-
-        /// <summary>The callers' name of ZYC.</summary>
-        internal void SignalErrorAndRaiseException(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            ZYC(errorType, source, description, details, showMessage);
         }
 
         /// <summary>The callers' name of drawItemDotsInternal.</summary>
@@ -882,7 +858,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of CreateSurfaceScaleFill.</summary>
-        internal static global::Arction.Wpf.Charting.Fill dmwrl(global::Arction.Wpf.Charting.SurfaceFillStyle style, global::Arction.Wpf.Charting.ValueRangePalette palette, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> paletteSteps, global::Arction.RenderingDefinitions.ColorRD toneColor, int stepIndex, bool isHorizontal, bool isZlegendbox)
+        internal global::Arction.Wpf.Charting.Fill dmwrl(global::Arction.Wpf.Charting.SurfaceFillStyle style, global::Arction.Wpf.Charting.ValueRangePalette palette, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> paletteSteps, global::Arction.RenderingDefinitions.ColorRD toneColor, int stepIndex, bool isHorizontal, bool isZlegendbox)
         {
             return CreateSurfaceScaleFill(style, palette, paletteSteps, toneColor, stepIndex, isHorizontal, isZlegendbox);
         }
@@ -942,13 +918,13 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of FitRectangleToLegendBox.</summary>
-        internal static bool dmwzc(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, ref global::Arction.RenderingDefinitions.RectangleRD rectangle, bool ignoreScrollBars)
+        internal bool dmwzc(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, ref global::Arction.RenderingDefinitions.RectangleRD rectangle, bool ignoreScrollBars = false)
         {
             return FitRectangleToLegendBox(legendBox, ref rectangle, ignoreScrollBars);
         }
 
         /// <summary>The callers' name of ChartTickMarkingPoints.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] dmwzh(global::Arction.Wpf.Charting.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
+        internal global::Arction.RenderingDefinitions.PointFloat[] dmwzh(global::Arction.RenderingDefinitions.PointFloat[] points0, bool isXAxis, global::Arction.Wpf.Charting.GridOptions gridProperties)
         {
             return ChartTickMarkingPoints(points0, isXAxis, gridProperties);
         }
@@ -1422,7 +1398,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of GetLegendBoxContentRect.</summary>
-        internal static global::Arction.RenderingDefinitions.RectangleRD dmwzd(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, bool ignoreScrollBars = false)
+        internal global::Arction.RenderingDefinitions.RectangleRD dmwzd(global::Arction.Wpf.Charting.Views.LegendBoxBase legendBox, bool ignoreScrollBars = false)
         {
             return GetLegendBoxContentRect(legendBox, ignoreScrollBars);
         }
@@ -1500,7 +1476,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of dmwlt.</summary>
-        internal void dmwtn(global::Arction.Wpf.Charting.Annotations.AnnotationBase annotation, global::System.Collections.Generic.List<global::Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
+        internal void dmwtn(global::Arction.Wpf.Charting.Annotations.AnnotationBase annotation, ref global::System.Collections.Generic.List<global::Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
         {
             dmwlt(annotation, textItems);
         }
@@ -1551,12 +1527,6 @@ namespace Arction.Wpf.Charting
         internal void dmxdh(global::Arction.Wpf.Charting.OverlayElements.OverlayLabel labeli)
         {
             _DrawOverlayLabel(labeli);
-        }
-
-        /// <summary>The callers' name of ZYC.</summary>
-        internal void OnError(global::Arction.Wpf.Charting.ErrorType errorType, object source, string description, string details, bool showMessage)
-        {
-            ZYC(errorType, source, description, details, showMessage);
         }
 
         /// <summary>The callers' name of dmwkv.</summary>
@@ -1632,13 +1602,13 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartAxisMinorLinePoints2D.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] GetLogPlotMinorValues(global::Arction.Wpf.Charting.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
+        internal global::Arction.RenderingDefinitions.PointFloat[] GetLogPlotMinorValues(global::Arction.RenderingDefinitions.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
         {
             return ChartAxisMinorLinePoints2D(points0, fLocations, isXAxis, iMinCount, fValueYCoord0, fValueYCoord1, axisLength0, axisLength1, bReversed, axisEndMargin, axis);
         }
 
         /// <summary>The callers' name of ChartAxisMinorLinePoints2D.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] EID(global::Arction.Wpf.Charting.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
+        internal global::Arction.RenderingDefinitions.PointFloat[] EID(global::Arction.RenderingDefinitions.PointFloat[] points0, double[] fLocations, bool isXAxis, int iMinCount, float fValueYCoord0, float fValueYCoord1, float axisLength0, float axisLength1, bool bReversed, double axisEndMargin, global::Arction.Wpf.Charting.Axes.AxisBase axis)
         {
             return ChartAxisMinorLinePoints2D(points0, fLocations, isXAxis, iMinCount, fValueYCoord0, fValueYCoord1, axisLength0, axisLength1, bReversed, axisEndMargin, axis);
         }

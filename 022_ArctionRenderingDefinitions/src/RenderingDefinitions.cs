@@ -923,7 +923,13 @@ namespace Arction.RenderingDefinitions
 		TopLeft = Near,
 		BottomLeft = Near,
 		left = Near,
-		right = Far
+		right = Far,
+		// The WPF chart's spellings that mean the same on both axes (it passes them as the horizontal and the
+		// vertical alignment alike).
+		Centre = Center,
+		Centered = Center,
+		MiddleCenter = Center,
+		NearNear = Near
 	};
 
 	/// <summary>
@@ -1068,7 +1074,14 @@ namespace Arction.RenderingDefinitions
 		Jpg = 0x02,
 		Png = 0x03,
 		Tif = 0x04,
-		Wmf = 0x05
+		Wmf = 0x05,
+		// The WPF chart's spellings (its bitmap data saves with the WPF encoders in this order).
+		BSF_Bmp = Bmp,
+		BSF_Gif = Gif,
+		BSF_Jpeg = Jpg,
+		BSF_Png = Png,
+		BSF_Tiff = Tif,
+		BSF_Wmp = Wmf
 	}
 
 	/// <summary>
@@ -1168,7 +1181,10 @@ namespace Arction.RenderingDefinitions
 		/// <summary>
 		///  Blend factor is the inverse of the second source alpha. 
 		/// </summary>
-		InverseSecondarySourceAlpha = 0x13
+		InverseSecondarySourceAlpha = 0x13,
+		SrcAlpha = SourceAlpha,
+		InvSrcAlpha = InverseSourceAlpha,
+		InvSourceAlpha = InverseSourceAlpha
 	}
 
 	/// <summary>
@@ -1302,7 +1318,11 @@ namespace Arction.RenderingDefinitions
 		None = 0x01,
 		Clockwise = 0x02,
 		Counterclockwise = 0x03,
-		CCW = Counterclockwise
+		CCW = Counterclockwise,
+		CounterClockwise = Counterclockwise,
+		CounterClockWise = Counterclockwise,
+		CW = Clockwise,
+		NONE = None
 	}
 
 	public enum CustomTickAndGridRendering
@@ -1544,7 +1564,10 @@ namespace Arction.RenderingDefinitions
 		VertexIndexDataCountWrong = 53,
 		WireFrame = Line3DGeometry,
 		// The spelling of 010's 3D axis ticks.
-		ArbitraryLine = LineListPrimitives
+		ArbitraryLine = LineListPrimitives,
+		// The chart's spellings of a list of line segments (grid and tick lines).
+		GridData = LineList,
+		LinearList = LineList
 	}
 
 	/// <summary>
@@ -1901,6 +1924,11 @@ namespace Arction.RenderingDefinitions
 		public float Y;
 		public float Value;
 		public int Color;
+
+		// The chart's XY view fills the points under these names (screen position and value).
+		public float XPos { get { return X; } set { X = value; } }
+		public float YPos { get { return Y; } set { Y = value; } }
+		public float YInd { get { return Value; } set { Value = value; } }
 	}
 
 	/// <summary>
@@ -1991,7 +2019,10 @@ namespace Arction.RenderingDefinitions
 		// Spellings of 010's series and axes (contour lines, round and flat joints).
 		Intersect = Miter,
 		MiterRound = Round,
-		Flat = None
+		Flat = None,
+		// The WPF chart's spellings.
+		MITER = Miter,
+		Radial = Round
 	}
 
 	/// <summary>
@@ -2146,7 +2177,9 @@ namespace Arction.RenderingDefinitions
 		TailFillColor = GradientColor3,
 		LineTop = GradientColor2,
 		LineBottom = GradientColor3,
-		LineLeft = Border
+		LineLeft = Border,
+		// The WPF chart's scroll bar buttons: one shape in its style's colours, no colours per point.
+		Single = None
 	}
 
 	/// <summary>
@@ -2269,6 +2302,11 @@ namespace Arction.RenderingDefinitions
 		public static PointFloat operator /(PointFloat p, float divisor)
 		{
 			return new PointFloat(p.X / divisor, p.Y / divisor);
+		}
+
+		public static PointFloat operator *(PointFloat p, float factor)
+		{
+			return new PointFloat(p.X * factor, p.Y * factor);
 		}
 
 		public static bool operator ==(PointFloat p1, PointFloat p2)
@@ -2622,7 +2660,26 @@ namespace Arction.RenderingDefinitions
 		USE_ANTI_ALIASING = AntialiasedLineEnable,
 		Cull = CullMode,
 		DepthTestEnable = ZEnable,
-		DepthWriteEnable = ZWriteEnable
+		DepthWriteEnable = ZWriteEnable,
+		// The WPF chart's spellings. STENCILENABLE, TEXTUREFACTOR and COLORVERTEX carry Direct3D 9's values; the
+		// colour operation and arguments are Direct3D 9's texture stage states (no engine handles them as render states).
+		ZENABLE = ZEnable,
+		ZBufferType = ZEnable,
+		DepthBufferType = ZEnable,
+		SHADEMODE = ShadeMode,
+		SPECULARENABLE = SpecularEnable,
+		LIGHTING = Lighting,
+		AMBIENT = Ambient,
+		ALPHABLENDENABLE = AlphaBlendEnable,
+		SrcBlendAlpha = SourceBlendAlpha,
+		DestBlendAlpha = DestinationBlendAlpha,
+		BlendOpAlpha = BlendOperationAlpha,
+		ENABLE_STENCIL = 52,
+		TINTCOLOR = 60,
+		COLORVERTEX = 141,
+		COLOROP = 1,
+		COLORARG1 = 2,
+		COLORARG2 = 3
 	}
 
 	/// <summary>
@@ -2661,7 +2718,16 @@ namespace Arction.RenderingDefinitions
 		BorderColor = 4,
 		MagFilter = 5,
 		MinFilter = 6,
-		MipFilter = 7
+		MipFilter = 7,
+		ADDRESSU = AddressU,
+		ADDRESSV = AddressV,
+		ADDRESSW = AddressW,
+		BORDERCOLOR = BorderColor,
+		MAGFILTER = MagFilter,
+		MINFILTER = MinFilter,
+		MIPFILTER = MipFilter,
+		D3DSAMP_MAGFILTER = MagFilter,
+		D3DSAMP_MINFILTER = MinFilter
 	}
 
 	/// <summary>
@@ -2934,6 +3000,7 @@ namespace Arction.RenderingDefinitions
 		Mirror = 2,
 		Clamp = 3,
 		Border = 4,
+		WRAP = Wrap,
 		// The spelling of 010's intensity drawing.
 		Repeat = Wrap
 	}
@@ -2944,7 +3011,9 @@ namespace Arction.RenderingDefinitions
 	public enum TextureArgument
 	{
 		Diffuse = 0,
-		Texture = 2
+		Texture = 2,
+		DIFFUSE = Diffuse,
+		TEXTURE = Texture
 	}
 
 	/// <summary>
@@ -2955,7 +3024,11 @@ namespace Arction.RenderingDefinitions
 		None = 0,
 		Point = 1,
 		Linear = 2,
-		Anisotropic = 3
+		Anisotropic = 3,
+		NONE = None,
+		LINEAR = Linear,
+		D3DTEXF_NONE = None,
+		D3DTEXF_LINEAR = Linear
 	}
 
 	/// <summary>
@@ -2963,7 +3036,8 @@ namespace Arction.RenderingDefinitions
 	/// </summary>
 	public enum TextureOperation
 	{
-		Modulate = 4
+		Modulate = 4,
+		MODULATE = Modulate
 	}
 
 	/// <summary>
@@ -2973,7 +3047,10 @@ namespace Arction.RenderingDefinitions
 	{
 		View = 2,
 		Projection = 3,
-		World = 256
+		World = 256,
+		VIEW = View,
+		PROJECTION = Projection,
+		WORLD = World
 	}
 
 	/// <summary>
@@ -3002,7 +3079,13 @@ namespace Arction.RenderingDefinitions
 	{
 		DontUseZBuffer = 0,
 		UseZBuffer = 1,
-		No_Write_in_Meshdata = 2
+		No_Write_in_Meshdata = 2,
+		// The WPF chart's spellings (Direct3D 9's depth buffer types: off, on, W buffer).
+		False = DontUseZBuffer,
+		True = UseZBuffer,
+		DepthBufferDisable = DontUseZBuffer,
+		NoZBufferCulling = DontUseZBuffer,
+		DepthBufferUseWBuffer = 2
 	}
 
 	/// <summary>

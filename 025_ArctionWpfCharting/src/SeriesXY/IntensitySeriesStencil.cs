@@ -232,6 +232,12 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
+		// A change of the stencil's areas: a change notice with the kind as its flags.
+		internal void TriggerAppearanceEvent(object sender, object source, AppearanceChangeKind kind, string param)
+		{
+			SDC(sender, source, (uint)kind, param);
+		}
+
 		protected virtual void ItemListChanged(object sender, ListChangedEventArgs e)
 		{
 			this.TriggerAppearanceEvent(this, sender, AppearanceChangeKind.None, "");
@@ -245,6 +251,19 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// </summary>
 		[NonSerialized]
 		internal IntensitySeriesBase m_intensitySeriesBase;
+
+		/// <summary>
+		/// The owner series under the names 012's stencil area reads it by (RDB for the chart, A for the series' axes).
+		/// </summary>
+		internal IntensitySeriesBase RDB
+		{
+			get { return m_intensitySeriesBase; }
+		}
+
+		internal IntensitySeriesBase A
+		{
+			get { return m_intensitySeriesBase; }
+		}
 
 		/// <summary>
 		/// Additive stencil areas.

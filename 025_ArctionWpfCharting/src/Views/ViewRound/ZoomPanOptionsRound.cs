@@ -47,9 +47,9 @@ namespace Arction.Wpf.Charting.Views.ViewRound
   /// Sets owner for this and all subnodes.
   /// </summary>
   [Description("Set subnode owners.")]
-  internal override bool SetOwner(IChartNode A)
+  internal override bool TDC(INodeOwner A)
   {
-   bool B = base.SetOwner(A);
+   bool B = base.TDC(A);
    return B;
   }
   #endregion
@@ -101,6 +101,37 @@ namespace Arction.Wpf.Charting.Views.ViewRound
    set
    {
     m_mouseWheelZooming = value;
+   }
+  }
+  #endregion
+
+  #region WheelZooming, DeviceTertiaryButtonAction
+  // Written from their caller (the half-donut control sets them): the newer names of mouse wheel zooming and of
+  // the middle button's action.
+  [Description("Mouse wheel zooming")]
+  [DefaultValue(true)]
+  public bool WheelZooming
+  {
+   get
+   {
+    return m_mouseWheelZooming;
+   }
+   set
+   {
+    m_mouseWheelZooming = value;
+   }
+  }
+
+  [Description("Action of the tertiary button of the pointing device.")]
+  public UserInteractiveDeviceButtonAction DeviceTertiaryButtonAction
+  {
+   get
+   {
+    return (UserInteractiveDeviceButtonAction)m_mouseButtonActionMiddle;
+   }
+   set
+   {
+    m_mouseButtonActionMiddle = (MouseButtonAction)value;
    }
   }
   #endregion

@@ -23,7 +23,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 	[Serializable]
 	[Description("CandleStick series.")]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class StockSeries : SeriesBaseXY, IRealtimeShiftable
+	public partial class StockSeries : SeriesBaseXY, IRealtimeShiftable
 	{
 		// Written from the callers: drawing state (another drawing pass wanted, highlight animation steps left, area pointer mode).
 		internal bool RequireAnotherPass;
@@ -1989,7 +1989,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 				if (m_style == StockStyle.CandleStick || m_style == StockStyle.OptimizedCandleStick)
 				{
-					if (item.Range.Contains(point))
+					if (item.Range.Contains(point.X, point.Y))
 					{
 						m_iSelectedIndex = item.Index;
 						return true;
