@@ -8,24 +8,6 @@ namespace Arction.WinForms.Charting
 {
     public static partial class ExtensionsClass
     {
-        /// <summary>The X, Y and Z of the vector scaled to unit length (a zero vector stays zero).</summary>
-        internal static Vector3 NormalizedSafe(this Vector4 vector)
-        {
-            Vector3 xyz = new Vector3(vector.X, vector.Y, vector.Z);
-            float length = xyz.Length();
-            return length > 0 ? xyz / length : xyz;
-        }
-
-        /// <summary>The angle between the two vectors in degrees (0 when one has no length).</summary>
-        internal static double AngleBetween(this Vector3 first, Vector3 second)
-        {
-            double lengths = first.Length() * second.Length();
-            if (lengths == 0)
-                return 0;
-            double cos = System.Math.Max(-1.0, System.Math.Min(1.0, Vector3.Dot(first, second) / lengths));
-            return System.Math.Acos(cos) * 180.0 / System.Math.PI;
-        }
-
         /// <summary>The vector's part along the axis.</summary>
         internal static Vector3 ProjectOnAxis(this Vector3 vector, Vector3 axis)
         {
