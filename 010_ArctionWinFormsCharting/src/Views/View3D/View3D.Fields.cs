@@ -264,6 +264,19 @@ namespace Arction.WinForms.Charting.Views.View3D
                 node.YEC(this);
         }
 
+        /// <summary>The chart the view belongs to, under the name the view's event and pick code reads it by.</summary>
+        internal LightningChartUltimate Owner
+        {
+            get { return O; }
+        }
+
+        /// <summary>The chart is drawn again.</summary>
+        internal void RefreshChart()
+        {
+            if (O != null)
+                O.RefreshChart();
+        }
+
         /// <summary>Not 0 while the zoom box is shown (JAB not Invisible), under the view base's name.</summary>
         internal int m_iZoomBoxState
         {
