@@ -1972,6 +1972,11 @@ namespace Arction.WinForms.Charting.Axes
 			return ValueToWorldCoord(value, worldScale);
 		}
 
+		internal double CoordToValueRelative(double worldCoord, double worldScale)
+		{
+			return WorldCoordToValue(worldCoord, worldScale);
+		}
+
 		/// <summary>Value (graph coordinate) to world (physical) coordinate.</summary>
 		internal double ConvertGraphRangeCoordinateToPhysicalCoordinate(double value, double worldScale)
 		{
