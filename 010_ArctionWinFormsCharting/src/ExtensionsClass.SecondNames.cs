@@ -113,7 +113,7 @@ namespace Arction.WinForms.Charting
             return point;
         }
 
-        internal static Arction.RenderingDefinitions.PointFloat EB(Arction.RenderingDefinitions.PointFloat point)
+        internal static Arction.RenderingDefinitions.PointFloat EB(this Arction.RenderingDefinitions.PointFloat point)
         {
             return point;
         }
@@ -121,6 +121,12 @@ namespace Arction.WinForms.Charting
         internal static Arction.RenderingDefinitions.PointFloat BB(Arction.RenderingDefinitions.PointFloat point)
         {
             return point;
+        }
+
+        /// <summary>The size as a point (width as X, height as Y): the Smith view's size as its far corner.</summary>
+        internal static Arction.RenderingDefinitions.PointFloat BB(this System.Drawing.SizeF size)
+        {
+            return new Arction.RenderingDefinitions.PointFloat(size.Width, size.Height);
         }
 
         internal static Arction.RenderingDefinitions.PointFloat ToRenderingPoint(Arction.RenderingDefinitions.PointFloat point)

@@ -19,6 +19,11 @@ namespace Arction.WinForms.Charting
             get { return (LineJointMitering)KO; }
         }
 
+        internal LineJointMitering m_gapColor
+        {
+            get { return (LineJointMitering)KO; }
+        }
+
         internal LineJointMitering SecondaryColorArgb
         {
             get { return (LineJointMitering)KO; }

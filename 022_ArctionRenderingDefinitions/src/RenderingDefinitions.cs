@@ -2038,7 +2038,9 @@ namespace Arction.RenderingDefinitions
 		Speed = 4,
 		// Spellings of 010's main control.
 		NoJoins = None,
-		LowWithoutShading = Normal
+		LowWithoutShading = Normal,
+		// Spelling of 010's 3D annotation (its target crosshair's separate segments).
+		AllowIndividualSegmentOptimization = Normal
 	}
 
 	/// <summary>

@@ -303,7 +303,7 @@ using SharpDX;
 
                 // Distance from the camera target to the current target point; it scales the
                 // remembered drag direction below.
-                float oldTargetDist = Vector3.Distance(tLoc, owner.m_camera.Target);
+                float oldTargetDist = Vector3.Distance(tLoc, owner.m_camera.Target.ToVector3());
 
                 // The mouse ray direction is kept in m_locateFrom so a later wheel step has a
                 // direction to push the target along.
@@ -319,7 +319,7 @@ using SharpDX;
                 // The drag plane passes through the current target, and its normal points from the
                 // camera target to that target. The target therefore slides across this plane and
                 // keeps its distance along that direction.
-                Vector3 viewDir = tLoc - owner.m_camera.Target;
+                Vector3 viewDir = tLoc - owner.m_camera.Target.ToVector3();
                 m_pMove = new Plane(tLoc, viewDir);
 
                 Vector3 locateTo;
@@ -464,7 +464,7 @@ using SharpDX;
 
             // The line data is rebuilt on every call. The previous buffer is disposed first so no
             // draw data is left behind.
-            m_lineDataCrosshair3D = owner.m_drawingArea.m_rd.MakeLineDrawData3D(vertices,
+            m_lineDataCrosshair3D = owner.m_owner.m_rd.MakeLineDrawData3D(vertices,
                 true,
                 this.m_lineStyleTargetCrosshair.m_fWidth,
                 LineOptimization.AllowIndividualSegmentOptimization,
