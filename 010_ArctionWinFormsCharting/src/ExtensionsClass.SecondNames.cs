@@ -171,23 +171,6 @@ namespace Arction.WinForms.Charting
             return new SharpDX.Vector3(vector.X, vector.Y, vector.Z);
         }
 
-        /// <summary>The X, Y and Z of the vector (a matrix column as a direction) scaled to length 1; a zero vector
-        /// stays zero (the camera's up vectors).</summary>
-        internal static SharpDX.Vector3 NormalizedSafe(this SharpDX.Vector4 vector)
-        {
-            return vector.ToVector3().ConvertToNormalized();
-        }
-
-        /// <summary>The angle between the two vectors in degrees (0 to 180; 0 when one is zero).</summary>
-        internal static double AngleBetween(this SharpDX.Vector3 vector, SharpDX.Vector3 other)
-        {
-            double lengths = (double)vector.Length() * other.Length();
-            if (lengths == 0)
-                return 0;
-            double cosine = Math.Max(-1.0, Math.Min(1.0, SharpDX.Vector3.Dot(vector, other) / lengths));
-            return Math.Acos(cosine) * 180.0 / Math.PI;
-        }
-
         /// <summary>Disposes of the disposable items of a list kept as objects (draw data lists).</summary>
         internal static void DisposeAll(this IEnumerable<object> items)
         {
