@@ -207,7 +207,7 @@ namespace Arction.WinForms.Charting.Views
             rcDips.Y = (int)(m_iMarginTop / O.GF);
 
             // When O.SB(false) is false, Height and Width stay 0 and only the offset is returned.
-            if(O.SB(false))
+            if(ExtensionsClass.SB(O, false))
             {
                 // Math.Max keeps the size at zero when the margins together are larger than the
                 // area.
@@ -225,7 +225,7 @@ namespace Arction.WinForms.Charting.Views
             Rectangle rcPixels = new Rectangle();
             rcPixels.X = m_iMarginLeft;
             rcPixels.Y = m_iMarginTop;
-            if (O.SB(false))
+            if (ExtensionsClass.SB(O, false))
             {
                 // Same as GetMarginsRect but without the division, so the values stay in pixels.
                 rcPixels.Height = (int)Math.Max((O.XB - m_iMarginTop - m_iMarginBottom), 0);
