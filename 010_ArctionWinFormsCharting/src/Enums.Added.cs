@@ -328,11 +328,6 @@ namespace Arction.WinForms.Charting
         AboveGraph,
     }
 
-    public enum ImageFileFormat
-    {
-        Bmp,
-    }
-
     public enum ImageSmoothingFilter
     {
         None,
@@ -1013,9 +1008,10 @@ namespace Arction.WinForms.Charting
         Auto,
     }
 
-    public enum SeriesColorStyle
+    /// <summary>The polar series' colour style under the name the polar view compares it by (the series' own line colour).</summary>
+    public static class SeriesColorStyle
     {
-        UseSerieColor,
+        public const PolarColorStyle UseSerieColor = PolarColorStyle.LineStyle;
     }
 
     public enum SeriesEventMarkerHorizontalPosition

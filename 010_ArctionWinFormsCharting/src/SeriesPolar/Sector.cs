@@ -238,6 +238,12 @@ namespace Arction.WinForms.Charting.SeriesPolar
 		{
 			DisposeDrawData();
 		}
+		/// <summary>Frees the sector's draw data (DisposeDrawData), under the polar view's name.</summary>
+		internal void QEC()
+		{
+			DisposeDrawData();
+		}
+
 		internal void DisposeDrawData()
 		{
 			DrawData.DisposeAndNull( ref SLB );
