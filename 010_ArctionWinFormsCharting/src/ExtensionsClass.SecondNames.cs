@@ -211,5 +211,33 @@ namespace Arction.WinForms.Charting
             engine.MakeShapeListDrawData(ref data, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
             drawData = data;
         }
+
+        /// <summary>
+        /// The engine's line drawing with the line style's joint as the style keeps it (KO, A.JB), as the polar series
+        /// and sectors pass it; the joint goes to the engine as its LineJointMitering, as the line style's other names
+        /// for KO give it.
+        /// </summary>
+        internal static Arction.RenderingEngine.DrawData MakeLineDrawData(this Arction.RenderingEngine.IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points,
+            bool separateLines, float width, Arction.RenderingDefinitions.LinePattern linePattern, int patternScale, Arction.RenderingDefinitions.LineAntialias aa, int color,
+            JB joint, bool allowEndJoint, bool forceBeginJoint)
+        {
+            return engine.MakeLineDrawData(points, separateLines, width, linePattern, patternScale, aa, color, (Arction.RenderingDefinitions.LineJointMitering)joint, allowEndJoint, forceBeginJoint);
+        }
+
+        /// <summary>The same with a colour per point, into the given draw data.</summary>
+        internal static void MakeLineDrawData(this Arction.RenderingEngine.IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points,
+            bool separateLines, float width, Arction.RenderingDefinitions.LinePattern linePattern, int patternScale, Arction.RenderingDefinitions.LineAntialias aa, int color,
+            JB joint, bool allowEndJoint, bool forceBeginJoint, int[] colors, ref Arction.RenderingEngine.DrawData drawData)
+        {
+            engine.MakeLineDrawData(points, separateLines, width, linePattern, patternScale, aa, color, (Arction.RenderingDefinitions.LineJointMitering)joint, allowEndJoint, forceBeginJoint, colors, ref drawData);
+        }
+
+        /// <summary>The same into the given draw data with a palette value per point.</summary>
+        internal static void MakeLineDrawData(this Arction.RenderingEngine.IRenderingEngine engine, ref Arction.RenderingEngine.DrawData drawData, Arction.RenderingDefinitions.PointFloat[] points,
+            bool separateLines, float width, Arction.RenderingDefinitions.LinePattern linePattern, int patternScale, Arction.RenderingDefinitions.LineAntialias aa, int color,
+            JB joint, bool allowEndJoint, bool forceBeginJoint, float[] values)
+        {
+            engine.MakeLineDrawData(ref drawData, points, separateLines, width, linePattern, patternScale, aa, color, (Arction.RenderingDefinitions.LineJointMitering)joint, allowEndJoint, forceBeginJoint, values);
+        }
     }
 }
