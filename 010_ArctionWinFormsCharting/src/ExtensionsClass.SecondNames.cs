@@ -171,6 +171,23 @@ namespace Arction.WinForms.Charting
             return new SharpDX.Vector3(vector.X, vector.Y, vector.Z);
         }
 
+        /// <summary>The X, Y and Z of the vector (a matrix column as a direction) scaled to length 1; a zero vector
+        /// stays zero (the camera's up vectors).</summary>
+        internal static SharpDX.Vector3 NormalizedSafe(this SharpDX.Vector4 vector)
+        {
+            return vector.ToVector3().ConvertToNormalized();
+        }
+
+        /// <summary>The angle between the two vectors in degrees (0 to 180; 0 when one is zero).</summary>
+        internal static double AngleBetween(this SharpDX.Vector3 vector, SharpDX.Vector3 other)
+        {
+            double lengths = (double)vector.Length() * other.Length();
+            if (lengths == 0)
+                return 0;
+            double cosine = Math.Max(-1.0, Math.Min(1.0, SharpDX.Vector3.Dot(vector, other) / lengths));
+            return Math.Acos(cosine) * 180.0 / Math.PI;
+        }
+
         /// <summary>Disposes of the disposable items of a list kept as objects (draw data lists).</summary>
         internal static void DisposeAll(this IEnumerable<object> items)
         {
@@ -210,34 +227,6 @@ namespace Arction.WinForms.Charting
             Arction.RenderingEngine.DrawData data = drawData as Arction.RenderingEngine.DrawData;
             engine.MakeShapeListDrawData(ref data, centerPoints, pointShape, allowDotData, forceDotData, colors, colorsSelector);
             drawData = data;
-        }
-
-        /// <summary>
-        /// The engine's line drawing with the line style's joint as the style keeps it (KO, A.JB), as the polar series
-        /// and sectors pass it; the joint goes to the engine as its LineJointMitering, as the line style's other names
-        /// for KO give it.
-        /// </summary>
-        internal static Arction.RenderingEngine.DrawData MakeLineDrawData(this Arction.RenderingEngine.IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points,
-            bool separateLines, float width, Arction.RenderingDefinitions.LinePattern linePattern, int patternScale, Arction.RenderingDefinitions.LineAntialias aa, int color,
-            JB joint, bool allowEndJoint, bool forceBeginJoint)
-        {
-            return engine.MakeLineDrawData(points, separateLines, width, linePattern, patternScale, aa, color, (Arction.RenderingDefinitions.LineJointMitering)joint, allowEndJoint, forceBeginJoint);
-        }
-
-        /// <summary>The same with a colour per point, into the given draw data.</summary>
-        internal static void MakeLineDrawData(this Arction.RenderingEngine.IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points,
-            bool separateLines, float width, Arction.RenderingDefinitions.LinePattern linePattern, int patternScale, Arction.RenderingDefinitions.LineAntialias aa, int color,
-            JB joint, bool allowEndJoint, bool forceBeginJoint, int[] colors, ref Arction.RenderingEngine.DrawData drawData)
-        {
-            engine.MakeLineDrawData(points, separateLines, width, linePattern, patternScale, aa, color, (Arction.RenderingDefinitions.LineJointMitering)joint, allowEndJoint, forceBeginJoint, colors, ref drawData);
-        }
-
-        /// <summary>The same into the given draw data with a palette value per point.</summary>
-        internal static void MakeLineDrawData(this Arction.RenderingEngine.IRenderingEngine engine, ref Arction.RenderingEngine.DrawData drawData, Arction.RenderingDefinitions.PointFloat[] points,
-            bool separateLines, float width, Arction.RenderingDefinitions.LinePattern linePattern, int patternScale, Arction.RenderingDefinitions.LineAntialias aa, int color,
-            JB joint, bool allowEndJoint, bool forceBeginJoint, float[] values)
-        {
-            engine.MakeLineDrawData(ref drawData, points, separateLines, width, linePattern, patternScale, aa, color, (Arction.RenderingDefinitions.LineJointMitering)joint, allowEndJoint, forceBeginJoint, values);
         }
     }
 }

@@ -162,7 +162,6 @@ namespace Arction.WinForms.Charting
         {
             m_CustomGridVals = new List<GridOptionsSmithExtraLine>();
         }
-#if SMITH_GRID_ALGORITHM // the other build's Smith grid lines on NormalizedLine/NormalizedLineStorage, as in 17.2_SmithGridAlgorithmDataBase.cs; nothing calls it (the Smith axis makes its grid in Axes/GridData.cs)
         /// <summary>
         /// Produces one normalized line per custom value, each mapped through the axis and tied to
         /// its own options. With no list the result is empty.
@@ -189,6 +188,5 @@ namespace Arction.WinForms.Charting
             }
             return vtGridLines.Gridlines[orientation.GetIndex()];
         }
-#endif
     }
 }
