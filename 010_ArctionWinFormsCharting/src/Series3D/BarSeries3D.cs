@@ -438,7 +438,7 @@ namespace Arction.WinForms.Charting.Series3D
             if (m_chart == null || m_chart.m_rd == null) return;
 
             //3.0 shading ////
-            Arction.RenderingEngine.ExtensionsClass.DisposeIfNotNull( this.shapeData as IDisposable);
+            ExtensionsClass.DisposeIfNotNull( this.shapeData as IDisposable);
             this.shapeData = null;
 
             foreach (DrawData3D dd in this.m_dxDrawDataArray)
