@@ -123,12 +123,6 @@ namespace Arction.WinForms.Charting
             return point;
         }
 
-        /// <summary>The size as a point (width as X, height as Y): the Smith view's size as its far corner.</summary>
-        internal static Arction.RenderingDefinitions.PointFloat BB(this System.Drawing.SizeF size)
-        {
-            return new Arction.RenderingDefinitions.PointFloat(size.Width, size.Height);
-        }
-
         internal static Arction.RenderingDefinitions.PointFloat ToRenderingPoint(Arction.RenderingDefinitions.PointFloat point)
         {
             return point;
