@@ -2051,6 +2051,10 @@ namespace Arction.RenderingDefinitions
 		AllowIndividualSegmentOptimization = Normal
 	}
 
+		// Spelling of 010's 3D annotation (its target crosshair's separate segments).
+		AllowIndividualSegmentOptimization = Normal
+	}
+
 	/// <summary>
 	/// Line pattern: a 32-bit on/off mask repeated along the line, bit 0 first. Solid is every bit
 	/// set, so ~None is Solid.
