@@ -9,15 +9,6 @@ namespace Arction.WinForms.Charting
 {
     internal static partial class RenderingEngineExtensions
     {
-        internal static void MakeArcSectorDrawData(this IRenderingEngine rd, PointFloat center, double beginAngle, double endAngle, double angleIncInner, double angleIncOuter, double radius, ColorRD colorInner, ColorRD colorOuter, double thickness, bool separateLines, LinePattern linePattern, int linePatternScale, ref PointFloat[] borderLinePoints, ref RectangleF drawArea, ref object drawData)
-        {
-            RectangleRD area = drawArea;
-            DrawData typed = drawData as DrawData;
-            rd.MakeArcSectorDrawData(center, beginAngle, endAngle, angleIncInner, angleIncOuter, radius, colorInner, colorOuter, thickness, separateLines, linePattern, linePatternScale, ref borderLinePoints, ref area, ref typed);
-            drawArea = area;
-            drawData = typed;
-        }
-
         internal static void MakeShapeListDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData)
         {
             rd.MakeShapeListDrawData(ref drawData, centerPoints, pointShape, allowDotData, false);

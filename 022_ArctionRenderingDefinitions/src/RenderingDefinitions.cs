@@ -2047,10 +2047,6 @@ namespace Arction.RenderingDefinitions
 		LowWithoutShading = Normal,
 		// Spelling of 010's 3D view.
 		Disabled = None,
-		// Spelling of 010's 3D annotations (the crosshair's lines are optimized one by one).
-		AllowIndividualSegmentOptimization = Normal
-	}
-
 		// Spelling of 010's 3D annotation (its target crosshair's separate segments).
 		AllowIndividualSegmentOptimization = Normal
 	}
@@ -2908,11 +2904,6 @@ namespace Arction.RenderingDefinitions
 		}
 
 		// The charts' casts of a System.Drawing size (text and rotated label sizes).
-		public static explicit operator SizeFloat(SizeF size)
-		{
-			return new SizeFloat(size.Width, size.Height);
-		}
-
 		public static explicit operator SizeFloat(System.Drawing.SizeF size)
 		{
 			return new SizeFloat(size.Width, size.Height);

@@ -9,11 +9,6 @@ namespace Arction.WinForms.Charting.Views.ViewRound
 {
     public abstract partial class ViewRoundBase
     {
-        internal void HandleCursorState(MouseItemBase currentMouseItem)
-        {
-            HandleCustomState(MouseCursors.Default);
-        }
-
         /// <summary>The whole view, in pixels from its top left corner.</summary>
         internal RectangleF m_rectView
         {
