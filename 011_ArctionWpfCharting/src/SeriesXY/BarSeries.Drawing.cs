@@ -44,6 +44,32 @@ namespace Arction.Wpf.Charting.SeriesXY
             }
         }
 
+        /// <summary>The bars drawn (025's main control): rectangles, values (Xpos) and value indexes (Ypos); the series' own lists.</summary>
+        internal class BarNodeBounds
+        {
+            readonly BarSeries m_series;
+
+            internal BarNodeBounds(BarSeries series)
+            {
+                m_series = series;
+            }
+
+            internal List<RectangleF> Rectangles
+            {
+                get { return m_series.m_listRectF; }
+            }
+
+            internal List<double> Xpos
+            {
+                get { return m_series.m_listValues; }
+            }
+
+            internal List<int> Ypos
+            {
+                get { return m_series.m_listValueIndexes; }
+            }
+        }
+
         /// <summary>The bars drawn (011's drawing): rectangles (wfikf), fills (wfikh), values (wfikg), value indexes (wfiki).</summary>
         internal class BarRenderData
         {
@@ -88,6 +114,14 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal BarRenderData cjlaj
         {
             get { return m_renderData ?? (m_renderData = new BarRenderData(this)); }
+        }
+
+        [System.NonSerialized]
+        BarNodeBounds m_nodeBounds;
+
+        internal BarNodeBounds BarGraphicNodeBounds
+        {
+            get { return m_nodeBounds ?? (m_nodeBounds = new BarNodeBounds(this)); }
         }
 
         /// <summary>Level the bars rise from (011's bar drawing).</summary>
