@@ -13,6 +13,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         // Error bar lines and points the drawing built, shifted with the data when the X axis scrolls.
         internal List<DrawData> m_errorbarLineDrawData = new List<DrawData>();
         internal List<DrawData> m_errorbarPointCombinedDrawData = new List<DrawData>();
+        internal List<DrawData> m_errorbarPointDrawData = new List<DrawData>();
         internal bool m_bContinuousOverScaleBreak;
         internal bool m_bUserInteraction;
         internal double GMB;
