@@ -22,6 +22,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal Arction.Wpf.Charting.DataCursor.DataCursor m_dataCursor;
         internal List<SampleDataBlockSeries> m_listSampleDataBlockSeries = new List<SampleDataBlockSeries>();
         internal List<LiteLineSeries> m_listLiteLineSeries = new List<LiteLineSeries>();
+        // A series kind of the main control's drawing that nothing creates in this version (the list stays empty).
+        internal List<LiteFreeformLineSeries> m_listLiteFreeformLineSeries = new List<LiteFreeformLineSeries>();
 
         // 011's name of the chart that holds the view.
         internal LightningChart cjkkj
