@@ -10,6 +10,28 @@ namespace Arction.Wpf.Charting.Axes
 {
     public partial class AxisXYBase
     {
+        /// <summary>What a mouse drag on the axis is doing (the 025 view's names).</summary>
+        internal enum AxisMouseStates
+        {
+            None,
+            Zoom,
+            Pan,
+            SelectWheelOrRightButtonPan
+        }
+
+        /// <summary>The axis' drag (PE): a nib drag changes one end of the range (zoom), a drag on the line scrolls it (pan).</summary>
+        internal AxisMouseStates AxisMouseState
+        {
+            get
+            {
+                if (PE == OB.C || PE == OB.F)
+                    return AxisMouseStates.Zoom;
+                if (PE == OB.B)
+                    return AxisMouseStates.Pan;
+                return AxisMouseStates.None;
+            }
+        }
+
         /// <summary>Widest label (pixels) as last measured by the drawing.</summary>
         internal int RF;
 
