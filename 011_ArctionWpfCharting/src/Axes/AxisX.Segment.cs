@@ -47,6 +47,12 @@ namespace Arction.Wpf.Charting.Axes
             }
         }
 
+        /// <summary>The view's fit of the X range to the series (internal_AutoFit).</summary>
+        internal void Fit(out bool changed, bool onlyVisible)
+        {
+            internal_AutoFit(out changed, onlyVisible);
+        }
+
         internal AxisLayoutInfo LayoutInfo
         {
             get

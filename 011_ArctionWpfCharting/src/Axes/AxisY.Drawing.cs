@@ -19,6 +19,14 @@ namespace Arction.Wpf.Charting.Axes
             get { return mPalSeries; }
         }
 
+        /// <summary>The view's fit of the Y range to the series (FitInternal, the same arguments).</summary>
+        internal void QQC(bool pixelMargin, double marginPercents, int marginPixels, out bool scaleChanged, bool thorough,
+            bool ignoreLogZeros, bool applyLimits, double limitMinimum, double limitMaximum)
+        {
+            FitInternal(pixelMargin, marginPercents, marginPixels, out scaleChanged, thorough, ignoreLogZeros, applyLimits,
+                limitMinimum, limitMaximum);
+        }
+
         // The intensity grid series' name of the value-to-pixel conversion.
         internal float GetCoordByValueY(double value)
         {
