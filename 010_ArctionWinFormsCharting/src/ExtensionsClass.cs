@@ -940,20 +940,20 @@ namespace Arction.WinForms.Charting{
         internal static bool SafeEndUpdateInvoke(object owner, bool ignored = false) { return owner != null; }
 
         /// <summary>Disposes of the item when it is disposable (null is left alone).</summary>
-        internal static void TB(object item)
+        internal static void TB(this object item)
         {
             IDisposable disposable = item as IDisposable;
             if (disposable != null)
                 disposable.Dispose();
         }
         internal static void DisposeDrawData(object item) { TB(item); }
-        internal static void DisposeIfNotNull(object item) { TB(item); }
+        internal static void DisposeIfNotNull(this object item) { TB(item); }
         internal static void DisposeObject(object item) { TB(item); }
         internal static void SafeDispose(object item) { TB(item); }
         internal static void DisposeSafe(object item) { TB(item); }
 
         /// <summary>Disposes of each disposable item of the list and empties it (a null list is left alone).</summary>
-        internal static void FB<T>(IList<T> list)
+        internal static void FB<T>(this IList<T> list)
         {
             if (list == null)
                 return;
@@ -966,8 +966,10 @@ namespace Arction.WinForms.Charting{
         internal static void ClearAndDisposeAll<T>(IList<T> list) { FB(list); }
         internal static void Clear_Dipose<T>(IList<T> list) { FB(list); }
         internal static void Clear_Dipose(DrawData drawData) { TB(drawData); }
-        internal static int ToIndex(Enum value) { return Convert.ToInt32(value); }
-        internal static void Clear_DIPose<T>(IList<T> list) { FB(list); }
+        /// <summary>Disposes of the list's disposable items and empties it.</summary>
+        internal static void FreeMem<T>(this List<T> list) { FB(list); }
+        internal static int ToIndex(Enum value) { return System.Convert.ToInt32(value); }
+        internal static void Clear_DIPose<T>(this IList<T> list) { FB(list); }
         internal static void FreeContentAndClear<T>(IList<T> list) { FB(list); }
         internal static void DeleteAllFromList<T>(IList<T> list) { FB(list); }
         internal static void ClearIfNotNull<T>(IList<T> list) { FB(list); }
@@ -976,7 +978,7 @@ namespace Arction.WinForms.Charting{
         internal static void JC<T>(IList<T> list) { FB(list); }
 
         /// <summary>Whether the sequence holds the value.</summary>
-        internal static bool AC<T>(IEnumerable<T> items, T value)
+        internal static bool AC<T>(this IEnumerable<T> items, T value)
         {
             if (items == null)
                 return false;
@@ -987,13 +989,14 @@ namespace Arction.WinForms.Charting{
         }
 
         internal static IE SC(PointShapeStyle style) { return style.ToShapeInfo(); }
-        internal static PointShapeData XC(PointShapeStyle style) { return style.ToPointShapeData(); }
+        internal static PointShapeData XC(this PointShapeStyle style) { return style.ToPointShapeData(); }
         internal static PointShapeData ToShapeDefinition(PointShapeStyle style) { return style.ToPointShapeData(); }
         internal static PointShapeData ToShapeData(PointShapeStyle style) { return style.ToPointShapeData(); }
 
         internal static int A(int colorFrom, int colorTo, double positionPercents) { return colorFrom.BlendArgb(colorTo, positionPercents); }
         internal static int CalculateGradientArgb(int colorFrom, int colorTo, double positionPercents) { return colorFrom.BlendArgb(colorTo, positionPercents); }
         internal static Color ArgbToColor(uint argb) { return Color.FromArgb(unchecked((int)argb)); }
+        internal static Color ArgbToColor(int argb) { return Color.FromArgb(argb); }
 
         internal static Alignment GC(YAxisTitleAlignmentHorizontal alignment) { return alignment.ToAlignment(); }
         internal static double FC(Alignment alignment) { return alignment.ToFactor(); }
@@ -1026,7 +1029,7 @@ namespace Arction.WinForms.Charting{
             double dx = to.X - from.X, dy = to.Y - from.Y;
             return Math.Sqrt(dx * dx + dy * dy);
         }
-        internal static Arction.RenderingDefinitions.PointFloat XB(PointIntXY point) { return point.ToPointFloat(); }
+        internal static Arction.RenderingDefinitions.PointFloat XB(this PointIntXY point) { return point.ToPointFloat(); }
 
         // The rendering engine's calls as the chart's drawing code makes them (an image, the chart's own enums,
         // System.Drawing rectangles and colours, draw data held as object): each converts its arguments and calls

@@ -171,7 +171,7 @@ namespace Arction.WinForms.Charting
                                 int offsetForNextItemY;
                                 int offsetForNextRowX;
                                 int offsetForNextRowY;
-                                this.OMC(legendBox, layout.A, layout.C, layout.I, offsetX, offsetY, row, column, layout.K, layout.M, layout.O, layout.KC, hasSurfaces, out width, out height, out sizeIcon, out sizeShapeCheckbox, out offsetForNextItemX, out offsetForNextItemY, out offsetForNextRowX, out offsetForNextRowY, ref layout.KB);
+                                OMC(legendBox, layout.A, layout.C, layout.I, offsetX, offsetY, row, column, layout.K, layout.M, layout.O, layout.KC, hasSurfaces, out width, out height, out sizeIcon, out sizeShapeCheckbox, out offsetForNextItemX, out offsetForNextItemY, out offsetForNextRowX, out offsetForNextRowY, ref layout.KB);
                                 if (seriesList[seriesIndex] is PointLineSeries3D || seriesList[seriesIndex] is BarSeries3D)
                                 {
                                     // Arguments go by position, not by name: sizeIcon and
@@ -242,7 +242,7 @@ namespace Arction.WinForms.Charting
                                 int offsetForNextItemY;
                                 int offsetForNextRowX;
                                 int offsetForNextRowY;
-                                this.PMC(legendBox, layout.A, layout.C, layout.I, offsetX, offsetY, row, column, layout.K, layout.M, layout.O, layout.KC, layout.EC, out width, out height, out sizeIcon, out sizeShapeCheckbox, out offsetForNextItemX, out offsetForNextItemY, out offsetForNextRowX, out offsetForNextRowY, ref layout.KB);
+                                PMC(legendBox, layout.A, layout.C, layout.I, offsetX, offsetY, row, column, layout.K, layout.M, layout.O, layout.KC, layout.EC, out width, out height, out sizeIcon, out sizeShapeCheckbox, out offsetForNextItemX, out offsetForNextItemY, out offsetForNextRowX, out offsetForNextRowY, ref layout.KB);
                                 if (seriesList[seriesIndex] is PointLineSeries3D || seriesList[seriesIndex] is BarSeries3D)
                                 {
                                     this.DrawLegendBox3DSeriesItem(legendBox, seriesList[seriesIndex], items[itemIndex].A, colorLegendText, layout.HB, sizeIcon, sizeShapeCheckbox, legendBox.RQ, offsetForNextItemX, offsetForNextItemY, layout.NB, layout.OB, width, height, legendBox.m_bShowCheckboxes, ref textDrawItemList);
@@ -453,7 +453,7 @@ namespace Arction.WinForms.Charting
                     fill.m_colorGradient = fill.m_color;
                     fill.m_enumGradientFillType = GradientFill.Solid;
                 }
-                else if (palette.m_type == AxisValuesAssignment.Value || steps.Count < 2 || stepIndex == 0)
+                else if (palette.m_type == PaletteType.Uniform || steps.Count < 2 || stepIndex == 0)
                 {
                     fill.m_color = steps[stepIndex].m_color;
                     fill.m_colorGradient = steps[stepIndex].m_color;
@@ -725,7 +725,7 @@ namespace Arction.WinForms.Charting
             // so only the rotation acts on the direction.
             SharpDX.Vector3 direction = new SharpDX.Vector3(directionX, directionY, 1f);
             SharpDX.Matrix inverseView = SharpDX.Matrix.Invert(view);
-            SharpDX.Vector3 origin = SharpDX.Vector3.TransformCoordinate(eye, ref inverseView);
+            SharpDX.Vector3 origin = SharpDX.Vector3.TransformCoordinate(eye, inverseView);
             SharpDX.Vector3 worldDirection = SharpDX.Vector3.TransformNormal(direction, inverseView);
             worldDirection.Normalize();
             return new SharpDX.Ray(origin, worldDirection);

@@ -525,7 +525,7 @@ namespace Arction.WinForms.Charting
 
 					this.PE = false;
 					this.m_rd.DisableStencil();
-					this.m_rd.SetRenderState(RenderState.H, false);
+					this.m_rd.SetRenderState(RenderState.ZEnable, false);
 
 					this.ZJ = true;
 					this.m_rd.StartDrawingFrame(true);
@@ -563,7 +563,7 @@ namespace Arction.WinForms.Charting
 								{
 									this.RB = this.m_view3D;
 									this.ERC();
-									this.m_rd.SetRenderState(RenderState.J, ShadeMode.C);
+									this.m_rd.SetRenderState(RenderState.ShadeMode, ShadeMode.Gouraud);
 
 									if (types[3] < 1)
 									{
@@ -599,7 +599,7 @@ namespace Arction.WinForms.Charting
 							else if (this.m_chartType == ActiveView.ViewXY)
 							{
 								bool has2DSeries = m_viewXY.GetAll2DSeries().Count > 0;
-								bool hasMaps = m_viewXY.m_map.m_mapType != MapTypes.None || m_viewXY.m_map.m_listTileLayers.Count > 0;
+								bool hasMaps = m_viewXY.m_map.m_mapType != Maps.Map.MapType.Off || m_viewXY.m_map.m_listTileLayers.Count > 0;
 
 								// Required as after opening file, the chart might not be resized and chart is drawn before timerscan press, 
 								// but we cannot resize chart inside render call.

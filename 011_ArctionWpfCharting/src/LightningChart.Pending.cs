@@ -207,6 +207,10 @@ namespace Arction.Wpf.Charting
         internal void DrawBackgroundWinformsWPF(int p0, int p1, int p2, int p3, int p4, ref System.Drawing.Rectangle p5, Shadow p6, int p7, System.Drawing.Color p8, Fill p9)
         {
         }
+        internal void DrawBackground(int p0, int p1, int p2, int p3, int p4, ref System.Drawing.Rectangle p5, Shadow p6, int p7, System.Drawing.Color p8, Fill p9)
+        {
+            DrawBackgroundWinformsWPF(p0, p1, p2, p3, p4, ref p5, p6, p7, p8, p9);
+        }
         internal void DrawBarGraph(AxisX p0)
         {
         }
@@ -293,10 +297,6 @@ namespace Arction.Wpf.Charting
             return default(PointFloat[]);
         }
         internal object GetBgColorOfSeries(object p0, object p1)
-        {
-            return default(object);
-        }
-        internal object GetCursorColors(ThemeBasics p0, int p1)
         {
             return default(object);
         }
@@ -453,10 +453,6 @@ namespace Arction.Wpf.Charting
         internal int PZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2, double p3, double p4)
         {
             return default(int);
-        }
-        internal object PrepareAxisSize(AxisX p0)
-        {
-            return default(object);
         }
         internal void PrepareSeriesRendering()
         {
@@ -923,10 +919,6 @@ namespace Arction.Wpf.Charting
         internal void dmwud()
         {
         }
-        internal object dmwum(AxisX p0)
-        {
-            return default(object);
-        }
         internal Arction.RenderingEngine.DrawData dmwuo(BarSeries p0, double p1, double p2, float p3, float p4)
         {
             return default(Arction.RenderingEngine.DrawData);
@@ -1040,10 +1032,6 @@ namespace Arction.Wpf.Charting
         }
         internal void finishMapRendering()
         {
-        }
-        internal object getGridLinePoints(object p0, bool p1, GridOptions p2)
-        {
-            return default(object);
         }
         internal void lvgvl(double p0, Arction.RenderingDefinitions.BatchTextDrawItem p1, int p2, object p3)
         {

@@ -194,6 +194,16 @@ namespace Arction.RenderingDefinitions
 		// additional info
 		public string AllGPUs;
 		public string ActiveObjects;
+		// The chart's own entries (010's GetRenderDeviceInfo): anti-aliasing limit, engine type and names, DPI.
+		public Lazy<uint> MaxAntiAliasLevel;
+		public RendererDeviceType RendererDeviceType;
+		public string EngineName;
+		public string EngineNameShort;
+		public bool DpiAware;
+		public float DpiXFactor;
+		public float DpiYFactor;
+		public int DpiX;
+		public int DpiY;
 		public override string ToString()
 		{
 			// String concatenation treats a null Description, AllGPUs or ActiveObjects as empty,
@@ -909,13 +919,17 @@ namespace Arction.RenderingDefinitions
 		Right = Far,
 		Bottom = Far,
 		Middle = Center,
+		// Spellings of 010's legend drawing (text placed from its top left corner).
+		TopLeft = Near,
+		BottomLeft = Near,
+		left = Near,
+		right = Far,
 		// The WPF chart's spellings that mean the same on both axes (it passes them as the horizontal and the
 		// vertical alignment alike).
 		Centre = Center,
 		Centered = Center,
 		MiddleCenter = Center,
-		NearNear = Near,
-		TopLeft = Near
+		NearNear = Near
 	};
 
 	/// <summary>
@@ -1204,7 +1218,10 @@ namespace Arction.RenderingDefinitions
 		BORDER_INSIDE = Inner,
 		BORDER_OUTSIDE = Outer,
 		// Border on the right and bottom sides (011's Smith data cursor labels); the engines draw no border for it.
-		RightBottom = 3
+		RightBottom = 3,
+		// Spellings of 010's round axes (a plain border, drawn inside).
+		Normal = Inner,
+		RoundedLine = Inner
 	}
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
@@ -1441,7 +1458,9 @@ namespace Arction.RenderingDefinitions
 		InsideBottomRightAndOutsideTopLeft = 32,
 		Angled_Quarter = 33,
 		// 011's Smith data cursor's name of the same direction.
-		LeftTopToRightBottom = TopLeftToBottomRight
+		LeftTopToRightBottom = TopLeftToBottomRight,
+		// The spelling of 010's Smith axis nibs (drawn as the round axes' nibs).
+		Angular = Horizontal
 	}
 
 	/// <summary>
@@ -1544,6 +1563,8 @@ namespace Arction.RenderingDefinitions
 		Triangles2 = TriangleTextured,
 		VertexIndexDataCountWrong = 53,
 		WireFrame = Line3DGeometry,
+		// The spelling of 010's 3D axis ticks.
+		ArbitraryLine = LineListPrimitives,
 		// The chart's spellings of a list of line segments (grid and tick lines).
 		GridData = LineList,
 		LinearList = LineList
@@ -1585,7 +1606,20 @@ namespace Arction.RenderingDefinitions
 		Lines = 0x1000000,
 		Crossplane = 0x2000000,
 		Border = 0x4000000,
-		SurfacesWireframe = 0x8000000
+		SurfacesWireframe = 0x8000000,
+		// Effect names of 010's main control, read as the effect of the same purpose.
+		Phong = BasicEffectPhong,
+		PhongLighting_R4G4 = BasicEffectPhong,
+		Palette = IntensityEffect2D,
+		ValueRangePalette = IntensityEffect2D,
+		IntensityPalette = IntensityEffect2D,
+		Series_PaletteColors = IntensityEffect2D,
+		ExtensionPaletted = IntensityEffect2D,
+		UseDecodeEffectWithinPaletteShader = IntensityEffect2D,
+		FadeOldPoints = PersistentIntensityEffect,
+		EncodeIntensityAndGrayScale = PersistentIntensityEffect,
+		FXAA = BlurEffect,
+		AntiAliasingWithTextureSizeWithoutOriginalAlphaEffect = BlurEffect
 	}
 
 	/// <summary>
@@ -1704,7 +1738,15 @@ namespace Arction.RenderingDefinitions
 		OptimizationMemoryAllocation = 0x27,
 		RenderingError = 0x28,
 		RenderingFallback = 0x29,
-		ScreenCapturing = 0x2A
+		ScreenCapturing = 0x2A,
+		// Spellings of 010's main control.
+		DeviceBlacklisted = RenderingDeviceBlacklisted,
+		InvalidFileFormat = InvalidSaveFileFormat,
+		MemoryAllocationFailed = MemoryAllocationError,
+		RenderInDeviceLost = RenderDeviceIsLost,
+		RequirementsNotMetByHardware = RequirementsNotMet,
+		ShaderLoadError = ShaderLoadingFailed,
+		SharpDXBufferCreationFailed = SharpDXBufferCreationError
 	}
 
 	public struct EngineWarning
@@ -1733,7 +1775,16 @@ namespace Arction.RenderingDefinitions
 		Error = OtherError,
 		PresentOccluded = WindowOccluded,
 		InvalidPointer = 0x08,
-		DriverInternalError = 0x09
+		DriverInternalError = 0x09,
+		// 010's main control names the results A..H in the order above.
+		A = OK,
+		B = DeviceLost,
+		C = NoDevice,
+		D = DeviceNotReset,
+		E = WindowOccluded,
+		F = PresentModeChanged,
+		G = InvalidWindowHandle,
+		H = OtherError
 	}
 
 	public enum FontsRenderingQuality
@@ -1772,7 +1823,10 @@ namespace Arction.RenderingDefinitions
 		Radial = 3,
 		[Description("Radial gradient stretched to the area.")]
 		RadialStretched = 4,
-		Off = Solid
+		Off = Solid,
+		// Spellings of 010's fill drawing.
+		None = Solid,
+		Circular = Radial
 	}
 
 	/// <summary>
@@ -1856,7 +1910,9 @@ namespace Arction.RenderingDefinitions
 		Height3D = 4,
 		Intensity = 5,
 		[Description("No fill (the surface's Bitmap and None fill styles map to it).")]
-		None = 6
+		None = 6,
+		// The spelling of 010's intensity drawing.
+		Off = None
 	}
 
 	/// <summary>
@@ -1917,13 +1973,18 @@ namespace Arction.RenderingDefinitions
 		// Other spellings the charts use.
 		Disabled = None,
 		Off = None,
+		Disable = None,
 		MD_ANTIALIAS_NONE = None,
 		On = Normal,
 		Quality = Normal,
 		Default = Normal,
 		Enabled = Normal,
 		Full = Normal,
-		NoAntialiasing = None
+		NoAntialiasing = None,
+		// Spellings of 010's main control.
+		Aliased = None,
+		No = None,
+		TransparentGradient = Normal
 	}
 
 	/// <summary>
@@ -1949,8 +2010,17 @@ namespace Arction.RenderingDefinitions
 		warp = 7,
 		Full = 8,
 		SoftClip = 9,
-		// The WPF chart's spellings.
+		// Spellings of 010's main control.
+		Default = Miter,
+		Standard = Miter,
 		Sharp = Miter,
+		Straight = None,
+		HalfLineWidth = Bevel,
+		// Spellings of 010's series and axes (contour lines, round and flat joints).
+		Intersect = Miter,
+		MiterRound = Round,
+		Flat = None,
+		// The WPF chart's spellings.
 		MITER = Miter,
 		Radial = Round
 	}
@@ -1971,7 +2041,10 @@ namespace Arction.RenderingDefinitions
 		Hairline = 3,
 		// Other spelling the charts use.
 		MD_LINE_NONE = None,
-		Speed = 4
+		Speed = 4,
+		// Spellings of 010's main control.
+		NoJoins = None,
+		LowWithoutShading = Normal
 	}
 
 	/// <summary>
@@ -2003,7 +2076,10 @@ namespace Arction.RenderingDefinitions
 		Custom1 = Dash,
 		Custom2 = DashDot,
 		Custom3 = Dot,
-		Custom4 = SmallDot
+		Custom4 = SmallDot,
+		// Spellings of 010's main control (its grid and tick lines are solid).
+		Custom = Solid,
+		NoAaNoRestart = Solid
 	}
 
 	/// <summary>
@@ -2226,6 +2302,11 @@ namespace Arction.RenderingDefinitions
 		public static PointFloat operator /(PointFloat p, float divisor)
 		{
 			return new PointFloat(p.X / divisor, p.Y / divisor);
+		}
+
+		public static PointFloat operator *(PointFloat p, float factor)
+		{
+			return new PointFloat(p.X * factor, p.Y * factor);
 		}
 
 		public static bool operator ==(PointFloat p1, PointFloat p2)
@@ -2919,7 +3000,9 @@ namespace Arction.RenderingDefinitions
 		Mirror = 2,
 		Clamp = 3,
 		Border = 4,
-		WRAP = Wrap
+		WRAP = Wrap,
+		// The spelling of 010's intensity drawing.
+		Repeat = Wrap
 	}
 
 	/// <summary>

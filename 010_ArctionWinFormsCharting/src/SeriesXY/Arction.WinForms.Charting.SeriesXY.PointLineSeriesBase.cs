@@ -11,6 +11,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     using System.ComponentModel;
     using Arction.WinForms.Charting.Views.ViewXY;
     using System.Runtime.Serialization;
+    using Direction = Arction.WinForms.Charting.Direction;
 
     [Serializable]
     [DescriptionAttribute("Base class for point line series.")]
@@ -171,7 +172,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// Point count stored in the Points array.
         /// </summary>
         [DescriptionAttribute("Point count stored in the Points array.")]
-        public int PointCount => NZ;
+        public int PointCount { get { return NZ; } internal set { NZ = value; } }
         internal bool m_bPointsVisible;
         internal PointShapeStyle m_pointStyle;
         internal PointsRenderOptimization m_pointsOptimization;

@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Polygon in 3D.")]
-    public class Polygon3D : HighlightingItemBase
+    public partial class Polygon3D : HighlightingItemBase
     {
         /// <summary>
         /// Rotation of the polygon.
@@ -75,9 +75,36 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal Axis3DBase m_zAxisUsed;
 
         [NonSerialized]
-        internal object m_drawDataFill;
+        internal DrawData m_drawDataFill;
         [NonSerialized]
-        internal object m_drawDataLines;
+        internal DrawData m_drawDataLines;
+
+        internal Axis3DBase AssignedXAxis
+        {
+            get { return m_xAxisUsed; }
+        }
+
+        internal Axis3DBase AssignedYAxis
+        {
+            get { return m_yAxisUsed; }
+        }
+
+        internal Axis3DBase AssignedZAxis
+        {
+            get { return m_zAxisUsed; }
+        }
+
+        /// <summary>The axes the polygon uses are looked up in its view (UpdateAxesUsed).</summary>
+        internal void ResolveAxes(View3D view)
+        {
+            UpdateAxesUsed();
+        }
+
+        /// <summary>The draw data is freed and built again before the next frame (InvalidateDrawObjects).</summary>
+        internal void FreeSeriesDrawData()
+        {
+            InvalidateDrawObjects();
+        }
 
         [NonSerialized]
         internal int m_iPointCount;
@@ -870,6 +897,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <param name="ray">The ray from mouse position.</param>
         /// <param name="actionType">Action type.</param>
         /// <returns>True if the mouse state changed.</returns>				
+        /// <summary>A mouse event with the mouse's world ray (with a hit test), under the 3D view's name.</summary>
+        internal override bool HandleMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType mouseEventType, Ray ray, MouseCoordinateSpace space)
+        {
+            return HandleMouseEvent(e, mouseEventType, ray, A.MB.F);
+        }
+
         internal virtual bool HandleMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType mouseEventType, Ray ray, A.MB actionType)
         {
 

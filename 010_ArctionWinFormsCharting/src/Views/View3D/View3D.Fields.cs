@@ -194,5 +194,137 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             return GetAll3DSeries();
         }
+
+        /// <summary>
+        /// The surface's points in world coordinates of the view, through the series' axes: one array per column
+        /// (first index of the data), one vector per row.
+        /// </summary>
+        internal Vector3[][] CreateSurfaceVectors(SurfacePoint[,] points, Series3D.SeriesBase3D series)
+        {
+            int columns = points.GetLength(0);
+            int rows = points.GetLength(1);
+            Vector3[][] vectors = new Vector3[columns][];
+            for (int x = 0; x < columns; x++)
+            {
+                vectors[x] = new Vector3[rows];
+                for (int z = 0; z < rows; z++)
+                {
+                    PointDouble3D world = ConvertSeriesValueTo3DWorldCoord(series, points[x, z].X, points[x, z].Y, points[x, z].Z);
+                    vectors[x][z] = new Vector3((float)world.X, (float)world.Y, (float)world.Z);
+                }
+            }
+            return vectors;
+        }
+
+        /// <summary>After loading, the view's axes, walls, series, models, annotations and legend box are attached to it again.</summary>
+        internal void RestoreAxes()
+        {
+            foreach (ChartNode axis in new ChartNode[] { m_XAxisPrimary3D, m_XAxisSecondary3D, m_YAxisPrimary3D, m_YAxisSecondary3D, m_ZAxisPrimary3D, m_ZAxisSecondary3D })
+                RestoreNode(axis);
+        }
+
+        internal void RestoreWalls()
+        {
+            foreach (ChartNode wall in new ChartNode[] { m_wallLeft, m_wallRight, m_wallBack, m_wallFront, m_wallTop, m_wallBottom })
+                RestoreNode(wall);
+        }
+
+        internal void RestoreSeries()
+        {
+            foreach (Series3D.SeriesBase3D series in GetAll3DSeries())
+                RestoreNode(series);
+        }
+
+        internal void RestoreModels()
+        {
+            foreach (ChartNode model in m_listMeshModels ?? Enumerable<MeshModel>.Empty)
+                RestoreNode(model);
+            foreach (ChartNode model in m_listVolumeModels ?? Enumerable<VolumeModel>.Empty)
+                RestoreNode(model);
+            foreach (ChartNode model in m_listRectangles ?? Enumerable<Rectangle3D>.Empty)
+                RestoreNode(model);
+            foreach (ChartNode model in m_listPolygons ?? Enumerable<Polygon3D>.Empty)
+                RestoreNode(model);
+        }
+
+        internal void RestoreAnnotations()
+        {
+            foreach (ChartNode annotation in m_listAnnotations ?? Enumerable<Annotations.Annotation3D>.Empty)
+                RestoreNode(annotation);
+        }
+
+        internal void RestoreLegendBox()
+        {
+            RestoreNode(m_legendBox3D);
+        }
+
+        private void RestoreNode(ChartNode node)
+        {
+            if (node != null)
+                node.YEC(this);
+        }
+
+        /// <summary>Not 0 while the zoom box is shown (JAB not Invisible), under the view base's name.</summary>
+        internal int m_iZoomBoxState
+        {
+            get { return JAB == ZoomBoxStyle.Invisible ? 0 : 1; }
+        }
+
+        /// <summary>Orders the mouse hits of a pick by their distance from the eye, nearest first.</summary>
+        internal static int GVD(A.SD first, A.SD second)
+        {
+            return first.C.CompareTo(second.C);
+        }
+
+        internal override ZoomPanOptions3DBase GetZoomPanOptions()
+        {
+            return m_zoomPanOptions;
+        }
+
+        /// <summary>Hands a mouse event with the mouse's world ray to the item.</summary>
+        internal bool OnMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType type, MouseItemBase item, MouseEventOverlapCheck3D overlapCheck)
+        {
+            return item != null && item.OnMouseEvent(e, type, m_rayMouseWorldSpace, overlapCheck);
+        }
+
+        /// <summary>A value of the series' axes as a point in world coordinates of the view.</summary>
+        internal Vector3 TransformDataToFittedSpace(double x, double y, double z, Series3D.SeriesBase3D series)
+        {
+            PointDouble3D world = ConvertSeriesValueTo3DWorldCoord(series, x, y, z);
+            return new Vector3((float)world.X, (float)world.Y, (float)world.Z);
+        }
+
+        /// <summary>Before the 3D drawing: the camera's projection follows the view's current size (CID).</summary>
+        internal void CheckDeviceState()
+        {
+            CID();
+        }
+
+        /// <summary>The surface's points in world coordinates, under the waterfall series' name.</summary>
+        internal Vector3[][] YUD(SurfacePoint[,] points, Series3D.SeriesBase3D series)
+        {
+            return CreateSurfaceVectors(points, series);
+        }
+
+        /// <summary>
+        /// The vertices moved towards the camera by the given distance in world units (the walls draw their grid
+        /// lines so, above the wall's face).
+        /// </summary>
+        internal Vector3[] PerturbateVertices(Vector3[] vertices, float shiftTowardsCamera)
+        {
+            if (vertices == null || m_camera == null)
+            {
+                return vertices;
+            }
+            Vector3 eye = m_camera.Position;
+            Vector3[] shifted = new Vector3[vertices.Length];
+            for (int i = 0; i < vertices.Length; i++)
+            {
+                Vector3 towardsEye = eye - vertices[i];
+                float distance = towardsEye.Length();
+                shifted[i] = distance > 0 ? vertices[i] + towardsEye * (shiftTowardsCamera / distance) : vertices[i];
+            }
+            return shifted;
+        }
     }
 }

@@ -26,7 +26,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
 	/// </summary>
 	[Serializable()]
 	[TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
-	public class ViewPolar : ViewPolarBase
+	public partial class ViewPolar : ViewPolarBase
 	{
         /// <summary>
         /// Not serialized cause this is calculated.
@@ -39,6 +39,18 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
         /// </summary>
         [NonSerialized]
         internal List<AxisPolar> TV;
+
+        /// <summary>The axes, under the names the chart's drawing code and the annotations read them by (written for
+        /// this build from their uses).</summary>
+        internal List<AxisPolar> m_rgYAxis
+        {
+            get { return TV; }
+        }
+
+        internal List<AxisPolar> polarAxes
+        {
+            get { return TV; }
+        }
 
 		/// <summary>
 		/// Constructors

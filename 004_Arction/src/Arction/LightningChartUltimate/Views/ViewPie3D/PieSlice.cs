@@ -17,7 +17,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Pie slice.")]
-	public class PieSlice : MouseItemBase
+	public partial class PieSlice : MouseItemBase
 	{
 		#region Construction
 
@@ -146,6 +146,12 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 
 		/// <summary>The slice's mesh must be built again.</summary>
 		internal bool FW
+		{
+			get { return m_updateMesh; }
+			set { m_updateMesh = value; }
+		}
+
+		internal bool InvalidateSurface
 		{
 			get { return m_updateMesh; }
 			set { m_updateMesh = value; }
