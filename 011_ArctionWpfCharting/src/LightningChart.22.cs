@@ -638,7 +638,7 @@ namespace Arction.Wpf.Charting
                                         item = null;
                                     }
 
-                                    TitleContainer titleContainer = null;
+                                    TitleToIntervalUnion titleContainer = null;
                                     // A local copy of the text rectangle is what the container's
                                     // item receives by ref.
                                     RectangleRD currentRectangle = new RectangleRD(title.CurrentTextRectangleCoordinates.X, title.CurrentTextRectangleCoordinates.Y, title.CurrentTextRectangleCoordinates.Width, title.CurrentTextRectangleCoordinates.Height);
@@ -679,7 +679,7 @@ namespace Arction.Wpf.Charting
                                             // refreshed from the title.
                                             if (titleSeries.m_oSolidContainer == null)
                                             {
-                                                titleSeries.m_oSolidContainer = new TitleContainer(
+                                                titleSeries.m_oSolidContainer = new TitleToIntervalUnion(
                                                     new BatchTextDrawItem(serie, titleSeries, titleSeries.m_strTitleText,
                                                         new PointFloat(),
                                                         oSharedFontTitle,
@@ -719,7 +719,7 @@ namespace Arction.Wpf.Charting
                                         {
                                             if (titleSeries.m_oSolidContainer == null)
                                             {
-                                                titleSeries.m_oSolidContainer = new TitleContainer(
+                                                titleSeries.m_oSolidContainer = new TitleToIntervalUnion(
                                                     new BatchTextDrawItem(serie, titleSeries, titleSeries.m_strTitleText,
                                                         new PointFloat(),
                                                         oSharedFontTitle,

@@ -792,7 +792,7 @@ namespace Arction.Wpf.Charting
 			// m_rectDraw has already been updated by this point.
 			if (autoPlacement && !title.LB)
 			{
-				m_viewXY.m_autoLabelLocator.TIE(new global::A.CK(item));
+				m_viewXY.m_autoLabelLocator.TIE(new Arction.Wpf.Charting.Views.ViewXY.TitleToIntervalUnion(item));
 				return;
 			}
 			m_viewXY.m_autoLabelLocator.YJE(title);

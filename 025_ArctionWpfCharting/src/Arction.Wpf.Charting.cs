@@ -656,7 +656,7 @@ namespace Arction.Wpf.Charting
 
 							#endregion	// Determine draw title
 
-							AutomaticTitle automaticTitle = null;
+							TitleToIntervalUnion automaticTitle = null;
 							// Built from m_rectDraw, which for polygon and band titles is still
 							// the rectangle from an earlier pass.
 							RectangleF rectAutoTitle = new RectangleF(title1.m_rectDraw.Location, title1.m_rectDraw.Size);
@@ -693,7 +693,7 @@ namespace Arction.Wpf.Charting
 								{
 									// Create automatic title.
 									if (t0.m_automaticTitle == null)
-										t0.m_automaticTitle = new AutomaticTitle(new BatchTextDrawItem(series1, t0, t0.m_strTitleText, new PointFloat(), font, t0.m_color, Alignment.Center, Alignment.Center, t0.m_dAngle, ref rectAutoTitle));
+										t0.m_automaticTitle = new TitleToIntervalUnion(new BatchTextDrawItem(series1, t0, t0.m_strTitleText, new PointFloat(), font, t0.m_color, Alignment.Center, Alignment.Center, t0.m_dAngle, ref rectAutoTitle));
 									else
 									{
 										t0.m_automaticTitle.m_item.m_color = t0.m_color;
@@ -724,7 +724,7 @@ namespace Arction.Wpf.Charting
 									if (enumAutoPlaceMode == ChartTitleAutoPlacementMode.AutomaticAutoPlacement || enumAutoPlaceMode == ChartTitleAutoPlacementMode.SavedCoordPositionOnRelativeData)
 									{
 										if (t0.m_automaticTitle == null)
-											t0.m_automaticTitle = new AutomaticTitle(new BatchTextDrawItem(series1, t0, t0.m_strTitleText, new PointFloat(), font, t0.m_color, Alignment.Center, Alignment.Center, t0.m_dAngle, ref rectAutoTitle));
+											t0.m_automaticTitle = new TitleToIntervalUnion(new BatchTextDrawItem(series1, t0, t0.m_strTitleText, new PointFloat(), font, t0.m_color, Alignment.Center, Alignment.Center, t0.m_dAngle, ref rectAutoTitle));
 										else
 										{
 											t0.m_automaticTitle.m_item.m_color = t0.m_color;

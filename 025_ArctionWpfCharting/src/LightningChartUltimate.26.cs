@@ -898,7 +898,7 @@ namespace Arction.Wpf.Charting
                                 if (boAutoplacement && !polygonSeries.m_title.LB)
                                 {
                                     // auto locating tries to locate label to optimal place
-                                    m_viewXY.m_autoLabelLocator.TIE(new global::A.CK(polygonTitleDrawItem));
+                                    m_viewXY.m_autoLabelLocator.TIE(new TitleToIntervalUnion(polygonTitleDrawItem));
                                 }
                                 else
                                 {

@@ -487,7 +487,7 @@ namespace Arction.Wpf.Charting
                         }
                         title.XDB = savedRect;
 
-                        CK labelPositionData = null;
+                        TitleToIntervalUnion labelPositionData = null;
                         System.Drawing.RectangleF drawRect = new System.Drawing.RectangleF(title.m_rectDraw.Location, title.m_rectDraw.Size);
                         if (series is PointLineSeriesBase || series is BarSeries || series is StockSeries || series is IntensitySeriesBase || series is LineCollection)
                         {
@@ -507,7 +507,7 @@ namespace Arction.Wpf.Charting
                                 // drawRect is a copy of m_rectDraw, so passing it by ref leaves
                                 // the title's own rectangle untouched.
                                 if (labelTitle.BTB == null)
-                                    labelTitle.BTB = new CK(new BatchTextDrawItem(series, labelTitle, labelTitle.m_strTitleText, default(Arction.RenderingDefinitions.PointFloat), font, labelTitle.m_color, Alignment.Center, Alignment.Center, labelTitle.m_dAngle, ref drawRect));
+                                    labelTitle.BTB = new TitleToIntervalUnion(new BatchTextDrawItem(series, labelTitle, labelTitle.m_strTitleText, default(Arction.RenderingDefinitions.PointFloat), font, labelTitle.m_color, Alignment.Center, Alignment.Center, labelTitle.m_dAngle, ref drawRect));
                                 else
                                 {
                                     labelTitle.BTB.A.m_color = labelTitle.m_color;
@@ -536,7 +536,7 @@ namespace Arction.Wpf.Charting
                                 if (placement == EC.I || placement == EC.H)
                                 {
                                     if (lineLabelTitle.BTB == null)
-                                        lineLabelTitle.BTB = new CK(new BatchTextDrawItem(series, lineLabelTitle, lineLabelTitle.m_strTitleText, default(Arction.RenderingDefinitions.PointFloat), font, lineLabelTitle.m_color, Alignment.Center, Alignment.Center, lineLabelTitle.m_dAngle, ref drawRect));
+                                        lineLabelTitle.BTB = new TitleToIntervalUnion(new BatchTextDrawItem(series, lineLabelTitle, lineLabelTitle.m_strTitleText, default(Arction.RenderingDefinitions.PointFloat), font, lineLabelTitle.m_color, Alignment.Center, Alignment.Center, lineLabelTitle.m_dAngle, ref drawRect));
                                     else
                                     {
                                         lineLabelTitle.BTB.A.m_color = lineLabelTitle.m_color;

@@ -399,7 +399,7 @@ namespace Arction.Wpf.Charting
 									//Check autolabel locator
 									if (titleAutoPlaceEnabled && title.LB == false)
 									{
-										m_viewXY.m_autoLabelLocator.TIE(new AutoLabelItem(titleItem));
+										m_viewXY.m_autoLabelLocator.TIE(new TitleToIntervalUnion(titleItem));
 									}
 									else
 									{

@@ -30,6 +30,23 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal AxisX XAxis;
         internal AxisY YAxis;
 
+        /// <summary>
+        /// Rectangle of the placed title; null while the locator has not placed it.
+        /// </summary>
+        internal RectangleRD? Rectangle;
+
+        // The series title drawing keeps one union per title (SeriesTitle.m_oSolidContainer, m_automaticTitle,
+        // BTB) and names its parts so: the text item, the location and the rectangle.
+        internal BatchTextDrawItem oMovedTextItem { get { return Title; } set { Title = value; } }
+        internal BatchTextDrawItem m_item { get { return Title; } set { Title = value; } }
+        internal BatchTextDrawItem A { get { return Title; } set { Title = value; } }
+        internal PointDouble2D rectLocation { get { return Location; } set { Location = value; } }
+        internal PointDouble2D m_anchor { get { return Location; } set { Location = value; } }
+        internal PointDouble2D H { get { return Location; } set { Location = value; } }
+        internal RectangleRD? rectangle { get { return Rectangle; } set { Rectangle = value; } }
+        internal RectangleRD? m_box { get { return Rectangle; } set { Rectangle = value; } }
+        internal RectangleRD? J { get { return Rectangle; } set { Rectangle = value; } }
+
         internal TitleToIntervalUnion(BatchTextDrawItem title)
         {
             Title = title;

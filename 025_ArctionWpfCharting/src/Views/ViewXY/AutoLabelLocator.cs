@@ -2336,6 +2336,49 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         {
             RemoveTitleFromOptimizer(title);
         }
+
+        /// <summary>A title is placed by the locator (its union is kept on the title between frames).</summary>
+        internal void TIE(TitleToIntervalUnion titleunion)
+        {
+            AddTitleToOptimizer(titleunion);
+        }
+
+        internal void AddTitleV3(TitleToIntervalUnion titleunion)
+        {
+            AddTitleToOptimizer(titleunion);
+        }
+
+        internal void AddAutomaticTitle(TitleToIntervalUnion titleunion)
+        {
+            AddTitleToOptimizer(titleunion);
+        }
+
+        /// <summary>A title drawn where it is: the placed titles avoid it.</summary>
+        internal void UIE(BatchTextDrawItem item)
+        {
+            AddNonMovableTextDrawItem(item);
+        }
+
+        internal void UIE(List<BatchTextDrawItem> items)
+        {
+            AddNonMovableTextDrawItems(items);
+        }
+
+        internal void AddTitle(BatchTextDrawItem item)
+        {
+            AddNonMovableTextDrawItem(item);
+        }
+
+        internal void AddItem(BatchTextDrawItem item)
+        {
+            AddNonMovableTextDrawItem(item);
+        }
+
+        /// <summary>A hidden series' title leaves the locator.</summary>
+        internal void FreeTitleSpace(BorderedFilledTitle title)
+        {
+            RemoveTitleFromOptimizer(title);
+        }
         #endregion
     }
 }
