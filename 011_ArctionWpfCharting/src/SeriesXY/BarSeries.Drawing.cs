@@ -95,6 +95,22 @@ namespace Arction.Wpf.Charting.SeriesXY
             {
                 get { return m_series.m_listValueIndexes; }
             }
+
+            // The bar layout of LightningChart.8 names the lists so.
+            internal List<RectangleRD> Rectangles
+            {
+                get { return wfikf; }
+            }
+
+            internal List<double> BarValues
+            {
+                get { return wfikg; }
+            }
+
+            internal List<int> DataItems
+            {
+                get { return wfiki; }
+            }
         }
 
         [System.NonSerialized]
@@ -114,6 +130,11 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal BarRenderData cjlaj
         {
             get { return m_renderData ?? (m_renderData = new BarRenderData(this)); }
+        }
+
+        internal BarRenderData RenderData
+        {
+            get { return cjlaj; }
         }
 
         [System.NonSerialized]

@@ -22,6 +22,23 @@ namespace Arction.Wpf.Charting.Internal
 
         internal List<BarSeries> Series = new List<BarSeries>();
 
+        /// <summary>
+        /// Index of each bar's value in its series, parallel to Values and Series.
+        /// </summary>
+        internal List<int> DataItems = new List<int>();
+
+        /// <summary>
+        /// Pixel coordinate of the group's centre, and the width of its bars together in pixels.
+        /// </summary>
+        internal int CenterCoord;
+
+        internal int TotalWidth;
+
+        internal double XValue
+        {
+            get { return Location; }
+        }
+
         public BarGroup()
         {
         }

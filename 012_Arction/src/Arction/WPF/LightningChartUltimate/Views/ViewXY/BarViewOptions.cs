@@ -130,6 +130,11 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             set { SetValue(StackSumProperty, value); }
         }
         internal double m_dStackSum = 100.0;
+
+        /// <summary>
+        /// Whether the bars grow from the Y axis minimum instead of each series' base level.
+        /// </summary>
+        internal bool m_bBaseLevelKeepAxisAtMinimum = false;
         /// <summary>
         /// The cached sum compares doubles exactly. Any difference, however small, counts as a
         /// change and triggers a redraw.
