@@ -242,7 +242,7 @@ namespace Arction.Wpf.Charting
                             float fShift = xax.IPC(plseries.CRB, false) - xax.IPC(pAxisXMax, false);
                             // The list is copied before being cleared. Afterwards UOB and WOB each
                             // hold one shifted entry.
-                            object shiftedData1 = m_rd.ShiftDataX(new List<object>(plseries.UOB), fShift);
+                            DrawData shiftedData1 = m_rd.ShiftDataX(new List<DrawData>(plseries.UOB), fShift);
                             plseries.UOB.Clear();
                             plseries.UOB.Add(shiftedData1);
 
@@ -254,7 +254,7 @@ namespace Arction.Wpf.Charting
                         {
                             float fPx = 0;
 
-                            object shiftedData1 = m_rd.ShiftDataX(new List<object>(fpplseries.UOB), fPx);
+                            DrawData shiftedData1 = m_rd.ShiftDataX(new List<DrawData>(fpplseries.UOB), fPx);
                             fpplseries.UOB.Clear();
                             fpplseries.UOB.Add(shiftedData1);
 
@@ -287,7 +287,7 @@ namespace Arction.Wpf.Charting
                     {
                         if (plseries != null)
                         {
-                            object shiftedData1 = m_rd.ShiftDataX(new List<object>(plseries.UOB), fPx);
+                            DrawData shiftedData1 = m_rd.ShiftDataX(new List<DrawData>(plseries.UOB), fPx);
                             plseries.UOB.Clear();
                             plseries.UOB.Add(shiftedData1);
 
@@ -297,7 +297,7 @@ namespace Arction.Wpf.Charting
                         }
                         else if (fpplseries != null)
                         {
-                            object shiftedData1 = m_rd.ShiftDataX(new List<object>(fpplseries.UOB), fPx);
+                            DrawData shiftedData1 = m_rd.ShiftDataX(new List<DrawData>(fpplseries.UOB), fPx);
                             fpplseries.UOB.Clear();
                             fpplseries.UOB.Add(shiftedData1);
 

@@ -334,7 +334,7 @@ namespace Arction.Wpf.Charting
 				FreeformPointLineSeries m_pls_fpls_ = (object)series as FreeformPointLineSeries;
 				Boolean m_pointsTypeCorrect_ = false;
 				ErrorBarSettings m_settings_ = null;
-				List<Object> m_similarObjects_ = null;
+				List<Arction.RenderingEngine.DrawData> m_similarObjects_ = null;
 				List<Object> m_otherObjects_ = null;
 				if(m_pls_pls_ != null)
 				{

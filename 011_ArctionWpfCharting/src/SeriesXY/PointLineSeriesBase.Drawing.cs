@@ -14,6 +14,12 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<DrawData> m_errorbarLineDrawData = new List<DrawData>();
         internal List<DrawData> m_errorbarPointCombinedDrawData = new List<DrawData>();
         internal List<DrawData> m_errorbarPointDrawData = new List<DrawData>();
+
+        /// <summary>The error bar lines under 025's name.</summary>
+        internal List<DrawData> UOB
+        {
+            get { return m_errorbarLineDrawData; }
+        }
         internal bool m_bContinuousOverScaleBreak;
         internal bool m_bUserInteraction;
         internal double GMB;
