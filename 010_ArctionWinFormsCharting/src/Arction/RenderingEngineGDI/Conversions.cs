@@ -20,10 +20,28 @@ namespace Arction.RenderingEngineGDI
             return points;
         }
 
+#if WPF_CHART
+        internal static BorderType ToChart(BorderType borderType)
+        {
+            return borderType;
+        }
+
+        internal static System.Windows.Media.Color ToChartColor(int argb)
+        {
+            Color color = Color.FromArgb(argb);
+            return System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B);
+        }
+
+        internal static Color ToColor(System.Windows.Media.Color color)
+        {
+            return Color.FromArgb(color.A, color.R, color.G, color.B);
+        }
+#else
         internal static Arction.WinForms.Charting.BorderType ToChart(BorderType borderType)
         {
             return (Arction.WinForms.Charting.BorderType)borderType;
         }
+#endif
 
         internal static PointF ToPointF(this PointFloat point)
         {

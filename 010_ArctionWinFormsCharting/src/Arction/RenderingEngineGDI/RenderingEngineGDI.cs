@@ -18,9 +18,15 @@ namespace Arction.RenderingEngineGDI {
     using Matrix = SharpDX.Matrix;
     using Vector3 = SharpDX.Vector3;
 
+#if WPF_CHART
+    using LightningChart = Arction.Wpf.Charting.LightningChart;
+    using LineStyle = Arction.Wpf.Charting.LineStyle;
+    using PointShapeStyle = Arction.Wpf.Charting.PointShapeStyle;
+#else
     using LightningChart = Arction.WinForms.Charting.LightningChartUltimate;
     using LineStyle = Arction.WinForms.Charting.LineStyle;
     using PointShapeStyle = Arction.WinForms.Charting.PointShapeStyle;
+#endif
     using Color = System.Drawing.Color;
     using PointF = System.Drawing.PointF;
     using Rectangle = System.Drawing.Rectangle;
@@ -255,10 +261,17 @@ namespace Arction.RenderingEngineGDI {
 
         private LineStyle EstablishLSStyle(LineAntialias aa, int color, LinePattern linePattern, int patternScale, float width)
         {
+#if WPF_CHART
+            return new LineStyle((Arction.Wpf.Charting.IChartNode)null)
+            {
+                AntiAliasing = aa,
+                Color = Conversions.ToChartColor(color),
+#else
             return new LineStyle((Arction.WinForms.Charting.IChartNode)null)
             {
                 AntiAliasing = aa,
                 Color = Conversions.ToColor(color),
+#endif
                 Pattern = linePattern,
                 PatternScale = patternScale,
                 Width = width
@@ -588,7 +601,11 @@ namespace Arction.RenderingEngineGDI {
             double angle, BorderType borderStyle, float borderW,
             ColorRD colorBorderStart, ColorRD colorBorderStop)
         {
+#if WPF_CHART
+            Arction.Wpf.Charting.BitmapFill newBitmapFill = new Arction.Wpf.Charting.BitmapFill();
+#else
             Arction.WinForms.Charting.BitmapFill newBitmapFill = new Arction.WinForms.Charting.BitmapFill();
+#endif
 
             m_Device.DrawRotatedRectangle(Conversions.ToChart(anchor), new Arction.RenderingDefinitions.PointFloat(location.X, location.Y), new Arction.RenderingDefinitions.SizeFloat(size.Width, size.Height), newBitmapFill, angle, 0f);
             return new RectangleF(location.X, location.Y, size.Width, size.Height);
@@ -1978,6 +1995,15 @@ namespace Arction.RenderingEngineGDI {
             bool allowDotData, bool forceDotData,  int[] colors = null,
             PointColoringTarget colorsSelector = default(PointColoringTarget))
         {
+#if WPF_CHART
+            PointShapeStyle shapeStyle =
+                new PointShapeStyle(null,pointShape.shape, Conversions.ToChartColor(pointShape.color1)
+                    , Conversions.ToChartColor(pointShape.color2), Conversions.ToChartColor(pointShape.color3), Conversions.ToChartColor(pointShape.colorBorder),
+                    pointShape.width, pointShape.height, pointShape.borderWidth, pointShape.angle,
+                    pointShape.bodyThickness, pointShape.gradientFillPoint, pointShape.gradientDirection, null);
+            shapeStyle.Antialiasing = pointShape.antialiasing;
+            shapeStyle.BitmapImageTintColor = Conversions.ToChartColor(pointShape.colorBitmapTint);
+#else
             PointShapeStyle shapeStyle =
                 new PointShapeStyle(null,pointShape.shape, Conversions.ToColor(pointShape.color1)
                     , Conversions.ToColor(pointShape.color2), Conversions.ToColor(pointShape.color3), Conversions.ToColor(pointShape.colorBorder),
@@ -1985,6 +2011,7 @@ namespace Arction.RenderingEngineGDI {
                     pointShape.bodyThickness, pointShape.gradientFillPoint, (Arction.WinForms.Charting.Direction)pointShape.gradientDirection, null);
             shapeStyle.Antialiasing = pointShape.antialiasing;
             shapeStyle.BitmapImageTintColor = Conversions.ToColor(pointShape.colorBitmapTint);
+#endif
 
             DrawData.DisposeAndNull(ref ref_dd);
             // Bitmap shapes keep only the centre points, the size and a texture looked up by ID

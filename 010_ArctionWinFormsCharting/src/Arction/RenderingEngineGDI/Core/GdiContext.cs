@@ -1,4 +1,8 @@
+#if WPF_CHART
+using Control = System.Windows.FrameworkElement;
+#else
 using System.Windows.Forms;
+#endif
 
 namespace Arction.RenderingEngineGDI.Core
 {

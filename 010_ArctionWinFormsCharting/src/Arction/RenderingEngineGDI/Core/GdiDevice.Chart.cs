@@ -3,9 +3,16 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Arction.RenderingDefinitions;
+#if WPF_CHART
+using ArrowStyle = Arction.RenderingDefinitions.ArrowStyle;
+using BitmapFill = Arction.Wpf.Charting.BitmapFill;
+using BorderType = Arction.RenderingDefinitions.BorderType;
+using LineStyle = Arction.Wpf.Charting.LineStyle;
+#else
 using Arction.WinForms.Charting;
 using ArrowStyle = Arction.RenderingDefinitions.ArrowStyle;
 using BorderType = Arction.WinForms.Charting.BorderType;
+#endif
 using Color = System.Drawing.Color;
 using PointF = System.Drawing.PointF;
 using RectangleF = System.Drawing.RectangleF;
@@ -23,7 +30,11 @@ namespace Arction.RenderingEngineGDI.Core
         /// </summary>
         internal GdiDrawData MakeLineDrawData(PointFloat[] points, bool separateLines, LineStyle style, bool miterJoints)
         {
+#if WPF_CHART
+            return MakeLineDrawData(points, separateLines, Conversions.ToColor(style.Color), style.Width, DashStyleOf(style.Pattern), !miterJoints);
+#else
             return MakeLineDrawData(points, separateLines, style.Color, style.Width, DashStyleOf(style.Pattern), !miterJoints);
+#endif
         }
 
         private static DashStyle DashStyleOf(LinePattern pattern)
@@ -51,8 +62,13 @@ namespace Arction.RenderingEngineGDI.Core
             if (coords == null || coords.Length < 2)
                 return;
             float size = 3f * style.Width + 4f;
+#if WPF_CHART
+            AddTip(beginTipData, beginTip, coords[1], coords[0], size, Conversions.ToColor(style.Color));
+            AddTip(endTipData, endTip, coords[coords.Length - 2], coords[coords.Length - 1], size, Conversions.ToColor(style.Color));
+#else
             AddTip(beginTipData, beginTip, coords[1], coords[0], size, style.Color);
             AddTip(endTipData, endTip, coords[coords.Length - 2], coords[coords.Length - 1], size, style.Color);
+#endif
         }
 
         private void AddTip(List<GdiDrawData> list, ArrowStyle tip, PointFloat from, PointFloat at, float size, Color color)

@@ -5,7 +5,11 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Text;
 using System.IO;
+#if WPF_CHART
+using Control = System.Windows.FrameworkElement;
+#else
 using System.Windows.Forms;
+#endif
 using Arction.RenderingDefinitions;
 using Color = System.Drawing.Color;
 using PointF = System.Drawing.PointF;
@@ -64,8 +68,13 @@ namespace Arction.RenderingEngineGDI.Core
         /// </summary>
         internal void ReCreateBitmap()
         {
+#if WPF_CHART
+            int width = Math.Max(1, m_chart != null ? (int)m_chart.ActualWidth : 1);
+            int height = Math.Max(1, m_chart != null ? (int)m_chart.ActualHeight : 1);
+#else
             int width = Math.Max(1, m_chart != null ? m_chart.ClientSize.Width : 1);
             int height = Math.Max(1, m_chart != null ? m_chart.ClientSize.Height : 1);
+#endif
             if (m_graphics != null)
                 m_graphics.Dispose();
             if (m_bitmap != null)
@@ -96,6 +105,7 @@ namespace Arction.RenderingEngineGDI.Core
         {
             if (Overlay != null)
                 Overlay.DrawOn(m_graphics);
+#if !WPF_CHART
             if (m_context._Destination == RenderDestination.LC && m_chart != null && m_chart.IsHandleCreated)
             {
                 using (Graphics target = m_chart.CreateGraphics())
@@ -103,6 +113,7 @@ namespace Arction.RenderingEngineGDI.Core
                     target.DrawImageUnscaled(m_bitmap, 0, 0);
                 }
             }
+#endif
             if (!string.IsNullOrEmpty(m_context._FileName))
                 m_bitmap.Save(m_context._FileName, ImageFormatOf(m_context._FileName));
         }
