@@ -350,7 +350,7 @@ namespace Arction.Wpf.Charting
                         //We do not want to create new object in every frame.
                         if (m_reGDI == null)
                         {
-                            m_reGDI = new Arction.RenderingEngineGDI.RenderingEngineGDI(this, enginePrefer, m_strGDISavePath);
+                            m_reGDI = new Arction.RenderingEngineGDI.RenderingEngineGDI(this, Arction.RenderingEngineGDI.RenderDestination.LC, m_strGDISavePath);
                             EngineInitSettings eis = GetEngineInitSettings();
                             m_reGDI.Initialize(this, eis);
                             // Inside this branch the view is always a ViewRoundBase, so clip
@@ -360,17 +360,17 @@ namespace Arction.Wpf.Charting
                         else
                         {
                             m_reGDI.fileName = m_strGDISavePath;
-                            m_reGDI.m_devType = enginePrefer;
+                            m_reGDI.destination = Arction.RenderingEngineGDI.RenderDestination.LC;
                         }
-                        m_reGDI.m_clearColor = m_iColorRenderDeviceClear;
-                        m_reGDI.m_renderOffset = new PointFloat((float)m_pointSubPixelOffset.X, (float)m_pointSubPixelOffset.Y);
+                        m_reGDI.ClearingColor = m_iColorRenderDeviceClear;
+                        m_reGDI.PrintOffset = new Arction.RenderingDefinitions.PointFloat((float)m_pointSubPixelOffset.X, (float)m_pointSubPixelOffset.Y);
 
                         // The GDI frame is started only for a triggered export. A round view in
                         // plain GDI mode still sets up the engine here and then continues through
                         // the normal device pipeline.
                         if (m_bTriggerGDIRender)
                         {
-                            m_reGDI.StartDrawingFrame();
+                            m_reGDI.I();
                         }
 
                         // An engine that cannot be used aborts the frame with an exception instead

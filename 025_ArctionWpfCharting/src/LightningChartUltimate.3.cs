@@ -257,7 +257,7 @@ namespace Arction.Wpf.Charting
 
                     if (m_reGDI == null)
                     {
-                        m_reGDI = new Arction.RenderingEngineGDI.RenderingEngineGDI(this, destination, m_renderExportFileFullName);
+                        m_reGDI = new Arction.RenderingEngineGDI.RenderingEngineGDI(this, GdiDestinationOf(destination), m_renderExportFileFullName);
                         EngineInitSettings t = _CreateEngineInitSettings();
                         m_reGDI.Initialize(this, t);
                         // Created once; within this branch m_rdGdi is always a ViewRoundBase, so
@@ -268,14 +268,14 @@ namespace Arction.Wpf.Charting
                     else
                     {
                         m_reGDI.fileName = m_renderExportFileFullName;
-                        m_reGDI.destination = destination;
+                        m_reGDI.destination = GdiDestinationOf(destination);
 
                     }
                     m_reGDI.ClearingColor = m_iColorRenderDeviceClear;
                     m_reGDI.PrintOffset = new PointFloat((float)m_rectLayout.X, (float)m_rectLayout.Y);
                     // Only a triggered software render resets the GDI frame.
                     if (m_bTriggerGDIRender)
-                        m_reGDI.ResetFrame();
+                        m_reGDI.I();
                     // An unusable engine throws before software rendering is marked active.
                     if (!m_reGDI.Usable)
                         throw new ChartException(this, MessageType.RenderDeviceCreateFailed, DM.GetString(14217), true);

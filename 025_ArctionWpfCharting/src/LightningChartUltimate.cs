@@ -979,13 +979,13 @@ namespace Arction.Wpf.Charting
 			{
 				// The GDI destination is reset to A before swapping back. It runs OVC first when
 				// the destination was C.
-				if (this.m_reGDI.destination != A.NC.A)
+				if (this.m_reGDI.destination != Arction.RenderingEngineGDI.RenderDestination.LC)
 				{
-					if (this.m_reGDI.destination == A.NC.C)
+					if (this.m_reGDI.destination == Arction.RenderingEngineGDI.RenderDestination.Printer)
 					{
 						this.OVC();
 					}
-					this.m_reGDI.destination = A.NC.A;
+					this.m_reGDI.destination = Arction.RenderingEngineGDI.RenderDestination.LC;
 				}
 				UWC(true);
 				this.PYC();
