@@ -31,6 +31,14 @@ namespace Arction.Wpf.Charting.Titles
 
         internal PointDouble2D KB { get { return cjklp; } set { cjklp = value; } }
         internal PointDouble2D m_rectForCustomDrawPosition { get { return cjklp; } set { cjklp = value; } }
+        internal PointDouble2D m_customPosition { get { return cjklp; } set { cjklp = value; } }
+        internal PointDouble2D m_alternativeAutoPlacementPoint { get { return cjklp; } set { cjklp = value; } }
+        internal PointDouble2D m_expLoadCoordRelativeToAutoPlace { get { return cjklp; } set { cjklp = value; } }
+        internal PointDouble2D LocationCoord { get { return cjklp; } set { cjklp = value; } }
+
+        /// <summary>Set when the title is placed by its value position (cjklp) in place of its alignment.</summary>
+        internal bool cjklq;
+        internal bool LB { get { return cjklq; } set { cjklq = value; } }
 
         /// <summary>In the left (BB) or right (CB) margin, at the fraction m_rectDistanceFromRectLeft of it; EB: Y as a fraction of the graph height.</summary>
         internal bool BB { get { return cjklj; } set { cjklj = value; } }
@@ -41,6 +49,16 @@ namespace Arction.Wpf.Charting.Titles
         /// <summary>The axes the title is placed against.</summary>
         internal AxisX MB { get { return cjklr; } set { cjklr = value; } }
         internal AxisY NB { get { return cjkls; } set { cjkls = value; } }
+
+        /// <summary>The title's font as the engine takes it (null until made for a frame).</summary>
+        internal SharedFont m_sharedFont { get { return TitleFont; } set { TitleFont = value; } }
+        internal SharedFont m_fontDX { get { return TitleFont; } set { TitleFont = value; } }
+
+        /// <summary>The measured title height (negative: not measured yet).</summary>
+        internal float m_iHeight { get { return cjkzr; } set { cjkzr = value; } }
+
+        /// <summary>The title's mouse state.</summary>
+        internal ObjectMouseState m_interactionState { get { return m_mouseState; } set { m_mouseState = value; } }
 
         /// <summary>The title's colour as the engine takes it.</summary>
         internal ColorRD m_titleColor { get { return m_color; } }
