@@ -684,7 +684,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
                 }
                 // While zoom or pan follows a pressed button, a repaint is needed whenever the XY
                 // view turned dirty, even if no item handled the move.
-                if (m_owner.m_chartType == ChartType.Graph)
+                if (m_owner.m_chartType == ActiveView.ViewXY)
                 {
                     if (m_owner.m_viewXY.ZoomPanState == View2D.ViewStates.ZoomPanningOnMouseDown)
                     {
@@ -717,7 +717,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
                         }
                         m_mouseDownItem = null;
 
-                        if (m_owner.m_chartType == ChartType.Graph)
+                        if (m_owner.m_chartType == ActiveView.ViewXY)
                         {
                             bRePaint |= (m_owner.m_viewXY.ZoomPanState == View2D.ViewStates.ZoomPanningOnMouseMove && m_owner.m_viewXY.Dirty);
                         }
@@ -745,7 +745,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
 
                 // Any zoom or pan ends on button release. If the pan was only pending, a repaint
                 // happens only if the view actually changed.
-                if (m_owner.m_chartType == ChartType.Graph)
+                if (m_owner.m_chartType == ActiveView.ViewXY)
                 {
                     //Force mouse view movement to stop after mouse up
                     ViewXY.ViewXY view = m_owner.m_viewXY;
@@ -1972,6 +1972,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
         #endregion
 
         #region - LegendBox handling -
+#if LEGEND_ORGANIZER // the other build's legend entry measuring, on its entry record LegendEntryLayout; nothing calls it in this build (its legend layouts measure entries in A.LegendBoxLayoutXY and the views)
 
         /// <summary>
         /// The entry is widened to fit: 4 of padding, an optional checkbox with its margins plus 4,
@@ -2018,6 +2019,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
 
             bEntryAutoAdjustedAndReqMoreHeight = true;
         }
+#endif
         #endregion
 
         #region Private methods
