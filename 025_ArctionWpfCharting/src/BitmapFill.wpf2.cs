@@ -26,5 +26,43 @@ namespace Arction.Wpf.Charting
         internal int bitmapWidth { get { return m_iImageWidth; } set { m_iImageWidth = value; } }
         internal int bitmapHeight { get { return m_iImageHeight; } set { m_iImageHeight = value; } }
         internal ColorRD fCoeff { get { return m_imageTintColor; } set { m_imageTintColor = value; } }
+        internal ColorRD m_colorTint { get { return m_imageTintColor; } set { m_imageTintColor = value; } }
+        internal ColorRD m_colLight { get { return m_imageTintColor; } set { m_imageTintColor = value; } }
+        internal int cjkkb { get { return m_iImageWidth; } set { m_iImageWidth = value; } }
+        internal int cjkka { get { return m_iImageHeight; } set { m_iImageHeight = value; } }
+        internal int m_fFillScaleX { get { return m_iImageWidth; } set { m_iImageWidth = value; } }
+        internal int m_fFillScaleY { get { return m_iImageHeight; } set { m_iImageHeight = value; } }
+        internal int m_iRepeatX { get { return m_iImageWidth; } set { m_iImageWidth = value; } }
+        internal int m_iRepeatY { get { return m_iImageHeight; } set { m_iImageHeight = value; } }
+
+        /// <summary>The image as the engine makes a texture of it (null without an image).</summary>
+        internal IBitmapData cjkke
+        {
+            get
+            {
+                if (m_image == null)
+                    return null;
+                using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+                {
+                    m_image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                    stream.Position = 0;
+                    return new WpfBitmapData(stream);
+                }
+            }
+        }
+
+        /// <summary>A copy of a bitmap fill (Clone; qkoyn copies the image too).</summary>
+        internal static BitmapFill DRC(BitmapFill source, bool bCopyBitmapObject) { return Clone(source, bCopyBitmapObject); }
+        internal static BitmapFill qkoyn(BitmapFill source) { return Clone(source, false); }
+
+        /// <summary>Lets go of the handle kept for the image.</summary>
+        internal void ReleaseCachedImage()
+        {
+            if (CachedHandle != null)
+            {
+                CachedHandle.Dispose();
+                CachedHandle = null;
+            }
+        }
     }
 }
