@@ -189,7 +189,7 @@ namespace Arction.Wpf.Charting
                 }
                 // The margin border is assigned without a null check, so m_tbMarginBorder must
                 // exist whenever the XY view does.
-                ChartTools.ChangeColorRD(ref viewXY.m_tbMarginBorder.m_colorLine, borderColor, ref viewXY.m_tbMarginBorder.m_ColorUI);
+                ChartTools.ChangeColorRD(ref viewXY.m_tbMarginBorder.m_Color, borderColor, ref viewXY.m_tbMarginBorder.m_ColorUI);
 
                 //Zoom rect
                 if (viewXY.m_zoomPanOptions != null)
