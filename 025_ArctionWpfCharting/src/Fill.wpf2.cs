@@ -1,4 +1,5 @@
-// Written from its callers (011's graph clearing): the fill's first colour under the name that code reads it by.
+// Written from its callers (011's graph clearing, map region drawing): the fill's first colour under the names that
+// code reads it by, and the map region fill's polygon and vertex drawings (null until built).
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
@@ -6,5 +7,9 @@ namespace Arction.Wpf.Charting
     public partial class Fill
     {
         internal ColorRD m_fillColor { get { return m_color; } set { m_color = value; } }
+        internal ColorRD m_drawColor { get { return m_color; } set { m_color = value; } }
+
+        internal Arction.RenderingEngine.DrawData m_fillPolygonDrawing;
+        internal Arction.RenderingEngine.DrawData m_fillVerticeDrawing;
     }
 }
