@@ -13,7 +13,7 @@ namespace Arction.Wpf.Charting
 	[Serializable]
 	[System.ComponentModel.TypeConverterAttribute(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
 	[System.ComponentModel.Description("Grid options.")]
-    public class GridOptions : ChartNode, IGridOptions
+    public partial class GridOptions : ChartNode, IGridOptions
     {
         #region members
 
