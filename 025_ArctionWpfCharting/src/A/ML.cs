@@ -1,4 +1,4 @@
-// Written from its callers (the 3D camera): reports an unexpected state to the debug log.
+// Written from its callers (the 3D camera, the polar grid drawing): reports an unexpected state to the debug log.
 namespace A
 {
     internal static class ML
@@ -6,6 +6,13 @@ namespace A
         internal static void I(string message)
         {
             Arction.DebugAssert.Log(message);
+        }
+
+        /// <summary>Reports the message to the debug log when the condition does not hold.</summary>
+        internal static void A(bool condition, string message)
+        {
+            if (!condition)
+                Arction.DebugAssert.Log(message);
         }
     }
 }
