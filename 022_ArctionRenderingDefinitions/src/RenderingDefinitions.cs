@@ -1924,6 +1924,11 @@ namespace Arction.RenderingDefinitions
 		public float Y;
 		public float Value;
 		public int Color;
+
+		// The chart's XY view fills the points under these names (screen position and value).
+		public float XPos { get { return X; } set { X = value; } }
+		public float YPos { get { return Y; } set { Y = value; } }
+		public float YInd { get { return Value; } set { Value = value; } }
 	}
 
 	/// <summary>
@@ -1968,6 +1973,7 @@ namespace Arction.RenderingDefinitions
 		// Other spellings the charts use.
 		Disabled = None,
 		Off = None,
+		Disable = None,
 		MD_ANTIALIAS_NONE = None,
 		On = Normal,
 		Quality = Normal,
@@ -2296,6 +2302,11 @@ namespace Arction.RenderingDefinitions
 		public static PointFloat operator /(PointFloat p, float divisor)
 		{
 			return new PointFloat(p.X / divisor, p.Y / divisor);
+		}
+
+		public static PointFloat operator *(PointFloat p, float factor)
+		{
+			return new PointFloat(p.X * factor, p.Y * factor);
 		}
 
 		public static bool operator ==(PointFloat p1, PointFloat p2)

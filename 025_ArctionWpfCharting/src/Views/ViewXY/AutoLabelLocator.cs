@@ -81,12 +81,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         [OnDeserialized()]
         protected void OnDeserialized(StreamingContext context)
         {
-            SetAllReferences(this);
+            TDC(this);
         }
         [Description("Set subnode owners.")]
-        internal override bool SetAllReferences(IChartNodeOwner owner)
+        internal override bool TDC(INodeOwner owner)
         {
-            bool bResult = base.SetAllReferences(owner);
+            bool bResult = base.TDC(owner);
 
             // After deserialization the non-serialized collections are null, so they are rebuilt
             // here.
@@ -447,7 +447,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             // Each title's candidates are reordered on its own task through
             // ParallelSettings.LoopOptions. Each task locks only its own union. Other titles'
             // Intervals are read without their locks.
-            Parallel.For(0, (int)m_iCountListItems, ParallelSettings.LoopOptions, RecalculateMaxDistanceWorker);
+            Parallel.For(0, (int)m_iCountListItems, ParallelSettings.Options, RecalculateMaxDistanceWorker);
         }
         /// <summary>
         /// Tries the title's candidate locations in order and keeps the first one that overlaps no other title.
@@ -2266,6 +2266,76 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             ExtensionsClass.ClearResourcesAndDisposeList<BatchTextDrawItem>(list);
         }
         #endregion
+        #endregion
+
+        #region The view's names
+        // The XY view (011 and 025 partials) calls the locator under these names; each is one of the steps above.
+
+        /// <summary>Label positions are to be worked out again (at the next drawing).</summary>
+        internal void PIE()
+        {
+            Reset();
+        }
+
+        internal void UpdateLabels()
+        {
+            Reset();
+        }
+
+        internal void obqjg()
+        {
+            Reset();
+        }
+
+        internal void SetHintsDirty()
+        {
+            Reset();
+        }
+
+        internal void ResetState()
+        {
+            Reset();
+        }
+
+        internal void RestoreDefaultsLazy()
+        {
+            Reset();
+        }
+
+        /// <summary>The titles are dropped and placed again from their defaults (draw data freed, series count changed).</summary>
+        internal void QIE()
+        {
+            ClearListAndAllocateNew();
+        }
+
+        internal void TitleProperties_Restore()
+        {
+            ClearListAndAllocateNew();
+        }
+
+        /// <summary>A series title is placed by the locator again.</summary>
+        internal void ConstructTitles(SeriesTitle title)
+        {
+            UpdateTitleToOptimizer(title);
+        }
+
+        /// <summary>A title leaves the locator (hidden series, or before it is placed again).</summary>
+        internal void YJE(BorderedFilledTitle title)
+        {
+            RemoveTitleFromOptimizer(title);
+        }
+
+        /// <summary>A line series' points are kept for the title placement (titles avoid them).</summary>
+        internal void VIE(PointLineSeriesBase series)
+        {
+            AddGDIpointData(series);
+        }
+
+        /// <summary>A series title the user places is no longer moved by the locator.</summary>
+        internal void DisableSeriesTitle(SeriesTitle title)
+        {
+            RemoveTitleFromOptimizer(title);
+        }
         #endregion
     }
 }
