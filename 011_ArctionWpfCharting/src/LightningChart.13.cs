@@ -18,6 +18,9 @@ using SharpDX;
 using Arction.Wpf.Charting.Series3D;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
+// The 3D elements the mouse can be over are the mouse items; their highlight is the mouse-over highlight.
+using VisualElement3D = Arction.Wpf.Charting.MouseItemBase;
+using VisualPartMouseHighlight = Arction.Wpf.Charting.MouseOverHighlight;
 
 namespace Arction.Wpf.Charting
 {

@@ -11,6 +11,15 @@ namespace Arction.Wpf.Charting.DataCursor
 
     public partial class DataCursor3D
     {
+        /// <summary>
+        /// Before the cursor is drawn outside the container: the effect it loads is given the frame's light counts
+        /// (no colour look-up width, directional and spot lights), as the frame loads its surface effect.
+        /// </summary>
+        internal void PrepareLists(int nGridColorLookUpPixelWidth, int nDirectionalLights, int nSpotLights)
+        {
+            SetEffectParameters(nGridColorLookUpPixelWidth, nDirectionalLights, nSpotLights);
+        }
+
         #region What the cursor shows
 
         /// <summary>The tracking point (a small shape at the nearest data point) is drawn.</summary>

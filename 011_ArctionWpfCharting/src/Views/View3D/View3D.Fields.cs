@@ -861,6 +861,33 @@ namespace Arction.Wpf.Charting.Views.View3D
             get { return RUB; }
         }
 
+        /// <summary>The item the mouse is over, as the chart's 3D title and volume drawing reach it (RUB).</summary>
+        internal MouseObject m_mouseTracker
+        {
+            get { return RUB; }
+        }
+
+        internal MouseObject m_viewByMouse
+        {
+            get { return RUB; }
+        }
+
+        /// <summary>
+        /// The frame's first step with the display scaling and text measuring (kept by the chart for after the frame):
+        /// the legend box measured (GetLegendBoxLayout, with the view's GDI+ text measuring).
+        /// </summary>
+        internal LegendBox3DLayout PrepareIntensityInterpolation(float scale, LightningChart.mvkdn measureText)
+        {
+            if (m_legendGraphics == null)
+                m_legendGraphics = new LightningChart.ChartGraphics();
+            return GetLegendBoxLayout(scale, m_legendGraphics);
+        }
+
+        [NonSerialized] private LightningChart.ChartGraphics m_legendGraphics;
+
+        /// <summary>The 3D data cursor the frame draws outside the container (none until one is set).</summary>
+        [NonSerialized] internal Arction.Wpf.Charting.DataCursor.DataCursor3D m_dataCursor;
+
         /// <summary>The rectangle (pixels) the 3D scene is drawn in, in the engine's and in GDI+ form.</summary>
         internal RectangleRD m_axesRect3DScreenRelative
         {

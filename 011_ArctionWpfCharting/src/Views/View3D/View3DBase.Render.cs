@@ -106,5 +106,12 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal void vwhvf(bool releaseData)
         {
         }
+
+        /// <summary>
+        /// The view taken by the chart (025's view setters call it before TDC): a 3D view has nothing to do here.
+        /// </summary>
+        internal void BHC()
+        {
+        }
     }
 }

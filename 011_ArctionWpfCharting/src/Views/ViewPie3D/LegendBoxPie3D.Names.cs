@@ -28,6 +28,12 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             XQB(mouseOver, slice);
         }
 
+        /// <summary>The text style of a highlighted slice title (its fill is the highlighted title colour).</summary>
+        internal Arction.Wpf.Charting.Titles.TitleTextStyle m_mouseHighlightTextStyle
+        {
+            get { return new Arction.Wpf.Charting.Titles.TitleTextStyle(Arction.RenderingDefinitions.ColorRD.FromArgb(m_colorHighlightSeriesTitle.ToArgb())); }
+        }
+
         /// <summary>The legend box is laid out again on the next draw.</summary>
         internal void InvalidateReferences()
         {

@@ -131,5 +131,44 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             }
             FreeAll();
         }
+
+        /// <summary>
+        /// The legend box layout of the frame (the chart's pie legend drawing reads it): the slices' entries measured
+        /// by InitializeLegendBox, as place (A, C) and size (F, H) of the box, its spacing (I), rows (J) and columns
+        /// (L), an entry's height (K), a column's width (M), a text line's height (O) and the icon's size (NB, OB).
+        /// </summary>
+        internal global::A.QH VFE(float dpiScaling, LightningChart.BD measureText)
+        {
+            global::A.QH result = new global::A.QH();
+            LegendBoxLayoutData layout;
+            using (LightningChart.LegendRenderContext renderContext = new LightningChart.LegendRenderContext())
+            {
+                layout = InitializeLegendBox(0f, renderContext);
+            }
+            if (layout == null)
+                return result;
+            result.A = layout.BoxX;
+            result.C = layout.BoxY;
+            result.F = layout.BoxWidth;
+            result.H = layout.BoxHeight;
+            result.I = layout.Spacing;
+            result.J = layout.RowCount;
+            result.L = layout.ColumnCount;
+            result.K = layout.RowHeight;
+            result.M = layout.ColumnWidth;
+            result.O = Math.Max(0, layout.RowHeight - layout.Spacing);
+            result.NB = result.O;
+            result.OB = result.O;
+            return result;
+        }
+
+        // Steps of the frame with nothing for the pie view to do: after the slices (YYD) and after the legend (WYD).
+        internal void YYD()
+        {
+        }
+
+        internal void WYD()
+        {
+        }
     }
 }

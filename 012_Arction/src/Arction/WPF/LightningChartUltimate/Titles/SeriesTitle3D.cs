@@ -67,6 +67,12 @@ namespace Arction.Wpf.Charting.Titles
             get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_color.ToArgb()); }
         }
 
+        /// <summary>The text style as the pie legend drawing reads it (its fill is the text colour).</summary>
+        internal TitleTextStyle m_textStyle
+        {
+            get { return new TitleTextStyle(cjkkl); }
+        }
+
         /// <summary>
         /// Allow move by mouse.
         /// </summary>
