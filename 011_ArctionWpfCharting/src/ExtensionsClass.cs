@@ -221,10 +221,12 @@ namespace Arction.Wpf.Charting
 
         #region Enumerations
 
-        /// <summary>The 3D wireframe type of the same name.</summary>
+        /// <summary>The 3D wireframe type of the same name (paletted dots are coloured by value, as paletted wireframe).</summary>
         internal static SurfaceWireframeType3D EC(SurfaceWireframeType type)
         {
             SurfaceWireframeType3D result;
+            if (type == SurfaceWireframeType.DotsPaletted)
+                return SurfaceWireframeType3D.DotsPalettedByValue;
             return Enum.TryParse(type.ToString(), out result) ? result : SurfaceWireframeType3D.None;
         }
 

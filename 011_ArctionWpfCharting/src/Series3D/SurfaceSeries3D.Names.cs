@@ -25,32 +25,6 @@ namespace Arction.Wpf.Charting.Series3D
             return NPB();
         }
 
-        /// <summary>
-        /// The public wireframe type (the engine's enumeration) as the surfaces keep it and the chart's 3D drawing reads
-        /// it: paletted dots are paletted by Y; types the 3D surfaces do not draw (the intensity grid's surface and
-        /// perimeter kinds) give the plain wireframe.
-        /// </summary>
-        internal static SurfaceWireframeType3D ToWireframeType3D(Arction.RenderingDefinitions.SurfaceWireframeType value)
-        {
-            switch (value)
-            {
-                case Arction.RenderingDefinitions.SurfaceWireframeType.None:
-                    return SurfaceWireframeType3D.None;
-                case Arction.RenderingDefinitions.SurfaceWireframeType.WireframePalettedByValue:
-                    return SurfaceWireframeType3D.WireframePalettedByValue;
-                case Arction.RenderingDefinitions.SurfaceWireframeType.WireframeSourcePointColored:
-                    return SurfaceWireframeType3D.WireframeSourcePointColored;
-                case Arction.RenderingDefinitions.SurfaceWireframeType.Dots:
-                    return SurfaceWireframeType3D.Dots;
-                case Arction.RenderingDefinitions.SurfaceWireframeType.DotsPaletted:
-                    return SurfaceWireframeType3D.DotsPalettedByY;
-                case Arction.RenderingDefinitions.SurfaceWireframeType.DotsSourcePointColored:
-                    return SurfaceWireframeType3D.DotsSourcePointColored;
-                default:
-                    return SurfaceWireframeType3D.Wireframe;
-            }
-        }
-
         /// <summary>The surface's geometry is built again on the next draw (the view's dimensions or walls changed).</summary>
         internal void NSD()
         {

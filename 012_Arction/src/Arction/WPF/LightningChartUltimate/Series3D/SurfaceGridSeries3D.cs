@@ -419,7 +419,7 @@ namespace Arction.Wpf.Charting.Series3D
         internal static void WireframeTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             SurfaceGridSeries3D grid = (SurfaceGridSeries3D)d;
-            SurfaceWireframeType3D newValue = ToWireframeType3D((SurfaceWireframeType)e.NewValue);
+            SurfaceWireframeType3D newValue = ExtensionsClass.EC((SurfaceWireframeType)e.NewValue);
 
             if (grid.m_wireframeType == newValue)
                 return;

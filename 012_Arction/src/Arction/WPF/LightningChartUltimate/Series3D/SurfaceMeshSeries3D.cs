@@ -357,7 +357,7 @@ namespace Arction.Wpf.Charting.Series3D
         internal static void WireframeTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var g = (SurfaceMeshSeries3D)d;
-            var newValue = ToWireframeType3D((SurfaceWireframeType)e.NewValue);
+            var newValue = ExtensionsClass.EC((SurfaceWireframeType)e.NewValue);
             if (g.m_wireframeType == newValue)
                 return;
             g.m_wireframeType = newValue;
