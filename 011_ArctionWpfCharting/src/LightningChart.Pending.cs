@@ -192,8 +192,11 @@ namespace Arction.Wpf.Charting
         internal void Draw3DOverlays()
         {
         }
+        /// <summary>The series inside their bounding box walls, those farther than the box corner nearest the camera
+        /// (false) or nearer (true) (025's _renderSeriesUsingBoundingBoxIntersection).</summary>
         internal void Draw3DSeries(bool p0)
         {
+            _renderSeriesUsingBoundingBoxIntersection(p0);
         }
         internal void Draw3DSeriesTexts()
         {
@@ -311,9 +314,11 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.PointFloat);
         }
+        /// <summary>The series bounding box's corners (world; 025's PAD), from which the frame finds the one nearest the
+        /// camera.</summary>
         internal SharpDX.Vector3[] GetSeriesBoundingBoxMouseMoveVertices()
         {
-            return default(SharpDX.Vector3[]);
+            return PAD();
         }
         internal System.Collections.Generic.List<SeriesBaseXY> GetSeriesByMouseOrder()
         {
