@@ -18,6 +18,12 @@ namespace Arction.Wpf.Charting
         {
             return new PointInt((int)Math.Round(location.X, MidpointRounding.AwayFromZero), (int)Math.Round(location.Y, MidpointRounding.AwayFromZero));
         }
+        /// <summary>A WPF colour as ARGB (the 3D axes' custom tick colours).</summary>
+        internal static int BB(System.Windows.Media.Color color)
+        {
+            return (color.A << 24) | (color.R << 16) | (color.G << 8) | color.B;
+        }
+
         /// <summary>The shading mode as the engine takes it (the chart uses the engine's enumeration).</summary>
         internal static ShadeMode ToRenderingShadeMode(this ShadeMode mode)
         {

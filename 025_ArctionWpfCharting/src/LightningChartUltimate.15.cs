@@ -200,7 +200,7 @@ namespace Arction.Wpf.Charting
                         axisEnd = vertices.C;
                         offsetY = vertices.A.Y;
                         offsetZ = vertices.A.Z;
-                        if (axisX3D.m_orientationPlane == Orientation3D.XY)
+                        if (axisX3D.m_orientationPlane == PlaneXAxis3D.XY)
                         {
                             axisCrossSection = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Inside) { alignmentShift = -axisThickness; }
@@ -234,7 +234,7 @@ namespace Arction.Wpf.Charting
                         axisEnd = vertices.J;
                         offsetY = vertices.I.Y;
                         offsetZ = vertices.I.Z;
-                        if (axisX3D.m_orientationPlane == Orientation3D.XY)
+                        if (axisX3D.m_orientationPlane == PlaneXAxis3D.XY)
                         {
                             axisCrossSection = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Inside) { alignmentShift = -axisThickness; }
@@ -263,7 +263,7 @@ namespace Arction.Wpf.Charting
                         axisEnd = vertices.H;
                         offsetY = vertices.F.Y;
                         offsetZ = vertices.F.Z;
-                        if (axisX3D.m_orientationPlane == Orientation3D.XY)
+                        if (axisX3D.m_orientationPlane == PlaneXAxis3D.XY)
                         {
                             axisCrossSection = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Outside) { alignmentShift = -axisThickness; }
@@ -292,7 +292,7 @@ namespace Arction.Wpf.Charting
                         axisEnd = vertices.L;
                         offsetY = vertices.K.Y;
                         offsetZ = vertices.K.Z;
-                        if (axisX3D.m_orientationPlane == Orientation3D.XY)
+                        if (axisX3D.m_orientationPlane == PlaneXAxis3D.XY)
                         {
                             axisCrossSection = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Outside) { alignmentShift = -axisThickness; }
@@ -329,7 +329,7 @@ namespace Arction.Wpf.Charting
                         axisEnd = vertices.A;
                         offsetX = vertices.A.X;
                         offsetZ = vertices.A.Z;
-                        if (axisY3D.m_orientationPlane == Orientation3D.XY)
+                        if (axisY3D.m_orientationPlane == PlaneYAxis3D.XY)
                         {
                             axisCrossSection = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Outside) { alignmentShift = -axisThickness; }
@@ -358,7 +358,7 @@ namespace Arction.Wpf.Charting
                         axisEnd = vertices.C;
                         offsetX = vertices.C.X;
                         offsetZ = vertices.C.Z;
-                        if (axisY3D.m_orientationPlane == Orientation3D.XY)
+                        if (axisY3D.m_orientationPlane == PlaneYAxis3D.XY)
                         {
                             axisCrossSection = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Inside) { alignmentShift = -axisThickness; }
@@ -387,7 +387,7 @@ namespace Arction.Wpf.Charting
                         axisEnd = vertices.I;
                         offsetX = vertices.I.X;
                         offsetZ = vertices.I.Z;
-                        if (axisY3D.m_orientationPlane == Orientation3D.XY)
+                        if (axisY3D.m_orientationPlane == PlaneYAxis3D.XY)
                         {
                             axisCrossSection = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Outside) { alignmentShift = -axisThickness; }
@@ -416,7 +416,7 @@ namespace Arction.Wpf.Charting
                         axisEnd = vertices.J;
                         offsetX = vertices.J.X;
                         offsetZ = vertices.J.Z;
-                        if (axisY3D.m_orientationPlane == Orientation3D.XY)
+                        if (axisY3D.m_orientationPlane == PlaneYAxis3D.XY)
                         {
                             axisCrossSection = Plane3D.XY;
                             if (axis.m_alignment == AxisAlignment3D.Inside) { alignmentShift = -axisThickness; }
@@ -453,7 +453,7 @@ namespace Arction.Wpf.Charting
                         offsetY = vertices.A.Y;
                         // For Z axes, the XY orientation uses the XZ cross-section with the offset
                         // along X. The other orientation uses YZ with the offset along Y.
-                        if (axisZ3D.m_orientationPlane == Orientation3D.XY)
+                        if (axisZ3D.m_orientationPlane == PlaneZAxis3D.XZ)
                         {
                             axisCrossSection = Plane3D.XZ;
                             if (axis.m_alignment == AxisAlignment3D.Outside) { alignmentShift = -axisThickness; }
@@ -484,7 +484,7 @@ namespace Arction.Wpf.Charting
                         axisEnd = vertices.J;
                         offsetX = vertices.C.X;
                         offsetY = vertices.C.Y;
-                        if (axisZ3D.m_orientationPlane == Orientation3D.XY)
+                        if (axisZ3D.m_orientationPlane == PlaneZAxis3D.XZ)
                         {
                             axisCrossSection = Plane3D.XZ;
                             if (axis.m_alignment == AxisAlignment3D.Inside) { alignmentShift = -axisThickness; }
@@ -513,7 +513,7 @@ namespace Arction.Wpf.Charting
                         axisEnd = vertices.K;
                         offsetX = vertices.F.X;
                         offsetY = vertices.F.Y;
-                        if (axisZ3D.m_orientationPlane == Orientation3D.XY)
+                        if (axisZ3D.m_orientationPlane == PlaneZAxis3D.XZ)
                         {
                             axisCrossSection = Plane3D.XZ;
                             if (axis.m_alignment == AxisAlignment3D.Outside) { alignmentShift = -axisThickness; }
@@ -542,7 +542,7 @@ namespace Arction.Wpf.Charting
                         axisEnd = vertices.L;
                         offsetX = vertices.H.X;
                         offsetY = vertices.H.Y;
-                        if (axisZ3D.m_orientationPlane == Orientation3D.XY)
+                        if (axisZ3D.m_orientationPlane == PlaneZAxis3D.XZ)
                         {
                             axisCrossSection = Plane3D.XZ;
                             if (axis.m_alignment == AxisAlignment3D.Inside) { alignmentShift = -axisThickness; }
@@ -645,7 +645,7 @@ namespace Arction.Wpf.Charting
                 if (axis is Arction.Wpf.Charting.Axes.AxisX3D)
                 {
                     Arction.Wpf.Charting.Axes.AxisX3D axisX3D = (axis as Arction.Wpf.Charting.Axes.AxisX3D);
-                    planeNormal = axisX3D.m_orientationPlane == Orientation3D.XY ? new Vector3(0, 0, 1f) : new Vector3(0, 1f, 0);
+                    planeNormal = axisX3D.m_orientationPlane == PlaneXAxis3D.XY ? new Vector3(0, 0, 1f) : new Vector3(0, 1f, 0);
                     switch (axisX3D.m_location)
                     {
                         case AxisXLocation3D.BottomBack:
@@ -665,7 +665,7 @@ namespace Arction.Wpf.Charting
                 else if (axis is Arction.Wpf.Charting.Axes.AxisY3D)
                 {
                     Arction.Wpf.Charting.Axes.AxisY3D axisY3D = (axis as Arction.Wpf.Charting.Axes.AxisY3D);
-                    planeNormal = axisY3D.m_orientationPlane == Orientation3D.XY ? new Vector3(0, 0, 1f) : new Vector3(1, 0, 0);
+                    planeNormal = axisY3D.m_orientationPlane == PlaneYAxis3D.XY ? new Vector3(0, 0, 1f) : new Vector3(1, 0, 0);
                     switch (axisY3D.m_location)
                     {
                         case AxisYLocation3D.FrontLeft:
@@ -685,7 +685,7 @@ namespace Arction.Wpf.Charting
                 else if (axis is Arction.Wpf.Charting.Axes.AxisZ3D)
                 {
                     Arction.Wpf.Charting.Axes.AxisZ3D axisZ3D = (axis as Arction.Wpf.Charting.Axes.AxisZ3D);
-                    planeNormal = axisZ3D.m_orientationPlane == Orientation3D.XY ? new Vector3(0, 1, 0) : new Vector3(1, 0, 0);
+                    planeNormal = axisZ3D.m_orientationPlane == PlaneZAxis3D.XZ ? new Vector3(0, 1, 0) : new Vector3(1, 0, 0);
                     switch (axisZ3D.m_location)
                     {
                         case AxisZLocation3D.BottomRight:

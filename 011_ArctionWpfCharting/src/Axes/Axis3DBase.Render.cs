@@ -172,9 +172,9 @@ namespace Arction.Wpf.Charting.Axes
 
         // 025's letters for the same caches.
         internal bool VG { get { return m_dataCacheInvalidated; } set { m_dataCacheInvalidated = value; } }
-        internal object RG { get { return m_renderCache_drawAxis; } set { m_renderCache_drawAxis = value as DrawData; } }
-        internal object PG { get { return m_renderCache_drawNib1; } set { m_renderCache_drawNib1 = value as DrawData; } }
-        internal object QG { get { return m_renderCache_drawNib2; } set { m_renderCache_drawNib2 = value as DrawData; } }
+        internal DrawData RG { get { return m_renderCache_drawAxis; } set { m_renderCache_drawAxis = value; } }
+        internal DrawData PG { get { return m_renderCache_drawNib1; } set { m_renderCache_drawNib1 = value; } }
+        internal DrawData QG { get { return m_renderCache_drawNib2; } set { m_renderCache_drawNib2 = value; } }
         internal ref DrawData SG { get { return ref m_renderCache_gridLines; } }
         internal ref DrawData TG { get { return ref m_renderCache_gridLinesMinor; } }
         internal BatchTextDrawItem YG { get { return m_renderCache_title; } set { m_renderCache_title = value; } }

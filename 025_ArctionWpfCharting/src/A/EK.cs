@@ -1,4 +1,4 @@
-// Written from its callers (View3D's zoom planes): vector helpers.
+// Written from its callers (View3D's zoom planes, the 3D axis drawing's label room): vector helpers.
 using System;
 using SharpDX;
 
@@ -17,6 +17,14 @@ namespace A
             double cosine = Vector3.Dot(a, b) / lengths;
             cosine = Math.Max(-1.0, Math.Min(1.0, cosine));
             return Math.Acos(cosine) * 180.0 / Math.PI;
+        }
+
+        /// <summary>The room (pixels) a label of this size rotated by the angle (degrees) takes from the axis line
+        /// (LabelGeometry.CalculateRotatedLabelHeight).</summary>
+        internal static float H(System.Drawing.Rectangle textSize, double angle, Vector2 axisDirection)
+        {
+            return Arction.Wpf.Charting.LabelGeometry.CalculateRotatedLabelHeight(
+                new Arction.RenderingDefinitions.RectangleRD(textSize.X, textSize.Y, textSize.Width, textSize.Height), angle, axisDirection);
         }
     }
 }

@@ -29,6 +29,12 @@ namespace Arction.Wpf.Charting.Titles
         // drawn rectangle and angle (025's YSB); the axis empties them when its drawing is cleared.
         [NonSerialized]
         internal bool m_dataCacheInvalidated = true;
+        /// <summary>025's axis drawing's name for m_dataCacheInvalidated (not the mouse state the mouse items call K).</summary>
+        internal new bool K
+        {
+            get { return m_dataCacheInvalidated; }
+            set { m_dataCacheInvalidated = value; }
+        }
         [NonSerialized]
         internal RectangleRD m_dataCacheSize = RectangleRD.Empty;
         [NonSerialized]
