@@ -120,6 +120,14 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
+        /// The same, under the name the polar axis' title construction calls (written from that caller).
+        /// </summary>
+        internal void m_constructApply()
+        {
+            UpdateDependencyProperties();
+        }
+
+        /// <summary>
         /// Gets or sets X value. This is a dependency property.
         /// </summary>
         [Description("Gets or sets X value. This is a dependency property.")]
