@@ -194,5 +194,17 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
         internal void wnaiv()
         {
         }
+
+        // A polar axis' font changed (WpfFont's change notice): the axes are drawn again with it (UpdateStyle), the view
+        // is laid out again (ViewBase.InvalidateLayout) and its content mask is made again (CreateBackbuffers).
+        internal void UpdateStyle()
+        {
+            YGC();
+        }
+
+        internal void CreateBackbuffers(bool immediate)
+        {
+            m_bContentMaskDirty = true;
+        }
     }
 }

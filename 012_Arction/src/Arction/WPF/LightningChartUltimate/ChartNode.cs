@@ -400,6 +400,12 @@ namespace Arction.Wpf.Charting {
 			SDC(this, this, flags, "");
 		}
 
+		// The same with no flags (the font change notice asks a polar view and an annotation so).
+		internal void Invalidate()
+		{
+			SDC(this, this, 0, "");
+		}
+
 		internal void NotifyPropertyChanged()
 		{
 			SDC(this, this, 0, "");
