@@ -540,7 +540,7 @@ namespace Arction.Wpf.Charting
 			Maps.RegionLayer regionLayer = map.m_mapLayers[iLayerIndex] as Maps.RegionLayer;
 			Arction.Wpf.Charting.Axes.AxisX axisX = map.m_xAxis;
 			ViewAspectRatio viewAspectRatio = m_viewXY.m_zoomPanOptions.m_aspectRatio.m_aspectRatio;
-			if (lineLayer.m_lineDrawStyle == Arction.Wpf.Charting.Maps.Map.DrawStyle.NothingAtAll)
+			if (lineLayer.m_lineDrawStyle == Arction.Wpf.Charting.Maps.Map.DrawStyle.Off)
 			{
 				return null;
 			}

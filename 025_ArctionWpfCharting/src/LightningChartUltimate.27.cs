@@ -503,7 +503,7 @@ namespace Arction.Wpf.Charting
 			ViewAspectRatio viewAspectRatio = m_viewXY.LocalZoomPanOptions.m_aspectRatio.m_aspectRatio;
 
 			// This dereference requires the layer to be a LineLayer.
-			if(lineLayer.m_lineDrawStyle == Maps.Map.DrawStyle.None)
+			if(lineLayer.m_lineDrawStyle == Maps.Map.DrawStyle.Off)
 			{
 				return null;
 			}
