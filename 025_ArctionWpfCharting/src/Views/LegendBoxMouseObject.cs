@@ -44,7 +44,7 @@ namespace Arction.Wpf.Charting.Views
         // The two rectangles under the names of the round series' and sectors' code (012's A/B, 025's A/C).
         internal Rectangle A { get { return m_squareRect; } set { m_squareRect = value; } }
         internal Rectangle B { get { return m_titleRect; } set { m_titleRect = value; } }
-        internal Rectangle C { get { return m_titleRect; } set { m_titleRect = value; } }
+        internal ref Rectangle C { get { return ref m_titleRect; } }
         internal Rectangle m_recLegendBoxIcon { get { return m_squareRect; } set { m_squareRect = value; } }
         internal Rectangle m_recLegendBoxText { get { return m_titleRect; } set { m_titleRect = value; } }
         #endregion fields
