@@ -65,6 +65,12 @@ namespace Arction.Wpf.Charting
             return CreateCopy(source, isClearFilter);
         }
 
+        /// <summary>The same copy as a series' legend icon fill (the name 025's legend icon code calls).</summary>
+        internal static Fill GetLegendIconFill(Fill source, bool isClearFilter)
+        {
+            return CreateCopy(source, isClearFilter);
+        }
+
         /// <summary>Drops the fill's render caches.</summary>
         internal void CleanUp()
         {
