@@ -10,6 +10,10 @@ namespace Arction.Wpf.Charting.SeriesXY
 {
     public partial class StockSeries
     {
+        /// <summary>Legend icon fills of the rising and falling items, copied from their fills once (025's legend drawing).</summary>
+        internal Fill m_fillLegendIconUp;
+        internal Fill m_fillLegendIconDown;
+
         internal double ISB;
         internal bool cjlkw;
         internal double cjlks;
