@@ -70,9 +70,16 @@ namespace Arction.WinForms.Charting
         ScreenCoordinates,
     }
 
-    public enum AspectRatioSetting
+    /// <summary>The zoom options' aspect ratio settings (ViewAspectRatio) under the names the XY view's zoom code
+    /// uses: None is no fixed ratio (Off), Distance.Automatic the automatic one (AutoLatitude).</summary>
+    internal static class AspectRatioSetting
     {
-        None,
+        internal const ViewAspectRatio None = ViewAspectRatio.Off;
+    }
+
+    internal static class Distance
+    {
+        internal const ViewAspectRatio Automatic = ViewAspectRatio.AutoLatitude;
     }
 
     public enum AxisDragMode
@@ -128,11 +135,6 @@ namespace Arction.WinForms.Charting
     public enum BitmapLayout
     {
         RotateShow,
-    }
-
-    public enum BuildInfo
-    {
-        Revision,
     }
 
     public enum ChangeAffects_Code_XY
@@ -324,11 +326,6 @@ namespace Arction.WinForms.Charting
     {
         BelowGraph,
         AboveGraph,
-    }
-
-    public enum ImageFileFormat
-    {
-        Bmp,
     }
 
     public enum ImageSmoothingFilter
@@ -1011,9 +1008,10 @@ namespace Arction.WinForms.Charting
         Auto,
     }
 
-    public enum SeriesColorStyle
+    /// <summary>The polar series' colour style under the name the polar view compares it by (the series' own line colour).</summary>
+    public static class SeriesColorStyle
     {
-        UseSerieColor,
+        public const PolarColorStyle UseSerieColor = PolarColorStyle.LineStyle;
     }
 
     public enum SeriesEventMarkerHorizontalPosition
@@ -1089,11 +1087,6 @@ namespace Arction.WinForms.Charting
     public enum StretchMode
     {
         None,
-    }
-
-    public enum Strings3D
-    {
-        DrawingOfAnn3DIsNot3DViewMessage,
     }
 
     public enum SurfaceShadeStyle
@@ -1278,6 +1271,7 @@ namespace Arction.WinForms.Charting
     {
         FastPalettedZones,
         FastColorZones,
+        None,
     }
 
     public enum WireframeStyle
@@ -1355,19 +1349,6 @@ namespace Arction.WinForms.Charting
     public enum ZoomAreaRound
     {
         LabelsArea,
-    }
-
-    public enum ZoomPanStateXY
-    {
-        Panning,
-    }
-
-    public enum ZoomPanStates
-    {
-        None,
-        RectangleZooming,
-        Zoom,
-        Pan,
     }
 
     public enum MessageType

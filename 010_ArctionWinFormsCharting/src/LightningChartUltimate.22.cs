@@ -30,7 +30,7 @@ namespace Arction.WinForms.Charting
 			Padding m = this.m_viewSmith.Margins;
 			// The area is the view size minus the margins. A 400x300 view with margins of 10 gives
 			// (10, 10, 380, 280) and a center of (200, 150).
-			var rect = new RectangleF(m.Left, m.Top, (this.m_viewSmith.ViewSize.X - m.Right) - m.Left, (this.m_viewSmith.ViewSize.Y - m.Bottom) - m.Top);
+			var rect = new RectangleF(m.Left, m.Top, (this.m_viewSmith.ViewSize.Width - m.Right) - m.Left, (this.m_viewSmith.ViewSize.Height - m.Bottom) - m.Top);
 			float centerX = (rect.Width / 2f) + rect.Left;
 			float centerY = (rect.Height / 2f) + rect.Top;
 			this.DrawLineDirect(new PointFloat(centerX, rect.Top), new PointFloat(centerX, rect.Bottom), System.Drawing.Color.Red);
@@ -639,7 +639,7 @@ namespace Arction.WinForms.Charting
 					
 					// The translucent overlay is only for hover. Selected annotations (OO true)
 					// get their handles highlighted below instead.
-					if (ann.LO != MouseState.OutSide && ann.OO == false)
+					if (ann.LO != MouseItemBase.ObjectMouseState.Idle && ann.OO == false)
 					{
 						if (ann.m_mouseHighlight == MouseOverHighlight.Blink || ann.m_mouseHighlight == MouseOverHighlight.Simple)
 						{

@@ -24,7 +24,7 @@ namespace Arction.WinForms.Charting
 
             double rangeMin = xAxis.m_dMinimum;
             double rangeMax = xAxis.m_dMaximum;
-            // When FE.O(viewRange, null) holds, the X range comes from viewRange instead of the
+            // When global::A.FE.O(viewRange, null) holds, the X range comes from viewRange instead of the
             // axis minimum and maximum.
             if (global::A.FE.O(viewRange, null))
             {
@@ -376,7 +376,7 @@ namespace Arction.WinForms.Charting
                         int labelX = 0;
                         float labelY = 0f;
                         bool segmentAligned = false;
-                        if (series.m_labelStyle.m_enumVertAlign == BarsTitleVerticalAlign.HighestGraph)
+                        if (series.m_labelStyle.m_enumVertAlign == BarsTitleVerticalAlign.BarTop)
                         {
                             // Outside labels go up from the bar top, inside labels go down, each
                             // by the distance plus the width of an outer border. For example, Y =
@@ -487,7 +487,7 @@ namespace Arction.WinForms.Charting
                         else
                         {
                             bool atLeftEdge = false;
-                            if (m_viewXY.m_barViewOptions.m_enumStacking == BarStacking.NonStacked)
+                            if (m_viewXY.m_barViewOptions.m_enumStacking == BarsStacking.None)
                             {
                                 // In non-stacked mode a negative value makes the bar grow the
                                 // other way from zero, so the requested side flips for negative

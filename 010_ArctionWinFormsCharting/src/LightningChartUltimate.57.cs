@@ -33,11 +33,11 @@ namespace Arction.WinForms.Charting
             // advances get no extra width.
             if (series is Series3D.WaterfallSeries3D)
             {
-                contourWidth = (float)(((series as Series3D.WaterfallSeries3D).m_contourLineStyle == ContourLineType3D.None) ? 0.0 : contourLineWidth);
+                contourWidth = (float)(((series as Series3D.WaterfallSeries3D).m_contourLineStyle == WaterfallContourLineType.None) ? 0.0 : contourLineWidth);
             }
             else if (series is Series3D.SurfaceGridSeries3D)
             {
-                contourWidth = (float)(((series as Series3D.SurfaceGridSeries3D).m_contourLineType == ContourLineType3D.None) ? 0.0 : contourLineWidth);
+                contourWidth = (float)(((series as Series3D.SurfaceGridSeries3D).m_contourLineType == Arction.RenderingDefinitions.ContourLineType3D.None) ? 0.0 : contourLineWidth);
             }
             else if (series is Series3D.SurfaceMeshSeries3D)
             {
@@ -416,11 +416,11 @@ namespace Arction.WinForms.Charting
 
             if (series is Series3D.WaterfallSeries3D)
             {
-                contourWidth = (float)(((series as Series3D.WaterfallSeries3D).m_contourLineStyle == ContourLineType3D.None) ? 0.0 : contourLineWidth);
+                contourWidth = (float)(((series as Series3D.WaterfallSeries3D).m_contourLineStyle == WaterfallContourLineType.None) ? 0.0 : contourLineWidth);
             }
             else if (series is Series3D.SurfaceGridSeries3D)
             {
-                contourWidth = (float)(((series as Series3D.SurfaceGridSeries3D).m_contourLineType == ContourLineType3D.None) ? 0.0 : contourLineWidth);
+                contourWidth = (float)(((series as Series3D.SurfaceGridSeries3D).m_contourLineType == Arction.RenderingDefinitions.ContourLineType3D.None) ? 0.0 : contourLineWidth);
             }
             else if (series is Series3D.SurfaceMeshSeries3D)
             {

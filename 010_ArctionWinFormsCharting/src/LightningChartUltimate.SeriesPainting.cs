@@ -224,7 +224,7 @@ namespace Arction.WinForms.Charting
 			{
 				// Label preparation is skipped for map type None or an active draw optimization,
 				// unless m_iRenderIntensitySeriesBeforeLayerIndex is not -1.
-				if (map.m_mapType == Maps.Map.MapType.None || map.m_drawOptimization != Maps.Map.DrawOptimization.None)
+				if (map.m_mapType == Maps.Map.MapType.Off || map.m_drawOptimization != Maps.Map.DrawOptimization.None)
 				{
 					if (map.m_iRenderIntensitySeriesBeforeLayerIndex == -1)
 					{
@@ -565,7 +565,7 @@ namespace Arction.WinForms.Charting
 				}
 
 				// Same as above, but also skipped when the fill's filter is None.
-				bool bitmapSmoothingFilterSet = fill.m_bitmapSmoothingFilter != Arction.RenderingDefinitions.TextureFilter.None && this.m_renderOptions.m_uiAntiAliasLevel != 0;
+				bool bitmapSmoothingFilterSet = fill.m_bitmapSmoothingFilter != BitmapSmoothing.None && this.m_renderOptions.m_uiAntiAliasLevel != 0;
 
 				if (bitmapSmoothingFilterSet)
 				{
@@ -579,7 +579,7 @@ namespace Arction.WinForms.Charting
 					borderWidthAsInner = borderWidth;
 				}
 
-				if (fill.m_bitmapFill.m_enumLayout == Arction.RenderingDefinitions.StretchMode.None)
+				if (fill.m_bitmapFill.m_enumLayout == BitmapFillLayout.Center)
 				{
 					Arction.RenderingDefinitions.PointFloat location = new Arction.RenderingDefinitions.PointFloat(rect.X + rect.Width / 2, rect.Y + rect.Height / 2);
 
@@ -655,7 +655,7 @@ namespace Arction.WinForms.Charting
 			PointInt viewPosition,
 			PointFloat bitmapViewPosition,
 			SizeInt bitmapSize,
-			Arction.WinForms.Charting.EventMarkers.EventMarkerFill fill,
+			Arction.WinForms.Charting.Fills.EventMarkerFill fill,
 			bool clipToChart,
 			double rotation,
 			BorderType border,

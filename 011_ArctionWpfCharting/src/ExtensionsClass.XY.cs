@@ -1,4 +1,4 @@
-// Written from its callers (ViewBase's disposal): disposes the text items of a drawing's text list.
+// Written from its callers (ViewBase's disposal, the intensity stencil's areas): disposes the items of a drawing's lists.
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;
 
@@ -14,6 +14,20 @@ namespace Arction.Wpf.Charting
             foreach (BatchTextDrawItem item in list)
                 if (item != null)
                     item.Dispose();
+            list.Clear();
+        }
+
+        /// <summary>Disposes the items that are disposable and empties the list.</summary>
+        internal static void ClearAndDisposeContentIfIDispose<T>(this List<T> list)
+        {
+            if (list == null)
+                return;
+            foreach (T item in list)
+            {
+                System.IDisposable disposable = item as System.IDisposable;
+                if (disposable != null)
+                    disposable.Dispose();
+            }
             list.Clear();
         }
     }

@@ -145,7 +145,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>011's spelling of ColorToVector.</summary>
-        internal static SharpDX.Color4 qiqxl(ColorRD color)
+        internal static SharpDX.Color4 qiqxl(this ColorRD color)
         {
             return ColorToVector(color);
         }
@@ -326,16 +326,22 @@ namespace Arction.Wpf.Charting
             list.Clear();
         }
 
-        internal static void GB<T>(List<T> list)
+        internal static void GB<T>(this List<T> list)
         {
             ClearAndDispose(list);
         }
 
-        /// <summary>011's spelling of ClearAndDispose.</summary>
-        internal static void qiqug<T>(List<T> list)
+        /// <summary>011's names of ClearAndDispose for the text item lists after they are drawn.</summary>
+        internal static void qiqug<T>(this List<T> list)
         {
             ClearAndDispose(list);
         }
+
+        internal static void releaseResurces<T>(this List<T> list)
+        {
+            ClearAndDispose(list);
+        }
+
 
         internal static void ClearItems<T>(List<T> list)
         {
@@ -653,6 +659,37 @@ namespace Arction.Wpf.Charting
             double offset = ((angle - angleStart) % 360 + 360) % 360;
             if (sweep == 0 || offset <= sweep)
                 result.Add(new RDPointFloat((float)x, (float)y));
+        }
+
+        #endregion
+
+        #region Rectangles and points of the views (025's names)
+
+        /// <summary>A rectangle in whole pixels (the fractions cut off).</summary>
+        internal static System.Drawing.Rectangle ToRectangle(System.Drawing.RectangleF rect)
+        {
+            return new System.Drawing.Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+        }
+
+        internal static System.Drawing.Rectangle ToRectangle(RectangleRD rect)
+        {
+            return new System.Drawing.Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+        }
+
+        internal static System.Drawing.Rectangle SC(System.Drawing.RectangleF rect)
+        {
+            return ToRectangle(rect);
+        }
+
+        internal static System.Drawing.Rectangle SC(RectangleRD rect)
+        {
+            return ToRectangle(rect);
+        }
+
+        /// <summary>A screen position of the 3D view as a point.</summary>
+        internal static RDPointFloat FC(SharpDX.Vector2 point)
+        {
+            return new RDPointFloat(point.X, point.Y);
         }
 
         #endregion

@@ -21,6 +21,25 @@ namespace Arction.Wpf.Charting
             get { return m_iMouseY; }
         }
 
+        /// <summary>Draws the 3D view's annotations in the view's viewport (the 3D frame draws them after the series).</summary>
+        private void DrawAnnotations3D()
+        {
+            if (m_view3D != null)
+                DrawAnnotations3D(m_view3D.OUB);
+        }
+
+        /// <summary>Raises a mouse item's event with the item and the event arguments (see RaiseEvent(handler, args)).</summary>
+        internal bool RaiseEvent(Delegate handler, object sender, object eventArgs)
+        {
+            return RaiseEvent(handler, new object[] { sender, eventArgs });
+        }
+
+        /// <summary>The lock of the change-notice counter under the mouse items' name.</summary>
+        internal object m_chartThreadLocker
+        {
+            get { return m_lockObjInvalidateCounter; }
+        }
+
         /// <summary>The mouse location under the names the 3D views and the polar view read it with.</summary>
         internal int FU { get { return m_iMouseX; } }
         internal int GU { get { return m_iMouseY; } }
@@ -43,13 +62,13 @@ namespace Arction.Wpf.Charting
         internal float MaxLegendBoxWidth { get { return m_iWidth * 0.9f; } }
         internal float MaxLegendBoxHeight { get { return m_iHeight * 0.9f; } }
 
+        /// <summary>The text measuring of the 3D axes and annotations.</summary>
+        internal ChartTextMeasurer m_textMeasurer { get { return TextMeasurer; } }
+
         /// <summary>The colour value range of the 3D fader effect, and whether its texture map has 16-bit RGBA channels.</summary>
         internal bool m_bRgba16TextureMapUsed;
         internal float m_fColorRangeStart = 1f;
         internal float m_fColorRangeEnd = 1f;
-
-        /// <summary>The text measuring of the 3D axes and annotations.</summary>
-        internal ChartTextMeasurer m_textMeasurer { get { return TextMeasurer; } }
 
         /// <summary>The 3D view (3D or 3D pie) being shown, null when the chart shows a 2D view.</summary>
         internal View3DBase ActiveView3D

@@ -37,7 +37,7 @@ namespace Arction.Wpf.Charting
 
         internal bool ACD(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.Wireframe;
         }
         internal void ADD(Views.ViewRound.LegendBoxRound p0, object p1, string p2, System.Drawing.Color p3, System.Drawing.Font p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
@@ -63,7 +63,7 @@ namespace Arction.Wpf.Charting
         }
         internal bool BCD(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframeSourcePointColored;
         }
         internal void BLD(int p0)
         {
@@ -77,7 +77,7 @@ namespace Arction.Wpf.Charting
         }
         internal bool CCD(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByY;
         }
         internal void CalculateHeatRangeZIndices(bool p0)
         {
@@ -160,7 +160,7 @@ namespace Arction.Wpf.Charting
         }
         internal bool DCD(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByValue;
         }
         internal void DMD()
         {
@@ -229,10 +229,10 @@ namespace Arction.Wpf.Charting
         internal void DrawHeatRangeParticles(bool p0)
         {
         }
-        internal void DrawLegendBoxItemColorBand(int p0, int p1, int p2, int p3, SeriesPolar.PointLineSeriesPolar p4, int p5, bool p6, bool p7, int p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, bool p15, ref System.Drawing.SizeF p16, ref System.Drawing.SizeF p17, ref System.Drawing.SizeF p18, System.Collections.Generic.List<object> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.ViewPolar.LegendBoxPolar p21)
+        internal void DrawLegendBoxItemColorBand(int p0, int p1, int p2, int p3, SeriesPolar.PointLineSeriesPolar p4, int p5, bool p6, bool p7, int p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, bool p15, ref System.Drawing.SizeF p16, ref System.Drawing.SizeF p17, ref System.Drawing.SizeF p18, System.Collections.Generic.List<ContentEntry> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.ViewPolar.LegendBoxPolar p21)
         {
         }
-        internal void DrawLegendBoxItemColorBandVert(int p0, int p1, SeriesPolar.PointLineSeriesPolar p2, int p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, int p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.BorderedFilledTitle p13, ValueRangePalette p14, string p15, int p16, bool p17, ref System.Drawing.SizeF p18, ref System.Drawing.SizeF p19, ref System.Drawing.SizeF p20, System.Collections.Generic.List<object> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.ViewPolar.LegendBoxPolar p23)
+        internal void DrawLegendBoxItemColorBandVert(int p0, int p1, SeriesPolar.PointLineSeriesPolar p2, int p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, int p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.BorderedFilledTitle p13, ValueRangePalette p14, string p15, int p16, bool p17, ref System.Drawing.SizeF p18, ref System.Drawing.SizeF p19, ref System.Drawing.SizeF p20, System.Collections.Generic.List<ContentEntry> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.ViewPolar.LegendBoxPolar p23)
         {
         }
         internal void DrawLegendBoxOutlineAndMouseSelection(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, System.Drawing.RectangleF p3, System.Drawing.RectangleF p4, int p5, bool p6)
@@ -300,10 +300,6 @@ namespace Arction.Wpf.Charting
         {
             return default(object);
         }
-        internal object GetCursorColors(ThemeBasics p0, int p1)
-        {
-            return default(object);
-        }
         internal Arction.RenderingDefinitions.PointFloat[] GetDataForAttachLine2(A.YH p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
         {
             p3 = default(float);
@@ -337,9 +333,9 @@ namespace Arction.Wpf.Charting
             p5 = default(int[]);
             return default(Arction.RenderingDefinitions.PointFloat[]);
         }
-        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> GetValidLights(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> GetValidLights(View3D p0)
         {
-            return default(System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D>);
+            return CreateLights(p0);
         }
         internal void HHC()
         {
@@ -395,9 +391,9 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingEngine.DrawData);
         }
-        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> LoadLights(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> LoadLights(View3D p0)
         {
-            return default(System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D>);
+            return CreateLights(p0);
         }
         internal void MBD(ValueRangePalette p0)
         {
@@ -457,10 +453,6 @@ namespace Arction.Wpf.Charting
         internal int PZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2, double p3, double p4)
         {
             return default(int);
-        }
-        internal object PrepareAxisSize(AxisX p0)
-        {
-            return default(object);
         }
         internal void PrepareSeriesRendering()
         {
@@ -522,7 +514,7 @@ namespace Arction.Wpf.Charting
         internal void RenderHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, AxisX p2, double p3, double p4, bool p5, int p6)
         {
         }
-        internal void RenderLightningChartUltimateRowColumnTitle(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, System.Drawing.Color p11, System.Collections.Generic.List<object> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        internal void RenderLightningChartUltimateRowColumnTitle(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, System.Drawing.Color p11, System.Collections.Generic.List<ContentEntry> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
             p14 = default(bool);
         }
@@ -658,11 +650,10 @@ namespace Arction.Wpf.Charting
         internal void WpfDraw3DDataCursorsOutsideContainer(object p0, PointFloat p1, bool p2)
         {
         }
-        internal System.Collections.Generic.IList<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3DBase p0)
         {
-            return null;
+            return CreateLights(p0);
         }
-
         internal void WpfPrepare3DRendering()
         {
         }
@@ -846,9 +837,9 @@ namespace Arction.Wpf.Charting
         internal void dmwqg(DataCursor.DataCursor p0, PointFloat p1, bool p2)
         {
         }
-        internal object dmwqr(View3D p0)
+        internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> dmwqr(View3D p0)
         {
-            return default(object);
+            return CreateLights(p0);
         }
         internal void dmwqv(View3D p0)
         {
@@ -868,7 +859,7 @@ namespace Arction.Wpf.Charting
         internal void dmwrv(Series3D.SurfaceSeries3DBase p0)
         {
         }
-        internal void dmwry(Series3D.PointLineSeries3D p0)
+        internal void dmwry(Series3D.SeriesBase3D p0)
         {
         }
         internal void dmwsh(Series3D.SurfaceSeries3DBase p0)
@@ -876,19 +867,19 @@ namespace Arction.Wpf.Charting
         }
         internal bool dmwsk(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.Wireframe;
         }
         internal bool dmwsl(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframeSourcePointColored;
         }
         internal bool dmwsm(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByY;
         }
         internal bool dmwsn(Series3D.SurfaceSeries3DBase p0)
         {
-            return default(bool);
+            return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByValue;
         }
         internal void dmwsq(bool p0)
         {
@@ -927,10 +918,6 @@ namespace Arction.Wpf.Charting
         }
         internal void dmwud()
         {
-        }
-        internal object dmwum(AxisX p0)
-        {
-            return default(object);
         }
         internal Arction.RenderingEngine.DrawData dmwuo(BarSeries p0, double p1, double p2, float p3, float p4)
         {
@@ -1033,7 +1020,7 @@ namespace Arction.Wpf.Charting
         internal void dmxcj()
         {
         }
-        internal System.Collections.Generic.List<fxpqn> dmxda(float p0, float p1, float p2, float p3, float p4, float p5, LineStyle p6, Arction.RenderingDefinitions.SurfaceWireframeType p7, System.Collections.Generic.List<PaletteStep> p8, int p9, bool p10)
+        internal System.Collections.Generic.List<fxpqn> dmxda(float p0, float p1, float p2, float p3, float p4, float p5, LineStyle p6, SurfaceWireframeType3D p7, System.Collections.Generic.List<PaletteStep> p8, int p9, bool p10)
         {
             return default(System.Collections.Generic.List<fxpqn>);
         }
@@ -1045,10 +1032,6 @@ namespace Arction.Wpf.Charting
         }
         internal void finishMapRendering()
         {
-        }
-        internal object getGridLinePoints(object p0, bool p1, GridOptions p2)
-        {
-            return default(object);
         }
         internal void lvgvl(double p0, Arction.RenderingDefinitions.BatchTextDrawItem p1, int p2, object p3)
         {

@@ -1,3 +1,8 @@
+// The legend icon drawing keeps a line style's joint (cjkkw, the engine's LineJointMitering) in locals it types with
+// these two names.
+global using LineJointMode = Arction.RenderingDefinitions.LineJointMitering;
+global using HardEdgesMode = Arction.RenderingDefinitions.LineJointMitering;
+
 // Written from its callers: the chart's classes ask the rendering engine (m_rd) to measure a GDI+ text, to make a
 // texture of a GDI+ image and to draw transparent 3D surfaces without ordering; 006's engine takes none of these (it
 // measures its own fonts, takes bitmap data, and has render states only). These measure with GDI+, hand the image's
@@ -56,6 +61,37 @@ namespace Arction.Wpf.Charting
                 stream.Position = 0;
                 return engine.CreateTexture(new WpfBitmapData(stream), alphaLevel);
             }
+        }
+
+        /// <summary>
+        /// Line draw data without the joint flags (the callers' shorter form): end joints allowed, no forced begin joint,
+        /// as most of the drawing passes them.
+        /// </summary>
+        internal static DrawData MakeLineDrawData(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, LineAntialias antialias, int color, LineJointMitering jointMitering)
+        {
+            return engine.MakeLineDrawData(points, separateLines, width, linePattern, patternScale, antialias, color, jointMitering, true, false);
+        }
+
+        /// <summary>Triangle draw data made new (the engine fills a reference; the callers take the result).</summary>
+        internal static DrawData MakeTriangleDrawData(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points, ColorRD color, bool clockwise)
+        {
+            DrawData drawData = null;
+            engine.MakeTriangleDrawData(ref drawData, points, color, clockwise);
+            return drawData;
+        }
+
+        internal static DrawData MakeTriangleDrawData(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points, ColorRD[] colors, bool clockwise)
+        {
+            DrawData drawData = null;
+            engine.MakeTriangleDrawData(ref drawData, points, colors, clockwise);
+            return drawData;
+        }
+
+        internal static DrawData MakeTriangleDrawData(this IRenderingEngine engine, Arction.RenderingDefinitions.PointFloat[] points, int color, bool clockwise)
+        {
+            DrawData drawData = null;
+            engine.MakeTriangleDrawData(ref drawData, points, color, clockwise);
+            return drawData;
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace Arction.WinForms.Charting.Axes
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("3D axis base class.")]
-	public class Axis3DBase : AxisBase
+	public partial class Axis3DBase : AxisBase
 	{
 		[NonSerialized]
 		internal object m_drawData1;
@@ -1889,6 +1889,45 @@ namespace Arction.WinForms.Charting.Axes
 		}
 
 		#region Conversions and ticks under the names the 3D view's files use
+		/// <summary>A mouse event with the mouse's world ray (ProcessMouseEvent with a hit test).</summary>
+		internal override bool HandleMouseEvent(MouseEventArgs e, MouseEventType type, Ray ray, MouseCoordinateSpace space)
+		{
+			return ProcessMouseEvent(e, type, ray, MB.F);
+		}
+
+		/// <summary>The value's logarithm in the axis's base (calculateAxisLogarithmicValue).</summary>
+		internal double SIE(double value)
+		{
+			return calculateAxisLogarithmicValue(value);
+		}
+
+		/// <summary>The major ticks of the log scale (createLogAxisDiv).</summary>
+		internal double[] QIE()
+		{
+			return createLogAxisDiv();
+		}
+
+		/// <summary>
+		/// Tick values at the multiples of the interval within the range; format gets the labels' format (the time
+		/// format for time and date axes, the number format otherwise).
+		/// </summary>
+		internal double[] TIE(double interval, double min, double max, out string format)
+		{
+			List<double> ticks = new List<double>();
+			if (interval > 0)
+			{
+				double first = Math.Ceiling(min / interval) * interval;
+				for (int i = 0; first + i * interval <= max + m_cdDIT && i < 10000; i++)
+					ticks.Add(first + i * interval);
+			}
+			format = (m_valueType == AxisValueType.Time || m_valueType == AxisValueType.DateTime) ? GetDateTimeFormat(interval) : m_strLabelsNumberFormat;
+			return ticks.ToArray();
+		}
+
+		/// <summary>Major tick values set from outside in place of the computed ones (null: computed).</summary>
+		[NonSerialized]
+		internal double[] SVB;
+
 		// Written for this build from their callers: files of several builds name the value <-> world coordinate
 		// mapping (ValueToWorldCoord / WorldCoordToValue, between -scale/2 and scale/2 along the axis) differently.
 
@@ -2002,6 +2041,41 @@ namespace Arction.WinForms.Charting.Axes
 			get { return m_tickValues; }
 		}
 
+		internal double[] m_ticksMajorRenderingArray
+		{
+			get { return m_tickValues; }
+		}
+
+		/// <summary>
+		/// The mouse state of the axis's two end handles and whether the mouse is outside the axis (the view resets
+		/// them when the mouse leaves the axis; written for this build from that caller).
+		/// </summary>
+		internal enum Side1HandleState
+		{
+			Normal
+		}
+
+		internal enum Side2HandleState
+		{
+			Normal
+		}
+
+		[NonSerialized]
+		internal Side1HandleState m_side1HandleState;
+		[NonSerialized]
+		internal Side2HandleState m_side2HandleState;
+		[NonSerialized]
+		internal bool mouse_outside = true;
+
+		/// <summary>
+		/// The walls' grid strip parity along the axis: whether the first strip starts on the axis's tick step (from
+		/// the walls' last measurement), and that step (T).
+		/// </summary>
+		[NonSerialized]
+		internal bool IsTsAlignedToVisibleAxis;
+		[NonSerialized]
+		internal double T;
+
 		internal double[] VerticesMinor
 		{
 			get { return m_minorTickValues; }
@@ -2057,11 +2131,11 @@ namespace Arction.WinForms.Charting.Axes
 		[NonSerialized]
 		internal BatchTextDrawItem m_axisTitle1DrawItem;
 		[NonSerialized]
-		internal BatchTextDrawItem m_title1ShadowDrawItem;
+		internal List<BatchTextDrawItem> m_title1ShadowDrawItem;
 		[NonSerialized]
 		internal BatchTextDrawItem m_units1DrawItem;
 		[NonSerialized]
-		internal BatchTextDrawItem m_units1ShadowDrawItem;
+		internal List<BatchTextDrawItem> m_units1ShadowDrawItem;
 		[NonSerialized]
 		internal List<BatchTextDrawItem> m_labelDrawItems = new List<BatchTextDrawItem>();
 
@@ -2081,6 +2155,20 @@ namespace Arction.WinForms.Charting.Axes
 		internal List<CustomAxisTick> m_customTicks
 		{
 			get { return m_listCustomAxisTicks; }
+		}
+
+		/// <summary>The axis's location or orientation changed: its body, nibs and labels are placed again.</summary>
+		internal void UpdateAxisPlacement()
+		{
+			AxisNeedsUpdate = true;
+			m_bRenderDataDirty = true;
+		}
+
+		/// <summary>A property of the axis changed: its rendering data is built again before the change is reported.</summary>
+		internal void SendPropChangedEvent()
+		{
+			AxisNeedsUpdate = true;
+			m_bRenderDataDirty = true;
 		}
 
 		/// <summary>A tick value to its distance along the axis of the given length.</summary>

@@ -196,6 +196,79 @@ namespace Arction.WinForms.Charting.Axes
         }
 
         /// <summary>The scale break whose range holds the value, or null.</summary>
+        /// <summary>The coordinate of a value (the chart's locked title places take it).</summary>
+        internal float ToScreen(double xValue, bool useDIP)
+        {
+            return ValueToCoord(xValue, useDIP);
+        }
+
+        /// <summary>The scale breaks under the name the chart's series clipping reads their gaps by.</summary>
+        internal List<ScaleBreak> m_aScaleBreakRanges
+        {
+            get { return m_scaleBreaks; }
+        }
+
+        /// <summary>The enabled scale breaks (DZB) within min..max, sorted by their start; minBreakValue and
+        /// maxBreakValue are the start of the first and the end of the last (NaN without breaks).</summary>
+        internal List<ScaleBreak> BME(double min, double max, out double minBreakValue, out double maxBreakValue, bool sort)
+        {
+            List<ScaleBreak> breaks = new List<ScaleBreak>();
+            if (DZB != null)
+                foreach (ScaleBreak scaleBreak in DZB)
+                    if (scaleBreak != null && scaleBreak.m_bEnabled && scaleBreak.m_dEnd > min && scaleBreak.m_dBegin < max)
+                        breaks.Add(scaleBreak);
+            if (sort)
+                breaks.Sort((a, b) => a.m_dBegin.CompareTo(b.m_dBegin));
+            minBreakValue = breaks.Count > 0 ? breaks[0].m_dBegin : double.NaN;
+            maxBreakValue = breaks.Count > 0 ? breaks[breaks.Count - 1].m_dEnd : double.NaN;
+            return breaks;
+        }
+
+        /// <summary>The first and the last enabled scale break in the axis' range and the coordinates of their starts
+        /// (left as given when there is none).</summary>
+        internal void CME(ref ScaleBreak firstBreak, ref ScaleBreak lastBreak, ref float firstBreakPos, ref float lastBreakPos)
+        {
+            double first, last;
+            List<ScaleBreak> breaks = BME(m_dMinimum, m_dMaximum, out first, out last, true);
+            if (breaks.Count == 0)
+                return;
+            firstBreak = breaks[0];
+            lastBreak = breaks[breaks.Count - 1];
+            firstBreakPos = ValueToCoord(firstBreak.m_dBegin, false);
+            lastBreakPos = ValueToCoord(lastBreak.m_dBegin, false);
+        }
+
+        /// <summary>The visible custom ticks within minimum..maximum: their values, whether each has a grid line
+        /// (tickIsBold), their lengths and colours, and the longest length.</summary>
+        internal double[] ULE(double minimum, double maximum, out bool[] tickIsBold, out double[] lengths, out int[] colors,
+            bool drawGrid, bool drawAxis, out double maxLength)
+        {
+            List<CustomAxisTick> ticks = new List<CustomAxisTick>();
+            if (m_listCustomAxisTicks != null)
+                foreach (CustomAxisTick tick in m_listCustomAxisTicks)
+                    if (tick != null && tick.m_bVisible && minimum <= tick.m_dValue && tick.m_dValue <= maximum)
+                        ticks.Add(tick);
+            double[] values = new double[ticks.Count];
+            tickIsBold = new bool[ticks.Count];
+            lengths = new double[ticks.Count];
+            colors = new int[ticks.Count];
+            maxLength = 0;
+            for (int i = 0; i < ticks.Count; i++)
+            {
+                values[i] = ticks[i].m_dValue;
+                tickIsBold[i] = ticks[i].m_style != CustomTickStyle.Tick;
+                lengths[i] = ticks[i].m_iLength;
+                colors[i] = ticks[i].m_color.ToArgb();
+                maxLength = Math.Max(maxLength, lengths[i]);
+            }
+            return values;
+        }
+
+        internal ScaleBreak EME(double value)
+        {
+            return FindScaleBreakAtValue(value);
+        }
+
         internal ScaleBreak FindScaleBreakAtValue(double value)
         {
             if (DZB != null)
@@ -239,16 +312,14 @@ namespace Arction.WinForms.Charting.Axes
         }
 
         /// <summary>Range of a zoom in progress.</summary>
-        internal double m_dZoomingNewMin
+        internal ref double m_dZoomingNewMin
         {
-            get { return BWB; }
-            set { BWB = value; }
+            get { return ref BWB; }
         }
 
-        internal double m_dZoomingNewMax
+        internal ref double m_dZoomingNewMax
         {
-            get { return CWB; }
-            set { CWB = value; }
+            get { return ref CWB; }
         }
 
         internal double m_dZoomingStartMin
@@ -289,6 +360,15 @@ namespace Arction.WinForms.Charting.Axes
         internal float ValueToPixelPosCoordR(double xValue, bool useDIP)
         {
             return ValueToCoord(xValue, useDIP);
+        }
+
+        /// <summary>The coordinates of the values (device or device independent pixels).</summary>
+        public float[] ValuesToCoords(double[] xValues, bool useDIP)
+        {
+            float[] coords = new float[xValues != null ? xValues.Length : 0];
+            for (int i = 0; i < coords.Length; i++)
+                coords[i] = ValueToCoord(xValues[i], useDIP);
+            return coords;
         }
 
         internal float ValueToCoordinate(double xValue, bool useDIP)
@@ -523,5 +603,77 @@ namespace Arction.WinForms.Charting.Axes
                 result[i] = colors != null && i < colors.Length && colors[i] != 0 ? colors[i] : color;
             return result;
         }
+
+        /// <summary>The side the chart places the axis on when it places X axes itself.</summary>
+        internal XAxisExplicitAutoPlacementSide m_eExplicitAutoPlacementSide = XAxisExplicitAutoPlacementSide.Bottom;
+
+        /// <summary>The coordinates of values within the given X range (the chart's area and clip drawing).</summary>
+        internal float[] YMD(double[] xValues, double xMin, double xMax)
+        {
+            return ValuesToCoords(xValues, xMin, xMax);
+        }
+
+        /// <summary>The label spacing the axis divides by: the measured one (NVB) when there is one, else the
+        /// default (as the Y axis does).</summary>
+        internal int GLE(bool measure)
+        {
+            return NVB > 0 ? NVB : m_iDefaultMaxDivCount;
+        }
+
+        /// <summary>The part of the axis at an X coordinate: 0 the main part, 1 the sweeping part, -1 outside.</summary>
+        internal int HLE(int xCoord)
+        {
+            return GetScrollRegionIndex(xCoord);
+        }
+
+        /// <summary>The rectangles of the main part and of the sweeping part.</summary>
+        internal RectangleF[] SYB
+        {
+            get { return new RectangleF[] { MYB, NYB }; }
+        }
+
+        /// <summary>The stretch (between scale breaks) of the given part that holds the X coordinate.</summary>
+        internal bool ILE(int xCoord, int part, out A.FE range)
+        {
+            range = null;
+            if (RYB == null)
+                return false;
+            List<A.FE> stretches = part == 1 ? RYB.C : RYB.A;
+            foreach (A.FE stretch in stretches)
+            {
+                if (stretch != null && stretch.J.Left <= xCoord && xCoord <= stretch.J.Right)
+                {
+                    range = stretch;
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>The stretch at a point's X coordinate, or null when none is there (an X axis spans the graph's
+        /// height, so the Y coordinate does not choose).</summary>
+        internal A.FE DME(int xCoord, int yCoord)
+        {
+            A.FE range;
+            int part = HLE(xCoord);
+            if (part < 0 || !ILE(xCoord, part, out range))
+                return null;
+            return range;
+        }
+
+        /// <summary>The height the axis' labels take in whole pixels (the chart lays the X axes out with it).</summary>
+        internal int PLE(AxisLayout axisLayout, int axisIndex, double minimum, double maximum, LightningChartUltimate.CC measureText, int axisLength, bool ignored)
+        {
+            return (int)Math.Ceiling(GetLabelsHeight(axisLayout, axisIndex, measureText != null ? new LightningChartUltimate.MeasureTextHandler(measureText) : null, axisLength));
+        }
+
+        /// <summary>The axis' view port in the chart (none in this build: the graph area is used).</summary>
+        internal AxisXViewport m_viewport;
+
+        /// <summary>The scale of the axis' two parts (1: values map to pixels through the axis range).</summary>
+        internal AxisXScaleInfoPair m_scaleInfo = new AxisXScaleInfoPair();
+
+        /// <summary>The laid out scale break segments of the axis (none until the axis lays breaks out).</summary>
+        internal AxisXScaleBreakLayout m_scaleBreakLayout = new AxisXScaleBreakLayout();
     }
 }

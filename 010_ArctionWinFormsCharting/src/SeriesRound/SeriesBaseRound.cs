@@ -12,13 +12,15 @@ namespace Arction.WinForms.Charting.SeriesRound
     using Arction.WinForms.Charting.Views.ViewPolar;
     using Arction.WinForms.Charting.Views.ViewRound;
     using Arction.WinForms.Charting.Views.ViewSmith;
+    using EventsState = A.JE;
+    using Direction = Arction.WinForms.Charting.Direction;
 
     /// <summary>
     /// PolarSeries base class.
     /// </summary>
     [Serializable]
     [Description("PolarSeries base class.")]
-    public abstract class SeriesBaseRound : MouseMoveItem, IDisposable, IPropertyEventPropagation, ILegendBoxItemSourceB
+    public abstract partial class SeriesBaseRound : MouseMoveItem, IDisposable, IPropertyEventPropagation, ILegendBoxItemSourceB
     {
         /// <summary>
         /// Base for round-view series. It owns its line style, point style, title, palette and
@@ -51,6 +53,20 @@ namespace Arction.WinForms.Charting.SeriesRound
         [NonSerialized]
         internal LegendBoxMouseObject m_legendboxMO;
 
+        /// <summary>The highlight was applied on the series' last draw (the chart sets it; written for this build).</summary>
+        [NonSerialized]
+        internal bool AB;
+
+        /// <summary>Keeps a drag across a click or button release (unset: the drag ends there; written for this build).</summary>
+        [NonSerialized]
+        internal bool m_bMOH;
+
+        /// <summary>The series reports a change, so that it is drawn again (the view's name; written for this build).</summary>
+        internal void SetDirty(bool dataAreas)
+        {
+            ChildPropertyChanged(this, this, 0u, "");
+        }
+
         /// <summary>
         /// Owner view.
         /// </summary>
@@ -67,6 +83,12 @@ namespace Arction.WinForms.Charting.SeriesRound
         public abstract bool GetMinMaxFromXRange(out double yMin, out double yMax, double xRangeMin, double xRangeMax);
 
         internal abstract void UpdateDrawData(double dummy);
+
+        /// <summary>Rebuilds the draw data (the name the chart's drawing code calls it by).</summary>
+        internal void GHC(double dummy = 0)
+        {
+            UpdateDrawData(dummy);
+        }
 
         internal LineStyle m_lineStyle;
 

@@ -10,13 +10,14 @@ namespace Arction.WinForms.Charting.SeriesSmith
     using Arction.WinForms.Charting.Views;
     using Arction.WinForms.Charting.Views.ViewRound;
     using Arction.WinForms.Charting.Views.ViewSmith;
+    using EventsState = A.JE;
 
     /// <summary>
     /// PolarSeries base class.
     /// </summary>
     [Serializable]
     [Description("PolarSeries base class.")]
-    public abstract class SeriesBaseSmith : SeriesBaseRound, IDisposable
+    public abstract partial class SeriesBaseSmith : SeriesBaseRound, IDisposable
     {
         /// <summary>
         /// Only the first PointCount entries are data; after AddPoints the buffer can be longer

@@ -10,6 +10,21 @@ namespace Arction.Wpf.Charting.Axes
 {
     public partial class AxisY
     {
+        /// <summary>Screen points of the minor ticks (the main control's Y axis drawing fills and reads them).</summary>
+        internal Arction.RenderingDefinitions.PointFloat[] cjmbv;
+
+        /// <summary>The series whose palette colours the axis (PaletteSeries).</summary>
+        internal Arction.Wpf.Charting.SeriesXY.PointLineSeriesBase cjmay
+        {
+            get { return mPalSeries; }
+        }
+
+        // The intensity grid series' name of the value-to-pixel conversion.
+        internal float GetCoordByValueY(double value)
+        {
+            return ValueToCoord(value);
+        }
+
         internal double[] cjmbr;
         internal double m_strip1_temp;
         internal float m_fThicknessLabelsDrawnSpecial;
@@ -64,5 +79,22 @@ namespace Arction.Wpf.Charting.Axes
         internal RectangleRD cjlyo;
         internal RectangleRD cjlyn;
         internal float m_labelsLinesPerLabel;
+
+        /// <summary>Pixel to value (011's name of CoordToValue).</summary>
+        internal bool tgprj(float coordY, out double value)
+        {
+            return CoordToValue(coordY, out value);
+        }
+
+        /// <summary>First and last bar group on the axis under the X axis' measuring names.</summary>
+        internal global::A.KH m_barLayoutLeft
+        {
+            get { return m_barGroupA; }
+        }
+
+        internal global::A.KH m_barLayoutRight
+        {
+            get { return m_barGroupB; }
+        }
     }
 }

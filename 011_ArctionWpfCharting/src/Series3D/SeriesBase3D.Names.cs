@@ -256,6 +256,18 @@ namespace Arction.Wpf.Charting.Series3D
             set { SD = value; }
         }
 
+        /// <summary>The mouse state of the series' entry in its view's legend box (011's cjkkx): the legend box's state
+        /// while the mouse is over this series' entry, idle otherwise.</summary>
+        internal MouseItemBase.ObjectMouseState cjkkx
+        {
+            get
+            {
+                View3D view = OwnerView;
+                Views.LegendBoxBase legendBox = view != null ? view.m_legendBox3D : null;
+                return legendBox != null && legendBox.m_mouseSeriesOwner == (object)this ? legendBox.m_mouseState : MouseItemBase.ObjectMouseState.Idle;
+            }
+        }
+
         /// <summary>The frame drew the series highlighted (011's cjkks, 025's HB).</summary>
         [System.NonSerialized] internal bool HB;
 
@@ -268,6 +280,19 @@ namespace Arction.Wpf.Charting.Series3D
         /// <summary>The transparent triangles are to be ordered again by their distance to the camera (set when the
         /// drawing is rebuilt; the frame clears it after ordering).</summary>
         [System.NonSerialized] internal bool cjlmx = true;
+
+        /// <summary>025's point-line and bar drawing tests the series' owner node and chart under these names before it
+        /// builds the series, and sets the view as owner when one is missing (as it does with F, H and TDC for the
+        /// surfaces).</summary>
+        internal LightningChart m_placement
+        {
+            get { return H; }
+        }
+
+        internal void BuildDefaultsForNulls(View3D view)
+        {
+            TDC(view);
+        }
 
         /// <summary>How the series' transparent triangles are ordered when drawn.</summary>
         internal TransparencyRenderMode m_transparencyRenderMode = TransparencyRenderMode.Unordered;

@@ -218,6 +218,20 @@ namespace Arction.WinForms.Charting
 		[Description("Annotation arrow color")]
 		public static Color AnnotationArrow = Color.Goldenrod;
 
+		// The legend box's value and unit labels take the text color (written for this build from the chart's defaults).
+		public static Color LegendBoxValueLabels = LegendBoxText;
+
+		[Description("Axis major division tick color, 3D")]
+		public static Color AxisMajorDivTick3D = AxisMajorDivTick;
+
+		// The annotations' fill and text colors under the chart's names (written for this build from the
+		// annotation's own defaults: MakeNewFill and the text style's black).
+		public static Color AnnotFill = Color.FromArgb(255, 255, 255, 192);
+
+		public static Color AnnotFillGradient = Color.FromArgb(255, 255, 128, 0);
+
+		public static Color Annottext = Color.Black;
+
 		[Description("Line series cursor color")]
 		public static Color LineSeriesCursor = Color.FromArgb(120, Color.Red);
 

@@ -14,7 +14,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Bitmap fill for 3D surface mesh.")]
-    public class BitmapFill3D : ChartNode
+    public partial class BitmapFill3D : ChartNode
     {
         #region Constructor, destructor.
 
@@ -334,10 +334,17 @@ namespace Arction.WinForms.Charting.Views.View3D
         }
 
         #endregion
-        /// <summary>The node the fill belongs to (written for this build from its uses).</summary>
-        internal A.JE chartOwner
+        /// <summary>The chart the fill belongs to, which holds its texture (written for this build from its uses).</summary>
+        /// <summary>The fill's texture on the renderer (a negative id: none), under the chart's name.</summary>
+        internal int J
         {
-            get { return m_owner; }
+            get { return m_resourceTexture2dId; }
+            set { m_resourceTexture2dId = value; }
+        }
+
+        internal LightningChartUltimate chartOwner
+        {
+            get { return O; }
         }
     }
 }

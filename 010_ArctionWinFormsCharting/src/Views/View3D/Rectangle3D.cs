@@ -21,8 +21,14 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [Description("Rectangle in 3D.")]
-    public class Rectangle3D : HighlightingItemBase
+    public partial class Rectangle3D : HighlightingItemBase
     {
+        /// <summary>The chart, which holds the renderer and the mouse position (written for this build from its uses).</summary>
+        internal LightningChartUltimate RenderingEngine
+        {
+            get { return O; }
+        }
+
         #region properties
 
         internal PointDoubleXYZ m_center;
@@ -141,7 +147,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal Axis3DBase ZAxis3D;
 
         [NonSerialized]
-        internal object m_drawDataBuffer_ref = null;
+        internal Arction.RenderingEngine.DrawData m_drawDataBuffer_ref = null;
 
         [NonSerialized]
         internal Matrix m_transformation = Matrix.Identity;
@@ -615,6 +621,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <summary>
         /// Handle mouse events, using ray.
         /// </summary>
+        /// <summary>A mouse event with the mouse's world ray (tested against the rectangle), under the 3D view's name.</summary>
+        internal override bool HandleMouseEvent(MouseEventArgs e, MouseEventType eventType, Ray ray, MouseCoordinateSpace space)
+        {
+            return HandleMouse_build_and_test_ray(e, eventType, ray, ItemMouseCopy.Auto);
+        }
+
         internal virtual bool HandleMouse_build_and_test_ray(MouseEventArgs e, MouseEventType eventType, Ray ray, ItemMouseCopy itemMouseCopy)
         {
             // With interaction turned off the state is forced to Idle, so any highlight is
@@ -720,10 +732,10 @@ namespace Arction.WinForms.Charting.Views.View3D
                 // Each corner is rotated about the local origin before the center offset is added.
                 // This is the same order as UpdateTransformationMatrix, so these vertices line up
                 // with the drawn rectangle.
-                vLB = Vector3.TransformCoordinate(vLB, ref m_rotation_matrix);
-                vRB = Vector3.TransformCoordinate(vRB, ref m_rotation_matrix);
-                vRT = Vector3.TransformCoordinate(vRT, ref m_rotation_matrix);
-                vLT = Vector3.TransformCoordinate(vLT, ref m_rotation_matrix);
+                vLB = Vector3.TransformCoordinate(vLB, m_rotation_matrix);
+                vRB = Vector3.TransformCoordinate(vRB, m_rotation_matrix);
+                vRT = Vector3.TransformCoordinate(vRT, m_rotation_matrix);
+                vLT = Vector3.TransformCoordinate(vLT, m_rotation_matrix);
 
                 float posX = (float)XAxis3D.transformCoordFromAxisToWorldPos(Center.X, view3D.m_dimensions.m_fX);
                 float posY = (float)YAxis3D.transformCoordFromAxisToWorldPos(Center.Y, view3D.m_dimensions.m_fY);
@@ -772,10 +784,6 @@ namespace Arction.WinForms.Charting.Views.View3D
         [NonSerialized]
         internal bool m_bMouseHit;
 
-        /// <summary>The mouse state before the current event.</summary>
-        [NonSerialized]
-        internal ObjectMouseState PreviousMouseState;
-
         /// <summary>The mouse state changed while the event was handled.</summary>
         [NonSerialized]
         internal bool Changed_by_MouseState_in_HandleMouse;
@@ -795,8 +803,14 @@ namespace Arction.WinForms.Charting.Views.View3D
     [Serializable]
     [TypeConverter(typeof(TypeConverters.GeneralTypeConverter))]
     [Description("Rectangle visual properties.")]
-    public class RectangleFill : ChartNode
+    public partial class RectangleFill : ChartNode
     {
+        /// <summary>The chart, which holds the fill's image on its renderer (written for this build from its uses).</summary>
+        internal LightningChartUltimate RenderingEngine
+        {
+            get { return O; }
+        }
+
         #region properties
 
         [NonSerialized]

@@ -141,7 +141,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         [NonSerialized]
         internal List<BatchTextDrawItem> mListGridLinesAxisBatchText = new List<BatchTextDrawItem>();
         [NonSerialized]
-        internal List<BatchTextDrawItem> m_listSecondaryTitleData = new List<BatchTextDrawItem>();
+        internal List<SWINonMovableRectangleData> m_listSecondaryTitleData = new List<SWINonMovableRectangleData>();
 
         /// <summary>Map items under the mouse per layer (lines), and the region and line items per layer.</summary>
         [NonSerialized]
@@ -149,7 +149,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         [NonSerialized]
         internal object[][] m_ppGonRegions;
         [NonSerialized]
-        internal object[][] m_ppLineRegions;
+        internal Maps.Line[][] m_ppLineRegions;
         [NonSerialized]
         internal DrawData m_lineDataZoomOut;
 
@@ -301,14 +301,16 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return SND(series);
         }
 
-        internal void CheckXAxisIndex(SeriesBaseXY series)
+        internal bool CheckXAxisIndex(SeriesBaseXY series)
         {
             series.SetDefaultsForUninitializedFields(this);
+            return series.m_iAssignXAxisIndex >= 0 && m_listXAxes != null && series.m_iAssignXAxisIndex < m_listXAxes.Count;
         }
 
-        internal void CheckYAxisIndex(SeriesBaseXY series)
+        internal bool CheckYAxisIndex(SeriesBaseXY series)
         {
             series.SetDefaultsForUninitializedFields(this);
+            return series.m_iAssignYAxisIndex >= 0 && m_listYAxes != null && series.m_iAssignYAxisIndex < m_listYAxes.Count;
         }
 
         /// <summary>The intensity series shown in the legend box of the index.</summary>
@@ -349,11 +351,18 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return result;
         }
 
-        internal void TransformValueCoordsToPixelCoordsForXAxis(PointDouble2D[] points, float segmentTop, float segmentHeight, double minX, double maxX, AxisX axisX, AxisY axisY)
+        /// <summary>Screen points of value points given as floats (the map's line parts).</summary>
+        internal PointFloat[] MapPointsToScreen(PointFloat[] points, float segmentTop, float segmentHeight, double minX, double maxX, AxisX axisX, AxisY axisY)
         {
-            PointFloat[] coords = UWB(points, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
-            for (int i = 0; i < coords.Length; i++)
-                points[i] = new PointDouble2D(coords[i].X, coords[i].Y);
+            PointDouble2D[] values = new PointDouble2D[points != null ? points.Length : 0];
+            for (int i = 0; i < values.Length; i++)
+                values[i] = new PointDouble2D(points[i].X, points[i].Y);
+            return UWB(values, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
+        }
+
+        internal PointFloat[] TransformValueCoordsToPixelCoordsForXAxis(PointDouble2D[] points, float segmentTop, float segmentHeight, double minX, double maxX, AxisX axisX, AxisY axisY)
+        {
+            return UWB(points, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
         }
 
         /// <summary>Value change on the axis of a pixel move (dx on an X axis, dy on a Y axis).</summary>
@@ -371,11 +380,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             ((AxisY)axis).GetGraphSegmentTopAndHeight(out top, out height);
             double dyValue = height <= 1 ? 0 : -(axis.m_dMaximum - axis.m_dMinimum) * dy / (height - 1);
             return axis.m_bReversed ? -dyValue : dyValue;
-        }
-
-        internal double CND(AxisXYBase axis, int dx, int dy, int segmentTop, double segmentHeight)
-        {
-            return Math.Abs(GetLinearScaleCoordDiff(axis, dx, dy, segmentTop, (int)segmentHeight));
         }
 
         /// <summary>Screen point of an X value and a Y value in the given Y segment.</summary>
@@ -418,6 +422,86 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 foreach (AxisY axis in m_listYAxes)
                     axis.m_bRefreshRequired = true;
             ReportViewChange("Axes");
+        }
+
+        /// <summary>The view's zoom and pan options, made new (the view base calls it).</summary>
+        protected override void CreateZoomPanOptions()
+        {
+            if (m_zoomPanOptions != null)
+                m_zoomPanOptions.Dispose();
+            m_zoomPanOptions = new ZoomPanOptions(this);
+        }
+
+        /// <summary>Margins are pixels from the control's edges: none is negative.</summary>
+        internal override void VerifyMargins(bool bUpdate = false)
+        {
+            m_iMarginLeft = Math.Max(0, m_iMarginLeft);
+            m_iMarginTop = Math.Max(0, m_iMarginTop);
+            m_iMarginRight = Math.Max(0, m_iMarginRight);
+            m_iMarginBottom = Math.Max(0, m_iMarginBottom);
+            if (bUpdate)
+                AdjustAxesMargins();
+        }
+
+        /// <summary>After a margin change the axes and the graph area are laid out again.</summary>
+        internal override void DoPropertySavingLayoutCalcCalls()
+        {
+            AdjustAxesMargins();
+        }
+
+        /// <summary>A new default axis layout (SAC) or legend box (JRB) was set: laid out again with the next frame.</summary>
+        private void SAC()
+        {
+            AxisLayoutChanged();
+        }
+
+        private void JRB()
+        {
+            SetDirtyAllLegendBoxes();
+        }
+
+        /// <summary>The legend boxes changed size (TFC) or a resize ended (BHD): the axes and graph area are laid
+        /// out again.</summary>
+        internal void TFC()
+        {
+            AdjustAxesMargins();
+        }
+
+        internal void BHD()
+        {
+            AdjustAxesMargins();
+        }
+
+        /// <summary>The touch input was taken; the view keeps no touch state of its own.</summary>
+        internal void SMD()
+        {
+        }
+
+        /// <summary>The XY view has no document size of its own to reset (the round views have one).</summary>
+        internal void ResetViewDocumentSize()
+        {
+        }
+
+        /// <summary>No zoom or pan cursor is shown for the modifier keys (false: not handled).</summary>
+        internal bool HandleZoomCursor(System.Windows.Forms.Keys modifiers)
+        {
+            return false;
+        }
+
+        internal bool HandlePanCursor(System.Windows.Forms.Keys modifiers)
+        {
+            return false;
+        }
+
+        /// <summary>An annotation's Y location changed: it is drawn again.</summary>
+        private void ChildPropertyChanged_ModifiedAnnotationLocationYRefresh(Arction.WinForms.Charting.Annotations.AnnotationXY annotation, string message, ViewXY view)
+        {
+            annotation.SetDirty(DirtySourceType.Axis);
+        }
+
+        internal void OnAxisXPropertyChangedConveringAllAxes(List<AxisX> xAxes, List<AxisY> yAxes)
+        {
+            SetDirtyAxes(false);
         }
 
         internal void AdjustAxesMargins()
@@ -518,11 +602,13 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         }
 
         /// <summary>The series listed in the legend box of the index.</summary>
-        internal IEnumerable<SeriesBaseXY> ZKD(int legendBoxIndex)
+        internal IList<SeriesBaseXY> ZKD(int legendBoxIndex)
         {
+            List<SeriesBaseXY> list = new List<SeriesBaseXY>();
             foreach (SeriesBaseXY series in GetAll2DSeries())
                 if (series.m_iLegendBoxIndex == legendBoxIndex)
-                    yield return series;
+                    list.Add(series);
+            return list;
         }
 
         /// <summary>Index of the first Y axis whose segment is not in the view's segments, or -1.</summary>

@@ -17,7 +17,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     /// adds to what is already there until a clear.
     /// </summary>
     [Serializable()]
-    public class PersistentSeriesRenderingLayerBase : ChartNode
+    public partial class PersistentSeriesRenderingLayerBase : ChartNode
     {
         [NonSerialized()]
         internal ViewXY m_viewXY;
@@ -201,7 +201,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                         {
                             //Old texture cloning check
 
-                            bool rebuildTexture = (!m_viewXY.m_ownerNode.m_rd.m_bDeviceLost && m_viewXY.m_ownerNode.m_rd.m_bDeviceReady && m_viewXY.m_ownerNode.m_rd.m_uFrameCount != 0);
+                            bool rebuildTexture = (m_viewXY.m_ownerNode.m_rd.FrameCount != 0);
 
                             if (rebuildTexture)
                             {
