@@ -74,18 +74,5 @@ namespace A
         {
             CalculateLegendBoxSizeAndPosition(chart, box, columns, columnWidth, lines, itemHeight, out x, out y, out sizeX, out sizeY, inset);
         }
-
-        // The polar layout measures its widest item in whole pixels.
-        internal static void TB(LegendBoxBase legendBox, LegendBoxSurfaces scale, bool onlyIntensitySeries, LegendBoxLayout layout, int spacing, SharedFont titleFont, SharedFont unitsFont, SharedFont labelFont, int scaleBorder, object item, ValueRangePalette palette, BorderedFilledTitle title, string unitsText, LightningChart.BD measure, ref int titleWidth, ref int titleHeight, ref int unitsWidth, ref int unitsHeight, ref int widestMinLabel, ref int labelHeight, ref int minLabelWidth, ref int widestMaxLabel, ref int minLabelHeight, ref int lastLabelWidth, ref int itemWidth, ref int itemHeight, ref int titleLineCount)
-        {
-            float width = itemWidth;
-            TB(legendBox, scale, onlyIntensitySeries, layout, spacing, titleFont, unitsFont, labelFont, scaleBorder, item, palette, title, unitsText, measure, ref titleWidth, ref titleHeight, ref unitsWidth, ref unitsHeight, ref widestMinLabel, ref labelHeight, ref minLabelWidth, ref widestMaxLabel, ref minLabelHeight, ref lastLabelWidth, ref width, ref itemHeight, ref titleLineCount);
-            itemWidth = (int)System.Math.Ceiling(width);
-        }
-
-        internal static void UB(LegendBoxBase legendBox, LegendBoxSurfaces scale, int titleWidth, int titleHeight, int unitsWidth, int unitsHeight, int widestMinLabel, int labelHeight, int minLabelWidth, int widestMaxLabel, int minLabelHeight, int lastLabelWidth, float itemWidth, int itemHeight, bool showLabels, SharedFont unitsFont, int scaleBorder, LightningChart.BD measure, ref PointInt titleLocation, ref PointInt scaleLocation, ref PointInt unitsLocation)
-        {
-            CalculateLegendBoxSizeAndPosition(chart, box, columns, columnWidth, lines, itemHeight, out x, out y, out sizeX, out sizeY, inset);
-        }
     }
 }

@@ -290,7 +290,7 @@ namespace Arction.Wpf.Charting.Maps
 
                         // chart is non-null here because JBD already returned when chart or m_rd
                         // was missing.
-                        PointFloat[] pts = chart.m_viewXY.ZFC(m_listCustomPolygons[i], dTopPixels, dHeightPixels, rayaxisx.m_dMinimum, rayaxisx.m_dMaximum, rayaxisx, rayaxisy);
+                        PointFloat[] pts = chart.m_viewXY.ZFC(m_listCustomPolygons[i], dTopPixels, dHeightPixels, rayaxisx.m_dMinimum, rayaxisx.m_dMaximum, rayaxisx, rayaxisy).ToChartPoints();
 
                         aCustomPDS[i] = chart.m_rd.EI(pts, System.Drawing.Color.White, closed);
                         aCustomPDSClosed[i] = closed;
