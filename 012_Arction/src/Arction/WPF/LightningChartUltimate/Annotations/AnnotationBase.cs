@@ -2030,7 +2030,7 @@ namespace Arction.Wpf.Charting.Annotations
 			// If the renderer chosen for measuring is absent, this returns before anything is
 			// measured, so earlier measurements remain.
 			if (null == this.B
-				|| (bUseGraphicsRenderer && this.B.HY == null)
+				|| (bUseGraphicsRenderer && this.B.QAB == null)
 				|| (!bUseGraphicsRenderer && null == this.B.m_rd))
 				return;
 
@@ -2050,7 +2050,7 @@ namespace Arction.Wpf.Charting.Annotations
 
 			//Determine overall height of row.
 			if (bUseGraphicsRenderer)
-				m_fRowHeight = this.B.HY.WB(global::A.DK.B(14872), fontActual).Height;
+				m_fRowHeight = this.B.QAB.WB(global::A.DK.B(14872), fontActual).Height;
 			else
 				m_fRowHeight = this.B.TV(global::A.DK.B(14872), fontActual).Height;
 
@@ -2080,7 +2080,7 @@ namespace Arction.Wpf.Charting.Annotations
 
 						System.Drawing.RectangleF rectRow;
 						if (bUseGraphicsRenderer)
-							rectRow = (System.Drawing.RectangleF)this.B.HY.WB(m_sRowStrings[i], fontActual);
+							rectRow = (System.Drawing.RectangleF)this.B.QAB.WB(m_sRowStrings[i], fontActual);
 						else
 							rectRow = (System.Drawing.RectangleF)this.B.TV(m_sRowStrings[i], fontActual);
 
@@ -2901,7 +2901,7 @@ namespace Arction.Wpf.Charting.Annotations
 		{
 			ClearGraphicsRenderValues();
 
-			if (null == this.B || this.B.HY == null)
+			if (null == this.B || this.B.QAB == null)
 				return;
 
 			bool bIsArrowTypeDefined = (m_style == AnnotationStyle.RectangleArrow)
@@ -2932,7 +2932,7 @@ namespace Arction.Wpf.Charting.Annotations
 			//Make arrows
 			if (bIsArrowTypeDefined)
 			{
-				this.B.HY.ZB(new PointFloat[] { m_pnLocationMain, m_pnTargetMain }, m_lineStyleArrow, m_arrowStyleBegin, m_arrowStyleEnd, out m_rdArrowBeginGraphics, out m_rdArrowEndGraphics, out m_rdArrowLineGraphics);
+				this.B.QAB.ZB(new PointFloat[] { m_pnLocationMain, m_pnTargetMain }, m_lineStyleArrow, m_arrowStyleBegin, m_arrowStyleEnd, out m_rdArrowBeginGraphics, out m_rdArrowEndGraphics, out m_rdArrowLineGraphics);
 			}
 
 			SharpDX.Vector2 vTopLeft = new SharpDX.Vector2(0f, 0f);
@@ -3023,7 +3023,7 @@ namespace Arction.Wpf.Charting.Annotations
 					for (int i = 0; i < iCount; i++)
 						pnPointsShadow[i] = new PointFloat(pnPoints[i].X + fShadowOffsetX, pnPoints[i].Y + fShadowOffsetY);
 				}
-				m_rdShadowGraphics = this.B.HY.UB(pnPointsShadow, System.Drawing.Color.FromArgb(m_ciStencilColor), false);
+				m_rdShadowGraphics = this.B.QAB.UB(pnPointsShadow, System.Drawing.Color.FromArgb(m_ciStencilColor), false);
 			}
 
 			global::A.LF.C(m_sizMain, m_pnLocationMain, new PointFloat(m_pnAnchor.m_fX, m_pnAnchor.m_fY), m_textStyle.m_enumHorizAlign, m_textStyle.m_enumVertAlign, m_dAngle, m_iAutoSizePadding, out m_pnTextLocationMain, out m_pnTextOriginMain);
@@ -3139,7 +3139,7 @@ namespace Arction.Wpf.Charting.Annotations
 				pPointsBottom[n++] = pnLoc1;
 			}
 
-			rdBottom = this.B.HY.UB(pPointsBottom, System.Drawing.Color.FromArgb(m_ciStencilColor), false);
+			rdBottom = this.B.QAB.UB(pPointsBottom, System.Drawing.Color.FromArgb(m_ciStencilColor), false);
 
 			if (m_bBorderVisible)
 			{
@@ -3182,7 +3182,7 @@ namespace Arction.Wpf.Charting.Annotations
 				}
 				pPointsBorder[b++] = new PointFloat(vCorners[0].X, vCorners[0].Y);
 
-				rdBorder = this.B.HY.IB(pPointsBorder, false, m_lineStyleBorder, true);
+				rdBorder = this.B.QAB.IB(pPointsBorder, false, m_lineStyleBorder, true);
 			}
 		}
 
@@ -3510,7 +3510,7 @@ namespace Arction.Wpf.Charting.Annotations
 			if (n != iItemCount)
 				Array.Resize(ref pPointsBottom, n);
 
-			rdBottom = this.B.HY.UB(pPointsBottom, System.Drawing.Color.FromArgb(m_ciStencilColor), false);
+			rdBottom = this.B.QAB.UB(pPointsBottom, System.Drawing.Color.FromArgb(m_ciStencilColor), false);
 
 			if (m_bBorderVisible)
 			{
@@ -3592,7 +3592,7 @@ namespace Arction.Wpf.Charting.Annotations
 				}
 				pPointsBorder[b++] = pPointsBorder[0];
 
-				rdBorder = this.B.HY.IB(pPointsBorder, false, m_lineStyleBorder, true);
+				rdBorder = this.B.QAB.IB(pPointsBorder, false, m_lineStyleBorder, true);
 			}
 		}
 
@@ -3634,7 +3634,7 @@ namespace Arction.Wpf.Charting.Annotations
 			if (n != iItemCount)
 				Array.Resize(ref pPointsBottom, n);
 
-			rdBottom = this.B.HY.UB(pPointsBottom, System.Drawing.Color.FromArgb(m_ciStencilColor), false);
+			rdBottom = this.B.QAB.UB(pPointsBottom, System.Drawing.Color.FromArgb(m_ciStencilColor), false);
 
 			if (m_bBorderVisible)
 			{
@@ -3644,7 +3644,7 @@ namespace Arction.Wpf.Charting.Annotations
 					pPointsBorder[b++] = new PointFloat(vCircle[i].X, vCircle[i].Y);
 				pPointsBorder[b++] = new PointFloat(vCircle[0].X, vCircle[0].Y);
 
-				rdBorder = this.B.HY.IB(pPointsBorder, false, m_lineStyleBorder, true);
+				rdBorder = this.B.QAB.IB(pPointsBorder, false, m_lineStyleBorder, true);
 			}
 		}
 
@@ -3664,7 +3664,7 @@ namespace Arction.Wpf.Charting.Annotations
 			pPointsBottom[1] = pnTriangle[1];
 			pPointsBottom[2] = pnTriangle[2];
 
-			rdBottom = this.B.HY.UB(pPointsBottom, System.Drawing.Color.FromArgb(m_ciStencilColor), false);
+			rdBottom = this.B.QAB.UB(pPointsBottom, System.Drawing.Color.FromArgb(m_ciStencilColor), false);
 
 			if (m_bBorderVisible)
 			{
@@ -3674,7 +3674,7 @@ namespace Arction.Wpf.Charting.Annotations
 					pPointsBorder[b++] = pnTriangle[i];
 				pPointsBorder[b++] = pnTriangle[0];
 
-				rdBorder = this.B.HY.IB(pPointsBorder, false, m_lineStyleBorder, true);
+				rdBorder = this.B.QAB.IB(pPointsBorder, false, m_lineStyleBorder, true);
 			}
 		}
 

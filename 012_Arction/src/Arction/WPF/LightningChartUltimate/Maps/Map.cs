@@ -1129,7 +1129,7 @@ namespace Arction.Wpf.Charting.Maps
                 {
                     this.B.BeginUpdate();
                     m_aLayers[targetLayerIndex] = null;
-                    this.B.BW = true;
+                    this.B.wtemd = true;
                     this.B.EndUpdate();
                 }
                 else
@@ -1160,7 +1160,7 @@ namespace Arction.Wpf.Charting.Maps
             {
                 this.B.BeginUpdate();
                 m_aLayers[layerIndex] = null;
-                this.B.BW = true;
+                this.B.wtemd = true;
                 this.B.EndUpdate();
             }
             else
@@ -1263,7 +1263,7 @@ namespace Arction.Wpf.Charting.Maps
                 {
                     this.B.BeginUpdate();
                     m_aLayers = newLayers;
-                    this.B.BW = true;
+                    this.B.wtemd = true;
                     this.B.EndUpdate();
                 }
                 else
@@ -1361,7 +1361,7 @@ namespace Arction.Wpf.Charting.Maps
                     this.B.BeginUpdate();
                     // The layer at the index is replaced without shifting the others.
                     m_aLayers[layerIndex] = mapLayer;
-                    this.B.BW = true;
+                    this.B.wtemd = true;
                     this.B.EndUpdate();
                 }
                 else

@@ -2016,7 +2016,7 @@ namespace Arction.Wpf.Charting.Maps
 		{
 			// Note that the image is flipped in place and, when alpha is applied, disposed.
 			// Callers must pass an image they own.
-			if (chart == null || chart.HY == null || image == null) {
+			if (chart == null || chart.QAB == null || image == null) {
 				return; // Modelview not draw ready, do not show.
 			}
 
@@ -2045,14 +2045,14 @@ namespace Arction.Wpf.Charting.Maps
 			if (chart.GY.A == CG.H) {
 				// Design mode.
 				if (chart.YAB) {
-					if (chart.HY.C != null) {	// Safety check.
-						chart.HY.C.AC(image, rectangle);
+					if (chart.QAB.C != null) {	// Safety check.
+						chart.QAB.C.AC(image, rectangle);
 					}
 				}
 			} else {
 				// Real wpf mode.
-				if (chart.HY.B != null) {	// Safety check.
-					chart.HY.B.DrawImage(image, rectangle);
+				if (chart.QAB.B != null) {	// Safety check.
+					chart.QAB.B.DrawImage(image, rectangle);
 				}
 			}
 		}
