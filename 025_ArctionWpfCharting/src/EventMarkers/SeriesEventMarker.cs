@@ -25,7 +25,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Event marker that can be attached to a series.")]
-	public class SeriesEventMarker : EventMarkerCommonBase<SeriesMarkerPointShapeStyle>
+	public partial class SeriesEventMarker : EventMarkerCommonBase<SeriesMarkerPointShapeStyle>
 	{
 
 		/// <summary>
