@@ -13,6 +13,11 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>Screen points of the minor ticks (the main control's Y axis drawing fills and reads them).</summary>
         internal Arction.RenderingDefinitions.PointFloat[] cjmbv;
 
+        internal Arction.RenderingDefinitions.PointFloat[] MinorTickPoints
+        {
+            get { return cjmbv; }
+        }
+
         /// <summary>The series whose palette colours the axis (PaletteSeries).</summary>
         internal Arction.Wpf.Charting.SeriesXY.PointLineSeriesBase cjmay
         {

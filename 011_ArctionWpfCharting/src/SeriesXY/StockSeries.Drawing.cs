@@ -10,6 +10,20 @@ namespace Arction.Wpf.Charting.SeriesXY
 {
     public partial class StockSeries
     {
+        // Legend icon: the up and down body fills (copies of m_fillUp / m_fillDown made on first use) and the stick colours.
+        internal Fill cjljz;
+        internal Fill cjlka;
+
+        internal Color cjljv
+        {
+            get { return m_colorStickUp; }
+        }
+
+        internal Color cjljw
+        {
+            get { return m_colorStickDown; }
+        }
+
         internal double ISB;
         internal bool cjlkw;
         internal double cjlks;

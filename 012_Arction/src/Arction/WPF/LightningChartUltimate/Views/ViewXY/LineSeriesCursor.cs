@@ -302,6 +302,17 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
 		internal Int32 m_iAssignXAxisIndex;
 		internal LineStyle m_lineStyle;
+
+		/// <summary>
+		/// Rectangle of the cursor line as last drawn (011's drawing: m_rectCoords, cjkpv).
+		/// </summary>
+		internal Arction.RenderingDefinitions.RectangleRD m_rectCoords;
+
+		internal Arction.RenderingDefinitions.RectangleRD cjkpv
+		{
+			get { return m_rectCoords; }
+			set { m_rectCoords = value; }
+		}
 		internal Boolean m_bThinHairCross;
 		internal Boolean m_bHairCrossColorMixing;
 		internal double m_dXValue;
