@@ -44,10 +44,27 @@ namespace Arction.Wpf.Charting.Axes
             internal List<fxplx> nwegl = new List<fxplx>();
             internal fxplw nwegm = new fxplw();
             internal fxplw nwegn = new fxplw();
+
+            // The other drawings' names of the two pages' segments and labels.
+            internal List<fxplx> segpath { get { return nwegk; } }
+            internal List<fxplx> Primary { get { return nwegk; } }
+            internal List<fxplx> Current { get { return nwegk; } }
+            internal List<fxplx> segpathsc { get { return nwegl; } }
+            internal List<fxplx> Secondary { get { return nwegl; } }
+            internal List<fxplx> Previous { get { return nwegl; } }
+            internal fxplw segpathContainer { get { return nwegm; } }
+            internal fxplw segpathscContainer { get { return nwegn; } }
         }
 
         internal SegmentSet WK = new SegmentSet();
         internal SegmentLayout cjlzr = new SegmentLayout();
+
+        internal SegmentLayout m_layoutSegment { get { return cjlzr; } }
+        internal SegmentLayout m_gridSegments { get { return cjlzr; } }
+        internal SegmentLayout m_sweepData { get { return cjlzr; } }
+
+        /// <summary>Labels of the page being drawn (011's segment lookup keeps them).</summary>
+        internal fxplw m_cachedAxisSegments;
 
         /// <summary>The segment and scale being drawn (025: AL, ZK; 011: cjlzv) and the secondary page's segment index.</summary>
         internal global::A.VH AL;
