@@ -59,6 +59,12 @@ namespace Arction.Wpf.Charting.Axes
         internal SegmentSet WK = new SegmentSet();
         internal SegmentLayout cjlzr = new SegmentLayout();
 
+        /// <summary>Pixel X coordinate of an axis value (011's title and mini scale placement).</summary>
+        internal float CalcPositionX(double value)
+        {
+            return ValueToCoord(value);
+        }
+
         internal SegmentLayout m_layoutSegment { get { return cjlzr; } }
         internal SegmentLayout m_gridSegments { get { return cjlzr; } }
         internal SegmentLayout m_sweepData { get { return cjlzr; } }

@@ -14,6 +14,12 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal Fill cjljz;
         internal Fill cjlka;
 
+        // The other drawings' names of the two icon fills.
+        internal Fill RRB { get { return cjljz; } set { cjljz = value; } }
+        internal Fill m_fillLegendIconUp { get { return cjljz; } set { cjljz = value; } }
+        internal Fill SRB { get { return cjlka; } set { cjlka = value; } }
+        internal Fill m_fillLegendIconDown { get { return cjlka; } set { cjlka = value; } }
+
         internal Color cjljv
         {
             get { return m_colorStickUp; }
