@@ -11,6 +11,15 @@ namespace Arction.Wpf.Charting.Titles
 {
     public partial class BorderedFilledTitle
     {
+        /// <summary>
+        /// The series or polygon title's entry in the view's automatic label placement, kept between frames (created by the
+        /// drawing on first use); m_automaticTitle and BTB are the other drawings' names of it (TitleUnion: the locator's).
+        /// </summary>
+        internal Arction.Wpf.Charting.Views.ViewXY.TitleToIntervalUnion m_oSolidContainer;
+        internal Arction.Wpf.Charting.Views.ViewXY.TitleToIntervalUnion m_automaticTitle { get { return m_oSolidContainer; } set { m_oSolidContainer = value; } }
+        internal Arction.Wpf.Charting.Views.ViewXY.TitleToIntervalUnion BTB { get { return m_oSolidContainer; } set { m_oSolidContainer = value; } }
+        internal Arction.Wpf.Charting.Views.ViewXY.TitleToIntervalUnion TitleUnion { get { return m_oSolidContainer; } }
+
         internal float UDB;
         internal float AB;
         internal float cjkli;

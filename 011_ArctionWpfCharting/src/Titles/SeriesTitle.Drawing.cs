@@ -28,13 +28,5 @@ namespace Arction.Wpf.Charting.Titles
         internal RectangleF m_rectFTitleMeasuredSize;
         internal RectangleRD _textRectangle;
         internal RectangleRD _titleRectangle;
-
-        /// <summary>
-        /// The title's entry in the view's automatic label placement, kept between frames (created by the
-        /// drawing on first use); m_automaticTitle and BTB are the other drawings' names of it.
-        /// </summary>
-        internal Arction.Wpf.Charting.Views.ViewXY.TitleToIntervalUnion m_oSolidContainer;
-        internal Arction.Wpf.Charting.Views.ViewXY.TitleToIntervalUnion m_automaticTitle { get { return m_oSolidContainer; } set { m_oSolidContainer = value; } }
-        internal Arction.Wpf.Charting.Views.ViewXY.TitleToIntervalUnion BTB { get { return m_oSolidContainer; } set { m_oSolidContainer = value; } }
     }
 }
