@@ -145,6 +145,11 @@ namespace Arction.Wpf.Charting.SeriesXY
             get { return m_nodeBounds ?? (m_nodeBounds = new BarNodeBounds(this)); }
         }
 
+        internal BarNodeBounds BarGeometry
+        {
+            get { return BarGraphicNodeBounds; }
+        }
+
         /// <summary>Level the bars rise from (011's bar drawing).</summary>
         internal double m_dBaseLevel;
 
