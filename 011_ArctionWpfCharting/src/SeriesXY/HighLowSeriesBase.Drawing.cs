@@ -10,6 +10,12 @@ namespace Arction.Wpf.Charting.SeriesXY
 {
     public partial class HighLowSeriesBase
     {
+        /// <summary>The points under 025's cursor tracking name.</summary>
+        internal HighLowSeriesPoint[] m_points
+        {
+            get { return m_aPoints; }
+        }
+
         internal float m_dataOffset_X;
         internal object m_vertexBufferDataLow;
         internal object m_vertexBufferDataHigh;
