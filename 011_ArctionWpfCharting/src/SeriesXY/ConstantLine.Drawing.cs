@@ -17,6 +17,9 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal ObjectMouseState J;
         internal Rectangle LineRectangle;
 
+        /// <summary>Rectangle of the line as last drawn (011's drawing).</summary>
+        internal RectangleRD cjkzq;
+
         internal Rectangle KOB;
     }
 }

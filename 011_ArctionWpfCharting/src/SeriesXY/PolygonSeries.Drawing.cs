@@ -25,6 +25,12 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal Color m_colorSimpleHighlight;
         internal DrawData IRB;
 
+        // Screen points of the polygon and the title's anchor point as last drawn (011: cjljm, cjljk; 025: NRB, MRB).
+        internal Arction.RenderingDefinitions.PointFloat[] cjljm;
+        internal Arction.RenderingDefinitions.PointFloat[] NRB { get { return cjljm; } set { cjljm = value; } }
+        internal Arction.RenderingDefinitions.PointFloat cjljk;
+        internal Arction.RenderingDefinitions.PointFloat MRB { get { return cjljk; } set { cjljk = value; } }
+
         // Draw data lists the drawing keeps per segment or page.
         internal List<RectangleRD> cjljh = new List<RectangleRD>();
         internal List<RectangleF> JRB = new List<RectangleF>();

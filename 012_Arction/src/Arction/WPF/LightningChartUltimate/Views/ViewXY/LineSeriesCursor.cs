@@ -313,6 +313,16 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			get { return m_rectCoords; }
 			set { m_rectCoords = value; }
 		}
+
+		/// <summary>
+		/// Draw data of the cursor line (m_verticalLineDrawData: 025's name).
+		/// </summary>
+		internal Arction.RenderingEngine.DrawData m_drawData;
+
+		internal ref Arction.RenderingEngine.DrawData m_verticalLineDrawData
+		{
+			get { return ref m_drawData; }
+		}
 		internal Boolean m_bThinHairCross;
 		internal Boolean m_bHairCrossColorMixing;
 		internal double m_dXValue;
