@@ -44,6 +44,9 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal AxisX m_axisx { get { return m_axisX; } }
         internal AxisY RelatedAxisY { get { return m_axisY; } }
         internal AxisY m_AxisY { get { return m_axisY; } }
+        internal AxisY m_axisYRelated { get { return m_axisY; } }
+        internal AxisY AssignedAxisY { get { return m_axisY; } }
+        internal AxisY m_axisYReference { get { return m_axisY; } set { m_axisY = value; } }
         internal LightningChart Chart { get { return B; } }
         internal ClipArea[] m_clipAreas { get { return ClipAreas; } set { ClipAreas = value; } }
         internal int cjkws { get { return CJB; } set { CJB = value; } }

@@ -2935,6 +2935,11 @@ namespace Arction.Wpf.Charting.Axes
 			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
 		}
 
+		internal float ValueToScreen(double value, float fSegmentTop, float fSegmentHeight)
+		{
+			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
+		}
+
 		// The conversions under the view code's other forms: with a range check flag, in a given segment, and
 		// under the name KPC.
 		internal bool CoordToValue(float coordY, out double value, bool rangeValidation)
