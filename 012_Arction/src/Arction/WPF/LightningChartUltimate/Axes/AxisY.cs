@@ -2940,6 +2940,16 @@ namespace Arction.Wpf.Charting.Axes
 			return ValueToCoordInSegment(value, fSegmentTop, fSegmentHeight);
 		}
 
+		/// <summary>
+		/// Position of a value along the axis: 0 at the minimum, 1 at the maximum (on the log scale for logarithmic axes).
+		/// </summary>
+		internal float ValueToRelativeValue(double value)
+		{
+			if (m_scaleType == ScaleType.Linear)
+				return m_dMaximum - m_dMinimum != 0 ? (float)((value - m_dMinimum) / (m_dMaximum - m_dMinimum)) : 0f;
+			return TC - UC != 0 ? (float)((ETB(value) - UC) / (TC - UC)) : 0f;
+		}
+
 		// The conversions under the view code's other forms: with a range check flag, in a given segment, and
 		// under the name KPC.
 		internal bool CoordToValue(float coordY, out double value, bool rangeValidation)
