@@ -145,6 +145,17 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             set { SetValue(YColorProperty, value); }
         }
         internal drw.Color m_colorY = DefaultColors.J;
+
+        // The two colours as the renderer's colour type (011's error bar drawing).
+        internal Arction.RenderingDefinitions.ColorRD m_colorXRD
+        {
+            get { return m_colorX; }
+        }
+
+        internal Arction.RenderingDefinitions.ColorRD m_colorYRD
+        {
+            get { return m_colorY; }
+        }
         internal static void YColorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ErrorBarSettings ctrl = (ErrorBarSettings)d;
