@@ -60,17 +60,10 @@ namespace Arction.Wpf.Charting.Titles
             set { m_color = value; }
         }
 
-        /// <summary>The title's font as the engine's shared font (011's name; the WinForms font is made when missing).</summary>
+        /// <summary>The title's font as the engine's shared font (011's name of m_sharedFont).</summary>
         internal SharedFont cjkkm
         {
-            get
-            {
-                if (m_font == null)
-                    return null;
-                if (m_font.m_fontWinforms == null)
-                    m_font.CalculateWinformsFont();
-                return m_font.m_fontWinforms;
-            }
+            get { return m_sharedFont; }
         }
 
         /// <summary>The title's rectangle as last drawn (011's name).</summary>
