@@ -929,7 +929,8 @@ namespace Arction.RenderingDefinitions
 		Centre = Center,
 		Centered = Center,
 		MiddleCenter = Center,
-		NearNear = Near
+		NearNear = Near,
+		Min = Near
 	};
 
 	/// <summary>
@@ -1221,7 +1222,10 @@ namespace Arction.RenderingDefinitions
 		RightBottom = 3,
 		// Spellings of 010's round axes (a plain border, drawn inside).
 		Normal = Inner,
-		RoundedLine = Inner
+		RoundedLine = Inner,
+		// The WPF chart's spellings (its round axes' scale nibs: 011 Full, 025 InsideOfRectangle).
+		Full = Inner,
+		InsideOfRectangle = Inner
 	}
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
@@ -1434,6 +1438,7 @@ namespace Arction.RenderingDefinitions
 		LeftToRight = Right,
 		RightToLeft = Left,
 		TopToBottom = Down,
+		TopToBottomGradient = Down,
 		BottomToTop = Up,
 		LEFT = Left,
 		RIGHT = Right,
@@ -1912,7 +1917,10 @@ namespace Arction.RenderingDefinitions
 		[Description("No fill (the surface's Bitmap and None fill styles map to it).")]
 		None = 6,
 		// The spelling of 010's intensity drawing.
-		Off = None
+		Off = None,
+		// The WPF chart's spellings of one colour (011 Solid, 025 Flat at the same step).
+		Solid = SolidColored,
+		Flat = SolidColored
 	}
 
 	/// <summary>
@@ -2022,7 +2030,9 @@ namespace Arction.RenderingDefinitions
 		Flat = None,
 		// The WPF chart's spellings.
 		MITER = Miter,
-		Radial = Round
+		Radial = Round,
+		Automatic = AutoMiter,
+		Regular = Miter
 	}
 
 	/// <summary>
@@ -2179,7 +2189,11 @@ namespace Arction.RenderingDefinitions
 		LineBottom = GradientColor3,
 		LineLeft = Border,
 		// The WPF chart's scroll bar buttons: one shape in its style's colours, no colours per point.
-		Single = None
+		Single = None,
+		// The WPF chart's spellings (the default: the shape's own colours; per-point fill colours).
+		Default = None,
+		Point = None,
+		PointFill = Fill
 	}
 
 	/// <summary>
