@@ -588,7 +588,7 @@ namespace Arction.Wpf.Charting
 
                         break;
                     case MapLayer.LayerType.River:
-                        isVisible = (maplayer as LineLayer).m_lineDrawStyle != Map.DrawStyle.None;
+                        isVisible = (maplayer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Off;
                         if ((maplayer as LineLayer).m_lineDrawStyle == Map.DrawStyle.Options)
                         {
                             lineStyle = map.m_riverOptions.m_lineStyle;
@@ -596,7 +596,7 @@ namespace Arction.Wpf.Charting
 
                         break;
                     case MapLayer.LayerType.Road:
-                        isVisible = (maplayer as LineLayer).m_lineDrawStyle != Map.DrawStyle.None;
+                        isVisible = (maplayer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Off;
                         if ((maplayer as LineLayer).m_lineDrawStyle == Map.DrawStyle.Options)
                         {
                             lineStyle = map.m_roadOptions.m_lineStyle;

@@ -104,13 +104,13 @@ namespace Arction.Wpf.Charting
                         break;
                     case MapLayer.LayerType.River:
                         {
-                            bShowLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.None;
+                            bShowLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Off;
                             lineStyle = map.m_riverOptions.m_lineStyle;
                         }
                         break;
                     case MapLayer.LayerType.Road:
                         {
-                            bShowLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.None;
+                            bShowLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Off;
                             lineStyle = map.m_roadOptions.m_lineStyle;
                         }
                         break;

@@ -480,11 +480,11 @@ namespace Arction.Wpf.Charting
             lineStyle = map.m_landOptions.m_lineStyle;
             break;
           case MapLayer.LayerType.River:
-            showLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Hidden;
+            showLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Off;
             lineStyle = map.m_riverOptions.m_lineStyle;
             break;
           case MapLayer.LayerType.Road:
-            showLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Hidden;
+            showLine = (layer as LineLayer).m_lineDrawStyle != Map.DrawStyle.Off;
             lineStyle = map.m_roadOptions.m_lineStyle;
             break;
           case MapLayer.LayerType.Other:

@@ -351,7 +351,7 @@ namespace Arction.Wpf.Charting
 						{
 							LineCollection_DoWork_Regions(iDataLayer, map, axisY, fGraphSegTop, fGraphSegHeight, dMinX, dMaxX, dMinY, dMaxY, tempRegions, ref bNoOutOfRangeCoords, (mapItem as Maps.Region));
 						}
-						else if (mapItem is Arction.Wpf.Charting.Maps.City && map.m_cityOptions.m_cityType != Arction.Wpf.Charting.Maps.CityOptions.CityType.OFF)
+						else if (mapItem is Arction.Wpf.Charting.Maps.City && map.m_cityOptions.m_cityType != Arction.Wpf.Charting.Maps.CityOptions.CityType.Off)
 						{
 							tempCities.Add(mapItem as Arction.Wpf.Charting.Maps.City);
 						}
@@ -366,7 +366,7 @@ namespace Arction.Wpf.Charting
 
 					// Cities are collected only when the city type is not OFF, so this block never
 					// runs for OFF.
-					if (map.m_cityOptions.m_cityType != Arction.Wpf.Charting.Maps.CityOptions.CityType.OFF && 0 < tempCities.Count)
+					if (map.m_cityOptions.m_cityType != Arction.Wpf.Charting.Maps.CityOptions.CityType.Off && 0 < tempCities.Count)
 					{
 						int iCityNum = tempCities.Count;
 						//visibility is evaluated after screen coordinates are computed
@@ -483,7 +483,7 @@ namespace Arction.Wpf.Charting
 			}
 
 			//create city shapes
-			if (map.m_cityOptions.m_cityType != Arction.Wpf.Charting.Maps.CityOptions.CityType.OFF)
+			if (map.m_cityOptions.m_cityType != Arction.Wpf.Charting.Maps.CityOptions.CityType.Off)
 			{
 				// One shape draw data per non-empty category; empty categories add nothing to
 				// wtemj.
@@ -540,7 +540,7 @@ namespace Arction.Wpf.Charting
 			Maps.RegionLayer regionLayer = map.m_mapLayers[iLayerIndex] as Maps.RegionLayer;
 			Arction.Wpf.Charting.Axes.AxisX axisX = map.m_xAxis;
 			ViewAspectRatio viewAspectRatio = m_viewXY.m_zoomPanOptions.m_aspectRatio.m_aspectRatio;
-			if (lineLayer.m_lineDrawStyle == Arction.Wpf.Charting.Maps.Map.DrawStyle.NothingAtAll)
+			if (lineLayer.m_lineDrawStyle == Arction.Wpf.Charting.Maps.Map.DrawStyle.Off)
 			{
 				return null;
 			}

@@ -320,7 +320,7 @@ namespace Arction.Wpf.Charting
 						{
 							JED(i, map, axisY, fYGraphSegmentTop, fYGraphSegmentHeight, dVisibleMinX, dVisibleMaxX, dVisibleMinY, dVisibleMaxY, regions, ref bDrawChartOpenGLFix, mapItem as Maps.Region);
 						}
-						else if(mapItem is City && map.m_cityOptions.m_cityType != Maps.CityOptions.CityType.None)
+						else if(mapItem is City && map.m_cityOptions.m_cityType != Maps.CityOptions.CityType.Off)
 						{
 							cities.Add(mapItem as Maps.City);
 						}
@@ -333,7 +333,7 @@ namespace Arction.Wpf.Charting
 					m_viewXY.CDC[i] = IED(i, map, axisY, fYGraphSegmentTop, fYGraphSegmentHeight, dVisibleMinX, dVisibleMaxX, dVisibleMinY, dVisibleMaxY, lines, ref bDrawChartOpenGLFix);
 				    
 					//Cities
-					if(map.m_cityOptions.m_cityType != CityOptions.CityType.None && 0 < cities.Count)
+					if(map.m_cityOptions.m_cityType != CityOptions.CityType.Off && 0 < cities.Count)
 					{
 						int iCityCount = cities.Count;
 						// The Major-mode break below stops at the first city under the threshold,
@@ -450,7 +450,7 @@ namespace Arction.Wpf.Charting
 				}
 			}
 
-			if(map.m_cityOptions.m_cityType != CityOptions.CityType.None)
+			if(map.m_cityOptions.m_cityType != CityOptions.CityType.Off)
 			{
 				m_viewXY.m_map.UCB = categoryPoints;
                 for (int categoryIndex = 0; categoryIndex < iPopulationCategoryCount; categoryIndex++)
@@ -503,7 +503,7 @@ namespace Arction.Wpf.Charting
 			ViewAspectRatio viewAspectRatio = m_viewXY.LocalZoomPanOptions.m_aspectRatio.m_aspectRatio;
 
 			// This dereference requires the layer to be a LineLayer.
-			if(lineLayer.m_lineDrawStyle == Maps.Map.DrawStyle.None)
+			if(lineLayer.m_lineDrawStyle == Maps.Map.DrawStyle.Off)
 			{
 				return null;
 			}
