@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting.Axes
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Axis tick style class.")]
-    public class AxisTickStyle : ChartNode
+    public partial class AxisTickStyle : ChartNode
     {
         #region Fields
 
