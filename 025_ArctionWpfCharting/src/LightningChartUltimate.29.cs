@@ -298,7 +298,7 @@ namespace Arction.Wpf.Charting {
                         var currentFont = axisY.m_miniScale.m_labelY.m_font.m_fontWinforms;
                         var batchItem = new BatchTextDrawItem(axisY.m_miniScale.m_labelY, null,
                             txtValue, new Arction.RenderingDefinitions.PointFloat(x2, y2), currentFont, axisY.m_miniScale.m_labelY.m_color,
-                            horAlign, vertAlign, axisY.m_miniScale.m_labelY.m_dAngle, ref axisY.m_miniScale.m_labelY.m_rectText);
+                            horAlign, vertAlign, axisY.m_miniScale.m_labelY.m_dAngle, ref axisY.m_miniScale.m_labelY.m_rectTextSize);
 
                         // Shadow items are added before the label so they come first in the batch
                         // order.
@@ -306,11 +306,11 @@ namespace Arction.Wpf.Charting {
 
                         batchTextItems.Add(batchItem);
 
-                        axisY.m_miniScale.m_labelY.m_rectText = TV(txtValue, currentFont);
+                        axisY.m_miniScale.m_labelY.m_rectTextSize = TV(txtValue, currentFont);
 
                         var transformed = GetLabelCenter(batchItem, TV);
-                        var batchRect = new RectangleF(transformed.X - axisY.m_miniScale.m_labelY.m_rectText.Width / 2, transformed.Y - axisY.m_miniScale.m_labelY.m_rectText.Height / 2,
-                            axisY.m_miniScale.m_labelY.m_rectText.Width, axisY.m_miniScale.m_labelY.m_rectText.Height);
+                        var batchRect = new RectangleF(transformed.X - axisY.m_miniScale.m_labelY.m_rectTextSize.Width / 2, transformed.Y - axisY.m_miniScale.m_labelY.m_rectTextSize.Height / 2,
+                            axisY.m_miniScale.m_labelY.m_rectTextSize.Width, axisY.m_miniScale.m_labelY.m_rectTextSize.Height);
 
                         // The background is drawn immediately while the text is only queued, so it
                         // is already in place when the batch is drawn.
@@ -395,16 +395,16 @@ namespace Arction.Wpf.Charting {
                     var currentFont = axisY.m_miniScale.m_labelX.m_font.m_fontWinforms;
                     var batchItem = new BatchTextDrawItem(axisY.m_miniScale.m_labelX, null,
                         txtValue, new Arction.RenderingDefinitions.PointFloat(x2, y2), currentFont, axisY.m_miniScale.m_labelX.m_color,
-                        horAlign, vertAlign, axisY.m_miniScale.m_labelX.m_dAngle, ref axisY.m_miniScale.m_labelX.m_rectText);
+                        horAlign, vertAlign, axisY.m_miniScale.m_labelX.m_dAngle, ref axisY.m_miniScale.m_labelX.m_rectTextSize);
 
                     batchTextItems.AddRange(axisY.m_miniScale.m_labelX.m_shadow.GetBatchItem(batchItem));
                     batchTextItems.Add(batchItem);
 
-                    axisY.m_miniScale.m_labelX.m_rectText = TV(txtValue, currentFont);
+                    axisY.m_miniScale.m_labelX.m_rectTextSize = TV(txtValue, currentFont);
 
                     var transformed = GetLabelCenter(batchItem, TV);
-                    var batchRect = new RectangleF(transformed.X - axisY.m_miniScale.m_labelX.m_rectText.Width / 2, transformed.Y - axisY.m_miniScale.m_labelX.m_rectText.Height / 2,
-                        axisY.m_miniScale.m_labelX.m_rectText.Width, axisY.m_miniScale.m_labelX.m_rectText.Height);
+                    var batchRect = new RectangleF(transformed.X - axisY.m_miniScale.m_labelX.m_rectTextSize.Width / 2, transformed.Y - axisY.m_miniScale.m_labelX.m_rectTextSize.Height / 2,
+                        axisY.m_miniScale.m_labelX.m_rectTextSize.Width, axisY.m_miniScale.m_labelX.m_rectTextSize.Height);
 
                     DrawBackground(batchRect, new PointFloat(0.5f, 0.5f), axisY.m_miniScale.m_labelX.m_fill,
                             false, RectangleF.Empty, axisY.m_miniScale.m_labelX.m_dAngle, axisY.m_miniScale.m_labelX.m_border.m_style,

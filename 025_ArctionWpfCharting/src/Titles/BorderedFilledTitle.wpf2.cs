@@ -63,5 +63,6 @@ namespace Arction.Wpf.Charting.Titles
         /// <summary>The title's colour as the engine takes it.</summary>
         internal ColorRD m_titleColor { get { return m_color; } }
         internal ColorRD m_gpuTitleColor { get { return m_color; } }
+        internal ColorRD m_fillStyleDefault { get { return m_color; } }
     }
 }
