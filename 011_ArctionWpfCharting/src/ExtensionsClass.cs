@@ -411,13 +411,13 @@ namespace Arction.Wpf.Charting
             return array != null && Array.IndexOf(array, value) >= 0;
         }
 
-        internal static bool BC(double[] array, double value)
+        internal static bool BC(this double[] array, double value)
         {
             return ContainsValue(array, value);
         }
 
         /// <summary>011's spelling of ContainsValue.</summary>
-        internal static bool qiqvf<T>(T[] array, T value)
+        internal static bool qiqvf<T>(this T[] array, T value)
         {
             return array != null && Array.IndexOf(array, value) >= 0;
         }
