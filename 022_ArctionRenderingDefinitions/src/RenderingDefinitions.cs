@@ -2597,6 +2597,15 @@ namespace Arction.RenderingDefinitions
 			this = Intersect(this, rect);
 		}
 
+		/// <summary>
+		/// Moves the rectangle by x and y (the WPF chart's map labels and regions).
+		/// </summary>
+		public void Offset(float x, float y)
+		{
+			X += x;
+			Y += y;
+		}
+
 		public static bool operator ==(RectangleRD r1, RectangleRD r2)
 		{
 			return r1.X == r2.X && r1.Y == r2.Y && r1.Width == r2.Width && r1.Height == r2.Height;
