@@ -1,4 +1,5 @@
-// Written from its callers (025's GDI frame set-up): where the GDI engine draws for each rendering source.
+// Written from its callers (025's GDI frame set-up, 025's error reports, 011's high-low series fills): where the GDI
+// engine draws for each rendering source, and the shorter forms of the message and fill steps.
 namespace Arction.Wpf.Charting
 {
     public sealed partial class LightningChart
@@ -10,6 +11,18 @@ namespace Arction.Wpf.Charting
         private static Arction.RenderingEngineGDI.RenderDestination GdiDestinationOf(RenderingSource destination)
         {
             return destination == RenderingSource.Offline ? Arction.RenderingEngineGDI.RenderDestination.TM : Arction.RenderingEngineGDI.RenderDestination.LC;
+        }
+
+        /// <summary>025's name of the chart's message report (severity and message type).</summary>
+        internal void HandleError(Arction.RenderingDefinitions.MessageSeverity severity, MessageType type, object source, string details, string stackTrace, bool throwException, System.Exception internalError)
+        {
+            HandleChartMessage(severity, type, source, details, stackTrace, throwException, internalError);
+        }
+
+        /// <summary>A rectangle filled with a fill, with no clip rectangle of its own.</summary>
+        internal void DrawFill(Arction.RenderingDefinitions.RectangleRD rect, Fill fill, bool clip)
+        {
+            DrawFill(rect, fill, clip, rect);
         }
     }
 }

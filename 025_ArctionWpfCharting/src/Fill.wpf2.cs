@@ -12,6 +12,12 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingEngine.DrawData m_fillPolygonDrawing;
         internal Arction.RenderingEngine.DrawData m_fillVerticeDrawing;
 
+        /// <summary>ctbrg without its flag: a legend icon's copy, as 011's other legend icon copies pass it (true).</summary>
+        internal static Fill ctbrg(Fill source)
+        {
+            return ctbrg(source, true);
+        }
+
         /// <summary>025's name of ctbrg: the copy of a fill a legend icon is drawn with.</summary>
         internal static Fill GetLegendIconFill(Fill source, bool isClearFilter)
         {
