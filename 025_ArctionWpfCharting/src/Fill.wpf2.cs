@@ -1,4 +1,4 @@
-// Written from its callers (011's graph clearing, map region drawing, 025's legend icons): the fill's first colour under the names that
+// Written from its callers (011's graph clearing, map region drawing, 011's legend icons): the fill's first colour under the names that
 // code reads it by, and the map region fill's polygon and vertex drawings (null until built).
 using Arction.RenderingDefinitions;
 
@@ -16,12 +16,6 @@ namespace Arction.Wpf.Charting
         internal static Fill ctbrg(Fill source)
         {
             return ctbrg(source, true);
-        }
-
-        /// <summary>025's name of ctbrg: the copy of a fill a legend icon is drawn with.</summary>
-        internal static Fill GetLegendIconFill(Fill source, bool isClearFilter)
-        {
-            return ctbrg(source, isClearFilter);
         }
     }
 }
