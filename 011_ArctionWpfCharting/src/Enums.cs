@@ -1790,6 +1790,8 @@ namespace Arction.Wpf.Charting
         Stepped = Uniform,
         Discrete = Uniform,
         Linear = Gradient,
+        // 025's surface shader mode choice (011's twin tests Linear there).
+        Contour = Gradient,
     }
 
     /// <summary>
