@@ -42,4 +42,11 @@ namespace Arction.Wpf.Charting
     {
         internal const PolarColorStyle DoesNotParticipate = PolarColorStyle.LineStyle;
     }
+
+    /// <summary>Whether the mouse is over a legend box (the legend background paint highlights it then).</summary>
+    internal enum MouseOverState
+    {
+        None,
+        MouseOver
+    }
 }

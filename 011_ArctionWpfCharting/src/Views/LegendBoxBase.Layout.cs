@@ -126,6 +126,12 @@ namespace Arction.Wpf.Charting.Views
             get { return m_mouseState; }
         }
 
+        /// <summary>Whether the mouse is over the box or acting on it (011's legend paint).</summary>
+        internal MouseOverState cjkkx
+        {
+            get { return m_mouseState == ObjectMouseState.Idle ? MouseOverState.None : MouseOverState.MouseOver; }
+        }
+
         /// <summary>A box sized by hand keeps the size it had (025's WXD, 011's tahho).</summary>
         internal void WXD()
         {

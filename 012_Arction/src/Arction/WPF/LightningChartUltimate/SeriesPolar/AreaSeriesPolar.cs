@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
     /// </summary>
     [Serializable]
     [Description("Point line series for polar chart.")]
-    public class AreaSeriesPolar : SeriesBasePolar
+    public partial class AreaSeriesPolar : SeriesBasePolar
     {
         /// <summary>
         /// The default fill is SteelBlue at alpha 120 of 255, about 47% opaque, matching the
