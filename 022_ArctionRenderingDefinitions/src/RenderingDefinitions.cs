@@ -2044,7 +2044,11 @@ namespace Arction.RenderingDefinitions
 		Speed = 4,
 		// Spellings of 010's main control.
 		NoJoins = None,
-		LowWithoutShading = Normal
+		LowWithoutShading = Normal,
+		// Spelling of 010's 3D view.
+		Disabled = None,
+		// Spelling of 010's 3D annotation (its target crosshair's separate segments).
+		AllowIndividualSegmentOptimization = Normal
 	}
 
 	/// <summary>
@@ -2214,6 +2218,15 @@ namespace Arction.RenderingDefinitions
 		}
 
 		/// <summary>
+		/// Point at the size's width and height (a view's far corner).
+		/// </summary>
+		public PointFloat(System.Drawing.SizeF size)
+		{
+			X = size.Width;
+			Y = size.Height;
+		}
+
+		/// <summary>
 		/// Point at the given distance from the origin in the given direction (radians, counter-
 		/// clockwise from the X axis with Y up).
 		/// </summary>
@@ -2307,6 +2320,11 @@ namespace Arction.RenderingDefinitions
 		public static PointFloat operator *(PointFloat p, float factor)
 		{
 			return new PointFloat(p.X * factor, p.Y * factor);
+		}
+
+		public static explicit operator System.Drawing.PointF(PointFloat point)
+		{
+			return new System.Drawing.PointF(point.X, point.Y);
 		}
 
 		public static bool operator ==(PointFloat p1, PointFloat p2)
@@ -2883,6 +2901,12 @@ namespace Arction.RenderingDefinitions
 		{
 			Width = width;
 			Height = height;
+		}
+
+		// The charts' casts of a System.Drawing size (text and rotated label sizes).
+		public static explicit operator SizeFloat(System.Drawing.SizeF size)
+		{
+			return new SizeFloat(size.Width, size.Height);
 		}
 
 		public override string ToString()
