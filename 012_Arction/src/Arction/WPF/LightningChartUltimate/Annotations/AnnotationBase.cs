@@ -3793,7 +3793,7 @@ namespace Arction.Wpf.Charting.Annotations
 			if (null == this.B)
 				return false;
 
-			float fMouseX = this.B.VAB;
+			float fMouseX = this.B.m_iMouseX;
 			float fMouseY = this.B.WAB;
 			// View index 0 is the main view, 1 the sub view, and −1 skips the per-view branches
 			// below. The base version returns 0.

@@ -797,10 +797,10 @@ namespace Arction.Wpf.Charting.SeriesPolar
 					System.Drawing.Color colorMouseHighlight;
 					if( m_mouseHighlight == MouseOverHighlight.Blink )
 					{
-						// Blink mode advances a shared counter on every render, so B.BZ can
+						// Blink mode advances a shared counter on every render, so the chart's blink colour can
 						// alternate between frames.
-						B.QZ++;
-						colorMouseHighlight = B.BZ;
+						B.wtefo++;
+						colorMouseHighlight = B.m_blinkColor;
 					}
 					else
 						colorMouseHighlight = DefaultColors.I;
