@@ -4,7 +4,7 @@ using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Titles
 {
-    internal struct TitleTextStyle
+    internal partial struct TitleTextStyle
     {
         internal readonly ColorRD m_fill;
 

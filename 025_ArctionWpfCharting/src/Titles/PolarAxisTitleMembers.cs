@@ -1,5 +1,5 @@
 // Written from its callers: a polar axis title's measured bounds under the names of the chart's drawings (025: XDB,
-// 011: titleBoundsAxisTitleOlyLocal and cjkzq), its theme colour and its change notice.
+// 011: titleBoundsAxisTitleOlyLocal and cjkzq), its text style, its theme colour and its change notice.
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Titles
@@ -16,6 +16,12 @@ namespace Arction.Wpf.Charting.Titles
         {
             get { return titleBoundsAxisTitleOlyLocal; }
             set { titleBoundsAxisTitleOlyLocal = value; }
+        }
+
+        /// <summary>The title's text style: its colour and its font as the engine's shared font (011's polar axis drawing).</summary>
+        internal TitleTextStyle m_textStyle
+        {
+            get { return new TitleTextStyle(cjkkl, cjkkm); }
         }
 
         /// <summary>Theme colour as shown to the user; the theme code sets it together with m_color.</summary>
