@@ -10,46 +10,6 @@ namespace Arction.Wpf.Charting.SeriesXY
 {
     public partial class StockSeries
     {
-        /// <summary>Legend icon fills of the rising and falling items, copied from their fills once (025's legend drawing).</summary>
-        internal Fill m_fillLegendIconUp;
-        internal Fill m_fillLegendIconDown;
-
-        internal double ISB;
-        internal bool cjlkw;
-        internal double cjlks;
-        internal int QRB;
-        internal double m_dCachedViewMinimum;
-        internal int m_iCachedFirstIndex;
-        internal bool MSB;
-        internal int KSB;
-        internal int cjljy;
-        internal double cjlkt;
-        internal double JSB;
-        internal int m_iBlinesStyle;
-        internal double cjlkx;
-        internal double NSB;
-
-        // Draw data lists the drawing keeps per segment or page.
-        internal List<DrawDataGroup> cjlki = new List<DrawDataGroup>();
-        internal List<List<DrawData>> cjlkm = new List<List<DrawData>>();
-        internal List<DrawDataGroup> YRB = new List<DrawDataGroup>();
-        internal List<List<DrawData>> CSB = new List<List<DrawData>>();
-        internal List<DrawDataGroup> cjlkh = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> cjlkg = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> XRB = new List<DrawDataGroup>();
-        internal List<StockSeriesPointCoordinates[]> cjlkn = new List<StockSeriesPointCoordinates[]>();
-        internal List<StockSeriesPointCoordinates[]> DSB = new List<StockSeriesPointCoordinates[]>();
-        internal List<DrawData> cjlkk = new List<DrawData>();
-        internal List<DrawData> cjlkj = new List<DrawData>();
-        internal List<DrawData> cjlkl = new List<DrawData>();
-        internal List<DrawData> ASB = new List<DrawData>();
-        internal List<DrawData> ZRB = new List<DrawData>();
-        internal List<DrawData> BSB = new List<DrawData>();
-        internal List<bool> cjlcj = new List<bool>();
-        internal List<bool> DPB = new List<bool>();
-        internal List<float> OSB = new List<float>();
-    }
-
         // Legend icon: the up and down body fills (copies of m_fillUp / m_fillDown made on first use) and the stick colours.
         internal Fill cjljz;
         internal Fill cjlka;
