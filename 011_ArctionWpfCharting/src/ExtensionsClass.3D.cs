@@ -18,6 +18,12 @@ namespace Arction.Wpf.Charting
         {
             return new PointInt((int)Math.Round(location.X, MidpointRounding.AwayFromZero), (int)Math.Round(location.Y, MidpointRounding.AwayFromZero));
         }
+        /// <summary>011's spelling of the engine font of a legend box font (already the engine's font).</summary>
+        internal static SharedFont qiqxa(SharedFont font)
+        {
+            return font;
+        }
+
         /// <summary>A WPF colour as ARGB (the 3D axes' custom tick colours).</summary>
         internal static int BB(System.Windows.Media.Color color)
         {

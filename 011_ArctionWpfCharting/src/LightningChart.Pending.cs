@@ -299,9 +299,12 @@ namespace Arction.Wpf.Charting
             p5 = default(int[]);
             return default(PointFloat[]);
         }
-        internal object GetBgColorOfSeries(object p0, object p1)
+        /// <summary>The text colour of a surface's legend scale when the legend uses the series titles' colours: the
+        /// surface's title colour (the given colour for other series).</summary>
+        internal ColorRD GetBgColorOfSeries(object p0, ColorRD p1)
         {
-            return default(object);
+            Series3D.SurfaceSeries3DBase surface = p0 as Series3D.SurfaceSeries3DBase;
+            return surface != null && surface.m_title != null ? surface.m_title.cjkkl : p1;
         }
         internal Arction.RenderingDefinitions.PointFloat[] GetDataForAttachLine2(A.YH p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
         {
