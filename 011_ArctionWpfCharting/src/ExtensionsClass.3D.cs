@@ -18,6 +18,18 @@ namespace Arction.Wpf.Charting
         {
             return new PointInt((int)Math.Round(location.X, MidpointRounding.AwayFromZero), (int)Math.Round(location.Y, MidpointRounding.AwayFromZero));
         }
+        /// <summary>A screen position (the 3D view's projection of a world point) as the chart's point.</summary>
+        internal static PointFloat ToPointFloat(SharpDX.Vector2 point)
+        {
+            return new PointFloat(point.X, point.Y);
+        }
+
+        /// <summary>The margins (pixels) as the 3D frame gives them (fractions are dropped).</summary>
+        internal static void SetMargins(this Arction.RenderingEngine.IRenderingEngine engine, float left, float top, float right, float bottom)
+        {
+            engine.SetMargins((int)left, (int)top, (int)right, (int)bottom);
+        }
+
         /// <summary>011's spelling of the engine font of a legend box font (already the engine's font).</summary>
         internal static SharedFont qiqxa(SharedFont font)
         {

@@ -877,8 +877,8 @@ namespace Arction.Wpf.Charting
 				// The 011 half reads the shown view as m_activeView and m_rdGdi.
 				m_activeView = m_viewMainEmulated;
 				m_rdGdi = m_viewMainEmulated;
-				// The 3D drawing of both halves reads the shown 3D view as wteem and MR (null for a 2D view).
-				wteem = MR = m_viewMainEmulated as View3DBase;
+				// The 3D drawing of both halves reads the shown 3D view as wteem, MR and m_activeView3D (null for a 2D view).
+				wteem = MR = m_activeView3D = m_viewMainEmulated as View3DBase;
 
                 //Now active view are known so we can initialize View.AA properly.
 				if (this.m_rd != null && this.m_rd is Arction.RenderingEngine11.RenderingEngine11  )
