@@ -193,10 +193,10 @@ namespace Arction.Wpf.Charting
         {
         }
         /// <summary>The series inside their bounding box walls, those farther than the box corner nearest the camera
-        /// (false) or nearer (true) (025's _renderSeriesUsingBoundingBoxIntersection).</summary>
+        /// (false) or nearer (true) (011's DrawWalls; 025's _renderSeriesUsingBoundingBoxIntersection).</summary>
         internal void Draw3DSeries(bool p0)
         {
-            _renderSeriesUsingBoundingBoxIntersection(p0);
+            DrawWalls(p0);
         }
         internal void Draw3DSeriesTexts()
         {
@@ -317,11 +317,11 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.PointFloat);
         }
-        /// <summary>The series bounding box's corners (world; 025's PAD), from which the frame finds the one nearest the
-        /// camera.</summary>
+        /// <summary>The series bounding box's corners (world; 011's GetBoundingBoxCorners, 025's PAD), from which the
+        /// frame finds the one nearest the camera.</summary>
         internal SharpDX.Vector3[] GetSeriesBoundingBoxMouseMoveVertices()
         {
-            return PAD();
+            return GetBoundingBoxCorners();
         }
         internal System.Collections.Generic.List<SeriesBaseXY> GetSeriesByMouseOrder()
         {
