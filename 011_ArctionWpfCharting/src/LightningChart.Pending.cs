@@ -616,8 +616,11 @@ namespace Arction.Wpf.Charting
         internal void UpdateChartFrame()
         {
         }
+        /// <summary>The 3D view's viewport (and the camera's aspect ratio) from the frame's size and the view's margins.</summary>
         internal void UpdateRenderDimensions()
         {
+            if (m_view3D != null)
+                m_view3D.HandleBounds(wtefr, wtefq);
         }
         internal void UpdateSurfaceSeriesRenderState(bool p0)
         {
