@@ -590,8 +590,10 @@ namespace Arction.Wpf.Charting
         internal void TJD(object p0)
         {
         }
+        /// <summary>The series' lighting is suppressed (true: the effect lights flat) or not (011's SetEffectLighting).</summary>
         internal void ToggleEffectLights(bool p0)
         {
+            SetEffectLighting(!p0);
         }
         internal void UAD(System.Drawing.RectangleF p0)
         {
