@@ -370,8 +370,10 @@ namespace Arction.Wpf.Charting
         internal void JXC()
         {
         }
+        /// <summary>A series wall's lit pass (025's DrawAxisWall, the frame being 025's _renderSeriesUsingBoundingBoxIntersection).</summary>
         internal void KBD(WallBase p0)
         {
+            DrawAxisWall(p0);
         }
         internal void KKD(AxisX p0, double p1, double p2, int p3, System.Drawing.Rectangle p4, bool p5, bool p6)
         {
@@ -382,8 +384,10 @@ namespace Arction.Wpf.Charting
         internal void KZC(AxisX p0, float p1, float p2, AxisY p3, int p4, int p5, float p6, System.Collections.Generic.List<A.EH> p7)
         {
         }
+        /// <summary>A series wall's title, grid, labels and ticks (025's DrawWallAxis).</summary>
         internal void LBD(WallBase p0)
         {
+            DrawWallAxis(p0);
         }
         internal void LVC()
         {
@@ -501,8 +505,10 @@ namespace Arction.Wpf.Charting
         internal void RenderBarBatchedVolumes(object p0)
         {
         }
+        /// <summary>The bar series' bars, sorted by distance, with their labels (011's RenderBarSeries3D; 025's Plot(List)).</summary>
         internal void RenderByEffect3D(System.Collections.Generic.List<Series3D.BarSeries3D> p0)
         {
+            RenderBarSeries3D(p0);
         }
         internal void RenderChartItems()
         {
@@ -860,11 +866,15 @@ namespace Arction.Wpf.Charting
         internal void dmwqw(bool p0)
         {
         }
+        /// <summary>A wall's lit pass: material and box (011's MakeWall, the frame being 011's DrawWalls).</summary>
         internal void dmwrs(WallBase p0)
         {
+            MakeWall(p0);
         }
+        /// <summary>A wall's surface, dashes and grids (011's MakeWallSurface).</summary>
         internal void dmwrt(WallBase p0)
         {
+            MakeWallSurface(p0);
         }
         internal void dmwru(ValueRangePalette p0)
         {
