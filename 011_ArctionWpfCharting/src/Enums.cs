@@ -1790,6 +1790,8 @@ namespace Arction.Wpf.Charting
         Stepped = Uniform,
         Discrete = Uniform,
         Linear = Gradient,
+        // 025's spelling where 011's twin compares Linear (the surface effect's contour modes).
+        Contour = Gradient,
     }
 
     /// <summary>

@@ -1221,7 +1221,10 @@ namespace Arction.RenderingDefinitions
 		RightBottom = 3,
 		// Spellings of 010's round axes (a plain border, drawn inside).
 		Normal = Inner,
-		RoundedLine = Inner
+		RoundedLine = Inner,
+		// Spellings of the WPF chart's polar axis nibs (011 Full, 025 InsideOfRectangle: the same call).
+		Full = Inner,
+		InsideOfRectangle = Inner
 	}
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
@@ -2048,7 +2051,11 @@ namespace Arction.RenderingDefinitions
 		// Spelling of 010's 3D view.
 		Disabled = None,
 		// Spelling of 010's 3D annotation (its target crosshair's separate segments).
-		AllowIndividualSegmentOptimization = Normal
+		AllowIndividualSegmentOptimization = Normal,
+		// Spellings of the WPF chart's 3D drawing (025's NormalSimple where 011 compares None; a line list of
+		// separate segments, drawn as the orientation arrows' MD_LINE_NONE lines).
+		NormalSimple = None,
+		MD_LINE_LIST = None
 	}
 
 	/// <summary>
