@@ -193,10 +193,10 @@ namespace Arction.Wpf.Charting
         {
         }
         /// <summary>The series inside their bounding box walls, those farther than the box corner nearest the camera
-        /// (false) or nearer (true) (025's _renderSeriesUsingBoundingBoxIntersection).</summary>
+        /// (false) or nearer (true) (011's DrawWalls; 025's _renderSeriesUsingBoundingBoxIntersection).</summary>
         internal void Draw3DSeries(bool p0)
         {
-            _renderSeriesUsingBoundingBoxIntersection(p0);
+            DrawWalls(p0);
         }
         internal void Draw3DSeriesTexts()
         {
@@ -299,9 +299,12 @@ namespace Arction.Wpf.Charting
             p5 = default(int[]);
             return default(PointFloat[]);
         }
-        internal object GetBgColorOfSeries(object p0, object p1)
+        /// <summary>The text colour of a surface's legend scale when the legend uses the series titles' colours: the
+        /// surface's title colour (the given colour for other series).</summary>
+        internal ColorRD GetBgColorOfSeries(object p0, ColorRD p1)
         {
-            return default(object);
+            Series3D.SurfaceSeries3DBase surface = p0 as Series3D.SurfaceSeries3DBase;
+            return surface != null && surface.m_title != null ? surface.m_title.cjkkl : p1;
         }
         internal Arction.RenderingDefinitions.PointFloat[] GetDataForAttachLine2(A.YH p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
         {
@@ -314,11 +317,11 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.PointFloat);
         }
-        /// <summary>The series bounding box's corners (world; 025's PAD), from which the frame finds the one nearest the
-        /// camera.</summary>
+        /// <summary>The series bounding box's corners (world; 011's GetBoundingBoxCorners, 025's PAD), from which the
+        /// frame finds the one nearest the camera.</summary>
         internal SharpDX.Vector3[] GetSeriesBoundingBoxMouseMoveVertices()
         {
-            return PAD();
+            return GetBoundingBoxCorners();
         }
         internal System.Collections.Generic.List<SeriesBaseXY> GetSeriesByMouseOrder()
         {
@@ -367,8 +370,10 @@ namespace Arction.Wpf.Charting
         internal void JXC()
         {
         }
+        /// <summary>A series wall's lit pass (025's DrawAxisWall, the frame being 025's _renderSeriesUsingBoundingBoxIntersection).</summary>
         internal void KBD(WallBase p0)
         {
+            DrawAxisWall(p0);
         }
         internal void KKD(AxisX p0, double p1, double p2, int p3, System.Drawing.Rectangle p4, bool p5, bool p6)
         {
@@ -379,8 +384,10 @@ namespace Arction.Wpf.Charting
         internal void KZC(AxisX p0, float p1, float p2, AxisY p3, int p4, int p5, float p6, System.Collections.Generic.List<A.EH> p7)
         {
         }
+        /// <summary>A series wall's title, grid, labels and ticks (025's DrawWallAxis).</summary>
         internal void LBD(WallBase p0)
         {
+            DrawWallAxis(p0);
         }
         internal void LVC()
         {
@@ -498,8 +505,10 @@ namespace Arction.Wpf.Charting
         internal void RenderBarBatchedVolumes(object p0)
         {
         }
+        /// <summary>The bar series' bars, sorted by distance, with their labels (011's RenderBarSeries3D; 025's Plot(List)).</summary>
         internal void RenderByEffect3D(System.Collections.Generic.List<Series3D.BarSeries3D> p0)
         {
+            RenderBarSeries3D(p0);
         }
         internal void RenderChartItems()
         {
@@ -587,8 +596,10 @@ namespace Arction.Wpf.Charting
         internal void TJD(object p0)
         {
         }
+        /// <summary>The series' lighting is suppressed (true: the effect lights flat) or not (011's SetEffectLighting).</summary>
         internal void ToggleEffectLights(bool p0)
         {
+            SetEffectLighting(!p0);
         }
         internal void UAD(System.Drawing.RectangleF p0)
         {
@@ -613,8 +624,11 @@ namespace Arction.Wpf.Charting
         internal void UpdateChartFrame()
         {
         }
+        /// <summary>The 3D view's viewport (and the camera's aspect ratio) from the frame's size and the view's margins.</summary>
         internal void UpdateRenderDimensions()
         {
+            if (m_view3D != null)
+                m_view3D.HandleBounds(wtefr, wtefq);
         }
         internal void UpdateSurfaceSeriesRenderState(bool p0)
         {
@@ -852,11 +866,15 @@ namespace Arction.Wpf.Charting
         internal void dmwqw(bool p0)
         {
         }
+        /// <summary>A wall's lit pass: material and box (011's MakeWall, the frame being 011's DrawWalls).</summary>
         internal void dmwrs(WallBase p0)
         {
+            MakeWall(p0);
         }
+        /// <summary>A wall's surface, dashes and grids (011's MakeWallSurface).</summary>
         internal void dmwrt(WallBase p0)
         {
+            MakeWallSurface(p0);
         }
         internal void dmwru(ValueRangePalette p0)
         {

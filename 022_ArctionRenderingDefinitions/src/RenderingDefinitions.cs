@@ -1224,6 +1224,7 @@ namespace Arction.RenderingDefinitions
 		Normal = Inner,
 		RoundedLine = Inner,
 		// The WPF chart's spellings (its round axes' scale nibs: 011 Full, 025 InsideOfRectangle).
+		// Spellings of the WPF chart's polar axis nibs (011 Full, 025 InsideOfRectangle: the same call).
 		Full = Inner,
 		InsideOfRectangle = Inner
 	}
@@ -2058,7 +2059,11 @@ namespace Arction.RenderingDefinitions
 		// Spelling of 010's 3D view.
 		Disabled = None,
 		// Spelling of 010's 3D annotation (its target crosshair's separate segments).
-		AllowIndividualSegmentOptimization = Normal
+		AllowIndividualSegmentOptimization = Normal,
+		// Spellings of the WPF chart's 3D drawing (025's NormalSimple where 011 compares None; a line list of
+		// separate segments, drawn as the orientation arrows' MD_LINE_NONE lines).
+		NormalSimple = None,
+		MD_LINE_LIST = None
 	}
 
 	/// <summary>
