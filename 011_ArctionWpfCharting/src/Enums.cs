@@ -1794,10 +1794,6 @@ namespace Arction.Wpf.Charting
         Contour = Gradient,
     }
 
-        // 025's spelling where 011's twin compares Linear (the surface effect's contour modes).
-        Contour = Gradient,
-    }
-
     /// <summary>
     /// What a series change makes stale: its rendering, its picking (hit-test) data, or both.
     /// </summary>
