@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
     /// 3D pie draw data.
     /// </summary>
     [Description("3D pie draw data.")]
-    internal class PieDrawData
+    internal partial class PieDrawData
     {
         [NonSerialized]
         internal object DrawObject;

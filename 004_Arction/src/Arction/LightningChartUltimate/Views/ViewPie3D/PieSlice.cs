@@ -10,6 +10,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 	using Arction.WinForms.Charting.Titles;
 	using SharpDX;
 	using Color = System.Drawing.Color;
+	using Arction.WinForms.Charting.Resources.Buffers_ViewPie;
 
 	/// <summary>
 	/// Pie slice.
@@ -547,8 +548,9 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 		/// </summary>
 		/// <param name="x">Point premeter x.</param>
 		/// <param name="y">Point premeter y.</param>
+		/// <param name="useDIP">Coordinates in DIPs (the hit test uses the view's pick ray).</param>
 		/// <returns></returns>
-		public override bool IsMouseOver(int x, int y)
+		public override bool IsMouseOver(int x, int y, bool useDIP = false)
 		{
 			float distance = 0f;
 
