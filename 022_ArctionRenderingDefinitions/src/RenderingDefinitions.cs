@@ -2044,7 +2044,11 @@ namespace Arction.RenderingDefinitions
 		Speed = 4,
 		// Spellings of 010's main control.
 		NoJoins = None,
-		LowWithoutShading = Normal
+		LowWithoutShading = Normal,
+		// Spelling of 010's 3D view.
+		Disabled = None,
+		// Spelling of 010's 3D annotation (its target crosshair's separate segments).
+		AllowIndividualSegmentOptimization = Normal
 	}
 
 	/// <summary>
@@ -2899,6 +2903,7 @@ namespace Arction.RenderingDefinitions
 			Height = height;
 		}
 
+		// The charts' casts of a System.Drawing size (text and rotated label sizes).
 		public static explicit operator SizeFloat(System.Drawing.SizeF size)
 		{
 			return new SizeFloat(size.Width, size.Height);
