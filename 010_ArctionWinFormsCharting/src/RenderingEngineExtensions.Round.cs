@@ -1,7 +1,5 @@
-// Written for this build from its callers (the polar axis's grid circles, the Smith axis's grid arcs, the Smith
-// series' points): the arc sector call with the bounds as RectangleF and the draw data kept as object, and the shape
-// list call without dot forcing or per-point colours, passed on to 006's IRenderingEngine.
-using System.Drawing;
+// Written for this build from its caller (the Smith series' points): the shape list call without dot forcing or
+// per-point colours, passed on to 006's IRenderingEngine.
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
