@@ -21,6 +21,9 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// </summary>
         internal double m_dZoomFactor = 1.1;
 
+        /// <summary>The mouse wheel zooms the view (View3DBase's wheel handling of the 3D and 3D pie views).</summary>
+        internal bool m_bAllowZoom = true;
+
         internal bool m_bMultiTouchZoomEnabled = true;
         internal bool m_bMultiTouchPanEnabled = true;
 
