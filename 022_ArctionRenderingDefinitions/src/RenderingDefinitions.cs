@@ -2051,10 +2051,6 @@ namespace Arction.RenderingDefinitions
 		AllowIndividualSegmentOptimization = Normal
 	}
 
-		// Spelling of 010's 3D annotation (its target crosshair's separate segments).
-		AllowIndividualSegmentOptimization = Normal
-	}
-
 	/// <summary>
 	/// Line pattern: a 32-bit on/off mask repeated along the line, bit 0 first. Solid is every bit
 	/// set, so ~None is Solid.
@@ -2909,11 +2905,6 @@ namespace Arction.RenderingDefinitions
 
 		// The charts' casts of a System.Drawing size (text and rotated label sizes).
 		public static explicit operator SizeFloat(SizeF size)
-		{
-			return new SizeFloat(size.Width, size.Height);
-		}
-
-		public static explicit operator SizeFloat(System.Drawing.SizeF size)
 		{
 			return new SizeFloat(size.Width, size.Height);
 		}

@@ -55,15 +55,6 @@ namespace Arction.WinForms.Charting.SeriesPolar
             IZ = true;
         }
 
-        /// <summary>Frees the series' draw data; it is made again before the next frame (the polar view's name).</summary>
-        internal void QEC(bool disposing = false)
-        {
-            Arction.RenderingEngine.DrawData.DisposeAndNull(ref FLB);
-            Arction.RenderingEngine.DrawData.DisposeAndNull(ref GLB);
-            Arction.RenderingEngine.DrawData.DisposeAndNull(ref HLB);
-            IZ = true;
-        }
-
         private CenterClipping m_CenterClipping = CenterClipping.Center;
 
         protected SeriesBasePolar()
