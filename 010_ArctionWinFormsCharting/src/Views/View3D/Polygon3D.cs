@@ -811,6 +811,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             }
         }
 
+        /// <summary>The polygon's points in world coordinates (its last built mouse points) are added to the list, for the view's camera fit.</summary>
+        internal void HSD(ref System.Collections.Generic.List<Vector3> corners)
+        {
+            corners.AddRange(m_mousePointsFill);
+        }
+
         internal void UpdateMousePoints()
         {
             // Before the first successful build there is no fill draw data, so there is nothing to

@@ -165,6 +165,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         [NonSerialized]
         private Vector3[] m_VertexPositions_world = new Vector3[0];
 
+        /// <summary>The rectangle's corners in world coordinates (its last built vertices) are added to the list, for the view's camera fit.</summary>
+        internal void HSD(ref System.Collections.Generic.List<Vector3> corners)
+        {
+            corners.AddRange(m_VertexPositions_world);
+        }
+
         internal void UpdatePolygon3DMousePoints_internal()
         {
             // Without draw data there is no geometry, so the mouse vertex arrays stay as they are.

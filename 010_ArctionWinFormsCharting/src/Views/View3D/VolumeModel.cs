@@ -852,6 +852,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             return false;
         }
 
+        /// <summary>The corners of the model's cube are added to the list, for the view's camera fit.</summary>
+        internal void HSD(ref List<Vector3> corners)
+        {
+            VolumeManagerPhysicalCoordinatesToLogical(ref corners);
+        }
+
         internal void VolumeManagerPhysicalCoordinatesToLogical<T>( ref T coords ) where T : IList<Vector3>
         {
             if ( this.OwnerView is View3D ) {
