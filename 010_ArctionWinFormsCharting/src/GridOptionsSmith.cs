@@ -162,6 +162,7 @@ namespace Arction.WinForms.Charting
         {
             m_CustomGridVals = new List<GridOptionsSmithExtraLine>();
         }
+#if SMITH_NORMALIZED_LINES // the other build's Smith grid lines (NormalizedLine, NormalizedLineStorage, AxisOrientation); nothing calls it in this build (the Smith axis makes its grid in Axes/GridData.cs)
         /// <summary>
         /// Produces one normalized line per custom value, each mapped through the axis and tied to
         /// its own options. With no list the result is empty.
@@ -188,5 +189,6 @@ namespace Arction.WinForms.Charting
             }
             return vtGridLines.Gridlines[orientation.GetIndex()];
         }
+#endif
     }
 }
