@@ -16,5 +16,11 @@ namespace Arction.WinForms.Charting.Views.ViewRound
                 HandleCustomState(MouseCursors.Default);
             }
         }
-    }
+    
+        /// <summary>The visible part of the view the axis labels are kept in: the graph area.</summary>
+        internal System.Drawing.RectangleF m_rectView
+        {
+            get { return GraphArea; }
+        }
+}
 }
