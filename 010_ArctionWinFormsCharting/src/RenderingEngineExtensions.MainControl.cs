@@ -34,6 +34,15 @@ namespace Arction.WinForms.Charting
             drawData = typed;
         }
 
+        /// <summary>The point shapes of a series whose draw data is kept as object (the Smith series), dots allowed but
+        /// not forced.</summary>
+        internal static void MakeShapeListDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData)
+        {
+            DrawData typed = drawData as DrawData;
+            rd.MakeShapeListDrawData(ref typed, centerPoints, pointShape, allowDotData, false);
+            drawData = typed;
+        }
+
         internal static DrawData CombineDrawData(this IRenderingEngine rd, List<object> drawData, bool isMiteredThickPolyLine, bool disposeOld)
         {
             return rd.CombineDrawData(drawData.ConvertAll(item => item as DrawData), isMiteredThickPolyLine, disposeOld);

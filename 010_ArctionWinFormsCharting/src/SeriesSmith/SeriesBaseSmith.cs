@@ -155,7 +155,7 @@ namespace Arction.WinForms.Charting.SeriesSmith
 
                     PointShapeData data = new PointShapeData(shape, fltW, fltH, iPointColor1, iPointColor2, iPointColor3, m_pointStyle.m_colorBorder.ToArgb(), m_pointStyle.m_fBorderWidth, m_pointStyle.m_fAngle, m_pointStyle.m_fBodyThickness);
                     data.gradientFillPoint = m_pointStyle.m_enumGradientFill;
-                    data.gradientDirection = m_pointStyle.m_enumLinearGradientDirection;
+                    data.gradientDirection = (Arction.RenderingDefinitions.Direction)m_pointStyle.m_enumLinearGradientDirection;
                     data.textureID = m_pointStyle.m_iTextureID;
                     data.colorBitmapTint = ExtensionsClass.CalculateGradient(m_pointStyle.m_colorBitmapImageTint, colHighlight, 50).ToArgb();
                     m_chart.m_rd.MakeShapeListDrawData(ref m_DrawDataPoints, aPoints, data, !m_bMouseInteraction);
