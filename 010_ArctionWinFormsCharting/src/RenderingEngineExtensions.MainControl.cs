@@ -43,6 +43,23 @@ namespace Arction.WinForms.Charting
             drawData = typed;
         }
 
+        // Lines whose joint is the line style's obfuscated joint field (LineStyle.KO, A.JB), as the polar series and
+        // sectors hand it; the main control casts it to LineJointMitering at its calls.
+        internal static void MakeLineDrawData(this IRenderingEngine rd, PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, LineAntialias aa, int color, global::A.JB joint, bool allowEndJoint, bool forceBeginJoint, int[] colors, ref DrawData drawData)
+        {
+            rd.MakeLineDrawData(points, separateLines, width, linePattern, patternScale, aa, color, (LineJointMitering)joint, allowEndJoint, forceBeginJoint, colors, ref drawData);
+        }
+
+        internal static void MakeLineDrawData(this IRenderingEngine rd, ref DrawData drawData, PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, LineAntialias aa, int color, global::A.JB joint, bool allowEndJoint, bool forceBeginJoint, float[] values)
+        {
+            rd.MakeLineDrawData(ref drawData, points, separateLines, width, linePattern, patternScale, aa, color, (LineJointMitering)joint, allowEndJoint, forceBeginJoint, values);
+        }
+
+        internal static DrawData MakeLineDrawData(this IRenderingEngine rd, PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, LineAntialias aa, int color, global::A.JB joint, bool allowEndJoint, bool forceBeginJoint)
+        {
+            return rd.MakeLineDrawData(points, separateLines, width, linePattern, patternScale, aa, color, (LineJointMitering)joint, allowEndJoint, forceBeginJoint);
+        }
+
         internal static DrawData CombineDrawData(this IRenderingEngine rd, List<object> drawData, bool isMiteredThickPolyLine, bool disposeOld)
         {
             return rd.CombineDrawData(drawData.ConvertAll(item => item as DrawData), isMiteredThickPolyLine, disposeOld);
