@@ -113,7 +113,7 @@ namespace Arction.WinForms.Charting
             return point;
         }
 
-        internal static Arction.RenderingDefinitions.PointFloat EB(Arction.RenderingDefinitions.PointFloat point)
+        internal static Arction.RenderingDefinitions.PointFloat EB(this Arction.RenderingDefinitions.PointFloat point)
         {
             return point;
         }

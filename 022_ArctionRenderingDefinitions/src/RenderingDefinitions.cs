@@ -2217,6 +2217,13 @@ namespace Arction.RenderingDefinitions
 			Y = y;
 		}
 
+		// The round views' far corner of their view size (width, height).
+		public PointFloat(SizeF size)
+		{
+			X = size.Width;
+			Y = size.Height;
+		}
+
 		/// <summary>
 		/// Point at the given distance from the origin in the given direction (radians, counter-
 		/// clockwise from the X axis with Y up).
