@@ -118,7 +118,7 @@ namespace Arction.WinForms.Charting
             return point;
         }
 
-        internal static Arction.RenderingDefinitions.PointFloat BB(Arction.RenderingDefinitions.PointFloat point)
+        internal static Arction.RenderingDefinitions.PointFloat BB(this Arction.RenderingDefinitions.PointFloat point)
         {
             return point;
         }
