@@ -24,11 +24,5 @@ namespace Arction.WinForms.Charting
         {
             return warnings == null ? new List<EngineWarning>() : warnings.ConvertAll(warning => (EngineWarning)warning);
         }
-    
-        /// <summary>A size as the point of its far corner (the round views' view size).</summary>
-        internal static PointFloat BB(this System.Drawing.SizeF size)
-        {
-            return new PointFloat(size.Width, size.Height);
-        }
-}
+    }
 }

@@ -34,15 +34,6 @@ namespace Arction.WinForms.Charting
             drawData = typed;
         }
 
-        /// <summary>The point shapes of a series whose draw data is kept as object (the Smith series), dots allowed but
-        /// not forced.</summary>
-        internal static void MakeShapeListDrawData(this IRenderingEngine rd, ref object drawData, PointFloat[] centerPoints, PointShapeData pointShape, bool allowDotData)
-        {
-            DrawData typed = drawData as DrawData;
-            rd.MakeShapeListDrawData(ref typed, centerPoints, pointShape, allowDotData, false);
-            drawData = typed;
-        }
-
         // Lines whose joint is the line style's obfuscated joint field (LineStyle.KO, A.JB), as the polar series and
         // sectors hand it; the main control casts it to LineJointMitering at its calls.
         internal static void MakeLineDrawData(this IRenderingEngine rd, PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, LineAntialias aa, int color, global::A.JB joint, bool allowEndJoint, bool forceBeginJoint, int[] colors, ref DrawData drawData)

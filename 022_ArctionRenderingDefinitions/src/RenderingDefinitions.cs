@@ -2217,13 +2217,6 @@ namespace Arction.RenderingDefinitions
 			Y = y;
 		}
 
-		// The round views' far corner of their view size (width, height).
-		public PointFloat(SizeF size)
-		{
-			X = size.Width;
-			Y = size.Height;
-		}
-
 		/// <summary>
 		/// Point at the size's width and height (a view's far corner).
 		/// </summary>

@@ -49,7 +49,7 @@ namespace Arction.WinForms.Charting.Axes
         {
             YEC(view);
         }
-    
+
         /// <summary>The part of the axis the mouse is over (AxisPart3D).</summary>
         internal enum HitSide
         {
@@ -93,5 +93,5 @@ namespace Arction.WinForms.Charting.Axes
         {
             WEC(this, this, 0u, "");
         }
-}
+    }
 }

@@ -39,8 +39,8 @@ namespace Arction.WinForms.Charting.Axes
         internal void AmplitudeAxisItemGeometry_UpdateMouseInteractionRectListsIfInvalid() { }
         internal void AmplitudeAxisItemGeometry_UpdateGridGeometries(bool force) { }
         internal void UpdateScaleNibData() { }
-    
+
         /// <summary>The amplitude scale nibs are to be made again (cleared when the axis' draw data is made).</summary>
         internal bool RebuildAmplitudeScaleNibs;
-}
+    }
 }

@@ -1755,8 +1755,6 @@ namespace Arction.WinForms.Charting.Axes
 			C = 1,
 			F = 2,
 			I = 3,
-			// The Smith view's name of A (over nothing).
-			Nothing = A,
 		}
 
 		/// <summary>What a drag of the axis does (Smith axis): nothing, scales, scales from the line.</summary>

@@ -22,12 +22,5 @@ namespace Arction.WinForms.Charting.SeriesPolar
         internal void ImageAndGradient_BevelOutline_Components_UpdateIfNeeded(int pass)
         {
         }
-    
-        /// <summary>Frees the series' draw data as the other series do on an axis change (QEC(false): graphics only);
-        /// a polar series keeps nothing else to free.</summary>
-        internal void QEC(bool graphicsOnly)
-        {
-            QEC();
-        }
-}
+    }
 }

@@ -7,10 +7,8 @@ namespace Arction.WinForms.Charting.SeriesSmith
 {
     public abstract partial class SeriesBaseSmith
     {
-        /// <summary>The series' axis (given when it is made, or the view's axis when it is given to a view); GP is its
-        /// second name.</summary>
-        internal AxisSmith m_axisSmith;
-        internal AxisSmith GP { get { return m_axisSmith; } set { m_axisSmith = value; } }
+        /// <summary>The series' axis (the view's axis, set when the view lays the series out).</summary>
+        internal AxisSmith GP;
 
         /// <summary>The line and the points.</summary>
         internal DrawData GLB { get { return m_DrawDataLine; } }

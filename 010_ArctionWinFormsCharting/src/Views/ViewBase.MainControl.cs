@@ -13,7 +13,7 @@ namespace Arction.WinForms.Charting.Views
         {
             FS = new MouseItemHandle();
         }
-    
+
         /// <summary>A change reported by a part of the view (its ChartNode.WEC): the view reacts (ItemPropertyChanged),
         /// then passes the report on to the chart.</summary>
         internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
@@ -43,5 +43,5 @@ namespace Arction.WinForms.Charting.Views
         {
             return false;
         }
-}
+    }
 }

@@ -14,7 +14,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal Matrix m_viewMatrix { get { return m_ViewMatrix; } }
         internal Matrix m_projection { get { return m_ProjectionMatrix; } }
         internal Matrix m_projectionMatrix { get { return m_ProjectionMatrix; } }
-    
+
         /// <summary>A message of the camera, given to its chart's messages (none without a chart).</summary>
         internal void RaiseMessage(MessageSeverity severity, MessageType type, string details, string stackTrace, bool forceThrow, object source, System.Exception internalError)
         {
@@ -27,5 +27,5 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             SetPredefinedCamera_i(type);
         }
-}
+    }
 }

@@ -31,7 +31,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             get { return m_textureWrapMode == TextureWrapMode.Border ? TextureAddress.Border : TextureAddress.Wrap; }
         }
-    
+
         /// <summary>The mouse hit test under the view's name.</summary>
         internal bool HittestBoundingBox(int x, int y, Ray ray, out float depth)
         {
@@ -43,5 +43,5 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             YEC(view);
         }
-}
+    }
 }

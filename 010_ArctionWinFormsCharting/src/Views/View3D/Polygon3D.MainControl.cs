@@ -31,7 +31,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal Axis3DBase AZ { get { return m_yAxisUsed; } }
         internal Axis3DBase BZ { get { return m_zAxisUsed; } }
         internal PointFloatXYZ QZ { get { return m_normalizedModelOffset; } }
-    
+
         /// <summary>The mouse hit test under the view's name.</summary>
         internal bool HittestBoundingBox(int x, int y, Ray ray, out float depth)
         {
@@ -43,5 +43,5 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             YEC(view);
         }
-}
+    }
 }

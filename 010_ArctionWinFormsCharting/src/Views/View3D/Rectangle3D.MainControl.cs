@@ -27,7 +27,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal Axis3DBase ZY { get { return XAxis3D; } }
         internal Axis3DBase AZ { get { return YAxis3D; } }
         internal Axis3DBase BZ { get { return ZAxis3D; } }
-    
+
         /// <summary>The mouse hit test under the view's name.</summary>
         internal bool HittestBoundingBox(int x, int y, Ray ray, out float depth)
         {
@@ -39,5 +39,5 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             YEC(view);
         }
-}
+    }
 }

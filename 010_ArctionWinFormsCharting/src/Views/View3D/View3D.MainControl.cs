@@ -93,7 +93,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <summary>Releases the series' draw data (the frame's dispose step).</summary>
         internal void KUD() { FreeSeriesDrawData(true); }
         internal void MVD() { }
-    
+
         // What the view's mouse handling (View3D.4/.5.cs) asks under the other build's names.
 
         /// <summary>The camera and dimension change events (CameraViewChanged, DimensionsChanged).</summary>
@@ -196,6 +196,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal void SetAxisSecondaryX3D(AxisX3D axis) { SetXAxisSecondary(axis); }
         internal void SetAxisPrimaryY3D(AxisY3D axis) { SetYAxisPrimary(axis); }
         internal void SetAxisSecondaryY3D(AxisY3D axis) { SetYAxisSecondary(axis); }
+
         /// <summary>The chart the view draws on (its engine m_rd).</summary>
         internal LightningChartUltimate ChartArea3D { get { return m_chart; } }
 
@@ -239,5 +240,5 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal void GetWorldRotationAndScaling()
         {
         }
-}
+    }
 }

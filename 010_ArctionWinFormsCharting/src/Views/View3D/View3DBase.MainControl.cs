@@ -69,7 +69,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal void AGC()
         {
         }
-    
+
         /// <summary>The wheel over the view: the base zooms the camera (OnMouseWheel).</summary>
         internal virtual bool OnMouseWheelScrolledLocal(System.Windows.Forms.MouseEventArgs e, LightningChartUltimate chart)
         {
@@ -91,5 +91,5 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             return OnMouseWheelScrolledLocal(eventArguments, chart);
         }
-}
+    }
 }

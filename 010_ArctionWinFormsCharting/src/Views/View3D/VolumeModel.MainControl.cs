@@ -18,7 +18,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             ChartD3DDeviceLost();
         }
-    
+
         /// <summary>The mouse hit test under the view's name; the depth is the distance from the ray's start to the
         /// volume's centre.</summary>
         internal bool HittestBoundingBox(int x, int y, Ray ray, out float depth)
@@ -32,5 +32,5 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             YEC(view);
         }
-}
+    }
 }

@@ -35,7 +35,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             return IsWallBehindCamera(camera);
         }
-    
+
         /// <summary>The mouse hit test under the view's name.</summary>
         internal bool HittestBoundingBox(int x, int y, Ray ray, out float depth)
         {
@@ -47,5 +47,5 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             return Vector3.Dot(m_vWallCenter, cameraLocation - m_vWallCenter) > 0f;
         }
-}
+    }
 }
