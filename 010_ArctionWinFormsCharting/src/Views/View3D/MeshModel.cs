@@ -842,6 +842,27 @@ namespace Arction.WinForms.Charting.Views.View3D
             base.Dispose(disposing);
         }
 
+        /// <summary>
+        /// The model's vertices in world coordinates (scaled, turned and placed as the model is drawn) are added to the
+        /// list, for the view's camera fit.
+        /// </summary>
+        internal void HSD(ref List<Vector3> corners)
+        {
+            if (m_engineMeshModel == null || m_axisX == null || m_axisY == null || m_axisZ == null)
+            {
+                return;
+            }
+            Matrix m = Matrix.Scaling(m_size.m_fWidth, m_size.m_fHeight, m_size.m_fDepth)
+                * Matrix.RotationYawPitchRoll((float)(Math.PI * m_rotation.m_fY / 180.0), (float)(Math.PI * m_rotation.m_fX / 180.0), (float)(Math.PI * m_rotation.m_fZ / 180.0))
+                * Matrix.Translation(m_axisX.ValueTo3DWorldCoord(m_position.m_fX), m_axisY.ValueTo3DWorldCoord(m_position.m_fY), m_axisZ.ValueTo3DWorldCoord(m_position.m_fZ));
+            float[] x, y, z;
+            RenderingEngineBase.GetEngineMeshPoints(m_engineMeshModel, m, out x, out y, out z);
+            for (int i = 0; i < x.Length; i++)
+            {
+                corners.Add(new Vector3(x[i], y[i], z[i]));
+            }
+        }
+
         /// <summary>Frees the model's engine meshes (DisposeGeometry), under the 3D view's name.</summary>
         internal void QEC()
         {
