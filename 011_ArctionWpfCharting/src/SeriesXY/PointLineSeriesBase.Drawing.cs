@@ -10,6 +10,16 @@ namespace Arction.Wpf.Charting.SeriesXY
 {
     public partial class PointLineSeriesBase
     {
+        // Error bar lines and points the drawing built, shifted with the data when the X axis scrolls.
+        internal List<DrawData> m_errorbarLineDrawData = new List<DrawData>();
+        internal List<DrawData> m_errorbarPointCombinedDrawData = new List<DrawData>();
+        internal List<DrawData> m_errorbarPointDrawData = new List<DrawData>();
+
+        /// <summary>The error bar lines under 025's name.</summary>
+        internal List<DrawData> UOB
+        {
+            get { return m_errorbarLineDrawData; }
+        }
         internal bool m_bContinuousOverScaleBreak;
         internal bool m_bUserInteraction;
         internal double GMB;
