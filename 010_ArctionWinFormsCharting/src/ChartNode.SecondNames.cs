@@ -440,8 +440,14 @@ namespace Arction.WinForms.Charting
             ReportChange(sender, item, flags, name);
         }
 
+        /// <summary>The change report (ReportChange) under the name the 3D view overrides (it reacts, then calls it here).</summary>
+        internal virtual void m_updateView(object sender, object parameter, uint style, string strParam)
+        {
+            ReportChange(sender, parameter, style, strParam);
+        }
+
         /// <summary>Asks for the node to be drawn again: a change report to its owner.</summary>
-        internal void Invalidate()
+        internal virtual void Invalidate()
         {
             ReportChange(this, this, 0u, "");
         }

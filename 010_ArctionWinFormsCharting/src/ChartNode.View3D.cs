@@ -19,6 +19,12 @@ namespace Arction.WinForms.Charting
             return ReportError(level, message, details, stackTrace, throwError, error, sender);
         }
 
+        /// <summary>Asks for the node to be drawn again (Invalidate), under the 3D view's name with the operation.</summary>
+        internal void Invalidate(Operation operation)
+        {
+            Invalidate();
+        }
+
         /// <summary>After loading, the node is attached to its owner again; true reports a failure (none here).</summary>
         internal virtual bool OnDeserialize(IChartNode owner)
         {

@@ -633,11 +633,6 @@ namespace Arction.WinForms.Charting
         None,
     }
 
-    public enum MouseItemState
-    {
-        Idle,
-    }
-
     public enum MouseOverHighlight
     {
         None,

@@ -6,4 +6,10 @@ namespace Arction.WinForms.Charting
     {
         SeriesBase,
     }
+
+    /// <summary>What a node's invalidation asks for (the 3D view's annotations).</summary>
+    public enum Operation
+    {
+        InvalidateUserCustomized,
+    }
 }

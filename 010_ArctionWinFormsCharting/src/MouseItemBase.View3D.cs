@@ -26,10 +26,28 @@ namespace Arction.WinForms.Charting
             return HandleMouseEvent(e, type, ray, MouseCoordinateSpace.World);
         }
 
+        /// <summary>True while a mouse operation of the item goes on (its state is not idle).</summary>
+        internal bool MouseOperationStarted
+        {
+            get { return stateObject != ObjectMouseState.Idle; }
+        }
+
+        /// <summary>A mouse event in screen coordinates (the chart title, legend box, annotations and axis titles of the 3D view).</summary>
+        internal bool HandleMouseEvent(MouseEventArgs e, MouseEventType type, MouseCoordinateSpace space, bool a, bool b, bool c)
+        {
+            return OnMouseEvent(e, type, a, b, c);
+        }
+
         /// <summary>A mouse event with the mouse's world ray; items that take no 3D mouse events do nothing.</summary>
         internal virtual bool HandleMouseEvent(MouseEventArgs e, MouseEventType type, Ray ray, MouseCoordinateSpace space)
         {
             return false;
         }
+    }
+
+    /// <summary>The mouse states under the name the 3D view compares them by (MouseItemBase.ObjectMouseState).</summary>
+    public static class MouseItemState
+    {
+        public const MouseItemBase.ObjectMouseState Idle = MouseItemBase.ObjectMouseState.Idle;
     }
 }

@@ -1718,6 +1718,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             get { return m_vCameraLocation; }
         }
 
+        /// <summary>A pending request to draw again is dropped (the view handles the mouse release itself); the
+        /// camera keeps no such request, so nothing is left to clear.</summary>
+        internal void ClearInvalidationRequest()
+        {
+        }
+
         internal Vector3 EyePosition
         {
             get { return m_vCameraLocation; }

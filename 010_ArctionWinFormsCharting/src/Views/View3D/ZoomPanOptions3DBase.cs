@@ -21,6 +21,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// </summary>
         internal double m_dZoomFactor = 1.1;
 
+        /// <summary>Factor by which a zoom-out box widens the axes (the zoom factor).</summary>
+        internal double m_dAxisZoomOutFactor
+        {
+            get { return m_dZoomFactor; }
+        }
+
         internal bool m_bMultiTouchZoomEnabled = true;
         internal bool m_bMultiTouchPanEnabled = true;
 
