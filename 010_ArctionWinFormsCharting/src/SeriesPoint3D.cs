@@ -13,6 +13,13 @@ namespace Arction.WinForms.Charting
     [Description("3D series point.")]
     public struct SeriesPoint3D
     {
+        /// <summary>The point itself under the names the 3D view's conversion reads its position by.</summary>
+        internal SeriesPoint3D m_seriesPoint { get { return this; } }
+        internal SeriesPoint3D m_SeriesPoint3D { get { return this; } }
+        internal double m_fX { get { return X; } }
+        internal double m_fY { get { return Y; } }
+        internal double m_fPositionZ { get { return Z; } }
+
         /// <summary>Column headers of the point text files (position, colour, size).</summary>
         internal static string m_strHeaderPoint = "Point";
         internal static string m_strHeaderColor = "Color";

@@ -120,5 +120,11 @@ namespace Arction.WinForms.Charting.Series3D
         {
             base.WEC(this, eventSource, hint, info);
         }
+
+        /// <summary>Frees the series' embedded data with its draw data (QEC).</summary>
+        internal void FreeEmbeddedData()
+        {
+            QEC();
+        }
     }
 }

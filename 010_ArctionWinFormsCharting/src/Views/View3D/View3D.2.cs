@@ -600,7 +600,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             // Grid walls keep blend data that depends on the axis, so it is discarded when that
             // axis changes.
-            WallBase[] gridWalls = axis.GetGridWalls();
+            List<WallBase> gridWalls = axis.GetGridWalls();
             foreach (WallBase wall in gridWalls)
             {
                 wall.FreeBlendData();

@@ -142,5 +142,39 @@ namespace Arction.WinForms.Charting.Views.View3D
                 m_mouseIntersections.AddRange(PW);
             return item;
         }
+
+        /// <summary>The view's attached base (set while it is attached); margin changes before that free nothing.</summary>
+        internal object m_base;
+
+        /// <summary>The camera animation path depends on the margins; the view keeps none to free.</summary>
+        private void FreeAnimationPath()
+        {
+        }
+
+        /// <summary>All 3D series in drawing order: point-line, bar, surface grid, surface mesh and waterfall series.</summary>
+        private SeriesList GetSeriesZOrderingChecked()
+        {
+            SeriesList list = new SeriesList();
+            if (m_listPointLineSeries3D != null)
+                list.AddRange(m_listPointLineSeries3D);
+            if (m_listBarSeries3D != null)
+                list.AddRange(m_listBarSeries3D);
+            if (m_listSurfaceGridSeries3D != null)
+                list.AddRange(m_listSurfaceGridSeries3D);
+            if (m_listSurfaceMeshSeries3D != null)
+                list.AddRange(m_listSurfaceMeshSeries3D);
+            if (m_listWaterfallSeries3D != null)
+                list.AddRange(m_listWaterfallSeries3D);
+            return list;
+        }
+
+        /// <summary>A list of series that is emptied when disposed.</summary>
+        private sealed class SeriesList : List<SeriesBase3D>, System.IDisposable
+        {
+            public void Dispose()
+            {
+                Clear();
+            }
+        }
     }
 }

@@ -1,0 +1,18 @@
+// Written for this build from its callers (the 3D view frees and reads these in View3D.2.cs): no other file of the
+// tree declares them.
+namespace Arction.WinForms.Charting.Views.View3D
+{
+    public partial class MeshModel
+    {
+        /// <summary>The model's geometry is built again when drawn next (the 3D view frees its models' draw data).</summary>
+        internal void FreeSeriesDrawData()
+        {
+            m_bRecreateGeometryRequired = true;
+        }
+
+        internal void FreePreparedDrawData()
+        {
+            m_bRecreateGeometryRequired = true;
+        }
+    }
+}
