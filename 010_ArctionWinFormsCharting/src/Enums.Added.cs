@@ -1082,6 +1082,8 @@ namespace Arction.WinForms.Charting
     public enum SurfaceShadeStyle
     {
         Waterfall,
+        // The surfaces' own shading (the default; the 3D view lists these after the waterfall-shaded ones).
+        Normal,
     }
 
     public enum SurfaceWireframeType3D

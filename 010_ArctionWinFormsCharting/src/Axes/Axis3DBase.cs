@@ -130,6 +130,12 @@ namespace Arction.WinForms.Charting.Axes
 		[NonSerialized]
 		internal BoundingBox m_fullAxisBounds;
 
+		/// <summary>The axis's whole bounding box, under the name the 3D view's camera fit reads its corners by.</summary>
+		internal BoundingBox ZBB
+		{
+			get { return m_fullAxisBounds; }
+		}
+
 		[NonSerialized]
 		private int m_iDragStartX;
 		[NonSerialized]

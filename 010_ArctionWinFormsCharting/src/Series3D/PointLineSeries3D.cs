@@ -1830,6 +1830,11 @@ namespace Arction.WinForms.Charting.Series3D
             public PointInt ProjectedPoint;
             public int Index;
 
+            /// <summary>The point's position, under the names the 3D view's screen conversion reads.</summary>
+            internal double X { get { return Point.X; } }
+            internal double Y { get { return Point.Y; } }
+            internal double Z { get { return Point.Z; } }
+
             public Point3DWithIndex(SeriesPoint3D p, int index)
             {
               Point = new PointDouble3D(p.X, p.Y, p.Z);

@@ -107,6 +107,9 @@ namespace Arction.WinForms.Charting.Series3D
 
     internal SurfaceFillStyle m_fillStyle = SurfaceFillStyle.PalettedByY;
 
+    /// <summary>Shading of the surface; waterfall-shaded surfaces are listed before the others by the 3D view.</summary>
+    internal SurfaceShadeStyle m_shadeStyle = SurfaceShadeStyle.Normal;
+
     public SurfaceSeries3DBase(View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) : base(owner, xAxis, yAxis, zAxis)
     {
     }
