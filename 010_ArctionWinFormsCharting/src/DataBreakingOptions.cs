@@ -38,9 +38,6 @@ namespace Arction.WinForms.Charting
 
     internal bool m_bEnabled;
 
-    /// <summary>The 3D point-line series breaks its line where X (true) or Y (false) has the breaking value.</summary>
-    internal bool m_eAxisXY;
-
     /// <summary>
     /// Data gap defining value.
     /// </summary>
