@@ -304,9 +304,10 @@ namespace Arction.WinForms.Charting
         BackOfSeries,
     }
 
-    public enum HighlightManner
+    /// <summary>The highlight kinds under the name the mesh model compares them by (MouseOverHighlight).</summary>
+    public static class HighlightManner
     {
-        None,
+        public const MouseOverHighlight None = MouseOverHighlight.None;
     }
 
     public enum HighlightStateSource

@@ -32,6 +32,12 @@ namespace Arction.WinForms.Charting
             get { return stateObject != ObjectMouseState.Idle; }
         }
 
+        /// <summary>A mouse event with the mouse position in device independent pixels (the mesh model's pass).</summary>
+        internal bool IsMouseClicked_Modified(MouseEventArgs e, MouseEventType type, PointDIP position, bool a, bool b, bool c)
+        {
+            return OnMouseEvent(e, type, a, b, c);
+        }
+
         /// <summary>A mouse event in screen coordinates (the chart title, legend box, annotations and axis titles of the 3D view).</summary>
         internal bool HandleMouseEvent(MouseEventArgs e, MouseEventType type, MouseCoordinateSpace space, bool a, bool b, bool c)
         {

@@ -949,7 +949,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                         m_engineMeshModel = rd.CreateMesh(m_vertexCoordinates,
                             m_normalCoordinates, m_vertexColors, m_indices,
                             m_textureCoordinates,
-                            m_fillBitmap);
+                            ToBitmapData(m_fillBitmap));
                     }
                     // A new mesh has no custom fill colors yet, so any stored colors are applied
                     // again.
@@ -1046,7 +1046,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
             if (OwnerChart != null && OwnerChart.m_rd != null && m_engineMeshModel != null)
             {
-                OwnerChart.m_rd.UpdateMeshBitmap(m_engineMeshModel, m_fillBitmap);
+                OwnerChart.m_rd.UpdateMeshBitmap(m_engineMeshModel, ToBitmapData(m_fillBitmap));
             }
 
             m_bRecreateGeometryRequired = true;
