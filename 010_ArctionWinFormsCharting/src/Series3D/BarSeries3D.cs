@@ -113,7 +113,7 @@ namespace Arction.WinForms.Charting.Series3D
             m_valueLabelStyle.m_color = Color.Black;
             m_valueLabelStyle.m_border.m_style = BorderType.Outer;
             m_valueLabelStyle.m_border.m_fWidth = 2;
-            m_valueLabelStyle.m_fill.m_enumStyle = Arction.RenderingDefinitions.RectFillStyle.ColorOnly;
+            m_valueLabelStyle.m_fill.m_enumStyle = RectFillStyle.ColorOnly;
             m_valueLabelStyle.m_fill.m_enumGradientFillType = Arction.RenderingDefinitions.GradientFill.Radial;
             m_valueLabelStyle.m_fill.m_color = Color.LightGray;
             m_valueLabelStyle.m_fill.m_colorGradient = Color.DarkGray;

@@ -7,7 +7,7 @@ namespace Arction.WinForms.Charting.Titles
     [Description("Series3DBar title class.")]
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class SeriesTitle3DBar : SeriesTitle3DBase
+    public partial class SeriesTitle3DBar : SeriesTitle3DBase
     {
         /// <summary>
         /// Offset in 3D world units, not pixels.

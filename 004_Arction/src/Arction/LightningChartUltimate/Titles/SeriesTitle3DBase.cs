@@ -10,7 +10,7 @@ namespace Arction.WinForms.Charting.Titles
     [Description("Series3D title base class. It's a base class for all 3D-series titles.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Serializable]
-    public class SeriesTitle3DBase : BorderedFilledTitle
+    public partial class SeriesTitle3DBase : BorderedFilledTitle
     {
         [Browsable(false)]
         [Description("Allow move by mouse.")]

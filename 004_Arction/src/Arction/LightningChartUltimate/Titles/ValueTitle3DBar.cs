@@ -10,7 +10,7 @@ namespace Arction.WinForms.Charting.Titles
     [Description("3DBar value title class.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Serializable]
-    public class ValueTitle3DBar : SeriesTitle3DBase
+    public partial class ValueTitle3DBar : SeriesTitle3DBase
     {
         [Browsable(false)]
         [Description("Title text. Not applicable with value title!")]
