@@ -84,6 +84,20 @@ namespace Arction.WinForms.Charting.Series3D
             return internalGetMouseHitLinePoint(x, y, ray, out distance, option);
         }
 
+        /// <summary>Whether the mouse ray hits the series at the mouse position (the bar series' name for the hit test).</summary>
+        internal virtual bool MouseHitCheck(System.Windows.Forms.MouseEventArgs e, MouseEventType type, Ray ray, ViewPortRectangle viewPort)
+        {
+            float distance;
+            return IntersectByBoundingBox(e.X, e.Y, ray, out distance);
+        }
+
+        /// <summary>Whether the mouse ray hits the series at the mouse position (the point line series' name for the hit test).</summary>
+        internal virtual bool internalGetMouseHit(System.Windows.Forms.MouseEventArgs e, MouseEventType type, Ray ray, MouseHitData hitData)
+        {
+            float distance;
+            return IntersectByBoundingBox(e.X, e.Y, ray, out distance);
+        }
+
         internal virtual bool internalGetMouseHitLinePoint(int x, int y, Ray ray, out float distance, bool option = false)
         {
             distance = -1;
