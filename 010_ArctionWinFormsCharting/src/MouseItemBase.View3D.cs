@@ -38,6 +38,12 @@ namespace Arction.WinForms.Charting
             return OnMouseEvent(e, type, a, b, c);
         }
 
+        /// <summary>A mouse move with the mouse's world ray (the 3D view's move pass); the item's own handler answers.</summary>
+        internal bool HandleMouseOnMove(MouseEventArgs e, MouseEventType type, Ray ray, Views.View3D.MouseActionContext context)
+        {
+            return HandleMouseEvent(e, type, ray, MouseCoordinateSpace.World);
+        }
+
         /// <summary>A mouse event in screen coordinates (the chart title, legend box, annotations and axis titles of the 3D view).</summary>
         internal bool HandleMouseEvent(MouseEventArgs e, MouseEventType type, MouseCoordinateSpace space, bool a, bool b, bool c)
         {

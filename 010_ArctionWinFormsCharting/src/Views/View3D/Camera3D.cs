@@ -1724,6 +1724,26 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
         }
 
+        /// <summary>Sets up a new camera with a predefined placement (the view making its camera).</summary>
+        internal void Init(PredefinedCamera type)
+        {
+            SetPredefinedCamera_i(type);
+        }
+
+        /// <summary>Turns the camera by a drag's angles in radians: X about the vertical axis (RotationY), Y about the
+        /// horizontal one (RotationX); the rotation limits apply.</summary>
+        internal void Rotate(Double2 rotation)
+        {
+            RotationY = m_dRotationY + rotation.X * 180.0 / Math.PI;
+            RotationX = m_dRotationX + rotation.Y * 180.0 / Math.PI;
+        }
+
+        /// <summary>After loading: the orthographic view's settings live in the projection type and view distance,
+        /// which loading restores, so nothing is left to fix.</summary>
+        internal void FixOrthoViewProperties()
+        {
+        }
+
         internal Vector3 EyePosition
         {
             get { return m_vCameraLocation; }
