@@ -1527,7 +1527,7 @@ namespace Arction.WinForms.Charting
         internal int m_iMouseCoordY;
         internal int MePosXInView;
         internal int MePosYInView;
-        internal Vector2 m_sizeMouseDragDeltaXY2;
+        internal Arction.RenderingDefinitions.Double2 m_sizeMouseDragDeltaXY2;
         internal int NE;
         internal object ND;
         internal bool QE;

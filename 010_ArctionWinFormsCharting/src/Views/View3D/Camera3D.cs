@@ -1738,6 +1738,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             RotationX = m_dRotationX + rotation.Y * 180.0 / Math.PI;
         }
 
+        /// <summary>While the camera moves with the mouse, the drag (angles in radians) turns it (Rotate).</summary>
+        internal void SetCameraPanning(Double2 rotation)
+        {
+            Rotate(rotation);
+        }
+
         /// <summary>After loading: the orthographic view's settings live in the projection type and view distance,
         /// which loading restores, so nothing is left to fix.</summary>
         internal void FixOrthoViewProperties()
