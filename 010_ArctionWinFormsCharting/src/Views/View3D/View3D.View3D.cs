@@ -35,6 +35,31 @@ namespace Arction.WinForms.Charting.Views.View3D
             return Convert3DWorldCoordsToScreenCoords(new[] { world })[0];
         }
 
+        /// <summary>A world coordinate to the screen (the point line series' line hit test).</summary>
+        internal Vector2 VolumeToScreenCoord(Vector3 world, bool returnAllHits)
+        {
+            System.Drawing.RectangleF viewport = ViewportBounds;
+            Vector3 projected = m_camera.ProjectToScreenCoord3(world, viewport.Width, viewport.Height, viewport.Left, viewport.Top);
+            return new Vector2(projected.X, projected.Y);
+        }
+
+        /// <summary>The series' points in world coordinates with their indices (its point count, whatever its points type).</summary>
+        internal PointFloat3DWithIndex[] GetScaledSeriesDataPoints(PointLineSeries3D series)
+        {
+            int count = series.m_iPointCount;
+            PointFloat3DWithIndex[] points = new PointFloat3DWithIndex[count];
+            for (int i = 0; i < count; i++)
+            {
+                PointDouble3D value = series.internalGetPoint(i);
+                Vector3 world = Point3DToCoordW(value.X, value.Y, value.Z, series);
+                points[i].X = world.X;
+                points[i].Y = world.Y;
+                points[i].Z = world.Z;
+                points[i].Index = i;
+            }
+            return points;
+        }
+
         /// <summary>An axis changed: the legend box is drawn again.</summary>
         private void m_updateLegendBoxAndCursors(Axis3DBase axis)
         {
