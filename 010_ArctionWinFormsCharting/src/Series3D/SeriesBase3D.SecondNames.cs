@@ -17,6 +17,12 @@ namespace Arction.WinForms.Charting.Series3D
             return EFC(e, type, ray, A.MB.F);
         }
 
+        /// <summary>The view the series belongs to (its owner M), under the point line series' name.</summary>
+        internal object m_view
+        {
+            get { return M; }
+        }
+
         /// <summary>The highlight was applied on the series' last draw (the chart sets it).</summary>
         [System.NonSerialized]
         internal bool AB;
