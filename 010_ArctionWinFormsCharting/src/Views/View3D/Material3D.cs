@@ -23,6 +23,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             get { return ref m_ReMaterial; }
         }
 
+        /// <summary>The rendering material, under the name the point line series reads its colour by.</summary>
+        internal ref Arction.RenderingEngine.RenderingEngineBase.Material m_d3dMaterial
+        {
+            get { return ref m_ReMaterial; }
+        }
+
         private Color m_ambientColor;
         private Color m_diffuseColor;
         private Color m_emissiveColor;
