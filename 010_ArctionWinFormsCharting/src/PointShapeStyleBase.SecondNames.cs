@@ -14,10 +14,10 @@ namespace Arction.WinForms.Charting
             set { m_iTextureIndex = value; }
         }
 
-        internal int m_iTextureID
+        /// <summary>By reference: the 3D point line series hands it to the texture release, which resets it.</summary>
+        internal ref int m_iTextureID
         {
-            get { return m_iTextureIndex; }
-            set { m_iTextureIndex = value; }
+            get { return ref m_iTextureIndex; }
         }
 
         internal int m_textureHandle
