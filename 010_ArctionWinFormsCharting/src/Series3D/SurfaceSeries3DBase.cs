@@ -358,6 +358,12 @@ namespace Arction.WinForms.Charting.Series3D
       ChildPropertyChanged(this, this, 0, "");
     }
 
+    /// <summary>The contour line width or type changed: the contour lines are built again with it on the next draw.</summary>
+    internal void AddContourLineWidthToDrawData()
+    {
+      IZ = true;
+    }
+
     public override void InvalidateData()
     {
       base.InvalidateData();
