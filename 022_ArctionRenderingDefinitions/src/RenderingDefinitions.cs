@@ -2048,6 +2048,7 @@ namespace Arction.RenderingDefinitions
 		// Spelling of 010's 3D view.
 		Disabled = None,
 		// Spelling of 010's 3D annotations (the crosshair's lines are optimized one by one).
+		// Spelling of 010's 3D annotation (its target crosshair's separate segments).
 		AllowIndividualSegmentOptimization = Normal
 	}
 
@@ -2905,6 +2906,7 @@ namespace Arction.RenderingDefinitions
 
 		// The charts' casts of a System.Drawing size (text and rotated label sizes).
 		public static explicit operator SizeFloat(SizeF size)
+		public static explicit operator SizeFloat(System.Drawing.SizeF size)
 		{
 			return new SizeFloat(size.Width, size.Height);
 		}

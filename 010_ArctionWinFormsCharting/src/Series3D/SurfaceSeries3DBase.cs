@@ -107,6 +107,9 @@ namespace Arction.WinForms.Charting.Series3D
 
     internal SurfaceFillStyle m_fillStyle = SurfaceFillStyle.PalettedByY;
 
+    /// <summary>Shading of the surface; waterfall-shaded surfaces are listed before the others by the 3D view.</summary>
+    internal SurfaceShadeStyle m_shadeStyle = SurfaceShadeStyle.Normal;
+
     public SurfaceSeries3DBase(View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis) : base(owner, xAxis, yAxis, zAxis)
     {
     }
@@ -353,6 +356,12 @@ namespace Arction.WinForms.Charting.Series3D
 
       IZ = true;
       ChildPropertyChanged(this, this, 0, "");
+    }
+
+    /// <summary>The contour line width or type changed: the contour lines are built again with it on the next draw.</summary>
+    internal void AddContourLineWidthToDrawData()
+    {
+      IZ = true;
     }
 
     public override void InvalidateData()
