@@ -79,12 +79,6 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 
         #region Variables and properties.
 
-        /// <summary>The 3D views' wheel zoom asks this; the pie's options have no switch for it, so the pie always zooms.</summary>
-        internal bool m_bAllowZoom
-        {
-            get { return true; }
-        }
-
         internal MouseButtonAction3DPie m_mouseButtonActionLeft = MouseButtonAction3DPie.Rotate;
         /// <summary>
         /// Left mouse button action.
