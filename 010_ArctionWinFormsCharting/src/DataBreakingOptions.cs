@@ -86,6 +86,11 @@ namespace Arction.WinForms.Charting
       get { return m_bValueIsNaN; }
     }
 
+    internal bool m_bUseNaN
+    {
+      get { return m_bValueIsNaN; }
+    }
+
     public DataBreakingOptions()
     {
     }
