@@ -2322,6 +2322,17 @@ namespace Arction.RenderingDefinitions
 			return new PointFloat(p.X * factor, p.Y * factor);
 		}
 
+		// Component by component (the 3D view's camera fit: padding shift, zoom ratio of two areas).
+		public static PointFloat operator *(PointFloat p1, PointFloat p2)
+		{
+			return new PointFloat(p1.X * p2.X, p1.Y * p2.Y);
+		}
+
+		public static PointFloat operator /(PointFloat p1, PointFloat p2)
+		{
+			return new PointFloat(p1.X / p2.X, p1.Y / p2.Y);
+		}
+
 		public static explicit operator System.Drawing.PointF(PointFloat point)
 		{
 			return new System.Drawing.PointF(point.X, point.Y);
