@@ -8,3 +8,5 @@ global using AxisScaleType3D = Arction.WinForms.Charting.ScaleType;
 global using PlaneXAxis3D = Arction.WinForms.Charting.AxisOrientationPlane3D;
 global using PlaneYAxis3D = Arction.WinForms.Charting.AxisOrientationPlane3D;
 global using PlaneZAxis3D = Arction.WinForms.Charting.AxisOrientationPlane3D;
+// The key press the 3D view's keyboard handler of another build takes is the Windows Forms one here.
+global using KeyboardKeyEventArgs = System.Windows.Forms.KeyEventArgs;
