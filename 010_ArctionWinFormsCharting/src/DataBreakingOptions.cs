@@ -91,6 +91,13 @@ namespace Arction.WinForms.Charting
       get { return m_bValueIsNaN; }
     }
 
+    /// <summary>Whether the break value is compared with X (true) or Y values; these options have no axis setting,
+    /// so Y.</summary>
+    internal bool m_eAxisXY
+    {
+      get { return false; }
+    }
+
     public DataBreakingOptions()
     {
     }
