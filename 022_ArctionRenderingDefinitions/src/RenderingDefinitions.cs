@@ -2916,7 +2916,6 @@ namespace Arction.RenderingDefinitions
 		}
 
 		// The charts' casts of a System.Drawing size (text and rotated label sizes).
-		public static explicit operator SizeFloat(SizeF size)
 		public static explicit operator SizeFloat(System.Drawing.SizeF size)
 		{
 			return new SizeFloat(size.Width, size.Height);
