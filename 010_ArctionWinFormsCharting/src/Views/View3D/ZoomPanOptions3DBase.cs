@@ -23,24 +23,6 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         /// <summary>The mouse wheel zooms the view (View3DBase's wheel handling of the 3D and 3D pie views).</summary>
         internal bool m_bAllowZoom = true;
-
-        internal bool m_bMultiTouchZoomEnabled = true;
-        internal bool m_bMultiTouchPanEnabled = true;
-
-        /// <summary>Space kept free around the graph when the view zooms to fit, in pixels.</summary>
-        internal Padding m_ppZoomPadding = new Padding(0);
-
-        /// <summary>What a double click with the left button does.</summary>
-        internal DoubleClickAction3D m_leftDoubleClickAction;
-
-        /// <summary>The view the options belong to.</summary>
-        [NonSerialized]
-        internal View3DBase chartViewOwner;
-
-        public ZoomPanOptions3DBase()
-        {
-        }
-
         /// <summary>Factor by which a zoom-out box widens the axes (the zoom factor).</summary>
         internal double m_dAxisZoomOutFactor
         {
