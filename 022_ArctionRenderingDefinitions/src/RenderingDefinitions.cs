@@ -1567,7 +1567,10 @@ namespace Arction.RenderingDefinitions
 		ArbitraryLine = LineListPrimitives,
 		// The chart's spellings of a list of line segments (grid and tick lines).
 		GridData = LineList,
-		LinearList = LineList
+		LinearList = LineList,
+		// Spellings of 010's surface grid series (its own draw data kind and the default one).
+		Triangle_Surface_Grid3D = TriangleSurface,
+		Default = TriangleList
 	}
 
 	/// <summary>

@@ -219,7 +219,7 @@ namespace Arction.WinForms.Charting.Series3D
 				return SurfaceGridInsertResult.NoData;
 			}
 
-			object drawData = null;
+			DrawData drawData = null;
 			// m_drawData is preferred over m_gpuDrawData. With neither, only m_data and the ranges
 			// change here.
 			if (m_drawData != null) drawData = m_drawData; else if (m_gpuDrawData != null) drawData = m_gpuDrawData;
@@ -342,7 +342,7 @@ namespace Arction.WinForms.Charting.Series3D
 				return SurfaceGridInsertResult.NoData;
 			}
 			IRenderingEngine rd = m_chart.m_rd;
-			object drawData = null;
+			DrawData drawData = null;
 			if (m_drawData != null)
 			{
 				drawData = m_drawData;
