@@ -304,9 +304,10 @@ namespace Arction.WinForms.Charting
         BackOfSeries,
     }
 
-    public enum HighlightManner
+    /// <summary>The highlight kinds under the name the mesh model compares them by (MouseOverHighlight).</summary>
+    public static class HighlightManner
     {
-        None,
+        public const MouseOverHighlight None = MouseOverHighlight.None;
     }
 
     public enum HighlightStateSource
@@ -631,11 +632,6 @@ namespace Arction.WinForms.Charting
     public enum MouseInteractionModePolar
     {
         None,
-    }
-
-    public enum MouseItemState
-    {
-        Idle,
     }
 
     public enum MouseOverHighlight
@@ -1087,6 +1083,8 @@ namespace Arction.WinForms.Charting
     public enum SurfaceShadeStyle
     {
         Waterfall,
+        // The surfaces' own shading (the default; the 3D view lists these after the waterfall-shaded ones).
+        Normal,
     }
 
     public enum SurfaceWireframeType3D

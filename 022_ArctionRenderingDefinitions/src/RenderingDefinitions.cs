@@ -1573,7 +1573,10 @@ namespace Arction.RenderingDefinitions
 		ArbitraryLine = LineListPrimitives,
 		// The chart's spellings of a list of line segments (grid and tick lines).
 		GridData = LineList,
-		LinearList = LineList
+		LinearList = LineList,
+		// Spellings of 010's surface grid series (its own draw data kind and the default one).
+		Triangle_Surface_Grid3D = TriangleSurface,
+		Default = TriangleList
 	}
 
 	/// <summary>
@@ -2058,6 +2061,7 @@ namespace Arction.RenderingDefinitions
 		LowWithoutShading = Normal,
 		// Spelling of 010's 3D view.
 		Disabled = None,
+		// Spelling of 010's 3D annotations (the crosshair's lines are optimized one by one).
 		// Spelling of 010's 3D annotation (its target crosshair's separate segments).
 		AllowIndividualSegmentOptimization = Normal,
 		// Spellings of the WPF chart's 3D drawing (025's NormalSimple where 011 compares None; a line list of
@@ -2339,6 +2343,17 @@ namespace Arction.RenderingDefinitions
 		public static PointFloat operator *(PointFloat p, float factor)
 		{
 			return new PointFloat(p.X * factor, p.Y * factor);
+		}
+
+		// Component by component (the 3D view's camera fit: padding shift, zoom ratio of two areas).
+		public static PointFloat operator *(PointFloat p1, PointFloat p2)
+		{
+			return new PointFloat(p1.X * p2.X, p1.Y * p2.Y);
+		}
+
+		public static PointFloat operator /(PointFloat p1, PointFloat p2)
+		{
+			return new PointFloat(p1.X / p2.X, p1.Y / p2.Y);
 		}
 
 		public static explicit operator System.Drawing.PointF(PointFloat point)

@@ -17,6 +17,12 @@ namespace Arction.WinForms.Charting.Series3D
             return EFC(e, type, ray, A.MB.F);
         }
 
+        /// <summary>The view the series belongs to (its owner M), under the point line series' name.</summary>
+        internal object m_view
+        {
+            get { return M; }
+        }
+
         /// <summary>The highlight was applied on the series' last draw (the chart sets it).</summary>
         [System.NonSerialized]
         internal bool AB;
@@ -84,6 +90,20 @@ namespace Arction.WinForms.Charting.Series3D
             return internalGetMouseHitLinePoint(x, y, ray, out distance, option);
         }
 
+        /// <summary>Whether the mouse ray hits the series at the mouse position (the bar series' name for the hit test).</summary>
+        internal virtual bool MouseHitCheck(System.Windows.Forms.MouseEventArgs e, MouseEventType type, Ray ray, ViewPortRectangle viewPort)
+        {
+            float distance;
+            return IntersectByBoundingBox(e.X, e.Y, ray, out distance);
+        }
+
+        /// <summary>Whether the mouse ray hits the series at the mouse position (the point line series' name for the hit test).</summary>
+        internal virtual bool internalGetMouseHit(System.Windows.Forms.MouseEventArgs e, MouseEventType type, Ray ray, MouseHitData hitData)
+        {
+            float distance;
+            return IntersectByBoundingBox(e.X, e.Y, ray, out distance);
+        }
+
         internal virtual bool internalGetMouseHitLinePoint(int x, int y, Ray ray, out float distance, bool option = false)
         {
             distance = -1;
@@ -119,6 +139,12 @@ namespace Arction.WinForms.Charting.Series3D
         internal virtual void InvalidateGraphicsParent(object sender, object eventSource, uint hint, string info)
         {
             base.WEC(this, eventSource, hint, info);
+        }
+
+        /// <summary>Frees the series' embedded data with its draw data (QEC).</summary>
+        internal void FreeEmbeddedData()
+        {
+            QEC();
         }
     }
 }
