@@ -1783,6 +1783,8 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		[Description("Tile images.")]
 		Tile = 2,
+		// The 3D rectangle's spelling of Stretch.
+		FillUniformlyWithStretch = Stretch,
 	}
 
 	/// <summary>

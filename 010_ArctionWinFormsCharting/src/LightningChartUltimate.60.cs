@@ -819,7 +819,7 @@ namespace Arction.WinForms.Charting
 	[Serializable]
 	[TypeConverter(typeof(Arction.WinForms.Charting.TypeConverters.GeneralTypeConverter))]
 	[Description("Line drawing parameters.")]
-	public class LineStyle3D : ChartNode
+	public partial class LineStyle3D : ChartNode
 	{
 		internal LineAntialias m_enumAntiAliasing;
 

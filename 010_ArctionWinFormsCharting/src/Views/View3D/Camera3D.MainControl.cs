@@ -9,6 +9,8 @@ namespace Arction.WinForms.Charting.Views.View3D
     {
         /// <summary>The camera's place (the engine may move it while it places the axes).</summary>
         internal ref Vector3 m_eyePosition { get { return ref m_vCameraLocation; } }
+        /// <summary>The camera location the engine's 3D rectangle drawing takes (the 3D rectangle's name).</summary>
+        internal Vector3 ViewFrustum_left_bottom_near_point { get { return m_vCameraLocation; } }
 
         internal Matrix m_view { get { return m_ViewMatrix; } }
         internal Matrix m_viewMatrix { get { return m_ViewMatrix; } }

@@ -29,6 +29,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             get { return ref m_ReMaterial; }
         }
 
+        /// <summary>The rendering material, under the name the 3D rectangle's drawing hands it to the engine by.</summary>
+        internal Arction.RenderingEngine.RenderingEngineBase.Material uiMaterialID
+        {
+            get { return m_ReMaterial; }
+        }
+
         private Color m_ambientColor;
         private Color m_diffuseColor;
         private Color m_emissiveColor;
