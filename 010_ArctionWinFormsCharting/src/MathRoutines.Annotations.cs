@@ -80,7 +80,7 @@ namespace Arction.WinForms.Charting
         /// <summary>The angle in radians of the direction from a to b (screen axes).</summary>
         internal static float EB(PointFloat a, PointFloat b)
         {
-            return (float)System.Math.Atan2((double)b.Y - a.Y, (double)b.X - a.X);
+            return (float)AngleBetweenTwoPoints(a, b);
         }
 
         /// <summary>Where the segments p1-p2 and q1-q2 meet; false when they do not (or run parallel).</summary>

@@ -138,17 +138,6 @@ namespace Arction.WinForms.Charting
             return angle < 0 ? angle + 2 * Math.PI : angle;
         }
 
-        /// <summary>True when every point of the polygon lies within the circle.</summary>
-        internal static bool L(PointFloat[] polygon, PointFloat center, float radius)
-        {
-            foreach (PointFloat point in polygon)
-            {
-                if (DistanceOfPoints(point, center) > radius)
-                    return false;
-            }
-            return true;
-        }
-
         /// <summary>
         /// Where the ray from origin along direction meets the plane through planePoint with the normal; distance is
         /// the ray's parameter there (NaN, and the origin returned, when the ray runs along the plane).
