@@ -10,7 +10,7 @@ namespace Arction.Wpf.Charting.Axes
     [Serializable]
     [System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Axis drag nib represents a dragging area on the end of X or Y axis.")]
-    public class AxisDragNib : ChartNode
+    public partial class AxisDragNib : ChartNode
     {
         #region Private variables.
 

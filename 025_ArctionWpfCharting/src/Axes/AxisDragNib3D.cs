@@ -9,7 +9,7 @@ namespace Arction.Wpf.Charting.Axes
     [Serializable]
     [Description("Axis drag nib represents a dragging area on the both ends of axis.")]
     [System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-    public class AxisDragNib3D : ChartNode
+    public partial class AxisDragNib3D : ChartNode
     {
         #region Private variables.
 

@@ -17,7 +17,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 	[Serializable]
 	[Description("Miniscale represents a miniature axes equivalent.")]
 	[TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
-	public class MiniScale : ChartNode
+	public partial class MiniScale : ChartNode
 	{
 		/* Fields */
 
