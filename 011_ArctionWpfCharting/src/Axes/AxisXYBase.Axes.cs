@@ -1,0 +1,193 @@
+// Written from its callers (the main control's axis drawing and mouse handling in 011 and 025): the part of the
+// axis under the mouse and the part being dragged under the names that code uses, the scaling continuation, the
+// label and axis colours and font as the engine's types.
+using Arction.RenderingDefinitions;
+
+namespace Arction.Wpf.Charting.Axes
+{
+    public partial class AxisXYBase
+    {
+        /// <summary>Part of the axis under the mouse (FM).</summary>
+        internal enum AxisPart
+        {
+            None = 0,
+            Axis = 1,
+            MinimumNib = 2,
+            MaximumNib = 3,
+        }
+
+        /// <summary>Part of the axis being dragged (PE).</summary>
+        internal enum DragTarget
+        {
+            None = 0,
+            Axis = 1,
+            MinimumNib = 2,
+            MaximumNib = 3,
+        }
+
+        // The same parts under the drawing code's letters (025: ab mouse over, t dragged; 011: ipsrr, ipsrp), in
+        // the order none, axis line, minimum nib, maximum nib.
+        internal enum ab
+        {
+            A = 0,
+            C = 1,
+            F = 2,
+            H = 3,
+        }
+
+        internal enum t
+        {
+            A = 0,
+            C = 1,
+            F = 2,
+            H = 3,
+        }
+
+        internal enum ipsrr
+        {
+            fhldk = 0,
+            fhldl = 1,
+            fhldm = 2,
+            fhldn = 3,
+        }
+
+        internal enum ipsrp
+        {
+            mkfhg = 0,
+            mkfhf = 1,
+            mkfhh = 2,
+            mkfhi = 3,
+        }
+
+        internal AxisPart m_mouseOverPart
+        {
+            get
+            {
+                if (FM == NB.B)
+                    return AxisPart.Axis;
+                if (FM == NB.C)
+                    return AxisPart.MinimumNib;
+                if (FM == NB.F)
+                    return AxisPart.MaximumNib;
+                return AxisPart.None;
+            }
+        }
+
+        internal DragTarget m_draggedPart
+        {
+            get
+            {
+                if (PE == OB.B)
+                    return DragTarget.Axis;
+                if (PE == OB.C)
+                    return DragTarget.MinimumNib;
+                if (PE == OB.F)
+                    return DragTarget.MaximumNib;
+                return DragTarget.None;
+            }
+        }
+
+        internal ab SH
+        {
+            get { return (ab)(int)m_mouseOverPart; }
+        }
+
+        internal t LJ
+        {
+            get { return (t)(int)m_draggedPart; }
+        }
+
+        internal ipsrr cjlwn
+        {
+            get { return (ipsrr)(int)m_mouseOverPart; }
+        }
+
+        internal ipsrp cjmaf
+        {
+            get { return (ipsrp)(int)m_draggedPart; }
+        }
+
+        /// <summary>Kind of the axis (the XY axes are value axes).</summary>
+        internal enum type
+        {
+            Value = 0,
+        }
+
+        internal type m_AxisType
+        {
+            get { return type.Value; }
+        }
+
+        /// <summary>The continuation values under the name the mouse-up code uses.</summary>
+        internal static class ScalingContinuation
+        {
+            internal const AxisScalingContinuation None = AxisScalingContinuation.None;
+        }
+
+        /// <summary>Direction of a scaling by the mouse.</summary>
+        internal enum ScalingDirection
+        {
+            None = 0,
+            Decrease = 1,
+            Increase = 2,
+        }
+
+        /// <summary>Scaling that goes on while the mouse rests at the screen edge, and its direction.</summary>
+        internal AxisScalingContinuation m_scalingContinuation = AxisScalingContinuation.None;
+        internal ScalingDirection m_scalingDirection = ScalingDirection.None;
+
+        /// <summary>
+        /// One step of the scaling continuation: the end named by m_scalingContinuation moves by a hundredth of the
+        /// range, as long as the range stays open.
+        /// </summary>
+        internal void ROC()
+        {
+            double step = (m_dMaximum - m_dMinimum) / 100.0;
+            double minimum = m_dMinimum;
+            double maximum = m_dMaximum;
+            switch (m_scalingContinuation)
+            {
+                case AxisScalingContinuation.MinimumDecrease: minimum -= step; break;
+                case AxisScalingContinuation.MinimumIncrease: minimum += step; break;
+                case AxisScalingContinuation.MaximumDecrease: maximum -= step; break;
+                case AxisScalingContinuation.MaximumIncrease: maximum += step; break;
+                default: return;
+            }
+            if (maximum > minimum)
+                SetRange(minimum, maximum);
+        }
+
+        /// <summary>Axis line colour, label colour and label font as the engine's types.</summary>
+        internal ColorRD cjlxc
+        {
+            get { return m_axisColor; }
+        }
+
+        internal ColorRD cjlxd
+        {
+            get { return m_labelsFontColor; }
+        }
+
+        internal SharedFont cjlxr
+        {
+            get
+            {
+                if (m_labelsFont == null)
+                    return null;
+                if (m_labelsFont.m_fontWinforms == null)
+                    m_labelsFont.CalculateWinformsFont();
+                return m_labelsFont.m_fontWinforms;
+            }
+        }
+
+        internal SharedFont m_labelFont
+        {
+            get { return cjlxr; }
+        }
+
+        internal ColorRD m_labelColor
+        {
+            get { return cjlxd; }
+        }
+    }
+}
