@@ -1,5 +1,6 @@
 global using GraphSegment_Common = Arction.Wpf.Charting.fxplx;
 global using GridSegment = Arction.Wpf.Charting.fxplx;
+global using ScaleBreakSegment = Arction.Wpf.Charting.fxplx;
 
 // Written from its callers (the chart's XY drawing per axis segment): one part of an X axis, its value range and screen
 // rectangle. The chart code also names it GraphSegment_Common and GridSegment.
@@ -53,6 +54,25 @@ namespace Arction.Wpf.Charting
         }
 
         internal double maxPlotROI
+        {
+            get { return jrduh; }
+            set { jrduh = value; }
+        }
+
+        internal RectangleRD Bounds
+        {
+            get { return jrdul; }
+            set { jrdul = value; }
+        }
+
+        /// <summary>The value range under the scale break drawing's names.</summary>
+        internal double m_dFrom
+        {
+            get { return jrdug; }
+            set { jrdug = value; }
+        }
+
+        internal double m_dTo
         {
             get { return jrduh; }
             set { jrduh = value; }
