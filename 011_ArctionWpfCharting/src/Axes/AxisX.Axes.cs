@@ -31,9 +31,18 @@ namespace Arction.Wpf.Charting.Axes
             return (float)JPC(minimum, logMin, logMax, value, scale, (int)width, left, right);
         }
 
-        internal float GetCoordByValueX(double minimum, double logMin, double logMax, double value, double scale, double width, float left, float right)
+        /// <summary>
+        /// Pixel of a value over a plot of width pixels from left (right when reversed): linear from minimum over
+        /// rangeLength values, logarithmic from logMin to logMax (log units).
+        /// </summary>
+        internal float GetCoordByValueX(double minimum, double logMin, double logMax, double value, double rangeLength, double width, float left, float right)
         {
-            return (float)JPC(minimum, logMin, logMax, value, scale, (int)width, left, right);
+            double offset;
+            if (m_scaleType == ScaleType.Logarithmic)
+                offset = logMax == logMin ? 0 : (qtdur(value) - logMin) * width / (logMax - logMin);
+            else
+                offset = rangeLength == 0 ? 0 : (value - minimum) * width / rangeLength;
+            return (float)(m_bReversed ? right - offset : left + offset);
         }
 
         /// <summary>Value to pixel with the given range (min..max) over the graph width.</summary>

@@ -1,0 +1,297 @@
+// Written from its callers (the main control's X axis layout, drawing, panning and triggering in 011 and 025): the
+// measuring, render state, tick caches and the pan by pixels of the X axis under the names that code uses.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.SeriesXY;
+using Arction.Wpf.Charting.Views.ViewXY;
+
+namespace Arction.Wpf.Charting.Axes
+{
+    public partial class AxisX
+    {
+        #region Measuring
+
+        /// <summary>Width of a text rotated by angle degrees, as measured with the graphics.</summary>
+        internal static float GetTextWidth(string text, Font font, double angle, Graphics graphics)
+        {
+            if (string.IsNullOrEmpty(text) || font == null || graphics == null)
+                return 0;
+            SizeF size = graphics.MeasureString(text, font);
+            double radians = angle * Math.PI / 180.0;
+            return (float)(Math.Abs(size.Width * Math.Cos(radians)) + Math.Abs(size.Height * Math.Sin(radians)));
+        }
+
+        internal static float MeasureTextWidth(string text, Font font, double angle, Graphics graphics)
+        {
+            return GetTextWidth(text, font, angle, graphics);
+        }
+
+        /// <summary>The same with the chart's own measurer: the text's size from the font's metrics.</summary>
+        internal static float QPC(string text, Font font, double angle, object measurer)
+        {
+            if (string.IsNullOrEmpty(text) || font == null)
+                return 0;
+            using (Bitmap bitmap = new Bitmap(1, 1))
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+                return GetTextWidth(text, font, angle, graphics);
+        }
+
+        /// <summary>
+        /// Height of the axis (major tick, label gap, label line and title) measured with the graphics; kept in
+        /// MeasuredHeight. The width the axis gets is not needed for a horizontal axis' height.
+        /// </summary>
+        internal float MeasureHeight(AxisLayout layout, int index, double min, double max, Graphics graphics, int width, bool remeasure)
+        {
+            if (!remeasure && MeasuredHeight > 0)
+                return MeasuredHeight;
+            float height = (float)m_dAxisThickness;
+            if (m_majorTickStyle != null)
+                height += m_majorTickStyle.m_iLineLength;
+            if (m_bLabelsVisible && m_labelsFont != null && graphics != null)
+            {
+                if (m_labelsFont.m_fontWinforms == null)
+                    m_labelsFont.CalculateWinformsFont();
+                height += m_iLabelTickGap + MeasureTextHeight(RLC(max), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics);
+            }
+            MeasuredHeight = height;
+            return height;
+        }
+
+        /// <summary>The axis' share of the layout (its measured height).</summary>
+        internal float LevelOutAxis(AxisLayout layout, int index, double min, double max, object yAxesLayout, int blockSize, bool remeasure)
+        {
+            return MeasuredHeight > 0 ? MeasuredHeight : 0;
+        }
+
+        /// <summary>Labels of the first and last tick as last measured (MinValue: measure again).</summary>
+        internal LinkedList<double> LabelCache = new LinkedList<double>(new double[] { double.MinValue, double.MinValue });
+
+        /// <summary>Tick values for an automatic division over the given pixel width, and their number format.</summary>
+        internal double[] AUB(int width, out string format, double min, double max)
+        {
+            int divCount;
+            double division = DTB(width, out divCount);
+            return FTB(division, min, max, out format);
+        }
+
+        /// <summary>Division steps of the axis' scale (Precision: the major division).</summary>
+        internal AxisScaleState ScaleState
+        {
+            get
+            {
+                AxisScaleState state = new AxisScaleState();
+                state.Divisions.Precision = m_dMajorDivMagnitude;
+                return state;
+            }
+        }
+
+        internal class AxisScaleState
+        {
+            internal AxisDivisions Divisions = new AxisDivisions();
+        }
+
+        internal class AxisDivisions
+        {
+            internal double Precision;
+        }
+
+        #endregion
+
+        #region Render state
+
+        // What the drawing keeps between frames (made by CreateDrawObjects / InitializeRenderState).
+        internal List<DrawData> RenderData;
+        internal List<DrawData> RenderObjects;
+        internal object m_renderState;
+        internal object m_rectangleX;
+        internal RectangleRD m_cart;
+        internal RectangleRD m_cart2;
+        internal RectangleF m_rectangleViewport;
+        internal RectangleF m_rectangleViewportLow;
+        internal int m_fillLevelLT;
+
+        // Tick caches of the two sweep passes: minor (GK, IK) and major (HK, JK).
+        internal List<object> GK = new List<object>();
+        internal List<object> IK = new List<object>();
+        internal List<object> HK = new List<object>();
+        internal List<object> JK = new List<object>();
+
+        internal void CreateDrawObjects(ViewXY view)
+        {
+            RenderData = new List<DrawData>();
+            RenderObjects = new List<DrawData>();
+        }
+
+        internal void InitializeRenderState(ViewXY view)
+        {
+            m_renderState = view;
+            m_rectangleX = SegmentRectangle;
+        }
+
+        /// <summary>Debug drawing of the axis' layout (not part of this chart).</summary>
+        internal bool HasDebugMode(ViewXY view)
+        {
+            return false;
+        }
+
+        /// <summary>The axis line runs past the margins (not in this chart).</summary>
+        internal bool UOC(ViewXY view)
+        {
+            return false;
+        }
+
+        /// <summary>Resampled levels of the series are drawn (not in this chart: the series draw their own points).</summary>
+        internal bool IsRenderingResampleLevel(ViewXY view)
+        {
+            return false;
+        }
+
+        internal void UpdateResamplingLevel(ViewXY view)
+        {
+        }
+
+        /// <summary>The middle of the axis lies inside the stack segment (one segment per axis here).</summary>
+        internal bool IsMidlineInside(int index)
+        {
+            return m_stackSegment != null;
+        }
+
+        /// <summary>The axis is split into segments by its scale breaks.</summary>
+        internal bool CalculateAndSetSegmentLayoutForSC(int renderingLoop)
+        {
+            return GPC(renderingLoop);
+        }
+
+        /// <summary>The graph segment at the pixel, or null outside it.</summary>
+        internal fxplx cuilb(int x, int y, int index, bool includeEdges)
+        {
+            fxplx segment = GraphSegment;
+            if (segment == null || !segment.Bounds.Contains(x, y))
+                return null;
+            return segment;
+        }
+
+        // The ticks are calculated again for the render size (the custom ticks taken again, the labels measured anew).
+        internal void CalculateTicks(int width, int height, int marginLeft, int marginTop, int marginRight, int marginBottom)
+        {
+            ITB();
+            internal_UpdateScaleRotElements();
+        }
+
+        internal void XPC(int width, int height, int marginLeft, int marginTop, int marginRight, int marginBottom)
+        {
+            CalculateTicks(width, height, marginLeft, marginTop, marginRight, marginBottom);
+        }
+
+        internal void cuiku(int width, int height, int marginLeft, int marginTop, int marginRight, int marginBottom)
+        {
+            CalculateTicks(width, height, marginLeft, marginTop, marginRight, marginBottom);
+        }
+
+        internal void GetGridBoundaries(int width, int height, int marginLeft, int marginTop, int marginRight, int marginBottom)
+        {
+            CalculateTicks(width, height, marginLeft, marginTop, marginRight, marginBottom);
+        }
+
+        /// <summary>The minimum was lowered by coercion: the labels are measured again.</summary>
+        internal void BGC()
+        {
+            internal_UpdateScaleRotElements();
+        }
+
+        #endregion
+
+        #region Panning and mouse
+
+        /// <summary>A logarithmic axis is panned in pixels (converted back to values), a linear one in values.</summary>
+        internal bool HPC()
+        {
+            return m_scaleType == ScaleType.Logarithmic;
+        }
+
+        /// <summary>
+        /// Pan by pixels: the mouse moved from previousOffset to position; min and max move by the values of those
+        /// pixels (opposite to the mouse, reversed on a reversed axis), and previousOffset becomes position.
+        /// </summary>
+        internal void AFC(ViewXY view, int deltaX, ref int previousOffset, int position, int unused, ref double min, ref double max, double range)
+        {
+            int moved = position - previousOffset;
+            previousOffset = position;
+            if (moved == 0 || view == null || view.chart == null)
+                return;
+            int width = view.chart.ActualWidthInt - view.m_iMarginLeft - view.m_iMarginRight - 1;
+            if (width <= 0)
+                return;
+            double shift = moved * (max - min) / width;
+            if (m_bReversed)
+                shift = -shift;
+            min -= shift;
+            max -= shift;
+        }
+
+        /// <summary>The axis' mouse handling for a mouse move over the view.</summary>
+        internal void ProcessMouseMove(System.Windows.Input.MouseEventArgs mouseArgs, MouseEventType eventType, object hitArea, bool skipCursorUpdate, bool ignoreSeries, bool option)
+        {
+            LOB(mouseArgs, eventType, default(global::A.HI), skipCursorUpdate, option);
+        }
+
+        /// <summary>The chart the triggering events are raised with.</summary>
+        internal TriggeringEventTarget m_oTargetImage
+        {
+            get { return new TriggeringEventTarget(m_chart); }
+        }
+
+        internal class TriggeringEventTarget
+        {
+            private readonly LightningChart m_target;
+
+            internal TriggeringEventTarget(LightningChart chart)
+            {
+                m_target = chart;
+            }
+
+            /// <summary>Raises the triggering position event with the target's chart as the last argument.</summary>
+            internal void Invoke(Triggering.TrigPositionChangedHandler handler, bool found, double level, double position, PointLineSeriesBase series, TriggeringEventTarget target)
+            {
+                if (handler != null)
+                    handler(found, level, position, series, target != null ? target.m_target : m_target);
+            }
+        }
+
+        #endregion
+
+        #region Intensity grid placement
+
+        /// <summary>The X range's length in values, for a series placed over the axis.</summary>
+        internal AxisRangeLength m_axisXAndIntensityGridSeriesData
+        {
+            get { return new AxisRangeLength { m_dblAxisRangeLength = m_dMaximum - m_dMinimum }; }
+        }
+
+        internal class AxisRangeLength
+        {
+            internal double m_dblAxisRangeLength;
+        }
+
+        /// <summary>The axis' range in scale units (log units on a log axis) and the graph rectangle (null outside a view).</summary>
+        internal global::A.VH m_axisYAndIntensityGridSeriesData
+        {
+            get
+            {
+                RectangleAxisRelated segment = SegmentRectangle;
+                if (segment == null)
+                    return null;
+                global::A.VH data = new global::A.VH();
+                data.A = ToScaleValue(m_dMinimum);
+                data.C = ToScaleValue(m_dMaximum);
+                data.J = segment.Rectangle;
+                return data;
+            }
+        }
+
+        #endregion
+    }
+}
