@@ -391,17 +391,6 @@ namespace Arction.Wpf.Charting.Axes
             return VPC(min, max, ref majorFlags, ref lengths, ref colors, drawGrid, drawAxis, ref maxLength);
         }
 
-        /// <summary>Grid line colours of the ticks (the custom tick colour, else the grid's).</summary>
-        internal int[] CreateTickArrayForRendering(Array points, int[] customColors, bool[] majorFlags, ViewXY view, int top, int height, GridOptions grid)
-        {
-            if (points == null)
-                return null;
-            int[] colors = new int[points.Length];
-            for (int i = 0; i < colors.Length; i++)
-                colors[i] = customColors != null && i < customColors.Length ? customColors[i] : grid.m_color.ToArgb();
-            return colors;
-        }
-
         internal int[] cuikt(Array points, int[] customColors, bool[] majorFlags, ViewXY view, int top, int height, GridOptions grid)
         {
             return CreateTickArrayForRendering(points, customColors, majorFlags, view, top, height, grid);
@@ -422,13 +411,6 @@ namespace Arction.Wpf.Charting.Axes
         internal int cuijx(bool measure)
         {
             return DPC(measure);
-        }
-
-        /// <summary>Label text of a value: the custom tick's text, else the value in the axis' format.</summary>
-        internal string qtdvb(double value)
-        {
-            string text = GetCustomTickLabel(value);
-            return text ?? RLC(value);
         }
 
         #endregion

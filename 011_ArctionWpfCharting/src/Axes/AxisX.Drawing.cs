@@ -223,30 +223,9 @@ namespace Arction.Wpf.Charting.Axes
         /// </summary>
         internal double[] VPC(double min, double max, ref bool[] majorFlags, ref double[] lengths, ref int[] colors, bool drawGrid, bool drawAxis, ref double maxLength)
         {
-            List<CustomAxisTick> ticks = new List<CustomAxisTick>();
-            foreach (CustomAxisTick tick in ZC)
-            {
-                if (tick.m_bVisible && tick.m_dValue >= min && tick.m_dValue <= max)
-                    ticks.Add(tick);
-            }
-            double[] values = new double[ticks.Count];
-            majorFlags = new bool[ticks.Count];
-            lengths = new double[ticks.Count];
-            colors = new int[ticks.Count];
-            maxLength = 0;
-            for (int i = 0; i < ticks.Count; i++)
-            {
-                values[i] = ticks[i].m_dValue;
-                majorFlags[i] = true;
-                lengths[i] = ticks[i].m_iLength;
-                colors[i] = ((ColorRD)ticks[i].m_color).ToArgb();
-                if (lengths[i] > maxLength)
-                    maxLength = lengths[i];
-            }
-            return values;
+            return GetCustomTicksInRange(min, max, ref majorFlags, ref lengths, ref colors, ref maxLength);
         }
 
-        /// <summary>Grid line colours of the ticks: the custom tick's colour where given, else the grid's.</summary>
         internal int[] WPC(PointFloat[] points, int[] customColors, bool[] majorFlags, ViewXY view, int top, int height, GridOptions grid)
         {
             if (points == null)

@@ -102,9 +102,7 @@ namespace Arction.Wpf.Charting.Axes
 
         #region Render state
 
-        // What the drawing keeps between frames (made by CreateDrawObjects / InitializeRenderState).
-        internal List<DrawData> RenderData;
-        internal List<DrawData> RenderObjects;
+        // What the drawing keeps between frames (made by InitializeRenderState).
         internal object m_renderState;
         internal object m_rectangleX;
         internal RectangleRD m_cart;
@@ -118,12 +116,6 @@ namespace Arction.Wpf.Charting.Axes
         internal List<object> IK = new List<object>();
         internal List<object> HK = new List<object>();
         internal List<object> JK = new List<object>();
-
-        internal void CreateDrawObjects(ViewXY view)
-        {
-            RenderData = new List<DrawData>();
-            RenderObjects = new List<DrawData>();
-        }
 
         internal void InitializeRenderState(ViewXY view)
         {
@@ -230,12 +222,6 @@ namespace Arction.Wpf.Charting.Axes
                 shift = -shift;
             min -= shift;
             max -= shift;
-        }
-
-        /// <summary>The axis' mouse handling for a mouse move over the view.</summary>
-        internal void ProcessMouseMove(System.Windows.Input.MouseEventArgs mouseArgs, MouseEventType eventType, object hitArea, bool skipCursorUpdate, bool ignoreSeries, bool option)
-        {
-            LOB(mouseArgs, eventType, default(global::A.HI), skipCursorUpdate, option);
         }
 
         /// <summary>The chart the triggering events are raised with.</summary>

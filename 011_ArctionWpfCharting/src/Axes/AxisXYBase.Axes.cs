@@ -1,7 +1,11 @@
 // Written from its callers (the main control's axis drawing and mouse handling in 011 and 025): the part of the
 // axis under the mouse and the part being dragged under the names that code uses, the scaling continuation, the
 // label and axis colours and font as the engine's types.
+using System;
+using System.Collections.Generic;
 using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Views.ViewXY;
 
 namespace Arction.Wpf.Charting.Axes
 {
@@ -188,6 +192,69 @@ namespace Arction.Wpf.Charting.Axes
         internal ColorRD m_labelColor
         {
             get { return cjlxd; }
+        }
+
+        /// <summary>What the drawing keeps between frames (made by CreateDrawObjects).</summary>
+        internal List<DrawData> RenderData;
+        internal List<DrawData> RenderObjects;
+
+        internal void CreateDrawObjects(ViewXY view)
+        {
+            RenderData = new List<DrawData>();
+            RenderObjects = new List<DrawData>();
+        }
+
+        /// <summary>The axis' mouse handling for a mouse move over the view.</summary>
+        internal void ProcessMouseMove(System.Windows.Input.MouseEventArgs mouseArgs, MouseEventType eventType, object hitArea, bool skipCursorUpdate, bool ignoreSeries, bool option)
+        {
+            LOB(mouseArgs, eventType, default(global::A.HI), skipCursorUpdate, option);
+        }
+
+        /// <summary>Grid line colours of the ticks (the custom tick colour, else the grid's).</summary>
+        internal int[] CreateTickArrayForRendering(Array points, int[] customColors, bool[] majorFlags, ViewXY view, float top, float height, GridOptions grid)
+        {
+            if (points == null)
+                return null;
+            int[] colors = new int[points.Length];
+            for (int i = 0; i < colors.Length; i++)
+                colors[i] = customColors != null && i < customColors.Length ? customColors[i] : grid.m_color.ToArgb();
+            return colors;
+        }
+
+        /// <summary>
+        /// The visible custom ticks inside min..max: their values, and per tick the major flag, length and colour;
+        /// maxLength gets the longest tick.
+        /// </summary>
+        internal double[] GetCustomTicksInRange(double min, double max, ref bool[] majorFlags, ref double[] lengths, ref int[] colors, ref double maxLength)
+        {
+            List<CustomAxisTick> ticks = new List<CustomAxisTick>();
+            foreach (CustomAxisTick tick in ZC)
+            {
+                if (tick.m_bVisible && tick.m_dValue >= min && tick.m_dValue <= max)
+                    ticks.Add(tick);
+            }
+            double[] values = new double[ticks.Count];
+            majorFlags = new bool[ticks.Count];
+            lengths = new double[ticks.Count];
+            colors = new int[ticks.Count];
+            maxLength = 0;
+            for (int i = 0; i < ticks.Count; i++)
+            {
+                values[i] = ticks[i].m_dValue;
+                majorFlags[i] = true;
+                lengths[i] = ticks[i].m_iLength;
+                colors[i] = ((ColorRD)ticks[i].m_color).ToArgb();
+                if (lengths[i] > maxLength)
+                    maxLength = lengths[i];
+            }
+            return values;
+        }
+
+        /// <summary>Label text of a value: the custom tick's text, else the value in the axis' formats.</summary>
+        internal string qtdvb(double value)
+        {
+            string text = GetCustomTickLabel(value);
+            return text ?? FormatAxisValue(value, m_strLabelsTimeFormat, m_strLabelsNumberFormat);
         }
     }
 }

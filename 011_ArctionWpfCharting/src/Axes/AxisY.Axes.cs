@@ -1,0 +1,264 @@
+// Written from its callers (the main control's Y axis layout and drawing in 011 and 025, the views, the label
+// locator): conversions, tick values, label sizes and pending updates of the Y axis under the names that code uses.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.Wpf.Charting.Views.ViewXY;
+
+namespace Arction.Wpf.Charting.Axes
+{
+    public partial class AxisY
+    {
+        #region Value and coordinate
+
+        internal float WorldValueToCoord(double value)
+        {
+            return ValueToCoord(value);
+        }
+
+        internal float TranslateValueToCoordinateCachedforYaxis(double value)
+        {
+            return ValueToCoord(value);
+        }
+
+        internal float InverseTransformValueFromIndependentAxisSegments(double value)
+        {
+            return ValueToCoord(value);
+        }
+
+        /// <summary>Pixel of a value in the plot area between the pixels top and bottom.</summary>
+        internal float CalcMinScreenToScaleMinY(double value, float top, float bottom)
+        {
+            return ValueToCoordInSegment(value, top, bottom - top);
+        }
+
+        internal float[] MPC(double[] values, float segmentTop, float segmentHeight, bool unused)
+        {
+            return ValuesToCoordsInSegment(values, segmentTop, segmentHeight);
+        }
+
+        internal float[] tgprm(double[] values, float segmentTop, float segmentHeight, bool unused)
+        {
+            return ValuesToCoordsInSegment(values, segmentTop, segmentHeight);
+        }
+
+        internal bool GetValueAtPoint(float coordY, out double value)
+        {
+            return CoordToValue(coordY, out value);
+        }
+
+        internal bool PixelToAxisCoordinatesSpecial(float coordY, out double value)
+        {
+            return CoordToValue(coordY, out value);
+        }
+
+        /// <summary>The Y range fit to the series (FitInternal).</summary>
+        internal void AutoFit_Y_Accurate(bool pixelMargin, double marginPercents, int marginPixels, out bool scaleChanged, bool thorough,
+            bool ignoreLogZeros, bool applyLimits, double limitMinimum, double limitMaximum)
+        {
+            FitInternal(pixelMargin, marginPercents, marginPixels, out scaleChanged, thorough, ignoreLogZeros, applyLimits, limitMinimum, limitMaximum);
+        }
+
+        #endregion
+
+        #region Ticks and labels
+
+        /// <summary>Automatic tick values over the given pixel height, and their number format.</summary>
+        internal double[] AUB(float height, out string format)
+        {
+            return GetAutoTickValues(height, out format);
+        }
+
+        /// <summary>Tick values over the given pixel height, with the number, time and returned formats.</summary>
+        internal double[] GetMajorTickValues(float height, ref string numberFormat, ref string timeFormat, ref string returnFormat, object measurer)
+        {
+            return GetTickValuesAndFormats(height, ref numberFormat, ref timeFormat, ref returnFormat);
+        }
+
+        internal double[] tgprv(float height, ref string numberFormat, ref string timeFormat, ref string returnFormat, object measurer)
+        {
+            return GetTickValuesAndFormats(height, ref numberFormat, ref timeFormat, ref returnFormat);
+        }
+
+        internal double[] calculateAxisTickMarksBounds(float height, ref string numberFormat, ref string timeFormat, ref string returnFormat, object measurer)
+        {
+            return GetTickValuesAndFormats(height, ref numberFormat, ref timeFormat, ref returnFormat);
+        }
+
+        /// <summary>The custom ticks inside the range (see GetCustomTicksInRange).</summary>
+        internal double[] GetTickValues(ref bool[] majorFlags, ref double[] lengths, ref int[] colors, bool drawGrid, bool drawAxis, ref double maxLength)
+        {
+            return GetCustomTicksInRange(m_dMinimum, m_dMaximum, ref majorFlags, ref lengths, ref colors, ref maxLength);
+        }
+
+        internal double[] GetCustomTickValues(ref bool[] majorFlags, ref double[] lengths, ref int[] colors, bool drawGrid, bool drawAxis, ref double maxLength)
+        {
+            return GetCustomTicksInRange(m_dMinimum, m_dMaximum, ref majorFlags, ref lengths, ref colors, ref maxLength);
+        }
+
+        internal double[] tgprz(ref bool[] majorFlags, ref double[] lengths, ref int[] colors, bool drawGrid, bool drawAxis, ref double maxLength)
+        {
+            return GetCustomTicksInRange(m_dMinimum, m_dMaximum, ref majorFlags, ref lengths, ref colors, ref maxLength);
+        }
+
+        internal int[] tgpsa(Array points, int[] customColors, bool[] majorFlags, ViewXY view, float top, float height, GridOptions grid)
+        {
+            return CreateTickArrayForRendering(points, customColors, majorFlags, view, top, height, grid);
+        }
+
+        /// <summary>The custom ticks under the drawing's name.</summary>
+        internal List<CustomAxisTick> cjlwy
+        {
+            get { return ZC; }
+        }
+
+        /// <summary>Longest custom tick (pixels).</summary>
+        internal int qtdvf()
+        {
+            int length = 0;
+            foreach (CustomAxisTick tick in ZC)
+                length = Math.Max(length, tick.m_iLength);
+            return length;
+        }
+
+        /// <summary>The custom ticks are taken again from the axis' list.</summary>
+        internal void reformatCustomTicks()
+        {
+            ITB();
+            m_bCustomTicksDirty = false;
+        }
+
+        internal string GetCustomLabel(double value)
+        {
+            return qtdvb(value);
+        }
+
+        internal string getCustomLabelText(double value)
+        {
+            return qtdvb(value);
+        }
+
+        /// <summary>Length of the major ticks outside the axis line (pixels; 0 when they are hidden).</summary>
+        internal int getAbsoluteExternalTickLength()
+        {
+            if (m_majorTickStyle == null || !m_majorTickStyle.m_bVisible)
+                return 0;
+            return m_majorTickStyle.m_iLineLength;
+        }
+
+        /// <summary>Highest label (pixels), measured with the render device or the alternate measurer.</summary>
+        internal int FAD(bool useRenderDevice)
+        {
+            return GetMaximumLabelHeight(useRenderDevice);
+        }
+
+        /// <summary>Widest label (pixels) as last measured.</summary>
+        internal int tgprh(bool measure)
+        {
+            return RF;
+        }
+
+        internal float calculateTickElementHeightRelativeLinePosition(bool measure)
+        {
+            return RF;
+        }
+
+        internal float CalculateMaxLabelWidth(bool measure)
+        {
+            return RF;
+        }
+
+        #endregion
+
+        #region Layout
+
+        /// <summary>Widest label of the last layout, and the size the levelling gave the axis.</summary>
+        internal float MaxLabelWidth;
+        internal float m_fLevelledSize;
+
+        /// <summary>Tick lists of the last drawing (null: made again).</summary>
+        internal double[] m_ticks;
+        internal double[] m_listYTick;
+
+        /// <summary>The view's explicit side of the axis (with YAxisAutoPlacement.Explicit).</summary>
+        internal YAxisExplicitAutoPlacementSide m_eExplicitAutoPlacementSide = YAxisExplicitAutoPlacementSide.Left;
+
+        /// <summary>
+        /// Width of the axis: axis line, major ticks, label gap and the widest label; leftPortion gets the part left
+        /// of the axis line (all of it for a left-aligned axis, half for a centred one, none for a right one).
+        /// </summary>
+        internal float MeasureWidth(AxisLayout layout, Graphics graphics, out double leftPortion)
+        {
+            float width = (float)m_dAxisThickness + getAbsoluteExternalTickLength();
+            if (m_bLabelsVisible)
+                width += m_iLabelTickGap + MaxLabelWidth;
+            if (m_enumAlignment == AlignmentHorizontal.Left)
+                leftPortion = width;
+            else if (m_enumAlignment == AlignmentHorizontal.Center)
+                leftPortion = width / 2;
+            else
+                leftPortion = 0;
+            return width;
+        }
+
+        /// <summary>The axis' share of the layout (the size the levelling gave it); weight gets the same.</summary>
+        internal float MaxClamper(AxisLayout layout, object yAxesLayout, out float weight)
+        {
+            weight = m_fLevelledSize;
+            return m_fLevelledSize;
+        }
+
+        /// <summary>The layout is made again on the next drawing.</summary>
+        internal void ResetLayout()
+        {
+            m_bAutoScaleLayoutValid = false;
+            m_bValidSize = false;
+        }
+
+        /// <summary>The axis keeps its position and size as set (nothing to compute in a manual layout).</summary>
+        internal void ApplyManualLayout()
+        {
+            m_bAutoScaleLayoutValid = true;
+        }
+
+        /// <summary>Updates asked for since the last drawing: the tick cache is made again.</summary>
+        internal void ApplyPendingUpdate()
+        {
+            InvalidateTickCache();
+            m_bCustomTicksDirty = false;
+        }
+
+        internal void tgpsd()
+        {
+            ApplyPendingUpdate();
+        }
+
+        internal void ZQC()
+        {
+            ApplyPendingUpdate();
+        }
+
+        /// <summary>Releases the draw data of the last drawing.</summary>
+        internal void FreeDrawData()
+        {
+            cjkna = null;
+            cjmba = null;
+            cjkmz = null;
+            cjlxt = null;
+            m_majorTicksDrawData = null;
+        }
+
+        /// <summary>The axis is used on the view's second (sweeping) page (the Y axes are shared by both pages).</summary>
+        internal bool m_isUsedOnSecondaryViewport(ViewXY view)
+        {
+            return false;
+        }
+
+        /// <summary>The axis is placed on the view's primary side (its alignment decides; nothing to place here).</summary>
+        internal void updatePrimaryPlacement(ViewXY view)
+        {
+        }
+
+        #endregion
+    }
+}
