@@ -11,5 +11,11 @@ namespace A
         {
             return polygon;
         }
+
+        /// <summary>Extent of a text rectangle rotated by angle degrees along direction (012's Y axis label height).</summary>
+        internal static float F(System.Drawing.Rectangle rect, double angle, SharpDX.Vector2 direction)
+        {
+            return Arction.Wpf.Charting.LineRotationRoutines.FindLineLength(rect, angle, direction);
+        }
     }
 }
