@@ -930,7 +930,8 @@ namespace Arction.RenderingDefinitions
 		Centered = Center,
 		MiddleCenter = Center,
 		NearNear = Near,
-		Min = Near
+		Min = Near,
+		AlignCenter = Center
 	};
 
 	/// <summary>

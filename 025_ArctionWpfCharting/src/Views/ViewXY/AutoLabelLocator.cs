@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 	[Description("Automatic titles placement.")]
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
-	public class AutoLabelLocator : ChartNode
+	public partial class AutoLabelLocator : ChartNode
 	{
 		#region Fields
         [NonSerialized]

@@ -1,0 +1,26 @@
+// Written from its callers (the label locator): axis values of points to screen pixels over a given X range and a Y
+// axis segment.
+using Arction.Wpf.Charting.Axes;
+
+namespace Arction.Wpf.Charting.Views.ViewXY
+{
+    public partial class ViewXY
+    {
+        /// <summary>
+        /// The points' pixels: X over xMin..xMax on the X axis, Y in the Y axis segment that starts at segmentTop and
+        /// is segmentHeight high (null without points or axes).
+        /// </summary>
+        internal PointFloat[] MapPointsToScreen(int viewIndex, PointDouble2D[] values, float segmentTop, float segmentHeight, double xMin, double xMax, AxisX axisX, AxisY axisY)
+        {
+            if (values == null || axisX == null || axisY == null)
+                return null;
+            PointFloat[] points = new PointFloat[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                points[i].X = axisX.ValueToCoordInRange(values[i].X, xMin, xMax);
+                points[i].Y = axisY.ValueToCoordInSegment(values[i].Y, segmentTop, segmentHeight);
+            }
+            return points;
+        }
+    }
+}
