@@ -1,11 +1,16 @@
-// Written from its callers (the label locator): axis values of points to screen pixels over a given X range and a Y
+// Written from its callers (the label locator): the texts it drew, and axis values of points to screen pixels over a given X range and a Y
 // axis segment.
+using System.Collections.Generic;
+using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Axes;
 
 namespace Arction.Wpf.Charting.Views.ViewXY
 {
     public partial class ViewXY
     {
+        /// <summary>The texts the label locator drew in the last frame.</summary>
+        internal List<BatchTextDrawItem> m_listStrings = new List<BatchTextDrawItem>();
+
         /// <summary>
         /// The points' pixels: X over xMin..xMax on the X axis, Y in the Y axis segment that starts at segmentTop and
         /// is segmentHeight high (null without points or axes).

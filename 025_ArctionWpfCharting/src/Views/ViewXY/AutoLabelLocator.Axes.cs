@@ -141,17 +141,17 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// <summary>Draws the placed titles with the chart's renderer.</summary>
         internal void _DrawTitles()
         {
-            DrawTitlesD2DRenderer();
+            DrawTitlesGDIPlus();
         }
 
         internal void XJE()
         {
-            DrawTitlesD2DRenderer();
+            DrawTitlesGDIPlus();
         }
 
         internal void obqld()
         {
-            DrawTitlesD2DRenderer();
+            DrawTitlesGDIPlus();
         }
     }
 }
