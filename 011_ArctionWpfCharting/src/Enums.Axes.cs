@@ -31,3 +31,15 @@ namespace Arction.Wpf.Charting
         MaximumIncrease = 4,
     }
 }
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>
+    /// Effect on a constant line when the mouse is over it.
+    /// </summary>
+    public enum MouseOverEffectLinesNormal
+    {
+        None = 0,
+        Line = 1,
+    }
+}

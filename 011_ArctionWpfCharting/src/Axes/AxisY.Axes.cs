@@ -32,6 +32,11 @@ namespace Arction.Wpf.Charting.Axes
             return ValueToCoordInSegment(value, top, bottom - top);
         }
 
+        internal float GetCoordinateFromValue(double value, float segmentTop, float segmentHeight)
+        {
+            return ValueToCoordInSegment(value, segmentTop, segmentHeight);
+        }
+
         internal float[] MPC(double[] values, float segmentTop, float segmentHeight, bool unused)
         {
             return ValuesToCoordsInSegment(values, segmentTop, segmentHeight);

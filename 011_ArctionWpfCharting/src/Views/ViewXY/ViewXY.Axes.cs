@@ -27,5 +27,23 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             }
             return points;
         }
+
+        /// <summary>Sets the chart's mouse cursor.</summary>
+        internal void OnMouseSetCursor(System.Windows.Input.Cursor cursor)
+        {
+            if (chart != null)
+                chart.Cursor = cursor;
+        }
+
+        /// <summary>Scrolls the axis' range by a tenth of it, up (towards larger values) or down.</summary>
+        internal void ScrollAxis(bool scrollUp, AxisXYBase axis)
+        {
+            if (axis == null)
+                return;
+            double step = (axis.m_dMaximum - axis.m_dMinimum) / 10.0;
+            if (!scrollUp)
+                step = -step;
+            axis.SetRange(axis.m_dMinimum + step, axis.m_dMaximum + step);
+        }
     }
 }

@@ -13,16 +13,6 @@ using aw = System.Windows.Media;
 namespace Arction.Wpf.Charting
 {
 	/// <summary>
-	/// Definitions for grid.
-	/// </summary>
-	[
-	Serializable(),
-	Description("Grid options."),
-	TypeConverter(typeof(GeneralTypeConverter))
-	]
-
-
-	/// <summary>
 	/// Class derived from GridOptions but which is always static regardless of AxisX.Type property.
 	/// </summary>
 	[
@@ -30,7 +20,7 @@ namespace Arction.Wpf.Charting
 	Description("Static X Grid."),
 	TypeConverter(typeof(GeneralTypeConverter))
 	]
-	public class StaticXGrid : GridOptions
+	public partial class StaticXGrid : GridOptions
 	{
 		/// <summary>
 		/// The default of 10 matches the DivCountProperty metadata default.

@@ -620,10 +620,6 @@ namespace Arction.Wpf.Charting
 			m_staticXGridMajorOptions.m_color = Color.FromArgb(160, Color.Orange);
 			m_staticXGridMajorOptions.SetCurrentValue(StaticXGrid.BehindProperty, m_staticXGridMajorOptions.m_bBehind);
 			m_staticXGridMajorOptions.SetCurrentValue(StaticXGrid.DivCountProperty, m_staticXGridMajorOptions.m_uiDivCount);
-			m_staticXGridMajorOptions.SetCurrentValue(StaticXGrid.PatternProperty, m_staticXGridMajorOptions.m_enumPattern);
-			m_staticXGridMajorOptions.SetCurrentValue(StaticXGrid.PatternScaleProperty, m_staticXGridMajorOptions.m_iPatternScale);
-			m_staticXGridMajorOptions.SetCurrentValue(StaticXGrid.VisibleProperty, m_staticXGridMajorOptions.m_bVisible);
-			m_staticXGridMajorOptions.SetCurrentValue(StaticXGrid.ColorProperty, ConversionRoutines.ConvertMediaColor(m_staticXGridMajorOptions.m_color));
 			// set as default 
 			this.SetCurrentValue(Triggering.StaticMajorXGridOptionsProperty, m_staticXGridMajorOptions);
 		}
@@ -645,10 +641,6 @@ namespace Arction.Wpf.Charting
 			m_staticXGridMinorOptions.m_color = Color.FromArgb(50, Color.Orange);
 			m_staticXGridMinorOptions.SetCurrentValue(StaticXGrid.BehindProperty, m_staticXGridMinorOptions.m_bBehind);
 			m_staticXGridMinorOptions.SetCurrentValue(StaticXGrid.DivCountProperty, m_staticXGridMinorOptions.m_uiDivCount);
-			m_staticXGridMinorOptions.SetCurrentValue(StaticXGrid.PatternProperty, m_staticXGridMinorOptions.m_enumPattern);
-			m_staticXGridMinorOptions.SetCurrentValue(StaticXGrid.PatternScaleProperty, m_staticXGridMinorOptions.m_iPatternScale);
-			m_staticXGridMinorOptions.SetCurrentValue(StaticXGrid.VisibleProperty, m_staticXGridMinorOptions.m_bVisible);
-			m_staticXGridMinorOptions.SetCurrentValue(StaticXGrid.ColorProperty, ConversionRoutines.ConvertMediaColor(m_staticXGridMinorOptions.m_color));
 			// set as default
 			this.SetCurrentValue(Triggering.StaticMinorXGridOptionsProperty, m_staticXGridMinorOptions);
 		}
