@@ -121,9 +121,9 @@ namespace Arction.Wpf.Charting
                 return m_chart.MeasureTextRD(text, font);
             }
 
-            internal System.Drawing.RectangleF GetTextBounds(string text, System.Drawing.Font font)
+            internal System.Drawing.Rectangle GetTextBounds(string text, System.Drawing.Font font)
             {
-                return m_chart.MeasureTextRD(text, font);
+                return System.Drawing.Rectangle.Round(m_chart.MeasureTextRD(text, font));
             }
 
             internal System.Drawing.RectangleF GetTextBounds(string text, SharedFont font)

@@ -1140,7 +1140,6 @@ namespace Arction.Wpf.Charting.Axes
             this.m_title.SetCurrentValue(TitleBase.AngleProperty, this.m_title.m_dAngle);
             this.m_title.SetCurrentValue(TitleBase.FontProperty, this.m_title.m_font);
             this.m_title.SetCurrentValue(TitleBase.ColorProperty, ConversionRoutines.ConvertColor(this.m_title.m_color));
-            this.m_title.m_shadow.m_offset.internal_UpdateDependencyProperties();
             this.m_title.SetCurrentValue(TitleBase.VisibleProperty, this.m_title.m_bVisible);
 
             this.SetCurrentValue(AxisX.TitleProperty, this.m_title);
@@ -1179,7 +1178,6 @@ namespace Arction.Wpf.Charting.Axes
 
             this.m_scaleNib.m_size.m_fHeight = 3f;
             this.m_scaleNib.m_size.m_fWidth = 8f;
-            this.m_scaleNib.m_size.internal_UpdateDependencyProperties();
         }
 
         protected override void CreateMajorGridStyle()
