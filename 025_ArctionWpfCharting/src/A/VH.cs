@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace A
 {
-    internal class VH
+    internal partial class VH
     {
         /// <summary>Value range of the segment.</summary>
         internal double A;

@@ -1,5 +1,5 @@
 // Written from the callers: the main control's three mini-scale drawings name the cached scale values
-// (WBC..DCC, ACC, BCC) and the line colour with other spellings.
+// (WBC..DCC, ACC, BCC), the preferred size and the line colour with other spellings.
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Views.ViewXY
@@ -37,6 +37,43 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal ref double m_dRawYCoord => ref DCC;
         internal ref double cjkqf => ref DCC;
         internal ref double m_dPositionY => ref DCC;
+
+        /// <summary>
+        /// The preferred size in pixels: 025's drawing reads Width/Height, 011's m_dWidth/m_dHeight; set from a
+        /// WinForms size, given as a WPF size.
+        /// </summary>
+        [System.Serializable]
+        internal struct MiniScaleSize
+        {
+            internal int Width;
+            internal int Height;
+
+            internal MiniScaleSize(int width, int height)
+            {
+                Width = width;
+                Height = height;
+            }
+
+            internal double m_dWidth
+            {
+                get { return Width; }
+            }
+
+            internal double m_dHeight
+            {
+                get { return Height; }
+            }
+
+            internal System.Windows.Size ToWpfSize()
+            {
+                return new System.Windows.Size(Width, Height);
+            }
+
+            public static implicit operator MiniScaleSize(System.Drawing.Size size)
+            {
+                return new MiniScaleSize(size.Width, size.Height);
+            }
+        }
 
         // Line colour.
         internal ColorRD m_lineMain => m_color;

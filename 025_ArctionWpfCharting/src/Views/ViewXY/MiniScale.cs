@@ -35,7 +35,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
 		internal bool m_bShowY = true;
 
-		internal System.Drawing.Size m_preferredSize = new System.Drawing.Size(60, 60);
+		internal MiniScaleSize m_preferredSize = new MiniScaleSize(60, 60);
 
 		internal int m_iThickness = 4;
 
