@@ -254,6 +254,11 @@ namespace Arction.Wpf.Charting.Axes
             lastCoord = ValueToCoord(last.m_dEnd);
         }
 
+        internal void GetScaleBreaks(ref ScaleBreak first, ref ScaleBreak last, ref float firstCoord, ref float lastCoord)
+        {
+            GetScaleBreakStyles(ref first, ref last, ref firstCoord, ref lastCoord);
+        }
+
         internal void DQC(ref ScaleBreak first, ref ScaleBreak last, ref float firstCoord, ref float lastCoord)
         {
             GetScaleBreakStyles(ref first, ref last, ref firstCoord, ref lastCoord);

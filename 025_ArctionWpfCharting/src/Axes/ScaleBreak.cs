@@ -17,7 +17,7 @@ namespace Arction.Wpf.Charting.Axes
 	[ Serializable() ]
 	[ Description("Exclude range") ]
 	[ TypeConverter( typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter)) ]
-	public class ScaleBreak : ChartNode, IComparable<ScaleBreak>
+	public partial class ScaleBreak : ChartNode, IComparable<ScaleBreak>
 	{
 		/// <summary>
 		/// Class constructor.

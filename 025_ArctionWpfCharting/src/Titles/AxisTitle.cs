@@ -12,7 +12,7 @@ namespace Arction.Wpf.Charting.Titles
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Axis title. Shows title text for axis.")]
-    public class AxisTitle : BorderedFilledTitle
+    public partial class AxisTitle : BorderedFilledTitle
     {
         #region Fields (3) 
 
