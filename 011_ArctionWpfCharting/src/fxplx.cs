@@ -59,6 +59,12 @@ namespace Arction.Wpf.Charting
             set { jrduh = value; }
         }
 
+        internal RectangleRD m_rdSegmentRenderArea
+        {
+            get { return jrdul; }
+            set { jrdul = value; }
+        }
+
         internal RectangleRD Bounds
         {
             get { return jrdul; }

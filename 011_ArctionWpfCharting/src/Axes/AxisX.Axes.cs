@@ -449,11 +449,16 @@ namespace Arction.Wpf.Charting.Axes
 
         /// <summary>Segment lists of the drawing's layout passes (segments by index).</summary>
         internal SegmentList m_currentRectangle = new SegmentList();
-        internal SegmentList m_axisXLayout = new SegmentList();
+        internal AxisSegmentList m_axisXLayout = new AxisSegmentList();
 
         internal class SegmentList
         {
             internal List<ViewXYSegment> m_listSegments = new List<ViewXYSegment>();
+        }
+
+        internal class AxisSegmentList
+        {
+            internal List<fxplx> m_listSegments = new List<fxplx>();
         }
 
         /// <summary>The viewport area and stack segment the axis was last laid out in (null before).</summary>

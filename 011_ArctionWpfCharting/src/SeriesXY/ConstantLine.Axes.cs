@@ -1,7 +1,5 @@
 // Written from its callers (012's constant line mouse handling, the main control's constant line drawing): the press
-// position, the mouse state of the last drawing, the mouse-over effect, and the Y axis the line's value maps through.
-using Arction.Wpf.Charting.Axes;
-
+// position, the mouse state of the last drawing and the mouse-over effect.
 namespace Arction.Wpf.Charting.SeriesXY
 {
     public partial class ConstantLine
@@ -22,11 +20,5 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         /// <summary>Effect on the line when the mouse is over it.</summary>
         internal MouseOverEffectLinesNormal m_mouseOverNormal = MouseOverEffectLinesNormal.None;
-
-        /// <summary>The axis the line's value is mapped with.</summary>
-        internal AxisY m_axisValuesBounds
-        {
-            get { return m_axisY; }
-        }
     }
 }
