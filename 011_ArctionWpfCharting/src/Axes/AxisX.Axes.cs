@@ -71,6 +71,21 @@ namespace Arction.Wpf.Charting.Axes
             return ValueToCoord(value);
         }
 
+        internal float[] MapScreenCoordinate(double[] values, double min, double max)
+        {
+            return internal_ValuesToCoords(values, min, max);
+        }
+
+        internal float ValueToScreen(double value, bool useDIP, object unused)
+        {
+            return ValueToCoord(value);
+        }
+
+        internal float GetCustomValueAsCoordinateFloat(double value, bool useDIP, object unused)
+        {
+            return ValueToCoord(value);
+        }
+
         internal float[] cuiki(double[] values, double min, double max)
         {
             return internal_ValuesToCoords(values, min, max);

@@ -37,6 +37,12 @@ namespace Arction.Wpf.Charting.Axes
             return ValueToCoordInSegment(value, segmentTop, segmentHeight);
         }
 
+        /// <summary>Pixels of the values with the axis' range over the screen span screenMin..screenMax.</summary>
+        internal float[] MapScreenCoordinateFloat(double[] values, float screenMin, float screenMax, bool unused)
+        {
+            return ValuesToCoordsInSegment(values, screenMin, screenMax - screenMin);
+        }
+
         internal float[] MPC(double[] values, float segmentTop, float segmentHeight, bool unused)
         {
             return ValuesToCoordsInSegment(values, segmentTop, segmentHeight);

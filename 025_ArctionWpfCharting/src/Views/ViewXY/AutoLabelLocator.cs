@@ -1228,7 +1228,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 }
                 float fSegmentTop, fSegmentHeight;
                 lines.YAxis.GetGraphSegmentTopAndHeight(out fSegmentTop, out fSegmentHeight);
-                return OwnerChart.ViewXY.MapPointsToScreen(0, aValues, fSegmentTop, fSegmentHeight, lines.XAxis.m_dMinimum, lines.XAxis.m_dMaximum, lines.XAxis, lines.YAxis);
+                return OwnerChart.ViewXY.MapPointsToScreen(0, aValues, fSegmentTop, fSegmentHeight, lines.XAxis.m_dMinimum, lines.XAxis.m_dMaximum, lines.XAxis, lines.YAxis).ToChartPoints();
             }
 
             // A series whose Y axis is not in this view's Y axis list has no screen mapping here,
@@ -1281,23 +1281,23 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             ViewXY view = OwnerChart.m_viewXY;
             if (pls is HighLowSeriesBase)
             {
-                PointFloat[] aLowPoints = null;
+                Arction.RenderingDefinitions.PointFloat[] aLowPoints = null;
                 int[] aIndices = null;
                 // For high-low series, the high points come first and the low points follow in one
                 // array.
-                aResult = (pls as HighLowSeriesBase).GetHighLowScreenPoints(pls.XAxis.m_dMinimum, pls.XAxis.m_dMaximum, OwnerChart.ControlWidth, view.m_iMarginLeft, view.m_iMarginRight, 0, pls.XAxis.m_dMinimum, 1, out aLowPoints, 0d, out aIndices);
+                aResult = (pls as HighLowSeriesBase).GetHighLowScreenPoints(pls.XAxis.m_dMinimum, pls.XAxis.m_dMaximum, OwnerChart.ControlWidth, view.m_iMarginLeft, view.m_iMarginRight, 0, pls.XAxis.m_dMinimum, 1, out aLowPoints, 0d, out aIndices).ToChartPoints();
                 if (aLowPoints != null)
                 {
                     PointFloat[] aAll = new PointFloat[aResult.Length + aLowPoints.Length];
                     Array.Copy(aResult, aAll, aResult.Length);
-                    Array.Copy(aLowPoints, 0, aAll, aResult.Length, aLowPoints.Length);
+                    Array.Copy(aLowPoints.ToChartPoints(), 0, aAll, aResult.Length, aLowPoints.Length);
                     aResult = aAll;
                 }
             }
             else
             {
                 List<int[]> listIndices = null;
-                List<PointFloat[]> listPoints = pls.GetScreenPoints(pls.XAxis.m_dMinimum, pls.XAxis.m_dMaximum, OwnerChart.ControlWidth, view.m_iMarginLeft, view.m_iMarginRight, 0, pls.XAxis.m_dMinimum, 1, (double)pls.m_fPointRenderWidth, false, out listIndices, false);
+                List<PointFloat[]> listPoints = pls.GetScreenPoints(pls.XAxis.m_dMinimum, pls.XAxis.m_dMaximum, OwnerChart.ControlWidth, view.m_iMarginLeft, view.m_iMarginRight, 0, pls.XAxis.m_dMinimum, 1, (double)pls.m_fPointRenderWidth, false, out listIndices, false)?.ConvertAll(part => part.ToChartPoints());
                 List<PointFloat> listAll = new List<PointFloat>();
                 if (listPoints != null)
                 {
