@@ -272,15 +272,7 @@ namespace Arction.Wpf.Charting.Axes
 			//Attach to view series list
 			if (attachToView) 
 			{
-				//Remove event handler
-				m_ownerView.m_listYAxes.CollectionChanged -=
-					new NotifyCollectionChangedEventHandler(m_ownerView.m_listXYAxes_CollectionChanged);
-
 				m_ownerView.m_listYAxes.Add(this);
-
-				//Add event handler
-				m_ownerView.m_listYAxes.CollectionChanged +=
-					new NotifyCollectionChangedEventHandler(m_ownerView.m_listXYAxes_CollectionChanged);
 
 			}
 
@@ -1024,7 +1016,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 			else
 			{
-				rectLabel = B.HY.WB(strLongest, m_labelsFont.m_fontWinforms);
+				rectLabel = B.TextMeasurer.GetTextBounds(strLongest, m_labelsFont.m_fontWinforms);
 			}
 
 			//Update cache values
