@@ -85,7 +85,7 @@ namespace Arction.Wpf.Charting
         internal void CalculateHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, double p2, int p3, double p4, double p5)
         {
         }
-        internal int CalculateLabelInterval(AxisX p0, double p1, double p2, string p3, object p4, double[] p5, int p6, object p7, object p8, ref object p9, ref object p10)
+        internal int CalculateLabelInterval(AxisX p0, double p1, double p2, string p3, object p4, double[] p5, int p6, object p7, object p8, ref int p9, ref float p10)
         {
             return default(int);
         }
