@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting
     [Serializable]
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Description("Scroll bar base.")]
-    public class ScrollBarBase : MouseMoveItem
+    public partial class ScrollBarBase : MouseMoveItem
     {
         /// <summary>Orientation of the bar.</summary>
         internal enum Orientation

@@ -46,6 +46,12 @@ namespace Arction.Wpf.Charting.Axes
             FQB(0);
         }
 
+        /// <summary>The nearest friendly range (1, 2 or 5 times a power of ten) and its number format.</summary>
+        internal static double CalculateUserFriendlyScaleRange(double range, out string valueFormat)
+        {
+            return CalculateUserFriendlyScaleRange(range, out valueFormat, UserFriendlyScaleCalcCondition.Nearest, (ScaleMultipleFlags)3);
+        }
+
         /// <summary>Time label format for a range of seconds.</summary>
         internal static string GetAutoTimeFormat(double range)
         {

@@ -45,6 +45,43 @@ namespace Arction.Wpf.Charting.Axes
             return (float)(m_bReversed ? right - offset : left + offset);
         }
 
+        /// <summary>
+        /// Pixel of a value in a segment from left (right when reversed) that is width pixels wide and shows logMin..logMax
+        /// in scale units (log units on a logarithmic axis); minimum and the division step are not needed for that.
+        /// </summary>
+        internal float ValueToCoordInRange(double minimum, double logMin, double logMax, double value, double step, double width, float left, float right)
+        {
+            double offset = logMax == logMin ? 0 : (ToScaleValue(value) - logMin) * width / (logMax - logMin);
+            return (float)(m_bReversed ? right - offset : left + offset);
+        }
+
+        // Value to pixel over the graph width with the given range (IPC) or the axis' range (cuike, ValueToCoord).
+        internal float IPC(double value, double min, double max)
+        {
+            return internal_ValueToCoord(value, min, max);
+        }
+
+        internal float ValueToCoord(double value, double min, double max)
+        {
+            return internal_ValueToCoord(value, min, max);
+        }
+
+        internal float ValueToCoord(double value, bool useDIP, object unused)
+        {
+            return ValueToCoord(value);
+        }
+
+        internal float cuike(double value, bool useDIP)
+        {
+            return ValueToCoord(value);
+        }
+
+        /// <summary>The value at an X pixel.</summary>
+        internal bool GetValue(int xCoord, out double value, bool rangeValidation)
+        {
+            return CoordToValue(xCoord, out value, rangeValidation);
+        }
+
         /// <summary>Value to pixel with the given range (min..max) over the graph width.</summary>
         internal float GetCoord(double value, double min, double max)
         {

@@ -32,6 +32,22 @@ namespace Arction.Wpf.Charting.Axes
             return ValueToCoordInSegment(value, top, bottom - top);
         }
 
+        internal float GetPx(double value, float segmentTop, float segmentHeight)
+        {
+            return ValueToCoordInSegment(value, segmentTop, segmentHeight);
+        }
+
+        internal float GetCoordByValue(double value, float segmentTop, float segmentHeight)
+        {
+            return ValueToCoordInSegment(value, segmentTop, segmentHeight);
+        }
+
+        /// <summary>The value at a Y pixel.</summary>
+        internal bool GetValue(float coordY, out double value)
+        {
+            return CoordToValue(coordY, out value);
+        }
+
         internal float GetCoordinateFromValue(double value, float segmentTop, float segmentHeight)
         {
             return ValueToCoordInSegment(value, segmentTop, segmentHeight);
