@@ -1,8 +1,11 @@
-// Written from its callers (012's Y axis label measuring, the label locator's title drawing): the chart's delegate that
-// measures a text in a WinForms font, and the text batch of the chart's renderer.
+// Written from its callers (012's Y axis label measuring, the label locator's title drawing, the X axis tick pass):
+// the chart's delegate that measures a text in a WinForms font, the text batch of the chart's renderer, and the
+// interval of the X axis tick labels.
+using System;
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
 
 namespace Arction.Wpf.Charting
 {
@@ -31,6 +34,36 @@ namespace Arction.Wpf.Charting
                 if (m_engine != null && items != null)
                     m_engine.DrawRotatedStringBatch(items, false);
             }
+        }
+
+        /// <summary>
+        /// Every how many ticks an X axis label fits: the longest label of the ticks is measured in the font
+        /// (measuredCharCount and measuredWidth get its characters and width, for the pass' width estimates), and
+        /// the interval is how many tick spacings it needs with a 4-pixel gap (at least 1).
+        /// </summary>
+        internal int CalculateLabelInterval(AxisX axis, double min, double max, string numberFormat, object timeFormat, double[] ticks, int count,
+            object font, object measureAccurate, ref int measuredCharCount, ref float measuredWidth)
+        {
+            if (axis == null || ticks == null || count <= 0)
+                return 1;
+            string longest = "";
+            for (int i = 0; i < count && i < ticks.Length; i++)
+            {
+                string text = axis.FormatAxisValue(ticks[i], timeFormat as string, numberFormat);
+                if (text != null && text.Length > longest.Length)
+                    longest = text;
+            }
+            SharedFont sharedFont = font as SharedFont;
+            if (longest.Length == 0 || sharedFont == null)
+                return 1;
+            measuredCharCount = longest.Length;
+            measuredWidth = MeasureTextRD(longest, sharedFont).Width;
+            if (count < 2 || ticks.Length < 2)
+                return 1;
+            float spacing = Math.Abs(axis.ValueToCoord(ticks[1]) - axis.ValueToCoord(ticks[0]));
+            if (spacing <= 0)
+                return 1;
+            return Math.Max(1, (int)Math.Ceiling((measuredWidth + 4) / spacing));
         }
     }
 }

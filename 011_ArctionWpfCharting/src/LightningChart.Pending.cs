@@ -85,10 +85,6 @@ namespace Arction.Wpf.Charting
         internal void CalculateHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, double p2, int p3, double p4, double p5)
         {
         }
-        internal int CalculateLabelInterval(AxisX p0, double p1, double p2, string p3, object p4, double[] p5, int p6, object p7, object p8, ref int p9, ref float p10)
-        {
-            return default(int);
-        }
         internal void CalculateLegendBox(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref System.Drawing.SizeF p21)
         {
             p13 = default(int);
