@@ -631,7 +631,7 @@ namespace Arction.Wpf.Charting.ChartManager
 
                 // Only XY charts have axes to drop onto. For other chart types only the chart
                 // containment test applies.
-                ViewXY viewXY = chartControl.m_chartType == ChartType.XY ? chartControl.m_viewXY : null;
+                ViewXY viewXY = chartControl.m_chartType == ActiveView.ViewXY ? chartControl.m_viewXY : null;
                 // Is local mouse up position in "view"
                 if (viewXY != null)
                 {

@@ -725,7 +725,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                             return true;
                         }
 
-                        if (zoomPanOptions.m_aspectRatio.m_aspectRatio == AspectRatio.Unassigned)
+                        if (zoomPanOptions.m_aspectRatio.m_aspectRatio == ViewAspectRatio.Off)
                         {
                             // Normal 2D-zoom...
                             m_smallDrawRectangle = new System.Drawing.RectangleF(ciLeft, ciTop, ciRight - ciLeft, ciBottom - ciTop);

@@ -184,7 +184,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
                 // The free rectangle zoom is used only when no aspect ratio is set. A fixed aspect
                 // ratio is handled in the else branch.
-                if (LocalZoomPanOptions.m_aspectRatio.m_aspectRatio == AspectRatioOptions.AspectRatio.Undefined)
+                if (LocalZoomPanOptions.m_aspectRatio.m_aspectRatio == ViewAspectRatio.Off)
                 {
 
                     // The drag rectangle is read from WUB, not from the start and end arguments.

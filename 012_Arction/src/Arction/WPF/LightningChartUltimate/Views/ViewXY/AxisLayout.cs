@@ -379,7 +379,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             ViewXY _viewXY = axisLayout.m_owner as ViewXY;
             // aspect check
             if ((axisLayout.m_YAxesLayout == YAxesLayout.Stacked || axisLayout.m_YAxesLayout == YAxesLayout.Segmented) && _viewXY != null && _viewXY.m_zoomPanOptions != null &&
-                _viewXY.m_zoomPanOptions.m_aspectRatio != null && _viewXY.m_zoomPanOptions.m_aspectRatio.m_aspectRatio != AspectRatio.None)
+                _viewXY.m_zoomPanOptions.m_aspectRatio != null && _viewXY.m_zoomPanOptions.m_aspectRatio.m_aspectRatio != ViewAspectRatio.Off)
             {
                 axisLayout.m_chart.ShowErrorOrExceptionIfEnabled(ErrorType.Warning, axisLayout, "Property YAxesLayout is not compatible with AspectRatio " +
                                           _viewXY.m_zoomPanOptions.m_aspectRatio.m_aspectRatio + " in ZoomPanOptions, only Layered YAxesLayout can be used with AspectRatio", "", false);

@@ -1,0 +1,43 @@
+// Enumerations of the views and the frame, written from their uses in this assembly: only the members used.
+using System;
+
+namespace Arction.Wpf.Charting
+{
+    /// <summary>
+    /// What the XY view's layout restores in the next frame.
+    /// </summary>
+    [Flags]
+    internal enum RestoreOptions
+    {
+        None = 0,
+        Series = 1,
+    }
+
+    /// <summary>
+    /// The XY view's mouse interaction in progress.
+    /// </summary>
+    internal enum MouseInteractionState
+    {
+        None = 0,
+        Zooming = 1,
+    }
+
+    /// <summary>
+    /// How the graph is laid out (the mosaic and bull layouts recalculate the graphics on resize).
+    /// </summary>
+    internal enum ViewStyle
+    {
+        Normal = 0,
+        Mosaic = 1,
+        Bull = 2,
+    }
+
+    /// <summary>
+    /// How the palette line shader shows the palette steps.
+    /// </summary>
+    internal enum Visualization
+    {
+        Discrete = 0,
+        Gradient = 1,
+    }
+}

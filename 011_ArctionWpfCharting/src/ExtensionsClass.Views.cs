@@ -1,0 +1,48 @@
+// Written from its callers (the views' layout and zoom code, the chart's start of a frame): rectangle conversions
+// and the per-axis arrays under their names.
+using System.Collections.Generic;
+using Arction.RenderingDefinitions;
+
+namespace Arction.Wpf.Charting
+{
+    internal static partial class ExtensionsClass
+    {
+        // A rectangle's size and top-left corner as points (the centre of the margin area is size / 2 + location).
+        internal static PointFloat ToSize(this System.Drawing.RectangleF rect)
+        {
+            return new PointFloat(rect.Width, rect.Height);
+        }
+
+        internal static PointFloat ToLocation(this System.Drawing.RectangleF rect)
+        {
+            return new PointFloat(rect.X, rect.Y);
+        }
+
+        internal static System.Drawing.Rectangle ConvertToSystemRect(RectangleRD rect)
+        {
+            return new System.Drawing.Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+        }
+
+        // The largest of the values given (a height in pixels is not negative).
+        internal static int ProducePeakValue(params int[] values)
+        {
+            int peak = 0;
+            foreach (int value in values)
+            {
+                if (value > peak)
+                    peak = value;
+            }
+            return peak;
+        }
+
+        // One empty array per item of the list.
+        internal static T[][] CreateJaggedArray<T>(IList<T> items)
+        {
+            int count = items != null ? items.Count : 0;
+            T[][] arrays = new T[count][];
+            for (int i = 0; i < count; i++)
+                arrays[i] = new T[0];
+            return arrays;
+        }
+    }
+}
