@@ -40,4 +40,22 @@ namespace Arction.Wpf.Charting
         Discrete = 0,
         Gradient = 1,
     }
+
+    /// <summary>
+    /// Modifier keys held (011's letters; cispl: Alt).
+    /// </summary>
+    [Flags]
+    internal enum fxpke
+    {
+        None = 0,
+        cispl = 1,
+    }
+
+    /// <summary>
+    /// Interaction notices the views send to the chart's client event (uint flags).
+    /// </summary>
+    internal static class InteractionEvent
+    {
+        internal const uint View2DArcZoomStart = 1;
+    }
 }

@@ -44,5 +44,10 @@ namespace Arction.Wpf.Charting
                 arrays[i] = new T[0];
             return arrays;
         }
+
+        internal static PointInt ConvertToPointInt(this PointDouble point)
+        {
+            return new PointInt((int)point.X, (int)point.Y);
+        }
     }
 }

@@ -820,9 +820,10 @@ namespace Arction.Wpf.Charting
         internal void dmwnw(bool p0)
         {
         }
-        internal object dmwor()
+        // The modifier keys held now (the zoom with Alt held).
+        internal fxpke dmwor()
         {
-            return default(object);
+            return (System.Windows.Input.Keyboard.Modifiers & System.Windows.Input.ModifierKeys.Alt) != 0 ? fxpke.cispl : fxpke.None;
         }
         internal bool dmwox()
         {

@@ -24,5 +24,19 @@ namespace Arction.Wpf.Charting
         {
             DrawFill(rect, fill, clip, rect);
         }
+
+        /// <summary>How the axes share the graph in the levelling steps (the Y axes' layouts).</summary>
+        internal enum AxesLayoutMode
+        {
+            Layered = 0,
+            Stacked = 1,
+            Segmented = 2,
+        }
+
+        /// <summary>The lock the drawing holds while the views' ranges change (the chart's frame lock).</summary>
+        internal object DrawingLock
+        {
+            get { return NU; }
+        }
     }
 }

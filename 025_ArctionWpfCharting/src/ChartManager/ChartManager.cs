@@ -17,7 +17,7 @@ namespace Arction.Wpf.Charting.ChartManager
     /// Chart manager that handles charts co-operation.
     /// </summary>
     [Description("Chart manager handles charts co-operation.")]
-    public sealed class ChartManager : Component
+    public sealed partial class ChartManager : Component
     {
         #region Fields
 

@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Aspect ratio options for ViewXY.")]
 
-    public class AspectRatioOptions : ChartNode
+    public partial class AspectRatioOptions : ChartNode
     {
 
         #region Constructors

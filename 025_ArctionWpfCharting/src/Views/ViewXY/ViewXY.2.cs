@@ -96,7 +96,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                                     // A series drag is forwarded to the chart manager together
                                     // with the current pixel so it can move the series, and the
                                     // move ends there.
-                                    m_chart.m_chartManager.HandleSeriesDragMove(m_chart, this, objSeriesXY, new PointInt(iX, iY));
+                                    m_chart.m_chartManager.HandleSeriesDragMove(m_chart, this, objSeriesXY, new Arction.RenderingDefinitions.PointInt(iX, iY));
                                     return true;
                                 }
                                 else

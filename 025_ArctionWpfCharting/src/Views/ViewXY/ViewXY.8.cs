@@ -506,12 +506,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         internal bool AssignXAxisToSeries(SeriesBaseXY series)
         {
-            return this.AssignAxesHelper<AxisX>(m_listXAxes, series, ref series.m_assignedXAxis, ref series.m_iAssignXAxisIndex);
+            return this.AssignAxesHelper<AxisX>(m_listXAxes, series, ref series.m_axisX, ref series.m_iAssignXAxisIndex);
         }
 
         internal bool AssignYAxisToSeries(SeriesBaseXY series)
         {
-            return this.AssignAxesHelper<AxisY>(m_listYAxes, series, ref series.m_assignedYAxis, ref series.m_iAssignYAxisIndex);
+            return this.AssignAxesHelper<AxisY>(m_listYAxes, series, ref series.m_axisY, ref series.m_iAssignYAxisIndex);
         }
 
         /// <summary>

@@ -450,6 +450,27 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         #region Series and axes checks
 
+        // The digital line series of the view (the main control's drawing and solving lists them).
+        internal List<DigitalLineSeries> m_listDigitalLineSeries = new List<DigitalLineSeries>();
+
+        /// <summary>
+        /// Whether the block series are drawn in this pass: there are series and the region of interest is not
+        /// empty. The series are then drawn one by one (iteration phase) when there is more than one
+        /// (011: tfaeb).
+        /// </summary>
+        internal bool IsDrawingAllowed<T>(double minRegionOfInterest, double maxRegionOfInterest, object renderer, int renderingLoop,
+            int loopPath, IList<T> series, out bool iterationPhase)
+        {
+            iterationPhase = series != null && series.Count > 1;
+            return series != null && series.Count > 0 && renderer != null && maxRegionOfInterest >= minRegionOfInterest;
+        }
+
+        internal bool tfaeb<T>(double minRegionOfInterest, double maxRegionOfInterest, object renderer, int renderingLoop,
+            int loopPath, IList<T> series, out bool drawPerSeries)
+        {
+            return IsDrawingAllowed(minRegionOfInterest, maxRegionOfInterest, renderer, renderingLoop, loopPath, series, out drawPerSeries);
+        }
+
         // The series' axes are axes of this view (the index is in range).
         internal bool IsValidXAxisIndex(SeriesBaseXY series)
         {

@@ -1068,7 +1068,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 				this.m_listPolygonSeries
 			};
 
-			return new MultiListEnumerator<SeriesBaseXY>(listSets, false);
+			return new global::A.MultiListEnumerator<SeriesBaseXY>(listSets, false);
         }
 
         /// <summary>

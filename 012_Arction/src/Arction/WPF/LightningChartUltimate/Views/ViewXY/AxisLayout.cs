@@ -10,7 +10,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
     /// Axis layout parameters.
     /// </summary>
     [Serializable, TypeConverter(typeof(GeneralTypeConverter)), Description("Axis layout.")]
-    public class AxisLayout : ChartNode
+    public partial class AxisLayout : ChartNode
     {
         /// <summary>
         /// Dependency property.
