@@ -58,4 +58,12 @@ namespace Arction.Wpf.Charting
     {
         internal const uint View2DArcZoomStart = 1;
     }
+
+    /// <summary>
+    /// Which graphics processor the chart's device prefers.
+    /// </summary>
+    public enum GPUPreference
+    {
+        PreferHighPerformanceGraphics = 0,
+    }
 }

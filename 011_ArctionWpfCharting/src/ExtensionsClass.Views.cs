@@ -49,5 +49,20 @@ namespace Arction.Wpf.Charting
         {
             return new PointInt((int)point.X, (int)point.Y);
         }
+
+        // The chart's point as the engine's point (the line offset given to the engine).
+        internal static PointFloat ToRPointf(this Arction.Wpf.Charting.PointFloat point)
+        {
+            return new PointFloat(point.X, point.Y);
+        }
+
+        // The device type asked for is met by the device in use: an automatic choice by any device, otherwise
+        // the same type.
+        internal static bool EqualDeviceTypes(this RendererDeviceType requested, RendererDeviceType actual)
+        {
+            if (requested == RendererDeviceType.Auto || requested == RendererDeviceType.AutoPreferD11 || requested == RendererDeviceType.AutoPreferD9)
+                return actual != RendererDeviceType.None;
+            return requested == actual;
+        }
     }
 }

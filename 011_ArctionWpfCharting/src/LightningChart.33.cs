@@ -16,7 +16,6 @@ using Arction.Wpf.Charting.Views.View3D;
 using Arction.Wpf.Charting.Views.ViewXY;
 using wpf = System.Windows;
 using gdi = System.Drawing;
-using StringFormat = Arction.RenderingEngine.StringFormat;
 using System.Windows.Media;
 using wpfcontrols = System.Windows.Controls;
 namespace Arction.Wpf.Charting

@@ -13,7 +13,7 @@ using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
-    internal class LightningChartPrintDocumentBitmap : IDisposable
+    internal partial class LightningChartPrintDocumentBitmap : IDisposable
     {
         /// <summary>
         /// Converts font points to hundredths of an inch, the unit of System.Drawing printing (100

@@ -10,7 +10,7 @@ namespace Arction.Wpf.Charting
     /// </summary>
     [System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Serializable()]
-    public class ChartOptions : ChartNode 
+    public partial class ChartOptions : ChartNode
     {
         /// <summary>
         /// Used as the field's initial value and must match the DefaultValue attribute on
@@ -186,6 +186,6 @@ namespace Arction.Wpf.Charting
         /// <summary>
         /// Warning by default, which keeps lower-severity messages from reaching the user.
         /// </summary>
-        internal Arction.Wpf.Charting.MessageSeverity m_eChartMessageMinimumLevel = MessageSeverity.Warning;
+        internal Arction.RenderingDefinitions.MessageSeverity m_eChartMessageMinimumLevel = MessageSeverity.Warning;
     }
 }

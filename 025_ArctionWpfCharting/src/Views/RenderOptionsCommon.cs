@@ -17,7 +17,6 @@ using Arction.Wpf.Charting.Views.ViewSmith;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.SeriesPolar;
 using Arction.Wpf.Charting.SeriesRound;
-using Factory = Arction.RenderingEngine9.Factory;
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Views
@@ -168,7 +167,7 @@ namespace Arction.Wpf.Charting.Views
             m_uiAntiAliasLevel = ui;
         }
 
-        private void SetAntiAliasFactor(UInt32 ui)
+        internal void SetAntiAliasFactor(UInt32 ui)
         {
             // 1 = no AA
             UInt32 uiOld = this.m_uiAntiAliasLevel;

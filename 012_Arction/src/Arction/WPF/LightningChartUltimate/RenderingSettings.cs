@@ -4,7 +4,7 @@ namespace Arction.Wpf.Charting
     /// Rendering settings.
     /// </summary>
     [System.ComponentModel.Description("Rendering settings.")]
-    public class RenderingSettings
+    public partial class RenderingSettings
     {
         /// <summary>
         /// Anti-aliasing level
