@@ -66,4 +66,13 @@ namespace Arction.Wpf.Charting
     {
         PreferHighPerformanceGraphics = 0,
     }
+
+    /// <summary>
+    /// Where the chart draws a frame: its device, or GDI into a printer's graphics (vector print).
+    /// </summary>
+    internal enum RenderOutput
+    {
+        Device = 0,
+        Gdi = 1,
+    }
 }

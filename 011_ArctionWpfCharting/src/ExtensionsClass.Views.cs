@@ -8,14 +8,14 @@ namespace Arction.Wpf.Charting
     internal static partial class ExtensionsClass
     {
         // A rectangle's size and top-left corner as points (the centre of the margin area is size / 2 + location).
-        internal static PointFloat ToSize(this System.Drawing.RectangleF rect)
+        internal static Arction.RenderingDefinitions.PointFloat ToSize(this System.Drawing.RectangleF rect)
         {
-            return new PointFloat(rect.Width, rect.Height);
+            return new Arction.RenderingDefinitions.PointFloat(rect.Width, rect.Height);
         }
 
-        internal static PointFloat ToLocation(this System.Drawing.RectangleF rect)
+        internal static Arction.RenderingDefinitions.PointFloat ToLocation(this System.Drawing.RectangleF rect)
         {
-            return new PointFloat(rect.X, rect.Y);
+            return new Arction.RenderingDefinitions.PointFloat(rect.X, rect.Y);
         }
 
         internal static System.Drawing.Rectangle ConvertToSystemRect(RectangleRD rect)
@@ -51,9 +51,9 @@ namespace Arction.Wpf.Charting
         }
 
         // The chart's point as the engine's point (the line offset given to the engine).
-        internal static PointFloat ToRPointf(this Arction.Wpf.Charting.PointFloat point)
+        internal static Arction.RenderingDefinitions.PointFloat ToRPointf(this Arction.Wpf.Charting.PointFloat point)
         {
-            return new PointFloat(point.X, point.Y);
+            return new Arction.RenderingDefinitions.PointFloat(point.X, point.Y);
         }
 
         // The device type asked for is met by the device in use: an automatic choice by any device, otherwise
@@ -63,6 +63,29 @@ namespace Arction.Wpf.Charting
             if (requested == RendererDeviceType.Auto || requested == RendererDeviceType.AutoPreferD11 || requested == RendererDeviceType.AutoPreferD9)
                 return actual != RendererDeviceType.None;
             return requested == actual;
+        }
+
+        // A captured frame as a GDI+ bitmap (through its PNG encoding).
+        internal static System.Drawing.Bitmap ToSystemDrawingBitmap(this IBitmapData bitmapData)
+        {
+            if (bitmapData == null)
+                return null;
+            System.IO.MemoryStream stream = new System.IO.MemoryStream();
+            bitmapData.Save(stream, BitmapSaveFormat.Png);
+            stream.Position = 0;
+            return new System.Drawing.Bitmap(stream);
+        }
+
+        // The frame the engine drew, as a GDI+ bitmap (012's print).
+        internal static System.Drawing.Bitmap GenerateBitmap(this Arction.RenderingEngine.IRenderingEngine engine, BitmapAntialiasOptions antialiasOptions)
+        {
+            return engine.CaptureToBitmap(antialiasOptions).ToSystemDrawingBitmap();
+        }
+
+        // The print stretches its bitmap into this rectangle (GDI+ takes whole pixels there).
+        internal static System.Drawing.Rectangle ToDrawingRectangleF(this RectangleRD rect)
+        {
+            return new System.Drawing.Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
         }
     }
 }

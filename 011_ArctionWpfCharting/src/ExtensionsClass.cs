@@ -559,7 +559,7 @@ namespace Arction.Wpf.Charting
                 ? DeviceType.Software : DeviceType.Hardware;
             settings.wpfControl = true;
             settings.fontQuality = options.m_fontsQuality;
-            settings.gpuPreference = (GPUPreference)(int)options.m_gpuPreference;
+            settings.gpuPreference = (Arction.RenderingDefinitions.GPUPreference)(int)options.m_gpuPreference;
             settings.D2DEnabled = options.m_bD2DEnabled;
             settings.HeadlessMode = options.HeadlessMode;
             settings.sizeDPIFactor = new Arction.RenderingDefinitions.SizeFloat(1f, 1f);

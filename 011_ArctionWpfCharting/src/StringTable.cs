@@ -120,4 +120,45 @@ namespace Arction.Wpf.Charting
         internal static string sector8_Emissive { get { return null; } }
         internal static string sector8_Specular { get { return null; } }
     }
+
+    /// <summary>
+    /// Hidden named string table (the chart exception's message parts). The table is not part of the source:
+    /// every entry is null.
+    /// </summary>
+    internal static class ChartStrings
+    {
+        internal static string MessageSeparator { get { return null; } }
+    }
+
+    /// <summary>
+    /// Hidden named string table (exception messages). The table is not part of the source: every entry is null.
+    /// </summary>
+    internal static class ExceptionMessages
+    {
+        internal static string ENGINEVERSIONINFO_GETVERSIONTYPE_NOTSUPPORTED_ACTIVE_ENGINE { get { return null; } }
+        internal static string ENGINEVERSIONINFO_GETRENDERINGHARDWARETYPE_NOTSUPPORTED_ACTIVE_ENGINE { get { return null; } }
+    }
+
+    /// <summary>
+    /// Hidden named string table (the frame rate limit's messages). The table is not part of the source: every
+    /// entry is null.
+    /// </summary>
+    internal static class FrameRateLimitResource
+    {
+        internal static string PropMemberDoesNotHaveValue { get { return null; } }
+    }
+}
+
+namespace A
+{
+    /// <summary>
+    /// Hidden string table by number (012's name in namespace A). The table is not part of the source: returns null.
+    /// </summary>
+    internal static class StringResources
+    {
+        internal static string GetString(int id)
+        {
+            return null;
+        }
+    }
 }

@@ -129,7 +129,7 @@ namespace Arction.Wpf.Charting.Internal
 namespace Arction.Wpf.Charting.Internal
 {
 	///<exclude/>
-	internal class ChartParallelOptions : System.Threading.Tasks.ParallelOptions
+	internal partial class ChartParallelOptions : System.Threading.Tasks.ParallelOptions
 	{
 		///<exclude/>
 		public ChartParallelOptions() : base()

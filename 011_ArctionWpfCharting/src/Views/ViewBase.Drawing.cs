@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting.Views
         internal RectangleF m_rectBoundsClipMax;
         internal object SUB;
 
-        /// <summary>The object the mouse highlights in the view (011: cjkoz.axugp, 025: m_mouseInteraction.m_highlightedObject and MouseInteraction.Item).</summary>
+        /// <summary>The object the mouse highlights in the view (011: cjkoz.axugp, 025: m_mouseInteraction.m_highlightedObject and MouseInteraction.Item; the title drawing: m_highlightElement, m_componentActiveMouseOver).</summary>
         internal class HighlightTarget
         {
             internal object axugp;
@@ -26,6 +26,18 @@ namespace Arction.Wpf.Charting.Views
             }
 
             internal object Item
+            {
+                get { return axugp; }
+                set { axugp = value; }
+            }
+
+            internal object m_highlightElement
+            {
+                get { return axugp; }
+                set { axugp = value; }
+            }
+
+            internal object m_componentActiveMouseOver
             {
                 get { return axugp; }
                 set { axugp = value; }

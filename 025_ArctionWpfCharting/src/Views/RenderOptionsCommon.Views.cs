@@ -13,11 +13,4 @@ namespace Arction.Wpf.Charting.Views
         }
     }
 
-    /// <summary>
-    /// Texts of the frame rate limit property's errors (read by name).
-    /// </summary>
-    internal static class FrameRateLimitResource
-    {
-        internal const string PropMemberDoesNotHaveValue = "The property does not have a value.";
-    }
 }

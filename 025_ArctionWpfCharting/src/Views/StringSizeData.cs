@@ -8,5 +8,7 @@ namespace Arction.Wpf.Charting.Views
         internal int TitleFontIndex;
         /// <summary>Largest text width met among the vertical scroll bar items, pixels.</summary>
         internal int MaxVerHeight;
+        /// <summary>Largest item width met among the horizontal items (icon and text), pixels.</summary>
+        internal int MaxHorWidth;
     }
 }
