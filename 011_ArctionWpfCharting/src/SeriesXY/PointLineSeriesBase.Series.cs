@@ -1,0 +1,239 @@
+// Written from its callers (the chart's XY drawing in 011 and 025, the automatic label placing, the event marker
+// drawing): the series' screen points for the line and the points under the names that code uses (each forwards to
+// CPB, which maps the data within the view to pixels), the extents of the last line points, and the state the
+// drawing keeps on the series between frames.
+using System.Collections.Generic;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Views.ViewXY;
+using RD = Arction.RenderingDefinitions;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class PointLineSeriesBase
+    {
+        /// <summary>Draw data of the points per palette (one set: the series is drawn with one point texture).</summary>
+        internal class PaletteDrawData
+        {
+            internal List<DrawData> m_drawDataList = new List<DrawData>();
+        }
+
+        internal List<PaletteDrawData> m_instanceVerticalPalette = new List<PaletteDrawData> { new PaletteDrawData() };
+        internal List<PaletteDrawData> m_vertexTextureData = new List<PaletteDrawData> { new PaletteDrawData() };
+
+        internal int GetPaletteIndex()
+        {
+            return 0;
+        }
+
+        /// <summary>Where the line is broken into gaps.</summary>
+        internal DataBreakingOptions m_dataBreaking = new DataBreakingOptions();
+
+        /// <summary>One-shot request (025's drawing) to shift and rebuild the scrolled line once.</summary>
+        internal bool RLB;
+
+        /// <summary>The extents in pixels of the last line points worked out (left, right, top, bottom).</summary>
+        internal float cjlhx;
+        internal float cjlhy;
+        internal float cjlhz;
+        internal float cjlia;
+
+        internal float SLB { get { return cjlhx; } }
+        internal float TLB { get { return cjlhy; } }
+        internal float ULB { get { return cjlhz; } }
+        internal float VLB { get { return cjlia; } }
+
+        /// <summary>The line points worked out per segment (011's list the drawing checks before the first segment).</summary>
+        internal List<RD.PointFloat[]> cjlic = new List<RD.PointFloat[]>();
+
+        /// <summary>The width of a point as drawn, in pixels.</summary>
+        internal float m_fPointRenderWidth
+        {
+            get { return m_pointStyle != null ? (float)m_pointStyle.Width : 0f; }
+        }
+
+        internal object m_pointDataBuffer;
+        internal object m_graphModel;
+        internal ObjectTracker m_objectTracker = new ObjectTracker();
+
+        internal bool HasDrawableData()
+        {
+            return m_iPointCount > 0;
+        }
+
+        internal bool IGC()
+        {
+            return HasDrawableData();
+        }
+
+        /// <summary>The automatic calculations of the series' axis (none for the base series).</summary>
+        internal virtual void HandleAutoCalculate(ViewXY view)
+        {
+        }
+
+        internal int GetRenderingIndex()
+        {
+            return m_iBufferIndex;
+        }
+
+        /// <summary>The drawn data moved by the X translation: the left-most pixel follows it.</summary>
+        internal void ApplyTranslation(int renderingIndex, float translationPixels)
+        {
+            m_lastXLeftMostPixels += translationPixels;
+        }
+
+        /// <summary>The whole draw data is rebuilt when the drawing asked for it.</summary>
+        internal void CheckUpdateAllDrawData(ref bool updateAll)
+        {
+            if (m_forceLineDrawdataRecalculation)
+            {
+                updateAll = true;
+                m_forceLineDrawdataRecalculation = false;
+            }
+        }
+
+        internal bool IsOwnedBy(ViewXY view)
+        {
+            return GTD(view);
+        }
+
+        internal bool IsDashedLine()
+        {
+            return m_lineStyle != null && m_lineStyle.m_enumPattern != RD.LinePattern.Solid;
+        }
+
+        /// <summary>Error bars start with a gap (only series that keep error points).</summary>
+        internal bool IsErrorBarNaNStartUsed()
+        {
+            FreeformPointLineSeries freeform = this as FreeformPointLineSeries;
+            PointLineSeries pointLine = this as PointLineSeries;
+            return (freeform != null && freeform.m_pointsType == PointsType.ErrorPoints)
+                || (pointLine != null && pointLine.m_pointsType == PointsType.ErrorPoints);
+        }
+
+        /// <summary>The line is drawn with inverted values (not in the base series).</summary>
+        internal bool CSD()
+        {
+            return false;
+        }
+
+        /// <summary>Line antialiasing uses levels (freeform series).</summary>
+        internal bool QTD()
+        {
+            return m_lineStyle != null && m_lineStyle.m_enumAntiAliasing != RD.LineAntialias.None;
+        }
+
+        internal bool wcwls()
+        {
+            return CSD();
+        }
+
+        /// <summary>The line's screen points within the view, one array (no separate point colours).</summary>
+        internal List<RD.PointFloat[]> CalculateLineData(double xMin, double xMax, int width, int marginLeft, int marginRight, int listIndex,
+            double xStart, int pointsBefore, double offset, bool errorBarNaNStart, out List<int[]> colors, bool store)
+        {
+            colors = null;
+            List<RD.PointFloat[]> list = new List<RD.PointFloat[]>();
+            RD.PointFloat[] points = CalculatePointData(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset, out int[] pointColors);
+            if (points == null)
+            {
+                return list;
+            }
+            list.Add(points);
+            if (store)
+            {
+                cjlic = list;
+            }
+            cjlhx = cjlhz = float.MaxValue;
+            cjlhy = cjlia = float.MinValue;
+            foreach (RD.PointFloat p in points)
+            {
+                cjlhx = System.Math.Min(cjlhx, p.X);
+                cjlhy = System.Math.Max(cjlhy, p.X);
+                cjlhz = System.Math.Min(cjlhz, p.Y);
+                cjlia = System.Math.Max(cjlia, p.Y);
+            }
+            return list;
+        }
+
+        internal List<RD.PointFloat[]> wcwmp(double xMin, double xMax, int width, int marginLeft, int marginRight, int listIndex,
+            double xStart, int pointsBefore, double offset, bool errorBarNaNStart, out List<int[]> colors, bool store)
+        {
+            return CalculateLineData(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset, errorBarNaNStart, out colors, store);
+        }
+
+        internal List<RD.PointFloat[]> JGC(double xMin, double xMax, int width, int marginLeft, int marginRight, int listIndex,
+            double xStart, int pointsBefore, double offset, bool errorBarNaNStart, out List<int[]> colors, bool store)
+        {
+            return CalculateLineData(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset, errorBarNaNStart, out colors, store);
+        }
+
+        internal List<RD.PointFloat[]> GetScreenPoints(double xMin, double xMax, int width, int marginLeft, int marginRight, int listIndex,
+            double xStart, int pointsBefore, double offset, bool errorBarNaNStart, out List<int[]> colors, bool store)
+        {
+            return CalculateLineData(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset, errorBarNaNStart, out colors, store);
+        }
+
+        /// <summary>The points' screen coordinates within the view (CPB), no per-point colours.</summary>
+        internal RD.PointFloat[] CalculatePointData(double xMin, double xMax, int width, int marginLeft, int marginRight, int listIndex,
+            double xStart, int pointsBefore, double offset, out int[] colors)
+        {
+            colors = null;
+            return ToEnginePoints(CPB(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset));
+        }
+
+        internal RD.PointFloat[] wcwmr(double xMin, double xMax, int width, int marginLeft, int marginRight, int listIndex,
+            double xStart, int pointsBefore, double offset, out int[] colors)
+        {
+            return CalculatePointData(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset, out colors);
+        }
+
+        internal RD.PointFloat[] KGC(double xMin, double xMax, int width, int marginLeft, int marginRight, int listIndex,
+            double xStart, int pointsBefore, double offset, out int[] colors)
+        {
+            return CalculatePointData(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset, out colors);
+        }
+
+        internal static RD.PointFloat[] ToEnginePoints(PointFloat[] points)
+        {
+            if (points == null)
+            {
+                return null;
+            }
+            RD.PointFloat[] result = new RD.PointFloat[points.Length];
+            for (int i = 0; i < points.Length; i++)
+            {
+                result[i] = points[i];
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The line points as they go to the engine; the indexes of the points where the line separates are returned
+        /// (none: the line is one strip).
+        /// </summary>
+        internal int[] ProcessLinePoints(ref RD.PointFloat[] points, int listIndex, bool dataReady, bool createPointers, ref int[] indexes)
+        {
+            return null;
+        }
+
+        internal int[] RTD(ref RD.PointFloat[] points, int listIndex, bool dataReady, bool createPointers, ref int[] indexes)
+        {
+            return ProcessLinePoints(ref points, listIndex, dataReady, createPointers, ref indexes);
+        }
+
+        /// <summary>The series' axes are looked up before the error bars are drawn.</summary>
+        internal void OptimizeRendering(ViewXY view)
+        {
+            if (!IsPopulated(view))
+            {
+                SetReferences(view);
+            }
+        }
+
+        /// <summary>The series' Y coordinate at an X coordinate for the event markers (025's solver).</summary>
+        internal LineSeriesCoordinateSolveResult LGC(float x, int pageIndex, int resolvePage)
+        {
+            return SolveYCoordAtXCoord((int)x);
+        }
+    }
+}

@@ -1,0 +1,149 @@
+// Written from its callers (the chart's XY drawing in 011 and 025, the chart manager, the view): the series' axes
+// under the names that code uses, the axis look-up before drawing, and the mouse hooks the series override.
+using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Views.ViewXY;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class SeriesBaseXY
+    {
+        /// <summary>The assigned X axis under the title and clip drawing's names.</summary>
+        internal AxisX XAxisValues { get { return m_axisX; } }
+        internal AxisX m_axisXRelated { get { return m_axisX; } }
+        internal AxisX m_axisXToYBounds { get { return m_axisX; } }
+        internal AxisX AssignedAxisX { get { return m_axisX; } }
+
+        /// <summary>The assigned Y axis under the title, clip and event marker drawing's names.</summary>
+        internal AxisY YAxisValues { get { return m_axisY; } }
+        internal AxisY m_axisValuesBounds { get { return m_axisY; } }
+        internal AxisY AxisYRef { get { return m_axisY; } }
+        internal AxisY m_axisy { get { return m_axisY; } }
+
+        /// <summary>The series is being dragged to another chart (the chart manager's drag and drop).</summary>
+        [System.NonSerialized]
+        internal bool m_bDragging;
+
+        internal void SetDragging(bool dragging)
+        {
+            m_bDragging = dragging;
+        }
+
+        /// <summary>Both axes are resolved from the view's axis lists.</summary>
+        internal bool IsPopulated(ViewXY view)
+        {
+            return IsXAxisSegmentFound(view) && IsYAxisIndexSet(view);
+        }
+
+        /// <summary>Resolves both assigned axes from their indexes in the view's axis lists (null when out of range).</summary>
+        internal void SetReferences(ViewXY view)
+        {
+            FindXAxisSegment(view);
+            m_axisY = 0 <= m_iAssignYAxisIndex && m_iAssignYAxisIndex < view.m_listYAxes.Count ? view.m_listYAxes[m_iAssignYAxisIndex] : null;
+        }
+
+        /// <summary>The series' axes are looked up in its own view before its clip areas are converted.</summary>
+        internal void MakeNecessaryComputing()
+        {
+            ViewXY view = _owner as ViewXY;
+            if (view != null)
+            {
+                SetReferences(view);
+            }
+        }
+
+        internal bool IsXAxisSegmentFound(ViewXY view)
+        {
+            return m_axisX != null && view.m_listXAxes.Contains(m_axisX);
+        }
+
+        internal void FindXAxisSegment(ViewXY view)
+        {
+            m_axisX = 0 <= m_iAssignXAxisIndex && m_iAssignXAxisIndex < view.m_listXAxes.Count ? view.m_listXAxes[m_iAssignXAxisIndex] : null;
+        }
+
+        internal bool IsYAxisIndexSet(ViewXY view)
+        {
+            return m_axisY != null && view.m_listYAxes.Contains(m_axisY);
+        }
+
+        /// <summary>Binds the series to its Y axis index, or to the view's first Y axis when the index is not in the list.</summary>
+        internal void BindToDefaultYAxis(ViewXY view)
+        {
+            if (view.m_listYAxes.Count == 0)
+            {
+                return;
+            }
+            if (m_iAssignYAxisIndex < 0 || view.m_listYAxes.Count <= m_iAssignYAxisIndex)
+            {
+                m_iAssignYAxisIndex = 0;
+            }
+            m_axisY = view.m_listYAxes[m_iAssignYAxisIndex];
+        }
+
+        /// <summary>Links the series to the view before its title is drawn (011's name of GTD and Bind).</summary>
+        internal bool IsAssignedToView(ViewXY view)
+        {
+            return GTD(view);
+        }
+
+        internal void AssignToView(ViewXY view)
+        {
+            Bind(view);
+        }
+
+        /// <summary>The series' Y axis is taken from the view (the title drawing's step); false when there is none.</summary>
+        internal bool AssignYAxisBands(ViewXY view)
+        {
+            SetReferences(view);
+            return m_axisY != null;
+        }
+
+        internal void UnassignYAxisBands(ViewXY view)
+        {
+            m_axisY = null;
+        }
+
+        /// <summary>The axis changed: the series' draw data is built again.</summary>
+        internal void QFC()
+        {
+            ReleaseDrawData();
+        }
+
+        /// <summary>Frees the series' draw data (the drawing's step when the highlight ends).</summary>
+        internal virtual void FreeDrawData(bool clearLists)
+        {
+            ReleaseDrawData();
+        }
+
+        /// <summary>The mouse hooks the series override; the base takes no action.</summary>
+        internal virtual bool OnMouse(System.Windows.Input.MouseEventArgs e, MouseEventType type, HitTestData updater, bool skipUpdater, bool exclusive)
+        {
+            return false;
+        }
+
+        internal virtual bool MouseActions(System.Windows.Input.MouseEventArgs e, MouseEventType iMouseEventType, PickedDataPointInfo pickedDataPoint, bool bMoveProcessedInTitle, bool bMouseMoveEnabled)
+        {
+            return false;
+        }
+
+        internal virtual bool OnMouseEvent(System.Windows.Input.MouseEventArgs e, MouseEventType state, MouseOverObjects objsMouseOver, bool bMouseOut, bool bDown)
+        {
+            return false;
+        }
+    }
+
+    /// <summary>Written from its callers: what the mouse test hands to a series (nothing builds one yet).</summary>
+    internal class HitTestData
+    {
+    }
+
+    /// <summary>Written from its callers: the data point the mouse picked (nothing builds one yet).</summary>
+    internal class PickedDataPointInfo
+    {
+    }
+
+    /// <summary>Written from its callers: the objects under the mouse (nothing builds one yet).</summary>
+    internal class MouseOverObjects
+    {
+    }
+}
