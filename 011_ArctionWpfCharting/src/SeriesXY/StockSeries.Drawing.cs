@@ -47,9 +47,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         // Draw data lists the drawing keeps per segment or page.
         internal List<DrawDataGroup> cjlki = new List<DrawDataGroup>();
-        internal List<List<DrawData>> cjlkm = new List<List<DrawData>>();
+        internal List<List<StockSeriesPointCoordinates[]>> cjlkm = new List<List<StockSeriesPointCoordinates[]>>();
         internal List<DrawDataGroup> YRB = new List<DrawDataGroup>();
-        internal List<List<DrawData>> CSB = new List<List<DrawData>>();
+        internal List<List<StockSeriesPointCoordinates[]>> CSB = new List<List<StockSeriesPointCoordinates[]>>();
         internal List<DrawDataGroup> cjlkh = new List<DrawDataGroup>();
         internal List<DrawDataGroup> cjlkg = new List<DrawDataGroup>();
         internal List<DrawDataGroup> XRB = new List<DrawDataGroup>();
