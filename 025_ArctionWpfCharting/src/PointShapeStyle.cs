@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting
 	[Serializable]
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[Description("Shape style.")]
-	public class PointShapeStyle : PointShapeStyleBase<Shape>
+	public partial class PointShapeStyle : PointShapeStyleBase<Shape>
 	{
 		#region Constructors
 		/// <summary>

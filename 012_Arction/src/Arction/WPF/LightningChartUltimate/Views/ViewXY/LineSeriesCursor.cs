@@ -18,7 +18,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 	/// </summary>
 	[Serializable()]
 	[System.ComponentModel.Description("Line series cursor allows tracking and evaluating line series values.")]
-	public class LineSeriesCursor : MouseMoveItem, IDisposable 
+	public partial class LineSeriesCursor : MouseMoveItem, IDisposable 
 	{
 		public static readonly DependencyProperty AssignXAxisIndexProperty = DependencyProperty.Register("AssignXAxisIndex",
 			typeof(Int32), typeof(LineSeriesCursor), new PropertyMetadata((Int32)0, new PropertyChangedCallback(AssignXAxisIndexChanged)));
