@@ -24,5 +24,13 @@ namespace Arction.Wpf.Charting.SeriesXY
             ClearAllCacheOnViewArrange();
             SDC(this, this, flags, "");
         }
+
+        /// <summary>The line style changed: the draw data of both passes is built again (written from SeriesBaseXY's change notice).</summary>
+        internal void InvalidateFreeformSeries()
+        {
+            m_aHasPointsChangedSinceLastDrawdataUpdate[0] = true;
+            m_aHasPointsChangedSinceLastDrawdataUpdate[1] = true;
+            m_bInvalidateDataCacheDirty = true;
+        }
     }
 }

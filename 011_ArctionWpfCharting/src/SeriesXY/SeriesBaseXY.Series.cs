@@ -103,6 +103,21 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_axisY = null;
         }
 
+        /// <summary>The constructors' step after the axes are set: their positions in the owner's axis lists are kept.</summary>
+        internal void PVB(ViewXY owner)
+        {
+            if (owner != null)
+            {
+                UpdateAxisIndexes(owner);
+            }
+        }
+
+        /// <summary>A change notice without a parameter text.</summary>
+        internal void ChildPropertyChanged(object sender, object source, uint flags)
+        {
+            ChildPropertyChanged(sender, source, flags, "");
+        }
+
         /// <summary>The axis changed: the series' draw data is built again.</summary>
         internal void QFC()
         {

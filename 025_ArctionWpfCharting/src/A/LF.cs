@@ -7,7 +7,7 @@ using PointFloat = Arction.Wpf.Charting.PointFloat;
 
 namespace A
 {
-    internal static class LF
+    internal static partial class LF
     {
         /// <summary>The chart's engine takes a primitive's points as they are (not as colored vertices).</summary>
         internal static readonly bool M = true;

@@ -1582,7 +1582,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal bool internal_GetLastPointCoordinate(Arction.Wpf.Charting.Axes.AxisX axis, out float xPixel)
         {
             xPixel = 0;
-            if (axis == null || m_iPointCount <= 0 || m_stat == null)
+            if (axis == null || m_iPointCount <= 0)
                 return false;
             xPixel = axis.ValueToCoord(m_stat.XMax);
             return true;
