@@ -235,5 +235,34 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             return SolveYCoordAtXCoord((int)x);
         }
+            /// <summary>
+        /// The error points with X within [xMin, xMax] in screen pixels: X and Y as the axes place them, the four
+        /// error amounts as pixel lengths (null without axes or points).
+        /// </summary>
+        internal SeriesErrorPoint[] ErrorPointsToScreen(SeriesErrorPoint[] points, double xMin, double xMax)
+        {
+            if (points == null || m_axisX == null || m_axisY == null)
+            {
+                return null;
+            }
+            int count = System.Math.Min(m_iPointCount, points.Length);
+            List<SeriesErrorPoint> result = new List<SeriesErrorPoint>();
+            for (int i = 0; i < count; i++)
+            {
+                SeriesErrorPoint p = points[i];
+                if (p.X < xMin || xMax < p.X)
+                {
+                    continue;
+                }
+                float x = m_axisX.ValueToCoord(p.X);
+                float y = m_axisY.ValueToCoord(p.Y);
+                result.Add(new SeriesErrorPoint(x, y,
+                    System.Math.Abs(x - m_axisX.ValueToCoord(p.X - p.ErrorXMinus)),
+                    System.Math.Abs(m_axisX.ValueToCoord(p.X + p.ErrorXPlus) - x),
+                    System.Math.Abs(m_axisY.ValueToCoord(p.Y - p.ErrorYMinus) - y),
+                    System.Math.Abs(y - m_axisY.ValueToCoord(p.Y + p.ErrorYPlus))));
+            }
+            return result.ToArray();
+        }
     }
 }

@@ -1,0 +1,35 @@
+// Written from its callers (the chart's error bar drawing in 011 and 025, LightningChart.32/.41, LCU.35): the error
+// points within the view in pixels under the names that code uses, and the error bar draw data lists.
+using System.Collections.Generic;
+using Arction.RenderingEngine;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class PointLineSeries
+    {
+        // Error bar draw data: the X and Y bars of the first axis pass, the XY and Z ones of the second.
+        internal List<DrawData> m_listDrawXErrorGraphFrame = new List<DrawData>();
+        internal List<DrawData> m_listDrawYErrorGraphFrame = new List<DrawData>();
+        internal List<DrawData> m_listDrawXYErrorGraphFrame = new List<DrawData>();
+        internal List<DrawData> m_listDrawZErrorGraphFrame = new List<DrawData>();
+
+        /// <summary>The error points within [xMin, xMax] in pixels.</summary>
+        internal SeriesErrorPoint[] GetErrorPoints(double xMin, double xMax, int width, int marginLeft, int marginRight, int axisIndex,
+            double startValue, int startIndex)
+        {
+            return ErrorPointsToScreen(m_aPointsWithErrors, xMin, xMax);
+        }
+
+        internal SeriesErrorPoint[] RGC(double xMin, double xMax, int width, int marginLeft, int marginRight, int axisIndex,
+            double startValue, int startIndex)
+        {
+            return GetErrorPoints(xMin, xMax, width, marginLeft, marginRight, axisIndex, startValue, startIndex);
+        }
+
+        internal SeriesErrorPoint[] ufqkk(double xMin, double xMax, int width, int marginLeft, int marginRight, int axisIndex,
+            double startValue, int startIndex)
+        {
+            return GetErrorPoints(xMin, xMax, width, marginLeft, marginRight, axisIndex, startValue, startIndex);
+        }
+    }
+}
