@@ -235,7 +235,8 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             return SolveYCoordAtXCoord((int)x);
         }
-            /// <summary>
+
+        /// <summary>
         /// The error points with X within [xMin, xMax] in screen pixels: X and Y as the axes place them, the four
         /// error amounts as pixel lengths (null without axes or points).
         /// </summary>
