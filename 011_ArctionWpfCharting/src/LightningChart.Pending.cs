@@ -419,7 +419,7 @@ namespace Arction.Wpf.Charting
         internal void MZC(AxisX p0, AxisY p1, int p2, float p3, System.Collections.Generic.List<A.EH> p4, int p5, A.VH p6)
         {
         }
-        internal void MakeCursor(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref object p13, bool p14)
+        internal void MakeCursor(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult p13, bool p14)
         {
         }
         internal void MakeCursorForTrackableDataChunk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
@@ -984,7 +984,7 @@ namespace Arction.Wpf.Charting
         internal void dmwzk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
         {
         }
-        internal void dmwzl(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref object p13, bool p14)
+        internal void dmwzl(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult p13, bool p14)
         {
         }
         internal void dmwzu(int p0)

@@ -9,7 +9,7 @@ using RD = Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.SeriesXY
 {
-    public partial class HighLowSeriesBase : IPerPointColoredSeries
+    public partial class HighLowSeriesBase : IPerPointColoredSeries, ISingleLineSeriesSolveResultReturningSeries
     {
         /// <summary>One run of area columns (011's name: fkfub the columns, fkfuc the run starts a new line).</summary>
         internal class eqqrm
@@ -207,6 +207,12 @@ namespace Arction.Wpf.Charting.SeriesXY
                 list.Add(new YPreComputeItem { SingleBand = columns });
             }
             return list;
+        }
+
+        /// <summary>The cursor tracking's solve at an X coordinate (the second set of resolver points with secondSide).</summary>
+        LineSeriesCoordinateSolveResult ISingleLineSeriesSolveResultReturningSeries.SolveYCoordAtXCoord(float x, bool secondSide)
+        {
+            return SolveYCoordAtXCoordSide((int)x, secondSide ? 1 : 0);
         }
 
         /// <summary>The cursor's crossing points on the high (posA) and low (posB) lines.</summary>

@@ -1,0 +1,10 @@
+// Written from its callers (the chart's line series cursor tracking, LightningChart.37/.40): the result of solving a
+// digital line series at an X coordinate.
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public struct DigitalLineSeriesCoordinateSolveResult
+    {
+        /// <summary>Solving result status.</summary>
+        public LineSeriesSolveStatus SolveStatus;
+    }
+}
