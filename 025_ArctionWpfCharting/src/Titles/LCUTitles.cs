@@ -22,7 +22,7 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[System.ComponentModel.Description("Polygon series title class.")]
-	public class PolygonSeriesTitle : BorderedFilledTitle
+	public partial class PolygonSeriesTitle : BorderedFilledTitle
 	{
 		// Written from the callers: dragging and snapping state of the title.
 		internal int m_nMouseDownXOnItem;

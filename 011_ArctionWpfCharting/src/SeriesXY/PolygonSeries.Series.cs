@@ -1,0 +1,100 @@
+// Written from its callers (the chart's polygon drawing in 011 and 025, the automatic label placing): the polygon's
+// geometry for the frame (a triangle fan from its centre as the fill stencil, its bounding rectangle for the fill,
+// its outline), kept per page in 011's lists, and the highlight colour.
+using System.Collections.Generic;
+using System.Drawing;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class PolygonSeries
+    {
+        /// <summary>The highlighted polygon's fill colour.</summary>
+        internal ColorRD cjldg
+        {
+            get { return ColorRD.FromArgb(m_colorSimpleHighlight.ToArgb()); }
+        }
+
+        /// <summary>The rectangles the polygon is filled in (its bounding rectangles, 025's list).</summary>
+        internal IEnumerable<RectangleF> FillRectangles
+        {
+            get { return JRB; }
+        }
+
+        /// <summary>The page the geometry is kept in.</summary>
+        internal int yvwgi()
+        {
+            return m_iBufferIndex;
+        }
+
+        /// <summary>
+        /// Builds the polygon's geometry for drawMode 0 (kept in the page's lists) or 1 (kept in the single fields):
+        /// the fill stencil, the bounding rectangle the fill is drawn in, and the outline when the border is shown.
+        /// Without the engine, the axes or three corners nothing is built.
+        /// </summary>
+        internal void yvwga(float segmentTop, float segmentHeight, double rangeMin, double rangeMax, int drawMode, RectangleRD clipRect)
+        {
+            cjljj = false;
+            LightningChart chart = Chart;
+            Arction.RenderingDefinitions.PointFloat[] points = PointLineSeriesBase.ToEnginePoints(ScreenPoints);
+            if (chart == null || chart.m_rd == null || points.Length < 3)
+            {
+                return;
+            }
+            float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue, sumX = 0, sumY = 0;
+            Arction.RenderingDefinitions.PointFloat[] closed = new Arction.RenderingDefinitions.PointFloat[points.Length + 1];
+            for (int i = 0; i < points.Length; i++)
+            {
+                closed[i] = points[i];
+                minX = System.Math.Min(minX, points[i].X);
+                maxX = System.Math.Max(maxX, points[i].X);
+                minY = System.Math.Min(minY, points[i].Y);
+                maxY = System.Math.Max(maxY, points[i].Y);
+                sumX += points[i].X;
+                sumY += points[i].Y;
+            }
+            closed[points.Length] = points[0];
+            Arction.RenderingDefinitions.PointFloat center = new Arction.RenderingDefinitions.PointFloat(sumX / points.Length, sumY / points.Length);
+            RectangleRD bounds = new RectangleRD(minX, minY, maxX - minX, maxY - minY);
+            DrawData stencil = chart.m_rd.MakeCenteredTriangleDrawData(center, closed, new ColorRD(255, 255, 255, 255), true);
+            DrawData outline = null;
+            if (m_bBorderVisible && m_lineStyle != null)
+            {
+                outline = chart.m_rd.MakeLineDrawData(closed, false, (float)m_lineStyle.m_dWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale,
+                    m_lineStyle.m_enumAntiAliasing, m_lineStyle.cjkkv, m_lineStyle.cjkkw, false, false);
+            }
+            if (drawMode == 0)
+            {
+                int page = yvwgi();
+                while (cjljb.Count <= page) cjljb.Add(new DrawDataGroup(new fxplx()));
+                while (cjljd.Count <= page) cjljd.Add(new DrawDataGroup(new fxplx()));
+                while (cjljh.Count <= page) cjljh.Add(new RectangleRD());
+                cjljb[page].ClearDrawData();
+                cjljb[page].AddDrawData(stencil);
+                cjljd[page].ClearDrawData();
+                if (outline != null)
+                {
+                    cjljd[page].AddDrawData(outline);
+                }
+                cjljh[page] = bounds;
+            }
+            else
+            {
+                DrawData.DisposeAndNull(ref cjljc);
+                DrawData.DisposeAndNull(ref cjlje);
+                cjljc = stencil;
+                cjlje = outline;
+                cjlji = bounds;
+            }
+            JRB.Clear();
+            JRB.Add(new RectangleF(minX, minY, maxX - minX, maxY - minY));
+            cjljj = true;
+        }
+
+        internal void DGC(float segmentTop, float segmentHeight, double rangeMin, double rangeMax, int drawMode, RectangleRD clipRect)
+        {
+            yvwga(segmentTop, segmentHeight, rangeMin, rangeMax, drawMode, clipRect);
+        }
+    }
+}
