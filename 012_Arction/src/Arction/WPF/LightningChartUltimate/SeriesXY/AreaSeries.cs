@@ -399,7 +399,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 				using (System.IO.StreamReader sr = new System.IO.StreamReader(fileName))
 				{
 					char charSeparator, charDecimal;
-					Arction.Wpf.Charting.TypeConverters.ChartTools.CsvFormatToChars(separator, out charSeparator, out charDecimal);
+					Arction.Wpf.Charting.ChartTools.CsvFormatToChars(separator, out charSeparator, out charDecimal);
 					// The first line is skipped as a header. Every following line must hold
 					// exactly two fields, or loading stops and reports failure.
 					string sLine = sr.ReadLine(); // First line is header.					
@@ -449,7 +449,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 				{
 					HighLowSeriesPoint point;
 					char charSeparator, charDecimal;
-					Arction.Wpf.Charting.TypeConverters.ChartTools.CsvFormatToChars(separator, out charSeparator, out charDecimal);
+					Arction.Wpf.Charting.ChartTools.CsvFormatToChars(separator, out charSeparator, out charDecimal);
 					// Y is written from YHigh, matching the header that LoadFromCSV skips, so a
 					// saved file can be loaded back.
 					sw.WriteLine("X" + charSeparator + "Y");				// Write header line.

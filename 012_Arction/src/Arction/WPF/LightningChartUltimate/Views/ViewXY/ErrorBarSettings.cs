@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
     [Serializable]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Description("Error bar settings.")]
-    public class ErrorBarSettings : ChartNode
+    public partial class ErrorBarSettings : ChartNode
     {
         #region CONSTRUCTORS
         /// <summary>
