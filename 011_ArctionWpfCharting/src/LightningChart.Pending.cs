@@ -143,11 +143,11 @@ namespace Arction.Wpf.Charting
         internal void CreateChartAreaBackgroundAndGraphRects(bool p0)
         {
         }
-        internal A.QC CreateSeriesShadowDefinition(PointLineSeriesBase p0, double p1, double p2, float p3, float p4)
+        internal A.QC CreateSeriesShadowDefinition(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
             return default(A.QC);
         }
-        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(Band p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
             return null;
         }
@@ -217,7 +217,7 @@ namespace Arction.Wpf.Charting
         internal void DrawBarGraph(AxisX p0)
         {
         }
-        internal void DrawBigXValues(double p0, double p1, PointLineSeriesBase p2, int p3)
+        internal void DrawBigXValues(double p0, double p1, SeriesBaseXY p2, int p3)
         {
         }
         internal void DrawBitmapStroke(int p0, Annotations.AnnotationPolar p1, object p2)
@@ -269,7 +269,7 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.PointFloat);
         }
-        internal object FFD(Titles.AxisTitle3D p0)
+        internal object FFD(Titles.BorderedFilledTitle p0)
         {
             return default(object);
         }
@@ -360,7 +360,7 @@ namespace Arction.Wpf.Charting
         internal void IJD()
         {
         }
-        internal A.QC IKD(Band p0, double p1, double p2, float p3, float p4)
+        internal A.QC IKD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
             return default(A.QC);
         }
@@ -590,7 +590,7 @@ namespace Arction.Wpf.Charting
         {
             return default(System.Drawing.Rectangle);
         }
-        internal void THD(double p0, double p1, StockSeries p2, int p3, int p4)
+        internal void THD(double p0, double p1, SeriesBaseXY p2, int p3, int p4)
         {
         }
         internal void TJD(object p0)
@@ -636,7 +636,7 @@ namespace Arction.Wpf.Charting
         internal void VCD()
         {
         }
-        internal Arction.RenderingEngine.DrawData VDD(BarSeries p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData VDD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
             return null;
         }
@@ -717,7 +717,7 @@ namespace Arction.Wpf.Charting
         {
             return default(bool);
         }
-        internal PointFloat ZFD(Titles.PolygonSeriesTitle p0, ref Alignment p1, ref Alignment p2)
+        internal PointFloat ZFD(Titles.BorderedFilledTitle p0, ref Alignment p1, ref Alignment p2)
         {
             return default(PointFloat);
         }
@@ -942,7 +942,7 @@ namespace Arction.Wpf.Charting
         internal void dmwud()
         {
         }
-        internal Arction.RenderingEngine.DrawData dmwuo(BarSeries p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData dmwuo(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
             return default(Arction.RenderingEngine.DrawData);
         }
@@ -1017,7 +1017,7 @@ namespace Arction.Wpf.Charting
         internal void dmxbd(object p0, object p1, int p2, float p3, object p4, bool p5)
         {
         }
-        internal PointFloat dmxby(Titles.AxisXTitle p0, ref Alignment p1, ref Alignment p2)
+        internal PointFloat dmxby(Titles.BorderedFilledTitle p0, ref Alignment p1, ref Alignment p2)
         {
             return default(PointFloat);
         }
