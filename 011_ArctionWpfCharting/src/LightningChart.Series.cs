@@ -108,6 +108,12 @@ namespace Arction.Wpf.Charting
             }
         }
 
+        /// <summary>011's name of 025's per-series scroll preparation of the line series (HGD's list step).</summary>
+        internal void CalculatePointLineSeries(List<PointLineSeriesBase> seriesList, int mode, double position, int viewIndex, double valueMin, double valueMax, bool refresh)
+        {
+            HGD(seriesList, mode, position, viewIndex, valueMin, valueMax, refresh);
+        }
+
         /// <summary>An error report without the message flag (the flag is not used by the report).</summary>
         internal void RaiseChartError(ErrorType errorType, object source, string description, string details)
         {
