@@ -567,6 +567,7 @@ namespace Arction.Wpf.Charting
         OptimizedCandleStick = 1,
         Bars = 2,
         Candlestick = CandleStick,
+        Bar = Bars,
     }
 
     /// <summary>

@@ -114,6 +114,30 @@ namespace Arction.Wpf.Charting
             HGD(seriesList, mode, position, viewIndex, valueMin, valueMax, refresh);
         }
 
+        /// <summary>
+        /// The high-low series of the X axis are prepared for the frame (025's axis step of KGD's list step, as HGD's
+        /// axis step does for the line series): the visible ones with data.
+        /// </summary>
+        private void KGD(AxisX axisX, double valueMin, double valueMax, int viewIndex, double position, int mode)
+        {
+            if (m_rd == null || viewIndex < 0 || viewIndex > 1)
+            {
+                return;
+            }
+            List<HighLowSeriesBase> drawSeries = new List<HighLowSeriesBase>();
+            foreach (HighLowSeriesBase series in m_viewXY.GetHighLowSeriesOfAxisX(axisX))
+            {
+                if (series.m_bVisible && series.IGC())
+                {
+                    drawSeries.Add(series);
+                }
+            }
+            if (0 < drawSeries.Count)
+            {
+                KGD(drawSeries, mode, position, viewIndex, valueMin, valueMax);
+            }
+        }
+
         /// <summary>An error report without the message flag (the flag is not used by the report).</summary>
         internal void RaiseChartError(ErrorType errorType, object source, string description, string details)
         {

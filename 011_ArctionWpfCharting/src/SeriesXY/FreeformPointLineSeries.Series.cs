@@ -13,6 +13,17 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<DrawData> m_listDrawXYErrorGraphFrame = new List<DrawData>();
         internal List<DrawData> m_listDrawZErrorGraphFrame = new List<DrawData>();
 
+        // 025's error bar lists: VOB the X bars of the second axis pass (011's m_listDrawYErrorGraphFrame), WOB and XOB
+        // the Y bars of the first and the second pass as 025 keeps them. On this class they hide SeriesBaseXY's
+        // legend and reset letters VOB/WOB/XOB, which the chart calls through the base type.
+        internal new List<DrawData> VOB
+        {
+            get { return m_listDrawYErrorGraphFrame; }
+        }
+
+        internal new List<object> WOB = new List<object>();
+        internal new List<object> XOB = new List<object>();
+
         /// <summary>The error points within [xMin, xMax] in pixels.</summary>
         internal SeriesErrorPoint[] GetErrorPoints(double xMin, double xMax, int width, int marginLeft, int marginRight, int axisIndex,
             double startValue, int startIndex)
