@@ -9,7 +9,7 @@ using A;
 
 namespace Arction.Wpf.Charting
 {
-    internal static class EnginePrimitiveExtensions
+    internal static partial class EnginePrimitiveExtensions
     {
         private static XI Primitive(PointFloat[] points, DI kind, float width)
         {
