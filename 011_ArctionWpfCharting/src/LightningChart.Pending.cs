@@ -269,7 +269,7 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.PointFloat);
         }
-        internal object FFD(Titles.BorderedFilledTitle p0)
+        internal object FFD(Titles.AxisTitle3D p0)
         {
             return default(object);
         }
