@@ -329,7 +329,7 @@ namespace Arction.Wpf.Charting
             {
                 Series3D.WaterfallSeries3D waterfall = series as Series3D.WaterfallSeries3D;
                 color1 = waterfall.cjlnz;
-                if (waterfall.m_contourLineStyle == WaterfallContourLineType.FastPalettedZones)
+                if (waterfall.m_contourLineStyle == ContourLineType3D.FastPalettedZones)
                 {
                     color1 = palette[paletteIndex].cjkkl;
                 }

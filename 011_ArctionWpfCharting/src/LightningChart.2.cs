@@ -325,16 +325,16 @@ namespace Arction.Wpf.Charting
             // lines are on. Polar series never do.
             if (series is Series3D.WaterfallSeries3D)
 
-                gapFillSize = (series as Series3D.WaterfallSeries3D).m_contourLineStyle == ContourLineType.None ? 0 : (float)contourLineSize;
+                gapFillSize = (series as Series3D.WaterfallSeries3D).m_contourLineStyle == ContourLineType3D.None ? 0 : (float)contourLineSize;
             else if (series is Series3D.SurfaceGridSeries3D)
 
-                gapFillSize = (series as Series3D.SurfaceGridSeries3D).m_contourLineType == ContourLineType.None ? 0 : (float)contourLineSize;
+                gapFillSize = (series as Series3D.SurfaceGridSeries3D).m_contourLineType == ContourLineType3D.None ? 0 : (float)contourLineSize;
             else if (series is Series3D.SurfaceMeshSeries3D)
 
-                gapFillSize = (series as Series3D.SurfaceMeshSeries3D).m_contourLineType == ContourLineType.None ? 0 : (float)contourLineSize;
+                gapFillSize = (series as Series3D.SurfaceMeshSeries3D).m_contourLineType == ContourLineType3D.None ? 0 : (float)contourLineSize;
             else if (series is SeriesXY.IntensitySeriesBase)
 
-                gapFillSize = (series as SeriesXY.IntensitySeriesBase).m_contourLineType == ContourLineType.None ? 0 : (float)contourLineSize;
+                gapFillSize = (series as SeriesXY.IntensitySeriesBase).m_contourLineType == ContourLineTypeXY.None ? 0 : (float)contourLineSize;
             else if (series is SeriesPolar.PointLineSeriesPolar)
                 gapFillSize = 0;
             // Rounds half up for the non-negative sizes seen here, so 1.5 becomes 2. Band and gap

@@ -65,7 +65,7 @@ namespace Arction.Wpf.Charting
                 var waterfall = series as Arction.Wpf.Charting.Series3D.WaterfallSeries3D;
                 // A series whose contour line type is None reserves no room for marks; other
                 // listed series keep contourWidth.
-                contourSize = (float)((waterfall.m_contourLineStyle == ContourLineTypeWaterfall.None) ? 0.0 : contourWidth);
+                contourSize = (float)((waterfall.m_contourLineStyle == ContourLineType3D.None) ? 0.0 : contourWidth);
             } else if (series is Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D) {
                 var surfaceGrid = series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D;
                 contourSize = (float)((surfaceGrid.m_contourLineType == ContourLineType3D.None) ? 0.0 : contourWidth);

@@ -47,19 +47,19 @@ namespace Arction.Wpf.Charting
             {
                 // Separators use the contour line width, but drop to zero when the series draws no
                 // contour lines. Other series types keep the width passed in.
-                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.WaterfallSeries3D).m_contourLineStyle == (int) WaterfallContourLineStyle.None ? (double) ((float) 0.0) : contourLineWidth );
+                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.WaterfallSeries3D).m_contourLineStyle == (int) ContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
             }
             else if (series is Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D)
             {
-                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D).m_contourLineType == (int) ContourLineType.None ? (double) ((float) 0.0) : contourLineWidth );
+                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D).m_contourLineType == (int) ContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
             }
             else if (series is Arction.Wpf.Charting.Series3D.SurfaceMeshSeries3D)
             {
-                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceMeshSeries3D).m_contourLineType == (int) ContourLineType.None ? (double) ((float) 0.0) : contourLineWidth );
+                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceMeshSeries3D).m_contourLineType == (int) ContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
             }
             else if (series is Arction.Wpf.Charting.SeriesXY.IntensitySeriesBase)
             {
-                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.SeriesXY.IntensitySeriesBase).m_contourLineType == (int) SurfaceContourLineType.None ? (double) ((float) 0.0) : contourLineWidth );
+                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.SeriesXY.IntensitySeriesBase).m_contourLineType == (int) ContourLineTypeXY.None ? (double) ((float) 0.0) : contourLineWidth );
             }
             // Rounds to whole pixels so separators line up with pixel columns: 1.6 becomes 2 and
             // 1.4 becomes 1. A result of zero turns separators off below.

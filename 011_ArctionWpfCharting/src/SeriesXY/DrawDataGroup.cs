@@ -8,7 +8,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 	/// <summary>
 	/// Groups draw data with shared bounds so a cheap bounds test can skip per-shape hit testing.
 	/// </summary>
-	internal class DrawDataGroup : IDisposable
+	internal partial class DrawDataGroup : IDisposable
 	{
 		[OnDeserialized]
 		protected void OnDeserialized(StreamingContext context)

@@ -18,7 +18,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 	/// render different parts of series incrementally.
 	/// </summary>
 	[Serializable]
-	public class PersistentSeriesRenderingIntensityLayer : PersistentSeriesRenderingLayerBase
+	public partial class PersistentSeriesRenderingIntensityLayer : PersistentSeriesRenderingLayerBase
 	{
 		/* Fields */
 

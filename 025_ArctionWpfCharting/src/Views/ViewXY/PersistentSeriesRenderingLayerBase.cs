@@ -14,7 +14,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 	/// render different parts of series incrementally.
 	/// </summary>
 	[Serializable]
-	public class PersistentSeriesRenderingLayerBase : ChartNode
+	public partial class PersistentSeriesRenderingLayerBase : ChartNode
 	{
 		/* Fields */
 

@@ -26,7 +26,7 @@ namespace Arction.Wpf.Charting.Series3D
 		internal Double m_dZMin = 0.0;
 
 		// Contour line type.
-		internal ContourLineType m_contourLineType = ContourLineType.FastColorZones;
+		internal ContourLineType3D m_contourLineType = ContourLineType3D.FastColorZones;
 
 		// Range maximum x.
 		internal Double m_dXMax = 100.0;
@@ -155,10 +155,10 @@ namespace Arction.Wpf.Charting.Series3D
             SurfaceGridSeries3D grid = (SurfaceGridSeries3D)d;
             ContourLineType newValue = (ContourLineType)e.NewValue;
 
-            if (grid.m_contourLineType == newValue)
+            if (grid.m_contourLineType == (ContourLineType3D)newValue)
                 return;
 
-            grid.m_contourLineType = newValue;
+            grid.m_contourLineType = (ContourLineType3D)newValue;
 
             grid.FQB(64);
         }
@@ -612,8 +612,8 @@ namespace Arction.Wpf.Charting.Series3D
             if (m_wireframeType != SurfaceWireframeType3D.None)
                 return SurfaceGridInsertResult.WireframeInUse;
 
-            if (m_contourLineType == ContourLineType.ColorLine ||
-                m_contourLineType == ContourLineType.PalettedLine)
+            if (m_contourLineType == ContourLineType3D.ColorLineByY ||
+                m_contourLineType == ContourLineType3D.PalettedLineByY)
                 return SurfaceGridInsertResult.ContourLinesInUse;
                         
             // X axis.            
@@ -848,8 +848,8 @@ namespace Arction.Wpf.Charting.Series3D
             if (m_wireframeType != SurfaceWireframeType3D.None)
                 return SurfaceGridInsertResult.WireframeInUse;
 
-            if (m_contourLineType == ContourLineType.ColorLine ||
-                m_contourLineType == ContourLineType.PalettedLine)
+            if (m_contourLineType == ContourLineType3D.ColorLineByY ||
+                m_contourLineType == ContourLineType3D.PalettedLineByY)
                 return SurfaceGridInsertResult.ContourLinesInUse;
                         
             // Z axis.            
@@ -1113,8 +1113,8 @@ namespace Arction.Wpf.Charting.Series3D
 		/// <returns>Boolean.</returns>
 		internal override Boolean LPB()
 		{
-			return (m_contourLineType == ContourLineType.FastColorZones || 
-				    m_contourLineType == ContourLineType.FastPalettedZones);
+			return (m_contourLineType == ContourLineType3D.FastColorZones || 
+				    m_contourLineType == ContourLineType3D.FastPalettedZones);
 		}
         
 		/// <summary>
@@ -1123,8 +1123,8 @@ namespace Arction.Wpf.Charting.Series3D
 		/// <returns>Boolean.</returns>
 		internal override Boolean MPB()
 		{
-			return (m_contourLineType == ContourLineType.ColorLine || 
-			        m_contourLineType == ContourLineType.PalettedLine);
+			return (m_contourLineType == ContourLineType3D.ColorLineByY || 
+			        m_contourLineType == ContourLineType3D.PalettedLineByY);
 		}
 
 		/// <summary>
@@ -1133,8 +1133,8 @@ namespace Arction.Wpf.Charting.Series3D
 		/// <returns>Boolean.</returns>
 		internal override Boolean NPB()
 		{
-			return (m_contourLineType == ContourLineType.FastPalettedZones ||
-				    m_contourLineType == ContourLineType.PalettedLine);
+			return (m_contourLineType == ContourLineType3D.FastPalettedZones ||
+				    m_contourLineType == ContourLineType3D.PalettedLineByY);
 		}
 
 		/// <summary>

@@ -71,7 +71,7 @@ namespace Arction.Wpf.Charting.Series3D
         /// These fields mirror the dependency property defaults, so the render queries give correct
         /// answers before any property callback has run.
         /// </summary>
-        internal ContourLineType m_contourLineType = ContourLineType.FastColorZones;
+        internal ContourLineType3D m_contourLineType = ContourLineType3D.FastColorZones;
 
         internal SurfaceWireframeType3D m_wireframeType = SurfaceWireframeType3D.Wireframe;
 
@@ -170,8 +170,8 @@ namespace Arction.Wpf.Charting.Series3D
         {
             // FastPalettedZones is both a fast-zone and a paletted type; the contour queries
             // combine in the same way as the wireframe ones.
-            if (m_contourLineType == ContourLineType.FastColorZones ||
-                m_contourLineType == ContourLineType.FastPalettedZones)
+            if (m_contourLineType == ContourLineType3D.FastColorZones ||
+                m_contourLineType == ContourLineType3D.FastPalettedZones)
                 return true;
 
             return false;
@@ -180,8 +180,8 @@ namespace Arction.Wpf.Charting.Series3D
         // Contour: Color lines
         internal override bool MPB()
         {
-            if (m_contourLineType == ContourLineType.ColorLine ||
-                m_contourLineType == ContourLineType.PalettedLine)
+            if (m_contourLineType == ContourLineType3D.ColorLineByY ||
+                m_contourLineType == ContourLineType3D.PalettedLineByY)
                 return true;
 
             return false;
@@ -190,8 +190,8 @@ namespace Arction.Wpf.Charting.Series3D
         // Contour: paletted
         internal override bool NPB()
         {
-            if (m_contourLineType == ContourLineType.FastPalettedZones ||
-                m_contourLineType == ContourLineType.PalettedLine)
+            if (m_contourLineType == ContourLineType3D.FastPalettedZones ||
+                m_contourLineType == ContourLineType3D.PalettedLineByY)
                 return true;
 
             return false;
@@ -345,9 +345,9 @@ namespace Arction.Wpf.Charting.Series3D
         {
             var g = (SurfaceMeshSeries3D)d;
             var newValue = (ContourLineType)e.NewValue;
-            if (g.m_contourLineType == newValue)
+            if (g.m_contourLineType == (ContourLineType3D)newValue)
                 return;
-            g.m_contourLineType = newValue;
+            g.m_contourLineType = (ContourLineType3D)newValue;
             // Changing the contour or wireframe type rebuilds the renderer, because it changes
             // which drawing modes the query methods report.
             g.ResetRendering((RenderRebuildingModeFlags)(

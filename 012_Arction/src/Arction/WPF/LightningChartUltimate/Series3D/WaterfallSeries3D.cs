@@ -22,7 +22,7 @@ namespace Arction.Wpf.Charting.Series3D
 	public partial class WaterfallSeries3D : SurfaceSeries3DBase
 	{
 		internal double m_dBaseLevel;
-		internal WaterfallContourLineType m_contourLineStyle = WaterfallContourLineType.FastColorZones;
+		internal ContourLineType3D m_contourLineStyle = ContourLineType3D.FastColorZones;
 		internal WaterfallWireframeType m_wireframeStyle = WaterfallWireframeType.WireframePalettedByY;
 		public WaterfallSeries3D() : base(null, Axis3DBinding.Primary, Axis3DBinding.Primary, Axis3DBinding.Primary)
 		{
@@ -119,14 +119,14 @@ namespace Arction.Wpf.Charting.Series3D
 		internal override bool LPB()
 		{
 			return (
-				m_contourLineStyle == WaterfallContourLineType.FastColorZones || 
-				m_contourLineStyle == WaterfallContourLineType.FastPalettedZones );
+				m_contourLineStyle == ContourLineType3D.FastColorZones || 
+				m_contourLineStyle == ContourLineType3D.FastPalettedZones );
 		}
 		/// <summary>This function returns true if this surface has paletted contour lines (i.e. termed as "zone draw type")</summary>
 		/// <returns></returns>
 		internal override bool NPB()
 		{
-			return (m_contourLineStyle == WaterfallContourLineType.FastPalettedZones);
+			return (m_contourLineStyle == ContourLineType3D.FastPalettedZones);
 		}
 
 		internal override void EPB()
@@ -522,11 +522,13 @@ namespace Arction.Wpf.Charting.Series3D
 			WaterfallSeries3D series = (WaterfallSeries3D)d;
 			
 			WaterfallContourLineType dValue = (WaterfallContourLineType)e.NewValue;
+			// The contour field is the main control's ContourLineType3D; the two waterfall types map by name.
+			ContourLineType3D contourType = dValue == WaterfallContourLineType.FastPalettedZones ? ContourLineType3D.FastPalettedZones : ContourLineType3D.FastColorZones;
 
-			if(series.m_contourLineStyle == dValue)
+			if(series.m_contourLineStyle == contourType)
 				return;
 
-			series.m_contourLineStyle = dValue;
+			series.m_contourLineStyle = contourType;
 			series.FQB(64);
 		}
 		internal static void WireframeTypeChanged(DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)

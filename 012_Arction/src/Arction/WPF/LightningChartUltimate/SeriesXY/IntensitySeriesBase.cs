@@ -35,7 +35,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal int m_iSizeY;
         internal bool m_bShowNodes;
 
-        internal ContourLineType m_contourLineType;
+        internal ContourLineTypeXY m_contourLineType;
         internal LineStyle m_contourLineStyle;
 
 
@@ -1638,9 +1638,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 
             ContourLineType value = (ContourLineType)e.NewValue;
 
-            if (series.m_contourLineType == value) return;
+            if (series.m_contourLineType == (ContourLineTypeXY)value) return;
 
-            series.m_contourLineType = value;
+            series.m_contourLineType = (ContourLineTypeXY)value;
             series.InvalidateData();
             series.FQB(64u);
         }
@@ -1926,7 +1926,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             #region Generate point colors from source points.
 
             int[] barsSourcePointColors = null;
-            bool nodeColoringNeeded = (m_contourLineType == ContourLineType.FastColorZones || m_contourLineType == ContourLineType.FastPalettedZones);
+            bool nodeColoringNeeded = (m_contourLineType == ContourLineTypeXY.FastColorZones || m_contourLineType == ContourLineTypeXY.FastPalettedZones);
             if ((m_fillStyle == IntensityFillStyle.FromSurfacePoints) || (m_wireframeType == SurfaceWireframeType.WireframeSourcePointColored || m_wireframeType == SurfaceWireframeType.DotsSourcePointColored))
             {
                 barsSourcePointColors = new int[pointCount];
@@ -2454,7 +2454,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                 return null;
 
 
-            if (m_contourLineType == ContourLineType.PalettedLine || m_contourLineType == ContourLineType.ColorLine)
+            if (m_contourLineType == ContourLineTypeXY.PalettedLine || m_contourLineType == ContourLineTypeXY.ColorLine)
             {
                 // Contour levels are cached in DH until data or values are invalidated.
                 if (DH == null) DH = CalculateContourLevels();
@@ -2517,7 +2517,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                 level.C = paletteStep.m_color;
 
                 //Alternative color.
-                if (m_contourLineType == ContourLineType.ColorLine)
+                if (m_contourLineType == ContourLineTypeXY.ColorLine)
                     level.C = m_contourLineStyle.m_color;
 
                 double paletteStepValue = paletteStep.m_dMaxValue;
