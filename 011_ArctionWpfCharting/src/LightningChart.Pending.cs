@@ -636,7 +636,7 @@ namespace Arction.Wpf.Charting
         internal void VCD()
         {
         }
-        internal Arction.RenderingEngine.DrawData VDD(BarSeries p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData VDD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
             return null;
         }

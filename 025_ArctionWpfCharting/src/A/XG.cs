@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace A
 {
-    internal class XG
+    internal partial class XG
     {
         /// <summary>Outline points.</summary>
         internal List<System.Drawing.PointF> A = new List<System.Drawing.PointF>();

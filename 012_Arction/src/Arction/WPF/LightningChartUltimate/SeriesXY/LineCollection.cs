@@ -441,7 +441,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         points,
         fTop, fHeight,
         fBeginPos, fEndPos,
-        m_axisX, m_axisYbottom);
+        m_axisX, m_axisYbottom).ToChartPoints();
 
       //modify for mouse over highlight effect
       if (this.m_mouseHighlight != MouseOverHighlight.None || SE)
@@ -451,7 +451,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         if (this.m_mouseHighlight == MouseOverHighlight.Blink)
         {
-          col_highlight = this.B.BZ;
+          col_highlight = this.B.m_blinkColor;
           width_mod = 2;
         }
         else if (this.m_mouseHighlight == MouseOverHighlight.Simple)
@@ -567,7 +567,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         points,
         fTop, fHeight,
         fBeginPos, fEndPos,
-        this.m_axisX, this.m_axisYbottom);
+        this.m_axisX, this.m_axisYbottom).ToChartPoints();
 
       //modify for mouse over highlight effect
       if (this.m_mouseHighlight != MouseOverHighlight.None || SE)
@@ -577,7 +577,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         if (this.m_mouseHighlight == MouseOverHighlight.Blink)
         {
-          col_highlight = this.B.BZ;
+          col_highlight = this.B.m_blinkColor;
           width_mod = 2;
         }
         else if (this.m_mouseHighlight == MouseOverHighlight.Simple)
@@ -600,22 +600,22 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         if (iIndex == 0)
         {
-          this.PHB = this.B.HY.IB(points_screen, true, line_mod, true);
+          this.PHB = this.B.QAB.IB(points_screen, true, line_mod, true);
         }
         else
         {
-          this.QHB = this.B.HY.IB(points_screen, true, line_mod, true);
+          this.QHB = this.B.QAB.IB(points_screen, true, line_mod, true);
         }
       }
       else
       {
         if (iIndex == 0)
         {
-          this.PHB = this.B.HY.IB(points_screen, true, m_lineStyle, true);
+          this.PHB = this.B.QAB.IB(points_screen, true, m_lineStyle, true);
         }
         else
         {
-          this.QHB = this.B.HY.IB(points_screen, true, m_lineStyle, true);
+          this.QHB = this.B.QAB.IB(points_screen, true, m_lineStyle, true);
         }
       }
     }

@@ -1,0 +1,84 @@
+// Written from its callers (the line collection drawing of 011's LightningChart_WpfControl_.cs/LightningChart.46.cs
+// and 025's LightningChartUltimate.27/.52.cs): the steps and draw data that drawing asks of the collection. The
+// geometry is the collection's own (EPB, for the visible X range of a pass); blinking builds it again with the
+// chart's blink colour.
+using System.Collections.Generic;
+using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Views.ViewXY;
+
+namespace Arction.Wpf.Charting.SeriesXY
+{
+    public partial class LineCollection
+    {
+        internal List<DrawDataSetD> m_drawDataMain;
+        internal List<global::A.XH> QQB;
+        internal DrawData m_drawDataSingleLineFilling;
+        internal DrawData m_drawDataStencilMask;
+
+        /// <summary>The owner view.</summary>
+        internal ViewXY A
+        {
+            get { return OwnerView; }
+        }
+
+        /// <summary>The axes are taken from the view by the collection's axis indexes.</summary>
+        internal void AttachAssignedItems(ViewXY view)
+        {
+            if (view == null)
+            {
+                return;
+            }
+            if (view.m_listXAxes != null && 0 <= m_iAssignXAxisIndex && m_iAssignXAxisIndex < view.m_listXAxes.Count)
+            {
+                m_assignedXAxis = view.m_listXAxes[m_iAssignXAxisIndex];
+            }
+            if (view.m_listYAxes != null && 0 <= m_iAssignYAxisIndex && m_iAssignYAxisIndex < view.m_listYAxes.Count)
+            {
+                m_assignedYAxis = view.m_listYAxes[m_iAssignYAxisIndex];
+            }
+        }
+
+        /// <summary>The collection is not stacked: no vertical offsets to compute; they count as computed.</summary>
+        internal void GetY0NBoundariesNGraphArea(ref bool offsetsCalculated)
+        {
+            offsetsCalculated = true;
+        }
+
+        /// <summary>The geometry of the pass (0 normal, 1 the second sweep page) for the X range.</summary>
+        internal void DGC(double minX, double maxX, int pass)
+        {
+            EPB(minX, maxX, pass);
+        }
+
+        internal void VJC(double minX, double maxX, int pass)
+        {
+            EPB(minX, maxX, pass);
+        }
+
+        internal void iyang(double minX, double maxX, int pass)
+        {
+            EPB(minX, maxX, pass);
+        }
+
+        /// <summary>Blinking: the pass's geometry is dropped, so it is built again with the blink colour.</summary>
+        internal void GEC(int pass)
+        {
+            XOB(pass);
+        }
+
+        internal void MakeBlinkingPassThru(int pass, bool disposeResources)
+        {
+            GEC(pass);
+        }
+
+        internal void iyanh(int pass, bool disposeResources)
+        {
+            GEC(pass);
+        }
+
+        /// <summary>Lines have no area: the collection keeps no fill to draw.</summary>
+        internal void DrawBackFill(double minX, double maxX, int pass)
+        {
+        }
+    }
+}
