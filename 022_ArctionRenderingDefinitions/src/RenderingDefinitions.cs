@@ -1628,7 +1628,27 @@ namespace Arction.RenderingDefinitions
 		FadeOldPoints = PersistentIntensityEffect,
 		EncodeIntensityAndGrayScale = PersistentIntensityEffect,
 		FXAA = BlurEffect,
-		AntiAliasingWithTextureSizeWithoutOriginalAlphaEffect = BlurEffect
+		AntiAliasingWithTextureSizeWithoutOriginalAlphaEffect = BlurEffect,
+		// Effect names of the WPF chart's main control (011, 025), read as the effect of the same purpose.
+		DisplayMapTile = Texture,
+		PS_Identity = Texture,
+		GpuProgram_Copy_RT_onto_RT = Texture,
+		ApplyPerspective = Simple_3D,
+		LoadFromFile = Simple_3D,
+		PaletteLine = MultiColorLineEffect,
+		IntensityScale = IntensityEffect2D,
+		PaletteStepsCount = IntensityEffect2D,
+		FxPalettePainted = IntensityEffect2D,
+		PaletteCorrect = IntensityEffect2D,
+		GpuProgram_Palette = IntensityEffect2D,
+		EffectFlagVariableLgthFls = IntensityEffect2D,
+		UseDecodingShader = PersistentIntensityEffect,
+		PS_DecodeEffect = PersistentIntensityEffect,
+		AlphaMultiply = Alpha,
+		AlphaFactor = Alpha,
+		UseFXAA = BlurEffect,
+		Surface3D = Surface,
+		ColorAndHatchPalettedByY3D = Surface
 	}
 
 	/// <summary>
