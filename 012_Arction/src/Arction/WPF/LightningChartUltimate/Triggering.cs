@@ -7,6 +7,7 @@ using Arction.Wpf.Charting.TypeConverters;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.SeriesXY;
+using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
@@ -16,7 +17,7 @@ namespace Arction.Wpf.Charting
 	[Description("Triggered oscilloscope view options.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
     [Serializable()]
-    public class Triggering : ChartNode
+    public partial class Triggering : ChartNode
 	{
 		#region Public delegates
 
