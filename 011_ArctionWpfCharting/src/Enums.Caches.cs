@@ -1,4 +1,8 @@
-// Written from its callers (012's line collection passes these to its change notice FQB, which takes uint flags).
+// Written from their callers (012's line collection passes SeriesInvalidateFlags to its change notice FQB, which
+// takes uint flags; 012's and 025's fills name GradientFill and BitmapSmoothing in the chart's namespace, with the
+// values the engine's GradientFill has and the two smoothing values the callers use. The main control hands a fill's
+// smoothing to the engine as its TextureFilter: the fill keeps it so (Fill.2.cs), the values match, and 025's
+// annotation drawing spells TextureFilter.None as BitmapSmoothingFilter.NoFiltering).
 namespace Arction.Wpf.Charting
 {
     internal static class SeriesInvalidateFlags
@@ -8,5 +12,26 @@ namespace Arction.Wpf.Charting
 
         /// <summary>A change of the data: the series' draw data is built again.</summary>
         internal const uint Data = (uint)InvalidateFlags.UpdateData;
+    }
+
+    public enum GradientFill
+    {
+        Solid = 0,
+        Linear = 1,
+        Cylindrical = 2,
+        Radial = 3,
+        RadialStretched = 4
+    }
+
+    public enum BitmapSmoothing
+    {
+        None = 0,
+        Linear = 2
+    }
+
+    internal static class BitmapSmoothingFilter
+    {
+        internal const Arction.RenderingDefinitions.TextureFilter NoFiltering = Arction.RenderingDefinitions.TextureFilter.None;
+        internal const Arction.RenderingDefinitions.TextureFilter None = Arction.RenderingDefinitions.TextureFilter.None;
     }
 }

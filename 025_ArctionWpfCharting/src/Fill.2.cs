@@ -48,7 +48,7 @@ namespace Arction.Wpf.Charting
         /// <summary>
         /// Bitmap smoothing filter.
         /// </summary>
-        internal BitmapSmoothing      m_bitmapSmoothingFilter = Wpf.Charting.BitmapSmoothing.Linear;
+        internal TextureFilter        m_bitmapSmoothingFilter = (TextureFilter)Wpf.Charting.BitmapSmoothing.Linear;
 
         /// <summary>
         /// Render caches are rebuilt after deserialization, so they are never serialized.
@@ -343,11 +343,11 @@ namespace Arction.Wpf.Charting
             {
             get
                 {
-                return m_bitmapSmoothingFilter;
+                return (BitmapSmoothing)m_bitmapSmoothingFilter;
                 }
             set
                 {
-                m_bitmapSmoothingFilter     = value;                
+                m_bitmapSmoothingFilter     = (TextureFilter)value;                
                 SDC(this, this, 0u, "");
                 }
             }
