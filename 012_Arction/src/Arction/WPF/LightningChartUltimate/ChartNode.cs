@@ -10,7 +10,7 @@ namespace Arction.Wpf.Charting {
 	///</summary>
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[System.ComponentModel.Description("Chart base node")]
-	public class ChartNode : Freezable, IChartNode, global::A.A, IDisposable
+	public partial class ChartNode : Freezable, IChartNode, global::A.A, IDisposable, IParentNode
 	{
 		[NonSerialized]
 		internal IChartNode owner;
