@@ -16,7 +16,7 @@ using RDPointFloat = Arction.RenderingDefinitions.PointFloat;
 
 namespace Arction.Wpf.Charting
 {
-    internal static class ChartTools
+    internal static partial class ChartTools
     {
         #region Colours
 
