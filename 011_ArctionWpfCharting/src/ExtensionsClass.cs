@@ -498,7 +498,7 @@ namespace Arction.Wpf.Charting
             texture = -1;
         }
 
-        internal static void CC(LightningChart chart, ref int texture)
+        internal static void CC(this LightningChart chart, ref int texture)
         {
             DisposeTexture(chart, ref texture);
         }

@@ -1974,7 +1974,9 @@ namespace Arction.RenderingDefinitions
 		[Description("Only the values change, the geometry stays.")]
 		DynamicValuesData = 1,
 		OptimizeSpeed = 2,
-		OptimizeSpeedAndMemory = 3
+		OptimizeSpeedAndMemory = 3,
+		[Description("Geometry and values stay (the name of 012's intensity series).")]
+		StaticData = 4
 	}
 
 	/// <summary>

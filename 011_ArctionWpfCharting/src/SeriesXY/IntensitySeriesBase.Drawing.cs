@@ -34,7 +34,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal object m_indexDataView1;
         internal DrawData m_surfaceDrawDataCrossView1;
 
-        internal AxisX m_axisXReference { get { return m_axisX; } }
+        internal AxisX m_axisXReference { get { return m_axisX; } set { m_axisX = value; } }
 
         // Draw data lists the drawing keeps per segment or page.
         internal List<DrawDataGroup> m_trianglePathsFill = new List<DrawDataGroup>();

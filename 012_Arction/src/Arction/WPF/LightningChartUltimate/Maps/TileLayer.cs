@@ -80,7 +80,12 @@ namespace Arction.Wpf.Charting.Maps
 			/// <summary>
 			/// FenteTo rain radar.
 			/// </summary>
-			Radar
+			Radar,
+
+			// The main control's names (011, 025) of the street map.
+			Road = Street,
+			Map = Street,
+			Terrain = Street
 		}
 	
 		/// <summary>
