@@ -1,4 +1,5 @@
-// Written from its caller (025's map legend, FenteToLegendBox, when it is dragged).
+// Written from its callers (025's map legend, FenteToLegendBox, when it is dragged; the view's custom layers when it
+// is disposed).
 namespace Arction.Wpf.Charting
 {
     internal static partial class ExtensionsClass
@@ -10,6 +11,12 @@ namespace Arction.Wpf.Charting
         internal static bool IsActualDragMovementMode(LightningChart chart, bool option)
         {
             return chart != null;
+        }
+
+        /// <summary>The items are disposed and the list emptied.</summary>
+        internal static void DisposeEach<T>(this System.Collections.Generic.List<T> list)
+        {
+            ClearAndDispose(list);
         }
     }
 }

@@ -317,7 +317,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal float m_fDevisorXSum;
 
         /// <summary>The map layers' regions (BDC) and lines (CDC), by layer, as the mouse hit test walks them.</summary>
-        internal object[][] BDC;
+        internal Arction.Wpf.Charting.Maps.MapItem[][] BDC;
         internal Arction.Wpf.Charting.Maps.Line[][] CDC;
 
         /// <summary>The series a legend box shows (all the view's series for its index).</summary>
