@@ -1,4 +1,5 @@
-// Written from its callers (IntensitySeriesStencil overrides this and calls the base).
+// Written from its callers (IntensitySeriesStencil overrides SetBackReferencesAfterDeserialization and calls the
+// base; 012's shadow takes its owner chart with _GetOwner).
 namespace Arction.Wpf.Charting
 {
     public partial class ChartNode
@@ -8,6 +9,12 @@ namespace Arction.Wpf.Charting
         internal virtual bool SetBackReferencesAfterDeserialization(IParentNode parent)
         {
             return false;
+        }
+
+        /// <summary>The chart that owns the node (GetOwnerChart).</summary>
+        internal static LightningChart _GetOwner(object node)
+        {
+            return GetOwnerChart(node);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Written from its callers (the round legend boxes', polar series', map layers' colour properties and the map
+// Written from its callers (the round legend boxes', polar series', map layers' and shadow's colour properties and the map
 // background's image): colour and image conversions under those callers' names.
 namespace Arction.Wpf.Charting
 {
@@ -15,6 +15,11 @@ namespace Arction.Wpf.Charting
         }
 
         internal static System.Drawing.Color ConvColorTypeToSysDrawColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        internal static System.Drawing.Color ColorFromWPFMediaColor(System.Windows.Media.Color color)
         {
             return ToWinFormsColor(color);
         }

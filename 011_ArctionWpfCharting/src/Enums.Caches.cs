@@ -1,4 +1,4 @@
-// Written from their callers (012's line collection passes SeriesInvalidateFlags to its change notice FQB, which
+// Written from their callers (011's graph border sets a line style's LinePatternType; 012's line collection passes SeriesInvalidateFlags to its change notice FQB, which
 // takes uint flags; 012's and 025's fills name GradientFill and BitmapSmoothing in the chart's namespace, with the
 // values the engine's GradientFill has and the two smoothing values the callers use. The main control hands a fill's
 // smoothing to the engine as its TextureFilter: the fill keeps it so (Fill.2.cs), the values match, and 025's
@@ -33,5 +33,11 @@ namespace Arction.Wpf.Charting
     {
         internal const Arction.RenderingDefinitions.TextureFilter NoFiltering = Arction.RenderingDefinitions.TextureFilter.None;
         internal const Arction.RenderingDefinitions.TextureFilter None = Arction.RenderingDefinitions.TextureFilter.None;
+    }
+
+    /// <summary>How a line pattern is made: by the Direct3D engine.</summary>
+    internal enum LinePatternType
+    {
+        Directx = 0
     }
 }

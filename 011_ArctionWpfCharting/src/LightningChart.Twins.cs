@@ -480,7 +480,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of CheckLineDrawOptions.</summary>
-        internal static void LED(global::Arction.Wpf.Charting.Maps.Map owner, global::Arction.Wpf.Charting.Maps.Region polygonStyle, global::Arction.Wpf.Charting.Maps.MapLayer dataLayer, ref bool showLine, ref global::Arction.Wpf.Charting.LineStyle line)
+        internal void LED(global::Arction.Wpf.Charting.Maps.Map owner, global::Arction.Wpf.Charting.Maps.Region polygonStyle, global::Arction.Wpf.Charting.Maps.MapLayer dataLayer, ref bool showLine, ref global::Arction.Wpf.Charting.LineStyle line)
         {
             CheckLineDrawOptions(owner, polygonStyle, dataLayer, ref showLine, ref line);
         }

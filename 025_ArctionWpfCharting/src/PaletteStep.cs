@@ -105,7 +105,7 @@ namespace Arction.Wpf.Charting
 		[Description("Step color.")]
 		public System.Windows.Media.Color Color
 		{
-			get { return m_color.A(); }
+			get { return m_color.ToWpfColor(); }
 			set
 			{
 				m_color = value.C();
