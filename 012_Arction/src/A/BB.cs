@@ -3,7 +3,7 @@ using System;
 
 namespace A
 {
-    internal class BB : IDisposable
+    internal partial class BB : IDisposable
     {
         /// <summary>Set once the texture is disposed.</summary>
         internal bool I;

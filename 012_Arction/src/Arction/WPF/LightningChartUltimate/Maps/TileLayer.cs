@@ -1792,9 +1792,9 @@ namespace Arction.Wpf.Charting.Maps
 				}
 
 				if (bDirect3D) {
-					m_modelView.m_rd.TD.SetSamplerState(0, SamplerState.MinFilter, m_textureFilter);
-					m_modelView.m_rd.TD.SetSamplerState(0, SamplerState.MagFilter, m_textureFilter);
-					m_modelView.m_rd.TD.SetSamplerState(0, SamplerState.MipFilter, TextureFilter.None);
+					m_modelView.m_rd.SetSamplerState(0, SamplerState.MinFilter, m_textureFilter);
+					m_modelView.m_rd.SetSamplerState(0, SamplerState.MagFilter, m_textureFilter);
+					m_modelView.m_rd.SetSamplerState(0, SamplerState.MipFilter, TextureFilter.None);
 				}
 
 				// Check cache should be OK by previous foreach so we can skip checks.
@@ -2047,11 +2047,11 @@ namespace Arction.Wpf.Charting.Maps
 			}
 
 			// DO NOTE: Need non-cached method when printing instance.
-			if (chart.GY.A == CG.H) {
+			if (chart.YAB) {
 				// Design mode.
 				if (chart.YAB) {
 					if (chart.QAB.C != null) {	// Safety check.
-						chart.QAB.C.AC(image, rectangle);
+						chart.QAB.C.DrawImage(image, rectangle);
 					}
 				}
 			} else {
