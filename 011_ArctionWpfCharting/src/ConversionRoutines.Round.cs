@@ -1,5 +1,5 @@
-// Written from its callers (the round legend boxes', polar series', map layers' and shadow's colour properties and the map
-// background's image): colour and image conversions under those callers' names.
+// Written from its callers (the round legend boxes', polar series', map layers' and shadow's colour properties, the map
+// background's image and the GDI painter's bitmap fills): colour and image conversions under those callers' names.
 namespace Arction.Wpf.Charting
 {
     public static partial class ConversionRoutines
@@ -17,6 +17,12 @@ namespace Arction.Wpf.Charting
         internal static System.Drawing.Color ConvColorTypeToSysDrawColor(System.Windows.Media.Color color)
         {
             return ToWinFormsColor(color);
+        }
+
+        /// <summary>A bitmap fill's image as the GDI image the chart's GDI painter draws: it is one.</summary>
+        internal static System.Drawing.Image tmatd(System.Drawing.Image image)
+        {
+            return image;
         }
 
         internal static System.Drawing.Color ColorFromWPFMediaColor(System.Windows.Media.Color color)

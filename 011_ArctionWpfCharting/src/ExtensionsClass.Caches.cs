@@ -1,5 +1,6 @@
 // Written from its callers (025's palette step keeps its colour as a GDI+ colour and takes the WPF colour of its
-// constructors and property with C()).
+// constructors and property with C(); the Smith grid's spokes (A.GL, A.EL) index their two sides (A.CL) with WB/VB,
+// and take the other side with XB).
 namespace Arction.Wpf.Charting
 {
     internal static partial class ExtensionsClass
@@ -7,6 +8,24 @@ namespace Arction.Wpf.Charting
         internal static System.Drawing.Color C(this System.Windows.Media.Color color)
         {
             return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
+        }
+
+        /// <summary>The side's index (F 0, A 1).</summary>
+        internal static int WB(this global::A.CL side)
+        {
+            return side == global::A.CL.F ? 0 : 1;
+        }
+
+        /// <summary>The other side's index.</summary>
+        internal static int VB(this global::A.CL side)
+        {
+            return side == global::A.CL.F ? 1 : 0;
+        }
+
+        /// <summary>The other side.</summary>
+        internal static global::A.CL XB(this global::A.CL side)
+        {
+            return side == global::A.CL.F ? global::A.CL.A : global::A.CL.F;
         }
     }
 }

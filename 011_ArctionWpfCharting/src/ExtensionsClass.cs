@@ -590,7 +590,7 @@ namespace Arction.Wpf.Charting
             return new RDPointFloat(point.X, point.Y);
         }
 
-        internal static RDPointFloat FB(PointFloat point)
+        internal static RDPointFloat FB(this PointFloat point)
         {
             return new RDPointFloat(point.X, point.Y);
         }

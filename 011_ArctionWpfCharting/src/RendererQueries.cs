@@ -9,7 +9,7 @@ using SharpDX;
 
 namespace Arction.Wpf.Charting
 {
-    internal static class RendererQueries
+    internal static partial class RendererQueries
     {
         /// <summary>Whether 32-bit triangle indices are supported (the engine takes them).</summary>
         internal static bool CC(this IRenderingEngine engine)

@@ -3511,8 +3511,8 @@ namespace Arction.Wpf.Charting
 
             var renderW = size.Width;
             var renderH = size.Height;
-            float imageWidth = fill.m_image.PixelWidth;
-            float imageHeight = fill.m_image.PixelHeight;
+            float imageWidth = fill.m_image.Width;
+            float imageHeight = fill.m_image.Height;
 
             var bmpEdgeOffset = edgeOffset;
             // A negative edge offset is treated as 0.

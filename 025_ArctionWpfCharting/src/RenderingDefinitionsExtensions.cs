@@ -4,7 +4,7 @@ using System.Windows.Media;
 
 namespace Arction.Wpf.Charting
 {
-	internal static class RenderingDefinitionsExtensions
+	internal static partial class RenderingDefinitionsExtensions
 	{
 		internal static PointFloat ToChartPoint(this Arction.RenderingDefinitions.PointFloat point)
 		{

@@ -24,6 +24,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 		/// <summary>The X axis the layer belongs to.</summary>
 		internal AxisX m_axisX => MB;
 
+		/// <summary>The chart's rendering engine.</summary>
+		internal Arction.RenderingEngine.IRenderingEngine HIC()
+		{
+			return H != null ? H.m_rd : null;
+		}
+
 		/// <summary>A lost texture is created again (OKE).</summary>
 		internal void dlunh()
 		{
