@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 	/// </summary>
 	[Serializable]
 	[Description("Intensity mesh series.")]
-	public class IntensityMeshSeries : IntensitySeriesBase
+	public partial class IntensityMeshSeries : IntensitySeriesBase
 	{
 		#region Constructors (2) 
 

@@ -7,7 +7,6 @@ using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Axes;
 using System.Threading;
-using Arction.Wpf.Charting.Fills;
 using Arction.Wpf.Charting.TypeConverters;
 using Arction.RenderingDefinitions;
 
