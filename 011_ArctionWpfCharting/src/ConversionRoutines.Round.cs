@@ -1,4 +1,4 @@
-// Written from its callers (the round legend boxes', polar series', map layers' and shadow's colour properties, the map
+// Written from its callers (the round legend boxes', polar series', map layers', shadow's and triggering grids' colour properties, the map
 // background's image and the GDI painter's bitmap fills): colour and image conversions under those callers' names.
 namespace Arction.Wpf.Charting
 {
@@ -23,6 +23,12 @@ namespace Arction.Wpf.Charting
         internal static System.Drawing.Image tmatd(System.Drawing.Image image)
         {
             return image;
+        }
+
+        /// <summary>A GDI+ colour as the WPF colour (012's triggering sets its grids' colour properties so).</summary>
+        internal static System.Windows.Media.Color ConvertMediaColor(System.Drawing.Color color)
+        {
+            return ToWPFColor(color);
         }
 
         internal static System.Drawing.Color ColorFromWPFMediaColor(System.Windows.Media.Color color)

@@ -395,7 +395,7 @@ namespace Arction.Wpf.Charting.Maps
         }
 
         /// <summary>Draw data the chart keeps for the map between frames.</summary>
-        internal object m_drawCurves;
+        internal MapLayer m_drawCurves;
         internal object m_heatBackup;
         internal object m_heatData;
         internal object m_heatTexture;

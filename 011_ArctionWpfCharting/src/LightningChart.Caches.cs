@@ -1,0 +1,12 @@
+// Written from its callers (025's frame drawing draws the intensity series of an X axis with the axis alone).
+namespace Arction.Wpf.Charting
+{
+    public partial class LightningChart
+    {
+        /// <summary>The intensity series of the axis over its whole range, in the normal view, without a forced rebuild.</summary>
+        private void RenderIntensitySeries(Axes.AxisX axisX)
+        {
+            RenderIntensitySeries(axisX, axisX.m_dMinimum, axisX.m_dMaximum, 0, 0, 0, false);
+        }
+    }
+}
