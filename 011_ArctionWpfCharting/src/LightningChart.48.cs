@@ -638,7 +638,7 @@ namespace Arction.Wpf.Charting
 					fBorderOffset = borderWidth;
 				}
 
-				if (fill.m_bitmapFill.m_enumLayout == FillLayout.Independent)
+				if (fill.m_bitmapFill.m_enumLayout == BitmapFillLayout.PositionSize)
 				{
 					// Place the bitmap so that the rotation happens around the given center point ratio.
 					PointFloatRD centerPoint = new PointFloatRD(rect.X + (rect.Width / 2), rect.Y + (rect.Height / 2));

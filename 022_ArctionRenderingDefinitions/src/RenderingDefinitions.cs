@@ -1065,7 +1065,9 @@ namespace Arction.RenderingDefinitions
 		[Description("Fit image to fill area and keep original image aspect ratio.")]
 		Fit = 0x03,
 		tiled = Tile,
-		None = 0x04
+		None = 0x04,
+		// Placed by its own position and size (the WPF chart's rotated bitmap fill; 012 names it so).
+		PositionSize = 0x05
 	}
 
 	public enum BitmapSaveFormat
