@@ -1,4 +1,6 @@
-// Written from its callers (025's persistent series layer keeps a bitmap copy of its texture for a device reset).
+// Written from its callers (025's persistent series layer keeps a bitmap copy of its texture for a device reset; 011's
+// block series drawing draws the engine's multi-series draw data one series at a time, or all with index -1).
+using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
 namespace Arction.Wpf.Charting
@@ -9,6 +11,35 @@ namespace Arction.Wpf.Charting
         internal static System.Drawing.Bitmap CreateBitmapFromTexture(this IRenderingEngine engine, int texture)
         {
             return null;
+        }
+
+        /// <summary>
+        /// The multi-series draw data of one series (all with a negative index): the engine draws the series whose render
+        /// count is two or more, so the others' counts are set aside while it draws.
+        /// </summary>
+        internal static void RenderMultiSeriesDrawData(this IRenderingEngine engine, DrawData drawData, MultiSeriesCommonProperties properties, int seriesIndex)
+        {
+            if (seriesIndex < 0 || properties == null || properties.RenderCount == null)
+            {
+                engine.RenderMultiSeriesDrawData(drawData, properties);
+                return;
+            }
+            int[] counts = (int[])properties.RenderCount.Clone();
+            for (int i = 0; i < counts.Length; i++)
+            {
+                if (i != seriesIndex)
+                {
+                    properties.RenderCount[i] = 0;
+                }
+            }
+            try
+            {
+                engine.RenderMultiSeriesDrawData(drawData, properties);
+            }
+            finally
+            {
+                System.Array.Copy(counts, properties.RenderCount, counts.Length);
+            }
         }
     }
 }
