@@ -101,7 +101,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         [NonSerialized] internal bool[] LG = new bool[2];   //New data was given, true.
 
-        internal DI m_staticSurfaceDrawDataType = DI.H;
+        internal int m_staticSurfaceDrawDataType = (int)DI.H;
         protected object m_lockData = new object();
         [NonSerialized] internal int EH = -1;   //MouseOver column index.
         [NonSerialized] internal int FH = -1;   //MouseOver row index.
@@ -2134,7 +2134,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                             BH = B.m_rd.RK(BH, illuminationGraphic, false);
                     }
 
-                    m_staticSurfaceDrawDataType = DI.H;
+                    m_staticSurfaceDrawDataType = (int)DI.H;
                     // On the GPU path the CPU graphic is discarded, so MG or NG stays null for
                     // this page.
                     graphic = null;
