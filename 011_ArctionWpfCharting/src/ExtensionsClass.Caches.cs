@@ -1,6 +1,8 @@
 // Written from its callers (025's palette step keeps its colour as a GDI+ colour and takes the WPF colour of its
-// constructors and property with C(); the Smith grid's spokes (A.GL, A.EL) index their two sides (A.CL) with WB/VB,
-// and take the other side with XB).
+// constructors and property with C(); the paletted line effect takes a palette step colour with RawColor(); the Smith
+// grid's spokes (A.GL, A.EL) index their two sides (A.CL) with WB/VB and take the other side with XB).
+using Arction.RenderingDefinitions;
+
 namespace Arction.Wpf.Charting
 {
     internal static partial class ExtensionsClass
@@ -26,6 +28,11 @@ namespace Arction.Wpf.Charting
         internal static global::A.CL XB(this global::A.CL side)
         {
             return side == global::A.CL.F ? global::A.CL.A : global::A.CL.F;
+        }
+
+        internal static SharpDX.Mathematics.Interop.RawColor4 RawColor(this ColorRD color)
+        {
+            return ToRawColor4(color);
         }
     }
 }
