@@ -320,7 +320,7 @@ namespace Arction.Wpf.Charting
                 region.MapRegionLatestRectanglesWithArea == null;
 
 
-            if (layer != null && layer.m_drawStyleRegion != RegionLayer.RegionDrawStyle.None &&
+            if (layer != null && layer.m_drawStyleRegion != Map.DrawStyle.Off &&
                     bRecalculateGfx)
             {
 

@@ -813,7 +813,7 @@ namespace Arction.Wpf.Charting
                     // from the center, rotated by the angle and truncated to whole pixels. Example
                     // at angle 0: a rect at 0,0 of size 100 by 50 with origin 0,1 gives offset
                     // 50,25 and pivot 100,0.
-                    if (fill.m_bitmapFill.m_enumLayout == BitmapLayout.Center)
+                    if (fill.m_bitmapFill.m_enumLayout == BitmapFillLayout.Center)
                     {
 
                         PointFloat axisRotationCenter = new PointFloat((rect.X + rect.Width / 2),

@@ -1,5 +1,6 @@
 // Written from its callers (025's persistent series layer keeps a bitmap copy of its texture for a device reset; 011's
-// block series drawing draws the engine's multi-series draw data one series at a time, or all with index -1).
+// block series drawing draws the engine's multi-series draw data one series at a time, or all with index -1; the
+// main control makes textures of GDI+ images: map backgrounds and bitmap fills).
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
@@ -40,6 +41,16 @@ namespace Arction.Wpf.Charting
             {
                 System.Array.Copy(counts, properties.RenderCount, counts.Length);
             }
+        }
+
+        /// <summary>A texture of a GDI+ image (its pixels as the engine's bitmap data); -1 without an image.</summary>
+        internal static int CreateTexture(this IRenderingEngine engine, System.Drawing.Image image, int alphaLevel)
+        {
+            if (image == null)
+            {
+                return -1;
+            }
+            return engine.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
         }
     }
 }

@@ -2060,7 +2060,8 @@ namespace Arction.RenderingDefinitions
 		MITER = Miter,
 		Radial = Round,
 		Automatic = AutoMiter,
-		Regular = Miter
+		Regular = Miter,
+		Normal = Miter
 	}
 
 	/// <summary>

@@ -317,8 +317,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal float m_fDevisorXSum;
 
         /// <summary>The map layers' regions (BDC) and lines (CDC), by layer, as the mouse hit test walks them.</summary>
-        internal Arction.Wpf.Charting.Maps.MapItem[][] BDC;
-        internal Arction.Wpf.Charting.Maps.Line[][] CDC;
+        internal Arction.Wpf.Charting.Maps.MapItem[][] BDC { get { return m_mapItems; } set { m_mapItems = value; } }
+        internal Arction.Wpf.Charting.Maps.Line[][] CDC { get { return m_mapLines; } set { m_mapLines = value; } }
 
         /// <summary>The series a legend box shows (all the view's series for its index).</summary>
         internal List<SeriesBaseXY> GetSeriesInLegendBox(int legendBoxIndex)

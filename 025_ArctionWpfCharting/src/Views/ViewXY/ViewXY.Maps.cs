@@ -22,6 +22,13 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             set { BDC = value; }
         }
 
+        /// <summary>The map items of each map layer under 011's map drawing name (BDC).</summary>
+        internal MapItem[][] m_mapRegions
+        {
+            get { return BDC; }
+            set { BDC = value; }
+        }
+
         /// <summary>The map lines of each map layer under 011's drawing name (CDC).</summary>
         internal Line[][] m_drawStyledLines
         {
