@@ -2061,7 +2061,8 @@ namespace Arction.RenderingDefinitions
 		Radial = Round,
 		Automatic = AutoMiter,
 		Regular = Miter,
-		Normal = Miter
+		Normal = Miter,
+		Rectangular = Miter
 	}
 
 	/// <summary>
