@@ -1,4 +1,5 @@
-// Written from its callers (025's frame drawing draws the intensity series of an X axis with the axis alone).
+// Written from its callers (025's frame drawing draws the intensity series of an X axis with the axis alone, and moves
+// a map line's cached draw data with the map's offset).
 namespace Arction.Wpf.Charting
 {
     public partial class LightningChart
@@ -7,6 +8,15 @@ namespace Arction.Wpf.Charting
         private void RenderIntensitySeries(Axes.AxisX axisX)
         {
             RenderIntensitySeries(axisX, axisX.m_dMinimum, axisX.m_dMaximum, 0, 0, 0, false);
+        }
+
+        /// <summary>Each draw data of a map line moved by the offset (KED one by one).</summary>
+        internal void KED(Arction.RenderingEngine.DrawData[] drawDatas, float xOffset, float yOffset)
+        {
+            foreach (Arction.RenderingEngine.DrawData drawData in drawDatas)
+            {
+                KED(drawData, xOffset, yOffset);
+            }
         }
     }
 }

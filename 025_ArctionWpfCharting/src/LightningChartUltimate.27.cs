@@ -674,7 +674,7 @@ namespace Arction.Wpf.Charting
 				// A rebuilt line with nothing visible keeps YBB null.
 				if(bChartOpenGLFix && 0 < visibleSubLines.Count)
 				{
-					line.YBB = new object[visibleSubLines.Count];
+					line.YBB = new DrawData[visibleSubLines.Count];
 					LineStyle lineStyle = null;
 					switch(lineLayer.m_layerType)
 					{

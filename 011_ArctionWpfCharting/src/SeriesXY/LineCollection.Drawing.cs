@@ -16,7 +16,11 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal fxpqn cjlgu;
         internal bool m_bMouseHighlight;
         internal DrawData m_drawDataOverlap;
-        internal object RQB;
+        internal DrawData RQB
+        {
+            get { return m_drawDataOverlap; }
+            set { m_drawDataOverlap = value; }
+        }
         internal global::A.QC SQB;
         internal global::A.QC TQB;
         internal bool m_bFill;
