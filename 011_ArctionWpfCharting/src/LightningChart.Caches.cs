@@ -1,6 +1,6 @@
 // Written from its callers (025's frame drawing draws the intensity series of an X axis with the axis alone, and moves
 // a map line's cached draw data with the map's offset; 011's rectangle drawing draws a fill's colour or gradient
-// turned by an angle).
+// turned by an angle; 012's triggering locks the update counter with m_oUpdateLocker).
 namespace Arction.Wpf.Charting
 {
     public partial class LightningChart
@@ -27,6 +27,12 @@ namespace Arction.Wpf.Charting
         private void DrawRect(Arction.RenderingDefinitions.RectangleRD rect, PointFloat origin, double angle, Fill fill, bool drawStencilMask, bool scalePattern)
         {
             DrawRectColorOrGradient(rect, angle, fill, drawStencilMask, false);
+        }
+
+        /// <summary>The lock of the update counter (m_updateLock), under 012's triggering's name.</summary>
+        internal object m_oUpdateLocker
+        {
+            get { return m_updateLock; }
         }
     }
 }
