@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Arction.RenderingDefinitions;
+using Arction.Wpf.Charting.Titles;
 
 namespace Arction.Wpf.Charting
 {
