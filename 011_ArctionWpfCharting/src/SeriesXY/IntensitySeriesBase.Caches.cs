@@ -17,8 +17,9 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<DrawDataGroup> m_fillPaths;
         internal List<DrawData> m_trianglePathsContourBottom;
         internal List<DrawData> m_listContourDrawDataView1;
-        internal List<DrawDataGroup> m_instanceVerticalPalette = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> m_instanceHorizontalPalette = new List<DrawDataGroup>();
+        // The draw data of the one palette instance (GetPaletteIndex), for the vertical and the rotated drawing.
+        internal List<DrawDataGroup> m_instanceVerticalPalette = new List<DrawDataGroup> { new DrawDataGroup(null) };
+        internal List<DrawDataGroup> m_instanceHorizontalPalette = new List<DrawDataGroup> { new DrawDataGroup(null) };
 
         /// <summary>The palette's step limits, ascending, as the contour drawing uses them.</summary>
         internal List<double> listTransformedContourIntervals;

@@ -43,8 +43,9 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<BatchTextDrawItem> m_contourStringInfoBottom = new List<BatchTextDrawItem>();
         internal List<BatchTextDrawItem> m_listContourLabelsDraw = new List<BatchTextDrawItem>();
         internal List<BatchTextDrawItem> m_listContourLabelsDraw2 = new List<BatchTextDrawItem>();
-        internal List<bool> m_isStencilUpdateNeeded = new List<bool>();
-        internal List<bool> m_bArrayRebuildRenderData = new List<bool>();
+        // One flag per segment / view (0 normal, 1 the second sweep page), set until the data is built.
+        internal List<bool> m_isStencilUpdateNeeded = new List<bool> { true, true };
+        internal List<bool> m_bArrayRebuildRenderData = new List<bool> { true, true };
         internal List<DrawDataGroup> m_listSurfaceDrawDataView0 = new List<DrawDataGroup>();
         internal List<DrawDataGroup> m_trianglePathsContour = new List<DrawDataGroup>();
         internal List<DrawDataGroup> m_trianglePathsFLine = new List<DrawDataGroup>();
