@@ -498,7 +498,7 @@ namespace Arction.Wpf.Charting
             texture = -1;
         }
 
-        internal static void CC(LightningChart chart, ref int texture)
+        internal static void CC(this LightningChart chart, ref int texture)
         {
             DisposeTexture(chart, ref texture);
         }
@@ -590,7 +590,7 @@ namespace Arction.Wpf.Charting
             return new RDPointFloat(point.X, point.Y);
         }
 
-        internal static RDPointFloat FB(PointFloat point)
+        internal static RDPointFloat FB(this PointFloat point)
         {
             return new RDPointFloat(point.X, point.Y);
         }
