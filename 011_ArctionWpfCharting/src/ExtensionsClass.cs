@@ -601,12 +601,12 @@ namespace Arction.Wpf.Charting
             return offset == null ? new RDPointFloat() : new RDPointFloat(offset.m_iX, offset.m_iY);
         }
 
-        internal static RDPointFloat qiqvc(PointIntXY offset)
+        internal static PointFloat qiqvc(PointIntXY offset)
         {
             return YB(offset);
         }
 
-        internal static RDPointFloat ToPointF(PointIntXY offset)
+        internal static PointFloat ToPointF(PointIntXY offset)
         {
             return YB(offset);
         }

@@ -229,7 +229,7 @@ namespace Arction.Wpf.Charting
                                 // conversion always runs here.
                                 if (region.drawdataF1 == null)
                                 {
-                                    coordsCurveInPixels = m_viewXY.PointFromViewXYToClient(coordsCurve, prmfZoomX, prmfZoomY,
+                                    coordsCurveInPixels = m_viewXY.PointFromViewXYToClient(coordsCurve.ToRenderingEng(), prmfZoomX, prmfZoomY,
                                         prmdMinX, prmdMaxX, map.m_axisX, prmAxisY);
 
                                     // Runs after the conversion to pixels, so points that land on
@@ -276,7 +276,7 @@ namespace Arction.Wpf.Charting
                                         listDrawData.Add(m_rd.MakeLineDrawData(coordsCurveInPixels, false,
                                             (float)lineStyleOutLine.m_dWidth, lineStyleOutLine.m_enumPattern, lineStyleOutLine.m_iPatternScale, lineStyleOutLine.m_enumAntiAliasing, lineStyleOutLine.m_color.ToArgb(), lineStyleOutLine.m_enumLineCap, true, false));
 
-                                        region.m_curvecoordsScreen.Add(coordsCurveInPixels);
+                                        region.m_curvecoordsScreen.Add(coordsCurveInPixels.ToWpf());
                                     }
 
                                     bAnyRegionVisible = true;
@@ -376,7 +376,7 @@ namespace Arction.Wpf.Charting
                     fXmax = float.MinValue;
                     fYmax = float.MinValue;
 
-                    Arction.RenderingDefinitions.PointFloat[] coordsInPixels = m_viewXY.PointFromViewXYToClient(pointsPixCoords, prmfZoomX, prmfZoomY,
+                    Arction.RenderingDefinitions.PointFloat[] coordsInPixels = m_viewXY.PointFromViewXYToClient(pointsPixCoords.ToRenderingEng(), prmfZoomX, prmfZoomY,
                         prmdMinX, prmdMaxX, prmAxisX, prmAxisY);
 
 

@@ -749,7 +749,7 @@ namespace Arction.Wpf.Charting
 						PointFloat[] minorTickLinePoints = ClipTickPoints(minorTickPoints, context.PlotLeft, context.PlotRight);
 						if (minorTickDrawDatas[axisOrderIndex] != null)
 							DrawData.Dispose(minorTickDrawDatas[axisOrderIndex]);
-						minorTickDrawDatas[axisOrderIndex] = m_rd.MakeLineDrawData(minorTickLinePoints, true, 1f, ~default(Arction.RenderingDefinitions.LinePattern), 1, default(Arction.RenderingDefinitions.LineAntialias), axis.m_minorTickStyle.m_lineColor.ToArgb(), default(Arction.RenderingDefinitions.LineJointMitering), true, false);
+						minorTickDrawDatas[axisOrderIndex] = m_rd.MakeLineDrawData(minorTickLinePoints.ToRenderingEng(), true, 1f, ~default(Arction.RenderingDefinitions.LinePattern), 1, default(Arction.RenderingDefinitions.LineAntialias), axis.m_minorTickStyle.m_lineColor.ToArgb(), default(Arction.RenderingDefinitions.LineJointMitering), true, false);
 					}
 					m_rd.DrawWithDrawData(minorTickDrawDatas[axisOrderIndex]);
 				}

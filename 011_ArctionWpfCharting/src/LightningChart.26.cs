@@ -89,7 +89,7 @@ namespace Arction.Wpf.Charting
                 // There are two points per line and one line every spacing pixels from y down to
                 // bottom. Example: top 10, gap 20, spacing 5 and bottom 110 give y = -10 and (120
                 // / 5 + 1) * 2 = 50 points, which is 25 lines.
-                Arction.RenderingDefinitions.PointFloat[] points = new PointFloat[(int)((bottom - y) / spacing + 1) * 2];
+                Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[(int)((bottom - y) / spacing + 1) * 2];
                 if (scaleBreak.m_style == AxisRangeGapStyle.DiagonalLineUp)
                 {
                     // Rising lines end gapWidth above their start, so their starting points move

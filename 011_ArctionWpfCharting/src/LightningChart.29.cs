@@ -377,7 +377,7 @@ namespace Arction.Wpf.Charting
                         bool twoPointsAdded = false;
                         for (int i = 0; i < lineDataList.Count; i++)
                         {
-                            Arction.RenderingDefinitions.PointFloat[] pointDatas = lineDataList[i];
+                            Arction.RenderingDefinitions.PointFloat[] pointDatas = lineDataList[i].ToRenderingEng();
                             // Even without new points, a two-point segment is still rebuilt while
                             // the axis is in discontinuous points.
                             if (hasPixelScrollingChanged || (isXAxisInDiscontinousPoints && pointDatas.Length == 2))

@@ -590,7 +590,7 @@ namespace Arction.Wpf.Charting
                         {
                             // Six points per error point, read as three segments: the bar, then a
                             // cap at each end.
-                            Arction.RenderingDefinitions.PointFloat[] lines = new PointFloat[pointCount * 6];
+                            Arction.RenderingDefinitions.PointFloat[] lines = new Arction.RenderingDefinitions.PointFloat[pointCount * 6];
                             // Bar ends are pulled in by half the X thickness. Example: thickness 3
                             // with minus and plus errors of 10 at x = 100 gives a bar from 91.5 to
                             // 108.5, with caps at 90 and 110.
@@ -641,7 +641,7 @@ namespace Arction.Wpf.Charting
 
                         if (errorBar.m_bShowYError && points != null && 0 < pointCount)
                         {
-                            Arction.RenderingDefinitions.PointFloat[] lines = new PointFloat[pointCount * 6];
+                            Arction.RenderingDefinitions.PointFloat[] lines = new Arction.RenderingDefinitions.PointFloat[pointCount * 6];
                             ColorRD color;
                             for (int i = 0; i < pointCount; i++)
                             {

@@ -485,7 +485,7 @@ namespace Arction.Wpf.Charting
                             // This builds the OHLC tick polyline: a left tick low, the stem, then
                             // a right tick near the top. It is made and disposed on each call
                             // rather than cached, and is clipped to the icon.
-                            DrawData tickDrawData = m_rd.MakeLineDrawData(new PointFloat[] {new PointFloat(stickX - 3, itemY + iconHeight - 6), new PointFloat(stickX, itemY + iconHeight - 6), new PointFloat(stickX + 1, itemY + 9), new PointFloat(stickX + 5, itemY + 9)},
+                            DrawData tickDrawData = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(stickX - 3, itemY + iconHeight - 6), new PointFloat(stickX, itemY + iconHeight - 6), new PointFloat(stickX + 1, itemY + 9), new PointFloat(stickX + 5, itemY + 9)},
                                 true, 2, LinePattern.Solid, 1, LineAntialias.None, stockSeries.cjljv.ToArgb(), LineJointMitering.None, false, false);
                             Rectangle oldClipRect = m_rd.GetClipRect();
                             m_rd.SetClipRect(iconRect);
@@ -502,7 +502,7 @@ namespace Arction.Wpf.Charting
 
                             // The second bar mirrors the first, with the left tick near the top
                             // and the right tick low.
-                            tickDrawData = m_rd.MakeLineDrawData(new PointFloat[] {new PointFloat(stickX - 3, itemY + 3), new PointFloat(stickX, itemY + 3), new PointFloat(stickX + 1, itemY + iconHeight - 6), new PointFloat(stickX + 5, itemY + iconHeight - 6)},
+                            tickDrawData = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[] {new PointFloat(stickX - 3, itemY + 3), new PointFloat(stickX, itemY + 3), new PointFloat(stickX + 1, itemY + iconHeight - 6), new PointFloat(stickX + 5, itemY + iconHeight - 6)},
                                 true, 2, LinePattern.Solid, 1, LineAntialias.None, stockSeries.cjljw.ToArgb(), LineJointMitering.None, false, false);
                             oldClipRect = m_rd.GetClipRect();
                             m_rd.SetClipRect(iconRect);
@@ -539,7 +539,7 @@ namespace Arction.Wpf.Charting
                         Rectangle oldClipRect = m_rd.GetClipRect();
                         m_rd.SetClipRect(iconRect);
 
-                        Arction.RenderingDefinitions.PointFloat[] triangles = new PointFloat[0];
+                        Arction.RenderingDefinitions.PointFloat[] triangles = new Arction.RenderingDefinitions.PointFloat[0];
                         if (series is HighLowSeries)
                         {
                             // There are four triangles, three vertices each. They fill the band
@@ -547,7 +547,7 @@ namespace Arction.Wpf.Charting
                             // (right, centerY) and the low polyline (left, bottom) - (middle,
                             // lowerQuarter) - (right, lowerQuarter). These are the same paths the
                             // two lines below draw.
-                            triangles = new PointFloat[]
+                            triangles = new Arction.RenderingDefinitions.PointFloat[]
                                 {
                                     new PointFloat(left, upperQuarter),
                                     new PointFloat(left, bottom),
@@ -567,7 +567,7 @@ namespace Arction.Wpf.Charting
                         {
                             // These four triangles fill from the same high polyline down to the
                             // bottom edge.
-                            triangles = new PointFloat[]
+                            triangles = new Arction.RenderingDefinitions.PointFloat[]
                                 {
                                     new PointFloat(left, upperQuarter),
                                     new PointFloat(left, bottom),

@@ -642,7 +642,7 @@ namespace Arction.Wpf.Charting
 							lineStyle.m_dWidth = ls.m_lineStyle.m_dWidth;
 							lineStyle.m_iPatternScale = ls.m_lineStyle.m_iPatternScale;
 							drawPos = (float)(ls.cjkpv.Left + ls.m_lineStyle.m_dWidth / 2.0);
-							fxpqn lineDrawItem = this.wtenx.qpnhv(new PointFloat[]
+							fxpqn lineDrawItem = this.wtenx.qpnhv(new Arction.RenderingDefinitions.PointFloat[]
 							{
 							new PointFloat(drawPos, ls.cjkpv.Top),
 							new PointFloat(drawPos, ls.cjkpv.Bottom)}, true, lineStyle, false);
@@ -681,7 +681,7 @@ namespace Arction.Wpf.Charting
 						else
 						{
 							drawPos = (float)(ls.cjkpv.Left + ls.m_lineStyle.m_dWidth / 2d);
-							fxpqn lineDrawItem2 = this.wtenx.qpnhv(new PointFloat[]
+							fxpqn lineDrawItem2 = this.wtenx.qpnhv(new Arction.RenderingDefinitions.PointFloat[]
 							{
 							new PointFloat(drawPos, ls.cjkpv.Top),
 							new PointFloat(drawPos, ls.cjkpv.Bottom)}, true, ls.m_lineStyle, false);

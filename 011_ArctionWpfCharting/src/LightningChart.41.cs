@@ -189,7 +189,7 @@ namespace Arction.Wpf.Charting
                         }
                         for (int i = 0; i < list2.Count; i++)
                         {
-                            Arction.RenderingDefinitions.PointFloat[] array = list2[i];
+                            Arction.RenderingDefinitions.PointFloat[] array = list2[i].ToRenderingEng();
                             // An array with fewer than two points cannot form a line segment.
                             if (array == null || array.Length < 2)
                             {
@@ -573,7 +573,7 @@ namespace Arction.Wpf.Charting
                     }
                     if (errorBarSettings.m_bShowXError && 0 < num)
                     {
-                        Arction.RenderingDefinitions.PointFloat[] array2 = new PointFloat[num * 6];
+                        Arction.RenderingDefinitions.PointFloat[] array2 = new Arction.RenderingDefinitions.PointFloat[num * 6];
                         float num2 = errorBarSettings.m_iXThickness / 2f;
                         for (int i = 0; i < num; i++)
                         {
@@ -619,7 +619,7 @@ namespace Arction.Wpf.Charting
                     }
                     if (errorBarSettings.m_bShowYError && array != null && 0 < num)
                     {
-                        Arction.RenderingDefinitions.PointFloat[] array3 = new PointFloat[num * 6];
+                        Arction.RenderingDefinitions.PointFloat[] array3 = new Arction.RenderingDefinitions.PointFloat[num * 6];
                         float num3 = errorBarSettings.m_iYThickness / 2f;
                         // On a reversed Y axis the half-thickness offset is negated, so it is
                         // applied in the opposite pixel direction.

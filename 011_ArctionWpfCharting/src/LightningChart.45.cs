@@ -186,7 +186,7 @@ namespace Arction.Wpf.Charting
                 iCount = dAxisTickValues.Length;
 
             // Init arrays to be batched.
-            Arction.RenderingDefinitions.PointFloat[] tickXLocations = new PointFloat[iCount * 2];
+            Arction.RenderingDefinitions.PointFloat[] tickXLocations = new Arction.RenderingDefinitions.PointFloat[iCount * 2];
             PointFloat lpfTextPos = new PointFloat();
             // Labels use 0.9 of the axis font size, the same scale used to measure the title and
             // units.

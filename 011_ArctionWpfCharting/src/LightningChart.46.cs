@@ -81,7 +81,7 @@ namespace Arction.Wpf.Charting
 
                 // Two points per line, one line per spacing step from y down to bottom. Example:
                 // top 10, gap 20, bottom 110 and spacing 10 give 13 lines and 26 points.
-                Arction.RenderingDefinitions.PointFloat[] arrPoints = new PointFloat[(int)(((bottom - y) / spacing) + 1f) * 2];
+                Arction.RenderingDefinitions.PointFloat[] arrPoints = new Arction.RenderingDefinitions.PointFloat[(int)(((bottom - y) / spacing) + 1f) * 2];
                 if (scaleBreak.m_style == AxisRangeGapStyle.DiagonalLineUp)
                     y = y + width;
 
@@ -919,7 +919,7 @@ namespace Arction.Wpf.Charting
                 return null;
             }
             fxpqn gpath = new fxpqn(fxpqn.pfljl.spctt);
-            Arction.RenderingDefinitions.PointFloat[] validPoints = dmxbv(points);
+            Arction.RenderingDefinitions.PointFloat[] validPoints = dmxbv(points).ToRenderingEng();
             gpath.bloof(validPoints);
             gpath.tjphx = new System.Drawing.SolidBrush(fill.cjkkl.ToWinFormsColor());
             return gpath;

@@ -272,7 +272,7 @@ namespace Arction.Wpf.Charting
                         // Two points per major tick hold the start and end of its tick line at the
                         // same Y. Tick j is at indices 2j and 2j + 1. Example: 5 ticks give 10
                         // points.
-                        Arction.RenderingDefinitions.PointFloat[] DrawPoints = new PointFloat[yMajorCount * 2];
+                        Arction.RenderingDefinitions.PointFloat[] DrawPoints = new Arction.RenderingDefinitions.PointFloat[yMajorCount * 2];
                         int yIndex = 0;
 
                         //Get Y axis Major lines

@@ -199,7 +199,7 @@ namespace Arction.Wpf.Charting
       List<fxpqn> lines = new List<fxpqn>();
       ColorRD colorFrom = ColorRD.Red;
       ColorRD colorTo = ColorRD.Violet;
-      Arction.RenderingDefinitions.PointFloat[] points = new PointFloat[2];
+      Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[2];
       // The whole grid moves up one pixel, because both edges are measured from the decremented
       // bottom.
       --bottom;
@@ -312,7 +312,7 @@ namespace Arction.Wpf.Charting
           startColor = colorRd;
         }
       }
-      Arction.RenderingDefinitions.PointFloat[] points = new PointFloat[2];
+      Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[2];
       // The whole grid moves up one pixel, because both edges are measured from the decremented
       // bottom.
       --bottom;

@@ -292,12 +292,12 @@ namespace Arction.Wpf.Charting
         internal void Get3DLightsRendering(View3D p0)
         {
         }
-        internal PointFloat[] GetAxisYLinePosition(MemberChartEventMarker p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        internal Arction.RenderingDefinitions.PointFloat[] GetAxisYLinePosition(MemberChartEventMarker p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
         {
             p3 = default(float);
             p4 = default(float);
             p5 = default(int[]);
-            return default(PointFloat[]);
+            return default(Arction.RenderingDefinitions.PointFloat[]);
         }
         /// <summary>The text colour of a surface's legend scale when the legend uses the series titles' colours: the
         /// surface's title colour (the given colour for other series).</summary>

@@ -1590,13 +1590,13 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartAxisLinePoints2D.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] DID(double[] fLocations, global::Arction.Wpf.Charting.Axes.AxisXYBase axis, double PlaneZDirection, double PlaneZLocation, double PlaneYDirection, double PlaneYLocation, float fValueXCoord, float fValueYCoord0, float BeginCoord, float EndCoord)
+        internal global::Arction.RenderingDefinitions.PointFloat[] DID(double[] fLocations, global::Arction.Wpf.Charting.Axes.AxisXYBase axis, double PlaneZDirection, double PlaneZLocation, double PlaneYDirection, double PlaneYLocation, float fValueXCoord, float fValueYCoord0, float BeginCoord, float EndCoord)
         {
             return ChartAxisLinePoints2D(fLocations, axis, PlaneZDirection, PlaneZLocation, PlaneYDirection, PlaneYLocation, fValueXCoord, fValueYCoord0, BeginCoord, EndCoord);
         }
 
         /// <summary>The callers' name of ChartAxisLinePoints2D.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] GetLinearMinorValues(double[] fLocations, global::Arction.Wpf.Charting.Axes.AxisXYBase axis, double PlaneZDirection, double PlaneZLocation, double PlaneYDirection, double PlaneYLocation, float fValueXCoord, float fValueYCoord0, float BeginCoord, float EndCoord)
+        internal global::Arction.RenderingDefinitions.PointFloat[] GetLinearMinorValues(double[] fLocations, global::Arction.Wpf.Charting.Axes.AxisXYBase axis, double PlaneZDirection, double PlaneZLocation, double PlaneYDirection, double PlaneYLocation, float fValueXCoord, float fValueYCoord0, float BeginCoord, float EndCoord)
         {
             return ChartAxisLinePoints2D(fLocations, axis, PlaneZDirection, PlaneZLocation, PlaneYDirection, PlaneYLocation, fValueXCoord, fValueYCoord0, BeginCoord, EndCoord);
         }

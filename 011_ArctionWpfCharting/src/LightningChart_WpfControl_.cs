@@ -383,7 +383,7 @@ namespace Arction.Wpf.Charting
 						}
 						// All cities are converted, off-screen ones too; visibility is tested per
 						// city further down.
-						PointFloatRD[] cityScreenPoints = m_viewXY.UserCoordToPixelCoord(cityPoints, fGraphSegTop, fGraphSegHeight, dMinX, dMaxX, axisX, axisY);
+						PointFloatRD[] cityScreenPoints = m_viewXY.UserCoordToPixelCoord(cityPoints.ToRenderingEng(), fGraphSegTop, fGraphSegHeight, dMinX, dMaxX, axisX, axisY);
 						var cityCategorySettings = map.m_cityOptions.m_listPopulationCategories;
 						//store cities for later access
 						map.m_arrayVisibleCities = tempCities.ToArray();
@@ -487,7 +487,7 @@ namespace Arction.Wpf.Charting
 			{
 				// One shape draw data per non-empty category; empty categories add nothing to
 				// wtemj.
-				m_viewXY.m_map.m_cityPoints = cityLayerSegments;
+				m_viewXY.m_map.m_cityPoints = Array.ConvertAll(cityLayerSegments, segment => segment.ConvertAll(point => (PointFloat)point));
 				for (int iSegment = 0; iSegment < iCityLayerSegments; iSegment++)
 				{
 					PointShapeStyle pointStyle = m_viewXY.m_map.m_cityOptions.m_listPopulationCategories[iSegment].m_pointStyle;
@@ -596,7 +596,7 @@ namespace Arction.Wpf.Charting
 								continue;
 							}
 						}
-						PointFloatRD[] vertexDataTransformed = m_viewXY.UserCoordToPixelCoord(line.m_listSegmentVertexesActual[iSegment], fGraphLayerTop, fGraphLayerHeight, dMinX, dMaxX, axisX, axisY);
+						PointFloatRD[] vertexDataTransformed = m_viewXY.UserCoordToPixelCoord(line.m_listSegmentVertexesActual[iSegment].ToRenderingEng(), fGraphLayerTop, fGraphLayerHeight, dMinX, dMaxX, axisX, axisY);
 						visibleVertexPassThrough.Add(vertexDataTransformed);
 					}
 

@@ -64,6 +64,43 @@ namespace Arction.Wpf.Charting
             return list;
         }
 
+        /// <summary>
+        /// Convert PointFloat array to RenderingDefinitions.PointFloat array (null stays null).
+        /// </summary>
+        internal static RenderingDefinitions.PointFloat[] ToRenderingEng(this PointFloat[] pts)
+        {
+            if (pts == null)
+                return null;
+            RenderingDefinitions.PointFloat[] list = new RenderingDefinitions.PointFloat[pts.Length];
+            for (int i = 0; i < pts.Length; i++)
+                list[i] = new RenderingDefinitions.PointFloat(pts[i].X, pts[i].Y);
+            return list;
+        }
+
+
+        /// <summary>
+        /// The point as a chart point (the map callers' name; the point is copied as it is).
+        /// </summary>
+        internal static PointFloat ToPointFloat(this PointFloat pt)
+        {
+            return pt;
+        }
+
+        /// <summary>
+        /// True when both coordinates are within the threshold of zero (pixel alignment loop).
+        /// </summary>
+        internal static bool IsZero(this PointFloat pt, float threshold)
+        {
+            return Math.Abs(pt.X) < threshold && Math.Abs(pt.Y) < threshold;
+        }
+
+        /// <summary>
+        /// Convert a GDI+ rectangle array to the engine's rectangles (null stays null).
+        /// </summary>
+        internal static RectangleRD[] ToRectangleRD(this RectangleF[] rects)
+        {
+            return rects == null ? null : Array.ConvertAll(rects, rect => (RectangleRD)rect);
+        }
 
         /// <summary>
         /// Convert hex color code to Color object.

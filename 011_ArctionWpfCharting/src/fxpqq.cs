@@ -4362,7 +4362,7 @@ namespace Arction.Wpf.Charting
         {
             var segmentStart = segments.fbtio[index];
             var segmentWidth = segments.fbtip[index];
-            PFL[] arrPointFNew = m_chart.m_viewXY.tfadj(points, segmentStart, segmentWidth,
+            PFL[] arrPointFNew = m_chart.m_viewXY.tfadj(points.ToRenderingEng(), segmentStart, segmentWidth,
                 segments.fbtiq[index],
                 segments.fbtir[index],
                 segments.fbtis[index],

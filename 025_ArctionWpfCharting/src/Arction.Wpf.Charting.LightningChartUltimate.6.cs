@@ -400,7 +400,7 @@ namespace Arction.Wpf.Charting
 
                         for (int i2 = 0; i2 < lineSegments.Count; i2++)
                         {
-                            Arction.RenderingDefinitions.PointFloat[] points = lineSegments[i2];
+                            Arction.RenderingDefinitions.PointFloat[] points = lineSegments[i2].ToRenderingEng();
 
                             // Without a recalculation, only two-point segments on a
                             // scrolling-enabled axis are built. Others go to the restore branch.

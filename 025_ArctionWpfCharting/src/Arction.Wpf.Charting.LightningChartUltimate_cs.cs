@@ -480,7 +480,7 @@ namespace Arction.Wpf.Charting
 			float right = centerX + halfWidth;
 			Arction.RenderingDefinitions.PointFloat textAnchor = new Arction.RenderingDefinitions.PointFloat(0.5f, 0.5f);
 			float angleRadians = SharpDX.MathUtil.DegreesToRadians((float)annotation.m_dAngle);
-			System.Drawing.RectangleF rowRect = default(System.Drawing.RectangleF);
+			Arction.RenderingDefinitions.RectangleRD rowRect = default(Arction.RenderingDefinitions.RectangleRD);
 			// rowY starts at the top of the measured text block, and the first row adds half a row
 			// height so that each point is a row center. Example: centerY 100, block height 60,
 			// three rows of 20 give centers 80, 100 and 120.
@@ -527,7 +527,7 @@ namespace Arction.Wpf.Charting
 							if (annotation.m_textStyle.m_shadow.m_style == TextShadowStyle.DropShadow)
 							{
 								Arction.RenderingDefinitions.PointFloat shadowPoint = new Arction.RenderingDefinitions.PointFloat(point.X + shadow.m_offset.m_iX, point.Y + shadow.m_offset.m_iY);
-								System.Drawing.RectangleF shadowRect = new System.Drawing.RectangleF(rowRect.Location, rowRect.Size);
+								Arction.RenderingDefinitions.RectangleRD shadowRect = new Arction.RenderingDefinitions.RectangleRD(rowRect.Location, rowRect.Size);
 								if (annotation.m_bLayerGrouping)
 								{
 									item = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, (object)null, rowText, shadowPoint, font, annotation.m_textStyle.m_color, Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far, annotation.m_dAngle, ref shadowRect);
@@ -548,7 +548,7 @@ namespace Arction.Wpf.Charting
 								int[] offsetsY = new int[] { -1, 0, 1, 1, 1, 0, -1, -1 };
 								for (int k = 0; k < 8; k++)
 								{
-									System.Drawing.RectangleF contrastRect = new System.Drawing.RectangleF(rowRect.Location, rowRect.Size);
+									Arction.RenderingDefinitions.RectangleRD contrastRect = new Arction.RenderingDefinitions.RectangleRD(rowRect.Location, rowRect.Size);
 									Arction.RenderingDefinitions.PointFloat contrastPoint = new Arction.RenderingDefinitions.PointFloat(point.X + offsetsX[k], point.Y + offsetsY[k]);
 									if (annotation.m_bLayerGrouping)
 									{

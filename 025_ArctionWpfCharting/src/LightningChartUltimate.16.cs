@@ -827,7 +827,7 @@ namespace Arction.Wpf.Charting
 							PointFloat[] linePoints = new PointFloat[2];
 							linePoints[0] = new PointFloat(iIconLeft, iIconTop);
 							linePoints[1] = new PointFloat(iIconLeft + iIconWidth, iIconTop);
-							pointLineSeries.UIB = m_rd.MakeLegendIconLineDrawData(iIconWidth, linePoints, false,
+							pointLineSeries.UIB = m_rd.MakeLegendIconLineDrawData(iIconWidth, linePoints.ToRenderingEng(), false,
 								pointLineSeries.m_lineStyle.m_fWidth, pointLineSeries.m_lineStyle.m_enumPattern,
 								pointLineSeries.m_lineStyle.m_enumAntiAliasing, pointLineSeries.m_lineStyle.JBB,
 								LineJointMitering.Regular, true, false);

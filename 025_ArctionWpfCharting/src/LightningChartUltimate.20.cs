@@ -309,7 +309,7 @@ namespace Arction.Wpf.Charting
 				}
 
 				Arction.RenderingDefinitions.PointFloat[] sectorPoints = null;
-				System.Drawing.RectangleF sectorBounds = new System.Drawing.RectangleF();
+				Arction.RenderingDefinitions.RectangleRD sectorBounds = new Arction.RenderingDefinitions.RectangleRD();
 				m_rd.MakeCircleSectorDrawData(center, startAngle, sweepAngle, 0, 0, radius, System.Drawing.Color.White, System.Drawing.Color.White, radius, ref sectorPoints, ref sectorBounds, ref OY);
 				PY = center;
 				QY = radius;

@@ -298,7 +298,7 @@ namespace Arction.Wpf.Charting
             List<PointFloat>[] categoryPoints = new List<PointFloat>[iPopulationCategoryCount];
             for (int categoryIndex = 0; categoryIndex < iPopulationCategoryCount; categoryIndex++)
             {
-                categoryPoints[categoryIndex] = new List<XLine>(200);
+                categoryPoints[categoryIndex] = new List<PointFloat>(200);
             }
 
 			for(int i = 0; i < iCountCategories; i++)
@@ -346,7 +346,7 @@ namespace Arction.Wpf.Charting
 						{
 							d2Coords[j] = cities[j].Location;
 						}
-						XLine[] points = m_viewXY.LPC(d2Coords, fYGraphSegmentTop, fYGraphSegmentHeight, dVisibleMinX, dVisibleMaxX, axisX, axisY);
+						XLine[] points = m_viewXY.LPC(d2Coords.ToRenderingEng(), fYGraphSegmentTop, fYGraphSegmentHeight, dVisibleMinX, dVisibleMaxX, axisX, axisY);
 						IList<PopulationCategory> listPopulationCategories = map.m_cityOptions.m_listPopulationCategories;
 
 						// Holds every sorted city, including those skipped below.
@@ -462,7 +462,7 @@ namespace Arction.Wpf.Charting
                     {
                         DrawData cache = null;
                         // Point shapes take part in mouse interaction only when the map allows it.
-                        m_rd.MakeShapeListDrawData(ref cache, categoryPoints[categoryIndex].ToArray(), Charting.ExtensionsClass.YC(pointStyle), !m_viewXY.m_map.m_bMouseInteraction, false, null, 0);
+                        m_rd.MakeShapeListDrawData(ref cache, categoryPoints[categoryIndex].ToArray().ToRenderingEng(), Charting.ExtensionsClass.YC(pointStyle), !m_viewXY.m_map.m_bMouseInteraction, false, null, 0);
                         CZ.Add(cache);
                     }
                 }
@@ -541,7 +541,7 @@ namespace Arction.Wpf.Charting
 				}
 
 				int iSubLines = line.VBB.Length;
-				List<PointFloat[]> visibleSubLines = new List<PointFloat[]>(iSubLines);
+				List<XLine[]> visibleSubLines = new List<XLine[]>(iSubLines);
 				bool bSubLinesOutsideVisibleAxisRange = false;
 				for(int subLineIndex = 0; subLineIndex < iSubLines; subLineIndex++)
 				{
@@ -568,7 +568,7 @@ namespace Arction.Wpf.Charting
 							}
 						}
 
-						XLine[] points = m_viewXY.LPC(line.VBB[subLineIndex], fYGraphSegmentTop,
+						XLine[] points = m_viewXY.LPC(line.VBB[subLineIndex].ToRenderingEng(), fYGraphSegmentTop,
 							fYGraphSegmentHeight, dVisibleMinX, dVisibleMaxX, axisX, axisY);
 
 						visibleSubLines.Add(points);
@@ -611,7 +611,7 @@ namespace Arction.Wpf.Charting
 
 					if(bTextVisible && line.Name != null && 0 < line.Name.Length)
 					{
-						XLine[] points = m_viewXY.LPC(new PointFloat[] { line.WBB[subLineIndex] }, fYGraphSegmentTop,
+						XLine[] points = m_viewXY.LPC(new XLine[] { line.WBB[subLineIndex] }, fYGraphSegmentTop,
 							fYGraphSegmentHeight, dVisibleMinX, dVisibleMaxX, axisX, axisY);
 						XLine textPosition = points[0];
 

@@ -166,7 +166,7 @@ namespace Arction.Wpf.Charting
 					// Go through each line
 					for (int i = 0; i < neededLinesCount; i++)
 					{
-						singleLine = mr.AEB[i];
+						singleLine = mr.AEB[i].ToRenderingEng();
 						// If line is valid
 						if ((singleLine != null) && (singleLine.Length >= 2))
 						{
@@ -220,7 +220,7 @@ namespace Arction.Wpf.Charting
 										// Make draw data
 										listDrawing.Add(m_rd.MakeLineDrawData(LineToRender, false, line.m_fWidth, line.m_enumPattern, line.m_iPatternScale,
 												line.m_enumAntiAliasing, line.m_color.ToArgb(), line.KBB, true, false));
-										mr.FEB.Add(LineToRender);
+										mr.FEB.Add(LineToRender.ToWpf());
 									}
 									b_lineItemRendered = true;
 								}
@@ -271,7 +271,7 @@ namespace Arction.Wpf.Charting
 				// Go through each polygon coordinate
 				for (int i = 0; i < counterPolygonCoordinates; i++)
 				{
-					Arction.RenderingDefinitions.PointFloat[] singleShape = polygonCoordinates[i];
+					Arction.RenderingDefinitions.PointFloat[] singleShape = polygonCoordinates[i].ToRenderingEng();
 					if (singleShape.Length >= 3)
 					{
 						// Check the area where the item is
@@ -294,7 +294,7 @@ namespace Arction.Wpf.Charting
 						maxMapPartY = float.MinValue;
 
 						// Make lines of all points
-						PointFloat[] lineToRender = m_viewXY.LPC(singleShape, offsetX, offsetY, minX, maxX, axisX, axisY);
+						PointFloat[] lineToRender = m_viewXY.LPC(singleShape, offsetX, offsetY, minX, maxX, axisX, axisY).ToWpf();
 						int numberOfVertices = lineToRender.Length;
 						// Go through each line point
 						for (int j = 0; j < numberOfVertices; j++)

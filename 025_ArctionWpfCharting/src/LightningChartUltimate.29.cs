@@ -4,6 +4,7 @@ namespace Arction.Wpf.Charting {
     using System.Drawing;
     using Arction.RenderingDefinitions;
     using SharpDX;
+    using RectangleF = System.Drawing.RectangleF;
 
     public sealed partial class LightningChart {
 

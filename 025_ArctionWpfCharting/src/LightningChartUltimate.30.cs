@@ -179,7 +179,7 @@ namespace Arction.Wpf.Charting
             // line segments.
             int pointCount = divisionCount * 2;
 
-            Arction.RenderingDefinitions.PointFloat[] majorPoints = new PointFloat[pointCount];
+            Arction.RenderingDefinitions.PointFloat[] majorPoints = new Arction.RenderingDefinitions.PointFloat[pointCount];
             PointFloat labelPosition = new PointFloat();
 
             // The WinForms font is created on demand before label measuring uses it.
@@ -568,9 +568,9 @@ namespace Arction.Wpf.Charting
                         {
                             int[] gridColors = null;
                             if (global::A.VH.O(segment, null))
-                                gridColors = axis.WPC(majorGridPoints, customColors, majorFlags, m_viewXY, JS, (int)segment.J.Width, axis.m_majorGrid);
+                                gridColors = axis.WPC(majorGridPoints.ToWpf(), customColors, majorFlags, m_viewXY, JS, (int)segment.J.Width, axis.m_majorGrid);
                             else
-                                gridColors = axis.WPC(majorGridPoints, customColors, majorFlags, m_viewXY, JS, KS, axis.m_majorGrid);
+                                gridColors = axis.WPC(majorGridPoints.ToWpf(), customColors, majorFlags, m_viewXY, JS, KS, axis.m_majorGrid);
 
                             m_rd.MakeLineDrawData(FID(majorGridPoints, true, axis.m_majorGrid), true, 1, (LinePattern)(-1), 1, LineAntialias.None, 0, LineJointMitering.None, true, false, gridColors, ref axis.LK);
                         }

@@ -104,7 +104,7 @@ namespace Arction.Wpf.Charting
 
 
 				Arction.RenderingDefinitions.PointFloat[] points =
-					new PointFloat[(int)((bottom - xStart) / sbDLSpacing + 1) * 2];
+					new Arction.RenderingDefinitions.PointFloat[(int)((bottom - xStart) / sbDLSpacing + 1) * 2];
 				if (scaleBreak.m_style == AxisRangeGapStyle.DiagonalLineUp)
 				{
 					// Up-lines start one gap length lower and rise by sbGap towards gapEnd.

@@ -382,7 +382,7 @@ namespace Arction.Wpf.Charting
 							
 							// Six vertices per point, in pairs: the bar, the left cap, then the
 							// right cap.
-							Arction.RenderingDefinitions.PointFloat[] m_points_ = new PointFloat[m_iPointsToShow_ * 6];
+							Arction.RenderingDefinitions.PointFloat[] m_points_ = new Arction.RenderingDefinitions.PointFloat[m_iPointsToShow_ * 6];
 							Single m_fXThickness_Half_ = m_settings_.m_iXThickness / 2f;
 							for(int m_index_ = 0; m_index_ < m_iPointsToShow_; m_index_++)
 							{
@@ -443,7 +443,7 @@ namespace Arction.Wpf.Charting
 						//Y
 						if(m_settings_.m_bShowYError && m_result_ != null && 0 < m_iPointsToShow_)
 						{
-							Arction.RenderingDefinitions.PointFloat[] m_points_ = new PointFloat[m_iPointsToShow_ * 6];
+							Arction.RenderingDefinitions.PointFloat[] m_points_ = new Arction.RenderingDefinitions.PointFloat[m_iPointsToShow_ * 6];
 							Single m_fYThickness_Half_ = m_settings_.m_iYThickness / 2f;
 							if(series.NB.m_bReversed)
 								m_fYThickness_Half_ = -m_fYThickness_Half_;

@@ -486,7 +486,7 @@ namespace Arction.Wpf.Charting
                                 m_rd.ClearStencil(SU, 0);
 
                                 var stencilDrawData = m_rd.MakeRectListDrawData(
-                                          rects.ToArray(),
+                                          rects.ToArray().ToRectangleRD(),
                                           System.Drawing.Color.White, System.Drawing.Color.White,
                                           Arction.RenderingDefinitions.Direction.TopToBottomGradient, 0.0f, System.Drawing.Color.White);
 
@@ -611,7 +611,7 @@ namespace Arction.Wpf.Charting
                                 m_rd.ClearStencil(SU, 0);
 
                                 var stencilDrawData = m_rd.MakeRectListDrawData(
-                                          rects.ToArray(),
+                                          rects.ToArray().ToRectangleRD(),
                                           System.Drawing.Color.White, System.Drawing.Color.White,
                                           Arction.RenderingDefinitions.Direction.TopToBottomGradient, 0.0f, System.Drawing.Color.White);
 

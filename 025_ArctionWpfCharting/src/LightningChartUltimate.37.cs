@@ -209,7 +209,7 @@ namespace Arction.Wpf.Charting
 							// The previous shadow data is released before it is replaced, so each
 							// series holds at most one.
 							DrawData.Dispose(barChart.HOB);
-							barChart.HOB = m_rd.MakeRectListDrawData(shadowRects,
+							barChart.HOB = m_rd.MakeRectListDrawData(shadowRects.ToRectangleRD(),
 								barChart.m_shadow.m_color, barChart.m_shadow.m_color, Arction.RenderingDefinitions.Direction.Down, 0, barChart.m_shadow.m_color);
 
 
@@ -226,7 +226,7 @@ namespace Arction.Wpf.Charting
 
 								if (needUseBarStencil)
 								{
-									var unionDomainStencil = m_rd.MakeRectListDrawData(new[] { barChartRefreshRect }, Color.White, Color.White, Arction.RenderingDefinitions.Direction.Down, 0, Color.White);
+									var unionDomainStencil = m_rd.MakeRectListDrawData(new[] { barChartRefreshRect }.ToRectangleRD(), Color.White, Color.White, Arction.RenderingDefinitions.Direction.Down, 0, Color.White);
 									m_rd.DrawDataAsStencil(unionDomainStencil);
 									// The clip area is written into the stencil, then
 									// stencilShapeData is removed from it. The stencil stays
@@ -241,7 +241,7 @@ namespace Arction.Wpf.Charting
 								m_rd.SetClipRect((RectangleF)refreshRect);
 								if (needUseBarStencil)
 								{
-									var drData = m_rd.MakeRectListDrawData(new[] { (RectangleF)refreshRect },
+									var drData = m_rd.MakeRectListDrawData(new[] { (RectangleF)refreshRect }.ToRectangleRD(),
 										Color.White, Color.White, Arction.RenderingDefinitions.Direction.Down, 0, Color.White);
 									m_rd.DrawDataAsStencil(drData);
 									m_rd.ClearDataFromStencil(stencilShapeData);
@@ -423,7 +423,7 @@ namespace Arction.Wpf.Charting
 								if (needUseBarStencil)
 								{
 									m_rd.ClearStencil(SU, 0);
-									var batchFillDrData = m_rd.MakeRectListDrawData(barChart.IOB.C.ToArray(), Color.White, Color.White, Arction.RenderingDefinitions.Direction.Down,
+									var batchFillDrData = m_rd.MakeRectListDrawData(barChart.IOB.C.ToArray().ToRectangleRD(), Color.White, Color.White, Arction.RenderingDefinitions.Direction.Down,
 										barChart.m_fBorderWidth, Color.White);
 									m_rd.DrawDataAsStencil(batchFillDrData);
 									m_rd.ClearDataFromStencil(stencilShapeData);
@@ -436,7 +436,7 @@ namespace Arction.Wpf.Charting
 								if (needUseBarStencil)
 								{
 									m_rd.ClearStencil(SU, 0);
-									var batchFillDrData = m_rd.MakeRectListDrawData(barChart.IOB.C.ToArray(), Color.White, Color.White, Arction.RenderingDefinitions.Direction.Down,
+									var batchFillDrData = m_rd.MakeRectListDrawData(barChart.IOB.C.ToArray().ToRectangleRD(), Color.White, Color.White, Arction.RenderingDefinitions.Direction.Down,
 										barChart.m_fBorderWidth, Color.White);
 									m_rd.DrawDataAsStencil(batchFillDrData);
 									m_rd.ClearDataFromStencil(stencilShapeData);

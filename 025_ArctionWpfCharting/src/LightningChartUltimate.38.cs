@@ -186,7 +186,7 @@ namespace Arction.Wpf.Charting
                             // The previous shadow draw data is disposed before it is replaced,
                             // once per frame.
                             DrawData.Dispose(barSeries.HOB);
-                            barSeries.HOB = this.m_rd.MakeRectListDrawData(arrayRect, barSeries.m_shadow.m_color, barSeries.m_shadow.m_color, Direction.Left, 0.0f, barSeries.m_shadow.m_color);
+                            barSeries.HOB = this.m_rd.MakeRectListDrawData(arrayRect.ToRectangleRD(), barSeries.m_shadow.m_color, barSeries.m_shadow.m_color, Direction.Left, 0.0f, barSeries.m_shadow.m_color);
 
                             if (barSeries.m_bLimitYToStackSegment)
                             {
@@ -205,7 +205,7 @@ namespace Arction.Wpf.Charting
                                         // the clip rectangle, and then VDD's draw data is cleared
                                         // from it. Swapping the two calls would overwrite the
                                         // cleared area.
-                                        DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { rect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
+                                        DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { rect }.ToRectangleRD(), Color.White, Color.White, Direction.Left, 0.0f, Color.White);
                                         this.m_rd.DrawDataAsStencil(stencilDrawData);
                                         this.m_rd.ClearDataFromStencil(drawData);
                                         DrawData.Dispose(stencilDrawData);
@@ -216,7 +216,7 @@ namespace Arction.Wpf.Charting
                                     this.m_rd.SetClipRect(graphRect);
                                     if (hasBarClipping)
                                     {
-                                        DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { graphRect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
+                                        DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { graphRect }.ToRectangleRD(), Color.White, Color.White, Direction.Left, 0.0f, Color.White);
                                         this.m_rd.DrawDataAsStencil(stencilDrawData);
                                         this.m_rd.ClearDataFromStencil(drawData);
                                         DrawData.Dispose(stencilDrawData);
@@ -228,7 +228,7 @@ namespace Arction.Wpf.Charting
                                 this.m_rd.SetClipRect(graphRect);
                                 if (hasBarClipping)
                                 {
-                                    DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { graphRect }, Color.White, Color.White, Direction.Left, 0.0f, Color.White);
+                                    DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(new RectangleF[1] { graphRect }.ToRectangleRD(), Color.White, Color.White, Direction.Left, 0.0f, Color.White);
                                     this.m_rd.DrawDataAsStencil(stencilDrawData);
                                     this.m_rd.ClearDataFromStencil(drawData);
                                     DrawData.Dispose(stencilDrawData);
@@ -355,7 +355,7 @@ namespace Arction.Wpf.Charting
                                             // fill pass it is built from the bar rectangles plus
                                             // border width, not from the clip rectangle.
                                             this.m_rd.ClearStencil(this.SU, 0);
-                                            DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
+                                            DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray().ToRectangleRD(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
                                             this.m_rd.DrawDataAsStencil(stencilDrawData);
                                             this.m_rd.ClearDataFromStencil(drawData);
                                             DrawData.Dispose(stencilDrawData);
@@ -367,7 +367,7 @@ namespace Arction.Wpf.Charting
                                         if (hasBarClipping)
                                         {
                                             this.m_rd.ClearStencil(this.SU, 0);
-                                            DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
+                                            DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray().ToRectangleRD(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
                                             this.m_rd.DrawDataAsStencil(stencilDrawData);
                                             this.m_rd.ClearDataFromStencil(drawData);
                                             DrawData.Dispose(stencilDrawData);
@@ -380,7 +380,7 @@ namespace Arction.Wpf.Charting
                                     if (hasBarClipping)
                                     {
                                         this.m_rd.ClearStencil(this.SU, 0);
-                                        DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
+                                        DrawData stencilDrawData = this.m_rd.MakeRectListDrawData(barSeries.IOB.C.ToArray().ToRectangleRD(), Color.White, Color.White, Direction.Left, barSeries.m_fBorderWidth, Color.White);
                                         this.m_rd.DrawDataAsStencil(stencilDrawData);
                                         this.m_rd.ClearDataFromStencil(drawData);
                                         DrawData.Dispose(stencilDrawData);

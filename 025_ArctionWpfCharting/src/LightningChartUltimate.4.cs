@@ -97,7 +97,7 @@ namespace Arction.Wpf.Charting
                     else
                     {
                         Arction.RenderingDefinitions.PointFloat[] pDataCircle = null;
-                        RectangleF dummyRect = new RectangleF();
+                        RectangleRD dummyRect = new RectangleRD();
 
                         m_rd.MakeCircleSectorDrawData(
                             realCenterCoords,
@@ -261,7 +261,7 @@ namespace Arction.Wpf.Charting
                         else
                         {
                             Arction.RenderingDefinitions.PointFloat[] pDataCircle = null;
-                            RectangleF dummyRect = new RectangleF();
+                            RectangleRD dummyRect = new RectangleRD();
 
                             // The radius is half the diameter and the following argument adds one
                             // pixel, e.g. 251 and 252 for a 502 diameter.
@@ -371,7 +371,7 @@ namespace Arction.Wpf.Charting
                     else
                     {
                         Arction.RenderingDefinitions.PointFloat[] pDataCircle = null;
-                        RectangleF dummyRect = new RectangleF();
+                        RectangleRD dummyRect = new RectangleRD();
 
                         m_rd.MakeCircleSectorDrawData(
                             realCenterCoords,
@@ -506,7 +506,7 @@ namespace Arction.Wpf.Charting
                         else
                         {
                             Arction.RenderingDefinitions.PointFloat[] pDataCircle = null;
-                            RectangleF dummyRect = new RectangleF();
+                            RectangleRD dummyRect = new RectangleRD();
 
                             m_rd.MakeCircleSectorDrawData(
                                 originalCenterCoords,

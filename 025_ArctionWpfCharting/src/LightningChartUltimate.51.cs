@@ -507,10 +507,10 @@ namespace Arction.Wpf.Charting {
                   // Custom ticks get per-tick grid colors from WPC; automatic ticks use the single
                   // major grid color.
                   if(axis.m_bCustomTicksEnabled) {
-                     int[] gridColors = axis.WPC(tickPoints, tickColors, tickFlags, m_viewXY, JS, KS, axis.m_majorGrid);
-                     majorGridData = QAB.TB(QKD(majorGridPoints, true), true, majorLineStyle, false, gridColors);
+                     int[] gridColors = axis.WPC(tickPoints.ToWpf(), tickColors, tickFlags, m_viewXY, JS, KS, axis.m_majorGrid);
+                     majorGridData = QAB.TB(QKD(majorGridPoints.ToWpf(), true), true, majorLineStyle, false, gridColors);
                   } else {
-                     majorGridData = QAB.SB(QKD(majorGridPoints, true), true, majorLineStyle, false);
+                     majorGridData = QAB.SB(QKD(majorGridPoints.ToWpf(), true), true, majorLineStyle, false);
                   }
                   if(VH.O(segment, null)) {
                      A.QC clipData = QAB.VB(segment.J, 0, Color.White, Color.White, 0);

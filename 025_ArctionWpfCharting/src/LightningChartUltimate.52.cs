@@ -270,7 +270,7 @@ namespace Arction.Wpf.Charting
 									if (series.m_bBorderVisible)
 									{
 										//Draw border line
-										GLFigure linepolyline = QAB.DrawLines(series.NRB, false, series.m_lineStyle, true);
+										GLFigure linepolyline = QAB.DrawLines(series.NRB.ToWpf(), false, series.m_lineStyle, true);
 										QAB.DrawPath(linepolyline, true);
 										linepolyline.Dispose();
 									}

@@ -68,7 +68,6 @@ namespace Arction.Wpf.Charting.Titles
 
         /// <summary>The title's rectangle as last drawn (011's name).</summary>
         internal RectangleRD cjkzq;
-    }
 
         /// <summary>The same colour as the Smith data cursor's results table reads it.</summary>
         internal ColorRD ACol

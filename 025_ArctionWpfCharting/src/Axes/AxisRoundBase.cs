@@ -268,7 +268,17 @@ namespace Arction.Wpf.Charting.Axes
             RMC(pivot, ref point, dAngle);
         }
 
+        internal static void deshw(PointFloat pivot, ref PointFloat point, double dAngle)
+        {
+            RMC(pivot, ref point, dAngle);
+        }
+
         internal static void RotatePointAround(PointFloatRD pivot, ref PointFloatRD point, double dAngle)
+        {
+            RMC(pivot, ref point, dAngle);
+        }
+
+        internal static void RotatePointAround(PointFloat pivot, ref PointFloat point, double dAngle)
         {
             RMC(pivot, ref point, dAngle);
         }

@@ -441,7 +441,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         points,
         fTop, fHeight,
         fBeginPos, fEndPos,
-        m_axisX, m_axisYbottom);
+        m_axisX, m_axisYbottom).ToWpf();
 
       //modify for mouse over highlight effect
       if (this.m_mouseHighlight != MouseOverHighlight.None || SE)
@@ -567,7 +567,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         points,
         fTop, fHeight,
         fBeginPos, fEndPos,
-        this.m_axisX, this.m_axisYbottom);
+        this.m_axisX, this.m_axisYbottom).ToWpf();
 
       //modify for mouse over highlight effect
       if (this.m_mouseHighlight != MouseOverHighlight.None || SE)
