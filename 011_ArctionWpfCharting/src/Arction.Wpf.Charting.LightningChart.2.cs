@@ -80,7 +80,7 @@ namespace Arction.Wpf.Charting
 					{
 						surfaceSeries.cjkks = true;
 						this.wtefo++;
-						highlightColor = LightningChart.wteew;
+						highlightColor = this.wteew;
 					}
 					else
 					{

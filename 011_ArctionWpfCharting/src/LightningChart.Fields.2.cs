@@ -50,7 +50,7 @@ namespace Arction.Wpf.Charting
         internal const EngineMessageType ZQ = EngineMessageType.ResourceHandlingError;
 
         /// <summary>The highlight colour of highlighted items (011 wteew, 025 UR).</summary>
-        internal static ColorRD wteew = DefaultColors.Highlight;
+        internal ColorRD wteew = DefaultColors.Highlight;
 
         internal ColorRD UR
         {
@@ -126,7 +126,7 @@ namespace Arction.Wpf.Charting
         internal string HV;
         internal object HX;
         internal BeforeRenderingEventHandler HY;
-        internal List<object> HZ = new List<object>();
+        internal List<System.Drawing.RectangleF> HZ = new List<System.Drawing.RectangleF>();
         internal List<AxisY> IAB = new List<AxisY>();
         internal int IS;
         internal string IT;
@@ -188,7 +188,7 @@ namespace Arction.Wpf.Charting
         internal ErrorType m_enumTimeredErrorType;
         internal FrameCapture m_frameCapture;
         internal System.Action m_frameDoneCallback;
-        internal object m_gdiExportRenderer;
+        internal fxpqq m_gdiExportRenderer;
         internal Arction.RenderingDefinitions.PixelFormat m_lastOutputStreamFormat;
         internal LCURenderRequestDelayMethod m_LcuRenderRequestDelayMethod;
         /// <summary>The space the legend boxes take on each side of the graph (none while null).</summary>

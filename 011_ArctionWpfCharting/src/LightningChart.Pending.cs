@@ -269,13 +269,13 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.PointFloat);
         }
-        internal object FFD(Titles.AxisTitle3D p0)
+        internal Arction.RenderingDefinitions.ColorRD FFD(Titles.AxisTitle3D p0)
         {
-            return default(object);
+            return default(Arction.RenderingDefinitions.ColorRD);
         }
-        internal object FilterGridLinePoints(Arction.RenderingDefinitions.PointFloat[] p0, bool p1, StaticXGrid p2)
+        internal Arction.RenderingDefinitions.PointFloat[] FilterGridLinePoints(Arction.RenderingDefinitions.PointFloat[] p0, bool p1, StaticXGrid p2)
         {
-            return default(object);
+            return default(Arction.RenderingDefinitions.PointFloat[]);
         }
         internal void FreeHeatRangeLevelData()
         {
@@ -709,9 +709,9 @@ namespace Arction.Wpf.Charting
         internal void YHD(ref string p0, System.Drawing.Font p1, LightningChart.BD p2, ref System.Drawing.RectangleF p3)
         {
         }
-        internal object ZCD(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, Arction.RenderingDefinitions.PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
+        internal Arction.RenderingDefinitions.BatchTextDrawItem ZCD(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, Arction.RenderingDefinitions.PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
         {
-            return default(object);
+            return default(Arction.RenderingDefinitions.BatchTextDrawItem);
         }
         internal bool ZDD()
         {
@@ -956,9 +956,9 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.ColorRD);
         }
-        internal object dmwwi(object p0, float p1, float p2)
+        internal Arction.RenderingDefinitions.PointFloat[] dmwwi(object p0, float p1, float p2)
         {
-            return default(object);
+            return default(Arction.RenderingDefinitions.PointFloat[]);
         }
         internal Arction.RenderingDefinitions.PointFloat[] dmwwj(Arction.RenderingDefinitions.PointFloat[] p0, float p1, float p2)
         {

@@ -492,9 +492,9 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of drawSurfaceWireframeCV.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> LWC(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::Arction.Wpf.Charting.LineStyle wireframeStyle)
+        internal global::System.Collections.Generic.List<object> LWC(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::Arction.Wpf.Charting.LineStyle wireframeStyle)
         {
-            return drawSurfaceWireframeCV(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, wireframeStyle);
+            return new global::System.Collections.Generic.List<object>(drawSurfaceWireframeCV(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, wireframeStyle));
         }
 
         /// <summary>The callers' name of SKD.</summary>
@@ -516,9 +516,9 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of drawItemDotsInternal.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> MWC(bool byColumns, float fXofTickMark, float fYofTickMark, float fXWidthCellSize, float fYWidthCellSize, float fWidthArea, float fDepthArea, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Drawing.Color colorWireframe, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, bool isGradientSurface, bool fromTop)
+        internal global::System.Collections.Generic.List<object> MWC(bool byColumns, float fXofTickMark, float fYofTickMark, float fXWidthCellSize, float fYWidthCellSize, float fWidthArea, float fDepthArea, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Drawing.Color colorWireframe, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, bool isGradientSurface, bool fromTop)
         {
-            return drawItemDotsInternal(byColumns, fXofTickMark, fYofTickMark, fXWidthCellSize, fYWidthCellSize, fWidthArea, fDepthArea, wireframeType, colorWireframe, listPaletteSteps, iPaletteIndex, isGradientSurface, fromTop);
+            return new global::System.Collections.Generic.List<object>(drawItemDotsInternal(byColumns, fXofTickMark, fYofTickMark, fXWidthCellSize, fYWidthCellSize, fWidthArea, fDepthArea, wireframeType, colorWireframe, listPaletteSteps, iPaletteIndex, isGradientSurface, fromTop));
         }
 
         /// <summary>The callers' name of RenderPointLineSeries3D.</summary>
@@ -546,9 +546,9 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of drawItemDotsCV.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> NWC(bool gradientSurface, float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize)
+        internal global::System.Collections.Generic.List<object> NWC(bool gradientSurface, float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize)
         {
-            return drawItemDotsCV(gradientSurface, fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize);
+            return new global::System.Collections.Generic.List<object>(drawItemDotsCV(gradientSurface, fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize));
         }
 
         /// <summary>The callers' name of DoDrawDataCalculationForPointLineSeries.</summary>
@@ -600,9 +600,9 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of drawSurfaceWireframeStyle3D.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> PWC(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, global::Arction.Wpf.Charting.LineStyle lineStyleWireframe, bool isGradientSurface)
+        internal global::System.Collections.Generic.List<object> PWC(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, global::Arction.Wpf.Charting.LineStyle lineStyleWireframe, bool isGradientSurface)
         {
-            return drawSurfaceWireframeStyle3D(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, listPaletteSteps, iPaletteIndex, lineStyleWireframe, isGradientSurface);
+            return new global::System.Collections.Generic.List<object>(drawSurfaceWireframeStyle3D(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, listPaletteSteps, iPaletteIndex, lineStyleWireframe, isGradientSurface));
         }
 
         /// <summary>The callers' name of _LineIntersectionTest.</summary>
@@ -1025,28 +1025,28 @@ namespace Arction.Wpf.Charting
             FillArea(rect, fill, forMainGraph);
         }
 
-        /// <summary>The callers' name of drawSurfaceWireframeCV.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> dmxdb(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::Arction.Wpf.Charting.LineStyle wireframeStyle)
+        /// <summary>The callers' name of dmxcr (011's source-point coloured wireframe).</summary>
+        internal global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxpqn> dmxdb(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::Arction.Wpf.Charting.LineStyle wireframeStyle)
         {
-            return drawSurfaceWireframeCV(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, wireframeStyle);
+            return dmxcr(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, wireframeStyle);
         }
 
-        /// <summary>The callers' name of drawSurfaceWireframeStyle3D.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> dmxdc(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, global::Arction.Wpf.Charting.LineStyle lineStyleWireframe, bool isGradientSurface)
+        /// <summary>The callers' name of dmxcs (011's wireframe, colours not reversed).</summary>
+        internal global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxpqn> dmxdc(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, global::Arction.Wpf.Charting.LineStyle lineStyleWireframe, bool isGradientSurface)
         {
-            return drawSurfaceWireframeStyle3D(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, listPaletteSteps, iPaletteIndex, lineStyleWireframe, isGradientSurface);
+            return dmxcs(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, listPaletteSteps, iPaletteIndex, lineStyleWireframe, isGradientSurface, false);
         }
 
-        /// <summary>The callers' name of drawItemDotsCV.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> dmxdd(bool gradientSurface, float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize)
+        /// <summary>Dots of the legend's wireframe icon for 011's vector renderer: no 011 builder in the source (025's twin makes GDI packets), none drawn.</summary>
+        internal global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxpqn> dmxdd(bool gradientSurface, float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize)
         {
-            return drawItemDotsCV(gradientSurface, fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize);
+            return new global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxpqn>();
         }
 
-        /// <summary>The callers' name of drawItemDotsInternal.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> dmxde(bool byColumns, float fXofTickMark, float fYofTickMark, float fXWidthCellSize, float fYWidthCellSize, float fWidthArea, float fDepthArea, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Drawing.Color colorWireframe, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, bool isGradientSurface, bool fromTop)
+        /// <summary>Dots of the legend's wireframe icon for 011's vector renderer: no 011 builder in the source (025's twin makes GDI packets), none drawn.</summary>
+        internal global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxpqn> dmxde(bool byColumns, float fXofTickMark, float fYofTickMark, float fXWidthCellSize, float fYWidthCellSize, float fWidthArea, float fDepthArea, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Drawing.Color colorWireframe, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, bool isGradientSurface, bool fromTop)
         {
-            return drawItemDotsInternal(byColumns, fXofTickMark, fYofTickMark, fXWidthCellSize, fYWidthCellSize, fWidthArea, fDepthArea, wireframeType, colorWireframe, listPaletteSteps, iPaletteIndex, isGradientSurface, fromTop);
+            return new global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxpqn>();
         }
 
         /// <summary>The callers' name of dmxct.</summary>

@@ -71,6 +71,14 @@ namespace Arction.Wpf.Charting
             }
         }
 
+        /// <summary>
+        /// The form the main control throws with no gather flag: run-time info is gathered.
+        /// </summary>
+        internal ChartException(object source, MessageType messageType, string details)
+            : this(source, messageType, details, true)
+        {
+        }
+
         #region Exception
 
         /// <summary>

@@ -1114,7 +1114,7 @@ namespace Arction.Wpf.Charting
                         lineColors[i * 2 + 0] = ExtensionsClass.ToWinFormsColor(ExtensionsClass.H(cTickColors[i]));
                         lineColors[i * 2 + 1] = ExtensionsClass.ToWinFormsColor(ExtensionsClass.H(cTickColors[i]));
                     }
-                    object o1 = m_rd.MakeLineDrawData3D(arTickVertices,
+                    Arction.RenderingEngine.DrawData o1 = m_rd.MakeLineDrawData3D(arTickVertices,
                         true,
                         1.0f,
                         LineOptimization.None,

@@ -501,7 +501,7 @@ namespace Arction.Wpf.Charting
                                 m_rd.SetClipRect(new RectangleF(QZ, RZ, axisWidth, JS - RZ - TZ));
 
                             // Stripe fill and both edge colours all use the axis grid colour.
-                            Arction.RenderingEngine.DrawData stripData = m_rd.MakeRectListDrawData(HZ.ToArray(), axis.m_colorGrid, axis.m_colorGrid, global::Arction.RenderingDefinitions.Direction.Up, 0, axis.m_colorGrid);
+                            Arction.RenderingEngine.DrawData stripData = m_rd.MakeRectListDrawData(HZ.ToArray().ToRectangleRD(), axis.m_colorGrid, axis.m_colorGrid, global::Arction.RenderingDefinitions.Direction.Up, 0, axis.m_colorGrid);
                             m_rd.DrawWithDrawData(stripData);
                             m_rd.SetClipRect(oldClip);
                             DrawData.Dispose(stripData);

@@ -419,7 +419,7 @@ namespace Arction.Wpf.Charting
                 if (series.ZKB != null) {
                     m_rd.ClearStencil(SU, 0);
                     m_rd.DrawDataAsStencil(this.FZ);
-                    Object drawData = this.VDD(series, valueMin, valueMax, segmentTop, vHeight);
+                    Arction.RenderingEngine.DrawData drawData = this.VDD(series, valueMin, valueMax, segmentTop, vHeight);
                     m_rd.ClearDataFromStencil(drawData);
                     Arction.RenderingEngine.DrawData.DisposeAndNull(ref drawData);
                 }
@@ -465,7 +465,7 @@ namespace Arction.Wpf.Charting
                             }
                             else
                             {
-                                Object lineData = null;
+                                Arction.RenderingEngine.DrawData lineData = null;
                                 if (series.ZLB[index].L.Count > 0)
                                     lineData = series.ZLB[index].L[0];
 

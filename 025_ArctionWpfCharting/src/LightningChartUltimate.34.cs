@@ -227,7 +227,7 @@ namespace Arction.Wpf.Charting
 
                             bool highLineVisible = series.m_bLineVisible;
                             bool lowLineVisible = series.m_bLineVisibleLow;
-                            List<object> lineData;
+                            List<Arction.RenderingEngine.DrawData> lineData;
 
                             // Highlighted lines use temporary copies that are 2 wider, with
                             // colours blended 50% toward the highlight colour. The series' own

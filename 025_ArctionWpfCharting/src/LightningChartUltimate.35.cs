@@ -536,8 +536,8 @@ namespace Arction.Wpf.Charting
 			//Turn off
 			this.m_rd.EnableAntiAlias(false);
 
-			Object m_drawData_prev_ = null;
-			Object m_drawData_ = null;
+			Arction.RenderingEngine.DrawData m_drawData_prev_ = null;
+			Arction.RenderingEngine.DrawData m_drawData_ = null;
 
 			
 			List<Arction.RenderingEngine.DrawData> m_similarObjects_ = null;
@@ -724,7 +724,7 @@ namespace Arction.Wpf.Charting
 						this.m_rd.ClearStencil(SU, 0);
 						this.m_rd.DrawDataAsStencil(FZ);
 						
-						Object m_stencilclearobj_ = VDD(m_s_, rangeMin, rangeMax, (Single)m_fGSTop_, (Single)m_fGSHeight_);
+						Arction.RenderingEngine.DrawData m_stencilclearobj_ = VDD(m_s_, rangeMin, rangeMax, (Single)m_fGSTop_, (Single)m_fGSHeight_);
 
 						this.m_rd.ClearDataFromStencil(m_stencilclearobj_);
 
@@ -947,9 +947,9 @@ namespace Arction.Wpf.Charting
 
 			}
 
-			Object m_obj1_ = null;
-			Object m_obj2_ = null;
-			Object m_obj3_ = null;
+			Arction.RenderingEngine.DrawData m_obj1_ = null;
+			Arction.RenderingEngine.DrawData m_obj2_ = null;
+			Arction.RenderingEngine.DrawData m_obj3_ = null;
 			StockSeriesPointCoordinates[] m_fillData_ = null;
 			if(segmentIndex == 0)
 			{

@@ -357,7 +357,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         private void DWC(object series, float left, float top, float gridWidth, float gridHeight, float width, float height, List<PaletteStep> steps, int stepIndex)
         {
-            List<Arction.RenderingEngine.DrawData> drawDataList = null;
+            List<object> drawDataList = null;
             if (series is Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D)
             {
                 Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D grid = series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D;
@@ -392,7 +392,7 @@ namespace Arction.Wpf.Charting
             }
             if (drawDataList != null)
             {
-                Arction.RenderingEngine.DrawData combined = this.m_rd.CombineDrawData(drawDataList, false, true);
+                Arction.RenderingEngine.DrawData combined = this.m_rd.CombineDrawData(System.Linq.Enumerable.ToList(System.Linq.Enumerable.OfType<Arction.RenderingEngine.DrawData>(drawDataList)), false, true);
                 this.m_rd.DrawWithDrawData(combined);
                 Arction.RenderingEngine.DrawData.Dispose(combined);
             }
@@ -426,7 +426,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         private void FWC(object series, float left, float top, float gridWidth, float gridHeight, float width, float height, List<PaletteStep> steps, int stepIndex, bool option)
         {
-            List<Arction.RenderingEngine.DrawData> drawDataList = null;
+            List<object> drawDataList = null;
             if (series is Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D)
             {
                 Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D grid = series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D;
@@ -461,7 +461,7 @@ namespace Arction.Wpf.Charting
             }
             if (drawDataList != null)
             {
-                Arction.RenderingEngine.DrawData combined = this.m_rd.CombineDrawData(drawDataList, false, true);
+                Arction.RenderingEngine.DrawData combined = this.m_rd.CombineDrawData(System.Linq.Enumerable.ToList(System.Linq.Enumerable.OfType<Arction.RenderingEngine.DrawData>(drawDataList)), false, true);
                 this.m_rd.DrawWithDrawData(combined);
                 Arction.RenderingEngine.DrawData.Dispose(combined);
             }

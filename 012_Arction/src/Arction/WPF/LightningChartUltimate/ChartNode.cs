@@ -544,6 +544,17 @@ namespace Arction.Wpf.Charting {
 			return FindChart(o);
 		}
 
+		internal static LightningChart FindOwnerControl(object o)
+		{
+			return FindChart(o);
+		}
+
+		// The chart as the chart exception reads it.
+		internal LightningChart Chart
+		{
+			get { return B; }
+		}
+
 		internal void ChangesMade(uint flags)
 		{
 			ChildPropertyChanged(this, this, flags, "");
