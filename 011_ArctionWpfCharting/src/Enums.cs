@@ -313,6 +313,8 @@ namespace Arction.Wpf.Charting
     {
         XAxis = 0,
         YAxis = 1,
+        // The mouse-moved item's name of XAxis (SeriesXBindingType).
+        X1 = XAxis,
     }
 
     /// <summary>

@@ -298,7 +298,7 @@ namespace Arction.Wpf.Charting
         internal bool UU;
         internal int UV;
         internal object UW;
-        internal System.Windows.Media.Visual VAB;
+        internal System.Windows.Controls.Canvas VAB { get { return m_canvasControl; } set { m_canvasControl = value; } }
         internal int VQ;
         internal System.Drawing.Color VR;
         internal int VV;

@@ -12,6 +12,7 @@ using Arction.Licensing;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Views;
 using Color = System.Drawing.Color;
+using HotState = Arction.Wpf.Charting.LightningChart.FD;
 using RectangleF = System.Drawing.RectangleF;
 using ViewBase = Arction.Wpf.Charting.Views.ViewBase;
 

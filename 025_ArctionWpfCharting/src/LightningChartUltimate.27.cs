@@ -6,6 +6,7 @@ using Arction.Wpf.Charting.Axes;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.SeriesXY;
 using XLine = Arction.RenderingDefinitions.PointFloat;
+using IK = Arction.Wpf.Charting.Views.View2D.IK;
 using Arction.RenderingEngine;
 using Arction.Wpf.Charting.Maps;
 using System;

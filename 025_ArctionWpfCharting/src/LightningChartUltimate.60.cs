@@ -112,6 +112,10 @@ namespace Arction.Wpf.Charting
             Rendering,
             /// <summary>Forced GDI render's name: the frame runs asynchronously.</summary>
             Async,
+            // BeginUpdate/EndUpdate's names of the same state (HotState), in declaration order.
+            Undefined = A,
+            Hot = C,
+            Cold = F,
         };
 
         internal enum GD

@@ -17,5 +17,12 @@ namespace Arction.Wpf.Charting.SeriesXY
             LegendUpdate = 4,
             MouseAppearance = 8,
         }
+
+        /// <summary>
+        /// What the series' mouse handling is handed with an event (MouseEventInner; nothing reads it).
+        /// </summary>
+        internal sealed class HitInfo
+        {
+        }
     }
 }

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
+using SeriesXBindingType = Arction.Wpf.Charting.AxisBinding;
 
 namespace Arction.Wpf.Charting
 {

@@ -597,7 +597,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>
         /// Returns true if repaint is needed.
         /// </summary>
-        internal override bool MouseEventInner(MouseEventArgs e, MouseItemBase.MouseEventType eventType, A.HitInfo hi, bool bMouseOverMultiple, bool bDoNotSelectPreviousCursor)
+        internal override bool MouseEventInner(MouseEventArgs e, MouseEventType eventType, A.HitInfo hi, bool bMouseOverMultiple, bool bDoNotSelectPreviousCursor)
         {
             // Hidden or non-interactive series ignore the mouse. Turning interaction off also
             // drops any drag or selection state to Idle.
