@@ -825,9 +825,9 @@ namespace Arction.Wpf.Charting
                         }
 
                         PointColoringTarget coloringTarget = PointColoringTarget.Default;
-                        if (series is Arction.Wpf.Charting.A.LG)
+                        if (series is global::A.LG)
                         {
-                            coloringTarget = (series as Arction.Wpf.Charting.A.LG).QGC;
+                            coloringTarget = (series as global::A.LG).QGC;
                         }
 
                         if (pointCoords != null)

@@ -18,6 +18,12 @@ namespace Arction.Wpf.Charting
         /// </summary>
         private const HintsVisible DefaultShowHints = HintsVisible.Always;
 
+        /// <summary>The chart the options belong to (null when they have no owner).</summary>
+        internal LightningChart Parent
+        {
+            get { return B; }
+        }
+
         public ChartOptions(Arction.Wpf.Charting.IChartNode owner) : base(owner)
         {
         }

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using Arction.RenderingDefinitions;
+using PointD = Arction.Wpf.Charting.PointDouble2D;
 
 namespace Arction.Wpf.Charting.Titles
 {

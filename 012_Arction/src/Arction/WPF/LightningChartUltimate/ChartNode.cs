@@ -99,6 +99,12 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		// The XY series constructors' name (after their axes are set).
+		internal bool PVB(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
 		internal bool RelinkOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);

@@ -1,0 +1,26 @@
+// Written from its callers: the shadow's colour callback (012) and 011's vector renderer, which draws a bitmap fill's
+// image through GDI+.
+using System.Windows.Media.Imaging;
+
+namespace Arction.Wpf.Charting
+{
+    public static partial class ConversionRoutines
+    {
+        internal static System.Drawing.Color ColorFromWPFMediaColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
+
+        /// <summary>The fill's image as a GDI+ image.</summary>
+        internal static System.Drawing.Image tmatd(BitmapFrame frame)
+        {
+            return ConvertToBitmap(frame);
+        }
+
+        /// <summary>The fill's image when it is held as a GDI+ image already.</summary>
+        internal static System.Drawing.Image tmatd(System.Drawing.Image image)
+        {
+            return image;
+        }
+    }
+}
