@@ -1547,16 +1547,16 @@ namespace Arction.Wpf.Charting
             AlignSegmentLegendBox(legendBoxXY);
         }
 
-        /// <summary>The callers' name of _DrawTitle.</summary>
-        internal void YLD(global::Arction.Wpf.Charting.Views.ViewBase viewBase)
+        /// <summary>The callers' name of CalculateTitlePosition (where the title goes).</summary>
+        internal global::A.GH YLD(global::Arction.Wpf.Charting.Views.ViewBase viewBase)
         {
-            _DrawTitle(viewBase);
+            return CalculateTitlePosition(viewBase);
         }
 
-        /// <summary>The callers' name of _DrawTitle.</summary>
-        internal void dmxdj(global::Arction.Wpf.Charting.Views.ViewBase viewBase)
+        /// <summary>The callers' name of CalculateTitlePosition (where the title goes).</summary>
+        internal global::A.GH dmxdj(global::Arction.Wpf.Charting.Views.ViewBase viewBase)
         {
-            _DrawTitle(viewBase);
+            return CalculateTitlePosition(viewBase);
         }
 
         /// <summary>The callers' name of dmwob.</summary>

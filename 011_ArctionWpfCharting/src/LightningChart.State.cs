@@ -1,0 +1,77 @@
+// Written from the main control's callers: the shorter argument lists (and the other names) under which the two
+// halves of the control call their own drawing and message steps; each forwards to the step that holds the work.
+using System.Collections.Generic;
+using Arction.RenderingDefinitions;
+using Arction.Wpf.Charting.Axes;
+
+namespace Arction.Wpf.Charting
+{
+    public sealed partial class LightningChart
+    {
+        /// <summary>Fills a rectangle with a fill about an origin and angle (025's name, RenderBackground's arguments).</summary>
+        internal void PVC(System.Drawing.RectangleF rectPic, PointFloat origin, double angle, Fill fill, bool drawStencilMask, bool offScreenFrameBuffer)
+        {
+            RenderBackground(rectPic, origin, angle, fill, drawStencilMask, offScreenFrameBuffer);
+        }
+
+        /// <summary>011's name of the same fill step.</summary>
+        internal void DrawRect(RectangleRD rect, PointFloat origin, double angle, Fill fill, bool drawStencilMask, bool offScreenFrameBuffer)
+        {
+            RenderBackground(rect, origin, angle, fill, drawStencilMask, offScreenFrameBuffer);
+        }
+
+        /// <summary>dmwvx without the border pattern scaling flag (off).</summary>
+        internal void dmwvx(RectangleRD rect, PointFloat origin, Fill fill, bool bClip, RectangleRD rectClip, double angle, BorderType border, float fBorderThickness, ColorRD borderInnerColor, ColorRD borderOuterColor)
+        {
+            dmwvx(rect, origin, fill, bClip, rectClip, angle, border, fBorderThickness, borderInnerColor, borderOuterColor, false);
+        }
+
+        /// <summary>A chart message with no stack trace or inner error, not thrown.</summary>
+        internal void dmwob(MessageSeverity severity, MessageType type, object source, string details)
+        {
+            dmwob(severity, type, source, details, null, false, null);
+        }
+
+        /// <summary>025's name of the chart message step with dmwob's arguments.</summary>
+        internal void RaiseChartMessage(MessageSeverity severity, MessageType type, object source, string details, string stackTrace, bool throwException, System.Exception internalError)
+        {
+            dmwob(severity, type, source, details, stackTrace, throwException, internalError);
+        }
+
+        /// <summary>dmxbn for an axis part with no scale break.</summary>
+        internal void dmxbn(AxisX axisX, int gridStripIndex, int axisIndex, float y, float heigth, int gridAxisIndex, double min, double max, bool negative, bool bMajor, bool bLabels, bool bGrid, bool bTitles, ref List<BatchTextDrawItem> lBatchTD, ref List<BatchTextDrawItem> lBatchTitleTD, ref List<BatchTextDrawItem> lBatchUnitsTD)
+        {
+            dmxbn(axisX, gridStripIndex, axisIndex, y, heigth, gridAxisIndex, min, max, negative, bMajor, bLabels, bGrid, bTitles, ref lBatchTD, ref lBatchTitleTD, ref lBatchUnitsTD, null);
+        }
+
+        /// <summary>011's name of the minor tick points between the major ones (GetLinearMinorValues).</summary>
+        internal RenderingDefinitions.PointFloat[] GetMinorTickValues(double[] fLocations, AxisXYBase axis, double PlaneZDirection, double PlaneZLocation, double PlaneYDirection, double PlaneYLocation, float fValueXCoord, float fValueYCoord0, float BeginCoord, float EndCoord)
+        {
+            return GetLinearMinorValues(fLocations, axis, PlaneZDirection, PlaneZLocation, PlaneYDirection, PlaneYLocation, fValueXCoord, fValueYCoord0, BeginCoord, EndCoord);
+        }
+
+        /// <summary>Draws the XY view's legend box of that index.</summary>
+        internal void DrawLegendBox(int legendBoxIndex)
+        {
+            RenderLegendBox(legendBoxIndex);
+        }
+
+        /// <summary>A redraw asked by the chart itself.</summary>
+        internal void RequestRedraw()
+        {
+            RequestRedraw(this);
+        }
+
+        /// <summary>025's name of the engine creation (after the handle is made, or after a failed device reset).</summary>
+        internal void ZYC()
+        {
+            CreateEngines();
+        }
+
+        /// <summary>A band's title drawn in its rectangle (the X axis index is not needed for it).</summary>
+        private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
+        {
+            RenderBandTitle(band, bandRect);
+        }
+    }
+}
