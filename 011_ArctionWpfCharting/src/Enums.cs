@@ -1575,15 +1575,6 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
-    /// Renderer backend mode.
-    /// </summary>
-    public enum RendererBackendMode
-    {
-        GDIPlus = 0,
-        GDI_Forms = 1,
-    }
-
-    /// <summary>
     /// Legend box position XY.
     /// </summary>
     public enum LegendBoxPositionXY

@@ -77,14 +77,14 @@ namespace Arction.Wpf.Charting
         internal LightningChart.ZC AS;
         internal System.Drawing.Printing.PageSettings AT;
         internal List<A.XI> AU = new List<A.XI>();
-        internal int AW;
+        internal static int AW;
         internal float axisSegLeft;
         internal float axisSegRight;
         internal float axisSegTopEdge;
         internal List<TextShadow> AZ = new List<TextShadow>();
         internal A.NC BS;
         internal System.Drawing.Printing.PageSettings BT;
-        internal int BW;
+        internal static int BW;
         internal List<int> BZ = new List<int>();
         internal float chartPanelHeight;
         internal float chartPanelWidth;
@@ -92,7 +92,7 @@ namespace Arction.Wpf.Charting
         internal System.Drawing.Graphics CS;
         internal object CU;
         internal bool CV;
-        internal int CW;
+        internal static int CW;
         internal List<Arction.RenderingEngine.DrawData> CZ = new List<Arction.RenderingEngine.DrawData>();
         internal object DBB;
         internal int DR;
@@ -393,7 +393,7 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingDefinitions.RectangleRD wteob;
         internal bool WU;
         internal System.Drawing.Color XR;
-        internal object XS = new object();
+        internal System.Collections.Generic.List<global::A.YG> XS = new System.Collections.Generic.List<global::A.YG>();
         internal List<AxisY> YAxes = new List<AxisY>();
         internal int yAxesCount;
         internal System.Drawing.Color YR;

@@ -250,7 +250,7 @@ namespace Arction.Wpf.Charting
         internal void DrawPointLineSeriesCustomFooters(double p0, double p1, PointLineSeriesBase p2, int p3, int p4)
         {
         }
-        internal void DrawPointShapeByFillStyle(float p0, float p1, EventMarkers.PolarEventMarker p2, int p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4, bool p5, bool p6, object p7)
+        internal void DrawPointShapeByFillStyle<T>(float p0, float p1, EventMarkers.RoundEventMarkerBase p2, int p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4, bool p5, bool p6, object p7)
         {
         }
         internal void DrawSeriesTitle(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)

@@ -68,6 +68,18 @@ namespace Arction.Wpf.Charting
             CreateEngines();
         }
 
+        /// <summary>The wireframe of the legend's surface icon with the callers' extra option (not used by the wireframe).</summary>
+        internal List<object> OWC(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, SurfaceWireframeType3D wireframeType, List<PaletteStep> listPaletteSteps, int iPaletteIndex, LineStyle lineStyleWireframe, bool isGradientSurface, bool option)
+        {
+            return PWC(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, listPaletteSteps, iPaletteIndex, lineStyleWireframe, isGradientSurface);
+        }
+
+        /// <summary>025's Smith view name of the event marker symbol step.</summary>
+        internal void UHD<T>(float x, float y, EventMarkers.RoundEventMarkerBase marker, int index, ref List<BatchTextDrawItem> batches, bool p5, bool p6, object p7)
+        {
+            DrawPointShapeByFillStyle<T>(x, y, marker, index, ref batches, p5, p6, p7);
+        }
+
         /// <summary>A band's title drawn in its rectangle (the X axis index is not needed for it).</summary>
         private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
         {

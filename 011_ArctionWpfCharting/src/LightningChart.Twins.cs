@@ -20,10 +20,13 @@ namespace Arction.Wpf.Charting
             return m_createXAxisTitleDrawItem(axis, title, f_y, ref textDrawingList, bShadowOnly);
         }
 
-        /// <summary>The callers' name of m_createClipAreaPath.</summary>
-        internal global::A.QC AdjustTheBarClippingDisplayRegion(global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series, double f_XAxisMin, double f_XAxisMax, float f_yTop, float f_height)
+        /// <summary>
+        /// The engine's mask of a series' line clip area: no engine builder of it is in the source (025's twin,
+        /// m_createClipAreaPath, makes a GDI path), so there is no mask and the lines are drawn unmasked.
+        /// </summary>
+        internal global::Arction.RenderingEngine.DrawData AdjustTheBarClippingDisplayRegion(global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series, double f_XAxisMin, double f_XAxisMax, float f_yTop, float f_height)
         {
-            return m_createClipAreaPath(series, f_XAxisMin, f_XAxisMax, f_yTop, f_height);
+            return null;
         }
 
         /// <summary>The callers' name of m_createClipAreaPath.</summary>
@@ -480,7 +483,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of CheckLineDrawOptions.</summary>
-        internal static void LED(global::Arction.Wpf.Charting.Maps.Map owner, global::Arction.Wpf.Charting.Maps.Region polygonStyle, global::Arction.Wpf.Charting.Maps.MapLayer dataLayer, ref bool showLine, ref global::Arction.Wpf.Charting.LineStyle line)
+        internal void LED(global::Arction.Wpf.Charting.Maps.Map owner, global::Arction.Wpf.Charting.Maps.Region polygonStyle, global::Arction.Wpf.Charting.Maps.MapLayer dataLayer, ref bool showLine, ref global::Arction.Wpf.Charting.LineStyle line)
         {
             CheckLineDrawOptions(owner, polygonStyle, dataLayer, ref showLine, ref line);
         }
@@ -1151,10 +1154,13 @@ namespace Arction.Wpf.Charting
             return dmxbu(points, fill);
         }
 
-        /// <summary>The callers' name of dmxbu.</summary>
-        internal global::Arction.Wpf.Charting.fxpqn LKD(global::Arction.Wpf.Charting.PointFloat[] points, global::Arction.Wpf.Charting.Fill fill)
+        /// <summary>A filled polygon packet of the GDI painter (the map regions' clip paths; the fill's colour).</summary>
+        internal global::A.QC LKD(global::Arction.Wpf.Charting.PointFloat[] points, global::Arction.Wpf.Charting.Fill fill)
         {
-            return dmxbu(points, fill);
+            global::A.QC packet = new global::A.QC(global::A.QC.PrimitiveType.Polygon);
+            packet.FillBatch(points);
+            packet.Brush = new global::System.Drawing.SolidBrush(fill.m_color);
+            return packet;
         }
 
         /// <summary>The callers' name of UpdateViewXYAxisLayout.</summary>

@@ -1,4 +1,5 @@
 using A;
+using RendererBackendMode = A.NC;
 using Arction.Licensing;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;

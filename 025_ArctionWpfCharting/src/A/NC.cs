@@ -21,5 +21,8 @@ namespace A
         Preview = 7,
         C = Preview,
         J = SVG,
+        // The tile layers' drawing (RendererBackendMode): the vector recorder and the form's own bitmap.
+        GDIPlus = SVG,
+        GDI_Forms = View2D,
     }
 }
