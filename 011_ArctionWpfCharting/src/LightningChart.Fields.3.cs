@@ -144,7 +144,7 @@ namespace Arction.Wpf.Charting
         internal System.Threading.Tasks.Task wtejz;
 
         /// <summary>Axes whose label texts are drawn in one batch (011 XY drawing) and their texts.</summary>
-        internal List<AxisBase> wteml = new List<AxisBase>();
+        internal List<Annotations.AnnotationXY> wteml = new List<Annotations.AnnotationXY>();
         internal List<BatchTextDrawItem> wtemu = new List<BatchTextDrawItem>();
 
         /// <summary>The GDI target of the current vector export (011's name), None outside an export.</summary>

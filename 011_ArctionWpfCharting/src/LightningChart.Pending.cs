@@ -269,7 +269,7 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.PointFloat);
         }
-        internal Arction.RenderingDefinitions.ColorRD FFD(Titles.AxisTitle3D p0)
+        internal Arction.RenderingDefinitions.ColorRD FFD(object p0)
         {
             return default(Arction.RenderingDefinitions.ColorRD);
         }

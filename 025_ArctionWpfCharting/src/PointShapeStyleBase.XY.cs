@@ -141,9 +141,10 @@ namespace Arction.Wpf.Charting
             return GetShapeData();
         }
 
-        internal PointShapeData qiqwc()
+        /// <summary>The style as 011's vector renderer (fxpqq) draws it (every caller hands it to fxpqq).</summary>
+        internal fxpma qiqwc()
         {
-            return GetShapeData();
+            return ExtensionsClass.qiqwc(this as PointShapeStyle);
         }
     }
 }
