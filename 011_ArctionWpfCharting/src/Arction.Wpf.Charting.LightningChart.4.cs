@@ -1,3 +1,4 @@
+using PointDoubleXYMouseHighlight = Arction.Wpf.Charting.MouseOverHighlight;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,3 +1,4 @@
+using SeriesMouseHighlight = Arction.Wpf.Charting.MouseOverHighlight;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Titles;

@@ -1770,6 +1770,8 @@ namespace Arction.Wpf.Charting
         Blink = 2,
         Off = None,
         Default = None,
+        // The round axis titles' name of None.
+        DoesNotParticipate = None,
     }
 
     /// <summary>

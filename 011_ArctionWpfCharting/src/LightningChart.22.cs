@@ -1,3 +1,4 @@
+using MouseHighlightStyle = Arction.Wpf.Charting.MouseOverHighlight;
 namespace Arction.Wpf.Charting
 {
     #region using

@@ -80,6 +80,18 @@ namespace Arction.Wpf.Charting
             DrawPointShapeByFillStyle<T>(x, y, marker, index, ref batches, p5, p6, p7);
         }
 
+        /// <summary>The 3D walls' material colours the theme step hands to Set3DColors.</summary>
+        internal class Wall3DColors
+        {
+            internal ColorRD Ambient;
+            internal ColorRD Diffuse;
+            internal ColorRD Emissive;
+            internal ColorRD Specular;
+            internal double SpecularPower;
+            internal ColorRD GridStrip1;
+            internal ColorRD GridStrip2;
+        }
+
         /// <summary>A band's title drawn in its rectangle (the X axis index is not needed for it).</summary>
         private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
         {

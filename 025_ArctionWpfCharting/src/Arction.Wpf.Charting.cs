@@ -1,3 +1,4 @@
+using EnumMouseSolder = Arction.Wpf.Charting.MouseOverHighlight;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,3 +1,4 @@
+using RenderableMouseHighlightStyle = Arction.Wpf.Charting.MouseOverHighlight;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,3 +1,4 @@
+using ZoomPanStateKind = Arction.Wpf.Charting.Views.View2D.ZoomPanStateKind;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

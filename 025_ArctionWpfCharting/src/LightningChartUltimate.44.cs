@@ -1,3 +1,4 @@
+using TextMouseHighlight = Arction.Wpf.Charting.MouseOverHighlight;
 namespace Arction.Wpf.Charting
 {
     using ViewBase = Arction.Wpf.Charting.Views.ViewBase;
