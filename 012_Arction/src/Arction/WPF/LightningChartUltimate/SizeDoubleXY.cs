@@ -59,6 +59,12 @@ namespace Arction.Wpf.Charting
             UpdateWpfValues();
         }
 
+        /// <summary>A GDI+ size (the legend grid sizes) as a size with no owner.</summary>
+        public static implicit operator SizeDoubleXY(System.Drawing.Size size)
+        {
+            return new SizeDoubleXY(size.Width, size.Height);
+        }
+
         public SizeDoubleXY(double width, double height)
         {
             if (width < 0) { width = 0; }
