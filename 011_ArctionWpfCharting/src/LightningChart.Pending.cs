@@ -147,7 +147,7 @@ namespace Arction.Wpf.Charting
         {
             return default(A.QC);
         }
-        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(Band p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(object p0, double p1, double p2, float p3, float p4)
         {
             return null;
         }
@@ -360,7 +360,7 @@ namespace Arction.Wpf.Charting
         internal void IJD()
         {
         }
-        internal A.QC IKD(Band p0, double p1, double p2, float p3, float p4)
+        internal A.QC IKD(object p0, double p1, double p2, float p3, float p4)
         {
             return default(A.QC);
         }
@@ -717,7 +717,7 @@ namespace Arction.Wpf.Charting
         {
             return default(bool);
         }
-        internal PointFloat ZFD(Titles.PolygonSeriesTitle p0, ref Alignment p1, ref Alignment p2)
+        internal PointFloat ZFD(object p0, ref Alignment p1, ref Alignment p2)
         {
             return default(PointFloat);
         }
@@ -942,7 +942,7 @@ namespace Arction.Wpf.Charting
         internal void dmwud()
         {
         }
-        internal Arction.RenderingEngine.DrawData dmwuo(BarSeries p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData dmwuo(object p0, double p1, double p2, float p3, float p4)
         {
             return default(Arction.RenderingEngine.DrawData);
         }
@@ -1014,10 +1014,10 @@ namespace Arction.Wpf.Charting
         internal void dmxaz(Arction.RenderingEngine.DrawData p0)
         {
         }
-        internal void dmxbd(object p0, object p1, int p2, float p3, object p4, bool p5)
+        internal void dmxbd(object p0, object p1, float p2, float p3, object p4, bool p5)
         {
         }
-        internal PointFloat dmxby(Titles.AxisXTitle p0, ref Alignment p1, ref Alignment p2)
+        internal PointFloat dmxby(object p0, ref Alignment p1, ref Alignment p2)
         {
             return default(PointFloat);
         }

@@ -92,6 +92,25 @@ namespace Arction.Wpf.Charting
             internal ColorRD GridStrip2;
         }
 
+        /// <summary>
+        /// The segment frame's pass as its calls name it: the first call (before the series) is the pass behind the
+        /// series, the second (after them) the pass over the series.
+        /// </summary>
+        static fxpkc PassOf(FeatureNumberAbove pass)
+        {
+            return pass == FeatureNumberAbove.BarChartTotalValueVisuals ? fxpkc.cajod : fxpkc.cajoe;
+        }
+
+        internal void DisableVolatileBatchingInSeriesSegment(AxisX axisX, FeatureNumberAbove pass, int drawPass, RectangleRD graphArea)
+        {
+            DisableVolatileBatchingInSeriesSegment(axisX, PassOf(pass), drawPass, graphArea);
+        }
+
+        internal void DrawSweepRectangle__(AxisX axisX, FeatureNumberAbove pass, double rangeMin, double rangeMax, int drawMode, RectangleRD clipRect, bool bForceUpdate)
+        {
+            DrawSweepRectangle__(axisX, PassOf(pass), rangeMin, rangeMax, drawMode, clipRect, bForceUpdate);
+        }
+
         /// <summary>A band's title drawn in its rectangle (the X axis index is not needed for it).</summary>
         private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
         {

@@ -1,12 +1,13 @@
 // Written from their callers in the other parts of this class: the text measuring delegates of the chart (011 names its
 // delegate mvkdn and MeasureTextDelegate, 025 BD) and the fields that hold the measuring method in use.
+// The title placement's and the X axis's names of the measuring delegate (mvkdn): one type, so the chart's measuring
+// method passes to both.
+global using TextSizeMeasureHandler = Arction.Wpf.Charting.LightningChart.mvkdn;
+global using MeasureTextHandler = Arction.Wpf.Charting.LightningChart.mvkdn;
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
 {
-    /// <summary>Measures a text in a font (the title placement's name of the measuring delegate).</summary>
-    internal delegate RectangleRD TextSizeMeasureHandler(string text, SharedFont font);
-
     public sealed partial class LightningChart
     {
         /// <summary>Measures a text in a font, giving its bounds in pixels.</summary>
