@@ -111,6 +111,12 @@ namespace Arction.Wpf.Charting
             DrawSweepRectangle__(axisX, PassOf(pass), rangeMin, rangeMax, drawMode, clipRect, bForceUpdate);
         }
 
+        /// <summary>EWC over the legend's label rectangles (its own label type).</summary>
+        private bool EWC(List<LegendBoxElement.LegendLabelRect> labels, System.Drawing.Rectangle rect)
+        {
+            return EWC(labels.ConvertAll(label => (global::A.ZG)label), rect);
+        }
+
         /// <summary>A band's title drawn in its rectangle (the X axis index is not needed for it).</summary>
         private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
         {

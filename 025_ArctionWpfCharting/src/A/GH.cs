@@ -22,22 +22,22 @@ namespace A
         internal Alignment rllra { get { return C; } set { C = value; } }
         internal Alignment rllqz { get { return A; } set { A = value; } }
 
-        internal Alignment alignmentVert
+        // By reference: the title placement passes them on as ref arguments.
+        internal ref Alignment alignmentVert
         {
-            get { return A; }
-            set { A = value; }
+            get { return ref A; }
         }
 
-        internal Alignment alignmentHoriz
+        // By reference: the title placement passes them on as ref arguments.
+        internal ref Alignment alignmentHoriz
         {
-            get { return C; }
-            set { C = value; }
+            get { return ref C; }
         }
 
-        internal Arction.RenderingDefinitions.PointFloat relativePosition
+        // By reference: the title placement sets X and Y one by one.
+        internal ref Arction.RenderingDefinitions.PointFloat relativePosition
         {
-            get { return F; }
-            set { F = value; }
+            get { return ref F; }
         }
     }
 }
