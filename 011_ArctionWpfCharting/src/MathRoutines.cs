@@ -87,7 +87,7 @@ namespace Arction.Wpf.Charting
             return (float)Math.Sqrt(dx * dx + dy * dy);
         }
 
-        internal static double edwjv(RDPointFloat p1, RDPointFloat p2)
+        internal static float edwjv(RDPointFloat p1, RDPointFloat p2)
         {
             return distanceFromTwoPoints(p1, p2);
         }

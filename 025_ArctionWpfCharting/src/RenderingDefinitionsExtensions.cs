@@ -22,12 +22,12 @@ namespace Arction.Wpf.Charting
 		{
 			return new SizeInt(size.Width, size.Height);
 		}
-		internal static Arction.Wpf.Charting.BorderType ToChartBorderType(this Arction.RenderingDefinitions.BorderType borderType)
+		internal static Arction.RenderingDefinitions.BorderType ToChartBorderType(this Arction.RenderingDefinitions.BorderType borderType)
 		{
 			// The cast goes through int, so each value maps by its numeric value, not by name.
 			// Both enums must keep matching numbers for every member. A number with no named chart
 			// member still converts without error.
-			return ((Arction.Wpf.Charting.BorderType)(int)borderType);
+			return ((Arction.RenderingDefinitions.BorderType)(int)borderType);
 		}
 		internal static PointFloat[] ToChartPoints(this Arction.RenderingDefinitions.PointFloat[] points)
 		{
