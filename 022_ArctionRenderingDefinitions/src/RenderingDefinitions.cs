@@ -2028,6 +2028,9 @@ namespace Arction.RenderingDefinitions
 		Sharp = Miter,
 		Straight = None,
 		HalfLineWidth = Bevel,
+		// Spellings of the WPF chart's main control.
+		Normal = Miter,
+		Rectangular = Miter,
 		// Spellings of 010's series and axes (contour lines, round and flat joints).
 		Intersect = Miter,
 		MiterRound = Round,
@@ -2133,6 +2136,7 @@ namespace Arction.RenderingDefinitions
 		DevelopmentNote = 9,
 		Info = Information,
 		Internal = Debug,
+		Unknown = NotSpecified,
 		EngineInternalError = Error
 	}
 
@@ -2148,7 +2152,8 @@ namespace Arction.RenderingDefinitions
 		ARGB = 1,
 		[Description("32 bits per pixel, B G R A, normalized.")]
 		BGRA_Un = 2,
-		Unknown = None
+		Unknown = None,
+		PIXELFORMAT_INVALID = None
 	}
 
 	/// <summary>
