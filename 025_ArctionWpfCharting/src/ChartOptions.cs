@@ -192,6 +192,6 @@ namespace Arction.Wpf.Charting
         /// <summary>
         /// Warning by default, which keeps lower-severity messages from reaching the user.
         /// </summary>
-        internal Arction.Wpf.Charting.MessageSeverity m_eChartMessageMinimumLevel = MessageSeverity.Warning;
+        internal Arction.RenderingDefinitions.MessageSeverity m_eChartMessageMinimumLevel = MessageSeverity.Warning;
     }
 }
