@@ -54,7 +54,7 @@ namespace Arction.Wpf.Charting
             {
                 m_rd.DrawRotatedRectBordered(
                     rotateCenter,
-                    rotateCenterLocal, sizeLocal,
+                    (Arction.RenderingDefinitions.PointFloat)rotateCenterLocal, (Arction.RenderingDefinitions.SizeFloat)sizeLocal,
                     fillColor1,
                     fillColor2, directionGradient, fAngleClockWise,
                     enumBorderType, fBorderWidth, colBorder, colSelected);
@@ -115,7 +115,7 @@ namespace Arction.Wpf.Charting
             {
                 m_rd.DrawRotatedRectBordered(
                     rotateCenter,
-                    rotateCenterLocal, sizeLocal,
+                    (Arction.RenderingDefinitions.PointFloat)rotateCenterLocal, (Arction.RenderingDefinitions.SizeFloat)sizeLocal,
                     fillColor1,
                     fillColor2, directionGradient, fAngleClockWise,
                     enumBorderType, fBorderWidth, colBorder, colSelected);

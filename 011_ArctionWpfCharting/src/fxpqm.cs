@@ -1,7 +1,7 @@
 // Written from its callers (fxpqq and the chart's GDI paint path): what the GDI renderer draws to.
 namespace Arction.Wpf.Charting
 {
-    internal class fxpqm
+    internal partial class fxpqm
     {
         internal fxpqm(LightningChart chart, fxpkg mode, string fileName)
         {

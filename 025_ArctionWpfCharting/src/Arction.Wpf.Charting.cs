@@ -63,7 +63,7 @@ namespace Arction.Wpf.Charting
 			PointInt rectPosition1 = new PointInt(rectPosition.X, rectPosition.Y);
 			SizeInt rectSize1 = new SizeInt(rectSize.Width, rectSize.Height);
 			PointFloat rectRotationAnchor1 = new PointFloat(rectRotationAnchor.X, rectRotationAnchor.Y);
-			m_rd.DrawRotatedRectBordered(rectRotationAnchor1, rectPosition1, rectSize1, rectColor, rectGradientColor, rectGradientDirection, rectAngle, border, borderWidth, borderColor1, borderColor2);
+			m_rd.DrawRotatedRectBordered(rectRotationAnchor1, (Arction.RenderingDefinitions.PointFloat)rectPosition1, (Arction.RenderingDefinitions.SizeFloat)rectSize1, rectColor, rectGradientColor, rectGradientDirection, rectAngle, border, borderWidth, borderColor1, borderColor2);
 
 			// Restoring previous clip region.
 			if (rectLimitInsideMargins)
