@@ -225,7 +225,7 @@ namespace Arction.Wpf.Charting
                     if (background.m_iImageLicensedHandle < 0
                         || m_rd.IsTextureDisposed(background.m_iImageLicensedHandle))
                     {
-                        background.m_iImageLicensedHandle = m_rd.CreateTexture(background.m_bitmap, background.m_iImageAlpha);
+                        background.m_iImageLicensedHandle = m_rd.CreateTexture(new Arction.RenderingEngine.BitmapDataWinForms(background.m_bitmap), background.m_iImageAlpha);
                     }
 
                     RectangleRD originalRectangle = new RectangleRD();
@@ -687,7 +687,7 @@ namespace Arction.Wpf.Charting
                 if (fill.m_bitmapFill.m_iImageLicensedHandle < 0
                     || m_rd.IsTextureDisposed(fill.m_bitmapFill.m_iImageLicensedHandle))
                 {
-                    fill.m_bitmapFill.m_iImageLicensedHandle = m_rd.CreateTexture(fill.m_bitmapFill.m_bitmap, fill.m_bitmapFill.m_iImageAlpha);
+                    fill.m_bitmapFill.m_iImageLicensedHandle = m_rd.CreateTexture(new Arction.RenderingEngine.BitmapDataWinForms(fill.m_bitmapFill.m_bitmap), fill.m_bitmapFill.m_iImageAlpha);
                 }
 
                 RectangleRD rTemp = new RectangleRD((int)rect.Left, (int)rect.Top, (int)rect.Width, (int)rect.Height);
@@ -786,7 +786,7 @@ namespace Arction.Wpf.Charting
                     if (fill.m_bitmapFill.m_iImageLicensedHandle < 0
                         || m_rd.IsTextureDisposed(fill.m_bitmapFill.m_iImageLicensedHandle))
                     {
-                        fill.m_bitmapFill.m_iImageLicensedHandle = m_rd.CreateTexture(fill.m_bitmapFill.m_bitmap, fill.m_bitmapFill.m_iImageAlpha);
+                        fill.m_bitmapFill.m_iImageLicensedHandle = m_rd.CreateTexture(new Arction.RenderingEngine.BitmapDataWinForms(fill.m_bitmapFill.m_bitmap), fill.m_bitmapFill.m_iImageAlpha);
                     }
 
                     // Without a smoothing filter, or with anti-aliasing off, the bitmap uses point

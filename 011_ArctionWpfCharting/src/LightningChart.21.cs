@@ -82,7 +82,7 @@ namespace Arction.Wpf.Charting
                 // new index is stored back into the fill, so later calls reuse it.
                 if (fillEM.m_bitmapFill.m_iImage < 0 || m_rd.IsTextureDisposed(fillEM.m_bitmapFill.m_iImage))
                 {
-                    fillEM.m_bitmapFill.m_iImage = m_rd.CreateTexture(fillEM.m_bitmapFill.m_image, fillEM.m_bitmapFill.m_iImageAlpha);
+                    fillEM.m_bitmapFill.m_iImage = m_rd.CreateTexture(new BitmapDataWinForms(fillEM.m_bitmapFill.m_image), fillEM.m_bitmapFill.m_iImageAlpha);
                 }
                 float fTextureBorderWidth = 0;
                 // The texture is inset by the border width only for inner borders, so the image
