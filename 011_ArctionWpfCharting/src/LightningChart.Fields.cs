@@ -368,7 +368,7 @@ namespace Arction.Wpf.Charting
         internal System.Windows.Point m_pointSubPixelOffset;
         internal System.Windows.Point m_ptMouse;
         internal System.Windows.Point m_ptMouseDown;
-        internal System.Windows.Rect m_rectLayout;
+        internal System.Drawing.Rectangle m_rectLayout;
         internal string m_renderExportFileFullName;
         internal RenderOptionsCommon m_renderOptions;
         internal LcuRenderResult m_renderResult;

@@ -748,7 +748,7 @@ namespace Arction.Wpf.Charting
                 Arction.Wpf.Charting.SeriesXY.IntensitySeriesBase series = intensitySeriesOfAxisX[num];
                 series.m_mouseHighlight = array[num];
             }
-            System.Drawing.Bitmap bitmap = this.m_rd.CaptureRenderTargetToBitmap(textureTarget);
+            System.Drawing.Bitmap bitmap = Arction.RenderingEngine.BitmapDataWinForms.GetImage(this.m_rd.CaptureRenderTargetToBitmap(textureTarget));
             bitmap.MakeTransparent(System.Drawing.Color.FromArgb((int)transparentColor.R, (int)transparentColor.G, (int)transparentColor.B));
             // The texture is released as soon as its bitmap is captured. The bitmap itself is
             // disposed after the copy.

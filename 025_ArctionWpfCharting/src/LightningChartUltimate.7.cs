@@ -70,10 +70,10 @@ namespace Arction.Wpf.Charting
 						options.ActualPixelWeight = antialiasOptions.ActualPixelWeight;
 						options.BlurRadius = antialiasOptions.BlurRadius;
 						options.ResolutionDivider = antialiasOptions.ResolutionDivider;
-						capture = m_rd.CaptureToBitmap(options);
+						capture = Arction.RenderingEngine.BitmapDataWinForms.GetImage(m_rd.CaptureToBitmap(options));
 					}
 					else
-						capture = m_rd.CaptureToBitmap(null);
+						capture = Arction.RenderingEngine.BitmapDataWinForms.GetImage(m_rd.CaptureToBitmap(null));
 
 					if (null != capture)
 					{
