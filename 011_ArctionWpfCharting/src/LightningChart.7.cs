@@ -1,3 +1,4 @@
+using ThemeBackgroundImage = Arction.Wpf.Charting.DynamicBackgroundImage;
 using System;
 using System.Linq;
 using System.Drawing;

@@ -117,6 +117,12 @@ namespace Arction.Wpf.Charting
             return EWC(labels.ConvertAll(label => (global::A.ZG)label), rect);
         }
 
+        /// <summary>The hint text recomputed (the options' ShowHints changed): dmwlk.</summary>
+        internal void UpdateHints()
+        {
+            dmwlk();
+        }
+
         /// <summary>A band's title drawn in its rectangle (the X axis index is not needed for it).</summary>
         private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
         {
