@@ -488,7 +488,7 @@ namespace Arction.Wpf.Charting
 	
 								if (bUsePaletteEffect == true)
 								{
-									m_rd.CurrentEffectSetValue("g_Highlight", new SharpDX.Color4(UR));
+									m_rd.CurrentEffectSetValue("g_Highlight", (SharpDX.Color4)ExtensionsClass.ToRawColor4(UR));
 									// The highlighted redraw is drawn with color intensity reduced
 									// by half, 0.5, over the normal draw.
 									m_rd.CurrentEffectSetValue("g_ColorIntensityReduction", 0.5f);

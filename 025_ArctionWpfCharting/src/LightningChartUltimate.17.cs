@@ -97,9 +97,9 @@ namespace Arction.Wpf.Charting
         m_rd.SetMaterial(m_view3D.YXB);
         if (bEffectIsLoaded)
         {
-          m_rd.CurrentEffectSetValue<Vector4>(DM.C(25971), new Color4(mat.Diffuse).ToVector4());
-          m_rd.CurrentEffectSetValue<Vector4>(DM.C(25996), new Color4(mat.Emissive).ToVector4());
-          m_rd.CurrentEffectSetValue<Vector4>(DM.C(26023), new Color4(mat.Specular).ToVector4());
+          m_rd.CurrentEffectSetValue<Vector4>(DM.C(25971), ((Color4)ExtensionsClass.ToRawColor4(mat.Diffuse)).ToVector4());
+          m_rd.CurrentEffectSetValue<Vector4>(DM.C(25996), ((Color4)ExtensionsClass.ToRawColor4(mat.Emissive)).ToVector4());
+          m_rd.CurrentEffectSetValue<Vector4>(DM.C(26023), ((Color4)ExtensionsClass.ToRawColor4(mat.Specular)).ToVector4());
           m_rd.CurrentEffectSetValue<float>(DM.C(26935), mat.Power);
           // These are the negated half-dimensions of the 3D box. For example, m_fX = 200 gives
           // -100.

@@ -461,7 +461,7 @@ namespace Arction.Wpf.Charting
 				{
 					m_rd.CurrentEffectSetValue(Strings.sector4_EnableTexture, 0);
 					m_rd.CurrentEffectSetValue(Strings.sector3_IterationTriangleCorner, 0);
-					m_rd.CurrentEffectSetValue(Strings.sector8_Specular, new SharpDX.Color4(material.Specular));
+					m_rd.CurrentEffectSetValue(Strings.sector8_Specular, (SharpDX.Color4)ExtensionsClass.ToRawColor4(material.Specular));
 				}
 
 				// The negative half extent on each axis; a dimension of 200 gives -100.
@@ -474,7 +474,7 @@ namespace Arction.Wpf.Charting
 
 				if (pls.IsHighlighted())
 				{
-					m_rd.CurrentEffectSetValue(Strings.sector8_Emissive, new SharpDX.Color4(material.Emissive));
+					m_rd.CurrentEffectSetValue(Strings.sector8_Emissive, (SharpDX.Color4)ExtensionsClass.ToRawColor4(material.Emissive));
 				}
 				else
 				{

@@ -228,10 +228,10 @@ namespace Arction.Wpf.Charting.Annotations
         [NonSerialized] internal DrawData[] GC;
 
         // GDI shapes of the vector output.
-        [NonSerialized] internal object NC;
-        [NonSerialized] internal object OC;
-        [NonSerialized] internal object PC;
-        [NonSerialized] internal object QC;
+        [NonSerialized] internal global::A.QC NC;
+        [NonSerialized] internal global::A.QC OC;
+        [NonSerialized] internal global::A.QC PC;
+        [NonSerialized] internal global::A.QC QC;
         [NonSerialized] internal object RC;
         [NonSerialized] internal object SC;
 
@@ -253,7 +253,8 @@ namespace Arction.Wpf.Charting.Annotations
         [NonSerialized] internal DrawData[] cjmcq;
         [NonSerialized] internal DrawData cjmco;
         [NonSerialized] internal DrawData cjmcg;
-        [NonSerialized] internal DrawData cjmek;
+        /// <summary>The rotation origin of the annotation's box (011's drawing of its fill and shadow).</summary>
+        [NonSerialized] internal PointFloat cjmek;
         [NonSerialized] internal PointFloatRD cjmeg;
         [NonSerialized] internal PointFloatRD cjmeh;
         [NonSerialized] internal SizeFloatRD cjmei;
@@ -299,7 +300,7 @@ namespace Arction.Wpf.Charting.Annotations
             DC = EC = RB = SB = TB = UB = VB = WB = BC = CC = XB = YB = ZB = AC = null;
             LC = MC = HC = IC = JC = KC = null;
             FC = GC = null;
-            cjmci = cjmck = cjljd = cjmcm = cjljb = cjmcw = cjmcs = cjmcu = cjmco = cjmcg = cjmek = null;
+            cjmci = cjmck = cjljd = cjmcm = cjljb = cjmcw = cjmcs = cjmcu = cjmco = cjmcg = null;
             cjmcq = null;
             UC[0] = UC[1] = true;
         }

@@ -33,9 +33,9 @@ namespace Arction.Wpf.Charting.Annotations
 
         // 011's drawing code's names.
         [NonSerialized] internal RectangleRD cjkzk;
-        [NonSerialized] internal DrawData cjmcy;
-        [NonSerialized] internal DrawData cjmcz;
-        [NonSerialized] internal DrawData cjmda;
+        [NonSerialized] internal System.Collections.Generic.List<fxpqn> cjmcy;
+        [NonSerialized] internal System.Collections.Generic.List<fxpqn> cjmcz;
+        [NonSerialized] internal System.Collections.Generic.List<fxpqn> cjmda;
         [NonSerialized] internal DrawData cjmdb;
         [NonSerialized] internal DrawData cjmdc;
         [NonSerialized] internal DrawData cjmdd;
