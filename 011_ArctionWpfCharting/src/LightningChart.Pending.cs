@@ -151,6 +151,11 @@ namespace Arction.Wpf.Charting
         {
             return null;
         }
+
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(object p0, double p1, double p2, float p3, float p4)
+        {
+            return null;
+        }
         internal Arction.RenderingEngine.DrawData CreateStencilDrawData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
         {
             return null;
@@ -250,7 +255,7 @@ namespace Arction.Wpf.Charting
         internal void DrawPointLineSeriesCustomFooters(double p0, double p1, PointLineSeriesBase p2, int p3, int p4)
         {
         }
-        internal void DrawPointShapeByFillStyle(float p0, float p1, EventMarkers.PolarEventMarker p2, int p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4, bool p5, bool p6, object p7)
+        internal void DrawPointShapeByFillStyle<T>(float p0, float p1, EventMarkers.RoundEventMarkerBase p2, int p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4, bool p5, bool p6, object p7)
         {
         }
         internal void DrawSeriesTitle(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)
@@ -269,13 +274,13 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.PointFloat);
         }
-        internal object FFD(Titles.AxisTitle3D p0)
+        internal Arction.RenderingDefinitions.ColorRD FFD(object p0)
         {
-            return default(object);
+            return default(Arction.RenderingDefinitions.ColorRD);
         }
-        internal object FilterGridLinePoints(Arction.RenderingDefinitions.PointFloat[] p0, bool p1, StaticXGrid p2)
+        internal Arction.RenderingDefinitions.PointFloat[] FilterGridLinePoints(Arction.RenderingDefinitions.PointFloat[] p0, bool p1, StaticXGrid p2)
         {
-            return default(object);
+            return default(Arction.RenderingDefinitions.PointFloat[]);
         }
         internal void FreeHeatRangeLevelData()
         {
@@ -292,12 +297,12 @@ namespace Arction.Wpf.Charting
         internal void Get3DLightsRendering(View3D p0)
         {
         }
-        internal PointFloat[] GetAxisYLinePosition(MemberChartEventMarker p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        internal Arction.RenderingDefinitions.PointFloat[] GetAxisYLinePosition(MemberChartEventMarker p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
         {
             p3 = default(float);
             p4 = default(float);
             p5 = default(int[]);
-            return default(PointFloat[]);
+            return default(Arction.RenderingDefinitions.PointFloat[]);
         }
         /// <summary>The text colour of a surface's legend scale when the legend uses the series titles' colours: the
         /// surface's title colour (the given colour for other series).</summary>
@@ -361,6 +366,11 @@ namespace Arction.Wpf.Charting
         {
         }
         internal A.QC IKD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        {
+            return default(A.QC);
+        }
+
+        internal A.QC IKD(object p0, double p1, double p2, float p3, float p4)
         {
             return default(A.QC);
         }
@@ -709,15 +719,20 @@ namespace Arction.Wpf.Charting
         internal void YHD(ref string p0, System.Drawing.Font p1, LightningChart.BD p2, ref System.Drawing.RectangleF p3)
         {
         }
-        internal object ZCD(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, Arction.RenderingDefinitions.PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
+        internal Arction.RenderingDefinitions.BatchTextDrawItem ZCD(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, Arction.RenderingDefinitions.PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
         {
-            return default(object);
+            return default(Arction.RenderingDefinitions.BatchTextDrawItem);
         }
         internal bool ZDD()
         {
             return default(bool);
         }
         internal PointFloat ZFD(Titles.BorderedFilledTitle p0, ref Alignment p1, ref Alignment p2)
+        {
+            return default(PointFloat);
+        }
+
+        internal PointFloat ZFD(object p0, ref Alignment p1, ref Alignment p2)
         {
             return default(PointFloat);
         }
@@ -947,6 +962,11 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingEngine.DrawData);
         }
+
+        internal Arction.RenderingEngine.DrawData dmwuo(object p0, double p1, double p2, float p3, float p4)
+        {
+            return default(Arction.RenderingEngine.DrawData);
+        }
         internal void dmwvb()
         {
         }
@@ -957,9 +977,9 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.ColorRD);
         }
-        internal object dmwwi(object p0, float p1, float p2)
+        internal Arction.RenderingDefinitions.PointFloat[] dmwwi(object p0, float p1, float p2)
         {
-            return default(object);
+            return default(Arction.RenderingDefinitions.PointFloat[]);
         }
         internal Arction.RenderingDefinitions.PointFloat[] dmwwj(Arction.RenderingDefinitions.PointFloat[] p0, float p1, float p2)
         {
@@ -1015,10 +1035,15 @@ namespace Arction.Wpf.Charting
         internal void dmxaz(Arction.RenderingEngine.DrawData p0)
         {
         }
-        internal void dmxbd(object p0, object p1, int p2, float p3, object p4, bool p5)
+        internal void dmxbd(object p0, object p1, float p2, float p3, object p4, bool p5)
         {
         }
         internal PointFloat dmxby(Titles.BorderedFilledTitle p0, ref Alignment p1, ref Alignment p2)
+        {
+            return default(PointFloat);
+        }
+
+        internal PointFloat dmxby(object p0, ref Alignment p1, ref Alignment p2)
         {
             return default(PointFloat);
         }

@@ -20,10 +20,13 @@ namespace Arction.Wpf.Charting
             return m_createXAxisTitleDrawItem(axis, title, f_y, ref textDrawingList, bShadowOnly);
         }
 
-        /// <summary>The callers' name of m_createClipAreaPath.</summary>
-        internal global::A.QC AdjustTheBarClippingDisplayRegion(global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series, double f_XAxisMin, double f_XAxisMax, float f_yTop, float f_height)
+        /// <summary>
+        /// The engine's mask of a series' line clip area: no engine builder of it is in the source (025's twin,
+        /// m_createClipAreaPath, makes a GDI path), so there is no mask and the lines are drawn unmasked.
+        /// </summary>
+        internal global::Arction.RenderingEngine.DrawData AdjustTheBarClippingDisplayRegion(global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series, double f_XAxisMin, double f_XAxisMax, float f_yTop, float f_height)
         {
-            return m_createClipAreaPath(series, f_XAxisMin, f_XAxisMax, f_yTop, f_height);
+            return null;
         }
 
         /// <summary>The callers' name of m_createClipAreaPath.</summary>
@@ -492,9 +495,9 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of drawSurfaceWireframeCV.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> LWC(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::Arction.Wpf.Charting.LineStyle wireframeStyle)
+        internal global::System.Collections.Generic.List<object> LWC(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::Arction.Wpf.Charting.LineStyle wireframeStyle)
         {
-            return drawSurfaceWireframeCV(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, wireframeStyle);
+            return new global::System.Collections.Generic.List<object>(drawSurfaceWireframeCV(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, wireframeStyle));
         }
 
         /// <summary>The callers' name of SKD.</summary>
@@ -516,9 +519,9 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of drawItemDotsInternal.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> MWC(bool byColumns, float fXofTickMark, float fYofTickMark, float fXWidthCellSize, float fYWidthCellSize, float fWidthArea, float fDepthArea, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Drawing.Color colorWireframe, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, bool isGradientSurface, bool fromTop)
+        internal global::System.Collections.Generic.List<object> MWC(bool byColumns, float fXofTickMark, float fYofTickMark, float fXWidthCellSize, float fYWidthCellSize, float fWidthArea, float fDepthArea, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Drawing.Color colorWireframe, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, bool isGradientSurface, bool fromTop)
         {
-            return drawItemDotsInternal(byColumns, fXofTickMark, fYofTickMark, fXWidthCellSize, fYWidthCellSize, fWidthArea, fDepthArea, wireframeType, colorWireframe, listPaletteSteps, iPaletteIndex, isGradientSurface, fromTop);
+            return new global::System.Collections.Generic.List<object>(drawItemDotsInternal(byColumns, fXofTickMark, fYofTickMark, fXWidthCellSize, fYWidthCellSize, fWidthArea, fDepthArea, wireframeType, colorWireframe, listPaletteSteps, iPaletteIndex, isGradientSurface, fromTop));
         }
 
         /// <summary>The callers' name of RenderPointLineSeries3D.</summary>
@@ -546,9 +549,9 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of drawItemDotsCV.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> NWC(bool gradientSurface, float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize)
+        internal global::System.Collections.Generic.List<object> NWC(bool gradientSurface, float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize)
         {
-            return drawItemDotsCV(gradientSurface, fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize);
+            return new global::System.Collections.Generic.List<object>(drawItemDotsCV(gradientSurface, fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize));
         }
 
         /// <summary>The callers' name of DoDrawDataCalculationForPointLineSeries.</summary>
@@ -600,9 +603,9 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of drawSurfaceWireframeStyle3D.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> PWC(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, global::Arction.Wpf.Charting.LineStyle lineStyleWireframe, bool isGradientSurface)
+        internal global::System.Collections.Generic.List<object> PWC(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, global::Arction.Wpf.Charting.LineStyle lineStyleWireframe, bool isGradientSurface)
         {
-            return drawSurfaceWireframeStyle3D(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, listPaletteSteps, iPaletteIndex, lineStyleWireframe, isGradientSurface);
+            return new global::System.Collections.Generic.List<object>(drawSurfaceWireframeStyle3D(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, listPaletteSteps, iPaletteIndex, lineStyleWireframe, isGradientSurface));
         }
 
         /// <summary>The callers' name of _LineIntersectionTest.</summary>
@@ -1025,28 +1028,28 @@ namespace Arction.Wpf.Charting
             FillArea(rect, fill, forMainGraph);
         }
 
-        /// <summary>The callers' name of drawSurfaceWireframeCV.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> dmxdb(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::Arction.Wpf.Charting.LineStyle wireframeStyle)
+        /// <summary>The callers' name of dmxcr (011's source-point coloured wireframe).</summary>
+        internal global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxpqn> dmxdb(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::Arction.Wpf.Charting.LineStyle wireframeStyle)
         {
-            return drawSurfaceWireframeCV(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, wireframeStyle);
+            return dmxcr(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, wireframeStyle);
         }
 
-        /// <summary>The callers' name of drawSurfaceWireframeStyle3D.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> dmxdc(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, global::Arction.Wpf.Charting.LineStyle lineStyleWireframe, bool isGradientSurface)
+        /// <summary>The callers' name of dmxcs (011's wireframe, colours not reversed).</summary>
+        internal global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxpqn> dmxdc(float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, global::Arction.Wpf.Charting.LineStyle lineStyleWireframe, bool isGradientSurface)
         {
-            return drawSurfaceWireframeStyle3D(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, listPaletteSteps, iPaletteIndex, lineStyleWireframe, isGradientSurface);
+            return dmxcs(fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize, wireframeType, listPaletteSteps, iPaletteIndex, lineStyleWireframe, isGradientSurface, false);
         }
 
-        /// <summary>The callers' name of drawItemDotsCV.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> dmxdd(bool gradientSurface, float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize)
+        /// <summary>Dots of the legend's wireframe icon for 011's vector renderer: no 011 builder in the source (025's twin makes GDI packets), none drawn.</summary>
+        internal global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxpqn> dmxdd(bool gradientSurface, float fXofTickMark, float fYofTickMark, float fWidthArea, float fDepthArea, float fXWidthCellSize, float fYWidthCellSize)
         {
-            return drawItemDotsCV(gradientSurface, fXofTickMark, fYofTickMark, fWidthArea, fDepthArea, fXWidthCellSize, fYWidthCellSize);
+            return new global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxpqn>();
         }
 
-        /// <summary>The callers' name of drawItemDotsInternal.</summary>
-        internal global::System.Collections.Generic.List<global::A.QC> dmxde(bool byColumns, float fXofTickMark, float fYofTickMark, float fXWidthCellSize, float fYWidthCellSize, float fWidthArea, float fDepthArea, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Drawing.Color colorWireframe, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, bool isGradientSurface, bool fromTop)
+        /// <summary>Dots of the legend's wireframe icon for 011's vector renderer: no 011 builder in the source (025's twin makes GDI packets), none drawn.</summary>
+        internal global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxpqn> dmxde(bool byColumns, float fXofTickMark, float fYofTickMark, float fXWidthCellSize, float fYWidthCellSize, float fWidthArea, float fDepthArea, global::Arction.Wpf.Charting.SurfaceWireframeType3D wireframeType, global::System.Drawing.Color colorWireframe, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.PaletteStep> listPaletteSteps, int iPaletteIndex, bool isGradientSurface, bool fromTop)
         {
-            return drawItemDotsInternal(byColumns, fXofTickMark, fYofTickMark, fXWidthCellSize, fYWidthCellSize, fWidthArea, fDepthArea, wireframeType, colorWireframe, listPaletteSteps, iPaletteIndex, isGradientSurface, fromTop);
+            return new global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxpqn>();
         }
 
         /// <summary>The callers' name of dmxct.</summary>
@@ -1151,10 +1154,13 @@ namespace Arction.Wpf.Charting
             return dmxbu(points, fill);
         }
 
-        /// <summary>The callers' name of dmxbu.</summary>
-        internal global::Arction.Wpf.Charting.fxpqn LKD(global::Arction.Wpf.Charting.PointFloat[] points, global::Arction.Wpf.Charting.Fill fill)
+        /// <summary>A filled polygon packet of the GDI painter (the map regions' clip paths; the fill's colour).</summary>
+        internal global::A.QC LKD(global::Arction.Wpf.Charting.PointFloat[] points, global::Arction.Wpf.Charting.Fill fill)
         {
-            return dmxbu(points, fill);
+            global::A.QC packet = new global::A.QC(global::A.QC.PrimitiveType.Polygon);
+            packet.FillBatch(points);
+            packet.Brush = new global::System.Drawing.SolidBrush(fill.m_color);
+            return packet;
         }
 
         /// <summary>The callers' name of UpdateViewXYAxisLayout.</summary>
@@ -1547,16 +1553,16 @@ namespace Arction.Wpf.Charting
             AlignSegmentLegendBox(legendBoxXY);
         }
 
-        /// <summary>The callers' name of _DrawTitle.</summary>
-        internal void YLD(global::Arction.Wpf.Charting.Views.ViewBase viewBase)
+        /// <summary>The callers' name of CalculateTitlePosition (where the title goes).</summary>
+        internal global::A.GH YLD(global::Arction.Wpf.Charting.Views.ViewBase viewBase)
         {
-            _DrawTitle(viewBase);
+            return CalculateTitlePosition(viewBase);
         }
 
-        /// <summary>The callers' name of _DrawTitle.</summary>
-        internal void dmxdj(global::Arction.Wpf.Charting.Views.ViewBase viewBase)
+        /// <summary>The callers' name of CalculateTitlePosition (where the title goes).</summary>
+        internal global::A.GH dmxdj(global::Arction.Wpf.Charting.Views.ViewBase viewBase)
         {
-            _DrawTitle(viewBase);
+            return CalculateTitlePosition(viewBase);
         }
 
         /// <summary>The callers' name of dmwob.</summary>
@@ -1590,13 +1596,13 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>The callers' name of ChartAxisLinePoints2D.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] DID(double[] fLocations, global::Arction.Wpf.Charting.Axes.AxisXYBase axis, double PlaneZDirection, double PlaneZLocation, double PlaneYDirection, double PlaneYLocation, float fValueXCoord, float fValueYCoord0, float BeginCoord, float EndCoord)
+        internal global::Arction.RenderingDefinitions.PointFloat[] DID(double[] fLocations, global::Arction.Wpf.Charting.Axes.AxisXYBase axis, double PlaneZDirection, double PlaneZLocation, double PlaneYDirection, double PlaneYLocation, float fValueXCoord, float fValueYCoord0, float BeginCoord, float EndCoord)
         {
             return ChartAxisLinePoints2D(fLocations, axis, PlaneZDirection, PlaneZLocation, PlaneYDirection, PlaneYLocation, fValueXCoord, fValueYCoord0, BeginCoord, EndCoord);
         }
 
         /// <summary>The callers' name of ChartAxisLinePoints2D.</summary>
-        internal global::Arction.Wpf.Charting.PointFloat[] GetLinearMinorValues(double[] fLocations, global::Arction.Wpf.Charting.Axes.AxisXYBase axis, double PlaneZDirection, double PlaneZLocation, double PlaneYDirection, double PlaneYLocation, float fValueXCoord, float fValueYCoord0, float BeginCoord, float EndCoord)
+        internal global::Arction.RenderingDefinitions.PointFloat[] GetLinearMinorValues(double[] fLocations, global::Arction.Wpf.Charting.Axes.AxisXYBase axis, double PlaneZDirection, double PlaneZLocation, double PlaneYDirection, double PlaneYLocation, float fValueXCoord, float fValueYCoord0, float BeginCoord, float EndCoord)
         {
             return ChartAxisLinePoints2D(fLocations, axis, PlaneZDirection, PlaneZLocation, PlaneYDirection, PlaneYLocation, fValueXCoord, fValueYCoord0, BeginCoord, EndCoord);
         }
