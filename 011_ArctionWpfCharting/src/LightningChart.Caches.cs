@@ -20,15 +20,6 @@ namespace Arction.Wpf.Charting
             }
         }
 
-        /// <summary>
-        /// The fill's colour or gradient over the rectangle turned by the angle (the background drawing, which turns about
-        /// the rectangle's centre; the origin and the pattern scaling flag change nothing for a fill).
-        /// </summary>
-        private void DrawRect(Arction.RenderingDefinitions.RectangleRD rect, PointFloat origin, double angle, Fill fill, bool drawStencilMask, bool scalePattern)
-        {
-            DrawRectColorOrGradient(rect, angle, fill, drawStencilMask, false);
-        }
-
         /// <summary>The lock of the update counter (m_updateLock), under 012's triggering's name.</summary>
         internal object m_oUpdateLocker
         {

@@ -2064,9 +2064,7 @@ namespace Arction.RenderingDefinitions
 		MITER = Miter,
 		Radial = Round,
 		Automatic = AutoMiter,
-		Regular = Miter,
-		Normal = Miter,
-		Rectangular = Miter
+		Regular = Miter
 	}
 
 	/// <summary>

@@ -4,11 +4,6 @@ namespace Arction.Wpf.Charting
 {
     public partial class ChartOptions
     {
-        /// <summary>The chart the options belong to (null while they are detached).</summary>
-        internal LightningChart Parent
-        {
-            get { return B; }
-        }
 
         // The options keep every setting in serialized fields; nothing else is rebuilt after deserialization.
         private static void RestoreAfterDeserialization(ChartOptions options)

@@ -53,30 +53,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             set { m_mapLines = value; }
         }
 
-        internal MapItem[][] m_mapRegions
-        {
-            get { return m_mapItems; }
-            set { m_mapItems = value; }
-        }
-
-        internal MapItem[][] m_drawStyledMapItems
-        {
-            get { return m_mapItems; }
-            set { m_mapItems = value; }
-        }
-
-        internal Line[][] m_drawStyledLines
-        {
-            get { return m_mapLines; }
-            set { m_mapLines = value; }
-        }
-
-        // The persistent rendering layers under the old drawing's name.
-        internal List<PersistentSeriesRenderingLayerBase> m_listPersistentLayers
-        {
-            get { return m_listPersistentRenderingLayers; }
-        }
-
         // The object the mouse highlights, under the names the title drawing reads it by.
         internal HighlightTarget m_highlight
         {
@@ -804,12 +780,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         internal void EndMouseActionNotification(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, bool outside)
         {
-        }
-
-        // The view's mouse-up notice after a zoom is cancelled or popped: the chart draws again.
-        internal void OnMouseUp(object sender, object source, uint flags, string param)
-        {
-            ChainInvalidate(this, this, flags, param);
         }
 
         internal void OnMouseSetCursor(System.Windows.Input.Cursor cursor)
