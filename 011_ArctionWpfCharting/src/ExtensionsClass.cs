@@ -498,7 +498,7 @@ namespace Arction.Wpf.Charting
             texture = -1;
         }
 
-        internal static void CC(LightningChart chart, ref int texture)
+        internal static void CC(this LightningChart chart, ref int texture)
         {
             DisposeTexture(chart, ref texture);
         }
@@ -559,7 +559,7 @@ namespace Arction.Wpf.Charting
                 ? DeviceType.Software : DeviceType.Hardware;
             settings.wpfControl = true;
             settings.fontQuality = options.m_fontsQuality;
-            settings.gpuPreference = (GPUPreference)(int)options.m_gpuPreference;
+            settings.gpuPreference = (Arction.RenderingDefinitions.GPUPreference)(int)options.m_gpuPreference;
             settings.D2DEnabled = options.m_bD2DEnabled;
             settings.HeadlessMode = options.HeadlessMode;
             settings.sizeDPIFactor = new Arction.RenderingDefinitions.SizeFloat(1f, 1f);
@@ -590,7 +590,7 @@ namespace Arction.Wpf.Charting
             return new RDPointFloat(point.X, point.Y);
         }
 
-        internal static RDPointFloat FB(PointFloat point)
+        internal static RDPointFloat FB(this PointFloat point)
         {
             return new RDPointFloat(point.X, point.Y);
         }
@@ -601,12 +601,12 @@ namespace Arction.Wpf.Charting
             return offset == null ? new RDPointFloat() : new RDPointFloat(offset.m_iX, offset.m_iY);
         }
 
-        internal static RDPointFloat qiqvc(PointIntXY offset)
+        internal static PointFloat qiqvc(PointIntXY offset)
         {
             return YB(offset);
         }
 
-        internal static RDPointFloat ToPointF(PointIntXY offset)
+        internal static PointFloat ToPointF(PointIntXY offset)
         {
             return YB(offset);
         }

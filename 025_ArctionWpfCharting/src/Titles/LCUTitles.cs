@@ -7,7 +7,6 @@ using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Axes;
 using System.Threading;
-using Arction.Wpf.Charting.Fills;
 using Arction.Wpf.Charting.TypeConverters;
 using Arction.RenderingDefinitions;
 
@@ -22,7 +21,7 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.TypeConverter(typeof(GeneralTypeConverter))]
 	[Serializable]
 	[System.ComponentModel.Description("Polygon series title class.")]
-	public class PolygonSeriesTitle : BorderedFilledTitle
+	public partial class PolygonSeriesTitle : BorderedFilledTitle
 	{
 		// Written from the callers: dragging and snapping state of the title.
 		internal int m_nMouseDownXOnItem;
