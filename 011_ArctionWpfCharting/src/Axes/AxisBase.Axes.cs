@@ -70,6 +70,12 @@ namespace Arction.Wpf.Charting.Axes
             return FormatAxisValue(value, timeFormat, numberFormat);
         }
 
+        /// <summary>The value in the given format (the time units the format was made for are not needed to apply it).</summary>
+        internal string FormatAxisValue(double value, int timeUnits, string format, bool useAxisSettings)
+        {
+            return FormatAxisValue(value, format, format);
+        }
+
         /// <summary>Bounds of a text rotated by angle degrees, measured with the given measurer.</summary>
         internal static RectangleRD qtdvg(string text, SharedFont font, double angle, LightningChart.mvkdn measure)
         {

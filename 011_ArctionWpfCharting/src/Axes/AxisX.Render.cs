@@ -43,7 +43,7 @@ namespace Arction.Wpf.Charting.Axes
         /// Height of the axis (major tick, label gap, label line and title) measured with the graphics; kept in
         /// MeasuredHeight. The width the axis gets is not needed for a horizontal axis' height.
         /// </summary>
-        internal float MeasureHeight(AxisLayout layout, int index, double min, double max, Graphics graphics, int width, bool remeasure)
+        internal float MeasureHeight(AxisLayout layout, int index, double min, double max, Graphics graphics, float width, bool remeasure)
         {
             if (!remeasure && MeasuredHeight > 0)
                 return MeasuredHeight;
