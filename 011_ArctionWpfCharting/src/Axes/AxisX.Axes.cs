@@ -23,12 +23,12 @@ namespace Arction.Wpf.Charting.Axes
 
         internal double GetClusteredAxisValueIxCr(double minimum, double logMin, double logMax, double value, double scale, double width, float left, float right)
         {
-            return JPC(minimum, logMin, logMax, value, scale, (int)width, left, right);
+            return JPC(minimum, logMin, logMax, value, scale, width, left, right);
         }
 
         internal float GetCoordsByValuesXYZ(double minimum, double logMin, double logMax, double value, double scale, double width, float left, float right)
         {
-            return (float)JPC(minimum, logMin, logMax, value, scale, (int)width, left, right);
+            return (float)JPC(minimum, logMin, logMax, value, scale, width, left, right);
         }
 
         /// <summary>
@@ -77,9 +77,9 @@ namespace Arction.Wpf.Charting.Axes
         }
 
         /// <summary>The value at an X pixel.</summary>
-        internal bool GetValue(int xCoord, out double value, bool rangeValidation)
+        internal bool GetValue(float xCoord, out double value, bool rangeValidation)
         {
-            return CoordToValue(xCoord, out value, rangeValidation);
+            return CoordToValue((int)Math.Round(xCoord), out value, rangeValidation);
         }
 
         /// <summary>Value to pixel with the given range (min..max) over the graph width.</summary>

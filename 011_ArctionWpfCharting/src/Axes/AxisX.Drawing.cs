@@ -181,7 +181,7 @@ namespace Arction.Wpf.Charting.Axes
         /// Pixel of a value in a segment left..right (width pixels): linear with scale pixels per value from
         /// minimum, logarithmic between logMin and logMax.
         /// </summary>
-        internal double JPC(double minimum, double logMin, double logMax, double value, double scale, int width, float left, float right)
+        internal double JPC(double minimum, double logMin, double logMax, double value, double scale, double width, float left, float right)
         {
             double offset;
             if (m_scaleType == ScaleType.Logarithmic)
@@ -191,7 +191,7 @@ namespace Arction.Wpf.Charting.Axes
             return m_bReversed ? right - offset : left + offset;
         }
 
-        internal double cuikf(double minimum, double logMin, double logMax, double value, double scale, int width, float left, float right)
+        internal double cuikf(double minimum, double logMin, double logMax, double value, double scale, double width, float left, float right)
         {
             return JPC(minimum, logMin, logMax, value, scale, width, left, right);
         }

@@ -32,6 +32,11 @@ namespace Arction.Wpf.Charting.Axes
             return ValueToCoordInSegment(value, top, bottom - top);
         }
 
+        internal float ValueToCoordinate(double value, float segmentTop, float segmentHeight)
+        {
+            return ValueToCoordInSegment(value, segmentTop, segmentHeight);
+        }
+
         internal float GetPx(double value, float segmentTop, float segmentHeight)
         {
             return ValueToCoordInSegment(value, segmentTop, segmentHeight);
@@ -229,7 +234,7 @@ namespace Arction.Wpf.Charting.Axes
         }
 
         /// <summary>The axis' share of the layout (the size the levelling gave it); weight gets the same.</summary>
-        internal float MaxClamper(AxisLayout layout, object yAxesLayout, out float weight)
+        internal float MaxClamper(AxisLayout layout, object yAxesLayout, out double weight)
         {
             weight = m_fLevelledSize;
             return m_fLevelledSize;

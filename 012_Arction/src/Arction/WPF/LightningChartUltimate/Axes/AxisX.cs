@@ -3844,12 +3844,12 @@ namespace Arction.Wpf.Charting.Axes
         // graph, the scroll and sweep areas and the axis (their names are that code's).
         internal System.Drawing.Rectangle m_rectRender;
         internal System.Drawing.Rectangle m_rectRenderGap;
-        internal RectangleRD m_rectScroll1;
-        internal RectangleRD m_rectScroll2;
+        internal Arction.RenderingDefinitions.RectangleRD m_rectScroll1;
+        internal Arction.RenderingDefinitions.RectangleRD m_rectScroll2;
         internal System.Drawing.Rectangle m_rectOuter;
         internal System.Drawing.Rectangle m_rectClipRect;
         internal System.Drawing.Rectangle m_rInnerZero;
-        internal System.Drawing.Rectangle m_rectRenderingTempRectOn;
+        internal Arction.RenderingDefinitions.RectangleRD m_rectRenderingTempRectOn;
         internal System.Drawing.Rectangle PJ;
         internal int m_iGridSegmentIndex;
         internal int m_iDrawSegmentIndex;

@@ -2997,7 +2997,7 @@ namespace Arction.Wpf.Charting.Axes
 
 		// Where the layout placed the axis on the screen (top and height).
 		internal int m_iScreenTop;
-		internal float m_fScreenHeight;
+		internal double m_fScreenHeight;
 
 		internal float IPC(double value)
 		{
