@@ -1,6 +1,6 @@
 // Written from its callers (012's Y axis label measuring, the label locator's title drawing, the X axis tick pass):
-// the chart's delegate that measures a text in a WinForms font, the text batch of the chart's renderer, and the
-// interval of the X axis tick labels.
+// the chart's delegate that measures a text in a WinForms font, the text batch of the chart's renderer, the
+// interval of the X axis tick labels and the minor ticks of a logarithmic X axis.
 using System;
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;
@@ -64,6 +64,44 @@ namespace Arction.Wpf.Charting
             if (spacing <= 0)
                 return 1;
             return Math.Max(1, (int)Math.Ceiling((measuredWidth + 4) / spacing));
+        }
+
+        /// <summary>
+        /// Minor ticks of a logarithmic X axis: in each decade from a major value m, the values k * m for k = 2 ..
+        /// logBase - 1 (the decade below the first major too), those inside the axis range become two points
+        /// (x, top) and (x, bottom) within left..right; minorValues gets the values.
+        /// </summary>
+        internal PointFloat[] GetMinorTickLines(PointFloat[] majorPoints, double[] majorValues, bool logarithmic, int minorDivCount,
+            float top, float bottom, float left, float right, bool reversed, double logBase, AxisX axis, out double[] minorValues)
+        {
+            List<double> values = new List<double>();
+            List<PointFloat> points = new List<PointFloat>();
+            if (axis != null && majorValues != null && majorValues.Length > 0 && logBase > 1)
+            {
+                double min = Math.Min(axis.m_dMinimum, axis.m_dMaximum);
+                double max = Math.Max(axis.m_dMinimum, axis.m_dMaximum);
+                int steps = (int)Math.Ceiling(logBase) - 1;
+                for (int i = -1; i < majorValues.Length; i++)
+                {
+                    double decade = i < 0 ? majorValues[0] / logBase : majorValues[i];
+                    if (!(decade > 0))
+                        continue;
+                    for (int k = 2; k <= steps; k++)
+                    {
+                        double value = decade * k;
+                        if (value < min || value > max)
+                            continue;
+                        float x = axis.ValueToCoord(value);
+                        if (x < left || x > right)
+                            continue;
+                        values.Add(value);
+                        points.Add(new PointFloat(x, top));
+                        points.Add(new PointFloat(x, bottom));
+                    }
+                }
+            }
+            minorValues = values.ToArray();
+            return points.ToArray();
         }
     }
 }
