@@ -1,6 +1,6 @@
 // Written from its callers (012's Y axis label measuring, the label locator's title drawing, the X axis tick pass):
 // the chart's delegate that measures a text in a WinForms font, the text batch of the chart's renderer, the
-// interval of the X axis tick labels, the minor ticks of a logarithmic X axis and a scale break drawn for a viewport.
+// interval of the X axis tick labels and the minor ticks of a logarithmic X axis.
 using System;
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;
@@ -102,21 +102,6 @@ namespace Arction.Wpf.Charting
             }
             minorValues = values.ToArray();
             return points.ToArray();
-        }
-
-        /// <summary>A scale break drawn at a viewport segment: the segment as the axis segment the break drawing takes.</summary>
-        internal void DrawScaleBreak(AxisX axis, ViewportLayout viewport, ScaleBreak scaleBreak)
-        {
-            global::A.VH segment = null;
-            if (viewport != null && axis != null)
-            {
-                segment = new global::A.VH();
-                segment.A = axis.m_dMinimum;
-                segment.C = axis.m_dMaximum;
-                segment.I = viewport.m_iScaleBreakIndex;
-                segment.J = (System.Drawing.RectangleF)viewport.m_rect;
-            }
-            DrawScaleBreak(axis, segment, scaleBreak);
         }
     }
 }
