@@ -6,11 +6,6 @@ namespace Arction.Wpf.Charting
 {
     public static partial class ConversionRoutines
     {
-        internal static System.Drawing.Color ColorFromWPFMediaColor(System.Windows.Media.Color color)
-        {
-            return ToWinFormsColor(color);
-        }
-
         /// <summary>The grid options' colour as the WPF colour of its property.</summary>
         internal static System.Windows.Media.Color ToCurrentPlat(System.Drawing.Color color)
         {
@@ -21,12 +16,6 @@ namespace Arction.Wpf.Charting
         internal static System.Drawing.Image tmatd(BitmapFrame frame)
         {
             return ConvertToBitmap(frame);
-        }
-
-        /// <summary>The fill's image when it is held as a GDI+ image already.</summary>
-        internal static System.Drawing.Image tmatd(System.Drawing.Image image)
-        {
-            return image;
         }
     }
 }

@@ -2065,8 +2065,6 @@ namespace Arction.RenderingDefinitions
 		Radial = Round,
 		Automatic = AutoMiter,
 		Regular = Miter,
-		Normal = Miter,
-		Rectangular = Miter
 	}
 
 	/// <summary>
