@@ -229,7 +229,7 @@ namespace Arction.Wpf.Charting.Axes
         }
 
         /// <summary>The axis' share of the layout (the size the levelling gave it); weight gets the same.</summary>
-        internal float MaxClamper(AxisLayout layout, object yAxesLayout, out float weight)
+        internal float MaxClamper(AxisLayout layout, object yAxesLayout, out double weight)
         {
             weight = m_fLevelledSize;
             return m_fLevelledSize;

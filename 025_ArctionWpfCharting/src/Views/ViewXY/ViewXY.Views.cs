@@ -40,7 +40,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal List<Arction.RenderingEngine.DrawData> m_listExtendedGridDrawData = new List<Arction.RenderingEngine.DrawData>();
 
         // The map's regions and lines per layer as the drawing styled them (011: cjkry, cjkrz; 025: m_mapItems,
-        // m_mapLines; the old map drawing: m_mapRegions, m_drawStyledMapItems, m_drawStyledLines).
+        // m_mapLines).
         internal MapItem[][] cjkry
         {
             get { return m_mapItems; }
@@ -51,30 +51,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         {
             get { return m_mapLines; }
             set { m_mapLines = value; }
-        }
-
-        internal MapItem[][] m_mapRegions
-        {
-            get { return m_mapItems; }
-            set { m_mapItems = value; }
-        }
-
-        internal MapItem[][] m_drawStyledMapItems
-        {
-            get { return m_mapItems; }
-            set { m_mapItems = value; }
-        }
-
-        internal Line[][] m_drawStyledLines
-        {
-            get { return m_mapLines; }
-            set { m_mapLines = value; }
-        }
-
-        // The persistent rendering layers under the old drawing's name.
-        internal List<PersistentSeriesRenderingLayerBase> m_listPersistentLayers
-        {
-            get { return m_listPersistentRenderingLayers; }
         }
 
         // The object the mouse highlights, under the names the title drawing reads it by.
@@ -804,12 +780,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         internal void EndMouseActionNotification(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, bool outside)
         {
-        }
-
-        // The view's mouse-up notice after a zoom is cancelled or popped: the chart draws again.
-        internal void OnMouseUp(object sender, object source, uint flags, string param)
-        {
-            ChainInvalidate(this, this, flags, param);
         }
 
         internal void OnMouseSetCursor(System.Windows.Input.Cursor cursor)
