@@ -39,12 +39,6 @@ namespace Arction.Wpf.Charting
             get { return NU; }
         }
 
-        // The hints are drawn with each frame as the options say; a change of the option draws the chart again.
-        internal void UpdateHints()
-        {
-            InvalidateChart();
-        }
-
         // A frame drawn now (the print captures it).
         internal void Draw(bool immediate)
         {
