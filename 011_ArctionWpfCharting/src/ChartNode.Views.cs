@@ -8,5 +8,16 @@ namespace Arction.Wpf.Charting
         {
             GEC();
         }
+
+        // A node's DPI factors are its chart's; the system's while it belongs to none.
+        float IChartNode.DpiFactorX
+        {
+            get { return B != null ? ((IChartNode)B).DpiFactorX : DpiHelper.DpiXFactor; }
+        }
+
+        float IChartNode.DpiFactorY
+        {
+            get { return B != null ? ((IChartNode)B).DpiFactorY : DpiHelper.DpiYFactor; }
+        }
     }
 }

@@ -6,5 +6,10 @@ namespace Arction.Wpf.Charting
     /// </summary>
     public interface IChartNode
     {
+        /// <summary>Device pixels per device-independent unit, horizontally (the XY view scales mouse points by it).</summary>
+        float DpiFactorX { get; }
+
+        /// <summary>Device pixels per device-independent unit, vertically.</summary>
+        float DpiFactorY { get; }
     }
 }

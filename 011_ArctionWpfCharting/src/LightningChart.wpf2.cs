@@ -39,6 +39,17 @@ namespace Arction.Wpf.Charting
             get { return NU; }
         }
 
+        // The chart's DPI factors (its device scale).
+        float IChartNode.DpiFactorX
+        {
+            get { return m_fDeviceScaleCoeffX; }
+        }
+
+        float IChartNode.DpiFactorY
+        {
+            get { return m_fDeviceScaleCoeffY; }
+        }
+
         // A frame drawn now (the print captures it).
         internal void Draw(bool immediate)
         {

@@ -15,7 +15,7 @@ namespace Arction.Wpf.Charting.Maps
     [Serializable()]
     [Description("Class to write certain map area and zoom levels to file system folder.")]
     [TypeConverter(typeof(GeneralTypeConverter))]
-    public class TileCacheWriter : IChartNode, A.A
+    public partial class TileCacheWriter : IChartNode, A.A
     {
         #region fetchTiles
 

@@ -6,7 +6,7 @@ using System.ComponentModel;
 namespace Arction.Wpf.Charting
 {
 	/// Class that implements ObservableCollection. ObservableCollection fires events when list is changed.
-	public class GenericList<T> : ObservableCollection<T>, IChartNode
+	public partial class GenericList<T> : ObservableCollection<T>, IChartNode
 	{
 		IChartNode owner;
 		bool fRaiseListChangedEvents = true;					
