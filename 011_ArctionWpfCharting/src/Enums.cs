@@ -1058,6 +1058,8 @@ namespace Arction.Wpf.Charting
         ZoomOut = 4,
         RevertAxisRanges = 5,
         PopFromPanStack = 6,
+        // 011's spelling (its frame draws the zoom-in rectangle unless the action is none).
+        None = Disabled,
     }
 
     /// <summary>

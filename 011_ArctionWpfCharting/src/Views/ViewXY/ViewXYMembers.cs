@@ -271,8 +271,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal System.Drawing.Rectangle m_rectGraphArea;
         internal System.Drawing.Rectangle m_rectangleGraphDraw;
         internal System.Drawing.Rectangle m_rectfViewportChart;
-        internal System.Drawing.Rectangle m_rectLeftTop;
-        internal System.Drawing.Rectangle m_rectLeftTopAllocated;
+        internal Arction.RenderingDefinitions.RectangleRD m_rectLeftTop;
+        internal Arction.RenderingDefinitions.RectangleRD m_rectLeftTopAllocated;
         internal System.Drawing.Rectangle m_rectImage;
         internal Arction.RenderingDefinitions.RectangleRD cjkro;
         internal Arction.RenderingDefinitions.RectangleRD cjkrp;

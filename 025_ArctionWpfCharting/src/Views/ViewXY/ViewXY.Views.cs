@@ -292,9 +292,9 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         }
 
         /// <summary>The graph rectangle inside the margins (011: CalcXYRectangle; 025: IZD, GetGraphRect).</summary>
-        internal System.Drawing.Rectangle CalcXYRectangle()
+        internal RectangleRD CalcXYRectangle()
         {
-            return GraphArea;
+            return xotnx();
         }
 
         internal RectangleRD IZD()

@@ -3844,8 +3844,8 @@ namespace Arction.Wpf.Charting.Axes
         // graph, the scroll and sweep areas and the axis (their names are that code's).
         internal System.Drawing.Rectangle m_rectRender;
         internal System.Drawing.Rectangle m_rectRenderGap;
-        internal System.Drawing.Rectangle m_rectScroll1;
-        internal System.Drawing.Rectangle m_rectScroll2;
+        internal Arction.RenderingDefinitions.RectangleRD m_rectScroll1;
+        internal Arction.RenderingDefinitions.RectangleRD m_rectScroll2;
         internal System.Drawing.Rectangle m_rectOuter;
         internal System.Drawing.Rectangle m_rectClipRect;
         internal System.Drawing.Rectangle m_rInnerZero;
