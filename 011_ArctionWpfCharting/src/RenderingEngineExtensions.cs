@@ -120,5 +120,27 @@ namespace Arction.Wpf.Charting
         internal static void Order3DTriangles(this IRenderingEngine engine, DrawData triangles, SharpDX.Vector3 cameraLocation)
         {
         }
+
+        /// <summary>
+        /// The block series' rectangles, all of them (seriesIndex below 0) or those of one series (the chart's
+        /// multi-series pass draws them series by series).
+        /// </summary>
+        internal static void RenderRectangles(this IRenderingEngine engine, System.Collections.Generic.List<double[,]> rectangles,
+            System.Collections.Generic.List<ColorRD> colors, System.Collections.Generic.List<double[]> factorCoeff,
+            System.Collections.Generic.List<RectType[]> rectTypes, System.Collections.Generic.List<RectangleRD> clipRects,
+            System.Collections.Generic.List<DrawData> clipAreas, ColorRD stencilClearColor, DrawData fill, ref DrawData drawData, int seriesIndex)
+        {
+            if (seriesIndex < 0)
+            {
+                engine.RenderRectangles(rectangles, colors, factorCoeff, rectTypes, clipRects, clipAreas, stencilClearColor, fill, ref drawData);
+                return;
+            }
+            engine.RenderRectangles(new System.Collections.Generic.List<double[,]> { rectangles[seriesIndex] },
+                new System.Collections.Generic.List<ColorRD> { colors[seriesIndex] },
+                new System.Collections.Generic.List<double[]> { factorCoeff[seriesIndex] },
+                new System.Collections.Generic.List<RectType[]> { rectTypes[seriesIndex] },
+                new System.Collections.Generic.List<RectangleRD> { clipRects[seriesIndex] },
+                new System.Collections.Generic.List<DrawData> { clipAreas[seriesIndex] }, stencilClearColor, fill, ref drawData);
+        }
     }
 }
