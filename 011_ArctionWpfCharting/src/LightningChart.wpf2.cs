@@ -55,5 +55,23 @@ namespace Arction.Wpf.Charting
         {
             DrawChart_Internal();
         }
+
+        // 011's axis step of the point line series (025: IGD): the visible line series of the X axis are drawn for
+        // the segment's value range.
+        internal void DrawPointLineSeries(Arction.Wpf.Charting.Axes.AxisX axisX, double minPlotROI, double maxPlotROI, int renderingLoop,
+            double graphSegmentMinScanValue, int loopPath)
+        {
+            IGD(axisX, minPlotROI, maxPlotROI, renderingLoop, graphSegmentMinScanValue, loopPath);
+        }
+
+        // 011's axis step of the series event markers: each series of the X axis draws its markers in the range.
+        internal void DrawSeriesEventMarkers(Arction.Wpf.Charting.Axes.AxisX axisX, double minPlotROI, double maxPlotROI, int renderingLoop,
+            GraphSegment_Common segment)
+        {
+            foreach (Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series in m_viewXY.GetSeriesOfAxisX(axisX))
+            {
+                DrawSeriesEventMarkers(minPlotROI, maxPlotROI, series, renderingLoop);
+            }
+        }
     }
 }
