@@ -1012,6 +1012,8 @@ namespace Arction.Wpf.Charting
     {
         Off = 0,
         ZoomToLabelsArea = 3,
+        // 011's spelling (its round view frame draws the zoom-out rectangle unless the action is none).
+        None = Off,
     }
 
     /// <summary>
