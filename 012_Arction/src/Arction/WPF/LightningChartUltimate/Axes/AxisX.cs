@@ -3849,7 +3849,7 @@ namespace Arction.Wpf.Charting.Axes
         internal System.Drawing.Rectangle m_rectOuter;
         internal System.Drawing.Rectangle m_rectClipRect;
         internal System.Drawing.Rectangle m_rInnerZero;
-        internal System.Drawing.Rectangle m_rectRenderingTempRectOn;
+        internal Arction.RenderingDefinitions.RectangleRD m_rectRenderingTempRectOn;
         internal System.Drawing.Rectangle PJ;
         internal int m_iGridSegmentIndex;
         internal int m_iDrawSegmentIndex;
