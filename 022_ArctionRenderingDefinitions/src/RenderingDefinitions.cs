@@ -2064,7 +2064,7 @@ namespace Arction.RenderingDefinitions
 		MITER = Miter,
 		Radial = Round,
 		Automatic = AutoMiter,
-		Regular = Miter,
+		Regular = Miter
 	}
 
 	/// <summary>
