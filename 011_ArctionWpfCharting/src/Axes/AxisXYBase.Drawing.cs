@@ -50,7 +50,7 @@ namespace Arction.Wpf.Charting.Axes
 
         // Other values the drawing keeps on the axis.
         internal double cjmap;
-        internal double cjlxf;
+        internal float cjlxf;
         internal int cjlwo;
         internal ColorRD cjmar;
         internal RectangleRD cjlym;
