@@ -543,9 +543,15 @@ namespace Arction.Wpf.Charting
 
         #region Engine settings
 
-        internal static EngineWarning[] ToEngineWarnings(List<EngineWarning> warnings)
+        // The engine's warnings as the chart's public copies.
+        internal static EngineWarning[] ToEngineWarnings(List<Arction.RenderingDefinitions.EngineWarning> warnings)
         {
-            return warnings == null ? new EngineWarning[0] : warnings.ToArray();
+            if (warnings == null)
+                return new EngineWarning[0];
+            EngineWarning[] result = new EngineWarning[warnings.Count];
+            for (int i = 0; i < warnings.Count; i++)
+                result[i] = (EngineWarning)warnings[i];
+            return result;
         }
 
         /// <summary>The engine settings the chart's render options ask for.</summary>
