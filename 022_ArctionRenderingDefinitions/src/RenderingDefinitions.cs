@@ -1778,7 +1778,9 @@ namespace Arction.RenderingDefinitions
 		RenderInDeviceLost = RenderDeviceIsLost,
 		RequirementsNotMetByHardware = RequirementsNotMet,
 		ShaderLoadError = ShaderLoadingFailed,
-		SharpDXBufferCreationFailed = SharpDXBufferCreationError
+		SharpDXBufferCreationFailed = SharpDXBufferCreationError,
+		// The WPF chart's spelling.
+		UnmetRequirements = RequirementsNotMet
 	}
 
 	public struct EngineWarning
