@@ -1,5 +1,5 @@
-// Written from its caller (RenderOptionsCommon's constructor, which copies the settings): the device settings a
-// chart is created with.
+// Written from its callers (RenderOptionsCommon's constructor, which copies the settings, and the chart's
+// constructor, which subscribes the message handler): the device settings a chart is created with.
 namespace Arction.Wpf.Charting
 {
     public partial class RenderingSettings
@@ -21,5 +21,11 @@ namespace Arction.Wpf.Charting
         /// </summary>
         [System.ComponentModel.Description("Rendering without a window (services, sessions without a desktop).")]
         public bool HeadlessMode = false;
+
+        /// <summary>
+        /// Handler of the chart's messages, subscribed when the chart is created (messages of its start reach it).
+        /// </summary>
+        [System.ComponentModel.Description("Handler of the chart's messages, subscribed when the chart is created.")]
+        public LightningChart.ChartMessageHandler ChartMessageDelegate = null;
     }
 }
