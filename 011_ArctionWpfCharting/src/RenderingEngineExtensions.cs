@@ -142,5 +142,11 @@ namespace Arction.Wpf.Charting
                 new System.Collections.Generic.List<RectangleRD> { clipRects[seriesIndex] },
                 new System.Collections.Generic.List<DrawData> { clipAreas[seriesIndex] }, stencilClearColor, fill, ref drawData);
         }
+
+        /// <summary>025's text measuring delegate (a GDI+ font) taken from the engine: as MeasureText.</summary>
+        internal static Rectangle MeasureString(this IRenderingEngine engine, string text, Font font)
+        {
+            return MeasureText(engine, text, font);
+        }
     }
 }
