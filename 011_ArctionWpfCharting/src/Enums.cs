@@ -1012,6 +1012,8 @@ namespace Arction.Wpf.Charting
     {
         Off = 0,
         ZoomToLabelsArea = 3,
+        // 011's spelling (its round view frame draws the zoom-out rectangle unless the action is none).
+        None = Off,
     }
 
     /// <summary>
@@ -1058,6 +1060,8 @@ namespace Arction.Wpf.Charting
         ZoomOut = 4,
         RevertAxisRanges = 5,
         PopFromPanStack = 6,
+        // 011's spelling (its frame draws the zoom-in rectangle unless the action is none).
+        None = Disabled,
     }
 
     /// <summary>

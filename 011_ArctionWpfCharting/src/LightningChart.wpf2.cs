@@ -39,10 +39,39 @@ namespace Arction.Wpf.Charting
             get { return NU; }
         }
 
+        // The chart's DPI factors (its device scale).
+        float IChartNode.DpiFactorX
+        {
+            get { return m_fDeviceScaleCoeffX; }
+        }
+
+        float IChartNode.DpiFactorY
+        {
+            get { return m_fDeviceScaleCoeffY; }
+        }
+
         // A frame drawn now (the print captures it).
         internal void Draw(bool immediate)
         {
             DrawChart_Internal();
+        }
+
+        // 011's axis step of the point line series (025: IGD): the visible line series of the X axis are drawn for
+        // the segment's value range.
+        internal void DrawPointLineSeries(Arction.Wpf.Charting.Axes.AxisX axisX, double minPlotROI, double maxPlotROI, int renderingLoop,
+            double graphSegmentMinScanValue, int loopPath)
+        {
+            IGD(axisX, minPlotROI, maxPlotROI, renderingLoop, graphSegmentMinScanValue, loopPath);
+        }
+
+        // 011's axis step of the series event markers: each series of the X axis draws its markers in the range.
+        internal void DrawSeriesEventMarkers(Arction.Wpf.Charting.Axes.AxisX axisX, double minPlotROI, double maxPlotROI, int renderingLoop,
+            GraphSegment_Common segment)
+        {
+            foreach (Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series in m_viewXY.GetSeriesOfAxisX(axisX))
+            {
+                DrawSeriesEventMarkers(minPlotROI, maxPlotROI, series, renderingLoop);
+            }
         }
     }
 }
