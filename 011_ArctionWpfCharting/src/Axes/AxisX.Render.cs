@@ -240,10 +240,10 @@ namespace Arction.Wpf.Charting.Axes
             }
 
             /// <summary>Raises the triggering position event with the target's chart as the last argument.</summary>
-            internal void Invoke(Triggering.TrigPositionChangedHandler handler, bool found, double level, double position, PointLineSeriesBase series, TriggeringEventTarget target)
+            internal void Invoke(Triggering.TrigPositionChangedHandler handler, bool found, double level, double position, ILevelTriggable series, TriggeringEventTarget target)
             {
                 if (handler != null)
-                    handler(found, level, position, series, target != null ? target.m_target : m_target);
+                    handler(found, level, position, series as PointLineSeriesBase, target != null ? target.m_target : m_target);
             }
         }
 

@@ -130,6 +130,21 @@ namespace Arction.Wpf.Charting.SeriesXY
             ReleaseDrawData();
         }
 
+        /// <summary>The series' mouse highlight and blink states (the drawing frees the draw data while they are on).</summary>
+        [System.NonSerialized]
+        internal HighlightState m_highlightState;
+        [System.NonSerialized]
+        internal HighlightBlinkState m_blinkState;
+
+        /// <summary>The drawing turns the blink of the highlight off (no other blink state is named).</summary>
+        internal void SetHighlightBlink(bool blink)
+        {
+            if (!blink)
+            {
+                m_blinkState = HighlightBlinkState.Off;
+            }
+        }
+
         /// <summary>The mouse hooks the series override; the base takes no action.</summary>
         internal virtual bool OnMouse(System.Windows.Input.MouseEventArgs e, MouseEventType type, HitTestData updater, bool skipUpdater, bool exclusive)
         {
