@@ -230,6 +230,12 @@ namespace Arction.Wpf.Charting.SeriesXY
             }
         }
 
+        /// <summary>025's cursor solve at an X coordinate (the second side of a two-sided series with secondSide).</summary>
+        internal LineSeriesCoordinateSolveResult SolveYCoordAtXCoord(float x, bool secondSide)
+        {
+            return SolveYCoordAtXCoordSide((int)x, secondSide ? 1 : 0);
+        }
+
         /// <summary>The series' Y coordinate at an X coordinate for the event markers (025's solver).</summary>
         internal LineSeriesCoordinateSolveResult LGC(float x, int pageIndex, int resolvePage)
         {

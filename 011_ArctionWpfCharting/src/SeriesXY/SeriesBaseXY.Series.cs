@@ -124,6 +124,16 @@ namespace Arction.Wpf.Charting.SeriesXY
             ReleaseDrawData();
         }
 
+        /// <summary>025's release of the series' drawing resources: the draw data, and the bitmap fills with disposeResources.</summary>
+        internal void GEC(bool disposeResources)
+        {
+            ReleaseDrawData();
+            if (disposeResources)
+            {
+                ReleaseBitmapFills();
+            }
+        }
+
         /// <summary>Frees the series' draw data (the drawing's step when the highlight ends).</summary>
         internal virtual void FreeDrawData(bool clearLists)
         {

@@ -16,6 +16,12 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal bool m_dataSliding;
         internal ObjectTracker m_objectTracker = new ObjectTracker();
 
+        /// <summary>
+        /// 025's second draw data list per page of the stock bodies (beside XRB); on this class it hides ChartNode's
+        /// WRB() step, which nothing calls on a stock series.
+        /// </summary>
+        internal new List<DrawDataGroup> WRB = new List<DrawDataGroup>();
+
         internal bool hhfud
         {
             get { return m_dataSliding; }
