@@ -24,6 +24,15 @@ namespace Arction.Wpf.Charting
             return ExtensionsClass.qiqwc(this);
         }
 
+        /// <summary>
+        /// 011's GDI point drawing (LightningChart.42) asks the style for its marker style under this name; on a point
+        /// shape style it hides the base's engine shape of the same name (which the base's shape data still uses).
+        /// </summary>
+        internal new fxpma ToRenderingShape()
+        {
+            return ToXYMarkStyleType();
+        }
+
         /// <summary>The colours the highlighted points are mixed from (fill: colour 1; the text colours of labelled points).</summary>
         internal ColorRD m_fillColorInner
         {

@@ -65,6 +65,12 @@ namespace Arction.Wpf.Charting.SeriesXY
             return HasDrawableData();
         }
 
+        /// <summary>The series' axes are assigned in the view (else the drawing runs the automatic calculations).</summary>
+        internal bool Validate(ViewXY view)
+        {
+            return IsPopulated(view);
+        }
+
         /// <summary>The automatic calculations of the series' axis (none for the base series).</summary>
         internal virtual void HandleAutoCalculate(ViewXY view)
         {
