@@ -7,6 +7,23 @@ namespace Arction.Wpf.Charting
 {
     public partial class PointShapeStyle
     {
+        /// <summary>
+        /// 011's construction of a highlighted point style (LightningChart.31): sizes as doubles and a WPF bitmap frame
+        /// (set after the base took no GDI image).
+        /// </summary>
+        internal PointShapeStyle(IChartNode owner, Shape shape, System.Windows.Media.Color color1, System.Windows.Media.Color color2,
+            System.Windows.Media.Color color3, System.Windows.Media.Color borderColor, double width, double height, double borderWidth,
+            double angle, double bodyThickness, GradientFillPoint gradientFill, Direction linearGradientDirection,
+            System.Windows.Media.Imaging.BitmapFrame bitmapImage)
+            : this(owner, shape, color1, color2, color3, borderColor, (float)width, (float)height, (float)borderWidth, (float)angle,
+                (float)bodyThickness, gradientFill, linearGradientDirection, (System.Drawing.Image)null)
+        {
+            if (bitmapImage != null)
+            {
+                BitmapImage = bitmapImage;
+            }
+        }
+
         /// <summary>The point shape as the engine's shape list takes it.</summary>
         internal PointShapeData qiqwl()
         {
