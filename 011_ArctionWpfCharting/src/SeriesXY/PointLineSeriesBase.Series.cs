@@ -65,6 +65,12 @@ namespace Arction.Wpf.Charting.SeriesXY
             return HasDrawableData();
         }
 
+        /// <summary>The series' axes are assigned in the view (else the drawing runs the automatic calculations).</summary>
+        internal bool Validate(ViewXY view)
+        {
+            return IsPopulated(view);
+        }
+
         /// <summary>The automatic calculations of the series' axis (none for the base series).</summary>
         internal virtual void HandleAutoCalculate(ViewXY view)
         {
@@ -228,6 +234,12 @@ namespace Arction.Wpf.Charting.SeriesXY
             {
                 SetReferences(view);
             }
+        }
+
+        /// <summary>025's cursor solve at an X coordinate (the second side of a two-sided series with secondSide).</summary>
+        internal LineSeriesCoordinateSolveResult SolveYCoordAtXCoord(float x, bool secondSide)
+        {
+            return SolveYCoordAtXCoordSide((int)x, secondSide ? 1 : 0);
         }
 
         /// <summary>The series' Y coordinate at an X coordinate for the event markers (025's solver).</summary>
