@@ -1,6 +1,5 @@
 // Written from its callers (025's frame drawing draws the intensity series of an X axis with the axis alone, and moves
-// a map line's cached draw data with the map's offset; 011's rectangle drawing draws a fill's colour or gradient
-// turned by an angle; 012's triggering locks the update counter with m_oUpdateLocker).
+// a map line's cached draw data with the map's offset; 012's triggering locks the update counter with m_oUpdateLocker).
 namespace Arction.Wpf.Charting
 {
     public partial class LightningChart
@@ -18,15 +17,6 @@ namespace Arction.Wpf.Charting
             {
                 KED(drawData, xOffset, yOffset);
             }
-        }
-
-        /// <summary>
-        /// The fill's colour or gradient over the rectangle turned by the angle (the background drawing, which turns about
-        /// the rectangle's centre; the origin and the pattern scaling flag change nothing for a fill).
-        /// </summary>
-        private void DrawRect(Arction.RenderingDefinitions.RectangleRD rect, PointFloat origin, double angle, Fill fill, bool drawStencilMask, bool scalePattern)
-        {
-            DrawRectColorOrGradient(rect, angle, fill, drawStencilMask, false);
         }
 
         /// <summary>The lock of the update counter (m_updateLock), under 012's triggering's name.</summary>
