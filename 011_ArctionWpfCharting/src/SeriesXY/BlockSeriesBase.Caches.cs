@@ -1,5 +1,5 @@
 // Written from its callers (the block series drawing of 011's LightningChart.18.cs and the event marker drawing of
-// LightningChart.41.cs): what that drawing asks of a block series. The block series keep no point data of their
+// LightningChart.41.cs, with its parallel step's names cjlcc/ycwnq): what that drawing asks of a block series. The block series keep no point data of their
 // own here (their line geometry is the engine's multi-series draw data), so the coordinate step hands the engine the
 // series' colour and an empty colour offset, and the range tests find nothing.
 using Arction.RenderingDefinitions;
@@ -38,6 +38,15 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             colors[index] = m_color;
             colorOffsets[index] = new float[4];
+        }
+
+        /// <summary>Set by the drawing when it asks for the series' coordinates for the multi-series draw data.</summary>
+        internal bool cjlcc;
+
+        /// <summary>CalculateGraphCoordinateValues under the name of 011's parallel drawing step.</summary>
+        internal void ycwnq(double minX, double maxX, int renderingLoop, int loopPath, ref ColorRD[] colors, ref float[][] colorOffsets, ref double[][,] coordinates, ref float[][][] pointColors, ref float[][][,] deltas, ref double[][][,] pointColorValues, int axisLengthInPixels, bool axisInverted, MultiSeriesCommonProperties properties, bool secondPass, int index)
+        {
+            CalculateGraphCoordinateValues(minX, maxX, renderingLoop, loopPath, ref colors, ref colorOffsets, ref coordinates, ref pointColors, ref deltas, ref pointColorValues, axisLengthInPixels, axisInverted, properties, secondPass, index);
         }
     }
 }
