@@ -1,7 +1,7 @@
-// Written from its callers (the block series drawing of 011's LightningChart.18.cs and the event marker drawing of
-// LightningChart.41.cs, with its parallel step's names cjlcc/ycwnq): what that drawing asks of a block series. The block series keep no point data of their
-// own here (their line geometry is the engine's multi-series draw data), so the coordinate step hands the engine the
-// series' colour and an empty colour offset, and the range tests find nothing.
+// Written from its callers (the block series drawing of 011's LightningChart.18.cs, its parallel step (cjlcc, ycwnq)
+// and the event marker drawing of LightningChart.41.cs): what that drawing asks of a block series. The block series
+// keep no point data of their own here (their line geometry is the engine's multi-series draw data), so the coordinate
+// step hands the engine the series' colour and an empty colour offset, and the range tests find nothing.
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
