@@ -313,6 +313,8 @@ namespace Arction.Wpf.Charting
     {
         XAxis = 0,
         YAxis = 1,
+        // The mouse-moved item's name of XAxis (SeriesXBindingType).
+        X1 = XAxis,
     }
 
     /// <summary>
@@ -567,6 +569,7 @@ namespace Arction.Wpf.Charting
         OptimizedCandleStick = 1,
         Bars = 2,
         Candlestick = CandleStick,
+        Bar = Bars,
     }
 
     /// <summary>
@@ -1573,15 +1576,6 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
-    /// Renderer backend mode.
-    /// </summary>
-    public enum RendererBackendMode
-    {
-        GDIPlus = 0,
-        GDI_Forms = 1,
-    }
-
-    /// <summary>
     /// Legend box position XY.
     /// </summary>
     public enum LegendBoxPositionXY
@@ -1777,6 +1771,8 @@ namespace Arction.Wpf.Charting
         Blink = 2,
         Off = None,
         Default = None,
+        // The round axis titles' name of None.
+        DoesNotParticipate = None,
     }
 
     /// <summary>

@@ -50,7 +50,7 @@ namespace Arction.Wpf.Charting
         internal const EngineMessageType ZQ = EngineMessageType.ResourceHandlingError;
 
         /// <summary>The highlight colour of highlighted items (011 wteew, 025 UR).</summary>
-        internal static ColorRD wteew = DefaultColors.Highlight;
+        internal ColorRD wteew = DefaultColors.Highlight;
 
         internal ColorRD UR
         {
@@ -77,14 +77,14 @@ namespace Arction.Wpf.Charting
         internal LightningChart.ZC AS;
         internal System.Drawing.Printing.PageSettings AT;
         internal List<A.XI> AU = new List<A.XI>();
-        internal int AW;
+        internal static int AW;
         internal float axisSegLeft;
         internal float axisSegRight;
         internal float axisSegTopEdge;
         internal List<TextShadow> AZ = new List<TextShadow>();
         internal A.NC BS;
         internal System.Drawing.Printing.PageSettings BT;
-        internal int BW;
+        internal static int BW;
         internal List<int> BZ = new List<int>();
         internal float chartPanelHeight;
         internal float chartPanelWidth;
@@ -92,7 +92,7 @@ namespace Arction.Wpf.Charting
         internal System.Drawing.Graphics CS;
         internal object CU;
         internal bool CV;
-        internal int CW;
+        internal static int CW;
         internal List<Arction.RenderingEngine.DrawData> CZ = new List<Arction.RenderingEngine.DrawData>();
         internal object DBB;
         internal int DR;
@@ -126,7 +126,7 @@ namespace Arction.Wpf.Charting
         internal string HV;
         internal object HX;
         internal BeforeRenderingEventHandler HY;
-        internal List<object> HZ = new List<object>();
+        internal List<System.Drawing.RectangleF> HZ = new List<System.Drawing.RectangleF>();
         internal List<AxisY> IAB = new List<AxisY>();
         internal int IS;
         internal string IT;
@@ -188,7 +188,7 @@ namespace Arction.Wpf.Charting
         internal ErrorType m_enumTimeredErrorType;
         internal FrameCapture m_frameCapture;
         internal System.Action m_frameDoneCallback;
-        internal object m_gdiExportRenderer;
+        internal fxpqq m_gdiExportRenderer;
         internal Arction.RenderingDefinitions.PixelFormat m_lastOutputStreamFormat;
         internal LCURenderRequestDelayMethod m_LcuRenderRequestDelayMethod;
         /// <summary>The space the legend boxes take on each side of the graph (none while null).</summary>
@@ -298,7 +298,7 @@ namespace Arction.Wpf.Charting
         internal bool UU;
         internal int UV;
         internal object UW;
-        internal System.Windows.Media.Visual VAB;
+        internal System.Windows.Controls.Canvas VAB { get { return m_canvasControl; } set { m_canvasControl = value; } }
         internal int VQ;
         internal System.Drawing.Color VR;
         internal int VV;
@@ -393,7 +393,7 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingDefinitions.RectangleRD wteob;
         internal bool WU;
         internal System.Drawing.Color XR;
-        internal object XS = new object();
+        internal System.Collections.Generic.List<global::A.YG> XS = new System.Collections.Generic.List<global::A.YG>();
         internal List<AxisY> YAxes = new List<AxisY>();
         internal int yAxesCount;
         internal System.Drawing.Color YR;

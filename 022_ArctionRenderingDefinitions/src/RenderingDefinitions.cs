@@ -930,7 +930,8 @@ namespace Arction.RenderingDefinitions
 		Centered = Center,
 		MiddleCenter = Center,
 		NearNear = Near,
-		Min = Near
+		Min = Near,
+		AlignCenter = Center
 	};
 
 	/// <summary>
@@ -2052,6 +2053,9 @@ namespace Arction.RenderingDefinitions
 		Sharp = Miter,
 		Straight = None,
 		HalfLineWidth = Bevel,
+		// Spellings of the WPF chart's main control.
+		Normal = Miter,
+		Rectangular = Miter,
 		// Spellings of 010's series and axes (contour lines, round and flat joints).
 		Intersect = Miter,
 		MiterRound = Round,
@@ -2060,9 +2064,7 @@ namespace Arction.RenderingDefinitions
 		MITER = Miter,
 		Radial = Round,
 		Automatic = AutoMiter,
-		Regular = Miter,
-		Normal = Miter,
-		Rectangular = Miter
+		Regular = Miter
 	}
 
 	/// <summary>
@@ -2159,6 +2161,7 @@ namespace Arction.RenderingDefinitions
 		DevelopmentNote = 9,
 		Info = Information,
 		Internal = Debug,
+		Unknown = NotSpecified,
 		EngineInternalError = Error
 	}
 
@@ -2174,7 +2177,8 @@ namespace Arction.RenderingDefinitions
 		ARGB = 1,
 		[Description("32 bits per pixel, B G R A, normalized.")]
 		BGRA_Un = 2,
-		Unknown = None
+		Unknown = None,
+		PIXELFORMAT_INVALID = None
 	}
 
 	/// <summary>

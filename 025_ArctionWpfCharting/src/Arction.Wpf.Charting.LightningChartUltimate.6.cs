@@ -400,7 +400,7 @@ namespace Arction.Wpf.Charting
 
                         for (int i2 = 0; i2 < lineSegments.Count; i2++)
                         {
-                            Arction.RenderingDefinitions.PointFloat[] points = lineSegments[i2];
+                            Arction.RenderingDefinitions.PointFloat[] points = lineSegments[i2].ToRenderingEng();
 
                             // Without a recalculation, only two-point segments on a
                             // scrolling-enabled axis are built. Others go to the restore branch.
@@ -825,9 +825,9 @@ namespace Arction.Wpf.Charting
                         }
 
                         PointColoringTarget coloringTarget = PointColoringTarget.Default;
-                        if (series is Arction.Wpf.Charting.A.LG)
+                        if (series is global::A.LG)
                         {
-                            coloringTarget = (series as Arction.Wpf.Charting.A.LG).QGC;
+                            coloringTarget = (series as global::A.LG).QGC;
                         }
 
                         if (pointCoords != null)

@@ -10,13 +10,19 @@ namespace Arction.Wpf.Charting
     /// </summary>
     [System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Serializable()]
-    public class ChartOptions : ChartNode 
+    public partial class ChartOptions : ChartNode
     {
         /// <summary>
         /// Used as the field's initial value and must match the DefaultValue attribute on
         /// ShowHints, or the designer will see a changed default.
         /// </summary>
         private const HintsVisible DefaultShowHints = HintsVisible.Always;
+
+        /// <summary>The chart the options belong to (null when they have no owner).</summary>
+        internal LightningChart Parent
+        {
+            get { return B; }
+        }
 
         public ChartOptions(Arction.Wpf.Charting.IChartNode owner) : base(owner)
         {
@@ -186,6 +192,6 @@ namespace Arction.Wpf.Charting
         /// <summary>
         /// Warning by default, which keeps lower-severity messages from reaching the user.
         /// </summary>
-        internal Arction.Wpf.Charting.MessageSeverity m_eChartMessageMinimumLevel = MessageSeverity.Warning;
+        internal Arction.RenderingDefinitions.MessageSeverity m_eChartMessageMinimumLevel = MessageSeverity.Warning;
     }
 }

@@ -99,6 +99,12 @@ namespace Arction.Wpf.Charting {
 			return TDC(ownerNode);
 		}
 
+		// The XY series constructors' name (after their axes are set).
+		internal bool PVB(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
 		internal bool RelinkOwner(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
@@ -542,6 +548,17 @@ namespace Arction.Wpf.Charting {
 		internal static LightningChart FindChartNode(object o)
 		{
 			return FindChart(o);
+		}
+
+		internal static LightningChart FindOwnerControl(object o)
+		{
+			return FindChart(o);
+		}
+
+		// The chart as the chart exception reads it.
+		internal LightningChart Chart
+		{
+			get { return B; }
 		}
 
 		internal void ChangesMade(uint flags)
