@@ -1,5 +1,6 @@
-// Written from its callers (the round legend boxes', polar series', map layers' and triggering grids' colour
-// properties and the map background's image): colour and image conversions under those callers' names.
+// Written from its callers (the round legend boxes', polar series', map layers', shadow's and triggering grids' colour
+// properties, the map background's image and the GDI painter's bitmap fills): colour and image conversions under
+// those callers' names.
 namespace Arction.Wpf.Charting
 {
     public static partial class ConversionRoutines
@@ -19,12 +20,22 @@ namespace Arction.Wpf.Charting
             return ToWinFormsColor(color);
         }
 
+        /// <summary>A bitmap fill's image as the GDI image the chart's GDI painter draws: it is one.</summary>
+        internal static System.Drawing.Image tmatd(System.Drawing.Image image)
+        {
+            return image;
+        }
+
         /// <summary>A GDI+ colour as the WPF colour (012's triggering sets its grids' colour properties so).</summary>
         internal static System.Windows.Media.Color ConvertMediaColor(System.Drawing.Color color)
         {
             return ToWPFColor(color);
         }
 
+        internal static System.Drawing.Color ColorFromWPFMediaColor(System.Windows.Media.Color color)
+        {
+            return ToWinFormsColor(color);
+        }
 
         /// <summary>The WPF image of a GDI+ image (H) and back (I).</summary>
         internal static System.Windows.Media.Imaging.BitmapFrame H(System.Drawing.Image image)
