@@ -382,7 +382,7 @@ namespace Arction.Wpf.Charting
         bitmapFill.m_enumLayout = BitmapFillLayout.Stretch;
         bitmapFill.cjkjz = ColorRD.White;
         IBitmapData bitmapData = new BitmapDataWinForms(bitmap);
-        bitmapFill.m_image = BitmapFrame.Create(fxpjk.fplmw(bitmapData));
+        bitmapFill.m_image = ConversionRoutines.I(BitmapFrame.Create(fxpjk.fplmw(bitmapData)));
 
         wtenx.SetClipRectangle(m_viewXY.cjkrp);
         wtenx.DrawBitmapFill(origin, center, size, bitmapFill, 0d, 0f);
