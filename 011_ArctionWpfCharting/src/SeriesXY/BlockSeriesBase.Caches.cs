@@ -1,7 +1,8 @@
-// Written from its callers (the block series drawing of 011's LightningChart.18.cs, its parallel step (cjlcc, ycwnq)
-// and the event marker drawing of LightningChart.41.cs): what that drawing asks of a block series. The block series
-// keep no point data of their own here (their line geometry is the engine's multi-series draw data), so the coordinate
-// step hands the engine the series' colour and an empty colour offset, and the range tests find nothing.
+// Written from its callers (the block series drawing of 011's LightningChart.18.cs, its parallel step (cjlcc, ycwnq),
+// the event marker drawing of LightningChart.41.cs and the theme setting of LightningChart.7.cs): what that drawing
+// asks of a block series. The block series keep no point data of their own here (their line geometry is the engine's
+// multi-series draw data), so the coordinate step hands the engine the series' colour and an empty colour offset, and
+// the range tests find nothing.
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
@@ -48,5 +49,8 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             CalculateGraphCoordinateValues(minX, maxX, renderingLoop, loopPath, ref colors, ref colorOffsets, ref coordinates, ref pointColors, ref deltas, ref pointColorValues, axisLengthInPixels, axisInverted, properties, secondPass, index);
         }
+
+        /// <summary>The series colour as the theme set it (WPF colour).</summary>
+        internal System.Windows.Media.Color m_colorRef;
     }
 }
