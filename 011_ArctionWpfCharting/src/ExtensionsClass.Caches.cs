@@ -1,6 +1,7 @@
 // Written from its callers (025's palette step keeps its colour as a GDI+ colour and takes the WPF colour of its
 // constructors and property with C(); the paletted line effect takes a palette step colour with RawColor(); the Smith
-// grid's spokes (A.GL, A.EL) index their two sides (A.CL) with WB/VB and take the other side with XB).
+// grid's spokes (A.GL, A.EL) index their two sides (A.CL) with WB/VB and take the other side with XB; the chart empties
+// its list of 2D primitives on disposing).
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
@@ -33,6 +34,12 @@ namespace Arction.Wpf.Charting
         internal static SharpDX.Mathematics.Interop.RawColor4 RawColor(this ColorRD color)
         {
             return ToRawColor4(color);
+        }
+
+        /// <summary>The chart's 2D primitives hold no resources: the list is emptied.</summary>
+        internal static void Dispose(this System.Collections.Generic.List<global::A.XI> list)
+        {
+            list.Clear();
         }
     }
 }
