@@ -1,6 +1,6 @@
 // Written from its callers (the round legend boxes', polar series', map layers', shadow's and triggering grids' colour
-// properties, the map background's image and the GDI painter's bitmap fills): colour and image conversions under
-// those callers' names.
+// properties, the map background's image, the GDI painter's bitmap fills and the chart's captured image): colour and
+// image conversions under those callers' names.
 namespace Arction.Wpf.Charting
 {
     public static partial class ConversionRoutines
@@ -46,6 +46,12 @@ namespace Arction.Wpf.Charting
         internal static System.Drawing.Image I(System.Windows.Media.Imaging.BitmapFrame frame)
         {
             return ToWinFormsImage(frame);
+        }
+
+        /// <summary>The engine's captured bitmap as a WPF image frame (none without a capture).</summary>
+        internal static System.Windows.Media.Imaging.BitmapFrame ToWPFImage(Arction.RenderingDefinitions.IBitmapData data)
+        {
+            return data != null ? System.Windows.Media.Imaging.BitmapFrame.Create(WpfBitmapData.ToBitmapSource(data)) : null;
         }
     }
 }
