@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace A
 {
-    internal class ZG
+    internal partial class ZG
     {
         internal ZG(string text, RectangleF bounds, bool isCategory = false)
         {
