@@ -255,5 +255,11 @@ namespace Arction.Wpf.Charting.SeriesPolar
         {
             m_isDirty = false;
         }
+
+        /// <summary>The sector's own layer (025's polar drawing): no radial offset.</summary>
+        internal void PreCalculatePointPositions()
+        {
+            PreCalculatePointPositions(0.0);
+        }
     }
 }
