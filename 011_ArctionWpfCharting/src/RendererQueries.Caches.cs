@@ -1,6 +1,7 @@
 // Written from its callers (025's persistent series layer keeps a bitmap copy of its texture for a device reset; 011's
 // block series drawing draws the engine's multi-series draw data one series at a time, or all with index -1; the
-// main control makes textures of GDI+ images: map backgrounds and bitmap fills).
+// main control makes textures of GDI+ images: map backgrounds and bitmap fills; 025's map regions and series take
+// triangle draw data as a result).
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
@@ -51,6 +52,27 @@ namespace Arction.Wpf.Charting
                 return -1;
             }
             return engine.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
+        }
+
+        /// <summary>Triangle draw data of the points (the engine's MakeTriangleDrawData, returned).</summary>
+        internal static DrawData MakeTriangleDrawData(this IRenderingEngine engine, PointFloat[] points, ColorRD color, bool clockwise)
+        {
+            DrawData drawData = null;
+            engine.MakeTriangleDrawData(ref drawData, points.ToRenderingEng(), color, clockwise);
+            return drawData;
+        }
+
+        /// <summary>Triangle draw data of the points with a colour per point.</summary>
+        internal static DrawData MakeTriangleDrawData(this IRenderingEngine engine, PointFloat[] points, System.Drawing.Color[] colors, bool clockwise)
+        {
+            ColorRD[] colorsRD = new ColorRD[colors.Length];
+            for (int i = 0; i < colors.Length; i++)
+            {
+                colorsRD[i] = colors[i];
+            }
+            DrawData drawData = null;
+            engine.MakeTriangleDrawData(ref drawData, points.ToRenderingEng(), colorsRD, clockwise);
+            return drawData;
         }
     }
 }
