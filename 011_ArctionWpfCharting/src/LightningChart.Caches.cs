@@ -1,5 +1,6 @@
 // Written from its callers (025's frame drawing draws the intensity series of an X axis with the axis alone, and moves
-// a map line's cached draw data with the map's offset; 012's triggering locks the update counter with m_oUpdateLocker).
+// a map line's cached draw data with the map's offset; 012's triggering locks the update counter with m_oUpdateLocker;
+// 025's map drawing pans a list item that may be a draw data or a list of them).
 namespace Arction.Wpf.Charting
 {
     public partial class LightningChart
@@ -23,6 +24,20 @@ namespace Arction.Wpf.Charting
         internal object m_oUpdateLocker
         {
             get { return m_updateLock; }
+        }
+
+        /// <summary>An item of a map's draw data list panned by the offset: a draw data, or a list of them.</summary>
+        private void PanDrawData(object vertices, float offsetX, float offsetY)
+        {
+            Arction.RenderingEngine.DrawData drawData = vertices as Arction.RenderingEngine.DrawData;
+            if (drawData != null)
+            {
+                PanDrawData(drawData, offsetX, offsetY);
+            }
+            else if (vertices is object[])
+            {
+                PanDrawData((object[])vertices, offsetX, offsetY);
+            }
         }
     }
 }

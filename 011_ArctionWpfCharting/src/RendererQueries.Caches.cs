@@ -1,7 +1,7 @@
 // Written from its callers (025's persistent series layer keeps a bitmap copy of its texture for a device reset; 011's
 // block series drawing draws the engine's multi-series draw data one series at a time, or all with index -1; the
 // main control makes textures of GDI+ images: map backgrounds and bitmap fills; 025's map regions and series take
-// triangle draw data as a result).
+// triangle draw data as a result; 025's map drawing copies the map texture with a GDI+ view port rectangle).
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
@@ -73,6 +73,15 @@ namespace Arction.Wpf.Charting
             DrawData drawData = null;
             engine.MakeTriangleDrawData(ref drawData, points.ToRenderingEng(), colorsRD, clockwise);
             return drawData;
+        }
+
+        /// <summary>The map texture drawn with a GDI+ view port rectangle (the engine's DrawMapTexture, rectangle written back).</summary>
+        internal static bool DrawMapTexture(this IRenderingEngine engine, int texture, int left, int top, int width, int height, ref System.Drawing.Rectangle rectCopy)
+        {
+            RectangleRD rect = rectCopy;
+            bool drawn = engine.DrawMapTexture(texture, left, top, width, height, ref rect);
+            rectCopy = new System.Drawing.Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+            return drawn;
         }
     }
 }

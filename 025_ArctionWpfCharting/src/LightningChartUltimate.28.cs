@@ -234,7 +234,7 @@ namespace Arction.Wpf.Charting
 			if (((mr.BEB == null) || shapeRenderingNeeded) && (listDrawing != null))
 			{
 				DrawData.Dispose(mr.BEB);
-				mr.BEB = listDrawing.ToArray();
+				mr.BEB = listDrawing.ConvertAll(drawing => (DrawData)drawing).ToArray();
 			}
 			else
 			{
