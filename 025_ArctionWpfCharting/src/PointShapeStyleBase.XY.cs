@@ -80,15 +80,16 @@ namespace Arction.Wpf.Charting
             get { return m_btBitmapAlphaLevel; }
         }
 
-        /// <summary>The bitmap image as the rendering engine's bitmap data (null: no image).</summary>
-        internal IBitmapData cjkke
+        /// <summary>The bitmap image (011's drawing makes its texture of it, as a GDI+ bitmap).</summary>
+        internal System.Drawing.Image cjkke
         {
-            get { return m_bitmapImage == null ? null : new BitmapDataWinForms(m_bitmapImage); }
+            get { return m_bitmapImage; }
         }
 
+        /// <summary>The bitmap image as the rendering engine's bitmap data (null: no image).</summary>
         internal IBitmapData m_bitmap
         {
-            get { return cjkke; }
+            get { return m_bitmapImage == null ? null : new BitmapDataWinForms(m_bitmapImage); }
         }
 
         /// <summary>Colours as the rendering definitions' colours.</summary>
