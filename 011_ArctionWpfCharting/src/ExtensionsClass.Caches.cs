@@ -1,8 +1,7 @@
 // Written from its callers (025's palette step keeps its colour as a GDI+ colour and takes the WPF colour of its
 // constructors and property with C(); the paletted line effect takes a palette step colour with RawColor(); the Smith
 // grid's spokes (A.GL, A.EL) index their two sides (A.CL) with WB/VB and take the other side with XB; the chart empties
-// its list of 2D primitives on disposing; 011's chart message annotation takes the default font as the engine's font;
-// 011's X axis drawing hands the view's block series lists on as one list).
+// its list of 2D primitives on disposing; 011's chart message annotation takes the default font as the engine's font).
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
@@ -59,22 +58,6 @@ namespace Arction.Wpf.Charting
         internal static System.IDisposable CreateFontResource(SharedFont font, Annotations.AnnotationTextStyle textStyle)
         {
             return null;
-        }
-
-        /// <summary>The block series lists of the view as one list of block series.</summary>
-        internal static System.Collections.Generic.List<SeriesXY.BlockSeriesBase> qiqxn(System.Collections.Generic.List<SeriesXY.SampleDataBlockSeries> series)
-        {
-            return series != null ? new System.Collections.Generic.List<SeriesXY.BlockSeriesBase>(series) : new System.Collections.Generic.List<SeriesXY.BlockSeriesBase>();
-        }
-
-        internal static System.Collections.Generic.List<SeriesXY.BlockSeriesBase> qiqxo(System.Collections.Generic.List<SeriesXY.LiteLineSeries> series)
-        {
-            return series != null ? new System.Collections.Generic.List<SeriesXY.BlockSeriesBase>(series) : new System.Collections.Generic.List<SeriesXY.BlockSeriesBase>();
-        }
-
-        internal static System.Collections.Generic.List<SeriesXY.BlockSeriesBase> qiqxp(System.Collections.Generic.List<SeriesXY.LiteFreeformLineSeries> series)
-        {
-            return series != null ? new System.Collections.Generic.List<SeriesXY.BlockSeriesBase>(series) : new System.Collections.Generic.List<SeriesXY.BlockSeriesBase>();
         }
     }
 }
