@@ -44,25 +44,19 @@ namespace Arction.Wpf.Charting
             }
         }
 
-        /// <summary>A texture of a GDI+ image (its pixels as the engine's bitmap data); -1 without an image.</summary>
+        /// <summary>A texture of a GDI+ image (RenderingEngineExtensions' CreateTexture; the callers pass no third argument).</summary>
         internal static int CreateTexture(this IRenderingEngine engine, System.Drawing.Image image, int alphaLevel)
         {
-            if (image == null)
-            {
-                return -1;
-            }
-            return engine.CreateTexture(new BitmapDataWinForms(image), alphaLevel);
+            return engine.CreateTexture(image, alphaLevel, false);
         }
 
-        /// <summary>Triangle draw data of the points (the engine's MakeTriangleDrawData, returned).</summary>
+        /// <summary>Triangle draw data of the chart's points (RenderingEngineExtensions' form takes the engine's points).</summary>
         internal static DrawData MakeTriangleDrawData(this IRenderingEngine engine, PointFloat[] points, ColorRD color, bool clockwise)
         {
-            DrawData drawData = null;
-            engine.MakeTriangleDrawData(ref drawData, points.ToRenderingEng(), color, clockwise);
-            return drawData;
+            return engine.MakeTriangleDrawData(points.ToRenderingEng(), color, clockwise);
         }
 
-        /// <summary>Triangle draw data of the points with a colour per point.</summary>
+        /// <summary>Triangle draw data of the chart's points with a GDI+ colour per point.</summary>
         internal static DrawData MakeTriangleDrawData(this IRenderingEngine engine, PointFloat[] points, System.Drawing.Color[] colors, bool clockwise)
         {
             ColorRD[] colorsRD = new ColorRD[colors.Length];
@@ -70,9 +64,7 @@ namespace Arction.Wpf.Charting
             {
                 colorsRD[i] = colors[i];
             }
-            DrawData drawData = null;
-            engine.MakeTriangleDrawData(ref drawData, points.ToRenderingEng(), colorsRD, clockwise);
-            return drawData;
+            return engine.MakeTriangleDrawData(points.ToRenderingEng(), colorsRD, clockwise);
         }
 
         /// <summary>The map texture drawn with a GDI+ view port rectangle (the engine's DrawMapTexture, rectangle written back).</summary>
