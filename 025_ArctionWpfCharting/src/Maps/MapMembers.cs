@@ -147,6 +147,13 @@ namespace Arction.Wpf.Charting.Maps
             set { m_mouseOverMapItem = value; }
         }
 
+        /// <summary>The item the mouse holds (ChartOptions drops it when mouse interaction is turned off).</summary>
+        internal MapItem CapturedObject
+        {
+            get { return m_mouseOverMapItem; }
+            set { m_mouseOverMapItem = value; }
+        }
+
         internal MapItem m_MapItemMouseOver
         {
             get { return m_mouseOverMapItem; }
