@@ -1,7 +1,7 @@
 // Written from its callers (025's palette step keeps its colour as a GDI+ colour and takes the WPF colour of its
 // constructors and property with C(); the paletted line effect takes a palette step colour with RawColor(); the Smith
 // grid's spokes (A.GL, A.EL) index their two sides (A.CL) with WB/VB and take the other side with XB; the chart empties
-// its list of 2D primitives on disposing; 011's chart message annotation takes the default font as the engine's font).
+// its list of 2D primitives on disposing).
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
@@ -40,24 +40,6 @@ namespace Arction.Wpf.Charting
         internal static void Dispose(this System.Collections.Generic.List<global::A.XI> list)
         {
             list.Clear();
-        }
-
-        /// <summary>The chart's default UI font.</summary>
-        internal static WpfFont DefaultFont()
-        {
-            return DefaultFonts.CreateFont(DefaultFontType.UiDefault);
-        }
-
-        /// <summary>The font as the rendering engine takes it.</summary>
-        internal static SharedFont ToWpfFontRD(WpfFont font)
-        {
-            return Views.LegendBoxBase.SharedFontOf(font);
-        }
-
-        /// <summary>The engine makes its text resources itself when it draws a text: there is no separate resource.</summary>
-        internal static System.IDisposable CreateFontResource(SharedFont font, Annotations.AnnotationTextStyle textStyle)
-        {
-            return null;
         }
     }
 }
