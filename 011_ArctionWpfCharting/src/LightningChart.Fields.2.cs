@@ -368,7 +368,7 @@ namespace Arction.Wpf.Charting
         /// <summary>The city titles of the map, in the order their labels were made.</summary>
         internal List<Maps.MapItemTitle> wtemk = new List<Maps.MapItemTitle>();
         internal List<int> wtemi = new List<int>();
-        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wtemj = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingEngine.DrawData> wtemj = new List<Arction.RenderingEngine.DrawData>();
         internal Arction.RenderingEngine.DrawData wtemm;
         internal Arction.RenderingEngine.DrawData wtemn;
         internal AnnotationXY wtemw;

@@ -194,15 +194,15 @@ namespace Arction.Wpf.Charting
         internal int m_iYAxesCount;
         internal int m_keyStatus;
         internal float m_leftYAxesWidth;
-        internal long m_lFrameIntLimit;
+        internal int m_lFrameIntLimit;
         internal int m_marginBottom;
         internal int m_marginLeft;
         internal int m_marginRight;
         internal int m_marginTop;
         internal int m_maxTitleAlignmentValue;
         internal int m_nAxisCount;
-        internal int m_nMultiTouchPointer_X;
-        internal int m_nMultiTouchPointer_Y;
+        internal float m_nMultiTouchPointer_X;
+        internal float m_nMultiTouchPointer_Y;
         internal int m_nPreviousRenderHeight;
         internal int m_nPreviousRenderWidth;
         internal int m_nRenderHeight;

@@ -36,7 +36,7 @@ namespace Arction.Wpf.Charting.Annotations
         [NonSerialized] internal System.Collections.Generic.List<fxpqn> cjmcy;
         [NonSerialized] internal System.Collections.Generic.List<fxpqn> cjmcz;
         [NonSerialized] internal System.Collections.Generic.List<fxpqn> cjmda;
-        [NonSerialized] internal DrawData cjmdb;
+        [NonSerialized] internal fxpqn cjmdb;
         [NonSerialized] internal DrawData cjmdc;
         [NonSerialized] internal DrawData cjmdd;
         [NonSerialized] internal bool[] cjmdf = new bool[2];
