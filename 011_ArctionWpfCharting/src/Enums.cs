@@ -1011,6 +1011,8 @@ namespace Arction.Wpf.Charting
     {
         Off = 0,
         ZoomToLabelsArea = 3,
+        // The round views' drawing's name of Off (ButtonAction).
+        None = Off,
     }
 
     /// <summary>

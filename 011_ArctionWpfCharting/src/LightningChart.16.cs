@@ -1,8 +1,10 @@
+using ButtonAction = Arction.Wpf.Charting.RightToLeftZoomActionRound;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Arction.RenderingDefinitions;
+using Arction.Wpf.Charting.Titles;
 
 namespace Arction.Wpf.Charting
 {

@@ -133,6 +133,12 @@ namespace Arction.Wpf.Charting {
 		{
 		}
 
+		// The same with the callers' dispose flag (the series drop their cached drawing either way).
+		internal void GEC(bool disposeResources)
+		{
+			GEC();
+		}
+
 		// Other names of the change notice (025's FenteTo options and event markers, which override it; polar
 		// bounds; 011's Smith data cursor).
 		internal virtual void NotifyChanged(object sender, object source, uint flags, string param)
