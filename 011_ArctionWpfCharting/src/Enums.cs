@@ -569,6 +569,7 @@ namespace Arction.Wpf.Charting
         OptimizedCandleStick = 1,
         Bars = 2,
         Candlestick = CandleStick,
+        Bar = Bars,
     }
 
     /// <summary>

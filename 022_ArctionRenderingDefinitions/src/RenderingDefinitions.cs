@@ -930,7 +930,8 @@ namespace Arction.RenderingDefinitions
 		Centered = Center,
 		MiddleCenter = Center,
 		NearNear = Near,
-		Min = Near
+		Min = Near,
+		AlignCenter = Center
 	};
 
 	/// <summary>
@@ -1065,7 +1066,9 @@ namespace Arction.RenderingDefinitions
 		[Description("Fit image to fill area and keep original image aspect ratio.")]
 		Fit = 0x03,
 		tiled = Tile,
-		None = 0x04
+		None = 0x04,
+		// Placed by its own position and size (the WPF chart's rotated bitmap fill; 012 names it so).
+		PositionSize = 0x05
 	}
 
 	public enum BitmapSaveFormat
@@ -1628,7 +1631,27 @@ namespace Arction.RenderingDefinitions
 		FadeOldPoints = PersistentIntensityEffect,
 		EncodeIntensityAndGrayScale = PersistentIntensityEffect,
 		FXAA = BlurEffect,
-		AntiAliasingWithTextureSizeWithoutOriginalAlphaEffect = BlurEffect
+		AntiAliasingWithTextureSizeWithoutOriginalAlphaEffect = BlurEffect,
+		// Effect names of the WPF chart's main control (011, 025), read as the effect of the same purpose.
+		DisplayMapTile = Texture,
+		PS_Identity = Texture,
+		GpuProgram_Copy_RT_onto_RT = Texture,
+		ApplyPerspective = Simple_3D,
+		LoadFromFile = Simple_3D,
+		PaletteLine = MultiColorLineEffect,
+		IntensityScale = IntensityEffect2D,
+		PaletteStepsCount = IntensityEffect2D,
+		FxPalettePainted = IntensityEffect2D,
+		PaletteCorrect = IntensityEffect2D,
+		GpuProgram_Palette = IntensityEffect2D,
+		EffectFlagVariableLgthFls = IntensityEffect2D,
+		UseDecodingShader = PersistentIntensityEffect,
+		PS_DecodeEffect = PersistentIntensityEffect,
+		AlphaMultiply = Alpha,
+		AlphaFactor = Alpha,
+		UseFXAA = BlurEffect,
+		Surface3D = Surface,
+		ColorAndHatchPalettedByY3D = Surface
 	}
 
 	/// <summary>
@@ -1954,7 +1977,9 @@ namespace Arction.RenderingDefinitions
 		[Description("Only the values change, the geometry stays.")]
 		DynamicValuesData = 1,
 		OptimizeSpeed = 2,
-		OptimizeSpeedAndMemory = 3
+		OptimizeSpeedAndMemory = 3,
+		[Description("Geometry and values stay (the name of 012's intensity series).")]
+		StaticData = 4
 	}
 
 	/// <summary>

@@ -10,7 +10,7 @@ namespace Arction.Wpf.Charting
     /// </summary>
     [System.ComponentModel.TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     [Serializable()]
-    public class ChartOptions : ChartNode 
+    public partial class ChartOptions : ChartNode
     {
         /// <summary>
         /// Used as the field's initial value and must match the DefaultValue attribute on

@@ -34,7 +34,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal object m_indexDataView1;
         internal DrawData m_surfaceDrawDataCrossView1;
 
-        internal AxisX m_axisXReference { get { return m_axisX; } }
+        internal AxisX m_axisXReference { get { return m_axisX; } set { m_axisX = value; } }
 
         // Draw data lists the drawing keeps per segment or page.
         internal List<DrawDataGroup> m_trianglePathsFill = new List<DrawDataGroup>();
@@ -43,8 +43,9 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<BatchTextDrawItem> m_contourStringInfoBottom = new List<BatchTextDrawItem>();
         internal List<BatchTextDrawItem> m_listContourLabelsDraw = new List<BatchTextDrawItem>();
         internal List<BatchTextDrawItem> m_listContourLabelsDraw2 = new List<BatchTextDrawItem>();
-        internal List<bool> m_isStencilUpdateNeeded = new List<bool>();
-        internal List<bool> m_bArrayRebuildRenderData = new List<bool>();
+        // One flag per segment / view (0 normal, 1 the second sweep page), set until the data is built.
+        internal List<bool> m_isStencilUpdateNeeded = new List<bool> { true, true };
+        internal List<bool> m_bArrayRebuildRenderData = new List<bool> { true, true };
         internal List<DrawDataGroup> m_listSurfaceDrawDataView0 = new List<DrawDataGroup>();
         internal List<DrawDataGroup> m_trianglePathsContour = new List<DrawDataGroup>();
         internal List<DrawDataGroup> m_trianglePathsFLine = new List<DrawDataGroup>();
