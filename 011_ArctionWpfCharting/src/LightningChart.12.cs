@@ -812,7 +812,7 @@ namespace Arction.Wpf.Charting
 							{
 								DrawData.DisposeAndNull(ref pl.cjlch);
 
-								pl.cjlch = m_rd.MakeLegendIconLineDrawData(iIconWidth, new PointFloat[] { new PointFloat(iconX, iconY), new PointFloat(iconX + iIconWidth, iconY) }, false, (float)pl.m_lineStyle.m_dWidth, pl.m_lineStyle.m_enumPattern, pl.m_lineStyle.m_enumAntiAliasing, pl.m_lineStyle.cjkkv, LineJointMitering.Rectangular, true, false);
+								pl.cjlch = m_rd.MakeLegendIconLineDrawData(iIconWidth, new Arction.RenderingDefinitions.PointFloat[] { new PointFloat(iconX, iconY), new PointFloat(iconX + iIconWidth, iconY) }, false, (float)pl.m_lineStyle.m_dWidth, pl.m_lineStyle.m_enumPattern, pl.m_lineStyle.m_enumAntiAliasing, pl.m_lineStyle.cjkkv, LineJointMitering.Rectangular, true, false);
 							}
 							RectangleRD clipRectLineIcon = new RectangleRD(iconX, iconY - iIconWidth / 2, iIconWidth, iIconHeight);
 							if (dmwzc(legendBox, ref clipRectLineIcon, false))

@@ -632,7 +632,7 @@ namespace Arction.Wpf.Charting
                                      };
 
                 m_rd.EnableAntiAlias(false);
-                var drawData = m_rd.MakeLineDrawData(points, true, 1.0f, Arction.RenderingDefinitions.LinePattern.Solid, 1, Arction.RenderingDefinitions.LineAntialias.None, m_viewXY.m_tbMarginBorder.m_clrColor.ToArgb(), Arction.RenderingDefinitions.LineJointMitering.Normal, true, false);
+                var drawData = m_rd.MakeLineDrawData(points.ToRenderingEng(), true, 1.0f, Arction.RenderingDefinitions.LinePattern.Solid, 1, Arction.RenderingDefinitions.LineAntialias.None, m_viewXY.m_tbMarginBorder.m_clrColor.ToArgb(), Arction.RenderingDefinitions.LineJointMitering.Normal, true, false);
                 m_rd.DrawWithDrawData(drawData);
                 // The line data is built and disposed on every call. Nothing is cached.
                 Arction.RenderingEngine.DrawData.Dispose(drawData);

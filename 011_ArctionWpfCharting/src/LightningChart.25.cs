@@ -562,7 +562,7 @@ namespace Arction.Wpf.Charting
 			{
 				if (axis.m_minorGrid != null && axis.m_minorGrid.m_bVisible && axis.m_bCustomTicksEnabled == false)
 				{
-					Arction.RenderingDefinitions.PointFloat[] arrPointMinorDatas = ClipTickPoints(minorTickPoints, context.PlotLeft, context.PlotRight);
+					Arction.RenderingDefinitions.PointFloat[] arrPointMinorDatas = ClipTickPoints(minorTickPoints, context.PlotLeft, context.PlotRight).ToRenderingEng();
 
 					if (tickLevel == 0)
 					{
@@ -605,7 +605,7 @@ namespace Arction.Wpf.Charting
 				{
 					// The 0.5 px tolerance keeps grid lines whose rounded position sits exactly on
 					// the plot edge.
-					Arction.RenderingDefinitions.PointFloat[] arrPointMajorDatas = ClipTickPoints(arrPoints, context.PlotLeft - 0.5f, context.PlotRight + 0.5f);
+					Arction.RenderingDefinitions.PointFloat[] arrPointMajorDatas = ClipTickPoints(arrPoints, context.PlotLeft - 0.5f, context.PlotRight + 0.5f).ToRenderingEng();
 
 					if (tickLevel == 0 && axis.m_majorGridDrawDataPrimary == null)
 					{
@@ -768,7 +768,7 @@ namespace Arction.Wpf.Charting
 
 					if (majorTickDrawDatas[axisOrderIndex] == null)
 					{
-						Arction.RenderingDefinitions.PointFloat[] majorTickLinePoints = ClipTickPoints(arrPoints, context.PlotLeft, context.PlotRight);
+						Arction.RenderingDefinitions.PointFloat[] majorTickLinePoints = ClipTickPoints(arrPoints, context.PlotLeft, context.PlotRight).ToRenderingEng();
 						if (axis.m_bCustomTicksEnabled)
 						{
 							m_rd.MakeLineDrawData(majorTickLinePoints, true, 1f, ~default(Arction.RenderingDefinitions.LinePattern), 1, default(Arction.RenderingDefinitions.LineAntialias), 0, default(Arction.RenderingDefinitions.LineJointMitering), true, false, customTickDirX, ref customTickDrawData);

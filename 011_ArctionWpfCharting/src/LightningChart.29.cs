@@ -344,7 +344,7 @@ namespace Arction.Wpf.Charting
                         bWasMemoryAllocationSuccessful = 2;
                     }
 
-                    List<PointFloat[]> lineDataList = serieBase.CalculateLineData(startValue, endValue, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, renderingListIndex, visibleXMin, bWasMemoryAllocationSuccessful, translationX, useErrorBarNaN_Start, out pointLineOut, true);
+                    List<Arction.RenderingDefinitions.PointFloat[]> lineDataList = serieBase.CalculateLineData(startValue, endValue, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, renderingListIndex, visibleXMin, bWasMemoryAllocationSuccessful, translationX, useErrorBarNaN_Start, out pointLineOut, true);
                     // A moved cursor means new points were produced. Freeform series are always
                     // treated as changed.
                     hasPixelScrollingChanged = !(serieBase.m_lastDataCursorIndex == lastDataCursorIndex) || serieBase is Arction.Wpf.Charting.SeriesXY.FreeformPointLineSeries;
@@ -377,7 +377,7 @@ namespace Arction.Wpf.Charting
                         bool twoPointsAdded = false;
                         for (int i = 0; i < lineDataList.Count; i++)
                         {
-                            Arction.RenderingDefinitions.PointFloat[] pointDatas = lineDataList[i].ToRenderingEng();
+                            Arction.RenderingDefinitions.PointFloat[] pointDatas = lineDataList[i];
                             // Even without new points, a two-point segment is still rebuilt while
                             // the axis is in discontinuous points.
                             if (hasPixelScrollingChanged || (isXAxisInDiscontinousPoints && pointDatas.Length == 2))

@@ -174,7 +174,7 @@ namespace Arction.Wpf.Charting
                             // plot's point size.
                             m_rd.MakeShapeListDrawData(
                                 ref pointLineSeries.cjlii,
-                                new PointFloat[]
+                                new Arction.RenderingDefinitions.PointFloat[]
                                 {
                                     new PointFloat(shapeX + iconWidth/2, shapeY)
                                 },
@@ -723,7 +723,7 @@ namespace Arction.Wpf.Charting
 
                                 m_rd.MakeShapeListDrawData(
                                     ref highLowSeries.cjldw,
-                                    new PointFloat[]
+                                    new Arction.RenderingDefinitions.PointFloat[]
                                     {
                                         new PointFloat(shapeX + iconWidth/2, shapeY + iconHeight/2)
                                     },
@@ -799,7 +799,7 @@ namespace Arction.Wpf.Charting
 
                                 m_rd.MakeShapeListDrawData(
                                     ref highLowSeries.cjlii,
-                                    new PointFloat[]
+                                    new Arction.RenderingDefinitions.PointFloat[]
                                     {
                                         new PointFloat(shapeX + iconWidth/2, shapeY - iconHeight/2)
                                     },

@@ -785,7 +785,7 @@ namespace Arction.Wpf.Charting
 
       for (int categIndex = 0; categIndex < categoryCount; categIndex++)
       {
-        var cityMarkers = wtenx.CreatePointsGeometry(m_viewXY.m_map.cjlox[categIndex].ToArray(), m_viewXY.m_map.m_cityOptions.m_listPopulationCategories[categIndex].m_pointStyle.ToXYMarkStyleType(), default(PointColoringTarget), null);
+        var cityMarkers = wtenx.CreatePointsGeometry(m_viewXY.m_map.cjlox[categIndex].ToArray().ToRenderingEng(), m_viewXY.m_map.m_cityOptions.m_listPopulationCategories[categIndex].m_pointStyle.ToXYMarkStyleType(), default(PointColoringTarget), null);
         wtenx.DrawGeometry(cityMarkers, true);
       }
 

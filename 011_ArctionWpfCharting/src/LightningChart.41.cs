@@ -182,14 +182,14 @@ namespace Arction.Wpf.Charting
                             num = 1;
                         }
                         List<int[]> batches = null;
-                        List<PointFloat[]> list2 = item.wcwmp(minX, maxX, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, axisPart, scrollPosition, num, 0.0, false, out batches, true);
+                        List<Arction.RenderingDefinitions.PointFloat[]> list2 = item.wcwmp(minX, maxX, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, axisPart, scrollPosition, num, 0.0, false, out batches, true);
                         if (list2 == null)
                         {
                             continue;
                         }
                         for (int i = 0; i < list2.Count; i++)
                         {
-                            Arction.RenderingDefinitions.PointFloat[] array = list2[i].ToRenderingEng();
+                            Arction.RenderingDefinitions.PointFloat[] array = list2[i];
                             // An array with fewer than two points cannot form a line segment.
                             if (array == null || array.Length < 2)
                             {

@@ -121,10 +121,6 @@ namespace Arction.Wpf.Charting
         internal void ClearPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs p0)
         {
         }
-        internal PointFloat[] ClipTickPoints(PointFloat[] p0, object p1, object p2)
-        {
-            return default(PointFloat[]);
-        }
         internal Arction.RenderingDefinitions.PointFloat[] ClipVerticesToRange(object p0, float p1, float p2)
         {
             return default(Arction.RenderingDefinitions.PointFloat[]);
@@ -989,7 +985,7 @@ namespace Arction.Wpf.Charting
         {
             return default(int);
         }
-        internal void dmwwq(int p0, PointFloat p1, Arction.RenderingDefinitions.SharedFont p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, PointFloat[] p6, PointFloat[] p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisX p10, Titles.AxisXTitle p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
+        internal void dmwwq(object p0, PointFloat p1, Arction.RenderingDefinitions.SharedFont p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, Arction.RenderingDefinitions.PointFloat[] p6, Arction.RenderingDefinitions.PointFloat[] p7, object p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisXYBase p10, Titles.TitleBase p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
         {
         }
         internal void dmwyh(bool p0, AxisX p1, fxpkc p2, double p3, double p4, int p5, Arction.RenderingDefinitions.RectangleRD p6, int p7)

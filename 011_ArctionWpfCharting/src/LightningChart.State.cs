@@ -123,6 +123,26 @@ namespace Arction.Wpf.Charting
             dmwlk();
         }
 
+        /// <summary>
+        /// The tick lines (point pairs) whose position lies within [left, right] of the plot (the first point of a pair
+        /// gives the position); null stays null.
+        /// </summary>
+        internal PointFloat[] ClipTickPoints(PointFloat[] points, float left, float right)
+        {
+            if (points == null)
+                return null;
+            List<PointFloat> kept = new List<PointFloat>(points.Length);
+            for (int i = 0; i + 1 < points.Length; i += 2)
+            {
+                if (points[i].X >= left && points[i].X <= right)
+                {
+                    kept.Add(points[i]);
+                    kept.Add(points[i + 1]);
+                }
+            }
+            return kept.ToArray();
+        }
+
         /// <summary>A band's title drawn in its rectangle (the X axis index is not needed for it).</summary>
         private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
         {

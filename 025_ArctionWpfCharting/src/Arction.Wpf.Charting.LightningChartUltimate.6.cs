@@ -367,7 +367,7 @@ namespace Arction.Wpf.Charting
                         }
                     }
 
-                    List<PointFloat[]> lineSegments = series.JGC(fTransitionX, pAxisXMax, KS,
+                    List<Arction.RenderingDefinitions.PointFloat[]> lineSegments = series.JGC(fTransitionX, pAxisXMax, KS,
                             this.m_viewXY.m_iMarginLeft, this.m_viewXY.m_iMarginRight, iAssignXAxis, dNegativeBarBase,
                             iDatHasDataChanged, (double)minSizeUsefull, lineAntialiasingUsesLevels,
                             out loosePointsIndexTracks, true);
@@ -400,7 +400,7 @@ namespace Arction.Wpf.Charting
 
                         for (int i2 = 0; i2 < lineSegments.Count; i2++)
                         {
-                            Arction.RenderingDefinitions.PointFloat[] points = lineSegments[i2].ToRenderingEng();
+                            Arction.RenderingDefinitions.PointFloat[] points = lineSegments[i2];
 
                             // Without a recalculation, only two-point segments on a
                             // scrolling-enabled axis are built. Others go to the restore branch.

@@ -767,7 +767,7 @@ namespace Arction.Wpf.Charting
 								}
 
 								List<int[]> stripsList = null;
-								List<PointFloat[]> points2DStripsList = pointSeries.JGC(minimumVisibleXValue, maximumVisibleXValue,
+								List<Arction.RenderingDefinitions.PointFloat[]> points2DStripsList = pointSeries.JGC(minimumVisibleXValue, maximumVisibleXValue,
 									KS, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight,
 									iPage, minimumVisibleInvertedYValue, index_of_first_point, 0.0, false, out stripsList, true);
 
@@ -780,7 +780,7 @@ namespace Arction.Wpf.Charting
 
 								for (int _index2 = 0; _index2 < points2DStripsList.Count; _index2++)
 								{
-									PointFloat[] _2DPoints = points2DStripsList[_index2];
+									Arction.RenderingDefinitions.PointFloat[] _2DPoints = points2DStripsList[_index2];
 
 									if (_2DPoints != null && _2DPoints.Length >= 2)
 									{
@@ -866,7 +866,7 @@ namespace Arction.Wpf.Charting
 								}
 
 								int[] colorIndexList = null;
-								PointFloat[] pointss = pointSeries.KGC(minimumVisibleXValue, maximumVisibleXValue,
+								Arction.RenderingDefinitions.PointFloat[] pointss = pointSeries.KGC(minimumVisibleXValue, maximumVisibleXValue,
 									KS, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight,
 									0, minimumVisibleXValue, 1, pointSeries.KMB, out colorIndexList);
 
