@@ -143,6 +143,12 @@ namespace Arction.Wpf.Charting
             return kept.ToArray();
         }
 
+        /// <summary>The chart's new size (025's Width/Height callback, given in pixels): LYC.</summary>
+        internal new void RenderSize(double width, double height, bool convertToPixels)
+        {
+            LYC(width, height, convertToPixels);
+        }
+
         /// <summary>A band's title drawn in its rectangle (the X axis index is not needed for it).</summary>
         private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
         {

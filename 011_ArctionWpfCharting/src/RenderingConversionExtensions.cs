@@ -103,6 +103,22 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
+        /// The engine's alignment of a horizontal alignment (numbered alike: Left = Near, Center, Right = Far).
+        /// </summary>
+        internal static Alignment ToAlignment(this AlignmentHorizontal alignment)
+        {
+            return (Alignment)(int)alignment;
+        }
+
+        /// <summary>
+        /// The engine's alignment of a vertical alignment (numbered alike: Top = 3 = Far, Center = 2).
+        /// </summary>
+        internal static Alignment ToAlignment(this AlignmentVertical alignment)
+        {
+            return (Alignment)(int)alignment;
+        }
+
+        /// <summary>
         /// Convert hex color code to Color object.
         /// </summary>
         internal static System.Windows.Media.Color ToWpfColor(this int value)
