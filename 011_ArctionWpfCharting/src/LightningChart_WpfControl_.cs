@@ -22,8 +22,6 @@ namespace Arction.Wpf.Charting
 	using Arction.Wpf.Charting.Series3D;
 
 	using PointColoringTarget = Arction.RenderingDefinitions.PointColoringTarget;
-	using ResizeLayout = Arction.RenderingDefinitions.ResizeLayout;
-	using IPopupText = Arction.RenderingDefinitions.IPopupText;
 	using PointFloatRD = Arction.RenderingDefinitions.PointFloat;
 
 

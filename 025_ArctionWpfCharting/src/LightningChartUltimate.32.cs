@@ -14,14 +14,9 @@ using System.Windows.Threading;
 
 using System.ComponentModel.Composition;
 
-using PlatformKind =  Arction.RenderingEngine.PlatformKind;
 using IRenderingEngine = Arction.RenderingEngine.IRenderingEngine;
-using Texture2DRendering = Arction.RenderingEngine.Texture2DRendering;
-using VertexBufferRendering = Arction.RenderingEngine.VertexBufferRendering;
 using DrawData = Arction.RenderingEngine.DrawData;
 using PointFloat = Arction.RenderingDefinitions.PointFloat;
-using Point3DFloat = Arction.RenderingDefinitions.Point3DFloat;
-using RenderingEngineObjectType = Arction.RenderingEngine.RenderingEngineObjectType;
 using EffectFlags = Arction.RenderingDefinitions.EffectFlags;
 using RenderState = Arction.RenderingDefinitions.RenderState;
 using GdipFont = System.Drawing.Font;

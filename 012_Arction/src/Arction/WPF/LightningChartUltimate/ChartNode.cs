@@ -139,6 +139,12 @@ namespace Arction.Wpf.Charting {
 			GEC();
 		}
 
+		// The bounds' notice after deserialization: the values changed.
+		internal static void DeserNotify(ChartNode node)
+		{
+			node.SendDataChangingMessage(node, node, 0, "");
+		}
+
 		// Other names of the change notice (025's FenteTo options and event markers, which override it; polar
 		// bounds; 011's Smith data cursor).
 		internal virtual void NotifyChanged(object sender, object source, uint flags, string param)
