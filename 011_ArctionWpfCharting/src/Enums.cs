@@ -1060,6 +1060,8 @@ namespace Arction.Wpf.Charting
         ZoomOut = 4,
         RevertAxisRanges = 5,
         PopFromPanStack = 6,
+        // The main control's name of Disabled (RightToLeftZoomAction).
+        None = Disabled,
     }
 
     /// <summary>

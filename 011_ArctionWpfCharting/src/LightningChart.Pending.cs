@@ -1123,7 +1123,7 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingEngine.DrawData);
         }
-        internal void tryGenerateExtremumLabel(AxisY p0, double p1, Arction.RenderingDefinitions.BatchTextDrawItem p2, int p3, object p4, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p5, string p6, string p7, Arction.RenderingDefinitions.PointFloat p8, object p9, object p10, int p11, ref Arction.RenderingDefinitions.RectangleRD p12)
+        internal void tryGenerateExtremumLabel(AxisY p0, double p1, Arction.RenderingDefinitions.BatchTextDrawItem p2, int p3, System.Func<double, double, bool> p4, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p5, string p6, string p7, Arction.RenderingDefinitions.PointFloat p8, object p9, object p10, int p11, ref Arction.RenderingDefinitions.RectangleRD p12)
         {
         }
         internal void tryToGenExtremeLogLabels(string p0, Arction.RenderingDefinitions.PointFloat p1, object p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, Arction.RenderingDefinitions.PointFloat[] p6, object p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisY p10, Titles.AxisYTitle p11, Alignment p12, Alignment p13)

@@ -39,6 +39,21 @@ namespace Arction.Wpf.Charting.Internal
             get { return Location; }
         }
 
+        /// <summary>
+        /// The stacked size of the group: the values' distances from their series' base levels, added up (the
+        /// stacking step scales each group to the stack sum with it).
+        /// </summary>
+        internal double ValueSum
+        {
+            get
+            {
+                double sum = 0;
+                for (int i = 0; i < Values.Count && i < Series.Count; i++)
+                    sum += System.Math.Abs(Values[i].Value - Series[i].m_dBaseLevel);
+                return sum;
+            }
+        }
+
         public BarGroup()
         {
         }
