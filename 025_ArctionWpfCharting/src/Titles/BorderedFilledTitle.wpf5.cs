@@ -1,5 +1,5 @@
 // Written from its callers (the polar view's series titles are readied before they are drawn when their fonts are
-// missing).
+// missing; the chart title takes part in the chart's animation tick).
 namespace Arction.Wpf.Charting.Titles
 {
     public partial class BorderedFilledTitle
@@ -9,6 +9,12 @@ namespace Arction.Wpf.Charting.Titles
         {
             if (m_font != null)
                 m_fontDX = m_font;
+        }
+
+        /// <summary>The chart's animation tick: the title's fill (its image fade) moves on; true when it changed.</summary>
+        internal bool OnTimerTick(LightningChart chart)
+        {
+            return m_fill != null && m_fill.OnTimerTick(chart);
         }
     }
 }
