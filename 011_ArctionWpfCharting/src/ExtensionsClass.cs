@@ -543,9 +543,9 @@ namespace Arction.Wpf.Charting
 
         #region Engine settings
 
-        internal static EngineWarning[] ToEngineWarnings(List<EngineWarning> warnings)
+        internal static EngineWarning[] ToEngineWarnings(List<Arction.RenderingDefinitions.EngineWarning> warnings)
         {
-            return warnings == null ? new EngineWarning[0] : warnings.ToArray();
+            return warnings == null ? new EngineWarning[0] : warnings.ConvertAll(warning => (EngineWarning)warning).ToArray();
         }
 
         /// <summary>The engine settings the chart's render options ask for.</summary>

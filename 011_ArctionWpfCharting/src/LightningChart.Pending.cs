@@ -398,7 +398,7 @@ namespace Arction.Wpf.Charting
         internal void LVC()
         {
         }
-        internal void LXC(int p0, Annotations.AnnotationSmith p1, object p2)
+        internal void LXC(int p0, Annotations.AnnotationBase p1, object p2)
         {
         }
         internal int LZC(AxisX p0, int p1, System.Collections.Generic.List<A.EH> p2, A.VH p3)

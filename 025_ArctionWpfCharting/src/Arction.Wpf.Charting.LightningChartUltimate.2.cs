@@ -344,7 +344,7 @@ namespace Arction.Wpf.Charting
             settings.DpiAware = WU;
             settings.wpfControl = MV;
             // DPI scale factors for both axes go to the engine.
-            settings.sizeDPIFactor = new System.Drawing.SizeF(DpiHelper.DpiXFactor, DpiHelper.DpiYFactor);
+            settings.sizeDPIFactor = (Arction.RenderingDefinitions.SizeFloat)new System.Drawing.SizeF(DpiHelper.DpiXFactor, DpiHelper.DpiYFactor);
             settings.designMode = IsDesignMode();
             return settings;
         }

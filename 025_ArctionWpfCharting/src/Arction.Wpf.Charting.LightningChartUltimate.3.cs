@@ -156,7 +156,7 @@ namespace Arction.Wpf.Charting
 
             // TransformCoordinate moves the eye point with the full inverse, translation included.
             // TransformNormal below only rotates and scales the direction.
-            origin = Vector3.TransformCoordinate(cameraOrigin, ref invMV);
+            origin = Vector3.TransformCoordinate(cameraOrigin, invMV);
             direction = Vector3.TransformNormal(cameraDir, invMV);
             direction.Normalize();
 
