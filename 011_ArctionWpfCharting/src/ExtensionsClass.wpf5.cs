@@ -35,6 +35,22 @@ namespace Arction.Wpf.Charting
             }
         }
 
+        /// <summary>011's names of the block series lists as their base (the frame's per-part block series step).</summary>
+        internal static System.Collections.Generic.List<SeriesXY.BlockSeriesBase> qiqxn(System.Collections.Generic.List<SeriesXY.SampleDataBlockSeries> list)
+        {
+            return SampleDataBlockSeriesAsBase(list);
+        }
+
+        internal static System.Collections.Generic.List<SeriesXY.BlockSeriesBase> qiqxo(System.Collections.Generic.List<SeriesXY.LiteLineSeries> list)
+        {
+            return LiteLineSeriesAsBase(list);
+        }
+
+        internal static System.Collections.Generic.List<SeriesXY.BlockSeriesBase> qiqxp(System.Collections.Generic.List<SeriesXY.LiteFreeformLineSeries> list)
+        {
+            return LiteFreeformLineSeriesAsBase(list);
+        }
+
         /// <summary>The chart's modifier keys of WPF's (the same flags: Alt 1, Control 2, Shift 4, Windows 8).</summary>
         internal static ChartModifierKeys ToChartModifierKeys(this ModifierKeys keys)
         {
