@@ -13,7 +13,7 @@ using PFL = Arction.RenderingDefinitions.PointFloat;
 
 namespace Arction.Wpf.Charting
 {
-    internal class fxpqn : DrawData
+    internal partial class fxpqn : DrawData
     {
         /// <summary>What the points of an item make.</summary>
         internal enum pfljl
