@@ -20,6 +20,7 @@ namespace Arction.Wpf.Charting
 
         internal void rscbt() { PushMatrix(); }
         internal void rscbx(float dx, float dy, MatrixOrder order) { TranslateTransform(dx, dy, order); }
+        internal void rscbx(float dx, float dy) { TranslateTransform(dx, dy, MatrixOrder.Prepend); }
         internal void rscbz(float sx, float sy) { ScaleTransform(sx, sy); }
         internal void rsccb(float angle) { RotateTransform(angle); }
         internal void rscgv(RectangleF rect) { SetClip(rect); }
