@@ -1104,6 +1104,9 @@ namespace Arction.Wpf.Charting
         Success = 1,
         SolvedSingle = 2,
         OK = Success,
+        // The cursor tracking's names (LineSeriesCoordSolveStatus, SolveStatus).
+        Ok = Success,
+        SUCCESS = Success,
     }
 
     /// <summary>

@@ -149,6 +149,12 @@ namespace Arction.Wpf.Charting
             LYC(width, height, convertToPixels);
         }
 
+        /// <summary>A band's title drawn in the engine's rectangle (011's callers), rounded to whole pixels.</summary>
+        internal void dmxbl(SeriesXY.Band band, RectangleRD bandRect)
+        {
+            dmxbl(band, System.Drawing.Rectangle.Round(bandRect));
+        }
+
         /// <summary>A band's title drawn in its rectangle (the X axis index is not needed for it).</summary>
         private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
         {

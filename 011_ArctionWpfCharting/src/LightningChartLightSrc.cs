@@ -375,7 +375,7 @@ namespace Arction.Wpf.Charting
                 // The label box is measured with a font at 90% of the label size, for example 9
                 // for a 10 point font. This overwrites m_rectFMeasured, and the box is centered on
                 // the label anchor.
-                var fontEvMarkerModifiedLabel = new Arction.RenderingDefinitions.SharedFont(objectMarker.m_label.m_font, objectMarker.m_label.m_font.Size * 0.9f);
+                var fontEvMarkerModifiedLabel = new Arction.RenderingDefinitions.SharedFont(objectMarker.m_label.m_font, (float)(objectMarker.m_label.m_font.Size * 0.9f));
                 objectMarker.m_label.m_rectFMeasured = wtejf.Invoke(objectMarker.m_label.m_strTitleText, fontEvMarkerModifiedLabel);
                 var labelPoint = GetLabelAnchorWithSize(t, wtejf);
                 Arction.RenderingDefinitions.RectangleRD rect_ = new Arction.RenderingDefinitions.RectangleRD(labelPoint.X - objectMarker.m_label.m_rectFMeasured.Width / 2f, labelPoint.Y - objectMarker.m_label.m_rectFMeasured.Height / 2f, objectMarker.m_label.m_rectFMeasured.Width, objectMarker.m_label.m_rectFMeasured.Height);

@@ -1,3 +1,4 @@
+using LineSeriesCoordSolveStatus = Arction.Wpf.Charting.LineSeriesSolveStatus;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
