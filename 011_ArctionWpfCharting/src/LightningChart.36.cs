@@ -106,7 +106,7 @@ namespace Arction.Wpf.Charting
                             // data refers to it.
                             if (pointLineSeries.m_pointStyle.cjkmc < 0 || m_rd.IsTextureDisposed(pointLineSeries.m_pointStyle.cjkmc))
                             {
-                                pointLineSeries.m_pointStyle.cjkmc = m_rd.CreateTexture((System.Drawing.Bitmap) pointLineSeries.m_pointStyle.cjkke,
+                                pointLineSeries.m_pointStyle.cjkmc = m_rd.CreateTexture(pointLineSeries.m_pointStyle.cjkke,
                                     pointLineSeries.m_pointStyle.m_iBitmapAlphaLevel);
                             }
                         }
@@ -165,7 +165,7 @@ namespace Arction.Wpf.Charting
                             }
 
                             if (pointLineSeries.m_pointStyle.m_enumShape == Shape.Bitmap && pointLineSeries.m_pointStyle.cjkmc < 0)
-                                pointLineSeries.m_pointStyle.cjkmc = m_rd.CreateTexture((System.Drawing.Bitmap) pointLineSeries.m_pointStyle.cjkke,
+                                pointLineSeries.m_pointStyle.cjkmc = m_rd.CreateTexture(pointLineSeries.m_pointStyle.cjkke,
                                     pointLineSeries.m_pointStyle.m_iBitmapAlphaLevel);
 
                             // qiqwl() is called while the style holds the legend-sized width,
@@ -669,7 +669,7 @@ namespace Arction.Wpf.Charting
                             {
                                 if (highLowSeries.m_pointStyleLow.cjkkd < 0 || m_rd.IsTextureDisposed(highLowSeries.m_pointStyleLow.cjkkd))
                                 {
-                                    highLowSeries.m_pointStyleLow.cjkkd = m_rd.CreateTexture((System.Drawing.Bitmap) highLowSeries.m_pointStyleLow.cjkke,
+                                    highLowSeries.m_pointStyleLow.cjkkd = m_rd.CreateTexture(highLowSeries.m_pointStyleLow.cjkke,
                                         highLowSeries.m_pointStyleLow.m_iBitmapAlphaLevel);
                                 }
                             }
@@ -718,7 +718,7 @@ namespace Arction.Wpf.Charting
                                 // The low point's texture is kept in cjkkd and its draw data in
                                 // cjldw.
                                 if (highLowSeries.m_pointStyleLow.m_enumShape == Shape.Bitmap && highLowSeries.m_pointStyleLow.cjkkd < 0)
-                                    highLowSeries.m_pointStyleLow.cjkkd = m_rd.CreateTexture((System.Drawing.Bitmap) highLowSeries.m_pointStyleLow.cjkke,
+                                    highLowSeries.m_pointStyleLow.cjkkd = m_rd.CreateTexture(highLowSeries.m_pointStyleLow.cjkke,
                                         highLowSeries.m_pointStyleLow.m_iBitmapAlphaLevel);
 
                                 m_rd.MakeShapeListDrawData(
@@ -749,7 +749,7 @@ namespace Arction.Wpf.Charting
                             {
                                 if (highLowSeries.m_pointStyleHigh.cjkkd < 0 || m_rd.IsTextureDisposed(highLowSeries.m_pointStyleHigh.cjkkd))
                                 {
-                                    highLowSeries.m_pointStyleHigh.cjkkd = m_rd.CreateTexture((System.Drawing.Bitmap) highLowSeries.m_pointStyleHigh.cjkke,
+                                    highLowSeries.m_pointStyleHigh.cjkkd = m_rd.CreateTexture(highLowSeries.m_pointStyleHigh.cjkke,
                                         highLowSeries.m_pointStyleHigh.m_iBitmapAlphaLevel);
                                 }
                             }
@@ -794,7 +794,7 @@ namespace Arction.Wpf.Charting
                                 }
 
                                 if (highLowSeries.m_pointStyleHigh.m_enumShape == Shape.Bitmap && highLowSeries.m_pointStyleHigh.cjkkd < 0)
-                                    highLowSeries.m_pointStyleHigh.cjkkd = m_rd.CreateTexture((System.Drawing.Bitmap) highLowSeries.m_pointStyleHigh.cjkke,
+                                    highLowSeries.m_pointStyleHigh.cjkkd = m_rd.CreateTexture(highLowSeries.m_pointStyleHigh.cjkke,
                                         highLowSeries.m_pointStyleHigh.m_iBitmapAlphaLevel);
 
                                 m_rd.MakeShapeListDrawData(
