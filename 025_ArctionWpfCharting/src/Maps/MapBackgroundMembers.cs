@@ -71,9 +71,10 @@ namespace Arction.Wpf.Charting.Maps
             get { return m_image; }
         }
 
-        internal System.Drawing.Image cjlpu
+        /// <summary>The image as the engine's bitmap data (011's map background drawing reads it so).</summary>
+        internal Arction.RenderingDefinitions.IBitmapData cjlpu
         {
-            get { return m_image; }
+            get { return m_image == null ? null : new Arction.RenderingEngine.BitmapDataWinForms(m_image); }
         }
 
         internal byte m_iImageAlpha
