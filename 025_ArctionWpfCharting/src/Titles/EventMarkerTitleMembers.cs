@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting.Titles
         internal RectangleRD m_rectFMeasured;
 
         [System.NonSerialized]
-        internal System.Drawing.Rectangle m_xdbDummyLabel = System.Drawing.Rectangle.Empty;
+        internal Arction.RenderingDefinitions.RectangleRD m_xdbDummyLabel = Arction.RenderingDefinitions.RectangleRD.Empty;
 
         [System.NonSerialized]
         internal System.Drawing.Rectangle m_measuredLabelBounds;

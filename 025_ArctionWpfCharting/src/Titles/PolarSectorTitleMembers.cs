@@ -13,7 +13,7 @@ namespace Arction.Wpf.Charting.Titles
 
         /// <summary>Measured text (025: m_rectTextBound; 011: cjkzq).</summary>
         [System.NonSerialized]
-        internal System.Drawing.Rectangle m_rectTextBound = System.Drawing.Rectangle.Empty;
+        internal RectangleRD m_rectTextBound = RectangleRD.Empty;
 
         [System.NonSerialized]
         internal RectangleRD cjkzq;
