@@ -576,7 +576,7 @@ namespace Arction.Wpf.Charting
 						m_rd.CurrentEffectBegin();
 						m_rd.CurrentEffectBeginPass(0);
 					}
-					m_rd.EnableAntiAlias(series.m_lineStyle.m_enumAntiAliasing == Arction.Wpf.Charting.SeriesXY.LineAntialias.Normal);
+					m_rd.EnableAntiAlias(series.m_lineStyle.m_enumAntiAliasing == Arction.RenderingDefinitions.LineAntialias.Normal);
                     double amplitudeStart, amplitudeEnd, amplitudeOffset, amplitudeScale;
                     // Passing the full double range takes the amplitude extremes over every angle
                     // of the series.

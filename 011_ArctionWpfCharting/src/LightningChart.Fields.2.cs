@@ -115,7 +115,7 @@ namespace Arction.Wpf.Charting
         internal bool GAB;
         internal System.Drawing.RectangleF GDIRectFEmpty;
         internal Fill GS;
-        internal System.Windows.Point GT;
+        internal System.Drawing.Rectangle GT;
         internal object GV;
         internal AfterRenderingEventHandler GY;
         internal Arction.RenderingEngine.DrawData GZ;
