@@ -366,8 +366,8 @@ namespace Arction.Wpf.Charting
         internal PointFloat m_pfPixelAlignmentOffset;
         internal System.Drawing.Point m_point;
         internal System.Windows.Point m_pointSubPixelOffset;
-        internal System.Windows.Point m_ptMouse;
-        internal System.Windows.Point m_ptMouseDown;
+        internal Arction.RenderingDefinitions.Double2 m_ptMouse;
+        internal Arction.RenderingDefinitions.Double2 m_ptMouseDown;
         internal System.Drawing.Rectangle m_rectLayout;
         internal string m_renderExportFileFullName;
         internal RenderOptionsCommon m_renderOptions;

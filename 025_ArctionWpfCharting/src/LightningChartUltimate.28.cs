@@ -831,7 +831,7 @@ namespace Arction.Wpf.Charting
 			}
 			/////////////// Region size check [END] ///////////////
 
-			System.Drawing.Rectangle viewPort = new System.Drawing.Rectangle(this.m_viewXY.XCC.Location, this.m_viewXY.XCC.Size);
+			Arction.RenderingDefinitions.RectangleRD viewPort = new System.Drawing.Rectangle(this.m_viewXY.XCC.Location, this.m_viewXY.XCC.Size);
 			if (0 <= map.LCB)
 			{
 				if (m_rd.DrawMapTexture(map.LCB, 0, 0, KS, JS, ref viewPort))

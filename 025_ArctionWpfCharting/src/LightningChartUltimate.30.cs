@@ -710,7 +710,7 @@ namespace Arction.Wpf.Charting
                         minorTickCache[axisIndex] = m_rd.MakeLineDrawData(minorTickPoints, true, 1f, (LinePattern)(-1), 1, LineAntialias.None, axis.m_minorTickStyle.m_color.ToArgb(), LineJointMitering.None, true, false);
                     }
 
-                    m_rd.DrawWithDrawData(minorTickCache[axisIndex]);
+                    m_rd.DrawWithDrawData((Arction.RenderingEngine.DrawData)minorTickCache[axisIndex]);
                 }
 
                 if (majorPoints != null && majorPoints.Length > 0 &&
@@ -739,7 +739,7 @@ namespace Arction.Wpf.Charting
                     }
                     else
                     {
-                        m_rd.DrawWithDrawData(majorTickCache[axisIndex]);
+                        m_rd.DrawWithDrawData((Arction.RenderingEngine.DrawData)majorTickCache[axisIndex]);
                         DrawData.Dispose((object)majorTickCache);
                     }
                 }

@@ -1097,9 +1097,9 @@ namespace Arction.Wpf.Charting
                     options.ActualPixelWeight = aaOptions.ActualPixelWeight;
                     options.BlurRadius = aaOptions.BlurRadius;
                     options.ResolutionDivider = aaOptions.ResolutionDivider;
-                    return ConversionRoutines.ToWPFImage(m_rd.CaptureToBitmap(options));
+                    return ConversionRoutines.ToWPFImage(Arction.RenderingEngine.BitmapDataWinForms.GetImage(m_rd.CaptureToBitmap(options)));
                 }
-                return ConversionRoutines.ToWPFImage(m_rd.CaptureToBitmap((Arction.RenderingDefinitions.BitmapAntialiasOptions)null));
+                return ConversionRoutines.ToWPFImage(Arction.RenderingEngine.BitmapDataWinForms.GetImage(m_rd.CaptureToBitmap((Arction.RenderingDefinitions.BitmapAntialiasOptions)null)));
             }
             return null;
         }
