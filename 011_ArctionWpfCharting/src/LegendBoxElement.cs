@@ -11,7 +11,11 @@ namespace Arction.Wpf.Charting
             internal LegendLabelRect(string text, RectangleF bounds, bool isCategory)
                 : base(text, bounds, isCategory)
             {
+                m_rectFRect = bounds;
             }
+
+            /// <summary>The label's rectangle as the engine's text item measures it (written by reference).</summary>
+            internal Arction.RenderingDefinitions.RectangleRD m_rectFRect;
         }
     }
 }

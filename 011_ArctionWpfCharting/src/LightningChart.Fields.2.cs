@@ -398,7 +398,7 @@ namespace Arction.Wpf.Charting
         internal int yAxesCount;
         internal System.Drawing.Color YR;
         internal string YS;
-        internal double YU;
+        internal float YU;
         internal List<System.Drawing.RectangleF> YY = new List<System.Drawing.RectangleF>();
         internal Arction.RenderingEngine.DrawData ZR;
         private AD ZS;
