@@ -5,7 +5,7 @@ namespace A
     /// <summary>
     /// Hidden string table by number. The table is not part of the source: returns null.
     /// </summary>
-    internal static class DK
+    internal static partial class DK
     {
         internal static string B(int id)
         {
