@@ -45,6 +45,13 @@ namespace Arction.Wpf.Charting
         [NonSerialized]
         internal float C;
 
+        // The font's name of the same text size cache (it resets it when the font changes).
+        internal global::System.Drawing.Rectangle TextBounds
+        {
+            get { return global::System.Drawing.Rectangle.Round(A); }
+            set { A = value; }
+        }
+
         internal Arction.RenderingDefinitions.RectangleRD nrtbs
         {
             get { return new Arction.RenderingDefinitions.RectangleRD(A.X, A.Y, A.Width, A.Height); }
