@@ -1165,6 +1165,8 @@ namespace Arction.Wpf.Charting
         PalettedByAngle = 2,
         PalettedByValue = 3,
         Default = LineStyle,
+        // The polar series drawing's name of LineStyle (the colour from the line style property; SeriesColorStyle).
+        Property = LineStyle,
     }
 
     /// <summary>

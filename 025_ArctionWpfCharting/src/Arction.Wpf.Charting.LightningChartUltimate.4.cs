@@ -1,3 +1,4 @@
+using SeriesColorStyle = Arction.Wpf.Charting.PolarColorStyle;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
