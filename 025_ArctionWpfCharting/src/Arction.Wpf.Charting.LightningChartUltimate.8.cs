@@ -688,7 +688,7 @@ namespace Arction.Wpf.Charting
 
             // The label is measured at full size first. If clipping narrows it, ConstructLabel
             // shortens the text to the narrower rectangle.
-            System.Drawing.Rectangle rectLabel = m_measureText.Invoke(label, font);
+            System.Drawing.Rectangle rectLabel = System.Drawing.Rectangle.Round(m_measureText.Invoke(label, font));
             RectangleF rectfLabel = new RectangleF(iTextX, iTextY, rectLabel.Width, rectLabel.Height);
 
             // When the label is fully clipped away, nothing is queued for it.

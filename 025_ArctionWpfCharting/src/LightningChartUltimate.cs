@@ -1010,7 +1010,7 @@ namespace Arction.Wpf.Charting
             }
             if (this.m_rd != null)
             {
-                TV = this.m_rd.MeasureString;
+                TV = (text, font) => System.Drawing.Rectangle.Round(this.m_rd.MeasureString(text, font));
                 return;
             }
             TV = null;
