@@ -29,10 +29,10 @@ namespace Arction.Wpf.Charting
             return null;
         }
 
-        /// <summary>The callers' name of m_createClipAreaPath.</summary>
-        internal global::A.QC AdjustTheBarClippingDisplayRegionSC(global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series, double f_XAxisMin, double f_XAxisMax, float f_yTop, float f_height)
+        /// <summary>The same engine mask for the scroll-continuation pass: none (see AdjustTheBarClippingDisplayRegion).</summary>
+        internal global::Arction.RenderingEngine.DrawData AdjustTheBarClippingDisplayRegionSC(global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series, double f_XAxisMin, double f_XAxisMax, float f_yTop, float f_height)
         {
-            return m_createClipAreaPath(series, f_XAxisMin, f_XAxisMax, f_yTop, f_height);
+            return null;
         }
 
         /// <summary>The callers' name of FitRectangleToLegendBox.</summary>
