@@ -51,6 +51,41 @@ namespace Arction.Wpf.Charting
             return LiteFreeformLineSeriesAsBase(list);
         }
 
+        /// <summary>The system's default GUI font (the notice text's font before a style sets one).</summary>
+        internal static System.Drawing.Font DefaultFont()
+        {
+            return System.Drawing.SystemFonts.DefaultFont;
+        }
+
+        /// <summary>The engine's font of a GDI+ font.</summary>
+        internal static SharedFont ToWpfFontRD(System.Drawing.Font font)
+        {
+            return font;
+        }
+
+        /// <summary>The GDI+ font of an engine font (the text style keeps it and disposes it); null stays null.</summary>
+        internal static System.IDisposable CreateFontResource(SharedFont font, object textStyle)
+        {
+            return qiqwx(font, textStyle);
+        }
+
+        /// <summary>011's name of CreateFontResource.</summary>
+        internal static System.IDisposable qiqwx(this SharedFont font, object textStyle)
+        {
+            if (font == null)
+                return null;
+            System.Drawing.FontStyle style = System.Drawing.FontStyle.Regular;
+            if (font.Style == SharedFontStyle.Italic)
+                style |= System.Drawing.FontStyle.Italic;
+            if (font.Style == SharedFontStyle.Bold || font.Weight == SharedFontWeight.Bold)
+                style |= System.Drawing.FontStyle.Bold;
+            if (font.Underline)
+                style |= System.Drawing.FontStyle.Underline;
+            if (font.Strikeout)
+                style |= System.Drawing.FontStyle.Strikeout;
+            return new System.Drawing.Font(font.Family, font.Size, style);
+        }
+
         /// <summary>The chart's modifier keys of WPF's (the same flags: Alt 1, Control 2, Shift 4, Windows 8).</summary>
         internal static ChartModifierKeys ToChartModifierKeys(this ModifierKeys keys)
         {
