@@ -624,6 +624,17 @@ namespace Arction.Wpf.Charting
             p19 = default(int);
             p20 = default(int);
         }
+        internal void UVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, object p11, object p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref System.Drawing.SizeF p21)
+        {
+            p13 = default(int);
+            p14 = default(int);
+            p15 = default(int);
+            p16 = default(int);
+            p17 = default(int);
+            p18 = default(int);
+            p19 = default(int);
+            p20 = default(int);
+        }
         internal void UWC(bool p0)
         {
         }
