@@ -28,7 +28,7 @@ namespace Arction.Wpf.Charting
           float cursorX, ref LineSeriesCoordinateSolveResult solveResult, bool drawToRenderer = true)
         {
             // A failed coordinate solve draws nothing and leaves every ref argument unchanged.
-            if (solveResult.SolveStatus != Arction.RenderingEngine.LineSeriesCoordinateSolveResult.FLAG_OK)
+            if (solveResult.SolveStatus != LineSeriesSolveStatus.OK)
                 return;
 
             if (cursor.m_bSnapToPoints)
