@@ -11,6 +11,12 @@ namespace Arction.Wpf.Charting.Titles
                 m_fontDX = m_font;
         }
 
+        /// <summary>The title's text colour (the band title drawing's name of m_color).</summary>
+        internal Arction.RenderingDefinitions.ColorRD m_colorText
+        {
+            get { return m_color; }
+        }
+
         /// <summary>The chart's animation tick: the title's fill (its image fade) moves on; true when it changed.</summary>
         internal bool OnTimerTick(LightningChart chart)
         {
