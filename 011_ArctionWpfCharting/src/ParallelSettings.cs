@@ -7,5 +7,11 @@ namespace Arction.Wpf.Charting
     internal static class ParallelSettings
     {
         internal static readonly ParallelOptions Options = new ParallelOptions();
+
+        /// <summary>The options of the per-point colour loop of the main control's highlight (the shared options).</summary>
+        internal static ParallelOptions PointColorLoopOptions
+        {
+            get { return Options; }
+        }
     }
 }
