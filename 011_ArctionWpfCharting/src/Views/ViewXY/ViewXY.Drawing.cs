@@ -49,7 +49,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal RectangleF m_rectGraphMarginsF;
 
         /// <summary>The view's series as the drawing lists them.</summary>
-        internal List<SeriesBaseXY> m_listSeries2D = new List<SeriesBaseXY>();
+        internal IList<SeriesBaseXY> m_listSeries2D = new List<SeriesBaseXY>();
 
         internal RectangleRD virtualRenderRect;
         internal RectangleRD virtualClipRect;
