@@ -1016,6 +1016,10 @@ namespace Arction.Wpf.Charting
         None = Off,
     }
 
+        // The round views' drawing's name of Off (ButtonAction).
+        None = Off,
+    }
+
     /// <summary>
     /// Vertical direction.
     /// </summary>
@@ -1064,6 +1068,10 @@ namespace Arction.Wpf.Charting
         None = Disabled,
     }
 
+        // The main control's name of Disabled (RightToLeftZoomAction).
+        None = Disabled,
+    }
+
     /// <summary>
     /// Color theme.
     /// </summary>
@@ -1104,6 +1112,9 @@ namespace Arction.Wpf.Charting
         Success = 1,
         SolvedSingle = 2,
         OK = Success,
+        // The cursor tracking's names (LineSeriesCoordSolveStatus, SolveStatus).
+        Ok = Success,
+        SUCCESS = Success,
     }
 
     /// <summary>
@@ -1162,6 +1173,8 @@ namespace Arction.Wpf.Charting
         PalettedByAngle = 2,
         PalettedByValue = 3,
         Default = LineStyle,
+        // The polar series drawing's name of LineStyle (the colour from the line style property; SeriesColorStyle).
+        Property = LineStyle,
     }
 
     /// <summary>

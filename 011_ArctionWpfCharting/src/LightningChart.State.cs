@@ -123,6 +123,51 @@ namespace Arction.Wpf.Charting
             dmwlk();
         }
 
+        /// <summary>
+        /// The tick lines (point pairs) whose position lies within [left, right] of the plot (the first point of a pair
+        /// gives the position); null stays null.
+        /// </summary>
+        internal PointFloat[] ClipTickPoints(PointFloat[] points, float left, float right)
+        {
+            if (points == null)
+                return null;
+            List<PointFloat> kept = new List<PointFloat>(points.Length);
+            for (int i = 0; i + 1 < points.Length; i += 2)
+            {
+                if (points[i].X >= left && points[i].X <= right)
+                {
+                    kept.Add(points[i]);
+                    kept.Add(points[i + 1]);
+                }
+            }
+            return kept.ToArray();
+        }
+
+        /// <summary>The chart's new size (025's Width/Height callback, given in pixels): LYC.</summary>
+        internal new void RenderSize(double width, double height, bool convertToPixels)
+        {
+            LYC(width, height, convertToPixels);
+        }
+
+        /// <summary>
+        /// The event markers of the series bound to this X axis, within the plotted range (the segment frame's call;
+        /// each series draws its own markers).
+        /// </summary>
+        internal void DrawSeriesEventMarkers(AxisX axisX, double minX, double maxX, int renderingLoop, object segmentConflict)
+        {
+            foreach (SeriesXY.SeriesBaseXY series in m_viewXY.m_listSeries2D)
+            {
+                if (series.cjklr == axisX)
+                    DrawSeriesEventMarkers(minX, maxX, series, renderingLoop);
+            }
+        }
+
+        /// <summary>A band's title drawn in the engine's rectangle (011's callers), rounded to whole pixels.</summary>
+        internal void dmxbl(SeriesXY.Band band, RectangleRD bandRect)
+        {
+            dmxbl(band, System.Drawing.Rectangle.Round(bandRect));
+        }
+
         /// <summary>A band's title drawn in its rectangle (the X axis index is not needed for it).</summary>
         private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
         {

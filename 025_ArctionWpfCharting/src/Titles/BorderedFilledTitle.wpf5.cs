@@ -1,5 +1,5 @@
 // Written from its callers (the polar view's series titles are readied before they are drawn when their fonts are
-// missing).
+// missing; the chart title takes part in the chart's animation tick).
 namespace Arction.Wpf.Charting.Titles
 {
     public partial class BorderedFilledTitle
@@ -9,6 +9,18 @@ namespace Arction.Wpf.Charting.Titles
         {
             if (m_font != null)
                 m_fontDX = m_font;
+        }
+
+        /// <summary>The title's text colour (the band title drawing's name of m_color).</summary>
+        internal Arction.RenderingDefinitions.ColorRD m_colorText
+        {
+            get { return m_color; }
+        }
+
+        /// <summary>The chart's animation tick: the title's fill (its image fade) moves on; true when it changed.</summary>
+        internal bool OnTimerTick(LightningChart chart)
+        {
+            return m_fill != null && m_fill.OnTimerTick(chart);
         }
     }
 }
