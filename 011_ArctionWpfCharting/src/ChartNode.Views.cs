@@ -4,11 +4,6 @@ namespace Arction.Wpf.Charting
 {
     public partial class ChartNode
     {
-        internal void GEC(bool disposeAll)
-        {
-            GEC();
-        }
-
         // A node's DPI factors are its chart's; the system's while it belongs to none.
         float IChartNode.DpiFactorX
         {

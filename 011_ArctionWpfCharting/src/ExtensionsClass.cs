@@ -543,17 +543,6 @@ namespace Arction.Wpf.Charting
 
         #region Engine settings
 
-        // The engine's warnings as the chart's public copies.
-        internal static EngineWarning[] ToEngineWarnings(List<Arction.RenderingDefinitions.EngineWarning> warnings)
-        {
-            if (warnings == null)
-                return new EngineWarning[0];
-            EngineWarning[] result = new EngineWarning[warnings.Count];
-            for (int i = 0; i < warnings.Count; i++)
-                result[i] = (EngineWarning)warnings[i];
-            return result;
-        }
-
         internal static EngineWarning[] ToEngineWarnings(List<Arction.RenderingDefinitions.EngineWarning> warnings)
         {
             return warnings == null ? new EngineWarning[0] : warnings.ConvertAll(warning => (EngineWarning)warning).ToArray();
