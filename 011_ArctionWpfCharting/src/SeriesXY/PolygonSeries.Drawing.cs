@@ -20,7 +20,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal bool m_bAntialias;
         internal bool cjkkz;
         internal DrawData cjlje;
-        internal object YB;
+        internal DrawData YB;
         internal DrawData cjljg;
         internal Color m_colorSimpleHighlight;
         internal DrawData IRB;
