@@ -1016,10 +1016,6 @@ namespace Arction.Wpf.Charting
         None = Off,
     }
 
-        // The round views' drawing's name of Off (ButtonAction).
-        None = Off,
-    }
-
     /// <summary>
     /// Vertical direction.
     /// </summary>
@@ -1065,10 +1061,6 @@ namespace Arction.Wpf.Charting
         RevertAxisRanges = 5,
         PopFromPanStack = 6,
         // 011's spelling (its frame draws the zoom-in rectangle unless the action is none).
-        None = Disabled,
-    }
-
-        // The main control's name of Disabled (RightToLeftZoomAction).
         None = Disabled,
     }
 
