@@ -554,11 +554,6 @@ namespace Arction.Wpf.Charting
             return result;
         }
 
-        internal static EngineWarning[] ToEngineWarnings(List<Arction.RenderingDefinitions.EngineWarning> warnings)
-        {
-            return warnings == null ? new EngineWarning[0] : warnings.ConvertAll(warning => (EngineWarning)warning).ToArray();
-        }
-
         /// <summary>The engine settings the chart's render options ask for.</summary>
         internal static EngineInitSettings ToEngineInitSettings(Arction.Wpf.Charting.Views.RenderOptionsCommon options)
         {

@@ -77,9 +77,6 @@ namespace Arction.Wpf.Charting.Maps
             get { return m_image != null ? new Arction.RenderingEngine.BitmapDataWinForms(m_image) : null; }
         }
 
-            get { return m_image == null ? null : new Arction.RenderingEngine.BitmapDataWinForms(m_image); }
-        }
-
         internal byte m_iImageAlpha
         {
             get { return m_btImageAlpha; }

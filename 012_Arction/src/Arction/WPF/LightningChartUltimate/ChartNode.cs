@@ -133,12 +133,6 @@ namespace Arction.Wpf.Charting {
 		{
 		}
 
-		// The same with the callers' dispose flag (the series drop their cached drawing either way).
-		internal void GEC(bool disposeResources)
-		{
-			GEC();
-		}
-
 		// The bounds' notice after deserialization: the values changed.
 		internal static void DeserNotify(ChartNode node)
 		{
