@@ -836,8 +836,7 @@ namespace Arction.Wpf.Charting
 			{
 				series.cjktm.vufjt = wtejf.Invoke(textToDraw, m_familyStyling);
 			}
-			series.cjktm.vufjt.X = m_iTextX;
-			series.cjktm.vufjt.Y = textY;
+			series.cjktm.vufjt = new RectangleRD(m_iTextX, textY, series.cjktm.vufjt.Width, series.cjktm.vufjt.Height);
 
 			// Selected series legend box text. Highlight series text.
 			RectangleRD sfm = RectangleRD.Empty;

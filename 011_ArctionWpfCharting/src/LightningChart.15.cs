@@ -229,7 +229,7 @@ namespace Arction.Wpf.Charting
 				// The data cursor is drawn after axes, series and titles so it stays on top.
 				if (m_rd != null && m_rd.IsValidDevice() && m_viewPolar != null && m_viewPolar.m_dataCursor != null && m_viewPolar.m_dataCursor.m_bVisible && m_bHaveMousePosition)
 				{
-					PointFloat point = new PointFloat(m_mousePosition.X, m_mousePosition.Y);
+					PointFloat point = new PointFloat((float)m_mousePosition.X, (float)m_mousePosition.Y);
 					m_viewPolar.m_dataCursor.yvwgk(m_viewPolar);
 					dmwqg(m_viewPolar.m_dataCursor, point, false);
 				}
@@ -548,7 +548,7 @@ namespace Arction.Wpf.Charting
 						m_rd.DrawWithDrawData(series.m_drawDataLine);
 					// The palette path needs a non-single colour style, a palette and at least one
 					// step. An empty palette falls back to the plain series colours.
-					usePaletted = series.ColorStyle != Series3D.ColorStyle.SingleColor && series.m_palette != null && series.m_palette.Steps.Count > 0;
+					usePaletted = series.ColorStyle != PolarColorStyle.LineStyle && series.m_palette != null && series.m_palette.Steps.Count > 0;
 					if (usePaletted)
 					{
 						m_rd.SetPrimitiveVerticesPalettedByValue(true);

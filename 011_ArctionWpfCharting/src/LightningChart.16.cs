@@ -1,4 +1,3 @@
-using ButtonAction = Arction.Wpf.Charting.RightToLeftZoomActionRound;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,4 +1,3 @@
-using RightToLeftZoomAction = Arction.Wpf.Charting.RightToLeftZoomActionXY;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;

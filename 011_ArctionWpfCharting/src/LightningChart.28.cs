@@ -632,7 +632,7 @@ namespace Arction.Wpf.Charting
 								// comes from the outlined segment instead of the margins.
 								if (!m_viewXY.Border.m_RenderBehindSeries)
 								{
-									graphRect = new RectangleRD(m_viewXY.m_margins.Left, yAxisGraphSegmentTop, m_viewXY.m_margins.Width, yAxisGraphSegmentHeight);
+									graphRect = new RectangleRD(m_viewXY.m_rectGraphMarginsF.Left, yAxisGraphSegmentTop, m_viewXY.m_rectGraphMarginsF.Width, yAxisGraphSegmentHeight);
 								}
 								else
 								{
@@ -791,11 +791,11 @@ namespace Arction.Wpf.Charting
 									RectangleRD viewRect;
 									if (viewIndex == 0)
 									{
-										viewRect = RectangleRD.Intersect(axisX.m_rectangle0, m_viewXY.m_margins);
+										viewRect = RectangleRD.Intersect(axisX.m_rectangle0, m_viewXY.m_rectGraphMarginsF);
 									}
 									else
 									{
-										viewRect = RectangleRD.Intersect(axisX.m_rectangle1, m_viewXY.m_margins);
+										viewRect = RectangleRD.Intersect(axisX.m_rectangle1, m_viewXY.m_rectGraphMarginsF);
 									}
 									// Point textures are positioned at the top-left of the view
 									// rectangle limited to the margins.

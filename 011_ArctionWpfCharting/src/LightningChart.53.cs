@@ -139,7 +139,7 @@ namespace Arction.Wpf.Charting
                         // antialiased one is built from m_dLineWidth and cjkkl. It is disposed
                         // together with the path after drawing.
                         LineStyle lineStyle = new LineStyle(null);
-                        lineStyle.Width = blockSeries.m_dLineWidth;
+                        lineStyle.Width = (float)blockSeries.m_dLineWidth;
                         lineStyle.Pattern = LinePattern.Solid;
                         lineStyle.Color = (Color)blockSeries.cjkkl;
                         lineStyle.AntiAliasing = LineAntialias.Normal;
@@ -307,7 +307,7 @@ namespace Arction.Wpf.Charting
                         // 14 wide, and the sticks are centred near iconX + 7 and iconX + 22,
                         // offset by half the stick width.
                         int halfWidth = (iconWidth - 2) / 2;
-                        if (stockSeries.m_style == StockSeries.Style.Candlestick)
+                        if (stockSeries.m_style == StockStyle.Candlestick)
                         {
                             // The left candle uses the cjljv stick colour with the fill built from
                             // m_fillUp. The right candle uses cjljw with the fill built from

@@ -269,7 +269,7 @@ namespace Arction.Wpf.Charting
             step.m_dMaxValue = source.m_dMaxValue;
             // Both colour fields of the new step are set from source.cjkkl in one call, so they
             // start out matching each other.
-            ChartTools.jjqil(ref step.cjkkl, source.cjkkl, ref step.m_colorUI);
+            ChartTools.jjqil(ref step.m_color, source.cjkkl, ref step.m_colorUI);
             return step;
         }
 

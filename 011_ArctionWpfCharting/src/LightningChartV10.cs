@@ -478,7 +478,7 @@ namespace Arction.Wpf.Charting
                             // Any highlight state, or a difference between cjkkx and cjkky, drops
                             // the cached draw data so it is rebuilt with the current colour and
                             // width.
-                            if (((line.cjkkx != MouseOverHighlight.None) && (line.m_mouseHighlight != MouseOverHighlight.None)) || ((line.cjkkx != line.cjkky) || (line.IsHighlighted() == true)))
+                            if (((line.cjkkx != MouseItemBase.ObjectMouseState.Idle) && (line.m_mouseHighlight != MouseOverHighlight.None)) || ((line.cjkkx != line.cjkky) || (line.IsHighlighted() == true)))
                             {
                                 Arction.RenderingEngine.DrawData.DisposeAndNull(ref line.cjlcq);
                             }

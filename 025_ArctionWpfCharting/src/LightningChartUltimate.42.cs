@@ -108,7 +108,7 @@ namespace Arction.Wpf.Charting
                             // The screen X is rebuilt from the sample index (index / frequency +
                             // first time stamp), so the cursor sits exactly on the sample, not at
                             // the raw cursor value.
-                            solveResult.NearestX = (float)Math.Round((double)axisX.IPC(sampleIndex / sampleDataSeries.m_dSamplingFrequency + sampleDataSeries.m_dFirstSampleTimeStamp, axisMin, axisMax));
+                            solveResult.NearestX = (int)Math.Round((double)axisX.IPC(sampleIndex / sampleDataSeries.m_dSamplingFrequency + sampleDataSeries.m_dFirstSampleTimeStamp, axisMin, axisMax));
                             solveResult.MinIndex = sampleIndex;
 
                             if (sampleDataSeries.m_enumSampleFormat == SampleFormat.DoubleFloat)

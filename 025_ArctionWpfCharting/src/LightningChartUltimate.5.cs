@@ -88,7 +88,7 @@ namespace Arction.Wpf.Charting
             else if (oIntenistySeries is Arction.Wpf.Charting.SeriesPolar.PointLineSeriesPolar)
             {
                 var series = oIntenistySeries as Arction.Wpf.Charting.SeriesPolar.PointLineSeriesPolar;
-                if (series.I == MouseItemBase.ObjectMouseState.IdleMouseOver && legendBox.m_bHighlightSeriesWhenMouseOverTitle || series.IsHighlighted())
+                if (((MouseItemBase)series).I == MouseItemBase.ObjectMouseState.IdleMouseOver && legendBox.m_bHighlightSeriesWhenMouseOverTitle || series.IsHighlighted())
                 {
                     colorLegendBoxIntensityTitle = legendBox.m_colorHighlightSeriesTitle;
                 }
@@ -295,7 +295,7 @@ namespace Arction.Wpf.Charting
             else if (oIntenistySeries is Arction.Wpf.Charting.SeriesPolar.PointLineSeriesPolar)
             {
                 var series = oIntenistySeries as Arction.Wpf.Charting.SeriesPolar.PointLineSeriesPolar;
-                if (series.I == MouseItemBase.ObjectMouseState.IdleMouseOver && legB.m_bHighlightSeriesWhenMouseOverTitle || series.IsHighlighted())
+                if (((MouseItemBase)series).I == MouseItemBase.ObjectMouseState.IdleMouseOver && legB.m_bHighlightSeriesWhenMouseOverTitle || series.IsHighlighted())
                 {
                     colorLegendBoxIntensityTitle = legB.m_colorHighlightSeriesTitle;
                 }

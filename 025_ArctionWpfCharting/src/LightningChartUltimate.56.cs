@@ -222,7 +222,7 @@ namespace Arction.Wpf.Charting
             {
                 Arction.Wpf.Charting.SeriesPolar.PointLineSeriesPolar polarSeries = series as Arction.Wpf.Charting.SeriesPolar.PointLineSeriesPolar;
                 if (
-                    (polarSeries.I == MouseItemBase.ObjectMouseState.IdleMouseOver
+                    (((MouseItemBase)polarSeries).I == MouseItemBase.ObjectMouseState.IdleMouseOver
                     && legendBox.m_bHighlightSeriesWhenMouseOverTitle)
                     || polarSeries.IsHighlighted()
                     )
