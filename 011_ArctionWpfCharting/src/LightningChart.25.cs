@@ -397,7 +397,7 @@ namespace Arction.Wpf.Charting
 						minorTickPoints = GetMinorTickLines(tickArr, axis, axisMin, axisMax,
 							 context.PositionScale, context.PlotWidth,
 							 lineMinorSlotStart, lineMinorSlotLower,
-							 context.PlotLeft, context.PlotRight);
+							 context.PlotLeft, context.PlotRight).ToWpf();
 					}
 				}
 			}

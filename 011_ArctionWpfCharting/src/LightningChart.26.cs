@@ -146,11 +146,11 @@ namespace Arction.Wpf.Charting
         /// measured size fit side by side. maxLength and maxWidth keep the caller's values when
         /// every label formats to empty text.
         /// </summary>
-        int dmwwt(AxisX axis, double minimum, double maximum, string customFormat, string format, double[] values, int valueCount, SharedFont font, mvkdn measureText, ref int maxLength, ref int maxWidth)
+        int dmwwt(AxisX axis, double minimum, double maximum, string customFormat, int format, double[] values, int valueCount, SharedFont font, mvkdn measureText, ref int maxLength, ref int maxWidth)
         {
             int step = 1;
             double value;
-            string label = axis.FormatAxisValue(maximum, format, customFormat);
+            string label = axis.FormatAxisValue(maximum, format, customFormat, true);
             Boolean anyLabel = false;
             Boolean enabled = true;
             SharpDX.Vector2 direction = new SharpDX.Vector2(1, 0);
@@ -164,7 +164,7 @@ namespace Arction.Wpf.Charting
                 anyLabel = true;
             }
 
-            label = axis.FormatAxisValue(minimum, format, customFormat);
+            label = axis.FormatAxisValue(minimum, format, customFormat, true);
             if (!string.IsNullOrEmpty(label))
             {
                 int width = Math.Max(maxWidth, (int)Math.Ceiling(fxpmi.nrfwk(measureText.Invoke(label, font), axis.m_dLabelsAngle, direction)));
@@ -177,7 +177,7 @@ namespace Arction.Wpf.Charting
             for (int i = 0; i < valueCount; i++)
             {
                 value = values[i];
-                label = axis.FormatAxisValue(value, format, customFormat);
+                label = axis.FormatAxisValue(value, format, customFormat, true);
                 if (!string.IsNullOrEmpty(label))
                 {
                     if (maxLength < label.Length) { maxLength = label.Length; }

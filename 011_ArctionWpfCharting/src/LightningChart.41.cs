@@ -703,7 +703,7 @@ namespace Arction.Wpf.Charting
                 PointLineSeriesBase pointLineSeriesBase = series as PointLineSeriesBase;
                 // A null marker list is treated as empty. xIndexes stays null for series types not
                 // listed here.
-                list3 = pointLineSeriesBase.m_listSeriesEventMarkers ?? new List<SeriesEventMarker>();
+                list3 = (IList<SeriesEventMarker>)pointLineSeriesBase.m_listSeriesEventMarkers ?? new List<SeriesEventMarker>();
                 if (series is HighLowSeriesBase)
                 {
                     xIndexes = new mvkea((series as HighLowSeriesBase).xaysx);
@@ -724,7 +724,7 @@ namespace Arction.Wpf.Charting
             else if (series is StockSeries)
             {
                 StockSeries stockSeries = series as StockSeries;
-                list3 = stockSeries.m_listSeriesEventMarkers ?? new List<SeriesEventMarker>();
+                list3 = (IList<SeriesEventMarker>)stockSeries.m_listSeriesEventMarkers ?? new List<SeriesEventMarker>();
                 xIndexes = new mvkea(stockSeries.hhfud);
             }
             if (list3.Count <= 0)

@@ -17,5 +17,23 @@ namespace Arction.Wpf.Charting
         internal ColorRD m_gradFillColorTopRight = ColorRD.Gray;
         internal ColorRD m_gradFillColorBottomRight = ColorRD.Black;
         internal System.Drawing.Image m_bitmap;
+
+        /// <summary>The shape as the GDI point style the marker drawing (fxpqq.DrawShape) takes: size, angle,
+        /// outline width, shape, fill colours (top, bottom, gradient corner). The bitmap is not carried.</summary>
+        public static implicit operator fxpma(MarkerShapeData shape)
+        {
+            if (shape == null)
+                return null;
+            fxpma style = new fxpma();
+            style.sgenr = shape.m_shapeWidth;
+            style.sgens = shape.m_shapeHeight;
+            style.sgent = shape.m_fillColorTop;
+            style.sgenu = shape.m_fillColorBottom;
+            style.sgenv = shape.m_gradFillColorBottomRight;
+            style.sgenz = shape.m_dAngle;
+            style.sgeoc = shape.m_shapeOutlineWidth;
+            style.sgeof = shape.m_shapeType;
+            return style;
+        }
     }
 }
