@@ -162,7 +162,7 @@ namespace Arction.Wpf.Charting
 				m_viewXY.m_iPreviousTimerRoundXAxisCount = m_viewXY.m_listXAxes == null ? 0 : m_viewXY.m_listXAxes.Count;
 				m_viewXY.XCC = new Rectangle(m_viewXY.WCC.X, m_viewXY.WCC.Y, m_viewXY.WCC.Width, m_viewXY.WCC.Height);
 
-				byte[] featureNumbers = _featureNumbers;
+				int[] featureNumbers = _featureNumbers;
 				XKD();
 				if (featureNumbers[8] <= 0 && featureNumbers[9] <= 0)
 				{

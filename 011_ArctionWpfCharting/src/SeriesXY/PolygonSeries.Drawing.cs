@@ -28,7 +28,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
 
         internal DrawData cjlje;
-        internal object YB;
+        internal DrawData YB;
         internal DrawData cjljg;
         internal Color m_colorSimpleHighlight;
         internal DrawData IRB;
