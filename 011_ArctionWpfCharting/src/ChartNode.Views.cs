@@ -4,6 +4,12 @@ namespace Arction.Wpf.Charting
 {
     public partial class ChartNode
     {
+        // The dispose-flag spelling the XY view and the chart use on markers and series; the node drops its cache.
+        internal void GEC(bool disposeAll)
+        {
+            GEC();
+        }
+
         // A node's DPI factors are its chart's; the system's while it belongs to none.
         float IChartNode.DpiFactorX
         {
