@@ -782,7 +782,7 @@ namespace Arction.Wpf.Charting
 							mm.RenderQuadNormals();
 						}
 						
-						m_rd.DrawEngineMesh(mm.m_engineMesh, mm.m_positionOnlyInverted, mm.m_bRenderFill, mm.m_bRenderWireframe, mm.m_cull);
+						m_rd.DrawEngineMesh(mm.m_engineMesh, mm.m_positionOnlyInverted, mm.m_bRenderFill, mm.m_bRenderWireframe, mm.m_cull, mm.m_shadeMode.qiqxm(), Arction.RenderingDefinitions.ColorRD.Empty);
 					}
 				}
 

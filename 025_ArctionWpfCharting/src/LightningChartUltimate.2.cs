@@ -372,14 +372,14 @@ namespace Arction.Wpf.Charting
 
 		private void OnDeploymentStateChanged(DeploymentInfo di)
 		{
-			if (di.Type == DeploymentEventType.Start)
+			if (di.Type == DeploymentEventType.DeploymentStarted)
 			{
 				// Start deployment
 				XT = true;
 				YT = Environment.TickCount;
 				VT = 21;
 			}
-			else if (di.Type == DeploymentEventType.End)
+			else if (di.Type == DeploymentEventType.DeploymentEnded)
 			{
 				// End deployment
 				XT = false;

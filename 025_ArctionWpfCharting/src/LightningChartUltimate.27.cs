@@ -408,7 +408,7 @@ namespace Arction.Wpf.Charting
                                 if(city.UBB)
                                 {
                                     city.UBB = false;
-                                    city.TBB = (System.Drawing.RectangleF)TV(drawText.m_strText, drawText.m_font);
+                                    city.TBB = (System.Drawing.RectangleF)TV(drawText.m_strText, drawText.m_font.qiqwy());
 
                                     if (cityTitle.m_shadow.m_style == TextShadowStyle.DropShadow)
                                     {
@@ -650,7 +650,7 @@ namespace Arction.Wpf.Charting
 						if (bDrawChartOpenGLFix)
 						{
 							line.UBB = false;
-							line.TBB = (System.Drawing.RectangleF)TV(drawText.m_strText, drawText.m_font);
+							line.TBB = (System.Drawing.RectangleF)TV(drawText.m_strText, drawText.m_font.qiqwy());
                             drawText.m_rectFTextMeasured = line.TBB;
 						}
                         // The title rectangle is centred on the text position, in whole pixels.

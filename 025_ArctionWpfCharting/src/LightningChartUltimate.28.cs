@@ -124,7 +124,7 @@ namespace Arction.Wpf.Charting
 					if (gdiRenderingRequiredByTextBounds)
 					{
 						mr.UBB = false;
-						mr.TBB = TV(batchItem.m_strText, batchItem.m_font);
+						mr.TBB = TV(batchItem.m_strText, batchItem.m_font.qiqwy());
 						batchItem.m_rectFTextMeasured = mr.TBB;
 					}
 					mr.TBB.Location = new System.Drawing.PointF(0, 0);
