@@ -501,7 +501,7 @@ namespace Arction.Wpf.Charting
 
                             m_rd.CurrentEffectCommitChanges();
 
-                            SetPaletteShaderVariables(m_view3D);
+                            SetPaletteShaderVariables(((SurfaceSeries3DBase)series3D).m_palette);
                         }
                     }
 

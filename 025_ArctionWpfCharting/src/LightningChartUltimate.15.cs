@@ -1108,11 +1108,11 @@ namespace Arction.Wpf.Charting
                 // The previous SG goes to UB before it is replaced.
                 if (axis.m_bCustomTicksEnabled && m_rd.GetDirectX() == VQ)
                 {
-                    System.Drawing.Color[] lineColors = new System.Drawing.Color[arTickVertices.Length];
+                    Arction.RenderingDefinitions.ColorRD[] lineColors = new Arction.RenderingDefinitions.ColorRD[arTickVertices.Length];
                     for (int i = 0; i < cTickColors.Length; i++)
                     {
-                        lineColors[i * 2 + 0] = ExtensionsClass.ToWinFormsColor(ExtensionsClass.H(cTickColors[i]));
-                        lineColors[i * 2 + 1] = ExtensionsClass.ToWinFormsColor(ExtensionsClass.H(cTickColors[i]));
+                        lineColors[i * 2 + 0] = ExtensionsClass.H(cTickColors[i]);
+                        lineColors[i * 2 + 1] = ExtensionsClass.H(cTickColors[i]);
                     }
                     Arction.RenderingEngine.DrawData o1 = m_rd.MakeLineDrawData3D(arTickVertices,
                         true,
