@@ -61,7 +61,7 @@ namespace Arction.Wpf.Charting
 						barSeries.TDC(m_viewXY);
 						if (m_viewXY.DNE(barSeries) == false)
 						{
-							throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, string.Format("Specified x axis with index {0} for bar series does not exist!", barSeries.m_iAxisIndex), false);
+							throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, string.Format("Specified x axis with index {0} for bar series does not exist!", barSeries.m_iAssignXAxisIndex), false);
 						}
 						// The Y axis index is validated only for series bound to this X axis. The
 						// X axis index is validated for every visible series.
@@ -69,7 +69,7 @@ namespace Arction.Wpf.Charting
 						{
 							if (m_viewXY.ENE(barSeries) == false)
 							{
-								throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, string.Format("Specified y axis with index {0} for bar series does not exist!", barSeries.m_iAssignToYAxis), false);
+								throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, string.Format("Specified y axis with index {0} for bar series does not exist!", barSeries.m_iAssignYAxisIndex), false);
 							}
 							if (barSeries.NB == yAxis)
 							{
