@@ -15,6 +15,12 @@ namespace A
 {
     internal partial class TC
     {
+        /// <summary>Releases the renderer (the chart's name when it drops the GDI renderer on a backend change).</summary>
+        internal void GB()
+        {
+            Dispose();
+        }
+
         /// <summary>The GDI+ Graphics drawn to (null for the vector recorder).</summary>
         internal Graphics C
         {
