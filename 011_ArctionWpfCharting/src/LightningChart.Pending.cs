@@ -673,7 +673,7 @@ namespace Arction.Wpf.Charting
         internal void WCD(object p0)
         {
         }
-        internal void WVC(int p0, int p1, Series3D.SurfaceSeries3DBase p2, int p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, double p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.SeriesTitle3D p13, ValueRangePalette p14, string p15, int p16, int p17, ref System.Drawing.SizeF p18, ref System.Drawing.SizeF p19, ref System.Drawing.SizeF p20, System.Collections.Generic.List<A.ZG> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, LegendBox3D p23)
+        internal void WVC(int p0, int p1, Series3D.SurfaceSeries3DBase p2, System.Drawing.Font p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, double p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.SeriesTitle3D p13, ValueRangePalette p14, string p15, int p16, int p17, ref Arction.RenderingDefinitions.PointInt p18, ref Arction.RenderingDefinitions.PointInt p19, ref Arction.RenderingDefinitions.PointInt p20, System.Collections.Generic.List<A.ZG> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, LegendBox3D p23)
         {
         }
         internal void WYC()
@@ -701,7 +701,7 @@ namespace Arction.Wpf.Charting
         internal void XCD(Views.ViewPolar.ViewPolar p0)
         {
         }
-        internal void XVC(int p0, int p1, int p2, int p3, Series3D.SurfaceSeries3DBase p4, int p5, bool p6, bool p7, double p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.SeriesTitle3D p11, ValueRangePalette p12, string p13, int p14, int p15, ref System.Drawing.SizeF p16, ref System.Drawing.SizeF p17, ref System.Drawing.SizeF p18, System.Collections.Generic.List<A.ZG> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, LegendBox3D p21)
+        internal void XVC(int p0, int p1, int p2, int p3, Series3D.SurfaceSeries3DBase p4, System.Drawing.Font p5, bool p6, bool p7, double p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.SeriesTitle3D p11, ValueRangePalette p12, string p13, int p14, int p15, ref Arction.RenderingDefinitions.PointInt p16, ref Arction.RenderingDefinitions.PointInt p17, ref Arction.RenderingDefinitions.PointInt p18, System.Collections.Generic.List<A.ZG> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, LegendBox3D p21)
         {
         }
         internal void XYC()

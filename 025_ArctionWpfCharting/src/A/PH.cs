@@ -15,15 +15,19 @@ namespace A
         internal int O;
         internal int NB;
         internal int OB;
-        internal int EC;
-        internal int KC;
+        /// <summary>The intensity scale is shown (KC) and the box lists a surface (EC), as the XY layout's
+        /// aligner takes them (bools).</summary>
+        internal bool EC;
+        internal bool KC;
         internal int P;
         internal int T;
-        internal int HB;
+        /// <summary>Font of the items (as the XY layout's OH.HB).</summary>
+        internal System.Drawing.Font HB;
         internal System.Drawing.Font GB;
-        internal System.Drawing.SizeF KB;
-        internal System.Drawing.SizeF LB;
-        internal System.Drawing.SizeF MB;
+        /// <summary>Places of the scale's title (KB), scale (LB) and units (MB) (as OH's).</summary>
+        internal Arction.RenderingDefinitions.PointInt KB;
+        internal Arction.RenderingDefinitions.PointInt LB;
+        internal Arction.RenderingDefinitions.PointInt MB;
         internal bool VB;
         internal bool GC;
         internal bool HC;
