@@ -1060,6 +1060,16 @@ namespace Arction.Wpf.Charting.Titles
 	[System.ComponentModel.Description("Overlay elements title style.")]
 	public class OverlayElementTextStyle : TitleBase
 	{
+		// The label text's bounds written by its last drawing (025's XDB); the label clears them
+		// (m_rectOverlayElement) when its text changes, so they are measured again.
+		internal System.Drawing.RectangleF XDB;
+
+		internal System.Drawing.RectangleF m_rectOverlayElement
+		{
+			get { return XDB; }
+			set { XDB = value; }
+		}
+
 		// GETTERS & SETTERS
 
 		internal PointIntXY m_offset;
