@@ -260,7 +260,7 @@ namespace Arction.Wpf.Charting
 					{
 						this.PZ.m_textStyle.m_font.Dispose();
 					}
-					this.PZ.m_textStyle.m_font = UB.C(TB.YB);
+					this.PZ.m_textStyle.m_font = UB.C(global::A.TB.YB);
 					this.PZ.m_locationCoordSystem = CoordinateSystem.ScreenCoordinates;
 					this.PZ.m_sizing = AnnotationXYSizing.ScreenCoordinates;
 					this.PZ.m_shadow.m_bVisible = false;
