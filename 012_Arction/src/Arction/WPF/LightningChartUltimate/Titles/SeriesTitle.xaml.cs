@@ -94,8 +94,6 @@ namespace Arction.Wpf.Charting.Titles
         internal bool m_bLimitInsideGraphMargins = true;
         internal bool m_bAutoPlacement = true;
         internal bool m_bLockAutoPosition = false;
-        [field: NonSerializedAttribute()]
-        internal MicroChartXY MicroChart;
 
         public SeriesTitle() : base() { }
         public SeriesTitle(IChartNode owner) : base(owner) { }
