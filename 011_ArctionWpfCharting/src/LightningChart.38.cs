@@ -494,9 +494,9 @@ namespace Arction.Wpf.Charting
 
                 #region Evaluate
 
-                // Status 1 with wtejd or IsAcademic ends the frame through dmwlr or dmwlp. Status
+                // The licence status (KW, 011 reads it here as wtejz): status 1 with wtejd or IsAcademic ends the frame through dmwlr or dmwlp. Status
                 // 2 calls dmwln and continues.
-                if (wtejz.Status == 1)
+                if (GetLicenseStatusCode() == 1)
                 {
                     if (wtejd)
                     {
@@ -504,13 +504,13 @@ namespace Arction.Wpf.Charting
                         return;
                     }
 
-                    if (wtejz.IsAcademic)
+                    if (KW != null && KW.IsAcademic)
                     {
                         dmwlp();
                         return;
                     }
                 }
-                else if (wtejz.Status == 2)
+                else if (GetLicenseStatusCode() == 2)
                 {
                     dmwln();
                 }
