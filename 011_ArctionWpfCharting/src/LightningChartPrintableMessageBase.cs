@@ -9,7 +9,7 @@ namespace Arction.Wpf.Charting
     /// <summary>
     /// A notice drawn over the chart: an overlay label (text, bitmap fill) the chart places and draws.
     /// </summary>
-    internal abstract class LightningChartPrintableMessageBase : IDisposable
+    internal abstract class LightningChartPrintableMessageBase : IDisposable, global::A.H
     {
         /// <summary>The label drawn.</summary>
         internal OverlayLabel m_message;
@@ -24,6 +24,25 @@ namespace Arction.Wpf.Charting
         internal OverlayLabel apqcq
         {
             get { return m_message; }
+        }
+
+        /// <summary>025's names of the label: the text read for the notice texts (CheckLocalBank) and the fill
+        /// whose cache is dropped (XHB).</summary>
+        internal OverlayLabel CheckLocalBank
+        {
+            get { return m_message; }
+        }
+
+        internal OverlayLabel XHB
+        {
+            get { return m_message; }
+        }
+
+        /// <summary>Drops the label's cached drawing (after a device change).</summary>
+        public void GEC()
+        {
+            if (m_message != null)
+                m_message.GEC();
         }
 
         public void Dispose()
