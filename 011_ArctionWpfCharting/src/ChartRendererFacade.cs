@@ -27,6 +27,14 @@ namespace Arction.Wpf.Charting
         internal LinePattern Pattern = LinePattern.Solid;
         /// <summary>The point style of a points shape.</summary>
         internal PointShapeStyle PointStyle;
+
+        /// <summary>Releases the shape once the renderer has drawn it (it holds no engine resources: its points and
+        /// style are dropped).</summary>
+        internal void Dispose()
+        {
+            Points = null;
+            PointStyle = null;
+        }
     }
 
     /// <summary>The chart's immediate drawing on its engine (m_rd) under its callers' names.</summary>
