@@ -2,7 +2,8 @@
 // SeriesInvalidateFlags to its change notice FQB, which takes uint flags; 012's and 025's fills name GradientFill and
 // BitmapSmoothing in the chart's namespace, GradientFill with the engine's values. The main control hands a fill's
 // smoothing to the engine as its TextureFilter: the fill keeps it so (Fill.2.cs), BitmapSmoothing's values match, and
-// 025's annotation drawing spells TextureFilter.None as BitmapSmoothingFilter.NoFiltering.
+// 025's annotation drawing spells TextureFilter.None as BitmapSmoothingFilter.NoFiltering; 025's rectangle fill spells
+// BitmapFillLayout.PositionSize as ImageLayout.Origin_Stretched_Repeated.
 namespace Arction.Wpf.Charting
 {
     internal static class SeriesInvalidateFlags
@@ -39,5 +40,11 @@ namespace Arction.Wpf.Charting
     internal enum LinePatternType
     {
         Directx = 0
+    }
+
+    /// <summary>025's name of a bitmap fill placed by its own position and size (012: BitmapFillLayout.PositionSize).</summary>
+    internal static class ImageLayout
+    {
+        internal const Arction.RenderingDefinitions.BitmapFillLayout Origin_Stretched_Repeated = Arction.RenderingDefinitions.BitmapFillLayout.PositionSize;
     }
 }
