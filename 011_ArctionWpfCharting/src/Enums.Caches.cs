@@ -47,4 +47,13 @@ namespace Arction.Wpf.Charting
     {
         internal const Arction.RenderingDefinitions.BitmapFillLayout Origin_Stretched_Repeated = Arction.RenderingDefinitions.BitmapFillLayout.PositionSize;
     }
+
+    /// <summary>
+    /// 011's line drawing reads a line style's thickness mode (m_enumThickness) where it hands the engine the line's joint
+    /// mitering; a thin line is one drawn without mitered joints.
+    /// </summary>
+    internal static class LineThicknessMode
+    {
+        internal const Arction.RenderingDefinitions.LineJointMitering Thin = Arction.RenderingDefinitions.LineJointMitering.None;
+    }
 }
