@@ -491,7 +491,7 @@ namespace Arction.Wpf.Charting
 											{
 												newPointFound = true;
 
-												FastPointLineSeries fastLine = ie.cjkls;
+												Arction.Wpf.Charting.Axes.AxisY fastLine = ie.cjkls;
 												float xPixel1 = 0;
 												float xPixel2 = 0;
 												ie.xayso(ref iPos, res, bDotMode,
