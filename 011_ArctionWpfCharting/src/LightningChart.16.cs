@@ -1,3 +1,4 @@
+using ButtonAction = Arction.Wpf.Charting.RightToLeftZoomActionRound;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,3 +1,4 @@
+using RightToLeftZoomAction = Arction.Wpf.Charting.RightToLeftZoomActionXY;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Axes;

@@ -19,14 +19,6 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal RectangleF KRB;
         internal bool m_bAntialias;
         internal bool cjkkz;
-
-        /// <summary>025's name of cjkkz: the geometry must be rebuilt (hides the mouse item's state K).</summary>
-        internal new bool K
-        {
-            get { return cjkkz; }
-            set { cjkkz = value; }
-        }
-
         internal DrawData cjlje;
         internal DrawData YB;
         internal DrawData cjljg;
