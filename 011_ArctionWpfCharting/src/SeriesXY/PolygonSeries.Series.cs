@@ -22,6 +22,16 @@ namespace Arction.Wpf.Charting.SeriesXY
             get { return JRB; }
         }
 
+        /// <summary>
+        /// The geometry is to be built again (011's cjkkz; 025's name K, which on a polygon series hides the mouse item's
+        /// state K for polygon-typed readers: the mouse handling reads it through the base type).
+        /// </summary>
+        internal new bool K
+        {
+            get { return cjkkz; }
+            set { cjkkz = value; }
+        }
+
         /// <summary>The page the geometry is kept in.</summary>
         internal int yvwgi()
         {
