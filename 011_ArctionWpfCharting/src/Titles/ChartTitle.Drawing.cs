@@ -27,7 +27,7 @@ namespace Arction.Wpf.Charting.Titles
         internal RectangleRD m_rectTitleActual;
 
         /// <summary>The title is cut to the chart's edges when its text is wider than the chart.</summary>
-        internal void CalcCutOnEdgesLimit(LightningChart chart)
+        internal void CalcCutOnEdgesLimit(System.Windows.FrameworkElement chart)
         {
             m_bCutOnEdges = m_fTextWidth > chart.ActualWidth;
         }
