@@ -73,5 +73,11 @@ namespace Arction.Wpf.Charting
                 DrawSeriesEventMarkers(minPlotROI, maxPlotROI, series, renderingLoop);
             }
         }
+
+        // 025's GDI frame's name of the legend box layouter (LX).
+        internal global::A.HK m_marginLayout
+        {
+            get { return LX; }
+        }
     }
 }
