@@ -1731,7 +1731,9 @@ namespace Arction.Wpf.Charting
 		///<exclude/>
 		Near = 0,
 		///<exclude/>
-		Center = 1
+		Center = 1,
+		// The legend box layout's spelling (a box centred in the gap between segments).
+		Gap = Center
 	}
 }
 namespace Arction.Wpf.Charting
