@@ -156,6 +156,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             return DED(axis, dx, dy);
         }
 
+        /// <summary>The same for either axis (the mini scale's call; its two further arguments, -1 there, change nothing here).</summary>
+        internal double RME(Arction.Wpf.Charting.Axes.AxisXYBase axis, int dx, int dy, int segmentIndex, double pixelSize)
+        {
+            return DED(axis, dx, dy);
+        }
+
         /// <summary>
         /// Zooms the zoom-enabled axes to the pixel rectangle (the corners in either order).
         /// </summary>

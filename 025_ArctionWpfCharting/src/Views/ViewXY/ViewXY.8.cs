@@ -858,7 +858,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             // Minus 2 keeps one pixel free at both the top and bottom margins, which matches
             // iAxisPos starting at m_iMarginTop + 1. The value is clamped at zero so a tiny
             // control never gives a negative height.
-            float fY2Size = _renderTarget.Height - m_iMarginTop - m_iMarginBottom - 2;
+            float fY2Size = _renderTarget.m_nRenderHeight - m_iMarginTop - m_iMarginBottom - 2;
 
             if (fY2Size < 0)
                 fY2Size = 0;
@@ -969,12 +969,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 // of the averaged size. All rounding slack lands here, so the stack always fills
                 // the plot exactly.
                 axisApplyingChanges |= (m_listYAxes[n].m_iScreenTop != iAxisPos);
-                axisApplyingChanges |= (m_listYAxes[n].m_fScreenHeight != _renderTarget.Height - m_iMarginBottom - iAxisPos - 1);
+                axisApplyingChanges |= (m_listYAxes[n].m_fScreenHeight != _renderTarget.m_nRenderHeight - m_iMarginBottom - iAxisPos - 1);
 
                 if (axisApplyingChanges)
                 {
                     m_listYAxes[n].m_iScreenTop = iAxisPos;
-                    m_listYAxes[n].m_fScreenHeight = _renderTarget.Height - m_iMarginBottom - iAxisPos - 1;
+                    m_listYAxes[n].m_fScreenHeight = _renderTarget.m_nRenderHeight - m_iMarginBottom - iAxisPos - 1;
                     m_listYAxes[n].m_bValidSize = true;
                 }
 
