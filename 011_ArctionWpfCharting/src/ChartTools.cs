@@ -511,6 +511,12 @@ namespace Arction.Wpf.Charting
             return timer != null && timer.IsEnabled;
         }
 
+        /// <summary>011's spelling of IsStarted for a timer the chart holds as object (wtegp).</summary>
+        internal static bool jjqit(object timer)
+        {
+            return IsStarted(timer as DispatcherTimer);
+        }
+
         internal static void DeleteFolderIfExists(string path)
         {
             if (!string.IsNullOrEmpty(path) && Directory.Exists(path))

@@ -186,7 +186,7 @@ namespace Arction.Wpf.Charting
 
                 if (pointLineSeries.Count > 0)
                 {
-                    bool reversedX = axisX.Reversed(0);
+                    bool reversedX = axisX.m_bReversed;
                     CalculatePointLineSeries(pointLineSeries, 1, axisX.m_dMinimum, 0, axisX.m_dMinimum, axisX.m_dMaximum, reversedX);
                     RenderPointLineSeries(pointLineSeries, 0, axisX, axisX.m_dMinimum, axisX.m_dMaximum, true, 1, -1);
                 }
@@ -227,7 +227,7 @@ namespace Arction.Wpf.Charting
             else
                 clipRect = axisX.m_rdOldClip_SeriesY;
 
-            bool reversedX = axisX.Reversed(directionX);
+            bool reversedX = axisX.m_bReversed;
             YAxesLayout yAxesLayout = YAxesLayout.Layered;
             if (m_viewXY.m_axisLayout != null)
                 yAxesLayout = m_viewXY.m_axisLayout.m_YAxesLayout;

@@ -140,10 +140,10 @@ namespace Arction.Wpf.Charting
             ApplyWallColors(view3D, ambientColor, diffuseColor, emissiveColor, specularColor, specularPower, firstGridColor, secondGridColor);
         }
 
-        /// <summary>The callers' name of dmwye.</summary>
-        internal void CreateStockSeriesClipPath(global::Arction.Wpf.Charting.SeriesXY.StockSeries series, double minimum, double maximum, int pass, double startValue)
+        /// <summary>The outline path of a stock series' clip area: none, the series sets no clip area (m_clipArea stays null).</summary>
+        internal RenderPath CreateStockSeriesClipPath(global::Arction.Wpf.Charting.SeriesXY.StockSeries series, double viewMinimum, double viewMaximum, float top, float height)
         {
-            dmwye(series, minimum, maximum, pass, startValue);
+            return null;
         }
 
         /// <summary>The callers' name of TrackCursorOnPointLineSeries.</summary>
@@ -704,10 +704,12 @@ namespace Arction.Wpf.Charting
             dmwyf(pass, series, clipArea);
         }
 
-        /// <summary>The callers' name of dmwye.</summary>
-        internal void RenderStockStickSeriesShadowsClipArea(global::Arction.Wpf.Charting.SeriesXY.StockSeries series, double minimum, double maximum, int pass, double startValue)
+        /// <summary>The shadow clip area of a stock series' coloured sticks: the series' graph segment rectangle.</summary>
+        internal global::Arction.RenderingEngine.DrawData RenderStockStickSeriesShadowsClipArea(global::Arction.Wpf.Charting.SeriesXY.StockSeries series, double start, double size, float top, float height)
         {
-            dmwye(series, minimum, maximum, pass, startValue);
+            global::Arction.RenderingEngine.DrawData area = null;
+            m_rd.MakeRectangle(new global::Arction.RenderingDefinitions.RectangleRD((float)start, top, (float)size, height), 0, global::Arction.RenderingDefinitions.ColorRD.White, global::Arction.RenderingDefinitions.ColorRD.White, ref area);
+            return area;
         }
 
         /// <summary>The callers' name of RequestResize.</summary>
