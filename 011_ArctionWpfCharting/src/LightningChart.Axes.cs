@@ -103,5 +103,10 @@ namespace Arction.Wpf.Charting
             minorValues = values.ToArray();
             return points.ToArray();
         }
+
+        /// <summary>The error bars of a stock series (the stock stick pass): none, a stock series carries no error bar settings.</summary>
+        private void RenderErrorBar(double axisXRenderStart, double axisXRenderSize, SeriesXY.StockSeries series, int directionX, int directionY)
+        {
+        }
     }
 }
