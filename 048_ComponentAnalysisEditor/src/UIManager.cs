@@ -1,6 +1,6 @@
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Fills;
+using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.SeriesXY;
 using NPOI.SS.Formula.Functions;
 using NPOI.Util;

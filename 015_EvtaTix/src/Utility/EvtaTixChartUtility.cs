@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
 using Arction.Wpf.Charting;
+using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
+using EvtaTix.Ascent.Common.Wpf.Utility;
 
 namespace EvtaTix.Utility
 {
@@ -11,10 +13,46 @@ namespace EvtaTix.Utility
     public static class EvtaTixChartUtility
     {
         /// <summary>
+        /// Creates a chart with the deployment key, its first X and Y axis and the theme (Print).
+        /// The chart is left between BeginUpdate and EndUpdate: the caller adds its series, applies
+        /// the theme and ends the update.
+        /// </summary>
+        public static void CreateChart(LightningChartOptions options, out LightningChart chart, out LightningChartTheme theme, out AxisX xAxis, out AxisY yAxis)
+        {
+            chart = LightningChartHelper.GetLightningChart();
+            chart.BeginUpdate();
+            theme = LightningChartTheme.Create();
+
+            chart.Title.Text = options.ChartTitle ?? string.Empty;
+            chart.Title.Visible = options.ChartTitle != null;
+
+            xAxis = chart.ViewXY.XAxes[0];
+            yAxis = chart.ViewXY.YAxes[0];
+
+            if (!options.AllowUserZoom)
+            {
+                chart.ViewXY.ZoomPanOptions.LeftMouseButtonAction = MouseButtonAction.None;
+                chart.ViewXY.ZoomPanOptions.RightMouseButtonAction = MouseButtonAction.None;
+                chart.ViewXY.ZoomPanOptions.MouseWheelZooming = MouseWheelZooming.Off;
+            }
+
+            if (options.AllowUserHorizontalScroll)
+            {
+                chart.HorizontalScrollBars.Add(new HorizontalScrollBar(chart));
+            }
+
+            // A stored recording is shown whole; only the live trace scrolls.
+            if (options.Review)
+            {
+                xAxis.ScrollMode = XAxisScrollMode.None;
+            }
+        }
+
+        /// <summary>
         /// Apply user settings such as line color for trace, x-axis banding
         /// Call after changing x axis, scrolling, or exercise times
         /// </summary>
-        public static void ApplyUserGraphSettings(LightningChartUltimate chart)
+        public static void ApplyUserGraphSettings(LightningChart chart)
         {
             // Every setting sits between BeginUpdate and EndUpdate so the chart redraws once, not
             // once per property.
@@ -28,7 +66,7 @@ namespace EvtaTix.Utility
             {
                 chart.ViewXY.XAxes[0].MajorGrid.Visible = true;
                 chart.ViewXY.XAxes[0].MajorGrid.Color = System.Windows.Media.Colors.Gray;
-                chart.ViewXY.XAxes[0].MajorGrid.Pattern = Arction.Wpf.Charting.LinePattern.Solid;
+                chart.ViewXY.XAxes[0].MajorGrid.Pattern = Arction.RenderingDefinitions.LinePattern.Solid;
                 // One major division per x-axis unit draws a vertical gridline at every whole unit
                 // of time.
                 chart.ViewXY.XAxes[0].MajorDiv = 1.0;
@@ -54,7 +92,7 @@ namespace EvtaTix.Utility
         /// Supports autoscaling by resetting the min max range of the axis.
         /// </summary>
         /// <remarks>The range keeps its size and is centered on the median of the visible samples.</remarks>
-        public static void MakeChartYScaleIdeal(LightningChartUltimate chart)
+        public static void MakeChartYScaleIdeal(LightningChart chart)
         {
             var xaxis = chart.ViewXY.XAxes[0];
             var yaxis = chart.ViewXY.YAxes[0];

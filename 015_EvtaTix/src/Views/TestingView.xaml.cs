@@ -44,7 +44,7 @@ namespace EvtaTix.Views
 
         private Timer _drawPointTimer;
 
-        private Arction.Wpf.Charting.LightningChartUltimate _chart;
+        private Arction.Wpf.Charting.LightningChart _chart;
 
         /// <summary>
         /// Visible window width in seconds in scrolling mode. A user zoom updates it, and
@@ -144,7 +144,7 @@ namespace EvtaTix.Views
                 AllowUserHorizontalScroll = false,
                 ChartTitle = null,
                 Review = false
-            }, out LightningChartUltimate chart, out var theme, out AxisX xAxis, out AxisY yAxis);
+            }, out LightningChart chart, out var theme, out AxisX xAxis, out AxisY yAxis);
             _chart = chart;
 
             SampleDataSeries series = new SampleDataSeries(chart.ViewXY, xAxis, yAxis)

@@ -1,5 +1,6 @@
 namespace EvtaTix.Ascent.Common.Wpf.Utility
 {
+    using Arction.RenderingDefinitions;
     using Arction.Wpf.Charting;
     using EvtaTix.Ascent.Common.Enums;
     using Properties;
@@ -17,11 +18,11 @@ namespace EvtaTix.Ascent.Common.Wpf.Utility
         /// <summary>
         /// Gets the light ning chart.
         /// </summary>
-        /// <returns>Return the LightningChartUltimate object after setting the appropiate deployment key.</returns>
-        public static LightningChartUltimate GetLightningChart()
+        /// <returns>Return the LightningChart object after setting the appropiate deployment key.</returns>
+        public static LightningChart GetLightningChart()
         {
             // Every call returns a new chart owned by the caller.
-            var newGraph = new LightningChartUltimate();
+            var newGraph = new LightningChart();
 
             // Whether chart errors surface as exceptions follows the application setting.
             newGraph.Options.ThrowChartExceptions = Settings.Default.ThrowLightningChartExceptions;
@@ -31,7 +32,7 @@ namespace EvtaTix.Ascent.Common.Wpf.Utility
             newGraph.ChartRenderOptions.DeviceType = RendererDeviceType.AutoPreferD9;
             // The deployment key is applied on every call, after the chart is constructed and
             // before it is returned.
-            LightningChartUltimate.SetDeploymentKey(_lightningChartKey);
+            LightningChart.SetDeploymentKey(_lightningChartKey);
 
             return newGraph;
         }

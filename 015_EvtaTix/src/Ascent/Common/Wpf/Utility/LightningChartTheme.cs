@@ -5,6 +5,7 @@ namespace EvtaTix.Ascent.Common.Wpf.Utility
     using System.Linq;
     using System.Windows;
     using System.Windows.Media;
+    using Arction.RenderingDefinitions;
     using Arction.Wpf.Charting;
     using Arction.Wpf.Charting.Axes;
     using EvtaTix.Ascent.Common.Enums;
@@ -307,7 +308,7 @@ namespace EvtaTix.Ascent.Common.Wpf.Utility
         /// Applies this theme to a graph.
         /// </summary>
         /// <param name="graph">The graph.</param>
-        public void Apply(LightningChartUltimate graph)
+        public void Apply(LightningChart graph)
         {
             // Background first, then the title, then every axis already in the view. Axes added
             // afterwards are not themed by this call.
@@ -421,7 +422,7 @@ namespace EvtaTix.Ascent.Common.Wpf.Utility
         /// Initializes the graph background.
         /// </summary>
         /// <param name="graph">The graph.</param>
-        private void InitGraphBackground(LightningChartUltimate graph)
+        private void InitGraphBackground(LightningChart graph)
         {
             graph.BorderBrush = BorderBrush;
 
