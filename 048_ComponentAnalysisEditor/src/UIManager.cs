@@ -1,6 +1,5 @@
 using Arction.Wpf.Charting;
 using Arction.Wpf.Charting.Axes;
-using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.SeriesXY;
 using NPOI.SS.Formula.Functions;
 using NPOI.Util;

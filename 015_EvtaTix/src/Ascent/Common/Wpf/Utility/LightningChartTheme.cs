@@ -1,3 +1,5 @@
+using Arction.RenderingDefinitions;
+
 namespace EvtaTix.Ascent.Common.Wpf.Utility
 {
     using System;
@@ -5,7 +7,6 @@ namespace EvtaTix.Ascent.Common.Wpf.Utility
     using System.Linq;
     using System.Windows;
     using System.Windows.Media;
-    using Arction.RenderingDefinitions;
     using Arction.Wpf.Charting;
     using Arction.Wpf.Charting.Axes;
     using EvtaTix.Ascent.Common.Enums;
