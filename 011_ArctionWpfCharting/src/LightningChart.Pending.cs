@@ -85,7 +85,7 @@ namespace Arction.Wpf.Charting
         internal void CalculateHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, double p2, int p3, double p4, double p5)
         {
         }
-        internal int CalculateLabelInterval(AxisX p0, double p1, double p2, string p3, object p4, double[] p5, int p6, object p7, object p8, ref object p9, ref object p10)
+        internal int CalculateLabelInterval(AxisX p0, double p1, double p2, string p3, object p4, double[] p5, int p6, object p7, object p8, ref int p9, ref float p10)
         {
             return default(int);
         }
@@ -143,11 +143,16 @@ namespace Arction.Wpf.Charting
         internal void CreateChartAreaBackgroundAndGraphRects(bool p0)
         {
         }
-        internal A.QC CreateSeriesShadowDefinition(PointLineSeriesBase p0, double p1, double p2, float p3, float p4)
+        internal A.QC CreateSeriesShadowDefinition(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
             return default(A.QC);
         }
-        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(Band p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        {
+            return null;
+        }
+
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(object p0, double p1, double p2, float p3, float p4)
         {
             return null;
         }
@@ -217,7 +222,7 @@ namespace Arction.Wpf.Charting
         internal void DrawBarGraph(AxisX p0)
         {
         }
-        internal void DrawBigXValues(double p0, double p1, PointLineSeriesBase p2, int p3)
+        internal void DrawBigXValues(double p0, double p1, SeriesBaseXY p2, int p3)
         {
         }
         internal void DrawBitmapStroke(int p0, Annotations.AnnotationPolar p1, object p2)
@@ -250,7 +255,7 @@ namespace Arction.Wpf.Charting
         internal void DrawPointLineSeriesCustomFooters(double p0, double p1, PointLineSeriesBase p2, int p3, int p4)
         {
         }
-        internal void DrawPointShapeByFillStyle(float p0, float p1, EventMarkers.PolarEventMarker p2, int p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4, bool p5, bool p6, object p7)
+        internal void DrawPointShapeByFillStyle<T>(float p0, float p1, EventMarkers.RoundEventMarkerBase p2, int p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4, bool p5, bool p6, object p7)
         {
         }
         internal void DrawSeriesTitle(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)
@@ -269,13 +274,13 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.PointFloat);
         }
-        internal object FFD(Titles.AxisTitle3D p0)
+        internal Arction.RenderingDefinitions.ColorRD FFD(object p0)
         {
-            return default(object);
+            return default(Arction.RenderingDefinitions.ColorRD);
         }
-        internal object FilterGridLinePoints(Arction.RenderingDefinitions.PointFloat[] p0, bool p1, StaticXGrid p2)
+        internal Arction.RenderingDefinitions.PointFloat[] FilterGridLinePoints(Arction.RenderingDefinitions.PointFloat[] p0, bool p1, StaticXGrid p2)
         {
-            return default(object);
+            return default(Arction.RenderingDefinitions.PointFloat[]);
         }
         internal void FreeHeatRangeLevelData()
         {
@@ -292,12 +297,12 @@ namespace Arction.Wpf.Charting
         internal void Get3DLightsRendering(View3D p0)
         {
         }
-        internal PointFloat[] GetAxisYLinePosition(MemberChartEventMarker p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        internal Arction.RenderingDefinitions.PointFloat[] GetAxisYLinePosition(MemberChartEventMarker p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
         {
             p3 = default(float);
             p4 = default(float);
             p5 = default(int[]);
-            return default(PointFloat[]);
+            return default(Arction.RenderingDefinitions.PointFloat[]);
         }
         /// <summary>The text colour of a surface's legend scale when the legend uses the series titles' colours: the
         /// surface's title colour (the given colour for other series).</summary>
@@ -360,7 +365,12 @@ namespace Arction.Wpf.Charting
         internal void IJD()
         {
         }
-        internal A.QC IKD(Band p0, double p1, double p2, float p3, float p4)
+        internal A.QC IKD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        {
+            return default(A.QC);
+        }
+
+        internal A.QC IKD(object p0, double p1, double p2, float p3, float p4)
         {
             return default(A.QC);
         }
@@ -419,7 +429,7 @@ namespace Arction.Wpf.Charting
         internal void MZC(AxisX p0, AxisY p1, int p2, float p3, System.Collections.Generic.List<A.EH> p4, int p5, A.VH p6)
         {
         }
-        internal void MakeCursor(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref object p13, bool p14)
+        internal void MakeCursor(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult p13, bool p14)
         {
         }
         internal void MakeCursorForTrackableDataChunk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
@@ -590,7 +600,7 @@ namespace Arction.Wpf.Charting
         {
             return default(System.Drawing.Rectangle);
         }
-        internal void THD(double p0, double p1, StockSeries p2, int p3, int p4)
+        internal void THD(double p0, double p1, SeriesBaseXY p2, int p3, int p4)
         {
         }
         internal void TJD(object p0)
@@ -636,7 +646,7 @@ namespace Arction.Wpf.Charting
         internal void VCD()
         {
         }
-        internal Arction.RenderingEngine.DrawData VDD(BarSeries p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData VDD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
             return null;
         }
@@ -709,15 +719,20 @@ namespace Arction.Wpf.Charting
         internal void YHD(ref string p0, System.Drawing.Font p1, LightningChart.BD p2, ref System.Drawing.RectangleF p3)
         {
         }
-        internal object ZCD(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, Arction.RenderingDefinitions.PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
+        internal Arction.RenderingDefinitions.BatchTextDrawItem ZCD(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, Arction.RenderingDefinitions.PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
         {
-            return default(object);
+            return default(Arction.RenderingDefinitions.BatchTextDrawItem);
         }
         internal bool ZDD()
         {
             return default(bool);
         }
-        internal PointFloat ZFD(Titles.PolygonSeriesTitle p0, ref Alignment p1, ref Alignment p2)
+        internal PointFloat ZFD(Titles.BorderedFilledTitle p0, ref Alignment p1, ref Alignment p2)
+        {
+            return default(PointFloat);
+        }
+
+        internal PointFloat ZFD(object p0, ref Alignment p1, ref Alignment p2)
         {
             return default(PointFloat);
         }
@@ -820,9 +835,10 @@ namespace Arction.Wpf.Charting
         internal void dmwnw(bool p0)
         {
         }
-        internal object dmwor()
+        // The modifier keys held now (the zoom with Alt held).
+        internal fxpke dmwor()
         {
-            return default(object);
+            return (System.Windows.Input.Keyboard.Modifiers & System.Windows.Input.ModifierKeys.Alt) != 0 ? fxpke.cispl : fxpke.None;
         }
         internal bool dmwox()
         {
@@ -942,7 +958,12 @@ namespace Arction.Wpf.Charting
         internal void dmwud()
         {
         }
-        internal Arction.RenderingEngine.DrawData dmwuo(BarSeries p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData dmwuo(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        {
+            return default(Arction.RenderingEngine.DrawData);
+        }
+
+        internal Arction.RenderingEngine.DrawData dmwuo(object p0, double p1, double p2, float p3, float p4)
         {
             return default(Arction.RenderingEngine.DrawData);
         }
@@ -956,9 +977,9 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.ColorRD);
         }
-        internal object dmwwi(object p0, float p1, float p2)
+        internal Arction.RenderingDefinitions.PointFloat[] dmwwi(object p0, float p1, float p2)
         {
-            return default(object);
+            return default(Arction.RenderingDefinitions.PointFloat[]);
         }
         internal Arction.RenderingDefinitions.PointFloat[] dmwwj(Arction.RenderingDefinitions.PointFloat[] p0, float p1, float p2)
         {
@@ -984,7 +1005,7 @@ namespace Arction.Wpf.Charting
         internal void dmwzk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
         {
         }
-        internal void dmwzl(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref object p13, bool p14)
+        internal void dmwzl(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult p13, bool p14)
         {
         }
         internal void dmwzu(int p0)
@@ -1014,10 +1035,15 @@ namespace Arction.Wpf.Charting
         internal void dmxaz(Arction.RenderingEngine.DrawData p0)
         {
         }
-        internal void dmxbd(object p0, object p1, int p2, float p3, object p4, bool p5)
+        internal void dmxbd(object p0, object p1, float p2, float p3, object p4, bool p5)
         {
         }
-        internal PointFloat dmxby(Titles.AxisXTitle p0, ref Alignment p1, ref Alignment p2)
+        internal PointFloat dmxby(Titles.BorderedFilledTitle p0, ref Alignment p1, ref Alignment p2)
+        {
+            return default(PointFloat);
+        }
+
+        internal PointFloat dmxby(object p0, ref Alignment p1, ref Alignment p2)
         {
             return default(PointFloat);
         }

@@ -18,9 +18,7 @@ using PlatformKind =  Arction.RenderingEngine.PlatformKind;
 using IRenderingEngine = Arction.RenderingEngine.IRenderingEngine;
 using Texture2DRendering = Arction.RenderingEngine.Texture2DRendering;
 using VertexBufferRendering = Arction.RenderingEngine.VertexBufferRendering;
-using ScreenType = Arction.RenderingDefinitions.ScreenType;
 using DrawData = Arction.RenderingEngine.DrawData;
-using TextureFilteringType = Arction.RenderingDefinitions.TextureFilteringType;
 using PointFloat = Arction.RenderingDefinitions.PointFloat;
 using Point3DFloat = Arction.RenderingDefinitions.Point3DFloat;
 using RenderingEngineObjectType = Arction.RenderingEngine.RenderingEngineObjectType;
@@ -419,7 +417,7 @@ namespace Arction.Wpf.Charting
                 if (series.ZKB != null) {
                     m_rd.ClearStencil(SU, 0);
                     m_rd.DrawDataAsStencil(this.FZ);
-                    Object drawData = this.VDD(series, valueMin, valueMax, segmentTop, vHeight);
+                    Arction.RenderingEngine.DrawData drawData = this.VDD(series, valueMin, valueMax, segmentTop, vHeight);
                     m_rd.ClearDataFromStencil(drawData);
                     Arction.RenderingEngine.DrawData.DisposeAndNull(ref drawData);
                 }
@@ -465,7 +463,7 @@ namespace Arction.Wpf.Charting
                             }
                             else
                             {
-                                Object lineData = null;
+                                Arction.RenderingEngine.DrawData lineData = null;
                                 if (series.ZLB[index].L.Count > 0)
                                     lineData = series.ZLB[index].L[0];
 

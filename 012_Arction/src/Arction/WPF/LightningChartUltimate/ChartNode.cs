@@ -10,7 +10,7 @@ namespace Arction.Wpf.Charting {
 	///</summary>
 	[TypeConverter(typeof(GeneralTypeConverter))]
 	[System.ComponentModel.Description("Chart base node")]
-	public class ChartNode : Freezable, IChartNode, global::A.A, IDisposable
+	public partial class ChartNode : Freezable, IChartNode, global::A.A, IDisposable, IParentNode
 	{
 		[NonSerialized]
 		internal IChartNode owner;
@@ -95,6 +95,12 @@ namespace Arction.Wpf.Charting {
 		}
 
 		internal bool SetOwner(global::A.A ownerNode)
+		{
+			return TDC(ownerNode);
+		}
+
+		// The XY series constructors' name (after their axes are set).
+		internal bool PVB(global::A.A ownerNode)
 		{
 			return TDC(ownerNode);
 		}
@@ -542,6 +548,17 @@ namespace Arction.Wpf.Charting {
 		internal static LightningChart FindChartNode(object o)
 		{
 			return FindChart(o);
+		}
+
+		internal static LightningChart FindOwnerControl(object o)
+		{
+			return FindChart(o);
+		}
+
+		// The chart as the chart exception reads it.
+		internal LightningChart Chart
+		{
+			get { return B; }
 		}
 
 		internal void ChangesMade(uint flags)

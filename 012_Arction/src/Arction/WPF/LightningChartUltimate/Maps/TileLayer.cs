@@ -80,7 +80,12 @@ namespace Arction.Wpf.Charting.Maps
 			/// <summary>
 			/// FenteTo rain radar.
 			/// </summary>
-			Radar
+			Radar,
+
+			// The main control's names (011, 025) of the street map.
+			Road = Street,
+			Map = Street,
+			Terrain = Street
 		}
 	
 		/// <summary>
@@ -1787,9 +1792,9 @@ namespace Arction.Wpf.Charting.Maps
 				}
 
 				if (bDirect3D) {
-					m_modelView.m_rd.TD.SetSamplerState(0, SamplerState.MinFilter, m_textureFilter);
-					m_modelView.m_rd.TD.SetSamplerState(0, SamplerState.MagFilter, m_textureFilter);
-					m_modelView.m_rd.TD.SetSamplerState(0, SamplerState.MipFilter, TextureFilter.None);
+					m_modelView.m_rd.SetSamplerState(0, SamplerState.MinFilter, m_textureFilter);
+					m_modelView.m_rd.SetSamplerState(0, SamplerState.MagFilter, m_textureFilter);
+					m_modelView.m_rd.SetSamplerState(0, SamplerState.MipFilter, TextureFilter.None);
 				}
 
 				// Check cache should be OK by previous foreach so we can skip checks.
@@ -2042,11 +2047,11 @@ namespace Arction.Wpf.Charting.Maps
 			}
 
 			// DO NOTE: Need non-cached method when printing instance.
-			if (chart.GY.A == CG.H) {
+			if (chart.YAB) {
 				// Design mode.
 				if (chart.YAB) {
 					if (chart.QAB.C != null) {	// Safety check.
-						chart.QAB.C.AC(image, rectangle);
+						chart.QAB.C.DrawImage(image, rectangle);
 					}
 				}
 			} else {

@@ -1,0 +1,43 @@
+// Written from their callers: 011's graph border sets a line style's LinePatternType; 012's line collection passes
+// SeriesInvalidateFlags to its change notice FQB, which takes uint flags; 012's and 025's fills name GradientFill and
+// BitmapSmoothing in the chart's namespace, GradientFill with the engine's values. The main control hands a fill's
+// smoothing to the engine as its TextureFilter: the fill keeps it so (Fill.2.cs), BitmapSmoothing's values match, and
+// 025's annotation drawing spells TextureFilter.None as BitmapSmoothingFilter.NoFiltering.
+namespace Arction.Wpf.Charting
+{
+    internal static class SeriesInvalidateFlags
+    {
+        /// <summary>A change of looks: the series is drawn again.</summary>
+        internal const uint Cosmetic = 0;
+
+        /// <summary>A change of the data: the series' draw data is built again.</summary>
+        internal const uint Data = (uint)InvalidateFlags.UpdateData;
+    }
+
+    public enum GradientFill
+    {
+        Solid = 0,
+        Linear = 1,
+        Cylindrical = 2,
+        Radial = 3,
+        RadialStretched = 4
+    }
+
+    public enum BitmapSmoothing
+    {
+        None = 0,
+        Linear = 2
+    }
+
+    internal static class BitmapSmoothingFilter
+    {
+        internal const Arction.RenderingDefinitions.TextureFilter NoFiltering = Arction.RenderingDefinitions.TextureFilter.None;
+        internal const Arction.RenderingDefinitions.TextureFilter None = Arction.RenderingDefinitions.TextureFilter.None;
+    }
+
+    /// <summary>How a line pattern is made: by the Direct3D engine.</summary>
+    internal enum LinePatternType
+    {
+        Directx = 0
+    }
+}
