@@ -1012,6 +1012,8 @@ namespace Arction.Wpf.Charting
     {
         Off = 0,
         ZoomToLabelsArea = 3,
+        // 011's spelling (its round view frame draws the zoom-out rectangle unless the action is none).
+        None = Off,
     }
 
     /// <summary>
@@ -1058,6 +1060,8 @@ namespace Arction.Wpf.Charting
         ZoomOut = 4,
         RevertAxisRanges = 5,
         PopFromPanStack = 6,
+        // 011's spelling (its frame draws the zoom-in rectangle unless the action is none).
+        None = Disabled,
     }
 
     /// <summary>
@@ -1100,6 +1104,9 @@ namespace Arction.Wpf.Charting
         Success = 1,
         SolvedSingle = 2,
         OK = Success,
+        // The cursor tracking's names (LineSeriesCoordSolveStatus, SolveStatus).
+        Ok = Success,
+        SUCCESS = Success,
     }
 
     /// <summary>
@@ -1158,6 +1165,8 @@ namespace Arction.Wpf.Charting
         PalettedByAngle = 2,
         PalettedByValue = 3,
         Default = LineStyle,
+        // The polar series drawing's name of LineStyle (the colour from the line style property; SeriesColorStyle).
+        Property = LineStyle,
     }
 
     /// <summary>

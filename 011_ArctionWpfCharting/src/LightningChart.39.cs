@@ -382,7 +382,7 @@ namespace Arction.Wpf.Charting
         bitmapFill.m_enumLayout = BitmapFillLayout.Stretch;
         bitmapFill.cjkjz = ColorRD.White;
         IBitmapData bitmapData = new BitmapDataWinForms(bitmap);
-        bitmapFill.m_image = BitmapFrame.Create(fxpjk.fplmw(bitmapData));
+        bitmapFill.m_image = ConversionRoutines.I(BitmapFrame.Create(fxpjk.fplmw(bitmapData)));
 
         wtenx.SetClipRectangle(m_viewXY.cjkrp);
         wtenx.DrawBitmapFill(origin, center, size, bitmapFill, 0d, 0f);
@@ -785,7 +785,7 @@ namespace Arction.Wpf.Charting
 
       for (int categIndex = 0; categIndex < categoryCount; categIndex++)
       {
-        var cityMarkers = wtenx.CreatePointsGeometry(m_viewXY.m_map.cjlox[categIndex].ToArray(), m_viewXY.m_map.m_cityOptions.m_listPopulationCategories[categIndex].m_pointStyle.ToXYMarkStyleType(), default(PointColoringTarget), null);
+        var cityMarkers = wtenx.CreatePointsGeometry(m_viewXY.m_map.cjlox[categIndex].ToArray().ToRenderingEng(), m_viewXY.m_map.m_cityOptions.m_listPopulationCategories[categIndex].m_pointStyle.ToXYMarkStyleType(), default(PointColoringTarget), null);
         wtenx.DrawGeometry(cityMarkers, true);
       }
 

@@ -1,8 +1,11 @@
-// Written from its callers (012's Y axis label measuring, the label locator's title drawing): the chart's delegate that
-// measures a text in a WinForms font, and the text batch of the chart's renderer.
+// Written from its callers (012's Y axis label measuring, the label locator's title drawing, the X axis tick pass):
+// the chart's delegate that measures a text in a WinForms font, the text batch of the chart's renderer, the
+// interval of the X axis tick labels and the minor ticks of a logarithmic X axis.
+using System;
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
+using Arction.Wpf.Charting.Axes;
 
 namespace Arction.Wpf.Charting
 {
@@ -31,6 +34,74 @@ namespace Arction.Wpf.Charting
                 if (m_engine != null && items != null)
                     m_engine.DrawRotatedStringBatch(items, false);
             }
+        }
+
+        /// <summary>
+        /// Every how many ticks an X axis label fits: the longest label of the ticks is measured in the font
+        /// (measuredCharCount and measuredWidth get its characters and width, for the pass' width estimates), and
+        /// the interval is how many tick spacings it needs with a 4-pixel gap (at least 1).
+        /// </summary>
+        internal int CalculateLabelInterval(AxisX axis, double min, double max, string numberFormat, object timeFormat, double[] ticks, int count,
+            object font, object measureAccurate, ref int measuredCharCount, ref float measuredWidth)
+        {
+            if (axis == null || ticks == null || count <= 0)
+                return 1;
+            string longest = "";
+            for (int i = 0; i < count && i < ticks.Length; i++)
+            {
+                string text = axis.FormatAxisValue(ticks[i], timeFormat as string, numberFormat);
+                if (text != null && text.Length > longest.Length)
+                    longest = text;
+            }
+            SharedFont sharedFont = font as SharedFont;
+            if (longest.Length == 0 || sharedFont == null)
+                return 1;
+            measuredCharCount = longest.Length;
+            measuredWidth = MeasureTextRD(longest, sharedFont).Width;
+            if (count < 2 || ticks.Length < 2)
+                return 1;
+            float spacing = Math.Abs(axis.ValueToCoord(ticks[1]) - axis.ValueToCoord(ticks[0]));
+            if (spacing <= 0)
+                return 1;
+            return Math.Max(1, (int)Math.Ceiling((measuredWidth + 4) / spacing));
+        }
+
+        /// <summary>
+        /// Minor ticks of a logarithmic X axis: in each decade from a major value m, the values k * m for k = 2 ..
+        /// logBase - 1 (the decade below the first major too), those inside the axis range become two points
+        /// (x, top) and (x, bottom) within left..right; minorValues gets the values.
+        /// </summary>
+        internal PointFloat[] GetMinorTickLines(PointFloat[] majorPoints, double[] majorValues, bool logarithmic, int minorDivCount,
+            float top, float bottom, float left, float right, bool reversed, double logBase, AxisX axis, out double[] minorValues)
+        {
+            List<double> values = new List<double>();
+            List<PointFloat> points = new List<PointFloat>();
+            if (axis != null && majorValues != null && majorValues.Length > 0 && logBase > 1)
+            {
+                double min = Math.Min(axis.m_dMinimum, axis.m_dMaximum);
+                double max = Math.Max(axis.m_dMinimum, axis.m_dMaximum);
+                int steps = (int)Math.Ceiling(logBase) - 1;
+                for (int i = -1; i < majorValues.Length; i++)
+                {
+                    double decade = i < 0 ? majorValues[0] / logBase : majorValues[i];
+                    if (!(decade > 0))
+                        continue;
+                    for (int k = 2; k <= steps; k++)
+                    {
+                        double value = decade * k;
+                        if (value < min || value > max)
+                            continue;
+                        float x = axis.ValueToCoord(value);
+                        if (x < left || x > right)
+                            continue;
+                        values.Add(value);
+                        points.Add(new PointFloat(x, top));
+                        points.Add(new PointFloat(x, bottom));
+                    }
+                }
+            }
+            minorValues = values.ToArray();
+            return points.ToArray();
         }
     }
 }

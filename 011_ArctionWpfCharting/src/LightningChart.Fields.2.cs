@@ -115,7 +115,7 @@ namespace Arction.Wpf.Charting
         internal bool GAB;
         internal System.Drawing.RectangleF GDIRectFEmpty;
         internal Fill GS;
-        internal System.Windows.Point GT;
+        internal System.Drawing.Rectangle GT;
         internal object GV;
         internal AfterRenderingEventHandler GY;
         internal Arction.RenderingEngine.DrawData GZ;
@@ -368,7 +368,7 @@ namespace Arction.Wpf.Charting
         /// <summary>The city titles of the map, in the order their labels were made.</summary>
         internal List<Maps.MapItemTitle> wtemk = new List<Maps.MapItemTitle>();
         internal List<int> wtemi = new List<int>();
-        internal List<Arction.RenderingDefinitions.BatchTextDrawItem> wtemj = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+        internal List<Arction.RenderingEngine.DrawData> wtemj = new List<Arction.RenderingEngine.DrawData>();
         internal Arction.RenderingEngine.DrawData wtemm;
         internal Arction.RenderingEngine.DrawData wtemn;
         internal AnnotationXY wtemw;
@@ -398,7 +398,7 @@ namespace Arction.Wpf.Charting
         internal int yAxesCount;
         internal System.Drawing.Color YR;
         internal string YS;
-        internal double YU;
+        internal float YU;
         internal List<System.Drawing.RectangleF> YY = new List<System.Drawing.RectangleF>();
         internal Arction.RenderingEngine.DrawData ZR;
         private AD ZS;

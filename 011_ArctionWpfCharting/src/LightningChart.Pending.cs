@@ -85,10 +85,6 @@ namespace Arction.Wpf.Charting
         internal void CalculateHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, double p2, int p3, double p4, double p5)
         {
         }
-        internal int CalculateLabelInterval(AxisX p0, double p1, double p2, string p3, object p4, double[] p5, int p6, object p7, object p8, ref int p9, ref float p10)
-        {
-            return default(int);
-        }
         internal void CalculateLegendBox(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref System.Drawing.SizeF p21)
         {
             p13 = default(int);
@@ -120,10 +116,6 @@ namespace Arction.Wpf.Charting
         }
         internal void ClearPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs p0)
         {
-        }
-        internal PointFloat[] ClipTickPoints(PointFloat[] p0, object p1, object p2)
-        {
-            return default(PointFloat[]);
         }
         internal Arction.RenderingDefinitions.PointFloat[] ClipVerticesToRange(object p0, float p1, float p2)
         {
@@ -402,7 +394,7 @@ namespace Arction.Wpf.Charting
         internal void LVC()
         {
         }
-        internal void LXC(int p0, Annotations.AnnotationSmith p1, object p2)
+        internal void LXC(int p0, Annotations.AnnotationBase p1, object p2)
         {
         }
         internal int LZC(AxisX p0, int p1, System.Collections.Generic.List<A.EH> p2, A.VH p3)
@@ -618,6 +610,17 @@ namespace Arction.Wpf.Charting
         {
         }
         internal void UVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
+        {
+            p13 = default(int);
+            p14 = default(int);
+            p15 = default(int);
+            p16 = default(int);
+            p17 = default(int);
+            p18 = default(int);
+            p19 = default(int);
+            p20 = default(int);
+        }
+        internal void UVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, object p11, object p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref System.Drawing.SizeF p21)
         {
             p13 = default(int);
             p14 = default(int);
@@ -989,7 +992,7 @@ namespace Arction.Wpf.Charting
         {
             return default(int);
         }
-        internal void dmwwq(int p0, PointFloat p1, Arction.RenderingDefinitions.SharedFont p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, PointFloat[] p6, PointFloat[] p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisX p10, Titles.AxisXTitle p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
+        internal void dmwwq(object p0, PointFloat p1, Arction.RenderingDefinitions.SharedFont p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, Arction.RenderingDefinitions.PointFloat[] p6, Arction.RenderingDefinitions.PointFloat[] p7, object p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisXYBase p10, Titles.TitleBase p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
         {
         }
         internal void dmwyh(bool p0, AxisX p1, fxpkc p2, double p3, double p4, int p5, Arction.RenderingDefinitions.RectangleRD p6, int p7)
@@ -1127,7 +1130,7 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingEngine.DrawData);
         }
-        internal void tryGenerateExtremumLabel(AxisY p0, double p1, Arction.RenderingDefinitions.BatchTextDrawItem p2, int p3, object p4, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p5, string p6, string p7, Arction.RenderingDefinitions.PointFloat p8, object p9, object p10, int p11, ref Arction.RenderingDefinitions.RectangleRD p12)
+        internal void tryGenerateExtremumLabel(AxisY p0, double p1, Arction.RenderingDefinitions.BatchTextDrawItem p2, int p3, System.Func<double, double, bool> p4, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p5, string p6, string p7, Arction.RenderingDefinitions.PointFloat p8, object p9, object p10, int p11, ref Arction.RenderingDefinitions.RectangleRD p12)
         {
         }
         internal void tryToGenExtremeLogLabels(string p0, Arction.RenderingDefinitions.PointFloat p1, object p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, Arction.RenderingDefinitions.PointFloat[] p6, object p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisY p10, Titles.AxisYTitle p11, Alignment p12, Alignment p13)

@@ -43,7 +43,7 @@ namespace Arction.Wpf.Charting.Axes
         /// Height of the axis (major tick, label gap, label line and title) measured with the graphics; kept in
         /// MeasuredHeight. The width the axis gets is not needed for a horizontal axis' height.
         /// </summary>
-        internal float MeasureHeight(AxisLayout layout, int index, double min, double max, Graphics graphics, int width, bool remeasure)
+        internal float MeasureHeight(AxisLayout layout, int index, double min, double max, Graphics graphics, float width, bool remeasure)
         {
             if (!remeasure && MeasuredHeight > 0)
                 return MeasuredHeight;
@@ -240,10 +240,10 @@ namespace Arction.Wpf.Charting.Axes
             }
 
             /// <summary>Raises the triggering position event with the target's chart as the last argument.</summary>
-            internal void Invoke(Triggering.TrigPositionChangedHandler handler, bool found, double level, double position, PointLineSeriesBase series, TriggeringEventTarget target)
+            internal void Invoke(Triggering.TrigPositionChangedHandler handler, bool found, double level, double position, ILevelTriggable series, TriggeringEventTarget target)
             {
                 if (handler != null)
-                    handler(found, level, position, series, target != null ? target.m_target : m_target);
+                    handler(found, level, position, series as PointLineSeriesBase, target != null ? target.m_target : m_target);
             }
         }
 

@@ -124,10 +124,35 @@ namespace Arction.Wpf.Charting.SeriesXY
             ReleaseDrawData();
         }
 
+        /// <summary>025's release of the series' drawing resources: the draw data, and the bitmap fills with disposeResources.</summary>
+        internal void GEC(bool disposeResources)
+        {
+            ReleaseDrawData();
+            if (disposeResources)
+            {
+                ReleaseBitmapFills();
+            }
+        }
+
         /// <summary>Frees the series' draw data (the drawing's step when the highlight ends).</summary>
         internal virtual void FreeDrawData(bool clearLists)
         {
             ReleaseDrawData();
+        }
+
+        /// <summary>The series' mouse highlight and blink states (the drawing frees the draw data while they are on).</summary>
+        [System.NonSerialized]
+        internal HighlightState m_highlightState;
+        [System.NonSerialized]
+        internal HighlightBlinkState m_blinkState;
+
+        /// <summary>The drawing turns the blink of the highlight off (no other blink state is named).</summary>
+        internal void SetHighlightBlink(bool blink)
+        {
+            if (!blink)
+            {
+                m_blinkState = HighlightBlinkState.Off;
+            }
         }
 
         /// <summary>The mouse hooks the series override; the base takes no action.</summary>

@@ -40,7 +40,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal List<Arction.RenderingEngine.DrawData> m_listExtendedGridDrawData = new List<Arction.RenderingEngine.DrawData>();
 
         // The map's regions and lines per layer as the drawing styled them (011: cjkry, cjkrz; 025: m_mapItems,
-        // m_mapLines; the old map drawing: m_mapRegions, m_drawStyledMapItems, m_drawStyledLines).
+        // m_mapLines).
         internal MapItem[][] cjkry
         {
             get { return m_mapItems; }
@@ -292,9 +292,9 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         }
 
         /// <summary>The graph rectangle inside the margins (011: CalcXYRectangle; 025: IZD, GetGraphRect).</summary>
-        internal System.Drawing.Rectangle CalcXYRectangle()
+        internal RectangleRD CalcXYRectangle()
         {
-            return GraphArea;
+            return xotnx();
         }
 
         internal RectangleRD IZD()
