@@ -1,3 +1,5 @@
+using Arction.RenderingDefinitions;
+
 namespace EvtaTix.Ascent.Common.Wpf.Utility
 {
     using System;
@@ -307,7 +309,7 @@ namespace EvtaTix.Ascent.Common.Wpf.Utility
         /// Applies this theme to a graph.
         /// </summary>
         /// <param name="graph">The graph.</param>
-        public void Apply(LightningChartUltimate graph)
+        public void Apply(LightningChart graph)
         {
             // Background first, then the title, then every axis already in the view. Axes added
             // afterwards are not themed by this call.
@@ -421,7 +423,7 @@ namespace EvtaTix.Ascent.Common.Wpf.Utility
         /// Initializes the graph background.
         /// </summary>
         /// <param name="graph">The graph.</param>
-        private void InitGraphBackground(LightningChartUltimate graph)
+        private void InitGraphBackground(LightningChart graph)
         {
             graph.BorderBrush = BorderBrush;
 
