@@ -219,7 +219,9 @@ namespace Arction.Wpf.Charting
         internal List<XAxisTitleAlignmentVertical> m_tempAxisUnitsAlignments = new List<XAxisTitleAlignmentVertical>();
         internal List<Alignment> m_tempMajorTickAlignments = new List<Alignment>();
         internal List<Alignment> m_tempMinorTickAlignments = new List<Alignment>();
-        internal object m_tooltip;
+        // 025's mouse move, up and leave steps hand the shown view its events through m_tooltip (down and click go
+        // to the view by chart type; 012's twin hands move and up to the active view).
+        internal Views.ViewBase m_tooltip { get { return m_viewMainEmulated; } }
         internal RenderDelayMode m_trialDelayMode;
         internal object m_userCaptureArgs;
         internal object m_userCaptureExecutor;

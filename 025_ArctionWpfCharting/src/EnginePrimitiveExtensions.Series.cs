@@ -1,5 +1,5 @@
-// Written from its callers (025's error bar shift on scroll, LightningChartUltimate.6, which keeps the Y bars as
-// objects): the engine's shift of draw data along X for such a list.
+// Written from its callers (025's error bar shift on scroll, LightningChartUltimate.6 and .35, which keep the Y bars as
+// objects): the engine's shift and combining of draw data along X for such a list.
 using System.Collections.Generic;
 using Arction.RenderingEngine;
 
@@ -8,6 +8,21 @@ namespace Arction.Wpf.Charting
     internal static partial class EnginePrimitiveExtensions
     {
         internal static DrawData ShiftDataX(this IRenderingEngine engine, List<object> drawData, float shiftX)
+        {
+            return engine.ShiftDataX(DrawDatas(drawData), shiftX);
+        }
+
+        internal static DrawData CombineDrawData(this IRenderingEngine engine, List<object> drawData, float shiftX, bool isMiteredThickPolyLine)
+        {
+            return engine.CombineDrawData(DrawDatas(drawData), shiftX, isMiteredThickPolyLine);
+        }
+
+        internal static DrawData CombineDrawData(this IRenderingEngine engine, List<object> drawData, bool isMiteredThickPolyLine, bool disposeOld)
+        {
+            return engine.CombineDrawData(DrawDatas(drawData), isMiteredThickPolyLine, disposeOld);
+        }
+
+        private static List<DrawData> DrawDatas(List<object> drawData)
         {
             List<DrawData> list = new List<DrawData>();
             foreach (object item in drawData)
@@ -18,7 +33,7 @@ namespace Arction.Wpf.Charting
                     list.Add(data);
                 }
             }
-            return engine.ShiftDataX(list, shiftX);
+            return list;
         }
     }
 }

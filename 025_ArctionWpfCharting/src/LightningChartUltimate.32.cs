@@ -227,12 +227,12 @@ namespace Arction.Wpf.Charting
                 if (mode == 0)
                 {
                     if (position == 0)
-                        seriesList[index].RLB(refresh, viewIndex);
+                        seriesList[index].RLB = true;
                     else
-                        seriesList[index].SLB(refresh, viewIndex);
+                        seriesList[index].ReleaseDrawData();
                 }
                 else
-                    seriesList[index].TLB(valueMax, refresh, viewIndex);
+                    seriesList[index].ReleaseDrawData();
             });
         }
 

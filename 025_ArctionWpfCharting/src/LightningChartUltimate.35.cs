@@ -343,7 +343,7 @@ namespace Arction.Wpf.Charting
 					// Segment 0 uses UOB and WOB, other segments VOB and XOB. X bars go to the
 					// first list and Y bars to the second.
 					m_similarObjects_ = segmentIndex == 0 ? m_pls_pls_.UOB : m_pls_pls_.VOB;
-					m_otherObjects_ = segmentIndex == 0 ? m_pls_pls_.WOB : m_pls_pls_.XOB;
+					m_otherObjects_ = segmentIndex == 0 ? m_pls_pls_.WOB : m_pls_pls_.m_listDrawZErrorObjects;
 				}
 				else if(m_pls_fpls_ != null)
 				{
@@ -541,13 +541,13 @@ namespace Arction.Wpf.Charting
 
 			
 			List<Arction.RenderingEngine.DrawData> m_similarObjects_ = null;
-			List<Arction.RenderingEngine.DrawData> m_otherObjects_ = null;
+			List<Object> m_otherObjects_ = null;
 			ErrorBarSettings m_settings_ = null;
 			if((object)series is PointLineSeries)
 			{
 				PointLineSeries m_pls_ = (object)series as PointLineSeries;
 				m_similarObjects_ = segmentIndex == 0 ? m_pls_.UOB : m_pls_.VOB;
-				m_otherObjects_ = segmentIndex == 0 ? m_pls_.WOB : m_pls_.XOB;
+				m_otherObjects_ = segmentIndex == 0 ? m_pls_.WOB : m_pls_.m_listDrawZErrorObjects;
 				m_settings_ = m_pls_.m_errorBarSettings;
 			}
 			else if((object)series is FreeformPointLineSeries)

@@ -440,7 +440,7 @@ namespace Arction.Wpf.Charting
                             // A locked position is rebuilt from the stored WSB values through the
                             // series' axes and truncated to whole pixels. The title is centred on
                             // that point.
-                            location.X = (int)series.MB.IPC(title.WSB.A, autoScroll: false);
+                            location.X = (int)series.MB.IPC(title.WSB.A, false);
                             location.Y = (int)series.NB.MNC(title.WSB.C, segmentTop, segmentHeight);
                             alignHorizontal = Alignment.Center;
                             alignVertical = Alignment.Center;

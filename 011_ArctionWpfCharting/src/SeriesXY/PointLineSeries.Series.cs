@@ -24,6 +24,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal new List<object> WOB = new List<object>();
 
+        // 025's XOB under another name (LCU.35 reads it; XOB() is the reset method here).
+        internal List<object> m_listDrawZErrorObjects = new List<object>();
+
         /// <summary>The error points within [xMin, xMax] in pixels.</summary>
         internal SeriesErrorPoint[] GetErrorPoints(double xMin, double xMax, int width, int marginLeft, int marginRight, int axisIndex,
             double startValue, int startIndex)
