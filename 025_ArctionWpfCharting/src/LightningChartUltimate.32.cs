@@ -219,9 +219,9 @@ namespace Arction.Wpf.Charting
         {
             int count = seriesList.Count;
             if (count == 0) return;
-            // Each iteration touches only its own series, so series are prepared concurrently. A
-            // non-zero mode uses TLB with valueMax; mode 0 uses RLB when position is 0 and SLB
-            // otherwise.
+            // Each iteration touches only its own series, so series are prepared concurrently. Mode 0
+            // at position 0 asks for the one-shot shift and rebuild (RLB); otherwise the series'
+            // draw data is dropped and built again.
             System.Threading.Tasks.Parallel.For(0, count, global::A.RL.I, (int index) =>
             {
                 if (mode == 0)

@@ -16,15 +16,13 @@ namespace Arction.Wpf.Charting.SeriesXY
         // 025's error bar lists: VOB the X bars of the second axis pass (011's m_listDrawYErrorGraphFrame), WOB the Y
         // bars of the first pass as 025 keeps them. On this class they hide SeriesBaseXY's legend letters VOB/WOB,
         // which the chart calls through the base type. 025's XOB (the second pass' Y bars) clashes with 012's
-        // XOB() override here and is not written.
+        // XOB() override here and is kept under another name.
         internal new List<DrawData> VOB
         {
             get { return m_listDrawYErrorGraphFrame; }
         }
 
         internal new List<object> WOB = new List<object>();
-
-        // 025's XOB under another name (LCU.35 reads it; XOB() is the reset method here).
         internal List<object> m_listDrawZErrorObjects = new List<object>();
 
         /// <summary>The error points within [xMin, xMax] in pixels.</summary>
