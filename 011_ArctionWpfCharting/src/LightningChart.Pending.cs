@@ -1,7 +1,6 @@
 // Written from their callers' signatures: steps of the chart that the two halves call and that neither half (nor a
-// renamed file) holds under any name or parameter list found. They return the default value (draw nothing) until their
-// drawing is written; /work/gaps-wpf2.md lists them. Parameters are named by position because the callers give only
-// the types.
+// renamed file) holds under any name or parameter list found. They return the default value (draw nothing).
+// Parameters are named by position because the callers give only the types.
 using System;
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;
