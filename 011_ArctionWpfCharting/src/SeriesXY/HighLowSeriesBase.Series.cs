@@ -124,8 +124,8 @@ namespace Arction.Wpf.Charting.SeriesXY
             colors = null;
             PointFloat[] low;
             PointFloat[] high = ComputePointCoordinates(xMin, xMax, width, marginLeft, marginRight, range, dropBefore, rangeStartShift, out low, offset);
-            lowPoints = ToEnginePoints(low);
-            return ToEnginePoints(high);
+            lowPoints = low.ToRenderingEng();
+            return high.ToRenderingEng();
         }
 
         internal RD.PointFloat[] xaysu(double xMin, double xMax, int width, int marginLeft, int marginRight, int range,

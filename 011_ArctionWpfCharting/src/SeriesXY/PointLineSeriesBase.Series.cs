@@ -184,7 +184,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             double xStart, int pointsBefore, double offset, out int[] colors)
         {
             colors = null;
-            return ToEnginePoints(CPB(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset));
+            return CPB(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset).ToRenderingEng();
         }
 
         internal RD.PointFloat[] wcwmr(double xMin, double xMax, int width, int marginLeft, int marginRight, int listIndex,
@@ -197,20 +197,6 @@ namespace Arction.Wpf.Charting.SeriesXY
             double xStart, int pointsBefore, double offset, out int[] colors)
         {
             return CalculatePointData(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset, out colors);
-        }
-
-        internal static RD.PointFloat[] ToEnginePoints(PointFloat[] points)
-        {
-            if (points == null)
-            {
-                return null;
-            }
-            RD.PointFloat[] result = new RD.PointFloat[points.Length];
-            for (int i = 0; i < points.Length; i++)
-            {
-                result[i] = points[i];
-            }
-            return result;
         }
 
         /// <summary>

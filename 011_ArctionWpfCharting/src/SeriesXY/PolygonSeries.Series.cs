@@ -47,7 +47,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
             cjljj = false;
             LightningChart chart = Chart;
-            Arction.RenderingDefinitions.PointFloat[] points = PointLineSeriesBase.ToEnginePoints(ScreenPoints);
+            Arction.RenderingDefinitions.PointFloat[] points = ScreenPoints.ToRenderingEng();
             if (chart == null || chart.m_rd == null || points.Length < 3)
             {
                 return;

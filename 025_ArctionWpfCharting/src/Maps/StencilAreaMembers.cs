@@ -123,17 +123,7 @@ namespace Arction.Wpf.Charting.Maps
                 y += point.Y;
             }
             PointFloat center = new PointFloat(x / points.Length, y / points.Length);
-            return engine.MakeCenteredTriangleDrawData(center.FB(), ToEnginePoints(points), Arction.RenderingDefinitions.ColorRD.White, true);
-        }
-
-        private static Arction.RenderingDefinitions.PointFloat[] ToEnginePoints(PointFloat[] points)
-        {
-            Arction.RenderingDefinitions.PointFloat[] result = new Arction.RenderingDefinitions.PointFloat[points.Length];
-            for (int i = 0; i < points.Length; i++)
-            {
-                result[i] = points[i].FB();
-            }
-            return result;
+            return engine.MakeCenteredTriangleDrawData(center.FB(), points.ToRenderingEng(), Arction.RenderingDefinitions.ColorRD.White, true);
         }
 
         private void FreeRingDrawData()
