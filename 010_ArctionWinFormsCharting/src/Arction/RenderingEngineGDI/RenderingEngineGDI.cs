@@ -18,15 +18,11 @@ namespace Arction.RenderingEngineGDI {
     using Matrix = SharpDX.Matrix;
     using Vector3 = SharpDX.Vector3;
 
-#if WPF_CHART
-    using LightningChart = Arction.Wpf.Charting.LightningChart;
-    using LineStyle = Arction.Wpf.Charting.LineStyle;
-    using PointShapeStyle = Arction.Wpf.Charting.PointShapeStyle;
-#else
-    using LightningChart = Arction.WinForms.Charting.LightningChartUltimate;
-    using LineStyle = Arction.WinForms.Charting.LineStyle;
-    using PointShapeStyle = Arction.WinForms.Charting.PointShapeStyle;
-#endif
+    // Built as its own assembly, which both charts reference: the chart is handed as what it is to the engine (a
+    // WinForms control gives the frame its size and shows it; the WPF chart gives its size through ResetDevice and
+    // BeginRenderWPF), a line as the colour, width and pattern its draw call gives.
+    using LightningChart = System.Object;
+    using LineStyle = Arction.RenderingEngineGDI.Core.GdiLineStyle;
     using Color = System.Drawing.Color;
     using PointF = System.Drawing.PointF;
     using Rectangle = System.Drawing.Rectangle;
@@ -261,17 +257,10 @@ namespace Arction.RenderingEngineGDI {
 
         private LineStyle EstablishLSStyle(LineAntialias aa, int color, LinePattern linePattern, int patternScale, float width)
         {
-#if WPF_CHART
-            return new LineStyle((Arction.Wpf.Charting.IChartNode)null)
-            {
-                AntiAliasing = aa,
-                Color = Conversions.ToChartColor(color),
-#else
-            return new LineStyle((Arction.WinForms.Charting.IChartNode)null)
+            return new LineStyle()
             {
                 AntiAliasing = aa,
                 Color = Conversions.ToColor(color),
-#endif
                 Pattern = linePattern,
                 PatternScale = patternScale,
                 Width = width
@@ -601,11 +590,7 @@ namespace Arction.RenderingEngineGDI {
             double angle, BorderType borderStyle, float borderW,
             ColorRD colorBorderStart, ColorRD colorBorderStop)
         {
-#if WPF_CHART
-            Arction.Wpf.Charting.BitmapFill newBitmapFill = new Arction.Wpf.Charting.BitmapFill();
-#else
-            Arction.WinForms.Charting.BitmapFill newBitmapFill = new Arction.WinForms.Charting.BitmapFill();
-#endif
+            Image newBitmapFill = null;   // the image of a new bitmap fill: none
 
             m_Device.DrawRotatedRectangle(Conversions.ToChart(anchor), new Arction.RenderingDefinitions.PointFloat(location.X, location.Y), new Arction.RenderingDefinitions.SizeFloat(size.Width, size.Height), newBitmapFill, angle, 0f);
             return new RectangleF(location.X, location.Y, size.Width, size.Height);
@@ -912,7 +897,7 @@ namespace Arction.RenderingEngineGDI {
 
         public void BeginRenderWPF(int width, int height)
         {
-            
+            ResetDevice(width, height, false);
         }
 
         public RectangleRD CalcRotatedRectBoundsRect(SizeFloat size, double angle, PointFloat anchor, PointFloat location)
@@ -1995,28 +1980,11 @@ namespace Arction.RenderingEngineGDI {
             bool allowDotData, bool forceDotData,  int[] colors = null,
             PointColoringTarget colorsSelector = default(PointColoringTarget))
         {
-#if WPF_CHART
-            PointShapeStyle shapeStyle =
-                new PointShapeStyle(null,pointShape.shape, Conversions.ToChartColor(pointShape.color1)
-                    , Conversions.ToChartColor(pointShape.color2), Conversions.ToChartColor(pointShape.color3), Conversions.ToChartColor(pointShape.colorBorder),
-                    pointShape.width, pointShape.height, pointShape.borderWidth, pointShape.angle,
-                    pointShape.bodyThickness, pointShape.gradientFillPoint, pointShape.gradientDirection, null);
-            shapeStyle.Antialiasing = pointShape.antialiasing;
-            shapeStyle.BitmapImageTintColor = Conversions.ToChartColor(pointShape.colorBitmapTint);
-#else
-            PointShapeStyle shapeStyle =
-                new PointShapeStyle(null,pointShape.shape, Conversions.ToColor(pointShape.color1)
-                    , Conversions.ToColor(pointShape.color2), Conversions.ToColor(pointShape.color3), Conversions.ToColor(pointShape.colorBorder),
-                    pointShape.width, pointShape.height, pointShape.borderWidth, pointShape.angle,
-                    pointShape.bodyThickness, pointShape.gradientFillPoint, (Arction.WinForms.Charting.Direction)pointShape.gradientDirection, null);
-            shapeStyle.Antialiasing = pointShape.antialiasing;
-            shapeStyle.BitmapImageTintColor = Conversions.ToColor(pointShape.colorBitmapTint);
-#endif
 
             DrawData.DisposeAndNull(ref ref_dd);
             // Bitmap shapes keep only the centre points, the size and a texture looked up by ID
             // from this engine's container. The ID must come from CreateTexture here.
-            if(shapeStyle.m_enumShape != Arction.RenderingDefinitions.Shape.Bitmap)
+            if(pointShape.shape != Arction.RenderingDefinitions.Shape.Bitmap)
             {
                 var tris =
                     new
@@ -2033,8 +2001,8 @@ namespace Arction.RenderingEngineGDI {
                 GdiDrawData bitmapDrawData =
                    new GdiDrawData(GdiDrawData.DataStore.BitmapMeshDrawData);
                 bitmapDrawData.InitPoints(centerPoints);
-                bitmapDrawData.Width = shapeStyle.m_fWidth;
-                bitmapDrawData.Height = shapeStyle.m_fHeight;
+                bitmapDrawData.Width = pointShape.width;
+                bitmapDrawData.Height = pointShape.height;
 
                 bitmapDrawData.Texture = this.m_TextureUVContainer.GetItem(pointShape.textureID);
                 ref_dd = bitmapDrawData;
@@ -2198,6 +2166,7 @@ namespace Arction.RenderingEngineGDI {
 
             if (returnVal)
             {
+                m_Context._Size = new Size(iWidth, iHeight);
                 m_Device.ReCreateBitmap();
                 SetPrintOffset();
             }

@@ -1,23 +1,21 @@
-#if WPF_CHART
-using Control = System.Windows.FrameworkElement;
-#else
-using System.Windows.Forms;
-#endif
+using System.Drawing;
 
 namespace Arction.RenderingEngineGDI.Core
 {
     /// <summary>
     /// What the GDI engine renders for (written for this build from the engine's use; the tree holds no
-    /// Arction.RenderingEngineGDI.Core): the control whose size the surface takes, the destination (the live
-    /// control, a kept texture or the printer) and the file a finished frame is written to, if any.
+    /// Arction.RenderingEngineGDI.Core): the chart, the destination (the live control, a kept texture or the
+    /// printer), the file a finished frame is written to, if any, and the surface size a chart that is no WinForms
+    /// control (the WPF chart) gives through the engine's ResetDevice.
     /// </summary>
     internal class GdiContext
     {
-        internal Control _Chart;
+        internal object _Chart;
         internal RenderDestination _Destination;
         internal string _FileName;
+        internal Size _Size;
 
-        internal GdiContext(Control chart, RenderDestination destination, string fileName)
+        internal GdiContext(object chart, RenderDestination destination, string fileName)
         {
             _Chart = chart;
             _Destination = destination;

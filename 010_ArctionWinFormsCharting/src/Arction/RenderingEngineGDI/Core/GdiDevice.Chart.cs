@@ -3,16 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Arction.RenderingDefinitions;
-#if WPF_CHART
-using ArrowStyle = Arction.RenderingDefinitions.ArrowStyle;
-using BitmapFill = Arction.Wpf.Charting.BitmapFill;
-using BorderType = Arction.RenderingDefinitions.BorderType;
-using LineStyle = Arction.Wpf.Charting.LineStyle;
-#else
-using Arction.WinForms.Charting;
-using ArrowStyle = Arction.RenderingDefinitions.ArrowStyle;
-using BorderType = Arction.WinForms.Charting.BorderType;
-#endif
+using LineStyle = Arction.RenderingEngineGDI.Core.GdiLineStyle;
 using Color = System.Drawing.Color;
 using PointF = System.Drawing.PointF;
 using RectangleF = System.Drawing.RectangleF;
@@ -20,8 +11,8 @@ using RectangleF = System.Drawing.RectangleF;
 namespace Arction.RenderingEngineGDI.Core
 {
     /// <summary>
-    /// The GDI device's methods that take the chart's own types (line style, bitmap fill, border type); written for
-    /// this build from the engine's calls.
+    /// The GDI device's methods that take a line style, a fill image or a border type; written for this build from
+    /// the engine's calls.
     /// </summary>
     internal partial class GdiDevice
     {
@@ -30,11 +21,7 @@ namespace Arction.RenderingEngineGDI.Core
         /// </summary>
         internal GdiDrawData MakeLineDrawData(PointFloat[] points, bool separateLines, LineStyle style, bool miterJoints)
         {
-#if WPF_CHART
-            return MakeLineDrawData(points, separateLines, Conversions.ToColor(style.Color), style.Width, DashStyleOf(style.Pattern), !miterJoints);
-#else
             return MakeLineDrawData(points, separateLines, style.Color, style.Width, DashStyleOf(style.Pattern), !miterJoints);
-#endif
         }
 
         private static DashStyle DashStyleOf(LinePattern pattern)
@@ -62,13 +49,8 @@ namespace Arction.RenderingEngineGDI.Core
             if (coords == null || coords.Length < 2)
                 return;
             float size = 3f * style.Width + 4f;
-#if WPF_CHART
-            AddTip(beginTipData, beginTip, coords[1], coords[0], size, Conversions.ToColor(style.Color));
-            AddTip(endTipData, endTip, coords[coords.Length - 2], coords[coords.Length - 1], size, Conversions.ToColor(style.Color));
-#else
             AddTip(beginTipData, beginTip, coords[1], coords[0], size, style.Color);
             AddTip(endTipData, endTip, coords[coords.Length - 2], coords[coords.Length - 1], size, style.Color);
-#endif
         }
 
         private void AddTip(List<GdiDrawData> list, ArrowStyle tip, PointFloat from, PointFloat at, float size, Color color)
@@ -133,9 +115,9 @@ namespace Arction.RenderingEngineGDI.Core
         /// lies on location, rotated by angle degrees about location and shrunk by borderInset on each side; a fill
         /// without an image draws nothing.
         /// </summary>
-        internal void DrawRotatedRectangle(PointFloat anchor, PointFloat location, SizeFloat size, BitmapFill fill, double angle, float borderInset)
+        internal void DrawRotatedRectangle(PointFloat anchor, PointFloat location, SizeFloat size, Image fillImage, double angle, float borderInset)
         {
-            if (fill == null || fill.m_image == null)
+            if (fillImage == null)
                 return;
             RectangleF target = new RectangleF(-anchor.X * size.Width + borderInset, -anchor.Y * size.Height + borderInset,
                 size.Width - 2 * borderInset, size.Height - 2 * borderInset);
@@ -144,7 +126,7 @@ namespace Arction.RenderingEngineGDI.Core
             GraphicsState state = m_graphics.Save();
             m_graphics.TranslateTransform(location.X, location.Y);
             m_graphics.RotateTransform((float)angle);
-            m_graphics.DrawImage(fill.m_image, target);
+            m_graphics.DrawImage(fillImage, target);
             m_graphics.Restore(state);
         }
     }

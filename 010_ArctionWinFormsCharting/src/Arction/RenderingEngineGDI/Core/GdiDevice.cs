@@ -5,11 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Text;
 using System.IO;
-#if WPF_CHART
-using Control = System.Windows.FrameworkElement;
-#else
 using System.Windows.Forms;
-#endif
 using Arction.RenderingDefinitions;
 using Color = System.Drawing.Color;
 using PointF = System.Drawing.PointF;
@@ -22,7 +18,8 @@ namespace Arction.RenderingEngineGDI.Core
     /// tree holds no Arction.RenderingEngineGDI.Core). A frame is drawn into a bitmap the size of the control:
     /// UpdatePaintDC starts it by clearing to a colour, Draw and the text methods paint into it within the clip
     /// rectangle and the stencil mask, and EndFrame shows it on the control (destination LC) and writes it to the
-    /// context's file when one is set. The methods that take the chart's own types are in GdiDevice.Chart.cs.
+    /// context's file when one is set. The methods that take line styles, fill images and border types are in
+    /// GdiDevice.Chart.cs.
     /// </summary>
     internal partial class GdiDevice : IDisposable
     {
@@ -43,10 +40,10 @@ namespace Arction.RenderingEngineGDI.Core
         /// </summary>
         internal GdiOverlay Overlay;
 
-        internal GdiDevice(GdiContext context, Control chart)
+        internal GdiDevice(GdiContext context, object chart)
         {
             m_context = context;
-            m_chart = chart;
+            m_chart = chart as Control;
             ReCreateBitmap();
         }
 
@@ -64,17 +61,14 @@ namespace Arction.RenderingEngineGDI.Core
         }
 
         /// <summary>
-        /// Makes a new surface the size of the control (at least 1 x 1).
+        /// Makes a new surface the size of the WinForms control, or for another chart the size in the context (at
+        /// least 1 x 1).
         /// </summary>
         internal void ReCreateBitmap()
         {
-#if WPF_CHART
-            int width = Math.Max(1, m_chart != null ? (int)m_chart.ActualWidth : 1);
-            int height = Math.Max(1, m_chart != null ? (int)m_chart.ActualHeight : 1);
-#else
-            int width = Math.Max(1, m_chart != null ? m_chart.ClientSize.Width : 1);
-            int height = Math.Max(1, m_chart != null ? m_chart.ClientSize.Height : 1);
-#endif
+            Size size = m_chart != null ? m_chart.ClientSize : m_context._Size;
+            int width = Math.Max(1, size.Width);
+            int height = Math.Max(1, size.Height);
             if (m_graphics != null)
                 m_graphics.Dispose();
             if (m_bitmap != null)
@@ -105,7 +99,6 @@ namespace Arction.RenderingEngineGDI.Core
         {
             if (Overlay != null)
                 Overlay.DrawOn(m_graphics);
-#if !WPF_CHART
             if (m_context._Destination == RenderDestination.LC && m_chart != null && m_chart.IsHandleCreated)
             {
                 using (Graphics target = m_chart.CreateGraphics())
@@ -113,7 +106,6 @@ namespace Arction.RenderingEngineGDI.Core
                     target.DrawImageUnscaled(m_bitmap, 0, 0);
                 }
             }
-#endif
             if (!string.IsNullOrEmpty(m_context._FileName))
                 m_bitmap.Save(m_context._FileName, ImageFormatOf(m_context._FileName));
         }
