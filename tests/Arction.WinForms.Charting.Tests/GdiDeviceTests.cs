@@ -61,6 +61,25 @@ namespace Arction.WinForms.Charting.Tests
         }
 
         /// <summary>
+        /// An empty clip rectangle, which the chart sets after its graph to turn clipping off, lets drawing cover the
+        /// whole surface again.
+        /// </summary>
+        [Fact]
+        public void EmptyClipRectangleTurnsClippingOff()
+        {
+            using (var surface = new Control())
+            using (GdiDevice device = Device(surface))
+            {
+                device.UpdatePaintDC(Color.White.ToArgb());
+                device.SetClipRect(new RectangleF(0, 0, 20, 20));
+                device.SetClipRect(Rectangle.Empty);
+                device.Draw(device.MakeRectangle(new RectangleF(0, 0, 40, 20), 0, Color.Blue, Color.Blue, 0), true);
+
+                Assert.Equal(Color.Blue.ToArgb(), device.Bitmap.GetPixel(30, 10).ToArgb());
+            }
+        }
+
+        /// <summary>
         /// A point-shape list draws the shape at each point, each in its own colour when per-point fill colours are
         /// given.
         /// </summary>

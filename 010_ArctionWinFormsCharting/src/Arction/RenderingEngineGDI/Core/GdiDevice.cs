@@ -187,17 +187,20 @@ namespace Arction.RenderingEngineGDI.Core
         }
 
         /// <summary>
-        /// Sets the surface's clip to the clip rectangle, within the mask when there is one.
+        /// Sets the surface's clip to the clip rectangle, within the mask when there is one. An empty clip rectangle
+        /// (no width or height, as the chart sets Rectangle.Empty) turns clipping off: the whole surface.
         /// </summary>
         internal void ApplyStencilMask()
         {
-            bool wholeSurface = m_clipRect.Contains(new RectangleF(0, 0, m_bitmap.Width, m_bitmap.Height));
+            RectangleF surface = new RectangleF(0, 0, m_bitmap.Width, m_bitmap.Height);
+            bool clipOff = m_clipRect.Width <= 0 || m_clipRect.Height <= 0;
+            bool wholeSurface = clipOff || m_clipRect.Contains(surface);
             if (AllowClipOptimization && wholeSurface && m_mask == null)
             {
                 m_graphics.ResetClip();
                 return;
             }
-            Region clip = new Region(m_clipRect);
+            Region clip = new Region(clipOff ? surface : m_clipRect);
             if (m_mask != null)
                 clip.Intersect(m_mask);
             m_graphics.Clip = clip;
