@@ -219,6 +219,7 @@ namespace Arction.Wpf.BindableCharting
 
         protected virtual void Dispose(bool disposing)
         {
+            // A node holds no engine resources: it only leaves the tree, so its owner hears from it no more.
             m_owner = null;
         }
     }

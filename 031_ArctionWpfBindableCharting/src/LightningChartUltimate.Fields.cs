@@ -83,12 +83,16 @@ namespace Arction.Wpf.BindableCharting
         }
 
         /// <summary>
-        /// Marks the data changed and asks for a frame.
+        /// Marks the data changed and asks for a frame (OnRender draws it on the UI thread; a change made on another
+        /// thread, such as 045's parallel trimming of its series, asks through the dispatcher).
         /// </summary>
         internal void SetAllDataChangedToTrue()
         {
             m_bDataChanged = true;
-            InvalidateVisual();
+            if (CheckAccess())
+                InvalidateVisual();
+            else
+                Dispatcher.BeginInvoke(new Action(InvalidateVisual));
         }
 
         /// <summary>

@@ -90,6 +90,7 @@ namespace Arction.Wpf.BindableCharting
         /// </summary>
         private void GetActiveChartToolFromOwnerVisualChildren()
         {
+            // No chart tool type is in this assembly, so none can be among the control's children.
         }
 
         /// <summary>
@@ -98,38 +99,47 @@ namespace Arction.Wpf.BindableCharting
         /// </summary>
         private void IntegratedLegendBoxesPrepareRender()
         {
+            // This build's XY view holds no legend box (no legend box type is in the tree), so none takes room.
         }
 
         private void IntegratedLegendBoxesRender()
         {
+            // This build's XY view holds no legend box (no legend box type is in the tree).
         }
 
         private void IntegratedSeriesBoxesRender(bool behindAxisRenderingDone)
         {
+            // This build's XY view holds no series box (no series box type is in the tree).
         }
 
         private void CollectMapSurfaces()
         {
+            // Reached only with a map; the view's m_map is never created in this build (the map has no tiles or layers).
         }
 
         private void ForceMapMemoryCleanup()
         {
+            // Reached only with a map; the view's m_map is never created in this build.
         }
 
         private void UpdateMap(bool afterSeries)
         {
+            // Reached only with a map; the view's m_map is never created in this build.
         }
 
         private void RenderMapStage1()
         {
+            // Reached only with a map; the view's m_map is never created in this build.
         }
 
         private void RenderMap()
         {
+            // Reached only with a map; the view's m_map is never created in this build.
         }
 
         private void RenderAllIntensitySeries(bool withMapLayers)
         {
+            // Reached only with a map, which is never created; the intensity series of this build hold no points either.
         }
 
         /// <summary>
@@ -275,6 +285,7 @@ namespace Arction.Wpf.BindableCharting
         /// </summary>
         private void DrawYReferenceGrids(AxisX axis)
         {
+            // Reached only with a map, which is never created; AxisY has no reference grid in this build either.
         }
 
         /// <summary>

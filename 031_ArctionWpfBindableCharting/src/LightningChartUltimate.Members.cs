@@ -2,7 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using Arction.Licensing;
+using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.Wpf.BindableCharting.Views;
 
@@ -12,8 +14,8 @@ namespace Arction.Wpf.BindableCharting
     /// Written for this build from its callers (the control's field block, constructor and the public members its
     /// users call are in no part of the tree). The licence is checked when the control is created; 026's check
     /// refuses every key, so the feature counts stay zero and the frame shows no content. The rendering engine
-    /// (m_rd) needs a Direct3D device, which these machines lack: without it the device info is left at its
-    /// defaults.
+    /// (m_rd) is created at the first frame from ChartRenderOptions.DeviceType, as the WPF chart creates its own;
+    /// it needs a Direct3D device, and without one the device info is left at its defaults.
     /// </summary>
     public sealed partial class LightningChartUltimate : ContentControl, IChartNode, IWeakEventListener, IDisposable
     {
@@ -28,6 +30,12 @@ namespace Arction.Wpf.BindableCharting
         private CustomLicense m_license;
         private int m_iUpdateCount;
         private bool m_bTweakPresentsDisabled;
+
+        /// <summary>
+        /// The image the engine renders into, and the control that shows it (the chart's content).
+        /// </summary>
+        private D3DImageCopy m_d3dImage;
+        private Image m_imageControl;
 
         public LightningChartUltimate()
         {
@@ -72,11 +80,11 @@ namespace Arction.Wpf.BindableCharting
                 throw new InvalidOperationException("EndUpdate called without a matching BeginUpdate.");
             m_iUpdateCount--;
             if (m_iUpdateCount == 0)
-                InvalidateVisual();
+                SetAllDataChangedToTrue();
         }
 
         /// <summary>
-        /// Stops presenting rendered frames.
+        /// Ends each frame without the device's own present: the frame is shown through the WPF image alone.
         /// </summary>
         public void TweakDisablePresent()
         {
@@ -110,8 +118,7 @@ namespace Arction.Wpf.BindableCharting
         /// </summary>
         public void Decomposition(object sender, object o, uint flags, string text)
         {
-            if (m_iUpdateCount == 0)
-                InvalidateVisual();
+            SetAllDataChangedToTrue();
         }
 
         /// <summary>
@@ -127,7 +134,7 @@ namespace Arction.Wpf.BindableCharting
         /// </summary>
         internal void InvalidateHintsVisibility()
         {
-            InvalidateVisual();
+            SetAllDataChangedToTrue();
         }
 
         /// <summary>
@@ -138,7 +145,7 @@ namespace Arction.Wpf.BindableCharting
         {
             if (managerType != typeof(ChartWeakEventManager))
                 return false;
-            InvalidateVisual();
+            SetAllDataChangedToTrue();
             return true;
         }
 
@@ -147,11 +154,7 @@ namespace Arction.Wpf.BindableCharting
         /// </summary>
         public void Dispose()
         {
-            if (m_rd != null)
-            {
-                m_rd.Dispose();
-                m_rd = null;
-            }
+            DisposeRenderingEngine();
             if (m_viewXY != null)
             {
                 m_viewXY.Dispose();
@@ -166,6 +169,134 @@ namespace Arction.Wpf.BindableCharting
             JS = (int)sizeInfo.NewSize.Height;
             m_viewXY.m_bResizing = true;
             m_viewXY.SetGraphArea(KS, JS);
+        }
+
+        /// <summary>
+        /// The chart's redraw requests (EndUpdate, changes of its data, series, axes and size) end here, on the UI
+        /// thread: without a usable engine one is created, then, unless updates are held back (BeginUpdate, a zoom
+        /// in progress), a frame is rendered into the image the control shows when something has changed since the
+        /// last one.
+        /// </summary>
+        protected override void OnRender(DrawingContext drawingContext)
+        {
+            base.OnRender(drawingContext);
+            if (m_iUpdateCount > 0 || _ignoreRenderingCounter > 0)
+                return;
+            if (m_rd == null || !m_rd.IsValidDevice())
+                StartDevice();
+            if (m_rd != null && m_rd.IsReadyForDrawing() && KS > 1 && JS > 1 && (m_bDataChanged || m_viewXY.m_bResizing || !m_rd.HasRenderedImage))
+                RenderFrame();
+        }
+
+        /// <summary>
+        /// One frame, in the WPF chart's order: the engine takes the image's size, the frame is started and cleared,
+        /// the XY view is drawn when the licence grants the XY or map feature (026 grants none, so the frame stays
+        /// empty), and the frame is ended (presented by the device unless TweakDisablePresent was called) and handed
+        /// to the WPF image.
+        /// </summary>
+        private void RenderFrame()
+        {
+            m_bDataChanged = false;
+            m_rd.BeginRenderWPF(KS, JS);
+            bool frameEnded = false;
+            try
+            {
+                m_rd.StartDrawingFrame(true);
+                m_rd.Clear(ColorRD.Black, 1f, 0);
+                if (_featureNumbers[8] > 0 || _featureNumbers[9] > 0)
+                    PrepareXYDrawing();
+                frameEnded = true;
+                if (m_rd.EndDrawingFrame(m_bTweakPresentsDisabled, false) != EnumEndDrawingFrameResult.OK)
+                    m_bDataChanged = true;
+            }
+            finally
+            {
+                if (!frameEnded)
+                    m_rd.EndDrawingFrame(true, true);
+                m_rd.EndRenderWPF();
+            }
+        }
+
+        /// <summary>
+        /// Creates the rendering engine for ChartRenderOptions.DeviceType as the WPF chart does: the engines the type
+        /// allows are tried in order (Direct3D 11 and 9, hardware before software) and the first that initializes
+        /// for this control is kept and linked to the image the control shows. A type of None creates none.
+        /// </summary>
+        private void StartDevice()
+        {
+            DisposeRenderingEngine();
+            foreach (bool[] candidate in EngineCandidates(m_renderOptions.DeviceType))
+            {
+                IRenderingEngine engine = candidate[0] ? (IRenderingEngine)new Arction.RenderingEngine11.RenderingEngine11() : new Arction.RenderingEngine9.RenderingEngine9();
+                EngineInitSettings settings = new EngineInitSettings();
+                settings.deviceType = candidate[1] ? DeviceType.Hardware : DeviceType.Software;
+                settings.wpfControl = true;
+                settings.sizeDPIFactor = new Arction.RenderingDefinitions.SizeFloat(1f, 1f);
+                settings.Width = Math.Max(1, KS);
+                settings.Height = Math.Max(1, JS);
+                bool initialized;
+                try
+                {
+                    initialized = engine.Initialize(this, settings);
+                }
+                catch (Exception)
+                {
+                    initialized = false;
+                }
+                if (initialized)
+                {
+                    m_rd = engine;
+                    break;
+                }
+                engine.Dispose();
+            }
+            if (m_rd == null)
+                return;
+            m_d3dImage = new D3DImageCopy();
+            m_imageControl = new Image { Source = m_d3dImage, Stretch = Stretch.None, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top };
+            Content = m_imageControl;
+            m_rd.SetWPFImage(m_d3dImage);
+            QAB = null;
+            m_bDataChanged = true;
+        }
+
+        /// <summary>
+        /// The engines a device type allows, in the order they are tried: { Direct3D 11, hardware }.
+        /// </summary>
+        private static bool[][] EngineCandidates(RendererDeviceType deviceType)
+        {
+            bool[] hardware11 = { true, true }, hardware9 = { false, true }, software11 = { true, false }, software9 = { false, false };
+            switch (deviceType)
+            {
+                case RendererDeviceType.Auto:
+                case RendererDeviceType.AutoPreferD11:
+                    return new[] { hardware11, hardware9, software11, software9 };
+                case RendererDeviceType.AutoPreferD9:
+                    return new[] { hardware9, hardware11, software11, software9 };
+                case RendererDeviceType.HardwareOnlyD11:
+                    return new[] { hardware11 };
+                case RendererDeviceType.HardwareOnlyD9:
+                    return new[] { hardware9 };
+                case RendererDeviceType.SoftwareOnlyD11:
+                    return new[] { software11 };
+                case RendererDeviceType.SoftwareOnlyD9:
+                    return new[] { software9 };
+                default:
+                    return new bool[0][];
+            }
+        }
+
+        /// <summary>
+        /// Releases the engine and unlinks it from the image; the drawing context over it goes with it.
+        /// </summary>
+        private void DisposeRenderingEngine()
+        {
+            if (m_rd == null)
+                return;
+            m_rd.SetWPFImage(null);
+            m_rd.Dispose();
+            m_rd = null;
+            QAB = null;
         }
     }
 }

@@ -31,6 +31,7 @@ namespace Arction.Wpf.BindableCharting
         /// </summary>
         public virtual bool IsMouseOver(int x, int y, bool useDIP = false)
         {
+            // An object with no shape of its own is under no point; the types that keep one (PolygonSeries) override this.
             return false;
         }
 

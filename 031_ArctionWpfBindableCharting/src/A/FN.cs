@@ -8,6 +8,7 @@ namespace A
     {
         internal static string C(int id)
         {
+            // The table is not in the source.
             return null;
         }
     }
@@ -20,6 +21,7 @@ namespace A
     {
         internal static string C(int id)
         {
+            // The table is not in the source.
             return null;
         }
     }

@@ -114,6 +114,7 @@ namespace A
         /// <summary>Opens a group.</summary>
         internal void KB()
         {
+            // Shapes given from here on (IB) are kept until LB draws them.
             m_group = new List<SC>();
             m_groupGradient = null;
         }
@@ -137,6 +138,7 @@ namespace A
         /// <summary>Ends the shapes pass: an open group is dropped.</summary>
         internal void NB()
         {
+            // The shapes kept since KB are dropped undrawn.
             m_group = null;
             m_groupGradient = null;
         }

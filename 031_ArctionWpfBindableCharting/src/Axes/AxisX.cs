@@ -109,7 +109,7 @@ namespace Arction.Wpf.BindableCharting.Axes
 
         /// <summary>
         /// The newest X value shown. In Scrolling mode the range moves to end here, keeping its width; in None the
-        /// position is only kept.
+        /// position is only kept. The chart draws again.
         /// </summary>
         public double ScrollPosition
         {
@@ -122,6 +122,7 @@ namespace Arction.Wpf.BindableCharting.Axes
                     double dRange = m_dMaximum - m_dMinimum;
                     SetRange(value - dRange, value);
                 }
+                InvalidateParent(0, null);
             }
         }
 

@@ -10,6 +10,7 @@ namespace Arction.Wpf.BindableCharting
     {
         internal static byte[] O(long key, Stream stream)
         {
+            // The table is not in the source.
             return null;
         }
     }

@@ -8,6 +8,7 @@ namespace Arction.Wpf.BindableCharting
     {
         internal static string Get(int id)
         {
+            // The table is not in the source.
             return null;
         }
     }

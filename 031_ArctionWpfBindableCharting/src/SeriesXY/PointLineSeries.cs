@@ -14,10 +14,20 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
         internal int m_pointsType;
         internal bool m_bLineVisible = true;
 
+        public PointLineSeries()
+        {
+            m_points.m_owner = this;
+        }
+
         public SeriesPointCollection Points
         {
             get { return m_points; }
-            set { m_points = value ?? new SeriesPointCollection(); }
+            set
+            {
+                m_points = value ?? new SeriesPointCollection();
+                m_points.m_owner = this;
+                InvalidateData();
+            }
         }
 
         /// <summary>

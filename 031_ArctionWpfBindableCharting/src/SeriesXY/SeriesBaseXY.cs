@@ -72,6 +72,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
         /// </summary>
         protected virtual void Construct()
         {
+            // The base series' parts are set by its field initializers; the series types create theirs here.
         }
 
         /// <summary>
@@ -120,6 +121,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
         /// </summary>
         internal virtual void VFC()
         {
+            // The base series keeps no draw data (the view makes its screen points anew each frame); the types that keep some drop theirs.
         }
 
         /// <summary>
@@ -143,6 +145,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
         /// </summary>
         public virtual bool LoadFromCSV(string fileName, SeparatorCSV separator)
         {
+            // Only the polygon series has a CSV form in this build; it overrides this.
             return false;
         }
 
@@ -151,6 +154,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
         /// </summary>
         public virtual bool SaveToCSV(string fileName, SeparatorCSV separator)
         {
+            // Only the polygon series has a CSV form in this build; it overrides this.
             return false;
         }
 

@@ -75,6 +75,7 @@ namespace Arction.Wpf.BindableCharting.TypeConverters
 
         public void Dispose()
         {
+            // The binder holds nothing to release: its streams are closed where they are opened.
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
         internal LightningChartUltimate m_chart;
         internal List<AxisX> m_listXAxes;
         internal List<AxisY> m_listYAxes;
-        internal List<SeriesXY.PointLineSeries> m_listPointLineSeries;
+        internal PointLineSeriesCollection m_listPointLineSeries;
         internal List<SampleDataSeries> m_listSampleDataSeries = new List<SampleDataSeries>();
         internal List<FreeformPointLineSeries> m_listFreeformPointLineSeries = new List<FreeformPointLineSeries>();
         internal List<HighLowSeries> m_listHighLowSeries = new List<HighLowSeries>();
@@ -147,7 +147,7 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
             m_chart = chart;
             m_listXAxes = new List<AxisX> { new AxisX(this) };
             m_listYAxes = new List<AxisY> { new AxisY(this) };
-            m_listPointLineSeries = new List<SeriesXY.PointLineSeries>();
+            m_listPointLineSeries = new PointLineSeriesCollection { m_view = this };
             m_axisLayout = new AxisLayout();
             m_zoomPanOptions = new ZoomPanOptions();
             m_autoLabelLocator = new AutoLabelLocator(this);
@@ -170,10 +170,14 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
             set { m_listXAxes = value; }
         }
 
-        public List<SeriesXY.PointLineSeries> PointLineSeries
+        public PointLineSeriesCollection PointLineSeries
         {
             get { return m_listPointLineSeries; }
-            set { m_listPointLineSeries = value; }
+            set
+            {
+                m_listPointLineSeries = value ?? new PointLineSeriesCollection();
+                m_listPointLineSeries.SetView(this);
+            }
         }
 
         /// <summary>
