@@ -48,5 +48,35 @@ namespace NorvaDor.Dsmps.Desktop.UniversalModule.Tests
             Assert.Equal(new[] { 20 * 2.0 }, points[1].ConvertAll(p => p.Y));
             Assert.Equal(Tuple.Create(1, false), Assert.Single(plots));
         }
+
+        [Fact]
+        public void AChannelOfAnotherProtocolReachesTheViewWithTheFirstChannelsTime()
+        {
+            var module = new Module
+            {
+                MaxMonitorBufferLength = 60,
+                Status = new ModuleStatus
+                {
+                    SignalChannels = new[]
+                    {
+                        new SignalChannelType { Name = "U1", Scaling = 1, SignalChannelIndex = 0, PositionInMessage = 0, ProtocolID = 130, Plot = true },
+                        new SignalChannelType { Name = "T", Scaling = 0.5m, Offset = -20, SignalChannelIndex = 1, PositionInMessage = 1, ProtocolID = 131, Plot = false },
+                    },
+                },
+            };
+            var model = new UniversalModel();
+            var batches = new List<List<SeriesPointCollection>>();
+            model.AddInputPointsCallback = batches.Add;
+            model.Load(module);
+
+            model.Refresh(new List<ISerialMessage> { new Message { ProtocolId = 131, Content = new List<byte> { 0, 100 } } });
+            model.Refresh(new List<ISerialMessage> { new Message { ProtocolId = 130, Content = new List<byte> { 12 } } });
+
+            // The view drops a batch without a point of the first channel and takes X from it: the first channel
+            // holds its value (0 before its first message), the hidden temperature channel keeps its points.
+            Assert.Equal(new[] { 0.0, 12 }, batches.ConvertAll(b => Assert.Single(b[0]).Y));
+            Assert.Equal(new[] { 30.0, 30 }, batches.ConvertAll(b => Assert.Single(b[1]).Y));
+            Assert.All(batches, b => Assert.Equal(b[0][0].X, b[1][0].X));
+        }
     }
 }

@@ -15,14 +15,17 @@ namespace NorvaDor.Dsmps.Desktop.UniversalModule.Models
 {
     /// <summary>
     /// The device the module monitors, as its module description file describes it: signal channels with their
-    /// pages, ASCII logs and the monitor buffer length. Each received message gives one new point to every channel
-    /// whose protocol id it carries: the byte at the channel's position, times its scaling, plus its offset, at the
-    /// time in seconds since Load. The view is told through the callbacks it sets.
+    /// pages, ASCII logs and the monitor buffer length. A received message sets the value of every channel whose
+    /// protocol id it carries: the byte at the channel's position, times its scaling, plus its offset. A message
+    /// that sets any value gives every channel a point of its current value (0 before its protocol's first message)
+    /// at the time in seconds since Load, so that the view, which trims and scrolls by the first channel's points,
+    /// takes every batch. The view is told through the callbacks it sets.
     /// </summary>
     public class UniversalModel : BindableBase, ISerialCommunicationModel
     {
         private readonly Stopwatch _clock = new Stopwatch();
         private List<SignalChannelType> _channelTypes = new List<SignalChannelType>();
+        private decimal[] _values = new decimal[0];
         private string _projectName;
 
         public event EventHandler<MessageSendingArgs> MessageReadyForSending;
@@ -68,6 +71,7 @@ namespace NorvaDor.Dsmps.Desktop.UniversalModule.Models
             _projectName = module.ProjectName;
             MaxMonitorBufferLength = module.MaxMonitorBufferLength;
             _channelTypes = (module.Status?.SignalChannels ?? new SignalChannelType[0]).OrderBy(c => c.SignalChannelIndex).ToList();
+            _values = new decimal[_channelTypes.Count];
 
             SignalChannels.Clear();
             foreach (var channelType in _channelTypes)
@@ -102,14 +106,18 @@ namespace NorvaDor.Dsmps.Desktop.UniversalModule.Models
             foreach (var message in messages)
             {
                 var x = _clock.Elapsed.TotalSeconds;
+                var valueSet = false;
                 for (var i = 0; i < _channelTypes.Count; i++)
                 {
                     var channelType = _channelTypes[i];
                     if (channelType.ProtocolID != message.ProtocolId || channelType.PositionInMessage >= message.Content.Count)
                         continue;
-                    var value = message.Content[channelType.PositionInMessage] * channelType.Scaling + channelType.Offset;
-                    points[i].Add(new SeriesPoint(x, (double)value));
+                    _values[i] = message.Content[channelType.PositionInMessage] * channelType.Scaling + channelType.Offset;
+                    valueSet = true;
                 }
+                if (valueSet)
+                    for (var i = 0; i < _channelTypes.Count; i++)
+                        points[i].Add(new SeriesPoint(x, (double)_values[i]));
             }
 
             if (points.Any(p => p.Count > 0))
