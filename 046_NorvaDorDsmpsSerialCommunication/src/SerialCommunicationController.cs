@@ -424,7 +424,7 @@ namespace NorvaDor.Dsmps.SerialCommunication
                 throw new Exception("Client handler for '" + clientHandlerName + "' already exists");
             }
 
-            var clientHandler = new ClientHandler(clientHandlerName, messageHandler, crc);
+            var clientHandler = new ClientHandler(clientHandlerName, messageHandler, crc, _uiContext);
             _clientHandlers.Add(clientHandler);
 
             PublishEvent(SerialConfigurationEventType.RegisterNewClientHandler);

@@ -24,6 +24,30 @@ namespace NorvaDor.Dsmps.SerialCommunication.Tests
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(5);
 
+        /// <summary>
+        /// Plays the shell's UI context: posted work runs on a pool thread with this context as the current one.
+        /// </summary>
+        private class UiContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                base.Post(s =>
+                {
+                    SetSynchronizationContext(this);
+                    try
+                    {
+                        d(s);
+                    }
+                    finally
+                    {
+                        SetSynchronizationContext(null);
+                    }
+                }, state);
+            }
+        }
+
+        private readonly UiContext _uiContext = new UiContext();
+
         private readonly string _folder;
         private readonly SerialDeviceStandIn _device;
         private readonly SerialCommunicationController _controller;
@@ -45,7 +69,7 @@ namespace NorvaDor.Dsmps.SerialCommunication.Tests
 
             _device = new SerialDeviceStandIn(Path.Combine(_folder, "ttyUSB0"));
             _device.Start();
-            _controller = new SerialCommunicationController(new SynchronizationContext(), new ApplicationLogger(TextWriter.Null));
+            _controller = new SerialCommunicationController(_uiContext, new ApplicationLogger(TextWriter.Null));
             _controller.InitController();
         }
 
@@ -121,6 +145,21 @@ namespace NorvaDor.Dsmps.SerialCommunication.Tests
             Assert.Single(NextReceived().Item1);
             Assert.True(byLength.TryTake(out var lengthGood, Timeout));
             Assert.Empty(lengthGood);
+        }
+
+        [Fact]
+        public void ReceivedMessagesAreHandedOnThroughTheUiContext()
+        {
+            var contexts = new BlockingCollection<SynchronizationContext>();
+            var client = _controller.RegisterNewClientHandler("UI client", (good, bad) => { contexts.Add(SynchronizationContext.Current); return true; },
+                CRCValidation.Pid);
+            _controller.AddHandlerMapping(_controller.SerialHandlers.Single(), client);
+            _controller.EnableCommunicationForClient(client, true);
+
+            client.SendMessage(0x81, new List<byte> { 0x01 });
+
+            Assert.True(contexts.TryTake(out var context, Timeout), "no answer from the device");
+            Assert.Same(_uiContext, context);
         }
 
         [Fact]

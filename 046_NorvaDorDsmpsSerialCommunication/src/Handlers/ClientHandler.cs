@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using NorvaDor.Dsmps.SerialCommunication.Contract;
 using NorvaDor.Dsmps.SerialCommunication.Contract.Enums;
 using NorvaDor.Dsmps.SerialCommunication.Contract.Events;
@@ -9,20 +10,25 @@ namespace NorvaDor.Dsmps.SerialCommunication.Handlers
 {
     /// <summary>
     /// A named client of the serial layer: hands the messages it sends to its serial handlers (MessageSent) and
-    /// passes the messages they receive to its message handler, split by its CRC check into good and bad ones.
+    /// passes the messages they receive to its message handler, split by its CRC check into good and bad ones. The
+    /// handler runs on the UI context the controller was given (posted, so the port's receive thread never waits
+    /// for the UI), since it updates the client's screens.
     /// </summary>
     public class ClientHandler : IClientHandler
     {
         private readonly Func<List<ISerialMessage>, List<ISerialMessage>, bool> _messageHandler;
         private readonly CRCValidation _crc;
+        private readonly SynchronizationContext _uiContext;
         private readonly List<ISerialHandler> _serialHandlers = new List<ISerialHandler>();
         private readonly Dictionary<string, string> _defaultCommunicationParameters = new Dictionary<string, string>();
 
-        public ClientHandler(string name, Func<List<ISerialMessage>, List<ISerialMessage>, bool> messageHandler, CRCValidation crc)
+        public ClientHandler(string name, Func<List<ISerialMessage>, List<ISerialMessage>, bool> messageHandler, CRCValidation crc,
+            SynchronizationContext uiContext)
         {
             Name = name;
             _messageHandler = messageHandler;
             _crc = crc;
+            _uiContext = uiContext;
         }
 
         public string Name { get; private set; }
@@ -87,7 +93,7 @@ namespace NorvaDor.Dsmps.SerialCommunication.Handlers
         {
             var good = e.Message.Where(m => m.CRCTypeValue.TryGetValue(_crc, out var valid) && valid).ToList();
             var bad = e.Message.Except(good).ToList();
-            _messageHandler(good, bad);
+            _uiContext.Post(s => _messageHandler(good, bad), null);
         }
     }
 }
