@@ -169,6 +169,7 @@ namespace Arction.Wpf.BindableCharting
             JS = (int)sizeInfo.NewSize.Height;
             m_viewXY.m_bResizing = true;
             m_viewXY.SetGraphArea(KS, JS);
+            m_bDataChanged = true;
         }
 
         /// <summary>
@@ -184,7 +185,7 @@ namespace Arction.Wpf.BindableCharting
                 return;
             if (m_rd == null || !m_rd.IsValidDevice())
                 StartDevice();
-            if (m_rd != null && m_rd.IsReadyForDrawing() && KS > 1 && JS > 1 && (m_bDataChanged || m_viewXY.m_bResizing || !m_rd.HasRenderedImage))
+            if (m_rd != null && m_rd.IsReadyForDrawing() && KS > 1 && JS > 1 && (m_bDataChanged || !m_rd.HasRenderedImage))
                 RenderFrame();
         }
 
