@@ -23,6 +23,7 @@ namespace PumpControllerStandIns
         public float EngineSpeed => GetFloat(101);
         public short Gear => (short)Get(216);
         public bool ControlTaken => Get(1) == 4;
+        public bool ActivateBit => (Get(2) & 1) != 0;
         public ushort Functions => Get(3);
         public float OverpressureSetpoint => GetFloat(327);
         public float CPumpSpeed => GetFloat(415);
@@ -73,6 +74,15 @@ namespace PumpControllerStandIns
         {
             timer.Dispose();
             server.Dispose();
+        }
+
+        /// <summary>
+        /// The controller drops control (status register 0), as when its own panel takes it.
+        /// </summary>
+        public void DropControl()
+        {
+            lock (server.Lock)
+                Set(1, 0);
         }
 
         /// <summary>

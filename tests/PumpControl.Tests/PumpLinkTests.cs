@@ -108,6 +108,41 @@ namespace PumpControl.Tests
         }
 
         [Fact]
+        public void Goes_PowerClickTakesControlBackAfterTheControllerDroppedIt()
+        {
+            using (var pump = new GoesPump())
+            {
+                var device = NewDevice(DeviceSettings.CommTypes.GOESModbusTCP, pump.Port);
+                device.Start();
+                try
+                {
+                    // The connect pulse of the activate bit, ended.
+                    WaitFor(() => device.DeviceData.CanControl && pump.ControlTaken && !pump.ActivateBit, what: "control");
+                    for (int click = 0; click < 2; click++)
+                    {
+                        pump.DropControl();
+                        WaitFor(() => !device.DeviceData.CanControl, what: "control dropped");
+                        ClickPower(device.DeviceCommands);
+                        WaitFor(() => device.DeviceData.CanControl && pump.ControlTaken && !pump.ActivateBit, what: "control taken back");
+                    }
+                }
+                finally
+                {
+                    device.Stop();
+                }
+            }
+        }
+
+        /// <summary>
+        /// What the Power button of 049's pump field sends: press, then release.
+        /// </summary>
+        private static void ClickPower(PumpControl.Commands.DeviceCommands commands)
+        {
+            commands.SendCommand(new CommandModel(Commands.TakeControl, CommandModes.Set));
+            commands.SendCommand(new CommandModel(Commands.TakeControl, CommandModes.Released));
+        }
+
+        [Fact]
         public void Dragon_TakesControl_ReadsData_CommandsAct_DecodesDm1()
         {
             using (var pump = new DragonPump())
@@ -122,12 +157,13 @@ namespace PumpControl.Tests
                     Assert.Equal("Engine coolant temperature / Data valid but above normal operational range - most severe level", device.DeviceData.EngineDM1Messages[0].Text);
                     Assert.False(device.DeviceData.CanControl);
 
+                    // A Power click; the start behind it runs only while the connect coil stays set.
                     var commands = device.DeviceCommands;
-                    commands.SendCommand(new CommandModel(Commands.TakeControl, CommandModes.Set));
+                    ClickPower(commands);
                     WaitFor(() => pump.Connected && device.DeviceData.CanControl, what: "take control");
 
                     commands.SendCommand(new CommandModel(Commands.StartEngine, CommandModes.SetAndRelease, 200));
-                    WaitFor(() => pump.EngineRunning, what: "engine start");
+                    WaitFor(() => pump.EngineRunning && pump.Connected, what: "engine start");
                     commands.SendCommand(new CommandModel(Commands.EngineSpeed, 50f));
                     WaitFor(() => pump.SpeedRaw == 430 && device.DeviceData.EngineSpeedControl.Value == 50, what: "engine speed");
                     commands.SendCommand(new CommandModel(Commands.GearUp));
@@ -224,7 +260,7 @@ namespace PumpControl.Tests
                     device.Start();
                     try
                     {
-                        WaitFor(() => device.DeviceData.CanControl && device.DeviceData.EngineDM1Messages.Count == 1, 20000, "control handshake");
+                        WaitFor(() => device.DeviceData.CanControl && device.DeviceData.EngineDM1MessagesNewOrChanged, 20000, "control handshake");
                         Assert.Equal(3, pump.State);
                         Assert.Equal("P0001", device.DeviceData.UnitName);
                         WaitFor(() => device.DeviceData.EngineOilPressure.Value == 62, what: "live data");

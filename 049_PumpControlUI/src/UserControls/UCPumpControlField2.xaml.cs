@@ -290,8 +290,8 @@ namespace PumpControl_UI.UserControls
         /// <param name="e"></param>
         private void BtnPower_Released(object sender, EventArgs e)
         {
-            // The release sends nothing: TakeControl Clear would hand control back (a Dragon unit
-            // writes its connect coil false), and a click must leave the unit under control.
+            // The release of the momentary press (not Clear, which hands a Dragon unit's control back)
+            device?.DeviceCommands.SendCommand(new CommandModel(Commands.TakeControl, CommandModes.Released));
         }
 
 

@@ -52,7 +52,10 @@ public class DeviceCommands
         Clear,
         Set,
         Toggle,
-        SetAndRelease
+        SetAndRelease,
+        // The release of a momentary button (Power): a GOES unit clears the bit its press set, a
+        // Dragon unit keeps its connect coil set.
+        Released
     }
 
     public delegate void NewCommandEvent();

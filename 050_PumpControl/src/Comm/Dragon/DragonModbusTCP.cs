@@ -491,7 +491,7 @@ namespace PumpControl.Comm.Dragon
 
         /// <summary>
         /// The connect coil must be set before the pump accepts engine and gear commands. It is
-        /// cleared on every connect and on Stop.
+        /// cleared on every connect and on Stop; the Power button's release (Released) leaves it set.
         /// </summary>
         private async Task TakeControlAsync(CommandModel commandModel)
         {

@@ -706,6 +706,8 @@ namespace PumpControl.Comm.GoesModbus
                 switch (commandModel.Mode)
                 {
                     case CommandModes.Clear:
+                    // The unit takes control when the bit goes 0->1: the release clears it for the next press.
+                    case CommandModes.Released:
                         value &= (ushort)~(1 << bitNumber);
                         break;
                     case CommandModes.Set:
