@@ -1,6 +1,6 @@
 // Stand-in for the Reifycs Hive data access library, a vendor SDK for Hive .hmd result files that this machine does
-// not have. It reads nothing: opening a HiveFile throws NotSupportedException saying so. The types carry the members
-// 048's HiveDataReader uses.
+// not have. It reads nothing: opening a HiveFile throws NotSupportedException saying so, which HiveDataReader reports
+// ("Failure LoadSample(): ...") and answers with no sample. The types carry the members 048's HiveDataReader uses.
 using System;
 using System.Collections.Generic;
 using Reifycs.Hive.DataAccess.Quan;

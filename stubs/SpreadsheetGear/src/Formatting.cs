@@ -1,6 +1,10 @@
 // Stand-in for SpreadsheetGear's colours and data-bar conditional formats (not served), over NPOI's conditional
-// formatting. NPOI writes no data-bar border, so the border's type and colour are kept here only.
+// formatting. NPOI writes no data-bar border, so the border's type and colour are kept here only. Deleted or inserted
+// rows and columns move the formats' ranges with them.
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using NPOI.OpenXmlFormats.Spreadsheet;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;
@@ -83,6 +87,53 @@ namespace SpreadsheetGear
             IConditionalFormattingRule rule = formats.CreateConditionalFormattingRule(new XSSFColor(new byte[] { 0x63, 0x8E, 0xC6 }));
             formats.AddConditionalFormatting(new[] { area }, rule);
             return new DataBarCondition(rule.DataBarFormatting);
+        }
+
+        /// <summary>Runs shift, which moves the sheet's cells for count rows (or columns) inserted (count &gt; 0) or
+        /// deleted (count &lt; 0) at index, and moves the formats' ranges the same way: a range inside the deleted ones
+        /// goes, one across them shrinks, one across the inserted ones grows, one reaching the sheet's end keeps
+        /// reaching it. NPOI's own shift of the formats fails on a data bar (its rule has no formula), so the formats
+        /// are off the sheet while shift runs.</summary>
+        internal static void Move(Worksheet owner, bool rows, int index, int count, Action shift)
+        {
+            CT_Worksheet sheet = ((XSSFSheet)owner.Sheet).GetCTWorksheet();
+            List<CT_ConditionalFormatting> formats = sheet.conditionalFormatting;
+            sheet.conditionalFormatting = new List<CT_ConditionalFormatting>();
+            try
+            {
+                shift();
+            }
+            finally
+            {
+                int end = (rows ? Worksheet.MaxRows : Worksheet.MaxColumns) - 1;
+                foreach (CT_ConditionalFormatting format in formats ?? new List<CT_ConditionalFormatting>())
+                {
+                    var moved = new List<string>();
+                    foreach (string reference in format.sqref.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        CellRangeAddress range = CellRangeAddress.ValueOf(reference);
+                        int first = rows ? range.FirstRow : range.FirstColumn, last = rows ? range.LastRow : range.LastColumn;
+                        if (count > 0)
+                        {
+                            if (first >= index) first += count;
+                            if (last >= index && last < end) last = Math.Min(end, last + count);
+                        }
+                        else
+                        {
+                            int after = index - count;
+                            if (first >= after) first += count;
+                            else if (first > index) first = index;
+                            if (last >= after && last < end) last += count;
+                            else if (last >= index && last < after) last = index - 1;
+                        }
+                        if (first > last || first > end) continue;
+                        moved.Add((rows ? new CellRangeAddress(first, last, range.FirstColumn, range.LastColumn)
+                            : new CellRangeAddress(range.FirstRow, range.LastRow, first, last)).FormatAsString());
+                    }
+                    format.sqref = string.Join(" ", moved);
+                    if (moved.Count > 0) sheet.conditionalFormatting.Add(format);
+                }
+            }
         }
     }
 

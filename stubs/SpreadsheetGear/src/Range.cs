@@ -232,12 +232,18 @@ namespace SpreadsheetGear
             {
                 Clear();
                 int lastColumn = MaxUsedColumn();
-                if (LastColumn < lastColumn) ((XSSFSheet)Sheet).ShiftColumns(LastColumn + 1, lastColumn, -ColumnCount);
+                SpreadsheetGear.FormatConditions.Move(owner, false, Column, -ColumnCount, () =>
+                {
+                    if (LastColumn < lastColumn) ((XSSFSheet)Sheet).ShiftColumns(LastColumn + 1, lastColumn, -ColumnCount);
+                });
             }
             else
             {
                 foreach (IRow row in RowsIn().ToList()) Sheet.RemoveRow(row);
-                if (LastRow < Sheet.LastRowNum) Sheet.ShiftRows(LastRow + 1, Sheet.LastRowNum, -RowCount);
+                SpreadsheetGear.FormatConditions.Move(owner, true, Row, -RowCount, () =>
+                {
+                    if (LastRow < Sheet.LastRowNum) Sheet.ShiftRows(LastRow + 1, Sheet.LastRowNum, -RowCount);
+                });
             }
             owner.Owner.Changed();
         }
@@ -247,11 +253,17 @@ namespace SpreadsheetGear
             if (AllRows)
             {
                 int lastColumn = MaxUsedColumn();
-                if (Column <= lastColumn) ((XSSFSheet)Sheet).ShiftColumns(Column, lastColumn, ColumnCount);
+                SpreadsheetGear.FormatConditions.Move(owner, false, Column, ColumnCount, () =>
+                {
+                    if (Column <= lastColumn) ((XSSFSheet)Sheet).ShiftColumns(Column, lastColumn, ColumnCount);
+                });
             }
-            else if (Row <= Sheet.LastRowNum && Sheet.PhysicalNumberOfRows > 0)
+            else
             {
-                Sheet.ShiftRows(Row, Sheet.LastRowNum, RowCount);
+                SpreadsheetGear.FormatConditions.Move(owner, true, Row, RowCount, () =>
+                {
+                    if (Row <= Sheet.LastRowNum && Sheet.PhysicalNumberOfRows > 0) Sheet.ShiftRows(Row, Sheet.LastRowNum, RowCount);
+                });
             }
             owner.Owner.Changed();
         }
