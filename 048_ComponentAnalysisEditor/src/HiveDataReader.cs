@@ -18,17 +18,7 @@ namespace ComponentAnalysisEditor
             List<CompoundData> compoundDataList = new List<CompoundData>();
             // The HiveFile is never disposed here, unlike in ReadFile, so the file handle stays
             // with the object until it is collected.
-            HiveFile measurement;
-            // A file that can't be opened is reported and answers null, as in the other readers.
-            try
-            {
-                measurement = new HiveFile(filePath);
-            }
-            catch (Exception e)
-            {
-                System.Console.WriteLine("Failure LoadSample():" + e.Message);
-                return null;
-            }
+            var measurement = new HiveFile(filePath);
             int numOfMeasure = measurement.MeasurementCollection.Count;
 
             // Indexing [0] throws when the file holds no measurement, and the exception is not

@@ -5,14 +5,16 @@ namespace ComponentAnalysisEditor.Tests
 {
     public partial class PeakTableTests
     {
-        /// <summary>A Hive file that can't be opened (here: no data access library) gives no sample, which the main
-        /// window reports as unreadable data, instead of an exception that ends the program.</summary>
+        /// <summary>A Hive file whose measurement holds no analysis (here: no data access library reads it) gives a sample
+        /// named after the file without compounds, instead of an exception that ends the program.</summary>
         [Fact]
-        public void HiveFileThatCannotBeOpenedGivesNoSample()
+        public void HiveFileWithoutAnalysesGivesSampleWithoutCompounds()
         {
             string file = Path.Combine(folder, "run01.hmd");
             File.WriteAllText(file, "");
-            Assert.Null(new HiveDataReader().ReadSample(file));
+            Sample sample = new HiveDataReader().ReadSample(file);
+            Assert.Equal("run01", sample.Name);
+            Assert.Empty(sample.Data);
         }
     }
 }

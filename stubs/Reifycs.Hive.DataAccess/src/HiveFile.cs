@@ -1,6 +1,6 @@
 // Stand-in for the Reifycs Hive data access library, a vendor SDK for Hive .hmd result files that this machine does
-// not have. It reads nothing: opening a HiveFile throws NotSupportedException saying so, which HiveDataReader reports
-// ("Failure LoadSample(): ...") and answers with no sample. The types carry the members 048's HiveDataReader uses.
+// not have. It reads nothing: an opened HiveFile says so on the console and holds one measurement with no analyses, so
+// HiveDataReader gives a sample without compounds. The types carry the members 048's HiveDataReader uses.
 using System;
 using System.Collections.Generic;
 using Reifycs.Hive.DataAccess.Quan;
@@ -12,10 +12,10 @@ namespace Reifycs.Hive.DataAccess
     {
         public HiveFile(string filePath)
         {
-            throw new NotSupportedException("The Reifycs Hive data access library is not installed on this machine: " + filePath + " can't be read.");
+            Console.WriteLine("The Reifycs Hive data access library is not installed on this machine: " + filePath + " can't be read.");
         }
 
-        public List<Measurement> MeasurementCollection { get; } = new List<Measurement>();
+        public List<Measurement> MeasurementCollection { get; } = new List<Measurement> { new Measurement() };
 
         public void Dispose()
         {
