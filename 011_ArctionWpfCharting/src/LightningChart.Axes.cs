@@ -107,6 +107,7 @@ namespace Arction.Wpf.Charting
         /// <summary>The error bars of a stock series (the stock stick pass): none, a stock series carries no error bar settings.</summary>
         private void RenderErrorBar(double axisXRenderStart, double axisXRenderSize, SeriesXY.StockSeries series, int directionX, int directionY)
         {
+            // Right empty: a stock series has no error bar settings (012's StockSeries carries none), so there is nothing to draw.
         }
     }
 }

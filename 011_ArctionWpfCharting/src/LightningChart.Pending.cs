@@ -70,9 +70,10 @@ namespace Arction.Wpf.Charting
         internal void BeginSeriesRendering(AxisX p0)
         {
         }
-        internal Arction.RenderingEngine.DrawData BuildAreaSeriesDrawData(PointLineSeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData BuildAreaSeriesDrawData(PointLineSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(Arction.RenderingEngine.DrawData);
+            // The series' clip areas as triangles, cut out of the stencil before the series is drawn (025: VDD).
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal bool CCD(Series3D.SurfaceSeries3DBase p0)
         {
@@ -81,8 +82,10 @@ namespace Arction.Wpf.Charting
         internal void CalculateHeatRangeZIndices(bool p0)
         {
         }
-        internal void CalculateHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, double p2, int p3, double p4, double p5)
+        internal void CalculateHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> seriesList, int area, double offset, int segmentIndex, double minimum, double maximum)
         {
+            // The series' draw data built in parallel (each through CalculateHighLowSeriesData).
+            DrawHighLowSeries(seriesList, area, offset, segmentIndex, minimum, maximum);
         }
         internal void CalculateLegendBox(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref System.Drawing.SizeF p21)
         {
@@ -127,16 +130,18 @@ namespace Arction.Wpf.Charting
         {
             return default(object);
         }
-        internal fxpqn CreateAxisCutoff(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
+        internal fxpqn CreateAxisCutoff(HighLowSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(fxpqn);
+            // The series' clip areas for the vector painter, subtracted from the fill mask.
+            return SeriesClipAreaItem(series, minX, maxX, segmentTop, segmentHeight);
         }
         internal void CreateChartAreaBackgroundAndGraphRects(bool p0)
         {
         }
-        internal A.QC CreateSeriesShadowDefinition(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        internal A.QC CreateSeriesShadowDefinition(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(A.QC);
+            // The series' clip areas as the GDI painter's clip path.
+            return m_createClipAreaPath(series, minX, maxX, segmentTop, segmentHeight);
         }
         internal Arction.RenderingEngine.DrawData CreateStencilClearingData(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
@@ -147,9 +152,10 @@ namespace Arction.Wpf.Charting
         {
             return null;
         }
-        internal Arction.RenderingEngine.DrawData CreateStencilDrawData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilDrawData(IntensitySeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return null;
+            // The series' clip areas as triangles, cleared from the intensity stencil.
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal void DAD()
         {
@@ -213,8 +219,10 @@ namespace Arction.Wpf.Charting
         internal void DrawBarGraph(AxisX p0)
         {
         }
-        internal void DrawBigXValues(double p0, double p1, SeriesBaseXY p2, int p3)
+        internal void DrawBigXValues(double minX, double maxX, SeriesBaseXY series, int verticalAxisIndex)
         {
+            // After the series: its event markers (the GDI painter's).
+            RenderSeriesEventMarkersOfSingleSeries(minX, maxX, series, verticalAxisIndex);
         }
         internal void DrawBitmapStroke(int p0, Annotations.AnnotationPolar p1, object p2)
         {
@@ -255,8 +263,10 @@ namespace Arction.Wpf.Charting
         internal void DrawTextForAnnotation(Annotations.AnnotationPolar p0, PointFloat p1, PointFloat p2)
         {
         }
-        internal void DrawValueLabelsForHighLowSeries(double p0, double p1, HighLowSeriesBase p2, int p3)
+        internal void DrawValueLabelsForHighLowSeries(double minX, double maxX, HighLowSeriesBase series, int axisPart)
         {
+            // After the fills, lines and points: the series' event markers (the vector painter's).
+            DrawSeriesEventMarkers(minX, maxX, series, axisPart);
         }
         internal void EED(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5, bool p6)
         {
@@ -356,14 +366,16 @@ namespace Arction.Wpf.Charting
         internal void IJD()
         {
         }
-        internal A.QC IKD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        internal A.QC IKD(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(A.QC);
+            // The series' clip areas as the GDI painter's clip path (m_createClipAreaPath).
+            return m_createClipAreaPath(series, minX, maxX, segmentTop, segmentHeight);
         }
 
-        internal A.QC IKD(object p0, double p1, double p2, float p3, float p4)
+        internal A.QC IKD(object series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(A.QC);
+            SeriesBaseXY seriesXY = series as SeriesBaseXY;
+            return seriesXY != null ? IKD(seriesXY, minX, maxX, segmentTop, segmentHeight) : null;
         }
         internal void IXC()
         {
@@ -400,9 +412,10 @@ namespace Arction.Wpf.Charting
         {
             return default(int);
         }
-        internal Arction.RenderingEngine.DrawData LineCollection_MakeCSTgroundData(LineCollection p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData LineCollection_MakeCSTgroundData(LineCollection lineCollection, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(Arction.RenderingEngine.DrawData);
+            // The collection's clip areas as triangles, cleared from the stencil (025: VDD).
+            return GetSeriesPixels(lineCollection, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> LoadLights(View3D p0)
         {
@@ -459,9 +472,10 @@ namespace Arction.Wpf.Charting
         internal void OnRenderTargetChanged()
         {
         }
-        internal Arction.RenderingEngine.DrawData PIMakeClearData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData PIMakeClearData(IntensitySeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return null;
+            // The series' clip areas as triangles, cleared from the intensity stencil (025: CreateStencilDrawData).
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal int PZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2, double p3, double p4)
         {
@@ -526,8 +540,10 @@ namespace Arction.Wpf.Charting
         internal void RenderHeatRangeSurface()
         {
         }
-        internal void RenderHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, AxisX p2, double p3, double p4, bool p5, int p6)
+        internal void RenderHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> seriesList, int viewIndex, AxisX axisX, double minX, double maxX, bool drawHidden, int seriesCount)
         {
+            // The fills, lines and points of the series' draw data through the engine (025: QGD).
+            doDrawVariousSeries3DAntialias(seriesList, viewIndex, axisX, minX, maxX, drawHidden, seriesCount);
         }
         internal void RenderLightningChartUltimateRowColumnTitle(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, System.Drawing.Color p11, System.Collections.Generic.List<ContentEntry> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
@@ -591,8 +607,10 @@ namespace Arction.Wpf.Charting
         {
             return default(System.Drawing.Rectangle);
         }
-        internal void THD(double p0, double p1, SeriesBaseXY p2, int p3, int p4)
+        internal void THD(double minX, double maxX, SeriesBaseXY series, int viewIndex, int mode)
         {
+            // After the series: its event markers through the engine.
+            RegSeriesEventMarkers(minX, maxX, series, viewIndex, mode);
         }
         internal void TJD(object p0)
         {
@@ -648,9 +666,10 @@ namespace Arction.Wpf.Charting
         internal void VCD()
         {
         }
-        internal Arction.RenderingEngine.DrawData VDD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData VDD(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return null;
+            // The series' clip areas as triangles, cleared from the stencil before the series is drawn.
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal void VVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
@@ -760,9 +779,10 @@ namespace Arction.Wpf.Charting
         internal void _DesignerMode()
         {
         }
-        internal Arction.RenderingEngine.DrawData _GetMaskLow(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData _GetMaskLow(HighLowSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return null;
+            // The series' clip areas as triangles, cleared from the fill's stencil (011: shiftDrawDataBetweenAxes).
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal void _InfoArea_CreateLabel()
         {
@@ -770,8 +790,10 @@ namespace Arction.Wpf.Charting
         internal void _RenderIntensitySeries(Maps.Map p0)
         {
         }
-        internal void _TempDrawingDone(double p0, double p1, HighLowSeriesBase p2, int p3, int p4)
+        internal void _TempDrawingDone(double minX, double maxX, HighLowSeriesBase series, int segmentIndex, int viewIndex)
         {
+            // After the series: its event markers through the engine.
+            RegSeriesEventMarkers(minX, maxX, series, segmentIndex, viewIndex);
         }
         internal void _randerMapLayers(Maps.Map p0)
         {
@@ -1078,8 +1100,10 @@ namespace Arction.Wpf.Charting
         internal void dmxdg(LegendBoxXY p0, SeriesBaseXY p1, string p2, Arction.RenderingDefinitions.ColorRD p3, object p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
         }
-        internal void drawSpecialImages(double p0, double p1, HighLowSeriesBase p2, int p3, int p4)
+        internal void drawSpecialImages(double minX, double maxX, HighLowSeriesBase series, int viewIndex, int seriesCount)
         {
+            // After every part of the series: its event markers through the engine.
+            RegSeriesEventMarkers(minX, maxX, series, viewIndex, seriesCount);
         }
         internal void finishMapRendering()
         {
@@ -1125,9 +1149,10 @@ namespace Arction.Wpf.Charting
         internal void setMapClipping(bool p0)
         {
         }
-        internal Arction.RenderingEngine.DrawData shiftDrawDataBetweenAxes(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData shiftDrawDataBetweenAxes(HighLowSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(Arction.RenderingEngine.DrawData);
+            // The series' clip areas as triangles, cleared from the stencil of the fill, lines and points.
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal void tryGenerateExtremumLabel(AxisY p0, double p1, Arction.RenderingDefinitions.BatchTextDrawItem p2, int p3, System.Func<double, double, bool> p4, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p5, string p6, string p7, Arction.RenderingDefinitions.PointFloat p8, object p9, object p10, int p11, ref Arction.RenderingDefinitions.RectangleRD p12)
         {

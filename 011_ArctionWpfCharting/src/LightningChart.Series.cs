@@ -61,14 +61,22 @@ namespace Arction.Wpf.Charting
             }
         }
 
-        /// <summary>One high-low series of the parallel drawing: the frame step is not in the source (draws nothing).</summary>
-        private void DrawHighLowSeries(HighLowSeriesBase series, int axisXIndex, double xScaleInv, double yScale, double segmentXOffset, int viewIndex)
+        /// <summary>
+        /// One high-low series of the parallel drawing: its fill, line and point draw data for the data set in the range
+        /// (011's CalculateHighLowSeriesData; 025's parallel set SD hands the same values to its UpdateHighLowSeriesDrawData).
+        /// </summary>
+        private void DrawHighLowSeries(HighLowSeriesBase series, int dataSetIndex, double xMin, double xMax, double xReference, int topEdge)
         {
+            CalculateHighLowSeriesData(series, dataSetIndex, xMin, xMax, xReference, topEdge);
         }
 
-        /// <summary>One stock series of the parallel drawing: the frame step is not in the source (draws nothing).</summary>
-        private void DrawStockSeries(StockSeries series, int axisXIndex, AxisX axisX, double xScaleInv, double yScale, double segmentXOffset, int viewIndex)
+        /// <summary>
+        /// One stock series of the parallel drawing: its draw data for the list index and range (025's parallel set TD
+        /// hands the same values to PGD, DoDrawDataCalculationForStockSeries).
+        /// </summary>
+        private void DrawStockSeries(StockSeries series, int renderingListIndex, AxisX axisX, double startValue, double endValue, double visibleXMin, int totalPointsAdded)
         {
+            DoDrawDataCalculationForStockSeries(series, renderingListIndex, axisX, startValue, endValue, visibleXMin, totalPointsAdded);
         }
 
         /// <summary>The block series drawing's parameters (011's names); xojbh prepares series i as the sequential loop does.</summary>
@@ -135,7 +143,36 @@ namespace Arction.Wpf.Charting
             if (0 < drawSeries.Count)
             {
                 KGD(drawSeries, mode, position, viewIndex, valueMin, valueMax);
+                // Then their draw data is built for the view (the parallel step of the persistent layer, CalculateHighLowSeries).
+                DrawHighLowSeries(drawSeries, mode, position, viewIndex, valueMin, valueMax);
             }
+        }
+
+        /// <summary>
+        /// The series' clip areas for the vector painter (wtenx): each band of m_createClipAreaPath (an X area a full-height
+        /// band, a Y area a full-width one, given by opposite corners) as two triangles; null without clip areas.
+        /// </summary>
+        internal fxpqn SeriesClipAreaItem(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
+        {
+            A.QC path = m_createClipAreaPath(series, minX, maxX, segmentTop, segmentHeight);
+            if (path == null || wtenx == null)
+            {
+                return null;
+            }
+            List<System.Drawing.PointF> corners = path.Positions2D;
+            Arction.RenderingDefinitions.PointFloat[] triangles = new Arction.RenderingDefinitions.PointFloat[corners.Count / 2 * 6];
+            for (int i = 0, t = 0; i + 1 < corners.Count; i += 2)
+            {
+                float left = corners[i].X, top = corners[i].Y, right = corners[i + 1].X, bottom = corners[i + 1].Y;
+                triangles[t++] = new Arction.RenderingDefinitions.PointFloat(left, top);
+                triangles[t++] = new Arction.RenderingDefinitions.PointFloat(right, top);
+                triangles[t++] = new Arction.RenderingDefinitions.PointFloat(right, bottom);
+                triangles[t++] = new Arction.RenderingDefinitions.PointFloat(left, top);
+                triangles[t++] = new Arction.RenderingDefinitions.PointFloat(right, bottom);
+                triangles[t++] = new Arction.RenderingDefinitions.PointFloat(left, bottom);
+            }
+            path.Dispose();
+            return wtenx.qpnio(triangles, ColorRD.White, true);
         }
 
         /// <summary>An error report without the message flag (the flag is not used by the report).</summary>

@@ -140,10 +140,10 @@ namespace Arction.Wpf.Charting
             ApplyWallColors(view3D, ambientColor, diffuseColor, emissiveColor, specularColor, specularPower, firstGridColor, secondGridColor);
         }
 
-        /// <summary>The outline path of a stock series' clip area: none, the series sets no clip area (m_clipArea stays null).</summary>
+        /// <summary>The outline path of a stock series' clip areas for the vector painter, excluded from the graph area's clip.</summary>
         internal RenderPath CreateStockSeriesClipPath(global::Arction.Wpf.Charting.SeriesXY.StockSeries series, double viewMinimum, double viewMaximum, float top, float height)
         {
-            return null;
+            return SeriesClipAreaItem(series, viewMinimum, viewMaximum, top, height);
         }
 
         /// <summary>The callers' name of TrackCursorOnPointLineSeries.</summary>
@@ -488,10 +488,10 @@ namespace Arction.Wpf.Charting
             CheckLineDrawOptions(owner, polygonStyle, dataLayer, ref showLine, ref line);
         }
 
-        /// <summary>The callers' name of DrawVisibleHighLowAndAreaSeries.</summary>
+        /// <summary>The callers' name of DrawHighLowSeriesOfAxis (the segment's draw of the high-low and area series; KGD prepares them).</summary>
         internal void LID(global::Arction.Wpf.Charting.Axes.AxisX axisX, double axisMin, double axisMax, int layer, double position, int segment)
         {
-            DrawVisibleHighLowAndAreaSeries(axisX, axisMin, axisMax, layer, position, segment);
+            DrawHighLowSeriesOfAxis(axisX, axisMin, axisMax, layer, position, segment);
         }
 
         /// <summary>The callers' name of drawSurfaceWireframeCV.</summary>
@@ -704,12 +704,10 @@ namespace Arction.Wpf.Charting
             dmwyf(pass, series, clipArea);
         }
 
-        /// <summary>The shadow clip area of a stock series' coloured sticks: the series' graph segment rectangle.</summary>
+        /// <summary>A stock series' clip areas as triangles, cleared from the stencil before its sticks are drawn (025: VDD).</summary>
         internal global::Arction.RenderingEngine.DrawData RenderStockStickSeriesShadowsClipArea(global::Arction.Wpf.Charting.SeriesXY.StockSeries series, double start, double size, float top, float height)
         {
-            global::Arction.RenderingEngine.DrawData area = null;
-            m_rd.MakeRectangle(new global::Arction.RenderingDefinitions.RectangleRD((float)start, top, (float)size, height), 0, global::Arction.RenderingDefinitions.ColorRD.White, global::Arction.RenderingDefinitions.ColorRD.White, ref area);
-            return area;
+            return GetSeriesPixels(series, start, size, top, height) as global::Arction.RenderingEngine.DrawData;
         }
 
         /// <summary>The callers' name of RequestResize.</summary>

@@ -115,14 +115,26 @@ namespace Arction.Wpf.Charting.SeriesXY
 		internal List<DrawData> m_lstDrawData { get { return this.drawDataList; } }
 		internal List<DrawData> Items { get { return this.drawDataList; } }
 
+		/// <summary>
+		/// The group's draw data replaced by one (built again, or combined and shifted from what the group held): the
+		/// replaced draw data is freed.
+		/// </summary>
 		internal void hxvel(DrawData drawData)
 		{
+			foreach (DrawData old in this.drawDataList)
+			{
+				if (old != null && old != drawData)
+				{
+					old.Dispose();
+				}
+			}
+			this.drawDataList.Clear();
 			AddDrawData(drawData);
 		}
 
 		internal void H(DrawData drawData)
 		{
-			AddDrawData(drawData);
+			hxvel(drawData);
 		}
 
 		[NonSerialized]

@@ -68,33 +68,34 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal float RNB;
         internal float SNB;
 
-        // Draw data lists the drawing keeps per segment or page.
-        internal List<DrawDataGroup> m_linesConventional = new List<DrawDataGroup>();
+        // Draw data lists the drawing keeps per segment or page (one page: the buffer index stays 0). The drawing's names
+        // (m_segmentLists ...) read what 011's CalculateHighLowSeriesData builds (cjldp ...).
+        internal List<DrawDataGroup> m_linesConventional { get { return cjldn; } }
         internal List<DrawDataGroup> m_drawDataHighLineHXListP = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> m_linesLow = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_linesLow { get { return cjldl; } }
         internal List<DrawDataGroup> m_drawDataLowLineHXListP = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> m_pointListsLow = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> m_pointListsHigh = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_pointListsLow { get { return cjldx; } }
+        internal List<DrawDataGroup> m_pointListsHigh { get { return cjldz; } }
         internal List<DrawDataGroup> m_drawDataLowPointHXList = new List<DrawDataGroup>();
         internal List<DrawDataGroup> m_drawDataHighPointHXList = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> m_segmentLists = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> m_segmentLists2 = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> m_segmentLists { get { return cjldp; } }
+        internal List<DrawDataGroup> m_segmentLists2 { get { return cjldr; } }
         internal List<DrawDataGroup> m_drawDataHXListP = new List<DrawDataGroup>();
         internal List<DrawDataGroup> m_drawDataHighAreaHXListP = new List<DrawDataGroup>();
-        internal List<DrawData> m_linesConventionalCombined = new List<DrawData>();
-        internal List<DrawData> m_linesLowCombined = new List<DrawData>();
+        internal List<DrawData> m_linesConventionalCombined { get { return cjldo; } }
+        internal List<DrawData> m_linesLowCombined { get { return cjldm; } }
         internal List<DrawData> m_drawDataHighLineList = new List<DrawData>();
         internal List<DrawData> m_drawDataLowLineList = new List<DrawData>();
-        internal List<DrawData> m_segmentListsHigh = new List<DrawData>();
-        internal List<DrawData> m_segmentListsLow = new List<DrawData>();
-        internal List<DrawData> m_pointListsLowCombined = new List<DrawData>();
-        internal List<DrawData> m_pointListsHighCombined = new List<DrawData>();
-        internal List<DrawDataGroup> cjldp = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> cjldl = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> cjldn = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> cjlig = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> cjldx = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> cjldz = new List<DrawDataGroup>();
+        internal List<DrawData> m_segmentListsHigh { get { return cjldq; } }
+        internal List<DrawData> m_segmentListsLow { get { return cjlds; } }
+        internal List<DrawData> m_pointListsLowCombined { get { return cjldy; } }
+        internal List<DrawData> m_pointListsHighCombined { get { return cjlea; } }
+        internal List<DrawDataGroup> cjldp = new List<DrawDataGroup> { new DrawDataGroup(null) };
+        internal List<DrawDataGroup> cjldl = new List<DrawDataGroup> { new DrawDataGroup(null) };
+        internal List<DrawDataGroup> cjldn = new List<DrawDataGroup> { new DrawDataGroup(null) };
+        internal List<DrawDataGroup> cjlig = new List<DrawDataGroup> { new DrawDataGroup(null) };
+        internal List<DrawDataGroup> cjldx = new List<DrawDataGroup> { new DrawDataGroup(null) };
+        internal List<DrawDataGroup> cjldz = new List<DrawDataGroup> { new DrawDataGroup(null) };
         internal List<DrawData> m_drawDataHighAreaList = new List<DrawData>();
         internal List<DrawData> m_drawDataLowAreaList = new List<DrawData>();
         internal List<DrawData> m_drawDataLowPointList = new List<DrawData>();
@@ -102,7 +103,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<DrawDataGroup> ANB = new List<DrawDataGroup>();
         internal List<DrawDataGroup> INB = new List<DrawDataGroup>();
         internal List<DrawDataGroup> KNB = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> cjldr = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjldr = new List<DrawDataGroup> { new DrawDataGroup(null) };
         internal List<DrawDataGroup> CNB = new List<DrawDataGroup>();
         internal List<DrawDataGroup> WMB = new List<DrawDataGroup>();
         internal List<DrawDataGroup> YMB = new List<DrawDataGroup>();

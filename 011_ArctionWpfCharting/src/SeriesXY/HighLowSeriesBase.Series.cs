@@ -42,7 +42,8 @@ namespace Arction.Wpf.Charting.SeriesXY
             get { return PointColoringTaget; }
         }
 
-        internal object m_lowValueModificators;
+        /// <summary>011's name of the clip areas where the drawing tests them (the cut is built from them).</summary>
+        internal object m_lowValueModificators { get { return ClipAreas; } }
         internal DrawData m_drawdataLowValueModifiers;
         internal object m_vertexesMaskHigh;
         internal object m_axisCuttOffStyle;
@@ -233,6 +234,9 @@ namespace Arction.Wpf.Charting.SeriesXY
         // built again on the next frame.
         internal void BFB(int mode)
         {
+            // Before YFB/ZFB release the draw data: both data sets are marked changed, so the frame's build makes them again.
+            m_aHasPointsChangedSinceLastDrawdataUpdate[0] = true;
+            m_aHasPointsChangedSinceLastDrawdataUpdate[1] = true;
         }
 
         internal void YFB(double position, int viewIndex)

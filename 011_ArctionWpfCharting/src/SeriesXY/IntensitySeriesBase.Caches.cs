@@ -9,7 +9,8 @@ namespace Arction.Wpf.Charting.SeriesXY
     public partial class IntensitySeriesBase
     {
         internal ContourLabelsOptions m_contourLabelsOptions = new ContourLabelsOptions();
-        internal object m_clearAreaData;
+        /// <summary>011's name of the clip areas where the intensity drawing tests them.</summary>
+        internal object m_clearAreaData { get { return ClipAreas; } }
         internal DrawData m_drawdataClear;
         internal DrawData m_drawData_Fill;
         internal DrawData m_drawData_FillLowToZero;

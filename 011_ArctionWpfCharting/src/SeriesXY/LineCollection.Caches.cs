@@ -12,7 +12,8 @@ namespace Arction.Wpf.Charting.SeriesXY
     {
         internal List<DrawDataSetD> m_drawDataMain;
         internal List<global::A.XH> QQB;
-        internal DrawData m_drawDataSingleLineFilling;
+        /// <summary>011's name of the clip areas where the collection drawing tests them (025: ZKB).</summary>
+        internal object m_drawDataSingleLineFilling { get { return ClipAreas; } }
         internal DrawData m_drawDataStencilMask;
 
         /// <summary>The owner view.</summary>

@@ -87,6 +87,12 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>The drawing's check of the series before it is drawn; the flag is left as it is here.</summary>
         internal virtual void ITD(ref bool flag)
         {
+            // BeforeSeriesRendering: a handler sets the flag to cancel the series' rendering.
+            BeforeSeriesRenderingHandler handler = _beforeSeriesRendering;
+            if (handler != null)
+            {
+                handler(this, ref flag);
+            }
         }
 
         internal void ompas(ref bool flag)

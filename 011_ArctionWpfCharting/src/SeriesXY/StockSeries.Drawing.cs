@@ -45,13 +45,13 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal double cjlkx;
         internal double NSB;
 
-        // Draw data lists the drawing keeps per segment or page.
-        internal List<DrawDataGroup> cjlki = new List<DrawDataGroup>();
-        internal List<List<StockSeriesPointCoordinates[]>> cjlkm = new List<List<StockSeriesPointCoordinates[]>>();
+        // Draw data lists the drawing keeps per segment or page (one page: the buffer index stays 0).
+        internal List<DrawDataGroup> cjlki = new List<DrawDataGroup> { new DrawDataGroup(null) };
+        internal List<List<StockSeriesPointCoordinates[]>> cjlkm = new List<List<StockSeriesPointCoordinates[]>> { new List<StockSeriesPointCoordinates[]>() };
         internal List<DrawDataGroup> YRB = new List<DrawDataGroup>();
         internal List<List<StockSeriesPointCoordinates[]>> CSB = new List<List<StockSeriesPointCoordinates[]>>();
-        internal List<DrawDataGroup> cjlkh = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> cjlkg = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> cjlkh = new List<DrawDataGroup> { new DrawDataGroup(null) };
+        internal List<DrawDataGroup> cjlkg = new List<DrawDataGroup> { new DrawDataGroup(null) };
         internal List<DrawDataGroup> XRB = new List<DrawDataGroup>();
         internal List<StockSeriesPointCoordinates[]> cjlkn = new List<StockSeriesPointCoordinates[]>();
         internal List<StockSeriesPointCoordinates[]> DSB = new List<StockSeriesPointCoordinates[]>();
@@ -61,8 +61,9 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<DrawData> ASB = new List<DrawData>();
         internal List<DrawData> ZRB = new List<DrawData>();
         internal List<DrawData> BSB = new List<DrawData>();
-        internal List<bool> cjlcj = new List<bool>();
-        internal List<bool> DPB = new List<bool>();
+        // The rebuild flags of the two passes (011's and 025's names).
+        internal List<bool> cjlcj = new List<bool> { true, true };
+        internal List<bool> DPB { get { return cjlcj; } }
         internal List<float> OSB = new List<float>();
     }
 }

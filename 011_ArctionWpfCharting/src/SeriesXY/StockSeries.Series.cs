@@ -10,9 +10,10 @@ namespace Arction.Wpf.Charting.SeriesXY
 {
     public partial class StockSeries
     {
-        internal object m_coloredStickData;
+        // 011's names of the clip areas where the stick and vector drawings test them.
+        internal object m_coloredStickData { get { return ClipAreas; } }
         internal object m_stockStickStencil;
-        internal object m_clipArea;
+        internal object m_clipArea { get { return ClipAreas; } }
         internal bool m_dataSliding;
         internal ObjectTracker m_objectTracker = new ObjectTracker();
 
@@ -56,6 +57,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal void CheckUpdateAllDrawData(ref bool updateAll)
         {
+            // The drawing's check before the draw data is built (BeforeSeriesRendering may cancel it).
+            ITD(ref updateAll);
         }
 
         /// <summary>The stock points' screen coordinates within the view.</summary>
@@ -160,6 +163,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>The drawn geometry moved by the scroll shift (nothing else is kept of it).</summary>
         internal void hhful(float shiftX)
         {
+            // The caller shifted the draw data and coordinates; a stock series keeps no other pixel geometry (no error bars).
         }
 
         internal void AXD(float shiftX)
@@ -171,6 +175,9 @@ namespace Arction.Wpf.Charting.SeriesXY
         // built again on the next frame.
         internal void UFB(int mode)
         {
+            // Before EGB/FGB release the draw data: both passes are marked for rebuilding (dmwye's cjlcj, FHD's DPB).
+            cjlcj[0] = true;
+            cjlcj[1] = true;
         }
 
         internal void EGB(double position, int viewIndex, AxisX axisX)

@@ -1979,14 +1979,17 @@ namespace Arction.Wpf.Charting.SeriesXY
 		// Steps after the data or the properties changed; the area series overrides them.
 		internal virtual void UpdateProperties()
 		{
+			// Right empty: only the area series has point properties to publish; nothing calls this on another kind.
 		}
 
 		internal virtual void XDataChangedPostProc()
 		{
+			// Right empty: no work after an X data change on the base (the area series' override calls it; nothing else does).
 		}
 
 		internal virtual void YDataChangedPostProc()
 		{
+			// Right empty: no work after a Y data change on the base (the area series' override calls it; nothing else does).
 		}
 
 		// Drawing state kept between frames: the first visible point and where the searches for it start,

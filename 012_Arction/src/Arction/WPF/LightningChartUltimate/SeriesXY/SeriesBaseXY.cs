@@ -1093,10 +1093,12 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal virtual void ResetStockValues()
         {
+            // Right empty: the base keeps no per-pass stock drawing state (the stock series overrides this).
         }
 
         internal virtual void ResetStockValues2()
         {
+            // Right empty: the base keeps no last stock fills (the stock series overrides this).
         }
 
         internal virtual void ZOB()
@@ -1141,12 +1143,14 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal virtual bool MakeStockLegend(out string text)
         {
+            // The base holds no title to show: no legend text (the stock series and the kinds with a title override the chain).
             text = null;
             return false;
         }
 
         internal virtual System.Drawing.Color GetStockLegendColor()
         {
+            // The base holds no title colour (the stock series overrides this with its title's).
             return System.Drawing.Color.Empty;
         }
 
