@@ -79,8 +79,10 @@ namespace Arction.Wpf.Charting
         {
             return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByY;
         }
-        internal void CalculateHeatRangeZIndices(bool p0)
+        internal void CalculateHeatRangeZIndices(bool aboveVectorMap)
         {
+            // The map's tile layers on this side of the vector map through the engine (the GDI frame's WID).
+            DrawTileLayers(aboveVectorMap);
         }
         internal void CalculateHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> seriesList, int area, double offset, int segmentIndex, double minimum, double maximum)
         {
@@ -233,8 +235,10 @@ namespace Arction.Wpf.Charting
         internal void DrawEndPointLabel(object p0, object p1, object p2, object p3, object p4, int p5, PointFloat[] p6, PointFloat[] p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisX p10, Titles.AxisXTitle p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
         {
         }
-        internal void DrawHeatRangeParticles(bool p0)
+        internal void DrawHeatRangeParticles(bool beforeIntensitySeries)
         {
+            // The map layers up to the intensity series' layer index (the rest follow the series; the GDI frame's EJD).
+            RenderMapLayers(beforeIntensitySeries);
         }
         internal void DrawLegendBoxItemColorBand(int p0, int p1, int p2, int p3, SeriesPolar.PointLineSeriesPolar p4, int p5, bool p6, bool p7, int p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, bool p15, ref System.Drawing.SizeF p16, ref System.Drawing.SizeF p17, ref System.Drawing.SizeF p18, System.Collections.Generic.List<ContentEntry> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.ViewPolar.LegendBoxPolar p21)
         {
@@ -285,6 +289,8 @@ namespace Arction.Wpf.Charting
         }
         internal void FreeHeatRangeLevelData()
         {
+            // The visible tile layers' ranges and pixel size taken again from the map's axes before they are drawn.
+            UpdateTileLayers();
         }
         internal void GCD(bool p0)
         {
@@ -539,6 +545,8 @@ namespace Arction.Wpf.Charting
         }
         internal void RenderHeatRangeSurface()
         {
+            // The whole vector map behind the series (the GDI frame's YID).
+            RenderAllMapLayers();
         }
         internal void RenderHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> seriesList, int viewIndex, AxisX axisX, double minX, double maxX, bool drawHidden, int seriesCount)
         {
@@ -787,8 +795,13 @@ namespace Arction.Wpf.Charting
         internal void _InfoArea_CreateLabel()
         {
         }
-        internal void _RenderIntensitySeries(Maps.Map p0)
+        internal void _RenderIntensitySeries(Maps.Map map)
         {
+            // The intensity series of the map's X axis drawn into the combined map texture.
+            if (map != null && map.m_axisX != null)
+            {
+                RenderIntensitySeries(map.m_axisX);
+            }
         }
         internal void _TempDrawingDone(double minX, double maxX, HighLowSeriesBase series, int segmentIndex, int viewIndex)
         {

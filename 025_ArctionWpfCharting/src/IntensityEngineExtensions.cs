@@ -29,6 +29,7 @@ namespace Arction.Wpf.Charting
         /// <summary>Whether vertices are kept as they are built (A.XI.C) rather than converted (A.XI.B): kept.</summary>
         internal static bool M(this IRenderingEngine engine)
         {
+            // The engine takes the vertices as built: no conversion to another layout.
             return true;
         }
     }

@@ -78,11 +78,13 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>This series draws without a texture: the flag is left as it is.</summary>
         internal void CheckNeedsTexture(ref bool needsTexture)
         {
+            // Right empty: a pixel-rendered grid makes its texture in the same pass (the stencil drawing's bUsesTexture).
         }
 
         /// <summary>The series keeps no vertex/index buffers to be cleared: the flag is left as it is.</summary>
         internal void CheckBuffersCleared(ref bool buffersCleared)
         {
+            // Right empty: the series' buffers are made again from its render data in the same pass, none waits cleared.
         }
 
         /// <summary>The fill paths' index for the current buffer.</summary>
@@ -94,6 +96,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>One palette instance is kept.</summary>
         internal int GetPaletteIndex()
         {
+            // The one instance in m_instanceVerticalPalette / m_instanceHorizontalPalette.
             return 0;
         }
 
