@@ -1,8 +1,8 @@
 // Written from its callers (the block series drawing of 011's LightningChart.18.cs, its parallel step (cjlcc, ycwnq),
 // the event marker drawing of LightningChart.41.cs and the theme setting of LightningChart.7.cs): what that drawing
 // asks of a block series. The block series keep no point data of their own here (their line geometry is the engine's
-// multi-series draw data), so the coordinate step hands the engine the series' colour and an empty colour offset, and
-// the range tests find nothing.
+// multi-series draw data), so the coordinate step hands the engine the series' colour and an empty colour offset; the
+// range test reads the first and last sample.
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
@@ -25,12 +25,31 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>The series has points in the X range.</summary>
         internal bool oukbx(double minX, double maxX)
         {
-            return false;
+            // The first and last sample (or point) X against the range.
+            double first, last;
+            SampleDataBlockSeries samples = this as SampleDataBlockSeries;
+            LiteLineSeries lite = this as LiteLineSeries;
+            if (samples != null && samples.PointCount > 0)
+            {
+                first = samples.GetXValue(0);
+                last = samples.GetXValue(samples.PointCount - 1);
+            }
+            else if (lite != null && lite.PointCount > 0)
+            {
+                first = lite.m_points[0].X;
+                last = lite.m_points[lite.PointCount - 1].X;
+            }
+            else
+            {
+                return false;
+            }
+            return first <= maxX && minX <= last;
         }
 
         /// <summary>The scanned X range moved the series' segment minimum: no segments are kept, so never.</summary>
         internal bool SeriesSegmentMinInScanMax(double minX, double maxX)
         {
+            // Right empty: the samples are kept in one list, not in blocks, so no block minimum moves into the scan.
             return false;
         }
 

@@ -97,6 +97,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal override void _InvalidateCachedData()
         {
+            // The clip mask made for the last frame is freed; the drawing makes it again.
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref cachedMask);
         }
     }
 }

@@ -47,6 +47,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         protected override Freezable CreateInstanceCore()
         {
+            // The Freezable's new instance of this kind (its clones start from it).
             return new DigitalLineSeries();
         }
 
@@ -67,6 +68,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>The series' drawn range changed against the scan range (never: the series holds no samples).</summary>
         internal bool SeriesSegmentMinInScanMax(double minimum, double maximum)
         {
+            // Right empty: the series holds no samples, so no segment minimum can move into the scanned range.
             return false;
         }
     }

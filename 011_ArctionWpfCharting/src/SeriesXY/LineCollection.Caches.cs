@@ -80,6 +80,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>Lines have no area: the collection keeps no fill to draw.</summary>
         internal void DrawBackFill(double minX, double maxX, int pass)
         {
+            // Right empty: a line collection has no fill settings (012's LineCollection carries none).
         }
     }
 }

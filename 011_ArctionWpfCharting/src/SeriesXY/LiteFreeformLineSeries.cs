@@ -9,12 +9,14 @@ namespace Arction.Wpf.Charting.SeriesXY
     {
         protected override Freezable CreateInstanceCore()
         {
+            // The Freezable's new instance of this kind (its clones start from it).
             return new LiteFreeformLineSeries();
         }
 
         /// <summary>Clears the series' data (it keeps none of its own).</summary>
         public override void Clear()
         {
+            // Right empty: the series keeps no points of its own to clear.
         }
     }
 }

@@ -53,6 +53,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         protected override Freezable CreateInstanceCore()
         {
+            // The Freezable's new instance of this kind (its clones start from it).
             return new PolygonSeries();
         }
 
@@ -231,6 +232,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal override void _InvalidateCachedData()
         {
+            // The polygon's geometry is built again on the next frame.
+            cjkkz = true;
         }
     }
 }
