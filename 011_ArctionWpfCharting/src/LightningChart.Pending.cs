@@ -304,12 +304,10 @@ namespace Arction.Wpf.Charting
         internal void Get3DLightsRendering(View3D p0)
         {
         }
-        internal Arction.RenderingDefinitions.PointFloat[] GetAxisYLinePosition(MemberChartEventMarker p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        internal Arction.RenderingDefinitions.PointFloat[] GetAxisYLinePosition(MemberChartEventMarker settings, AxisY axisY, int x, out float segmentTop, out float segmentHeight, out int[] colors)
         {
-            p3 = default(float);
-            p4 = default(float);
-            p5 = default(int[]);
-            return default(Arction.RenderingDefinitions.PointFloat[]);
+            // The Y-axis marker's vertical line at x, in the symbol's border colour.
+            return MarkerAxisYLine(settings.colorBorder, axisY, x, out segmentTop, out segmentHeight, out colors);
         }
         /// <summary>The text colour of a surface's legend scale when the legend uses the series titles' colours: the
         /// surface's title colour (the given colour for other series).</summary>
@@ -318,12 +316,10 @@ namespace Arction.Wpf.Charting
             Series3D.SurfaceSeries3DBase surface = p0 as Series3D.SurfaceSeries3DBase;
             return surface != null && surface.m_title != null ? surface.m_title.cjkkl : p1;
         }
-        internal Arction.RenderingDefinitions.PointFloat[] GetDataForAttachLine2(A.YH p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        internal Arction.RenderingDefinitions.PointFloat[] GetDataForAttachLine2(A.YH symbol, AxisY axisY, int x, out float segmentTop, out float segmentHeight, out int[] colors)
         {
-            p3 = default(float);
-            p4 = default(float);
-            p5 = default(int[]);
-            return default(Arction.RenderingDefinitions.PointFloat[]);
+            // The Y-axis marker's vertical line at x, in the symbol's border colour.
+            return MarkerAxisYLine(ColorRD.FromArgb(symbol.O.ToArgb()), axisY, x, out segmentTop, out segmentHeight, out colors);
         }
         internal Arction.RenderingDefinitions.PointFloat GetPositionCoordinatesForTitle(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
         {
@@ -339,19 +335,15 @@ namespace Arction.Wpf.Charting
         {
             return default(System.Collections.Generic.List<SeriesBaseXY>);
         }
-        internal PointFloat[] GetSymbolOutline(A.YH p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        internal PointFloat[] GetSymbolOutline(A.YH symbol, AxisY axisY, int x, out float segmentTop, out float segmentHeight, out int[] colors)
         {
-            p3 = default(float);
-            p4 = default(float);
-            p5 = default(int[]);
-            return default(PointFloat[]);
+            // The Y-axis marker's vertical line at x for the GDI painter, in the symbol's border colour.
+            return MarkerAxisYLine(ColorRD.FromArgb(symbol.O.ToArgb()), axisY, x, out segmentTop, out segmentHeight, out colors).ToChartPoints();
         }
-        internal Arction.RenderingDefinitions.PointFloat[] GetTrackLinePoints(MarkerShapeData p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        internal Arction.RenderingDefinitions.PointFloat[] GetTrackLinePoints(MarkerShapeData shape, AxisY axisY, int x, out float segmentTop, out float segmentHeight, out int[] colors)
         {
-            p3 = default(float);
-            p4 = default(float);
-            p5 = default(int[]);
-            return default(Arction.RenderingDefinitions.PointFloat[]);
+            // The Y-axis marker's vertical line at x for the vector painter, in the shape's darkest gradient colour.
+            return MarkerAxisYLine(shape.m_gradFillColorBottomRight, axisY, x, out segmentTop, out segmentHeight, out colors);
         }
         internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> GetValidLights(View3D p0)
         {

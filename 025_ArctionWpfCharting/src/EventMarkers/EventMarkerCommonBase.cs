@@ -42,7 +42,8 @@ namespace Arction.Wpf.Charting.EventMarkers
 
         internal virtual bool IsFlagType()
         {
-            return false;
+            // Flag symbols are anchored at their foot (as the drag start takes them).
+            return m_symbol != null && (m_symbol.m_enumShape == Arction.RenderingDefinitions.Shape.Flag || m_symbol.m_enumShape == Arction.RenderingDefinitions.Shape.FlagLightning);
         }
 
         internal virtual float GetWidth()
@@ -57,6 +58,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 
         internal virtual bool MouseEventHandlerCommon(System.Windows.Input.MouseEventArgs e, MouseEventType emType, CMouse mouseLast, bool bLeftButtonDown, bool bShiftDown, bool bCtrlDown)
         {
+            // Right empty: the common pressing and dragging is MouseMoveItem's (SetItemDragStartPosition/SetItemDragPosition).
             return false;
         }
 

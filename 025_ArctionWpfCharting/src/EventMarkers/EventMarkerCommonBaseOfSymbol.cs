@@ -142,17 +142,19 @@ namespace Arction.Wpf.Charting.EventMarkers
         /// <summary>The symbol is a flag (anchored at its foot).</summary>
         internal virtual bool IsPikeType()
         {
-            return false;
+            Shape shape = GetSymbolShape();
+            return shape == Shape.Flag || shape == Shape.FlagLightning;
         }
 
         internal virtual float GetSymbolWidth()
         {
-            return 0;
+            // The symbol settings' size (the series marker answers from its own symbol).
+            return SymbolData.Width;
         }
 
         internal virtual float GetSymbolHeight()
         {
-            return 0;
+            return SymbolData.Height;
         }
 
         // The base's shape and size queries (the chart's marker drawing) answer with this symbol's.
