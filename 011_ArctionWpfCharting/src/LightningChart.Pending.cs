@@ -898,8 +898,11 @@ namespace Arction.Wpf.Charting
         internal void dmwqc()
         {
         }
-        internal void dmwqg(DataCursor.DataCursor p0, PointFloat p1, bool p2)
+        internal void dmwqg(DataCursor.DataCursor cursor, PointFloat point, bool findOnlyExacts)
         {
+            // The cursor finds the data point nearest to the mouse (results, marker, hair cross), then draws them.
+            cursor.DataCursorLogic(m_rd, point.ToRenderingEng(), findOnlyExacts);
+            cursor.Draw_Override(m_rd);
         }
         internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> dmwqr(View3D p0)
         {
@@ -1135,8 +1138,10 @@ namespace Arction.Wpf.Charting
         internal void postponed_DrawSegmentDisplacedXStaticGrids()
         {
         }
-        internal void postponed_onSeriesAreaMouseMove(DataCursor.DataCursor p0, PointFloat p1, bool p2)
+        internal void postponed_onSeriesAreaMouseMove(DataCursor.DataCursor cursor, PointFloat point, bool findOnlyExacts)
         {
+            // The XY view's data cursor at the mouse, after the series (as the polar frame's dmwqg does it).
+            dmwqg(cursor, point, findOnlyExacts);
         }
         internal void prepareChartAreaBorderColorRectangles()
         {

@@ -162,24 +162,40 @@ namespace Arction.Wpf.Charting.DataCursor
                 m_results.AddRow(series, seriesName, rowTitle, values);
         }
 
+        // The 2D tracking point and hair cross made at the last point found (DrawTrackingPoint, DrawHaircross), and that point.
+        internal DrawData m_trackingPoint2D;
+        internal DrawData m_haircross2D;
+        internal PointFloat m_lastCursorPoint = new PointFloat(float.NaN, float.NaN);
+
         internal virtual void FreeAllocatedNativeResources_Override(bool bDeviceResourcesOnlyIfExists)
         {
+            FreeDrawData(RequestedDrawDataType.Normal);
         }
 
         internal virtual void FreeDrawData(RequestedDrawDataType type)
         {
+            DrawData.DisposeAndNull(ref m_trackingPoint2D);
+            DrawData.DisposeAndNull(ref m_haircross2D);
         }
 
         internal virtual void FreeDrawData(ResourceContext context)
         {
+            FreeDrawData(RequestedDrawDataType.Normal);
         }
 
         internal virtual void FreeData(bool bFinal)
         {
+            FreeDrawData(RequestedDrawDataType.Normal);
+            if (bFinal && m_results != null)
+                m_results.ResetTables();
         }
 
         internal virtual PointFloat DataCursorLogic(IRenderingEngine renderingEngine, PointFloat targetCoords, bool bFindOnlyExacts)
         {
+            // The base tracks no data of its own: the marker and hair cross follow the point itself, with no result rows.
+            m_results.ResetTables();
+            DrawCursorMarker(renderingEngine, targetCoords);
+            HitTestHairCross(renderingEngine, targetCoords);
             return targetCoords;
         }
 
@@ -205,14 +221,34 @@ namespace Arction.Wpf.Charting.DataCursor
 
         internal virtual void Draw_Override(IRenderingEngine renderingEngine)
         {
+            // What the last search made: the hair cross, the tracking point, the labels, then the results table beside the point.
+            if (!m_bVisible || renderingEngine == null)
+                return;
+            if (m_bShowHaircrossLines)
+                RenderHaircross(renderingEngine);
+            if (m_bShowTrackingPoint)
+                RenderTrackingPoint(renderingEngine);
+            if (m_bShowLabels)
+                RenderLabelIndicators(renderingEngine);
+            if (m_bShowResultTable)
+                RenderResultsTable(renderingEngine);
         }
 
         internal virtual void DrawTrackingPoint(IRenderingEngine engine, PointFloat point)
         {
+            m_lastCursorPoint = point;
+            if (!m_bShowTrackingPoint || m_trackingPointStyle == null || point.IsNaN)
+            {
+                DrawData.DisposeAndNull(ref m_trackingPoint2D);
+                return;
+            }
+            engine.UpdatePointShapeDrawData(ref m_trackingPoint2D, (int)System.Math.Round(point.X), (int)System.Math.Round(point.Y), m_trackingPointStyle.GetShapeData());
         }
 
         internal virtual void RenderTrackingPoint(IRenderingEngine engine)
         {
+            if (m_trackingPoint2D != null)
+                engine.DrawWithDrawData(m_trackingPoint2D);
         }
 
         internal virtual PointFloat ApplyNearestDataPoint(IRenderingEngine engine, PointFloat pt, bool hit)
@@ -222,14 +258,56 @@ namespace Arction.Wpf.Charting.DataCursor
 
         internal virtual void DrawHaircross(IRenderingEngine engine, PointFloat pt)
         {
+            // A horizontal and a vertical line through the point across the graph (the XY view's, else the engine's clip).
+            m_lastCursorPoint = pt;
+            Views.ViewXY.ViewXY viewXY = Owner as Views.ViewXY.ViewXY;
+            RectangleRD bounds = viewXY != null ? (RectangleRD)viewXY.m_rectGraph : engine.GetClipRect();
+            if (!m_bShowHaircrossLines || pt.IsNaN || bounds.Width <= 0 || bounds.Height <= 0)
+            {
+                DrawData.DisposeAndNull(ref m_haircross2D);
+                return;
+            }
+            PointFloat[] lines = new PointFloat[]
+            {
+                new PointFloat(bounds.Left, pt.Y), new PointFloat(bounds.Right, pt.Y),
+                new PointFloat(pt.X, bounds.Top), new PointFloat(pt.X, bounds.Bottom)
+            };
+            engine.MakeLineDrawData(ref m_haircross2D, lines, true, 1f, LinePattern.Solid, 1, LineAntialias.None,
+                GetBaseFontColor(null).ToArgb(), LineJointMitering.None, false, false);
         }
 
         internal virtual void RenderLabelIndicators(IRenderingEngine engine)
         {
+            // Right empty: a 2D cursor has no axis value indicators (the Smith cursor draws its labels, the 3D one overrides).
         }
 
         internal virtual void RenderHaircross(IRenderingEngine engine)
         {
+            if (m_haircross2D != null)
+                engine.DrawWithDrawData(m_haircross2D);
+        }
+
+        /// <summary>The results table's rows as text beside the last point found, on the table's colour.</summary>
+        private void RenderResultsTable(IRenderingEngine engine)
+        {
+            if (m_results == null || m_results.m_rows.Count == 0 || m_lastCursorPoint.IsNaN)
+                return;
+            if (m_results.m_dataRowFont.m_fontWinforms == null)
+                m_results.m_dataRowFont.RecreateWinformsFont();
+            SharedFont font = m_results.m_dataRowFont.m_fontWinforms;
+            System.Collections.Generic.List<BatchTextDrawItem> items = new System.Collections.Generic.List<BatchTextDrawItem>();
+            float x = m_lastCursorPoint.X + 10, y = m_lastCursorPoint.Y + 10, width = 0;
+            foreach (DataCursorResults.Row row in m_results.m_rows)
+            {
+                string text = row.SeriesName + "  " + row.Title + ": " + string.Join(", ", row.Values);
+                RectangleRD size = engine.MeasureString(text, font);
+                ColorRD color = m_results.m_bUseSeriesTitleColor && row.Series != null ? GetResultsTableTextColor(row.Series) : GetBaseFontColor(row.Series);
+                items.Add(new BatchTextDrawItem(row.Series, null, text, new PointFloat(x, y), font, color, Alignment.Near, Alignment.Near, 0, ref size));
+                width = System.Math.Max(width, size.Width);
+                y += size.Height;
+            }
+            engine.DrawRect(new RectangleRD(x - 3, m_lastCursorPoint.Y + 7, width + 6, y - m_lastCursorPoint.Y - 4), GetBaseColor(null));
+            engine.DrawRotatedStringBatch(items, false);
         }
 
         internal virtual void OnPropertyChanged(object objSender, object objVariable, uint ulMask, string strName)
