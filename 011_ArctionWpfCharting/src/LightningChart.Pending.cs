@@ -226,8 +226,14 @@ namespace Arction.Wpf.Charting
             // After the series: its event markers (the GDI painter's).
             RenderSeriesEventMarkersOfSingleSeries(minX, maxX, series, verticalAxisIndex);
         }
-        internal void DrawBitmapStroke(int p0, Annotations.AnnotationPolar p1, object p2)
+        internal void DrawBitmapStroke(int viewIndex, Annotations.AnnotationPolar annotation, object boxStroke)
         {
+            // The annotation box's border line draw data through the engine.
+            Arction.RenderingEngine.DrawData stroke = boxStroke as Arction.RenderingEngine.DrawData;
+            if (stroke != null)
+            {
+                m_rd.DrawWithDrawData(stroke);
+            }
         }
         internal void DrawColorLookupStrips(View3D p0)
         {
@@ -264,8 +270,37 @@ namespace Arction.Wpf.Charting
         internal void DrawSeriesTitle(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)
         {
         }
-        internal void DrawTextForAnnotation(Annotations.AnnotationPolar p0, PointFloat p1, PointFloat p2)
+        internal void DrawTextForAnnotation(Annotations.AnnotationPolar annotation, PointFloat textTopLeft, PointFloat textCenter)
         {
+            // The text rows, measured, centred on the text centre and turned with the annotation, each after its shadow;
+            // kept for the grouped batch (m_goodBatchItemContainer) and drawn now unless the layer groups them.
+            annotation.MeasureText(false);
+            if (annotation.m_iRowCount < 1 || annotation.m_sRowStrings == null)
+            {
+                return;
+            }
+            Arction.RenderingDefinitions.SharedFont font = annotation.m_textStyle.m_font.m_fontWinforms;
+            System.Drawing.RectangleF text = annotation.m_rectTextMeasured;
+            double angle = annotation.m_dAngle * Math.PI / 180.0;
+            float cos = (float)Math.Cos(angle), sin = (float)Math.Sin(angle);
+            float rowY = -text.Height / 2f + annotation.m_fRowHeight / 2f;
+            for (int row = 0; row < annotation.m_iRowCount; row++, rowY += annotation.m_fRowHeight)
+            {
+                float width = annotation.m_fRowWidths != null && row < annotation.m_fRowWidths.Length ? annotation.m_fRowWidths[row] : text.Width;
+                float rowX = annotation.m_textStyle.m_textAlignmentMultiLine == AlignmentHorizontal.Left ? (width - text.Width) / 2f
+                    : annotation.m_textStyle.m_textAlignmentMultiLine == AlignmentHorizontal.Right ? (text.Width - width) / 2f : 0f;
+                Arction.RenderingDefinitions.PointFloat position = new Arction.RenderingDefinitions.PointFloat(
+                    textCenter.X + rowX * cos - rowY * sin, textCenter.Y + rowX * sin + rowY * cos);
+                System.Drawing.RectangleF box = new System.Drawing.RectangleF(0, 0, width, annotation.m_fRowHeight);
+                Arction.RenderingDefinitions.BatchTextDrawItem item = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null,
+                    annotation.m_sRowStrings[row], position, font, annotation.m_textStyle.m_color, Alignment.Center, Alignment.Center, annotation.m_dAngle, ref box);
+                annotation.m_goodBatchItemContainer.AddRange(annotation.m_textStyle.m_shadow.FXD(item));
+                annotation.m_goodBatchItemContainer.Add(item);
+            }
+            if (!annotation.m_bLayerGrouping)
+            {
+                m_rd.DrawRotatedStringBatch(annotation.m_goodBatchItemContainer, false);
+            }
         }
         internal void DrawValueLabelsForHighLowSeries(double minX, double maxX, HighLowSeriesBase series, int axisPart)
         {
@@ -612,8 +647,14 @@ namespace Arction.Wpf.Charting
             // After the series: its event markers through the engine.
             RegSeriesEventMarkers(minX, maxX, series, viewIndex, mode);
         }
-        internal void TJD(object p0)
+        internal void TJD(object shape)
         {
+            // The GDI painter: the annotation's shape added to the clip region being built (between KB and LB).
+            A.QC packet = shape as A.QC;
+            if (packet != null)
+            {
+                QAB.IB(packet);
+            }
         }
         /// <summary>The series' lighting is suppressed (true: the effect lights flat) or not (011's SetEffectLighting).</summary>
         internal void ToggleEffectLights(bool p0)
@@ -1027,9 +1068,31 @@ namespace Arction.Wpf.Charting
         internal void dmwyh(bool p0, AxisX p1, fxpkc p2, double p3, double p4, int p5, Arction.RenderingDefinitions.RectangleRD p6, int p7)
         {
         }
-        internal Arction.RenderingEngine.DrawData dmwyl(int p0, int p1, Annotations.AnnotationXY p2, fxplx p3, bool p4, ref Arction.RenderingDefinitions.RectangleRD p5, ref Arction.RenderingDefinitions.RectangleRD p6, bool p7)
+        internal Arction.RenderingEngine.DrawData dmwyl(int axisIndex, int segmentIndex, Annotations.AnnotationXY annotation, fxplx segment, bool clipOnScaleBreak, ref Arction.RenderingDefinitions.RectangleRD drawRect, ref Arction.RenderingDefinitions.RectangleRD calloutRect, bool unusedFlag)
         {
-            return default(Arction.RenderingEngine.DrawData);
+            // The annotation's clip rectangles when it is not simply kept in its axis' graph (the GDI painter's rules): a
+            // sweeping axis clips to the part drawn, a scale break to its segment, and a callout limited to the graph keeps the
+            // segment's width. The rectangles clip it, so no clip data is built.
+            AxisX xAxis = annotation.cjklr;
+            if (xAxis != null && annotation.m_bClipWhenXAxisSweeping && xAxis.m_enumScrollMode == XAxisScrollMode.Sweeping)
+            {
+                drawRect.Intersect(axisIndex == 0 ? xAxis.cjlzm : xAxis.cjlzn);
+                calloutRect = drawRect;
+            }
+            else if (segment != null)
+            {
+                if (clipOnScaleBreak)
+                {
+                    drawRect.Intersect(segment.jrdul);
+                    calloutRect = drawRect;
+                }
+                if (annotation.m_bLimitInsideGraphMargins)
+                {
+                    calloutRect.X = segment.jrdul.Left;
+                    calloutRect.Width = segment.jrdul.Width;
+                }
+            }
+            return null;
         }
         internal void dmwyn(object p0, object p1, double p2, float p3, object p4, bool p5)
         {
@@ -1064,8 +1127,10 @@ namespace Arction.Wpf.Charting
         internal void dmxak()
         {
         }
-        internal void dmxaz(Arction.RenderingEngine.DrawData p0)
+        internal void dmxaz(Arction.RenderingEngine.DrawData shape)
         {
+            // The vector painter: the annotation's shape added to the clip path being built (between qpnhl and qpnhm).
+            wtenx.AddClipPath(shape as fxpqn);
         }
         internal void dmxbd(object p0, object p1, float p2, float p3, object p4, bool p5)
         {

@@ -55,11 +55,13 @@ namespace Arction.Wpf.Charting.Annotations
 
         internal virtual PointFloat RetrieveAbsoluteTargetLocation(double dViewWidthPixels, double dViewHeightPixels)
         {
+            // Right empty: the XY and polar annotations place their target themselves; nothing asks it of other kinds.
             return new PointFloat();
         }
 
         internal virtual PointFloat RetrieveAbsoluteLocation1(double dViewWidthPixels, double dViewHeightPixels)
         {
+            // Right empty: the XY and polar annotations place themselves; nothing asks it of other kinds.
             return new PointFloat();
         }
 
@@ -70,19 +72,23 @@ namespace Arction.Wpf.Charting.Annotations
 
         internal virtual SizeFloat RetrieveAbsSize()
         {
+            // Right empty: the XY and polar annotations size themselves; nothing asks it of other kinds.
             return new SizeFloat();
         }
 
         internal virtual void OnMoveValueLocationByMouse(ref bool bCancel)
         {
+            // Right empty: the XY and polar annotations raise their own moved events; other kinds are not moved by mouse.
         }
 
         internal virtual void OnMoveTargetLocationByMouse(ref bool bCancel)
         {
+            // Right empty: the XY and polar annotations raise their own moved events; other kinds are not moved by mouse.
         }
 
         internal virtual void HandleResizeMouseMove(PointFloat pnRenderCenterMouse, PointFloat[] pnPolyCoords, SizeFloat szFixedSizeOnMouseDown, PointFloat pnRenderAbsoluteLocationOnMouseDown, PointFloat pnRenderAbsoluteTargetLocationOnMouseDown, float fRenderTargetPadding, float fRenderAbsoluteHeightOnMouseDown, float fMouseMovementVertDir, float fMouseMovementHorDir)
         {
+            // Right empty: the XY and polar annotations resize themselves; other kinds are not resized by mouse.
         }
 
         /// <summary>
@@ -90,6 +96,8 @@ namespace Arction.Wpf.Charting.Annotations
         /// </summary>
         internal virtual void UpdateNode()
         {
+            // The sub nodes are linked to the annotation again and the chart is looked up from the owner.
+            SetSubNodeOwners(Owner);
         }
 
         #endregion

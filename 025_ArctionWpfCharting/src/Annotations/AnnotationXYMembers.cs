@@ -147,6 +147,7 @@ namespace Arction.Wpf.Charting.Annotations
         /// <summary>Takes the view's theme colors; nothing of the annotation follows the theme.</summary>
         internal bool DoThemeCheck(ViewXY view)
         {
+            // Right empty: the annotation keeps its own colours when the view's theme changes (none is theme-bound).
             return false;
         }
 
