@@ -47,8 +47,18 @@ namespace Arction.Wpf.Charting
         internal void ApplyAndUpdateNewMarginsAfterChartPrint(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
         {
         }
-        internal void ApplyPalettes(View3D p0)
+        internal void ApplyPalettes(View3D view)
         {
+            // The surface effect's palette stages of the view's paletted surface and waterfall series (ApplyPaletted).
+            foreach (Series3D.SeriesBase3D series in view.GetAll3DSeries())
+            {
+                Series3D.SurfaceSeries3DBase surface = series as Series3D.SurfaceSeries3DBase;
+                if (surface != null && surface.m_bVisible && surface.m_palette != null)
+                {
+                    ApplyPaletted(surface);
+                }
+            }
+            m_rd.CurrentEffectCommitChanges();
         }
         internal PointFloat ApplyTitleShadowOffsetBand(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
         {

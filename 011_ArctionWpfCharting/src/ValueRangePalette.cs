@@ -30,6 +30,7 @@ namespace Arction.Wpf.Charting
 
         protected override Freezable CreateInstanceCore()
         {
+            // The Freezable's new instance (its clones start from it).
             return new ValueRangePalette();
         }
 
@@ -185,6 +186,7 @@ namespace Arction.Wpf.Charting
         // Called before the sorted steps are read (025's TXD; SHD, which caches them, is in ValueRangePalette.3D.cs).
         internal void TXD()
         {
+            SHD();
         }
 
         /// <summary>
