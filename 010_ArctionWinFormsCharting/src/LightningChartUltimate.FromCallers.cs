@@ -131,14 +131,34 @@ namespace Arction.WinForms.Charting
             return GetLegendBoxContentRect(legendBoxBase, flag);
         }
 
-        internal void GetInsideLabelOffsets(Axis3DBase axis3DBase, out float value, out float value2, AxisAlignment3D axisAlignment3D)
-        { value = default; value2 = default; }
+        /// <summary>
+        /// Where a 3D axis' ticks and labels begin, as distances from its box edge along the plane's other coordinate
+        /// (the direction its body grows in from offsetend, see GetTickCalculations). The body lies from offsetend,
+        /// which is minus the thickness for the given alignment, half of it at the corner and 0 otherwise, to
+        /// offsetend plus the thickness. On an edge on the positive side of the box (this case) the outside is the
+        /// positive direction: the ticks start at the body's far side and the labels one major tick further out.
+        /// </summary>
+        internal void GetInsideLabelOffsets(Axis3DBase axis, out float labelOffset, out float labelTickOffset, AxisAlignment3D alignment)
+        {
+            float thickness = (float)axis.m_dAxisThickness;
+            labelTickOffset = axis.m_alignment == alignment ? 0f : axis.m_alignment == AxisAlignment3D.AtCorner ? thickness / 2f : thickness;
+            labelOffset = labelTickOffset + (axis.m_majorTickStyle != null ? axis.m_majorTickStyle.m_iLineLength : 0);
+        }
 
-        internal void GetOutsideLabelOffsets(Axis3DBase axis3DBase, out float value, out float value2, AxisAlignment3D axisAlignment3D)
-        { value = default; value2 = default; }
+        /// <summary>The same on an edge on the negative side: the outside is the negative direction, so the ticks start at the
+        /// body's near side and the labels lie one major tick below it.</summary>
+        internal void GetOutsideLabelOffsets(Axis3DBase axis, out float labelOffset, out float labelTickOffset, AxisAlignment3D alignment)
+        {
+            float thickness = (float)axis.m_dAxisThickness;
+            labelTickOffset = axis.m_alignment == alignment ? -thickness : axis.m_alignment == AxisAlignment3D.AtCorner ? -thickness / 2f : 0f;
+            labelOffset = labelTickOffset - (axis.m_majorTickStyle != null ? axis.m_majorTickStyle.m_iLineLength : 0);
+        }
 
-        internal void GTC(bool flag)
-        {}
+        /// <summary>3D lines are lit (their line optimization shades them) or drawn in their own colours.</summary>
+        internal void GTC(bool shaded)
+        {
+            m_rd.SetRenderState(RenderState.Lighting, shaded);
+        }
 
         /// <summary>CreateClipAreaDrawData under the name its callers use.</summary>
         internal object XUC(SeriesBaseXY seriesBaseXY, double value, double value2, float value3, float value4)
@@ -152,8 +172,11 @@ namespace Arction.WinForms.Charting
             Invalidate();
         }
 
+        /// <summary>GetRenderingEngineLightListFromView3DBaseLightList (the view's enabled lights for the engine) under the name its callers use.</summary>
         internal List<Arction.RenderingDefinitions.Light3D> JRC(View3DBase view3DBase)
-        { return new List<Arction.RenderingDefinitions.Light3D>(); }
+        {
+            return GetRenderingEngineLightListFromView3DBaseLightList(view3DBase);
+        }
 
         /// <summary>FitTextToWidth under the name its callers use.</summary>
         internal void CZC(ref string text, Font font, CC cC, ref RectangleF rectangleF, int value)
@@ -221,8 +244,11 @@ namespace Arction.WinForms.Charting
         internal void FOC(int value, AnnotationBase annotationBase, object item)
         {}
 
-        internal void ORC(bool flag)
-        {}
+        /// <summary>A series' lighting is suppressed or not: the effect's material lighting follows (EnableCurrentPointLightCount).</summary>
+        internal void ORC(bool suppressLighting)
+        {
+            EnableCurrentPointLightCount(!suppressLighting);
+        }
 
         internal void JPC(bool flag)
         {}
@@ -383,8 +409,11 @@ namespace Arction.WinForms.Charting
         internal void ZUC(AxisY axisY, AxisLayout axisLayout, bool flag)
         {}
 
-        internal void DrawWalls(bool flag)
-        {}
+        /// <summary>RenderWalls (the sorted walls farther, or nearer, than the series) under the name its callers use.</summary>
+        internal void DrawWalls(bool frontWalls)
+        {
+            RenderWalls(frontWalls);
+        }
 
         /// <summary>USC under the name its callers use.</summary>
         internal void DrawMeshModels(MeshModelRenderingOrder meshModelRenderingOrder)
@@ -392,29 +421,85 @@ namespace Arction.WinForms.Charting
             USC(meshModelRenderingOrder);
         }
 
+        /// <summary>DrawSeriesWall (a wall's face in its material) under the name its callers use.</summary>
         internal void KSC(WallBase wallBase)
-        {}
+        {
+            DrawSeriesWall(wallBase);
+        }
 
+        /// <summary>DrawPaletteWall (a wall's grid and strips in the view's material) under the name its callers use.</summary>
         internal void LSC(WallBase wallBase)
-        {}
+        {
+            DrawPaletteWall(wallBase);
+        }
 
-        internal void Set3DSorting(bool flag)
-        {}
+        /// <summary>The depth of what is drawn is written (true) or only tested: the axis lines and ticks are drawn without
+        /// writing it, so they neither cut the labels' fills nor hide each other.</summary>
+        internal void Set3DSorting(bool writeDepth)
+        {
+            m_rd.SetRenderState(RenderState.ZWriteEnable, writeDepth);
+        }
 
         internal void DrawMarker(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, object item, BorderType borderType, float value, Color color, Color color2, bool flag2)
         {}
 
-        internal bool ATC(SurfaceSeries3DBase surfaceSeries3DBase)
-        { return default(bool); }
+        /// <summary>The surface's wireframe (or dots) is drawn in the line colour.</summary>
+        internal bool ATC(SurfaceSeries3DBase series)
+        {
+            return WireframeColoring(series) == 1;
+        }
 
-        internal bool BTC(SurfaceSeries3DBase surfaceSeries3DBase)
-        { return default(bool); }
+        /// <summary>The surface's wireframe (or dots) takes the source points' colours.</summary>
+        internal bool BTC(SurfaceSeries3DBase series)
+        {
+            return WireframeColoring(series) == 2;
+        }
 
-        internal void NSC(SurfaceSeries3DBase surfaceSeries3DBase)
-        {}
+        /// <summary>
+        /// How a surface's wireframe or dots are coloured: 0 none drawn, 1 the line colour, 2 the source points', 3 the
+        /// palette by Y, 4 the palette by value (the grid and mesh series' SurfaceWireframeType3D, the waterfall's own
+        /// type, whose face-and-edge style draws its edges in the line colour).
+        /// </summary>
+        private static int WireframeColoring(SurfaceSeries3DBase series)
+        {
+            WaterfallSeries3D waterfall = series as WaterfallSeries3D;
+            if (waterfall != null)
+            {
+                switch (waterfall.m_wireframeStyle)
+                {
+                    case WaterfallWireframeType.Wireframe:
+                    case WaterfallWireframeType.FaceAndEdge: return 1;
+                    case WaterfallWireframeType.WireframeSourcePointColored: return 2;
+                    case WaterfallWireframeType.WireframePalettedByY: return 3;
+                    case WaterfallWireframeType.WireframePalettedByValue: return 4;
+                    default: return 0;
+                }
+            }
+            switch (series.m_wireframeType)
+            {
+                case SurfaceWireframeType3D.Wireframe:
+                case SurfaceWireframeType3D.Dots: return 1;
+                case SurfaceWireframeType3D.WireframeSourcePointColored:
+                case SurfaceWireframeType3D.DotsSourcePointColored: return 2;
+                case SurfaceWireframeType3D.WireframePalettedByY:
+                case SurfaceWireframeType3D.DotsPalettedByY: return 3;
+                case SurfaceWireframeType3D.WireframePalettedByValue:
+                case SurfaceWireframeType3D.DotsPalettedByValue: return 4;
+                default: return 0;
+            }
+        }
 
+        /// <summary>SetWireframePaletteEffectValues (a paletted wireframe's steps to the effect) under the name its callers use.</summary>
+        internal void NSC(SurfaceSeries3DBase series)
+        {
+            SetWireframePaletteEffectValues(series);
+        }
+
+        /// <summary>SetEffectLights (the view's lights to the effect just loaded) under the name its callers use.</summary>
         internal void NRC(View3D view3D)
-        {}
+        {
+            SetEffectLights(view3D);
+        }
 
         /// <summary>Pie_DrawLegendItem under the name its callers use.</summary>
         internal void DrawLegendBoxSeriesItem(PieSlice slice, int drawX, int drawY, int drawSizeX, int drawSizeY, int drawTextX, int drawTextY, int textMaxLength, Font font, int textMaxSizeX, int textSizeY, Color color, ref List<BatchTextDrawItem> batch)
@@ -777,20 +862,82 @@ namespace Arction.WinForms.Charting
             return DesignMode || IsDesignTime();
         }
 
+        /// <summary>
+        /// Lays the 3D view out for the frame: with auto-sized margins they make room for its legend box, the graph area
+        /// inside the margins (BS, from the control's size) becomes the viewport of the 3D passes and the rectangle the
+        /// camera's aspect ratio follows, and the camera's matrices are made again for it.
+        /// </summary>
         internal void PrepareView3D()
-        {}
+        {
+            if (m_view3D.ViewSize.X != au || m_view3D.ViewSize.Y != at)
+                m_view3D.SetControlSize(au, at);
+            if (m_view3D.m_bAutoSizeMargins)
+                m_view3D.CalculateMarginsAutomatically(false);
+            m_view3D.ViewportBounds = m_view3D.BS;
+            m_view3D.m_rectfView = m_view3D.BS;
+            m_view3D.UpdateCamera();
+        }
 
+        /// <summary>InitializeView3DBaseRenderingLightingVariables (the enabled lights to the effect) under the name its callers use.</summary>
         internal void SetEffectLights(View3D view3D)
-        {}
+        {
+            InitializeView3DBaseRenderingLightingVariables(view3D);
+        }
 
+        /// <summary>
+        /// The view's frame box under the 3D scene: with the AllEdges style the twelve edges of the dimension box in its
+        /// line colour (the frame's background blending writes them opaque).
+        /// </summary>
         internal void DrawView3DBackground()
-        {}
+        {
+            FrameBox frameBox = m_view3D.m_frameBox;
+            if (frameBox == null || frameBox.m_eStyle != FrameBox.FrameBoxStyle.AllEdges)
+                return;
+            PointFloatXYZ dimensions = m_view3D.m_dimensions;
+            RectFloat3D box = new RectFloat3D(new PointFloat3D(-dimensions.m_fX / 2f, -dimensions.m_fY / 2f, -dimensions.m_fZ / 2f),
+                new SizeFloat3D(dimensions.m_fX, dimensions.m_fY, dimensions.m_fZ));
+            DrawData edges = m_view3D.MakeBoxBordersDrawData(box, frameBox.m_iLineColor);
+            m_rd.SetTransform(TransformState.World, m_mtxIdentity);
+            m_rd.DrawWith3DDrawData(edges);
+            DrawData.Dispose(edges);
+        }
 
+        /// <summary>CollectAxisTexts3D (the visible axes drawn, their texts collected) under the name its callers use.</summary>
         internal void DrawAxes3D(out List<BatchTextDrawItem> list)
-        { list = default; }
+        {
+            CollectAxisTexts3D(out list);
+        }
 
+        /// <summary>
+        /// The corners of the box the visible series' data spans, in world coordinates and inside the dimension box (the
+        /// walls nearer to the camera than its nearest corner are drawn after the series); none without data.
+        /// </summary>
         internal Vector3[] GetSeriesBoundingBoxCorners()
-        { return default(Vector3[]); }
+        {
+            Vector3 minimum = new Vector3(float.MaxValue), maximum = new Vector3(float.MinValue);
+            foreach (SeriesBase3D series in m_view3D.GetAll3DSeries())
+            {
+                PointDouble3D low, high;
+                if (!series.m_bVisible || !series.GetMinMaxValues(out low, out high))
+                    continue;
+                foreach (PointDouble3D value in new[] { low, high })
+                {
+                    PointDouble3D world = m_view3D.ConvertSeriesValueTo3DWorldCoord(series, value.X, value.Y, value.Z);
+                    Vector3 point = new Vector3((float)world.X, (float)world.Y, (float)world.Z);
+                    minimum = Vector3.Min(minimum, point);
+                    maximum = Vector3.Max(maximum, point);
+                }
+            }
+            if (minimum.X > maximum.X)
+                return new Vector3[0];
+            Vector3 half = new Vector3(m_view3D.m_dimensions.m_fX / 2f, m_view3D.m_dimensions.m_fY / 2f, m_view3D.m_dimensions.m_fZ / 2f);
+            minimum = Vector3.Clamp(minimum, -half, half);
+            maximum = Vector3.Clamp(maximum, -half, half);
+            Vector3[] corners = new Vector3[8];
+            for (int i = 0; i < 8; i++)
+                corners[i] = new Vector3((i & 1) == 0 ? minimum.X : maximum.X, (i & 2) == 0 ? minimum.Y : maximum.Y, (i & 4) == 0 ? minimum.Z : maximum.Z);
+            return corners;
+        }
 
         /// <summary>RenderSeries3D under the name its callers use.</summary>
         internal void DrawSeries3D(out List<BatchTextDrawItem> list, int value, int value2, int value3)
@@ -810,23 +957,112 @@ namespace Arction.WinForms.Charting
             DrawPolygons();
         }
 
+        /// <summary>RenderAnnotations3D (the active 3D view's annotations, their target marks in its viewport) under the name its callers use.</summary>
         internal void DrawAnnotations3D()
-        {}
+        {
+            RenderAnnotations3D(m_view3D.ViewportRect);
+        }
 
+        /// <summary>MakeTransparencyPass (the visible volume models, made again when changed) under the name its callers use.</summary>
         internal void DrawVolumeModels()
-        {}
+        {
+            MakeTransparencyPass();
+        }
 
-        internal void DrawView3DOverlays(RectangleF rectangleF)
-        {}
+        /// <summary>
+        /// What is drawn over the 3D scene: the zoom box in the view's viewport with the depth test, then, in the viewport
+        /// the frame had before, the border along the view's margins.
+        /// </summary>
+        internal void DrawView3DOverlays(RectangleF previousViewport)
+        {
+            RectangleF viewport = m_view3D.ViewportRect;
+            m_rd.SetViewPort(viewport);
+            m_rd.SetClipRect(viewport);
+            m_rd.SetRenderState<ZBufferType>(RenderState.ZEnable, ZBufferType.UseZBuffer);
+            DrawZoomBox();
+            m_rd.SetRenderState<ZBufferType>(RenderState.ZEnable, ZBufferType.DontUseZBuffer);
+            m_rd.SetViewPort(previousViewport);
+            m_rd.SetClipRect(RectangleF.Empty);
+            m_view3D.DrawViewMarginBorder();
+        }
 
-        internal void DrawLegendBoxes3D(object item)
-        {}
+        /// <summary>DrawLegendBox3D (the 3D view's legend box in the layout its overlay layout made) under the name its callers use.</summary>
+        internal void DrawLegendBoxes3D(object layout)
+        {
+            global::A.ZD legendLayout = layout as global::A.ZD;
+            if (legendLayout != null)
+                DrawLegendBox3D(legendLayout);
+        }
 
-        internal void GetTickCalculations(Axis3DBase axis3DBase, Vector3 vector3, Vector3 vector32, Plane3D plane3D, float value, float value2, float value3, float value4, float value5, float value6, out Vector3 vector33, out Vector3 vector34, out Vector3 vector35, out Vector3 vector36, out Vector3 vector37, out Vector3 vector38, out Vector3 vector39, out Vector3 vector310, out Vector3 vector311, out Vector3 vector312, out Vector3 vector313, out Vector3 vector314, out Vector3 vector315, out Vector3 vector316, out Vector3 vector317, out Vector3 vector318, out Vector3 vector319, out Vector3 vector320)
-        { vector33 = default; vector34 = default; vector35 = default; vector36 = default; vector37 = default; vector38 = default; vector39 = default; vector310 = default; vector311 = default; vector312 = default; vector313 = default; vector314 = default; vector315 = default; vector316 = default; vector317 = default; vector318 = default; vector319 = default; vector320 = default; }
+        /// <summary>
+        /// The parts of a 3D axis along its box edge from start to end, all lying in its plane and offset along the plane's
+        /// other coordinate (Y for an X axis in the XY plane, Z in the XZ plane, and so on): the body's corners (1 and 2
+        /// on the edge side at offsetEnd, 4 and 3 across the thickness; 1 and 4 are opposite), each nib's corners (in
+        /// order round the rectangle, a nib's length along the axis from each end, reaching its height past both sides
+        /// of the body), the major and minor ticks as offsets from the tick's place on the edge (from labelTickOffset
+        /// outwards, the major one ending at labelOffset) and the span where the labels begin.
+        /// </summary>
+        internal void GetTickCalculations(Axis3DBase axis, Vector3 start, Vector3 end, Plane3D plane, float thickness, float offsetEnd, float majorTickLength, float labelOffset, float minorTickLength, float labelTickOffset,
+            out Vector3 body1, out Vector3 body2, out Vector3 body3, out Vector3 body4,
+            out Vector3 nib1Point1, out Vector3 nib1Point2, out Vector3 nib1Point3, out Vector3 nib1Point4,
+            out Vector3 nib2Point1, out Vector3 nib2Point2, out Vector3 nib2Point3, out Vector3 nib2Point4,
+            out Vector3 majorTickStart, out Vector3 majorTickEnd, out Vector3 minorTickStart, out Vector3 minorTickEnd,
+            out Vector3 labelAreaStart, out Vector3 labelAreaEnd)
+        {
+            Vector3 across = plane == Plane3D.XY ? (axis.m_dimension == AxisDimension3D.X ? Vector3.UnitY : Vector3.UnitX)
+                : plane == Plane3D.XZ ? (axis.m_dimension == AxisDimension3D.X ? Vector3.UnitZ : Vector3.UnitX)
+                : (axis.m_dimension == AxisDimension3D.Y ? Vector3.UnitZ : Vector3.UnitY);
+            // The outside of the edge: the side of the box centre's opposite (the box is centred at the origin).
+            float outward = Vector3.Dot(start + end, across) >= 0f ? 1f : -1f;
 
-        internal PointFloat GetLabelAnchorPoint(PointFloat pointFloat, PointFloat pointFloat2, Rectangle rectangle, float value)
-        { return default(PointFloat); }
+            body1 = start + across * offsetEnd;
+            body2 = end + across * offsetEnd;
+            body3 = start + across * (offsetEnd + thickness);
+            body4 = end + across * (offsetEnd + thickness);
+
+            Vector3 along = end - start;
+            float length = along.Length();
+            along = length > 0f ? along / length : Vector3.Zero;
+            SizeFloatXY nibSize = axis.m_axisDragNib != null ? axis.m_axisDragNib.m_size : null;
+            float nibLength = nibSize != null ? Math.Min(nibSize.m_fWidth, length / 2f) : 0f;
+            float nibHeight = nibSize != null ? nibSize.m_fHeight : 0f;
+            Vector3 low = across * (offsetEnd - nibHeight);
+            Vector3 high = across * (offsetEnd + thickness + nibHeight);
+            nib1Point1 = start + low;
+            nib1Point2 = start + along * nibLength + low;
+            nib1Point3 = start + along * nibLength + high;
+            nib1Point4 = start + high;
+            nib2Point1 = end - along * nibLength + low;
+            nib2Point2 = end + low;
+            nib2Point3 = end + high;
+            nib2Point4 = end - along * nibLength + high;
+
+            majorTickStart = across * labelTickOffset;
+            majorTickEnd = across * labelOffset;
+            minorTickStart = across * labelTickOffset;
+            minorTickEnd = across * (labelTickOffset + outward * minorTickLength);
+
+            labelAreaStart = start + across * labelOffset;
+            labelAreaEnd = end + across * (labelOffset + outward * axis.m_fLabelTickGap);
+        }
+
+        /// <summary>
+        /// The centre of an axis label: its text box, turned by the angle (radians, screen Y down), is moved from the label
+        /// point away from the tick by half its extent in that direction, so the box's near side lies at the label point.
+        /// </summary>
+        internal PointFloat GetLabelAnchorPoint(PointFloat labelPoint, PointFloat tickPoint, Rectangle textBounds, float angle)
+        {
+            float dx = labelPoint.X - tickPoint.X;
+            float dy = labelPoint.Y - tickPoint.Y;
+            float distance = (float)Math.Sqrt(dx * dx + dy * dy);
+            if (distance <= 0f)
+                return labelPoint;
+            dx /= distance;
+            dy /= distance;
+            double cos = Math.Cos(angle), sin = Math.Sin(angle);
+            double extent = Math.Abs(dx * cos - dy * sin) * textBounds.Width / 2.0 + Math.Abs(dx * sin + dy * cos) * textBounds.Height / 2.0;
+            return new PointFloat(labelPoint.X + dx * (float)extent, labelPoint.Y + dy * (float)extent);
+        }
 
         /// <summary>CalculateMinorTickValues under the name its callers use.</summary>
         internal double[] CalcSubDiv(double[] majorValues, Axis3DBase axis)
@@ -843,11 +1079,17 @@ namespace Arction.WinForms.Charting
         internal void XSC(SurfaceSeries3DBase surfaceSeries3DBase)
         {}
 
-        internal bool CTC(SurfaceSeries3DBase surfaceSeries3DBase)
-        { return default(bool); }
+        /// <summary>The surface's wireframe (or dots) takes the palette's colours by Y.</summary>
+        internal bool CTC(SurfaceSeries3DBase series)
+        {
+            return WireframeColoring(series) == 3;
+        }
 
-        internal bool DTC(SurfaceSeries3DBase surfaceSeries3DBase)
-        { return default(bool); }
+        /// <summary>The surface's wireframe (or dots) takes the palette's colours by value.</summary>
+        internal bool DTC(SurfaceSeries3DBase series)
+        {
+            return WireframeColoring(series) == 4;
+        }
 
         internal void EnableMouseMove(bool flag)
         {}
@@ -858,8 +1100,11 @@ namespace Arction.WinForms.Charting
         internal void DrawPieItems(RectangleF rectangleF)
         {}
 
+        /// <summary>The pie view's enabled lights for the engine (GetRenderingEngineLightListFromView3DBaseLightList).</summary>
         internal List<Arction.RenderingDefinitions.Light3D> GetPointLightSources(ViewPie3D viewPie3D)
-        { return new List<Arction.RenderingDefinitions.Light3D>(); }
+        {
+            return GetRenderingEngineLightListFromView3DBaseLightList(viewPie3D);
+        }
 
         internal void DrawTextBox(PointFloat pointFloat, SeriesTitle3D seriesTitle3D)
         {}
@@ -1455,8 +1700,11 @@ namespace Arction.WinForms.Charting
         internal void GetLegendEntryLayoutVertical(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, int value5, int value6, int value7, object item, object item2, object item3, bool flag, bool flag2, int value8, int value9, int value10, int value11, int value12, int value13, int value14, int value15, object item4)
         {}
 
-        internal void RenderRectangle3D(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, int value2, Color color, Color color2)
-        {}
+        /// <summary>DrawFill (a filled, bordered rectangle, its bitmap included) under the name its callers use.</summary>
+        internal void RenderRectangle3D(RectangleF rect, PointFloat bitmapViewPosition, Fill fill, bool clipToChart, RectangleF clipRect, double rotation, BorderType border, int borderWidth, Color borderColor, Color borderColor2)
+        {
+            DrawFill(rect, bitmapViewPosition, fill, clipToChart, clipRect, rotation, border, borderWidth, borderColor, borderColor2, true);
+        }
 
         /// <summary>TMC under the name its callers use.</summary>
         internal LegendBoxSurfaces GetLegendBoxSurfaces(LegendBoxBase legendBoxBase)

@@ -2,6 +2,7 @@
 // .16/.17/.59.cs, LightningChartUltimate3D.cs) reads of the view under its names: the series and model lists, the
 // zoom box draw data, the default materials, the viewport, projection of a world point, zoom by the wheel factor,
 // and the frame's steps that have nothing to do in this build.
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Arction.RenderingDefinitions;
@@ -24,8 +25,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <summary>What of the view changed since its geometry was made; dimension changes are applied at once.</summary>
         internal View3DDirtyFlags DirtyFlags;
 
-        /// <summary>The walls sorted from the farthest, as the frame draws them.</summary>
-        internal List<WallBase> SortedWalls;
+        /// <summary>The walls sorted from the farthest, as the frame draws them (the view's sorted wall list VZ).</summary>
+        internal List<WallBase> SortedWalls
+        {
+            get { return VZ; }
+            set { VZ = value; }
+        }
 
         internal RectangleF ViewportRect { get { return ViewportBounds; } }
         internal RectangleF m_viewPortRectangle { get { return ViewportBounds; } }
@@ -37,8 +42,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal List<MeshModel> FUD() { return GetAllMeshModels(); }
         internal List<VolumeModel> GUD() { return GetAllVolumeModels(); }
 
-        /// <summary>Series of a slice view; this build has none.</summary>
-        internal List<SeriesBase3D> CUD() { return new List<SeriesBase3D>(); }
+        /// <summary>Series of a slice view.</summary>
+        internal List<SeriesBase3D> CUD()
+        {
+            // This build's 3D view has no slice view, so it holds no slice series.
+            return new List<SeriesBase3D>();
+        }
 
         /// <summary>Screen places of a series' sorted points.</summary>
         internal PointInt[] VUD(SeriesBase3D series, List<PointLineSeries3D.Point3DWithIndex> points)
@@ -77,22 +86,131 @@ namespace Arction.WinForms.Charting.Views.View3D
             SortingDirty();
         }
 
-        internal object CreateOverlayLayout(object layout, LightningChartUltimate.CC measureText)
+        /// <summary>
+        /// The legend box's layout for the frame (A.ZD, null without a legend box): its entries, the series shown in it
+        /// (under their type headings when it is categorized by series type), measured as the legend draws them, their
+        /// rows and columns for its layout (the spanning layouts wrap at the chart's size), and its size and place. The
+        /// scale is the chart's DPI factor.
+        /// </summary>
+        internal object CreateOverlayLayout(object scale, LightningChartUltimate.CC measureText)
         {
+            LegendBox3D legend = m_legendBox3D;
+            if (legend == null || m_chart == null || measureText == null)
+                return null;
+            global::A.ZD layout = new global::A.ZD(legend, measureText, scale is float ? (float)scale : 1f);
+            bool byType = legend.m_enumCategorization == LegendBox3DCategorization.SeriesType;
+            int cells = 0;
+            int itemWidth = 0, itemHeight = 0, titleWidth = 0, titleHeight = 0, firstLabelWidth = 0, lastLabelWidth = 0, maxLabelWidth = 0, labelHeight = 0;
+            foreach (SeriesBase3D series in GetAll3DSeries())
+            {
+                if (!series.m_bShowInLegendBox)
+                    continue;
+                SeriesTitle3DBase title = series is PointLineSeries3D ? (series as PointLineSeries3D).m_title : series is BarSeries3D ? (SeriesTitle3DBase)(series as BarSeries3D).m_title : (series as SurfaceSeries3DBase).m_title;
+                if (byType)
+                {
+                    if (series is PointLineSeries3D && !layout.GC)
+                        KHD(measureText, legend.SX, layout, ref layout.GC, ref cells);
+                    else if (series is BarSeries3D && !layout.VB)
+                        KHD(measureText, legend.QX, layout, ref layout.VB, ref cells);
+                    else if (series is WaterfallSeries3D && !layout.HC)
+                        KHD(measureText, legend.PX, layout, ref layout.HC, ref cells);
+                    else if (series is SurfaceGridSeries3D && !layout.IC)
+                        KHD(measureText, legend.TX, layout, ref layout.IC, ref cells);
+                    else if (series is SurfaceMeshSeries3D && !layout.JC)
+                        KHD(measureText, legend.UX, layout, ref layout.JC, ref cells);
+                }
+                string text = title != null ? title.m_strTitleText ?? string.Empty : string.Empty;
+                System.Drawing.Rectangle titleRect = measureText(text, layout.HB);
+                layout.P = Math.Max(layout.P, text.Split('\n').Length);
+                LightningChartUltimate.MeasureLegendBox3DItem(legend, measureText, false, ref itemWidth, ref itemHeight, ref titleWidth, ref titleHeight,
+                    ref firstLabelWidth, ref lastLabelWidth, ref maxLabelWidth, ref labelHeight, series, ref titleRect);
+                layout.K = Math.Max(layout.K, itemHeight + 8);
+                cells++;
+            }
+            layout.M = Math.Max(itemWidth, layout.FB);
+            layout.NB = layout.OB = legend.SQ;
+            if (legend.m_legendBoxSurfaceScale != null && legend.m_legendBoxSurfaceScale.m_bVisible)
+                layout.T = legend.m_legendBoxSurfaceScale.m_iScaleSizeDim1;
+            if (legend.m_layout == LegendBoxLayout.Horizontal || legend.m_layout == LegendBoxLayout.HorizontalRowSpan)
+            {
+                // One row; a row-spanning layout wraps into as many rows as its width over the chart's needs.
+                layout.L = cells;
+                layout.J = 1;
+                if (legend.m_layout == LegendBoxLayout.HorizontalRowSpan && m_chart.au > 0 && layout.M * cells > m_chart.au)
+                {
+                    layout.J = Math.Min(cells, (int)Math.Ceiling((double)layout.M * cells / m_chart.au));
+                    layout.L = (int)Math.Ceiling((double)cells / layout.J);
+                }
+            }
+            else
+            {
+                // One column; a column-spanning layout wraps into as many columns as its height over the chart's needs.
+                layout.J = cells;
+                layout.L = 1;
+                if (legend.m_layout == LegendBoxLayout.VerticalColumnSpan && m_chart.at > 0 && layout.K * cells > m_chart.at)
+                {
+                    layout.L = Math.Min(cells, (int)Math.Ceiling((double)layout.K * cells / m_chart.at));
+                    layout.J = (int)Math.Ceiling((double)cells / layout.L);
+                }
+            }
+            global::A.WE.AC(m_chart, legend, layout.L, layout.M, layout.J, layout.K, out layout.A, out layout.C, out layout.F, out layout.H, layout.I);
             return layout;
         }
 
-        // Steps of the frame that have nothing to do in this build: the camera and the device state are set by the
-        // frame itself, the overlays need no begin and end, and the surfaces are drawn with the other series.
-        internal void DoOnCreateMethod() { }
-        internal void UpdateCamera() { }
-        internal void BeginOverlayDraw() { }
-        internal void EndOverlayDraw() { }
-        internal void SRC() { }
-        internal void JUD() { }
+        /// <summary>The overlays over the 3D scene are flat: no lights, no culling, the view's own material and standard alpha
+        /// blending.</summary>
+        internal void BeginOverlayDraw()
+        {
+            if (m_chart == null || m_chart.m_rd == null)
+                return;
+            m_chart.m_rd.DisableLights();
+            m_chart.m_rd.SetRenderState(RenderState.CullMode, Cull.None);
+            m_chart.m_rd.SetMaterial(LBB);
+            m_chart.m_rd.SetRenderState(RenderState.SourceBlend, BlendOption.SourceAlpha);
+            m_chart.m_rd.SetRenderState(RenderState.DestinationBlend, BlendOption.InverseSourceAlpha);
+        }
+
+        /// <summary>After the overlays the device is left as the 3D passes expect it: counterclockwise culling and the depth
+        /// test on.</summary>
+        internal void EndOverlayDraw()
+        {
+            if (m_chart == null || m_chart.m_rd == null)
+                return;
+            m_chart.m_rd.SetRenderState(RenderState.CullMode, Cull.Counterclockwise);
+            m_chart.m_rd.SetRenderState<ZBufferType>(RenderState.ZEnable, ZBufferType.UseZBuffer);
+        }
+
+        /// <summary>All surface grid series drawn at once (DrawAllSurfaceGridSeries).</summary>
+        internal void SRC()
+        {
+            // The surfaces are drawn one by one with the other 3D series (RenderSeries3D), and DrawAllSurfaceGridSeries, this step's only caller, is called by nothing.
+        }
+
+        /// <summary>After the device was reset: the bitmap fills of the axis titles and of the annotations make their
+        /// textures again (the rectangles' and surfaces' fills make theirs when the engine reports them disposed).</summary>
+        internal void JUD()
+        {
+            foreach (Axis3DBase axis in GetAxes())
+            {
+                if (axis != null && axis.m_title != null && axis.m_title.m_fill != null && axis.m_title.m_fill.m_bitmapFill != null)
+                    axis.m_title.m_fill.m_bitmapFill.AJC();
+            }
+            foreach (Annotations.Annotation3D annotation in m_listAnnotations ?? Enumerable<Annotations.Annotation3D>.Empty)
+            {
+                if (annotation != null && annotation.m_fill != null && annotation.m_fill.m_bitmapFill != null)
+                    annotation.m_fill.m_bitmapFill.AJC();
+            }
+        }
+
         /// <summary>Releases the series' draw data (the frame's dispose step).</summary>
         internal void KUD() { FreeSeriesDrawData(true); }
-        internal void MVD() { }
+
+        /// <summary>After the device was reset: the series' and the models' geometry is made again for the next frame.</summary>
+        internal void MVD()
+        {
+            m_invalidateSeriesGeometry();
+            m_invalidateModelGeometry();
+        }
 
         // What the view's mouse handling (View3D.4/.5.cs) asks under the other build's names.
 
@@ -186,10 +304,37 @@ namespace Arction.WinForms.Charting.Views.View3D
             SortingDirty();
         }
 
-        // The legend box lays out its items when it is drawn in this build; loading a chart has nothing to prepare.
-        internal void BuildLegendBoxItems() { }
-        internal void CalculateFreePlaceMarginsForLegendBox() { }
-        internal void CalculateMarginsAutomatically(bool unused) { }
+        /// <summary>The legend box's items after the series changed.</summary>
+        internal void BuildLegendBoxItems()
+        {
+            // The legend lists its entries from the series each time it is drawn (DrawLegendBox3D) and measures them with its layout (CreateOverlayLayout): no item list is kept to build.
+        }
+
+        /// <summary>With auto-sized margins, the margin on the legend box's side makes room for it (its size and a gap of 8).</summary>
+        internal void CalculateFreePlaceMarginsForLegendBox()
+        {
+            if (!m_bAutoSizeMargins || m_legendBox3D == null || !m_legendBox3D.m_bVisible || m_chart == null)
+                return;
+            global::A.ZD layout = CreateOverlayLayout(m_chart.FF, m_chart.BG) as global::A.ZD;
+            if (layout != null)
+                LHD(layout.F + 8, layout.H + 8, m_legendBox3D);
+        }
+
+        /// <summary>
+        /// Auto-sized margins: they start from nothing, make room for the legend box, and the graph area follows them (the
+        /// margins-changed event is raised when asked and they changed).
+        /// </summary>
+        internal void CalculateMarginsAutomatically(bool raiseEvent)
+        {
+            if (!m_bAutoSizeMargins)
+                return;
+            m_iMarginLeft = m_iMarginTop = m_iMarginRight = m_iMarginBottom = 0;
+            CalculateFreePlaceMarginsForLegendBox();
+            m_margins = new System.Windows.Forms.Padding(m_iMarginLeft, m_iMarginTop, m_iMarginRight, m_iMarginBottom);
+            HandleMarginsChanged();
+            if (raiseEvent)
+                RaiseMarginsChangedEvent();
+        }
 
         /// <summary>The axis setters under the property grid's names.</summary>
         internal void SetAxisPrimaryX3D(AxisX3D axis) { SetXAxisPrimary(axis); }
@@ -235,10 +380,11 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <summary>The chart area the view draws in (the chart, with its engine m_rd); the 3D annotations' name.</summary>
         internal LightningChartUltimate m_drawingArea { get { return m_chart; } }
 
-        /// <summary>Brings the world rotation and scaling up to date before a ray is cast; this build casts the rays with
-        /// the camera's current matrices, so there is nothing to update.</summary>
+        /// <summary>Brings the world rotation and scaling up to date before a ray is cast: the camera's projection follows the
+        /// view's size and its matrices are made again (UpdateCamera).</summary>
         internal void GetWorldRotationAndScaling()
         {
+            UpdateCamera();
         }
     }
 }
