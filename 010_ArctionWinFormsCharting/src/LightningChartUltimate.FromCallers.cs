@@ -1076,8 +1076,75 @@ namespace Arction.WinForms.Charting
             return axisTitle3D.m_mouseHighlight == MouseOverHighlight.Blink ? ad : DefaultColors.SimpleHighlightGradient;
         }
 
-        internal void XSC(SurfaceSeries3DBase surfaceSeries3DBase)
-        {}
+        /// <summary>
+        /// Makes a surface's contour lines (VMB) when its contour style draws lines (THC) and they are not made yet: for
+        /// each palette step the routes where the surface's Y crosses the step's value, traced over its grid's cells
+        /// (A.CB) and placed on the surface, become one draw data, in the step's colour when the contours are paletted
+        /// (VHC), else in the contour line colour. Other styles keep none; rebuilding the geometry frees them.
+        /// </summary>
+        internal void XSC(SurfaceSeries3DBase series)
+        {
+            View3D view = series.M as View3D;
+            if (!series.THC() || series.m_data == null || view == null)
+            {
+                series.FreeLightSlice();
+                return;
+            }
+            ValueRangePalette palette = series.m_palette;
+            if (series.VMB != null || palette == null)
+                return;
+            if (palette.NQ.Count != (palette.m_listSteps != null ? palette.m_listSteps.Count : 0))
+                palette.RFD();
+            int columns = series.m_data.GetLength(0);
+            int rows = series.m_data.GetLength(1);
+            int levels = palette.NQ.Count;
+            if (columns < 2 || rows < 2 || levels == 0)
+                return;
+            Vector3[][] world = view.CreateSurfaceVectors(series.m_data, series);
+            global::A.T[][] nodes = new global::A.T[columns][];
+            for (int column = 0; column < columns; column++)
+            {
+                nodes[column] = new global::A.T[rows];
+                for (int row = 0; row < rows; row++)
+                    nodes[column][row] = new global::A.T(new IntensityPoint { X = column, Y = row, Value = series.m_data[column, row].Y });
+            }
+            global::A.CB tracer = new global::A.CB(nodes, Math.Abs(palette.NQ[levels - 1].m_dMaxValue - palette.NQ[0].m_dMaxValue) / Math.Pow(2, 24));
+            Vector3 offset = new Vector3(series.m_wireframeOffset.m_fX, series.m_wireframeOffset.m_fY, series.m_wireframeOffset.m_fZ);
+            series.VMB = new object[levels];
+            for (int level = 0; level < levels; level++)
+            {
+                List<Vector3[]> routes = new List<Vector3[]>();
+                int segments = 0;
+                foreach (global::A.V[] route in tracer.K(palette.NQ[level].m_dMaxValue))
+                {
+                    Vector3[] points = new Vector3[route.Length];
+                    for (int k = 0; k < route.Length; k++)
+                        points[k] = SurfacePlace(world, route[k].A, route[k].C);
+                    routes.Add(points);
+                    segments += Math.Max(0, points.Length - 1);
+                }
+                DrawData lines = null;
+                Color color = series.VHC() ? palette.NQ[level].m_color : series.m_colorContourLine;
+                if (segments > 0)
+                    m_rd.MakeSurfaceSeriesContourLineDrawData3D(ref lines, segments, routes, color.ToArgb(), series.m_dContourLineWidth, offset);
+                series.VMB[level] = lines;
+            }
+        }
+
+        /// <summary>
+        /// The world place of a point given in grid indices on the edge of a cell's triangle: on the cell's diagonal (both
+        /// indices fractional) between the diagonal's ends, on a grid edge between that edge's ends.
+        /// </summary>
+        internal static Vector3 SurfacePlace(Vector3[][] world, double column, double row)
+        {
+            int c = Math.Max(0, Math.Min((int)Math.Floor(column), world.Length - 2));
+            int r = Math.Max(0, Math.Min((int)Math.Floor(row), world[0].Length - 2));
+            float u = (float)(column - c);
+            float v = (float)(row - r);
+            if (u > 1e-6f && v > 1e-6f)
+                return Vector3.Lerp(world[c][r], world[c + 1][r + 1], u);
+            return Vector3.Lerp(Vector3.Lerp(world[c][r], world[c + 1][r], u), Vector3.Lerp(world[c][r + 1], world[c + 1][r + 1], u), v);
+        }
 
         /// <summary>The surface's wireframe (or dots) takes the palette's colours by Y.</summary>
         internal bool CTC(SurfaceSeries3DBase series)
@@ -1295,14 +1362,24 @@ namespace Arction.WinForms.Charting
         internal void DrawFillRect(RectangleF rectangleF, Fill fill, bool flag, Rectangle rectangle)
         {}
 
-        internal object CreateCutGeometryStencilDrawData(IntensitySeriesBase intensitySeriesBase, double value, double value2, float value3, float value4)
-        { return default(object); }
+        internal object CreateCutGeometryStencilDrawData(IntensitySeriesBase series, double xAxisStart, double zAxisStart, float graphSegmentTop, float graphSegmentHeight)
+        {
+            // No cut geometry exists in this build (IntensitySeriesBase.m_cutGeometry has no writer), so the frame never asks for its stencil.
+            return null;
+        }
 
-        internal void IntensityGridSeries_SetPaletteOnEffect(ValueRangePalette valueRangePalette, bool flag)
-        {}
+        /// <summary>An intensity series' palette to its effect; the cross-triangulation pass draws over the first one, so its
+        /// colours are half transparent (SetPaletteEffectValues).</summary>
+        internal void IntensityGridSeries_SetPaletteOnEffect(ValueRangePalette palette, bool crossPass)
+        {
+            SetPaletteEffectValues(palette, crossPass);
+        }
 
-        internal void SetWireframePaletteOnEffect(IntensitySeriesBase intensitySeriesBase)
-        {}
+        /// <summary>SetWireframePaletteEffectValues (an intensity series' wireframe paletted by value) under the name its callers use.</summary>
+        internal void SetWireframePaletteOnEffect(IntensitySeriesBase series)
+        {
+            SetWireframePaletteEffectValues(series);
+        }
 
         /// <summary>UpdateLineSeriesData under the name its callers use.</summary>
         internal void RenderLinesBatch(List<PointLineSeriesBase> list, int value, double value2, int value3, double value4, double value5, bool flag)
@@ -1322,8 +1399,13 @@ namespace Arction.WinForms.Charting
             CalculateStockSeriesPoints(stockSeries, value, value2, value3, value4);
         }
 
-        internal void BindPalette(object item, ValueRangePalette valueRangePalette)
-        {}
+        /// <summary>SetPaletteToEffect (a series' palette to the effect, on its Y axis' scale) under the name its callers use.</summary>
+        internal void BindPalette(object axisY, ValueRangePalette palette)
+        {
+            AxisY axis = axisY as AxisY;
+            if (axis != null)
+                SetPaletteToEffect(axis, palette);
+        }
 
         internal void EndPointIODraw(double value, double value2, HighLowSeriesBase highLowSeriesBase, int value3, int value4)
         {}
@@ -1337,8 +1419,11 @@ namespace Arction.WinForms.Charting
             DrawPointLineSeries(list, value, axisX, value2, value3, flag, value4, value5);
         }
 
-        internal void SetPaletteToShader9x(ValueRangePalette valueRangePalette, bool flag)
-        {}
+        /// <summary>SetPaletteEffectValues (the palette's steps to the current effect) under the name its callers use.</summary>
+        internal void SetPaletteToShader9x(ValueRangePalette palette, bool halfTransparent)
+        {
+            SetPaletteEffectValues(palette, halfTransparent);
+        }
 
         internal object CreateCircularSegmentOnlyPoints(StockSeries stockSeries, double value, double value2, float value3, float value4)
         { return default(object); }
@@ -1673,8 +1758,30 @@ namespace Arction.WinForms.Charting
         internal void DeleteTempTexture()
         {}
 
+        /// <summary>
+        /// Lays the 3D bar series out together before they are drawn (CalculateBarFittingDataManhattan) and hands the
+        /// result to the bars under the names the bar series' builder reads: the Manhattan row of a series, a bar's stack
+        /// base, its slot and offset in its group, and its group's stack sum and total width.
+        /// </summary>
         internal void YSC(List<BarSeries3D> list)
-        {}
+        {
+            CalculateBarFittingDataManhattan(list);
+            foreach (BarSeries3D series in list)
+            {
+                series.m_iGroupIndex = series.intSeriesIndex;
+                if (!series.m_bVisible || series.m_aValues == null)
+                    continue;
+                for (int i = 0; i < series.m_iActualPointCount && i < series.m_aValues.Length; i++)
+                {
+                    BarSeriesValue3D value = series.m_aValues[i];
+                    HorizontalItems group = value.m_parentHorizontalValues;
+                    value.dBarOffsetY = value.m_dYBase;
+                    value.dBarXIndex = value.m_customDataIndex;
+                    value.dBarXOffset = value.m_dXDataSynced;
+                    value.m_barInfo = new global::A.KH { dStackSum = group != null ? group.m_dYsum : Math.Abs(value.Y), dHeight = group != null ? group.m_dGapWidth : series.m_dBarWidth };
+                }
+            }
+        }
 
         /// <summary>LMC under the name its callers use.</summary>
         internal void LayoutLegendBox(LegendBoxXY legendBoxXY)

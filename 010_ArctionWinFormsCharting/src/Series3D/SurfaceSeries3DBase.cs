@@ -529,48 +529,6 @@ namespace Arction.WinForms.Charting.Series3D
     }
 
 
-    internal virtual bool VQB()
-    {
-      return false;
-    }
-
-
-    internal virtual bool WQB()
-    {
-      return false;
-    }
-
-
-    internal virtual bool XQB()
-    {
-      return false;
-    }
-
-
-    internal virtual bool YQB()
-    {
-      return false;
-    }
-
-
-    internal virtual bool ZQB()
-    {
-      return false;
-    }
-
-
-    internal virtual bool ARB()
-    {
-      return false;
-    }
-
-
-    internal virtual bool BRB()
-    {
-      return false;
-    }
-
-
     protected void DisposeStaticBuffers(bool disposeVertexBuffers, bool disposeIndexBuffers, bool disposeSurfaceCache)
     {
       // The renderer's buffers go back to it; the draw data made in GHC is disposed with them.
@@ -1440,112 +1398,138 @@ namespace Arction.WinForms.Charting.Series3D
 
     #region The surfaces' steps and draw data under the names of the grid, mesh and waterfall series
     // Written for this build from the derived series (files of a newer build than this base) and the chart's
-    // drawing code: the derived series answer these questions about their drawing style; the base answers no.
+    // drawing code. Each derived series answers these questions about its drawing style under its own build's names
+    // (the grid IsWireframeOptimized, IsFastContourMode, ...; the mesh IsDrawLines, IsDrawContourLines, ...; the
+    // waterfall PHC, SHC, ...). The base answers a name a series does not override from the wireframe type they share
+    // or from the series' other name of the same question, so every series answers every name.
 
+    /// <summary>Smooth shading (normals per vertex): the grid answers it, the mesh through ProvideNormals.</summary>
     internal virtual bool AllowSmoothShading()
     {
-      return false;
+      return ProvideNormals();
     }
 
+    /// <summary>The wireframe is drawn as lines.</summary>
     internal virtual bool IsWireframeOptimized()
     {
-      return false;
+      return m_wireframeType == SurfaceWireframeType3D.Wireframe || m_wireframeType == SurfaceWireframeType3D.WireframePalettedByY
+        || m_wireframeType == SurfaceWireframeType3D.WireframeSourcePointColored || m_wireframeType == SurfaceWireframeType3D.WireframePalettedByValue;
     }
 
+    /// <summary>The wireframe or dots take the source points' colours.</summary>
     internal virtual bool IsSourcePointColored()
     {
-      return false;
+      return m_wireframeType == SurfaceWireframeType3D.WireframeSourcePointColored || m_wireframeType == SurfaceWireframeType3D.DotsSourcePointColored;
     }
 
+    /// <summary>The wireframe is drawn as dots.</summary>
     internal virtual bool IsDotsOptimized()
     {
-      return false;
+      return m_wireframeType == SurfaceWireframeType3D.Dots || m_wireframeType == SurfaceWireframeType3D.DotsPalettedByY
+        || m_wireframeType == SurfaceWireframeType3D.DotsSourcePointColored || m_wireframeType == SurfaceWireframeType3D.DotsPalettedByValue;
     }
 
+    /// <summary>Fast contour zones (colour or paletted): the mesh answers through IsDrawContourLines.</summary>
     internal virtual bool IsFastContourMode()
     {
-      return false;
+      return IsDrawContourLines();
     }
 
+    /// <summary>Contour lines (by Y or by value): the mesh answers through IsCustomContourLines.</summary>
     internal virtual bool IsContourLineMode()
     {
-      return false;
+      return IsCustomContourLines();
     }
 
+    /// <summary>Contour lines by Y: the mesh answers through IsYCustomContourLines.</summary>
     internal virtual bool IsContourLineByY()
     {
-      return false;
+      return IsYCustomContourLines();
     }
 
+    /// <summary>The contour zones or lines take the palette's colours: the mesh answers through IsPalettedContourLines.</summary>
     internal virtual bool IsPalettedZoneFill()
     {
-      return false;
+      return IsPalettedContourLines();
     }
 
+    /// <summary>Normals for smooth shading: the mesh answers it.</summary>
     internal virtual bool ProvideNormals()
     {
+      // The grid asks AllowSmoothShading (its override) and a waterfall builds its normals itself, so no series without an override reaches this.
       return false;
     }
 
+    /// <summary>The wireframe is drawn as lines (the grid's IsWireframeOptimized).</summary>
     internal virtual bool IsDrawLines()
     {
-      return false;
+      return IsWireframeOptimized();
     }
 
+    /// <summary>The wireframe or dots take the source points' colours (the grid's IsSourcePointColored).</summary>
     internal virtual bool IsPerPointLinesColor()
     {
-      return false;
+      return IsSourcePointColored();
     }
 
+    /// <summary>The wireframe is drawn as dots (the grid's IsDotsOptimized).</summary>
     internal virtual bool IsDrawDots()
     {
-      return false;
+      return IsDotsOptimized();
     }
 
     internal virtual bool IsDrawContourLines()
     {
+      // Fast contour zones: the grid answers IsFastContourMode and the waterfall SHC (their overrides), the mesh this; nothing asks a grid or waterfall this name.
       return false;
     }
 
     internal virtual bool IsCustomContourLines()
     {
+      // Contour lines: the grid answers IsContourLineMode, the mesh this; a waterfall has contour zones only (WaterfallContourLineType), never lines.
       return false;
     }
 
     internal virtual bool IsYCustomContourLines()
     {
+      // Contour lines by Y: the grid answers IsContourLineByY, the mesh this; a waterfall draws no contour lines.
       return false;
     }
 
     internal virtual bool IsPalettedContourLines()
     {
+      // Paletted contours: the grid answers IsPalettedZoneFill, the waterfall VHC and the mesh this; nothing asks a grid or waterfall this name.
       return false;
     }
 
+    /// <summary>The wireframe is drawn as lines (the waterfall's name).</summary>
     internal virtual bool PHC()
     {
-      return false;
+      return IsDrawLines();
     }
 
+    /// <summary>The wireframe takes the source points' colours (the waterfall's name).</summary>
     internal virtual bool QHC()
     {
-      return false;
+      return IsPerPointLinesColor();
     }
 
+    /// <summary>Fast contour zones (the waterfall's name; the frame asks it).</summary>
     internal virtual bool SHC()
     {
-      return false;
+      return IsFastContourMode();
     }
 
+    /// <summary>The contours take the palette's colours (the waterfall's name; the frame asks it).</summary>
     internal virtual bool VHC()
     {
-      return false;
+      return IsPalettedZoneFill();
     }
 
-    /// <summary>Contour lines along the grid lines.</summary>
+    /// <summary>Contour lines along the grid lines (the frame draws the series' contour lines, VMB).</summary>
     internal virtual bool THC()
     {
-      return false;
+      return IsContourLineMode();
     }
 
     /// <summary>Regular wireframe (drawn with wide lines when the line is wider than one pixel).</summary>
@@ -1557,6 +1541,7 @@ namespace Arction.WinForms.Charting.Series3D
     /// <summary>Prepares the data before the geometry is built.</summary>
     internal virtual void PrepareData()
     {
+      // A mesh's and a waterfall's points carry their own X and Z; only the grid places its points from its ranges (its override), so the base has nothing to prepare.
     }
 
     /// <summary>
@@ -1566,8 +1551,10 @@ namespace Arction.WinForms.Charting.Series3D
     /// </summary>
     internal virtual void GHC()
     {
-      // Static buffers are released before any early return, so empty data leaves nothing stale on screen.
+      // Static buffers and the contour lines made from the old data are released before any early return, so empty data
+      // leaves nothing stale on screen.
       DisposeStaticBuffers(true, true, true);
+      FreeLightSlice();
 
       if (O == null || O.m_rd == null)
         return;
