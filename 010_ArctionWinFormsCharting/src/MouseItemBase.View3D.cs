@@ -50,10 +50,11 @@ namespace Arction.WinForms.Charting
             return OnMouseEvent(e, type, a, b, c);
         }
 
-        /// <summary>A mouse event with the mouse's world ray; items that take no 3D mouse events do nothing.</summary>
+        /// <summary>A mouse event with the mouse's world ray: an item without a 3D handler of its own (a mesh model) takes it
+        /// as a screen event (OnMouseEvent).</summary>
         internal virtual bool HandleMouseEvent(MouseEventArgs e, MouseEventType type, Ray ray, MouseCoordinateSpace space)
         {
-            return false;
+            return OnMouseEvent(e, type, false, false, false);
         }
     }
 

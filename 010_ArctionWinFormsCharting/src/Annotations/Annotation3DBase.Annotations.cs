@@ -32,6 +32,7 @@ namespace Arction.WinForms.Charting.Annotations
         /// <summary>Makes the target crosshair's lines (the 3D annotation overrides it; others have none).</summary>
         internal virtual void UpdateAxisValueTargetCrosshairData()
         {
+            // A pie annotation has no axes, so it has no axis-value crosshair to make (the 3D view's Annotation3D overrides this).
         }
 
         internal void JIC()

@@ -81,11 +81,28 @@ namespace Arction.WinForms.Charting.Axes
             return true;
         }
 
-        /// <summary>The place along the axis (physical coordinate, -length/2 .. length/2) a wheel zoom keeps: the
-        /// axis' centre.</summary>
+        /// <summary>
+        /// The place along the axis (physical coordinate, -length/2 .. length/2) a wheel zoom keeps: where the mouse's
+        /// view ray passes nearest to the axis line (through the axis body, along its dimension); the centre without a view.
+        /// </summary>
         internal float GetAxisCoordinate(Vector2 mouseViewportNDC)
         {
-            return 0f;
+            Views.View3D.View3D view = M as Views.View3D.View3D;
+            if (view == null || view.m_dimensions == null)
+                return 0f;
+            System.Drawing.RectangleF area = view.m_rectfView;
+            Ray ray = view.ProjectScreenToWorldRayUnscaled(new Vector2(area.Left + (mouseViewportNDC.X + 1f) / 2f * area.Width,
+                area.Top + (1f - mouseViewportNDC.Y) / 2f * area.Height));
+            Vector3 along = m_dimension == AxisDimension3D.X ? Vector3.UnitX : m_dimension == AxisDimension3D.Y ? Vector3.UnitY : Vector3.UnitZ;
+            float length = m_dimension == AxisDimension3D.X ? view.m_dimensions.m_fX : m_dimension == AxisDimension3D.Y ? view.m_dimensions.m_fY : view.m_dimensions.m_fZ;
+            Vector3 onAxis = (m_boundingBoxAxisZeroPoints.Minimum + m_boundingBoxAxisZeroPoints.Maximum) / 2f;
+            // Nearest points of the axis line onAxis + t along and the ray: t = (b e - c d) / (c - b b).
+            Vector3 w = onAxis - ray.Position;
+            float b = Vector3.Dot(along, ray.Direction);
+            float c = ray.Direction.LengthSquared();
+            float denominator = c - b * b;
+            float t = denominator > 1e-6f ? (b * Vector3.Dot(ray.Direction, w) - c * Vector3.Dot(along, w)) / denominator : 0f;
+            return System.Math.Max(-length / 2f, System.Math.Min(length / 2f, Vector3.Dot(onAxis, along) + t));
         }
 
         /// <summary>A mouse pan or zoom set the range: the chart is told of the change.</summary>

@@ -2013,9 +2013,11 @@ namespace Arction.WinForms.Charting.Axes
 			return ValueToWorldCoord(value, worldScale);
 		}
 
-		/// <summary>The axis keeps no scaling state beyond its range: nothing to reset.</summary>
+		/// <summary>The range was written to the fields directly: the axis' draw data (ticks, labels) follows it on the next frame.</summary>
 		internal void ResetScalingInversingRelatedValues()
 		{
+			AxisNeedsUpdate = true;
+			m_bRenderDataDirty = true;
 		}
 
 		/// <summary>The minimum on the axis's own scale (its logarithm on a logarithmic axis).</summary>

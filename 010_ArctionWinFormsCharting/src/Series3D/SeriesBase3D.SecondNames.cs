@@ -70,6 +70,7 @@ namespace Arction.WinForms.Charting.Series3D
 
         internal virtual int internalGetPointCount()
         {
+            // The point line series overrides this, the bar series answers GetValuesCount and the surfaces MHC, so no series reaches the base.
             return 0;
         }
 
@@ -121,13 +122,18 @@ namespace Arction.WinForms.Charting.Series3D
             disposeDirectXResources();
         }
 
+        /// <summary>Frees the rendering data the base series holds (its legend box draw data); the geometry is made again
+        /// before it is drawn next.</summary>
         internal virtual void disposeDirectXResources()
         {
+            RenderingEngine.DrawData.DisposeAndNull(ref YV);
+            IZ = true;
         }
 
-        /// <summary>Resets what the series derives from its rendering data (the base derives nothing).</summary>
+        /// <summary>Resets what the series derives from its rendering data: its geometry is made again before it is drawn next.</summary>
         internal virtual void RestoreResources()
         {
+            IZ = true;
         }
 
         /// <summary>A change of the series or of one of its parts is reported upwards: WEC.</summary>

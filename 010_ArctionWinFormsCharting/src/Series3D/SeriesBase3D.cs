@@ -138,6 +138,7 @@ namespace Arction.WinForms.Charting.Series3D
 		/// <summary>Creates the parts of a derived series (the surfaces' palette, wireframe and title).</summary>
 		protected virtual void Construct()
 		{
+			// The base's own parts (material, axis binding, legend box mouse object) are made by Initialize before it calls this.
 		}
 
 		protected virtual void CreateMaterial()

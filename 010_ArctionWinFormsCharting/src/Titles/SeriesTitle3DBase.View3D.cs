@@ -3,10 +3,10 @@ namespace Arction.WinForms.Charting.Titles
 {
     public partial class SeriesTitle3DBase
     {
-        /// <summary>Releases what the title holds for drawing; its text is drawn from the series' draw data, so the title
-        /// itself holds nothing.</summary>
+        /// <summary>Releases what the title holds for drawing: its measured text size, so it is measured again when drawn.</summary>
         internal void ReleaseResources()
         {
+            ICB = System.Drawing.RectangleF.Empty;
         }
     }
 }

@@ -2038,6 +2038,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
 		internal virtual List<SeriesBase3D> GetSeriesList()
 		{
+			// The 3D view overrides this; the pie view's slices are no 3D series, so it has none.
 			return new List<SeriesBase3D>();
 		}
 
@@ -2047,10 +2048,10 @@ namespace Arction.WinForms.Charting.Views.View3D
 			SetControlSize(width, height);
 		}
 
-		/// <summary>Passes a mouse event to an item; true when the item took it. The base passes nothing.</summary>
+		/// <summary>Passes a mouse event to an item (the pie view handles its slices itself); true when the item took it.</summary>
 		internal virtual bool OGC(MouseEventArgs eventArguments, MouseEventType eventType, MouseItemBase item, A.MB mode)
 		{
-			return false;
+			return item != null && item.EFC(eventArguments, eventType, mode, false, !m_bMouseIsOverGraph, false);
 		}
 		#endregion
 

@@ -1722,6 +1722,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// camera keeps no such request, so nothing is left to clear.</summary>
         internal void ClearInvalidationRequest()
         {
+            // The camera reports each change at once (OnOrientationChanged raises OnPropertyChanged), so no request is ever pending.
         }
 
         /// <summary>Sets up a new camera with a predefined placement (the view making its camera).</summary>
@@ -1744,10 +1745,11 @@ namespace Arction.WinForms.Charting.Views.View3D
             Rotate(rotation);
         }
 
-        /// <summary>After loading: the orthographic view's settings live in the projection type and view distance,
-        /// which loading restores, so nothing is left to fix.</summary>
+        /// <summary>After loading: the projection (orthographic areas follow the view distance) and the view are made again
+        /// from the loaded settings, since the matrices are not stored.</summary>
         internal void FixOrthoViewProperties()
         {
+            UpdateMatrices();
         }
 
         internal Vector3 EyePosition

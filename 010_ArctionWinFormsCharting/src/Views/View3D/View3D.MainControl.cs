@@ -1,7 +1,7 @@
 // Written for this build from its callers: what the main control's 3D frame (LightningChartUltimate.6/.10/.11/.12/.14/
 // .16/.17/.59.cs, LightningChartUltimate3D.cs) reads of the view under its names: the series and model lists, the
 // zoom box draw data, the default materials, the viewport, projection of a world point, zoom by the wheel factor,
-// and the frame's steps that have nothing to do in this build.
+// the legend box's layout and margins, the overlays' device state and the view's steps after a device reset.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

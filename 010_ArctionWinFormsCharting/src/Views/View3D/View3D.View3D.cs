@@ -171,9 +171,10 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <summary>The view's attached base (set while it is attached); margin changes before that free nothing.</summary>
         internal object m_base;
 
-        /// <summary>The camera animation path depends on the margins; the view keeps none to free.</summary>
+        /// <summary>The camera animation path depends on the margins.</summary>
         private void FreeAnimationPath()
         {
+            // This build's camera moves without an animation path (and m_base, which gates the call, is never set), so there is none to free.
         }
 
         /// <summary>All 3D series in drawing order: point-line, bar, surface grid, surface mesh and waterfall series.</summary>

@@ -55,19 +55,32 @@ namespace Arction.WinForms.Charting.Views.View3D
                 view.MouseButtonActionPanZoomStarted(x, y, action);
         }
 
-        /// <summary>A touch pan moves (the touch handling moves the camera itself in this build).</summary>
+        /// <summary>
+        /// A touch pan moves to the place: the world move under the finger since the pan started, taken at the depth of
+        /// the camera's target with the camera as it was then, pans the view the other way (OnMouseMoveForPanAndZoom), so
+        /// the scene follows the finger.
+        /// </summary>
         internal void CWD(int x, int y)
         {
+            System.Drawing.RectangleF area = m_rectfView;
+            if (m_camera == null || area.Width <= 0 || area.Height <= 0)
+                return;
+            Matrix viewProjection = m_matViewStart * m_matProjectionStart;
+            float depth = Vector3.Project(m_vPanZoomStartCamTarget, area.X, area.Y, area.Width, area.Height, 0f, 1f, viewProjection).Z;
+            Vector3 from = Vector3.Unproject(new Vector3(m_pointLastDragPos.X, m_pointLastDragPos.Y, depth), area.X, area.Y, area.Width, area.Height, 0f, 1f, viewProjection);
+            Vector3 to = Vector3.Unproject(new Vector3(x, y, depth), area.X, area.Y, area.Width, area.Height, 0f, 1f, viewProjection);
+            OnMouseMoveForPanAndZoom(from - to, x, y);
         }
 
-        /// <summary>A 3D view keeps no document size of its own (the round views reset their zoom).</summary>
         internal void ResetViewDocumentSize()
         {
+            // Nothing calls this on a 3D view: the chart resets the document size of its XY and round views only, and a 3D view keeps none.
         }
 
-        /// <summary>A touch gesture ended.</summary>
-        internal void AGC()
+        /// <summary>A touch gesture ended: the camera's new view is reported (CameraViewChanged).</summary>
+        internal override void AGC()
         {
+            RaiseCameraViewChangedEvent();
         }
 
         /// <summary>The wheel over the view: the base zooms the camera (OnMouseWheel).</summary>
@@ -76,14 +89,24 @@ namespace Arction.WinForms.Charting.Views.View3D
             return OnMouseWheel(e, chart);
         }
 
-        /// <summary>A mouse pan or zoom started; the 3D view keeps the ranges it works from.</summary>
+        /// <summary>A pan or zoom started at the place: the place and the camera's target, location and matrices then are
+        /// kept, since the moves work from them (the 3D view also keeps the axis ranges).</summary>
         internal virtual void MouseButtonActionPanZoomStarted(int xClientCoord, int yClientCoord, MouseButtonAction3D panZoomAction)
         {
+            if (m_camera == null)
+                return;
+            m_pointLastDragPos = new Arction.RenderingDefinitions.PointInt(xClientCoord, yClientCoord);
+            m_vPanZoomStartCamTarget = new Vector3(m_camera.m_target.m_fX, m_camera.m_target.m_fY, m_camera.m_target.m_fZ);
+            m_vPanZoomStartCamLocation = m_camera.m_vLocation;
+            m_matViewStart = m_camera.m_matViewModelTruck;
+            m_matProjectionStart = m_camera.m_matProjection;
         }
 
-        /// <summary>The mouse moved while panning or zooming; the 3D view moves its camera or axes.</summary>
+        /// <summary>The pointer moved while panning: the camera's target moves by the world delta from where the pan started
+        /// (DoMouseWheelPanPerspective); the 3D view moves its camera or axes by its operation.</summary>
         internal virtual void OnMouseMoveForPanAndZoom(Vector3 mouseDelta, int xClientCoord, int yClientCoord)
         {
+            DoMouseWheelPanPerspective(mouseDelta, xClientCoord, yClientCoord);
         }
 
         /// <summary>The view's wheel handling (ViewBase.ZFC) is the 3D views' OnMouseWheelScrolledLocal.</summary>

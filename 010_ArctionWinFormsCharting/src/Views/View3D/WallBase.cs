@@ -143,6 +143,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// </summary>
         internal virtual void CalculateGridGeometry(out int[] verticesMajorTickIndices, out int[] verticesMinorTickIndices, out Vector3[] verticesMajorVerticals, out Vector3[] verticesMajorHorizontals, out Vector3[] verticesMinorVerticals, out Vector3[] verticesMinorHorizontals)
         {
+            // WallXY and WallXZ override this and WallYZ its CalculateWallGrids, the only caller, so no wall reaches the base.
             verticesMajorTickIndices = null;
             verticesMinorTickIndices = null;
             verticesMajorVerticals = null;
