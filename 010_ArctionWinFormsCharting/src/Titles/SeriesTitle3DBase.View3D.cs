@@ -6,6 +6,7 @@ namespace Arction.WinForms.Charting.Titles
         /// <summary>Releases what the title holds for drawing: its measured text size, so it is measured again when drawn.</summary>
         internal void ReleaseResources()
         {
+            // An empty size makes the title be measured again before it is drawn next.
             ICB = System.Drawing.RectangleF.Empty;
         }
     }
