@@ -1749,7 +1749,8 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// from the loaded settings, since the matrices are not stored.</summary>
         internal void FixOrthoViewProperties()
         {
-            UpdateMatrices();
+            if (m_target != null)
+                UpdateMatrices();
         }
 
         internal Vector3 EyePosition
