@@ -3,10 +3,11 @@ namespace Arction.WinForms.Charting.Titles
 {
     public partial class SeriesTitle3DBase
     {
-        /// <summary>Releases what the title holds for drawing; its text is drawn from the series' draw data, so the title
-        /// itself holds nothing.</summary>
+        /// <summary>Releases what the title holds for drawing: its measured text size, so it is measured again when drawn.</summary>
         internal void ReleaseResources()
         {
+            // An empty size makes the title be measured again before it is drawn next.
+            ICB = System.Drawing.RectangleF.Empty;
         }
     }
 }
