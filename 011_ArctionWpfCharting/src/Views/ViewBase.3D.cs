@@ -24,17 +24,20 @@ namespace Arction.Wpf.Charting.Views
         /// handle the mouse, so nothing is kept here.</summary>
         internal virtual void OnkeyDown(Key key, ModifierKeys modifiers, ConditionModifier condition)
         {
+            // A view has no key actions of its own; the 3D views move a 3D annotation with the keys (View3DBase).
         }
 
         /// <summary>The chart's timer: true when the view changed and is to be drawn again (a view with nothing
         /// animated never changes).</summary>
         internal virtual bool OnTimerTick(LightningChart chart)
         {
+            // No item of a view animates by this timer (blinking highlights run on the chart's effect timer).
             return false;
         }
 
         internal virtual bool AppInnerTimerTick()
         {
+            // A view keeps no timer of its own, so its inner tick changes nothing.
             return false;
         }
     }

@@ -194,9 +194,14 @@ namespace Arction.Wpf.Charting.Views.View3D
             FreeDrawData();
         }
 
+        /// <summary>Forgets the view's axes and the engine mesh the view keeps for picking (before the view disposes the model).</summary>
         internal void ResetSavedObjectRef()
         {
+            // Only references are dropped: the view disposes the model right after.
             NIB = null;
+            m_xAxis = null;
+            m_yAxis = null;
+            m_zAxis = null;
         }
 
         internal void SetParentView(View3D view)

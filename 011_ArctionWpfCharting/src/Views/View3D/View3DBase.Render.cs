@@ -96,22 +96,27 @@ namespace Arction.Wpf.Charting.Views.View3D
             m_camera.ViewDistance = distance;
         }
         /// <summary>
-        /// The chart's X axis segment steps (dmwky calls vwhve, dmwkz vwhvf on every view before it draws the XY view's
-        /// segments): a 3D view has no X axis segments, so there is nothing to do.
+        /// The chart's steps around its segment drawing (dmwky calls vwhve after the margins change, dmwkz vwhvf to free
+        /// the views' draw data): the viewport and camera follow the margins; the items' draw data is dropped and made
+        /// again on the next frame (releaseData makes no difference to a 3D view).
         /// </summary>
         internal void vwhve()
         {
+            UpdateGraphLayout();
         }
 
         internal void vwhvf(bool releaseData)
         {
+            FreeAll();
         }
 
         /// <summary>
-        /// The view taken by the chart (025's view setters call it before TDC): a 3D view has nothing to do here.
+        /// The view taken by the chart (025's view setters call it before TDC): draw data made by another chart's engine
+        /// is dropped, so this chart's engine makes it again.
         /// </summary>
         internal void BHC()
         {
+            FreeAll();
         }
     }
 }

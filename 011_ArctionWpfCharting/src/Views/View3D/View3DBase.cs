@@ -82,6 +82,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 
         internal virtual void CreateTextures()
         {
+            // The 3D view keeps no textures of its own (its items make theirs); the pie view overrides this.
         }
 
         /// <summary>
@@ -373,32 +374,42 @@ namespace Arction.Wpf.Charting.Views.View3D
 
         #region Overridables of the derived views
 
+        /// <summary>The items' draw data is dropped, so it is made again from their data on the next frame.</summary>
         internal virtual void InvalidateReferences()
         {
+            FreeAll();
         }
 
+        /// <summary>The annotations' draw data is dropped (they are placed again on the next frame).</summary>
         internal virtual void ValidateAll(bool bRefreshReferencesToo = false)
         {
+            FreeAnnotationsDrawData();
         }
 
         protected virtual void FreeAnnotationsDrawData()
         {
+            // The base view holds no annotations: the 3D view and the pie view free their own lists.
         }
 
         protected virtual void RaiseCameraViewChangedEvent()
         {
+            // Each view raises its own CameraViewChanged event (both derived views override this).
         }
 
         protected virtual void RaiseDimensionsChangedEvent()
         {
+            // Each view raises its own DimensionsChanged event (both derived views override this).
         }
 
         protected virtual void SortingDirty()
         {
+            // Only the 3D view sorts walls and transparent items (it overrides this); the pie view sorts nothing.
         }
 
+        /// <summary>A mouse rotation, pan or zoom in progress is ended.</summary>
         internal virtual void StopInteractions()
         {
+            m_lastMouseButtonActionState = MouseButtonAction3D.None;
         }
 
         internal virtual ZoomPanOptions3DBase GetZoomPanOptions()
@@ -408,11 +419,13 @@ namespace Arction.Wpf.Charting.Views.View3D
 
         internal virtual ZoomPanOptions3DBase _GetZoomPanOptions()
         {
+            // The 3D view answers with its options; the pie view overrides GetZoomPanOptions itself.
             return null;
         }
 
         internal virtual List<SeriesBase3D> _GetAllSeriesFor3DAutoFit()
         {
+            // Only the 3D view has 3D series to fit (it overrides this); the pie view's slices are no 3D series.
             return new List<SeriesBase3D>();
         }
 
@@ -422,9 +435,10 @@ namespace Arction.Wpf.Charting.Views.View3D
             return _GetAllSeriesFor3DAutoFit();
         }
 
+        /// <summary>The wheel over no item of the view: the base view's wheel handling.</summary>
         internal virtual bool MouseWheelScroll(MouseWheelEventArgs eventArguments, LightningChart chart)
         {
-            return false;
+            return HandleMouseWheel(eventArguments, chart);
         }
 
         internal virtual bool GHC(MouseWheelEventArgs eventArguments, LightningChart sender)
@@ -432,9 +446,10 @@ namespace Arction.Wpf.Charting.Views.View3D
             return MouseWheelScroll(eventArguments, sender);
         }
 
+        /// <summary>A mouse move handed to the item under the mouse; true while the item holds the mouse.</summary>
         internal virtual bool HandleMouseMoveAction_mouseObject(MouseEventArgs eventArguments, MouseEventType eventType, MouseItemBase mouseHit, MouseHitTestHandling handling)
         {
-            return false;
+            return mouseHit != null && HandleMouseMoveAction(eventArguments, !m_bMouseIsOverGraph, mouseHit);
         }
 
         internal virtual void FreeAll(bool bRenewRenderTarget = false)
@@ -443,29 +458,59 @@ namespace Arction.Wpf.Charting.Views.View3D
         }
 
         /// <summary>Mouse button released after a zoom, pan or rotation (the derived view finishes the action).</summary>
-        internal virtual void DHC()
+        internal override void DHC()
         {
             m_lastMouseButtonActionState = MouseButtonAction3D.None;
         }
 
-        /// <summary>Zoom box or zoom action by the mouse, from the mouse-down point to (x, y).</summary>
+        /// <summary>
+        /// Shift+Up and Shift+Down move the 3D annotation the mouse is over (or the selected one) one step along Z, as
+        /// the mouse wheel does; only the 3D view has such annotations.
+        /// </summary>
+        internal override void OnkeyDown(Key key, ModifierKeys modifiers, ConditionModifier condition)
+        {
+            View3D view = this as View3D;
+            if (view == null || condition != ConditionModifier.InsertKeyValues || modifiers != ModifierKeys.Shift || (key != Key.Up && key != Key.Down))
+                return;
+            Annotations.Annotation3D annotation = view.RUB.Item as Annotations.Annotation3D;
+            if (annotation == null || !annotation.m_bVisible)
+                return;
+            if (annotation.m_mouseState == MouseItemBase.ObjectMouseState.IdleMouseOver || annotation.m_bIsSelected)
+            {
+                annotation.AdjustSelectedAnnotationTargetZ(key == Key.Up ? 1 : -1);
+                view.InvalidateChart();
+            }
+        }
+
+        /// <summary>A pan or zoom by the mouse starts at (x, y): the action and the camera as they are at the press.</summary>
         internal virtual void KHC(int x, int y, MouseButtonAction3D action)
         {
+            m_lastMouseButtonActionState = action;
+            lastMousePoint = new PointInt(x, y);
+            if (m_camera == null)
+                return;
+            m_vPanZoomStartCamTarget = new Vector3(m_camera.m_target.m_fX, m_camera.m_target.m_fY, m_camera.m_target.m_fZ);
+            m_vPanZoomStartCamLocation = m_camera.CameraLocation;
+            m_vPanZoomStartUpVector = m_camera.upVector;
+            m_vPanZoomStartViewDirection = m_camera.viewDirection;
         }
 
-        /// <summary>Pans the camera by a world delta from the mouse-down point.</summary>
+        /// <summary>Pans by a world delta from the mouse-down point.</summary>
         internal virtual void LHC(Vector3 delta, int pnMouseDownCoordX, int pnMouseDownCoordY)
         {
+            // Only the 3D view pans its axes by the mouse (it overrides this); the pie view pans in its own mouse handling.
         }
 
-        /// <summary>Rotates the camera by the mouse.</summary>
+        /// <summary>The zoom box follows the mouse.</summary>
         internal virtual void MHC(int x, int y)
         {
+            // Only the 3D view draws a zoom box (it overrides this); the pie view has none.
         }
 
-        /// <summary>Zooms the camera by the mouse.</summary>
-        internal virtual void CHC(int x, int y)
+        /// <summary>The chart's size changed (pixels): the view lays out again.</summary>
+        internal override void CHC(int width, int height)
         {
+            base.CHC(width, height);
         }
 
         #endregion

@@ -82,9 +82,18 @@ namespace Arction.Wpf.Charting.Views.View3D
             }
         }
 
-        /// <summary>The volume data is up to date with the model's settings.</summary>
+        /// <summary>
+        /// Brings the engine's volume data up to date with the model's settings (its darkness, which the frame lowers
+        /// while the model is highlighted). No code of this tree gives the model volume slices, so an engine volume
+        /// exists only when one was set; without it nothing is updated.
+        /// </summary>
         internal void UpdateVolumeData()
         {
+            LightningChart chart = m_templete != null ? m_templete.H : null;
+            if (m_drawData != null && chart != null && chart.m_rd != null && Darkness != null)
+            {
+                chart.m_rd.UpdateVolumeDarkness(m_drawData, Darkness.R, Darkness.G, Darkness.B);
+            }
             m_dataPointsChanged = false;
         }
 
@@ -95,9 +104,14 @@ namespace Arction.Wpf.Charting.Views.View3D
             UpdateVolumeData();
         }
 
-        /// <summary>Reports a volume the engine could not build (nothing to report while the data is built).</summary>
+        /// <summary>Reports a visible model that has no volume data after its update (the frame draws only models with data).</summary>
         internal void UpdateError()
         {
+            LightningChart chart = m_templete != null ? m_templete.H : null;
+            if (m_drawData == null && m_bVisible && chart != null)
+            {
+                chart.Error(Arction.RenderingDefinitions.MessageSeverity.Warning, MessageType.VolumeModelError, this, "The volume model has no volume data.", null, false, null);
+            }
         }
 
         /// <summary>Drops the volume data; it is rebuilt on the next frame.</summary>
@@ -119,7 +133,9 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>Forgets the view the model was prepared for.</summary>
         internal void ResetSavedObjectRef()
         {
+            // Only the view's references are dropped: the view disposes the model right after.
             m_templete = null;
+            m_dimensions = null;
         }
 
         internal void SetParentView(View3D view)

@@ -131,6 +131,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 
         internal void ReverseShapeVertexOrder()
         {
+            // The engine's box already has the engine's winding: reversing it is only clearing the request.
             m_bReversedVertexOrder = false;
         }
 

@@ -363,11 +363,13 @@ namespace Arction.Wpf.Charting.Annotations
         /// </summary>
         internal override PointFloat CalcLocation(double xVal, double yVal)
         {
+            // Annotation3D and Annotation3DPie override this with their projections.
             return new PointFloat();
         }
 
         internal override PointFloat CalcTargetLocation(double xVal, double yVal)
         {
+            // Annotation3D and Annotation3DPie override this with their projections.
             return new PointFloat();
         }
         #endregion
