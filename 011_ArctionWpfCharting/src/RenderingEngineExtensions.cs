@@ -119,6 +119,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         internal static void Order3DTriangles(this IRenderingEngine engine, DrawData triangles, SharpDX.Vector3 cameraLocation)
         {
+            // IRenderingEngine has no member that reorders a draw data's triangles, so they keep the engine's order.
         }
 
         /// <summary>

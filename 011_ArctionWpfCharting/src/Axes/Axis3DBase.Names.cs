@@ -372,6 +372,7 @@ namespace Arction.Wpf.Charting.Axes
     {
         internal static string GetString(StringKeys key)
         {
+            // The localized text table is not part of the source.
             return null;
         }
     }

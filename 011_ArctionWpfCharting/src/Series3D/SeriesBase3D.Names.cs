@@ -183,6 +183,7 @@ namespace Arction.Wpf.Charting.Series3D
         /// <summary>Number of data points.</summary>
         internal virtual int GPB()
         {
+            // Every 3D series (point line, bar, surface) overrides this with its own point count.
             return 0;
         }
 
@@ -204,10 +205,11 @@ namespace Arction.Wpf.Charting.Series3D
             m_bMinMaxCalculated = false;
         }
 
-        /// <summary>Drops the cached values built from the data.</summary>
+        /// <summary>Drops the cached values built from the data and the resources kept while the series is drawn.</summary>
         internal virtual void YOB()
         {
             CH = null;
+            ManageDynamicResources();
         }
 
         /// <summary>The series' colour in the legend and titles.</summary>
@@ -458,13 +460,18 @@ namespace Arction.Wpf.Charting.Series3D
             return LOB(eventArgs, eventType, ray, global::A.HI.C);
         }
 
-        /// <summary>Resources the series keeps while it is drawn (012's point line series releases and rebuilds them).</summary>
+        /// <summary>Resources the series keeps while it is drawn are dropped: its geometry is built again before the next
+        /// draw (012's point line series also drops its caches).</summary>
         internal virtual void ManageDynamicResources()
         {
+            SD = true;
         }
 
+        /// <summary>The series' data or style changed: its sums and ranges and the resources built from them are dropped.</summary>
         internal virtual void ManageLoadedResources()
         {
+            XOB();
+            ManageDynamicResources();
         }
 
         internal bool RFC(int x, int y, Ray ray, out float distance, bool useDIP)

@@ -32,6 +32,7 @@ namespace Arction.Wpf.Charting.Titles
 
         protected override Freezable CreateInstanceCore()
         {
+            // WPF's factory for clones of a Freezable: an empty title of this type, which Clone then fills.
             return new SeriesTitle3D();
         }
     }

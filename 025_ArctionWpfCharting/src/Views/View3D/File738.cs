@@ -597,10 +597,14 @@ namespace Arction.Wpf.Charting.Views.View3D
             get { return Arction.RenderingDefinitions.ColorRD.FromArgb(m_specularColor.ToArgb()); }
         }
 
-        // Called by the frame before it counts the lights. A light's location and target are taken as they are
-        // when the engine's lights are made (CreateLights), so there is nothing to prepare.
+        // Called by the frame before it counts the lights: the light is linked to the view it lights (as 012's frame
+        // does for a light without owner), so its changes reach the view.
         internal void PrepareSeries3DContent(Arction.Wpf.Charting.Views.View3D.View3D view)
         {
+            if (view != null && owner != view)
+            {
+                SetSubNodeOwners(view);
+            }
         }
 
 
