@@ -47,8 +47,18 @@ namespace Arction.Wpf.Charting
         internal void ApplyAndUpdateNewMarginsAfterChartPrint(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
         {
         }
-        internal void ApplyPalettes(View3D p0)
+        /// <summary>The surface effect just loaded starts with the palette of the view's first visible surface (each surface
+        /// sets its own as it is drawn, dmwru).</summary>
+        internal void ApplyPalettes(View3D view)
         {
+            foreach (Series3D.SurfaceSeries3DBase surface in view.GetAll3DSurfaceSeries())
+            {
+                if (surface.m_bVisible)
+                {
+                    DebugValues(surface.m_palette);
+                    break;
+                }
+            }
         }
         internal PointFloat ApplyTitleShadowOffsetBand(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
         {
@@ -182,11 +192,16 @@ namespace Arction.Wpf.Charting
         internal void DoRender()
         {
         }
+        /// <summary>The 3D view's polygons (the frame's pass after the rectangles; 011's DrawPolygons3D, as 010's frame
+        /// draws them at this place).</summary>
         internal void Draw3DModelTexts()
         {
+            DrawPolygons3D();
         }
+        /// <summary>The 3D view's volume models, drawn last over the scene (011's MakeVolumes; 025's DrawVolumeModels).</summary>
         internal void Draw3DOverlays()
         {
+            MakeVolumes();
         }
         /// <summary>The series inside their bounding box walls, those farther than the box corner nearest the camera
         /// (false) or nearer (true) (011's DrawWalls; 025's _renderSeriesUsingBoundingBoxIntersection).</summary>
@@ -194,8 +209,11 @@ namespace Arction.Wpf.Charting
         {
             DrawWalls(p0);
         }
+        /// <summary>The 3D view's rectangles, opaque ones first (011's DrawRectangles3D, as 010's frame draws them at this
+        /// place).</summary>
         internal void Draw3DSeriesTexts()
         {
+            DrawRectangles3D();
         }
         internal void Draw3DTextureAxis(bool p0)
         {
@@ -219,8 +237,10 @@ namespace Arction.Wpf.Charting
         internal void DrawBitmapStroke(int p0, Annotations.AnnotationPolar p1, object p2)
         {
         }
-        internal void DrawColorLookupStrips(View3D p0)
+        /// <summary>The view's lights into the surface effect the frame has just loaded (SetEffectLights, as 010's frame).</summary>
+        internal void DrawColorLookupStrips(View3D view)
         {
+            SetEffectLights(view);
         }
         internal void DrawEndPointLabel(object p0, object p1, object p2, object p3, object p4, int p5, PointFloat[] p6, PointFloat[] p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisX p10, Titles.AxisXTitle p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
         {
@@ -261,13 +281,27 @@ namespace Arction.Wpf.Charting
         internal void EED(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5, bool p6)
         {
         }
-        internal Arction.RenderingDefinitions.PointFloat FCD(PointFloat p0, PointFloat p1, System.Drawing.Rectangle p2, float p3)
+        /// <summary>
+        /// Where a 3D axis label is drawn (centred): its anchor moved away from the tick's other end by half the extent the
+        /// rotated text covers in that direction, so the text does not cover the tick.
+        /// </summary>
+        internal Arction.RenderingDefinitions.PointFloat FCD(PointFloat anchor, PointFloat tickOtherEnd, System.Drawing.Rectangle textSize, float angleRadians)
         {
-            return default(Arction.RenderingDefinitions.PointFloat);
+            SharpDX.Vector2 direction = new SharpDX.Vector2(anchor.X - tickOtherEnd.X, anchor.Y - tickOtherEnd.Y);
+            if (direction.LengthSquared() == 0f)
+            {
+                return new Arction.RenderingDefinitions.PointFloat(anchor.X, anchor.Y);
+            }
+            direction.Normalize();
+            float extent = Tools3D.ProjectedRectangleExtent(new RectangleRD(0, 0, textSize.Width, textSize.Height), angleRadians * 180.0 / Math.PI, direction);
+            return new Arction.RenderingDefinitions.PointFloat(anchor.X + direction.X * extent / 2f, anchor.Y + direction.Y * extent / 2f);
         }
-        internal Arction.RenderingDefinitions.ColorRD FFD(object p0)
+        /// <summary>The colour of a title under the mouse (CalculateTitleHighlightColor; a title without a border takes the
+        /// simple highlight colour).</summary>
+        internal Arction.RenderingDefinitions.ColorRD FFD(object title)
         {
-            return default(Arction.RenderingDefinitions.ColorRD);
+            Titles.BorderedFilledTitle bordered = title as Titles.BorderedFilledTitle;
+            return bordered != null ? CalculateTitleHighlightColor(bordered) : DefaultColors.gwssh.qiqsc();
         }
         internal Arction.RenderingDefinitions.PointFloat[] FilterGridLinePoints(Arction.RenderingDefinitions.PointFloat[] p0, bool p1, StaticXGrid p2)
         {
@@ -276,8 +310,10 @@ namespace Arction.Wpf.Charting
         internal void FreeHeatRangeLevelData()
         {
         }
-        internal void GCD(bool p0)
+        /// <summary>3D lines drawn lit or plain (025's name in its surface and axis drawing; SetLineShadingMode).</summary>
+        internal void GCD(bool withShading)
         {
+            SetLineShadingMode(withShading);
         }
         internal void GVC()
         {
@@ -285,8 +321,10 @@ namespace Arction.Wpf.Charting
         internal void GXC()
         {
         }
-        internal void Get3DLightsRendering(View3D p0)
+        /// <summary>The view's lights into the point effect (025's name; SetEffectLights).</summary>
+        internal void Get3DLightsRendering(View3D view)
         {
+            SetEffectLights(view);
         }
         internal Arction.RenderingDefinitions.PointFloat[] GetAxisYLinePosition(MemberChartEventMarker p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
         {
@@ -408,8 +446,10 @@ namespace Arction.Wpf.Charting
         {
             return CreateLights(p0);
         }
-        internal void MBD(ValueRangePalette p0)
+        /// <summary>A surface's palette steps into the surface effect (025's name; SetPaletteShaderVariables).</summary>
+        internal void MBD(ValueRangePalette palette)
         {
+            SetPaletteShaderVariables(palette);
         }
         internal void MTC(System.IntPtr p0)
         {
@@ -426,8 +466,11 @@ namespace Arction.Wpf.Charting
         internal void MakeCursorForTrackableDataChunk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
         {
         }
-        internal void NBD(Series3D.SurfaceSeries3DBase p0)
+        /// <summary>The palette of a wireframe paletted by Y or value into the effect (025's name;
+        /// SetShaderVariablesPalettedByY).</summary>
+        internal void NBD(Series3D.SurfaceSeries3DBase surface)
         {
+            SetShaderVariablesPalettedByY(surface);
         }
         internal Arction.RenderingDefinitions.PointFloat[] NFD(Arction.RenderingDefinitions.PointFloat[] p0, float p1, float p2)
         {
@@ -494,17 +537,25 @@ namespace Arction.Wpf.Charting
         internal void ReleaseDrawDatas(Arction.RenderingEngine.DrawData[] p0, object p1, object p2)
         {
         }
-        internal void RenderAmbientLight(System.Collections.Generic.List<Series3D.BarSeries3D> p0)
+        internal void RenderAmbientLight(System.Collections.Generic.List<Series3D.BarSeries3D> barSeries)
         {
+            // The bars' labels and titles are drawn with the bars, bar by bar in depth order (RenderByEffect3D): no pass is left.
         }
         internal void RenderAxisY(AxisX p0, int p1, int p2, float p3, int p4, int p5, double p6, double p7, bool p8, bool p9, bool p10, bool p11, bool p12, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p13, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15, AxisRange p16)
         {
         }
-        internal void RenderBarBatchedText(object p0)
+        internal void RenderBarBatchedText(object barSeries)
         {
+            // The bars' labels and titles are drawn with the bars, bar by bar in depth order (RenderBarBatchedVolumes): no pass is left.
         }
-        internal void RenderBarBatchedVolumes(object p0)
+        /// <summary>The bar series' bars with their labels (011's twin of 025's RenderByEffect3D).</summary>
+        internal void RenderBarBatchedVolumes(object barSeries)
         {
+            System.Collections.Generic.List<Series3D.BarSeries3D> list = barSeries as System.Collections.Generic.List<Series3D.BarSeries3D>;
+            if (list != null)
+            {
+                RenderByEffect3D(list);
+            }
         }
         /// <summary>The bar series' bars, sorted by distance, with their labels (011's RenderBarSeries3D; 025's Plot(List)).</summary>
         internal void RenderByEffect3D(System.Collections.Generic.List<Series3D.BarSeries3D> p0)
@@ -517,8 +568,10 @@ namespace Arction.Wpf.Charting
         internal void RenderErrorUserInfo()
         {
         }
-        internal void RenderExpanse(View3D p0)
+        /// <summary>The view's box region drawn with the data cursor's fader effect (the View3DBase step).</summary>
+        internal void RenderExpanse(View3D view)
         {
+            RenderExpanse((View3DBase)view);
         }
         internal void RenderForPrint()
         {
@@ -554,14 +607,21 @@ namespace Arction.Wpf.Charting
         internal void SWC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, bool p6)
         {
         }
-        internal void Set3DColors(View3D p0, object p1, object p2, object p3, object p4, float p5, object p6, object p7)
+        /// <summary>The theme's wall materials and grid strip colours to the view's six walls (011's ApplyWallColors).</summary>
+        internal void Set3DColors(View3D view, ColorRD ambient, ColorRD diffuse, ColorRD emissive, ColorRD specular, float specularPower, ColorRD gridStrip1, ColorRD gridStrip2)
         {
+            if (view != null)
+            {
+                ApplyWallColors(view, ambient.ToColor(), diffuse.ToColor(), emissive.ToColor(), specular.ToColor(), specularPower, gridStrip1.ToColor(), gridStrip2.ToColor());
+            }
         }
         internal void SetChartWidthAndHeight_according_to_Limits()
         {
         }
-        internal void SetLineShadingMode(bool p0)
+        /// <summary>3D lines drawn lit by the scene's lights (lines with normals, NormalWithShading) or in their plain colour.</summary>
+        internal void SetLineShadingMode(bool withShading)
         {
+            m_rd.SetRenderState(RenderState.Lighting, withShading);
         }
         internal void SetPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs p0)
         {
@@ -575,8 +635,10 @@ namespace Arction.Wpf.Charting
         internal void SetUpSplit()
         {
         }
-        internal void SetZWriteEnable(bool p0)
+        /// <summary>Whether what is drawn next writes depth (the depth test stays as set).</summary>
+        internal void SetZWriteEnable(bool enable)
         {
+            m_rd.SetRenderState(RenderState.ZWriteEnable, enable);
         }
         internal void SetupMissingSSegmentPath()
         {
@@ -642,8 +704,10 @@ namespace Arction.Wpf.Charting
             if (m_view3D != null)
                 m_view3D.HandleBounds(wtefr, wtefq);
         }
-        internal void UpdateSurfaceSeriesRenderState(bool p0)
+        /// <summary>The next series is drawn flat (its lighting suppressed) or lit (ToggleEffectLights).</summary>
+        internal void UpdateSurfaceSeriesRenderState(bool suppressLighting)
         {
+            ToggleEffectLights(suppressLighting);
         }
         internal void VCD()
         {
@@ -691,11 +755,18 @@ namespace Arction.Wpf.Charting
         internal void WpfRegister3DView()
         {
         }
-        internal void WpfSetDrawingParameters3D(bool p0)
+        /// <summary>3D lines drawn lit or plain (the orientation arrows' name; SetLineShadingMode).</summary>
+        internal void WpfSetDrawingParameters3D(bool withShading)
         {
+            SetLineShadingMode(withShading);
         }
-        internal void XBD(Series3D.SurfaceSeries3DBase p0)
+        /// <summary>A surface's transformations before it is drawn: its world is the view's box (identity), seen with the
+        /// view's camera (025's name; 011's dmwsh).</summary>
+        internal void XBD(Series3D.SurfaceSeries3DBase surface)
         {
+            m_rd.SetTransform(TransformState.World, m_mtxIdentity);
+            m_rd.SetTransform(TransformState.View, m_view3D.m_camera.cjkuf);
+            m_rd.SetTransform(TransformState.Projection, m_view3D.m_camera.cjkui);
         }
         internal void XCD(Views.ViewPolar.ViewPolar p0)
         {
@@ -878,11 +949,15 @@ namespace Arction.Wpf.Charting
         {
             return CreateLights(p0);
         }
-        internal void dmwqv(View3D p0)
+        /// <summary>The view's lights into the point effect (011's name; SetEffectLights).</summary>
+        internal void dmwqv(View3D view)
         {
+            SetEffectLights(view);
         }
-        internal void dmwqw(bool p0)
+        /// <summary>Depth writes on or off (011's name; SetZWriteEnable).</summary>
+        internal void dmwqw(bool enable)
         {
+            SetZWriteEnable(enable);
         }
         /// <summary>A wall's lit pass: material and box (011's MakeWall, the frame being 011's DrawWalls).</summary>
         internal void dmwrs(WallBase p0)
@@ -894,17 +969,25 @@ namespace Arction.Wpf.Charting
         {
             MakeWallSurface(p0);
         }
-        internal void dmwru(ValueRangePalette p0)
+        /// <summary>A surface's palette steps into the surface effect (011's name; 011's DebugValues).</summary>
+        internal void dmwru(ValueRangePalette palette)
         {
+            DebugValues(palette);
         }
-        internal void dmwrv(Series3D.SurfaceSeries3DBase p0)
+        /// <summary>The palette of a wireframe paletted by Y or value into the effect (011's name; 011's ApplyPaletted).</summary>
+        internal void dmwrv(Series3D.SurfaceSeries3DBase surface)
         {
+            ApplyPaletted(surface);
         }
-        internal void dmwry(Series3D.SeriesBase3D p0)
+        /// <summary>The transparency blending for the series part drawn next (011's SurfaceSeriesOITSetup).</summary>
+        internal void dmwry(Series3D.SeriesBase3D series)
         {
+            SurfaceSeriesOITSetup(series);
         }
-        internal void dmwsh(Series3D.SurfaceSeries3DBase p0)
+        /// <summary>A surface's transformations before it is drawn (011's name; XBD).</summary>
+        internal void dmwsh(Series3D.SurfaceSeries3DBase surface)
         {
+            XBD(surface);
         }
         internal bool dmwsk(Series3D.SurfaceSeries3DBase p0)
         {
@@ -922,8 +1005,10 @@ namespace Arction.Wpf.Charting
         {
             return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByValue;
         }
-        internal void dmwsq(bool p0)
+        /// <summary>3D lines drawn lit or plain (011's name; SetLineShadingMode).</summary>
+        internal void dmwsq(bool withShading)
         {
+            SetLineShadingMode(withShading);
         }
         internal float[] dmwtc(ValueRangePalette p0)
         {

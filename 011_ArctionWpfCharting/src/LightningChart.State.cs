@@ -80,16 +80,17 @@ namespace Arction.Wpf.Charting
             DrawPointShapeByFillStyle<T>(x, y, marker, index, ref batches, p5, p6, p7);
         }
 
-        /// <summary>The 3D walls' material colours the theme step hands to Set3DColors.</summary>
+        /// <summary>The 3D walls' material colours the theme step hands to Set3DColors: a wall's own defaults (its material's
+        /// ambient, emissive, specular and power, the wall diffuse and the grid strip colours of the back wall).</summary>
         internal class Wall3DColors
         {
-            internal ColorRD Ambient;
-            internal ColorRD Diffuse;
-            internal ColorRD Emissive;
-            internal ColorRD Specular;
-            internal double SpecularPower;
-            internal ColorRD GridStrip1;
-            internal ColorRD GridStrip2;
+            internal ColorRD Ambient = ColorRD.Black;
+            internal ColorRD Diffuse = DefaultColors.VB.ToColorRD();
+            internal ColorRD Emissive = ColorRD.Black;
+            internal ColorRD Specular = ColorRD.Gray;
+            internal double SpecularPower = 5.0;
+            internal ColorRD GridStrip1 = DefaultColors.XB.ToColorRD();
+            internal ColorRD GridStrip2 = DefaultColors.WB.ToColorRD();
         }
 
         /// <summary>
