@@ -164,11 +164,22 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// Draws the view's 3D box region with the effect set up by the caller (the data cursor's fader); the box is
-        /// drawn by the view's walls, so nothing more is drawn here.
+        /// Draws the view's 3D box region with the effect set up and committed by the caller (the data cursor's fader);
+        /// without a loaded effect there is nothing to fade with, so nothing is drawn.
         /// </summary>
         internal void RenderExpanse(View3DBase view)
         {
+            if (m_rd == null || view == null || view.m_dimensions == null || !m_rd.CurrentEffectLoaded())
+            {
+                return;
+            }
+            Arction.RenderingEngine.DrawData box = m_rd.MakeBoxDrawData3D(view.m_dimensions.m_fX, view.m_dimensions.m_fY, view.m_dimensions.m_fZ, SharpDX.Vector3.Zero, Arction.RenderingDefinitions.ColorRD.White);
+            m_rd.CurrentEffectBegin();
+            m_rd.CurrentEffectBeginPass(0);
+            m_rd.DrawWith3DDrawData(box);
+            m_rd.CurrentEffectEndPass();
+            m_rd.CurrentEffectEnd();
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref box);
         }
 
         /// <summary>A series' data changed: the chart is drawn again.</summary>

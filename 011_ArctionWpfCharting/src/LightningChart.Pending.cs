@@ -215,8 +215,11 @@ namespace Arction.Wpf.Charting
         {
             DrawRectangles3D();
         }
-        internal void Draw3DTextureAxis(bool p0)
+        /// <summary>3D axis lines drawn plain (false) and the lighting back on after them (true): the line shading of 011's
+        /// 3D axis drawing (025's axes call GCD at the same places).</summary>
+        internal void Draw3DTextureAxis(bool withShading)
         {
+            SetLineShadingMode(withShading);
         }
         internal void DrawAxisRangeSelectorsAndArrows(double p0, double p1, StockSeries p2, int p3)
         {
@@ -742,18 +745,71 @@ namespace Arction.Wpf.Charting
         internal void WYC()
         {
         }
-        internal void WpfDraw3DDataCursorsOutsideContainer(object p0, PointFloat p1, bool p2)
+        /// <summary>
+        /// A data cursor at the mouse point: it finds the nearest data point and builds its haircross, tracking point and
+        /// results (ApplyNearestDataPoint), which are then drawn through the engine.
+        /// </summary>
+        internal void WpfDraw3DDataCursorsOutsideContainer(object dataCursor, PointFloat mousePoint, bool exactOnly)
         {
+            DataCursor.DataCursor cursor = dataCursor as DataCursor.DataCursor;
+            if (cursor == null || !cursor.m_bVisible || m_rd == null)
+            {
+                return;
+            }
+            Arction.RenderingDefinitions.PointFloat nearest = cursor.ApplyNearestDataPoint(m_rd, new Arction.RenderingDefinitions.PointFloat(mousePoint.X, mousePoint.Y), exactOnly);
+            if (float.IsNaN(nearest.X))
+            {
+                return;
+            }
+            cursor.RenderHaircross(m_rd);
+            cursor.RenderTrackingPoint(m_rd);
+            cursor.RenderLabelIndicators(m_rd);
+            cursor.Draw_Override(m_rd);
         }
         internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3DBase p0)
         {
             return CreateLights(p0);
         }
+        /// <summary>
+        /// Before the 3D scene: the view linked to the chart, the pass's transparency flag cleared (the series set it as they
+        /// are drawn) and the chart's background drawn under the scene without depth testing (KXC, as the pie and polar
+        /// frames start).
+        /// </summary>
         internal void WpfPrepare3DRendering()
         {
+            if (m_rd == null || m_view3D == null)
+            {
+                return;
+            }
+            if (m_view3D.H == null)
+            {
+                m_view3D.TDC(this);
+            }
+            wtefp = false;
+            m_rd.SetRenderState(RenderState.ZEnable, ZBufferType.DontUseZBuffer);
+            KXC();
         }
+        /// <summary>
+        /// The 2D layer over the 3D scene from the frame's results (as 010's frame ends its 3D view): the series' and axes'
+        /// texts inside the 3D viewport, then the chart's title (which the mouse then finds where it was drawn).
+        /// </summary>
         internal void WpfRegister3DView()
         {
+            if (m_rd == null || m_view3D == null)
+            {
+                return;
+            }
+            m_rd.SetClipRect(wtelr);
+            if (wtelt != null && wtelt.Count > 0)
+            {
+                m_rd.DrawRotatedStringBatch(wtelt, false);
+            }
+            if (wtelu != null && wtelu.Count > 0)
+            {
+                m_rd.DrawRotatedStringBatch(wtelu, false);
+            }
+            m_rd.SetClipRect(RectangleRD.Empty);
+            _DrawTitle(m_view3D);
         }
         /// <summary>3D lines drawn lit or plain (the orientation arrows' name; SetLineShadingMode).</summary>
         internal void WpfSetDrawingParameters3D(bool withShading)

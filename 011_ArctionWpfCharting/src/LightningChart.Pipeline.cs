@@ -660,9 +660,16 @@ namespace Arction.Wpf.Charting
             return m_viewXY != null && (m_viewXY.m_fillGraph == null || m_viewXY.m_fillGraph.m_enumStyle == RectFillStyle.None);
         }
 
-        /// <summary>3D matrices for the second pass: Draw3D sets the view's projection itself when it draws.</summary>
+        /// <summary>3D matrices for the second pass: the camera brought up to date and its view-projection set (Draw3D sets
+        /// them again as it draws).</summary>
         void Update3DMatrix()
         {
+            if (m_rd == null || m_view3D == null || m_view3D.m_camera == null)
+            {
+                return;
+            }
+            m_view3D.ResetViewMatrix();
+            m_rd.SetViewAndProjectionMatrix(m_view3D.m_camera.viewProjectionMatrix);
         }
 
         /// <summary>The frame is written to the output stream when one is set.</summary>
