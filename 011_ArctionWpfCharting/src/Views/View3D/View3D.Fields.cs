@@ -48,8 +48,11 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized] internal MouseButtonAction3D TXB;
         [NonSerialized] internal MouseButtonAction3D UXB;
 
-        /// <summary>The zoom box being drawn.</summary>
-        [NonSerialized] internal ZoomBoxStyle OYB;
+        /// <summary>The zoom box being drawn (the view's m_zoomBoxStyle, which the frame reads).</summary>
+        internal ref ZoomBoxStyle OYB
+        {
+            get { return ref m_zoomBoxStyle; }
+        }
 
         /// <summary>Point drag (MovePoint): the start point's axis values (UYB), its world hit (VYB in axis values,
         /// ZYB in world), the drag plane (WYB) and the start point's camera distance (YYB).</summary>
@@ -75,9 +78,16 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>Set when the draw order of transparent items must be sorted again.</summary>
         [NonSerialized] internal bool m_bSortingDirty = true;
 
-        /// <summary>The zoom box geometry (fill and edges).</summary>
-        [NonSerialized] internal DrawData MYB;
-        [NonSerialized] internal DrawData NYB;
+        /// <summary>The zoom box geometry (the view's fill and edge draw data, which the frame draws).</summary>
+        internal ref DrawData MYB
+        {
+            get { return ref m_zoomBoxFillDrawData; }
+        }
+
+        internal ref DrawData NYB
+        {
+            get { return ref m_zoomBoxDrawData; }
+        }
 
 
         [NonSerialized] internal BoundBoxEnvelope m_boundBoxEnvelope;
@@ -845,9 +855,16 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>The walls not fully covering the series, closest first (set by the frame).</summary>
         [NonSerialized] internal List<WallBase> m_listWallCenter3DsClosestFirst;
 
-        /// <summary>The zoom box's surfaces and wireframe (engine draw data, built by the frame).</summary>
-        [NonSerialized] internal DrawData m_zoomBoxStylingData;
-        [NonSerialized] internal DrawData m_zoomBoxWireframeStylingData;
+        /// <summary>The zoom box's surfaces and wireframe (engine draw data, built while the mouse drags the box).</summary>
+        internal DrawData m_zoomBoxStylingData
+        {
+            get { return m_zoomBoxFillDrawData; }
+        }
+
+        internal DrawData m_zoomBoxWireframeStylingData
+        {
+            get { return m_zoomBoxDrawData; }
+        }
 
         /// <summary>The zoom box being drawn (OYB).</summary>
         internal ZoomBoxStyle m_boxZoom

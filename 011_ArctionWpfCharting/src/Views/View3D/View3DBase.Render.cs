@@ -38,8 +38,21 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>Material of the overlay items drawn over the 3D scene.</summary>
         [NonSerialized] internal RenderingEngineBase.Material YXB = new RenderingEngineBase.Material();
 
-        /// <summary>The item the mouse is over in the view.</summary>
-        [NonSerialized] internal MouseItemReference m_mouseOverProperties = new MouseItemReference();
+        /// <summary>The item the mouse is over in the view: the 3D view's mouse item (RUB), the pie view's priority item.</summary>
+        internal MouseItemReference m_mouseOverProperties
+        {
+            get
+            {
+                ViewPie3D.ViewPie3D pie = this as ViewPie3D.ViewPie3D;
+                if (pie != null)
+                    return pie.m_highlightObject_priorityOutOfBorder;
+                View3D view = this as View3D;
+                m_mouseOver.Item = view != null ? view.RUB.Item : null;
+                return m_mouseOver;
+            }
+        }
+
+        [NonSerialized] private MouseItemReference m_mouseOver = new MouseItemReference();
 
         /// <summary>The box's corners: the view's dimensions centred on the origin.</summary>
         internal View3DCorners GetCorners()
