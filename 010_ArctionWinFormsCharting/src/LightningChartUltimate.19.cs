@@ -419,9 +419,9 @@ namespace Arction.WinForms.Charting {
 					} else {
 						ser.m_bBlinking = false;
 					}
-					// Components are refreshed when the series was highlighted last frame, is
-					// highlighted now, or any polar series is under the mouse.
-					if (ser.m_bWasHighlighted || hoverSeries != null || bHighlighted == true) {
+					// Components are refreshed when the series is out of date (IZ), was highlighted
+					// last frame, is highlighted now, or any polar series is under the mouse.
+					if (ser.IZ || ser.m_bWasHighlighted || hoverSeries != null || bHighlighted == true) {
 						ser.ImageAndGradient_BevelOutline_Components_UpdateIfNeeded(0);
 					}
 					// With ClipInsideGraph, drawing passes only inside the clip shape. With inner

@@ -434,8 +434,12 @@ namespace Arction.WinForms.Charting
             DrawPolarSectors(behind);
         }
 
-        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, ref List<BatchTextDrawItem> list)
-        { return default(BatchTextDrawItem); }
+        /// <summary>The text item of a polar axis' title or units at the angle (AUC, the round axes' title placing),
+        /// with its shadows added to the list.</summary>
+        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat center, object diameter, double angleRad, int positionPercent, ref List<BatchTextDrawItem> list)
+        {
+            return AUC(viewPolar, axisPolar, roundAxisTitle, center, Convert.ToDouble(diameter), angleRad, positionPercent, ref list);
+        }
 
         /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
         internal PointFloat GetDrawingPoint(BatchTextDrawItem item, CC measureText)
@@ -876,29 +880,90 @@ namespace Arction.WinForms.Charting
         internal void ClipString_Rev3(ref string text, Font font, object item, ref RectangleF rectangleF, int value)
         {}
 
+        /// <summary>The polar frame starts: the series titles the last frame gathered (KV) are dropped, the frame
+        /// gathers them again, and the view has its mouse item handle.</summary>
         internal void Update_ChartItem()
-        {}
+        {
+            if (m_viewPolar == null)
+                return;
+            m_viewPolar.KV.Clear();
+            if (m_viewPolar.FS == null)
+                m_viewPolar.VFC();
+        }
 
+        /// <summary>The polar view's graph fill, inside its circle (ZTC, as the Smith view's).</summary>
         internal void Draw_Polar_DrawBackground(ViewPolar viewPolar)
-        {}
+        {
+            ZTC(viewPolar);
+        }
 
         internal void Draw_Polar_DrawTitle(ViewPolar viewPolar)
-        {}
+        {
+            // The polar view has no title of its own: the chart's title is drawn over every view by the frame (IWC).
+        }
 
+        /// <summary>The polar view's margin border round its graph area, when the border is shown.</summary>
         internal void Draw_Polar_DrawBorder()
-        {}
+        {
+            if (m_rd == null || m_viewPolar == null || m_viewPolar.m_tbMarginBorder == null || !m_viewPolar.m_tbMarginBorder.NFC())
+                return;
+            RectangleF area = m_viewPolar.GraphArea;
+            PointFloat[] points =
+            {
+                new PointFloat(area.Left, area.Top), new PointFloat(area.Right - 1, area.Top),
+                new PointFloat(area.Left, area.Bottom - 1), new PointFloat(area.Right, area.Bottom - 1),
+                new PointFloat(area.Left, area.Top), new PointFloat(area.Left, area.Bottom - 1),
+                new PointFloat(area.Right - 1, area.Top), new PointFloat(area.Right - 1, area.Bottom - 1),
+            };
+            m_rd.EnableAntiAlias(false);
+            object lineData = m_rd.MakeLineDrawData(points, true, 1.0f, LinePattern.Solid, 1, LineAntialias.None, m_viewPolar.m_tbMarginBorder.m_Color.ToArgb(), LineJointMitering.None, true, false);
+            m_rd.DrawWithDrawData(lineData);
+            Arction.RenderingEngine.DrawData.Dispose(lineData);
+        }
 
+        /// <summary>Series without an axis take the axis at their axis index (as the sectors do when drawn), and are
+        /// drawn against it from the next frame on.</summary>
         internal void Draw_Polar_CreateMissingItems()
-        {}
+        {
+            if (m_viewPolar == null || m_viewPolar.TV == null)
+                return;
+            foreach (SeriesBasePolar series in m_viewPolar.HPD())
+            {
+                int index = series.AssignPolarAxisIndex;
+                if (series.FP == null && 0 <= index && index < m_viewPolar.TV.Count)
+                {
+                    series.FP = m_viewPolar.TV[index];
+                    series.IZ = true;
+                }
+            }
+        }
 
-        internal void Draw_Polar_MouseItems_Draw(object item)
-        {}
+        /// <summary>The items the mouse works on, over the rest: event markers, annotations, the zoom rectangles and
+        /// the legend box (laid out by the frame's UpdateGraphForResize); they are listed in the view's mouse items.</summary>
+        internal void Draw_Polar_MouseItems_Draw(object legendLayout)
+        {
+            if (m_viewPolar == null)
+                return;
+            DrawPolarEventMarkers();
+            DrawPolarAnnotations();
+            YTC(m_viewPolar);
+            A.BE layout = legendLayout as A.BE;
+            if (layout != null)
+                XTC(layout);
+            m_viewPolar.m_mouseItems.AddRange(m_viewPolar.m_listEventMarkers);
+            m_viewPolar.m_mouseItems.AddRange(m_viewPolar.m_listAnnotations);
+            if (m_viewPolar.m_legendBox != null)
+                m_viewPolar.m_mouseItems.Add(m_viewPolar.m_legendBox);
+        }
 
         internal void HandleMessage(MessageSeverity messageSeverity, MessageType messageType, LightningChartUltimate lightningChartUltimate, string text, string text2, bool flag, Exception exception)
         {}
 
+        /// <summary>A polar series' title (CUC, the round series' title drawing).</summary>
         internal void DrawSeriesTitle(AxisPolar axisPolar, SeriesBasePolar seriesBasePolar)
-        {}
+        {
+            CUC(axisPolar, seriesBasePolar);
+        }
 
         internal void OLC()
         {}
@@ -936,8 +1001,11 @@ namespace Arction.WinForms.Charting
         internal void TQC()
         {}
 
+        /// <summary>The Smith view's diameter is kept as the last used one (as the polar frame keeps its view's).</summary>
         internal void FUC()
-        {}
+        {
+            FL = m_viewSmith.Diameter;
+        }
 
         /// <summary>DrawAxisSmithLine under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void JUC()
@@ -969,8 +1037,23 @@ namespace Arction.WinForms.Charting
             DrawTextItems();
         }
 
-        internal void OTC(PointFloat pointFloat, float value, int value2, double value3)
-        {}
+        /// <summary>The stencil is set to a circle sector (from the start angle, of the sweep) round the centre: what
+        /// is drawn next shows only inside it, until DisableStencil.</summary>
+        internal void OTC(PointFloat center, float radius, int startAngle, double sweepAngle)
+        {
+            if (m_rd == null)
+                return;
+            PointFloat[] border = null;
+            RectangleF area = new RectangleF();
+            Arction.RenderingEngine.DrawData sector = null;
+            m_rd.MakeCircleSectorDrawData(center, startAngle, sweepAngle, 0, 0, radius, Color.White, Color.White, radius, ref border, ref area, ref sector);
+            m_rd.ClearStencil(AF, 0);
+            if (sector != null)
+            {
+                m_rd.DrawDataAsStencil(sector);
+                sector.Dispose();
+            }
+        }
 
         /// <summary>DrawMarginBorder under the name the XY frame uses.</summary>
         internal void DWC()

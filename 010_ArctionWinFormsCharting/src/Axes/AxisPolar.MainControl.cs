@@ -36,9 +36,43 @@ namespace Arction.WinForms.Charting.Axes
             amplitudeSweepMultiplier = 1;
         }
 
-        internal void AmplitudeAxisItemGeometry_UpdateMouseInteractionRectListsIfInvalid() { }
-        internal void AmplitudeAxisItemGeometry_UpdateGridGeometries(bool force) { }
-        internal void UpdateScaleNibData() { }
+        /// <summary>The axis line's and scale nibs' rectangles the mouse is tested against are made again (with the
+        /// amplitude axis' draw data, at the drawn diameter).</summary>
+        internal void AmplitudeAxisItemGeometry_UpdateMouseInteractionRectListsIfInvalid()
+        {
+            m_dAngleLineLength = drawDiameter;
+            RebuildAmplitudeAxis();
+            m_bMouseInteractionRectListsInvalid = false;
+        }
+
+        /// <summary>
+        /// Makes the draw data the frame draws of the axis again where it is out of date (all of it when forced): the
+        /// angular axis circle, the radial grid with the angular grid, and the amplitude axis with its ticks, labels
+        /// and scale nib rectangles, all at the drawn diameter.
+        /// </summary>
+        internal void AmplitudeAxisItemGeometry_UpdateGridGeometries(bool force)
+        {
+            m_dAngleLineLength = drawDiameter;
+            RedrawCircle(force);
+            if (force || m_bRedrawGrid)
+                BuildRadialGrid();
+            if (force || m_bRedrawLine || RebuildAmplitudeScaleNibs)
+            {
+                RebuildAmplitudeAxis();
+                m_bRedrawLine = false;
+            }
+        }
+
+        /// <summary>The scale nibs are placed again after a step change of the scale (RebuildAmplitudeAxis places them).</summary>
+        internal void UpdateScaleNibData()
+        {
+            if (m_bWasIncrement || RebuildAmplitudeScaleNibs)
+            {
+                m_dAngleLineLength = drawDiameter;
+                RebuildAmplitudeAxis();
+            }
+            m_bWasIncrement = false;
+        }
 
         /// <summary>The amplitude scale nibs are to be made again (cleared when the axis' draw data is made).</summary>
         internal bool RebuildAmplitudeScaleNibs;

@@ -1698,9 +1698,11 @@ namespace Arction.WinForms.Charting.Axes
 			RotatePointFloat(pivot, ref point, angle);
 		}
 
-		/// <summary>Drops the references to other nodes that the axis keeps beyond its children.</summary>
+		/// <summary>Drops what the axis keeps beyond its children: its rendering engine's draw data (made again on the
+		/// next frame).</summary>
 		internal virtual void RemoveExtraReferences()
 		{
+			ReleaseRenderingEngineResources();
 		}
 
 		/// <summary>A child of the axis changed: the change is reported up.</summary>

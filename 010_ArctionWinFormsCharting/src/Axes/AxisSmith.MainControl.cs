@@ -17,8 +17,21 @@ namespace Arction.WinForms.Charting.Axes
         internal List<BatchTextDrawItem> TXB { get { return m_labelItemsReal; } }
         internal List<BatchTextDrawItem> UXB { get { return m_labelItemsImg; } }
 
-        /// <summary>The grid's draw data is made again by the axis' drawing in this build.</summary>
-        internal void EJE() { }
-        internal void CIC() { }
+        /// <summary>The grid's draw data (circle, real and imaginary grids, angular grid) is made again (DrawBaseAxis).</summary>
+        internal void EJE()
+        {
+            if (YWB)
+                m_bGridPropertyDirty = true;
+            DrawBaseAxis();
+        }
+
+        /// <summary>The axis line across the circle (the drawn diameter long), its scale nib rectangle and angle are made
+        /// again (DrawModelAxis).</summary>
+        internal void CIC()
+        {
+            m_ModelImpArchRadius = drawDiameter;
+            DrawModelAxis();
+            m_bRedrawLine = false;
+        }
     }
 }

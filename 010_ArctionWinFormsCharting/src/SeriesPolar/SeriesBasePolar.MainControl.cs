@@ -1,5 +1,5 @@
 // Written for this build from its callers: what the main control's polar frame (LightningChartUltimate.19.cs) reads
-// of a polar series under the other build's names: its axis, draw data and highlight state.
+// of a polar series under the other build's names: its axis, draw data (FLB, GLB, HLB) and highlight state.
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Axes;
 
@@ -9,18 +9,22 @@ namespace Arction.WinForms.Charting.SeriesPolar
     {
         internal AxisPolar m_ampAxis { get { return FP; } }
 
-        internal DrawData m_drawDataFill { get { return m_DrawDataFill as DrawData; } }
-        internal DrawData m_drawDataLine { get { return m_DrawDataLine; } }
-        /// <summary>Draw data drawn over the series; none is made in this build.</summary>
-        internal DrawData m_drawDataOverlay;
+        /// <summary>The area fill, the line and the points drawn over the line (UpdateDrawData makes them).</summary>
+        internal DrawData m_drawDataFill { get { return FLB; } }
+        internal DrawData m_drawDataLine { get { return GLB; } }
+        internal DrawData m_drawDataOverlay { get { return HLB; } }
 
         /// <summary>The frame drew the series blinking, or highlighted in the last frame.</summary>
         internal bool m_bBlinking;
         internal bool m_bWasHighlighted;
 
-        /// <summary>The series makes its fill's image and gradient with its draw data in this build.</summary>
+        /// <summary>
+        /// Makes the series' draw data (fill, line, points; with the highlight colours while highlighted) again when
+        /// it is out of date or its highlight changed; the frame asks for it before drawing the series.
+        /// </summary>
         internal void ImageAndGradient_BevelOutline_Components_UpdateIfNeeded(int pass)
         {
+            UpdateDrawData(pass);
         }
     }
 }

@@ -1,7 +1,7 @@
 // Written for this build from its callers: what the main control's polar frame, legend box and touch handling
 // (LightningChartUltimate.19/.20/.21/.59.cs, LightningChartUltimate.cs) read of the polar view under their names.
-// The view's series, axes and layout are forwarded; the other build's frame steps that have nothing to do in this
-// build are plain.
+// The view's series, axes and layout are forwarded; the other build's frame steps set the axes' angles, clip shapes,
+// the layout after a resize and the touch pan.
 using System.Collections.Generic;
 using System.Drawing;
 using Arction.RenderingDefinitions;
@@ -16,7 +16,11 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
         /// <summary>The axis texts the frame gathers, the mouse items it lists, the item under the mouse.</summary>
         internal List<BatchTextDrawItem> m_axisTextItems = new List<BatchTextDrawItem>();
         internal List<object> m_mouseItems = new List<object>();
-        internal MouseItemHandle m_mouseOverTracker;
+
+        internal MouseItemHandle m_mouseOverTracker
+        {
+            get { return FS; }
+        }
 
         /// <summary>The view's angle directions to invert (none by default).</summary>
         internal InvertAngleDirections InvertAngleDirection;
@@ -55,13 +59,32 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
         /// <summary>The angle range is not linked to the view in this build.</summary>
         internal bool IsAngleRangeLinkedToView()
         {
+            // This build's polar view has no angle range of its own to link: its axes span the whole circle.
             return false;
         }
 
-        /// <summary>Clip draw data of an axis' area; none is made in this build.</summary>
+        /// <summary>The clip shape made last (kept until the next one is made).</summary>
+        private DrawData m_amplitudeAxisClipDrawData;
+
+        /// <summary>
+        /// Clip draw data of an axis' area: its circle (insideGraph), the ring between its inner circle and its circle
+        /// (insideGraph and innerCircle), or its inner circle alone (innerCircle), at its drawing centre.
+        /// </summary>
         internal DrawData GetAmplitudeAxisClipDrawData(AxisPolar axis, bool insideGraph, bool innerCircle)
         {
-            return null;
+            if (axis == null || O == null || O.m_rd == null)
+            {
+                return null;
+            }
+            double outerRadius = axis.m_drawDiam / 2.0;
+            double innerRadius = outerRadius * axis.m_innerCircleRadiusPercentage / 100.0;
+            double radius = insideGraph ? outerRadius : innerRadius;
+            double thickness = (insideGraph && innerCircle) ? outerRadius - innerRadius : radius;
+            PointFloat[] border = null;
+            RectangleF area = new RectangleF();
+            DrawData.DisposeAndNull(ref m_amplitudeAxisClipDrawData);
+            O.m_rd.MakeCircleSectorDrawData(axis.DrawCenter, 0, 2 * System.Math.PI, 0, 0, radius, Color.White, Color.White, thickness, ref border, ref area, ref m_amplitudeAxisClipDrawData);
+            return m_amplitudeAxisClipDrawData;
         }
 
         internal DrawData WOD(AxisPolar axis, bool insideGraph, bool innerCircle)
@@ -79,17 +102,93 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
             return YEC(chart);
         }
 
-        // Steps of the other build's frame and touch handling that have nothing to do in this build.
-        internal void DoOnCreateMethod() { }
-        internal void SetAngleDefaults_PreDefinedAngleRanges() { }
-        internal void InvertAmplitudeAxisOrder() { }
-        internal void UpdateLinkedAngleRange() { }
-        internal void UpdateDeploymentForResize() { }
-        internal void DrawingCompleted() { }
-        internal void DrawingOrAxisSizingFinished() { }
-        internal void GetAmplitudeAxisStartAndEndAngle() { }
-        internal void UOD() { }
-        internal void ZOD(float x, float y) { }
-        internal void APD(float x, float y) { }
+        /// <summary>A polar view set to the chart gets its default axis when it has none.</summary>
+        internal void DoOnCreateMethod()
+        {
+            CreateDefaultAxesIfMissing();
+        }
+
+        /// <summary>The axes' start angles (spread round the circle with auto placement), before the frame.</summary>
+        internal void SetAngleDefaults_PreDefinedAngleRanges()
+        {
+            if (TV != null && TV.Count > 0)
+            {
+                UpdateAxisStartAngles();
+            }
+        }
+
+        /// <summary>The axes take their start angles in the inverted order (the last axis the first's).</summary>
+        internal void InvertAmplitudeAxisOrder()
+        {
+            if (TV == null || TV.Count < 2)
+            {
+                return;
+            }
+            List<double> startAngles = TV.ConvertAll(axis => axis.AngleAxisStart);
+            for (int i = 0; i < TV.Count; i++)
+            {
+                TV[i].AngleAxisStart = startAngles[TV.Count - 1 - i];
+            }
+        }
+
+        internal void UpdateLinkedAngleRange()
+        {
+            // No angle range is linked to the view in this build (IsAngleRangeLinkedToView is false).
+        }
+
+        /// <summary>The graph area the view was last laid out for.</summary>
+        private RectangleF m_lastGraphArea;
+
+        /// <summary>After the frame: when the graph area changed size, the view (circle, axes, series) is laid out again.</summary>
+        internal void UpdateDeploymentForResize()
+        {
+            RectangleF area = GraphArea;
+            if (area != m_lastGraphArea)
+            {
+                m_lastGraphArea = area;
+                HandleViewChanged();
+            }
+        }
+
+        /// <summary>The frame drew the circle at the current zoom: the zoom scale and the content mask are no longer new.</summary>
+        internal void DrawingCompleted()
+        {
+            m_bZoomScaleDirty = false;
+            m_bContentMaskDirty = false;
+        }
+
+        internal void DrawingOrAxisSizingFinished()
+        {
+            // The view was drawn (or failed) at its size: a resize that started (PFC) is over.
+            m_bResizing = false;
+        }
+
+        /// <summary>Each axis' rendered angular and amplitude axis angles from its start angle, before clipping to it.</summary>
+        internal void GetAmplitudeAxisStartAndEndAngle()
+        {
+            if (TV != null)
+            {
+                foreach (AxisPolar axis in TV)
+                {
+                    axis.UpdatePlotBoxMeasurements();
+                }
+            }
+        }
+
+        internal void UOD()
+        {
+            GetAmplitudeAxisStartAndEndAngle();
+        }
+
+        /// <summary>A touch pan starts at the screen point; APD moves it by the pan since then.</summary>
+        internal void ZOD(float x, float y)
+        {
+            BeginTouchPan(x, y);
+        }
+
+        internal void APD(float x, float y)
+        {
+            TouchPan(x, y);
+        }
     }
 }

@@ -274,12 +274,14 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         /// <summary>Tells the listeners that the view is about to pan; true cancels.</summary>
         protected virtual bool FireBeforePanningEvent(PointUnitCircle newCenter)
         {
+            // A round view without pan events of its own (the polar view) lets every pan through; Smith overrides.
             return false;
         }
 
         /// <summary>Tells the listeners that the view panned; true cancels rendering.</summary>
         protected virtual bool FirePannedEvent(PointUnitCircle oldCenter)
         {
+            // A round view without pan events of its own (the polar view) never cancels the frame; Smith overrides.
             return false;
         }
 
@@ -354,6 +356,34 @@ namespace Arction.WinForms.Charting.Views.ViewRound
             }
         }
 
+        /// <summary>The zoom centre when the touch pan started (null when none is under way).</summary>
+        [NonSerialized]
+        private PointUnitCircle m_pucTouchPanStart;
+
+        /// <summary>A touch pan starts at the screen point: the zoom centre of that moment is kept.</summary>
+        internal void BeginTouchPan(float x, float y)
+        {
+            PointUnitCircle center = m_pucZoomCenter;
+            m_pucTouchPanStart = new PointUnitCircle(center != null ? center.X : 0, center != null ? center.Y : 0, null);
+        }
+
+        /// <summary>
+        /// Moves the zoom centre from where the touch pan started by the pan in pixels (x to the left and y upward are
+        /// positive, as the chart gives them), in unit-circle units of the current radius.
+        /// </summary>
+        internal void TouchPan(float x, float y)
+        {
+            if (m_pucTouchPanStart == null)
+            {
+                BeginTouchPan(0, 0);
+            }
+            if (ZU <= 0)
+            {
+                return;
+            }
+            SetZoomCenter(new PointUnitCircle(m_pucTouchPanStart.X + x / ZU, m_pucTouchPanStart.Y + y / ZU, null));
+        }
+
         /// <summary>Shows the whole circle again: zoom scale 1, centre at the origin.</summary>
         internal void ResetViewDocumentSize()
         {
@@ -364,6 +394,7 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         /// <summary>The bounds of the view's data in screen coordinates.</summary>
         protected virtual RectangleF GetDataBounds()
         {
+            // The base view has no data of its own; the Smith view gives its series' bounds.
             return RectangleF.Empty;
         }
 
@@ -374,28 +405,97 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         /// <summary>Called before the view checks its items for a mouse event.</summary>
         protected virtual void MouseCheckStarting()
         {
+            // The base view's items (legend box, annotations, markers) keep their own mouse state; the views reset their axes'.
+        }
+
+        /// <summary>
+        /// The items the base view checks for the mouse, topmost first: for the series kind the view's event markers
+        /// and annotations (they lie over the series), for the legend box kind its scroll bars and the legend box.
+        /// </summary>
+        private List<MouseItemBase> GetMouseItems(ObjectType type)
+        {
+            List<MouseItemBase> items = new List<MouseItemBase>();
+            if (type == ObjectType.LegendBox)
+            {
+                if (m_legendBox != null)
+                {
+                    if (m_legendBox.m_horizontalScrollBar != null)
+                        items.Add(m_legendBox.m_horizontalScrollBar);
+                    if (m_legendBox.m_verticalScrollBar != null)
+                        items.Add(m_legendBox.m_verticalScrollBar);
+                    items.Add(m_legendBox);
+                }
+            }
+            else if (type == ObjectType.Series)
+            {
+                ViewPolar.ViewPolarBase polarView = this as ViewPolar.ViewPolarBase;
+                ViewSmith.ViewSmithBase smithView = this as ViewSmith.ViewSmithBase;
+                if (polarView != null)
+                {
+                    items.AddRange(polarView.m_listEventMarkers);
+                    items.AddRange(polarView.m_listAnnotations);
+                }
+                else if (smithView != null)
+                {
+                    items.AddRange(smithView.m_listEventMarkers);
+                    items.AddRange(smithView.m_listAnnotations);
+                }
+                items.Reverse();
+            }
+            return items;
         }
 
         /// <summary>Checks the items of one kind for a mouse press; true when one took it.</summary>
         protected virtual bool MouseDownCheck(ObjectType type, MouseEventArgs eventArguments, bool bIsOutsideGraphArea, bool front = true)
         {
+            foreach (MouseItemBase item in GetMouseItems(type))
+            {
+                if (item != null && HandleMouseDownAction(eventArguments, bIsOutsideGraphArea, item))
+                    return true;
+            }
             return false;
         }
 
-        /// <summary>Checks the items of one kind for a mouse release.</summary>
+        /// <summary>Checks the items of one kind for a mouse release; bExit tells that one took it.</summary>
         protected virtual void MouseUpCheck(ObjectType type, MouseEventArgs eventArguments, MouseEventType eventType, bool bIsOutsideGraphArea, ref bool bMousedObjectFirst, ref bool bExit, bool front = true)
         {
+            foreach (MouseItemBase item in GetMouseItems(type))
+            {
+                if (item == null)
+                    continue;
+                HandleMouseUpAction(eventArguments, eventType, bIsOutsideGraphArea, ref bMousedObjectFirst, ref bExit, item);
+                if (bExit)
+                    break;
+            }
+            if (type == ObjectType.LegendBox && O != null)
+                O.m_actionedScrollBar = null;
         }
 
-        /// <summary>Checks the items of one kind for a click; true when one took it.</summary>
+        /// <summary>Checks the items of one kind for a click; true when one took it (it becomes the mouse item).</summary>
         protected virtual bool MouseClickCheck(ObjectType type, MouseEventArgs eventArguments, MouseEventType eventType, bool bIsOutsideGraphArea, bool front = true)
         {
+            foreach (MouseItemBase item in GetMouseItems(type))
+            {
+                if (item == null || !item.m_bMouseInteraction)
+                    continue;
+                item.ProcessMouseEvent(eventArguments, eventType, MouseActionSorce.Control, true, bIsOutsideGraphArea, false);
+                if (item.m_mouseState != MouseItemBase.ObjectMouseState.Idle)
+                {
+                    FS.Item = item;
+                    return true;
+                }
+            }
             return false;
         }
 
-        /// <summary>Checks the items of one kind for a mouse move; true when one took it.</summary>
+        /// <summary>Checks the items of one kind for a mouse move, but the one that already had it; true when one took it.</summary>
         protected virtual bool HandleMouseMoved(ObjectType type, MouseEventArgs eventArguments, bool bIsOutsideGraphArea, MouseItemBase mibHandled, bool front = true)
         {
+            foreach (MouseItemBase item in GetMouseItems(type))
+            {
+                if (item != null && item != mibHandled && HandleMouseMoveAction(eventArguments, bIsOutsideGraphArea, item))
+                    return true;
+            }
             return false;
         }
 
@@ -403,7 +503,7 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         {
             MouseCheckStarting();
             bool outside = !GraphArea.Contains(eventArguments.X, eventArguments.Y);
-            if (MouseDownCheck(ObjectType.Axis, eventArguments, outside) || MouseDownCheck(ObjectType.Series, eventArguments, outside))
+            if (MouseDownCheck(ObjectType.LegendBox, eventArguments, outside) || MouseDownCheck(ObjectType.Axis, eventArguments, outside) || MouseDownCheck(ObjectType.Series, eventArguments, outside))
             {
                 return true;
             }
@@ -415,7 +515,11 @@ namespace Arction.WinForms.Charting.Views.ViewRound
             bool outside = !GraphArea.Contains(eventArguments.X, eventArguments.Y);
             bool first = false;
             bool exit = false;
-            MouseUpCheck(ObjectType.Axis, eventArguments, eventType, outside, ref first, ref exit);
+            MouseUpCheck(ObjectType.LegendBox, eventArguments, eventType, outside, ref first, ref exit);
+            if (!exit)
+            {
+                MouseUpCheck(ObjectType.Axis, eventArguments, eventType, outside, ref first, ref exit);
+            }
             if (!exit)
             {
                 MouseUpCheck(ObjectType.Series, eventArguments, eventType, outside, ref first, ref exit);
@@ -426,7 +530,7 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         protected override bool MouseClicked(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
         {
             bool outside = !GraphArea.Contains(eventArguments.X, eventArguments.Y);
-            if (MouseClickCheck(ObjectType.Axis, eventArguments, eventType, outside) || MouseClickCheck(ObjectType.Series, eventArguments, eventType, outside))
+            if (MouseClickCheck(ObjectType.LegendBox, eventArguments, eventType, outside) || MouseClickCheck(ObjectType.Axis, eventArguments, eventType, outside) || MouseClickCheck(ObjectType.Series, eventArguments, eventType, outside))
             {
                 return true;
             }
@@ -437,7 +541,7 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         {
             MouseCheckStarting();
             bool outside = !GraphArea.Contains(eventArguments.X, eventArguments.Y);
-            if (HandleMouseMoved(ObjectType.Axis, eventArguments, outside, null) || HandleMouseMoved(ObjectType.Series, eventArguments, outside, null))
+            if (HandleMouseMoved(ObjectType.LegendBox, eventArguments, outside, null) || HandleMouseMoved(ObjectType.Axis, eventArguments, outside, null) || HandleMouseMoved(ObjectType.Series, eventArguments, outside, null))
             {
                 return true;
             }
@@ -449,6 +553,12 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         /// <summary>Frees the draw data of the view's event markers (all of it when a device is created or the view disposed).</summary>
         public virtual void FreeMarkersDrawData(bool creatingDeviceOrDisposing = false)
         {
+            foreach (MouseItemBase item in GetMouseItems(ObjectType.Series))
+            {
+                EventMarkers.RoundEventMarkerBase marker = item as EventMarkers.RoundEventMarkerBase;
+                if (marker != null)
+                    marker.QEC(creatingDeviceOrDisposing);
+            }
         }
 
         /// <summary>The axes were set anew: the view lays itself out again.</summary>
@@ -468,6 +578,7 @@ namespace Arction.WinForms.Charting.Views.ViewRound
 
         protected override void CreateZoomPanOptions()
         {
+            // The polar and Smith bases make their own zoom options (LGC gives them); the base view keeps none.
         }
 
         /// <summary>

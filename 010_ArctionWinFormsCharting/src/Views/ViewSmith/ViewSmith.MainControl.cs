@@ -1,6 +1,6 @@
 // Written for this build from its callers: what the main control's Smith frame (LightningChartUltimate.21/.22/.23/
 // .59.cs, LightningChartUltimate.cs) reads of the Smith view under its names: pending updates, drawn series, the
-// clip kept over the graph fill, gathered texts and draw data; frame steps this build has nothing to do for are plain.
+// clip kept over the graph fill, gathered texts and draw data, and the frame's steps before and after drawing.
 using System.Collections.Generic;
 using System.Drawing;
 using Arction.RenderingDefinitions;
@@ -51,14 +51,70 @@ namespace Arction.WinForms.Charting.Views.ViewSmith
             YEC(chart);
         }
 
-        internal void DoOnCreateMethod() { }
-        internal void SOD() { }
-        internal void UFC() { }
-        internal void TFC() { }
-        internal void DHD() { }
-        internal void DGC() { }
-        internal void BHD() { }
-        internal void ZOD(float x, float y) { }
-        internal void APD(float x, float y) { }
+        /// <summary>A Smith view set to the chart gets its default axis when it has none (the Axis setter makes it).</summary>
+        internal void DoOnCreateMethod()
+        {
+            if (m_Axis == null)
+                Axis = null;
+        }
+
+        /// <summary>
+        /// The frame starts: the titles and texts the last frame gathered are dropped (the frame gathers them again),
+        /// and the axis takes the view's drawing centre; when it moved, the event markers are placed again.
+        /// </summary>
+        internal void SOD()
+        {
+            JV.Clear();
+            KV.Clear();
+            if (m_Axis != null && m_Axis.DrawCenter != DrawingCenter)
+            {
+                m_Axis.DrawCenter = DrawingCenter;
+                EventMarkerPositionsDirty = true;
+            }
+        }
+
+        /// <summary>The series' data changed (DS holds F): each series makes its draw data again, and the flag is taken.</summary>
+        internal void UFC()
+        {
+            foreach (SeriesSmith.PointLineSeriesSmith series in m_listSmithLineSeries)
+                series.IZ = true;
+            DS &= ~A.QB.F;
+        }
+
+        /// <summary>The legend box changed size: the graph area and the circle are laid out again.</summary>
+        internal void TFC()
+        {
+            HandleViewChanged();
+        }
+
+        internal void DHD()
+        {
+            // The event markers were placed in this frame (IUC): they stay until the axis moves again (SOD).
+            EventMarkerPositionsDirty = false;
+        }
+
+        /// <summary>The frame drew the circle at the current zoom: the zoom scale and the content mask are no longer new.</summary>
+        internal void DGC()
+        {
+            m_bZoomScaleDirty = false;
+            m_bContentMaskDirty = false;
+        }
+
+        internal void BHD()
+        {
+            // The view was drawn (or failed) at its size: a resize that started (PFC) is over.
+            m_bResizing = false;
+        }
+
+        /// <summary>A touch pan starts at the screen point; APD moves it by the pan since then.</summary>
+        internal void ZOD(float x, float y)
+        {
+            BeginTouchPan(x, y);
+        }
+
+        internal void APD(float x, float y)
+        {
+            TouchPan(x, y);
+        }
     }
 }
