@@ -370,9 +370,11 @@ namespace Arction.WinForms.Charting
         ChangeIntensitySeriesDataRange,
     }
 
+    [System.Flags]
     public enum InvertAngleDirections
     {
-        AmplitudeAxisOrder,
+        None = 0,
+        AmplitudeAxisOrder = 1,
     }
 
     public enum ItemMouseCopy
