@@ -853,8 +853,16 @@ namespace Arction.WinForms.Charting
         internal bool DTC(SurfaceSeries3DBase surfaceSeries3DBase)
         { return default(bool); }
 
-        internal void EnableMouseMove(bool flag)
-        {}
+        /// <summary>The chart's mouse move handler (made in the constructor) is attached to the control's MouseMove
+        /// event, or taken off it (while the pie is lit); attaching twice keeps one.</summary>
+        internal void EnableMouseMove(bool enabled)
+        {
+            if (m_delegateMouseMove == null)
+                return;
+            MouseMove -= m_delegateMouseMove;
+            if (enabled)
+                MouseMove += m_delegateMouseMove;
+        }
 
         internal void DrawMiscellaneousPie()
         {}

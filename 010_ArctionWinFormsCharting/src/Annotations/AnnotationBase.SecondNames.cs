@@ -140,16 +140,19 @@ namespace Arction.WinForms.Charting.Annotations
 
         internal virtual PointFloat LocateLocationScreenCoords(double axisValueX, double axisValueY)
         {
+            // End of the chain: every annotation kind (XY, polar, round, Smith, 3D) overrides this step or one above it.
             return default(PointFloat);
         }
 
         internal virtual SizeFloat GetSizeScreenCoords(double axisValueX, double axisValueY)
         {
+            // End of the chain: every annotation kind (XY, polar, round, Smith, 3D) overrides this step or one above it.
             return default(SizeFloat);
         }
 
         internal virtual SizeFloat GetSizeScreenCoords()
         {
+            // End of the chain: every annotation kind (XY, polar, round, Smith, 3D) overrides this step or one above it.
             return default(SizeFloat);
         }
 
@@ -165,6 +168,7 @@ namespace Arction.WinForms.Charting.Annotations
 
         internal virtual void OnLocationAxisValuesChangedByMouse(ref bool bCancel)
         {
+            // End of the chain: every annotation kind (XY, polar, round, Smith, 3D) overrides this step or one above it.
         }
 
         internal virtual void AdjustTargetByGivenEvent(ref bool bCancel)
@@ -174,11 +178,13 @@ namespace Arction.WinForms.Charting.Annotations
 
         internal virtual void OnTargetChangedByMouse(ref bool bCancel)
         {
+            // End of the chain: every annotation kind (XY, polar, round, Smith, 3D) overrides this step or one above it.
         }
 
         internal virtual void AdjustLocationByGivenEvent(PointFloat location, PointFloat[] corners, SizeFloat size, PointFloat center, PointFloat locationOnMouseDown,
             float bottom, float left, float top, float right, bool byResizeNib = true)
         {
+            // End of the chain: every annotation kind (XY, polar, round, Smith, 3D) overrides this step or one above it.
         }
 
         internal virtual bool AutoSize()
@@ -188,6 +194,7 @@ namespace Arction.WinForms.Charting.Annotations
 
         internal virtual bool CanUseScreenCoordinates()
         {
+            // End of the chain: every annotation kind (XY, polar, round, Smith, 3D) overrides this step or one above it.
             return false;
         }
 

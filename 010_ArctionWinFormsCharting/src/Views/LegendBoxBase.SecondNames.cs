@@ -28,10 +28,12 @@ namespace Arction.WinForms.Charting.Views
 
         internal void HandleMouseOveredItemInCheckBoxScrollerClick(MouseEventType eventType)
         {
+            // Called only for a box with a check box scroller, which this build's boxes never have (see above).
         }
 
         internal void HandleMouseOveredItemInScroller()
         {
+            // Called only for a box with an item scroller, which this build's boxes never have (see above).
         }
 
         /// <summary>Smallest size the box can be given by the mouse.</summary>
@@ -89,9 +91,11 @@ namespace Arction.WinForms.Charting.Views
             return PropertyJump();
         }
 
+        /// <summary>A round view's box lists category headings when it categorizes (the XY and 3D boxes override).</summary>
         internal virtual bool PropertyJump()
         {
-            return false;
+            ViewRound.LegendBoxRound roundBox = this as ViewRound.LegendBoxRound;
+            return roundBox != null && roundBox.m_enumCategorization != PolarLegendBoxCategorization.None;
         }
 
         /// <summary>The mouse resize switched auto size off: the box gets its scroll bars.</summary>
@@ -186,6 +190,7 @@ namespace Arction.WinForms.Charting.Views
         /// <summary>Sets the box's defaults; the views' legend boxes add their own (the constructors set the rest).</summary>
         protected virtual void Construct()
         {
+            // Nothing calls the base: each view's legend box sets its defaults in its own constructor or Construct.
         }
 
         /// <summary>SetPosition under the names the views' legend boxes override.</summary>

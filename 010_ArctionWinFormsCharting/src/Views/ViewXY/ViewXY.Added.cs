@@ -482,15 +482,26 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         {
         }
 
-        /// <summary>No zoom or pan cursor is shown for the modifier keys (false: not handled).</summary>
+        /// <summary>
+        /// The zoom cursor of the zoom hot keys (as a press with them zooms): Shift zooms X, Ctrl zooms Y, both zoom
+        /// both; true when a hot key is held and its cursor was set.
+        /// </summary>
         internal bool HandleZoomCursor(System.Windows.Forms.Keys modifiers)
         {
-            return false;
+            bool zoomX = m_zoomPanOptions.m_bShiftEnabled && (modifiers & System.Windows.Forms.Keys.Shift) != 0;
+            bool zoomY = m_zoomPanOptions.m_bCtrlEnabled && (modifiers & System.Windows.Forms.Keys.Control) != 0;
+            if (!zoomX && !zoomY)
+                return false;
+            HandleCustomState(zoomX && zoomY ? MouseCursors.ZoomXY : (zoomX ? MouseCursors.ZoomX : MouseCursors.ZoomY));
+            return true;
         }
 
+        /// <summary>The pan cursor of the view's pan direction (horizontal, vertical or both) while it pans; true.</summary>
         internal bool HandlePanCursor(System.Windows.Forms.Keys modifiers)
         {
-            return false;
+            PanDirection direction = m_zoomPanOptions.m_panDirection;
+            HandleCustomState(direction == PanDirection.Horizontal ? MouseCursors.PanX : (direction == PanDirection.Vertical ? MouseCursors.PanY : MouseCursors.Pan));
+            return true;
         }
 
         /// <summary>An annotation's Y location changed: it is drawn again.</summary>

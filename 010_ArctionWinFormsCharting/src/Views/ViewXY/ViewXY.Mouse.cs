@@ -16,9 +16,15 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return ZoomPanState != YE.A;
         }
 
-        /// <summary>The dragged series keeps the mouse state HandleMouseMoveAction gave it; nothing more is done.</summary>
+        /// <summary>The series the mouse works on (HandleMouseMoveAction gave it its state) shows its cursor, and the
+        /// chart draws it again in its new state (highlight, drag).</summary>
         private void SeriesMouseMove(MouseEventArgs eventArguments, MouseEventType eventType, bool blurring)
         {
+            MouseItemBase series = m_objectMousedNow.Item as MouseItemBase;
+            if (series != null)
+                series.SetProperCursor();
+            if (m_graph != null)
+                m_graph.Invalidate();
         }
 
         /// <summary>A band with items of its own under the mouse shows only its own indicator.</summary>
@@ -93,13 +99,17 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             }
         }
 
-        /// <summary>The pan's events: before it (scrolling) and after it (scrolled, panned).</summary>
+        /// <summary>The pan's events: before it (scrolling: BeforePanning, whose Cancel is kept in VT) and after it
+        /// (scrolled: the chart draws the panned series; panned: Panned).</summary>
         private void Chart_OnSeriesScrolling()
         {
+            DMD();
         }
 
         private void Chart_OnSeriesScrolled()
         {
+            if (m_graph != null)
+                m_graph.Invalidate();
         }
 
         private void Chart_OnSeriesPanned()
@@ -110,6 +120,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         /// <summary>The mouse-down of a laser cursor mode; this build has no laser cursor, nothing is done.</summary>
         private void HandleMouseDownLaserPoint(MouseEventArgs eventArguments)
         {
+            // No laser cursor mode exists in this build (no option or item of the tree names one).
         }
     }
 }
