@@ -710,14 +710,26 @@ namespace Arction.WinForms.Charting
         internal void VKC()
         {}
 
+        /// <summary>The ratio the chart renders at: the DPI scale (the last one Windows gave, else the screen's) when the
+        /// program is DPI aware, otherwise 1.</summary>
         internal void ResetRenderScalingRatio()
-        {}
+        {
+            float dpiScale = m_dpiScale > 0 ? m_dpiScale : DpiHelper.DpiYFactor;
+            m_renderScalingRatio = EF ? dpiScale : 1f;
+        }
 
         internal void do_notifyLicenseFileDirtyStatusChange()
         {}
 
-        internal void ChangeHeadlessMode(bool flag)
-        {}
+        /// <summary>The chart renders without a window (headless) or to its control: the GDI engine is told, and the
+        /// rendering device is made again for the next frame.</summary>
+        internal void ChangeHeadlessMode(bool headless)
+        {
+            m_bHeadlessMode = headless;
+            if (m_reGDI != null)
+                m_reGDI.HeadlessMode = headless;
+            InternalInvalidateRenderingDevice();
+        }
 
         /// <summary>The rendering device is made again (VPC) before the next frame, which is asked for.</summary>
         internal void InternalInvalidateRenderingDevice()
@@ -731,8 +743,12 @@ namespace Arction.WinForms.Charting
             Invalidate();
         }
 
+        /// <summary>The render options are applied again to the engine that takes over (GDI or the hardware one).</summary>
         internal void ConvertNewRenderOptionsToOld(RenderOptionsState renderOptionsState)
-        {}
+        {
+            if (m_renderOptions != null)
+                m_renderOptions.m_bRenderOptionsAlreadySetToDevice = false;
+        }
 
         internal void LayoutLegendBoxValueScale(int value, int value2, int value3, int value4, object item, object item2, bool flag, bool flag2, float value5, Color color, object item3, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, string text2, int value6, object item4, object item5, object item6, object item7, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
         {}
@@ -964,8 +980,11 @@ namespace Arction.WinForms.Charting
                 m_viewPolar.m_mouseItems.Add(m_viewPolar.m_legendBox);
         }
 
-        internal void HandleMessage(MessageSeverity messageSeverity, MessageType messageType, LightningChartUltimate lightningChartUltimate, string text, string text2, bool flag, Exception exception)
-        {}
+        /// <summary>A message of the frame goes out as the chart's messages do (GJC).</summary>
+        internal void HandleMessage(MessageSeverity messageSeverity, MessageType messageType, LightningChartUltimate source, string details, string stackTrace, bool forceThrow, Exception exception)
+        {
+            GJC(messageSeverity, messageType, source, details, stackTrace, forceThrow, exception);
+        }
 
         /// <summary>A polar series' title (CUC, the round series' title drawing).</summary>
         internal void DrawSeriesTitle(AxisPolar axisPolar, SeriesBasePolar seriesBasePolar)
@@ -1481,8 +1500,14 @@ namespace Arction.WinForms.Charting
             return dpi / 96f;
         }
 
+        /// <summary>The DPI factors the frame scales by (FF, GF, the engine's) are taken again, and the render size with
+        /// them; a new frame is asked for.</summary>
         internal void RecalculateScalingRatio()
-        {}
+        {
+            UpdateDpiFactors();
+            UpdateDeviceSize(ClientSize.Width / FF, ClientSize.Height / GF);
+            Invalidate();
+        }
 
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags);
@@ -1501,8 +1526,13 @@ namespace Arction.WinForms.Charting
                 ap = new Fill((IChartNode)null);
         }
 
+        /// <summary>The render size from the control's size and the DPI factors, before the first frame lays the views out.</summary>
         internal void InitializeLayout()
-        {}
+        {
+            UpdateDpiFactors();
+            UpdateDeviceSize(ClientSize.Width / FF, ClientSize.Height / GF);
+            InternalRecalculateLayout(false);
+        }
 
         /// <summary>CheckAlfLibraryCompatibility under the name its callers use.</summary>
         internal void InternalLicenseFileValid(out int value)
@@ -1513,11 +1543,21 @@ namespace Arction.WinForms.Charting
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
 
+        /// <summary>The active view as the frame reads it: SB the 2D view (XY, polar, Smith), RB the 3D view (3D, pie).</summary>
         internal void UpdateActiveViewState()
-        {}
+        {
+            SB = m_ActiveViewObj as View2D;
+            View3DBase view3D = m_ActiveViewObj as View3DBase;
+            if (view3D != null)
+                RB = view3D;
+        }
 
+        /// <summary>The image the GDI engine kept for an export is dropped: its frames are no longer written to the file.</summary>
         internal void DeleteTempTexture()
-        {}
+        {
+            if (m_reGDI != null)
+                m_reGDI.fileName = null;
+        }
 
         internal void YSC(List<BarSeries3D> list)
         {}
@@ -1811,16 +1851,35 @@ namespace Arction.WinForms.Charting
             return m_rd != null;
         }
 
-        internal void ResizeForPrinting(double width, double height, bool flag)
+        /// <summary>The chart renders at the print size (the device made again at it when asked) until RestoreChartSize.</summary>
+        internal void ResizeForPrinting(double width, double height, bool recreateDevice)
         {
+            UpdateDeviceSize(width / FF, height / GF);
+            if (recreateDevice && m_rd != null)
+                m_rd.RecreateGraphicsDevice(au, at, m_deviceMode);
+            InternalRecalculateLayout(false);
         }
 
+        /// <summary>After printing the chart renders at its size on the screen again, the active view with the margins
+        /// it had (none given for the 3D views), drawn at once (Sync) or with the next paint.</summary>
         internal void RestoreChartSize(int width, int height, Padding margins, ChartUpdateTypes updateType, bool notify)
         {
+            UpdateDeviceSize(width / FF, height / GF);
+            if (m_ActiveViewObj != null && margins != Padding.Empty && m_ActiveViewObj.Margins != margins)
+                m_ActiveViewObj.Margins = margins;
+            if (m_rd != null)
+                m_rd.RecreateGraphicsDevice(au, at, m_deviceMode);
+            InternalRecalculateLayout(notify);
+            if (updateType == ChartUpdateTypes.Sync)
+                Refresh();
+            else
+                Invalidate();
         }
 
+        /// <summary>An error of the older kind (ErrorType) goes out as the chart's errors do (OPC).</summary>
         internal void OnError(ErrorType errorType, object source, string message, string details, bool alwaysThrow)
         {
+            OPC(errorType, source, message, details, alwaysThrow);
         }
 
         internal void FireRectangleZoomingEvent(object sender, object view, int value, string text)
@@ -1882,9 +1941,13 @@ namespace Arction.WinForms.Charting
             ((global::A.JE)this).WEC(sender, item, flags, name);
         }
 
-        /// <summary>Forgets the messages shown so far (the chart keeps none of its own here).</summary>
+        /// <summary>Forgets the message kept for the handler (GJC keeps the last one when no handler was attached; the
+        /// frame hands it on while SF is false).</summary>
         internal void ResetErrorMessages()
         {
+            PF = null;
+            QF = null;
+            SF = true;
         }
 
         /// <summary>
