@@ -227,8 +227,11 @@ namespace Arction.WinForms.Charting
         internal void JPC(bool flag)
         {}
 
+        /// <summary>The map's layers and what of them lies in the view (PvtRebuildMapLayers).</summary>
         internal void LVC()
-        {}
+        {
+            PvtRebuildMapLayers();
+        }
 
         /// <summary>PaintViewAxisX_v42 under the name its callers use.</summary>
         internal void SUC(int iAxis, int iMode, bool bPaintOverlays, bool bSkipScalePaint, int xAxisIndex, AxisX axis, List<FE> yLayouts)
@@ -254,8 +257,107 @@ namespace Arction.WinForms.Charting
             RenderAnnotation(value, value2, value3, value4, rectangle, annotationXY, fE);
         }
 
+        /// <summary>
+        /// The map's layers (read from its map file when none are loaded) and what of them lies in the view, per
+        /// layer: the regions and items (m_ppGonRegions, FU), the lines (m_ppLineRegions, GU), the visible cities'
+        /// points per population category (m_ppCityPoints) and their labels with their places, angles, shadows and
+        /// layers (NL, OL, PL, QL, RL).
+        /// </summary>
         internal void PvtRebuildMapLayers()
-        {}
+        {
+            if (m_viewXY == null || m_viewXY.m_map == null)
+                return;
+            Map map = m_viewXY.m_map;
+            if (map.m_layerInfos == null && map.m_mapType != Map.MapType.Off)
+                map.LoadMap(true);
+            MapItem[][] visible = map.GetVisibleMapItems();
+            int layerCount = visible != null ? visible.Length : 0;
+            object[][] regions = new object[layerCount][];
+            Maps.Line[][] lines = new Maps.Line[layerCount][];
+            List<VisibleCity> cities = new List<VisibleCity>();
+            for (int i = 0; i < layerCount; i++)
+            {
+                if (visible[i] == null)
+                    continue;
+                regions[i] = visible[i];
+                lines[i] = Array.ConvertAll(Array.FindAll(visible[i], item => item is Maps.Line), item => (Maps.Line)item);
+                foreach (MapItem item in visible[i])
+                    if (item is City && map.IsCityVisible((City)item))
+                        cities.Add(new VisibleCity((City)item, i));
+            }
+            m_viewXY.m_ppGonRegions = regions;
+            m_viewXY.m_ppLineRegions = lines;
+            m_viewXY.FU = visible;
+            m_viewXY.GU = lines;
+            RebuildCityLabels(map, cities);
+        }
+
+        /// <summary>A visible city and the layer it is in.</summary>
+        private struct VisibleCity
+        {
+            internal City City;
+            internal int Layer;
+
+            internal VisibleCity(City city, int layer)
+            {
+                City = city;
+                Layer = layer;
+            }
+        }
+
+        /// <summary>
+        /// The cities shown (none when ShowCities is Off, those of at least MajorCityPopulation when Major): each
+        /// goes to the point list of the highest population category it reaches, and gets a label beside its point
+        /// in that category's label style.
+        /// </summary>
+        private void RebuildCityLabels(Map map, List<VisibleCity> cities)
+        {
+            NL.Clear();
+            OL.Clear();
+            PL.Clear();
+            QL.Clear();
+            RL.Clear();
+            CityOptions options = map.m_cityOptions;
+            List<PopulationCategory> categories = options != null ? options.m_listPopulationCategories : null;
+            if (categories == null || categories.Count == 0 || map.m_xAxis == null || map.m_yAxis == null)
+                return;
+            if (map.m_aPointLists == null || map.m_aPointLists.Length != categories.Count)
+                map.m_aPointLists = new List<PointFloat>[categories.Count];
+            for (int i = 0; i < categories.Count; i++)
+                map.m_aPointLists[i] = new List<PointFloat>();
+            if (options.m_cityType == CityOptions.CityType.Off)
+                return;
+            float segmentTop, segmentHeight;
+            map.m_yAxis.GetGraphSegmentTopAndHeight(out segmentTop, out segmentHeight);
+            foreach (VisibleCity entry in cities)
+            {
+                City city = entry.City;
+                if (options.m_cityType == CityOptions.CityType.Major && city.m_uiPopulation < options.m_uiMajorCityPopulation)
+                    continue;
+                int category = -1;
+                for (int i = 0; i < categories.Count; i++)
+                    if (categories[i] != null && city.m_uiPopulation >= categories[i].m_uiMinPopulation && (category < 0 || categories[i].m_uiMinPopulation >= categories[category].m_uiMinPopulation))
+                        category = i;
+                if (category < 0)
+                    continue;
+                PointFloat[] screen = m_viewXY.MapPointsToScreen(new[] { city.m_pointLocation }, segmentTop, segmentHeight, map.m_xAxis.m_dMinimum, map.m_xAxis.m_dMaximum, map.m_xAxis, map.m_yAxis);
+                if (screen == null || screen.Length == 0)
+                    continue;
+                map.m_aPointLists[category].Add(screen[0]);
+                MapItemTitle title = categories[category].m_cityTitle;
+                if (title == null || !title.m_bVisible || string.IsNullOrEmpty(city.m_strName))
+                    continue;
+                RectangleF size = BG(city.m_strName, title.m_font);
+                float offset = categories[category].m_pointStyle != null ? categories[category].m_pointStyle.m_fWidth / 2f + 2f : 2f;
+                PointFloat location = new PointFloat(screen[0].X + offset + size.Width / 2f, screen[0].Y);
+                RectangleF bounds = new RectangleF(location.X - size.Width / 2f, location.Y - size.Height / 2f, size.Width, size.Height);
+                NL.Add(new BatchTextDrawItem(title, title, city.m_strName, location, title.m_font, title.m_color, Alignment.Center, Alignment.Center, title.m_dAngle, ref bounds));
+                OL.Add(bounds);
+                PL.Add(title.m_dAngle);
+                QL.Add(title.m_shadow);
+                RL.Add(entry.Layer);
+            }
+        }
 
         /// <summary>RenderIntensity under the name its callers use.</summary>
         internal void PvtDrawCurrentAxisXIntensity(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
@@ -516,11 +618,45 @@ namespace Arction.WinForms.Charting
         internal bool BVC()
         { return default(bool); }
 
+        /// <summary>
+        /// The map's view box follows its axes' ranges (the items and cities outside it are culled); when it moved,
+        /// the map's layers, labels and backgrounds are made again (ML) and its cached image is dropped.
+        /// </summary>
         internal void KVC()
-        {}
+        {
+            if (m_viewXY == null || m_viewXY.m_map == null || m_viewXY.m_map.m_xAxis == null || m_viewXY.m_map.m_yAxis == null)
+                return;
+            Map map = m_viewXY.m_map;
+            double xMin = Math.Min(map.m_xAxis.m_dMinimum, map.m_xAxis.m_dMaximum);
+            double xMax = Math.Max(map.m_xAxis.m_dMinimum, map.m_xAxis.m_dMaximum);
+            double yMin = Math.Min(map.m_yAxis.m_dMinimum, map.m_yAxis.m_dMaximum);
+            double yMax = Math.Max(map.m_yAxis.m_dMinimum, map.m_yAxis.m_dMaximum);
+            if (map.m_dViewXMin == xMin && map.m_dViewXMax == xMax && map.m_dViewYMin == yMin && map.m_dViewYMax == yMax && !map.m_bNeedNewRenderBecauseOfAXiUpdate)
+                return;
+            map.m_dViewXMin = xMin;
+            map.m_dViewXMax = xMax;
+            map.m_dViewYMin = yMin;
+            map.m_dViewYMax = yMax;
+            map.m_bNeedNewRenderBecauseOfAXiUpdate = false;
+            ML = true;
+            if (0 <= map.EOB)
+                ExtensionsClass.BC(this, ref map.EOB);
+        }
 
-        internal void DVC(bool flag)
-        {}
+        /// <summary>The map's tile layers under the vector map (false) or over it (true), clipped to the graph area.</summary>
+        internal void DVC(bool aboveVectorMap)
+        {
+            if (m_viewXY == null || m_viewXY.m_map == null || m_viewXY.m_map.m_listTileLayers == null)
+                return;
+            RectangleF savedClip = m_rd.GetClipRect();
+            m_rd.SetClipRect(m_viewXY.AU);
+            foreach (TileLayer tileLayer in m_viewXY.m_map.m_listTileLayers)
+            {
+                if (tileLayer.m_bVisible && tileLayer.m_bAboveVectorMap == aboveVectorMap)
+                    tileLayer.TEC(false);
+            }
+            m_rd.SetClipRect(savedClip);
+        }
 
         /// <summary>DrawStaticXMinorGrid under the name its callers use.</summary>
         internal void VWC(AxisX axisX)
@@ -1088,11 +1224,121 @@ namespace Arction.WinForms.Charting
             DrawMarginBorder();
         }
 
+        /// <summary>
+        /// The engine's draw data of the map's visible items in screen coordinates, when the map is to be made again
+        /// (ML): each line's parts (SNB), each region's outer rings (DQB, its shape for the stencil) and inner rings
+        /// (BQB, cleared out of it where CQB says so) with its screen bounds, and the cities' points per population
+        /// category (SL).
+        /// </summary>
         internal void CVC()
-        {}
+        {
+            if (!ML || m_rd == null || m_viewXY == null || m_viewXY.m_map == null || m_viewXY.FU == null)
+                return;
+            Map map = m_viewXY.m_map;
+            if (map.m_xAxis == null || map.m_yAxis == null)
+                return;
+            float segmentTop, segmentHeight;
+            map.m_yAxis.GetGraphSegmentTopAndHeight(out segmentTop, out segmentHeight);
+            double xMin = map.m_xAxis.m_dMinimum, xMax = map.m_xAxis.m_dMaximum;
+            foreach (MapItem[] layerItems in m_viewXY.FU)
+            {
+                if (layerItems == null)
+                    continue;
+                foreach (MapItem item in layerItems)
+                {
+                    Maps.Line line = item as Maps.Line;
+                    Maps.Region region = item as Maps.Region;
+                    if (line != null && line.m_pfaPointsKm != null && line.m_lineStyle != null)
+                    {
+                        Arction.RenderingEngine.DrawData.Dispose(line.SNB);
+                        line.SNB = new Arction.RenderingEngine.DrawData[line.m_pfaPointsKm.Length];
+                        for (int i = 0; i < line.m_pfaPointsKm.Length; i++)
+                        {
+                            PointFloat[] points = m_viewXY.MapPointsToScreen(line.m_pfaPointsKm[i], segmentTop, segmentHeight, xMin, xMax, map.m_xAxis, map.m_yAxis);
+                            line.SNB[i] = m_rd.MakeLineDrawData(points, false, line.m_lineStyle.m_fWidth, line.m_lineStyle.m_enumPattern, line.m_lineStyle.m_iPatternScale, line.m_lineStyle.m_enumAntiAliasing, line.m_lineStyle.m_color.ToArgb(), LineJointMitering.Round, true, false);
+                        }
+                    }
+                    else if (region != null && region.m_fraArea != null && region.m_fraArea.Count > 0)
+                        MakeRegionDrawData(map, region, segmentTop, segmentHeight);
+                }
+            }
+            Arction.RenderingEngine.DrawData.Dispose(SL);
+            SL.Clear();
+            List<PopulationCategory> categories = map.m_cityOptions != null ? map.m_cityOptions.m_listPopulationCategories : null;
+            if (categories != null && map.m_aPointLists != null)
+            {
+                for (int i = 0; i < categories.Count && i < map.m_aPointLists.Length; i++)
+                {
+                    if (map.m_aPointLists[i] == null || map.m_aPointLists[i].Count == 0 || categories[i].m_pointStyle == null)
+                        continue;
+                    Arction.RenderingEngine.DrawData markers = null;
+                    m_rd.MakeShapeListDrawData(ref markers, map.m_aPointLists[i].ToArray(), categories[i].m_pointStyle.XC(), false, false);
+                    if (markers != null)
+                        SL.Add(markers);
+                }
+            }
+        }
+
+        /// <summary>A region's rings in screen coordinates as triangle fans round their centres: the outer rings (the
+        /// first, and the ones not marked as holes) make its shape, the holes are cleared out of it.</summary>
+        private void MakeRegionDrawData(Map map, Maps.Region region, float segmentTop, float segmentHeight)
+        {
+            Arction.RenderingEngine.DrawData.Dispose(region.DQB);
+            Arction.RenderingEngine.DrawData.Dispose(region.BQB);
+            int ringCount = region.m_fraArea.Count;
+            bool[] holes = region.m_VisibleRingsForFillRule;
+            List<PointFloat> shape = new List<PointFloat>();
+            region.BQB = new Arction.RenderingEngine.DrawData[ringCount];
+            region.CQB = new bool[ringCount];
+            float left = float.MaxValue, top = float.MaxValue, right = float.MinValue, bottom = float.MinValue;
+            for (int i = 0; i < ringCount; i++)
+            {
+                PointFloat[] ring = m_viewXY.MapPointsToScreen(region.m_fraArea[i], segmentTop, segmentHeight, map.m_xAxis.m_dMinimum, map.m_xAxis.m_dMaximum, map.m_xAxis, map.m_yAxis);
+                if (ring == null || ring.Length < 3)
+                    continue;
+                PointFloat center = new PointFloat(0, 0);
+                foreach (PointFloat point in ring)
+                {
+                    center = new PointFloat(center.X + point.X / ring.Length, center.Y + point.Y / ring.Length);
+                    left = Math.Min(left, point.X);
+                    right = Math.Max(right, point.X);
+                    top = Math.Min(top, point.Y);
+                    bottom = Math.Max(bottom, point.Y);
+                }
+                bool hole = i > 0 && holes != null && i < holes.Length && holes[i];
+                if (hole)
+                {
+                    region.BQB[i] = m_rd.MakeCenteredTriangleDrawData(center, ring, Color.White, false);
+                    region.CQB[i] = true;
+                }
+                else
+                {
+                    for (int k = 0; k < ring.Length; k++)
+                    {
+                        shape.Add(center);
+                        shape.Add(ring[k]);
+                        shape.Add(ring[(k + 1) % ring.Length]);
+                    }
+                }
+            }
+            region.DQB = null;
+            if (shape.Count > 0)
+            {
+                Arction.RenderingEngine.DrawData shapeData = null;
+                m_rd.MakeTriangleListDrawData(ref shapeData, shape.ToArray(), Color.White.ToArgb());
+                region.DQB = shapeData;
+                region.DrawMinX = (int)left;
+                region.DrawMinY = (int)top;
+                region.DrawMaxX = (int)Math.Ceiling(right);
+                region.DrawMaxY = (int)Math.Ceiling(bottom);
+            }
+        }
 
         internal void EVC()
-        {}
+        {
+            // The map's layers, labels and backgrounds were made for this view: they are kept until KVC sees it move.
+            ML = false;
+        }
 
         /// <summary>DrawXAxes under the name the XY frame uses.</summary>
         internal void XWC()

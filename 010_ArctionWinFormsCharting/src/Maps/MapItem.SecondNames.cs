@@ -95,11 +95,13 @@ namespace Arction.WinForms.Charting.Maps
         /// <summary>Drops the item's cached draw items; the kinds that cache any override it.</summary>
         internal virtual void CleanCache()
         {
+            // Only a line caches draw items (its override); cities and regions keep none here.
         }
 
         /// <summary>Reads the item from a map file; each kind reads its own record.</summary>
         internal virtual void StreamRead(BinaryReader reader)
         {
+            // Every kind of item in a map file (city, line, region) reads its own record in its override.
         }
     }
 }
