@@ -44,31 +44,37 @@ namespace Arction.WinForms.Charting
 
         internal static string InvalidCircleSize()
         {
+            // The string table is not in the source.
             return null;
         }
 
         internal static string InvalidSmithTickType()
         {
+            // The string table is not in the source.
             return null;
         }
 
         internal static string Label0()
         {
+            // The string table is not in the source.
             return null;
         }
 
         internal static string Label1()
         {
+            // The string table is not in the source.
             return null;
         }
 
         internal static string Undefined()
         {
+            // The string table is not in the source.
             return null;
         }
 
         internal static string ValueFormat()
         {
+            // The string table is not in the source.
             return null;
         }
     }

@@ -153,6 +153,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
         /// <summary>The frame drew the circle at the current zoom: the zoom scale and the content mask are no longer new.</summary>
         internal void DrawingCompleted()
         {
+            // Set again by a zoom (SetZoomScale) or a layout change; the axes' circles read the zoom flag.
             m_bZoomScaleDirty = false;
             m_bContentMaskDirty = false;
         }

@@ -40,10 +40,20 @@ namespace Arction.WinForms.Charting.Views.ViewSmith
                 O.m_rd.SetClipRect(clip);
         }
 
-        /// <summary>Clip draw data of an axis' area; none is made in this build.</summary>
+        /// <summary>The clip shape made last (kept until the next one is made).</summary>
+        private DrawData m_axisClipDrawData;
+
+        /// <summary>Clip draw data of the axis' area: its circle (the drawn diameter) round its drawing centre.</summary>
         internal DrawData WOD(AxisSmith axis, bool insideGraph, bool innerCircle)
         {
-            return null;
+            if (axis == null || O == null || O.m_rd == null)
+                return null;
+            double radius = axis.m_drawDiam / 2.0;
+            PointFloat[] border = null;
+            RectangleF area = new RectangleF();
+            DrawData.DisposeAndNull(ref m_axisClipDrawData);
+            O.m_rd.MakeCircleSectorDrawData(axis.DrawCenter, 0, 2 * System.Math.PI, 0, 0, radius, Color.White, Color.White, radius, ref border, ref area, ref m_axisClipDrawData);
+            return m_axisClipDrawData;
         }
 
         internal void SetLC(LightningChartUltimate chart)
@@ -96,6 +106,7 @@ namespace Arction.WinForms.Charting.Views.ViewSmith
         /// <summary>The frame drew the circle at the current zoom: the zoom scale and the content mask are no longer new.</summary>
         internal void DGC()
         {
+            // Set again by a zoom (SetZoomScale) or a layout change; the axes' circles read the zoom flag.
             m_bZoomScaleDirty = false;
             m_bContentMaskDirty = false;
         }
