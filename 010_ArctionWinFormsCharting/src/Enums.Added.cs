@@ -724,9 +724,11 @@ namespace Arction.WinForms.Charting
         InvalidOwnerView,
     }
 
+    [System.Flags]
     public enum PieCustomizations
     {
-        LayoutingRelatedProperties,
+        None = 0,
+        LayoutingRelatedProperties = 1,
     }
 
     public enum PieStyle3D

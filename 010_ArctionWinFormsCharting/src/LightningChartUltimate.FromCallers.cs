@@ -1016,29 +1016,71 @@ namespace Arction.WinForms.Charting
                 MouseMove += m_delegateMouseMove;
         }
 
+        /// <summary>The chart's background fill (its gradient or bitmap) over the whole control, behind the pie.</summary>
         internal void DrawMiscellaneousPie()
-        {}
+        {
+            if (m_fillBackground != null && m_fillBackground.m_enumStyle != RectFillStyle.NoFill)
+                EWC(new RectangleF(0, 0, au, at), m_fillBackground, false, RectangleF.Empty);
+        }
 
-        internal void DrawPieItems(RectangleF rectangleF)
-        {}
+        /// <summary>The pie view's annotations (RenderAnnotations3D draws the active 3D or pie view's), over the slices.</summary>
+        internal void DrawPieItems(RectangleF viewRect)
+        {
+            RenderAnnotations3D(viewRect);
+        }
 
         internal List<Arction.RenderingDefinitions.Light3D> GetPointLightSources(ViewPie3D viewPie3D)
         { return new List<Arction.RenderingDefinitions.Light3D>(); }
 
-        internal void DrawTextBox(PointFloat pointFloat, SeriesTitle3D seriesTitle3D)
-        {}
+        /// <summary>
+        /// A 3D title (a pie slice's) centred on the screen point: its fill and border, its shadows and text (the
+        /// highlight colour while the mouse is over it); its drawn rectangle is kept for the mouse.
+        /// </summary>
+        internal void DrawTextBox(PointFloat point, SeriesTitle3D title)
+        {
+            if (m_rd == null || title == null || string.IsNullOrEmpty(title.m_strTitleText))
+                return;
+            if (title.ICB == RectangleF.Empty)
+                title.ICB = BG(title.m_strTitleText, title.m_font);
+            BatchTextDrawItem item = new BatchTextDrawItem(title, title, title.m_strTitleText, point, title.m_font, title.m_color, Alignment.Center, Alignment.Center, title.m_dAngle, ref title.ICB);
+            if (RB != null && RB.FS != null && RB.FS.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
+                item.m_color = JWC(title);
+            List<BatchTextDrawItem> items = new List<BatchTextDrawItem>();
+            if (title.m_shadow != null)
+                items.AddRange(title.m_shadow.HFD(item));
+            items.Add(item);
+            PointFloat center = LQC(item, BG);
+            RectangleF rect = new RectangleF(center.X - title.ICB.Width / 2f, center.Y - title.ICB.Height / 2f, title.ICB.Width, title.ICB.Height);
+            title.m_rectDraw = new Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+            title.lastValidScreenRectangle = rect;
+            FWC(rect, new PointFloat(0.5f, 0.5f), title.m_fill, false, RectangleF.Empty, title.m_dAngle, title.m_border.m_style, title.m_border.m_fWidth, title.m_border.m_color1, title.m_border.m_color2, false);
+            m_rd.DrawRotatedStringBatch(items, false);
+        }
 
-        internal void DrawLegendBoxBeforeMeasureText(LegendBoxBase legendBoxBase, object item, object item2, object item3, object item4, object item5, bool flag)
-        {}
+        /// <summary>The pie legend box's background, border and scroll bars at its measured place and size (MNC).</summary>
+        internal void DrawLegendBoxBeforeMeasureText(LegendBoxBase legendBoxBase, object x, object y, object width, object height, object margin, bool useDrawGroup)
+        {
+            MNC(legendBoxBase, Convert.ToInt32(x), Convert.ToInt32(y), Convert.ToInt32(width), Convert.ToInt32(height), Convert.ToInt32(margin), useDrawGroup);
+        }
 
-        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
-        { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
+        /// <summary>The places of one pie legend entry in a horizontal layout (OMC): its text, check box, icon, and the
+        /// next entry.</summary>
+        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object x, object y, object padding, int offsetX, int offsetY, int row, int column, object rowHeight, object columnWidth, object textHeight, bool alignedTop, bool titleNotLeftAligned, out int textX, out int textY, out int checkboxX, out int checkboxY, out int iconX, out int iconCenterY, out int itemX, out int itemY, ref PointInt titleOffset)
+        {
+            OMC(legendBoxBase, Convert.ToInt32(x), Convert.ToInt32(y), Convert.ToInt32(padding), offsetX, offsetY, row, column, Convert.ToInt32(rowHeight), Convert.ToInt32(columnWidth), Convert.ToInt32(textHeight), alignedTop, titleNotLeftAligned, out textX, out textY, out checkboxX, out checkboxY, out iconX, out iconCenterY, out itemX, out itemY, ref titleOffset);
+        }
 
-        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
-        { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
+        /// <summary>The places of one pie legend entry in a vertical layout (PMC).</summary>
+        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object x, object y, object padding, int offsetX, int offsetY, int row, int column, object rowHeight, object columnWidth, object textHeight, bool alignedTop, bool titleNotLeftAligned, out int textX, out int textY, out int checkboxX, out int checkboxY, out int iconX, out int iconCenterY, out int itemX, out int itemY, ref PointInt titleOffset)
+        {
+            PMC(legendBoxBase, Convert.ToInt32(x), Convert.ToInt32(y), Convert.ToInt32(padding), offsetX, offsetY, row, column, Convert.ToInt32(rowHeight), Convert.ToInt32(columnWidth), Convert.ToInt32(textHeight), alignedTop, titleNotLeftAligned, out textX, out textY, out checkboxX, out checkboxY, out iconX, out iconCenterY, out itemX, out itemY, ref titleOffset);
+        }
 
-        internal void ClipString_Rev3(ref string text, Font font, object item, ref RectangleF rectangleF, int value)
-        {}
+        /// <summary>A legend title cut to the rectangle's width (FitTextToWidth).</summary>
+        internal void ClipString_Rev3(ref string text, Font font, object measureText, ref RectangleF rectangleF, int margin)
+        {
+            FitTextToWidth(ref text, font, measureText as CC, ref rectangleF, margin);
+        }
 
         /// <summary>The polar frame starts: the series titles the last frame gathered (KV) are dropped, the frame
         /// gathers them again, and the view has its mouse item handle.</summary>
@@ -1451,8 +1493,12 @@ namespace Arction.WinForms.Charting
         internal void SetPaletteToShader9x(ValueRangePalette valueRangePalette, bool flag)
         {}
 
-        internal object CreateCircularSegmentOnlyPoints(StockSeries stockSeries, double value, double value2, float value3, float value4)
-        { return default(object); }
+        /// <summary>The stock series' clip areas as draw data (CreateClipAreaDrawData), cleared out of the stencil so the
+        /// series is not drawn inside them.</summary>
+        internal object CreateCircularSegmentOnlyPoints(StockSeries stockSeries, double xMinimum, double xMaximum, float yRangeStart, float yRangeEnd)
+        {
+            return CreateClipAreaDrawData(stockSeries, xMinimum, xMaximum, yRangeStart, yRangeEnd);
+        }
 
         internal void AddToYAxisStackedSegment(double value, double value2, StockSeries stockSeries, int value3, int value4)
         {}

@@ -41,8 +41,20 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
             m_bGeometryNeedsRecalculation = false;
         }
 
+        /// <summary>The value and explode state the slice's geometry was last made for.</summary>
+        private double m_dChecksumValue = double.NaN;
+        private bool m_bChecksumExplode;
+
+        /// <summary>When the slice's value or explode state changed since the last frame, its draw data and geometry
+        /// are made again.</summary>
         internal void CreatePropertiesChecksums(ViewPie3D view)
         {
+            if (m_dChecksumValue.Equals(m_dValue) && m_bChecksumExplode == m_bExplode)
+                return;
+            m_dChecksumValue = m_dValue;
+            m_bChecksumExplode = m_bExplode;
+            FW = true;
+            m_bGeometryNeedsRecalculation = true;
         }
     }
 }
