@@ -446,8 +446,15 @@ namespace Arction.WinForms.Charting
         internal List<CL> VCD(float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, List<PaletteStep> list, int value7, LineStyle lineStyle, bool flag)
         { return new List<CL>(); }
 
+        /// <summary>The touch input handle of a touch message (its lParam) is closed once its inputs were read.</summary>
         internal void YJC(IntPtr handle)
-        {}
+        {
+            if (handle != IntPtr.Zero)
+                CloseTouchInputHandle(handle);
+        }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool CloseTouchInputHandle(IntPtr hTouchInput);
 
         internal void ULC()
         {}
@@ -840,11 +847,25 @@ namespace Arction.WinForms.Charting
             EditLegendFillsForSurfaceFillStyle(surfaceFillStyle, rectangleF, fill, rectangleF2);
         }
 
+        /// <summary>The low word of a message argument (the touch input count, the pan velocity's width).</summary>
         internal int EKC(int value)
-        { return default(int); }
+        {
+            return value & 0xFFFF;
+        }
 
+        /// <summary>A multi-touch or gesture ended: the touch pan and zoom start again from their first frame, and the
+        /// chart draws its end state.</summary>
         internal void VKC()
-        {}
+        {
+            PJ = false;
+            SJ = true;
+            TJ = true;
+            UJ = 0f;
+            VJ = 1f;
+            XJ = 0f;
+            YJ = 0f;
+            Invalidate();
+        }
 
         /// <summary>The ratio the chart renders at: the DPI scale (the last one Windows gave, else the screen's) when the
         /// program is DPI aware, otherwise 1.</summary>
