@@ -253,8 +253,11 @@ namespace Arction.WinForms.Charting
         internal void JPC(bool flag)
         {}
 
+        /// <summary>The map's layers and what of them lies in the view (PvtRebuildMapLayers).</summary>
         internal void LVC()
-        {}
+        {
+            PvtRebuildMapLayers();
+        }
 
         /// <summary>PaintViewAxisX_v42 under the name its callers use.</summary>
         internal void SUC(int iAxis, int iMode, bool bPaintOverlays, bool bSkipScalePaint, int xAxisIndex, AxisX axis, List<FE> yLayouts)
@@ -280,8 +283,107 @@ namespace Arction.WinForms.Charting
             RenderAnnotation(value, value2, value3, value4, rectangle, annotationXY, fE);
         }
 
+        /// <summary>
+        /// The map's layers (read from its map file when none are loaded) and what of them lies in the view, per
+        /// layer: the regions and items (m_ppGonRegions, FU), the lines (m_ppLineRegions, GU), the visible cities'
+        /// points per population category (m_ppCityPoints) and their labels with their places, angles, shadows and
+        /// layers (NL, OL, PL, QL, RL).
+        /// </summary>
         internal void PvtRebuildMapLayers()
-        {}
+        {
+            if (m_viewXY == null || m_viewXY.m_map == null)
+                return;
+            Map map = m_viewXY.m_map;
+            if (map.m_layerInfos == null && map.m_mapType != Map.MapType.Off)
+                map.LoadMap(true);
+            MapItem[][] visible = map.GetVisibleMapItems();
+            int layerCount = visible != null ? visible.Length : 0;
+            object[][] regions = new object[layerCount][];
+            Maps.Line[][] lines = new Maps.Line[layerCount][];
+            List<VisibleCity> cities = new List<VisibleCity>();
+            for (int i = 0; i < layerCount; i++)
+            {
+                if (visible[i] == null)
+                    continue;
+                regions[i] = visible[i];
+                lines[i] = Array.ConvertAll(Array.FindAll(visible[i], item => item is Maps.Line), item => (Maps.Line)item);
+                foreach (MapItem item in visible[i])
+                    if (item is City && map.IsCityVisible((City)item))
+                        cities.Add(new VisibleCity((City)item, i));
+            }
+            m_viewXY.m_ppGonRegions = regions;
+            m_viewXY.m_ppLineRegions = lines;
+            m_viewXY.FU = visible;
+            m_viewXY.GU = lines;
+            RebuildCityLabels(map, cities);
+        }
+
+        /// <summary>A visible city and the layer it is in.</summary>
+        private struct VisibleCity
+        {
+            internal City City;
+            internal int Layer;
+
+            internal VisibleCity(City city, int layer)
+            {
+                City = city;
+                Layer = layer;
+            }
+        }
+
+        /// <summary>
+        /// The cities shown (none when ShowCities is Off, those of at least MajorCityPopulation when Major): each
+        /// goes to the point list of the highest population category it reaches, and gets a label beside its point
+        /// in that category's label style.
+        /// </summary>
+        private void RebuildCityLabels(Map map, List<VisibleCity> cities)
+        {
+            NL.Clear();
+            OL.Clear();
+            PL.Clear();
+            QL.Clear();
+            RL.Clear();
+            CityOptions options = map.m_cityOptions;
+            List<PopulationCategory> categories = options != null ? options.m_listPopulationCategories : null;
+            if (categories == null || categories.Count == 0 || map.m_xAxis == null || map.m_yAxis == null)
+                return;
+            if (map.m_aPointLists == null || map.m_aPointLists.Length != categories.Count)
+                map.m_aPointLists = new List<PointFloat>[categories.Count];
+            for (int i = 0; i < categories.Count; i++)
+                map.m_aPointLists[i] = new List<PointFloat>();
+            if (options.m_cityType == CityOptions.CityType.Off)
+                return;
+            float segmentTop, segmentHeight;
+            map.m_yAxis.GetGraphSegmentTopAndHeight(out segmentTop, out segmentHeight);
+            foreach (VisibleCity entry in cities)
+            {
+                City city = entry.City;
+                if (options.m_cityType == CityOptions.CityType.Major && city.m_uiPopulation < options.m_uiMajorCityPopulation)
+                    continue;
+                int category = -1;
+                for (int i = 0; i < categories.Count; i++)
+                    if (categories[i] != null && city.m_uiPopulation >= categories[i].m_uiMinPopulation && (category < 0 || categories[i].m_uiMinPopulation >= categories[category].m_uiMinPopulation))
+                        category = i;
+                if (category < 0)
+                    continue;
+                PointFloat[] screen = m_viewXY.MapPointsToScreen(new[] { city.m_pointLocation }, segmentTop, segmentHeight, map.m_xAxis.m_dMinimum, map.m_xAxis.m_dMaximum, map.m_xAxis, map.m_yAxis);
+                if (screen == null || screen.Length == 0)
+                    continue;
+                map.m_aPointLists[category].Add(screen[0]);
+                MapItemTitle title = categories[category].m_cityTitle;
+                if (title == null || !title.m_bVisible || string.IsNullOrEmpty(city.m_strName))
+                    continue;
+                RectangleF size = BG(city.m_strName, title.m_font);
+                float offset = categories[category].m_pointStyle != null ? categories[category].m_pointStyle.m_fWidth / 2f + 2f : 2f;
+                PointFloat location = new PointFloat(screen[0].X + offset + size.Width / 2f, screen[0].Y);
+                RectangleF bounds = new RectangleF(location.X - size.Width / 2f, location.Y - size.Height / 2f, size.Width, size.Height);
+                NL.Add(new BatchTextDrawItem(title, title, city.m_strName, location, title.m_font, title.m_color, Alignment.Center, Alignment.Center, title.m_dAngle, ref bounds));
+                OL.Add(bounds);
+                PL.Add(title.m_dAngle);
+                QL.Add(title.m_shadow);
+                RL.Add(entry.Layer);
+            }
+        }
 
         /// <summary>RenderIntensity under the name its callers use.</summary>
         internal void PvtDrawCurrentAxisXIntensity(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
@@ -370,8 +472,15 @@ namespace Arction.WinForms.Charting
         internal List<CL> VCD(float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, List<PaletteStep> list, int value7, LineStyle lineStyle, bool flag)
         { return new List<CL>(); }
 
+        /// <summary>The touch input handle of a touch message (its lParam) is closed once its inputs were read.</summary>
         internal void YJC(IntPtr handle)
-        {}
+        {
+            if (handle != IntPtr.Zero)
+                CloseTouchInputHandle(handle);
+        }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool CloseTouchInputHandle(IntPtr hTouchInput);
 
         internal void ULC()
         {}
@@ -519,8 +628,12 @@ namespace Arction.WinForms.Charting
             DrawPolarSectors(behind);
         }
 
-        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, ref List<BatchTextDrawItem> list)
-        { return default(BatchTextDrawItem); }
+        /// <summary>The text item of a polar axis' title or units at the angle (AUC, the round axes' title placing),
+        /// with its shadows added to the list.</summary>
+        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat center, object diameter, double angleRad, int positionPercent, ref List<BatchTextDrawItem> list)
+        {
+            return AUC(viewPolar, axisPolar, roundAxisTitle, center, Convert.ToDouble(diameter), angleRad, positionPercent, ref list);
+        }
 
         /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
         internal PointFloat GetDrawingPoint(BatchTextDrawItem item, CC measureText)
@@ -597,11 +710,45 @@ namespace Arction.WinForms.Charting
         internal bool BVC()
         { return default(bool); }
 
+        /// <summary>
+        /// The map's view box follows its axes' ranges (the items and cities outside it are culled); when it moved,
+        /// the map's layers, labels and backgrounds are made again (ML) and its cached image is dropped.
+        /// </summary>
         internal void KVC()
-        {}
+        {
+            if (m_viewXY == null || m_viewXY.m_map == null || m_viewXY.m_map.m_xAxis == null || m_viewXY.m_map.m_yAxis == null)
+                return;
+            Map map = m_viewXY.m_map;
+            double xMin = Math.Min(map.m_xAxis.m_dMinimum, map.m_xAxis.m_dMaximum);
+            double xMax = Math.Max(map.m_xAxis.m_dMinimum, map.m_xAxis.m_dMaximum);
+            double yMin = Math.Min(map.m_yAxis.m_dMinimum, map.m_yAxis.m_dMaximum);
+            double yMax = Math.Max(map.m_yAxis.m_dMinimum, map.m_yAxis.m_dMaximum);
+            if (map.m_dViewXMin == xMin && map.m_dViewXMax == xMax && map.m_dViewYMin == yMin && map.m_dViewYMax == yMax && !map.m_bNeedNewRenderBecauseOfAXiUpdate)
+                return;
+            map.m_dViewXMin = xMin;
+            map.m_dViewXMax = xMax;
+            map.m_dViewYMin = yMin;
+            map.m_dViewYMax = yMax;
+            map.m_bNeedNewRenderBecauseOfAXiUpdate = false;
+            ML = true;
+            if (0 <= map.EOB)
+                ExtensionsClass.BC(this, ref map.EOB);
+        }
 
-        internal void DVC(bool flag)
-        {}
+        /// <summary>The map's tile layers under the vector map (false) or over it (true), clipped to the graph area.</summary>
+        internal void DVC(bool aboveVectorMap)
+        {
+            if (m_viewXY == null || m_viewXY.m_map == null || m_viewXY.m_map.m_listTileLayers == null)
+                return;
+            RectangleF savedClip = m_rd.GetClipRect();
+            m_rd.SetClipRect(m_viewXY.AU);
+            foreach (TileLayer tileLayer in m_viewXY.m_map.m_listTileLayers)
+            {
+                if (tileLayer.m_bVisible && tileLayer.m_bAboveVectorMap == aboveVectorMap)
+                    tileLayer.TEC(false);
+            }
+            m_rd.SetClipRect(savedClip);
+        }
 
         /// <summary>DrawStaticXMinorGrid under the name its callers use.</summary>
         internal void VWC(AxisX axisX)
@@ -785,20 +932,46 @@ namespace Arction.WinForms.Charting
             EditLegendFillsForSurfaceFillStyle(surfaceFillStyle, rectangleF, fill, rectangleF2);
         }
 
+        /// <summary>The low word of a message argument (the touch input count, the pan velocity's width).</summary>
         internal int EKC(int value)
-        { return default(int); }
+        {
+            return value & 0xFFFF;
+        }
 
+        /// <summary>A multi-touch or gesture ended: the touch pan and zoom start again from their first frame, and the
+        /// chart draws its end state.</summary>
         internal void VKC()
-        {}
+        {
+            PJ = false;
+            SJ = true;
+            TJ = true;
+            UJ = 0f;
+            VJ = 1f;
+            XJ = 0f;
+            YJ = 0f;
+            Invalidate();
+        }
 
+        /// <summary>The ratio the chart renders at: the DPI scale (the last one Windows gave, else the screen's) when the
+        /// program is DPI aware, otherwise 1.</summary>
         internal void ResetRenderScalingRatio()
-        {}
+        {
+            float dpiScale = m_dpiScale > 0 ? m_dpiScale : DpiHelper.DpiYFactor;
+            m_renderScalingRatio = EF ? dpiScale : 1f;
+        }
 
         internal void do_notifyLicenseFileDirtyStatusChange()
         {}
 
-        internal void ChangeHeadlessMode(bool flag)
-        {}
+        /// <summary>The chart renders without a window (headless) or to its control: the GDI engine is told, and the
+        /// rendering device is made again for the next frame.</summary>
+        internal void ChangeHeadlessMode(bool headless)
+        {
+            m_bHeadlessMode = headless;
+            if (m_reGDI != null)
+                m_reGDI.HeadlessMode = headless;
+            InternalInvalidateRenderingDevice();
+        }
 
         /// <summary>The rendering device is made again (VPC) before the next frame, which is asked for.</summary>
         internal void InternalInvalidateRenderingDevice()
@@ -812,8 +985,12 @@ namespace Arction.WinForms.Charting
             Invalidate();
         }
 
+        /// <summary>The render options are applied again to the engine that takes over (GDI or the hardware one).</summary>
         internal void ConvertNewRenderOptionsToOld(RenderOptionsState renderOptionsState)
-        {}
+        {
+            if (m_renderOptions != null)
+                m_renderOptions.m_bRenderOptionsAlreadySetToDevice = false;
+        }
 
         internal void LayoutLegendBoxValueScale(int value, int value2, int value3, int value4, object item, object item2, bool flag, bool flag2, float value5, Color color, object item3, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, string text2, int value6, object item4, object item5, object item6, object item7, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
         {}
@@ -1158,14 +1335,29 @@ namespace Arction.WinForms.Charting
             return WireframeColoring(series) == 4;
         }
 
-        internal void EnableMouseMove(bool flag)
-        {}
+        /// <summary>The chart's mouse move handler (made in the constructor) is attached to the control's MouseMove
+        /// event, or taken off it (while the pie is lit); attaching twice keeps one.</summary>
+        internal void EnableMouseMove(bool enabled)
+        {
+            if (m_delegateMouseMove == null)
+                return;
+            MouseMove -= m_delegateMouseMove;
+            if (enabled)
+                MouseMove += m_delegateMouseMove;
+        }
 
+        /// <summary>The chart's background fill (its gradient or bitmap) over the whole control, behind the pie.</summary>
         internal void DrawMiscellaneousPie()
-        {}
+        {
+            if (m_fillBackground != null && m_fillBackground.m_enumStyle != RectFillStyle.NoFill)
+                EWC(new RectangleF(0, 0, au, at), m_fillBackground, false, RectangleF.Empty);
+        }
 
-        internal void DrawPieItems(RectangleF rectangleF)
-        {}
+        /// <summary>The pie view's annotations (RenderAnnotations3D draws the active 3D or pie view's), over the slices.</summary>
+        internal void DrawPieItems(RectangleF viewRect)
+        {
+            RenderAnnotations3D(viewRect);
+        }
 
         /// <summary>The pie view's enabled lights for the engine (GetRenderingEngineLightListFromView3DBaseLightList).</summary>
         internal List<Arction.RenderingDefinitions.Light3D> GetPointLightSources(ViewPie3D viewPie3D)
@@ -1173,44 +1365,143 @@ namespace Arction.WinForms.Charting
             return GetRenderingEngineLightListFromView3DBaseLightList(viewPie3D);
         }
 
-        internal void DrawTextBox(PointFloat pointFloat, SeriesTitle3D seriesTitle3D)
-        {}
+        /// <summary>
+        /// A 3D title (a pie slice's) centred on the screen point: its fill and border, its shadows and text (the
+        /// highlight colour while the mouse is over it); its drawn rectangle is kept for the mouse.
+        /// </summary>
+        internal void DrawTextBox(PointFloat point, SeriesTitle3D title)
+        {
+            if (m_rd == null || title == null || string.IsNullOrEmpty(title.m_strTitleText))
+                return;
+            if (title.ICB == RectangleF.Empty)
+                title.ICB = BG(title.m_strTitleText, title.m_font);
+            BatchTextDrawItem item = new BatchTextDrawItem(title, title, title.m_strTitleText, point, title.m_font, title.m_color, Alignment.Center, Alignment.Center, title.m_dAngle, ref title.ICB);
+            if (RB != null && RB.FS != null && RB.FS.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
+                item.m_color = JWC(title);
+            List<BatchTextDrawItem> items = new List<BatchTextDrawItem>();
+            if (title.m_shadow != null)
+                items.AddRange(title.m_shadow.HFD(item));
+            items.Add(item);
+            PointFloat center = LQC(item, BG);
+            RectangleF rect = new RectangleF(center.X - title.ICB.Width / 2f, center.Y - title.ICB.Height / 2f, title.ICB.Width, title.ICB.Height);
+            title.m_rectDraw = new Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+            title.lastValidScreenRectangle = rect;
+            FWC(rect, new PointFloat(0.5f, 0.5f), title.m_fill, false, RectangleF.Empty, title.m_dAngle, title.m_border.m_style, title.m_border.m_fWidth, title.m_border.m_color1, title.m_border.m_color2, false);
+            m_rd.DrawRotatedStringBatch(items, false);
+        }
 
-        internal void DrawLegendBoxBeforeMeasureText(LegendBoxBase legendBoxBase, object item, object item2, object item3, object item4, object item5, bool flag)
-        {}
+        /// <summary>The pie legend box's background, border and scroll bars at its measured place and size (MNC).</summary>
+        internal void DrawLegendBoxBeforeMeasureText(LegendBoxBase legendBoxBase, object x, object y, object width, object height, object margin, bool useDrawGroup)
+        {
+            MNC(legendBoxBase, Convert.ToInt32(x), Convert.ToInt32(y), Convert.ToInt32(width), Convert.ToInt32(height), Convert.ToInt32(margin), useDrawGroup);
+        }
 
-        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
-        { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
+        /// <summary>The places of one pie legend entry in a horizontal layout (OMC): its text, check box, icon, and the
+        /// next entry.</summary>
+        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object x, object y, object padding, int offsetX, int offsetY, int row, int column, object rowHeight, object columnWidth, object textHeight, bool alignedTop, bool titleNotLeftAligned, out int textX, out int textY, out int checkboxX, out int checkboxY, out int iconX, out int iconCenterY, out int itemX, out int itemY, ref PointInt titleOffset)
+        {
+            OMC(legendBoxBase, Convert.ToInt32(x), Convert.ToInt32(y), Convert.ToInt32(padding), offsetX, offsetY, row, column, Convert.ToInt32(rowHeight), Convert.ToInt32(columnWidth), Convert.ToInt32(textHeight), alignedTop, titleNotLeftAligned, out textX, out textY, out checkboxX, out checkboxY, out iconX, out iconCenterY, out itemX, out itemY, ref titleOffset);
+        }
 
-        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
-        { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
+        /// <summary>The places of one pie legend entry in a vertical layout (PMC).</summary>
+        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object x, object y, object padding, int offsetX, int offsetY, int row, int column, object rowHeight, object columnWidth, object textHeight, bool alignedTop, bool titleNotLeftAligned, out int textX, out int textY, out int checkboxX, out int checkboxY, out int iconX, out int iconCenterY, out int itemX, out int itemY, ref PointInt titleOffset)
+        {
+            PMC(legendBoxBase, Convert.ToInt32(x), Convert.ToInt32(y), Convert.ToInt32(padding), offsetX, offsetY, row, column, Convert.ToInt32(rowHeight), Convert.ToInt32(columnWidth), Convert.ToInt32(textHeight), alignedTop, titleNotLeftAligned, out textX, out textY, out checkboxX, out checkboxY, out iconX, out iconCenterY, out itemX, out itemY, ref titleOffset);
+        }
 
-        internal void ClipString_Rev3(ref string text, Font font, object item, ref RectangleF rectangleF, int value)
-        {}
+        /// <summary>A legend title cut to the rectangle's width (FitTextToWidth).</summary>
+        internal void ClipString_Rev3(ref string text, Font font, object measureText, ref RectangleF rectangleF, int margin)
+        {
+            FitTextToWidth(ref text, font, measureText as CC, ref rectangleF, margin);
+        }
 
+        /// <summary>The polar frame starts: the series titles the last frame gathered (KV) are dropped, the frame
+        /// gathers them again, and the view has its mouse item handle.</summary>
         internal void Update_ChartItem()
-        {}
+        {
+            if (m_viewPolar == null)
+                return;
+            m_viewPolar.KV.Clear();
+            if (m_viewPolar.FS == null)
+                m_viewPolar.VFC();
+        }
 
+        /// <summary>The polar view's graph fill, inside its circle (ZTC, as the Smith view's).</summary>
         internal void Draw_Polar_DrawBackground(ViewPolar viewPolar)
-        {}
+        {
+            ZTC(viewPolar);
+        }
 
         internal void Draw_Polar_DrawTitle(ViewPolar viewPolar)
-        {}
+        {
+            // The polar view has no title of its own: the chart's title is drawn over every view by the frame (IWC).
+        }
 
+        /// <summary>The polar view's margin border round its graph area, when the border is shown.</summary>
         internal void Draw_Polar_DrawBorder()
-        {}
+        {
+            if (m_rd == null || m_viewPolar == null || m_viewPolar.m_tbMarginBorder == null || !m_viewPolar.m_tbMarginBorder.NFC())
+                return;
+            RectangleF area = m_viewPolar.GraphArea;
+            PointFloat[] points =
+            {
+                new PointFloat(area.Left, area.Top), new PointFloat(area.Right - 1, area.Top),
+                new PointFloat(area.Left, area.Bottom - 1), new PointFloat(area.Right, area.Bottom - 1),
+                new PointFloat(area.Left, area.Top), new PointFloat(area.Left, area.Bottom - 1),
+                new PointFloat(area.Right - 1, area.Top), new PointFloat(area.Right - 1, area.Bottom - 1),
+            };
+            m_rd.EnableAntiAlias(false);
+            object lineData = m_rd.MakeLineDrawData(points, true, 1.0f, LinePattern.Solid, 1, LineAntialias.None, m_viewPolar.m_tbMarginBorder.m_Color.ToArgb(), LineJointMitering.None, true, false);
+            m_rd.DrawWithDrawData(lineData);
+            Arction.RenderingEngine.DrawData.Dispose(lineData);
+        }
 
+        /// <summary>Series without an axis take the axis at their axis index (as the sectors do when drawn), and are
+        /// drawn against it from the next frame on.</summary>
         internal void Draw_Polar_CreateMissingItems()
-        {}
+        {
+            if (m_viewPolar == null || m_viewPolar.TV == null)
+                return;
+            foreach (SeriesBasePolar series in m_viewPolar.HPD())
+            {
+                int index = series.AssignPolarAxisIndex;
+                if (series.FP == null && 0 <= index && index < m_viewPolar.TV.Count)
+                {
+                    series.FP = m_viewPolar.TV[index];
+                    series.IZ = true;
+                }
+            }
+        }
 
-        internal void Draw_Polar_MouseItems_Draw(object item)
-        {}
+        /// <summary>The items the mouse works on, over the rest: event markers, annotations, the zoom rectangles and
+        /// the legend box (laid out by the frame's UpdateGraphForResize); they are listed in the view's mouse items.</summary>
+        internal void Draw_Polar_MouseItems_Draw(object legendLayout)
+        {
+            if (m_viewPolar == null)
+                return;
+            DrawPolarEventMarkers();
+            DrawPolarAnnotations();
+            YTC(m_viewPolar);
+            A.BE layout = legendLayout as A.BE;
+            if (layout != null)
+                XTC(layout);
+            m_viewPolar.m_mouseItems.AddRange(m_viewPolar.m_listEventMarkers);
+            m_viewPolar.m_mouseItems.AddRange(m_viewPolar.m_listAnnotations);
+            if (m_viewPolar.m_legendBox != null)
+                m_viewPolar.m_mouseItems.Add(m_viewPolar.m_legendBox);
+        }
 
-        internal void HandleMessage(MessageSeverity messageSeverity, MessageType messageType, LightningChartUltimate lightningChartUltimate, string text, string text2, bool flag, Exception exception)
-        {}
+        /// <summary>A message of the frame goes out as the chart's messages do (GJC).</summary>
+        internal void HandleMessage(MessageSeverity messageSeverity, MessageType messageType, LightningChartUltimate source, string details, string stackTrace, bool forceThrow, Exception exception)
+        {
+            GJC(messageSeverity, messageType, source, details, stackTrace, forceThrow, exception);
+        }
 
+        /// <summary>A polar series' title (CUC, the round series' title drawing).</summary>
         internal void DrawSeriesTitle(AxisPolar axisPolar, SeriesBasePolar seriesBasePolar)
-        {}
+        {
+            CUC(axisPolar, seriesBasePolar);
+        }
 
         internal void OLC()
         {}
@@ -1248,8 +1539,11 @@ namespace Arction.WinForms.Charting
         internal void TQC()
         {}
 
+        /// <summary>The Smith view's diameter is kept as the last used one (as the polar frame keeps its view's).</summary>
         internal void FUC()
-        {}
+        {
+            FL = m_viewSmith.Diameter;
+        }
 
         /// <summary>DrawAxisSmithLine under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void JUC()
@@ -1281,8 +1575,23 @@ namespace Arction.WinForms.Charting
             DrawTextItems();
         }
 
-        internal void OTC(PointFloat pointFloat, float value, int value2, double value3)
-        {}
+        /// <summary>The stencil is set to a circle sector (from the start angle, of the sweep) round the centre: what
+        /// is drawn next shows only inside it, until DisableStencil.</summary>
+        internal void OTC(PointFloat center, float radius, int startAngle, double sweepAngle)
+        {
+            if (m_rd == null)
+                return;
+            PointFloat[] border = null;
+            RectangleF area = new RectangleF();
+            Arction.RenderingEngine.DrawData sector = null;
+            m_rd.MakeCircleSectorDrawData(center, startAngle, sweepAngle, 0, 0, radius, Color.White, Color.White, radius, ref border, ref area, ref sector);
+            m_rd.ClearStencil(AF, 0);
+            if (sector != null)
+            {
+                m_rd.DrawDataAsStencil(sector);
+                sector.Dispose();
+            }
+        }
 
         /// <summary>DrawMarginBorder under the name the XY frame uses.</summary>
         internal void DWC()
@@ -1290,11 +1599,121 @@ namespace Arction.WinForms.Charting
             DrawMarginBorder();
         }
 
+        /// <summary>
+        /// The engine's draw data of the map's visible items in screen coordinates, when the map is to be made again
+        /// (ML): each line's parts (SNB), each region's outer rings (DQB, its shape for the stencil) and inner rings
+        /// (BQB, cleared out of it where CQB says so) with its screen bounds, and the cities' points per population
+        /// category (SL).
+        /// </summary>
         internal void CVC()
-        {}
+        {
+            if (!ML || m_rd == null || m_viewXY == null || m_viewXY.m_map == null || m_viewXY.FU == null)
+                return;
+            Map map = m_viewXY.m_map;
+            if (map.m_xAxis == null || map.m_yAxis == null)
+                return;
+            float segmentTop, segmentHeight;
+            map.m_yAxis.GetGraphSegmentTopAndHeight(out segmentTop, out segmentHeight);
+            double xMin = map.m_xAxis.m_dMinimum, xMax = map.m_xAxis.m_dMaximum;
+            foreach (MapItem[] layerItems in m_viewXY.FU)
+            {
+                if (layerItems == null)
+                    continue;
+                foreach (MapItem item in layerItems)
+                {
+                    Maps.Line line = item as Maps.Line;
+                    Maps.Region region = item as Maps.Region;
+                    if (line != null && line.m_pfaPointsKm != null && line.m_lineStyle != null)
+                    {
+                        Arction.RenderingEngine.DrawData.Dispose(line.SNB);
+                        line.SNB = new Arction.RenderingEngine.DrawData[line.m_pfaPointsKm.Length];
+                        for (int i = 0; i < line.m_pfaPointsKm.Length; i++)
+                        {
+                            PointFloat[] points = m_viewXY.MapPointsToScreen(line.m_pfaPointsKm[i], segmentTop, segmentHeight, xMin, xMax, map.m_xAxis, map.m_yAxis);
+                            line.SNB[i] = m_rd.MakeLineDrawData(points, false, line.m_lineStyle.m_fWidth, line.m_lineStyle.m_enumPattern, line.m_lineStyle.m_iPatternScale, line.m_lineStyle.m_enumAntiAliasing, line.m_lineStyle.m_color.ToArgb(), LineJointMitering.Round, true, false);
+                        }
+                    }
+                    else if (region != null && region.m_fraArea != null && region.m_fraArea.Count > 0)
+                        MakeRegionDrawData(map, region, segmentTop, segmentHeight);
+                }
+            }
+            Arction.RenderingEngine.DrawData.Dispose(SL);
+            SL.Clear();
+            List<PopulationCategory> categories = map.m_cityOptions != null ? map.m_cityOptions.m_listPopulationCategories : null;
+            if (categories != null && map.m_aPointLists != null)
+            {
+                for (int i = 0; i < categories.Count && i < map.m_aPointLists.Length; i++)
+                {
+                    if (map.m_aPointLists[i] == null || map.m_aPointLists[i].Count == 0 || categories[i].m_pointStyle == null)
+                        continue;
+                    Arction.RenderingEngine.DrawData markers = null;
+                    m_rd.MakeShapeListDrawData(ref markers, map.m_aPointLists[i].ToArray(), categories[i].m_pointStyle.XC(), false, false);
+                    if (markers != null)
+                        SL.Add(markers);
+                }
+            }
+        }
+
+        /// <summary>A region's rings in screen coordinates as triangle fans round their centres: the outer rings (the
+        /// first, and the ones not marked as holes) make its shape, the holes are cleared out of it.</summary>
+        private void MakeRegionDrawData(Map map, Maps.Region region, float segmentTop, float segmentHeight)
+        {
+            Arction.RenderingEngine.DrawData.Dispose(region.DQB);
+            Arction.RenderingEngine.DrawData.Dispose(region.BQB);
+            int ringCount = region.m_fraArea.Count;
+            bool[] holes = region.m_VisibleRingsForFillRule;
+            List<PointFloat> shape = new List<PointFloat>();
+            region.BQB = new Arction.RenderingEngine.DrawData[ringCount];
+            region.CQB = new bool[ringCount];
+            float left = float.MaxValue, top = float.MaxValue, right = float.MinValue, bottom = float.MinValue;
+            for (int i = 0; i < ringCount; i++)
+            {
+                PointFloat[] ring = m_viewXY.MapPointsToScreen(region.m_fraArea[i], segmentTop, segmentHeight, map.m_xAxis.m_dMinimum, map.m_xAxis.m_dMaximum, map.m_xAxis, map.m_yAxis);
+                if (ring == null || ring.Length < 3)
+                    continue;
+                PointFloat center = new PointFloat(0, 0);
+                foreach (PointFloat point in ring)
+                {
+                    center = new PointFloat(center.X + point.X / ring.Length, center.Y + point.Y / ring.Length);
+                    left = Math.Min(left, point.X);
+                    right = Math.Max(right, point.X);
+                    top = Math.Min(top, point.Y);
+                    bottom = Math.Max(bottom, point.Y);
+                }
+                bool hole = i > 0 && holes != null && i < holes.Length && holes[i];
+                if (hole)
+                {
+                    region.BQB[i] = m_rd.MakeCenteredTriangleDrawData(center, ring, Color.White, false);
+                    region.CQB[i] = true;
+                }
+                else
+                {
+                    for (int k = 0; k < ring.Length; k++)
+                    {
+                        shape.Add(center);
+                        shape.Add(ring[k]);
+                        shape.Add(ring[(k + 1) % ring.Length]);
+                    }
+                }
+            }
+            region.DQB = null;
+            if (shape.Count > 0)
+            {
+                Arction.RenderingEngine.DrawData shapeData = null;
+                m_rd.MakeTriangleListDrawData(ref shapeData, shape.ToArray(), Color.White.ToArgb());
+                region.DQB = shapeData;
+                region.DrawMinX = (int)left;
+                region.DrawMinY = (int)top;
+                region.DrawMaxX = (int)Math.Ceiling(right);
+                region.DrawMaxY = (int)Math.Ceiling(bottom);
+            }
+        }
 
         internal void EVC()
-        {}
+        {
+            // The map's layers, labels and backgrounds were made for this view: they are kept until KVC sees it move.
+            ML = false;
+        }
 
         /// <summary>DrawXAxes under the name the XY frame uses.</summary>
         internal void XWC()
@@ -1425,8 +1844,12 @@ namespace Arction.WinForms.Charting
             SetPaletteEffectValues(palette, halfTransparent);
         }
 
-        internal object CreateCircularSegmentOnlyPoints(StockSeries stockSeries, double value, double value2, float value3, float value4)
-        { return default(object); }
+        /// <summary>The stock series' clip areas as draw data (CreateClipAreaDrawData), cleared out of the stencil so the
+        /// series is not drawn inside them.</summary>
+        internal object CreateCircularSegmentOnlyPoints(StockSeries stockSeries, double xMinimum, double xMaximum, float yRangeStart, float yRangeEnd)
+        {
+            return CreateClipAreaDrawData(stockSeries, xMinimum, xMaximum, yRangeStart, yRangeEnd);
+        }
 
         internal void AddToYAxisStackedSegment(double value, double value2, StockSeries stockSeries, int value3, int value4)
         {}
@@ -1720,8 +2143,14 @@ namespace Arction.WinForms.Charting
             return dpi / 96f;
         }
 
+        /// <summary>The DPI factors the frame scales by (FF, GF, the engine's) are taken again, and the render size with
+        /// them; a new frame is asked for.</summary>
         internal void RecalculateScalingRatio()
-        {}
+        {
+            UpdateDpiFactors();
+            UpdateDeviceSize(ClientSize.Width / FF, ClientSize.Height / GF);
+            Invalidate();
+        }
 
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags);
@@ -1740,8 +2169,13 @@ namespace Arction.WinForms.Charting
                 ap = new Fill((IChartNode)null);
         }
 
+        /// <summary>The render size from the control's size and the DPI factors, before the first frame lays the views out.</summary>
         internal void InitializeLayout()
-        {}
+        {
+            UpdateDpiFactors();
+            UpdateDeviceSize(ClientSize.Width / FF, ClientSize.Height / GF);
+            InternalRecalculateLayout(false);
+        }
 
         /// <summary>CheckAlfLibraryCompatibility under the name its callers use.</summary>
         internal void InternalLicenseFileValid(out int value)
@@ -1752,11 +2186,21 @@ namespace Arction.WinForms.Charting
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
 
+        /// <summary>The active view as the frame reads it: SB the 2D view (XY, polar, Smith), RB the 3D view (3D, pie).</summary>
         internal void UpdateActiveViewState()
-        {}
+        {
+            SB = m_ActiveViewObj as View2D;
+            View3DBase view3D = m_ActiveViewObj as View3DBase;
+            if (view3D != null)
+                RB = view3D;
+        }
 
+        /// <summary>The image the GDI engine kept for an export is dropped: its frames are no longer written to the file.</summary>
         internal void DeleteTempTexture()
-        {}
+        {
+            if (m_reGDI != null)
+                m_reGDI.fileName = null;
+        }
 
         /// <summary>
         /// Lays the 3D bar series out together before they are drawn (CalculateBarFittingDataManhattan) and hands the
@@ -2075,16 +2519,35 @@ namespace Arction.WinForms.Charting
             return m_rd != null;
         }
 
-        internal void ResizeForPrinting(double width, double height, bool flag)
+        /// <summary>The chart renders at the print size (the device made again at it when asked) until RestoreChartSize.</summary>
+        internal void ResizeForPrinting(double width, double height, bool recreateDevice)
         {
+            UpdateDeviceSize(width / FF, height / GF);
+            if (recreateDevice && m_rd != null)
+                m_rd.RecreateGraphicsDevice(au, at, m_deviceMode);
+            InternalRecalculateLayout(false);
         }
 
+        /// <summary>After printing the chart renders at its size on the screen again, the active view with the margins
+        /// it had (none given for the 3D views), drawn at once (Sync) or with the next paint.</summary>
         internal void RestoreChartSize(int width, int height, Padding margins, ChartUpdateTypes updateType, bool notify)
         {
+            UpdateDeviceSize(width / FF, height / GF);
+            if (m_ActiveViewObj != null && margins != Padding.Empty && m_ActiveViewObj.Margins != margins)
+                m_ActiveViewObj.Margins = margins;
+            if (m_rd != null)
+                m_rd.RecreateGraphicsDevice(au, at, m_deviceMode);
+            InternalRecalculateLayout(notify);
+            if (updateType == ChartUpdateTypes.Sync)
+                Refresh();
+            else
+                Invalidate();
         }
 
+        /// <summary>An error of the older kind (ErrorType) goes out as the chart's errors do (OPC).</summary>
         internal void OnError(ErrorType errorType, object source, string message, string details, bool alwaysThrow)
         {
+            OPC(errorType, source, message, details, alwaysThrow);
         }
 
         internal void FireRectangleZoomingEvent(object sender, object view, int value, string text)
@@ -2146,9 +2609,13 @@ namespace Arction.WinForms.Charting
             ((global::A.JE)this).WEC(sender, item, flags, name);
         }
 
-        /// <summary>Forgets the messages shown so far (the chart keeps none of its own here).</summary>
+        /// <summary>Forgets the message kept for the handler (GJC keeps the last one when no handler was attached; the
+        /// frame hands it on while SF is false).</summary>
         internal void ResetErrorMessages()
         {
+            PF = null;
+            QF = null;
+            SF = true;
         }
 
         /// <summary>
