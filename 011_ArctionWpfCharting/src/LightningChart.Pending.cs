@@ -54,8 +54,10 @@ namespace Arction.Wpf.Charting
         {
             return default(PointFloat);
         }
-        internal void ArcFilledDraw(System.Drawing.RectangleF p0, Fill p1, bool p2, System.Drawing.Rectangle p3)
+        /// <summary>A sector's fill over its bounds (the sector's stencil keeps it inside the sector): AFD's drawing.</summary>
+        internal void ArcFilledDraw(System.Drawing.RectangleF rectFill, Fill fill, bool bUseClipping, System.Drawing.Rectangle rectClip)
         {
+            DrawRectangleWithRectFillStyle(rectFill, fill, bUseClipping, rectClip);
         }
         internal void ArrangeLegendBoxes()
         {
@@ -161,8 +163,10 @@ namespace Arction.Wpf.Charting
         internal void DMD()
         {
         }
+        /// <summary>The hint text is made again after the active view or the polar axes changed (011's dmwlk).</summary>
         internal void DXC()
         {
+            dmwlk();
         }
         internal void DYC()
         {
@@ -249,8 +253,34 @@ namespace Arction.Wpf.Charting
         internal void DrawPointShapeByFillStyle<T>(float p0, float p1, EventMarkers.RoundEventMarkerBase p2, int p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4, bool p5, bool p6, object p7)
         {
         }
-        internal void DrawSeriesTitle(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)
+        /// <summary>
+        /// A polar series' title at the middle of its points (set when its points are placed), moved by the title's
+        /// offset: fill and border, then the text over its shadow.
+        /// </summary>
+        internal void DrawSeriesTitle(AxisPolar axis, SeriesPolar.SeriesBasePolar series)
         {
+            Titles.BorderedFilledTitle title = series != null ? series.m_title : null;
+            if (m_rd == null || axis == null || title == null || !title.m_bVisible || float.IsNaN(series.m_titleCenter.X))
+                return;
+            if (title.m_font.m_fontWinforms == null)
+                title.m_font.PNE();
+            System.Drawing.Font font = title.m_font.m_fontWinforms;
+            if (title.XDB == System.Drawing.RectangleF.Empty)
+                title.XDB = TV(title.m_strTitleText, font);
+            PointFloat position = series.m_titleCenter;
+            Titles.PolarSeriesTitle polarTitle = title as Titles.PolarSeriesTitle;
+            if (polarTitle != null && polarTitle.m_pointOffset != null)
+                position = new PointFloat(position.X + polarTitle.m_pointOffset.X, position.Y + polarTitle.m_pointOffset.Y);
+            BatchTextDrawItem item = new BatchTextDrawItem(series, title, title.m_strTitleText, position, font, title.m_color, Alignment.Center, Alignment.Center, title.m_dAngle, ref title.XDB);
+            if (m_viewPolar != null && m_viewPolar.m_currentLegendBoxSectorClickHelperClass.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
+                item.m_color = GetHighlightColor(title);
+            List<BatchTextDrawItem> items = new List<BatchTextDrawItem>(title.m_shadow.InitBatchItems(item));
+            items.Add(item);
+            PointFloat textCenter = GetPositionForBatchedTextWinforms(item, TV);
+            System.Drawing.RectangleF rectTitle = new System.Drawing.RectangleF(textCenter.X - title.XDB.Width / 2f, textCenter.Y - title.XDB.Height / 2f, title.XDB.Width, title.XDB.Height);
+            title.m_rectDraw = new System.Drawing.Rectangle((int)rectTitle.Left, (int)rectTitle.Top, (int)rectTitle.Width, (int)rectTitle.Height);
+            DrawBorderAndFill(rectTitle, new PointFloat(0.5f, 0.5f), title.m_fill, false, System.Drawing.RectangleF.Empty, title.m_dAngle, title.m_border.m_style, title.m_border.m_fWidth, title.m_border.m_color1, title.m_border.m_color2, false);
+            m_rd.DrawRotatedStringBatch(items, false);
         }
         internal void DrawTextForAnnotation(Annotations.AnnotationPolar p0, PointFloat p1, PointFloat p2)
         {
@@ -379,8 +409,10 @@ namespace Arction.Wpf.Charting
         internal void KKD(AxisX p0, double p1, double p2, int p3, System.Drawing.Rectangle p4, bool p5, bool p6)
         {
         }
+        /// <summary>The chart's background under a round or pie view's frame (011's dmwls).</summary>
         internal void KXC()
         {
+            dmwls();
         }
         internal void KZC(AxisX p0, float p1, float p2, AxisY p3, int p4, int p5, float p6, System.Collections.Generic.List<A.EH> p7)
         {
@@ -473,8 +505,10 @@ namespace Arction.Wpf.Charting
         internal void PrintTrace7(string p0)
         {
         }
+        /// <summary>The polar view's series, axis by axis (CalculatePolarSeriesPointPositions draws them).</summary>
         internal void QCD()
         {
+            CalculatePolarSeriesPointPositions();
         }
         internal void QVC()
         {
@@ -545,8 +579,10 @@ namespace Arction.Wpf.Charting
         internal void RestoreSize(int p0, int p1, System.Windows.Thickness p2)
         {
         }
-        internal void SCD(bool p0)
+        /// <summary>The polar view's sectors behind (true) or in front of (false) the series.</summary>
+        internal void SCD(bool behind)
         {
+            DrawPolarSectors(behind);
         }
         internal void SHD(AxisX p0, double p1, double p2, int p3, A.VH p4)
         {
@@ -584,8 +620,11 @@ namespace Arction.Wpf.Charting
         internal void ShowGraphRegion(int p0, int p1)
         {
         }
+        /// <summary>The polar view's border around its graph area, when the view has one.</summary>
         internal void TCD()
         {
+            if (m_viewPolar != null && m_viewPolar.m_tbMarginBorder != null)
+                m_viewPolar.DrawBorder();
         }
         internal System.Drawing.Rectangle TDD(AxisX p0)
         {
@@ -602,8 +641,10 @@ namespace Arction.Wpf.Charting
         {
             SetEffectLighting(!p0);
         }
-        internal void UAD(System.Drawing.RectangleF p0)
+        /// <summary>The pie view's annotations in the viewport the pie was drawn in.</summary>
+        internal void UAD(System.Drawing.RectangleF viewport)
         {
+            DrawAnnotations3D(viewport);
         }
         internal void UUC()
         {
@@ -645,8 +686,16 @@ namespace Arction.Wpf.Charting
         internal void UpdateSurfaceSeriesRenderState(bool p0)
         {
         }
+        /// <summary>The polar view's items over its series and axes: event markers, annotations and the zoom rectangle.</summary>
         internal void VCD()
         {
+            if (m_viewPolar == null)
+                return;
+            if (m_viewPolar.m_listEventMarkers != null)
+                DrawPolarAxisEventMarkers();
+            if (m_viewPolar.m_listAnnotations != null)
+                DrawPolarAxisAnnotations();
+            RenderLightningChartUltimateRound(m_viewPolar);
         }
         internal Arction.RenderingEngine.DrawData VDD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
@@ -666,8 +715,10 @@ namespace Arction.Wpf.Charting
         internal void VWC()
         {
         }
-        internal void WBD(PointFloat p0, Titles.SeriesTitle3D p1)
+        /// <summary>A pie slice's title at its projected point.</summary>
+        internal void WBD(PointFloat position, Titles.SeriesTitle3D title)
         {
+            DrawTitle(position, title);
         }
         internal void WCD(object p0)
         {
@@ -697,8 +748,10 @@ namespace Arction.Wpf.Charting
         internal void XBD(Series3D.SurfaceSeries3DBase p0)
         {
         }
-        internal void XCD(Views.ViewPolar.ViewPolar p0)
+        /// <summary>The chart title over the polar view.</summary>
+        internal void XCD(Views.ViewPolar.ViewPolar view)
         {
+            _DrawTitle(view);
         }
         internal void XVC(int p0, int p1, int p2, int p3, Series3D.SurfaceSeries3DBase p4, System.Drawing.Font p5, bool p6, bool p7, double p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.SeriesTitle3D p11, ValueRangePalette p12, string p13, int p14, int p15, ref Arction.RenderingDefinitions.PointInt p16, ref Arction.RenderingDefinitions.PointInt p17, ref Arction.RenderingDefinitions.PointInt p18, System.Collections.Generic.List<A.ZG> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, LegendBox3D p21)
         {
@@ -709,8 +762,11 @@ namespace Arction.Wpf.Charting
         internal void XZC()
         {
         }
-        internal void YCD(Views.ViewPolar.ViewPolar p0)
+        /// <summary>The polar view's graph background inside its circle.</summary>
+        internal void YCD(Views.ViewPolar.ViewPolar view)
         {
+            if (view != null)
+                RenderLightningChartUltimatePolarBackground(view);
         }
         internal void YDC(LightningChart p0)
         {
@@ -721,9 +777,37 @@ namespace Arction.Wpf.Charting
         internal void YHD(ref string p0, System.Drawing.Font p1, LightningChart.BD p2, ref System.Drawing.RectangleF p3)
         {
         }
-        internal Arction.RenderingDefinitions.BatchTextDrawItem ZCD(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, Arction.RenderingDefinitions.PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
+        /// <summary>
+        /// The text item of a polar axis' title or units (as RenderLightningChartUltimateRoundAxisTitle places a round
+        /// axis title): at the title's radial offset share between the inner circle and the rim of the axis of the given
+        /// diameter, moved up or down by its distance from the axis, turned about the centre by the angle (radians), never
+        /// upside down. Its shadows and the item go to the list; the item is returned.
+        /// </summary>
+        internal Arction.RenderingDefinitions.BatchTextDrawItem ZCD(Views.ViewPolar.ViewPolar view, AxisPolar axis, Titles.PolarAxisTitle title, Arction.RenderingDefinitions.PointFloat center, double diameter, double angle, int innerCirclePercentage, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> items)
         {
-            return default(Arction.RenderingDefinitions.BatchTextDrawItem);
+            float y = center.Y;
+            if (title.m_enumVertAlign == AlignmentVertical.Top)
+                y -= title.m_iDistanceFromAxis;
+            else if (title.m_enumVertAlign == AlignmentVertical.Bottom)
+                y += title.m_iDistanceFromAxis;
+            int innerRadius = (int)(innerCirclePercentage * diameter / 200);
+            int radialSpace = (int)(diameter / 2 - innerRadius);
+            Arction.RenderingDefinitions.PointFloat position = new Arction.RenderingDefinitions.PointFloat(center.X + innerRadius + title.m_iRadialOffsetPercentage * radialSpace / 100, y);
+            AxisRoundBase.RotatePointAround(center, ref position, angle);
+            double degrees = MathRoutines.RadiansAsDegrees(angle) + (axis.m_bReversed ? -title.m_dAngle : title.m_dAngle);
+            degrees = (degrees + 3600.0) % 360.0;
+            if (degrees > 90 && degrees < 270)
+                degrees = (degrees + 180) % 360;
+            position = new Arction.RenderingDefinitions.PointFloat((int)position.X, (int)position.Y);
+            if (title.m_font.m_fontWinforms == null)
+                title.m_font.PNE();
+            System.Drawing.RectangleF measured = title.XDB;
+            BatchTextDrawItem item = new BatchTextDrawItem(title, title, title.m_strTitleText, position, title.m_font.m_fontWinforms, title.m_color, Alignment.Center, Alignment.Center, degrees, ref measured);
+            if (view != null && view.MouseOverItem.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
+                item.m_color = GetHighlightedColorForRenderableText(title);
+            items.AddRange(title.m_shadow.GetShadowedBatchItems(item));
+            items.Add(item);
+            return item;
         }
         internal bool ZDD()
         {
@@ -925,37 +1009,51 @@ namespace Arction.Wpf.Charting
         internal void dmwsq(bool p0)
         {
         }
-        internal float[] dmwtc(ValueRangePalette p0)
+        /// <summary>The palette steps' limits for the polar series' palette effect (011's GetPaletteLimitValues).</summary>
+        internal float[] dmwtc(ValueRangePalette palette)
         {
-            return default(float[]);
+            return GetPaletteLimitValues(palette);
         }
-        internal void dmwtd(bool p0)
+        /// <summary>011's polar frame's sectors (its RenderPolarSectors).</summary>
+        internal void dmwtd(bool behind)
         {
+            RenderPolarSectors(behind);
         }
+        /// <summary>011's polar frame's view border (TCD).</summary>
         internal void dmwte()
         {
+            TCD();
         }
+        /// <summary>011's polar frame's event markers, annotations and zoom rectangle (VCD).</summary>
         internal void dmwtg()
         {
+            VCD();
         }
         internal void dmwth(object p0)
         {
         }
-        internal void dmwti(Views.ViewPolar.ViewPolar p0)
+        /// <summary>011's polar frame's chart title (XCD).</summary>
+        internal void dmwti(Views.ViewPolar.ViewPolar view)
         {
+            XCD(view);
         }
-        internal void dmwtj(Views.ViewPolar.ViewPolar p0)
+        /// <summary>011's polar frame's graph background (YCD).</summary>
+        internal void dmwtj(Views.ViewPolar.ViewPolar view)
         {
+            YCD(view);
         }
-        internal Arction.RenderingDefinitions.BatchTextDrawItem dmwtk(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
+        /// <summary>011's polar axis title item (ZCD).</summary>
+        internal Arction.RenderingDefinitions.BatchTextDrawItem dmwtk(Views.ViewPolar.ViewPolar view, AxisPolar axis, Titles.PolarAxisTitle title, PointFloat center, double diameter, double angle, int innerCirclePercentage, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> items)
         {
-            return default(Arction.RenderingDefinitions.BatchTextDrawItem);
+            return ZCD(view, axis, title, center, diameter, angle, innerCirclePercentage, ref items);
         }
         internal void dmwtl(Views.ViewRound.LegendBoxRound p0, object p1, string p2, Arction.RenderingDefinitions.ColorRD p3, Arction.RenderingDefinitions.SharedFont p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
         }
-        internal void dmwtm(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)
+        /// <summary>011's polar series title (DrawSeriesTitle).</summary>
+        internal void dmwtm(AxisPolar axis, SeriesPolar.SeriesBasePolar series)
         {
+            DrawSeriesTitle(axis, series);
         }
         internal void dmwud()
         {

@@ -93,6 +93,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
         /// <summary>The pie has no axes, so there are no custom ticks to rebuild.</summary>
         internal void InvalidateCustomAxisTicks()
         {
+            // The pie view has no axes, so no custom ticks are made again after a size change.
         }
 
         /// <summary>The slice under the mouse, hit-tested with the ray (null when none).</summary>
@@ -112,9 +113,13 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             foreach (Light3D light in m_listLights)
                 light.TDC(this);
         }
-        /// <summary>The chart's X axis segment step for the pie view (it has no segments).</summary>
+        /// <summary>
+        /// The chart frees the views' draw data (its vwhvf(false) for the other views, when the XY view's segments change
+        /// the margins): the slices' and annotations' draw data is made again on the next frame.
+        /// </summary>
         internal void vwhuv()
         {
+            OnViewDataChanged();
         }
 
         /// <summary>The chart releases the pie view's resources: its slices' and annotations' draw data (built again on
@@ -162,13 +167,20 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             return result;
         }
 
-        // Steps of the frame with nothing for the pie view to do: after the slices (YYD) and after the legend (WYD).
+        // The frame's steps on the pie view: after the slices (YYD) and the clean-up after the legend (WYD).
         internal void YYD()
         {
+            // The slices' titles are drawn with the slices and the annotations follow in the chart's UAD, so the pie view keeps nothing here.
         }
 
+        /// <summary>Clean-up after the frame, as the round views' JHC: the annotations' bitmap textures are released.</summary>
         internal void WYD()
         {
+            foreach (Annotations.Annotation3DPie annotation in m_listAnnotations ?? new List<Annotations.Annotation3DPie>())
+            {
+                if (annotation != null && annotation.m_fill != null && annotation.m_fill.m_bitmapFill != null)
+                    annotation.m_fill.m_bitmapFill.MRC();
+            }
         }
     }
 }

@@ -34,10 +34,15 @@ namespace Arction.Wpf.Charting.Views.ViewRound
 
         /// <summary>
         /// The view's own construction steps, called by the constructors (the polar and Smith views make their default
-        /// axes and zoom centre in theirs).
+        /// axes and zoom centre in theirs): the legend box and zoom/pan options of the view's kind, and the graph fill.
         /// </summary>
         protected virtual void Construct()
         {
+            CreateLegendBox();
+            CreateZoomPanOptions();
+            if (m_fillGraph == null)
+                m_fillGraph = new Fill(this);
+            m_pucZoomCenter.TDC(this);
         }
 
         #region Graph circle
@@ -420,23 +425,28 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         /// <summary>
         /// Screen bounds of the series' points that take part in fitting the view to its data.
         /// </summary>
-        protected virtual RectangleF GetDataBounds()
-        {
-            return RectangleF.Empty;
-        }
+        protected abstract RectangleF GetDataBounds();
 
+        /// <summary>True when a BeforePanning handler cancels the move to the new centre.</summary>
         protected virtual bool FireBeforePanningEvent(PointUnitCircle newCenter)
         {
+            // The round base has no panning events (the Smith view raises its own), so nothing cancels the pan.
             return false;
         }
 
+        /// <summary>True when a Panned handler cancels the rendering after the move.</summary>
         protected virtual bool FirePannedEvent(PointUnitCircle oldCenter)
         {
+            // The round base has no panning events (the Smith view raises its own), so nothing cancels the rendering.
             return false;
         }
 
+        /// <summary>
+        /// The zoom centre moved (the view's items follow it in HandleViewChanged): the chart draws the view again.
+        /// </summary>
         protected virtual void ZoomCenterChanged()
         {
+            SDC(this, this, 0u, "");
         }
 
         internal abstract ZoomPanOptionsRound QHC();
@@ -450,9 +460,8 @@ namespace Arction.Wpf.Charting.Views.ViewRound
 
         #region Legend box
 
-        protected virtual void CreateLegendBox()
-        {
-        }
+        /// <summary>Makes the legend box of the view's kind (the polar and Smith views).</summary>
+        protected abstract void CreateLegendBox();
 
         protected void SetLegendBox(LegendBoxRound value)
         {
@@ -469,25 +478,19 @@ namespace Arction.Wpf.Charting.Views.ViewRound
 
         #region Contents
 
-        internal virtual IEnumerator<RoundEventMarkerBase> AIC(bool bOption = false)
-        {
-            return null;
-        }
+        /// <summary>The view's event markers (null when it has no list).</summary>
+        internal abstract IEnumerator<RoundEventMarkerBase> AIC(bool bOption = false);
 
         internal virtual global::A.PF<AnnotationRound> YHC(bool bOption = false)
         {
             return new global::A.PF<AnnotationRound>();
         }
 
-        internal virtual List<SeriesBaseRound> ZHC()
-        {
-            return new List<SeriesBaseRound>();
-        }
+        /// <summary>The view's series.</summary>
+        internal abstract List<SeriesBaseRound> ZHC();
 
-        internal virtual IEnumerator XHC()
-        {
-            return null;
-        }
+        /// <summary>The view's series and sectors, one list after another.</summary>
+        internal abstract IEnumerator XHC();
 
         /// <summary>
         /// Nearest point of a series to a screen point, and the squared distance to it.
@@ -542,6 +545,7 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         /// </summary>
         internal virtual bool UHC()
         {
+            // The round base holds no lists of its own (the polar and Smith views compare theirs), so nothing changed here.
             return false;
         }
 
@@ -550,24 +554,44 @@ namespace Arction.Wpf.Charting.Views.ViewRound
         /// </summary>
         internal virtual void JHC()
         {
+            // The graph background's bitmap texture is released like the views release their items' (made again when drawn).
+            if (m_fillGraph != null && m_fillGraph.m_bitmapFill != null)
+                m_fillGraph.m_bitmapFill.MRC();
         }
 
         /// <summary>
-        /// Updates the event markers after the view changed.
+        /// Updates the event markers after the view changed (the views update their markers, the base the annotations:
+        /// their draw data is made again at the new place).
         /// </summary>
         internal virtual void SHC()
         {
-        }
-
-        public virtual void FreeMarkersDrawData(bool creatingDeviceOrDisposing = false)
-        {
+            global::A.PF<AnnotationRound> annotations = YHC();
+            while (annotations != null && annotations.MoveNext())
+            {
+                if (annotations.Current != null)
+                    annotations.Current.GEC();
+            }
         }
 
         /// <summary>
-        /// The view taken by the chart (025's view setters call it before TDC): a round view has nothing to do here.
+        /// Frees the event markers' draw data; with creatingDeviceOrDisposing their engine resources go too.
+        /// </summary>
+        public virtual void FreeMarkersDrawData(bool creatingDeviceOrDisposing = false)
+        {
+            IEnumerator<RoundEventMarkerBase> markers = AIC();
+            while (markers != null && markers.MoveNext())
+            {
+                if (markers.Current != null)
+                    markers.Current.InvalidateRenderData(creatingDeviceOrDisposing);
+            }
+        }
+
+        /// <summary>
+        /// The view taken by the chart (025's view setters call it before TDC).
         /// </summary>
         internal void BHC()
         {
+            // A round view makes its parts in Construct and lays itself out on TDC and the frame, so nothing is left here.
         }
 
         /// <summary>
@@ -601,27 +625,52 @@ namespace Arction.Wpf.Charting.Views.ViewRound
 
         #region Mouse
 
+        // The round base's share of the mouse checks is the legend box (ObjectType.LegendBox) and its scroll bars; the
+        // views handle their axes, series and sectors and then ask the base.
+
+        /// <summary>Before a round of mouse checks: the title under the mouse is found again.</summary>
         protected virtual void MouseCheckStarting()
         {
+            MouseOverItem.Item = null;
         }
 
         protected virtual bool MouseDownCheck(View2D.ObjectType type, MouseEventArgs eventArguments, bool bIsOutsideGraphArea, bool front = true)
         {
-            return false;
+            if (type != View2D.ObjectType.LegendBox || m_legendBox == null || !m_legendBox.m_bVisible)
+                return false;
+            return HandleMouseDownAction(eventArguments, bIsOutsideGraphArea, m_legendBox);
         }
 
         protected virtual void MouseUpCheck(View2D.ObjectType type, MouseEventArgs eventArguments, MouseEventType eventType, bool bIsOutsideGraphArea, ref bool bMousedObjectFirst, ref bool bExit, bool front = true)
         {
+            if (type != View2D.ObjectType.LegendBox || m_legendBox == null)
+                return;
+            HandleMouseUpOnLegendBoxScrollBars(m_legendBox, eventArguments, eventType, bIsOutsideGraphArea, ref bMousedObjectFirst, ref bExit);
+            HandleMouseUpAction(eventArguments, eventType, bIsOutsideGraphArea, ref bMousedObjectFirst, ref bExit, m_legendBox);
         }
 
         protected virtual bool MouseClickCheck(View2D.ObjectType type, MouseEventArgs eventArguments, MouseEventType eventType, bool bIsOutsideGraphArea, bool front = true)
         {
-            return false;
+            if (type != View2D.ObjectType.LegendBox || m_legendBox == null || !m_legendBox.m_bVisible)
+                return false;
+            if (HandleMouseClickedOnLegendBoxScrollBars(m_legendBox, eventArguments, eventType, bIsOutsideGraphArea))
+                return true;
+            if (!m_legendBox.m_bMouseInteraction)
+                return false;
+            m_legendBox.HandleMouseEvents(eventArguments, eventType, MouseEventSource.View, true, bIsOutsideGraphArea, false);
+            if (m_legendBox.m_omsObjectMouseState == MouseItemBase.ObjectMouseState.Idle)
+                return false;
+            RUB.Item = m_legendBox;
+            return true;
         }
 
         protected virtual bool HandleMouseMoved(View2D.ObjectType type, MouseEventArgs eventArguments, bool bIsOutsideGraphArea, MouseItemBase mibHandled, bool front = true)
         {
-            return false;
+            if (type != View2D.ObjectType.LegendBox || m_legendBox == null || !m_legendBox.m_bVisible || m_legendBox == mibHandled)
+                return false;
+            if (HandleMouseMoveOnLegendBoxScrollBars(m_legendBox, eventArguments, bIsOutsideGraphArea))
+                return true;
+            return HandleMouseMoveAction(eventArguments, bIsOutsideGraphArea, m_legendBox);
         }
 
         #endregion

@@ -166,6 +166,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
         // series (wnaiv).
         internal void NHE()
         {
+            // The axes' start angles are set when the axis list or placement changes (HarmonizeAxes) and the angle origin by its property; the frame start has none left to set.
         }
 
         internal void jtatp()
@@ -175,6 +176,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
 
         internal void YYD()
         {
+            // The clip rectangle is already back (RHE) and the markers, annotations and legend follow in the chart's steps, so the view keeps nothing here.
         }
 
         internal void qhtbh()
@@ -184,6 +186,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
 
         internal void THC()
         {
+            // The frame's clean-up is WYD (JHC) after the anti-aliasing is reset; the view records nothing when its content is done.
         }
 
         internal void jtaug()
@@ -193,6 +196,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
 
         internal void wnaiv()
         {
+            // Only called when cjkox holds FrontOfSeries, which nothing in this build sets; the axes' grids in front of the series are drawn by their own GridVisibilityOrder.
         }
 
         // A polar axis' font changed (WpfFont's change notice): the axes are drawn again with it (UpdateStyle), the view
