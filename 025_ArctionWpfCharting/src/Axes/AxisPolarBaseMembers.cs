@@ -332,10 +332,171 @@ namespace Arction.Wpf.Charting.Axes
             base.GEC();
         }
 
-        /// <summary>Marks the grid and circle draw data rebuilt.</summary>
+        /// <summary>
+        /// Builds the angular axis' draw data for the frame (012's polar axis geometry as the engine's draw data): the axis
+        /// circle (BI), the major and minor grid circles between the inner circle and the rim (KI, JI), and at each angle
+        /// step (chosen so the labels fit around the circle, then rounded to 2, 5, 10, 30, 60, 90, 120 or 180 units) the
+        /// grid spoke (ZH), the major tick (AI) and the angle label (EI), outside or inside the circle as the tick mark
+        /// location says; also the ring the mouse turns the axis in.
+        /// </summary>
         internal void ONC()
         {
             XH = false;
+            LightningChart chart = m_chart;
+            DrawData.DisposeAndNull(ref BI);
+            DrawData.DisposeAndNull(ref ZH);
+            DrawData.DisposeAndNull(ref AI);
+            FreeDrawDataList(ref KI);
+            FreeDrawDataList(ref JI);
+            EI = null;
+            double radius = m_dDrawDiameter / 2.0;
+            if (chart == null || chart.m_rd == null || !m_bVisible || radius < 1)
+                return;
+            IRenderingEngine rd = chart.m_rd;
+            PointFloatRD center = m_drawCenter;
+            double inner = radius * m_innerCircleRadiusPercentage / 100.0;
+            if (m_bAngularAxisCircleVisible)
+                BI = MakeLines(rd, CirclePoints(center, radius + m_iAxisThickness / 2.0), false, m_iAxisThickness, LinePattern.Solid, 1, m_axisColor);
+            if (m_majorGrid != null && m_majorGrid.m_bVisible && m_iMajorDivCount > 0)
+            {
+                KI = new List<DrawData>();
+                JI = new List<DrawData>();
+                double step = (radius - inner) / m_iMajorDivCount;
+                for (int i = 0; i < m_iMajorDivCount; i++)
+                {
+                    AddLines(KI, MakeLines(rd, CirclePoints(center, radius - i * step), false, m_majorGrid.m_fLineWidth, m_majorGrid.m_enumPattern, m_majorGrid.m_iPatternScale, m_majorGrid.m_color));
+                    if (m_minorGrid == null || !m_minorGrid.m_bVisible || m_iMinorDivCount < 2)
+                        continue;
+                    for (int j = 1; j < m_iMinorDivCount; j++)
+                        AddLines(JI, MakeLines(rd, CirclePoints(center, radius - i * step - j * step / m_iMinorDivCount), false, m_minorGrid.m_fLineWidth, m_minorGrid.m_enumPattern, m_minorGrid.m_iPatternScale, m_minorGrid.m_color));
+                }
+            }
+            if (m_labelsFont.m_fontWinforms == null)
+                m_labelsFont.PNE();
+            System.Drawing.Font font = m_labelsFont.m_fontWinforms;
+            int tickLength = m_majorTickStyle != null ? m_majorTickStyle.m_iLineLength : 0;
+            double tickShift = 0;
+            if (m_majorTickStyle != null && m_majorTickStyle.m_enumAlignment == Alignment.Near)
+                tickShift = -tickLength / 2;
+            else if (m_majorTickStyle != null && m_majorTickStyle.m_enumAlignment == Alignment.Far)
+                tickShift = tickLength / 2;
+            double baseRadius = radius;
+            double tickEnd;
+            double labelRadius;
+            float sampleWidth = Math.Max(1f, chart.TV != null ? chart.TV("360", font).Width : m_nLabelsFontHeight);
+            double labelRoom;
+            if (m_tickMarkLocation == PolarGridTickmarkLocation.Inside)
+            {
+                m_iDrawRadiusOuterDragArea = (int)radius;
+                m_iDrawRadiusInnerDragArea = (int)(radius - m_iAxisThickness - tickLength - m_nLabelsFontHeight);
+                labelRoom = m_iDrawRadiusInnerDragArea;
+                baseRadius -= tickShift;
+                tickEnd = baseRadius - tickLength - tickShift;
+                labelRadius = tickEnd - m_nLabelsFontHeight / 2.0 - m_iLabelTickGap;
+            }
+            else
+            {
+                if (m_bAngularAxisCircleVisible)
+                    baseRadius += m_iAxisThickness;
+                m_iDrawRadiusInnerDragArea = (int)baseRadius;
+                m_iDrawRadiusOuterDragArea = (int)(baseRadius + m_iAxisThickness + tickLength + m_nLabelsFontHeight);
+                labelRoom = m_iDrawRadiusOuterDragArea;
+                baseRadius += tickShift;
+                tickEnd = baseRadius + tickLength + tickShift;
+                labelRadius = tickEnd + m_nLabelsFontHeight / 2.0 + m_iLabelTickGap;
+            }
+            int unitsStep = (int)(360.0 * sampleWidth / Math.Max(1.0, labelRoom * 2 * Math.PI));
+            int[] roundSteps = { 2, 5, 10, 30, 60, 90, 120, 180 };
+            int stepUnits = 180;
+            foreach (int roundStep in roundSteps)
+            {
+                if (unitsStep <= roundStep)
+                {
+                    stepUnits = roundStep;
+                    break;
+                }
+            }
+            double angleStep = m_angularUnitDisplay == AngularUnits.Gradians ? MathRoutines.GradsAsRadians(stepUnits) : MathRoutines.DegreesAsRadians(stepUnits);
+            int count = Math.Max(1, (int)Math.Floor(2 * Math.PI / angleStep + 1e-9));
+            bool bSpokes = m_gridOptionsAngular != null && m_gridOptionsAngular.m_bVisible;
+            bool bTicks = m_majorTickStyle != null && m_majorTickStyle.m_bVisible;
+            PointFloatRD[] spokes = new PointFloatRD[count * 2];
+            PointFloatRD[] ticks = new PointFloatRD[count * 2];
+            EI = new List<BatchTextDrawItem>();
+            for (int i = 0; i < count; i++)
+            {
+                double valueAngle = i * angleStep;
+                double screenAngle = m_bReversed ? -valueAngle - m_dAngleOrigin_rads : valueAngle + m_dAngleOrigin_rads;
+                spokes[i * 2] = OnRay(center, inner, screenAngle);
+                spokes[i * 2 + 1] = OnRay(center, baseRadius, screenAngle);
+                ticks[i * 2] = spokes[i * 2 + 1];
+                ticks[i * 2 + 1] = OnRay(center, tickEnd, screenAngle);
+                if (!m_bAngularLabelsVisible || (!bSpokes && !bTicks))
+                    continue;
+                string text;
+                if (!m_bAutoFormatLabels)
+                {
+                    AxisAngleEventArguments args = new AxisAngleEventArguments(valueAngle, this);
+                    AngleToString(this, args);
+                    text = args.AngleAsString;
+                }
+                else if (m_angularUnitDisplay == AngularUnits.Gradians)
+                    text = MathRoutines.RadiansAsGradsString(valueAngle);
+                else if (m_angularUnitDisplay == AngularUnits.Radians)
+                    text = MathRoutines.RadiansAsString(valueAngle);
+                else
+                    text = MathRoutines.RadiansAsDegreesString(valueAngle);
+                System.Drawing.RectangleF measured = chart.TV != null ? (System.Drawing.RectangleF)chart.TV(text, font) : System.Drawing.RectangleF.Empty;
+                PointFloatRD labelPoint = OnRay(center, labelRadius, screenAngle);
+                EI.Add(new BatchTextDrawItem(m_majorTickStyle, this, text, new PointFloatRD((int)labelPoint.X, (int)labelPoint.Y), font, m_labelsFontColor, Alignment.Center, Alignment.Center, 270.0 + MathRoutines.RadiansAsDegrees(screenAngle), ref measured));
+            }
+            if (bSpokes)
+                ZH = MakeLines(rd, spokes, true, m_gridOptionsAngular.m_fLineWidth, m_gridOptionsAngular.m_enumPattern, m_gridOptionsAngular.m_iPatternScale, m_gridOptionsAngular.m_color);
+            if (bTicks)
+                AI = MakeLines(rd, ticks, true, m_iTickMarkWidth, LinePattern.Solid, 1, m_majorTickStyle.m_color);
+        }
+
+        /// <summary>Points of a closed circle about the centre (one segment per about √(2r) pixels of arc).</summary>
+        private static PointFloatRD[] CirclePoints(PointFloatRD center, double dRadius)
+        {
+            if (dRadius < 1.0)
+                return null;
+            int segments = Math.Max(8, (int)(2 * Math.PI * dRadius / Math.Sqrt(2 * dRadius)));
+            PointFloatRD[] points = new PointFloatRD[segments + 1];
+            for (int i = 0; i < segments; i++)
+                points[i] = OnRay(center, dRadius, 2 * Math.PI * i / segments);
+            points[segments] = points[0];
+            return points;
+        }
+
+        /// <summary>The point at the distance from the centre on the ray of the screen angle (radians, counter-clockwise).</summary>
+        private static PointFloatRD OnRay(PointFloatRD center, double distance, double angle)
+        {
+            return new PointFloatRD((float)(center.X + distance * Math.Cos(angle)), (float)(center.Y - distance * Math.Sin(angle)));
+        }
+
+        /// <summary>Line draw data through the points (point pairs with separateLines); null for fewer than two points.</summary>
+        private DrawData MakeLines(IRenderingEngine rd, PointFloatRD[] points, bool separateLines, float width, LinePattern pattern, int patternScale, System.Drawing.Color color)
+        {
+            if (points == null || points.Length < 2)
+                return null;
+            return rd.MakeLineDrawData(points, separateLines, width, pattern, patternScale, m_bAntialiasing ? LineAntialias.Normal : LineAntialias.None, color.ToArgb(), LineJointMitering.Default, true, false);
+        }
+
+        private static void AddLines(List<DrawData> list, DrawData drawData)
+        {
+            if (drawData != null)
+                list.Add(drawData);
+        }
+
+        private static void FreeDrawDataList(ref List<DrawData> list)
+        {
+            if (list != null)
+            {
+                foreach (DrawData drawData in list)
+                    DrawData.Dispose(drawData);
+            }
+            list = null;
         }
 
         internal void ublsj()
@@ -355,10 +516,107 @@ namespace Arction.Wpf.Charting.Axes
             XMC(bForce);
         }
 
-        /// <summary>Marks the mouse areas of the axis line and nibs updated.</summary>
+        /// <summary>
+        /// Builds the amplitude axis' draw data for the frame (012's polar axis geometry as the engine's draw data): along
+        /// the amplitude axis' angle from the inner circle to the rim, the axis line (CI) and its rectangle, which the mouse
+        /// tests too, the scale nibs at its ends, the major ticks at each division (LI) with their value labels (MI) and
+        /// the minor ticks between them (II).
+        /// </summary>
         internal void YEC()
         {
             WH = false;
+            LightningChart chart = m_chart;
+            DrawData.DisposeAndNull(ref CI);
+            DrawData.DisposeAndNull(ref LI);
+            DrawData.DisposeAndNull(ref II);
+            MI = null;
+            double radius = m_dDrawDiameter / 2.0;
+            if (chart == null || chart.m_rd == null || !m_bVisible || radius < 1 || m_iMajorDivCount < 1)
+                return;
+            IRenderingEngine rd = chart.m_rd;
+            PointFloatRD center = m_drawCenter;
+            double angle = m_dAngleAxisDraw;
+            double inner = radius * m_innerCircleRadiusPercentage / 100.0;
+            double length = radius - inner;
+            PointFloatRD start = new PointFloatRD((float)(center.X + inner), center.Y);
+            PointFloatRD end = new PointFloatRD((float)(center.X + radius), center.Y);
+            PointFloatRD lineMiddle = new PointFloatRD((float)(start.X + length / 2), start.Y);
+            AxisRoundBase.RotatePointAround(center, ref lineMiddle, angle);
+            m_rectAxisLine = new System.Drawing.RectangleF(lineMiddle.X, lineMiddle.Y, (float)length, m_iAxisThickness);
+            float nibWidth = m_scaleNib != null ? m_scaleNib.m_size.Width : 0f;
+            float nibHeight = m_scaleNib != null ? m_scaleNib.m_size.Height : 0f;
+            PointFloatRD nibMin = new PointFloatRD(start.X + nibWidth / 2, start.Y + nibHeight / 2 - 2);
+            PointFloatRD nibMax = new PointFloatRD(end.X - nibWidth / 2, end.Y + nibHeight / 2 - 2);
+            AxisRoundBase.RotatePointAround(center, ref nibMin, angle);
+            AxisRoundBase.RotatePointAround(center, ref nibMax, angle);
+            m_rectScaleNibMin = new System.Drawing.RectangleF(nibMin.X, nibMin.Y, nibWidth, nibHeight);
+            m_rectScaleNibMax = new System.Drawing.RectangleF(nibMax.X, nibMax.Y, nibWidth, nibHeight);
+            m_dAngleScaleNib = angle * 180.0 / Math.PI;
+            PointFloatRD[] line = { start, end };
+            AxisRoundBase.RotatePointAround(center, ref line[0], angle);
+            AxisRoundBase.RotatePointAround(center, ref line[1], angle);
+            CI = MakeLines(rd, line, false, m_iAxisThickness, LinePattern.Solid, 1, m_axisColor);
+
+            int majorLength = m_majorTickStyle != null ? m_majorTickStyle.m_iLineLength : 0;
+            int minorLength = m_minorTickStyle != null ? m_minorTickStyle.m_iLineLength : 0;
+            double majorShift = m_iAxisThickness + (m_majorTickStyle == null ? 0 : m_majorTickStyle.m_enumAlignment == Alignment.Near ? -majorLength / 2 : m_majorTickStyle.m_enumAlignment == Alignment.Far ? majorLength / 2 : 0);
+            double minorShift = m_iAxisThickness + (m_minorTickStyle == null ? 0 : m_minorTickStyle.m_enumAlignment == Alignment.Near ? -minorLength / 2 : m_minorTickStyle.m_enumAlignment == Alignment.Far ? minorLength / 2 : 0);
+            double pixelStep = length / m_iMajorDivCount;
+            double valueStep = (m_dMaxAmplitude - m_dMinAmplitude) / m_iMajorDivCount;
+            bool bMajor = m_majorTickStyle != null && m_majorTickStyle.m_bVisible;
+            bool bMinor = m_minorTickStyle != null && m_minorTickStyle.m_bVisible && m_iMinorDivCount > 1;
+            List<PointFloatRD> majorTicks = new List<PointFloatRD>();
+            List<PointFloatRD> minorTicks = new List<PointFloatRD>();
+            MI = new List<BatchTextDrawItem>();
+            if (m_labelsFont.m_fontWinforms == null)
+                m_labelsFont.PNE();
+            System.Drawing.Font font = m_labelsFont.m_fontWinforms;
+            int decimals = valueStep > 0 ? Math.Max(0, Math.Min(15, (int)Math.Ceiling(-Math.Log10(valueStep)))) : 0;
+            for (int i = 0; i <= m_iMajorDivCount; i++)
+            {
+                float x = (float)(start.X + i * pixelStep) - 0.5f;
+                float y = (float)(center.Y - majorShift);
+                if (bMajor)
+                {
+                    majorTicks.Add(Rotated(center, x, y, angle));
+                    majorTicks.Add(Rotated(center, x, y - majorLength - m_iAxisThickness, angle));
+                }
+                if (bMinor && i < m_iMajorDivCount)
+                {
+                    for (int j = 1; j < m_iMinorDivCount; j++)
+                    {
+                        float minorX = (float)(x + j * pixelStep / m_iMinorDivCount);
+                        minorTicks.Add(Rotated(center, minorX, (float)(center.Y - minorShift), angle));
+                        minorTicks.Add(Rotated(center, minorX, (float)(center.Y - minorShift - minorLength), angle));
+                    }
+                }
+                if (!m_bAmplitudeLabelsVisible)
+                    continue;
+                double value = m_dMinAmplitude + i * valueStep;
+                string text;
+                if (!m_bAutoFormatLabels)
+                {
+                    AxisAmplitudeEventArguments args = new AxisAmplitudeEventArguments(value, this);
+                    ValueToString(this, args);
+                    text = args.ValueAsString;
+                }
+                else
+                    text = value.ToString("F" + decimals);
+                System.Drawing.RectangleF measured = chart.TV != null ? (System.Drawing.RectangleF)chart.TV(text, font) : System.Drawing.RectangleF.Empty;
+                MI.Add(new BatchTextDrawItem(m_majorTickStyle, this, text, Rotated(center, x, y - majorLength - m_iAxisThickness - 4 - m_iLabelTickGap, angle), font, m_labelsFontColor, Alignment.Center, Alignment.Center, angle * 180.0 / Math.PI, ref measured));
+            }
+            if (bMajor)
+                LI = MakeLines(rd, majorTicks.ToArray(), true, m_iTickMarkWidth, LinePattern.Solid, 1, m_majorTickStyle.m_color);
+            if (bMinor)
+                II = MakeLines(rd, minorTicks.ToArray(), true, m_iTickMarkWidth, LinePattern.Solid, 1, m_minorTickStyle.m_color);
+        }
+
+        /// <summary>The point (x, y) turned about the centre by the angle (radians, counter-clockwise on screen).</summary>
+        private static PointFloatRD Rotated(PointFloatRD center, float x, float y, double angle)
+        {
+            PointFloatRD point = new PointFloatRD(x, y);
+            AxisRoundBase.RotatePointAround(center, ref point, angle);
+            return point;
         }
 
         internal void ublsm()

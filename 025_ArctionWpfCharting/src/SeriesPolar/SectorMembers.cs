@@ -25,8 +25,12 @@ namespace Arction.Wpf.Charting.SeriesPolar
         [NonSerialized] internal bool m_bComplexPropertyChange;
         [NonSerialized] internal bool m_bLegendHighlight;
 
-        /// <summary>Set when the sector's geometry has to be rebuilt.</summary>
-        [NonSerialized] internal bool VG = true;
+        /// <summary>Set when the sector's geometry has to be rebuilt (the view's name of m_isDirty).</summary>
+        internal bool VG
+        {
+            get { return m_isDirty; }
+            set { m_isDirty = value; }
+        }
 
         /// <summary>Part of the sector hit by the last mouse test.</summary>
         [NonSerialized] internal eEvaluationAreaType I = eEvaluationAreaType.TypeOutside;
@@ -217,7 +221,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
         /// <summary>Rebuilds the geometry for the frame (011's name).</summary>
         internal void qfhdx()
         {
-            VG = false;
+            PreCalculatePointPositions();
         }
 
         internal bool cjkkz
@@ -248,12 +252,68 @@ namespace Arction.Wpf.Charting.SeriesPolar
         }
 
         /// <summary>
-        /// The screen positions are recalculated on the next frame; the layout offset is the radial offset of
-        /// the sector's layer.
+        /// Builds the sector's draw data for the frame from its axis: the filled ring sector between the pixel radii of
+        /// its amplitudes and the screen angles of its begin and end angles (the stencil and 011's fill, m_lineDataStencilDD
+        /// and cjllt), its bounds (m_rectFill), its border line over the outline (m_lineDataStroke, 011's cjllu; the
+        /// border's edge style moves the ring in or out by half the line width) and its title's place. The layout offset
+        /// (0 for the sector's own layer, the only one its callers give) does not move the sector.
         /// </summary>
         internal void PreCalculatePointPositions(double dLayoutOffset)
         {
+            LightningChart chart = m_chart;
+            if (m_axisPolar == null || chart == null || chart.m_rd == null)
+                return;
+            Arction.RenderingDefinitions.PointFloat center = m_axisPolar.m_drawCenter;
+            double r1 = RadiusOf(center, m_dMinAmplitude);
+            double r2 = RadiusOf(center, m_dMaxAmplitude);
+            double inner = Math.Max(0, Math.Min(r1, r2));
+            double outer = Math.Max(r1, r2);
+            double deltaInner = 0;
+            double deltaOuter = 0;
+            float width = m_lineStyleBorder != null ? m_lineStyleBorder.m_fWidth : 0f;
+            if (width > 0f && (m_edgeStyle == BorderStyle.Inner || m_edgeStyle == BorderStyle.Outer))
+            {
+                double half = m_edgeStyle == BorderStyle.Inner ? width / 2.0 : -width / 2.0;
+                inner = Math.Max(0, inner + half);
+                outer -= half;
+                deltaInner = inner > 0 ? Math.Atan(half / inner) : 0;
+                deltaOuter = outer > 0 ? Math.Atan(half / outer) : 0;
+            }
+            double origin = m_axisPolar.m_dAngleOrigin_rads;
+            double begin = m_axisPolar.m_bReversed ? -m_dBeginAngle - origin : m_dBeginAngle + origin;
+            double end = m_axisPolar.m_bReversed ? -m_dEndAngle - origin : m_dEndAngle + origin;
+            if (end < begin)
+            {
+                double swap = begin;
+                begin = end;
+                end = swap;
+            }
+            Arction.RenderingDefinitions.PointFloat[] outline = null;
+            RectangleRD bounds = new RectangleRD();
+            DrawData.DisposeAndNull(ref m_lineDataStencilDD);
+            System.Drawing.Color color = m_fill != null ? m_fill.m_color : System.Drawing.Color.White;
+            chart.m_rd.MakeCircleSectorDrawData(center, begin, end, deltaInner, deltaOuter, outer, color, color, outer - inner, ref outline, ref bounds, ref m_lineDataStencilDD);
+            cjllt = m_lineDataStencilDD;
+            m_rectFill = new System.Drawing.RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            DrawData.DisposeAndNull(ref m_lineDataStroke);
+            if (outline != null && width > 0f && m_edgeStyle != BorderStyle.None)
+                m_lineDataStroke = chart.m_rd.MakeLineDrawData(outline, false, width, m_lineStyleBorder.m_enumPattern, m_lineStyleBorder.m_iPatternScale, m_lineStyleBorder.m_enumAntiAliasing, m_lineStyleBorder.m_color.ToArgb(), m_lineStyleBorder.KBB, true, false);
+            cjllu = m_lineDataStroke;
+            if (m_title != null)
+            {
+                m_pointTitle = m_axisPolar.PolarCoordinateToWindowCoordinate(m_title);
+                cjlln = m_pointTitle;
+            }
             m_isDirty = false;
+        }
+
+        /// <summary>Distance from the axis centre, in pixels, at which the axis draws the amplitude.</summary>
+        private double RadiusOf(Arction.RenderingDefinitions.PointFloat center, double dAmplitude)
+        {
+            Arction.RenderingDefinitions.PointFloat p = m_axisPolar.m_ValueToCoord(0, dAmplitude);
+            double dx = p.X - center.X;
+            double dy = p.Y - center.Y;
+            return Math.Sqrt(dx * dx + dy * dy);
         }
 
         /// <summary>The sector's own layer (025's polar drawing): no radial offset.</summary>

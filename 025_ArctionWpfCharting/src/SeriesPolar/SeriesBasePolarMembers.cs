@@ -6,6 +6,7 @@ using Arction.RenderingEngine;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.ViewPolar;
+using PointFloatRD = Arction.RenderingDefinitions.PointFloat;
 
 namespace Arction.Wpf.Charting.SeriesPolar
 {
@@ -32,8 +33,12 @@ namespace Arction.Wpf.Charting.SeriesPolar
         [NonSerialized] internal WpfFont m_font;
         [NonSerialized] internal SharedFont m_fontDX;
 
-        // Drawing state.
-        [NonSerialized] internal bool m_isDirty = true;
+        // Drawing state; m_isDirty is the view's VG (set when a zoom, pan or resize moved the series).
+        internal bool m_isDirty
+        {
+            get { return VG; }
+            set { VG = value; }
+        }
         [NonSerialized] internal bool m_isHighlighted;
         [NonSerialized] internal bool m_bModified;
         [NonSerialized] internal bool m_bClipForMouseHighlight;
@@ -112,18 +117,75 @@ namespace Arction.Wpf.Charting.SeriesPolar
         }
 
         /// <summary>
-        /// Screen positions of the points are recalculated on the next frame; the layout offset is the radial
-        /// offset of the series' layer.
+        /// Builds the series' draw data for the frame from its points on its axis: an area series' fill between the centre
+        /// and its closed outline (DrawDataBackground, drawn first), the line through the points (DrawDataSeriesFill, its
+        /// vertices carrying the amplitude, or the angle, for the palette), the point shapes (DrawDataSeriesStroke, drawn
+        /// last), and the middle of the points for the title. The layout offset (the chart's running offset of the axes'
+        /// layers) does not move a series, which lies on its axis' own scale.
         /// </summary>
         internal void PreCalculatePointPositions(double dLayoutOffset)
         {
+            DrawData.DisposeAndNull(ref DrawDataBackground);
+            DrawData.DisposeAndNull(ref DrawDataSeriesFill);
+            DrawData.DisposeAndNull(ref DrawDataSeriesStroke);
+            m_drawDataLine = m_dataPoints = m_rectSteps = null;
+            m_titleCenter = new PointFloat(float.NaN, float.NaN);
             m_isDirty = false;
-            m_bRenderDataDirty = true;
+            LightningChart chart = m_chart;
+            int count = m_aPoints != null ? Math.Min(m_iPointCount, m_aPoints.Length) : 0;
+            if (KB == null || chart == null || chart.m_rd == null || count < 1)
+                return;
+            bool bArea = this is AreaSeriesPolar;
+            bool bClosed = bArea || (this is PointLineSeriesPolar && ((PointLineSeriesPolar)this).m_bClosedLine);
+            int vertexCount = bClosed && count > 2 ? count + 1 : count;
+            PointFloatRD[] vertices = new PointFloatRD[vertexCount];
+            float[] values = new float[vertexCount];
+            float sumX = 0f;
+            float sumY = 0f;
+            for (int i = 0; i < count; i++)
+            {
+                PolarSeriesPoint point = m_aPoints[i];
+                vertices[i] = KB.YFC(point.Angle * Math.PI / 180.0, point.Amplitude);
+                values[i] = (float)(m_ColorStyle == PolarColorStyle.PalettedByAngle ? point.Angle : point.Amplitude);
+                sumX += vertices[i].X;
+                sumY += vertices[i].Y;
+            }
+            if (vertexCount > count)
+            {
+                vertices[count] = vertices[0];
+                values[count] = values[0];
+            }
+            m_titleCenter = new PointFloat(sumX / count, sumY / count);
+            if (bArea && count > 2)
+            {
+                PointFloatRD[] triangles = new PointFloatRD[(vertexCount - 1) * 3];
+                for (int i = 0; i + 1 < vertexCount; i++)
+                {
+                    triangles[i * 3] = KB.m_drawCenter;
+                    triangles[i * 3 + 1] = vertices[i];
+                    triangles[i * 3 + 2] = vertices[i + 1];
+                }
+                chart.m_rd.MakeTriangleListDrawData(ref DrawDataBackground, triangles, ((AreaSeriesPolar)this).m_fillColor.ToArgb());
+            }
+            if (m_bLineVisible && m_lineStyle != null && vertexCount > 1)
+                chart.m_rd.MakeLineDrawData(ref DrawDataSeriesFill, vertices, false, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, m_lineStyle.m_color.ToArgb(), m_lineStyle.KBB, true, false, values);
+            if (m_bPointsVisible && m_pointStyle != null)
+            {
+                PointFloatRD[] centers = new PointFloatRD[count];
+                Array.Copy(vertices, centers, count);
+                chart.m_rd.MakeShapeListDrawData(ref DrawDataSeriesStroke, centers, ExtensionsClass.ToShapeData(m_pointStyle), !m_bMouseInteraction, false, null, default(PointColoringTarget));
+            }
+            m_drawDataLine = DrawDataBackground;
+            m_dataPoints = DrawDataSeriesFill;
+            m_rectSteps = DrawDataSeriesStroke;
+            m_bRenderDataDirty = false;
         }
 
-        /// <summary>Updates the draw data of the series for the frame.</summary>
+        /// <summary>Builds the draw data of the series for the frame (011's name; 011's drawing reads m_drawDataLine,
+        /// m_dataPoints and m_rectSteps).</summary>
         internal void wyorf(int iOption)
         {
+            PreCalculatePointPositions(0);
             m_bModified = true;
         }
 
