@@ -225,11 +225,15 @@ namespace Arction.Wpf.Charting.Axes
         }
 
         /// <summary>
-        /// Mouse move over the axis; the axes that can be dragged handle it.
+        /// Mouse move over the axis; the axes that can be dragged handle it. The round base takes the mouse position and
+        /// the item's mouse state from the event when asked to (calculateState), which the polar axis' hit tests then read;
+        /// true when the state changed or the axis is being dragged.
         /// </summary>
         internal virtual bool MouseMove(System.Windows.Input.MouseEventArgs eventArgs, MouseEventType mouseEventType, ChartMouseContext context, bool calculateState, bool justSurface)
         {
-            return false;
+            if (!calculateState)
+                return false;
+            return HandleMouse(eventArgs, mouseEventType, OverState.Unknown, false, false);
         }
 
         /// <summary>

@@ -47,6 +47,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
 
         protected override Freezable CreateInstanceCore()
         {
+            // A Freezable copy starts from a new, empty series of the same kind; WPF copies the properties into it.
             return new PointLineSeriesPolar();
         }
     }

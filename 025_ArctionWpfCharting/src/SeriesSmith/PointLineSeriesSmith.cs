@@ -70,6 +70,7 @@ namespace Arction.Wpf.Charting.SeriesSmith
 
         protected override Freezable CreateInstanceCore()
         {
+            // A Freezable copy starts from a new, empty series of the same kind; WPF copies the properties into it.
             return new PointLineSeriesSmith();
         }
     }
