@@ -250,8 +250,10 @@ namespace Arction.Wpf.Charting
         internal void DrawPointLineSeriesCustomFooters(double p0, double p1, PointLineSeriesBase p2, int p3, int p4)
         {
         }
-        internal void DrawPointShapeByFillStyle<T>(float p0, float p1, EventMarkers.RoundEventMarkerBase p2, int p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4, bool p5, bool p6, object p7)
+        /// <summary>A round view's event marker at the screen point: its symbol and label (DrawMarkerPlain's drawing).</summary>
+        internal void DrawPointShapeByFillStyle<T>(float x, float y, EventMarkers.RoundEventMarkerBase marker, int page, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> labels, bool bCheckHorizontalVisibility, bool p6, object p7)
         {
+            DrawMarkerPlain(x, y, marker, page, ref labels, bCheckHorizontalVisibility);
         }
         /// <summary>
         /// A polar series' title at the middle of its points (set when its points are placed), moved by the title's

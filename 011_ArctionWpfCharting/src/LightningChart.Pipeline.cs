@@ -851,9 +851,8 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// The Smith view, in the order of the polar view's draw (LCD): layout and margins, graph background, annotations,
-        /// legend box, title, zoom rectangle. The view's own grid and series draw data are drawn by the view's owner
-        /// classes as they are written.
+        /// The Smith view, in the order of the polar view's draw (LCD): chart background, layout and margins, graph
+        /// background, grid and series, event markers, annotations, legend box, title, zoom rectangle.
         /// </summary>
         void _ViewSmithDraw()
         {
@@ -870,9 +869,12 @@ namespace Arction.Wpf.Charting
             m_rd.EnableAntiAlias(1 < m_renderOptions.m_uiAntiAliasLevel);
             try
             {
+                KXC();
                 global::A.NH layoutInfo = m_viewSmith.VFE(XU, TV);
                 m_rd.SetMargins(m_viewSmith.m_iMarginLeft, m_viewSmith.m_iMarginTop, m_viewSmith.m_iMarginRight, m_viewSmith.m_iMarginBottom);
                 RenderLightningChartUltimatePolarBackground(m_viewSmith);
+                DrawSmithGridAndSeries();
+                DrawSmithEventMarkers();
                 DrawSmithAnnotations();
                 DrawSmithLegendBox(layoutInfo);
                 _DrawTitle(m_viewSmith);

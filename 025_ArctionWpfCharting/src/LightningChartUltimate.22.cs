@@ -15,6 +15,7 @@ using System.Windows.Automation.Peers;
 using Arction.Wpf.Charting.EventMarkers;
 using Arction.Licensing;
 using Arction.RenderingDefinitions;
+using Arction.Wpf.Charting.Views.ViewRound;
 
 
 
@@ -625,6 +626,122 @@ namespace Arction.Wpf.Charting
 
             // The clip is cleared so later drawing is not limited to the legend area.
             m_rd.SetClipRect(System.Drawing.RectangleF.Empty);
+        }
+
+        /// <summary>Normalized resistances and reactances the Smith view's grid circles and arcs are drawn at.</summary>
+        private static readonly double[] s_smithGridValues = { 0.2, 0.5, 1.0, 2.0, 5.0 };
+
+        /// <summary>
+        /// The Smith view's grid and series through the engine, in the view's unit circle as it is zoomed and panned:
+        /// the circles of constant resistance (the axis' real grid), the arcs of constant reactance and the real axis
+        /// (its imaginary grid), the rim in the axis colour, then each series' line and points.
+        /// </summary>
+        private void DrawSmithGridAndSeries()
+        {
+            Arction.Wpf.Charting.Views.ViewSmith.ViewSmith view = m_viewSmith;
+            AxisSmith axis = view != null ? view.m_Axis : null;
+            if (m_rd == null || axis == null || view.Diameter <= 0f)
+                return;
+            float radiusPx = view.Diameter / 2f;
+            List<Arction.RenderingEngine.DrawData> grid = new List<Arction.RenderingEngine.DrawData>();
+            if (axis.m_bVisible)
+            {
+                GridOptionsRound real = axis.m_GridOptionsReal;
+                GridOptionsRound img = axis.m_GridOptionsImg;
+                foreach (double value in s_smithGridValues)
+                {
+                    if (real != null && real.m_bVisible)
+                        AddSmithArc(grid, view, value / (1 + value), 0, 1 / (1 + value), 0, 2 * Math.PI, radiusPx, real.m_fLineWidth, real.m_enumPattern, real.m_iPatternScale, real.m_color);
+                    if (img == null || !img.m_bVisible)
+                        continue;
+                    for (int sign = -1; sign <= 1; sign += 2)
+                    {
+                        double x = sign * value;
+                        Arction.RenderingDefinitions.PointFloat rim = AxisSmithBase.NormalizedToUnitCircle(0, x);
+                        double begin = Math.Atan2(-1 / x, 0);
+                        double sweep = Math.Atan2(rim.Y - 1 / x, rim.X - 1) - begin;
+                        sweep = Math.IEEERemainder(sweep, 2 * Math.PI);
+                        AddSmithArc(grid, view, 1, 1 / x, 1 / value, begin, sweep, radiusPx, img.m_fLineWidth, img.m_enumPattern, img.m_iPatternScale, img.m_color);
+                    }
+                }
+                if (img != null && img.m_bVisible)
+                    AddSmithLine(grid, new[] { view.UCValueToCoord(new Arction.RenderingDefinitions.PointFloat(-1, 0), false), view.UCValueToCoord(new Arction.RenderingDefinitions.PointFloat(1, 0), false) }, img.m_fLineWidth, img.m_enumPattern, img.m_iPatternScale, img.m_color);
+                AddSmithArc(grid, view, 0, 0, 1, 0, 2 * Math.PI, radiusPx, 1f, LinePattern.Solid, 1, axis.m_axisColor);
+            }
+            m_rd.EnableAntiAlias(true);
+            foreach (Arction.RenderingEngine.DrawData drawData in grid)
+            {
+                m_rd.DrawWithDrawData(drawData);
+                drawData.Dispose();
+            }
+            foreach (Arction.Wpf.Charting.SeriesSmith.PointLineSeriesSmith series in view.m_listSmithLineSeries ?? new List<Arction.Wpf.Charting.SeriesSmith.PointLineSeriesSmith>())
+            {
+                if (series == null || series.m_aPoints == null || series.m_aPoints.Length == 0)
+                    continue;
+                List<Arction.RenderingDefinitions.PointFloat> points = new List<Arction.RenderingDefinitions.PointFloat>(series.m_aPoints.Length);
+                foreach (SmithSeriesPoint point in series.m_aPoints)
+                {
+                    if (point != null)
+                        points.Add(axis.ValueToCoord(point, false));
+                }
+                LineStyle style = series.m_lineStyle;
+                if (series.m_bLineVisible && style != null && points.Count > 1)
+                {
+                    m_rd.EnableAntiAlias(style.m_enumAntiAliasing == LineAntialias.Normal);
+                    Arction.RenderingEngine.DrawData line = m_rd.MakeLineDrawData(points.ToArray(), false, style.m_fWidth, style.m_enumPattern, style.m_iPatternScale, style.m_enumAntiAliasing, style.m_color.ToArgb(), style.KBB, true, false);
+                    m_rd.DrawWithDrawData(line);
+                    Arction.RenderingEngine.DrawData.Dispose(line);
+                }
+                if (series.m_bPointsVisible && series.m_pointStyle != null)
+                {
+                    Arction.RenderingEngine.DrawData shapes = null;
+                    m_rd.MakeShapeListDrawData(ref shapes, points.ToArray(), ExtensionsClass.ToShapeData(series.m_pointStyle), !series.m_bMouseInteraction, false, null, default(PointColoringTarget));
+                    m_rd.DrawWithDrawData(shapes);
+                    Arction.RenderingEngine.DrawData.Dispose(shapes);
+                }
+                series.VG = false;
+            }
+            m_rd.EnableAntiAlias(false);
+        }
+
+        /// <summary>
+        /// A grid arc of the Smith view: the circle about (centerX, centerY) of the given radius in unit-circle
+        /// coordinates, from the begin angle over the sweep (radians), drawn in screen coordinates of the view.
+        /// </summary>
+        private void AddSmithArc(List<Arction.RenderingEngine.DrawData> grid, ViewRoundBase view, double centerX, double centerY, double radius, double begin, double sweep, float radiusPx, float width, LinePattern pattern, int patternScale, System.Drawing.Color color)
+        {
+            int segments = Math.Max(8, Math.Min(720, (int)(Math.Abs(sweep) * radius * radiusPx / 3)));
+            Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[segments + 1];
+            for (int i = 0; i <= segments; i++)
+            {
+                double angle = begin + sweep * i / segments;
+                points[i] = view.UCValueToCoord(new Arction.RenderingDefinitions.PointFloat((float)(centerX + radius * Math.Cos(angle)), (float)(centerY + radius * Math.Sin(angle))), false);
+            }
+            AddSmithLine(grid, points, width, pattern, patternScale, color);
+        }
+
+        private void AddSmithLine(List<Arction.RenderingEngine.DrawData> grid, Arction.RenderingDefinitions.PointFloat[] points, float width, LinePattern pattern, int patternScale, System.Drawing.Color color)
+        {
+            Arction.RenderingEngine.DrawData drawData = m_rd.MakeLineDrawData(points, false, width, pattern, patternScale, LineAntialias.Normal, color.ToArgb(), LineJointMitering.Default, true, false);
+            if (drawData != null)
+                grid.Add(drawData);
+        }
+
+        /// <summary>The Smith view's visible event markers at their impedances, their labels drawn in one batch.</summary>
+        private void DrawSmithEventMarkers()
+        {
+            if (m_rd == null || m_viewSmith == null || m_viewSmith.m_listEventMarkers == null)
+                return;
+            List<BatchTextDrawItem> labels = new List<BatchTextDrawItem>();
+            foreach (SmithEventMarker marker in m_viewSmith.m_listEventMarkers)
+            {
+                if (marker == null)
+                    continue;
+                marker.DSC(false);
+                DrawSmithEventMarker(marker, labels, new PointFloat(0, 0));
+            }
+            if (labels.Count > 0)
+                m_rd.DrawRotatedStringBatch(labels, false);
         }
     }
 }
