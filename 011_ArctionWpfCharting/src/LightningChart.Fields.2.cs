@@ -252,7 +252,11 @@ namespace Arction.Wpf.Charting
         internal float NY;
         internal List<Arction.RenderingDefinitions.BatchTextDrawItem> NZ = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
         internal List<string> OAB = new List<string>();
-        internal int OQ;
+        /// <summary>
+        /// Alpha of highlight overlays: a highlighted sector's highlight colour over its fill (as annotations' overlay, 100)
+        /// and the blinking controller's outline, text and axis colours.
+        /// </summary>
+        internal int OQ = 100;
         internal bool OR;
         internal bool OU;
         internal Arction.RenderingDefinitions.RendererDeviceType OV;
@@ -394,7 +398,11 @@ namespace Arction.Wpf.Charting
         internal fxpqn wteoa;
         internal Arction.RenderingDefinitions.RectangleRD wteob;
         internal bool WU;
-        internal System.Drawing.Color XR;
+        /// <summary>A blinking highlighted sector's overlay colour: the chart's highlight colour (UR).</summary>
+        internal System.Drawing.Color XR
+        {
+            get { return UR; }
+        }
         internal System.Collections.Generic.List<global::A.YG> XS = new System.Collections.Generic.List<global::A.YG>();
         internal List<AxisY> YAxes = new List<AxisY>();
         internal int yAxesCount;
