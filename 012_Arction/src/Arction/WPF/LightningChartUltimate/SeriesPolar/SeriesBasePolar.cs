@@ -984,6 +984,8 @@ namespace Arction.Wpf.Charting.SeriesPolar
 		public override void ChildPropertyChanged( object relayer, object source, uint flags,
 			string param )
 		{
+			// The series' points, styles or title changed: its draw data is made again on the next frame.
+			VG = true;
 			if( A != null )
 			{
 				// Style changes require the data to be re-mapped as well as the application to be
