@@ -34,5 +34,14 @@ namespace Arction.RenderingEngineGDI
         {
             return Color.FromArgb(argb);
         }
+
+        /// <summary>
+        /// The colour through its ARGB value: ColorRD's implicit conversions include WPF's colour, which Mono cannot
+        /// load, so a call through them fails there.
+        /// </summary>
+        internal static Color ToColor(ColorRD color)
+        {
+            return Color.FromArgb(color.ToArgb());
+        }
     }
 }

@@ -329,6 +329,7 @@ namespace Arction.RenderingEngineGDI {
 
         public void Initialize3DVertices(int iPointCountMajor, DrawDataType3D ddType, ref DrawData drawData)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             drawData = null;
         }
 
@@ -383,11 +384,39 @@ namespace Arction.RenderingEngineGDI {
 
         public void DeleteRenderingDataAfterX(DrawData ddSource, float xLimit)
         {
-
+            DeleteLeadingData(ddSource as GdiDrawData, x => x > xLimit);
         }
 
         public void DeleteRenderingDataBeforeX(DrawData data, float xLimit)
         {
+            DeleteLeadingData(data as GdiDrawData, x => x < xLimit);
+        }
+
+        /// <summary>
+        /// Drops the leading run of the data whose X is beyond the limit (as the Direct3D 11 engine does): points
+        /// one by one, segments in pairs, triangles whole; a list trims each of its items.
+        /// </summary>
+        private static void DeleteLeadingData(GdiDrawData dd, Func<float, bool> beyond)
+        {
+            if (dd == null)
+                return;
+            if (dd.Items != null)
+            {
+                foreach (GdiDrawData item in dd.Items)
+                    DeleteLeadingData(item, beyond);
+                return;
+            }
+            if (dd.Store != GdiDrawData.DataStore.TriangleList && dd.Store != GdiDrawData.DataStore.LineStrip
+                && dd.Store != GdiDrawData.DataStore.LineList && dd.Store != GdiDrawData.DataStore.BitmapMeshDrawData)
+                return;
+            int step = dd.Store == GdiDrawData.DataStore.TriangleList ? 3 : 1;
+            int count = 0;
+            while (count + step <= dd.Points.Count && dd.Points.GetRange(count, step).TrueForAll(p => beyond(p.X)))
+                count += step;
+            if (dd.Store == GdiDrawData.DataStore.LineList)
+                count &= ~1;
+            dd.Points.RemoveRange(0, count);
+            dd.Colors.RemoveRange(0, Math.Min(count, dd.Colors.Count));
         }
 
         /// <summary>
@@ -511,12 +540,29 @@ namespace Arction.RenderingEngineGDI {
             this.m_Device.ResetMask();
         }
 
+        /// <summary>
+        /// The box's four border bars inside its size, and when checked a mark of four triangles placed at fractions of
+        /// the size (the Direct3D 11 engine's check mark).
+        /// </summary>
         public void DrawCheckBox(int x, int y, int size, int borderWidth, bool isChecked, ColorRD colorCheckBox, ColorRD colorCheckMark)
         {
+            DrawRect(new RectangleF(x, y, size, borderWidth), colorCheckBox);
+            DrawRect(new RectangleF(x, y + size - borderWidth, size, borderWidth), colorCheckBox);
+            DrawRect(new RectangleF(x, y + borderWidth, borderWidth, size - 2 * borderWidth), colorCheckBox);
+            DrawRect(new RectangleF(x + size - borderWidth, y + borderWidth, borderWidth, size - 2 * borderWidth), colorCheckBox);
+            if (!isChecked)
+                return;
+            float[] mark = { 0.15f, 0.25f, 0.45f, 0.55f, 0.45f, 0.85f, 0.15f, 0.25f, 0.45f, 0.85f, 0.15f, 0.55f,
+                0.45f, 0.55f, 0.85f, 0.1f, 0.45f, 0.85f, 0.45f, 0.85f, 0.85f, 0.1f, 0.85f, 0.4f };
+            PointFloat[] points = new PointFloat[mark.Length / 2];
+            for (int i = 0; i < points.Length; i++)
+                points[i] = new PointFloat(x + size * mark[2 * i], y + size * mark[2 * i + 1]);
+            m_Device.Draw(m_Device.MakeTriangleDrawData(points, Conversions.ToColor(colorCheckMark), true), true);
         }
 
         public bool DrawData3DContainsPrimitiveVerticesWithNormals(DrawData drawData)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return false;
         }
 
@@ -564,16 +610,19 @@ namespace Arction.RenderingEngineGDI {
 
         public void DrawEngineMesh(EngineMesh meshFill, EngineMesh meshWireframe, bool drawFill, bool drawWireframe, Cull cull, ShadeMode shadeMode, ColorRD HighlightColor)
         {
-            
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public void DrawPolyLine(PointFloat[] polyLinePoints, float width, LinePattern linePattern, int patternScale,
             LineAntialias aa, int color, LineJointMitering jointMitering)
         {
+            m_Device.Draw((GdiDrawData)MakeLineDrawData(polyLinePoints, false, width, linePattern, patternScale, aa, color,
+                jointMitering, true, true), true);
         }
 
         public void DrawRect(RectangleRD rectangle, ColorRD color)
         {
+            m_Device.Draw(m_Device.MakeRectangle(rectangle, 0, Conversions.ToColor(color), Conversions.ToColor(color), 0), true);
         }
 
 
@@ -633,35 +682,80 @@ namespace Arction.RenderingEngineGDI {
         }
 
 
+        /// <summary>
+        /// The texture stretched over the rectangle of the size whose anchor lies on the location, turned by the angle
+        /// about the location and inset by the border; false when the engine holds no such texture.
+        /// </summary>
         public bool DrawRotatedTexturedRect(PointFloat anchor, PointFloat location, SizeFloat size, int texture,
             BitmapFillLayout layout, int srcImageWidth, int srcImageHeight, ColorRD bitmapTintColor, double angle, float borderInset)
         {
-            return false;
+            GdiTexture item = m_TextureUVContainer.GetItem(texture);
+            if (item == null || item.Image == null)
+                return false;
+            m_Device.DrawRotatedRectangle(anchor, location, size, item.Image, angle, borderInset);
+            return true;
         }
 
+        /// <summary>
+        /// The texture on the target rectangle, turned about its centre, when the visible rectangle shows any of it.
+        /// </summary>
         public bool DrawRotatedTexturedRect(RectangleRD rectVisible, RectangleRD rectTarget, int texture,
             BitmapFillLayout layout, int srcImageWidth, int srcImageHeight, ColorRD bitmapTintColor, double angle, float borderInset)
         {
-            return false;
+            if (rectVisible.Right < rectTarget.Left || rectTarget.Right < rectVisible.Left
+                || rectVisible.Bottom < rectTarget.Top || rectTarget.Bottom < rectVisible.Top)
+                return false;
+            PointFloat center = new PointFloat(rectTarget.Left + rectTarget.Width / 2, rectTarget.Top + rectTarget.Height / 2);
+            return DrawRotatedTexturedRect(new PointFloat(0.5f, 0.5f), center, rectTarget.Size, texture, layout, srcImageWidth,
+                srcImageHeight, bitmapTintColor, angle, borderInset);
         }
 
         public void DrawTexture(int texture, int left, int top, int width, int height)
         {
+            DrawTexture(texture, left, top, width, height, false, false);
         }
 
+        /// <summary>
+        /// The texture stretched over the rectangle, mirrored as asked.
+        /// </summary>
         public void DrawTexture(int texture, int left, int top, int width, int height, bool mirrorX, bool mirrorY)
         {
-            
+            GdiTexture item = m_TextureUVContainer.GetItem(texture);
+            if (item == null)
+                return;
+            float x0 = mirrorX ? left + width : left, x1 = mirrorX ? left : left + width;
+            float y0 = mirrorY ? top + height : top, y1 = mirrorY ? top : top + height;
+            m_Device.Draw(ImageDrawData(item, new PointF(x0, y0), new PointF(x1, y0), new PointF(x0, y1)), true);
         }
 
+        /// <summary>
+        /// The texture laid with its first pixel on first, its first row ending on rowEnd and its last row starting
+        /// on lastRowStart.
+        /// </summary>
+        private static GdiDrawData ImageDrawData(GdiTexture texture, PointF first, PointF rowEnd, PointF lastRowStart)
+        {
+            GdiDrawData dd = new GdiDrawData(GdiDrawData.DataStore.Image);
+            dd.Texture = texture;
+            dd.Points.AddRange(new[] { first, rowEnd, lastRowStart });
+            return dd;
+        }
+
+        /// <summary>
+        /// A map tile's texture over the rectangle; the drawn rectangle goes out. False when the engine holds no such
+        /// texture.
+        /// </summary>
         public bool DrawMapTexture(int texture, int left, int top, int width, int height, ref RectangleRD rectCopy)
         {
-            return false;
+            if (m_TextureUVContainer.GetItem(texture) == null)
+                return false;
+            DrawTexture(texture, left, top, width, height);
+            rectCopy = new RectangleRD(left, top, width, height);
+            return true;
         }
 
         public void DrawVolume(VolumeData mesh, bool backFaceRerender)
         {
-            
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
 
@@ -669,7 +763,7 @@ namespace Arction.RenderingEngineGDI {
 
         public void DrawWith3DDrawData(DrawData dd)
         {
-
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         /// <summary>
@@ -720,12 +814,18 @@ namespace Arction.RenderingEngineGDI {
 
         public bool DrawWithVertexAndIndexBufferData3D(DrawData drawData)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return false;
         }
 
+        /// <summary>
+        /// GDI keeps no vertex buffers (StoreVertexBufferDataFromVertices gives none): the draw data the buffer was
+        /// stored from is drawn.
+        /// </summary>
         public bool DrawWithVertexBufferData(object vertexBuffer, DrawData drawDataContainingType, int vertexStrideSize)
         {
-            return false;
+            DrawWithDrawData(drawDataContainingType);
+            return drawDataContainingType != null;
         }
 
         public bool DrawWithVertexBufferData3D(object vertexBuffer, DrawDataType3D type)
@@ -743,7 +843,7 @@ namespace Arction.RenderingEngineGDI {
 
         public void SetClipPlane(int plane, SharpDX.Mathematics.Interop.RawVector4 planeNormal)
         {
-            
+            // Clip planes cut 3D scenes; GDI clips by the clip rectangle and the stencil mask.
         }
 
         public void SetClipRect(RectangleRD value)
@@ -907,17 +1007,27 @@ namespace Arction.RenderingEngineGDI {
 
         public float CalculateWallDistance(DrawData dd, ref SharpDX.Vector3 camLocation, ref float fRefDistance)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return 0;
         }
 
+        /// <summary>
+        /// The texture's image, or with no texture given (-1) the frame drawn so far; null for a texture the engine
+        /// does not hold.
+        /// </summary>
         public IBitmapData CaptureRenderTargetToBitmap(int surface = -1)
         {
-            return null;
+            GdiTexture item = surface >= 0 ? m_TextureUVContainer.GetItem(surface) : null;
+            Image image = surface >= 0 ? (item != null ? item.Image : null) : m_Device.Bitmap;
+            return image != null ? new BitmapDataWinForms(image) : null;
         }
 
+        /// <summary>
+        /// The frame drawn so far (GDI draws it antialiased as it goes).
+        /// </summary>
         public IBitmapData CaptureToBitmap(BitmapAntialiasOptions antialiasOptions)
         {
-            return null;
+            return new BitmapDataWinForms(m_Device.Bitmap);
         }
 
         public byte[] CaptureToByteArray(out int width, out int height, out PixelFormat format)
@@ -933,13 +1043,38 @@ namespace Arction.RenderingEngineGDI {
             return false;
         }
 
+        /// <summary>
+        /// Gives the whole draw data the highlight colour and returns the colour its first vertex (or pen) had, which
+        /// the chart gives back to restore it; 0 when there is nothing to change (as the Direct3D 11 engine).
+        /// </summary>
         public int ChangeVerticeColors2D(DrawData drawData, int colorHighlight)
         {
-            return 0;
+            GdiDrawData data = drawData as GdiDrawData;
+            if (data == null)
+                return 0;
+            Color highlight = Color.FromArgb(colorHighlight);
+            SolidBrush brush = data.Brush as SolidBrush;
+            int oldColor = data.Colors.Count > 0 ? data.Colors[0].ToArgb() : data.Pen != null ? data.Pen.Color.ToArgb()
+                : brush != null ? brush.Color.ToArgb() : 0;
+            for (int i = 0; i < data.Colors.Count; i++)
+                data.Colors[i] = highlight;
+            if (data.Pen != null)
+                data.Pen.Color = highlight;
+            if (brush != null)
+                brush.Color = highlight;
+            if (data.Items != null)
+                foreach (GdiDrawData item in data.Items)
+                {
+                    int itemColor = ChangeVerticeColors2D(item, colorHighlight);
+                    if (oldColor == 0)
+                        oldColor = itemColor;
+                }
+            return oldColor;
         }
 
         public int ChangeVerticeColors3D(object drawData3DDirectX, ColorRD colorHighlight)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return 0;
         }
 
@@ -948,14 +1083,60 @@ namespace Arction.RenderingEngineGDI {
             return null;
         }
 
+        /// <summary>
+        /// The list's draw data as one: a part of the kind and pen of the data before it adds its points to it (a
+        /// polyline runs on through the next piece), another part is drawn after it as an item of a list. With
+        /// disposeOldDDs the list is emptied and its parts go into the result; without it copies are combined.
+        /// </summary>
         public DrawData CombineDrawData(System.Collections.Generic.List<DrawData> listDD, bool isMiteredThickPolyLine = false, bool disposeOldDDs = true)
         {
-            return null;
+            if (listDD == null)
+                return null;
+            GdiDrawData combined = null;
+            foreach (DrawData item in listDD)
+            {
+                GdiDrawData part = item as GdiDrawData;
+                if (part == null)
+                    continue;
+                if (!disposeOldDDs)
+                    part = (GdiDrawData)part.Copy();
+                combined = combined == null ? part : Append(combined, part);
+            }
+            if (disposeOldDDs)
+                listDD.Clear();
+            return combined;
         }
 
-        public DrawData CombineDrawData(System.Collections.Generic.List<DrawData> listDD, float oldShiftX, bool disposeOldDDs = true)
+        private static GdiDrawData Append(GdiDrawData combined, GdiDrawData part)
         {
-            return null;
+            GdiDrawData last = combined.Items != null && combined.Items.Count > 0 ? combined.Items[combined.Items.Count - 1] : combined;
+            bool pointKind = part.Store == GdiDrawData.DataStore.TriangleList || part.Store == GdiDrawData.DataStore.LineStrip
+                || part.Store == GdiDrawData.DataStore.LineList;
+            bool samePen = last.Pen == null ? part.Pen == null : part.Pen != null && last.Pen.Color == part.Pen.Color
+                && last.Pen.Width == part.Pen.Width && last.Pen.DashStyle == part.Pen.DashStyle;
+            if (pointKind && last.Store == part.Store && last.Brush == null && part.Brush == null && samePen)
+            {
+                last.Points.AddRange(part.Points);
+                last.Colors.AddRange(part.Colors);
+                part.Dispose();
+                return combined;
+            }
+            if (combined.Store != GdiDrawData.DataStore.List)
+                combined = GdiDrawData.Of(new List<GdiDrawData> { combined });
+            combined.Items.Add(part);
+            return combined;
+        }
+
+        /// <summary>
+        /// Scrolling: the first draw data (what was combined before) is moved by oldShiftX, then the list is combined
+        /// into it and emptied.
+        /// </summary>
+        public DrawData CombineDrawData(System.Collections.Generic.List<DrawData> listDD, float oldShiftX, bool isMiteredThickPolyLine = true)
+        {
+            if (listDD == null || listDD.Count == 0)
+                return null;
+            ShiftDrawData2D(listDD[0], oldShiftX, 0);
+            return CombineDrawData(listDD, isMiteredThickPolyLine, true);
         }
 
         public void ComputeMeshNormals(object mesh)
@@ -965,17 +1146,33 @@ namespace Arction.RenderingEngineGDI {
 
         public DrawData ConvertIndexedTriangleListToNonIndexedTriangleList(DrawData ddSrc, bool fastVertexFormat)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
         public DrawData ConvertIndexedTriangleListToNonIndexedTriangleList(DrawData drawdata)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
+        /// <summary>
+        /// A row-major mask of the target rectangle's whole pixels, set where a point falls (006's rule).
+        /// </summary>
         public bool[] CoordsToOnOffPixels(PointFloat[] points, int sweepPageIndex, RectangleRD targetRectangle)
         {
-            return null;
+            if (points == null)
+                return null;
+            int width = (int)targetRectangle.Width, height = (int)targetRectangle.Height;
+            int left = (int)targetRectangle.Left, top = (int)targetRectangle.Top;
+            bool[] pixels = new bool[width * height];
+            foreach (PointFloat point in points)
+            {
+                int x = (int)point.X, y = (int)point.Y;
+                if (x >= left && x < left + width && y >= top && y < top + height)
+                    pixels[width * (y - top) + (x - left)] = true;
+            }
+            return pixels;
         }
 
         public Bitmap CreateBitmapFromTexture(int texture)
@@ -985,6 +1182,7 @@ namespace Arction.RenderingEngineGDI {
 
         public DrawData CreateBox(float width, float height, float depth)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
@@ -1003,6 +1201,7 @@ namespace Arction.RenderingEngineGDI {
         public EngineMesh CreateMesh(SharpDX.Vector3[] positions, SharpDX.Vector3[] normals, int[] colors, int[] indices,
             SharpDX.Vector2[] textureCoordinates, IBitmapData image)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
@@ -1015,16 +1214,17 @@ namespace Arction.RenderingEngineGDI {
 
         public void UpdateMeshColors(EngineMesh mesh, int[] aColor)
         {
-            
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public void UpdateMeshDrawData(EngineMesh rootMesh)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public void UpdateMeshBitmap(EngineMesh mesh, IBitmapData bitmap)
         {
-            
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public int CreateNewRenderTarget(int width, int height)
@@ -1039,27 +1239,54 @@ namespace Arction.RenderingEngineGDI {
 
         public DrawData CreateSphere(float width, int slices, int stacks)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
         public DrawData CreateCylinder(float radius1, float radius2, float length, int slices, int stacks)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
         public DrawData CreateTorus(float innerRadius, float outerRadius, int sides, int rings)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
+        /// <summary>
+        /// A texture of the target rectangle's size, the colour where the mask is set and clear elsewhere.
+        /// </summary>
         public int CreateTexture(bool[] pixels, ColorRD color, RectangleRD targetRectangle)
         {
-            return -1;
+            if (pixels == null)
+                return -1;
+            byte[] bytes = new byte[pixels.Length * 4];
+            for (int i = 0; i < pixels.Length; i++)
+                if (pixels[i])
+                {
+                    bytes[4 * i] = color.B;
+                    bytes[4 * i + 1] = color.G;
+                    bytes[4 * i + 2] = color.R;
+                    bytes[4 * i + 3] = color.A;
+                }
+            return CreateTexture(bytes, (int)targetRectangle.Width, (int)targetRectangle.Height);
         }
 
+        /// <summary>
+        /// A texture of the bytes, four a pixel (blue, green, red, alpha) row by row; -1 for a size the bytes don't fill.
+        /// </summary>
         public int CreateTexture(byte[] bytes, int width, int height)
         {
-            return -1;
+            if (bytes == null || width <= 0 || height <= 0 || bytes.Length < width * height * 4)
+                return -1;
+            Bitmap bitmap = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, bitmap.PixelFormat);
+            for (int row = 0; row < height; row++)
+                System.Runtime.InteropServices.Marshal.Copy(bytes, row * width * 4, data.Scan0 + row * data.Stride, width * 4);
+            bitmap.UnlockBits(data);
+            return m_TextureUVContainer.AddItem(new GdiTexture(bitmap), true);
         }
 
         public int CreateTexture(IBitmapData image, int alphaLevel)
@@ -1150,6 +1377,7 @@ namespace Arction.RenderingEngineGDI {
 
         public void Transform3DDrawDataPositions(DrawData mesh, ref SharpDX.Matrix scaling)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public Lazy<uint> MaxAntiAliasLevel()
@@ -1212,10 +1440,17 @@ namespace Arction.RenderingEngineGDI {
             return 0;
         }
 
+        /// <summary>
+        /// The X of the draw data's first point (of its first item for a list); false when it has none.
+        /// </summary>
         public bool GetFirstXCoord(DrawData dd, out float fX)
         {
-            fX = 0;
-            return false;
+            GdiDrawData data = dd as GdiDrawData;
+            while (data != null && data.Items != null)
+                data = data.Items.Count > 0 ? data.Items[0] : null;
+            bool found = data != null && data.Points.Count > 0;
+            fX = found ? data.Points[0].X : 0;
+            return found;
         }
 
         public RenderDeviceInfo GetRenderDeviceInfo()
@@ -1245,17 +1480,17 @@ namespace Arction.RenderingEngineGDI {
 
         public void Update3DAxisPosition(ref DrawData ddAxis, ref int iVertex, ref SharpDX.Vector3 v1, ref SharpDX.Vector3 v2, ref SharpDX.Vector3 v3, ref SharpDX.Vector3 v4, ref SharpDX.Vector3 cameraLoc, bool oppositeNormals)
         {
-            
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public void Update3DAxisNibPosition(ref DrawData ddAxis, ref int iVertex, ref SharpDX.Vector3 v1, ref SharpDX.Vector3 v2, ref SharpDX.Vector3 v3, ref SharpDX.Vector3 v4, ref SharpDX.Vector3 cameraLoc, bool oppositeNormals)
         {
-            
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public void Update3DDrawDataPoint(ref DrawData drawData, ref int iPoint, ref SharpDX.Vector3 data, int color)
         {
-            
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         /// <summary>
@@ -1279,13 +1514,13 @@ namespace Arction.RenderingEngineGDI {
         public void InsertRowBackAndScrollToSurfaceGrid3DIndexedDrawData(DrawData drawData, int colCount, int rowCount, int newDataCopyCount, bool suppressLighting,
             bool oppositeNormals, ref float[] coordsW)
         {
-
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public void InsertRowBackAndScrollToSurfaceGrid3DTriangleDrawData(DrawData drawData, int colCount, int rowCount, int newDataCopyCount, bool suppressLighting,
             bool oppositeNormals, int cellRow, float[] coordsAtRow, ref float[] coordsW)
         {
-
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public bool IsAntiAliasSupported()
@@ -1295,11 +1530,13 @@ namespace Arction.RenderingEngineGDI {
 
         public bool IsDrawData3DIndexed(DrawData drawData)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return false;
         }
 
         public bool IsDrawDataTooBigForVertexBuffer(DrawData drawData)
         {
+            // GDI keeps no vertex buffers: its draw data is drawn as it stands.
             return false;
         }
 
@@ -1317,14 +1554,39 @@ namespace Arction.RenderingEngineGDI {
             return 0.0f;            
         }
 
+        /// <summary>
+        /// Whether the point is on the draw data: inside its triangles, polygons, rectangle or image, on its lines
+        /// within half their pen's width, or on a bitmap drawn at one of its points; a NaN point (no mouse) is on
+        /// nothing.
+        /// </summary>
         public bool IsMouseOverDrawData(DrawData dd, float x, float y)
         {
+            GdiDrawData data = dd as GdiDrawData;
+            if (data == null || float.IsNaN(x))
                 return false;
+            if (data.Items != null)
+                return data.Items.Exists(item => IsMouseOverDrawData(item, x, y));
+            List<PointF> p = data.Points;
+            if (data.Store == GdiDrawData.DataStore.BitmapMeshDrawData)
+                return p.Exists(c => Math.Abs(c.X - x) <= data.Width / 2 && Math.Abs(c.Y - y) <= data.Height / 2);
+            bool lines = data.Store == GdiDrawData.DataStore.LineStrip || data.Store == GdiDrawData.DataStore.LineList;
+            using (System.Drawing.Drawing2D.GraphicsPath path = lines ? new System.Drawing.Drawing2D.GraphicsPath() : m_Device.PathOf(data))
+            {
+                if (!lines)
+                    return path.IsVisible(x, y);
+                for (int i = 0; i + 1 < p.Count; i += data.Store == GdiDrawData.DataStore.LineList ? 2 : 1)
+                {
+                    path.StartFigure();
+                    path.AddLine(p[i], p[i + 1]);
+                }
+                return data.Pen != null && path.PointCount > 0 && path.IsOutlineVisible(x, y, data.Pen);
+            }
         }
 
         public bool IsMouseOverDrawData(DrawData dd, float x, float y, SharpDX.Ray pickRay, SharpDX.Vector3[] aVectorsNormalTextured,
             SharpDX.Vector3[] aVectorsNormalNonTextured, out float distance, bool returnFirst)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             distance = 0;
             return false;
         }
@@ -1337,15 +1599,44 @@ namespace Arction.RenderingEngineGDI {
             mouseHitRow = 0;
         }
 
+        /// <summary>
+        /// Whether the point is inside a triangle of the data or within the tolerance of its edges; triangleHitIndex
+        /// gets the number of the first such triangle (-1: none).
+        /// </summary>
         public bool IsMouseOverTriangleDrawData(DrawData data, float x, float y, float tolerance, out int triangleHitIndex)
         {
-
-            triangleHitIndex = 0;
+            triangleHitIndex = -1;
+            GdiDrawData triangles = data as GdiDrawData;
+            if (triangles == null || triangles.Store != GdiDrawData.DataStore.TriangleList || float.IsNaN(x))
+                return false;
+            List<PointF> p = triangles.Points;
+            for (int i = 0; i + 2 < p.Count; i += 3)
+            {
+                float d1 = (x - p[i + 1].X) * (p[i].Y - p[i + 1].Y) - (p[i].X - p[i + 1].X) * (y - p[i + 1].Y);
+                float d2 = (x - p[i + 2].X) * (p[i + 1].Y - p[i + 2].Y) - (p[i + 1].X - p[i + 2].X) * (y - p[i + 2].Y);
+                float d3 = (x - p[i].X) * (p[i + 2].Y - p[i].Y) - (p[i + 2].X - p[i].X) * (y - p[i].Y);
+                bool inside = !((d1 < 0 || d2 < 0 || d3 < 0) && (d1 > 0 || d2 > 0 || d3 > 0));
+                if (inside || EdgeDistance(p[i], p[i + 1], x, y) <= tolerance || EdgeDistance(p[i + 1], p[i + 2], x, y) <= tolerance
+                    || EdgeDistance(p[i + 2], p[i], x, y) <= tolerance)
+                {
+                    triangleHitIndex = i / 3;
+                    return true;
+                }
+            }
             return false;
+        }
+
+        private static float EdgeDistance(PointF a, PointF b, float x, float y)
+        {
+            float dx = b.X - a.X, dy = b.Y - a.Y, lengthSquared = dx * dx + dy * dy;
+            float t = lengthSquared > 0 ? Math.Max(0, Math.Min(1, ((x - a.X) * dx + (y - a.Y) * dy) / lengthSquared)) : 0;
+            float ex = a.X + t * dx - x, ey = a.Y + t * dy - y;
+            return (float)Math.Sqrt(ex * ex + ey * ey);
         }
 
         public bool IsMouseOverVolumeData(VolumeData drawData, float x, float y, SharpDX.Ray pickRay, SharpDX.Vector3[] aV3NormalTextured, SharpDX.Vector3[] aV3NormalNonTextured, out float distance, bool returnFirst)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             distance = 0;
             return false;
         }
@@ -1383,13 +1674,45 @@ namespace Arction.RenderingEngineGDI {
             return null;
         }
 
+        /// <summary>
+        /// A 3D bar's shape drawn flat in the size about the centre (a legend icon): round shapes as an ellipse, cones,
+        /// pyramids and triangles as a triangle (upside down when reversed), the others as a rectangle.
+        /// </summary>
         public DrawData Make3DBarShape2DDrawData(PointFloat centerPoint, SizeFloat size, BarShape3D shape, ColorRD color)
         {
-            return null;
+            switch (shape)
+            {
+                case BarShape3D.Cylinder:
+                case BarShape3D.RoundedCylinder:
+                case BarShape3D.Ellipsoid:
+                case BarShape3D.Ellipse:
+                    return FlatShape(centerPoint, size, Shape.Ellipse, 0, color);
+                case BarShape3D.Cone:
+                case BarShape3D.Pyramid:
+                case BarShape3D.Triangle:
+                case BarShape3D.HollowTriangle:
+                    return FlatShape(centerPoint, size, Shape.Triangle, 0, color);
+                case BarShape3D.ReversedCone:
+                case BarShape3D.ReversedPyramid:
+                case BarShape3D.ReverseTriangle:
+                case BarShape3D.HollowReverseTriangle:
+                    return FlatShape(centerPoint, size, Shape.Triangle, 180, color);
+                default:
+                    return FlatShape(centerPoint, size, Shape.Rectangle, 0, color);
+            }
+        }
+
+        private DrawData FlatShape(PointFloat center, SizeFloat size, Shape shape, float angle, ColorRD color)
+        {
+            Color fill = Conversions.ToColor(color);
+            PolyColorTriangleDrawData outline = new PolyColorTriangleDrawData(size.Width, size.Height, fill, fill, fill, angle,
+                Direction.None, GradientFillPoint.Solid, 0, fill, shape, null, 255, Color.White, false, false, 1);
+            return m_Device.MakeShapeListDrawData(new[] { center }, outline, default(PointColoringTarget), null);
         }
 
         public DrawData MakeBeveledBoxDrawData3D(float width, float height, float depth, float bevelSize, SharpDX.Vector3 center, ColorRD color)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
@@ -1403,6 +1726,7 @@ namespace Arction.RenderingEngineGDI {
 
         public DrawData MakeBoxDrawData3D(float width, float height, float depth, SharpDX.Vector3 center, ColorRD color)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
@@ -1642,11 +1966,13 @@ namespace Arction.RenderingEngineGDI {
 
         public DrawData MakeConeDrawData3D(float radius, float height, int sectorCount, SharpDX.Vector3 center, ColorRD color, bool reversed)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
         public DrawData MakeConeDrawData3D(float radius, float height, int sectorCount, SharpDX.Matrix TransformMatrix, ColorRD color)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
@@ -1658,6 +1984,7 @@ namespace Arction.RenderingEngineGDI {
 
         public DrawData MakeCylinderDrawData3D(float radius, float height, int sectorCount, SharpDX.Vector3 center, ColorRD color)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
@@ -1669,8 +1996,8 @@ namespace Arction.RenderingEngineGDI {
         }
 
         /// <summary>
-        /// Re-triangulates the source's points in the highlight colour. The overload used assigns a
-        /// null result, so only a null reference reaches the caller.
+        /// Re-triangulates the source's points in the highlight colour as new draw data, which the
+        /// caller draws and disposes.
         /// </summary>
         public DrawData MakeHighlightedTriangleDrawData(DrawData ddSource, ColorRD colorHighlight, double dGradientPositionPercents)
         {
@@ -1757,7 +2084,36 @@ namespace Arction.RenderingEngineGDI {
             LineAntialias aaHigh, LineJointMitering joinMiteringHigh, int colorHigh,
             int coordsSkipCountFromBeginning)
         {
-            return null;
+            // The lines through the lows and the highs of the columns from the skipped count on (each column adds its
+            // first value, its range when it spans two pixels or more, and its last value), as the Direct3D 11 engine.
+            if (aCoords == null || (!drawMin && !drawMax))
+                return null;
+            List<PointFloat> lows = new List<PointFloat>(), highs = new List<PointFloat>();
+            for (int i = Math.Max(0, coordsSkipCountFromBeginning); i < aCoords.Length; i++)
+            {
+                DrawColumnForArea column = aCoords[i];
+                AddColumnPoints(lows, column.iX, column.fFirstLowY, column.fLowMinY, column.fLowMaxY, column.fLastLowY);
+                AddColumnPoints(highs, column.iX, column.fFirstHighY, column.fHighMinY, column.fHighMaxY, column.fLastHighY);
+            }
+            return new List<DrawData>
+            {
+                drawMin && lows.Count > 1 ? MakeLineDrawData(lows.ToArray(), false, widthLow, linePatternLow, patternScaleLow, aaLow,
+                    colorLow, joinMiteringLow, false, false) : null,
+                drawMax && highs.Count > 1 ? MakeLineDrawData(highs.ToArray(), false, widthHigh, linePatternHigh, patternScaleHigh, aaHigh,
+                    colorHigh, joinMiteringHigh, false, false) : null
+            };
+        }
+
+        private static void AddColumnPoints(List<PointFloat> points, int x, float first, float min, float max, float last)
+        {
+            points.Add(new PointFloat(x, first));
+            if (max - min >= 2)
+            {
+                points.Add(new PointFloat(x, min));
+                points.Add(new PointFloat(x, max));
+            }
+            if (last != first)
+                points.Add(new PointFloat(x, last));
         }
 
         public void MakeLineDrawData(PointFloat[] points, bool separateLines, float width, LinePattern linePattern, 
@@ -1780,7 +2136,9 @@ namespace Arction.RenderingEngineGDI {
             int patternScale, LineAntialias aa, int lineColor, LineJointMitering lineJointMetering, bool allowEndJoint,
             bool forceBeginJoint)
         {
-            ddRef = null;
+            DrawData.DisposeAndNull(ref ddRef);
+            ddRef = MakeLineDrawData(points, separateLines, width, linePattern, patternScale, aa, lineColor, lineJointMetering,
+                allowEndJoint, forceBeginJoint);
         }
 
         public void MakeLineDrawData(ref DrawData ddRef, PointFloat[] points, bool separateLines, float width, LinePattern linePattern, int patternScale, 
@@ -1819,25 +2177,28 @@ namespace Arction.RenderingEngineGDI {
             LinePattern linePattern, int patternScale, LineAntialias aa, ColorRD color,
             LineJointMitering lineJointMitering)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
         public DrawData MakeLineDrawData3D(SharpDX.Vector3[] coordsW, bool separateLines, float width, LineOptimization lineOptimization,
             LinePattern linePattern, int patternScale, LineAntialias aa, ColorRD[] aColors, LineJointMitering lineJointMitering)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
         public void MakePointDrawData3D(ref DrawData drawdata, SharpDX.Vector3[] coordsW, int[] colors,
             SharpDX.Vector2[] sizes2D, SharpDX.Vector3[] sizes3D, PointShapeData psd, bool useGeometryShader)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public void MakeRectangleDrawData3D(double width, double height, int imageAlpha, bool useImage,
             BitmapFillLayout fillLayout, int imageWidth, int imageHeight, IBitmapData image, int tileCountWidth, int tileCountHeight,
             RenderingEngineBase.Material material, SharpDX.Vector3 cameraLocation, ref int texture, ref DrawData dd)
         {
-
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public DrawData MakeMultiColorRectListDrawData(PointFloat[] centerPoints, float width, float height,
@@ -1845,12 +2206,17 @@ namespace Arction.RenderingEngineGDI {
             Direction linearGradientDirection,
             ColorRD color1, ColorRD color2, ColorRD color3, ColorRD colorBorder, int[] primaryColors)
         {
-            return null;
+            // The shape at each centre point, filled in that point's primary colour.
+            PolyColorTriangleDrawData outline = new PolyColorTriangleDrawData(width, height, Conversions.ToColor(color1),
+                Conversions.ToColor(color2), Conversions.ToColor(color3), angle, linearGradientDirection, gradientFill, borderWidth,
+                Conversions.ToColor(colorBorder), shape, null, 255, Color.White, false, false, 1);
+            return m_Device.MakeShapeListDrawData(centerPoints, outline, PointColoringTarget.Fill, primaryColors);
         }
 
         public DrawData MakePieSliceDrawData3D(float radius, float height, float cornerRadius, int sectorCount, int roundCount,
             double startAngle, double endAngle, SharpDX.Vector3 center, ColorRD color, out SharpDX.Vector3 vectorCenter, out SharpDX.Vector3 vectorDirectionStart, out SharpDX.Vector3 vectorDirectionEnd)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             vectorCenter = new Vector3();
             vectorDirectionStart = new Vector3();
             vectorDirectionEnd = new Vector3();
@@ -1860,24 +2226,41 @@ namespace Arction.RenderingEngineGDI {
         public DrawData MakePieSliceDrawData3DTorus(float radiusOuter, float radiusInner, float height, float cornerRadiusOuter, int sectorCount, int roundCount,
             double startAngle, double endAngle, SharpDX.Vector3 center, ColorRD color, out SharpDX.Vector3 vectorCenter, out SharpDX.Vector3 vectorDirectionStart, out SharpDX.Vector3 vectorDirectionEnd)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             vectorCenter = new Vector3();
             vectorDirectionStart = new Vector3();
             vectorDirectionEnd = new Vector3();
             return null;
         }
 
+        /// <summary>
+        /// A one-pixel square at each point, in the point's colour.
+        /// </summary>
         public DrawData MakePointDrawData(PointFloat[] points, ColorRD[] color)
         {
-            return null;
+            if (points == null || points.Length == 0)
+                return null;
+            GdiDrawData dd = new GdiDrawData(GdiDrawData.DataStore.TriangleList);
+            for (int i = 0; i < points.Length; i++)
+            {
+                float x = points[i].X - 0.5f, y = points[i].Y - 0.5f;
+                dd.Points.AddRange(new[] { new PointF(x, y), new PointF(x + 1, y), new PointF(x, y + 1),
+                    new PointF(x + 1, y), new PointF(x + 1, y + 1), new PointF(x, y + 1) });
+                for (int k = 0; k < 6; k++)
+                    dd.Colors.Add(Conversions.ToColor(color[i]));
+            }
+            return dd;
         }
 
         public DrawData MakePointDrawData3D(PointFloat3DWithIndex[] coordsW, ColorRD color, int count)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
         public DrawData MakePointDrawData3D(PointFloat3DWithIndex[] coordsW, ColorRD[] aColor, int count)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
@@ -1888,12 +2271,14 @@ namespace Arction.RenderingEngineGDI {
 
         public DrawData MakePolygon3DDrawData(PointDouble3D[] aPointsW, int iColor, RenderingEngineBase.Material material, out DrawData ddClockwise)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             ddClockwise = null;
             return null;
         }
 
         public DrawData MakePyramidDrawData3D(float width, float height, float depth, SharpDX.Vector3 center, ColorRD color, bool reversed)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
@@ -1926,14 +2311,22 @@ namespace Arction.RenderingEngineGDI {
         public DrawData MakeRectangleDrawData(StockSeriesPointCoordinates[] points, ColorRD colorFillUp, ColorRD colorFillUpG,
             ColorRD colorFillDown, ColorRD colorFillDownG, GradientFill gradientFillTypeUp, GradientFill gradientFillTypeDown)
         {
-            return null;
+            // Each candle body filled left to right in its rising or falling colours (one colour with the gradient off).
+            List<GdiDrawData> bodies = new List<GdiDrawData>(points.Length);
+            foreach (StockSeriesPointCoordinates point in points)
+            {
+                bool up = point.CloseAboveOpen;
+                ColorRD left = up ? colorFillUp : colorFillDown;
+                ColorRD right = (up ? gradientFillTypeUp : gradientFillTypeDown) == GradientFill.Off ? left : up ? colorFillUpG : colorFillDownG;
+                bodies.Add(m_Device.MakeRectangle(point.Range, 0, Conversions.ToColor(left), Conversions.ToColor(right), 0));
+            }
+            return GdiDrawData.Of(bodies);
         }
 
         public DrawData MakeRectangleRotatedDrawData(RectangleRD rectF, double angle, ColorRD colorRect)
         {
-
-
-            return null;
+            // The rectangle turned by the angle about its centre, counter-clockwise as the text it masks.
+            return m_Device.MakeRectangle(rectF, -angle, Conversions.ToColor(colorRect), Conversions.ToColor(colorRect), 0);
         }
 
         #region public void MakeRectangleTextureDrawData(ref DrawData drawData, ...)
@@ -1942,9 +2335,16 @@ namespace Arction.RenderingEngineGDI {
             float xMin, float xMax, float yMin, float yMax, bool xAxisReversed, bool yAxisReversed,
             bool transponedTexture = false)
         {
-
-                return null;
-
+            // The texture over the rectangle: its first pixel at xMin (xMax on a reversed X axis) and at the bottom (the
+            // top on a reversed Y axis), its rows along X, or along Y when transposed (as the Direct3D 11 engine maps it).
+            float x0 = xAxisReversed ? xMax : xMin, x1 = xAxisReversed ? xMin : xMax;
+            float top = Math.Min(yMin, yMax), bottom = Math.Max(yMin, yMax);
+            float y0 = yAxisReversed ? top : bottom, y1 = yAxisReversed ? bottom : top;
+            GdiDrawData dd = ImageDrawData(m_TextureUVContainer.GetItem(texture), new PointF(x0, y0),
+                transponedTexture ? new PointF(x0, y1) : new PointF(x1, y0), transponedTexture ? new PointF(x1, y0) : new PointF(x0, y1));
+            DrawData.DisposeAndNull(ref drawData);
+            drawData = dd;
+            return dd;
         }
         #endregion
 
@@ -1952,18 +2352,72 @@ namespace Arction.RenderingEngineGDI {
         public DrawData MakeRectListDrawData(RectangleRD[] rectangles, ColorRD color, ColorRD colorGradient,
             Direction gradientDirection, float borderWidth, ColorRD borderColor)
         {
-            return null;
+            // Each rectangle filled with the colour, or top to bottom (Vertical; Horizontal the other way) or left to
+            // right (MainDiagonal; SideDiagonals the other way) into the gradient colour as the Direct3D 11 engine
+            // lays it, with a border of the width inside its edges; empty rectangles are left out.
+            bool reverse = gradientDirection == Direction.Horizontal || gradientDirection == Direction.SideDiagonals;
+            bool leftToRight = gradientDirection == Direction.MainDiagonal || gradientDirection == Direction.PerpendicularToSideDiagonals
+                || gradientDirection == Direction.SideDiagonals;
+            List<GdiDrawData> items = new List<GdiDrawData>();
+            foreach (RectangleRD rect in rectangles)
+            {
+                if (rect.Width == 0 || rect.Height == 0)
+                    continue;
+                RectangleF r = RectangleF.FromLTRB(Math.Min(rect.Left, rect.Right), Math.Min(rect.Top, rect.Bottom),
+                    Math.Max(rect.Left, rect.Right), Math.Max(rect.Top, rect.Bottom));
+                GdiDrawData fill = new GdiDrawData(GdiDrawData.DataStore.Polygon);
+                fill.Points.AddRange(new[] { r.Location, new PointF(r.Right, r.Top), new PointF(r.Right, r.Bottom), new PointF(r.Left, r.Bottom) });
+                fill.Colors.Add(Conversions.ToColor(color));
+                if (gradientDirection != Direction.None)
+                    fill.Brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, Conversions.ToColor(reverse ? colorGradient : color),
+                        Conversions.ToColor(reverse ? color : colorGradient),
+                        leftToRight ? System.Drawing.Drawing2D.LinearGradientMode.Horizontal : System.Drawing.Drawing2D.LinearGradientMode.Vertical);
+                items.Add(fill);
+                if (borderWidth <= 0)
+                    continue;
+                RectangleF b = RectangleF.Inflate(r, -borderWidth / 2, -borderWidth / 2);
+                GdiDrawData border = new GdiDrawData(GdiDrawData.DataStore.LineStrip);
+                border.Points.AddRange(new[] { b.Location, new PointF(b.Right, b.Top), new PointF(b.Right, b.Bottom),
+                    new PointF(b.Left, b.Bottom), b.Location });
+                border.Pen = new Pen(Conversions.ToColor(borderColor), borderWidth);
+                items.Add(border);
+            }
+            return GdiDrawData.Of(items);
         }
         #endregion
 
         public DrawData MakeRoundedCylinderDrawData3D(float radius, float height, float cornerRadius, int sectorCount, int roundCount, SharpDX.Vector3 center, ColorRD color)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
+        /// <summary>
+        /// A 3D point shape drawn flat (a legend icon), as 006 maps it: spheres and ellipsoids as an ellipsoid bar,
+        /// cylinders and cones as theirs, a torus as a ring a fifth of the width thick, the others as a box.
+        /// </summary>
         public DrawData MakeShapeDrawData(PointFloat centerPoint, float width, float height, PointShape3D shape, ColorRD color)
         {
-            return null;
+            SizeFloat size = new SizeFloat(width, height);
+            switch (shape)
+            {
+                case PointShape3D.Sphere:
+                case PointShape3D.Ellipsoid:
+                    return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Ellipsoid, color);
+                case PointShape3D.Cylinder:
+                    return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Cylinder, color);
+                case PointShape3D.Cone:
+                    return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Cone, color);
+                case PointShape3D.Torus:
+                    PointFloat[] borderLinePoints = null;
+                    RectangleRD drawArea = default(RectangleRD);
+                    DrawData ring = null;
+                    MakeCircleSectorDrawData(centerPoint, 0d, TwoPi, 0d, 0d, width / 2f, color, color, width / 5f, ref borderLinePoints,
+                        ref drawArea, ref ring);
+                    return ring;
+                default:
+                    return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Simple, color);
+            }
         }
 
         /// <summary>
@@ -2020,7 +2474,7 @@ namespace Arction.RenderingEngineGDI {
             ref object m_vbStaticSurface, ref object m_ibStaticSurface,
             ref DrawDataType3D m_staticSurfaceDrawDataType, float[,] values)
         {
-
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public void MakeSurfaceSeriesWireFrameDrawData3D(int iVertexCols, int iVertexRows,
@@ -2037,7 +2491,7 @@ namespace Arction.RenderingEngineGDI {
             SharpDX.Vector3 wireframeOffset,
             double dLineWidthInWorldCoords = 0.0)
         {
-
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public void MakeWaterfallSeriesDrawData3D(ref DrawData dd, ref DrawData ddSurfaceCache, ref DrawData ddWireframe, RenderingEngineBase.SurfaceFillStyle m_fillStyle,
@@ -2046,21 +2500,22 @@ namespace Arction.RenderingEngineGDI {
             ColorRD baseColor, bool m_bPrimarySurfaceSideLit, bool m_bSuppressLighting,
             ref object m_vbStaticSurface, ref object m_ibStaticSurface, ref Arction.RenderingDefinitions.DrawDataType3D m_staticSurfaceDrawDataType)
         {
-
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public void MakeTriangleDrawData(ref DrawData ddRef, PointFloat[] pf, ColorRD color, bool clockwise)
         {
-
-
-            ddRef = null;
+            // New triangles: the draw data given stays the caller's (MakeHighlightedTriangleDrawData gives its source).
+            ddRef = m_Device.MakeTriangleDrawData(pf, Conversions.ToColor(color), clockwise);
         }
 
         public void MakeTriangleDrawData(ref DrawData ddRef, PointFloat[] pf, ColorRD[] color, bool clockwise)
         {
-
-
-            ddRef = null;
+            // New triangles, each filled in the colour of its first point.
+            GdiDrawData dd = m_Device.MakeTriangleDrawData(pf, Color.Empty, clockwise);
+            for (int i = 0; i < dd.Colors.Count && i < color.Length; i++)
+                dd.Colors[i] = Conversions.ToColor(color[i]);
+            ddRef = dd;
         }
 
         public void MakeTriangleDrawData(ref DrawData ddRef, PointFloat[] pf, int color, bool clockwise)
@@ -2069,8 +2524,8 @@ namespace Arction.RenderingEngineGDI {
         }
 
         /// <summary>
-        /// The point count must be a multiple of three. The combined result is null here, because
-        /// CombineDrawData returns null.
+        /// The point count must be a multiple of three. The triangles are made one by one and
+        /// CombineDrawData joins them into one triangle list.
         /// </summary>
         public void MakeTriangleListDrawData(ref DrawData dd, PointFloat[] pf, int color)
         {
@@ -2092,6 +2547,7 @@ namespace Arction.RenderingEngineGDI {
         public DrawData MakeWallDrawDataFromTriangleList(PointFloat3DNormal[] aRegularVerts,
             PointFloat3DNormal[] aGridWallVerts)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
@@ -2118,6 +2574,7 @@ namespace Arction.RenderingEngineGDI {
 
         public void PanDrawData(DrawData drawData, float panX, float panY)
         {
+            ShiftDrawData2D(drawData, panX, panY);
         }
 
         public void PrepareFor3D(bool flatShading)
@@ -2132,7 +2589,38 @@ namespace Arction.RenderingEngineGDI {
             int iVertexCols, int iVertexRows, SurfaceWireframeType wireframeType, ColorRD lineColor, float width, LinePattern linePattern, int linePatternScale,
             LineAntialias lineAA)
         {
-            return null;
+            // The dot types put a dot at each grid point (in the point's colour where the type colours them); the other
+            // types join each point to its neighbours in its row and its column with the line.
+            if (renderingPoints == null || wireframeType == SurfaceWireframeType.None)
+                return null;
+            List<PointFloat> points = new List<PointFloat>();
+            if (wireframeType == SurfaceWireframeType.Dots || wireframeType == SurfaceWireframeType.DotsPaletted
+                || wireframeType == SurfaceWireframeType.DotsSourcePointColored || wireframeType == SurfaceWireframeType.SurfaceDots || wireframeType == SurfaceWireframeType.SurfaceDotsWithColoredPoints)
+            {
+                bool pointColors = wireframeType != SurfaceWireframeType.Dots && wireframeType != SurfaceWireframeType.SurfaceDots;
+                List<ColorRD> colors = new List<ColorRD>();
+                for (int row = 0; row < iVertexRows; row++)
+                    for (int col = 0; col < iVertexCols; col++)
+                    {
+                        points.Add(new PointFloat(renderingPoints[col][row].X, renderingPoints[col][row].Y));
+                        colors.Add(pointColors ? ColorRD.FromArgb(renderingPoints[col][row].Color) : lineColor);
+                    }
+                return MakePointDrawData(points.ToArray(), colors.ToArray());
+            }
+            for (int row = 0; row < iVertexRows; row++)
+                for (int col = 1; col < iVertexCols; col++)
+                {
+                    points.Add(new PointFloat(renderingPoints[col - 1][row].X, renderingPoints[col - 1][row].Y));
+                    points.Add(new PointFloat(renderingPoints[col][row].X, renderingPoints[col][row].Y));
+                }
+            for (int col = 0; col < iVertexCols; col++)
+                for (int row = 1; row < iVertexRows; row++)
+                {
+                    points.Add(new PointFloat(renderingPoints[col][row - 1].X, renderingPoints[col][row - 1].Y));
+                    points.Add(new PointFloat(renderingPoints[col][row].X, renderingPoints[col][row].Y));
+                }
+            return MakeLineDrawData(points.ToArray(), true, width, linePattern, linePatternScale, lineAA, lineColor.ToArgb(),
+                LineJointMitering.AutoMiter, false, false);
         }
 
         public void RecreateGraphicsDevice(int iWidth, int iHeight, bool isXP)
@@ -2178,14 +2666,39 @@ namespace Arction.RenderingEngineGDI {
             return false;
         }
 
+        /// <summary>
+        /// Scrolling without new data: the list's first draw data moved by oldShiftX; the others are disposed and the
+        /// list emptied (the Direct3D 9 engine's rule).
+        /// </summary>
         public DrawData ShiftDataX(System.Collections.Generic.List<DrawData> listDD, float oldShiftX)
         {
-            return null;
+            if (listDD == null || listDD.Count == 0)
+                return null;
+            DrawData first = listDD[0];
+            for (int i = 1; i < listDD.Count; i++)
+                DrawData.Dispose(listDD[i]);
+            listDD.Clear();
+            return ShiftDrawData2D(first, oldShiftX, 0);
         }
 
+        /// <summary>
+        /// The draw data moved by the shift: its points, rectangle, gradient and items (it is returned).
+        /// </summary>
         public DrawData ShiftDrawData2D(DrawData dd, float shiftX, float shiftY)
         {
-            return null;
+            GdiDrawData data = dd as GdiDrawData;
+            if (data == null)
+                return null;
+            for (int i = 0; i < data.Points.Count; i++)
+                data.Points[i] = new PointF(data.Points[i].X + shiftX, data.Points[i].Y + shiftY);
+            data.Rectangle.Offset(shiftX, shiftY);
+            System.Drawing.Drawing2D.LinearGradientBrush gradient = data.Brush as System.Drawing.Drawing2D.LinearGradientBrush;
+            if (gradient != null)
+                gradient.TranslateTransform(shiftX, shiftY, System.Drawing.Drawing2D.MatrixOrder.Append);
+            if (data.Items != null)
+                foreach (GdiDrawData item in data.Items)
+                    ShiftDrawData2D(item, shiftX, shiftY);
+            return data;
         }
 
         public void StartDrawingFrame(bool allowRenderTargetChanging)
@@ -2210,16 +2723,19 @@ namespace Arction.RenderingEngineGDI {
 
         public object StoreIndexBufferDataFromIndices(object indexBuffer, DrawData drawData, bool isDynamic)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
         public object StoreVertexBufferDataFrom3DVertices(object vertexBuffer, DrawData drawData, bool isDynamic)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
         public object StoreVertexBufferDataFromVertices(object vertexBuffer, DrawData drawData, bool isDynamic, out int vertexStrideSize)
         {
+            // GDI keeps no vertex buffers: its draw data is drawn as it stands.
             vertexStrideSize = 0;
             return null;
         }
@@ -2238,15 +2754,24 @@ namespace Arction.RenderingEngineGDI {
             texture = -1;
         }
 
+        /// <summary>
+        /// Copies of the map's areas in place of the previous ones, to be drawn as stencil masks.
+        /// </summary>
         public void UpdateMapStencilAreaDrawData(ref DrawData[] aDDSource, ref DrawData[] aDD)
         {
-            
+            if (aDDSource == null || aDD == null)
+                return;
+            for (int i = 0; i < aDDSource.Length && i < aDD.Length; i++)
+            {
+                DrawData.Dispose(aDD[i]);
+                aDD[i] = aDDSource[i] is GdiDrawData ? aDDSource[i].Copy() : null;
+            }
         }
 
         public void UpdatePolygon3DMousePoints(DrawData m_dd, ref SharpDX.Matrix worldTransform, ref SharpDX.Vector3[] m_aV3NormalTextured,
             ref SharpDX.Vector3[] m_aV3NormalNonTextured)
         {
-            
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public void UpdateSurfaceGridSeries3DDrawData(ref DrawData sourceData, ref DrawData surface,
@@ -2255,7 +2780,7 @@ namespace Arction.RenderingEngineGDI {
             int iNewDataCopyCount, bool m_bSuppressLighting, bool bOppositeNormals,
             bool bUseVertexBuffers, bool bUseExistingIndexBuffers)
         {
-
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
 
         public void UpdateValueFieldsInVertexBuffer(object data, int sizeX, int sizeY,
@@ -2265,41 +2790,53 @@ namespace Arction.RenderingEngineGDI {
 
         public VolumeData CreateVolume(byte[] bytes, int width, int height, int AmountOfSlices)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
             return null;
         }
 
         public void UpdateVolumeSmoothness(VolumeData volume, float s)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
         public void UpdateVolume(VolumeData volume, byte[] bytes, int width, int height, int AmountOfSlices)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
         public void UpdateVolumeEmptySpaceSkippingSamplingRate(VolumeData volume, int s)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
         public void UpdateVolumeBrtightness(VolumeData volume, float R, float G, float B)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
         public void UpdateVolumeDarkness(VolumeData volume, float R, float G, float B)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
         public void UpdateVolumeSliceRange(VolumeData volume, float xMin, float yMin, float zMin, float xMax, float yMax, float zMax)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
         public void UpdateVolumeThreashold(VolumeData volume, float xMin, float yMin, float zMin, float xMax, float yMax, float zMax)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
         public void UpdateVolumeSamplingRateOptions(VolumeData volume, bool enabled, int manualSamplingRate, int targetFPS, int samplingRateMin, int samplingRateMax, int inerthness)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
         public void UpdateVolumeRayFunction(VolumeData volume, RayFunction rayF)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
         public void UpdateVolumeOpacity(VolumeData volume, float opacity)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
         public void UpdateColorToClip(VolumeData volume, float rmin, float gmin, float bmin, float rmax, float gmax, float bmax, bool skip)
         {
+            // 3D only: the GDI engine has no 3D device (it draws 2D).
         }
         #endregion
 
@@ -2405,24 +2942,75 @@ namespace Arction.RenderingEngineGDI {
 
         public void UpdateColorOffsetAndFactorConstantBuffers(ColorRD[] colors, float[][] aaOffsetsAndFactor)
         {
+            // The multi-series line renderer maps its data in Direct3D 11 shaders; GDI has no shader pipeline.
         }
 
         public void UpdateMultiSeriesDrawData(ref DrawData dd, double[][,] aaData, float[][][] aaaBlockData, double[][][,] aaaBlockDataDouble, MultiSeriesCommonProperties properties)
         {
+            // The multi-series line renderer maps its data in Direct3D 11 shaders; GDI has no shader pipeline.
             dd = null;
         }
 
         public void RenderMultiSeriesDrawData(DrawData dd, MultiSeriesCommonProperties properties)
         {
+            // The multi-series line renderer maps its data in Direct3D 11 shaders; GDI has no shader pipeline.
         }
 
         public void PrepareRenderRectangles()
         {
+            // GDI sets no pipeline state before RenderRectangles draws.
         }
 
         public void RenderRectangles(List<double[,]> rectangles, List<ColorRD> colors, List<double[]> factorCoeff, List<RectType[]> rectTypes,
             List<RectangleRD> listClipRects, List<DrawData> listClipAreas, ColorRD stencilClearColor, DrawData ddFill, ref DrawData drawData)
         {
+            // Each series' rectangles (the window of factorCoeff[7] from index factorCoeff[6], wrapping) are mapped to the
+            // screen by its origins, factors and shifts (X: 0 to 2, Y: 3 to 5) and drawn in its colour within its clip
+            // rectangle and clip area: a band one line width (8) thick at the bottom or top edge for those types, a
+            // zero-width one as a bar one line width wide (as the Direct3D 11 engine does).
+            if (rectangles == null)
+                return;
+            for (int series = 0; series < rectangles.Count; series++)
+            {
+                double[,] rects = rectangles[series];
+                double[] f = factorCoeff[series];
+                float lineWidth = (float)f[8];
+                List<PointFloat> triangles = new List<PointFloat>();
+                for (int i = 0; i < (int)f[7]; i++)
+                {
+                    int k = ((int)f[6] + i) % rects.GetLength(0);
+                    float x1 = (float)((rects[k, 0] - f[0]) * f[1] + f[2]), x2 = (float)((rects[k, 2] - f[0]) * f[1] + f[2]);
+                    float bottom = (float)((rects[k, 1] - f[3]) * f[4] + f[5]), top = (float)((rects[k, 3] - f[3]) * f[4] + f[5]);
+                    float y1 = top, y2 = bottom;
+                    RectType type = rectTypes[series][k];
+                    if (type == RectType.BottomToLeft)
+                    {
+                        y1 = f[4] > 0 ? bottom + lineWidth : top;
+                        y2 = f[4] > 0 ? bottom : top - lineWidth;
+                    }
+                    else if (type == RectType.RightToLeft)
+                    {
+                        y1 = f[4] > 0 ? top : bottom + lineWidth;
+                        y2 = f[4] > 0 ? top - lineWidth : bottom;
+                    }
+                    else if (rects[k, 0] == rects[k, 2])
+                    {
+                        x1 -= lineWidth / 2;
+                        x2 = x1 + lineWidth;
+                    }
+                    triangles.AddRange(new[] { new PointFloat(x1, y1), new PointFloat(x1, y2), new PointFloat(x2, y1),
+                        new PointFloat(x2, y1), new PointFloat(x1, y2), new PointFloat(x2, y2) });
+                }
+                SetClipRect(listClipRects[series]);
+                if (listClipAreas[series] != null)
+                {
+                    ClearStencil(stencilClearColor, 0);
+                    DrawDataAsStencil(ddFill);
+                    ClearDataFromStencil(listClipAreas[series]);
+                    listClipAreas[series].Dispose();
+                }
+                m_Device.Draw(m_Device.MakeTriangleDrawData(triangles.ToArray(), Conversions.ToColor(colors[series]), true), true);
+            }
         }
 
         #endregion //Unsupported Viewport

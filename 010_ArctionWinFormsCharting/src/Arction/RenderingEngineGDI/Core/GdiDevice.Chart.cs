@@ -86,8 +86,9 @@ namespace Arction.RenderingEngineGDI.Core
         }
 
         /// <summary>
-        /// Draws a border around rect, rotated by angle degrees about its anchor point (0 to 1 of its size), inside
-        /// or outside the rectangle by the border type, with a pen running from the start to the stop colour.
+        /// Draws a border around rect, rotated by angle degrees (counter-clockwise, as the text) about its anchor point
+        /// (0 to 1 of its size), inside or outside the rectangle by the border type, with a pen running from the start
+        /// to the stop colour.
         /// Returns the bounds of the border.
         /// </summary>
         internal Rectangle DrawRotatedBorder(RectangleF rect, PointFloat anchor, double angle, BorderType borderType,
@@ -100,7 +101,7 @@ namespace Arction.RenderingEngineGDI.Core
             PointF pivot = new PointF(rect.X + anchor.X * rect.Width, rect.Y + anchor.Y * rect.Height);
             GraphicsState state = m_graphics.Save();
             m_graphics.TranslateTransform(pivot.X, pivot.Y);
-            m_graphics.RotateTransform((float)angle);
+            m_graphics.RotateTransform(-(float)angle);
             m_graphics.TranslateTransform(-pivot.X, -pivot.Y);
             if (border.Width > 0 && border.Height > 0)
                 using (LinearGradientBrush brush = new LinearGradientBrush(border, colorStart, colorStop, LinearGradientMode.Horizontal))
@@ -112,8 +113,8 @@ namespace Arction.RenderingEngineGDI.Core
 
         /// <summary>
         /// Draws the fill's image stretched over the rectangle of the size whose anchor point (0 to 1 of the size)
-        /// lies on location, rotated by angle degrees about location and shrunk by borderInset on each side; a fill
-        /// without an image draws nothing.
+        /// lies on location, rotated by angle degrees (counter-clockwise, as the text) about location and shrunk by
+        /// borderInset on each side; a fill without an image draws nothing.
         /// </summary>
         internal void DrawRotatedRectangle(PointFloat anchor, PointFloat location, SizeFloat size, Image fillImage, double angle, float borderInset)
         {
@@ -125,7 +126,7 @@ namespace Arction.RenderingEngineGDI.Core
                 return;
             GraphicsState state = m_graphics.Save();
             m_graphics.TranslateTransform(location.X, location.Y);
-            m_graphics.RotateTransform((float)angle);
+            m_graphics.RotateTransform(-(float)angle);
             m_graphics.DrawImage(fillImage, target);
             m_graphics.Restore(state);
         }

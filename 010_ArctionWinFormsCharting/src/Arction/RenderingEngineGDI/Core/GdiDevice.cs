@@ -207,9 +207,10 @@ namespace Arction.RenderingEngineGDI.Core
         }
 
         /// <summary>
-        /// Draws the store: triangles filled with the store's brush or their first vertex's colour, polylines and
-        /// segments with the store's pen, a rotated rectangle filled left to right from its first to its second
-        /// colour, or the store's texture centred on each point at the store's width and height.
+        /// Draws the store: triangles and polygons filled with the store's brush or their first vertex's colour,
+        /// polylines and segments with the store's pen, a rotated rectangle filled left to right from its first to
+        /// its second colour, the store's texture centred on each point at the store's width and height, or its
+        /// texture laid on the three corners of an image store.
         /// </summary>
         internal void Draw(GdiDrawData dd, bool dispose)
         {
@@ -256,9 +257,15 @@ namespace Arction.RenderingEngineGDI.Core
                         Draw(item, false);
                     break;
                 case GdiDrawData.DataStore.Polygon:
-                    if (p.Count > 2)
+                    if (p.Count > 2 && dd.Brush != null)
+                        m_graphics.FillPolygon(dd.Brush, p.ToArray());
+                    else if (p.Count > 2)
                         using (SolidBrush brush = new SolidBrush(dd.Colors[0]))
                             m_graphics.FillPolygon(brush, p.ToArray());
+                    break;
+                case GdiDrawData.DataStore.Image:
+                    if (dd.Texture != null && dd.Texture.Image != null && p.Count > 2)
+                        m_graphics.DrawImage(dd.Texture.Image, new[] { p[0], p[1], p[2] });
                     break;
             }
             if (dispose)
@@ -352,8 +359,9 @@ namespace Arction.RenderingEngineGDI.Core
         }
 
         /// <summary>
-        /// Draws the text rotated by angle degrees about location, placed so that the anchor point of its box (0 to
-        /// 1 of its width and height from the top left) lies on location; rectTextMeasured gets the unrotated box.
+        /// Draws the text rotated by angle degrees (counter-clockwise on the screen, as a Y axis title at 90 reads)
+        /// about location, placed so that the anchor point of its box (0 to 1 of its width and height from the top
+        /// left) lies on location; rectTextMeasured gets the unrotated box.
         /// </summary>
         internal void DrawRotatedString(string text, PointFloat location, PointFloat anchor, Font font, Color color, double angle, ref RectangleF rectTextMeasured)
         {
@@ -363,7 +371,7 @@ namespace Arction.RenderingEngineGDI.Core
             rectTextMeasured = new RectangleF(location.X + x, location.Y + y, size.Width, size.Height);
             GraphicsState state = m_graphics.Save();
             m_graphics.TranslateTransform(location.X, location.Y);
-            m_graphics.RotateTransform((float)angle);
+            m_graphics.RotateTransform(-(float)angle);
             using (SolidBrush brush = new SolidBrush(color))
                 m_graphics.DrawString(text, font, brush, x, y);
             m_graphics.Restore(state);
@@ -400,6 +408,19 @@ namespace Arction.RenderingEngineGDI.Core
             if (store.Store == GdiDrawData.DataStore.Rectangle)
             {
                 path.AddRectangle(store.Rectangle);
+                using (Matrix turn = new Matrix())
+                {
+                    RectangleF r = store.Rectangle;
+                    turn.RotateAt((float)store.Angle, new PointF(r.X + r.Width / 2, r.Y + r.Height / 2));
+                    path.Transform(turn);
+                }
+                return path;
+            }
+            if (store.Store == GdiDrawData.DataStore.Image)
+            {
+                List<PointF> p = store.Points;
+                if (p.Count > 2)
+                    path.AddPolygon(new[] { p[0], p[1], new PointF(p[1].X + p[2].X - p[0].X, p[1].Y + p[2].Y - p[0].Y), p[2] });
                 return path;
             }
             if (store.Store == GdiDrawData.DataStore.Polygon)

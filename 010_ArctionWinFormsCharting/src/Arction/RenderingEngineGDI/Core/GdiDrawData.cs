@@ -8,7 +8,7 @@ namespace Arction.RenderingEngineGDI.Core
     /// <summary>
     /// Geometry the GDI device draws, written for this build from the engine's and the device's use: a list of
     /// points with one colour each, read by the kind of store (triangles, a polyline, separate segments, a rotated
-    /// gradient rectangle, or a bitmap at each point), with an optional brush and pen.
+    /// gradient rectangle, a bitmap at each point, or an image laid on three corners), with an optional brush and pen.
     /// </summary>
     internal class GdiDrawData : DrawData
     {
@@ -20,7 +20,10 @@ namespace Arction.RenderingEngineGDI.Core
             Rectangle,
             BitmapMeshDrawData,
             List,
-            Polygon
+            Polygon,
+            /// <summary>The texture laid with its first pixel on Points[0], its first row ending on Points[1] and its
+            /// last row starting on Points[2].</summary>
+            Image
         }
 
         internal DataStore Store;
@@ -82,6 +85,27 @@ namespace Arction.RenderingEngineGDI.Core
                 Points.Add(new PointF(center.X, center.Y));
                 Colors.Add(Color.White);
             }
+        }
+
+        /// <summary>
+        /// A copy with its own points, colours, brush, pen and items (the texture is shared: the engine's container
+        /// owns it).
+        /// </summary>
+        public override DrawData Copy()
+        {
+            return new GdiDrawData(Store)
+            {
+                Points = new List<PointF>(Points),
+                Colors = new List<Color>(Colors),
+                Brush = Brush == null ? null : (Brush)Brush.Clone(),
+                Pen = Pen == null ? null : (Pen)Pen.Clone(),
+                Width = Width,
+                Height = Height,
+                Texture = Texture,
+                Rectangle = Rectangle,
+                Angle = Angle,
+                Items = Items == null ? null : Items.ConvertAll(item => (GdiDrawData)item.Copy())
+            };
         }
 
         protected override void Dispose(bool disposing)
