@@ -470,7 +470,7 @@ namespace Arction.RenderingEngineGDI {
 
         public void DisposeTexture(int texture)
         {
-            
+            m_TextureUVContainer.DisposeItem(texture);
         }
 
         public void DisposeVertexBuffer(ref object buffer)
@@ -1651,7 +1651,7 @@ namespace Arction.RenderingEngineGDI {
 
         public bool IsTextureDisposed(int texture)
         {
-            return false;
+            return m_TextureUVContainer.GetItem(texture) == null;
         }
 
         public bool IsUsingHardwareRendering()
@@ -2630,7 +2630,13 @@ namespace Arction.RenderingEngineGDI {
 
         public PointFloat[] RemoveSubsequentDuplicatePoints(PointFloat[] points)
         {
-            return null;
+            if (points == null)
+                return null;
+            List<PointFloat> kept = new List<PointFloat>(points.Length);
+            foreach (PointFloat point in points)
+                if (kept.Count == 0 || kept[kept.Count - 1].X != point.X || kept[kept.Count - 1].Y != point.Y)
+                    kept.Add(point);
+            return kept.ToArray();
         }
 
         /// <summary>
@@ -2844,7 +2850,10 @@ namespace Arction.RenderingEngineGDI {
             float width, LinePattern linePattern, LineAntialias aa, int color, LineJointMitering lineJointMetering,
             bool allowEndJoint, bool forceBeginJoint)
         {
-            return null;
+            // The legend's line sample (none without points).
+            if (points == null || points.Length < 1)
+                return null;
+            return MakeLineDrawData(points, separateLines, width, linePattern, 1, aa, color, lineJointMetering, allowEndJoint, forceBeginJoint);
         }
 
         /// <summary>
