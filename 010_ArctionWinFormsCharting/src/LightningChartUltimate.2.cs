@@ -175,12 +175,12 @@ namespace Arction.WinForms.Charting
 
 				this.KF = false;
 
-				// Export needs DJ.Status > 0, lic <= 2 and a non-null SB. Otherwise the normal
-				// frame path below runs.
+				// Export needs a licence status above 0 (none without a licence object), lic <= 2 and a
+				// non-null SB. Otherwise the normal frame path below runs.
 				if (triggerGDIRender || m_bTriggerGDIRender)
 				{
 					// Draw to file...
-					if (this.DJ.Status > 0 &&
+					if (dadStat > 0 &&
 						lic <= 2 &&
 						this.SB != null)
 					{

@@ -293,8 +293,12 @@ namespace Arction.WinForms.Charting
             DrawAxesYMulti(flag, flag2);
         }
 
+        /// <summary>The axis' graph strip (GetAxisYGridRectangle: the graph area, with the margin border when drawn
+        /// over it), where its series draw and clip.</summary>
         internal Rectangle VUC(AxisX axisX)
-        { return default(Rectangle); }
+        {
+            return GetAxisYGridRectangle(axisX);
+        }
 
         /// <summary>RenderAnnotation under the name its callers use.</summary>
         internal void NYC(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
@@ -479,10 +483,16 @@ namespace Arction.WinForms.Charting
         internal void YYC<T>(float value, float value2, object marker, int value3, ref List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
         {}
 
-        /// <summary>StoreViewSmithOffset under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
+        /// <summary>
+        /// Sets the engine up for an XY drawing, after InitializeXYDraw (the XY frame PUC and the Smith frame DUC): the
+        /// whole chart is the viewport (a 3D or pie frame before may have left its own), with no depth test and no
+        /// stencil.
+        /// </summary>
         internal void EOC()
         {
-            StoreViewSmithOffset();
+            m_rd.SetViewPort(new RectangleF(0, 0, au, at));
+            m_rd.SetRenderState(RenderState.ZEnable, false);
+            m_rd.DisableStencil();
         }
 
         /// <summary>DrawSmithGrid (the grid behind, then in front of the series) under the name its callers use.</summary>

@@ -58,7 +58,7 @@ namespace Arction.WinForms.Charting.Axes
 
         /// <summary>Scale segments of the axis (scale breaks) and a copy taken when a nib drag starts.</summary>
         [NonSerialized]
-        internal A.DE RYB;
+        internal A.DE RYB = new A.DE();
         [NonSerialized]
         internal A.DE TYB;
         /// <summary>Transform of the current segment.</summary>
@@ -587,10 +587,76 @@ namespace Arction.WinForms.Charting.Axes
             SetRange(min, max);
         }
 
-        /// <summary>Keeps the view's layout sizes for the axis.</summary>
+        /// <summary>
+        /// Lays the axis out in the view's graph strip (MYB, from the chart size and margins): RYB.A gets one stretch
+        /// per part of the range between the scale breaks, with its rectangle in the strip (the breaks' gaps between)
+        /// and its mapping, RYB.F the pixels per value and label formats; a sweeping axis also gets its second part
+        /// (RYB.C, RYB.H), the range one sweep ahead over the same strip.
+        /// </summary>
         internal void WLE(int width, int height, int marginLeft, int marginTop, int marginRight, int marginBottom)
         {
             MYB = new Rectangle(marginLeft, marginTop, Math.Max(0, width - marginLeft - marginRight), Math.Max(0, height - marginTop - marginBottom));
+            if (RYB == null)
+                RYB = new A.DE();
+            LayOutStretches(RYB.A, RYB.F, m_dMinimum, m_dMaximum, 0);
+            RYB.C.Clear();
+            if (m_enumScrollMode == XAxisScrollMode.Sweeping)
+                LayOutStretches(RYB.C, RYB.H, m_dMaximum, 2 * m_dMaximum - m_dMinimum, 1);
+        }
+
+        /// <summary>The stretches of min..max between the enabled scale breaks, over the graph strip MYB.</summary>
+        private void LayOutStretches(List<A.FE> stretches, A.EE scale, double min, double max, int part)
+        {
+            stretches.Clear();
+            if (MYB.Width <= 0 || !(min < max))
+                return;
+            bool logarithmic = m_scaleType == ScaleType.Logarithmic;
+            double start = min;
+            float gaps = 0;
+            if (DZB != null)
+            {
+                for (int i = 0; i < DZB.Count && start < max; i++)
+                {
+                    ScaleBreak scaleBreak = DZB[i];
+                    if (scaleBreak == null || scaleBreak.KNE(min, max) || scaleBreak.m_dEnd <= start)
+                        continue;
+                    if (start < scaleBreak.m_dBegin)
+                    {
+                        stretches.Add(new A.FE { A = start, C = scaleBreak.m_dBegin, I = i });
+                        if (scaleBreak.m_dEnd < max)
+                            gaps += scaleBreak.m_fGap;
+                    }
+                    start = scaleBreak.m_dEnd;
+                }
+            }
+            if (start < max)
+                stretches.Add(new A.FE { A = start, C = max, I = -1 });
+            double extent = 0;
+            foreach (A.FE stretch in stretches)
+            {
+                stretch.F = logarithmic ? SIE(stretch.A) : stretch.A;
+                stretch.H = logarithmic ? SIE(stretch.C) : stretch.C;
+                extent += stretch.H - stretch.F;
+            }
+            scale.I = extent > 0 ? Math.Max(0, MYB.Width - 1 - gaps) / extent : 0;
+            scale.C = m_strLabelsNumberFormat;
+            scale.F = m_strLabelsTimeFormat;
+            float x = 0;
+            for (int i = 0; i < stretches.Count; i++)
+            {
+                A.FE stretch = stretches[i];
+                float stretchWidth = (float)((stretch.H - stretch.F) * scale.I) + (i == stretches.Count - 1 ? 1 : 0);
+                float left = m_bReversed ? MYB.Right - x - stretchWidth : MYB.Left + x;
+                stretch.J = new RectangleRD(left, MYB.Top, stretchWidth, MYB.Height);
+                string numberFormat = scale.C, timeFormat = scale.F, unitName = "";
+                stretch.L = CalculateLabelsStuff(stretch.A, stretch.C, part, (int)stretchWidth, ref numberFormat, ref timeFormat, ref unitName);
+                if (i == 0)
+                {
+                    scale.C = numberFormat;
+                    scale.F = timeFormat;
+                }
+                x += stretchWidth + (stretch.I >= 0 ? DZB[stretch.I].m_fGap : 0);
+            }
         }
 
         /// <summary>Grid line colors of the ticks.</summary>
