@@ -5,7 +5,8 @@ namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// The chart's constructors and the control overrides that drive its frames, written for this build (the
-    /// tree holds neither): construction sets the thread-safe draw delegate (aj) and runs Construct; each paint and
+    /// tree holds neither): construction sets the thread-safe draw delegate (aj), runs Construct and subscribes the
+    /// mouse handlers Construct made (m_delegateMouseDown, m_delegateMouseMove); each paint and
     /// each DoDraw renders one frame through RenderFrame (the control paints itself opaque, so the background pass is
     /// left to the frame); a resize asks for a new frame.
     /// </summary>
@@ -26,6 +27,8 @@ namespace Arction.WinForms.Charting
         {
             aj = OnStaDraw;
             Construct(renderingSettings);
+            MouseDown += m_delegateMouseDown;
+            EnableMouseMove(true);
         }
 
         /// <summary>

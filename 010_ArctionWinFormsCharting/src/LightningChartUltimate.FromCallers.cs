@@ -161,8 +161,11 @@ namespace Arction.WinForms.Charting
             FitTextToWidth(ref text, font, cC, ref rectangleF, value);
         }
 
+        /// <summary>FilterPointsByX (the points within left..right) under the name the X axis drawing uses.</summary>
         internal PointFloat[] RWC(PointFloat[] pointFloats, float value, float value2)
-        { return default(PointFloat[]); }
+        {
+            return FilterPointsByX(pointFloats, value, value2);
+        }
 
         /// <summary>CreateAxisDrawData3D under the name its callers use.</summary>
         internal void ZRC(Axis3DBase axis3DBase, out List<BatchTextDrawItem> list, out BatchTextDrawItem batchTextDrawItem, out List<BatchTextDrawItem> list2, out BatchTextDrawItem batchTextDrawItem2, out List<BatchTextDrawItem> list3)
@@ -197,8 +200,11 @@ namespace Arction.WinForms.Charting
             return ClipToLegendBoxContent(legendBoxBase, ref rectangleF, flag);
         }
 
+        /// <summary>RenderIntensity (the axis' intensity series) under the name the series pass and the map pass use.</summary>
         internal void GXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
-        {}
+        {
+            RenderIntensity(axisX, value, value2, value3, value4, value5, flag);
+        }
 
         /// <summary>ClientCoordinatesToViewXYB under the name its callers use.</summary>
         internal PointFloat[] UBD(PointFloat[] pointFloats, bool flag)
@@ -224,8 +230,18 @@ namespace Arction.WinForms.Charting
         internal void ORC(bool flag)
         {}
 
+        /// <summary>
+        /// Drops the draw data the XY view's axes and series cached for the frame layout (with flag, all the series'
+        /// draw data), so the next frame makes them again: after a scale-break pass drew with its own margins, when the
+        /// Y axis count of a stacked layout changes, and before the device is restored.
+        /// </summary>
         internal void JPC(bool flag)
-        {}
+        {
+            if (m_viewXY == null)
+                return;
+            m_viewXY.RFC();
+            m_viewXY.SFC(flag);
+        }
 
         internal void LVC()
         {}
@@ -236,8 +252,12 @@ namespace Arction.WinForms.Charting
             PaintViewAxisX_v42(iAxis, iMode, bPaintOverlays, bSkipScalePaint, xAxisIndex, axis, yLayouts);
         }
 
+        /// <summary>DrawHighLowSeriesFill (the fill between the series' limits) under the name the high-low drawing
+        /// uses, behind (false) and in front of (true) its lines.</summary>
         internal void DrawNonSteppedLines(HighLowSeriesBase highLowSeriesBase, bool flag)
-        {}
+        {
+            DrawHighLowSeriesFill(highLowSeriesBase, flag);
+        }
 
         /// <summary>DrawFillRectangles under the name its callers use.</summary>
         internal void PYC(List<RectangleF> list, List<Fill> list2, double value, float value2, Color color, bool flag)
@@ -245,8 +265,26 @@ namespace Arction.WinForms.Charting
             DrawFillRectangles(list, list2, value, value2, color, flag);
         }
 
+        /// <summary>
+        /// Binds the chart's text measuring to the GDI+ or vector drawing while an export pass draws through it (it
+        /// measures as it draws), or back to the rendering engine (null).
+        /// </summary>
         internal void LLC(global::A.FL fL)
-        {}
+        {
+            if (fL == null)
+            {
+                ResetTextBoundCalculationMethod();
+                return;
+            }
+            MeasureStringHandler engineMeasure = m_rd != null ? new MeasureStringHandler(m_rd.MeasureString) : null;
+            m_measureStringMethod = (text, font) =>
+            {
+                if (fL.C == null && fL.F == null)
+                    return engineMeasure != null ? engineMeasure(text, font) : RectangleRD.Empty;
+                SizeF size = fL.JC(text, Arction.RenderingEngineGDI.Core.GdiDevice.FontOf(font));
+                return new RectangleRD(0, 0, size.Width, size.Height);
+            };
+        }
 
         /// <summary>RenderAnnotation under the name its callers use.</summary>
         internal void EBD(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
@@ -270,10 +308,16 @@ namespace Arction.WinForms.Charting
         { return new List<CL>(); }
 
         internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, LineStyle lineStyle, object item, List<PaletteStep> list, int value5, float value6, float value7, bool flag, bool flag2)
-        { return new List<TwoPointIntegerArray>(); }
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            return new List<TwoPointIntegerArray>();
+        }
 
         internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, float value5, float value6, LineStyle lineStyle, WaterfallWireframeType waterfallWireframeType, List<PaletteStep> list, int value7, float value8, float value9, bool flag, bool flag2)
-        { return new List<TwoPointIntegerArray>(); }
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            return new List<TwoPointIntegerArray>();
+        }
 
         /// <summary>DrawAnnotationText under the name its callers use.</summary>
         internal void OYC(AnnotationBase annotationBase, PointFloat pointFloat, PointFloat pointFloat2)
@@ -312,8 +356,12 @@ namespace Arction.WinForms.Charting
             DrawXAxisGrid(axisX, value, value2, value3, value4, value5, fE);
         }
 
+        /// <summary>SolveHighLowCursorValues (the high-low and area series' draw data of the axis) under the name the
+        /// series pass uses, after the line series' data (LXC).</summary>
         internal void OXC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
-        {}
+        {
+            SolveHighLowCursorValues(axisX, value, value2, value3, value4, value5);
+        }
 
         /// <summary>UpdateHighLowSeriesData under the name its callers use.</summary>
         internal void OXC(IList<HighLowSeriesBase> list, int value, double value2, int value3, double value4, double value5)
@@ -333,8 +381,11 @@ namespace Arction.WinForms.Charting
             return JZC(pointFloats, flag, gridOptions);
         }
 
+        /// <summary>JWC (the colour of a highlighted title) under the name the Y axis drawing uses.</summary>
         internal ColorRD GetTitleHighlightColor(AxisTitle axisTitle)
-        { return default(ColorRD); }
+        {
+            return JWC(axisTitle);
+        }
 
         internal float FYC(HighLowSeriesBase highLowSeriesBase, float value)
         { return default(float); }
@@ -354,11 +405,32 @@ namespace Arction.WinForms.Charting
         internal void ULC()
         {}
 
+        /// <summary>
+        /// Frees what the rendering device holds before it is made again (or after it failed): the views' draw data,
+        /// and with flag the engine itself (the one GDI rendering stands in for, not the GDI engine), so a new one is
+        /// chosen.
+        /// </summary>
         internal void BPC(bool flag)
-        {}
+        {
+            if (m_rd != null)
+                ONC(global::A.RB.C);
+            if (!flag)
+                return;
+            IRenderingEngine engine = m_OrgEngine ?? m_rd;
+            m_OrgEngine = null;
+            m_rd = null;
+            if (engine != null && engine != m_reGDI)
+            {
+                engine.EngineMessage -= YKC;
+                ((IDisposable)engine).Dispose();
+            }
+        }
 
+        /// <summary>A filled rectangle (the legend box shadow), clipped to the view's valid region when flag is set.</summary>
         internal void RenderRectangle(Rectangle rectangle, Fill fill, bool flag)
-        {}
+        {
+            DrawFill(rectangle, fill, flag, m_viewXY != null ? (RectangleF)m_viewXY.m_validRegion : RectangleF.Empty);
+        }
 
         /// <summary>Whether the rectangle overlaps the text rectangle of any of the titles.</summary>
         internal bool OverlapCheck2(List<TitleItem> titles, Rectangle rectangle)
@@ -372,8 +444,56 @@ namespace Arction.WinForms.Charting
             return false;
         }
 
+        /// <summary>
+        /// Builds one line series' line and point draw data for a part of its X axis (DrawPointLineSeries of
+        /// LightningChartUltimate.33.cs) and hands them to the slots the line drawing reads: KIB and OIB at the
+        /// series' slot for the main part, LIB and PIB for the sweeping second part.
+        /// </summary>
         internal void SXC(PointLineSeriesBase pointLineSeriesBase, int value, double value2, double value3, double value4, int value5, bool flag)
-        {}
+        {
+            PointLineSeriesBase series = pointLineSeriesBase;
+            int slot = series.KHC();
+            int used = series.GetCurrentUsedShiftOfDrawDataBuffersF();
+            if (value == 0 && slot < 0)
+                return;
+            // Slots emptied since the last build (QEC disposed their draw data) empty the buffers holding the same
+            // draw data, so they are made again.
+            if (value == 0)
+            {
+                if (slot >= series.KIB.Count || series.KIB[slot].L.Count == 0)
+                    series.m_geometryBuffers[used].xyDrawDatas.Clear();
+                if (slot >= series.OIB.Count || series.OIB[slot].L.Count == 0)
+                    series.geometry_markers_data_points_x_drawData[used].xyDrawDatas.Clear();
+            }
+            else
+            {
+                if (series.LIB.Count == 0)
+                    series.geometry_data_lines_y_drawData.Clear();
+                if (series.PIB.Count == 0)
+                    series.geometry_data_points_y_drawData.Clear();
+            }
+            DrawPointLineSeries(series, value, value2, value3, value4, value5, flag);
+            if (value == 0)
+            {
+                if (slot < series.KIB.Count)
+                    ReplaceAll(series.KIB[slot].L, series.m_geometryBuffers[used].xyDrawDatas);
+                if (slot < series.OIB.Count)
+                    ReplaceAll(series.OIB[slot].L, series.geometry_markers_data_points_x_drawData[used].xyDrawDatas);
+            }
+            else
+            {
+                series.LIB.Clear();
+                series.LIB.AddRange(series.geometry_data_lines_y_drawData);
+                series.PIB.Clear();
+                series.PIB.AddRange(series.geometry_data_points_y_drawData);
+            }
+        }
+
+        private static void ReplaceAll(List<DrawData> target, List<DrawData> source)
+        {
+            target.Clear();
+            target.AddRange(source);
+        }
 
         /// <summary>RgraphicsSeriesUpdateDrawData under the name its callers use.</summary>
         internal void VXC(HighLowSeriesBase highLowSeriesBase, int value, double value2, double value3, double value4, int value5)
@@ -381,8 +501,11 @@ namespace Arction.WinForms.Charting
             RgraphicsSeriesUpdateDrawData(highLowSeriesBase, value, value2, value3, value4, value5);
         }
 
+        /// <summary>DrawStockSeries (one stock series' draw data) under the name its callers use.</summary>
         internal void TXC(StockSeries stockSeries, int value, AxisX axisX, double value2, double value3, double value4, int value5)
-        {}
+        {
+            DrawStockSeries(stockSeries, value, axisX, value2, value3, value4, value5);
+        }
 
         internal void ZUC(AxisY axisY, AxisLayout axisLayout, bool flag)
         {}
@@ -474,8 +597,15 @@ namespace Arction.WinForms.Charting
             return CreateEngineInitSettings();
         }
 
+        /// <summary>
+        /// Gives the engine that draws (the GDI engine for export and GDI rendering, else the device's) the fonts
+        /// quality of the render options, before and after each frame (a frame may swap the engine).
+        /// </summary>
         internal void KLC()
-        {}
+        {
+            if (m_rd != null && m_renderOptions != null && m_rd.FontsQuality() != m_renderOptions.m_fontsQuality)
+                m_rd.SetFontsQuality(m_renderOptions.m_fontsQuality);
+        }
 
         internal void WFC()
         {}
@@ -520,7 +650,10 @@ namespace Arction.WinForms.Charting
         }
 
         internal bool BVC()
-        { return default(bool); }
+        {
+            // The layout above (RUC) is made at the frame's own size, the export and print sizes included, so the ticks fit.
+            return false;
+        }
 
         internal void KVC()
         {}
@@ -576,8 +709,12 @@ namespace Arction.WinForms.Charting
         internal void JVC(AxisX axisX, double value, double value2, int value3, RectangleF rectangleF, bool flag, bool flag2)
         {}
 
+        /// <summary>CalculateAndSaveStockSeriesDrawData (the axis' stock series behind, or in front of, the line
+        /// series) under the name the series pass uses.</summary>
         internal void IYC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
-        {}
+        {
+            CalculateAndSaveStockSeriesDrawData(axisX, value, value2, value3, value4, value5, flag);
+        }
 
         /// <summary>DrawMapLayer under the name its callers use.</summary>
         internal void ZVC(Map map, MapLayer mapLayer, bool flag, bool flag2, bool flag3, Arction.WinForms.Charting.Maps.Region region)
@@ -585,11 +722,17 @@ namespace Arction.WinForms.Charting
             DrawMapLayer(map, mapLayer, flag, flag2, flag3, region);
         }
 
+        /// <summary>FilterPointsByY (the points within top..bottom) under the name the Y axis drawing uses.</summary>
         internal PointFloat[] ClipPointsToRange(PointFloat[] pointFloats, float value, float value2)
-        { return default(PointFloat[]); }
+        {
+            return FilterPointsByY(pointFloats, value, value2);
+        }
 
+        /// <summary>CreateYAxisTitleItem under the name the Y axis drawing uses.</summary>
         internal BatchTextDrawItem CreateAxisTitleItem(AxisY axisY, AxisYTitle axisYTitle, int value, float value2, float value3, ref List<BatchTextDrawItem> list, ref List<BatchTextDrawItem> list2)
-        { return default(BatchTextDrawItem); }
+        {
+            return CreateYAxisTitleItem(axisY, axisYTitle, value, value2, value3, ref list, ref list2);
+        }
 
         /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
         internal PointFloat GetTitleCenter(BatchTextDrawItem item, CC measureText)
@@ -603,8 +746,13 @@ namespace Arction.WinForms.Charting
             DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
         }
 
+        /// <summary>DrawScaleBreakGap under the name the X axis drawing uses: the gap beside the stretch it ends, or
+        /// (no stretch) from the graph edge to the break's end.</summary>
         internal void ZWC(AxisX axisX, FE fE, ScaleBreak scaleBreak)
-        {}
+        {
+            VirtualChartBase stretch = fE == null ? null : new VirtualChartBase { m_innerViewSize = fE.J };
+            DrawScaleBreakGap(axisX, stretch, scaleBreak);
+        }
 
         /// <summary>The number of labelled ticks (of the first count values), with the longest and the thickest label
         /// text (formatted by the axis, measured by the measurer given).</summary>
@@ -623,17 +771,26 @@ namespace Arction.WinForms.Charting
             return count;
         }
 
+        /// <summary>CreateXAxisTitleItem under the name the X axis drawing uses.</summary>
         internal BatchTextDrawItem BXC(AxisX axisX, AxisXTitle axisXTitle, float value, ref List<BatchTextDrawItem> list, bool flag)
-        { return default(BatchTextDrawItem); }
+        {
+            return CreateXAxisTitleItem(axisX, axisXTitle, value, ref list, flag);
+        }
 
         internal object CreateIndicatorsDrawData(HighLowSeriesBase highLowSeriesBase, double value, double value2, float value3, float value4)
         { return default(object); }
 
+        /// <summary>DrawSeriesHighLow under the name its callers use.</summary>
         internal void UXC(IList<HighLowSeriesBase> iList, int value, AxisX axisX, double value2, double value3, bool flag, int value4)
-        {}
+        {
+            DrawSeriesHighLow(iList, value, axisX, value2, value3, flag, value4);
+        }
 
+        /// <summary>DrawFill (a filled, bordered rectangle rotated by value degrees) under the name the stock series use.</summary>
         internal void DrawFilledRectangleF(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, int value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
-        {}
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
+        }
 
         /// <summary>DrawBandTitle under the name its callers use.</summary>
         internal void QYC(Band band, int value, Rectangle rectangle)
@@ -741,16 +898,25 @@ namespace Arction.WinForms.Charting
         {}
 
         internal void LayoutLegendBoxValueScale(int value, int value2, int value3, int value4, object item, object item2, bool flag, bool flag2, float value5, Color color, object item3, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, string text2, int value6, object item4, object item5, object item6, object item7, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal void RenderLegend(LegendBoxXY legendBoxXY, SeriesBaseXY seriesBaseXY, object item, Color color, object item2, int value, int value2, object item3, int value3, int value4, object item4, object item5, int value5, int value6, bool flag, List<BatchTextDrawItem> list)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal RectangleF SetCheckValidRect(LegendBoxXY legendBoxXY, bool flag)
-        { return default(RectangleF); }
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            return RectangleF.Empty;
+        }
 
         internal void LayoutLegendBoxPointColor(int value, int value2, object item, object item2, object item3, bool flag, int value3, int value4, bool flag2, bool flag3, float value5, Color color, object item4, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, int value6, object item5, object item6, object item7, object item8, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         /// <summary>CreatePaletteStepFill under the name its callers use.</summary>
         internal Fill GetPaletteFill(SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, List<PaletteStep> list, Color color, int value, bool flag, bool flag2)
@@ -776,8 +942,11 @@ namespace Arction.WinForms.Charting
             return HasVisibleEventMarkers(pointLineSeriesBase);
         }
 
+        /// <summary>DrawPointerErrorBarsManuallyFromArray (the series' error bars) under the name the line drawing uses.</summary>
         internal void HYC(PointLineSeriesBase pointLineSeriesBase, int value, float value2, bool flag)
-        {}
+        {
+            DrawPointerErrorBarsManuallyFromArray(pointLineSeriesBase, value, value2, flag);
+        }
 
         internal void XYC(double value, double value2, PointLineSeriesBase pointLineSeriesBase, int value3, int value4)
         {}
@@ -859,8 +1028,13 @@ namespace Arction.WinForms.Charting
         internal bool DTC(SurfaceSeries3DBase surfaceSeries3DBase)
         { return default(bool); }
 
+        /// <summary>Subscribes the chart's mouse move handling (m_delegateMouseMove) to the control, or takes it off.</summary>
         internal void EnableMouseMove(bool flag)
-        {}
+        {
+            MouseMove -= m_delegateMouseMove;
+            if (flag)
+                MouseMove += m_delegateMouseMove;
+        }
 
         internal void DrawMiscellaneousPie()
         {}
@@ -883,8 +1057,11 @@ namespace Arction.WinForms.Charting
         internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
         { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
 
+        /// <summary>FitTextToWidth (the text shortened to the rectangle's width) under the name the pie legend uses.</summary>
         internal void ClipString_Rev3(ref string text, Font font, object item, ref RectangleF rectangleF, int value)
-        {}
+        {
+            FitTextToWidth(ref text, font, item as CC, ref rectangleF, value);
+        }
 
         internal void Update_ChartItem()
         {}
@@ -910,11 +1087,34 @@ namespace Arction.WinForms.Charting
         internal void DrawSeriesTitle(AxisPolar axisPolar, SeriesBasePolar seriesBasePolar)
         {}
 
+        /// <summary>
+        /// The first step of every frame: the effect animator, which the frame starts and stops for blinking
+        /// highlights, is made again when the EffectAnimator property was set to none.
+        /// </summary>
         internal void OLC()
-        {}
+        {
+            if (m_effectControllerTimer == null)
+                InitializeEffectController();
+        }
 
+        /// <summary>The frame size the size-dependent resources were made for.</summary>
+        private Size m_sizeFrameResources;
+
+        /// <summary>
+        /// The size-dependent resources, after the frame rectangle: when the frame size changed since the last frame,
+        /// the frame rectangle (WL) is made again at the new size and the 2D views drop what they kept for the old size.
+        /// </summary>
         internal void IPC(int value, int value2)
-        {}
+        {
+            Size size = new Size(value, value2);
+            if (size == m_sizeFrameResources)
+                return;
+            m_sizeFrameResources = size;
+            m_rd.MakeRectangle(new Rectangle(0, 0, value, value2), 0, Color.White, Color.White, ref WL);
+            foreach (View2D view in new View2D[] { m_viewXY, m_viewPolar, m_viewSmith })
+                if (view != null)
+                    view.PFC();
+        }
 
         /// <summary>Render3D (the 3D view's frame) under the name the frame pipeline uses.</summary>
         internal void ERC()
@@ -934,17 +1134,143 @@ namespace Arction.WinForms.Charting
             Draw3DPie();
         }
 
+        /// <summary>
+        /// Draws a horizontal scroll bar as LPC draws a vertical one: below or above the graph between its side margins
+        /// (its offset added), a button at each end with its symbol pointing out, the thumb at the value, the border
+        /// and the background; its bounds are kept for the mouse (XP).
+        /// </summary>
         internal void KPC(HorizontalScrollBar horizontalScrollBar)
-        {}
+        {
+            HorizontalScrollBar bar = horizontalScrollBar;
+            if (bar == null || !bar.m_bVisible)
+                return;
+            bar.YEC(this);
+            int x = bar.m_offset.m_iX;
+            int y = bar.m_offset.m_iY;
+            int length = bar.m_size.Width;
+            int thickness = bar.m_size.Height;
+            if (m_chartType == ActiveView.ViewXY)
+            {
+                length = au - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight;
+                x += m_viewXY.m_iMarginLeft;
+                y += bar.m_alignment == HorizontalScrollBarAlignment.AboveGraph ? m_viewXY.m_iMarginTop - thickness : at - m_viewXY.m_iMarginBottom;
+            }
+            int buttonLength = bar.m_buttonOptions.m_iWidth;
+            int buttonThickness = bar.m_buttonOptions.m_iHeight;
+            if (bar.m_buttonOptions.m_bAutoSize)
+            {
+                buttonLength = thickness;
+                buttonThickness = thickness;
+            }
+            PointShapeStyle buttonShape = bar.m_buttonOptions.m_buttonShape;
+            buttonShape.m_fWidth = buttonLength - (int)(2.0 * buttonShape.m_fBorderWidth);
+            buttonShape.m_fHeight = buttonThickness - (int)(2.0 * buttonShape.m_fBorderWidth);
+            ulong range = bar.m_ulMaximum - bar.m_ulMinimum;
+            bool thumbVisible = range > 0 && bar.m_ulLargeChange <= range;
+            int thumbX = 0, thumbLength = 0;
+            if (thumbVisible)
+            {
+                int area = length - buttonLength * 2;
+                thumbLength = Math.Max(WG, Math.Max(1, (int)(area * (double)bar.m_ulLargeChange / range + 0.5)));
+                int position = (int)((bar.m_ulValue - bar.m_ulMinimum) * (double)area / range);
+                thumbX = x + buttonLength + Math.Min(position, area - thumbLength);
+                int thumbThickness = bar.m_scrollThumbOptions.m_bAutoSize ? thickness : bar.m_scrollThumbOptions.m_iHeight;
+                int border = (int)bar.m_scrollThumbOptions.m_buttonShape.m_fBorderWidth;
+                bar.m_scrollThumbOptions.m_buttonShape.m_fWidth = thumbLength - 2 * border;
+                bar.m_scrollThumbOptions.m_buttonShape.m_fHeight = thumbThickness - 2 * border;
+            }
+            RectangleF previousClip = m_rd.GetClipRect();
+            m_rd.SetClipRect(new Rectangle(0, 0, au, at));
+            bar.XP = new Rectangle(x, y, length, thickness);
+            if (bar.OP && bar.WP == null)
+                bar.WP = m_rd.MakeBorderRectDrawData(new RectangleF(x, y, length, thickness), true, bar.m_lineStyle.m_fWidth, bar.m_lineStyle.m_enumPattern,
+                    bar.m_lineStyle.m_iPatternScale, bar.m_lineStyle.m_enumAntiAliasing, bar.m_lineStyle.m_color.ToArgb(), (LineJointMitering)bar.m_lineStyle.KO);
+            float middleY = y + thickness / 2f;
+            PointFloat[] left = { new PointFloat(x + buttonLength / 2f, middleY) };
+            PointFloat[] right = { new PointFloat(x + length - buttonLength / 2f, middleY) };
+            if (bar.RP == null || bar.SP == null)
+            {
+                m_rd.MakeShapeListDrawData(ref bar.RP, left, buttonShape.XC(), false, false, null, PointColoringTarget.Point1);
+                m_rd.MakeShapeListDrawData(ref bar.SP, right, buttonShape.XC(), false, false, null, PointColoringTarget.Point1);
+            }
+            if (bar.TP == null || bar.UP == null)
+            {
+                PointShapeStyle symbol = bar.m_buttonOptions.m_symbol;
+                if (symbol.m_enumShape == Shape.Bitmap && (symbol.J < 0 || m_rd.IsTextureDisposed(symbol.J)))
+                    symbol.J = m_rd.CreateTexture(symbol.m_bitmapImage, symbol.m_btBitmapAlphaLevel, false);
+                // The symbol points down at its own angle (LPC turns it by 180 degrees for the up button).
+                float angle = symbol.m_fAngle;
+                symbol.m_fAngle = angle + 90f;
+                m_rd.MakeShapeListDrawData(ref bar.TP, left, symbol.XC(), false, false, null, PointColoringTarget.Point1);
+                symbol.m_fAngle = angle - 90f;
+                m_rd.MakeShapeListDrawData(ref bar.UP, right, symbol.XC(), false, false, null, PointColoringTarget.Point1);
+                symbol.m_fAngle = angle;
+            }
+            if (thumbVisible && bar.VP == null)
+                m_rd.MakeShapeListDrawData(ref bar.VP, new[] { new PointFloat(thumbX + thumbLength / 2f, middleY) },
+                    bar.m_scrollThumbOptions.m_buttonShape.XC(), false, false, null, PointColoringTarget.Point1);
+            if (bar.OP)
+                m_rd.DrawWithDrawData(bar.WP);
+            FWC(new RectangleF(x, y, length, thickness), new PointFloat(0.5f, 0.5f), bar.m_backgroundFill, false, RectangleF.Empty, 0,
+                bar.m_border.m_style, bar.m_border.m_fWidth, bar.m_border.m_color1, bar.m_border.m_color2, false);
+            m_rd.EnableAntiAlias(bar.m_buttonOptions.m_style == ScrollButtonStyle.Oval);
+            m_rd.DrawWithDrawData(bar.RP);
+            m_rd.DrawWithDrawData(bar.SP);
+            m_rd.EnableAntiAlias(true);
+            m_rd.DrawWithDrawData(bar.TP);
+            m_rd.DrawWithDrawData(bar.UP);
+            m_rd.EnableAntiAlias(false);
+            if (thumbVisible)
+            {
+                m_rd.EnableAntiAlias(bar.m_scrollThumbOptions.m_style == ScrollButtonStyle.Oval);
+                m_rd.DrawWithDrawData(bar.VP);
+                m_rd.EnableAntiAlias(false);
+            }
+            m_rd.SetClipRect(previousClip);
+        }
 
+        /// <summary>
+        /// ChartOptions.ShowDebugData: the rendering device's description (IE), the frame size, the number of frames
+        /// and the time the last one took, at the top left of the frame.
+        /// </summary>
         internal void ZNC()
-        {}
+        {
+            string text = (IE ?? string.Empty) + "\nFrame " + au + " x " + at + ", #" + IJ + ", " + m_iLastFrameTime + " ms";
+            DrawNoticeText(text, new PointFloat(4, 4), new PointFloat(0, 0), Color.Red);
+        }
 
+        /// <summary>The last overlay pass: the hint of the chart options (XNC) at the bottom centre, when one shows.</summary>
         internal void YNC()
-        {}
+        {
+            XNC();
+            if (!string.IsNullOrEmpty(FE))
+                DrawNoticeText(FE, new PointFloat(au / 2f, at - 4), new PointFloat(0.5f, 1f), Color.Red);
+        }
 
+        private void DrawNoticeText(string text, PointFloat location, PointFloat anchor, Color color)
+        {
+            RectangleRD measured = RectangleRD.Empty;
+            using (Font font = new Font(FontFamily.GenericSansSerif, 9f))
+                m_rd.DrawRotatedString(text, location, anchor, font, color, 0, ref measured);
+        }
+
+        /// <summary>
+        /// Writes the frame just drawn to the output stream (its pixels as the engine gives them) and keeps their size
+        /// and pixel format for GetLastOutputStreamSize and GetLastOutputStreamFormat.
+        /// </summary>
         internal void TQC()
-        {}
+        {
+            if (m_streamOutput == null || m_rd == null)
+                return;
+            int width, height;
+            PixelFormat format;
+            byte[] pixels = m_rd.CaptureToByteArray(out width, out height, out format);
+            if (pixels == null)
+                return;
+            m_lastOutputStreamSize = new Size(width, height);
+            m_lastOutputStreamFormat = format;
+            m_streamOutput.Write(pixels, 0, pixels.Length);
+        }
 
         internal void FUC()
         {}
@@ -1012,11 +1338,17 @@ namespace Arction.WinForms.Charting
             RenderTexturesFromLayersThatBelongOnAxis(axisX);
         }
 
+        /// <summary>TrackHighLowSeriesOfAxis (draws the axis' high-low series) under the name the series pass uses.</summary>
         internal void PZC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
-        {}
+        {
+            TrackHighLowSeriesOfAxis(axisX, value, value2, value3, value4, value5);
+        }
 
+        /// <summary>RenderPointLineSeriesOfAxis (draws the axis' line series) under the name the series pass uses.</summary>
         internal void MXC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
-        {}
+        {
+            RenderPointLineSeriesOfAxis(axisX, value, value2, value3, value4, value5);
+        }
 
         internal void IVC(RectangleF rectangleF, BatchTextDrawItem batchTextDrawItem)
         {}
@@ -1036,8 +1368,11 @@ namespace Arction.WinForms.Charting
             return GetChartTitleDrawData(view, measureText);
         }
 
+        /// <summary>CalculateLabelInterval (how many ticks one label steps over) under the name the Y axis drawing uses.</summary>
         internal int GetLabelDivider(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
-        { return default(int); }
+        {
+            return CalculateLabelInterval(axisY, value, value2, text, text2, doubles, value3, font, item as CC, value4, ref value5, ref value6);
+        }
 
         /// <summary>CalculateYTickPoints under the name its callers use.</summary>
         internal void ComputeYTickPoints(int value, int value2, double[] doubles, AxisY axisY, float value3, float value4, PointFloat[] pointFloats, int value5, double value6, int value7)
@@ -1045,11 +1380,17 @@ namespace Arction.WinForms.Charting
             CalculateYTickPoints(value, value2, doubles, axisY, value3, value4, pointFloats, value5, value6, value7);
         }
 
+        /// <summary>HZC (the minor ticks between linear major ticks) under the name the Y axis drawing uses.</summary>
         internal PointFloat[] ComputeMinorTicksLinear(double[] doubles, AxisY axisY, double value, double value2, int value3, int value4, int value5, int value6, float value7, float value8)
-        { return default(PointFloat[]); }
+        {
+            return doubles == null ? null : HZC(doubles, axisY, value, value2, value3, value4, value5, value6, value7, value8);
+        }
 
+        /// <summary>IZC (the minor ticks between logarithmic major ticks) under the name the Y axis drawing uses.</summary>
         internal PointFloat[] ComputeMinorTicksLogarithmic(PointFloat[] pointFloats, double[] doubles, bool flag, int value, int value2, int value3, float value4, float value5, bool flag2, double value6, AxisY axisY)
-        { return default(PointFloat[]); }
+        {
+            return pointFloats == null ? null : IZC(pointFloats, doubles, flag, value, value2, value3, value4, value5, flag2, value6, axisY);
+        }
 
         /// <summary>SetPaletteToEffect under the name its callers use.</summary>
         internal void SetPaletteEffectParameters(AxisY axisY, ValueRangePalette valueRangePalette)
@@ -1057,8 +1398,11 @@ namespace Arction.WinForms.Charting
             SetPaletteToEffect(axisY, valueRangePalette);
         }
 
+        /// <summary>DrawFill (the fill clipped to rectangle when flag is set) under the name the scale break gap uses.</summary>
         internal void DrawFillRect(RectangleF rectangleF, Fill fill, bool flag, Rectangle rectangle)
-        {}
+        {
+            DrawFill(rectangleF, fill, flag, rectangle);
+        }
 
         internal object CreateCutGeometryStencilDrawData(IntensitySeriesBase intensitySeriesBase, double value, double value2, float value3, float value4)
         { return default(object); }
@@ -1109,7 +1453,9 @@ namespace Arction.WinForms.Charting
         { return default(object); }
 
         internal void AddToYAxisStackedSegment(double value, double value2, StockSeries stockSeries, int value3, int value4)
-        {}
+        {
+            // Nothing in this build reads which X range a stock series drew over its stacked Y segment (its clip is restored by the caller).
+        }
 
         internal void JOC(out ChartUpdateTypes chartUpdateTypes)
         { chartUpdateTypes = default; }
@@ -1194,8 +1540,13 @@ namespace Arction.WinForms.Charting
             return PointToPixelHorizontal(item, measureText);
         }
 
+        /// <summary>WBD (the title's fill and border, clipped to the graph area when flag is set) under the name the
+        /// series titles use.</summary>
         internal void RenderTitleBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, object item, double value, BorderType borderType, float value2, Color color, Color color2)
-        {}
+        {
+            RectangleF clip = item is Rectangle ? (Rectangle)item : item is RectangleF ? (RectangleF)item : RectangleF.Empty;
+            WBD(rectangleF, pointFloat, fill, flag, clip, value, borderType, value2, color, color2);
+        }
 
         internal ColorRD GetMouseHighlightColor(BorderedFilledTitle borderedFilledTitle)
         { return default(ColorRD); }
@@ -1370,8 +1721,11 @@ namespace Arction.WinForms.Charting
             ResetChartOptions(chartOptions);
         }
 
+        /// <summary>The stream each frame is written to (TQC), or none.</summary>
         internal void UQC(Stream stream)
-        {}
+        {
+            m_streamOutput = stream;
+        }
 
         /// <summary>DrawSeriesLegendsBG under the name its callers use.</summary>
         internal void GCD(int value, int value2, int value3, int value4, int value5, ref Rectangle rectangle, Shadow shadow, int value6, Color color, Fill fill)
@@ -1382,11 +1736,27 @@ namespace Arction.WinForms.Charting
         internal void CMC()
         {}
 
+        /// <summary>
+        /// Makes the GDI engine (drawing on the control) when GDI rendering is asked for and there is none, before the
+        /// device set-up hands the frame to it (UOC).
+        /// </summary>
         internal void FMC()
-        {}
+        {
+            bool gdiRendering = m_renderOptions.m_renderOptionsViewXY != null && m_renderOptions.m_renderOptionsViewXY.m_bGDIRendering;
+            if (m_reGDI != null || !(gdiRendering || m_bTriggerGDIRender))
+                return;
+            m_reGDI = new Arction.RenderingEngineGDI.RenderingEngineGDI(this, Arction.RenderingEngineGDI.RenderDestination.LC, OD);
+            m_reGDI.Initialize(this, WQC());
+            m_reGDI.AllowClipOptimization = !(SB is ViewRoundBase);
+        }
 
+        /// <summary>A new device on a screen whose DPI scale is not 1 takes the chart's DPI factors, and the layout is
+        /// made again for them.</summary>
         internal void EPC()
-        {}
+        {
+            UpdateDpiFactors();
+            InternalRecalculateLayout(false);
+        }
 
         /// <summary>RenderLegendBoxXY under the name its callers use.</summary>
         internal void BZC(int value)
@@ -1448,25 +1818,40 @@ namespace Arction.WinForms.Charting
         }
 
         internal void RenderLegendBoxFrame(LegendBoxXY legendBoxXY, int value, int value2, object item, object item2, int value3, bool flag)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal void AddSingleCategoryTypeTitlesToAxisTitles(object item, List<TitleItem> list, List<object> list2, int value)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal void RenderCategoryTitle(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, object item, object item2, int value5, int value6, int value7, object item3, Color color, List<TitleItem> list, int value8, bool flag, List<BatchTextDrawItem> list2)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal void GetLegendEntryLayoutHorizontal(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, int value5, int value6, int value7, object item, object item2, object item3, bool flag, bool flag2, int value8, int value9, int value10, int value11, int value12, int value13, int value14, int value15, object item4)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal void TrimTextToValidWidth(string text, object item, object item2, RectangleF rectangleF, int value)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal void GetLegendEntryLayoutVertical(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, int value5, int value6, int value7, object item, object item2, object item3, bool flag, bool flag2, int value8, int value9, int value10, int value11, int value12, int value13, int value14, int value15, object item4)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
+        /// <summary>DrawFill (the legend box's filled, bordered box) under the name the legend box background uses.</summary>
         internal void RenderRectangle3D(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, int value2, Color color, Color color2)
-        {}
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, false);
+        }
 
         /// <summary>TMC under the name its callers use.</summary>
         internal LegendBoxSurfaces GetLegendBoxSurfaces(LegendBoxBase legendBoxBase)
@@ -1487,12 +1872,27 @@ namespace Arction.WinForms.Charting
             Invalidate();
         }
 
+        /// <summary>A mouse move over the chart: its place is kept and the active view handles it (highlights, drags,
+        /// zoom rectangle); a frame is asked for when it did something.</summary>
         private void HandleMouseMove(object sender, MouseEventArgs e)
         {
+            HandleViewMouseEvent(e, MouseEventType.Moved);
         }
 
+        /// <summary>A mouse button pressed over the chart: the active view handles it (selects, starts a drag or a zoom).</summary>
         private void HandleMouseDown(object sender, MouseEventArgs e)
         {
+            m_iLastMouseDownX = e.X;
+            m_iLastMouseDownY = e.Y;
+            HandleViewMouseEvent(e, MouseEventType.Down);
+        }
+
+        private void HandleViewMouseEvent(MouseEventArgs e, MouseEventType eventType)
+        {
+            m_iMouseX = e.X;
+            m_iMouseY = e.Y;
+            if (m_ActiveViewObj != null && m_ActiveViewObj.MouseEventHandler(e, eventType, this))
+                Invalidate();
         }
 
         /// <summary>CompareWallsByDistance under the name its callers use.</summary>
@@ -1710,6 +2110,7 @@ namespace Arction.WinForms.Charting
 
         internal void SetCursor()
         {
+            // Called only by A/PrintHelper.cs, which is out of the build (README): nothing in this build asks for it.
         }
 
         internal void TriggerDispose()
@@ -1742,8 +2143,11 @@ namespace Arction.WinForms.Charting
         {
         }
 
+        /// <summary>The zoom rectangle changed while it is dragged: reported as a change of the view (WEC), which asks for
+        /// the frame that shows it.</summary>
         internal void FireRectangleZoomingEvent(object sender, object view, int value, string text)
         {
+            ((global::A.JE)this).WEC(sender, view, (uint)value, text);
         }
 
         internal void DrawPartOfSeriesBackGround(RectangleF rect, object item, object item2, object item3)
