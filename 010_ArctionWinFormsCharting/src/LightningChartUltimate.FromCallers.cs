@@ -948,8 +948,11 @@ namespace Arction.WinForms.Charting
             DrawPointerErrorBarsManuallyFromArray(pointLineSeriesBase, value, value2, flag);
         }
 
+        /// <summary>DrawSeriesEventMarkers (the series' event markers) under the name the line drawing uses.</summary>
         internal void XYC(double value, double value2, PointLineSeriesBase pointLineSeriesBase, int value3, int value4)
-        {}
+        {
+            DrawSeriesEventMarkers(value, value2, pointLineSeriesBase, value3, value4);
+        }
 
         internal bool IsInDesignMode()
         {
