@@ -370,9 +370,11 @@ namespace Arction.WinForms.Charting
         ChangeIntensitySeriesDataRange,
     }
 
+    [System.Flags]
     public enum InvertAngleDirections
     {
-        AmplitudeAxisOrder,
+        None = 0,
+        AmplitudeAxisOrder = 1,
     }
 
     public enum ItemMouseCopy
@@ -722,9 +724,11 @@ namespace Arction.WinForms.Charting
         InvalidOwnerView,
     }
 
+    [System.Flags]
     public enum PieCustomizations
     {
-        LayoutingRelatedProperties,
+        None = 0,
+        LayoutingRelatedProperties = 1,
     }
 
     public enum PieStyle3D

@@ -131,14 +131,34 @@ namespace Arction.WinForms.Charting
             return GetLegendBoxContentRect(legendBoxBase, flag);
         }
 
-        internal void GetInsideLabelOffsets(Axis3DBase axis3DBase, out float value, out float value2, AxisAlignment3D axisAlignment3D)
-        { value = default; value2 = default; }
+        /// <summary>
+        /// Where a 3D axis' ticks and labels begin, as distances from its box edge along the plane's other coordinate
+        /// (the direction its body grows in from offsetend, see GetTickCalculations). The body lies from offsetend,
+        /// which is minus the thickness for the given alignment, half of it at the corner and 0 otherwise, to
+        /// offsetend plus the thickness. On an edge on the positive side of the box (this case) the outside is the
+        /// positive direction: the ticks start at the body's far side and the labels one major tick further out.
+        /// </summary>
+        internal void GetInsideLabelOffsets(Axis3DBase axis, out float labelOffset, out float labelTickOffset, AxisAlignment3D alignment)
+        {
+            float thickness = (float)axis.m_dAxisThickness;
+            labelTickOffset = axis.m_alignment == alignment ? 0f : axis.m_alignment == AxisAlignment3D.AtCorner ? thickness / 2f : thickness;
+            labelOffset = labelTickOffset + (axis.m_majorTickStyle != null ? axis.m_majorTickStyle.m_iLineLength : 0);
+        }
 
-        internal void GetOutsideLabelOffsets(Axis3DBase axis3DBase, out float value, out float value2, AxisAlignment3D axisAlignment3D)
-        { value = default; value2 = default; }
+        /// <summary>The same on an edge on the negative side: the outside is the negative direction, so the ticks start at the
+        /// body's near side and the labels lie one major tick below it.</summary>
+        internal void GetOutsideLabelOffsets(Axis3DBase axis, out float labelOffset, out float labelTickOffset, AxisAlignment3D alignment)
+        {
+            float thickness = (float)axis.m_dAxisThickness;
+            labelTickOffset = axis.m_alignment == alignment ? -thickness : axis.m_alignment == AxisAlignment3D.AtCorner ? -thickness / 2f : 0f;
+            labelOffset = labelTickOffset - (axis.m_majorTickStyle != null ? axis.m_majorTickStyle.m_iLineLength : 0);
+        }
 
-        internal void GTC(bool flag)
-        {}
+        /// <summary>3D lines are lit (their line optimization shades them) or drawn in their own colours.</summary>
+        internal void GTC(bool shaded)
+        {
+            m_rd.SetRenderState(RenderState.Lighting, shaded);
+        }
 
         /// <summary>CreateClipAreaDrawData under the name its callers use.</summary>
         internal object XUC(SeriesBaseXY seriesBaseXY, double value, double value2, float value3, float value4)
@@ -152,8 +172,11 @@ namespace Arction.WinForms.Charting
             Invalidate();
         }
 
+        /// <summary>GetRenderingEngineLightListFromView3DBaseLightList (the view's enabled lights for the engine) under the name its callers use.</summary>
         internal List<Arction.RenderingDefinitions.Light3D> JRC(View3DBase view3DBase)
-        { return new List<Arction.RenderingDefinitions.Light3D>(); }
+        {
+            return GetRenderingEngineLightListFromView3DBaseLightList(view3DBase);
+        }
 
         /// <summary>FitTextToWidth under the name its callers use.</summary>
         internal void CZC(ref string text, Font font, CC cC, ref RectangleF rectangleF, int value)
@@ -161,8 +184,11 @@ namespace Arction.WinForms.Charting
             FitTextToWidth(ref text, font, cC, ref rectangleF, value);
         }
 
+        /// <summary>FilterPointsByX (the points within left..right) under the name the X axis drawing uses.</summary>
         internal PointFloat[] RWC(PointFloat[] pointFloats, float value, float value2)
-        { return default(PointFloat[]); }
+        {
+            return FilterPointsByX(pointFloats, value, value2);
+        }
 
         /// <summary>CreateAxisDrawData3D under the name its callers use.</summary>
         internal void ZRC(Axis3DBase axis3DBase, out List<BatchTextDrawItem> list, out BatchTextDrawItem batchTextDrawItem, out List<BatchTextDrawItem> list2, out BatchTextDrawItem batchTextDrawItem2, out List<BatchTextDrawItem> list3)
@@ -197,8 +223,11 @@ namespace Arction.WinForms.Charting
             return ClipToLegendBoxContent(legendBoxBase, ref rectangleF, flag);
         }
 
+        /// <summary>RenderIntensity (the axis' intensity series) under the name the series pass and the map pass use.</summary>
         internal void GXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
-        {}
+        {
+            RenderIntensity(axisX, value, value2, value3, value4, value5, flag);
+        }
 
         /// <summary>ClientCoordinatesToViewXYB under the name its callers use.</summary>
         internal PointFloat[] UBD(PointFloat[] pointFloats, bool flag)
@@ -221,14 +250,30 @@ namespace Arction.WinForms.Charting
         internal void FOC(int value, AnnotationBase annotationBase, object item)
         {}
 
-        internal void ORC(bool flag)
-        {}
+        /// <summary>A series' lighting is suppressed or not: the effect's material lighting follows (EnableCurrentPointLightCount).</summary>
+        internal void ORC(bool suppressLighting)
+        {
+            EnableCurrentPointLightCount(!suppressLighting);
+        }
 
+        /// <summary>
+        /// Drops the draw data the XY view's axes and series cached for the frame layout (with flag, all the series'
+        /// draw data), so the next frame makes them again: after a scale-break pass drew with its own margins, when the
+        /// Y axis count of a stacked layout changes, and before the device is restored.
+        /// </summary>
         internal void JPC(bool flag)
-        {}
+        {
+            if (m_viewXY == null)
+                return;
+            m_viewXY.RFC();
+            m_viewXY.SFC(flag);
+        }
 
+        /// <summary>The map's layers and what of them lies in the view (PvtRebuildMapLayers).</summary>
         internal void LVC()
-        {}
+        {
+            PvtRebuildMapLayers();
+        }
 
         /// <summary>PaintViewAxisX_v42 under the name its callers use.</summary>
         internal void SUC(int iAxis, int iMode, bool bPaintOverlays, bool bSkipScalePaint, int xAxisIndex, AxisX axis, List<FE> yLayouts)
@@ -236,8 +281,12 @@ namespace Arction.WinForms.Charting
             PaintViewAxisX_v42(iAxis, iMode, bPaintOverlays, bSkipScalePaint, xAxisIndex, axis, yLayouts);
         }
 
+        /// <summary>DrawHighLowSeriesFill (the fill between the series' limits) under the name the high-low drawing
+        /// uses, behind (false) and in front of (true) its lines.</summary>
         internal void DrawNonSteppedLines(HighLowSeriesBase highLowSeriesBase, bool flag)
-        {}
+        {
+            DrawHighLowSeriesFill(highLowSeriesBase, flag);
+        }
 
         /// <summary>DrawFillRectangles under the name its callers use.</summary>
         internal void PYC(List<RectangleF> list, List<Fill> list2, double value, float value2, Color color, bool flag)
@@ -245,8 +294,26 @@ namespace Arction.WinForms.Charting
             DrawFillRectangles(list, list2, value, value2, color, flag);
         }
 
+        /// <summary>
+        /// Binds the chart's text measuring to the GDI+ or vector drawing while an export pass draws through it (it
+        /// measures as it draws), or back to the rendering engine (null).
+        /// </summary>
         internal void LLC(global::A.FL fL)
-        {}
+        {
+            if (fL == null)
+            {
+                ResetTextBoundCalculationMethod();
+                return;
+            }
+            MeasureStringHandler engineMeasure = m_rd != null ? new MeasureStringHandler(m_rd.MeasureString) : null;
+            m_measureStringMethod = (text, font) =>
+            {
+                if (fL.C == null && fL.F == null)
+                    return engineMeasure != null ? engineMeasure(text, font) : RectangleRD.Empty;
+                SizeF size = fL.JC(text, Arction.RenderingEngineGDI.Core.GdiDevice.FontOf(font));
+                return new RectangleRD(0, 0, size.Width, size.Height);
+            };
+        }
 
         /// <summary>RenderAnnotation under the name its callers use.</summary>
         internal void EBD(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
@@ -254,8 +321,107 @@ namespace Arction.WinForms.Charting
             RenderAnnotation(value, value2, value3, value4, rectangle, annotationXY, fE);
         }
 
+        /// <summary>
+        /// The map's layers (read from its map file when none are loaded) and what of them lies in the view, per
+        /// layer: the regions and items (m_ppGonRegions, FU), the lines (m_ppLineRegions, GU), the visible cities'
+        /// points per population category (m_ppCityPoints) and their labels with their places, angles, shadows and
+        /// layers (NL, OL, PL, QL, RL).
+        /// </summary>
         internal void PvtRebuildMapLayers()
-        {}
+        {
+            if (m_viewXY == null || m_viewXY.m_map == null)
+                return;
+            Map map = m_viewXY.m_map;
+            if (map.m_layerInfos == null && map.m_mapType != Map.MapType.Off)
+                map.LoadMap(true);
+            MapItem[][] visible = map.GetVisibleMapItems();
+            int layerCount = visible != null ? visible.Length : 0;
+            object[][] regions = new object[layerCount][];
+            Maps.Line[][] lines = new Maps.Line[layerCount][];
+            List<VisibleCity> cities = new List<VisibleCity>();
+            for (int i = 0; i < layerCount; i++)
+            {
+                if (visible[i] == null)
+                    continue;
+                regions[i] = visible[i];
+                lines[i] = Array.ConvertAll(Array.FindAll(visible[i], item => item is Maps.Line), item => (Maps.Line)item);
+                foreach (MapItem item in visible[i])
+                    if (item is City && map.IsCityVisible((City)item))
+                        cities.Add(new VisibleCity((City)item, i));
+            }
+            m_viewXY.m_ppGonRegions = regions;
+            m_viewXY.m_ppLineRegions = lines;
+            m_viewXY.FU = visible;
+            m_viewXY.GU = lines;
+            RebuildCityLabels(map, cities);
+        }
+
+        /// <summary>A visible city and the layer it is in.</summary>
+        private struct VisibleCity
+        {
+            internal City City;
+            internal int Layer;
+
+            internal VisibleCity(City city, int layer)
+            {
+                City = city;
+                Layer = layer;
+            }
+        }
+
+        /// <summary>
+        /// The cities shown (none when ShowCities is Off, those of at least MajorCityPopulation when Major): each
+        /// goes to the point list of the highest population category it reaches, and gets a label beside its point
+        /// in that category's label style.
+        /// </summary>
+        private void RebuildCityLabels(Map map, List<VisibleCity> cities)
+        {
+            NL.Clear();
+            OL.Clear();
+            PL.Clear();
+            QL.Clear();
+            RL.Clear();
+            CityOptions options = map.m_cityOptions;
+            List<PopulationCategory> categories = options != null ? options.m_listPopulationCategories : null;
+            if (categories == null || categories.Count == 0 || map.m_xAxis == null || map.m_yAxis == null)
+                return;
+            if (map.m_aPointLists == null || map.m_aPointLists.Length != categories.Count)
+                map.m_aPointLists = new List<PointFloat>[categories.Count];
+            for (int i = 0; i < categories.Count; i++)
+                map.m_aPointLists[i] = new List<PointFloat>();
+            if (options.m_cityType == CityOptions.CityType.Off)
+                return;
+            float segmentTop, segmentHeight;
+            map.m_yAxis.GetGraphSegmentTopAndHeight(out segmentTop, out segmentHeight);
+            foreach (VisibleCity entry in cities)
+            {
+                City city = entry.City;
+                if (options.m_cityType == CityOptions.CityType.Major && city.m_uiPopulation < options.m_uiMajorCityPopulation)
+                    continue;
+                int category = -1;
+                for (int i = 0; i < categories.Count; i++)
+                    if (categories[i] != null && city.m_uiPopulation >= categories[i].m_uiMinPopulation && (category < 0 || categories[i].m_uiMinPopulation >= categories[category].m_uiMinPopulation))
+                        category = i;
+                if (category < 0)
+                    continue;
+                PointFloat[] screen = m_viewXY.MapPointsToScreen(new[] { city.m_pointLocation }, segmentTop, segmentHeight, map.m_xAxis.m_dMinimum, map.m_xAxis.m_dMaximum, map.m_xAxis, map.m_yAxis);
+                if (screen == null || screen.Length == 0)
+                    continue;
+                map.m_aPointLists[category].Add(screen[0]);
+                MapItemTitle title = categories[category].m_cityTitle;
+                if (title == null || !title.m_bVisible || string.IsNullOrEmpty(city.m_strName))
+                    continue;
+                RectangleF size = BG(city.m_strName, title.m_font);
+                float offset = categories[category].m_pointStyle != null ? categories[category].m_pointStyle.m_fWidth / 2f + 2f : 2f;
+                PointFloat location = new PointFloat(screen[0].X + offset + size.Width / 2f, screen[0].Y);
+                RectangleF bounds = new RectangleF(location.X - size.Width / 2f, location.Y - size.Height / 2f, size.Width, size.Height);
+                NL.Add(new BatchTextDrawItem(title, title, city.m_strName, location, title.m_font, title.m_color, Alignment.Center, Alignment.Center, title.m_dAngle, ref bounds));
+                OL.Add(bounds);
+                PL.Add(title.m_dAngle);
+                QL.Add(title.m_shadow);
+                RL.Add(entry.Layer);
+            }
+        }
 
         /// <summary>RenderIntensity under the name its callers use.</summary>
         internal void PvtDrawCurrentAxisXIntensity(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
@@ -270,10 +436,16 @@ namespace Arction.WinForms.Charting
         { return new List<CL>(); }
 
         internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, LineStyle lineStyle, object item, List<PaletteStep> list, int value5, float value6, float value7, bool flag, bool flag2)
-        { return new List<TwoPointIntegerArray>(); }
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            return new List<TwoPointIntegerArray>();
+        }
 
         internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, float value5, float value6, LineStyle lineStyle, WaterfallWireframeType waterfallWireframeType, List<PaletteStep> list, int value7, float value8, float value9, bool flag, bool flag2)
-        { return new List<TwoPointIntegerArray>(); }
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            return new List<TwoPointIntegerArray>();
+        }
 
         /// <summary>DrawAnnotationText under the name its callers use.</summary>
         internal void OYC(AnnotationBase annotationBase, PointFloat pointFloat, PointFloat pointFloat2)
@@ -293,8 +465,12 @@ namespace Arction.WinForms.Charting
             DrawAxesYMulti(flag, flag2);
         }
 
+        /// <summary>The axis' graph strip (GetAxisYGridRectangle: the graph area, with the margin border when drawn
+        /// over it), where its series draw and clip.</summary>
         internal Rectangle VUC(AxisX axisX)
-        { return default(Rectangle); }
+        {
+            return GetAxisYGridRectangle(axisX);
+        }
 
         /// <summary>RenderAnnotation under the name its callers use.</summary>
         internal void NYC(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
@@ -308,8 +484,12 @@ namespace Arction.WinForms.Charting
             DrawXAxisGrid(axisX, value, value2, value3, value4, value5, fE);
         }
 
+        /// <summary>SolveHighLowCursorValues (the high-low and area series' draw data of the axis) under the name the
+        /// series pass uses, after the line series' data (LXC).</summary>
         internal void OXC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
-        {}
+        {
+            SolveHighLowCursorValues(axisX, value, value2, value3, value4, value5);
+        }
 
         /// <summary>UpdateHighLowSeriesData under the name its callers use.</summary>
         internal void OXC(IList<HighLowSeriesBase> list, int value, double value2, int value3, double value4, double value5)
@@ -329,8 +509,11 @@ namespace Arction.WinForms.Charting
             return JZC(pointFloats, flag, gridOptions);
         }
 
+        /// <summary>JWC (the colour of a highlighted title) under the name the Y axis drawing uses.</summary>
         internal ColorRD GetTitleHighlightColor(AxisTitle axisTitle)
-        { return default(ColorRD); }
+        {
+            return JWC(axisTitle);
+        }
 
         internal float FYC(HighLowSeriesBase highLowSeriesBase, float value)
         { return default(float); }
@@ -344,17 +527,45 @@ namespace Arction.WinForms.Charting
         internal List<CL> VCD(float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, List<PaletteStep> list, int value7, LineStyle lineStyle, bool flag)
         { return new List<CL>(); }
 
+        /// <summary>The touch input handle of a touch message (its lParam) is closed once its inputs were read.</summary>
         internal void YJC(IntPtr handle)
-        {}
+        {
+            if (handle != IntPtr.Zero)
+                CloseTouchInputHandle(handle);
+        }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool CloseTouchInputHandle(IntPtr hTouchInput);
 
         internal void ULC()
         {}
 
+        /// <summary>
+        /// Frees what the rendering device holds before it is made again (or after it failed): the views' draw data,
+        /// and with flag the engine itself (the one GDI rendering stands in for, not the GDI engine), so a new one is
+        /// chosen.
+        /// </summary>
         internal void BPC(bool flag)
-        {}
+        {
+            if (m_rd != null)
+                ONC(global::A.RB.C);
+            if (!flag)
+                return;
+            IRenderingEngine engine = m_OrgEngine ?? m_rd;
+            m_OrgEngine = null;
+            m_rd = null;
+            if (engine != null && engine != m_reGDI)
+            {
+                engine.EngineMessage -= YKC;
+                ((IDisposable)engine).Dispose();
+            }
+        }
 
+        /// <summary>A filled rectangle (the legend box shadow), clipped to the view's valid region when flag is set.</summary>
         internal void RenderRectangle(Rectangle rectangle, Fill fill, bool flag)
-        {}
+        {
+            DrawFill(rectangle, fill, flag, m_viewXY != null ? (RectangleF)m_viewXY.m_validRegion : RectangleF.Empty);
+        }
 
         /// <summary>Whether the rectangle overlaps the text rectangle of any of the titles.</summary>
         internal bool OverlapCheck2(List<TitleItem> titles, Rectangle rectangle)
@@ -368,8 +579,56 @@ namespace Arction.WinForms.Charting
             return false;
         }
 
+        /// <summary>
+        /// Builds one line series' line and point draw data for a part of its X axis (DrawPointLineSeries of
+        /// LightningChartUltimate.33.cs) and hands them to the slots the line drawing reads: KIB and OIB at the
+        /// series' slot for the main part, LIB and PIB for the sweeping second part.
+        /// </summary>
         internal void SXC(PointLineSeriesBase pointLineSeriesBase, int value, double value2, double value3, double value4, int value5, bool flag)
-        {}
+        {
+            PointLineSeriesBase series = pointLineSeriesBase;
+            int slot = series.KHC();
+            int used = series.GetCurrentUsedShiftOfDrawDataBuffersF();
+            if (value == 0 && slot < 0)
+                return;
+            // Slots emptied since the last build (QEC disposed their draw data) empty the buffers holding the same
+            // draw data, so they are made again.
+            if (value == 0)
+            {
+                if (slot >= series.KIB.Count || series.KIB[slot].L.Count == 0)
+                    series.m_geometryBuffers[used].xyDrawDatas.Clear();
+                if (slot >= series.OIB.Count || series.OIB[slot].L.Count == 0)
+                    series.geometry_markers_data_points_x_drawData[used].xyDrawDatas.Clear();
+            }
+            else
+            {
+                if (series.LIB.Count == 0)
+                    series.geometry_data_lines_y_drawData.Clear();
+                if (series.PIB.Count == 0)
+                    series.geometry_data_points_y_drawData.Clear();
+            }
+            DrawPointLineSeries(series, value, value2, value3, value4, value5, flag);
+            if (value == 0)
+            {
+                if (slot < series.KIB.Count)
+                    ReplaceAll(series.KIB[slot].L, series.m_geometryBuffers[used].xyDrawDatas);
+                if (slot < series.OIB.Count)
+                    ReplaceAll(series.OIB[slot].L, series.geometry_markers_data_points_x_drawData[used].xyDrawDatas);
+            }
+            else
+            {
+                series.LIB.Clear();
+                series.LIB.AddRange(series.geometry_data_lines_y_drawData);
+                series.PIB.Clear();
+                series.PIB.AddRange(series.geometry_data_points_y_drawData);
+            }
+        }
+
+        private static void ReplaceAll(List<DrawData> target, List<DrawData> source)
+        {
+            target.Clear();
+            target.AddRange(source);
+        }
 
         /// <summary>RgraphicsSeriesUpdateDrawData under the name its callers use.</summary>
         internal void VXC(HighLowSeriesBase highLowSeriesBase, int value, double value2, double value3, double value4, int value5)
@@ -377,14 +636,20 @@ namespace Arction.WinForms.Charting
             RgraphicsSeriesUpdateDrawData(highLowSeriesBase, value, value2, value3, value4, value5);
         }
 
+        /// <summary>DrawStockSeries (one stock series' draw data) under the name its callers use.</summary>
         internal void TXC(StockSeries stockSeries, int value, AxisX axisX, double value2, double value3, double value4, int value5)
-        {}
+        {
+            DrawStockSeries(stockSeries, value, axisX, value2, value3, value4, value5);
+        }
 
         internal void ZUC(AxisY axisY, AxisLayout axisLayout, bool flag)
         {}
 
-        internal void DrawWalls(bool flag)
-        {}
+        /// <summary>RenderWalls (the sorted walls farther, or nearer, than the series) under the name its callers use.</summary>
+        internal void DrawWalls(bool frontWalls)
+        {
+            RenderWalls(frontWalls);
+        }
 
         /// <summary>USC under the name its callers use.</summary>
         internal void DrawMeshModels(MeshModelRenderingOrder meshModelRenderingOrder)
@@ -392,29 +657,85 @@ namespace Arction.WinForms.Charting
             USC(meshModelRenderingOrder);
         }
 
+        /// <summary>DrawSeriesWall (a wall's face in its material) under the name its callers use.</summary>
         internal void KSC(WallBase wallBase)
-        {}
+        {
+            DrawSeriesWall(wallBase);
+        }
 
+        /// <summary>DrawPaletteWall (a wall's grid and strips in the view's material) under the name its callers use.</summary>
         internal void LSC(WallBase wallBase)
-        {}
+        {
+            DrawPaletteWall(wallBase);
+        }
 
-        internal void Set3DSorting(bool flag)
-        {}
+        /// <summary>The depth of what is drawn is written (true) or only tested: the axis lines and ticks are drawn without
+        /// writing it, so they neither cut the labels' fills nor hide each other.</summary>
+        internal void Set3DSorting(bool writeDepth)
+        {
+            m_rd.SetRenderState(RenderState.ZWriteEnable, writeDepth);
+        }
 
         internal void DrawMarker(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, object item, BorderType borderType, float value, Color color, Color color2, bool flag2)
         {}
 
-        internal bool ATC(SurfaceSeries3DBase surfaceSeries3DBase)
-        { return default(bool); }
+        /// <summary>The surface's wireframe (or dots) is drawn in the line colour.</summary>
+        internal bool ATC(SurfaceSeries3DBase series)
+        {
+            return WireframeColoring(series) == 1;
+        }
 
-        internal bool BTC(SurfaceSeries3DBase surfaceSeries3DBase)
-        { return default(bool); }
+        /// <summary>The surface's wireframe (or dots) takes the source points' colours.</summary>
+        internal bool BTC(SurfaceSeries3DBase series)
+        {
+            return WireframeColoring(series) == 2;
+        }
 
-        internal void NSC(SurfaceSeries3DBase surfaceSeries3DBase)
-        {}
+        /// <summary>
+        /// How a surface's wireframe or dots are coloured: 0 none drawn, 1 the line colour, 2 the source points', 3 the
+        /// palette by Y, 4 the palette by value (the grid and mesh series' SurfaceWireframeType3D, the waterfall's own
+        /// type, whose face-and-edge style draws its edges in the line colour).
+        /// </summary>
+        private static int WireframeColoring(SurfaceSeries3DBase series)
+        {
+            WaterfallSeries3D waterfall = series as WaterfallSeries3D;
+            if (waterfall != null)
+            {
+                switch (waterfall.m_wireframeStyle)
+                {
+                    case WaterfallWireframeType.Wireframe:
+                    case WaterfallWireframeType.FaceAndEdge: return 1;
+                    case WaterfallWireframeType.WireframeSourcePointColored: return 2;
+                    case WaterfallWireframeType.WireframePalettedByY: return 3;
+                    case WaterfallWireframeType.WireframePalettedByValue: return 4;
+                    default: return 0;
+                }
+            }
+            switch (series.m_wireframeType)
+            {
+                case SurfaceWireframeType3D.Wireframe:
+                case SurfaceWireframeType3D.Dots: return 1;
+                case SurfaceWireframeType3D.WireframeSourcePointColored:
+                case SurfaceWireframeType3D.DotsSourcePointColored: return 2;
+                case SurfaceWireframeType3D.WireframePalettedByY:
+                case SurfaceWireframeType3D.DotsPalettedByY: return 3;
+                case SurfaceWireframeType3D.WireframePalettedByValue:
+                case SurfaceWireframeType3D.DotsPalettedByValue: return 4;
+                default: return 0;
+            }
+        }
 
+        /// <summary>SetWireframePaletteEffectValues (a paletted wireframe's steps to the effect) under the name its callers use.</summary>
+        internal void NSC(SurfaceSeries3DBase series)
+        {
+            SetWireframePaletteEffectValues(series);
+        }
+
+        /// <summary>SetEffectLights (the view's lights to the effect just loaded) under the name its callers use.</summary>
         internal void NRC(View3D view3D)
-        {}
+        {
+            SetEffectLights(view3D);
+        }
 
         /// <summary>Pie_DrawLegendItem under the name its callers use.</summary>
         internal void DrawLegendBoxSeriesItem(PieSlice slice, int drawX, int drawY, int drawSizeX, int drawSizeY, int drawTextX, int drawTextY, int textMaxLength, Font font, int textMaxSizeX, int textSizeY, Color color, ref List<BatchTextDrawItem> batch)
@@ -434,8 +755,12 @@ namespace Arction.WinForms.Charting
             DrawPolarSectors(behind);
         }
 
-        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat pointFloat, object item, double value, int value2, ref List<BatchTextDrawItem> list)
-        { return default(BatchTextDrawItem); }
+        /// <summary>The text item of a polar axis' title or units at the angle (AUC, the round axes' title placing),
+        /// with its shadows added to the list.</summary>
+        internal BatchTextDrawItem Drawing_CalculatePolarText(ViewPolar viewPolar, AxisPolar axisPolar, RoundAxisTitle roundAxisTitle, PointFloat center, object diameter, double angleRad, int positionPercent, ref List<BatchTextDrawItem> list)
+        {
+            return AUC(viewPolar, axisPolar, roundAxisTitle, center, Convert.ToDouble(diameter), angleRad, positionPercent, ref list);
+        }
 
         /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
         internal PointFloat GetDrawingPoint(BatchTextDrawItem item, CC measureText)
@@ -470,8 +795,15 @@ namespace Arction.WinForms.Charting
             return CreateEngineInitSettings();
         }
 
+        /// <summary>
+        /// Gives the engine that draws (the GDI engine for export and GDI rendering, else the device's) the fonts
+        /// quality of the render options, before and after each frame (a frame may swap the engine).
+        /// </summary>
         internal void KLC()
-        {}
+        {
+            if (m_rd != null && m_renderOptions != null && m_rd.FontsQuality() != m_renderOptions.m_fontsQuality)
+                m_rd.SetFontsQuality(m_renderOptions.m_fontsQuality);
+        }
 
         internal void WFC()
         {}
@@ -479,10 +811,16 @@ namespace Arction.WinForms.Charting
         internal void YYC<T>(float value, float value2, object marker, int value3, ref List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
         {}
 
-        /// <summary>StoreViewSmithOffset under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
+        /// <summary>
+        /// Sets the engine up for an XY drawing, after InitializeXYDraw (the XY frame PUC and the Smith frame DUC): the
+        /// whole chart is the viewport (a 3D or pie frame before may have left its own), with no depth test and no
+        /// stencil.
+        /// </summary>
         internal void EOC()
         {
-            StoreViewSmithOffset();
+            m_rd.SetViewPort(new RectangleF(0, 0, au, at));
+            m_rd.SetRenderState(RenderState.ZEnable, false);
+            m_rd.DisableStencil();
         }
 
         /// <summary>DrawSmithGrid (the grid behind, then in front of the series) under the name its callers use.</summary>
@@ -510,13 +848,50 @@ namespace Arction.WinForms.Charting
         }
 
         internal bool BVC()
-        { return default(bool); }
+        {
+            // The layout above (RUC) is made at the frame's own size, the export and print sizes included, so the ticks fit.
+            return false;
+        }
 
+        /// <summary>
+        /// The map's view box follows its axes' ranges (the items and cities outside it are culled); when it moved,
+        /// the map's layers, labels and backgrounds are made again (ML) and its cached image is dropped.
+        /// </summary>
         internal void KVC()
-        {}
+        {
+            if (m_viewXY == null || m_viewXY.m_map == null || m_viewXY.m_map.m_xAxis == null || m_viewXY.m_map.m_yAxis == null)
+                return;
+            Map map = m_viewXY.m_map;
+            double xMin = Math.Min(map.m_xAxis.m_dMinimum, map.m_xAxis.m_dMaximum);
+            double xMax = Math.Max(map.m_xAxis.m_dMinimum, map.m_xAxis.m_dMaximum);
+            double yMin = Math.Min(map.m_yAxis.m_dMinimum, map.m_yAxis.m_dMaximum);
+            double yMax = Math.Max(map.m_yAxis.m_dMinimum, map.m_yAxis.m_dMaximum);
+            if (map.m_dViewXMin == xMin && map.m_dViewXMax == xMax && map.m_dViewYMin == yMin && map.m_dViewYMax == yMax && !map.m_bNeedNewRenderBecauseOfAXiUpdate)
+                return;
+            map.m_dViewXMin = xMin;
+            map.m_dViewXMax = xMax;
+            map.m_dViewYMin = yMin;
+            map.m_dViewYMax = yMax;
+            map.m_bNeedNewRenderBecauseOfAXiUpdate = false;
+            ML = true;
+            if (0 <= map.EOB)
+                ExtensionsClass.BC(this, ref map.EOB);
+        }
 
-        internal void DVC(bool flag)
-        {}
+        /// <summary>The map's tile layers under the vector map (false) or over it (true), clipped to the graph area.</summary>
+        internal void DVC(bool aboveVectorMap)
+        {
+            if (m_viewXY == null || m_viewXY.m_map == null || m_viewXY.m_map.m_listTileLayers == null)
+                return;
+            RectangleF savedClip = m_rd.GetClipRect();
+            m_rd.SetClipRect(m_viewXY.AU);
+            foreach (TileLayer tileLayer in m_viewXY.m_map.m_listTileLayers)
+            {
+                if (tileLayer.m_bVisible && tileLayer.m_bAboveVectorMap == aboveVectorMap)
+                    tileLayer.TEC(false);
+            }
+            m_rd.SetClipRect(savedClip);
+        }
 
         /// <summary>DrawStaticXMinorGrid under the name its callers use.</summary>
         internal void VWC(AxisX axisX)
@@ -566,8 +941,12 @@ namespace Arction.WinForms.Charting
         internal void JVC(AxisX axisX, double value, double value2, int value3, RectangleF rectangleF, bool flag, bool flag2)
         {}
 
+        /// <summary>CalculateAndSaveStockSeriesDrawData (the axis' stock series behind, or in front of, the line
+        /// series) under the name the series pass uses.</summary>
         internal void IYC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
-        {}
+        {
+            CalculateAndSaveStockSeriesDrawData(axisX, value, value2, value3, value4, value5, flag);
+        }
 
         /// <summary>DrawMapLayer under the name its callers use.</summary>
         internal void ZVC(Map map, MapLayer mapLayer, bool flag, bool flag2, bool flag3, Arction.WinForms.Charting.Maps.Region region)
@@ -575,11 +954,17 @@ namespace Arction.WinForms.Charting
             DrawMapLayer(map, mapLayer, flag, flag2, flag3, region);
         }
 
+        /// <summary>FilterPointsByY (the points within top..bottom) under the name the Y axis drawing uses.</summary>
         internal PointFloat[] ClipPointsToRange(PointFloat[] pointFloats, float value, float value2)
-        { return default(PointFloat[]); }
+        {
+            return FilterPointsByY(pointFloats, value, value2);
+        }
 
+        /// <summary>CreateYAxisTitleItem under the name the Y axis drawing uses.</summary>
         internal BatchTextDrawItem CreateAxisTitleItem(AxisY axisY, AxisYTitle axisYTitle, int value, float value2, float value3, ref List<BatchTextDrawItem> list, ref List<BatchTextDrawItem> list2)
-        { return default(BatchTextDrawItem); }
+        {
+            return CreateYAxisTitleItem(axisY, axisYTitle, value, value2, value3, ref list, ref list2);
+        }
 
         /// <summary>PointToPixelHorizontal under the name its callers use.</summary>
         internal PointFloat GetTitleCenter(BatchTextDrawItem item, CC measureText)
@@ -593,8 +978,13 @@ namespace Arction.WinForms.Charting
             DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
         }
 
+        /// <summary>DrawScaleBreakGap under the name the X axis drawing uses: the gap beside the stretch it ends, or
+        /// (no stretch) from the graph edge to the break's end.</summary>
         internal void ZWC(AxisX axisX, FE fE, ScaleBreak scaleBreak)
-        {}
+        {
+            VirtualChartBase stretch = fE == null ? null : new VirtualChartBase { m_innerViewSize = fE.J };
+            DrawScaleBreakGap(axisX, stretch, scaleBreak);
+        }
 
         /// <summary>The number of labelled ticks (of the first count values), with the longest and the thickest label
         /// text (formatted by the axis, measured by the measurer given).</summary>
@@ -613,17 +1003,26 @@ namespace Arction.WinForms.Charting
             return count;
         }
 
+        /// <summary>CreateXAxisTitleItem under the name the X axis drawing uses.</summary>
         internal BatchTextDrawItem BXC(AxisX axisX, AxisXTitle axisXTitle, float value, ref List<BatchTextDrawItem> list, bool flag)
-        { return default(BatchTextDrawItem); }
+        {
+            return CreateXAxisTitleItem(axisX, axisXTitle, value, ref list, flag);
+        }
 
         internal object CreateIndicatorsDrawData(HighLowSeriesBase highLowSeriesBase, double value, double value2, float value3, float value4)
         { return default(object); }
 
+        /// <summary>DrawSeriesHighLow under the name its callers use.</summary>
         internal void UXC(IList<HighLowSeriesBase> iList, int value, AxisX axisX, double value2, double value3, bool flag, int value4)
-        {}
+        {
+            DrawSeriesHighLow(iList, value, axisX, value2, value3, flag, value4);
+        }
 
+        /// <summary>DrawFill (a filled, bordered rectangle rotated by value degrees) under the name the stock series use.</summary>
         internal void DrawFilledRectangleF(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, int value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
-        {}
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, value, borderType, value2, color, color2, flag2);
+        }
 
         /// <summary>DrawBandTitle under the name its callers use.</summary>
         internal void QYC(Band band, int value, Rectangle rectangle)
@@ -700,20 +1099,46 @@ namespace Arction.WinForms.Charting
             EditLegendFillsForSurfaceFillStyle(surfaceFillStyle, rectangleF, fill, rectangleF2);
         }
 
+        /// <summary>The low word of a message argument (the touch input count, the pan velocity's width).</summary>
         internal int EKC(int value)
-        { return default(int); }
+        {
+            return value & 0xFFFF;
+        }
 
+        /// <summary>A multi-touch or gesture ended: the touch pan and zoom start again from their first frame, and the
+        /// chart draws its end state.</summary>
         internal void VKC()
-        {}
+        {
+            PJ = false;
+            SJ = true;
+            TJ = true;
+            UJ = 0f;
+            VJ = 1f;
+            XJ = 0f;
+            YJ = 0f;
+            Invalidate();
+        }
 
+        /// <summary>The ratio the chart renders at: the DPI scale (the last one Windows gave, else the screen's) when the
+        /// program is DPI aware, otherwise 1.</summary>
         internal void ResetRenderScalingRatio()
-        {}
+        {
+            float dpiScale = m_dpiScale > 0 ? m_dpiScale : DpiHelper.DpiYFactor;
+            m_renderScalingRatio = EF ? dpiScale : 1f;
+        }
 
         internal void do_notifyLicenseFileDirtyStatusChange()
         {}
 
-        internal void ChangeHeadlessMode(bool flag)
-        {}
+        /// <summary>The chart renders without a window (headless) or to its control: the GDI engine is told, and the
+        /// rendering device is made again for the next frame.</summary>
+        internal void ChangeHeadlessMode(bool headless)
+        {
+            m_bHeadlessMode = headless;
+            if (m_reGDI != null)
+                m_reGDI.HeadlessMode = headless;
+            InternalInvalidateRenderingDevice();
+        }
 
         /// <summary>The rendering device is made again (VPC) before the next frame, which is asked for.</summary>
         internal void InternalInvalidateRenderingDevice()
@@ -727,20 +1152,33 @@ namespace Arction.WinForms.Charting
             Invalidate();
         }
 
+        /// <summary>The render options are applied again to the engine that takes over (GDI or the hardware one).</summary>
         internal void ConvertNewRenderOptionsToOld(RenderOptionsState renderOptionsState)
-        {}
+        {
+            if (m_renderOptions != null)
+                m_renderOptions.m_bRenderOptionsAlreadySetToDevice = false;
+        }
 
         internal void LayoutLegendBoxValueScale(int value, int value2, int value3, int value4, object item, object item2, bool flag, bool flag2, float value5, Color color, object item3, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, string text2, int value6, object item4, object item5, object item6, object item7, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal void RenderLegend(LegendBoxXY legendBoxXY, SeriesBaseXY seriesBaseXY, object item, Color color, object item2, int value, int value2, object item3, int value3, int value4, object item4, object item5, int value5, int value6, bool flag, List<BatchTextDrawItem> list)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal RectangleF SetCheckValidRect(LegendBoxXY legendBoxXY, bool flag)
-        { return default(RectangleF); }
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            return RectangleF.Empty;
+        }
 
         internal void LayoutLegendBoxPointColor(int value, int value2, object item, object item2, object item3, bool flag, int value3, int value4, bool flag2, bool flag3, float value5, Color color, object item4, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, int value6, object item5, object item6, object item7, object item8, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         /// <summary>CreatePaletteStepFill under the name its callers use.</summary>
         internal Fill GetPaletteFill(SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, List<PaletteStep> list, Color color, int value, bool flag, bool flag2)
@@ -766,31 +1204,99 @@ namespace Arction.WinForms.Charting
             return HasVisibleEventMarkers(pointLineSeriesBase);
         }
 
+        /// <summary>DrawPointerErrorBarsManuallyFromArray (the series' error bars) under the name the line drawing uses.</summary>
         internal void HYC(PointLineSeriesBase pointLineSeriesBase, int value, float value2, bool flag)
-        {}
+        {
+            DrawPointerErrorBarsManuallyFromArray(pointLineSeriesBase, value, value2, flag);
+        }
 
+        /// <summary>DrawSeriesEventMarkers (the series' event markers) under the name the line drawing uses.</summary>
         internal void XYC(double value, double value2, PointLineSeriesBase pointLineSeriesBase, int value3, int value4)
-        {}
+        {
+            DrawSeriesEventMarkers(value, value2, pointLineSeriesBase, value3, value4);
+        }
 
         internal bool IsInDesignMode()
         {
             return DesignMode || IsDesignTime();
         }
 
+        /// <summary>
+        /// Lays the 3D view out for the frame: with auto-sized margins they make room for its legend box, the graph area
+        /// inside the margins (BS, from the control's size) becomes the viewport of the 3D passes and the rectangle the
+        /// camera's aspect ratio follows, and the camera's matrices are made again for it.
+        /// </summary>
         internal void PrepareView3D()
-        {}
+        {
+            if (m_view3D.ViewSize.X != au || m_view3D.ViewSize.Y != at)
+                m_view3D.SetControlSize(au, at);
+            if (m_view3D.m_bAutoSizeMargins)
+                m_view3D.CalculateMarginsAutomatically(false);
+            m_view3D.ViewportBounds = m_view3D.BS;
+            m_view3D.m_rectfView = m_view3D.BS;
+            m_view3D.UpdateCamera();
+        }
 
+        /// <summary>InitializeView3DBaseRenderingLightingVariables (the enabled lights to the effect) under the name its callers use.</summary>
         internal void SetEffectLights(View3D view3D)
-        {}
+        {
+            InitializeView3DBaseRenderingLightingVariables(view3D);
+        }
 
+        /// <summary>
+        /// The view's frame box under the 3D scene: with the AllEdges style the twelve edges of the dimension box in its
+        /// line colour (the frame's background blending writes them opaque).
+        /// </summary>
         internal void DrawView3DBackground()
-        {}
+        {
+            FrameBox frameBox = m_view3D.m_frameBox;
+            if (frameBox == null || frameBox.m_eStyle != FrameBox.FrameBoxStyle.AllEdges)
+                return;
+            PointFloatXYZ dimensions = m_view3D.m_dimensions;
+            RectFloat3D box = new RectFloat3D(new PointFloat3D(-dimensions.m_fX / 2f, -dimensions.m_fY / 2f, -dimensions.m_fZ / 2f),
+                new SizeFloat3D(dimensions.m_fX, dimensions.m_fY, dimensions.m_fZ));
+            DrawData edges = m_view3D.MakeBoxBordersDrawData(box, frameBox.m_iLineColor);
+            m_rd.SetTransform(TransformState.World, m_mtxIdentity);
+            m_rd.DrawWith3DDrawData(edges);
+            DrawData.Dispose(edges);
+        }
 
+        /// <summary>CollectAxisTexts3D (the visible axes drawn, their texts collected) under the name its callers use.</summary>
         internal void DrawAxes3D(out List<BatchTextDrawItem> list)
-        { list = default; }
+        {
+            CollectAxisTexts3D(out list);
+        }
 
+        /// <summary>
+        /// The corners of the box the visible series' data spans, in world coordinates and inside the dimension box (the
+        /// walls nearer to the camera than its nearest corner are drawn after the series); none without data.
+        /// </summary>
         internal Vector3[] GetSeriesBoundingBoxCorners()
-        { return default(Vector3[]); }
+        {
+            Vector3 minimum = new Vector3(float.MaxValue), maximum = new Vector3(float.MinValue);
+            foreach (SeriesBase3D series in m_view3D.GetAll3DSeries())
+            {
+                PointDouble3D low, high;
+                if (!series.m_bVisible || !series.GetMinMaxValues(out low, out high))
+                    continue;
+                foreach (PointDouble3D value in new[] { low, high })
+                {
+                    PointDouble3D world = m_view3D.ConvertSeriesValueTo3DWorldCoord(series, value.X, value.Y, value.Z);
+                    Vector3 point = new Vector3((float)world.X, (float)world.Y, (float)world.Z);
+                    minimum = Vector3.Min(minimum, point);
+                    maximum = Vector3.Max(maximum, point);
+                }
+            }
+            if (minimum.X > maximum.X)
+                return new Vector3[0];
+            Vector3 half = new Vector3(m_view3D.m_dimensions.m_fX / 2f, m_view3D.m_dimensions.m_fY / 2f, m_view3D.m_dimensions.m_fZ / 2f);
+            minimum = Vector3.Clamp(minimum, -half, half);
+            maximum = Vector3.Clamp(maximum, -half, half);
+            Vector3[] corners = new Vector3[8];
+            for (int i = 0; i < 8; i++)
+                corners[i] = new Vector3((i & 1) == 0 ? minimum.X : maximum.X, (i & 2) == 0 ? minimum.Y : maximum.Y, (i & 4) == 0 ? minimum.Z : maximum.Z);
+            return corners;
+        }
 
         /// <summary>RenderSeries3D under the name its callers use.</summary>
         internal void DrawSeries3D(out List<BatchTextDrawItem> list, int value, int value2, int value3)
@@ -810,23 +1316,112 @@ namespace Arction.WinForms.Charting
             DrawPolygons();
         }
 
+        /// <summary>RenderAnnotations3D (the active 3D view's annotations, their target marks in its viewport) under the name its callers use.</summary>
         internal void DrawAnnotations3D()
-        {}
+        {
+            RenderAnnotations3D(m_view3D.ViewportRect);
+        }
 
+        /// <summary>MakeTransparencyPass (the visible volume models, made again when changed) under the name its callers use.</summary>
         internal void DrawVolumeModels()
-        {}
+        {
+            MakeTransparencyPass();
+        }
 
-        internal void DrawView3DOverlays(RectangleF rectangleF)
-        {}
+        /// <summary>
+        /// What is drawn over the 3D scene: the zoom box in the view's viewport with the depth test, then, in the viewport
+        /// the frame had before, the border along the view's margins.
+        /// </summary>
+        internal void DrawView3DOverlays(RectangleF previousViewport)
+        {
+            RectangleF viewport = m_view3D.ViewportRect;
+            m_rd.SetViewPort(viewport);
+            m_rd.SetClipRect(viewport);
+            m_rd.SetRenderState<ZBufferType>(RenderState.ZEnable, ZBufferType.UseZBuffer);
+            DrawZoomBox();
+            m_rd.SetRenderState<ZBufferType>(RenderState.ZEnable, ZBufferType.DontUseZBuffer);
+            m_rd.SetViewPort(previousViewport);
+            m_rd.SetClipRect(RectangleF.Empty);
+            m_view3D.DrawViewMarginBorder();
+        }
 
-        internal void DrawLegendBoxes3D(object item)
-        {}
+        /// <summary>DrawLegendBox3D (the 3D view's legend box in the layout its overlay layout made) under the name its callers use.</summary>
+        internal void DrawLegendBoxes3D(object layout)
+        {
+            global::A.ZD legendLayout = layout as global::A.ZD;
+            if (legendLayout != null)
+                DrawLegendBox3D(legendLayout);
+        }
 
-        internal void GetTickCalculations(Axis3DBase axis3DBase, Vector3 vector3, Vector3 vector32, Plane3D plane3D, float value, float value2, float value3, float value4, float value5, float value6, out Vector3 vector33, out Vector3 vector34, out Vector3 vector35, out Vector3 vector36, out Vector3 vector37, out Vector3 vector38, out Vector3 vector39, out Vector3 vector310, out Vector3 vector311, out Vector3 vector312, out Vector3 vector313, out Vector3 vector314, out Vector3 vector315, out Vector3 vector316, out Vector3 vector317, out Vector3 vector318, out Vector3 vector319, out Vector3 vector320)
-        { vector33 = default; vector34 = default; vector35 = default; vector36 = default; vector37 = default; vector38 = default; vector39 = default; vector310 = default; vector311 = default; vector312 = default; vector313 = default; vector314 = default; vector315 = default; vector316 = default; vector317 = default; vector318 = default; vector319 = default; vector320 = default; }
+        /// <summary>
+        /// The parts of a 3D axis along its box edge from start to end, all lying in its plane and offset along the plane's
+        /// other coordinate (Y for an X axis in the XY plane, Z in the XZ plane, and so on): the body's corners (1 and 2
+        /// on the edge side at offsetEnd, 4 and 3 across the thickness; 1 and 4 are opposite), each nib's corners (in
+        /// order round the rectangle, a nib's length along the axis from each end, reaching its height past both sides
+        /// of the body), the major and minor ticks as offsets from the tick's place on the edge (from labelTickOffset
+        /// outwards, the major one ending at labelOffset) and the span where the labels begin.
+        /// </summary>
+        internal void GetTickCalculations(Axis3DBase axis, Vector3 start, Vector3 end, Plane3D plane, float thickness, float offsetEnd, float majorTickLength, float labelOffset, float minorTickLength, float labelTickOffset,
+            out Vector3 body1, out Vector3 body2, out Vector3 body3, out Vector3 body4,
+            out Vector3 nib1Point1, out Vector3 nib1Point2, out Vector3 nib1Point3, out Vector3 nib1Point4,
+            out Vector3 nib2Point1, out Vector3 nib2Point2, out Vector3 nib2Point3, out Vector3 nib2Point4,
+            out Vector3 majorTickStart, out Vector3 majorTickEnd, out Vector3 minorTickStart, out Vector3 minorTickEnd,
+            out Vector3 labelAreaStart, out Vector3 labelAreaEnd)
+        {
+            Vector3 across = plane == Plane3D.XY ? (axis.m_dimension == AxisDimension3D.X ? Vector3.UnitY : Vector3.UnitX)
+                : plane == Plane3D.XZ ? (axis.m_dimension == AxisDimension3D.X ? Vector3.UnitZ : Vector3.UnitX)
+                : (axis.m_dimension == AxisDimension3D.Y ? Vector3.UnitZ : Vector3.UnitY);
+            // The outside of the edge: the side of the box centre's opposite (the box is centred at the origin).
+            float outward = Vector3.Dot(start + end, across) >= 0f ? 1f : -1f;
 
-        internal PointFloat GetLabelAnchorPoint(PointFloat pointFloat, PointFloat pointFloat2, Rectangle rectangle, float value)
-        { return default(PointFloat); }
+            body1 = start + across * offsetEnd;
+            body2 = end + across * offsetEnd;
+            body3 = start + across * (offsetEnd + thickness);
+            body4 = end + across * (offsetEnd + thickness);
+
+            Vector3 along = end - start;
+            float length = along.Length();
+            along = length > 0f ? along / length : Vector3.Zero;
+            SizeFloatXY nibSize = axis.m_axisDragNib != null ? axis.m_axisDragNib.m_size : null;
+            float nibLength = nibSize != null ? Math.Min(nibSize.m_fWidth, length / 2f) : 0f;
+            float nibHeight = nibSize != null ? nibSize.m_fHeight : 0f;
+            Vector3 low = across * (offsetEnd - nibHeight);
+            Vector3 high = across * (offsetEnd + thickness + nibHeight);
+            nib1Point1 = start + low;
+            nib1Point2 = start + along * nibLength + low;
+            nib1Point3 = start + along * nibLength + high;
+            nib1Point4 = start + high;
+            nib2Point1 = end - along * nibLength + low;
+            nib2Point2 = end + low;
+            nib2Point3 = end + high;
+            nib2Point4 = end - along * nibLength + high;
+
+            majorTickStart = across * labelTickOffset;
+            majorTickEnd = across * labelOffset;
+            minorTickStart = across * labelTickOffset;
+            minorTickEnd = across * (labelTickOffset + outward * minorTickLength);
+
+            labelAreaStart = start + across * labelOffset;
+            labelAreaEnd = end + across * (labelOffset + outward * axis.m_fLabelTickGap);
+        }
+
+        /// <summary>
+        /// The centre of an axis label: its text box, turned by the angle (radians, screen Y down), is moved from the label
+        /// point away from the tick by half its extent in that direction, so the box's near side lies at the label point.
+        /// </summary>
+        internal PointFloat GetLabelAnchorPoint(PointFloat labelPoint, PointFloat tickPoint, Rectangle textBounds, float angle)
+        {
+            float dx = labelPoint.X - tickPoint.X;
+            float dy = labelPoint.Y - tickPoint.Y;
+            float distance = (float)Math.Sqrt(dx * dx + dy * dy);
+            if (distance <= 0f)
+                return labelPoint;
+            dx /= distance;
+            dy /= distance;
+            double cos = Math.Cos(angle), sin = Math.Sin(angle);
+            double extent = Math.Abs(dx * cos - dy * sin) * textBounds.Width / 2.0 + Math.Abs(dx * sin + dy * cos) * textBounds.Height / 2.0;
+            return new PointFloat(labelPoint.X + dx * (float)extent, labelPoint.Y + dy * (float)extent);
+        }
 
         /// <summary>CalculateMinorTickValues under the name its callers use.</summary>
         internal double[] CalcSubDiv(double[] majorValues, Axis3DBase axis)
@@ -840,71 +1435,284 @@ namespace Arction.WinForms.Charting
             return axisTitle3D.m_mouseHighlight == MouseOverHighlight.Blink ? ad : DefaultColors.SimpleHighlightGradient;
         }
 
-        internal void XSC(SurfaceSeries3DBase surfaceSeries3DBase)
-        {}
+        /// <summary>
+        /// Makes a surface's contour lines (VMB) when its contour style draws lines (THC) and they are not made yet: for
+        /// each palette step the routes where the surface's Y crosses the step's value, traced over its grid's cells
+        /// (A.CB) and placed on the surface, become one draw data, in the step's colour when the contours are paletted
+        /// (VHC), else in the contour line colour. Other styles keep none; rebuilding the geometry frees them.
+        /// </summary>
+        internal void XSC(SurfaceSeries3DBase series)
+        {
+            View3D view = series.M as View3D;
+            if (!series.THC() || series.m_data == null || view == null)
+            {
+                series.FreeLightSlice();
+                return;
+            }
+            ValueRangePalette palette = series.m_palette;
+            if (series.VMB != null || palette == null)
+                return;
+            if (palette.NQ.Count != (palette.m_listSteps != null ? palette.m_listSteps.Count : 0))
+                palette.RFD();
+            int columns = series.m_data.GetLength(0);
+            int rows = series.m_data.GetLength(1);
+            int levels = palette.NQ.Count;
+            if (columns < 2 || rows < 2 || levels == 0)
+                return;
+            Vector3[][] world = view.CreateSurfaceVectors(series.m_data, series);
+            global::A.T[][] nodes = new global::A.T[columns][];
+            for (int column = 0; column < columns; column++)
+            {
+                nodes[column] = new global::A.T[rows];
+                for (int row = 0; row < rows; row++)
+                    nodes[column][row] = new global::A.T(new IntensityPoint { X = column, Y = row, Value = series.m_data[column, row].Y });
+            }
+            global::A.CB tracer = new global::A.CB(nodes, Math.Abs(palette.NQ[levels - 1].m_dMaxValue - palette.NQ[0].m_dMaxValue) / Math.Pow(2, 24));
+            Vector3 offset = new Vector3(series.m_wireframeOffset.m_fX, series.m_wireframeOffset.m_fY, series.m_wireframeOffset.m_fZ);
+            series.VMB = new object[levels];
+            for (int level = 0; level < levels; level++)
+            {
+                List<Vector3[]> routes = new List<Vector3[]>();
+                int segments = 0;
+                foreach (global::A.V[] route in tracer.K(palette.NQ[level].m_dMaxValue))
+                {
+                    Vector3[] points = new Vector3[route.Length];
+                    for (int k = 0; k < route.Length; k++)
+                        points[k] = SurfacePlace(world, route[k].A, route[k].C);
+                    routes.Add(points);
+                    segments += Math.Max(0, points.Length - 1);
+                }
+                DrawData lines = null;
+                Color color = series.VHC() ? palette.NQ[level].m_color : series.m_colorContourLine;
+                if (segments > 0)
+                    m_rd.MakeSurfaceSeriesContourLineDrawData3D(ref lines, segments, routes, color.ToArgb(), series.m_dContourLineWidth, offset);
+                series.VMB[level] = lines;
+            }
+        }
 
-        internal bool CTC(SurfaceSeries3DBase surfaceSeries3DBase)
-        { return default(bool); }
+        /// <summary>
+        /// The world place of a point given in grid indices on the edge of a cell's triangle: on the cell's diagonal (both
+        /// indices fractional) between the diagonal's ends, on a grid edge between that edge's ends.
+        /// </summary>
+        internal static Vector3 SurfacePlace(Vector3[][] world, double column, double row)
+        {
+            int c = Math.Max(0, Math.Min((int)Math.Floor(column), world.Length - 2));
+            int r = Math.Max(0, Math.Min((int)Math.Floor(row), world[0].Length - 2));
+            float u = (float)(column - c);
+            float v = (float)(row - r);
+            if (u > 1e-6f && v > 1e-6f)
+                return Vector3.Lerp(world[c][r], world[c + 1][r + 1], u);
+            return Vector3.Lerp(Vector3.Lerp(world[c][r], world[c + 1][r], u), Vector3.Lerp(world[c][r + 1], world[c + 1][r + 1], u), v);
+        }
 
-        internal bool DTC(SurfaceSeries3DBase surfaceSeries3DBase)
-        { return default(bool); }
+        /// <summary>The surface's wireframe (or dots) takes the palette's colours by Y.</summary>
+        internal bool CTC(SurfaceSeries3DBase series)
+        {
+            return WireframeColoring(series) == 3;
+        }
 
-        internal void EnableMouseMove(bool flag)
-        {}
+        /// <summary>The surface's wireframe (or dots) takes the palette's colours by value.</summary>
+        internal bool DTC(SurfaceSeries3DBase series)
+        {
+            return WireframeColoring(series) == 4;
+        }
 
+        /// <summary>The chart's mouse move handler (made in the constructor) is attached to the control's MouseMove
+        /// event, or taken off it (while the pie is lit); attaching twice keeps one.</summary>
+        internal void EnableMouseMove(bool enabled)
+        {
+            if (m_delegateMouseMove == null)
+                return;
+            MouseMove -= m_delegateMouseMove;
+            if (enabled)
+                MouseMove += m_delegateMouseMove;
+        }
+
+        /// <summary>The chart's background fill (its gradient or bitmap) over the whole control, behind the pie.</summary>
         internal void DrawMiscellaneousPie()
-        {}
+        {
+            if (m_fillBackground != null && m_fillBackground.m_enumStyle != RectFillStyle.NoFill)
+                EWC(new RectangleF(0, 0, au, at), m_fillBackground, false, RectangleF.Empty);
+        }
 
-        internal void DrawPieItems(RectangleF rectangleF)
-        {}
+        /// <summary>The pie view's annotations (RenderAnnotations3D draws the active 3D or pie view's), over the slices.</summary>
+        internal void DrawPieItems(RectangleF viewRect)
+        {
+            RenderAnnotations3D(viewRect);
+        }
 
+        /// <summary>The pie view's enabled lights for the engine (GetRenderingEngineLightListFromView3DBaseLightList).</summary>
         internal List<Arction.RenderingDefinitions.Light3D> GetPointLightSources(ViewPie3D viewPie3D)
-        { return new List<Arction.RenderingDefinitions.Light3D>(); }
+        {
+            return GetRenderingEngineLightListFromView3DBaseLightList(viewPie3D);
+        }
 
-        internal void DrawTextBox(PointFloat pointFloat, SeriesTitle3D seriesTitle3D)
-        {}
+        /// <summary>
+        /// A 3D title (a pie slice's) centred on the screen point: its fill and border, its shadows and text (the
+        /// highlight colour while the mouse is over it); its drawn rectangle is kept for the mouse.
+        /// </summary>
+        internal void DrawTextBox(PointFloat point, SeriesTitle3D title)
+        {
+            if (m_rd == null || title == null || string.IsNullOrEmpty(title.m_strTitleText))
+                return;
+            if (title.ICB == RectangleF.Empty)
+                title.ICB = BG(title.m_strTitleText, title.m_font);
+            BatchTextDrawItem item = new BatchTextDrawItem(title, title, title.m_strTitleText, point, title.m_font, title.m_color, Alignment.Center, Alignment.Center, title.m_dAngle, ref title.ICB);
+            if (RB != null && RB.FS != null && RB.FS.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
+                item.m_color = JWC(title);
+            List<BatchTextDrawItem> items = new List<BatchTextDrawItem>();
+            if (title.m_shadow != null)
+                items.AddRange(title.m_shadow.HFD(item));
+            items.Add(item);
+            PointFloat center = LQC(item, BG);
+            RectangleF rect = new RectangleF(center.X - title.ICB.Width / 2f, center.Y - title.ICB.Height / 2f, title.ICB.Width, title.ICB.Height);
+            title.m_rectDraw = new Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+            title.lastValidScreenRectangle = rect;
+            FWC(rect, new PointFloat(0.5f, 0.5f), title.m_fill, false, RectangleF.Empty, title.m_dAngle, title.m_border.m_style, title.m_border.m_fWidth, title.m_border.m_color1, title.m_border.m_color2, false);
+            m_rd.DrawRotatedStringBatch(items, false);
+        }
 
-        internal void DrawLegendBoxBeforeMeasureText(LegendBoxBase legendBoxBase, object item, object item2, object item3, object item4, object item5, bool flag)
-        {}
+        /// <summary>The pie legend box's background, border and scroll bars at its measured place and size (MNC).</summary>
+        internal void DrawLegendBoxBeforeMeasureText(LegendBoxBase legendBoxBase, object x, object y, object width, object height, object margin, bool useDrawGroup)
+        {
+            MNC(legendBoxBase, Convert.ToInt32(x), Convert.ToInt32(y), Convert.ToInt32(width), Convert.ToInt32(height), Convert.ToInt32(margin), useDrawGroup);
+        }
 
-        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
-        { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
+        /// <summary>The places of one pie legend entry in a horizontal layout (OMC): its text, check box, icon, and the
+        /// next entry.</summary>
+        internal void DrawLegendBoxBeforeDrawDataBox(LegendBoxBase legendBoxBase, object x, object y, object padding, int offsetX, int offsetY, int row, int column, object rowHeight, object columnWidth, object textHeight, bool alignedTop, bool titleNotLeftAligned, out int textX, out int textY, out int checkboxX, out int checkboxY, out int iconX, out int iconCenterY, out int itemX, out int itemY, ref PointInt titleOffset)
+        {
+            OMC(legendBoxBase, Convert.ToInt32(x), Convert.ToInt32(y), Convert.ToInt32(padding), offsetX, offsetY, row, column, Convert.ToInt32(rowHeight), Convert.ToInt32(columnWidth), Convert.ToInt32(textHeight), alignedTop, titleNotLeftAligned, out textX, out textY, out checkboxX, out checkboxY, out iconX, out iconCenterY, out itemX, out itemY, ref titleOffset);
+        }
 
-        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object item, object item2, object item3, int value, int value2, int value3, int value4, object item4, object item5, object item6, bool flag, bool flag2, out int value5, out int value6, out int value7, out int value8, out int value9, out int value10, out int value11, out int value12, ref PointInt pointInt)
-        { value5 = default; value6 = default; value7 = default; value8 = default; value9 = default; value10 = default; value11 = default; value12 = default; }
+        /// <summary>The places of one pie legend entry in a vertical layout (PMC).</summary>
+        internal void DrawLegendBoxBeforeDrawDataBoxVertical(LegendBoxBase legendBoxBase, object x, object y, object padding, int offsetX, int offsetY, int row, int column, object rowHeight, object columnWidth, object textHeight, bool alignedTop, bool titleNotLeftAligned, out int textX, out int textY, out int checkboxX, out int checkboxY, out int iconX, out int iconCenterY, out int itemX, out int itemY, ref PointInt titleOffset)
+        {
+            PMC(legendBoxBase, Convert.ToInt32(x), Convert.ToInt32(y), Convert.ToInt32(padding), offsetX, offsetY, row, column, Convert.ToInt32(rowHeight), Convert.ToInt32(columnWidth), Convert.ToInt32(textHeight), alignedTop, titleNotLeftAligned, out textX, out textY, out checkboxX, out checkboxY, out iconX, out iconCenterY, out itemX, out itemY, ref titleOffset);
+        }
 
-        internal void ClipString_Rev3(ref string text, Font font, object item, ref RectangleF rectangleF, int value)
-        {}
+        /// <summary>A legend title cut to the rectangle's width (FitTextToWidth).</summary>
+        internal void ClipString_Rev3(ref string text, Font font, object measureText, ref RectangleF rectangleF, int margin)
+        {
+            FitTextToWidth(ref text, font, measureText as CC, ref rectangleF, margin);
+        }
 
+        /// <summary>The polar frame starts: the series titles the last frame gathered (KV) are dropped, the frame
+        /// gathers them again, and the view has its mouse item handle.</summary>
         internal void Update_ChartItem()
-        {}
+        {
+            if (m_viewPolar == null)
+                return;
+            m_viewPolar.KV.Clear();
+            if (m_viewPolar.FS == null)
+                m_viewPolar.VFC();
+        }
 
+        /// <summary>The polar view's graph fill, inside its circle (ZTC, as the Smith view's).</summary>
         internal void Draw_Polar_DrawBackground(ViewPolar viewPolar)
-        {}
+        {
+            ZTC(viewPolar);
+        }
 
         internal void Draw_Polar_DrawTitle(ViewPolar viewPolar)
-        {}
+        {
+            // The polar view has no title of its own: the chart's title is drawn over every view by the frame (IWC).
+        }
 
+        /// <summary>The polar view's margin border round its graph area, when the border is shown.</summary>
         internal void Draw_Polar_DrawBorder()
-        {}
+        {
+            if (m_rd == null || m_viewPolar == null || m_viewPolar.m_tbMarginBorder == null || !m_viewPolar.m_tbMarginBorder.NFC())
+                return;
+            RectangleF area = m_viewPolar.GraphArea;
+            PointFloat[] points =
+            {
+                new PointFloat(area.Left, area.Top), new PointFloat(area.Right - 1, area.Top),
+                new PointFloat(area.Left, area.Bottom - 1), new PointFloat(area.Right, area.Bottom - 1),
+                new PointFloat(area.Left, area.Top), new PointFloat(area.Left, area.Bottom - 1),
+                new PointFloat(area.Right - 1, area.Top), new PointFloat(area.Right - 1, area.Bottom - 1),
+            };
+            m_rd.EnableAntiAlias(false);
+            object lineData = m_rd.MakeLineDrawData(points, true, 1.0f, LinePattern.Solid, 1, LineAntialias.None, m_viewPolar.m_tbMarginBorder.m_Color.ToArgb(), LineJointMitering.None, true, false);
+            m_rd.DrawWithDrawData(lineData);
+            Arction.RenderingEngine.DrawData.Dispose(lineData);
+        }
 
+        /// <summary>Series without an axis take the axis at their axis index (as the sectors do when drawn), and are
+        /// drawn against it from the next frame on.</summary>
         internal void Draw_Polar_CreateMissingItems()
-        {}
+        {
+            if (m_viewPolar == null || m_viewPolar.TV == null)
+                return;
+            foreach (SeriesBasePolar series in m_viewPolar.HPD())
+            {
+                int index = series.AssignPolarAxisIndex;
+                if (series.FP == null && 0 <= index && index < m_viewPolar.TV.Count)
+                {
+                    series.FP = m_viewPolar.TV[index];
+                    series.IZ = true;
+                }
+            }
+        }
 
-        internal void Draw_Polar_MouseItems_Draw(object item)
-        {}
+        /// <summary>The items the mouse works on, over the rest: event markers, annotations, the zoom rectangles and
+        /// the legend box (laid out by the frame's UpdateGraphForResize); they are listed in the view's mouse items.</summary>
+        internal void Draw_Polar_MouseItems_Draw(object legendLayout)
+        {
+            if (m_viewPolar == null)
+                return;
+            DrawPolarEventMarkers();
+            DrawPolarAnnotations();
+            YTC(m_viewPolar);
+            A.BE layout = legendLayout as A.BE;
+            if (layout != null)
+                XTC(layout);
+            m_viewPolar.m_mouseItems.AddRange(m_viewPolar.m_listEventMarkers);
+            m_viewPolar.m_mouseItems.AddRange(m_viewPolar.m_listAnnotations);
+            if (m_viewPolar.m_legendBox != null)
+                m_viewPolar.m_mouseItems.Add(m_viewPolar.m_legendBox);
+        }
 
-        internal void HandleMessage(MessageSeverity messageSeverity, MessageType messageType, LightningChartUltimate lightningChartUltimate, string text, string text2, bool flag, Exception exception)
-        {}
+        /// <summary>A message of the frame goes out as the chart's messages do (GJC).</summary>
+        internal void HandleMessage(MessageSeverity messageSeverity, MessageType messageType, LightningChartUltimate source, string details, string stackTrace, bool forceThrow, Exception exception)
+        {
+            GJC(messageSeverity, messageType, source, details, stackTrace, forceThrow, exception);
+        }
 
+        /// <summary>A polar series' title (CUC, the round series' title drawing).</summary>
         internal void DrawSeriesTitle(AxisPolar axisPolar, SeriesBasePolar seriesBasePolar)
-        {}
+        {
+            CUC(axisPolar, seriesBasePolar);
+        }
 
+        /// <summary>
+        /// The first step of every frame: the effect animator, which the frame starts and stops for blinking
+        /// highlights, is made again when the EffectAnimator property was set to none.
+        /// </summary>
         internal void OLC()
-        {}
+        {
+            if (m_effectControllerTimer == null)
+                InitializeEffectController();
+        }
 
+        /// <summary>The frame size the size-dependent resources were made for.</summary>
+        private Size m_sizeFrameResources;
+
+        /// <summary>
+        /// The size-dependent resources, after the frame rectangle: when the frame size changed since the last frame,
+        /// the frame rectangle (WL) is made again at the new size and the 2D views drop what they kept for the old size.
+        /// </summary>
         internal void IPC(int value, int value2)
-        {}
+        {
+            Size size = new Size(value, value2);
+            if (size == m_sizeFrameResources)
+                return;
+            m_sizeFrameResources = size;
+            m_rd.MakeRectangle(new Rectangle(0, 0, value, value2), 0, Color.White, Color.White, ref WL);
+            foreach (View2D view in new View2D[] { m_viewXY, m_viewPolar, m_viewSmith })
+                if (view != null)
+                    view.PFC();
+        }
 
         /// <summary>Render3D (the 3D view's frame) under the name the frame pipeline uses.</summary>
         internal void ERC()
@@ -924,20 +1732,149 @@ namespace Arction.WinForms.Charting
             Draw3DPie();
         }
 
+        /// <summary>
+        /// Draws a horizontal scroll bar as LPC draws a vertical one: below or above the graph between its side margins
+        /// (its offset added), a button at each end with its symbol pointing out, the thumb at the value, the border
+        /// and the background; its bounds are kept for the mouse (XP).
+        /// </summary>
         internal void KPC(HorizontalScrollBar horizontalScrollBar)
-        {}
+        {
+            HorizontalScrollBar bar = horizontalScrollBar;
+            if (bar == null || !bar.m_bVisible)
+                return;
+            bar.YEC(this);
+            int x = bar.m_offset.m_iX;
+            int y = bar.m_offset.m_iY;
+            int length = bar.m_size.Width;
+            int thickness = bar.m_size.Height;
+            if (m_chartType == ActiveView.ViewXY)
+            {
+                length = au - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight;
+                x += m_viewXY.m_iMarginLeft;
+                y += bar.m_alignment == HorizontalScrollBarAlignment.AboveGraph ? m_viewXY.m_iMarginTop - thickness : at - m_viewXY.m_iMarginBottom;
+            }
+            int buttonLength = bar.m_buttonOptions.m_iWidth;
+            int buttonThickness = bar.m_buttonOptions.m_iHeight;
+            if (bar.m_buttonOptions.m_bAutoSize)
+            {
+                buttonLength = thickness;
+                buttonThickness = thickness;
+            }
+            PointShapeStyle buttonShape = bar.m_buttonOptions.m_buttonShape;
+            buttonShape.m_fWidth = buttonLength - (int)(2.0 * buttonShape.m_fBorderWidth);
+            buttonShape.m_fHeight = buttonThickness - (int)(2.0 * buttonShape.m_fBorderWidth);
+            ulong range = bar.m_ulMaximum - bar.m_ulMinimum;
+            bool thumbVisible = range > 0 && bar.m_ulLargeChange <= range;
+            int thumbX = 0, thumbLength = 0;
+            if (thumbVisible)
+            {
+                int area = length - buttonLength * 2;
+                thumbLength = Math.Max(WG, Math.Max(1, (int)(area * (double)bar.m_ulLargeChange / range + 0.5)));
+                int position = (int)((bar.m_ulValue - bar.m_ulMinimum) * (double)area / range);
+                thumbX = x + buttonLength + Math.Min(position, area - thumbLength);
+                int thumbThickness = bar.m_scrollThumbOptions.m_bAutoSize ? thickness : bar.m_scrollThumbOptions.m_iHeight;
+                int border = (int)bar.m_scrollThumbOptions.m_buttonShape.m_fBorderWidth;
+                bar.m_scrollThumbOptions.m_buttonShape.m_fWidth = thumbLength - 2 * border;
+                bar.m_scrollThumbOptions.m_buttonShape.m_fHeight = thumbThickness - 2 * border;
+            }
+            RectangleF previousClip = m_rd.GetClipRect();
+            m_rd.SetClipRect(new Rectangle(0, 0, au, at));
+            bar.XP = new Rectangle(x, y, length, thickness);
+            if (bar.OP && bar.WP == null)
+                bar.WP = m_rd.MakeBorderRectDrawData(new RectangleF(x, y, length, thickness), true, bar.m_lineStyle.m_fWidth, bar.m_lineStyle.m_enumPattern,
+                    bar.m_lineStyle.m_iPatternScale, bar.m_lineStyle.m_enumAntiAliasing, bar.m_lineStyle.m_color.ToArgb(), (LineJointMitering)bar.m_lineStyle.KO);
+            float middleY = y + thickness / 2f;
+            PointFloat[] left = { new PointFloat(x + buttonLength / 2f, middleY) };
+            PointFloat[] right = { new PointFloat(x + length - buttonLength / 2f, middleY) };
+            if (bar.RP == null || bar.SP == null)
+            {
+                m_rd.MakeShapeListDrawData(ref bar.RP, left, buttonShape.XC(), false, false, null, PointColoringTarget.Point1);
+                m_rd.MakeShapeListDrawData(ref bar.SP, right, buttonShape.XC(), false, false, null, PointColoringTarget.Point1);
+            }
+            if (bar.TP == null || bar.UP == null)
+            {
+                PointShapeStyle symbol = bar.m_buttonOptions.m_symbol;
+                if (symbol.m_enumShape == Shape.Bitmap && (symbol.J < 0 || m_rd.IsTextureDisposed(symbol.J)))
+                    symbol.J = m_rd.CreateTexture(symbol.m_bitmapImage, symbol.m_btBitmapAlphaLevel, false);
+                // The symbol points down at its own angle (LPC turns it by 180 degrees for the up button).
+                float angle = symbol.m_fAngle;
+                symbol.m_fAngle = angle + 90f;
+                m_rd.MakeShapeListDrawData(ref bar.TP, left, symbol.XC(), false, false, null, PointColoringTarget.Point1);
+                symbol.m_fAngle = angle - 90f;
+                m_rd.MakeShapeListDrawData(ref bar.UP, right, symbol.XC(), false, false, null, PointColoringTarget.Point1);
+                symbol.m_fAngle = angle;
+            }
+            if (thumbVisible && bar.VP == null)
+                m_rd.MakeShapeListDrawData(ref bar.VP, new[] { new PointFloat(thumbX + thumbLength / 2f, middleY) },
+                    bar.m_scrollThumbOptions.m_buttonShape.XC(), false, false, null, PointColoringTarget.Point1);
+            if (bar.OP)
+                m_rd.DrawWithDrawData(bar.WP);
+            FWC(new RectangleF(x, y, length, thickness), new PointFloat(0.5f, 0.5f), bar.m_backgroundFill, false, RectangleF.Empty, 0,
+                bar.m_border.m_style, bar.m_border.m_fWidth, bar.m_border.m_color1, bar.m_border.m_color2, false);
+            m_rd.EnableAntiAlias(bar.m_buttonOptions.m_style == ScrollButtonStyle.Oval);
+            m_rd.DrawWithDrawData(bar.RP);
+            m_rd.DrawWithDrawData(bar.SP);
+            m_rd.EnableAntiAlias(true);
+            m_rd.DrawWithDrawData(bar.TP);
+            m_rd.DrawWithDrawData(bar.UP);
+            m_rd.EnableAntiAlias(false);
+            if (thumbVisible)
+            {
+                m_rd.EnableAntiAlias(bar.m_scrollThumbOptions.m_style == ScrollButtonStyle.Oval);
+                m_rd.DrawWithDrawData(bar.VP);
+                m_rd.EnableAntiAlias(false);
+            }
+            m_rd.SetClipRect(previousClip);
+        }
 
+        /// <summary>
+        /// ChartOptions.ShowDebugData: the rendering device's description (IE), the frame size, the number of frames
+        /// and the time the last one took, at the top left of the frame.
+        /// </summary>
         internal void ZNC()
-        {}
+        {
+            string text = (IE ?? string.Empty) + "\nFrame " + au + " x " + at + ", #" + IJ + ", " + m_iLastFrameTime + " ms";
+            DrawNoticeText(text, new PointFloat(4, 4), new PointFloat(0, 0), Color.Red);
+        }
 
+        /// <summary>The last overlay pass: the hint of the chart options (XNC) at the bottom centre, when one shows.</summary>
         internal void YNC()
-        {}
+        {
+            XNC();
+            if (!string.IsNullOrEmpty(FE))
+                DrawNoticeText(FE, new PointFloat(au / 2f, at - 4), new PointFloat(0.5f, 1f), Color.Red);
+        }
 
+        private void DrawNoticeText(string text, PointFloat location, PointFloat anchor, Color color)
+        {
+            RectangleRD measured = RectangleRD.Empty;
+            using (Font font = new Font(FontFamily.GenericSansSerif, 9f))
+                m_rd.DrawRotatedString(text, location, anchor, font, color, 0, ref measured);
+        }
+
+        /// <summary>
+        /// Writes the frame just drawn to the output stream (its pixels as the engine gives them) and keeps their size
+        /// and pixel format for GetLastOutputStreamSize and GetLastOutputStreamFormat.
+        /// </summary>
         internal void TQC()
-        {}
+        {
+            if (m_streamOutput == null || m_rd == null)
+                return;
+            int width, height;
+            PixelFormat format;
+            byte[] pixels = m_rd.CaptureToByteArray(out width, out height, out format);
+            if (pixels == null)
+                return;
+            m_lastOutputStreamSize = new Size(width, height);
+            m_lastOutputStreamFormat = format;
+            m_streamOutput.Write(pixels, 0, pixels.Length);
+        }
 
+        /// <summary>The Smith view's diameter is kept as the last used one (as the polar frame keeps its view's).</summary>
         internal void FUC()
-        {}
+        {
+            FL = m_viewSmith.Diameter;
+        }
 
         /// <summary>DrawAxisSmithLine under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void JUC()
@@ -969,8 +1906,23 @@ namespace Arction.WinForms.Charting
             DrawTextItems();
         }
 
-        internal void OTC(PointFloat pointFloat, float value, int value2, double value3)
-        {}
+        /// <summary>The stencil is set to a circle sector (from the start angle, of the sweep) round the centre: what
+        /// is drawn next shows only inside it, until DisableStencil.</summary>
+        internal void OTC(PointFloat center, float radius, int startAngle, double sweepAngle)
+        {
+            if (m_rd == null)
+                return;
+            PointFloat[] border = null;
+            RectangleF area = new RectangleF();
+            Arction.RenderingEngine.DrawData sector = null;
+            m_rd.MakeCircleSectorDrawData(center, startAngle, sweepAngle, 0, 0, radius, Color.White, Color.White, radius, ref border, ref area, ref sector);
+            m_rd.ClearStencil(AF, 0);
+            if (sector != null)
+            {
+                m_rd.DrawDataAsStencil(sector);
+                sector.Dispose();
+            }
+        }
 
         /// <summary>DrawMarginBorder under the name the XY frame uses.</summary>
         internal void DWC()
@@ -978,11 +1930,121 @@ namespace Arction.WinForms.Charting
             DrawMarginBorder();
         }
 
+        /// <summary>
+        /// The engine's draw data of the map's visible items in screen coordinates, when the map is to be made again
+        /// (ML): each line's parts (SNB), each region's outer rings (DQB, its shape for the stencil) and inner rings
+        /// (BQB, cleared out of it where CQB says so) with its screen bounds, and the cities' points per population
+        /// category (SL).
+        /// </summary>
         internal void CVC()
-        {}
+        {
+            if (!ML || m_rd == null || m_viewXY == null || m_viewXY.m_map == null || m_viewXY.FU == null)
+                return;
+            Map map = m_viewXY.m_map;
+            if (map.m_xAxis == null || map.m_yAxis == null)
+                return;
+            float segmentTop, segmentHeight;
+            map.m_yAxis.GetGraphSegmentTopAndHeight(out segmentTop, out segmentHeight);
+            double xMin = map.m_xAxis.m_dMinimum, xMax = map.m_xAxis.m_dMaximum;
+            foreach (MapItem[] layerItems in m_viewXY.FU)
+            {
+                if (layerItems == null)
+                    continue;
+                foreach (MapItem item in layerItems)
+                {
+                    Maps.Line line = item as Maps.Line;
+                    Maps.Region region = item as Maps.Region;
+                    if (line != null && line.m_pfaPointsKm != null && line.m_lineStyle != null)
+                    {
+                        Arction.RenderingEngine.DrawData.Dispose(line.SNB);
+                        line.SNB = new Arction.RenderingEngine.DrawData[line.m_pfaPointsKm.Length];
+                        for (int i = 0; i < line.m_pfaPointsKm.Length; i++)
+                        {
+                            PointFloat[] points = m_viewXY.MapPointsToScreen(line.m_pfaPointsKm[i], segmentTop, segmentHeight, xMin, xMax, map.m_xAxis, map.m_yAxis);
+                            line.SNB[i] = m_rd.MakeLineDrawData(points, false, line.m_lineStyle.m_fWidth, line.m_lineStyle.m_enumPattern, line.m_lineStyle.m_iPatternScale, line.m_lineStyle.m_enumAntiAliasing, line.m_lineStyle.m_color.ToArgb(), LineJointMitering.Round, true, false);
+                        }
+                    }
+                    else if (region != null && region.m_fraArea != null && region.m_fraArea.Count > 0)
+                        MakeRegionDrawData(map, region, segmentTop, segmentHeight);
+                }
+            }
+            Arction.RenderingEngine.DrawData.Dispose(SL);
+            SL.Clear();
+            List<PopulationCategory> categories = map.m_cityOptions != null ? map.m_cityOptions.m_listPopulationCategories : null;
+            if (categories != null && map.m_aPointLists != null)
+            {
+                for (int i = 0; i < categories.Count && i < map.m_aPointLists.Length; i++)
+                {
+                    if (map.m_aPointLists[i] == null || map.m_aPointLists[i].Count == 0 || categories[i].m_pointStyle == null)
+                        continue;
+                    Arction.RenderingEngine.DrawData markers = null;
+                    m_rd.MakeShapeListDrawData(ref markers, map.m_aPointLists[i].ToArray(), categories[i].m_pointStyle.XC(), false, false);
+                    if (markers != null)
+                        SL.Add(markers);
+                }
+            }
+        }
+
+        /// <summary>A region's rings in screen coordinates as triangle fans round their centres: the outer rings (the
+        /// first, and the ones not marked as holes) make its shape, the holes are cleared out of it.</summary>
+        private void MakeRegionDrawData(Map map, Maps.Region region, float segmentTop, float segmentHeight)
+        {
+            Arction.RenderingEngine.DrawData.Dispose(region.DQB);
+            Arction.RenderingEngine.DrawData.Dispose(region.BQB);
+            int ringCount = region.m_fraArea.Count;
+            bool[] holes = region.m_VisibleRingsForFillRule;
+            List<PointFloat> shape = new List<PointFloat>();
+            region.BQB = new Arction.RenderingEngine.DrawData[ringCount];
+            region.CQB = new bool[ringCount];
+            float left = float.MaxValue, top = float.MaxValue, right = float.MinValue, bottom = float.MinValue;
+            for (int i = 0; i < ringCount; i++)
+            {
+                PointFloat[] ring = m_viewXY.MapPointsToScreen(region.m_fraArea[i], segmentTop, segmentHeight, map.m_xAxis.m_dMinimum, map.m_xAxis.m_dMaximum, map.m_xAxis, map.m_yAxis);
+                if (ring == null || ring.Length < 3)
+                    continue;
+                PointFloat center = new PointFloat(0, 0);
+                foreach (PointFloat point in ring)
+                {
+                    center = new PointFloat(center.X + point.X / ring.Length, center.Y + point.Y / ring.Length);
+                    left = Math.Min(left, point.X);
+                    right = Math.Max(right, point.X);
+                    top = Math.Min(top, point.Y);
+                    bottom = Math.Max(bottom, point.Y);
+                }
+                bool hole = i > 0 && holes != null && i < holes.Length && holes[i];
+                if (hole)
+                {
+                    region.BQB[i] = m_rd.MakeCenteredTriangleDrawData(center, ring, Color.White, false);
+                    region.CQB[i] = true;
+                }
+                else
+                {
+                    for (int k = 0; k < ring.Length; k++)
+                    {
+                        shape.Add(center);
+                        shape.Add(ring[k]);
+                        shape.Add(ring[(k + 1) % ring.Length]);
+                    }
+                }
+            }
+            region.DQB = null;
+            if (shape.Count > 0)
+            {
+                Arction.RenderingEngine.DrawData shapeData = null;
+                m_rd.MakeTriangleListDrawData(ref shapeData, shape.ToArray(), Color.White.ToArgb());
+                region.DQB = shapeData;
+                region.DrawMinX = (int)left;
+                region.DrawMinY = (int)top;
+                region.DrawMaxX = (int)Math.Ceiling(right);
+                region.DrawMaxY = (int)Math.Ceiling(bottom);
+            }
+        }
 
         internal void EVC()
-        {}
+        {
+            // The map's layers, labels and backgrounds were made for this view: they are kept until KVC sees it move.
+            ML = false;
+        }
 
         /// <summary>DrawXAxes under the name the XY frame uses.</summary>
         internal void XWC()
@@ -1002,11 +2064,17 @@ namespace Arction.WinForms.Charting
             RenderTexturesFromLayersThatBelongOnAxis(axisX);
         }
 
+        /// <summary>TrackHighLowSeriesOfAxis (draws the axis' high-low series) under the name the series pass uses.</summary>
         internal void PZC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
-        {}
+        {
+            TrackHighLowSeriesOfAxis(axisX, value, value2, value3, value4, value5);
+        }
 
+        /// <summary>RenderPointLineSeriesOfAxis (draws the axis' line series) under the name the series pass uses.</summary>
         internal void MXC(AxisX axisX, double value, double value2, int value3, double value4, int value5)
-        {}
+        {
+            RenderPointLineSeriesOfAxis(axisX, value, value2, value3, value4, value5);
+        }
 
         internal void IVC(RectangleF rectangleF, BatchTextDrawItem batchTextDrawItem)
         {}
@@ -1026,8 +2094,11 @@ namespace Arction.WinForms.Charting
             return GetChartTitleDrawData(view, measureText);
         }
 
+        /// <summary>CalculateLabelInterval (how many ticks one label steps over) under the name the Y axis drawing uses.</summary>
         internal int GetLabelDivider(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
-        { return default(int); }
+        {
+            return CalculateLabelInterval(axisY, value, value2, text, text2, doubles, value3, font, item as CC, value4, ref value5, ref value6);
+        }
 
         /// <summary>CalculateYTickPoints under the name its callers use.</summary>
         internal void ComputeYTickPoints(int value, int value2, double[] doubles, AxisY axisY, float value3, float value4, PointFloat[] pointFloats, int value5, double value6, int value7)
@@ -1035,11 +2106,17 @@ namespace Arction.WinForms.Charting
             CalculateYTickPoints(value, value2, doubles, axisY, value3, value4, pointFloats, value5, value6, value7);
         }
 
+        /// <summary>HZC (the minor ticks between linear major ticks) under the name the Y axis drawing uses.</summary>
         internal PointFloat[] ComputeMinorTicksLinear(double[] doubles, AxisY axisY, double value, double value2, int value3, int value4, int value5, int value6, float value7, float value8)
-        { return default(PointFloat[]); }
+        {
+            return doubles == null ? null : HZC(doubles, axisY, value, value2, value3, value4, value5, value6, value7, value8);
+        }
 
+        /// <summary>IZC (the minor ticks between logarithmic major ticks) under the name the Y axis drawing uses.</summary>
         internal PointFloat[] ComputeMinorTicksLogarithmic(PointFloat[] pointFloats, double[] doubles, bool flag, int value, int value2, int value3, float value4, float value5, bool flag2, double value6, AxisY axisY)
-        { return default(PointFloat[]); }
+        {
+            return pointFloats == null ? null : IZC(pointFloats, doubles, flag, value, value2, value3, value4, value5, flag2, value6, axisY);
+        }
 
         /// <summary>SetPaletteToEffect under the name its callers use.</summary>
         internal void SetPaletteEffectParameters(AxisY axisY, ValueRangePalette valueRangePalette)
@@ -1047,17 +2124,30 @@ namespace Arction.WinForms.Charting
             SetPaletteToEffect(axisY, valueRangePalette);
         }
 
+        /// <summary>DrawFill (the fill clipped to rectangle when flag is set) under the name the scale break gap uses.</summary>
         internal void DrawFillRect(RectangleF rectangleF, Fill fill, bool flag, Rectangle rectangle)
-        {}
+        {
+            DrawFill(rectangleF, fill, flag, rectangle);
+        }
 
-        internal object CreateCutGeometryStencilDrawData(IntensitySeriesBase intensitySeriesBase, double value, double value2, float value3, float value4)
-        { return default(object); }
+        internal object CreateCutGeometryStencilDrawData(IntensitySeriesBase series, double xAxisStart, double zAxisStart, float graphSegmentTop, float graphSegmentHeight)
+        {
+            // No cut geometry exists in this build (IntensitySeriesBase.m_cutGeometry has no writer), so the frame never asks for its stencil.
+            return null;
+        }
 
-        internal void IntensityGridSeries_SetPaletteOnEffect(ValueRangePalette valueRangePalette, bool flag)
-        {}
+        /// <summary>An intensity series' palette to its effect; the cross-triangulation pass draws over the first one, so its
+        /// colours are half transparent (SetPaletteEffectValues).</summary>
+        internal void IntensityGridSeries_SetPaletteOnEffect(ValueRangePalette palette, bool crossPass)
+        {
+            SetPaletteEffectValues(palette, crossPass);
+        }
 
-        internal void SetWireframePaletteOnEffect(IntensitySeriesBase intensitySeriesBase)
-        {}
+        /// <summary>SetWireframePaletteEffectValues (an intensity series' wireframe paletted by value) under the name its callers use.</summary>
+        internal void SetWireframePaletteOnEffect(IntensitySeriesBase series)
+        {
+            SetWireframePaletteEffectValues(series);
+        }
 
         /// <summary>UpdateLineSeriesData under the name its callers use.</summary>
         internal void RenderLinesBatch(List<PointLineSeriesBase> list, int value, double value2, int value3, double value4, double value5, bool flag)
@@ -1077,8 +2167,13 @@ namespace Arction.WinForms.Charting
             CalculateStockSeriesPoints(stockSeries, value, value2, value3, value4);
         }
 
-        internal void BindPalette(object item, ValueRangePalette valueRangePalette)
-        {}
+        /// <summary>SetPaletteToEffect (a series' palette to the effect, on its Y axis' scale) under the name its callers use.</summary>
+        internal void BindPalette(object axisY, ValueRangePalette palette)
+        {
+            AxisY axis = axisY as AxisY;
+            if (axis != null)
+                SetPaletteToEffect(axis, palette);
+        }
 
         internal void EndPointIODraw(double value, double value2, HighLowSeriesBase highLowSeriesBase, int value3, int value4)
         {}
@@ -1092,14 +2187,23 @@ namespace Arction.WinForms.Charting
             DrawPointLineSeries(list, value, axisX, value2, value3, flag, value4, value5);
         }
 
-        internal void SetPaletteToShader9x(ValueRangePalette valueRangePalette, bool flag)
-        {}
+        /// <summary>SetPaletteEffectValues (the palette's steps to the current effect) under the name its callers use.</summary>
+        internal void SetPaletteToShader9x(ValueRangePalette palette, bool halfTransparent)
+        {
+            SetPaletteEffectValues(palette, halfTransparent);
+        }
 
-        internal object CreateCircularSegmentOnlyPoints(StockSeries stockSeries, double value, double value2, float value3, float value4)
-        { return default(object); }
+        /// <summary>The stock series' clip areas as draw data (CreateClipAreaDrawData), cleared out of the stencil so the
+        /// series is not drawn inside them.</summary>
+        internal object CreateCircularSegmentOnlyPoints(StockSeries stockSeries, double xMinimum, double xMaximum, float yRangeStart, float yRangeEnd)
+        {
+            return CreateClipAreaDrawData(stockSeries, xMinimum, xMaximum, yRangeStart, yRangeEnd);
+        }
 
         internal void AddToYAxisStackedSegment(double value, double value2, StockSeries stockSeries, int value3, int value4)
-        {}
+        {
+            // Nothing in this build reads which X range a stock series drew over its stacked Y segment (its clip is restored by the caller).
+        }
 
         internal void JOC(out ChartUpdateTypes chartUpdateTypes)
         { chartUpdateTypes = default; }
@@ -1184,8 +2288,13 @@ namespace Arction.WinForms.Charting
             return PointToPixelHorizontal(item, measureText);
         }
 
+        /// <summary>WBD (the title's fill and border, clipped to the graph area when flag is set) under the name the
+        /// series titles use.</summary>
         internal void RenderTitleBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, object item, double value, BorderType borderType, float value2, Color color, Color color2)
-        {}
+        {
+            RectangleF clip = item is Rectangle ? (Rectangle)item : item is RectangleF ? (RectangleF)item : RectangleF.Empty;
+            WBD(rectangleF, pointFloat, fill, flag, clip, value, borderType, value2, color, color2);
+        }
 
         internal ColorRD GetMouseHighlightColor(BorderedFilledTitle borderedFilledTitle)
         { return default(ColorRD); }
@@ -1360,8 +2469,11 @@ namespace Arction.WinForms.Charting
             ResetChartOptions(chartOptions);
         }
 
+        /// <summary>The stream each frame is written to (TQC), or none.</summary>
         internal void UQC(Stream stream)
-        {}
+        {
+            m_streamOutput = stream;
+        }
 
         /// <summary>DrawSeriesLegendsBG under the name its callers use.</summary>
         internal void GCD(int value, int value2, int value3, int value4, int value5, ref Rectangle rectangle, Shadow shadow, int value6, Color color, Fill fill)
@@ -1372,11 +2484,27 @@ namespace Arction.WinForms.Charting
         internal void CMC()
         {}
 
+        /// <summary>
+        /// Makes the GDI engine (drawing on the control) when GDI rendering is asked for and there is none, before the
+        /// device set-up hands the frame to it (UOC).
+        /// </summary>
         internal void FMC()
-        {}
+        {
+            bool gdiRendering = m_renderOptions.m_renderOptionsViewXY != null && m_renderOptions.m_renderOptionsViewXY.m_bGDIRendering;
+            if (m_reGDI != null || !(gdiRendering || m_bTriggerGDIRender))
+                return;
+            m_reGDI = new Arction.RenderingEngineGDI.RenderingEngineGDI(this, Arction.RenderingEngineGDI.RenderDestination.LC, OD);
+            m_reGDI.Initialize(this, WQC());
+            m_reGDI.AllowClipOptimization = !(SB is ViewRoundBase);
+        }
 
+        /// <summary>A new device on a screen whose DPI scale is not 1 takes the chart's DPI factors, and the layout is
+        /// made again for them.</summary>
         internal void EPC()
-        {}
+        {
+            UpdateDpiFactors();
+            InternalRecalculateLayout(false);
+        }
 
         /// <summary>RenderLegendBoxXY under the name its callers use.</summary>
         internal void BZC(int value)
@@ -1390,8 +2518,14 @@ namespace Arction.WinForms.Charting
             return dpi / 96f;
         }
 
+        /// <summary>The DPI factors the frame scales by (FF, GF, the engine's) are taken again, and the render size with
+        /// them; a new frame is asked for.</summary>
         internal void RecalculateScalingRatio()
-        {}
+        {
+            UpdateDpiFactors();
+            UpdateDeviceSize(ClientSize.Width / FF, ClientSize.Height / GF);
+            Invalidate();
+        }
 
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags);
@@ -1410,8 +2544,13 @@ namespace Arction.WinForms.Charting
                 ap = new Fill((IChartNode)null);
         }
 
+        /// <summary>The render size from the control's size and the DPI factors, before the first frame lays the views out.</summary>
         internal void InitializeLayout()
-        {}
+        {
+            UpdateDpiFactors();
+            UpdateDeviceSize(ClientSize.Width / FF, ClientSize.Height / GF);
+            InternalRecalculateLayout(false);
+        }
 
         /// <summary>CheckAlfLibraryCompatibility under the name its callers use.</summary>
         internal void InternalLicenseFileValid(out int value)
@@ -1422,14 +2561,46 @@ namespace Arction.WinForms.Charting
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
 
+        /// <summary>The active view as the frame reads it: SB the 2D view (XY, polar, Smith), RB the 3D view (3D, pie).</summary>
         internal void UpdateActiveViewState()
-        {}
+        {
+            SB = m_ActiveViewObj as View2D;
+            View3DBase view3D = m_ActiveViewObj as View3DBase;
+            if (view3D != null)
+                RB = view3D;
+        }
 
+        /// <summary>The image the GDI engine kept for an export is dropped: its frames are no longer written to the file.</summary>
         internal void DeleteTempTexture()
-        {}
+        {
+            if (m_reGDI != null)
+                m_reGDI.fileName = null;
+        }
 
+        /// <summary>
+        /// Lays the 3D bar series out together before they are drawn (CalculateBarFittingDataManhattan) and hands the
+        /// result to the bars under the names the bar series' builder reads: the Manhattan row of a series, a bar's stack
+        /// base, its slot and offset in its group, and its group's stack sum and total width.
+        /// </summary>
         internal void YSC(List<BarSeries3D> list)
-        {}
+        {
+            CalculateBarFittingDataManhattan(list);
+            foreach (BarSeries3D series in list)
+            {
+                series.m_iGroupIndex = series.intSeriesIndex;
+                if (!series.m_bVisible || series.m_aValues == null)
+                    continue;
+                for (int i = 0; i < series.m_iActualPointCount && i < series.m_aValues.Length; i++)
+                {
+                    BarSeriesValue3D value = series.m_aValues[i];
+                    HorizontalItems group = value.m_parentHorizontalValues;
+                    value.dBarOffsetY = value.m_dYBase;
+                    value.dBarXIndex = value.m_customDataIndex;
+                    value.dBarXOffset = value.m_dXDataSynced;
+                    value.m_barInfo = new global::A.KH { dStackSum = group != null ? group.m_dYsum : Math.Abs(value.Y), dHeight = group != null ? group.m_dGapWidth : series.m_dBarWidth };
+                }
+            }
+        }
 
         /// <summary>LMC under the name its callers use.</summary>
         internal void LayoutLegendBox(LegendBoxXY legendBoxXY)
@@ -1438,25 +2609,40 @@ namespace Arction.WinForms.Charting
         }
 
         internal void RenderLegendBoxFrame(LegendBoxXY legendBoxXY, int value, int value2, object item, object item2, int value3, bool flag)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal void AddSingleCategoryTypeTitlesToAxisTitles(object item, List<TitleItem> list, List<object> list2, int value)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal void RenderCategoryTitle(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, object item, object item2, int value5, int value6, int value7, object item3, Color color, List<TitleItem> list, int value8, bool flag, List<BatchTextDrawItem> list2)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal void GetLegendEntryLayoutHorizontal(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, int value5, int value6, int value7, object item, object item2, object item3, bool flag, bool flag2, int value8, int value9, int value10, int value11, int value12, int value13, int value14, int value15, object item4)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal void TrimTextToValidWidth(string text, object item, object item2, RectangleF rectangleF, int value)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
         internal void GetLegendEntryLayoutVertical(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, int value5, int value6, int value7, object item, object item2, object item3, bool flag, bool flag2, int value8, int value9, int value10, int value11, int value12, int value13, int value14, int value15, object item4)
-        {}
+        {
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+        }
 
-        internal void RenderRectangle3D(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, double value, BorderType borderType, int value2, Color color, Color color2)
-        {}
+        /// <summary>DrawFill (a filled, bordered rectangle, its bitmap included) under the name its callers use.</summary>
+        internal void RenderRectangle3D(RectangleF rect, PointFloat bitmapViewPosition, Fill fill, bool clipToChart, RectangleF clipRect, double rotation, BorderType border, int borderWidth, Color borderColor, Color borderColor2)
+        {
+            DrawFill(rect, bitmapViewPosition, fill, clipToChart, clipRect, rotation, border, borderWidth, borderColor, borderColor2, true);
+        }
 
         /// <summary>TMC under the name its callers use.</summary>
         internal LegendBoxSurfaces GetLegendBoxSurfaces(LegendBoxBase legendBoxBase)
@@ -1477,12 +2663,27 @@ namespace Arction.WinForms.Charting
             Invalidate();
         }
 
+        /// <summary>A mouse move over the chart: its place is kept and the active view handles it (highlights, drags,
+        /// zoom rectangle); a frame is asked for when it did something.</summary>
         private void HandleMouseMove(object sender, MouseEventArgs e)
         {
+            HandleViewMouseEvent(e, MouseEventType.Moved);
         }
 
+        /// <summary>A mouse button pressed over the chart: the active view handles it (selects, starts a drag or a zoom).</summary>
         private void HandleMouseDown(object sender, MouseEventArgs e)
         {
+            m_iLastMouseDownX = e.X;
+            m_iLastMouseDownY = e.Y;
+            HandleViewMouseEvent(e, MouseEventType.Down);
+        }
+
+        private void HandleViewMouseEvent(MouseEventArgs e, MouseEventType eventType)
+        {
+            m_iMouseX = e.X;
+            m_iMouseY = e.Y;
+            if (m_ActiveViewObj != null && m_ActiveViewObj.MouseEventHandler(e, eventType, this))
+                Invalidate();
         }
 
         /// <summary>CompareWallsByDistance under the name its callers use.</summary>
@@ -1700,6 +2901,7 @@ namespace Arction.WinForms.Charting
 
         internal void SetCursor()
         {
+            // Called only by A/PrintHelper.cs, which is out of the build (README): nothing in this build asks for it.
         }
 
         internal void TriggerDispose()
@@ -1720,20 +2922,42 @@ namespace Arction.WinForms.Charting
             return m_rd != null;
         }
 
-        internal void ResizeForPrinting(double width, double height, bool flag)
+        /// <summary>The chart renders at the print size (the device made again at it when asked) until RestoreChartSize.</summary>
+        internal void ResizeForPrinting(double width, double height, bool recreateDevice)
         {
+            UpdateDeviceSize(width / FF, height / GF);
+            if (recreateDevice && m_rd != null)
+                m_rd.RecreateGraphicsDevice(au, at, m_deviceMode);
+            InternalRecalculateLayout(false);
         }
 
+        /// <summary>After printing the chart renders at its size on the screen again, the active view with the margins
+        /// it had (none given for the 3D views), drawn at once (Sync) or with the next paint.</summary>
         internal void RestoreChartSize(int width, int height, Padding margins, ChartUpdateTypes updateType, bool notify)
         {
+            UpdateDeviceSize(width / FF, height / GF);
+            if (m_ActiveViewObj != null && margins != Padding.Empty && m_ActiveViewObj.Margins != margins)
+                m_ActiveViewObj.Margins = margins;
+            if (m_rd != null)
+                m_rd.RecreateGraphicsDevice(au, at, m_deviceMode);
+            InternalRecalculateLayout(notify);
+            if (updateType == ChartUpdateTypes.Sync)
+                Refresh();
+            else
+                Invalidate();
         }
 
+        /// <summary>An error of the older kind (ErrorType) goes out as the chart's errors do (OPC).</summary>
         internal void OnError(ErrorType errorType, object source, string message, string details, bool alwaysThrow)
         {
+            OPC(errorType, source, message, details, alwaysThrow);
         }
 
+        /// <summary>The zoom rectangle changed while it is dragged: reported as a change of the view (WEC), which asks for
+        /// the frame that shows it.</summary>
         internal void FireRectangleZoomingEvent(object sender, object view, int value, string text)
         {
+            ((global::A.JE)this).WEC(sender, view, (uint)value, text);
         }
 
         internal void DrawPartOfSeriesBackGround(RectangleF rect, object item, object item2, object item3)
@@ -1791,9 +3015,13 @@ namespace Arction.WinForms.Charting
             ((global::A.JE)this).WEC(sender, item, flags, name);
         }
 
-        /// <summary>Forgets the messages shown so far (the chart keeps none of its own here).</summary>
+        /// <summary>Forgets the message kept for the handler (GJC keeps the last one when no handler was attached; the
+        /// frame hands it on while SF is false).</summary>
         internal void ResetErrorMessages()
         {
+            PF = null;
+            QF = null;
+            SF = true;
         }
 
         /// <summary>

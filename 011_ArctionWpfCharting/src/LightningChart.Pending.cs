@@ -47,25 +47,27 @@ namespace Arction.Wpf.Charting
         internal void ApplyAndUpdateNewMarginsAfterChartPrint(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
         {
         }
+        /// <summary>The surface effect just loaded starts with the palette of the view's first visible surface (each surface
+        /// sets its own as it is drawn, dmwru).</summary>
         internal void ApplyPalettes(View3D view)
         {
-            // The surface effect's palette stages of the view's paletted surface and waterfall series (ApplyPaletted).
-            foreach (Series3D.SeriesBase3D series in view.GetAll3DSeries())
+            foreach (Series3D.SurfaceSeries3DBase surface in view.GetAll3DSurfaceSeries())
             {
-                Series3D.SurfaceSeries3DBase surface = series as Series3D.SurfaceSeries3DBase;
-                if (surface != null && surface.m_bVisible && surface.m_palette != null)
+                if (surface.m_bVisible)
                 {
-                    ApplyPaletted(surface);
+                    DebugValues(surface.m_palette);
+                    break;
                 }
             }
-            m_rd.CurrentEffectCommitChanges();
         }
         internal PointFloat ApplyTitleShadowOffsetBand(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
         {
             return default(PointFloat);
         }
-        internal void ArcFilledDraw(System.Drawing.RectangleF p0, Fill p1, bool p2, System.Drawing.Rectangle p3)
+        /// <summary>A sector's fill over its bounds (the sector's stencil keeps it inside the sector): AFD's drawing.</summary>
+        internal void ArcFilledDraw(System.Drawing.RectangleF rectFill, Fill fill, bool bUseClipping, System.Drawing.Rectangle rectClip)
         {
+            DrawRectangleWithRectFillStyle(rectFill, fill, bUseClipping, rectClip);
         }
         internal void ArrangeLegendBoxes()
         {
@@ -179,8 +181,10 @@ namespace Arction.Wpf.Charting
         internal void DMD()
         {
         }
+        /// <summary>The hint text is made again after the active view or the polar axes changed (011's dmwlk).</summary>
         internal void DXC()
         {
+            dmwlk();
         }
         internal void DYC()
         {
@@ -200,11 +204,16 @@ namespace Arction.Wpf.Charting
         internal void DoRender()
         {
         }
+        /// <summary>The 3D view's polygons (the frame's pass after the rectangles; 011's DrawPolygons3D, as 010's frame
+        /// draws them at this place).</summary>
         internal void Draw3DModelTexts()
         {
+            DrawPolygons3D();
         }
+        /// <summary>The 3D view's volume models, drawn last over the scene (011's MakeVolumes; 025's DrawVolumeModels).</summary>
         internal void Draw3DOverlays()
         {
+            MakeVolumes();
         }
         /// <summary>The series inside their bounding box walls, those farther than the box corner nearest the camera
         /// (false) or nearer (true) (011's DrawWalls; 025's _renderSeriesUsingBoundingBoxIntersection).</summary>
@@ -212,11 +221,17 @@ namespace Arction.Wpf.Charting
         {
             DrawWalls(p0);
         }
+        /// <summary>The 3D view's rectangles, opaque ones first (011's DrawRectangles3D, as 010's frame draws them at this
+        /// place).</summary>
         internal void Draw3DSeriesTexts()
         {
+            DrawRectangles3D();
         }
-        internal void Draw3DTextureAxis(bool p0)
+        /// <summary>3D axis lines drawn plain (false) and the lighting back on after them (true): the line shading of 011's
+        /// 3D axis drawing (025's axes call GCD at the same places).</summary>
+        internal void Draw3DTextureAxis(bool withShading)
         {
+            SetLineShadingMode(withShading);
         }
         internal void DrawAxisRangeSelectorsAndArrows(double p0, double p1, StockSeries p2, int p3)
         {
@@ -245,8 +260,10 @@ namespace Arction.Wpf.Charting
                 m_rd.DrawWithDrawData(stroke);
             }
         }
-        internal void DrawColorLookupStrips(View3D p0)
+        /// <summary>The view's lights into the surface effect the frame has just loaded (SetEffectLights, as 010's frame).</summary>
+        internal void DrawColorLookupStrips(View3D view)
         {
+            SetEffectLights(view);
         }
         internal void DrawEndPointLabel(object p0, object p1, object p2, object p3, object p4, int p5, PointFloat[] p6, PointFloat[] p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisX p10, Titles.AxisXTitle p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
         {
@@ -274,11 +291,39 @@ namespace Arction.Wpf.Charting
         internal void DrawPointLineSeriesCustomFooters(double p0, double p1, PointLineSeriesBase p2, int p3, int p4)
         {
         }
-        internal void DrawPointShapeByFillStyle<T>(float p0, float p1, EventMarkers.RoundEventMarkerBase p2, int p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4, bool p5, bool p6, object p7)
+        /// <summary>A round view's event marker at the screen point: its symbol and label (DrawMarkerPlain's drawing).</summary>
+        internal void DrawPointShapeByFillStyle<T>(float x, float y, EventMarkers.RoundEventMarkerBase marker, int page, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> labels, bool bCheckHorizontalVisibility, bool p6, object p7)
         {
+            DrawMarkerPlain(x, y, marker, page, ref labels, bCheckHorizontalVisibility);
         }
-        internal void DrawSeriesTitle(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)
+        /// <summary>
+        /// A polar series' title at the middle of its points (set when its points are placed), moved by the title's
+        /// offset: fill and border, then the text over its shadow.
+        /// </summary>
+        internal void DrawSeriesTitle(AxisPolar axis, SeriesPolar.SeriesBasePolar series)
         {
+            Titles.BorderedFilledTitle title = series != null ? series.m_title : null;
+            if (m_rd == null || axis == null || title == null || !title.m_bVisible || float.IsNaN(series.m_titleCenter.X))
+                return;
+            if (title.m_font.m_fontWinforms == null)
+                title.m_font.PNE();
+            System.Drawing.Font font = title.m_font.m_fontWinforms;
+            if (title.XDB == System.Drawing.RectangleF.Empty)
+                title.XDB = TV(title.m_strTitleText, font);
+            PointFloat position = series.m_titleCenter;
+            Titles.PolarSeriesTitle polarTitle = title as Titles.PolarSeriesTitle;
+            if (polarTitle != null && polarTitle.m_pointOffset != null)
+                position = new PointFloat(position.X + polarTitle.m_pointOffset.X, position.Y + polarTitle.m_pointOffset.Y);
+            BatchTextDrawItem item = new BatchTextDrawItem(series, title, title.m_strTitleText, position, font, title.m_color, Alignment.Center, Alignment.Center, title.m_dAngle, ref title.XDB);
+            if (m_viewPolar != null && m_viewPolar.m_currentLegendBoxSectorClickHelperClass.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
+                item.m_color = GetHighlightColor(title);
+            List<BatchTextDrawItem> items = new List<BatchTextDrawItem>(title.m_shadow.InitBatchItems(item));
+            items.Add(item);
+            PointFloat textCenter = GetPositionForBatchedTextWinforms(item, TV);
+            System.Drawing.RectangleF rectTitle = new System.Drawing.RectangleF(textCenter.X - title.XDB.Width / 2f, textCenter.Y - title.XDB.Height / 2f, title.XDB.Width, title.XDB.Height);
+            title.m_rectDraw = new System.Drawing.Rectangle((int)rectTitle.Left, (int)rectTitle.Top, (int)rectTitle.Width, (int)rectTitle.Height);
+            DrawBorderAndFill(rectTitle, new PointFloat(0.5f, 0.5f), title.m_fill, false, System.Drawing.RectangleF.Empty, title.m_dAngle, title.m_border.m_style, title.m_border.m_fWidth, title.m_border.m_color1, title.m_border.m_color2, false);
+            m_rd.DrawRotatedStringBatch(items, false);
         }
         internal void DrawTextForAnnotation(Annotations.AnnotationPolar annotation, PointFloat textTopLeft, PointFloat textCenter)
         {
@@ -320,13 +365,27 @@ namespace Arction.Wpf.Charting
         internal void EED(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5, bool p6)
         {
         }
-        internal Arction.RenderingDefinitions.PointFloat FCD(PointFloat p0, PointFloat p1, System.Drawing.Rectangle p2, float p3)
+        /// <summary>
+        /// Where a 3D axis label is drawn (centred): its anchor moved away from the tick's other end by half the extent the
+        /// rotated text covers in that direction, so the text does not cover the tick.
+        /// </summary>
+        internal Arction.RenderingDefinitions.PointFloat FCD(PointFloat anchor, PointFloat tickOtherEnd, System.Drawing.Rectangle textSize, float angleRadians)
         {
-            return default(Arction.RenderingDefinitions.PointFloat);
+            SharpDX.Vector2 direction = new SharpDX.Vector2(anchor.X - tickOtherEnd.X, anchor.Y - tickOtherEnd.Y);
+            if (direction.LengthSquared() == 0f)
+            {
+                return new Arction.RenderingDefinitions.PointFloat(anchor.X, anchor.Y);
+            }
+            direction.Normalize();
+            float extent = Tools3D.ProjectedRectangleExtent(new RectangleRD(0, 0, textSize.Width, textSize.Height), angleRadians * 180.0 / Math.PI, direction);
+            return new Arction.RenderingDefinitions.PointFloat(anchor.X + direction.X * extent / 2f, anchor.Y + direction.Y * extent / 2f);
         }
-        internal Arction.RenderingDefinitions.ColorRD FFD(object p0)
+        /// <summary>The colour of a title under the mouse (CalculateTitleHighlightColor; a title without a border takes the
+        /// simple highlight colour).</summary>
+        internal Arction.RenderingDefinitions.ColorRD FFD(object title)
         {
-            return default(Arction.RenderingDefinitions.ColorRD);
+            Titles.BorderedFilledTitle bordered = title as Titles.BorderedFilledTitle;
+            return bordered != null ? CalculateTitleHighlightColor(bordered) : DefaultColors.gwssh.qiqsc();
         }
         internal Arction.RenderingDefinitions.PointFloat[] FilterGridLinePoints(Arction.RenderingDefinitions.PointFloat[] p0, bool p1, StaticXGrid p2)
         {
@@ -337,8 +396,10 @@ namespace Arction.Wpf.Charting
             // The visible tile layers' ranges and pixel size taken again from the map's axes before they are drawn.
             UpdateTileLayers();
         }
-        internal void GCD(bool p0)
+        /// <summary>3D lines drawn lit or plain (025's name in its surface and axis drawing; SetLineShadingMode).</summary>
+        internal void GCD(bool withShading)
         {
+            SetLineShadingMode(withShading);
         }
         internal void GVC()
         {
@@ -346,8 +407,10 @@ namespace Arction.Wpf.Charting
         internal void GXC()
         {
         }
-        internal void Get3DLightsRendering(View3D p0)
+        /// <summary>The view's lights into the point effect (025's name; SetEffectLights).</summary>
+        internal void Get3DLightsRendering(View3D view)
         {
+            SetEffectLights(view);
         }
         internal Arction.RenderingDefinitions.PointFloat[] GetAxisYLinePosition(MemberChartEventMarker settings, AxisY axisY, int x, out float segmentTop, out float segmentHeight, out int[] colors)
         {
@@ -434,8 +497,10 @@ namespace Arction.Wpf.Charting
         internal void KKD(AxisX p0, double p1, double p2, int p3, System.Drawing.Rectangle p4, bool p5, bool p6)
         {
         }
+        /// <summary>The chart's background under a round or pie view's frame (011's dmwls).</summary>
         internal void KXC()
         {
+            dmwls();
         }
         internal void KZC(AxisX p0, float p1, float p2, AxisY p3, int p4, int p5, float p6, System.Collections.Generic.List<A.EH> p7)
         {
@@ -464,8 +529,10 @@ namespace Arction.Wpf.Charting
         {
             return CreateLights(p0);
         }
-        internal void MBD(ValueRangePalette p0)
+        /// <summary>A surface's palette steps into the surface effect (025's name; SetPaletteShaderVariables).</summary>
+        internal void MBD(ValueRangePalette palette)
         {
+            SetPaletteShaderVariables(palette);
         }
         internal void MTC(System.IntPtr p0)
         {
@@ -482,8 +549,11 @@ namespace Arction.Wpf.Charting
         internal void MakeCursorForTrackableDataChunk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
         {
         }
-        internal void NBD(Series3D.SurfaceSeries3DBase p0)
+        /// <summary>The palette of a wireframe paletted by Y or value into the effect (025's name;
+        /// SetShaderVariablesPalettedByY).</summary>
+        internal void NBD(Series3D.SurfaceSeries3DBase surface)
         {
+            SetShaderVariablesPalettedByY(surface);
         }
         internal Arction.RenderingDefinitions.PointFloat[] NFD(Arction.RenderingDefinitions.PointFloat[] p0, float p1, float p2)
         {
@@ -530,8 +600,10 @@ namespace Arction.Wpf.Charting
         internal void PrintTrace7(string p0)
         {
         }
+        /// <summary>The polar view's series, axis by axis (CalculatePolarSeriesPointPositions draws them).</summary>
         internal void QCD()
         {
+            CalculatePolarSeriesPointPositions();
         }
         internal void QVC()
         {
@@ -551,17 +623,25 @@ namespace Arction.Wpf.Charting
         internal void ReleaseDrawDatas(Arction.RenderingEngine.DrawData[] p0, object p1, object p2)
         {
         }
-        internal void RenderAmbientLight(System.Collections.Generic.List<Series3D.BarSeries3D> p0)
+        internal void RenderAmbientLight(System.Collections.Generic.List<Series3D.BarSeries3D> barSeries)
         {
+            // The bars' labels and titles are drawn with the bars, bar by bar in depth order (RenderByEffect3D): no pass is left.
         }
         internal void RenderAxisY(AxisX p0, int p1, int p2, float p3, int p4, int p5, double p6, double p7, bool p8, bool p9, bool p10, bool p11, bool p12, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p13, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15, AxisRange p16)
         {
         }
-        internal void RenderBarBatchedText(object p0)
+        internal void RenderBarBatchedText(object barSeries)
         {
+            // The bars' labels and titles are drawn with the bars, bar by bar in depth order (RenderBarBatchedVolumes): no pass is left.
         }
-        internal void RenderBarBatchedVolumes(object p0)
+        /// <summary>The bar series' bars with their labels (011's twin of 025's RenderByEffect3D).</summary>
+        internal void RenderBarBatchedVolumes(object barSeries)
         {
+            System.Collections.Generic.List<Series3D.BarSeries3D> list = barSeries as System.Collections.Generic.List<Series3D.BarSeries3D>;
+            if (list != null)
+            {
+                RenderByEffect3D(list);
+            }
         }
         /// <summary>The bar series' bars, sorted by distance, with their labels (011's RenderBarSeries3D; 025's Plot(List)).</summary>
         internal void RenderByEffect3D(System.Collections.Generic.List<Series3D.BarSeries3D> p0)
@@ -574,8 +654,10 @@ namespace Arction.Wpf.Charting
         internal void RenderErrorUserInfo()
         {
         }
-        internal void RenderExpanse(View3D p0)
+        /// <summary>The view's box region drawn with the data cursor's fader effect (the View3DBase step).</summary>
+        internal void RenderExpanse(View3D view)
         {
+            RenderExpanse((View3DBase)view);
         }
         internal void RenderForPrint()
         {
@@ -606,8 +688,10 @@ namespace Arction.Wpf.Charting
         internal void RestoreSize(int p0, int p1, System.Windows.Thickness p2)
         {
         }
-        internal void SCD(bool p0)
+        /// <summary>The polar view's sectors behind (true) or in front of (false) the series.</summary>
+        internal void SCD(bool behind)
         {
+            DrawPolarSectors(behind);
         }
         internal void SHD(AxisX p0, double p1, double p2, int p3, A.VH p4)
         {
@@ -615,14 +699,21 @@ namespace Arction.Wpf.Charting
         internal void SWC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, bool p6)
         {
         }
-        internal void Set3DColors(View3D p0, object p1, object p2, object p3, object p4, float p5, object p6, object p7)
+        /// <summary>The theme's wall materials and grid strip colours to the view's six walls (011's ApplyWallColors).</summary>
+        internal void Set3DColors(View3D view, ColorRD ambient, ColorRD diffuse, ColorRD emissive, ColorRD specular, float specularPower, ColorRD gridStrip1, ColorRD gridStrip2)
         {
+            if (view != null)
+            {
+                ApplyWallColors(view, ambient.ToColor(), diffuse.ToColor(), emissive.ToColor(), specular.ToColor(), specularPower, gridStrip1.ToColor(), gridStrip2.ToColor());
+            }
         }
         internal void SetChartWidthAndHeight_according_to_Limits()
         {
         }
-        internal void SetLineShadingMode(bool p0)
+        /// <summary>3D lines drawn lit by the scene's lights (lines with normals, NormalWithShading) or in their plain colour.</summary>
+        internal void SetLineShadingMode(bool withShading)
         {
+            m_rd.SetRenderState(RenderState.Lighting, withShading);
         }
         internal void SetPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs p0)
         {
@@ -636,8 +727,10 @@ namespace Arction.Wpf.Charting
         internal void SetUpSplit()
         {
         }
-        internal void SetZWriteEnable(bool p0)
+        /// <summary>Whether what is drawn next writes depth (the depth test stays as set).</summary>
+        internal void SetZWriteEnable(bool enable)
         {
+            m_rd.SetRenderState(RenderState.ZWriteEnable, enable);
         }
         internal void SetupMissingSSegmentPath()
         {
@@ -645,8 +738,11 @@ namespace Arction.Wpf.Charting
         internal void ShowGraphRegion(int p0, int p1)
         {
         }
+        /// <summary>The polar view's border around its graph area, when the view has one.</summary>
         internal void TCD()
         {
+            if (m_viewPolar != null && m_viewPolar.m_tbMarginBorder != null)
+                m_viewPolar.DrawBorder();
         }
         internal System.Drawing.Rectangle TDD(AxisX p0)
         {
@@ -671,8 +767,10 @@ namespace Arction.Wpf.Charting
         {
             SetEffectLighting(!p0);
         }
-        internal void UAD(System.Drawing.RectangleF p0)
+        /// <summary>The pie view's annotations in the viewport the pie was drawn in.</summary>
+        internal void UAD(System.Drawing.RectangleF viewport)
         {
+            DrawAnnotations3D(viewport);
         }
         internal void UUC()
         {
@@ -711,11 +809,21 @@ namespace Arction.Wpf.Charting
             if (m_view3D != null)
                 m_view3D.HandleBounds(wtefr, wtefq);
         }
-        internal void UpdateSurfaceSeriesRenderState(bool p0)
+        /// <summary>The next series is drawn flat (its lighting suppressed) or lit (ToggleEffectLights).</summary>
+        internal void UpdateSurfaceSeriesRenderState(bool suppressLighting)
         {
+            ToggleEffectLights(suppressLighting);
         }
+        /// <summary>The polar view's items over its series and axes: event markers, annotations and the zoom rectangle.</summary>
         internal void VCD()
         {
+            if (m_viewPolar == null)
+                return;
+            if (m_viewPolar.m_listEventMarkers != null)
+                DrawPolarAxisEventMarkers();
+            if (m_viewPolar.m_listAnnotations != null)
+                DrawPolarAxisAnnotations();
+            RenderLightningChartUltimateRound(m_viewPolar);
         }
         internal Arction.RenderingEngine.DrawData VDD(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
@@ -736,8 +844,10 @@ namespace Arction.Wpf.Charting
         internal void VWC()
         {
         }
-        internal void WBD(PointFloat p0, Titles.SeriesTitle3D p1)
+        /// <summary>A pie slice's title at its projected point.</summary>
+        internal void WBD(PointFloat position, Titles.SeriesTitle3D title)
         {
+            DrawTitle(position, title);
         }
         internal void WCD(object p0)
         {
@@ -748,27 +858,89 @@ namespace Arction.Wpf.Charting
         internal void WYC()
         {
         }
-        internal void WpfDraw3DDataCursorsOutsideContainer(object p0, PointFloat p1, bool p2)
+        /// <summary>
+        /// A data cursor at the mouse point: it finds the nearest data point and builds its haircross, tracking point and
+        /// results (ApplyNearestDataPoint), which are then drawn through the engine.
+        /// </summary>
+        internal void WpfDraw3DDataCursorsOutsideContainer(object dataCursor, PointFloat mousePoint, bool exactOnly)
         {
+            DataCursor.DataCursor cursor = dataCursor as DataCursor.DataCursor;
+            if (cursor == null || !cursor.m_bVisible || m_rd == null)
+            {
+                return;
+            }
+            Arction.RenderingDefinitions.PointFloat nearest = cursor.ApplyNearestDataPoint(m_rd, new Arction.RenderingDefinitions.PointFloat(mousePoint.X, mousePoint.Y), exactOnly);
+            if (float.IsNaN(nearest.X))
+            {
+                return;
+            }
+            cursor.RenderHaircross(m_rd);
+            cursor.RenderTrackingPoint(m_rd);
+            cursor.RenderLabelIndicators(m_rd);
+            cursor.Draw_Override(m_rd);
         }
         internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3DBase p0)
         {
             return CreateLights(p0);
         }
+        /// <summary>
+        /// Before the 3D scene: the view linked to the chart, the pass's transparency flag cleared (the series set it as they
+        /// are drawn) and the chart's background drawn under the scene without depth testing (KXC, as the pie and polar
+        /// frames start).
+        /// </summary>
         internal void WpfPrepare3DRendering()
         {
+            if (m_rd == null || m_view3D == null)
+            {
+                return;
+            }
+            if (m_view3D.H == null)
+            {
+                m_view3D.TDC(this);
+            }
+            wtefp = false;
+            m_rd.SetRenderState(RenderState.ZEnable, ZBufferType.DontUseZBuffer);
+            KXC();
         }
+        /// <summary>
+        /// The 2D layer over the 3D scene from the frame's results (as 010's frame ends its 3D view): the series' and axes'
+        /// texts inside the 3D viewport, then the chart's title (which the mouse then finds where it was drawn).
+        /// </summary>
         internal void WpfRegister3DView()
         {
+            if (m_rd == null || m_view3D == null)
+            {
+                return;
+            }
+            m_rd.SetClipRect(wtelr);
+            if (wtelt != null && wtelt.Count > 0)
+            {
+                m_rd.DrawRotatedStringBatch(wtelt, false);
+            }
+            if (wtelu != null && wtelu.Count > 0)
+            {
+                m_rd.DrawRotatedStringBatch(wtelu, false);
+            }
+            m_rd.SetClipRect(RectangleRD.Empty);
+            _DrawTitle(m_view3D);
         }
-        internal void WpfSetDrawingParameters3D(bool p0)
+        /// <summary>3D lines drawn lit or plain (the orientation arrows' name; SetLineShadingMode).</summary>
+        internal void WpfSetDrawingParameters3D(bool withShading)
         {
+            SetLineShadingMode(withShading);
         }
-        internal void XBD(Series3D.SurfaceSeries3DBase p0)
+        /// <summary>A surface's transformations before it is drawn: its world is the view's box (identity), seen with the
+        /// view's camera (025's name; 011's dmwsh).</summary>
+        internal void XBD(Series3D.SurfaceSeries3DBase surface)
         {
+            m_rd.SetTransform(TransformState.World, m_mtxIdentity);
+            m_rd.SetTransform(TransformState.View, m_view3D.m_camera.cjkuf);
+            m_rd.SetTransform(TransformState.Projection, m_view3D.m_camera.cjkui);
         }
-        internal void XCD(Views.ViewPolar.ViewPolar p0)
+        /// <summary>The chart title over the polar view.</summary>
+        internal void XCD(Views.ViewPolar.ViewPolar view)
         {
+            _DrawTitle(view);
         }
         internal void XVC(int p0, int p1, int p2, int p3, Series3D.SurfaceSeries3DBase p4, System.Drawing.Font p5, bool p6, bool p7, double p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.SeriesTitle3D p11, ValueRangePalette p12, string p13, int p14, int p15, ref Arction.RenderingDefinitions.PointInt p16, ref Arction.RenderingDefinitions.PointInt p17, ref Arction.RenderingDefinitions.PointInt p18, System.Collections.Generic.List<A.ZG> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, LegendBox3D p21)
         {
@@ -779,8 +951,11 @@ namespace Arction.Wpf.Charting
         internal void XZC()
         {
         }
-        internal void YCD(Views.ViewPolar.ViewPolar p0)
+        /// <summary>The polar view's graph background inside its circle.</summary>
+        internal void YCD(Views.ViewPolar.ViewPolar view)
         {
+            if (view != null)
+                RenderLightningChartUltimatePolarBackground(view);
         }
         internal void YDC(LightningChart p0)
         {
@@ -791,9 +966,37 @@ namespace Arction.Wpf.Charting
         internal void YHD(ref string p0, System.Drawing.Font p1, LightningChart.BD p2, ref System.Drawing.RectangleF p3)
         {
         }
-        internal Arction.RenderingDefinitions.BatchTextDrawItem ZCD(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, Arction.RenderingDefinitions.PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
+        /// <summary>
+        /// The text item of a polar axis' title or units (as RenderLightningChartUltimateRoundAxisTitle places a round
+        /// axis title): at the title's radial offset share between the inner circle and the rim of the axis of the given
+        /// diameter, moved up or down by its distance from the axis, turned about the centre by the angle (radians), never
+        /// upside down. Its shadows and the item go to the list; the item is returned.
+        /// </summary>
+        internal Arction.RenderingDefinitions.BatchTextDrawItem ZCD(Views.ViewPolar.ViewPolar view, AxisPolar axis, Titles.PolarAxisTitle title, Arction.RenderingDefinitions.PointFloat center, double diameter, double angle, int innerCirclePercentage, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> items)
         {
-            return default(Arction.RenderingDefinitions.BatchTextDrawItem);
+            float y = center.Y;
+            if (title.m_enumVertAlign == AlignmentVertical.Top)
+                y -= title.m_iDistanceFromAxis;
+            else if (title.m_enumVertAlign == AlignmentVertical.Bottom)
+                y += title.m_iDistanceFromAxis;
+            int innerRadius = (int)(innerCirclePercentage * diameter / 200);
+            int radialSpace = (int)(diameter / 2 - innerRadius);
+            Arction.RenderingDefinitions.PointFloat position = new Arction.RenderingDefinitions.PointFloat(center.X + innerRadius + title.m_iRadialOffsetPercentage * radialSpace / 100, y);
+            AxisRoundBase.RotatePointAround(center, ref position, angle);
+            double degrees = MathRoutines.RadiansAsDegrees(angle) + (axis.m_bReversed ? -title.m_dAngle : title.m_dAngle);
+            degrees = (degrees + 3600.0) % 360.0;
+            if (degrees > 90 && degrees < 270)
+                degrees = (degrees + 180) % 360;
+            position = new Arction.RenderingDefinitions.PointFloat((int)position.X, (int)position.Y);
+            if (title.m_font.m_fontWinforms == null)
+                title.m_font.PNE();
+            System.Drawing.RectangleF measured = title.XDB;
+            BatchTextDrawItem item = new BatchTextDrawItem(title, title, title.m_strTitleText, position, title.m_font.m_fontWinforms, title.m_color, Alignment.Center, Alignment.Center, degrees, ref measured);
+            if (view != null && view.MouseOverItem.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
+                item.m_color = GetHighlightedColorForRenderableText(title);
+            items.AddRange(title.m_shadow.GetShadowedBatchItems(item));
+            items.Add(item);
+            return item;
         }
         internal bool ZDD()
         {
@@ -959,11 +1162,15 @@ namespace Arction.Wpf.Charting
         {
             return CreateLights(p0);
         }
-        internal void dmwqv(View3D p0)
+        /// <summary>The view's lights into the point effect (011's name; SetEffectLights).</summary>
+        internal void dmwqv(View3D view)
         {
+            SetEffectLights(view);
         }
-        internal void dmwqw(bool p0)
+        /// <summary>Depth writes on or off (011's name; SetZWriteEnable).</summary>
+        internal void dmwqw(bool enable)
         {
+            SetZWriteEnable(enable);
         }
         /// <summary>A wall's lit pass: material and box (011's MakeWall, the frame being 011's DrawWalls).</summary>
         internal void dmwrs(WallBase p0)
@@ -975,17 +1182,25 @@ namespace Arction.Wpf.Charting
         {
             MakeWallSurface(p0);
         }
-        internal void dmwru(ValueRangePalette p0)
+        /// <summary>A surface's palette steps into the surface effect (011's name; 011's DebugValues).</summary>
+        internal void dmwru(ValueRangePalette palette)
         {
+            DebugValues(palette);
         }
-        internal void dmwrv(Series3D.SurfaceSeries3DBase p0)
+        /// <summary>The palette of a wireframe paletted by Y or value into the effect (011's name; 011's ApplyPaletted).</summary>
+        internal void dmwrv(Series3D.SurfaceSeries3DBase surface)
         {
+            ApplyPaletted(surface);
         }
-        internal void dmwry(Series3D.SeriesBase3D p0)
+        /// <summary>The transparency blending for the series part drawn next (011's SurfaceSeriesOITSetup).</summary>
+        internal void dmwry(Series3D.SeriesBase3D series)
         {
+            SurfaceSeriesOITSetup(series);
         }
-        internal void dmwsh(Series3D.SurfaceSeries3DBase p0)
+        /// <summary>A surface's transformations before it is drawn (011's name; XBD).</summary>
+        internal void dmwsh(Series3D.SurfaceSeries3DBase surface)
         {
+            XBD(surface);
         }
         internal bool dmwsk(Series3D.SurfaceSeries3DBase p0)
         {
@@ -1003,40 +1218,56 @@ namespace Arction.Wpf.Charting
         {
             return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByValue;
         }
-        internal void dmwsq(bool p0)
+        /// <summary>3D lines drawn lit or plain (011's name; SetLineShadingMode).</summary>
+        internal void dmwsq(bool withShading)
         {
+            SetLineShadingMode(withShading);
         }
-        internal float[] dmwtc(ValueRangePalette p0)
+        /// <summary>The palette steps' limits for the polar series' palette effect (011's GetPaletteLimitValues).</summary>
+        internal float[] dmwtc(ValueRangePalette palette)
         {
-            return default(float[]);
+            return GetPaletteLimitValues(palette);
         }
-        internal void dmwtd(bool p0)
+        /// <summary>011's polar frame's sectors (its RenderPolarSectors).</summary>
+        internal void dmwtd(bool behind)
         {
+            RenderPolarSectors(behind);
         }
+        /// <summary>011's polar frame's view border (TCD).</summary>
         internal void dmwte()
         {
+            TCD();
         }
+        /// <summary>011's polar frame's event markers, annotations and zoom rectangle (VCD).</summary>
         internal void dmwtg()
         {
+            VCD();
         }
         internal void dmwth(object p0)
         {
         }
-        internal void dmwti(Views.ViewPolar.ViewPolar p0)
+        /// <summary>011's polar frame's chart title (XCD).</summary>
+        internal void dmwti(Views.ViewPolar.ViewPolar view)
         {
+            XCD(view);
         }
-        internal void dmwtj(Views.ViewPolar.ViewPolar p0)
+        /// <summary>011's polar frame's graph background (YCD).</summary>
+        internal void dmwtj(Views.ViewPolar.ViewPolar view)
         {
+            YCD(view);
         }
-        internal Arction.RenderingDefinitions.BatchTextDrawItem dmwtk(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
+        /// <summary>011's polar axis title item (ZCD).</summary>
+        internal Arction.RenderingDefinitions.BatchTextDrawItem dmwtk(Views.ViewPolar.ViewPolar view, AxisPolar axis, Titles.PolarAxisTitle title, PointFloat center, double diameter, double angle, int innerCirclePercentage, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> items)
         {
-            return default(Arction.RenderingDefinitions.BatchTextDrawItem);
+            return ZCD(view, axis, title, center, diameter, angle, innerCirclePercentage, ref items);
         }
         internal void dmwtl(Views.ViewRound.LegendBoxRound p0, object p1, string p2, Arction.RenderingDefinitions.ColorRD p3, Arction.RenderingDefinitions.SharedFont p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
         }
-        internal void dmwtm(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)
+        /// <summary>011's polar series title (DrawSeriesTitle).</summary>
+        internal void dmwtm(AxisPolar axis, SeriesPolar.SeriesBasePolar series)
         {
+            DrawSeriesTitle(axis, series);
         }
         internal void dmwud()
         {

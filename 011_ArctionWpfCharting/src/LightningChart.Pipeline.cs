@@ -660,9 +660,16 @@ namespace Arction.Wpf.Charting
             return m_viewXY != null && (m_viewXY.m_fillGraph == null || m_viewXY.m_fillGraph.m_enumStyle == RectFillStyle.None);
         }
 
-        /// <summary>3D matrices for the second pass: Draw3D sets the view's projection itself when it draws.</summary>
+        /// <summary>3D matrices for the second pass: the camera brought up to date and its view-projection set (Draw3D sets
+        /// them again as it draws).</summary>
         void Update3DMatrix()
         {
+            if (m_rd == null || m_view3D == null || m_view3D.m_camera == null)
+            {
+                return;
+            }
+            m_view3D.ResetViewMatrix();
+            m_rd.SetViewAndProjectionMatrix(m_view3D.m_camera.viewProjectionMatrix);
         }
 
         /// <summary>The frame is written to the output stream when one is set.</summary>
@@ -851,9 +858,8 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// The Smith view, in the order of the polar view's draw (LCD): layout and margins, graph background, annotations,
-        /// legend box, title, zoom rectangle. The view's own grid and series draw data are drawn by the view's owner
-        /// classes as they are written.
+        /// The Smith view, in the order of the polar view's draw (LCD): chart background, layout and margins, graph
+        /// background, grid and series, event markers, annotations, legend box, title, zoom rectangle.
         /// </summary>
         void _ViewSmithDraw()
         {
@@ -870,9 +876,12 @@ namespace Arction.Wpf.Charting
             m_rd.EnableAntiAlias(1 < m_renderOptions.m_uiAntiAliasLevel);
             try
             {
+                KXC();
                 global::A.NH layoutInfo = m_viewSmith.VFE(XU, TV);
                 m_rd.SetMargins(m_viewSmith.m_iMarginLeft, m_viewSmith.m_iMarginTop, m_viewSmith.m_iMarginRight, m_viewSmith.m_iMarginBottom);
                 RenderLightningChartUltimatePolarBackground(m_viewSmith);
+                DrawSmithGridAndSeries();
+                DrawSmithEventMarkers();
                 DrawSmithAnnotations();
                 DrawSmithLegendBox(layoutInfo);
                 _DrawTitle(m_viewSmith);

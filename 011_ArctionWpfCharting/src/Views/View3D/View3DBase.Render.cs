@@ -38,8 +38,21 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>Material of the overlay items drawn over the 3D scene.</summary>
         [NonSerialized] internal RenderingEngineBase.Material YXB = new RenderingEngineBase.Material();
 
-        /// <summary>The item the mouse is over in the view.</summary>
-        [NonSerialized] internal MouseItemReference m_mouseOverProperties = new MouseItemReference();
+        /// <summary>The item the mouse is over in the view: the 3D view's mouse item (RUB), the pie view's priority item.</summary>
+        internal MouseItemReference m_mouseOverProperties
+        {
+            get
+            {
+                ViewPie3D.ViewPie3D pie = this as ViewPie3D.ViewPie3D;
+                if (pie != null)
+                    return pie.m_highlightObject_priorityOutOfBorder;
+                View3D view = this as View3D;
+                m_mouseOver.Item = view != null ? view.RUB.Item : null;
+                return m_mouseOver;
+            }
+        }
+
+        [NonSerialized] private MouseItemReference m_mouseOver = new MouseItemReference();
 
         /// <summary>The box's corners: the view's dimensions centred on the origin.</summary>
         internal View3DCorners GetCorners()
@@ -96,22 +109,27 @@ namespace Arction.Wpf.Charting.Views.View3D
             m_camera.ViewDistance = distance;
         }
         /// <summary>
-        /// The chart's X axis segment steps (dmwky calls vwhve, dmwkz vwhvf on every view before it draws the XY view's
-        /// segments): a 3D view has no X axis segments, so there is nothing to do.
+        /// The chart's steps around its segment drawing (dmwky calls vwhve after the margins change, dmwkz vwhvf to free
+        /// the views' draw data): the viewport and camera follow the margins; the items' draw data is dropped and made
+        /// again on the next frame (releaseData makes no difference to a 3D view).
         /// </summary>
         internal void vwhve()
         {
+            UpdateGraphLayout();
         }
 
         internal void vwhvf(bool releaseData)
         {
+            FreeAll();
         }
 
         /// <summary>
-        /// The view taken by the chart (025's view setters call it before TDC): a 3D view has nothing to do here.
+        /// The view taken by the chart (025's view setters call it before TDC): draw data made by another chart's engine
+        /// is dropped, so this chart's engine makes it again.
         /// </summary>
         internal void BHC()
         {
+            FreeAll();
         }
     }
 }
