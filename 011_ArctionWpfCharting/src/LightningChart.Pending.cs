@@ -157,14 +157,16 @@ namespace Arction.Wpf.Charting
             // The series' clip areas as the GDI painter's clip path.
             return m_createClipAreaPath(series, minX, maxX, segmentTop, segmentHeight);
         }
-        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return null;
+            // The constant line's or band's clip areas as triangles, cleared from the stencil (025: VDD for the series).
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
 
-        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(object p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(object series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return null;
+            SeriesBaseXY seriesXY = series as SeriesBaseXY;
+            return seriesXY != null ? CreateStencilClearingData(seriesXY, minX, maxX, segmentTop, segmentHeight) : null;
         }
         internal Arction.RenderingEngine.DrawData CreateStencilDrawData(IntensitySeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
@@ -1455,8 +1457,10 @@ namespace Arction.Wpf.Charting
         internal void prepareScrollingDataContainers()
         {
         }
-        internal void renderMapWithIntensitySeries(bool p0)
+        internal void renderMapWithIntensitySeries(bool beforeIntensitySeries)
         {
+            // The map layers up to the intensity series' layer index (011's name of DrawHeatRangeParticles).
+            DrawHeatRangeParticles(beforeIntensitySeries);
         }
         internal Arction.RenderingDefinitions.PointFloat[] reverseMajorLineCoordinates(object p0, float p1, float p2)
         {
