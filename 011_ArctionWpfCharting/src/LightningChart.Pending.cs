@@ -1308,8 +1308,10 @@ namespace Arction.Wpf.Charting
         internal void dmwwq(object p0, PointFloat p1, Arction.RenderingDefinitions.SharedFont p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, Arction.RenderingDefinitions.PointFloat[] p6, Arction.RenderingDefinitions.PointFloat[] p7, object p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisXYBase p10, Titles.TitleBase p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
         {
         }
-        internal void dmwyh(bool p0, AxisX p1, fxpkc p2, double p3, double p4, int p5, Arction.RenderingDefinitions.RectangleRD p6, int p7)
+        internal void dmwyh(bool unusedFlag, AxisX axisX, fxpkc layer, double minimum, double maximum, int axisIndex, Arction.RenderingDefinitions.RectangleRD graphRect, int segmentIndex)
         {
+            // The vector segment's bands of the layer, between its polygons and constant lines (025's IHD on the engine).
+            RenderBands(axisX, layer, minimum, maximum, axisIndex, graphRect, segmentIndex);
         }
         internal Arction.RenderingEngine.DrawData dmwyl(int axisIndex, int segmentIndex, Annotations.AnnotationXY annotation, fxplx segment, bool clipOnScaleBreak, ref Arction.RenderingDefinitions.RectangleRD drawRect, ref Arction.RenderingDefinitions.RectangleRD calloutRect, bool unusedFlag)
         {
