@@ -98,14 +98,14 @@ namespace Arction.Wpf.Charting
         internal int DR;
         internal System.Windows.Threading.DispatcherTimer DS;
         internal List<Arction.Wpf.Charting.Maps.MapItemTitle> DZ = new List<Arction.Wpf.Charting.Maps.MapItemTitle>();
-        internal int EAB;
+        internal int EAB { get { return m_nAxisCount; } }
         internal object EBB;
         internal Fill ES;
         internal System.Drawing.Printing.PrinterSettings ET;
         internal Arction.RenderingDefinitions.MessageSeverity EV;
         internal System.Action EW;
         internal List<AnnotationXY> EZ = new List<AnnotationXY>();
-        internal List<float> FAB = new List<float>();
+        internal float[] FAB { get { return m_axisTopPositions; } }
         internal System.Windows.SizeChangedInfo FBB;
         internal int fotPaint;
         internal Fill FS;
@@ -127,7 +127,7 @@ namespace Arction.Wpf.Charting
         internal object HX;
         internal BeforeRenderingEventHandler HY;
         internal List<System.Drawing.RectangleF> HZ = new List<System.Drawing.RectangleF>();
-        internal List<AxisY> IAB = new List<AxisY>();
+        internal List<AxisY> IAB { get { return m_visibleYAxes; } set { m_visibleYAxes = value; } }
         internal int IS;
         internal string IT;
         internal string IV;
@@ -139,14 +139,15 @@ namespace Arction.Wpf.Charting
         internal System.DateTime JV;
         internal List<EngineInitResult> JW = new List<EngineInitResult>();
         internal List<AnnotationXY> JZ = new List<AnnotationXY>();
-        internal int KAB;
+        internal int KAB { get { return m_visibleYAxisCount; } }
         internal System.IntPtr KR;
         internal int KT;
         internal bool KV;
         internal List<object> KZ = new List<object>();
-        internal List<float> listYAxesPosX = new List<float>();
+        internal float[] listYAxesPosX { get { return m_yAxisPositions; } }
         internal System.Drawing.Color[] LR;
-        internal int LS;
+        // The frame's size and graph margins as they were before the per-axis drawing (025's RenderGDI: m_nPreviousRender*, m_iPreviousRenderMargin*).
+        internal int LS { get { return m_nPreviousRenderHeight; } set { m_nPreviousRenderHeight = value; } }
         internal bool LT;
         internal bool LV;
         internal object lvgvj;
@@ -233,7 +234,7 @@ namespace Arction.Wpf.Charting
         internal System.Windows.Threading.DispatcherTimer m_watchDogConfigureControl;
         internal bool MAB;
         internal View3DBase MR;
-        internal int MS;
+        internal int MS { get { return m_nPreviousRenderWidth; } set { m_nPreviousRenderWidth = value; } }
         internal LightningChart.FD MU;
         internal bool MV;
         internal bool MY;
@@ -245,7 +246,7 @@ namespace Arction.Wpf.Charting
             get { return m_viewMainEmulated; }
             set { m_viewMainEmulated = value; }
         }
-        internal int NS;
+        internal int NS { get { return m_iPreviousRenderMarginLeft; } set { m_iPreviousRenderMarginLeft = value; } }
         internal object NU = new object();
         internal int NV;
         internal long NX;
@@ -261,7 +262,7 @@ namespace Arction.Wpf.Charting
         internal int phaseHeight;
         internal int phaseWidth;
         internal bool PR;
-        internal int PS;
+        internal int PS { get { return m_iPreviousRenderMarginRight; } set { m_iPreviousRenderMarginRight = value; } }
         internal object ps;
         internal global::A.GH PT;
         internal bool PU;
@@ -318,10 +319,10 @@ namespace Arction.Wpf.Charting
         internal bool wtefp;
         internal int wtefq;
         internal int wtefr;
-        internal int wtefs;
-        internal int wteft;
-        internal int wtefu;
-        internal int wtefv;
+        internal int wtefs { get { return m_nPreviousRenderHeight; } set { m_nPreviousRenderHeight = value; } }
+        internal int wteft { get { return m_nPreviousRenderWidth; } set { m_nPreviousRenderWidth = value; } }
+        internal int wtefu { get { return m_iPreviousRenderMarginLeft; } set { m_iPreviousRenderMarginLeft = value; } }
+        internal int wtefv { get { return m_iPreviousRenderMarginRight; } set { m_iPreviousRenderMarginRight = value; } }
         internal int wtefw;
         internal int wtefx;
         internal int wtefz;
@@ -374,17 +375,19 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingEngine.DrawData wtemm;
         internal Arction.RenderingEngine.DrawData wtemn;
         internal AnnotationXY wtemw;
-        internal int wtemx;
-        internal int wtemy;
-        internal int wtemz;
-        internal int wtena;
-        internal int wtenj;
-        internal List<float> wtenk = new List<float>();
+        // The graph margins of the frame (UpdateViewXYAxisLayout writes them as m_marginLeft...; 025: QZ, RZ, SZ, TZ).
+        internal int wtemx { get { return m_marginLeft; } set { m_marginLeft = value; } }
+        internal int wtemy { get { return m_marginTop; } set { m_marginTop = value; } }
+        internal int wtemz { get { return m_marginRight; } set { m_marginRight = value; } }
+        internal int wtena { get { return m_marginBottom; } set { m_marginBottom = value; } }
+        // The laid-out visible X axes (count, top positions) and Y axes (list, count, X positions) under 011's and 025's names.
+        internal int wtenj { get { return m_nAxisCount; } }
+        internal float[] wtenk { get { return m_axisTopPositions; } }
         internal bool wtenl;
         internal float wtenm;
-        internal List<AxisY> wtenn = new List<AxisY>();
-        internal int wtenp;
-        internal List<float> wtenq = new List<float>();
+        internal List<AxisY> wtenn { get { return m_visibleYAxes; } }
+        internal int wtenp { get { return m_visibleYAxisCount; } }
+        internal float[] wtenq { get { return m_yAxisPositions; } }
         internal bool wtenr;
         internal Arction.RenderingDefinitions.MultiSeriesCommonProperties wtent;
         internal List<string> wtenu = new List<string>();
@@ -396,8 +399,8 @@ namespace Arction.Wpf.Charting
         internal bool WU;
         internal System.Drawing.Color XR;
         internal System.Collections.Generic.List<global::A.YG> XS = new System.Collections.Generic.List<global::A.YG>();
-        internal List<AxisY> YAxes = new List<AxisY>();
-        internal int yAxesCount;
+        internal List<AxisY> YAxes { get { return m_visibleYAxes; } }
+        internal int yAxesCount { get { return m_visibleYAxisCount; } }
         internal System.Drawing.Color YR;
         internal string YS;
         internal float YU;

@@ -157,8 +157,9 @@ namespace Arction.Wpf.Charting
         internal int m_iLastRenderWidth;
         internal int m_iLastTimeLimitation;
         internal int m_iLastYAxisCount;
-        internal int m_iLayoutOriginX;
-        internal int m_iLayoutOriginY;
+        // The visible X and Y axis counts of the last layout: the XY frame hands them to its Y axes' layout, which lays out again when they changed.
+        internal int m_iLayoutOriginX { get { return m_nAxisCount; } }
+        internal int m_iLayoutOriginY { get { return m_visibleYAxisCount; } }
         internal int m_iLicenseIssueCount;
         internal int m_iLicenseValidationTime;
         internal int m_iMarginBottom;
@@ -183,10 +184,11 @@ namespace Arction.Wpf.Charting
         internal int m_iRenderFrameCount;
         internal int m_iRenderHeight;
         internal int m_iRenderHeightOriginal;
-        internal int m_iRenderMarginBottom;
-        internal int m_iRenderMarginLeft;
-        internal int m_iRenderMarginRight;
-        internal int m_iRenderMarginTop;
+        // 025's names of the frame's graph margins (011's wtemx...).
+        internal int m_iRenderMarginBottom { get { return m_marginBottom; } set { m_marginBottom = value; } }
+        internal int m_iRenderMarginLeft { get { return m_marginLeft; } set { m_marginLeft = value; } }
+        internal int m_iRenderMarginRight { get { return m_marginRight; } set { m_marginRight = value; } }
+        internal int m_iRenderMarginTop { get { return m_marginTop; } set { m_marginTop = value; } }
         internal int m_iRenderWidth;
         internal int m_iRenderWidthOriginal;
         internal int m_iUpdateSuspended;
@@ -356,7 +358,8 @@ namespace Arction.Wpf.Charting
         internal System.Windows.Input.MouseEventArgs m_lastMouseClick;
         internal System.Windows.Size m_lastOutputStreamSize;
         internal List<HorizontalScrollBar> m_listHorizontalScrollBars = new List<HorizontalScrollBar>();
-        internal List<AnnotationXY> m_listRenderedAnnotations = new List<AnnotationXY>();
+        // The annotations the frame drew (behind the axes, then in front of them; 025's EZ, emptied as each frame collects them).
+        internal List<AnnotationXY> m_listRenderedAnnotations { get { return EZ; } }
         internal List<VerticalScrollBar> m_listVerticalScrollBars = new List<VerticalScrollBar>();
         internal System.Windows.Forms.Padding m_marginOriginal;
         internal System.Drawing.Color m_mouseHighlightColor;

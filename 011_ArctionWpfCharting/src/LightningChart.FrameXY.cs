@@ -9,10 +9,24 @@ namespace Arction.Wpf.Charting
 {
     public sealed partial class LightningChart
     {
-        /// <summary>The frame draws the XY view.</summary>
+        /// <summary>
+        /// The frame draws the XY view, owned by this chart; the layout measures its texts with m_measureGraphics (GDI+ over a
+        /// one-pixel bitmap, made once).
+        /// </summary>
         internal void PrepareViewXY()
         {
             m_viewCurrent = m_viewXY;
+            if (m_viewXY != null && m_viewXY.OwnerChart != this)
+            {
+                m_viewXY.SetOwner(this);
+            }
+            if (m_measureGraphics == null)
+            {
+                m_measureGraphics = Graphics.FromImage(new Bitmap(1, 1));
+            }
+            // The drawing measures its texts with the engine in use (011's and 025's measuring delegates).
+            wtejf = m_measureText = m_rd.MeasureString;
+            QUC();
         }
 
         /// <summary>
@@ -21,6 +35,8 @@ namespace Arction.Wpf.Charting
         /// </summary>
         internal void UpdateViewLayout()
         {
+            // 025's name of the graph rectangle (the drawing steps' view port).
+            m_viewXY.XCC = m_viewXY.m_rectGraph;
             Rectangle rect = m_viewXY.m_rectGraph;
             if (m_viewXY.m_tbMarginBorder.IsVisible())
             {
@@ -79,10 +95,10 @@ namespace Arction.Wpf.Charting
             renderXY_Complete();
         }
 
-        /// <summary>The major grid lines of the first count X axes, each clipped to its graph segment.</summary>
+        /// <summary>The major grid lines of the first count X axes through the engine, each clipped to its graph segment.</summary>
         internal void RenderGrids(int count)
         {
-            DrawChartGridLine(count);
+            AxisYRenderAllXSegments(count);
         }
 
         /// <summary>011's name of RenderGrids.</summary>
@@ -92,16 +108,29 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// The axes: with labels, the Y axes' lines, ticks, labels, titles and mini scales and the X axes' ticks and
-        /// labels; with grids, the Y axes' grid lines and strips.
+        /// The Y axes: with labels, their lines, nibs, ticks, labels, titles and mini scales (DrawYAxes' first argument, the
+        /// pass that draws the axes and sizes their labels); with grids, their grid lines and strips. The X axes are drawn
+        /// between the two passes (RenderChartItems), as 011's and 025's other frames order them.
         /// </summary>
         internal void RenderAxes(bool labels, bool grids)
         {
             DrawYAxes(labels, grids);
-            if (labels)
-            {
-                RenderXAxesLabels();
-            }
+        }
+
+        /// <summary>
+        /// The block series of an X axis segment (051's sample data blocks, the lite line series) through the engine, in the
+        /// page's render rectangle: the segment is the one AxisYRenderSegment draws.
+        /// </summary>
+        internal void RenderBlockSeries(AxisX axisX, double minimum, double maximum, int part, int partCount, int segmentIndex)
+        {
+            UpdateAndGetGraphCSeg(part, axisX, segmentIndex);
+            axisX.m_iDrawSegmentIndex = segmentIndex;
+            axisX.m_colorBand_OuterRectangle = axisX.RK;
+            axisX.m_colorBand_InnerRectangle = axisX.SK;
+            wtemm = m_plotAreaRectData;
+            DrawBlockSeriesLines(ExtensionsClass.SampleDataBlockSeriesAsBase(m_viewXY.m_listSampleDataBlockSeries), ref m_viewXY.m_volumeData_2DChartSampleData, axisX, minimum, maximum, part, partCount);
+            DrawBlockSeriesLines(ExtensionsClass.LiteLineSeriesAsBase(m_viewXY.m_listLiteLineSeries), ref m_viewXY.m_volumeData_2DChartLiteLine, axisX, minimum, maximum, part, partCount);
+            DrawBlockSeriesLines(ExtensionsClass.LiteFreeformLineSeriesAsBase(m_viewXY.m_listLiteFreeformLineSeries), ref m_viewXY.m_volumeData_2DChartLiteFreeformLine, axisX, minimum, maximum, part, partCount);
         }
 
         /// <summary>011's name of RenderAxes.</summary>

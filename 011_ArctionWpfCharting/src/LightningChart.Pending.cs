@@ -258,8 +258,9 @@ namespace Arction.Wpf.Charting
         internal void DrawValueLabelsForHighLowSeries(double p0, double p1, HighLowSeriesBase p2, int p3)
         {
         }
-        internal void EED(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5, bool p6)
+        internal void EED(AxisX axisX, A.BC layer, double minimum, double maximum, int part, System.Drawing.Rectangle area, bool splitBySegments)
         {
+            DrawPolygonSeries(axisX, layer, minimum, maximum, part, area, splitBySegments);
         }
         internal Arction.RenderingDefinitions.PointFloat FCD(PointFloat p0, PointFloat p1, System.Drawing.Rectangle p2, float p3)
         {
@@ -344,8 +345,9 @@ namespace Arction.Wpf.Charting
         internal void HHC()
         {
         }
-        internal void HHD(AxisX p0, A.BC p1, int p2, System.Drawing.Rectangle p3)
+        internal void HHD(AxisX axisX, A.BC layer, int part, System.Drawing.Rectangle area)
         {
+            Render_HorzConstantLines(axisX, (LinesAndBands)layer, part, area);
         }
         internal void HKD(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5)
         {
@@ -469,6 +471,8 @@ namespace Arction.Wpf.Charting
         }
         internal void PrepareSeriesRendering()
         {
+            // Before the X axes' series: the annotations drawn behind the axes are collected (the segments draw them).
+            CollectAnnotationsBehindAxes();
         }
         internal void PrintTrace7(string p0)
         {
@@ -497,8 +501,19 @@ namespace Arction.Wpf.Charting
         internal void RenderAmbientLight(System.Collections.Generic.List<Series3D.BarSeries3D> p0)
         {
         }
-        internal void RenderAxisY(AxisX p0, int p1, int p2, float p3, int p4, int p5, double p6, double p7, bool p8, bool p9, bool p10, bool p11, bool p12, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p13, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15, AxisRange p16)
+        internal void RenderAxisY(AxisX axis, int part, int partCount, float top, int height, int axisIndex, double minimum, double maximum, bool highlight, bool drawNibs, bool drawAxis, bool drawGrid, bool drawTitles, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> labelItems, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> titleLayoutItems, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> titleItems, AxisRange range)
         {
+            // The X axis' ticks, labels, grid and titles through the engine (UFD), in the range's rectangle when one is given.
+            A.VH segment = null;
+            if (range != null)
+            {
+                segment = new A.VH();
+                segment.A = range.m_dMinimum;
+                segment.C = range.m_dMaximum;
+                segment.I = range.m_iIndex;
+                segment.J = range.m_rectBounds;
+            }
+            UFD(axis, part, partCount, top, height, axisIndex, minimum, maximum, highlight, drawNibs, drawAxis, drawGrid, drawTitles, ref labelItems, ref titleLayoutItems, ref titleItems, segment);
         }
         internal void RenderBarBatchedText(object p0)
         {
@@ -513,9 +528,14 @@ namespace Arction.Wpf.Charting
         }
         internal void RenderChartItems()
         {
+            // Between the axes' grid and label passes: the X axes' lines, ticks, labels and titles through the engine.
+            DrawAxesX();
         }
         internal void RenderErrorUserInfo()
         {
+            // The XY view's legend boxes and the chart title over the graph (also when the graph has no room).
+            DrawLegendBox();
+            _DrawTitle(m_viewXY);
         }
         internal void RenderExpanse(View3D p0)
         {
@@ -535,9 +555,26 @@ namespace Arction.Wpf.Charting
         }
         internal void RenderTriggeringAxesItems()
         {
+            // The series titles that are not placed automatically.
+            PrepareTitlesAndDraw();
         }
-        internal void RenderUserInterfaceItems(bool p0)
+        internal void RenderUserInterfaceItems(bool scrollingAxes)
         {
+            // The automatically placed series titles: located, then drawn with the engine inside the graph.
+            if (m_viewXY.m_autoLabelLocator.m_bEnableSeriesTitleAutoPlacement && 0 < m_viewXY.m_autoLabelLocator.OBC.Count)
+            {
+                try
+                {
+                    m_viewXY.m_autoLabelLocator.CalculateLocations();
+                }
+                catch (Exception)
+                {
+                }
+                RectangleRD clip = m_rd.GetClipRect();
+                m_rd.SetClipRect(m_viewXY.XCC);
+                m_viewXY.m_autoLabelLocator.XJE();
+                m_rd.SetClipRect(clip);
+            }
         }
         internal void RendererCleanupAfterRemoteDesktopSession()
         {
@@ -548,8 +585,9 @@ namespace Arction.Wpf.Charting
         internal void SCD(bool p0)
         {
         }
-        internal void SHD(AxisX p0, double p1, double p2, int p3, A.VH p4)
+        internal void SHD(AxisX axisX, double minimum, double maximum, int part, A.VH segment)
         {
+            DrawEventMarkersX(axisX, minimum, maximum, part);
         }
         internal void SWC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, bool p6)
         {
@@ -717,6 +755,7 @@ namespace Arction.Wpf.Charting
         }
         internal void YGC()
         {
+            dmwky();
         }
         internal void YHD(ref string p0, System.Drawing.Font p1, LightningChart.BD p2, ref System.Drawing.RectangleF p3)
         {
@@ -740,6 +779,7 @@ namespace Arction.Wpf.Charting
         }
         internal void ZGC()
         {
+            dmwkz();
         }
         internal void ZUC()
         {

@@ -374,10 +374,10 @@ namespace Arction.Wpf.Charting
             dmwyt(axisX, graphRect, resetRects, viewRange);
         }
 
-        /// <summary>The callers' name of DrawCursors.</summary>
+        /// <summary>The engine frame's cursors of the axis (DrawTBTrendCurser; DrawCursors is the GDI painter's).</summary>
         internal void GID(global::Arction.Wpf.Charting.Axes.AxisX axis, double dWindowMinimum, double dWindowMaximum, bool bBehind, int iGraphIndex)
         {
-            DrawCursors(axis, dWindowMinimum, dWindowMaximum, bBehind, iGraphIndex);
+            DrawTBTrendCurser(axis, dWindowMinimum, dWindowMaximum, bBehind, iGraphIndex);
         }
 
         /// <summary>The callers' name of m_createXAxisTitleDrawItem.</summary>
@@ -434,10 +434,10 @@ namespace Arction.Wpf.Charting
             TrackCursorOnPointLineSeries(axisX, axisMin, axisMax, cursor, trackPoints, ref nearestFound, ref nearestValue, targetX, ref nearestDistance, series, ref cursorX, ref solveResult, drawToRenderer);
         }
 
-        /// <summary>The callers' name of ZJD.</summary>
+        /// <summary>The engine frame's bands of the layer (Render_HorzConstantBands; ZJD is the GDI painter's).</summary>
         internal void IHD(global::Arction.Wpf.Charting.Axes.AxisX axisX, global::A.BC layer, double rangeMin, double rangeMax, int sideIndex, global::System.Drawing.Rectangle graphArea, int segmentIndex)
         {
-            ZJD(axisX, layer, rangeMin, rangeMax, sideIndex, graphArea, segmentIndex);
+            Render_HorzConstantBands(axisX, (LinesAndBands)layer, rangeMin, rangeMax, sideIndex, graphArea, segmentIndex);
         }
 
         /// <summary>The callers' name of SolveHighLowCursorY.</summary>
@@ -674,10 +674,18 @@ namespace Arction.Wpf.Charting
             return JHD(valueX, valueY, part, index, rect, annotation, segment);
         }
 
-        /// <summary>The callers' name of RenderSegments.</summary>
+        /// <summary>
+        /// The screen frame's series of an X axis page (025's RenderGDI): drawn through the engine by AxisYRenderOne over the
+        /// axis' segments of that page (025's WK lists beside 011's), in the render rectangle the frame set for the page
+        /// (vector export draws through RenderSegments).
+        /// </summary>
         internal void RenderAsSweeping(int partIndex, int partCount, bool paintMaps, bool noSweeping, int axisIndex, global::Arction.Wpf.Charting.Axes.AxisX axisX, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxplx> segments)
         {
-            RenderSegments(partIndex, partCount, paintMaps, noSweeping, axisIndex, axisX, segments);
+            if (partIndex == 0)
+                axisX.RK = axisX.m_rectRender;
+            else
+                axisX.SK = axisX.m_rectRenderGap;
+            AxisYRenderOne(partIndex, partCount, paintMaps, noSweeping, axisIndex, axisX, partIndex == 0 ? axisX.WK.A : axisX.WK.C);
         }
 
         /// <summary>The callers' name of SKD.</summary>
@@ -1255,10 +1263,10 @@ namespace Arction.Wpf.Charting
             FKD(axis, segment, scaleBreak);
         }
 
-        /// <summary>The callers' name of m_functionCallsDrawPolygonSeriesTitle.</summary>
+        /// <summary>The engine frame's polygon series title (DrawPolygonTitle; m_functionCallsDrawPolygonSeriesTitle is the GDI painter's).</summary>
         internal void FED(global::System.Drawing.Rectangle f_clipping, global::Arction.RenderingDefinitions.BatchTextDrawItem itm)
         {
-            m_functionCallsDrawPolygonSeriesTitle(f_clipping, itm);
+            DrawPolygonTitle(f_clipping, itm);
         }
 
         /// <summary>The callers' name of m_functionCallsDrawPolygonSeriesTitle.</summary>

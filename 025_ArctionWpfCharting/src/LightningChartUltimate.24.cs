@@ -261,6 +261,7 @@ namespace Arction.Wpf.Charting
 				this.LID(axisX, newMin, newMax, axisUsed, referenceValue, segmentIndex);
 				this.EHD(axisX, newMin, newMax, axisUsed, referenceValue, segmentIndex, true);
 				this.IGD(axisX, newMin, newMax, axisUsed, referenceValue, segmentIndex);
+				this.RenderBlockSeries(axisX, newMin, newMax, axisUsed, segmentIndex, iAxisXSegment);
 				this.EHD(axisX, newMin, newMax, axisUsed, referenceValue, segmentIndex, false);
 				
 				this.GED(axisX, newMin, newMax, axisUsed, rectangle, false, bSeparatorLinesUsed);

@@ -166,11 +166,79 @@ namespace Arction.Wpf.Charting.Axes
             return segment;
         }
 
-        // The ticks are calculated again for the render size (the custom ticks taken again, the labels measured anew).
+        /// <summary>
+        /// The ticks are calculated again for the render size (the custom ticks taken again, the labels measured anew) and the
+        /// axis' segments are built (011: cjlzr; 025: WK): on the primary page one per scale break part of Minimum..Maximum,
+        /// with its pixels in the graph (marginLeft..width - marginRight, marginTop..height - marginBottom) and its tick values;
+        /// a sweeping axis gets the same parts one range on (the next sweep page over the same pixels) as its secondary page.
+        /// Each page keeps its label formats and pixels per axis value.
+        /// </summary>
         internal void CalculateTicks(int width, int height, int marginLeft, int marginTop, int marginRight, int marginBottom)
         {
             ITB();
             internal_UpdateScaleRotElements();
+            cjlzr.nwegk.Clear();
+            cjlzr.nwegl.Clear();
+            WK.A.Clear();
+            WK.C.Clear();
+            float left = marginLeft, right = width - marginRight, top = marginTop, bottom = height - marginBottom;
+            double range = m_dMaximum - m_dMinimum, scaleRange = ILC(m_dMaximum) - ILC(m_dMinimum);
+            if (right <= left || bottom <= top || !(range > 0) || !(scaleRange > 0))
+                return;
+            // The parts' ends: Minimum, each break's begin and end inside the range (in order), Maximum.
+            List<double> ends = new List<double> { m_dMinimum };
+            List<ScaleBreak> breaks = new List<ScaleBreak>(IL ?? new List<ScaleBreak>());
+            breaks.Sort((a, b) => a.m_dBegin.CompareTo(b.m_dBegin));
+            foreach (ScaleBreak scaleBreak in breaks)
+            {
+                if (scaleBreak.m_dBegin > ends[ends.Count - 1] && scaleBreak.m_dEnd < m_dMaximum && scaleBreak.m_dBegin < scaleBreak.m_dEnd)
+                {
+                    ends.Add(scaleBreak.m_dBegin);
+                    ends.Add(scaleBreak.m_dEnd);
+                }
+            }
+            ends.Add(m_dMaximum);
+            // Labels that fit the graph width decide the automatic division.
+            if (m_labelsFont.m_fontWinforms == null)
+                m_labelsFont.CalculateWinformsFont();
+            float labelWidth = Math.Max(1f, Math.Max(QPC(RLC(m_dMinimum), m_labelsFont.m_fontWinforms, m_dLabelsAngle, null), QPC(RLC(m_dMaximum), m_labelsFont.m_fontWinforms, m_dLabelsAngle, null)));
+            int pages = m_enumScrollMode == XAxisScrollMode.Sweeping ? 2 : 1;
+            for (int page = 0; page < pages; page++)
+            {
+                double offset = page * range;
+                string numberFormat = m_strLabelsNumberFormat, timeFormat = m_strLabelsTimeFormat, format = "0";
+                for (int part = 0; part + 1 < ends.Count; part += 2)
+                {
+                    float x1 = left + (float)((ILC(ends[part]) - ILC(m_dMinimum)) / scaleRange * (right - left));
+                    float x2 = left + (float)((ILC(ends[part + 1]) - ILC(m_dMinimum)) / scaleRange * (right - left));
+                    if (m_bReversed)
+                    {
+                        float x = x1;
+                        x1 = left + right - x2;
+                        x2 = left + right - x;
+                    }
+                    int count = m_bAutoDivSpacing ? Math.Max(1, (int)((x2 - x1) / labelWidth)) : m_iMajorDivCount;
+                    double[] ticks = CalculateRealValues(ends[part] + offset, ends[part + 1] + offset, page, count, ref numberFormat, ref timeFormat, ref format);
+                    fxplx segment = new fxplx(ends[part] + offset, ends[part + 1] + offset, part / 2, new RectangleRD(x1, top, x2 - x1, bottom - top));
+                    segment.jrdun = ticks;
+                    global::A.VH vh = new global::A.VH();
+                    vh.A = segment.jrdug;
+                    vh.C = segment.jrduh;
+                    vh.I = segment.jrduk;
+                    vh.L = ticks;
+                    vh.J = new RectangleF(x1, top, x2 - x1, bottom - top);
+                    (page == 0 ? cjlzr.nwegk : cjlzr.nwegl).Add(segment);
+                    (page == 0 ? WK.A : WK.C).Add(vh);
+                }
+                bool time = m_valueType == AxisValueType.Time || m_valueType == AxisValueType.DateTime;
+                fxplw labels = page == 0 ? cjlzr.nwegm : cjlzr.nwegn;
+                UH scale = page == 0 ? WK.F : WK.H;
+                labels.mkfmn = time ? timeFormat : numberFormat;
+                labels.mkfmq = scale.I = (right - left) / range;
+                scale.C = numberFormat;
+                scale.F = timeFormat;
+            }
+            TK = UK = 0;
         }
 
         internal void XPC(int width, int height, int marginLeft, int marginTop, int marginRight, int marginBottom)

@@ -200,6 +200,9 @@ namespace Arction.Wpf.Charting.Axes
 
         internal void CreateDrawObjects(ViewXY view)
         {
+            // The axis is linked to the view it is drawn in (as 011's frame does for each axis).
+            if (!ReferenceEquals(F, view))
+                SetOwner(view);
             RenderData = new List<DrawData>();
             RenderObjects = new List<DrawData>();
         }

@@ -12,7 +12,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
     public partial class ViewXY
     {
         internal RectangleRD m_rectMainViewArea;
-        internal Rectangle m_rectBoundsForXY;
+        internal Rectangle m_rectBoundsForXY { get { return m_rectGraphInner; } set { m_rectGraphInner = value; } }
         internal DrawData m_zoomRectDrawData;
         internal DrawData m_volumeData_2DRects;
         internal RectangleRD m_rectFDrawingArea;
@@ -22,7 +22,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal RectangleRD m_rectZoomRect;
         internal RectangleRD m_rectZoomIn;
         internal RectangleRD m_rdClientRectangle;
-        internal Rectangle m_rectGraphOuter;
+        internal Rectangle m_rectGraphOuter { get { return m_rectGraph; } }
         internal RectangleRD ClipAreaRect;
         internal RectangleF m_rectZoom;
         internal RectangleF m_rectZoomOut;
@@ -54,11 +54,11 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal RectangleRD virtualRenderRect;
         internal RectangleRD virtualClipRect;
         internal RectangleRD m_rectangleClip;
-        internal RectangleRD m_rectMargins;
+        internal RectangleRD m_rectMargins { get { return m_rectGraph; } }
         internal RectangleF GraphAreaRect;
         internal RectangleRD m_viewPort;
         internal RectangleRD m_rdAxesBoundingBox;
-        internal RectangleRD MarginBorderRect_;
-        internal Rectangle m_rectGraphMargins;
+        internal RectangleRD MarginBorderRect_ { get { return m_rectGraph; } }
+        internal Rectangle m_rectGraphMargins { get { return m_rectGraph; } }
     }
 }

@@ -268,12 +268,15 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal System.Drawing.Rectangle WCC;
         internal System.Drawing.Rectangle m_rectGraph;
         internal System.Drawing.Rectangle m_rectGraphInner;
-        internal System.Drawing.Rectangle m_rectGraphArea;
-        internal System.Drawing.Rectangle m_rectangleGraphDraw;
+        // The XY frame's graph rectangle (m_rectGraph) and the inner one it draws the series in (m_rectGraphInner) under
+        // the names its drawing steps read them by.
+        internal System.Drawing.Rectangle m_rectGraphArea { get { return m_rectGraph; } }
+        internal System.Drawing.Rectangle m_rectangleGraphDraw { get { return m_rectGraphInner; } }
         internal System.Drawing.Rectangle m_rectfViewportChart;
         internal Arction.RenderingDefinitions.RectangleRD m_rectLeftTop;
         internal Arction.RenderingDefinitions.RectangleRD m_rectLeftTopAllocated;
-        internal System.Drawing.Rectangle m_rectImage;
+        // The graph rectangle the background and margin border are drawn in (the frame's m_rectGraph).
+        internal System.Drawing.Rectangle m_rectImage { get { return m_rectGraph; } }
         internal Arction.RenderingDefinitions.RectangleRD cjkro;
         internal Arction.RenderingDefinitions.RectangleRD cjkrp;
         internal GraphSegmentInfo TCC;

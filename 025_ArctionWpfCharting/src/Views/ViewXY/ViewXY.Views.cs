@@ -284,6 +284,22 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         internal void UpdateYAxesWidths(int width, System.Drawing.Graphics graphics)
         {
+            // Each Y axis' widest label over its height, measured with the graphics: the layout sizes the axis with it.
+            foreach (AxisY axis in m_listYAxes ?? new List<AxisY>())
+            {
+                float top, height, widest = 0;
+                axis.GetGraphSegmentTopAndHeight(out top, out height);
+                string numberFormat = axis.m_strLabelsNumberFormat, timeFormat = axis.m_strLabelsTimeFormat, format = "0";
+                double[] ticks = axis.GetTickValuesAndFormats(height, ref numberFormat, ref timeFormat, ref format) ?? new double[] { axis.m_dMinimum, axis.m_dMaximum };
+                if (axis.m_bLabelsVisible && graphics != null)
+                {
+                    if (axis.m_labelsFont.m_fontWinforms == null)
+                        axis.m_labelsFont.CreateWinformsFont();
+                    foreach (double value in ticks)
+                        widest = Math.Max(widest, AxisX.GetTextWidth(axis.FormatAxisValue(value, timeFormat, numberFormat), axis.m_labelsFont.m_fontWinforms, axis.m_dLabelsAngle, graphics));
+                }
+                axis.MaxLabelWidth = widest;
+            }
             UpdateAxisPositions();
         }
 
@@ -398,10 +414,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             return RectangleRD.Intersect(m_rectZoomRect, graph);
         }
 
-        // The frame's end and the view's share of a full repaint, a resize and the chart's handle.
+        // The frame's end (the per-frame lists are released, as 011's frame ends) and the view's share of a full repaint, a
+        // resize and the chart's handle.
         internal void FinalizeRender()
         {
             m_bInteractionDone = false;
+            ReleaseUnusedResources();
         }
 
         internal void XME()
@@ -418,6 +436,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         internal void CreateDrawObjects(LightningChart chart)
         {
+            if (OwnerChart != chart)
+                SetOwner(chart);
             RenderData = chart;
             RenderObjects = this;
         }
