@@ -86,8 +86,9 @@ namespace Arction.Wpf.Charting
         internal System.Drawing.Printing.PageSettings BT;
         internal static int BW;
         internal List<int> BZ = new List<int>();
-        internal float chartPanelHeight;
-        internal float chartPanelWidth;
+        // The frame's size under the Y axes' drawing's names.
+        internal float chartPanelHeight { get { return wtefq; } }
+        internal float chartPanelWidth { get { return wtefr; } }
         internal int CR;
         internal System.Drawing.Graphics CS;
         internal object CU;

@@ -819,9 +819,11 @@ namespace Arction.Wpf.Charting
         internal void calculateFrameInfo()
         {
         }
-        internal int calculateSparsation(AxisY p0, double p1, double p2, string p3, string p4, double[] p5, int p6, object p7, object p8, float p9, ref int p10, ref int p11)
+        internal int calculateSparsation(AxisY axis, double minimum, double maximum, string numberFormat, string timeFormat, double[] ticks, int tickCount, SharedFont font, object measurer, float height, ref int labelsLength, ref int labelsHeight)
         {
-            return default(int);
+            // The Y axis' label step (1: every label) for the labels that fit its height (025's CalcTickStepForRendering).
+            labelsHeight = Math.Max(labelsHeight, 1);
+            return CalcTickStepForRendering(axis, minimum, maximum, numberFormat, timeFormat, ticks, tickCount, font.qiqwy(), TV, height, ref labelsLength, ref labelsHeight);
         }
         internal System.Drawing.Rectangle calculateTimeRect(AxisX p0)
         {
@@ -842,27 +844,32 @@ namespace Arction.Wpf.Charting
         internal void dmwjs()
         {
         }
-        internal void dmwjw(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
+        internal void dmwjw(Views.LegendBoxBase legendBox, int boxX, int boxY, int border, int scrollX, int scrollY, int row, int column, int rowHeight, int columnWidth, int lineHeight, bool showScale, bool scaleItems, out int textX, out int textY, out int checkBoxX, out int itemY, out int iconX, out int iconCenterY, out int scaleX, out int scaleY, ref Arction.RenderingDefinitions.PointInt titlePosition)
         {
-            p13 = default(int);
-            p14 = default(int);
-            p15 = default(int);
-            p16 = default(int);
-            p17 = default(int);
-            p18 = default(int);
-            p19 = default(int);
-            p20 = default(int);
+            // An entry's parts in its cell, as the layout measured them: a 4 pixel lead, the check box and the icon each
+            // followed by 4 pixels, then the text, all centred in the row; a scale item's title and scale start at the cell.
+            int cellX = boxX + border + column * columnWidth - scrollX;
+            int cellY = boxY + border + row * rowHeight - scrollY;
+            int x = cellX + 4;
+            checkBoxX = x;
+            itemY = cellY + (rowHeight - legendBox.cjkoe) / 2;
+            if (legendBox.m_bShowCheckboxes)
+                x += legendBox.cjkoe + 4;
+            iconX = x;
+            iconCenterY = cellY + rowHeight / 2;
+            if (legendBox.m_bShowIcons)
+                x += legendBox.cjknp + 4;
+            textX = x;
+            textY = cellY + (rowHeight - lineHeight) / 2;
+            scaleX = cellX;
+            scaleY = cellY;
+            if (showScale && scaleItems)
+                textX = cellX + titlePosition.X;
         }
-        internal void dmwjx(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
+        internal void dmwjx(Views.LegendBoxBase legendBox, int boxX, int boxY, int border, int scrollX, int scrollY, int row, int column, int rowHeight, int columnWidth, int lineHeight, bool showScale, bool scaleItems, out int textX, out int textY, out int checkBoxX, out int itemY, out int iconX, out int iconCenterY, out int scaleX, out int scaleY, ref Arction.RenderingDefinitions.PointInt titlePosition)
         {
-            p13 = default(int);
-            p14 = default(int);
-            p15 = default(int);
-            p16 = default(int);
-            p17 = default(int);
-            p18 = default(int);
-            p19 = default(int);
-            p20 = default(int);
+            // An entry of a box filled row by row: its parts are placed in the cell as in a box filled column by column.
+            dmwjw(legendBox, boxX, boxY, border, scrollX, scrollY, row, column, rowHeight, columnWidth, lineHeight, showScale, scaleItems, out textX, out textY, out checkBoxX, out itemY, out iconX, out iconCenterY, out scaleX, out scaleY, ref titlePosition);
         }
         internal void dmwjy(int p0, int p1, object p2, object p3, object p4, bool p5, int p6, int p7, bool p8, bool p9, object p10, object p11, object p12, Titles.BorderedFilledTitle p13, ValueRangePalette p14, string p15, int p16, object p17, ref Arction.RenderingDefinitions.PointInt p18, ref Arction.RenderingDefinitions.PointInt p19, ref Arction.RenderingDefinitions.PointInt p20, System.Collections.Generic.List<fxplb> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.LegendBoxBase p23)
         {
@@ -870,9 +877,14 @@ namespace Arction.Wpf.Charting
         internal void dmwjz(int p0, int p1, int p2, int p3, object p4, object p5, bool p6, bool p7, object p8, object p9, object p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, object p15, ref Arction.RenderingDefinitions.PointInt p16, ref Arction.RenderingDefinitions.PointInt p17, ref Arction.RenderingDefinitions.PointInt p18, System.Collections.Generic.List<fxplb> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.LegendBoxBase p21)
         {
         }
-        internal void dmwkj(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, Arction.RenderingDefinitions.SharedFont p10, object p11, System.Collections.Generic.List<fxplb> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        internal void dmwkj(Views.LegendBoxBase legendBox, int boxX, int boxY, int column, int row, int columnWidth, int rowHeight, int scrollX, int scrollY, int border, Arction.RenderingDefinitions.SharedFont font, object color, System.Collections.Generic.List<fxplb> titles, int titleIndex, out bool isItem, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
         {
-            p14 = default(bool);
+            // A category title in its cell (left, centred in the row; in the category colour unless one is given); it takes no
+            // series entry.
+            isItem = false;
+            fxplb title = titles[titleIndex];
+            Arction.RenderingDefinitions.PointFloat location = new Arction.RenderingDefinitions.PointFloat(boxX + border + column * columnWidth - scrollX + 4, boxY + border + row * rowHeight - scrollY + rowHeight / 2f);
+            textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legendBox, null, title.pfvfz, location, font, color is ColorRD ? (ColorRD)color : legendBox.cjkpn, Alignment.Near, Alignment.Center, 0, ref title.pfvga));
         }
         internal void dmwnw(bool p0)
         {
@@ -1158,9 +1170,10 @@ namespace Arction.Wpf.Charting
         internal void renderMapWithIntensitySeries(bool p0)
         {
         }
-        internal Arction.RenderingDefinitions.PointFloat[] reverseMajorLineCoordinates(object p0, float p1, float p2)
+        internal Arction.RenderingDefinitions.PointFloat[] reverseMajorLineCoordinates(Arction.RenderingDefinitions.PointFloat[] points, float top, float bottom)
         {
-            return default(Arction.RenderingDefinitions.PointFloat[]);
+            // The tick points inside the axis' segment (025's BringNotAllPointsVertical).
+            return BringNotAllPointsVertical(points, top, bottom);
         }
         internal void setMapClipping(bool p0)
         {
@@ -1169,11 +1182,34 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingEngine.DrawData);
         }
-        internal void tryGenerateExtremumLabel(AxisY p0, double p1, Arction.RenderingDefinitions.BatchTextDrawItem p2, int p3, System.Func<double, double, bool> p4, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p5, string p6, string p7, Arction.RenderingDefinitions.PointFloat p8, object p9, object p10, int p11, ref Arction.RenderingDefinitions.RectangleRD p12)
+        internal void tryGenerateExtremumLabel(AxisY axis, double value, Arction.RenderingDefinitions.BatchTextDrawItem neighbour, int neighbourIndex, System.Func<double, double, bool> isBeyond, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> labels, string timeFormat, string numberFormat, Arction.RenderingDefinitions.PointFloat location, SharedFont font, ColorRD color, int labelsHeight, ref Arction.RenderingDefinitions.RectangleRD textRectangle)
         {
+            // The end value's label (the axis minimum or maximum), unless it would overlap its neighbour label; it goes
+            // before the labels for the minimum and after them for the maximum (isBeyond tells which side).
+            string text = axis.getCustomLabelText(value);
+            if (string.IsNullOrEmpty(text))
+                text = axis.FormatAxisValue(value, timeFormat, numberFormat, true);
+            if (string.IsNullOrEmpty(text))
+                return;
+            float top, height;
+            axis.GetGraphSegmentTopAndHeight(out top, out height);
+            location.Y = MathRoutines.RoundToInt(axis.CalcMinScreenToScaleMinY(value, top, top + height));
+            if (neighbour != null && Math.Abs(location.Y - neighbour.m_pnLocation.Y) < labelsHeight)
+                return;
+            Alignment alignment = axis.m_majorTickStyle != null ? axis.m_majorTickStyle.m_enumAlignment : Alignment.Center;
+            Arction.RenderingDefinitions.BatchTextDrawItem item = new Arction.RenderingDefinitions.BatchTextDrawItem(location, null, text, location, font, color, alignment, Alignment.Far, axis.m_dLabelsAngle, ref textRectangle);
+            labels.Insert(neighbourIndex >= 0 && isBeyond(1, 0) ? labels.Count : 0, item);
         }
-        internal void tryToGenExtremeLogLabels(string p0, Arction.RenderingDefinitions.PointFloat p1, object p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, Arction.RenderingDefinitions.PointFloat[] p6, object p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisY p10, Titles.AxisYTitle p11, Alignment p12, Alignment p13)
+        internal void tryToGenExtremeLogLabels(string timeFormat, Arction.RenderingDefinitions.PointFloat location, SharedFont font, ColorRD color, Arction.RenderingDefinitions.RectangleRD textRectangle, int divider, Arction.RenderingDefinitions.PointFloat[] tickPoints, Arction.RenderingDefinitions.PointFloat[] minorPoints, double[] minorValues, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> labels, AxisY axis, Titles.AxisYTitle title, Alignment horizontalAlignment, Alignment verticalAlignment)
         {
+            // A logarithmic axis with few labels gets one more: the value of the minor tick at location (the divider's share
+            // of the minor ticks, two points each).
+            int index = minorPoints.Length / divider / 2;
+            if (minorValues == null || index >= minorValues.Length)
+                return;
+            string text = axis.FormatAxisValue(minorValues[index], timeFormat, axis.m_strLabelsNumberFormat, true);
+            if (!string.IsNullOrEmpty(text))
+                labels.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(location, null, text, location, font, color, horizontalAlignment, verticalAlignment, axis.m_dLabelsAngle, ref textRectangle));
         }
         internal void updateScrollingInfo(bool p0)
         {

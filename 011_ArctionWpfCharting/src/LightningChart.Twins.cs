@@ -1557,10 +1557,52 @@ namespace Arction.Wpf.Charting
             DrawTitle(unifiedCoordinates_labelPos, stl);
         }
 
-        /// <summary>The callers' name of AlignSegmentLegendBox.</summary>
+        /// <summary>
+        /// The XY legend box's layout for drawing: placed in its graph segment (AlignSegmentLegendBox), then the frame's
+        /// layout of it (025's LegendBoxLayouting wrote it to TBC) under 011's drawing's names (cjkpo).
+        /// </summary>
         internal void dmwjt(global::Arction.Wpf.Charting.Views.ViewXY.LegendBoxXY legendBoxXY)
         {
             AlignSegmentLegendBox(legendBoxXY);
+            global::A.OH layout = legendBoxXY.TBC;
+            global::Arction.Wpf.Charting.fxplq target = legendBoxXY.cjkpo;
+            if (layout == null)
+                return;
+            target.esaow = layout.A;
+            target.esaox = layout.C;
+            target.esaoy = layout.F;
+            target.esaoz = layout.H;
+            target.esapa = layout.I;
+            target.esapb = layout.J;
+            target.esapc = layout.K;
+            target.esapd = layout.L;
+            target.esape = layout.M;
+            target.esapf = layout.O;
+            target.esapg = layout.P;
+            target.esapi = layout.T;
+            target.esapr = layout.GB;
+            target.esaps = layout.HB;
+            target.esapv = layout.KB;
+            target.esapw = layout.LB;
+            target.esapx = layout.MB;
+            target.esaqa = layout.PB == null ? null : new global::System.Collections.Generic.List<global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY>(layout.PB);
+            target.esaqb = layout.QB == null ? null : global::System.Linq.Enumerable.ToList(global::System.Linq.Enumerable.OfType<global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY>(layout.QB));
+            // The series kinds present (their category titles were measured): freeform, point line, sample data, constant line, bar,
+            // band, area, high-low, intensity grid and mesh, polygon, stock, line collection, persistent layer.
+            target.esaqc = !layout.RB.IsEmpty;
+            target.esaqd = !layout.SB.IsEmpty;
+            target.esaqe = !layout.TB.IsEmpty;
+            target.esaqg = !layout.UB.IsEmpty;
+            target.esaqh = !layout.VB.IsEmpty;
+            target.esaqi = !layout.WB.IsEmpty;
+            target.esaqj = !layout.XB.IsEmpty;
+            target.esaqk = !layout.YB.IsEmpty;
+            target.esaql = !layout.ZB.IsEmpty;
+            target.esaqm = !layout.AC.IsEmpty;
+            target.esaqn = !layout.BC.IsEmpty;
+            target.esaqo = !layout.CC.IsEmpty;
+            target.esaqr = !layout.FC.IsEmpty;
+            target.esaqp = !layout.DC.IsEmpty;
         }
 
         /// <summary>The callers' name of CalculateTitlePosition (where the title goes).</summary>

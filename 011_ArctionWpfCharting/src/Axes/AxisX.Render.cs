@@ -123,10 +123,10 @@ namespace Arction.Wpf.Charting.Axes
             m_rectangleX = SegmentRectangle;
         }
 
-        /// <summary>Debug drawing of the axis' layout (not part of this chart).</summary>
+        /// <summary>The axis' scale nibs are drawn (025's X axis drawing hands it on as drawNibs): the mouse may scale the axis (MCC).</summary>
         internal bool HasDebugMode(ViewXY view)
         {
-            return false;
+            return MCC(view);
         }
 
         /// <summary>The axis line runs past the margins (not in this chart).</summary>

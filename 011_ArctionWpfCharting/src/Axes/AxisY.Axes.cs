@@ -280,15 +280,16 @@ namespace Arction.Wpf.Charting.Axes
             m_majorTicksDrawData = null;
         }
 
-        /// <summary>The axis is used on the view's second (sweeping) page (the Y axes are shared by both pages).</summary>
+        /// <summary>The axis' scale nibs are drawn: the mouse may scale the axis in the view (MCC).</summary>
         internal bool m_isUsedOnSecondaryViewport(ViewXY view)
         {
-            return false;
+            return MCC(view);
         }
 
-        /// <summary>The axis is placed on the view's primary side (its alignment decides; nothing to place here).</summary>
+        /// <summary>Before the axis is drawn: its place was set by the frame's layout.</summary>
         internal void updatePrimaryPlacement(ViewXY view)
         {
+            // The layout placed the axis already: UpdateViewXYAxisLayout wrote its X position, UpdateAxisPositions its segment.
         }
 
         #endregion

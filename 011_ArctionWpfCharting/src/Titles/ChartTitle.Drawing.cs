@@ -13,8 +13,17 @@ namespace Arction.Wpf.Charting.Titles
     {
         internal float CachedHeight;
         internal bool IsDetached;
-        internal SharedFont m_titleFontI;
-        internal float m_iTitleHeight;
+        // The title's font as the drawing measures and draws it, and the height the layout measured for it.
+        internal SharedFont m_titleFontI
+        {
+            get
+            {
+                if (m_font.m_fontWinforms == null)
+                    m_font.CalculateWinformsFont();
+                return m_font.m_fontWinforms;
+            }
+        }
+        internal float m_iTitleHeight { get { return CachedHeight; } }
         internal float m_fTextWidth;
         internal bool m_bFixedSpace;
         internal PointDouble2D m_locationInAxisValues;

@@ -11,9 +11,11 @@ namespace Arction.Wpf.Charting.Views
 {
     public partial class LegendBoxBase
     {
-        internal ColorRD cjknk;
-        internal ColorRD cjknh;
-        internal int NTB;
+        // The drawing's colours and icon width under 011's and 025's names: series titles, highlighted series title,
+        // check box, check mark, units; the icon width the layout reserves.
+        internal ColorRD cjknk { get { return m_colorSeriesTitle; } }
+        internal ColorRD cjknh { get { return m_colorHighlightSeriesTitle; } }
+        internal int NTB { get { return m_iIconWidth; } }
         internal int m_iWidth;
         internal SharedFont cjkoh;
         internal bool vigko;
@@ -25,10 +27,10 @@ namespace Arction.Wpf.Charting.Views
         internal int TTB;
         internal int STB;
         internal int cjkno;
-        internal ColorRD cjknl;
+        internal ColorRD cjknl { get { return m_colorUnits; } }
         internal SharedFont cjkoi;
-        internal ColorRD cjkni;
-        internal ColorRD cjknj;
+        internal ColorRD cjkni { get { return m_colorCheckBox; } }
+        internal ColorRD cjknj { get { return m_colorCheckMark; } }
         internal int LTB;
         internal bool vigif;
         internal int vigkl;

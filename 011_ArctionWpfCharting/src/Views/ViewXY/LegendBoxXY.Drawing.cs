@@ -14,8 +14,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// <summary>How the box groups its entries.</summary>
         internal LegendBoxCategorization m_enumCategorization = LegendBoxCategorization.None;
 
-        internal int cjknp;
-        internal int cjknq;
         internal SharedFont vigkv;
         internal SharedFont vigmg;
         internal bool MayNeedRelayouting;
