@@ -310,9 +310,10 @@ namespace Arction.Wpf.Charting
             p5 = default(int[]);
             return default(Arction.RenderingDefinitions.PointFloat[]);
         }
-        internal Arction.RenderingDefinitions.PointFloat GetPositionCoordinatesForTitle(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
+        internal Arction.RenderingDefinitions.PointFloat GetPositionCoordinatesForTitle(Titles.SeriesTitle title, ref Alignment verticalAlignment, ref Alignment horizontalAlignment)
         {
-            return default(Arction.RenderingDefinitions.PointFloat);
+            // A band's title at its place (dmwww: its location and offset, in axis values when it has them).
+            return dmwww(title, ref verticalAlignment, ref horizontalAlignment);
         }
         /// <summary>The series bounding box's corners (world; 011's GetBoundingBoxCorners, 025's PAD), from which the
         /// frame finds the one nearest the camera.</summary>
@@ -787,9 +788,10 @@ namespace Arction.Wpf.Charting
         internal void _AssignQualityRenderingProperties()
         {
         }
-        internal PointFloat _CalcTitleLocationForCutOnEdges(Titles.ChartTitle p0, ref Alignment p1, ref Alignment p2)
+        internal PointFloat _CalcTitleLocationForCutOnEdges(Titles.ChartTitle title, ref Alignment verticalAlignment, ref Alignment horizontalAlignment)
         {
-            return default(PointFloat);
+            // A title wider than the chart goes to its own place (dmwww: its location and offset) instead of the aligned one.
+            return dmwww(title, ref verticalAlignment, ref horizontalAlignment);
         }
         internal void _CheckEffectServices()
         {
@@ -1046,8 +1048,10 @@ namespace Arction.Wpf.Charting
         internal void dmwwq(object p0, PointFloat p1, Arction.RenderingDefinitions.SharedFont p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, Arction.RenderingDefinitions.PointFloat[] p6, Arction.RenderingDefinitions.PointFloat[] p7, object p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisXYBase p10, Titles.TitleBase p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
         {
         }
-        internal void dmwyh(bool p0, AxisX p1, fxpkc p2, double p3, double p4, int p5, Arction.RenderingDefinitions.RectangleRD p6, int p7)
+        internal void dmwyh(bool p0, AxisX axisX, fxpkc layer, double minimum, double maximum, int part, Arction.RenderingDefinitions.RectangleRD graphRect, int segmentIndex)
         {
+            // The bands of the layer in the vector export (011's RenderBands).
+            RenderBands(axisX, layer, minimum, maximum, part, graphRect, segmentIndex);
         }
         internal Arction.RenderingEngine.DrawData dmwyl(int p0, int p1, Annotations.AnnotationXY p2, fxplx p3, bool p4, ref Arction.RenderingDefinitions.RectangleRD p5, ref Arction.RenderingDefinitions.RectangleRD p6, bool p7)
         {
@@ -1059,8 +1063,10 @@ namespace Arction.Wpf.Charting
         internal void dmwzk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
         {
         }
-        internal void dmwzl(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult p13, bool p14)
+        internal void dmwzl(AxisX axisX, double minimum, double maximum, LineSeriesCursor cursor, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> trackPoints, ref bool nearestFound, ref double nearestValue, double targetX, ref double nearestDistance, PointLineSeriesBase series, object color, ref float cursorX, ref LineSeriesCoordinateSolveResult solveResult, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult digitalResult, bool draw)
         {
+            // The cursor's track point on a line series (025's TrackCursorOnPointLineSeries).
+            TrackCursorOnPointLineSeries(axisX, minimum, maximum, cursor, trackPoints, ref nearestFound, ref nearestValue, targetX, ref nearestDistance, series, ref cursorX, ref solveResult, draw);
         }
         internal void dmwzu(int p0)
         {
@@ -1092,14 +1098,17 @@ namespace Arction.Wpf.Charting
         internal void dmxbd(object p0, object p1, float p2, float p3, object p4, bool p5)
         {
         }
-        internal PointFloat dmxby(Titles.BorderedFilledTitle p0, ref Alignment p1, ref Alignment p2)
+        internal PointFloat dmxby(Titles.BorderedFilledTitle title, ref Alignment verticalAlignment, ref Alignment horizontalAlignment)
         {
-            return default(PointFloat);
+            // A title at its own place (dmwww).
+            return dmwww(title, ref verticalAlignment, ref horizontalAlignment);
         }
 
-        internal PointFloat dmxby(object p0, ref Alignment p1, ref Alignment p2)
+        internal PointFloat dmxby(object title, ref Alignment verticalAlignment, ref Alignment horizontalAlignment)
         {
-            return default(PointFloat);
+            // A title at its own place (dmwww); what is no title has none.
+            Titles.BorderedFilledTitle borderedTitle = title as Titles.BorderedFilledTitle;
+            return borderedTitle == null ? default(PointFloat) : dmwww(borderedTitle, ref verticalAlignment, ref horizontalAlignment);
         }
         internal Arction.RenderingDefinitions.PointFloat[] dmxbz(object p0, bool p1)
         {

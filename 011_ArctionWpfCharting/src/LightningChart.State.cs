@@ -162,16 +162,51 @@ namespace Arction.Wpf.Charting
             }
         }
 
-        /// <summary>A band's title drawn in the engine's rectangle (011's callers), rounded to whole pixels.</summary>
+        /// <summary>A band's title in the vector export (011's bands; RenderBandTitle draws it through the export's drawer).</summary>
         internal void dmxbl(SeriesXY.Band band, RectangleRD bandRect)
         {
-            dmxbl(band, System.Drawing.Rectangle.Round(bandRect));
+            RenderBandTitle(band, bandRect);
         }
 
-        /// <summary>A band's title drawn in its rectangle (the X axis index is not needed for it).</summary>
+        /// <summary>
+        /// A band's title through the engine (the screen frame's bands): at the band's widest rectangle (a Y band) or its
+        /// X range, aligned as the title says, with its fill, border and shadow, 90 % of its font size, clipped to the graph
+        /// or to the band's X range (025's GDI painter draws it the same way).
+        /// </summary>
         private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
         {
-            RenderBandTitle(band, bandRect);
+            System.Drawing.RectangleF rect = band.m_timeRectangle;
+            if (band.m_enumBinding == AxisBinding.YAxis)
+            {
+                rect = System.Drawing.RectangleF.Empty;
+                foreach (System.Drawing.RectangleF bandPart in band.m_rectangles)
+                    if (rect.Width < bandPart.Width)
+                        rect = bandPart;
+            }
+            Titles.SeriesTitle title = band.m_title;
+            Alignment horizontal = title.m_enumHorizAlign == AlignmentHorizontal.Left ? Alignment.Far : title.m_enumHorizAlign == AlignmentHorizontal.Center ? Alignment.Center : Alignment.Near;
+            Alignment vertical = title.m_enumVertAlign == AlignmentVertical.Top ? Alignment.Far : title.m_enumVertAlign == AlignmentVertical.Center ? Alignment.Center : Alignment.Near;
+            float x = horizontal == Alignment.Far ? MathRoutines.RoundToInt(rect.X + band.m_fBorderWidth) + 1 : horizontal == Alignment.Center ? MathRoutines.RoundToInt(rect.X + rect.Width / 2) : MathRoutines.RoundToInt(rect.Right - band.m_fBorderWidth) - 1;
+            float y = vertical == Alignment.Far ? MathRoutines.RoundToInt(rect.Y + band.m_fBorderWidth) + 1 : vertical == Alignment.Center ? MathRoutines.RoundToInt(rect.Y + rect.Height / 2) : MathRoutines.RoundToInt(rect.Bottom - band.m_fBorderWidth) - 1;
+            Arction.RenderingDefinitions.PointFloat location = new Arction.RenderingDefinitions.PointFloat(x + title.m_offset.m_iX, y + title.m_offset.m_iY);
+            if (title.ObjectOutsideGraphs)
+                location = GetPositionCoordinatesForTitle(title, ref vertical, ref horizontal);
+            System.Drawing.Font font = new System.Drawing.Font(title.m_font.m_fontWinforms.FontFamily, title.m_font.m_fontWinforms.Size * 0.9f, title.m_font.m_fontWinforms.Style);
+            System.Drawing.RectangleF measured = TV(title.m_strTitleText, font);
+            BatchTextDrawItem item = new BatchTextDrawItem(title, title, title.m_strTitleText, location, font, title.m_color, horizontal, vertical, title.m_dAngle, ref measured);
+            List<BatchTextDrawItem> items = new List<BatchTextDrawItem>(title.m_shadow.CreateShadowFromDrawItem(item));
+            items.Add(item);
+            PointFloat center = GetTextBatchDrawItemCornerPoints(item, TV);
+            System.Drawing.RectangleF titleRect = new System.Drawing.RectangleF(center.X - measured.Width / 2, center.Y - measured.Height / 2, measured.Width, measured.Height);
+            BFD(titleRect, new PointFloat(0.5f, 0.5f), title.m_fill, title.m_bLimitInsideGraphMargins, m_viewXY.m_rectGraph, title.m_dAngle, title.m_border.m_style, title.m_border.m_fWidth, title.m_border.m_color1, title.m_border.m_color2, false);
+            RectangleRD previousClip = m_rd.GetClipRect();
+            System.Drawing.Rectangle graph = m_viewXY.m_rectGraph;
+            if (title.m_bLimitInsideGraphMargins)
+                m_rd.SetClipRect(band.m_enumBinding == AxisBinding.YAxis ? graph : new System.Drawing.Rectangle(bandRect.X, graph.Y, bandRect.Width, graph.Height));
+            else
+                m_rd.SetClipRect(band.m_enumBinding == AxisBinding.YAxis ? new System.Drawing.Rectangle(bandRect.X, 0, bandRect.Width, JS) : System.Drawing.Rectangle.Empty);
+            m_rd.DrawRotatedStringBatch(items, false);
+            m_rd.SetClipRect(previousClip);
         }
     }
 }

@@ -1,8 +1,8 @@
 // Written from its callers (the block series drawing of 011's LightningChart.18.cs, its parallel step (cjlcc, ycwnq),
 // the event marker drawing of LightningChart.41.cs and the theme setting of LightningChart.7.cs): what that drawing
-// asks of a block series. The block series keep no point data of their own here (their line geometry is the engine's
-// multi-series draw data), so the coordinate step hands the engine the series' colour and an empty colour offset, and
-// the range tests find nothing.
+// asks of a block series. A sample data block series hands the engine its samples in the drawn X range as one block of
+// Y values (the engine's multi-series draw data, as the vector export reads it: X from the first sample's time and the
+// sampling frequency), with the mapping of values to pixels.
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 
@@ -25,20 +25,63 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>The series has points in the X range.</summary>
         internal bool oukbx(double minX, double maxX)
         {
-            return false;
+            SampleDataBlockSeries samples = this as SampleDataBlockSeries;
+            return samples != null && samples.PointCount > 0 && samples.GetXValue(0) <= maxX && minX <= samples.GetXValue(samples.PointCount - 1);
         }
 
-        /// <summary>The scanned X range moved the series' segment minimum: no segments are kept, so never.</summary>
+        /// <summary>The drawn X range moved since the last frame: the engine sets the series up again.</summary>
         internal bool SeriesSegmentMinInScanMax(double minX, double maxX)
         {
-            return false;
+            bool moved = minX != m_dLastScanMinimum || maxX != m_dLastScanMaximum;
+            m_dLastScanMinimum = minX;
+            m_dLastScanMaximum = maxX;
+            return moved;
         }
 
-        /// <summary>The series' colour and colour offset for the engine's multi-series draw data.</summary>
+        double m_dLastScanMinimum = double.NaN;
+        double m_dLastScanMaximum = double.NaN;
+
+        /// <summary>
+        /// The series' colour and, for sample data, its samples in minX..maxX (from the last sample at or before minX to the
+        /// first at or after maxX) as one block of single floats, with the engine's mapping: X pixels from the first
+        /// sample at axisLengthInPixels over the range, Y pixels from the Y axis' minimum over its segment (the colour
+        /// offset holds the same four: first X pixel, Y pixel of the minimum, pixels per sample, pixels per Y unit).
+        /// </summary>
         internal void CalculateGraphCoordinateValues(double minX, double maxX, int renderingLoop, int loopPath, ref ColorRD[] colors, ref float[][] colorOffsets, ref double[][,] coordinates, ref float[][][] pointColors, ref float[][][,] deltas, ref double[][][,] pointColorValues, int axisLengthInPixels, bool axisInverted, MultiSeriesCommonProperties properties, bool secondPass, int index)
         {
             colors[index] = m_color;
             colorOffsets[index] = new float[4];
+            m_realPointCount = 0;
+            SampleDataBlockSeries series = this as SampleDataBlockSeries;
+            if (series == null || series.PointCount == 0 || !(maxX > minX) || m_axisY == null)
+                return;
+            double frequency = series.m_dSamplingFrequency;
+            int first = System.Math.Max(0, (int)System.Math.Floor((minX - series.m_dFirstSampleTimeStamp) * frequency));
+            int last = System.Math.Min(series.PointCount - 1, (int)System.Math.Ceiling((maxX - series.m_dFirstSampleTimeStamp) * frequency));
+            if (last < first)
+                return;
+            float[] block = new float[last - first + 1];
+            lock (m_lockPointsChanged)
+            {
+                series.m_samples.CopyTo(first, block, 0, block.Length);
+            }
+            float top, height;
+            m_axisY.GetGraphSegmentTopAndHeight(out top, out height);
+            double xPixels = axisLengthInPixels / (maxX - minX);
+            double yPixels = height / (m_axisY.m_dMaximum - m_axisY.m_dMinimum);
+            pointColors[index] = new float[][] { block };
+            properties.PointCount[index] = block.Length;
+            properties.AllStartIndex[index] = properties.NewStartIndex[index] = properties.NewEndIndex[index] = properties.RenderIndex[index] = 0;
+            properties.BlockCount[index] = 1;
+            properties.RenderCount[index] = block.Length;
+            properties.AxisMin[index, 0] = series.GetXValue(first);
+            properties.AxisMin[index, 1] = m_axisY.m_dMinimum;
+            properties.AxisFactor[index, 0] = xPixels;
+            properties.AxisFactor[index, 1] = yPixels;
+            properties.RequireRefresh = true;
+            float firstX = (float)((series.GetXValue(first) - minX) * xPixels);
+            colorOffsets[index] = new float[] { axisInverted ? axisLengthInPixels - firstX : firstX, m_axisY.CalcMinScreenToScaleMinY(m_axisY.m_dMinimum, top, top + height), (float)(xPixels / frequency) * (axisInverted ? -1 : 1), -(float)yPixels };
+            m_realPointCount = block.Length;
         }
 
         /// <summary>Set by the drawing when it asks for the series' coordinates for the multi-series draw data.</summary>
