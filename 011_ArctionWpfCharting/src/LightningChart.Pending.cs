@@ -266,9 +266,10 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.PointFloat);
         }
-        internal Arction.RenderingDefinitions.ColorRD FFD(object p0)
+        internal Arction.RenderingDefinitions.ColorRD FFD(object title)
         {
-            return default(Arction.RenderingDefinitions.ColorRD);
+            // The colour of a title under the mouse (CalculateTitleHighlightColor).
+            return CalculateTitleHighlightColor((Titles.BorderedFilledTitle)title);
         }
         internal Arction.RenderingDefinitions.PointFloat[] FilterGridLinePoints(Arction.RenderingDefinitions.PointFloat[] p0, bool p1, StaticXGrid p2)
         {
@@ -432,9 +433,10 @@ namespace Arction.Wpf.Charting
         internal void NBD(Series3D.SurfaceSeries3DBase p0)
         {
         }
-        internal Arction.RenderingDefinitions.PointFloat[] NFD(Arction.RenderingDefinitions.PointFloat[] p0, float p1, float p2)
+        internal Arction.RenderingDefinitions.PointFloat[] NFD(Arction.RenderingDefinitions.PointFloat[] points, float left, float right)
         {
-            return null;
+            // The X axis' tick and grid points inside left..right (025's BringNotAllPointsHorizontal).
+            return BringNotAllPointsHorizontal(points, left, right);
         }
         internal void NKD(bool p0, bool p1)
         {
@@ -489,6 +491,7 @@ namespace Arction.Wpf.Charting
         }
         internal void RealizeAxisXMarginRightForLegendBox()
         {
+            // The frame's legend layout (LegendBoxLayouting) placed the boxes and kept their space in the margins already.
         }
         internal void RegLegendBox(int p0)
         {
@@ -769,14 +772,17 @@ namespace Arction.Wpf.Charting
         {
             return default(bool);
         }
-        internal PointFloat ZFD(Titles.BorderedFilledTitle p0, ref Alignment p1, ref Alignment p2)
+        internal PointFloat ZFD(Titles.BorderedFilledTitle title, ref Alignment verticalAlignment, ref Alignment horizontalAlignment)
         {
-            return default(PointFloat);
+            // A polygon series' title at its own place (dmwww).
+            return dmwww(title, ref verticalAlignment, ref horizontalAlignment);
         }
 
-        internal PointFloat ZFD(object p0, ref Alignment p1, ref Alignment p2)
+        internal PointFloat ZFD(object title, ref Alignment verticalAlignment, ref Alignment horizontalAlignment)
         {
-            return default(PointFloat);
+            // A title at its own place (dmwww); what is no title has none.
+            Titles.BorderedFilledTitle borderedTitle = title as Titles.BorderedFilledTitle;
+            return borderedTitle == null ? default(PointFloat) : dmwww(borderedTitle, ref verticalAlignment, ref horizontalAlignment);
         }
         internal void ZGC()
         {

@@ -219,20 +219,11 @@ namespace Arction.Wpf.Charting
         {
             int count = seriesList.Count;
             if (count == 0) return;
-            // Each iteration touches only its own series, so series are prepared concurrently. Mode 0
-            // at position 0 asks for the one-shot shift and rebuild (RLB); otherwise the series'
-            // draw data is dropped and built again.
+            // Each iteration touches only its own series, so series are prepared concurrently: each
+            // series' line, point and error bar draw data of the view are built for the range.
             System.Threading.Tasks.Parallel.For(0, count, global::A.RL.I, (int index) =>
             {
-                if (mode == 0)
-                {
-                    if (position == 0)
-                        seriesList[index].RLB = true;
-                    else
-                        seriesList[index].ReleaseDrawData();
-                }
-                else
-                    seriesList[index].ReleaseDrawData();
+                CreatePointLineSeriesDrawData(seriesList[index], viewIndex, valueMin, valueMax, position, mode, refresh);
             });
         }
 

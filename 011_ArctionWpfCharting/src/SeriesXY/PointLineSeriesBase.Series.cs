@@ -74,6 +74,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>The automatic calculations of the series' axis (none for the base series).</summary>
         internal virtual void HandleAutoCalculate(ViewXY view)
         {
+            // The base series has no automatic calculation of its own (the series that have one override this).
         }
 
         internal int GetRenderingIndex()
@@ -116,9 +117,10 @@ namespace Arction.Wpf.Charting.SeriesXY
                 || (pointLine != null && pointLine.m_pointsType == PointsType.ErrorPoints);
         }
 
-        /// <summary>The line is drawn with inverted values (not in the base series).</summary>
+        /// <summary>The line's points go to the engine as separate segments (true) or as one strip (false).</summary>
         internal bool CSD()
         {
+            // A point line series' line is one strip through its points (its gaps come from ProcessLinePoints).
             return false;
         }
 
@@ -201,11 +203,17 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         /// <summary>
         /// The line points as they go to the engine; the indexes of the points where the line separates are returned
-        /// (none: the line is one strip).
+        /// (the points that are not numbers, where the data is broken; null: the line is one strip).
         /// </summary>
         internal int[] ProcessLinePoints(ref RD.PointFloat[] points, int listIndex, bool dataReady, bool createPointers, ref int[] indexes)
         {
-            return null;
+            List<int> separations = null;
+            for (int i = 0; points != null && i < points.Length; i++)
+            {
+                if (float.IsNaN(points[i].Y))
+                    (separations ?? (separations = new List<int>())).Add(i);
+            }
+            return separations == null ? null : separations.ToArray();
         }
 
         internal int[] RTD(ref RD.PointFloat[] points, int listIndex, bool dataReady, bool createPointers, ref int[] indexes)

@@ -98,6 +98,7 @@ namespace Arction.Wpf.Charting.Views
         /// <summary>The border is drawn behind the series (the XY view's border overrides it); false here.</summary>
         internal virtual bool WGC()
         {
+            // Only the XY view's border can be drawn behind the series (ThinBorderXY overrides this).
             return false;
         }
 

@@ -305,6 +305,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         internal void UpdateYAxesRotation(int width, System.Drawing.Graphics graphics)
         {
+            // The Y axes' titles keep the angle their Angle gives: DrawYAxes places them by their alignment.
         }
 
         /// <summary>The graph rectangle inside the margins (011: CalcXYRectangle; 025: IZD, GetGraphRect).</summary>
