@@ -169,20 +169,16 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// A band's title through the engine (the screen frame's bands): at the band's widest rectangle (a Y band) or its
-        /// X range, aligned as the title says, with its fill, border and shadow, 90 % of its font size, clipped to the graph
-        /// or to the band's X range (025's GDI painter draws it the same way).
+        /// A band's title through the engine (the screen frame's bands): in the rectangle the band was just drawn in (a Y
+        /// band's across the graph, an X band's last one of the page), aligned as the title says, with its fill, border
+        /// and shadow, 90 % of its font size, clipped to the graph or to the band's X range (025's GDI painter draws it
+        /// the same way).
         /// </summary>
         private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
         {
-            System.Drawing.RectangleF rect = band.m_timeRectangle;
-            if (band.m_enumBinding == AxisBinding.YAxis)
-            {
-                rect = System.Drawing.RectangleF.Empty;
-                foreach (System.Drawing.RectangleF bandPart in band.m_rectangles)
-                    if (rect.Width < bandPart.Width)
-                        rect = bandPart;
-            }
+            List<System.Drawing.RectangleF> drawn = xAxisIndex == 0 ? band.WNB : band.XNB;
+            System.Drawing.RectangleF rect = band.m_enumBinding == AxisBinding.YAxis ? band.YNB
+                : drawn.Count > 0 ? drawn[drawn.Count - 1] : System.Drawing.RectangleF.Empty;
             Titles.SeriesTitle title = band.m_title;
             Alignment horizontal = title.m_enumHorizAlign == AlignmentHorizontal.Left ? Alignment.Far : title.m_enumHorizAlign == AlignmentHorizontal.Center ? Alignment.Center : Alignment.Near;
             Alignment vertical = title.m_enumVertAlign == AlignmentVertical.Top ? Alignment.Far : title.m_enumVertAlign == AlignmentVertical.Center ? Alignment.Center : Alignment.Near;

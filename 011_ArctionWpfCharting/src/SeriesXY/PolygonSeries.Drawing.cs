@@ -14,16 +14,17 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal DrawData cjljc;
         internal bool cjljj;
         internal RectangleRD cjlji;
-        internal DrawData CC;
-        internal bool LRB;
-        internal RectangleF KRB;
+        // 025's names of the geometry yvwga builds under 011's (fill stencil, its holes, outline, bounds, built).
+        internal DrawData CC { get { return cjljc; } }
+        internal bool LRB { get { return cjljj; } }
+        internal RectangleF KRB { get { return new RectangleF(cjlji.X, cjlji.Y, cjlji.Width, cjlji.Height); } }
         internal bool m_bAntialias;
         internal bool cjkkz;
         internal DrawData cjlje;
-        internal DrawData YB;
+        internal DrawData YB { get { return cjlje; } }
         internal DrawData cjljg;
         internal Color m_colorSimpleHighlight;
-        internal DrawData IRB;
+        internal DrawData IRB { get { return cjljg; } }
 
         // Screen points of the polygon and the title's anchor point as last drawn (011: cjljm, cjljk; 025: NRB, MRB).
         internal Arction.RenderingDefinitions.PointFloat[] cjljm;
@@ -35,10 +36,10 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<RectangleRD> cjljh = new List<RectangleRD>();
         internal List<RectangleF> JRB = new List<RectangleF>();
         internal List<DrawDataGroup> cjljb = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> BC = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> BC { get { return cjljb; } }
         internal List<DrawDataGroup> cjljf = new List<DrawDataGroup>();
         internal List<DrawDataGroup> cjljd = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> HRB = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> XB = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> HRB { get { return cjljf; } }
+        internal List<DrawDataGroup> XB { get { return cjljd; } }
     }
 }

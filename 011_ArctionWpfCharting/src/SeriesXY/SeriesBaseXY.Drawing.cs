@@ -13,7 +13,16 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal bool BOB;
         internal DrawData cjlch;
         internal float cjlad;
-        internal int CJB;
+        /// <summary>The point count the drawing checks before drawing (a line series' points, a polygon's corners).</summary>
+        internal int CJB
+        {
+            get
+            {
+                PointLineSeriesBase line = this as PointLineSeriesBase;
+                PolygonSeries polygon = this as PolygonSeries;
+                return line != null ? line.m_iPointsSize : polygon != null && polygon.Points != null ? polygon.Points.Length : 0;
+            }
+        }
         internal bool WLB;
         internal DrawData UIB;
         internal bool cjlac;
@@ -49,7 +58,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal AxisY m_axisYReference { get { return m_axisY; } set { m_axisY = value; } }
         internal LightningChart Chart { get { return B; } }
         internal ClipArea[] m_clipAreas { get { return ClipAreas; } set { ClipAreas = value; } }
-        internal int cjkws { get { return CJB; } set { CJB = value; } }
+        internal int cjkws { get { return CJB; } }
         internal double cjlhs { get { return MLB; } set { MLB = value; } }
 
         /// <summary>The series' legend box entry (011: cjktm, 025: GIB).</summary>
