@@ -38,11 +38,94 @@ namespace Arction.Wpf.Charting
         {
             return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.Wireframe;
         }
-        internal void ADD(Views.ViewRound.LegendBoxRound p0, object p1, string p2, System.Drawing.Color p3, System.Drawing.Font p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        /// <summary>
+        /// A round view's legend entry (a polar or Smith series, a sector), the places as dmwze takes them: its icon (the
+        /// series' line and point style across the icon's middle, a sector's fill), its text and its check box (the
+        /// entry's visibility), each drawn where AID leaves it inside the box; the text and check box rectangles are
+        /// kept on the entry's mouse object (a polar series' or a sector's).
+        /// </summary>
+        internal void ADD(Views.ViewRound.LegendBoxRound legendBox, object entry, string text, System.Drawing.Color textColor, System.Drawing.Font font, int checkBoxX, int checkBoxY, int checkBoxSize, int iconX, int iconCenterY, object iconWidth, object iconHeight, int textX, int textY, bool showCheckBox, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
         {
+            SeriesPolar.SeriesBasePolar polar = entry as SeriesPolar.SeriesBasePolar;
+            SeriesSmith.SeriesBaseSmith smith = entry as SeriesSmith.SeriesBaseSmith;
+            SeriesPolar.Sector sector = entry as SeriesPolar.Sector;
+            LineStyle line = polar != null ? (polar.m_bLineVisible ? polar.m_lineStyle : null) : smith != null && smith.m_bLineVisible ? smith.m_lineStyle : null;
+            PointShapeStyle points = polar != null ? (polar.m_bPointsVisible ? polar.m_pointStyle : null) : smith != null && smith.m_bPointsVisible ? smith.m_pointStyle : null;
+            Views.LegendBoxMouseObject mouse = polar != null ? polar.cjktm : sector != null ? sector.m_vlegendBoxMouseObject : null;
+            int width = Convert.ToInt32(iconWidth), height = Convert.ToInt32(iconHeight);
+            System.Drawing.RectangleF iconRect = new System.Drawing.RectangleF(iconX, iconCenterY - height / 2f, width, height);
+            if (legendBox.m_bShowIcons && AID(legendBox, ref iconRect, false))
+            {
+                System.Drawing.RectangleF clip = m_rd.GetClipRect();
+                m_rd.SetClipRect(iconRect);
+                if (sector != null)
+                    AFD(new System.Drawing.RectangleF(iconX, iconCenterY - height / 2f, width, height), sector.m_fill, false, iconRect);
+                if (line != null)
+                {
+                    Arction.RenderingEngine.DrawData lineData = m_rd.MakeLegendIconLineDrawData(width, new Arction.RenderingDefinitions.PointFloat[] { new Arction.RenderingDefinitions.PointFloat(iconX, iconCenterY),
+                        new Arction.RenderingDefinitions.PointFloat(iconX + width, iconCenterY) }, false, line.m_fWidth, line.m_enumPattern, line.m_enumAntiAliasing, line.JBB, LineJointMitering.Disabled, true, false);
+                    m_rd.DrawWithDrawData(lineData);
+                    Arction.RenderingEngine.DrawData.DisposeAndNull(ref lineData);
+                }
+                if (points != null)
+                {
+                    // The shape at half the icon's size (its own size, width and height and border, is put back).
+                    double shapeWidth = points.m_dWidth, shapeHeight = points.m_dHeight, border = points.m_dBorderWidth;
+                    points.m_dWidth = width / 2.0;
+                    points.m_dHeight = height / 2.0;
+                    points.m_dBorderWidth = Math.Min(border, 2.0);
+                    Arction.RenderingEngine.DrawData shapeData = null;
+                    m_rd.MakeShapeListDrawData(ref shapeData, new Arction.RenderingDefinitions.PointFloat[] { new Arction.RenderingDefinitions.PointFloat(iconX + width / 2f, iconCenterY) },
+                        points.qiqwl(), true, false, null, PointColoringTarget.Fill);
+                    points.m_dWidth = shapeWidth;
+                    points.m_dHeight = shapeHeight;
+                    points.m_dBorderWidth = border;
+                    m_rd.DrawWithDrawData(shapeData);
+                    Arction.RenderingEngine.DrawData.DisposeAndNull(ref shapeData);
+                }
+                m_rd.SetClipRect(clip);
+            }
+            MouseItemBase item = entry as MouseItemBase;
+            if (item != null && ((item.I == MouseItemBase.ObjectMouseState.IdleMouseOver && legendBox.m_bHighlightSeriesWhenMouseOverTitle) || item.IsHighlighted()))
+                textColor = legendBox.m_colorHighlightSeriesTitle;
+            System.Drawing.Rectangle textSize = TV(text, font);
+            System.Drawing.RectangleF textRect = new System.Drawing.RectangleF(textX, textY, textSize.Width, textSize.Height);
+            System.Drawing.RectangleF measured = System.Drawing.RectangleF.Empty;
+            if (AID(legendBox, ref textRect, false))
+            {
+                if (textRect.Width < textSize.Width)
+                    YHD(ref text, font, TV, ref textRect);
+                textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legendBox, null, text, new Arction.RenderingDefinitions.PointFloat(textX, textY), font, textColor,
+                    Alignment.Near, Alignment.Near, 0, ref measured));
+            }
+            else
+                textRect = System.Drawing.RectangleF.Empty;
+            if (mouse != null)
+                mouse.LegendBoxTextBounds = System.Drawing.Rectangle.Truncate(textRect);
+            if (!showCheckBox)
+                return;
+            System.Drawing.RectangleF checkBoxRect = new System.Drawing.RectangleF(checkBoxX, checkBoxY, checkBoxSize, checkBoxSize);
+            if (AID(legendBox, ref checkBoxRect, false))
+            {
+                System.Drawing.RectangleF clip = m_rd.GetClipRect();
+                m_rd.SetClipRect(checkBoxRect);
+                m_rd.DrawCheckBox(checkBoxX, checkBoxY, checkBoxSize, legendBox.LTB, polar != null ? polar.m_bVisible : sector == null || sector.m_bVisible,
+                    legendBox.m_colorCheckBox, legendBox.m_colorCheckMark);
+                m_rd.SetClipRect(clip);
+            }
+            else
+                checkBoxRect = System.Drawing.RectangleF.Empty;
+            if (mouse != null)
+                mouse.CheckBox = System.Drawing.Rectangle.Truncate(checkBoxRect);
         }
-        internal void AddLegendBoxItem(Views.ViewRound.LegendBoxRound p0, object p1, object p2, System.Drawing.Color p3, int p4, int p5, int p6, object p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        /// <summary>
+        /// The polar legend's entry at the places CalculateLegendBox gave (check box at the start, the symbol's square at
+        /// the end, the text), in the box's series title font (ADD).
+        /// </summary>
+        internal void AddLegendBoxItem(Views.ViewRound.LegendBoxRound legendBox, object entry, object text, System.Drawing.Color textColor, int symbolSize, int symbolX, int symbolCenterY, object totalWidth, int textX, int textY, object marginX, object marginY, int checkBoxX, int checkBoxY, bool showCheckBox, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
         {
+            ADD(legendBox, entry, Convert.ToString(text), textColor, A.OH.FontOf(legendBox.m_fontSeriesTitle), checkBoxX, checkBoxY, legendBox.MTB, symbolX, symbolCenterY,
+                symbolSize, symbolSize, textX, textY, showCheckBox, ref textItems);
         }
         internal void ApplyAndUpdateNewMarginsAfterChartPrint(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
         {
@@ -59,6 +142,8 @@ namespace Arction.Wpf.Charting
         }
         internal void ArrangeLegendBoxes()
         {
+            // 011's name of RealizeAxisXMarginRightForLegendBox (RegLegendBoxes is 011's twin of DrawLegendBox()).
+            RealizeAxisXMarginRightForLegendBox();
         }
         internal bool BCD(Series3D.SurfaceSeries3DBase p0)
         {
@@ -84,31 +169,47 @@ namespace Arction.Wpf.Charting
         internal void CalculateHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, double p2, int p3, double p4, double p5)
         {
         }
-        internal void CalculateLegendBox(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref System.Drawing.SizeF p21)
+        /// <summary>
+        /// The polar legend's cell (column, row) filled row by row: the entry area (m_rectEntry) less the scroll, cells as
+        /// wide as the widest check box, icon and text (the measured rectangles the callers hand) with the padding round
+        /// them and the spacing between them, as high as the tallest. Out: the check box (start), the icon's left and
+        /// middle (end), the text, the cell's corner; the largest check box is kept.
+        /// </summary>
+        internal void CalculateLegendBox(Views.ViewPolar.LegendBoxPolar legendBox, System.Collections.Generic.List<System.Drawing.RectangleF> checkBoxes, System.Collections.Generic.List<System.Drawing.RectangleF> texts, int breakAt, int scrollX, int scrollY, int row, int column, int columnCount, int rowCount, int spacing, int padding, bool titleOnly, out int checkBoxX, out int checkBoxY, out int iconX, out int iconCenterY, out int textX, out int textY, out int cellX, out int cellY, ref System.Drawing.SizeF maxCheckBox)
         {
-            p13 = default(int);
-            p14 = default(int);
-            p15 = default(int);
-            p16 = default(int);
-            p17 = default(int);
-            p18 = default(int);
-            p19 = default(int);
-            p20 = default(int);
+            float textWidth = 0, textHeight = 0;
+            foreach (System.Drawing.RectangleF text in texts ?? new System.Collections.Generic.List<System.Drawing.RectangleF>())
+            {
+                textWidth = Math.Max(textWidth, text.Width);
+                textHeight = Math.Max(textHeight, text.Height);
+            }
+            foreach (System.Drawing.RectangleF box in checkBoxes ?? new System.Collections.Generic.List<System.Drawing.RectangleF>())
+                maxCheckBox = new System.Drawing.SizeF(Math.Max(maxCheckBox.Width, box.Width), Math.Max(maxCheckBox.Height, box.Height));
+            int checkSize = legendBox.m_bShowCheckboxes ? Math.Max(legendBox.MTB, (int)maxCheckBox.Width) : 0;
+            int iconWidth = legendBox.m_bShowIcons ? legendBox.NTB : 0;
+            int rowHeight = (int)Math.Max(textHeight, Math.Max(checkSize, iconWidth)) + 2 * padding;
+            int columnWidth = 2 * padding + (checkSize > 0 ? checkSize + 4 : 0) + (iconWidth > 0 ? iconWidth + 4 : 0) + (int)textWidth;
+            Arction.RenderingDefinitions.RectangleRD entries = legendBox.m_rectEntry ?? new Arction.RenderingDefinitions.RectangleRD(legendBox.GetRenderedRect().X, legendBox.GetRenderedRect().Y, 0, 0);
+            cellX = (int)entries.X + column * (columnWidth + spacing) - scrollX;
+            cellY = (int)entries.Y + row * (rowHeight + spacing) - scrollY;
+            checkBoxX = cellX + padding;
+            checkBoxY = cellY + (rowHeight - checkSize) / 2;
+            iconX = checkBoxX + (checkSize > 0 ? checkSize + 4 : 0);
+            iconCenterY = cellY + rowHeight / 2;
+            textX = iconX + (iconWidth > 0 ? iconWidth + 4 : 0);
+            textY = cellY + (rowHeight - (int)textHeight) / 2;
         }
-        internal System.Drawing.RectangleF CalculateLegendBoxTotalSeriesSizeInPixels(Views.ViewPolar.LegendBoxPolar p0, bool p1)
+        /// <summary>The polar legend's entry area (where its texts are drawn), empty before the box is measured.</summary>
+        internal System.Drawing.RectangleF CalculateLegendBoxTotalSeriesSizeInPixels(Views.ViewPolar.LegendBoxPolar legendBox, bool ignoreScrollBars)
         {
-            return default(System.Drawing.RectangleF);
+            Arction.RenderingDefinitions.RectangleRD entries = legendBox.m_rectEntry ?? Arction.RenderingDefinitions.RectangleRD.Empty;
+            return new System.Drawing.RectangleF(entries.X, entries.Y, entries.Width, entries.Height);
         }
-        internal void CalculateLegendBoxVert(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, int p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref System.Drawing.SizeF p21)
+        /// <summary>The polar legend's cell filled column by column: the same places (a column spanning more is not widened).</summary>
+        internal void CalculateLegendBoxVert(Views.ViewPolar.LegendBoxPolar legendBox, System.Collections.Generic.List<System.Drawing.RectangleF> checkBoxes, System.Collections.Generic.List<System.Drawing.RectangleF> texts, int breakAt, int scrollX, int scrollY, int row, int column, int columnCount, int rowCount, int spacing, int padding, int columnSpan, out int checkBoxX, out int checkBoxY, out int iconX, out int iconCenterY, out int textX, out int textY, out int cellX, out int cellY, ref System.Drawing.SizeF maxCheckBox)
         {
-            p13 = default(int);
-            p14 = default(int);
-            p15 = default(int);
-            p16 = default(int);
-            p17 = default(int);
-            p18 = default(int);
-            p19 = default(int);
-            p20 = default(int);
+            CalculateLegendBox(legendBox, checkBoxes, texts, breakAt, scrollX, scrollY, row, column, columnCount, rowCount, spacing, padding, false,
+                out checkBoxX, out checkBoxY, out iconX, out iconCenterY, out textX, out textY, out cellX, out cellY, ref maxCheckBox);
         }
         internal void CalculateMapGridIndices()
         {
@@ -228,14 +329,39 @@ namespace Arction.Wpf.Charting
         internal void DrawHeatRangeParticles(bool p0)
         {
         }
-        internal void DrawLegendBoxItemColorBand(int p0, int p1, int p2, int p3, SeriesPolar.PointLineSeriesPolar p4, int p5, bool p6, bool p7, int p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, bool p15, ref System.Drawing.SizeF p16, ref System.Drawing.SizeF p17, ref System.Drawing.SizeF p18, System.Collections.Generic.List<ContentEntry> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.ViewPolar.LegendBoxPolar p21)
+        /// <summary>
+        /// A polar line series' palette in the polar legend laid out across (DrawIntensityMeterScale_XDim1 at the cell's
+        /// corner, the check box at the icon's place): title at the corner, bands under the tallest text, units after
+        /// the widest band.
+        /// </summary>
+        internal void DrawLegendBoxItemColorBand(int cellX, int cellY, int checkBoxX, int checkBoxY, SeriesPolar.PointLineSeriesPolar series, int symbolSize, bool visible, bool showInLegendBox, int contourLineWidth, System.Drawing.Color toneColor, SurfaceFillStyle fillStyle, Titles.BorderedFilledTitle title, ValueRangePalette palette, string units, int itemGap, bool zoomDisablesAntiAliasing, ref System.Drawing.SizeF maxCheckBox, ref System.Drawing.SizeF maxBand, ref System.Drawing.SizeF maxText, System.Collections.Generic.List<ContentEntry> entries, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> textItems, Views.ViewPolar.LegendBoxPolar legendBox)
         {
+            Arction.RenderingDefinitions.PointInt offsetTitle = new Arction.RenderingDefinitions.PointInt(0, 0);
+            Arction.RenderingDefinitions.PointInt offsetScale = new Arction.RenderingDefinitions.PointInt(0, (int)maxText.Height);
+            Arction.RenderingDefinitions.PointInt offsetUnits = new Arction.RenderingDefinitions.PointInt((int)maxBand.Width + itemGap, (int)maxText.Height);
+            DrawIntensityMeterScale_XDim1(cellX, cellY, checkBoxX, checkBoxY, series, A.OH.FontOf(legendBox.m_fontSeriesTitle), visible, showInLegendBox, contourLineWidth, toneColor,
+                fillStyle, title, palette, units, itemGap, 1, ref offsetTitle, ref offsetScale, ref offsetUnits, new System.Collections.Generic.List<A.ZG>(), textItems, legendBox);
         }
-        internal void DrawLegendBoxItemColorBandVert(int p0, int p1, SeriesPolar.PointLineSeriesPolar p2, int p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, int p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.BorderedFilledTitle p13, ValueRangePalette p14, string p15, int p16, bool p17, ref System.Drawing.SizeF p18, ref System.Drawing.SizeF p19, ref System.Drawing.SizeF p20, System.Collections.Generic.List<ContentEntry> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.ViewPolar.LegendBoxPolar p23)
+        /// <summary>The same laid out down (DrawIntensityMeterScale_YDim1, the bands the given length).</summary>
+        internal void DrawLegendBoxItemColorBandVert(int cellX, int cellY, SeriesPolar.PointLineSeriesPolar series, int symbolSize, int bandLength, bool colorsOnYAxis, int checkBoxX, int checkBoxY, bool visible, bool showInLegendBox, int contourLineWidth, System.Drawing.Color toneColor, SurfaceFillStyle fillStyle, Titles.BorderedFilledTitle title, ValueRangePalette palette, string units, int itemGap, bool zoomDisablesAntiAliasing, ref System.Drawing.SizeF maxCheckBox, ref System.Drawing.SizeF maxBand, ref System.Drawing.SizeF maxText, System.Collections.Generic.List<ContentEntry> entries, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> textItems, Views.ViewPolar.LegendBoxPolar legendBox)
         {
+            Arction.RenderingDefinitions.PointInt offsetTitle = new Arction.RenderingDefinitions.PointInt(0, 0);
+            Arction.RenderingDefinitions.PointInt offsetScale = new Arction.RenderingDefinitions.PointInt(0, (int)maxText.Height);
+            Arction.RenderingDefinitions.PointInt offsetUnits = new Arction.RenderingDefinitions.PointInt(0, (int)maxText.Height + bandLength + itemGap);
+            DrawIntensityMeterScale_YDim1(cellX, cellY, series, A.OH.FontOf(legendBox.m_fontSeriesTitle), bandLength, colorsOnYAxis, checkBoxX, checkBoxY, visible, showInLegendBox,
+                contourLineWidth, toneColor, fillStyle, title, palette, units, itemGap, 1, ref offsetTitle, ref offsetScale, ref offsetUnits, new System.Collections.Generic.List<A.ZG>(), textItems,
+                legendBox);
         }
-        internal void DrawLegendBoxOutlineAndMouseSelection(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, System.Drawing.RectangleF p3, System.Drawing.RectangleF p4, int p5, bool p6)
+        /// <summary>
+        /// The polar legend's box (dmwkw: fill, border, shadow, the hovered box's highlight) in the given bounds, or in
+        /// the box's measured bounds when none are given.
+        /// </summary>
+        internal void DrawLegendBoxOutlineAndMouseSelection(Views.ViewPolar.LegendBoxPolar legendBox, System.Collections.Generic.List<System.Drawing.RectangleF> checkBoxes, System.Collections.Generic.List<System.Drawing.RectangleF> texts, System.Drawing.RectangleF outline, System.Drawing.RectangleF selection, int breakAt, bool drawOnOverlay)
         {
+            Arction.RenderingDefinitions.RectangleRD bounds = legendBox.m_rectangleLegendBoxBounds ?? Arction.RenderingDefinitions.RectangleRD.Empty;
+            if (outline.IsEmpty)
+                outline = new System.Drawing.RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            dmwkw(legendBox, (int)outline.X, (int)outline.Y, (int)outline.Width, (int)outline.Height, legendBox.m_iBorderWidth, drawOnOverlay);
         }
         internal void DrawPalettedLineSegment(bool p0, AxisX p1, object p2, double p3, double p4, int p5, Arction.RenderingDefinitions.RectangleRD p6, int p7)
         {
@@ -493,8 +619,10 @@ namespace Arction.Wpf.Charting
         {
             // The frame's legend layout (LegendBoxLayouting) placed the boxes and kept their space in the margins already.
         }
-        internal void RegLegendBox(int p0)
+        internal void RegLegendBox(int legendBoxIndex)
         {
+            // 011's name of drawing one XY legend box (RegLegendBoxes is 011's twin of DrawLegendBox()).
+            DrawLegendBox(legendBoxIndex);
         }
         internal void RegisterPropertyChangedListeners()
         {
@@ -553,9 +681,20 @@ namespace Arction.Wpf.Charting
         internal void RenderHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, AxisX p2, double p3, double p4, bool p5, int p6)
         {
         }
-        internal void RenderLightningChartUltimateRowColumnTitle(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, System.Drawing.Color p11, System.Collections.Generic.List<ContentEntry> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        /// <summary>
+        /// A category title in the polar legend's cell (CalculateLegendBox's cell, the spacing between boxes), left and
+        /// centred in the row, in the category font and colour; it takes no series entry.
+        /// </summary>
+        internal void RenderLightningChartUltimateRowColumnTitle(Views.ViewPolar.LegendBoxPolar legendBox, System.Collections.Generic.List<System.Drawing.RectangleF> checkBoxes, System.Collections.Generic.List<System.Drawing.RectangleF> texts, int column, int row, int rowCount, int columnCount, int scrollX, int scrollY, int breakAt, int spacing, System.Drawing.Color color, System.Collections.Generic.List<ContentEntry> entries, int entryIndex, out bool isItem, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
         {
-            p14 = default(bool);
+            isItem = false;
+            System.Drawing.SizeF maxCheckBox = System.Drawing.SizeF.Empty;
+            int checkBoxX, checkBoxY, iconX, iconCenterY, textX, textY, cellX, cellY;
+            CalculateLegendBox(legendBox, checkBoxes, texts, breakAt, scrollX, scrollY, row, column, columnCount, rowCount, spacing, 0, true,
+                out checkBoxX, out checkBoxY, out iconX, out iconCenterY, out textX, out textY, out cellX, out cellY, ref maxCheckBox);
+            ContentEntry entry = entries[entryIndex];
+            textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legendBox, null, entry.m_str, new Arction.RenderingDefinitions.PointFloat(cellX, iconCenterY),
+                A.OH.FontOf(legendBox.m_fontCategory) ?? A.OH.FontOf(legendBox.m_fontSeriesTitle), color, Alignment.Near, Alignment.Center, 0, ref entry.m_rect));
         }
         internal void RenderTriggeringAxesItems()
         {
@@ -595,6 +734,8 @@ namespace Arction.Wpf.Charting
         }
         internal void SWC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, bool p6)
         {
+            // 025's name of the box's background, border and shadow (dmwkw).
+            dmwkw(p0, p1, p2, p3, p4, p5, p6);
         }
         internal void Set3DColors(View3D p0, object p1, object p2, object p3, object p4, float p5, object p6, object p7)
         {
@@ -652,25 +793,14 @@ namespace Arction.Wpf.Charting
         }
         internal void UVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
-            p13 = default(int);
-            p14 = default(int);
-            p15 = default(int);
-            p16 = default(int);
-            p17 = default(int);
-            p18 = default(int);
-            p19 = default(int);
-            p20 = default(int);
+            // 025's name of an entry's places in its cell, the box filled column by column (dmwjw).
+            dmwjw(p0, p1, p2, p3, p4, p5, p6, p7, p8, p9, p10, p11, p12, out p13, out p14, out p15, out p16, out p17, out p18, out p19, out p20, ref p21);
         }
         internal void UVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, object p11, object p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref System.Drawing.SizeF p21)
         {
-            p13 = default(int);
-            p14 = default(int);
-            p15 = default(int);
-            p16 = default(int);
-            p17 = default(int);
-            p18 = default(int);
-            p19 = default(int);
-            p20 = default(int);
+            // The same with the scale flags and the title's place handed loosely (a size for the place).
+            Arction.RenderingDefinitions.PointInt titlePosition = new Arction.RenderingDefinitions.PointInt((int)p21.Width, (int)p21.Height);
+            dmwjw(p0, p1, p2, p3, p4, p5, p6, p7, p8, p9, p10, p11 is bool && (bool)p11, p12 is bool && (bool)p12, out p13, out p14, out p15, out p16, out p17, out p18, out p19, out p20, ref titlePosition);
         }
         internal void UWC(bool p0)
         {
@@ -696,14 +826,8 @@ namespace Arction.Wpf.Charting
         }
         internal void VVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
-            p13 = default(int);
-            p14 = default(int);
-            p15 = default(int);
-            p16 = default(int);
-            p17 = default(int);
-            p18 = default(int);
-            p19 = default(int);
-            p20 = default(int);
+            // 025's name of an entry's places in its cell, the box filled row by row (dmwjx).
+            dmwjx(p0, p1, p2, p3, p4, p5, p6, p7, p8, p9, p10, p11, p12, out p13, out p14, out p15, out p16, out p17, out p18, out p19, out p20, ref p21);
         }
         internal void VWC()
         {
@@ -716,6 +840,7 @@ namespace Arction.Wpf.Charting
         }
         internal void WVC(int p0, int p1, Series3D.SurfaceSeries3DBase p2, System.Drawing.Font p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, double p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.SeriesTitle3D p13, ValueRangePalette p14, string p15, int p16, int p17, ref Arction.RenderingDefinitions.PointInt p18, ref Arction.RenderingDefinitions.PointInt p19, ref Arction.RenderingDefinitions.PointInt p20, System.Collections.Generic.List<A.ZG> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, LegendBox3D p23)
         {
+            DrawIntensityMeterScale_YDim1(p0, p1, p2, p3, p4, p5, p6, p7, p8, p9, p10, p11, p12, p13, p14, p15, p16, p17, ref p18, ref p19, ref p20, p21, p22, p23);
         }
         internal void WYC()
         {
@@ -744,6 +869,7 @@ namespace Arction.Wpf.Charting
         }
         internal void XVC(int p0, int p1, int p2, int p3, Series3D.SurfaceSeries3DBase p4, System.Drawing.Font p5, bool p6, bool p7, double p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.SeriesTitle3D p11, ValueRangePalette p12, string p13, int p14, int p15, ref Arction.RenderingDefinitions.PointInt p16, ref Arction.RenderingDefinitions.PointInt p17, ref Arction.RenderingDefinitions.PointInt p18, System.Collections.Generic.List<A.ZG> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, LegendBox3D p21)
         {
+            DrawIntensityMeterScale_XDim1(p0, p1, p2, p3, p4, p5, p6, p7, p8, p9, p10, p11, p12, p13, p14, p15, ref p16, ref p17, ref p18, p19, p20, p21);
         }
         internal void XYC()
         {
@@ -761,8 +887,12 @@ namespace Arction.Wpf.Charting
         {
             dmwky();
         }
-        internal void YHD(ref string p0, System.Drawing.Font p1, LightningChart.BD p2, ref System.Drawing.RectangleF p3)
+        /// <summary>A text cut to the rectangle's width (FitTextToRectangle, measured with the caller's measurer).</summary>
+        internal void YHD(ref string text, System.Drawing.Font font, LightningChart.BD measurer, ref System.Drawing.RectangleF rectangle)
         {
+            Arction.RenderingDefinitions.RectangleRD fitted = new Arction.RenderingDefinitions.RectangleRD(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
+            FitTextToRectangle(ref text, font, (t, f) => { System.Drawing.Rectangle size = measurer(t, font); return new Arction.RenderingDefinitions.RectangleRD(size.X, size.Y, size.Width, size.Height); },
+                ref fitted, (int)rectangle.X);
         }
         internal Arction.RenderingDefinitions.BatchTextDrawItem ZCD(Views.ViewPolar.ViewPolar p0, AxisPolar p1, Titles.PolarAxisTitle p2, Arction.RenderingDefinitions.PointFloat p3, double p4, double p5, int p6, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p7)
         {
@@ -879,11 +1009,30 @@ namespace Arction.Wpf.Charting
             // An entry of a box filled row by row: its parts are placed in the cell as in a box filled column by column.
             dmwjw(legendBox, boxX, boxY, border, scrollX, scrollY, row, column, rowHeight, columnWidth, lineHeight, showScale, scaleItems, out textX, out textY, out checkBoxX, out itemY, out iconX, out iconCenterY, out scaleX, out scaleY, ref titlePosition);
         }
-        internal void dmwjy(int p0, int p1, object p2, object p3, object p4, bool p5, int p6, int p7, bool p8, bool p9, object p10, object p11, object p12, Titles.BorderedFilledTitle p13, ValueRangePalette p14, string p15, int p16, object p17, ref Arction.RenderingDefinitions.PointInt p18, ref Arction.RenderingDefinitions.PointInt p19, ref Arction.RenderingDefinitions.PointInt p20, System.Collections.Generic.List<fxplb> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, Views.LegendBoxBase p23)
+        /// <summary>
+        /// 011's name of a colour scale legend item laid out down (025's DrawIntensityMeterScale_YDim1: title, bands and
+        /// labels, units, check box). The font is the box's series title font the layout measured with; the texts it
+        /// measures are kept apart from the callers' entry list, which they index.
+        /// </summary>
+        internal void dmwjy(int scaleX, int scaleY, object series, object font, object scaleLength, bool colorsOnYAxis, int checkBoxX, int checkBoxY, bool visible, bool showInLegendBox, object contourLineWidth, object toneColor, object fillStyle, Titles.BorderedFilledTitle title, ValueRangePalette palette, string units, int itemGap, object titleRows, ref Arction.RenderingDefinitions.PointInt offsetTitle, ref Arction.RenderingDefinitions.PointInt offsetScale, ref Arction.RenderingDefinitions.PointInt offsetUnits, System.Collections.Generic.List<fxplb> entries, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> textItems, Views.LegendBoxBase legendBox)
         {
+            DrawIntensityMeterScale_YDim1(scaleX, scaleY, series, font as System.Drawing.Font ?? A.OH.FontOf(legendBox.m_fontSeriesTitle), System.Convert.ToInt32(scaleLength), colorsOnYAxis,
+                checkBoxX, checkBoxY, visible, showInLegendBox, System.Convert.ToDouble(contourLineWidth), LegendItemColor(toneColor), (SurfaceFillStyle)fillStyle, title, palette, units,
+                itemGap, System.Convert.ToInt32(titleRows), ref offsetTitle, ref offsetScale, ref offsetUnits, new System.Collections.Generic.List<A.ZG>(), textItems, legendBox);
         }
-        internal void dmwjz(int p0, int p1, int p2, int p3, object p4, object p5, bool p6, bool p7, object p8, object p9, object p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, object p15, ref Arction.RenderingDefinitions.PointInt p16, ref Arction.RenderingDefinitions.PointInt p17, ref Arction.RenderingDefinitions.PointInt p18, System.Collections.Generic.List<fxplb> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.LegendBoxBase p21)
+        /// <summary>011's name of a colour scale legend item laid out across (025's DrawIntensityMeterScale_XDim1; as dmwjy).</summary>
+        internal void dmwjz(int scaleX, int scaleY, int checkBoxX, int checkBoxY, object series, object font, bool visible, bool showInLegendBox, object contourLineWidth, object toneColor, object fillStyle, Titles.BorderedFilledTitle title, ValueRangePalette palette, string units, int itemGap, object titleRows, ref Arction.RenderingDefinitions.PointInt offsetTitle, ref Arction.RenderingDefinitions.PointInt offsetScale, ref Arction.RenderingDefinitions.PointInt offsetUnits, System.Collections.Generic.List<fxplb> entries, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> textItems, Views.LegendBoxBase legendBox)
         {
+            DrawIntensityMeterScale_XDim1(scaleX, scaleY, checkBoxX, checkBoxY, series, font as System.Drawing.Font ?? A.OH.FontOf(legendBox.m_fontSeriesTitle), visible, showInLegendBox,
+                System.Convert.ToDouble(contourLineWidth), LegendItemColor(toneColor), (SurfaceFillStyle)fillStyle, title, palette, units, itemGap, System.Convert.ToInt32(titleRows),
+                ref offsetTitle, ref offsetScale, ref offsetUnits, new System.Collections.Generic.List<A.ZG>(), textItems, legendBox);
+        }
+
+        /// <summary>A legend item's colour as the callers hand it (the engine's or GDI's colour; none is transparent).</summary>
+        private static System.Drawing.Color LegendItemColor(object color)
+        {
+            return color is Arction.RenderingDefinitions.ColorRD ? (System.Drawing.Color)(Arction.RenderingDefinitions.ColorRD)color
+                : color is System.Drawing.Color ? (System.Drawing.Color)color : System.Drawing.Color.Transparent;
         }
         internal void dmwkj(Views.LegendBoxBase legendBox, int boxX, int boxY, int column, int row, int columnWidth, int rowHeight, int scrollX, int scrollY, int border, Arction.RenderingDefinitions.SharedFont font, object color, System.Collections.Generic.List<fxplb> titles, int titleIndex, out bool isItem, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
         {
@@ -1011,8 +1160,11 @@ namespace Arction.Wpf.Charting
         {
             return default(Arction.RenderingDefinitions.BatchTextDrawItem);
         }
-        internal void dmwtl(Views.ViewRound.LegendBoxRound p0, object p1, string p2, Arction.RenderingDefinitions.ColorRD p3, Arction.RenderingDefinitions.SharedFont p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
+        /// <summary>011's name of a round view's legend entry (ADD), its font the box's series title font.</summary>
+        internal void dmwtl(Views.ViewRound.LegendBoxRound legendBox, object entry, string text, Arction.RenderingDefinitions.ColorRD textColor, Arction.RenderingDefinitions.SharedFont font, int checkBoxX, int checkBoxY, int checkBoxSize, int iconX, int iconCenterY, object iconWidth, object iconHeight, int textX, int textY, bool showCheckBox, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
         {
+            ADD(legendBox, entry, text, textColor, A.OH.FontOf(legendBox.m_fontSeriesTitle), checkBoxX, checkBoxY, checkBoxSize, iconX, iconCenterY, iconWidth, iconHeight, textX, textY,
+                showCheckBox, ref textItems);
         }
         internal void dmwtm(AxisPolar p0, SeriesPolar.SeriesBasePolar p1)
         {
@@ -1144,6 +1296,8 @@ namespace Arction.Wpf.Charting
         }
         internal void dmxdg(LegendBoxXY p0, SeriesBaseXY p1, string p2, Arction.RenderingDefinitions.ColorRD p3, object p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
+            // The export's name of its legend entry (DrawLegendBoxEntry, drawn through the export's drawer).
+            DrawLegendBoxEntry(p0, p1, p2, p3, p4 as Arction.RenderingDefinitions.SharedFont ?? p0.vigkv, p5, p6, p7, p8, p9, Convert.ToInt32(p10), Convert.ToInt32(p11), p12, p13, p14, ref p15);
         }
         internal void drawSpecialImages(double p0, double p1, HighLowSeriesBase p2, int p3, int p4)
         {

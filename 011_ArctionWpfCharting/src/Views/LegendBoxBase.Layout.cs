@@ -172,13 +172,15 @@ namespace Arction.Wpf.Charting.Views
             SetRenderedRect(x, y, width, height);
         }
 
-        /// <summary>The scroll bars of a box not sized to its content; they have no drawing of their own yet.</summary>
+        /// <summary>The scroll bars of a box not sized to its content (dmwkw draws them after the box).</summary>
         internal void noomk(IRenderingEngine renderer)
         {
+            // Nothing to draw: no box leaves m_bAutoSize (only a mouse resize, kept off) and no scroll bar is made.
         }
 
         internal void nooml(IRenderingEngine renderer)
         {
+            // As noomk: the vertical bar of a fixed-size box, which no box becomes.
         }
 
         /// <summary>A fill colour of a highlighted box: half way to the highlight colour.</summary>
@@ -235,10 +237,12 @@ namespace Arction.Wpf.Charting.Views
 
         internal void CheckForExpandingAndCollapsingTheItemTreeParentInItemLegend(MouseEventType eventType)
         {
+            // A legend box lists its entries flat: no entry tree to open or close.
         }
 
         internal void CheckForDropDownItemsInItemLegend()
         {
+            // A legend box lists its entries flat: no drop-down entries.
         }
 
         // The drawing's fonts (011's names): series titles, values, units.
