@@ -239,6 +239,7 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>The drawing's per-axis data is rebuilt on the next frame.</summary>
         internal void FreeDrawData()
         {
+            // Dropping the references is the whole step: the next frame makes the draw data again.
             AL = null;
             cjlzv = null;
         }

@@ -243,6 +243,7 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>The layout is made again on the next drawing.</summary>
         internal void ResetLayout()
         {
+            // Marking both invalid is the whole step: the next layout pass measures the axis again.
             m_bAutoScaleLayoutValid = false;
             m_bValidSize = false;
         }
@@ -273,6 +274,7 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>Releases the draw data of the last drawing.</summary>
         internal void FreeDrawData()
         {
+            // Dropping the references is the whole step: the next frame makes the draw data again.
             cjkna = null;
             cjmba = null;
             cjkmz = null;

@@ -391,6 +391,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual void AHC()
         {
+            // A view with series overrides this; the base has none.
         }
 
         /// <summary>
@@ -398,6 +399,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual void YGC()
         {
+            // A view with axes overrides this; the base has none.
         }
 
         /// <summary>
@@ -405,6 +407,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual void ZGC(bool disposeAll = false)
         {
+            // A view with draw data overrides this; the base keeps none.
         }
 
         /// <summary>
