@@ -239,14 +239,18 @@ namespace Arction.Wpf.Charting
         {
             return default(A.QC);
         }
-        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        /// <summary>
+        /// The series' clip areas as stencil draw data for the X range and the Y segment (top, height) it is drawn in
+        /// (CreateClippedBackgroundDrawData); null without clip areas.
+        /// </summary>
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(SeriesBaseXY series, double minimum, double maximum, float segmentTop, float segmentHeight)
         {
-            return null;
+            return CreateClippedBackgroundDrawData(series, minimum, maximum, segmentTop, segmentTop + segmentHeight);
         }
 
-        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(object p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(object series, double minimum, double maximum, float segmentTop, float segmentHeight)
         {
-            return null;
+            return series is SeriesBaseXY ? CreateStencilClearingData((SeriesBaseXY)series, minimum, maximum, segmentTop, segmentHeight) : null;
         }
         internal Arction.RenderingEngine.DrawData CreateStencilDrawData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
         {
@@ -820,9 +824,10 @@ namespace Arction.Wpf.Charting
         internal void VCD()
         {
         }
-        internal Arction.RenderingEngine.DrawData VDD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        /// <summary>025's name of the series' clip areas as stencil draw data (CreateStencilClearingData).</summary>
+        internal Arction.RenderingEngine.DrawData VDD(SeriesBaseXY series, double minimum, double maximum, float segmentTop, float segmentHeight)
         {
-            return null;
+            return CreateStencilClearingData(series, minimum, maximum, segmentTop, segmentHeight);
         }
         internal void VVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {

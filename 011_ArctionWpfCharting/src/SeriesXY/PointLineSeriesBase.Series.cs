@@ -185,6 +185,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal RD.PointFloat[] CalculatePointData(double xMin, double xMax, int width, int marginLeft, int marginRight, int listIndex,
             double xStart, int pointsBefore, double offset, out int[] colors)
         {
+            // The points alone: the per-point colours come with CalculateLineData.
             colors = null;
             return CPB(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset).ToRenderingEng();
         }

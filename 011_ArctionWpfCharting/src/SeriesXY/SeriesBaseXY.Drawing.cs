@@ -96,6 +96,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>The drawing's check of the series before it is drawn; the flag is left as it is here.</summary>
         internal virtual void ITD(ref bool flag)
         {
+            // Only a kind that can have nothing to draw (a bar series without values) sets it; the callers' flag stands.
         }
 
         internal void ompas(ref bool flag)
