@@ -11,6 +11,7 @@ namespace Arction.Wpf.Charting
     {
         internal static string yfrbm(int id)
         {
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
 

@@ -9,6 +9,7 @@ namespace A
     {
         internal static string B(int id)
         {
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }
