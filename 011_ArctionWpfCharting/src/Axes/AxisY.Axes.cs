@@ -243,6 +243,7 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>The layout is made again on the next drawing.</summary>
         internal void ResetLayout()
         {
+            // Marking both invalid is the whole step: the next layout pass measures the axis again.
             m_bAutoScaleLayoutValid = false;
             m_bValidSize = false;
         }
@@ -273,6 +274,7 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>Releases the draw data of the last drawing.</summary>
         internal void FreeDrawData()
         {
+            // Dropping the references is the whole step: the next frame makes the draw data again.
             cjkna = null;
             cjmba = null;
             cjkmz = null;
@@ -280,15 +282,16 @@ namespace Arction.Wpf.Charting.Axes
             m_majorTicksDrawData = null;
         }
 
-        /// <summary>The axis is used on the view's second (sweeping) page (the Y axes are shared by both pages).</summary>
+        /// <summary>The axis' scale nibs are drawn: the mouse may scale the axis in the view (MCC).</summary>
         internal bool m_isUsedOnSecondaryViewport(ViewXY view)
         {
-            return false;
+            return MCC(view);
         }
 
-        /// <summary>The axis is placed on the view's primary side (its alignment decides; nothing to place here).</summary>
+        /// <summary>Before the axis is drawn: its place was set by the frame's layout.</summary>
         internal void updatePrimaryPlacement(ViewXY view)
         {
+            // The layout placed the axis already: UpdateViewXYAxisLayout wrote its X position, UpdateAxisPositions its segment.
         }
 
         #endregion
