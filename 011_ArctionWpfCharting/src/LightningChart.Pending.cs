@@ -170,7 +170,7 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingEngine.DrawData BuildAreaSeriesDrawData(PointLineSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
             // The series' clip areas as triangles, cut out of the stencil before the series is drawn (025: VDD).
-            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
+            return CreateStencilClearingData(series, minX, maxX, segmentTop, segmentHeight);
         }
         internal bool CCD(Series3D.SurfaceSeries3DBase p0)
         {
@@ -274,7 +274,7 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingEngine.DrawData CreateStencilDrawData(IntensitySeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
             // The series' clip areas as triangles, cleared from the intensity stencil.
-            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
+            return CreateStencilClearingData(series, minX, maxX, segmentTop, segmentHeight);
         }
         internal void DAD()
         {
@@ -656,7 +656,7 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingEngine.DrawData LineCollection_MakeCSTgroundData(LineCollection lineCollection, double minX, double maxX, float segmentTop, float segmentHeight)
         {
             // The collection's clip areas as triangles, cleared from the stencil (025: VDD).
-            return GetSeriesPixels(lineCollection, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
+            return CreateStencilClearingData(lineCollection, minX, maxX, segmentTop, segmentHeight);
         }
         internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> LoadLights(View3D p0)
         {
@@ -722,7 +722,7 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingEngine.DrawData PIMakeClearData(IntensitySeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
             // The series' clip areas as triangles, cleared from the intensity stencil (025: CreateStencilDrawData).
-            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
+            return CreateStencilClearingData(series, minX, maxX, segmentTop, segmentHeight);
         }
         internal int PZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2, double p3, double p4)
         {
@@ -1217,7 +1217,7 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingEngine.DrawData _GetMaskLow(HighLowSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
             // The series' clip areas as triangles, cleared from the fill's stencil (011: shiftDrawDataBetweenAxes).
-            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
+            return CreateStencilClearingData(series, minX, maxX, segmentTop, segmentHeight);
         }
         internal void _InfoArea_CreateLabel()
         {
@@ -1695,7 +1695,7 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingEngine.DrawData shiftDrawDataBetweenAxes(HighLowSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
             // The series' clip areas as triangles, cleared from the stencil of the fill, lines and points.
-            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
+            return CreateStencilClearingData(series, minX, maxX, segmentTop, segmentHeight);
         }
         internal void tryGenerateExtremumLabel(AxisY axis, double value, Arction.RenderingDefinitions.BatchTextDrawItem neighbour, int neighbourIndex, System.Func<double, double, bool> isBeyond, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> labels, string timeFormat, string numberFormat, Arction.RenderingDefinitions.PointFloat location, SharedFont font, ColorRD color, int labelsHeight, ref Arction.RenderingDefinitions.RectangleRD textRectangle)
         {

@@ -715,7 +715,7 @@ namespace Arction.Wpf.Charting
         /// <summary>A stock series' clip areas as triangles, cleared from the stencil before its sticks are drawn (025: VDD).</summary>
         internal global::Arction.RenderingEngine.DrawData RenderStockStickSeriesShadowsClipArea(global::Arction.Wpf.Charting.SeriesXY.StockSeries series, double start, double size, float top, float height)
         {
-            return GetSeriesPixels(series, start, size, top, height) as global::Arction.RenderingEngine.DrawData;
+            return CreateStencilClearingData(series, start, size, top, height);
         }
 
         /// <summary>The callers' name of RequestResize.</summary>
