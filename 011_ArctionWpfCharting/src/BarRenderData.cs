@@ -1,11 +1,11 @@
 // Written from its callers (025's bar series drawing): the bars of all bar series at one location (or index), drawn as a
-// group side by side.
+// group side by side; the drawing's group lists (A.EH) hold them.
 using System.Collections.Generic;
 using Arction.Wpf.Charting.SeriesXY;
 
 namespace Arction.Wpf.Charting
 {
-    internal class BarRenderData
+    internal class BarRenderData : global::A.EH
     {
         /// <summary>Location on the bar axis (or the index) of the group.</summary>
         internal double BarAxisType;

@@ -638,9 +638,10 @@ namespace Arction.Wpf.Charting
         None = 0,
         Stack = 1,
         StackStretchToSum = 2,
-        Default = 3,
-        Side2Side = 4,
-        Auto = 5,
+        // The bar drawing of 011 and 025 names None (bars side by side) so.
+        Default = None,
+        Side2Side = None,
+        Auto = None,
     }
 
     /// <summary>

@@ -635,8 +635,10 @@ namespace Arction.Wpf.Charting
         {
             dmwls();
         }
-        internal void KZC(AxisX p0, float p1, float p2, AxisY p3, int p4, int p5, float p6, System.Collections.Generic.List<A.EH> p7)
+        /// <summary>The vertical bars' rectangles, values and value indexes of each group (025's CalculateVerticalBarBounds).</summary>
+        internal void KZC(AxisX axisX, float segmentTop, float segmentHeight, AxisY axisY, int groupWidth, int groupCount, float baseLevelCoord, System.Collections.Generic.List<A.EH> groups)
         {
+            CalculateVerticalBarBounds(axisX, segmentTop, segmentHeight, axisY, groupWidth, groupCount, baseLevelCoord, groups.ConvertAll(group => (BarRenderData)group));
         }
         /// <summary>A series wall's title, grid, labels and ticks (025's DrawWallAxis).</summary>
         internal void LBD(WallBase p0)
@@ -649,9 +651,10 @@ namespace Arction.Wpf.Charting
         internal void LXC(int p0, Annotations.AnnotationBase p1, object p2)
         {
         }
-        internal int LZC(AxisX p0, int p1, System.Collections.Generic.List<A.EH> p2, A.VH p3)
+        /// <summary>The vertical bar groups' X centres in the segment; the width of one group (025's PositionBarsX).</summary>
+        internal int LZC(AxisX axisX, int groupCount, System.Collections.Generic.List<A.EH> groups, A.VH segment)
         {
-            return default(int);
+            return PositionBarsX(axisX, groupCount, groups.ConvertAll(group => (BarRenderData)group), segment);
         }
         internal Arction.RenderingEngine.DrawData LineCollection_MakeCSTgroundData(LineCollection lineCollection, double minX, double maxX, float segmentTop, float segmentHeight)
         {
@@ -673,8 +676,10 @@ namespace Arction.Wpf.Charting
         internal void MXC(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
         {
         }
-        internal void MZC(AxisX p0, AxisY p1, int p2, float p3, System.Collections.Generic.List<A.EH> p4, int p5, A.VH p6)
+        /// <summary>The horizontal bars' rectangles, values and value indexes of each group (025's PositionBarsY).</summary>
+        internal void MZC(AxisX axisX, AxisY axisY, int groupCount, float baseLevelCoord, System.Collections.Generic.List<A.EH> groups, int groupHeight, A.VH segment)
         {
+            PositionBarsY(axisX, axisY, groupCount, baseLevelCoord, groups.ConvertAll(group => (BarRenderData)group), groupHeight, segment);
         }
         internal void MakeCursor(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult p13, bool p14)
         {
@@ -696,9 +701,10 @@ namespace Arction.Wpf.Charting
         internal void NKD(bool p0, bool p1)
         {
         }
-        internal int NZC(AxisY p0, int p1, System.Collections.Generic.List<A.EH> p2, int p3)
+        /// <summary>The horizontal bar groups' Y centres; the height of one group (025's PositionBarsYTouch).</summary>
+        internal int NZC(AxisY axisY, int groupCount, System.Collections.Generic.List<A.EH> groups, int graphBottom)
         {
-            return default(int);
+            return PositionBarsYTouch(axisY, groupCount, groups.ConvertAll(group => (BarRenderData)group), graphBottom);
         }
         internal void ODD()
         {
@@ -709,9 +715,17 @@ namespace Arction.Wpf.Charting
         internal void OVC()
         {
         }
-        internal int OZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2)
+        /// <summary>
+        /// The horizontal bar series' groups, by index or by location (025's CollectDataByIndex); the series' bar lists
+        /// are emptied first, as the layout appends to them.
+        /// </summary>
+        internal int OZC(System.Collections.Generic.List<BarSeries> seriesList, int maxValueCount, ref System.Collections.Generic.List<A.EH> groups)
         {
-            return default(int);
+            System.Collections.Generic.List<BarRenderData> barData = new System.Collections.Generic.List<BarRenderData>();
+            seriesList.ForEach(series => series.ClearBars());
+            int count = CollectDataByIndex(seriesList, maxValueCount, ref barData);
+            groups.AddRange(barData);
+            return count;
         }
         internal void OffsetChartArea()
         {
@@ -724,9 +738,17 @@ namespace Arction.Wpf.Charting
             // The series' clip areas as triangles, cleared from the intensity stencil (025: CreateStencilDrawData).
             return CreateStencilClearingData(series, minX, maxX, segmentTop, segmentHeight);
         }
-        internal int PZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2, double p3, double p4)
+        /// <summary>
+        /// The vertical bar series' groups, by index or by the locations within the X range (025's CollectDataByLocation);
+        /// the series' bar lists are emptied first, as the layout appends to them.
+        /// </summary>
+        internal int PZC(System.Collections.Generic.List<BarSeries> seriesList, int maxValueCount, ref System.Collections.Generic.List<A.EH> groups, double minimum, double maximum)
         {
-            return default(int);
+            System.Collections.Generic.List<BarRenderData> barData = new System.Collections.Generic.List<BarRenderData>();
+            seriesList.ForEach(series => series.ClearBars());
+            int count = CollectDataByLocation(seriesList, maxValueCount, ref barData, minimum, maximum);
+            groups.AddRange(barData);
+            return count;
         }
         internal void PrepareSeriesRendering()
         {

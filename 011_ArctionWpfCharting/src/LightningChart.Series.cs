@@ -79,6 +79,15 @@ namespace Arction.Wpf.Charting
             DoDrawDataCalculationForStockSeries(series, renderingListIndex, axisX, startValue, endValue, visibleXMin, totalPointsAdded);
         }
 
+        /// <summary>
+        /// A stock series' draw data of the X axis page for the value range (025's CreateStockSeriesDrawData, FHD), asked by
+        /// the series' own scroll steps (EGB, FGB) in the screen frame's stock step (EHD).
+        /// </summary>
+        internal void BuildStockSeriesDrawData(StockSeries series, int viewIndex, AxisX axisX, double minimum, double maximum, double startValue)
+        {
+            CreateStockSeriesDrawData(series, viewIndex, axisX, minimum, maximum, startValue, 0);
+        }
+
         /// <summary>The block series drawing's parameters (011's names); xojbh prepares series i as the sequential loop does.</summary>
         private class mvkeb
         {

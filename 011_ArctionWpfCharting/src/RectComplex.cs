@@ -16,5 +16,11 @@ namespace Arction.Wpf.Charting
         internal double ScaledMaximum;
 
         internal RectangleRD Bounds;
+
+        /// <summary>025's X axis segment (A.VH) as the bar layout takes it; null stays null.</summary>
+        public static implicit operator RectComplex(global::A.VH segment)
+        {
+            return segment == null ? null : new RectComplex { Minimum = segment.A, Maximum = segment.C, Bounds = segment.J };
+        }
     }
 }

@@ -199,6 +199,14 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_rectRefresh = new RectangleF(graphRect.X, graphRect.Y, graphRect.Width, graphRect.Height);
         }
 
+        /// <summary>Empties the bars' rectangles, values and value indexes before the layout appends this frame's bars.</summary>
+        internal void ClearBars()
+        {
+            m_listRectF.Clear();
+            m_listValues.Clear();
+            m_listValueIndexes.Clear();
+        }
+
         internal void PUD(int startIndex, int count)
         {
             RemoveFills(startIndex, count);

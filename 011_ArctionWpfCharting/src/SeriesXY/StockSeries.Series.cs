@@ -18,10 +18,10 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal ObjectTracker m_objectTracker = new ObjectTracker();
 
         /// <summary>
-        /// 025's second draw data list per page of the stock bodies (beside XRB); on this class it hides ChartNode's
-        /// WRB() step, which nothing calls on a stock series.
+        /// 025's name of the up sticks' draw data per page (011: cjlkg; beside XRB, the down sticks); on this class it hides
+        /// ChartNode's WRB() step, which nothing calls on a stock series.
         /// </summary>
-        internal new List<DrawDataGroup> WRB = new List<DrawDataGroup>();
+        internal new List<DrawDataGroup> WRB { get { return cjlkg; } }
 
         internal bool hhfud
         {
@@ -91,7 +91,10 @@ namespace Arction.Wpf.Charting.SeriesXY
             return hhfuh();
         }
 
-        /// <summary>Keeps new coordinates: pass 0 in the current page's list, pass 1 in the second list.</summary>
+        /// <summary>
+        /// Keeps new coordinates: pass 0 in the current page's list, pass 1 in the second list; their sticks become the
+        /// pass' up and down draw data and, for the optimized candlesticks, their bodies its candle draw data.
+        /// </summary>
         internal void hhfuf(int pass, ref StockSeriesPointCoordinates[] coordinates)
         {
             if (pass == 0)
@@ -101,11 +104,96 @@ namespace Arction.Wpf.Charting.SeriesXY
                 {
                     cjlkm.Add(new List<StockSeriesPointCoordinates[]>());
                 }
+                while (cjlkg.Count <= page || cjlkh.Count <= page || cjlki.Count <= page)
+                {
+                    (cjlkg.Count <= page ? cjlkg : cjlkh.Count <= page ? cjlkh : cjlki).Add(new DrawDataGroup(null));
+                }
                 cjlkm[page].Add(coordinates);
+                MakeStickDrawData(coordinates, cjlkg[page].bwbgt, cjlkh[page].bwbgt, cjlki[page].bwbgt);
             }
             else
             {
                 cjlkn.Add(coordinates);
+                MakeStickDrawData(coordinates, cjlkj, cjlkk, cjlkl);
+            }
+        }
+
+        /// <summary>
+        /// The sticks from high to low of the rising and of the falling points as line lists (with the Bars style also the
+        /// open tick to the left and the close tick to the right), in the stick colours or, with a CustomStockDataAppearance
+        /// handler, in each point's colour; the optimized candlesticks' bodies in the up and down fills. The handler's item
+        /// widths and body colours are kept by point for the bodies drawn one by one.
+        /// </summary>
+        void MakeStickDrawData(StockSeriesPointCoordinates[] coordinates, List<Arction.RenderingEngine.DrawData> up, List<Arction.RenderingEngine.DrawData> down,
+            List<Arction.RenderingEngine.DrawData> bodies)
+        {
+            if (coordinates == null || coordinates.Length == 0 || m_owner == null || m_owner.m_rd == null || m_axisX == null || m_axisY == null)
+            {
+                return;
+            }
+            if (!MSB)
+            {
+                CalculateCustomStockData(ref coordinates);
+            }
+            // The custom arrays hold every batch since the last reset; this batch is their end.
+            int first = MSB ? 0 : m_aWidths.Length - coordinates.Length;
+            List<Arction.RenderingDefinitions.PointFloat>[] lines = { new List<Arction.RenderingDefinitions.PointFloat>(), new List<Arction.RenderingDefinitions.PointFloat>() };
+            List<int>[] colors = { new List<int>(), new List<int>() };
+            for (int i = 0; i < coordinates.Length; i++)
+            {
+                StockSeriesPointCoordinates point = coordinates[i];
+                int side = point.CloseAboveOpen ? 0 : 1;
+                List<Arction.RenderingDefinitions.PointFloat> sideLines = lines[side];
+                int pointIndex = first + i;
+                sideLines.Add(point.High);
+                sideLines.Add(point.Low);
+                if (m_style == StockStyle.Bars)
+                {
+                    float middle = (point.Range.Left + point.Range.Right) / 2f;
+                    float halfWidth = (MSB ? m_iItemWidth : m_aWidths[pointIndex]) / 2f;
+                    float openY = point.CloseAboveOpen != m_axisY.m_bReversed ? point.Range.Bottom : point.Range.Top;
+                    float closeY = point.CloseAboveOpen != m_axisY.m_bReversed ? point.Range.Top : point.Range.Bottom;
+                    float side1 = m_axisX.m_bReversed ? halfWidth : -halfWidth;
+                    sideLines.Add(new Arction.RenderingDefinitions.PointFloat(middle + side1, openY));
+                    sideLines.Add(new Arction.RenderingDefinitions.PointFloat(middle, openY));
+                    sideLines.Add(new Arction.RenderingDefinitions.PointFloat(middle, closeY));
+                    sideLines.Add(new Arction.RenderingDefinitions.PointFloat(middle - side1, closeY));
+                }
+                int color = MSB ? 0 : point.CloseAboveOpen ? m_aBarFillUpColors[pointIndex] : m_aBarFillDownColors[pointIndex];
+                while (colors[side].Count < sideLines.Count)
+                {
+                    colors[side].Add(color);
+                }
+            }
+            int[] stickColors = { m_colorStickUp.ToArgb(), m_colorStickDown.ToArgb() };
+            List<Arction.RenderingEngine.DrawData>[] targets = { up, down };
+            for (int side = 0; side < 2; side++)
+            {
+                if (lines[side].Count > 0)
+                {
+                    Arction.RenderingEngine.DrawData drawData = null;
+                    m_owner.m_rd.MakeLineDrawData(lines[side].ToArray(), true, m_iStickWidth, LinePattern.Solid, 1, LineAntialias.None, stickColors[side],
+                        LineJointMitering.Standard, false, false, MSB ? null : colors[side].ToArray(), ref drawData);
+                    targets[side].Add(drawData);
+                }
+            }
+            if (m_style == StockStyle.OptimizedCandleStick)
+            {
+                bodies.Add(m_owner.m_rd.MakeRectangleDrawData(coordinates, m_fillUp.m_color, m_fillUp.m_colorGradient, m_fillDown.m_color, m_fillDown.m_colorGradient,
+                    (Arction.RenderingDefinitions.GradientFill)m_fillUp.m_enumGradientFillType, (Arction.RenderingDefinitions.GradientFill)m_fillDown.m_enumGradientFillType));
+            }
+            OSB.Clear();
+            RSB.Clear();
+            SSB.Clear();
+            TSB.Clear();
+            USB.Clear();
+            if (!MSB)
+            {
+                OSB.AddRange(System.Array.ConvertAll(m_aWidths, width => (float)width));
+                RSB.AddRange(m_aCandleFillUpStartColors);
+                SSB.AddRange(m_aCandleFillUpEndColors);
+                TSB.AddRange(m_aCandleFillDownStartColors);
+                USB.AddRange(m_aCandleFillDownEndColors);
             }
         }
 
@@ -180,14 +268,24 @@ namespace Arction.Wpf.Charting.SeriesXY
             cjlcj[1] = true;
         }
 
+        // Then the page's draw data is built for the axis range from the position (EGB) or for the value range (FGB):
+        // the chart's stock step (FHD) makes and keeps the coordinates, sticks and bodies GHD draws.
         internal void EGB(double position, int viewIndex, AxisX axisX)
         {
             ReleaseDrawData();
+            if (m_owner != null)
+            {
+                m_owner.BuildStockSeriesDrawData(this, viewIndex, axisX, position, position + axisX.m_dMaximum - axisX.m_dMinimum, position);
+            }
         }
 
         internal void FGB(double valueMin, double valueMax, int viewIndex, AxisX axisX)
         {
             ReleaseDrawData();
+            if (m_owner != null)
+            {
+                m_owner.BuildStockSeriesDrawData(this, viewIndex, axisX, valueMin, valueMax, valueMin);
+            }
         }
 
         /// <summary>The nearest stock point's coordinates at an X coordinate for the event markers (025's solver).</summary>
