@@ -827,9 +827,17 @@ namespace Arction.Wpf.Charting
         }
         internal void RenderErrorUserInfo()
         {
-            // The XY view's legend boxes and the chart title over the graph (also when the graph has no room).
+            // The XY view's legend boxes and the chart title over the graph (also when the graph has no room), then the
+            // data cursor at the data point nearest to the mouse while the mouse is over the graph.
             DrawLegendBox();
             _DrawTitle(m_viewXY);
+            DataCursor.DataCursor cursor = m_viewXY.m_dataCursor;
+            if (cursor != null && cursor.m_bVisible && ((System.Windows.UIElement)this).IsMouseOver && m_viewXY.m_rectGraph.Contains(m_iMouseX, m_iMouseY))
+            {
+                cursor.SetOwner(m_viewXY);
+                m_rd.SetClipRect(System.Drawing.RectangleF.Empty);
+                postponed_onSeriesAreaMouseMove(cursor, new PointFloat(m_iMouseX, m_iMouseY), true);
+            }
         }
         /// <summary>The view's box region drawn with the data cursor's fader effect (the View3DBase step).</summary>
         internal void RenderExpanse(View3D view)

@@ -192,11 +192,67 @@ namespace Arction.Wpf.Charting.DataCursor
 
         internal virtual PointFloat DataCursorLogic(IRenderingEngine renderingEngine, PointFloat targetCoords, bool bFindOnlyExacts)
         {
-            // The base tracks no data of its own: the marker and hair cross follow the point itself, with no result rows.
+            // The XY view's cursor goes to the data point nearest to the target (NaN when none); other views' base
+            // cursors follow the point itself, with no result rows.
             m_results.ResetTables();
-            DrawCursorMarker(renderingEngine, targetCoords);
-            HitTestHairCross(renderingEngine, targetCoords);
-            return targetCoords;
+            Views.ViewXY.ViewXY viewXY = Owner as Views.ViewXY.ViewXY;
+            PointFloat point = viewXY != null ? FindNearestDataPoint(viewXY, targetCoords, bFindOnlyExacts) : targetCoords;
+            DrawCursorMarker(renderingEngine, point);
+            HitTestHairCross(renderingEngine, point);
+            return point;
+        }
+
+        /// <summary>
+        /// The screen point of the data point nearest to the target among the XY view's visible point line, freeform and
+        /// sample data series that track the cursor (with findOnlyExacts only those within ten pixels); each series whose
+        /// point lies there gets a results row with its title and the point's X and Y values.
+        /// </summary>
+        PointFloat FindNearestDataPoint(Views.ViewXY.ViewXY view, PointFloat target, bool findOnlyExacts)
+        {
+            System.Collections.Generic.List<SeriesXY.PointLineSeriesBase> seriesList = new System.Collections.Generic.List<SeriesXY.PointLineSeriesBase>();
+            seriesList.AddRange(view.m_listPointLineSeries);
+            seriesList.AddRange(view.m_listFreeformPointLineSeries);
+            seriesList.AddRange(view.m_listSampleDataSeries);
+            System.Collections.Generic.List<SeriesXY.PointLineSeriesBase> found = new System.Collections.Generic.List<SeriesXY.PointLineSeriesBase>();
+            System.Collections.Generic.List<double[]> foundValues = new System.Collections.Generic.List<double[]>();
+            PointFloat nearest = new PointFloat(float.NaN, float.NaN);
+            double best = findOnlyExacts ? 100.0 : double.MaxValue;
+            foreach (SeriesXY.PointLineSeriesBase series in seriesList)
+            {
+                if (!series.m_bVisible || !series.m_bEnableCursorTracking || series.m_axisX == null || series.m_axisY == null)
+                    continue;
+                double x = 0, y = 0;
+                int index;
+                bool solved = false;
+                if (series is SeriesXY.SampleDataSeries)
+                    solved = ((SeriesXY.SampleDataSeries)series).SolveNearestSampleByCoord((int)target.X, (int)target.Y, out x, out y, out index);
+                else if (series is SeriesXY.FreeformPointLineSeries)
+                    solved = ((SeriesXY.FreeformPointLineSeries)series).SolveNearestDataPointByCoord((int)target.X, (int)target.Y, out x, out y, out index);
+                else if (series is SeriesXY.PointLineSeries)
+                    solved = ((SeriesXY.PointLineSeries)series).SolveNearestDataPointByCoord((int)target.X, (int)target.Y, out x, out y, out index);
+                if (!solved)
+                    continue;
+                PointFloat at = new PointFloat(series.m_axisX.ValueToCoord(x), series.m_axisY.ValueToCoord(y));
+                double distance = (at.X - target.X) * (at.X - target.X) + (at.Y - target.Y) * (at.Y - target.Y);
+                if (distance < best || (distance == best && at.X == nearest.X && at.Y == nearest.Y))
+                {
+                    if (distance < best)
+                    {
+                        found.Clear();
+                        foundValues.Clear();
+                    }
+                    best = distance;
+                    nearest = at;
+                    found.Add(series);
+                    foundValues.Add(new double[] { x, y });
+                }
+            }
+            for (int i = 0; i < found.Count; i++)
+            {
+                SetResultsTable(found[i], found[i].m_title != null ? found[i].m_title.m_strTitleText : string.Empty, string.Empty,
+                    new System.Collections.Generic.List<string> { "X: " + foundValues[i][0].ToString("G6"), "Y: " + foundValues[i][1].ToString("G6") });
+            }
+            return nearest;
         }
 
         internal virtual ColorRD GetResultsTableLineColor(ChartNode node)
