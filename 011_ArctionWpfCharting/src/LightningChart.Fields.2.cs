@@ -146,7 +146,8 @@ namespace Arction.Wpf.Charting
         internal bool KV;
         internal List<object> KZ = new List<object>();
         internal float[] listYAxesPosX { get { return m_yAxisPositions; } }
-        internal System.Drawing.Color[] LR;
+        // 025's name of the spectrum colours (the FromSurfacePoints legend scale and wireframe steps).
+        internal static readonly System.Drawing.Color[] LR = System.Array.ConvertAll(ColorSpectrumArray, color => (System.Drawing.Color)color);
         // The frame's size and graph margins as they were before the per-axis drawing (025's RenderGDI: m_nPreviousRender*, m_iPreviousRenderMargin*).
         internal int LS { get { return m_nPreviousRenderHeight; } set { m_nPreviousRenderHeight = value; } }
         internal bool LT;
