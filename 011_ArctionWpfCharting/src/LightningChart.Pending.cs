@@ -164,8 +164,10 @@ namespace Arction.Wpf.Charting
         internal void BLD(int p0)
         {
         }
-        internal void BeginSeriesRendering(AxisX p0)
+        /// <summary>011's segment step at the place of 025's YGD: the persistent rendering layers of the X axis.</summary>
+        internal void BeginSeriesRendering(AxisX axisX)
         {
+            YGD(axisX);
         }
         internal Arction.RenderingEngine.DrawData BuildAreaSeriesDrawData(PointLineSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
@@ -348,8 +350,10 @@ namespace Arction.Wpf.Charting
         {
             DrawBackgroundWinformsWPF(p0, p1, p2, p3, p4, ref p5, p6, p7, p8, p9);
         }
-        internal void DrawBarGraph(AxisX p0)
+        /// <summary>011's segment step at the place of 025's WED (feature 9): the map's polygons and labels over the X axis.</summary>
+        internal void DrawBarGraph(AxisX axisX)
         {
+            WED(axisX);
         }
         internal void DrawBigXValues(double minX, double maxX, SeriesBaseXY series, int verticalAxisIndex)
         {
@@ -370,8 +374,10 @@ namespace Arction.Wpf.Charting
         {
             SetEffectLights(view);
         }
-        internal void DrawEndPointLabel(object p0, object p1, object p2, object p3, object p4, int p5, PointFloat[] p6, PointFloat[] p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisX p10, Titles.AxisXTitle p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
+        /// <summary>An X axis' logarithmic end point label where it overlaps no other label (011's AddEndPointLabel).</summary>
+        internal void DrawEndPointLabel(string format, PointFloat location, SharedFont font, ColorRD color, Arction.RenderingDefinitions.RectangleRD clipRect, int divider, PointFloat[] points, PointFloat[] tickPoints, double[] tickValues, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> items, AxisX axis, Titles.AxisXTitle title, Arction.RenderingDefinitions.Alignment horizontalAlignment, Alignment verticalAlignment)
         {
+            AddEndPointLabel(format, location, font, color, clipRect, divider, points, tickPoints, tickValues, items, axis, title, horizontalAlignment, verticalAlignment);
         }
         internal void DrawHeatRangeParticles(bool beforeIntensitySeries)
         {
@@ -412,14 +418,26 @@ namespace Arction.Wpf.Charting
                 outline = new System.Drawing.RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
             dmwkw(legendBox, (int)outline.X, (int)outline.Y, (int)outline.Width, (int)outline.Height, legendBox.m_iBorderWidth, drawOnOverlay);
         }
-        internal void DrawPalettedLineSegment(bool p0, AxisX p1, object p2, double p3, double p4, int p5, Arction.RenderingDefinitions.RectangleRD p6, int p7)
+        /// <summary>
+        /// 011's segment step at the place of 025's IHD: the bands of the layer behind (feature 8) or over (feature 22) the
+        /// series, in the segment's rectangle.
+        /// </summary>
+        internal void DrawPalettedLineSegment(bool draw, AxisX axisX, FeatureNumberAbove layer, double minimum, double maximum, int part, Arction.RenderingDefinitions.RectangleRD area, int segmentIndex)
         {
+            if (draw)
+                IHD(axisX, layer == FeatureNumberAbove.OHLCSeriesXY ? A.BC.C : A.BC.A, minimum, maximum, part, System.Drawing.Rectangle.Truncate(area), segmentIndex);
         }
-        internal void DrawPointLineSeries(object p0, object p1, object p2, object p3, object p4, object p5, object p6)
+        /// <summary>One series of 011's parallel line series step: its draw data of the view over its X axis' range (025's CreatePointLineSeriesDrawData).</summary>
+        internal void DrawPointLineSeries(PointLineSeriesBase series, int axisXIndex, double xScaleInv, double yScale, double segmentXOffset, int viewIndex, bool isSamplingLines)
         {
+            if (series.m_axisX != null)
+                CreatePointLineSeriesDrawData(series, viewIndex, series.m_axisX.m_dMinimum, series.m_axisX.m_dMaximum, series.m_axisX.m_dMinimum, 1, isSamplingLines);
         }
-        internal void DrawPointLineSeriesCustomFooters(double p0, double p1, PointLineSeriesBase p2, int p3, int p4)
+        /// <summary>After a line series of 011's effect frame: its event markers over its X axis' range (THD).</summary>
+        internal void DrawPointLineSeriesCustomFooters(double xScaleInv, double yScale, PointLineSeriesBase series, int viewIndex, int maximumLineSamples)
         {
+            if (series.m_axisX != null)
+                THD(series.m_axisX.m_dMinimum, series.m_axisX.m_dMaximum, series, viewIndex, 0);
         }
         /// <summary>A round view's event marker at the screen point: its symbol and label (DrawMarkerPlain's drawing).</summary>
         internal void DrawPointShapeByFillStyle<T>(float x, float y, EventMarkers.RoundEventMarkerBase marker, int page, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> labels, bool bCheckHorizontalVisibility, bool p6, object p7)
@@ -518,9 +536,10 @@ namespace Arction.Wpf.Charting
             Titles.BorderedFilledTitle bordered = title as Titles.BorderedFilledTitle;
             return bordered != null ? CalculateTitleHighlightColor(bordered) : DefaultColors.gwssh.qiqsc();
         }
-        internal Arction.RenderingDefinitions.PointFloat[] FilterGridLinePoints(Arction.RenderingDefinitions.PointFloat[] p0, bool p1, StaticXGrid p2)
+        /// <summary>A static grid's line points cut into its pattern's dashes (ChartTickMarkingPoints, as 011's static grids take them).</summary>
+        internal Arction.RenderingDefinitions.PointFloat[] FilterGridLinePoints(Arction.RenderingDefinitions.PointFloat[] points, bool isXAxis, StaticXGrid grid)
         {
-            return default(Arction.RenderingDefinitions.PointFloat[]);
+            return ChartTickMarkingPoints(points, isXAxis, grid);
         }
         internal void FreeHeatRangeLevelData()
         {
@@ -1692,11 +1711,15 @@ namespace Arction.Wpf.Charting
         internal void m_RenderToCoordinateChangesRestore(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
         {
         }
-        internal void onXGridRenderingFinished(AxisX p0)
+        /// <summary>011's name of the step at 025's RenderIntensitySeries: the intensity series of the X axis before the map layer.</summary>
+        internal void onXGridRenderingFinished(AxisX axisX)
         {
+            RenderIntensitySeries(axisX);
         }
+        /// <summary>011's name of the step at 025's RenderChartItems: the X axes, between the Y axes' grid and label passes.</summary>
         internal void postponed_DrawSegmentDisplacedXStaticGrids()
         {
+            RenderChartItems();
         }
         internal void postponed_onSeriesAreaMouseMove(DataCursor.DataCursor cursor, PointFloat point, bool findOnlyExacts)
         {
