@@ -1555,6 +1555,7 @@ namespace Arction.Wpf.Charting.Axes
 		/// </summary>
 		internal virtual void internal_RemoveGdiResources()
 		{
+			// Right empty: the base draws with no GDI objects of its own (the X axis releases its divider and ring lines).
 		}
 
 		/// <summary>
@@ -1562,6 +1563,7 @@ namespace Arction.Wpf.Charting.Axes
 		/// </summary>
 		internal virtual bool internal_IsHit(int x, int y)
 		{
+			// The base has no label area to hit (the X axis overrides this).
 			return false;
 		}
 

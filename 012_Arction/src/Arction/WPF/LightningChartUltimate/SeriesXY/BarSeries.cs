@@ -805,6 +805,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		// are drawn (nothing kept here to move).
 		internal void internal_RecalculateOffsetsXAfterDeletion(double firstXBefore, double xMin)
 		{
+			// Right empty: the bars' places are laid out again from the values on every frame, so nothing is kept here to move.
 		}
 
 		public void DeleteValuesBeforeX( double xValue )

@@ -77,11 +77,14 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal virtual PointFloat[] GetAnalogUnbufPoints(double axisStart, double axisEnd, int width, int left, int right, int axisIndex, double meanY, int rangeXDecreasing, double offset)
         {
+            // Only the freeform series has unbuffered points here (it overrides this; the point line and sample data series give theirs
+            // through CPB and GetDataPoints).
             return null;
         }
 
         internal virtual PointFloat[] GetDigitalUnbufPoints(double axisStart, double axisEnd, int width, int left, int right, int axisIndex, double meanY, int rangeXDecreasing, double offset)
         {
+            // Only the freeform series has unbuffered digital points (it overrides this).
             return null;
         }
 
@@ -90,6 +93,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// </summary>
         internal virtual void ClearAllCacheOnViewArrange()
         {
+            // Right empty: only the freeform series caches for the view arrangement (it overrides this).
         }
 
         // The coordinate solve for one side of a two-sided series (high-low); one-sided series solve their line.
@@ -1590,10 +1594,16 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal void internal_CalculateOffsetsX(Arction.Wpf.Charting.Axes.AxisX axis, double xMin)
         {
+            // The series' points scrolled past the axis' minimum: the draw data are made again for both pages in the new range.
+            m_aHasPointsChangedSinceLastDrawdataUpdate[0] = true;
+            m_aHasPointsChangedSinceLastDrawdataUpdate[1] = true;
         }
 
         internal void internal_RecalculateOffsetsXAfterDeletion(double firstXBefore, double xMin)
         {
+            // Old points were dropped: the draw data made from them are made again for both pages.
+            m_aHasPointsChangedSinceLastDrawdataUpdate[0] = true;
+            m_aHasPointsChangedSinceLastDrawdataUpdate[1] = true;
         }
 }
 }

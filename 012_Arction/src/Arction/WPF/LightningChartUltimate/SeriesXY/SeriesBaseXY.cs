@@ -510,6 +510,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         // Drops what the series cached from its data; the series that cache something override it.
         internal virtual void _InvalidateCachedData()
         {
+            // Right empty: the base caches nothing from its data (the block and polygon series override this).
         }
 
         [Description("Owner view.")]
@@ -1134,6 +1135,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         // Drops the series' hit-test shapes (and with them the coordinate transforms they were made with).
         internal virtual void SeriesInvalidateHitTest()
         {
+            // Right empty: the base keeps no hit-test shapes (the constant line overrides this).
         }
 
         internal virtual void SeriesInvalidateHitTestAndCoordTransformData()
@@ -1156,15 +1158,19 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal virtual void UpdateDataPointResetDependencyProperties()
         {
+            // Right empty: the base has no data point properties to reset (the sample data series overrides this).
         }
 
         // Frees the series' draw data and bitmap fills; the series that hold some override these.
         internal virtual void ReleaseDrawData()
         {
+            // Right empty: the base keeps no draw data (the high-low series override this; the stock series keep theirs between
+            // frames, shifted and combined by the frame's stock step).
         }
 
         internal virtual void ReleaseBitmapFills()
         {
+            // Right empty: the base keeps no bitmap fill textures (the high-low series override this).
         }
 
         internal virtual void ResetFunctionState()
@@ -1179,6 +1185,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal virtual bool InvokeMouseActionsEvent()
         {
+            // The base raises no mouse actions event, so the rendering goes on (the band overrides this).
             return false;
         }
 
@@ -1195,10 +1202,12 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal virtual void Internal_ToBeDrawnOnNextUpdate()
         {
+            // Right empty: the base keeps no draw data to mark (the point line series override this).
         }
 
         internal virtual void Internal_UpdatePoints_SingleBuffered()
         {
+            // Right empty: the base has no point buffers (the point line series override this).
         }
 
         // Mouse state of the series' own handling: where the left button went down, the cursor mode over
@@ -1285,6 +1294,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// </summary>
         internal virtual void internal_ReintializeMinMaxs()
         {
+            // Right empty: no series of this build caches its minimum and maximum (they are found from the points when asked).
         }
     }// public abstract class SeriesBaseXY
 }// namespace Arction.Wpf.Charting.SeriesXY
