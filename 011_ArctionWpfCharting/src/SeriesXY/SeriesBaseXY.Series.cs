@@ -100,6 +100,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal void UnassignYAxisBands(ViewXY view)
         {
+            // Without a Y axis the series' title is not drawn; the next pass takes the axis from the view again.
             m_axisY = null;
         }
 

@@ -43,6 +43,7 @@ namespace Arction.Wpf.Charting.Views
         // The chart's window handle was created.
         internal virtual void DHC()
         {
+            // Right empty: the base view keeps nothing made for the window (the XY view and 3D view override this).
         }
 
         // The default mouse processing when a legend box item is under the mouse (round views).

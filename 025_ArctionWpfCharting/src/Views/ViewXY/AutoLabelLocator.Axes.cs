@@ -85,8 +85,23 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 AddGDIpointData(series);
         }
 
+        /// <summary>A sample block series' samples within its X axis' range on the screen: the placed titles avoid them.</summary>
         internal void AddOccupyingRegionOfElementWithFixedPosition(BlockSeriesBase series)
         {
+            SampleDataBlockSeries blocks = series as SampleDataBlockSeries;
+            if (blocks == null || OwnerChart == null || OwnerChart.m_viewXY == null || blocks.XAxis == null || blocks.YAxis == null)
+                return;
+            double minimum = blocks.XAxis.m_dMinimum, maximum = blocks.XAxis.m_dMaximum;
+            List<PointDouble2D> values = new List<PointDouble2D>();
+            for (int i = 0; i < blocks.m_samples.Count; i++)
+            {
+                double x = blocks.GetXValue(i);
+                if (minimum <= x && x <= maximum)
+                    values.Add(new PointDouble2D(x, blocks.m_samples[i]));
+            }
+            float top, height;
+            blocks.YAxis.GetGraphSegmentTopAndHeight(out top, out height);
+            m_dictSegLineInGDIPXdata[series] = OwnerChart.m_viewXY.MapPointsToScreen(0, values.ToArray(), top, height, minimum, maximum, blocks.XAxis, blocks.YAxis).ToChartPoints();
         }
 
         internal void UpdateAutoLabelLocatorForPointLineSeries(PointLineSeriesBase series)

@@ -774,6 +774,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         // Other views linked to this one (none in this version).
         internal void SynchronizeViewRangesWithAssociatedViews(List<AxisX> xAxes, List<AxisY> yAxes)
         {
+            // Right empty: no view of this chart is associated with another, so there are no ranges to pass on.
         }
 
         // The largest screen rectangle the export may take: the graph area.
@@ -887,16 +888,19 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         // 025's steps when the view is attached, the chart's handle is created and its cache released.
         internal void BHC()
         {
+            // The graph is laid out anew on the first frame after the view is attached.
             m_rectGraphAtLastUpdate = System.Drawing.Rectangle.Empty;
         }
 
         internal override void DHC()
         {
+            // The graph is laid out anew on the first frame drawn to the new window.
             m_rectGraphAtLastUpdate = System.Drawing.Rectangle.Empty;
         }
 
         internal void JHC()
         {
+            // The render data references go with the chart's released cache; CreateDrawObjects sets them again.
             RenderData = null;
             RenderObjects = null;
         }
@@ -914,15 +918,16 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             FireInvalidate();
         }
 
-        // The legend boxes and the annotations' X coordinates when several X axes are used: set up by the
-        // drawing itself.
+        // A legend box changed: the boxes' structure is made again.
         internal void Configure_LegendBoxes()
         {
             LegendBoxUpdateStructure();
         }
 
+        // An annotation's ChangeOrder (flag 8192, the order action by name): the annotation moves in the draw order.
         internal void Align_XCoordinates_inMultipleAxisMode(AnnotationXY annotation, string name, ViewXY view)
         {
+            MoveAnnotationOrder(annotation, name, view);
         }
 
         #endregion
