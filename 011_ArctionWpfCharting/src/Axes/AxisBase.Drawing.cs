@@ -13,9 +13,10 @@ namespace Arction.Wpf.Charting.Axes
         internal bool m_bEndPointLabelsVisible;
         internal float m_fThicknessPix;
 
-        /// <summary>The axis' region on screen is to be worked out again (margins adjusted); the X axis frees its drawing data.</summary>
+        /// <summary>The axis' region on screen is to be worked out again (margins adjusted); the X and Y axes free their drawing data.</summary>
         internal virtual void SetSeriesRegionOfInterest()
         {
+            // Right empty: the base axis keeps no drawing data (the X and Y axes override this).
         }
     }
 }

@@ -132,17 +132,20 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>The axis line runs past the margins (not in this chart).</summary>
         internal bool UOC(ViewXY view)
         {
+            // No setting of this chart extends the axis line past the margins.
             return false;
         }
 
         /// <summary>Resampled levels of the series are drawn (not in this chart: the series draw their own points).</summary>
         internal bool IsRenderingResampleLevel(ViewXY view)
         {
+            // No resampled level is kept: the series draw their own points.
             return false;
         }
 
         internal void UpdateResamplingLevel(ViewXY view)
         {
+            // Right empty: no resampled level is kept to update (IsRenderingResampleLevel).
         }
 
         /// <summary>The middle of the axis lies inside the stack segment (one segment per axis here).</summary>

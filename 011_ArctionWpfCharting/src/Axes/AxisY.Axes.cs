@@ -282,6 +282,12 @@ namespace Arction.Wpf.Charting.Axes
             m_majorTicksDrawData = null;
         }
 
+        /// <summary>The margins are adjusted to the axes: the Y axis' draw data is made again at its new place.</summary>
+        internal override void SetSeriesRegionOfInterest()
+        {
+            FreeDrawData();
+        }
+
         /// <summary>The axis' scale nibs are drawn: the mouse may scale the axis in the view (MCC).</summary>
         internal bool m_isUsedOnSecondaryViewport(ViewXY view)
         {

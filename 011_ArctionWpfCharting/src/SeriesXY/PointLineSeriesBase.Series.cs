@@ -22,6 +22,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal int GetPaletteIndex()
         {
+            // One palette draw data instance is kept per series (the lists hold one entry): always the first.
             return 0;
         }
 
