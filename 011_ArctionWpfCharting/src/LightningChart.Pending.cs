@@ -667,8 +667,12 @@ namespace Arction.Wpf.Charting
         internal void LVC()
         {
         }
-        internal void LXC(int p0, Annotations.AnnotationBase p1, object p2)
+        /// <summary>An annotation's border: the part's border draw data (XB for part 0, YB for the other) through the engine.</summary>
+        internal void LXC(int part, Annotations.AnnotationBase annotation, object borderData)
         {
+            Arction.RenderingEngine.DrawData border = borderData as Arction.RenderingEngine.DrawData;
+            if (border != null)
+                m_rd.DrawWithDrawData(border);
         }
         /// <summary>The vertical bar groups' X centres in the segment; the width of one group (025's PositionBarsX).</summary>
         internal int LZC(AxisX axisX, int groupCount, System.Collections.Generic.List<A.EH> groups, A.VH segment)
