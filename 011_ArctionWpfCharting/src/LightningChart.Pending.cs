@@ -1291,8 +1291,10 @@ namespace Arction.Wpf.Charting
         internal void _randerMapLayers(Maps.Map p0)
         {
         }
+        /// <summary>011's name of the step at 025's RenderTriggeringAxesItems: the series titles not placed automatically.</summary>
         internal void calculateFrameInfo()
         {
+            RenderTriggeringAxesItems();
         }
         internal int calculateSparsation(AxisY axis, double minimum, double maximum, string numberFormat, string timeFormat, double[] ticks, int tickCount, SharedFont font, object measurer, float height, ref int labelsLength, ref int labelsHeight)
         {
@@ -1730,11 +1732,15 @@ namespace Arction.Wpf.Charting
             // The XY view's data cursor at the mouse, after the series (as the polar frame's dmwqg does it).
             dmwqg(cursor, point, findOnlyExacts);
         }
+        /// <summary>011's name of the step at 025's PrepareSeriesRendering: the annotations drawn behind the axes are collected.</summary>
         internal void prepareChartAreaBorderColorRectangles()
         {
+            PrepareSeriesRendering();
         }
+        /// <summary>011's name of the step at 025's RenderErrorUserInfo: the legend boxes, the title and the data cursor.</summary>
         internal void prepareScrollingDataContainers()
         {
+            RenderErrorUserInfo();
         }
         internal void renderMapWithIntensitySeries(bool beforeIntensitySeries)
         {
@@ -1783,8 +1789,10 @@ namespace Arction.Wpf.Charting
             if (!string.IsNullOrEmpty(text))
                 labels.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(location, null, text, location, font, color, horizontalAlignment, verticalAlignment, axis.m_dLabelsAngle, ref textRectangle));
         }
-        internal void updateScrollingInfo(bool p0)
+        /// <summary>011's name of the step at 025's RenderUserInterfaceItems: the automatically placed series titles.</summary>
+        internal void updateScrollingInfo(bool scrollingAxes)
         {
+            RenderUserInterfaceItems(scrollingAxes);
         }
         internal void zoomAnimation()
         {
