@@ -30,6 +30,7 @@ namespace Arction.Wpf.Charting.Views
         /// <summary>Whether the legend box shows its entries in categories (the round legend boxes' name).</summary>
         internal virtual bool IsCategorized()
         {
+            // A plain legend box lists its entries without categories (the polar legend box overrides this).
             return false;
         }
 

@@ -46,6 +46,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// <summary>The axis pointer is drawn from the cursor's value in the drawing; nothing is prepared ahead.</summary>
         internal void MakeCursorXAxisPointer(ViewXY view)
         {
+            // Right empty: the pointer is drawn from the cursor's value by the cursor drawing; nothing is made ahead.
         }
 
         /// <summary>The tracking moved the cursor to a series' X value (no notice here; SetDirty queues it).</summary>

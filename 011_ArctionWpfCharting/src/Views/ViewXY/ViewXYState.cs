@@ -34,11 +34,13 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// </summary>
         internal bool IsAvailable(bool unused)
         {
+            // The state is made with its view and lives as long as it.
             return true;
         }
 
         internal void InvalidateYSegmentPrecalc()
         {
+            // The segments are worked out again on the next frame.
             YSegmentPrecalcValid = false;
         }
     }

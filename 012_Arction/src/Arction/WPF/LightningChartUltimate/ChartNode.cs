@@ -131,6 +131,7 @@ namespace Arction.Wpf.Charting {
 		/// </summary>
 		internal virtual void GEC()
 		{
+			// Right empty: the base node caches nothing for drawing (the views, axes, series, sectors and annotations that do override this).
 		}
 
 		// The bounds' notice after deserialization: the values changed.
