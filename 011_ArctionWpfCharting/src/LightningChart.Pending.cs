@@ -44,8 +44,30 @@ namespace Arction.Wpf.Charting
         internal void AddLegendBoxItem(Views.ViewRound.LegendBoxRound p0, object p1, object p2, System.Drawing.Color p3, int p4, int p5, int p6, object p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
         }
-        internal void ApplyAndUpdateNewMarginsAfterChartPrint(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
+        internal void ApplyAndUpdateNewMarginsAfterChartPrint(int width, int height, System.Windows.Thickness margins, ChartUpdateTypes updateType, bool recalculateFrameTimes)
         {
+            // After a print at the doubled size: the render size (the control's, in device-independent units), the view's
+            // margins and the update type are set back, and the chart is drawn again at its own size.
+            RequestResize(width, height, true);
+            RestoreViewMarginsAndUpdateType(margins, updateType);
+            if (recalculateFrameTimes)
+            {
+                ResetFrameTimerPerformanceCount();
+            }
+        }
+
+        /// <summary>The active view's margins and the update type set back after a print or capture; a frame is asked for.</summary>
+        void RestoreViewMarginsAndUpdateType(System.Windows.Thickness margins, ChartUpdateTypes updateType)
+        {
+            if (m_viewMainEmulated != null)
+            {
+                m_viewMainEmulated.Margins = margins;
+            }
+            if (m_renderOptions != null)
+            {
+                m_renderOptions.UpdateType = updateType;
+            }
+            InvokeRender();
         }
         /// <summary>The surface effect just loaded starts with the palette of the view's first visible surface (each surface
         /// sets its own as it is drawn, dmwru).</summary>
@@ -123,8 +145,10 @@ namespace Arction.Wpf.Charting
         internal void CalculateMapGridIndices()
         {
         }
-        internal void ClearPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs p0)
+        internal void ClearPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs eventArguments)
         {
+            // The button is up: the object the press interacted with is let go (the wheel zooms again).
+            m_dxaInteractiveObject = null;
         }
         internal Arction.RenderingDefinitions.PointFloat[] ClipVerticesToRange(object p0, float p1, float p2)
         {
@@ -141,8 +165,20 @@ namespace Arction.Wpf.Charting
         {
             return default(fxpqn);
         }
-        internal void CreateChartAreaBackgroundAndGraphRects(bool p0)
+        internal void CreateChartAreaBackgroundAndGraphRects(bool keep)
         {
+            // The rectangles made for the chart area and the graph belong to the device that was just made again: they are
+            // made anew at the next frame.
+            if (!keep)
+            {
+                Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_matTransparent);
+                Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_plotAreaRectData);
+                Arction.RenderingEngine.DrawData.DisposeAndNull(ref wtemm);
+            }
+            if (m_viewXY != null)
+            {
+                m_viewXY.m_rectGraph = ExtensionsClass.ToRectangle(m_viewXY.GetGraphRect());
+            }
         }
         internal A.QC CreateSeriesShadowDefinition(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
@@ -182,12 +218,24 @@ namespace Arction.Wpf.Charting
         }
         internal void DisposeDXGraphics()
         {
+            // Before and after a print capture: the engine's draw data of the chart are released (made again at the next
+            // frame, on the device the print leaves).
+            dmwla(fxpkj.ukfmr);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_matTransparent);
         }
-        internal void DisposeTexture(ref int p0)
+        internal void DisposeTexture(ref int textureIndex)
         {
+            // A texture of the engine released by its index (-1 afterwards: none).
+            ExtensionsClass.DisposeTexture(this, ref textureIndex);
         }
-        internal void DisposeViewCompatibilityDrawer(object p0)
+        internal void DisposeViewCompatibilityDrawer(object drawer)
         {
+            // The drawer a reset replaces (a view's GDI renderer or the export painter) is disposed.
+            IDisposable disposable = drawer as IDisposable;
+            if (disposable != null)
+            {
+                disposable.Dispose();
+            }
         }
         internal void DoRender()
         {
@@ -501,9 +549,19 @@ namespace Arction.Wpf.Charting
         }
         internal void OffsetChartArea()
         {
+            // The chart area of the new render target starts at its origin: the pixel offset the screen frame adds is not
+            // used for the saved image.
+            m_pointSubPixelOffset = new System.Windows.Point(0, 0);
         }
         internal void OnRenderTargetChanged()
         {
+            // The render target took the size given in m_width/m_height: the frame draws at that size.
+            m_iWidth = m_width;
+            m_iHeight = m_height;
+            m_iPrevWidth = m_width;
+            m_iPrevHeight = m_height;
+            m_bSizeChangeExpected = false;
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_matTransparent);
         }
         internal Arction.RenderingEngine.DrawData PIMakeClearData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
         {
@@ -516,8 +574,10 @@ namespace Arction.Wpf.Charting
         internal void PrepareSeriesRendering()
         {
         }
-        internal void PrintTrace7(string p0)
+        internal void PrintTrace7(string message)
         {
+            // A reset of the chart's internals is traced to the debug output.
+            System.Diagnostics.Debug.WriteLine(message);
         }
         internal void QCD()
         {
@@ -536,6 +596,28 @@ namespace Arction.Wpf.Charting
         }
         internal void RegisterPropertyChangedListeners()
         {
+            // After a reset the chart listens again to its options' and views' changes (once: a listener is removed
+            // before it is added).
+            if (m_viewXY != null)
+            {
+                m_viewXY.SetOwner(this);
+            }
+            if (m_view3D != null)
+            {
+                m_view3D.SetOwner(this);
+            }
+            if (m_viewPolar != null)
+            {
+                m_viewPolar.SetOwner(this);
+            }
+            if (m_viewSmith != null)
+            {
+                m_viewSmith.SetOwner(this);
+            }
+            if (m_viewPie3D != null)
+            {
+                m_viewPie3D.SetOwner(this);
+            }
         }
         internal void ReleaseDrawDatas(Arction.RenderingEngine.DrawData[] p0, object p1, object p2)
         {
@@ -578,6 +660,8 @@ namespace Arction.Wpf.Charting
         }
         internal void RenderForPrint()
         {
+            // The page is drawn now (012's print document; 011's prints with Draw(true)).
+            Draw(true);
         }
         internal void RenderHeatRangeSurface()
         {
@@ -597,9 +681,16 @@ namespace Arction.Wpf.Charting
         }
         internal void RendererCleanupAfterRemoteDesktopSession()
         {
+            // The session came back (or the engine reported a lost device): the chart's draw data are released and the
+            // device is made again before the next frame, which is asked for.
+            dmwla(fxpkj.ukfmr);
+            m_bEngineResetPending = true;
+            InvokeRender();
         }
-        internal void RestoreSize(int p0, int p1, System.Windows.Thickness p2)
+        internal void RestoreSize(int width, int height, System.Windows.Thickness margins)
         {
+            // 012's print document: the size (pixels) before the doubled print render and the view's margins are set back.
+            ApplyAndUpdateNewMarginsAfterChartPrint((int)(width / m_fDeviceScaleCoeffX), (int)(height / m_fDeviceScaleCoeffY), margins, GetUpdateType(), false);
         }
         internal void SCD(bool p0)
         {
@@ -626,14 +717,26 @@ namespace Arction.Wpf.Charting
         {
             m_rd.SetRenderState(RenderState.Lighting, withShading);
         }
-        internal void SetPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs p0)
+        internal void SetPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs eventArguments)
         {
+            // A press: a pixel alignment asked for (UpdatePixelAlignment) and not done yet is done now, so the positions of
+            // the drag map onto the pixels the frame draws.
+            if (m_bUpdatePixelAlignment)
+            {
+                m_bUpdatePixelAlignment = false;
+                HandlePixelAlignment();
+            }
         }
         internal void SetRenderDataDimensions()
         {
+            // The print renders at the control's size: the render size is taken from it again.
+            UpdateRenderSize((int)ActualWidth, (int)ActualHeight);
+            SetBoundsInternal(m_iWidth, m_iHeight);
         }
-        internal void SetRenderSize(int p0, int p1, bool p2)
+        internal void SetRenderSize(int width, int height, bool immediate)
         {
+            // 012's print document: the chart renders at the given (doubled) size.
+            InitDXGraphics(width / m_fDeviceScaleCoeffX, height / m_fDeviceScaleCoeffY, immediate);
         }
         internal void SetUpSplit()
         {
@@ -700,6 +803,8 @@ namespace Arction.Wpf.Charting
         }
         internal void UpdateChartFrame()
         {
+            // The frame's bounds follow the new render target.
+            SetBoundsInternal(m_iWidth, m_iHeight);
         }
         /// <summary>The 3D view's viewport (and the camera's aspect ratio) from the frame's size and the view's margins.</summary>
         internal void UpdateRenderDimensions()
@@ -1231,15 +1336,32 @@ namespace Arction.Wpf.Charting
         internal void m_AddEndPointLabel(double p0, Arction.RenderingDefinitions.BatchTextDrawItem p1, int p2, object p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4)
         {
         }
-        internal System.Windows.Thickness m_RenderToCoordinateChanged(int p0, int p1, int p2, int p3, bool p4, object p5, TargetImageFormat p6, out bool p7, out ChartUpdateTypes p8, out bool p9)
+        internal System.Windows.Thickness m_RenderToCoordinateChanged(int width, int height, int nativeWidth, int nativeHeight, bool allowScreenCoordinateChanges, object options, TargetImageFormat format, out bool triggerGDIRender, out ChartUpdateTypes updateType, out bool aspectRatioDifference)
         {
-            p7 = default(bool);
-            p8 = default(ChartUpdateTypes);
-            p9 = default(bool);
-            return default(System.Windows.Thickness);
+            // An image at another size than the screen's: the view's margins are kept (the caller hands them back to
+            // m_RenderToCoordinateChangesRestore); when screen coordinates may change they scale with the size, so the graph
+            // takes the same share of the image. Vector formats are drawn by the GDI engine.
+            System.Windows.Thickness margins = m_viewMainEmulated != null ? m_viewMainEmulated.Margins : new System.Windows.Thickness(0);
+            triggerGDIRender = format == TargetImageFormat.Emf || format == TargetImageFormat.Svg || format == TargetImageFormat.Wmf;
+            updateType = GetUpdateType();
+            aspectRatioDifference = (long)width * nativeHeight != (long)height * nativeWidth;
+            if (allowScreenCoordinateChanges && m_viewMainEmulated != null && nativeWidth > 0 && nativeHeight > 0)
+            {
+                double sx = (double)width / nativeWidth;
+                double sy = (double)height / nativeHeight;
+                m_viewMainEmulated.Margins = new System.Windows.Thickness(margins.Left * sx, margins.Top * sy, margins.Right * sx, margins.Bottom * sy);
+            }
+            return margins;
         }
-        internal void m_RenderToCoordinateChangesRestore(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
+        internal void m_RenderToCoordinateChangesRestore(int nativeWidth, int nativeHeight, System.Windows.Thickness margins, ChartUpdateTypes updateType, bool aspectRatioDifference)
         {
+            // The capture is done: the render target goes back to the screen's size (save rendering ended), the margins and
+            // the update type are set back and the chart is drawn again.
+            if (m_rd != null)
+            {
+                ResizeRenderTargetForSave(nativeWidth, nativeHeight, false);
+            }
+            RestoreViewMarginsAndUpdateType(margins, updateType);
         }
         internal void onXGridRenderingFinished(AxisX p0)
         {

@@ -56,8 +56,21 @@ namespace Arction.Wpf.Charting.Axes
         internal RectangleRD cjlym;
         internal int m_fSize;
         internal bool DrawLayered;
-        internal double m_dRangeMinimum;
-        internal double m_dRangeMaximum;
+        /// <summary>The range a zoom-out sets back straight into the axis (025's ZoomOutPopFromStack); the view's
+        /// UpdateAxisLayout applies it with SetRange.</summary>
+        internal double m_dRangeMinimum
+        {
+            get { return m_dRestoredMinimum; }
+            set { m_dRestoredMinimum = value; m_bRangeRestored = true; }
+        }
+        internal double m_dRangeMaximum
+        {
+            get { return m_dRestoredMaximum; }
+            set { m_dRestoredMaximum = value; m_bRangeRestored = true; }
+        }
+        internal double m_dRestoredMinimum;
+        internal double m_dRestoredMaximum;
+        internal bool m_bRangeRestored;
 
         /// <summary>The custom ticks under the drawing's names.</summary>
         internal List<CustomAxisTick> cjlwz

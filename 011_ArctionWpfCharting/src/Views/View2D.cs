@@ -161,6 +161,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         protected virtual void CreateZoomPanOptions()
         {
+            // The base has no options of its own: each view (XY, polar, Smith) overrides this and makes its own kind.
         }
 
         /// <summary>
@@ -168,6 +169,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         protected virtual void FreeZoomDrawData()
         {
+            // The base keeps no zoom drawing: each view frees the zoom rectangles it made (its override).
         }
 
         /// <summary>

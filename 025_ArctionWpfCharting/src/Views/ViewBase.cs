@@ -391,6 +391,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual void AHC()
         {
+            // The base view holds no series: the views with series (XY, polar, 3D) override this.
         }
 
         /// <summary>
@@ -398,6 +399,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual void YGC()
         {
+            // The base view holds no axes: the views with axes override this.
         }
 
         /// <summary>
@@ -405,6 +407,8 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual void ZGC(bool disposeAll = false)
         {
+            // The view's own cached texts; the views with series and axes free theirs in their overrides.
+            ExtensionsClass.ClearAndDispose(m_listCachedBatchTextDrawItems);
         }
 
         /// <summary>
@@ -412,6 +416,8 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual void OnSizeChangedLocal()
         {
+            // The texts cached for the old size are dropped; the views lay themselves out again in their overrides.
+            ExtensionsClass.ClearAndDispose(m_listCachedBatchTextDrawItems);
         }
 
         /// <summary>
@@ -419,6 +425,13 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual void DisposeViewObjects()
         {
+            // The objects every view makes: the mouse object and the cached texts.
+            if (m_moMouseObject != null)
+            {
+                m_moMouseObject.Dispose();
+            }
+            m_moMouseObject = new MouseObject();
+            ExtensionsClass.ClearAndDispose(m_listCachedBatchTextDrawItems);
         }
 
         /// <summary>
@@ -426,6 +439,8 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual void InvokePropertyChanged()
         {
+            // The change is passed to the chart, which draws again.
+            Invalidate(this, this, 0u, "");
         }
 
         /// <summary>
@@ -433,7 +448,8 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual bool OnMouseWheel(MouseWheelEventArgs ev, LightningChart chart)
         {
-            return false;
+            // The view's wheel handling (HandleMouseWheel, which the views override under either name).
+            return HandleMouseWheel(ev, chart);
         }
 
         /// <summary>
@@ -441,7 +457,18 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual void ViewPreparePaintBase(int iVPWidth, int iVPHeight)
         {
+            // A viewport of another size than the last one painted: the view takes the new size first.
+            if (iVPWidth != m_iPreparedViewportWidth || iVPHeight != m_iPreparedViewportHeight)
+            {
+                m_iPreparedViewportWidth = iVPWidth;
+                m_iPreparedViewportHeight = iVPHeight;
+                OnSizeChangedLocal();
+            }
         }
+
+        /// <summary>The viewport size the view was last prepared to paint.</summary>
+        private int m_iPreparedViewportWidth = -1;
+        private int m_iPreparedViewportHeight = -1;
 
         internal abstract void ResizeGraph(bool bImmediate = false);
 
@@ -1036,6 +1063,7 @@ namespace Arction.Wpf.Charting.Views
 
         protected virtual bool MouseMoved(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
+            // The base view has no items to move over: the views override this.
             return false;
         }
 
@@ -1163,6 +1191,7 @@ namespace Arction.Wpf.Charting.Views
 
         protected virtual bool MouseUp(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
         {
+            // The base view has no items to release: the views override this.
             return false;
         }
 
@@ -1327,6 +1356,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual bool HandleMouseWheel(MouseWheelEventArgs eventArguments, LightningChart chart)
         {
+            // The base view does not zoom: the views that do override OnMouseWheel.
             return false;
         }
 

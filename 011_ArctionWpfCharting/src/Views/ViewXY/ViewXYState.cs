@@ -30,16 +30,23 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal bool YSegmentPrecalcValid;
 
         /// <summary>
-        /// Whether the state can be used; the callers pass false. The state lives as long as its view.
+        /// Whether the state can be used: not while a Y auto-fit is going on (the callers pass false).
         /// </summary>
-        internal bool IsAvailable(bool unused)
+        internal bool IsAvailable(bool whileFitting)
         {
-            return true;
+            // The state's caches describe the axes' ranges; while a Y auto-fit changes them the state is not to be used
+            // (unless the caller asks for it anyway).
+            lock (SyncRoot)
+            {
+                return whileFitting || AutoFitYAxisCountGoingOn == 0;
+            }
         }
 
         internal void InvalidateYSegmentPrecalc()
         {
+            // The frame computes the Y segments again from the axis layout (GetGraphSegmentInfo); the flag records the change.
             YSegmentPrecalcValid = false;
+            RefreshNeeded = true;
         }
     }
 }

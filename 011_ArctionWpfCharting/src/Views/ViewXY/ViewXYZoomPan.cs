@@ -1,7 +1,7 @@
 // Members of the XY view written from their callers (025's zoom, pan, touch and layout code under its letters and
 // 011's, and the view's disposal and mouse handling): the zoom and pan steps (before-zoom event with the zoom
 // history, zoomed event, applying the pending ranges, pan baselines and history), the two-finger zoom's start
-// points, and the view's layout and notification steps that the chart's drawing does itself (plain members).
+// points, and the view's layout and notification steps (what changed is marked for the chart's next frame).
 using System.Collections.Generic;
 using Arction.Wpf.Charting.Axes;
 using Arction.Wpf.Charting.SeriesXY;
@@ -245,70 +245,176 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             return true;
         }
 
-        // Steps of the view's layout and notifications that the chart's drawing does itself as it lays out and
-        // draws the view (the callers' names; nothing more to do here).
+        // Steps of the view's layout and notifications (the callers' names): what changed is marked or dropped here, and
+        // the chart's frame lays out and draws the view from it.
         internal void tfacz(List<AxisX> xAxes, List<AxisY> yAxes)
         {
+            PopulateAxesLists(xAxes, yAxes);
         }
 
         internal void PopulateAxesLists(List<AxisX> xAxes, List<AxisY> yAxes)
         {
+            // A zoom starts: every axis' pending range (EG, FG) starts from its current range, so an axis the zoom
+            // does not compute keeps it.
+            foreach (AxisX axis in xAxes ?? new List<AxisX>())
+            {
+                axis.EG = axis.m_dMinimum;
+                axis.FG = axis.m_dMaximum;
+            }
+            foreach (AxisY axis in yAxes ?? new List<AxisY>())
+            {
+                axis.EG = axis.m_dMinimum;
+                axis.FG = axis.m_dMaximum;
+            }
         }
 
         internal void UpdateScrollRange()
         {
+            // After a zoom: an X axis that scrolls with new data goes on scrolling from the end of its zoomed range.
+            foreach (AxisX axis in m_listXAxes ?? new List<AxisX>())
+            {
+                if (axis.m_bZoomingEnabled && axis.m_enumScrollMode == XAxisScrollMode.Scrolling)
+                {
+                    axis.m_dScrollPos = axis.m_dMaximum;
+                }
+            }
         }
 
         internal void UpdateAxisLayout()
         {
+            // The axes are placed in the graph segments again; the frame lays them out with their new sizes.
+            UpdateAxisPositions();
+            m_graphSegmentInfo = GetGraphSegmentInfo();
+            FireInvalidate();
         }
 
         internal void UpdateAxisLayout(List<AxisX> xAxes, List<AxisY> yAxes, bool updateNow, bool immediate)
         {
+            // The ranges a zoom-out set back straight into the axes (m_dRangeMinimum/Maximum) are applied, then the
+            // axes are laid out again.
+            List<AxisXYBase> axes = new List<AxisXYBase>();
+            if (xAxes != null) axes.AddRange(xAxes);
+            if (yAxes != null) axes.AddRange(yAxes);
+            foreach (AxisXYBase axis in axes)
+            {
+                if (axis.m_bRangeRestored)
+                {
+                    axis.m_bRangeRestored = false;
+                    axis.SetRange(axis.m_dRangeMinimum, axis.m_dRangeMaximum);
+                }
+            }
+            UpdateAxisLayout();
         }
 
         internal void PlaceLayout(bool force)
         {
+            // The layout is placed again: at the next frame, or now (relayout and frame) when forced.
+            if (force && chart != null)
+            {
+                UpdateAxisPositions();
+                m_graphSegmentInfo = GetGraphSegmentInfo();
+                chart.InvalidateChartLayout();
+            }
+            else
+            {
+                UpdateAxisLayout();
+            }
         }
 
         internal void PlaceLayout_seriesRegionOfInterest()
         {
+            // The margins or segments changed: the axes and annotations compute the regions they draw in again.
+            foreach (AxisX axis in m_listXAxes ?? new List<AxisX>())
+            {
+                axis.SetSeriesRegionOfInterest();
+            }
+            foreach (AxisY axis in m_listYAxes ?? new List<AxisY>())
+            {
+                axis.SetSeriesRegionOfInterest();
+            }
+            foreach (Annotations.AnnotationXY annotation in m_listAnnotations ?? new List<Annotations.AnnotationXY>())
+            {
+                annotation.SetSeriesRegionOfInterest();
+            }
         }
 
         internal void CalculateSeriesScreenCoords(bool force)
         {
+            // The series' screen coordinates are out of date (axes added or removed, size changed): they are made
+            // again from their points at the next frame.
+            foreach (SeriesBaseXY series in GetAll2DSeries())
+            {
+                series.InvalidateSeries();
+            }
         }
 
         internal void RecreateAxisCache()
         {
+            // The axes' cached drawing (ticks, labels, titles) is dropped and made again at the next frame.
+            YGC();
         }
 
         internal void SetInNavigationMode_BarSeries_Others()
         {
+            // A bar series' place depends on the other bar series of its axis: all of them are laid out again.
+            foreach (BarSeries series in m_listBarSeries ?? new List<BarSeries>())
+            {
+                series.InvalidateSeries();
+            }
         }
 
         internal void OnStateXAxesVisibleRangeTunedChanged()
         {
+            // New axes: the zoom and pan histories hold ranges of the old ones, and the segments are taken again.
+            m_zoomHistoryStack.Clear();
+            m_panHistoryStack.Clear();
+            m_graphSegmentInfo = GetGraphSegmentInfo();
         }
 
         internal void Add_DlgUpdateScrollLabels(AxisY axis)
         {
+            // The axis' labels are made again at the next frame.
+            if (axis != null)
+            {
+                axis.GEC();
+            }
+            FireInvalidate();
         }
 
         internal void Add_DlgUpdateScrollLabelsAxisX(AxisX axis, bool immediate)
         {
+            // The axis' labels are made again: at the next frame, or with a frame now.
+            if (axis != null)
+            {
+                axis.GEC();
+            }
+            if (immediate && chart != null)
+            {
+                chart.InvalidateChart();
+            }
+            else
+            {
+                FireInvalidate();
+            }
         }
 
         internal void GetAxesMinMaxForViewRender()
         {
+            // A pan step moved the ranges: the pending ranges the view's zoom and pan work from are the moved ones.
+            PopulateAxesLists(m_listXAxes as List<AxisX>, m_listYAxes as List<AxisY>);
         }
 
         internal void FireOnClientZoomScrollOrFromNullComputation()
         {
+            // The view is panned: its state says so until the pan ends.
+            ZoomPanState = ZoomPanStates.Pan;
+            ZoomAndPanStateChanged = true;
         }
 
         internal void FireOnClientZoomChangeOrFromNull()
         {
+            // Panned is raised with the ranges now in effect.
+            AME();
         }
 
         /// <summary>The view's drawing text lists of the series and axis titles, axis labels, scroll bars and background.</summary>

@@ -753,6 +753,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         // Other views linked to this one (none in this version).
         internal void SynchronizeViewRangesWithAssociatedViews(List<AxisX> xAxes, List<AxisY> yAxes)
         {
+            // No view is linked to another one in this build; the Zoomed event that follows tells the application.
         }
 
         // The largest screen rectangle the export may take: the graph area.
@@ -775,11 +776,17 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         // The view's mouse action starts and ends (true: the action goes on).
         internal bool StartMouseActionNotification(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, bool outside)
         {
-            return true;
+            // The series that has the mouse reports its action (moved by the mouse, ...); a handler that cancels it
+            // ends the action (false).
+            SeriesBaseXY series = RUB.Item as SeriesBaseXY;
+            return series == null || !series.InvokeMouseActionsEvent();
         }
 
         internal void EndMouseActionNotification(System.Windows.Input.MouseEventArgs eventArguments, MouseEventType eventType, bool outside)
         {
+            // The cancelled action ends: the item no longer has the mouse's priority and the view is drawn again.
+            RUB.Item = null;
+            FireInvalidate();
         }
 
         internal void OnMouseSetCursor(System.Windows.Input.Cursor cursor)
@@ -789,6 +796,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         internal void UpdateModifierKeys(System.Windows.Input.ModifierKeys keys)
         {
+            // The wheel's zoom reads the keys from the value its caller keeps; the view holds no key state of its own.
         }
 
         internal void NullAnnotationMouseMove()
@@ -817,6 +825,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         internal void ResetAutoCursorAfterAutoScaling()
         {
+            // After a resize the cursors' lines and track points of the old size are not used: each is placed again
+            // when it is drawn.
+            foreach (LineSeriesCursor cursor in m_listCursors ?? new List<LineSeriesCursor>())
+            {
+                cursor.m_rectLineMargins = new Arction.RenderingDefinitions.RectangleRD(-1, -1, 0, 0);
+            }
         }
 
         #endregion
@@ -866,16 +880,19 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         // 025's steps when the view is attached, the chart's handle is created and its cache released.
         internal void BHC()
         {
+            // The graph rectangle of the last layout is forgotten, so the next frame lays the view out again.
             m_rectGraphAtLastUpdate = System.Drawing.Rectangle.Empty;
         }
 
         internal override void DHC()
         {
+            // The same when the chart's handle is made.
             m_rectGraphAtLastUpdate = System.Drawing.Rectangle.Empty;
         }
 
         internal void JHC()
         {
+            // The chart's cache is released: the view lets go of the chart it drew with (CreateDrawObjects links it again).
             RenderData = null;
             RenderObjects = null;
         }
@@ -883,7 +900,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         // A child's property change is passed to the chart.
         internal void InvokeChildPropertyChanged()
         {
-            InvokePropertyChanged();
+            FireInvalidate();
         }
 
         // The axes' collections changed: the segments are placed again and the chart draws again.
