@@ -313,7 +313,8 @@ namespace Arction.Wpf.Charting
         internal Arction.RenderingDefinitions.ColorRD wteey;
         internal fxpkg wtefe;
         internal System.Drawing.Printing.PageSettings wtefh;
-        internal Fill wtefk;
+        /// <summary>The highlight fill of map items (011's name of GS, made by DAD).</summary>
+        internal Fill wtefk { get { return GS; } set { GS = value; } }
         internal int wtefo;
         internal bool wtefp;
         internal int wtefq;

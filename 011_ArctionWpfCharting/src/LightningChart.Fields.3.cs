@@ -119,9 +119,9 @@ namespace Arction.Wpf.Charting
         internal ColorRD wteez { get { return highlightColor; } }
         internal ColorRD wtehn = ColorRD.White;
 
-        /// <summary>The highlight fills of polygons and sectors (011's names).</summary>
-        internal Fill wtefm;
-        internal Fill wtefl;
+        /// <summary>The highlight fills of polygons and sectors (011's names of ES and FS, which the constructor makes).</summary>
+        internal Fill wtefm { get { return ES; } set { ES = value; } }
+        internal Fill wtefl { get { return FS; } set { FS = value; } }
 
         /// <summary>Counters of the mouse-over highlight and blinking.</summary>
         internal int m_iQualityMouseOver;

@@ -199,6 +199,13 @@ namespace Arction.Wpf.Charting
         }
         internal void DAD()
         {
+            // The chart's highlight fill of map items (GS, 011's wtefk) is made once, as the polygon and sector
+            // highlight fills (ES, FS) are.
+            if (GS == null)
+            {
+                GS = new Fill(null);
+            }
+            GS.m_enumGradientFillType = GradientFill.Solid;
         }
         internal bool DCD(Series3D.SurfaceSeries3DBase p0)
         {
@@ -206,12 +213,19 @@ namespace Arction.Wpf.Charting
         }
         internal void DMD()
         {
+            // The front buffer is back: the back buffer the image shows is made again before the next frame.
+            m_bBackBufferRecreatePending = true;
         }
         internal void DXC()
         {
+            // The licence data is read again by the frame's check when a key is set (CheckChartLicense); nothing is kept here.
         }
         internal void DYC()
         {
+            // The control is loaded, or the DPI changed: the scale and the render size are taken again and a frame drawn.
+            LVC();
+            UpdateRenderSize((int)ActualWidth, (int)ActualHeight);
+            InvokeRender();
         }
         internal void DisplayFailedAutorunDescriptors(string p0)
         {
@@ -368,6 +382,8 @@ namespace Arction.Wpf.Charting
         }
         internal void GVC()
         {
+            // After a DPI change the whole chart is drawn again.
+            InvokeFullrepaint();
         }
         internal void GXC()
         {
@@ -432,6 +448,8 @@ namespace Arction.Wpf.Charting
         }
         internal void HHC()
         {
+            // The active view changes: the render scale is taken again first.
+            LVC();
         }
         internal void HHD(AxisX p0, A.BC p1, int p2, System.Drawing.Rectangle p3)
         {
@@ -481,6 +499,17 @@ namespace Arction.Wpf.Charting
         }
         internal void LVC()
         {
+            // The scale between device-independent units and pixels (the DPI factors) under every name the frame, the
+            // mouse code and the chart's image read it by.
+            _UpdateDpiFactors();
+            float scaleX = m_dpiCurrentX > 0 ? m_dpiCurrentX : 1f;
+            float scaleY = m_dpiCurrentY > 0 ? m_dpiCurrentY : 1f;
+            XU = scaleX;
+            YU = scaleY;
+            m_fXDeviceIndependentScale = scaleX;
+            m_fYDeviceIndependentScale = scaleY;
+            m_dpiScaleX = scaleX;
+            m_dpiScaleY = scaleY;
         }
         internal void LXC(int p0, Annotations.AnnotationBase p1, object p2)
         {
@@ -502,8 +531,9 @@ namespace Arction.Wpf.Charting
         {
             SetPaletteShaderVariables(palette);
         }
-        internal void MTC(System.IntPtr p0)
+        internal void MTC(System.IntPtr handle)
         {
+            // Called only for a native handle in KR, which this build never makes: nothing to release.
         }
         internal void MXC(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
         {
@@ -537,11 +567,19 @@ namespace Arction.Wpf.Charting
         internal void ODD()
         {
         }
-        internal void OTC(System.IntPtr p0, System.IntPtr p1, int p2, int p3, int p4, int p5, int p6)
+        internal void OTC(System.IntPtr window, System.IntPtr insertAfter, int x, int y, int width, int height, int flags)
         {
+            // The window is moved to the rectangle the DPI change suggests.
+            SetWindowPos(window, insertAfter, x, y, width, height, flags);
         }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool SetWindowPos(System.IntPtr window, System.IntPtr insertAfter, int x, int y, int width, int height, int flags);
         internal void OVC()
         {
+            // The GDI engine drew for the printer: the print's GDI output ends before the engines are swapped back.
+            m_bTriggerGDIRender = false;
+            m_bPrintingMode = false;
         }
         internal int OZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2)
         {
@@ -585,8 +623,19 @@ namespace Arction.Wpf.Charting
         internal void QVC()
         {
         }
-        internal void RZC(bool p0)
+        internal void RZC(bool headless)
         {
+            // The chart renders without a window (headless) or into its image: the GDI engine is told, and the device is
+            // made again before the next frame.
+            ZU = headless;
+            if (m_reGDI != null)
+            {
+                m_reGDI.HeadlessMode = headless;
+            }
+            if (m_rd != null)
+            {
+                m_bEngineResetPending = true;
+            }
         }
         internal void RealizeAxisXMarginRightForLegendBox()
         {
@@ -775,6 +824,13 @@ namespace Arction.Wpf.Charting
         }
         internal void UUC()
         {
+            // The cached surfaces that depend on the size and the title's measured height are dropped (made again by the
+            // next frame).
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_matTransparent);
+            if (m_title != null)
+            {
+                m_title.cjkzr = -1;
+            }
         }
         internal void UVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
@@ -798,8 +854,10 @@ namespace Arction.Wpf.Charting
             p19 = default(int);
             p20 = default(int);
         }
-        internal void UWC(bool p0)
+        internal void UWC(bool releaseData)
         {
+            // The chart's draw data on the engine are released (with releaseData also the series' data caches).
+            dmwla(releaseData ? fxpkj.ukfms : fxpkj.ukfmr);
         }
         internal void UpdateChartFrame()
         {
@@ -837,6 +895,8 @@ namespace Arction.Wpf.Charting
         }
         internal void VWC()
         {
+            // The device could not be reset: it is made again by the re-creation timer.
+            StartRecreateTimer();
         }
         internal void WBD(PointFloat p0, Titles.SeriesTitle3D p1)
         {
@@ -849,6 +909,15 @@ namespace Arction.Wpf.Charting
         }
         internal void WYC()
         {
+            // The scroll bars' drawing is dropped.
+            foreach (HorizontalScrollBar scrollBar in m_listHorizontalScrollBars ?? new List<HorizontalScrollBar>())
+            {
+                scrollBar.GEC();
+            }
+            foreach (VerticalScrollBar scrollBar in m_listVerticalScrollBars ?? new List<VerticalScrollBar>())
+            {
+                scrollBar.GEC();
+            }
         }
         /// <summary>
         /// A data cursor at the mouse point: it finds the nearest data point and builds its haircross, tracking point and
@@ -937,6 +1006,10 @@ namespace Arction.Wpf.Charting
         }
         internal void XYC()
         {
+            // The chart's own rectangles and stencil mask are dropped.
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref _stencilMaskGeneral);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_plotAreaRectData);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref wtemm);
         }
         internal void XZC()
         {
@@ -944,11 +1017,18 @@ namespace Arction.Wpf.Charting
         internal void YCD(Views.ViewPolar.ViewPolar p0)
         {
         }
-        internal void YDC(LightningChart p0)
+        internal void YDC(LightningChart chart)
         {
+            // A part of the chart (title, scroll bars, ...) was replaced: the layout is made again and a frame drawn.
+            chart.InvalidateChartLayout();
         }
         internal void YGC()
         {
+            // The XY view's axes are laid out and drawn again (their cached drawing dropped).
+            if (m_viewXY != null)
+            {
+                m_viewXY.YGC();
+            }
         }
         internal void YHD(ref string p0, System.Drawing.Font p1, LightningChart.BD p2, ref System.Drawing.RectangleF p3)
         {
@@ -972,12 +1052,31 @@ namespace Arction.Wpf.Charting
         }
         internal void ZGC()
         {
+            // The XY view's series draw data are dropped (made again by the next frame).
+            if (m_viewXY != null)
+            {
+                m_viewXY.ZGC(false);
+            }
         }
         internal void ZUC()
         {
+            // A frame: drawn now when headless (no WPF render pass comes), asked for otherwise.
+            if (ZU)
+            {
+                Graph_2D_Redraw();
+            }
+            else
+            {
+                InvokeRender();
+            }
         }
         internal void _AssignQualityRenderingProperties()
         {
+            // The render options not yet set to the device (anti-aliasing, line quality) are applied.
+            if (m_renderOptions != null && m_rd != null && !m_renderOptions.m_bRenderOptionsAlreadySetToDevice)
+            {
+                m_renderOptions.TDC(this);
+            }
         }
         internal PointFloat _CalcTitleLocationForCutOnEdges(Titles.ChartTitle p0, ref Alignment p1, ref Alignment p2)
         {
@@ -985,6 +1084,11 @@ namespace Arction.Wpf.Charting
         }
         internal void _CheckEffectServices()
         {
+            // The effect timer (blinking highlights) runs while a frame asked for it.
+            if (m_effectControllerTimer != null && m_iEffectControllerTimerTick != 0 && !m_effectControllerTimer.IsEnabled)
+            {
+                m_effectControllerTimer.Start();
+            }
         }
         internal void _ClearRenderArea()
         {
@@ -998,6 +1102,15 @@ namespace Arction.Wpf.Charting
         }
         internal void _InfoArea_CreateLabel()
         {
+            // The render size changed: the notices' labels, placed for the old size, are placed and drawn again.
+            LightningChartPrintableMessageBase[] notices = { QT, RT, ST, TT };
+            foreach (LightningChartPrintableMessageBase notice in notices)
+            {
+                if (notice != null)
+                {
+                    notice.GEC();
+                }
+            }
         }
         internal void _RenderIntensitySeries(Maps.Map p0)
         {
