@@ -381,6 +381,7 @@ namespace Arction.Wpf.Charting
         /// <summary>The EMF written by the export is already the final file.</summary>
         void ProcessEmfExportFile(string fileName)
         {
+            // The GDI engine writes the EMF complete (header, records, end) into the file; it is copied to the stream as it is.
         }
 
         void OnVectorExportNotSupported()
@@ -464,6 +465,11 @@ namespace Arction.Wpf.Charting
 
         internal void RecordZoomState()
         {
+            // The axes changed: the XY view's zoom starts from their current ranges.
+            if (m_viewXY != null)
+            {
+                m_viewXY.PopulateAxesLists(m_viewXY.m_listXAxes, m_viewXY.m_listYAxes);
+            }
         }
 
         /// <summary>Rendering is held while updates are suspended.</summary>
@@ -532,6 +538,12 @@ namespace Arction.Wpf.Charting
 
         internal void BeginSceneAlreadyCalled(bool value)
         {
+            // Outside a scene (the render options changed the device between frames) the render state is set up again
+            // before the next paint; inside one the frame keeps it.
+            if (!value)
+            {
+                ResetRenderStateNextPaint();
+            }
         }
 
         /// <summary>The device type in use (the render options compare it with their setting).</summary>
@@ -586,10 +598,18 @@ namespace Arction.Wpf.Charting
 
         internal void ResetMouseWheelState()
         {
+            // A touch gesture ended: a wheel zoom state left on the view goes back to idle.
+            View2D view = m_viewMainEmulated as View2D;
+            if (view != null && view.ZoomPanState == View2D.ZoomPanStates.ZoomedByFactor)
+            {
+                view.ZoomPanState = View2D.ZoomPanStates.None;
+            }
         }
 
         internal void ResetToolTip()
         {
+            // The chart was moved to another parent: the view's mouse tracking (which shows the pointer's info) starts anew.
+            ResetInternalMouse();
         }
 
         /// <summary>Threads the parallel loops use.</summary>
@@ -616,6 +636,7 @@ namespace Arction.Wpf.Charting
         /// <summary>This build is not an evaluation build.</summary>
         internal bool IsEvaluation()
         {
+            // Not an evaluation build; the licence check itself (026) refuses every key either way.
             return false;
         }
 

@@ -283,6 +283,7 @@ namespace Arction.Wpf.Charting
         /// <summary>Pacing restarts from the next frame.</summary>
         void ResetFrameTimerPerformanceCount()
         {
+            // The accumulated lateness and the intended next tick start again from this frame.
             m_iLastError = 0;
             m_iIndendedNextTick = 0;
         }
@@ -348,6 +349,7 @@ namespace Arction.Wpf.Charting
         /// <summary>No time-limited mode exists in this build.</summary>
         void CheckOverrideExpiration()
         {
+            // No override with a time limit is kept in this build: the licence state is checked by each frame (CheckLicensingResult).
         }
 
         /// <summary>A chart that is not disposed and has a device can be updated.</summary>
@@ -602,6 +604,7 @@ namespace Arction.Wpf.Charting
 
         void RestoreChartDrawOverlapped()
         {
+            // The vector export is done: the chart draws through its device again.
             m_bRenderingGDI = false;
         }
 
@@ -618,6 +621,7 @@ namespace Arction.Wpf.Charting
         /// <summary>025's back buffer re-creation after a resize: the engine takes the new size at BeginRenderWPF.</summary>
         bool _RecreateBackBuffer(int previousWidth, int previousHeight)
         {
+            // The engine takes the new size at BeginRenderWPF; what was made at the old size is dropped.
             m_bBackBufferRecreatePending = false;
             m_matTransparent = null;
             return m_rd != null && m_rd.IsValidDevice();
@@ -650,8 +654,11 @@ namespace Arction.Wpf.Charting
 
         void UpdateMapAfterFrame()
         {
+            // After the XY frame: the map's X axes are attached again and the tile layers take the axes' new ranges (the
+            // tiles for them are fetched for the next frame).
             m_bMapXAxesDisconnected = false;
             m_bMapXAxesMapping = false;
+            UpdateTileLayers();
         }
 
         /// <summary>Grid textures of the map need to be opaque when the view has no graph background of its own.</summary>
@@ -918,6 +925,7 @@ namespace Arction.Wpf.Charting
         /// <summary>WPF child controls are drawn by WPF over the image; the chart draws no frames for them.</summary>
         void DrawChildControlsFrames(Views.ViewBase view)
         {
+            // WPF draws the child controls over the chart's image itself; the engine has no frames to draw for them.
         }
 
         #endregion

@@ -9,10 +9,15 @@ namespace Arction.Wpf.Charting
 {
     internal static partial class RendererQueries
     {
-        /// <summary>A bitmap copy of a texture: the engine gives no read-back of its textures, so there is none.</summary>
+        /// <summary>A bitmap copy of a render target texture.</summary>
         internal static System.Drawing.Bitmap CreateBitmapFromTexture(this IRenderingEngine engine, int texture)
         {
-            return null;
+            // The render target texture read back through the engine (kept for a device reset).
+            if (texture < 0 || engine.IsTextureDisposed(texture))
+            {
+                return null;
+            }
+            return BitmapDataWinForms.GetImage(engine.CaptureRenderTargetToBitmap(texture)) as System.Drawing.Bitmap;
         }
 
         /// <summary>

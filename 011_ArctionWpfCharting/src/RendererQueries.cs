@@ -14,6 +14,7 @@ namespace Arction.Wpf.Charting
         /// <summary>Whether 32-bit triangle indices are supported (the engine takes them).</summary>
         internal static bool CC(this IRenderingEngine engine)
         {
+            // The engines take 32-bit (int) indices for every mesh and triangle list.
             return true;
         }
 
@@ -32,12 +33,14 @@ namespace Arction.Wpf.Charting
         /// <summary>012's Direct3D 9 device (the engine has none to hand out).</summary>
         internal static SharpDX.Direct3D9.Device TD(this IRenderingEngine engine)
         {
+            // This assembly's engines keep their device to themselves (012's own Direct3D 9 renderer is not built).
             return null;
         }
 
         /// <summary>Whether textures must have power-of-two sizes (they need not).</summary>
         internal static bool RequiresPowerOfTwoTextures(this IRenderingEngine engine)
         {
+            // The engines make textures of any size from the image given.
             return false;
         }
 

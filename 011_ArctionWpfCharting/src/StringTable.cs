@@ -9,16 +9,19 @@ namespace Arction.Wpf.Charting
     {
         internal static string Get(int id)
         {
+            // The string table is not in the source.
             return null;
         }
 
         internal static string PolygonSeriesTitleText()
         {
+            // The string table is not in the source.
             return null;
         }
 
         internal static string LegendBoxItemTitleText()
         {
+            // The string table is not in the source.
             return null;
         }
     }
@@ -30,6 +33,7 @@ namespace Arction.Wpf.Charting
     {
         internal static string GetString(int id)
         {
+            // The string table is not in the source.
             return null;
         }
     }
@@ -41,6 +45,7 @@ namespace Arction.Wpf.Charting
     {
         internal static string GetString(int id)
         {
+            // The string table is not in the source.
             return null;
         }
     }
@@ -52,6 +57,7 @@ namespace Arction.Wpf.Charting
     {
         internal static string GetMessage(int id)
         {
+            // The string table is not in the source.
             return null;
         }
     }
@@ -65,6 +71,7 @@ namespace Arction.Wpf.Charting
 
         internal static string GetString(int id)
         {
+            // The string table is not in the source.
             return null;
         }
 
@@ -158,6 +165,7 @@ namespace A
     {
         internal static string GetString(int id)
         {
+            // The string table is not in the source.
             return null;
         }
     }

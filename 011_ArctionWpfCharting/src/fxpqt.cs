@@ -11,6 +11,7 @@ namespace Arction.Wpf.Charting
     {
         internal static string yfrbm(int id)
         {
+            // The string table is not in the source.
             return null;
         }
 

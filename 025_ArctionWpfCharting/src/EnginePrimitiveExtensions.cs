@@ -1,7 +1,8 @@
 // Written from its callers: 012's annotations, polar axis, polar series and map stencils build their 2D
 // primitives through the chart's rendering engine under the names of 012's own device (ZG, AI, HI, DI, CL,
 // EI). Here they build the primitive's screen points (A.XI), which the mouse hit tests (A.LF.P) use; the
-// bitmap and text calls of that device (JH, QH, UH, KH, DG, SG) keep no state of their own.
+// bitmap calls of that device (JH, QH, UH, KH: the map tiles' textures) go to the engine's textures, and its
+// anti-aliasing and clip calls (DG, SG) to the engine's.
 using System;
 using System.Collections.Generic;
 using Arction.RenderingEngine;
@@ -121,7 +122,14 @@ namespace Arction.Wpf.Charting
         /// <summary>Texture of a bitmap (012's engine name; the callers keep it as A.BB).</summary>
         internal static global::A.BB JH(this IRenderingEngine engine, object bitmap, int alpha, bool bOption)
         {
-            return bitmap == null ? null : new global::A.BB();
+            System.Drawing.Image image = bitmap as System.Drawing.Image;
+            if (image == null)
+            {
+                return null;
+            }
+            global::A.BB texture = new global::A.BB();
+            texture.Texture = engine.CreateTexture(image, alpha);
+            return texture;
         }
 
         /// <summary>True when the texture has to be made again.</summary>
@@ -132,18 +140,44 @@ namespace Arction.Wpf.Charting
 
         internal static void UH(this IRenderingEngine engine, object texture, float x, float y, float width, float height, bool bReversedX = false, bool bReversedY = false)
         {
+            // The texture (a map tile) drawn into the rectangle, mirrored along the reversed axes.
+            global::A.BB bitmapTexture = texture as global::A.BB;
+            if (bitmapTexture == null || bitmapTexture.I || bitmapTexture.Texture < 0 || engine.IsTextureDisposed(bitmapTexture.Texture))
+            {
+                return;
+            }
+            engine.DrawTexture(bitmapTexture.Texture, (int)Math.Round(x), (int)Math.Round(y), (int)Math.Round(width), (int)Math.Round(height), bReversedX, bReversedY);
         }
 
         internal static void KH(this IRenderingEngine engine, object texture)
         {
+            // The texture is released on the engine, and the object disposed.
+            global::A.BB bitmapTexture = texture as global::A.BB;
+            if (bitmapTexture != null && 0 <= bitmapTexture.Texture)
+            {
+                if (!engine.IsTextureDisposed(bitmapTexture.Texture))
+                {
+                    engine.DisposeTexture(bitmapTexture.Texture);
+                }
+                bitmapTexture.Texture = -1;
+            }
+            IDisposable disposable = texture as IDisposable;
+            if (disposable != null)
+            {
+                disposable.Dispose();
+            }
         }
 
         internal static void DG(this IRenderingEngine engine, bool bEnable)
         {
+            // 012's device's anti-aliasing switch.
+            engine.EnableAntiAlias(bEnable);
         }
 
         internal static void SG(this IRenderingEngine engine, System.Drawing.Rectangle clip)
         {
+            // 012's device's clip rectangle.
+            engine.SetClipRect(clip);
         }
     }
 }

@@ -13,9 +13,12 @@ namespace Arction.Wpf.Charting
             get { return BackHardFreezed; }
         }
 
-        /// <summary>Printing swaps the fill out; nothing changes it meanwhile.</summary>
+        /// <summary>Printing swaps the fill out (its device textures are dropped).</summary>
         internal void FreezeHardBeforePrint()
         {
+            // Printing swaps the fill out and re-creates the device: the fill's textures made on the old device are
+            // dropped, and made again when the fill is drawn after the print.
+            DisposeRenderCache();
         }
 
         /// <summary>A change made on the fill is announced to its owner.</summary>
@@ -33,6 +36,7 @@ namespace Arction.Wpf.Charting
         /// <summary>A fill does not animate: nothing changed.</summary>
         internal bool OnTimerTick(LightningChart chart)
         {
+            // Nothing of a fill animates with the chart's timer.
             return false;
         }
     }

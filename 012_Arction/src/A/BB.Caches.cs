@@ -13,5 +13,8 @@ namespace A
         {
             get { return I; }
         }
+
+        /// <summary>The engine's texture of the image (-1: none), made by the chart's JH and released by KH.</summary>
+        internal int Texture = -1;
     }
 }

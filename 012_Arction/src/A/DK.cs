@@ -9,6 +9,7 @@ namespace A
     {
         internal static string B(int id)
         {
+            // The string table is not in the source.
             return null;
         }
     }

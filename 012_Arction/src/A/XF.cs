@@ -49,18 +49,22 @@ namespace A
 
         internal static void I(EE[] vertices, uint[] indices, bool reverseShading, int threadCount, bool useThreadPool)
         {
+            // EE has no normal to write (position and colour only).
         }
 
         internal static void I(FE012[] vertices, uint[] indices, bool reverseShading, int threadCount, bool useThreadPool)
         {
+            // FE012 has no normal to write (position and texture coordinate only).
         }
 
         internal static void O(EE[] vertices, bool reverseShading)
         {
+            // EE has no normal to write.
         }
 
         internal static void P(FE012[] vertices, bool reverseShading)
         {
+            // FE012 has no normal to write.
         }
 
         /// <summary>
@@ -121,6 +125,7 @@ namespace A
         /// <summary>Normals of a mesh scaled by a model transform (the mesh keeps its own normals here).</summary>
         internal static void IB(SharpDX.Direct3D9.Mesh mesh, Matrix scaling)
         {
+            // The engines draw 012's models from their own normals; the Direct3D 9 mesh (the stand-in's) holds none to scale.
         }
 
         #endregion

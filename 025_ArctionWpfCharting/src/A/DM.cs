@@ -9,11 +9,13 @@ namespace A
     {
         internal static string C(int id)
         {
+            // The string table is not in the source.
             return null;
         }
 
         internal static string GetString(int id)
         {
+            // The string table is not in the source.
             return null;
         }
     }

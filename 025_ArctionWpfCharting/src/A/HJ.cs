@@ -42,6 +42,7 @@ namespace A
         /// <summary>Starts a fresh transform (identity); callers keep the old one and set it back.</summary>
         internal void PushMatrix()
         {
+            // The callers keep the old transform (myTransformation) and set it back.
             m_transform = new System.Drawing.Drawing2D.Matrix();
         }
 
@@ -101,6 +102,7 @@ namespace A
 
         internal void ResetClip()
         {
+            // The following drawing is not clipped (no clip rectangle, path clip or mask).
             m_clipRect = null;
             m_clipId = null;
             m_maskId = null;

@@ -131,6 +131,7 @@ namespace Arction.Wpf.Charting {
 		/// </summary>
 		internal virtual void GEC()
 		{
+			// The base node caches nothing for drawing; the nodes that do override this.
 		}
 
 		// The bounds' notice after deserialization: the values changed.
@@ -167,6 +168,7 @@ namespace Arction.Wpf.Charting {
 		/// </summary>
 		internal virtual bool Init(Arction.RenderingDefinitions.CRenderingInterface renderer)
 		{
+			// The base node needs nothing from the renderer.
 			return false;
 		}
 
@@ -214,6 +216,7 @@ namespace Arction.Wpf.Charting {
 		/// </summary>
 		internal virtual bool Validate(VerifyLogic verifyLogic)
 		{
+			// The base node has no settings or sub-nodes to check.
 			return false;
 		}
 
@@ -329,6 +332,7 @@ namespace Arction.Wpf.Charting {
 		/// </summary>
 		internal virtual bool DoThemeCheck(Arction.Wpf.Charting.Views.ViewXY.ViewXY view)
 		{
+			// The base node has no themed colours.
 			return false;
 		}
 
@@ -445,6 +449,7 @@ namespace Arction.Wpf.Charting {
 		/// </summary>
 		internal virtual bool SetDesignTimeDefaults(ChartNode owner)
 		{
+			// The base node has no design-time defaults.
 			return false;
 		}
 
@@ -519,6 +524,7 @@ namespace Arction.Wpf.Charting {
 		///</summary>
 		protected virtual void Dispose(bool disposing)
 		{
+			// The base node holds no resources; the nodes that do override this.
 		}
 
 		/// <summary>
@@ -702,6 +708,7 @@ namespace Arction.Wpf.Charting {
 		/// </summary>
 		internal virtual bool DoItemEvents()
 		{
+			// A plain mouse object raises no item events.
 			return false;
 		}
 
