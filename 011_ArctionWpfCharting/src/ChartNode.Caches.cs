@@ -8,6 +8,7 @@ namespace Arction.Wpf.Charting
         /// none. Returns whether render data must be allocated again.</summary>
         internal virtual bool SetBackReferencesAfterDeserialization(IParentNode parent)
         {
+            // A plain node has no children to link back.
             return false;
         }
 

@@ -32,6 +32,7 @@ namespace Arction.Wpf.Charting
         /// style are dropped).</summary>
         internal void Dispose()
         {
+            // No engine resources: the points and style are let go.
             Points = null;
             PointStyle = null;
         }

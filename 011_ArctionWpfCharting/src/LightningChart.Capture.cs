@@ -116,6 +116,7 @@ namespace Arction.Wpf.Charting
         /// <summary>The capture of this frame is done: its request is cleared.</summary>
         void InvalidateLocalCaptureInformation(PixelFormat pixelFormat, bool excludeMaps, double dpiX, double dpiY, int transactionId)
         {
+            // The request is delivered; the next frame captures nothing unless asked again.
             m_frameCapture = null;
         }
 

@@ -144,6 +144,9 @@ namespace Arction.Wpf.Charting
         }
         internal void CalculateMapGridIndices()
         {
+            // Before the map is drawn: its layers are reset after an axis was inverted (011's prepareMapMemory, the export's
+            // dmwvb).
+            PrepareMapToRendering();
         }
         internal void ClearPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs eventArguments)
         {
@@ -253,6 +256,8 @@ namespace Arction.Wpf.Charting
         }
         internal void DoRender()
         {
+            // The map's layers are made from its data when missing (025's HED).
+            HED();
         }
         /// <summary>The 3D view's polygons (the frame's pass after the rectangles; 011's DrawPolygons3D, as 010's frame
         /// draws them at this place).</summary>
@@ -387,6 +392,8 @@ namespace Arction.Wpf.Charting
         }
         internal void GXC()
         {
+            // The deployment notice of the export (011's dmwln at the same place).
+            dmwln();
         }
         /// <summary>The view's lights into the point effect (025's name; SetEffectLights).</summary>
         internal void Get3DLightsRendering(View3D view)
@@ -426,7 +433,14 @@ namespace Arction.Wpf.Charting
         }
         internal System.Collections.Generic.List<SeriesBaseXY> GetSeriesByMouseOrder()
         {
-            return default(System.Collections.Generic.List<SeriesBaseXY>);
+            // The XY view's series in the order the mouse meets them: the one drawn last (on top) first.
+            List<SeriesBaseXY> series = new List<SeriesBaseXY>();
+            if (m_viewXY != null)
+            {
+                series.AddRange(m_viewXY.GetAll2DSeries());
+                series.Reverse();
+            }
+            return series;
         }
         internal PointFloat[] GetSymbolOutline(A.YH p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
         {
@@ -457,11 +471,15 @@ namespace Arction.Wpf.Charting
         internal void HKD(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5)
         {
         }
-        internal void HXC(string p0)
+        internal void HXC(string message)
         {
+            // The export's painter is let go early: traced.
+            PrintTrace7(message);
         }
         internal void IJD()
         {
+            // 011's export step at the same place (dmxal).
+            dmxal();
         }
         internal A.QC IKD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
@@ -474,9 +492,13 @@ namespace Arction.Wpf.Charting
         }
         internal void IXC()
         {
+            // The academic notice of the export (011's dmwlp).
+            dmwlp();
         }
         internal void JXC()
         {
+            // The expired-evaluation notice of the export (011's dmwlr).
+            dmwlr();
         }
         /// <summary>A series wall's lit pass (025's DrawAxisWall, the frame being 025's _renderSeriesUsingBoundingBoxIntersection).</summary>
         internal void KBD(WallBase p0)
@@ -518,9 +540,34 @@ namespace Arction.Wpf.Charting
         {
             return default(int);
         }
-        internal Arction.RenderingEngine.DrawData LineCollection_MakeCSTgroundData(LineCollection p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData LineCollection_MakeCSTgroundData(LineCollection lineCollection, double minimum, double maximum, float segmentTop, float segmentHeight)
         {
-            return default(Arction.RenderingEngine.DrawData);
+            // The parts of the graph segment outside the X range drawn (left and right of it): cleared from the stencil so
+            // the collection's filling is not drawn there.
+            float left = m_viewXY.m_iMarginLeft;
+            float right = m_iWidth - m_viewXY.m_iMarginRight;
+            float x1 = left, x2 = right;
+            AxisX axisX = lineCollection != null ? lineCollection.m_assignedXAxis : null;
+            if (axisX != null)
+            {
+                float a = axisX.ValueToCoord(minimum), b = axisX.ValueToCoord(maximum);
+                x1 = Math.Max(left, Math.Min(a, b));
+                x2 = Math.Min(right, Math.Max(a, b));
+            }
+            List<RectangleRD> outside = new List<RectangleRD>();
+            if (x1 > left)
+            {
+                outside.Add(new RectangleRD(left, segmentTop, x1 - left, segmentHeight));
+            }
+            if (x2 < right)
+            {
+                outside.Add(new RectangleRD(x2, segmentTop, right - x2, segmentHeight));
+            }
+            if (outside.Count == 0)
+            {
+                outside.Add(new RectangleRD(left, segmentTop, 0, 0));
+            }
+            return m_rd.MakeRectListDrawData(outside.ToArray(), ColorRD.White, ColorRD.White, Direction.Left, 0f, ColorRD.White);
         }
         internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> LoadLights(View3D p0)
         {
@@ -541,11 +588,39 @@ namespace Arction.Wpf.Charting
         internal void MZC(AxisX p0, AxisY p1, int p2, float p3, System.Collections.Generic.List<A.EH> p4, int p5, A.VH p6)
         {
         }
-        internal void MakeCursor(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult p13, bool p14)
+        internal void MakeCursor(AxisX axisX, double axisMin, double axisMax, LineSeriesCursor cursor, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> trackPoints, ref bool nearestFound, ref double nearestValue, double targetX, ref double nearestDistance, PointLineSeriesBase series, object color, ref float cursorX, ref LineSeriesCoordinateSolveResult solveResult, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult digitalSolveResult, bool drawToRenderer)
         {
+            // The cursor's hair cross or track point on a line series, and the nearest X for snapping (025's
+            // TrackCursorOnPointLineSeries).
+            TrackCursorOnPointLineSeries(axisX, axisMin, axisMax, cursor, trackPoints, ref nearestFound, ref nearestValue, targetX, ref nearestDistance, series, ref cursorX, ref solveResult, drawToRenderer);
         }
-        internal void MakeCursorForTrackableDataChunk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
+        internal void MakeCursorForTrackableDataChunk(AxisX axisX, double axisMin, double axisMax, LineSeriesCursor cursor, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> trackPoints, float cursorX, ref bool nearestFound, ref double nearestValue, double targetX, ref double nearestDistance, BlockSeriesBase series, bool drawToRenderer)
         {
+            // A block series (sample data block, lite line, digital line) keeps no solver of its own: it is tracked through
+            // the cursor's SolveYValue handler, whose nearest point becomes a track point and the nearest X for snapping.
+            if (series == null || !series.m_bVisible || cursor.SolveYValue == null)
+            {
+                return;
+            }
+            LineSeriesCoordinateSolveResult? result = cursor.SolveYValue(series as ITrackable);
+            if (!result.HasValue || result.Value.SolveStatus != LineSeriesSolveStatus.Success)
+            {
+                return;
+            }
+            float x = cursor.m_bSnapToPoints ? result.Value.NearestX : cursorX;
+            if (cursor.m_enumStyle == CursorStyle.PointTracking)
+            {
+                trackPoints.Add(new Arction.RenderingDefinitions.PointInt((int)Math.Round(x), (int)Math.Round((result.Value.CoordTop + result.Value.CoordBottom) / 2f)));
+            }
+            double value;
+            axisX.CoordToValue((int)Math.Round(x), out value, false);
+            double distance = Math.Abs(targetX - value);
+            if (cursor.m_bSnapToPoints && (!nearestFound || distance < nearestDistance))
+            {
+                nearestFound = true;
+                nearestValue = value;
+                nearestDistance = distance;
+            }
         }
         /// <summary>The palette of a wireframe paletted by Y or value into the effect (025's name;
         /// SetShaderVariablesPalettedByY).</summary>
@@ -557,8 +632,10 @@ namespace Arction.Wpf.Charting
         {
             return null;
         }
-        internal void NKD(bool p0, bool p1)
+        internal void NKD(bool renderAxes, bool renderGrid)
         {
+            // The axes and grids of the export (011's dmxbw at the same places).
+            dmxbw(renderAxes, renderGrid);
         }
         internal int NZC(AxisY p0, int p1, System.Collections.Generic.List<A.EH> p2, int p3)
         {
@@ -566,6 +643,8 @@ namespace Arction.Wpf.Charting
         }
         internal void ODD()
         {
+            // At every end of 025's export frame: the chart items' pending updates are applied.
+            ResetCalculatedValues();
         }
         internal void OTC(System.IntPtr window, System.IntPtr insertAfter, int x, int y, int width, int height, int flags)
         {
@@ -668,8 +747,21 @@ namespace Arction.Wpf.Charting
                 m_viewPie3D.SetOwner(this);
             }
         }
-        internal void ReleaseDrawDatas(Arction.RenderingEngine.DrawData[] p0, object p1, object p2)
+        internal void ReleaseDrawDatas(Arction.RenderingEngine.DrawData[] drawDatas, object releasedList, object sync)
         {
+            // A map line's draw data of the last build are released under the map's release lock.
+            if (drawDatas == null)
+            {
+                return;
+            }
+            lock (sync ?? drawDatas)
+            {
+                for (int i = 0; i < drawDatas.Length; i++)
+                {
+                    Arction.RenderingEngine.DrawData.Dispose(drawDatas[i]);
+                    drawDatas[i] = null;
+                }
+            }
         }
         internal void RenderAmbientLight(System.Collections.Generic.List<Series3D.BarSeries3D> barSeries)
         {
@@ -760,6 +852,22 @@ namespace Arction.Wpf.Charting
         }
         internal void SetChartWidthAndHeight_according_to_Limits()
         {
+            // The view's margins are the chart's least size: a width or height set below them is raised to them.
+            ViewBase view = m_viewMainEmulated;
+            if (view == null)
+            {
+                return;
+            }
+            double minWidth = DpiHelper.PxToDip(view.m_iMarginLeft + view.m_iMarginRight, true);
+            double minHeight = DpiHelper.PxToDip(view.m_iMarginTop + view.m_iMarginBottom, false);
+            if (!double.IsNaN(Width) && Width < minWidth)
+            {
+                Width = minWidth;
+            }
+            if (!double.IsNaN(Height) && Height < minHeight)
+            {
+                Height = minHeight;
+            }
         }
         /// <summary>3D lines drawn lit by the scene's lights (lines with normals, NormalWithShading) or in their plain colour.</summary>
         internal void SetLineShadingMode(bool withShading)
@@ -1013,6 +1121,8 @@ namespace Arction.Wpf.Charting
         }
         internal void XZC()
         {
+            // 025's screen frame's step at the same place (PrepareSeriesRendering).
+            PrepareSeriesRendering();
         }
         internal void YCD(Views.ViewPolar.ViewPolar p0)
         {
@@ -1039,7 +1149,8 @@ namespace Arction.Wpf.Charting
         }
         internal bool ZDD()
         {
-            return default(bool);
+            // The same question as 011's export asks at that place (dmwut).
+            return dmwut();
         }
         internal PointFloat ZFD(Titles.BorderedFilledTitle p0, ref Alignment p1, ref Alignment p2)
         {
@@ -1092,9 +1203,13 @@ namespace Arction.Wpf.Charting
         }
         internal void _ClearRenderArea()
         {
+            // The map texture's area cleared before the layers are drawn into it (025's YED).
+            YED();
         }
         internal void _DesignerMode()
         {
+            // In a designer the chart's hints (a view without axes, ...) are made for the frame to show.
+            dmwlk();
         }
         internal Arction.RenderingEngine.DrawData _GetMaskLow(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
         {
@@ -1112,14 +1227,18 @@ namespace Arction.Wpf.Charting
                 }
             }
         }
-        internal void _RenderIntensitySeries(Maps.Map p0)
+        internal void _RenderIntensitySeries(Maps.Map map)
         {
+            // The intensity series baked into the combined map texture (025's XED).
+            XED(map);
         }
         internal void _TempDrawingDone(double p0, double p1, HighLowSeriesBase p2, int p3, int p4)
         {
         }
-        internal void _randerMapLayers(Maps.Map p0)
+        internal void _randerMapLayers(Maps.Map map)
         {
+            // The map's backgrounds before its layers (025's UED).
+            UED(map);
         }
         internal void calculateFrameInfo()
         {
@@ -1132,17 +1251,26 @@ namespace Arction.Wpf.Charting
         {
             return default(System.Drawing.Rectangle);
         }
-        internal void dmwin(fxpqq p0)
+        internal void dmwin(fxpqq painter)
         {
+            // The vector export's painter becomes the one the drawing measures with and draws to (null: the engine again).
+            m_gdiExportRenderer = painter;
+            wtejf = painter != null ? new mvkdn(painter.qpnir) : null;
         }
         internal void dmwir()
         {
+            // The export starts from no cached size-dependent data (025's UUC at the same place of PaintEventCore).
+            UUC();
         }
         internal void dmwiw()
         {
+            // The zoom's last update ended: the chart applies it (as 025's zoom does with EndingUpdate).
+            EndingUpdate();
         }
         internal void dmwjj()
         {
+            // The original engine is back: the drawing cached for the swapped engine is released (025's PYC after its swap).
+            PYC();
         }
         internal void dmwjs()
         {
@@ -1179,8 +1307,10 @@ namespace Arction.Wpf.Charting
         {
             p14 = default(bool);
         }
-        internal void dmwnw(bool p0)
+        internal void dmwnw(bool releaseData)
         {
+            // Before the engines are swapped back: the chart's draw data on the engine are released (025's UWC).
+            UWC(releaseData);
         }
         // The modifier keys held now (the zoom with Alt held).
         internal fxpke dmwor()
@@ -1189,7 +1319,8 @@ namespace Arction.Wpf.Charting
         }
         internal bool dmwox()
         {
-            return default(bool);
+            // Whether the chart runs in a designer (the design-time hints and the logo size ask it).
+            return m_bDesignerMode || System.ComponentModel.DesignerProperties.GetIsInDesignMode(this);
         }
         internal void dmwpi(AxisX p0, float p1, float p2, AxisY p3, int p4, int p5, float p6, System.Collections.Generic.List<fxplg> p7)
         {
@@ -1215,6 +1346,8 @@ namespace Arction.Wpf.Charting
         }
         internal void dmwqc()
         {
+            // 025's screen frame's step at the same place (PrepareSeriesRendering).
+            PrepareSeriesRendering();
         }
         internal void dmwqg(DataCursor.DataCursor p0, PointFloat p1, bool p2)
         {
@@ -1318,6 +1451,9 @@ namespace Arction.Wpf.Charting
         }
         internal void dmwud()
         {
+            // At every end of the export's XY frame: the chart items' pending updates are applied (the screen frame's
+            // ResetCalculatedValues).
+            ResetCalculatedValues();
         }
         internal Arction.RenderingEngine.DrawData dmwuo(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
@@ -1330,9 +1466,13 @@ namespace Arction.Wpf.Charting
         }
         internal void dmwvb()
         {
+            // The map's layers are reset after an axis was inverted (the screen frame's CalculateMapGridIndices).
+            PrepareMapToRendering();
         }
         internal void dmwvc()
         {
+            // The map's layers made from its data when missing (025's HED at the same place of PaintEventCore).
+            HED();
         }
         internal Arction.RenderingDefinitions.ColorRD dmwwb(object p0)
         {
@@ -1363,35 +1503,63 @@ namespace Arction.Wpf.Charting
         internal void dmwyn(object p0, object p1, double p2, float p3, object p4, bool p5)
         {
         }
-        internal void dmwzk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
+        internal void dmwzk(AxisX axisX, double axisMin, double axisMax, LineSeriesCursor cursor, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> trackPoints, float cursorX, ref bool nearestFound, ref double nearestValue, double targetX, ref double nearestDistance, BlockSeriesBase series, bool drawToRenderer)
         {
+            MakeCursorForTrackableDataChunk(axisX, axisMin, axisMax, cursor, trackPoints, cursorX, ref nearestFound, ref nearestValue, targetX, ref nearestDistance, series, drawToRenderer);
         }
-        internal void dmwzl(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult p13, bool p14)
+        internal void dmwzl(AxisX axisX, double axisMin, double axisMax, LineSeriesCursor cursor, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> trackPoints, ref bool nearestFound, ref double nearestValue, double targetX, ref double nearestDistance, PointLineSeriesBase series, object color, ref float cursorX, ref LineSeriesCoordinateSolveResult solveResult, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult digitalSolveResult, bool drawToRenderer)
         {
+            MakeCursor(axisX, axisMin, axisMax, cursor, trackPoints, ref nearestFound, ref nearestValue, targetX, ref nearestDistance, series, color, ref cursorX, ref solveResult, ref digitalSolveResult, drawToRenderer);
         }
-        internal void dmwzu(int p0)
+        internal void dmwzu(int visibleAxisCount)
         {
+            // The X axes' grids on the graph, behind or in front of the series (011's DrawAxisXGridOnGraph).
+            DrawAxisXGridOnGraph(visibleAxisCount);
         }
-        internal void dmwzv(fxpkg p0, bool p1)
+        internal void dmwzv(fxpkg previousDrawType, bool notify)
         {
+            // The export ends: the painter is let go (measuring and drawing go back to the engine), the draw type in effect
+            // before is set back and what was made for the painter is dropped (025's SID at the same place).
+            if (notify)
+            {
+                PrintTrace7("Vector export ended before drawing.");
+            }
+            dmwin(null);
+            wtefe = previousDrawType;
+            if (m_viewXY != null)
+            {
+                m_viewXY.ZGC(false);
+            }
+            UUC();
         }
         internal void dmwzy()
         {
+            // 025's PaintEventCore step at the same place (VID).
+            VID();
         }
-        internal void dmwzz(bool p0)
+        internal void dmwzz(bool aboveVectorMap)
         {
+            // The tile layers under (false) or over (true) the vector map start loading for the export.
+            StartMapLayerFetching(aboveVectorMap);
         }
         internal void dmxaa()
         {
+            // The export draws the whole map in dmxab (or per axis in dmxaf); nothing of it is left after the tiles over it.
         }
         internal void dmxab()
         {
+            // The whole map into the export (backgrounds, layers, cities and labels).
+            RenderMap();
         }
-        internal void dmxaf(AxisX p0)
+        internal void dmxaf(AxisX axisX)
         {
+            // The map layers drawn with the axis' series (when the intensity series sit between them).
+            RenderMapLayersOnAxisX(axisX);
         }
         internal void dmxak()
         {
+            // 025's PaintEventCore step at the same place (HJD).
+            HJD();
         }
         internal void dmxaz(Arction.RenderingEngine.DrawData p0)
         {
@@ -1420,15 +1588,23 @@ namespace Arction.Wpf.Charting
         }
         internal void dmxce()
         {
+            // The margin border (025's VKD at the same place of PaintEventCore).
+            VKD();
         }
         internal void dmxcf()
         {
+            // The graph background (025's WKD at the same place of PaintEventCore).
+            WKD();
         }
         internal void dmxcg()
         {
+            // The view's layout before the background (025's XKD at the same place of PaintEventCore).
+            XKD();
         }
         internal void dmxcj()
         {
+            // 025's PaintEventCore step at the same places (ALD).
+            ALD();
         }
         internal System.Collections.Generic.List<fxpqn> dmxda(float p0, float p1, float p2, float p3, float p4, float p5, LineStyle p6, SurfaceWireframeType3D p7, System.Collections.Generic.List<PaletteStep> p8, int p9, bool p10)
         {
@@ -1442,6 +1618,8 @@ namespace Arction.Wpf.Charting
         }
         internal void finishMapRendering()
         {
+            // The map over the tile layers (025's RenderMapFloor at the same place of its frame).
+            RenderMapFloor();
         }
         internal void lvgvl(double p0, Arction.RenderingDefinitions.BatchTextDrawItem p1, int p2, object p3)
         {
@@ -1476,14 +1654,18 @@ namespace Arction.Wpf.Charting
             }
             RestoreViewMarginsAndUpdateType(margins, updateType);
         }
-        internal void onXGridRenderingFinished(AxisX p0)
+        internal void onXGridRenderingFinished(AxisX axisX)
         {
+            // The map is drawn per X axis: the axis' intensity series between its layers (025's RenderIntensitySeries).
+            RenderIntensitySeries(axisX);
         }
         internal void postponed_DrawSegmentDisplacedXStaticGrids()
         {
         }
-        internal void postponed_onSeriesAreaMouseMove(DataCursor.DataCursor p0, PointFloat p1, bool p2)
+        internal void postponed_onSeriesAreaMouseMove(DataCursor.DataCursor dataCursor, PointFloat mousePoint, bool exactOnly)
         {
+            // After the layout the data cursor follows the mouse point again (the same drawing as the 3D view's).
+            WpfDraw3DDataCursorsOutsideContainer(dataCursor, mousePoint, exactOnly);
         }
         internal void prepareChartAreaBorderColorRectangles()
         {
@@ -1491,15 +1673,20 @@ namespace Arction.Wpf.Charting
         internal void prepareScrollingDataContainers()
         {
         }
-        internal void renderMapWithIntensitySeries(bool p0)
+        internal void renderMapWithIntensitySeries(bool beforeIntensitySeries)
         {
+            // The map layers in front of the intensity series' layer index (025's RenderMapLayers at the same place).
+            RenderMapLayers(beforeIntensitySeries);
         }
         internal Arction.RenderingDefinitions.PointFloat[] reverseMajorLineCoordinates(object p0, float p1, float p2)
         {
             return default(Arction.RenderingDefinitions.PointFloat[]);
         }
-        internal void setMapClipping(bool p0)
+        internal void setMapClipping(bool aboveVectorMap)
         {
+            // The tile layers under the vector map (false, before it) or over it (true, after it): 025's DrawTileLayers at
+            // the same places of its frame.
+            DrawTileLayers(aboveVectorMap);
         }
         internal Arction.RenderingEngine.DrawData shiftDrawDataBetweenAxes(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
         {
@@ -1516,6 +1703,7 @@ namespace Arction.Wpf.Charting
         }
         internal void zoomAnimation()
         {
+            // This build zooms at once (the axes' ranges are set by the zoom itself); no zoom steps are left to animate.
         }
     }
 }

@@ -376,6 +376,8 @@ namespace Arction.Wpf.Charting
             StartDevice();
             if (m_rd != null)
             {
+                // The layout measures its texts with the new engine (TV).
+                QUC();
                 m_eEngineState = EngineState.Ready;
                 m_deviceState = RenderDeviceState.Ready;
                 m_iEngineInitFailCount = 0;

@@ -826,10 +826,11 @@ namespace Arction.Wpf.Charting
             DrawLineSeriesOfAxisX(axisX, minX, maxX, axisPart, scrollPosition, drawPass);
         }
 
-        /// <summary>The callers' name of _RenderMapLayersCombined.</summary>
+        /// <summary>The map's layers of the index range (025's TED, which its combined and separate map drawing call at
+        /// the same places; _RenderMapLayersCombined itself calls this).</summary>
         internal void _RenderMapLayerRange(global::Arction.Wpf.Charting.Maps.Map map, int LayerIndex1, int LayerIndex2)
         {
-            _RenderMapLayersCombined(map, LayerIndex1, LayerIndex2);
+            TED(map, LayerIndex1, LayerIndex2);
         }
 
         /// <summary>The callers' name of VED.</summary>

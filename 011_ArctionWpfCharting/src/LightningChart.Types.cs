@@ -15,9 +15,20 @@ namespace Arction.Wpf.Charting
 
         internal delegate RectangleRD MeasureTextDelegate(string text, SharedFont font);
 
-        /// <summary>The measuring method of the engine in use (011's name and 011's second name).</summary>
-        internal mvkdn wtejf;
-        internal mvkdn m_measureText;
+        /// <summary>The measuring method in use (011's name and 011's second name): the export painter's while a vector
+        /// export draws (dmwin), else the chart's own (MeasureTextRD: the engine's, or GDI+ without a device).</summary>
+        internal mvkdn wtejf
+        {
+            get { return m_painterMeasureText ?? (m_chartMeasureText ?? (m_chartMeasureText = MeasureTextRD)); }
+            set { m_painterMeasureText = value; }
+        }
+        internal mvkdn m_measureText
+        {
+            get { return wtejf; }
+            set { wtejf = value; }
+        }
+        private mvkdn m_painterMeasureText;
+        private mvkdn m_chartMeasureText;
 
         /// <summary>The measuring method of the GDI painter or engine in use (025's name).</summary>
         internal BD TV;

@@ -6,6 +6,7 @@ namespace Arction.Wpf.Charting
         // The options keep every setting in serialized fields; nothing else is rebuilt after deserialization.
         private static void RestoreAfterDeserialization(ChartOptions options)
         {
+            // Every option is a serialized field; nothing is derived from them to build again.
         }
     }
 }

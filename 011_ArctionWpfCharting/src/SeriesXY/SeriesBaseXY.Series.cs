@@ -158,16 +158,19 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>The mouse hooks the series override; the base takes no action.</summary>
         internal virtual bool OnMouse(System.Windows.Input.MouseEventArgs e, MouseEventType type, HitTestData updater, bool skipUpdater, bool exclusive)
         {
+            // The base series has no mouse handling of its own.
             return false;
         }
 
         internal virtual bool MouseActions(System.Windows.Input.MouseEventArgs e, MouseEventType iMouseEventType, PickedDataPointInfo pickedDataPoint, bool bMoveProcessedInTitle, bool bMouseMoveEnabled)
         {
+            // The base series is not dragged or resized (the bands override this and call it first).
             return false;
         }
 
         internal virtual bool OnMouseEvent(System.Windows.Input.MouseEventArgs e, MouseEventType state, MouseOverObjects objsMouseOver, bool bMouseOut, bool bDown)
         {
+            // The base series changes no pointer state (the constant lines override this and call it first).
             return false;
         }
     }

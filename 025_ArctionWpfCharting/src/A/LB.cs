@@ -44,6 +44,7 @@ namespace A
         /// <summary>The draw data is up to date.</summary>
         internal void LRC()
         {
+            // The draw data was made again: it is no longer stale.
             JRC = false;
         }
 

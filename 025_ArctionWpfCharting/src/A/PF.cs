@@ -44,6 +44,7 @@ namespace A
 
         public void Dispose()
         {
+            // The enumerator walks the caller's list and holds nothing to release.
         }
     }
 }

@@ -39,6 +39,7 @@ namespace A
 
         public void Dispose()
         {
+            // The enumerator walks the caller's list and holds nothing to release.
         }
     }
 }

@@ -6,6 +6,7 @@ namespace A
     {
         internal static void PB(Arction.Wpf.Charting.Internal.TranslatedDrawData drawData)
         {
+            // The painter keeps nothing per draw data; the draw data releases its own pen and brush.
         }
     }
 }

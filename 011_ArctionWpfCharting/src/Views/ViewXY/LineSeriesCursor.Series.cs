@@ -43,9 +43,13 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             ColorHighlightDeflated = color;
         }
 
-        /// <summary>The axis pointer is drawn from the cursor's value in the drawing; nothing is prepared ahead.</summary>
+        /// <summary>The cursor is about to be drawn: the colours of its line and axis pointer are made when missing.</summary>
         internal void MakeCursorXAxisPointer(ViewXY view)
         {
+            if (ColorMainDeflated == null || ColorHighlightDeflated == null)
+            {
+                UpdateCachedColors(view);
+            }
         }
 
         /// <summary>The tracking moved the cursor to a series' X value (no notice here; SetDirty queues it).</summary>

@@ -51,8 +51,17 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// <summary>The view's series as the drawing lists them.</summary>
         internal IList<SeriesBaseXY> m_listSeries2D = new List<SeriesBaseXY>();
 
-        internal RectangleRD virtualRenderRect;
-        internal RectangleRD virtualClipRect;
+        /// <summary>011's names of the graph viewport (025's XCC) and the map's combined-layers clip (025's WCC).</summary>
+        internal RectangleRD virtualRenderRect
+        {
+            get { return XCC; }
+            set { XCC = ExtensionsClass.ToRectangle(value); }
+        }
+        internal RectangleRD virtualClipRect
+        {
+            get { return WCC; }
+            set { WCC = ExtensionsClass.ToRectangle(value); }
+        }
         internal RectangleRD m_rectangleClip;
         internal RectangleRD m_rectMargins;
         internal RectangleF GraphAreaRect;

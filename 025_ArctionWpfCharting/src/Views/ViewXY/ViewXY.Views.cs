@@ -801,6 +801,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         internal void NullAnnotationMouseMove()
         {
+            // A touch gesture starts: the annotation and title a mouse move was holding are let go.
             m_annotationTemp = null;
             m_titleTemp = null;
         }

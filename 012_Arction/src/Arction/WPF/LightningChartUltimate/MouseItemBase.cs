@@ -233,6 +233,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         internal virtual bool CheckOnMouseUpProcess()
         {
+            // A plain mouse item neither resizes nor rotates.
             return false;
         }
 

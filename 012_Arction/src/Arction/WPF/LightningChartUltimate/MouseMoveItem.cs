@@ -425,6 +425,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         internal virtual bool LOB(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, global::A.HI hitInfo, bool bSkipCursorChange, bool bOutsideGraphMargins)
         {
+            // A plain mouse item handles no mouse (the axes, series and annotations override this).
             return false;
         }
 
@@ -434,6 +435,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         internal virtual bool OnMouseMoveItem(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, HitTestMouseDrag hitOnSeriesCursor, bool bOtherObjectInAction, bool bOverlapped)
         {
+            // A plain mouse item is not dragged (the sectors override this).
             return false;
         }
     }

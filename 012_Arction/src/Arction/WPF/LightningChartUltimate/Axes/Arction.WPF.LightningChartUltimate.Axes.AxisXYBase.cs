@@ -1555,6 +1555,7 @@ namespace Arction.Wpf.Charting.Axes
 		/// </summary>
 		internal virtual void internal_RemoveGdiResources()
 		{
+			// The base axis holds no GDI objects; the X axis releases its own in its override.
 		}
 
 		/// <summary>
@@ -1562,6 +1563,7 @@ namespace Arction.Wpf.Charting.Axes
 		/// </summary>
 		internal virtual bool internal_IsHit(int x, int y)
 		{
+			// The base axis has no label area of its own to test; the X axis tests its labels in its override.
 			return false;
 		}
 

@@ -1132,6 +1132,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         // Drops the series' hit-test shapes (and with them the coordinate transforms they were made with).
         internal virtual void SeriesInvalidateHitTest()
         {
+            // The base series keeps no hit-test shapes; the series that keep some override this.
         }
 
         internal virtual void SeriesInvalidateHitTestAndCoordTransformData()
@@ -1175,6 +1176,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal virtual bool InvokeMouseActionsEvent()
         {
+            // The base series raises no mouse action events (the bands raise theirs in their override).
             return false;
         }
 
