@@ -582,8 +582,10 @@ namespace Arction.Wpf.Charting
         {
             // Called only for a native handle in KR, which this build never makes: nothing to release.
         }
-        internal void MXC(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
+        internal void MXC(int width, int height, System.Windows.Thickness margins, ChartUpdateTypes updateType, bool recalculateFrameTimes)
         {
+            // 025's name of ApplyAndUpdateNewMarginsAfterChartPrint.
+            ApplyAndUpdateNewMarginsAfterChartPrint(width, height, margins, updateType, recalculateFrameTimes);
         }
         internal void MZC(AxisX p0, AxisY p1, int p2, float p3, System.Collections.Generic.List<A.EH> p4, int p5, A.VH p6)
         {

@@ -71,11 +71,10 @@ namespace Arction.Wpf.Charting
             return CreateCopy(source, isClearFilter);
         }
 
-        /// <summary>Drops the fill's render caches.</summary>
+        /// <summary>Releases the fill's render caches (the print's stand-in fills when the chart's own come back).</summary>
         internal void CleanUp()
         {
-            m_renderCache = null;
-            m_renderCache2 = null;
+            DisposeRenderCache();
         }
     }
 

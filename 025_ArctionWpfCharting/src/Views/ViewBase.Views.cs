@@ -43,6 +43,7 @@ namespace Arction.Wpf.Charting.Views
         // The chart's window handle was created.
         internal virtual void DHC()
         {
+            // The base view keeps nothing tied to the handle; the XY and 3D views override this.
         }
 
         // The default mouse processing when a legend box item is under the mouse (round views).
