@@ -954,9 +954,10 @@ namespace Arction.Wpf.Charting
             if (m_viewPolar != null && m_viewPolar.m_tbMarginBorder != null)
                 m_viewPolar.DrawBorder();
         }
-        internal System.Drawing.Rectangle TDD(AxisX p0)
+        internal System.Drawing.Rectangle TDD(AxisX axisX)
         {
-            return default(System.Drawing.Rectangle);
+            // The area a non-sweeping X axis draws in (the screen frame's GetAxisRenderArea, 011's dmwum).
+            return GetAxisRenderArea(axisX);
         }
         internal void THD(double p0, double p1, SeriesBaseXY p2, int p3, int p4)
         {
