@@ -104,19 +104,24 @@ namespace Arction.Wpf.Charting
         internal void BeginSeriesRendering(AxisX p0)
         {
         }
-        internal Arction.RenderingEngine.DrawData BuildAreaSeriesDrawData(PointLineSeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData BuildAreaSeriesDrawData(PointLineSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(Arction.RenderingEngine.DrawData);
+            // The series' clip areas as triangles, cut out of the stencil before the series is drawn (025: VDD).
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal bool CCD(Series3D.SurfaceSeries3DBase p0)
         {
             return p0 != null && p0.WireframeType3D == SurfaceWireframeType3D.WireframePalettedByY;
         }
-        internal void CalculateHeatRangeZIndices(bool p0)
+        internal void CalculateHeatRangeZIndices(bool aboveVectorMap)
         {
+            // The map's tile layers on this side of the vector map through the engine (the GDI frame's WID).
+            DrawTileLayers(aboveVectorMap);
         }
-        internal void CalculateHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, double p2, int p3, double p4, double p5)
+        internal void CalculateHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> seriesList, int area, double offset, int segmentIndex, double minimum, double maximum)
         {
+            // The series' draw data built in parallel (each through CalculateHighLowSeriesData).
+            DrawHighLowSeries(seriesList, area, offset, segmentIndex, minimum, maximum);
         }
         internal void CalculateLegendBox(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref System.Drawing.SizeF p21)
         {
@@ -166,9 +171,10 @@ namespace Arction.Wpf.Charting
         {
             return default(object);
         }
-        internal fxpqn CreateAxisCutoff(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
+        internal fxpqn CreateAxisCutoff(HighLowSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(fxpqn);
+            // The series' clip areas for the vector painter, subtracted from the fill mask.
+            return SeriesClipAreaItem(series, minX, maxX, segmentTop, segmentHeight);
         }
         internal void CreateChartAreaBackgroundAndGraphRects(bool keep)
         {
@@ -185,22 +191,26 @@ namespace Arction.Wpf.Charting
                 m_viewXY.m_rectGraph = ExtensionsClass.ToRectangle(m_viewXY.GetGraphRect());
             }
         }
-        internal A.QC CreateSeriesShadowDefinition(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        internal A.QC CreateSeriesShadowDefinition(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(A.QC);
+            // The series' clip areas as the GDI painter's clip path.
+            return m_createClipAreaPath(series, minX, maxX, segmentTop, segmentHeight);
         }
-        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return null;
+            // The constant line's or band's clip areas as triangles, cleared from the stencil (025: VDD for the series).
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
 
-        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(object p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilClearingData(object series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return null;
+            SeriesBaseXY seriesXY = series as SeriesBaseXY;
+            return seriesXY != null ? CreateStencilClearingData(seriesXY, minX, maxX, segmentTop, segmentHeight) : null;
         }
-        internal Arction.RenderingEngine.DrawData CreateStencilDrawData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData CreateStencilDrawData(IntensitySeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return null;
+            // The series' clip areas as triangles, cleared from the intensity stencil.
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal void DAD()
         {
@@ -304,11 +314,19 @@ namespace Arction.Wpf.Charting
         internal void DrawBarGraph(AxisX p0)
         {
         }
-        internal void DrawBigXValues(double p0, double p1, SeriesBaseXY p2, int p3)
+        internal void DrawBigXValues(double minX, double maxX, SeriesBaseXY series, int verticalAxisIndex)
         {
+            // After the series: its event markers (the GDI painter's).
+            RenderSeriesEventMarkersOfSingleSeries(minX, maxX, series, verticalAxisIndex);
         }
-        internal void DrawBitmapStroke(int p0, Annotations.AnnotationPolar p1, object p2)
+        internal void DrawBitmapStroke(int viewIndex, Annotations.AnnotationPolar annotation, object boxStroke)
         {
+            // The annotation box's border line draw data through the engine.
+            Arction.RenderingEngine.DrawData stroke = boxStroke as Arction.RenderingEngine.DrawData;
+            if (stroke != null)
+            {
+                m_rd.DrawWithDrawData(stroke);
+            }
         }
         /// <summary>The view's lights into the surface effect the frame has just loaded (SetEffectLights, as 010's frame).</summary>
         internal void DrawColorLookupStrips(View3D view)
@@ -318,8 +336,10 @@ namespace Arction.Wpf.Charting
         internal void DrawEndPointLabel(object p0, object p1, object p2, object p3, object p4, int p5, PointFloat[] p6, PointFloat[] p7, double[] p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisX p10, Titles.AxisXTitle p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
         {
         }
-        internal void DrawHeatRangeParticles(bool p0)
+        internal void DrawHeatRangeParticles(bool beforeIntensitySeries)
         {
+            // The map layers up to the intensity series' layer index (the rest follow the series; the GDI frame's EJD).
+            RenderMapLayers(beforeIntensitySeries);
         }
         internal void DrawLegendBoxItemColorBand(int p0, int p1, int p2, int p3, SeriesPolar.PointLineSeriesPolar p4, int p5, bool p6, bool p7, int p8, System.Drawing.Color p9, SurfaceFillStyle p10, Titles.BorderedFilledTitle p11, ValueRangePalette p12, string p13, int p14, bool p15, ref System.Drawing.SizeF p16, ref System.Drawing.SizeF p17, ref System.Drawing.SizeF p18, System.Collections.Generic.List<ContentEntry> p19, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p20, Views.ViewPolar.LegendBoxPolar p21)
         {
@@ -373,11 +393,42 @@ namespace Arction.Wpf.Charting
             DrawBorderAndFill(rectTitle, new PointFloat(0.5f, 0.5f), title.m_fill, false, System.Drawing.RectangleF.Empty, title.m_dAngle, title.m_border.m_style, title.m_border.m_fWidth, title.m_border.m_color1, title.m_border.m_color2, false);
             m_rd.DrawRotatedStringBatch(items, false);
         }
-        internal void DrawTextForAnnotation(Annotations.AnnotationPolar p0, PointFloat p1, PointFloat p2)
+        internal void DrawTextForAnnotation(Annotations.AnnotationPolar annotation, PointFloat textTopLeft, PointFloat textCenter)
         {
+            // The text rows, measured, centred on the text centre and turned with the annotation, each after its shadow;
+            // kept for the grouped batch (m_goodBatchItemContainer) and drawn now unless the layer groups them.
+            annotation.MeasureText(false);
+            if (annotation.m_iRowCount < 1 || annotation.m_sRowStrings == null)
+            {
+                return;
+            }
+            Arction.RenderingDefinitions.SharedFont font = annotation.m_textStyle.m_font.m_fontWinforms;
+            System.Drawing.RectangleF text = annotation.m_rectTextMeasured;
+            double angle = annotation.m_dAngle * Math.PI / 180.0;
+            float cos = (float)Math.Cos(angle), sin = (float)Math.Sin(angle);
+            float rowY = -text.Height / 2f + annotation.m_fRowHeight / 2f;
+            for (int row = 0; row < annotation.m_iRowCount; row++, rowY += annotation.m_fRowHeight)
+            {
+                float width = annotation.m_fRowWidths != null && row < annotation.m_fRowWidths.Length ? annotation.m_fRowWidths[row] : text.Width;
+                float rowX = annotation.m_textStyle.m_textAlignmentMultiLine == AlignmentHorizontal.Left ? (width - text.Width) / 2f
+                    : annotation.m_textStyle.m_textAlignmentMultiLine == AlignmentHorizontal.Right ? (text.Width - width) / 2f : 0f;
+                Arction.RenderingDefinitions.PointFloat position = new Arction.RenderingDefinitions.PointFloat(
+                    textCenter.X + rowX * cos - rowY * sin, textCenter.Y + rowX * sin + rowY * cos);
+                System.Drawing.RectangleF box = new System.Drawing.RectangleF(0, 0, width, annotation.m_fRowHeight);
+                Arction.RenderingDefinitions.BatchTextDrawItem item = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null,
+                    annotation.m_sRowStrings[row], position, font, annotation.m_textStyle.m_color, Alignment.Center, Alignment.Center, annotation.m_dAngle, ref box);
+                annotation.m_goodBatchItemContainer.AddRange(annotation.m_textStyle.m_shadow.FXD(item));
+                annotation.m_goodBatchItemContainer.Add(item);
+            }
+            if (!annotation.m_bLayerGrouping)
+            {
+                m_rd.DrawRotatedStringBatch(annotation.m_goodBatchItemContainer, false);
+            }
         }
-        internal void DrawValueLabelsForHighLowSeries(double p0, double p1, HighLowSeriesBase p2, int p3)
+        internal void DrawValueLabelsForHighLowSeries(double minX, double maxX, HighLowSeriesBase series, int axisPart)
         {
+            // After the fills, lines and points: the series' event markers (the vector painter's).
+            DrawSeriesEventMarkers(minX, maxX, series, axisPart);
         }
         internal void EED(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5, bool p6)
         {
@@ -410,6 +461,8 @@ namespace Arction.Wpf.Charting
         }
         internal void FreeHeatRangeLevelData()
         {
+            // The visible tile layers' ranges and pixel size taken again from the map's axes before they are drawn.
+            UpdateTileLayers();
         }
         /// <summary>3D lines drawn lit or plain (025's name in its surface and axis drawing; SetLineShadingMode).</summary>
         internal void GCD(bool withShading)
@@ -431,12 +484,10 @@ namespace Arction.Wpf.Charting
         {
             SetEffectLights(view);
         }
-        internal Arction.RenderingDefinitions.PointFloat[] GetAxisYLinePosition(MemberChartEventMarker p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        internal Arction.RenderingDefinitions.PointFloat[] GetAxisYLinePosition(MemberChartEventMarker settings, AxisY axisY, int x, out float segmentTop, out float segmentHeight, out int[] colors)
         {
-            p3 = default(float);
-            p4 = default(float);
-            p5 = default(int[]);
-            return default(Arction.RenderingDefinitions.PointFloat[]);
+            // The Y-axis marker's vertical line at x, in the symbol's border colour.
+            return MarkerAxisYLine(settings.colorBorder, axisY, x, out segmentTop, out segmentHeight, out colors);
         }
         /// <summary>The text colour of a surface's legend scale when the legend uses the series titles' colours: the
         /// surface's title colour (the given colour for other series).</summary>
@@ -445,12 +496,10 @@ namespace Arction.Wpf.Charting
             Series3D.SurfaceSeries3DBase surface = p0 as Series3D.SurfaceSeries3DBase;
             return surface != null && surface.m_title != null ? surface.m_title.cjkkl : p1;
         }
-        internal Arction.RenderingDefinitions.PointFloat[] GetDataForAttachLine2(A.YH p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        internal Arction.RenderingDefinitions.PointFloat[] GetDataForAttachLine2(A.YH symbol, AxisY axisY, int x, out float segmentTop, out float segmentHeight, out int[] colors)
         {
-            p3 = default(float);
-            p4 = default(float);
-            p5 = default(int[]);
-            return default(Arction.RenderingDefinitions.PointFloat[]);
+            // The Y-axis marker's vertical line at x, in the symbol's border colour.
+            return MarkerAxisYLine(ColorRD.FromArgb(symbol.O.ToArgb()), axisY, x, out segmentTop, out segmentHeight, out colors);
         }
         internal Arction.RenderingDefinitions.PointFloat GetPositionCoordinatesForTitle(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
         {
@@ -473,19 +522,15 @@ namespace Arction.Wpf.Charting
             }
             return series;
         }
-        internal PointFloat[] GetSymbolOutline(A.YH p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        internal PointFloat[] GetSymbolOutline(A.YH symbol, AxisY axisY, int x, out float segmentTop, out float segmentHeight, out int[] colors)
         {
-            p3 = default(float);
-            p4 = default(float);
-            p5 = default(int[]);
-            return default(PointFloat[]);
+            // The Y-axis marker's vertical line at x for the GDI painter, in the symbol's border colour.
+            return MarkerAxisYLine(ColorRD.FromArgb(symbol.O.ToArgb()), axisY, x, out segmentTop, out segmentHeight, out colors).ToChartPoints();
         }
-        internal Arction.RenderingDefinitions.PointFloat[] GetTrackLinePoints(MarkerShapeData p0, AxisY p1, int p2, out float p3, out float p4, out int[] p5)
+        internal Arction.RenderingDefinitions.PointFloat[] GetTrackLinePoints(MarkerShapeData shape, AxisY axisY, int x, out float segmentTop, out float segmentHeight, out int[] colors)
         {
-            p3 = default(float);
-            p4 = default(float);
-            p5 = default(int[]);
-            return default(Arction.RenderingDefinitions.PointFloat[]);
+            // The Y-axis marker's vertical line at x for the vector painter, in the shape's darkest gradient colour.
+            return MarkerAxisYLine(shape.m_gradFillColorBottomRight, axisY, x, out segmentTop, out segmentHeight, out colors);
         }
         internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> GetValidLights(View3D p0)
         {
@@ -512,14 +557,16 @@ namespace Arction.Wpf.Charting
             // 011's export step at the same place (dmxal).
             dmxal();
         }
-        internal A.QC IKD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        internal A.QC IKD(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(A.QC);
+            // The series' clip areas as the GDI painter's clip path (m_createClipAreaPath).
+            return m_createClipAreaPath(series, minX, maxX, segmentTop, segmentHeight);
         }
 
-        internal A.QC IKD(object p0, double p1, double p2, float p3, float p4)
+        internal A.QC IKD(object series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(A.QC);
+            SeriesBaseXY seriesXY = series as SeriesBaseXY;
+            return seriesXY != null ? IKD(seriesXY, minX, maxX, segmentTop, segmentHeight) : null;
         }
         internal void IXC()
         {
@@ -573,34 +620,10 @@ namespace Arction.Wpf.Charting
         {
             return default(int);
         }
-        internal Arction.RenderingEngine.DrawData LineCollection_MakeCSTgroundData(LineCollection lineCollection, double minimum, double maximum, float segmentTop, float segmentHeight)
+        internal Arction.RenderingEngine.DrawData LineCollection_MakeCSTgroundData(LineCollection lineCollection, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            // The parts of the graph segment outside the X range drawn (left and right of it): cleared from the stencil so
-            // the collection's filling is not drawn there.
-            float left = m_viewXY.m_iMarginLeft;
-            float right = m_iWidth - m_viewXY.m_iMarginRight;
-            float x1 = left, x2 = right;
-            AxisX axisX = lineCollection != null ? lineCollection.m_assignedXAxis : null;
-            if (axisX != null)
-            {
-                float a = axisX.ValueToCoord(minimum), b = axisX.ValueToCoord(maximum);
-                x1 = Math.Max(left, Math.Min(a, b));
-                x2 = Math.Min(right, Math.Max(a, b));
-            }
-            List<RectangleRD> outside = new List<RectangleRD>();
-            if (x1 > left)
-            {
-                outside.Add(new RectangleRD(left, segmentTop, x1 - left, segmentHeight));
-            }
-            if (x2 < right)
-            {
-                outside.Add(new RectangleRD(x2, segmentTop, right - x2, segmentHeight));
-            }
-            if (outside.Count == 0)
-            {
-                outside.Add(new RectangleRD(left, segmentTop, 0, 0));
-            }
-            return m_rd.MakeRectListDrawData(outside.ToArray(), ColorRD.White, ColorRD.White, Direction.Left, 0f, ColorRD.White);
+            // The collection's clip areas as triangles, cleared from the stencil (025: VDD).
+            return GetSeriesPixels(lineCollection, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> LoadLights(View3D p0)
         {
@@ -715,9 +738,10 @@ namespace Arction.Wpf.Charting
             m_bSizeChangeExpected = false;
             Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_matTransparent);
         }
-        internal Arction.RenderingEngine.DrawData PIMakeClearData(IntensitySeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData PIMakeClearData(IntensitySeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return null;
+            // The series' clip areas as triangles, cleared from the intensity stencil (025: CreateStencilDrawData).
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal int PZC(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<A.EH> p2, double p3, double p4)
         {
@@ -843,9 +867,13 @@ namespace Arction.Wpf.Charting
         }
         internal void RenderHeatRangeSurface()
         {
+            // The whole vector map behind the series (the GDI frame's YID).
+            RenderAllMapLayers();
         }
-        internal void RenderHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> p0, int p1, AxisX p2, double p3, double p4, bool p5, int p6)
+        internal void RenderHighLowSeries(System.Collections.Generic.List<HighLowSeriesBase> seriesList, int viewIndex, AxisX axisX, double minX, double maxX, bool drawHidden, int seriesCount)
         {
+            // The fills, lines and points of the series' draw data through the engine (025: QGD).
+            doDrawVariousSeries3DAntialias(seriesList, viewIndex, axisX, minX, maxX, drawHidden, seriesCount);
         }
         internal void RenderLightningChartUltimateRowColumnTitle(Views.ViewPolar.LegendBoxPolar p0, System.Collections.Generic.List<System.Drawing.RectangleF> p1, System.Collections.Generic.List<System.Drawing.RectangleF> p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, System.Drawing.Color p11, System.Collections.Generic.List<ContentEntry> p12, int p13, out bool p14, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
@@ -959,11 +987,19 @@ namespace Arction.Wpf.Charting
             // The area a non-sweeping X axis draws in (the screen frame's GetAxisRenderArea, 011's dmwum).
             return GetAxisRenderArea(axisX);
         }
-        internal void THD(double p0, double p1, SeriesBaseXY p2, int p3, int p4)
+        internal void THD(double minX, double maxX, SeriesBaseXY series, int viewIndex, int mode)
         {
+            // After the series: its event markers through the engine.
+            RegSeriesEventMarkers(minX, maxX, series, viewIndex, mode);
         }
-        internal void TJD(object p0)
+        internal void TJD(object shape)
         {
+            // The GDI painter: the annotation's shape added to the clip region being built (between KB and LB).
+            A.QC packet = shape as A.QC;
+            if (packet != null)
+            {
+                QAB.IB(packet);
+            }
         }
         /// <summary>The series' lighting is suppressed (true: the effect lights flat) or not (011's SetEffectLighting).</summary>
         internal void ToggleEffectLights(bool p0)
@@ -1039,9 +1075,10 @@ namespace Arction.Wpf.Charting
                 DrawPolarAxisAnnotations();
             RenderLightningChartUltimateRound(m_viewPolar);
         }
-        internal Arction.RenderingEngine.DrawData VDD(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData VDD(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return null;
+            // The series' clip areas as triangles, cleared from the stencil before the series is drawn.
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal void VVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
@@ -1299,9 +1336,10 @@ namespace Arction.Wpf.Charting
             // In a designer the chart's hints (a view without axes, ...) are made for the frame to show.
             dmwlk();
         }
-        internal Arction.RenderingEngine.DrawData _GetMaskLow(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData _GetMaskLow(HighLowSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return null;
+            // The series' clip areas as triangles, cleared from the fill's stencil (011: shiftDrawDataBetweenAxes).
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal void _InfoArea_CreateLabel()
         {
@@ -1317,11 +1355,16 @@ namespace Arction.Wpf.Charting
         }
         internal void _RenderIntensitySeries(Maps.Map map)
         {
-            // The intensity series baked into the combined map texture (025's XED).
-            XED(map);
+            // The intensity series of the map's X axis drawn into the combined map texture.
+            if (map != null && map.m_axisX != null)
+            {
+                RenderIntensitySeries(map.m_axisX);
+            }
         }
-        internal void _TempDrawingDone(double p0, double p1, HighLowSeriesBase p2, int p3, int p4)
+        internal void _TempDrawingDone(double minX, double maxX, HighLowSeriesBase series, int segmentIndex, int viewIndex)
         {
+            // After the series: its event markers through the engine.
+            RegSeriesEventMarkers(minX, maxX, series, segmentIndex, viewIndex);
         }
         internal void _randerMapLayers(Maps.Map map)
         {
@@ -1437,8 +1480,11 @@ namespace Arction.Wpf.Charting
             // 025's screen frame's step at the same place (PrepareSeriesRendering).
             PrepareSeriesRendering();
         }
-        internal void dmwqg(DataCursor.DataCursor p0, PointFloat p1, bool p2)
+        internal void dmwqg(DataCursor.DataCursor cursor, PointFloat point, bool findOnlyExacts)
         {
+            // The cursor finds the data point nearest to the mouse (results, marker, hair cross), then draws them.
+            cursor.DataCursorLogic(m_rd, point.ToRenderingEng(), findOnlyExacts);
+            cursor.Draw_Override(m_rd);
         }
         internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> dmwqr(View3D p0)
         {
@@ -1595,12 +1641,36 @@ namespace Arction.Wpf.Charting
         internal void dmwwq(object p0, PointFloat p1, Arction.RenderingDefinitions.SharedFont p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, Arction.RenderingDefinitions.PointFloat[] p6, Arction.RenderingDefinitions.PointFloat[] p7, object p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisXYBase p10, Titles.TitleBase p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
         {
         }
-        internal void dmwyh(bool p0, AxisX p1, fxpkc p2, double p3, double p4, int p5, Arction.RenderingDefinitions.RectangleRD p6, int p7)
+        internal void dmwyh(bool unusedFlag, AxisX axisX, fxpkc layer, double minimum, double maximum, int axisIndex, Arction.RenderingDefinitions.RectangleRD graphRect, int segmentIndex)
         {
+            // The vector segment's bands of the layer, between its polygons and constant lines (025's IHD on the engine).
+            RenderBands(axisX, layer, minimum, maximum, axisIndex, graphRect, segmentIndex);
         }
-        internal Arction.RenderingEngine.DrawData dmwyl(int p0, int p1, Annotations.AnnotationXY p2, fxplx p3, bool p4, ref Arction.RenderingDefinitions.RectangleRD p5, ref Arction.RenderingDefinitions.RectangleRD p6, bool p7)
+        internal Arction.RenderingEngine.DrawData dmwyl(int axisIndex, int segmentIndex, Annotations.AnnotationXY annotation, fxplx segment, bool clipOnScaleBreak, ref Arction.RenderingDefinitions.RectangleRD drawRect, ref Arction.RenderingDefinitions.RectangleRD calloutRect, bool unusedFlag)
         {
-            return default(Arction.RenderingEngine.DrawData);
+            // The annotation's clip rectangles when it is not simply kept in its axis' graph (the GDI painter's rules): a
+            // sweeping axis clips to the part drawn, a scale break to its segment, and a callout limited to the graph keeps the
+            // segment's width. The rectangles clip it, so no clip data is built.
+            AxisX xAxis = annotation.cjklr;
+            if (xAxis != null && annotation.m_bClipWhenXAxisSweeping && xAxis.m_enumScrollMode == XAxisScrollMode.Sweeping)
+            {
+                drawRect.Intersect(axisIndex == 0 ? xAxis.cjlzm : xAxis.cjlzn);
+                calloutRect = drawRect;
+            }
+            else if (segment != null)
+            {
+                if (clipOnScaleBreak)
+                {
+                    drawRect.Intersect(segment.jrdul);
+                    calloutRect = drawRect;
+                }
+                if (annotation.m_bLimitInsideGraphMargins)
+                {
+                    calloutRect.X = segment.jrdul.Left;
+                    calloutRect.Width = segment.jrdul.Width;
+                }
+            }
+            return null;
         }
         internal void dmwyn(object p0, object p1, double p2, float p3, object p4, bool p5)
         {
@@ -1663,8 +1733,10 @@ namespace Arction.Wpf.Charting
             // 025's PaintEventCore step at the same place (HJD).
             HJD();
         }
-        internal void dmxaz(Arction.RenderingEngine.DrawData p0)
+        internal void dmxaz(Arction.RenderingEngine.DrawData shape)
         {
+            // The vector painter: the annotation's shape added to the clip path being built (between qpnhl and qpnhm).
+            wtenx.AddClipPath(shape as fxpqn);
         }
         internal void dmxbd(object p0, object p1, float p2, float p3, object p4, bool p5)
         {
@@ -1715,8 +1787,10 @@ namespace Arction.Wpf.Charting
         internal void dmxdg(LegendBoxXY p0, SeriesBaseXY p1, string p2, Arction.RenderingDefinitions.ColorRD p3, object p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
         }
-        internal void drawSpecialImages(double p0, double p1, HighLowSeriesBase p2, int p3, int p4)
+        internal void drawSpecialImages(double minX, double maxX, HighLowSeriesBase series, int viewIndex, int seriesCount)
         {
+            // After every part of the series: its event markers through the engine.
+            RegSeriesEventMarkers(minX, maxX, series, viewIndex, seriesCount);
         }
         internal void finishMapRendering()
         {
@@ -1764,10 +1838,10 @@ namespace Arction.Wpf.Charting
         internal void postponed_DrawSegmentDisplacedXStaticGrids()
         {
         }
-        internal void postponed_onSeriesAreaMouseMove(DataCursor.DataCursor dataCursor, PointFloat mousePoint, bool exactOnly)
+        internal void postponed_onSeriesAreaMouseMove(DataCursor.DataCursor cursor, PointFloat point, bool findOnlyExacts)
         {
-            // After the layout the data cursor follows the mouse point again (the same drawing as the 3D view's).
-            WpfDraw3DDataCursorsOutsideContainer(dataCursor, mousePoint, exactOnly);
+            // The XY view's data cursor at the mouse, after the series (as the polar frame's dmwqg does it).
+            dmwqg(cursor, point, findOnlyExacts);
         }
         internal void prepareChartAreaBorderColorRectangles()
         {
@@ -1777,8 +1851,8 @@ namespace Arction.Wpf.Charting
         }
         internal void renderMapWithIntensitySeries(bool beforeIntensitySeries)
         {
-            // The map layers in front of the intensity series' layer index (025's RenderMapLayers at the same place).
-            RenderMapLayers(beforeIntensitySeries);
+            // The map layers up to the intensity series' layer index (011's name of DrawHeatRangeParticles).
+            DrawHeatRangeParticles(beforeIntensitySeries);
         }
         internal Arction.RenderingDefinitions.PointFloat[] reverseMajorLineCoordinates(object p0, float p1, float p2)
         {
@@ -1790,9 +1864,10 @@ namespace Arction.Wpf.Charting
             // the same places of its frame.
             DrawTileLayers(aboveVectorMap);
         }
-        internal Arction.RenderingEngine.DrawData shiftDrawDataBetweenAxes(HighLowSeriesBase p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData shiftDrawDataBetweenAxes(HighLowSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
-            return default(Arction.RenderingEngine.DrawData);
+            // The series' clip areas as triangles, cleared from the stencil of the fill, lines and points.
+            return GetSeriesPixels(series, minX, maxX, segmentTop, segmentHeight) as Arction.RenderingEngine.DrawData;
         }
         internal void tryGenerateExtremumLabel(AxisY p0, double p1, Arction.RenderingDefinitions.BatchTextDrawItem p2, int p3, System.Func<double, double, bool> p4, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p5, string p6, string p7, Arction.RenderingDefinitions.PointFloat p8, object p9, object p10, int p11, ref Arction.RenderingDefinitions.RectangleRD p12)
         {

@@ -61,14 +61,22 @@ namespace Arction.Wpf.Charting
             }
         }
 
-        /// <summary>One high-low series of the parallel drawing: the frame step is not in the source (draws nothing).</summary>
-        private void DrawHighLowSeries(HighLowSeriesBase series, int axisXIndex, double xScaleInv, double yScale, double segmentXOffset, int viewIndex)
+        /// <summary>
+        /// One high-low series of the parallel drawing: its fill, line and point draw data for the data set in the range
+        /// (011's CalculateHighLowSeriesData; 025's parallel set SD hands the same values to its UpdateHighLowSeriesDrawData).
+        /// </summary>
+        private void DrawHighLowSeries(HighLowSeriesBase series, int dataSetIndex, double xMin, double xMax, double xReference, int topEdge)
         {
+            CalculateHighLowSeriesData(series, dataSetIndex, xMin, xMax, xReference, topEdge);
         }
 
-        /// <summary>One stock series of the parallel drawing: the frame step is not in the source (draws nothing).</summary>
-        private void DrawStockSeries(StockSeries series, int axisXIndex, AxisX axisX, double xScaleInv, double yScale, double segmentXOffset, int viewIndex)
+        /// <summary>
+        /// One stock series of the parallel drawing: its draw data for the list index and range (025's parallel set TD
+        /// hands the same values to PGD, DoDrawDataCalculationForStockSeries).
+        /// </summary>
+        private void DrawStockSeries(StockSeries series, int renderingListIndex, AxisX axisX, double startValue, double endValue, double visibleXMin, int totalPointsAdded)
         {
+            DoDrawDataCalculationForStockSeries(series, renderingListIndex, axisX, startValue, endValue, visibleXMin, totalPointsAdded);
         }
 
         /// <summary>The block series drawing's parameters (011's names); xojbh prepares series i as the sequential loop does.</summary>
@@ -135,7 +143,91 @@ namespace Arction.Wpf.Charting
             if (0 < drawSeries.Count)
             {
                 KGD(drawSeries, mode, position, viewIndex, valueMin, valueMax);
+                // Then their draw data is built for the view (the parallel step of the persistent layer, CalculateHighLowSeries).
+                DrawHighLowSeries(drawSeries, mode, position, viewIndex, valueMin, valueMax);
             }
+        }
+
+        /// <summary>
+        /// The series' clip areas for the vector painter (wtenx): each band of m_createClipAreaPath (an X area a full-height
+        /// band, a Y area a full-width one, given by opposite corners) as two triangles; null without clip areas.
+        /// </summary>
+        internal fxpqn SeriesClipAreaItem(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
+        {
+            A.QC path = m_createClipAreaPath(series, minX, maxX, segmentTop, segmentHeight);
+            if (path == null || wtenx == null)
+            {
+                return null;
+            }
+            List<System.Drawing.PointF> corners = path.Positions2D;
+            Arction.RenderingDefinitions.PointFloat[] triangles = new Arction.RenderingDefinitions.PointFloat[corners.Count / 2 * 6];
+            for (int i = 0, t = 0; i + 1 < corners.Count; i += 2)
+            {
+                float left = corners[i].X, top = corners[i].Y, right = corners[i + 1].X, bottom = corners[i + 1].Y;
+                triangles[t++] = new Arction.RenderingDefinitions.PointFloat(left, top);
+                triangles[t++] = new Arction.RenderingDefinitions.PointFloat(right, top);
+                triangles[t++] = new Arction.RenderingDefinitions.PointFloat(right, bottom);
+                triangles[t++] = new Arction.RenderingDefinitions.PointFloat(left, top);
+                triangles[t++] = new Arction.RenderingDefinitions.PointFloat(right, bottom);
+                triangles[t++] = new Arction.RenderingDefinitions.PointFloat(left, bottom);
+            }
+            path.Dispose();
+            return wtenx.qpnio(triangles, ColorRD.White, true);
+        }
+
+        /// <summary>
+        /// The vertical line of a Y-axis event marker at x: the Y axis' graph segment as a line with the axis' major and
+        /// minor ticks across it, as point pairs, in one colour (one per point with custom ticks, their colours kept).
+        /// </summary>
+        private Arction.RenderingDefinitions.PointFloat[] MarkerAxisYLine(ColorRD lineColor, AxisY axis, int x, out float top, out float height, out int[] colors)
+        {
+            axis.GetGraphSegmentTopAndHeight(out top, out height);
+            int color = lineColor.ToArgb();
+            double[] majorValues;
+            bool[] customMajor = null;
+            double[] customLengths = null;
+            int[] customColors = null;
+            double customMaxLength = 0;
+            if (axis.m_bCustomTicksEnabled)
+            {
+                majorValues = axis.GetCustomTickValues(ref customMajor, ref customLengths, ref customColors, false, true, ref customMaxLength);
+            }
+            else
+            {
+                string numberFormat = "", timeFormat = "", returnFormat = "";
+                majorValues = axis.GetMajorTickValues(height, ref numberFormat, ref timeFormat, ref returnFormat, null);
+            }
+            Arction.RenderingDefinitions.PointFloat[] minor = !axis.m_bCustomTicksEnabled && axis.m_minorTickStyle != null && axis.m_minorTickStyle.m_bVisible ? axis.MinorTickPoints : null;
+            int majorCount = majorValues != null ? majorValues.Length : 0;
+            int minorCount = minor != null ? minor.Length / 2 * 2 : 0;
+            Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[2 + majorCount * 2 + minorCount];
+            points[0] = new Arction.RenderingDefinitions.PointFloat(x, top);
+            points[1] = new Arction.RenderingDefinitions.PointFloat(x, top + height);
+            int index = 2;
+            int half = axis.m_majorTickStyle != null ? Math.Max(1, axis.m_majorTickStyle.m_iLineLength / 2) : 1;
+            for (int i = 0; i < majorCount; i++)
+            {
+                float y = MathRoutines.RoundToInt(axis.ValueToCoordinate(majorValues[i], top, height));
+                points[index++] = new Arction.RenderingDefinitions.PointFloat(x - half, y);
+                points[index++] = new Arction.RenderingDefinitions.PointFloat(x + half, y);
+            }
+            int minorHalf = minor != null ? axis.m_minorTickStyle.m_iLineLength / 2 : 0;
+            for (int i = 0; i < minorCount; i += 2)
+            {
+                points[index++] = new Arction.RenderingDefinitions.PointFloat(x - minorHalf, minor[i].Y);
+                points[index++] = new Arction.RenderingDefinitions.PointFloat(x + minorHalf, minor[i + 1].Y);
+            }
+            if (!axis.m_bCustomTicksEnabled)
+            {
+                colors = new int[] { color };
+                return points;
+            }
+            colors = new int[points.Length];
+            for (int i = 0; i < colors.Length; i++)
+            {
+                colors[i] = customColors != null && customColors.Length == majorCount * 2 && 2 <= i && i < 2 + majorCount * 2 ? customColors[i - 2] : color;
+            }
+            return points;
         }
 
         /// <summary>An error report without the message flag (the flag is not used by the report).</summary>
