@@ -374,10 +374,10 @@ namespace Arction.Wpf.Charting
             dmwyt(axisX, graphRect, resetRects, viewRange);
         }
 
-        /// <summary>The callers' name of DrawCursors.</summary>
+        /// <summary>The engine frame's cursors of the axis (DrawTBTrendCurser; DrawCursors is the GDI painter's).</summary>
         internal void GID(global::Arction.Wpf.Charting.Axes.AxisX axis, double dWindowMinimum, double dWindowMaximum, bool bBehind, int iGraphIndex)
         {
-            DrawCursors(axis, dWindowMinimum, dWindowMaximum, bBehind, iGraphIndex);
+            DrawTBTrendCurser(axis, dWindowMinimum, dWindowMaximum, bBehind, iGraphIndex);
         }
 
         /// <summary>The callers' name of m_createXAxisTitleDrawItem.</summary>
@@ -434,10 +434,10 @@ namespace Arction.Wpf.Charting
             TrackCursorOnPointLineSeries(axisX, axisMin, axisMax, cursor, trackPoints, ref nearestFound, ref nearestValue, targetX, ref nearestDistance, series, ref cursorX, ref solveResult, drawToRenderer);
         }
 
-        /// <summary>The callers' name of ZJD.</summary>
+        /// <summary>The engine frame's bands of the layer (Render_HorzConstantBands; ZJD is the GDI painter's).</summary>
         internal void IHD(global::Arction.Wpf.Charting.Axes.AxisX axisX, global::A.BC layer, double rangeMin, double rangeMax, int sideIndex, global::System.Drawing.Rectangle graphArea, int segmentIndex)
         {
-            ZJD(axisX, layer, rangeMin, rangeMax, sideIndex, graphArea, segmentIndex);
+            Render_HorzConstantBands(axisX, (LinesAndBands)layer, rangeMin, rangeMax, sideIndex, graphArea, segmentIndex);
         }
 
         /// <summary>The callers' name of SolveHighLowCursorY.</summary>
@@ -674,10 +674,18 @@ namespace Arction.Wpf.Charting
             return JHD(valueX, valueY, part, index, rect, annotation, segment);
         }
 
-        /// <summary>The callers' name of RenderSegments.</summary>
+        /// <summary>
+        /// The screen frame's series of an X axis page (025's RenderGDI): drawn through the engine by AxisYRenderOne over the
+        /// axis' segments of that page (025's WK lists beside 011's), in the render rectangle the frame set for the page
+        /// (vector export draws through RenderSegments).
+        /// </summary>
         internal void RenderAsSweeping(int partIndex, int partCount, bool paintMaps, bool noSweeping, int axisIndex, global::Arction.Wpf.Charting.Axes.AxisX axisX, global::System.Collections.Generic.List<global::Arction.Wpf.Charting.fxplx> segments)
         {
-            RenderSegments(partIndex, partCount, paintMaps, noSweeping, axisIndex, axisX, segments);
+            if (partIndex == 0)
+                axisX.RK = axisX.m_rectRender;
+            else
+                axisX.SK = axisX.m_rectRenderGap;
+            AxisYRenderOne(partIndex, partCount, paintMaps, noSweeping, axisIndex, axisX, partIndex == 0 ? axisX.WK.A : axisX.WK.C);
         }
 
         /// <summary>The callers' name of SKD.</summary>
@@ -1254,10 +1262,10 @@ namespace Arction.Wpf.Charting
             FKD(axis, segment, scaleBreak);
         }
 
-        /// <summary>The callers' name of m_functionCallsDrawPolygonSeriesTitle.</summary>
+        /// <summary>The engine frame's polygon series title (DrawPolygonTitle; m_functionCallsDrawPolygonSeriesTitle is the GDI painter's).</summary>
         internal void FED(global::System.Drawing.Rectangle f_clipping, global::Arction.RenderingDefinitions.BatchTextDrawItem itm)
         {
-            m_functionCallsDrawPolygonSeriesTitle(f_clipping, itm);
+            DrawPolygonTitle(f_clipping, itm);
         }
 
         /// <summary>The callers' name of m_functionCallsDrawPolygonSeriesTitle.</summary>
@@ -1548,10 +1556,52 @@ namespace Arction.Wpf.Charting
             DrawTitle(unifiedCoordinates_labelPos, stl);
         }
 
-        /// <summary>The callers' name of AlignSegmentLegendBox.</summary>
+        /// <summary>
+        /// The XY legend box's layout for drawing: placed in its graph segment (AlignSegmentLegendBox), then the frame's
+        /// layout of it (025's LegendBoxLayouting wrote it to TBC) under 011's drawing's names (cjkpo).
+        /// </summary>
         internal void dmwjt(global::Arction.Wpf.Charting.Views.ViewXY.LegendBoxXY legendBoxXY)
         {
             AlignSegmentLegendBox(legendBoxXY);
+            global::A.OH layout = legendBoxXY.TBC;
+            global::Arction.Wpf.Charting.fxplq target = legendBoxXY.cjkpo;
+            if (layout == null)
+                return;
+            target.esaow = layout.A;
+            target.esaox = layout.C;
+            target.esaoy = layout.F;
+            target.esaoz = layout.H;
+            target.esapa = layout.I;
+            target.esapb = layout.J;
+            target.esapc = layout.K;
+            target.esapd = layout.L;
+            target.esape = layout.M;
+            target.esapf = layout.O;
+            target.esapg = layout.P;
+            target.esapi = layout.T;
+            target.esapr = layout.GB;
+            target.esaps = layout.HB;
+            target.esapv = layout.KB;
+            target.esapw = layout.LB;
+            target.esapx = layout.MB;
+            target.esaqa = layout.PB == null ? null : new global::System.Collections.Generic.List<global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY>(layout.PB);
+            target.esaqb = layout.QB == null ? null : global::System.Linq.Enumerable.ToList(global::System.Linq.Enumerable.OfType<global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY>(layout.QB));
+            // The series kinds present (their category titles were measured): freeform, point line, sample data, constant line, bar,
+            // band, area, high-low, intensity grid and mesh, polygon, stock, line collection, persistent layer.
+            target.esaqc = !layout.RB.IsEmpty;
+            target.esaqd = !layout.SB.IsEmpty;
+            target.esaqe = !layout.TB.IsEmpty;
+            target.esaqg = !layout.UB.IsEmpty;
+            target.esaqh = !layout.VB.IsEmpty;
+            target.esaqi = !layout.WB.IsEmpty;
+            target.esaqj = !layout.XB.IsEmpty;
+            target.esaqk = !layout.YB.IsEmpty;
+            target.esaql = !layout.ZB.IsEmpty;
+            target.esaqm = !layout.AC.IsEmpty;
+            target.esaqn = !layout.BC.IsEmpty;
+            target.esaqo = !layout.CC.IsEmpty;
+            target.esaqr = !layout.FC.IsEmpty;
+            target.esaqp = !layout.DC.IsEmpty;
         }
 
         /// <summary>The callers' name of CalculateTitlePosition (where the title goes).</summary>

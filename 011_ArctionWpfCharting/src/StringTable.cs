@@ -9,19 +9,19 @@ namespace Arction.Wpf.Charting
     {
         internal static string Get(int id)
         {
-            // The string table is not in the source.
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
 
         internal static string PolygonSeriesTitleText()
         {
-            // The string table is not in the source.
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
 
         internal static string LegendBoxItemTitleText()
         {
-            // The string table is not in the source.
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }
@@ -33,7 +33,7 @@ namespace Arction.Wpf.Charting
     {
         internal static string GetString(int id)
         {
-            // The string table is not in the source.
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }
@@ -45,7 +45,7 @@ namespace Arction.Wpf.Charting
     {
         internal static string GetString(int id)
         {
-            // The string table is not in the source.
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }
@@ -57,7 +57,7 @@ namespace Arction.Wpf.Charting
     {
         internal static string GetMessage(int id)
         {
-            // The string table is not in the source.
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }
@@ -71,7 +71,7 @@ namespace Arction.Wpf.Charting
 
         internal static string GetString(int id)
         {
-            // The string table is not in the source.
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
 
@@ -165,7 +165,7 @@ namespace A
     {
         internal static string GetString(int id)
         {
-            // The string table is not in the source.
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }

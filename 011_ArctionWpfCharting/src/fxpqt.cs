@@ -11,7 +11,7 @@ namespace Arction.Wpf.Charting
     {
         internal static string yfrbm(int id)
         {
-            // The string table is not in the source.
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
 

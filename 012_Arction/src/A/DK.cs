@@ -9,7 +9,7 @@ namespace A
     {
         internal static string B(int id)
         {
-            // The string table is not in the source.
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }

@@ -9,13 +9,12 @@ namespace A
     {
         internal static string C(int id)
         {
-            // The string table is not in the source.
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
 
         internal static string GetString(int id)
         {
-            // The string table is not in the source.
             return null;
         }
     }

@@ -391,7 +391,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual void AHC()
         {
-            // The base view holds no series: the views with series (XY, polar, 3D) override this.
+            // A view with series overrides this; the base has none.
         }
 
         /// <summary>
@@ -399,7 +399,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal virtual void YGC()
         {
-            // The base view holds no axes: the views with axes override this.
+            // A view with axes overrides this; the base has none.
         }
 
         /// <summary>
