@@ -349,8 +349,10 @@ namespace Arction.RenderingEngine11
             }
         }
 
-        /// <summary>The list's draw data combined into one, moved back by the shift they were made with.</summary>
-        public override DrawData ShiftDataX(List<DrawData> listDD, float oldShiftX) => CombineDrawData(listDD, oldShiftX);
+        /// <summary>The list's first draw data moved in X by the shift it was made with (CombineDrawData calls this for
+        /// its base item, so it must not combine again).</summary>
+        public override DrawData ShiftDataX(List<DrawData> listDD, float oldShiftX) =>
+            listDD == null || listDD.Count == 0 ? null : ShiftDrawData2D(listDD[0], oldShiftX, 0);
 
         /// <summary>Copies of the map's areas, to be drawn as stencil masks.</summary>
         public override void UpdateMapStencilAreaDrawData(ref DrawData[] aDDSource, ref DrawData[] aDD)
