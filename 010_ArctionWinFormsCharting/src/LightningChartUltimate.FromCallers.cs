@@ -935,11 +935,263 @@ namespace Arction.WinForms.Charting
             UpdateLineSeriesData(list, value, value2, value3, value4, value5, flag);
         }
 
-        internal void HVC(AxisX axisX, LB lB, double value, double value2, int value3, RectangleF rectangleF, bool flag)
-        {}
+        /// <summary>
+        /// Draws the X axis' polygon series through the engine (the engine twin of LBD): with LB.A those behind the
+        /// line series (and PT, the queued polygon titles, is emptied), with LB.C the others. Each series' geometry is
+        /// made again for the part (GHC: fill triangles, border line and bounds of the axis' current stretch); the
+        /// triangles, less the series' clip areas, go to the stencil and the fill is drawn over the bounds through
+        /// it, blended toward the highlight colour while highlighted; then the border. The title is queued.
+        /// </summary>
+        internal void HVC(AxisX axisX, LB layer, double minimum, double maximum, int part, RectangleF clipRect, bool isDefaultAxis)
+        {
+            if (layer == default(LB))
+                m_viewXY.PT.Clear();
+            int seriesCount = m_viewXY.m_listPolygonSeries == null ? 0 : m_viewXY.m_listPolygonSeries.Count;
+            if (seriesCount < 1)
+                return;
+            bool antiAlias = m_rd.AntiAliasActive();
+            YAxesLayout yLayout = m_viewXY.m_axisLayout != null ? m_viewXY.m_axisLayout.m_YAxesLayout : YAxesLayout.Layered;
+            for (int i = 0; i < seriesCount; i++)
+            {
+                PolygonSeries series = m_viewXY.m_listPolygonSeries[i];
+                if (series.m_iAssignXAxisIndex < 0 || series.m_iAssignYAxisIndex < 0)
+                    continue;
+                if (!series.PAE(m_viewXY))
+                    series.YEC(m_viewXY);
+                if (!m_viewXY.RND(series))
+                    throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(29915), false);
+                if (!m_viewXY.SND(series))
+                    throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(30047), false);
+                if (series.DP == null || series.EP == null || series.m_bBehind != (layer == default(LB)))
+                    continue;
+                if (!series.m_bVisible)
+                {
+                    m_viewXY.m_autoLabelLocator.MJD(series.m_title);
+                    continue;
+                }
+                bool skip = false;
+                series.TAE(ref skip);
+                if (series.DP != axisX || skip)
+                    continue;
+                float top, height;
+                series.EP.GetGraphSegmentTopAndHeight(out top, out height);
+                RectangleF clip = clipRect;
+                if (series.m_bLimitYToStackSegment && (yLayout == YAxesLayout.Stacked || yLayout == YAxesLayout.Segmented))
+                {
+                    clip = new RectangleF(clipRect.Left, top, clipRect.Width, height);
+                    clip.Intersect(clipRect);
+                }
+                m_rd.SetClipRect(clip);
+                m_rd.EnableAntiAlias(series.m_bAntialias);
 
-        internal void JVC(AxisX axisX, double value, double value2, int value3, RectangleF rectangleF, bool flag, bool flag2)
-        {}
+                DrawData triangles;
+                object border;
+                RectangleF bounds;
+                if (part == 0)
+                {
+                    int buffer = series.GHCLeftTop_GetCurrentBufferIndex();
+                    series.m_listLineVertexBufferIndexLeftBottomCorrner[buffer].F();
+                    series.m_listLineVertexBufferIndexLeftTopCorrner[buffer].F();
+                    series.m_listLineVertexBufferIndexRightTopCorrner[buffer].F();
+                    series.GHC(top, height, minimum, maximum, 0, clip);
+                    List<DrawData> fillData = series.m_listLineVertexBufferIndexLeftBottomCorrner[buffer].L;
+                    List<DrawData> borderData = series.m_listLineVertexBufferIndexLeftTopCorrner[buffer].L;
+                    triangles = fillData.Count > 0 ? fillData[0] : null;
+                    border = borderData.Count > 0 ? borderData[0] : null;
+                    bounds = series.m_listRectangleLeftTopRightTopArea[buffer];
+                }
+                else
+                {
+                    DrawData.DisposeAndNull(ref series.m_drawDataBorderLine);
+                    DrawData.DisposeAndNull(ref series.m_drawDataBorderLineThin);
+                    series.GHC(top, height, minimum, maximum, part, clip);
+                    triangles = series.m_drawDataTriangleArea;
+                    border = series.m_drawDataBorderLine;
+                    bounds = series.m_rectangleLeftTopToRightTopArea;
+                }
+                if (triangles == null || !series.m_bInsideVisibleRange)
+                {
+                    m_viewXY.m_autoLabelLocator.MJD(series.m_title);
+                    continue;
+                }
+
+                object clipAreas = series.XJB != null ? XUC(series, minimum, maximum, top, height) : null;
+                m_rd.ClearStencil(AF, 0);
+                m_rd.DrawDataAsStencil(triangles);
+                if (clipAreas != null)
+                    m_rd.ClearDataFromStencil(clipAreas);
+                Fill fill = series.m_fill;
+                Color fillColor = fill.m_color, gradientColor = fill.m_colorGradient;
+                series.AB = series.IsHighlighted();
+                if (series.AB)
+                {
+                    Color highlight = series.m_colorSimpleHighlight;
+                    if (series.m_mouseHighlight == MouseOverHighlight.Blink)
+                    {
+                        highlight = ad;
+                        ar++;
+                    }
+                    fill.m_color = fillColor.CalculateGradient(highlight, 50d);
+                    fill.m_colorGradient = gradientColor.CalculateGradient(highlight, 50d);
+                }
+                EWC(bounds, fill, false, clip);
+                fill.m_color = fillColor;
+                fill.m_colorGradient = gradientColor;
+                m_rd.DisableStencil();
+
+                if (border != null)
+                {
+                    // The border lies on the fill's edge: the clip areas alone are cut from it.
+                    if (clipAreas != null)
+                    {
+                        object graphStencil = m_rd.MakeRectListDrawData(new RectangleF[] { clip }, Color.White, Color.White, default(Direction), 0f, Color.White);
+                        m_rd.ClearStencil(AF, 0);
+                        m_rd.DrawDataAsStencil(graphStencil);
+                        m_rd.ClearDataFromStencil(clipAreas);
+                        DrawData.Dispose(graphStencil);
+                    }
+                    m_rd.EnableAntiAlias(series.m_lineStyle.m_enumAntiAliasing != LineAntialias.None);
+                    m_rd.DrawWithDrawData(border);
+                    if (clipAreas != null)
+                        m_rd.DisableStencil();
+                }
+                DrawData.Dispose(clipAreas);
+                QueuePolygonTitle(series, series.QJB[series.KHC()]);
+            }
+            m_rd.EnableAntiAlias(antiAlias);
+        }
+
+        /// <summary>
+        /// Places a polygon series' title (the title part of LBD): its anchor from its alignments on the polygon's
+        /// bounds or at its centre of gravity, moved inward by an outer border and by its offset, or its set place
+        /// when it was moved by the mouse; it is measured in its outline font (0.9 of its font) and its draw
+        /// rectangle is stored. It goes to the label locator when placed automatically, else to PT, which IVC draws.
+        /// </summary>
+        private void QueuePolygonTitle(PolygonSeries series, RectangleF bounds)
+        {
+            PolygonSeriesTitle title = series.m_title;
+            if (!title.m_bVisible)
+            {
+                m_viewXY.m_autoLabelLocator.MJD(title);
+                return;
+            }
+            bool autoPlacement = title.m_bAutoPlacement && m_viewXY.m_autoLabelLocator.m_bEnableSeriesTitleAutoPlacement;
+            Alignment vertical = Alignment.Center;
+            Alignment horizontal = Alignment.Center;
+            float inset = title.m_border.m_style == BorderType.Outer ? title.m_border.m_fWidth : 0f;
+            float x = 0f, y = 0f;
+            if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Left)
+                x = bounds.Left + inset;
+            else if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Right)
+                x = bounds.Right - inset;
+            else if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Center)
+                x = bounds.Left + bounds.Width / 2f;
+            else if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.CenterOfGravity)
+                x = series.TJB.X;
+            if (title.m_enumVertAlign == PolygonTitleAlignmentVertical.Top)
+                y = bounds.Top + inset;
+            else if (title.m_enumVertAlign == PolygonTitleAlignmentVertical.Bottom)
+                y = bounds.Bottom - inset;
+            else if (title.m_enumVertAlign == PolygonTitleAlignmentVertical.Center)
+                y = bounds.Top + bounds.Height / 2f;
+            else if (title.m_enumVertAlign == PolygonTitleAlignmentVertical.CenterOfGravity)
+                y = series.TJB.Y;
+            PointFloat anchor = new PointFloat(x + title.m_offset.m_iX, y + title.m_offset.m_iY);
+
+            Font font = title.m_font;
+            if (title.ICB == RectangleF.Empty)
+                title.ICB = BG(title.m_strTitleText, font);
+            if (title.CP)
+                anchor = TBD(title, ref vertical, ref horizontal);
+            Font outlineFont = new Font(font.FontFamily, font.Size * 0.9f, font.Style);
+            title.KCB = outlineFont;
+            title.ICB = BG(title.m_strTitleText, outlineFont);
+            BatchTextDrawItem item = new BatchTextDrawItem(series, title, title.m_strTitleText, anchor, outlineFont, title.m_color,
+                horizontal, vertical, title.m_dAngle, ref title.ICB);
+            item.m_rectFTextMeasured = BG(title.m_strTitleText, outlineFont);
+            PointFloat center = LQC(item, BG);
+            title.m_rectDraw = new Rectangle((int)(center.X - title.ICB.Width * 0.5f), (int)(center.Y - title.ICB.Height * 0.5f),
+                (int)title.ICB.Width, (int)title.ICB.Height);
+            if (autoPlacement && !title.CP)
+                m_viewXY.m_autoLabelLocator.HID(new global::A.DG(item));
+            else
+                m_viewXY.PT.Add(item);
+        }
+
+        /// <summary>
+        /// Draws the X axis' line collections whose Behind is behind through the engine (the engine twin of OBD): each
+        /// in its clip (its Y axis segment when limited to it), blinking when highlighted so, skipped when its
+        /// statistics lie out of the X or Y range; its segments of the part (tile 0 or 1, RZD) are drawn as separate
+        /// lines in their line style (the highlight style while highlighted), with the clip areas cut out.
+        /// </summary>
+        internal void JVC(AxisX axisX, double minimum, double maximum, int part, RectangleF clipRect, bool behind, bool isDefaultAxis)
+        {
+            int count = m_viewXY.m_listLineCollections == null ? 0 : m_viewXY.m_listLineCollections.Count;
+            if (count < 1 || (part != 0 && part != 1))
+                return;
+            bool antiAlias = m_rd.AntiAliasActive();
+            YAxesLayout yLayout = m_viewXY.m_axisLayout != null ? m_viewXY.m_axisLayout.m_YAxesLayout : YAxesLayout.Layered;
+            for (int i = 0; i < count; i++)
+            {
+                LineCollection collection = m_viewXY.m_listLineCollections[i];
+                if (collection == null)
+                    continue;
+                collection.YEC(m_viewXY);
+                if (collection.m_bBehind != behind)
+                    continue;
+                if (!m_viewXY.RND(collection))
+                    throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(24270), false);
+                if (!m_viewXY.SND(collection))
+                    throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(24404), false);
+                if (!collection.m_bVisible || collection.m_iAssignXAxisIndex < 0 || collection.m_iAssignYAxisIndex < 0
+                    || collection.DP != axisX || collection.EP == null)
+                    continue;
+                AxisY axisY = collection.EP;
+                float top, height;
+                axisY.GetGraphSegmentTopAndHeight(out top, out height);
+                RectangleF clip = clipRect;
+                if (collection.m_bLimitYToStackSegment && (yLayout == YAxesLayout.Stacked || yLayout == YAxesLayout.Segmented))
+                {
+                    clip = new RectangleF(clipRect.Left, top, clipRect.Width, height);
+                    clip.Intersect(clipRect);
+                }
+                m_rd.SetClipRect(clip);
+                if (collection.IsHighlighted() && collection.m_mouseHighlight == MouseOverHighlight.Blink)
+                {
+                    collection.QEC(part, false);
+                    ar++;
+                }
+                LineSeriesStat stat = collection.m_stat;
+                if (stat.StatDataValid && (stat.VisibleXMax < minimum || stat.VisibleXMin > maximum
+                    || stat.VisibleYMax < axisY.m_dMinimum || stat.VisibleYMin > axisY.m_dMaximum))
+                    continue;
+                collection.RZD(minimum, maximum, part);
+                RenderGeometryLine geometry = part == 0 ? collection.m_renderGeomLine : collection.m_renderGeomLineSelected;
+                if (geometry == null || geometry.Points.Length < 2 || geometry.Style == null)
+                    continue;
+                object clipAreas = collection.XJB != null ? XUC(collection, minimum, maximum, top, height) : null;
+                if (clipAreas != null)
+                {
+                    object graphStencil = m_rd.MakeRectListDrawData(new RectangleF[] { clip }, Color.White, Color.White, default(Direction), 0f, Color.White);
+                    m_rd.ClearStencil(AF, 0);
+                    m_rd.DrawDataAsStencil(graphStencil);
+                    m_rd.ClearDataFromStencil(clipAreas);
+                    DrawData.Dispose(graphStencil);
+                }
+                LineStyle style = geometry.Style;
+                m_rd.EnableAntiAlias(style.m_enumAntiAliasing != LineAntialias.None);
+                object lines = m_rd.MakeLineDrawData(geometry.Points, true, style.m_fWidth, style.m_enumPattern, style.m_iPatternScale,
+                    style.m_enumAntiAliasing, style.m_color.ToArgb(), style.m_enumJointMitering, true, false);
+                m_rd.DrawWithDrawData(lines);
+                DrawData.Dispose(lines);
+                if (clipAreas != null)
+                {
+                    m_rd.DisableStencil();
+                    DrawData.Dispose(clipAreas);
+                }
+            }
+            m_rd.EnableAntiAlias(antiAlias);
+        }
 
         /// <summary>CalculateAndSaveStockSeriesDrawData (the axis' stock series behind, or in front of, the line
         /// series) under the name the series pass uses.</summary>
@@ -2076,8 +2328,29 @@ namespace Arction.WinForms.Charting
             RenderPointLineSeriesOfAxis(axisX, value, value2, value3, value4, value5);
         }
 
-        internal void IVC(RectangleF rectangleF, BatchTextDrawItem batchTextDrawItem)
-        {}
+        /// <summary>
+        /// Draws a polygon title queued in PT by HVC (the engine twin of NBD): its background and border, then its shadow
+        /// copies and the title (in the highlight colour while the mouse is over it) in one batch; it is measured
+        /// again on the next frame.
+        /// </summary>
+        internal void IVC(RectangleF clipRect, BatchTextDrawItem item)
+        {
+            PolygonSeries series = item.m_objectRelated as PolygonSeries;
+            if (series == null)
+                return;
+            PolygonSeriesTitle title = series.m_title;
+            m_rd.SetClipRect(clipRect);
+            FWC(title.m_rectDraw, new PointFloat(0.5f, 0.5f), title.m_fill, false, clipRect, title.m_dAngle, title.m_border.m_style,
+                title.m_border.m_fWidth, title.m_border.m_color1, title.m_border.m_color2, false);
+            if ((object)title == m_viewXY.FS.Item && title.m_mouseHighlight != MouseOverHighlight.None)
+                item.m_color = JWC(title);
+            List<BatchTextDrawItem> batch = new List<BatchTextDrawItem>(9);
+            if (title.m_shadow != null)
+                batch.AddRange(title.m_shadow.HFD(item));
+            batch.Add(item);
+            m_rd.DrawRotatedStringBatch(batch, false);
+            title.ICB = RectangleF.Empty;
+        }
 
         /// <summary>DrawChartEventMarkers under the name its callers use.</summary>
         internal void WYC(AxisX axisX, double value, double value2, int value3, FE fE)

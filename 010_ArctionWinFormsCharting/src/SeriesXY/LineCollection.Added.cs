@@ -14,10 +14,10 @@ namespace Arction.WinForms.Charting.SeriesXY
         internal Arction.RenderingEngine.DrawData AHB;
 
         /// <summary>What the segments' geometry is made with (m_rd, m_areaRenderer) and the blink highlight colour
-        /// (ZL); null without a chart.</summary>
+        /// (ZL, the chart's current blink colour); null without a chart.</summary>
         internal LineCollectionContext m_lvc
         {
-            get { return m_chart != null ? new LineCollectionContext() : null; }
+            get { return m_chart != null ? new LineCollectionContext { ZL = m_chart.ad } : null; }
         }
 
         internal class LineCollectionContext

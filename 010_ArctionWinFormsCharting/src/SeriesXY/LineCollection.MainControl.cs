@@ -7,9 +7,13 @@ namespace Arction.WinForms.Charting.SeriesXY
 {
     public partial class LineCollection
     {
-        /// <summary>The blink of a highlighted collection on a tile (drawn by the engine in this build).</summary>
+        /// <summary>The blink of a highlighted collection on a tile: the tile's geometry (0 the first, else the second)
+        /// is made again, in the chart's current blink colour (m_lvc.ZL); with reset, both tiles' geometry.</summary>
         internal void QEC(int tileIndex, bool reset)
         {
+            InvalidateGeometry(tileIndex);
+            if (reset)
+                InvalidateGeometry(tileIndex == 0 ? 1 : 0);
         }
     }
 }
