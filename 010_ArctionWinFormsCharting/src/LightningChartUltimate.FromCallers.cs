@@ -214,8 +214,13 @@ namespace Arction.WinForms.Charting
             return CreatePaletteStepFill(surfaceFillStyle, valueRangePalette, list, color, value, flag, flag2);
         }
 
+        /// <summary>The chart title is measured again with the next layout: its text, font or the axis layout changed, or
+        /// an export pass measures with its own drawing (before and after it).</summary>
         internal void PLC()
-        {}
+        {
+            if (m_title != null)
+                m_title.QEC();
+        }
 
         /// <summary>ClipToLegendBoxContent under the name its callers use.</summary>
         internal bool TrimRenderingRectToValidRect(LegendBoxBase legendBoxBase, ref RectangleF rectangleF, bool flag)
@@ -537,8 +542,14 @@ namespace Arction.WinForms.Charting
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern bool CloseTouchInputHandle(IntPtr hTouchInput);
 
+        /// <summary>A new frame is asked for (a setting or a part changed); within BeginUpdate it waits for EndUpdate, which
+        /// asks for it.</summary>
         internal void ULC()
-        {}
+        {
+            if (m_iInternalBeginUpdateCount > 0)
+                return;
+            RefreshChart();
+        }
 
         /// <summary>
         /// Frees what the rendering device holds before it is made again (or after it failed): the views' draw data,
@@ -642,8 +653,42 @@ namespace Arction.WinForms.Charting
             DrawStockSeries(stockSeries, value, axisX, value2, value3, value4, value5);
         }
 
-        internal void ZUC(AxisY axisY, AxisLayout axisLayout, bool flag)
-        {}
+        /// <summary>
+        /// Sets a Y axis up for its side before the layout measures (ANE) and places it (GNE stored its alignments, HNE
+        /// puts them back after the frame): with automatic placement it goes to the graph's left (0 %) or right (100 %)
+        /// edge, its line, ticks and labels outward, and with automatic title placement its title and units beyond
+        /// them (the X axes get the same inline). Placement Off leaves the axis where it is set; its title and units
+        /// only go to the side its major ticks point to.
+        /// </summary>
+        internal void ZUC(AxisY axisY, AxisLayout axisLayout, bool right)
+        {
+            if (axisY == null || axisLayout == null)
+                return;
+            bool titleAutoPlacement = axisLayout.m_bYAxisTitleAutoplacement;
+            YAxisTitleAlignmentHorizontal titleSide;
+            if (axisLayout.m_YAxisAutoPlacement == YAxisAutoPlacement.Off)
+            {
+                if (!titleAutoPlacement || axisY.m_majorTickStyle == null)
+                    return;
+                titleSide = axisY.m_majorTickStyle.m_enumAlignment != Alignment.Far ? YAxisTitleAlignmentHorizontal.Right : YAxisTitleAlignmentHorizontal.Left;
+            }
+            else
+            {
+                axisY.m_dPositionInPercents = right ? 100 : 0;
+                axisY.m_enumAlignment = right ? AlignmentHorizontal.Right : AlignmentHorizontal.Left;
+                if (axisY.m_majorTickStyle != null)
+                    axisY.m_majorTickStyle.m_enumAlignment = right ? Alignment.Far : Alignment.Near;
+                if (axisY.m_minorTickStyle != null)
+                    axisY.m_minorTickStyle.m_enumAlignment = right ? Alignment.Far : Alignment.Near;
+                if (!titleAutoPlacement)
+                    return;
+                titleSide = right ? YAxisTitleAlignmentHorizontal.Left : YAxisTitleAlignmentHorizontal.Right;
+            }
+            if (axisY.m_title != null)
+                axisY.m_title.m_enumHorizAlign = titleSide;
+            if (axisY.m_units != null)
+                axisY.m_units.m_enumHorizAlign = titleSide;
+        }
 
         /// <summary>RenderWalls (the sorted walls farther, or nearer, than the series) under the name its callers use.</summary>
         internal void DrawWalls(bool frontWalls)
@@ -1282,23 +1327,398 @@ namespace Arction.WinForms.Charting
             DrawBandTitle(band, value, rectangle);
         }
 
-        internal int RQC(List<BarSeries> list, int value, ref List<OD> list2, double value2, double value3)
-        { return default(int); }
+        /// <summary>
+        /// Groups the vertical bar series' values, the bar layout's first step: by location, one group per location
+        /// within minimum..maximum, in ascending order, each series giving its first value there; by index, one group
+        /// per value index below maxCount. The groups are added to groups; their count is returned.
+        /// </summary>
+        internal int RQC(List<BarSeries> seriesList, int maxCount, ref List<OD> groups, double minimum, double maximum)
+        {
+            return CollectBarGroups(seriesList, maxCount, groups, minimum, maximum, false);
+        }
 
-        internal int NQC(AxisX axisX, int value, List<OD> list, FE fE)
-        { return default(int); }
+        /// <summary>The group centres along the X axis (the second step; the groups by location sorted by it): at
+        /// the location, or the plot width shared evenly by index (with the group distance and side margins when
+        /// fitted), counted from the right on a reversed axis; within the stretch with scale breaks. Returns a
+        /// group's width by index, -1 by location.</summary>
+        internal int NQC(AxisX axisX, int groupCount, List<OD> groups, FE range)
+        {
+            int right = au - m_viewXY.m_iMarginRight;
+            if (range != null && range.J.Width > 0)
+                right = (int)range.J.Right;
+            return PlaceBarGroups(groupCount, groups, axisX.m_bReversed, m_viewXY.m_iMarginLeft, au - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight, right,
+                location => range != null ? axisX.XMD(location, range.A, range.C) : axisX.XMD(location, false));
+        }
 
-        internal void MQC(AxisX axisX, float value, float value2, AxisY axisY, int value3, int value4, float value5, List<OD> list)
-        {}
+        /// <summary>
+        /// The vertical bars' rectangles (the third step), added to each series' bar lists with their values and
+        /// value indexes: side by side across the group (each bar as thick as its series, or the group width shared
+        /// when fitted), from its base level (or the Y axis minimum) to its value; stacked from the base level,
+        /// positive and negative parts apart; or stacked to the stack sum, each bar its share of the group's sum.
+        /// </summary>
+        internal void MQC(AxisX axisX, float segmentTop, float segmentHeight, AxisY axisY, int groupSpan, int groupCount, float baseLevel, List<OD> groups)
+        {
+            BarViewOptions options = m_viewXY.m_barViewOptions;
+            bool fitWidth = options.m_enumGrouping == BarsGrouping.ByIndexFitWidth;
+            int spacing = options.m_iBarSpacing;
+            int barWidthFit = 0;
+            for (int j = 0; j < groupCount && j < groups.Count; j++)
+            {
+                OD group = groups[j];
+                int count = group.Series.Count;
+                if (fitWidth && j == 0 && count > 0)
+                {
+                    barWidthFit = (groupSpan - (count - 1) * spacing) / count;
+                    group.J = barWidthFit * count;
+                }
+                if (options.m_enumStacking == BarsStacking.None)
+                {
+                    float position;
+                    if (fitWidth)
+                        position = axisX.m_bReversed ? group.Coordinate + (count * barWidthFit + (count - 1) * spacing) / 2 - barWidthFit
+                            : group.Coordinate - (count * barWidthFit + (count - 1) * spacing) / 2;
+                    else
+                        position = axisX.m_bReversed ? group.Coordinate + (group.J + (count - 1) * spacing) / 2
+                            : group.Coordinate - (group.J + (count - 1) * spacing) / 2;
+                    float axisMinimumLevel = axisY.PJE(axisY.m_dMinimum, segmentTop, segmentHeight);
+                    for (int i = 0; i < count; i++)
+                    {
+                        BarSeries series = group.Series[i];
+                        float level = options.m_bBaseLevelKeepAxisAtMinimum ? axisMinimumLevel : axisY.PJE(series.m_dBaseLevel, segmentTop, segmentHeight);
+                        double value = group.C[i].Value + series.m_dBaseLevel;
+                        float valueLevel = axisY.PJE(value, segmentTop, segmentHeight);
+                        float barWidth = fitWidth ? barWidthFit : series.m_iBarThickness;
+                        if (!fitWidth && axisX.m_bReversed)
+                            position -= barWidth;
+                        RectangleF rect = valueLevel > level ? new RectangleF(position, level - 0.5f, barWidth, valueLevel - level + 1)
+                            : new RectangleF(position, valueLevel - 0.5f, barWidth, level - valueLevel + 1.5f);
+                        if (axisX.m_bReversed)
+                            position -= spacing + (fitWidth ? barWidthFit : 0);
+                        else
+                            position += spacing + barWidth;
+                        AddBar(series, rect, value, group.ValueIndexes[i]);
+                    }
+                }
+                else if (options.m_enumStacking == BarsStacking.Stack)
+                {
+                    float lastY = (int)baseLevel, lastYNegative = (int)baseLevel;
+                    double sum = 0, sumNegative = 0;
+                    for (int i = 0; i < count; i++)
+                    {
+                        BarSeries series = group.Series[i];
+                        float position, barWidth;
+                        StackedBarColumn(group, series, groupSpan, fitWidth, axisX.m_bReversed, out position, out barWidth);
+                        if (fitWidth)
+                            position = group.Coordinate - groupSpan / 2f - (axisX.m_bReversed ? 1 : 0);
+                        double value = group.C[i].Value - series.m_dBaseLevel;
+                        float top, height;
+                        if (value < 0.0)
+                        {
+                            sumNegative += value;
+                            if (!axisY.m_bReversed)
+                            {
+                                top = lastYNegative;
+                                height = (int)(axisY.PJE(sumNegative, segmentTop, segmentHeight) - top + 1);
+                                lastYNegative += height;
+                            }
+                            else
+                            {
+                                top = (int)axisY.PJE(sumNegative, segmentTop, segmentHeight);
+                                height = (int)(lastYNegative - top + 1);
+                                lastYNegative -= height;
+                            }
+                        }
+                        else
+                        {
+                            sum += value;
+                            if (!axisY.m_bReversed)
+                            {
+                                top = axisY.PJE(sum, segmentTop, segmentHeight) - 0.5f;
+                                height = (int)(lastY - top + 1);
+                                lastY -= height;
+                            }
+                            else
+                            {
+                                top = lastY;
+                                height = (int)(axisY.PJE(sum, segmentTop, segmentHeight) - top + 1);
+                                lastY += height;
+                            }
+                        }
+                        AddBar(series, new RectangleF(position, top, barWidth, height), value, group.ValueIndexes[i]);
+                    }
+                }
+                else if (options.m_enumStacking == BarsStacking.StackStretchToSum)
+                {
+                    float lastY = (int)(baseLevel + 1) - (axisY.m_bReversed ? 1 : 0);
+                    double sum = 0;
+                    for (int i = 0; i < count; i++)
+                    {
+                        BarSeries series = group.Series[i];
+                        float position, barWidth;
+                        StackedBarColumn(group, series, groupSpan, fitWidth, axisX.m_bReversed, out position, out barWidth);
+                        if (fitWidth)
+                            position = group.Coordinate - (int)(groupSpan / 2f) - (axisX.m_bReversed ? 1 : 0);
+                        double value = Math.Abs(group.C[i].Value - series.m_dBaseLevel);
+                        sum += value;
+                        double sumLevel = group.ValueSum <= double.Epsilon ? 0.0 : sum * options.m_dStackSum / group.ValueSum;
+                        float top, height;
+                        if (!axisY.m_bReversed)
+                        {
+                            top = (int)(axisY.PJE(sumLevel, segmentTop, segmentHeight) + 0.5f);
+                            height = (int)(lastY - top + 1);
+                            lastY -= height;
+                        }
+                        else
+                        {
+                            top = lastY;
+                            height = (int)(axisY.PJE(sumLevel, segmentTop, segmentHeight) - top + 1.5f);
+                            lastY += height;
+                        }
+                        AddBar(series, new RectangleF(position, top, barWidth, height), value, group.ValueIndexes[i]);
+                    }
+                }
+            }
+        }
 
-        internal int QQC(List<BarSeries> list, int value, ref List<OD> list2)
-        { return default(int); }
+        /// <summary>The horizontal bars' groups (the first step; by location all locations, a group as wide as its
+        /// widest bar).</summary>
+        internal int QQC(List<BarSeries> seriesList, int maxCount, ref List<OD> groups)
+        {
+            return CollectBarGroups(seriesList, maxCount, groups, double.MinValue, double.MaxValue, true);
+        }
 
-        internal int PQC(AxisY axisY, int value, List<OD> list, int value2)
-        { return default(int); }
+        /// <summary>The horizontal bar groups' centres along the Y axis (the second step): at the location, or the
+        /// plot height shared by index (with the fitted groups' distance and side margins, from the bottom on a
+        /// reversed axis). Returns a group's height by index, -1 by location.</summary>
+        internal int PQC(AxisY axisY, int groupCount, List<OD> groups, int bottom)
+        {
+            return PlaceBarGroups(groupCount, groups, axisY.m_bReversed && m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth,
+                m_viewXY.m_iMarginTop, at - m_viewXY.m_iMarginTop - m_viewXY.m_iMarginBottom, bottom, location => axisY.XMD(location));
+        }
 
-        internal void OQC(AxisX axisX, AxisY axisY, int value, float value2, List<OD> list, int value3, FE fE)
-        {}
+        /// <summary>
+        /// The horizontal bars' rectangles (the third step), as MQC's with the axes' roles swapped: the bars lie
+        /// along the X axis from the base level (or the X axis minimum, of the stretch with scale breaks), across
+        /// the group on the Y axis.
+        /// </summary>
+        internal void OQC(AxisX axisX, AxisY axisY, int groupCount, float baseLevel, List<OD> groups, int groupSpan, FE range)
+        {
+            BarViewOptions options = m_viewXY.m_barViewOptions;
+            bool fitWidth = options.m_enumGrouping == BarsGrouping.ByIndexFitWidth;
+            int spacing = options.m_iBarSpacing;
+            Func<double, float> toX = value => range != null ? axisX.XMD(value, range.A, range.C) : axisX.XMD(value, false);
+            int barWidthFit = 0;
+            for (int j = 0; j < groups.Count; j++)
+            {
+                OD group = groups[j];
+                int count = group.Series.Count;
+                if (fitWidth && j == 0 && count > 0)
+                {
+                    barWidthFit = (groupSpan - (count - 1) * spacing) / count;
+                    group.J = barWidthFit * count;
+                }
+                if (options.m_enumStacking == BarsStacking.None)
+                {
+                    float position;
+                    if (fitWidth)
+                        position = axisY.m_bReversed ? group.Coordinate + (count * barWidthFit + (count - 1) * spacing) / 2 - barWidthFit
+                            : group.Coordinate - (count * barWidthFit + (count - 1) * spacing) / 2;
+                    else
+                        position = axisY.m_bReversed && count > 0 ? group.Coordinate + (group.J + (count - 1) * spacing) / 2 - group.J / count
+                            : group.Coordinate - (group.J + (count - 1) * spacing) / 2;
+                    float axisMinimumLevel = toX(range != null ? range.A : axisX.m_dMinimum);
+                    for (int i = 0; i < count; i++)
+                    {
+                        BarSeries series = group.Series[i];
+                        float level = options.m_bBaseLevelKeepAxisAtMinimum ? axisMinimumLevel : toX(series.m_dBaseLevel);
+                        float barWidth = fitWidth ? barWidthFit : series.m_iBarThickness;
+                        double value = group.C[i].Value + series.m_dBaseLevel;
+                        float valueLevel = toX(value);
+                        AddBar(series, new RectangleF(Math.Min(level, valueLevel), position, Math.Abs(valueLevel - level), barWidth), value, group.ValueIndexes[i]);
+                        if (axisY.m_bReversed)
+                            position -= barWidth + spacing;
+                        else
+                            position += spacing + barWidth;
+                    }
+                }
+                else if (options.m_enumStacking == BarsStacking.Stack)
+                {
+                    double sum = 0, sumNegative = 0;
+                    float lastX = toX(0d), lastXNegative = lastX;
+                    for (int i = 0; i < count; i++)
+                    {
+                        BarSeries series = group.Series[i];
+                        float position = fitWidth ? group.Coordinate - groupSpan / 2f : group.Coordinate - series.m_iBarThickness / 2f;
+                        float barWidth = fitWidth ? groupSpan : series.m_iBarThickness;
+                        double value = group.C[i].Value - series.m_dBaseLevel;
+                        RectangleF rect;
+                        if (0.0 <= value)
+                        {
+                            sum += value;
+                            float width = (int)(axisX.m_bReversed ? lastX - toX(sum) : toX(sum) - lastX);
+                            if (axisX.m_bReversed)
+                                lastX -= width;
+                            rect = new RectangleF(lastX, position, width, barWidth);
+                            if (!axisX.m_bReversed)
+                                lastX += width;
+                        }
+                        else
+                        {
+                            sumNegative += value;
+                            float width = (int)(axisX.m_bReversed ? toX(sumNegative) - lastXNegative : lastXNegative - toX(sumNegative));
+                            if (!axisX.m_bReversed)
+                                lastXNegative -= width;
+                            else
+                                lastXNegative = (int)lastXNegative;
+                            rect = new RectangleF(lastXNegative, position, width, barWidth);
+                            if (axisX.m_bReversed)
+                                lastXNegative += width;
+                        }
+                        AddBar(series, rect, value, group.ValueIndexes[i]);
+                    }
+                }
+                else if (options.m_enumStacking == BarsStacking.StackStretchToSum)
+                {
+                    float offset = (int)(baseLevel + 1) - (axisY.m_bReversed ? 1 : 0);
+                    double sum = 0;
+                    for (int i = 0; i < count; i++)
+                    {
+                        BarSeries series = group.Series[i];
+                        float position = fitWidth ? group.Coordinate - groupSpan / 2f : group.Coordinate - series.m_iBarThickness / 2f;
+                        float barWidth = fitWidth ? groupSpan : series.m_iBarThickness;
+                        double value = Math.Abs(group.C[i].Value - series.m_dBaseLevel);
+                        sum += value;
+                        double sumLevel = group.ValueSum <= double.Epsilon ? 0.0 : sum * options.m_dStackSum / group.ValueSum;
+                        float width;
+                        if (!axisX.m_bReversed)
+                        {
+                            width = toX(sumLevel) - offset;
+                            AddBar(series, new RectangleF(offset, position, width, barWidth), value, group.ValueIndexes[i]);
+                            offset += width;
+                        }
+                        else
+                        {
+                            float previous = offset;
+                            offset = toX(sumLevel);
+                            AddBar(series, new RectangleF(offset, position, previous - offset, barWidth), value, group.ValueIndexes[i]);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>The groups of RQC and QQC; by location a group is as wide as the sum of its bars, or with widestBar
+        /// as its widest bar.</summary>
+        private int CollectBarGroups(List<BarSeries> seriesList, int maxCount, List<OD> groups, double minimum, double maximum, bool widestBar)
+        {
+            if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByLocation)
+            {
+                List<double> locations = new List<double>();
+                foreach (BarSeries series in seriesList)
+                    if (series.m_aValues != null)
+                        foreach (BarSeriesValue value in series.m_aValues)
+                            if (minimum <= value.Location && value.Location <= maximum && !locations.Contains(value.Location))
+                                locations.Add(value.Location);
+                locations.Sort();
+                foreach (double location in locations)
+                {
+                    OD group = new OD { A = location };
+                    foreach (BarSeries series in seriesList)
+                    {
+                        int index = series.m_aValues == null ? -1 : Array.FindIndex(series.m_aValues, value => value.Location == location);
+                        if (index >= 0)
+                            AddToBarGroup(group, series, index, widestBar);
+                    }
+                    groups.Add(group);
+                }
+            }
+            else
+            {
+                for (int i = 0; i < maxCount; i++)
+                {
+                    OD group = null;
+                    foreach (BarSeries series in seriesList)
+                    {
+                        if (series.m_aValues == null || i >= series.m_aValues.Length)
+                            continue;
+                        if (group == null)
+                        {
+                            group = new OD { A = i };
+                            groups.Add(group);
+                        }
+                        AddToBarGroup(group, series, i, false);
+                    }
+                }
+            }
+            return groups.Count;
+        }
+
+        /// <summary>A series' value joins a group: its value, index and series, the group's width and value sum (the
+        /// distance from the base level).</summary>
+        private static void AddToBarGroup(OD group, BarSeries series, int index, bool widestBar)
+        {
+            group.C.Add(series.m_aValues[index]);
+            group.ValueIndexes.Add(index);
+            group.Series.Add(series);
+            group.J = widestBar ? Math.Max(group.J, series.m_iBarThickness) : group.J + series.m_iBarThickness;
+            group.ValueSum += Math.Abs(series.m_aValues[index].Value - series.m_dBaseLevel);
+        }
+
+        /// <summary>The group centres of NQC and PQC along the bar axis: start and span are the plot's, end is where a
+        /// reversed axis starts (the right or bottom edge).</summary>
+        private int PlaceBarGroups(int groupCount, List<OD> groups, bool reversed, int start, int span, int end, Func<double, float> locationToCoordinate)
+        {
+            BarViewOptions options = m_viewXY.m_barViewOptions;
+            int groupWidth = -1;
+            groupCount = Math.Min(groupCount, groups.Count);
+            if (options.m_enumGrouping == BarsGrouping.ByLocation)
+            {
+                groups.Sort(CompareAscending);
+                for (int i = 0; i < groupCount; i++)
+                    groups[i].Coordinate = MathRoutines.RoundToInt(locationToCoordinate(groups[i].A));
+            }
+            else if (groupCount > 0 && options.m_enumGrouping == BarsGrouping.ByIndex)
+            {
+                groupWidth = span / groupCount;
+                for (int i = 0; i < groupCount; i++)
+                    groups[i].Coordinate = reversed ? end - i * groupWidth - groupWidth / 2 : start + i * groupWidth + groupWidth / 2;
+            }
+            else if (groupCount > 0 && options.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
+            {
+                int distance = options.m_iIndexGroupingFitGroupDistance;
+                int sideMargin = options.m_iIndexGroupFitSideMargins;
+                groupWidth = (span - distance * (groupCount - 1) - sideMargin * 2) / groupCount - 1;
+                int position = reversed ? end - sideMargin : start + sideMargin;
+                for (int i = 0; i < groupCount; i++)
+                {
+                    groups[i].Coordinate = reversed ? position - groupWidth / 2 : position + groupWidth / 2;
+                    position += (reversed ? -1 : 1) * (groupWidth + distance + 1);
+                }
+            }
+            return groupWidth;
+        }
+
+        /// <summary>Where a stacked vertical bar lies across its group: centred on it, as thick as its series (one pixel
+        /// to the right on a reversed axis), or the whole group span when fitted.</summary>
+        private static void StackedBarColumn(OD group, BarSeries series, int groupSpan, bool fitWidth, bool reversed, out float position, out float barWidth)
+        {
+            barWidth = fitWidth ? groupSpan : series.m_iBarThickness;
+            position = group.Coordinate - (int)(series.m_iBarThickness / 2f - (reversed ? 1 : 0));
+        }
+
+        /// <summary>A bar's rectangle, value and value index join its series' bar lists (the value list kept as long as
+        /// the rectangle list, which the bar pass empties).</summary>
+        private static void AddBar(BarSeries series, RectangleF rect, double value, int index)
+        {
+            List<double> values = series.IDB.F;
+            if (values.Count > series.IDB.C.Count)
+                values.RemoveRange(series.IDB.C.Count, values.Count - series.IDB.C.Count);
+            while (values.Count < series.IDB.C.Count)
+                values.Add(0d);
+            series.IDB.C.Add(rect);
+            values.Add(value);
+            series.IDB.I.Add(index);
+        }
 
         /// <summary>RenderPointLineSeriesTracking under the name its callers use.</summary>
         internal void LZC(AxisX axisX, double value, double value2, LineSeriesCursor lineSeriesCursor, List<PointInt> list, ref bool flag, ref double value3, double value4, ref double value5, PointLineSeriesBase pointLineSeriesBase, ref float value6, ref LineSeriesCoordinateSolveResult lineSeriesCoordinateSolveResult, bool flag2)
