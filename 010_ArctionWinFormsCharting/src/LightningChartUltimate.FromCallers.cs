@@ -252,8 +252,11 @@ namespace Arction.WinForms.Charting
         internal void GetContext(IntPtr handle, int value)
         {}
 
-        internal void FOC(int value, AnnotationBase annotationBase, object item)
-        {}
+        /// <summary>An annotation's border (or shape outline) drawn from its draw data.</summary>
+        internal void FOC(int pageIndex, AnnotationBase annotation, object borderDrawData)
+        {
+            m_rd.DrawWithDrawData(borderDrawData);
+        }
 
         /// <summary>A series' lighting is suppressed or not: the effect's material lighting follows (EnableCurrentPointLightCount).</summary>
         internal void ORC(bool suppressLighting)
@@ -434,8 +437,12 @@ namespace Arction.WinForms.Charting
             RenderIntensity(axisX, value, value2, value3, value4, value5, flag);
         }
 
-        internal PointFloat TBD(TitleBase titleBase, ref Alignment alignment, ref Alignment alignment2)
-        { return default(PointFloat); }
+        /// <summary>A title moved by the mouse (CP) is placed where it was put (PositionTitleBD, as DXC), for the export's
+        /// titles; it sets the alignments the place is given with.</summary>
+        internal PointFloat TBD(TitleBase title, ref Alignment verticalAlignment, ref Alignment horizontalAlignment)
+        {
+            return DXC((BorderedFilledTitle)title, ref verticalAlignment, ref horizontalAlignment);
+        }
 
         internal List<CL> XCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, Color color, List<PaletteStep> list, int value7, bool flag2, bool flag3)
         { return new List<CL>(); }
@@ -520,8 +527,15 @@ namespace Arction.WinForms.Charting
             return JWC(axisTitle);
         }
 
-        internal float FYC(HighLowSeriesBase highLowSeriesBase, float value)
-        { return default(float); }
+        /// <summary>The high-low series' scroll shift rounded to whole pixels, the fraction carried to its next shift (as
+        /// the line and stock series' shifts are rounded).</summary>
+        internal float FYC(HighLowSeriesBase series, float shift)
+        {
+            float x = shift + series.m_fShftLeft;
+            shift = x >= 0 ? (int)(x + 0.5) : (int)(x - 0.5);
+            series.m_fShftLeft = x - shift;
+            return shift;
+        }
 
         /// <summary>RenderBars under the name its callers use.</summary>
         internal void BBD(List<RectangleF> list, List<Fill> list2, int value, float value2, Color color, bool flag)
@@ -1306,8 +1320,11 @@ namespace Arction.WinForms.Charting
             return CreateXAxisTitleItem(axisX, axisXTitle, value, ref list, flag);
         }
 
-        internal object CreateIndicatorsDrawData(HighLowSeriesBase highLowSeriesBase, double value, double value2, float value3, float value4)
-        { return default(object); }
+        internal object CreateIndicatorsDrawData(HighLowSeriesBase series, double minimum, double maximum, float segmentTop, float segmentHeight)
+        {
+            // Called only when m_listIndicators is set, and nothing in this build sets it (no indicator ranges to cut out).
+            return null;
+        }
 
         /// <summary>DrawSeriesHighLow under the name its callers use.</summary>
         internal void UXC(IList<HighLowSeriesBase> iList, int value, AxisX axisX, double value2, double value3, bool flag, int value4)
@@ -1732,11 +1749,19 @@ namespace Arction.WinForms.Charting
             SolveHighLowCursorCoords(highLowSeriesBase, ref value, lineSeriesCoordinateSolveResult, flag, ref value2, ref value3, value4, value5);
         }
 
+        /// <summary>PvtPrivateDetermineIfVisiblePortRectangleHasChanged (the map's cities with the map's X axis, the export
+        /// twin of AWC) under the name the export uses.</summary>
         internal void GAD(AxisX axisX)
-        {}
+        {
+            PvtPrivateDetermineIfVisiblePortRectangleHasChanged(axisX);
+        }
 
-        internal void NAD(AxisX axisX, double value, double value2, bool flag, int value3)
-        {}
+        /// <summary>PaintXAxisCursors (the X axis' cursors through the export drawing, the twin of KZC) under the name the
+        /// export uses.</summary>
+        internal void NAD(AxisX axisX, double minimum, double maximum, bool behind, int segmentIndex)
+        {
+            PaintXAxisCursors(axisX, minimum, maximum, behind, segmentIndex);
+        }
 
         /// <summary>RenderBands under the name its callers use.</summary>
         internal void DBD(AxisX axisX, LB lB, double value, double value2, int value3, Rectangle rectangle, int value4)
@@ -1750,8 +1775,16 @@ namespace Arction.WinForms.Charting
             RenderConstantLines(axisX, lB, rectangle);
         }
 
-        internal PointFloat[] YQC(IE iE, AxisY axisY, int value, out float value2, out float value3, out int[] ints)
-        { value2 = default; value3 = default; ints = default;  return default(PointFloat[]); }
+        /// <summary>
+        /// The line of a series event marker with a hollow Y axis symbol: across the Y axis' graph segment at the marker's
+        /// X, in the symbol's colour; top and height give the clip it is drawn in, colors one line colour.
+        /// </summary>
+        internal PointFloat[] YQC(IE symbolData, AxisY axisY, int x, out float top, out float height, out int[] colors)
+        {
+            axisY.GetGraphSegmentTopAndHeight(out top, out height);
+            colors = new int[] { (symbolData != null ? symbolData.F : axisY.m_axisColor).ToArgb() };
+            return new PointFloat[] { new PointFloat(x, top), new PointFloat(x, top + height) };
+        }
 
         /// <summary>GetAxisXDrawInfo under the name its callers use.</summary>
         internal void ZQC(SeriesBaseXY seriesBaseXY, double value, double value2, int value3, ref int value4, ref float value5, ref float value6, out AxisX axisX, ref double value7, ref double value8, out double value9)
@@ -1759,8 +1792,11 @@ namespace Arction.WinForms.Charting
             GetAxisXDrawInfo(seriesBaseXY, value, value2, value3, ref value4, ref value5, ref value6, out axisX, ref value7, ref value8, out value9);
         }
 
-        internal PointFloat[] QWC(PointFloat[] pointFloats, float value, float value2)
-        { return default(PointFloat[]); }
+        /// <summary>FilterPointsByY (the points within top..bottom) under the name the export's Y axes use.</summary>
+        internal PointFloat[] QWC(PointFloat[] points, float top, float bottom)
+        {
+            return FilterPointsByY(points, top, bottom);
+        }
 
         internal List<CL> WCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6)
         { return new List<CL>(); }
@@ -2778,8 +2814,12 @@ namespace Arction.WinForms.Charting
             DrawChartEventMarkers(axisX, value, value2, value3, fE);
         }
 
+        /// <summary>The map's cities, their points and labels (PrepareIntensityLabels), drawn into the map's cached image;
+        /// the X axes' pre-draw (AWC) draws them when the intensity series lie between the map's layers.</summary>
         internal void BWC(Map map)
-        {}
+        {
+            PrepareIntensityLabels(map);
+        }
 
         /// <summary>Where the chart's title is drawn in the view (GetChartTitleDrawData).</summary>
         internal QD MWC(ViewBase view, CC measureText)
@@ -2868,8 +2908,10 @@ namespace Arction.WinForms.Charting
                 SetPaletteToEffect(axis, palette);
         }
 
-        internal void EndPointIODraw(double value, double value2, HighLowSeriesBase highLowSeriesBase, int value3, int value4)
-        {}
+        internal void EndPointIODraw(double minimum, double maximum, HighLowSeriesBase series, int drawMode, int sweepColumnIndex)
+        {
+            // The series' area, lines and points are drawn before this; this build's high-low series have no end-point mark.
+        }
 
         internal int BYC()
         { return default(int); }
@@ -2898,53 +2940,141 @@ namespace Arction.WinForms.Charting
             // Nothing in this build reads which X range a stock series drew over its stacked Y segment (its clip is restored by the caller).
         }
 
+        /// <summary>The update type in force (HQC); the export keeps it.</summary>
         internal void JOC(out ChartUpdateTypes chartUpdateTypes)
-        { chartUpdateTypes = default; }
+        {
+            chartUpdateTypes = HQC();
+        }
 
+        /// <summary>PvtPaintMapLayers (the map's background, layers and cities through the export drawing) under the name
+        /// the export uses.</summary>
         internal void CAD()
-        {}
+        {
+            PvtPaintMapLayers();
+        }
 
-        internal void IAD(bool flag)
-        {}
+        /// <summary>PvtLCU_BeforeBitmapLayerRenderIntensitySeries (the map's layers with the intensity series between
+        /// them, through the export drawing) under the name the export uses.</summary>
+        internal void IAD(bool mapLayersAvailable)
+        {
+            PvtLCU_BeforeBitmapLayerRenderIntensitySeries(mapLayersAvailable);
+        }
 
+        /// <summary>PrivateCalculateMapAnchorPointSize (the tile layers' attribution, after the tile layers over the map)
+        /// under the name the export uses.</summary>
         internal void BAD()
-        {}
+        {
+            PrivateCalculateMapAnchorPointSize();
+        }
 
+        /// <summary>PaintDataViews (the X axes through the export drawing, the twin of XWC) under the name the export uses.</summary>
         internal void MAD()
-        {}
+        {
+            PaintDataViews();
+        }
 
+        /// <summary>PvtPrivatePlotAutoLabels (the automatically placed series titles, after LAD) under the name the export
+        /// uses.</summary>
         internal void JAD()
-        {}
+        {
+            PvtPrivatePlotAutoLabels();
+        }
 
+        /// <summary>PvtDrawTitle (the chart title through the export drawing) under the name the export uses.</summary>
         internal void KAD(ViewXY viewXY)
-        {}
+        {
+            PvtDrawTitle(viewXY);
+        }
 
+        /// <summary>The corner notice of VNC, drawn through the export drawing.</summary>
         internal void DOC()
-        {}
+        {
+            if (XD == null)
+                XD = new GJ(this);
+            XD.MNB.m_pnLocation.m_fX = au - XD.MNB.m_size.m_fWidth / 2.0f;
+            XD.MNB.m_pnLocation.m_fY = at - XD.MNB.m_size.m_fHeight / 2.0f;
+            DrawExportNotice(XD.MNB);
+        }
 
+        /// <summary>The academic notice of UNC, drawn through the export drawing.</summary>
         internal void COC()
-        {}
+        {
+            if (WD == null)
+                WD = new CJ(this);
+            WD.MNB.m_pnLocation.m_fX = au / 2.0f;
+            WD.MNB.m_pnLocation.m_fY = at * 3.0f / 4.0f;
+            DrawExportNotice(WD.MNB);
+        }
 
+        /// <summary>The no-licence notice of TNC, drawn through the export drawing.</summary>
         internal void AOC()
-        {}
+        {
+            if (VD == null)
+                VD = new DJ();
+            VD.MNB.m_pnLocation.m_fX = au / 2.0f;
+            VD.MNB.m_pnLocation.m_fY = at / 2.0f;
+            DrawExportNotice(VD.MNB);
+        }
 
-        internal void BDD(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
-        {}
+        /// <summary>A notice label drawn through the export drawing (GN) at its place, centred, as LWC draws it through the
+        /// engine; none without a text.</summary>
+        private void DrawExportNotice(OverlayLabel label)
+        {
+            if (GN == null || label == null || string.IsNullOrEmpty(label.m_strText) || label.m_textStyle == null)
+                return;
+            RectangleF measured = BG(label.m_strText, label.m_textStyle.m_font);
+            BatchTextDrawItem item = new BatchTextDrawItem(label, null, label.m_strText, new PointFloat(label.m_pnLocation.m_fX, label.m_pnLocation.m_fY),
+                label.m_textStyle.m_font, label.m_textStyle.m_color, Alignment.Center, Alignment.Center, label.m_dAngle, ref measured);
+            item.m_rectFTextMeasured = measured;
+            GN.WB(new List<BatchTextDrawItem> { item });
+        }
 
-        internal void OAD(AxisX axisX, double value, double value2, int value3)
-        {}
+        /// <summary>The axis' intensity series in the export's series pass (PvtDrawCurrentAxisXIntensity, the twin of GXC).</summary>
+        internal void BDD(AxisX axisX, double minimum, double maximum, int part, double startValue, int drawingMode, bool drawUpperAxisLabels)
+        {
+            PvtDrawCurrentAxisXIntensity(axisX, minimum, maximum, part, startValue, drawingMode, drawUpperAxisLabels);
+        }
 
+        /// <summary>PaintXAxisEventMarkers (the X axis' chart event markers through the export drawing, the twin of WYC)
+        /// under the name the export uses.</summary>
+        internal void OAD(AxisX axisX, double minimum, double maximum, int segmentIndex)
+        {
+            PaintXAxisEventMarkers(axisX, minimum, maximum, segmentIndex);
+        }
+
+        /// <summary>The message of an aborted export in the middle of the image (SNC's notice, through the export drawing).</summary>
         internal void BOC(string text)
-        {}
+        {
+            if (YD == null)
+                YD = new EJ();
+            YD.MNB.m_strText = text;
+            YD.MNB.m_pnLocation.m_fX = au / 2.0f;
+            YD.MNB.m_pnLocation.m_fY = at / 2.0f;
+            DrawExportNotice(YD.MNB);
+        }
 
-        internal void PvtDrawIntensitySeriesTexts(object item, object item2, int value, int value2, Rectangle rectangle, object item3, object item4)
-        {}
+        /// <summary>An annotation (the tile attribution) drawn as the export draws annotations (EBD).</summary>
+        internal void PvtDrawIntensitySeriesTexts(object minimum, object maximum, int areaIndex, int renderIndex, Rectangle graphBounds, object annotation, object range)
+        {
+            AnnotationXY annotationXY = annotation as AnnotationXY;
+            if (annotationXY != null)
+                EBD(Convert.ToDouble(minimum), Convert.ToDouble(maximum), areaIndex, renderIndex, graphBounds, annotationXY, range as FE);
+        }
 
-        internal CL PvtCreateFillHandle2(object item, Fill fill)
-        { return default(CL); }
+        /// <summary>A map region's ring as a polygon filled in the fill's colour, for the export's region drawing.</summary>
+        internal CL PvtCreateFillHandle2(object ring, Fill fill)
+        {
+            CL polygon = new CL(global::A.CL.BL.L);
+            polygon.Q(ring as PointFloat[] ?? new PointFloat[0]);
+            polygon.J = new SolidBrush(fill.m_color);
+            return polygon;
+        }
 
-        internal void PvtDrawFillInChartRect(Rectangle rectangle, Fill fill, bool flag)
-        {}
+        /// <summary>CCD (a fill over a rectangle through the export drawing) under the name the export's map regions use.</summary>
+        internal void PvtDrawFillInChartRect(Rectangle rectangle, Fill fill, bool usePreviousClip)
+        {
+            CCD(rectangle, fill, usePreviousClip);
+        }
 
         /// <summary>PVC under the name its callers use.</summary>
         internal void PvtDetermineLineFormattingUsage(Map map, Arction.WinForms.Charting.Maps.Region region, MapLayer mapLayer, ref bool flag, ref LineStyle lineStyle)
@@ -2989,8 +3119,11 @@ namespace Arction.WinForms.Charting
             WBD(rectangleF, pointFloat, fill, flag, clip, value, borderType, value2, color, color2);
         }
 
-        internal ColorRD GetMouseHighlightColor(BorderedFilledTitle borderedFilledTitle)
-        { return default(ColorRD); }
+        /// <summary>JWC (the colour of a highlighted title) under the name the export's series titles use.</summary>
+        internal ColorRD GetMouseHighlightColor(BorderedFilledTitle title)
+        {
+            return JWC(title);
+        }
 
         /// <summary>RenderBarSeries under the name its callers use.</summary>
         internal void ABD(AxisX axisX, Rectangle rectangle, FE fE)
@@ -2998,8 +3131,11 @@ namespace Arction.WinForms.Charting
             RenderBarSeries(axisX, rectangle, fE);
         }
 
-        internal int SWC(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
-        { return default(int); }
+        /// <summary>CalculateLabelInterval (as GetLabelDivider) under the name the export's Y axes use.</summary>
+        internal int SWC(AxisY axisY, double minimum, double maximum, string numberFormat, string timeFormat, double[] values, int valueCount, Font font, object measureText, float height, ref int labelPitch, ref int minLabelSpan)
+        {
+            return CalculateLabelInterval(axisY, minimum, maximum, numberFormat, timeFormat, values, valueCount, font, measureText as CC, height, ref labelPitch, ref minLabelSpan);
+        }
 
         /// <summary>MiniScaleBD under the name its callers use.</summary>
         internal void VBD(AxisY axisY, float value, float value2, int value3, int value4, ref List<BatchTextDrawItem> list)

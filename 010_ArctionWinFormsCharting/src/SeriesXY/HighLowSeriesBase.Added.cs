@@ -198,6 +198,10 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal System.Collections.IList m_listIndicators;
 
+        /// <summary>The fraction of a pixel the rounded scroll shift left over (the chart's FYC carries it on).</summary>
+        [NonSerialized]
+        internal float m_fShftLeft;
+
         /// <summary>Whether the last update only moved the draw data, and by how much (lines, points).</summary>
         [NonSerialized]
         internal bool ZEB;
@@ -370,6 +374,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// points carry no colours of their own, so there are no per-point colours (null).</summary>
         internal PointFloat[] ZGC(double xMin, double xMax, int width, int marginLeft, int marginRight, int storageIndex, double xMinLimit, int indexAdjust, out PointFloat[] lowPoints, double xPixelOffset, out int[] pointColors)
         {
+            // High-low points have no colours of their own.
             pointColors = null;
             return ConvertPointsToScreenCoords(xMin, xMax, width, marginLeft, marginRight, storageIndex, xMinLimit, indexAdjust, out lowPoints, xPixelOffset);
         }
