@@ -444,8 +444,37 @@ namespace Arction.WinForms.Charting
             return DXC((BorderedFilledTitle)title, ref verticalAlignment, ref horizontalAlignment);
         }
 
-        internal List<CL> XCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, Color color, List<PaletteStep> list, int value7, bool flag2, bool flag3)
-        { return new List<CL>(); }
+        /// <summary>
+        /// The dots of a palette scale step's wireframe (export drawing), one on each grid point of the step's
+        /// rectangle (left, top, width, height) from its top: in the wireframe colour, or paletted in the step's
+        /// colour; interpolated, rows fade from the step below's colour at the bottom to the step's at the top (the
+        /// other way round when reversed), as MCD's lines do.
+        /// </summary>
+        internal List<CL> XCD(bool paletteScale, float left, float top, float gridWidth, float gridHeight, float width, float height, SurfaceWireframeType3D wireframeType, Color color, List<PaletteStep> steps, int stepIndex, bool interpolate, bool reverseGradient)
+        {
+            List<CL> dots = new List<CL>();
+            if (gridWidth <= 0 || gridHeight <= 0)
+                return dots;
+            Color topColor = color, bottomColor = color;
+            if (wireframeType != SurfaceWireframeType3D.Dots && steps != null && 0 <= stepIndex && stepIndex < steps.Count)
+            {
+                topColor = steps[stepIndex].m_color;
+                bottomColor = interpolate && stepIndex >= 1 ? steps[stepIndex - 1].m_color : topColor;
+                if (reverseGradient)
+                {
+                    Color swap = topColor;
+                    topColor = bottomColor;
+                    bottomColor = swap;
+                }
+            }
+            for (float y = top; y <= top + height; y += gridHeight)
+            {
+                Color rowColor = ExtensionsClass.CalculateGradient(topColor, bottomColor, height > 0 ? 100.0 * (y - top) / height : 0.0);
+                for (float x = left; x <= left + width; x += gridWidth)
+                    dots.Add(GN.VB(new RectangleF(x - 1f, y - 1f, 2f, 2f), 0d, rowColor, rowColor, 0d));
+            }
+            return dots;
+        }
 
         internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, LineStyle lineStyle, object item, List<PaletteStep> list, int value5, float value6, float value7, bool flag, bool flag2)
         {
@@ -543,8 +572,12 @@ namespace Arction.WinForms.Charting
             RenderBars(list, list2, value, value2, color, flag);
         }
 
-        internal List<CL> VCD(float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, List<PaletteStep> list, int value7, LineStyle lineStyle, bool flag)
-        { return new List<CL>(); }
+        /// <summary>MCD (a palette scale step's wireframe lines) for the palette scale, which gives the step's top; MCD
+        /// draws up from its bottom.</summary>
+        internal List<CL> VCD(float left, float top, float width, float height, float gridWidth, float gridHeight, SurfaceWireframeType3D wireframeType, List<PaletteStep> steps, int stepIndex, LineStyle lineStyle, bool interpolate)
+        {
+            return MCD(left, top + height, width, height, gridWidth, gridHeight, wireframeType, steps, stepIndex, lineStyle, interpolate, false);
+        }
 
         /// <summary>The touch input handle of a touch message (its lParam) is closed once its inputs were read.</summary>
         internal void YJC(IntPtr handle)
@@ -1798,8 +1831,25 @@ namespace Arction.WinForms.Charting
             return FilterPointsByY(points, top, bottom);
         }
 
-        internal List<CL> WCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6)
-        { return new List<CL>(); }
+        /// <summary>The dots of a wireframe coloured by the source points (export drawing): on each grid point of the rectangle,
+        /// in the colours of the chart's surface points (QB) blended down the rows, as CreateSourcePointColoredWireframe
+        /// colours its lines.</summary>
+        internal List<CL> WCD(bool paletteScale, float left, float top, float width, float height, float gridWidth, float gridHeight)
+        {
+            List<CL> dots = new List<CL>();
+            if (gridWidth <= 0 || gridHeight <= 0 || QB.Length < 2)
+                return dots;
+            float bandHeight = height / (QB.Length - 1);
+            for (float y = top; y <= top + height; y += gridHeight)
+            {
+                int band = Math.Min(QB.Length - 2, bandHeight > 0 ? (int)((y - top) / bandHeight) : 0);
+                double percent = bandHeight > 0 ? 100.0 * (y - top - band * bandHeight) / bandHeight : 0.0;
+                Color rowColor = ExtensionsClass.CalculateGradient(QB[band], QB[band + 1], percent);
+                for (float x = left; x <= left + width; x += gridWidth)
+                    dots.Add(GN.VB(new RectangleF(x - 1f, y - 1f, 2f, 2f), 0d, rowColor, rowColor, 0d));
+            }
+            return dots;
+        }
 
         /// <summary>EditLegendFillsForSurfaceFillStyle under the name its callers use.</summary>
         internal void YCD(SurfaceFillStyle surfaceFillStyle, RectangleF rectangleF, Fill fill, RectangleF rectangleF2)
@@ -3220,8 +3270,12 @@ namespace Arction.WinForms.Charting
         internal void HCD(int value, int value2, int value3, object item, bool flag, double value4, Color color, SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
         {}
 
-        internal void QCD(int value, int value2, int value3, object item, double value4, Color color, SurfaceFillStyle surfaceFillStyle, string text, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
-        {}
+        /// <summary>DrawPaletteScale (a series' palette scale in its legend box entry, through the export drawing) under the
+        /// name the legend entry uses.</summary>
+        internal void QCD(int left, int top, int labelOffsetY, object series, double contourLineWidth, Color borderColor, SurfaceFillStyle fillStyle, string numberFormat, ValueRangePalette palette, LegendBoxBase legendBox, PointInt offset, List<JD> labels, List<BatchTextDrawItem> batchItems)
+        {
+            DrawPaletteScale(left, top, labelOffsetY, series, contourLineWidth, borderColor, fillStyle, numberFormat, palette, legendBox, offset, labels, batchItems);
+        }
 
         /// <summary>Reads the touch points of a touch message (its lParam) into inputs (Windows' GetTouchInputInfo).</summary>
         internal bool XJC(IntPtr touchInput, int count, WD[] inputs, int inputSize)

@@ -86,11 +86,15 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>The series' options need no check before drawing; the flag is left as it is.</summary>
         internal void CheckOptions(ref bool usesEffectAfterCapture)
         {
+            // No option of this build's intensity series rules it out before drawing; the flag stays as the series before left it.
         }
 
-        /// <summary>The series keeps its owner view; nothing is updated.</summary>
+        /// <summary>The series takes the view as its owner, with the view's axes at its assigned indices, when it is not
+        /// bound to them yet.</summary>
         internal void UpdateOwnerView(ViewXY view)
         {
+            if (view != null && !PAE(view))
+                YEC(view);
         }
     }
 }

@@ -73,6 +73,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         internal int KHC()
         {
+            // QJB holds the one tile, the outline as last drawn (GHC remakes it for each stretch before it is read).
             return 0;
         }
 
