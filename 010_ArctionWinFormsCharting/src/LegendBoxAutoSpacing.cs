@@ -28,6 +28,7 @@ namespace Arction.WinForms.Charting
 
         internal void OB()
         {
+            // No per-axis spaces: the view's segment layout waits for MB to work them out again.
             JB = null;
             KB = null;
         }

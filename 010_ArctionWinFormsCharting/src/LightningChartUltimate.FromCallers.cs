@@ -3752,9 +3752,11 @@ namespace Arction.WinForms.Charting
             FWC(rect, gradientCenter, fill, flag, clip, angle, borderType, borderWidth, borderColor1, borderColor2, flag2);
         }
 
+        /// <summary>The colour a selected placed title is drawn in: a title's highlight colour (JWC).</summary>
         internal Color GetSelectedTitleColor(TitleBase title)
         {
-            return Color.Empty;
+            BorderedFilledTitle bordered = title as BorderedFilledTitle;
+            return bordered != null ? JWC(bordered) : Color.Empty;
         }
 
         internal List<SeriesBaseXY> RetrieveAllSeriesZOrderedForRenderingAndMouseOps()
@@ -3843,12 +3845,23 @@ namespace Arction.WinForms.Charting
             ((global::A.JE)this).WEC(sender, view, (uint)value, text);
         }
 
-        internal void DrawPartOfSeriesBackGround(RectangleF rect, object item, object item2, object item3)
+        /// <summary>A placed title's background fill, unrotated and without border, within the outer rectangle (engine).</summary>
+        internal void DrawPartOfSeriesBackGround(RectangleF rect, object anchor, object fill, object outer)
         {
+            if (fill is Fill)
+                FWC(rect, anchor is PointFloat ? (PointFloat)anchor : new PointFloat(0.5f, 0.5f), (Fill)fill, outer != null, AsRectangleF(outer), 0d, BorderType.None, 0f, Color.Empty, Color.Empty, false);
         }
 
-        internal void DrawPartOfSeriesBackGroundGdi(RectangleF rect, object item, object item2, object item3)
+        /// <summary>The same through the export drawing.</summary>
+        internal void DrawPartOfSeriesBackGroundGdi(RectangleF rect, object anchor, object fill, object outer)
         {
+            if (fill is Fill)
+                WBD(rect, anchor is PointFloat ? (PointFloat)anchor : new PointFloat(0.5f, 0.5f), (Fill)fill, outer != null, AsRectangleF(outer), 0d, BorderType.None, 0f, Color.Empty, Color.Empty);
+        }
+
+        private static RectangleF AsRectangleF(object rectangle)
+        {
+            return rectangle is Rectangle ? (Rectangle)rectangle : rectangle is RectangleF ? (RectangleF)rectangle : RectangleF.Empty;
         }
 
         /// <summary>The mouse position of a mouse event in the chart's coordinates.</summary>

@@ -124,16 +124,19 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         internal bool IsStepBetweenPointsEnabled()
         {
+            // No setting of this build's line series steps the line between points.
             return false;
         }
 
         internal bool MinimumMaximumDecimationEnabled()
         {
+            // No setting of this build's line series turns min-max decimation on.
             return false;
         }
 
         internal int GetCurrentUsedShiftOfDrawDataBuffersF()
         {
+            // m_geometryBuffers and the point buffers hold one buffer each in this build.
             return 0;
         }
 

@@ -45,6 +45,7 @@ namespace Arction.WinForms.Charting.Views
         /// <summary>Whether the border is drawn behind the series (written from its callers; the XY border keeps it).</summary>
         internal virtual bool MFC()
         {
+            // Only the XY view's border (ThinBorderXY) can be drawn behind the series; it overrides this.
             return false;
         }
 
