@@ -5,9 +5,9 @@ namespace Arction.WinForms.Charting
     /// <summary>
     /// The space the XY view's legend boxes take when the view spaces them automatically (the chart's AK), written
     /// for this build from its callers: the margins the boxes need on each side of the graph (FB top, HB bottom, IB
-    /// left, GB right) and above and below each Y axis (JB, KB, one entry per Y axis). MB works them out for a
-    /// frame, OB asks for them again. No box is measured here: every space is 0, so the view lays out its graph as
-    /// without legend boxes.
+    /// left, GB right) and above and below each Y axis segment (JB, KB). MB has the XY legend layout
+    /// (A.LegendBoxLayoutXY) measure and place the boxes for a frame (their layout records, QS, which the legend
+    /// drawing reads) and takes its spaces; OB asks for them again.
     /// </summary>
     internal class LegendBoxAutoSpacing
     {
@@ -17,13 +17,19 @@ namespace Arction.WinForms.Charting
         internal float GB;
         internal float[] JB;
         internal float[] KB;
+        private readonly global::A.LegendBoxLayoutXY m_layout = new global::A.LegendBoxLayoutXY();
 
         internal void MB(ViewXY view, LightningChartUltimate.CC measureText, int chartWidth, int chartHeight, int padding, float scale)
         {
-            int count = view != null && view.m_listYAxes != null ? view.m_listYAxes.Count : 0;
-            FB = HB = IB = GB = 0;
-            JB = new float[count];
-            KB = new float[count];
+            if (view == null)
+                return;
+            m_layout.MB(view, measureText, chartWidth, chartHeight, padding, scale);
+            FB = m_layout.m_LayeredTopAbsMaxHeight;
+            HB = m_layout.m_LayeredBottomAbsMaxHeight;
+            IB = m_layout.m_LayeredLeftAbsMaxWidth;
+            GB = m_layout.m_LayeredRightAbsMaxWidth;
+            JB = m_layout.JB;
+            KB = m_layout.KB;
         }
 
         internal void OB()

@@ -186,7 +186,7 @@ namespace Arction.WinForms.Charting
         /// layout subtracts it when it sizes the segments.</summary>
         internal LayoutManagementXY LayoutManagement_XY
         {
-            get { return new LayoutManagementXY(m_viewXY); }
+            get { return new LayoutManagementXY(m_viewXY, AK); }
         }
 
         internal class LayoutManagementXY
@@ -194,12 +194,19 @@ namespace Arction.WinForms.Charting
             internal float[] m_floatArray_Y_GapSizeBeforePanel;
             internal float[] m_floatArray_Y_GapSizeAfterPanel;
 
-            internal LayoutManagementXY(ViewXY view)
+            /// <summary>The spaces the legend auto spacing found above (JB) and below (KB) each segment; none where it
+            /// found none.</summary>
+            internal LayoutManagementXY(ViewXY view, LegendBoxAutoSpacing spacing)
             {
                 int count = view != null && view.m_axisLayout != null && view.m_axisLayout.m_listYAxisSegments != null
                     ? view.m_axisLayout.m_listYAxisSegments.Count : 0;
                 m_floatArray_Y_GapSizeBeforePanel = new float[Math.Max(1, count)];
                 m_floatArray_Y_GapSizeAfterPanel = new float[Math.Max(1, count)];
+                if (spacing != null && spacing.JB != null && spacing.KB != null)
+                {
+                    Array.Copy(spacing.JB, m_floatArray_Y_GapSizeBeforePanel, Math.Min(spacing.JB.Length, m_floatArray_Y_GapSizeBeforePanel.Length));
+                    Array.Copy(spacing.KB, m_floatArray_Y_GapSizeAfterPanel, Math.Min(spacing.KB.Length, m_floatArray_Y_GapSizeAfterPanel.Length));
+                }
             }
         }
     }
