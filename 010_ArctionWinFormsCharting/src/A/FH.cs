@@ -76,6 +76,7 @@ namespace A
         /// <summary>Removes the clip.</summary>
         internal void HC()
         {
+            // What is written next belongs to no clip path.
             m_clipId = null;
         }
 
