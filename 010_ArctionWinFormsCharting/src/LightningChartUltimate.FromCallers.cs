@@ -1096,6 +1096,7 @@ namespace Arction.WinForms.Charting
                 {
                     DrawData.DisposeAndNull(ref series.m_drawDataBorderLine);
                     DrawData.DisposeAndNull(ref series.m_drawDataBorderLineThin);
+                    DrawData.DisposeAndNull(ref series.m_drawDataTriangleArea);
                     series.GHC(top, height, minimum, maximum, part, clip);
                     triangles = series.m_drawDataTriangleArea;
                     border = series.m_drawDataBorderLine;
