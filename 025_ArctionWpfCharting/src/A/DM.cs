@@ -15,6 +15,7 @@ namespace A
 
         internal static string GetString(int id)
         {
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }
