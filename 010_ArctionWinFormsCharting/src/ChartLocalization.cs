@@ -8,6 +8,7 @@ namespace Arction.WinForms.Charting
     {
         internal static string Get(string key)
         {
+            // The table of localized texts is not part of the source.
             return null;
         }
     }

@@ -17,6 +17,7 @@ namespace Arction.WinForms.Charting
         /// <summary>The text of the identifier: null (the table is not part of the source).</summary>
         internal static string GetStringByID(ID id)
         {
+            // The table of message texts is not part of the source.
             return null;
         }
     }

@@ -8,6 +8,7 @@ namespace Arction
     {
         internal static string Get(int id)
         {
+            // The string table is not part of the source.
             return null;
         }
     }

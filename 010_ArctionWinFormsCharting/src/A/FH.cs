@@ -76,6 +76,7 @@ namespace A
         /// <summary>Removes the clip.</summary>
         internal void HC()
         {
+            // The next elements are written without a clip path.
             m_clipId = null;
         }
 

@@ -10,6 +10,7 @@ namespace A
     {
         internal static byte[] O(long key, Stream stream)
         {
+            // The string table resource is not part of the source.
             return null;
         }
     }

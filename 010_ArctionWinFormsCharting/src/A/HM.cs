@@ -8,6 +8,7 @@ namespace A
     {
         internal static string C(int id)
         {
+            // The string table is not part of the source.
             return null;
         }
     }

@@ -16,6 +16,7 @@ namespace Arction
 
         internal static string S(int key)
         {
+            // The string table is not part of the source.
             return null;
         }
     }

@@ -37,7 +37,9 @@ namespace Arction.WinForms.Charting.Axes
         /// <summary>Releases the axis' graphics; the axes that hold draw data override it.</summary>
         internal virtual void QEC()
         {
+            // AxisBase holds no draw data; the axes free theirs in their overrides and call this first or last.
         }
+
 
         /// <summary>Reports that the range changed from the given previous one.</summary>
         internal void AJE(double previousMinimum, double previousMaximum)

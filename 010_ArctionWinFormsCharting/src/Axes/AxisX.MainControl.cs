@@ -17,5 +17,20 @@ namespace Arction.WinForms.Charting.Axes
         {
             return RLE(text, font, angle, measureText == null ? null : new LightningChartUltimate.MeasureTextHandler(measureText));
         }
+
+        /// <summary>Frees the axis' grid and tick draw data and its titles' measures; the frame makes them again.</summary>
+        internal override void QEC()
+        {
+            base.QEC();
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref GYB);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref HYB);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref IYB);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref JYB);
+            if (m_title != null)
+                m_title.QEC();
+            if (m_units != null)
+                m_units.QEC();
+        }
+
     }
 }

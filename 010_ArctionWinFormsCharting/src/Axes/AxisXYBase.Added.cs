@@ -306,9 +306,12 @@ namespace Arction.WinForms.Charting.Axes
             return IsMouseOver(x, y, false);
         }
 
-        /// <summary>Disconnects the axis from what refers to it; the X axis overrides it.</summary>
+        /// <summary>Releases the rendering objects of the axis (its draw data); the X axis overrides it to drop its
+        /// 3D label lists as well.</summary>
         internal virtual void DisconnectFromRelated()
         {
+            QEC();
         }
+
     }
 }

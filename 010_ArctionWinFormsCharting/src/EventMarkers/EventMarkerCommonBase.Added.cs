@@ -91,9 +91,11 @@ namespace Arction.WinForms.Charting.EventMarkers
             DisposeDrawData(recursive);
         }
 
+        /// <summary>Whether the marker's look changed with the mouse since its last drawing (NO).</summary>
         internal bool UpdateModelViewCache(ViewXY view)
         {
-            return false;
+            return NO;
         }
+
     }
 }

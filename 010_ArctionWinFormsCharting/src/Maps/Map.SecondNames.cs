@@ -236,10 +236,11 @@ namespace Arction.WinForms.Charting.Maps
         /// interaction is turned off (this build handles the map's mouse in its layers).</summary>
         internal object m_mouseHandlingLogic;
 
-        /// <summary>The map keeps no view-dependent cache of its own: nothing is made dirty.</summary>
+        /// <summary>Whether the map's render list is to be made again (its layers or view box changed).</summary>
         internal bool UpdateModelViewCache(Arction.WinForms.Charting.Views.ViewXY.ViewXY view)
         {
-            return false;
+            return m_bMapChanged;
         }
+
     }
 }

@@ -31,6 +31,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
             internal static string GetResString(string key)
             {
+                // The string table is not part of the source.
                 return null;
             }
         }
@@ -528,10 +529,12 @@ namespace Arction.WinForms.Charting.SeriesXY
             SetDirty(dataAreas);
         }
 
+        /// <summary>Whether the series' look changed with the mouse (highlighted, NO).</summary>
         internal virtual bool UpdateModelViewCache(ViewXY view)
         {
-            return false;
+            return NO;
         }
+
 
         /// <summary>Releases the series' draw data; the series override it.</summary>
         internal virtual void QEC(bool recursive = false)

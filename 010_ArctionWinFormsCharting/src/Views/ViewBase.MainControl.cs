@@ -11,6 +11,7 @@ namespace Arction.WinForms.Charting.Views
 
         internal void VFC()
         {
+            // A new handle: no item holds the mouse.
             FS = new MouseItemHandle();
         }
 
@@ -29,19 +30,23 @@ namespace Arction.WinForms.Charting.Views
         /// <summary>The wheel zoom of the view; a plain view has none (the XY view zooms in ZFC).</summary>
         internal virtual bool OnMouseWheel(System.Windows.Forms.MouseEventArgs eventArguments, LightningChartUltimate chart)
         {
+            // Only the 3D views zoom their camera by the wheel here (View3DBase's override); the others zoom in ZFC.
             return false;
         }
 
         /// <summary>Forgets which items the mouse was over; the 3D views also stop their camera operation.</summary>
         internal virtual void ResetAlreadyMouseOverPropertyForItems()
         {
+            // The next mouse move finds the item under the mouse again.
             m_ObjectUnderMouse = null;
         }
 
         /// <summary>Whether the mouse works the camera rather than a chart item (only the 3D views do).</summary>
         internal virtual bool IsNonModelInteractionInProgress()
         {
+            // Only the 3D views work a camera with the mouse (View3DBase's override).
             return false;
+
         }
     }
 }

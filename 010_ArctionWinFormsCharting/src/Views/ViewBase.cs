@@ -262,29 +262,36 @@ namespace Arction.WinForms.Charting.Views
         /// </summary>
         internal virtual void QEC()
         {
+            // The base view holds no draw data (ViewBase has no drawn parts); each view frees its own in its override.
         }
 
         internal virtual void RFC()
         {
+            // The base view holds no axes; each view with axes frees their data in its override (the 3D view in View3D.MainControl.cs).
         }
 
         internal virtual void SFC(bool force = false)
         {
+            // The base view holds no series; each view frees its series' data in its override (the 3D views in View3DBase.View3D.cs).
         }
 
         internal virtual bool ZFC(MouseEventArgs eventArguments, LightningChartUltimate chart)
         {
+            // A view without wheel zoom or pan of its own (the Smith view has no wheel options) leaves the wheel unhandled.
             return false;
         }
 
         internal virtual void OFC()
         {
+            // The base view keeps no zoom or pan state to end; View2D and the pie view keep theirs in their overrides.
         }
 
         internal virtual bool EGC()
         {
+            // The base view has no content of its own to check; the polar view checks its axis count before calling it.
             return false;
         }
+
 
         protected abstract Padding GetZoomPadding();
 

@@ -205,6 +205,17 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <summary>Releases the series' draw data (the frame's dispose step).</summary>
         internal void KUD() { FreeSeriesDrawData(true); }
 
+        /// <summary>The view's step that frees the axes' draw data (the chart's RFC): each axis makes its own again.</summary>
+        internal override void RFC()
+        {
+            foreach (Axis3DBase axis in GetAxes())
+            {
+                if (axis != null)
+                    axis.QEC();
+            }
+        }
+
+
         /// <summary>After the device was reset: the series' and the models' geometry is made again for the next frame.</summary>
         internal void MVD()
         {

@@ -30,7 +30,15 @@ namespace Arction.WinForms.Charting.Views.View3D
             FreeAnnotationsDrawData();
         }
 
+        /// <summary>The view's step that frees the series' draw data (the chart's SFC) frees the 3D series' and
+        /// annotations' (the pie view overrides it).</summary>
+        internal override void SFC(bool force = false)
+        {
+            FreeSeriesDrawData(force);
+        }
+
         /// <summary>Frees the series' embedded data; the 3D view overrides it.</summary>
+
         internal virtual void FreeEmbeddedSeriesData()
         {
             // Only the 3D view embeds data in its series (its override); nothing calls this on a pie view, whose slices embed none.

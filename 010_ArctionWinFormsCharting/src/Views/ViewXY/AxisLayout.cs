@@ -55,7 +55,9 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         /// <summary>Whether the layout is to be computed again (written from its callers).</summary>
         internal bool UpdateModelViewCache(ViewXY view)
         {
+            // The layout draws nothing itself; its changes lay the axes out again at once (ForceRecalculationOfAxisLayout).
             return false;
+
         }
 
         internal XYAxisGridStrips m_axisGridStrips;

@@ -44,9 +44,11 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 series.Visible = show;
         }
 
+        /// <summary>Whether the legend box's look changed with the mouse (a hovered entry or check box, NO).</summary>
         internal bool UpdateModelViewCache(ViewXY view)
         {
-            return false;
+            return NO;
         }
+
     }
 }

@@ -71,9 +71,11 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             SDD(ref x, ref y);
         }
 
+        /// <summary>Whether the cursor's look changed with the mouse (hovered or dragged, NO).</summary>
         internal bool UpdateModelViewCache(ViewXY view)
         {
-            return false;
+            return NO;
         }
+
     }
 }

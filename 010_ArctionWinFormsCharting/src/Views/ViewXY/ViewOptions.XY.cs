@@ -7,7 +7,9 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     {
         internal bool UpdateModelViewCache(ViewXY view)
         {
+            // The options draw nothing themselves; their changes reach the chart through its change report (WEC).
             return false;
+
         }
     }
 
@@ -15,6 +17,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     {
         internal void DisableAndResetCounters()
         {
+            // The options keep no counters: CID works the ratio out from the axes' ranges on each call.
+
         }
     }
 }

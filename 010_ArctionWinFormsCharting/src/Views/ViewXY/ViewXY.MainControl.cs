@@ -13,6 +13,10 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             YEC(chart);
         }
 
-        internal void DoOnCreateMethod() { }
+        internal void DoOnCreateMethod()
+        {
+            // The XY view's constructor made it whole (InitViewBase); SetLC then attaches it to the chart.
+        }
+
     }
 }

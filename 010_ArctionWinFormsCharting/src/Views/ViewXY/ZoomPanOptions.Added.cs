@@ -7,7 +7,9 @@ namespace Arction.WinForms.Charting.Views.ViewXY
     {
         internal bool UpdateModelViewCache(ViewXY view)
         {
+            // The options draw nothing themselves; their changes reach the chart through its change report (WEC).
             return false;
+
         }
     }
 }
