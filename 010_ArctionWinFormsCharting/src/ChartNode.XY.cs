@@ -17,7 +17,9 @@ namespace Arction.WinForms.Charting
         /// without themed parts changes nothing).</summary>
         internal virtual bool OnThemeChanged(PropertyTheme theme)
         {
+            // ChartNode has no themed parts; the fills and the Smith grid options override it for theirs.
             return false;
+
         }
 
         internal virtual bool HandleOwnerBackReferences(IChartNode newOwner)

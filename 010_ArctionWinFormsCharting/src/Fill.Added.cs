@@ -52,6 +52,8 @@ namespace Arction.WinForms.Charting
         /// <summary>A fill has no anchor points of its own; titles call it while they are dragged.</summary>
         internal void SetZoomStateDependentAnchorPoints()
         {
+            // A fill covers its owner's rectangle in screen pixels: no point of it follows the zoom.
+
         }
     }
 }

@@ -104,10 +104,14 @@ namespace Arction.WinForms.Charting
                 m_viewXY.SetDirtyAxes(false);
         }
 
+        /// <summary>The XY view's text items are made again with the next frame (its label caches).</summary>
         internal void ClearLabelCache(bool ignored)
         {
             m_renderLayoutCache = null;
+            if (m_viewXY != null)
+                m_viewXY.ClearLabelCaches();
         }
+
 
         /// <summary>The data extremes changed: the next frame lays the view out again.</summary>
         internal void OnExtremesChanged()
@@ -160,21 +164,28 @@ namespace Arction.WinForms.Charting
             get { return null; }
         }
 
-        /// <summary>A persistent layer's series drawing: the engine is prepared for the layer, the series' data is
-        /// made ready, then the layer is presented (the chart draws again); textures are made again with the next
-        /// frame.</summary>
+        /// <summary>A persistent layer's series drawing (its RenderSeries): the engine draws into the layer's texture
+        /// (WXC), the series of the layer's X axis are made ready and drawn over its whole range as the frame draws
+        /// them, then the engine is switched back (ZXC) and the chart draws again, showing the layer.</summary>
         internal void DEngine_PreparePresent_DoForAllViews(PersistentSeriesRenderingLayerBase layer)
         {
+            WXC(layer);
         }
 
         internal void PrepareDataForMainGraphDrawing_PreCalculate(System.Collections.Generic.List<Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase> series, Arction.WinForms.Charting.Axes.AxisX axisX)
         {
+            if (m_rd == null || axisX == null || series == null || series.Count == 0)
+                return;
+            UpdateLineSeriesData(series, 1, axisX.m_dMinimum, 0, axisX.m_dMinimum, axisX.m_dMaximum, true);
+            DrawPointLineSeries(series, 0, axisX, axisX.m_dMinimum, axisX.m_dMaximum, false, 0);
         }
 
         internal void DEngine_Present_DoForAllViews(PersistentSeriesRenderingLayerBase layer)
         {
+            ZXC(layer);
             Invalidate();
         }
+
 
         internal void RecreateTextures()
         {

@@ -118,7 +118,9 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal virtual bool CheckLegendBoxScrollBarStateChange()
         {
+            // Only a legend box has scroll bars of its own (LegendBoxBase's override).
             return false;
+
         }
 
         /// <summary>The mouse arguments of the last mouse pass.</summary>

@@ -47,6 +47,8 @@ namespace Arction.WinForms.Charting
         /// <summary>The value comes normalized from the axis (NormImg/NormReal); nothing more to do.</summary>
         internal void NormalizeValues()
         {
+            // The axis gave the value already normalized (NormImg/NormReal); nothing is left to divide.
+
         }
     }
 

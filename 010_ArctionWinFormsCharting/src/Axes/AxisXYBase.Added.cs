@@ -272,7 +272,9 @@ namespace Arction.WinForms.Charting.Axes
         /// <summary>Forgets the zoom rectangle corners.</summary>
         internal void SMD()
         {
+            // The next zoom stores its own corners (TLE).
             m_bZoomCoordsSet = false;
+
         }
 
         /// <summary>Whether the cached graphics of the axis are to be rebuilt.</summary>

@@ -478,6 +478,8 @@ namespace Arction.WinForms.Charting.EventMarkers
 		/// <summary>Forgets where the symbol was drawn, so its bounds are measured again on the next frame.</summary>
 		internal virtual void InvalidateBounds(bool negateSymbolOnly = false)
 		{
+			// Both pages' symbol rectangles are measured again on the next frame.
+
 			m_rectSymbolPage0 = RectangleF.Empty;
 			m_rectSymbolPage1 = RectangleF.Empty;
 		}

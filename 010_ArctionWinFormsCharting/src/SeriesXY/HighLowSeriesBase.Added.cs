@@ -370,6 +370,8 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// points carry no colours of their own, so there are no per-point colours (null).</summary>
         internal PointFloat[] ZGC(double xMin, double xMax, int width, int marginLeft, int marginRight, int storageIndex, double xMinLimit, int indexAdjust, out PointFloat[] lowPoints, double xPixelOffset, out int[] pointColors)
         {
+            // High-low points carry no colours of their own.
+
             pointColors = null;
             return ConvertPointsToScreenCoords(xMin, xMax, width, marginLeft, marginRight, storageIndex, xMinLimit, indexAdjust, out lowPoints, xPixelOffset);
         }

@@ -19,6 +19,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>The cell under the mouse changed: the series is drawn again (true).</summary>
         private bool TDD()
         {
+            // The cell change is raised to MouseTraceCellChanged, whose handler may change what the series shows.
             return true;
         }
 
@@ -86,11 +87,15 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>The series' options need no check before drawing; the flag is left as it is.</summary>
         internal void CheckOptions(ref bool usesEffectAfterCapture)
         {
+            // No option of this build's intensity series stops the later ones: a series whose effect fails to load skips only itself (RenderIntensity).
         }
 
-        /// <summary>The series keeps its owner view; nothing is updated.</summary>
+        /// <summary>The series takes the view it is drawn in as its owner (as the point line series do).</summary>
         internal void UpdateOwnerView(ViewXY view)
         {
+            if (view != null && m_owner != view)
+                YEC(view);
         }
+
     }
 }

@@ -7,9 +7,12 @@ namespace Arction.WinForms.Charting.SeriesXY
 {
     public partial class LineCollection
     {
-        /// <summary>The blink of a highlighted collection on a tile (drawn by the engine in this build).</summary>
+        /// <summary>The blink of a highlighted collection on a tile: the tile's line is made again in the chart's
+        /// current blink colour (its geometry is dropped; RZD makes it next).</summary>
         internal void QEC(int tileIndex, bool reset)
         {
+            InvalidateGeometry(tileIndex);
         }
+
     }
 }

@@ -128,6 +128,8 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>The view's move and transform reach the series through the view's change reports.</summary>
         internal void attachMoveTransformEvents(ViewXY owner)
         {
+            // The view has no move or transform events in this build: the series hears of its changes through the owner's change reports.
+
         }
 
         /// <summary>Widens min and max by the Y value of the point at the index.</summary>

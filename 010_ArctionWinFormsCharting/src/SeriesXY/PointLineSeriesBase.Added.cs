@@ -124,17 +124,21 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         internal bool IsStepBetweenPointsEnabled()
         {
+            // No series of this build has a step line option (the freeform series, the only one asked, draws straight lines).
             return false;
         }
 
         internal bool MinimumMaximumDecimationEnabled()
         {
+            // No series of this build decimates its line to per-column minimum and maximum pairs: SolveLinePoints gives a connected line.
             return false;
         }
 
         internal int GetCurrentUsedShiftOfDrawDataBuffersF()
         {
+            // The series keeps a single geometry buffer (m_geometryBuffers), so the one in use is always the first.
             return 0;
+
         }
 
         /// <summary>Whether some Y value is NaN or infinite.</summary>

@@ -73,7 +73,9 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         internal int KHC()
         {
+            // The polygon keeps one tile (QJB); the caller solved its outline just before (GHC).
             return 0;
+
         }
 
         internal PointF TJB

@@ -371,15 +371,18 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>Resets the series' statistics and cached drawing; the series override it.</summary>
         internal virtual void CQB()
         {
+            // SeriesBaseXY keeps no statistics or cached primitives; the series that keep them reset them in their overrides.
         }
 
         /// <summary>The view switches the series to a linear chart and back; the base series keeps its state.</summary>
         internal virtual void OnAboutToBeSetToLinearChart()
         {
+            // The base series has no type-dependent state to put aside (the area series' overrides call this).
         }
 
         internal virtual void OnBackToOriginalSeriesType()
         {
+            // The base series has no type-dependent state to restore.
         }
 
         internal Color GetColor()
@@ -544,6 +547,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         internal virtual void XGC()
         {
+            // SeriesBaseXY holds no draw data of its own; the series free theirs in their overrides.
         }
 
         internal virtual void RQB()
@@ -580,11 +584,14 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>The series' stacking state agrees with the view's (this build keeps no state of its own).</summary>
         internal bool CheckSyncGraphYStackingStateChange(ViewXY view)
         {
+            // The series reads the view's Y axes layout each time it is drawn (m_bLimitYToStackSegment with the layout): nothing to fall out of step.
             return true;
         }
 
         internal void TryChangeSynchronizeGraphYAxisStacking(ViewXY view)
         {
+            // Never reached: the series keeps no stacking state apart from the view (CheckSyncGraphYStackingStateChange is always true).
         }
+
     }
 }

@@ -202,6 +202,8 @@ namespace Arction.WinForms.Charting.Titles
         /// <summary>A title has no anchor points of its own; the titles with a fill pass it on to the fill.</summary>
         internal virtual void SetZoomStateDependentAnchorPoints()
         {
+            // A title is placed in screen pixels (its drag start is kept by SetItemDragStartPosition): no point of it follows the zoom.
+
         }
 
         /// <summary>Forgets the measured sizes, so that the title is measured again on the next frame.</summary>

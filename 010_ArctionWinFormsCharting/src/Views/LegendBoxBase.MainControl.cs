@@ -14,5 +14,28 @@ namespace Arction.WinForms.Charting.Views
             if (m_bGraphicsInvalidationNeeded)
                 QEC();
         }
+
+        /// <summary>The box's scroll bars follow the box: once the box is idle, a scroll bar still hovered or pressed
+        /// goes idle too and the box is drawn again; tells whether a scroll bar's state changed.</summary>
+        internal override bool CheckLegendBoxScrollBarStateChange()
+        {
+            bool changed = false;
+            foreach (ScrollBarBase bar in new ScrollBarBase[] { m_horizontalScrollBar, m_verticalScrollBar })
+            {
+                if (bar == null)
+                    continue;
+                if (m_mouseState == ObjectMouseState.Idle && bar.m_mouseState != ObjectMouseState.Idle)
+                {
+                    bar.m_mouseStatePrevious = bar.m_mouseState;
+                    bar.m_mouseState = ObjectMouseState.Idle;
+                    bar.NO = true;
+                }
+                changed |= bar.NO;
+            }
+            if (changed)
+                m_bGraphicsInvalidationNeeded = true;
+            return changed;
+        }
+
     }
 }

@@ -45,7 +45,9 @@ namespace Arction.WinForms.Charting.Views
         /// <summary>Whether the border is drawn behind the series (written from its callers; the XY border keeps it).</summary>
         internal virtual bool MFC()
         {
+            // A plain border (the round and 3D views') is drawn over the series; only the XY border can go behind them (ThinBorderXY).
             return false;
+
         }
 
         internal virtual bool HasCustomBorder()

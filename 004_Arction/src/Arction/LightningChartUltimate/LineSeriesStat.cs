@@ -73,7 +73,9 @@ namespace Arction.WinForms.Charting
 		/// <summary>Clears the statistics (written from its callers: the series reset them when their points change).</summary>
 		internal void Reset()
 		{
+			// Every statistic back to its default, StatDataValid to false.
 			this = new LineSeriesStat();
+
 		}
 
 		public override string ToString()

@@ -16,11 +16,14 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
         internal DXRenderImage GetTemporaryRenderTarget(int width, int height)
         {
+            // No Direct3D 9 device: an image without texture, which the layers draw through the engine ids instead.
             return new DXRenderImage();
         }
 
         internal SharpDX.Direct3D9.Surface GetBackBuffer()
         {
+            // No Direct3D 9 device, so no back buffer.
+
             return null;
         }
     }

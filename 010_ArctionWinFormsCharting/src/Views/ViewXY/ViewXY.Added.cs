@@ -472,14 +472,18 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             AdjustAxesMargins();
         }
 
-        /// <summary>The touch input was taken; the view keeps no touch state of its own.</summary>
+        /// <summary>A touch began or ended: the zoom corners stored on the axes by the last touch zoom are
+        /// forgotten, so the next one starts from its own points (ResetZoomCoords).</summary>
         internal void SMD()
         {
+            ResetZoomCoords();
         }
 
-        /// <summary>The XY view has no document size of its own to reset (the round views have one).</summary>
+        /// <summary>The XY view's document is the chart's client area: the view takes its size again.</summary>
         internal void ResetViewDocumentSize()
         {
+            if (m_graph != null)
+                SetControlSize(m_graph.ClientSize.Width, m_graph.ClientSize.Height);
         }
 
         /// <summary>
@@ -658,10 +662,16 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             MultiTouchZoom_Move(first, second, angle);
         }
 
-        /// <summary>The two touch points stay as they are; the axes map them to values themselves.</summary>
+        /// <summary>The first move of a touch zoom: the two touch points become the zoom's start corners on the
+        /// axes (X or Y by the list), which the axes' MultiTouch_Move measures the zoom from.</summary>
         internal void GetActualAngleAndMouseCoord<T>(ref PointFloat first, ref PointFloat second, List<T> axes)
         {
+            if (axes is List<AxisX>)
+                StoreZoomCoordsToXAxes(ref first, ref second, axes as List<AxisX>);
+            else if (axes is List<AxisY>)
+                StoreZoomCoordsToYAxes(ref first, ref second, axes as List<AxisY>);
         }
+
 
         /// <summary>The axes under the touch points: the first X and Y axes that can zoom.</summary>
         internal void MouseTouch_DoGetMouseActualRange(PointFloat first, PointFloat second, ref AxisY axisY, ref AxisX axisX)
