@@ -79,6 +79,8 @@ namespace Arction.WinForms.Charting
 		/// </summary>
 		internal virtual bool DoMouseLoop()
 		{
+			// A plain mouse object keeps no mouse state to raise events from; the mouse items override it (MouseItemBase).
+
 			return false;
 		}
 

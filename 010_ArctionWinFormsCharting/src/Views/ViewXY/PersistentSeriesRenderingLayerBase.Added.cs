@@ -51,12 +51,15 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         /// <summary>Runs before the chart releases the layer's render target.</summary>
         internal virtual void OnBeforeRenderTargetDisposal()
         {
+            // The base layer's textures (J, KT) are released by the XY view itself (ViewXY.QEC); nothing else of it is bound to the target.
         }
 
         /// <summary>The layer keeps no data for the drawing thread besides its textures.</summary>
         internal void UpdateThreadSafeDataObjectsOnEvaluationPhase()
         {
+            // The chart draws on its own thread here: the layer's textures are its only drawing data, and they are not copied.
         }
+
     }
 
     public partial class PersistentSeriesRenderingLayer
