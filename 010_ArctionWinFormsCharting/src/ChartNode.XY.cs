@@ -19,7 +19,6 @@ namespace Arction.WinForms.Charting
         {
             // ChartNode has no themed parts; the fills and the Smith grid options override it for theirs.
             return false;
-
         }
 
         internal virtual bool HandleOwnerBackReferences(IChartNode newOwner)

@@ -53,7 +53,6 @@ namespace Arction.WinForms.Charting
         internal void SetZoomStateDependentAnchorPoints()
         {
             // A fill covers its owner's rectangle in screen pixels: no point of it follows the zoom.
-
         }
     }
 }

@@ -29,7 +29,6 @@ namespace Arction.WinForms.Charting
         internal void OB()
         {
             // The per-axis spaces of the last layout are dropped; MB makes them again.
-
             JB = null;
             KB = null;
         }

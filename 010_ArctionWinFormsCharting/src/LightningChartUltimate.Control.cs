@@ -44,7 +44,6 @@ namespace Arction.WinForms.Charting
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             // The frame clears and fills the whole control itself (OnPaint); erasing first would only flicker.
-
         }
 
         protected override void OnResize(EventArgs e)

@@ -112,7 +112,6 @@ namespace Arction.WinForms.Charting
                 m_viewXY.ClearLabelCaches();
         }
 
-
         /// <summary>The data extremes changed: the next frame lays the view out again.</summary>
         internal void OnExtremesChanged()
         {
@@ -185,7 +184,6 @@ namespace Arction.WinForms.Charting
             ZXC(layer);
             Invalidate();
         }
-
 
         internal void RecreateTextures()
         {

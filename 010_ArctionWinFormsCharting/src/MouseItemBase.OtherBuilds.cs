@@ -120,7 +120,6 @@ namespace Arction.WinForms.Charting
         {
             // Only a legend box has scroll bars of its own (LegendBoxBase's override).
             return false;
-
         }
 
         /// <summary>The mouse arguments of the last mouse pass.</summary>

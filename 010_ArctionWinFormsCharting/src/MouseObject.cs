@@ -80,7 +80,6 @@ namespace Arction.WinForms.Charting
 		internal virtual bool DoMouseLoop()
 		{
 			// A plain mouse object keeps no mouse state to raise events from; the mouse items override it (MouseItemBase).
-
 			return false;
 		}
 

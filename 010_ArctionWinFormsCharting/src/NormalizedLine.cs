@@ -48,7 +48,6 @@ namespace Arction.WinForms.Charting
         internal void NormalizeValues()
         {
             // The axis gave the value already normalized (NormImg/NormReal); nothing is left to divide.
-
         }
     }
 

@@ -120,7 +120,6 @@ namespace Arction.WinForms.Charting
         internal static void MakeRectangle(this IRenderingEngine rd, PointFloat anchor, PointFloat center, float width, float height, float angle, ColorRD colorLeft, ColorRD colorRight, ref Views.ViewPie3D.ClassDrawData drawData)
         {
             // Never reached: the slice makes its m_drawData (the 3D buffer) in its constructor, so the legend finds it set; it holds no engine draw data.
-
         }
 
         internal static DrawData MakeRectListDrawData(this IRenderingEngine rd, RectangleF[] rectangles, ColorRD color, ColorRD colorGradient, RenderingDefinitions.Direction gradientDirection, float borderWidth, ColorRD borderColor)

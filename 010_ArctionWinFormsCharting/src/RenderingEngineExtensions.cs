@@ -15,7 +15,6 @@ namespace Arction.WinForms.Charting
         internal static Arction.WinForms.Charting.Views.ViewXY.RenderTexture CreateTextureParams(this IRenderingEngine rd, int width, int height)
         {
             // 006's engine makes no render textures for the chart: the layer's image holds none (see Direct3D9Init.cs).
-
             return new Arction.WinForms.Charting.Views.ViewXY.RenderTexture();
         }
 

@@ -40,7 +40,6 @@ namespace Arction.WinForms.Charting.Axes
             // AxisBase holds no draw data; the axes free theirs in their overrides and call this first or last.
         }
 
-
         /// <summary>Reports that the range changed from the given previous one.</summary>
         internal void AJE(double previousMinimum, double previousMaximum)
         {

@@ -31,6 +31,5 @@ namespace Arction.WinForms.Charting.Axes
             if (m_units != null)
                 m_units.QEC();
         }
-
     }
 }

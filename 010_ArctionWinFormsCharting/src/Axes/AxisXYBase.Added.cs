@@ -274,7 +274,6 @@ namespace Arction.WinForms.Charting.Axes
         {
             // The next zoom stores its own corners (TLE).
             m_bZoomCoordsSet = false;
-
         }
 
         /// <summary>Whether the cached graphics of the axis are to be rebuilt.</summary>
@@ -314,6 +313,5 @@ namespace Arction.WinForms.Charting.Axes
         {
             QEC();
         }
-
     }
 }

@@ -96,6 +96,5 @@ namespace Arction.WinForms.Charting.EventMarkers
         {
             return NO;
         }
-
     }
 }

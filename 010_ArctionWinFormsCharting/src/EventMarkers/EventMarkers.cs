@@ -479,7 +479,6 @@ namespace Arction.WinForms.Charting.EventMarkers
 		internal virtual void InvalidateBounds(bool negateSymbolOnly = false)
 		{
 			// Both pages' symbol rectangles are measured again on the next frame.
-
 			m_rectSymbolPage0 = RectangleF.Empty;
 			m_rectSymbolPage1 = RectangleF.Empty;
 		}

@@ -241,6 +241,5 @@ namespace Arction.WinForms.Charting.Maps
         {
             return m_bMapChanged;
         }
-
     }
 }

@@ -371,7 +371,6 @@ namespace Arction.WinForms.Charting.SeriesXY
         internal PointFloat[] ZGC(double xMin, double xMax, int width, int marginLeft, int marginRight, int storageIndex, double xMinLimit, int indexAdjust, out PointFloat[] lowPoints, double xPixelOffset, out int[] pointColors)
         {
             // High-low points carry no colours of their own.
-
             pointColors = null;
             return ConvertPointsToScreenCoords(xMin, xMax, width, marginLeft, marginRight, storageIndex, xMinLimit, indexAdjust, out lowPoints, xPixelOffset);
         }

@@ -96,6 +96,5 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (view != null && m_owner != view)
                 YEC(view);
         }
-
     }
 }

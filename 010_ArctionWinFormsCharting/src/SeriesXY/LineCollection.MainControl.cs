@@ -13,6 +13,5 @@ namespace Arction.WinForms.Charting.SeriesXY
         {
             InvalidateGeometry(tileIndex);
         }
-
     }
 }

@@ -129,7 +129,6 @@ namespace Arction.WinForms.Charting.SeriesXY
         internal void attachMoveTransformEvents(ViewXY owner)
         {
             // The view has no move or transform events in this build: the series hears of its changes through the owner's change reports.
-
         }
 
         /// <summary>Widens min and max by the Y value of the point at the index.</summary>

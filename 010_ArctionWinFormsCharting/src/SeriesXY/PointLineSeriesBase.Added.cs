@@ -138,7 +138,6 @@ namespace Arction.WinForms.Charting.SeriesXY
         {
             // The series keeps a single geometry buffer (m_geometryBuffers), so the one in use is always the first.
             return 0;
-
         }
 
         /// <summary>Whether some Y value is NaN or infinite.</summary>

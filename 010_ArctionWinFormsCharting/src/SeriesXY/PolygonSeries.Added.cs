@@ -75,7 +75,6 @@ namespace Arction.WinForms.Charting.SeriesXY
         {
             // The polygon keeps one tile (QJB); the caller solved its outline just before (GHC).
             return 0;
-
         }
 
         internal PointF TJB

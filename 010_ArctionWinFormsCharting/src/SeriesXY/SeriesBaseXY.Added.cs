@@ -538,7 +538,6 @@ namespace Arction.WinForms.Charting.SeriesXY
             return NO;
         }
 
-
         /// <summary>Releases the series' draw data; the series override it.</summary>
         internal virtual void QEC(bool recursive = false)
         {
@@ -592,6 +591,5 @@ namespace Arction.WinForms.Charting.SeriesXY
         {
             // Never reached: the series keeps no stacking state apart from the view (CheckSyncGraphYStackingStateChange is always true).
         }
-
     }
 }

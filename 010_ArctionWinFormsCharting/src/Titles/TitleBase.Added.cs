@@ -203,7 +203,6 @@ namespace Arction.WinForms.Charting.Titles
         internal virtual void SetZoomStateDependentAnchorPoints()
         {
             // A title is placed in screen pixels (its drag start is kept by SetItemDragStartPosition): no point of it follows the zoom.
-
         }
 
         /// <summary>Forgets the measured sizes, so that the title is measured again on the next frame.</summary>

@@ -26,7 +26,6 @@ namespace Arction.WinForms.Charting.TypeConverters
 		public override bool GetPropertiesSupported(ITypeDescriptorContext context)
 		{
 			// The property grid expands every chart node with this converter (GetProperties).
-
 			return true;
 		}
 	}

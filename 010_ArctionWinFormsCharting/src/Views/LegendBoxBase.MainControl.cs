@@ -36,6 +36,5 @@ namespace Arction.WinForms.Charting.Views
                 m_bGraphicsInvalidationNeeded = true;
             return changed;
         }
-
     }
 }

@@ -47,7 +47,6 @@ namespace Arction.WinForms.Charting.Views
         {
             // A plain border (the round and 3D views') is drawn over the series; only the XY border can go behind them (ThinBorderXY).
             return false;
-
         }
 
         internal virtual bool HasCustomBorder()

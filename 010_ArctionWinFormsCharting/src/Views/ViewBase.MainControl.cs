@@ -46,7 +46,6 @@ namespace Arction.WinForms.Charting.Views
         {
             // Only the 3D views work a camera with the mouse (View3DBase's override).
             return false;
-
         }
     }
 }

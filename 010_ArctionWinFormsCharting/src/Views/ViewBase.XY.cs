@@ -23,14 +23,12 @@ namespace Arction.WinForms.Charting.Views
             // The base view holds no series; the XY view (override) and the Smith view (ViewSmith.UFC) free theirs.
         }
 
-
         /// <summary>A view set to the chart: nothing to prepare before it is attached (DoOnCreateMethod), then it
         /// is attached to the chart with its sub-nodes (SetLC).</summary>
         internal virtual void DoOnCreateMethod()
         {
             // The view's constructor made it whole (InitViewBase); SetLC then attaches it to the chart.
         }
-
 
         /// <summary>Builds the view's visual model into the cache; true when the cache became dirty (the base view
         /// has no model of its own). PrepareForRenderThread: nothing to prepare in the base view.</summary>
@@ -44,7 +42,6 @@ namespace Arction.WinForms.Charting.Views
         {
             // The base view keeps no cached layout; the XY view's override drops its own.
         }
-
 
         internal void SetLC(LightningChartUltimate chart)
         {

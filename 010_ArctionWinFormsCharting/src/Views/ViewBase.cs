@@ -292,7 +292,6 @@ namespace Arction.WinForms.Charting.Views
             return false;
         }
 
-
         protected abstract Padding GetZoomPadding();
 
         internal abstract void DoPropertySavingLayoutCalcCalls();

@@ -75,7 +75,6 @@ namespace Arction.WinForms.Charting
 		{
 			// Every statistic back to its default, StatDataValid to false.
 			this = new LineSeriesStat();
-
 		}
 
 		public override string ToString()

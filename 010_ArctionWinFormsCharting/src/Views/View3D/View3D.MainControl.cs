@@ -215,7 +215,6 @@ namespace Arction.WinForms.Charting.Views.View3D
             }
         }
 
-
         /// <summary>After the device was reset: the series' and the models' geometry is made again for the next frame.</summary>
         internal void MVD()
         {

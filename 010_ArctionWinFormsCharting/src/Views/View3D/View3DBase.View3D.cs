@@ -38,7 +38,6 @@ namespace Arction.WinForms.Charting.Views.View3D
         }
 
         /// <summary>Frees the series' embedded data; the 3D view overrides it.</summary>
-
         internal virtual void FreeEmbeddedSeriesData()
         {
             // Only the 3D view embeds data in its series (its override); nothing calls this on a pie view, whose slices embed none.

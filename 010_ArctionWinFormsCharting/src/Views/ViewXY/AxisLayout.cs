@@ -57,7 +57,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         {
             // The layout draws nothing itself; its changes lay the axes out again at once (ForceRecalculationOfAxisLayout).
             return false;
-
         }
 
         internal XYAxisGridStrips m_axisGridStrips;

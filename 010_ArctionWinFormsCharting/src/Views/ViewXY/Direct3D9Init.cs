@@ -23,7 +23,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal SharpDX.Direct3D9.Surface GetBackBuffer()
         {
             // No Direct3D 9 device, so no back buffer.
-
             return null;
         }
     }

@@ -49,6 +49,5 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         {
             return NO;
         }
-
     }
 }

@@ -76,6 +76,5 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         {
             return NO;
         }
-
     }
 }

@@ -59,7 +59,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         {
             // The chart draws on its own thread here: the layer's textures are its only drawing data, and they are not copied.
         }
-
     }
 
     public partial class PersistentSeriesRenderingLayer

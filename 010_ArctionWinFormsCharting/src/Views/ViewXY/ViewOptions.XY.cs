@@ -9,7 +9,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         {
             // The options draw nothing themselves; their changes reach the chart through its change report (WEC).
             return false;
-
         }
     }
 
@@ -18,7 +17,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal void DisableAndResetCounters()
         {
             // The options keep no counters: CID works the ratio out from the axes' ranges on each call.
-
         }
     }
 }

@@ -672,7 +672,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 StoreZoomCoordsToYAxes(ref first, ref second, axes as List<AxisY>);
         }
 
-
         /// <summary>The axes under the touch points: the first X and Y axes that can zoom.</summary>
         internal void MouseTouch_DoGetMouseActualRange(PointFloat first, PointFloat second, ref AxisY axisY, ref AxisX axisX)
         {

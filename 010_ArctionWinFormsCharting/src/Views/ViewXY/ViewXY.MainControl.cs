@@ -17,6 +17,5 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         {
             // The XY view's constructor made it whole (InitViewBase); SetLC then attaches it to the chart.
         }
-
     }
 }

@@ -9,7 +9,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         {
             // The options draw nothing themselves; their changes reach the chart through its change report (WEC).
             return false;
-
         }
     }
 }
