@@ -211,8 +211,13 @@ namespace Arction.WinForms.Charting
             return CreatePaletteStepFill(surfaceFillStyle, valueRangePalette, list, color, value, flag, flag2);
         }
 
+        /// <summary>The chart title is measured again with the next frame (its text, font, placement or the export
+        /// scale changed).</summary>
         internal void PLC()
-        {}
+        {
+            if (m_title != null)
+                m_title.OCB = -1;
+        }
 
         /// <summary>ClipToLegendBoxContent under the name its callers use.</summary>
         internal bool TrimRenderingRectToValidRect(LegendBoxBase legendBoxBase, ref RectangleF rectangleF, bool flag)
@@ -235,11 +240,17 @@ namespace Arction.WinForms.Charting
             Invalidate();
         }
 
+        /// <summary>A 3D view became active on the control's window.</summary>
         internal void GetContext(IntPtr handle)
-        {}
+        {
+            // The engine made for the control (VPC) draws every view into this window; the caller sets the view's line anti-aliasing next.
+        }
 
+        /// <summary>A 2D view became active on the control's window.</summary>
         internal void GetContext(IntPtr handle, int value)
-        {}
+        {
+            // The engine made for the control (VPC) draws every view into this window; the caller sets the view's line anti-aliasing next.
+        }
 
         internal void FOC(int value, AnnotationBase annotationBase, object item)
         {}
@@ -482,8 +493,11 @@ namespace Arction.WinForms.Charting
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern bool CloseTouchInputHandle(IntPtr hTouchInput);
 
+        /// <summary>A part or a render option changed: the chart draws again.</summary>
         internal void ULC()
-        {}
+        {
+            Invalidate();
+        }
 
         internal void BPC(bool flag)
         {}
@@ -671,8 +685,17 @@ namespace Arction.WinForms.Charting
         internal void KLC()
         {}
 
+        /// <summary>The device size changed (print size applied or restored): the views take the new size (the 3D
+        /// views through their resize step).</summary>
         internal void WFC()
-        {}
+        {
+            foreach (ViewBase view in new ViewBase[] { m_viewXY, m_viewPolar, m_viewSmith })
+                if (view != null)
+                    view.SetControlSize(au, at);
+            foreach (View3DBase view in new View3DBase[] { m_view3D, m_viewPie3D })
+                if (view != null)
+                    view.WFC(au, at);
+        }
 
         internal void YYC<T>(float value, float value2, object marker, int value3, ref List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
         {}
@@ -960,8 +983,12 @@ namespace Arction.WinForms.Charting
             m_renderScalingRatio = EF ? dpiScale : 1f;
         }
 
+        /// <summary>The licence is to be checked again for the chart's new state: the licence timer runs its check.</summary>
         internal void do_notifyLicenseFileDirtyStatusChange()
-        {}
+        {
+            if (m_downloadLicenceTimer != null && !m_downloadLicenceTimer.Enabled)
+                m_downloadLicenceTimer.Start();
+        }
 
         /// <summary>The chart renders without a window (headless) or to its control: the GDI engine is told, and the
         /// rendering device is made again for the next frame.</summary>
@@ -2047,11 +2074,17 @@ namespace Arction.WinForms.Charting
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern bool GetTouchInputInfo(IntPtr hTouchInput, int cInputs, [System.Runtime.InteropServices.In, System.Runtime.InteropServices.Out] WD[] pInputs, int cbSize);
 
+        /// <summary>A touch move or an intensity series' in-place update changed what is shown: the chart draws again.</summary>
         internal void VLC()
-        {}
+        {
+            Invalidate();
+        }
 
+        /// <summary>SetColorTheme (the theme's colours to the chart's parts) under the name its callers use.</summary>
         internal void KQC(ColorTheme colorTheme)
-        {}
+        {
+            SetColorTheme(colorTheme);
+        }
 
         /// <summary>ResetFillBackground under the name its callers use.</summary>
         internal void ALC(Fill fill)
@@ -2059,8 +2092,11 @@ namespace Arction.WinForms.Charting
             ResetFillBackground(fill);
         }
 
+        /// <summary>A null title was set: the chart makes its default title (ResetTitle).</summary>
         internal void QKC()
-        {}
+        {
+            ResetTitle();
+        }
 
         /// <summary>ResetView3D under the name its callers use.</summary>
         internal void FLC(View3D view3D)
@@ -2098,8 +2134,11 @@ namespace Arction.WinForms.Charting
             ChangeActiveView(activeView);
         }
 
+        /// <summary>A null effect animator was set: the chart makes its own again (the frame starts and stops it).</summary>
         internal void RKC()
-        {}
+        {
+            InitializeEffectController();
+        }
 
         /// <summary>ResetRenderOptions under the name its callers use.</summary>
         internal void JLC(RenderOptionsCommon renderOptionsCommon)
@@ -2113,8 +2152,12 @@ namespace Arction.WinForms.Charting
             ResetChartOptions(chartOptions);
         }
 
+        /// <summary>The stream the rendered frames are written to (TQC after each frame); null stops the output.</summary>
         internal void UQC(Stream stream)
-        {}
+        {
+            m_streamOutput = stream;
+            Invalidate();
+        }
 
         /// <summary>DrawSeriesLegendsBG under the name its callers use.</summary>
         internal void GCD(int value, int value2, int value3, int value4, int value5, ref Rectangle rectangle, Shadow shadow, int value6, Color color, Fill fill)
@@ -2122,8 +2165,13 @@ namespace Arction.WinForms.Charting
             DrawSeriesLegendsBG(value, value2, value3, value4, value5, ref rectangle, shadow, value6, color, fill);
         }
 
+        /// <summary>After a device reset the chart's own engine is back: the render options are checked against it
+        /// again on the next timer round (RenderOptionsCommon.YEC).</summary>
         internal void CMC()
-        {}
+        {
+            if (m_renderOptions != null)
+                m_renderOptions.m_bRenderOptionsAlreadySetToDevice = false;
+        }
 
         internal void FMC()
         {}
@@ -2509,8 +2557,10 @@ namespace Arction.WinForms.Charting
         {
         }
 
+        /// <summary>The render options' headless mode changed: the chart renders without a window or to its control.</summary>
         internal void SQC(object value)
         {
+            ChangeHeadlessMode(Convert.ToBoolean(value));
         }
 
         internal bool InitializeRenderingDevice(bool flag)
