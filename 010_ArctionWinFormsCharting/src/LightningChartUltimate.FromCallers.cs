@@ -529,8 +529,28 @@ namespace Arction.WinForms.Charting
         internal void TXC(StockSeries stockSeries, int value, AxisX axisX, double value2, double value3, double value4, int value5)
         {}
 
-        internal void ZUC(AxisY axisY, AxisLayout axisLayout, bool flag)
-        {}
+        /// <summary>
+        /// A Y axis placed automatically (the layout's YAxisAutoPlacement) goes to the left or right side of the graph
+        /// with its ticks, labels, title and units facing outwards; the user's alignments were kept before (GNE) and
+        /// are put back after the frame (HNE). Without auto placement the axis keeps its own.
+        /// </summary>
+        internal void ZUC(AxisY axisY, AxisLayout axisLayout, bool calculateForRight)
+        {
+            if (axisY == null || axisLayout == null || axisLayout.m_YAxisAutoPlacement == YAxisAutoPlacement.Off)
+                return;
+            axisY.m_dPositionInPercents = calculateForRight ? 100 : 0;
+            axisY.m_enumAlignment = calculateForRight ? AlignmentHorizontal.Right : AlignmentHorizontal.Left;
+            Alignment outwards = calculateForRight ? Alignment.Far : Alignment.Near;
+            if (axisY.m_majorTickStyle != null)
+                axisY.m_majorTickStyle.m_enumAlignment = outwards;
+            if (axisY.m_minorTickStyle != null)
+                axisY.m_minorTickStyle.m_enumAlignment = outwards;
+            YAxisTitleAlignmentHorizontal side = calculateForRight ? YAxisTitleAlignmentHorizontal.Right : YAxisTitleAlignmentHorizontal.Left;
+            if (axisY.m_title != null)
+                axisY.m_title.m_enumHorizAlign = side;
+            if (axisY.m_units != null)
+                axisY.m_units.m_enumHorizAlign = side;
+        }
 
         /// <summary>RenderWalls (the sorted walls farther, or nearer, than the series) under the name its callers use.</summary>
         internal void DrawWalls(bool frontWalls)
@@ -563,8 +583,11 @@ namespace Arction.WinForms.Charting
             m_rd.SetRenderState(RenderState.ZWriteEnable, writeDepth);
         }
 
-        internal void DrawMarker(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, object item, BorderType borderType, float value, Color color, Color color2, bool flag2)
-        {}
+        /// <summary>DrawFill (a 3D axis title's or units' fill and border, turned by the text's angle) under the name its callers use.</summary>
+        internal void DrawMarker(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, object angle, BorderType borderType, float value, Color color, Color color2, bool flag2)
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, Convert.ToDouble(angle), borderType, value, color, color2, flag2);
+        }
 
         /// <summary>The surface's wireframe (or dots) is drawn in the line colour.</summary>
         internal bool ATC(SurfaceSeries3DBase series)
@@ -2421,9 +2444,10 @@ namespace Arction.WinForms.Charting
         /// <summary>Where the frame goes: the screen unless a print or export is under way.</summary>
         internal GPDestination CurrentDestination { get { return GPDestination.Screen; } }
 
+        /// <summary>Whether a message handler (ChartMessage or ChartError) takes the chart's diagnostic messages.</summary>
         internal bool IsDiagnosticsInformationAvailable()
         {
-            return false;
+            return FJ != null || EJ != null;
         }
 
         internal Keys GetModifierKeys()
@@ -2453,9 +2477,10 @@ namespace Arction.WinForms.Charting
             return m_iTotalChartInstances - m_iTotalChartCount;
         }
 
+        /// <summary>IsDeploymentKeyChanged under the name its callers use.</summary>
         internal static bool ARC()
         {
-            return false;
+            return IsDeploymentKeyChanged();
         }
 
         /// <summary>The licence status (the licence object's, 0 without one).</summary>
@@ -2537,24 +2562,33 @@ namespace Arction.WinForms.Charting
             return list;
         }
 
+        /// <summary>A surface grid's data was updated in place (a row or column inserted): the chart draws again.</summary>
         internal void SetUpdatePending()
         {
+            Invalidate();
         }
 
+        /// <summary>A mesh model's colours changed with its highlight: the chart draws again.</summary>
         internal void SetHighlightModified()
         {
+            Invalidate();
         }
 
         internal void SetCursor()
         {
         }
 
+        /// <summary>The chart is disposed.</summary>
         internal void TriggerDispose()
         {
+            Dispose();
         }
 
+        /// <summary>The series' draw data is made again and the chart draws again.</summary>
         internal void RefreshSeries(bool flag)
         {
+            SFC();
+            Invalidate();
         }
 
         /// <summary>The render options' headless mode changed: the chart renders without a window or to its control.</summary>
@@ -2732,9 +2766,10 @@ namespace Arction.WinForms.Charting
             return errorCode == 0;
         }
 
+        /// <summary>Whether the chart raises its items' events: as for the axes' events, only under a licence (CheckLicense).</summary>
         internal bool CheckEventsRisingFlag(bool flag)
         {
-            return true;
+            return CheckLicense(flag);
         }
 
         internal bool IsVisible()
