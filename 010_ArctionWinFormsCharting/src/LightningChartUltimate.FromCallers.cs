@@ -402,8 +402,13 @@ namespace Arction.WinForms.Charting
             RenderIntensity(axisX, value, value2, value3, value4, value5, flag);
         }
 
-        internal PointFloat TBD(TitleBase titleBase, ref Alignment alignment, ref Alignment alignment2)
-        { return default(PointFloat); }
+        /// <summary>The place of a title the mouse has moved (PositionTitleBD), with its vertical and horizontal
+        /// alignments in the callers' order; every title the frame moves is a bordered one.</summary>
+        internal PointFloat TBD(TitleBase titleBase, ref Alignment alignmentVertical, ref Alignment alignmentHorizontal)
+        {
+            BorderedFilledTitle title = titleBase as BorderedFilledTitle;
+            return title != null ? PositionTitleBD(title, ref alignmentHorizontal, ref alignmentVertical) : new PointFloat();
+        }
 
         internal List<CL> XCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, Color color, List<PaletteStep> list, int value7, bool flag2, bool flag3)
         { return new List<CL>(); }
@@ -468,8 +473,12 @@ namespace Arction.WinForms.Charting
             return JZC(pointFloats, flag, gridOptions);
         }
 
+        /// <summary>JWC (a highlighted title's colour: the blink gradient or the inverted colour) under the name the
+        /// axis title drawing uses.</summary>
         internal ColorRD GetTitleHighlightColor(AxisTitle axisTitle)
-        { return default(ColorRD); }
+        {
+            return JWC(axisTitle);
+        }
 
         internal float FYC(HighLowSeriesBase highLowSeriesBase, float value)
         { return default(float); }
@@ -1990,8 +1999,11 @@ namespace Arction.WinForms.Charting
         internal void RenderTitleBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, object item, double value, BorderType borderType, float value2, Color color, Color color2)
         {}
 
+        /// <summary>JWC under the name the series title drawing uses.</summary>
         internal ColorRD GetMouseHighlightColor(BorderedFilledTitle borderedFilledTitle)
-        { return default(ColorRD); }
+        {
+            return JWC(borderedFilledTitle);
+        }
 
         /// <summary>RenderBarSeries under the name its callers use.</summary>
         internal void ABD(AxisX axisX, Rectangle rectangle, FE fE)
@@ -2540,9 +2552,12 @@ namespace Arction.WinForms.Charting
             FWC(rect, gradientCenter, fill, flag, clip, angle, borderType, borderWidth, borderColor1, borderColor2, flag2);
         }
 
+        /// <summary>A selected title is drawn in the highlight colour of its mouse highlight (JWC); the chart has no
+        /// separate selection colour.</summary>
         internal Color GetSelectedTitleColor(TitleBase title)
         {
-            return Color.Empty;
+            BorderedFilledTitle bordered = title as BorderedFilledTitle;
+            return bordered != null ? JWC(bordered) : title.m_color;
         }
 
         internal List<SeriesBaseXY> RetrieveAllSeriesZOrderedForRenderingAndMouseOps()
@@ -2638,12 +2653,16 @@ namespace Arction.WinForms.Charting
         {
         }
 
-        internal void DrawPartOfSeriesBackGround(RectangleF rect, object item, object item2, object item3)
+        /// <summary>A placed title's fill (unturned, without border) clipped to the outer rectangle, through the engine.</summary>
+        internal void DrawPartOfSeriesBackGround(RectangleF rect, object anchor, object fill, object outer)
         {
+            DrawPartOfSeriesBackGround(rect, (PointFloat)anchor, fill as Fill, true, (Rectangle)outer, 0, BorderType.None, 0f, Color.Empty, Color.Empty, false);
         }
 
-        internal void DrawPartOfSeriesBackGroundGdi(RectangleF rect, object item, object item2, object item3)
+        /// <summary>The same on the GDI path (WBD).</summary>
+        internal void DrawPartOfSeriesBackGroundGdi(RectangleF rect, object anchor, object fill, object outer)
         {
+            DrawPartOfSeriesBackGroundGdi(rect, (PointFloat)anchor, fill as Fill, true, (Rectangle)outer, 0, BorderType.None, 0f, Color.Empty, Color.Empty);
         }
 
         /// <summary>The mouse position of a mouse event in the chart's coordinates.</summary>

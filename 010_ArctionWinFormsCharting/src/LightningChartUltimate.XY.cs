@@ -137,13 +137,13 @@ namespace Arction.WinForms.Charting
         internal void DrawPartOfSeriesBackGround(System.Drawing.RectangleF rect, PointFloat anchor, Fill fill, bool clip, System.Drawing.Rectangle outer,
             double angle, BorderType borderStyle, float borderWidth, System.Drawing.Color borderColor1, System.Drawing.Color borderColor2, bool gdi)
         {
-            DrawPartOfSeriesBackGround(rect, anchor, fill, outer);
+            DrawFill(rect, anchor, fill, clip, outer, angle, borderStyle, borderWidth, borderColor1, borderColor2, gdi);
         }
 
         internal void DrawPartOfSeriesBackGroundGdi(System.Drawing.RectangleF rect, PointFloat anchor, Fill fill, bool clip, System.Drawing.Rectangle outer,
             double angle, BorderType borderStyle, float borderWidth, System.Drawing.Color borderColor1, System.Drawing.Color borderColor2)
         {
-            DrawPartOfSeriesBackGroundGdi(rect, anchor, fill, outer);
+            WBD(rect, anchor, fill, clip, outer, angle, borderStyle, borderWidth, borderColor1, borderColor2);
         }
 
         /// <summary>The GDI path's renderer of the placed titles: the chart's engine (the same text batch drawing).</summary>
