@@ -252,8 +252,11 @@ namespace Arction.WinForms.Charting
             // The engine made for the control (VPC) draws every view into this window; the caller sets the view's line anti-aliasing next.
         }
 
-        internal void FOC(int value, AnnotationBase annotationBase, object item)
-        {}
+        /// <summary>An annotation's border outline (its own draw data for the page), over its fill and highlight.</summary>
+        internal void FOC(int page, AnnotationBase annotationBase, object borderDrawData)
+        {
+            m_rd.DrawWithDrawData(borderDrawData);
+        }
 
         /// <summary>A series' lighting is suppressed or not: the effect's material lighting follows (EnableCurrentPointLightCount).</summary>
         internal void ORC(bool suppressLighting)
@@ -729,8 +732,14 @@ namespace Arction.WinForms.Charting
                     view.WFC(au, at);
         }
 
-        internal void YYC<T>(float value, float value2, object marker, int value3, ref List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
-        {}
+        /// <summary>DrawEventMarker (a round view's event marker symbol at its screen point, its label texts added to
+        /// the list) under the name its callers use.</summary>
+        internal void YYC<T>(float x, float y, object marker, int page, ref List<BatchTextDrawItem> list, bool clipToGraph, bool drawOption, object clipArea) where T : ChartNode
+        {
+            EventMarkerCommonBase<T> eventMarker = marker as EventMarkerCommonBase<T>;
+            if (eventMarker != null)
+                DrawEventMarker(x, y, eventMarker, page, ref list, clipToGraph, drawOption, clipArea as global::A.FE);
+        }
 
         /// <summary>StoreViewSmithOffset under the name the Smith view's frame (DUC) uses, in its drawing order.</summary>
         internal void EOC()
@@ -966,8 +975,17 @@ namespace Arction.WinForms.Charting
             RenderConstantLines(axisX, lB, rectangle);
         }
 
-        internal PointFloat[] YQC(IE iE, AxisY axisY, int value, out float value2, out float value3, out int[] ints)
-        { value2 = default; value3 = default; ints = default;  return default(PointFloat[]); }
+        /// <summary>
+        /// The bar a series event marker with a hollow Y axis shape draws along its Y axis: a vertical line at the
+        /// marker's X over the axis' graph segment (its top and height out, the clip the bar is drawn in), in the
+        /// symbol's border colour (one colour for the whole line).
+        /// </summary>
+        internal PointFloat[] YQC(IE symbolData, AxisY axisY, int x, out float segmentTop, out float segmentHeight, out int[] colors)
+        {
+            axisY.GetGraphSegmentTopAndHeight(out segmentTop, out segmentHeight);
+            colors = new int[] { symbolData.O.ToArgb() };
+            return new PointFloat[] { new PointFloat(x, segmentTop), new PointFloat(x, segmentTop + segmentHeight) };
+        }
 
         /// <summary>GetAxisXDrawInfo under the name its callers use.</summary>
         internal void ZQC(SeriesBaseXY seriesBaseXY, double value, double value2, int value3, ref int value4, ref float value5, ref float value6, out AxisX axisX, ref double value7, ref double value8, out double value9)
