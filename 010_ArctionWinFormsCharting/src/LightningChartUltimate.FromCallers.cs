@@ -225,8 +225,12 @@ namespace Arction.WinForms.Charting
             return ClipToLegendBoxContent(legendBoxBase, ref rectangleF, flag);
         }
 
+        /// <summary>RenderIntensity (the X axis' intensity series, between the map's layers when the map splits them)
+        /// under the name the frame uses.</summary>
         internal void GXC(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
-        {}
+        {
+            RenderIntensity(axisX, value, value2, value3, value4, value5, flag);
+        }
 
         /// <summary>ClientCoordinatesToViewXYB under the name its callers use.</summary>
         internal PointFloat[] UBD(PointFloat[] pointFloats, bool flag)
@@ -957,11 +961,18 @@ namespace Arction.WinForms.Charting
             SolveHighLowCursorCoords(highLowSeriesBase, ref value, lineSeriesCoordinateSolveResult, flag, ref value2, ref value3, value4, value5);
         }
 
+        /// <summary>PvtPrivateDetermineIfVisiblePortRectangleHasChanged (the map's city labels in the pass of the map's
+        /// X axis) under the name the GDI frame uses.</summary>
         internal void GAD(AxisX axisX)
-        {}
+        {
+            PvtPrivateDetermineIfVisiblePortRectangleHasChanged(axisX);
+        }
 
-        internal void NAD(AxisX axisX, double value, double value2, bool flag, int value3)
-        {}
+        /// <summary>PaintXAxisCursors (the axis' cursors behind, or in front of, the series) under the name the GDI frame uses.</summary>
+        internal void NAD(AxisX axisX, double minimum, double maximum, bool behind, int part)
+        {
+            PaintXAxisCursors(axisX, minimum, maximum, behind, part);
+        }
 
         /// <summary>RenderBands under the name its callers use.</summary>
         internal void DBD(AxisX axisX, LB lB, double value, double value2, int value3, Rectangle rectangle, int value4)
@@ -1931,53 +1942,106 @@ namespace Arction.WinForms.Charting
         internal void AddToYAxisStackedSegment(double value, double value2, StockSeries stockSeries, int value3, int value4)
         {}
 
+        /// <summary>The update type of the export frame: the chart's own (HQC), which the frame sets again.</summary>
         internal void JOC(out ChartUpdateTypes chartUpdateTypes)
-        { chartUpdateTypes = default; }
+        {
+            chartUpdateTypes = HQC();
+        }
 
+        /// <summary>PvtPaintMapLayers (the map's background, all its layers and city labels, the intensity series
+        /// drawn once) under the name the GDI frame uses.</summary>
         internal void CAD()
-        {}
+        {
+            PvtPaintMapLayers();
+        }
 
-        internal void IAD(bool flag)
-        {}
+        /// <summary>PvtLCU_BeforeBitmapLayerRenderIntensitySeries (the layers under the split, each X axis' intensity
+        /// series, the layers over it) under the name the GDI frame uses.</summary>
+        internal void IAD(bool mapLayersAvailable)
+        {
+            PvtLCU_BeforeBitmapLayerRenderIntensitySeries(mapLayersAvailable);
+        }
 
+        /// <summary>PrivateCalculateMapAnchorPointSize (the tile layers' attribution text) under the name the GDI frame uses.</summary>
         internal void BAD()
-        {}
+        {
+            PrivateCalculateMapAnchorPointSize();
+        }
 
+        /// <summary>PaintDataViews (every X axis with its labels) under the name the GDI frame uses.</summary>
         internal void MAD()
-        {}
+        {
+            PaintDataViews();
+        }
 
+        /// <summary>PvtPrivatePlotAutoLabels (the automatically placed series titles) under the name the GDI frame uses.</summary>
         internal void JAD()
-        {}
+        {
+            PvtPrivatePlotAutoLabels();
+        }
 
+        /// <summary>PvtDrawTitle (the chart title over the view) under the name the GDI frame uses.</summary>
         internal void KAD(ViewXY viewXY)
-        {}
+        {
+            PvtDrawTitle(viewXY);
+        }
 
+        /// <summary>The licence notices of the GDI frame, as the screen frame shows them (VNC, UNC, TNC, SNC; LWC
+        /// draws them through the GDI layouter while it is set).</summary>
         internal void DOC()
-        {}
+        {
+            VNC();
+        }
 
         internal void COC()
-        {}
+        {
+            UNC();
+        }
 
         internal void AOC()
-        {}
+        {
+            TNC();
+        }
 
+        /// <summary>PvtDrawCurrentAxisXIntensity (the axis' intensity series) under the name the GDI frame uses.</summary>
         internal void BDD(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
-        {}
+        {
+            PvtDrawCurrentAxisXIntensity(axisX, value, value2, value3, value4, value5, flag);
+        }
 
-        internal void OAD(AxisX axisX, double value, double value2, int value3)
-        {}
+        /// <summary>PaintXAxisEventMarkers (the axis' chart event markers) under the name the GDI frame uses.</summary>
+        internal void OAD(AxisX axisX, double minimum, double maximum, int part)
+        {
+            PaintXAxisEventMarkers(axisX, minimum, maximum, part);
+        }
 
         internal void BOC(string text)
-        {}
+        {
+            SNC(text);
+        }
 
-        internal void PvtDrawIntensitySeriesTexts(object item, object item2, int value, int value2, Rectangle rectangle, object item3, object item4)
-        {}
+        /// <summary>RenderAnnotation (EBD: the attribution annotation over the graph) under the name the map drawing uses.</summary>
+        internal void PvtDrawIntensitySeriesTexts(object minimum, object maximum, int value, int value2, Rectangle rectangle, object annotation, object segment)
+        {
+            EBD(Convert.ToDouble(minimum), Convert.ToDouble(maximum), value, value2, rectangle, annotation as AnnotationXY, segment as FE);
+        }
 
-        internal CL PvtCreateFillHandle2(object item, Fill fill)
-        { return default(CL); }
+        /// <summary>A map region's ring as a GDI polygon filled in the fill's colour.</summary>
+        internal CL PvtCreateFillHandle2(object ring, Fill fill)
+        {
+            CL shape = new CL(global::A.CL.BL.L);
+            PointFloat[] points = ring as PointFloat[];
+            if (points != null)
+                shape.Q(points);
+            shape.J = new SolidBrush(fill.m_color);
+            return shape;
+        }
 
-        internal void PvtDrawFillInChartRect(Rectangle rectangle, Fill fill, bool flag)
-        {}
+        /// <summary>A map region's fill over its draw bounds, inside the clip its rings set (WBD).</summary>
+        internal void PvtDrawFillInChartRect(Rectangle rectangle, Fill fill, bool clipToRectangle)
+        {
+            WBD(rectangle, new PointFloat(0.5f, 0.5f), fill, clipToRectangle, rectangle, 0, BorderType.None, 0f, Color.Empty, Color.Empty);
+        }
 
         /// <summary>PVC under the name its callers use.</summary>
         internal void PvtDetermineLineFormattingUsage(Map map, Arction.WinForms.Charting.Maps.Region region, MapLayer mapLayer, ref bool flag, ref LineStyle lineStyle)
@@ -2699,6 +2763,13 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal void LWC(OverlayLabel label)
         {
+            if (GN != null && label != null && !string.IsNullOrEmpty(label.m_strText) && label.m_textStyle != null)
+            {
+                RectangleF bounds = RectangleF.Empty;
+                GN.BatchProcessMultipleTextItems(new[] { new BatchTextDrawItem(label, label, label.m_strText, new PointFloat(label.m_pnLocation.m_fX, label.m_pnLocation.m_fY),
+                    label.m_textStyle.m_font, label.m_textStyle.m_color, Alignment.Center, Alignment.Center, label.m_dAngle, ref bounds) });
+                return;
+            }
             if (m_rd == null || label == null || string.IsNullOrEmpty(label.m_strText) || label.m_textStyle == null)
                 return;
             RectangleRD measured = RectangleRD.Empty;
