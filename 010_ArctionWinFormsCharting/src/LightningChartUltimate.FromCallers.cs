@@ -184,8 +184,22 @@ namespace Arction.WinForms.Charting
             FitTextToWidth(ref text, font, cC, ref rectangleF, value);
         }
 
-        internal PointFloat[] RWC(PointFloat[] pointFloats, float value, float value2)
-        { return default(PointFloat[]); }
+        /// <summary>The tick or grid lines of an X axis (point pairs at one X) whose X lies within left..right.</summary>
+        internal PointFloat[] RWC(PointFloat[] linePoints, float left, float right)
+        {
+            if (linePoints == null)
+                return null;
+            List<PointFloat> kept = new List<PointFloat>(linePoints.Length);
+            for (int i = 0; i + 1 < linePoints.Length; i += 2)
+            {
+                if (linePoints[i].X >= left && linePoints[i].X <= right)
+                {
+                    kept.Add(linePoints[i]);
+                    kept.Add(linePoints[i + 1]);
+                }
+            }
+            return kept.ToArray();
+        }
 
         /// <summary>CreateAxisDrawData3D under the name its callers use.</summary>
         internal void ZRC(Axis3DBase axis3DBase, out List<BatchTextDrawItem> list, out BatchTextDrawItem batchTextDrawItem, out List<BatchTextDrawItem> list2, out BatchTextDrawItem batchTextDrawItem2, out List<BatchTextDrawItem> list3)
@@ -1004,8 +1018,22 @@ namespace Arction.WinForms.Charting
             GetAxisXDrawInfo(seriesBaseXY, value, value2, value3, ref value4, ref value5, ref value6, out axisX, ref value7, ref value8, out value9);
         }
 
-        internal PointFloat[] QWC(PointFloat[] pointFloats, float value, float value2)
-        { return default(PointFloat[]); }
+        /// <summary>The tick or grid lines of a Y axis (point pairs at one Y) whose Y lies within top..bottom.</summary>
+        internal PointFloat[] QWC(PointFloat[] linePoints, float top, float bottom)
+        {
+            if (linePoints == null)
+                return null;
+            List<PointFloat> kept = new List<PointFloat>(linePoints.Length);
+            for (int i = 0; i + 1 < linePoints.Length; i += 2)
+            {
+                if (linePoints[i].Y >= top && linePoints[i].Y <= bottom)
+                {
+                    kept.Add(linePoints[i]);
+                    kept.Add(linePoints[i + 1]);
+                }
+            }
+            return kept.ToArray();
+        }
 
         internal List<CL> WCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6)
         { return new List<CL>(); }
@@ -1836,8 +1864,12 @@ namespace Arction.WinForms.Charting
             DrawChartEventMarkers(axisX, value, value2, value3, fE);
         }
 
+        /// <summary>PrepareIntensityLabels (the map's city points and labels) under the name its callers use: with
+        /// combined layers they are drawn into the map's cached image.</summary>
         internal void BWC(Map map)
-        {}
+        {
+            PrepareIntensityLabels(map);
+        }
 
         /// <summary>Where the chart's title is drawn in the view (GetChartTitleDrawData).</summary>
         internal QD MWC(ViewBase view, CC measureText)
@@ -1917,8 +1949,20 @@ namespace Arction.WinForms.Charting
         internal void EndPointIODraw(double value, double value2, HighLowSeriesBase highLowSeriesBase, int value3, int value4)
         {}
 
+        /// <summary>The table size the encode effect is loaded with: the largest palette step count of the view's
+        /// intensity layers, so that every layer's intensities fit one effect.</summary>
         internal int BYC()
-        { return default(int); }
+        {
+            int maximum = 0;
+            if (m_viewXY != null && m_viewXY.m_listLayers != null)
+                foreach (PersistentSeriesRenderingLayerBase layer in m_viewXY.m_listLayers)
+                {
+                    PersistentSeriesRenderingIntensityLayer intensityLayer = layer as PersistentSeriesRenderingIntensityLayer;
+                    if (intensityLayer != null && intensityLayer.m_palette != null && intensityLayer.m_palette.m_listSteps != null)
+                        maximum = Math.Max(maximum, intensityLayer.m_palette.m_listSteps.Count);
+                }
+            return maximum;
+        }
 
         /// <summary>DrawPointLineSeries under the name its callers use.</summary>
         internal void QXC(List<PointLineSeriesBase> list, int value, AxisX axisX, double value2, double value3, bool flag, int value4, int value5)
@@ -2093,8 +2137,28 @@ namespace Arction.WinForms.Charting
             RenderBarSeries(axisX, rectangle, fE);
         }
 
-        internal int SWC(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
-        { return default(int); }
+        /// <summary>
+        /// Which of a Y axis' labels the GDI frame keeps so that they do not overlap: every n-th (the result; 1 keeps
+        /// all, also without division reduction), from the tallest label (formatted by the axis, measured by the
+        /// measurer) against the pixel pitch of the ticks over the axis height. The pitch and the tallest label's
+        /// height (the least distance between custom tick labels) go out too.
+        /// </summary>
+        internal int SWC(AxisY axisY, double minimum, double maximum, string formatNumber, string formatTime, double[] values, int count, Font font, object measurer, float height, ref int labelPitch, ref int minLabelPositionSpan)
+        {
+            CC measure = measurer as CC;
+            count = values == null ? 0 : Math.Min(count, values.Length);
+            int tallest = 0;
+            for (int i = 0; i < count && measure != null; i++)
+                tallest = Math.Max(tallest, measure(axisY.FormatAxisValue(values[i], formatTime, formatNumber), font).Height);
+            minLabelPositionSpan = tallest;
+            if (count < 2 || maximum == minimum)
+                return 1;
+            double pitch = Math.Abs(values[1] - values[0]) / Math.Abs(maximum - minimum) * height;
+            labelPitch = (int)pitch;
+            if (!axisY.m_bDivisionReduction || pitch <= 0)
+                return 1;
+            return Math.Max(1, (int)Math.Ceiling((tallest + 2) / pitch));
+        }
 
         /// <summary>MiniScaleBD under the name its callers use.</summary>
         internal void VBD(AxisY axisY, float value, float value2, int value3, int value4, ref List<BatchTextDrawItem> list)
