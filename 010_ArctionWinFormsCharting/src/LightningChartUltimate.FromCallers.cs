@@ -945,23 +945,177 @@ namespace Arction.WinForms.Charting
             DrawBandTitle(band, value, rectangle);
         }
 
-        internal int RQC(List<BarSeries> list, int value, ref List<OD> list2, double value2, double value3)
-        { return default(int); }
+        /// <summary>The vertical bars' groups of one Y axis (BuildBarGroups); the X range does not limit them, the
+        /// graph clip does.</summary>
+        internal int RQC(List<BarSeries> seriesList, int maxValueCount, ref List<OD> groups, double minimum, double maximum)
+        {
+            return BuildBarGroups(seriesList, maxValueCount, groups);
+        }
 
-        internal int NQC(AxisX axisX, int value, List<OD> list, FE fE)
-        { return default(int); }
+        /// <summary>The slot of one vertical bar group when the bars fit the graph width (BarSlotWidth over the X
+        /// axis' part, or the graph between the margins).</summary>
+        internal int NQC(AxisX axisX, int groupCount, List<OD> groups, FE range)
+        {
+            float width = range != null ? range.J.Width : au - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight;
+            return BarSlotWidth(groupCount, width);
+        }
 
-        internal void MQC(AxisX axisX, float value, float value2, AxisY axisY, int value3, int value4, float value5, List<OD> list)
-        {}
+        /// <summary>Vertical bars: each group stands at its X location (or in its slot when the bars fit the width),
+        /// its bars from the base level up or down to their values on the Y axis.</summary>
+        internal void MQC(AxisX axisX, float segmentTop, float segmentHeight, AxisY axisY, int slotWidth, int groupCount, float zeroLevel, List<OD> groups)
+        {
+            float start = m_viewXY.m_iMarginLeft;
+            LayOutBars(groups, slotWidth, start, true, location => axisX.XMD(location, false), value => axisY.PJE(value, segmentTop, segmentHeight));
+        }
 
-        internal int QQC(List<BarSeries> list, int value, ref List<OD> list2)
-        { return default(int); }
+        /// <summary>The horizontal bars' groups of one Y axis (BuildBarGroups).</summary>
+        internal int QQC(List<BarSeries> seriesList, int maxValueCount, ref List<OD> groups)
+        {
+            return BuildBarGroups(seriesList, maxValueCount, groups);
+        }
 
-        internal int PQC(AxisY axisY, int value, List<OD> list, int value2)
-        { return default(int); }
+        /// <summary>The slot of one horizontal bar group when the bars fit the Y axis' segment height (BarSlotWidth).</summary>
+        internal int PQC(AxisY axisY, int groupCount, List<OD> groups, int graphBottom)
+        {
+            float top, height;
+            axisY.GetGraphSegmentTopAndHeight(out top, out height);
+            return BarSlotWidth(groupCount, Math.Min(height, graphBottom - top));
+        }
 
-        internal void OQC(AxisX axisX, AxisY axisY, int value, float value2, List<OD> list, int value3, FE fE)
-        {}
+        /// <summary>Horizontal bars: each group stands at its location on the Y axis (or in its slot when the bars fit
+        /// the height), its bars from the base level left or right to their values on the X axis.</summary>
+        internal void OQC(AxisX axisX, AxisY axisY, int groupCount, float zeroCoord, List<OD> groups, int slotWidth, FE range)
+        {
+            float top, height;
+            axisY.GetGraphSegmentTopAndHeight(out top, out height);
+            LayOutBars(groups, slotWidth, top, false, location => axisY.PJE(location, top, height), value => axisX.XMD(value, false));
+        }
+
+        /// <summary>
+        /// The groups of bars that stand together, in order: by location the values of equal location (sorted by it),
+        /// otherwise the values of equal index (at the location of the first). A group's width J is the sum of its
+        /// bars' thicknesses side by side, the thickest when they are stacked.
+        /// </summary>
+        private int BuildBarGroups(List<BarSeries> seriesList, int maxValueCount, List<OD> groups)
+        {
+            groups.Clear();
+            BarViewOptions options = m_viewXY.m_barViewOptions;
+            bool byLocation = options != null && options.m_enumGrouping == BarsGrouping.ByLocation;
+            Dictionary<double, OD> atLocation = new Dictionary<double, OD>();
+            for (int index = 0; index < maxValueCount; index++)
+            {
+                OD byIndex = null;
+                foreach (BarSeries series in seriesList)
+                {
+                    if (series.m_aValues == null || index >= series.m_aValues.Length)
+                        continue;
+                    BarSeriesValue value = series.m_aValues[index];
+                    OD group;
+                    if (byLocation)
+                    {
+                        if (!atLocation.TryGetValue(value.Location, out group))
+                            atLocation[value.Location] = group = new OD { A = value.Location };
+                    }
+                    else
+                    {
+                        if (byIndex == null)
+                            byIndex = new OD { A = value.Location };
+                        group = byIndex;
+                    }
+                    group.C.Add(value);
+                    group.Series.Add(series);
+                    group.Indices.Add(index);
+                }
+                if (byIndex != null)
+                    groups.Add(byIndex);
+            }
+            if (byLocation)
+            {
+                groups.AddRange(atLocation.Values);
+                groups.Sort((first, second) => first.A.CompareTo(second.A));
+            }
+            bool stacked = options != null && options.m_enumStacking != BarsStacking.None;
+            foreach (OD group in groups)
+            {
+                group.J = 0;
+                foreach (BarSeries series in group.Series)
+                    group.J = stacked ? Math.Max(group.J, series.m_iBarThickness) : group.J + series.m_iBarThickness;
+            }
+            return groups.Count;
+        }
+
+        /// <summary>The pixel slot of one group when the bars fit the graph (ByIndexFitWidth): the extent less the side
+        /// margins and the distances between the groups, shared out; 0 when the bars keep their own thickness.</summary>
+        private int BarSlotWidth(int groupCount, float extent)
+        {
+            BarViewOptions options = m_viewXY.m_barViewOptions;
+            if (options == null || options.m_enumGrouping != BarsGrouping.ByIndexFitWidth || groupCount < 1)
+                return 0;
+            float free = extent - 2 * options.m_iIndexGroupFitSideMargins - (groupCount - 1) * options.m_iIndexGroupingFitGroupDistance;
+            return Math.Max(1, (int)(free / groupCount));
+        }
+
+        /// <summary>
+        /// Lays the groups' bars out along the category direction (X for vertical bars) and the value direction: side
+        /// by side with the bar spacing between them, or one on another when stacked (stretched to the stack sum when
+        /// asked), each from its series' base level. Each bar's rectangle, value and index go to its series' draw
+        /// lists (IDB) and to the value (its rectangle A).
+        /// </summary>
+        private void LayOutBars(List<OD> groups, int slotWidth, float start, bool vertical, Func<double, float> locationToCoord, Func<double, float> valueToCoord)
+        {
+            BarViewOptions options = m_viewXY.m_barViewOptions;
+            BarsStacking stacking = options != null ? options.m_enumStacking : BarsStacking.None;
+            int spacing = options != null ? options.m_iBarSpacing : 0;
+            foreach (OD group in groups)
+                foreach (BarSeries series in group.Series)
+                {
+                    series.IDB.C.Clear();
+                    series.IDB.F.Clear();
+                    series.IDB.I.Clear();
+                }
+            for (int g = 0; g < groups.Count; g++)
+            {
+                OD group = groups[g];
+                int count = group.C.Count;
+                if (count == 0)
+                    continue;
+                float center = slotWidth > 0
+                    ? start + options.m_iIndexGroupFitSideMargins + g * (slotWidth + options.m_iIndexGroupingFitGroupDistance) + slotWidth / 2f
+                    : locationToCoord(group.A);
+                float total = stacking != BarsStacking.None ? (slotWidth > 0 ? slotWidth : group.J)
+                    : (slotWidth > 0 ? slotWidth : group.J + (count - 1) * spacing);
+                double sum = 0;
+                foreach (BarSeriesValue value in group.C)
+                    sum += Math.Abs(value.Value);
+                double scale = stacking == BarsStacking.StackStretchToSum && sum > 0 ? options.m_dStackSum / sum : 1;
+                double positive = 0, negative = 0;
+                float offset = center - total / 2f;
+                for (int k = 0; k < count; k++)
+                {
+                    BarSeries series = group.Series[k];
+                    double value = group.C[k].Value * scale;
+                    float thickness = stacking != BarsStacking.None ? total
+                        : slotWidth > 0 ? (slotWidth - (count - 1) * spacing) / (float)count : series.m_iBarThickness;
+                    double from = series.m_dBaseLevel, to = series.m_dBaseLevel + value;
+                    if (stacking != BarsStacking.None)
+                    {
+                        from = value >= 0 ? positive : negative;
+                        to = from + value;
+                        if (value >= 0) positive = to; else negative = to;
+                    }
+                    float a = valueToCoord(from), b = valueToCoord(to);
+                    float across = stacking != BarsStacking.None ? center - total / 2f : offset;
+                    RectangleF rect = vertical
+                        ? new RectangleF(across, Math.Min(a, b), thickness, Math.Abs(a - b))
+                        : new RectangleF(Math.Min(a, b), across, Math.Abs(a - b), thickness);
+                    offset += thickness + spacing;
+                    series.IDB.C.Add(rect);
+                    series.IDB.F.Add(value);
+                    series.IDB.I.Add(group.Indices[k]);
+                    series.m_aValues[group.Indices[k]].A = rect;
+                }
+            }
+        }
 
         /// <summary>RenderPointLineSeriesTracking under the name its callers use.</summary>
         internal void LZC(AxisX axisX, double value, double value2, LineSeriesCursor lineSeriesCursor, List<PointInt> list, ref bool flag, ref double value3, double value4, ref double value5, PointLineSeriesBase pointLineSeriesBase, ref float value6, ref LineSeriesCoordinateSolveResult lineSeriesCoordinateSolveResult, bool flag2)

@@ -14,5 +14,9 @@ namespace A
 
         /// <summary>Width of the group in pixels (the axes add it to their margins; XY group).</summary>
         internal int J;
+
+        /// <summary>The series of each value in C and the value's index in its series (the layout writes the bars there).</summary>
+        internal List<Arction.WinForms.Charting.SeriesXY.BarSeries> Series = new List<Arction.WinForms.Charting.SeriesXY.BarSeries>();
+        internal List<int> Indices = new List<int>();
     }
 }
