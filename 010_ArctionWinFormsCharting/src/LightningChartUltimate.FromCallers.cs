@@ -501,8 +501,12 @@ namespace Arction.WinForms.Charting
             return JWC(axisTitle);
         }
 
+        /// <summary>CalculateAndSaveSeriesDrawPointsUnderOrOverXGrid (the scroll shift rounded to whole pixels, the rest
+        /// kept for the next frame) under the name the high-low drawing uses.</summary>
         internal float FYC(HighLowSeriesBase highLowSeriesBase, float value)
-        { return default(float); }
+        {
+            return CalculateAndSaveSeriesDrawPointsUnderOrOverXGrid(highLowSeriesBase, value);
+        }
 
         /// <summary>RenderBars under the name its callers use.</summary>
         internal void BBD(List<RectangleF> list, List<Fill> list2, int value, float value2, Color color, bool flag)
@@ -547,8 +551,12 @@ namespace Arction.WinForms.Charting
             return false;
         }
 
+        /// <summary>DrawPointLineSeries (one series' line, point and error bar draw data made or shifted for the X
+        /// axis part) under the name the series update uses.</summary>
         internal void SXC(PointLineSeriesBase pointLineSeriesBase, int value, double value2, double value3, double value4, int value5, bool flag)
-        {}
+        {
+            DrawPointLineSeries(pointLineSeriesBase, value, value2, value3, value4, value5, flag);
+        }
 
         /// <summary>RgraphicsSeriesUpdateDrawData under the name its callers use.</summary>
         internal void VXC(HighLowSeriesBase highLowSeriesBase, int value, double value2, double value3, double value4, int value5)
@@ -556,8 +564,11 @@ namespace Arction.WinForms.Charting
             RgraphicsSeriesUpdateDrawData(highLowSeriesBase, value, value2, value3, value4, value5);
         }
 
+        /// <summary>DrawStockSeries (one stock series' draw data for the X axis part) under the name the series update uses.</summary>
         internal void TXC(StockSeries stockSeries, int value, AxisX axisX, double value2, double value3, double value4, int value5)
-        {}
+        {
+            DrawStockSeries(stockSeries, value, axisX, value2, value3, value4, value5);
+        }
 
         /// <summary>
         /// A Y axis placed automatically (the layout's YAxisAutoPlacement) goes to the left or right side of the graph
@@ -931,10 +942,16 @@ namespace Arction.WinForms.Charting
         { return default(BatchTextDrawItem); }
 
         internal object CreateIndicatorsDrawData(HighLowSeriesBase highLowSeriesBase, double value, double value2, float value3, float value4)
-        { return default(object); }
+        {
+            // Never reached: the high-low drawing asks only when the series has indicator ranges (m_listIndicators), which nothing in this build sets.
+            return null;
+        }
 
+        /// <summary>DrawSeriesHighLow (the high-low series' areas, lines and points) under the name its callers use.</summary>
         internal void UXC(IList<HighLowSeriesBase> iList, int value, AxisX axisX, double value2, double value3, bool flag, int value4)
-        {}
+        {
+            DrawSeriesHighLow(iList, value, axisX, value2, value3, flag, value4);
+        }
 
         internal void DrawFilledRectangleF(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, int value, BorderType borderType, float value2, Color color, Color color2, bool flag2)
         {}
@@ -1298,11 +1315,18 @@ namespace Arction.WinForms.Charting
             return HasVisibleEventMarkers(pointLineSeriesBase);
         }
 
+        /// <summary>DrawPointerErrorBarsManuallyFromArray (the series' error bars) under the name its callers use.</summary>
         internal void HYC(PointLineSeriesBase pointLineSeriesBase, int value, float value2, bool flag)
-        {}
+        {
+            DrawPointerErrorBarsManuallyFromArray(pointLineSeriesBase, value, value2, flag);
+        }
 
+        /// <summary>DrawSeriesEventMarkers (the series' event markers over it, after its line and points) under the
+        /// name the point-line drawing uses.</summary>
         internal void XYC(double value, double value2, PointLineSeriesBase pointLineSeriesBase, int value3, int value4)
-        {}
+        {
+            DrawSeriesEventMarkers(value, value2, pointLineSeriesBase, value3, value4);
+        }
 
         internal bool IsInDesignMode()
         {
@@ -2100,8 +2124,11 @@ namespace Arction.WinForms.Charting
                 SetPaletteToEffect(axis, palette);
         }
 
+        /// <summary>DrawSeriesEventMarkers under the name the high-low drawing uses after each series.</summary>
         internal void EndPointIODraw(double value, double value2, HighLowSeriesBase highLowSeriesBase, int value3, int value4)
-        {}
+        {
+            DrawSeriesEventMarkers(value, value2, highLowSeriesBase, value3, value4);
+        }
 
         /// <summary>The table size the encode effect is loaded with: the largest palette step count of the view's
         /// intensity layers, so that every layer's intensities fit one effect.</summary>
