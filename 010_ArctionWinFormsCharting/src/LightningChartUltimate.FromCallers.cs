@@ -1285,8 +1285,12 @@ namespace Arction.WinForms.Charting
         internal void RenderLegend(LegendBoxXY legendBoxXY, SeriesBaseXY seriesBaseXY, object item, Color color, object item2, int value, int value2, object item3, int value3, int value4, object item4, object item5, int value5, int value6, bool flag, List<BatchTextDrawItem> list)
         {}
 
+        /// <summary>GetLegendBoxContentRect (the box's content area the entry texts are clipped to) under the name the
+        /// other build's legend drawing uses.</summary>
         internal RectangleF SetCheckValidRect(LegendBoxXY legendBoxXY, bool flag)
-        { return default(RectangleF); }
+        {
+            return GetLegendBoxContentRect(legendBoxXY, flag);
+        }
 
         internal void LayoutLegendBoxPointColor(int value, int value2, object item, object item2, object item3, bool flag, int value3, int value4, bool flag2, bool flag3, float value5, Color color, object item4, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, int value6, object item5, object item6, object item7, object item8, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
         {}
@@ -2646,8 +2650,18 @@ namespace Arction.WinForms.Charting
         internal void RenderLegendBoxFrame(LegendBoxXY legendBoxXY, int value, int value2, object item, object item2, int value3, bool flag)
         {}
 
-        internal void AddSingleCategoryTypeTitlesToAxisTitles(object item, List<TitleItem> list, List<object> list2, int value)
-        {}
+        /// <summary>The legend box entries by series type (CollectItemsBySeriesType: each type's heading, then its
+        /// series of this box) as title items, with the series in linkObjects.</summary>
+        internal void AddSingleCategoryTypeTitlesToAxisTitles(object legendData, List<TitleItem> titles, List<object> linkObjects, int legendBoxIndex)
+        {
+            global::A.YD data = legendData as global::A.YD;
+            if (data == null)
+                return;
+            List<global::A.JD> items = new List<global::A.JD>();
+            CollectItemsBySeriesType(ref data, items, linkObjects, legendBoxIndex);
+            foreach (global::A.JD item in items)
+                titles.Add(new TitleItem(item.A, RectangleF.Empty, item.F));
+        }
 
         internal void RenderCategoryTitle(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, object item, object item2, int value5, int value6, int value7, object item3, Color color, List<TitleItem> list, int value8, bool flag, List<BatchTextDrawItem> list2)
         {}
