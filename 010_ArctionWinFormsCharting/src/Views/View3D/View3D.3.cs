@@ -840,6 +840,12 @@ namespace Arction.WinForms.Charting.Views.View3D {
             var mouseOpCanceled = false;
             var zoomBoxStyle = m_zoomBoxStyle;
 
+            // The release ends a mouse pan (a touch pan ends in AGC), which reports the camera's new view.
+            if (m_enumMouseDragAction != MouseButtonAction3D.None) {
+                m_enumMouseDragAction = m_eMouseButtonOperation = m_currentMouseButtonAction = MouseButtonAction3D.None;
+                AGC();
+            }
+
             //------------------------------------------------
             //Finish zooming operation if applicable.
             if (zoomBoxStyle != ZoomBoxStyle.None) {

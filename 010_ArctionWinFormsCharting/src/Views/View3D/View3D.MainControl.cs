@@ -265,6 +265,16 @@ namespace Arction.WinForms.Charting.Views.View3D
             m_vPanZoomStartCamTarget = new Vector3(m_camera.m_target.m_fX, m_camera.m_target.m_fY, m_camera.m_target.m_fZ);
             m_vPanZoomStartCamLocation = m_camera.Location;
             MouseButtonActionPanZoomStarted(x, y, action);
+            // A pan drags with the mouse (View3DBase.MouseMoved) until the button is released (MouseUp).
+            if (action == MouseButtonAction3D.Pan || action == MouseButtonAction3D.PanPrimaryXY || action == MouseButtonAction3D.PanPrimaryXZ || action == MouseButtonAction3D.PanPrimaryYZ)
+                m_enumMouseDragAction = action;
+        }
+
+        /// <summary>A mouse pan moves to the place as a touch pan does (CWD: the world move since the press, to the
+        /// view's pan step OnMouseMoveForPanAndZoom).</summary>
+        internal override void DoMouseWheelPanPerspective(Vector3 panDelta, int mouseX, int mouseY)
+        {
+            CWD(mouseX, mouseY);
         }
 
         /// <summary>The titles of the visible axes that are shown, but the one given.</summary>
