@@ -272,7 +272,7 @@ namespace Arction.WinForms.Charting.Views
 
         internal virtual void SFC(bool force = false)
         {
-            // The base view holds no series; each view frees its series' data in its override (the 3D views in View3DBase.View3D.cs).
+            // ViewBase holds no series; the views free their series' draw data in their overrides (the 3D views in View3DBase.View3D.cs).
         }
 
         internal virtual bool ZFC(MouseEventArgs eventArguments, LightningChartUltimate chart)
