@@ -49,6 +49,13 @@ namespace Arction.WinForms.Charting
             // The frame clears and fills the whole control itself (OnPaint); erasing first would only flicker.
         }
 
+        /// <summary>A mouse button released over the chart: the active view ends its drag (a pan, a zoom rectangle, an item's move).</summary>
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            HandleViewMouseEvent(e, MouseEventType.Up);
+        }
+
         protected override void OnResize(EventArgs e)
         {
             base.OnResize(e);

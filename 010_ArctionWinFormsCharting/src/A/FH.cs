@@ -76,7 +76,7 @@ namespace A
         /// <summary>Removes the clip.</summary>
         internal void HC()
         {
-            // The next elements are written without a clip path.
+            // What is written next belongs to no clip path.
             m_clipId = null;
         }
 

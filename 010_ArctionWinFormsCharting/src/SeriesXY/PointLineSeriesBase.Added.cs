@@ -124,19 +124,19 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         internal bool IsStepBetweenPointsEnabled()
         {
-            // No series of this build has a step line option (the freeform series, the only one asked, draws straight lines).
+            // No setting of this build's line series steps the line between points.
             return false;
         }
 
         internal bool MinimumMaximumDecimationEnabled()
         {
-            // No series of this build decimates its line to per-column minimum and maximum pairs: SolveLinePoints gives a connected line.
+            // No setting of this build's line series turns min-max decimation on.
             return false;
         }
 
         internal int GetCurrentUsedShiftOfDrawDataBuffersF()
         {
-            // The series keeps a single geometry buffer (m_geometryBuffers), so the one in use is always the first.
+            // m_geometryBuffers and the point buffers hold one buffer each in this build.
             return 0;
         }
 

@@ -73,7 +73,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         internal int KHC()
         {
-            // The polygon keeps one tile (QJB); the caller solved its outline just before (GHC).
+            // QJB holds the one tile, the outline as last drawn (GHC remakes it for each stretch before it is read).
             return 0;
         }
 
