@@ -246,11 +246,17 @@ namespace Arction.WinForms.Charting
             Invalidate();
         }
 
+        /// <summary>A 3D view became active on the control's window.</summary>
         internal void GetContext(IntPtr handle)
-        {}
+        {
+            // The engine made for the control (VPC) draws every view into this window; the caller sets the view's line anti-aliasing next.
+        }
 
+        /// <summary>A 2D view became active on the control's window.</summary>
         internal void GetContext(IntPtr handle, int value)
-        {}
+        {
+            // The engine made for the control (VPC) draws every view into this window; the caller sets the view's line anti-aliasing next.
+        }
 
         /// <summary>An annotation's border (or shape outline) drawn from its draw data.</summary>
         internal void FOC(int pageIndex, AnnotationBase annotation, object borderDrawData)
@@ -768,8 +774,11 @@ namespace Arction.WinForms.Charting
             m_rd.SetRenderState(RenderState.ZWriteEnable, writeDepth);
         }
 
-        internal void DrawMarker(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, object item, BorderType borderType, float value, Color color, Color color2, bool flag2)
-        {}
+        /// <summary>DrawFill (a 3D axis title's or units' fill and border, turned by the text's angle) under the name its callers use.</summary>
+        internal void DrawMarker(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, object angle, BorderType borderType, float value, Color color, Color color2, bool flag2)
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, Convert.ToDouble(angle), borderType, value, color, color2, flag2);
+        }
 
         /// <summary>The surface's wireframe (or dots) is drawn in the line colour.</summary>
         internal bool ATC(SurfaceSeries3DBase series)
@@ -897,11 +906,26 @@ namespace Arction.WinForms.Charting
                 m_rd.SetFontsQuality(m_renderOptions.m_fontsQuality);
         }
 
+        /// <summary>The device size changed (print size applied or restored): the views take the new size (the 3D
+        /// views through their resize step).</summary>
         internal void WFC()
-        {}
+        {
+            foreach (ViewBase view in new ViewBase[] { m_viewXY, m_viewPolar, m_viewSmith })
+                if (view != null)
+                    view.SetControlSize(au, at);
+            foreach (View3DBase view in new View3DBase[] { m_view3D, m_viewPie3D })
+                if (view != null)
+                    view.WFC(au, at);
+        }
 
-        internal void YYC<T>(float value, float value2, object marker, int value3, ref List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
-        {}
+        /// <summary>DrawEventMarker (a round view's event marker symbol at its screen point, its label texts added to
+        /// the list) under the name its callers use.</summary>
+        internal void YYC<T>(float x, float y, object marker, int page, ref List<BatchTextDrawItem> list, bool clipToGraph, bool drawOption, object clipArea) where T : ChartNode
+        {
+            EventMarkerCommonBase<T> eventMarker = marker as EventMarkerCommonBase<T>;
+            if (eventMarker != null)
+                DrawEventMarker(x, y, eventMarker, page, ref list, clipToGraph, drawOption, clipArea as global::A.FE);
+        }
 
         /// <summary>
         /// Sets the engine up for an XY drawing, after InitializeXYDraw (the XY frame PUC and the Smith frame DUC): the
@@ -1886,8 +1910,12 @@ namespace Arction.WinForms.Charting
             m_renderScalingRatio = EF ? dpiScale : 1f;
         }
 
+        /// <summary>The licence is to be checked again for the chart's new state: the licence timer runs its check.</summary>
         internal void do_notifyLicenseFileDirtyStatusChange()
-        {}
+        {
+            if (m_downloadLicenceTimer != null && !m_downloadLicenceTimer.Enabled)
+                m_downloadLicenceTimer.Start();
+        }
 
         /// <summary>The chart renders without a window (headless) or to its control: the GDI engine is told, and the
         /// rendering device is made again for the next frame.</summary>
@@ -1928,6 +1956,8 @@ namespace Arction.WinForms.Charting
             // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
         }
 
+        /// <summary>GetLegendBoxContentRect (the box's content area the entry texts are clipped to) under the name the
+        /// other build's legend drawing uses.</summary>
         internal RectangleF SetCheckValidRect(LegendBoxXY legendBoxXY, bool flag)
         {
             // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
@@ -2964,8 +2994,20 @@ namespace Arction.WinForms.Charting
             // The series' area, lines and points are drawn before this; this build's high-low series have no end-point mark.
         }
 
+        /// <summary>The table size the encode effect is loaded with: the largest palette step count of the view's
+        /// intensity layers, so that every layer's intensities fit one effect.</summary>
         internal int BYC()
-        { return default(int); }
+        {
+            int maximum = 0;
+            if (m_viewXY != null && m_viewXY.m_listLayers != null)
+                foreach (PersistentSeriesRenderingLayerBase layer in m_viewXY.m_listLayers)
+                {
+                    PersistentSeriesRenderingIntensityLayer intensityLayer = layer as PersistentSeriesRenderingIntensityLayer;
+                    if (intensityLayer != null && intensityLayer.m_palette != null && intensityLayer.m_palette.m_listSteps != null)
+                        maximum = Math.Max(maximum, intensityLayer.m_palette.m_listSteps.Count);
+                }
+            return maximum;
+        }
 
         /// <summary>DrawPointLineSeries under the name its callers use.</summary>
         internal void QXC(List<PointLineSeriesBase> list, int value, AxisX axisX, double value2, double value3, bool flag, int value4, int value5)
@@ -3287,11 +3329,17 @@ namespace Arction.WinForms.Charting
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern bool GetTouchInputInfo(IntPtr hTouchInput, int cInputs, [System.Runtime.InteropServices.In, System.Runtime.InteropServices.Out] WD[] pInputs, int cbSize);
 
+        /// <summary>A touch move or an intensity series' in-place update changed what is shown: the chart draws again.</summary>
         internal void VLC()
-        {}
+        {
+            Invalidate();
+        }
 
+        /// <summary>SetColorTheme (the theme's colours to the chart's parts) under the name its callers use.</summary>
         internal void KQC(ColorTheme colorTheme)
-        {}
+        {
+            SetColorTheme(colorTheme);
+        }
 
         /// <summary>ResetFillBackground under the name its callers use.</summary>
         internal void ALC(Fill fill)
@@ -3299,8 +3347,11 @@ namespace Arction.WinForms.Charting
             ResetFillBackground(fill);
         }
 
+        /// <summary>A null title was set: the chart makes its default title (ResetTitle).</summary>
         internal void QKC()
-        {}
+        {
+            ResetTitle();
+        }
 
         /// <summary>ResetView3D under the name its callers use.</summary>
         internal void FLC(View3D view3D)
@@ -3338,8 +3389,11 @@ namespace Arction.WinForms.Charting
             ChangeActiveView(activeView);
         }
 
+        /// <summary>A null effect animator was set: the chart makes its own again (the frame starts and stops it).</summary>
         internal void RKC()
-        {}
+        {
+            InitializeEffectController();
+        }
 
         /// <summary>ResetRenderOptions under the name its callers use.</summary>
         internal void JLC(RenderOptionsCommon renderOptionsCommon)
@@ -3365,8 +3419,13 @@ namespace Arction.WinForms.Charting
             DrawSeriesLegendsBG(value, value2, value3, value4, value5, ref rectangle, shadow, value6, color, fill);
         }
 
+        /// <summary>After a device reset the chart's own engine is back: the render options are checked against it
+        /// again on the next timer round (RenderOptionsCommon.YEC).</summary>
         internal void CMC()
-        {}
+        {
+            if (m_renderOptions != null)
+                m_renderOptions.m_bRenderOptionsAlreadySetToDevice = false;
+        }
 
         /// <summary>
         /// Makes the GDI engine (drawing on the control) when GDI rendering is asked for and there is none, before the
@@ -3610,8 +3669,9 @@ namespace Arction.WinForms.Charting
         internal int m_iMouseDownScreenCoordY;
         internal int m_iMouseCoordX;
         internal int m_iMouseCoordY;
-        internal int MePosXInView;
-        internal int MePosYInView;
+        /// <summary>The mouse position in the active view, which fills the control (the 3D view's drag reads it).</summary>
+        internal int MePosXInView { get { return m_iMouseX; } }
+        internal int MePosYInView { get { return m_iMouseY; } }
         internal Arction.RenderingDefinitions.Double2 m_sizeMouseDragDeltaXY2;
         internal int NE;
         internal object ND;
@@ -3659,9 +3719,10 @@ namespace Arction.WinForms.Charting
         /// <summary>Where the frame goes: the screen unless a print or export is under way.</summary>
         internal GPDestination CurrentDestination { get { return GPDestination.Screen; } }
 
+        /// <summary>Whether a message handler (ChartMessage or ChartError) takes the chart's diagnostic messages.</summary>
         internal bool IsDiagnosticsInformationAvailable()
         {
-            return false;
+            return FJ != null || EJ != null;
         }
 
         internal Keys GetModifierKeys()
@@ -3691,9 +3752,10 @@ namespace Arction.WinForms.Charting
             return m_iTotalChartInstances - m_iTotalChartCount;
         }
 
+        /// <summary>IsDeploymentKeyChanged under the name its callers use.</summary>
         internal static bool ARC()
         {
-            return false;
+            return IsDeploymentKeyChanged();
         }
 
         /// <summary>The licence status (the licence object's, 0 without one).</summary>
@@ -3777,12 +3839,16 @@ namespace Arction.WinForms.Charting
             return list;
         }
 
+        /// <summary>A surface grid's data was updated in place (a row or column inserted): the chart draws again.</summary>
         internal void SetUpdatePending()
         {
+            Invalidate();
         }
 
+        /// <summary>A mesh model's colours changed with its highlight: the chart draws again.</summary>
         internal void SetHighlightModified()
         {
+            Invalidate();
         }
 
         internal void SetCursor()
@@ -3790,16 +3856,23 @@ namespace Arction.WinForms.Charting
             // Called only by A/PrintHelper.cs, which is out of the build (README): nothing in this build asks for it.
         }
 
+        /// <summary>The chart is disposed.</summary>
         internal void TriggerDispose()
         {
+            Dispose();
         }
 
+        /// <summary>The series' draw data is made again and the chart draws again.</summary>
         internal void RefreshSeries(bool flag)
         {
+            SFC();
+            Invalidate();
         }
 
+        /// <summary>The render options' headless mode changed: the chart renders without a window or to its control.</summary>
         internal void SQC(object value)
         {
+            ChangeHeadlessMode(Convert.ToBoolean(value));
         }
 
         internal bool InitializeRenderingDevice(bool flag)
@@ -3881,6 +3954,13 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal void LWC(OverlayLabel label)
         {
+            if (GN != null && label != null && !string.IsNullOrEmpty(label.m_strText) && label.m_textStyle != null)
+            {
+                RectangleF bounds = RectangleF.Empty;
+                GN.BatchProcessMultipleTextItems(new[] { new BatchTextDrawItem(label, label, label.m_strText, new PointFloat(label.m_pnLocation.m_fX, label.m_pnLocation.m_fY),
+                    label.m_textStyle.m_font, label.m_textStyle.m_color, Alignment.Center, Alignment.Center, label.m_dAngle, ref bounds) });
+                return;
+            }
             if (m_rd == null || label == null || string.IsNullOrEmpty(label.m_strText) || label.m_textStyle == null)
                 return;
             RectangleRD measured = RectangleRD.Empty;
@@ -3985,9 +4065,10 @@ namespace Arction.WinForms.Charting
             return errorCode == 0;
         }
 
+        /// <summary>Whether the chart raises its items' events: as for the axes' events, only under a licence (CheckLicense).</summary>
         internal bool CheckEventsRisingFlag(bool flag)
         {
-            return true;
+            return CheckLicense(flag);
         }
 
         internal bool IsVisible()

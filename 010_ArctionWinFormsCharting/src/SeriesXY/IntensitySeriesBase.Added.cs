@@ -19,6 +19,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>The cell under the mouse changed: the series is drawn again (true).</summary>
         private bool TDD()
         {
+            // The cell change is raised to MouseTraceCellChanged, whose handler may change what the series shows.
             return true;
         }
 
