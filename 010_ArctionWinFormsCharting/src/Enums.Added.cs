@@ -18,11 +18,12 @@ namespace Arction.WinForms.Charting
         ViewPie3D,
     }
 
+    // Valued as 022's Alignment (Left = Near, Center, Right = Far): ExtensionsClass casts it straight to Alignment.
     public enum AlignmentHorizontal
     {
-        Right,
-        Center,
-        Left,
+        Right = 3,
+        Center = 2,
+        Left = 1,
     }
 
     public enum AlignmentInSegmentGap
@@ -1324,11 +1325,12 @@ namespace Arction.WinForms.Charting
         Left,
     }
 
+    // Valued as 022's Alignment (Left = Near, Center, Right = Far): ExtensionsClass casts it straight to Alignment.
     public enum YAxisTitleAlignmentHorizontal
     {
-        Left,
-        Center,
-        Right,
+        Left = 1,
+        Center = 2,
+        Right = 3,
     }
 
     public enum YAxisTitleAlignmentVertical
