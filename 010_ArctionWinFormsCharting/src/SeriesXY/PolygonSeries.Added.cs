@@ -79,19 +79,8 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         internal PointF TJB
         {
-            get
-            {
-                PointFloat[] points = m_aPolygonPoints;
-                if (points.Length == 0)
-                    return PointF.Empty;
-                float x = 0, y = 0;
-                foreach (PointFloat p in points)
-                {
-                    x += p.X;
-                    y += p.Y;
-                }
-                return new PointF(x / points.Length, y / points.Length);
-            }
+            // The centre of gravity on screen, as the geometry step computes it for a title aligned to it.
+            get { return new PointF(m_pointCOG.X, m_pointCOG.Y); }
         }
     }
 
