@@ -277,12 +277,12 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
-    /// Smith axis anchoring.
+    /// Smith axis anchoring. The values index the Smith grid's line groups (resistance lines first).
     /// </summary>
     public enum SmithAxisAnchoring
     {
-        Imaginary = 0,
-        Real = 1,
+        Imaginary = 1,
+        Real = 0,
     }
 
     /// <summary>

@@ -628,13 +628,12 @@ namespace Arction.Wpf.Charting
             m_rd.SetClipRect(System.Drawing.RectangleF.Empty);
         }
 
-        /// <summary>Normalized resistances and reactances the Smith view's grid circles and arcs are drawn at.</summary>
-        private static readonly double[] s_smithGridValues = { 0.2, 0.5, 1.0, 2.0, 5.0 };
-
         /// <summary>
         /// The Smith view's grid and series through the engine, in the view's unit circle as it is zoomed and panned:
-        /// the circles of constant resistance (the axis' real grid), the arcs of constant reactance and the real axis
-        /// (its imaginary grid), the rim in the axis colour, then each series' line and points.
+        /// the axis' grid lines (circles of constant resistance, arcs of constant reactance, the custom lines) as the
+        /// grid line generator lays them out for the view's radius, their value labels in the font of the axis' units
+        /// title (the only font the axis holds), the real axis and the rim in the axis colour, then each series' line
+        /// and points.
         /// </summary>
         private void DrawSmithGridAndSeries()
         {
@@ -644,25 +643,31 @@ namespace Arction.Wpf.Charting
                 return;
             float radiusPx = view.Diameter / 2f;
             List<Arction.RenderingEngine.DrawData> grid = new List<Arction.RenderingEngine.DrawData>();
+            List<BatchTextDrawItem> labels = new List<BatchTextDrawItem>();
             if (axis.m_bVisible)
             {
-                GridOptionsRound real = axis.m_GridOptionsReal;
-                GridOptionsRound img = axis.m_GridOptionsImg;
-                foreach (double value in s_smithGridValues)
+                GridOptionsSmith real = axis.m_GridOptionsReal;
+                GridOptionsSmith img = axis.m_GridOptionsImg;
+                System.Drawing.Font font = axis.m_units != null ? A.OH.FontOf(axis.m_units.m_font) : null;
+                foreach (SmithGridLine line in axis.GetGridLines(radiusPx, new RectangleRD(view.PUB.X, view.PUB.Y, view.PUB.Width, view.PUB.Height)))
                 {
-                    if (real != null && real.m_bVisible)
-                        AddSmithArc(grid, view, value / (1 + value), 0, 1 / (1 + value), 0, 2 * Math.PI, radiusPx, real.m_fLineWidth, real.m_enumPattern, real.m_iPatternScale, real.m_color);
-                    if (img == null || !img.m_bVisible)
+                    GridOptionsSmith options = line.Anchoring == SmithAxisAnchoring.Real ? real : img;
+                    GridOptionsRound style = line.Options ?? options;
+                    if (options == null || !options.m_bVisible || !line.IsVisible || double.IsNaN(line.Parameters.Radius))
                         continue;
-                    for (int sign = -1; sign <= 1; sign += 2)
-                    {
-                        double x = sign * value;
-                        Arction.RenderingDefinitions.PointFloat rim = AxisSmithBase.NormalizedToUnitCircle(0, x);
-                        double begin = Math.Atan2(-1 / x, 0);
-                        double sweep = Math.Atan2(rim.Y - 1 / x, rim.X - 1) - begin;
-                        sweep = Math.IEEERemainder(sweep, 2 * Math.PI);
-                        AddSmithArc(grid, view, 1, 1 / x, 1 / value, begin, sweep, radiusPx, img.m_fLineWidth, img.m_enumPattern, img.m_iPatternScale, img.m_color);
-                    }
+                    // The arc runs counter-clockwise from its start angle (degrees, unit circle); no sweep is the whole circle.
+                    double sweep = ((line.Parameters.AngleEnd - line.Parameters.AngleStart) % 360 + 360) % 360;
+                    AddSmithArc(grid, view, line.Parameters.GridCenter.X, line.Parameters.GridCenter.Y, Math.Abs(line.Parameters.Radius), line.Parameters.AngleStart * Math.PI / 180,
+                        (sweep == 0 ? 360 : sweep) * Math.PI / 180, radiusPx, style.m_fLineWidth, style.m_enumPattern, style.m_iPatternScale, style.m_color);
+                    if (font == null || !options.LabelsVisible)
+                        continue;
+                    // Resistances on the real axis at the circle's left end (turned along the axis), reactances outside the rim.
+                    bool isReal = line.Anchoring == SmithAxisAnchoring.Real;
+                    Arction.RenderingDefinitions.PointFloat place = view.UCValueToCoord(isReal ? line.TextPoint : new Arction.RenderingDefinitions.PointFloat(line.EdgePoint.X * 1.08f, line.EdgePoint.Y * 1.08f), false);
+                    string text = !string.IsNullOrEmpty(line.TextUnit) ? line.TextUnit : (line.Owner.IsNormalized ? line.Reflection : axis.AbsReal(line.Reflection)).ToString("G4");
+                    System.Drawing.RectangleF bounds = System.Drawing.RectangleF.Empty;
+                    labels.Add(new BatchTextDrawItem(axis, null, text, isReal ? new Arction.RenderingDefinitions.PointFloat(place.X, place.Y - font.Height) : place, font, style.m_colLabelColor,
+                        Alignment.Center, Alignment.Center, isReal ? 90 : 0, ref bounds));
                 }
                 if (img != null && img.m_bVisible)
                     AddSmithLine(grid, new[] { view.UCValueToCoord(new Arction.RenderingDefinitions.PointFloat(-1, 0), false), view.UCValueToCoord(new Arction.RenderingDefinitions.PointFloat(1, 0), false) }, img.m_fLineWidth, img.m_enumPattern, img.m_iPatternScale, img.m_color);
@@ -674,6 +679,8 @@ namespace Arction.Wpf.Charting
                 m_rd.DrawWithDrawData(drawData);
                 drawData.Dispose();
             }
+            if (labels.Count > 0)
+                m_rd.DrawRotatedStringBatch(labels, false);
             foreach (Arction.Wpf.Charting.SeriesSmith.PointLineSeriesSmith series in view.m_listSmithLineSeries ?? new List<Arction.Wpf.Charting.SeriesSmith.PointLineSeriesSmith>())
             {
                 if (series == null || series.m_aPoints == null || series.m_aPoints.Length == 0)
