@@ -1018,8 +1018,33 @@ namespace Arction.Wpf.Charting
         {
             DrawTitle(position, title);
         }
-        internal void WCD(object p0)
+        /// <summary>
+        /// The polar frame's legend box from its layout (VFE): the box's bounds and entry area, its grid of cells (columns,
+        /// rows, a cell as wide and high as the layout's entries) and the category titles measured, drawn by
+        /// RenderLightningChartUltimatePolar.
+        /// </summary>
+        internal void WCD(object layoutInfo)
         {
+            A.RH layout = layoutInfo as A.RH;
+            Views.ViewPolar.LegendBoxPolar legendBox = m_viewPolar != null ? m_viewPolar.m_legendBox as Views.ViewPolar.LegendBoxPolar : null;
+            if (layout == null || legendBox == null)
+                return;
+            legendBox.m_rectangleLegendBoxBounds = new RectangleRD(layout.A, layout.C, layout.F, layout.H);
+            legendBox.m_rectEntry = new RectangleRD(layout.A + layout.I, layout.C + layout.I, Math.Max(0, layout.F - 2 * layout.I), Math.Max(0, layout.H - 2 * layout.I));
+            const int padding = 2;
+            int checkBoxAndIcon = (legendBox.m_bShowCheckboxes ? legendBox.MTB + 4 : 0) + (legendBox.m_bShowIcons ? legendBox.NTB + 4 : 0);
+            LegendBoxRenderState state = new LegendBoxRenderState
+            {
+                ColumnCount = layout.L, RowCount = layout.J, VisibleColumnCount = layout.L, VisibleRowCount = layout.J, ColumnSpan = 1,
+                CellPadding = padding, SeriesSymbolSize = legendBox.NTB, ColorBandLength = legendBox.m_scale != null ? legendBox.m_scale.m_iScaleSizeDim1 : layout.M,
+                OutlineBounds = new System.Drawing.RectangleF(layout.A, layout.C, layout.F, layout.H),
+                RectCheckBoxes = new System.Collections.Generic.List<System.Drawing.RectangleF>(),
+                // One text rectangle as wide and high as the layout leaves an entry's text, so the cells fill the box.
+                RectTexts = new System.Collections.Generic.List<System.Drawing.RectangleF> { new System.Drawing.RectangleF(0, 0, Math.Max(0, layout.M - 2 * padding - checkBoxAndIcon), Math.Max(0, layout.K - 2 * padding)) },
+                SizeMaxText = new System.Drawing.SizeF(0, layout.O),
+                ShowAreaSeriesTitle = !layout.LC.IsEmpty, ShowLineSeriesTitle = !layout.GC.IsEmpty, ShowSectorTitle = !layout.MC.IsEmpty,
+            };
+            RenderLightningChartUltimatePolar(state);
         }
         internal void WVC(int p0, int p1, Series3D.SurfaceSeries3DBase p2, System.Drawing.Font p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, double p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.SeriesTitle3D p13, ValueRangePalette p14, string p15, int p16, int p17, ref Arction.RenderingDefinitions.PointInt p18, ref Arction.RenderingDefinitions.PointInt p19, ref Arction.RenderingDefinitions.PointInt p20, System.Collections.Generic.List<A.ZG> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, LegendBox3D p23)
         {
@@ -1455,8 +1480,11 @@ namespace Arction.Wpf.Charting
         {
             VCD();
         }
-        internal void dmwth(object p0)
+        /// <summary>011's polar frame's legend box: its layout (wojng) drawn as the polar frame draws it (WCD).</summary>
+        internal void dmwth(object layoutResult)
         {
+            Views.ViewPolar.PerformLayoutPhaseOneResult result = layoutResult as Views.ViewPolar.PerformLayoutPhaseOneResult;
+            WCD(result != null ? result.Layout : layoutResult);
         }
         /// <summary>011's polar frame's chart title (XCD).</summary>
         internal void dmwti(Views.ViewPolar.ViewPolar view)

@@ -19,6 +19,8 @@ namespace A
         internal RH(LegendBoxPolar box, LightningChart.BD from, float dpiScaling)
             : base(box, from, dpiScaling)
         {
+            // One column of entries unless VFE spreads them over more (its column layouts set no count otherwise).
+            L = 1;
             if (box != null && box.m_fontCategory != null)
                 GB = FontOf(box.m_fontCategory);
         }
