@@ -646,8 +646,14 @@ namespace Arction.Wpf.Charting
         internal void LVC()
         {
         }
-        internal void LXC(int p0, Annotations.AnnotationBase p1, object p2)
+        /// <summary>An annotation's border line (of the view part given) through the engine.</summary>
+        internal void LXC(int part, Annotations.AnnotationBase annotation, object border)
         {
+            Arction.RenderingEngine.DrawData stroke = border as Arction.RenderingEngine.DrawData;
+            if (stroke != null)
+            {
+                m_rd.DrawWithDrawData(stroke);
+            }
         }
         internal int LZC(AxisX p0, int p1, System.Collections.Generic.List<A.EH> p2, A.VH p3)
         {
@@ -921,8 +927,10 @@ namespace Arction.Wpf.Charting
         internal void SetupMissingSSegmentPath()
         {
         }
-        internal void ShowGraphRegion(int p0, int p1)
+        /// <summary>The chart's area of the given size as the draw data FZ the stencils start from (OYC).</summary>
+        internal void ShowGraphRegion(int width, int height)
         {
+            OYC(width, height);
         }
         /// <summary>The polar view's border around its graph area, when the view has one.</summary>
         internal void TCD()

@@ -31,7 +31,9 @@ namespace Arction.Wpf.Charting.Annotations
         // Drawing state (the chart's drawing code's names).
         [NonSerialized] internal ViewXYZ.NoAreaTypeEnum m_areaType = ViewXYZ.NoAreaTypeEnum.None;
         [NonSerialized] internal bool m_bDataAttached;
-        [NonSerialized] internal bool[] m_bIsDataAttachedAnnotationState = new bool[1];
+        // Set: the frame places the annotation and makes its shapes (CalculateVisualAttachments). It stays set, as the
+        // annotation follows its axis values, which the view's zoom and pan move on the screen.
+        [NonSerialized] internal bool[] m_bIsDataAttachedAnnotationState = new bool[] { true };
         [NonSerialized] internal int m_iArrowIndex;
         [NonSerialized] internal WpfFont m_font;
         [NonSerialized] internal SharedFont m_fontDX;
@@ -117,6 +119,48 @@ namespace Arction.Wpf.Charting.Annotations
             m_pointTextCenter = m_pointBoxDraw;
             m_pointTextTopLeft = new PointFloat(m_pointBoxDraw.X - m_sizeBox.Width / 2f, m_pointBoxDraw.Y - m_sizeBox.Height / 2f);
             m_pointTranslateTopLeft = m_pointTextTopLeft;
+
+            // The shapes through the chart's engine, made anew: the box (the fill's stencil), its shadow moved by the shadow
+            // offset, the border round the box (m_dataMask) and, for the styles with an arrow, the arrow from the box to
+            // the target with its tips.
+            IRenderingEngine engine = m_chart != null ? m_chart.m_rd : null;
+            DrawData.DisposeAndNull(ref m_ddBox);
+            DrawData.DisposeAndNull(ref m_ddShadow);
+            DrawData.DisposeAndNull(ref m_dataMask);
+            DrawData.DisposeAndNull(ref m_ddArrow);
+            DrawData.DisposeAndNull(ref m_ddArrowHeadLeft);
+            DrawData.DisposeAndNull(ref m_ddArrowHeadRight);
+            if (engine == null)
+                return;
+            Arction.RenderingDefinitions.PointFloat center = m_pointBoxDraw;
+            if (m_style != AnnotationStyle.Arrow)
+            {
+                engine.MakeRectangle(new Arction.RenderingDefinitions.PointFloat(0.5f, 0.5f), center, m_sizeBox.Width, m_sizeBox.Height, (float)m_dAngle, ColorRD.White, ColorRD.White, ref m_ddBox);
+                engine.MakeRectangle(new Arction.RenderingDefinitions.PointFloat(0.5f, 0.5f), new Arction.RenderingDefinitions.PointFloat(center.X + m_shadow.m_offset.m_iX, center.Y + m_shadow.m_offset.m_iY),
+                    m_sizeBox.Width, m_sizeBox.Height, (float)m_dAngle, ColorRD.White, ColorRD.White, ref m_ddShadow);
+                if (m_bBorderVisible)
+                {
+                    // The corners turned counter-clockwise by the angle about the box's centre, as the engine turns the box.
+                    double angle = m_dAngle * Math.PI / 180.0;
+                    float cos = (float)Math.Cos(angle), sin = (float)Math.Sin(angle), halfWidth = m_sizeBox.Width / 2f, halfHeight = m_sizeBox.Height / 2f;
+                    Arction.RenderingDefinitions.PointFloat[] corners = new Arction.RenderingDefinitions.PointFloat[5];
+                    for (int i = 0; i < 5; i++)
+                    {
+                        float x = (i == 1 || i == 2) ? halfWidth : -halfWidth, y = i < 2 || i == 4 ? halfHeight : -halfHeight;
+                        corners[i] = new Arction.RenderingDefinitions.PointFloat(center.X + x * cos - y * sin, center.Y - (x * sin + y * cos));
+                    }
+                    m_dataMask = engine.MakeLineDrawData(corners, false, m_lineStyleBorder.m_fWidth, m_lineStyleBorder.m_enumPattern, m_lineStyleBorder.m_iPatternScale,
+                        m_lineStyleBorder.m_enumAntiAliasing, m_lineStyleBorder.m_color.ToArgb(), LineJointMitering.Miter, true, true);
+                }
+            }
+            if (m_style == AnnotationStyle.Arrow || m_style == AnnotationStyle.RectangleArrow || m_style == AnnotationStyle.RoundedRectangleArrow
+                || m_style == AnnotationStyle.EllipseArrow || m_style == AnnotationStyle.TriangleArrow)
+            {
+                engine.MakeLineAndArrowTips(new Arction.RenderingDefinitions.PointFloat[] { center, CalcTargetLocation(dViewWidth, dViewHeight) }, m_lineStyleArrow.m_fWidth,
+                    m_lineStyleArrow.m_enumPattern, m_lineStyleArrow.m_iPatternScale, m_lineStyleArrow.m_enumAntiAliasing, LineJointMitering.Default, m_lineStyleArrow.m_color.ToArgb(),
+                    (Arction.RenderingDefinitions.ArrowStyle)m_arrowStyleBegin, (Arction.RenderingDefinitions.ArrowStyle)m_arrowStyleEnd, m_fArrowEndAspectRatio,
+                    ref m_ddArrow, ref m_ddArrowHeadLeft, ref m_ddArrowHeadRight);
+            }
         }
     }
 }
