@@ -273,6 +273,12 @@ namespace Arction.Wpf.Charting
 				m_viewPolar.YYD();
 				VCD();
 				WCD(layoutInfo);
+				// The data cursor at the mouse, over the rest (found and drawn as 011's polar frame does it, dmwqg).
+				if (m_rd.IsValidDevice() && m_viewPolar.m_dataCursor != null && m_viewPolar.m_dataCursor.m_bVisible && m_bHaveMousePosition)
+				{
+					m_viewPolar.m_dataCursor.yvwgk(m_viewPolar);
+					dmwqg(m_viewPolar.m_dataCursor, new PointFloat((float)m_mousePosition.X, (float)m_mousePosition.Y), false);
+				}
 				m_viewPolar.THC();
 			}
 			catch (Exception ex)

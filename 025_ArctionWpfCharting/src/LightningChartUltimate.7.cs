@@ -929,7 +929,10 @@ namespace Arction.Wpf.Charting
 			m_mouseEventArgsAtLeave = true;
 			// Tracking is kept while a button still holds capture.
 			if (!m_mouseStateAtLeave.IsCaptured())
+			{
 				ResetInternalMouse();
+				m_bHaveMousePosition = false;
+			}
 		}
 		#endregion
 
@@ -1006,6 +1009,9 @@ namespace Arction.Wpf.Charting
 
 			if (m_tooltip != null)
 				m_tooltip.OnMouse(eventArgs, MouseEventType.Moved, this);
+			// A shown polar data cursor follows the mouse: the chart is drawn again.
+			if (m_chartType == ActiveView.ViewPolar && m_viewPolar != null && m_viewPolar.m_dataCursor != null && m_viewPolar.m_dataCursor.m_bVisible)
+				RequestRedraw();
 
 			base.OnMouseMove(eventArgs);
 		}
@@ -1284,6 +1290,9 @@ namespace Arction.Wpf.Charting
 				m_iMouseX = (int) ptExplicit.X;
 				m_iMouseY = (int) ptExplicit.Y;
 				m_ptMouse = ptExplicit;
+				// The position the frames' data cursors follow.
+				m_mousePosition = new Point(ptExplicit.X, ptExplicit.Y);
+				m_bHaveMousePosition = true;
 			}
 
 			return ptExplicit;

@@ -1,6 +1,6 @@
 // Written from its callers (the main control's polar frame, in 011's and 025's steps): the graph circle and the axes'
 // clip circles as the engine's draw data for the stencil, saving and restoring the clip rectangle, the legend layout
-// under 011's name, the sector the legend box was clicked on, and the frame's other steps.
+// under 011's name, the sector the legend box was clicked on, the view's data cursor, and the frame's other steps.
 using System;
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;
@@ -25,6 +25,21 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
 
     public partial class ViewPolar
     {
+        /// <summary>
+        /// Data cursor of the view (the frame draws it at the mouse while it is visible).
+        /// </summary>
+        [System.ComponentModel.Description("Data cursor of the view.")]
+        [System.ComponentModel.Category("Chart")]
+        public Arction.Wpf.Charting.DataCursor.DataCursor DataCursor
+        {
+            get
+            {
+                if (m_dataCursor == null)
+                    m_dataCursor = new Arction.Wpf.Charting.DataCursor.DataCursor(this);
+                return m_dataCursor;
+            }
+        }
+
         /// <summary>The series or sector whose legend entry was clicked.</summary>
         internal MouseItemReference m_currentLegendBoxSectorClickHelperClass = new MouseItemReference();
 
