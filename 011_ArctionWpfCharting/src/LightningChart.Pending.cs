@@ -1538,9 +1538,10 @@ namespace Arction.Wpf.Charting
         internal void dmwvc()
         {
         }
-        internal Arction.RenderingDefinitions.ColorRD dmwwb(object p0)
+        /// <summary>011's name of a hovered title's highlight colour (CalculateTitleHighlightColor).</summary>
+        internal Arction.RenderingDefinitions.ColorRD dmwwb(object title)
         {
-            return default(Arction.RenderingDefinitions.ColorRD);
+            return CalculateTitleHighlightColor(title as Titles.BorderedFilledTitle);
         }
         internal Arction.RenderingDefinitions.PointFloat[] dmwwi(object p0, float p1, float p2)
         {
