@@ -744,8 +744,14 @@ namespace Arction.Wpf.Charting
             m_dpiScaleX = scaleX;
             m_dpiScaleY = scaleY;
         }
-        internal void LXC(int p0, Annotations.AnnotationBase p1, object p2)
+        /// <summary>An annotation's border line (of the view part given) through the engine.</summary>
+        internal void LXC(int part, Annotations.AnnotationBase annotation, object border)
         {
+            Arction.RenderingEngine.DrawData stroke = border as Arction.RenderingEngine.DrawData;
+            if (stroke != null)
+            {
+                m_rd.DrawWithDrawData(stroke);
+            }
         }
         internal int LZC(AxisX p0, int p1, System.Collections.Generic.List<A.EH> p2, A.VH p3)
         {
@@ -1157,8 +1163,10 @@ namespace Arction.Wpf.Charting
         internal void SetupMissingSSegmentPath()
         {
         }
-        internal void ShowGraphRegion(int p0, int p1)
+        /// <summary>The chart's area of the given size as the draw data FZ the stencils start from (OYC).</summary>
+        internal void ShowGraphRegion(int width, int height)
         {
+            OYC(width, height);
         }
         /// <summary>The polar view's border around its graph area, when the view has one.</summary>
         internal void TCD()
@@ -1268,8 +1276,33 @@ namespace Arction.Wpf.Charting
         {
             DrawTitle(position, title);
         }
-        internal void WCD(object p0)
+        /// <summary>
+        /// The polar frame's legend box from its layout (VFE): the box's bounds and entry area, its grid of cells (columns,
+        /// rows, a cell as wide and high as the layout's entries) and the category titles measured, drawn by
+        /// RenderLightningChartUltimatePolar.
+        /// </summary>
+        internal void WCD(object layoutInfo)
         {
+            A.RH layout = layoutInfo as A.RH;
+            Views.ViewPolar.LegendBoxPolar legendBox = m_viewPolar != null ? m_viewPolar.m_legendBox as Views.ViewPolar.LegendBoxPolar : null;
+            if (layout == null || legendBox == null)
+                return;
+            legendBox.m_rectangleLegendBoxBounds = new RectangleRD(layout.A, layout.C, layout.F, layout.H);
+            legendBox.m_rectEntry = new RectangleRD(layout.A + layout.I, layout.C + layout.I, Math.Max(0, layout.F - 2 * layout.I), Math.Max(0, layout.H - 2 * layout.I));
+            const int padding = 2;
+            int checkBoxAndIcon = (legendBox.m_bShowCheckboxes ? legendBox.MTB + 4 : 0) + (legendBox.m_bShowIcons ? legendBox.NTB + 4 : 0);
+            LegendBoxRenderState state = new LegendBoxRenderState
+            {
+                ColumnCount = layout.L, RowCount = layout.J, VisibleColumnCount = layout.L, VisibleRowCount = layout.J, ColumnSpan = 1,
+                CellPadding = padding, SeriesSymbolSize = legendBox.NTB, ColorBandLength = legendBox.m_scale != null ? legendBox.m_scale.m_iScaleSizeDim1 : layout.M,
+                OutlineBounds = new System.Drawing.RectangleF(layout.A, layout.C, layout.F, layout.H),
+                RectCheckBoxes = new System.Collections.Generic.List<System.Drawing.RectangleF>(),
+                // One text rectangle as wide and high as the layout leaves an entry's text, so the cells fill the box.
+                RectTexts = new System.Collections.Generic.List<System.Drawing.RectangleF> { new System.Drawing.RectangleF(0, 0, Math.Max(0, layout.M - 2 * padding - checkBoxAndIcon), Math.Max(0, layout.K - 2 * padding)) },
+                SizeMaxText = new System.Drawing.SizeF(0, layout.O),
+                ShowAreaSeriesTitle = !layout.LC.IsEmpty, ShowLineSeriesTitle = !layout.GC.IsEmpty, ShowSectorTitle = !layout.MC.IsEmpty,
+            };
+            RenderLightningChartUltimatePolar(state);
         }
         internal void WVC(int p0, int p1, Series3D.SurfaceSeries3DBase p2, System.Drawing.Font p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, double p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.SeriesTitle3D p13, ValueRangePalette p14, string p15, int p16, int p17, ref Arction.RenderingDefinitions.PointInt p18, ref Arction.RenderingDefinitions.PointInt p19, ref Arction.RenderingDefinitions.PointInt p20, System.Collections.Generic.List<A.ZG> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, LegendBox3D p23)
         {
@@ -1771,8 +1804,11 @@ namespace Arction.Wpf.Charting
         {
             VCD();
         }
-        internal void dmwth(object p0)
+        /// <summary>011's polar frame's legend box: its layout (wojng) drawn as the polar frame draws it (WCD).</summary>
+        internal void dmwth(object layoutResult)
         {
+            Views.ViewPolar.PerformLayoutPhaseOneResult result = layoutResult as Views.ViewPolar.PerformLayoutPhaseOneResult;
+            WCD(result != null ? result.Layout : layoutResult);
         }
         /// <summary>011's polar frame's chart title (XCD).</summary>
         internal void dmwti(Views.ViewPolar.ViewPolar view)
@@ -1825,9 +1861,10 @@ namespace Arction.Wpf.Charting
             // The map's layers made from its data when missing (025's HED at the same place of PaintEventCore).
             HED();
         }
-        internal Arction.RenderingDefinitions.ColorRD dmwwb(object p0)
+        /// <summary>011's name of a hovered title's highlight colour (CalculateTitleHighlightColor).</summary>
+        internal Arction.RenderingDefinitions.ColorRD dmwwb(object title)
         {
-            return default(Arction.RenderingDefinitions.ColorRD);
+            return CalculateTitleHighlightColor(title as Titles.BorderedFilledTitle);
         }
         internal Arction.RenderingDefinitions.PointFloat[] dmwwi(object p0, float p1, float p2)
         {
