@@ -214,8 +214,13 @@ namespace Arction.WinForms.Charting
             return CreatePaletteStepFill(surfaceFillStyle, valueRangePalette, list, color, value, flag, flag2);
         }
 
+        /// <summary>The chart title is measured again with the next layout: its text, font or the axis layout changed, or
+        /// an export pass measures with its own drawing (before and after it).</summary>
         internal void PLC()
-        {}
+        {
+            if (m_title != null)
+                m_title.QEC();
+        }
 
         /// <summary>ClipToLegendBoxContent under the name its callers use.</summary>
         internal bool TrimRenderingRectToValidRect(LegendBoxBase legendBoxBase, ref RectangleF rectangleF, bool flag)
@@ -241,14 +246,23 @@ namespace Arction.WinForms.Charting
             Invalidate();
         }
 
+        /// <summary>A 3D view became active on the control's window.</summary>
         internal void GetContext(IntPtr handle)
-        {}
+        {
+            // The engine made for the control (VPC) draws every view into this window; the caller sets the view's line anti-aliasing next.
+        }
 
+        /// <summary>A 2D view became active on the control's window.</summary>
         internal void GetContext(IntPtr handle, int value)
-        {}
+        {
+            // The engine made for the control (VPC) draws every view into this window; the caller sets the view's line anti-aliasing next.
+        }
 
-        internal void FOC(int value, AnnotationBase annotationBase, object item)
-        {}
+        /// <summary>An annotation's border (or shape outline) drawn from its draw data.</summary>
+        internal void FOC(int pageIndex, AnnotationBase annotation, object borderDrawData)
+        {
+            m_rd.DrawWithDrawData(borderDrawData);
+        }
 
         /// <summary>A series' lighting is suppressed or not: the effect's material lighting follows (EnableCurrentPointLightCount).</summary>
         internal void ORC(bool suppressLighting)
@@ -429,11 +443,44 @@ namespace Arction.WinForms.Charting
             RenderIntensity(axisX, value, value2, value3, value4, value5, flag);
         }
 
-        internal PointFloat TBD(TitleBase titleBase, ref Alignment alignment, ref Alignment alignment2)
-        { return default(PointFloat); }
+        /// <summary>A title moved by the mouse (CP) is placed where it was put (PositionTitleBD, as DXC), for the export's
+        /// titles; it sets the alignments the place is given with.</summary>
+        internal PointFloat TBD(TitleBase title, ref Alignment verticalAlignment, ref Alignment horizontalAlignment)
+        {
+            return DXC((BorderedFilledTitle)title, ref verticalAlignment, ref horizontalAlignment);
+        }
 
-        internal List<CL> XCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, Color color, List<PaletteStep> list, int value7, bool flag2, bool flag3)
-        { return new List<CL>(); }
+        /// <summary>
+        /// The dots of a palette scale step's wireframe (export drawing), one on each grid point of the step's
+        /// rectangle (left, top, width, height) from its top: in the wireframe colour, or paletted in the step's
+        /// colour; interpolated, rows fade from the step below's colour at the bottom to the step's at the top (the
+        /// other way round when reversed), as MCD's lines do.
+        /// </summary>
+        internal List<CL> XCD(bool paletteScale, float left, float top, float gridWidth, float gridHeight, float width, float height, SurfaceWireframeType3D wireframeType, Color color, List<PaletteStep> steps, int stepIndex, bool interpolate, bool reverseGradient)
+        {
+            List<CL> dots = new List<CL>();
+            if (gridWidth <= 0 || gridHeight <= 0)
+                return dots;
+            Color topColor = color, bottomColor = color;
+            if (wireframeType != SurfaceWireframeType3D.Dots && steps != null && 0 <= stepIndex && stepIndex < steps.Count)
+            {
+                topColor = steps[stepIndex].m_color;
+                bottomColor = interpolate && stepIndex >= 1 ? steps[stepIndex - 1].m_color : topColor;
+                if (reverseGradient)
+                {
+                    Color swap = topColor;
+                    topColor = bottomColor;
+                    bottomColor = swap;
+                }
+            }
+            for (float y = top; y <= top + height; y += gridHeight)
+            {
+                Color rowColor = ExtensionsClass.CalculateGradient(topColor, bottomColor, height > 0 ? 100.0 * (y - top) / height : 0.0);
+                for (float x = left; x <= left + width; x += gridWidth)
+                    dots.Add(GN.VB(new RectangleF(x - 1f, y - 1f, 2f, 2f), 0d, rowColor, rowColor, 0d));
+            }
+            return dots;
+        }
 
         internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, LineStyle lineStyle, object item, List<PaletteStep> list, int value5, float value6, float value7, bool flag, bool flag2)
         {
@@ -515,8 +562,15 @@ namespace Arction.WinForms.Charting
             return JWC(axisTitle);
         }
 
-        internal float FYC(HighLowSeriesBase highLowSeriesBase, float value)
-        { return default(float); }
+        /// <summary>The high-low series' scroll shift rounded to whole pixels, the fraction carried to its next shift (as
+        /// the line and stock series' shifts are rounded).</summary>
+        internal float FYC(HighLowSeriesBase series, float shift)
+        {
+            float x = shift + series.m_fShftLeft;
+            shift = x >= 0 ? (int)(x + 0.5) : (int)(x - 0.5);
+            series.m_fShftLeft = x - shift;
+            return shift;
+        }
 
         /// <summary>RenderBars under the name its callers use.</summary>
         internal void BBD(List<RectangleF> list, List<Fill> list2, int value, float value2, Color color, bool flag)
@@ -524,8 +578,12 @@ namespace Arction.WinForms.Charting
             RenderBars(list, list2, value, value2, color, flag);
         }
 
-        internal List<CL> VCD(float value, float value2, float value3, float value4, float value5, float value6, SurfaceWireframeType3D surfaceWireframeType3D, List<PaletteStep> list, int value7, LineStyle lineStyle, bool flag)
-        { return new List<CL>(); }
+        /// <summary>MCD (a palette scale step's wireframe lines) for the palette scale, which gives the step's top; MCD
+        /// draws up from its bottom.</summary>
+        internal List<CL> VCD(float left, float top, float width, float height, float gridWidth, float gridHeight, SurfaceWireframeType3D wireframeType, List<PaletteStep> steps, int stepIndex, LineStyle lineStyle, bool interpolate)
+        {
+            return MCD(left, top + height, width, height, gridWidth, gridHeight, wireframeType, steps, stepIndex, lineStyle, interpolate, false);
+        }
 
         /// <summary>The touch input handle of a touch message (its lParam) is closed once its inputs were read.</summary>
         internal void YJC(IntPtr handle)
@@ -537,8 +595,14 @@ namespace Arction.WinForms.Charting
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern bool CloseTouchInputHandle(IntPtr hTouchInput);
 
+        /// <summary>A new frame is asked for (a setting or a part changed); within BeginUpdate it waits for EndUpdate, which
+        /// asks for it.</summary>
         internal void ULC()
-        {}
+        {
+            if (m_iInternalBeginUpdateCount > 0)
+                return;
+            RefreshChart();
+        }
 
         /// <summary>
         /// Frees what the rendering device holds before it is made again (or after it failed): the views' draw data,
@@ -642,8 +706,42 @@ namespace Arction.WinForms.Charting
             DrawStockSeries(stockSeries, value, axisX, value2, value3, value4, value5);
         }
 
-        internal void ZUC(AxisY axisY, AxisLayout axisLayout, bool flag)
-        {}
+        /// <summary>
+        /// Sets a Y axis up for its side before the layout measures (ANE) and places it (GNE stored its alignments, HNE
+        /// puts them back after the frame): with automatic placement it goes to the graph's left (0 %) or right (100 %)
+        /// edge, its line, ticks and labels outward, and with automatic title placement its title and units beyond
+        /// them (the X axes get the same inline). Placement Off leaves the axis where it is set; its title and units
+        /// only go to the side its major ticks point to.
+        /// </summary>
+        internal void ZUC(AxisY axisY, AxisLayout axisLayout, bool right)
+        {
+            if (axisY == null || axisLayout == null)
+                return;
+            bool titleAutoPlacement = axisLayout.m_bYAxisTitleAutoplacement;
+            YAxisTitleAlignmentHorizontal titleSide;
+            if (axisLayout.m_YAxisAutoPlacement == YAxisAutoPlacement.Off)
+            {
+                if (!titleAutoPlacement || axisY.m_majorTickStyle == null)
+                    return;
+                titleSide = axisY.m_majorTickStyle.m_enumAlignment != Alignment.Far ? YAxisTitleAlignmentHorizontal.Right : YAxisTitleAlignmentHorizontal.Left;
+            }
+            else
+            {
+                axisY.m_dPositionInPercents = right ? 100 : 0;
+                axisY.m_enumAlignment = right ? AlignmentHorizontal.Right : AlignmentHorizontal.Left;
+                if (axisY.m_majorTickStyle != null)
+                    axisY.m_majorTickStyle.m_enumAlignment = right ? Alignment.Far : Alignment.Near;
+                if (axisY.m_minorTickStyle != null)
+                    axisY.m_minorTickStyle.m_enumAlignment = right ? Alignment.Far : Alignment.Near;
+                if (!titleAutoPlacement)
+                    return;
+                titleSide = right ? YAxisTitleAlignmentHorizontal.Left : YAxisTitleAlignmentHorizontal.Right;
+            }
+            if (axisY.m_title != null)
+                axisY.m_title.m_enumHorizAlign = titleSide;
+            if (axisY.m_units != null)
+                axisY.m_units.m_enumHorizAlign = titleSide;
+        }
 
         /// <summary>RenderWalls (the sorted walls farther, or nearer, than the series) under the name its callers use.</summary>
         internal void DrawWalls(bool frontWalls)
@@ -676,8 +774,11 @@ namespace Arction.WinForms.Charting
             m_rd.SetRenderState(RenderState.ZWriteEnable, writeDepth);
         }
 
-        internal void DrawMarker(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, object item, BorderType borderType, float value, Color color, Color color2, bool flag2)
-        {}
+        /// <summary>DrawFill (a 3D axis title's or units' fill and border, turned by the text's angle) under the name its callers use.</summary>
+        internal void DrawMarker(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, RectangleF rectangleF2, object angle, BorderType borderType, float value, Color color, Color color2, bool flag2)
+        {
+            DrawFill(rectangleF, pointFloat, fill, flag, rectangleF2, Convert.ToDouble(angle), borderType, value, color, color2, flag2);
+        }
 
         /// <summary>The surface's wireframe (or dots) is drawn in the line colour.</summary>
         internal bool ATC(SurfaceSeries3DBase series)
@@ -805,11 +906,26 @@ namespace Arction.WinForms.Charting
                 m_rd.SetFontsQuality(m_renderOptions.m_fontsQuality);
         }
 
+        /// <summary>The device size changed (print size applied or restored): the views take the new size (the 3D
+        /// views through their resize step).</summary>
         internal void WFC()
-        {}
+        {
+            foreach (ViewBase view in new ViewBase[] { m_viewXY, m_viewPolar, m_viewSmith })
+                if (view != null)
+                    view.SetControlSize(au, at);
+            foreach (View3DBase view in new View3DBase[] { m_view3D, m_viewPie3D })
+                if (view != null)
+                    view.WFC(au, at);
+        }
 
-        internal void YYC<T>(float value, float value2, object marker, int value3, ref List<BatchTextDrawItem> list, bool flag, bool flag2, object item2)
-        {}
+        /// <summary>DrawEventMarker (a round view's event marker symbol at its screen point, its label texts added to
+        /// the list) under the name its callers use.</summary>
+        internal void YYC<T>(float x, float y, object marker, int page, ref List<BatchTextDrawItem> list, bool clipToGraph, bool drawOption, object clipArea) where T : ChartNode
+        {
+            EventMarkerCommonBase<T> eventMarker = marker as EventMarkerCommonBase<T>;
+            if (eventMarker != null)
+                DrawEventMarker(x, y, eventMarker, page, ref list, clipToGraph, drawOption, clipArea as global::A.FE);
+        }
 
         /// <summary>
         /// Sets the engine up for an XY drawing, after InitializeXYDraw (the XY frame PUC and the Smith frame DUC): the
@@ -935,11 +1051,264 @@ namespace Arction.WinForms.Charting
             UpdateLineSeriesData(list, value, value2, value3, value4, value5, flag);
         }
 
-        internal void HVC(AxisX axisX, LB lB, double value, double value2, int value3, RectangleF rectangleF, bool flag)
-        {}
+        /// <summary>
+        /// Draws the X axis' polygon series through the engine (the engine twin of LBD): with LB.A those behind the
+        /// line series (and PT, the queued polygon titles, is emptied), with LB.C the others. Each series' geometry is
+        /// made again for the part (GHC: fill triangles, border line and bounds of the axis' current stretch); the
+        /// triangles, less the series' clip areas, go to the stencil and the fill is drawn over the bounds through
+        /// it, blended toward the highlight colour while highlighted; then the border. The title is queued.
+        /// </summary>
+        internal void HVC(AxisX axisX, LB layer, double minimum, double maximum, int part, RectangleF clipRect, bool isDefaultAxis)
+        {
+            if (layer == default(LB))
+                m_viewXY.PT.Clear();
+            int seriesCount = m_viewXY.m_listPolygonSeries == null ? 0 : m_viewXY.m_listPolygonSeries.Count;
+            if (seriesCount < 1)
+                return;
+            bool antiAlias = m_rd.AntiAliasActive();
+            YAxesLayout yLayout = m_viewXY.m_axisLayout != null ? m_viewXY.m_axisLayout.m_YAxesLayout : YAxesLayout.Layered;
+            for (int i = 0; i < seriesCount; i++)
+            {
+                PolygonSeries series = m_viewXY.m_listPolygonSeries[i];
+                if (series.m_iAssignXAxisIndex < 0 || series.m_iAssignYAxisIndex < 0)
+                    continue;
+                if (!series.PAE(m_viewXY))
+                    series.YEC(m_viewXY);
+                if (!m_viewXY.RND(series))
+                    throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(29915), false);
+                if (!m_viewXY.SND(series))
+                    throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(30047), false);
+                if (series.DP == null || series.EP == null || series.m_bBehind != (layer == default(LB)))
+                    continue;
+                if (!series.m_bVisible)
+                {
+                    m_viewXY.m_autoLabelLocator.MJD(series.m_title);
+                    continue;
+                }
+                bool skip = false;
+                series.TAE(ref skip);
+                if (series.DP != axisX || skip)
+                    continue;
+                float top, height;
+                series.EP.GetGraphSegmentTopAndHeight(out top, out height);
+                RectangleF clip = clipRect;
+                if (series.m_bLimitYToStackSegment && (yLayout == YAxesLayout.Stacked || yLayout == YAxesLayout.Segmented))
+                {
+                    clip = new RectangleF(clipRect.Left, top, clipRect.Width, height);
+                    clip.Intersect(clipRect);
+                }
+                m_rd.SetClipRect(clip);
+                m_rd.EnableAntiAlias(series.m_bAntialias);
 
-        internal void JVC(AxisX axisX, double value, double value2, int value3, RectangleF rectangleF, bool flag, bool flag2)
-        {}
+                DrawData triangles;
+                object border;
+                RectangleF bounds;
+                if (part == 0)
+                {
+                    int buffer = series.GHCLeftTop_GetCurrentBufferIndex();
+                    series.m_listLineVertexBufferIndexLeftBottomCorrner[buffer].F();
+                    series.m_listLineVertexBufferIndexLeftTopCorrner[buffer].F();
+                    series.m_listLineVertexBufferIndexRightTopCorrner[buffer].F();
+                    series.GHC(top, height, minimum, maximum, 0, clip);
+                    List<DrawData> fillData = series.m_listLineVertexBufferIndexLeftBottomCorrner[buffer].L;
+                    List<DrawData> borderData = series.m_listLineVertexBufferIndexLeftTopCorrner[buffer].L;
+                    triangles = fillData.Count > 0 ? fillData[0] : null;
+                    border = borderData.Count > 0 ? borderData[0] : null;
+                    bounds = series.m_listRectangleLeftTopRightTopArea[buffer];
+                }
+                else
+                {
+                    DrawData.DisposeAndNull(ref series.m_drawDataBorderLine);
+                    DrawData.DisposeAndNull(ref series.m_drawDataBorderLineThin);
+                    DrawData.DisposeAndNull(ref series.m_drawDataTriangleArea);
+                    series.GHC(top, height, minimum, maximum, part, clip);
+                    triangles = series.m_drawDataTriangleArea;
+                    border = series.m_drawDataBorderLine;
+                    bounds = series.m_rectangleLeftTopToRightTopArea;
+                }
+                if (triangles == null || !series.m_bInsideVisibleRange)
+                {
+                    m_viewXY.m_autoLabelLocator.MJD(series.m_title);
+                    continue;
+                }
+
+                object clipAreas = series.XJB != null ? XUC(series, minimum, maximum, top, height) : null;
+                m_rd.ClearStencil(AF, 0);
+                m_rd.DrawDataAsStencil(triangles);
+                if (clipAreas != null)
+                    m_rd.ClearDataFromStencil(clipAreas);
+                Fill fill = series.m_fill;
+                Color fillColor = fill.m_color, gradientColor = fill.m_colorGradient;
+                series.AB = series.IsHighlighted();
+                if (series.AB)
+                {
+                    Color highlight = series.m_colorSimpleHighlight;
+                    if (series.m_mouseHighlight == MouseOverHighlight.Blink)
+                    {
+                        highlight = ad;
+                        ar++;
+                    }
+                    fill.m_color = fillColor.CalculateGradient(highlight, 50d);
+                    fill.m_colorGradient = gradientColor.CalculateGradient(highlight, 50d);
+                }
+                EWC(bounds, fill, false, clip);
+                fill.m_color = fillColor;
+                fill.m_colorGradient = gradientColor;
+                m_rd.DisableStencil();
+
+                if (border != null)
+                {
+                    // The border lies on the fill's edge: the clip areas alone are cut from it.
+                    if (clipAreas != null)
+                    {
+                        object graphStencil = m_rd.MakeRectListDrawData(new RectangleF[] { clip }, Color.White, Color.White, default(Direction), 0f, Color.White);
+                        m_rd.ClearStencil(AF, 0);
+                        m_rd.DrawDataAsStencil(graphStencil);
+                        m_rd.ClearDataFromStencil(clipAreas);
+                        DrawData.Dispose(graphStencil);
+                    }
+                    m_rd.EnableAntiAlias(series.m_lineStyle.m_enumAntiAliasing != LineAntialias.None);
+                    m_rd.DrawWithDrawData(border);
+                    if (clipAreas != null)
+                        m_rd.DisableStencil();
+                }
+                DrawData.Dispose(clipAreas);
+                QueuePolygonTitle(series, series.QJB[series.KHC()]);
+            }
+            m_rd.EnableAntiAlias(antiAlias);
+        }
+
+        /// <summary>
+        /// Places a polygon series' title (the title part of LBD): its anchor from its alignments on the polygon's
+        /// bounds or at its centre of gravity, moved inward by an outer border and by its offset, or its set place
+        /// when it was moved by the mouse; it is measured in its outline font (0.9 of its font) and its draw
+        /// rectangle is stored. It goes to the label locator when placed automatically, else to PT, which IVC draws.
+        /// </summary>
+        private void QueuePolygonTitle(PolygonSeries series, RectangleF bounds)
+        {
+            PolygonSeriesTitle title = series.m_title;
+            if (!title.m_bVisible)
+            {
+                m_viewXY.m_autoLabelLocator.MJD(title);
+                return;
+            }
+            bool autoPlacement = title.m_bAutoPlacement && m_viewXY.m_autoLabelLocator.m_bEnableSeriesTitleAutoPlacement;
+            Alignment vertical = Alignment.Center;
+            Alignment horizontal = Alignment.Center;
+            float inset = title.m_border.m_style == BorderType.Outer ? title.m_border.m_fWidth : 0f;
+            float x = 0f, y = 0f;
+            if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Left)
+                x = bounds.Left + inset;
+            else if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Right)
+                x = bounds.Right - inset;
+            else if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Center)
+                x = bounds.Left + bounds.Width / 2f;
+            else if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.CenterOfGravity)
+                x = series.TJB.X;
+            if (title.m_enumVertAlign == PolygonTitleAlignmentVertical.Top)
+                y = bounds.Top + inset;
+            else if (title.m_enumVertAlign == PolygonTitleAlignmentVertical.Bottom)
+                y = bounds.Bottom - inset;
+            else if (title.m_enumVertAlign == PolygonTitleAlignmentVertical.Center)
+                y = bounds.Top + bounds.Height / 2f;
+            else if (title.m_enumVertAlign == PolygonTitleAlignmentVertical.CenterOfGravity)
+                y = series.TJB.Y;
+            PointFloat anchor = new PointFloat(x + title.m_offset.m_iX, y + title.m_offset.m_iY);
+
+            Font font = title.m_font;
+            if (title.ICB == RectangleF.Empty)
+                title.ICB = BG(title.m_strTitleText, font);
+            if (title.CP)
+                anchor = TBD(title, ref vertical, ref horizontal);
+            Font outlineFont = new Font(font.FontFamily, font.Size * 0.9f, font.Style);
+            title.KCB = outlineFont;
+            title.ICB = BG(title.m_strTitleText, outlineFont);
+            BatchTextDrawItem item = new BatchTextDrawItem(series, title, title.m_strTitleText, anchor, outlineFont, title.m_color,
+                horizontal, vertical, title.m_dAngle, ref title.ICB);
+            item.m_rectFTextMeasured = BG(title.m_strTitleText, outlineFont);
+            PointFloat center = LQC(item, BG);
+            title.m_rectDraw = new Rectangle((int)(center.X - title.ICB.Width * 0.5f), (int)(center.Y - title.ICB.Height * 0.5f),
+                (int)title.ICB.Width, (int)title.ICB.Height);
+            if (autoPlacement && !title.CP)
+                m_viewXY.m_autoLabelLocator.HID(new global::A.DG(item));
+            else
+                m_viewXY.PT.Add(item);
+        }
+
+        /// <summary>
+        /// Draws the X axis' line collections whose Behind is behind through the engine (the engine twin of OBD): each
+        /// in its clip (its Y axis segment when limited to it), blinking when highlighted so, skipped when its
+        /// statistics lie out of the X or Y range; its segments of the part (tile 0 or 1, RZD) are drawn as separate
+        /// lines in their line style (the highlight style while highlighted), with the clip areas cut out.
+        /// </summary>
+        internal void JVC(AxisX axisX, double minimum, double maximum, int part, RectangleF clipRect, bool behind, bool isDefaultAxis)
+        {
+            int count = m_viewXY.m_listLineCollections == null ? 0 : m_viewXY.m_listLineCollections.Count;
+            if (count < 1 || (part != 0 && part != 1))
+                return;
+            bool antiAlias = m_rd.AntiAliasActive();
+            YAxesLayout yLayout = m_viewXY.m_axisLayout != null ? m_viewXY.m_axisLayout.m_YAxesLayout : YAxesLayout.Layered;
+            for (int i = 0; i < count; i++)
+            {
+                LineCollection collection = m_viewXY.m_listLineCollections[i];
+                if (collection == null)
+                    continue;
+                collection.YEC(m_viewXY);
+                if (collection.m_bBehind != behind)
+                    continue;
+                if (!m_viewXY.RND(collection))
+                    throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(24270), false);
+                if (!m_viewXY.SND(collection))
+                    throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(24404), false);
+                if (!collection.m_bVisible || collection.m_iAssignXAxisIndex < 0 || collection.m_iAssignYAxisIndex < 0
+                    || collection.DP != axisX || collection.EP == null)
+                    continue;
+                AxisY axisY = collection.EP;
+                float top, height;
+                axisY.GetGraphSegmentTopAndHeight(out top, out height);
+                RectangleF clip = clipRect;
+                if (collection.m_bLimitYToStackSegment && (yLayout == YAxesLayout.Stacked || yLayout == YAxesLayout.Segmented))
+                {
+                    clip = new RectangleF(clipRect.Left, top, clipRect.Width, height);
+                    clip.Intersect(clipRect);
+                }
+                m_rd.SetClipRect(clip);
+                if (collection.IsHighlighted() && collection.m_mouseHighlight == MouseOverHighlight.Blink)
+                {
+                    collection.QEC(part, false);
+                    ar++;
+                }
+                LineSeriesStat stat = collection.m_stat;
+                if (stat.StatDataValid && (stat.VisibleXMax < minimum || stat.VisibleXMin > maximum
+                    || stat.VisibleYMax < axisY.m_dMinimum || stat.VisibleYMin > axisY.m_dMaximum))
+                    continue;
+                collection.RZD(minimum, maximum, part);
+                RenderGeometryLine geometry = part == 0 ? collection.m_renderGeomLine : collection.m_renderGeomLineSelected;
+                if (geometry == null || geometry.Points.Length < 2 || geometry.Style == null)
+                    continue;
+                object clipAreas = collection.XJB != null ? XUC(collection, minimum, maximum, top, height) : null;
+                if (clipAreas != null)
+                {
+                    object graphStencil = m_rd.MakeRectListDrawData(new RectangleF[] { clip }, Color.White, Color.White, default(Direction), 0f, Color.White);
+                    m_rd.ClearStencil(AF, 0);
+                    m_rd.DrawDataAsStencil(graphStencil);
+                    m_rd.ClearDataFromStencil(clipAreas);
+                    DrawData.Dispose(graphStencil);
+                }
+                LineStyle style = geometry.Style;
+                m_rd.EnableAntiAlias(style.m_enumAntiAliasing != LineAntialias.None);
+                object lines = m_rd.MakeLineDrawData(geometry.Points, true, style.m_fWidth, style.m_enumPattern, style.m_iPatternScale,
+                    style.m_enumAntiAliasing, style.m_color.ToArgb(), style.m_enumJointMitering, true, false);
+                m_rd.DrawWithDrawData(lines);
+                DrawData.Dispose(lines);
+                if (clipAreas != null)
+                {
+                    m_rd.DisableStencil();
+                    DrawData.Dispose(clipAreas);
+                }
+            }
+            m_rd.EnableAntiAlias(antiAlias);
+        }
 
         /// <summary>CalculateAndSaveStockSeriesDrawData (the axis' stock series behind, or in front of, the line
         /// series) under the name the series pass uses.</summary>
@@ -1009,8 +1378,11 @@ namespace Arction.WinForms.Charting
             return CreateXAxisTitleItem(axisX, axisXTitle, value, ref list, flag);
         }
 
-        internal object CreateIndicatorsDrawData(HighLowSeriesBase highLowSeriesBase, double value, double value2, float value3, float value4)
-        { return default(object); }
+        internal object CreateIndicatorsDrawData(HighLowSeriesBase series, double minimum, double maximum, float segmentTop, float segmentHeight)
+        {
+            // Called only when m_listIndicators is set, and nothing in this build sets it (no indicator ranges to cut out).
+            return null;
+        }
 
         /// <summary>DrawSeriesHighLow under the name its callers use.</summary>
         internal void UXC(IList<HighLowSeriesBase> iList, int value, AxisX axisX, double value2, double value3, bool flag, int value4)
@@ -1030,23 +1402,398 @@ namespace Arction.WinForms.Charting
             DrawBandTitle(band, value, rectangle);
         }
 
-        internal int RQC(List<BarSeries> list, int value, ref List<OD> list2, double value2, double value3)
-        { return default(int); }
+        /// <summary>
+        /// Groups the vertical bar series' values, the bar layout's first step: by location, one group per location
+        /// within minimum..maximum, in ascending order, each series giving its first value there; by index, one group
+        /// per value index below maxCount. The groups are added to groups; their count is returned.
+        /// </summary>
+        internal int RQC(List<BarSeries> seriesList, int maxCount, ref List<OD> groups, double minimum, double maximum)
+        {
+            return CollectBarGroups(seriesList, maxCount, groups, minimum, maximum, false);
+        }
 
-        internal int NQC(AxisX axisX, int value, List<OD> list, FE fE)
-        { return default(int); }
+        /// <summary>The group centres along the X axis (the second step; the groups by location sorted by it): at
+        /// the location, or the plot width shared evenly by index (with the group distance and side margins when
+        /// fitted), counted from the right on a reversed axis; within the stretch with scale breaks. Returns a
+        /// group's width by index, -1 by location.</summary>
+        internal int NQC(AxisX axisX, int groupCount, List<OD> groups, FE range)
+        {
+            int right = au - m_viewXY.m_iMarginRight;
+            if (range != null && range.J.Width > 0)
+                right = (int)range.J.Right;
+            return PlaceBarGroups(groupCount, groups, axisX.m_bReversed, m_viewXY.m_iMarginLeft, au - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight, right,
+                location => range != null ? axisX.XMD(location, range.A, range.C) : axisX.XMD(location, false));
+        }
 
-        internal void MQC(AxisX axisX, float value, float value2, AxisY axisY, int value3, int value4, float value5, List<OD> list)
-        {}
+        /// <summary>
+        /// The vertical bars' rectangles (the third step), added to each series' bar lists with their values and
+        /// value indexes: side by side across the group (each bar as thick as its series, or the group width shared
+        /// when fitted), from its base level (or the Y axis minimum) to its value; stacked from the base level,
+        /// positive and negative parts apart; or stacked to the stack sum, each bar its share of the group's sum.
+        /// </summary>
+        internal void MQC(AxisX axisX, float segmentTop, float segmentHeight, AxisY axisY, int groupSpan, int groupCount, float baseLevel, List<OD> groups)
+        {
+            BarViewOptions options = m_viewXY.m_barViewOptions;
+            bool fitWidth = options.m_enumGrouping == BarsGrouping.ByIndexFitWidth;
+            int spacing = options.m_iBarSpacing;
+            int barWidthFit = 0;
+            for (int j = 0; j < groupCount && j < groups.Count; j++)
+            {
+                OD group = groups[j];
+                int count = group.Series.Count;
+                if (fitWidth && j == 0 && count > 0)
+                {
+                    barWidthFit = (groupSpan - (count - 1) * spacing) / count;
+                    group.J = barWidthFit * count;
+                }
+                if (options.m_enumStacking == BarsStacking.None)
+                {
+                    float position;
+                    if (fitWidth)
+                        position = axisX.m_bReversed ? group.Coordinate + (count * barWidthFit + (count - 1) * spacing) / 2 - barWidthFit
+                            : group.Coordinate - (count * barWidthFit + (count - 1) * spacing) / 2;
+                    else
+                        position = axisX.m_bReversed ? group.Coordinate + (group.J + (count - 1) * spacing) / 2
+                            : group.Coordinate - (group.J + (count - 1) * spacing) / 2;
+                    float axisMinimumLevel = axisY.PJE(axisY.m_dMinimum, segmentTop, segmentHeight);
+                    for (int i = 0; i < count; i++)
+                    {
+                        BarSeries series = group.Series[i];
+                        float level = options.m_bBaseLevelKeepAxisAtMinimum ? axisMinimumLevel : axisY.PJE(series.m_dBaseLevel, segmentTop, segmentHeight);
+                        double value = group.C[i].Value + series.m_dBaseLevel;
+                        float valueLevel = axisY.PJE(value, segmentTop, segmentHeight);
+                        float barWidth = fitWidth ? barWidthFit : series.m_iBarThickness;
+                        if (!fitWidth && axisX.m_bReversed)
+                            position -= barWidth;
+                        RectangleF rect = valueLevel > level ? new RectangleF(position, level - 0.5f, barWidth, valueLevel - level + 1)
+                            : new RectangleF(position, valueLevel - 0.5f, barWidth, level - valueLevel + 1.5f);
+                        if (axisX.m_bReversed)
+                            position -= spacing + (fitWidth ? barWidthFit : 0);
+                        else
+                            position += spacing + barWidth;
+                        AddBar(series, rect, value, group.ValueIndexes[i]);
+                    }
+                }
+                else if (options.m_enumStacking == BarsStacking.Stack)
+                {
+                    float lastY = (int)baseLevel, lastYNegative = (int)baseLevel;
+                    double sum = 0, sumNegative = 0;
+                    for (int i = 0; i < count; i++)
+                    {
+                        BarSeries series = group.Series[i];
+                        float position, barWidth;
+                        StackedBarColumn(group, series, groupSpan, fitWidth, axisX.m_bReversed, out position, out barWidth);
+                        if (fitWidth)
+                            position = group.Coordinate - groupSpan / 2f - (axisX.m_bReversed ? 1 : 0);
+                        double value = group.C[i].Value - series.m_dBaseLevel;
+                        float top, height;
+                        if (value < 0.0)
+                        {
+                            sumNegative += value;
+                            if (!axisY.m_bReversed)
+                            {
+                                top = lastYNegative;
+                                height = (int)(axisY.PJE(sumNegative, segmentTop, segmentHeight) - top + 1);
+                                lastYNegative += height;
+                            }
+                            else
+                            {
+                                top = (int)axisY.PJE(sumNegative, segmentTop, segmentHeight);
+                                height = (int)(lastYNegative - top + 1);
+                                lastYNegative -= height;
+                            }
+                        }
+                        else
+                        {
+                            sum += value;
+                            if (!axisY.m_bReversed)
+                            {
+                                top = axisY.PJE(sum, segmentTop, segmentHeight) - 0.5f;
+                                height = (int)(lastY - top + 1);
+                                lastY -= height;
+                            }
+                            else
+                            {
+                                top = lastY;
+                                height = (int)(axisY.PJE(sum, segmentTop, segmentHeight) - top + 1);
+                                lastY += height;
+                            }
+                        }
+                        AddBar(series, new RectangleF(position, top, barWidth, height), value, group.ValueIndexes[i]);
+                    }
+                }
+                else if (options.m_enumStacking == BarsStacking.StackStretchToSum)
+                {
+                    float lastY = (int)(baseLevel + 1) - (axisY.m_bReversed ? 1 : 0);
+                    double sum = 0;
+                    for (int i = 0; i < count; i++)
+                    {
+                        BarSeries series = group.Series[i];
+                        float position, barWidth;
+                        StackedBarColumn(group, series, groupSpan, fitWidth, axisX.m_bReversed, out position, out barWidth);
+                        if (fitWidth)
+                            position = group.Coordinate - (int)(groupSpan / 2f) - (axisX.m_bReversed ? 1 : 0);
+                        double value = Math.Abs(group.C[i].Value - series.m_dBaseLevel);
+                        sum += value;
+                        double sumLevel = group.ValueSum <= double.Epsilon ? 0.0 : sum * options.m_dStackSum / group.ValueSum;
+                        float top, height;
+                        if (!axisY.m_bReversed)
+                        {
+                            top = (int)(axisY.PJE(sumLevel, segmentTop, segmentHeight) + 0.5f);
+                            height = (int)(lastY - top + 1);
+                            lastY -= height;
+                        }
+                        else
+                        {
+                            top = lastY;
+                            height = (int)(axisY.PJE(sumLevel, segmentTop, segmentHeight) - top + 1.5f);
+                            lastY += height;
+                        }
+                        AddBar(series, new RectangleF(position, top, barWidth, height), value, group.ValueIndexes[i]);
+                    }
+                }
+            }
+        }
 
-        internal int QQC(List<BarSeries> list, int value, ref List<OD> list2)
-        { return default(int); }
+        /// <summary>The horizontal bars' groups (the first step; by location all locations, a group as wide as its
+        /// widest bar).</summary>
+        internal int QQC(List<BarSeries> seriesList, int maxCount, ref List<OD> groups)
+        {
+            return CollectBarGroups(seriesList, maxCount, groups, double.MinValue, double.MaxValue, true);
+        }
 
-        internal int PQC(AxisY axisY, int value, List<OD> list, int value2)
-        { return default(int); }
+        /// <summary>The horizontal bar groups' centres along the Y axis (the second step): at the location, or the
+        /// plot height shared by index (with the fitted groups' distance and side margins, from the bottom on a
+        /// reversed axis). Returns a group's height by index, -1 by location.</summary>
+        internal int PQC(AxisY axisY, int groupCount, List<OD> groups, int bottom)
+        {
+            return PlaceBarGroups(groupCount, groups, axisY.m_bReversed && m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByIndexFitWidth,
+                m_viewXY.m_iMarginTop, at - m_viewXY.m_iMarginTop - m_viewXY.m_iMarginBottom, bottom, location => axisY.XMD(location));
+        }
 
-        internal void OQC(AxisX axisX, AxisY axisY, int value, float value2, List<OD> list, int value3, FE fE)
-        {}
+        /// <summary>
+        /// The horizontal bars' rectangles (the third step), as MQC's with the axes' roles swapped: the bars lie
+        /// along the X axis from the base level (or the X axis minimum, of the stretch with scale breaks), across
+        /// the group on the Y axis.
+        /// </summary>
+        internal void OQC(AxisX axisX, AxisY axisY, int groupCount, float baseLevel, List<OD> groups, int groupSpan, FE range)
+        {
+            BarViewOptions options = m_viewXY.m_barViewOptions;
+            bool fitWidth = options.m_enumGrouping == BarsGrouping.ByIndexFitWidth;
+            int spacing = options.m_iBarSpacing;
+            Func<double, float> toX = value => range != null ? axisX.XMD(value, range.A, range.C) : axisX.XMD(value, false);
+            int barWidthFit = 0;
+            for (int j = 0; j < groups.Count; j++)
+            {
+                OD group = groups[j];
+                int count = group.Series.Count;
+                if (fitWidth && j == 0 && count > 0)
+                {
+                    barWidthFit = (groupSpan - (count - 1) * spacing) / count;
+                    group.J = barWidthFit * count;
+                }
+                if (options.m_enumStacking == BarsStacking.None)
+                {
+                    float position;
+                    if (fitWidth)
+                        position = axisY.m_bReversed ? group.Coordinate + (count * barWidthFit + (count - 1) * spacing) / 2 - barWidthFit
+                            : group.Coordinate - (count * barWidthFit + (count - 1) * spacing) / 2;
+                    else
+                        position = axisY.m_bReversed && count > 0 ? group.Coordinate + (group.J + (count - 1) * spacing) / 2 - group.J / count
+                            : group.Coordinate - (group.J + (count - 1) * spacing) / 2;
+                    float axisMinimumLevel = toX(range != null ? range.A : axisX.m_dMinimum);
+                    for (int i = 0; i < count; i++)
+                    {
+                        BarSeries series = group.Series[i];
+                        float level = options.m_bBaseLevelKeepAxisAtMinimum ? axisMinimumLevel : toX(series.m_dBaseLevel);
+                        float barWidth = fitWidth ? barWidthFit : series.m_iBarThickness;
+                        double value = group.C[i].Value + series.m_dBaseLevel;
+                        float valueLevel = toX(value);
+                        AddBar(series, new RectangleF(Math.Min(level, valueLevel), position, Math.Abs(valueLevel - level), barWidth), value, group.ValueIndexes[i]);
+                        if (axisY.m_bReversed)
+                            position -= barWidth + spacing;
+                        else
+                            position += spacing + barWidth;
+                    }
+                }
+                else if (options.m_enumStacking == BarsStacking.Stack)
+                {
+                    double sum = 0, sumNegative = 0;
+                    float lastX = toX(0d), lastXNegative = lastX;
+                    for (int i = 0; i < count; i++)
+                    {
+                        BarSeries series = group.Series[i];
+                        float position = fitWidth ? group.Coordinate - groupSpan / 2f : group.Coordinate - series.m_iBarThickness / 2f;
+                        float barWidth = fitWidth ? groupSpan : series.m_iBarThickness;
+                        double value = group.C[i].Value - series.m_dBaseLevel;
+                        RectangleF rect;
+                        if (0.0 <= value)
+                        {
+                            sum += value;
+                            float width = (int)(axisX.m_bReversed ? lastX - toX(sum) : toX(sum) - lastX);
+                            if (axisX.m_bReversed)
+                                lastX -= width;
+                            rect = new RectangleF(lastX, position, width, barWidth);
+                            if (!axisX.m_bReversed)
+                                lastX += width;
+                        }
+                        else
+                        {
+                            sumNegative += value;
+                            float width = (int)(axisX.m_bReversed ? toX(sumNegative) - lastXNegative : lastXNegative - toX(sumNegative));
+                            if (!axisX.m_bReversed)
+                                lastXNegative -= width;
+                            else
+                                lastXNegative = (int)lastXNegative;
+                            rect = new RectangleF(lastXNegative, position, width, barWidth);
+                            if (axisX.m_bReversed)
+                                lastXNegative += width;
+                        }
+                        AddBar(series, rect, value, group.ValueIndexes[i]);
+                    }
+                }
+                else if (options.m_enumStacking == BarsStacking.StackStretchToSum)
+                {
+                    float offset = (int)(baseLevel + 1) - (axisY.m_bReversed ? 1 : 0);
+                    double sum = 0;
+                    for (int i = 0; i < count; i++)
+                    {
+                        BarSeries series = group.Series[i];
+                        float position = fitWidth ? group.Coordinate - groupSpan / 2f : group.Coordinate - series.m_iBarThickness / 2f;
+                        float barWidth = fitWidth ? groupSpan : series.m_iBarThickness;
+                        double value = Math.Abs(group.C[i].Value - series.m_dBaseLevel);
+                        sum += value;
+                        double sumLevel = group.ValueSum <= double.Epsilon ? 0.0 : sum * options.m_dStackSum / group.ValueSum;
+                        float width;
+                        if (!axisX.m_bReversed)
+                        {
+                            width = toX(sumLevel) - offset;
+                            AddBar(series, new RectangleF(offset, position, width, barWidth), value, group.ValueIndexes[i]);
+                            offset += width;
+                        }
+                        else
+                        {
+                            float previous = offset;
+                            offset = toX(sumLevel);
+                            AddBar(series, new RectangleF(offset, position, previous - offset, barWidth), value, group.ValueIndexes[i]);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>The groups of RQC and QQC; by location a group is as wide as the sum of its bars, or with widestBar
+        /// as its widest bar.</summary>
+        private int CollectBarGroups(List<BarSeries> seriesList, int maxCount, List<OD> groups, double minimum, double maximum, bool widestBar)
+        {
+            if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByLocation)
+            {
+                List<double> locations = new List<double>();
+                foreach (BarSeries series in seriesList)
+                    if (series.m_aValues != null)
+                        foreach (BarSeriesValue value in series.m_aValues)
+                            if (minimum <= value.Location && value.Location <= maximum && !locations.Contains(value.Location))
+                                locations.Add(value.Location);
+                locations.Sort();
+                foreach (double location in locations)
+                {
+                    OD group = new OD { A = location };
+                    foreach (BarSeries series in seriesList)
+                    {
+                        int index = series.m_aValues == null ? -1 : Array.FindIndex(series.m_aValues, value => value.Location == location);
+                        if (index >= 0)
+                            AddToBarGroup(group, series, index, widestBar);
+                    }
+                    groups.Add(group);
+                }
+            }
+            else
+            {
+                for (int i = 0; i < maxCount; i++)
+                {
+                    OD group = null;
+                    foreach (BarSeries series in seriesList)
+                    {
+                        if (series.m_aValues == null || i >= series.m_aValues.Length)
+                            continue;
+                        if (group == null)
+                        {
+                            group = new OD { A = i };
+                            groups.Add(group);
+                        }
+                        AddToBarGroup(group, series, i, false);
+                    }
+                }
+            }
+            return groups.Count;
+        }
+
+        /// <summary>A series' value joins a group: its value, index and series, the group's width and value sum (the
+        /// distance from the base level).</summary>
+        private static void AddToBarGroup(OD group, BarSeries series, int index, bool widestBar)
+        {
+            group.C.Add(series.m_aValues[index]);
+            group.ValueIndexes.Add(index);
+            group.Series.Add(series);
+            group.J = widestBar ? Math.Max(group.J, series.m_iBarThickness) : group.J + series.m_iBarThickness;
+            group.ValueSum += Math.Abs(series.m_aValues[index].Value - series.m_dBaseLevel);
+        }
+
+        /// <summary>The group centres of NQC and PQC along the bar axis: start and span are the plot's, end is where a
+        /// reversed axis starts (the right or bottom edge).</summary>
+        private int PlaceBarGroups(int groupCount, List<OD> groups, bool reversed, int start, int span, int end, Func<double, float> locationToCoordinate)
+        {
+            BarViewOptions options = m_viewXY.m_barViewOptions;
+            int groupWidth = -1;
+            groupCount = Math.Min(groupCount, groups.Count);
+            if (options.m_enumGrouping == BarsGrouping.ByLocation)
+            {
+                groups.Sort(CompareAscending);
+                for (int i = 0; i < groupCount; i++)
+                    groups[i].Coordinate = MathRoutines.RoundToInt(locationToCoordinate(groups[i].A));
+            }
+            else if (groupCount > 0 && options.m_enumGrouping == BarsGrouping.ByIndex)
+            {
+                groupWidth = span / groupCount;
+                for (int i = 0; i < groupCount; i++)
+                    groups[i].Coordinate = reversed ? end - i * groupWidth - groupWidth / 2 : start + i * groupWidth + groupWidth / 2;
+            }
+            else if (groupCount > 0 && options.m_enumGrouping == BarsGrouping.ByIndexFitWidth)
+            {
+                int distance = options.m_iIndexGroupingFitGroupDistance;
+                int sideMargin = options.m_iIndexGroupFitSideMargins;
+                groupWidth = (span - distance * (groupCount - 1) - sideMargin * 2) / groupCount - 1;
+                int position = reversed ? end - sideMargin : start + sideMargin;
+                for (int i = 0; i < groupCount; i++)
+                {
+                    groups[i].Coordinate = reversed ? position - groupWidth / 2 : position + groupWidth / 2;
+                    position += (reversed ? -1 : 1) * (groupWidth + distance + 1);
+                }
+            }
+            return groupWidth;
+        }
+
+        /// <summary>Where a stacked vertical bar lies across its group: centred on it, as thick as its series (one pixel
+        /// to the right on a reversed axis), or the whole group span when fitted.</summary>
+        private static void StackedBarColumn(OD group, BarSeries series, int groupSpan, bool fitWidth, bool reversed, out float position, out float barWidth)
+        {
+            barWidth = fitWidth ? groupSpan : series.m_iBarThickness;
+            position = group.Coordinate - (int)(series.m_iBarThickness / 2f - (reversed ? 1 : 0));
+        }
+
+        /// <summary>A bar's rectangle, value and value index join its series' bar lists (the value list kept as long as
+        /// the rectangle list, which the bar pass empties).</summary>
+        private static void AddBar(BarSeries series, RectangleF rect, double value, int index)
+        {
+            List<double> values = series.IDB.F;
+            if (values.Count > series.IDB.C.Count)
+                values.RemoveRange(series.IDB.C.Count, values.Count - series.IDB.C.Count);
+            while (values.Count < series.IDB.C.Count)
+                values.Add(0d);
+            series.IDB.C.Add(rect);
+            values.Add(value);
+            series.IDB.I.Add(index);
+        }
 
         /// <summary>RenderPointLineSeriesTracking under the name its callers use.</summary>
         internal void LZC(AxisX axisX, double value, double value2, LineSeriesCursor lineSeriesCursor, List<PointInt> list, ref bool flag, ref double value3, double value4, ref double value5, PointLineSeriesBase pointLineSeriesBase, ref float value6, ref LineSeriesCoordinateSolveResult lineSeriesCoordinateSolveResult, bool flag2)
@@ -1060,11 +1807,19 @@ namespace Arction.WinForms.Charting
             SolveHighLowCursorCoords(highLowSeriesBase, ref value, lineSeriesCoordinateSolveResult, flag, ref value2, ref value3, value4, value5);
         }
 
+        /// <summary>PvtPrivateDetermineIfVisiblePortRectangleHasChanged (the map's cities with the map's X axis, the export
+        /// twin of AWC) under the name the export uses.</summary>
         internal void GAD(AxisX axisX)
-        {}
+        {
+            PvtPrivateDetermineIfVisiblePortRectangleHasChanged(axisX);
+        }
 
-        internal void NAD(AxisX axisX, double value, double value2, bool flag, int value3)
-        {}
+        /// <summary>PaintXAxisCursors (the X axis' cursors through the export drawing, the twin of KZC) under the name the
+        /// export uses.</summary>
+        internal void NAD(AxisX axisX, double minimum, double maximum, bool behind, int segmentIndex)
+        {
+            PaintXAxisCursors(axisX, minimum, maximum, behind, segmentIndex);
+        }
 
         /// <summary>RenderBands under the name its callers use.</summary>
         internal void DBD(AxisX axisX, LB lB, double value, double value2, int value3, Rectangle rectangle, int value4)
@@ -1078,8 +1833,16 @@ namespace Arction.WinForms.Charting
             RenderConstantLines(axisX, lB, rectangle);
         }
 
-        internal PointFloat[] YQC(IE iE, AxisY axisY, int value, out float value2, out float value3, out int[] ints)
-        { value2 = default; value3 = default; ints = default;  return default(PointFloat[]); }
+        /// <summary>
+        /// The line of a series event marker with a hollow Y axis symbol: across the Y axis' graph segment at the marker's
+        /// X, in the symbol's colour; top and height give the clip it is drawn in, colors one line colour.
+        /// </summary>
+        internal PointFloat[] YQC(IE symbolData, AxisY axisY, int x, out float top, out float height, out int[] colors)
+        {
+            axisY.GetGraphSegmentTopAndHeight(out top, out height);
+            colors = new int[] { (symbolData != null ? symbolData.F : axisY.m_axisColor).ToArgb() };
+            return new PointFloat[] { new PointFloat(x, top), new PointFloat(x, top + height) };
+        }
 
         /// <summary>GetAxisXDrawInfo under the name its callers use.</summary>
         internal void ZQC(SeriesBaseXY seriesBaseXY, double value, double value2, int value3, ref int value4, ref float value5, ref float value6, out AxisX axisX, ref double value7, ref double value8, out double value9)
@@ -1087,11 +1850,31 @@ namespace Arction.WinForms.Charting
             GetAxisXDrawInfo(seriesBaseXY, value, value2, value3, ref value4, ref value5, ref value6, out axisX, ref value7, ref value8, out value9);
         }
 
-        internal PointFloat[] QWC(PointFloat[] pointFloats, float value, float value2)
-        { return default(PointFloat[]); }
+        /// <summary>FilterPointsByY (the points within top..bottom) under the name the export's Y axes use.</summary>
+        internal PointFloat[] QWC(PointFloat[] points, float top, float bottom)
+        {
+            return FilterPointsByY(points, top, bottom);
+        }
 
-        internal List<CL> WCD(bool flag, float value, float value2, float value3, float value4, float value5, float value6)
-        { return new List<CL>(); }
+        /// <summary>The dots of a wireframe coloured by the source points (export drawing): on each grid point of the rectangle,
+        /// in the colours of the chart's surface points (QB) blended down the rows, as CreateSourcePointColoredWireframe
+        /// colours its lines.</summary>
+        internal List<CL> WCD(bool paletteScale, float left, float top, float width, float height, float gridWidth, float gridHeight)
+        {
+            List<CL> dots = new List<CL>();
+            if (gridWidth <= 0 || gridHeight <= 0 || QB.Length < 2)
+                return dots;
+            float bandHeight = height / (QB.Length - 1);
+            for (float y = top; y <= top + height; y += gridHeight)
+            {
+                int band = Math.Min(QB.Length - 2, bandHeight > 0 ? (int)((y - top) / bandHeight) : 0);
+                double percent = bandHeight > 0 ? 100.0 * (y - top - band * bandHeight) / bandHeight : 0.0;
+                Color rowColor = ExtensionsClass.CalculateGradient(QB[band], QB[band + 1], percent);
+                for (float x = left; x <= left + width; x += gridWidth)
+                    dots.Add(GN.VB(new RectangleF(x - 1f, y - 1f, 2f, 2f), 0d, rowColor, rowColor, 0d));
+            }
+            return dots;
+        }
 
         /// <summary>EditLegendFillsForSurfaceFillStyle under the name its callers use.</summary>
         internal void YCD(SurfaceFillStyle surfaceFillStyle, RectangleF rectangleF, Fill fill, RectangleF rectangleF2)
@@ -1127,8 +1910,12 @@ namespace Arction.WinForms.Charting
             m_renderScalingRatio = EF ? dpiScale : 1f;
         }
 
+        /// <summary>The licence is to be checked again for the chart's new state: the licence timer runs its check.</summary>
         internal void do_notifyLicenseFileDirtyStatusChange()
-        {}
+        {
+            if (m_downloadLicenceTimer != null && !m_downloadLicenceTimer.Enabled)
+                m_downloadLicenceTimer.Start();
+        }
 
         /// <summary>The chart renders without a window (headless) or to its control: the GDI engine is told, and the
         /// rendering device is made again for the next frame.</summary>
@@ -1169,6 +1956,8 @@ namespace Arction.WinForms.Charting
             // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
         }
 
+        /// <summary>GetLegendBoxContentRect (the box's content area the entry texts are clipped to) under the name the
+        /// other build's legend drawing uses.</summary>
         internal RectangleF SetCheckValidRect(LegendBoxXY legendBoxXY, bool flag)
         {
             // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
@@ -2076,8 +2865,29 @@ namespace Arction.WinForms.Charting
             RenderPointLineSeriesOfAxis(axisX, value, value2, value3, value4, value5);
         }
 
-        internal void IVC(RectangleF rectangleF, BatchTextDrawItem batchTextDrawItem)
-        {}
+        /// <summary>
+        /// Draws a polygon title queued in PT by HVC (the engine twin of NBD): its background and border, then its shadow
+        /// copies and the title (in the highlight colour while the mouse is over it) in one batch; it is measured
+        /// again on the next frame.
+        /// </summary>
+        internal void IVC(RectangleF clipRect, BatchTextDrawItem item)
+        {
+            PolygonSeries series = item.m_objectRelated as PolygonSeries;
+            if (series == null)
+                return;
+            PolygonSeriesTitle title = series.m_title;
+            m_rd.SetClipRect(clipRect);
+            FWC(title.m_rectDraw, new PointFloat(0.5f, 0.5f), title.m_fill, false, clipRect, title.m_dAngle, title.m_border.m_style,
+                title.m_border.m_fWidth, title.m_border.m_color1, title.m_border.m_color2, false);
+            if ((object)title == m_viewXY.FS.Item && title.m_mouseHighlight != MouseOverHighlight.None)
+                item.m_color = JWC(title);
+            List<BatchTextDrawItem> batch = new List<BatchTextDrawItem>(9);
+            if (title.m_shadow != null)
+                batch.AddRange(title.m_shadow.HFD(item));
+            batch.Add(item);
+            m_rd.DrawRotatedStringBatch(batch, false);
+            title.ICB = RectangleF.Empty;
+        }
 
         /// <summary>DrawChartEventMarkers under the name its callers use.</summary>
         internal void WYC(AxisX axisX, double value, double value2, int value3, FE fE)
@@ -2085,8 +2895,12 @@ namespace Arction.WinForms.Charting
             DrawChartEventMarkers(axisX, value, value2, value3, fE);
         }
 
+        /// <summary>The map's cities, their points and labels (PrepareIntensityLabels), drawn into the map's cached image;
+        /// the X axes' pre-draw (AWC) draws them when the intensity series lie between the map's layers.</summary>
         internal void BWC(Map map)
-        {}
+        {
+            PrepareIntensityLabels(map);
+        }
 
         /// <summary>Where the chart's title is drawn in the view (GetChartTitleDrawData).</summary>
         internal QD MWC(ViewBase view, CC measureText)
@@ -2175,11 +2989,25 @@ namespace Arction.WinForms.Charting
                 SetPaletteToEffect(axis, palette);
         }
 
-        internal void EndPointIODraw(double value, double value2, HighLowSeriesBase highLowSeriesBase, int value3, int value4)
-        {}
+        internal void EndPointIODraw(double minimum, double maximum, HighLowSeriesBase series, int drawMode, int sweepColumnIndex)
+        {
+            // The series' area, lines and points are drawn before this; this build's high-low series have no end-point mark.
+        }
 
+        /// <summary>The table size the encode effect is loaded with: the largest palette step count of the view's
+        /// intensity layers, so that every layer's intensities fit one effect.</summary>
         internal int BYC()
-        { return default(int); }
+        {
+            int maximum = 0;
+            if (m_viewXY != null && m_viewXY.m_listLayers != null)
+                foreach (PersistentSeriesRenderingLayerBase layer in m_viewXY.m_listLayers)
+                {
+                    PersistentSeriesRenderingIntensityLayer intensityLayer = layer as PersistentSeriesRenderingIntensityLayer;
+                    if (intensityLayer != null && intensityLayer.m_palette != null && intensityLayer.m_palette.m_listSteps != null)
+                        maximum = Math.Max(maximum, intensityLayer.m_palette.m_listSteps.Count);
+                }
+            return maximum;
+        }
 
         /// <summary>DrawPointLineSeries under the name its callers use.</summary>
         internal void QXC(List<PointLineSeriesBase> list, int value, AxisX axisX, double value2, double value3, bool flag, int value4, int value5)
@@ -2205,53 +3033,141 @@ namespace Arction.WinForms.Charting
             // Nothing in this build reads which X range a stock series drew over its stacked Y segment (its clip is restored by the caller).
         }
 
+        /// <summary>The update type in force (HQC); the export keeps it.</summary>
         internal void JOC(out ChartUpdateTypes chartUpdateTypes)
-        { chartUpdateTypes = default; }
+        {
+            chartUpdateTypes = HQC();
+        }
 
+        /// <summary>PvtPaintMapLayers (the map's background, layers and cities through the export drawing) under the name
+        /// the export uses.</summary>
         internal void CAD()
-        {}
+        {
+            PvtPaintMapLayers();
+        }
 
-        internal void IAD(bool flag)
-        {}
+        /// <summary>PvtLCU_BeforeBitmapLayerRenderIntensitySeries (the map's layers with the intensity series between
+        /// them, through the export drawing) under the name the export uses.</summary>
+        internal void IAD(bool mapLayersAvailable)
+        {
+            PvtLCU_BeforeBitmapLayerRenderIntensitySeries(mapLayersAvailable);
+        }
 
+        /// <summary>PrivateCalculateMapAnchorPointSize (the tile layers' attribution, after the tile layers over the map)
+        /// under the name the export uses.</summary>
         internal void BAD()
-        {}
+        {
+            PrivateCalculateMapAnchorPointSize();
+        }
 
+        /// <summary>PaintDataViews (the X axes through the export drawing, the twin of XWC) under the name the export uses.</summary>
         internal void MAD()
-        {}
+        {
+            PaintDataViews();
+        }
 
+        /// <summary>PvtPrivatePlotAutoLabels (the automatically placed series titles, after LAD) under the name the export
+        /// uses.</summary>
         internal void JAD()
-        {}
+        {
+            PvtPrivatePlotAutoLabels();
+        }
 
+        /// <summary>PvtDrawTitle (the chart title through the export drawing) under the name the export uses.</summary>
         internal void KAD(ViewXY viewXY)
-        {}
+        {
+            PvtDrawTitle(viewXY);
+        }
 
+        /// <summary>The corner notice of VNC, drawn through the export drawing.</summary>
         internal void DOC()
-        {}
+        {
+            if (XD == null)
+                XD = new GJ(this);
+            XD.MNB.m_pnLocation.m_fX = au - XD.MNB.m_size.m_fWidth / 2.0f;
+            XD.MNB.m_pnLocation.m_fY = at - XD.MNB.m_size.m_fHeight / 2.0f;
+            DrawExportNotice(XD.MNB);
+        }
 
+        /// <summary>The academic notice of UNC, drawn through the export drawing.</summary>
         internal void COC()
-        {}
+        {
+            if (WD == null)
+                WD = new CJ(this);
+            WD.MNB.m_pnLocation.m_fX = au / 2.0f;
+            WD.MNB.m_pnLocation.m_fY = at * 3.0f / 4.0f;
+            DrawExportNotice(WD.MNB);
+        }
 
+        /// <summary>The no-licence notice of TNC, drawn through the export drawing.</summary>
         internal void AOC()
-        {}
+        {
+            if (VD == null)
+                VD = new DJ();
+            VD.MNB.m_pnLocation.m_fX = au / 2.0f;
+            VD.MNB.m_pnLocation.m_fY = at / 2.0f;
+            DrawExportNotice(VD.MNB);
+        }
 
-        internal void BDD(AxisX axisX, double value, double value2, int value3, double value4, int value5, bool flag)
-        {}
+        /// <summary>A notice label drawn through the export drawing (GN) at its place, centred, as LWC draws it through the
+        /// engine; none without a text.</summary>
+        private void DrawExportNotice(OverlayLabel label)
+        {
+            if (GN == null || label == null || string.IsNullOrEmpty(label.m_strText) || label.m_textStyle == null)
+                return;
+            RectangleF measured = BG(label.m_strText, label.m_textStyle.m_font);
+            BatchTextDrawItem item = new BatchTextDrawItem(label, null, label.m_strText, new PointFloat(label.m_pnLocation.m_fX, label.m_pnLocation.m_fY),
+                label.m_textStyle.m_font, label.m_textStyle.m_color, Alignment.Center, Alignment.Center, label.m_dAngle, ref measured);
+            item.m_rectFTextMeasured = measured;
+            GN.WB(new List<BatchTextDrawItem> { item });
+        }
 
-        internal void OAD(AxisX axisX, double value, double value2, int value3)
-        {}
+        /// <summary>The axis' intensity series in the export's series pass (PvtDrawCurrentAxisXIntensity, the twin of GXC).</summary>
+        internal void BDD(AxisX axisX, double minimum, double maximum, int part, double startValue, int drawingMode, bool drawUpperAxisLabels)
+        {
+            PvtDrawCurrentAxisXIntensity(axisX, minimum, maximum, part, startValue, drawingMode, drawUpperAxisLabels);
+        }
 
+        /// <summary>PaintXAxisEventMarkers (the X axis' chart event markers through the export drawing, the twin of WYC)
+        /// under the name the export uses.</summary>
+        internal void OAD(AxisX axisX, double minimum, double maximum, int segmentIndex)
+        {
+            PaintXAxisEventMarkers(axisX, minimum, maximum, segmentIndex);
+        }
+
+        /// <summary>The message of an aborted export in the middle of the image (SNC's notice, through the export drawing).</summary>
         internal void BOC(string text)
-        {}
+        {
+            if (YD == null)
+                YD = new EJ();
+            YD.MNB.m_strText = text;
+            YD.MNB.m_pnLocation.m_fX = au / 2.0f;
+            YD.MNB.m_pnLocation.m_fY = at / 2.0f;
+            DrawExportNotice(YD.MNB);
+        }
 
-        internal void PvtDrawIntensitySeriesTexts(object item, object item2, int value, int value2, Rectangle rectangle, object item3, object item4)
-        {}
+        /// <summary>An annotation (the tile attribution) drawn as the export draws annotations (EBD).</summary>
+        internal void PvtDrawIntensitySeriesTexts(object minimum, object maximum, int areaIndex, int renderIndex, Rectangle graphBounds, object annotation, object range)
+        {
+            AnnotationXY annotationXY = annotation as AnnotationXY;
+            if (annotationXY != null)
+                EBD(Convert.ToDouble(minimum), Convert.ToDouble(maximum), areaIndex, renderIndex, graphBounds, annotationXY, range as FE);
+        }
 
-        internal CL PvtCreateFillHandle2(object item, Fill fill)
-        { return default(CL); }
+        /// <summary>A map region's ring as a polygon filled in the fill's colour, for the export's region drawing.</summary>
+        internal CL PvtCreateFillHandle2(object ring, Fill fill)
+        {
+            CL polygon = new CL(global::A.CL.BL.L);
+            polygon.Q(ring as PointFloat[] ?? new PointFloat[0]);
+            polygon.J = new SolidBrush(fill.m_color);
+            return polygon;
+        }
 
-        internal void PvtDrawFillInChartRect(Rectangle rectangle, Fill fill, bool flag)
-        {}
+        /// <summary>CCD (a fill over a rectangle through the export drawing) under the name the export's map regions use.</summary>
+        internal void PvtDrawFillInChartRect(Rectangle rectangle, Fill fill, bool usePreviousClip)
+        {
+            CCD(rectangle, fill, usePreviousClip);
+        }
 
         /// <summary>PVC under the name its callers use.</summary>
         internal void PvtDetermineLineFormattingUsage(Map map, Arction.WinForms.Charting.Maps.Region region, MapLayer mapLayer, ref bool flag, ref LineStyle lineStyle)
@@ -2296,8 +3212,11 @@ namespace Arction.WinForms.Charting
             WBD(rectangleF, pointFloat, fill, flag, clip, value, borderType, value2, color, color2);
         }
 
-        internal ColorRD GetMouseHighlightColor(BorderedFilledTitle borderedFilledTitle)
-        { return default(ColorRD); }
+        /// <summary>JWC (the colour of a highlighted title) under the name the export's series titles use.</summary>
+        internal ColorRD GetMouseHighlightColor(BorderedFilledTitle title)
+        {
+            return JWC(title);
+        }
 
         /// <summary>RenderBarSeries under the name its callers use.</summary>
         internal void ABD(AxisX axisX, Rectangle rectangle, FE fE)
@@ -2305,8 +3224,11 @@ namespace Arction.WinForms.Charting
             RenderBarSeries(axisX, rectangle, fE);
         }
 
-        internal int SWC(AxisY axisY, double value, double value2, string text, string text2, double[] doubles, int value3, Font font, object item, float value4, ref int value5, ref int value6)
-        { return default(int); }
+        /// <summary>CalculateLabelInterval (as GetLabelDivider) under the name the export's Y axes use.</summary>
+        internal int SWC(AxisY axisY, double minimum, double maximum, string numberFormat, string timeFormat, double[] values, int valueCount, Font font, object measureText, float height, ref int labelPitch, ref int minLabelSpan)
+        {
+            return CalculateLabelInterval(axisY, minimum, maximum, numberFormat, timeFormat, values, valueCount, font, measureText as CC, height, ref labelPitch, ref minLabelSpan);
+        }
 
         /// <summary>MiniScaleBD under the name its callers use.</summary>
         internal void VBD(AxisY axisY, float value, float value2, int value3, int value4, ref List<BatchTextDrawItem> list)
@@ -2389,10 +3311,16 @@ namespace Arction.WinForms.Charting
         }
 
         internal void HCD(int value, int value2, int value3, object item, bool flag, double value4, Color color, SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
-        {}
+        {
+            // The vertical palette scale of a legend entry: its only caller, OCD (.56.cs), is called by nothing in this build.
+        }
 
-        internal void QCD(int value, int value2, int value3, object item, double value4, Color color, SurfaceFillStyle surfaceFillStyle, string text, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
-        {}
+        /// <summary>DrawPaletteScale (a series' palette scale in its legend box entry, through the export drawing) under the
+        /// name the legend entry uses.</summary>
+        internal void QCD(int left, int top, int labelOffsetY, object series, double contourLineWidth, Color borderColor, SurfaceFillStyle fillStyle, string numberFormat, ValueRangePalette palette, LegendBoxBase legendBox, PointInt offset, List<JD> labels, List<BatchTextDrawItem> batchItems)
+        {
+            DrawPaletteScale(left, top, labelOffsetY, series, contourLineWidth, borderColor, fillStyle, numberFormat, palette, legendBox, offset, labels, batchItems);
+        }
 
         /// <summary>Reads the touch points of a touch message (its lParam) into inputs (Windows' GetTouchInputInfo).</summary>
         internal bool XJC(IntPtr touchInput, int count, WD[] inputs, int inputSize)
@@ -2403,11 +3331,17 @@ namespace Arction.WinForms.Charting
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern bool GetTouchInputInfo(IntPtr hTouchInput, int cInputs, [System.Runtime.InteropServices.In, System.Runtime.InteropServices.Out] WD[] pInputs, int cbSize);
 
+        /// <summary>A touch move or an intensity series' in-place update changed what is shown: the chart draws again.</summary>
         internal void VLC()
-        {}
+        {
+            Invalidate();
+        }
 
+        /// <summary>SetColorTheme (the theme's colours to the chart's parts) under the name its callers use.</summary>
         internal void KQC(ColorTheme colorTheme)
-        {}
+        {
+            SetColorTheme(colorTheme);
+        }
 
         /// <summary>ResetFillBackground under the name its callers use.</summary>
         internal void ALC(Fill fill)
@@ -2415,8 +3349,11 @@ namespace Arction.WinForms.Charting
             ResetFillBackground(fill);
         }
 
+        /// <summary>A null title was set: the chart makes its default title (ResetTitle).</summary>
         internal void QKC()
-        {}
+        {
+            ResetTitle();
+        }
 
         /// <summary>ResetView3D under the name its callers use.</summary>
         internal void FLC(View3D view3D)
@@ -2454,8 +3391,11 @@ namespace Arction.WinForms.Charting
             ChangeActiveView(activeView);
         }
 
+        /// <summary>A null effect animator was set: the chart makes its own again (the frame starts and stops it).</summary>
         internal void RKC()
-        {}
+        {
+            InitializeEffectController();
+        }
 
         /// <summary>ResetRenderOptions under the name its callers use.</summary>
         internal void JLC(RenderOptionsCommon renderOptionsCommon)
@@ -2481,8 +3421,13 @@ namespace Arction.WinForms.Charting
             DrawSeriesLegendsBG(value, value2, value3, value4, value5, ref rectangle, shadow, value6, color, fill);
         }
 
+        /// <summary>After a device reset the chart's own engine is back: the render options are checked against it
+        /// again on the next timer round (RenderOptionsCommon.YEC).</summary>
         internal void CMC()
-        {}
+        {
+            if (m_renderOptions != null)
+                m_renderOptions.m_bRenderOptionsAlreadySetToDevice = false;
+        }
 
         /// <summary>
         /// Makes the GDI engine (drawing on the control) when GDI rendering is asked for and there is none, before the
@@ -2726,8 +3671,9 @@ namespace Arction.WinForms.Charting
         internal int m_iMouseDownScreenCoordY;
         internal int m_iMouseCoordX;
         internal int m_iMouseCoordY;
-        internal int MePosXInView;
-        internal int MePosYInView;
+        /// <summary>The mouse position in the active view, which fills the control (the 3D view's drag reads it).</summary>
+        internal int MePosXInView { get { return m_iMouseX; } }
+        internal int MePosYInView { get { return m_iMouseY; } }
         internal Arction.RenderingDefinitions.Double2 m_sizeMouseDragDeltaXY2;
         internal int NE;
         internal object ND;
@@ -2775,9 +3721,10 @@ namespace Arction.WinForms.Charting
         /// <summary>Where the frame goes: the screen unless a print or export is under way.</summary>
         internal GPDestination CurrentDestination { get { return GPDestination.Screen; } }
 
+        /// <summary>Whether a message handler (ChartMessage or ChartError) takes the chart's diagnostic messages.</summary>
         internal bool IsDiagnosticsInformationAvailable()
         {
-            return false;
+            return FJ != null || EJ != null;
         }
 
         internal Keys GetModifierKeys()
@@ -2807,9 +3754,10 @@ namespace Arction.WinForms.Charting
             return m_iTotalChartInstances - m_iTotalChartCount;
         }
 
+        /// <summary>IsDeploymentKeyChanged under the name its callers use.</summary>
         internal static bool ARC()
         {
-            return false;
+            return IsDeploymentKeyChanged();
         }
 
         /// <summary>The licence status (the licence object's, 0 without one).</summary>
@@ -2869,9 +3817,11 @@ namespace Arction.WinForms.Charting
             FWC(rect, gradientCenter, fill, flag, clip, angle, borderType, borderWidth, borderColor1, borderColor2, flag2);
         }
 
+        /// <summary>The colour a selected placed title is drawn in: a title's highlight colour (JWC).</summary>
         internal Color GetSelectedTitleColor(TitleBase title)
         {
-            return Color.Empty;
+            BorderedFilledTitle bordered = title as BorderedFilledTitle;
+            return bordered != null ? JWC(bordered) : Color.Empty;
         }
 
         internal List<SeriesBaseXY> RetrieveAllSeriesZOrderedForRenderingAndMouseOps()
@@ -2891,12 +3841,16 @@ namespace Arction.WinForms.Charting
             return list;
         }
 
+        /// <summary>A surface grid's data was updated in place (a row or column inserted): the chart draws again.</summary>
         internal void SetUpdatePending()
         {
+            Invalidate();
         }
 
+        /// <summary>A mesh model's colours changed with its highlight: the chart draws again.</summary>
         internal void SetHighlightModified()
         {
+            Invalidate();
         }
 
         internal void SetCursor()
@@ -2904,16 +3858,23 @@ namespace Arction.WinForms.Charting
             // Called only by A/PrintHelper.cs, which is out of the build (README): nothing in this build asks for it.
         }
 
+        /// <summary>The chart is disposed.</summary>
         internal void TriggerDispose()
         {
+            Dispose();
         }
 
+        /// <summary>The series' draw data is made again and the chart draws again.</summary>
         internal void RefreshSeries(bool flag)
         {
+            SFC();
+            Invalidate();
         }
 
+        /// <summary>The render options' headless mode changed: the chart renders without a window or to its control.</summary>
         internal void SQC(object value)
         {
+            ChangeHeadlessMode(Convert.ToBoolean(value));
         }
 
         internal bool InitializeRenderingDevice(bool flag)
@@ -2960,12 +3921,23 @@ namespace Arction.WinForms.Charting
             ((global::A.JE)this).WEC(sender, view, (uint)value, text);
         }
 
-        internal void DrawPartOfSeriesBackGround(RectangleF rect, object item, object item2, object item3)
+        /// <summary>A placed title's background fill, unrotated and without border, within the outer rectangle (engine).</summary>
+        internal void DrawPartOfSeriesBackGround(RectangleF rect, object anchor, object fill, object outer)
         {
+            if (fill is Fill)
+                FWC(rect, anchor is PointFloat ? (PointFloat)anchor : new PointFloat(0.5f, 0.5f), (Fill)fill, outer != null, AsRectangleF(outer), 0d, BorderType.None, 0f, Color.Empty, Color.Empty, false);
         }
 
-        internal void DrawPartOfSeriesBackGroundGdi(RectangleF rect, object item, object item2, object item3)
+        /// <summary>The same through the export drawing.</summary>
+        internal void DrawPartOfSeriesBackGroundGdi(RectangleF rect, object anchor, object fill, object outer)
         {
+            if (fill is Fill)
+                WBD(rect, anchor is PointFloat ? (PointFloat)anchor : new PointFloat(0.5f, 0.5f), (Fill)fill, outer != null, AsRectangleF(outer), 0d, BorderType.None, 0f, Color.Empty, Color.Empty);
+        }
+
+        private static RectangleF AsRectangleF(object rectangle)
+        {
+            return rectangle is Rectangle ? (Rectangle)rectangle : rectangle is RectangleF ? (RectangleF)rectangle : RectangleF.Empty;
         }
 
         /// <summary>The mouse position of a mouse event in the chart's coordinates.</summary>
@@ -2984,6 +3956,13 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal void LWC(OverlayLabel label)
         {
+            if (GN != null && label != null && !string.IsNullOrEmpty(label.m_strText) && label.m_textStyle != null)
+            {
+                RectangleF bounds = RectangleF.Empty;
+                GN.BatchProcessMultipleTextItems(new[] { new BatchTextDrawItem(label, label, label.m_strText, new PointFloat(label.m_pnLocation.m_fX, label.m_pnLocation.m_fY),
+                    label.m_textStyle.m_font, label.m_textStyle.m_color, Alignment.Center, Alignment.Center, label.m_dAngle, ref bounds) });
+                return;
+            }
             if (m_rd == null || label == null || string.IsNullOrEmpty(label.m_strText) || label.m_textStyle == null)
                 return;
             RectangleRD measured = RectangleRD.Empty;
@@ -3088,9 +4067,10 @@ namespace Arction.WinForms.Charting
             return errorCode == 0;
         }
 
+        /// <summary>Whether the chart raises its items' events: as for the axes' events, only under a licence (CheckLicense).</summary>
         internal bool CheckEventsRisingFlag(bool flag)
         {
-            return true;
+            return CheckLicense(flag);
         }
 
         internal bool IsVisible()

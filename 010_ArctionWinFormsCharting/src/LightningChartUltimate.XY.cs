@@ -104,9 +104,12 @@ namespace Arction.WinForms.Charting
                 m_viewXY.SetDirtyAxes(false);
         }
 
+        /// <summary>The XY view's text items are made again with the next frame (its label caches).</summary>
         internal void ClearLabelCache(bool ignored)
         {
             m_renderLayoutCache = null;
+            if (m_viewXY != null)
+                m_viewXY.ClearLabelCaches();
         }
 
         /// <summary>The data extremes changed: the next frame lays the view out again.</summary>
@@ -134,13 +137,13 @@ namespace Arction.WinForms.Charting
         internal void DrawPartOfSeriesBackGround(System.Drawing.RectangleF rect, PointFloat anchor, Fill fill, bool clip, System.Drawing.Rectangle outer,
             double angle, BorderType borderStyle, float borderWidth, System.Drawing.Color borderColor1, System.Drawing.Color borderColor2, bool gdi)
         {
-            DrawPartOfSeriesBackGround(rect, anchor, fill, outer);
+            FWC(rect, anchor, fill, clip, outer, angle, borderStyle, borderWidth, borderColor1, borderColor2, gdi);
         }
 
         internal void DrawPartOfSeriesBackGroundGdi(System.Drawing.RectangleF rect, PointFloat anchor, Fill fill, bool clip, System.Drawing.Rectangle outer,
             double angle, BorderType borderStyle, float borderWidth, System.Drawing.Color borderColor1, System.Drawing.Color borderColor2)
         {
-            DrawPartOfSeriesBackGroundGdi(rect, anchor, fill, outer);
+            WBD(rect, anchor, fill, clip, outer, angle, borderStyle, borderWidth, borderColor1, borderColor2);
         }
 
         /// <summary>The GDI path's renderer of the placed titles: the chart's engine (the same text batch drawing).</summary>
@@ -160,19 +163,25 @@ namespace Arction.WinForms.Charting
             get { return null; }
         }
 
-        /// <summary>A persistent layer's series drawing: the engine is prepared for the layer, the series' data is
-        /// made ready, then the layer is presented (the chart draws again); textures are made again with the next
-        /// frame.</summary>
+        /// <summary>A persistent layer's series drawing (its RenderSeries): the engine draws into the layer's texture
+        /// (WXC), the series of the layer's X axis are made ready and drawn over its whole range as the frame draws
+        /// them, then the engine is switched back (ZXC) and the chart draws again, showing the layer.</summary>
         internal void DEngine_PreparePresent_DoForAllViews(PersistentSeriesRenderingLayerBase layer)
         {
+            WXC(layer);
         }
 
         internal void PrepareDataForMainGraphDrawing_PreCalculate(System.Collections.Generic.List<Arction.WinForms.Charting.SeriesXY.PointLineSeriesBase> series, Arction.WinForms.Charting.Axes.AxisX axisX)
         {
+            if (m_rd == null || axisX == null || series == null || series.Count == 0)
+                return;
+            UpdateLineSeriesData(series, 1, axisX.m_dMinimum, 0, axisX.m_dMinimum, axisX.m_dMaximum, true);
+            DrawPointLineSeries(series, 0, axisX, axisX.m_dMinimum, axisX.m_dMaximum, false, 0);
         }
 
         internal void DEngine_Present_DoForAllViews(PersistentSeriesRenderingLayerBase layer)
         {
+            ZXC(layer);
             Invalidate();
         }
 
@@ -186,7 +195,7 @@ namespace Arction.WinForms.Charting
         /// layout subtracts it when it sizes the segments.</summary>
         internal LayoutManagementXY LayoutManagement_XY
         {
-            get { return new LayoutManagementXY(m_viewXY); }
+            get { return new LayoutManagementXY(m_viewXY, AK); }
         }
 
         internal class LayoutManagementXY
@@ -194,12 +203,19 @@ namespace Arction.WinForms.Charting
             internal float[] m_floatArray_Y_GapSizeBeforePanel;
             internal float[] m_floatArray_Y_GapSizeAfterPanel;
 
-            internal LayoutManagementXY(ViewXY view)
+            /// <summary>The spaces the legend auto spacing found above (JB) and below (KB) each segment; none where it
+            /// found none.</summary>
+            internal LayoutManagementXY(ViewXY view, LegendBoxAutoSpacing spacing)
             {
                 int count = view != null && view.m_axisLayout != null && view.m_axisLayout.m_listYAxisSegments != null
                     ? view.m_axisLayout.m_listYAxisSegments.Count : 0;
                 m_floatArray_Y_GapSizeBeforePanel = new float[Math.Max(1, count)];
                 m_floatArray_Y_GapSizeAfterPanel = new float[Math.Max(1, count)];
+                if (spacing != null && spacing.JB != null && spacing.KB != null)
+                {
+                    Array.Copy(spacing.JB, m_floatArray_Y_GapSizeBeforePanel, Math.Min(spacing.JB.Length, m_floatArray_Y_GapSizeBeforePanel.Length));
+                    Array.Copy(spacing.KB, m_floatArray_Y_GapSizeAfterPanel, Math.Min(spacing.KB.Length, m_floatArray_Y_GapSizeAfterPanel.Length));
+                }
             }
         }
     }

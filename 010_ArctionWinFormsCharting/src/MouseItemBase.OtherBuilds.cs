@@ -118,6 +118,7 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal virtual bool CheckLegendBoxScrollBarStateChange()
         {
+            // Only a legend box has scroll bars of its own (LegendBoxBase's override).
             return false;
         }
 

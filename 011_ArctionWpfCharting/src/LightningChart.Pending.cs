@@ -127,8 +127,30 @@ namespace Arction.Wpf.Charting
             ADD(legendBox, entry, Convert.ToString(text), textColor, A.OH.FontOf(legendBox.m_fontSeriesTitle), checkBoxX, checkBoxY, legendBox.MTB, symbolX, symbolCenterY,
                 symbolSize, symbolSize, textX, textY, showCheckBox, ref textItems);
         }
-        internal void ApplyAndUpdateNewMarginsAfterChartPrint(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
+        internal void ApplyAndUpdateNewMarginsAfterChartPrint(int width, int height, System.Windows.Thickness margins, ChartUpdateTypes updateType, bool recalculateFrameTimes)
         {
+            // After a print at the doubled size: the render size (the control's, in device-independent units), the view's
+            // margins and the update type are set back, and the chart is drawn again at its own size.
+            RequestResize(width, height, true);
+            RestoreViewMarginsAndUpdateType(margins, updateType);
+            if (recalculateFrameTimes)
+            {
+                ResetFrameTimerPerformanceCount();
+            }
+        }
+
+        /// <summary>The active view's margins and the update type set back after a print or capture; a frame is asked for.</summary>
+        void RestoreViewMarginsAndUpdateType(System.Windows.Thickness margins, ChartUpdateTypes updateType)
+        {
+            if (m_viewMainEmulated != null)
+            {
+                m_viewMainEmulated.Margins = margins;
+            }
+            if (m_renderOptions != null)
+            {
+                m_renderOptions.UpdateType = updateType;
+            }
+            InvokeRender();
         }
         /// <summary>The surface effect just loaded starts with the palette of the view's first visible surface (each surface
         /// sets its own as it is drawn, dmwru).</summary>
@@ -232,9 +254,14 @@ namespace Arction.Wpf.Charting
         }
         internal void CalculateMapGridIndices()
         {
+            // Before the map is drawn: its layers are reset after an axis was inverted (011's prepareMapMemory, the export's
+            // dmwvb).
+            PrepareMapToRendering();
         }
-        internal void ClearPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs p0)
+        internal void ClearPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs eventArguments)
         {
+            // The button is up: the object the press interacted with is let go (the wheel zooms again).
+            m_dxaInteractiveObject = null;
         }
         internal Arction.RenderingDefinitions.PointFloat[] ClipVerticesToRange(object p0, float p1, float p2)
         {
@@ -252,8 +279,20 @@ namespace Arction.Wpf.Charting
             // The series' clip areas for the vector painter, subtracted from the fill mask.
             return SeriesClipAreaItem(series, minX, maxX, segmentTop, segmentHeight);
         }
-        internal void CreateChartAreaBackgroundAndGraphRects(bool p0)
+        internal void CreateChartAreaBackgroundAndGraphRects(bool keep)
         {
+            // The rectangles made for the chart area and the graph belong to the device that was just made again: they are
+            // made anew at the next frame.
+            if (!keep)
+            {
+                Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_matTransparent);
+                Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_plotAreaRectData);
+                Arction.RenderingEngine.DrawData.DisposeAndNull(ref wtemm);
+            }
+            if (m_viewXY != null)
+            {
+                m_viewXY.m_rectGraph = ExtensionsClass.ToRectangle(m_viewXY.GetGraphRect());
+            }
         }
         internal A.QC CreateSeriesShadowDefinition(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
@@ -280,6 +319,13 @@ namespace Arction.Wpf.Charting
         }
         internal void DAD()
         {
+            // The chart's highlight fill of map items (GS, 011's wtefk) is made once, as the polygon and sector
+            // highlight fills (ES, FS) are.
+            if (GS == null)
+            {
+                GS = new Fill(null);
+            }
+            GS.m_enumGradientFillType = GradientFill.Solid;
         }
         internal bool DCD(Series3D.SurfaceSeries3DBase p0)
         {
@@ -287,6 +333,8 @@ namespace Arction.Wpf.Charting
         }
         internal void DMD()
         {
+            // The front buffer is back: the back buffer the image shows is made again before the next frame.
+            m_bBackBufferRecreatePending = true;
         }
         /// <summary>The hint text is made again after the active view or the polar axes changed (011's dmwlk).</summary>
         internal void DXC()
@@ -295,21 +343,39 @@ namespace Arction.Wpf.Charting
         }
         internal void DYC()
         {
+            // The control is loaded, or the DPI changed: the scale and the render size are taken again and a frame drawn.
+            LVC();
+            UpdateRenderSize((int)ActualWidth, (int)ActualHeight);
+            InvokeRender();
         }
         internal void DisplayFailedAutorunDescriptors(string p0)
         {
         }
         internal void DisposeDXGraphics()
         {
+            // Before and after a print capture: the engine's draw data of the chart are released (made again at the next
+            // frame, on the device the print leaves).
+            dmwla(fxpkj.ukfmr);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_matTransparent);
         }
-        internal void DisposeTexture(ref int p0)
+        internal void DisposeTexture(ref int textureIndex)
         {
+            // A texture of the engine released by its index (-1 afterwards: none).
+            ExtensionsClass.DisposeTexture(this, ref textureIndex);
         }
-        internal void DisposeViewCompatibilityDrawer(object p0)
+        internal void DisposeViewCompatibilityDrawer(object drawer)
         {
+            // The drawer a reset replaces (a view's GDI renderer or the export painter) is disposed.
+            IDisposable disposable = drawer as IDisposable;
+            if (disposable != null)
+            {
+                disposable.Dispose();
+            }
         }
         internal void DoRender()
         {
+            // The map's layers are made from its data when missing (025's HED).
+            HED();
         }
         /// <summary>The 3D view's polygons (the frame's pass after the rectangles; 011's DrawPolygons3D, as 010's frame
         /// draws them at this place).</summary>
@@ -553,9 +619,13 @@ namespace Arction.Wpf.Charting
         }
         internal void GVC()
         {
+            // After a DPI change the whole chart is drawn again.
+            InvokeFullrepaint();
         }
         internal void GXC()
         {
+            // The deployment notice of the export (011's dmwln at the same place).
+            dmwln();
         }
         /// <summary>The view's lights into the point effect (025's name; SetEffectLights).</summary>
         internal void Get3DLightsRendering(View3D view)
@@ -592,7 +662,14 @@ namespace Arction.Wpf.Charting
         }
         internal System.Collections.Generic.List<SeriesBaseXY> GetSeriesByMouseOrder()
         {
-            return default(System.Collections.Generic.List<SeriesBaseXY>);
+            // The XY view's series in the order the mouse meets them: the one drawn last (on top) first.
+            List<SeriesBaseXY> series = new List<SeriesBaseXY>();
+            if (m_viewXY != null)
+            {
+                series.AddRange(m_viewXY.GetAll2DSeries());
+                series.Reverse();
+            }
+            return series;
         }
         internal PointFloat[] GetSymbolOutline(A.YH symbol, AxisY axisY, int x, out float segmentTop, out float segmentHeight, out int[] colors)
         {
@@ -610,6 +687,8 @@ namespace Arction.Wpf.Charting
         }
         internal void HHC()
         {
+            // The active view changes: the render scale is taken again first.
+            LVC();
         }
         internal void HHD(AxisX axisX, A.BC layer, int part, System.Drawing.Rectangle area)
         {
@@ -618,11 +697,15 @@ namespace Arction.Wpf.Charting
         internal void HKD(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5)
         {
         }
-        internal void HXC(string p0)
+        internal void HXC(string message)
         {
+            // The export's painter is let go early: traced.
+            PrintTrace7(message);
         }
         internal void IJD()
         {
+            // 011's export step at the same place (dmxal).
+            dmxal();
         }
         internal A.QC IKD(SeriesBaseXY series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
@@ -637,9 +720,13 @@ namespace Arction.Wpf.Charting
         }
         internal void IXC()
         {
+            // The academic notice of the export (011's dmwlp).
+            dmwlp();
         }
         internal void JXC()
         {
+            // The expired-evaluation notice of the export (011's dmwlr).
+            dmwlr();
         }
         /// <summary>A series wall's lit pass (025's DrawAxisWall, the frame being 025's _renderSeriesUsingBoundingBoxIntersection).</summary>
         internal void KBD(WallBase p0)
@@ -666,13 +753,26 @@ namespace Arction.Wpf.Charting
         }
         internal void LVC()
         {
+            // The scale between device-independent units and pixels (the DPI factors) under every name the frame, the
+            // mouse code and the chart's image read it by.
+            _UpdateDpiFactors();
+            float scaleX = m_dpiCurrentX > 0 ? m_dpiCurrentX : 1f;
+            float scaleY = m_dpiCurrentY > 0 ? m_dpiCurrentY : 1f;
+            XU = scaleX;
+            YU = scaleY;
+            m_fXDeviceIndependentScale = scaleX;
+            m_fYDeviceIndependentScale = scaleY;
+            m_dpiScaleX = scaleX;
+            m_dpiScaleY = scaleY;
         }
-        /// <summary>An annotation's border: the part's border draw data (XB for part 0, YB for the other) through the engine.</summary>
-        internal void LXC(int part, Annotations.AnnotationBase annotation, object borderData)
+        /// <summary>An annotation's border line (of the view part given) through the engine.</summary>
+        internal void LXC(int part, Annotations.AnnotationBase annotation, object border)
         {
-            Arction.RenderingEngine.DrawData border = borderData as Arction.RenderingEngine.DrawData;
-            if (border != null)
-                m_rd.DrawWithDrawData(border);
+            Arction.RenderingEngine.DrawData stroke = border as Arction.RenderingEngine.DrawData;
+            if (stroke != null)
+            {
+                m_rd.DrawWithDrawData(stroke);
+            }
         }
         /// <summary>The vertical bar groups' X centres in the segment; the width of one group (025's PositionBarsX).</summary>
         internal int LZC(AxisX axisX, int groupCount, System.Collections.Generic.List<A.EH> groups, A.VH segment)
@@ -693,22 +793,53 @@ namespace Arction.Wpf.Charting
         {
             SetPaletteShaderVariables(palette);
         }
-        internal void MTC(System.IntPtr p0)
+        internal void MTC(System.IntPtr handle)
         {
+            // Called only for a native handle in KR, which this build never makes: nothing to release.
         }
-        internal void MXC(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
+        internal void MXC(int width, int height, System.Windows.Thickness margins, ChartUpdateTypes updateType, bool recalculateFrameTimes)
         {
+            // 025's name of ApplyAndUpdateNewMarginsAfterChartPrint.
+            ApplyAndUpdateNewMarginsAfterChartPrint(width, height, margins, updateType, recalculateFrameTimes);
         }
         /// <summary>The horizontal bars' rectangles, values and value indexes of each group (025's PositionBarsY).</summary>
         internal void MZC(AxisX axisX, AxisY axisY, int groupCount, float baseLevelCoord, System.Collections.Generic.List<A.EH> groups, int groupHeight, A.VH segment)
         {
             PositionBarsY(axisX, axisY, groupCount, baseLevelCoord, groups.ConvertAll(group => (BarRenderData)group), groupHeight, segment);
         }
-        internal void MakeCursor(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, ref bool p5, ref double p6, double p7, ref double p8, PointLineSeriesBase p9, object p10, ref float p11, ref LineSeriesCoordinateSolveResult p12, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult p13, bool p14)
+        internal void MakeCursor(AxisX axisX, double axisMin, double axisMax, LineSeriesCursor cursor, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> trackPoints, ref bool nearestFound, ref double nearestValue, double targetX, ref double nearestDistance, PointLineSeriesBase series, object color, ref float cursorX, ref LineSeriesCoordinateSolveResult solveResult, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult digitalSolveResult, bool drawToRenderer)
         {
+            // The cursor's hair cross or track point on a line series, and the nearest X for snapping (025's
+            // TrackCursorOnPointLineSeries).
+            TrackCursorOnPointLineSeries(axisX, axisMin, axisMax, cursor, trackPoints, ref nearestFound, ref nearestValue, targetX, ref nearestDistance, series, ref cursorX, ref solveResult, drawToRenderer);
         }
-        internal void MakeCursorForTrackableDataChunk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
+        internal void MakeCursorForTrackableDataChunk(AxisX axisX, double axisMin, double axisMax, LineSeriesCursor cursor, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> trackPoints, float cursorX, ref bool nearestFound, ref double nearestValue, double targetX, ref double nearestDistance, BlockSeriesBase series, bool drawToRenderer)
         {
+            // A block series (sample data block, lite line, digital line) keeps no solver of its own: it is tracked through
+            // the cursor's SolveYValue handler, whose nearest point becomes a track point and the nearest X for snapping.
+            if (series == null || !series.m_bVisible || cursor.SolveYValue == null)
+            {
+                return;
+            }
+            LineSeriesCoordinateSolveResult? result = cursor.SolveYValue(series as ITrackable);
+            if (!result.HasValue || result.Value.SolveStatus != LineSeriesSolveStatus.Success)
+            {
+                return;
+            }
+            float x = cursor.m_bSnapToPoints ? result.Value.NearestX : cursorX;
+            if (cursor.m_enumStyle == CursorStyle.PointTracking)
+            {
+                trackPoints.Add(new Arction.RenderingDefinitions.PointInt((int)Math.Round(x), (int)Math.Round((result.Value.CoordTop + result.Value.CoordBottom) / 2f)));
+            }
+            double value;
+            axisX.CoordToValue((int)Math.Round(x), out value, false);
+            double distance = Math.Abs(targetX - value);
+            if (cursor.m_bSnapToPoints && (!nearestFound || distance < nearestDistance))
+            {
+                nearestFound = true;
+                nearestValue = value;
+                nearestDistance = distance;
+            }
         }
         /// <summary>The palette of a wireframe paletted by Y or value into the effect (025's name;
         /// SetShaderVariablesPalettedByY).</summary>
@@ -721,8 +852,10 @@ namespace Arction.Wpf.Charting
             // The X axis' tick and grid points inside left..right (025's BringNotAllPointsHorizontal).
             return BringNotAllPointsHorizontal(points, left, right);
         }
-        internal void NKD(bool p0, bool p1)
+        internal void NKD(bool renderAxes, bool renderGrid)
         {
+            // The axes and grids of the export (011's dmxbw at the same places).
+            dmxbw(renderAxes, renderGrid);
         }
         /// <summary>The horizontal bar groups' Y centres; the height of one group (025's PositionBarsYTouch).</summary>
         internal int NZC(AxisY axisY, int groupCount, System.Collections.Generic.List<A.EH> groups, int graphBottom)
@@ -731,12 +864,22 @@ namespace Arction.Wpf.Charting
         }
         internal void ODD()
         {
+            // At every end of 025's export frame: the chart items' pending updates are applied.
+            ResetCalculatedValues();
         }
-        internal void OTC(System.IntPtr p0, System.IntPtr p1, int p2, int p3, int p4, int p5, int p6)
+        internal void OTC(System.IntPtr window, System.IntPtr insertAfter, int x, int y, int width, int height, int flags)
         {
+            // The window is moved to the rectangle the DPI change suggests.
+            SetWindowPos(window, insertAfter, x, y, width, height, flags);
         }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool SetWindowPos(System.IntPtr window, System.IntPtr insertAfter, int x, int y, int width, int height, int flags);
         internal void OVC()
         {
+            // The GDI engine drew for the printer: the print's GDI output ends before the engines are swapped back.
+            m_bTriggerGDIRender = false;
+            m_bPrintingMode = false;
         }
         /// <summary>
         /// The horizontal bar series' groups, by index or by location (025's CollectDataByIndex); the series' bar lists
@@ -752,9 +895,19 @@ namespace Arction.Wpf.Charting
         }
         internal void OffsetChartArea()
         {
+            // The chart area of the new render target starts at its origin: the pixel offset the screen frame adds is not
+            // used for the saved image.
+            m_pointSubPixelOffset = new System.Windows.Point(0, 0);
         }
         internal void OnRenderTargetChanged()
         {
+            // The render target took the size given in m_width/m_height: the frame draws at that size.
+            m_iWidth = m_width;
+            m_iHeight = m_height;
+            m_iPrevWidth = m_width;
+            m_iPrevHeight = m_height;
+            m_bSizeChangeExpected = false;
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_matTransparent);
         }
         internal Arction.RenderingEngine.DrawData PIMakeClearData(IntensitySeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
@@ -778,8 +931,10 @@ namespace Arction.Wpf.Charting
             // Before the X axes' series: the annotations drawn behind the axes are collected (the segments draw them).
             CollectAnnotationsBehindAxes();
         }
-        internal void PrintTrace7(string p0)
+        internal void PrintTrace7(string message)
         {
+            // A reset of the chart's internals is traced to the debug output.
+            System.Diagnostics.Debug.WriteLine(message);
         }
         /// <summary>The polar view's series, axis by axis (CalculatePolarSeriesPointPositions draws them).</summary>
         internal void QCD()
@@ -789,8 +944,19 @@ namespace Arction.Wpf.Charting
         internal void QVC()
         {
         }
-        internal void RZC(bool p0)
+        internal void RZC(bool headless)
         {
+            // The chart renders without a window (headless) or into its image: the GDI engine is told, and the device is
+            // made again before the next frame.
+            ZU = headless;
+            if (m_reGDI != null)
+            {
+                m_reGDI.HeadlessMode = headless;
+            }
+            if (m_rd != null)
+            {
+                m_bEngineResetPending = true;
+            }
         }
         internal void RealizeAxisXMarginRightForLegendBox()
         {
@@ -803,9 +969,44 @@ namespace Arction.Wpf.Charting
         }
         internal void RegisterPropertyChangedListeners()
         {
+            // After a reset the chart listens again to its options' and views' changes (once: a listener is removed
+            // before it is added).
+            if (m_viewXY != null)
+            {
+                m_viewXY.SetOwner(this);
+            }
+            if (m_view3D != null)
+            {
+                m_view3D.SetOwner(this);
+            }
+            if (m_viewPolar != null)
+            {
+                m_viewPolar.SetOwner(this);
+            }
+            if (m_viewSmith != null)
+            {
+                m_viewSmith.SetOwner(this);
+            }
+            if (m_viewPie3D != null)
+            {
+                m_viewPie3D.SetOwner(this);
+            }
         }
-        internal void ReleaseDrawDatas(Arction.RenderingEngine.DrawData[] p0, object p1, object p2)
+        internal void ReleaseDrawDatas(Arction.RenderingEngine.DrawData[] drawDatas, object releasedList, object sync)
         {
+            // A map line's draw data of the last build are released under the map's release lock.
+            if (drawDatas == null)
+            {
+                return;
+            }
+            lock (sync ?? drawDatas)
+            {
+                for (int i = 0; i < drawDatas.Length; i++)
+                {
+                    Arction.RenderingEngine.DrawData.Dispose(drawDatas[i]);
+                    drawDatas[i] = null;
+                }
+            }
         }
         internal void RenderAmbientLight(System.Collections.Generic.List<Series3D.BarSeries3D> barSeries)
         {
@@ -869,6 +1070,8 @@ namespace Arction.Wpf.Charting
         }
         internal void RenderForPrint()
         {
+            // The page is drawn now (012's print document; 011's prints with Draw(true)).
+            Draw(true);
         }
         internal void RenderHeatRangeSurface()
         {
@@ -920,9 +1123,16 @@ namespace Arction.Wpf.Charting
         }
         internal void RendererCleanupAfterRemoteDesktopSession()
         {
+            // The session came back (or the engine reported a lost device): the chart's draw data are released and the
+            // device is made again before the next frame, which is asked for.
+            dmwla(fxpkj.ukfmr);
+            m_bEngineResetPending = true;
+            InvokeRender();
         }
-        internal void RestoreSize(int p0, int p1, System.Windows.Thickness p2)
+        internal void RestoreSize(int width, int height, System.Windows.Thickness margins)
         {
+            // 012's print document: the size (pixels) before the doubled print render and the view's margins are set back.
+            ApplyAndUpdateNewMarginsAfterChartPrint((int)(width / m_fDeviceScaleCoeffX), (int)(height / m_fDeviceScaleCoeffY), margins, GetUpdateType(), false);
         }
         /// <summary>The polar view's sectors behind (true) or in front of (false) the series.</summary>
         internal void SCD(bool behind)
@@ -948,20 +1158,48 @@ namespace Arction.Wpf.Charting
         }
         internal void SetChartWidthAndHeight_according_to_Limits()
         {
+            // The view's margins are the chart's least size: a width or height set below them is raised to them.
+            ViewBase view = m_viewMainEmulated;
+            if (view == null)
+            {
+                return;
+            }
+            double minWidth = DpiHelper.PxToDip(view.m_iMarginLeft + view.m_iMarginRight, true);
+            double minHeight = DpiHelper.PxToDip(view.m_iMarginTop + view.m_iMarginBottom, false);
+            if (!double.IsNaN(Width) && Width < minWidth)
+            {
+                Width = minWidth;
+            }
+            if (!double.IsNaN(Height) && Height < minHeight)
+            {
+                Height = minHeight;
+            }
         }
         /// <summary>3D lines drawn lit by the scene's lights (lines with normals, NormalWithShading) or in their plain colour.</summary>
         internal void SetLineShadingMode(bool withShading)
         {
             m_rd.SetRenderState(RenderState.Lighting, withShading);
         }
-        internal void SetPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs p0)
+        internal void SetPixelAlignmentEntries(System.Windows.Input.MouseButtonEventArgs eventArguments)
         {
+            // A press: a pixel alignment asked for (UpdatePixelAlignment) and not done yet is done now, so the positions of
+            // the drag map onto the pixels the frame draws.
+            if (m_bUpdatePixelAlignment)
+            {
+                m_bUpdatePixelAlignment = false;
+                HandlePixelAlignment();
+            }
         }
         internal void SetRenderDataDimensions()
         {
+            // The print renders at the control's size: the render size is taken from it again.
+            UpdateRenderSize((int)ActualWidth, (int)ActualHeight);
+            SetBoundsInternal(m_iWidth, m_iHeight);
         }
-        internal void SetRenderSize(int p0, int p1, bool p2)
+        internal void SetRenderSize(int width, int height, bool immediate)
         {
+            // 012's print document: the chart renders at the given (doubled) size.
+            InitDXGraphics(width / m_fDeviceScaleCoeffX, height / m_fDeviceScaleCoeffY, immediate);
         }
         internal void SetUpSplit()
         {
@@ -974,8 +1212,10 @@ namespace Arction.Wpf.Charting
         internal void SetupMissingSSegmentPath()
         {
         }
-        internal void ShowGraphRegion(int p0, int p1)
+        /// <summary>The chart's area of the given size as the draw data FZ the stencils start from (OYC).</summary>
+        internal void ShowGraphRegion(int width, int height)
         {
+            OYC(width, height);
         }
         /// <summary>The polar view's border around its graph area, when the view has one.</summary>
         internal void TCD()
@@ -983,9 +1223,10 @@ namespace Arction.Wpf.Charting
             if (m_viewPolar != null && m_viewPolar.m_tbMarginBorder != null)
                 m_viewPolar.DrawBorder();
         }
-        internal System.Drawing.Rectangle TDD(AxisX p0)
+        internal System.Drawing.Rectangle TDD(AxisX axisX)
         {
-            return default(System.Drawing.Rectangle);
+            // The area a non-sweeping X axis draws in (the screen frame's GetAxisRenderArea, 011's dmwum).
+            return GetAxisRenderArea(axisX);
         }
         internal void THD(double minX, double maxX, SeriesBaseXY series, int viewIndex, int mode)
         {
@@ -1013,6 +1254,13 @@ namespace Arction.Wpf.Charting
         }
         internal void UUC()
         {
+            // The cached surfaces that depend on the size and the title's measured height are dropped (made again by the
+            // next frame).
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_matTransparent);
+            if (m_title != null)
+            {
+                m_title.cjkzr = -1;
+            }
         }
         internal void UVC(Views.LegendBoxBase p0, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, bool p11, bool p12, out int p13, out int p14, out int p15, out int p16, out int p17, out int p18, out int p19, out int p20, ref Arction.RenderingDefinitions.PointInt p21)
         {
@@ -1025,11 +1273,15 @@ namespace Arction.Wpf.Charting
             Arction.RenderingDefinitions.PointInt titlePosition = new Arction.RenderingDefinitions.PointInt((int)p21.Width, (int)p21.Height);
             dmwjw(p0, p1, p2, p3, p4, p5, p6, p7, p8, p9, p10, p11 is bool && (bool)p11, p12 is bool && (bool)p12, out p13, out p14, out p15, out p16, out p17, out p18, out p19, out p20, ref titlePosition);
         }
-        internal void UWC(bool p0)
+        internal void UWC(bool releaseData)
         {
+            // The chart's draw data on the engine are released (with releaseData also the series' data caches).
+            dmwla(releaseData ? fxpkj.ukfms : fxpkj.ukfmr);
         }
         internal void UpdateChartFrame()
         {
+            // The frame's bounds follow the new render target.
+            SetBoundsInternal(m_iWidth, m_iHeight);
         }
         /// <summary>The 3D view's viewport (and the camera's aspect ratio) from the frame's size and the view's margins.</summary>
         internal void UpdateRenderDimensions()
@@ -1065,14 +1317,41 @@ namespace Arction.Wpf.Charting
         }
         internal void VWC()
         {
+            // The device could not be reset: it is made again by the re-creation timer.
+            StartRecreateTimer();
         }
         /// <summary>A pie slice's title at its projected point.</summary>
         internal void WBD(PointFloat position, Titles.SeriesTitle3D title)
         {
             DrawTitle(position, title);
         }
-        internal void WCD(object p0)
+        /// <summary>
+        /// The polar frame's legend box from its layout (VFE): the box's bounds and entry area, its grid of cells (columns,
+        /// rows, a cell as wide and high as the layout's entries) and the category titles measured, drawn by
+        /// RenderLightningChartUltimatePolar.
+        /// </summary>
+        internal void WCD(object layoutInfo)
         {
+            A.RH layout = layoutInfo as A.RH;
+            Views.ViewPolar.LegendBoxPolar legendBox = m_viewPolar != null ? m_viewPolar.m_legendBox as Views.ViewPolar.LegendBoxPolar : null;
+            if (layout == null || legendBox == null)
+                return;
+            legendBox.m_rectangleLegendBoxBounds = new RectangleRD(layout.A, layout.C, layout.F, layout.H);
+            legendBox.m_rectEntry = new RectangleRD(layout.A + layout.I, layout.C + layout.I, Math.Max(0, layout.F - 2 * layout.I), Math.Max(0, layout.H - 2 * layout.I));
+            const int padding = 2;
+            int checkBoxAndIcon = (legendBox.m_bShowCheckboxes ? legendBox.MTB + 4 : 0) + (legendBox.m_bShowIcons ? legendBox.NTB + 4 : 0);
+            LegendBoxRenderState state = new LegendBoxRenderState
+            {
+                ColumnCount = layout.L, RowCount = layout.J, VisibleColumnCount = layout.L, VisibleRowCount = layout.J, ColumnSpan = 1,
+                CellPadding = padding, SeriesSymbolSize = legendBox.NTB, ColorBandLength = legendBox.m_scale != null ? legendBox.m_scale.m_iScaleSizeDim1 : layout.M,
+                OutlineBounds = new System.Drawing.RectangleF(layout.A, layout.C, layout.F, layout.H),
+                RectCheckBoxes = new System.Collections.Generic.List<System.Drawing.RectangleF>(),
+                // One text rectangle as wide and high as the layout leaves an entry's text, so the cells fill the box.
+                RectTexts = new System.Collections.Generic.List<System.Drawing.RectangleF> { new System.Drawing.RectangleF(0, 0, Math.Max(0, layout.M - 2 * padding - checkBoxAndIcon), Math.Max(0, layout.K - 2 * padding)) },
+                SizeMaxText = new System.Drawing.SizeF(0, layout.O),
+                ShowAreaSeriesTitle = !layout.LC.IsEmpty, ShowLineSeriesTitle = !layout.GC.IsEmpty, ShowSectorTitle = !layout.MC.IsEmpty,
+            };
+            RenderLightningChartUltimatePolar(state);
         }
         internal void WVC(int p0, int p1, Series3D.SurfaceSeries3DBase p2, System.Drawing.Font p3, int p4, bool p5, int p6, int p7, bool p8, bool p9, double p10, System.Drawing.Color p11, SurfaceFillStyle p12, Titles.SeriesTitle3D p13, ValueRangePalette p14, string p15, int p16, int p17, ref Arction.RenderingDefinitions.PointInt p18, ref Arction.RenderingDefinitions.PointInt p19, ref Arction.RenderingDefinitions.PointInt p20, System.Collections.Generic.List<A.ZG> p21, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p22, LegendBox3D p23)
         {
@@ -1080,6 +1359,15 @@ namespace Arction.Wpf.Charting
         }
         internal void WYC()
         {
+            // The scroll bars' drawing is dropped.
+            foreach (HorizontalScrollBar scrollBar in m_listHorizontalScrollBars ?? new List<HorizontalScrollBar>())
+            {
+                scrollBar.GEC();
+            }
+            foreach (VerticalScrollBar scrollBar in m_listVerticalScrollBars ?? new List<VerticalScrollBar>())
+            {
+                scrollBar.GEC();
+            }
         }
         /// <summary>
         /// A data cursor at the mouse point: it finds the nearest data point and builds its haircross, tracking point and
@@ -1171,9 +1459,15 @@ namespace Arction.Wpf.Charting
         }
         internal void XYC()
         {
+            // The chart's own rectangles and stencil mask are dropped.
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref _stencilMaskGeneral);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_plotAreaRectData);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref wtemm);
         }
         internal void XZC()
         {
+            // 025's screen frame's step at the same place (PrepareSeriesRendering).
+            PrepareSeriesRendering();
         }
         /// <summary>The polar view's graph background inside its circle.</summary>
         internal void YCD(Views.ViewPolar.ViewPolar view)
@@ -1181,8 +1475,10 @@ namespace Arction.Wpf.Charting
             if (view != null)
                 RenderLightningChartUltimatePolarBackground(view);
         }
-        internal void YDC(LightningChart p0)
+        internal void YDC(LightningChart chart)
         {
+            // A part of the chart (title, scroll bars, ...) was replaced: the layout is made again and a frame drawn.
+            chart.InvalidateChartLayout();
         }
         internal void YGC()
         {
@@ -1229,7 +1525,8 @@ namespace Arction.Wpf.Charting
         }
         internal bool ZDD()
         {
-            return default(bool);
+            // The same question as 011's export asks at that place (dmwut).
+            return dmwut();
         }
         internal PointFloat ZFD(Titles.BorderedFilledTitle title, ref Alignment verticalAlignment, ref Alignment horizontalAlignment)
         {
@@ -1249,9 +1546,23 @@ namespace Arction.Wpf.Charting
         }
         internal void ZUC()
         {
+            // A frame: drawn now when headless (no WPF render pass comes), asked for otherwise.
+            if (ZU)
+            {
+                Graph_2D_Redraw();
+            }
+            else
+            {
+                InvokeRender();
+            }
         }
         internal void _AssignQualityRenderingProperties()
         {
+            // The render options not yet set to the device (anti-aliasing, line quality) are applied.
+            if (m_renderOptions != null && m_rd != null && !m_renderOptions.m_bRenderOptionsAlreadySetToDevice)
+            {
+                m_renderOptions.TDC(this);
+            }
         }
         internal PointFloat _CalcTitleLocationForCutOnEdges(Titles.ChartTitle title, ref Alignment verticalAlignment, ref Alignment horizontalAlignment)
         {
@@ -1260,12 +1571,21 @@ namespace Arction.Wpf.Charting
         }
         internal void _CheckEffectServices()
         {
+            // The effect timer (blinking highlights) runs while a frame asked for it.
+            if (m_effectControllerTimer != null && m_iEffectControllerTimerTick != 0 && !m_effectControllerTimer.IsEnabled)
+            {
+                m_effectControllerTimer.Start();
+            }
         }
         internal void _ClearRenderArea()
         {
+            // The map texture's area cleared before the layers are drawn into it (025's YED).
+            YED();
         }
         internal void _DesignerMode()
         {
+            // In a designer the chart's hints (a view without axes, ...) are made for the frame to show.
+            dmwlk();
         }
         internal Arction.RenderingEngine.DrawData _GetMaskLow(HighLowSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
@@ -1274,6 +1594,15 @@ namespace Arction.Wpf.Charting
         }
         internal void _InfoArea_CreateLabel()
         {
+            // The render size changed: the notices' labels, placed for the old size, are placed and drawn again.
+            LightningChartPrintableMessageBase[] notices = { QT, RT, ST, TT };
+            foreach (LightningChartPrintableMessageBase notice in notices)
+            {
+                if (notice != null)
+                {
+                    notice.GEC();
+                }
+            }
         }
         internal void _RenderIntensitySeries(Maps.Map map)
         {
@@ -1288,8 +1617,10 @@ namespace Arction.Wpf.Charting
             // After the series: its event markers through the engine.
             RegSeriesEventMarkers(minX, maxX, series, segmentIndex, viewIndex);
         }
-        internal void _randerMapLayers(Maps.Map p0)
+        internal void _randerMapLayers(Maps.Map map)
         {
+            // The map's backgrounds before its layers (025's UED).
+            UED(map);
         }
         /// <summary>011's name of the step at 025's RenderTriggeringAxesItems: the series titles not placed automatically.</summary>
         internal void calculateFrameInfo()
@@ -1306,17 +1637,26 @@ namespace Arction.Wpf.Charting
         {
             return default(System.Drawing.Rectangle);
         }
-        internal void dmwin(fxpqq p0)
+        internal void dmwin(fxpqq painter)
         {
+            // The vector export's painter becomes the one the drawing measures with and draws to (null: the engine again).
+            m_gdiExportRenderer = painter;
+            wtejf = painter != null ? new mvkdn(painter.qpnir) : null;
         }
         internal void dmwir()
         {
+            // The export starts from no cached size-dependent data (025's UUC at the same place of PaintEventCore).
+            UUC();
         }
         internal void dmwiw()
         {
+            // The zoom's last update ended: the chart applies it (as 025's zoom does with EndingUpdate).
+            EndingUpdate();
         }
         internal void dmwjj()
         {
+            // The original engine is back: the drawing cached for the swapped engine is released (025's PYC after its swap).
+            PYC();
         }
         internal void dmwjs()
         {
@@ -1382,8 +1722,10 @@ namespace Arction.Wpf.Charting
             Arction.RenderingDefinitions.PointFloat location = new Arction.RenderingDefinitions.PointFloat(boxX + border + column * columnWidth - scrollX + 4, boxY + border + row * rowHeight - scrollY + rowHeight / 2f);
             textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legendBox, null, title.pfvfz, location, font, color is ColorRD ? (ColorRD)color : legendBox.cjkpn, Alignment.Near, Alignment.Center, 0, ref title.pfvga));
         }
-        internal void dmwnw(bool p0)
+        internal void dmwnw(bool releaseData)
         {
+            // Before the engines are swapped back: the chart's draw data on the engine are released (025's UWC).
+            UWC(releaseData);
         }
         // The modifier keys held now (the zoom with Alt held).
         internal fxpke dmwor()
@@ -1392,7 +1734,8 @@ namespace Arction.Wpf.Charting
         }
         internal bool dmwox()
         {
-            return default(bool);
+            // Whether the chart runs in a designer (the design-time hints and the logo size ask it).
+            return m_bDesignerMode || System.ComponentModel.DesignerProperties.GetIsInDesignMode(this);
         }
         internal void dmwpi(AxisX p0, float p1, float p2, AxisY p3, int p4, int p5, float p6, System.Collections.Generic.List<fxplg> p7)
         {
@@ -1418,6 +1761,8 @@ namespace Arction.Wpf.Charting
         }
         internal void dmwqc()
         {
+            // 025's screen frame's step at the same place (PrepareSeriesRendering).
+            PrepareSeriesRendering();
         }
         internal void dmwqg(DataCursor.DataCursor cursor, PointFloat point, bool findOnlyExacts)
         {
@@ -1510,8 +1855,11 @@ namespace Arction.Wpf.Charting
         {
             VCD();
         }
-        internal void dmwth(object p0)
+        /// <summary>011's polar frame's legend box: its layout (wojng) drawn as the polar frame draws it (WCD).</summary>
+        internal void dmwth(object layoutResult)
         {
+            Views.ViewPolar.PerformLayoutPhaseOneResult result = layoutResult as Views.ViewPolar.PerformLayoutPhaseOneResult;
+            WCD(result != null ? result.Layout : layoutResult);
         }
         /// <summary>011's polar frame's chart title (XCD).</summary>
         internal void dmwti(Views.ViewPolar.ViewPolar view)
@@ -1541,6 +1889,9 @@ namespace Arction.Wpf.Charting
         }
         internal void dmwud()
         {
+            // At every end of the export's XY frame: the chart items' pending updates are applied (the screen frame's
+            // ResetCalculatedValues).
+            ResetCalculatedValues();
         }
         internal Arction.RenderingEngine.DrawData dmwuo(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
         {
@@ -1553,13 +1904,18 @@ namespace Arction.Wpf.Charting
         }
         internal void dmwvb()
         {
+            // The map's layers are reset after an axis was inverted (the screen frame's CalculateMapGridIndices).
+            PrepareMapToRendering();
         }
         internal void dmwvc()
         {
+            // The map's layers made from its data when missing (025's HED at the same place of PaintEventCore).
+            HED();
         }
-        internal Arction.RenderingDefinitions.ColorRD dmwwb(object p0)
+        /// <summary>011's name of a hovered title's highlight colour (CalculateTitleHighlightColor).</summary>
+        internal Arction.RenderingDefinitions.ColorRD dmwwb(object title)
         {
-            return default(Arction.RenderingDefinitions.ColorRD);
+            return CalculateTitleHighlightColor(title as Titles.BorderedFilledTitle);
         }
         internal Arction.RenderingDefinitions.PointFloat[] dmwwi(object p0, float p1, float p2)
         {
@@ -1610,37 +1966,64 @@ namespace Arction.Wpf.Charting
         internal void dmwyn(object p0, object p1, double p2, float p3, object p4, bool p5)
         {
         }
-        internal void dmwzk(AxisX p0, double p1, double p2, LineSeriesCursor p3, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> p4, float p5, ref bool p6, ref double p7, double p8, ref double p9, BlockSeriesBase p10, bool p11)
+        internal void dmwzk(AxisX axisX, double axisMin, double axisMax, LineSeriesCursor cursor, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> trackPoints, float cursorX, ref bool nearestFound, ref double nearestValue, double targetX, ref double nearestDistance, BlockSeriesBase series, bool drawToRenderer)
         {
+            MakeCursorForTrackableDataChunk(axisX, axisMin, axisMax, cursor, trackPoints, cursorX, ref nearestFound, ref nearestValue, targetX, ref nearestDistance, series, drawToRenderer);
         }
         internal void dmwzl(AxisX axisX, double minimum, double maximum, LineSeriesCursor cursor, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> trackPoints, ref bool nearestFound, ref double nearestValue, double targetX, ref double nearestDistance, PointLineSeriesBase series, object color, ref float cursorX, ref LineSeriesCoordinateSolveResult solveResult, ref SeriesXY.DigitalLineSeriesCoordinateSolveResult digitalResult, bool draw)
         {
             // The cursor's track point on a line series (025's TrackCursorOnPointLineSeries).
             TrackCursorOnPointLineSeries(axisX, minimum, maximum, cursor, trackPoints, ref nearestFound, ref nearestValue, targetX, ref nearestDistance, series, ref cursorX, ref solveResult, draw);
         }
-        internal void dmwzu(int p0)
+        internal void dmwzu(int visibleAxisCount)
         {
+            // The X axes' grids on the graph, behind or in front of the series (011's DrawAxisXGridOnGraph).
+            DrawAxisXGridOnGraph(visibleAxisCount);
         }
-        internal void dmwzv(fxpkg p0, bool p1)
+        internal void dmwzv(fxpkg previousDrawType, bool notify)
         {
+            // The export ends: the painter is let go (measuring and drawing go back to the engine), the draw type in effect
+            // before is set back and what was made for the painter is dropped (025's SID at the same place).
+            if (notify)
+            {
+                PrintTrace7("Vector export ended before drawing.");
+            }
+            dmwin(null);
+            wtefe = previousDrawType;
+            if (m_viewXY != null)
+            {
+                m_viewXY.ZGC(false);
+            }
+            UUC();
         }
         internal void dmwzy()
         {
+            // 025's PaintEventCore step at the same place (VID).
+            VID();
         }
-        internal void dmwzz(bool p0)
+        internal void dmwzz(bool aboveVectorMap)
         {
+            // The tile layers under (false) or over (true) the vector map start loading for the export.
+            StartMapLayerFetching(aboveVectorMap);
         }
         internal void dmxaa()
         {
+            // The export draws the whole map in dmxab (or per axis in dmxaf); nothing of it is left after the tiles over it.
         }
         internal void dmxab()
         {
+            // The whole map into the export (backgrounds, layers, cities and labels).
+            RenderMap();
         }
-        internal void dmxaf(AxisX p0)
+        internal void dmxaf(AxisX axisX)
         {
+            // The map layers drawn with the axis' series (when the intensity series sit between them).
+            RenderMapLayersOnAxisX(axisX);
         }
         internal void dmxak()
         {
+            // 025's PaintEventCore step at the same place (HJD).
+            HJD();
         }
         internal void dmxaz(Arction.RenderingEngine.DrawData shape)
         {
@@ -1674,15 +2057,23 @@ namespace Arction.Wpf.Charting
         }
         internal void dmxce()
         {
+            // The margin border (025's VKD at the same place of PaintEventCore).
+            VKD();
         }
         internal void dmxcf()
         {
+            // The graph background (025's WKD at the same place of PaintEventCore).
+            WKD();
         }
         internal void dmxcg()
         {
+            // The view's layout before the background (025's XKD at the same place of PaintEventCore).
+            XKD();
         }
         internal void dmxcj()
         {
+            // 025's PaintEventCore step at the same places (ALD).
+            ALD();
         }
         internal System.Collections.Generic.List<fxpqn> dmxda(float p0, float p1, float p2, float p3, float p4, float p5, LineStyle p6, SurfaceWireframeType3D p7, System.Collections.Generic.List<PaletteStep> p8, int p9, bool p10)
         {
@@ -1700,6 +2091,8 @@ namespace Arction.Wpf.Charting
         }
         internal void finishMapRendering()
         {
+            // The map over the tile layers (025's RenderMapFloor at the same place of its frame).
+            RenderMapFloor();
         }
         internal void lvgvl(double p0, Arction.RenderingDefinitions.BatchTextDrawItem p1, int p2, object p3)
         {
@@ -1707,19 +2100,36 @@ namespace Arction.Wpf.Charting
         internal void m_AddEndPointLabel(double p0, Arction.RenderingDefinitions.BatchTextDrawItem p1, int p2, object p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4)
         {
         }
-        internal System.Windows.Thickness m_RenderToCoordinateChanged(int p0, int p1, int p2, int p3, bool p4, object p5, TargetImageFormat p6, out bool p7, out ChartUpdateTypes p8, out bool p9)
+        internal System.Windows.Thickness m_RenderToCoordinateChanged(int width, int height, int nativeWidth, int nativeHeight, bool allowScreenCoordinateChanges, object options, TargetImageFormat format, out bool triggerGDIRender, out ChartUpdateTypes updateType, out bool aspectRatioDifference)
         {
-            p7 = default(bool);
-            p8 = default(ChartUpdateTypes);
-            p9 = default(bool);
-            return default(System.Windows.Thickness);
+            // An image at another size than the screen's: the view's margins are kept (the caller hands them back to
+            // m_RenderToCoordinateChangesRestore); when screen coordinates may change they scale with the size, so the graph
+            // takes the same share of the image. Vector formats are drawn by the GDI engine.
+            System.Windows.Thickness margins = m_viewMainEmulated != null ? m_viewMainEmulated.Margins : new System.Windows.Thickness(0);
+            triggerGDIRender = format == TargetImageFormat.Emf || format == TargetImageFormat.Svg || format == TargetImageFormat.Wmf;
+            updateType = GetUpdateType();
+            aspectRatioDifference = (long)width * nativeHeight != (long)height * nativeWidth;
+            if (allowScreenCoordinateChanges && m_viewMainEmulated != null && nativeWidth > 0 && nativeHeight > 0)
+            {
+                double sx = (double)width / nativeWidth;
+                double sy = (double)height / nativeHeight;
+                m_viewMainEmulated.Margins = new System.Windows.Thickness(margins.Left * sx, margins.Top * sy, margins.Right * sx, margins.Bottom * sy);
+            }
+            return margins;
         }
-        internal void m_RenderToCoordinateChangesRestore(int p0, int p1, System.Windows.Thickness p2, ChartUpdateTypes p3, bool p4)
+        internal void m_RenderToCoordinateChangesRestore(int nativeWidth, int nativeHeight, System.Windows.Thickness margins, ChartUpdateTypes updateType, bool aspectRatioDifference)
         {
+            // The capture is done: the render target goes back to the screen's size (save rendering ended), the margins and
+            // the update type are set back and the chart is drawn again.
+            if (m_rd != null)
+            {
+                ResizeRenderTargetForSave(nativeWidth, nativeHeight, false);
+            }
+            RestoreViewMarginsAndUpdateType(margins, updateType);
         }
-        /// <summary>011's name of the step at 025's RenderIntensitySeries: the intensity series of the X axis before the map layer.</summary>
         internal void onXGridRenderingFinished(AxisX axisX)
         {
+            // The map is drawn per X axis: the axis' intensity series between its layers (025's RenderIntensitySeries).
             RenderIntensitySeries(axisX);
         }
         /// <summary>011's name of the step at 025's RenderChartItems: the X axes, between the Y axes' grid and label passes.</summary>
@@ -1752,8 +2162,11 @@ namespace Arction.Wpf.Charting
             // The tick points inside the axis' segment (025's BringNotAllPointsVertical).
             return BringNotAllPointsVertical(points, top, bottom);
         }
-        internal void setMapClipping(bool p0)
+        internal void setMapClipping(bool aboveVectorMap)
         {
+            // The tile layers under the vector map (false, before it) or over it (true, after it): 025's DrawTileLayers at
+            // the same places of its frame.
+            DrawTileLayers(aboveVectorMap);
         }
         internal Arction.RenderingEngine.DrawData shiftDrawDataBetweenAxes(HighLowSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
@@ -1796,6 +2209,7 @@ namespace Arction.Wpf.Charting
         }
         internal void zoomAnimation()
         {
+            // This build zooms at once (the axes' ranges are set by the zoom itself); no zoom steps are left to animate.
         }
     }
 }

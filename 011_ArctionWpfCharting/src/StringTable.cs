@@ -9,16 +9,19 @@ namespace Arction.Wpf.Charting
     {
         internal static string Get(int id)
         {
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
 
         internal static string PolygonSeriesTitleText()
         {
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
 
         internal static string LegendBoxItemTitleText()
         {
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }
@@ -30,6 +33,7 @@ namespace Arction.Wpf.Charting
     {
         internal static string GetString(int id)
         {
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }
@@ -41,6 +45,7 @@ namespace Arction.Wpf.Charting
     {
         internal static string GetString(int id)
         {
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }
@@ -52,6 +57,7 @@ namespace Arction.Wpf.Charting
     {
         internal static string GetMessage(int id)
         {
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }
@@ -65,6 +71,7 @@ namespace Arction.Wpf.Charting
 
         internal static string GetString(int id)
         {
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
 
@@ -158,6 +165,7 @@ namespace A
     {
         internal static string GetString(int id)
         {
+            // Hidden-string reader: the table is not part of the source.
             return null;
         }
     }

@@ -1555,7 +1555,7 @@ namespace Arction.Wpf.Charting.Axes
 		/// </summary>
 		internal virtual void internal_RemoveGdiResources()
 		{
-			// Right empty: the base draws with no GDI objects of its own (the X axis releases its divider and ring lines).
+			// The base axis holds no GDI objects; the X axis releases its own in its override.
 		}
 
 		/// <summary>
@@ -1563,7 +1563,7 @@ namespace Arction.Wpf.Charting.Axes
 		/// </summary>
 		internal virtual bool internal_IsHit(int x, int y)
 		{
-			// The base has no label area to hit (the X axis overrides this).
+			// The base axis has no label area of its own to test; the X axis tests its labels in its override.
 			return false;
 		}
 

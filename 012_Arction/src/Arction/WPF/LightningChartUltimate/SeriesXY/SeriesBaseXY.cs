@@ -1135,7 +1135,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         // Drops the series' hit-test shapes (and with them the coordinate transforms they were made with).
         internal virtual void SeriesInvalidateHitTest()
         {
-            // Right empty: the base keeps no hit-test shapes (the constant line overrides this).
+            // The base series keeps no hit-test shapes; the series that keep some override this.
         }
 
         internal virtual void SeriesInvalidateHitTestAndCoordTransformData()
@@ -1185,7 +1185,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         internal virtual bool InvokeMouseActionsEvent()
         {
-            // The base raises no mouse actions event, so the rendering goes on (the band overrides this).
+            // The base series raises no mouse action events (the bands raise theirs in their override).
             return false;
         }
 
