@@ -1737,27 +1737,33 @@ namespace Arction.Wpf.Charting
             // Whether the chart runs in a designer (the design-time hints and the logo size ask it).
             return m_bDesignerMode || System.ComponentModel.DesignerProperties.GetIsInDesignMode(this);
         }
-        internal void dmwpi(AxisX p0, float p1, float p2, AxisY p3, int p4, int p5, float p6, System.Collections.Generic.List<fxplg> p7)
+        // 011's names of the bar steps (its vector drawing): the same layout as KZC, LZC, MZC, NZC, OZC and PZC, the
+        // rectangles then copied to the series' RenderData, which that drawing reads.
+        internal void dmwpi(AxisX axisX, float segmentTop, float segmentHeight, AxisY axisY, int groupWidth, int groupCount, float baseLevelCoord, System.Collections.Generic.List<fxplg> groups)
         {
+            KZC(axisX, segmentTop, segmentHeight, axisY, groupWidth, groupCount, baseLevelCoord, groups);
+            groups.ForEach(group => ((BarRenderData)group).SeriesReferences.ForEach(series => series.CopyBarsToRenderData()));
         }
-        internal int dmwpj(AxisX p0, int p1, System.Collections.Generic.List<fxplg> p2, fxplx p3)
+        internal int dmwpj(AxisX axisX, int groupCount, System.Collections.Generic.List<fxplg> groups, fxplx segment)
         {
-            return default(int);
+            return PositionBarsX(axisX, groupCount, groups.ConvertAll(group => (BarRenderData)group), segment);
         }
-        internal void dmwpk(AxisX p0, AxisY p1, int p2, float p3, System.Collections.Generic.List<fxplg> p4, int p5, fxplx p6)
+        internal void dmwpk(AxisX axisX, AxisY axisY, int groupCount, float baseLevelCoord, System.Collections.Generic.List<fxplg> groups, int groupHeight, fxplx segment)
         {
+            PositionBarsY(axisX, axisY, groupCount, baseLevelCoord, groups.ConvertAll(group => (BarRenderData)group), groupHeight, segment);
+            groups.ForEach(group => ((BarRenderData)group).SeriesReferences.ForEach(series => series.CopyBarsToRenderData()));
         }
-        internal int dmwpl(AxisY p0, int p1, System.Collections.Generic.List<fxplg> p2, int p3)
+        internal int dmwpl(AxisY axisY, int groupCount, System.Collections.Generic.List<fxplg> groups, int graphBottom)
         {
-            return default(int);
+            return NZC(axisY, groupCount, groups, graphBottom);
         }
-        internal int dmwpm(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<fxplg> p2)
+        internal int dmwpm(System.Collections.Generic.List<BarSeries> seriesList, int maxValueCount, ref System.Collections.Generic.List<fxplg> groups)
         {
-            return default(int);
+            return OZC(seriesList, maxValueCount, ref groups);
         }
-        internal int dmwpn(System.Collections.Generic.List<BarSeries> p0, int p1, ref System.Collections.Generic.List<fxplg> p2, double p3, double p4)
+        internal int dmwpn(System.Collections.Generic.List<BarSeries> seriesList, int maxValueCount, ref System.Collections.Generic.List<fxplg> groups, double minimum, double maximum)
         {
-            return default(int);
+            return PZC(seriesList, maxValueCount, ref groups, minimum, maximum);
         }
         internal void dmwqc()
         {

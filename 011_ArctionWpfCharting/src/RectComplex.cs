@@ -22,5 +22,11 @@ namespace Arction.Wpf.Charting
         {
             return segment == null ? null : new RectComplex { Minimum = segment.A, Maximum = segment.C, Bounds = segment.J };
         }
+
+        /// <summary>011's X axis segment (fxplx) as the bar layout takes it; null stays null.</summary>
+        public static implicit operator RectComplex(fxplx segment)
+        {
+            return segment == null ? null : new RectComplex { Minimum = segment.jrdug, Maximum = segment.jrduh, Bounds = segment.jrdul };
+        }
     }
 }

@@ -205,6 +205,17 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_listRectF.Clear();
             m_listValues.Clear();
             m_listValueIndexes.Clear();
+            cjlaj.wfikf.Clear();
+        }
+
+        /// <summary>The bars laid out are given to 011's vector drawing, which reads them from RenderData (wfikf).</summary>
+        internal void CopyBarsToRenderData()
+        {
+            cjlaj.wfikf.Clear();
+            foreach (RectangleF rect in m_listRectF)
+            {
+                cjlaj.wfikf.Add(rect);
+            }
         }
 
         internal void PUD(int startIndex, int count)
