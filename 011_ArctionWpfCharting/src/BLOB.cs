@@ -8,6 +8,7 @@ namespace Arction.Wpf.Charting
         {
             internal static string NFB(int id)
             {
+                // The string table is not part of the source.
                 return null;
             }
         }

@@ -201,6 +201,9 @@ namespace Arction.Wpf.Charting
                 }
             }
 
+            // The axis' end-point labels (m_AddEndPointLabel, which the caller hands these) are placed with the axis, range
+            // and label measures of this pass.
+            m_CheckMinEndPointLabel = m_CheckMaxEndPointLabel = (axis, minimum, maximum, maxLength, maxWidth);
             // When no label formats to non-empty text, every value is kept (step 1).
             return step;
         }

@@ -167,6 +167,7 @@ namespace Arction.Wpf.Charting
         }
         internal PointFloat ApplyTitleShadowOffsetBand(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
         {
+            // Only caller: 011's DrawBandSeriesTitle (LightningChart.33.cs), which nothing calls (the frame titles bands with dmxbl).
             return default(PointFloat);
         }
         /// <summary>A sector's fill over its bounds (the sector's stencil keeps it inside the sector): AFD's drawing.</summary>
@@ -185,6 +186,7 @@ namespace Arction.Wpf.Charting
         }
         internal void BLD(int p0)
         {
+            // Only caller: 025's ALD (LightningChartUltimateRendering.cs), reached only from PaintEventCore, which nothing calls.
         }
         /// <summary>011's segment step at the place of 025's YGD: the persistent rendering layers of the X axis.</summary>
         internal void BeginSeriesRendering(AxisX axisX)
@@ -263,16 +265,19 @@ namespace Arction.Wpf.Charting
             // The button is up: the object the press interacted with is let go (the wheel zooms again).
             m_dxaInteractiveObject = null;
         }
-        internal Arction.RenderingDefinitions.PointFloat[] ClipVerticesToRange(object p0, float p1, float p2)
+        internal Arction.RenderingDefinitions.PointFloat[] ClipVerticesToRange(object points, float top, float bottom)
         {
-            return default(Arction.RenderingDefinitions.PointFloat[]);
+            // 025's name of the tick points inside the Y range (dmwwi).
+            return dmwwi(points as Arction.RenderingDefinitions.PointFloat[], top, bottom);
         }
         internal void ConstructLabel(ref string p0, System.Drawing.Font p1, object p2, ref System.Drawing.RectangleF p3)
         {
+            // Only caller: 025's DrawLegendBoxNodeOrIcon (LightningChartUltimate.8.cs), which nothing calls.
         }
-        internal object ConvertVertices(object p0, bool p1)
+        internal object ConvertVertices(object points, bool isXAxis)
         {
-            return default(object);
+            // 025's name of the grid lines through the tick points (dmxbz).
+            return dmxbz(points as Arction.RenderingDefinitions.PointFloat[], isXAxis);
         }
         internal fxpqn CreateAxisCutoff(HighLowSeriesBase series, double minX, double maxX, float segmentTop, float segmentHeight)
         {
@@ -350,6 +355,7 @@ namespace Arction.Wpf.Charting
         }
         internal void DisplayFailedAutorunDescriptors(string p0)
         {
+            // Only caller: 011's SegmentDrawLoop (LightningChart.18.cs), reached only from MarginLoopFrame, which nothing calls.
         }
         internal void DisposeDXGraphics()
         {
@@ -406,11 +412,14 @@ namespace Arction.Wpf.Charting
         {
             SetLineShadingMode(withShading);
         }
-        internal void DrawAxisRangeSelectorsAndArrows(double p0, double p1, StockSeries p2, int p3)
+        internal void DrawAxisRangeSelectorsAndArrows(double minX, double maxX, StockSeries series, int axisPart)
         {
+            // After a stock series of the export: its event markers, as the export draws them after its other series.
+            DrawSeriesEventMarkers(minX, maxX, series, axisPart);
         }
         internal void DrawBackgroundWinformsWPF(int p0, int p1, int p2, int p3, int p4, ref System.Drawing.Rectangle p5, Shadow p6, int p7, System.Drawing.Color p8, Fill p9)
         {
+            // Only callers: the map legend's Draw/DrawWinforms (FenteToLegendBox, through DrawBackground), which only 012's tile layer's JKD/KKD call, and nothing calls those.
         }
         internal void DrawBackground(int p0, int p1, int p2, int p3, int p4, ref System.Drawing.Rectangle p5, Shadow p6, int p7, System.Drawing.Color p8, Fill p9)
         {
@@ -696,6 +705,7 @@ namespace Arction.Wpf.Charting
         }
         internal void HKD(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5)
         {
+            // Only caller: 025's PaintGridX (LightningChartUltimate.43.cs), reached only from PaintEventCore, which nothing calls.
         }
         internal void HXC(string message)
         {
@@ -735,6 +745,7 @@ namespace Arction.Wpf.Charting
         }
         internal void KKD(AxisX p0, double p1, double p2, int p3, System.Drawing.Rectangle p4, bool p5, bool p6)
         {
+            // Only caller: 025's PaintGridX (LightningChartUltimate.43.cs), reached only from PaintEventCore, which nothing calls.
         }
         /// <summary>The chart's background under a round or pie view's frame (011's dmwls).</summary>
         internal void KXC()
@@ -943,6 +954,7 @@ namespace Arction.Wpf.Charting
         }
         internal void QVC()
         {
+            // Only caller: 025's ALD (LightningChartUltimateRendering.cs), reached only from PaintEventCore, which nothing calls.
         }
         internal void RZC(bool headless)
         {
@@ -1203,6 +1215,7 @@ namespace Arction.Wpf.Charting
         }
         internal void SetUpSplit()
         {
+            // Only caller: 011's MarginLoopFrame (LightningChart.18.cs), which nothing calls.
         }
         /// <summary>Whether what is drawn next writes depth (the depth test stays as set).</summary>
         internal void SetZWriteEnable(bool enable)
@@ -1211,6 +1224,7 @@ namespace Arction.Wpf.Charting
         }
         internal void SetupMissingSSegmentPath()
         {
+            // Only caller: 011's MarginLoopFrame (LightningChart.18.cs), which nothing calls.
         }
         /// <summary>The chart's area of the given size as the draw data FZ the stencils start from (OYC).</summary>
         internal void ShowGraphRegion(int width, int height)
@@ -1635,6 +1649,7 @@ namespace Arction.Wpf.Charting
         }
         internal System.Drawing.Rectangle calculateTimeRect(AxisX p0)
         {
+            // Only caller: 011's xAxisDrawing (LightningChart.17.cs), reached only from paintZoomAnimation2, which nothing calls.
             return default(System.Drawing.Rectangle);
         }
         internal void dmwin(fxpqq painter)
@@ -1660,6 +1675,8 @@ namespace Arction.Wpf.Charting
         }
         internal void dmwjs()
         {
+            // Before the export's legend boxes: 025's step at the same place of DrawLegendBox().
+            RealizeAxisXMarginRightForLegendBox();
         }
         internal void dmwjw(Views.LegendBoxBase legendBox, int boxX, int boxY, int border, int scrollX, int scrollY, int row, int column, int rowHeight, int columnWidth, int lineHeight, bool showScale, bool scaleItems, out int textX, out int textY, out int checkBoxX, out int itemY, out int iconX, out int iconCenterY, out int scaleX, out int scaleY, ref Arction.RenderingDefinitions.PointInt titlePosition)
         {
@@ -1899,14 +1916,16 @@ namespace Arction.Wpf.Charting
             // ResetCalculatedValues).
             ResetCalculatedValues();
         }
-        internal Arction.RenderingEngine.DrawData dmwuo(SeriesBaseXY p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData dmwuo(SeriesBaseXY series, double minimum, double maximum, float segmentTop, float segmentHeight)
         {
-            return default(Arction.RenderingEngine.DrawData);
+            // The series' clip areas as stencil draw data (011's name of CreateStencilClearingData).
+            return CreateStencilClearingData(series, minimum, maximum, segmentTop, segmentHeight);
         }
 
-        internal Arction.RenderingEngine.DrawData dmwuo(object p0, double p1, double p2, float p3, float p4)
+        internal Arction.RenderingEngine.DrawData dmwuo(object series, double minimum, double maximum, float segmentTop, float segmentHeight)
         {
-            return default(Arction.RenderingEngine.DrawData);
+            // The series' clip areas as stencil draw data (011's name of CreateStencilClearingData).
+            return CreateStencilClearingData(series, minimum, maximum, segmentTop, segmentHeight);
         }
         internal void dmwvb()
         {
@@ -1923,20 +1942,31 @@ namespace Arction.Wpf.Charting
         {
             return CalculateTitleHighlightColor(title as Titles.BorderedFilledTitle);
         }
-        internal Arction.RenderingDefinitions.PointFloat[] dmwwi(object p0, float p1, float p2)
+        internal Arction.RenderingDefinitions.PointFloat[] dmwwi(Arction.RenderingDefinitions.PointFloat[] points, float top, float bottom)
         {
-            return default(Arction.RenderingDefinitions.PointFloat[]);
+            // The export's Y axis tick points inside the axis' segment (the screen frame's reverseMajorLineCoordinates).
+            return points == null ? null : BringNotAllPointsVertical(points, top, bottom);
         }
-        internal Arction.RenderingDefinitions.PointFloat[] dmwwj(Arction.RenderingDefinitions.PointFloat[] p0, float p1, float p2)
+        internal Arction.RenderingDefinitions.PointFloat[] dmwwj(Arction.RenderingDefinitions.PointFloat[] points, float left, float right)
         {
-            return null;
+            // The export's X axis tick points inside the drawing area's columns.
+            return points == null ? null : BringNotAllPointsHorizontal(points, left, right);
         }
-        internal int dmwwk(AxisY p0, double p1, double p2, string p3, string p4, double[] p5, int p6, object p7, LightningChart.mvkdn p8, float p9, ref int p10, ref int p11)
+        internal int dmwwk(AxisY axis, double minimum, double maximum, string numberFormat, string timeFormat, double[] ticks, int tickCount, object font, LightningChart.mvkdn measurer, float height, ref int labelsLength, ref int labelsHeight)
         {
-            return default(int);
+            // The export's Y axis label step (the screen frame's calculateSparsation). The axis' end-point labels (lvgvl, which
+            // the caller hands lvgvj and lvgvk) are made with the axis, formats and label height of this pass.
+            int step = calculateSparsation(axis, minimum, maximum, numberFormat, timeFormat, ticks, tickCount, font as SharedFont, measurer, height, ref labelsLength, ref labelsHeight);
+            lvgvj = lvgvk = (axis, timeFormat, numberFormat, labelsHeight);
+            return step;
         }
-        internal void dmwwq(object p0, PointFloat p1, Arction.RenderingDefinitions.SharedFont p2, object p3, Arction.RenderingDefinitions.RectangleRD p4, int p5, Arction.RenderingDefinitions.PointFloat[] p6, Arction.RenderingDefinitions.PointFloat[] p7, object p8, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p9, AxisXYBase p10, Titles.TitleBase p11, Arction.RenderingDefinitions.Alignment p12, Alignment p13)
+        internal void dmwwq(object format, PointFloat location, Arction.RenderingDefinitions.SharedFont font, object color, Arction.RenderingDefinitions.RectangleRD textRectangle, int divider, Arction.RenderingDefinitions.PointFloat[] tickPoints, Arction.RenderingDefinitions.PointFloat[] minorPoints, object minorValues, System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> labels, AxisXYBase axis, Titles.TitleBase title, Arction.RenderingDefinitions.Alignment horizontalAlignment, Alignment verticalAlignment)
         {
+            // A logarithmic axis' extra end label from its minor ticks (the screen frame's DrawEndPointLabel); the X axis
+            // hands its time units, not its format, so its own time format is used.
+            Converter<Arction.RenderingDefinitions.PointFloat, PointFloat> toChartPoint = point => new PointFloat(point.X, point.Y);
+            AddEndPointLabel(format as string ?? axis.m_strLabelsTimeFormat, location, font, (ColorRD)color, textRectangle, divider, tickPoints == null ? null : Array.ConvertAll(tickPoints, toChartPoint),
+                minorPoints == null ? null : Array.ConvertAll(minorPoints, toChartPoint), minorValues as double[], labels, axis, title as Titles.AxisTitle, horizontalAlignment, verticalAlignment);
         }
         internal void dmwyh(bool unusedFlag, AxisX axisX, fxpkc layer, double minimum, double maximum, int axisIndex, Arction.RenderingDefinitions.RectangleRD graphRect, int segmentIndex)
         {
@@ -1969,8 +1999,10 @@ namespace Arction.Wpf.Charting
             }
             return null;
         }
-        internal void dmwyn(object p0, object p1, double p2, float p3, object p4, bool p5)
+        internal void dmwyn(System.Collections.Generic.List<Arction.RenderingDefinitions.RectangleRD> rects, System.Collections.Generic.List<Fill> fills, double angle, float borderWidth, ColorRD borderColor, bool useStencil)
         {
+            // The bars' rectangles with their fills through the engine (025's LHD).
+            LHD(rects.ConvertAll(rect => (System.Drawing.RectangleF)rect), fills, angle, borderWidth, borderColor, useStencil);
         }
         internal void dmwzk(AxisX axisX, double axisMin, double axisMax, LineSeriesCursor cursor, System.Collections.Generic.List<Arction.RenderingDefinitions.PointInt> trackPoints, float cursorX, ref bool nearestFound, ref double nearestValue, double targetX, ref double nearestDistance, BlockSeriesBase series, bool drawToRenderer)
         {
@@ -2036,8 +2068,10 @@ namespace Arction.Wpf.Charting
             // The vector painter: the annotation's shape added to the clip path being built (between qpnhl and qpnhm).
             wtenx.AddClipPath(shape as fxpqn);
         }
-        internal void dmxbd(object p0, object p1, float p2, float p3, object p4, bool p5)
+        internal void dmxbd(System.Collections.Generic.List<Arction.RenderingDefinitions.RectangleRD> rects, System.Collections.Generic.List<Fill> fills, float angle, float borderWidth, ColorRD borderColor, bool useClipping)
         {
+            // The export's bar and band rectangles with their fills through its drawer (011's DrawBarRectangles).
+            DrawBarRectangles(rects, fills, (int)angle, borderWidth, borderColor, useClipping);
         }
         internal PointFloat dmxby(Titles.BorderedFilledTitle title, ref Alignment verticalAlignment, ref Alignment horizontalAlignment)
         {
@@ -2051,15 +2085,53 @@ namespace Arction.Wpf.Charting
             Titles.BorderedFilledTitle borderedTitle = title as Titles.BorderedFilledTitle;
             return borderedTitle == null ? default(PointFloat) : dmwww(borderedTitle, ref verticalAlignment, ref horizontalAlignment);
         }
-        internal Arction.RenderingDefinitions.PointFloat[] dmxbz(object p0, bool p1)
+        internal Arction.RenderingDefinitions.PointFloat[] dmxbz(Arction.RenderingDefinitions.PointFloat[] tickPoints, bool isXAxis)
         {
-            return default(Arction.RenderingDefinitions.PointFloat[]);
+            // The export's grid lines through the tick points (two points a tick): an X axis' lines run from the graph's top
+            // to its bottom margin, a Y axis' from its left to its right margin.
+            if (tickPoints == null)
+                return null;
+            Arction.RenderingDefinitions.PointFloat[] lines = new Arction.RenderingDefinitions.PointFloat[tickPoints.Length];
+            for (int i = 0; i + 1 < lines.Length; i += 2)
+            {
+                lines[i] = isXAxis ? new Arction.RenderingDefinitions.PointFloat(tickPoints[i].X, wtemy) : new Arction.RenderingDefinitions.PointFloat(wtemx, tickPoints[i].Y);
+                lines[i + 1] = isXAxis ? new Arction.RenderingDefinitions.PointFloat(tickPoints[i].X, wtefq - wtena) : new Arction.RenderingDefinitions.PointFloat(wtefr - wtemz, tickPoints[i].Y);
+            }
+            return lines;
         }
-        internal void dmxcc(AxisX p0)
+        internal void dmxcc(AxisX axis)
         {
+            // The export's static major grid of a triggering X axis (the screen frame's RenderStaticXMajorGrid).
+            DrawStaticXGridToExport(axis, (int)axis.m_triggering.m_staticXGridMajorOptions.m_uiDivCount + 1, axis.m_triggering.m_staticXGridMajorOptions, false);
         }
-        internal void dmxcd(AxisX p0)
+        internal void dmxcd(AxisX axis)
         {
+            // The export's static minor grid of a triggering X axis (the screen frame's RenderStaticXMinorGrid), kept to the
+            // axis' segments.
+            DrawStaticXGridToExport(axis, (int)(axis.m_triggering.m_staticXGridMajorOptions.m_uiDivCount * axis.m_triggering.m_staticXGridMinorOptions.m_uiDivCount) + 1, axis.m_triggering.m_staticXGridMinorOptions, true);
+        }
+        /// <summary>Evenly spaced vertical grid lines over the graph width through the export's drawer, optionally clipped to the axis' segments.</summary>
+        private void DrawStaticXGridToExport(AxisX axis, int lineCount, GridOptions options, bool clipToSegments)
+        {
+            // One line would make no grid.
+            if (wtenx == null || lineCount < 2)
+                return;
+            Arction.RenderingDefinitions.PointFloat[] lines = new Arction.RenderingDefinitions.PointFloat[lineCount * 2];
+            float spacing = (float)(wtefr - m_viewXY.m_iMarginRight - m_viewXY.m_iMarginLeft) / (lineCount - 1);
+            for (int i = 0; i < lineCount; i++)
+                lines[2 * i].X = lines[2 * i + 1].X = m_viewXY.m_iMarginLeft + i * spacing;
+            bool clipped = clipToSegments && axis.cjlzr.nwegk != null && 0 < axis.cjlzr.nwegk.Count;
+            if (clipped)
+            {
+                wtenx.qpnhl();
+                foreach (fxplx segment in axis.cjlzr.nwegk)
+                    wtenx.qpnhg(segment.jrdul);
+                wtenx.qpnhm();
+            }
+            fxpqn grid = wtenx.qpnhw(dmwzh(lines, true, options), true, 1f, unchecked((Arction.RenderingDefinitions.LinePattern)(-1)), 1, (Arction.RenderingDefinitions.LineAntialias)0, options.cjkkl.ToArgb(), (Arction.RenderingDefinitions.LineJointMitering)0, true, false);
+            wtenx.qpnhr(grid, true);
+            if (clipped)
+                wtenx.qpnho();
         }
         internal void dmxce()
         {
@@ -2078,12 +2150,14 @@ namespace Arction.Wpf.Charting
         }
         internal void dmxcj()
         {
-            // 025's PaintEventCore step at the same places (ALD).
-            ALD();
+            // The export's legend boxes through its drawer (011's DrawLegendBoxes; 025's PaintEventCore draws them at the same
+            // places with its GDI painter, ALD, which the export does not make).
+            DrawLegendBoxes();
         }
-        internal System.Collections.Generic.List<fxpqn> dmxda(float p0, float p1, float p2, float p3, float p4, float p5, LineStyle p6, SurfaceWireframeType3D p7, System.Collections.Generic.List<PaletteStep> p8, int p9, bool p10)
+        internal System.Collections.Generic.List<fxpqn> dmxda(float left, float top, float width, float height, float gridWidth, float gridHeight, LineStyle lineStyle, SurfaceWireframeType3D wireframeType, System.Collections.Generic.List<PaletteStep> steps, int stepIndex, bool isGradient)
         {
-            return default(System.Collections.Generic.List<fxpqn>);
+            // The export's wireframe paths of a surface or intensity legend scale (011's dmxcp, which the legend icons use).
+            return dmxcp(left, top, width, height, lineStyle, wireframeType, steps, stepIndex, gridWidth, gridHeight, isGradient, false);
         }
         internal void dmxdg(LegendBoxXY p0, SeriesBaseXY p1, string p2, Arction.RenderingDefinitions.ColorRD p3, object p4, int p5, int p6, int p7, int p8, int p9, object p10, object p11, int p12, int p13, bool p14, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p15)
         {
@@ -2100,11 +2174,59 @@ namespace Arction.Wpf.Charting
             // The map over the tile layers (025's RenderMapFloor at the same place of its frame).
             RenderMapFloor();
         }
-        internal void lvgvl(double p0, Arction.RenderingDefinitions.BatchTextDrawItem p1, int p2, object p3)
+        internal void lvgvl(double value, Arction.RenderingDefinitions.BatchTextDrawItem neighbour, int neighbourIndex, object axisPass)
         {
+            // An end value's label of the export's Y axis (its minimum or maximum), in the column and style of the tick label
+            // next to it unless it would overlap that label; axisPass is what dmwwk measured the axis' labels with. The caller
+            // keeps its tick labels to itself, so the label is drawn at once through the export's drawer. Without a tick
+            // label the column is not known here, and no end label is made.
+            if (!(axisPass is ValueTuple<AxisY, string, string, int>) || neighbour == null || wtenx == null)
+                return;
+            ValueTuple<AxisY, string, string, int> pass = (ValueTuple<AxisY, string, string, int>)axisPass;
+            AxisY axis = pass.Item1;
+            string text = axis.getCustomLabelText(value);
+            if (string.IsNullOrEmpty(text))
+                text = axis.FormatAxisValue(value, pass.Item2, pass.Item3, true);
+            float top, height;
+            axis.GetGraphSegmentTopAndHeight(out top, out height);
+            Arction.RenderingDefinitions.PointFloat location = new Arction.RenderingDefinitions.PointFloat(neighbour.m_pnLocation.X, MathRoutines.RoundToInt(axis.tgprl(value, top, height)));
+            if (string.IsNullOrEmpty(text) || Math.Abs(location.Y - neighbour.m_pnLocation.Y) < pass.Item4)
+                return;
+            Arction.RenderingDefinitions.RectangleRD textRectangle = Arction.RenderingDefinitions.RectangleRD.Empty;
+            wtenx.qpnid(new[] { new Arction.RenderingDefinitions.BatchTextDrawItem(location, null, text, location, neighbour.m_font, neighbour.m_color, neighbour.m_enumHorizontalAlign, neighbour.m_enumVerticalAlign, neighbour.m_dAngle, ref textRectangle) });
         }
-        internal void m_AddEndPointLabel(double p0, Arction.RenderingDefinitions.BatchTextDrawItem p1, int p2, object p3, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> p4)
+        internal void m_AddEndPointLabel(double value, Arction.RenderingDefinitions.BatchTextDrawItem neighbour, int neighbourIndex, object axisPass, ref System.Collections.Generic.List<Arction.RenderingDefinitions.BatchTextDrawItem> labels)
         {
+            // An end value's label of the export's X axis (its minimum or maximum), on the row and in the style of the tick
+            // label next to it, kept where it stays 4 pixels clear of that label; axisPass is what dmwwt measured the axis'
+            // labels with. Without a tick label the row is not known here, and no end label is made.
+            if (!(axisPass is ValueTuple<AxisX, double, double, int, int>) || neighbour == null || labels == null)
+                return;
+            ValueTuple<AxisX, double, double, int, int> pass = (ValueTuple<AxisX, double, double, int, int>)axisPass;
+            AxisX axis = pass.Item1;
+            string text = axis.qtdvb(value);
+            if (string.IsNullOrEmpty(text) || pass.Item4 <= 0)
+                return;
+            // The axis' drawing area: the graph between the margins, or the scale-break part the range belongs to.
+            float left = wtemx, right = wtefr - wtemz;
+            foreach (fxplx part in axis.cjlzr.nwegk ?? new System.Collections.Generic.List<fxplx>())
+            {
+                if (part.jrdug == pass.Item2 && part.jrduh == pass.Item3)
+                {
+                    left = (int)part.jrdul.Left;
+                    right = Math.Min(right, (int)(part.jrdul.Right + 0.5f));
+                }
+            }
+            double range = pass.Item3 - pass.Item2;
+            float x = MathRoutines.RoundToInt((float)axis.cuikf(pass.Item2, axis.qtdur(pass.Item2), axis.qtdur(pass.Item3), value, range > 0 ? (right - left) / range : 0, right - left, left, right));
+            // Label widths estimated from the widest label's pixels per character, as the tick labels are spaced.
+            float half = text.Length * (float)pass.Item5 / pass.Item4 / 2f;
+            float neighbourHalf = (neighbour.m_strText != null ? neighbour.m_strText.Length : 0) * (float)pass.Item5 / pass.Item4 / 2f;
+            if (Math.Abs(x - neighbour.m_pnLocation.X) < half + neighbourHalf + 4)
+                return;
+            Arction.RenderingDefinitions.RectangleRD textRectangle = Arction.RenderingDefinitions.RectangleRD.Empty;
+            Arction.RenderingDefinitions.BatchTextDrawItem item = new Arction.RenderingDefinitions.BatchTextDrawItem(neighbour.m_objectRelated, neighbour.m_titleRelated, text, new Arction.RenderingDefinitions.PointFloat(x, neighbour.m_pnLocation.Y), neighbour.m_font, neighbour.m_color, neighbour.m_enumHorizontalAlign, neighbour.m_enumVerticalAlign, neighbour.m_dAngle, ref textRectangle);
+            labels.Insert(value <= pass.Item2 ? 0 : labels.Count, item);
         }
         internal System.Windows.Thickness m_RenderToCoordinateChanged(int width, int height, int nativeWidth, int nativeHeight, bool allowScreenCoordinateChanges, object options, TargetImageFormat format, out bool triggerGDIRender, out ChartUpdateTypes updateType, out bool aspectRatioDifference)
         {

@@ -959,10 +959,10 @@ namespace Arction.Wpf.Charting
             DrawEventMarkers(axis, dWindowMinimum, dWindowMaximum, iGraphIndex);
         }
 
-        /// <summary>The callers' name of DrawStockStickSeriesWithoutAxes.</summary>
-        internal void dmxaq(global::Arction.Wpf.Charting.Axes.AxisX axisX, double axisXRenderStart, double axisXRenderSize, int directionX, double axisYRenderStart, int directionY, bool drawBehindLineSeries)
+        /// <summary>The export's stock series of the X axis part through its drawer (011's DrawStockSeries of LightningChartLightSrc).</summary>
+        internal void dmxaq(global::Arction.Wpf.Charting.Axes.AxisX axisX, double minimum, double maximum, int partIndex, double referenceMinimum, int partCount, bool drawBehindLineSeries)
         {
-            DrawStockStickSeriesWithoutAxes(axisX, axisXRenderStart, axisXRenderSize, directionX, axisYRenderStart, directionY, drawBehindLineSeries);
+            DrawStockSeries(axisX, minimum, maximum, partIndex, referenceMinimum, partCount, drawBehindLineSeries);
         }
 
         /// <summary>The callers' name of DrawLineSeriesOfAxisX.</summary>

@@ -15,6 +15,7 @@ namespace Arction.Wpf.Charting.DataCursor
 
         public void Dispose()
         {
+            // It holds no resource of its own: the tracked series is only let go.
             trackingPointSerie = null;
         }
     }

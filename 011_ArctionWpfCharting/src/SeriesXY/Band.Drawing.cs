@@ -10,7 +10,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 {
     public partial class Band
     {
-        internal object cjklw;
+        /// <summary>The border colour (011's drawing's name).</summary>
+        internal ColorRD cjklw
+        {
+            get { return m_colorBorder; }
+        }
         internal bool m_bCaptureDragging;
         internal RectangleRD m_rectValueRange;
         internal RectangleF m_timeRectangle;

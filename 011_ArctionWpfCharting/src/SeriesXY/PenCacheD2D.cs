@@ -7,6 +7,7 @@ namespace Arction.Wpf.Charting.SeriesXY
     {
         public void Dispose()
         {
+            // Nothing to free: this build has no Direct2D device, so no pen is ever put in the cache.
         }
     }
 }

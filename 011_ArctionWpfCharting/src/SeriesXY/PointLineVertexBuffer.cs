@@ -8,6 +8,7 @@ namespace Arction.Wpf.Charting.SeriesXY
     {
         public void Dispose()
         {
+            // Nothing to free: nothing in this build fills the buffer (no device vertex buffer is made).
         }
     }
 }

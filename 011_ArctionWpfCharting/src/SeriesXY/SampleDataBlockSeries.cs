@@ -32,6 +32,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         protected override Freezable CreateInstanceCore()
         {
+            // A Freezable's clone starts from a new instance of its own type.
             return new SampleDataBlockSeries();
         }
 

@@ -51,6 +51,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal void GZD(int width, int height, LegendBoxBase box)
         {
+            // Never reached: its callers run it only for a view with m_bAutoSizeMargins set, which nothing in this build sets.
         }
 
         internal void pckfm(int width, int height, LegendBoxBase box)

@@ -75,6 +75,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         protected override Freezable CreateInstanceCore()
         {
+            // A Freezable's clone starts from a new instance of its own type.
             return new LegendBoxXY();
         }
 
