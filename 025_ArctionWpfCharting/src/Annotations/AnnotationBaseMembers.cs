@@ -189,11 +189,32 @@ namespace Arction.Wpf.Charting.Annotations
         [NonSerialized] internal NodeAttachmentState m_eStateNodeAttachment;
         [NonSerialized] internal ArrowAttachmentState m_eStateArrowAttachment;
 
-        [NonSerialized] internal c VC;
-        [NonSerialized] internal f ZC;
-        [NonSerialized] internal int XC = -1;
+        /// <summary>The nib being dragged (012's mouse action in use).</summary>
+        internal c VC
+        {
+            get { return m_actionInUse == ActionInUse.AnchorAdjust ? c.F : m_actionInUse == ActionInUse.Resize ? c.H : m_actionInUse == ActionInUse.Rotate ? c.I : m_actionInUse == ActionInUse.TargetMove ? c.J : c.A; }
+        }
+
+        /// <summary>The nib under the mouse (012's last hit test).</summary>
+        internal f ZC
+        {
+            get { return m_whatWasTested == WhatWasTested.AnchorAdjustNib ? f.F : m_whatWasTested == WhatWasTested.ResizeNib ? f.H : m_whatWasTested == WhatWasTested.RotateNib ? f.I : m_whatWasTested == WhatWasTested.TargetMoveNib ? f.J : f.A; }
+        }
+
+        /// <summary>The resize nib under the mouse (-1: none).</summary>
+        internal int XC
+        {
+            get { return m_iMouseOverNibIndex; }
+        }
+
         [NonSerialized] internal AnnotationState I = AnnotationState.normal;
-        [NonSerialized] internal new bool L;
+
+        /// <summary>The annotation is selected (the drawing's name of O): its nibs are drawn.</summary>
+        internal new bool L
+        {
+            get { return O; }
+            set { O = value; }
+        }
         [NonSerialized] internal bool IF = true;
         [NonSerialized] internal bool[] UC = new bool[2];
         [NonSerialized] internal List<BatchTextDrawItem> GE = new List<BatchTextDrawItem>();
@@ -314,25 +335,195 @@ namespace Arction.Wpf.Charting.Annotations
         }
 
         /// <summary>
-        /// The draw data is rebuilt (both parts when bBoth is set).
+        /// Measures the text before it is drawn (012's MeasureText): its rows, their widths and the text's size, with the GDI
+        /// painter when bUseGraphicsRenderer is set and the chart has one, else with the chart's text measure.
         /// </summary>
-        internal void NJC(bool bBoth)
+        internal void NJC(bool bUseGraphicsRenderer)
         {
-            GEC();
+            LightningChart chart = B;
+            MeasureText(bUseGraphicsRenderer && chart != null && chart.QAB != null);
+            // 012 takes the row height from a sample string of its hidden table (none here): the rows themselves are measured.
+            if (m_fRowHeight <= 0f && m_sRowStrings != null && chart != null && chart.TV != null && m_textStyle.m_font.m_fontWinforms != null)
+            {
+                foreach (string row in m_sRowStrings)
+                    m_fRowHeight = Math.Max(m_fRowHeight, string.IsNullOrEmpty(row) ? 0f : chart.TV(row, m_textStyle.m_font.m_fontWinforms).Height);
+                m_rectTextMeasured.Height = m_fRowHeight * m_iRowCount;
+            }
         }
 
-        /// <summary>Marks the geometry of a part rebuilt for the frame.</summary>
+        /// <summary>
+        /// Builds a part's geometry for the X range (dMin, dMax) it is drawn in: 012's shapes of the annotation (MakeRenderPerView:
+        /// box, callout, rounded box, ellipse or triangle, arrow and nibs, which the mouse tests read) become the draw data the
+        /// XY frame draws through the engine: shadow (DC), arrow line and tips (RB, TB, VB), body (BC), border (XB), rounded
+        /// outline (ZB) and nibs (resize FC, rotate HC, anchor JC, target LC), with the box's centre and size (VD, XD) and the
+        /// text's place and anchor (KD, MD); part 1 (the other sweep page) keeps its own (EC, SB, ...). While the vector export
+        /// runs, its drawer's shapes are made too (ExportShapes).
+        /// </summary>
         internal void DGC(double dMin, double dMax, int iPart)
         {
-            if (iPart >= 0 && iPart < UC.Length)
-                UC[iPart] = false;
+            int part = iPart == 1 ? 1 : 0;
+            UC[part] = false;
+            LightningChart chart = B;
+            if (chart == null || chart.m_rd == null)
+                return;
+            IRenderingEngine engine = chart.m_rd;
+            MakeRenderPerView(dMin, dMax, part);
+            PointFloat location = part == 0 ? m_pnLocationMain : m_pnLocationSub;
+            PointFloat target = part == 0 ? m_pnTargetMain : m_pnTargetSub;
+            PointFloat center = part == 0 ? m_pnRenderBoxCenter0 : m_pnRenderBoxCenter1;
+            SizeFloat size = part == 0 ? m_sizMain : m_sizSub;
+            PointFloatRD[] fill = Points(part == 0 ? m_rdXIMainBottom : m_rdXISubBottom);
+            PointFloatRD[] border = Points(part == 0 ? m_rdXIMainBorder : m_rdXISubBorder);
+            PointFloatRD[] outline = Points(part == 0 ? m_rdXIMainOutline : m_rdXISubOutline);
+            bool arrow = (part == 0 ? m_rdXIMainArrowLine : m_rdXISubArrowLine) != null;
+
+            // The text's alignment point in the box (padding inside its edges), turned with the box about the location, and
+            // which point of the text block sits there.
+            float alignX = m_textStyle.m_enumHorizAlign == AlignmentHorizontal.Left ? 0f : m_textStyle.m_enumHorizAlign == AlignmentHorizontal.Right ? 1f : 0.5f;
+            float alignY = m_textStyle.m_enumVertAlign == AlignmentVertical.Top ? 0f : m_textStyle.m_enumVertAlign == AlignmentVertical.Bottom ? 1f : 0.5f;
+            float dx = (alignX - m_pnAnchor.m_fX) * size.Width + (1f - 2f * alignX) * (alignX == 0.5f ? 0f : m_iAutoSizePadding);
+            float dy = (alignY - m_pnAnchor.m_fY) * size.Height + (1f - 2f * alignY) * (alignY == 0.5f ? 0f : m_iAutoSizePadding);
+            double angle = m_dAngle * Math.PI / 180.0;
+            PointFloat textPlace = new PointFloat(location.X + (float)(dx * Math.Cos(angle) + dy * Math.Sin(angle)), location.Y + (float)(dy * Math.Cos(angle) - dx * Math.Sin(angle)));
+
+            // The engine's draw data, made anew.
+            DrawData body = null, shadow = null, borderLine = null, rounded = null, arrowLine = null, arrowBegin = null, arrowEnd = null;
+            if (fill != null)
+            {
+                engine.MakeTriangleListDrawData(ref body, fill, m_ciStencilColor);
+                shadow = engine.ShiftDrawData2D(body, m_shadow.m_offset.m_iX, m_shadow.m_offset.m_iY);
+            }
+            if (border != null)
+                borderLine = engine.MakeLineDrawData(border, false, m_lineStyleBorder.m_fWidth, m_lineStyleBorder.m_enumPattern, m_lineStyleBorder.m_iPatternScale, m_lineStyleBorder.m_enumAntiAliasing, m_lineStyleBorder.m_color.ToArgb(), LineJointMitering.Miter, true, true);
+            if (outline != null)
+                rounded = engine.MakeLineDrawData(outline, false, 1f, LinePattern.Solid, 1, LineAntialias.Normal, System.Drawing.Color.White.ToArgb(), LineJointMitering.Miter, true, true);
+            if (arrow)
+            {
+                engine.MakeLineAndArrowTips(new PointFloatRD[] { location, target }, m_lineStyleArrow.m_fWidth, m_lineStyleArrow.m_enumPattern, m_lineStyleArrow.m_iPatternScale, m_lineStyleArrow.m_enumAntiAliasing,
+                    LineJointMitering.Default, m_lineStyleArrow.m_color.ToArgb(), (Arction.RenderingDefinitions.ArrowStyle)m_arrowStyleBegin, (Arction.RenderingDefinitions.ArrowStyle)m_arrowStyleEnd, m_fArrowEndAspectRatio,
+                    ref arrowLine, ref arrowBegin, ref arrowEnd);
+            }
+
+            // The nibs of a selected annotation (012's MakeNibs made their places): corner nibs turned 45 degrees, side nibs,
+            // the rotate flag, the anchor circle and the target cross.
+            A.XI[] resizePlaces = part == 0 ? m_rdXIMainNibsResize : m_rdXISubNibsResize;
+            DrawData[] resizeNibs = null;
+            if (resizePlaces != null)
+            {
+                resizeNibs = new DrawData[resizePlaces.Length];
+                for (int i = 0; i < resizePlaces.Length; i++)
+                    resizeNibs[i] = NibDrawData(engine, resizePlaces[i], Shape.Rectangle, 7f, 7f, (float)m_dAngle + (i < 4 ? 45f : 0f));
+            }
+            DrawData rotateNib = NibDrawData(engine, part == 0 ? m_rdXIMainNibRotate : m_rdXISubNibRotate, Shape.Flag, 12f, 14f, (float)m_dAngle);
+            DrawData anchorNib = NibDrawData(engine, part == 0 ? m_rdXIMainNibAnchorAdjust : m_rdXISubNibAnchorAdjust, Shape.Circle, 13f, 13f, (float)m_dAngle);
+            DrawData targetNib = NibDrawData(engine, part == 0 ? m_rdXIMainNibTargetMove : m_rdXISubNibTargetMove, Shape.Cross, 11f, 11f, 0f);
+
+            System.Drawing.RectangleF box = new System.Drawing.RectangleF(center.X - size.Width / 2f, center.Y - size.Height / 2f, size.Width, size.Height);
+            if (part == 0)
+            {
+                Release(ref DC, ref RB, ref TB, ref VB, ref BC, ref XB, ref ZB, ref LC, ref HC, ref JC, FC);
+                DC = shadow; RB = arrowLine; TB = arrowBegin; VB = arrowEnd; BC = body; XB = borderLine; ZB = rounded;
+                LC = targetNib; HC = rotateNib; FC = resizeNibs; JC = anchorNib;
+                VD = center; XD = size; KD = textPlace; MD = new PointFloat(alignX, alignY); EE = box;
+            }
             else
-                UC[0] = UC[1] = false;
+            {
+                Release(ref EC, ref SB, ref UB, ref WB, ref CC, ref YB, ref AC, ref MC, ref IC, ref KC, GC);
+                EC = shadow; SB = arrowLine; UB = arrowBegin; WB = arrowEnd; CC = body; YB = borderLine; AC = rounded;
+                MC = targetNib; IC = rotateNib; GC = resizeNibs; KC = anchorNib;
+                WD = center; YD = size; LD = textPlace; ND = new PointFloat(alignX, alignY); FE = box;
+            }
+            // The fill and shadow are turned about the box's own centre (the middle of the rectangle drawn).
+            ZD = new PointFloat(0.5f, 0.5f);
+            if (chart.wtenx != null)
+                ExportShapes(chart.wtenx, part, fill, border, location, target, arrow, center, size, textPlace, new PointFloat(alignX, alignY));
         }
 
+        /// <summary>
+        /// A segment's X range (025's segment or 011's range part) for the annotation's geometry (sized by axis value boundaries).
+        /// </summary>
         internal void DGC(object segment, int iPart, bool bOption)
         {
-            DGC(0, 0, iPart);
+            global::A.VH page = segment as global::A.VH;
+            fxplx range = segment as fxplx;
+            if (page != null)
+                DGC(page.m_min, page.m_max, iPart);
+            else if (range != null)
+                DGC(range.jrdug, range.jrduh, iPart);
+        }
+
+        /// <summary>The export's shapes of the part (011's names, which its annotation drawing reads), through its drawer.</summary>
+        private void ExportShapes(fxpqq painter, int part, PointFloatRD[] fill, PointFloatRD[] border, PointFloat location, PointFloat target, bool arrow, PointFloat center, SizeFloat size, PointFloat textPlace, PointFloat textAnchor)
+        {
+            AnnotationXY annotation = this as AnnotationXY;
+            if (annotation == null)
+                return;
+            annotation.cjmdc = fill != null ? painter.qpnio(fill, ColorRD.White, false) : null;
+            annotation.cjmdd = null;
+            if (fill != null)
+                annotation.cjmdd = painter.qpnio(Array.ConvertAll(fill, point => new PointFloatRD(point.X + m_shadow.m_offset.m_iX, point.Y + m_shadow.m_offset.m_iY)), ColorRD.White, false);
+            annotation.cjmdb = border != null ? painter.qpnhv(border, false, m_lineStyleBorder, false) : null;
+            annotation.cjmcy = annotation.cjmcz = annotation.cjmda = null;
+            if (arrow)
+                painter.qpnit(new PointFloatRD[] { location, target }, m_lineStyleArrow, m_arrowStyleBegin, m_arrowStyleEnd, out annotation.cjmcy, out annotation.cjmcz, out annotation.cjmda);
+            RectangleRD borderBounds = part == 0 ? (RectangleRD)m_rectRenderBoundMain : (RectangleRD)m_rectRenderBoundSub;
+            if (part == 0)
+            {
+                cjmeg = center; cjmei = new SizeFloatRD(size.Width, size.Height); cjmdv = textPlace; cjmdx = textAnchor; cjmeb = borderBounds;
+            }
+            else
+            {
+                cjmeh = center; cjmej = new SizeFloatRD(size.Width, size.Height); cjmdw = textPlace; cjmdy = textAnchor; cjmec = borderBounds;
+            }
+            cjmek = new PointFloat(0.5f, 0.5f);
+            // The border of a translucent colour is filled through its shape with this fill (RenderAnnotationBorder).
+            if (m_fillBorder == null)
+                m_fillBorder = new Fill((IChartNode)null) { m_enumStyle = RectFillStyle.ColorOnly, m_enumGradientFillType = GradientFill.Solid };
+            annotation.cjmfi = IF;
+        }
+
+        /// <summary>The screen points of one of 012's primitives (null when it has none).</summary>
+        private static PointFloatRD[] Points(A.XI primitive)
+        {
+            if (primitive == null)
+                return null;
+            if (primitive.C != null)
+                return primitive.C.Length == 0 ? null : Array.ConvertAll(primitive.C, point => new PointFloatRD(point.B, point.C));
+            return primitive.B == null || primitive.B.Length == 0 ? null : Array.ConvertAll(primitive.B, point => new PointFloatRD(point.B, point.C));
+        }
+
+        /// <summary>One nib at its place (012's MakeNibs), in the nib style's colours: the colour, its tenth as the fill and its half as the outline.</summary>
+        private DrawData NibDrawData(IRenderingEngine engine, A.XI place, Shape shape, float width, float height, float angle)
+        {
+            PointFloatRD[] points = Points(place);
+            if (points == null)
+                return null;
+            System.Drawing.Color color = m_nibStyle.m_color;
+            int half = System.Drawing.Color.FromArgb(m_nibStyle.m_iAlpha, color.R / 2, color.G / 2, color.B / 2).ToArgb();
+            int dark = System.Drawing.Color.FromArgb(m_nibStyle.m_iAlpha, color.R / 10, color.G / 10, color.B / 10).ToArgb();
+            float factor = (float)m_nibStyle.m_dSizeFactor;
+            DrawData nib = null;
+            engine.MakeShapeListDrawData(ref nib, new PointFloatRD[] { points[0] },
+                new PointShapeData(shape, width * factor, height * factor, color.ToArgb(), dark, System.Drawing.Color.Transparent.ToArgb(), half, 1f, angle), false, false);
+            return nib;
+        }
+
+        /// <summary>Frees the draw data of a part before it is made again.</summary>
+        private static void Release(ref DrawData shadow, ref DrawData arrowLine, ref DrawData arrowBegin, ref DrawData arrowEnd, ref DrawData body, ref DrawData border, ref DrawData rounded,
+            ref DrawData targetNib, ref DrawData rotateNib, ref DrawData anchorNib, DrawData[] resizeNibs)
+        {
+            DrawData.DisposeAndNull(ref shadow);
+            DrawData.DisposeAndNull(ref arrowLine);
+            DrawData.DisposeAndNull(ref arrowBegin);
+            DrawData.DisposeAndNull(ref arrowEnd);
+            DrawData.DisposeAndNull(ref body);
+            DrawData.DisposeAndNull(ref border);
+            DrawData.DisposeAndNull(ref rounded);
+            DrawData.DisposeAndNull(ref targetNib);
+            DrawData.DisposeAndNull(ref rotateNib);
+            DrawData.DisposeAndNull(ref anchorNib);
+            for (int i = 0; resizeNibs != null && i < resizeNibs.Length; i++)
+                DrawData.DisposeAndNull(ref resizeNibs[i]);
         }
 
         /// <summary>

@@ -176,9 +176,11 @@ namespace Arction.Wpf.Charting.Annotations
             DGC(dXMin, dXMax, iPart);
         }
 
-        internal void hxnrm(bool bBoth)
+        internal void hxnrm(bool bUseGraphicsRenderer)
         {
-            NJC(bBoth);
+            // The text measured before the export draws it (011's drawing reads the size as cjkzk).
+            NJC(bUseGraphicsRenderer);
+            cjkzk = m_rectTextMeasured;
         }
 
         internal void xcxvh(int iPart)
