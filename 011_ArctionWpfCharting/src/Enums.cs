@@ -222,7 +222,8 @@ namespace Arction.Wpf.Charting
         HorizontalRowSpan = 1,
         Vertical = 2,
         VerticalColumnSpan = 3,
-        Horizontal = 4,
+        // 011's code reads Automatic where 025's reads Horizontal: one layout, the default.
+        Horizontal = 0,
         HorizontalBinary = 5,
         Arrange = 6,
     }

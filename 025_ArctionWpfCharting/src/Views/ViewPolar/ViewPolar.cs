@@ -1219,7 +1219,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                     }
                 }
             }
-            if (legendBox.m_layout == LegendBoxLayout.Vertical || legendBox.m_layout == LegendBoxLayout.HorizontalRowSpan)
+            if (legendBox.m_layout == LegendBoxLayout.Horizontal || legendBox.m_layout == LegendBoxLayout.HorizontalRowSpan)
             {
                 foreach (SeriesBasePolar S in D ?? global::A.VB<SeriesBasePolar>.A)
                 {
