@@ -294,8 +294,16 @@ namespace Arction.Wpf.Charting.Axes
         internal RectangleRD GraphSegmentLimitMinMax;
         internal double cjlzy;
         internal double cjlzz;
-        internal RectangleRD m_rectFGraphAreaClipMinMax;
-        internal RectangleRD m_rectFGraphAreaClipMinMaxStack;
+        /// <summary>The area the export draws the axis' first and second part in (cjlzm, cjlzn), as its stock series read it.</summary>
+        internal RectangleRD m_rectFGraphAreaClipMinMax
+        {
+            get { return cjlzm; }
+        }
+
+        internal RectangleRD m_rectFGraphAreaClipMinMaxStack
+        {
+            get { return cjlzn; }
+        }
         internal int m_iTempLeftTick;
         internal int m_iSegmentNumberActive;
         internal int m_max_preceding_fillLT;
