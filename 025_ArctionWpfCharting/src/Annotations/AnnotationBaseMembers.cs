@@ -367,6 +367,9 @@ namespace Arction.Wpf.Charting.Annotations
             if (chart == null || chart.m_rd == null)
                 return;
             IRenderingEngine engine = chart.m_rd;
+            // An automatically sized box takes the text's size: it is measured first when it is not yet.
+            if (m_rectTextMeasured.IsEmpty)
+                NJC(false);
             MakeRenderPerView(dMin, dMax, part);
             PointFloat location = part == 0 ? m_pnLocationMain : m_pnLocationSub;
             PointFloat target = part == 0 ? m_pnTargetMain : m_pnTargetSub;
