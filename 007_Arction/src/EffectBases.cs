@@ -53,10 +53,22 @@ internal abstract class BaseEffect : gwujl
     protected abstract EffectTypes GetEffectIndexEnum(int cpCount);
     internal virtual int GetPixelShaderIndex(int effectIndex) => effectIndex;
     internal virtual SharpDX.D3DCompiler.ShaderFlags GetShaderFlags(string entryPoint) => SharpDX.D3DCompiler.ShaderFlags.SkipOptimization;
-    internal virtual void Apply() { }
-    internal virtual void ApplyPerPixelShaderConstants() { }
-    internal virtual void ApplyShaders() { }
-    internal virtual void UnbindResources() { }
+    internal virtual void Apply()
+    {
+        // As gwujl's udkcj: an effect with no constants of its own uploads none (every label effect overrides this).
+    }
+    internal virtual void ApplyPerPixelShaderConstants()
+    {
+        // As gwujl's udkck: no constant buffers of its own to bind (every label effect overrides this).
+    }
+    internal virtual void ApplyShaders()
+    {
+        // As gwujl's udkcr: no shaders of its own to select, the engine's stay bound (every label effect overrides this).
+    }
+    internal virtual void UnbindResources()
+    {
+        // The base binds no views of its own; an effect clears the texture slots it bound in its override.
+    }
 
     protected sealed override string wguwu() => BaseName();
     public sealed override int[] wguwv() => GetSimpleIndices();
@@ -128,11 +140,23 @@ namespace Arction.RenderingEngine11
         protected abstract ShaderMacro[] wvwwg(int[] sampleCounts);
         protected abstract wskcc wvwwh(int index);
         internal virtual int wvwwi(int iStageNum) => iStageNum;
-        internal virtual void wvwwj() { }
-        internal virtual void wvwwk() { }
-        internal virtual void wvwwl() { }
+        internal virtual void wvwwj()
+        {
+            // As gwujl's udkcj: an effect with no constants of its own uploads none (every color map effect overrides this).
+        }
+        internal virtual void wvwwk()
+        {
+            // As gwujl's udkck: no constant buffers of its own to bind (every color map effect overrides this).
+        }
+        internal virtual void wvwwl()
+        {
+            // As gwujl's udkcr: no shaders of its own to select, the engine's stay bound (every color map effect overrides this).
+        }
         internal virtual SharpDX.D3DCompiler.ShaderFlags wpoti(string fileName) => SharpDX.D3DCompiler.ShaderFlags.SkipOptimization;
-        internal virtual void twalt() { }
+        internal virtual void twalt()
+        {
+            // The base binds no views of its own; an effect clears the texture slots it bound in its override.
+        }
 
         protected sealed override string wguwu() => wvwwe();
         public sealed override int[] wguwv() => wvwwf();

@@ -3,22 +3,38 @@
 
 internal static class EncodedStrings
 {
-    internal static string Get(int id) => null;
+    internal static string Get(int id)
+    {
+        // Hidden string table: the table is not part of the source.
+        return null;
+    }
 }
 
 internal static class StringResources
 {
-    internal static string Get(int id) => null;
+    internal static string Get(int id)
+    {
+        // Hidden string table: the table is not part of the source.
+        return null;
+    }
 }
 
 internal static class tgkyp
 {
-    internal static string hmfno(int id) => null;
+    internal static string hmfno(int id)
+    {
+        // Hidden string table: the table is not part of the source.
+        return null;
+    }
 }
 
 internal static class gwujw
 {
-    internal static string fmayd(int id) => null;
+    internal static string fmayd(int id)
+    {
+        // Hidden string table: the table is not part of the source.
+        return null;
+    }
 }
 
 internal static class StringTableRE
@@ -28,5 +44,9 @@ internal static class StringTableRE
 
 internal static class dsusk
 {
-    internal static string ayblu(int id) => null;
+    internal static string ayblu(int id)
+    {
+        // Hidden string table: the table is not part of the source.
+        return null;
+    }
 }

@@ -6,6 +6,7 @@ internal static class dyhxh
 {
     internal static string xrjrf(int id)
     {
+        // Hidden string table: the table is not part of the source.
         return null;
     }
 }

@@ -27,6 +27,7 @@ namespace Arction.RenderingEngine11
     {
         public void Dispose()
         {
+            // It holds no relations (the engine creates none), so there is nothing to release.
         }
     }
 }

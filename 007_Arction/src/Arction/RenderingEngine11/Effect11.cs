@@ -96,6 +96,7 @@ namespace Arction.RenderingEngine11
         /// <summary>The values would go to the effect's shader constants; its shaders are not in the source.</summary>
         internal void CurrentEffectCommitChanges()
         {
+            // No effect holds shaders or constant buffers (not in the source): the values have nowhere to go.
         }
 
         internal void CurrentEffectEndPass()

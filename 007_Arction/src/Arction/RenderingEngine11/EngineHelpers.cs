@@ -197,6 +197,7 @@ namespace Arction.RenderingEngine11
 
         public void Dispose()
         {
+            // It holds nothing: the text passes through unchanged.
         }
     }
 

@@ -543,14 +543,41 @@ namespace Arction.RenderingEngine11
 
         public override int GetDirectX() => 11;
 
-        /// <summary>Sampler states are not read back (GetSamplerState answers the base's default).</summary>
-        public override bool SupportGettingSamplerState() => false;
+        /// <summary>Sampler states are read back from the engine's sampler once there is one.</summary>
+        public override bool SupportGettingSamplerState() => kmkbx != null;
+
+        /// <summary>
+        /// A state of the engine's one sampler (the slot is ignored, as SetSamplerState does): the address modes carry the
+        /// Direct3D 9 values SetSamplerState casts from, the filters are read from the combined filter's min, mag and mip
+        /// bits; -1 with no sampler or for another state.
+        /// </summary>
+        public override int GetSamplerState(int slot, Arction.RenderingDefinitions.SamplerState ss)
+        {
+            if (kmkbx == null)
+                return -1;
+            SamplerStateDescription description = kmkbx.Description;
+            int filter = (int)description.Filter;
+            switch (ss)
+            {
+                case Arction.RenderingDefinitions.SamplerState.AddressU: return (int)description.AddressU;
+                case Arction.RenderingDefinitions.SamplerState.AddressV: return (int)description.AddressV;
+                case Arction.RenderingDefinitions.SamplerState.AddressW: return (int)description.AddressW;
+                case Arction.RenderingDefinitions.SamplerState.MinFilter: return (int)((filter & 0x40) != 0 ? TextureFilter.Anisotropic : (filter & 0x10) != 0 ? TextureFilter.Linear : TextureFilter.Point);
+                case Arction.RenderingDefinitions.SamplerState.MagFilter: return (int)((filter & 0x40) != 0 ? TextureFilter.Anisotropic : (filter & 0x4) != 0 ? TextureFilter.Linear : TextureFilter.Point);
+                case Arction.RenderingDefinitions.SamplerState.MipFilter: return (int)((filter & 0x1) != 0 ? TextureFilter.Linear : TextureFilter.Point);
+                default: return -1;
+            }
+        }
 
         /// <summary>32-bit indices.</summary>
         public override int IndexBufferMaxSize() => int.MaxValue;
 
         /// <summary>Stencil tests need a depth-stencil view bound with the target texture.</summary>
-        public override bool StencilTestOnRenderTargetTextureNeedsDepthStencilSurface() => true;
+        public override bool StencilTestOnRenderTargetTextureNeedsDepthStencilSurface()
+        {
+            // Direct3D 11 tests the stencil only in a depth-stencil view bound with the target (no vendor exceptions as under Direct3D 9).
+            return true;
+        }
 
         public override Lazy<uint> MaxAntiAliasLevel() => new Lazy<uint>(drhra);
 

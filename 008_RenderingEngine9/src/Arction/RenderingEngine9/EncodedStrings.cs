@@ -8,6 +8,7 @@ namespace Arction.RenderingEngine9
     {
         internal static string Get(int id)
         {
+            // Hidden string table: the table is not part of the source.
             return null;
         }
     }

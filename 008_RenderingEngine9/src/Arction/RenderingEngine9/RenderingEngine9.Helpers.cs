@@ -1111,10 +1111,12 @@ namespace Arction.RenderingEngine9
         /// </summary>
         private static void CalculateSurfaceSeriesNormalMap2DtrianglePositionN(dyhwn[] vertices, uint[] indices, bool reverse)
         {
+            // The photo vertices (position and value, 16 bytes) have no normal to write.
         }
 
         private static void CalculateSurfaceSeriesFlatNormalMap2(dyhwn[] vertices, bool reverse)
         {
+            // The photo vertices (position and value, 16 bytes) have no normal to write.
         }
 
         #endregion

@@ -14,6 +14,7 @@ namespace Arction.RenderingEngine9 {
         /// </summary>
         internal static string Get(int id)
         {
+            // Hidden string table: the table is not part of the source.
             return null;
         }
     }
