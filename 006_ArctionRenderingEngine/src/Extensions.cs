@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using SharpDX;
 using Arction.RenderingDefinitions;
 
@@ -8,6 +10,79 @@ namespace Arction.RenderingEngine
         public static Size2F ToSize2F(this PointFloat source)
         {
             return new Size2F(source.X, source.Y);
+        }
+
+        /// <summary>
+        /// A 3D point shape drawn flat by the engine (a legend icon): spheres and ellipsoids as an ellipsoid bar, cylinders
+        /// and cones as theirs, a torus as a ring a fifth of the width thick, the others as a box.
+        /// </summary>
+        public static DrawData MakeShapeIconDrawData(this IRenderingEngine engine, PointFloat centerPoint, float width, float height, PointShape3D shape, ColorRD color)
+        {
+            SizeFloat size = new SizeFloat(width, height);
+            switch (shape)
+            {
+                case PointShape3D.Sphere:
+                case PointShape3D.Ellipsoid:
+                    return engine.Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Ellipsoid, color);
+
+                case PointShape3D.Cylinder:
+                    return engine.Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Cylinder, color);
+
+                case PointShape3D.Cone:
+                    return engine.Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Cone, color);
+
+                case PointShape3D.Torus:
+                    {
+                        PointFloat[] borderLinePoints = null;
+                        RectangleRD drawArea = default(RectangleRD);
+                        DrawData drawData = null;
+                        // A torus point is drawn as a full-circle sector ring whose border width
+                        // is one fifth of the width.
+                        engine.MakeCircleSectorDrawData(centerPoint, 0d, Math.PI * 2, 0d, 0d, width / 2f, color, color, width / 5f, ref borderLinePoints, ref drawArea, ref drawData);
+                        return drawData;
+                    }
+
+                // Any shape not listed here is drawn as a box.
+                default:
+                    return engine.Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Simple, color);
+            }
+        }
+
+        /// <summary>
+        /// The engine's lines through the lows and the highs of the columns (each column adds its first value, its range
+        /// when it spans two pixels or more, and its last value), from the skipped count on; null when neither is drawn.
+        /// </summary>
+        public static List<DrawData> MakeColumnLinesDrawData(this IRenderingEngine engine, DrawColumnForArea[] aCoords, bool drawMin, bool drawMax,
+            float widthLow, LinePattern linePatternLow, int patternScaleLow, LineAntialias aaLow, LineJointMitering joinMiteringLow, int colorLow,
+            float widthHigh, LinePattern linePatternHigh, int patternScaleHigh, LineAntialias aaHigh, LineJointMitering joinMiteringHigh, int colorHigh,
+            int coordsSkipCountFromBeginning)
+        {
+            if (aCoords == null || (!drawMin && !drawMax))
+                return null;
+            List<PointFloat> lows = new List<PointFloat>(), highs = new List<PointFloat>();
+            for (int i = Math.Max(0, coordsSkipCountFromBeginning); i < aCoords.Length; i++)
+            {
+                DrawColumnForArea column = aCoords[i];
+                AddColumnPoints(lows, column.iX, column.fFirstLowY, column.fLowMinY, column.fLowMaxY, column.fLastLowY);
+                AddColumnPoints(highs, column.iX, column.fFirstHighY, column.fHighMinY, column.fHighMaxY, column.fLastHighY);
+            }
+            return new List<DrawData>
+            {
+                drawMin && lows.Count > 1 ? engine.MakeLineDrawData(lows.ToArray(), false, widthLow, linePatternLow, patternScaleLow, aaLow, colorLow, joinMiteringLow, false, false) : null,
+                drawMax && highs.Count > 1 ? engine.MakeLineDrawData(highs.ToArray(), false, widthHigh, linePatternHigh, patternScaleHigh, aaHigh, colorHigh, joinMiteringHigh, false, false) : null
+            };
+        }
+
+        private static void AddColumnPoints(List<PointFloat> points, int x, float first, float min, float max, float last)
+        {
+            points.Add(new PointFloat(x, first));
+            if (max - min >= 2)
+            {
+                points.Add(new PointFloat(x, min));
+                points.Add(new PointFloat(x, max));
+            }
+            if (last != first)
+                points.Add(new PointFloat(x, last));
         }
     }
 }

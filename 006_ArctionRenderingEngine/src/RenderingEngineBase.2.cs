@@ -899,34 +899,7 @@ namespace Arction.RenderingEngine
 
 		public DrawData MakeShapeDrawData(PointFloat centerPoint, float width, float height, PointShape3D shape, ColorRD color)
 		{
-			SizeFloat size = new SizeFloat(width, height);
-			switch (shape)
-			{
-				case PointShape3D.Sphere:
-				case PointShape3D.Ellipsoid:
-					return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Ellipsoid, color);
-
-				case PointShape3D.Cylinder:
-					return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Cylinder, color);
-
-				case PointShape3D.Cone:
-					return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Cone, color);
-
-				case PointShape3D.Torus:
-					{
-						PointFloat[] borderLinePoints = null;
-						RectangleRD drawArea = default(RectangleRD);
-						DrawData drawData = null;
-						// A torus point is drawn as a full-circle sector ring whose border width
-						// is one fifth of the width.
-						MakeCircleSectorDrawData(centerPoint, 0d, Math.PI * 2, 0d, 0d, width / 2f, color, color, width / 5f, ref borderLinePoints, ref drawArea, ref drawData);
-						return drawData;
-					}
-
-				// Any shape not listed here is drawn as a box.
-				default:
-					return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Simple, color);
-			}
+			return this.MakeShapeIconDrawData(centerPoint, width, height, shape, color);
 		}
 
 		public virtual void MakeTriangleDrawData(ref DrawData ddRef, PointFloat[] pf, int color, bool clockwise)

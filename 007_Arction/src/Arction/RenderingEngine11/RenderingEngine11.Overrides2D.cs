@@ -177,32 +177,8 @@ namespace Arction.RenderingEngine11
             LinePattern linePatternLow, int patternScaleLow, LineAntialias aaLow, LineJointMitering joinMiteringLow, int colorLow, float widthHigh,
             LinePattern linePatternHigh, int patternScaleHigh, LineAntialias aaHigh, LineJointMitering joinMiteringHigh, int colorHigh, int coordsSkipCountFromBeginning)
         {
-            if (aCoords == null || (!drawMin && !drawMax))
-                return null;
-            List<PointFloat> lows = new List<PointFloat>(), highs = new List<PointFloat>();
-            for (int i = Math.Max(0, coordsSkipCountFromBeginning); i < aCoords.Length; i++)
-            {
-                DrawColumnForArea column = aCoords[i];
-                AddColumnPoints(lows, column.iX, column.fFirstLowY, column.fLowMinY, column.fLowMaxY, column.fLastLowY);
-                AddColumnPoints(highs, column.iX, column.fFirstHighY, column.fHighMinY, column.fHighMaxY, column.fLastHighY);
-            }
-            return new List<DrawData>
-            {
-                drawMin && lows.Count > 1 ? MakeLineDrawData(lows.ToArray(), false, widthLow, linePatternLow, patternScaleLow, aaLow, colorLow, joinMiteringLow, false, false) : null,
-                drawMax && highs.Count > 1 ? MakeLineDrawData(highs.ToArray(), false, widthHigh, linePatternHigh, patternScaleHigh, aaHigh, colorHigh, joinMiteringHigh, false, false) : null
-            };
-        }
-
-        private static void AddColumnPoints(List<PointFloat> points, int x, float first, float min, float max, float last)
-        {
-            points.Add(new PointFloat(x, first));
-            if (max - min >= 2)
-            {
-                points.Add(new PointFloat(x, min));
-                points.Add(new PointFloat(x, max));
-            }
-            if (last != first)
-                points.Add(new PointFloat(x, last));
+            return this.MakeColumnLinesDrawData(aCoords, drawMin, drawMax, widthLow, linePatternLow, patternScaleLow, aaLow, joinMiteringLow, colorLow,
+                widthHigh, linePatternHigh, patternScaleHigh, aaHigh, joinMiteringHigh, colorHigh, coordsSkipCountFromBeginning);
         }
 
         /// <summary>

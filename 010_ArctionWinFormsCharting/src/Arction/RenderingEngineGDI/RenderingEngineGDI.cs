@@ -2084,36 +2084,8 @@ namespace Arction.RenderingEngineGDI {
             LineAntialias aaHigh, LineJointMitering joinMiteringHigh, int colorHigh,
             int coordsSkipCountFromBeginning)
         {
-            // The lines through the lows and the highs of the columns from the skipped count on (each column adds its
-            // first value, its range when it spans two pixels or more, and its last value), as the Direct3D 11 engine.
-            if (aCoords == null || (!drawMin && !drawMax))
-                return null;
-            List<PointFloat> lows = new List<PointFloat>(), highs = new List<PointFloat>();
-            for (int i = Math.Max(0, coordsSkipCountFromBeginning); i < aCoords.Length; i++)
-            {
-                DrawColumnForArea column = aCoords[i];
-                AddColumnPoints(lows, column.iX, column.fFirstLowY, column.fLowMinY, column.fLowMaxY, column.fLastLowY);
-                AddColumnPoints(highs, column.iX, column.fFirstHighY, column.fHighMinY, column.fHighMaxY, column.fLastHighY);
-            }
-            return new List<DrawData>
-            {
-                drawMin && lows.Count > 1 ? MakeLineDrawData(lows.ToArray(), false, widthLow, linePatternLow, patternScaleLow, aaLow,
-                    colorLow, joinMiteringLow, false, false) : null,
-                drawMax && highs.Count > 1 ? MakeLineDrawData(highs.ToArray(), false, widthHigh, linePatternHigh, patternScaleHigh, aaHigh,
-                    colorHigh, joinMiteringHigh, false, false) : null
-            };
-        }
-
-        private static void AddColumnPoints(List<PointFloat> points, int x, float first, float min, float max, float last)
-        {
-            points.Add(new PointFloat(x, first));
-            if (max - min >= 2)
-            {
-                points.Add(new PointFloat(x, min));
-                points.Add(new PointFloat(x, max));
-            }
-            if (last != first)
-                points.Add(new PointFloat(x, last));
+            return this.MakeColumnLinesDrawData(aCoords, drawMin, drawMax, widthLow, linePatternLow, patternScaleLow, aaLow, joinMiteringLow, colorLow,
+                widthHigh, linePatternHigh, patternScaleHigh, aaHigh, joinMiteringHigh, colorHigh, coordsSkipCountFromBeginning);
         }
 
         public void MakeLineDrawData(PointFloat[] points, bool separateLines, float width, LinePattern linePattern, 
@@ -2392,32 +2364,10 @@ namespace Arction.RenderingEngineGDI {
             return null;
         }
 
-        /// <summary>
-        /// A 3D point shape drawn flat (a legend icon), as 006 maps it: spheres and ellipsoids as an ellipsoid bar,
-        /// cylinders and cones as theirs, a torus as a ring a fifth of the width thick, the others as a box.
-        /// </summary>
+        /// <summary>A 3D point shape drawn flat (a legend icon), as 006 maps it (MakeShapeIconDrawData).</summary>
         public DrawData MakeShapeDrawData(PointFloat centerPoint, float width, float height, PointShape3D shape, ColorRD color)
         {
-            SizeFloat size = new SizeFloat(width, height);
-            switch (shape)
-            {
-                case PointShape3D.Sphere:
-                case PointShape3D.Ellipsoid:
-                    return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Ellipsoid, color);
-                case PointShape3D.Cylinder:
-                    return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Cylinder, color);
-                case PointShape3D.Cone:
-                    return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Cone, color);
-                case PointShape3D.Torus:
-                    PointFloat[] borderLinePoints = null;
-                    RectangleRD drawArea = default(RectangleRD);
-                    DrawData ring = null;
-                    MakeCircleSectorDrawData(centerPoint, 0d, TwoPi, 0d, 0d, width / 2f, color, color, width / 5f, ref borderLinePoints,
-                        ref drawArea, ref ring);
-                    return ring;
-                default:
-                    return Make3DBarShape2DDrawData(centerPoint, size, BarShape3D.Simple, color);
-            }
+            return this.MakeShapeIconDrawData(centerPoint, width, height, shape, color);
         }
 
         /// <summary>
