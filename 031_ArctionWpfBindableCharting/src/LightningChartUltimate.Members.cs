@@ -31,12 +31,6 @@ namespace Arction.Wpf.BindableCharting
         private int m_iUpdateCount;
         private bool m_bTweakPresentsDisabled;
 
-        /// <summary>
-        /// The image the engine renders into, and the control that shows it (the chart's content).
-        /// </summary>
-        private D3DImageCopy m_d3dImage;
-        private Image m_imageControl;
-
         public LightningChartUltimate()
         {
             m_renderOptions = new RenderOptionsCommon();
@@ -253,10 +247,10 @@ namespace Arction.Wpf.BindableCharting
             }
             if (m_rd == null)
                 return;
-            m_d3dImage = new D3DImageCopy();
-            m_imageControl = new Image { Source = m_d3dImage, Stretch = Stretch.None, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top };
-            Content = m_imageControl;
-            m_rd.SetWPFImage(m_d3dImage);
+            // The image the engine renders into, shown as the chart's content.
+            D3DImageCopy d3dImage = new D3DImageCopy();
+            Content = new Image { Source = d3dImage, Stretch = Stretch.None, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top };
+            m_rd.SetWPFImage(d3dImage);
             QAB = null;
             m_bDataChanged = true;
         }
