@@ -251,7 +251,6 @@ namespace Arction.Wpf.BindableCharting
             D3DImageCopy d3dImage = new D3DImageCopy();
             Content = new Image { Source = d3dImage, Stretch = Stretch.None, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top };
             m_rd.SetWPFImage(d3dImage);
-            QAB = null;
             m_bDataChanged = true;
         }
 
