@@ -649,7 +649,7 @@ namespace Arction.Wpf.Charting
                 GridOptionsSmith real = axis.m_GridOptionsReal;
                 GridOptionsSmith img = axis.m_GridOptionsImg;
                 System.Drawing.Font font = axis.m_units != null ? A.OH.FontOf(axis.m_units.m_font) : null;
-                foreach (SmithGridLine line in axis.GetGridLines(radiusPx, new RectangleRD(view.PUB.X, view.PUB.Y, view.PUB.Width, view.PUB.Height)))
+                foreach (SmithGridLine line in axis.GetGridLines(radiusPx, view.m_rectBounds))
                 {
                     GridOptionsSmith options = line.Anchoring == SmithAxisAnchoring.Real ? real : img;
                     GridOptionsRound style = line.Options ?? options;
