@@ -691,18 +691,19 @@ namespace Arction.Wpf.Charting
                     if (point != null)
                         points.Add(axis.ValueToCoord(point, false));
                 }
+                Arction.RenderingDefinitions.PointFloat[] coords = points.ToArray();
                 LineStyle style = series.m_lineStyle;
                 if (series.m_bLineVisible && style != null && points.Count > 1)
                 {
                     m_rd.EnableAntiAlias(style.m_enumAntiAliasing == LineAntialias.Normal);
-                    Arction.RenderingEngine.DrawData line = m_rd.MakeLineDrawData(points.ToArray(), false, style.m_fWidth, style.m_enumPattern, style.m_iPatternScale, style.m_enumAntiAliasing, style.m_color.ToArgb(), style.KBB, true, false);
+                    Arction.RenderingEngine.DrawData line = m_rd.MakeLineDrawData(coords, false, style.m_fWidth, style.m_enumPattern, style.m_iPatternScale, style.m_enumAntiAliasing, style.m_color.ToArgb(), style.KBB, true, false);
                     m_rd.DrawWithDrawData(line);
                     Arction.RenderingEngine.DrawData.Dispose(line);
                 }
                 if (series.m_bPointsVisible && series.m_pointStyle != null)
                 {
                     Arction.RenderingEngine.DrawData shapes = null;
-                    m_rd.MakeShapeListDrawData(ref shapes, points.ToArray(), ExtensionsClass.ToShapeData(series.m_pointStyle), !series.m_bMouseInteraction, false, null, default(PointColoringTarget));
+                    m_rd.MakeShapeListDrawData(ref shapes, coords, ExtensionsClass.ToShapeData(series.m_pointStyle), !series.m_bMouseInteraction, false, null, default(PointColoringTarget));
                     m_rd.DrawWithDrawData(shapes);
                     Arction.RenderingEngine.DrawData.Dispose(shapes);
                 }
