@@ -3079,47 +3079,21 @@ namespace Arction.WinForms.Charting
             PvtDrawTitle(viewXY);
         }
 
-        /// <summary>The corner notice of VNC, drawn through the export drawing.</summary>
+        /// <summary>The licence notices of the export frame, as the screen frame shows them (VNC, UNC, TNC; LWC draws them
+        /// through the export drawing GN while it is set).</summary>
         internal void DOC()
         {
-            if (XD == null)
-                XD = new GJ(this);
-            XD.MNB.m_pnLocation.m_fX = au - XD.MNB.m_size.m_fWidth / 2.0f;
-            XD.MNB.m_pnLocation.m_fY = at - XD.MNB.m_size.m_fHeight / 2.0f;
-            DrawExportNotice(XD.MNB);
+            VNC();
         }
 
-        /// <summary>The academic notice of UNC, drawn through the export drawing.</summary>
         internal void COC()
         {
-            if (WD == null)
-                WD = new CJ(this);
-            WD.MNB.m_pnLocation.m_fX = au / 2.0f;
-            WD.MNB.m_pnLocation.m_fY = at * 3.0f / 4.0f;
-            DrawExportNotice(WD.MNB);
+            UNC();
         }
 
-        /// <summary>The no-licence notice of TNC, drawn through the export drawing.</summary>
         internal void AOC()
         {
-            if (VD == null)
-                VD = new DJ();
-            VD.MNB.m_pnLocation.m_fX = au / 2.0f;
-            VD.MNB.m_pnLocation.m_fY = at / 2.0f;
-            DrawExportNotice(VD.MNB);
-        }
-
-        /// <summary>A notice label drawn through the export drawing (GN) at its place, centred, as LWC draws it through the
-        /// engine; none without a text.</summary>
-        private void DrawExportNotice(OverlayLabel label)
-        {
-            if (GN == null || label == null || string.IsNullOrEmpty(label.m_strText) || label.m_textStyle == null)
-                return;
-            RectangleF measured = BG(label.m_strText, label.m_textStyle.m_font);
-            BatchTextDrawItem item = new BatchTextDrawItem(label, null, label.m_strText, new PointFloat(label.m_pnLocation.m_fX, label.m_pnLocation.m_fY),
-                label.m_textStyle.m_font, label.m_textStyle.m_color, Alignment.Center, Alignment.Center, label.m_dAngle, ref measured);
-            item.m_rectFTextMeasured = measured;
-            GN.WB(new List<BatchTextDrawItem> { item });
+            TNC();
         }
 
         /// <summary>The axis' intensity series in the export's series pass (PvtDrawCurrentAxisXIntensity, the twin of GXC).</summary>
@@ -3135,15 +3109,11 @@ namespace Arction.WinForms.Charting
             PaintXAxisEventMarkers(axisX, minimum, maximum, segmentIndex);
         }
 
-        /// <summary>The message of an aborted export in the middle of the image (SNC's notice, through the export drawing).</summary>
+        /// <summary>The message of an aborted export in the middle of the image (SNC's notice, drawn through the export
+        /// drawing while GN is set).</summary>
         internal void BOC(string text)
         {
-            if (YD == null)
-                YD = new EJ();
-            YD.MNB.m_strText = text;
-            YD.MNB.m_pnLocation.m_fX = au / 2.0f;
-            YD.MNB.m_pnLocation.m_fY = at / 2.0f;
-            DrawExportNotice(YD.MNB);
+            SNC(text);
         }
 
         /// <summary>An annotation (the tile attribution) drawn as the export draws annotations (EBD).</summary>
