@@ -61,8 +61,18 @@ namespace Arction.Wpf.Charting.SeriesPolar
         [NonSerialized] internal AxisPositionPolar cjkkx = AxisPositionPolar.Default;
         [NonSerialized] internal bool cjkks;
         [NonSerialized] internal bool cjkwk;
-        [NonSerialized] internal DrawData cjllt;
-        [NonSerialized] internal DrawData cjllu;
+
+        /// <summary>The sector's fill and border draw data (011's names).</summary>
+        internal DrawData cjllt
+        {
+            get { return m_lineDataStencilDD; }
+        }
+
+        internal DrawData cjllu
+        {
+            get { return m_lineDataStroke; }
+        }
+
         [NonSerialized] internal Arction.RenderingDefinitions.PointFloat cjlln;
 
         #region Axis under its other names
@@ -202,12 +212,9 @@ namespace Arction.Wpf.Charting.SeriesPolar
         {
             m_lineDataStencilDD = null;
             m_lineDataStroke = null;
-            cjllt = null;
-            cjllu = null;
             m_vrdGeometry = null;
             m_vrdGeometryBorder = null;
             m_isDirty = true;
-            VG = true;
         }
 
         /// <summary>
@@ -293,12 +300,10 @@ namespace Arction.Wpf.Charting.SeriesPolar
             DrawData.DisposeAndNull(ref m_lineDataStencilDD);
             System.Drawing.Color color = m_fill != null ? m_fill.m_color : System.Drawing.Color.White;
             chart.m_rd.MakeCircleSectorDrawData(center, begin, end, deltaInner, deltaOuter, outer, color, color, outer - inner, ref outline, ref bounds, ref m_lineDataStencilDD);
-            cjllt = m_lineDataStencilDD;
             m_rectFill = new System.Drawing.RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
             DrawData.DisposeAndNull(ref m_lineDataStroke);
             if (outline != null && width > 0f && m_edgeStyle != BorderStyle.None)
                 m_lineDataStroke = chart.m_rd.MakeLineDrawData(outline, false, width, m_lineStyleBorder.m_enumPattern, m_lineStyleBorder.m_iPatternScale, m_lineStyleBorder.m_enumAntiAliasing, m_lineStyleBorder.m_color.ToArgb(), m_lineStyleBorder.KBB, true, false);
-            cjllu = m_lineDataStroke;
             if (m_title != null)
             {
                 m_pointTitle = m_axisPolar.PolarCoordinateToWindowCoordinate(m_title);

@@ -26,9 +26,22 @@ namespace Arction.Wpf.Charting.SeriesPolar
         [NonSerialized] internal DrawData DrawDataBackground;
         [NonSerialized] internal DrawData DrawDataSeriesFill;
         [NonSerialized] internal DrawData DrawDataSeriesStroke;
-        [NonSerialized] internal DrawData m_drawDataLine;
-        [NonSerialized] internal DrawData m_dataPoints;
-        [NonSerialized] internal DrawData m_rectSteps;
+
+        // The same draw data under 011's names: background, line and point shapes.
+        internal DrawData m_drawDataLine
+        {
+            get { return DrawDataBackground; }
+        }
+
+        internal DrawData m_dataPoints
+        {
+            get { return DrawDataSeriesFill; }
+        }
+
+        internal DrawData m_rectSteps
+        {
+            get { return DrawDataSeriesStroke; }
+        }
 
         [NonSerialized] internal WpfFont m_font;
         [NonSerialized] internal SharedFont m_fontDX;
@@ -97,9 +110,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
         internal void GEC(bool bPlayAnimations)
         {
             DrawDataBackground = DrawDataSeriesFill = DrawDataSeriesStroke = null;
-            m_drawDataLine = m_dataPoints = m_rectSteps = null;
             m_isDirty = true;
-            VG = true;
             InvalidateRendering();
         }
 
@@ -128,7 +139,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
             DrawData.DisposeAndNull(ref DrawDataBackground);
             DrawData.DisposeAndNull(ref DrawDataSeriesFill);
             DrawData.DisposeAndNull(ref DrawDataSeriesStroke);
-            m_drawDataLine = m_dataPoints = m_rectSteps = null;
             m_titleCenter = new PointFloat(float.NaN, float.NaN);
             m_isDirty = false;
             LightningChart chart = m_chart;
@@ -175,9 +185,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
                 Array.Copy(vertices, centers, count);
                 chart.m_rd.MakeShapeListDrawData(ref DrawDataSeriesStroke, centers, ExtensionsClass.ToShapeData(m_pointStyle), !m_bMouseInteraction, false, null, default(PointColoringTarget));
             }
-            m_drawDataLine = DrawDataBackground;
-            m_dataPoints = DrawDataSeriesFill;
-            m_rectSteps = DrawDataSeriesStroke;
             m_bRenderDataDirty = false;
         }
 
