@@ -315,10 +315,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
         /// <summary>Distance from the axis centre, in pixels, at which the axis draws the amplitude.</summary>
         private double RadiusOf(Arction.RenderingDefinitions.PointFloat center, double dAmplitude)
         {
-            Arction.RenderingDefinitions.PointFloat p = m_axisPolar.m_ValueToCoord(0, dAmplitude);
-            double dx = p.X - center.X;
-            double dy = p.Y - center.Y;
-            return Math.Sqrt(dx * dx + dy * dy);
+            return AxisRoundBase.Distance(m_axisPolar.m_ValueToCoord(0, dAmplitude), center);
         }
 
         /// <summary>The sector's own layer (025's polar drawing): no radial offset.</summary>
