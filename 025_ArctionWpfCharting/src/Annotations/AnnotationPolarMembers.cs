@@ -141,13 +141,13 @@ namespace Arction.Wpf.Charting.Annotations
                 if (m_bBorderVisible)
                 {
                     // The corners turned counter-clockwise by the angle about the box's centre, as the engine turns the box.
-                    double angle = m_dAngle * Math.PI / 180.0;
-                    float cos = (float)Math.Cos(angle), sin = (float)Math.Sin(angle), halfWidth = m_sizeBox.Width / 2f, halfHeight = m_sizeBox.Height / 2f;
+                    float halfWidth = m_sizeBox.Width / 2f, halfHeight = m_sizeBox.Height / 2f;
                     Arction.RenderingDefinitions.PointFloat[] corners = new Arction.RenderingDefinitions.PointFloat[5];
                     for (int i = 0; i < 5; i++)
                     {
                         float x = (i == 1 || i == 2) ? halfWidth : -halfWidth, y = i < 2 || i == 4 ? halfHeight : -halfHeight;
-                        corners[i] = new Arction.RenderingDefinitions.PointFloat(center.X + x * cos - y * sin, center.Y - (x * sin + y * cos));
+                        corners[i] = new Arction.RenderingDefinitions.PointFloat(center.X + x, center.Y - y);
+                        AxisRoundBase.RotatePointAround(center, ref corners[i], m_dAngle * Math.PI / 180.0);
                     }
                     m_dataMask = engine.MakeLineDrawData(corners, false, m_lineStyleBorder.m_fWidth, m_lineStyleBorder.m_enumPattern, m_lineStyleBorder.m_iPatternScale,
                         m_lineStyleBorder.m_enumAntiAliasing, m_lineStyleBorder.m_color.ToArgb(), LineJointMitering.Miter, true, true);
