@@ -346,8 +346,9 @@ namespace Arction.Wpf.Charting.Axes
             DrawData.DisposeAndNull(ref BI);
             DrawData.DisposeAndNull(ref ZH);
             DrawData.DisposeAndNull(ref AI);
-            FreeDrawDataList(ref KI);
-            FreeDrawDataList(ref JI);
+            DrawData.Dispose(KI);
+            DrawData.Dispose(JI);
+            KI = JI = null;
             EI = null;
             double radius = m_dDrawDiameter / 2.0;
             if (chart == null || chart.m_rd == null || !m_bVisible || radius < 1)
@@ -487,16 +488,6 @@ namespace Arction.Wpf.Charting.Axes
         {
             if (drawData != null)
                 list.Add(drawData);
-        }
-
-        private static void FreeDrawDataList(ref List<DrawData> list)
-        {
-            if (list != null)
-            {
-                foreach (DrawData drawData in list)
-                    DrawData.Dispose(drawData);
-            }
-            list = null;
         }
 
         internal void ublsj()
