@@ -24,8 +24,7 @@ namespace Arction.Wpf.Charting
             {
                 m_measureGraphics = Graphics.FromImage(new Bitmap(1, 1));
             }
-            // The drawing measures its texts with the engine in use (011's and 025's measuring delegates).
-            wtejf = m_measureText = MeasureTextRD;
+            // The drawing measures its texts with the engine in use (025's TV; 011's wtejf falls back to MeasureTextRD itself).
             QUC();
         }
 
