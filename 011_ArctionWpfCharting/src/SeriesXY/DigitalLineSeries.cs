@@ -33,9 +33,6 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal ColorRD m_highlightColor = new ColorRD(255, 255, 255, 255);
         internal bool m_highlight;
 
-        /// <summary>Theme colour (WPF) of the line colour.</summary>
-        internal System.Windows.Media.Color m_colorRef;
-
         public DigitalLineSeries()
         {
         }
