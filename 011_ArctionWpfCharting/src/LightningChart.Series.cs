@@ -186,57 +186,12 @@ namespace Arction.Wpf.Charting
 
         /// <summary>
         /// The vertical line of a Y-axis event marker at x: the Y axis' graph segment as a line with the axis' major and
-        /// minor ticks across it, as point pairs, in one colour (one per point with custom ticks, their colours kept).
+        /// minor ticks across it, as point pairs, in one colour (one per point with custom ticks, their colours kept), as
+        /// 025's CreateAxisYLinePoints makes it.
         /// </summary>
         private Arction.RenderingDefinitions.PointFloat[] MarkerAxisYLine(ColorRD lineColor, AxisY axis, int x, out float top, out float height, out int[] colors)
         {
-            axis.GetGraphSegmentTopAndHeight(out top, out height);
-            int color = lineColor.ToArgb();
-            double[] majorValues;
-            bool[] customMajor = null;
-            double[] customLengths = null;
-            int[] customColors = null;
-            double customMaxLength = 0;
-            if (axis.m_bCustomTicksEnabled)
-            {
-                majorValues = axis.GetCustomTickValues(ref customMajor, ref customLengths, ref customColors, false, true, ref customMaxLength);
-            }
-            else
-            {
-                string numberFormat = "", timeFormat = "", returnFormat = "";
-                majorValues = axis.GetMajorTickValues(height, ref numberFormat, ref timeFormat, ref returnFormat, null);
-            }
-            Arction.RenderingDefinitions.PointFloat[] minor = !axis.m_bCustomTicksEnabled && axis.m_minorTickStyle != null && axis.m_minorTickStyle.m_bVisible ? axis.MinorTickPoints : null;
-            int majorCount = majorValues != null ? majorValues.Length : 0;
-            int minorCount = minor != null ? minor.Length / 2 * 2 : 0;
-            Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[2 + majorCount * 2 + minorCount];
-            points[0] = new Arction.RenderingDefinitions.PointFloat(x, top);
-            points[1] = new Arction.RenderingDefinitions.PointFloat(x, top + height);
-            int index = 2;
-            int half = axis.m_majorTickStyle != null ? Math.Max(1, axis.m_majorTickStyle.m_iLineLength / 2) : 1;
-            for (int i = 0; i < majorCount; i++)
-            {
-                float y = MathRoutines.RoundToInt(axis.ValueToCoordinate(majorValues[i], top, height));
-                points[index++] = new Arction.RenderingDefinitions.PointFloat(x - half, y);
-                points[index++] = new Arction.RenderingDefinitions.PointFloat(x + half, y);
-            }
-            int minorHalf = minor != null ? axis.m_minorTickStyle.m_iLineLength / 2 : 0;
-            for (int i = 0; i < minorCount; i += 2)
-            {
-                points[index++] = new Arction.RenderingDefinitions.PointFloat(x - minorHalf, minor[i].Y);
-                points[index++] = new Arction.RenderingDefinitions.PointFloat(x + minorHalf, minor[i + 1].Y);
-            }
-            if (!axis.m_bCustomTicksEnabled)
-            {
-                colors = new int[] { color };
-                return points;
-            }
-            colors = new int[points.Length];
-            for (int i = 0; i < colors.Length; i++)
-            {
-                colors[i] = customColors != null && customColors.Length == majorCount * 2 && 2 <= i && i < 2 + majorCount * 2 ? customColors[i - 2] : color;
-            }
-            return points;
+            return CreateAxisYLinePoints(new Internal.AxisDrawInfo { Color = lineColor }, axis, x, out top, out height, out colors);
         }
 
         /// <summary>An error report without the message flag (the flag is not used by the report).</summary>
