@@ -72,18 +72,7 @@ namespace Arction.Wpf.Charting
         /// <summary>011's name of CreateFontResource.</summary>
         internal static System.IDisposable qiqwx(this SharedFont font, object textStyle)
         {
-            if (font == null)
-                return null;
-            System.Drawing.FontStyle style = System.Drawing.FontStyle.Regular;
-            if (font.Style == SharedFontStyle.Italic)
-                style |= System.Drawing.FontStyle.Italic;
-            if (font.Style == SharedFontStyle.Bold || font.Weight == SharedFontWeight.Bold)
-                style |= System.Drawing.FontStyle.Bold;
-            if (font.Underline)
-                style |= System.Drawing.FontStyle.Underline;
-            if (font.Strikeout)
-                style |= System.Drawing.FontStyle.Strikeout;
-            return new System.Drawing.Font(font.Family, font.Size, style);
+            return font != null ? font.qiqwy() : null;
         }
 
         /// <summary>The chart's modifier keys of WPF's (the same flags: Alt 1, Control 2, Shift 4, Windows 8).</summary>
