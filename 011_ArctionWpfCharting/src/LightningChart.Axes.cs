@@ -67,41 +67,15 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// Minor ticks of a logarithmic X axis: in each decade from a major value m, the values k * m for k = 2 ..
-        /// logBase - 1 (the decade below the first major too), those inside the axis range become two points
-        /// (x, top) and (x, bottom) within left..right; minorValues gets the values.
+        /// Minor ticks of a logarithmic X axis as 011's other X tick pass makes them (dmwzg: MakeGridMajorLineCoords): the
+        /// minor division lines from top to bottom within left..right, minorValues their values (those on the majors too).
         /// </summary>
-        internal PointFloat[] GetMinorTickLines(PointFloat[] majorPoints, double[] majorValues, bool logarithmic, int minorDivCount,
-            float top, float bottom, float left, float right, bool reversed, double logBase, AxisX axis, out double[] minorValues)
+        internal PointFloat[] GetMinorTickLines(PointFloat[] majorPoints, double[] majorValues, bool horizontalAxis, int minorDivCount,
+            float top, float bottom, float left, float right, bool keepMajorTicks, double logBase, AxisX axis, out double[] minorValues)
         {
-            List<double> values = new List<double>();
-            List<PointFloat> points = new List<PointFloat>();
-            if (axis != null && majorValues != null && majorValues.Length > 0 && logBase > 1)
-            {
-                double min = Math.Min(axis.m_dMinimum, axis.m_dMaximum);
-                double max = Math.Max(axis.m_dMinimum, axis.m_dMaximum);
-                int steps = (int)Math.Ceiling(logBase) - 1;
-                for (int i = -1; i < majorValues.Length; i++)
-                {
-                    double decade = i < 0 ? majorValues[0] / logBase : majorValues[i];
-                    if (!(decade > 0))
-                        continue;
-                    for (int k = 2; k <= steps; k++)
-                    {
-                        double value = decade * k;
-                        if (value < min || value > max)
-                            continue;
-                        float x = axis.ValueToCoord(value);
-                        if (x < left || x > right)
-                            continue;
-                        values.Add(value);
-                        points.Add(new PointFloat(x, top));
-                        points.Add(new PointFloat(x, bottom));
-                    }
-                }
-            }
-            minorValues = values.ToArray();
-            return points.ToArray();
+            Arction.RenderingDefinitions.PointFloat[] points = MakeGridMajorLineCoords(majorPoints.ToRenderingEng(), majorValues, horizontalAxis, minorDivCount,
+                top, bottom, left, right, keepMajorTicks, logBase, axis, out minorValues);
+            return points != null ? points.ToWpf() : new PointFloat[0];
         }
 
         /// <summary>The error bars of a stock series (the stock stick pass): none, a stock series carries no error bar settings.</summary>
