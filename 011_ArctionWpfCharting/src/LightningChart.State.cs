@@ -150,19 +150,6 @@ namespace Arction.Wpf.Charting
             LYC(width, height, convertToPixels);
         }
 
-        /// <summary>
-        /// The event markers of the series bound to this X axis, within the plotted range (the segment frame's call;
-        /// each series draws its own markers).
-        /// </summary>
-        internal void DrawSeriesEventMarkers(AxisX axisX, double minX, double maxX, int renderingLoop, object segmentConflict)
-        {
-            foreach (SeriesXY.SeriesBaseXY series in m_viewXY.m_listSeries2D)
-            {
-                if (series.cjklr == axisX)
-                    DrawSeriesEventMarkers(minX, maxX, series, renderingLoop);
-            }
-        }
-
         /// <summary>A band's title in the vector export (011's bands; RenderBandTitle draws it through the export's drawer).</summary>
         internal void dmxbl(SeriesXY.Band band, RectangleRD bandRect)
         {
