@@ -1385,7 +1385,7 @@ namespace Arction.Wpf.Charting
         }
         /// <summary>
         /// A data cursor at the mouse point: it finds the nearest data point and builds its haircross, tracking point and
-        /// results (ApplyNearestDataPoint), which are then drawn through the engine.
+        /// results (ApplyNearestDataPoint), which Draw_Override then draws through the engine.
         /// </summary>
         internal void WpfDraw3DDataCursorsOutsideContainer(object dataCursor, PointFloat mousePoint, bool exactOnly)
         {
@@ -1399,9 +1399,6 @@ namespace Arction.Wpf.Charting
             {
                 return;
             }
-            cursor.RenderHaircross(m_rd);
-            cursor.RenderTrackingPoint(m_rd);
-            cursor.RenderLabelIndicators(m_rd);
             cursor.Draw_Override(m_rd);
         }
         internal System.Collections.Generic.List<Arction.RenderingDefinitions.Light3D> WpfGetLights(View3DBase p0)
