@@ -46,7 +46,7 @@ namespace EvtaTix.Tests
                 Assert.True(recording.WaitFor(() => recording.HeartRates.Count > 0 && recording.Blob.EcgSamples.Count >= 2 * 63));
 
                 // The simulator's defaults: 60 bpm, battery 8 %, 63-sample ECG packets around a 511 baseline.
-                Assert.All(recording.HeartRates, hr => Assert.Equal(60, hr));
+                lock (recording.Blob) Assert.All(recording.HeartRates, hr => Assert.Equal(60, hr));
                 Assert.Equal(8, recording.Battery);
                 lock (recording.Blob)
                 {
@@ -66,7 +66,7 @@ namespace EvtaTix.Tests
                 Assert.Equal(VWFAErrorId.NoError, recording.Connect());
                 Assert.True(recording.WaitFor(() => recording.HeartRates.Count > 1 && recording.Blob.EcgSamples.Count >= 3 * 63));
 
-                Assert.All(recording.HeartRates, hr => Assert.Equal(72, hr));
+                lock (recording.Blob) Assert.All(recording.HeartRates, hr => Assert.Equal(72, hr));
                 Assert.Equal(85, recording.Battery);
                 AssertSamplesAreRamps(recording.Blob);
                 AssertRecordingReadsBack(recording.Blob, 12);
