@@ -506,6 +506,25 @@ namespace Arction.RenderingEngine11
 
         private Buffer m_paletteValueBuffer, m_paletteColorBuffer;
 
+        /// <summary>
+        /// The multi-series lines' colors (slot 10) and offsets and factors (slot 11), one 16-byte register a series, to the
+        /// vertex and geometry shaders, which read them at the series index of slot 1 (RenderMultiSeriesDrawData).
+        /// </summary>
+        public override void UpdateColorOffsetAndFactorConstantBuffers(ColorRD[] colors, float[][] aaOffsetsAndFactor)
+        {
+            if (m_device == null || colors == null || aaOffsetsAndFactor == null)
+                return;
+            RawVector4[] offsetsAndFactors = Array.ConvertAll(aaOffsetsAndFactor, f => new RawVector4(f[0], f[1], f[2], f[3]));
+            DisposeItem(ref m_seriesColorBuffer);
+            DisposeItem(ref m_seriesOffsetAndFactorBuffer);
+            m_seriesColorBuffer = Buffer.Create(m_device, BindFlags.ConstantBuffer, Array.ConvertAll(colors, RawColor4FromColor));
+            m_seriesOffsetAndFactorBuffer = Buffer.Create(m_device, BindFlags.ConstantBuffer, offsetsAndFactors);
+            m_deviceContext.VertexShader.SetConstantBuffers(10, m_seriesColorBuffer, m_seriesOffsetAndFactorBuffer);
+            m_deviceContext.GeometryShader.SetConstantBuffers(10, m_seriesColorBuffer, m_seriesOffsetAndFactorBuffer);
+        }
+
+        private Buffer m_seriesColorBuffer, m_seriesOffsetAndFactorBuffer;
+
         /// <summary>The text's antialiasing follows the fonts quality; cached text images are redrawn with it.</summary>
         private void RecreateFragmentShaders()
         {
