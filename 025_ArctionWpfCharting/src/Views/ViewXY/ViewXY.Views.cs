@@ -284,7 +284,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         internal void UpdateYAxesWidths(int width, System.Drawing.Graphics graphics)
         {
-            // Each Y axis' widest label over its height, measured with the graphics: the layout sizes the axis with it.
+            // Each Y axis' widest label over its height, measured with the graphics into RF (CalculateMaxLabelWidth's): the layout sizes the axis with it.
             foreach (AxisY axis in m_listYAxes ?? new List<AxisY>())
             {
                 float top, height, widest = 0;
@@ -298,7 +298,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     foreach (double value in ticks)
                         widest = Math.Max(widest, AxisX.GetTextWidth(axis.FormatAxisValue(value, timeFormat, numberFormat), axis.m_labelsFont.m_fontWinforms, axis.m_dLabelsAngle, graphics));
                 }
-                axis.MaxLabelWidth = widest;
+                axis.RF = (int)Math.Ceiling(widest);
             }
             UpdateAxisPositions();
         }
