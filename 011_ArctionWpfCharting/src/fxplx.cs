@@ -26,7 +26,7 @@ namespace Arction.Wpf.Charting
         internal double jrdug;
         internal double jrduh;
 
-        /// <summary>Index of the segment (the scale break part).</summary>
+        /// <summary>Index in the axis' scale break list of the break after the segment (-1: none).</summary>
         internal int jrduk;
 
         /// <summary>Tick values of the segment.</summary>

@@ -188,8 +188,10 @@ namespace Arction.Wpf.Charting.Axes
             double range = m_dMaximum - m_dMinimum, scaleRange = ILC(m_dMaximum) - ILC(m_dMinimum);
             if (right <= left || bottom <= top || !(range > 0) || !(scaleRange > 0))
                 return;
-            // The parts' ends: Minimum, each break's begin and end inside the range (in order), Maximum.
+            // The parts' ends: Minimum, each break's begin and end inside the range (in order), Maximum; each part's
+            // break after it (its index in IL, -1 after the last part), whose gap the readers draw beside the part.
             List<double> ends = new List<double> { m_dMinimum };
+            List<int> breakAfter = new List<int>();
             List<ScaleBreak> breaks = new List<ScaleBreak>(IL ?? new List<ScaleBreak>());
             breaks.Sort((a, b) => a.m_dBegin.CompareTo(b.m_dBegin));
             foreach (ScaleBreak scaleBreak in breaks)
@@ -198,9 +200,11 @@ namespace Arction.Wpf.Charting.Axes
                 {
                     ends.Add(scaleBreak.m_dBegin);
                     ends.Add(scaleBreak.m_dEnd);
+                    breakAfter.Add(IL.IndexOf(scaleBreak));
                 }
             }
             ends.Add(m_dMaximum);
+            breakAfter.Add(-1);
             // Labels that fit the graph width decide the automatic division.
             if (m_labelsFont.m_fontWinforms == null)
                 m_labelsFont.CalculateWinformsFont();
@@ -222,7 +226,7 @@ namespace Arction.Wpf.Charting.Axes
                     }
                     int count = m_bAutoDivSpacing ? Math.Max(1, (int)((x2 - x1) / labelWidth)) : m_iMajorDivCount;
                     double[] ticks = CalculateRealValues(ends[part] + offset, ends[part + 1] + offset, page, count, ref numberFormat, ref timeFormat, ref format);
-                    fxplx segment = new fxplx(ends[part] + offset, ends[part + 1] + offset, part / 2, new RectangleRD(x1, top, x2 - x1, bottom - top));
+                    fxplx segment = new fxplx(ends[part] + offset, ends[part + 1] + offset, breakAfter[part / 2], new RectangleRD(x1, top, x2 - x1, bottom - top));
                     segment.jrdun = ticks;
                     global::A.VH vh = new global::A.VH();
                     vh.A = segment.jrdug;

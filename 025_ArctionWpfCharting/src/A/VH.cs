@@ -10,7 +10,7 @@ namespace A
         internal double A;
         internal double C;
 
-        /// <summary>Index of the segment (the scale break part).</summary>
+        /// <summary>Index in the axis' scale break list of the break after the segment (-1: none).</summary>
         internal int I;
 
         /// <summary>Tick values of the segment.</summary>
