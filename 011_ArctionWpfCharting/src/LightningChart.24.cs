@@ -1169,7 +1169,7 @@ namespace Arction.Wpf.Charting
 
                             RectangleRD clipStack = m_rd.GetClipRect();
                             // The clip is removed so the mini scale can be drawn outside the plot.
-                            // It is restored after DrawMiniScale.
+                            // It is restored after RenderYAxisMiniScale.
                             m_rd.SetClipRect(RectangleRD.Empty);
 
                             int countShifted = 0;
@@ -1221,7 +1221,7 @@ namespace Arction.Wpf.Charting
                                 }
                             }
 
-                            DrawMiniScale(axis, axisSegTop, axisSegTop + axisSegHeight, xMini, yMini, ref externalLabelsBatchDrawData);
+                            RenderYAxisMiniScale(axis, axisSegTop, axisSegTop + axisSegHeight, xMini, yMini, ref externalLabelsBatchDrawData);
                             m_rd.SetClipRect(clipStack);
                         }
 

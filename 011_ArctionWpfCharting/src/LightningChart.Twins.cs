@@ -1019,10 +1019,10 @@ namespace Arction.Wpf.Charting
             return OKD(axis, title, axisPosition, top, bottom, ref items);
         }
 
-        /// <summary>The callers' name of RenderYAxisMiniScale.</summary>
+        /// <summary>The callers' name of DrawMiniScale (the vector export's Y axes, dmxbw, draw through wtenx as it does).</summary>
         internal void dmxca(global::Arction.Wpf.Charting.Axes.AxisY yAxis, float graphTop, float graphBottom, int offsetX, int offsetY, ref global::System.Collections.Generic.List<global::Arction.RenderingDefinitions.BatchTextDrawItem> textItems)
         {
-            RenderYAxisMiniScale(yAxis, graphTop, graphBottom, offsetX, offsetY, ref textItems);
+            DrawMiniScale(yAxis, graphTop, graphBottom, offsetX, offsetY, ref textItems);
         }
 
         /// <summary>The callers' name of DrawFilledRectangle.</summary>
