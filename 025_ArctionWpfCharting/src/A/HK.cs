@@ -10,10 +10,12 @@ namespace A
 {
     internal partial class HK : LegendBoxLayouting
     {
-        /// <summary>Lays the XY view's legend boxes out in a chart of the size.</summary>
+        /// <summary>Lays the XY view's legend boxes out in a chart of the size, and gives the chart the space they take on
+        /// each side of the graph (m_legendBoxSpacing, which its layout keeps free with AutoSpaceLegendBoxes).</summary>
         internal void MB(Arction.Wpf.Charting.Views.ViewXY.ViewXY view, LightningChart.BD from, double sizeX, double sizeY, int minTextLinePadding, float dpiScaling)
         {
             RecalculateLayouting(view, from, sizeX, sizeY, minTextLinePadding, dpiScaling);
+            view.B.m_legendBoxSpacing = new System.Drawing.Printing.Margins((int)m_fFrames_LeftSpace, (int)m_fSizeLowerRightLegendBoxWidth, (int)m_fSizeUpperRightLegendBoxWidth, (int)m_fFrames_LowerSizeAutoLegends);
         }
 
         internal void NB()
