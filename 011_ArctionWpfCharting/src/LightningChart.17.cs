@@ -570,11 +570,11 @@ namespace Arction.Wpf.Charting
                 prepareScrollingDataContainers();
             }
 
-            // A series-area mouse move is replayed at wtehq so the data cursor follows the new
+            // A series-area mouse move is replayed at m_mousePosition so the data cursor follows the new
             // layout.
-            if (m_rd != null && m_rd.IsValidDevice() && m_viewXY != null && m_viewXY.m_dataCursor != null && m_viewXY.m_dataCursor.m_bVisible && wtelk)
+            if (m_rd != null && m_rd.IsValidDevice() && m_viewXY != null && m_viewXY.m_dataCursor != null && m_viewXY.m_dataCursor.m_bVisible && m_bHaveMousePosition)
             {
-                PointFloat pointFloat = new PointFloat((float)wtehq.X, (float)wtehq.Y);
+                PointFloat pointFloat = new PointFloat((float)m_mousePosition.X, (float)m_mousePosition.Y);
                 m_viewXY.m_dataCursor.SetOwner(m_viewXY);
                 postponed_onSeriesAreaMouseMove(m_viewXY.m_dataCursor, pointFloat, true);
             }

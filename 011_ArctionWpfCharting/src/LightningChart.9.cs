@@ -409,11 +409,11 @@ namespace Arction.Wpf.Charting
 			if (!wtefp)
 				WpfRegister3DView(); //need for mouse interaction
 
-			// Data cursors outside the container are drawn only on a valid device and when wtelk
-			// is set.
-			if (m_rd != null &&  m_rd.IsValidDevice() && m_view3D != null && wtelk)
+			// Data cursors outside the container are drawn only on a valid device and when
+			// m_bHaveMousePosition is set.
+			if (m_rd != null &&  m_rd.IsValidDevice() && m_view3D != null && m_bHaveMousePosition)
 			{
-				PointFloat temp = new PointFloat((float)wtehq.X, (float)wtehq.Y);
+				PointFloat temp = new PointFloat((float)m_mousePosition.X, (float)m_mousePosition.Y);
 				m_view3D.m_dataCursor.PrepareLists(0, nDirectionalLights, nSpotLights);
 				WpfDraw3DDataCursorsOutsideContainer(m_view3D.m_dataCursor, temp, false);
 			}

@@ -357,7 +357,6 @@ namespace Arction.Wpf.Charting
         internal bool wtejd;
         internal global::A.HK wteku { get { return LX; } }
         internal bool wtekv;
-        internal bool wtelk;
         internal bool wtelq;
         internal Arction.RenderingDefinitions.RectangleRD wtelr;
         internal Arction.RenderingDefinitions.RectangleRD wtels;

@@ -250,9 +250,6 @@ namespace Arction.Wpf.Charting
         internal List<RectangleRD> wtemp = new List<RectangleRD>();
         internal List<System.Drawing.RectangleF> listStripRects = new List<System.Drawing.RectangleF>();
 
-        /// <summary>The mouse position a series-area move is replayed at (WPF point in pixels).</summary>
-        internal System.Windows.Point wtehq;
-
         #endregion
     }
 }

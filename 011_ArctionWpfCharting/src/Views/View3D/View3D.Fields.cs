@@ -902,7 +902,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 
         [NonSerialized] private LightningChart.ChartGraphics m_legendGraphics;
 
-        /// <summary>The 3D data cursor the frame draws outside the container (none until one is set).</summary>
+        /// <summary>The 3D data cursor the frame draws outside the container at the mouse (made with the view).</summary>
         [NonSerialized] internal Arction.Wpf.Charting.DataCursor.DataCursor3D m_dataCursor;
 
         /// <summary>The rectangle (pixels) the 3D scene is drawn in, in the engine's and in GDI+ form.</summary>

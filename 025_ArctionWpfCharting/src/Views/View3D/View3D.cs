@@ -78,6 +78,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             this.ConstructLegendBox();
             this.ConstructZoomPanOptions();
             this.ConstructFrameBox();
+            this.m_dataCursor = new Arction.Wpf.Charting.DataCursor.DataCursor3D(this);
         }
         private void ConstructXAxisPrimary()
         {
