@@ -1157,9 +1157,9 @@ namespace ComponentAnalysisEditor
                     cells_Calibration[sample_row + 1, compound_row + 8].Value = "=Intercept(" + range2 + "," + range + ")";
                     // INDEX(...,3,1) takes row 3, column 1 of the LINEST statistics array, which
                     // is R².
-                    cells_Calibration[sample_row + 1, compound_row + 9].Value = "=INDEX(LINEST(" + range2 + "," + range + ",true,true), 3,1)";
+                    cells_Calibration[sample_row + 1, compound_row + 9].Value = "=INDEX(LINEST(" + range2 + "," + range + ",false,true), 3,1)";
 
-                    cells_Calibration[sample_row + 1, compound_row + 10].Value = "=INDEX(LINEST(" + range2 + "," + range + ",false,true), 3,1)";
+                    cells_Calibration[sample_row + 1, compound_row + 10].Value = "=INDEX(LINEST(" + range2 + "," + range + ",true,true), 3,1)";
                     cells_Calibration[sample_row + 1, compound_row + 11].Value = "=correl(" + range2 + "," + range + ")";
 
 
