@@ -1,10 +1,13 @@
-// Stand-in for the worksheet functions of SpreadsheetGear's formula evaluator that NPOI does not implement and 048's
-// Calibration writes: CORREL(array1, array2) and LINEST(known_y's, known_x's, const, stats) for one x variable, whose
-// array (slope and intercept; with stats also their standard errors, R² and the y standard error, F and the degrees
-// of freedom, the regression and residual sums of squares) INDEX reads.
+// Stand-in for the worksheet functions of SpreadsheetGear's formula evaluator that NPOI does not implement, or not as
+// the spreadsheet does, and 048's Calibration writes: CORREL(array1, array2), SLOPE and INTERCEPT(known_y's, known_x's)
+// and LINEST(known_y's, known_x's, const, stats) for one x variable, whose array (slope and intercept; with stats also
+// their standard errors, R² and the y standard error, F and the degrees of freedom, the regression and residual sums
+// of squares) INDEX reads.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using NPOI.SS.Formula;
+using NPOI.SS.Formula.Function;
 using NPOI.SS.Formula.Eval;
 using NPOI.SS.Formula.Functions;
 
@@ -12,11 +15,16 @@ namespace SpreadsheetGear
 {
     internal static class WorksheetFunctions
     {
-        /// <summary>Makes NPOI's evaluator compute CORREL and LINEST (once per process).</summary>
+        /// <summary>Makes NPOI's evaluator compute CORREL, SLOPE, INTERCEPT and LINEST (once per process).</summary>
         internal static void Register()
         {
             FunctionEval.RegisterFunction("CORREL", new Correl());
             FunctionEval.RegisterFunction("LINEST", new Linest());
+            // NPOI's SLOPE and INTERCEPT take their means over every cell, also of the pairs they leave out (the unknowns'
+            // "X", "ND"), and NPOI lets none of its functions be replaced: these go into its table.
+            var table = (Function[])typeof(FunctionEval).GetField("functions", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            table[FunctionMetadataRegistry.GetFunctionByName("SLOPE").Index] = new Line(true);
+            table[FunctionMetadataRegistry.GetFunctionByName("INTERCEPT").Index] = new Line(false);
         }
 
         /// <summary>The values of a range, row by row; any other argument is one value.</summary>
@@ -42,27 +50,35 @@ namespace SpreadsheetGear
             return OperandResolver.CoerceValueToBoolean(value, false) ?? true;
         }
 
-        /// <summary>Pearson's correlation of the pairs where both values are numbers (text, logical values and empty
-        /// cells are left out); arrays of different size give #N/A, no spread #DIV/0!.</summary>
+        /// <summary>The pairs of two arrays where both values are numbers (text, logical values and empty cells are left
+        /// out) into x and y; null, or the error to give: #N/A for arrays of different size, an error value met.</summary>
+        private static ValueEval Pairs(ValueEval[] args, List<double> x, List<double> y)
+        {
+            if (args.Length != 2) return ErrorEval.VALUE_INVALID;
+            List<ValueEval> first = Values(args[0]), second = Values(args[1]);
+            if (first.Count != second.Count) return ErrorEval.NA;
+            for (int i = 0; i < first.Count; i++)
+            {
+                if (first[i] is ErrorEval) return first[i];
+                if (second[i] is ErrorEval) return second[i];
+                if (first[i] is NumberEval a && second[i] is NumberEval b)
+                {
+                    x.Add(a.NumberValue);
+                    y.Add(b.NumberValue);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Pearson's correlation of the pairs where both values are numbers; no spread gives #DIV/0!.</summary>
         private sealed class Correl : Function
         {
             public ValueEval Evaluate(ValueEval[] args, int srcRowIndex, int srcColumnIndex)
             {
-                if (args.Length != 2) return ErrorEval.VALUE_INVALID;
-                List<ValueEval> first = Values(args[0]), second = Values(args[1]);
-                if (first.Count != second.Count) return ErrorEval.NA;
                 var x = new List<double>();
                 var y = new List<double>();
-                for (int i = 0; i < first.Count; i++)
-                {
-                    if (first[i] is ErrorEval) return first[i];
-                    if (second[i] is ErrorEval) return second[i];
-                    if (first[i] is NumberEval a && second[i] is NumberEval b)
-                    {
-                        x.Add(a.NumberValue);
-                        y.Add(b.NumberValue);
-                    }
-                }
+                ValueEval error = Pairs(args, x, y);
+                if (error != null) return error;
                 if (x.Count == 0) return ErrorEval.DIV_ZERO;
                 double meanX = Mean(x), meanY = Mean(y), sxy = 0, sxx = 0, syy = 0;
                 for (int i = 0; i < x.Count; i++)
@@ -73,6 +89,34 @@ namespace SpreadsheetGear
                 }
                 if (sxx == 0 || syy == 0) return ErrorEval.DIV_ZERO;
                 return new NumberEval(sxy / Math.Sqrt(sxx * syy));
+            }
+        }
+
+        /// <summary>SLOPE or INTERCEPT of the least-squares line through the pairs where both values are numbers; no spread
+        /// of the x's gives #DIV/0!.</summary>
+        private sealed class Line : Function
+        {
+            private readonly bool slope;
+
+            internal Line(bool slope)
+            {
+                this.slope = slope;
+            }
+
+            public ValueEval Evaluate(ValueEval[] args, int srcRowIndex, int srcColumnIndex)
+            {
+                var y = new List<double>();
+                var x = new List<double>();
+                ValueEval error = Pairs(args, y, x);
+                if (error != null) return error;
+                double meanX = Mean(x), meanY = Mean(y), sxx = 0, sxy = 0;
+                for (int i = 0; i < x.Count; i++)
+                {
+                    sxx += (x[i] - meanX) * (x[i] - meanX);
+                    sxy += (x[i] - meanX) * (y[i] - meanY);
+                }
+                if (sxx == 0) return ErrorEval.DIV_ZERO;
+                return new NumberEval(slope ? sxy / sxx : meanY - sxy / sxx * meanX);
             }
         }
 

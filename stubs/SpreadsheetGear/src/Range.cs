@@ -48,7 +48,7 @@ namespace SpreadsheetGear
         /// <summary>"A2:ZZ5000", "B7", "A:B" (whole columns) or "3:3" (whole rows), relative to this range.</summary>
         IRange this[string address] { get; }
         /// <summary>The top-left cell's value (double, string, bool, or the result of its formula); null when empty.
-        /// Setting it sets every cell of the range; a text starting with "=" is entered as a formula.</summary>
+        /// Setting it sets every cell of the range; a text is entered as typed, as Formula takes it.</summary>
         object Value { get; set; }
         /// <summary>"=..." enters a formula, a number text a number, anything else text.</summary>
         string Formula { get; set; }
@@ -146,7 +146,11 @@ namespace SpreadsheetGear
                 }
                 return null;
             }
-            set => ForEachCell(cell => SetValue(cell, value));
+            set
+            {
+                if (value is string text) Formula = text;
+                else ForEachCell(cell => SetValue(cell, value));
+            }
         }
 
         public string Formula

@@ -1,6 +1,6 @@
 // Stand-in for SpreadsheetGear's workbook API, which no registry here serves: the members that 048's windows call,
 // over an NPOI workbook. Sheets are found by name without regard to case (as in Excel), cells keep values, formulas
-// (evaluated by NPOI, with CORREL and LINEST from Functions.cs) and the bold/fill formats the callers set, and workbooks are read from and saved to xlsx files.
+// (evaluated by NPOI, with CORREL, SLOPE, INTERCEPT and LINEST from Functions.cs) and the bold/fill formats the callers set, and workbooks are read from and saved to xlsx files.
 using System;
 using System.Collections.Generic;
 using System.IO;
