@@ -87,6 +87,60 @@ namespace Arction.WinForms.Charting.Tests
         }
 
         /// <summary>
+        /// A border rectangle (scroll bars, the zoom rectangle, titles) is an outline of its width centred on the edges,
+        /// closed at the first corner, with the inside left as it was.
+        /// </summary>
+        [Fact]
+        public void BorderRectIsAnOutlineOfItsWidth()
+        {
+            using (var surface = new Control { ClientSize = new Size(40, 40) })
+            using (IRenderingEngine engine = new RenderingEngineGDI.RenderingEngineGDI(surface, RenderDestination.TM, null))
+            {
+                engine.Clear(ColorRD.White);
+                engine.DrawWithDrawData(engine.MakeBorderRectDrawData(new RectangleRD(10, 10, 20, 20), false, 4, LinePattern.Solid, 1,
+                    LineAntialias.None, Color.Red.ToArgb(), LineJointMitering.Miter));
+
+                using (Bitmap frame = Frame(engine))
+                {
+                    Assert.Equal(Color.Red.ToArgb(), frame.GetPixel(10, 20).ToArgb());
+                    Assert.Equal(Color.Red.ToArgb(), frame.GetPixel(9, 9).ToArgb());
+                    Assert.Equal(Color.White.ToArgb(), frame.GetPixel(20, 20).ToArgb());
+                    Assert.Equal(Color.White.ToArgb(), frame.GetPixel(5, 20).ToArgb());
+                }
+            }
+        }
+
+        /// <summary>
+        /// A series line with data breaks, made and combined as the chart does with data breaking on, is drawn in pieces:
+        /// nothing at the break point nor between the pieces the series gives.
+        /// </summary>
+        [Fact]
+        public void SeriesLineWithDataBreaksIsDrawnInPieces()
+        {
+            using (var surface = new Control { ClientSize = new Size(60, 20) })
+            using (IRenderingEngine engine = new RenderingEngineGDI.RenderingEngineGDI(surface, RenderDestination.TM, null))
+            {
+                engine.Clear(ColorRD.White);
+                DrawData first = null, second = null;
+                engine.MakeLineDrawData(new[] { new PointFloat(2, 10), new PointFloat(12, 10), new PointFloat(16, float.NaN), new PointFloat(20, 10),
+                    new PointFloat(30, 10) }, false, 2, LinePattern.Solid, 1, LineAntialias.None, Color.Red.ToArgb(), LineJointMitering.None,
+                    false, false, new[] { 2 }, ref first);
+                engine.MakeLineDrawData(new[] { new PointFloat(40, 10), new PointFloat(58, 10) }, false, 2, LinePattern.Solid, 1,
+                    LineAntialias.None, Color.Red.ToArgb(), LineJointMitering.None, false, false, new int[0], ref second);
+                engine.DrawWithDrawData(engine.CombineDrawData(new List<DrawData> { first, second }, 0f, false));
+
+                using (Bitmap frame = Frame(engine))
+                {
+                    Assert.Equal(Color.Red.ToArgb(), frame.GetPixel(7, 10).ToArgb());
+                    Assert.Equal(Color.Red.ToArgb(), frame.GetPixel(25, 10).ToArgb());
+                    Assert.Equal(Color.Red.ToArgb(), frame.GetPixel(50, 10).ToArgb());
+                    Assert.Equal(Color.White.ToArgb(), frame.GetPixel(16, 10).ToArgb());
+                    Assert.Equal(Color.White.ToArgb(), frame.GetPixel(35, 10).ToArgb());
+                }
+            }
+        }
+
+        /// <summary>
         /// A triangle is hit inside and within the tolerance of its edges, and reports its number in the list.
         /// </summary>
         [Fact]

@@ -9,6 +9,7 @@ namespace Arction.RenderingEngineGDI {
     using System.Drawing;
     using System.Drawing.Imaging;
     using System.IO;
+    using System.Linq;
 
     using Arction.RenderingDefinitions;
     using Arction.RenderingEngine;
@@ -1085,7 +1086,8 @@ namespace Arction.RenderingEngineGDI {
 
         /// <summary>
         /// The list's draw data as one: a part of the kind and pen of the data before it adds its points to it (a
-        /// polyline runs on through the next piece), another part is drawn after it as an item of a list. With
+        /// polyline runs on through the next piece only with isMiteredThickPolyLine, which the chart clears where a series
+        /// breaks its data), another part is drawn after it as an item of a list. With
         /// disposeOldDDs the list is emptied and its parts go into the result; without it copies are combined.
         /// </summary>
         public DrawData CombineDrawData(System.Collections.Generic.List<DrawData> listDD, bool isMiteredThickPolyLine = false, bool disposeOldDDs = true)
@@ -1100,21 +1102,22 @@ namespace Arction.RenderingEngineGDI {
                     continue;
                 if (!disposeOldDDs)
                     part = (GdiDrawData)part.Copy();
-                combined = combined == null ? part : Append(combined, part);
+                combined = combined == null ? part : Append(combined, part, isMiteredThickPolyLine);
             }
             if (disposeOldDDs)
                 listDD.Clear();
             return combined;
         }
 
-        private static GdiDrawData Append(GdiDrawData combined, GdiDrawData part)
+        private static GdiDrawData Append(GdiDrawData combined, GdiDrawData part, bool joinLines)
         {
             GdiDrawData last = combined.Items != null && combined.Items.Count > 0 ? combined.Items[combined.Items.Count - 1] : combined;
             bool pointKind = part.Store == GdiDrawData.DataStore.TriangleList || part.Store == GdiDrawData.DataStore.LineStrip
                 || part.Store == GdiDrawData.DataStore.LineList;
             bool samePen = last.Pen == null ? part.Pen == null : part.Pen != null && last.Pen.Color == part.Pen.Color
                 && last.Pen.Width == part.Pen.Width && last.Pen.DashStyle == part.Pen.DashStyle;
-            if (pointKind && last.Store == part.Store && last.Brush == null && part.Brush == null && samePen)
+            if (pointKind && last.Store == part.Store && last.Brush == null && part.Brush == null && samePen
+                && (joinLines || part.Store != GdiDrawData.DataStore.LineStrip))
             {
                 last.Points.AddRange(part.Points);
                 last.Colors.AddRange(part.Colors);
@@ -1719,9 +1722,13 @@ namespace Arction.RenderingEngineGDI {
         public DrawData MakeBorderRectDrawData(RectangleRD rect, bool separateLines, float width, LinePattern linePattern,
           int patternScale, LineAntialias aa, int color, LineJointMitering jointMetering)
         {
-            Color c = Color.FromArgb(color);
-            return this.m_Device.MakeRectangle(rect, 0, c, c, 0);
-
+            // An outline of the width centred on the rectangle's edges, as the base engine makes it: a line through the
+            // corners back to the first, whose square caps close that corner.
+            GdiDrawData border = (GdiDrawData)MakeLineDrawData(new[] { new PointFloat(rect.X, rect.Y), new PointFloat(rect.X + rect.Width, rect.Y),
+                new PointFloat(rect.X + rect.Width, rect.Y + rect.Height), new PointFloat(rect.X, rect.Y + rect.Height), new PointFloat(rect.X, rect.Y) },
+                false, width, linePattern, patternScale, aa, color, jointMetering, true, false);
+            border.Pen.StartCap = border.Pen.EndCap = System.Drawing.Drawing2D.LineCap.Square;
+            return border;
         }
 
         public DrawData MakeBoxDrawData3D(float width, float height, float depth, SharpDX.Vector3 center, ColorRD color)
@@ -2098,10 +2105,19 @@ namespace Arction.RenderingEngineGDI {
             var p = Conversions.ToChart(points);
             LineStyle ls = this.EstablishLSStyle(aa, color, linePattern, patternScale, width);
             // Regular mitering is signalled to the device as true when the joint value equals the
-            // enum default. The per-point colors argument is not used.
-            DrawData tri = m_Device.MakeLineDrawData(p, separateLines, ls, lineJointMetering == default(LineJointMitering));
-            ddRef = tri;
-
+            // enum default. The series pass their data-break indices here (ApplyDataBreaking: the points that are
+            // gaps), so the line is drawn in the pieces between them; the per-point ARGB colours other callers pass
+            // are not used (an opaque colour is negative, no point index).
+            HashSet<int> gaps = new HashSet<int>(colors ?? new int[0]);
+            List<GdiDrawData> pieces = new List<GdiDrawData>();
+            for (int start = 0, end = 0; end <= p.Length; end++)
+                if (end == p.Length || gaps.Contains(end))
+                {
+                    if (end > start)
+                        pieces.Add(m_Device.MakeLineDrawData(p.Skip(start).Take(end - start).ToArray(), separateLines, ls, lineJointMetering == default(LineJointMitering)));
+                    start = end + 1;
+                }
+            ddRef = pieces.Count == 1 ? pieces[0] : GdiDrawData.Of(pieces);
         }
 
         public void MakeLineDrawData(ref DrawData ddRef, PointFloat[] points, bool separateLines, float width, LinePattern linePattern,
