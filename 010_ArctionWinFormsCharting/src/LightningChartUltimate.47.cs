@@ -194,12 +194,12 @@ namespace Arction.WinForms.Charting
 		{
 			// -1000 marks that no error bar was drawn for this marker. The field only takes iX
 			// when an error bar is actually built.
-			marker.FUB = -1000;
+			marker.m_iHollowLineX = -1000;
 
 			//Compute error bar
 			if (axisY != null && marker.GHE())
 			{
-				marker.FUB = iX;
+				marker.m_iHollowLineX = iX;
 
 				float errorBarTop, errorBarHeight;
 				int[] states;

@@ -642,13 +642,13 @@ namespace Arction.WinForms.Charting
         {
             // -1000 is written before the early returns, so a marker with no Y axis or failing GHE
             // keeps it. Only a marker that passes both checks gets the symbol's x.
-            marker.FUB = -1000;
+            marker.m_iHollowLineX = -1000;
             if (axisY == null)
                 return;
             if (!marker.GHE())
                 return;
 
-            marker.FUB = x;
+            marker.m_iHollowLineX = x;
 
             float R0, R1;
             int[] segmentationLines;

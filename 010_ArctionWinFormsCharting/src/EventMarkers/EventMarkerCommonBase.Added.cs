@@ -22,8 +22,6 @@ namespace Arction.WinForms.Charting.EventMarkers
         [NonSerialized]
         internal int ZTB;
         [NonSerialized]
-        internal int FUB;
-        [NonSerialized]
         internal DrawData DUB;
         [NonSerialized]
         internal DrawData VS;
