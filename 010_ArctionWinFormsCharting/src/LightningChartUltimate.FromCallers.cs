@@ -3639,8 +3639,6 @@ namespace Arction.WinForms.Charting
         internal int m_iMouseUpScreenCoordY;
         internal int m_iMouseDownScreenCoordX;
         internal int m_iMouseDownScreenCoordY;
-        internal int m_iMouseCoordX;
-        internal int m_iMouseCoordY;
         /// <summary>The mouse position in the active view, which fills the control (the 3D view's drag reads it).</summary>
         internal int MePosXInView { get { return m_iMouseX; } }
         internal int MePosYInView { get { return m_iMouseY; } }

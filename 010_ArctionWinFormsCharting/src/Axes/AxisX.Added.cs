@@ -558,17 +558,13 @@ namespace Arction.WinForms.Charting.Axes
             return GetLabelThickness(text, font, angle, measureText);
         }
 
-        /// <summary>Pans the range by the pixel delta, starting from the existing range.</summary>
+        /// <summary>The new range of a pan by deltaX pixels from the press (the view's CMD applies it): the range kept
+        /// at the press (MZB, NZB) moved by that distance in its own scale (CND), as the Y axes pan.</summary>
         internal void HIC(ViewXY view, int deltaX, ref int panStart, int leftLimit, int rightLimit, ref double existingMin, ref double existingMax, double existingRange)
         {
-            if (view == null || m_axisOwner == null)
-                return;
-            int width = m_axisOwner.Width - view.m_iMarginLeft - view.m_iMarginRight - 1;
-            if (width <= 0)
-                return;
-            double valuePerPixel = (existingMax - existingMin) / width;
-            double shift = (m_bReversed ? deltaX : -deltaX) * valuePerPixel;
-            SetRange(existingMin + shift, existingMax + shift);
+            double shift = view.CND(this, deltaX, 0, -1, NZB - MZB);
+            existingMin = MZB + shift;
+            existingMax = NZB + shift;
         }
 
         /// <summary>Multi-touch zoom: the range follows the two touch points from their previous places.</summary>

@@ -120,16 +120,11 @@ namespace Arction.WinForms.Charting.Axes
         internal double DWB;
         [NonSerialized]
         internal double EWB;
-        /// <summary>Range when the zoom started.</summary>
+        /// <summary>Range when the mouse button (or the touch) went down: a pan moves it by the distance from there.</summary>
         [NonSerialized]
         internal double MZB;
         [NonSerialized]
         internal double NZB;
-        /// <summary>Range when the mouse button went down.</summary>
-        [NonSerialized]
-        internal double m_dMouseDownMinimum;
-        [NonSerialized]
-        internal double m_dMouseDownMaximum;
         /// <summary>Zoom rectangle corners given to the axis, in pixels.</summary>
         [NonSerialized]
         internal PointFloat m_zoomStart;
@@ -257,8 +252,8 @@ namespace Arction.WinForms.Charting.Axes
         {
             NE = x;
             OE = y;
-            m_dMouseDownMinimum = m_dMinimum;
-            m_dMouseDownMaximum = m_dMaximum;
+            MZB = m_dMinimum;
+            NZB = m_dMaximum;
         }
 
         /// <summary>Keeps the zoom rectangle corners.</summary>

@@ -635,8 +635,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			{
 				for (int i = 0, iCount = xaxes.Count; i < iCount; i++)
 				{
-					xaxes[i].m_dMouseDownMinimum = xaxes[i].m_dMinimum;
-					xaxes[i].m_dMouseDownMaximum = xaxes[i].m_dMaximum;
+					xaxes[i].MZB = xaxes[i].m_dMinimum;
+					xaxes[i].NZB = xaxes[i].m_dMaximum;
 				}
 			}
 
@@ -645,8 +645,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			{
 				for (int i = 0, iCount = yaxes.Count; i < iCount; i++)
 				{
-					yaxes[i].m_dMouseDownMinimum = yaxes[i].m_dMinimum;
-					yaxes[i].m_dMouseDownMaximum = yaxes[i].m_dMaximum;
+					yaxes[i].MZB = yaxes[i].m_dMinimum;
+					yaxes[i].NZB = yaxes[i].m_dMaximum;
 				}
 			}
 		}

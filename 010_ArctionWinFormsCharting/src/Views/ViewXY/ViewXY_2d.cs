@@ -48,8 +48,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			// every hit test so an item can react to the pointer entering the graph area.
 			bool bIsBlurringComparedToLastState = !m_bMouseIsOverGraph;
 
-			int mouseCoordX = chart.m_iMouseCoordX;
-			int mouseCoordY = chart.m_iMouseCoordY;
+			int mouseCoordX = chart.m_iMouseX;
+			int mouseCoordY = chart.m_iMouseY;
 
 			// Do not execute further mouse events if the mouse move position is same as earlier.
 			if(MoveOnSameCoordinate(mouseCoordX, mouseCoordY)) {
