@@ -6,7 +6,8 @@ namespace Arction.WinForms.Charting
     /// <summary>
     /// The chart's constructors and the control overrides that drive its frames, written for this build (the
     /// tree holds neither): construction sets the thread-safe draw delegate (aj), runs Construct and subscribes the
-    /// mouse handlers Construct made (m_delegateMouseDown, m_delegateMouseMove); each paint and
+    /// mouse handlers Construct made (m_delegateMouseDown, m_delegateMouseMove) and the click, double click and wheel
+    /// (to the active view as the other mouse events); each paint and
     /// each DoDraw renders one frame through RenderFrame (the control paints itself opaque, so the background pass is
     /// left to the frame); a resize asks for a new frame.
     /// </summary>
@@ -28,6 +29,9 @@ namespace Arction.WinForms.Charting
             aj = OnStaDraw;
             Construct(renderingSettings);
             MouseDown += m_delegateMouseDown;
+            MouseClick += (sender, e) => HandleViewMouseEvent(e, MouseEventType.Clicked);
+            MouseDoubleClick += (sender, e) => HandleViewMouseEvent(e, MouseEventType.DoubleClicked);
+            MouseWheel += (sender, e) => HandleViewMouseEvent(e, MouseEventType.WheelScrolled);
             EnableMouseMove(true);
         }
 

@@ -3661,8 +3661,13 @@ namespace Arction.WinForms.Charting
         internal int MaxLegendBoxHeight;
         internal int MaxLegendBoxWidth;
         internal int m_nDesignObjectListIndexBeingNHandled;
-        internal List<Arction.WinForms.Charting.Annotations.AnnotationXY> DesignObjectList = new List<Arction.WinForms.Charting.Annotations.AnnotationXY>();
-        internal List<Annotations.AnnotationXY> m_annotations = new List<Annotations.AnnotationXY>();
+        /// <summary>The XY view's annotations (its m_listAnnotations) under the names its press (m_annotations) and its
+        /// move (DesignObjectList) read them by.</summary>
+        internal List<Annotations.AnnotationXY> DesignObjectList { get { return m_annotations; } }
+        internal List<Annotations.AnnotationXY> m_annotations
+        {
+            get { return (m_viewXY != null ? m_viewXY.m_listAnnotations : null) ?? global::A.FB<Annotations.AnnotationXY>.A; }
+        }
         internal Annotations.AnnotationXY m_annotationCrosshair;
         internal Arction.WinForms.Charting.Annotations.AnnotationXY m_mapHandler;
         internal ChartState m_chartState;

@@ -186,14 +186,12 @@ namespace Arction.WinForms.Charting
         }
 
         /// <summary>
-        /// The mouse pass of OnMouse for an event: with no button the item is hit-tested, a pressed left button
-        /// keeps the item's state machine going.
+        /// The mouse pass of OnMouse for an event: the item tests whether the mouse is over it (Other) whatever the
+        /// button; OnMouse takes Left as "not over", which would make every left press, release and click miss it.
         /// </summary>
         internal virtual bool OnMouseEvent(MouseEventArgs e, MouseEventType type, bool a, bool b, bool c)
         {
-            ActiveMouseButtons button = e == null || e.Button == MouseButtons.None ? ActiveMouseButtons.Other
-                : e.Button == MouseButtons.Left ? ActiveMouseButtons.Left : ActiveMouseButtons.Other;
-            return OnMouse(e, type, button, a, b, c);
+            return OnMouse(e, type, ActiveMouseButtons.Other, a, b, c);
         }
 
         internal virtual bool MouseAction(MouseEventArgs e, MouseEventType type, ChartMouseButton button, bool a, bool b, bool c)

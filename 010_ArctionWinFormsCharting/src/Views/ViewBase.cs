@@ -849,7 +849,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
             else if (eventType == MouseEventType.WheelScrolled)
             {
                 m_mouseObject.Item = null;
-                if (MouseScrolled(eventArguments, chart))
+                if (ZFC(eventArguments, chart))
                 {
                     bHandled = true;
                     bRePaint = true;
@@ -991,6 +991,12 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
                 }
             }
             #endregion
+
+            // The item that took the event, and the one the mouse left, raise their mouse events (MouseDown, MouseUp,
+            // MouseClick, MouseDoubleClick, MouseOverOn/Off) for the states this event left them in.
+            m_mouseObject.FFC();
+            if (previousObjectInMouse != null && previousObjectInMouse != m_mouseObject.Item && previousObjectInMouse.m_mouseState == MouseItemBase.ObjectMouseState.Idle)
+                previousObjectInMouse.DoMouseLoop();
 
             // Repaints are postponed while events are nested, unless all chart errors are
             // reported, in which case every repaint goes through.
@@ -1732,10 +1738,6 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
         {
             // By default a double click is handled exactly like a single click.
             return MouseClicked(eventArguments, eventType, chart);
-        }
-        internal virtual bool MouseScrolled(MouseEventArgs eventArguments, LightningChartUltimate chart)
-        {
-            return false;
         }
 
         #endregion

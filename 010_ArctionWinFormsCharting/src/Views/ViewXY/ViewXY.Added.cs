@@ -150,8 +150,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal object[][] m_ppGonRegions;
         [NonSerialized]
         internal Maps.Line[][] m_ppLineRegions;
-        [NonSerialized]
-        internal DrawData m_lineDataZoomOut;
 
         /// <summary>Persistent rendering layers of the view (BU), under the names the callers use.</summary>
         internal List<PersistentSeriesRenderingLayerBase> m_listLayers

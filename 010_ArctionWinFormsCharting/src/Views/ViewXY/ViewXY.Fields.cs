@@ -35,7 +35,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal List<PersistentSeriesRenderingLayerBase> BU;
         internal System.Collections.Generic.Stack<System.Collections.Generic.List<Arction.WinForms.Charting.Views.ViewXY.RangeChangeInfo>> XT;
         internal SeriesBaseXY IU;
-        internal DrawData m_lineDataZoomIn;
         internal GraphSegmentInfo WT;
         internal List<BatchTextDrawItem> m_batchToolTipDrawItems;
         internal List<BatchTextDrawItem> m_dateTimeInteractiveTextTickLabels;
@@ -44,7 +43,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal List<BatchTextDrawItem> m_batchUserCustomDrawItems;
         internal bool m_cancelRectangleZooming;
         internal bool CU;
-        internal RectangleF m_zoomInRectangle;
         internal RB m_freeDrawDataReason;
         internal int m_iCountVisibleYLayoutSegments;
         internal GraphSegmentInfo m_graphSegmentList;
@@ -53,9 +51,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal int m_iCursorsCount;
         internal int m_iYaxisMarkersCount;
         internal int YT;
-        internal RectangleF m_rectFMouseFrom;
-        internal RectangleF m_rectFMouseTo;
-        internal RectangleF m_zoomOutRectangle;
         internal PointFloat JU;
         internal PointFloat KU;
         internal PointFloat LU;

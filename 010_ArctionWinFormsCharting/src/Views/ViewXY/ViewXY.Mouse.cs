@@ -69,13 +69,13 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             ZoomPanState = YE.A;
         }
 
-        /// <summary>The zoom's start and stop points as the mouse gave them.</summary>
+        /// <summary>The zoom's start and stop points as the mouse gave them (the rectangle zoom, Zoom, reads them).</summary>
         private void MouseTransform(int startX, int startY, int stopX, int stopY)
         {
-            OT.m_startPt.X = startX;
-            OT.m_startPt.Y = startY;
-            OT.m_stopPt.X = stopX;
-            OT.m_stopPt.Y = stopY;
+            OT.XPosStart = startX;
+            OT.YPosStart = startY;
+            OT.XPosCurr = stopX;
+            OT.YPosCurr = stopY;
         }
 
         /// <summary>The values at the corners of a selected area on the selected axes (the first axes when none is

@@ -505,8 +505,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 						ZoomPanState = ZoomPanStates.Zoom;
 						ApplyZoomIn(m_pnMouseDownCoord, bLeftMouseDown ? m_zoomPanOptions.m_dZoomFactor : 1D / m_zoomPanOptions.m_dZoomFactor, bDoX, bDoY, false, false);
 						// Clearing both rectangles keeps a stale zoom rectangle from being drawn.
-						m_rectFMouseFrom = RectangleF.Empty;
-						m_rectFMouseTo = RectangleF.Empty;
+						VR = RectangleF.Empty;
+						WR = RectangleF.Empty;
 						return true;
 					}
 				}
@@ -548,8 +548,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                         ZoomPanState = ZoomPanStates.Zoom;
                     }
 
-                    m_rectFMouseFrom = RectangleF.Empty;
-                    m_rectFMouseTo = RectangleF.Empty;
+                    VR = RectangleF.Empty;
+                    WR = RectangleF.Empty;
 				    return true;
 			    }
 		    }

@@ -657,7 +657,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 										new PointFloat(l,t)
 										};
 
-							m_chartEngine.m_rd.MakeLineDrawData(ref m_lineDataZoomOut,
+							m_chartEngine.m_rd.MakeLineDrawData(ref YR,
 								zoomOutLinePositions,
 								true,
 								m_zoomPanOptions.m_zoomOutRectLine.m_fWidth,
@@ -669,7 +669,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 								true,
 								false);
 
-							m_chartEngine.m_rd.MakeLineDrawData(ref m_lineDataZoomIn,
+							m_chartEngine.m_rd.MakeLineDrawData(ref XR,
 								zoomOutBorderPositions,
 								false,
 								m_zoomPanOptions.m_zoomOutRectLine.m_fWidth,
@@ -681,32 +681,32 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 								true,
 								false);
 
-							m_zoomInRectangle = RectangleF.Empty;
+							VR = RectangleF.Empty;
 							// The zoom-out area spans from left to right and from the smaller to
 							// the larger Y of the two diagonal points, so its height is never
 							// negative.
-							m_zoomOutRectangle = new RectangleF(zoomOutBorderPositions[0].X, Math.Min(zoomOutLinePositions[0].Y, zoomOutLinePositions[1].Y), zoomOutLinePositions[1].X - zoomOutLinePositions[0].X, Math.Abs(zoomOutLinePositions[1].Y - zoomOutLinePositions[0].Y));
+							WR = new RectangleF(zoomOutBorderPositions[0].X, Math.Min(zoomOutLinePositions[0].Y, zoomOutLinePositions[1].Y), zoomOutLinePositions[1].X - zoomOutLinePositions[0].X, Math.Abs(zoomOutLinePositions[1].Y - zoomOutLinePositions[0].Y));
 						}
 						else {
 							// Zoom
-							m_zoomOutRectangle = RectangleF.Empty;
+							WR = RectangleF.Empty;
 							// Cannot zoom in vertically.
 							if(t == b) {
 								if(m_axisLayout.m_YAxesLayout != YAxesLayout.Layered) {
-									m_zoomInRectangle = RectangleF.Empty;
+									VR = RectangleF.Empty;
 									return true;
 								}
 							}
 
 							#region Zoom rectangle.
 
-							m_zoomInRectangle = new RectangleF(l, t, r - l, b - t);
+							VR = new RectangleF(l, t, r - l, b - t);
 							// The earlier border data is disposed before it is replaced, so its
 							// resources are freed before new data is made.
-							if(m_lineDataZoomIn != null) {
-								m_lineDataZoomIn.Dispose();
+							if(XR != null) {
+								XR.Dispose();
 							}
-							m_lineDataZoomIn = m_chartEngine.m_rd.MakeBorderRectDrawData(m_zoomInRectangle, false,
+							XR = m_chartEngine.m_rd.MakeBorderRectDrawData(VR, false,
 								m_zoomPanOptions.m_zoomRectLine.m_fWidth,
 								m_zoomPanOptions.m_zoomRectLine.m_enumPattern,
 								m_zoomPanOptions.m_zoomRectLine.m_iPatternScale,
