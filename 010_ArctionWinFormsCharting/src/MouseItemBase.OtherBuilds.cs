@@ -194,6 +194,12 @@ namespace Arction.WinForms.Charting
             return OnMouse(e, type, ActiveMouseButtons.Other, a, b, c);
         }
 
+        /// <summary>The view's mouse object hands its item on (FFC): the item raises the mouse events of its last mouse pass.</summary>
+        internal override bool FFC()
+        {
+            return DoMouseLoop();
+        }
+
         internal virtual bool MouseAction(MouseEventArgs e, MouseEventType type, ChartMouseButton button, bool a, bool b, bool c)
         {
             return OnMouseEvent(e, type, a, b, c);

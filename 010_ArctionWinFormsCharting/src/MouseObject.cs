@@ -63,6 +63,10 @@ namespace Arction.WinForms.Charting
 		[Description("Tag. Freely assignable object.")]
 		public object Tag;
 
+		/// <summary>
+		/// Recurses through a chain of nested MouseObject items and returns false as soon as an
+		/// item is not a MouseObject.
+		/// </summary>
 		/// <summary>The chart the object belongs to, under the name the mouse items read it by.</summary>
 		internal LightningChartUltimate Owner
 		{
@@ -79,13 +83,9 @@ namespace Arction.WinForms.Charting
 			return false;
 		}
 
-		/// <summary>
-		/// The held item raises the mouse events of its last mouse pass (its DoMouseLoop); false when the item is
-		/// not a MouseObject.
-		/// </summary>
 		internal virtual bool FFC()
 		{
-			return (Item is MouseObject && (Item as MouseObject).DoMouseLoop());
+			return (Item is MouseObject && (Item as MouseObject).FFC());
 		}
 		#endregion
 

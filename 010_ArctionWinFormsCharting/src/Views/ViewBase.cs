@@ -1739,6 +1739,11 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
             // By default a double click is handled exactly like a single click.
             return MouseClicked(eventArguments, eventType, chart);
         }
+        internal virtual bool MouseScrolled(MouseEventArgs eventArguments, LightningChartUltimate chart)
+        {
+            // Not called: the wheel goes to ZFC, the step the views override.
+            return false;
+        }
 
         #endregion
 
