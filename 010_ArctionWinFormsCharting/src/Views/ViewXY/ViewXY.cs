@@ -505,8 +505,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 						ZoomPanState = ZoomPanStates.Zoom;
 						ApplyZoomIn(m_pnMouseDownCoord, bLeftMouseDown ? m_zoomPanOptions.m_dZoomFactor : 1D / m_zoomPanOptions.m_dZoomFactor, bDoX, bDoY, false, false);
 						// Clearing both rectangles keeps a stale zoom rectangle from being drawn.
-						m_rectFMouseFrom = RectangleF.Empty;
-						m_rectFMouseTo = RectangleF.Empty;
+						VR = RectangleF.Empty;
+						WR = RectangleF.Empty;
 						return true;
 					}
 				}
@@ -548,8 +548,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                         ZoomPanState = ZoomPanStates.Zoom;
                     }
 
-                    m_rectFMouseFrom = RectangleF.Empty;
-                    m_rectFMouseTo = RectangleF.Empty;
+                    VR = RectangleF.Empty;
+                    WR = RectangleF.Empty;
 				    return true;
 			    }
 		    }
@@ -635,8 +635,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			{
 				for (int i = 0, iCount = xaxes.Count; i < iCount; i++)
 				{
-					xaxes[i].m_dMouseDownMinimum = xaxes[i].m_dMinimum;
-					xaxes[i].m_dMouseDownMaximum = xaxes[i].m_dMaximum;
+					xaxes[i].MZB = xaxes[i].m_dMinimum;
+					xaxes[i].NZB = xaxes[i].m_dMaximum;
 				}
 			}
 
@@ -645,8 +645,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			{
 				for (int i = 0, iCount = yaxes.Count; i < iCount; i++)
 				{
-					yaxes[i].m_dMouseDownMinimum = yaxes[i].m_dMinimum;
-					yaxes[i].m_dMouseDownMaximum = yaxes[i].m_dMaximum;
+					yaxes[i].MZB = yaxes[i].m_dMinimum;
+					yaxes[i].NZB = yaxes[i].m_dMaximum;
 				}
 			}
 		}
