@@ -364,9 +364,12 @@ namespace Arction.Wpf.Charting.Views
         }
 
         /// <summary>
-        /// The item the mouse acts on (025's RUB; the XY view's m_activeMouseItem).
+        /// The item the mouse acts on (025's RUB; the XY view's m_activeMouseItem): m_moMouseObject.
         /// </summary>
-        internal MouseObject RUB = new MouseObject();
+        internal MouseObject RUB
+        {
+            get { return m_moMouseObject; }
+        }
 
         internal MouseObject m_activeMouseItem
         {

@@ -13,7 +13,9 @@ namespace Arction.Wpf.Charting.Views.ViewXY
     {
         internal RectangleRD m_rectMainViewArea;
         internal Rectangle m_rectBoundsForXY { get { return m_rectGraphInner; } set { m_rectGraphInner = value; } }
-        internal DrawData m_zoomRectDrawData;
+        // The zoom rectangle the frame draws, as the mouse move makes it: the zoom-in rectangle and its border, the
+        // zoom-out rectangle and its cross.
+        internal DrawData m_zoomRectDrawData { get { return m_drawDataZoomIn; } }
         internal DrawData m_volumeData_2DRects;
         internal RectangleRD m_rectFDrawingArea;
         internal int m_uiSeriesCount;
@@ -24,8 +26,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal RectangleRD m_rdClientRectangle;
         internal Rectangle m_rectGraphOuter { get { return m_rectGraph; } }
         internal RectangleRD ClipAreaRect;
-        internal RectangleF m_rectZoom;
-        internal RectangleF m_rectZoomOut;
+        internal RectangleF m_rectZoom { get { return m_smallDrawRectangle; } }
+        internal RectangleF m_rectZoomOut { get { return m_smallMouseTrackRectangle; } }
         internal bool m_bInteractionDone;
         internal RectangleRD m_rdAreaGraphs;
         internal int m_uiCountAnnotations;
@@ -45,7 +47,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal int m_iAnnotationCount;
         internal int m_iCursorCount;
         internal int m_iChartEventMarkerCount;
-        internal DrawData m_zoomOutDrawData;
+        internal DrawData m_zoomOutDrawData { get { return m_drawDataZoomOutCross; } }
         internal RectangleF m_rectGraphMarginsF;
 
         /// <summary>The view's series as the drawing lists them.</summary>

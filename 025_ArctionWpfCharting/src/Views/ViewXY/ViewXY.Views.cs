@@ -685,23 +685,29 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             }
         }
 
-        // Moves the axes' ranges by a screen move of dx, dy pixels (the data follow the pointer).
+        // Moves the axes' ranges by a screen move of dx, dy pixels (the data follow the pointer): a touch step moves
+        // them from where they are.
         internal void Translate(int x, int y, int dx, int dy, bool useDip, List<AxisX> xAxes, List<AxisY> yAxes)
         {
+            BFC(x, y, false);
             Zoom_TranslateNotNormalized(dx, dy, xAxes, yAxes, useDip);
         }
 
+        // The pannable axes' ranges moved from the pan's baselines (BFC at the press) by dx, dy pixels; dx is the
+        // start minus the pointer, dy the pointer minus the start.
         internal void Zoom_TranslateNotNormalized(int dx, int dy, List<AxisX> xAxes, List<AxisY> yAxes, bool useDip)
         {
             foreach (AxisX axis in xAxes ?? new List<AxisX>())
             {
                 double delta = PixelsToAxisValueDelta(axis, dx, 0);
-                axis.SetRange(axis.m_dMinimum - delta, axis.m_dMaximum - delta);
+                if (axis.m_bPanningEnabled)
+                    axis.SetRange(axis.UJ + delta, axis.VJ + delta);
             }
             foreach (AxisY axis in yAxes ?? new List<AxisY>())
             {
                 double delta = PixelsToAxisValueDelta(axis, 0, dy);
-                axis.SetRange(axis.m_dMinimum + delta, axis.m_dMaximum + delta);
+                if (axis.m_bPanningEnabled)
+                    axis.SetRange(axis.UJ + delta, axis.VJ + delta);
             }
             m_bInteractionDone = true;
             FireInvalidate();
@@ -777,17 +783,18 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             // No view is linked to another one in this build; the Zoomed event that follows tells the application.
         }
 
-        // The largest screen rectangle the export may take: the graph area.
-        internal void CalculateMaximumExportScreenRectangle(ZoomPanOptions options, ref int width, ref int height, out int left, out int top,
-            out int right, out int bottom)
+        // The zoom rectangle's move: the pointer is kept in the graph area, and the rectangle from the zoom's start to it
+        // is given left to right and top to bottom.
+        internal void CalculateMaximumExportScreenRectangle(ZoomPanOptions options, ref int x, ref int y, out int left, out int right,
+            out int top, out int bottom)
         {
             System.Drawing.Rectangle graph = GraphArea;
-            left = graph.Left;
-            top = graph.Top;
-            right = graph.Right;
-            bottom = graph.Bottom;
-            width = Math.Min(width, graph.Width);
-            height = Math.Min(height, graph.Height);
+            x = Math.Max(graph.Left, Math.Min(x, graph.Right));
+            y = Math.Max(graph.Top, Math.Min(y, graph.Bottom));
+            left = Math.Min(m_pointMouseZoomStart.X, x);
+            right = Math.Max(m_pointMouseZoomStart.X, x);
+            top = Math.Min(m_pointMouseZoomStart.Y, y);
+            bottom = Math.Max(m_pointMouseZoomStart.Y, y);
         }
 
         #endregion
