@@ -1091,12 +1091,7 @@ namespace Arction.WinForms.Charting
                     continue;
                 float top, height;
                 series.EP.GetGraphSegmentTopAndHeight(out top, out height);
-                RectangleF clip = clipRect;
-                if (series.m_bLimitYToStackSegment && (yLayout == YAxesLayout.Stacked || yLayout == YAxesLayout.Segmented))
-                {
-                    clip = new RectangleF(clipRect.Left, top, clipRect.Width, height);
-                    clip.Intersect(clipRect);
-                }
+                RectangleF clip = SegmentClip(clipRect, series.m_bLimitYToStackSegment, yLayout, top, height);
                 m_rd.SetClipRect(clip);
                 m_rd.EnableAntiAlias(series.m_bAntialias);
 
@@ -1160,13 +1155,7 @@ namespace Arction.WinForms.Charting
                 {
                     // The border lies on the fill's edge: the clip areas alone are cut from it.
                     if (clipAreas != null)
-                    {
-                        object graphStencil = m_rd.MakeRectListDrawData(new RectangleF[] { clip }, Color.White, Color.White, default(Direction), 0f, Color.White);
-                        m_rd.ClearStencil(AF, 0);
-                        m_rd.DrawDataAsStencil(graphStencil);
-                        m_rd.ClearDataFromStencil(clipAreas);
-                        DrawData.Dispose(graphStencil);
-                    }
+                        StencilClipLessAreas(clip, clipAreas);
                     m_rd.EnableAntiAlias(series.m_lineStyle.m_enumAntiAliasing != LineAntialias.None);
                     m_rd.DrawWithDrawData(border);
                     if (clipAreas != null)
@@ -1176,6 +1165,27 @@ namespace Arction.WinForms.Charting
                 QueuePolygonTitle(series, series.QJB[series.KHC()]);
             }
             m_rd.EnableAntiAlias(antiAlias);
+        }
+
+        /// <summary>The clip of a series drawn by HVC or JVC: the graph clip, or with its Y range limited to its Y axis
+        /// segment (stacked or segmented Y axes) the segment within it.</summary>
+        private static RectangleF SegmentClip(RectangleF clipRect, bool limitYToStackSegment, YAxesLayout yLayout, float top, float height)
+        {
+            if (!limitYToStackSegment || (yLayout != YAxesLayout.Stacked && yLayout != YAxesLayout.Segmented))
+                return clipRect;
+            RectangleF clip = new RectangleF(clipRect.Left, top, clipRect.Width, height);
+            clip.Intersect(clipRect);
+            return clip;
+        }
+
+        /// <summary>The stencil lets through the clip rectangle less the series' clip areas, until DisableStencil.</summary>
+        private void StencilClipLessAreas(RectangleF clip, object clipAreas)
+        {
+            object graphStencil = m_rd.MakeRectListDrawData(new RectangleF[] { clip }, Color.White, Color.White, default(Direction), 0f, Color.White);
+            m_rd.ClearStencil(AF, 0);
+            m_rd.DrawDataAsStencil(graphStencil);
+            m_rd.ClearDataFromStencil(clipAreas);
+            DrawData.Dispose(graphStencil);
         }
 
         /// <summary>
@@ -1266,12 +1276,7 @@ namespace Arction.WinForms.Charting
                 AxisY axisY = collection.EP;
                 float top, height;
                 axisY.GetGraphSegmentTopAndHeight(out top, out height);
-                RectangleF clip = clipRect;
-                if (collection.m_bLimitYToStackSegment && (yLayout == YAxesLayout.Stacked || yLayout == YAxesLayout.Segmented))
-                {
-                    clip = new RectangleF(clipRect.Left, top, clipRect.Width, height);
-                    clip.Intersect(clipRect);
-                }
+                RectangleF clip = SegmentClip(clipRect, collection.m_bLimitYToStackSegment, yLayout, top, height);
                 m_rd.SetClipRect(clip);
                 if (collection.IsHighlighted() && collection.m_mouseHighlight == MouseOverHighlight.Blink)
                 {
@@ -1288,13 +1293,7 @@ namespace Arction.WinForms.Charting
                     continue;
                 object clipAreas = collection.XJB != null ? XUC(collection, minimum, maximum, top, height) : null;
                 if (clipAreas != null)
-                {
-                    object graphStencil = m_rd.MakeRectListDrawData(new RectangleF[] { clip }, Color.White, Color.White, default(Direction), 0f, Color.White);
-                    m_rd.ClearStencil(AF, 0);
-                    m_rd.DrawDataAsStencil(graphStencil);
-                    m_rd.ClearDataFromStencil(clipAreas);
-                    DrawData.Dispose(graphStencil);
-                }
+                    StencilClipLessAreas(clip, clipAreas);
                 LineStyle style = geometry.Style;
                 m_rd.EnableAntiAlias(style.m_enumAntiAliasing != LineAntialias.None);
                 object lines = m_rd.MakeLineDrawData(geometry.Points, true, style.m_fWidth, style.m_enumPattern, style.m_iPatternScale,
