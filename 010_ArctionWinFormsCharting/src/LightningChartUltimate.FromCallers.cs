@@ -458,9 +458,6 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal List<CL> XCD(bool paletteScale, float left, float top, float gridWidth, float gridHeight, float width, float height, SurfaceWireframeType3D wireframeType, Color color, List<PaletteStep> steps, int stepIndex, bool interpolate, bool reverseGradient)
         {
-            List<CL> dots = new List<CL>();
-            if (gridWidth <= 0 || gridHeight <= 0)
-                return dots;
             Color topColor = color, bottomColor = color;
             if (wireframeType != SurfaceWireframeType3D.Dots && steps != null && 0 <= stepIndex && stepIndex < steps.Count)
             {
@@ -473,11 +470,22 @@ namespace Arction.WinForms.Charting
                     bottomColor = swap;
                 }
             }
+            return GridDots(left, top, width, height, gridWidth, gridHeight,
+                y => ExtensionsClass.CalculateGradient(topColor, bottomColor, height > 0 ? 100.0 * (y - top) / height : 0.0));
+        }
+
+        /// <summary>The dots of XCD and WCD: a 2-pixel dot on each grid point of the rectangle, each row in the colour
+        /// rowColor gives for its Y.</summary>
+        private List<CL> GridDots(float left, float top, float width, float height, float gridWidth, float gridHeight, Func<float, Color> rowColor)
+        {
+            List<CL> dots = new List<CL>();
+            if (gridWidth <= 0 || gridHeight <= 0)
+                return dots;
             for (float y = top; y <= top + height; y += gridHeight)
             {
-                Color rowColor = ExtensionsClass.CalculateGradient(topColor, bottomColor, height > 0 ? 100.0 * (y - top) / height : 0.0);
+                Color color = rowColor(y);
                 for (float x = left; x <= left + width; x += gridWidth)
-                    dots.Add(GN.VB(new RectangleF(x - 1f, y - 1f, 2f, 2f), 0d, rowColor, rowColor, 0d));
+                    dots.Add(GN.VB(new RectangleF(x - 1f, y - 1f, 2f, 2f), 0d, color, color, 0d));
             }
             return dots;
         }
@@ -1860,19 +1868,15 @@ namespace Arction.WinForms.Charting
         /// colours its lines.</summary>
         internal List<CL> WCD(bool paletteScale, float left, float top, float width, float height, float gridWidth, float gridHeight)
         {
-            List<CL> dots = new List<CL>();
-            if (gridWidth <= 0 || gridHeight <= 0 || QB.Length < 2)
-                return dots;
+            if (QB.Length < 2)
+                return new List<CL>();
             float bandHeight = height / (QB.Length - 1);
-            for (float y = top; y <= top + height; y += gridHeight)
+            return GridDots(left, top, width, height, gridWidth, gridHeight, y =>
             {
                 int band = Math.Min(QB.Length - 2, bandHeight > 0 ? (int)((y - top) / bandHeight) : 0);
                 double percent = bandHeight > 0 ? 100.0 * (y - top - band * bandHeight) / bandHeight : 0.0;
-                Color rowColor = ExtensionsClass.CalculateGradient(QB[band], QB[band + 1], percent);
-                for (float x = left; x <= left + width; x += gridWidth)
-                    dots.Add(GN.VB(new RectangleF(x - 1f, y - 1f, 2f, 2f), 0d, rowColor, rowColor, 0d));
-            }
-            return dots;
+                return ExtensionsClass.CalculateGradient(QB[band], QB[band + 1], percent);
+            });
         }
 
         /// <summary>EditLegendFillsForSurfaceFillStyle under the name its callers use.</summary>
