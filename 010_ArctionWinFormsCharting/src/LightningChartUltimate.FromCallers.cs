@@ -3181,8 +3181,7 @@ namespace Arction.WinForms.Charting
         /// series titles use.</summary>
         internal void RenderTitleBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, object item, double value, BorderType borderType, float value2, Color color, Color color2)
         {
-            RectangleF clip = item is Rectangle ? (Rectangle)item : item is RectangleF ? (RectangleF)item : RectangleF.Empty;
-            WBD(rectangleF, pointFloat, fill, flag, clip, value, borderType, value2, color, color2);
+            WBD(rectangleF, pointFloat, fill, flag, AsRectangleF(item), value, borderType, value2, color, color2);
         }
 
         /// <summary>JWC (the colour of a highlighted title) under the name the export's series titles use.</summary>
