@@ -3931,14 +3931,16 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal void LWC(OverlayLabel label)
         {
-            if (GN != null && label != null && !string.IsNullOrEmpty(label.m_strText) && label.m_textStyle != null)
+            if (label == null || string.IsNullOrEmpty(label.m_strText) || label.m_textStyle == null)
+                return;
+            if (GN != null)
             {
                 RectangleF bounds = RectangleF.Empty;
                 GN.BatchProcessMultipleTextItems(new[] { new BatchTextDrawItem(label, label, label.m_strText, new PointFloat(label.m_pnLocation.m_fX, label.m_pnLocation.m_fY),
                     label.m_textStyle.m_font, label.m_textStyle.m_color, Alignment.Center, Alignment.Center, label.m_dAngle, ref bounds) });
                 return;
             }
-            if (m_rd == null || label == null || string.IsNullOrEmpty(label.m_strText) || label.m_textStyle == null)
+            if (m_rd == null)
                 return;
             RectangleRD measured = RectangleRD.Empty;
             m_rd.DrawRotatedString(label.m_strText, new PointFloat(label.m_pnLocation.m_fX, label.m_pnLocation.m_fY),
