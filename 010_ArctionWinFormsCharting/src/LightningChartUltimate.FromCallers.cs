@@ -3896,20 +3896,6 @@ namespace Arction.WinForms.Charting
             ((global::A.JE)this).WEC(sender, view, (uint)value, text);
         }
 
-        /// <summary>A placed title's background fill, unrotated and without border, within the outer rectangle (engine).</summary>
-        internal void DrawPartOfSeriesBackGround(RectangleF rect, object anchor, object fill, object outer)
-        {
-            if (fill is Fill)
-                FWC(rect, anchor is PointFloat ? (PointFloat)anchor : new PointFloat(0.5f, 0.5f), (Fill)fill, outer != null, AsRectangleF(outer), 0d, BorderType.None, 0f, Color.Empty, Color.Empty, false);
-        }
-
-        /// <summary>The same through the export drawing.</summary>
-        internal void DrawPartOfSeriesBackGroundGdi(RectangleF rect, object anchor, object fill, object outer)
-        {
-            if (fill is Fill)
-                WBD(rect, anchor is PointFloat ? (PointFloat)anchor : new PointFloat(0.5f, 0.5f), (Fill)fill, outer != null, AsRectangleF(outer), 0d, BorderType.None, 0f, Color.Empty, Color.Empty);
-        }
-
         private static RectangleF AsRectangleF(object rectangle)
         {
             return rectangle is Rectangle ? (Rectangle)rectangle : rectangle is RectangleF ? (RectangleF)rectangle : RectangleF.Empty;
