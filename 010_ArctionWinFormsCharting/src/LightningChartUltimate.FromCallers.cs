@@ -458,9 +458,6 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal List<CL> XCD(bool paletteScale, float left, float top, float gridWidth, float gridHeight, float width, float height, SurfaceWireframeType3D wireframeType, Color color, List<PaletteStep> steps, int stepIndex, bool interpolate, bool reverseGradient)
         {
-            List<CL> dots = new List<CL>();
-            if (gridWidth <= 0 || gridHeight <= 0)
-                return dots;
             Color topColor = color, bottomColor = color;
             if (wireframeType != SurfaceWireframeType3D.Dots && steps != null && 0 <= stepIndex && stepIndex < steps.Count)
             {
@@ -473,11 +470,22 @@ namespace Arction.WinForms.Charting
                     bottomColor = swap;
                 }
             }
+            return GridDots(left, top, width, height, gridWidth, gridHeight,
+                y => ExtensionsClass.CalculateGradient(topColor, bottomColor, height > 0 ? 100.0 * (y - top) / height : 0.0));
+        }
+
+        /// <summary>The dots of XCD and WCD: a 2-pixel dot on each grid point of the rectangle, each row in the colour
+        /// rowColor gives for its Y.</summary>
+        private List<CL> GridDots(float left, float top, float width, float height, float gridWidth, float gridHeight, Func<float, Color> rowColor)
+        {
+            List<CL> dots = new List<CL>();
+            if (gridWidth <= 0 || gridHeight <= 0)
+                return dots;
             for (float y = top; y <= top + height; y += gridHeight)
             {
-                Color rowColor = ExtensionsClass.CalculateGradient(topColor, bottomColor, height > 0 ? 100.0 * (y - top) / height : 0.0);
+                Color color = rowColor(y);
                 for (float x = left; x <= left + width; x += gridWidth)
-                    dots.Add(GN.VB(new RectangleF(x - 1f, y - 1f, 2f, 2f), 0d, rowColor, rowColor, 0d));
+                    dots.Add(GN.VB(new RectangleF(x - 1f, y - 1f, 2f, 2f), 0d, color, color, 0d));
             }
             return dots;
         }
@@ -1091,12 +1099,7 @@ namespace Arction.WinForms.Charting
                     continue;
                 float top, height;
                 series.EP.GetGraphSegmentTopAndHeight(out top, out height);
-                RectangleF clip = clipRect;
-                if (series.m_bLimitYToStackSegment && (yLayout == YAxesLayout.Stacked || yLayout == YAxesLayout.Segmented))
-                {
-                    clip = new RectangleF(clipRect.Left, top, clipRect.Width, height);
-                    clip.Intersect(clipRect);
-                }
+                RectangleF clip = SegmentClip(clipRect, series.m_bLimitYToStackSegment, yLayout, top, height);
                 m_rd.SetClipRect(clip);
                 m_rd.EnableAntiAlias(series.m_bAntialias);
 
@@ -1160,13 +1163,7 @@ namespace Arction.WinForms.Charting
                 {
                     // The border lies on the fill's edge: the clip areas alone are cut from it.
                     if (clipAreas != null)
-                    {
-                        object graphStencil = m_rd.MakeRectListDrawData(new RectangleF[] { clip }, Color.White, Color.White, default(Direction), 0f, Color.White);
-                        m_rd.ClearStencil(AF, 0);
-                        m_rd.DrawDataAsStencil(graphStencil);
-                        m_rd.ClearDataFromStencil(clipAreas);
-                        DrawData.Dispose(graphStencil);
-                    }
+                        StencilClipLessAreas(clip, clipAreas);
                     m_rd.EnableAntiAlias(series.m_lineStyle.m_enumAntiAliasing != LineAntialias.None);
                     m_rd.DrawWithDrawData(border);
                     if (clipAreas != null)
@@ -1176,6 +1173,27 @@ namespace Arction.WinForms.Charting
                 QueuePolygonTitle(series, series.QJB[series.KHC()]);
             }
             m_rd.EnableAntiAlias(antiAlias);
+        }
+
+        /// <summary>The clip of a series drawn by HVC or JVC: the graph clip, or with its Y range limited to its Y axis
+        /// segment (stacked or segmented Y axes) the segment within it.</summary>
+        private static RectangleF SegmentClip(RectangleF clipRect, bool limitYToStackSegment, YAxesLayout yLayout, float top, float height)
+        {
+            if (!limitYToStackSegment || (yLayout != YAxesLayout.Stacked && yLayout != YAxesLayout.Segmented))
+                return clipRect;
+            RectangleF clip = new RectangleF(clipRect.Left, top, clipRect.Width, height);
+            clip.Intersect(clipRect);
+            return clip;
+        }
+
+        /// <summary>The stencil lets through the clip rectangle less the series' clip areas, until DisableStencil.</summary>
+        private void StencilClipLessAreas(RectangleF clip, object clipAreas)
+        {
+            object graphStencil = m_rd.MakeRectListDrawData(new RectangleF[] { clip }, Color.White, Color.White, default(Direction), 0f, Color.White);
+            m_rd.ClearStencil(AF, 0);
+            m_rd.DrawDataAsStencil(graphStencil);
+            m_rd.ClearDataFromStencil(clipAreas);
+            DrawData.Dispose(graphStencil);
         }
 
         /// <summary>
@@ -1266,12 +1284,7 @@ namespace Arction.WinForms.Charting
                 AxisY axisY = collection.EP;
                 float top, height;
                 axisY.GetGraphSegmentTopAndHeight(out top, out height);
-                RectangleF clip = clipRect;
-                if (collection.m_bLimitYToStackSegment && (yLayout == YAxesLayout.Stacked || yLayout == YAxesLayout.Segmented))
-                {
-                    clip = new RectangleF(clipRect.Left, top, clipRect.Width, height);
-                    clip.Intersect(clipRect);
-                }
+                RectangleF clip = SegmentClip(clipRect, collection.m_bLimitYToStackSegment, yLayout, top, height);
                 m_rd.SetClipRect(clip);
                 if (collection.IsHighlighted() && collection.m_mouseHighlight == MouseOverHighlight.Blink)
                 {
@@ -1288,13 +1301,7 @@ namespace Arction.WinForms.Charting
                     continue;
                 object clipAreas = collection.XJB != null ? XUC(collection, minimum, maximum, top, height) : null;
                 if (clipAreas != null)
-                {
-                    object graphStencil = m_rd.MakeRectListDrawData(new RectangleF[] { clip }, Color.White, Color.White, default(Direction), 0f, Color.White);
-                    m_rd.ClearStencil(AF, 0);
-                    m_rd.DrawDataAsStencil(graphStencil);
-                    m_rd.ClearDataFromStencil(clipAreas);
-                    DrawData.Dispose(graphStencil);
-                }
+                    StencilClipLessAreas(clip, clipAreas);
                 LineStyle style = geometry.Style;
                 m_rd.EnableAntiAlias(style.m_enumAntiAliasing != LineAntialias.None);
                 object lines = m_rd.MakeLineDrawData(geometry.Points, true, style.m_fWidth, style.m_enumPattern, style.m_iPatternScale,
@@ -1861,19 +1868,15 @@ namespace Arction.WinForms.Charting
         /// colours its lines.</summary>
         internal List<CL> WCD(bool paletteScale, float left, float top, float width, float height, float gridWidth, float gridHeight)
         {
-            List<CL> dots = new List<CL>();
-            if (gridWidth <= 0 || gridHeight <= 0 || QB.Length < 2)
-                return dots;
+            if (QB.Length < 2)
+                return new List<CL>();
             float bandHeight = height / (QB.Length - 1);
-            for (float y = top; y <= top + height; y += gridHeight)
+            return GridDots(left, top, width, height, gridWidth, gridHeight, y =>
             {
                 int band = Math.Min(QB.Length - 2, bandHeight > 0 ? (int)((y - top) / bandHeight) : 0);
                 double percent = bandHeight > 0 ? 100.0 * (y - top - band * bandHeight) / bandHeight : 0.0;
-                Color rowColor = ExtensionsClass.CalculateGradient(QB[band], QB[band + 1], percent);
-                for (float x = left; x <= left + width; x += gridWidth)
-                    dots.Add(GN.VB(new RectangleF(x - 1f, y - 1f, 2f, 2f), 0d, rowColor, rowColor, 0d));
-            }
-            return dots;
+                return ExtensionsClass.CalculateGradient(QB[band], QB[band + 1], percent);
+            });
         }
 
         /// <summary>EditLegendFillsForSurfaceFillStyle under the name its callers use.</summary>
@@ -3178,8 +3181,7 @@ namespace Arction.WinForms.Charting
         /// series titles use.</summary>
         internal void RenderTitleBackground(RectangleF rectangleF, PointFloat pointFloat, Fill fill, bool flag, object item, double value, BorderType borderType, float value2, Color color, Color color2)
         {
-            RectangleF clip = item is Rectangle ? (Rectangle)item : item is RectangleF ? (RectangleF)item : RectangleF.Empty;
-            WBD(rectangleF, pointFloat, fill, flag, clip, value, borderType, value2, color, color2);
+            WBD(rectangleF, pointFloat, fill, flag, AsRectangleF(item), value, borderType, value2, color, color2);
         }
 
         /// <summary>JWC (the colour of a highlighted title) under the name the export's series titles use.</summary>
@@ -3894,20 +3896,6 @@ namespace Arction.WinForms.Charting
             ((global::A.JE)this).WEC(sender, view, (uint)value, text);
         }
 
-        /// <summary>A placed title's background fill, unrotated and without border, within the outer rectangle (engine).</summary>
-        internal void DrawPartOfSeriesBackGround(RectangleF rect, object anchor, object fill, object outer)
-        {
-            if (fill is Fill)
-                FWC(rect, anchor is PointFloat ? (PointFloat)anchor : new PointFloat(0.5f, 0.5f), (Fill)fill, outer != null, AsRectangleF(outer), 0d, BorderType.None, 0f, Color.Empty, Color.Empty, false);
-        }
-
-        /// <summary>The same through the export drawing.</summary>
-        internal void DrawPartOfSeriesBackGroundGdi(RectangleF rect, object anchor, object fill, object outer)
-        {
-            if (fill is Fill)
-                WBD(rect, anchor is PointFloat ? (PointFloat)anchor : new PointFloat(0.5f, 0.5f), (Fill)fill, outer != null, AsRectangleF(outer), 0d, BorderType.None, 0f, Color.Empty, Color.Empty);
-        }
-
         private static RectangleF AsRectangleF(object rectangle)
         {
             return rectangle is Rectangle ? (Rectangle)rectangle : rectangle is RectangleF ? (RectangleF)rectangle : RectangleF.Empty;
@@ -3929,14 +3917,16 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal void LWC(OverlayLabel label)
         {
-            if (GN != null && label != null && !string.IsNullOrEmpty(label.m_strText) && label.m_textStyle != null)
+            if (label == null || string.IsNullOrEmpty(label.m_strText) || label.m_textStyle == null)
+                return;
+            if (GN != null)
             {
                 RectangleF bounds = RectangleF.Empty;
                 GN.BatchProcessMultipleTextItems(new[] { new BatchTextDrawItem(label, label, label.m_strText, new PointFloat(label.m_pnLocation.m_fX, label.m_pnLocation.m_fY),
                     label.m_textStyle.m_font, label.m_textStyle.m_color, Alignment.Center, Alignment.Center, label.m_dAngle, ref bounds) });
                 return;
             }
-            if (m_rd == null || label == null || string.IsNullOrEmpty(label.m_strText) || label.m_textStyle == null)
+            if (m_rd == null)
                 return;
             RectangleRD measured = RectangleRD.Empty;
             m_rd.DrawRotatedString(label.m_strText, new PointFloat(label.m_pnLocation.m_fX, label.m_pnLocation.m_fY),
