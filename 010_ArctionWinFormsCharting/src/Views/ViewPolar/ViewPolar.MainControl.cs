@@ -63,16 +63,13 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
             return false;
         }
 
-        /// <summary>The clip shape made last (kept until the next one is made).</summary>
-        private DrawData m_amplitudeAxisClipDrawData;
-
         /// <summary>
         /// Clip draw data of an axis' area: its circle (insideGraph), the ring between its inner circle and its circle
         /// (insideGraph and innerCircle), or its inner circle alone (innerCircle), at its drawing centre.
         /// </summary>
         internal DrawData GetAmplitudeAxisClipDrawData(AxisPolar axis, bool insideGraph, bool innerCircle)
         {
-            if (axis == null || O == null || O.m_rd == null)
+            if (axis == null)
             {
                 return null;
             }
@@ -80,11 +77,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
             double innerRadius = outerRadius * axis.m_innerCircleRadiusPercentage / 100.0;
             double radius = insideGraph ? outerRadius : innerRadius;
             double thickness = (insideGraph && innerCircle) ? outerRadius - innerRadius : radius;
-            PointFloat[] border = null;
-            RectangleF area = new RectangleF();
-            DrawData.DisposeAndNull(ref m_amplitudeAxisClipDrawData);
-            O.m_rd.MakeCircleSectorDrawData(axis.DrawCenter, 0, 2 * System.Math.PI, 0, 0, radius, Color.White, Color.White, thickness, ref border, ref area, ref m_amplitudeAxisClipDrawData);
-            return m_amplitudeAxisClipDrawData;
+            return MakeCircleClipDrawData(axis.DrawCenter, radius, thickness);
         }
 
         internal DrawData WOD(AxisPolar axis, bool insideGraph, bool innerCircle)

@@ -384,6 +384,25 @@ namespace Arction.WinForms.Charting.Views.ViewRound
             SetZoomCenter(new PointUnitCircle(m_pucTouchPanStart.X + x / ZU, m_pucTouchPanStart.Y + y / ZU, null));
         }
 
+        /// <summary>The clip shape made last by MakeCircleClipDrawData (kept until the next one is made).</summary>
+        private Arction.RenderingEngine.DrawData m_circleClipDrawData;
+
+        /// <summary>
+        /// Clip draw data of a whole circle of the radius round the centre, the thickness wide inward from it (a ring
+        /// when thinner than the radius): the axes' clip shapes of the polar and Smith views; null without the
+        /// chart's engine.
+        /// </summary>
+        protected Arction.RenderingEngine.DrawData MakeCircleClipDrawData(PointFloat center, double radius, double thickness)
+        {
+            if (O == null || O.m_rd == null)
+                return null;
+            PointFloat[] border = null;
+            RectangleF area = new RectangleF();
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_circleClipDrawData);
+            O.m_rd.MakeCircleSectorDrawData(center, 0, 2 * Math.PI, 0, 0, radius, Color.White, Color.White, thickness, ref border, ref area, ref m_circleClipDrawData);
+            return m_circleClipDrawData;
+        }
+
         /// <summary>Shows the whole circle again: zoom scale 1, centre at the origin.</summary>
         internal void ResetViewDocumentSize()
         {

@@ -40,20 +40,13 @@ namespace Arction.WinForms.Charting.Views.ViewSmith
                 O.m_rd.SetClipRect(clip);
         }
 
-        /// <summary>The clip shape made last (kept until the next one is made).</summary>
-        private DrawData m_axisClipDrawData;
-
         /// <summary>Clip draw data of the axis' area: its circle (the drawn diameter) round its drawing centre.</summary>
         internal DrawData WOD(AxisSmith axis, bool insideGraph, bool innerCircle)
         {
-            if (axis == null || O == null || O.m_rd == null)
+            if (axis == null)
                 return null;
             double radius = axis.m_drawDiam / 2.0;
-            PointFloat[] border = null;
-            RectangleF area = new RectangleF();
-            DrawData.DisposeAndNull(ref m_axisClipDrawData);
-            O.m_rd.MakeCircleSectorDrawData(axis.DrawCenter, 0, 2 * System.Math.PI, 0, 0, radius, Color.White, Color.White, radius, ref border, ref area, ref m_axisClipDrawData);
-            return m_axisClipDrawData;
+            return MakeCircleClipDrawData(axis.DrawCenter, radius, radius);
         }
 
         internal void SetLC(LightningChartUltimate chart)
