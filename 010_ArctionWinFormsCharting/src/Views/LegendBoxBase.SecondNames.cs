@@ -91,11 +91,12 @@ namespace Arction.WinForms.Charting.Views
             return PropertyJump();
         }
 
-        /// <summary>A round view's box lists category headings when it categorizes (the XY and 3D boxes override).</summary>
+        /// <summary>Whether the box lists category headings (the XY and round boxes override it, the 3D box
+        /// IsAnyCategorization).</summary>
         internal virtual bool PropertyJump()
         {
-            ViewRound.LegendBoxRound roundBox = this as ViewRound.LegendBoxRound;
-            return roundBox != null && roundBox.m_enumCategorization != PolarLegendBoxCategorization.None;
+            // A box without a categorization of its own (the pie's) lists no category headings.
+            return false;
         }
 
         /// <summary>The mouse resize switched auto size off: the box gets its scroll bars.</summary>

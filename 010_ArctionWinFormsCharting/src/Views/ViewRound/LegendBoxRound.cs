@@ -42,6 +42,12 @@ namespace Arction.WinForms.Charting.Views.ViewRound
 
         }
 
+        /// <summary>A round view's box lists category headings when it categorizes.</summary>
+        internal override bool PropertyJump()
+        {
+            return m_enumCategorization != PolarLegendBoxCategorization.None;
+        }
+
         /// <summary>
         /// Holds no resources of its own; disposal is left to the base class.
         /// </summary>
