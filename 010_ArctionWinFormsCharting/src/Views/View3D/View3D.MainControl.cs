@@ -257,13 +257,11 @@ namespace Arction.WinForms.Charting.Views.View3D
             m_axis3DBaseDisplayRectCenter.RenderRect.Bounds = ViewportBounds;
         }
 
-        /// <summary>Starts a pan or zoom: the operation is kept with the camera's place, then the ranges it works
-        /// from (MouseButtonActionPanZoomStarted).</summary>
+        /// <summary>Starts a pan or zoom: the operation is kept, then the camera's place and matrices and the ranges it
+        /// works from (MouseButtonActionPanZoomStarted).</summary>
         internal void StartPanZoomRotationOperation(int x, int y, MouseButtonAction3D action)
         {
             m_eMouseButtonOperation = m_eMouseButtonAction = m_currentMouseButtonAction = action;
-            m_vPanZoomStartCamTarget = new Vector3(m_camera.m_target.m_fX, m_camera.m_target.m_fY, m_camera.m_target.m_fZ);
-            m_vPanZoomStartCamLocation = m_camera.Location;
             MouseButtonActionPanZoomStarted(x, y, action);
             // A pan drags with the mouse (View3DBase.MouseMoved) until the button is released (MouseUp).
             if (action == MouseButtonAction3D.Pan || action == MouseButtonAction3D.PanPrimaryXY || action == MouseButtonAction3D.PanPrimaryXZ || action == MouseButtonAction3D.PanPrimaryYZ)
