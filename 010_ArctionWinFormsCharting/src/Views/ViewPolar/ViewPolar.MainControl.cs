@@ -1,7 +1,7 @@
 // Written for this build from its callers: what the main control's polar frame, legend box and touch handling
 // (LightningChartUltimate.19/.20/.21/.59.cs, LightningChartUltimate.cs) read of the polar view under their names.
-// The view's series, axes and layout are forwarded; the other build's frame steps set the axes' angles, clip shapes,
-// the layout after a resize and the touch pan.
+// The view's series, axes and layout are forwarded; the other build's frame steps set the axes' angles, clip shapes
+// and the layout after a resize (the touch pan and the frame's end steps are ViewRoundBase's, shared with Smith).
 using System.Collections.Generic;
 using System.Drawing;
 using Arction.RenderingDefinitions;
@@ -143,20 +143,6 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
             }
         }
 
-        /// <summary>The frame drew the circle at the current zoom: the zoom scale and the content mask are no longer new.</summary>
-        internal void DrawingCompleted()
-        {
-            // Set again by a zoom (SetZoomScale) or a layout change; the axes' circles read the zoom flag.
-            m_bZoomScaleDirty = false;
-            m_bContentMaskDirty = false;
-        }
-
-        internal void DrawingOrAxisSizingFinished()
-        {
-            // The view was drawn (or failed) at its size: a resize that started (PFC) is over.
-            m_bResizing = false;
-        }
-
         /// <summary>Each axis' rendered angular and amplitude axis angles from its start angle, before clipping to it.</summary>
         internal void GetAmplitudeAxisStartAndEndAngle()
         {
@@ -172,17 +158,6 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
         internal void UOD()
         {
             GetAmplitudeAxisStartAndEndAngle();
-        }
-
-        /// <summary>A touch pan starts at the screen point; APD moves it by the pan since then.</summary>
-        internal void ZOD(float x, float y)
-        {
-            BeginTouchPan(x, y);
-        }
-
-        internal void APD(float x, float y)
-        {
-            TouchPan(x, y);
         }
     }
 }

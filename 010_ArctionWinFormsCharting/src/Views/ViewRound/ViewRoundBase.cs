@@ -384,6 +384,32 @@ namespace Arction.WinForms.Charting.Views.ViewRound
             SetZoomCenter(new PointUnitCircle(m_pucTouchPanStart.X + x / ZU, m_pucTouchPanStart.Y + y / ZU, null));
         }
 
+        /// <summary>A touch pan starts at the screen point (the polar and Smith frames' name); APD moves it by the pan
+        /// since then.</summary>
+        internal void ZOD(float x, float y)
+        {
+            BeginTouchPan(x, y);
+        }
+
+        internal void APD(float x, float y)
+        {
+            TouchPan(x, y);
+        }
+
+        /// <summary>The frame drew the circle at the current zoom: the zoom scale and the content mask are no longer new.</summary>
+        internal void DrawingCompleted()
+        {
+            // Set again by a zoom (SetZoomScale) or a layout change; the axes' circles read the zoom flag.
+            m_bZoomScaleDirty = false;
+            m_bContentMaskDirty = false;
+        }
+
+        internal void DrawingOrAxisSizingFinished()
+        {
+            // The view was drawn (or failed) at its size: a resize that started (PFC) is over.
+            m_bResizing = false;
+        }
+
         /// <summary>The clip shape made last by MakeCircleClipDrawData (kept until the next one is made).</summary>
         private Arction.RenderingEngine.DrawData m_circleClipDrawData;
 

@@ -96,29 +96,15 @@ namespace Arction.WinForms.Charting.Views.ViewSmith
             EventMarkerPositionsDirty = false;
         }
 
-        /// <summary>The frame drew the circle at the current zoom: the zoom scale and the content mask are no longer new.</summary>
+        /// <summary>DrawingCompleted and DrawingOrAxisSizingFinished under the names the Smith frame calls them by.</summary>
         internal void DGC()
         {
-            // Set again by a zoom (SetZoomScale) or a layout change; the axes' circles read the zoom flag.
-            m_bZoomScaleDirty = false;
-            m_bContentMaskDirty = false;
+            DrawingCompleted();
         }
 
         internal void BHD()
         {
-            // The view was drawn (or failed) at its size: a resize that started (PFC) is over.
-            m_bResizing = false;
-        }
-
-        /// <summary>A touch pan starts at the screen point; APD moves it by the pan since then.</summary>
-        internal void ZOD(float x, float y)
-        {
-            BeginTouchPan(x, y);
-        }
-
-        internal void APD(float x, float y)
-        {
-            TouchPan(x, y);
+            DrawingOrAxisSizingFinished();
         }
     }
 }
