@@ -384,6 +384,51 @@ namespace Arction.WinForms.Charting.Views.ViewRound
             SetZoomCenter(new PointUnitCircle(m_pucTouchPanStart.X + x / ZU, m_pucTouchPanStart.Y + y / ZU, null));
         }
 
+        /// <summary>A touch pan starts at the screen point (the polar and Smith frames' name); APD moves it by the pan
+        /// since then.</summary>
+        internal void ZOD(float x, float y)
+        {
+            BeginTouchPan(x, y);
+        }
+
+        internal void APD(float x, float y)
+        {
+            TouchPan(x, y);
+        }
+
+        /// <summary>The frame drew the circle at the current zoom: the zoom scale and the content mask are no longer new.</summary>
+        internal void DrawingCompleted()
+        {
+            // Set again by a zoom (SetZoomScale) or a layout change; the axes' circles read the zoom flag.
+            m_bZoomScaleDirty = false;
+            m_bContentMaskDirty = false;
+        }
+
+        internal void DrawingOrAxisSizingFinished()
+        {
+            // The view was drawn (or failed) at its size: a resize that started (PFC) is over.
+            m_bResizing = false;
+        }
+
+        /// <summary>The clip shape made last by MakeCircleClipDrawData (kept until the next one is made).</summary>
+        private Arction.RenderingEngine.DrawData m_circleClipDrawData;
+
+        /// <summary>
+        /// Clip draw data of a whole circle of the radius round the centre, the thickness wide inward from it (a ring
+        /// when thinner than the radius): the axes' clip shapes of the polar and Smith views; null without the
+        /// chart's engine.
+        /// </summary>
+        protected Arction.RenderingEngine.DrawData MakeCircleClipDrawData(PointFloat center, double radius, double thickness)
+        {
+            if (O == null || O.m_rd == null)
+                return null;
+            PointFloat[] border = null;
+            RectangleF area = new RectangleF();
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_circleClipDrawData);
+            O.m_rd.MakeCircleSectorDrawData(center, 0, 2 * Math.PI, 0, 0, radius, Color.White, Color.White, thickness, ref border, ref area, ref m_circleClipDrawData);
+            return m_circleClipDrawData;
+        }
+
         /// <summary>Shows the whole circle again: zoom scale 1, centre at the origin.</summary>
         internal void ResetViewDocumentSize()
         {
