@@ -1284,12 +1284,7 @@ namespace Arction.RenderingEngineGDI {
         {
             if (bytes == null || width <= 0 || height <= 0 || bytes.Length < width * height * 4)
                 return -1;
-            Bitmap bitmap = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, bitmap.PixelFormat);
-            for (int row = 0; row < height; row++)
-                System.Runtime.InteropServices.Marshal.Copy(bytes, row * width * 4, data.Scan0 + row * data.Stride, width * 4);
-            bitmap.UnlockBits(data);
-            return m_TextureUVContainer.AddItem(new GdiTexture(bitmap), true);
+            return CreateTexture(new BitmapDataBase(bytes, new SizeFloat(width, height), width * 4), 255);
         }
 
         public int CreateTexture(IBitmapData image, int alphaLevel)
