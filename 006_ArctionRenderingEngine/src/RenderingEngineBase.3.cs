@@ -568,38 +568,12 @@ namespace Arction.RenderingEngine
             return CoordsToOnOffPixelsInner(points, sweepPageIndex, targetRectangle);
         }
         /// <summary>
-        /// The result is a row-major mask of Width * Height cells. Its origin is the rectangle's
-        /// top-left corner, and the rectangle values are truncated to int.
+        /// The result is a row-major mask of Width * Height cells (Extensions.CoordsToOnOffPixels, which the GDI engine
+        /// shares).
         /// </summary>
         private static bool[] CoordsToOnOffPixelsInner(PointFloat[] points, int sweepPageIndex, RectangleRD targetRectangle)
         {
-            if (points == null) return null;
-            int dWidth = (int)targetRectangle.Width;
-            int dHeight = (int)targetRectangle.Height;
-            int targX = (int)targetRectangle.Left;
-            int targY = (int)targetRectangle.Top;
-            int targXWidth = targX + dWidth;
-            int targYHeight = targY + dHeight;
-            int index;
-            bool[] result = new bool[dWidth * dHeight];
-            int numPoints = points.Length;
-            for (int i = 0; i < numPoints; i++)
-            {
-                // Casting to int truncates toward zero. So a coordinate between -1 and 0 lands on
-                // column or row 0, and coordinates between whole numbers fall on the lower pixel.
-                int x = (int)points[i].X;
-                int y = (int)points[i].Y;
-                if (x >= targX && x < targXWidth &&
-                    y >= targY && y < targYHeight)
-                {
-                    // Example: Left 10, Top 20, Width 100, with a point at (15.7, 22.2). Then x =
-                    // 15 and y = 22, so the index is 100 * 2 + 5 = 205. Points outside the
-                    // rectangle are skipped, and several points may set the same cell.
-                    index = dWidth * (y - targY) + (x - targX);
-                    result[index] = true;
-                }
-            }
-            return result;
+            return Extensions.CoordsToOnOffPixels(points, targetRectangle);
         }
         #endregion
         #region public static void RotateRect(

@@ -1164,18 +1164,7 @@ namespace Arction.RenderingEngineGDI {
         /// </summary>
         public bool[] CoordsToOnOffPixels(PointFloat[] points, int sweepPageIndex, RectangleRD targetRectangle)
         {
-            if (points == null)
-                return null;
-            int width = (int)targetRectangle.Width, height = (int)targetRectangle.Height;
-            int left = (int)targetRectangle.Left, top = (int)targetRectangle.Top;
-            bool[] pixels = new bool[width * height];
-            foreach (PointFloat point in points)
-            {
-                int x = (int)point.X, y = (int)point.Y;
-                if (x >= left && x < left + width && y >= top && y < top + height)
-                    pixels[width * (y - top) + (x - left)] = true;
-            }
-            return pixels;
+            return Arction.RenderingEngine.Extensions.CoordsToOnOffPixels(points, targetRectangle);
         }
 
         public Bitmap CreateBitmapFromTexture(int texture)
