@@ -1164,18 +1164,7 @@ namespace Arction.RenderingEngineGDI {
         /// </summary>
         public bool[] CoordsToOnOffPixels(PointFloat[] points, int sweepPageIndex, RectangleRD targetRectangle)
         {
-            if (points == null)
-                return null;
-            int width = (int)targetRectangle.Width, height = (int)targetRectangle.Height;
-            int left = (int)targetRectangle.Left, top = (int)targetRectangle.Top;
-            bool[] pixels = new bool[width * height];
-            foreach (PointFloat point in points)
-            {
-                int x = (int)point.X, y = (int)point.Y;
-                if (x >= left && x < left + width && y >= top && y < top + height)
-                    pixels[width * (y - top) + (x - left)] = true;
-            }
-            return pixels;
+            return Arction.RenderingEngine.Extensions.CoordsToOnOffPixels(points, targetRectangle);
         }
 
         public Bitmap CreateBitmapFromTexture(int texture)
@@ -1284,12 +1273,7 @@ namespace Arction.RenderingEngineGDI {
         {
             if (bytes == null || width <= 0 || height <= 0 || bytes.Length < width * height * 4)
                 return -1;
-            Bitmap bitmap = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, bitmap.PixelFormat);
-            for (int row = 0; row < height; row++)
-                System.Runtime.InteropServices.Marshal.Copy(bytes, row * width * 4, data.Scan0 + row * data.Stride, width * 4);
-            bitmap.UnlockBits(data);
-            return m_TextureUVContainer.AddItem(new GdiTexture(bitmap), true);
+            return CreateTexture(new BitmapDataBase(bytes, new SizeFloat(width, height), width * 4), 255);
         }
 
         public int CreateTexture(IBitmapData image, int alphaLevel)
