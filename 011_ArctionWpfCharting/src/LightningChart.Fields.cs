@@ -116,16 +116,17 @@ namespace Arction.Wpf.Charting
         internal int m_deactivationCounter;
         internal float m_dpiCurrentX;
         internal float m_dpiCurrentY;
-        internal double m_dpiScaleX;
-        internal double m_dpiScaleY;
+        // The scale between device-independent units and pixels under the mouse code's and the image's names (LVC sets XU, YU).
+        internal double m_dpiScaleX { get { return XU; } }
+        internal double m_dpiScaleY { get { return YU; } }
         internal float m_DpiX;
         internal double m_dStackSum;
         internal int m_duration;
         internal float m_fInitialGestureZoomScale;
         internal float m_fMultiTouchGestureBaseDistance;
         internal float m_fMultiTouchInitialDistance;
-        internal float m_fXDeviceIndependentScale;
-        internal float m_fYDeviceIndependentScale;
+        internal float m_fXDeviceIndependentScale { get { return XU; } }
+        internal float m_fYDeviceIndependentScale { get { return YU; } }
         internal int m_height;
         internal int m_iBlinkCounter;
         internal int m_iChartDrawingPosY;

@@ -764,17 +764,11 @@ namespace Arction.Wpf.Charting
         }
         internal void LVC()
         {
-            // The scale between device-independent units and pixels (the DPI factors) under every name the frame, the
-            // mouse code and the chart's image read it by.
+            // The scale between device-independent units and pixels (the DPI factors); the frame's, the mouse code's and the
+            // chart's image's other names for it (m_fXDeviceIndependentScale, m_dpiScaleX, ...) read XU and YU.
             _UpdateDpiFactors();
-            float scaleX = m_dpiCurrentX > 0 ? m_dpiCurrentX : 1f;
-            float scaleY = m_dpiCurrentY > 0 ? m_dpiCurrentY : 1f;
-            XU = scaleX;
-            YU = scaleY;
-            m_fXDeviceIndependentScale = scaleX;
-            m_fYDeviceIndependentScale = scaleY;
-            m_dpiScaleX = scaleX;
-            m_dpiScaleY = scaleY;
+            XU = m_dpiCurrentX > 0 ? m_dpiCurrentX : 1f;
+            YU = m_dpiCurrentY > 0 ? m_dpiCurrentY : 1f;
         }
         /// <summary>An annotation's border line (of the view part given) through the engine.</summary>
         internal void LXC(int part, Annotations.AnnotationBase annotation, object border)
