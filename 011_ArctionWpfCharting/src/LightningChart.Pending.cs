@@ -437,12 +437,8 @@ namespace Arction.Wpf.Charting
         }
         internal void DrawBitmapStroke(int viewIndex, Annotations.AnnotationPolar annotation, object boxStroke)
         {
-            // The annotation box's border line draw data through the engine.
-            Arction.RenderingEngine.DrawData stroke = boxStroke as Arction.RenderingEngine.DrawData;
-            if (stroke != null)
-            {
-                m_rd.DrawWithDrawData(stroke);
-            }
+            // The polar annotation box's border line through the engine (LXC, every annotation's border).
+            LXC(viewIndex, annotation, boxStroke);
         }
         /// <summary>The view's lights into the surface effect the frame has just loaded (SetEffectLights, as 010's frame).</summary>
         internal void DrawColorLookupStrips(View3D view)
