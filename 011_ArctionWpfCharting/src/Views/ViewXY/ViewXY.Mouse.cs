@@ -708,7 +708,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 }
             }
             // Go through all series to get series markers.
-            foreach (SeriesBaseXY series in m_chart.GetSeriesByMouseOrder())
+            List<SeriesBaseXY> seriesList = m_chart.GetSeriesByMouseOrder();
+            foreach (SeriesBaseXY series in seriesList)
             {
                 IList<SeriesEventMarker> list2 = GetSeriesEventMarkers(series);
                 for (int iMarker = (list2 != null ? list2.Count : 0) - 1; 0 <= iMarker; iMarker--)
@@ -744,7 +745,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
             // Series may take the mouse only if nothing else took it above.
             bool emptyToBe = m_moMouseObject.Item == null;
-            select |= HandleSeriesMouseUp(eventArguments, eventType, mouseInView, ref emptyToBe, m_chart.GetSeriesByMouseOrder());
+            select |= HandleSeriesMouseUp(eventArguments, eventType, mouseInView, ref emptyToBe, seriesList);
 
             // If any other object takes select skip the cursors and annotations behind.
             if (select || CursorsClicked(eventArguments, eventType, mouseInView, true, ref lastMouse) || AnnotationClicked(eventArguments, eventType, mouseInView, true))
