@@ -85,37 +85,18 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 if (HandleMouseDownAction(eventArguments, bViewBypassed, legendBox))
                     return true;
             }
-            //Maps
-            if (m_map != null)
+            //Maps: the weather legend boxes, a later layer's before an earlier one's.
+            foreach (FenteToLegendBox fenteToLegendBox in MouseMapLegendBoxes())
             {
-                // Walks tile layers from last to first, so a later layer's legend box gets
-                // the press before an earlier one.
-                for (int f = m_map.m_listTileLayers.Count - 1; 0 <= f; f--)
-                {
-                    TileLayer tileLayer = m_map.m_listTileLayers[f];
-                    if (tileLayer.m_bVisible && tileLayer.m_layerType != TileLayer.LayerType.Street &&
-                        tileLayer.m_layerType != TileLayer.LayerType.Satellite)
-                    {
-                        FenteToLegendBox fenteToLegendBox = tileLayer.m_fenteToConfig.m_fenteToLegendBox;
-                        if (fenteToLegendBox.m_bVisible && fenteToLegendBox.m_bMouseInteraction)
-                        {
-                            // Check weather legend box.
-                            if (HandleMouseDownAction(eventArguments, bViewBypassed, fenteToLegendBox))
-                                return true;
-                        }
-                    }
-                }
+                if (HandleMouseDownAction(eventArguments, bViewBypassed, fenteToLegendBox))
+                    return true;
             }
 
             //Titles: the view's title text items, each list from last to first.
-            foreach (List<BatchTextDrawItem> titleItems in new List<BatchTextDrawItem>[] { m_listTitlesY, MCC, PCC })
+            foreach (TitleBase title in MouseTitleItems())
             {
-                for (int i = titleItems.Count - 1; 0 <= i; i--)
-                {
-                    TitleBase title = titleItems[i].m_titleRelated as TitleBase;
-                    if (title != null && HandleMouseDownAction(eventArguments, bViewBypassed, title))
-                        return true;
-                }
+                if (HandleMouseDownAction(eventArguments, bViewBypassed, title))
+                    return true;
             }
 
             // Annotations are skipped while a zoom rectangle is being drawn, so a drag in progress
@@ -411,32 +392,15 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 HandleMouseUpAction(eventArguments, eventType, mouseNotOverGraph, ref isItemFree, ref handled, legendBox);
             }
 
-            if (m_map != null)
-            {
-                // Iterates in reverse so the last-added tile layer, the one drawn on top, is
-                // offered the event first. Street map and satellite layers have no weather
-                // legend.
-                for (int i = m_map.m_listTileLayers.Count - 1; 0 <= i; i--)
-                {
-                    TileLayer tileLayer = m_map.m_listTileLayers[i];
-                    if (tileLayer.m_bVisible && tileLayer.m_layerType != TileLayer.LayerType.Street && tileLayer.m_layerType != TileLayer.LayerType.Satellite)
-                    {
-                        FenteToLegendBox fenteToLegendBox = tileLayer.m_fenteToConfig.m_fenteToLegendBox;
-                        if (fenteToLegendBox.m_bVisible && fenteToLegendBox.m_bMouseInteraction)
-                            HandleMouseUpAction(eventArguments, eventType, mouseNotOverGraph, ref isItemFree, ref handled, fenteToLegendBox);
-                    }
-                }
-            }
+            // The map's weather legend boxes, the last-added tile layer (drawn on top) first.
+            foreach (FenteToLegendBox fenteToLegendBox in MouseMapLegendBoxes())
+                HandleMouseUpAction(eventArguments, eventType, mouseNotOverGraph, ref isItemFree, ref handled, fenteToLegendBox);
 
             // The title items: reverse order gives the topmost item first claim on isItemFree.
-            foreach (List<BatchTextDrawItem> titleItems in new List<BatchTextDrawItem>[] { m_listTitlesY, MCC, PCC })
+            if (!zooming)
             {
-                for (int index = titleItems.Count - 1; !zooming && 0 <= index; index--)
-                {
-                    TitleBase title = titleItems[index].m_titleRelated as TitleBase;
-                    if (title != null)
-                        HandleMouseUpAction(eventArguments, eventType, mouseNotOverGraph, ref isItemFree, ref handled, title);
-                }
+                foreach (TitleBase title in MouseTitleItems())
+                    HandleMouseUpAction(eventArguments, eventType, mouseNotOverGraph, ref isItemFree, ref handled, title);
             }
 
             // Items are dispatched only while no zoom or pan goes on. Annotations in front come
@@ -660,29 +624,18 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     return true;
             }
 
-            // Is map view: tile layers are walked from last to first so the topmost layer gets the
-            // click first. Street map and satellite layers have no weather legend.
-            for (int iLayer = (m_map != null ? m_map.m_listTileLayers.Count : 0) - 1; 0 <= iLayer; iLayer--)
+            // Is map view: the topmost layer's weather legend box gets the click first.
+            foreach (FenteToLegendBox fenteToLegendBox in MouseMapLegendBoxes())
             {
-                TileLayer layer = m_map.m_listTileLayers[iLayer];
-                if (layer.m_bVisible && layer.m_layerType != TileLayer.LayerType.Street && layer.m_layerType != TileLayer.LayerType.Satellite)
-                {
-                    FenteToLegendBox fenteToLegendBox = layer.m_fenteToConfig.m_fenteToLegendBox;
-                    if (fenteToLegendBox.m_bVisible && fenteToLegendBox.m_bMouseInteraction && ItemClicked(eventArguments, eventType, fenteToLegendBox, false, mouseInView))
-                        return true;
-                }
+                if (ItemClicked(eventArguments, eventType, fenteToLegendBox, false, mouseInView))
+                    return true;
             }
 
-            // Title items: lists are walked from last to first, which gives items added later
-            // priority over earlier ones.
-            foreach (List<BatchTextDrawItem> titleItems in new List<BatchTextDrawItem>[] { m_listTitlesY, MCC, PCC })
+            // Title items: items added later have priority over earlier ones.
+            foreach (TitleBase title in MouseTitleItems())
             {
-                for (int iLabel = titleItems.Count - 1; 0 <= iLabel; iLabel--)
-                {
-                    TitleBase titleInterface = titleItems[iLabel].m_titleRelated as TitleBase;
-                    if (titleInterface != null && ItemClicked(eventArguments, eventType, titleInterface, false, mouseInView))
-                        return true;
-                }
+                if (ItemClicked(eventArguments, eventType, title, false, mouseInView))
+                    return true;
             }
 
             // Annotations in front.
@@ -760,6 +713,37 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
             // False means no item took the event.
             return false;
+        }
+
+        /// <summary>
+        /// The weather legend boxes that take the mouse (visible, with mouse interaction) of the map's visible tile
+        /// layers, from the last layer (drawn on top) to the first; street map and satellite layers have none.
+        /// </summary>
+        private IEnumerable<FenteToLegendBox> MouseMapLegendBoxes()
+        {
+            for (int i = (m_map != null ? m_map.m_listTileLayers.Count : 0) - 1; 0 <= i; i--)
+            {
+                TileLayer tileLayer = m_map.m_listTileLayers[i];
+                if (!tileLayer.m_bVisible || tileLayer.m_layerType == TileLayer.LayerType.Street || tileLayer.m_layerType == TileLayer.LayerType.Satellite)
+                    continue;
+                FenteToLegendBox fenteToLegendBox = tileLayer.m_fenteToConfig.m_fenteToLegendBox;
+                if (fenteToLegendBox.m_bVisible && fenteToLegendBox.m_bMouseInteraction)
+                    yield return fenteToLegendBox;
+            }
+        }
+
+        /// <summary>The titles of the view's title text items (m_listTitlesY, MCC, PCC), each list from last to first.</summary>
+        private IEnumerable<TitleBase> MouseTitleItems()
+        {
+            foreach (List<BatchTextDrawItem> titleItems in new List<BatchTextDrawItem>[] { m_listTitlesY, MCC, PCC })
+            {
+                for (int i = titleItems.Count - 1; 0 <= i; i--)
+                {
+                    TitleBase title = titleItems[i].m_titleRelated as TitleBase;
+                    if (title != null)
+                        yield return title;
+                }
+            }
         }
 
         /// <summary>A click on one item: true when it left Idle, and it becomes the moused item.</summary>
