@@ -783,14 +783,14 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             // No view is linked to another one in this build; the Zoomed event that follows tells the application.
         }
 
-        // The zoom rectangle's move: the pointer is kept in the graph area, and the rectangle from the zoom's start to it
+        // The zoom rectangle's move: the pointer is kept in the graph area as the release keeps it (with
+        // RectangleZoomLimitInsideGraph, CalculateCoordinatesInsideGraph), and the rectangle from the zoom's start to it
         // is given left to right and top to bottom.
         internal void CalculateMaximumExportScreenRectangle(ZoomPanOptions options, ref int x, ref int y, out int left, out int right,
             out int top, out int bottom)
         {
-            System.Drawing.Rectangle graph = GraphArea;
-            x = Math.Max(graph.Left, Math.Min(x, graph.Right));
-            y = Math.Max(graph.Top, Math.Min(y, graph.Bottom));
+            if (options.m_bRectangleZoomLimitInsideGraph)
+                CalculateCoordinatesInsideGraph(ref x, ref y, out _, out _, out _, out _);
             left = Math.Min(m_pointMouseZoomStart.X, x);
             right = Math.Max(m_pointMouseZoomStart.X, x);
             top = Math.Min(m_pointMouseZoomStart.Y, y);
