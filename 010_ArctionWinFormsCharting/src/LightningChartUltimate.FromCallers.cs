@@ -3439,8 +3439,7 @@ namespace Arction.WinForms.Charting
         /// them; a new frame is asked for.</summary>
         internal void RecalculateScalingRatio()
         {
-            UpdateDpiFactors();
-            UpdateDeviceSize(ClientSize.Width / FF, ClientSize.Height / GF);
+            UpdateDeviceSize(ClientSize.Width, ClientSize.Height);
             Invalidate();
         }
 
@@ -3464,8 +3463,7 @@ namespace Arction.WinForms.Charting
         /// <summary>The render size from the control's size and the DPI factors, before the first frame lays the views out.</summary>
         internal void InitializeLayout()
         {
-            UpdateDpiFactors();
-            UpdateDeviceSize(ClientSize.Width / FF, ClientSize.Height / GF);
+            UpdateDeviceSize(ClientSize.Width, ClientSize.Height);
             InternalRecalculateLayout(false);
         }
 
