@@ -96,7 +96,7 @@ namespace Arction.Wpf.Charting
             Mouse = 1,
         }
 
-        internal HardwareAccelerationCallback m_hwAccelerationCallback;
+        internal HardwareAccelerationCallback m_hwAccelerationCallback = HardwareAccelerationCallback.Mouse;
 
         #endregion
 
