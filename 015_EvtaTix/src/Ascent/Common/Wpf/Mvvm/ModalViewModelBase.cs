@@ -25,10 +25,12 @@ namespace EvtaTix.Ascent.Common.Wpf.Mvvm
 
         protected virtual void OnAccepted()
         {
+            // A hook: the view models that act here override it.
         }
 
         protected virtual void OnCanceled()
         {
+            // A hook: the view models that act here override it.
         }
     }
 }

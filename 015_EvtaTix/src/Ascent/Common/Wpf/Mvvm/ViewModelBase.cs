@@ -17,10 +17,12 @@ namespace EvtaTix.Ascent.Common.Wpf.Mvvm
 
         protected virtual void OnNavigatedTo()
         {
+            // A hook: the view models that act here override it.
         }
 
         protected virtual void OnNavigatedFrom()
         {
+            // A hook: the view models that act here override it.
         }
 
         /// <summary>
