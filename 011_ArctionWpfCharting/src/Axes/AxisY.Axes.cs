@@ -216,8 +216,9 @@ namespace Arction.Wpf.Charting.Axes
         internal YAxisExplicitAutoPlacementSide m_eExplicitAutoPlacementSide = YAxisExplicitAutoPlacementSide.Left;
 
         /// <summary>
-        /// Width of the axis: axis line, major ticks, label gap and the widest label; leftPortion gets the part left
-        /// of the axis line (all of it for a left-aligned axis, half for a centred one, none for a right one).
+        /// Width of the axis: axis line, major ticks, label gap and the widest label; leftPortion gets the share of the
+        /// width left of the axis line (1 for a left-aligned axis, 0.5 for a centred one, 0 for a right one), which
+        /// UpdateViewXYAxisLayout multiplies by the width.
         /// </summary>
         internal float MeasureWidth(AxisLayout layout, Graphics graphics, out double leftPortion)
         {
@@ -225,11 +226,11 @@ namespace Arction.Wpf.Charting.Axes
             if (m_bLabelsVisible)
                 width += m_iLabelTickGap + MaxLabelWidth;
             if (m_enumAlignment == AlignmentHorizontal.Left)
-                leftPortion = width;
+                leftPortion = 1d;
             else if (m_enumAlignment == AlignmentHorizontal.Center)
-                leftPortion = width / 2;
+                leftPortion = 0.5d;
             else
-                leftPortion = 0;
+                leftPortion = 0d;
             return width;
         }
 
