@@ -153,7 +153,10 @@ namespace Arction.Wpf.Charting
                     {
                         continue;
                     }
-                    else if (!drawGrids || axis.m_majorGrid == null || axis.m_majorGrid.m_bVisible == true || (XYaxisGridStrips != XYAxisGridStrips.None && XYaxisGridStrips != XYAxisGridStrips.X))
+                    // The axis' caches (its segment top and height among them) are cleared at the start and the end of
+                    // each axis, as the first commit's Y axis drawing does, so that this frame's layout is read.
+                    axis.UOB();
+                    if (!drawGrids || axis.m_majorGrid == null || axis.m_majorGrid.m_bVisible == true || (XYaxisGridStrips != XYAxisGridStrips.None && XYaxisGridStrips != XYAxisGridStrips.X))
                     {
                         if (axis != null)
                         {
@@ -1226,6 +1229,7 @@ namespace Arction.Wpf.Charting
                         }
 
                     }
+                    axis.UOB();
 
 
 
