@@ -444,6 +444,14 @@ namespace Arction.Wpf.Charting
         #endregion
 
         #region Public routed mouse events
+        /// <summary>
+        /// The chart's own press and release events, raised by _RaiseMouseDown and _RaiseMouseUp after the chart has
+        /// handled the press or release (OnMouseDown and OnMouseUp mark WPF's own events handled).
+        /// </summary>
+        public static readonly new System.Windows.RoutedEvent MouseDownEvent = System.Windows.EventManager.RegisterRoutedEvent("MouseDown", System.Windows.RoutingStrategy.Bubble, typeof(System.Windows.Input.MouseButtonEventHandler), typeof(LightningChart));
+
+        public static readonly new System.Windows.RoutedEvent MouseUpEvent = System.Windows.EventManager.RegisterRoutedEvent("MouseUp", System.Windows.RoutingStrategy.Bubble, typeof(System.Windows.Input.MouseButtonEventHandler), typeof(LightningChart));
+
         public event System.Windows.Input.MouseButtonEventHandler MouseDown
         {
             add { AddHandler(LightningChart.MouseDownEvent, value); }

@@ -1035,6 +1035,7 @@ namespace Arction.Wpf.Charting
 			if (!m_chartOptions.m_bMouseInteraction)
 			{
 				base.OnMouseDown(eventArgs);
+				_RaiseMouseDown(eventArgs);
 				return;
 			}
 
@@ -1059,30 +1060,37 @@ namespace Arction.Wpf.Charting
 			if (m_chartType == ActiveView.ViewXY && m_viewXY.OnMouse(eventArgs, MouseEventType.Down, this))
 			{
 				base.OnMouseDown(eventArgs);
+				_RaiseMouseDown(eventArgs);
 				return;
 			}
 			else if (m_chartType == ActiveView.ViewPolar && m_viewPolar.OnMouse(eventArgs, MouseEventType.Down, this))
 			{
 				base.OnMouseDown(eventArgs);
+				_RaiseMouseDown(eventArgs);
 				return;
 			}
 			else if (m_chartType == ActiveView.ViewSmith && m_viewSmith.OnMouse(eventArgs, MouseEventType.Down, this))
 			{
 				base.OnMouseDown(eventArgs);
+				_RaiseMouseDown(eventArgs);
 				return;
 			}
 			else if (m_chartType == ActiveView.View3D && m_view3D.OnMouse(eventArgs, MouseEventType.Down, this))
 			{
 				base.OnMouseDown(eventArgs);
+				_RaiseMouseDown(eventArgs);
 				return;
 			}
 			else if (m_chartType == ActiveView.ViewPie3D && m_viewPie3D.OnMouse(eventArgs, MouseEventType.Down, this))
 			{
 				base.OnMouseDown(eventArgs);
+				_RaiseMouseDown(eventArgs);
 				return;
 			}
 
 			base.OnMouseDown(eventArgs);
+			// The chart's own MouseDown (048's handlers) once per press, after the chart has handled it.
+			_RaiseMouseDown(eventArgs);
 		}
 
 
@@ -1129,6 +1137,7 @@ namespace Arction.Wpf.Charting
 			if (!m_chartOptions.m_bMouseInteraction)
 			{
 				base.OnMouseUp(eventArgs);
+				_RaiseMouseUp(eventArgs);
 				return;
 			}
 
@@ -1169,6 +1178,8 @@ namespace Arction.Wpf.Charting
 				MouseLeaveLogic();
 				m_bFireMouseLeaveEvent = false;
 			}
+			// The chart's own MouseUp (048's handlers) once per release, after the chart has handled it.
+			_RaiseMouseUp(eventArgs);
 		}
 
 		/// <summary>
