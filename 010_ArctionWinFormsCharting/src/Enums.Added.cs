@@ -627,11 +627,6 @@ namespace Arction.WinForms.Charting
         None,
     }
 
-    public enum MouseInputSource
-    {
-        Item,
-    }
-
     public enum MouseInteractionModePolar
     {
         None,
@@ -1215,10 +1210,10 @@ namespace Arction.WinForms.Charting
         Off,
         Manual,
         AutoLatitude,
-        None,
+        None = Off,
         Disabled = Off,
         Free = Off,
-        Null = None,
+        Null = Off,
     }
 
     public enum ViewChange
@@ -1446,11 +1441,6 @@ namespace Arction.WinForms.Charting
 
 
     public enum MouseHitType
-    {
-        None,
-    }
-
-    public enum StartClickState
     {
         None,
     }

@@ -3802,16 +3802,10 @@ namespace Arction.WinForms.Charting
             return GetAll2DSeries();
         }
 
+        /// <summary>The XY view's series of every kind, bands and constant lines included (ViewXY.GetAll2DSeries).</summary>
         internal List<SeriesBaseXY> GetAll2DSeries()
         {
-            List<SeriesBaseXY> list = new List<SeriesBaseXY>();
-            if (m_viewXY != null)
-            {
-                if (m_viewXY.m_listPointLineSeries != null) list.AddRange(m_viewXY.m_listPointLineSeries);
-                if (m_viewXY.m_listSampleDataSeries != null) list.AddRange(m_viewXY.m_listSampleDataSeries);
-                if (m_viewXY.m_listFreeformPointLineSeries != null) list.AddRange(m_viewXY.m_listFreeformPointLineSeries);
-            }
-            return list;
+            return m_viewXY != null ? new List<SeriesBaseXY>(m_viewXY.GetAll2DSeries()) : new List<SeriesBaseXY>();
         }
 
         /// <summary>A surface grid's data was updated in place (a row or column inserted): the chart draws again.</summary>

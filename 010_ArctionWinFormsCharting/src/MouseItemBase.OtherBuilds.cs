@@ -205,27 +205,14 @@ namespace Arction.WinForms.Charting
             return OnMouseEvent(e, type, a, b, c);
         }
 
+        /// <summary>The mouse pass the views hand an item (move, press, release, click); the line series cursor,
+        /// band, annotation and constant line override it with their own steps.</summary>
         internal virtual bool ProcessMouseEvent(MouseEventArgs e, MouseEventType type, MouseActionSorce source, bool a, bool b, bool c)
         {
             return OnMouseEvent(e, type, a, b, c);
         }
 
-        internal virtual bool ProcessMouseEvent(MouseEventArgs e, MouseEventType type, MouseEventData data, bool a, bool b, bool c)
-        {
-            return OnMouseEvent(e, type, a, b, c);
-        }
-
         internal virtual bool ProcessMouseEvent(MouseEventArgs e, MouseEventType type, MouseHitTestState state, bool a, bool b, bool c)
-        {
-            return OnMouseEvent(e, type, a, b, c);
-        }
-
-        internal virtual bool ProcessMouseMoveEvent(MouseEventArgs e, MouseEventType type, MouseInputSource source, bool a, bool b, bool c)
-        {
-            return OnMouseEvent(e, type, a, b, c);
-        }
-
-        internal virtual bool ProcessMouseInteractionEvents(MouseEventArgs e, MouseEventType type, StartClickState state, bool a, bool b, bool c)
         {
             return OnMouseEvent(e, type, a, b, c);
         }

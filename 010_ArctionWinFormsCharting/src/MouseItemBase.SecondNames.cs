@@ -2,7 +2,7 @@ namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// Written from its callers: the other names under which the axes, series and markers of the newer build read
-    /// and set the mouse state of an item (the state, the previous state, whether it changed, the mouse position).
+    /// and set the mouse state of an item (the state, the previous state, whether it changed, the press point).
     /// </summary>
     public partial class MouseItemBase
     {
@@ -38,16 +38,17 @@ namespace Arction.WinForms.Charting
             set { m_bObjectChanged = value; }
         }
 
+        /// <summary>The press point (MouseDownX/Y): the axes' press step writes it, the drags measure from it.</summary>
         internal int NE
         {
-            get { return m_iMouseX; }
-            set { m_iMouseX = value; }
+            get { return MouseDownX; }
+            set { MouseDownX = value; }
         }
 
         internal int OE
         {
-            get { return m_iMouseY; }
-            set { m_iMouseY = value; }
+            get { return MouseDownY; }
+            set { MouseDownY = value; }
         }
 
         /// <summary>The mouse handling under the name the axes, series and markers override.</summary>

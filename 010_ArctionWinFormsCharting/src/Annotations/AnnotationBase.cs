@@ -2751,7 +2751,7 @@ namespace Arction.WinForms.Charting.Annotations
 		/// Mouse state machine. It records mouse-down snapshots, selects nibs and runs rotate,
 		/// resize, anchor, target and move drags. It returns true when the event was used.
 		/// </summary>
-		internal override bool ProcessMouseMoveEvent(MouseEventArgs e, MouseEventType xEvent, MouseInputSource source, bool xUsed, bool xIsInRect, bool xIsCmdKeyDown)
+		internal override bool ProcessMouseEvent(MouseEventArgs e, MouseEventType xEvent, MouseActionSorce source, bool xUsed, bool xIsInRect, bool xIsCmdKeyDown)
 		{
 			MouseOverPart previousMouseOverPart = m_mouseOverPart;
 			// Reset before any early return, so a hidden or non-interactive annotation reports no
@@ -2764,7 +2764,7 @@ namespace Arction.WinForms.Charting.Annotations
 			float X = ParentChart.MouseX;
 			float Y = ParentChart.MouseY;
 			int iPicArrayIndex = DetectMouseOverSweepPageIndex((int)X);
-			bool bUsed = base.ProcessMouseMoveEvent(e, xEvent, MouseInputSource.Item, xUsed, xIsInRect, xIsCmdKeyDown);
+			bool bUsed = base.ProcessMouseEvent(e, xEvent, source, xUsed, xIsInRect, xIsCmdKeyDown);
 			bool shiftDown = (ParentChart.GetModifierKeys() & Keys.Shift) != 0;
 			bool bLeftButton = e.Button == MouseButtons.Left;
 			bool bAnyButton = e.Button != MouseButtons.None;

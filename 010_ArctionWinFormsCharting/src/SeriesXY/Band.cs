@@ -620,7 +620,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         #region ProcessMouseEvent
 
         /// <exclude/>
-        internal override bool ProcessMouseEvent(MouseEventArgs e, MouseEventType mouseEventType, MouseEventData mouseEventData, bool suppressHighlight, bool bFirstMouseDown, bool bNeedsMouseCursorUpdate)
+        internal override bool ProcessMouseEvent(MouseEventArgs e, MouseEventType mouseEventType, MouseActionSorce mouseEventData, bool suppressHighlight, bool bFirstMouseDown, bool bNeedsMouseCursorUpdate)
         {
             // A hidden or non-interactive band drops any drag, resize or selection state so it
             // cannot resume later.

@@ -387,8 +387,8 @@ namespace Arction.WinForms.Charting.SeriesXY
         protected override void SetItemDragStartPosition()
         {
             base.SetItemDragStartPosition();
-            // Stores the difference between NDB.Y and OE, which EFC adds back to the mouse y while
-            // dragging.
+            // Stores the difference between NDB.Y and OE (the press y), which ProcessMouseEvent adds back to
+            // the mouse y while dragging.
             this.m_iDragOffsetY = this.NDB.Y - this.OE;
         }
 
@@ -401,14 +401,14 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <param name="mouseDownInside">If mouse is already down specify true.</param>
         /// <param name="isMultiSelectionKeyDown">Multiselection is pressed.</param>
         /// <param name="addToSelection">Multiselection is pressed and the new item needs to be added to multi selection.</param>
-        internal override bool EFC(MouseEventArgs args, MouseEventType type, A.MB viewAreaClicked, bool mouseDownInside, bool isMultiSelectionKeyDown, bool addToSelection)
+        internal override bool ProcessMouseEvent(MouseEventArgs args, MouseEventType type, MouseActionSorce viewAreaClicked, bool mouseDownInside, bool isMultiSelectionKeyDown, bool addToSelection)
         {
             // Hidden lines, and lines with mouse interaction off, never take mouse events.
             if (!this.m_bVisible || !this.m_bMouseInteraction)
                 return false;
 
             // Call base
-            bool response = base.EFC(args, type, viewAreaClicked, true, isMultiSelectionKeyDown, addToSelection);
+            bool response = base.ProcessMouseEvent(args, type, viewAreaClicked, true, isMultiSelectionKeyDown, addToSelection);
 
             // The base was called with mouseDownInside forced to true. When both LO and MO are
             // idle, the line does not handle the event.

@@ -564,12 +564,6 @@ namespace Arction.WinForms.Charting.SeriesXY
             XGC();
         }
 
-        /// <summary>The mouse handling under the names the newer series override.</summary>
-        internal virtual bool ProcessMouseEvent(MouseEventArgs e, MouseEventType type, MouseEventData data, bool suppressHighlight, bool firstMouseDown, bool needsCursorUpdate)
-        {
-            return EFC(e, type, A.MB.A, suppressHighlight, firstMouseDown, needsCursorUpdate);
-        }
-
         internal virtual bool UpdateMouseState()
         {
             return HandleAppearanceChange();

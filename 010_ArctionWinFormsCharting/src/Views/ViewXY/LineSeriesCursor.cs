@@ -388,7 +388,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return m_bIsMouseOver;
         }
 
-        internal override bool ProcessMouseInteractionEvents(System.Windows.Forms.MouseEventArgs e, MouseEventType m_MouseEvent, StartClickState clickState, bool bAllowStateChange, bool bAllowDrag, bool brightClickDoesntResetTracking)
+        internal override bool ProcessMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType m_MouseEvent, MouseActionSorce clickState, bool bAllowStateChange, bool bAllowDrag, bool brightClickDoesntResetTracking)
         {
 
             if (OwnerChart == null || OwnerChart.m_viewXY == null)
@@ -397,7 +397,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             if (!m_bMouseInteraction || !m_bVisible) return false;
             // The base always gets true for state changes here; bAllowStateChange is applied only
             // at the end of this method.
-            bool m_bIsMouseOver = base.ProcessMouseInteractionEvents(e, m_MouseEvent, clickState, true, bAllowDrag, brightClickDoesntResetTracking);
+            bool m_bIsMouseOver = base.ProcessMouseEvent(e, m_MouseEvent, clickState, true, bAllowDrag, brightClickDoesntResetTracking);
 
 
             if (m_MouseInteractionState == ObjectMouseState.Drag)

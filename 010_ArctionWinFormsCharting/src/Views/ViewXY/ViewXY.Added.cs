@@ -56,8 +56,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         [NonSerialized]
         internal ItemHolder m_activeMouseItem = new ItemHolder();
         [NonSerialized]
-        internal ItemHolder m_objectMousedNow = new ItemHolder();
-        [NonSerialized]
         internal ItemHolder FS = new ItemHolder();
         [NonSerialized]
         internal ItemHolder m_histogram = new ItemHolder();

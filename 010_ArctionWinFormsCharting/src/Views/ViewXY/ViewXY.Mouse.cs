@@ -20,7 +20,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         /// chart draws it again in its new state (highlight, drag).</summary>
         private void SeriesMouseMove(MouseEventArgs eventArguments, MouseEventType eventType, bool blurring)
         {
-            MouseItemBase series = m_objectMousedNow.Item as MouseItemBase;
+            MouseItemBase series = m_mouseObject.Item as MouseItemBase;
             if (series != null)
                 series.SetProperCursor();
             if (m_graph != null)

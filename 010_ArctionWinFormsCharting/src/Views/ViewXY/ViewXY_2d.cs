@@ -72,8 +72,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 				// An item already in an active state (neither idle-over, no-action nor release)
 				// keeps the mouse ahead of everything else, so a drag is not taken over by
 				// whatever else happens to be under the pointer.
-				if(m_objectMousedNow.Item != null && m_objectMousedNow.Item is MouseItemBase) {
-					MouseItemBase mouseItemNow = m_objectMousedNow.Item as MouseItemBase;
+				if(m_mouseObject.Item != null && m_mouseObject.Item is MouseItemBase) {
+					MouseItemBase mouseItemNow = m_mouseObject.Item as MouseItemBase;
 					if(mouseItemNow.m_stateMouseEffect != MouseItemBase.ObjectMouseState.IdleMouseOver
 						&& mouseItemNow.m_stateMouseEffect != MouseItemBase.ObjectMouseState.NoAction
 						&& mouseItemNow.m_stateMouseEffect != MouseItemBase.ObjectMouseState.Release) {
@@ -83,8 +83,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 						mouseItem = mouseItemNow;
 
 						if(HandleMouseMoveAction(eventArguments, bIsBlurringComparedToLastState, mouseItemNow)) {
-							if(m_objectMousedNow.Item is SeriesBaseXY) {
-								SeriesBaseXY series = m_objectMousedNow.Item as SeriesBaseXY;
+							if(m_mouseObject.Item is SeriesBaseXY) {
+								SeriesBaseXY series = m_mouseObject.Item as SeriesBaseXY;
 								if(series.m_stateMouseEffect == MouseItemBase.ObjectMouseState.Drag) {
 									// Only a series that is being dragged is kept in IU; any other
 									// state clears it, so the chart manager below sees only
@@ -111,8 +111,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 									SeriesMouseMove(eventArguments, eventType, bIsBlurringComparedToLastState);
 								}
 							}
-							else if(m_objectMousedNow.Item is Arction.WinForms.Charting.Axes.AxisXYBase) {
-								Arction.WinForms.Charting.Axes.AxisXYBase axisMousedNow = m_objectMousedNow.Item as Arction.WinForms.Charting.Axes.AxisXYBase;
+							else if(m_mouseObject.Item is Arction.WinForms.Charting.Axes.AxisXYBase) {
+								Arction.WinForms.Charting.Axes.AxisXYBase axisMousedNow = m_mouseObject.Item as Arction.WinForms.Charting.Axes.AxisXYBase;
 								// For these title modes a change in the moused axis marks the map
 								// for a new render, because map items depend on the axis.
 								if(axisMousedNow.m_titleOnMajorTickMark == Arction.WinForms.Charting.Axes.AxisXYBase.TL.C) {
@@ -145,13 +145,13 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 						else {
 							// The active item no longer accepts the move, so it is dropped and the
 							// normal priority order below applies.
-							m_objectMousedNow.Item = null;
+							m_mouseObject.Item = null;
 						}
 					}
 					else if(mouseItemNow.m_stateMouseEffect == MouseItemBase.ObjectMouseState.NoAction) {
 						// An item left in the no-action state is released so it does not block the
 						// other hit tests.
-						m_objectMousedNow.Item = null;
+						m_mouseObject.Item = null;
 					}
 				}
 				#endregion
@@ -164,7 +164,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 					// legends and axes. The currently moused annotation is also tested even if
 					// hidden or behind, so it can lose its mouse state.
 					if(annotationObject.m_bVisible && !annotationObject.m_bBehind && !annotationObject.m_bRenderBehindAxes
-						|| annotationObject == m_objectMousedNow.Item) {
+						|| annotationObject == m_mouseObject.Item) {
 						// The blur flag is not passed to annotations in this pass.
 						if(HandleMouseMoveAction(eventArguments, false, annotationObject)) {
 							return true;
@@ -263,8 +263,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 											if(bIsMousedStarted) {
 												legendBox.m_stateMouseEffect = legendBox.m_stateMouseInteraction;
 												legendBox.m_bObjectHandledHitTestForState = true;
-												if(m_objectMousedNow.Item == null) {
-													m_objectMousedNow.Item = legendBox;
+												if(m_mouseObject.Item == null) {
+													m_mouseObject.Item = legendBox;
 												}
 												return true;
 											}
@@ -483,8 +483,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
 				// When a cursor is already moused, only that cursor is tested, so a drag is not
 				// passed to a cursor lying on top of it.
-				if(m_objectMousedNow.Item is LineSeriesCursor) {
-					LineSeriesCursor cursor = m_objectMousedNow.Item as LineSeriesCursor;
+				if(m_mouseObject.Item is LineSeriesCursor) {
+					LineSeriesCursor cursor = m_mouseObject.Item as LineSeriesCursor;
 					if(cursor.m_bVisible && cursor != mouseItem && !cursor.m_bBehind) {
 						if(HandleMouseMoveAction(eventArguments, bIsBlurringComparedToLastState, cursor)) {
 							return true;
@@ -635,8 +635,10 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 						int t = OT.m_iY;
 						int b = OT.m_iY2;
 
-						m_pointMouseZoomCurrent.X = mouseCoordX;
-						m_pointMouseZoomCurrent.Y = mouseCoordY;
+						// The current point is kept within the rectangle drawn, so the release
+						// (MouseUp) zooms to that rectangle, not past the graph.
+						m_pointMouseZoomCurrent.X = Math.Max(l, Math.Min(r, mouseCoordX));
+						m_pointMouseZoomCurrent.Y = Math.Max(t, Math.Min(b, mouseCoordY));
 
 						// A right-to-left drag, when not set to zoom in, draws a crossed box,
 						// using two diagonals and a closed border, to preview a zoom out.
@@ -833,8 +835,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			}
 
 			if(mousedSeries != null) {
-				if(m_objectMousedNow.Item == null) {
-					m_objectMousedNow.Item = mousedSeries;
+				if(m_mouseObject.Item == null) {
+					m_mouseObject.Item = mousedSeries;
 				}
 
 				foreach(SeriesBaseXY seriesToRelease in listSeriesMouseDraggableReleaseNow) {
@@ -846,7 +848,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 				}
 
 				// The hit series is set back to idle when some other item already holds the mouse.
-				if ((object)m_objectMousedNow.Item != mousedSeries) {
+				if ((object)m_mouseObject.Item != mousedSeries) {
 					mousedSeries.m_stateMouseEffect = MouseItemBase.ObjectMouseState.Idle;
 				}
 
@@ -862,8 +864,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
 			// Cursors drawn behind are tested only after the series, so series in front of them
 			// win.
-			if(m_objectMousedNow.Item is LineSeriesCursor) {
-				LineSeriesCursor cursor = m_objectMousedNow.Item as LineSeriesCursor;
+			if(m_mouseObject.Item is LineSeriesCursor) {
+				LineSeriesCursor cursor = m_mouseObject.Item as LineSeriesCursor;
 				if(cursor.m_bVisible && cursor != mouseItem && cursor.m_bBehind) {
 					if(HandleMouseMoveAction(eventArguments, bIsBlurringComparedToLastState, cursor)) {
 						return true;
