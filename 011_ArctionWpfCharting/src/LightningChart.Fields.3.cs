@@ -76,9 +76,6 @@ namespace Arction.Wpf.Charting
         internal int ms_iTmpMouseY { get { return m_iMouseY; } }
         /// <summary>The mouse Y of the last move (025's name used by annotations).</summary>
         internal float WAB { get { return m_iMouseY; } }
-        /// <summary>The last mouse position over any chart (mouse items read it without a chart).</summary>
-        internal static int m_iMouseMoveX;
-        internal static int m_iMouseMoveY;
 
 
 

@@ -165,7 +165,7 @@ namespace Arction.Wpf.Charting
         private void RenderBandTitle(SeriesXY.Band band, int xAxisIndex, System.Drawing.Rectangle bandRect)
         {
             List<System.Drawing.RectangleF> drawn = xAxisIndex == 0 ? band.WNB : band.XNB;
-            System.Drawing.RectangleF rect = band.m_enumBinding == AxisBinding.YAxis ? band.YNB
+            System.Drawing.RectangleF rect = band.m_enumBinding == AxisBinding.YAxis ? band.m_rectVertical
                 : drawn.Count > 0 ? drawn[drawn.Count - 1] : System.Drawing.RectangleF.Empty;
             Titles.SeriesTitle title = band.m_title;
             Alignment horizontal = title.m_enumHorizAlign == AlignmentHorizontal.Left ? Alignment.Far : title.m_enumHorizAlign == AlignmentHorizontal.Center ? Alignment.Center : Alignment.Near;

@@ -1,6 +1,6 @@
 // Written from its callers: the mouse handling of 012's mouse items under the names 012's 2D items (LOB, with a hit
 // mode A.HI), 025's views (AEC, with A.CC or the painter's action) and 025's pie view (HandleMouseEvent) call it;
-// all are the item's HandleMouse.
+// all reach LOB, the one step the items override (the base is the item's HandleMouse).
 using System.Windows.Input;
 
 namespace Arction.Wpf.Charting
@@ -38,8 +38,8 @@ namespace Arction.Wpf.Charting
         internal bool m_bInvalidated;
 
         /// <summary>
-        /// Handles a mouse event: the hit mode says whether the item tests the mouse itself (A.HI.C) or is known to be
-        /// under it; returns true when the item's state changed.
+        /// Handles a mouse event: the hit mode says whether the item tests the mouse itself (A.HI.C) or is not under
+        /// it (A.HI.A); returns true when the item's state changed.
         /// </summary>
         internal virtual bool LOB(MouseEventArgs eventArgs, MouseEventType eventType, global::A.HI hitMode, bool updateIsMouseOver, bool outsideGraph)
         {

@@ -703,7 +703,7 @@ namespace Arction.Wpf.Charting
 			}
 			else
 			{
-				bandRect = band.YNB;
+				bandRect = band.m_rectVertical;
 			}
 			if (title.m_enumHorizAlign == AlignmentHorizontal.Left)
 			{

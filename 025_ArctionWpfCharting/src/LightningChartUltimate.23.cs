@@ -371,6 +371,9 @@ namespace Arction.Wpf.Charting
 					band.m_listHitRects.Clear();
 				if (band.m_listHitPolygons != null)
 					band.m_listHitPolygons.Clear();
+				// The rectangles the band is drawn with on each sweep page, which its hit test reads.
+				band.WNB.Clear();
+				band.XNB.Clear();
 			}
 
 			IList<ConstantLine> listConstantLines = m_viewXY.m_listConstantLineSeries;

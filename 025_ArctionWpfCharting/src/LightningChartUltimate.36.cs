@@ -456,17 +456,17 @@ namespace Arction.Wpf.Charting
                             bnd.BOB = false;
 
                             // Inset by one pixel on each side of NS..MS - PS.
-                            bnd.YNB = new RectangleF((float)(NS + 1), fY2, (float)(MS - PS - NS - 2), fY1 - fY2 + 1);
+                            bnd.m_rectVertical = new RectangleF((float)(NS + 1), fY2, (float)(MS - PS - NS - 2), fY1 - fY2 + 1);
 
                             if (m_viewXY.m_autoLabelLocator.m_bEnableSeriesTitleAutoPlacement && bnd.m_title.m_bAutoPlacement)
                             {
-                                bnd.YNB.Intersect((RectangleF)m_viewXY.m_rectangleGraphDraw);
+                                bnd.m_rectVertical.Intersect((RectangleF)m_viewXY.m_rectangleGraphDraw);
                             }
 
                             RectangleF rAutoPlaceArea = new RectangleF();
-                            rAutoPlaceArea.X = bnd.YNB.X;
+                            rAutoPlaceArea.X = bnd.m_rectVertical.X;
                             rAutoPlaceArea.Y = fY2;
-                            rAutoPlaceArea.Width = bnd.YNB.Width;
+                            rAutoPlaceArea.Width = bnd.m_rectVertical.Width;
                             rAutoPlaceArea.Height = fY1 - fY2 + 1;
 
                             // The title placement area never extends past the graph rectangle.

@@ -207,16 +207,16 @@ namespace Arction.Wpf.Charting
 										band.BOB = false;
 										// Title area is one pixel inside the plot on each side;
 										// with auto placement it is limited to XCC.
-										band.YNB = new System.Drawing.RectangleF((float)(NS + 1), bandTop, (float)(MS - PS - NS - 2), bandBottom - bandTop + 1f);
+										band.m_rectVertical = new System.Drawing.RectangleF((float)(NS + 1), bandTop, (float)(MS - PS - NS - 2), bandBottom - bandTop + 1f);
 										if (m_viewXY.m_autoLabelLocator.m_bEnableSeriesTitleAutoPlacement
 										&& band.m_title.m_bAutoPlacement)
 										{
-											band.YNB.Intersect(m_viewXY.XCC);
+											band.m_rectVertical.Intersect(m_viewXY.XCC);
 										}
 										System.Drawing.RectangleF fillRect = new System.Drawing.RectangleF();
-										fillRect.X = band.YNB.X;
+										fillRect.X = band.m_rectVertical.X;
 										fillRect.Y = bandTop;
-										fillRect.Width = band.YNB.Width;
+										fillRect.Width = band.m_rectVertical.Width;
 										fillRect.Height = bandBottom - bandTop + 1f;
 										fillRect.Intersect(m_viewXY.XCC);
 										List<System.Drawing.RectangleF> rects = new List<System.Drawing.RectangleF>();

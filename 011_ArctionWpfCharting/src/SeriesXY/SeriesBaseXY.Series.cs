@@ -163,16 +163,25 @@ namespace Arction.Wpf.Charting.SeriesXY
             return false;
         }
 
+        /// <summary>
+        /// The mouse item's step (MouseItemBase.LOB) for a series: the constant lines' step (OnMouseEvent), the bands'
+        /// (MouseActions), then the series' own (MouseEventInner), each kind's override calling the next first.
+        /// </summary>
+        internal override bool LOB(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, global::A.HI hitInfo, bool updateIsMouseOver, bool outsideGraph)
+        {
+            return OnMouseEvent(e, eventType, null, false, eventType == MouseEventType.Down);
+        }
+
         internal virtual bool MouseActions(System.Windows.Input.MouseEventArgs e, MouseEventType iMouseEventType, PickedDataPointInfo pickedDataPoint, bool bMoveProcessedInTitle, bool bMouseMoveEnabled)
         {
-            // The base series is not dragged or resized (the bands override this and call it first).
-            return false;
+            // The base series is not dragged or resized (the bands override this and call it first): the series' step.
+            return MouseEventInner(e, iMouseEventType, null, false, false);
         }
 
         internal virtual bool OnMouseEvent(System.Windows.Input.MouseEventArgs e, MouseEventType state, MouseOverObjects objsMouseOver, bool bMouseOut, bool bDown)
         {
-            // The base series changes no pointer state (the constant lines override this and call it first).
-            return false;
+            // The base series changes no pointer state (the constant lines override this and call it first): the bands' step.
+            return MouseActions(e, state, null, false, true);
         }
     }
 

@@ -107,16 +107,16 @@ namespace Arction.Wpf.Charting.Annotations
         /// <summary>The annotation is selected (its nibs are shown).</summary>
         internal bool O;
 
-        /// <summary>Horizontal mouse movement of the current drag.</summary>
+        /// <summary>Horizontal mouse movement of the current drag (from the press).</summary>
         internal float V
         {
-            get { return m_itemDragOffsetX; }
+            get { return m_iMouseXChange; }
         }
 
-        /// <summary>Vertical mouse movement of the current drag.</summary>
+        /// <summary>Vertical mouse movement of the current drag (from the press).</summary>
         internal float AB
         {
-            get { return m_itemDragOffsetY; }
+            get { return m_iMouseYChange; }
         }
 
         /// <summary>The owner node.</summary>

@@ -22,8 +22,9 @@ namespace Arction.Wpf.Charting.Annotations
         [NonSerialized] internal PointFloat m_pnRelativeOffsetOnMouseDown;
         [NonSerialized] internal PointFloat m_ptSweepDistMouseDownPage0;
         [NonSerialized] internal PointFloat m_ptSweepDistMouseDownPage1;
-        [NonSerialized] internal int m_nSweepLocationX;
-        [NonSerialized] internal float m_sweepLocationY;
+        /// <summary>Where a drag takes the location on the main page: where it was drawn at the press plus the drag's movement.</summary>
+        internal int m_nSweepLocationX { get { return (int)(m_pnMouseDownLocationMain.X + V); } }
+        internal float m_sweepLocationY { get { return m_pnMouseDownLocationMain.Y + AB; } }
         [NonSerialized] internal bool m_bMouseIsOn;
 
         internal bool m_bClipOnScaleBreak = true;

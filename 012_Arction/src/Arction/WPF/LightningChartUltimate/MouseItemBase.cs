@@ -191,8 +191,9 @@ namespace Arction.Wpf.Charting
         internal MouseEventArgs m_eventArgsMouseClicked;
 
         /// <summary>
-        /// Takes a mouse event from the view: outside the graph area the item is not under the mouse,
-        /// inside it tests the position itself. True when its mouse state changed.
+        /// Takes a mouse event from the view and hands it to the item's own mouse step (LOB, as 012's view
+        /// calls it): outside the graph area the item is not under the mouse, inside it tests the position
+        /// itself. True when its mouse state changed.
         /// </summary>
         internal bool HandleMouseEvents(MouseEventArgs eventArguments, MouseEventType eventType, MouseEventSource source, bool bTestMouseOver, bool bIsOutsideGraphArea, bool bControlDown)
         {
@@ -202,7 +203,7 @@ namespace Arction.Wpf.Charting
         // The same under the name the event markers override.
         internal virtual bool HandleMouseEvent(MouseEventArgs eventArguments, MouseEventType eventType, MouseEventSource source, bool bTestMouseOver, bool bIsOutsideGraphArea, bool bControlDown)
         {
-            return HandleMouse(eventArguments, eventType, bIsOutsideGraphArea ? OverState.Off : OverState.Unknown, false, bControlDown);
+            return LOB(eventArguments, eventType, bIsOutsideGraphArea ? global::A.HI.A : global::A.HI.C, bTestMouseOver, bIsOutsideGraphArea);
         }
 
         /// <summary>
@@ -488,8 +489,8 @@ namespace Arction.Wpf.Charting
             m_mouseEventType = mouseEventType;
 
             //Mouse cordinates
-            int ix = LightningChart.m_iMouseMoveX;
-            int iy = LightningChart.m_iMouseMoveY;
+            int ix = LightningChart.m_iMouseX;
+            int iy = LightningChart.m_iMouseY;
             m_internalChanged = false;
 
             // Store last position

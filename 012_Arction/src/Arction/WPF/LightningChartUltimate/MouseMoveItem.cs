@@ -362,8 +362,8 @@ namespace Arction.Wpf.Charting
 
         #endregion
     
-        // The mouse state now and before, the last mouse position and its change, and the changed flag,
-        // under the names the move handling gives them.
+        // The mouse state now and before, the press position and the drag's movement from it, and the changed
+        // flag, under the names the move handling gives them.
         internal ObjectMouseState objectMouseState
         {
             get { return m_mouseState; }
@@ -378,14 +378,14 @@ namespace Arction.Wpf.Charting
 
         internal int m_iMouseXPrevious
         {
-            get { return m_iLastMouseX; }
-            set { m_iLastMouseX = value; }
+            get { return m_mouseDownX; }
+            set { m_mouseDownX = value; }
         }
 
         internal int m_iMouseYPrevious
         {
-            get { return m_iLastMouseY; }
-            set { m_iLastMouseY = value; }
+            get { return m_mouseDownY; }
+            set { m_mouseDownY = value; }
         }
 
         internal int m_iMouseXChange;
@@ -404,12 +404,12 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// Takes a mouse event: stores the position and updates the mouse state (the item tests whether
-        /// the mouse is over it). True when the state changed, or always with bForceRender.
+        /// Takes a mouse event: the item's move step (the item tests whether the mouse is over it). True when
+        /// the state changed or the item is dragged, or always with bForceRender.
         /// </summary>
         internal virtual bool ProcessMouse(MouseEventArgs e, MouseEventType type, KeyboardModifiers modifKeys, bool bForceMouse, bool bForceRender)
         {
-            bool changed = HandleMouse(e, type, OverState.Unknown, false, (modifKeys & KeyboardModifiers.Control) != 0);
+            bool changed = HandleMouseActionItem(e, type, null, true, false);
             return changed || bForceRender;
         }
 
@@ -420,13 +420,12 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// Mouse handler of 012's axes, series and annotations (the hit information tells how to test); the
-        /// items that handle it override it.
+        /// The mouse item's step (MouseItemBase.LOB) for an item moved by the mouse: its move step, outside the
+        /// graph area without the item under the mouse (the annotations override this and call it first).
         /// </summary>
-        internal virtual bool LOB(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, global::A.HI hitInfo, bool bSkipCursorChange, bool bOutsideGraphMargins)
+        internal override bool LOB(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, global::A.HI hitInfo, bool bSkipCursorChange, bool bOutsideGraphMargins)
         {
-            // A plain mouse item handles no mouse (the axes, series and annotations override this).
-            return false;
+            return HandleMouseActionItem(e, eventType, null, !bOutsideGraphMargins, false);
         }
 
         /// <summary>

@@ -486,13 +486,12 @@ namespace Arction.Wpf.Charting.SeriesXY
 		internal bool m_bIsBehind = false;
 		internal Fill m_fillLegendIcon = null;
 		/// <summary>
-		/// Rectangles from the last layout, used for hit testing. They are cleared in
+		/// Rectangles from the last layout, used for hit testing (an X band's are the bounds of the rectangles the
+		/// frame drew it with on the primary and the secondary sweep page, WNB and XNB). They are cleared in
 		/// ResetFunctionState.
 		/// </summary>
-		[NonSerialized]
-		internal System.Drawing.RectangleF m_rectBand = (System.Drawing.RectangleF)Rectangle.Empty;
-		[NonSerialized]
-		internal System.Drawing.RectangleF m_rectBandSecondary = (System.Drawing.RectangleF)Rectangle.Empty;
+		internal System.Drawing.RectangleF m_rectBand { get { return RectangleBounds(WNB); } }
+		internal System.Drawing.RectangleF m_rectBandSecondary { get { return RectangleBounds(XNB); } }
 		[NonSerialized]
 		internal System.Drawing.RectangleF m_rectVertical = System.Drawing.RectangleF.Empty;
 		[NonSerialized]
@@ -916,8 +915,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 		#region ResetFunctionState
 		internal override void ResetFunctionState()
 		{
-			m_rectBand = System.Drawing.RectangleF.Empty;
-			m_rectBandSecondary = System.Drawing.RectangleF.Empty;
+			WNB.Clear();
+			XNB.Clear();
 			m_rectVertical = System.Drawing.RectangleF.Empty;
 		}
 		#endregion
@@ -1640,20 +1639,30 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 		#endregion
 	
-		// The border width under the drawing code's name, the band's rectangle in the graph (YNB) and the
-		// coordinate it started from (COB).
+		// The border width under the drawing code's name and the coordinate the band started from (COB).
 		internal double m_dBorderWidth
 		{
 			get { return m_fBorderWidth; }
 		}
 
-		internal System.Drawing.RectangleF YNB;
 		internal int COB;
 
-		// The band's drawn rectangle under the name the title placement gives it.
+		// The Y band's drawn rectangle under the name the title placement gives it.
 		internal System.Drawing.RectangleF DrawRectangle
 		{
-			get { return m_rectBand; }
+			get { return m_rectVertical; }
+		}
+
+		// The bounds of a page's drawn rectangles (empty when the band was not drawn there).
+		private static System.Drawing.RectangleF RectangleBounds(System.Collections.Generic.List<System.Drawing.RectangleF> rects)
+		{
+			System.Drawing.RectangleF bounds = System.Drawing.RectangleF.Empty;
+			foreach (System.Drawing.RectangleF rect in rects)
+			{
+				if (!rect.IsEmpty)
+					bounds = bounds.IsEmpty ? rect : System.Drawing.RectangleF.Union(bounds, rect);
+			}
+			return bounds;
 		}
 }
 }

@@ -408,10 +408,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 		#region -- Non publics (IChartItem and others) ------------------------------------------
 
-		//Mouse hit test data.
-		[NonSerialized]
-		internal TriangleFloat SeriesMouseHitTriangle;
-
+		//Mouse hit test data (the line's rectangle is the frame's KOB).
 		[NonSerialized]
 		internal TriangleFloat SeriesMouseHitTriangle2;
 
@@ -426,7 +423,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 		internal override void SeriesInvalidateHitTest()
 		{
-			this.SeriesMouseHitTriangle = null;
+			this.KOB = System.Drawing.Rectangle.Empty;
 		}
 
 		internal override void SeriesInvalidateHitTestAndCoordTransformData()
@@ -438,11 +435,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 		public override bool IsMouseOver(int x, int y)
 		{
 			//check do we have necessary date to do testing
-			if (this.m_owner == null || this.m_owner.m_rd == null || this.SeriesMouseHitTriangle == null)
+			if (this.m_owner == null || this.m_owner.m_rd == null || this.KOB.IsEmpty)
 				return false;
 
 			//--- Just check hot spots, return true if mouse is over defined hot spot region ---
-			if (global::Arction.DecisionRoutines.IsPointInTriangle(this.SeriesMouseHitTriangle, x, y))
+			if (x >= this.KOB.X && x <= this.KOB.Right && y >= this.KOB.Y && y <= this.KOB.Bottom)
 				return true;
 
 			return false;

@@ -892,6 +892,15 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 		{
 			FQB(flags);
 		}
+
+		/// <summary>
+		/// The mouse item's step (MouseItemBase.LOB) for the cursor: its own mouse handling, which drags it to the
+		/// pointer's X value.
+		/// </summary>
+		internal override bool LOB(MouseEventArgs e, MouseEventType eventType, global::A.HI hitInfo, bool bSkipCursorChange, bool bOutsideGraphMargins)
+		{
+			return ProcessMouse(e, eventType, KeyboardModifiers.None, false, false);
+		}
 		#endregion
 }
 }
