@@ -57,6 +57,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal PointFloat MU;
         internal UpdateNotifications m_updateNotifications;
         internal bool m_bZoomOutNotifyAllViews;
-        internal object m_objectMouseDown;
+        /// <summary>The item pressed (the view's m_mouseDownItem) under the name the series walk of the move reads.</summary>
+        internal object m_objectMouseDown { get { return m_mouseDownItem; } }
     }
 }

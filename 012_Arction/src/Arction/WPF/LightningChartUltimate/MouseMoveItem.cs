@@ -114,7 +114,7 @@ namespace Arction.Wpf.Charting
             if (m_bMoveByMouse)
             {
                 // A press only becomes a drag once the pointer has moved more than
-                // m_iMouseDragDistanceTolerance pixels in Manhattan distance from the previous
+                // m_iMouseDragDistanceTolerance pixels in Manhattan distance from the press
                 // position. With the default of 5, a move of 3 pixels in X and 2 in Y (sum 5)
                 // keeps the item Selecting, while 3 and 3 (sum 6) starts the drag.
                 if (objectMouseState == ObjectMouseState.Selecting && mouseEventType == MouseEventType.Moved && this.m_iMouseDragDistanceTolerance < Math.Abs(m_iMouseXPrevious - m_iMouseX) + Math.Abs(m_iMouseYPrevious - m_iMouseY))
