@@ -1,5 +1,5 @@
 // Written from its callers (012's constant line mouse handling, the main control's constant line drawing): the press
-// position, the mouse state of the last drawing and the mouse-over effect.
+// position, the mouse state before the last mouse event and the mouse-over effect.
 namespace Arction.Wpf.Charting.SeriesXY
 {
     public partial class ConstantLine
@@ -15,8 +15,8 @@ namespace Arction.Wpf.Charting.SeriesXY
             get { return m_mouseDownY; }
         }
 
-        /// <summary>Mouse state when the line's draw data was made.</summary>
-        internal ObjectMouseState cjkky;
+        /// <summary>011's name of J: the mouse state before the last mouse event.</summary>
+        internal ObjectMouseState cjkky { get { return J; } }
 
         /// <summary>Effect on the line when the mouse is over it.</summary>
         internal MouseOverEffectLinesNormal m_mouseOverNormal = MouseOverEffectLinesNormal.None;
