@@ -565,14 +565,7 @@ namespace Arction.RenderingEngine
         /// <returns>返回一个数据集，并到视图中去</returns>
         public virtual bool[] CoordsToOnOffPixels(PointFloat[] points, int sweepPageIndex, RectangleRD targetRectangle)
         {
-            return CoordsToOnOffPixelsInner(points, sweepPageIndex, targetRectangle);
-        }
-        /// <summary>
-        /// The result is a row-major mask of Width * Height cells (Extensions.CoordsToOnOffPixels, which the GDI engine
-        /// shares).
-        /// </summary>
-        private static bool[] CoordsToOnOffPixelsInner(PointFloat[] points, int sweepPageIndex, RectangleRD targetRectangle)
-        {
+            // A row-major mask of Width * Height cells (the rule is Extensions.CoordsToOnOffPixels, which the GDI engine shares).
             return Extensions.CoordsToOnOffPixels(points, targetRectangle);
         }
         #endregion

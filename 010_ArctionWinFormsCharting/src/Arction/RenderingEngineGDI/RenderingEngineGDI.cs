@@ -9,7 +9,6 @@ namespace Arction.RenderingEngineGDI {
     using System.Drawing;
     using System.Drawing.Imaging;
     using System.IO;
-    using System.Linq;
 
     using Arction.RenderingDefinitions;
     using Arction.RenderingEngine;
@@ -2092,13 +2091,24 @@ namespace Arction.RenderingEngineGDI {
             // enum default. The series pass their data-break indices here (ApplyDataBreaking: the points that are
             // gaps), so the line is drawn in the pieces between them; the per-point ARGB colours other callers pass
             // are not used (an opaque colour is negative, no point index).
-            HashSet<int> gaps = new HashSet<int>(colors ?? new int[0]);
+            bool[] gaps = new bool[p.Length];
+            foreach (int index in colors ?? new int[0])
+                if (index >= 0 && index < p.Length)
+                    gaps[index] = true;
             List<GdiDrawData> pieces = new List<GdiDrawData>();
             for (int start = 0, end = 0; end <= p.Length; end++)
-                if (end == p.Length || gaps.Contains(end))
+                if (end == p.Length || gaps[end])
                 {
                     if (end > start)
-                        pieces.Add(m_Device.MakeLineDrawData(p.Skip(start).Take(end - start).ToArray(), separateLines, ls, lineJointMetering == default(LineJointMitering)));
+                    {
+                        PointFloat[] piece = p;
+                        if (end - start < p.Length)
+                        {
+                            piece = new PointFloat[end - start];
+                            Array.Copy(p, start, piece, 0, piece.Length);
+                        }
+                        pieces.Add(m_Device.MakeLineDrawData(piece, separateLines, ls, lineJointMetering == default(LineJointMitering)));
+                    }
                     start = end + 1;
                 }
             ddRef = pieces.Count == 1 ? pieces[0] : GdiDrawData.Of(pieces);
