@@ -73,8 +73,8 @@ namespace Arction.Wpf.Charting.SeriesXY
             if (series == null || series.PointCount == 0 || !(maxX > minX) || m_axisY == null)
                 return;
             double frequency = series.m_dSamplingFrequency;
-            int first = System.Math.Max(0, (int)System.Math.Floor((minX - series.m_dFirstSampleTimeStamp) * frequency));
-            int last = System.Math.Min(series.PointCount - 1, (int)System.Math.Ceiling((maxX - series.m_dFirstSampleTimeStamp) * frequency));
+            int first, last;
+            series.GetSampleRange(minX, maxX, out first, out last);
             if (last < first)
                 return;
             float[] block = new float[last - first + 1];

@@ -81,6 +81,15 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
 
         /// <summary>
+        /// The first and last index of the samples that may lie in minX..maxX (at most one more on each side).
+        /// </summary>
+        internal void GetSampleRange(double minX, double maxX, out int first, out int last)
+        {
+            first = System.Math.Max(0, (int)System.Math.Floor((minX - m_dFirstSampleTimeStamp) * m_dSamplingFrequency));
+            last = System.Math.Min(PointCount - 1, (int)System.Math.Ceiling((maxX - m_dFirstSampleTimeStamp) * m_dSamplingFrequency));
+        }
+
+        /// <summary>
         /// Y value of the sample at index.
         /// </summary>
         public float GetYValue(int index)

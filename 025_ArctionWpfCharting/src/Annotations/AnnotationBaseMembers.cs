@@ -326,8 +326,8 @@ namespace Arction.Wpf.Charting.Annotations
         /// </summary>
         internal override void GEC()
         {
-            DC = EC = RB = SB = TB = UB = VB = WB = BC = CC = XB = YB = ZB = AC = null;
-            LC = MC = HC = IC = JC = KC = null;
+            Release(ref DC, ref RB, ref TB, ref VB, ref BC, ref XB, ref ZB, ref LC, ref HC, ref JC, FC);
+            Release(ref EC, ref SB, ref UB, ref WB, ref CC, ref YB, ref AC, ref MC, ref IC, ref KC, GC);
             FC = GC = null;
             cjmci = cjmck = cjljd = cjmcm = cjljb = cjmcw = cjmcs = cjmcu = cjmco = cjmcg = null;
             cjmcq = null;

@@ -93,11 +93,16 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 return;
             double minimum = blocks.XAxis.m_dMinimum, maximum = blocks.XAxis.m_dMaximum;
             List<PointDouble2D> values = new List<PointDouble2D>();
-            for (int i = 0; i < blocks.m_samples.Count; i++)
+            int first, last;
+            lock (blocks.m_lockPointsChanged)
             {
-                double x = blocks.GetXValue(i);
-                if (minimum <= x && x <= maximum)
-                    values.Add(new PointDouble2D(x, blocks.m_samples[i]));
+                blocks.GetSampleRange(minimum, maximum, out first, out last);
+                for (int i = first; i <= last; i++)
+                {
+                    double x = blocks.GetXValue(i);
+                    if (minimum <= x && x <= maximum)
+                        values.Add(new PointDouble2D(x, blocks.m_samples[i]));
+                }
             }
             float top, height;
             blocks.YAxis.GetGraphSegmentTopAndHeight(out top, out height);
