@@ -1150,17 +1150,7 @@ namespace ComponentAnalysisEditor
                     IRange range = ws_Calibration.Cells[1, 6, 1, 3 + compound_row];
                     IRange range2 = ws_Calibration.Cells[sample_row + 1, 6, sample_row + 1, 3 + compound_row];
 
-                    // This cell holds SUMSQ(responses) / SUMPRODUCT(concentrations, responses).
-                    // Example: concentrations (1,2) and responses (2,4) give 20/10 = 2.
-                    cells_Calibration[sample_row + 1, compound_row + 6].Value = "=SUMSQ(" + range2 + ")/SUMPRODUCT(" + range + "," + range2 + ")";
-                    cells_Calibration[sample_row + 1, compound_row + 7].Value = "=SLOPE(" + range2 + "," + range + ")";
-                    cells_Calibration[sample_row + 1, compound_row + 8].Value = "=Intercept(" + range2 + "," + range + ")";
-                    // INDEX(...,3,1) takes row 3, column 1 of the LINEST statistics array, which
-                    // is R².
-                    cells_Calibration[sample_row + 1, compound_row + 9].Value = "=INDEX(LINEST(" + range2 + "," + range + ",false,true), 3,1)";
-
-                    cells_Calibration[sample_row + 1, compound_row + 10].Value = "=INDEX(LINEST(" + range2 + "," + range + ",true,true), 3,1)";
-                    cells_Calibration[sample_row + 1, compound_row + 11].Value = "=correl(" + range2 + "," + range + ")";
+                    CalibrationStatistics.Write(cells_Calibration, sample_row, compound_row, range, range2);
 
 
 

@@ -9,8 +9,8 @@ namespace ComponentAnalysisEditor.Tests
     {
         /// <summary>Window4's Calibration on the result workbook: concentrations 1, 2, 4 and an unknown ("X") in row 1,
         /// a compound's responses 10, 21, 39 and 25 set as the text of its Summary cells, the statistics as Window4 writes
-        /// them. The slope and intercept it reads while the unknown is in the range leave the unknown out; once its
-        /// column is deleted, LINEST gives both R².</summary>
+        /// them (CalibrationStatistics.Write). The slope and intercept it reads while the unknown is in the range leave the
+        /// unknown out; once its column is deleted, LINEST gives both R².</summary>
         [Fact]
         public void CalibrationGivesTheLineOfTheStandards()
         {
@@ -24,12 +24,7 @@ namespace ComponentAnalysisEditor.Tests
 
             IRange range = ws_Calibration.Cells[1, 6, 1, 3 + compound_row];
             IRange range2 = ws_Calibration.Cells[sample_row + 1, 6, sample_row + 1, 3 + compound_row];
-            cells_Calibration[sample_row + 1, compound_row + 6].Value = "=SUMSQ(" + range2 + ")/SUMPRODUCT(" + range + "," + range2 + ")";
-            cells_Calibration[sample_row + 1, compound_row + 7].Value = "=SLOPE(" + range2 + "," + range + ")";
-            cells_Calibration[sample_row + 1, compound_row + 8].Value = "=Intercept(" + range2 + "," + range + ")";
-            cells_Calibration[sample_row + 1, compound_row + 9].Value = "=INDEX(LINEST(" + range2 + "," + range + ",false,true), 3,1)";
-            cells_Calibration[sample_row + 1, compound_row + 10].Value = "=INDEX(LINEST(" + range2 + "," + range + ",true,true), 3,1)";
-            cells_Calibration[sample_row + 1, compound_row + 11].Value = "=correl(" + range2 + "," + range + ")";
+            CalibrationStatistics.Write(cells_Calibration, sample_row, compound_row, range, range2);
             for (int i = 0; i < 4; i++) cells_Calibration[sample_row + 1, 6 + i].Value = responses[i];
 
             Assert.Equal(67.0 / 7, (double)cells_Calibration[sample_row + 1, compound_row + 7].Value, 9);
