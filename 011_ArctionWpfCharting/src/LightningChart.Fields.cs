@@ -364,7 +364,8 @@ namespace Arction.Wpf.Charting
         internal List<VerticalScrollBar> m_listVerticalScrollBars = new List<VerticalScrollBar>();
         internal System.Windows.Forms.Padding m_marginOriginal;
         internal System.Drawing.Color m_mouseHighlightColor;
-        internal System.Windows.Point m_mousePosition;
+        /// <summary>The last mouse position (m_ptMouse), which the frames' data cursors follow.</summary>
+        internal System.Windows.Point m_mousePosition { get { return new System.Windows.Point(m_ptMouse.X, m_ptMouse.Y); } }
         internal MouseState m_mouseStateAtLeave;
         internal IntPtr m_parentWindow;
         internal PointFloat m_pfPixelAlignmentOffset;

@@ -1057,36 +1057,17 @@ namespace Arction.Wpf.Charting
 
 			// Run core events...
 			SetMouseMotionInternal(eventArgs, true);
-			if (m_chartType == ActiveView.ViewXY && m_viewXY.OnMouse(eventArgs, MouseEventType.Down, this))
-			{
-				base.OnMouseDown(eventArgs);
-				_RaiseMouseDown(eventArgs);
-				return;
-			}
-			else if (m_chartType == ActiveView.ViewPolar && m_viewPolar.OnMouse(eventArgs, MouseEventType.Down, this))
-			{
-				base.OnMouseDown(eventArgs);
-				_RaiseMouseDown(eventArgs);
-				return;
-			}
-			else if (m_chartType == ActiveView.ViewSmith && m_viewSmith.OnMouse(eventArgs, MouseEventType.Down, this))
-			{
-				base.OnMouseDown(eventArgs);
-				_RaiseMouseDown(eventArgs);
-				return;
-			}
-			else if (m_chartType == ActiveView.View3D && m_view3D.OnMouse(eventArgs, MouseEventType.Down, this))
-			{
-				base.OnMouseDown(eventArgs);
-				_RaiseMouseDown(eventArgs);
-				return;
-			}
-			else if (m_chartType == ActiveView.ViewPie3D && m_viewPie3D.OnMouse(eventArgs, MouseEventType.Down, this))
-			{
-				base.OnMouseDown(eventArgs);
-				_RaiseMouseDown(eventArgs);
-				return;
-			}
+			// The active view takes the press; whether it used it, the press goes on to the base and the chart's own event.
+			if (m_chartType == ActiveView.ViewXY)
+				m_viewXY.OnMouse(eventArgs, MouseEventType.Down, this);
+			else if (m_chartType == ActiveView.ViewPolar)
+				m_viewPolar.OnMouse(eventArgs, MouseEventType.Down, this);
+			else if (m_chartType == ActiveView.ViewSmith)
+				m_viewSmith.OnMouse(eventArgs, MouseEventType.Down, this);
+			else if (m_chartType == ActiveView.View3D)
+				m_view3D.OnMouse(eventArgs, MouseEventType.Down, this);
+			else if (m_chartType == ActiveView.ViewPie3D)
+				m_viewPie3D.OnMouse(eventArgs, MouseEventType.Down, this);
 
 			base.OnMouseDown(eventArgs);
 			// The chart's own MouseDown (048's handlers) once per press, after the chart has handled it.
@@ -1301,8 +1282,6 @@ namespace Arction.Wpf.Charting
 				m_iMouseX = (int) ptExplicit.X;
 				m_iMouseY = (int) ptExplicit.Y;
 				m_ptMouse = ptExplicit;
-				// The position the frames' data cursors follow.
-				m_mousePosition = new Point(ptExplicit.X, ptExplicit.Y);
 				m_bHaveMousePosition = true;
 			}
 

@@ -60,18 +60,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             int mouseY = chart.m_iMouseY;
 
             // SERIES: Check if series legend box is being hit (top down).
-            for (int iLegend = (m_listLegendBoxes != null ? m_listLegendBoxes.Count : 0) - 1; 0 <= iLegend; iLegend--)
+            foreach (LegendBoxXY legendBox in MouseLegendBoxes())
             {
-                LegendBoxXY legendBox = m_listLegendBoxes[iLegend];
-                if (legendBox == null || !legendBox.m_bVisible || !legendBox.m_bMouseInteraction)
-                    continue;
-                // The legend rectangle test is inclusive on all four edges, so a press on the
-                // border line counts as inside.
-                if (mouseX >= legendBox.m_borderRect.X && mouseX <= legendBox.m_borderRect.Right &&
-                    mouseY >= legendBox.m_borderRect.Y && mouseY <= legendBox.m_borderRect.Bottom)
+                if (LegendBoxHit(legendBox, mouseX, mouseY))
                 {
-                    legendBox.m_mouseSeriesOwner = null;
-                    legendBox.m_clickedSeriesOwner = null;
                     // With checkboxes shown the entries are tested on their title and square,
                     // otherwise on the square; the first series that reports a hit ends the press.
                     foreach (LegendBoxMouseObject mobject in GetAll2DSeries())
@@ -99,24 +91,9 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     return true;
             }
 
-            // Annotations are skipped while a zoom rectangle is being drawn, so a drag in progress
-            // is not taken over by an annotation. Only annotations in front are tested here.
-            if (ZoomPanState != ZoomPanStates.ZoomRectangle)
-            {
-                for (int i = m_listAnnotations.Count - 1; 0 <= i; i--)
-                {
-                    if (!m_listAnnotations[i].m_bBehind && HandleMouseDownAction(eventArguments, bViewBypassed, m_listAnnotations[i]))
-                        return true;
-                }
-            }
-
-            // Check line cursor (in front, in list order).
-            int cursorCount = m_listCursors.Count;
-            for (int cursorI = 0; cursorI < cursorCount; cursorI++)
-            {
-                if (!m_listCursors[cursorI].m_bBehind && HandleMouseDownAction(eventArguments, bViewBypassed, m_listCursors[cursorI]))
-                    return true;
-            }
+            // Annotations in front, then line cursors in front.
+            if (AnnotationsMouseDown(eventArguments, bViewBypassed, false) || CursorsMouseDown(eventArguments, bViewBypassed, false))
+                return true;
 
             for (int markerI = m_listChartEventMarkers.Count - 1; 0 <= markerI; markerI--)
             {
@@ -198,22 +175,9 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             if (itemHit || m_moMouseObject.Item is SeriesBaseXY)
                 return true;
 
-            // Check line cursor (behind).
-            for (int i = 0; i < cursorCount; i++)
-            {
-                if (m_listCursors[i].m_bBehind && HandleMouseDownAction(eventArguments, bViewBypassed, m_listCursors[i]))
-                    return true;
-            }
-
-            if (ZoomPanState != ZoomPanStates.ZoomRectangle)
-            {
-                // Check annotations (if behind).
-                for (int i = m_listAnnotations.Count - 1; 0 <= i; i--)
-                {
-                    if (m_listAnnotations[i].m_bBehind && HandleMouseDownAction(eventArguments, bViewBypassed, m_listAnnotations[i]))
-                        return true;
-                }
-            }
+            // Line cursors behind, then annotations behind.
+            if (CursorsMouseDown(eventArguments, bViewBypassed, true) || AnnotationsMouseDown(eventArguments, bViewBypassed, true))
+                return true;
             bool bAspectRatioOn = m_zoomPanOptions.m_aspectRatio.m_aspectRatio != ViewAspectRatio.Off;
 
             bool leftButtonPressed = (eventArguments.LeftButton == MouseButtonState.Pressed);
@@ -347,18 +311,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             int xAbsolute = chart.m_iMouseX;
             int yAbsolute = chart.m_iMouseY;
 
-            for (int iLegend = (m_listLegendBoxes != null ? m_listLegendBoxes.Count : 0) - 1; !zooming && 0 <= iLegend; iLegend--)
+            foreach (LegendBoxXY legendBox in zooming ? new LegendBoxXY[0] : MouseLegendBoxes())
             {
-                LegendBoxXY legendBox = m_listLegendBoxes[iLegend];
-                if (legendBox == null || !legendBox.m_bVisible || !legendBox.m_bMouseInteraction)
-                    continue;
-                // Hit-tests the legend against absolute chart coordinates, with both edges inclusive.
-                // Clearing the owners first means a stale hit from an earlier event cannot toggle a
+                // The owners are cleared on a hit (LegendBoxHit), so a stale hit from an earlier event cannot toggle a
                 // series.
-                if (xAbsolute >= legendBox.m_borderRect.X && xAbsolute <= legendBox.m_borderRect.Right && yAbsolute >= legendBox.m_borderRect.Y && yAbsolute <= legendBox.m_borderRect.Bottom)
+                if (LegendBoxHit(legendBox, xAbsolute, yAbsolute))
                 {
-                    legendBox.m_clickedSeriesOwner = null;
-                    legendBox.m_mouseSeriesOwner = null;
                     foreach (SeriesBaseXY series in GetAll2DSeries())
                     {
                         LegendBoxMouseObject legendBoxMouseObject = series;
@@ -598,17 +556,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 return true;
 
             // Legend boxes (top down)
-            for (int iLegend = (m_listLegendBoxes != null ? m_listLegendBoxes.Count : 0) - 1; 0 <= iLegend; iLegend--)
+            foreach (LegendBoxXY legendBox in MouseLegendBoxes())
             {
-                LegendBoxXY legendBox = m_listLegendBoxes[iLegend];
-                if (legendBox == null || !legendBox.m_bVisible || !legendBox.m_bMouseInteraction)
-                    continue;
-                // The bounds test is inclusive on all four edges of the border rectangle.
-                if (iCurrX >= legendBox.m_borderRect.X && iCurrX <= legendBox.m_borderRect.Right &&
-                    iCurrY >= legendBox.m_borderRect.Y && iCurrY <= legendBox.m_borderRect.Bottom)
+                if (LegendBoxHit(legendBox, iCurrX, iCurrY))
                 {
-                    legendBox.m_mouseSeriesOwner = null;
-                    legendBox.m_clickedSeriesOwner = null;
                     // With checkboxes shown, checkbox and title clicks are tested; the squares only
                     // when checkboxes are hidden and the box does not move from series titles.
                     foreach (LegendBoxMouseObject ser3 in GetAll2DSeries())
@@ -712,6 +663,57 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 m_map.OnMouseDownMapItemEvent(m_map.m_MapItemMouseOver, m_map.m_iMouseOverMapItemLayer);
 
             // False means no item took the event.
+            return false;
+        }
+
+        /// <summary>The view's legend boxes that take the mouse (visible, with mouse interaction), last (topmost) first.</summary>
+        private IEnumerable<LegendBoxXY> MouseLegendBoxes()
+        {
+            for (int i = (m_listLegendBoxes != null ? m_listLegendBoxes.Count : 0) - 1; 0 <= i; i--)
+            {
+                LegendBoxXY legendBox = m_listLegendBoxes[i];
+                if (legendBox != null && legendBox.m_bVisible && legendBox.m_bMouseInteraction)
+                    yield return legendBox;
+            }
+        }
+
+        /// <summary>
+        /// Whether the point is on the legend box, inclusive on all four edges of its border rectangle (a press on the
+        /// border line counts as inside); on a hit the box's series owners are cleared for its entries' tests.
+        /// </summary>
+        private static bool LegendBoxHit(LegendBoxXY legendBox, int x, int y)
+        {
+            if (x < legendBox.m_borderRect.X || x > legendBox.m_borderRect.Right || y < legendBox.m_borderRect.Y || y > legendBox.m_borderRect.Bottom)
+                return false;
+            legendBox.m_mouseSeriesOwner = null;
+            legendBox.m_clickedSeriesOwner = null;
+            return true;
+        }
+
+        /// <summary>
+        /// The press on the annotations in front or behind, last first; none while a zoom rectangle is drawn, so a drag in
+        /// progress is not taken over by an annotation.
+        /// </summary>
+        private bool AnnotationsMouseDown(MouseEventArgs eventArguments, bool bViewBypassed, bool behind)
+        {
+            if (ZoomPanState == ZoomPanStates.ZoomRectangle)
+                return false;
+            for (int i = m_listAnnotations.Count - 1; 0 <= i; i--)
+            {
+                if (m_listAnnotations[i].m_bBehind == behind && HandleMouseDownAction(eventArguments, bViewBypassed, m_listAnnotations[i]))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>The press on the line cursors in front or behind, in list order.</summary>
+        private bool CursorsMouseDown(MouseEventArgs eventArguments, bool bViewBypassed, bool behind)
+        {
+            for (int i = 0; i < m_listCursors.Count; i++)
+            {
+                if (m_listCursors[i].m_bBehind == behind && HandleMouseDownAction(eventArguments, bViewBypassed, m_listCursors[i]))
+                    return true;
+            }
             return false;
         }
 
