@@ -46,10 +46,10 @@ namespace EvtaTix.Tests
                 Assert.True(recording.WaitFor(() => recording.HeartRates.Count > 0 && recording.Blob.EcgSamples.Count >= 2 * 63));
 
                 // The simulator's defaults: 60 bpm, battery 8 %, 63-sample ECG packets around a 511 baseline.
-                lock (recording.Blob) Assert.All(recording.HeartRates, hr => Assert.Equal(60, hr));
                 Assert.Equal(8, recording.Battery);
                 lock (recording.Blob)
                 {
+                    Assert.All(recording.HeartRates, hr => Assert.Equal(60, hr));
                     Assert.Equal(0, recording.Blob.EcgSamples.Count % 63);
                     Assert.All(recording.Blob.EcgSamples, s => Assert.InRange(s, (short)100, (short)700));
                 }

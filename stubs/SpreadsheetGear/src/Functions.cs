@@ -80,13 +80,8 @@ namespace SpreadsheetGear
                 ValueEval error = Pairs(args, x, y);
                 if (error != null) return error;
                 if (x.Count == 0) return ErrorEval.DIV_ZERO;
-                double meanX = Mean(x), meanY = Mean(y), sxy = 0, sxx = 0, syy = 0;
-                for (int i = 0; i < x.Count; i++)
-                {
-                    sxy += (x[i] - meanX) * (y[i] - meanY);
-                    sxx += (x[i] - meanX) * (x[i] - meanX);
-                    syy += (y[i] - meanY) * (y[i] - meanY);
-                }
+                double sxx, sxy, syy;
+                Deviations(x, y, Mean(x), Mean(y), out sxx, out sxy, out syy);
                 if (sxx == 0 || syy == 0) return ErrorEval.DIV_ZERO;
                 return new NumberEval(sxy / Math.Sqrt(sxx * syy));
             }
@@ -109,12 +104,8 @@ namespace SpreadsheetGear
                 var x = new List<double>();
                 ValueEval error = Pairs(args, y, x);
                 if (error != null) return error;
-                double meanX = Mean(x), meanY = Mean(y), sxx = 0, sxy = 0;
-                for (int i = 0; i < x.Count; i++)
-                {
-                    sxx += (x[i] - meanX) * (x[i] - meanX);
-                    sxy += (x[i] - meanX) * (y[i] - meanY);
-                }
+                double meanX = Mean(x), meanY = Mean(y), sxx, sxy, syy;
+                Deviations(x, y, meanX, meanY, out sxx, out sxy, out syy);
                 if (sxx == 0) return ErrorEval.DIV_ZERO;
                 return new NumberEval(slope ? sxy / sxx : meanY - sxy / sxx * meanX);
             }
@@ -149,12 +140,8 @@ namespace SpreadsheetGear
                 }
 
                 // Without a constant the line goes through the origin: the sums are taken about zero.
-                double meanX = withConstant ? Mean(x) : 0, meanY = withConstant ? Mean(y) : 0, sxx = 0, sxy = 0;
-                for (int i = 0; i < n; i++)
-                {
-                    sxx += (x[i] - meanX) * (x[i] - meanX);
-                    sxy += (x[i] - meanX) * (y[i] - meanY);
-                }
+                double meanX = withConstant ? Mean(x) : 0, meanY = withConstant ? Mean(y) : 0, sxx, sxy, syy;
+                Deviations(x, y, meanX, meanY, out sxx, out sxy, out syy);
                 if (n == 0 || sxx == 0) return Filled(rows, ErrorEval.DIV_ZERO);
                 double slope = sxy / sxx, intercept = meanY - slope * meanX, ssreg = 0, ssresid = 0;
                 for (int i = 0; i < n; i++)
@@ -192,6 +179,18 @@ namespace SpreadsheetGear
                 var values = new ValueEval[rows * 2];
                 for (int i = 0; i < values.Length; i++) values[i] = error;
                 return new CacheAreaEval(0, 0, rows - 1, 1, values);
+            }
+        }
+
+        /// <summary>The sums of the squared deviations of x and y and of their products, about the means given.</summary>
+        private static void Deviations(IList<double> x, IList<double> y, double meanX, double meanY, out double sxx, out double sxy, out double syy)
+        {
+            sxx = sxy = syy = 0;
+            for (int i = 0; i < x.Count; i++)
+            {
+                sxx += (x[i] - meanX) * (x[i] - meanX);
+                sxy += (x[i] - meanX) * (y[i] - meanY);
+                syy += (y[i] - meanY) * (y[i] - meanY);
             }
         }
 
