@@ -1746,7 +1746,13 @@ namespace Arction.Wpf.Charting
         internal void dmwpi(AxisX axisX, float segmentTop, float segmentHeight, AxisY axisY, int groupWidth, int groupCount, float baseLevelCoord, System.Collections.Generic.List<fxplg> groups)
         {
             KZC(axisX, segmentTop, segmentHeight, axisY, groupWidth, groupCount, baseLevelCoord, groups);
-            groups.ForEach(group => ((BarRenderData)group).SeriesReferences.ForEach(series => series.CopyBarsToRenderData()));
+            CopyBarsToRenderData(groups);
+        }
+        // Each series' rectangles to its RenderData once (a series stands in every group it has a value in).
+        private static void CopyBarsToRenderData(System.Collections.Generic.List<fxplg> groups)
+        {
+            foreach (BarSeries series in System.Linq.Enumerable.Distinct(System.Linq.Enumerable.SelectMany(groups, group => ((BarRenderData)group).SeriesReferences)))
+                series.CopyBarsToRenderData();
         }
         internal int dmwpj(AxisX axisX, int groupCount, System.Collections.Generic.List<fxplg> groups, fxplx segment)
         {
@@ -1755,7 +1761,7 @@ namespace Arction.Wpf.Charting
         internal void dmwpk(AxisX axisX, AxisY axisY, int groupCount, float baseLevelCoord, System.Collections.Generic.List<fxplg> groups, int groupHeight, fxplx segment)
         {
             PositionBarsY(axisX, axisY, groupCount, baseLevelCoord, groups.ConvertAll(group => (BarRenderData)group), groupHeight, segment);
-            groups.ForEach(group => ((BarRenderData)group).SeriesReferences.ForEach(series => series.CopyBarsToRenderData()));
+            CopyBarsToRenderData(groups);
         }
         internal int dmwpl(AxisY axisY, int groupCount, System.Collections.Generic.List<fxplg> groups, int graphBottom)
         {
