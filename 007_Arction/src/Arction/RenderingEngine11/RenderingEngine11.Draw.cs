@@ -489,6 +489,19 @@ namespace Arction.RenderingEngine11
             m_deviceContext.UpdateSubresource(ref thickness, m_pConstant2Buffer);
         }
 
+        /// <summary>Fills a constant buffer with an array, one 16-byte register an element; the buffer is made again only when
+        /// the array's size changes.</summary>
+        private void UploadConstantArray<T>(ref Buffer buffer, T[] data) where T : struct
+        {
+            if (buffer != null && buffer.Description.SizeInBytes == Utilities.SizeOf(data))
+            {
+                m_deviceContext.UpdateSubresource(data, buffer);
+                return;
+            }
+            DisposeItem(ref buffer);
+            buffer = Buffer.Create(m_device, BindFlags.ConstantBuffer, data);
+        }
+
         /// <summary>The palette of value coloring: the values (one a 16-byte register) to slot 5 and the colors to slot 6 of the pixel shader.</summary>
         public override void UpdatePaletteBuffers(float[] values, int[] color)
         {
@@ -496,10 +509,8 @@ namespace Arction.RenderingEngine11
                 return;
             RawVector4[] levels = Array.ConvertAll(values, v => new RawVector4(v, 0, 0, 0));
             RawColor4[] colors = Array.ConvertAll(color, c => RawColor4FromColor(ColorRD.FromArgb(c)));
-            DisposeItem(ref m_paletteValueBuffer);
-            DisposeItem(ref m_paletteColorBuffer);
-            m_paletteValueBuffer = Buffer.Create(m_device, BindFlags.ConstantBuffer, levels);
-            m_paletteColorBuffer = Buffer.Create(m_device, BindFlags.ConstantBuffer, colors);
+            UploadConstantArray(ref m_paletteValueBuffer, levels);
+            UploadConstantArray(ref m_paletteColorBuffer, colors);
             m_deviceContext.PixelShader.SetConstantBuffer(5, m_paletteValueBuffer);
             m_deviceContext.PixelShader.SetConstantBuffer(6, m_paletteColorBuffer);
         }
@@ -515,10 +526,8 @@ namespace Arction.RenderingEngine11
             if (m_device == null || colors == null || aaOffsetsAndFactor == null)
                 return;
             RawVector4[] offsetsAndFactors = Array.ConvertAll(aaOffsetsAndFactor, f => new RawVector4(f[0], f[1], f[2], f[3]));
-            DisposeItem(ref m_seriesColorBuffer);
-            DisposeItem(ref m_seriesOffsetAndFactorBuffer);
-            m_seriesColorBuffer = Buffer.Create(m_device, BindFlags.ConstantBuffer, Array.ConvertAll(colors, RawColor4FromColor));
-            m_seriesOffsetAndFactorBuffer = Buffer.Create(m_device, BindFlags.ConstantBuffer, offsetsAndFactors);
+            UploadConstantArray(ref m_seriesColorBuffer, Array.ConvertAll(colors, RawColor4FromColor));
+            UploadConstantArray(ref m_seriesOffsetAndFactorBuffer, offsetsAndFactors);
             m_deviceContext.VertexShader.SetConstantBuffers(10, m_seriesColorBuffer, m_seriesOffsetAndFactorBuffer);
             m_deviceContext.GeometryShader.SetConstantBuffers(10, m_seriesColorBuffer, m_seriesOffsetAndFactorBuffer);
         }
