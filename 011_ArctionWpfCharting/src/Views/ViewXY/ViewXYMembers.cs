@@ -279,10 +279,11 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal System.Drawing.Rectangle m_rectImage { get { return m_rectGraph; } }
         internal Arction.RenderingDefinitions.RectangleRD cjkro;
         internal Arction.RenderingDefinitions.RectangleRD cjkrp;
-        internal GraphSegmentInfo TCC;
-        internal GraphSegmentInfo cjkrl;
-        internal GraphSegmentInfo m_segments;
         internal GraphSegmentInfo m_graphSegmentInfo;
+        // The graph segments each frame writes (m_graphSegmentInfo) under the names the frames, the export and the zoom read them by.
+        internal GraphSegmentInfo TCC { get { return m_graphSegmentInfo; } set { m_graphSegmentInfo = value; } }
+        internal GraphSegmentInfo cjkrl { get { return m_graphSegmentInfo; } set { m_graphSegmentInfo = value; } }
+        internal GraphSegmentInfo m_segments { get { return m_graphSegmentInfo; } set { m_graphSegmentInfo = value; } }
 
         // The persistent rendering layers under the names the layers and the chart give the list.
         internal List<PersistentSeriesRenderingLayerBase> YCC

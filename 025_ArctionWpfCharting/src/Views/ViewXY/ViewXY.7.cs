@@ -507,7 +507,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 if (_source is AxisY)
             {
                 if ((_what & 128u) == 128u)
+                {
                     Add_DlgUpdateScrollLabels((AxisY)_source);
+                    UME((AxisY)_source);
+                }
 
                 // With flag 131072 set, only annotations bound to this Y axis recompute their
                 // region of interest.

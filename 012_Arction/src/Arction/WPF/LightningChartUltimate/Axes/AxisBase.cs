@@ -2148,9 +2148,9 @@ namespace Arction.Wpf.Charting.Axes
 				UOB();
 			}
 
-			// Changes are forwarded to the owner only when one exists.
+			// Changes are forwarded to the owner's change handler (SDC, which the views override) only when one exists.
 			if (A != null)
-				A.ChildPropertyChanged(this, source, flags, param);
+				A.SDC(this, source, flags, param);
 		}// ChildPropertyChanged
 
 		public override bool SetSubNodeOwners(IChartNode ownerNode)
