@@ -192,6 +192,9 @@ namespace Arction.Wpf.Charting
             // WN is set on every visible draw, before any cache check. An invisible bar returns
             // earlier and keeps its previous WN.
             a_scrollBar.WN = new System.Drawing.Rectangle(iX, iY, iW, iH);
+            a_scrollBar.UJB = new System.Drawing.Rectangle(iX, iTopM, iButtonWidth, iButtonHeight);
+            a_scrollBar.VJB = new System.Drawing.Rectangle(iX + iW - iButtonWidth, iTopM, iButtonWidth, iButtonHeight);
+            a_scrollBar.YJB = new System.Drawing.Rectangle(iB1X, iB1Y, iB1W, iB1H);
 
             // create border drawdata
             if( a_scrollBar.ON == true && a_scrollBar.VN == null )
@@ -565,6 +568,9 @@ namespace Arction.Wpf.Charting
             m_rd.SetClipRect( new System.Drawing.Rectangle( 0, 0, KS, JS ) );
 
             a_scrollBar.WN = new System.Drawing.Rectangle( iX, iY, iW, iH );
+            a_scrollBar.UJB = new System.Drawing.Rectangle( iX + (iW - iButtonWidth) / 2, iTopM, iButtonWidth, iButtonHeight );
+            a_scrollBar.VJB = new System.Drawing.Rectangle( iX + (iW - iButtonWidth) / 2, iBottomM, iButtonWidth, iButtonHeight );
+            a_scrollBar.YJB = new System.Drawing.Rectangle( iB1X, iB1Y, iB1W, iB1H );
 
             if( a_scrollBar.ON == true )
             {

@@ -86,6 +86,23 @@ namespace Arction.Wpf.Charting
         [NonSerialized]
         internal Rectangle WN = Rectangle.Empty;
 
+        /// <summary>Rectangles of button 1, button 2 and the thumb in the last drawing (the hit test's parts).</summary>
+        [NonSerialized]
+        internal Rectangle UJB = Rectangle.Empty;
+        [NonSerialized]
+        internal Rectangle VJB = Rectangle.Empty;
+        [NonSerialized]
+        internal Rectangle YJB = Rectangle.Empty;
+
+        /// <summary>Press point and value of a thumb drag.</summary>
+        [NonSerialized]
+        private Point m_dragStartPoint = new Point();
+        [NonSerialized]
+        private ulong m_ulDragStartValue = 0;
+
+        /// <summary>The smallest thumb length in pixels the drawing draws.</summary>
+        internal const int RJB = 10;
+
         /// <summary>Draw data of the frame, the two buttons, their two symbols and the thumb.</summary>
         [NonSerialized]
         internal DrawData VN;
@@ -281,6 +298,306 @@ namespace Arction.Wpf.Charting
                 return StepValue(m_ulSmallChange, true);
             if (LJ == WC.F && PN == XC.F)
                 return StepValue(m_ulSmallChange, false);
+            return false;
+        }
+
+        /// <summary>
+        /// The mouse step (012's ScrollBar.LOB): a press on button 1 or 2 steps the value by the small change, a press on
+        /// the track pages it by the large change towards the press, a thumb drag moves it with the pointer (along the
+        /// bar's orientation). True when the chart must be drawn again.
+        /// </summary>
+        internal override bool LOB(MouseEventArgs e, MouseEventType meType, global::A.HI mice, bool bUpdateIsMouseOver, bool bMouseOverRelationsCreated)
+        {
+            if (!m_bMouseInteraction || !m_bVisible)
+            {
+                return false;
+            }
+
+            // Base call.
+            bool bRET = base.LOB(e, meType, global::A.HI.C, true, false);
+
+            bool bLeftButton = false;
+            bool bRightButton = false;
+            bool bOtherButton = false;
+            MouseButtonEventArgs buttonEventArgs = m_mouseEventArguments as MouseButtonEventArgs;
+            if (buttonEventArgs != null)
+            {
+                bLeftButton = buttonEventArgs.ChangedButton == MouseButton.Left;
+                bRightButton = buttonEventArgs.ChangedButton == MouseButton.Right;
+                bOtherButton = buttonEventArgs.ChangedButton != MouseButton.Left && buttonEventArgs.ChangedButton != MouseButton.Right;
+            }
+            else
+            {
+                bLeftButton = e.LeftButton == MouseButtonState.Pressed;
+                bRightButton = e.RightButton == MouseButtonState.Pressed;
+                bOtherButton = e.MiddleButton == MouseButtonState.Pressed || e.XButton1 == MouseButtonState.Pressed || e.XButton2 == MouseButtonState.Pressed;
+            }
+
+            bool vertical = m_orientation == Orientation.Vertical;
+            XC previousPart = PN;
+            // Wheel state lasts for a single wheel event.
+            if (LJ == WC.J && meType != MouseEventType.WheelScrolled)
+            {
+                LJ = WC.A;
+            }
+
+            if (PN == XC.C && (LJ == WC.A || LJ == WC.C))
+            {
+                // Mouse over button 1.
+                if (K == ObjectMouseState.Selecting)
+                {
+                    // Press down.
+                    LJ = WC.C;
+                    // The subtraction is unsigned: a wrap below zero is sent to the minimum.
+                    ulong newValue = m_ulValue - m_ulSmallChange;
+                    if (newValue < m_ulMinimum)
+                    {
+                        newValue = m_ulMinimum;
+                    }
+                    if (newValue > m_ulMaximum)
+                    {
+                        newValue = m_ulMaximum;
+                    }
+                    if (newValue > m_ulValue)
+                    {
+                        newValue = m_ulMinimum;
+                    }
+                    Value = newValue;
+                }
+            }
+            else if (PN == XC.F && (LJ == WC.A || LJ == WC.F))
+            {
+                // Mouse over button 2.
+                if (K == ObjectMouseState.Selecting)
+                {
+                    LJ = WC.F;
+                    ulong nSelected = m_ulValue + m_ulSmallChange;
+                    if (nSelected < m_ulMinimum)
+                    {
+                        nSelected = m_ulMinimum;
+                    }
+                    if (nSelected > m_ulMaximum - m_ulLargeChange + 1)
+                    {
+                        nSelected = m_ulMaximum - m_ulLargeChange + 1;
+                    }
+                    if (nSelected < m_ulValue)
+                    {
+                        nSelected = m_ulMaximum - m_ulLargeChange + 1;
+                    }
+                    Value = nSelected;
+                }
+            }
+            else if (PN == XC.H && LJ == WC.A)
+            {
+                // Handle thumb dragging: the drag is measured from the press point and value.
+                if (K == ObjectMouseState.Selecting)
+                {
+                    K = ObjectMouseState.Drag;
+                    m_dragStartPoint.X = m_iMouseX;
+                    m_dragStartPoint.Y = m_iMouseY;
+                    m_ulDragStartValue = m_ulValue;
+                    bRET = true;
+                }
+            }
+            else if (PN == XC.A && meType != MouseEventType.Moved && meType != MouseEventType.WheelScrolled && K == ObjectMouseState.Drag)
+            {
+                // Mouse button up.
+                L = K;
+                K = ObjectMouseState.Idle;
+                LJ = WC.A;
+            }
+
+            // The drag runs on every event while it is on, even when the pointer is off the bar.
+            if (LJ == WC.H)
+            {
+                int iDiffX = vertical ? m_iMouseY - m_dragStartPoint.Y : m_iMouseX - m_dragStartPoint.X;
+                // Track length: the bar less its two buttons.
+                int width = vertical ? WN.Height - (int)(m_buttonOptions.m_buttonShape.m_fHeight * 2) : WN.Width - (int)(m_buttonOptions.m_buttonShape.m_fWidth * 2);
+                int iBoxWidth = (int)((ulong)(width * (long)m_ulLargeChange) / (m_ulMaximum - m_ulMinimum));
+                if (iBoxWidth < 1)
+                {
+                    iBoxWidth = 1;
+                }
+                ulong nNewValue;
+                if (iDiffX < 0)
+                {
+                    if (width - iBoxWidth == 0)
+                    {
+                        nNewValue = m_ulMinimum;
+                    }
+                    else
+                    {
+                        // Each pixel moved is worth range / track length in value units.
+                        nNewValue = m_ulDragStartValue - (ulong)(-iDiffX * (long)(m_ulMaximum - m_ulMinimum)) / (ulong)(long)width;
+                    }
+                    if (nNewValue > m_ulMaximum)
+                    {
+                        nNewValue = m_ulMinimum;
+                    }
+                }
+                else
+                {
+                    if (width - iBoxWidth == 0)
+                    {
+                        nNewValue = m_ulMinimum;
+                    }
+                    else
+                    {
+                        nNewValue = m_ulDragStartValue + (ulong)(iDiffX * (long)(m_ulMaximum - m_ulMinimum)) / (ulong)(long)width;
+                    }
+                    if (nNewValue < m_ulDragStartValue)
+                    {
+                        nNewValue = m_ulMaximum;
+                    }
+                }
+                if (nNewValue < m_ulMinimum)
+                {
+                    nNewValue = m_ulMinimum;
+                }
+                if (nNewValue > m_ulMaximum - m_ulLargeChange + 1)
+                {
+                    nNewValue = m_ulMaximum - m_ulLargeChange + 1;
+                }
+                Value = nNewValue;
+                bRET = true;
+            }
+            else if (PN == XC.I && LJ != WC.C && LJ != WC.F)
+            {
+                // Handle a press on the track: it pages towards the press.
+                if (K == ObjectMouseState.Selecting)
+                {
+                    LJ = WC.I;
+                    int width = vertical ? WN.Height - (int)(m_buttonOptions.m_buttonShape.m_fHeight * 2) : WN.Width - (int)(m_buttonOptions.m_buttonShape.m_fWidth * 2);
+                    int iBoxWidth = (int)((ulong)(width * (long)m_ulLargeChange) / (m_ulMaximum - m_ulMinimum));
+                    if (iBoxWidth < 1)
+                    {
+                        iBoxWidth = 1;
+                    }
+                    int iBoxWidthMin = iBoxWidth;
+                    if (iBoxWidthMin < RJB)
+                    {
+                        iBoxWidthMin = RJB;
+                    }
+                    // Thumb position on the track, and in pixels past button 1.
+                    int iPos = (int)((ulong)((m_ulValue - m_ulMinimum) * (ulong)width) / (m_ulMaximum - m_ulMinimum));
+                    if (iPos > width - iBoxWidthMin)
+                    {
+                        iPos = width - iBoxWidthMin;
+                    }
+                    int iPosPx = (vertical ? WN.Y + (int)m_buttonOptions.m_buttonShape.m_fHeight : WN.X + (int)m_buttonOptions.m_buttonShape.m_fWidth) + iPos;
+                    ulong newValue = 0;
+                    // A press before the thumb centre pages down, at or past it pages up.
+                    if ((vertical ? m_iMouseY : m_iMouseX) < iPosPx + iBoxWidthMin / 2)
+                    {
+                        newValue = m_ulValue - m_ulLargeChange;
+                        if (newValue < m_ulMinimum)
+                        {
+                            newValue = m_ulMinimum;
+                        }
+                        if (newValue > m_ulMaximum)
+                        {
+                            newValue = m_ulMaximum;
+                        }
+                        if (newValue > m_ulValue)
+                        {
+                            newValue = m_ulMinimum;
+                        }
+                    }
+                    else
+                    {
+                        newValue = m_ulValue + m_ulLargeChange;
+                        if (newValue < m_ulMinimum)
+                        {
+                            newValue = m_ulMinimum;
+                        }
+                        if (newValue > m_ulMaximum)
+                        {
+                            newValue = m_ulMaximum;
+                        }
+                        if (newValue < m_ulValue)
+                        {
+                            newValue = m_ulMaximum;
+                        }
+                        if (newValue > m_ulMaximum - m_ulLargeChange + 1)
+                        {
+                            newValue = m_ulMaximum - m_ulLargeChange + 1;
+                        }
+                    }
+                    Value = newValue;
+                    bRET = true;
+                }
+            }
+
+            bool bReleased = false;
+            // A left-button release on any part ends the current action; a drag the base started while no action
+            // runs turns into a thumb drag.
+            if (PN != XC.A && bLeftButton != false)
+            {
+                if (K == ObjectMouseState.Release)
+                {
+                    LJ = WC.A;
+                    bReleased = true;
+                }
+                else if (K == ObjectMouseState.Drag && LJ == WC.A)
+                {
+                    LJ = WC.H;
+                }
+            }
+            else if (!(PN != XC.A && (bOtherButton || bRightButton)))
+            {
+                // A change in the mouse state since the last event also requires a redraw.
+                if (K != L)
+                {
+                    bRET = true;
+                }
+                if (K == ObjectMouseState.Release)
+                {
+                    LJ = WC.A;
+                }
+            }
+
+            // Moving from one part to another changes the highlighted part.
+            bRET |= previousPart != PN;
+            if (bRET)
+            {
+                // The drawing makes its draw data again with the new state.
+                DisposeDrawData();
+            }
+
+            if (LJ != WC.A)
+            {
+                return true;
+            }
+            return bReleased;
+        }
+
+        /// <summary>
+        /// Whether the point is on the bar; PN gets the part: button 1, button 2, thumb, then the track (edges
+        /// included), as the last drawing placed them.
+        /// </summary>
+        public override bool IsMouseOver(int x, int y)
+        {
+            PN = XC.A;
+            if (UJB.Contains(x, y))
+            {
+                PN = XC.C;
+                return true;
+            }
+            if (VJB.Contains(x, y))
+            {
+                PN = XC.F;
+                return true;
+            }
+            if (YJB.Contains(x, y))
+            {
+                PN = XC.H;
+                return true;
+            }
+            if (WN.X <= x && x <= WN.Right && WN.Y <= y && y <= WN.Bottom)
+            {
+                PN = XC.I;
+                return true;
+            }
             return false;
         }
     }

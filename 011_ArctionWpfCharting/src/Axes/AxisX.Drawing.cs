@@ -114,7 +114,7 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>Graph and axis rectangles the drawing lays out (011).</summary>
         internal RectangleRD cjlzm;
         internal RectangleRD cjlzn;
-        internal System.Drawing.RectangleF MJ;
+        internal ref System.Drawing.RectangleF MJ => ref GM;
 
         /// <summary>The series of the axis are shifted by scrolling (011: cjlzq).</summary>
         internal bool VK;
@@ -363,8 +363,8 @@ namespace Arction.Wpf.Charting.Axes
         internal RectangleRD actualRenderRect;
         internal RectangleRD m_rectMaxNib;
         internal RectangleRD m_rectMinNib;
-        internal System.Drawing.RectangleF OJ;
-        internal System.Drawing.RectangleF NJ;
+        internal ref System.Drawing.RectangleF OJ => ref IM;
+        internal ref System.Drawing.RectangleF NJ => ref HM;
 
         internal override void SetSeriesRegionOfInterest()
         {

@@ -53,7 +53,7 @@ namespace Arction.Wpf.Charting.Axes
         internal float cjlxf;
         internal int cjlwo;
         internal ColorRD cjmar;
-        internal RectangleRD cjlym;
+        internal ref RectangleF cjlym => ref GM;
         internal int m_fSize;
         internal bool DrawLayered;
         /// <summary>The range a zoom-out sets back straight into the axis (025's ZoomOutPopFromStack); the view's
@@ -115,6 +115,6 @@ namespace Arction.Wpf.Charting.Axes
         }
 
         /// <summary>Rectangle of the axis' labels the drawing moves along the axis.</summary>
-        internal RectangleRD cjmag;
+        internal ref RectangleF cjmag => ref JM;
     }
 }

@@ -89,8 +89,8 @@ namespace Arction.Wpf.Charting.Axes
             return ValueToCoordInSegment(value, segmentTop, segmentHeight);
         }
 
-        internal RectangleRD cjlyo;
-        internal RectangleRD cjlyn;
+        internal ref RectangleF cjlyo => ref IM;
+        internal ref RectangleF cjlyn => ref HM;
         internal float m_labelsLinesPerLabel;
 
         /// <summary>Pixel to value (011's name of CoordToValue).</summary>

@@ -3,7 +3,7 @@ namespace A
 {
     internal enum HI
     {
-        /// <summary>No hit test: the item is not under the mouse (outside the graph area).</summary>
+        /// <summary>No hit test: the item is not under the mouse.</summary>
         A = 0,
         /// <summary>Full hit test.</summary>
         C = 2

@@ -192,8 +192,8 @@ namespace Arction.Wpf.Charting
 
         /// <summary>
         /// Takes a mouse event from the view and hands it to the item's own mouse step (LOB, as 012's view
-        /// calls it): outside the graph area the item is not under the mouse, inside it tests the position
-        /// itself. True when its mouse state changed.
+        /// calls it): the item tests the position itself, and is told whether the mouse is outside the graph
+        /// area. True when its mouse state changed.
         /// </summary>
         internal bool HandleMouseEvents(MouseEventArgs eventArguments, MouseEventType eventType, MouseEventSource source, bool bTestMouseOver, bool bIsOutsideGraphArea, bool bControlDown)
         {
@@ -203,7 +203,7 @@ namespace Arction.Wpf.Charting
         // The same under the name the event markers override.
         internal virtual bool HandleMouseEvent(MouseEventArgs eventArguments, MouseEventType eventType, MouseEventSource source, bool bTestMouseOver, bool bIsOutsideGraphArea, bool bControlDown)
         {
-            return LOB(eventArguments, eventType, bIsOutsideGraphArea ? global::A.HI.A : global::A.HI.C, bTestMouseOver, bIsOutsideGraphArea);
+            return LOB(eventArguments, eventType, global::A.HI.C, bTestMouseOver, bIsOutsideGraphArea);
         }
 
         /// <summary>

@@ -3850,7 +3850,7 @@ namespace Arction.Wpf.Charting.Axes
         internal System.Drawing.Rectangle m_rectClipRect;
         internal System.Drawing.Rectangle m_rInnerZero;
         internal Arction.RenderingDefinitions.RectangleRD m_rectRenderingTempRectOn;
-        internal System.Drawing.Rectangle PJ;
+        internal ref System.Drawing.RectangleF PJ => ref JM;
         internal int m_iGridSegmentIndex;
         internal int m_iDrawSegmentIndex;
 
