@@ -717,6 +717,7 @@ void PUC()
 	#region Render series...
 
 	XQC();
+	SortAnnotationsBehindAxes();
 
 	// The offsets and sizes are reset to the full control size before the series loop.
 	bool bScrollingAxisXFound = false;

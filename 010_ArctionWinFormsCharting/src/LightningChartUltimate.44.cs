@@ -326,6 +326,7 @@ namespace Arction.WinForms.Charting
           }
 
         XQC();
+        SortAnnotationsBehindAxes();
 
         // av, aw, az and ba keep the values of at, au, GM and IM from before the per-axis passes,
         // which change au, GM and IM temporarily.

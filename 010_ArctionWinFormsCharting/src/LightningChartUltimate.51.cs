@@ -763,7 +763,7 @@ namespace Arction.WinForms.Charting
 				annotation.RZD(minimum, maximum, areaIndex);
 			}
 
-			// Marks this area as rendered for the annotation.
+			// The page is marked for its engine render data to be made again (HCC, as CreateVectorShapes does).
 			annotation.HCC[areaIndex] = true;
 
 			bool clipToAssignment = false;

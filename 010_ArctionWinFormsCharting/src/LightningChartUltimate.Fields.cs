@@ -101,8 +101,8 @@ namespace Arction.WinForms.Charting
         internal static string BL;
         internal int DG;
         internal List<VerticalScrollBar> m_listVerticalScrollBars;
-        internal List<Annotations.AnnotationXY> ZL;
-        internal List<Annotations.AnnotationXY> BM;
+        internal List<Annotations.AnnotationXY> ZL = new List<Annotations.AnnotationXY>();
+        internal List<Annotations.AnnotationXY> BM = new List<Annotations.AnnotationXY>();
         internal static TotalChartCountChangedEventHandler YK;
         internal AfterRenderingEventHandler ZK;
         internal BeforeRenderingEventHandler AL;

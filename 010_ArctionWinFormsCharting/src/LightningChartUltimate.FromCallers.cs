@@ -527,10 +527,11 @@ namespace Arction.WinForms.Charting
             return GetAxisYGridRectangle(axisX);
         }
 
-        /// <summary>RenderAnnotation under the name its callers use.</summary>
+        /// <summary>DrawAnnotationXY (the engine twin of RenderAnnotation, which draws through the export's GN) under
+        /// the name the engine frame's callers use.</summary>
         internal void NYC(double value, double value2, int value3, int value4, Rectangle rectangle, AnnotationXY annotationXY, FE fE)
         {
-            RenderAnnotation(value, value2, value3, value4, rectangle, annotationXY, fE);
+            DrawAnnotationXY(value, value2, value3, value4, rectangle, annotationXY, fE);
         }
 
         /// <summary>DrawXAxisGrid under the name its callers use.</summary>

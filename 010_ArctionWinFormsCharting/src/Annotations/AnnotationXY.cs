@@ -41,9 +41,6 @@ namespace Arction.WinForms.Charting.Annotations
 			get { return EP; }
 		}
 
-		/// <summary>Whether the annotation was drawn in each render area (page) of the frame.</summary>
-		internal bool[] HCC = new bool[2];
-
 		/// <summary>The whole box is shown unless a scale break cuts it.</summary>
 		internal override bool JEC
 		{
