@@ -21,17 +21,15 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>The chart's drawing of the band over the X axis' stretches: ADB is set at the start of a
         /// frame (the first piece starts at its own edge), BDB keeps the edge where the next piece starts, UCB is
         /// the band's rectangle in the graph, SCB and TCB collect the drawn rectangles of the first and the other
-        /// Y segments.</summary>
+        /// Y segments; the three are the band's hit areas (m_bandRectangleAreaOuterMinBounds, m_bandRectangleAreaOuter,
+        /// m_bandRectangleAreaInner), which IsMouseOver and OverBandBorder test.</summary>
         [NonSerialized]
         internal bool ADB = true;
         [NonSerialized]
         internal float BDB;
-        [NonSerialized]
-        internal System.Drawing.RectangleF UCB;
-        [NonSerialized]
-        internal System.Collections.Generic.List<System.Drawing.RectangleF> SCB = new System.Collections.Generic.List<System.Drawing.RectangleF>();
-        [NonSerialized]
-        internal System.Collections.Generic.List<System.Drawing.RectangleF> TCB = new System.Collections.Generic.List<System.Drawing.RectangleF>();
+        internal ref System.Drawing.RectangleF UCB => ref m_bandRectangleAreaOuterMinBounds;
+        internal System.Collections.Generic.List<System.Drawing.RectangleF> SCB { get { return m_bandRectangleAreaOuter; } set { m_bandRectangleAreaOuter = value; } }
+        internal System.Collections.Generic.List<System.Drawing.RectangleF> TCB { get { return m_bandRectangleAreaInner; } set { m_bandRectangleAreaInner = value; } }
 
         /// <summary>The band's drawn areas in the graph (the title placement keeps titles inside them): an X bound band
         /// the pieces of its first and second Y segment (empty when none was drawn), a Y bound band its rectangle.</summary>

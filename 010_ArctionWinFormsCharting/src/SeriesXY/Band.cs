@@ -69,6 +69,19 @@ namespace Arction.WinForms.Charting.SeriesXY
         //Fill for legend icon.
         internal Fill m_fillLegendIcon;
         
+        //Rectangle area for the band.
+        [NonSerialized]
+        internal List<RectangleF> m_bandRectangleAreaOuter = new List<RectangleF>();
+
+        //Inner part of the band.
+        [NonSerialized]
+        internal List<RectangleF> m_bandRectangleAreaInner = new List<RectangleF>();
+        /// <summary>
+        /// Hit area for a Y-bound band, used for both the body and its resize edges.
+        /// </summary>
+        [NonSerialized]
+        internal RectangleF m_bandRectangleAreaOuterMinBounds = RectangleF.Empty;
+
         //True if band area list needs to be rebuilded.
         [NonSerialized]
         internal bool m_bChanged = true;
@@ -312,9 +325,9 @@ namespace Arction.WinForms.Charting.SeriesXY
         {
             // Non-serialized state is rebuilt: empty area lists, NaN as the last resize values,
             // and m_bChanged set so the areas get rebuilt.
-            SCB = new List<RectangleF>();
-            TCB = new List<RectangleF>();
-            UCB = RectangleF.Empty;
+            m_bandRectangleAreaOuter = new List<RectangleF>();
+            m_bandRectangleAreaInner = new List<RectangleF>();
+            m_bandRectangleAreaOuterMinBounds = RectangleF.Empty;
             m_prevValueBegin = double.NaN;
             m_prevValueEnd = double.NaN;
             m_bChanged = true;
@@ -560,19 +573,19 @@ namespace Arction.WinForms.Charting.SeriesXY
             // Set coordinates to be DIP independent
             if (useDIP) MouseItemBase.MakeCoordinatesDIPIndependent(ref x, ref y);
 
-            // Border zones are tested first. An X-bound band then tests every rectangle the frame
-            // drew (SCB, TCB), while a Y-bound band tests only its rectangle UCB.
+            // Border zones are tested first. An X-bound band then tests every rectangle, while a
+            // Y-bound band tests only the outer minimum bounds.
             if (IsMouseOverBorder(x, y) != MouseOverBorderStatus.None)
                 return true;
 
             if (m_enumBinding == AxisBinding.XAxis)
             {
-                foreach (RectangleF rect in SCB)
+                foreach (RectangleF rect in m_bandRectangleAreaOuter)
                 {
                     if (x >= rect.X && x <= rect.Right && y >= rect.Y && y <= rect.Bottom)
                         return true;
                 }
-                foreach (RectangleF rect in TCB)
+                foreach (RectangleF rect in m_bandRectangleAreaInner)
                 {
                     if (x >= rect.X && x <= rect.Right && y >= rect.Y && y <= rect.Bottom)
                         return true;
@@ -581,8 +594,8 @@ namespace Arction.WinForms.Charting.SeriesXY
             }
             else
             {
-                if ((UCB.X <= x && x <= UCB.Right) &&
-                    (UCB.Top <= y && y <= UCB.Bottom))
+                if ((m_bandRectangleAreaOuterMinBounds.X <= x && x <= m_bandRectangleAreaOuterMinBounds.Right) &&
+                    (m_bandRectangleAreaOuterMinBounds.Top <= y && y <= m_bandRectangleAreaOuterMinBounds.Bottom))
                     return true;
             }
             return false;
@@ -1131,8 +1144,8 @@ namespace Arction.WinForms.Charting.SeriesXY
                     // An X-bound band may be drawn as several rectangles, so the hit zones use the
                     // leftmost X and the rightmost Right over both lists.
                     List<RectangleF> rects = new List<RectangleF>();
-                    rects.AddRange(SCB);
-                    rects.AddRange(TCB);
+                    rects.AddRange(m_bandRectangleAreaOuter);
+                    rects.AddRange(m_bandRectangleAreaInner);
 
                     if (0 < rects.Count)
                     {
@@ -1162,18 +1175,18 @@ namespace Arction.WinForms.Charting.SeriesXY
                 else
                 {
 
-                    if ((UCB.Left <= x && x <= UCB.Right))
+                    if ((m_bandRectangleAreaOuterMinBounds.Left <= x && x <= m_bandRectangleAreaOuterMinBounds.Right))
                     {
 
                         // For a Y-bound band the top pixel edge is reported as Right and the
                         // bottom as Left. On a non-reversed axis larger values are drawn higher,
                         // so the top edge is the end value. The order-swap and reversal below
                         // adjust this.
-                        if (UCB.Top <= y && y <= UCB.Top + iResizeBorderWidth)
+                        if (m_bandRectangleAreaOuterMinBounds.Top <= y && y <= m_bandRectangleAreaOuterMinBounds.Top + iResizeBorderWidth)
                         {
                             overBorderRight = true;
                         }
-                        else if (UCB.Bottom - iResizeBorderWidth <= y && y <= UCB.Bottom)
+                        else if (m_bandRectangleAreaOuterMinBounds.Bottom - iResizeBorderWidth <= y && y <= m_bandRectangleAreaOuterMinBounds.Bottom)
                         {
                             overBorderLeft = true;
                         }
