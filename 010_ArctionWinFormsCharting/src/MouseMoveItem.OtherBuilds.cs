@@ -24,13 +24,13 @@ namespace Arction.WinForms.Charting
             set { hasBeenMoved = value; }
         }
 
-        internal float FCB
+        internal virtual float FCB
         {
             get { return dragCoordsX; }
             set { dragCoordsX = (int)value; }
         }
 
-        internal float GCB
+        internal virtual float GCB
         {
             get { return dragCoordsY; }
             set { dragCoordsY = (int)value; }

@@ -52,6 +52,13 @@ namespace Arction.WinForms.Charting
             get { return this is VerticalScrollBar ? EOrientation.Vertical : EOrientation.Horizontal; }
         }
 
+        /// <summary>The views' mouse pass goes to the bar's own step (MouseAction: arrow steps, page clicks, thumb
+        /// drag); the pass's flags go on as they come.</summary>
+        internal override bool ProcessMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType type, MouseActionSorce source, bool a, bool b, bool c)
+        {
+            return MouseAction(e, type, ChartMouseButton.Left, a, b, c);
+        }
+
         /// <summary>The part the bar's current action holds pressed.</summary>
         internal ED m_eScrollButtonState
         {

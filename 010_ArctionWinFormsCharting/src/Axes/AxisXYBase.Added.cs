@@ -296,6 +296,13 @@ namespace Arction.WinForms.Charting.Axes
             return EFC(e, type, A.MB.A, hit, updateSeries, handled);
         }
 
+        /// <summary>The views' mouse pass goes to the axis' own step (EFC: scrolling by the axis, scaling by its nibs),
+        /// which tests the mouse over the axis and its nibs (MB.F) as the pass does; the pass's flags go on as they come.</summary>
+        internal override bool ProcessMouseEvent(MouseEventArgs e, MouseEventType type, MouseActionSorce source, bool a, bool b, bool c)
+        {
+            return EFC(e, type, A.MB.F, a, b, c);
+        }
+
         /// <summary>Whether the point is on the axis; the X axis overrides it.</summary>
         internal virtual bool PointFitsInside(int x, int y)
         {

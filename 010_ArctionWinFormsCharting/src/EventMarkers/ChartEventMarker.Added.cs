@@ -6,9 +6,13 @@ namespace Arction.WinForms.Charting.EventMarkers
 {
     public partial class ChartEventMarker
     {
-        /// <summary>The place (axis values) the user dragged the marker to.</summary>
-        [NonSerialized]
-        internal PointDouble2D m_userPosition;
+        /// <summary>The place (axis values) the user dragged the marker to: its drag location (BP), which the frame
+        /// draws the marker at while it is dragged (CP).</summary>
+        internal PointDouble2D m_userPosition
+        {
+            get { return BP; }
+            set { BP = value; }
+        }
 
         /// <summary>The owner is drawn again after the click.</summary>
         [NonSerialized]
@@ -22,6 +26,18 @@ namespace Arction.WinForms.Charting.EventMarkers
         internal MouseItemBase.ObjectMouseState m_enumLastUserAction
         {
             get { return MO; }
+        }
+
+        /// <summary>The views' mouse pass; the release goes to InternalMouseClick, which puts a dragged marker where it
+        /// was dropped (its X value, or its offset when not bound to the X axis) and raises PositionChanged. The frame
+        /// then draws it from those again, not from the drag location (CP).</summary>
+        internal override bool ProcessMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType type, MouseActionSorce source, bool a, bool b, bool c)
+        {
+            if (type != MouseEventType.Up)
+                return base.ProcessMouseEvent(e, type, source, a, b, c);
+            bool changed = InternalMouseClick(e, type, MouseItemBase.None, a, b, c);
+            CP = false;
+            return changed;
         }
 
         /// <summary>The X axis the marker is bound to.</summary>

@@ -13,10 +13,18 @@ namespace Arction.WinForms.Charting.EventMarkers
     /// </summary>
     public abstract partial class EventMarkerCommonBase<SYMBOL>
     {
-        [NonSerialized]
-        internal int WTB;
-        [NonSerialized]
-        internal int XTB;
+        /// <summary>The top left of the symbol as the frame drew it: the symbol position a drag measures from.</summary>
+        internal int WTB
+        {
+            get { return m_iSymbolXPix; }
+            set { m_iSymbolXPix = value; }
+        }
+
+        internal int XTB
+        {
+            get { return m_iSymbolYPix; }
+            set { m_iSymbolYPix = value; }
+        }
         [NonSerialized]
         internal int YTB;
         [NonSerialized]
@@ -81,6 +89,39 @@ namespace Arction.WinForms.Charting.EventMarkers
         internal new virtual bool MouseInteraction(MouseEventArgs e, MouseEventType type, A.MB buttons, bool itemMouseMove, bool mouseMovePressed, bool ignoreMouseMoveEvents)
         {
             return EFC(e, type, buttons, itemMouseMove, mouseMovePressed, ignoreMouseMoveEvents);
+        }
+
+        /// <summary>The views' mouse pass goes to the marker's own step (MouseInteraction, the series marker's drag),
+        /// which tests the mouse over the marker (MB.F) as the pass does; the pass's flags go on as they come.</summary>
+        internal override bool ProcessMouseEvent(MouseEventArgs e, MouseEventType type, MouseActionSorce source, bool a, bool b, bool c)
+        {
+            return MouseInteraction(e, type, A.MB.F, a, b, c);
+        }
+
+        /// <summary>Where in the symbol the marker was grabbed (the symbol less the mouse, SetItemDragStartPosition),
+        /// which the drag adds to the mouse.</summary>
+        internal override float FCB
+        {
+            get { return m_iXShiftPix; }
+            set { m_iXShiftPix = (int)value; }
+        }
+
+        internal override float GCB
+        {
+            get { return m_iYShiftPix; }
+            set { m_iYShiftPix = (int)value; }
+        }
+
+        /// <summary>Where the drag of the marker started (the press point), from which the frame draws a dragged chart
+        /// marker (with how far it has been dragged, SO/TO, and where it was grabbed, FCB/GCB).</summary>
+        internal override int QO
+        {
+            get { return NE; }
+        }
+
+        internal override int RO
+        {
+            get { return OE; }
         }
 
         /// <summary>Releases the marker's draw data.</summary>
