@@ -667,11 +667,14 @@ namespace Arction.Wpf.Charting
         }
         internal System.Collections.Generic.List<SeriesBaseXY> GetSeriesByMouseOrder()
         {
-            // The XY view's series in the order the mouse meets them: the one drawn last (on top) first.
+            // The XY view's series in the order the mouse meets them: the one drawn last (on top) first. The block series
+            // (drawn after the line series) are not in GetAll2DSeries.
             List<SeriesBaseXY> series = new List<SeriesBaseXY>();
             if (m_viewXY != null)
             {
                 series.AddRange(m_viewXY.GetAll2DSeries());
+                series.AddRange(m_viewXY.m_listSampleDataBlockSeries);
+                series.AddRange(m_viewXY.m_listLiteLineSeries);
                 series.Reverse();
             }
             return series;

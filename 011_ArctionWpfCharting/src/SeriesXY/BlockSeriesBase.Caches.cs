@@ -101,6 +101,31 @@ namespace Arction.Wpf.Charting.SeriesXY
             m_realPointCount = block.Length;
         }
 
+        /// <summary>
+        /// Whether the point is over the line the last frame drew (m_realPointCount samples, a line from two): inside the
+        /// graph and, when limited, the Y axis segment (the base test); then near the line through the samples about x,
+        /// placed through the series' axes as the frame maps them, tested as the point line series test their line
+        /// (HitTestShape). A series the frame drew no line of (a lite line series) is not hit.
+        /// </summary>
+        public override bool IsMouseOver(int x, int y)
+        {
+            SampleDataBlockSeries series = this as SampleDataBlockSeries;
+            if (series == null || m_realPointCount < 2 || !base.IsMouseOver(x, y))
+                return false;
+            HitTestShape line = new HitTestShape();
+            double minX, maxX;
+            m_axisX.CoordToValue((int)(x - line.Tolerance), out minX, false);
+            m_axisX.CoordToValue((int)(x + line.Tolerance), out maxX, false);
+            lock (m_lockPointsChanged)
+            {
+                int first, last;
+                series.GetSampleRange(System.Math.Min(minX, maxX), System.Math.Max(minX, maxX), out first, out last);
+                for (int i = first; i <= last; i++)
+                    line.Points.Add(new System.Drawing.PointF(m_axisX.ValueToCoord(series.GetXValue(i)), m_axisY.ValueToCoord(series.m_samples[i])));
+            }
+            return line.IsMouseOver(x, y);
+        }
+
         /// <summary>Set by the drawing when it asks for the series' coordinates for the multi-series draw data.</summary>
         internal bool cjlcc;
 

@@ -40,7 +40,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         /// <summary>
         /// Builds the polygon's geometry for drawMode 0 (kept in the page's lists) or 1 (kept in the single fields):
-        /// the fill stencil, the bounding rectangle the fill is drawn in, and the outline when the border is shown.
+        /// the fill stencil, the bounding rectangle the fill is drawn in, and the outline when the border is shown, from the
+        /// corner points on screen, which are kept in cjljm (the vector export and the hit test read them).
         /// Without the engine, the axes or three corners nothing is built.
         /// </summary>
         internal void yvwga(float segmentTop, float segmentHeight, double rangeMin, double rangeMax, int drawMode, RectangleRD clipRect)
@@ -52,6 +53,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             {
                 return;
             }
+            cjljm = points;
             float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue, sumX = 0, sumY = 0;
             Arction.RenderingDefinitions.PointFloat[] closed = new Arction.RenderingDefinitions.PointFloat[points.Length + 1];
             for (int i = 0; i < points.Length; i++)

@@ -225,6 +225,28 @@ namespace Arction.Wpf.Charting.SeriesXY
             }
         }
 
+        /// <summary>
+        /// Whether the point is over the polygon where the last frame drew it (034's polygon hit test, on what this
+        /// build's frame keeps): inside the graph and, when limited, the Y axis segment (the base test); then inside the
+        /// fill or on the border, from the corner points yvwga made the fill stencil and the outline of (cjljm).
+        /// </summary>
+        public override bool IsMouseOver(int x, int y)
+        {
+            Arction.RenderingDefinitions.PointFloat[] points = cjljm;
+            if (!cjljj || points == null || !base.IsMouseOver(x, y))
+                return false;
+            // Fill first, then the border outline.
+            if (MathRoutines.IsPointInPolygon(new Arction.Wpf.Charting.PointFloat(x, y), points.ToWpf()))
+                return true;
+            if (!m_bBorderVisible)
+                return false;
+            HitTestShape border = new HitTestShape();
+            foreach (Arction.RenderingDefinitions.PointFloat point in points)
+                border.Points.Add(new System.Drawing.PointF(point.X, point.Y));
+            border.Points.Add(border.Points[0]);
+            return border.IsMouseOver(x, y);
+        }
+
         public override void Clear()
         {
             Points = new PointDouble2D[0];

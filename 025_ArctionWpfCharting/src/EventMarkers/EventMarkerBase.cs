@@ -181,19 +181,6 @@ namespace Arction.Wpf.Charting.EventMarkers
             return m_OldMouseState != m_mouseState;
         }
 
-        public override bool IsMouseOver(int x, int y, bool useDIP = false)
-        {
-            if (useDIP)
-                MouseItemBase.KIC(ref x, ref y);
-
-            // Bounds are inclusive on all four edges; empty rectangles from invalidation only
-            // match at 0,0.
-            if (x >= m_rectSymbolPage0.X && x <= m_rectSymbolPage0.Right && y >= m_rectSymbolPage0.Y && y <= m_rectSymbolPage0.Bottom) return true;
-            if (x >= m_rectSymbolPage1.X && x <= m_rectSymbolPage1.Right && y >= m_rectSymbolPage1.Y && y <= m_rectSymbolPage1.Bottom) return true;
-
-            return false;
-        }
-
         internal override bool TDC(INodeOwner owner)
         {
             var bRet = base.TDC(owner);

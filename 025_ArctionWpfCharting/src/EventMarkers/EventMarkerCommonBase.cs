@@ -251,6 +251,25 @@ namespace Arction.Wpf.Charting.EventMarkers
         }
 
         /// <summary>
+        /// Hit test against the symbol rectangle on either page (the mouse handling's test). Edges count as inside
+        /// because both comparisons include equality.
+        /// </summary>
+        public override bool IsMouseOver(int x, int y)
+        {
+            return
+                  (x >= m_rectSymbolPage0.X && x <= m_rectSymbolPage0.Right && y >= m_rectSymbolPage0.Y && y <= m_rectSymbolPage0.Bottom)
+               || (x >= m_rectSymbolPage1.X && x <= m_rectSymbolPage1.Right && y >= m_rectSymbolPage1.Y && y <= m_rectSymbolPage1.Bottom);
+        }
+
+        /// <summary>The same test from device-independent units with useDIP.</summary>
+        public override bool IsMouseOver(int x, int y, bool useDIP = false)
+        {
+            if (useDIP)
+                MouseItemBase.KIC(ref x, ref y);
+            return IsMouseOver(x, y);
+        }
+
+        /// <summary>
         /// Serialization skips owner links, so children are relinked to this marker after loading.
         /// </summary>
         [System.Runtime.Serialization.OnDeserialized]

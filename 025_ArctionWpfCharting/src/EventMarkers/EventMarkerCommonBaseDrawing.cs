@@ -25,12 +25,18 @@ namespace Arction.Wpf.Charting.EventMarkers
         [System.NonSerialized]
         internal PointShapeData pointShapeData;
 
-        // Bounds of the drawn marker, for the mouse tests.
-        [System.NonSerialized]
-        internal RectangleRD m_measuredObjectBounds;
+        // Bounds of the drawn marker on page 0 and page 1 (011's names), the symbol rectangles the mouse test reads.
+        internal RectangleRD m_measuredObjectBounds
+        {
+            get { return m_rectSymbolPage0; }
+            set { m_rectSymbolPage0 = value; }
+        }
 
-        [System.NonSerialized]
-        internal RectangleRD m_measuredObjectBoundsTransformed;
+        internal RectangleRD m_measuredObjectBoundsTransformed
+        {
+            get { return m_rectSymbolPage1; }
+            set { m_rectSymbolPage1 = value; }
+        }
 
         [System.NonSerialized]
         internal RectangleRD m_rectFBounds;

@@ -79,11 +79,13 @@ namespace Arction.Wpf.Charting.EventMarkers
 		[NonSerialized]
 		internal DrawData m_markerDrawData;
 		/// <summary>
-		/// This holds the screen coordinate of the Y-axis marker line used for hit testing. -1
-		/// means not yet drawn.
+		/// This holds the screen coordinate of the Y-axis marker line used for hit testing: the X the frame drew the
+		/// line at (xPreviousLine), -1000 when not drawn.
 		/// </summary>
-		[NonSerialized]
-		internal int m_oldLinesAreaY = -1;
+		internal int m_oldLinesAreaY
+		{
+			get { return xPreviousLine; }
+		}
 		/// <summary>
 		/// This starts as true and is updated by IsMouseOver for the Normal event type.
 		/// </summary>
@@ -375,14 +377,14 @@ namespace Arction.Wpf.Charting.EventMarkers
 
 		#endregion public properties
 
-		public override bool IsMouseOver(int x, int y, bool useDIP = false)
+		public override bool IsMouseOver(int x, int y)
 		{
 			// In the Normal event type, the flag is set on every hit test and cleared again when
 			// the base hit test fails.
 			if (this.m_mouseEventType == MouseEventType.Normal)
 				isDragging = true;
 
-			if (base.IsMouseOver(x, y,useDIP))
+			if (base.IsMouseOver(x, y))
 			{
 				return true;
 			}
