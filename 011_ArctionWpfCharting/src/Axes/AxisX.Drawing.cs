@@ -318,7 +318,7 @@ namespace Arction.Wpf.Charting.Axes
         internal int m_currentStateIndex;
         internal int m_selectedPage;
 
-        /// <summary>Widths of the labels last drawn (pixels).</summary>
+        /// <summary>Widths of the labels last measured (MeasureHeight), in axis order (pixels).</summary>
         internal List<float> LabelWidths = new List<float>();
 
         internal List<CustomAxisTick> m_arrCustomTicks

@@ -41,7 +41,8 @@ namespace Arction.Wpf.Charting.Axes
 
         /// <summary>
         /// Height of the axis (major tick, label gap, label line and title) measured with the graphics; kept in
-        /// MeasuredHeight. The width the axis gets is not needed for a horizontal axis' height.
+        /// MeasuredHeight. The labels at the ticks that width is divided into (as CalculateTicks divides the graph) are
+        /// measured into LabelWidths, in axis order.
         /// </summary>
         internal float MeasureHeight(AxisLayout layout, int index, double min, double max, Graphics graphics, float width, bool remeasure)
         {
@@ -55,6 +56,15 @@ namespace Arction.Wpf.Charting.Axes
                 if (m_labelsFont.m_fontWinforms == null)
                     m_labelsFont.CalculateWinformsFont();
                 height += m_iLabelTickGap + MeasureTextHeight(RLC(max), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics);
+                LabelWidths.Clear();
+                string numberFormat = m_strLabelsNumberFormat, timeFormat = m_strLabelsTimeFormat, format = "0";
+                float labelWidth = Math.Max(1f, Math.Max(GetTextWidth(RLC(min), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics), GetTextWidth(RLC(max), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics)));
+                int count = m_bAutoDivSpacing ? Math.Max(1, (int)(width / labelWidth)) : m_iMajorDivCount;
+                foreach (double tick in CalculateRealValues(min, max, 0, count, ref numberFormat, ref timeFormat, ref format) ?? new double[0])
+                {
+                    if (min <= tick && tick <= max)
+                        LabelWidths.Add(GetTextWidth(RLC(tick), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics));
+                }
             }
             MeasuredHeight = height;
             return height;

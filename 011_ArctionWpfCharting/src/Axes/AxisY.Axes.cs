@@ -216,7 +216,9 @@ namespace Arction.Wpf.Charting.Axes
         internal YAxisExplicitAutoPlacementSide m_eExplicitAutoPlacementSide = YAxisExplicitAutoPlacementSide.Left;
 
         /// <summary>
-        /// Width of the axis: axis line, major ticks, label gap and the widest label; leftPortion gets the share of the
+        /// Width of the axis: axis line, major ticks, label gap, the widest label and the title (its text turned by its
+        /// angle, measured with the graphics): with the layout's title autoplacement the drawing sets it beyond the labels,
+        /// else at its distance from the axis. leftPortion gets the share of the
         /// width left of the axis line (1 for a left-aligned axis, 0.5 for a centred one, 0 for a right one), which
         /// UpdateViewXYAxisLayout multiplies by the width.
         /// </summary>
@@ -225,6 +227,16 @@ namespace Arction.Wpf.Charting.Axes
             float width = (float)m_dAxisThickness + getAbsoluteExternalTickLength();
             if (m_bLabelsVisible)
                 width += m_iLabelTickGap + MaxLabelWidth;
+            if (m_title != null && m_title.m_bVisible && m_title.m_font != null && graphics != null)
+            {
+                if (m_title.m_font.m_fontWinforms == null)
+                    m_title.m_font.CalculateWinformsFont();
+                float titleWidth = AxisX.GetTextWidth(m_title.m_strTitleText, m_title.m_font.m_fontWinforms, m_title.m_dAngle, graphics);
+                if (layout != null && layout.m_bYAxisTitleAutoplacement)
+                    width += titleWidth;
+                else
+                    width = Math.Max(width, m_title.m_iDistanceFromAxis + titleWidth);
+            }
             if (m_enumAlignment == AlignmentHorizontal.Left)
                 leftPortion = 1d;
             else if (m_enumAlignment == AlignmentHorizontal.Center)

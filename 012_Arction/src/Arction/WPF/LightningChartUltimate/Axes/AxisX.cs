@@ -96,11 +96,10 @@ namespace Arction.Wpf.Charting.Axes
 
         internal Arction.Wpf.Charting.Titles.AxisXTitle m_units;
 
-        [NonSerialized]
-        internal Rectangle m_rcPrimaryArea = Rectangle.Empty;
+        // The two pages the screen frame draws the axis' series in (primary; secondary, the sweep's second page).
+        internal Rectangle m_rcPrimaryArea => m_rectRender;
 
-        [NonSerialized]
-        internal Rectangle m_rcSecondaryArea = Rectangle.Empty;
+        internal Rectangle m_rcSecondaryArea => m_rectRenderGap;
 
         [NonSerialized]
         internal float m_fWidthOfLabelsTitleRot;
