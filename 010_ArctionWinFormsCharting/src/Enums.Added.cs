@@ -1445,12 +1445,6 @@ namespace Arction.WinForms.Charting
         None,
     }
 
-    public enum MouseHitTestState
-    {
-        None,
-    }
-
-
     public enum Dirty
     {
         None,

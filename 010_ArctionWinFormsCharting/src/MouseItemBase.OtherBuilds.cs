@@ -212,11 +212,6 @@ namespace Arction.WinForms.Charting
             return OnMouseEvent(e, type, a, b, c);
         }
 
-        internal virtual bool ProcessMouseEvent(MouseEventArgs e, MouseEventType type, MouseHitTestState state, bool a, bool b, bool c)
-        {
-            return OnMouseEvent(e, type, a, b, c);
-        }
-
         internal virtual bool ManageObjectMouse(MouseEventArgs e, MouseEventType type, MouseKeys keys, bool a, bool b, bool c)
         {
             return OnMouseEvent(e, type, a, b, c);

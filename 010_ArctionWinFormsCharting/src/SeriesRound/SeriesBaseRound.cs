@@ -57,9 +57,12 @@ namespace Arction.WinForms.Charting.SeriesRound
         [NonSerialized]
         internal bool AB;
 
-        /// <summary>Keeps a drag across a click or button release (unset: the drag ends there; written for this build).</summary>
-        [NonSerialized]
-        internal bool m_bMOH;
+        /// <summary>The mouse is over the series (the mouse pass's hit test writes it): a drag ends on a click or button
+        /// release away from the series.</summary>
+        internal bool m_bMOH
+        {
+            get { return m_bMouseIsOver; }
+        }
 
         /// <summary>The series reports a change, so that it is drawn again (the view's name; written for this build).</summary>
         internal void SetDirty(bool dataAreas)
@@ -332,7 +335,7 @@ namespace Arction.WinForms.Charting.SeriesRound
             PointsChanged(this, this, 32u, "");
         }
 
-        internal override bool ProcessMouseEvent(MouseEventArgs _eArgs, MouseEventType _eventType, MouseHitTestState _hitTestState, bool _beforeBegin, bool _OutsideChartGraphArea, bool _insideChartGraphArea)
+        internal override bool ProcessMouseEvent(MouseEventArgs _eArgs, MouseEventType _eventType, MouseActionSorce _hitTestState, bool _beforeBegin, bool _OutsideChartGraphArea, bool _insideChartGraphArea)
         {
 
             // With interaction off, no renderer, or a clipped series and the mouse outside the

@@ -2133,9 +2133,9 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>
         /// Method for handling mouse events.
         /// </summary>
-        internal override bool EFC(MouseEventArgs e, MouseEventType eventType, A.MB mouseInfo, bool cursorHandled, bool covered, bool option)
+        internal override bool ProcessMouseEvent(MouseEventArgs e, MouseEventType eventType, MouseActionSorce mouseInfo, bool cursorHandled, bool covered, bool option)
         {
-            bool bBaseChanged = base.EFC(e, eventType, mouseInfo, cursorHandled, covered, option);
+            bool bBaseChanged = base.ProcessMouseEvent(e, eventType, mouseInfo, cursorHandled, covered, option);
             bool bCellChanged = false;
 
             int lastCellColumn = KGB;
@@ -2148,7 +2148,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             float nearestCellCornerCoordY = 0;
             IntensityPoint nearestCellCorner = default(IntensityPoint);
 
-            // The series only counts as hovered when no other item covers it.
+            // The series only counts as hovered inside the graph (covered: the views pass whether the pointer is outside it).
             ZO = IsMouseOver(m_iMouseX, m_iMouseY, false) && !covered;
 
             bool isLMBDown = e.Button == MouseButtons.Left;

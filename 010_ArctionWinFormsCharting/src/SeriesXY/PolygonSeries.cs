@@ -671,9 +671,9 @@ namespace Arction.WinForms.Charting.SeriesXY
 			WEC(this, this, 32u, "");
 		}
 
-		internal override bool EFC(MouseEventArgs mouseEventArgs, MouseEventType mouseEvent, MB mouseButtons, bool bHandled, bool bClick, bool bFromHScroll)
+		internal override bool ProcessMouseEvent(MouseEventArgs mouseEventArgs, MouseEventType mouseEvent, MouseActionSorce mouseButtons, bool bHandled, bool bClick, bool bFromHScroll)
 		{
-			bool result = base.EFC(mouseEventArgs, mouseEvent, mouseButtons, bHandled, bClick, bFromHScroll);
+			bool result = base.ProcessMouseEvent(mouseEventArgs, mouseEvent, mouseButtons, bHandled, bClick, bFromHScroll);
 			// Whenever MO and LO differ, cached draw data is discarded so the next GHC pass
 			// rebuilds it; the border colour there depends on LO.
 			if (MO != LO)

@@ -444,7 +444,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
 							{
 								PointLineSeriesPolar s = m_listPolarLineSeries[i];
 
-								s.EFC(eventArguments, eventType, MB.F, false, bIsOutsideGraphArea, false);
+								s.ProcessMouseEvent(eventArguments, eventType, MouseActionSorce.Control, false, bIsOutsideGraphArea, false);
 
 								if (s.LO != 0)
 								{
@@ -462,7 +462,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
 							{
 								AreaSeriesPolar s = m_listAreaSeriesPolar[i];
 
-								s.EFC(eventArguments, eventType, MB.F, false, bIsOutsideGraphArea, false);
+								s.ProcessMouseEvent(eventArguments, eventType, MouseActionSorce.Control, false, bIsOutsideGraphArea, false);
 
 								if (s.LO != 0)
 
