@@ -206,7 +206,8 @@ namespace Arction.WinForms.Charting
         }
 
         /// <summary>The mouse pass the views hand an item (move, press, release, click); the line series cursor,
-        /// band, annotation and constant line override it with their own steps.</summary>
+        /// band, annotation, constant line, axes, scroll bars, event markers, intensity, polygon and round series
+        /// override it with their own steps.</summary>
         internal virtual bool ProcessMouseEvent(MouseEventArgs e, MouseEventType type, MouseActionSorce source, bool a, bool b, bool c)
         {
             return OnMouseEvent(e, type, a, b, c);
