@@ -378,7 +378,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 					int finalLineColor = this.m_lineStyle.m_color.ToArgb();
 
 					//In case of mouse over highlight, line appearance is modified according to simple or series setting.
-					if (MouseHighlight != MouseOverHighlight.None && LO != ObjectMouseState.Drag)
+					if (MouseHighlight != MouseOverHighlight.None && LO != ObjectMouseState.Idle && LO != ObjectMouseState.Drag)
 					{
 						MouseOverHighlight finalOverlightColorMode = m_mouseHighlight;
 						if (finalOverlightColorMode == MouseOverHighlight.Simple)

@@ -203,7 +203,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         }
 
         /// <summary>Highlighting under the mouse, and whether the series is highlighted now.</summary>
-        internal MouseOverHighlight m_mouseHighlight = MouseOverHighlight.None;
+        internal MouseOverHighlight m_mouseHighlight = MouseOverHighlight.Simple;
         [NonSerialized]
         internal bool AB;
 
