@@ -310,7 +310,10 @@ namespace Arction.Wpf.Charting.Axes
         internal ViewXY ParentView;
         internal fxplw cjlzu;
         internal ViewXY m_viewRelated;
+        /// <summary>Height of the labels below the axis (011: cjlxf, 025: DG), measured by MeasureHeight; -1: measure again.</summary>
         internal float m_fLabelAreaSize;
+        internal ref float cjlxf => ref m_fLabelAreaSize;
+        internal ref float DG => ref m_fLabelAreaSize;
         internal int m_iRenderPass;
         internal bool m_bRenderPending;
         internal float MeasuredHeight;

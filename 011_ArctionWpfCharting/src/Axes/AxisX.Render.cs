@@ -41,21 +41,25 @@ namespace Arction.Wpf.Charting.Axes
 
         /// <summary>
         /// Height of the axis (major tick, label gap, label line and title) measured with the graphics; kept in
-        /// MeasuredHeight. The labels at the ticks that width is divided into (as CalculateTicks divides the graph) are
+        /// MeasuredHeight, the label line's height in m_fLabelAreaSize (the frame sets it to -1 to have it measured again).
+        /// With the layout's title autoplacement the drawing sets the title beyond the labels, else at its distance from
+        /// the axis. The labels at the ticks that width is divided into (as CalculateTicks divides the graph) are
         /// measured into LabelWidths, in axis order.
         /// </summary>
         internal float MeasureHeight(AxisLayout layout, int index, double min, double max, Graphics graphics, float width, bool remeasure)
         {
-            if (!remeasure && MeasuredHeight > 0)
+            if (!remeasure && MeasuredHeight > 0 && m_fLabelAreaSize >= 0)
                 return MeasuredHeight;
             float height = (float)m_dAxisThickness;
             if (m_majorTickStyle != null)
                 height += m_majorTickStyle.m_iLineLength;
+            m_fLabelAreaSize = 0;
             if (m_bLabelsVisible && m_labelsFont != null && graphics != null)
             {
                 if (m_labelsFont.m_fontWinforms == null)
                     m_labelsFont.CalculateWinformsFont();
-                height += m_iLabelTickGap + MeasureTextHeight(RLC(max), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics);
+                m_fLabelAreaSize = MeasureTextHeight(RLC(max), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics);
+                height += m_iLabelTickGap + m_fLabelAreaSize;
                 LabelWidths.Clear();
                 string numberFormat = m_strLabelsNumberFormat, timeFormat = m_strLabelsTimeFormat, format = "0";
                 float labelWidth = Math.Max(1f, Math.Max(GetTextWidth(RLC(min), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics), GetTextWidth(RLC(max), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics)));
@@ -65,6 +69,16 @@ namespace Arction.Wpf.Charting.Axes
                     if (min <= tick && tick <= max)
                         LabelWidths.Add(GetTextWidth(RLC(tick), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics));
                 }
+            }
+            if (m_title != null && m_title.m_bVisible && m_title.m_font != null && graphics != null)
+            {
+                if (m_title.m_font.m_fontWinforms == null)
+                    m_title.m_font.CalculateWinformsFont();
+                float titleHeight = MeasureTextHeight(m_title.m_strTitleText, m_title.m_font.m_fontWinforms, m_title.m_dAngle, graphics);
+                if (layout != null && layout.m_bXAxisTitleAutoplacement)
+                    height += titleHeight;
+                else
+                    height = Math.Max(height, m_title.m_iDistanceFromAxis + titleHeight);
             }
             MeasuredHeight = height;
             return height;

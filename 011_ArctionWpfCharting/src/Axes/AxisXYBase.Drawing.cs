@@ -32,7 +32,7 @@ namespace Arction.Wpf.Charting.Axes
             }
         }
 
-        /// <summary>Widest label (pixels) as last measured by the drawing.</summary>
+        /// <summary>Widest label (pixels) as last measured by the layout (011: cjlwo); -1: measure again.</summary>
         internal int RF;
 
         /// <summary>End point labels are drawn while the major ticks are fewer than the threshold (-1: always).</summary>
@@ -50,8 +50,7 @@ namespace Arction.Wpf.Charting.Axes
 
         // Other values the drawing keeps on the axis.
         internal double cjmap;
-        internal float cjlxf;
-        internal int cjlwo;
+        internal ref int cjlwo => ref RF;
         internal ColorRD cjmar;
         internal ref RectangleF cjlym => ref GM;
         internal int m_fSize;

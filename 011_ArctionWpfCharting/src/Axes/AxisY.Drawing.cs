@@ -40,7 +40,10 @@ namespace Arction.Wpf.Charting.Axes
 
         internal double[] cjmbr;
         internal double m_strip1_temp;
-        internal float m_fThicknessLabelsDrawnSpecial;
+        /// <summary>Width of the labels beside the axis (011's drawing): the widest label the layout measured (RF).</summary>
+        internal float cjlxf { get { return RF; } set { RF = (int)value; } }
+        /// <summary>025's pan sets it to 0 at each step of a Y pan (nothing reads it; the X axis' DG is its label height).</summary>
+        internal float DG;
         internal DrawData cjkna;
         internal DrawData cjmba;
         internal List<global::A.EH> NL;
@@ -91,7 +94,6 @@ namespace Arction.Wpf.Charting.Axes
 
         internal ref RectangleF cjlyo => ref IM;
         internal ref RectangleF cjlyn => ref HM;
-        internal float m_labelsLinesPerLabel;
 
         /// <summary>Pixel to value (011's name of CoordToValue).</summary>
         internal bool tgprj(float coordY, out double value)

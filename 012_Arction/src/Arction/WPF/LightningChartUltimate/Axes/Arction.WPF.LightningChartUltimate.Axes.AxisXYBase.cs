@@ -1403,7 +1403,7 @@ namespace Arction.Wpf.Charting.Axes
 		}
 
 		// A pan's range too (GG, HG), and what it started from: the range (UJ, VJ), the pointer position
-		// (O, P), the pixels moved so far (ZJ, DG), and whether it hit the log scale's clamp (KG).
+		// (O, P), the pixels moved so far (ZJ), and whether it hit the log scale's clamp (KG).
 		internal double GG
 		{
 			get { return m_dTempStoredRange_Min; }
@@ -1433,7 +1433,6 @@ namespace Arction.Wpf.Charting.Axes
 		internal int O;
 		internal int P;
 		internal int ZJ;
-		internal float DG;
 		internal bool KG;
 
 		// What a mouse drag on the axis does (the views' names): drawing mode (ChartBuilding: a series is being
