@@ -570,11 +570,15 @@ namespace Arction.Wpf.Charting
                                     if (iAssignXAxis == 0)
                                     {
                                         series.ZLB[seriesBufferIndex].H(series.BMB);
+                                        series.m_listMouseHitPointsShapeLineRuntime.Clear();
                                     }
                                     else
                                     {
                                         series.AMB.Add(series.BMB);
                                     }
+                                    // The line is hit where it is drawn: the segment's points join the hit shapes as its
+                                    // draw data joins the buffer (ZLB's replaces what it held).
+                                    series.m_listMouseHitPointsShapeLineRuntime.Add(new SeriesXY.HitTestShape { Points = points.Select(p => new PointF(p.X, p.Y)).ToList() });
 
                                     // BMB now belongs to the buffer, so it is cleared. Otherwise
                                     // the next segment, or the DisposeAndNull at 282 on the next
@@ -668,6 +672,11 @@ namespace Arction.Wpf.Charting
 
                         if (xax.m_enumScrollMode == XAxisScrollMode.Scrolling)
                         {
+                            // The hit shapes move with the line's draw data.
+                            foreach (SeriesXY.HitTestShape shape in series.m_listMouseHitPointsShapeLineRuntime)
+                                for (int p = 0; p < shape.Points.Count; p++)
+                                    shape.Points[p] = new PointF(shape.Points[p].X + fUnitXScrollSpeed, shape.Points[p].Y);
+
                             // A shift-only update moves the existing data. Other scrolling updates
                             // combine it, and data breaking decides the flag only for KBB equal to
                             // ZB.C with width above 1.
@@ -911,6 +920,12 @@ namespace Arction.Wpf.Charting
                                     m_rd.MakeShapeListDrawData(ref series.CMB, pointCoords, ExtensionsClass.YC(series.m_pointStyle), !series.m_bMouseInteraction, usePixels, pointsCalcPack.A, coloringTarget);
                                 }
                             }
+
+                            // The points are hit where they are drawn: a dot of half the point's width at each.
+                            if (iAssignXAxis == 0)
+                                series.m_listMouseHitPointsShapeRuntime.Clear();
+                            foreach (Arction.RenderingDefinitions.PointFloat point in pointCoords)
+                                series.m_listMouseHitPointsShapeRuntime.Add(new SeriesXY.HitTestShape { Points = { new PointF(point.X, point.Y) }, Tolerance = series.m_fPointRenderWidth / 2 });
                         }
                     }
                     else
@@ -967,6 +982,10 @@ namespace Arction.Wpf.Charting
 
                             if (xax.m_enumScrollMode == XAxisScrollMode.Scrolling)
                             {
+                                // The hit shapes move with the points' draw data.
+                                foreach (SeriesXY.HitTestShape shape in series.m_listMouseHitPointsShapeRuntime)
+                                    shape.Points[0] = new PointF(shape.Points[0].X + fUnitXScrollSpeed, shape.Points[0].Y);
+
                                 if (shiftPoints)
                                 {
                                     combinedPoints = m_rd.ShiftDataX(series.DMB[seriesBufferIndex].L, fUnitXScrollSpeed);

@@ -62,8 +62,9 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal bool[] m_pointTextureData;
         internal ObjectMouseState m_enumMouseState;
         internal int OMB;
-        internal bool[] SMB;
-        internal PointFloat MMB;
+        // The point pixel mask, its row width and where it is drawn (025's names) are 012's, which the hit test reads.
+        internal bool[] SMB { get { return m_lineImagePixelsMask; } set { m_lineImagePixelsMask = value; } }
+        internal PointFloat MMB { get { return m_ptfRenderOffset; } set { m_ptfRenderOffset = value; } }
         internal int m_iPrevFirstIndex;
         internal int m_iPrevLastIndex;
         internal float cjlim;
@@ -75,7 +76,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal int m_lineVertexBufferPrimitiveCount;
         internal int m_textureWidth;
         internal bool m_bNoRepetition;
-        internal int TMB;
+        internal int TMB { get { return m_iPixelBufferIterateWidth; } set { m_iPixelBufferIterateWidth = value; } }
         internal bool m_bOnlyShowMarkersWhenNotFull;
         internal int m_iEventMarkerCount;
         internal bool JMB;
