@@ -6,11 +6,12 @@ namespace Arction.Wpf.Charting
 {
     public partial class MouseItemBase
     {
-        /// <summary>Handles a mouse event on the item (inside the graph area the item tests the mouse itself, outside it
-        /// is not under the mouse); true when its state changed.</summary>
+        /// <summary>Handles a mouse event on the item (the item tests the mouse itself, inside the graph area or outside
+        /// it, as legend boxes and titles lie; isGraphPointerInside is for the move step's cursor); true when its state
+        /// changed.</summary>
         internal virtual bool HandleMouseActionItem(MouseEventArgs e, MouseEventType mouseEventType, MouseHitInfo hitInfo, bool isGraphPointerInside, bool bIsPartOfDragablePoints)
         {
-            return HandleMouse(e, mouseEventType, isGraphPointerInside ? OverState.Unknown : OverState.Off, false, false);
+            return HandleMouse(e, mouseEventType, OverState.Unknown, false, false);
         }
 
         /// <summary>The XY series' name of the same step.</summary>

@@ -33,7 +33,13 @@ namespace Arction.Wpf.Charting.Titles
         internal bool m_bFixedSize;
 
         internal RectangleRD m_locatorBmpText;
-        internal RectangleRD m_rectTitleActual;
+
+        /// <summary>The title's drawn rectangle (snapped to whole pixels): the hit test's m_rectDraw.</summary>
+        internal RectangleRD m_rectTitleActual
+        {
+            get { return m_rectDraw; }
+            set { m_rectDraw = System.Drawing.Rectangle.Truncate(value); }
+        }
 
         /// <summary>The title is cut to the chart's edges when its text is wider than the chart.</summary>
         internal void CalcCutOnEdgesLimit(System.Windows.FrameworkElement chart)

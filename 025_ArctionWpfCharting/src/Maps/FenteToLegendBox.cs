@@ -960,7 +960,20 @@ namespace Arction.Wpf.Charting.Maps
         #endregion
 
         /// <summary>
-        /// Checks whether mouse is over this legend box.
+        /// Checks whether mouse is over this legend box (the mouse handling's test).
+        /// </summary>
+        /// <param name="x">Mouse coordinates.</param>
+        /// <param name="y">Mouse coordinates.</param>
+        /// <returns>True if mouse coordinate is over this legend box; otherwise false.</returns>
+        public override bool IsMouseOver(int x, int y)
+        {
+            // Edges count as inside; the bounds are those of the last draw.
+            return x >= m_rectangleBoundsCurrent.X && x <= m_rectangleBoundsCurrent.Right
+                && y >= m_rectangleBoundsCurrent.Y && y <= m_rectangleBoundsCurrent.Bottom;
+        }
+
+        /// <summary>
+        /// The same test from device independent pixels with useDIP.
         /// </summary>
         /// <param name="x">Mouse coordinates.</param>
         /// <param name="y">Mouse coordinates.</param>
@@ -970,10 +983,7 @@ namespace Arction.Wpf.Charting.Maps
         {
             if (useDIP)
                 MouseItemBase.ConvertDipToPixels(ref x, ref y);
-
-            // Edges count as inside; the bounds are those of the last draw.
-            return x >= m_rectangleBoundsCurrent.X && x <= m_rectangleBoundsCurrent.Right
-                && y >= m_rectangleBoundsCurrent.Y && y <= m_rectangleBoundsCurrent.Bottom;
+            return IsMouseOver(x, y);
         }
 
         protected override void SetItemDragStartPosition()

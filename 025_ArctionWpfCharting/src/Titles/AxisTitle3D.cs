@@ -103,21 +103,14 @@ namespace Arction.Wpf.Charting.Titles
         }
 
         /// <summary>
-        /// Returns true, if "mouse" coordinates (x,y) are over this object.
+        /// Returns true, if "mouse" coordinates (x,y) are over this object (the mouse handling's test).
         /// </summary>
-        public override bool IsMouseOver(int x, int y, bool useDIP = false)
+        public override bool IsMouseOver(int x, int y)
         {
             bool bOver = false;
             if (!this.m_bMouseInteraction)
             {
                 return bOver;
-            }
-
-            
-            if (useDIP)
-            {
-                //Convert x and y to DIP space
-                MouseItemBase.ConvertFromPixelSpace(ref x, ref y);
             }
 
             // The point is rotated about the center of the rectangle, so the test can then use the
@@ -143,6 +136,14 @@ namespace Arction.Wpf.Charting.Titles
                 bOver = true;
             }
             return bOver;
+        }
+
+        /// <summary>The same test from device-independent units with useDIP.</summary>
+        public override bool IsMouseOver(int x, int y, bool useDIP = false)
+        {
+            if (useDIP)
+                MouseItemBase.ConvertDipToPixels(ref x, ref y);
+            return IsMouseOver(x, y);
         }
 
         /// <summary>

@@ -681,11 +681,8 @@ namespace Arction.Wpf.Charting.Titles
 		public RoundAxisTitle():base(){}
 		public RoundAxisTitle(IChartNode owner):base(owner){}
 
-		public override bool IsMouseOver(int x, int y, bool useDIP = false)
+		public override bool IsMouseOver(int x, int y)
 		{
-			if(useDIP)
-				MouseItemBase.ConvertDipToPixels(ref x, ref y);
-
 			// The point is rotated about the centre of the draw rectangle by the draw angle, so
 			// the hit test can use the unrotated, axis-aligned rectangle.
 			if(m_dDrawAngle != 0)
@@ -710,6 +707,14 @@ namespace Arction.Wpf.Charting.Titles
 			}
 
 			return false;
+		}
+
+		// The same test from device-independent units with useDIP.
+		public override bool IsMouseOver(int x, int y, bool useDIP = false)
+		{
+			if(useDIP)
+				MouseItemBase.ConvertDipToPixels(ref x, ref y);
+			return IsMouseOver(x, y);
 		}
 
 		public override string ToString()

@@ -420,8 +420,8 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// The mouse item's step (MouseItemBase.LOB) for an item moved by the mouse: its move step, outside the
-        /// graph area without the item under the mouse (the annotations override this and call it first).
+        /// The mouse item's step (MouseItemBase.LOB) for an item moved by the mouse: its move step, where the item
+        /// tests the mouse itself, in the graph area or outside it (the annotations override this and call it first).
         /// </summary>
         internal override bool LOB(System.Windows.Input.MouseEventArgs e, MouseEventType eventType, global::A.HI hitInfo, bool bSkipCursorChange, bool bOutsideGraphMargins)
         {

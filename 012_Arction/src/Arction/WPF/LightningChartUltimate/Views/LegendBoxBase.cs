@@ -225,9 +225,12 @@ namespace Arction.Wpf.Charting.Views {
 		public static readonly DependencyProperty UseSeriesTitlesColorsProperty = DependencyProperty.Register("UseSeriesTitlesColors", typeof(bool), typeof(LegendBoxBase), new PropertyMetadata(false, new PropertyChangedCallback(LegendBoxBase.UseSeriesTitlesColorsChanged)));
 
 		/// <summary>
-		/// Last laid-out border rectangle. It is used for hit testing and as the drag start point.
+		/// Last drawn border rectangle (the bounds the frame's box drawing writes, cjknn). It is used for hit testing
+		/// and as the drag start point.
 		/// </summary>
-		internal System.Drawing.Rectangle m_borderRect = new System.Drawing.Rectangle();
+		internal System.Drawing.Rectangle m_borderRect {
+			get { return System.Drawing.Rectangle.Truncate(cjknn); }
+		}
 
 		/// <summary>
 		/// Gets or sets if use series title color. If false, uses Items color. This is a dependency property.
@@ -1175,12 +1178,19 @@ namespace Arction.Wpf.Charting.Views {
 		}
 
 		// Dragging state (012's letters): the box's corner when the drag started (T, U) and the movement
-		// since (V, AB), whether it was moved by the mouse (HB), the axes its position is kept in (IB, JB;
-		// KB in a polar view) and that position in axis values (GB).
+		// since (V, AB: the drag's movement from the press, m_iMouseXChange/m_iMouseYChange), whether it was
+		// moved by the mouse (HB), the axes its position is kept in (IB, JB; KB in a polar view) and that
+		// position in axis values (GB).
 		internal int T;
 		internal int U;
-		internal int V;
-		internal int AB;
+		internal int V {
+			get { return m_iMouseXChange; }
+			set { m_iMouseXChange = value; }
+		}
+		internal int AB {
+			get { return m_iMouseYChange; }
+			set { m_iMouseYChange = value; }
+		}
 		internal bool HB;
 		internal AxisX IB;
 		internal AxisY JB;
