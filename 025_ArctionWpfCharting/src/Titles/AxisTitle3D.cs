@@ -138,11 +138,14 @@ namespace Arction.Wpf.Charting.Titles
             return bOver;
         }
 
-        /// <summary>The same test from device-independent units with useDIP.</summary>
+        /// <summary>The same test, with useDIP converting the point as the first commit's test did.</summary>
         public override bool IsMouseOver(int x, int y, bool useDIP = false)
         {
             if (useDIP)
-                MouseItemBase.ConvertDipToPixels(ref x, ref y);
+            {
+                //Convert x and y to DIP space
+                MouseItemBase.ConvertFromPixelSpace(ref x, ref y);
+            }
             return IsMouseOver(x, y);
         }
 
