@@ -184,8 +184,8 @@ namespace Arction.WinForms.Charting.EventMarkers
 		/// </summary>
 		protected override void SetItemDragStartPosition()
 		{
-			// The drag shifts are measured from the symbol centre. For example, a symbol at X 100
-			// with width 10 and the mouse at 103 gives a shift of 105 - 103 = 2.
+			// The drag shifts run from the press to the symbol centre. For example, a symbol at X 100
+			// with width 10 pressed at 103 gives a shift of 105 - 103 = 2.
 			m_iLastClickX = m_iMouseX;
 			m_iLastClickY = m_iMouseY;
 
@@ -198,8 +198,8 @@ namespace Arction.WinForms.Charting.EventMarkers
 
 			// m_symbol is used without a null check here, so a symbol must exist when a drag
 			// starts.
-			m_iXShiftPix = (int)(m_iSymbolXPix + (m_symbol.Width / 2f)) - m_iMouseX;
-			m_iYShiftPix = (int)(m_iSymbolYPix + (m_symbol.Height / 2f)) - m_iMouseY;
+			m_iXShiftPix = (int)(m_iSymbolXPix + (m_symbol.Width / 2f)) - MouseDownX;
+			m_iYShiftPix = (int)(m_iSymbolYPix + (m_symbol.Height / 2f)) - MouseDownY;
 		}
 
 		/// <summary>

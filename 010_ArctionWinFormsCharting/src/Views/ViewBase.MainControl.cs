@@ -15,8 +15,8 @@ namespace Arction.WinForms.Charting.Views
             FS = new MouseItemHandle();
         }
 
-        /// <summary>A change reported by a part of the view (its ChartNode.WEC): the view reacts (ItemPropertyChanged),
-        /// then passes the report on to the chart.</summary>
+        /// <summary>A change reported by a part of the view (its ChartNode.WEC): the view reacts (ItemPropertyChanged,
+        /// OnChildPropertyChanged), then passes the report on to the chart.</summary>
         internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
         {
             ItemPropertyChanged(sender, item, flags, name);
@@ -24,7 +24,14 @@ namespace Arction.WinForms.Charting.Views
 
         internal virtual void ItemPropertyChanged(object sourceObject, object item, uint propertyId, string propertyName)
         {
-            ReportChange(sourceObject, item, propertyId, propertyName);
+            OnChildPropertyChanged(sourceObject, item, propertyId, propertyName);
+        }
+
+        /// <summary>A change reported by a part taken from 004 (its series call their view's ChildPropertyChanged, as
+        /// 004's view takes its children's reports): the view reacts in the same way.</summary>
+        public override void ChildPropertyChanged(object sender, object item, uint flags = 0u, string name = "")
+        {
+            OnChildPropertyChanged(sender, item, flags, name);
         }
 
         /// <summary>The wheel zoom of the view; a plain view has none (the XY view zooms in ZFC).</summary>
