@@ -183,5 +183,34 @@ namespace Arction.WinForms.Charting.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// A Y axis label as the chart queues it left of its tick (Near, Center at the tick end) is drawn right-aligned:
+        /// its ink ends at the location and lies left of it.
+        /// </summary>
+        [Fact]
+        public void NearAlignedTextEndsAtItsLocation()
+        {
+            using (var surface = new Control { ClientSize = new Size(80, 40) })
+            using (IRenderingEngine engine = new RenderingEngineGDI.RenderingEngineGDI(surface, RenderDestination.TM, null))
+            {
+                engine.Clear(ColorRD.White);
+                RectangleRD measured = RectangleRD.Empty;
+                engine.DrawRotatedStringBatch(new List<BatchTextDrawItem> { new BatchTextDrawItem(null, null, "100", new PointFloat(41, 20),
+                    new SharedFont("DejaVu Sans", 10), ColorRD.Black, Alignment.Near, Alignment.Center, 0, ref measured) });
+
+                int left = int.MaxValue, right = -1;
+                using (Bitmap frame = Frame(engine))
+                    for (int x = 0; x < frame.Width; x++)
+                        for (int y = 0; y < frame.Height; y++)
+                            if (frame.GetPixel(x, y).R < 128)
+                            {
+                                left = System.Math.Min(left, x);
+                                right = System.Math.Max(right, x);
+                            }
+                Assert.InRange(right, 33, 41);
+                Assert.InRange(left, 10, 30);
+            }
+        }
     }
 }

@@ -117,9 +117,16 @@ namespace Arction.RenderingEngine11
             }
         }
 
+        /// <summary>
+        /// As 008's batch text steps: the alignment moves the location by half the turned text's bounds (near: the bounds
+        /// end at it, center: on it, far: from it), and the text is drawn about that point at its anchor.
+        /// </summary>
         public override void DrawRotatedString(BatchTextDrawItem btdi)
         {
-            DrawRotatedString(btdi.m_strText, btdi.m_pnLocation, btdi.m_pnAnchor, btdi.m_font, btdi.m_color, btdi.m_dAngle, ref btdi.m_rectFTextMeasured);
+            RectangleRD measured = MeasureString(btdi.m_strText, btdi.m_font);
+            RectangleRD turned = CalcRotatedRectBoundsRect(new SizeFloat(measured.Width, measured.Height), btdi.m_dAngle, new PointFloat(0.5f, 0.5f), new PointFloat(0, 0));
+            PointFloat location = new PointFloat(btdi.m_pnLocation.X - (AnchorOf(btdi.m_enumHorizontalAlign) - 0.5f) * turned.Width, btdi.m_pnLocation.Y - (AnchorOf(btdi.m_enumVerticalAlign) - 0.5f) * turned.Height);
+            DrawRotatedString(btdi.m_strText, location, btdi.m_pnAnchor, btdi.m_font, btdi.m_color, btdi.m_dAngle, ref btdi.m_rectFTextMeasured);
         }
 
         public override void DrawRotatedStringBatch(List<BatchTextDrawItem> listItems, bool bRecreateStencilState = false)
@@ -134,7 +141,7 @@ namespace Arction.RenderingEngine11
         public override void DrawRotatedContourStringBatch(List<BatchTextDrawItem> listItems, bool bRecreateStencilState = false)
             => DrawRotatedStringBatch(listItems, bRecreateStencilState);
 
-        /// <summary>Draws the text aligned to the location (near: from it, center: on it, far: up to it).</summary>
+        /// <summary>Draws the text aligned to the location (near: up to it, center: on it, far: from it).</summary>
         public override void DrawString(string text, PointFloat location, SharedFont font, ColorRD color, Alignment horizontalAlign, Alignment verticalAlign)
         {
             PointFloat anchor = new PointFloat(AnchorOf(horizontalAlign), AnchorOf(verticalAlign));
@@ -142,6 +149,6 @@ namespace Arction.RenderingEngine11
             DrawRotatedString(text, location, anchor, font, color, 0, ref measured);
         }
 
-        private static float AnchorOf(Alignment alignment) => alignment == Alignment.Center ? 0.5f : alignment == Alignment.Far ? 1f : 0f;
+        private static float AnchorOf(Alignment alignment) => alignment == Alignment.Center ? 0.5f : alignment == Alignment.Near ? 1f : 0f;
     }
 }

@@ -378,8 +378,10 @@ namespace Arction.RenderingEngineGDI.Core
         }
 
         /// <summary>
-        /// Draws each item's text at its location, aligned Near (after), Center or Far (before) the location on
-        /// each axis, rotated by its angle; each item gets its measured box.
+        /// Draws each item's text rotated by its angle, as the Direct3D engines' batch text steps do: the alignment
+        /// moves the location by half the turned text's bounds on each axis (Near: the bounds end at the location,
+        /// Center: they are centred on it, Far: they start there), and the text is drawn about that point at the item's
+        /// anchor; each item gets its measured box.
         /// </summary>
         internal void DrawRotatedStringBatch(IEnumerable<BatchTextDrawItem> items)
         {
@@ -389,9 +391,14 @@ namespace Arction.RenderingEngineGDI.Core
                     continue;
                 using (Font font = FontOf(item.m_font))
                 {
-                    PointFloat anchor = new PointFloat(AnchorOf(item.m_enumHorizontalAlign), AnchorOf(item.m_enumVerticalAlign));
+                    SizeF size = m_graphics.MeasureString(item.m_strText, font);
+                    double turn = item.m_dAngle * Math.PI / 180;
+                    float turnedWidth = (float)(Math.Abs(size.Width * Math.Cos(turn)) + Math.Abs(size.Height * Math.Sin(turn)));
+                    float turnedHeight = (float)(Math.Abs(size.Width * Math.Sin(turn)) + Math.Abs(size.Height * Math.Cos(turn)));
+                    PointFloat location = new PointFloat(item.m_pnLocation.X - (AnchorOf(item.m_enumHorizontalAlign) - 0.5f) * turnedWidth,
+                        item.m_pnLocation.Y - (AnchorOf(item.m_enumVerticalAlign) - 0.5f) * turnedHeight);
                     RectangleF measured = RectangleF.Empty;
-                    DrawRotatedString(item.m_strText, item.m_pnLocation, anchor, font, Color.FromArgb(item.m_color.Color), item.m_dAngle, ref measured);
+                    DrawRotatedString(item.m_strText, location, item.m_pnAnchor, font, Color.FromArgb(item.m_color.Color), item.m_dAngle, ref measured);
                     item.m_rectFTextMeasured = new RectangleRD(measured.X, measured.Y, measured.Width, measured.Height);
                 }
             }
@@ -399,7 +406,7 @@ namespace Arction.RenderingEngineGDI.Core
 
         private static float AnchorOf(Alignment alignment)
         {
-            return alignment == Alignment.Far ? 1f : alignment == Alignment.Center ? 0.5f : 0f;
+            return alignment == Alignment.Near ? 1f : alignment == Alignment.Center ? 0.5f : 0f;
         }
 
         internal GraphicsPath PathOf(GdiDrawData store)
