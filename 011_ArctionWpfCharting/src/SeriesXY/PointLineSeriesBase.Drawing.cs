@@ -85,12 +85,12 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal AxisY m_assignedAxisY { get { return m_axisY; } }
 
         // Draw data lists the drawing keeps per segment or page.
-        internal List<DrawDataGroup> ZLB = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> ZLB = new List<DrawDataGroup> { new DrawDataGroup(null) };
         internal List<DrawDataGroup> m_sampleValuesForLine = new List<DrawDataGroup>();
         internal List<DrawData> AMB = new List<DrawData>();
         internal List<DrawData> m_sampleDrawDataListLine = new List<DrawData>();
         internal List<DrawDataGroup> m_sampleValuesForPoints = new List<DrawDataGroup>();
-        internal List<DrawDataGroup> DMB = new List<DrawDataGroup>();
+        internal List<DrawDataGroup> DMB = new List<DrawDataGroup> { new DrawDataGroup(null) };
         internal List<DrawData> EMB = new List<DrawData>();
         internal List<DrawData> m_sampleDrawDataListPoints = new List<DrawData>();
         internal List<DrawData> m_lineDrawDataRotated = new List<DrawData>();

@@ -709,6 +709,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 if (axis.m_bPanningEnabled)
                     axis.SetRange(axis.UJ + delta, axis.VJ + delta);
             }
+            // The series are mapped again through the moved ranges (as the pan step YLE releases them).
+            ZGC(false);
             m_bInteractionDone = true;
             FireInvalidate();
         }

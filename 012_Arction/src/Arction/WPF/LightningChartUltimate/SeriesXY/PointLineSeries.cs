@@ -2559,16 +2559,24 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<global::A.XI> SF = new List<global::A.XI>();
         internal List<global::A.XI> TF = new List<global::A.XI>();
         internal int BF = -1;
-        internal int EF = -1;
+        // CPB maps the line from after EF, the index the frame reads as LLB.
+        internal int EF { get { return LLB; } set { LLB = value; } }
         internal int EG;
         internal int FG;
         internal int YE;
         internal int ZE;
-        internal double AF;
+        internal double AF = double.MinValue;
         internal float XF;
         internal IDisposable CG;
         internal bool YF;
         internal bool GF;
+
+        // A new view arrangement: CPB seeks the view's start again, not from the X it mapped last.
+        internal override void ClearAllCacheOnViewArrange()
+        {
+            base.ClearAllCacheOnViewArrange();
+            AF = double.MinValue;
+        }
         #endregion
 }
 }

@@ -51,13 +51,14 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal int m_nTrackPoint_MinIndex = -1;
 
         // What the chart's drawing code keeps on a line series between frames: the line, point and error-bar
-        // draw data, the point texture (-1 for none), the count of line values drawn (LLB), whether the
+        // draw data, the point texture (-1 for none), the index of the last line point mapped (LLB, -1 for none:
+        // the next mapping seeks the view's start), whether the
         // drawing is to be redone (HB), and the data cursor's last point index (-1 for none).
         internal Arction.RenderingEngine.DrawData m_lineDrawData;
         internal Arction.RenderingEngine.DrawData m_pointDrawData;
         internal Arction.RenderingEngine.DrawData BMB;
         internal int LMB = -1;
-        internal int LLB;
+        internal int LLB = -1;
         internal bool HB;
         internal int m_lastDataCursorIndex = -1;
 
@@ -89,11 +90,24 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
 
         /// <summary>
-        /// Drops what the series cached for the last view arrangement; the freeform series overrides it.
+        /// Drops what the series cached for the last view arrangement: the next mapping starts at the view's start.
         /// </summary>
         internal virtual void ClearAllCacheOnViewArrange()
         {
-            // Right empty: only the freeform series caches for the view arrangement (it overrides this).
+            LLB = -1;
+        }
+
+        /// <summary>
+        /// The view's release of the series (zoom, pan, resize, axis range, new points): the line's draw data is dropped
+        /// and the next frame maps the points again through the axes' ranges.
+        /// </summary>
+        internal override void ReleaseDrawData()
+        {
+            foreach (DrawDataGroup group in ZLB)
+                group.ClearDrawData();
+            m_aHasPointsChangedSinceLastDrawdataUpdate[0] = true;
+            m_aHasPointsChangedSinceLastDrawdataUpdate[1] = true;
+            ClearAllCacheOnViewArrange();
         }
 
         // The coordinate solve for one side of a two-sided series (high-low); one-sided series solve their line.

@@ -1886,7 +1886,7 @@ namespace Arction.Wpf.Charting.SeriesXY
     internal int m_iPointViewStart1;
     internal int m_iDrawnIndex0;
     internal int m_iDrawnIndex1;
-    internal int m_iStartPointIndexNext = -1;
+    internal int m_iStartPointIndexNext { get { return LLB; } set { LLB = value; } }
     internal int m_iRandomized;
     internal double m_dTimeStampLastPointInViewMax;
     internal float _prevSampleCoordX;
