@@ -212,10 +212,11 @@ namespace Arction.Wpf.Charting.Axes
             return FormatAxisValue(value, m_strLabelsTimeFormat, m_strLabelsNumberFormat);
         }
 
-        /// <summary>Widest label (pixels) as last measured by the drawing.</summary>
+        /// <summary>Widest label (pixels along the axis), measured with the engine (true) or the chart's text
+        /// measurer (false): 012's getVisibleLabelsDigitCount.</summary>
         internal int DPC(bool primary)
         {
-            return RF;
+            return getVisibleLabelsDigitCount(primary);
         }
 
         /// <summary>

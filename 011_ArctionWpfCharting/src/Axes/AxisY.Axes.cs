@@ -184,20 +184,33 @@ namespace Arction.Wpf.Charting.Axes
             return GetMaximumLabelHeight(useRenderDevice);
         }
 
-        /// <summary>Widest label (pixels) as last measured.</summary>
+        /// <summary>
+        /// Widest label (pixels) as last measured; a width the frame reset to -1 (the vector export does after its layout,
+        /// before it draws the axes) is measured again over the segment's labels with the chart's text measurer, as 012's layout measures
+        /// its CD (CalculateAxisWidth, CalculateMaximumLabelSize).
+        /// </summary>
         internal int tgprh(bool measure)
         {
+            if (RF < 0)
+            {
+                float top, height;
+                GetGraphSegmentTopAndHeight(out top, out height);
+                CD = 0f;
+                if (m_bLabelsVisible)
+                    CalculateMaximumLabelSize(height, new LightningChart.YC(B.TextMeasurer.GetTextBounds));
+                RF = (int)Math.Ceiling(CD);
+            }
             return RF;
         }
 
         internal float calculateTickElementHeightRelativeLinePosition(bool measure)
         {
-            return RF;
+            return tgprh(measure);
         }
 
         internal float CalculateMaxLabelWidth(bool measure)
         {
-            return RF;
+            return tgprh(measure);
         }
 
         #endregion

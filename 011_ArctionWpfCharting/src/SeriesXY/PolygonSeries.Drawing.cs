@@ -33,8 +33,8 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal Arction.RenderingDefinitions.PointFloat MRB { get { return cjljk; } set { cjljk = value; } }
 
         // Draw data lists the drawing keeps per segment or page.
-        internal List<RectangleRD> cjljh = new List<RectangleRD>();
-        internal List<RectangleF> JRB = new List<RectangleF>();
+        internal List<RectangleF> cjljh = new List<RectangleF>();
+        internal List<RectangleF> JRB { get { return cjljh; } }
         internal List<DrawDataGroup> cjljb = new List<DrawDataGroup>();
         internal List<DrawDataGroup> BC { get { return cjljb; } }
         internal List<DrawDataGroup> cjljf = new List<DrawDataGroup>();

@@ -39,21 +39,26 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
 
         /// <summary>
-        /// Builds the polygon's geometry for drawMode 0 (kept in the page's lists) or 1 (kept in the single fields):
+        /// Builds the polygon's geometry for drawMode 0 (the X axis' primary page, kept in the lists at the series' buffer
+        /// index: 025's BC, JRB, XB) or 1 (the sweeping axis' secondary page, kept in the single fields: CC, KRB, YB):
         /// the fill stencil, the bounding rectangle the fill is drawn in, and the outline when the border is shown, from the
-        /// corner points on screen, which are kept in cjljm (the vector export and the hit test read them).
+        /// corner points on that page, of which the primary page's are kept in cjljm (the vector export and the hit test read them).
         /// Without the engine, the axes or three corners nothing is built.
         /// </summary>
         internal void yvwga(float segmentTop, float segmentHeight, double rangeMin, double rangeMax, int drawMode, RectangleRD clipRect)
         {
             cjljj = false;
             LightningChart chart = Chart;
-            Arction.RenderingDefinitions.PointFloat[] points = ScreenPoints.ToRenderingEng();
-            if (chart == null || chart.m_rd == null || points.Length < 3)
+            if (chart == null || chart.m_rd == null || m_axisX == null || m_axisY == null || m_points.Length < 3)
             {
                 return;
             }
-            cjljm = points;
+            // X in the page's range (a sweeping axis' second page is the next range over the same pixels), Y in the segment.
+            Arction.RenderingDefinitions.PointFloat[] points = chart.m_viewXY.ZFC(m_points, segmentTop, segmentHeight, rangeMin, rangeMax, m_axisX, m_axisY);
+            if (drawMode == 0)
+            {
+                cjljm = points;
+            }
             float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue, sumX = 0, sumY = 0;
             Arction.RenderingDefinitions.PointFloat[] closed = new Arction.RenderingDefinitions.PointFloat[points.Length + 1];
             for (int i = 0; i < points.Length; i++)
@@ -76,12 +81,13 @@ namespace Arction.Wpf.Charting.SeriesXY
                 outline = chart.m_rd.MakeLineDrawData(closed, false, (float)m_lineStyle.m_dWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale,
                     m_lineStyle.m_enumAntiAliasing, m_lineStyle.cjkkv, m_lineStyle.cjkkw, false, false);
             }
+            // The title's placing reads the list's rectangle before it takes KRB on the secondary page.
+            int page = yvwgi();
+            while (cjljh.Count <= page) cjljh.Add(new RectangleRD());
             if (drawMode == 0)
             {
-                int page = yvwgi();
                 while (cjljb.Count <= page) cjljb.Add(new DrawDataGroup(new fxplx()));
                 while (cjljd.Count <= page) cjljd.Add(new DrawDataGroup(new fxplx()));
-                while (cjljh.Count <= page) cjljh.Add(new RectangleRD());
                 cjljb[page].ClearDrawData();
                 cjljb[page].AddDrawData(stencil);
                 cjljd[page].ClearDrawData();
@@ -99,8 +105,6 @@ namespace Arction.Wpf.Charting.SeriesXY
                 cjlje = outline;
                 cjlji = bounds;
             }
-            JRB.Clear();
-            JRB.Add(new RectangleF(minX, minY, maxX - minX, maxY - minY));
             cjljj = true;
         }
 
