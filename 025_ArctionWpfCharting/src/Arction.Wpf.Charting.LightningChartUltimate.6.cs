@@ -345,6 +345,7 @@ namespace Arction.Wpf.Charting
                     && (series is SeriesXY.FreeformPointLineSeries);
 
                 List<int[]> loosePointsIndexTracks = null;
+                int addedLineHitShapes = 0;
 
                 if (iAssignXAxis == 0 && dataChanged || iAssignXAxis == 1 && dataChangedSecondary)
                 {
@@ -569,16 +570,18 @@ namespace Arction.Wpf.Charting
 
                                     if (iAssignXAxis == 0)
                                     {
-                                        series.ZLB[seriesBufferIndex].H(series.BMB);
-                                        series.m_listMouseHitPointsShapeLineRuntime.Clear();
+                                        if (series.ZLB[seriesBufferIndex].L.Count == 0)
+                                            series.m_listMouseHitPointsShapeLineRuntime.Clear();
+                                        series.ZLB[seriesBufferIndex].AddDrawData(series.BMB);
                                     }
                                     else
                                     {
                                         series.AMB.Add(series.BMB);
                                     }
                                     // The line is hit where it is drawn: the segment's points join the hit shapes as its
-                                    // draw data joins the buffer (ZLB's replaces what it held).
+                                    // draw data joins what the buffer held (combined with it below).
                                     series.m_listMouseHitPointsShapeLineRuntime.Add(new SeriesXY.HitTestShape { Points = points.Select(p => new PointF(p.X, p.Y)).ToList() });
+                                    addedLineHitShapes++;
 
                                     // BMB now belongs to the buffer, so it is cleared. Otherwise
                                     // the next segment, or the DisposeAndNull at 282 on the next
@@ -672,8 +675,8 @@ namespace Arction.Wpf.Charting
 
                         if (xax.m_enumScrollMode == XAxisScrollMode.Scrolling)
                         {
-                            // The hit shapes move with the line's draw data.
-                            foreach (SeriesXY.HitTestShape shape in series.m_listMouseHitPointsShapeLineRuntime)
+                            // The hit shapes held before this frame's segments move with what the buffer held.
+                            foreach (SeriesXY.HitTestShape shape in series.m_listMouseHitPointsShapeLineRuntime.Take(series.m_listMouseHitPointsShapeLineRuntime.Count - addedLineHitShapes))
                                 for (int p = 0; p < shape.Points.Count; p++)
                                     shape.Points[p] = new PointF(shape.Points[p].X + fUnitXScrollSpeed, shape.Points[p].Y);
 
@@ -779,6 +782,7 @@ namespace Arction.Wpf.Charting
                 float fPixel_points_width = series.IMB;
                 bool useScrolling = false;
                 bool pointsScrolled = false;
+                int addedPointHitShapes = 0;
 
                 if (iAssignXAxis == 0 && dataChanged || iAssignXAxis == 1 && dataChangedSecondary)
                 {
@@ -922,10 +926,11 @@ namespace Arction.Wpf.Charting
                             }
 
                             // The points are hit where they are drawn: a dot of half the point's width at each.
-                            if (iAssignXAxis == 0)
+                            if (iAssignXAxis == 0 && series.DMB[seriesBufferIndex].L.Count == 0)
                                 series.m_listMouseHitPointsShapeRuntime.Clear();
                             foreach (Arction.RenderingDefinitions.PointFloat point in pointCoords)
                                 series.m_listMouseHitPointsShapeRuntime.Add(new SeriesXY.HitTestShape { Points = { new PointF(point.X, point.Y) }, Tolerance = series.m_fPointRenderWidth / 2 });
+                            addedPointHitShapes = pointCoords.Length;
                         }
                     }
                     else
@@ -977,13 +982,13 @@ namespace Arction.Wpf.Charting
                             DrawData combinedPoints = null;
                             if (series.CMB != null)
                             {
-                                series.DMB[seriesBufferIndex].H(series.CMB);
+                                series.DMB[seriesBufferIndex].AddDrawData(series.CMB);
                             }
 
                             if (xax.m_enumScrollMode == XAxisScrollMode.Scrolling)
                             {
-                                // The hit shapes move with the points' draw data.
-                                foreach (SeriesXY.HitTestShape shape in series.m_listMouseHitPointsShapeRuntime)
+                                // The hit shapes held before this frame's points move with what the buffer held.
+                                foreach (SeriesXY.HitTestShape shape in series.m_listMouseHitPointsShapeRuntime.Take(series.m_listMouseHitPointsShapeRuntime.Count - addedPointHitShapes))
                                     shape.Points[0] = new PointF(shape.Points[0].X + fUnitXScrollSpeed, shape.Points[0].Y);
 
                                 if (shiftPoints)

@@ -116,13 +116,13 @@ namespace Arction.Wpf.Charting.Axes
         internal RectangleRD cjlzn;
         internal ref System.Drawing.RectangleF MJ => ref GM;
 
-        /// <summary>The series of the axis are shifted by scrolling (011: cjlzq).</summary>
-        internal bool VK;
+        /// <summary>The series of the axis are shifted by scrolling (011: cjlzq): in Scrolling mode the draw data already
+        /// built moves with the range and only the new points are mapped and joined to it.</summary>
+        internal bool VK { get { return m_enumScrollMode == XAxisScrollMode.Scrolling; } }
 
         internal bool cjlzq
         {
             get { return VK; }
-            set { VK = value; }
         }
 
         /// <summary>The tick value being searched, title and units offsets.</summary>

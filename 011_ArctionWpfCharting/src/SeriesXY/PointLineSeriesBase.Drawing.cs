@@ -22,14 +22,15 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
         internal bool m_bContinuousOverScaleBreak;
         internal bool m_bUserInteraction;
-        internal double GMB;
+        // The X of the last line point mapped, double.MinValue for none (the frame's "no earlier value").
+        internal double GMB = double.MinValue;
         internal DrawData CMB;
-        internal int OLB;
+        internal int OLB = -1;
         internal float HMB;
         internal object NMB;
         internal bool VMB;
         internal bool m_mouseHovered;
-        internal double KLB;
+        internal double KLB = double.MinValue;
         internal DrawData cjlii;
         internal DrawData VIB;
         internal double m_lastAxisVisibleXAtUpdate;

@@ -200,7 +200,14 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal RD.PointFloat[] KGC(double xMin, double xMax, int width, int marginLeft, int marginRight, int listIndex,
             double xStart, int pointsBefore, double offset, out int[] colors)
         {
-            return CalculatePointData(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset, out colors);
+            // The points are mapped from their own last index, X and pixel (OLB, KLB, IMB); the mapping keeps the
+            // line's (LLB, GMB, HMB), which are put back after.
+            int lineIndex = LLB; double lineX = GMB; float linePixel = HMB;
+            LLB = OLB; GMB = KLB; HMB = IMB;
+            RD.PointFloat[] points = CalculatePointData(xMin, xMax, width, marginLeft, marginRight, listIndex, xStart, pointsBefore, offset, out colors);
+            OLB = LLB; KLB = GMB; IMB = HMB;
+            LLB = lineIndex; GMB = lineX; HMB = linePixel;
+            return points;
         }
 
         /// <summary>

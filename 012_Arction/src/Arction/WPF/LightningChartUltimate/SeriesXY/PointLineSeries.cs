@@ -2559,24 +2559,18 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal List<global::A.XI> SF = new List<global::A.XI>();
         internal List<global::A.XI> TF = new List<global::A.XI>();
         internal int BF = -1;
-        // CPB maps the line from after EF, the index the frame reads as LLB.
+        // CPB maps from after EF, seeks from AF when EF is -1 and leaves the last X and pixel in AF and XF: the
+        // frame's LLB, GMB and HMB for the line (KGC gives it the points' OLB, KLB and IMB while it maps the points).
         internal int EF { get { return LLB; } set { LLB = value; } }
         internal int EG;
         internal int FG;
         internal int YE;
         internal int ZE;
-        internal double AF = double.MinValue;
-        internal float XF;
+        internal double AF { get { return GMB; } set { GMB = value; } }
+        internal float XF { get { return HMB; } set { HMB = value; } }
         internal IDisposable CG;
         internal bool YF;
         internal bool GF;
-
-        // A new view arrangement: CPB seeks the view's start again, not from the X it mapped last.
-        internal override void ClearAllCacheOnViewArrange()
-        {
-            base.ClearAllCacheOnViewArrange();
-            AF = double.MinValue;
-        }
         #endregion
 }
 }

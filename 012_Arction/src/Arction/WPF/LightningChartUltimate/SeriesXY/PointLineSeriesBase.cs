@@ -90,20 +90,24 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
 
         /// <summary>
-        /// Drops what the series cached for the last view arrangement: the next mapping starts at the view's start.
+        /// Drops what the series cached for the last view arrangement: the next mappings of the line and of the points
+        /// start at the view's start, with no earlier X to shift from.
         /// </summary>
         internal virtual void ClearAllCacheOnViewArrange()
         {
-            LLB = -1;
+            LLB = OLB = -1;
+            GMB = KLB = double.MinValue;
         }
 
         /// <summary>
-        /// The view's release of the series (zoom, pan, resize, axis range, new points): the line's draw data is dropped
-        /// and the next frame maps the points again through the axes' ranges.
+        /// The view's release of the series (zoom, pan, resize, axis range, new points): the line's and the points' draw
+        /// data are dropped and the next frame maps the points again through the axes' ranges.
         /// </summary>
         internal override void ReleaseDrawData()
         {
             foreach (DrawDataGroup group in ZLB)
+                group.ClearDrawData();
+            foreach (DrawDataGroup group in DMB)
                 group.ClearDrawData();
             m_aHasPointsChangedSinceLastDrawdataUpdate[0] = true;
             m_aHasPointsChangedSinceLastDrawdataUpdate[1] = true;

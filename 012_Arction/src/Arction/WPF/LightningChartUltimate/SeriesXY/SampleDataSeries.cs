@@ -1888,8 +1888,10 @@ namespace Arction.Wpf.Charting.SeriesXY
     internal int m_iDrawnIndex1;
     internal int m_iStartPointIndexNext { get { return LLB; } set { LLB = value; } }
     internal int m_iRandomized;
-    internal double m_dTimeStampLastPointInViewMax;
-    internal float _prevSampleCoordX;
+    // The last sample's time and coordinate that GetDataPoints mapped: the frame's GMB and HMB (the points' KLB and IMB
+    // while KGC maps them).
+    internal double m_dTimeStampLastPointInViewMax { get { return GMB; } set { GMB = value; } }
+    internal float _prevSampleCoordX { get { return HMB; } set { HMB = value; } }
     internal bool m_bHasPointsChangedSinceAxisRangeCalculation;
     internal bool m_bInvalidateChart;
     internal IDisposable m_dxVertexBuffer;
