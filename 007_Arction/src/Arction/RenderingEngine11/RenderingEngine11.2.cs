@@ -1087,8 +1087,8 @@ namespace Arction.RenderingEngine11
             List<RenderingEngine.DrawData> list = new List<RenderingEngine.DrawData>(len);
             list.Add(baseDataObject);
             baseDataObject = ShiftDataX(list, oldShiftX) as tgkww;
-            // The shifted result is added to the list after the original base item, so both are
-            // passed to the combine.
+            // ShiftDataX empties the list, so the shifted result takes the base item's place before the
+            // other items.
             list.Add(baseDataObject);
             list.AddRange(listData);
             listData.Clear();

@@ -325,10 +325,18 @@ namespace Arction.RenderingEngine11
             }
         }
 
-        /// <summary>The list's first draw data moved in X by the shift it was made with (CombineDrawData calls this for
-        /// its base item, so it must not combine again).</summary>
-        public override DrawData ShiftDataX(List<DrawData> listDD, float oldShiftX) =>
-            listDD == null || listDD.Count == 0 ? null : ShiftDrawData2D(listDD[0], oldShiftX, 0);
+        /// <summary>The list's first draw data moved in X by the shift it was made with; as 008's, the list is emptied and
+        /// its other items disposed, so the caller holds the result alone (CombineDrawData adds it back to its list).</summary>
+        public override DrawData ShiftDataX(List<DrawData> listDD, float oldShiftX)
+        {
+            if (listDD == null || listDD.Count == 0)
+                return null;
+            DrawData first = listDD[0];
+            for (int i = 1; i < listDD.Count; i++)
+                DrawData.Dispose(listDD[i]);
+            listDD.Clear();
+            return ShiftDrawData2D(first, oldShiftX, 0);
+        }
 
         /// <summary>Copies of the map's areas, to be drawn as stencil masks.</summary>
         public override void UpdateMapStencilAreaDrawData(ref DrawData[] aDDSource, ref DrawData[] aDD)
