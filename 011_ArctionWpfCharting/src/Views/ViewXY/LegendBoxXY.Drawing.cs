@@ -14,16 +14,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         /// <summary>How the box groups its entries.</summary>
         internal LegendBoxCategorization m_enumCategorization = LegendBoxCategorization.None;
 
-        internal SharedFont vigkv;
         internal SharedFont vigmg;
         internal bool MayNeedRelayouting;
-        internal bool vighy;
-        internal bool vighz;
-        internal bool vigia;
-        internal AxisX vigig;
-        internal AxisY vigih;
-        internal PointDouble2D vigie;
-        internal bool DB;
         internal ObjectMouseState ObjectMouseStateVertical;
     }
 }
