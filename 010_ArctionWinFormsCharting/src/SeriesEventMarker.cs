@@ -49,12 +49,6 @@ namespace Arction.WinForms.Charting
 			[Description("Event marker X or Y value has been changed.")]
 			public event SeriesEventMarker.PositionChangedEventHandler PositionChanged = null;
 
-			/// <summary>The axes of the series the marker belongs to.</summary>
-			[NonSerialized]
-			internal Arction.WinForms.Charting.Axes.AxisX DP;
-			[NonSerialized]
-			internal Arction.WinForms.Charting.Axes.AxisY EP;
-
 			/// <summary>The symbol's look for drawing, reused and refreshed on each read of SymbolData.</summary>
 			[NonSerialized]
 			internal A.IE m_symbolDataStatic;

@@ -6,8 +6,11 @@ namespace Arction.WinForms.Charting.Titles
 {
     public partial class BorderedFilledTitle
     {
-        /// <summary>The title's measured height in pixels; negative until it is measured.</summary>
-        [NonSerialized]
-        internal float OCB = -1f;
+        /// <summary>The title's measured height in pixels; negative until it is measured (TitleBase's, which QEC resets).</summary>
+        internal float OCB
+        {
+            get { return base.OCB; }
+            set { base.OCB = value; }
+        }
     }
 }

@@ -236,9 +236,5 @@ namespace Arction.WinForms.Charting.Titles
 			return bChanged;
 		}
 		#endregion
-		/// <summary>The title's measured size (empty until the chart measures it); written for this build from the
-		/// chart's drawing code, which reads it on the 3D series titles and the polar sector titles.</summary>
-		[NonSerialized]
-		internal System.Drawing.RectangleF ICB = System.Drawing.RectangleF.Empty;
 	}
 }
