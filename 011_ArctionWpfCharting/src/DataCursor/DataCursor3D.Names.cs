@@ -22,12 +22,6 @@ namespace Arction.Wpf.Charting.DataCursor
 
         #region What the cursor shows
 
-        /// <summary>The tracking point (a small shape at the nearest data point) is drawn.</summary>
-        internal bool m_bShowTrackingPoint = true;
-
-        /// <summary>The value labels and their axis indicators are drawn.</summary>
-        internal bool m_bShowLabels = true;
-
         /// <summary>The haircross lines from the point to the walls are drawn.</summary>
         internal bool m_bShowHaircross = true;
 

@@ -13,10 +13,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
 {
     public partial class Sector
     {
-        /// <summary>The polar axis the sector is drawn on.</summary>
-        [NonSerialized]
-        internal AxisPolar m_axisPolar;
-
         private bool m_bClipInsideGraph = true;
         private CenterClipping m_centerClipping = CenterClipping.Center;
         private bool m_bAllowDragging = true;

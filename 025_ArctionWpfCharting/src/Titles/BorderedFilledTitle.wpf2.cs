@@ -51,7 +51,6 @@ namespace Arction.Wpf.Charting.Titles
         internal AxisY NB { get { return cjkls; } set { cjkls = value; } }
 
         /// <summary>The title's font as the engine takes it (null until made for a frame).</summary>
-        internal SharedFont m_sharedFont { get { return TitleFont; } set { TitleFont = value; } }
         internal SharedFont m_fontDX { get { return TitleFont; } set { TitleFont = value; } }
 
         /// <summary>The measured title height (negative: not measured yet).</summary>

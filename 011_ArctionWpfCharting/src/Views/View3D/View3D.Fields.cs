@@ -38,8 +38,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         [NonSerialized] internal PointDouble3D DZB;
         [NonSerialized] internal PointDouble3D EZB;
 
-        /// <summary>The item that holds the mouse (its Item), and the item that had it before (TUB).</summary>
-        [NonSerialized] internal MouseObject RUB = new MouseObject();
+        /// <summary>The item that had the mouse before (TUB).</summary>
         [NonSerialized] internal MouseItemBase TUB;
         [NonSerialized] internal MouseItemBase m_mouseEventItemPrevious;
 
