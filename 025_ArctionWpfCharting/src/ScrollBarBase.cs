@@ -287,17 +287,19 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// The chart's timer: while a button is held down, the value keeps moving by the small change; true when it
-        /// changed.
+        /// The chart's timer: while a button is held down, the value keeps moving by the small change; while the track
+        /// is held, by the large change towards the press until the drawn thumb reaches it; true when it changed.
         /// </summary>
         internal bool OnTimerTick(LightningChart chart)
         {
-            if (!m_bVisible || !m_bEnabled)
+            if (!m_bVisible || !m_bEnabled || K != ObjectMouseState.Selecting)
                 return false;
             if (LJ == WC.C && PN == XC.C)
                 return StepValue(m_ulSmallChange, true);
             if (LJ == WC.F && PN == XC.F)
                 return StepValue(m_ulSmallChange, false);
+            if (LJ == WC.I && IsMouseOver(m_iMouseX, m_iMouseY) && PN == XC.I)
+                return StepValue(m_ulLargeChange, m_orientation == Orientation.Vertical ? m_iMouseY < YJB.Y + YJB.Height / 2 : m_iMouseX < YJB.X + YJB.Width / 2);
             return false;
         }
 
