@@ -15,8 +15,8 @@ namespace Arction.Wpf.Charting.Annotations
 {
     public partial class AnnotationPolar
     {
-        /// <summary>The polar axis the annotation's values are on.</summary>
-        [NonSerialized] internal AxisPolar m_axis;
+        /// <summary>The polar axis the annotation's values are on (the mouse item's m_axisPolar).</summary>
+        internal AxisPolar m_axis { get { return m_axisPolar; } set { m_axisPolar = value; } }
 
         // State of a mouse drag.
         [NonSerialized] internal PointFloat m_ptMouseDownCoords;

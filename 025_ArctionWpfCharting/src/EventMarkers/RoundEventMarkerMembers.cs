@@ -65,16 +65,15 @@ namespace Arction.Wpf.Charting.EventMarkers
 
     public partial class PolarEventMarker
     {
-        /// <summary>The axis the marker is on (025: m_axisPolar; 011: cjlt).</summary>
-        internal AxisPolar m_axisAssigned;
+        /// <summary>The axis the marker is on (the mouse item's m_axisPolar; 011: cjlt).</summary>
+        internal AxisPolar m_axisAssigned
+        {
+            get { return m_axisPolar; }
+            set { m_axisPolar = value; }
+        }
 
         /// <summary>Whether the marker is drawn near the centre (011's drawing).</summary>
         internal CenterClipping m_CenterClipping;
-
-        internal AxisPolar m_axisPolar
-        {
-            get { return m_axisAssigned; }
-        }
 
         internal AxisPolar cjklt
         {

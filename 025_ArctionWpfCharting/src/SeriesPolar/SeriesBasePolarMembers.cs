@@ -18,9 +18,12 @@ namespace Arction.Wpf.Charting.SeriesPolar
             get { return m_mouseState; }
         }
 
-        /// <summary>The polar axis the series is drawn on (012's name).</summary>
-        [NonSerialized]
-        internal AxisPolar KB;
+        /// <summary>The polar axis the series is drawn on (012's name; the mouse item's m_axisPolar).</summary>
+        internal AxisPolar KB
+        {
+            get { return m_axisPolar; }
+            set { m_axisPolar = value; }
+        }
 
         // Draw data of the series (the drawing code's names).
         [NonSerialized] internal DrawData DrawDataBackground;
@@ -65,11 +68,6 @@ namespace Arction.Wpf.Charting.SeriesPolar
         }
 
         internal AxisPolar OB
-        {
-            get { return KB; }
-        }
-
-        internal AxisPolar m_axisPolar
         {
             get { return KB; }
         }
