@@ -17,7 +17,7 @@ namespace Arction.Wpf.Charting.Views
         internal ColorRD cjknh { get { return m_colorHighlightSeriesTitle; } }
         internal int NTB { get { return m_iIconWidth; } }
         internal int m_iWidth;
-        internal SharedFont cjkoh;
+        internal SharedFont cjkoh { get { return SharedFontOf(m_fontValueText); } }
         internal bool vigko;
         internal bool vigkn;
         internal int vigkk;
@@ -28,7 +28,7 @@ namespace Arction.Wpf.Charting.Views
         internal int STB;
         internal int cjkno;
         internal ColorRD cjknl { get { return m_colorUnits; } }
-        internal SharedFont cjkoi;
+        internal SharedFont cjkoi { get { return SharedFontOf(m_fontUnitsText); } }
         internal ColorRD cjkni { get { return m_colorCheckBox; } }
         internal ColorRD cjknj { get { return m_colorCheckMark; } }
         internal int LTB;

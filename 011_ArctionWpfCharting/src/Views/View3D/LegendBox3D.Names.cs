@@ -38,19 +38,6 @@ namespace Arction.Wpf.Charting.Views.View3D
             get { return m_fontCategory; }
         }
 
-        /// <summary>The palette value labels' font as the rendering engine takes it.</summary>
-        internal Arction.RenderingDefinitions.SharedFont cjkoh
-        {
-            get
-            {
-                if (m_fontValueText == null)
-                    return null;
-                if (m_fontValueText.m_fontWinforms == null)
-                    m_fontValueText.RecreateWinformsFont();
-                return m_fontValueText.m_fontWinforms;
-            }
-        }
-
         /// <summary>An entry's icon colour when the series' title colours are not used.</summary>
         internal Arction.RenderingDefinitions.ColorRD cjknk
         {
