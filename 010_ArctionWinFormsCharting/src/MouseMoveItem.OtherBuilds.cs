@@ -62,7 +62,7 @@ namespace Arction.WinForms.Charting
         }
 
         /// <summary>The dragged place as fractions of the chart's width (UO) and height (YO) less the right and
-        /// bottom margins.</summary>
+        /// bottom margins (a title in a side margin: UO is the fraction of that margin).</summary>
         internal float UO;
         internal float YO;
 

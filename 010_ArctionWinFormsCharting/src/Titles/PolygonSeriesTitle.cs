@@ -40,15 +40,10 @@ namespace Arction.WinForms.Charting.Titles
 
 		internal bool m_bLockAutoPosition;
 
-		/// <summary>The drag state while the title is locked to its place: the drag offset, the mouse-down point and
-		/// the title's place then, whether the absolute points are computed again on this frame, and the locked place
-		/// in axis values.</summary>
+		/// <summary>The drag state while the title is locked to its place: the drag offset, whether the absolute
+		/// points are computed again on this frame, and the locked place in axis values.</summary>
 		internal int m_iDragOffsetX;
 		internal int m_iDragOffsetY;
-		internal int m_iMouseDownPositionX;
-		internal int m_iMouseDownPositionY;
-		internal int m_iMouseDownOriginalTitleX;
-		internal int m_iMouseDownOriginalTitleY;
 		internal bool m_bCalculateAbsolutePointsOnThisDrawCycle;
 		internal PointDouble2D m_pointAxisValuesWhenLocked = new PointDouble2D(double.NaN, double.NaN);
 

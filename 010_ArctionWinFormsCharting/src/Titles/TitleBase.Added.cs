@@ -37,26 +37,12 @@ namespace Arction.WinForms.Charting.Titles
         [NonSerialized]
         internal global::A.HD HCB = new global::A.HD(double.NaN, double.NaN);
 
-        /// <summary>The mouse position when a drag started and the title's position then.</summary>
-        [NonSerialized]
-        internal int m_iMouseDownPositionX;
-        [NonSerialized]
-        internal int m_iMouseDownPositionY;
-        [NonSerialized]
-        internal int m_iMouseDownOriginalTitleX;
-        [NonSerialized]
-        internal int m_iMouseDownOriginalTitleY;
-
-        /// <summary>The place of a freely placed title as a fraction of the margin or graph (X, Y), and whether it
-        /// is in the left or right margin.</summary>
-        [NonSerialized]
-        internal float UO;
-        [NonSerialized]
-        internal float YO;
-        [NonSerialized]
-        internal bool VO;
-        [NonSerialized]
-        internal bool WO;
+        /// <summary>The mouse position when a drag started (the press point, MouseDownX/Y) and the title's position
+        /// then (QO/RO, which the free placement adds the drag (SO/TO) to).</summary>
+        internal int m_iMouseDownPositionX { get { return MouseDownX; } set { MouseDownX = value; } }
+        internal int m_iMouseDownPositionY { get { return MouseDownY; } set { MouseDownY = value; } }
+        internal int m_iMouseDownOriginalTitleX { get { return QO; } set { QO = value; } }
+        internal int m_iMouseDownOriginalTitleY { get { return RO; } set { RO = value; } }
 
         /// <summary>An extra offset added to a freely placed title, in pixels.</summary>
         [NonSerialized]
