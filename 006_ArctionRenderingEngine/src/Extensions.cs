@@ -119,5 +119,20 @@ namespace Arction.RenderingEngine
             }
             return result;
         }
-    }
+
+        /// <summary>
+        /// The list's first draw data for a shift (ShiftDataX): the others are disposed and the list emptied, so the
+        /// caller holds the result alone (the Direct3D 9 engine's rule, which the scrolling combine relies on).
+        /// </summary>
+        public static DrawData TakeFirstDrawData(List<DrawData> listDD)
+        {
+            if (listDD == null || listDD.Count == 0)
+                return null;
+            DrawData first = listDD[0];
+            for (int i = 1; i < listDD.Count; i++)
+                DrawData.Dispose(listDD[i]);
+            listDD.Clear();
+            return first;
+        }
+}
 }

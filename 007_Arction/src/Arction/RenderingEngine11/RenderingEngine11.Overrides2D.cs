@@ -329,13 +329,8 @@ namespace Arction.RenderingEngine11
         /// its other items disposed, so the caller holds the result alone (CombineDrawData adds it back to its list).</summary>
         public override DrawData ShiftDataX(List<DrawData> listDD, float oldShiftX)
         {
-            if (listDD == null || listDD.Count == 0)
-                return null;
-            DrawData first = listDD[0];
-            for (int i = 1; i < listDD.Count; i++)
-                DrawData.Dispose(listDD[i]);
-            listDD.Clear();
-            return ShiftDrawData2D(first, oldShiftX, 0);
+            DrawData first = Arction.RenderingEngine.Extensions.TakeFirstDrawData(listDD);
+            return first == null ? null : ShiftDrawData2D(first, oldShiftX, 0);
         }
 
         /// <summary>Copies of the map's areas, to be drawn as stencil masks.</summary>

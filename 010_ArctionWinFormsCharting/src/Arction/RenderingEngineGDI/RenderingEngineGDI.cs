@@ -2638,13 +2638,8 @@ namespace Arction.RenderingEngineGDI {
         /// </summary>
         public DrawData ShiftDataX(System.Collections.Generic.List<DrawData> listDD, float oldShiftX)
         {
-            if (listDD == null || listDD.Count == 0)
-                return null;
-            DrawData first = listDD[0];
-            for (int i = 1; i < listDD.Count; i++)
-                DrawData.Dispose(listDD[i]);
-            listDD.Clear();
-            return ShiftDrawData2D(first, oldShiftX, 0);
+            DrawData first = Arction.RenderingEngine.Extensions.TakeFirstDrawData(listDD);
+            return first == null ? null : ShiftDrawData2D(first, oldShiftX, 0);
         }
 
         /// <summary>
