@@ -413,13 +413,8 @@ namespace Arction.Wpf.Charting
             if (LJ == WC.H)
             {
                 int iDiffX = vertical ? m_iMouseY - m_dragStartPoint.Y : m_iMouseX - m_dragStartPoint.X;
-                // Track length: the bar less its two buttons.
-                int width = vertical ? WN.Height - (int)(m_buttonOptions.m_buttonShape.m_fHeight * 2) : WN.Width - (int)(m_buttonOptions.m_buttonShape.m_fWidth * 2);
-                int iBoxWidth = (int)((ulong)(width * (long)m_ulLargeChange) / (m_ulMaximum - m_ulMinimum));
-                if (iBoxWidth < 1)
-                {
-                    iBoxWidth = 1;
-                }
+                int iBoxWidth;
+                int width = TrackLength(vertical, out iBoxWidth);
                 ulong nNewValue;
                 if (iDiffX < 0)
                 {
@@ -469,12 +464,8 @@ namespace Arction.Wpf.Charting
                 if (K == ObjectMouseState.Selecting)
                 {
                     LJ = WC.I;
-                    int width = vertical ? WN.Height - (int)(m_buttonOptions.m_buttonShape.m_fHeight * 2) : WN.Width - (int)(m_buttonOptions.m_buttonShape.m_fWidth * 2);
-                    int iBoxWidth = (int)((ulong)(width * (long)m_ulLargeChange) / (m_ulMaximum - m_ulMinimum));
-                    if (iBoxWidth < 1)
-                    {
-                        iBoxWidth = 1;
-                    }
+                    int iBoxWidth;
+                    int width = TrackLength(vertical, out iBoxWidth);
                     int iBoxWidthMin = iBoxWidth;
                     if (iBoxWidthMin < RJB)
                     {
@@ -571,6 +562,18 @@ namespace Arction.Wpf.Charting
                 return true;
             }
             return bReleased;
+        }
+
+        /// <summary>Track length: the bar less its two buttons; boxWidth gets the thumb's length on it (at least 1).</summary>
+        private int TrackLength(bool vertical, out int boxWidth)
+        {
+            int width = vertical ? WN.Height - (int)(m_buttonOptions.m_buttonShape.m_fHeight * 2) : WN.Width - (int)(m_buttonOptions.m_buttonShape.m_fWidth * 2);
+            boxWidth = (int)((ulong)(width * (long)m_ulLargeChange) / (m_ulMaximum - m_ulMinimum));
+            if (boxWidth < 1)
+            {
+                boxWidth = 1;
+            }
+            return width;
         }
 
         /// <summary>
