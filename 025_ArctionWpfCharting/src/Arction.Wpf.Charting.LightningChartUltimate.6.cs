@@ -675,10 +675,10 @@ namespace Arction.Wpf.Charting
 
                         if (xax.m_enumScrollMode == XAxisScrollMode.Scrolling)
                         {
-                            // The hit shapes held before this frame's segments move with what the buffer held.
-                            foreach (SeriesXY.HitTestShape shape in series.m_listMouseHitPointsShapeLineRuntime.Take(series.m_listMouseHitPointsShapeLineRuntime.Count - addedLineHitShapes))
-                                for (int p = 0; p < shape.Points.Count; p++)
-                                    shape.Points[p] = new PointF(shape.Points[p].X + fUnitXScrollSpeed, shape.Points[p].Y);
+                            // The hit shapes held before this frame's segments move with what the buffer held; those
+                            // scrolled out of the graph are not drawn and are dropped.
+                            SeriesXY.HitTestShape.Scroll(series.m_listMouseHitPointsShapeLineRuntime, series.m_listMouseHitPointsShapeLineRuntime.Count - addedLineHitShapes,
+                                fUnitXScrollSpeed, this.m_viewXY.m_iMarginLeft, this.m_iWidth - this.m_viewXY.m_iMarginRight);
 
                             // A shift-only update moves the existing data. Other scrolling updates
                             // combine it, and data breaking decides the flag only for KBB equal to
@@ -987,9 +987,10 @@ namespace Arction.Wpf.Charting
 
                             if (xax.m_enumScrollMode == XAxisScrollMode.Scrolling)
                             {
-                                // The hit shapes held before this frame's points move with what the buffer held.
-                                foreach (SeriesXY.HitTestShape shape in series.m_listMouseHitPointsShapeRuntime.Take(series.m_listMouseHitPointsShapeRuntime.Count - addedPointHitShapes))
-                                    shape.Points[0] = new PointF(shape.Points[0].X + fUnitXScrollSpeed, shape.Points[0].Y);
+                                // The hit shapes held before this frame's points move with what the buffer held; those
+                                // scrolled out of the graph are not drawn and are dropped.
+                                SeriesXY.HitTestShape.Scroll(series.m_listMouseHitPointsShapeRuntime, series.m_listMouseHitPointsShapeRuntime.Count - addedPointHitShapes,
+                                    fUnitXScrollSpeed, this.m_viewXY.m_iMarginLeft, this.m_iWidth - this.m_viewXY.m_iMarginRight);
 
                                 if (shiftPoints)
                                 {

@@ -33,6 +33,19 @@ namespace Arction.Wpf.Charting.SeriesXY
             return false;
         }
 
+        /// <summary>
+        /// A scrolled frame's shapes: the first held (those before the frame's new ones) move by shift in X, and the
+        /// shapes then wholly left of left or right of right (the graph's columns, with their tolerance) are not
+        /// drawn and are dropped.
+        /// </summary>
+        internal static void Scroll(List<HitTestShape> shapes, int held, float shift, float left, float right)
+        {
+            for (int i = 0; i < held; i++)
+                for (int p = 0; p < shapes[i].Points.Count; p++)
+                    shapes[i].Points[p] = new System.Drawing.PointF(shapes[i].Points[p].X + shift, shapes[i].Points[p].Y);
+            shapes.RemoveAll(shape => shape.Points.TrueForAll(p => p.X + shape.Tolerance < left) || shape.Points.TrueForAll(p => right < p.X - shape.Tolerance));
+        }
+
         private static double Distance(System.Drawing.PointF a, System.Drawing.PointF b, int x, int y)
         {
             double dx = b.X - a.X, dy = b.Y - a.Y;

@@ -42,7 +42,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal RectangleRD m_recLastBoundsRect;
         internal RectangleRD m_recGraphClipRect;
         internal ErrorPage m_emittedErrorPage;
-        internal bool cjkri;
+        // Whether a BeforeZooming handler cancelled the zoom (the raise keeps it in QCC); ZoomToFit then applies no range.
+        internal bool cjkri { get { return QCC; } }
         internal int m_iSeriesCount;
         internal int m_iAnnotationCount;
         internal int m_iCursorCount;
