@@ -56,10 +56,9 @@ namespace Arction.WinForms.Charting.Axes
             get { return m_owner as ViewXY; }
         }
 
-        [NonSerialized]
-        internal TL KVB = TL.None;
-        [NonSerialized]
-        internal RL PP = RL.None;
+        /// <summary>The hovered and the pressed part are the axis' own selection and drag (same order of parts).</summary>
+        internal TL KVB { get { return (TL)m_selection; } }
+        internal RL PP { get { return (RL)m_dragEvent; } }
         [NonSerialized]
         internal TL m_titleOnMajorTickMark = TL.None;
         [NonSerialized]
@@ -69,17 +68,13 @@ namespace Arction.WinForms.Charting.Axes
         [NonSerialized]
         internal bool m_bIsMouseOverMajorTickAxis;
 
-        /// <summary>Axis area (labels, ticks and title) in pixels.</summary>
-        [NonSerialized]
-        internal RectangleF HZB;
-        /// <summary>Near and far scale nib rectangles.</summary>
-        [NonSerialized]
-        internal RectangleF GZB;
-        [NonSerialized]
-        internal RectangleF FZB;
+        /// <summary>Axis area (labels, ticks and title) in pixels: the active area the hit test reads.</summary>
+        internal ref RectangleF HZB => ref m_rectActiveArea;
+        /// <summary>Maximum and minimum scale nib rectangles.</summary>
+        internal ref RectangleF GZB => ref m_rectNibMax;
+        internal ref RectangleF FZB => ref m_rectNibMin;
         /// <summary>Rectangle of the axis line.</summary>
-        [NonSerialized]
-        internal RectangleF EZB;
+        internal ref RectangleF EZB => ref m_rectPrimary;
         /// <summary>Extra thickness of the labels; -1 until measured.</summary>
         [NonSerialized]
         internal float AWB = -1;
