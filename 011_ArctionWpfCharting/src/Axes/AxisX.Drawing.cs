@@ -127,7 +127,9 @@ namespace Arction.Wpf.Charting.Axes
 
         /// <summary>The tick value being searched, title and units offsets.</summary>
         internal double YJ;
-        internal double DL;
+        /// <summary>The title's extent across the axis, its text and the gap kept beyond it (012's m_fWidthOfLabelsTitleRot;
+        /// MeasureHeight writes it).</summary>
+        internal ref float DL => ref m_fWidthOfLabelsTitleRot;
         internal double EL;
 
 

@@ -40,7 +40,7 @@ namespace Arction.Wpf.Charting.Axes
         }
 
         /// <summary>
-        /// Height of the axis (major tick, label gap, label line and title) measured with the graphics; kept in
+        /// Height of the axis (major tick, label gap, label line and title with its gap) measured with the graphics; kept in
         /// MeasuredHeight, the label line's height in m_fLabelAreaSize (the frame sets it to -1 to have it measured again).
         /// With the layout's title autoplacement the drawing sets the title beyond the labels, else at its distance from
         /// the axis. The labels at the ticks that width is divided into (as CalculateTicks divides the graph) are
@@ -74,7 +74,9 @@ namespace Arction.Wpf.Charting.Axes
             {
                 if (m_title.m_font.m_fontWinforms == null)
                     m_title.m_font.CalculateWinformsFont();
-                float titleHeight = MeasureTextHeight(m_title.m_strTitleText, m_title.m_font.m_fontWinforms, m_title.m_dAngle, graphics);
+                // The title's extent takes the gap 012 keeps beyond the text (log10 of the font size times 5).
+                m_title.m_fScaleLabelGap = (float)Math.Log(m_title.m_font.Size, 10) * 5f;
+                float titleHeight = m_fWidthOfLabelsTitleRot = MeasureTextHeight(m_title.m_strTitleText, m_title.m_font.m_fontWinforms, m_title.m_dAngle, graphics) + m_title.m_fScaleLabelGap;
                 if (layout != null && layout.m_bXAxisTitleAutoplacement)
                     height += titleHeight;
                 else

@@ -12,7 +12,9 @@ namespace Arction.Wpf.Charting.Titles
     public partial class AxisXTitle
     {
         internal RectangleRD m_rectTextBounds;
-        internal int VDB;
+        /// <summary>The gap the axis keeps beyond the title's text (012's m_fScaleLabelGap, in the axis' DL): a title below
+        /// the axis stands that much nearer the labels than the end of its extent.</summary>
+        internal ref float VDB => ref m_fScaleLabelGap;
         internal int m_fOrigTextHeight;
         internal int cjkzs;
     }

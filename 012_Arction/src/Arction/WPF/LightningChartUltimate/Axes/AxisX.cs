@@ -3982,8 +3982,9 @@ namespace Arction.Wpf.Charting.Axes
         }
 
         /// <summary>
-        /// Number format that shows the difference between two neighbouring labels: as many decimals as the
-        /// difference needs (0.5 needs one, 0.02 two). lowDiff gets the smallest difference the format shows.
+        /// Label format that shows the difference between two neighbouring labels: as many decimals as the
+        /// difference needs (0.5 needs one, 0.02 two), on a Time or DateTime axis the time format of the axis span
+        /// (HTB, as the first commit's GTB gives it). lowDiff gets the smallest difference the number format shows.
         /// </summary>
         internal void GetLowDiff(double difference, ref string format, ref double lowDiff)
         {
@@ -3993,11 +3994,13 @@ namespace Arction.Wpf.Charting.Axes
                 decimals = Math.Min(15, (int)Math.Ceiling(-Math.Log10(difference) - 1e-9));
             lowDiff = Math.Pow(10, -decimals);
             format = decimals == 0 ? "0" : "0." + new string('0', decimals);
+            if (m_valueType == AxisValueType.Time || m_valueType == AxisValueType.DateTime)
+                format = HTB(m_dMaximum - m_dMinimum);
         }
 
         /// <summary>
         /// Tick values for an automatic division spacing: the spacing rounded up to 1, 2 or 5 times a power of
-        /// ten, the ticks at its multiples within min..max, and the number format their spacing needs.
+        /// ten, the ticks at its multiples within min..max, and the label format their spacing needs (GetLowDiff).
         /// </summary>
         internal double[] CalcAutoStringFormat(double spacing, double min, double max, out string format)
         {
