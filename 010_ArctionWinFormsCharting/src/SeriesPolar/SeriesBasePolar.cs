@@ -34,14 +34,11 @@ namespace Arction.WinForms.Charting.SeriesPolar
         internal AxisPolar FP;
 
         /// <summary>
-        /// Draw data of the area fill, the line and the points, and the rebuild flag (written for this build from the series' drawing and the chart's).
+        /// Draw data of the area fill, the line and the points (the round series' fields, which its hit test reads), and the rebuild flag (written for this build from the series' drawing and the chart's).
         /// </summary>
-        [NonSerialized]
-        internal Arction.RenderingEngine.DrawData FLB;
-        [NonSerialized]
-        internal Arction.RenderingEngine.DrawData GLB;
-        [NonSerialized]
-        internal Arction.RenderingEngine.DrawData HLB;
+        internal Arction.RenderingEngine.DrawData FLB { get { return m_DrawDataFill as Arction.RenderingEngine.DrawData; } }
+        internal Arction.RenderingEngine.DrawData GLB { get { return m_DrawDataLine; } }
+        internal Arction.RenderingEngine.DrawData HLB { get { return m_DrawDataPoints as Arction.RenderingEngine.DrawData; } }
         [NonSerialized]
         internal bool IZ = true;
 
@@ -49,9 +46,9 @@ namespace Arction.WinForms.Charting.SeriesPolar
         /// whether the device is being made or the chart disposed, which frees the same).</summary>
         internal void QEC(bool creatingDeviceOrDisposing = false)
         {
-            Arction.RenderingEngine.DrawData.DisposeAndNull(ref FLB);
-            Arction.RenderingEngine.DrawData.DisposeAndNull(ref GLB);
-            Arction.RenderingEngine.DrawData.DisposeAndNull(ref HLB);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_DrawDataFill);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_DrawDataLine);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref m_DrawDataPoints);
             IZ = true;
         }
 
@@ -120,9 +117,9 @@ namespace Arction.WinForms.Charting.SeriesPolar
             }
             // Old drawing data is released first so every exit below leaves fields either rebuilt
             // or null, never stale.
-            Arction.RenderingEngine.DrawData.DisposeAndNull(ref this.FLB);
-            Arction.RenderingEngine.DrawData.DisposeAndNull(ref this.GLB);
-            Arction.RenderingEngine.DrawData.DisposeAndNull(ref this.HLB);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref this.m_DrawDataFill);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref this.m_DrawDataLine);
+            Arction.RenderingEngine.DrawData.DisposeAndNull(ref this.m_DrawDataPoints);
             int length = this.NZ;
             PointFloat[] floatArray = null;
             this.FP.OJE(out double num, out double num2);
@@ -212,7 +209,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
             {
                 // Area fill is a triangle fan from the draw center through the outline, including
                 // the closing point.
-                this.FLB = this.O.m_rd.MakeCenteredTriangleDrawData(this.FP.DrawCenter, floatArray, (this as AreaSeriesPolar).m_fillColor, this.FP.m_bReversed);
+                this.m_DrawDataFill = this.O.m_rd.MakeCenteredTriangleDrawData(this.FP.DrawCenter, floatArray, (this as AreaSeriesPolar).m_fillColor, this.FP.m_bReversed);
             }
             if (colorStyle == PolarColorStyle.LineStyle)
             {
@@ -250,12 +247,12 @@ namespace Arction.WinForms.Charting.SeriesPolar
                         int[] numArray2 = global::A.KE.P(numArray3);
                         this.O.m_rd.MakeLineDrawData(points, false, this.m_lineStyle.m_fWidth, this.m_lineStyle.m_enumPattern, this.m_lineStyle.m_iPatternScale, this.m_lineStyle.m_enumAntiAliasing, this.m_lineStyle.m_color.ToArgb(), (LineJointMitering)this.m_lineStyle.KO, true, false, numArray2, ref dst);
                     }
-                    this.GLB = dst;
+                    this.m_DrawDataLine = dst;
                 }
             }
             else if (this.m_bLineVisible)
             {
-                this.O.m_rd.MakeLineDrawData(ref this.GLB, floatArray, false, this.m_lineStyle.m_fWidth, this.m_lineStyle.m_enumPattern, this.m_lineStyle.m_iPatternScale, this.m_lineStyle.m_enumAntiAliasing, this.m_lineStyle.m_color.ToArgb(), (LineJointMitering)this.m_lineStyle.KO, true, false, values);
+                this.O.m_rd.MakeLineDrawData(ref this.m_DrawDataLine, floatArray, false, this.m_lineStyle.m_fWidth, this.m_lineStyle.m_enumPattern, this.m_lineStyle.m_iPatternScale, this.m_lineStyle.m_enumAntiAliasing, this.m_lineStyle.m_color.ToArgb(), (LineJointMitering)this.m_lineStyle.KO, true, false, values);
             }
             if (this.m_bPointsVisible)
             {
@@ -299,13 +296,13 @@ namespace Arction.WinForms.Charting.SeriesPolar
                         renderingStyleHighlight.J = this.m_pointStyle.J;
                     }
                     renderingStyleHighlight.m_colorBitmapImageTint = ExtensionsClass.CalculateGradient(this.m_pointStyle.m_colorBitmapImageTint, highlightGradientColor, 50);
-                    this.O.m_rd.MakeShapeListDrawData(ref this.HLB, floatArray, ExtensionsClass.XC(renderingStyleHighlight), !this.m_bMouseInteraction, false, null, default(PointColoringTarget));
+                    this.O.m_rd.MakeShapeListDrawData(ref this.m_DrawDataPoints, floatArray, ExtensionsClass.XC(renderingStyleHighlight), !this.m_bMouseInteraction, false, null, default(PointColoringTarget));
                     renderingStyleHighlight.Dispose();
                     renderingStyleHighlight = null;
                 }
                 else
                 {
-                    this.O.m_rd.MakeShapeListDrawData(ref this.HLB, floatArray, ExtensionsClass.XC(this.m_pointStyle), !this.m_bMouseInteraction, false, null, default(PointColoringTarget));
+                    this.O.m_rd.MakeShapeListDrawData(ref this.m_DrawDataPoints, floatArray, ExtensionsClass.XC(this.m_pointStyle), !this.m_bMouseInteraction, false, null, default(PointColoringTarget));
                 }
             }
             // Clears the dirty flag so the data is not rebuilt until something changes again.
