@@ -153,8 +153,8 @@ namespace Arction.WinForms.Charting
         }
 
         /// <summary>
-        /// The report under the name the tile layers, maps and map backgrounds override (they react, then call it
-        /// here); the node tree's JE.WEC goes through it so the overrides take part.
+        /// The report under the name the tile layers, maps, map backgrounds and annotations override (they react, then
+        /// call it here); the node tree's JE.WEC goes through it so the overrides take part.
         /// </summary>
         internal virtual void WEC(object sender, object item, uint flags = 0u, string name = "")
         {
@@ -434,7 +434,7 @@ namespace Arction.WinForms.Charting
             return YEC(owner as JE);
         }
 
-        /// <summary>The report under the name the annotations override (they react, then call it here).</summary>
+        /// <summary>The report under the name the annotations call for their own changes (their parts report through WEC).</summary>
         internal virtual void ForceUpdate(object sender, object item, uint flags, string name)
         {
             ReportChange(sender, item, flags, name);

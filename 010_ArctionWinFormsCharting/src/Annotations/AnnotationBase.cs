@@ -3562,7 +3562,7 @@ namespace Arction.WinForms.Charting.Annotations
 
 		#endregion
 
-		internal override void ForceUpdate(object sender, object item, uint flags, string propertyName)
+		internal override void WEC(object sender, object item, uint flags, string propertyName)
 		{
 			// Any text style change invalidates the measured text so it is measured again. The
 			// update is then forwarded with this annotation as the sender.
@@ -3571,7 +3571,7 @@ namespace Arction.WinForms.Charting.Annotations
 				m_rectTextMeasured = Rectangle.Empty;
 				InvalidateRenderData(RenderDataInvalidation.Text);
 			}
-			base.ForceUpdate(this, item, flags, propertyName);
+			base.WEC(this, item, flags, propertyName);
 		}
 
 		/// <summary>
