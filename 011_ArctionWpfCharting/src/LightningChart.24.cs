@@ -153,8 +153,9 @@ namespace Arction.Wpf.Charting
                     {
                         continue;
                     }
-                    // The axis' caches (its segment top and height among them) are cleared at the start and the end of
-                    // each axis, as the first commit's Y axis drawing does, so that this frame's layout is read.
+                    // The axis' caches (its segment top and height among them) are cleared at the start of each axis, so
+                    // that this frame's layout is read; the line and label rectangles drawn below (cjlym, cjmag) stay for
+                    // the mouse until the next pass.
                     axis.UOB();
                     if (!drawGrids || axis.m_majorGrid == null || axis.m_majorGrid.m_bVisible == true || (XYaxisGridStrips != XYAxisGridStrips.None && XYaxisGridStrips != XYAxisGridStrips.X))
                     {
@@ -1229,7 +1230,6 @@ namespace Arction.Wpf.Charting
                         }
 
                     }
-                    axis.UOB();
 
 
 

@@ -722,7 +722,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 
 		/// <summary>
 		/// This converts a mouse position, plus the drag offset, into data values held in
-		/// m_itemdragcurrent. It does not change XValue or YValue directly.
+		/// m_itemdragcurrent, which the marker's X and Y values then take (SnapXandYposTo).
 		/// </summary>
 		protected override void SetItemDragPosition(int x, int y, bool FinalPosition)
 		{
@@ -778,6 +778,13 @@ namespace Arction.Wpf.Charting.EventMarkers
 					yAxis.CoordToValueInternal(tempYCoord, out yValue);
 
 					m_itemdragcurrent = new PointDouble2D(xValue, yValue);
+
+					// The marker takes the drag (snapped or tracking as its positions say), as the chart event marker's
+					// drag takes its X value, and tells of its new place.
+					double lastXValue = m_dXValue, lastYValue = m_dYValue;
+					SnapXandYposTo(xAxis.m_dMinimum, xAxis.m_dMaximum);
+					if ((m_dXValue != lastXValue || m_dYValue != lastYValue) && m_bVisible && PositionChangedEvent != null)
+						PositionChangedEvent(this, new PositionChangedSeriesEventMarkerEventArgs { Marker = this, X = m_dXValue, Y = m_dYValue });
 				}
 
 			}

@@ -363,8 +363,10 @@ namespace Arction.Wpf.Charting.Views
         internal bool OnMouseDown(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv)
         {
             // The title hit wins over the square: it is tested first and does not set
-            // m_mouseSeriesOwner.
-            if (xScreen >= this.m_titleRect.X && xScreen <= this.m_titleRect.Right
+            // m_mouseSeriesOwner. Title hits are ignored when the legend is set to move from
+            // series titles, so a press there starts a move of the box.
+            if (!legendBox.m_bMoveFromSeriesTitle
+             && xScreen >= this.m_titleRect.X && xScreen <= this.m_titleRect.Right
              && yScreen >= this.m_titleRect.Y && yScreen <= this.m_titleRect.Bottom
              && mdv.m_pnMouseDownCoord.X >= this.m_titleRect.X
              && mdv.m_pnMouseDownCoord.X <= this.m_titleRect.Right
@@ -376,10 +378,7 @@ namespace Arction.Wpf.Charting.Views
                 return true;
             }
 
-            // Square hits are ignored when the legend is set to move from series titles, so a
-            // press there can start a move without selecting the series.
-            if (!legendBox.m_bMoveFromSeriesTitle
-             && xScreen >= this.m_squareRect.X && xScreen <= this.m_squareRect.Right
+            if (xScreen >= this.m_squareRect.X && xScreen <= this.m_squareRect.Right
              && yScreen >= this.m_squareRect.Y && yScreen <= this.m_squareRect.Bottom
              && mdv.m_pnMouseDownCoord.X >= this.m_squareRect.X
              && mdv.m_pnMouseDownCoord.X <= this.m_squareRect.Right
@@ -400,8 +399,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal bool OnMouseDown2(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv)
         {
-            if (!legendBox.m_bMoveFromSeriesTitle
-             && xScreen >= this.m_squareRect.X && xScreen <= this.m_squareRect.Right
+            if (xScreen >= this.m_squareRect.X && xScreen <= this.m_squareRect.Right
              && yScreen >= this.m_squareRect.Y && yScreen <= this.m_squareRect.Bottom
              && mdv.m_pnMouseDownCoord.X >= this.m_squareRect.X
              && mdv.m_pnMouseDownCoord.X <= this.m_squareRect.Right
@@ -423,7 +421,8 @@ namespace Arction.Wpf.Charting.Views
         internal bool OnMouseClick(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv)
         {
             // when mouse was released within src title bar 
-            if (xScreen >= this.m_titleRect.X && xScreen <= this.m_titleRect.Right
+            if (!legendBox.m_bMoveFromSeriesTitle
+             && xScreen >= this.m_titleRect.X && xScreen <= this.m_titleRect.Right
              && yScreen >= this.m_titleRect.Y && yScreen <= this.m_titleRect.Bottom
              && mdv.m_pnMouseDownCoord.X >= this.m_titleRect.X
              && mdv.m_pnMouseDownCoord.X <= this.m_titleRect.Right
@@ -449,8 +448,7 @@ namespace Arction.Wpf.Charting.Views
                 return true;
             }
 
-            if (!legendBox.m_bMoveFromSeriesTitle
-             && xScreen >= this.m_squareRect.X && xScreen <= this.m_squareRect.Right
+            if (xScreen >= this.m_squareRect.X && xScreen <= this.m_squareRect.Right
              && yScreen >= this.m_squareRect.Y && yScreen <= this.m_squareRect.Bottom
              && mdv.m_pnMouseDownCoord.X >= this.m_squareRect.X
              && mdv.m_pnMouseDownCoord.X <= this.m_squareRect.Right
@@ -470,8 +468,7 @@ namespace Arction.Wpf.Charting.Views
         /// </summary>
         internal bool OnMouseClick2(Int32 xScreen, Int32 yScreen, LegendBoxBase legendBox, ViewBase mdv)
         {
-            if (!legendBox.m_bMoveFromSeriesTitle
-             && xScreen >= this.m_squareRect.X && xScreen <= this.m_squareRect.Right
+            if (xScreen >= this.m_squareRect.X && xScreen <= this.m_squareRect.Right
              && yScreen >= this.m_squareRect.Y && yScreen <= this.m_squareRect.Bottom
              && mdv.m_pnMouseDownCoord.X >= this.m_squareRect.X
              && mdv.m_pnMouseDownCoord.X <= this.m_squareRect.Right
