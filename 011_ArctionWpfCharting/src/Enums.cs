@@ -504,7 +504,9 @@ namespace Arction.Wpf.Charting
         Stepping = 2,
         Sweeping = 3,
         Triggering = 4,
-        SweepingNew = 5,
+        /// <summary>051's name of the sweeping mode (its "Sweeping" choice): the same mode, so the axis, the frame and the
+        /// series draw it as two pages, the new data over the old page from the left.</summary>
+        SweepingNew = Sweeping,
     }
 
     /// <summary>

@@ -108,6 +108,21 @@ namespace Arction.Wpf.Charting.SeriesXY
             cjljj = true;
         }
 
+        /// <summary>
+        /// The view's release of the series (zoom, pan, axis range, new points): the fill stencils, rectangles and outlines
+        /// yvwga built for both pages are dropped, so the next frame builds them again at the axes' ranges (the drawing
+        /// builds a page whose list is empty or whose second-page stencil is null), as 034's polygon series clears its
+        /// stack draw data when it is released.
+        /// </summary>
+        internal override void ReleaseDrawData()
+        {
+            cjljb.GB();
+            cjljd.GB();
+            cjljh.Clear();
+            DrawData.DisposeAndNull(ref cjljc);
+            DrawData.DisposeAndNull(ref cjlje);
+        }
+
         internal void DGC(float segmentTop, float segmentHeight, double rangeMin, double rangeMax, int drawMode, RectangleRD clipRect)
         {
             yvwga(segmentTop, segmentHeight, rangeMin, rangeMax, drawMode, clipRect);

@@ -539,8 +539,13 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 if (_source is AxisX)
             {
 
+                // Flag 128 (a new range: SetRange, Minimum/Maximum, a stepping or sweeping page) releases the axis'
+                // series, as the Y branch does, so the next frame maps them through the new range.
                 if ((_what & 128u) == 128u)
+                {
                     Add_DlgUpdateScrollLabelsAxisX((AxisX)_source, false);
+                    VME((AxisX)_source, false);
+                }
 
                 // Flags 128 and 262144 both update the X axis scroll labels. Only the boolean
                 // argument passed to the update differs.

@@ -799,7 +799,6 @@ namespace Arction.Wpf.Charting.Axes
                     }
 
                 case XAxisScrollMode.Sweeping:
-                case XAxisScrollMode.SweepingNew:
                     {
                         f = ChangeFlagSeriesScrolled;
 
