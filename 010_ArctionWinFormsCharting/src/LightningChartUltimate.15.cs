@@ -593,7 +593,7 @@ namespace Arction.WinForms.Charting
                 // measured text, and the queued text uses the result.
                 if (rect.Width < rectangle.Width)
                     CZC(ref title, font, this.BG, ref rect, titleX);
-                textItems.Add(new BatchTextDrawItem((object)legendBox, (object)null, title, new PointFloat((float)titleX, (float)titleY), font, titleColor, Alignment.Near, Alignment.Near, 0.0, ref cornerAroundShape));
+                textItems.Add(new BatchTextDrawItem((object)legendBox, (object)null, title, new PointFloat((float)titleX, (float)titleY), font, titleColor, Alignment.Far, Alignment.Far, 0.0, ref cornerAroundShape));
                 // The stored rectangle is the clipped one, truncated to whole pixels. It is Empty
                 // when the title falls outside the legend.
                 seriesItem.XV.C = new Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);

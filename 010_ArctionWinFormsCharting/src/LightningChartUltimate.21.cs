@@ -704,7 +704,7 @@ namespace Arction.WinForms.Charting
                 {
                     (item as SeriesPolar.Sector).XV.C = new Rectangle((int)textRect.X, (int)textRect.Y, (int)textRect.Width, (int)textRect.Height);
                 }
-                batchItems.Add(new BatchTextDrawItem(legendBox, null, text, new PointFloat(textX, textY), font, color, Alignment.Near, Alignment.Near, 0, ref textRect));
+                batchItems.Add(new BatchTextDrawItem(legendBox, null, text, new PointFloat(textX, textY), font, color, Alignment.Far, Alignment.Far, 0, ref textRect));
             }
             else
             {

@@ -998,7 +998,7 @@ namespace Arction.WinForms.Charting
                         text,
                         new Arction.RenderingDefinitions.PointFloat(x + titleOffset.X, y + (i + firstLineIndex) * lineHeight + titleOffset.Y),
                         titleFont, seriesOwTitleTextColor,
-                        Arction.RenderingDefinitions.Alignment.Left, Arction.RenderingDefinitions.Alignment.Left,
+                        Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far,
                         0.0,
                         ref textItems[textItems.Count - 1].C));
                     titleHeight += lineHeight;
@@ -1087,7 +1087,7 @@ namespace Arction.WinForms.Charting
                             text,
                             new Arction.RenderingDefinitions.PointFloat(x + unitsX, y + unitsY),
                             unitsFont, legendBox.m_colorUnits,
-                            Arction.RenderingDefinitions.Alignment.Left, Arction.RenderingDefinitions.Alignment.Left,
+                            Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far,
                             0.0,
                             ref textItems[textItems.Count - 1].C));
                         unitsY = unitsY + scaleUnitsTextLineHeight;

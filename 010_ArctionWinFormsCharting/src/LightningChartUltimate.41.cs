@@ -730,7 +730,7 @@ namespace Arction.WinForms.Charting
 					CZC(ref title, font, BG, ref titleRect, titleX);
 				}
 				// The text is only queued here; it is drawn later with the rest of the batch.
-				textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legendBox, null, title, new Arction.RenderingDefinitions.PointFloat(titleX, titleY), font, titleColor, Arction.RenderingDefinitions.Alignment.Near, Arction.RenderingDefinitions.Alignment.Near, 0.0, ref textBounds));
+				textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legendBox, null, title, new Arction.RenderingDefinitions.PointFloat(titleX, titleY), font, titleColor, Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far, 0.0, ref textBounds));
 				// The stored rectangle is the clipped one, not the measured one.
 				series.XV.C = new Rectangle((int)titleRect.X, (int)titleRect.Y, (int)titleRect.Width, (int)titleRect.Height);
 			}

@@ -140,7 +140,7 @@ namespace Arction.WinForms.Charting
 				if (palette.m_bShowMinValueLegendLabel)
 				{
 					labels.Add(new JD(text, textRect, false));
-					textItems.Add(new BatchTextDrawItem(legendBoxSurfaces, null, text, new PointFloat(labelX, labelY), valueFont, valueColor, Alignment.Near, Alignment.Near, 0.0, ref labels[labels.Count - 1].C));
+					textItems.Add(new BatchTextDrawItem(legendBoxSurfaces, null, text, new PointFloat(labelX, labelY), valueFont, valueColor, Alignment.Far, Alignment.Far, 0.0, ref labels[labels.Count - 1].C));
 				}
 			}
 			x += (float)stepWidth + separatorWidth;
@@ -187,7 +187,7 @@ namespace Arction.WinForms.Charting
 					if (steps[i - 1].m_bShowLegendLabel)
 					{
 						labels.Add(new JD(text, textRect, false));
-						textItems.Add(new BatchTextDrawItem(legendBoxSurfaces, null, text, new PointFloat(labelX, labelY), valueFont, valueColor, Alignment.Near, Alignment.Near, 0.0, ref labels[labels.Count - 1].C));
+						textItems.Add(new BatchTextDrawItem(legendBoxSurfaces, null, text, new PointFloat(labelX, labelY), valueFont, valueColor, Alignment.Far, Alignment.Far, 0.0, ref labels[labels.Count - 1].C));
 					}
 				}
 				else if (i == count - 1)
@@ -205,7 +205,7 @@ namespace Arction.WinForms.Charting
 						}, lastRect))
 						{
 							labels.Add(new JD(text, textRect, false));
-							textItems.Add(new BatchTextDrawItem(legendBoxSurfaces, null, text, new PointFloat(labelX, labelY), valueFont, valueColor, Alignment.Near, Alignment.Near, 0.0, ref labels[labels.Count - 1].C));
+							textItems.Add(new BatchTextDrawItem(legendBoxSurfaces, null, text, new PointFloat(labelX, labelY), valueFont, valueColor, Alignment.Far, Alignment.Far, 0.0, ref labels[labels.Count - 1].C));
 						}
 					}
 				}
@@ -247,7 +247,7 @@ namespace Arction.WinForms.Charting
 				labels.Add(new JD(text, Rectangle.Empty, false));
 				int lastLabelX = (int)((float)offsetX + x - (float)(textRect.Width / 2));
 				int lastLabelY = (int)((float)(offsetY + position.Y + labelOffset) + scaleThickness + (float)labelPadding);
-				textItems.Add(new BatchTextDrawItem(legendBoxSurfaces, null, text, new PointFloat((float)lastLabelX, (float)lastLabelY), valueFont, valueColor, Alignment.Near, Alignment.Near, 0.0, ref labels[labels.Count - 1].C));
+				textItems.Add(new BatchTextDrawItem(legendBoxSurfaces, null, text, new PointFloat((float)lastLabelX, (float)lastLabelY), valueFont, valueColor, Alignment.Far, Alignment.Far, 0.0, ref labels[labels.Count - 1].C));
 				RectangleF lastLabelRect = textRect;
 				lastLabelRect.X += (float)lastLabelX;
 				lastLabelRect.Y += (float)lastLabelY;
@@ -506,7 +506,7 @@ namespace Arction.WinForms.Charting
 				{
 					CZC(ref text, font, BG, ref visibleRect, textX);
 				}
-				textItems.Add(new BatchTextDrawItem(legendBox, null, text, new PointFloat((float)textX, (float)textY), font, color, Alignment.Near, Alignment.Near, 0.0, ref labels[index].C));
+				textItems.Add(new BatchTextDrawItem(legendBox, null, text, new PointFloat((float)textX, (float)textY), font, color, Alignment.Far, Alignment.Far, 0.0, ref labels[index].C));
 			}
 		}
 

@@ -964,7 +964,7 @@ namespace Arction.Wpf.Charting
                 }
 
                 //Render legend box item text.
-                textItems.Add(new BatchTextDrawItem(legendBox, null, text, new PointFloat(textX, textY), font, textColor, Alignment.Near, Alignment.Near, 0, ref textBackground));
+                textItems.Add(new BatchTextDrawItem(legendBox, null, text, new PointFloat(textX, textY), font, textColor, Alignment.Far, Alignment.Far, 0, ref textBackground));
 
                 //Store series text rectangle from which it can be clicked.
                 series.cjktm.vufjt = new Rectangle((int) textRect.X, (int) textRect.Y, (int) textRect.Width, (int) textRect.Height);

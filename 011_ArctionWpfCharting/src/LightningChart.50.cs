@@ -494,7 +494,7 @@ namespace Arction.Wpf.Charting
             if (textRect.Width < textSize.Width)
               this.dmwza(ref text, titleFont, this.wtejf, ref textRect, m_textPosX);
             textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-            drawItems.Add(new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + titleOffset.X), (float) (top + (index + firstLine) * lineHeight + titleOffset.Y)), titleFont, colorRd, RdAlignment.Near, RdAlignment.Near, 0.0, ref textItems[index].pfvga));
+            drawItems.Add(new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + titleOffset.X), (float) (top + (index + firstLine) * lineHeight + titleOffset.Y)), titleFont, colorRd, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[index].pfvga));
             textHeight += lineHeight;
             RectangleRD rectangleRd = this.wtejf.Invoke(text, titleFont);
             int width = (int) rectangleRd.Width;
@@ -549,7 +549,7 @@ namespace Arction.Wpf.Charting
           {
             string text = unitLines[index];
             textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-            BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + unitX), (float) (top + unitY)), unitFont, legendBox.cjknm, RdAlignment.Near, RdAlignment.Near, 0.0, ref textItems[textItems.Count - 1].pfvga);
+            BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + unitX), (float) (top + unitY)), unitFont, legendBox.cjknm, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[textItems.Count - 1].pfvga);
             batchTextDrawItem.m_rectFTextMeasured = this.wtejf.Invoke(text, unitFont);
             drawItems.Add(batchTextDrawItem);
             unitY += unitLineHeight;
@@ -625,7 +625,7 @@ namespace Arction.Wpf.Charting
         {
           string text = strArray[index];
           textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-          BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + titleOffset.X), (float) (top + (index + firstLine) * lineHeight + titleOffset.Y)), titleFont, textColor, RdAlignment.Near, RdAlignment.Near, 0.0, ref textItems[index].pfvga);
+          BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + titleOffset.X), (float) (top + (index + firstLine) * lineHeight + titleOffset.Y)), titleFont, textColor, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[index].pfvga);
           batchTextDrawItem.m_rectFTextMeasured = this.wtejf.Invoke(text, titleFont);
           drawItems.Add(batchTextDrawItem);
           textHeight += lineHeight;
@@ -666,7 +666,7 @@ namespace Arction.Wpf.Charting
             // sits at unitOffset, the block grows upward, and the lines still read top to bottom.
             string text = unitLines[unitLines.Length - index - 1];
             textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-            BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + unitX), (float) (top + unitY)), unitFont, legendBox.cjknm, RdAlignment.Near, RdAlignment.Near, 0.0, ref textItems[textItems.Count - 1].pfvga);
+            BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + unitX), (float) (top + unitY)), unitFont, legendBox.cjknm, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[textItems.Count - 1].pfvga);
             batchTextDrawItem.m_rectFTextMeasured = this.wtejf.Invoke(text, unitFont);
             drawItems.Add(batchTextDrawItem);
             unitY -= unitLineHeight;

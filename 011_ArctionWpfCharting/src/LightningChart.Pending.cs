@@ -96,7 +96,7 @@ namespace Arction.Wpf.Charting
                 if (textRect.Width < textSize.Width)
                     YHD(ref text, font, TV, ref textRect);
                 textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legendBox, null, text, new Arction.RenderingDefinitions.PointFloat(textX, textY), font, textColor,
-                    Alignment.Near, Alignment.Near, 0, ref measured));
+                    Alignment.Far, Alignment.Far, 0, ref measured));
             }
             else
                 textRect = System.Drawing.RectangleF.Empty;
@@ -1101,7 +1101,7 @@ namespace Arction.Wpf.Charting
                 out checkBoxX, out checkBoxY, out iconX, out iconCenterY, out textX, out textY, out cellX, out cellY, ref maxCheckBox);
             ContentEntry entry = entries[entryIndex];
             textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legendBox, null, entry.m_str, new Arction.RenderingDefinitions.PointFloat(cellX, iconCenterY),
-                A.OH.FontOf(legendBox.m_fontCategory) ?? A.OH.FontOf(legendBox.m_fontSeriesTitle), color, Alignment.Near, Alignment.Center, 0, ref entry.m_rect));
+                A.OH.FontOf(legendBox.m_fontCategory) ?? A.OH.FontOf(legendBox.m_fontSeriesTitle), color, Alignment.Far, Alignment.Center, 0, ref entry.m_rect));
         }
         internal void RenderTriggeringAxesItems()
         {
@@ -1727,7 +1727,7 @@ namespace Arction.Wpf.Charting
             isItem = false;
             fxplb title = titles[titleIndex];
             Arction.RenderingDefinitions.PointFloat location = new Arction.RenderingDefinitions.PointFloat(boxX + border + column * columnWidth - scrollX + 4, boxY + border + row * rowHeight - scrollY + rowHeight / 2f);
-            textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legendBox, null, title.pfvfz, location, font, color is ColorRD ? (ColorRD)color : legendBox.cjkpn, Alignment.Near, Alignment.Center, 0, ref title.pfvga));
+            textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legendBox, null, title.pfvfz, location, font, color is ColorRD ? (ColorRD)color : legendBox.cjkpn, Alignment.Far, Alignment.Center, 0, ref title.pfvga));
         }
         internal void dmwnw(bool releaseData)
         {

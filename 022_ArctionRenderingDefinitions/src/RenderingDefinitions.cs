@@ -919,18 +919,18 @@ namespace Arction.RenderingDefinitions
 		Right = Far,
 		Bottom = Far,
 		Middle = Center,
-		// Spellings of 010's legend drawing (text placed from its top left corner).
-		TopLeft = Near,
-		BottomLeft = Near,
-		left = Near,
+		// Spellings of 010's legend drawing (text placed from its top left corner, so it starts at the location).
+		TopLeft = Far,
+		BottomLeft = Far,
+		left = Far,
 		right = Far,
 		// The WPF chart's spellings that mean the same on both axes (it passes them as the horizontal and the
-		// vertical alignment alike).
+		// vertical alignment alike; NearNear and Min, as TopLeft, place legend texts from their top left corner).
 		Centre = Center,
 		Centered = Center,
 		MiddleCenter = Center,
-		NearNear = Near,
-		Min = Near,
+		NearNear = Far,
+		Min = Far,
 		AlignCenter = Center
 	};
 

@@ -139,7 +139,7 @@ namespace Arction.Wpf.Charting
                     // string.
                     batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strTitleLine, new Arction.RenderingDefinitions.PointFloat((float)(xLeft + ptiOffsetTitle.X),
                         (float)(yTop + (ixTitleTop + iBorderTitleBaseYOffsetRows) * iHeightTextTitle + ptiOffsetTitle.Y)), titleFont,
-                        colorLegendBoxIntensityTitle, Arction.RenderingDefinitions.Alignment.Near, Arction.RenderingDefinitions.Alignment.Near, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
+                        colorLegendBoxIntensityTitle, Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
 
                     // Highest title width
                     maxHeightTextTitle += iHeightTextTitle;
@@ -225,7 +225,7 @@ namespace Arction.Wpf.Charting
                         string strUnitLine = strUnitLines[iUnitLine];
                         legBoxTexts.Add(new ZG(strUnitLine, System.Drawing.Rectangle.Empty, false));
                         batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strUnitLine, new Arction.RenderingDefinitions.PointFloat((float)(xLeft + xPosUnits),
-                            (float)(yTop + yPosUnits)), fontTitleUnits, legendBox.m_colorUnits, Arction.RenderingDefinitions.Alignment.Near, Arction.RenderingDefinitions.Alignment.Near, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
+                            (float)(yTop + yPosUnits)), fontTitleUnits, legendBox.m_colorUnits, Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
                         yPosUnits += heightUnit;
                     }
                 }
@@ -333,7 +333,7 @@ namespace Arction.Wpf.Charting
                     legBoxTexts.Add(new ZG(strTitleLine, System.Drawing.Rectangle.Empty, false));
                     batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strTitleLine, new Arction.RenderingDefinitions.PointFloat((float)(xLeft + ptiOffsetTitle.X),
                         (float)(yTop + (ixTitleTop + rowsTitleMax) * iHeightTextTitle + ptiOffsetTitle.Y)), titleFont,
-                        colorLegendBoxIntensityTitle, Arction.RenderingDefinitions.Alignment.Near, Arction.RenderingDefinitions.Alignment.Near, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
+                        colorLegendBoxIntensityTitle, Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
 
                     // Highest title width
                     int width = (int)rectF.Width;
@@ -410,7 +410,7 @@ namespace Arction.Wpf.Charting
                         string strUnitLine = strUnitLines[strUnitLines.Length - 1 - iUnitLine];
                         legBoxTexts.Add(new ZG(strUnitLine, System.Drawing.Rectangle.Empty, false));
                         batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strUnitLine, new Arction.RenderingDefinitions.PointFloat((float)(xLeft + xPosUnits),
-                            (float)(yTop + yPosUnits)), fontTitleUnits, legB.m_colorUnits, Arction.RenderingDefinitions.Alignment.Near, Arction.RenderingDefinitions.Alignment.Near, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
+                            (float)(yTop + yPosUnits)), fontTitleUnits, legB.m_colorUnits, Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
                         yPosUnits -= heightFirstRowText;
                     }
                 }

@@ -358,7 +358,7 @@ namespace Arction.Wpf.Charting.DataCursor
                 string text = row.SeriesName + "  " + row.Title + ": " + string.Join(", ", row.Values);
                 RectangleRD size = engine.MeasureString(text, font);
                 ColorRD color = m_results.m_bUseSeriesTitleColor && row.Series != null ? GetResultsTableTextColor(row.Series) : GetBaseFontColor(row.Series);
-                items.Add(new BatchTextDrawItem(row.Series, null, text, new PointFloat(x, y), font, color, Alignment.Near, Alignment.Near, 0, ref size));
+                items.Add(new BatchTextDrawItem(row.Series, null, text, new PointFloat(x, y), font, color, Alignment.Far, Alignment.Far, 0, ref size));
                 width = System.Math.Max(width, size.Width);
                 y += size.Height;
             }
