@@ -34,18 +34,18 @@ namespace Arction.WinForms.Charting
             Vertical,
         }
 
-        internal DrawData shapeListDrawData_ButtonCoordinatesLeft;
-        internal DrawData shapeListDrawData_ButtonCoordinatesRight;
+        internal ref DrawData shapeListDrawData_ButtonCoordinatesLeft { get { return ref m_drawDataButtonDown; } }
+        internal ref DrawData shapeListDrawData_ButtonCoordinatesRight { get { return ref m_drawDataButtonUp; } }
         internal DrawData shapeListDrawData_SymbolLeft;
         internal DrawData shapeListDrawData_SymbolRight;
-        internal DrawData shapeListDrawData_ScrollerDragButton;
+        internal ref DrawData shapeListDrawData_ScrollerDragButton { get { return ref m_drawDataThumb; } }
         internal DrawData lineListDrawData_DrawLinesCoordinates;
 
         /// <summary>True when the frame lines of the bar are drawn.</summary>
         internal bool m_bDrawLinesCoordinates;
 
         /// <summary>Where the bar was last drawn.</summary>
-        internal Rectangle m_rectRendered;
+        internal Rectangle m_rectRendered { get { return m_trackRect; } set { m_trackRect = value; } }
 
         internal EOrientation m_orientation
         {

@@ -78,15 +78,15 @@ namespace Arction.WinForms.Charting {
 		[NonSerialized()]
 		internal BarAction m_enumBarAction;
 		[NonSerialized()]
-		internal object m_drawDataButtonDown;
+		internal DrawData m_drawDataButtonDown;
 		[NonSerialized()]
-		internal object m_drawDataButtonUp;
+		internal DrawData m_drawDataButtonUp;
 		[NonSerialized()]
 		internal object m_drawDataButtonDownMaxSize;
 		[NonSerialized()]
 		internal object m_drawDataButtonUpMaxSize;
 		[NonSerialized()]
-		internal object m_drawDataThumb;
+		internal DrawData m_drawDataThumb;
 		[NonSerialized()]
 		internal object m_drawDataThumbMaxSize;
 		[NonSerialized()]

@@ -1,6 +1,8 @@
 using System;
+using System.Drawing;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using Arction.RenderingDefinitions;
 using Xunit;
 
 namespace Arction.WinForms.Charting.Tests
@@ -26,6 +28,51 @@ namespace Arction.WinForms.Charting.Tests
 
             Assert.False(handled);
             Assert.Equal(ScrollBarBase.BarAction.Idle, bar.m_enumBarAction);
+        }
+
+        private static T Make<T>()
+        {
+            object item = FormatterServices.GetUninitializedObject(typeof(T));
+            GC.SuppressFinalize(item);
+            return (T)item;
+        }
+
+        /// <summary>
+        /// A horizontal bar (0..100, large 10, value 0) below the graph of a 500 x 360 chart (margins 50) is drawn by
+        /// the frame (KPC) at 50,330, 400 x 20: 20 px arrows at both ends, the 36 px thumb at 70..106. The hit test
+        /// reads what the frame drew: the right arrow (440,340), the left (60,340), the thumb (88,340) and the track
+        /// beside it (300,340) are the bar's parts; and the release of the bar's draw data (DestroyStateObjects, after
+        /// each step of the value) drops the thumb, which the frame makes only where it is released, so the next
+        /// frame draws it at the new value. KPC and the bar's value steps stop at the ChartNode type initializer here
+        /// (ChartNode.Parent), so the test makes the frame's draw data on the GDI engine; the bar and chart are made
+        /// without their constructors.
+        /// </summary>
+        [Fact]
+        public void TheHitTestReadsTheDrawnBarAndTheReleaseDropsTheThumb()
+        {
+            using (var surface = new Control { ClientSize = new Size(500, 360) })
+            using (var engine = new Arction.RenderingEngineGDI.RenderingEngineGDI(surface, Arction.RenderingEngineGDI.RenderDestination.TM, null))
+            {
+                var chart = Make<LightningChartUltimate>();
+                chart.m_rd = engine;
+                var bar = Make<HorizontalScrollBar>();
+                bar.m_chart = chart;
+                bar.XP = new Rectangle(50, 330, 400, 20);
+                engine.MakeShapeListDrawData(ref bar.RP, new[] { new PointFloat(60, 340) }, new PointShapeData(Shape.Rectangle, 20, 20), false, false);
+                engine.MakeShapeListDrawData(ref bar.SP, new[] { new PointFloat(440, 340) }, new PointShapeData(Shape.Rectangle, 20, 20), false, false);
+                engine.MakeShapeListDrawData(ref bar.VP, new[] { new PointFloat(88, 340) }, new PointShapeData(Shape.Rectangle, 36, 20), false, false);
+
+                Assert.True(bar.IsMouseOver(440, 340));
+                Assert.Equal(ScrollBarBase.MouseActionZone.ButtonUp, bar.m_enumMouseActionZone);
+                Assert.True(bar.IsMouseOver(60, 340));
+                Assert.Equal(ScrollBarBase.MouseActionZone.ButtonDown, bar.m_enumMouseActionZone);
+                Assert.True(bar.IsMouseOver(88, 340));
+                Assert.Equal(ScrollBarBase.MouseActionZone.Thumb, bar.m_enumMouseActionZone);
+                Assert.True(bar.IsMouseOver(300, 340));
+                Assert.Equal(ScrollBarBase.MouseActionZone.TrackArea, bar.m_enumMouseActionZone);
+                bar.DestroyStateObjects();
+                Assert.Null(bar.VP);
+            }
         }
     }
 }
