@@ -1,6 +1,9 @@
 using System;
+using System.Drawing;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.EventMarkers;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Xunit;
@@ -49,6 +52,64 @@ namespace Arction.WinForms.Charting.Tests
             Assert.True(marker.CP);
             Assert.Equal(170, 171 + (int)marker.FCB);
             Assert.Equal(200, marker.RO + marker.TO + (int)marker.GCB);
+        }
+
+        /// <summary>
+        /// A chart marker at X 5 on X 0..10 of a 500 x 360 chart (graph 50..450, 39.9 px per unit) is drawn with its 10 x 10
+        /// symbol at 244,175. Pressed at its centre 249,180 and dragged 50 px to 299, the frame draws it under the
+        /// pointer (294,175), so the click that Windows Forms raises before the release finds it and makes it
+        /// Selected; the release still puts it where it was dropped (X 6.2406) and raises PositionChanged once. The
+        /// marker, its X axis, chart and view are made without their constructors (no drag tolerance, the chart not
+        /// visible; its width set on the control's bounds), so only the mouse steps and the release run, as the views
+        /// pass them on (ProcessMouseEvent).
+        /// </summary>
+        [Fact]
+        public void TheClickBeforeTheReleaseKeepsTheDrop()
+        {
+            var chart = Make<LightningChartUltimate>();
+            chart.m_viewXY = Make<ViewXY>();
+            chart.m_viewXY.m_iMarginLeft = 50;
+            chart.m_viewXY.m_iMarginRight = 50;
+            chart.m_rd = Make<Arction.RenderingEngineGDI.RenderingEngineGDI>();
+            typeof(Control).GetField("bounds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chart, new Rectangle(0, 0, 500, 360));
+            var axis = Make<AxisX>();
+            axis.m_chart = chart;
+            axis.m_dMaximum = 10;
+            var symbol = Make<PointShapeStyle>();
+            symbol.m_fWidth = 10;
+            symbol.m_fHeight = 10;
+            var marker = Make<ChartEventMarker>();
+            marker.m_chart = chart;
+            marker.m_owner = chart.m_viewXY;
+            marker.m_axisX = axis;
+            marker.m_bBindToXAxis = true;
+            marker.m_bVisible = true;
+            marker.m_bMouseInteraction = true;
+            marker.m_bMoveByMouse = true;
+            marker.m_symbol = symbol;
+            marker.m_dXValue = 5;
+            marker.WTB = 244;
+            marker.XTB = 175;
+            marker.m_rectSymbolPage0 = new RectangleF(244, 175, 10, 10);
+            int changed = 0;
+            marker.PositionChanged += (sender, e) => changed++;
+
+            Pass(marker, chart, MouseEventType.Down, 249, 180);
+            Pass(marker, chart, MouseEventType.Moved, 259, 180);
+            Pass(marker, chart, MouseEventType.Moved, 299, 180);
+            marker.m_rectSymbolPage0 = new RectangleF(294, 175, 10, 10);
+            Pass(marker, chart, MouseEventType.Clicked, 299, 180);
+            Pass(marker, chart, MouseEventType.Up, 299, 180);
+
+            Assert.Equal(6.2406, marker.m_dXValue, 4);
+            Assert.Equal(1, changed);
+        }
+
+        private static void Pass(ChartEventMarker marker, LightningChartUltimate chart, MouseEventType type, int x, int y)
+        {
+            chart.m_iMouseX = x;
+            chart.m_iMouseY = y;
+            marker.ProcessMouseEvent(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0), type, MouseActionSorce.Control, type != MouseEventType.Up, false, false);
         }
 
         private static void Mouse(ChartEventMarker marker, LightningChartUltimate chart, MouseEventType type, int x, int y)

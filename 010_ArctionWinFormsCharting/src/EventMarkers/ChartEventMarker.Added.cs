@@ -1,5 +1,5 @@
 // Written for this build from its callers (the chart event marker's own mouse code): the place the user dragged
-// the marker to, the state before the mouse-up, and its redraw flags.
+// the marker to and its redraw flags.
 using System;
 
 namespace Arction.WinForms.Charting.EventMarkers
@@ -21,12 +21,6 @@ namespace Arction.WinForms.Charting.EventMarkers
         /// <summary>The rebuild after a change resets the axis bound unless this is cleared.</summary>
         [NonSerialized]
         internal bool m_bResetAxisBound = true;
-
-        /// <summary>The mouse state before the current one (Drag when a drag ended with the mouse-up).</summary>
-        internal MouseItemBase.ObjectMouseState m_enumLastUserAction
-        {
-            get { return MO; }
-        }
 
         /// <summary>The views' mouse pass; the release goes to InternalMouseClick, which puts a dragged marker where it
         /// was dropped (its X value, or its offset when not bound to the X axis) and raises PositionChanged. The frame

@@ -270,9 +270,9 @@ namespace Arction.WinForms.Charting.EventMarkers
 
 			bool bNeedRedraw = base.InternalMouseClick(e, clickType, hittest, shift, ctrl, alt);
 
-			// The position is committed only when the last action was a drag, which ends on
-			// mouse-up.
-			if (this.m_enumLastUserAction == MouseItemBase.ObjectMouseState.Drag)
+			// The position is committed only after a drag (CP, set at its start), which ends on
+			// mouse-up; the click that Windows Forms raises before it may have left the state Selected.
+			if (CP)
 			{
 				//Do position change here on MouseUp.
 				if (m_bBindToXAxis == false)
