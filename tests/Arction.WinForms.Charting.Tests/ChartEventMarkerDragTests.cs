@@ -12,13 +12,6 @@ namespace Arction.WinForms.Charting.Tests
 {
     public class ChartEventMarkerDragTests
     {
-        private static T Make<T>()
-        {
-            object item = FormatterServices.GetUninitializedObject(typeof(T));
-            GC.SuppressFinalize(item);
-            return (T)item;
-        }
-
         /// <summary>
         /// A chart marker at X 2 (pixel 130) at the graph centre (180) of a 400 x 300 graph at 50,30, X 0..10, is drawn
         /// with its 10 x 10 symbol's top left at 125,175. Pressed at 131,181, it starts its drag at 141,186 and is dragged
@@ -30,13 +23,13 @@ namespace Arction.WinForms.Charting.Tests
         [Fact]
         public void ADraggedMarkerIsMeasuredFromThePress()
         {
-            var chart = Make<LightningChartUltimate>();
-            chart.m_viewXY = Make<ViewXY>();
-            chart.m_rd = Make<Arction.RenderingEngineGDI.RenderingEngineGDI>();
-            var symbol = Make<PointShapeStyle>();
+            var chart = Uninitialized.Make<LightningChartUltimate>();
+            chart.m_viewXY = Uninitialized.Make<ViewXY>();
+            chart.m_rd = Uninitialized.Make<Arction.RenderingEngineGDI.RenderingEngineGDI>();
+            var symbol = Uninitialized.Make<PointShapeStyle>();
             symbol.m_fWidth = 10;
             symbol.m_fHeight = 10;
-            var marker = Make<ChartEventMarker>();
+            var marker = Uninitialized.Make<ChartEventMarker>();
             marker.m_chart = chart;
             marker.m_owner = chart.m_viewXY;
             marker.m_bMouseInteraction = true;
@@ -66,19 +59,19 @@ namespace Arction.WinForms.Charting.Tests
         [Fact]
         public void TheClickBeforeTheReleaseKeepsTheDrop()
         {
-            var chart = Make<LightningChartUltimate>();
-            chart.m_viewXY = Make<ViewXY>();
+            var chart = Uninitialized.Make<LightningChartUltimate>();
+            chart.m_viewXY = Uninitialized.Make<ViewXY>();
             chart.m_viewXY.m_iMarginLeft = 50;
             chart.m_viewXY.m_iMarginRight = 50;
-            chart.m_rd = Make<Arction.RenderingEngineGDI.RenderingEngineGDI>();
+            chart.m_rd = Uninitialized.Make<Arction.RenderingEngineGDI.RenderingEngineGDI>();
             typeof(Control).GetField("bounds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chart, new Rectangle(0, 0, 500, 360));
-            var axis = Make<AxisX>();
+            var axis = Uninitialized.Make<AxisX>();
             axis.m_chart = chart;
             axis.m_dMaximum = 10;
-            var symbol = Make<PointShapeStyle>();
+            var symbol = Uninitialized.Make<PointShapeStyle>();
             symbol.m_fWidth = 10;
             symbol.m_fHeight = 10;
-            var marker = Make<ChartEventMarker>();
+            var marker = Uninitialized.Make<ChartEventMarker>();
             marker.m_chart = chart;
             marker.m_owner = chart.m_viewXY;
             marker.m_axisX = axis;

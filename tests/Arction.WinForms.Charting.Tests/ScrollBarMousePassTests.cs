@@ -30,13 +30,6 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Equal(ScrollBarBase.BarAction.Idle, bar.m_enumBarAction);
         }
 
-        private static T Make<T>()
-        {
-            object item = FormatterServices.GetUninitializedObject(typeof(T));
-            GC.SuppressFinalize(item);
-            return (T)item;
-        }
-
         /// <summary>
         /// A horizontal bar (0..100, large 10, value 0) below the graph of a 500 x 360 chart (margins 50) is drawn by
         /// the frame (KPC) at 50,330, 400 x 20: 20 px arrows at both ends, the 36 px thumb at 70..106. The hit test
@@ -53,9 +46,9 @@ namespace Arction.WinForms.Charting.Tests
             using (var surface = new Control { ClientSize = new Size(500, 360) })
             using (var engine = new Arction.RenderingEngineGDI.RenderingEngineGDI(surface, Arction.RenderingEngineGDI.RenderDestination.TM, null))
             {
-                var chart = Make<LightningChartUltimate>();
+                var chart = Uninitialized.Make<LightningChartUltimate>();
                 chart.m_rd = engine;
-                var bar = Make<HorizontalScrollBar>();
+                var bar = Uninitialized.Make<HorizontalScrollBar>();
                 bar.m_chart = chart;
                 bar.XP = new Rectangle(50, 330, 400, 20);
                 engine.MakeShapeListDrawData(ref bar.RP, new[] { new PointFloat(60, 340) }, new PointShapeData(Shape.Rectangle, 20, 20), false, false);

@@ -12,13 +12,6 @@ namespace Arction.WinForms.Charting.Tests
 {
     public class TitleDragTests
     {
-        private static T Make<T>()
-        {
-            object item = FormatterServices.GetUninitializedObject(typeof(T));
-            GC.SuppressFinalize(item);
-            return (T)item;
-        }
-
         /// <summary>
         /// A 500 x 360 chart (graph 400 x 300 at 50,30) has its title (100 x 20) at 200,5. Pressed at its centre
         /// 250,15 and dragged to 290,15, the title's place at the drag start (QO, RO) is the press point, so the free
@@ -29,15 +22,15 @@ namespace Arction.WinForms.Charting.Tests
         [Fact]
         public void ADraggedTitleMovesByTheDrag()
         {
-            var chart = Make<LightningChartUltimate>();
-            chart.m_viewXY = Make<ViewXY>();
-            chart.m_rd = Make<Arction.RenderingEngineGDI.RenderingEngineGDI>();
+            var chart = Uninitialized.Make<LightningChartUltimate>();
+            chart.m_viewXY = Uninitialized.Make<ViewXY>();
+            chart.m_rd = Uninitialized.Make<Arction.RenderingEngineGDI.RenderingEngineGDI>();
             chart.m_viewXY.m_iMarginLeft = 50;
             chart.m_viewXY.m_iMarginRight = 50;
             chart.m_viewXY.m_iMarginBottom = 30;
             chart.au = 500;
             chart.at = 360;
-            var title = Make<ChartTitle>();
+            var title = Uninitialized.Make<ChartTitle>();
             title.m_chart = chart;
             title.m_owner = chart.m_viewXY;
             title.m_bMouseInteraction = true;
