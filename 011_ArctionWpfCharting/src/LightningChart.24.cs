@@ -153,9 +153,9 @@ namespace Arction.Wpf.Charting
                     {
                         continue;
                     }
-                    // The axis' caches (its segment top and height among them) are cleared at the start of each axis, so
-                    // that this frame's layout is read; the line and label rectangles drawn below (cjlym, cjmag) stay for
-                    // the mouse until the next pass.
+                    // The axis' caches (its segment top and height among them) are cleared at the start and the end of
+                    // each axis, so that this frame's layout is read, also by the series drawn after the grid pass; the
+                    // line and label rectangles drawn below (cjlym, cjmag) stay for the mouse until the next pass.
                     axis.UOB();
                     if (!drawGrids || axis.m_majorGrid == null || axis.m_majorGrid.m_bVisible == true || (XYaxisGridStrips != XYAxisGridStrips.None && XYaxisGridStrips != XYAxisGridStrips.X))
                     {
@@ -1230,6 +1230,7 @@ namespace Arction.Wpf.Charting
                         }
 
                     }
+                    axis.InvalidateLayoutCaches();
 
 
 

@@ -1975,9 +1975,7 @@ namespace Arction.Wpf.Charting.Axes
 		{
 			// Tick, segment and label size caches are cleared before the base invalidation, so
 			// anything rebuilt during it sees fresh values.
-			InvalidateTickCache();
-			m_bSegmentCached = false;
-			CD = -1f;
+			InvalidateLayoutCaches();
 
 			base.UOB();
 
@@ -1987,6 +1985,17 @@ namespace Arction.Wpf.Charting.Axes
 			m_renderDataA = null;
 			JM = Drawing.RectangleF.Empty;
 			GM = Drawing.RectangleF.Empty;
+		}
+
+		/// <summary>
+		/// Clears the tick, segment and label size caches, but not the drawn line and label rectangles
+		/// (GM, JM) that the mouse tests.
+		/// </summary>
+		internal void InvalidateLayoutCaches()
+		{
+			InvalidateTickCache();
+			m_bSegmentCached = false;
+			CD = -1f;
 		}
 
 		
