@@ -1234,7 +1234,7 @@ namespace Arction.Wpf.Charting
     }
 
     /// <summary>
-    /// State of a Smith annotation for the drawing of its nibs.
+    /// An annotation's mouse state as the XY and Smith drawing compare it (AnnotationBase.I): normal is the idle state.
     /// </summary>
     internal enum AnnotationState
     {

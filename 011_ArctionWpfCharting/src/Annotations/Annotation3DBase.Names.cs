@@ -14,13 +14,6 @@ namespace Arction.Wpf.Charting.Annotations
 
     public partial class Annotation3DBase
     {
-        /// <summary>The 3D annotation's mouse state (I) under 011's 3D drawing name, which compares it with the mouse
-        /// item states (AnnotationBase keeps an int under this name for the 2D annotations).</summary>
-        internal new ObjectMouseState cjkkx
-        {
-            get { return I; }
-        }
-
         /// <summary>The target crosshair's engine draw data (011's cjmcc, 025's XE; null: built again by mvyrx/TEC).</summary>
         [NonSerialized]
         internal Arction.RenderingEngine.DrawData cjmcc;

@@ -149,18 +149,21 @@ namespace Arction.Wpf.Charting.Annotations
             J
         }
 
-        /// <summary>Part of the annotation being dragged (011's drawing code).</summary>
+        /// <summary>Part of the annotation being dragged (011's drawing code), in the order of c: none, anchor, resize,
+        /// rotate, target (011 draws their nibs in the places 025's JHD draws JC, FC, HC and LC).</summary>
         internal enum ksckd
         {
+            None,
             xayjl,
             xayjm,
             xayjn,
             xayjo
         }
 
-        /// <summary>Part of the annotation under the mouse (011's drawing code).</summary>
+        /// <summary>Part of the annotation under the mouse (011's drawing code), in the order of f.</summary>
         internal enum kscke
         {
+            None,
             ghrbu,
             ghrbv,
             ghrbw,
@@ -207,7 +210,11 @@ namespace Arction.Wpf.Charting.Annotations
             get { return m_iMouseOverNibIndex; }
         }
 
-        [NonSerialized] internal AnnotationState I = AnnotationState.normal;
+        /// <summary>The annotation's mouse state as the XY and Smith drawing compare it (normal: idle).</summary>
+        internal AnnotationState I
+        {
+            get { return (AnnotationState)m_mouseState; }
+        }
 
         /// <summary>The annotation is selected (the drawing's name of O): its nibs are drawn.</summary>
         internal new bool L
@@ -264,12 +271,13 @@ namespace Arction.Wpf.Charting.Annotations
         [NonSerialized] internal object RC;
         [NonSerialized] internal object SC;
 
-        // 011's drawing code's names.
-        [NonSerialized] internal ksckd cjmdg;
-        [NonSerialized] internal kscke cjmdk;
-        [NonSerialized] internal int cjmdi = -1;
-        [NonSerialized] internal int cjkkx;
-        [NonSerialized] internal bool cjkla;
+        // 011's drawing code's names: the nib being dragged (VC), the nib under the mouse (ZC) and its index (XC), the
+        // mouse state and the selection (L).
+        internal ksckd cjmdg { get { return (ksckd)VC; } }
+        internal kscke cjmdk { get { return (kscke)ZC; } }
+        internal int cjmdi { get { return XC; } }
+        internal ObjectMouseState cjkkx { get { return m_mouseState; } }
+        internal bool cjkla { get { return O; } }
         [NonSerialized] internal List<BatchTextDrawItem> cjmer = new List<BatchTextDrawItem>();
         [NonSerialized] internal DrawData cjmci;
         [NonSerialized] internal DrawData cjmck;
