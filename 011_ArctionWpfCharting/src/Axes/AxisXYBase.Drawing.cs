@@ -51,7 +51,8 @@ namespace Arction.Wpf.Charting.Axes
         // Other values the drawing keeps on the axis.
         internal double cjmap;
         internal ref int cjlwo => ref RF;
-        internal ColorRD cjmar;
+        /// <summary>The grid strips' colour (GridStripColor).</summary>
+        internal ColorRD cjmar => m_colorGrid;
         internal ref RectangleF cjlym => ref GM;
         internal int m_fSize;
         internal bool DrawLayered;
