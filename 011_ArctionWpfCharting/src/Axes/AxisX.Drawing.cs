@@ -270,8 +270,9 @@ namespace Arction.Wpf.Charting.Axes
         internal DrawData NK;
         internal float m_fSizeWeight;
         internal int m_iEdgePointIndex1;
-        internal SharedFont m_font;
-        internal int m_iMaxLabelHeight;
+        /// <summary>The labels' font and the label line's height as MeasureHeight measured it (the title placement's names).</summary>
+        internal SharedFont m_font => m_labelsFont;
+        internal int m_iMaxLabelHeight => (int)m_fLabelAreaSize;
         internal DrawData cjlzh;
         internal DrawData cjlzj;
         internal DrawData m_xValuesDrawData;
