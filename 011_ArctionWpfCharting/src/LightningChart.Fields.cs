@@ -202,7 +202,7 @@ namespace Arction.Wpf.Charting
         internal int m_marginLeft;
         internal int m_marginRight;
         internal int m_marginTop;
-        internal int m_maxTitleAlignmentValue;
+        internal int m_maxTitleAlignmentValue = (int)ChartTitleAlignment.BottomRight;
         internal int m_nAxisCount;
         internal float m_nMultiTouchPointer_X;
         internal float m_nMultiTouchPointer_Y;
