@@ -120,7 +120,8 @@ namespace Arction.Wpf.Charting
         internal object GV;
         internal AfterRenderingEventHandler GY;
         internal Arction.RenderingEngine.DrawData GZ;
-        internal Arction.RenderingDefinitions.ColorRD highlightColor;
+        /// <summary>The blink highlight colour of Y axis nibs, polygons, sectors and map items (wteew).</summary>
+        internal Arction.RenderingDefinitions.ColorRD highlightColor { get { return wteew; } }
         internal int highlightRequest;
         internal int HR;
         internal System.IDisposable HT;

@@ -91,7 +91,8 @@ namespace Arction.Wpf.Charting
 
         #region Rendering engine and its resources
 
-        internal ColorRD m_blinkColor;
+        /// <summary>The blink highlight colour (the chart's highlight colour wteew, which the other blink steps read).</summary>
+        internal ColorRD m_blinkColor { get { return wteew; } }
         internal ColorRD m_colorTransparent;
         internal D3DImageCopy m_d3dImage;
         internal EngineState m_eEngineState;
