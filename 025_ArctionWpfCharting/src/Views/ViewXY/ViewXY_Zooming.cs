@@ -1189,10 +1189,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 bool anyMouseOver = false;
                 // Pan and Zoom act only on the single hovered axis and return immediately. PanAll
                 // and ZoomAll act on every enabled axis, but only while the pointer is over some
-                // axis. A hidden axis is neither hit nor changed (its last drawn rectangles stay).
+                // axis.
                 foreach (AxisY axingAxis in (m_listYAxes ?? new List<AxisY>()))
                 {
-                    if (axingAxis.m_bVisible && axingAxis.m_bMouseInteraction && axingAxis.IsMouseOverAxis(pxMouseCoordX, pxMouseCoordY))
+                    if (axingAxis.m_bMouseInteraction && axingAxis.IsMouseOverAxis(pxMouseCoordX, pxMouseCoordY))
                     {
                         anyMouseOver = true;
                         break;
@@ -1202,7 +1202,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 // returns before any X axis is seen.
                 foreach (AxisY axingAxis in (m_listYAxes ?? new List<AxisY>()))
                 {
-                    if (axingAxis.m_bVisible && axingAxis.m_bMouseInteraction)
+                    if (axingAxis.m_bMouseInteraction)
                     {
                         if (panAny && axingAxis.m_bPanningEnabled)
                         {
@@ -1245,7 +1245,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 anyMouseOver = false;
                 foreach (AxisX axingAxis in (m_listXAxes ?? new List<AxisX>()))
                 {
-                    if (axingAxis.m_bVisible && axingAxis.m_bMouseInteraction && axingAxis.IsMouseOverAxis(pxMouseCoordX, pxMouseCoordY))
+                    if (axingAxis.m_bMouseInteraction && axingAxis.IsMouseOverAxis(pxMouseCoordX, pxMouseCoordY))
                     {
                         anyMouseOver = true;
                         break;
@@ -1253,7 +1253,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 }
                 foreach (AxisX axingAxis in (m_listXAxes ?? new List<AxisX>()))
                 {
-                    if (axingAxis.m_bVisible && axingAxis.m_bMouseInteraction)
+                    if (axingAxis.m_bMouseInteraction)
                     {
                         if (panAny && axingAxis.m_bPanningEnabled)
                         {
