@@ -151,11 +151,13 @@ namespace Arction.Wpf.Charting
                     AxisY axis = YAxes[index];
                     if (axis == null || !axis.m_bVisible)
                     {
+                        // A hidden axis drops the rectangles it was last drawn in, so the mouse no longer finds it there.
+                        axis?.UOB();
                         continue;
                     }
-                    // The axis' caches (its segment top and height among them) are cleared at the start of each axis, so
-                    // that this frame's layout is read; the line and label rectangles drawn below (cjlym, cjmag) stay for
-                    // the mouse until the next pass.
+                    // The axis' caches (its segment top and height among them) are cleared at the start and the end of
+                    // each axis, so that this frame's layout is read, also by the series drawn after the grid pass; the
+                    // line and label rectangles drawn below (cjlym, cjmag) stay for the mouse until the next pass.
                     axis.UOB();
                     if (!drawGrids || axis.m_majorGrid == null || axis.m_majorGrid.m_bVisible == true || (XYaxisGridStrips != XYAxisGridStrips.None && XYaxisGridStrips != XYAxisGridStrips.X))
                     {
@@ -1230,6 +1232,7 @@ namespace Arction.Wpf.Charting
                         }
 
                     }
+                    axis.InvalidateLayoutCaches();
 
 
 

@@ -91,7 +91,8 @@ namespace Arction.Wpf.Charting
 
         #region Rendering engine and its resources
 
-        internal ColorRD m_blinkColor;
+        /// <summary>The blink highlight colour (the chart's highlight colour wteew, which the other blink steps read).</summary>
+        internal ColorRD m_blinkColor { get { return wteew; } }
         internal ColorRD m_colorTransparent;
         internal D3DImageCopy m_d3dImage;
         internal EngineState m_eEngineState;
@@ -202,7 +203,7 @@ namespace Arction.Wpf.Charting
         internal int m_marginLeft;
         internal int m_marginRight;
         internal int m_marginTop;
-        internal int m_maxTitleAlignmentValue;
+        internal int m_maxTitleAlignmentValue = (int)ChartTitleAlignment.BottomRight;
         internal int m_nAxisCount;
         internal float m_nMultiTouchPointer_X;
         internal float m_nMultiTouchPointer_Y;
