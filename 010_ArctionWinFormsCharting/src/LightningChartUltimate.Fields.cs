@@ -93,7 +93,7 @@ namespace Arction.WinForms.Charting
         internal System.Windows.Forms.Timer m_effectControllerTimer;
         internal bool m_bTriggerGDIRender;
         internal bool ac;
-        internal float m_iDrawingAreaLeft;
+        internal float m_iDrawingAreaLeft { get { return GM; } }
         internal int ZD;
         internal static int m_iTotalChartCount;
         internal System.Windows.Forms.Timer m_downloadLicenceTimer;
@@ -189,8 +189,8 @@ namespace Arction.WinForms.Charting
         internal bool KF;
         internal int YI;
         internal float WM;
-        internal int SAxesYMultiCount;
-        internal float m_iYAxisHeight;
+        internal int SAxesYMultiCount { get { return ZM; } }
+        internal float m_iYAxisHeight { get { return HM; } }
         internal int HM;
         internal MessageSeverity MF;
         internal object OF = new object();
@@ -245,7 +245,7 @@ namespace Arction.WinForms.Charting
         internal int m_iRenderSuspendCount;
         internal long m_lBeginUpdateWarningTimeMs;
         internal ActiveView m_chartType;
-        internal List<AxisY> XM;
+        internal List<AxisY> XM = new List<AxisY>();
         internal System.Timers.Timer RD;
         internal Point m_pointGestureLastLocation;
         internal float[] UM;
@@ -300,7 +300,7 @@ namespace Arction.WinForms.Charting
         internal bool m_bThrowTimeredError;
         internal bool CF;
         internal int IB;
-        internal int m_iYAxisDrawHeight;
+        internal int m_iYAxisDrawHeight { get { return at; } }
         internal RectangleRD m_rectOldClipForPersistence;
         internal PointInt m_pointIntGestureStartLocation;
         internal ushort m_lastArguments;
@@ -331,10 +331,12 @@ namespace Arction.WinForms.Charting
         internal List<BatchTextDrawItem> DM = new List<BatchTextDrawItem>();
         internal List<RectangleF> XL = new List<RectangleF>();
         internal List<RectangleF> m_listYBackgroundStripsCache = new List<RectangleF>();
-        internal AxisY[] m_aAxesYGstyle;
-        internal float[] m_aAxesYPos;
-        internal int m_iXAxisDrawWidth;
-        internal float m_iDrawingAreaRight;
+        // DrawAxesYMulti's names for what the Y layout (YUC) writes and its export twin RBD reads: ZM, XM, AN, at, au,
+        // GM, IM, HM, and the blink colour ad.
+        internal List<AxisY> m_aAxesYGstyle { get { return XM; } }
+        internal float[] m_aAxesYPos { get { return AN; } }
+        internal int m_iXAxisDrawWidth { get { return au; } }
+        internal float m_iDrawingAreaRight { get { return IM; } }
         internal LegendBoxAutoSpacing AK = new LegendBoxAutoSpacing();
         internal Annotations.AnnotationXY FM;
         internal Fill ao;
@@ -355,7 +357,7 @@ namespace Arction.WinForms.Charting
         internal Color[] QB = new Color[0];
         internal int RH;
         internal int m_iEffectAlpha;
-        internal Color m_blinkColor;
+        internal Color m_blinkColor { get { return ad; } }
         internal int touchInputSize;
         internal AutoShiftLocalizer.StateEnum m_autoShiftState;
 
