@@ -306,7 +306,7 @@ namespace Arction.WinForms.Charting
         internal ushort m_lastArguments;
         internal double m_dLastZoomFactor3DView;
         internal Size m_panVelocity;
-        internal int m_iAnimationIntervalSetPoint;
+        internal int m_iAnimationIntervalSetPoint = 10;
 
         // The per-frame caches and the rest of the state that the partial files use (written from their uses):
         // the visible X axes and their layout values (KM..RM, index-aligned), the Y axes' segment map (EM) and
