@@ -84,7 +84,7 @@ namespace Arction.WinForms.Charting
             get { return MeasureTextWithEngine; }
         }
 
-        /// <summary>The ChartError and RenderingEngineChanged handlers under the names the frame raises them by.</summary>
+        /// <summary>The ChartError, RenderingEngineChanged and ChartMessage handlers under the names the frame raises them by.</summary>
         internal ChartErrorHandler EJ
         {
             get { return ChartError; }
@@ -95,10 +95,14 @@ namespace Arction.WinForms.Charting
             get { return RenderingEngineChanged; }
         }
 
+        internal ChartMessageHandler FJ
+        {
+            get { return ChartMessage; }
+        }
+
         internal MultiTouchDownEventHandler GO;
         internal MultiTouchMoveEventHandler HO;
         internal Action HJ;
-        internal Action<ChartMessageInfo> FJ;
         internal DPIChangedHandler OnDPIChanged;
 
         /// <summary>ClipToLegendBoxContent under the name its callers use.</summary>
