@@ -624,13 +624,11 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal int WU;
 
         /// <summary>
-        /// Position and height of the segment as the axis layout lays it out (written from its callers).
+        /// XQ and WU under the names the axis layout writes them by (the segment's top and height).
         /// </summary>
-        [NonSerialized]
-        internal int PosX;
+        internal int PosX { get { return XQ; } set { XQ = value; } }
 
-        [NonSerialized]
-        internal int PosWidth;
+        internal int PosWidth { get { return WU; } set { WU = value; } }
 
         /// <summary>
         /// A height of 1.0 gives every segment equal weight by default. The value is relative to
