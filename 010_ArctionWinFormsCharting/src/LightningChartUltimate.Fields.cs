@@ -187,7 +187,7 @@ namespace Arction.WinForms.Charting
         internal int HG;
         internal int m_iLastFrameTime;
         internal bool KF;
-        internal int YI;
+        internal int YI = 128; // the alpha of the highlight and blink colours: half see-through
         internal float WM;
         internal int SAxesYMultiCount { get { return ZM; } }
         internal float m_iYAxisHeight { get { return HM; } }
@@ -356,7 +356,7 @@ namespace Arction.WinForms.Charting
         internal int XG;
         internal Color[] QB = new Color[0];
         internal int RH;
-        internal int m_iEffectAlpha;
+        internal int m_iEffectAlpha { get { return YI; } } // the effect timer's name for it
         internal Color m_blinkColor { get { return ad; } }
         internal int touchInputSize;
         internal AutoShiftLocalizer.StateEnum m_autoShiftState;
