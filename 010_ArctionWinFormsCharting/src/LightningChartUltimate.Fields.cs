@@ -76,7 +76,7 @@ namespace Arction.WinForms.Charting
         internal string FE;
         internal HC ZE;
         internal ChartOptions m_chartOptions;
-        internal Color ad;
+        internal Color ad { get { return m_colorBlink; } set { m_colorBlink = value; } } // the blink colour the effect tick sets
         internal int VF;
         internal ViewBase m_ActiveViewObj;
         internal View2D SB;
@@ -128,7 +128,7 @@ namespace Arction.WinForms.Charting
         internal int FG;
         internal int WG;
         internal int m_iBlinkCounter;
-        internal Color ae;
+        internal Color ae { get { return m_colorFlashA; } set { m_colorFlashA = value; } } // ae..ah: the effect tick's flash colours
         internal RectangleF GDIRectFEmpty;
         internal int LI;
         internal int MI;
@@ -200,9 +200,9 @@ namespace Arction.WinForms.Charting
         internal bool XE;
         internal int IJ;
         internal bool YE;
-        internal Color af;
-        internal Color ag;
-        internal Color ah;
+        internal Color af { get { return m_colorFlashB; } set { m_colorFlashB = value; } }
+        internal Color ag { get { return m_colorFlashC; } set { m_colorFlashC = value; } }
+        internal Color ah { get { return m_colorFlashD; } set { m_colorFlashD = value; } }
         internal int WB;
         internal int XB;
         internal int bb;
