@@ -140,7 +140,8 @@ namespace Arction.Wpf.Charting
         internal int m_iEnabledDirectionalLightCount;
         internal int m_iEnabledPointLightCount;
         internal int m_iEngineInitFailCount;
-        internal int m_iEngineInitFailCountLimit;
+        // One failed start (the recreate timer tries again 500 ms later) shows no error overlay; a second one in a row does.
+        internal int m_iEngineInitFailCountLimit = 1;
         internal int m_iEvents;
         internal int m_iForcedRenderCount;
         internal int m_iFrameCounter;
