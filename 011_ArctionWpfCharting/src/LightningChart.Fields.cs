@@ -164,10 +164,11 @@ namespace Arction.Wpf.Charting
         internal int m_iLayoutOriginY { get { return m_visibleYAxisCount; } }
         internal int m_iLicenseIssueCount;
         internal int m_iLicenseValidationTime;
-        internal int m_iMarginBottom;
-        internal int m_iMarginLeft;
-        internal int m_iMarginRight;
-        internal int m_iMarginTop;
+        // The margins of the view being drawn (the views hold their own; the frame sets m_viewCurrent before its passes).
+        internal int m_iMarginBottom { get { return m_viewCurrent.m_iMarginBottom; } }
+        internal int m_iMarginLeft { get { return m_viewCurrent.m_iMarginLeft; } }
+        internal int m_iMarginRight { get { return m_viewCurrent.m_iMarginRight; } }
+        internal int m_iMarginTop { get { return m_viewCurrent.m_iMarginTop; } }
         internal int m_iMouseDownX;
         internal int m_iMouseDownY;
         internal int m_iMouseX;
