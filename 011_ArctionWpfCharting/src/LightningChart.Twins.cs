@@ -20,19 +20,16 @@ namespace Arction.Wpf.Charting
             return m_createXAxisTitleDrawItem(axis, title, f_y, ref textDrawingList, bShadowOnly);
         }
 
-        /// <summary>
-        /// The engine's mask of a series' line clip area: no engine builder of it is in the source (025's twin,
-        /// m_createClipAreaPath, makes a GDI path), so there is no mask and the lines are drawn unmasked.
-        /// </summary>
+        /// <summary>The engine's mask of a series' clip areas (the callers' name of CreateStencilClearingData, 011's dmwuo).</summary>
         internal global::Arction.RenderingEngine.DrawData AdjustTheBarClippingDisplayRegion(global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series, double f_XAxisMin, double f_XAxisMax, float f_yTop, float f_height)
         {
-            return null;
+            return CreateStencilClearingData(series, f_XAxisMin, f_XAxisMax, f_yTop, f_height);
         }
 
-        /// <summary>The same engine mask for the scroll-continuation pass: none (see AdjustTheBarClippingDisplayRegion).</summary>
+        /// <summary>The same mask as the vector export's path (its useLineRenderer pass; the callers' name of dmxbr).</summary>
         internal global::Arction.RenderingEngine.DrawData AdjustTheBarClippingDisplayRegionSC(global::Arction.Wpf.Charting.SeriesXY.SeriesBaseXY series, double f_XAxisMin, double f_XAxisMax, float f_yTop, float f_height)
         {
-            return null;
+            return dmxbr(series, f_XAxisMin, f_XAxisMax, f_yTop, f_height);
         }
 
         /// <summary>The callers' name of FitRectangleToLegendBox.</summary>

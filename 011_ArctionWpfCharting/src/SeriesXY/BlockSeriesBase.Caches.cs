@@ -10,8 +10,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 {
     public partial class BlockSeriesBase
     {
-        /// <summary>The clip mask of the line, when the series is limited to a region.</summary>
-        internal DrawData m_lineMask;
+        /// <summary>The clip areas that mask the line (SetClipAreas; null: none), as the bar series' stencil reads cjljn.</summary>
+        internal ClipArea[] m_lineMask { get { return ClipAreas; } }
 
         /// <summary>The clip mask made from m_lineMask for the last frame.</summary>
         internal DrawData cachedMask;

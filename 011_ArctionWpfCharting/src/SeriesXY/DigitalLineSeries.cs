@@ -26,8 +26,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>Y offset of the series' levels.</summary>
         internal double m_dOffset;
 
-        // The line mask, its cached copy, the mask's clear colour, and the highlight.
-        internal DrawData m_lineMask;
+        // The line mask's cached copy (the mask is the base's clip areas), the mask's clear colour, and the highlight.
         internal object cachedMask;
         internal ColorRD m_clearColor = new ColorRD(255, 255, 255, 0);
         internal ColorRD m_highlightColor = new ColorRD(255, 255, 255, 255);
