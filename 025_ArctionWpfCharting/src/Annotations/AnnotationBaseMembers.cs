@@ -167,7 +167,7 @@ namespace Arction.Wpf.Charting.Annotations
             ghrbx
         }
 
-        /// <summary>Shape drawn where the annotation is attached to a data point.</summary>
+        /// <summary>Nib being dragged, by the shape the polar frame's names give it.</summary>
         internal enum NodeAttachmentState
         {
             None,
@@ -177,7 +177,7 @@ namespace Arction.Wpf.Charting.Annotations
             Rectangle
         }
 
-        /// <summary>Shape drawn at the arrow's end of an attached annotation.</summary>
+        /// <summary>Nib under the mouse, by the shape the polar frame's names give it (resize nibs go by index).</summary>
         internal enum ArrowAttachmentState
         {
             None,
@@ -186,8 +186,17 @@ namespace Arction.Wpf.Charting.Annotations
             Rectangle
         }
 
-        [NonSerialized] internal NodeAttachmentState m_eStateNodeAttachment;
-        [NonSerialized] internal ArrowAttachmentState m_eStateArrowAttachment;
+        // The polar frame's names of the nib being dragged and the nib under the mouse (012's polar frame pairs its nibs so:
+        // target = Triangle, rotate = InvertedTriangle, resize = Circle, anchor = Rectangle).
+        internal NodeAttachmentState m_eStateNodeAttachment
+        {
+            get { return m_actionInUse == ActionInUse.TargetMove ? NodeAttachmentState.Triangle : m_actionInUse == ActionInUse.Rotate ? NodeAttachmentState.InvertedTriangle : m_actionInUse == ActionInUse.Resize ? NodeAttachmentState.Circle : m_actionInUse == ActionInUse.AnchorAdjust ? NodeAttachmentState.Rectangle : NodeAttachmentState.None; }
+        }
+
+        internal ArrowAttachmentState m_eStateArrowAttachment
+        {
+            get { return m_whatWasTested == WhatWasTested.TargetMoveNib ? ArrowAttachmentState.Triangle : m_whatWasTested == WhatWasTested.RotateNib ? ArrowAttachmentState.InvertedTriangle : m_whatWasTested == WhatWasTested.AnchorAdjustNib ? ArrowAttachmentState.Rectangle : ArrowAttachmentState.None; }
+        }
 
         /// <summary>The nib being dragged (012's mouse action in use).</summary>
         internal c VC

@@ -30,11 +30,13 @@ namespace Arction.Wpf.Charting.Annotations
 
         // Drawing state (the chart's drawing code's names).
         [NonSerialized] internal ViewXYZ.NoAreaTypeEnum m_areaType = ViewXYZ.NoAreaTypeEnum.None;
-        [NonSerialized] internal bool m_bDataAttached;
+        /// <summary>The annotation is selected (O): its nibs are drawn, as 012's polar frame draws them in edit mode.</summary>
+        internal bool m_bDataAttached { get { return O; } }
         // Set: the frame places the annotation and makes its shapes (CalculateVisualAttachments). It stays set, as the
         // annotation follows its axis values, which the view's zoom and pan move on the screen.
         [NonSerialized] internal bool[] m_bIsDataAttachedAnnotationState = new bool[] { true };
-        [NonSerialized] internal int m_iArrowIndex;
+        /// <summary>The resize nib under the mouse (-1: none; 012's hit test's index).</summary>
+        internal int m_iArrowIndex { get { return m_iMouseOverNibIndex; } }
         [NonSerialized] internal WpfFont m_font;
         [NonSerialized] internal SharedFont m_fontDX;
         [NonSerialized] internal List<BatchTextDrawItem> m_goodBatchItemContainer = new List<BatchTextDrawItem>();
