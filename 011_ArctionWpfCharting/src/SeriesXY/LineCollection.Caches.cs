@@ -77,6 +77,37 @@ namespace Arction.Wpf.Charting.SeriesXY
             GEC(pass);
         }
 
+        /// <summary>
+        /// The pass' lines (EPB's screen points, in pairs, with the style it made them in) for the drawing that asked: while the
+        /// vector export paints, its path (cjlgt for pass 0, cjlgu for pass 1, which dmxbt draws); else the engine's draw data
+        /// that GED draws (pass 0: QQB, one set for the X axis segment being drawn; pass 1: RQB).
+        /// </summary>
+        internal void MakePassDrawData(PointFloat[] points, LineStyle style, int pass)
+        {
+            LightningChart chart = B;
+            if (chart.m_gdiExportRenderer != null)
+            {
+                fxpqn path = chart.m_gdiExportRenderer.CreateLineGeometry(points, true, style, true);
+                if (pass == 0) cjlgt = path; else cjlgu = path;
+                return;
+            }
+            DrawData data = chart.m_rd.MakeLineDrawData(points.ToRenderingEng(), true, style.m_fWidth, style.m_enumPattern, style.m_iPatternScale, style.m_enumAntiAliasing, style.m_color.ToArgb(), style.m_enumJointMitering, false, false);
+            if (pass != 0)
+            {
+                DrawData.Dispose(RQB);
+                RQB = data;
+                return;
+            }
+            if (QQB != null)
+                foreach (global::A.XH set in QQB)
+                    foreach (DrawData item in set.L)
+                        DrawData.Dispose(item);
+            global::A.XH segmentSet = new global::A.XH();
+            segmentSet.A = m_axisX.AL;
+            segmentSet.L.Add(data);
+            QQB = new List<global::A.XH> { segmentSet };
+        }
+
         /// <summary>Lines have no area: the collection keeps no fill to draw.</summary>
         internal void DrawBackFill(double minX, double maxX, int pass)
         {

@@ -483,6 +483,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
           this.OHB = this.B.m_rd.ZG(points_screen, true, line_mod, true, false);
         }
+        MakePassDrawData(points_screen, line_mod, iIndex);
       }
       else
       {
@@ -494,6 +495,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
           this.OHB = this.B.m_rd.ZG(points_screen, true, m_lineStyle, true, false);
         }
+        MakePassDrawData(points_screen, m_lineStyle, iIndex);
       }
 
       // Cleared only after the geometry for this index has been rebuilt. XOB(iIndex) sets the flag
