@@ -21,5 +21,10 @@ namespace Arction.Wpf.Charting
 
         /// <summary>Screen coordinate where the group starts.</summary>
         internal int XPixelCoordinate;
+
+        // The axes' fit and margins (012's AxisX and AxisY) name the width and the bars so.
+        internal int G { get { return BarsWidthHeight; } }
+        internal int TotalWidth { get { return BarsWidthHeight; } }
+        internal List<BarSeriesValue> B { get { return Bars; } }
     }
 }

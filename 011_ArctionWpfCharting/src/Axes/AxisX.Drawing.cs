@@ -437,9 +437,10 @@ namespace Arction.Wpf.Charting.Axes
             return (float)(System.Math.Abs(size.Width * System.Math.Sin(radians)) + System.Math.Abs(size.Height * System.Math.Cos(radians)));
         }
 
-        /// <summary>First and last bar group on the axis (null without bars; the Y axis measures its margins with them).</summary>
-        internal global::A.KH AS;
-        internal global::A.KH BS;
+        /// <summary>First and last bar group on the axis (null without bars; the Y axis measures its margins with them): the
+        /// groups the horizontal bar layout keeps in PK and QK.</summary>
+        internal BarRenderData AS { get { return (BarRenderData)PK; } }
+        internal BarRenderData BS { get { return (BarRenderData)QK; } }
 
         /// <summary>The XY view that holds the axis (null when the axis is not in a view).</summary>
         internal ViewXY m_ownerView

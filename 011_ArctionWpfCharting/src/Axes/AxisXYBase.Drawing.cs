@@ -42,7 +42,7 @@ namespace Arction.Wpf.Charting.Axes
         internal MediaColor m_labelsFontColorUI;
         internal MediaColor m_axisColorUI;
 
-        /// <summary>First and last bar groups (011: cjlzk, cjlzl) and Y limits (025: PK, QK) of the drawing.</summary>
+        /// <summary>First and last bar groups of the drawing (011's names: cjlzk, cjlzl; 025's bar layout: PK, QK).</summary>
         internal global::A.EH cjlzk;
         internal global::A.EH cjlzl;
         internal global::A.EH PK;

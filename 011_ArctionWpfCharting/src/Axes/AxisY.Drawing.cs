@@ -102,12 +102,12 @@ namespace Arction.Wpf.Charting.Axes
         }
 
         /// <summary>First and last bar group on the axis under the X axis' measuring names.</summary>
-        internal global::A.KH m_barLayoutLeft
+        internal BarRenderData m_barLayoutLeft
         {
             get { return m_barGroupA; }
         }
 
-        internal global::A.KH m_barLayoutRight
+        internal BarRenderData m_barLayoutRight
         {
             get { return m_barGroupB; }
         }

@@ -123,17 +123,15 @@ namespace Arction.Wpf.Charting.Axes
 		[NonSerialized()]
 		internal global::A.XI m_renderDataE;
 
-		[NonSerialized()]
-		internal global::A.KH m_barGroupA;
+		// The first and last bar group and all groups of the axis, as the vertical bar layout keeps them (PK, QK, NL).
+		internal BarRenderData m_barGroupA { get { return (BarRenderData)PK; } }
 
-		[NonSerialized()]
-		internal global::A.KH m_barGroupB;
+		internal BarRenderData m_barGroupB { get { return (BarRenderData)QK; } }
 
 		/// <summary>
 		/// Bar groups by location, used for stacked bar range calculation.
 		/// </summary>
-		[NonSerialized()]
-		internal List<global::A.KH> m_listBarGroups;
+		internal List<global::A.EH> m_listBarGroups { get { return NL; } }
 
 		//Cache keys of maximum label height
 		[NonSerialized()]
@@ -1903,7 +1901,7 @@ namespace Arction.Wpf.Charting.Axes
 
 					for (int iGroup = 0; iGroup < iValueCount; iGroup++)
 					{
-						global::A.KH group = m_listBarGroups[iGroup];
+						BarRenderData group = (BarRenderData)m_listBarGroups[iGroup];
 						int iBarCount = group.B.Count;
 						double dPositive = 0;
 						double dNegative = 0;
