@@ -2,6 +2,7 @@
 // draws a surface's fill, wireframe and contours under these names): the surface's engine draw data, built from its
 // data grid by the rendering engine.
 using System;
+using System.Collections.Generic;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.Wpf.Charting.Axes;
@@ -25,9 +26,9 @@ namespace Arction.Wpf.Charting.Series3D
         [NonSerialized] internal object m_ibStaticSurface;
         [NonSerialized] internal DrawDataType3D AKB;
 
-        /// <summary>Contour lines per palette step (011's cjlnf, 025's PJB), the transforms of each step's contour
-        /// marks (cjlnh, RJB) and the marks' mesh (cjlng, QJB). The surface builds no contour geometry, so these stay
-        /// null and the drawing skips the contours.</summary>
+        /// <summary>Contour lines per palette step (011's cjlnf, 025's PJB; built with the fill by DGC), the transforms
+        /// of each step's contour marks (cjlnh, RJB) and the marks' mesh (cjlng, QJB). The surface builds no contour
+        /// marks, so these two stay null and the drawing skips the marks.</summary>
         [NonSerialized] internal DrawData[] PJB;
         [NonSerialized] internal Matrix[][] RJB;
         [NonSerialized] internal object QJB;
@@ -136,6 +137,9 @@ namespace Arction.Wpf.Charting.Series3D
         internal void DGC()
         {
             DrawData.DisposeAndNull(ref OJB);
+            for (int i = 0; PJB != null && i < PJB.Length; i++)
+                DrawData.DisposeAndNull(ref PJB[i]);
+            PJB = null;
             View3D view = OwnerView;
             LightningChart chart = B;
             if (view == null || chart == null || chart.m_rd == null || m_data == null)
@@ -199,8 +203,39 @@ namespace Arction.Wpf.Charting.Series3D
                     m_lineStyleWireframe.m_enumPattern, m_lineStyleWireframe.m_iPatternScale, offset, wireframeFromPoints,
                     !wireframeFromPoints && NPB(), values);
             }
+            // The contour lines (012's BuildContourLines): for each palette step, the segments where the grid's Y
+            // crosses the step's value, traced over the cells' edges and placed on the surface, in the step's colour
+            // when the contours are paletted, else in the contour line colour.
+            if (MPB() && m_palette != null)
+            {
+                List<PaletteStep> steps = m_palette.BJB;
+                global::A.PJ[,] grid = new global::A.PJ[columnCount, rowCount];
+                for (int column = 0; column < columnCount; column++)
+                    for (int row = 0; row < rowCount; row++)
+                        grid[column, row] = new global::A.PJ(column, row, m_data[column, row].Y);
+                Vector3 contourOffset = m_wireframeOffset != null ? new Vector3(m_wireframeOffset.m_fX, m_wireframeOffset.m_fY, m_wireframeOffset.m_fZ) : Vector3.Zero;
+                PJB = new DrawData[steps.Count];
+                for (int i = 0; i < steps.Count; i++)
+                {
+                    List<Vector3[]> routes = new global::A.RJ().L(steps[i].m_dMaxValue, grid).ConvertAll(segment =>
+                        Array.ConvertAll(segment, point => GridPlace(positions, point.X, point.Y)));
+                    int color = (NPB() ? steps[i].m_color : m_colorContourLine).ToArgb();
+                    if (routes.Count > 0)
+                        engine.MakeSurfaceSeriesContourLineDrawData3D(ref PJB[i], routes.Count, routes, color, m_dContourLineWidth, contourOffset);
+                }
+            }
             SD = false;
             cjlmx = true;
+        }
+
+        /// <summary>The world place of a point given in grid indices on a cell's edge: between the edge's ends.</summary>
+        private static Vector3 GridPlace(Vector3[][] positions, double column, double row)
+        {
+            int c = Math.Min((int)column, positions.Length - 2);
+            int r = Math.Min((int)row, positions[0].Length - 2);
+            float u = (float)(column - c);
+            float v = (float)(row - r);
+            return Vector3.Lerp(Vector3.Lerp(positions[c][r], positions[c + 1][r], u), Vector3.Lerp(positions[c][r + 1], positions[c + 1][r + 1], u), v);
         }
 
         internal void wyorf()
