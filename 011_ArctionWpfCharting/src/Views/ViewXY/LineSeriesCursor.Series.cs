@@ -11,7 +11,9 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 {
     public partial class LineSeriesCursor
     {
-        /// <summary>Which series the cursor tracks (all when not set), and a solve of the series' Y in place of the built-in one.</summary>
+        /// <summary>Which series the cursor tracks (all when not set), and a solve of the series' Y in place of the built-in one.
+        /// Nothing sets them (they are internal and the source has no value solve of a block series), so every series is
+        /// tracked with its built-in solve and the block series are not tracked.</summary>
         internal Func<ITrackable, bool> TrackLineSeries;
         internal Func<ITrackable, LineSeriesCoordinateSolveResult?> SolveYValue;
 
