@@ -26,7 +26,8 @@ namespace Arction.Wpf.Charting.EventMarkers
 
         internal virtual global::A.YH SymbolData
         {
-            get { return m_YHandle; }
+            // The marker's own symbol (a chart event marker's), read afresh on every read.
+            get { ExtensionsClass.CopyData(m_symbol, ref m_YHandle); return m_YHandle; }
         }
 
         internal virtual int SymbolTextureID
