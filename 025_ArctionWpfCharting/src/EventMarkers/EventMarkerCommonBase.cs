@@ -343,18 +343,19 @@ namespace Arction.Wpf.Charting.EventMarkers
 
             // Flag shapes are anchored at their foot: X at the symbol position, Y one symbol
             // height below. Example: symbol Y 100, press Y 95, height 10 gives offset 15.
-            if (m_symbol.m_enumShape == Shape.Flag || m_symbol.m_enumShape == Shape.FlagLightning)
+            // The shape and size are the marker's own symbol's (a series marker keeps its symbol under its own type).
+            if (IsFlagType())
             {
                 //marker feet center (0.0) vs. mouse press
                 m_iDragOffsetX = m_iSymbolX - MouseDownX;
-                m_iDragOffsetY = (int)((float)m_iSymbolY - (float)MouseDownY + m_symbol.Height);
+                m_iDragOffsetY = (int)((float)m_iSymbolY - (float)MouseDownY + GetHeight());
             }
             else
             {
                 // Other shapes are anchored at their centre, so half the width and height is
                 // added. Example: symbol X 100, press X 103, width 10 gives offset 2.
-                m_iDragOffsetX = (int)((float)m_iSymbolX - (float)MouseDownX + (float)m_symbol.Width / 2f);
-                m_iDragOffsetY = (int)((float)m_iSymbolY - (float)MouseDownY + (float)m_symbol.Height / 2f);
+                m_iDragOffsetX = (int)((float)m_iSymbolX - (float)MouseDownX + GetWidth() / 2f);
+                m_iDragOffsetY = (int)((float)m_iSymbolY - (float)MouseDownY + GetHeight() / 2f);
             }
 
             if (m_drawData is Arction.RenderingEngine.DrawData)

@@ -121,7 +121,8 @@ namespace Arction.Wpf.Charting.EventMarkers
             set { xPreviousLine = value; }
         }
 
-        /// <summary>Top left corner (pixels) of the drawn symbol and of its measured bounds.</summary>
+        /// <summary>Top left corner (pixels) of the drawn symbol and of its measured bounds (025's and 011's names;
+        /// the drag start reads it as m_iSymbolX/Y).</summary>
         internal int m_iDrawStartX
         {
             get { return m_iSymbolX; }
@@ -134,11 +135,17 @@ namespace Arction.Wpf.Charting.EventMarkers
             set { m_iSymbolY = value; }
         }
 
-        [System.NonSerialized]
-        internal int m_iMeasuredObjectBoundsLeft;
+        internal int m_iMeasuredObjectBoundsLeft
+        {
+            get { return m_iSymbolX; }
+            set { m_iSymbolX = value; }
+        }
 
-        [System.NonSerialized]
-        internal int m_iMeasuredObjectBoundsTop;
+        internal int m_iMeasuredObjectBoundsTop
+        {
+            get { return m_iSymbolY; }
+            set { m_iSymbolY = value; }
+        }
 
         /// <summary>The X axis the marker is placed by.</summary>
         internal AxisX AxisXRef
