@@ -1,5 +1,5 @@
 // Written from its callers (011's chart event marker placement): the symbol settings of a chart event marker, kept
-// between frames, and the engine's shape data made of them.
+// between frames and taken from the marker's symbol style on every draw, and the engine's shape data made of them.
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting
@@ -18,9 +18,16 @@ namespace Arction.Wpf.Charting
         internal ColorRD colorBorder = ColorRD.Black;
         internal ColorRD colorBitmapTint = ColorRD.White;
 
-        /// <summary>Image of an image symbol and its alpha level (0..255).</summary>
+        internal GradientFillPoint m_gradientFill = GradientFillPoint.Edge;
+        internal Direction m_gradientDirection = Direction.Down;
+        internal float m_fBorderWidth = 1;
+        internal float m_fAngle;
+        internal float m_fBodyThickness = 1;
+
+        /// <summary>Image of an image symbol and its alpha level (0..255); the symbol's image it was made of.</summary>
         internal IBitmapData m_image;
         internal int m_eventMarkerImageType = 255;
+        internal System.Drawing.Image m_imageSource;
 
         /// <summary>The engine's shape data for the symbol with the given shape and texture.</summary>
         internal PointShapeData MakePointShapeDrawData(Shape shape, int texture)
@@ -33,7 +40,41 @@ namespace Arction.Wpf.Charting
             data.color3 = color3.ToArgb();
             data.colorBorder = colorBorder.ToArgb();
             data.colorBitmapTint = colorBitmapTint.ToArgb();
+            data.gradientFillPoint = m_gradientFill;
+            data.gradientDirection = m_gradientDirection;
+            data.borderWidth = m_fBorderWidth;
+            data.angle = m_fAngle;
+            data.bodyThickness = m_fBodyThickness;
             return data;
+        }
+
+        /// <summary>Takes the settings of a marker's symbol style, drawn as the shape given. As 010's marker drawing
+        /// takes them, the flag's label and bounds shift right by half the body thickness and the bounds reach out by
+        /// the border width.</summary>
+        internal void Fill<SHAPE>(PointShapeStyleBase<SHAPE> style, Shape shape)
+        {
+            m_shape = shape;
+            m_iBoxWidth = (int)style.m_fWidth;
+            m_iBoxHeight = (int)style.m_fHeight;
+            m_iHeightHalf = (int)style.m_fBodyThickness;
+            m_iBoundsExtend = (int)style.m_fBorderWidth;
+            m_bAntialias = style.m_bAntialiasing;
+            color1 = style.m_color1;
+            color2 = style.m_color2;
+            color3 = style.m_color3;
+            colorBorder = style.m_colorBorder;
+            colorBitmapTint = style.m_colorBitmapImageTint;
+            m_gradientFill = style.m_enumGradientFill;
+            m_gradientDirection = style.m_enumLinearGradientDirection;
+            m_fBorderWidth = style.m_fBorderWidth;
+            m_fAngle = style.m_fAngle;
+            m_fBodyThickness = style.m_fBodyThickness;
+            m_eventMarkerImageType = style.m_btBitmapAlphaLevel;
+            if (!ReferenceEquals(m_imageSource, style.m_bitmapImage))
+            {
+                m_imageSource = style.m_bitmapImage;
+                m_image = m_imageSource == null ? null : new Arction.RenderingEngine.BitmapDataWinForms(m_imageSource);
+            }
         }
     }
 }

@@ -10,7 +10,19 @@ namespace Arction.Wpf.Charting.EventMarkers
     public abstract partial class EventMarkerCommonBase
     {
         [System.NonSerialized]
-        internal MemberChartEventMarker cachedSettings = new MemberChartEventMarker();
+        internal MemberChartEventMarker m_cachedSettings = new MemberChartEventMarker();
+
+        /// <summary>The symbol settings 011's drawing reads, taken from the marker's own symbol on every read.</summary>
+        internal MemberChartEventMarker cachedSettings
+        {
+            get { TakeSymbolSettings(m_cachedSettings); return m_cachedSettings; }
+        }
+
+        internal virtual void TakeSymbolSettings(MemberChartEventMarker settings)
+        {
+            if (m_symbol != null)
+                settings.Fill(m_symbol, m_symbol.m_enumShape);
+        }
 
         [System.NonSerialized]
         internal MarkerShapeData m_shapeStyle = new MarkerShapeData();

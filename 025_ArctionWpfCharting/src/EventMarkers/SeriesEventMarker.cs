@@ -298,6 +298,13 @@ namespace Arction.Wpf.Charting.EventMarkers
 			}
 		}
 
+		internal override void TakeSymbolSettings(MemberChartEventMarker settings)
+		{
+			// The symbol is under the series marker's own type; its shapes are drawn as GetSymbolShape maps them.
+			if (this.m_symbol != null)
+				settings.Fill(this.m_symbol, this.GetSymbolShape());
+		}
+
 		internal override bool IsPikeType()
 		{
 			return (this.m_symbol != null && (m_symbol.m_enumShape == SeriesMarkerPointShape.Flag || m_symbol.m_enumShape == SeriesMarkerPointShape.FlagLightning));
