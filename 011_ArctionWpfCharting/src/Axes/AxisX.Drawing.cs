@@ -208,10 +208,12 @@ namespace Arction.Wpf.Charting.Axes
             return internal_ValuesToCoords(values, min, max);
         }
 
-        /// <summary>Label text of a value.</summary>
-        internal string RLC(double value)
+        /// <summary>Label text of a value as the layout measures it: the FormatValueLabel handler's text (the base's RLC,
+        /// which the drawing asks before it formats the value with the ticks' format), else the value in the label formats.</summary>
+        internal string LabelTextToMeasure(double value)
         {
-            return FormatAxisValue(value, m_strLabelsTimeFormat, m_strLabelsNumberFormat);
+            string text = RLC(value);
+            return string.IsNullOrEmpty(text) ? FormatAxisValue(value, m_strLabelsTimeFormat, m_strLabelsNumberFormat) : text;
         }
 
         /// <summary>Widest label (pixels along the axis), measured with the engine (true) or the chart's text

@@ -58,16 +58,16 @@ namespace Arction.Wpf.Charting.Axes
             {
                 if (m_labelsFont.m_fontWinforms == null)
                     m_labelsFont.CalculateWinformsFont();
-                m_fLabelAreaSize = MeasureTextHeight(RLC(max), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics);
+                m_fLabelAreaSize = MeasureTextHeight(LabelTextToMeasure(max), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics);
                 height += m_iLabelTickGap + m_fLabelAreaSize;
                 LabelWidths.Clear();
                 string numberFormat = m_strLabelsNumberFormat, timeFormat = m_strLabelsTimeFormat, format = "0";
-                float labelWidth = Math.Max(1f, Math.Max(GetTextWidth(RLC(min), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics), GetTextWidth(RLC(max), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics)));
+                float labelWidth = Math.Max(1f, Math.Max(GetTextWidth(LabelTextToMeasure(min), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics), GetTextWidth(LabelTextToMeasure(max), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics)));
                 int count = m_bAutoDivSpacing ? Math.Max(1, (int)(width / labelWidth)) : m_iMajorDivCount;
                 foreach (double tick in CalculateRealValues(min, max, 0, count, ref numberFormat, ref timeFormat, ref format) ?? new double[0])
                 {
                     if (min <= tick && tick <= max)
-                        LabelWidths.Add(GetTextWidth(RLC(tick), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics));
+                        LabelWidths.Add(GetTextWidth(LabelTextToMeasure(tick), m_labelsFont.m_fontWinforms, m_dLabelsAngle, graphics));
                 }
             }
             if (m_title != null && m_title.m_bVisible && m_title.m_font != null && graphics != null)
@@ -234,7 +234,7 @@ namespace Arction.Wpf.Charting.Axes
             // Labels that fit the graph width decide the automatic division.
             if (m_labelsFont.m_fontWinforms == null)
                 m_labelsFont.CalculateWinformsFont();
-            float labelWidth = Math.Max(1f, Math.Max(QPC(RLC(m_dMinimum), m_labelsFont.m_fontWinforms, m_dLabelsAngle, null), QPC(RLC(m_dMaximum), m_labelsFont.m_fontWinforms, m_dLabelsAngle, null)));
+            float labelWidth = Math.Max(1f, Math.Max(QPC(LabelTextToMeasure(m_dMinimum), m_labelsFont.m_fontWinforms, m_dLabelsAngle, null), QPC(LabelTextToMeasure(m_dMaximum), m_labelsFont.m_fontWinforms, m_dLabelsAngle, null)));
             int pages = m_enumScrollMode == XAxisScrollMode.Sweeping ? 2 : 1;
             for (int page = 0; page < pages; page++)
             {
