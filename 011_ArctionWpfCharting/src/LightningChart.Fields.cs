@@ -406,9 +406,9 @@ namespace Arction.Wpf.Charting
         internal ref int ACB => ref m_iPauseInvalidateCounter;
         internal object CBB => m_lockObjInvalidateCounter;
 
-        // Measures a text in the given font (011's Smith data cursor measures its labels with it); set by the
-        // rendering setup.
-        internal Func<string, Arction.RenderingDefinitions.SharedFont, Arction.RenderingDefinitions.RectangleRD> m_measureStringFunction;
+        // Measures a text in the given font (011's Smith data cursor measures its labels with it): the chart's own
+        // measuring, MeasureTextRD.
+        internal Func<string, Arction.RenderingDefinitions.SharedFont, Arction.RenderingDefinitions.RectangleRD> m_measureStringFunction => MeasureTextRD;
 
         #endregion
 
