@@ -249,9 +249,10 @@ namespace Arction.Wpf.Charting.DataCursor
             m_realLabelSize.Width += 10;
             m_realLabelSize.Height += 4;
 
-            // The real label is drawn vertically, and the reversed axis turns it the other way.
+            // The real label is drawn vertically, and the reversed axis turns it the other way. It is centred on its
+            // point, as its background box (Draw_Override, anchor 0.5) is.
             m_dRealLabelRotationAngle = theAxis.m_bReversed ? 270 : 90;
-            m_realLabelDrawData = new BatchTextDrawItem(this, null, strText, m_deltaLabelCoords, GetLabelFontApproximation(), m_Configure.m_bRealLabelDynamicColor ? m_realLabelBackgroundColor : m_Configure.m_RealLabelForeground, Alignment.Near, Alignment.Near, m_dRealLabelRotationAngle, ref textSize);
+            m_realLabelDrawData = new BatchTextDrawItem(this, null, strText, m_deltaLabelCoords, GetLabelFontApproximation(), m_Configure.m_bRealLabelDynamicColor ? m_realLabelBackgroundColor : m_Configure.m_RealLabelForeground, Alignment.Center, Alignment.Center, m_dRealLabelRotationAngle, ref textSize);
 
             PointFloat reflectedPoint = ExtensionsClass.PointF(theAxis.ValueToCoord(new PointSmith(Real, centerToValue.m_Real, null), false));
             // The point half a radius to the right of the axis centre, used as one end when sizing
@@ -308,7 +309,7 @@ namespace Arction.Wpf.Charting.DataCursor
 
             // Angles in [90, 180] or [-180, -90] are turned by 180 degrees so the text is never
             // upside down. The background box still uses the unflipped angle.
-            m_imgLabelDrawData = new BatchTextDrawItem(this, null, strTextImg, m_imgLabelCoords, GetLabelFontApproximation(), m_Configure.m_bImgLabelDynamicColor ? m_realLabelBackgroundColor : m_Configure.m_ImgLabelForeground, Alignment.Near, Alignment.Near, (m_dImgLabelRotationAngle <= 180 && m_dImgLabelRotationAngle >= 90) || (m_dImgLabelRotationAngle >= -180 && m_dImgLabelRotationAngle <= -90) ? m_dImgLabelRotationAngle - 180 : m_dImgLabelRotationAngle, ref strRet);
+            m_imgLabelDrawData = new BatchTextDrawItem(this, null, strTextImg, m_imgLabelCoords, GetLabelFontApproximation(), m_Configure.m_bImgLabelDynamicColor ? m_realLabelBackgroundColor : m_Configure.m_ImgLabelForeground, Alignment.Center, Alignment.Center, (m_dImgLabelRotationAngle <= 180 && m_dImgLabelRotationAngle >= 90) || (m_dImgLabelRotationAngle >= -180 && m_dImgLabelRotationAngle <= -90) ? m_dImgLabelRotationAngle - 180 : m_dImgLabelRotationAngle, ref strRet);
 
             m_imgLabelSize.Width += 10;
             m_imgLabelSize.Height += 4;
