@@ -415,10 +415,21 @@ namespace Arction.Wpf.Charting.EventMarkers
         #endregion
     
         #region Written from the callers
-        // The axes the marker is bound to (AssignedXAxis/AssignedYAxis; the X axis calls the field m_xAxis),
-        // where its label was when a drag started, and the grab point within it.
-        internal Axes.AxisX m_xAxis;
-        internal Axes.AxisY m_yAxis;
+        // The axes the marker is bound to (AssignedXAxis/AssignedYAxis; the X axis calls the field m_xAxis): the mouse
+        // item's m_axisX/m_axisY, which the frame binds and draws the marker by (m_axisx, SetReferences), where its
+        // label was when a drag started, and the grab point within it.
+        internal Axes.AxisX m_xAxis
+        {
+            get { return m_axisX; }
+            set { m_axisX = value; }
+        }
+
+        internal Axes.AxisY m_yAxis
+        {
+            get { return m_axisY; }
+            set { m_axisY = value; }
+        }
+
         internal System.Drawing.Point m_labelPage0;
         internal int X;
         internal int Y;
