@@ -10,7 +10,19 @@ namespace Arction.Wpf.Charting.EventMarkers
     public abstract partial class EventMarkerCommonBase
     {
         [System.NonSerialized]
-        internal MemberChartEventMarker cachedSettings = new MemberChartEventMarker();
+        internal MemberChartEventMarker m_cachedSettings = new MemberChartEventMarker();
+
+        /// <summary>The symbol settings 011's drawing reads, taken from the marker's own symbol on every read.</summary>
+        internal MemberChartEventMarker cachedSettings
+        {
+            get { TakeSymbolSettings(m_cachedSettings); return m_cachedSettings; }
+        }
+
+        internal virtual void TakeSymbolSettings(MemberChartEventMarker settings)
+        {
+            if (m_symbol != null)
+                settings.Fill(m_symbol, m_symbol.m_enumShape);
+        }
 
         [System.NonSerialized]
         internal MarkerShapeData m_shapeStyle = new MarkerShapeData();
@@ -121,7 +133,8 @@ namespace Arction.Wpf.Charting.EventMarkers
             set { xPreviousLine = value; }
         }
 
-        /// <summary>Top left corner (pixels) of the drawn symbol and of its measured bounds.</summary>
+        /// <summary>Top left corner (pixels) of the drawn symbol and of its measured bounds (025's and 011's names;
+        /// the drag start reads it as m_iSymbolX/Y).</summary>
         internal int m_iDrawStartX
         {
             get { return m_iSymbolX; }
@@ -134,11 +147,17 @@ namespace Arction.Wpf.Charting.EventMarkers
             set { m_iSymbolY = value; }
         }
 
-        [System.NonSerialized]
-        internal int m_iMeasuredObjectBoundsLeft;
+        internal int m_iMeasuredObjectBoundsLeft
+        {
+            get { return m_iSymbolX; }
+            set { m_iSymbolX = value; }
+        }
 
-        [System.NonSerialized]
-        internal int m_iMeasuredObjectBoundsTop;
+        internal int m_iMeasuredObjectBoundsTop
+        {
+            get { return m_iSymbolY; }
+            set { m_iSymbolY = value; }
+        }
 
         /// <summary>The X axis the marker is placed by.</summary>
         internal AxisX AxisXRef
