@@ -89,9 +89,12 @@ namespace Arction.WinForms.Charting.SeriesXY
             set { MouseDownY = value; }
         }
 
-        /// <summary>The mouse event the band's moved-by-mouse event passes on.</summary>
-        [NonSerialized]
-        internal MouseEventArgs m_cursorPosition;
+        /// <summary>The mouse event the band's moved-by-mouse event passes on: the item's last mouse event.</summary>
+        internal MouseEventArgs m_cursorPosition
+        {
+            get { return mouseEventArgs; }
+            set { mouseEventArgs = value; }
+        }
         [NonSerialized]
         internal bool m_bSelected;
         [NonSerialized]
