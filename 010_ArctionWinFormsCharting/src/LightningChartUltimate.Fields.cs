@@ -126,7 +126,8 @@ namespace Arction.WinForms.Charting
         internal bool EF;
         internal int m_iColorRenderDeviceClear;
         internal int FG;
-        internal int WG;
+        /// <summary>The scroll bar thumb's least length and the pause of a lost device (ms); 10, as 004 and the WPF build write them.</summary>
+        internal int WG = 10;
         internal int m_iBlinkCounter;
         internal Color ae;
         internal RectangleF GDIRectFEmpty;

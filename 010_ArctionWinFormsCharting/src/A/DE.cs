@@ -14,6 +14,22 @@ namespace A
         internal EE F = new EE();
         internal EE H = new EE();
 
+        /// <summary>The stretches of the main part and their scale as the series read them (the X axis' sub axes).</summary>
+        internal List<FE> SubAxes
+        {
+            get { return A; }
+        }
+
+        internal EE Scaling
+        {
+            get { return F; }
+        }
+
+        internal EE Scale
+        {
+            get { return F; }
+        }
+
         internal DE O()
         {
             DE copy = new DE();

@@ -10,6 +10,17 @@ namespace A
         internal string C;
         internal string F;
 
+        /// <summary>Pixels per value (I) as the series read it.</summary>
+        internal double PixelsPerUnit
+        {
+            get { return I; }
+        }
+
+        internal double PixelsPerValue
+        {
+            get { return I; }
+        }
+
         internal EE O()
         {
             return (EE)MemberwiseClone();

@@ -47,14 +47,12 @@ namespace Arction.WinForms.Charting.Axes
         internal RectangleF m_rectScaleNib;
         [NonSerialized]
         internal RectangleF m_rectScrollNib;
-        [NonSerialized]
-        internal Rectangle HorizontalPlotRectangle;
-        [NonSerialized]
-        internal Rectangle VerticalPlotRectangle;
-        [NonSerialized]
-        internal RectangleF m_rectBoundsFromAxesEnlargedProc;
-        [NonSerialized]
-        internal RectangleF m_rectClipRectBasic;
+        /// <summary>The rectangles the frame draws the main part (MYB) and the sweeping part (NYB) of the axis' series
+        /// in, under the names the line series' points and the high-low series clip to.</summary>
+        internal ref Rectangle HorizontalPlotRectangle => ref MYB;
+        internal ref Rectangle VerticalPlotRectangle => ref NYB;
+        internal ref Rectangle m_rectBoundsFromAxesEnlargedProc => ref MYB;
+        internal ref Rectangle m_rectClipRectBasic => ref NYB;
 
         /// <summary>Scale segments of the axis (scale breaks) and a copy taken when a nib drag starts.</summary>
         [NonSerialized]
@@ -115,9 +113,12 @@ namespace Arction.WinForms.Charting.Axes
         [NonSerialized]
         internal float ZYB;
 
-        /// <summary>The range changed since the series were last drawn.</summary>
-        [NonSerialized]
-        internal bool XRangeChanged;
+        /// <summary>The scroll position moved the scrolling window (ScrollPosition writes it as m_bReduceScrollRange), so
+        /// the series' cached lines and points are shifted by the range change.</summary>
+        internal bool XRangeChanged
+        {
+            get { return m_bReduceScrollRange; }
+        }
         /// <summary>The scroll position moved since the last frame.</summary>
         [NonSerialized]
         internal bool QYB;
@@ -133,28 +134,37 @@ namespace Arction.WinForms.Charting.Axes
         internal double m_fEstimatedLabelSize = 50;
 
         /// <summary>
-        /// The sub axis being drawn and the sub axes with their scaling; null while the axis is not split (the
-        /// series then draw over the whole range). The freeform series read them as RangeLayout, RangeSolver and
-        /// RangeSegments.
+        /// The sub axis being drawn: the stretch between scale breaks the frame draws now (VYB, its rectangle and
+        /// range), with the axis' stretches of the main part and their scale (RYB.A, RYB.F) and its index among them
+        /// (OYB). The layout is null while the axis is not split (one stretch: the series then draw over the range the
+        /// frame gives them). The freeform series read them as RangeLayout, RangeSolver and RangeSegments.
         /// </summary>
-        [NonSerialized]
-        internal AxisXSub m_currentSubAxis;
-        [NonSerialized]
-        internal AxisXSubAxesLayout m_subAxesLayout;
-        [NonSerialized]
-        internal int m_iSubViewCounter;
+        internal A.FE m_currentSubAxis
+        {
+            get { return VYB; }
+        }
 
-        internal AxisXSub RangeLayout
+        internal A.DE m_subAxesLayout
+        {
+            get { return RYB != null && 1 < RYB.A.Count ? RYB : null; }
+        }
+
+        internal int m_iSubViewCounter
+        {
+            get { return OYB; }
+        }
+
+        internal A.FE RangeLayout
         {
             get { return m_currentSubAxis; }
         }
 
-        internal AxisXSubAxesLayout RangeSolver
+        internal A.DE RangeSolver
         {
             get { return m_subAxesLayout; }
         }
 
-        internal List<AxisXSub> RangeSegments
+        internal List<A.FE> RangeSegments
         {
             get { return m_subAxesLayout == null ? null : m_subAxesLayout.SubAxes; }
         }
@@ -729,8 +739,12 @@ namespace Arction.WinForms.Charting.Axes
             return (int)Math.Ceiling(GetLabelsHeight(axisLayout, axisIndex, measureText != null ? new LightningChartUltimate.MeasureTextHandler(measureText) : null, axisLength));
         }
 
-        /// <summary>The axis' view port in the chart (none in this build: the graph area is used).</summary>
-        internal AxisXViewport m_viewport;
+        /// <summary>The axis' view port: the stretch the frame draws now (VYB), whose rectangle bounds the series'
+        /// event markers as it bounds the axis' ticks (YWC's segment).</summary>
+        internal A.FE m_viewport
+        {
+            get { return VYB; }
+        }
 
         /// <summary>The scale of the axis' two parts (1: values map to pixels through the axis range).</summary>
         internal AxisXScaleInfoPair m_scaleInfo = new AxisXScaleInfoPair();

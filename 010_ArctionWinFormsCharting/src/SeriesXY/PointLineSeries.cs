@@ -2237,7 +2237,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                             int subViewIndex = this.axisX.m_iSubViewCounter + 1;
                             if (this.axisX.m_subAxesLayout != null && subViewIndex < this.axisX.m_subAxesLayout.SubAxes.Count)
                             {
-                                AxisXSub nextSubAxis = this.axisX.m_subAxesLayout.SubAxes[subViewIndex];
+                                global::A.FE nextSubAxis = this.axisX.m_subAxesLayout.SubAxes[subViewIndex];
                                 double prevMinXView = minXView;
                                 double prevPointValueX = pointValueX;
 
