@@ -733,10 +733,13 @@ namespace Arction.WinForms.Charting.Axes
             return range;
         }
 
-        /// <summary>The height the axis' labels take in whole pixels (the chart lays the X axes out with it).</summary>
+        /// <summary>The height the axis takes in whole pixels (the chart lays the X axes out with it); the labels'
+        /// height it measures is kept as AWB, which the frame adds to the axis' area (HZB).</summary>
         internal int PLE(AxisLayout axisLayout, int axisIndex, double minimum, double maximum, LightningChartUltimate.CC measureText, int axisLength, bool ignored)
         {
-            return (int)Math.Ceiling(GetLabelsHeight(axisLayout, axisIndex, measureText != null ? new LightningChartUltimate.MeasureTextHandler(measureText) : null, axisLength));
+            int height = (int)Math.Ceiling(GetLabelsHeight(axisLayout, axisIndex, measureText != null ? new LightningChartUltimate.MeasureTextHandler(measureText) : null, axisLength));
+            AWB = m_bLabelsVisible ? m_fMaxLabelLength : 0;
+            return height;
         }
 
         /// <summary>The axis' view port: the stretch the frame draws now (VYB), whose rectangle bounds the series'
