@@ -3,6 +3,8 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Arction.RenderingDefinitions;
+using Arction.WinForms.Charting.Views;
+using Arction.WinForms.Charting.Views.ViewXY;
 using Xunit;
 
 namespace Arction.WinForms.Charting.Tests
@@ -65,6 +67,38 @@ namespace Arction.WinForms.Charting.Tests
                 Assert.Equal(ScrollBarBase.MouseActionZone.TrackArea, bar.m_enumMouseActionZone);
                 bar.DestroyStateObjects();
                 Assert.Null(bar.VP);
+            }
+        }
+
+        /// <summary>
+        /// A legend box of 200 x 100 at 250,50 drew its horizontal bar along its bottom (track 252,140 186 x 8) and its
+        /// vertical bar along its right edge (track 440,52 8 x 86). With ScrollBarVisibility set to None the frame's
+        /// legend step (DrawFill_scrollBarHorizontal, DrawFill_scrollBarVertical) no longer draws them, and a press
+        /// where they were (300,144 and 444,90) is no bar's: the views test a legend's bars wherever the pointer is.
+        /// The box, bars and chart are made without their constructors; the chart has the GDI engine.
+        /// </summary>
+        [Fact]
+        public void ALegendBarNoLongerDrawnTakesNoPress()
+        {
+            using (var surface = new Control { ClientSize = new Size(500, 360) })
+            using (var engine = new Arction.RenderingEngineGDI.RenderingEngineGDI(surface, Arction.RenderingEngineGDI.RenderDestination.TM, null))
+            {
+                var chart = Uninitialized.Make<LightningChartUltimate>();
+                chart.m_rd = engine;
+                var legend = Uninitialized.Make<LegendBoxXY>();
+                legend.m_horizontalScrollBar = Uninitialized.Make<HorizontalScrollBar>();
+                legend.m_horizontalScrollBar.m_chart = chart;
+                legend.m_horizontalScrollBar.m_rectRendered = new Rectangle(252, 140, 186, 8);
+                legend.m_verticalScrollBar = Uninitialized.Make<VerticalScrollBar>();
+                legend.m_verticalScrollBar.m_chart = chart;
+                legend.m_verticalScrollBar.m_rectRendered = new Rectangle(440, 52, 8, 86);
+                legend.m_scrollBarVisibility = LegendBoxBase.LegendBoxScrollBarVisibility.None;
+
+                legend.DrawFill_scrollBarHorizontal(engine);
+                legend.DrawFill_scrollBarVertical(engine);
+
+                Assert.False(legend.m_horizontalScrollBar.IsMouseOver(300, 144));
+                Assert.False(legend.m_verticalScrollBar.IsMouseOver(444, 90));
             }
         }
     }

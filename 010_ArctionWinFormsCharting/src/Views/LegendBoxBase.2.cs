@@ -561,10 +561,11 @@ namespace Arction.WinForms.Charting.Views
 
             m_horizontalScrollBar.MouseItemPropertyChanged();
 
+            // A bar not drawn keeps no track either, so it takes no press where it was drawn before.
             switch (m_scrollBarVisibility)
             {
                 case LegendBoxScrollBarVisibility.None:
-                case LegendBoxScrollBarVisibility.Vertical: return;
+                case LegendBoxScrollBarVisibility.Vertical: m_horizontalScrollBar.m_rectRendered = Rectangle.Empty; return;
             }
 
             HorizontalScrollBar hScrollBar = m_horizontalScrollBar;
@@ -869,7 +870,7 @@ namespace Arction.WinForms.Charting.Views
             switch (m_scrollBarVisibility)
             {
                 case LegendBoxScrollBarVisibility.None:
-                case LegendBoxScrollBarVisibility.Horizontal: return;
+                case LegendBoxScrollBarVisibility.Horizontal: m_verticalScrollBar.m_rectRendered = Rectangle.Empty; return;
             }
 
             // The bar lies along the right edge inside the box border. Example: X 10, width 200,
