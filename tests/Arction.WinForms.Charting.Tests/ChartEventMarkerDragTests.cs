@@ -59,7 +59,53 @@ namespace Arction.WinForms.Charting.Tests
         [Fact]
         public void TheClickBeforeTheReleaseKeepsTheDrop()
         {
-            var chart = Uninitialized.Make<LightningChartUltimate>();
+            LightningChartUltimate chart;
+            ChartEventMarker marker = MarkerAtFive(out chart);
+            int changed = 0;
+            marker.PositionChanged += (sender, e) => changed++;
+
+            Pass(marker, chart, MouseEventType.Down, 249, 180);
+            Pass(marker, chart, MouseEventType.Moved, 259, 180);
+            Pass(marker, chart, MouseEventType.Moved, 299, 180);
+            marker.m_rectSymbolPage0 = new RectangleF(294, 175, 10, 10);
+            Pass(marker, chart, MouseEventType.Clicked, 299, 180);
+            Pass(marker, chart, MouseEventType.Up, 299, 180);
+
+            Assert.Equal(6.2406, marker.m_dXValue, 4);
+            Assert.Equal(1, changed);
+        }
+
+        /// <summary>
+        /// The same marker dragged 50 px (249 to 299) loses its release: a press elsewhere (100,100) cancels the drag.
+        /// A later plain click on the marker where the frame draws it again (at X 5, symbol at 244,175) commits no
+        /// drop: the marker stays at X 5 and raises no PositionChanged. Made as above.
+        /// </summary>
+        [Fact]
+        public void ACancelledDragAndAPlainClickLeaveTheMarkerInPlace()
+        {
+            LightningChartUltimate chart;
+            ChartEventMarker marker = MarkerAtFive(out chart);
+            int changed = 0;
+            marker.PositionChanged += (sender, e) => changed++;
+
+            Pass(marker, chart, MouseEventType.Down, 249, 180);
+            Pass(marker, chart, MouseEventType.Moved, 259, 180);
+            Pass(marker, chart, MouseEventType.Moved, 299, 180);
+            marker.m_rectSymbolPage0 = new RectangleF(294, 175, 10, 10);
+            Pass(marker, chart, MouseEventType.Down, 100, 100);
+            marker.m_rectSymbolPage0 = new RectangleF(244, 175, 10, 10);
+            Pass(marker, chart, MouseEventType.Down, 251, 180);
+            Pass(marker, chart, MouseEventType.Clicked, 251, 180);
+            Pass(marker, chart, MouseEventType.Up, 251, 180);
+
+            Assert.Equal(5, marker.m_dXValue);
+            Assert.Equal(0, changed);
+        }
+
+        /// <summary>The chart marker at X 5 of the two tests above, with its chart, view and X axis.</summary>
+        private static ChartEventMarker MarkerAtFive(out LightningChartUltimate chart)
+        {
+            chart = Uninitialized.Make<LightningChartUltimate>();
             chart.m_viewXY = Uninitialized.Make<ViewXY>();
             chart.m_viewXY.m_iMarginLeft = 50;
             chart.m_viewXY.m_iMarginRight = 50;
@@ -84,18 +130,7 @@ namespace Arction.WinForms.Charting.Tests
             marker.WTB = 244;
             marker.XTB = 175;
             marker.m_rectSymbolPage0 = new RectangleF(244, 175, 10, 10);
-            int changed = 0;
-            marker.PositionChanged += (sender, e) => changed++;
-
-            Pass(marker, chart, MouseEventType.Down, 249, 180);
-            Pass(marker, chart, MouseEventType.Moved, 259, 180);
-            Pass(marker, chart, MouseEventType.Moved, 299, 180);
-            marker.m_rectSymbolPage0 = new RectangleF(294, 175, 10, 10);
-            Pass(marker, chart, MouseEventType.Clicked, 299, 180);
-            Pass(marker, chart, MouseEventType.Up, 299, 180);
-
-            Assert.Equal(6.2406, marker.m_dXValue, 4);
-            Assert.Equal(1, changed);
+            return marker;
         }
 
         private static void Pass(ChartEventMarker marker, LightningChartUltimate chart, MouseEventType type, int x, int y)

@@ -24,9 +24,12 @@ namespace Arction.WinForms.Charting.EventMarkers
 
         /// <summary>The views' mouse pass; the release goes to InternalMouseClick, which puts a dragged marker where it
         /// was dropped (its X value, or its offset when not bound to the X axis) and raises PositionChanged. The frame
-        /// then draws it from those again, not from the drag location (CP).</summary>
+        /// then draws it from those again, not from the drag location (CP). A press starts a new gesture: a drag whose
+        /// release was lost (a press elsewhere cancels it) is dropped nowhere, and the marker is drawn where it was.</summary>
         internal override bool ProcessMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType type, MouseActionSorce source, bool a, bool b, bool c)
         {
+            if (type == MouseEventType.Down)
+                CP = false;
             if (type != MouseEventType.Up)
                 return base.ProcessMouseEvent(e, type, source, a, b, c);
             bool changed = InternalMouseClick(e, type, MouseItemBase.None, a, b, c);
