@@ -157,7 +157,7 @@ namespace Arction.WinForms.Charting
         internal static int LG;
         internal int m_iEnabledDirectionalLightCount;
         internal int m_iEnabledPointLightCount;
-        internal Matrix m_mtxIdentity;
+        internal Matrix m_mtxIdentity { get { return Matrix.Identity; } }
         internal int YG;
         internal bool TB;
         internal MessageType NF;
