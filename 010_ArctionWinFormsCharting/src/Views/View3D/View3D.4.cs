@@ -907,6 +907,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     //Set mouse over object inactive if other mouse is now over a heigher z-order mouse object.
                     if (m_lastMouseOverObject != null && m_lastMouseOverObject != mouseOverObjectSpecialCheck)
                         ViewBase.SetMousedItemToIdle(m_lastMouseOverObject as MouseItemBase);
+                    m_lastMouseOverObject = mouseOverObjectSpecialCheck;
                     return true;
                 }
             }

@@ -38,7 +38,11 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal RectangleF ChartArea;
         internal Plane m_movePlane;
         internal MouseItemBase m_lastMouseOverObject;
-        internal MouseItemBase m_mouseItemWithHandle;
+        /// <summary>The item the mouse pressed last (the wheel goes to it while it is engaged).</summary>
+        internal MouseItemBase m_mouseItemWithHandle
+        {
+            get { return m_lastMousedOverItem; }
+        }
         internal List<WallBase> VZ;
         internal float m_moveStartDistance;
         internal MouseButtonAction3D m_currentMouseButtonAction;

@@ -35,8 +35,12 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal RectangleF ViewportRect { get { return ViewportBounds; } }
         internal RectangleF m_viewPortRectangle { get { return ViewportBounds; } }
 
-        /// <summary>The item the mouse highlighted last (none is kept in this build).</summary>
-        internal MouseItemHandle m_mouseHighlightLast;
+        /// <summary>The item the mouse highlighted last: the view's mouse object, which the mouse passes set to the item they
+        /// handle (the axis titles' colour follows it).</summary>
+        internal MouseObject m_mouseHighlightLast
+        {
+            get { return m_mouseObject; }
+        }
 
         internal List<BarSeries3D> EUD() { return GetAll3DBarSeries(); }
         internal List<MeshModel> FUD() { return GetAllMeshModels(); }
