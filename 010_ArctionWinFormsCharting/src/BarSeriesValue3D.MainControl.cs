@@ -13,7 +13,10 @@ namespace Arction.WinForms.Charting
         internal double m_dXDataSynced;
         [System.NonSerialized]
         internal HorizontalItems m_parentHorizontalValues;
-        [System.NonSerialized]
-        internal Series3D.BarSeries3D Parent;
+        /// <summary>The value's series (OwnerSeries, set when the series takes the value).</summary>
+        internal Series3D.BarSeries3D Parent
+        {
+            get { return OwnerSeries; }
+        }
     }
 }

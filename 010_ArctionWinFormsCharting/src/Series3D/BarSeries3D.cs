@@ -1247,9 +1247,11 @@ namespace Arction.WinForms.Charting.Series3D
             set
             {
                 // Stores the caller's array as given and sets the count to its full length. A null
-                // value throws at Length, and m_owner is not assigned here.
+                // value throws at Length. The values get this series as their owner, as in AddValues.
                 m_aValues = value;
                 m_iActualPointCount = m_aValues.Length;
+                foreach (BarSeriesValue3D barValue in m_aValues)
+                    barValue.m_owner = this;
                 // InvalidateBase releases resources again, so BarsY ends at 0 after this call.
                 ReleaseResources();
                 InvalidateBase(this, this, 0, "");

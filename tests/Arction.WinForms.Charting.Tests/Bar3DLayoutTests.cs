@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using Arction.WinForms.Charting.Series3D;
+using Arction.WinForms.Charting.Views.View3D;
+using Xunit;
+
+namespace Arction.WinForms.Charting.Tests
+{
+    public class Bar3DLayoutTests
+    {
+        /// <summary>
+        /// Three 3D bar series grouped by X value (widths 1, 2 and 3, each with a bar at X 5) stand side by side in one
+        /// group: the bars start at 0, 1 and 3, each after the widths of the series before it (a value's series is its
+        /// owner). The chart, view and series are made without their constructors.
+        /// </summary>
+        [Fact]
+        public void BarsGroupedByXValueStandSideBySide()
+        {
+            var chart = Uninitialized.Make<LightningChartUltimate>();
+            chart.m_view3D = Uninitialized.Make<View3D>();
+            chart.m_view3D.m_barViewOptions = Uninitialized.Make<BarViewOptions3D>();
+            chart.m_view3D.m_barViewOptions.m_enumViewGrouping = BarViewGrouping3D.GroupedByXValue;
+            var list = new List<BarSeries3D>();
+            for (int i = 1; i <= 3; i++)
+            {
+                var series = Uninitialized.Make<BarSeries3D>();
+                series.m_bVisible = true;
+                series.m_dBarWidth = i;
+                // The value's owner, as AddValues and the Values setter give it (both reach ChartNode, which stops here).
+                series.m_aValues = new[] { new BarSeriesValue3D(5, i, 0, "") { m_owner = series } };
+                series.m_iActualPointCount = 1;
+                list.Add(series);
+            }
+
+            List<HorizontalItems> groups = chart.FindSeriesByXValue(list);
+
+            Assert.Single(groups);
+            Assert.Equal(new[] { 0.0, 1.0, 3.0 }, list.ConvertAll(s => s.m_aValues[0].m_dXDataSynced));
+        }
+    }
+}
