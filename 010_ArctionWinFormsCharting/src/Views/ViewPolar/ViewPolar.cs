@@ -72,6 +72,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
             CreateDefaultAxesIfMissing();
 
             base.Construct();
+            m_legendBox = new LegendBoxPolar(this);
         }
 
         protected override void Dispose(bool disposing)

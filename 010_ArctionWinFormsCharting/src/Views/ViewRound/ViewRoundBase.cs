@@ -544,9 +544,41 @@ namespace Arction.WinForms.Charting.Views.ViewRound
             return false;
         }
 
+        /// <summary>The legend box entry (series or sector) whose check box, as the frame drew it (XV.A), is at the point;
+        /// null when none is or the box shows no check boxes.</summary>
+        private MouseItemBase LegendBoxCheckBoxAt(int x, int y)
+        {
+            if (!m_legendBox.m_bVisible || !m_legendBox.m_bMouseInteraction || !m_legendBox.m_bShowCheckboxes)
+                return null;
+            List<MouseItemBase> entries = new List<MouseItemBase>();
+            ViewPolar.ViewPolarBase polarView = this as ViewPolar.ViewPolarBase;
+            ViewSmith.ViewSmithBase smithView = this as ViewSmith.ViewSmithBase;
+            if (polarView != null)
+            {
+                entries.AddRange(polarView.HPD());
+                entries.AddRange(polarView.m_listSectors);
+            }
+            else if (smithView != null)
+            {
+                entries.AddRange(smithView.m_listSmithLineSeries);
+            }
+            foreach (MouseItemBase entry in entries)
+            {
+                SeriesPolar.Sector sector = entry as SeriesPolar.Sector;
+                LegendBoxMouseObject mouseObject = sector != null ? sector.XV : ((SeriesRound.SeriesBaseRound)entry).XV;
+                if (mouseObject.A.Contains(x, y))
+                    return entry;
+            }
+            return null;
+        }
+
         protected override bool MouseDown(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
         {
             MouseCheckStarting();
+            // A press on a legend box check box is kept (UQ) for the release (MouseUp).
+            m_legendBox.UQ = LegendBoxCheckBoxAt(chart.m_iMouseX, chart.m_iMouseY);
+            if (m_legendBox.UQ != null)
+                return true;
             bool outside = !GraphArea.Contains(eventArguments.X, eventArguments.Y);
             if (MouseDownCheck(ObjectType.LegendBox, eventArguments, outside) || MouseDownCheck(ObjectType.Axis, eventArguments, outside) || MouseDownCheck(ObjectType.Series, eventArguments, outside))
             {
@@ -557,6 +589,16 @@ namespace Arction.WinForms.Charting.Views.ViewRound
 
         protected override bool MouseUp(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
         {
+            // The release of a press on a legend box check box is the box's: on the same box it shows or hides the entry.
+            // The view reports the event handled, so the chart draws again.
+            MouseItemBase checkBoxEntry = m_legendBox.UQ as MouseItemBase;
+            if (checkBoxEntry != null)
+            {
+                m_legendBox.UQ = null;
+                if (checkBoxEntry == LegendBoxCheckBoxAt(chart.m_iMouseX, chart.m_iMouseY))
+                    checkBoxEntry.m_bVisible = !checkBoxEntry.m_bVisible;
+                return true;
+            }
             bool outside = !GraphArea.Contains(eventArguments.X, eventArguments.Y);
             bool first = false;
             bool exit = false;

@@ -195,6 +195,7 @@ namespace Arction.WinForms.Charting.Views.ViewSmith
         protected override void Construct()
         {
             base.Construct();
+            m_legendBox = new ViewRound.LegendBoxRound(this);
             // The zoom center must exist before the Axis setter runs, because HandleViewChanged
             // and the change path can reach it. The initial point is real 50 and imaginary 0.
             m_pointZoomCenter = new PointSmith(50, 0, this);
