@@ -406,13 +406,15 @@ namespace Arction.WinForms.Charting.Annotations
             return YEC(owner);
         }
 
-        /// <summary>The box location on render page 0, under the name the polar annotation reads it by.</summary>
+        /// <summary>The box location on render page 0 as the drag moves it, under the name the polar annotation reads it by
+        /// while it is dragged: where it was when the mouse went down plus the mouse's travel since (DragOffsetX/Y).</summary>
         internal PointFloat m_pnRenderLocation
         {
-            get { return m_renderLocation0; }
+            get { return new PointFloat(m_locationOnMouseDown0.X + DragOffsetX, m_locationOnMouseDown0.Y + DragOffsetY); }
         }
 
-        /// <summary>The origin the render locations are measured from: they are screen coordinates, so 0.</summary>
+        /// <summary>The origin the render locations are measured from: they are the chart's pixels, the ones the polar axis
+        /// converts back to values, so 0.</summary>
         internal int m_iViewRectX;
         internal int m_iViewRectY;
 
