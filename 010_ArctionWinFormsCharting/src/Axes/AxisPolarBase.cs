@@ -708,6 +708,8 @@ namespace Arction.WinForms.Charting.Axes
 					// steps of MajorDiv.
 					valueDelta = ChartTools.RoundToNearestInterval( valueDelta, m_dMajorDivMagnitude );
 				}
+				// The drag's range changes are the user's input, so they raise RangeChanged.
+				m_bUserInput = true;
 				switch ( m_AxisDragMode )
 				{
 					case AxisDragMode.ScrollAxis:
@@ -753,6 +755,7 @@ namespace Arction.WinForms.Charting.Axes
 					case AxisDragMode.None:
 						break;
 				}
+				m_bUserInput = false;
 				m_bMouseStateChanged = true;
 				return true;
 			}

@@ -632,6 +632,8 @@ namespace Arction.WinForms.Charting.Axes
                     }
                     if (m_bAllowMouseScaling)
                     {
+                        // The drag's change of the reference value is the user's input, so it raises RangeChanged.
+                        FWB = true;
                         // The factor is the horizontal drag distance relative to YU.
                         double factor = Math.Abs(delta / m_viewSmith.YU);
                         if (delta < 0.0)
@@ -647,6 +649,7 @@ namespace Arction.WinForms.Charting.Axes
                             // below 1, this makes the value smaller instead of larger.
                             ReferenceValue = Math.Pow(m_dDragStartRefValue, 1.0 + factor);
                         }
+                        FWB = false;
                     }
                 }
                 NO = true;

@@ -61,24 +61,29 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
             return list;
         }
 
-        /// <summary>Pans the amplitude range of the axis by a tenth of its span (down when scrolling down).</summary>
+        /// <summary>Pans the amplitude range of the axis by a tenth of its span (down when scrolling down), as the user's
+        /// input (the axis raises RangeChanged).</summary>
         internal void MouseWheelPanOnAxis(bool scrollDown, AxisPolar axis)
         {
             double span = axis.MaxAmplitude - axis.MinAmplitude;
             double shift = (scrollDown ? -0.1 : 0.1) * span;
+            axis.m_bUserInput = true;
             axis.SetRange(axis.MinAmplitude + shift, axis.MaxAmplitude + shift);
+            axis.m_bUserInput = false;
         }
 
         /// <summary>
         /// Zooms the amplitude range of the axis by the zoom factor, keeping the minimum: scrolling down widens the
-        /// range, up narrows it.
+        /// range, up narrows it. The change is the user's input (the axis raises RangeChanged).
         /// </summary>
         internal void MouseWheelZoomOnAxis(bool scrollDown, AxisPolar axis, int mouseX, int mouseY)
         {
             double factor = (m_zoomPanOptions != null && m_zoomPanOptions.m_dZoomFactor > 0) ? m_zoomPanOptions.m_dZoomFactor : 2.0;
             double span = axis.MaxAmplitude - axis.MinAmplitude;
             double newSpan = scrollDown ? span * factor : span / factor;
+            axis.m_bUserInput = true;
             axis.SetRange(axis.MinAmplitude, axis.MinAmplitude + newSpan);
+            axis.m_bUserInput = false;
         }
     }
 }
