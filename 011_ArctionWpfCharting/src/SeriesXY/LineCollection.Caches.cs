@@ -67,6 +67,15 @@ namespace Arction.Wpf.Charting.SeriesXY
             XOB(pass);
         }
 
+        /// <summary>
+        /// The view's release of the series (zoom, pan, axis range, resize, new lines): both passes' geometry is dropped, so
+        /// the next frame builds it again through the axes' ranges (012's view releases the series of a changed axis with XOB).
+        /// </summary>
+        internal override void ReleaseDrawData()
+        {
+            XOB();
+        }
+
         internal void MakeBlinkingPassThru(int pass, bool disposeResources)
         {
             GEC(pass);

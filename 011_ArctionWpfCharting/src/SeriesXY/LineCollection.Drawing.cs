@@ -25,8 +25,9 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal global::A.QC TQB;
         internal bool m_bFill;
         internal bool m_bFillFront;
-        internal bool WQB;
-        internal bool XQB;
+        /// <summary>The pass' geometry is to be built again (012's RHB for pass 0, SHB for pass 1: set by XOB, cleared by EPB).</summary>
+        internal bool WQB { get { return RHB; } }
+        internal bool XQB { get { return SHB; } }
 
         /// <summary>The collection's Y axis (its constructor's name).</summary>
         internal AxisY m_axisYbottom
