@@ -125,6 +125,7 @@ namespace Arction.Wpf.Charting
                 {
                     m_rd.CurrentEffectSet(objectPaletteEffectCorrect);
                     //Get current effect
+                    // Neither engine here loads this palette shader (IntensityEffect2D: LoadEffect gives null), so this frame skips a paletted fill.
                     if (m_rd.CurrentEffectLoaded() == false)
                         continue;
                 }
@@ -632,17 +633,9 @@ namespace Arction.Wpf.Charting
 							Arction.RenderingEngine.DrawData.DisposeAndNull(ref objCorrectTextStencil);
 						}
 
-						foreach(object arrayObject in series.m_listContourDrawDataView0[vertexBufferIndex].Items)
+						foreach(Arction.RenderingEngine.DrawData drawData in series.m_listContourDrawDataView0[vertexBufferIndex].Items)
 						{
-							// Only items that are object[] are drawn, element by element. Other
-							// items are ignored.
-							if(arrayObject is object[])
-							{
-								foreach(Arction.RenderingEngine.DrawData drawData in (object[])arrayObject)
-								{
-									m_rd.DrawWithDrawData(drawData);
-								}
-							}
+							m_rd.DrawWithDrawData(drawData);
 						}
 					
 						// The stencil is switched off so labels are not masked by their own

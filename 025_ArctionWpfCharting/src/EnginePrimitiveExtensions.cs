@@ -26,10 +26,12 @@ namespace Arction.Wpf.Charting
             return primitive;
         }
 
-        /// <summary>Lines through the points: pairs of points when bLineList is set, else one polyline.</summary>
+        /// <summary>Lines through the points in the style: pairs of points when bLineList is set, else one polyline.</summary>
         internal static XI ZG(this IRenderingEngine engine, PointFloat[] points, bool bLineList, LineStyle style, bool bOption1, bool bOption2)
         {
-            return Primitive(points, bLineList ? A.DI.LineList : A.DI.LineStrip, style != null ? style.m_fWidth : 1f);
+            XI primitive = Primitive(points, bLineList ? A.DI.LineList : A.DI.LineStrip, style != null ? style.m_fWidth : 1f);
+            primitive.G = style;
+            return primitive;
         }
 
         /// <summary>Point shapes at the points.</summary>

@@ -1955,7 +1955,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
             // The surface is also built when it is not filled, because the fast contour zones and
             // mouse hit testing rely on it.
-            bool createSurface = (m_fillStyle != 0) || nodeColoringNeeded || m_bMouseInteraction;
+            bool createSurface = (m_fillStyle != IntensityFillStyle.None) || nodeColoringNeeded || m_bMouseInteraction;
 
             //Convert data points to screen coordinates.
             PointFloat[,] surfacePointsScreenSpace = B.m_viewXY.ZFC(m_data, graphSegmentTop, graphSegmentHeight, xAxisMin, xAxisMax, IB, JB);
