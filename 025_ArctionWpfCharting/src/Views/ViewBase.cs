@@ -838,6 +838,14 @@ namespace Arction.Wpf.Charting.Views
                 DelegateDefaultMouseProcessing(mousedObjectFound, mousedItem);
             }
 
+            // The item that took the event, and the one the mouse left, raise their mouse events (MouseOverOn/Off,
+            // MouseDown, MouseUp, MouseClick, MouseDoubleClick, MovedByMouse) for the states this event left them in.
+            phi = m_moMouseObject.Item as MouseItemBase;
+            if (phi != null)
+                phi.SHandleMouseAction();
+            if (tempMibActive != null && tempMibActive != phi && tempMibActive.m_omsObjectMouseState == MouseItemBase.ObjectMouseState.Idle)
+                tempMibActive.SHandleMouseAction();
+
             // Check if we need extra redraw (like annotation is moving)
             if (existedMovingObjects && ExtensionsClass.ObjectReferenceExists(m_chart))
             {
