@@ -694,21 +694,31 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         }
 
         // The pannable axes' ranges moved from the pan's baselines (BFC at the press) by dx, dy pixels; dx is the
-        // start minus the pointer, dy the pointer minus the start.
+        // start minus the pointer, dy the pointer minus the start. As in Pan, the moved ranges are pending (GG, HG)
+        // while BeforePanning (ZLE) is raised, and applied (FME) unless a handler cancels (SCC).
         internal void Zoom_TranslateNotNormalized(int dx, int dy, List<AxisX> xAxes, List<AxisY> yAxes, bool useDip)
         {
             foreach (AxisX axis in xAxes ?? new List<AxisX>())
             {
                 double delta = PixelsToAxisValueDelta(axis, dx, 0);
                 if (axis.m_bPanningEnabled)
-                    axis.SetRange(axis.UJ + delta, axis.VJ + delta);
+                {
+                    axis.GG = axis.UJ + delta;
+                    axis.HG = axis.VJ + delta;
+                }
             }
             foreach (AxisY axis in yAxes ?? new List<AxisY>())
             {
                 double delta = PixelsToAxisValueDelta(axis, 0, dy);
                 if (axis.m_bPanningEnabled)
-                    axis.SetRange(axis.UJ + delta, axis.VJ + delta);
+                {
+                    axis.GG = axis.UJ + delta;
+                    axis.HG = axis.VJ + delta;
+                }
             }
+            ZLE();
+            if (!SCC)
+                FME(xAxes, yAxes);
             // The series are mapped again through the moved ranges (as the pan step YLE releases them).
             ZGC(false);
             m_bInteractionDone = true;
