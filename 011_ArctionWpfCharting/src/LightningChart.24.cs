@@ -151,8 +151,6 @@ namespace Arction.Wpf.Charting
                     AxisY axis = YAxes[index];
                     if (axis == null || !axis.m_bVisible)
                     {
-                        // A hidden axis drops the rectangles it was last drawn in, so the mouse no longer finds it there.
-                        axis?.UOB();
                         continue;
                     }
                     // The axis' caches (its segment top and height among them) are cleared at the start and the end of

@@ -648,6 +648,8 @@ namespace Arction.Wpf.Charting.Axes
 			if (axis.m_bVisible == value)
 				return;
 			axis.m_bVisible = value;
+			// A hidden axis drops the rectangles it was last drawn in (the frame skips it), so the mouse no longer finds it there.
+			axis.UOB();
 			axis.FQB(2);
 		}
 

@@ -1983,6 +1983,7 @@ namespace Arction.Wpf.Charting.Axes
 			m_renderDataA = null;
 			JM = Drawing.RectangleF.Empty;
 			GM = Drawing.RectangleF.Empty;
+			HM = IM = Drawing.RectangleF.Empty;
 		}
 
 		/// <summary>
