@@ -175,6 +175,9 @@ namespace Arction.Wpf.Charting
 
 			//Do the calculations to rendering area
 			m_rd.SetMargins(m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginTop, m_viewXY.m_iMarginRight, m_viewXY.m_iMarginBottom);
+			// The layout has settled the view's margins for this frame: MarginsChanged is raised once when they differ
+			// from the last ones reported (010's RaiseMarginsChangedEvent after its margin layout).
+			m_viewXY.CheckMarginChanges();
 
 			//Initialize draw rectangles
 			m_viewXY.m_rectGraph = ExtensionsClass.ToRectangle(m_viewXY.GetGraphRect());

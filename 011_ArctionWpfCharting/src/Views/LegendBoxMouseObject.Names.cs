@@ -68,6 +68,10 @@ namespace Arction.Wpf.Charting.Views
 
         internal bool IsMouseInside(int x, int y, LegendBoxPie3D legendBox, ViewPie3D.ViewPie3D view)
         {
+            // A title pressed, or clicked where it was pressed, names its slice for the title's mouse events (OnMouseDown's
+            // title test).
+            if (m_titleRect.Contains(x, y))
+                OnMouseDown(x, y, legendBox, view);
             return m_titleRect.Contains(x, y) || m_squareRect.Contains(x, y);
         }
 

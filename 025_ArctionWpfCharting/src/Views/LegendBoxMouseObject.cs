@@ -283,6 +283,8 @@ namespace Arction.Wpf.Charting.Views
                         if (!bLegendHighlight)
                         {
                             ser.SeriesSetTitleAndLegendDirty(false); // no need to invalidate chart, because we will request a repaint early
+                            // The round legend reports the mouse coming over the entry and leaving it (the pie's legend does from its view).
+                            ((ViewRound.LegendBoxRound)legendBox).FireSeriesTitleMouseMoveEvents(true, ser);
                         }
                     }
 
@@ -300,6 +302,7 @@ namespace Arction.Wpf.Charting.Views
                     legendBox.m_mouseSeriesOwner = this.m_obj;
                     legendBox.m_bMouseAssignedToNewSeries = true;
                     ser.SeriesSetTitleAndLegendDirty(false);
+                    ((ViewRound.LegendBoxRound)legendBox).FireSeriesTitleMouseMoveEvents(false, ser);
                 }
 
             }
@@ -332,6 +335,7 @@ namespace Arction.Wpf.Charting.Views
                         if (!bLegendHighlight)
                         {
                             ser.SetTitleAndLegendDirty(); // no need to invalidate chart, because we will request a repaint early
+                            ((ViewRound.LegendBoxRound)legendBox).FireSeriesTitleMouseMoveEvents(true, ser);
                         }
                     }
                     return true;
@@ -348,6 +352,7 @@ namespace Arction.Wpf.Charting.Views
                     legendBox.m_mouseSeriesOwner = this.m_obj;
                     legendBox.m_bMouseAssignedToNewSeries = true;
                     ser.SetTitleAndLegendDirty();
+                    ((ViewRound.LegendBoxRound)legendBox).FireSeriesTitleMouseMoveEvents(false, ser);
                 }
             }
 
@@ -375,6 +380,8 @@ namespace Arction.Wpf.Charting.Views
             {
                 // prepare to move the hotspot
                 mdv.m_mouseItem.Item = legendBox;
+                // The title's item, as a title click records it: the view raises the series title's mouse event.
+                legendBox.m_clickedSeriesOwner = this.m_obj;
                 return true;
             }
 

@@ -382,9 +382,13 @@ namespace Arction.Wpf.Charting.Views
         }
 
         /// <summary>
-        /// Where the mouse button was last released, in the chart's coordinates.
+        /// Where the mouse is, in the chart's coordinates: the chart's m_iMouseX/m_iMouseY, which the mouse motion
+        /// writes on moves and releases (a press writes the down position), as the legend entries' hover test reads it.
         /// </summary>
-        internal System.Drawing.Point m_MouseLocationWhenButtonUp;
+        internal System.Drawing.Point m_MouseLocationWhenButtonUp
+        {
+            get { return new System.Drawing.Point(m_chart.m_iMouseX, m_chart.m_iMouseY); }
+        }
 
         // Steps of the chart's frame that each view takes part in, written from the views that override them:
         // the base does nothing, or answers that nothing was done.
@@ -717,6 +721,15 @@ namespace Arction.Wpf.Charting.Views
             else if (eventType == MouseEventType.WheelScrolled)
             {
                 m_moMouseObject.Item = null;
+            }
+
+            // A legend entry's title took the press, release, click or double click (its test named the title's item): the
+            // legend box raises the series title's mouse event of this type once.
+            legendBox = m_moMouseObject.Item as LegendBoxBase;
+            if (legendBox != null && legendBox.m_titleSeries != null)
+            {
+                legendBox.RaiseSeriesTitleMouseEvent(eventType);
+                legendBox.m_titleSeries = null;
             }
 
             lock (m_chart.m_runtimeDataLock)

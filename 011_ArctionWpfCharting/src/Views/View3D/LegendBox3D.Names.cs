@@ -11,9 +11,10 @@ namespace Arction.Wpf.Charting.Views.View3D
 
     public partial class LegendBox3D
     {
-        /// <summary>The entry the mouse pressed (PTB) and the entry under the mouse when it was pressed (QTB).</summary>
-        [System.NonSerialized] internal object PTB;
-        [System.NonSerialized] internal object QTB;
+        /// <summary>The series whose check box the entry tests found pressed and released (PTB, their m_mouseSeriesOwner) and
+        /// the one whose title they found (QTB, their m_clickedSeriesOwner); the view clears both before it tests.</summary>
+        internal object PTB { get { return m_mouseSeriesOwner; } set { m_mouseSeriesOwner = value; } }
+        internal object QTB { get { return m_clickedSeriesOwner; } set { m_clickedSeriesOwner = value; } }
 
         /// <summary>Whether the mouse was over the legend when it was pressed, and whether the state goes back to idle.</summary>
         [System.NonSerialized] internal bool m_mouseOverSavedForMousePress;

@@ -329,6 +329,9 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                             {
                                 series.m_bVisible = !series.m_bVisible;
                                 series.SetCurrentValue(SeriesBaseXY.VisibleProperty, series.m_bVisible);
+                                // The legend box reports the series and its new visibility.
+                                legendBox.m_checkBoxSeries = series;
+                                legendBox.RaiseCheckBoxStateChanged();
                             }
 
                             // Showing or hiding a bar series changes how the remaining bars

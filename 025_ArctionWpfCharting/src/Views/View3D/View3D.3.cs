@@ -149,6 +149,9 @@ namespace Arction.Wpf.Charting.Views.View3D
                                 if (m_legendBox3D.PTB != null)
                                 {
                                     series.m_bVisible = !series.m_bVisible;
+                                    // The legend box reports the series and its new visibility.
+                                    m_legendBox3D.m_checkBoxSeries = series;
+                                    m_legendBox3D.RaiseCheckBoxStateChanged();
                                     // Only toggling a BarSeries3D also calls LEE().
                                     mustShake |= series is BarSeries3D;
                                 }

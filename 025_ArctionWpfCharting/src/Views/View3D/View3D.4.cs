@@ -778,6 +778,9 @@ namespace Arction.Wpf.Charting.Views.View3D
             if (graphSeries != null)
             {
                 m_legendBox3D.VAE(highlightPrevious, graphSeries);
+                // The mouse came over the series' entry or left it (the caller passes the new highlight): the legend box
+                // reports it, as the pie view's legend does (MouseOverSeries).
+                m_legendBox3D.RaiseSeriesTitleMouseMoveOver(highlightPrevious, graphSeries);
             }
         }
 

@@ -893,7 +893,12 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 								// toggles only if HandleCheckboxMouseUp assigned a title during
 								// this call.
 								if (m_legendBox3DPie.MouseOverPieTitle != null)
+								{
 									item.m_bExplode = !item.m_bExplode;
+									// The legend box reports the slice and its new explode state.
+									m_legendBox3DPie.m_checkBoxSeries = item;
+									m_legendBox3DPie.RaiseCheckBoxStateChanged();
+								}
 								return true;
 							}
 						}
@@ -1270,6 +1275,12 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 			// Upward, the sender is always reported as this view, while the original sender is
 			// passed on.
 			base.SDC((object)this, originalSender, propertyFlags, propertyName);
+
+			// The camera or the dimensions changed: the view reports it (010's 3D views do from their change notice).
+			if (sender is Camera3D)
+				RaiseCameraViewChangedEvent();
+			if (originalSender == m_dimensions)
+				RaiseDimensionsChangedEvent();
 		}
 
 		internal override bool TDC(TreeOwner oParent)

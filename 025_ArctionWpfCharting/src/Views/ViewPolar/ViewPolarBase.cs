@@ -325,6 +325,9 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                             if (m_legendBox.PTB != null)
                             {
                                 sector.m_bVisible = !sector.m_bVisible;
+                                // The legend box reports the sector and its new visibility.
+                                m_legendBox.m_checkBoxSeries = sector;
+                                m_legendBox.RaiseCheckBoxStateChanged();
                             }
 
                             sector.GEC();

@@ -1119,7 +1119,8 @@ namespace Arction.Wpf.Charting.Views {
 		internal ScrollBarBase m_horizontalScrollBar;
 		internal ScrollBarBase m_verticalScrollBar;
 		internal object m_mouseSeriesOwner;
-		internal object m_clickedSeriesOwner;
+		// The entry whose title the mouse took: the item the series title mouse events report (m_titleSeries).
+		internal object m_clickedSeriesOwner { get { return m_titleSeries; } set { m_titleSeries = value; } }
 
 		/// <summary>
 		/// Which scroll bars the box shows when its content does not fit.
