@@ -488,7 +488,7 @@ namespace Arction.Wpf.Charting
                                     // values used below are RTD's output.
                                     int[] separationPointIndexes = series.RTD(ref points, iAssignXAxis, dataCreationReady, createSPointers, ref indexes);
 
-                                    // Lines wider than 1 with separation points go through DK.M
+                                    // Lines wider than 1 with point colours go through DK.M
                                     // and DK.P and pass true. All others pass the arrays as they
                                     // are, with false.
                                     bool useIndividualPixelLineDataCreation = true;

@@ -121,7 +121,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>The line's points go to the engine as separate segments (true) or as one strip (false).</summary>
         internal bool CSD()
         {
-            // A point line series' line is one strip through its points (its gaps come from ProcessLinePoints).
+            // A point line series' line is one strip through its points.
             return false;
         }
 
@@ -211,18 +211,18 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
 
         /// <summary>
-        /// The line points as they go to the engine; the indexes of the points where the line separates are returned
-        /// (the points that are not numbers, where the data is broken; null: the line is one strip).
+        /// The line points as they go to the engine, offered to the CustomLinePointColoringAndShaping handler (which may
+        /// change them when dataReady, and the colours when createPointers); the point colours the engine draws are
+        /// returned (null: no handler, the line has the line style's colour).
         /// </summary>
         internal int[] ProcessLinePoints(ref RD.PointFloat[] points, int listIndex, bool dataReady, bool createPointers, ref int[] indexes)
         {
-            List<int> separations = null;
-            for (int i = 0; points != null && i < points.Length; i++)
-            {
-                if (float.IsNaN(points[i].Y))
-                    (separations ?? (separations = new List<int>())).Add(i);
-            }
-            return separations == null ? null : separations.ToArray();
+            if (CustomLinePointColoringAndShaping == null)
+                return null;
+            PointFloat[] coords = points.ToChartPoints();
+            int[] colors = Internal_CallColoringDelegate(ref coords, dataReady, createPointers);
+            points = coords.ToRenderingEng();
+            return colors;
         }
 
         internal int[] RTD(ref RD.PointFloat[] points, int listIndex, bool dataReady, bool createPointers, ref int[] indexes)

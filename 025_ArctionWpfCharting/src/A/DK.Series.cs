@@ -1,5 +1,5 @@
 // Written from its callers (025's point-line drawing, LightningChartUltimate.6): the copies of a line's points and
-// separation indexes handed to the engine for wide lines (the same class name as 012's string table accessor).
+// point colours handed to the engine for wide lines (the same class name as 012's string table accessor).
 namespace A
 {
     internal static partial class DK
