@@ -2588,9 +2588,12 @@ namespace Arction.Wpf.Charting.Axes
                             defaultIntervalOfBars = barSeries.m_aValues[0].Location;
                         }
 
+                        int iCountBefore = barSeries.m_aValues.Length;
                         barSeries.DeleteValuesBeforeX(dMinValue);
                         barSeries.internal_RecalculateOffsetsXAfterDeletion(
                             defaultIntervalOfBars, dMinValue);
+                        if (barSeries.m_aValues.Length < iCountBefore)
+                            barSeries.OnOldDataDropped(barSeries.m_aValues.Length > 0 ? barSeries.m_aValues[0].Location : dMinValue, dMinValue);
                     }
                 }
             }
@@ -2950,9 +2953,17 @@ namespace Arction.Wpf.Charting.Axes
                             {
                                 x0 = pls.m_aPoints[0].X;
                             }
+                            int iCountBefore = pls.m_iPointCount;
 
                             pls.DeletePointsBeforeX(dXMin);
                             pls.internal_RecalculateOffsetsXAfterDeletion(x0, dXMin);
+                            // Raised through the series' dispatcher (its thread waits for this worker), as
+                            // DeleteSamplesBeforeX sets its first time stamp.
+                            if (pls.m_iPointCount < iCountBefore)
+                            {
+                                double dKeptMinX = pls.m_stat.XMin, dDroppedBeforeX = dXMin;
+                                pls.Dispatcher.BeginInvoke(new Action(() => pls.OnOldDataDropped(dKeptMinX, dDroppedBeforeX)));
+                            }
                         }
                         #endregion
                         #region Remove SampleDataSeries.
@@ -2960,9 +2971,15 @@ namespace Arction.Wpf.Charting.Axes
                         {
                             SampleDataSeries sds = (SampleDataSeries)series;
                             double x0 = sds.m_dFirstSampleTimeStamp;
+                            int iCountBefore = sds.m_iPointCount;
 
                             sds.DeleteSamplesBeforeX(dXMin);
                             sds.internal_RecalculateOffsetsXAfterDeletion(x0, dXMin);
+                            if (sds.m_iPointCount < iCountBefore)
+                            {
+                                double dKeptMinX = sds.m_dFirstSampleTimeStamp, dDroppedBeforeX = dXMin;
+                                sds.Dispatcher.BeginInvoke(new Action(() => sds.OnOldDataDropped(dKeptMinX, dDroppedBeforeX)));
+                            }
                         }
                         #endregion
                         #region Remove HighLowSeriesBase.
@@ -2974,9 +2991,15 @@ namespace Arction.Wpf.Charting.Axes
                             {
                                 x0 = hls.m_aPoints[0].X;
                             }
+                            int iCountBefore = hls.m_iPointCount;
 
                             hls.internal_DeleteHighLowsBeforeX(dXMin);
                             hls.internal_RecalculateOffsetsXAfterDeletion(x0, dXMin);
+                            if (hls.m_iPointCount < iCountBefore)
+                            {
+                                double dKeptMinX = hls.m_stat.XMin, dDroppedBeforeX = dXMin;
+                                hls.Dispatcher.BeginInvoke(new Action(() => hls.FireOldDataDroppedEvent(dKeptMinX, dDroppedBeforeX)));
+                            }
                         }
                         #endregion
                     }
