@@ -24,10 +24,10 @@ namespace Arction.Wpf.Charting
             return int.MaxValue;
         }
 
-        /// <summary>How vertices are processed (hardware).</summary>
+        /// <summary>The index size the engine takes (32-bit, WI.B: it takes any count, OE): the surfaces keep their uint indices.</summary>
         internal static A.WI NE(this IRenderingEngine engine)
         {
-            return A.WI.A;
+            return A.WI.B;
         }
 
         /// <summary>012's Direct3D 9 device (the engine has none to hand out).</summary>
