@@ -12,13 +12,14 @@ namespace Arction.Wpf.Charting.SeriesXY
     {
         internal bool VKB;
         internal DrawData m_staticGridDrawData;
-        internal DrawData m_pixelDrawDataView0;
-        internal DrawData m_pixelDrawDataView1;
+        // The pixel rendering's texture rectangle of each view index (RenderAsPixelRendering: 0 normal, 1 the second page).
+        internal DrawData m_pixelDrawDataView0 { get { return m_pixelTextureDrawData; } }
+        internal DrawData m_pixelDrawDataView1 { get { return m_subPixelTextureDrawData; } }
         internal DrawData m_drawData;
         internal DrawData m_drawDataWireframe;
 
-        // Draw data lists the drawing keeps per segment or page.
-        internal List<bool> m_unallocateDrawData = new List<bool>();
+        // Draw data flags the drawing keeps per page (0 normal, 1 the second page; set and cleared by index).
+        internal List<bool> m_unallocateDrawData = new List<bool> { false, false };
 
         internal RectangleF CLB;
         internal RectangleF DLB;

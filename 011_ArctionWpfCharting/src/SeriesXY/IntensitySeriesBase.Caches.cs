@@ -118,6 +118,10 @@ namespace Arction.Wpf.Charting.SeriesXY
         internal void CreateRenderData(double xMin, double xMax, int viewIndex, float graphSegmentTop, float graphSegmentHeight)
         {
             EPB(xMin, xMax, viewIndex, graphSegmentTop, graphSegmentHeight);
+            // A pixel-rendered grid makes its texture rectangle for the view (025's preparation of the pass).
+            IntensityGridSeries grid = this as IntensityGridSeries;
+            if (grid != null && grid.m_bPixelRendering)
+                grid.PrepareDataForDrawY(xMin, xMax, viewIndex, 0f, 0f);
             IRenderingEngine engine = B != null ? B.m_rd : null;
             List<DrawData> contours = new List<DrawData>();
             foreach (XI line in (viewIndex == 0 ? SG : TG) ?? new XI[0])
