@@ -21,11 +21,14 @@ namespace Arction.Wpf.Charting
             get { return m_iMouseY; }
         }
 
-        /// <summary>Draws the 3D view's annotations in the view's viewport (the 3D frame draws them after the series).</summary>
+        /// <summary>
+        /// Draws the 3D view's annotations in the view's viewport (the 3D frame draws them after the series), with the
+        /// shapes DGC makes (025's step, as the pie's frame draws them).
+        /// </summary>
         private void DrawAnnotations3D()
         {
             if (m_view3D != null)
-                DrawAnnotations3D(m_view3D.OUB);
+                DrawAnnotations3D((System.Drawing.RectangleF)m_view3D.OUB);
         }
 
         /// <summary>Raises a mouse item's event with the item and the event arguments (see RaiseEvent(handler, args)).</summary>

@@ -37,9 +37,14 @@ namespace Arction.Wpf.Charting.Annotations
             B3D_CalculateTargetCrosshairScreenCoords();
         }
 
+        /// <summary>
+        /// The coordinates and the shapes (box, fill, border, shadow, arrow, nibs) made again: AnnotationBase's step places
+        /// them through the 3D CalcLocation/CalcTargetLocation/CalcSize, which ignore the values (012's -1, -1, view 0).
+        /// </summary>
         internal void DGC()
         {
             aqsid();
+            DGC(-1, -1, 0);
         }
 
         /// <summary>
