@@ -31,6 +31,15 @@ namespace Arction.WinForms.Charting
 	{
         #region Multi-touch
 
+        /// <summary>The control's message step: a touch message (WM_TOUCH, 0x0240) goes to ProcessTouchMessage; one it
+        /// does not consume, and every other message, goes to the base.</summary>
+        protected override void WndProc(ref System.Windows.Forms.Message m)
+        {
+            if (m.Msg == 0x0240 && ProcessTouchMessage(ref m))
+                return;
+            base.WndProc(ref m);
+        }
+
         /// <summary>
         /// Returns whether the message was consumed. Single-touch input always returns false. YJC
         /// is called with LParam on every path, including failures, before any return.

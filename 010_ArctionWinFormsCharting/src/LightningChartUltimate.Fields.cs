@@ -131,8 +131,8 @@ namespace Arction.WinForms.Charting
         internal int m_iBlinkCounter;
         internal Color ae { get { return m_colorFlashA; } set { m_colorFlashA = value; } } // ae..ah: the effect tick's flash colours
         internal RectangleF GDIRectFEmpty;
-        internal int LI;
-        internal int MI;
+        internal int LI = 2; // LI, MI, KI: the touch step's kinds down, up and move (the input flags it reads, 2, 4, 1)
+        internal int MI = 4;
         internal string IE;
         internal bool TF;
         internal List<HorizontalScrollBar> m_listHorizontalScrollBars;
@@ -164,7 +164,7 @@ namespace Arction.WinForms.Charting
         internal MessageType NF;
         internal bool VM;
         internal float GF;
-        internal int KI;
+        internal int KI = 1;
         internal int QD;
         internal bool m_bDisposed;
         internal bool m_bDisposing;

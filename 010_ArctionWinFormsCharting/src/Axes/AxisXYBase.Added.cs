@@ -95,11 +95,9 @@ namespace Arction.WinForms.Charting.Axes
         [NonSerialized]
         internal int m_iSkipCounterForMouseEvents;
 
-        /// <summary>Range the zoom is going to set.</summary>
-        [NonSerialized]
-        internal double targetMinimum;
-        [NonSerialized]
-        internal double targetMaximum;
+        /// <summary>Range the zoom is going to set (the zoom's new range BWB/CWB, which BeforeZooming reports).</summary>
+        internal ref double targetMinimum { get { return ref BWB; } }
+        internal ref double targetMaximum { get { return ref CWB; } }
         /// <summary>Range the pan is going to set.</summary>
         [NonSerialized]
         internal double targetPanningMinimum;

@@ -570,28 +570,28 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         /// </summary>
         [Category("Chart")]
         [Description("Zooming is about to start.")]
-        public event BeforeZoomingEventHandler BeforeZooming;
+        public event BeforeZoomingEventHandler BeforeZooming { add { SU += value; } remove { SU -= value; } }
 
         /// <summary>
         /// Panning has started
         /// </summary>
         [Category("Chart")]
         [Description("Panning is about to start.")]
-        public event BeforePanningEventHandler BeforePanning;
+        public event BeforePanningEventHandler BeforePanning { add { TU += value; } remove { TU -= value; } }
 
         /// <summary>
         /// Zooming ended
         /// </summary>
         [Category("Chart")]
         [Description("Zooming has ended.")]
-        public event ZoomedEventHandler Zoomed;
+        public event ZoomedEventHandler Zoomed { add { UU += value; } remove { UU -= value; } }
 
         /// <summary>
         /// Panning Ended
         /// </summary>
         [Category("Chart")]
         [Description("Panning has ended.")]
-        public event PannedEventHandler Panned;
+        public event PannedEventHandler Panned { add { VU += value; } remove { VU -= value; } }
         #endregion
 
         #region Defaults

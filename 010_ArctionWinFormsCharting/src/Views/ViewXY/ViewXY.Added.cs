@@ -187,7 +187,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             set { WT = value; }
         }
 
-        /// <summary>Zoom and pan events (the view raises them through these names).</summary>
+        /// <summary>Zoom and pan events (the view raises them through these names; the public BeforeZooming, Zoomed,
+        /// BeforePanning and Panned add their handlers here).</summary>
         internal event BeforeZoomingEventHandler SU;
         internal event ZoomedEventHandler UU;
         internal event BeforePanningEventHandler TU;
@@ -571,9 +572,14 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             SetDirtyAxes(false);
         }
 
-        /// <summary>Sets the ranges of the given axes to their target ranges of the zoom.</summary>
+        /// <summary>Sets the ranges of the given axes to their target ranges of the zoom: BeforeZooming first (a cancel,
+        /// kept in TT, applies nothing), Zoomed after.</summary>
         internal void UpdateXYRange(List<AxisX> xAxes, List<AxisY> yAxes, bool zoom, bool pan)
         {
+            if (zoom)
+                RaiseZooming(xAxes, yAxes, true, false);
+            if (TT)
+                return;
             if (xAxes != null)
                 foreach (AxisX axis in xAxes)
                     if (zoom && axis.targetMinimum < axis.targetMaximum)
@@ -582,6 +588,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 foreach (AxisY axis in yAxes)
                     if (zoom && axis.targetMinimum < axis.targetMaximum)
                         axis.SetRange(axis.targetMinimum, axis.targetMaximum);
+            if (zoom)
+                RaiseZoomed();
         }
 
         internal void PrepareXRangeChange(AxisX axis, bool scrolling)
@@ -759,12 +767,12 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                         axis.SetRange(axis.DWB, axis.EWB);
         }
 
-        /// <summary>Pans the given axes by the pixel deltas.</summary>
+        /// <summary>Computes the pan of the given axes by the pixel deltas (DWB/EWB); the mouse move applies it after
+        /// BeforePanning (Chart_OnSeriesScrolled), as Pan does.</summary>
         internal void XYPan(int deltaX, int deltaY, List<AxisX> xAxes, List<AxisY> yAxes, bool touch)
         {
             GLD();
             CMD(deltaX, deltaY, xAxes, yAxes, touch);
-            KMD(xAxes, yAxes);
         }
 
         /// <summary>Default axes when the view is given none.</summary>

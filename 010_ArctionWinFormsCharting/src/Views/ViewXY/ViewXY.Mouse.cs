@@ -100,7 +100,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         }
 
         /// <summary>The pan's events: before it (scrolling: BeforePanning, whose Cancel is kept in VT) and after it
-        /// (scrolled: the chart draws the panned series; panned: Panned).</summary>
+        /// (scrolled: the computed ranges are applied and the chart draws the panned series; panned: Panned).</summary>
         private void Chart_OnSeriesScrolling()
         {
             DMD();
@@ -108,6 +108,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
         private void Chart_OnSeriesScrolled()
         {
+            KMD(m_listXAxes, m_listYAxes);
             if (m_graph != null)
                 m_graph.Invalidate();
         }

@@ -1,8 +1,8 @@
 // Joined from 004's XY view (Views/ViewXY/Arction.LightningChartUltimate.cs: MouseOverGraph, MouseClicked, MouseUp)
 // under this build's names. The press (MouseDown) already walks the view's items in their order and keeps the one
 // that took it (ViewBase's m_mouseDownItem, which the base hands to a click as m_mouseClickedItem), so the click and
-// the release go to that item instead of walking them again; the release also applies a zoom rectangle
-// (MouseZoomMouseUp) and ends a pan.
+// the release go to that item instead of walking them again; the release also drops a series dragged to another
+// chart, applies a zoom rectangle (MouseZoomMouseUp) and ends a pan.
 using System.Drawing;
 using System.Windows.Forms;
 using Arction.WinForms.Charting.SeriesXY;
@@ -54,6 +54,12 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             // itemFree goes false once an item claims the release; handled tells that one did.
             bool itemFree = true;
             bool handled = false;
+
+            // A series being dragged (IU, kept by the move) is dropped: the chart manager moves it to the chart and
+            // axis under the release and raises SeriesDragFinished (004's release gives it the drop point).
+            if (IU != null && m_chart.m_chartManager != null)
+                m_chart.m_chartManager.Internal_SeriesBeingDragDropped(m_chart, this, IU, new Point(chart.m_iMouseX, chart.m_iMouseY));
+            IU = null;
 
             // The item the press went to ends its press or drag.
             if (m_mouseDownItem != null)
