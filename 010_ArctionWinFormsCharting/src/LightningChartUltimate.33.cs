@@ -361,6 +361,14 @@ namespace Arction.WinForms.Charting
                               drawDataSegmentSplitIndices = segmentSplitIndices[drawDataArrayIndex];
                            // Data breaking may replace both the point array and its split indices.
                            int[] lineDataBreaks = seriesBase.ApplyDataBreaking(ref drawData, drawDataType, joinLinesAtBaseVert, joinFirstAndLast, ref drawDataSegmentSplitIndices);
+                           // A CustomLinePointColoringAndShaping handler gets the segment's screen points and gives
+                           // one colour per point, which the line is made with (as the polar series' draw data step
+                           // asks its own); the engine leaves out the gap points.
+                           if (seriesBase.BAE())
+                           {
+                              int[] dataPointIndices = null;
+                              lineDataBreaks = seriesBase.CAE(ref drawData, drawDataType, true, seriesBase.m_lineStyle.m_enumPattern == LinePattern.Solid, ref dataPointIndices);
+                           }
                            bool nonBreakingDrawData = true;
                            // With breaks and a width above 1, copies of the points and break
                            // indices are passed with the flag after LineJoin set to true.

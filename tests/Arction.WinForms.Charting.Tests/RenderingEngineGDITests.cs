@@ -141,6 +141,35 @@ namespace Arction.WinForms.Charting.Tests
         }
 
         /// <summary>
+        /// A series line made with one colour per point (the colours a CustomLinePointColoringAndShaping handler sets, as
+        /// the XY and polar draw data steps pass them): each segment is drawn in its first point's colour, not in the
+        /// line's colour, and a gap point (NaN) still breaks the line.
+        /// </summary>
+        [Fact]
+        public void SeriesLineWithAColourPerPointIsDrawnInThoseColours()
+        {
+            using (var surface = new Control { ClientSize = new Size(60, 20) })
+            using (IRenderingEngine engine = new RenderingEngineGDI.RenderingEngineGDI(surface, RenderDestination.TM, null))
+            {
+                engine.Clear(ColorRD.White);
+                DrawData line = null;
+                engine.MakeLineDrawData(new[] { new PointFloat(2, 10), new PointFloat(20, 10), new PointFloat(40, 10), new PointFloat(45, float.NaN),
+                    new PointFloat(50, 10), new PointFloat(58, 10) }, false, 2, LinePattern.Solid, 1, LineAntialias.None, Color.Red.ToArgb(),
+                    LineJointMitering.None, false, false, new[] { Color.Lime.ToArgb(), Color.Blue.ToArgb(), Color.Red.ToArgb(), Color.Red.ToArgb(),
+                    Color.Lime.ToArgb(), Color.Lime.ToArgb() }, ref line);
+                engine.DrawWithDrawData(line);
+
+                using (Bitmap frame = Frame(engine))
+                {
+                    Assert.Equal(Color.Lime.ToArgb(), frame.GetPixel(10, 10).ToArgb());
+                    Assert.Equal(Color.Blue.ToArgb(), frame.GetPixel(30, 10).ToArgb());
+                    Assert.Equal(Color.White.ToArgb(), frame.GetPixel(45, 10).ToArgb());
+                    Assert.Equal(Color.Lime.ToArgb(), frame.GetPixel(54, 10).ToArgb());
+                }
+            }
+        }
+
+        /// <summary>
         /// A triangle is hit inside and within the tolerance of its edges, and reports its number in the list.
         /// </summary>
         [Fact]

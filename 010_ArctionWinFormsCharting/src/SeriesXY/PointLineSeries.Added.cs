@@ -19,9 +19,12 @@ namespace Arction.WinForms.Charting.SeriesXY
             get { return m_chart; }
         }
 
-        /// <summary>Number of points in use in the active point array.</summary>
-        [NonSerialized]
-        internal int numPoints;
+        /// <summary>Number of points in use in the active point array (the point count of the line series base, NZ).</summary>
+        internal int numPoints
+        {
+            get { return NZ; }
+            set { NZ = value; }
+        }
         /// <summary>Points added to each array (kept when the point type changes).</summary>
         [NonSerialized]
         internal int m_iNumPointsAddedPoints;

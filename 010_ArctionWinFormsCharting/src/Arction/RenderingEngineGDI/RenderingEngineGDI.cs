@@ -2088,9 +2088,20 @@ namespace Arction.RenderingEngineGDI {
             var p = Conversions.ToChart(points);
             LineStyle ls = this.EstablishLSStyle(aa, color, linePattern, patternScale, width);
             // Regular mitering is signalled to the device as true when the joint value equals the
-            // enum default. The series pass their data-break indices here (ApplyDataBreaking: the points that are
-            // gaps), so the line is drawn in the pieces between them; the per-point ARGB colours other callers pass
-            // are not used (an opaque colour is negative, no point index).
+            // enum default. With one colour per point (a custom colouring handler's colours, as the Direct3D engines
+            // take them), each segment is drawn in the colour of its first point, and segments at a gap point (NaN)
+            // are left out. Otherwise the series pass their data-break indices here (ApplyDataBreaking: the points
+            // that are gaps), so the line is drawn in the pieces between them.
+            if (colors != null && colors.Length == p.Length)
+            {
+                List<GdiDrawData> segments = new List<GdiDrawData>();
+                for (int i = 0; i + 1 < p.Length; i++)
+                    if (!float.IsNaN(p[i].Y) && !float.IsNaN(p[i + 1].Y))
+                        segments.Add(m_Device.MakeLineDrawData(new[] { p[i], p[i + 1] }, false,
+                            this.EstablishLSStyle(aa, colors[i], linePattern, patternScale, width), lineJointMetering == default(LineJointMitering)));
+                ddRef = GdiDrawData.Of(segments);
+                return;
+            }
             bool[] gaps = new bool[p.Length];
             foreach (int index in colors ?? new int[0])
                 if (index >= 0 && index < p.Length)

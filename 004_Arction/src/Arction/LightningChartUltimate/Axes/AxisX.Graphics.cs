@@ -1103,8 +1103,11 @@ namespace Arction.WinForms.Charting.Axes
 							prevPos = barSeries.m_aValues[0].Location;
 						}
 
+						int prevCount = barSeries.m_aValues.Length;
 						barSeries.DeleteValuesBeforeX(x0Min);
 						barSeries.ConnectWithLine(prevPos, x0Min);
+						if(barSeries.m_aValues.Length < prevCount)
+							barSeries.LXD(prevPos, x0Min);
 					}
 				}
 			}
@@ -1230,7 +1233,7 @@ namespace Arction.WinForms.Charting.Axes
 						var plSeries = (PointLineSeries) series;
 						if(plSeries.PointCount > 0)
 						{
-							if(plSeries.m_pointsType == PointsType.XY)
+							if(plSeries.m_pointsType == PointsType.Points)
 							{
 								// The keep level is in tenths of a range: level 10 keeps one full
 								// range behind the minimum, e.g. 0 to 100 range, level 5, drops
@@ -1327,7 +1330,7 @@ namespace Arction.WinForms.Charting.Axes
 						var plSeries = (PointLineSeries) series;
 						if(plSeries.PointCount > 0)
 						{
-							if(plSeries.m_pointsType == PointsType.XY)
+							if(plSeries.m_pointsType == PointsType.Points)
 							{
 								if(plSeries.m_aPoints[0].X < keepLimit)
 								{
@@ -1382,15 +1385,21 @@ namespace Arction.WinForms.Charting.Axes
 							{
 								prevPos = plSeries.m_aPoints[0].X;
 							}
+							int prevCount = plSeries.PointCount;
 							plSeries.DeletePointsBeforeX(oldXMin);
 							plSeries.ConnectWithLine(prevPos, oldXMin);
+							if(plSeries.PointCount < prevCount)
+								plSeries.OnOldDataDroppedInvoke(prevPos, oldXMin);
 						}
 						else if(series is SampleDataSeries)
 						{
 							var sampleDataSeries = (SampleDataSeries) series;
 							double prevPos = sampleDataSeries.m_dFirstSampleTimeStamp;
+							int prevCount = sampleDataSeries.m_iPointsCount;
 							sampleDataSeries.DeleteSamplesBeforeX(oldXMin);
 							sampleDataSeries.ConnectWithLine(prevPos, oldXMin);
+							if(sampleDataSeries.m_iPointsCount < prevCount)
+								sampleDataSeries.RaiseOldDataDroppedEvent(prevPos, oldXMin);
 						}
 						else if(series is HighLowSeriesBase)
 						{
@@ -1400,8 +1409,11 @@ namespace Arction.WinForms.Charting.Axes
 							{
 								prevPos = hlSeries.m_aPoints[0].X;
 							}
+							int prevCount = hlSeries.PointCount;
 							hlSeries.DeleteDataPointsBeforeX(oldXMin);
 							hlSeries.ConnectWithLine(prevPos, oldXMin);
+							if(hlSeries.PointCount < prevCount)
+								hlSeries.RaiseOldDataDropped(prevPos, oldXMin);
 						}
 					}
 
