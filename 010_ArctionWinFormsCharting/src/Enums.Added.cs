@@ -755,12 +755,13 @@ namespace Arction.WinForms.Charting
 
     public enum PointsType
     {
-        XY,
         ErrorPoints,
         Original,
         PointsArray,
         PointsOriginal,
         Points,
+        /// <summary>The plain X-Y points (Points), under the name 004's old-data drop step reads.</summary>
+        XY = Points,
     }
 
     public enum PointsType3D

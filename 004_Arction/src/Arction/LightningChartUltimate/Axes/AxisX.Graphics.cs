@@ -1103,8 +1103,11 @@ namespace Arction.WinForms.Charting.Axes
 							prevPos = barSeries.m_aValues[0].Location;
 						}
 
+						int prevCount = barSeries.m_aValues.Length;
 						barSeries.DeleteValuesBeforeX(x0Min);
 						barSeries.ConnectWithLine(prevPos, x0Min);
+						if(barSeries.m_aValues.Length < prevCount)
+							barSeries.LXD(prevPos, x0Min);
 					}
 				}
 			}
@@ -1382,15 +1385,21 @@ namespace Arction.WinForms.Charting.Axes
 							{
 								prevPos = plSeries.m_aPoints[0].X;
 							}
+							int prevCount = plSeries.PointCount;
 							plSeries.DeletePointsBeforeX(oldXMin);
 							plSeries.ConnectWithLine(prevPos, oldXMin);
+							if(plSeries.PointCount < prevCount)
+								plSeries.OnOldDataDroppedInvoke(prevPos, oldXMin);
 						}
 						else if(series is SampleDataSeries)
 						{
 							var sampleDataSeries = (SampleDataSeries) series;
 							double prevPos = sampleDataSeries.m_dFirstSampleTimeStamp;
+							int prevCount = sampleDataSeries.m_iPointsCount;
 							sampleDataSeries.DeleteSamplesBeforeX(oldXMin);
 							sampleDataSeries.ConnectWithLine(prevPos, oldXMin);
+							if(sampleDataSeries.m_iPointsCount < prevCount)
+								sampleDataSeries.RaiseOldDataDroppedEvent(prevPos, oldXMin);
 						}
 						else if(series is HighLowSeriesBase)
 						{
@@ -1400,8 +1409,11 @@ namespace Arction.WinForms.Charting.Axes
 							{
 								prevPos = hlSeries.m_aPoints[0].X;
 							}
+							int prevCount = hlSeries.PointCount;
 							hlSeries.DeleteDataPointsBeforeX(oldXMin);
 							hlSeries.ConnectWithLine(prevPos, oldXMin);
+							if(hlSeries.PointCount < prevCount)
+								hlSeries.RaiseOldDataDropped(prevPos, oldXMin);
 						}
 					}
 
