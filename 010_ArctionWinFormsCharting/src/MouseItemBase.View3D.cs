@@ -50,7 +50,7 @@ namespace Arction.WinForms.Charting
             return OnMouseEvent(e, type, a, b, c);
         }
 
-        /// <summary>A mouse event with the mouse's world ray: an item without a 3D handler of its own (a mesh model) takes it
+        /// <summary>A mouse event with the mouse's world ray: an item without a 3D handler of its own takes it
         /// as a screen event (OnMouseEvent).</summary>
         internal virtual bool HandleMouseEvent(MouseEventArgs e, MouseEventType type, Ray ray, MouseCoordinateSpace space)
         {

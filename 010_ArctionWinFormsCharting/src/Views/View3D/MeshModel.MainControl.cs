@@ -38,6 +38,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             return IsMouseOver_Modified(x, y, ray, out depth);
         }
 
+        /// <summary>A mouse event with the mouse's world ray, under the 3D view's name: the model's own pass, which traces the triangle.</summary>
+        internal override bool HandleMouseEvent(System.Windows.Forms.MouseEventArgs e, MouseEventType type, Ray ray, MouseCoordinateSpace space)
+        {
+            return IsMouseClicked_Modified(e, type, ray, new PointDIP());
+        }
+
         /// <summary>The view the item belongs to (its owner).</summary>
         internal void SetView3D(View3D view)
         {

@@ -54,11 +54,5 @@ namespace Arction.WinForms.Charting.Views.ViewSmith
         {
             return UCValueToCoords(unitCirclePoint, useDIP);
         }
-
-        /// <summary>Marks the content mask for rebuilding after the layout changed.</summary>
-        internal void CGC()
-        {
-            m_bContentMaskDirty = true;
-        }
     }
 }

@@ -87,8 +87,11 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal Rectangle m_rectOuter;
         [NonSerialized]
         internal Rectangle m_map_TransposedAxes;
-        [NonSerialized]
-        internal RectangleF m_RectfChartArea;
+        /// <summary>The graph area the export clips to (AU), under the name the map steps read it by.</summary>
+        internal RectangleF m_RectfChartArea
+        {
+            get { return AU; }
+        }
         [NonSerialized]
         internal RectangleRD[] m_allRenderingGraphRectangles;
         [NonSerialized]
