@@ -13,12 +13,13 @@ namespace Arction.WinForms.Charting.Views.ViewSmith
         }
 
         /// <summary>After the layout changed: each event marker's centre is its value through the axis (pixels), and the
-        /// content mask is made again.</summary>
+        /// content mask is made again (also while the view has no axis yet).</summary>
         internal void CGC()
         {
             m_bContentMaskDirty = true;
-            foreach (EventMarkers.SmithEventMarker marker in m_listEventMarkers)
-                m_Axis.ValueToCoord(marker.m_dReal, marker.m_dImg, out marker.m_pointCenter.X, out marker.m_pointCenter.Y, false);
+            if (m_Axis != null)
+                foreach (EventMarkers.SmithEventMarker marker in m_listEventMarkers)
+                    m_Axis.ValueToCoord(marker.m_dReal, marker.m_dImg, out marker.m_pointCenter.X, out marker.m_pointCenter.Y, false);
         }
     }
 }
