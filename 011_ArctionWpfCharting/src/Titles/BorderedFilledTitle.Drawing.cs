@@ -32,8 +32,9 @@ namespace Arction.Wpf.Charting.Titles
         internal bool cjklj;
         internal bool cjklk;
         internal SeriesBaseXY m_attachedTrackedObject;
-        internal int m_iTitleLocation_X;
-        internal int m_iTitleLocation_Y;
+        /// <summary>Where the title stands: the corner of the rectangle the frame last drew it in (m_rectDraw).</summary>
+        internal int m_iTitleLocation_X { get { return m_rectDraw.X; } }
+        internal int m_iTitleLocation_Y { get { return m_rectDraw.Y; } }
         internal bool UsesFixedLocation;
         internal AxisY cjkls;
         internal float cjklm;

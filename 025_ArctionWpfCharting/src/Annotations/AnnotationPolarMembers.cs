@@ -18,12 +18,13 @@ namespace Arction.Wpf.Charting.Annotations
         /// <summary>The polar axis the annotation's values are on (the mouse item's m_axisPolar).</summary>
         internal AxisPolar m_axis { get { return m_axisPolar; } set { m_axisPolar = value; } }
 
-        // State of a mouse drag.
-        [NonSerialized] internal PointFloat m_ptMouseDownCoords;
-        [NonSerialized] internal PointFloat m_pnRelativeOffsetOnMouseDown;
-        [NonSerialized] internal PointFloat m_vMouseMoveFromResizeOverNib;
-        [NonSerialized] internal int m_iMouseDownCoordXRnd;
-        [NonSerialized] internal int m_iMouseDownCoordYRnd;
+        // State of a mouse drag, as the press stores it: the press point, the relative offset then, the location then
+        // (rounded) and the drag's movement from the press (the XY annotation's drag adds the same, m_nSweepLocationX).
+        internal PointFloat m_ptMouseDownCoords { get { return m_pnMouseDown; } set { m_pnMouseDown = value; } }
+        internal PointFloat m_pnRelativeOffsetOnMouseDown { get { return m_pnMouseDownLocationRelativeOffset; } set { m_pnMouseDownLocationRelativeOffset = value; } }
+        internal PointFloat m_vMouseMoveFromResizeOverNib { get { return new PointFloat(V, AB); } }
+        internal int m_iMouseDownCoordXRnd { get { return MathRoutines.RoundToInt(m_pnMouseDownLocationMain.X); } }
+        internal int m_iMouseDownCoordYRnd { get { return MathRoutines.RoundToInt(m_pnMouseDownLocationMain.Y); } }
 
         /// <summary>Set per dependency property while it is bound.</summary>
         [NonSerialized] internal bool[] m_dpIsBound = new bool[1];

@@ -17,9 +17,9 @@ namespace Arction.Wpf.Charting.Annotations
         [NonSerialized] internal AxisX m_axisXAssigned;
         [NonSerialized] internal AxisY m_axisYAssigned;
 
-        // State of a mouse drag.
-        [NonSerialized] internal PointFloat m_ptMouseDown;
-        [NonSerialized] internal PointFloat m_pnRelativeOffsetOnMouseDown;
+        // State of a mouse drag: the press point and the relative offset then, as the press stores them.
+        internal PointFloat m_ptMouseDown { get { return m_pnMouseDown; } set { m_pnMouseDown = value; } }
+        internal PointFloat m_pnRelativeOffsetOnMouseDown { get { return m_pnMouseDownLocationRelativeOffset; } set { m_pnMouseDownLocationRelativeOffset = value; } }
         [NonSerialized] internal PointFloat m_ptSweepDistMouseDownPage0;
         [NonSerialized] internal PointFloat m_ptSweepDistMouseDownPage1;
         /// <summary>Where a drag takes the location on the main page: where it was drawn at the press plus the drag's movement.</summary>

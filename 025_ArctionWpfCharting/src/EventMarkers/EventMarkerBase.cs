@@ -19,8 +19,11 @@ namespace Arction.Wpf.Charting.EventMarkers
     [TypeConverter(typeof(Arction.Wpf.Charting.TypeConverters.GeneralTypeConverter))]
     public abstract class EventMarkerBase : EventMarkerCommonBase
     {
-        // Written from the callers: set while the marker is dragged.
-        internal bool IsDragging;
+        // Set while the marker is dragged (its mouse state).
+        internal bool IsDragging
+        {
+            get { return MouseState == Arction.Wpf.Charting.MouseItemBase.ObjectMouseState.Drag; }
+        }
 
         #region Delegates and Events (2)
 
@@ -98,7 +101,7 @@ namespace Arction.Wpf.Charting.EventMarkers
         #region Methods (4)
 
         /// <summary>
-        /// While dragging, updates either the free pixel offset or the X value from the mouse;
+        /// Takes the mouse event and then the marker's mouse-state step (MouseStateEvaluation);
         /// hidden or non-interactive markers ignore mouse input.
         /// </summary>
         internal override bool HandleMouseEvent(
@@ -114,6 +117,18 @@ namespace Arction.Wpf.Charting.EventMarkers
 
             // The source is always passed on as Default, whatever source was received.
             var bRet = base.HandleMouseEvent(e, eventType, MouseEventSource.Default, overItem, buttonDown, handled);
+
+            // The drag takes the new place in the mouse-state step, which the chart event marker wraps to tell of it.
+            return MouseStateEvaluation(e, eventType, ChartMouseEvens.None, false, false) | bRet;
+        }
+
+        /// <summary>
+        /// A mouse event reached the marker (012's chart event marker's name): while dragging, updates either the free
+        /// pixel offset or the X value from the mouse; true when its mouse state changed or it is dragged.
+        /// </summary>
+        internal virtual bool MouseStateEvaluation(System.Windows.Input.MouseEventArgs e, MouseEventType eMouseEventType, ChartMouseEvens eChartEvent, bool bAnnotationGroupHandled, bool bObjectGroupHandled)
+        {
+            bool bRet = m_OldMouseState != m_mouseState;
 
             if (this.MouseState == Arction.Wpf.Charting.MouseItemBase.ObjectMouseState.Drag)
             {
@@ -170,15 +185,6 @@ namespace Arction.Wpf.Charting.EventMarkers
             }
 
             return bRet;
-        }
-
-        /// <summary>
-        /// A mouse event reached the marker (012's chart event marker's name); true when its mouse state
-        /// changed.
-        /// </summary>
-        internal virtual bool MouseStateEvaluation(System.Windows.Input.MouseEventArgs e, MouseEventType eMouseEventType, ChartMouseEvens eChartEvent, bool bAnnotationGroupHandled, bool bObjectGroupHandled)
-        {
-            return m_OldMouseState != m_mouseState;
         }
 
         internal override bool TDC(INodeOwner owner)

@@ -112,6 +112,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 				this.YAxis = owner.YAxis;
 			} // if
 
+			Construct();
 			UpdateCursorDraggingState();
 
 		}
@@ -122,6 +123,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 		public SeriesEventMarker()
 		{
 
+			Construct();
 			UpdateCursorDraggingState();
 
 		}
@@ -142,6 +144,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 			} // if
 
 			this.m_enumVertPosition = verticalPos;
+			Construct();
 			UpdateCursorDraggingState();
 
 

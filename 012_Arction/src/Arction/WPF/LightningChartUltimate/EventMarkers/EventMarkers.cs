@@ -300,7 +300,7 @@ namespace Arction.Wpf.Charting.EventMarkers
         public event PositionChangedHandler PositionChanged;
 
         /// <summary>
-        /// Records the offset from the label origin to the symbol centre, so later drag steps move
+        /// Records the offset from the press point to the symbol centre, so later drag steps move
         /// the marker by that grab point and not by its corner.
         /// </summary>
         protected override void SetItemDragStartPosition()
@@ -416,8 +416,8 @@ namespace Arction.Wpf.Charting.EventMarkers
     
         #region Written from the callers
         // The axes the marker is bound to (AssignedXAxis/AssignedYAxis; the X axis calls the field m_xAxis): the mouse
-        // item's m_axisX/m_axisY, which the frame binds and draws the marker by (m_axisx, SetReferences), where its
-        // label was when a drag started, and the grab point within it.
+        // item's m_axisX/m_axisY, which the frame binds and draws the marker by (m_axisx, SetReferences), the press point
+        // a drag starts from, and the grab offset from it to the symbol (the drag offset the marker's drag reads).
         internal Axes.AxisX m_xAxis
         {
             get { return m_axisX; }
@@ -430,11 +430,22 @@ namespace Arction.Wpf.Charting.EventMarkers
             set { m_axisY = value; }
         }
 
-        internal System.Drawing.Point m_labelPage0;
+        internal System.Drawing.Point m_labelPage0
+        {
+            get { return new System.Drawing.Point(MouseDownX, MouseDownY); }
+        }
         internal int X;
         internal int Y;
-        internal int m_iMouseOffsetXStartDrag;
-        internal int m_iMouseOffsetYStartDrag;
+        internal int m_iMouseOffsetXStartDrag
+        {
+            get { return m_iDragOffsetX; }
+            set { m_iDragOffsetX = value; }
+        }
+        internal int m_iMouseOffsetYStartDrag
+        {
+            get { return m_iDragOffsetY; }
+            set { m_iDragOffsetY = value; }
+        }
 
         internal Axes.AxisX AssignedXAxis
         {
