@@ -1113,6 +1113,8 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (m_mouseStateOld != m_mouseState)
                 m_bMouseStateWasChanged = true;
 
+            // The band's events for the state this event left it in (MovedByMouse while dragged, ResizedByMouse).
+            bInvalidate |= UpdateMouseState();
             return bInvalidate;
         }
 
@@ -1240,8 +1242,8 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <exclude/>
         internal override bool UpdateMouseState()
         {
-            // Band events are raised only when the base update did not already request an
-            // invalidation.
+            // Band events are raised only when the base update (which raises none) did not
+            // already request an invalidation.
             bool bInvalidate = base.UpdateMouseState();
 
             if (!bInvalidate)

@@ -566,7 +566,8 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         internal virtual bool UpdateMouseState()
         {
-            return HandleAppearanceChange();
+            // The base series raises no mouse action events of its own (the band raises its in its override).
+            return false;
         }
 
         internal virtual bool BQB(MouseEventArgs e, MouseEventType type, A.FC context, bool optionA, bool optionB)

@@ -126,9 +126,19 @@ namespace Arction.WinForms.Charting.Views
         }
 
         /// <summary>The entries under the mouse when it was pressed on the box: a check box (UQ) or an entry title
-        /// (VQ); the view acts on them when the button is released.</summary>
-        internal object CheckBoxUnderMouse;
-        internal object ItemUnderMouse;
+        /// (VQ); the view acts on them when the button is released. They are the subjects of CheckBoxStateChanged
+        /// and of the series title mouse events (m_relatedSeriesForVisibility, m_relatedSeriesForTitleAction).</summary>
+        internal object CheckBoxUnderMouse
+        {
+            get { return m_relatedSeriesForVisibility; }
+            set { m_relatedSeriesForVisibility = value; }
+        }
+
+        internal object ItemUnderMouse
+        {
+            get { return m_relatedSeriesForTitleAction; }
+            set { m_relatedSeriesForTitleAction = value; }
+        }
 
         internal object UQ
         {

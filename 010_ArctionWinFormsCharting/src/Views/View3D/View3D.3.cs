@@ -740,6 +740,7 @@ namespace Arction.WinForms.Charting.Views.View3D {
                     } else {
                         foreach (var sb3D in listSeries) {
                             if (((LegendBoxMouseObject) sb3D).HandleLegendMouseDown(mcX, mcY, m_legendBox3D, this)) {
+                                m_legendBox3D.seriesTitleMouseAction(eventType);
                                 return true;
                             }
                         }
@@ -958,6 +959,7 @@ namespace Arction.WinForms.Charting.Views.View3D {
                                     // also need their layout rebuilt, because the visible bars
                                     // share space.
                                     sb3D.m_bVisible = !sb3D.m_bVisible;
+                                    m_legendBox3D.onCheckBoxStateChanged();
                                     hasBehaviourChanged |= (sb3D) is BarSeries3D;
                                 }
 
@@ -970,6 +972,7 @@ namespace Arction.WinForms.Charting.Views.View3D {
                     } else {
                         foreach (var sb3D in listSeries) {
                             if (((LegendBoxMouseObject) sb3D).HandleLegendMouseUp(mcX, mcY, m_legendBox3D, this)) {
+                                m_legendBox3D.seriesTitleMouseAction(eventType);
                                 return true;
                             }
                         }

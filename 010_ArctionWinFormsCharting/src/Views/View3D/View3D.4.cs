@@ -166,7 +166,11 @@ namespace Arction.WinForms.Charting.Views.View3D
                         {
                             LegendBoxMouseObject seriesMouseObject = (LegendBoxMouseObject)series;
                             if (seriesMouseObject.OnMouseDownOnTitle(nMouseX, nMouseY, m_legendBox3D, this))
+                            {
+                                m_legendBox3D.ItemUnderMouse = series;
+                                m_legendBox3D.seriesTitleMouseAction(eventType);
                                 return true;
+                            }
                         }
                     }
                 }

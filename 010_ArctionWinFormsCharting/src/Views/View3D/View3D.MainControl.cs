@@ -320,10 +320,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             return ray.Intersects(ref plane, out hit);
         }
 
-        /// <summary>A series' highlight changed under the mouse: the chart is drawn again.</summary>
+        /// <summary>A series' highlight changed under the mouse (on its legend box title): the chart is drawn again and
+        /// the legend box raises SeriesTitleMouseMoveOverOn or Off.</summary>
         internal void OnHighlightChanged(bool highlighted, SeriesBase3D series)
         {
             SortingDirty();
+            m_legendBox3D.FireOnSeriesTitleMouseOvered(highlighted, series);
         }
 
         /// <summary>The legend box's items after the series changed.</summary>

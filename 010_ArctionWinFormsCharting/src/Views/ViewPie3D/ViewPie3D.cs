@@ -698,7 +698,10 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
     private void SetLegendEntryHighlight(bool highlighted, PieSlice slice)
     {
       if (slice != null)
+      {
         this.m_legendBox3DPie.VJD(highlighted, slice);
+        this.m_legendBox3DPie.OnSeriesTitleMouseMoveOver(highlighted, slice);
+      }
     }
 
     /// <summary>
@@ -739,7 +742,10 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
             foreach (PieSlice slice in this.m_listPieItems)
             {
               if (((LegendBoxMouseObject) slice).J(x, y, this.m_legendBox3DPie, this))
+              {
+                this.m_legendBox3DPie.seriesTitleMouseAction(eventType);
                 return true;
+              }
             }
           }
         }
@@ -843,7 +849,10 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
             foreach (PieSlice slice in this.m_listPieItems)
             {
               if (((LegendBoxMouseObject) slice).J(x, y, this.m_legendBox3DPie, this))
+              {
+                this.m_legendBox3DPie.seriesTitleMouseAction(eventType);
                 return true;
+              }
             }
           }
         }
@@ -943,9 +952,12 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
               {
                 // UQ is cleared just above and set only by the legend hit, so a non-null value
                 // means a checkbox was hit. Releasing on a checkbox toggles that slice's explode
-                // state.
+                // state, and raises CheckBoxStateChanged.
                 if (this.m_legendBox3DPie.UQ != null)
+                {
                   slice.m_bExplode = !slice.m_bExplode;
+                  this.m_legendBox3DPie.onCheckBoxStateChanged();
+                }
                 return true;
               }
             }
@@ -955,7 +967,10 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
             foreach (PieSlice slice in this.m_listPieItems)
             {
               if (((LegendBoxMouseObject) slice).L(x, y, this.m_legendBox3DPie, this))
+              {
+                this.m_legendBox3DPie.seriesTitleMouseAction(eventType);
                 return true;
+              }
             }
           }
         }

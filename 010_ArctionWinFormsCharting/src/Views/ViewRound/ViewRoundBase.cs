@@ -545,10 +545,10 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         }
 
         /// <summary>The legend box entry (series or sector) whose check box, as the frame drew it (XV.A), is at the point;
-        /// null when none is or the box shows no check boxes.</summary>
-        private MouseItemBase LegendBoxCheckBoxAt(int x, int y)
+        /// null when none is or the box shows no check boxes. With title true, the entry whose title (XV.C) is there.</summary>
+        private MouseItemBase LegendBoxCheckBoxAt(int x, int y, bool title = false)
         {
-            if (!m_legendBox.m_bVisible || !m_legendBox.m_bMouseInteraction || !m_legendBox.m_bShowCheckboxes)
+            if (!m_legendBox.m_bVisible || !m_legendBox.m_bMouseInteraction || !(title || m_legendBox.m_bShowCheckboxes))
                 return null;
             List<MouseItemBase> entries = new List<MouseItemBase>();
             ViewPolar.ViewPolarBase polarView = this as ViewPolar.ViewPolarBase;
@@ -566,10 +566,24 @@ namespace Arction.WinForms.Charting.Views.ViewRound
             {
                 SeriesPolar.Sector sector = entry as SeriesPolar.Sector;
                 LegendBoxMouseObject mouseObject = sector != null ? sector.XV : ((SeriesRound.SeriesBaseRound)entry).XV;
-                if (mouseObject.A.Contains(x, y))
+                if ((title ? mouseObject.C : mouseObject.A).Contains(x, y))
                     return entry;
             }
             return null;
+        }
+
+        /// <summary>Moving onto a legend box entry's title raises SeriesTitleMouseMoveOverOn, leaving it Off; the box
+        /// keeps the entry under the mouse (m_mouseEventTarget).</summary>
+        private void LegendBoxTitleMouseMove(int x, int y)
+        {
+            MouseItemBase title = LegendBoxCheckBoxAt(x, y, true);
+            if (title == m_legendBox.m_mouseEventTarget)
+                return;
+            if (m_legendBox.m_mouseEventTarget != null)
+                m_legendBox.SeriesTitleMouseMoveOver(false, (MouseMoveItem)m_legendBox.m_mouseEventTarget);
+            m_legendBox.m_mouseEventTarget = title;
+            if (title != null)
+                m_legendBox.SeriesTitleMouseMoveOver(true, (MouseMoveItem)title);
         }
 
         protected override bool MouseDown(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
@@ -594,9 +608,12 @@ namespace Arction.WinForms.Charting.Views.ViewRound
             MouseItemBase checkBoxEntry = m_legendBox.UQ as MouseItemBase;
             if (checkBoxEntry != null)
             {
-                m_legendBox.UQ = null;
                 if (checkBoxEntry == LegendBoxCheckBoxAt(chart.m_iMouseX, chart.m_iMouseY))
+                {
                     checkBoxEntry.m_bVisible = !checkBoxEntry.m_bVisible;
+                    m_legendBox.onCheckBoxStateChanged();
+                }
+                m_legendBox.UQ = null;
                 return true;
             }
             bool outside = !GraphArea.Contains(eventArguments.X, eventArguments.Y);
@@ -627,6 +644,7 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         protected override bool MouseMoved(MouseEventArgs eventArguments, MouseEventType eventType, LightningChartUltimate chart)
         {
             MouseCheckStarting();
+            LegendBoxTitleMouseMove(chart.m_iMouseX, chart.m_iMouseY);
             bool outside = !GraphArea.Contains(eventArguments.X, eventArguments.Y);
             if (HandleMouseMoved(ObjectType.LegendBox, eventArguments, outside, null) || HandleMouseMoved(ObjectType.Axis, eventArguments, outside, null) || HandleMouseMoved(ObjectType.Series, eventArguments, outside, null))
             {

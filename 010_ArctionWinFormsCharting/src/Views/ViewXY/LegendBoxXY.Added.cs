@@ -25,10 +25,19 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal bool m_bPositionSetLocation;
         [NonSerialized]
         internal ObjectMouseState m_stateMouseInteraction;
-        [NonSerialized]
-        internal object m_checkboxSeriesMouseDown;
-        [NonSerialized]
-        internal object m_entrySeriesMouseDown;
+        /// <summary>The series whose check box or entry title was pressed: the subjects of CheckBoxStateChanged and of
+        /// the series title mouse events.</summary>
+        internal object m_checkboxSeriesMouseDown
+        {
+            get { return m_relatedSeriesForVisibility; }
+            set { m_relatedSeriesForVisibility = value; }
+        }
+
+        internal object m_entrySeriesMouseDown
+        {
+            get { return m_relatedSeriesForTitleAction; }
+            set { m_relatedSeriesForTitleAction = value; }
+        }
         [NonSerialized]
         internal object m_drawItemMouseDown;
         [NonSerialized]

@@ -361,7 +361,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             return UWB(points, segmentTop, segmentHeight, minX, maxX, axisX, axisY);
         }
 
-        /// <summary>Value change on the axis of a pixel move (dx on an X axis, dy on a Y axis).</summary>
+        /// <summary>Value change on the axis of a pixel move (dx on an X axis, dy on a Y axis). On a Y axis it follows the
+        /// pixels (a move down is positive): its caller, the band, subtracts it because screen Y grows downward.</summary>
         internal double GetLinearScaleCoordDiff(AxisXYBase axis, int dx, int dy, int segmentTop, int segmentHeight)
         {
             if (axis == null)
@@ -374,7 +375,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             }
             float top, height;
             ((AxisY)axis).GetGraphSegmentTopAndHeight(out top, out height);
-            double dyValue = height <= 1 ? 0 : -(axis.m_dMaximum - axis.m_dMinimum) * dy / (height - 1);
+            double dyValue = height <= 1 ? 0 : (axis.m_dMaximum - axis.m_dMinimum) * dy / (height - 1);
             return axis.m_bReversed ? -dyValue : dyValue;
         }
 

@@ -34,6 +34,17 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             // The base handler runs first; its return value is ignored.
             base.MouseClicked(eventArguments, eventType, chart);
 
+            // A click (or double click) on the legend box entry title the press went to is the title's.
+            foreach (LegendBoxXY legendBox in m_listLegendBoxes ?? global::A.FB<LegendBoxXY>.A)
+            {
+                SeriesBaseXY series = legendBox.m_entrySeriesMouseDown as SeriesBaseXY;
+                if (series != null && series.XV.C.Contains(chart.m_iMouseX, chart.m_iMouseY))
+                {
+                    legendBox.seriesTitleMouseAction(eventType);
+                    return true;
+                }
+            }
+
             MouseItemBase item = m_mouseClickedItem;
             if (item == null || !item.m_bMouseInteraction)
                 return false;
@@ -59,16 +70,25 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             if (m_mouseDownItem != null)
                 HandleMouseUpAction(eventArguments, eventType, !m_bMouseIsOverGraph, ref itemFree, ref handled, m_mouseDownItem);
 
-            // A legend box check box released where it was pressed shows or hides its series.
+            // A legend box check box released where it was pressed shows or hides its series and raises
+            // CheckBoxStateChanged; an entry title released where it was pressed raises SeriesTitleMouseUp.
             foreach (LegendBoxXY legendBox in m_listLegendBoxes ?? global::A.FB<LegendBoxXY>.A)
             {
                 SeriesBaseXY series = legendBox.m_checkboxSeriesMouseDown as SeriesBaseXY;
-                legendBox.m_checkboxSeriesMouseDown = null;
                 if (series != null && series.XV.A.Contains(chart.m_iMouseX, chart.m_iMouseY))
                 {
                     series.Visible = !series.Visible;
+                    legendBox.onCheckBoxStateChanged();
                     handled = true;
                 }
+                legendBox.m_checkboxSeriesMouseDown = null;
+                series = legendBox.m_entrySeriesMouseDown as SeriesBaseXY;
+                if (series != null && series.XV.C.Contains(chart.m_iMouseX, chart.m_iMouseY))
+                {
+                    legendBox.seriesTitleMouseAction(eventType);
+                    handled = true;
+                }
+                legendBox.m_entrySeriesMouseDown = null;
             }
 
             if (ZoomPanState == ZoomPanStates.RectangleZooming)

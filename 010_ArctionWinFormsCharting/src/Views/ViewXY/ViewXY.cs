@@ -97,7 +97,10 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 										foreach (SeriesBaseXY series in legendSeries)
 										{
 											if (series.XV.HandleLegendBoxEntryMouseDown(mouseX, mouseY, legendBox, this))
+											{
+												legendBox.seriesTitleMouseAction(eventType);
 												return true;
+											}
 										}
 									}
 								}

@@ -253,6 +253,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 												}
 												if(bStatePrev != bStateNow) {
 													DoLicensingHitTest(bStateNow, seriesStatus);
+													legendBox.OnSeriesTitleMouseMove(bStateNow, seriesStatus);
 												}
 											}
 											m_chartEngine.m_nDesignObjectListIndexBeingNHandled = iOrig;
