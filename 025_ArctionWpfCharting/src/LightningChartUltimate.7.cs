@@ -1142,22 +1142,11 @@ namespace Arction.Wpf.Charting
 				m_bMouseUp = false;
 			}
 
-			// The active view takes the release after the click, as it takes the press (012's OnMouseUp hands both to
-			// the view): its MouseUp ends drags, zoom and pan, and toggles the legend check boxes.
-			if (m_chartType == ActiveView.ViewXY)
-				m_viewXY.OnMouse(eventArgs, MouseEventType.Up, this);
-			else if (m_chartType == ActiveView.ViewPolar)
-				m_viewPolar.OnMouse(eventArgs, MouseEventType.Up, this);
-			else if (m_chartType == ActiveView.ViewSmith)
-				m_viewSmith.OnMouse(eventArgs, MouseEventType.Up, this);
-			else if (m_chartType == ActiveView.View3D)
-				m_view3D.OnMouse(eventArgs, MouseEventType.Up, this);
-			else if (m_chartType == ActiveView.ViewPie3D)
-				m_viewPie3D.OnMouse(eventArgs, MouseEventType.Up, this);
-
 			ClearPixelAlignmentEntries(eventArgs);
 
 			eventArgs.Handled = true;
+			// The shown view (m_tooltip) takes the release after the click: its MouseUp ends drags, zoom and pan, and
+			// toggles the legend check boxes.
 			m_tooltip.OnMouse(eventArgs, MouseEventType.Up, this);
 
 			// The right button opens the context menu on release.

@@ -113,12 +113,15 @@ namespace Arction.Wpf.Charting.Annotations
 
         /// <summary>
         /// The places of the box, text and arrow are recalculated for the layout; the view size arguments are
-        /// not used for polar views.
+        /// not used for polar views. 012's shapes of the annotation are made first (MakeRenderPerView: location, box
+        /// at its anchor, arrow, and the nibs of a selected annotation, which the mouse tests read), and the box is
+        /// drawn where they put it.
         /// </summary>
         internal void CalculateVisualAttachments(double dViewWidth, double dViewHeight, int iLayout)
         {
-            m_pointBoxDraw = CalcLocation(dViewWidth, dViewHeight);
-            m_sizeBox = CalcSize(dViewWidth, dViewHeight);
+            MakeRenderPerView(dViewWidth, dViewHeight, 0);
+            m_pointBoxDraw = m_pnRenderBoxCenter0;
+            m_sizeBox = m_sizMain;
             m_pointTextCenter = m_pointBoxDraw;
             m_pointTextTopLeft = new PointFloat(m_pointBoxDraw.X - m_sizeBox.Width / 2f, m_pointBoxDraw.Y - m_sizeBox.Height / 2f);
             m_pointTranslateTopLeft = m_pointTextTopLeft;

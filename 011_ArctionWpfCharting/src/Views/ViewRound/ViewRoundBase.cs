@@ -673,6 +673,84 @@ namespace Arction.Wpf.Charting.Views.ViewRound
             return HandleMouseMoveAction(eventArguments, bIsOutsideGraphArea, m_legendBox);
         }
 
+        // The view's mouse steps, in 012's polar view's order: legend box, annotations (here), axes, sectors in front,
+        // series, sectors behind, each kind through the checks above as the views override them. A press tests the
+        // sectors whose m_bIsBehind is the flag given; the other checks test those whose m_bIsBehind differs from it.
+
+        /// <summary>The view's annotations, the last added (drawn on top) first.</summary>
+        private List<AnnotationRound> MouseAnnotations()
+        {
+            List<AnnotationRound> list = new List<AnnotationRound>();
+            for (global::A.PF<AnnotationRound> annotations = YHC(); annotations.MoveNext();)
+                list.Insert(0, annotations.Current);
+            return list;
+        }
+
+        protected override bool MouseDown(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
+        {
+            base.MouseDown(eventArguments, eventType, chart);
+            bool outside = !m_bMouseIsOverGraph;
+            MouseCheckStarting();
+            if (MouseDownCheck(ObjectType.LegendBox, eventArguments, outside))
+                return true;
+            foreach (AnnotationRound annotation in MouseAnnotations())
+                if (HandleMouseDownAction(eventArguments, outside, annotation))
+                    return true;
+            return MouseDownCheck(ObjectType.Axis, eventArguments, outside) || MouseDownCheck(ObjectType.Sectors, eventArguments, outside, false)
+                || MouseDownCheck(ObjectType.Series, eventArguments, outside) || MouseDownCheck(ObjectType.Sectors, eventArguments, outside, true);
+        }
+
+        protected override bool MouseUp(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
+        {
+            bool outside = !m_bMouseIsOverGraph, first = true, exit = false;
+            MouseUpCheck(ObjectType.LegendBox, eventArguments, eventType, outside, ref first, ref exit);
+            foreach (AnnotationRound annotation in MouseAnnotations())
+                HandleMouseUpAction(eventArguments, eventType, outside, ref first, ref exit, annotation);
+            MouseUpCheck(ObjectType.Axis, eventArguments, eventType, outside, ref first, ref exit);
+            MouseUpCheck(ObjectType.Sectors, eventArguments, eventType, outside, ref first, ref exit, true);
+            MouseUpCheck(ObjectType.Series, eventArguments, eventType, outside, ref first, ref exit);
+            MouseUpCheck(ObjectType.Sectors, eventArguments, eventType, outside, ref first, ref exit, false);
+            return exit;
+        }
+
+        protected override bool MouseClicked(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
+        {
+            base.MouseClicked(eventArguments, eventType, chart);
+            bool outside = !m_bMouseIsOverGraph;
+            MouseCheckStarting();
+            if (MouseClickCheck(ObjectType.LegendBox, eventArguments, eventType, outside))
+                return true;
+            // A click selects an annotation (its nibs are made on the next frame).
+            foreach (AnnotationRound annotation in MouseAnnotations())
+            {
+                annotation.HandleMouseEvents(eventArguments, eventType, MouseEventSource.View, false, outside, false);
+                if (annotation.MouseState != MouseItemBase.ObjectMouseState.Idle)
+                {
+                    RUB.Item = annotation;
+                    return true;
+                }
+            }
+            return MouseClickCheck(ObjectType.Axis, eventArguments, eventType, outside) || MouseClickCheck(ObjectType.Sectors, eventArguments, eventType, outside, true)
+                || MouseClickCheck(ObjectType.Series, eventArguments, eventType, outside) || MouseClickCheck(ObjectType.Sectors, eventArguments, eventType, outside, false);
+        }
+
+        protected override bool MouseMoved(MouseEventArgs eventArguments, MouseEventType eventType, LightningChart chart)
+        {
+            bool outside = !m_bMouseIsOverGraph;
+            // The item pressed, dragged, resized or rotated (the one the view kept) takes the move first.
+            MouseItemBase handled = RUB.Item as MouseItemBase;
+            if (handled != null && HandleMouseMoveAction(eventArguments, outside, handled))
+                return true;
+            MouseCheckStarting();
+            if (HandleMouseMoved(ObjectType.LegendBox, eventArguments, outside, handled))
+                return true;
+            foreach (AnnotationRound annotation in MouseAnnotations())
+                if (annotation != handled && HandleMouseMoveAction(eventArguments, outside, annotation))
+                    return true;
+            return HandleMouseMoved(ObjectType.Axis, eventArguments, outside, handled) || HandleMouseMoved(ObjectType.Sectors, eventArguments, outside, handled, true)
+                || HandleMouseMoved(ObjectType.Series, eventArguments, outside, handled) || HandleMouseMoved(ObjectType.Sectors, eventArguments, outside, handled, false);
+        }
+
         #endregion
     }
 }

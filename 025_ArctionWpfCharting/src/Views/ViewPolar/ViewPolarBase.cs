@@ -259,8 +259,11 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
 
                     if (m_legendBox.m_bShowCheckboxes == true)
                     {
-                        // The first sector that accepts the press ends handling with true, and the
-                        // base handler is then not called.
+                        // The first series or sector (012's order) that accepts the press ends handling with
+                        // true, and the base handler is then not called.
+                        foreach (SeriesBasePolar series in THE())
+                            if (series.cjktm.I(iMouseX, iMouseY, m_legendBox, this))
+                                return true;
                         foreach (var sector in m_listSectors ?? Enumerable.Empty<Sector>())
                         {
                             if (((LegendBoxMouseObject)sector).I(iMouseX, iMouseY, m_legendBox, this) == true)
@@ -280,6 +283,9 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                         {
                             // When m_bMoveFromSeriesTitle is set, titles are not checked here, and
                             // the press falls through to the base handler.
+                            foreach (SeriesBasePolar series in THE())
+                                if (series.cjktm.J(iMouseX, iMouseY, m_legendBox, this))
+                                    return true;
                             foreach (var sector in m_listSectors ?? Enumerable.Empty<Sector>())
                             {
                                 if (((LegendBoxMouseObject)sector).J(iMouseX, iMouseY, m_legendBox, this) == true)
@@ -317,6 +323,24 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
 
                 if (legendBox.m_bShowCheckboxes == true)
                 {
+                    // A series' check box as a sector's (012's order: the series first).
+                    foreach (SeriesBasePolar series in THE())
+                    {
+                        if (series.cjktm.K(iMouseX, iMouseY, m_legendBox, this))
+                        {
+                            if (m_legendBox.PTB != null)
+                            {
+                                series.m_bVisible = !series.m_bVisible;
+                                series.SetCurrentValue(SeriesBasePolar.VisibleProperty, series.m_bVisible);
+                                m_legendBox.m_checkBoxSeries = series;
+                                m_legendBox.RaiseCheckBoxStateChanged();
+                            }
+                            series.GEC(false);
+                            bExit = true;
+                            bFlag = false;
+                            break;
+                        }
+                    }
                     foreach (var sector in m_listSectors ?? Enumerable.Empty<Sector>())
                     {
                         if (((LegendBoxMouseObject)sector).K(iMouseX, iMouseY, m_legendBox, this) == true)
@@ -325,6 +349,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                             if (m_legendBox.PTB != null)
                             {
                                 sector.m_bVisible = !sector.m_bVisible;
+                                sector.SetCurrentValue(Sector.VisibleProperty, sector.m_bVisible);
                                 // The legend box reports the sector and its new visibility.
                                 m_legendBox.m_checkBoxSeries = sector;
                                 m_legendBox.RaiseCheckBoxStateChanged();
@@ -348,6 +373,15 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                 {
                     if (m_legendBox.m_bMoveFromSeriesTitle == false)
                     {
+                        foreach (SeriesBasePolar series in THE())
+                        {
+                            if (series.cjktm.L(iMouseX, iMouseY, m_legendBox, this))
+                            {
+                                bExit = true;
+                                bFlag = false;
+                                break;
+                            }
+                        }
                         foreach (var sector in m_listSectors ?? Enumerable.Empty<Sector>())
                         {
                             if (((LegendBoxMouseObject)sector).L(iMouseX, iMouseY, m_legendBox, this) == true)
