@@ -732,6 +732,14 @@ namespace Arction.Wpf.Charting
                 resLocInfo.relativePosition.Y = pnt.Y;
             }
 
+            // A title moved by the mouse stands where the drag put it (as 010 places a moved title freely): its place at
+            // the drag start plus the mouse's movement from the press.
+            if (m_title.m_bMovedByMouse)
+            {
+                resLocInfo.relativePosition.X = (float)m_title.m_ptDragStart.X + m_title.m_iMouseXChange;
+                resLocInfo.relativePosition.Y = (float)m_title.m_ptDragStart.Y + m_title.m_iMouseYChange;
+            }
+
             return resLocInfo;
         }
         /// <summary>

@@ -799,6 +799,16 @@ namespace Arction.Wpf.Charting.Titles
 			m_offset = new PointIntXY(this, 0, 0);
 		}
 
+		/// <summary>
+		/// Keeps the place the frame put the title at when a drag starts (the chart's title location); the frame places a
+		/// title moved by the mouse there plus the mouse's movement from the press.
+		/// </summary>
+		protected override void SetItemDragStartPosition()
+		{
+			base.SetItemDragStartPosition();
+			m_ptDragStart = new PointDouble2D(LightningChart.wtegs.relativePosition.X, LightningChart.wtegs.relativePosition.Y);
+		}
+
 		// IChartNode Related
 		/// <summary>
 		/// Recreates font.

@@ -7,12 +7,13 @@ namespace Arction.Wpf.Charting.Views
 {
     public abstract partial class ViewBase
     {
-        /// <summary>The graph area with the margins and the title drawn in it (the chart title is placed
-        /// again each frame when it is that title).</summary>
+        /// <summary>The graph area with the margins, and the chart title when it is the item the mouse acts on in the
+        /// view (010's view.FS.Item): the frame places that title again each frame (it may be dragged) and highlights it.</summary>
         internal class GraphAreaWithMargins
         {
             internal RectangleRD m_rect;
-            internal ChartTitle m_title;
+            internal ViewBase m_view;
+            internal ChartTitle m_title { get { return m_view.m_moMouseObject.Item as ChartTitle; } }
         }
 
         internal GraphAreaWithMargins m_rectangleGraphAreaWithMargins;
@@ -21,7 +22,7 @@ namespace Arction.Wpf.Charting.Views
         internal void CalculateGraphRect()
         {
             if (m_rectangleGraphAreaWithMargins == null)
-                m_rectangleGraphAreaWithMargins = new GraphAreaWithMargins();
+                m_rectangleGraphAreaWithMargins = new GraphAreaWithMargins { m_view = this };
             m_rectangleGraphAreaWithMargins.m_rect = new RectangleRD(m_rectfOuterMarginArea.X, m_rectfOuterMarginArea.Y,
                 m_rectfOuterMarginArea.Width, m_rectfOuterMarginArea.Height);
         }
