@@ -58,8 +58,10 @@ namespace A
         internal Color m_color3 { get { return I; } set { I = value; } }
         internal Color m_colorOutline { get { return O; } set { O = value; } }
         internal Color m_colorBitmapTint { get { return U; } set { U = value; } }
-        internal float m_fOutlineWidth { get { return M; } set { M = value; } }
-        internal float m_fOutlineBrushWidth { get { return BB; } set { BB = value; } }
+        // The flag tip offset takes the body thickness and the hit rectangle's padding the border width, as 010's twin of
+        // that drawing (DrawEventMarker: lineWidth = BB, padding M) and 012's (constant 1, border width) do.
+        internal float m_fOutlineWidth { get { return BB; } set { BB = value; } }
+        internal float m_fOutlineBrushWidth { get { return M; } set { M = value; } }
         internal Shape m_shape { get { return P; } set { P = value; } }
         internal Image m_bitmap { get { return Q; } set { Q = value; } }
         /// <summary>The image's alpha level as the texture is made with it.</summary>
