@@ -404,6 +404,22 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
             }
         }
 
+        protected override bool HandleMouseMoveAction(MouseEventArgs eventArguments, bool bIsOutsideGraphArea, MouseItemBase item)
+        {
+            // While the hovered legend box highlights series on title hover, its series' and sectors' entries are tested
+            // first (012's polar move step, the 3D view's H): OnMouseOver flips each entry's legend highlight and the
+            // legend raises SeriesTitleMouseMoveOverOn/Off.
+            bool bInTheLegend = false;
+            if (item == m_legendBox && m_legendBox.m_bHighlightSeriesWhenMouseOverTitle && m_legendBox.m_omsObjectMouseState == MouseItemBase.ObjectMouseState.IdleMouseOver)
+            {
+                foreach (SeriesBasePolar series in THE())
+                    bInTheLegend |= series.cjktm.H(H.FU, H.GU, m_legendBox, this);
+                foreach (var sector in m_listSectors ?? Enumerable.Empty<Sector>())
+                    bInTheLegend |= ((LegendBoxMouseObject)sector).H(H.FU, H.GU, m_legendBox, this);
+            }
+            return base.HandleMouseMoveAction(eventArguments, bIsOutsideGraphArea, item) || bInTheLegend;
+        }
+
         protected override bool MouseDownCheck(View2D.ObjectType type, MouseEventArgs eventArguments, bool bIsOutsideGraphArea, bool front = true)
         {
             if (type == View2D.ObjectType.Sectors)
