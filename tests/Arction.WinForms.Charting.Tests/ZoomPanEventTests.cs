@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.SeriesXY;
 using Arction.WinForms.Charting.Views;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Xunit;
@@ -13,9 +14,11 @@ namespace Arction.WinForms.Charting.Tests
     public class ZoomPanEventTests
     {
         /// <summary>
-        /// A 500 x 360 chart (graph 400 x 300 at 50,30, X 0..10) with a zoom rectangle drawn from 130,90 to 290,210
-        /// (X 2..6): the release raises the view's public BeforeZooming once, and its handler's cancel keeps X 0..10
-        /// (no Zoomed follows). The chart, view and axis are made without their constructors; a zoom that goes
+        /// A 500 x 360 chart (margins 50 and 30, X 0..10, Y 0..100) with a Horizontal zoom rectangle drawn from
+        /// 130,90 to 290,210: the release raises the view's public BeforeZooming once with the X change only
+        /// (0..10 -> 2.005..6.015; the Y axis the zoom leaves alone keeps its range as its target: no change, so it
+        /// is left out, not reported as 0..0), and its handler's cancel keeps X 0..10 and Y 0..100 (no Zoomed).
+        /// The chart, view and axes are made without their constructors; a zoom that goes
         /// ahead sets the range through SetRange, which stops at the ChartNode type initializer here, so Zoomed
         /// after an applied zoom is followed through the code (UpdateXYRange).
         /// </summary>
@@ -25,6 +28,7 @@ namespace Arction.WinForms.Charting.Tests
             var chart = Uninitialized.Make<LightningChartUltimate>();
             typeof(LightningChartUltimate).GetField("m_chartDrawOrMouseMutex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chart, new object());
             chart.m_lockRenderDeviceClear = new object();
+            typeof(Control).GetField("bounds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chart, new Rectangle(0, 0, 500, 360));
             var view = Uninitialized.Make<ViewXY>();
             chart.m_viewXY = view;
             view.m_chart = chart;
@@ -41,9 +45,14 @@ namespace Arction.WinForms.Charting.Tests
             x.m_dMaximum = 10;
             x.m_bZoomingEnabled = true;
             view.m_listXAxes = new List<AxisX> { x };
-            view.m_listYAxes = new List<AxisY>();
+            var y = Uninitialized.Make<AxisY>();
+            y.m_chart = chart;
+            y.m_dMaximum = 100;
+            y.m_bZoomingEnabled = true;
+            view.m_listYAxes = new List<AxisY> { y };
             var log = new List<string>();
-            view.BeforeZooming += (s, e) => { log.Add("BeforeZooming"); e.Cancel = true; };
+            BeforeZoomingXYEventArgs args = null;
+            view.BeforeZooming += (s, e) => { log.Add("BeforeZooming"); args = e; e.Cancel = true; };
             view.Zoomed += (s, e) => log.Add("Zoomed");
             view.ZoomPanState = ZoomPanStates.RectangleZooming;
             view.m_pnMouseDownCoord = new PointInt(130, 90);
@@ -54,8 +63,47 @@ namespace Arction.WinForms.Charting.Tests
                 .Invoke(view, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 290, 210, 0), MouseEventType.Up, chart });
 
             Assert.Equal(new[] { "BeforeZooming" }, log);
+            RangeChangeInfo xChange = Assert.Single(args.XRanges);
+            Assert.Same(x, xChange.Axis);
+            Assert.Equal(2.005, xChange.NewMin, 3);
+            Assert.Equal(6.015, xChange.NewMax, 3);
+            Assert.Empty(args.YRanges);
             Assert.Equal(0, x.m_dMinimum);
             Assert.Equal(10, x.m_dMaximum);
+            Assert.Equal(0, y.m_dMinimum);
+            Assert.Equal(100, y.m_dMaximum);
+        }
+
+        /// <summary>
+        /// A series dropped onto the second Y axis of another chart: the drop has made the series the target
+        /// chart's (SetTargetViewXY) and bound it to the axis dropped on (AssignYAxisIndex = 1), then raises
+        /// SeriesDragFinished, whose handler gets that chart and that axis. The drop's hit test works in screen
+        /// coordinates and those two steps stop at the ChartNode type initializer here, so the test sets the owner
+        /// chart and Y axis they write and starts at the raise.
+        /// </summary>
+        [Fact]
+        public void SeriesDragFinishedHandsTheChartAndYAxisTheSeriesWasDroppedOn()
+        {
+            var source = Uninitialized.Make<LightningChartUltimate>();
+            var target = Uninitialized.Make<LightningChartUltimate>();
+            var view = Uninitialized.Make<ViewXY>();
+            target.m_viewXY = view;
+            view.m_chart = target;
+            var y0 = Uninitialized.Make<AxisY>();
+            var y1 = Uninitialized.Make<AxisY>();
+            view.m_listYAxes = new List<AxisY> { y0, y1 };
+            var series = Uninitialized.Make<PointLineSeries>();
+            series.m_chart = target;
+            series.m_axisY = y1;
+            var manager = Uninitialized.Make<ChartManager.ChartManager>();
+            LightningChartUltimate gotChart = null;
+            AxisY gotAxis = null;
+            manager.SeriesDragFinished += (s, from, chart, axis) => { gotChart = chart; gotAxis = axis; };
+
+            manager.Internal_SeriesDragged(source, source.m_viewXY, series);
+
+            Assert.Same(target, gotChart);
+            Assert.Same(y1, gotAxis);
         }
     }
 }

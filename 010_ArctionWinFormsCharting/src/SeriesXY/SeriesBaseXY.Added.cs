@@ -187,11 +187,9 @@ namespace Arction.WinForms.Charting.SeriesXY
             OAE(owner);
         }
 
-        /// <summary>Chart and Y axis a series is dragged to.</summary>
-        [NonSerialized]
-        internal LightningChartUltimate TargetChart;
-        [NonSerialized]
-        internal AxisY TargetAxisY;
+        /// <summary>Chart and Y axis a series is dragged to: after the drop, the chart and Y axis it belongs to.</summary>
+        internal LightningChartUltimate TargetChart { get { return m_chart; } }
+        internal AxisY TargetAxisY { get { return m_axisY; } }
 
         /// <summary>Legend box the series is listed in.</summary>
         internal int m_iLegendBoxIndex;

@@ -166,6 +166,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 				int NewRange_Y2 = OT.YPosCurr;
 
 				YAxesLayout yAxesLayout = m_axisLayout.m_YAxesLayout;
+				// The axes the zoom leaves alone keep their current range as their target, as the wheel zoom starts.
+				OMD( m_listXAxes, m_listYAxes );
 
                 if ( m_zoomPanOptions.m_aspectRatio.m_aspectRatio == AspectRatioSetting.None ) {
 
