@@ -657,6 +657,16 @@ namespace Arction.Wpf.Charting.Views.ViewRound
                 return true;
             if (!m_legendBox.m_bMouseInteraction)
                 return false;
+            // The entries (series, sectors) are tested first, as the XY view's click step and the views' release steps test
+            // theirs: a check box, or with check boxes hidden a title (OnMouseClick, which names the title's item for the
+            // legend's SeriesTitleMouseClick / SeriesTitleMouseDoubleClick).
+            for (IEnumerator entries = XHC(); entries.MoveNext();)
+            {
+                LegendBoxMouseObject entry = entries.Current is SeriesPolar.SeriesBasePolar ? ((SeriesPolar.SeriesBasePolar)entries.Current).cjktm
+                    : entries.Current is SeriesSmith.SeriesBaseSmith ? ((SeriesSmith.SeriesBaseSmith)entries.Current).cjktm : (entries.Current as SeriesPolar.Sector)?.m_vlegendBoxMouseObject;
+                if (entry != null && (m_legendBox.m_bShowCheckboxes ? entry.K(H.FU, H.GU, m_legendBox, this) : !m_legendBox.m_bMoveFromSeriesTitle && entry.L(H.FU, H.GU, m_legendBox, this)))
+                    return true;
+            }
             m_legendBox.HandleMouseEvents(eventArguments, eventType, MouseEventSource.View, true, bIsOutsideGraphArea, false);
             if (m_legendBox.m_omsObjectMouseState == MouseItemBase.ObjectMouseState.Idle)
                 return false;
