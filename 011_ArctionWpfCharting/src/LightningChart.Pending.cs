@@ -51,7 +51,7 @@ namespace Arction.Wpf.Charting
             SeriesPolar.Sector sector = entry as SeriesPolar.Sector;
             LineStyle line = polar != null ? (polar.m_bLineVisible ? polar.m_lineStyle : null) : smith != null && smith.m_bLineVisible ? smith.m_lineStyle : null;
             PointShapeStyle points = polar != null ? (polar.m_bPointsVisible ? polar.m_pointStyle : null) : smith != null && smith.m_bPointsVisible ? smith.m_pointStyle : null;
-            Views.LegendBoxMouseObject mouse = polar != null ? polar.cjktm : sector != null ? sector.m_vlegendBoxMouseObject : null;
+            Views.LegendBoxMouseObject mouse = polar != null ? polar.cjktm : smith != null ? smith.cjktm : sector != null ? sector.m_vlegendBoxMouseObject : null;
             int width = Convert.ToInt32(iconWidth), height = Convert.ToInt32(iconHeight);
             System.Drawing.RectangleF iconRect = new System.Drawing.RectangleF(iconX, iconCenterY - height / 2f, width, height);
             if (legendBox.m_bShowIcons && AID(legendBox, ref iconRect, false))
@@ -109,7 +109,7 @@ namespace Arction.Wpf.Charting
             {
                 System.Drawing.RectangleF clip = m_rd.GetClipRect();
                 m_rd.SetClipRect(checkBoxRect);
-                m_rd.DrawCheckBox(checkBoxX, checkBoxY, checkBoxSize, legendBox.LTB, polar != null ? polar.m_bVisible : sector == null || sector.m_bVisible,
+                m_rd.DrawCheckBox(checkBoxX, checkBoxY, checkBoxSize, legendBox.LTB, polar != null ? polar.m_bVisible : smith != null ? smith.m_bVisible : sector == null || sector.m_bVisible,
                     legendBox.m_colorCheckBox, legendBox.m_colorCheckMark);
                 m_rd.SetClipRect(clip);
             }

@@ -683,7 +683,7 @@ namespace Arction.Wpf.Charting
                 m_rd.DrawRotatedStringBatch(labels, false);
             foreach (Arction.Wpf.Charting.SeriesSmith.PointLineSeriesSmith series in view.m_listSmithLineSeries ?? new List<Arction.Wpf.Charting.SeriesSmith.PointLineSeriesSmith>())
             {
-                if (series == null || series.m_aPoints == null || series.m_aPoints.Length == 0)
+                if (series == null || !series.m_bVisible || series.m_aPoints == null || series.m_aPoints.Length == 0)
                     continue;
                 List<Arction.RenderingDefinitions.PointFloat> points = new List<Arction.RenderingDefinitions.PointFloat>(series.m_aPoints.Length);
                 foreach (SmithSeriesPoint point in series.m_aPoints)

@@ -22,6 +22,10 @@ namespace Arction.Wpf.Charting.SeriesSmith
         internal bool m_bLineVisible = true;
         internal bool m_bPointsVisible;
         internal bool m_bEnableCursorTracking = true;
+        /// <summary>The series is drawn; its legend check box shows this state and a release on it toggles it.</summary>
+        internal bool m_bVisible = true;
+        [NonSerialized]
+        private Views.LegendBoxMouseObject m_legendBoxObject;
 
         internal SeriesBaseSmith()
         {
@@ -49,6 +53,12 @@ namespace Arction.Wpf.Charting.SeriesSmith
                 ViewSmith view = owner as ViewSmith;
                 return view != null ? view.Axis : null;
             }
+        }
+
+        /// <summary>The series' legend box entry: its check box and title bounds as the legend drawing (ADD) keeps them.</summary>
+        internal Views.LegendBoxMouseObject cjktm
+        {
+            get { return m_legendBoxObject ?? (m_legendBoxObject = new Views.LegendBoxMouseObject(this)); }
         }
 
         /// <summary>The Smith axis of the owner view (011's name).</summary>

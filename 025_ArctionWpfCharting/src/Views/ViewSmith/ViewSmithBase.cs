@@ -491,6 +491,48 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
 
             return base.MouseClickCheck(type, eventArguments, eventType, bIsOutsideGraphArea, front);
         }
+
+        // The legend's series entries (their check box and title as the legend drawing keeps them) take the press, release
+        // and hover as the polar view's entries do: a check box pressed and released in place toggles its series and
+        // raises CheckBoxStateChanged; with check boxes hidden a title takes the press and release (SeriesTitleMouseDown/Up).
+        protected override bool HandleMouseDownAction(MouseEventArgs eventArguments, bool bIsOutsideGraphArea, MouseItemBase item)
+        {
+            if (item == m_legendBox && H.FU >= m_legendBox.m_borderRect.X && H.FU <= m_legendBox.m_borderRect.Right && H.GU >= m_legendBox.m_borderRect.Y && H.GU <= m_legendBox.m_borderRect.Bottom)
+                foreach (SeriesBaseSmith series in m_listSmithLineSeries)
+                    if (m_legendBox.m_bShowCheckboxes ? series.cjktm.I(H.FU, H.GU, m_legendBox, this) : !m_legendBox.m_bMoveFromSeriesTitle && series.cjktm.J(H.FU, H.GU, m_legendBox, this))
+                        return true;
+            return base.HandleMouseDownAction(eventArguments, bIsOutsideGraphArea, item);
+        }
+
+        protected override void HandleMouseUpAction(MouseEventArgs eventArguments, MouseEventType eventType, bool bIsOutsideGraphArea, ref bool bMousedObjectFirst, ref bool bExit, MouseItemBase item)
+        {
+            if (item == m_legendBox)
+                foreach (SeriesBaseSmith series in m_listSmithLineSeries)
+                    if (m_legendBox.m_bShowCheckboxes ? series.cjktm.K(H.FU, H.GU, m_legendBox, this) : !m_legendBox.m_bMoveFromSeriesTitle && series.cjktm.L(H.FU, H.GU, m_legendBox, this))
+                    {
+                        if (m_legendBox.m_bShowCheckboxes)
+                        {
+                            series.m_bVisible = !series.m_bVisible;
+                            m_legendBox.m_checkBoxSeries = series;
+                            m_legendBox.RaiseCheckBoxStateChanged();
+                            series.RefreshGraphics(true);
+                        }
+                        bExit = true;
+                        return;
+                    }
+            base.HandleMouseUpAction(eventArguments, eventType, bIsOutsideGraphArea, ref bMousedObjectFirst, ref bExit, item);
+        }
+
+        protected override bool HandleMouseMoveAction(MouseEventArgs eventArguments, bool bIsOutsideGraphArea, MouseItemBase item)
+        {
+            // As the polar view's legend move step: OnMouseOver flips each entry's legend highlight and the legend raises
+            // SeriesTitleMouseMoveOverOn/Off.
+            bool bInTheLegend = false;
+            if (item == m_legendBox && m_legendBox.m_bHighlightSeriesWhenMouseOverTitle && m_legendBox.m_omsObjectMouseState == MouseItemBase.ObjectMouseState.IdleMouseOver)
+                foreach (SeriesBaseSmith series in m_listSmithLineSeries)
+                    bInTheLegend |= series.cjktm.H(H.FU, H.GU, m_legendBox, this);
+            return base.HandleMouseMoveAction(eventArguments, bIsOutsideGraphArea, item) || bInTheLegend;
+        }
         #region Expand & Collapse
 
         /// <summary>

@@ -692,6 +692,8 @@ namespace Arction.Wpf.Charting.Views {
 				isChecked = ((SeriesBasePolar) m_checkBoxSeries).m_bVisible;
 			} else if (m_checkBoxSeries is Sector) {
 				isChecked = ((Sector) m_checkBoxSeries).m_bVisible;
+			} else if (m_checkBoxSeries is SeriesSmith.SeriesBaseSmith) {
+				isChecked = ((SeriesSmith.SeriesBaseSmith) m_checkBoxSeries).m_bVisible;
 			} else if (m_checkBoxSeries is PieSlice) {
 				isChecked = ((PieSlice) m_checkBoxSeries).m_bExplode;
 			}
