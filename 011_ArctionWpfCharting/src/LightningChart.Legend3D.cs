@@ -62,7 +62,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// Measures one series entry of the 3D legend: its icon beside the text; the column width, the entry size and
+        /// Measures one series entry of the 3D legend: its check box and icon beside the text; the column width, the entry size and
         /// the running text maxima grow to fit.
         /// </summary>
         internal static void MeasureLegendEntry(Views.LegendBoxBase legendBox, ChartGraphics graphics, bool onlySurfaceSeries, ref int columnWidth, ref int entrySize,
@@ -73,7 +73,8 @@ namespace Arction.Wpf.Charting
             iconHeight = Math.Max(iconHeight, icon);
             maxTextWidth = Math.Max(maxTextWidth, textRect.Width);
             maxTextHeight = Math.Max(maxTextHeight, textRect.Height);
-            columnWidth = Math.Max(columnWidth, iconWidth + 4 + textRect.Width + 8);
+            // The entry is drawn as a 4 pixel lead, the check box and the icon each followed by 4 pixels, then the text (dmwjw).
+            columnWidth = Math.Max(columnWidth, (legendBox.m_bShowCheckboxes ? legendBox.cjkoe + 4 : 0) + (legendBox.m_bShowIcons ? legendBox.cjknp + 4 : 0) + textRect.Width + 8);
             entrySize = Math.Max(entrySize, Math.Max(iconHeight, textRect.Height));
         }
     }

@@ -1437,7 +1437,47 @@ namespace Arction.Wpf.Charting
                 m_rd.DrawRotatedStringBatch(wtelu, false);
             }
             m_rd.SetClipRect(RectangleRD.Empty);
+            // The legend box from the layout the frame measured (wtelv); its entries keep the check box and title
+            // rectangles they are drawn in, which the view's legend tests read.
+            fxplr legendData = LegendData3D(wtelv as LegendBox3DLayout);
+            if (legendData != null)
+                DrawLegendBoxes3D(legendData);
             _DrawTitle(m_view3D);
+        }
+        /// <summary>
+        /// The 3D legend box's measured layout (GetLegendBoxLayout) under the drawing's names (fxplr), placed in the chart
+        /// as the pie's legend is (LegendBoxLayoutHelper.CalculatePosition): place (esaow, esaox), size (esaoy, esaoz),
+        /// margin (esapa), rows (esapb) of a height (esapc), columns (esapd) of a width (esape), the text line (esapf),
+        /// title lines (esapg), scale length (esapi), fonts (esapr, esaps), icon size (esapy, esapz), the scale shown
+        /// (esaqw), a surface listed (esaqq) and the category headers shown (esaqs, esaqh, esaqt, esaqu, esaqv).
+        /// </summary>
+        internal fxplr LegendData3D(LegendBox3DLayout layout)
+        {
+            if (layout == null || layout.LegendBox == null)
+                return null;
+            LegendBox3D legendBox = layout.LegendBox;
+            fxplr data = new fxplr();
+            LegendBoxLayoutHelper.CalculatePosition(this, legendBox, layout.ColumnCount, layout.ColumnWidth, layout.RowCount, layout.RowHeight,
+                out data.esaoy, out data.esaoz, out data.esaow, out data.esaox, layout.Margin);
+            data.esapa = layout.Margin;
+            data.esapb = layout.RowCount;
+            data.esapc = layout.RowHeight;
+            data.esapd = layout.ColumnCount;
+            data.esape = layout.ColumnWidth;
+            data.esapf = layout.TextHeight;
+            data.esapg = layout.TitleLineCount;
+            data.esapi = layout.ScaleLength;
+            data.esapr = LegendBoxBase.SharedFontOf(legendBox.m_fontCategory);
+            data.esaps = legendBox.vigkv;
+            data.esapy = data.esapz = legendBox.cjknp;
+            data.esaqw = layout.SurfaceScaleVisible;
+            data.esaqq = m_view3D.GetAll3DSurfaceSeries().Count > 0;
+            data.esaqs = layout.ShowPointLineHeader;
+            data.esaqh = layout.ShowBarHeader;
+            data.esaqt = layout.ShowWaterfallHeader;
+            data.esaqu = layout.ShowSurfaceGridHeader;
+            data.esaqv = layout.ShowSurfaceMeshHeader;
+            return data;
         }
         /// <summary>3D lines drawn lit or plain (the orientation arrows' name; SetLineShadingMode).</summary>
         internal void WpfSetDrawingParameters3D(bool withShading)
