@@ -1250,7 +1250,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         }
         #endregion
         /// <summary>
-        /// The event carries the first X before the drop and the X before which data was dropped.
+        /// The event carries the smallest X still kept and the X before which data was dropped.
         /// </summary>
         internal void OnOldDataDroppedInvoke( double existingDataPointMinX, double droppedBeforeX  )
         {

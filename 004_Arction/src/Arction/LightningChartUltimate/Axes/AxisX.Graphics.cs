@@ -1107,7 +1107,7 @@ namespace Arction.WinForms.Charting.Axes
 						barSeries.DeleteValuesBeforeX(x0Min);
 						barSeries.ConnectWithLine(prevPos, x0Min);
 						if(barSeries.m_aValues.Length < prevCount)
-							barSeries.LXD(prevPos, x0Min);
+							barSeries.LXD(barSeries.m_aValues.Length > 0 ? barSeries.m_aValues[0].Location : x0Min, x0Min);
 					}
 				}
 			}
@@ -1389,7 +1389,7 @@ namespace Arction.WinForms.Charting.Axes
 							plSeries.DeletePointsBeforeX(oldXMin);
 							plSeries.ConnectWithLine(prevPos, oldXMin);
 							if(plSeries.PointCount < prevCount)
-								plSeries.OnOldDataDroppedInvoke(prevPos, oldXMin);
+								plSeries.OnOldDataDroppedInvoke(plSeries.m_stat.XMin, oldXMin);
 						}
 						else if(series is SampleDataSeries)
 						{
@@ -1399,7 +1399,7 @@ namespace Arction.WinForms.Charting.Axes
 							sampleDataSeries.DeleteSamplesBeforeX(oldXMin);
 							sampleDataSeries.ConnectWithLine(prevPos, oldXMin);
 							if(sampleDataSeries.m_iPointsCount < prevCount)
-								sampleDataSeries.RaiseOldDataDroppedEvent(prevPos, oldXMin);
+								sampleDataSeries.RaiseOldDataDroppedEvent(sampleDataSeries.m_dFirstSampleTimeStamp, oldXMin);
 						}
 						else if(series is HighLowSeriesBase)
 						{
@@ -1413,7 +1413,7 @@ namespace Arction.WinForms.Charting.Axes
 							hlSeries.DeleteDataPointsBeforeX(oldXMin);
 							hlSeries.ConnectWithLine(prevPos, oldXMin);
 							if(hlSeries.PointCount < prevCount)
-								hlSeries.RaiseOldDataDropped(prevPos, oldXMin);
+								hlSeries.RaiseOldDataDropped(hlSeries.m_stat.XMin, oldXMin);
 						}
 					}
 
