@@ -755,11 +755,11 @@ namespace Arction.WinForms.Charting
 
     public enum PointsType
     {
+        Points,
         ErrorPoints,
         Original,
         PointsArray,
         PointsOriginal,
-        Points,
         /// <summary>The plain X-Y points (Points), under the name 004's old-data drop step reads.</summary>
         XY = Points,
     }
