@@ -17,9 +17,12 @@ namespace Arction.WinForms.Charting.SeriesXY
             get { return m_chart; }
         }
 
-        /// <summary>Number of samples in use.</summary>
-        [NonSerialized]
-        internal int m_iPointsCount;
+        /// <summary>Number of samples in use (the point count of the line series base, NZ).</summary>
+        internal int m_iPointsCount
+        {
+            get { return NZ; }
+            set { NZ = value; }
+        }
         [NonSerialized]
         internal int m_iCachedDrawDataIndex = -1;
         [NonSerialized]
