@@ -253,8 +253,9 @@ namespace Arction.Wpf.Charting
     /// </summary>
     public enum PointsType
     {
-        ErrorPoints = 0,
-        Points = 1,
+        // Points is 0, the state a series' field starts in (PointLineSeries.m_pointsType has no initializer).
+        ErrorPoints = 1,
+        Points = 0,
         WithoutErrors = 2,
         PointShadows = 3,
     }
