@@ -393,6 +393,9 @@ namespace Arction.Wpf.Charting.EventMarkers
 
             if (m_drawData is Arction.RenderingEngine.DrawData)
                 (m_drawData as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+            // The frame keeps the symbol's draw data in drawData: a changed symbol is drawn anew, not only moved.
+            if (drawData != null)
+                drawData.MarkVertexDataDirty();
         }
 
         #endregion Methods

@@ -18,6 +18,28 @@ namespace Arction.Wpf.Charting.EventMarkers
         /// <summary>The symbol style (the base's <see cref="EventMarkerCommonBase.m_symbol"/> is not used).</summary>
         internal new SYMBOL m_symbol;
 
+        /// <summary>
+        /// Marker symbol under its own type: the one the drawing and the hit test read (the base's <see
+        /// cref="EventMarkerCommonBase.Symbol"/> holds a style nothing draws). Same ownership rule as the base's
+        /// SetSymbol: a different symbol disposes the old one, null recreates the default.
+        /// </summary>
+        [Description("Marker symbol.")]
+        public new SYMBOL Symbol
+        {
+            get { return m_symbol; }
+            set
+            {
+                if (m_symbol != null && m_symbol != value)
+                    m_symbol.Dispose();
+                m_symbol = value;
+                if (m_symbol != null)
+                    m_symbol.RelinkOwner(this);
+                else
+                    CreateSymbol();
+                NotifyChanged(this, this, 0, "");
+            }
+        }
+
         /// <summary>Symbol settings copied for the drawing; made on first read.</summary>
         [NonSerialized]
         internal SymbolData m_symbolData;
