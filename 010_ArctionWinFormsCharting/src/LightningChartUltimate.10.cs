@@ -531,6 +531,7 @@ namespace Arction.WinForms.Charting
             // for legend boxes at the end.
             var overlayLayout = m_view3D.CreateOverlayLayout(FF, BG);
             m_rd.SetMargins(m_view3D.m_iMarginLeft, m_view3D.m_iMarginTop, m_view3D.m_iMarginRight, m_view3D.m_iMarginBottom);
+            m_view3D.RaiseMarginsChangedEvent();
             // The z-buffer stays off for setup and is switched on only for the 3D passes. It is
             // turned off again before the arrows and overlays.
             m_rd.SetRenderState<ZBufferType>(RenderState.ZEnable, ZBufferType.UseZBuffer);

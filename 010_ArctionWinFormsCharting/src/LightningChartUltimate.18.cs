@@ -639,6 +639,7 @@ namespace Arction.WinForms.Charting
                 m_viewPie3D.m_iMarginRight,
                 m_viewPie3D.m_iMarginBottom
                 );
+            m_viewPie3D.RaiseMarginsChangedEvent();
 
             if (m_viewPie3D != null)
             {

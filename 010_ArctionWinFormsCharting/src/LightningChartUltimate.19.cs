@@ -129,6 +129,7 @@ namespace Arction.WinForms.Charting {
 				var updateInfo = this.m_viewPolar.UpdateGraphForResize(this.FF, this.BG);
 				// Margins come from UpdateGraphForResize and must be set after it.
 				this.m_rd.SetMargins(this.m_viewPolar.m_iMarginLeft, this.m_viewPolar.m_iMarginTop, this.m_viewPolar.m_iMarginRight, this.m_viewPolar.m_iMarginBottom);
+				this.m_viewPolar.RaiseMarginsChangedEvent();
 				// Store last used diameter.
 				this.Draw_Polar_SetLastUsedDiameter();
 				// Drawing may change the amplitude axis boundaries, so they are put back before

@@ -38,6 +38,7 @@ namespace Arction.WinForms.Charting
                 EOC();
                 scales_reset_info = m_viewSmith.EPD(FF, BG);
                 m_rd.SetMargins(m_viewSmith.m_iMarginLeft, m_viewSmith.m_iMarginTop, m_viewSmith.m_iMarginRight, m_viewSmith.m_iMarginBottom);
+                m_viewSmith.RaiseMarginsChangedEvent();
 
                 FUC();
                 // The clip in effect before the graph fill is saved here and restored after LUC.

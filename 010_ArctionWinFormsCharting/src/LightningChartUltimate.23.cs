@@ -458,6 +458,8 @@ void PUC()
 		m_viewXY.m_iMarginTop,
 		m_viewXY.m_iMarginRight,
 		m_viewXY.m_iMarginBottom);
+	// The frame has settled the view's margins: MarginsChanged once when they differ from the last reported.
+	m_viewXY.RaiseMarginsChangedEvent();
 	m_viewXY.ZT = ExtensionsClass.RC(m_viewXY.AHD());
 
 	// With no drawable area, the streamline state is reset and the frame ends. The message is
