@@ -79,7 +79,7 @@ namespace Arction.WinForms.Charting
         internal Color ad { get { return m_colorBlink; } set { m_colorBlink = value; } } // the blink colour the effect tick sets
         internal int VF;
         internal ViewBase m_ActiveViewObj;
-        internal View2D SB;
+        internal ViewBase SB;
         internal System.Timers.Timer m_sessionSwitchTimer;
         internal GJ XD;
         internal EJ YD;

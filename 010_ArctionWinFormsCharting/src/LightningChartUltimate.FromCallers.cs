@@ -3481,10 +3481,10 @@ namespace Arction.WinForms.Charting
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
 
-        /// <summary>The active view as the frame reads it: SB the 2D view (XY, polar, Smith), RB the 3D view (3D, pie).</summary>
+        /// <summary>The active view as the frame reads it: SB the active view of any kind, RB the 3D view (3D, pie).</summary>
         internal void UpdateActiveViewState()
         {
-            SB = m_ActiveViewObj as View2D;
+            SB = m_ActiveViewObj;
             View3DBase view3D = m_ActiveViewObj as View3DBase;
             if (view3D != null)
                 RB = view3D;

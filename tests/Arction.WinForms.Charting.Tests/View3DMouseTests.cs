@@ -28,5 +28,28 @@ namespace Arction.WinForms.Charting.Tests
             Assert.True(handled);
             Assert.Same(rectangle, view.m_mouseItemHandle.Item);
         }
+
+        /// <summary>
+        /// With the 3D view active (the chart's active view state taken from it, as a view switch does), the chart's
+        /// event step hands a camera change to the view's CameraViewChanged handler once, as the view's camera report
+        /// (RaiseCameraViewChangedEvent) calls it. The chart, view and camera are made without their constructors;
+        /// the report itself reads the view's chart through ChartNode, whose type initializer stops here.
+        /// </summary>
+        [Fact]
+        public void CameraChangeReachesItsHandlerWith3DViewActive()
+        {
+            var chart = Uninitialized.Make<LightningChartUltimate>();
+            var view = Uninitialized.Make<View3D>();
+            var camera = Uninitialized.Make<Camera3D>();
+            chart.m_ActiveViewObj = view;
+            chart.UpdateActiveViewState();
+            int raised = 0;
+            view.CameraViewChanged += (newCamera, changedView, changedChart) => { raised++; Assert.Same(camera, newCamera); };
+
+            bool reached = chart.InvokeEventHandler(view.QW, new object[] { camera, view, chart });
+
+            Assert.True(reached);
+            Assert.Equal(1, raised);
+        }
     }
 }
