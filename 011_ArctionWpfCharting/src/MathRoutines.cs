@@ -267,12 +267,12 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// The angles (radians, X, Y, Z) that camExtractLookVectors turns into a camera at the location (relative to
-        /// its target) with the up vector.
+        /// The angles (radians, X, Y, Z) that camExtractLookVectors turns into a camera looking along the vector (from
+        /// the camera towards its target, as the camera's tryLookToCamera passes it) with the up vector.
         /// </summary>
         public static double[] camLocationToAnglesYXZ(OrientationModes mode, Vector3 location, Vector3 up)
         {
-            Vector3 look = -location;
+            Vector3 look = location;
             if (look.IsZero)
                 return new double[] { 0, 0, 0 };
             look.Normalize();

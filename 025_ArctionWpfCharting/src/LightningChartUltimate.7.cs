@@ -1146,7 +1146,9 @@ namespace Arction.Wpf.Charting
 
 			eventArgs.Handled = true;
 			// The shown view (m_tooltip) takes the release after the click: its MouseUp ends drags, zoom and pan, and
-			// toggles the legend check boxes.
+			// toggles the legend check boxes. The 3D views end their rotation, pan or zoom first (DUC: DHC keeps the
+			// pending zoom for the 3D view's MouseUp).
+			DUC();
 			m_tooltip.OnMouse(eventArgs, MouseEventType.Up, this);
 
 			// The right button opens the context menu on release.

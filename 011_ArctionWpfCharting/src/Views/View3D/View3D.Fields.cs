@@ -695,7 +695,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal void GAE(System.Windows.Point locationInControl)
         {
             m_lastMouseButtonActionState = MouseButtonAction3D.Rotate;
-            m_camera.saveInitialPointerCoord(new Double2(locationInControl.X, locationInControl.Y));
+            m_camera.saveInitialPointerCoord(RotationPointerCoord(locationInControl.X, locationInControl.Y));
         }
 
         /// <summary>The mouse action in progress: the pending pan or zoom action, else the rotation.</summary>

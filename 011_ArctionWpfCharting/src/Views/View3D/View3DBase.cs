@@ -446,6 +446,25 @@ namespace Arction.Wpf.Charting.Views.View3D
             return MouseWheelScroll(eventArguments, sender);
         }
 
+        /// <summary>The chart's wheel for the active 3D view: the view's wheel step (GHC; the 3D view pans or zooms the
+        /// axis under the mouse by its wheel action).</summary>
+        internal override bool OnMouseWheel(MouseWheelEventArgs ev, LightningChart chart)
+        {
+            return GHC(ev, chart);
+        }
+
+        /// <summary>
+        /// The mouse location (pixels) in the units the camera's mouse rotation turns by (radians, tryRotateCamera): a
+        /// drag over the chart's height turns the camera 360 degrees times the rotation sensitivity, as 010's 3D views
+        /// scale their mouse rotation (GetRotationSensitivityRadians).
+        /// </summary>
+        internal Double2 RotationPointerCoord(double x, double y)
+        {
+            ZoomPanOptions3DBase options = GetZoomPanOptions();
+            double radiansPerPixel = 360.0 / m_chart.m_iHeight * (options != null ? options.m_dRotationSensitivity : 1.0) * Math.PI / 180.0;
+            return new Double2(x * radiansPerPixel, y * radiansPerPixel);
+        }
+
         /// <summary>A mouse move handed to the item under the mouse; true while the item holds the mouse.</summary>
         internal virtual bool HandleMouseMoveAction_mouseObject(MouseEventArgs eventArguments, MouseEventType eventType, MouseItemBase mouseHit, MouseHitTestHandling handling)
         {

@@ -82,12 +82,13 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             return GetRayFromScreenPosition(location);
         }
 
-        /// <summary>Starts a camera rotation from the pointer location.</summary>
+        /// <summary>Starts a camera rotation from the pointer location (pixels; the camera keeps it in its rotation
+        /// units, RotationPointerCoord).</summary>
         internal void BeginCameraRotation(Double2 pointerLocation)
         {
             m_lastMouseButtonActionState = MouseButtonAction3D.Rotate;
             if (m_camera != null)
-                m_camera.saveInitialPointerCoord(pointerLocation);
+                m_camera.saveInitialPointerCoord(RotationPointerCoord(pointerLocation.X, pointerLocation.Y));
         }
 
         /// <summary>The pie has no axes, so there are no custom ticks to rebuild.</summary>

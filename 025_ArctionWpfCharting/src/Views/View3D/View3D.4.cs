@@ -355,6 +355,31 @@ namespace Arction.Wpf.Charting.Views.View3D
                 return false;
             }
 
+            // A drag the press started (its action chosen by the button, as 012's 3D view does) turns the camera, draws
+            // the zoom box or pans, until the release ends it (DHC).
+            switch (m_mouseButtonAction)
+            {
+                case MouseButtonAction3D.Rotate:
+                    m_camera.tryRotateCamera(RotationPointerCoord(chart.IU.X, chart.IU.Y));
+                    return true;
+                case MouseButtonAction3D.Pan:
+                case MouseButtonAction3D.PanPrimaryXY:
+                case MouseButtonAction3D.PanPrimaryXZ:
+                case MouseButtonAction3D.PanPrimaryYZ:
+                    HandleMouseMove3D(currentMouseX, currentMouseY);
+                    return true;
+                case MouseButtonAction3D.ZoomXY:
+                case MouseButtonAction3D.ZoomXZ:
+                case MouseButtonAction3D.ZoomYZ:
+                case MouseButtonAction3D.ZoomX:
+                case MouseButtonAction3D.ZoomY:
+                case MouseButtonAction3D.ZoomZ:
+                    UWB = m_mouseRay;
+                    MHC(currentMouseX, currentMouseY);
+                    InvalidateChart();
+                    return true;
+            }
+
             // An item that was in an active state, not idle, idle-with-mouse-over or released,
             // gets the move before anything else. It is then excluded from the later checks, so it
             // is not handled twice.

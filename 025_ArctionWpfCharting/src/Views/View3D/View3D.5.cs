@@ -103,6 +103,8 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal override void KHC(int x, int y, MouseButtonAction3D action)
         {
             base.KHC(x, y, action);
+            // The pressed pan or zoom is the pending action the move (LHC, MHC) and the release (DHC) read.
+            TXB = action;
             switch (TXB)
             {
                 case MouseButtonAction3D.Pan:

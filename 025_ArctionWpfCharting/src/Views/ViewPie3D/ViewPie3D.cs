@@ -350,6 +350,13 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 			if (this.MoveOnSameCoordinate(iMouseX, iMouseY))
 				return false;
 
+			// A drag the press started as a rotation (BeginCameraRotation) turns the camera until the release (DHC).
+			if (m_bCurrentlyRotatingTheView)
+			{
+				m_camera.tryRotateCamera(RotationPointerCoord(iMouseX, iMouseY));
+				return true;
+			}
+
 			MouseItemBase mousedItemPrevious = null;
 
 			// An item that is mid-interaction (dragged, resized, selected and so on) gets the move
