@@ -285,14 +285,11 @@ namespace Arction.Wpf.Charting
             return new double[] { angleX, angleY, angleZ };
         }
 
-        /// <summary>The unit vector perpendicular to the up vector and to the viewing axis (Z).</summary>
+        /// <summary>The axis a sideways drag turns the camera about (the camera's LockPointerDeviceHorizRotationAxis), from
+        /// the up column of its view matrix: that column normalized, as 010's twin camera locks it (vm.Column2).</summary>
         public static Vector3 calcRightHandPerpendicular(Vector3 up)
         {
-            Vector3 right = Vector3.Cross(up, Vector3.UnitZ);
-            if (right.LengthSquared() < 1e-12f)
-                right = Vector3.Cross(up, Vector3.UnitX);
-            right.Normalize();
-            return right;
+            return Vector3.Normalize(up);
         }
 
         #endregion
