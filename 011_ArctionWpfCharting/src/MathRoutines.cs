@@ -267,12 +267,12 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// The angles (radians, X, Y, Z) that camExtractLookVectors turns into a camera at the location (relative to
-        /// its target) with the up vector.
+        /// The angles (radians, X, Y, Z) that camExtractLookVectors turns into a camera looking along the vector (from
+        /// the camera towards its target, as the camera's tryLookToCamera passes it) with the up vector.
         /// </summary>
         public static double[] camLocationToAnglesYXZ(OrientationModes mode, Vector3 location, Vector3 up)
         {
-            Vector3 look = -location;
+            Vector3 look = location;
             if (look.IsZero)
                 return new double[] { 0, 0, 0 };
             look.Normalize();
@@ -285,14 +285,11 @@ namespace Arction.Wpf.Charting
             return new double[] { angleX, angleY, angleZ };
         }
 
-        /// <summary>The unit vector perpendicular to the up vector and to the viewing axis (Z).</summary>
+        /// <summary>The axis a sideways drag turns the camera about (the camera's LockPointerDeviceHorizRotationAxis), from
+        /// the up column of its view matrix: that column normalized, as 010's twin camera locks it (vm.Column2).</summary>
         public static Vector3 calcRightHandPerpendicular(Vector3 up)
         {
-            Vector3 right = Vector3.Cross(up, Vector3.UnitZ);
-            if (right.LengthSquared() < 1e-12f)
-                right = Vector3.Cross(up, Vector3.UnitX);
-            right.Normalize();
-            return right;
+            return Vector3.Normalize(up);
         }
 
         #endregion
