@@ -757,9 +757,12 @@ namespace Arction.WinForms.Charting
     {
         Points,
         ErrorPoints,
-        Original,
-        PointsArray,
-        PointsOriginal,
+        /// <summary>The plain points (Points), under the name the cursor's snap reads (it then reads m_points).</summary>
+        Original = Points,
+        /// <summary>The plain points (Points), under the name the nearest-point search reads (its SeriesPoint[] array).</summary>
+        PointsArray = Points,
+        /// <summary>The plain points (Points), under the name the solve's scale-break check reads (it then reads m_points).</summary>
+        PointsOriginal = Points,
         /// <summary>The plain X-Y points (Points), under the name 004's old-data drop step reads.</summary>
         XY = Points,
     }

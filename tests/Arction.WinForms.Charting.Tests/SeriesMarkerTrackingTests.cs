@@ -10,26 +10,38 @@ namespace Arction.WinForms.Charting.Tests
     {
         /// <summary>
         /// A series event marker tracking a sample data series (TrackSeries) asks the series' coordinate solve (GYD, the
-        /// OC the chart's series marker step passes to SolvePosition) at its X pixel. 100 samples from X 0 at 10 per
-        /// unit, sample i of value i, drawn on 500 px X 0..10 and 360 px Y 0..100 (sample i at x 4.99 * i, y 359 - 3.59 * i,
-        /// the columns of the drawn bundle): the marker at X 5 (x 249.5) stands on sample 50, X 5, y 179.5. The solve
-        /// needs the series' point count NZ, which the sample count is. Series and axis are made without their
-        /// constructors, with the fields the step reads.
+        /// OC the chart's series marker step passes to SolvePosition) at its X pixel, which searches the bundles the
+        /// frame's line draw-data step recorded as it made the series' screen points (CreateLineDrawData, as
+        /// DrawPointLineSeries calls it for the main page). 100 samples from X 0 at 10 per unit, sample i of value i,
+        /// drawn on 500 px X 0..10 and 360 px Y 0..100 (sample i at x 4.99 * i rounded to the pixel, y 359 - 3.59 * i):
+        /// the marker at X 5 (x 249.5) stands on sample 50, X 5, y 179.5. The solve needs the series' point count NZ,
+        /// which the sample count is. Series, chart and axes are made without their constructors, with the fields the
+        /// steps read.
         /// </summary>
         [Fact]
         public void MarkerAtX5StandsOnTheSampleAtX5()
         {
             var series = Uninitialized.Make<SampleDataSeries>();
             series.m_axisX = Uninitialized.Make<AxisX>();
+            series.m_axisX.m_dMaximum = 10;
+            series.m_axisY = Uninitialized.Make<AxisY>();
+            series.m_axisY.m_dMaximum = 100;
+            series.m_axisY.PAC = true;
+            series.m_axisY.QAC = 360;
+            series.m_chart = Uninitialized.Make<LightningChartUltimate>();
+            series.m_lockDataPoints = new object();
             typeof(PointLineSeriesBase).GetField("m_lockCursorResolverData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(series, new object());
             series.listUnidirectionalBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
             series.listTemporaryBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+            series.m_stat = new LineSeriesStat();
+            series.m_iCachedDrawDataIndex = -1;
             series.m_dSamplingFrequency = 10;
-            var bundle = new UnidirectionalBundle<XDataCoordAndIndex> { xDataArray = new XDataCoordAndIndex[100] };
+            series.m_aSamplesDouble = new double[100];
             for (int i = 0; i < 100; i++)
-                bundle.xDataArray[i] = new XDataCoordAndIndex { fX = 4.99f * i, fCoordTop = 359 - 3.59f * i, fCoordBottom = 359 - 3.59f * i, uiMinIndex = i, ushPointCount = 1 };
-            series.listTemporaryBundles.Add(bundle);
+                series.m_aSamplesDouble[i] = i;
             series.m_iPointsCount = 100;
+            List<int[]> splits;
+            series.CreateLineDrawData(0, 10, 500, 0, 0, 0, 0, 0, 360, false, out splits, true);
 
             LineSeriesCoordinateSolveResult found = series.GYD(249.5f, 0);
 

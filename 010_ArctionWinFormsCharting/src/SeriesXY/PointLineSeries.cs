@@ -2119,6 +2119,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 // Alloc point arrays.
                 returnPoints = new PointFloat[numberOfPoints];
                 colorTarget = new int[numberOfPoints];
+                int[] pointIndices = new int[numberOfPoints];
 
                 List<PointColumn> recordedColumns = new List<PointColumn>();
                 int newIndex = 0;
@@ -2145,6 +2146,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
                     returnPoints[0] = this.m_renderStartPointPre;
                     colorTarget[0] = this.m_renderStartPointPreColor;
+                    pointIndices[0] = startIndexVisibleX;
 
                     newIndex = 1;
                 }
@@ -2277,6 +2279,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                                     float ddY = axisY.GetValueToCoord(pointCoordY);
                                     returnPoints[newIndex].X = valueToXvisible;
                                     returnPoints[newIndex].Y = ddY;
+                                    pointIndices[newIndex] = idx;
                                     newIndex++;
                                     if (maxXView == pointValueX)
                                     {
@@ -2409,6 +2412,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
                     returnPoints[newIndex].X = monoPixelValueXFront;
                     colorTarget[newIndex] = colorCode;
+                    pointIndices[newIndex] = n;
 
                     #region Optimization by monopixeling columns
 
@@ -2510,6 +2514,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 // break-value points and the early break leave unused slots.
                 System.Array.Resize(ref colorTarget, newIndex);
                 System.Array.Resize(ref returnPoints, newIndex);
+                AddDrawnBundles(returnPoints, pointIndices, drawPass);
 
                 if (!m_bLineVisible)
                 {

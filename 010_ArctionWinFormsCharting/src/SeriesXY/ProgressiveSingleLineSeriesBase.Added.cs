@@ -34,6 +34,43 @@ namespace Arction.WinForms.Charting.SeriesXY
             return new PointFloat[0];
         }
 
+        /// <summary>
+        /// Records the screen points a page's draw step made (pointIndices: each point's data index) as the bundles the
+        /// coordinate solve searches: one entry per pixel column (its top and bottom Y, first index and point count), a
+        /// new bundle where X turns against the axis direction the solve's search follows; page 1 goes to
+        /// listUnidirectionalBundles, the others to listTemporaryBundles (the lists the solve selects with 1 and 0).
+        /// </summary>
+        internal void AddDrawnBundles(PointFloat[] points, int[] pointIndices, int page)
+        {
+            if (points == null)
+                return;
+            bool reversed = DP != null && DP.m_bReversed;
+            List<XDataCoordAndIndex> columns = new List<XDataCoordAndIndex>();
+            List<UnidirectionalBundle<XDataCoordAndIndex>> bundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+            for (int i = 0; i <= points.Length; i++)
+            {
+                int last = columns.Count - 1;
+                if (i < points.Length && 0 <= last && points[i].X == columns[last].fX)
+                {
+                    XDataCoordAndIndex column = columns[last];
+                    column.fCoordTop = Math.Min(column.fCoordTop, points[i].Y);
+                    column.fCoordBottom = Math.Max(column.fCoordBottom, points[i].Y);
+                    column.ushPointCount++;
+                    columns[last] = column;
+                    continue;
+                }
+                if (0 <= last && (i == points.Length || (reversed ? columns[last].fX < points[i].X : points[i].X < columns[last].fX)))
+                {
+                    bundles.Add(new UnidirectionalBundle<XDataCoordAndIndex> { xDataArray = columns.ToArray(), xMin = Math.Min(columns[0].fX, columns[last].fX), xMax = Math.Max(columns[0].fX, columns[last].fX) });
+                    columns.Clear();
+                }
+                if (i < points.Length)
+                    columns.Add(new XDataCoordAndIndex { fX = points[i].X, fCoordTop = points[i].Y, fCoordBottom = points[i].Y, uiMinIndex = pointIndices[i], ushPointCount = 1 });
+            }
+            lock (m_lockCursorResolverData)
+                (page == 1 ? listUnidirectionalBundles : listTemporaryBundles).AddRange(bundles);
+        }
+
         /// <summary>Drops the drawn bundles and the draw data.</summary>
         internal virtual void ResetRenderingCache(bool fullReset = false)
         {

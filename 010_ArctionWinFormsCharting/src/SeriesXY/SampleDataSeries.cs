@@ -444,6 +444,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 				// One slot per remaining sample plus one spare; the array is shrunk to the filled
 				// length at the end, because broken samples and the early stop leave slots unused.
 				drawDataPoints = new PointFloat[m_iPointsCount - iStartX + 1];
+				int[] pointIndices = new int[drawDataPoints.Length];
 
 				int iDrawDataIndex = 0;
 				double minValue = Double.MaxValue;
@@ -558,6 +559,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 							drawDataPoints[iDrawDataIndex].Y = graphTopY + graphHeightY - 1 - (float)((sample - replicaMinY) * fHelper2);
 						}
 					}
+					pointIndices[iDrawDataIndex] = i;
 					pointCount++;
 					iDrawDataIndex++;
 
@@ -589,6 +591,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 				m_stat.VisiblePointCount = pointCount;
 
 				Array.Resize(ref drawDataPoints, iDrawDataIndex);
+				AddDrawnBundles(drawDataPoints, pointIndices, _pointWidth);
 			}
 			return drawDataPoints;
 		}
