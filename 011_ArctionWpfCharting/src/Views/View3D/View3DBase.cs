@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Input;
 using Arction.RenderingDefinitions;
 using Arction.Wpf.Charting.Axes;
+using Arction.Wpf.Charting.Extensions;
 using Arction.Wpf.Charting.Series3D;
 using SharpDX;
 
@@ -461,7 +462,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal Double2 RotationPointerCoord(double x, double y)
         {
             ZoomPanOptions3DBase options = GetZoomPanOptions();
-            double radiansPerPixel = 360.0 / m_chart.m_iHeight * (options != null ? options.m_dRotationSensitivity : 1.0) * Math.PI / 180.0;
+            double radiansPerPixel = (360.0 / m_chart.m_iHeight * (options != null ? options.m_dRotationSensitivity : 1.0)).DegToRad();
             return new Double2(x * radiansPerPixel, y * radiansPerPixel);
         }
 
