@@ -436,10 +436,16 @@ namespace Arction.Wpf.Charting.Views.View3D
             return _GetAllSeriesFor3DAutoFit();
         }
 
-        /// <summary>The wheel over no item of the view: the base view's wheel handling.</summary>
+        /// <summary>The wheel over no item of the view: with MouseWheelZoomEnabled the camera moves away by
+        /// MouseWheelZoomFactor (wheel down) or closer (wheel up), as 010's 3D and pie views zoom at this step.</summary>
         internal virtual bool MouseWheelScroll(MouseWheelEventArgs eventArguments, LightningChart chart)
         {
-            return HandleMouseWheel(eventArguments, chart);
+            ZoomPanOptions3DBase options = GetZoomPanOptions();
+            if (options == null || !options.m_bAllowZoom || eventArguments.Delta == 0)
+                return HandleMouseWheel(eventArguments, chart);
+            FreeAnnotationsDrawData();
+            ZoomViewMultiTouch(options.m_dZoomFactor, Math.Sign(eventArguments.Delta));
+            return true;
         }
 
         internal virtual bool GHC(MouseWheelEventArgs eventArguments, LightningChart sender)
