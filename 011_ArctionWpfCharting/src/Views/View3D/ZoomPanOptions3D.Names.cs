@@ -27,8 +27,8 @@ namespace Arction.Wpf.Charting.Views.View3D
         internal Color m_colorZoomBox = Color.FromArgb(128, Color.White);
         internal ColorRD m_frustimTransparent = new ColorRD(0x40FFFFFF);
 
-        /// <summary>Mouse movement (pixels in X and Y) below which a drag is not a rectangle zoom (null: none).</summary>
-        internal PointIntXY m_rectangleZoomingThreshold;
+        /// <summary>Mouse movement (pixels in X and Y) below which a drag is not a rectangle zoom (4 x 4, as the XY options).</summary>
+        internal PointIntXY m_rectangleZoomingThreshold = new PointIntXY(4, 4);
 
         /// <summary>What a right-to-left drag does, and whether the zoom-out cross is drawn in front.</summary>
         internal RightToLeftZoomAction3D m_rightToLeftZoomAction = RightToLeftZoomAction3D.ZoomOut;
