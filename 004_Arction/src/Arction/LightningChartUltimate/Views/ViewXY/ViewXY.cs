@@ -140,6 +140,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
 		#endregion //Constructor
 
+#if ARCTION_004_VIEWXY_MARGINS // second copies: 010's ViewBase holds these margin fields (same names, same 80/30/30/60), built once from there
 		#region Margins
 
 		/// <summary>
@@ -160,6 +161,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 		internal Padding	m_margins		= DefaultMargins;
 
 		#endregion //Margins
+#endif
 
 		#region Axes
 
