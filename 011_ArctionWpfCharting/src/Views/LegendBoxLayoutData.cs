@@ -41,7 +41,9 @@ namespace Arction.Wpf.Charting.Views
     {
         /// <summary>
         /// The legend box size from its columns and rows (with the spacing around the content) and its location from
-        /// the legend box position in the chart area (with the legend box offset).
+        /// the legend box position in the chart area (with the legend box offset); a box moved by the mouse (LB) is
+        /// placed as the XY layout places it (LegendBoxLayouting): while dragged at its corner at the press plus the
+        /// movement since, after the release where it was last placed.
         /// </summary>
         internal static void CalculatePosition(LightningChart chart, LegendBoxBase legendBox, int columnCount, int columnWidth, int rowCount, int rowHeight,
             out int width, out int height, out int x, out int y, int spacing)
@@ -69,6 +71,15 @@ namespace Arction.Wpf.Charting.Views
                 x += legendBox.m_offset.m_iX;
                 y += legendBox.m_offset.m_iY;
             }
+            if (legendBox == null)
+                return;
+            if (legendBox.LB)
+            {
+                x = legendBox.I == MouseItemBase.ObjectMouseState.Drag ? legendBox.T + legendBox.V : legendBox.TTB;
+                y = legendBox.I == MouseItemBase.ObjectMouseState.Drag ? legendBox.U + legendBox.AB : legendBox.STB;
+            }
+            legendBox.TTB = x;
+            legendBox.STB = y;
         }
     }
 }
