@@ -515,10 +515,12 @@ namespace Arction.Wpf.Charting.Views.View3D
             m_vPanZoomStartViewDirection = m_camera.viewDirection;
         }
 
-        /// <summary>Pans by a world delta from the mouse-down point.</summary>
+        /// <summary>Pans by a world delta from the mouse-down point: the camera target moves from where it was at the press
+        /// (the pie view's pan; the 3D view overrides this to pan its axes too).</summary>
         internal virtual void LHC(Vector3 delta, int pnMouseDownCoordX, int pnMouseDownCoordY)
         {
-            // Only the 3D view pans its axes by the mouse (it overrides this); the pie view pans in its own mouse handling.
+            Vector3 target = m_vPanZoomStartCamTarget + delta;
+            m_camera.m_target.SetValues(target.X, target.Y, target.Z);
         }
 
         /// <summary>The zoom box follows the mouse.</summary>
