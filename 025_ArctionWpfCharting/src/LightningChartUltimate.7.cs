@@ -1007,6 +1007,10 @@ namespace Arction.Wpf.Charting
 			m_point.X = m_iMouseX;
 			m_point.Y = m_iMouseY;
 
+			// A 3D or pie drag goes on only while a button is held: a move with none ends the action as the release does
+			// (DUC), also one that a two-finger pan or a lost capture left with no release.
+			if (Use3D && eventArgs.LeftButton == MouseButtonState.Released && eventArgs.MiddleButton == MouseButtonState.Released && eventArgs.RightButton == MouseButtonState.Released)
+				DUC();
 			if (m_tooltip != null)
 				m_tooltip.OnMouse(eventArgs, MouseEventType.Moved, this);
 			// A shown polar data cursor follows the mouse: the chart is drawn again.

@@ -356,7 +356,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             }
 
             // A drag the press started (its action chosen by the button, as 012's 3D view does) turns the camera, draws
-            // the zoom box or pans, until the release ends it (DHC).
+            // the zoom box or pans, until the release or a move with no button held ends it (DHC).
             switch (m_mouseButtonAction)
             {
                 case MouseButtonAction3D.Rotate:

@@ -350,7 +350,8 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 			if (this.MoveOnSameCoordinate(iMouseX, iMouseY))
 				return false;
 
-			// A drag the press started as a rotation (BeginCameraRotation) turns the camera until the release (DHC).
+			// A drag the press started as a rotation (BeginCameraRotation) turns the camera until the release or a move
+			// with no button held (DHC).
 			if (m_bCurrentlyRotatingTheView)
 			{
 				m_camera.tryRotateCamera(RotationPointerCoord(iMouseX, iMouseY));
