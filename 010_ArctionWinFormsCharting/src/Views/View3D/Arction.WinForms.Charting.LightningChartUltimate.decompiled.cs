@@ -1568,7 +1568,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			return 1.0;
 		}
 
-		private double GetRotationSensitivityRadians()
+		internal double GetRotationSensitivityRadians()
 		{
 			if (m_owner != null)
 			{
@@ -1637,6 +1637,12 @@ namespace Arction.WinForms.Charting.Views.View3D
 				m_camera.SetCameraPanning(chart.m_sizeMouseDragDeltaXY2 * GetRotationSensitivityRadians());
 				m_pointLastDragPos.X = mePosXInView;
 				m_pointLastDragPos.Y = mePosYInView;
+				return true;
+			}
+			// A turn the press started (BeginMouseRotation) follows the pointer, in radians as the press gave it.
+			if (m_enumMouseDragAction == MouseButtonAction3D.Rotate)
+			{
+				m_camera.MouseRotate(new Double2(mePosXInView, mePosYInView) * GetRotationSensitivityRadians());
 				return true;
 			}
 			if (m_enumMouseDragAction != MouseButtonAction3D.None)

@@ -239,6 +239,9 @@ namespace Arction.WinForms.Charting.Views.View3D
                 m_dCamRotationXOnStart = m_camera.m_dRotationX;
                 m_dCamRotationYOnStart = m_camera.m_dRotationY;
                 m_dCamRotationZOnStart = m_camera.m_dRotationZ;
+                // The drag is a turn from here (the move step turns the camera, the release ends it), with the pointer in radians.
+                m_enumMouseDragAction = MouseButtonAction3D.Rotate;
+                m_camera.BeginMouseRotation(d2dPnMouseLocation * GetRotationSensitivityRadians());
 
                 return true;
             }
