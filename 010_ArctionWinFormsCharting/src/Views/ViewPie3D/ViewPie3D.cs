@@ -557,6 +557,12 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       // Repeated events at the same pixel are ignored so that hover state is not recomputed.
       if (this.MoveOnSameCoordinate(x, y))
         return false;
+      // A turn the press started (WQD) follows the pointer, in radians as the press gave it, until the release (OFC).
+      if (this.GBB == MouseButtonAction3D.Rotate)
+      {
+        this.m_camera.MouseRotate(new Double2((double) x, (double) y) * this.GetRotationSensitivityRadians());
+        return true;
+      }
       MouseItemBase activeItem = null;
       if (!this.KBB && this.FS.Item is MouseItemBase)
       {
@@ -797,6 +803,8 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       if (leftButton && this.m_zoomPanOptions.m_mouseButtonActionLeft == MouseButtonAction3DPie.Pan || rightButton && this.m_zoomPanOptions.m_mouseButtonActionRight == MouseButtonAction3DPie.Pan || middleButton && this.m_zoomPanOptions.m_mouseButtonActionMiddle == MouseButtonAction3DPie.Pan)
       {
         this.GBB = MouseButtonAction3D.Pan;
+        // The drag pans the camera's target in the base move step, as the 3D view's pan does, until the release (OFC).
+        this.SetDragAndWheelStartPoints(x, y, MouseButtonAction3D.Pan);
         this.FBB = new PointInt(x, y);
         this.m_vPanZoomStartCamTarget = new SharpDX.Vector3(this.m_camera.m_target.m_fX, this.m_camera.m_target.m_fY, this.m_camera.m_target.m_fZ);
         this.m_vPanZoomStartCamLocation = this.m_camera.VW;
@@ -934,6 +942,8 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       bool handled = false;
       int x = chart.JE;
       int y = chart.KE;
+      // The release ends a turn or pan the press started.
+      this.OFC();
       if (this.O.m_title.m_bVisible && this.O.m_title.m_bMouseInteraction)
         this.HandleMouseUpAction(eventArguments, eventType, outsideGraph, ref notHandledYet, ref handled, this.O.m_title);
       this.HandleHorizontalScrollBarsMouseUp(eventArguments, eventType, outsideGraph, ref notHandledYet, ref handled);
@@ -1083,6 +1093,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
     {
       base.OFC();
       this.O.m_viewPie3D.GBB = MouseButtonAction3D.None;
+      this.O.m_viewPie3D.m_enumMouseDragAction = MouseButtonAction3D.None;
       this.O.m_viewPie3D.KBB = false;
     }
 
@@ -1456,12 +1467,12 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       get { return this.MW; }
     }
 
-    /// <summary>Begins rotating the camera from the given mouse position.</summary>
+    /// <summary>Begins rotating the camera from the given mouse position (pixels; the camera turns by radians).</summary>
     internal void WQD(Double2 mousePosition)
     {
       this.GBB = MouseButtonAction3D.Rotate;
       if (this.m_camera != null)
-        this.m_camera.BeginMouseRotation(mousePosition);
+        this.m_camera.BeginMouseRotation(mousePosition * this.GetRotationSensitivityRadians());
     }
     #endregion
   }
