@@ -102,8 +102,8 @@ namespace Arction.WinForms.Charting.Views.View3D
 
 			if (m_zoomPanOptions.m_mouseWheelAction != AxisMouseWheelAction.Nothing)
 			{
-				int xPixels = chart.m_previousMouseX;
-				int yPixels = chart.m_previousMouseY;
+				int xPixels = chart.m_iMouseX;
+				int yPixels = chart.m_iMouseY;
 
 				this.m_pClientToViewportNDC = ClientToViewportNDC(new Vector2(xPixels, yPixels));
 
