@@ -25,5 +25,22 @@ namespace Arction.WinForms.Charting.Tests
             Assert.True(series.GetXMinMax(out xMin, out xMax));
             Assert.Equal(new double[] { 1, 9 }, new[] { xMin, xMax });
         }
+
+        /// <summary>
+        /// The same three points make the series' point count 3, and the frame's data test (JHC, NZ > 0) lets the
+        /// frame draw it: the count is the line series base's NZ.
+        /// </summary>
+        [Fact]
+        public void NewSeriesCountsThePointsItIsGivenAndIsDrawn()
+        {
+            var series = Uninitialized.Make<FreeformPointLineSeries>();
+            series.m_lockDataPoints = new object();
+            series.m_aPointsWithErrors = new SeriesErrorPoint[0];
+
+            series.Points = new[] { new SeriesPoint(1, 10), new SeriesPoint(5, 50), new SeriesPoint(9, 90) };
+
+            Assert.Equal(3, series.PointCount);
+            Assert.True(series.JHC());
+        }
     }
 }

@@ -26,9 +26,13 @@ namespace Arction.WinForms.Charting.SeriesXY
             set { m_axisY = value; }
         }
 
-        /// <summary>Number of points in use, and the counts of each point array kept while the other is in use.</summary>
-        [NonSerialized]
-        internal int m_iPointCount;
+        /// <summary>Number of points in use (the point count of the line series base, NZ), and the counts of each point
+        /// array kept while the other is in use.</summary>
+        internal int m_iPointCount
+        {
+            get { return NZ; }
+            set { NZ = value; }
+        }
         [NonSerialized]
         internal int m_iPointCountBackup;
         [NonSerialized]
