@@ -50,5 +50,73 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Equal(5, series.m_dFirstSampleTimeStamp + found.MinIndex / series.m_dSamplingFrequency);
             Assert.Equal(179.5f, found.CoordTop, 3);
         }
+
+        /// <summary>
+        /// The frame's line step run 1,000 times more on the same 100 samples, its buffer kept (the step repeats its last
+        /// sample each time): the bundles still hold one entry per drawn pixel column, 100 in one bundle.
+        /// </summary>
+        [Fact]
+        public void RebuildsOfAnUnchangedSeriesRecordNoColumnTwice()
+        {
+            SampleDataSeries series = MakeSeries(100);
+            List<int[]> splits;
+            for (int i = 0; i <= 1000; i++)
+                series.CreateLineDrawData(0, 10, 500, 0, 0, 0, 0, 0, 360, false, out splits, true);
+
+            Assert.Empty(series.listUnidirectionalBundles);
+            Assert.Single(series.listTemporaryBundles);
+            Assert.Equal(100, series.listTemporaryBundles[0].xDataArray.Length);
+        }
+
+        /// <summary>
+        /// One sample per frame on a scrolling X axis of range 10: after 161 frames (X 0..16) the axis stands at 6..16 (the frame
+        /// moved the old line left by 49.9 px per unit the axis moved), and a marker at X 10 (x 199.6) stands on the
+        /// sample of X 10, sample 100, which was recorded at x 499 while the axis stood at 0..10.
+        /// </summary>
+        [Fact]
+        public void MarkerAtX10StandsOnTheSampleAtX10AfterTheAxisScrolls()
+        {
+            SampleDataSeries series = MakeSeries(161);
+            series.m_axisX.m_enumScrollMode = XAxisScrollMode.Scrolling;
+            List<int[]> splits;
+            for (int n = 1; n <= 161; n++)
+            {
+                series.m_iPointsCount = n;
+                series.m_axisX.m_dMinimum = System.Math.Max(0, (n - 1) / 10.0 - 10);
+                series.m_axisX.m_dMaximum = series.m_axisX.m_dMinimum + 10;
+                series.CreateLineDrawData(series.m_axisX.m_dMinimum, series.m_axisX.m_dMaximum, 500, 0, 0, 0, 0, n == 1 ? 1 : 0, 360, false, out splits, true);
+            }
+
+            LineSeriesCoordinateSolveResult found = series.GYD(199.6f, 0);
+
+            Assert.Equal(6, series.m_axisX.m_dMinimum, 9);
+            Assert.Equal(100, found.MinIndex);
+            Assert.Equal(10, series.m_dFirstSampleTimeStamp + found.MinIndex / series.m_dSamplingFrequency);
+        }
+
+        /// <summary>A sample data series of count samples (sample i of value i, 10 per unit) on X 0..10 and Y 0..100.</summary>
+        private static SampleDataSeries MakeSeries(int count)
+        {
+            var series = Uninitialized.Make<SampleDataSeries>();
+            series.m_axisX = Uninitialized.Make<AxisX>();
+            series.m_axisX.m_dMaximum = 10;
+            series.m_axisY = Uninitialized.Make<AxisY>();
+            series.m_axisY.m_dMaximum = 100;
+            series.m_axisY.PAC = true;
+            series.m_axisY.QAC = 360;
+            series.m_chart = Uninitialized.Make<LightningChartUltimate>();
+            series.m_lockDataPoints = new object();
+            typeof(PointLineSeriesBase).GetField("m_lockCursorResolverData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(series, new object());
+            series.listUnidirectionalBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+            series.listTemporaryBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+            series.m_stat = new LineSeriesStat();
+            series.m_iCachedDrawDataIndex = -1;
+            series.m_dSamplingFrequency = 10;
+            series.m_aSamplesDouble = new double[count];
+            for (int i = 0; i < count; i++)
+                series.m_aSamplesDouble[i] = i;
+            series.m_iPointsCount = count;
+            return series;
+        }
     }
 }

@@ -86,6 +86,7 @@ using Arction.WinForms.Charting.Views.ViewXY;
 				// bundle lists are read only while it is held.
 				lock (this.m_lockCursorResolverData)
 				{
+					this.AlignDrawnBundles();
 					//search from unidirectional bundles if result is laying inside
 					//unidirectional bundle.
 					foreach (UnidirectionalBundle<XDataCoordAndIndex> ubundle in this.listUnidirectionalBundles)

@@ -39,36 +39,76 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// coordinate solve searches: one entry per pixel column (its top and bottom Y, first index and point count), a
         /// new bundle where X turns against the axis direction the solve's search follows; page 1 goes to
         /// listUnidirectionalBundles, the others to listTemporaryBundles (the lists the solve selects with 1 and 0).
+        /// The page's list is cleared where the frame draws the line anew (anew: its line buffer was empty); otherwise
+        /// the list goes on from its last column, and the points already recorded (the ones a draw step repeats to join
+        /// the old line) are not recorded again. pixelsPerUnit: the draw step's pixels per X unit, with which a scroll
+        /// moves the bundles (AlignDrawnBundles).
         /// </summary>
-        internal void AddDrawnBundles(PointFloat[] points, int[] pointIndices, int page)
+        internal void AddDrawnBundles(PointFloat[] points, int[] pointIndices, int page, double pixelsPerUnit, bool anew)
         {
             if (points == null)
                 return;
-            bool reversed = DP != null && DP.m_bReversed;
-            List<XDataCoordAndIndex> columns = new List<XDataCoordAndIndex>();
-            List<UnidirectionalBundle<XDataCoordAndIndex>> bundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
-            for (int i = 0; i <= points.Length; i++)
-            {
-                int last = columns.Count - 1;
-                if (i < points.Length && 0 <= last && points[i].X == columns[last].fX)
-                {
-                    XDataCoordAndIndex column = columns[last];
-                    column.fCoordTop = Math.Min(column.fCoordTop, points[i].Y);
-                    column.fCoordBottom = Math.Max(column.fCoordBottom, points[i].Y);
-                    column.ushPointCount++;
-                    columns[last] = column;
-                    continue;
-                }
-                if (0 <= last && (i == points.Length || (reversed ? columns[last].fX < points[i].X : points[i].X < columns[last].fX)))
-                {
-                    bundles.Add(new UnidirectionalBundle<XDataCoordAndIndex> { xDataArray = columns.ToArray(), xMin = Math.Min(columns[0].fX, columns[last].fX), xMax = Math.Max(columns[0].fX, columns[last].fX) });
-                    columns.Clear();
-                }
-                if (i < points.Length)
-                    columns.Add(new XDataCoordAndIndex { fX = points[i].X, fCoordTop = points[i].Y, fCoordBottom = points[i].Y, uiMinIndex = pointIndices[i], ushPointCount = 1 });
-            }
+            bool reversed = DP.m_bReversed;
+            List<UnidirectionalBundle<XDataCoordAndIndex>> list = page == 1 ? listUnidirectionalBundles : listTemporaryBundles;
             lock (m_lockCursorResolverData)
-                (page == 1 ? listUnidirectionalBundles : listTemporaryBundles).AddRange(bundles);
+            {
+                AlignDrawnBundles();
+                m_dBundlesPixelsPerUnit = pixelsPerUnit;
+                if (anew)
+                    list.Clear();
+                List<XDataCoordAndIndex> columns = new List<XDataCoordAndIndex>(list.Count > 0 ? list[list.Count - 1].xDataArray : new XDataCoordAndIndex[0]);
+                if (list.Count > 0)
+                    list.RemoveAt(list.Count - 1);
+                int lastRecordedIndex = columns.Count > 0 ? columns[columns.Count - 1].uiMinIndex + columns[columns.Count - 1].ushPointCount - 1 : -1;
+                for (int i = 0; i <= points.Length; i++)
+                {
+                    if (i < points.Length && pointIndices[i] <= lastRecordedIndex)
+                        continue;
+                    int last = columns.Count - 1;
+                    if (i < points.Length && 0 <= last && points[i].X == columns[last].fX)
+                    {
+                        XDataCoordAndIndex column = columns[last];
+                        column.fCoordTop = Math.Min(column.fCoordTop, points[i].Y);
+                        column.fCoordBottom = Math.Max(column.fCoordBottom, points[i].Y);
+                        column.ushPointCount++;
+                        columns[last] = column;
+                        continue;
+                    }
+                    if (0 <= last && (i == points.Length || (reversed ? columns[last].fX < points[i].X : points[i].X < columns[last].fX)))
+                    {
+                        list.Add(new UnidirectionalBundle<XDataCoordAndIndex> { xDataArray = columns.ToArray(), xMin = Math.Min(columns[0].fX, columns[last].fX), xMax = Math.Max(columns[0].fX, columns[last].fX) });
+                        columns.Clear();
+                    }
+                    if (i < points.Length)
+                        columns.Add(new XDataCoordAndIndex { fX = points[i].X, fCoordTop = points[i].Y, fCoordBottom = points[i].Y, uiMinIndex = pointIndices[i], ushPointCount = 1 });
+                }
+            }
+        }
+
+        /// <summary>The X axis minimum and pixels per X unit of the bundles' screen X.</summary>
+        [NonSerialized]
+        internal double m_dBundlesXMin;
+        [NonSerialized]
+        internal double m_dBundlesPixelsPerUnit;
+
+        /// <summary>
+        /// Moves the bundles with the line when a scrolling X axis has moved since they were recorded, as the frame moves
+        /// the old line by the pixels between the old and new range (DrawPointLineSeries), so they stand where it is shown.
+        /// </summary>
+        internal void AlignDrawnBundles()
+        {
+            float shift = (float)((m_dBundlesXMin - DP.m_dMinimum) * m_dBundlesPixelsPerUnit * (DP.m_bReversed ? -1 : 1));
+            m_dBundlesXMin = DP.m_dMinimum;
+            if (DP.m_enumScrollMode != XAxisScrollMode.Scrolling || shift == 0)
+                return;
+            foreach (List<UnidirectionalBundle<XDataCoordAndIndex>> list in new[] { listUnidirectionalBundles, listTemporaryBundles })
+                foreach (UnidirectionalBundle<XDataCoordAndIndex> bundle in list)
+                {
+                    bundle.xMin += shift;
+                    bundle.xMax += shift;
+                    for (int i = 0; i < bundle.xDataArray.Length; i++)
+                        bundle.xDataArray[i].fX += shift;
+                }
         }
 
         /// <summary>Drops the drawn bundles and the draw data.</summary>

@@ -591,7 +591,8 @@ namespace Arction.WinForms.Charting.SeriesXY
 				m_stat.VisiblePointCount = pointCount;
 
 				Array.Resize(ref drawDataPoints, iDrawDataIndex);
-				AddDrawnBundles(drawDataPoints, pointIndices, _pointWidth);
+				// The pre-calculated start offset is the frame's addStart, set where its buffer was empty (the line drawn anew).
+				AddDrawnBundles(drawDataPoints, pointIndices, _pointWidth, fHelper, _iPreCalcedStartDrawOffsetInDrawDataPoints != 0);
 			}
 			return drawDataPoints;
 		}
