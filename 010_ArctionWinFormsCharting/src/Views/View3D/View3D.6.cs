@@ -31,12 +31,21 @@ namespace Arction.WinForms.Charting.Views.View3D
     public partial class View3D : View3DBase
     {
 
-#if VIEW3D_OTHER_BUILD // the other build's zoom box drawn on the mouse planes (Create3DBoxTube with its line style); nothing calls it in this build
-        internal override void UpdateZoomBox(int xPos, int yPos)
+        /// <summary>A zoom drag's move (View3DBase.MouseMoved) draws the zoom box to the pointer.</summary>
+        internal override void DoMouseWheelZoomPerspective(int mouseX, int mouseY)
+        {
+            UpdateZoomBox(mouseX, mouseY);
+        }
+
+        /// <summary>
+        /// The zoom box from the press (m_pnMouseDownCoord, its plane hit NAB) to the pointer: its corners
+        /// (m_pos3DMouseDown, m_pos3DCurrent) and style (m_zoomBoxStyle), which the release (MouseUp) zooms to.
+        /// </summary>
+        internal void UpdateZoomBox(int xPos, int yPos)
         {
             // Cleared first so any early return below leaves no zoom box drawn for this mouse
             // position.
-            m_drawnZoomBoxStyle = ZoomBoxStyle.None;
+            m_zoomBoxStyle = ZoomBoxStyle.None;
 
             //Zoom box style ZOOM OUT or NO ZOOM but is no valid mode; Return;
             if (xPos < m_pnMouseDownCoord.X && m_zoomPanOptions.m_rightToLeftZoomAction == RightToLeftZoomAction3D.None)
@@ -62,18 +71,18 @@ namespace Arction.WinForms.Charting.Views.View3D
             }
 
             //XY
-            if (m_mouseButtonActionActive == MouseButtonAction3D.ZoomXY)
+            if (m_currentMouseButtonAction == MouseButtonAction3D.ZoomXY)
             {
                 SharpDXMathVector3 vec1;
 
-                if (!ZoomXYMouseToPlanePos(ref m_zoomRay, out vec1))
+                if (!ZoomXYMouseToPlanePos(ref m_rayMouseWorldSpace, out vec1))
                     return;
 
                 // Z min and max are the half depths with opposite signs, so the XY box spans the
                 // whole depth of the graph. The Y, Z and YZ modes below do the same for their free
                 // axes.
-                m_zoomRectMax.Z = -fInnerBoxHalfZ;
-                m_zoomRectMin.Z = fInnerBoxHalfZ;
+                m_pos3DMouseDown.Z = -fInnerBoxHalfZ;
+                m_pos3DCurrent.Z = fInnerBoxHalfZ;
 
                 // Clamps the hit point into the box from -half to +half of each dimension on the
                 // plane axes, so the rectangle cannot extend outside the graph.
@@ -85,31 +94,31 @@ namespace Arction.WinForms.Charting.Views.View3D
                     if (vec1.Y > fInnerBoxHalfY) vec1.Y = fInnerBoxHalfY;
                 }
 
-                // Min and max are named by how they are filled, not by size: on the X axis, Max
-                // takes the smaller value and Min the larger.
-                if (m_vec3MenuPosition.X < vec1.X)
+                // The corners are named by where they are filled, not by size: on the X axis,
+                // m_pos3DMouseDown takes the smaller value and m_pos3DCurrent the larger.
+                if (NAB.X < vec1.X)
                 {
-                    m_zoomRectMax.X = m_vec3MenuPosition.X;
-                    m_zoomRectMax.Y = m_vec3MenuPosition.Y;
-                    m_zoomRectMin.X = vec1.X;
-                    m_zoomRectMin.Y = vec1.Y;
+                    m_pos3DMouseDown.X = NAB.X;
+                    m_pos3DMouseDown.Y = NAB.Y;
+                    m_pos3DCurrent.X = vec1.X;
+                    m_pos3DCurrent.Y = vec1.Y;
                 }
                 else
                 {
-                    m_zoomRectMax.X = vec1.X;
-                    m_zoomRectMax.Y = vec1.Y;
-                    m_zoomRectMin.X = m_vec3MenuPosition.X;
-                    m_zoomRectMin.Y = m_vec3MenuPosition.Y;
+                    m_pos3DMouseDown.X = vec1.X;
+                    m_pos3DMouseDown.Y = vec1.Y;
+                    m_pos3DCurrent.X = NAB.X;
+                    m_pos3DCurrent.Y = NAB.Y;
                 }
             }
             //XZ
-            else if (m_mouseButtonActionActive == MouseButtonAction3D.ZoomXZ)
+            else if (m_currentMouseButtonAction == MouseButtonAction3D.ZoomXZ)
             {
                 drawPlane3DZoomBox = Plane3D.XZ;
 
                 SharpDXMathVector3 position;
 
-                if (!ZoomXZMouseToPlanePos(ref m_zoomRay, out position))
+                if (!ZoomXZMouseToPlanePos(ref m_rayMouseWorldSpace, out position))
                     return;
 
                 if (m_zoomPanOptions.m_bLimitZoomInsideGraph)
@@ -121,32 +130,32 @@ namespace Arction.WinForms.Charting.Views.View3D
                 }
 
                 // Y is fixed to the full height, so XZ zoom affects only the X and Z ranges.
-                m_zoomRectMax.Y = fInnerBoxHalfY;
-                m_zoomRectMin.Y = -fInnerBoxHalfY;
+                m_pos3DMouseDown.Y = fInnerBoxHalfY;
+                m_pos3DCurrent.Y = -fInnerBoxHalfY;
 
-                if (m_vec3MenuPosition.X < position.X)
+                if (NAB.X < position.X)
                 {
-                    m_zoomRectMax.X = m_vec3MenuPosition.X;
-                    m_zoomRectMax.Z = m_vec3MenuPosition.Z;
-                    m_zoomRectMin.X = position.X;
-                    m_zoomRectMin.Z = position.Z;
+                    m_pos3DMouseDown.X = NAB.X;
+                    m_pos3DMouseDown.Z = NAB.Z;
+                    m_pos3DCurrent.X = position.X;
+                    m_pos3DCurrent.Z = position.Z;
                 }
                 else
                 {
-                    m_zoomRectMax.X = position.X;
-                    m_zoomRectMax.Z = position.Z;
-                    m_zoomRectMin.X = m_vec3MenuPosition.X;
-                    m_zoomRectMin.Z = m_vec3MenuPosition.Z;
+                    m_pos3DMouseDown.X = position.X;
+                    m_pos3DMouseDown.Z = position.Z;
+                    m_pos3DCurrent.X = NAB.X;
+                    m_pos3DCurrent.Z = NAB.Z;
                 }
             }
             //YZ
-            else if (m_mouseButtonActionActive == MouseButtonAction3D.ZoomYZ)
+            else if (m_currentMouseButtonAction == MouseButtonAction3D.ZoomYZ)
             {
                 drawPlane3DZoomBox = Plane3D.YZ;
 
                 SharpDXMathVector3 position;
 
-                if (!ZoomYZMouseToPlanePos(ref m_zoomRay, out position))
+                if (!ZoomYZMouseToPlanePos(ref m_rayMouseWorldSpace, out position))
                     return;
 
                 if (m_zoomPanOptions.m_bLimitZoomInsideGraph)
@@ -158,39 +167,39 @@ namespace Arction.WinForms.Charting.Views.View3D
                 }
 
                 // X is fixed to the full width, so YZ zoom affects only the Y and Z ranges.
-                m_zoomRectMax.X = -fInnerBoxHalfX;
-                m_zoomRectMin.X = fInnerBoxHalfX;
+                m_pos3DMouseDown.X = -fInnerBoxHalfX;
+                m_pos3DCurrent.X = fInnerBoxHalfX;
 
-                // The YZ mode orders the other way: the larger Y goes to Max, and Z follows the
+                // The YZ mode orders the other way: the larger Y goes to m_pos3DMouseDown, and Z follows the
                 // point that Y came from.
-                if (m_vec3MenuPosition.Y < position.Y)
+                if (NAB.Y < position.Y)
                 {
-                    m_zoomRectMax.Y = position.Y;
-                    m_zoomRectMax.Z = position.Z;
-                    m_zoomRectMin.Y = m_vec3MenuPosition.Y;
-                    m_zoomRectMin.Z = m_vec3MenuPosition.Z;
+                    m_pos3DMouseDown.Y = position.Y;
+                    m_pos3DMouseDown.Z = position.Z;
+                    m_pos3DCurrent.Y = NAB.Y;
+                    m_pos3DCurrent.Z = NAB.Z;
                 }
                 else
                 {
-                    m_zoomRectMax.Y = m_vec3MenuPosition.Y;
-                    m_zoomRectMax.Z = m_vec3MenuPosition.Z;
-                    m_zoomRectMin.Y = position.Y;
-                    m_zoomRectMin.Z = position.Z;
+                    m_pos3DMouseDown.Y = NAB.Y;
+                    m_pos3DMouseDown.Z = NAB.Z;
+                    m_pos3DCurrent.Y = position.Y;
+                    m_pos3DCurrent.Z = position.Z;
                 }
             }
             //X
-            else if (m_mouseButtonActionActive == MouseButtonAction3D.ZoomX)
+            else if (m_currentMouseButtonAction == MouseButtonAction3D.ZoomX)
             {
                 SharpDXMathVector3 positionX;
 
-                // A single-axis zoom has no plane of its own. It reuses the plane of the preceding
-                // two-axis action, m_mouseButtonActionOld, and returns if that action was a
+                // A single-axis zoom has no plane of its own. It reuses the plane the press hit
+                // (OAB, IsMouseOverZoomZone), and returns if that was a
                 // different plane or the ray misses it.
-                if (m_mouseButtonActionOld == MouseButtonAction3D.ZoomXZ && ZoomXZMouseToPlanePos(ref m_zoomRay, out positionX))
+                if (OAB == MouseButtonAction3D.ZoomXZ && ZoomXZMouseToPlanePos(ref m_rayMouseWorldSpace, out positionX))
                 {
                     drawPlane3DZoomBox = Plane3D.XZ;
                 }
-                else if (m_mouseButtonActionOld == MouseButtonAction3D.ZoomXY && ZoomXYMouseToPlanePos(ref m_zoomRay, out positionX))
+                else if (OAB == MouseButtonAction3D.ZoomXY && ZoomXYMouseToPlanePos(ref m_rayMouseWorldSpace, out positionX))
                 {
                     drawPlane3DZoomBox = Plane3D.XY;
                 }
@@ -207,35 +216,35 @@ namespace Arction.WinForms.Charting.Views.View3D
                     if (positionX.X > fInnerBoxHalfX) positionX.X = fInnerBoxHalfX;
                 }
 
-                if (m_vec3MenuPosition.X < positionX.X)
+                if (NAB.X < positionX.X)
                 {
-                    m_zoomRectMax.X = m_vec3MenuPosition.X;
-                    m_zoomRectMin.X = positionX.X;
+                    m_pos3DMouseDown.X = NAB.X;
+                    m_pos3DCurrent.X = positionX.X;
                 }
                 else
                 {
-                    m_zoomRectMax.X = positionX.X;
-                    m_zoomRectMin.X = m_vec3MenuPosition.X;
+                    m_pos3DMouseDown.X = positionX.X;
+                    m_pos3DCurrent.X = NAB.X;
                 }
 
                 // The two unzoomed axes always cover the full graph extent.
-                m_zoomRectMax.Y = fInnerBoxHalfY;
-                m_zoomRectMax.Z = -fInnerBoxHalfZ;
-                m_zoomRectMin.Y = -fInnerBoxHalfY;
-                m_zoomRectMin.Z = fInnerBoxHalfZ;
+                m_pos3DMouseDown.Y = fInnerBoxHalfY;
+                m_pos3DMouseDown.Z = -fInnerBoxHalfZ;
+                m_pos3DCurrent.Y = -fInnerBoxHalfY;
+                m_pos3DCurrent.Z = fInnerBoxHalfZ;
             }
             //Y
-            else if (m_mouseButtonActionActive == MouseButtonAction3D.ZoomY)
+            else if (m_currentMouseButtonAction == MouseButtonAction3D.ZoomY)
             {
                 SharpDXMathVector3 positionY;
 
-                // Y zoom picks its plane from the previous action, either XY or YZ; any other
-                // previous action ends the update without a box.
-                if (m_mouseButtonActionOld == MouseButtonAction3D.ZoomXY && ZoomXYMouseToPlanePos(ref m_zoomRay, out positionY))
+                // Y zoom picks its plane from the press's plane, either XY or YZ; any other
+                // plane ends the update without a box.
+                if (OAB == MouseButtonAction3D.ZoomXY && ZoomXYMouseToPlanePos(ref m_rayMouseWorldSpace, out positionY))
                 {
                     drawPlane3DZoomBox = Plane3D.XY;
                 }
-                else if (m_mouseButtonActionOld == MouseButtonAction3D.ZoomYZ && ZoomYZMouseToPlanePos(ref m_zoomRay, out positionY))
+                else if (OAB == MouseButtonAction3D.ZoomYZ && ZoomYZMouseToPlanePos(ref m_rayMouseWorldSpace, out positionY))
                 {
                     drawPlane3DZoomBox = Plane3D.YZ;
                 }
@@ -251,33 +260,33 @@ namespace Arction.WinForms.Charting.Views.View3D
                 }
 
 
-                if (m_vec3MenuPosition.Y < positionY.Y)
+                if (NAB.Y < positionY.Y)
                 {
-                    m_zoomRectMax.Y = m_vec3MenuPosition.Y;
-                    m_zoomRectMin.Y = positionY.Y;
+                    m_pos3DMouseDown.Y = NAB.Y;
+                    m_pos3DCurrent.Y = positionY.Y;
                 }
                 else
                 {
-                    m_zoomRectMax.Y = positionY.Y;
-                    m_zoomRectMin.Y = m_vec3MenuPosition.Y;
+                    m_pos3DMouseDown.Y = positionY.Y;
+                    m_pos3DCurrent.Y = NAB.Y;
                 }
 
-                m_zoomRectMax.X = -fInnerBoxHalfX;
-                m_zoomRectMax.Z = -fInnerBoxHalfZ;
-                m_zoomRectMin.X = fInnerBoxHalfX;
-                m_zoomRectMin.Z = fInnerBoxHalfZ;
+                m_pos3DMouseDown.X = -fInnerBoxHalfX;
+                m_pos3DMouseDown.Z = -fInnerBoxHalfZ;
+                m_pos3DCurrent.X = fInnerBoxHalfX;
+                m_pos3DCurrent.Z = fInnerBoxHalfZ;
             }
             //Z
-            else if (m_mouseButtonActionActive == MouseButtonAction3D.ZoomZ)
+            else if (m_currentMouseButtonAction == MouseButtonAction3D.ZoomZ)
             {
                 SharpDXMathVector3 positionZ;
 
-                // Z zoom picks its plane from the previous action, either XZ or YZ.
-                if (m_mouseButtonActionOld == MouseButtonAction3D.ZoomXZ && ZoomXZMouseToPlanePos(ref m_zoomRay, out positionZ))
+                // Z zoom picks its plane from the press's plane, either XZ or YZ.
+                if (OAB == MouseButtonAction3D.ZoomXZ && ZoomXZMouseToPlanePos(ref m_rayMouseWorldSpace, out positionZ))
                 {
                     drawPlane3DZoomBox = Plane3D.XZ;
                 }
-                else if (m_mouseButtonActionOld == MouseButtonAction3D.ZoomYZ && ZoomYZMouseToPlanePos(ref m_zoomRay, out positionZ))
+                else if (OAB == MouseButtonAction3D.ZoomYZ && ZoomYZMouseToPlanePos(ref m_rayMouseWorldSpace, out positionZ))
                 {
                     drawPlane3DZoomBox = Plane3D.YZ;
                 }
@@ -292,22 +301,22 @@ namespace Arction.WinForms.Charting.Views.View3D
                     if (positionZ.Z > fInnerBoxHalfZ) positionZ.Z = fInnerBoxHalfZ;
                 }
 
-                if (m_vec3MenuPosition.Z < positionZ.Z)
+                if (NAB.Z < positionZ.Z)
                 {
-                    m_zoomRectMax.Z = m_vec3MenuPosition.Z;
-                    m_zoomRectMin.Z = positionZ.Z;
+                    m_pos3DMouseDown.Z = NAB.Z;
+                    m_pos3DCurrent.Z = positionZ.Z;
                 }
                 else
                 {
-                    m_zoomRectMax.Z = positionZ.Z;
-                    m_zoomRectMin.Z = m_vec3MenuPosition.Z;
+                    m_pos3DMouseDown.Z = positionZ.Z;
+                    m_pos3DCurrent.Z = NAB.Z;
                 }
 
 
-                m_zoomRectMax.X = -fInnerBoxHalfX;
-                m_zoomRectMax.Y = -fInnerBoxHalfY;
-                m_zoomRectMin.X = fInnerBoxHalfX;
-                m_zoomRectMin.Y = fInnerBoxHalfY;
+                m_pos3DMouseDown.X = -fInnerBoxHalfX;
+                m_pos3DMouseDown.Y = -fInnerBoxHalfY;
+                m_pos3DCurrent.X = fInnerBoxHalfX;
+                m_pos3DCurrent.Y = fInnerBoxHalfY;
             }
 
 
@@ -315,38 +324,38 @@ namespace Arction.WinForms.Charting.Views.View3D
             // draws a cross around the area; every other case draws the zoom-in zone.
             if (xPos < m_pnMouseDownCoord.X && m_zoomPanOptions.m_rightToLeftZoomAction == RightToLeftZoomAction3D.ZoomOut)
             {
-                m_drawnZoomBoxStyle = ZoomBoxStyle.CrossAroundArea;
+                m_zoomBoxStyle = ZoomBoxStyle.ZoomDone;
             }
             else
             {
-                m_drawnZoomBoxStyle = ZoomBoxStyle.ZoomInZone;
+                m_zoomBoxStyle = ZoomBoxStyle.ZoomXY;
             }
 
             //ZoomInZone
-            if (m_drawnZoomBoxStyle == ZoomBoxStyle.ZoomInZone)
+            if (m_zoomBoxStyle == ZoomBoxStyle.ZoomXY)
             {
                 // The geometry is rebuilt on every mouse move into the reused draw data buffers,
                 // using the zoom-in edge line style.
-                ChartArea3D.m_rd.Create3DBoxTube(ref m_drawDataZoomBox, ref m_drawDataZoomBoxDistortion, m_drawnZoomBoxStyle,
+                ChartArea3D.m_rd.Create3DBoxTube(ref m_drawDataZoomBox, ref m_drawDataZoomBoxDistortion, m_zoomBoxStyle,
                                                 m_zoomPanOptions.m_bDrawFrontCrossWhenZoomingOut,
-                                            m_zoomRectMin, m_zoomRectMax, m_zoomPanOptions.m_colorZoomBox.ToArgb(),
+                                            m_pos3DCurrent, m_pos3DMouseDown, m_zoomPanOptions.m_colorZoomBox.ToArgb(),
                                             m_zoomPanOptions.m_lineStyleEdgeZoomIn.m_enumPattern,
                                             m_zoomPanOptions.m_lineStyleEdgeZoomIn.m_iPatternScale,
                                             m_zoomPanOptions.m_lineStyleEdgeZoomIn.m_enumAntiAliasing,
-                                            m_zoomPanOptions.m_lineStyleEdgeZoomIn.Thickness,
+                                            m_zoomPanOptions.m_lineStyleEdgeZoomIn.DrawColor,
                                             drawPlane3DZoomBox);
             }
             //ZoomOut
             else
             {
                 // Same geometry as above, but drawn with the zoom-out edge line style.
-                ChartArea3D.m_rd.Create3DBoxTube(ref m_drawDataZoomBox, ref m_drawDataZoomBoxDistortion, m_drawnZoomBoxStyle,
+                ChartArea3D.m_rd.Create3DBoxTube(ref m_drawDataZoomBox, ref m_drawDataZoomBoxDistortion, m_zoomBoxStyle,
                                                 m_zoomPanOptions.m_bDrawFrontCrossWhenZoomingOut,
-                                            m_zoomRectMin, m_zoomRectMax, m_zoomPanOptions.m_colorZoomBox.ToArgb(),
+                                            m_pos3DCurrent, m_pos3DMouseDown, m_zoomPanOptions.m_colorZoomBox.ToArgb(),
                                             m_zoomPanOptions.m_lineStyleEdgeZoomOut.m_enumPattern,
                                             m_zoomPanOptions.m_lineStyleEdgeZoomOut.m_iPatternScale,
                                             m_zoomPanOptions.m_lineStyleEdgeZoomOut.m_enumAntiAliasing,
-                                            m_zoomPanOptions.m_lineStyleEdgeZoomOut.Thickness,
+                                            m_zoomPanOptions.m_lineStyleEdgeZoomOut.DrawColor,
                                             drawPlane3DZoomBox);
             }
 
@@ -364,15 +373,15 @@ namespace Arction.WinForms.Charting.Views.View3D
             // This uses the Z = -depth/2 face, whose outward normal points along -Z.
             SharpDXMathPlane planeXY = new SharpDXMathPlane(new SharpDXMathVector3(0f, 0f, -m_dimensions.m_fZ / 2), new SharpDXMathVector3(0f, 0f, -1f));
 
-            // The angle is measured against the reversed mouse ray. It is taken from
-            // m_rayMousePosition, not from the ray argument, so both rays are expected to share a
-            // direction.
-            double d = RenderingGlobals.VectorAngleBetweenVectorsInRad(-m_rayMousePosition.Direction, planeXY.Normal);
+            // The angle is measured against the reversed mouse ray. It is taken from the
+            // press's ray MAB, not from the ray argument, so the face is the one turned toward
+            // the camera at the press.
+            double d = (-MAB.Direction).AngleBetween(planeXY.Normal);
 
             // An angle above 90 degrees means the -Z face points away from the viewer, so the
             // opposite +Z face is used instead. The zoom therefore always lands on the face turned
             // toward the camera.
-            if (d > (Math.PI / 2))
+            if (d > 90)
             {
                 planeXY = new SharpDXMathPlane(new SharpDXMathVector3(0f, 0f, m_dimensions.m_fZ / 2), new SharpDXMathVector3(0f, 0f, 1f));
             }
@@ -394,9 +403,9 @@ namespace Arction.WinForms.Charting.Views.View3D
             // top one is turned away from the viewer.
             SharpDXMathPlane planeXZ = new SharpDXMathPlane(new SharpDXMathVector3(0f, m_dimensions.m_fY / 2, 0f), new SharpDXMathVector3(0f, 1f, 0f));
 
-            double d = RenderingGlobals.VectorAngleBetweenVectorsInRad(-m_rayMousePosition.Direction, planeXZ.Normal);
+            double d = (-MAB.Direction).AngleBetween(planeXZ.Normal);
 
-            if (d > (Math.PI / 2))
+            if (d > 90)
             {
                 planeXZ = new SharpDXMathPlane(new SharpDXMathVector3(0f, -m_dimensions.m_fY / 2, 0f), new SharpDXMathVector3(0f, -1f, 0f));
             }
@@ -417,16 +426,15 @@ namespace Arction.WinForms.Charting.Views.View3D
             // because the normal has no Z component.
             SharpDXMathPlane planeYZ = new SharpDXMathPlane(new SharpDXMathVector3(-m_dimensions.m_fX / 2, 0f, -m_dimensions.m_fZ / 2), new SharpDXMathVector3(-1f, 0f, 0f));
 
-            double d = RenderingGlobals.VectorAngleBetweenVectorsInRad(-m_rayMousePosition.Direction, planeYZ.Normal);
+            double d = (-MAB.Direction).AngleBetween(planeYZ.Normal);
 
-            if (d > (Math.PI / 2))
+            if (d > 90)
             {
                 planeYZ = new SharpDXMathPlane(new SharpDXMathVector3(m_dimensions.m_fX / 2, 0f, -m_dimensions.m_fZ / 2), new SharpDXMathVector3(1f, 0f, 0f));
             }
 
             return planeYZ.Intersects(ref ray, out vec3IntersectYZ);
         }
-#endif
 
 #if VIEW3D_OTHER_BUILD // the other build's own 3D frame (ChartArea3D, m_viewMain3D.DoRender3D, textures rebuilt after a device reset, view resize); nothing calls it in this build (the chart draws the 3D view in LightningChartUltimate.10.cs)
         /// <summary>

@@ -24,17 +24,13 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal MouseButtonAction3D OAB;
         internal System.Collections.Generic.List<HitData> PW;
         internal List<WallBase> WZ;
-        internal Ray m_zoomRay;
         internal PointDouble3D m_moveStartPoint;
         internal MouseButtonAction3D m_mouseActionWhilePressed;
         internal MouseItemBase m_lastMousedOverItem;
         internal MouseItemHandle VAB;
-        internal MouseButtonAction3D m_mouseButtonActionActive;
-        internal MouseButtonAction3D m_mouseButtonActionOld;
         internal int EAB;
         internal int FAB;
         internal int GAB;
-        internal ZoomBoxStyle m_drawnZoomBoxStyle;
         internal RectangleF ChartArea;
         internal Plane m_movePlane;
         internal MouseItemBase m_lastMouseOverObject;
@@ -66,12 +62,8 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal Ray MAB;
         internal Vector3 NAB;
 
-        /// <summary>Corners of the zoom box and where the zoom started, in world coordinates.</summary>
-        internal Vector3 m_zoomRectMin;
-        internal Vector3 m_zoomRectMax;
-        internal Vector3 m_vec3MenuPosition;
-
-        /// <summary>The mouse at the press and now, in world coordinates; the zoom box in axis values.</summary>
+        /// <summary>Corners of the zoom box in world coordinates (the press's plane hit and the pointer's, UpdateZoomBox); the
+        /// zoom box in axis values.</summary>
         internal Vector3 m_pos3DMouseDown;
         internal Vector3 m_pos3DCurrent;
         internal PointDouble3D m_pos3DMouseUp;
@@ -85,7 +77,6 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <summary>The mouse ray in world space (the last mouse event's).</summary>
         internal Ray m_pos3D;
         internal Ray m_rayMouseWorldSpace;
-        internal Ray m_rayMousePosition;
 
         /// <summary>The mouse position in the viewport's normalized device coordinates.</summary>
         internal Vector2 m_pClientToViewportNDC;

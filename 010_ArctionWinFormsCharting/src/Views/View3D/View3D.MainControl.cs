@@ -267,8 +267,10 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             m_eMouseButtonOperation = m_eMouseButtonAction = m_currentMouseButtonAction = action;
             MouseButtonActionPanZoomStarted(x, y, action);
-            // A pan drags with the mouse (View3DBase.MouseMoved) until the button is released (MouseUp).
-            if (action == MouseButtonAction3D.Pan || action == MouseButtonAction3D.PanPrimaryXY || action == MouseButtonAction3D.PanPrimaryXZ || action == MouseButtonAction3D.PanPrimaryYZ)
+            // A pan or a zoom drags with the mouse (View3DBase.MouseMoved: a pan moves, a zoom draws its box, UpdateZoomBox)
+            // until the button is released (MouseUp).
+            if (action == MouseButtonAction3D.Pan || action == MouseButtonAction3D.PanPrimaryXY || action == MouseButtonAction3D.PanPrimaryXZ || action == MouseButtonAction3D.PanPrimaryYZ
+                || action == MouseButtonAction3D.ZoomXY || action == MouseButtonAction3D.ZoomXZ || action == MouseButtonAction3D.ZoomYZ || action == MouseButtonAction3D.ZoomX || action == MouseButtonAction3D.ZoomY || action == MouseButtonAction3D.ZoomZ)
                 m_enumMouseDragAction = action;
         }
 
