@@ -442,10 +442,12 @@ namespace Arction.Wpf.Charting
     /// </summary>
     public enum TargetCrossHair
     {
-        Off = 0,
+        // Auto is 0, the state a 3D annotation's field starts in (Annotation3DBase.m_eTargetCrosshair has no initializer).
+        Off = 2,
         On = 1,
-        Auto = 2,
-        TurnOffOn = 3,
+        Auto = 0,
+        // 025's 3D annotation frame spells Auto so (011's twin of the step, 010's and 034's test Auto there).
+        TurnOffOn = Auto,
     }
 
     /// <summary>
@@ -805,8 +807,9 @@ namespace Arction.Wpf.Charting
     /// </summary>
     public enum SeriesEventMarkerHorizontalPosition
     {
-        AtXValue = 0,
-        SnapToPoints = 1,
+        // SnapToPoints is 0, the state a series marker's field starts in (SeriesEventMarker.m_enumHorizPosition has no initializer).
+        AtXValue = 1,
+        SnapToPoints = 0,
     }
 
     /// <summary>
@@ -985,9 +988,10 @@ namespace Arction.Wpf.Charting
     /// </summary>
     public enum PieTitleStyle
     {
-        Values = 0,
+        // Titles is 0, the state a pie view's field starts in (ViewPie3D.m_titlesStyle has no initializer).
+        Values = 2,
         Percents = 1,
-        Titles = 2,
+        Titles = 0,
     }
 
     /// <summary>
@@ -1353,10 +1357,11 @@ namespace Arction.Wpf.Charting
     /// </summary>
     public enum MultiTouchZoomDirection
     {
-        XAxis = 0,
+        // Rails is 0, the state the zoom options' field starts in (ZoomPanOptions.m_multiTouchZoomDirection has no initializer).
+        XAxis = 3,
         YAxis = 1,
         Free = 2,
-        Rails = 3,
+        Rails = 0,
     }
 
     /// <summary>
