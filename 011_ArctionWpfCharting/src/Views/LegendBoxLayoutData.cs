@@ -12,7 +12,7 @@ namespace Arction.Wpf.Charting.Views
         /// <summary>Width of the inset label texts.</summary>
         internal readonly float InsetLabelStringSize;
 
-        internal int ColumnCount;
+        internal int ColumnCount = 1;
         internal int RowCount;
         internal int ColumnWidth;
         internal int RowHeight;
