@@ -3200,17 +3200,18 @@ namespace Arction.RenderingDefinitions
 		[Description("Edge lines drawn as a tube.")]
 		EdgeTube = 2,
 		// The states of the 3D view's zoom box that the WinForms chart keeps in the same type (written for it from
-		// its uses).
+		// its uses): hidden is no box, a zoom-in box is drawn as the tube and a zoom-out cross as the edges, the
+		// styles the engines draw (Create3DBoxTube) and the release zooms by.
 		[Description("Zoom box hidden.")]
-		Invisible = 3,
+		Invisible = None,
 		[Description("Zoom box over the zoom zone.")]
-		ZoomInZone = 4,
+		ZoomInZone = EdgeTube,
 		[Description("Zoom box in the XY plane.")]
-		ZoomXY = 5,
+		ZoomXY = EdgeTube,
 		[Description("Cross around the zoom area.")]
-		CrossAroundArea = 6,
+		CrossAroundArea = Edge,
 		[Description("Zoom done.")]
-		ZoomDone = 7,
+		ZoomDone = Edge,
 		// The charts' 3D views name the styles by the zoom they draw: a box of the new range (Box, Range), a
 		// shrinking cross when zooming out (CrossShrinking, Zoom), none yet (Default, NONE).
 		Box = EdgeTube,

@@ -13,7 +13,8 @@ namespace Arction.WinForms.Charting.Tests
         /// the drag, so the move step goes on to the drag zoom (DoMouseWheelSpecific, which stops at the ChartNode
         /// owner, calls DoMouseWheelZoomPerspective). A move of 3 by 3 pixels stays inside the 4 x 4 threshold and
         /// draws no box; at (200, 160), with the pointer's ray through (30, 20), the box runs from the press's hit to
-        /// the pointer's on the box's front face, across the whole depth, in the style the release zooms to. The view,
+        /// the pointer's on the box's front face, across the whole depth, in the style the release zooms to and the
+        /// frame draws (JAB: the engine's box tube). The view,
         /// chart, camera and options are made without their constructors.
         /// </summary>
         [Fact]
@@ -46,6 +47,7 @@ namespace Arction.WinForms.Charting.Tests
             view.m_rayMouseWorldSpace = new Ray(new Vector3(30, 20, -200), Vector3.UnitZ);
             view.DoMouseWheelZoomPerspective(200, 160);
             Assert.Equal(ZoomBoxStyle.ZoomXY, view.m_zoomBoxStyle);
+            Assert.Equal(ZoomBoxStyle.EdgeTube, view.JAB);
             Assert.Equal(new Vector3(-20, -10, -50), view.m_pos3DMouseDown);
             Assert.Equal(new Vector3(30, 20, 50), view.m_pos3DCurrent);
         }

@@ -81,8 +81,13 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <summary>The mouse position in the viewport's normalized device coordinates.</summary>
         internal Vector2 m_pClientToViewportNDC;
 
-        /// <summary>Style of the zoom box drawn now.</summary>
-        internal ZoomBoxStyle JAB = ZoomBoxStyle.Invisible;
+        /// <summary>Style of the zoom box drawn now: the zoom box's style (m_zoomBoxStyle), which the drag sets and the
+        /// release clears.</summary>
+        internal ZoomBoxStyle JAB
+        {
+            get { return m_zoomBoxStyle; }
+            set { m_zoomBoxStyle = value; }
+        }
 
         /// <summary>Draw data of the zoom box.</summary>
         internal DrawData m_drawDataZoomBox;
