@@ -6,7 +6,7 @@ namespace A
 {
     internal static class EK
     {
-        /// <summary>Angle in degrees between two vectors (0 when either has zero length).</summary>
+        /// <summary>Angle in radians between two vectors (0 when either has zero length), as the zoom box's wall choice compares it with π/2.</summary>
         internal static double J(Vector3 a, Vector3 b)
         {
             double lengths = (double)a.Length() * b.Length();
@@ -16,7 +16,7 @@ namespace A
             }
             double cosine = Vector3.Dot(a, b) / lengths;
             cosine = Math.Max(-1.0, Math.Min(1.0, cosine));
-            return Math.Acos(cosine) * 180.0 / Math.PI;
+            return Math.Acos(cosine);
         }
 
         /// <summary>The room (pixels) a label of this size rotated by the angle (degrees) takes from the axis line
