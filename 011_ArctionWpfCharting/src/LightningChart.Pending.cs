@@ -1419,7 +1419,7 @@ namespace Arction.Wpf.Charting
         }
         /// <summary>
         /// The 2D layer over the 3D scene from the frame's results (as 010's frame ends its 3D view): the series' and axes'
-        /// texts inside the 3D viewport, then the chart's title (which the mouse then finds where it was drawn).
+        /// texts inside the 3D viewport, then the legend box, then the chart's title (which the mouse then finds where it was drawn).
         /// </summary>
         internal void WpfRegister3DView()
         {
