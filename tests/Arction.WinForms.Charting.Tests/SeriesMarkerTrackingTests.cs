@@ -94,6 +94,47 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Equal(10, series.m_dFirstSampleTimeStamp + found.MinIndex / series.m_dSamplingFrequency);
         }
 
+        /// <summary>
+        /// The same scroll with old data dropped (DropOldSeriesData, keep level 5): each frame the new sample is added and,
+        /// as the X axis's scroll step does for a sample data series, samples before the axis minimum go once the first one
+        /// lies more than half a range behind it (at 5.1..15.1, 51 samples) and the series is joined (ConnectWithLine).
+        /// The frame keeps its line and goes on from it, so at 6..16 the marker at X 10 (x 199.6) still stands on the
+        /// sample of X 10, now sample 49, and those at X 8, 12 and 14 on theirs (all were on X 15.1, the first sample
+        /// drawn after the drop).
+        /// </summary>
+        [Fact]
+        public void MarkerAtX10StandsOnTheSampleAtX10AfterOldSamplesAreDropped()
+        {
+            SampleDataSeries series = MakeSeries(1);
+            series.m_axisX.m_enumScrollMode = XAxisScrollMode.Scrolling;
+            series.m_btScrollModePointsKeepLevel = 5;
+            series.m_aHasPointsChangedSinceLastDrawdataUpdate = new bool[2];
+            List<int[]> splits;
+            for (int n = 1; n <= 161; n++)
+            {
+                if (n > 1)
+                    series.AddSamples(new double[] { n - 1 }, false);
+                AxisX axis = series.m_axisX;
+                axis.m_dMinimum = System.Math.Max(0, (n - 1) / 10.0 - 10);
+                axis.m_dMaximum = axis.m_dMinimum + 10;
+                if (series.m_dFirstSampleTimeStamp < axis.m_dMinimum - (axis.m_dMaximum - axis.m_dMinimum) * (series.m_btScrollModePointsKeepLevel / 10.0))
+                {
+                    double prevPos = series.m_dFirstSampleTimeStamp;
+                    series.PerformScrollModeOperations(axis, axis.m_dMinimum);
+                    series.DeleteSamplesBeforeX(axis.m_dMinimum);
+                    series.ConnectWithLine(prevPos, axis.m_dMinimum);
+                }
+                series.CreateLineDrawData(axis.m_dMinimum, axis.m_dMaximum, 500, 0, 0, 0, 0, n == 1 ? 1 : 0, 360, false, out splits, true);
+            }
+
+            LineSeriesCoordinateSolveResult found = series.GYD(199.6f, 0);
+
+            Assert.Equal(5.1, series.m_dFirstSampleTimeStamp, 9);
+            Assert.Equal(49, found.MinIndex);
+            foreach (int x in new[] { 8, 12, 14 })
+                Assert.Equal(x, series.m_dFirstSampleTimeStamp + series.GYD((x - 6) * 49.9f, 0).MinIndex / series.m_dSamplingFrequency, 9);
+        }
+
         /// <summary>A sample data series of count samples (sample i of value i, 10 per unit) on X 0..10 and Y 0..100.</summary>
         private static SampleDataSeries MakeSeries(int count)
         {

@@ -111,6 +111,32 @@ namespace Arction.WinForms.Charting.SeriesXY
                 }
         }
 
+        /// <summary>
+        /// Moves the bundles' data indices down by the count of points dropped from the front of the data, whose line the
+        /// frame keeps and goes on from, and leaves out what they held of the dropped points.
+        /// </summary>
+        internal void DropDrawnBundles(int count)
+        {
+            lock (m_lockCursorResolverData)
+                foreach (List<UnidirectionalBundle<XDataCoordAndIndex>> list in new[] { listUnidirectionalBundles, listTemporaryBundles })
+                    for (int b = list.Count - 1; b >= 0; b--)
+                    {
+                        List<XDataCoordAndIndex> columns = new List<XDataCoordAndIndex>();
+                        foreach (XDataCoordAndIndex column in list[b].xDataArray)
+                        {
+                            XDataCoordAndIndex kept = column;
+                            kept.uiMinIndex = Math.Max(0, column.uiMinIndex - count);
+                            kept.ushPointCount = column.uiMinIndex + column.ushPointCount - count - kept.uiMinIndex;
+                            if (kept.ushPointCount > 0)
+                                columns.Add(kept);
+                        }
+                        if (columns.Count == 0)
+                            list.RemoveAt(b);
+                        else
+                            list[b] = new UnidirectionalBundle<XDataCoordAndIndex> { xDataArray = columns.ToArray(), xMin = Math.Min(columns[0].fX, columns[columns.Count - 1].fX), xMax = Math.Max(columns[0].fX, columns[columns.Count - 1].fX) };
+                    }
+        }
+
         /// <summary>Drops the drawn bundles and the draw data.</summary>
         internal virtual void ResetRenderingCache(bool fullReset = false)
         {

@@ -108,10 +108,10 @@ namespace Arction.WinForms.Charting.SeriesXY
             PrecalculatedStaticRenderingDataNotChange(axisX, xLevel);
         }
 
-        /// <summary>After old samples are dropped, the line is drawn again from the new first sample.</summary>
+        /// <summary>After old samples are dropped, the frame keeps its line and draws on from it.</summary>
         internal void ConnectWithLine(double previousFirstX, double newFirstX)
         {
-            ResetRenderingCache(false);
+            // Nothing to drop: the frame's line buffer is kept, and the drop moved its cached index and the drawn bundles.
         }
     }
 

@@ -1616,6 +1616,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 					this.m_iCachedDrawDataIndex -= iStartIndex;
 					if (this.m_iCachedDrawDataIndex < 0)
 						this.m_iCachedDrawDataIndex = 0;
+					DropDrawnBundles(iStartIndex);
 				}
 			}
 		}
