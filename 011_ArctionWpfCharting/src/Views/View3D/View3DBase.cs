@@ -521,6 +521,25 @@ namespace Arction.Wpf.Charting.Views.View3D
             m_vPanZoomStartViewDirection = m_camera.viewDirection;
         }
 
+        /// <summary>
+        /// Pans (LHC) by the pointer's move since the press, the world distance between the two points' hits on the plane
+        /// through the start target, facing the camera as at the press; both rays use the camera as it is now, as a pan
+        /// moves camera and target together. current: the pointer's ray; false where either ray misses the plane.
+        /// </summary>
+        internal bool PanFromPress(int x, int y, out Ray current)
+        {
+            Vector3 normal = m_vPanZoomStartViewDirection != Vector3.Zero ? m_vPanZoomStartViewDirection : m_camera.viewDirection;
+            Plane plane = new Plane(m_vPanZoomStartCamTarget, normal);
+            Ray start = GetRayFromScreenPosition(new Vector2(lastMousePoint.X, lastMousePoint.Y));
+            current = GetRayFromScreenPosition(new Vector2(x, y));
+            Vector3 startHit;
+            Vector3 currentHit;
+            if (!start.Intersects(ref plane, out startHit) || !current.Intersects(ref plane, out currentHit))
+                return false;
+            LHC(startHit - currentHit, lastMousePoint.X, lastMousePoint.Y);
+            return true;
+        }
+
         /// <summary>Pans by a world delta from the mouse-down point: the camera target moves from where it was at the press
         /// (the pie view's pan; the 3D view overrides this to pan its axes too).</summary>
         internal virtual void LHC(Vector3 delta, int pnMouseDownCoordX, int pnMouseDownCoordY)

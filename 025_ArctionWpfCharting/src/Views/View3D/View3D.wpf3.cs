@@ -17,18 +17,8 @@ namespace Arction.Wpf.Charting.Views.View3D
         {
             if (m_camera == null || TXB == MouseButtonAction3D.None)
                 return;
-            Vector3 normal = m_vPanZoomStartViewDirection != Vector3.Zero ? m_vPanZoomStartViewDirection : m_camera.viewDirection;
-            Plane plane = new Plane(m_vPanZoomStartCamTarget, normal);
-            // Both rays use the camera as it is now: a pan moves camera and target together, so the difference of the
-            // two hits is the fingers' move since the press.
-            Ray start = GetRayFromScreenPosition(new Vector2(lastMousePoint.X, lastMousePoint.Y));
-            UWB = GetRayFromScreenPosition(new Vector2(x, y));
-            Vector3 startHit;
-            Vector3 currentHit;
-            if (!start.Intersects(ref plane, out startHit) || !UWB.Intersects(ref plane, out currentHit))
-                return;
-            LHC(startHit - currentHit, lastMousePoint.X, lastMousePoint.Y);
-            InvalidateChart();
+            if (PanFromPress(x, y, out UWB))
+                InvalidateChart();
         }
     }
 }

@@ -358,15 +358,11 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 				return true;
 			}
 			// A drag the press started as a pan moves the camera target with the pointer, as the 3D view's pan step does
-			// (HandleMouseMove3D): by the move of the pointer's hit on the plane through the start target, facing the camera.
+			// (HandleMouseMove3D, PanFromPress).
 			if (m_lastMouseButtonActionState == MouseButtonAction3D.Pan)
 			{
-				Plane plane = new Plane(m_vPanZoomStartCamTarget, m_vPanZoomStartViewDirection);
-				Ray start = GetRayFromScreenPosition(new Vector2(lastMousePoint.X, lastMousePoint.Y));
-				Ray current = GetRayFromScreenPosition(new Vector2(iMouseX, iMouseY));
-				Vector3 startHit, currentHit;
-				if (start.Intersects(ref plane, out startHit) && current.Intersects(ref plane, out currentHit))
-					LHC(startHit - currentHit, lastMousePoint.X, lastMousePoint.Y);
+				Ray current;
+				PanFromPress(iMouseX, iMouseY, out current);
 				return true;
 			}
 
