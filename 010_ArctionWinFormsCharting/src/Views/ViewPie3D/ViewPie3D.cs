@@ -557,12 +557,6 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       // Repeated events at the same pixel are ignored so that hover state is not recomputed.
       if (this.MoveOnSameCoordinate(x, y))
         return false;
-      // A turn the press started (WQD) follows the pointer, in radians as the press gave it, until the release (OFC).
-      if (this.GBB == MouseButtonAction3D.Rotate)
-      {
-        this.m_camera.MouseRotate(new Double2((double) x, (double) y) * this.GetRotationSensitivityRadians());
-        return true;
-      }
       MouseItemBase activeItem = null;
       if (!this.KBB && this.FS.Item is MouseItemBase)
       {
@@ -1467,10 +1461,12 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       get { return this.MW; }
     }
 
-    /// <summary>Begins rotating the camera from the given mouse position (pixels; the camera turns by radians).</summary>
+    /// <summary>Begins rotating the camera from the given mouse position (pixels; the camera turns by radians): the base move
+    /// step turns it while the drag is Rotate, until the release (OFC).</summary>
     internal void WQD(Double2 mousePosition)
     {
       this.GBB = MouseButtonAction3D.Rotate;
+      this.m_enumMouseDragAction = MouseButtonAction3D.Rotate;
       if (this.m_camera != null)
         this.m_camera.BeginMouseRotation(mousePosition * this.GetRotationSensitivityRadians());
     }
