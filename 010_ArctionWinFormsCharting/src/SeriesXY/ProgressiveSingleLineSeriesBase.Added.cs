@@ -76,7 +76,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                     }
                     if (0 <= last && (i == points.Length || (reversed ? columns[last].fX < points[i].X : points[i].X < columns[last].fX)))
                     {
-                        list.Add(new UnidirectionalBundle<XDataCoordAndIndex> { xDataArray = columns.ToArray(), xMin = Math.Min(columns[0].fX, columns[last].fX), xMax = Math.Max(columns[0].fX, columns[last].fX) });
+                        list.Add(MakeBundle(columns));
                         columns.Clear();
                     }
                     if (i < points.Length)
@@ -133,8 +133,15 @@ namespace Arction.WinForms.Charting.SeriesXY
                         if (columns.Count == 0)
                             list.RemoveAt(b);
                         else
-                            list[b] = new UnidirectionalBundle<XDataCoordAndIndex> { xDataArray = columns.ToArray(), xMin = Math.Min(columns[0].fX, columns[columns.Count - 1].fX), xMax = Math.Max(columns[0].fX, columns[columns.Count - 1].fX) };
+                            list[b] = MakeBundle(columns);
                     }
+        }
+
+        /// <summary>A bundle of the columns, with their X extent.</summary>
+        private static UnidirectionalBundle<XDataCoordAndIndex> MakeBundle(List<XDataCoordAndIndex> columns)
+        {
+            float first = columns[0].fX, last = columns[columns.Count - 1].fX;
+            return new UnidirectionalBundle<XDataCoordAndIndex> { xDataArray = columns.ToArray(), xMin = Math.Min(first, last), xMax = Math.Max(first, last) };
         }
 
         /// <summary>Drops the drawn bundles and the draw data.</summary>
