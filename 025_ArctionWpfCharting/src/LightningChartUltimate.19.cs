@@ -548,6 +548,10 @@ namespace Arction.Wpf.Charting
             // Default dimensions are created only when F or H is missing.
             if (m_viewPie3D.F == null || m_viewPie3D.H == null)
             { m_viewPie3D.TDC(this); }
+            // The viewport and the camera's aspect follow the frame's size and the margins, as the 3D frame's
+            // (UpdateRenderDimensions); only on a change, as the pie's HandleBounds rebuilds its slices.
+            if (m_viewPie3D.OUB != new RectangleRD(m_viewPie3D.m_iMarginLeft, m_viewPie3D.m_iMarginTop, Math.Max(1, KS - m_viewPie3D.m_iMarginLeft - m_viewPie3D.m_iMarginRight), Math.Max(1, JS - m_viewPie3D.m_iMarginTop - m_viewPie3D.m_iMarginBottom)))
+                m_viewPie3D.HandleBounds(KS, JS);
             var rMap3D = m_viewPie3D.OUB;
             // The clip returned here is passed to UAD after the slices are drawn.
             rClip = m_rd.SetViewPort(rMap3D);
