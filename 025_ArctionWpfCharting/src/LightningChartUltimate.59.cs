@@ -473,6 +473,8 @@ namespace Arction.Wpf.Charting
             {
                 //null m_annotationMouseMove if not null.
                 m_viewXY.NullAnnotationMouseMove();
+                // The two-finger zoom finds its axes and start touches afresh.
+                m_viewXY.EndMultiTouchZooming();
             }
         }
 

@@ -126,9 +126,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         // The graph rectangle changes when the margins or the chart's size do.
         private System.Drawing.Rectangle m_rectGraphAtLastUpdate;
 
-        // Touch zoom: the distance between the two touch points at the last step.
-        private double m_dMultiTouchDistance = -1;
-
         #endregion
 
         #region Layout
@@ -725,32 +722,17 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             FireInvalidate();
         }
 
-        // Touch zoom: the ranges shrink or grow by the change of the distance between the two touch points,
-        // around their centre.
-        internal void ZoomViewMultiTouch(Arction.RenderingDefinitions.PointFloat first, Arction.RenderingDefinitions.PointFloat second, double angle)
+        // Touch zoom: the view's two-finger zoom step (InitializeMultiTouchZooming: the touched axes, the
+        // MultiTouchZoomDirection and its rails); the step is an interaction when it applied the ranges.
+        internal void ZoomViewMultiTouch(PointFloat first, PointFloat second, double angle)
         {
-            double dx = second.X - first.X;
-            double dy = second.Y - first.Y;
-            double distance = Math.Sqrt(dx * dx + dy * dy);
             m_bInteractionDone = false;
-            if (m_dMultiTouchDistance > 0 && distance > 0)
-            {
-                PointInt center = new PointInt((int)((first.X + second.X) / 2), (int)((first.Y + second.Y) / 2));
-                ZoomByFactor(center, m_dMultiTouchDistance / distance, true, true, false);
-                m_bInteractionDone = true;
-            }
-            m_dMultiTouchDistance = distance;
+            InitializeMultiTouchZooming(first, second, angle);
         }
 
-        internal void ZoomViewMultiTouch(Arction.Wpf.Charting.PointFloat first, Arction.Wpf.Charting.PointFloat second, double angle)
-        {
-            ZoomViewMultiTouch(new Arction.RenderingDefinitions.PointFloat(first.X, first.Y), new Arction.RenderingDefinitions.PointFloat(second.X, second.Y), angle);
-        }
-
-        // The axes' links to their defaults after a touch step (the touch zoom starts again).
         internal void RestoreLinkagesBetweenAxisDefaults()
         {
-            m_dMultiTouchDistance = -1;
+            // No axis is linked to a default in this build; the touch zoom keeps its axes until EndMultiTouchZooming.
         }
 
         // Scroll or zoom of one axis by the mouse wheel: a tenth of the range per notch (up: forward / in).
@@ -778,10 +760,11 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             axis.SetRange(center - (center - axis.m_dMinimum) * factor, center + (axis.m_dMaximum - center) * factor);
         }
 
-        // The zoomed ranges are reported to the view's Zoomed handlers.
+        // The touch zoom's pending ranges (EG, FG) are applied to its axes; its caller raises Zoomed next.
         internal void RaiseXYRangesChangedOnZoom(List<AxisX> xAxes, List<AxisY> yAxes)
         {
-            RaiseZoomed();
+            ApplyZoomedRanges(xAxes, yAxes);
+            m_bInteractionDone = true;
         }
 
         internal void ReportZooming()

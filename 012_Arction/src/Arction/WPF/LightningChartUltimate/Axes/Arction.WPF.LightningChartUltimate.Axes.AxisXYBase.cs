@@ -1454,7 +1454,8 @@ namespace Arction.Wpf.Charting.Axes
 		internal moveMode m_mmMoveMode = moveMode.None;
 
 		// Two-finger zoom of the XY view: the axis values under the two touches when the gesture started; as the
-		// touches move, the range is set so that those values stay under them.
+		// touches move, the pending range (EG, FG) is set so that those values stay under them, and the view
+		// applies it unless a BeforeZooming handler cancels.
 		[NonSerialized]
 		internal double m_dTouchValue1 = double.NaN;
 		[NonSerialized]
@@ -1476,7 +1477,7 @@ namespace Arction.Wpf.Charting.Axes
 			return value;
 		}
 
-		/// <summary>The axis' graph edges in pixels, along the axis; false when the axis is not laid out.</summary>
+		/// <summary>The pixels the axis' minimum and maximum sit on, as CoordToValue maps them; false when the axis is not laid out.</summary>
 		private bool TouchEdges(out float edge1, out float edge2)
 		{
 			edge1 = edge2 = 0;
@@ -1486,13 +1487,13 @@ namespace Arction.Wpf.Charting.Axes
 			if (this is AxisX)
 			{
 				edge1 = chart.m_viewXY.m_iMarginLeft;
-				edge2 = chart.m_iWidth - chart.m_viewXY.m_iMarginRight;
+				edge2 = chart.m_iWidth - 1 - chart.m_viewXY.m_iMarginRight;
 			}
 			else
 			{
 				float top, height;
 				(this as AxisY).GetGraphSegmentTopAndHeight(out top, out height);
-				edge1 = top;
+				edge1 = top + 1;
 				edge2 = top + height;
 			}
 			return edge2 > edge1;
@@ -1518,7 +1519,10 @@ namespace Arction.Wpf.Charting.Axes
 			double a = m_dTouchValue1 + (edge1 - p1) * perPixel;
 			double b = m_dTouchValue1 + (edge2 - p1) * perPixel;
 			if (a != b && !double.IsNaN(a) && !double.IsNaN(b) && !double.IsInfinity(a) && !double.IsInfinity(b))
-				SetRange(System.Math.Min(a, b), System.Math.Max(a, b));
+			{
+				m_dTempStoredRange_Min = System.Math.Min(a, b);
+				m_dTempStoredRange_Max = System.Math.Max(a, b);
+			}
 		}
 
 		internal void EndMultiTouchZoom()
