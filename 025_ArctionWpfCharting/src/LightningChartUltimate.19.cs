@@ -550,7 +550,7 @@ namespace Arction.Wpf.Charting
             { m_viewPie3D.TDC(this); }
             // The viewport and the camera's aspect follow the frame's size and the margins, as the 3D frame's
             // (UpdateRenderDimensions); only on a change, as the pie's HandleBounds rebuilds its slices.
-            if (m_viewPie3D.OUB != new RectangleRD(m_viewPie3D.m_iMarginLeft, m_viewPie3D.m_iMarginTop, Math.Max(1, KS - m_viewPie3D.m_iMarginLeft - m_viewPie3D.m_iMarginRight), Math.Max(1, JS - m_viewPie3D.m_iMarginTop - m_viewPie3D.m_iMarginBottom)))
+            if (m_viewPie3D.OUB != m_viewPie3D.ViewportFromBounds(KS, JS))
                 m_viewPie3D.HandleBounds(KS, JS);
             var rMap3D = m_viewPie3D.OUB;
             // The clip returned here is passed to UAD after the slices are drawn.

@@ -359,15 +359,19 @@ namespace Arction.Wpf.Charting.Views.View3D
             UpdateGraphLayout();
         }
 
+        /// <summary>The viewport inside the margins of a control of that size (pixels).</summary>
+        internal RectangleRD ViewportFromBounds(int iWidth, int iHeight)
+        {
+            return new RectangleRD(m_iMarginLeft, m_iMarginTop, Math.Max(1, iWidth - m_iMarginLeft - m_iMarginRight), Math.Max(1, iHeight - m_iMarginTop - m_iMarginBottom));
+        }
+
         /// <summary>Sets the viewport from the control size (pixels) and the margins.</summary>
         internal virtual void HandleBounds(int iWidth, int iHeight)
         {
-            int width = Math.Max(1, iWidth - m_iMarginLeft - m_iMarginRight);
-            int height = Math.Max(1, iHeight - m_iMarginTop - m_iMarginBottom);
-            m_viewport = new RectangleRD(m_iMarginLeft, m_iMarginTop, width, height);
+            m_viewport = ViewportFromBounds(iWidth, iHeight);
             if (m_camera != null)
             {
-                m_camera.cameraUpdateAspectRatio(1f, (float)width / height, (float)m_camera.m_dViewDistance);
+                m_camera.cameraUpdateAspectRatio(1f, m_viewport.Width / m_viewport.Height, (float)m_camera.m_dViewDistance);
             }
         }
 
