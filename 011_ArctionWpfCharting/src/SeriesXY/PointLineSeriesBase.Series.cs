@@ -280,5 +280,41 @@ namespace Arction.Wpf.Charting.SeriesXY
             }
             return result.ToArray();
         }
+
+        // The points by index as the series event markers snap to them (SeriesData, as 010's A.KI on its point-line
+        // base): a point-line series reads its Points or its error points as its PointsType says, a sample data series
+        // its samples, other series NaN; the count is the points kept.
+        double SeriesData.GetXValue(int index)
+        {
+            PointLineSeries line = this as PointLineSeries;
+            if (line != null)
+            {
+                if (line.m_pointsType == PointsType.Points)
+                    return line.m_aPoints == null || 0 > index || index >= line.m_aPoints.Length ? double.NaN : line.m_aPoints[index].X;
+                return line.m_aPointsWithErrors == null || 0 > index || index >= line.m_aPointsWithErrors.Length ? double.NaN : line.m_aPointsWithErrors[index].X;
+            }
+            if (this is SampleDataSeries)
+                return ((SampleDataSeries)this).GetXValue(index);
+            return double.NaN;
+        }
+
+        double SeriesData.GetYValue(int index)
+        {
+            PointLineSeries line = this as PointLineSeries;
+            if (line != null)
+            {
+                if (line.m_pointsType == PointsType.Points)
+                    return line.m_aPoints == null || 0 > index || index >= line.m_aPoints.Length ? double.NaN : line.m_aPoints[index].Y;
+                return line.m_aPointsWithErrors == null || 0 > index || index >= line.m_aPointsWithErrors.Length ? double.NaN : line.m_aPointsWithErrors[index].Y;
+            }
+            if (this is SampleDataSeries)
+                return ((SampleDataSeries)this).GetYValue(index);
+            return double.NaN;
+        }
+
+        int SeriesData.GetMaximumBufferSize()
+        {
+            return m_iPointsSize;
+        }
     }
 }

@@ -9,7 +9,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
     [Serializable]
     [Description("This is base class for all sorts of point line series.")]
-    public partial class PointLineSeriesBase : SeriesBaseXY
+    public partial class PointLineSeriesBase : SeriesBaseXY, SeriesData
     {
         //Data
         [NonSerialized]

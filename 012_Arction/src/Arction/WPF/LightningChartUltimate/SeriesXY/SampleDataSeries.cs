@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting.SeriesXY
   /// <summary>Sample data series class.</summary>
   [Serializable]
   [Description("Sample data series class.")]
-  public class SampleDataSeries : PointLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable, SeriesData
+  public class SampleDataSeries : PointLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable
   {
 
     #region  Constants
@@ -1939,9 +1939,5 @@ namespace Arction.Wpf.Charting.SeriesXY
         return m_iPointCount - 1;
       return (int)index;
     }
-
-    double SeriesData.GetXValue(int index) { return GetXValue(index); }
-    double SeriesData.GetYValue(int index) { return GetYValue(index); }
-    int SeriesData.GetMaximumBufferSize() { return m_iPointCount; }
   }  // SampleDataSeries
 }
