@@ -256,7 +256,8 @@ namespace Arction.Wpf.Charting
         // Points is 0, the state a series' field starts in (PointLineSeries.m_pointsType has no initializer).
         ErrorPoints = 1,
         Points = 0,
-        WithoutErrors = 2,
+        // 025's series event marker spells Points so (it then reads the series' Points, else the error points).
+        WithoutErrors = Points,
         PointShadows = 3,
     }
 

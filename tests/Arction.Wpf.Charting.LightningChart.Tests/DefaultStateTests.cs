@@ -19,6 +19,14 @@ namespace Arction.Wpf.Charting.Tests
         }
 
         [Fact]
+        public void ASeriesFedByPointsIsWithoutErrors()
+        {
+            // 025's series event marker reads a freeform series' Points when its PointsType is WithoutErrors, else
+            // its error points (null for a series fed by Points).
+            Assert.Equal(PointsType.WithoutErrors, PointsType.Points);
+        }
+
+        [Fact]
         public void TheZeroStateOfA3DAnnotationsTargetCrosshairIsAuto()
         {
             Assert.Equal(TargetCrossHair.Auto, default(TargetCrossHair));
