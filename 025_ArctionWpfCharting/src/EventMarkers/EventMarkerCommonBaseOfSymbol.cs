@@ -44,7 +44,7 @@ namespace Arction.Wpf.Charting.EventMarkers
         [NonSerialized]
         internal SymbolData m_symbolData;
 
-        /// <summary>Position is the drag target in values, set by the program or by dragging.</summary>
+        /// <summary>Position is the drag target in values (m_itemdragcurrent): set while a drag is solved.</summary>
         internal bool m_bSpecifyProgrammaticallyPositionByValue;
 
         /// <summary>The drag target, axis values.</summary>

@@ -790,9 +790,11 @@ namespace Arction.Wpf.Charting.EventMarkers
 					m_itemdragcurrent = new PointDouble2D(xValue, yValue);
 
 					// The marker takes the drag (snapped or tracking as its positions say), as the chart event marker's
-					// drag takes its X value, and tells of its new place.
+					// drag takes its X value, and tells of its new place. The freeform solve is at the dragged point too.
 					double lastXValue = m_dXValue, lastYValue = m_dYValue;
+					m_bSpecifyProgrammaticallyPositionByValue = true;
 					SnapXandYposTo(xAxis.m_dMinimum, xAxis.m_dMaximum);
+					m_bSpecifyProgrammaticallyPositionByValue = false;
 					if ((m_dXValue != lastXValue || m_dYValue != lastYValue) && m_bVisible && PositionChangedEvent != null)
 						PositionChangedEvent(this, new PositionChangedSeriesEventMarkerEventArgs { Marker = this, X = m_dXValue, Y = m_dYValue });
 				}
