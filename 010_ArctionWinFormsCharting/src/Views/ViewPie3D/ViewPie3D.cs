@@ -398,7 +398,11 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 
     protected override void CreateCamera()
     {
-      base.CreateCamera();
+      // Made at the pie's own preset (not the base's Default first), so the preset locks the turn axis from the new
+      // camera: the pie turns about its vertical axis.
+      if (this.m_camera != null)
+        this.m_camera.Dispose();
+      this.m_camera = new Camera3D(this);
       this.m_camera.TQD(PredefinedCamera.PiePerspective);
     }
 
