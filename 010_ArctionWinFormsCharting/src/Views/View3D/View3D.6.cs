@@ -31,10 +31,12 @@ namespace Arction.WinForms.Charting.Views.View3D
     public partial class View3D : View3DBase
     {
 
-        /// <summary>A zoom drag's move (View3DBase.MouseMoved) draws the zoom box to the pointer.</summary>
+        /// <summary>A zoom drag's move (View3DBase.MouseMoved) makes the zoom box to the pointer and asks for a frame
+        /// (the view's change report, as a camera turn or pan reports its change), which draws it.</summary>
         internal override void DoMouseWheelZoomPerspective(int mouseX, int mouseY)
         {
             UpdateZoomBox(mouseX, mouseY);
+            OnPropertyChanged(this, this, 0u, "");
         }
 
         /// <summary>
