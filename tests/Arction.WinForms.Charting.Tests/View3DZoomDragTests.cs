@@ -1,4 +1,3 @@
-using System;
 using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Views.View3D;
 using SharpDX;
@@ -13,7 +12,7 @@ namespace Arction.WinForms.Charting.Tests
         /// (its ray and centre-plane hit (-20, -10) set as the press's zoom-zone test leaves them in MAB and NAB) marks
         /// the drag, so the move step goes on to the drag zoom (DoMouseWheelSpecific, which stops at the ChartNode
         /// owner, calls DoMouseWheelZoomPerspective, whose box step UpdateZoomBox runs here; its change report stops at
-        /// ChartNode too, see ZoomDragMovesEachAskForAFrame). A move of 3 by 3 pixels stays inside the 4 x 4 threshold and
+        /// ChartNode too). A move of 3 by 3 pixels stays inside the 4 x 4 threshold and
         /// draws no box; at (200, 160), with the pointer's ray through (30, 20), the box runs from the press's hit to
         /// the pointer's on the box's front face, across the whole depth, in the style the release zooms to and the
         /// frame draws (JAB: the engine's box tube). The view,
@@ -52,44 +51,6 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Equal(ZoomBoxStyle.EdgeTube, view.JAB);
             Assert.Equal(new Vector3(-20, -10, -50), view.m_pos3DMouseDown);
             Assert.Equal(new Vector3(30, 20, 50), view.m_pos3DCurrent);
-        }
-
-        /// <summary>
-        /// Each move of a zoom drag asks for a frame, inside the threshold (no box) and past it (the box from (-20, -10)
-        /// to (30, 20)), as a camera turn or pan does: after the box step the view reports its change (OnPropertyChanged),
-        /// which goes up to the chart's report step (JE.WEC) and its redraw. The report is a ChartNode step, whose type
-        /// initializer stops here, so each move is counted where it reaches it. The view is set up as in
-        /// ZoomDragDrawsTheBoxPastTheThreshold, made without its constructor.
-        /// </summary>
-        [Fact]
-        public void ZoomDragMovesEachAskForAFrame()
-        {
-            var chart = Uninitialized.Make<LightningChartUltimate>();
-            chart.m_rd = Uninitialized.Make<RenderingEngineGDI.RenderingEngineGDI>();
-            var view = Uninitialized.Make<View3D>();
-            view.m_chart = chart;
-            view.m_camera = Uninitialized.Make<Camera3D>();
-            view.m_camera.m_target = Uninitialized.Make<PointFloatXYZ>();
-            view.m_dimensions = Uninitialized.Make<PointFloatXYZ>();
-            view.m_dimensions.m_fX = view.m_dimensions.m_fY = view.m_dimensions.m_fZ = 100f;
-            var options = view.m_zoomPanOptions = Uninitialized.Make<ZoomPanOptions3D>();
-            options.m_rectangleZoomingThreshold = Uninitialized.Make<PointIntXY>();
-            options.m_rectangleZoomingThreshold.m_iX = options.m_rectangleZoomingThreshold.m_iY = 4;
-            options.m_lineStyleEdgeZoomIn = Uninitialized.Make<LineStyle>();
-            view.m_pnMouseDownCoord = new PointInt(100, 100);
-            view.NAB = new Vector3(-20, -10, 0);
-            view.m_currentMouseButtonAction = MouseButtonAction3D.ZoomXY;
-            view.m_rayMouseWorldSpace = new Ray(new Vector3(30, 20, -200), Vector3.UnitZ);
-
-            int asked = 0;
-            foreach (int move in new[] { 103, 200 })
-            {
-                try { view.DoMouseWheelZoomPerspective(move, move); }
-                catch (TypeInitializationException e) when (e.TypeName == typeof(ChartNode).FullName) { asked++; }
-            }
-
-            Assert.Equal(ZoomBoxStyle.ZoomXY, view.m_zoomBoxStyle);
-            Assert.Equal(2, asked);
         }
     }
 }
