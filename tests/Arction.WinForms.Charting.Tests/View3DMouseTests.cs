@@ -1,5 +1,9 @@
+using System;
 using System.Windows.Forms;
+using Arction.RenderingDefinitions;
+using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Views.View3D;
+using SharpDX;
 using Xunit;
 
 namespace Arction.WinForms.Charting.Tests
@@ -50,6 +54,73 @@ namespace Arction.WinForms.Charting.Tests
 
             Assert.True(reached);
             Assert.Equal(1, raised);
+        }
+
+        /// <summary>
+        /// After a frame, the wheel's hit step finds the 3D X axis under the pointer: a view of the default 100 x 50 x 100 box
+        /// in a 500 x 360 area, seen from (0, 0, -180) towards its centre (45 degree view angle), has its X axis at the
+        /// bottom front edge (XY plane, Outside, 0.5 thick, nibs 2 x 1). Its boxes are made as the frame
+        /// makes them (CreateAxisDrawData3D, whose method does not load here): the edge moved 0.25 towards the camera,
+        /// the parts from GetTickCalculations, the body from corners 1 and 4, the label strip and the two nibs. The
+        /// pointer at (283, 264), over the body 60 % along it (X 60 of the default 0..100), hits the axis (so the wheel zooms X, not the camera);
+        /// the pointer at (250, 150), over the plot, hits nothing (so the wheel zooms the camera). The view, chart,
+        /// camera and axes are made without their constructors.
+        /// </summary>
+        [Fact]
+        public void WheelHitsThe3DXAxisWhereTheFramePlacedIt()
+        {
+            var chart = Uninitialized.Make<LightningChartUltimate>();
+            var view = Uninitialized.Make<View3D>();
+            view.m_chart = chart;
+            view.m_rectfView = new System.Drawing.RectangleF(0, 0, 500, 360);
+            view.m_dimensions = Uninitialized.Make<PointFloatXYZ>();
+            view.m_dimensions.m_fX = 100f;
+            view.m_dimensions.m_fY = 50f;
+            view.m_dimensions.m_fZ = 100f;
+            view.m_camera = Uninitialized.Make<Camera3D>();
+            view.m_camera.m_vCameraLocation = new Vector3(0, 0, -180);
+            view.m_camera.m_ProjectionLE = Matrix.LookAtLH(view.m_camera.m_vCameraLocation, Vector3.Zero, Vector3.UnitY)
+                * Matrix.PerspectiveFovLH((float)(Math.PI / 4), 500f / 360f, 0.5f, 20000f);
+            var axis = Uninitialized.Make<AxisX3D>();
+            axis.m_bVisible = axis.m_bMouseInteraction = axis.m_bAllowMouseScaling = true;
+            axis.m_dimension = AxisDimension3D.X;
+            axis.m_alignment = AxisAlignment3D.Outside;
+            axis.m_dAxisThickness = 0.5;
+            axis.m_axisDragNib = Uninitialized.Make<AxisDragNib3D>();
+            axis.m_axisDragNib.m_size = Uninitialized.Make<SizeFloatXY>();
+            axis.m_axisDragNib.m_size.m_fWidth = 2;
+            axis.m_axisDragNib.m_size.m_fHeight = 1;
+            view.m_XAxisPrimary3D = axis;
+            view.m_XAxisSecondary3D = Uninitialized.Make<AxisX3D>();
+            view.m_YAxisPrimary3D = Uninitialized.Make<AxisY3D>();
+            view.m_YAxisSecondary3D = Uninitialized.Make<AxisY3D>();
+            view.m_ZAxisPrimary3D = Uninitialized.Make<AxisZ3D>();
+            view.m_ZAxisSecondary3D = Uninitialized.Make<AxisZ3D>();
+
+            BoxCorners bounds = view.GetBoxCorners();
+            float labelOffset, labelTickOffset;
+            chart.GetOutsideLabelOffsets(axis, out labelOffset, out labelTickOffset, AxisAlignment3D.Outside);
+            Vector3 body1, body2, body3, body4, nib1Point1, nib1Point2, nib1Point3, nib1Point4, nib2Point1, nib2Point2, nib2Point3, nib2Point4;
+            Vector3 majorTickStart, majorTickEnd, minorTickStart, minorTickEnd, labelAreaStart, labelAreaEnd;
+            chart.GetTickCalculations(axis, view.Transform(bounds.BottomFrontLeft, 0.25f), view.Transform(bounds.BottomFrontRight, 0.25f),
+                Plane3D.XY, 0.5f, -0.5f, 0f, labelOffset, 0f, labelTickOffset,
+                out body1, out body2, out body3, out body4, out nib1Point1, out nib1Point2, out nib1Point3, out nib1Point4,
+                out nib2Point1, out nib2Point2, out nib2Point3, out nib2Point4,
+                out majorTickStart, out majorTickEnd, out minorTickStart, out minorTickEnd, out labelAreaStart, out labelAreaEnd);
+            axis.m_boundingBoxAxisZeroPoints = new BoundingBox(body1, body4);
+            axis.m_boundingBoxUnitsZeroPoints = new BoundingBox(labelAreaStart, labelAreaEnd);
+            axis.m_bboxBoundingBoxMouseNib = new BoundingBox(nib1Point1, nib1Point3);
+            axis.m_bboxMouseNibEnd1BoundingBox = new BoundingBox(nib2Point1, nib2Point3);
+
+            chart.m_iMouseX = 283;
+            chart.m_iMouseY = 264;
+            object overAxis = view.GetMouseHitInternal(new MouseEventArgs(MouseButtons.None, 0, 283, 264, 120), view.ClientToViewportNDC(new Vector2(283, 264)));
+            chart.m_iMouseX = 250;
+            chart.m_iMouseY = 150;
+            object overPlot = view.GetMouseHitInternal(new MouseEventArgs(MouseButtons.None, 0, 250, 150, 120), view.ClientToViewportNDC(new Vector2(250, 150)));
+
+            Assert.Same(axis, overAxis);
+            Assert.Null(overPlot);
         }
     }
 }

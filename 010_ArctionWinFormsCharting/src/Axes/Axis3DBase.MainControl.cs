@@ -8,7 +8,7 @@ namespace Arction.WinForms.Charting.Axes
     public partial class Axis3DBase
     {
         /// <summary>Results of the placement: the label length along the axis, the axis plane, the boxes of the axis
-        /// and of its units at the zero points.</summary>
+        /// and of its units at the zero points (the boxes HitTest reads: the body, then the strip where the labels begin).</summary>
         internal int m_axisLabelsTextLength;
         internal Plane m_axisPlane;
         internal BoundingBox m_boundingBoxAxisZeroPoints;
