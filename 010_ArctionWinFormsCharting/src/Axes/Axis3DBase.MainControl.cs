@@ -8,11 +8,20 @@ namespace Arction.WinForms.Charting.Axes
     public partial class Axis3DBase
     {
         /// <summary>Results of the placement: the label length along the axis, the axis plane, the boxes of the axis
-        /// and of its units at the zero points (the boxes HitTest reads: the body, then the strip where the labels begin).</summary>
+        /// and of its units at the zero points (the boxes HitTest reads: the body, and the strip where the labels begin
+        /// as the whole axis).</summary>
         internal int m_axisLabelsTextLength;
         internal Plane m_axisPlane;
-        internal BoundingBox m_boundingBoxAxisZeroPoints;
-        internal BoundingBox m_boundingBoxUnitsZeroPoints;
+        internal BoundingBox m_boundingBoxAxisZeroPoints
+        {
+            get { return m_bodyBounds; }
+            set { m_bodyBounds = value; }
+        }
+        internal BoundingBox m_boundingBoxUnitsZeroPoints
+        {
+            get { return m_fullAxisBounds; }
+            set { m_fullAxisBounds = value; }
+        }
 
         internal double[] CalculateAutoDivisions(Vector2 startOnScreen, Vector2 endOnScreen, out string format)
         {

@@ -112,11 +112,28 @@ namespace Arction.WinForms.Charting.Axes
 
 		[NonSerialized]
 		private Ray m_cursorRay;
+		[NonSerialized]
+		internal BoundingBox m_bodyBounds;
+		/// <summary>
+		/// Bounding box affecting upper 1/3 of the axis graph
+		/// </summary>
+		[NonSerialized]
+		internal BoundingBox m_outerNibBounds;
+		/// <summary>
+		/// Bounding box affecting lower 1/3 of the axis
+		/// </summary>
+		[NonSerialized]
+		internal BoundingBox m_innerNibBounds;
+		/// <summary>
+		/// Bounding box of the full axis
+		/// </summary>
+		[NonSerialized]
+		internal BoundingBox m_fullAxisBounds;
 
-		/// <summary>The axis's box along its labels (the hit tests' whole-axis box), under the name the 3D view's camera fit reads its corners by.</summary>
+		/// <summary>The axis's whole bounding box, under the name the 3D view's camera fit reads its corners by.</summary>
 		internal BoundingBox ZBB
 		{
-			get { return m_boundingBoxUnitsZeroPoints; }
+			get { return m_fullAxisBounds; }
 		}
 
 		[NonSerialized]
@@ -1426,14 +1443,14 @@ namespace Arction.WinForms.Charting.Axes
 				return false;
 
 			// Is axis valid?
-			if ((m_boundingBoxAxisZeroPoints.Maximum - m_boundingBoxAxisZeroPoints.Minimum).LengthSquared() == 0)
+			if ((m_bodyBounds.Maximum - m_bodyBounds.Minimum).LengthSquared() == 0)
 				return false;
 
 			// Has hit
 			Vector3 hitVector = new Vector3();
 
 			// Drag nips
-			if (cursorRay.Intersects(ref m_bboxBoundingBoxMouseNib, out hitVector))
+			if (cursorRay.Intersects(ref m_outerNibBounds, out hitVector))
 			{
 				nearestDistance = Vector3.Distance(cursorRay.Position, hitVector);
 				hitPart = AxisPart3D.Outer;
@@ -1441,7 +1458,7 @@ namespace Arction.WinForms.Charting.Axes
 				m_fHitDistance = nearestDistance;
 				return true;
 			}
-			if (cursorRay.Intersects(ref m_bboxMouseNibEnd1BoundingBox, out hitVector))
+			if (cursorRay.Intersects(ref m_innerNibBounds, out hitVector))
 			{
 				nearestDistance = Vector3.Distance(cursorRay.Position, hitVector);
 				hitPart = AxisPart3D.Inner;
@@ -1451,9 +1468,9 @@ namespace Arction.WinForms.Charting.Axes
 			}
 
 			// Check for hit at scrollbar graph and full graph
-			bool hit = cursorRay.Intersects(ref m_boundingBoxAxisZeroPoints, out hitVector);
+			bool hit = cursorRay.Intersects(ref m_bodyBounds, out hitVector);
 			if (!hit)
-				hit = cursorRay.Intersects(ref m_boundingBoxUnitsZeroPoints, out hitVector);
+				hit = cursorRay.Intersects(ref m_fullAxisBounds, out hitVector);
 
 			if (hit)
 			{
@@ -1480,7 +1497,7 @@ namespace Arction.WinForms.Charting.Axes
 			// Has hit
 			Vector3 hitVector = new Vector3();
 
-			bool hit = ray.Intersects(ref m_boundingBoxUnitsZeroPoints, out hitVector);
+			bool hit = ray.Intersects(ref m_fullAxisBounds, out hitVector);
 			if (hit)
 			{
 				nearestDistance = Vector3.Distance(ray.Position, hitVector);
@@ -1531,7 +1548,7 @@ namespace Arction.WinForms.Charting.Axes
 		internal double RayToValue(Ray ray)
 		{
 			Vector3 encoutered3D;
-			if (ray.Intersects(ref m_boundingBoxUnitsZeroPoints, out encoutered3D))
+			if (ray.Intersects(ref m_fullAxisBounds, out encoutered3D))
 			{
 				// Convert cursor position to world position.
 				if (m_dimension == AxisDimension3D.X)
@@ -1555,7 +1572,7 @@ namespace Arction.WinForms.Charting.Axes
 		internal float RayToWorldCoord(Ray ray)
 		{
 			Vector3 encoutered3D;
-			if (ray.Intersects(ref m_boundingBoxUnitsZeroPoints, out encoutered3D))
+			if (ray.Intersects(ref m_fullAxisBounds, out encoutered3D))
 			{
 				if (m_dimension == AxisDimension3D.X)
 					return encoutered3D.X;
@@ -2141,11 +2158,18 @@ namespace Arction.WinForms.Charting.Axes
 		[NonSerialized]
 		internal double[] m_subDivTickPositions;
 
-		/// <summary>Boxes of the nibs for the mouse, as the frame places them: the minimum end's nib (HitTest's Outer) and the maximum end's (Inner).</summary>
-		[NonSerialized]
-		internal BoundingBox m_bboxBoundingBoxMouseNib;
-		[NonSerialized]
-		internal BoundingBox m_bboxMouseNibEnd1BoundingBox;
+		/// <summary>Boxes of the nibs for the mouse, under the names the frame places them by: the minimum end's nib
+		/// (HitTest's Outer) and the maximum end's (Inner).</summary>
+		internal BoundingBox m_bboxBoundingBoxMouseNib
+		{
+			get { return m_outerNibBounds; }
+			set { m_outerNibBounds = value; }
+		}
+		internal BoundingBox m_bboxMouseNibEnd1BoundingBox
+		{
+			get { return m_innerNibBounds; }
+			set { m_innerNibBounds = value; }
+		}
 
 		/// <summary>The custom ticks, under the name the chart draws them by.</summary>
 		internal List<CustomAxisTick> m_customTicks
