@@ -135,6 +135,61 @@ namespace Arction.WinForms.Charting.Tests
                 Assert.Equal(x, series.m_dFirstSampleTimeStamp + series.GYD((x - 6) * 49.9f, 0).MinIndex / series.m_dSamplingFrequency, 9);
         }
 
+        /// <summary>
+        /// Points shown beside the line (PointsVisible and LineVisible): the first frame runs the line step
+        /// (CreateLineDrawData) and then the points step (CreatePointsDrawData), each with addStart 1 (their buffers
+        /// empty). The points step goes on from where the line step ended and draws the last point or two; the line's
+        /// record already covers their columns, so the points step records none, and on a point-line series of 100
+        /// points (point i at X i / 10, value i) and on a sample data series of 100 samples the marker at X 5 (x 249.5)
+        /// stands on point 50, X 5.
+        /// </summary>
+        [Fact]
+        public void MarkerAtX5StandsOnThePointAtX5WithPointsShownBesideTheLine()
+        {
+            SampleDataSeries samples = MakeSeries(100);
+            PointLineSeries points = MakePointLineSeries(100);
+            List<int[]> splits;
+            int[] colors;
+            foreach (ProgressiveSingleLineSeriesBase series in new ProgressiveSingleLineSeriesBase[] { samples, points })
+            {
+                series.m_bLineVisible = true;
+                series.m_bPointsVisible = true;
+                series.CreateLineDrawData(0, 10, 500, 0, 0, 0, 0, 1, 360, false, out splits, true);
+                series.CreatePointsDrawData(0, 10, 500, 0, 0, 0, 0, 1, 360, out colors);
+            }
+
+            Assert.Equal(50, samples.GYD(249.5f, 0).MinIndex);
+            Assert.Equal(50, points.GYD(249.5f, 0).MinIndex);
+        }
+
+        /// <summary>A point-line series of count points (point i at X i / 10, value i) on X 0..10 and Y 0..100.</summary>
+        private static PointLineSeries MakePointLineSeries(int count)
+        {
+            var series = Uninitialized.Make<PointLineSeries>();
+            series.m_axisX = Uninitialized.Make<AxisX>();
+            series.m_axisX.m_dMaximum = 10;
+            series.m_axisY = Uninitialized.Make<AxisY>();
+            series.m_axisY.m_dMaximum = 100;
+            series.m_axisY.PAC = true;
+            series.m_axisY.QAC = 360;
+            series.m_chart = Uninitialized.Make<LightningChartUltimate>();
+            series.m_lockDataPoints = new object();
+            typeof(PointLineSeriesBase).GetField("m_lockCursorResolverData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(series, new object());
+            series.listUnidirectionalBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+            series.listTemporaryBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+            series.m_stat = new LineSeriesStat();
+            series.m_pointsType = PointsType.Points;
+            series.m_dataBreaking = Uninitialized.Make<DataBreakingOptions>();
+            series.m_dataBreaking.m_dValue = double.NaN;
+            series.m_dataBreaking.m_bValueIsNaN = true;
+            series.m_iGridCursorLowEnd = -1;
+            series.m_points = new SeriesPoint[count];
+            for (int i = 0; i < count; i++)
+                series.m_points[i] = new SeriesPoint(i / 10.0, i);
+            series.numPoints = count;
+            return series;
+        }
+
         /// <summary>A sample data series of count samples (sample i of value i, 10 per unit) on X 0..10 and Y 0..100.</summary>
         private static SampleDataSeries MakeSeries(int count)
         {

@@ -2514,7 +2514,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 // break-value points and the early break leave unused slots.
                 System.Array.Resize(ref colorTarget, newIndex);
                 System.Array.Resize(ref returnPoints, newIndex);
-                // lineThickness is the frame's addStart here, which is set where its buffer was empty (the line drawn anew).
+                // lineThickness is the frame's addStart here, which is set where its buffer was empty (drawn anew).
                 AddDrawnBundles(returnPoints, pointIndices, drawPass, dPixelPerAxisUnitX, lineThickness != 0);
 
                 if (!m_bLineVisible)

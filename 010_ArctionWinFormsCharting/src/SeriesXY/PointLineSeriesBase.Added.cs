@@ -189,6 +189,10 @@ namespace Arction.WinForms.Charting.SeriesXY
             return new List<PointFloat[]> { points ?? new PointFloat[0] };
         }
 
+        /// <summary>Set while the points step solves the points beside the drawn line, whose record already covers their columns (AddDrawnBundles records none then).</summary>
+        [NonSerialized]
+        internal bool m_bPointsBesideLine;
+
         /// <summary>The points' screen coordinates, as the series solves them.</summary>
         internal virtual PointFloat[] SolvePointsCoordinates(double x1, double x2, int width, int offsetLeft, int offsetRight, int drawingPath, double beginExtra, int endExtra, double margin, out int[] pointColors)
         {
@@ -196,7 +200,10 @@ namespace Arction.WinForms.Charting.SeriesXY
             ProgressiveSingleLineSeriesBase progressive = this as ProgressiveSingleLineSeriesBase;
             if (progressive == null)
                 return new PointFloat[0];
-            return progressive.GetGraphPoints(x1, x2, width, offsetLeft, offsetRight, drawingPath, beginExtra, endExtra, 0, out pointColors);
+            m_bPointsBesideLine = m_bLineVisible;
+            PointFloat[] points = progressive.GetGraphPoints(x1, x2, width, offsetLeft, offsetRight, drawingPath, beginExtra, endExtra, 0, out pointColors);
+            m_bPointsBesideLine = false;
+            return points;
         }
 
         internal List<PointFloat[]> CreateLineDrawData(double xMin, double xMax, int width, int marginLeft, int marginRight, int drawDataType, double yMin, int addStart, float height, bool stepBetweenPoints, out List<int[]> segmentSplitIndices, bool makeCopy)

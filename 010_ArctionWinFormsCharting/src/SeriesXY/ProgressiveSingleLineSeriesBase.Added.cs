@@ -39,14 +39,15 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// coordinate solve searches: one entry per pixel column (its top and bottom Y, first index and point count), a
         /// new bundle where X turns against the axis direction the solve's search follows; page 1 goes to
         /// listUnidirectionalBundles, the others to listTemporaryBundles (the lists the solve selects with 1 and 0).
-        /// The page's list is cleared where the frame draws the line anew (anew: its line buffer was empty); otherwise
+        /// The points step records none while the line is drawn (m_bPointsBesideLine): the line's record covers their
+        /// columns. The page's list is cleared where the step draws anew (anew: its buffer was empty); otherwise
         /// the list goes on from its last column, and the points already recorded (the ones a draw step repeats to join
         /// the old line) are not recorded again. pixelsPerUnit: the draw step's pixels per X unit, with which a scroll
         /// moves the bundles (AlignDrawnBundles).
         /// </summary>
         internal void AddDrawnBundles(PointFloat[] points, int[] pointIndices, int page, double pixelsPerUnit, bool anew)
         {
-            if (points == null)
+            if (points == null || m_bPointsBesideLine)
                 return;
             bool reversed = DP.m_bReversed;
             List<UnidirectionalBundle<XDataCoordAndIndex>> list = page == 1 ? listUnidirectionalBundles : listTemporaryBundles;

@@ -591,7 +591,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 				m_stat.VisiblePointCount = pointCount;
 
 				Array.Resize(ref drawDataPoints, iDrawDataIndex);
-				// The pre-calculated start offset is the frame's addStart, set where its buffer was empty (the line drawn anew).
+				// The pre-calculated start offset is the frame's addStart, set where its buffer was empty (drawn anew).
 				AddDrawnBundles(drawDataPoints, pointIndices, _pointWidth, fHelper, _iPreCalcedStartDrawOffsetInDrawDataPoints != 0);
 			}
 			return drawDataPoints;
