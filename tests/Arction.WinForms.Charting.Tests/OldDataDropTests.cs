@@ -32,6 +32,7 @@ namespace Arction.WinForms.Charting.Tests
             series.m_axisX = axis;
             series.m_lockDataPoints = new object();
             typeof(PointLineSeriesBase).GetField("m_lockCursorResolverData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(series, new object());
+            series.listUnidirectionalBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
             series.listTemporaryBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
             series.m_stat = new LineSeriesStat();
             series.m_pointsType = PointsType.Points;

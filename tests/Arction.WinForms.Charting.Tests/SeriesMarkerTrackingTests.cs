@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesXY;
+using Arction.WinForms.Charting.Views.ViewXY;
 using Xunit;
 
 namespace Arction.WinForms.Charting.Tests
@@ -98,9 +99,9 @@ namespace Arction.WinForms.Charting.Tests
         /// The same scroll with old data dropped (DropOldSeriesData, keep level 5): each frame the new sample is added and,
         /// as the X axis's scroll step does for a sample data series, samples before the axis minimum go once the first one
         /// lies more than half a range behind it (at 5.1..15.1, 51 samples) and the series is joined (ConnectWithLine).
-        /// The frame keeps its line and goes on from it, so at 6..16 the marker at X 10 (x 199.6) still stands on the
-        /// sample of X 10, now sample 49, and those at X 8, 12 and 14 on theirs (all were on X 15.1, the first sample
-        /// drawn after the drop).
+        /// The frame keeps its line and goes on from it, and the drop moves the drawn bundles' indices down by the 51
+        /// dropped samples (DropDrawnBundles), so at 6..16 the marker at X 10 (x 199.6) stands on the sample of X 10, now
+        /// sample 49, and those at X 8, 12 and 14 on theirs.
         /// </summary>
         [Fact]
         public void MarkerAtX10StandsOnTheSampleAtX10AfterOldSamplesAreDropped()
@@ -160,6 +161,46 @@ namespace Arction.WinForms.Charting.Tests
 
             Assert.Equal(50, samples.GYD(249.5f, 0).MinIndex);
             Assert.Equal(50, points.GYD(249.5f, 0).MinIndex);
+        }
+
+        /// <summary>
+        /// A point-line series on a scrolling X axis of range 10 with old data dropped (DropOldSeriesData, keep level 5):
+        /// each frame one point is added (point n - 1 at X (n - 1) / 10), the axis moves to end at it and its scroll step
+        /// (ReCalcSeriesAndRanges) drops the points before the axis minimum once the first one lies more than half a range
+        /// behind it (at 5.1..15.1, 51 points: DeletePointsBeforeX, then ConnectWithLine), and the line step draws on
+        /// from its kept line. The drop moves the drawn bundles' indices down by the dropped count (DropDrawnBundles) and
+        /// the reconnect keeps them, so at 6..16 the markers at X 8, 10, 12 and 14 stand on the points of X 8, 10, 12
+        /// and 14 (points 29, 49, 69 and 89).
+        /// </summary>
+        [Fact]
+        public void MarkersStandOnTheirPointsAfterOldPointsAreDropped()
+        {
+            PointLineSeries series = MakePointLineSeries(0);
+            var chart = series.m_chart;
+            chart.m_viewXY = Uninitialized.Make<ViewXY>();
+            chart.m_renderOptions = Uninitialized.Make<Arction.WinForms.Charting.Views.RenderOptionsCommon>();
+            chart.m_viewXY.m_listPointLineSeries = new List<PointLineSeries> { series };
+            chart.m_viewXY.m_listBarSeries = new List<BarSeries>();
+            chart.m_viewXY.m_bDropOldSeriesData = true;
+            AxisX axis = series.m_axisX;
+            axis.m_chart = chart;
+            axis.m_enumScrollMode = XAxisScrollMode.Scrolling;
+            series.m_btScrollModePointsKeepLevel = 5;
+            series.m_bLineVisible = true;
+            series.m_aHasPointsChangedSinceLastDrawdataUpdate = new bool[2];
+            List<int[]> splits;
+            for (int n = 1; n <= 161; n++)
+            {
+                series.AddPoints(new[] { new SeriesPoint((n - 1) / 10.0, n - 1) }, false);
+                axis.m_dMinimum = System.Math.Max(0, (n - 1) / 10.0 - 10);
+                axis.m_dMaximum = axis.m_dMinimum + 10;
+                axis.ReCalcSeriesAndRanges();
+                series.CreateLineDrawData(axis.m_dMinimum, axis.m_dMaximum, 500, 0, 0, 0, 0, n == 1 ? 1 : 0, 360, false, out splits, true);
+            }
+
+            Assert.Equal(5.1, series.m_points[0].X, 9);
+            foreach (int x in new[] { 8, 10, 12, 14 })
+                Assert.Equal(x, series.m_points[series.GYD((x - 6) * 49.9f, 0).MinIndex].X, 9);
         }
 
         /// <summary>A point-line series of count points (point i at X i / 10, value i) on X 0..10 and Y 0..100.</summary>

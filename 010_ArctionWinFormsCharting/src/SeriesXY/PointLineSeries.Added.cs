@@ -182,10 +182,19 @@ namespace Arction.WinForms.Charting.SeriesXY
             DropVisuals(axisX, xValue);
         }
 
-        /// <summary>After old points are dropped, the line is drawn again from the new first point.</summary>
+        /// <summary>
+        /// After old points are dropped, the frame keeps its line and draws on from it: the series' own draw state is reset,
+        /// and the drawn bundles, which the drop moved with the line (DropDrawnBundles), are kept.
+        /// </summary>
         internal void ConnectWithLine(double previousFirstX, double newFirstX)
         {
-            ResetRenderingCache(false);
+            lock (m_lockCursorResolverData)
+            {
+                List<UnidirectionalBundle<XDataCoordAndIndex>> drawn = listTemporaryBundles;
+                listTemporaryBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+                ResetRenderingCache(false);
+                listTemporaryBundles = drawn;
+            }
         }
 
         internal SeriesErrorPoint[] AHC(double minXView, double maxXView, int graphWidth, int marginLeft, int marginRight, int drawPass, double minXValue, int lineThickness)

@@ -1195,6 +1195,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 {
                     m_iDropVisuals_StartIndex = -1;
                 }
+                DropDrawnBundles(index);
             }
         }
 
