@@ -95,6 +95,32 @@ namespace Arction.WinForms.Charting.Tests
         }
 
         /// <summary>
+        /// The same scroll with old data kept (DropOldSeriesData off, the default) for 100,000 frames, one new sample and
+        /// one new pixel column each: the bundles hold only the columns the frame shows (X at or right of the chart's
+        /// left edge), no more than the chart's 500 px width (were 100,001, one per sample ever drawn).
+        /// </summary>
+        [Fact]
+        public void ScrolledBundlesHoldNoMoreColumnsThanTheChartIsWide()
+        {
+            SampleDataSeries series = MakeSeries(100001);
+            series.m_axisX.m_enumScrollMode = XAxisScrollMode.Scrolling;
+            List<int[]> splits;
+            for (int n = 1; n <= 100001; n++)
+            {
+                series.m_iPointsCount = n;
+                series.m_axisX.m_dMinimum = System.Math.Max(0, (n - 1) / 10.0 - 10);
+                series.m_axisX.m_dMaximum = series.m_axisX.m_dMinimum + 10;
+                series.CreateLineDrawData(series.m_axisX.m_dMinimum, series.m_axisX.m_dMaximum, 500, 0, 0, 0, 0, n == 1 ? 1 : 0, 360, false, out splits, true);
+            }
+
+            int columns = 0;
+            foreach (List<UnidirectionalBundle<XDataCoordAndIndex>> list in new[] { series.listUnidirectionalBundles, series.listTemporaryBundles })
+                foreach (UnidirectionalBundle<XDataCoordAndIndex> bundle in list)
+                    columns += bundle.xDataArray.Length;
+            Assert.InRange(columns, 1, 500);
+        }
+
+        /// <summary>
         /// The same scroll with old data dropped (DropOldSeriesData, keep level 5): each frame the new sample is added and,
         /// as the X axis's scroll step does for a sample data series, samples before the axis minimum go once the first one
         /// lies more than half a range behind it (at 5.1..15.1, 51 samples) and the series is joined (ConnectWithLine).

@@ -93,7 +93,9 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         /// <summary>
         /// Moves the bundles with the line when a scrolling X axis has moved since they were recorded, as the frame moves
-        /// the old line by the pixels between the old and new range (DrawPointLineSeries), so they stand where it is shown.
+        /// the old line by the pixels between the old and new range (DrawPointLineSeries), so they stand where it is shown,
+        /// and leaves out the columns that have moved past the chart's edge (the axis minimum's X; a column in the edge's pixel
+        /// stays) and the bundles left empty.
         /// </summary>
         internal void AlignDrawnBundles()
         {
@@ -101,13 +103,22 @@ namespace Arction.WinForms.Charting.SeriesXY
             m_dBundlesXMin = DP.m_dMinimum;
             if (DP.m_enumScrollMode != XAxisScrollMode.Scrolling || shift == 0)
                 return;
+            float edge = DP.ValueToCoord(DP.m_dMinimum, false);
             foreach (List<UnidirectionalBundle<XDataCoordAndIndex>> list in new[] { listUnidirectionalBundles, listTemporaryBundles })
-                foreach (UnidirectionalBundle<XDataCoordAndIndex> bundle in list)
+                for (int b = list.Count - 1; b >= 0; b--)
                 {
-                    bundle.xMin += shift;
-                    bundle.xMax += shift;
-                    for (int i = 0; i < bundle.xDataArray.Length; i++)
-                        bundle.xDataArray[i].fX += shift;
+                    List<XDataCoordAndIndex> columns = new List<XDataCoordAndIndex>();
+                    foreach (XDataCoordAndIndex column in list[b].xDataArray)
+                    {
+                        XDataCoordAndIndex moved = column;
+                        moved.fX += shift;
+                        if (DP.m_bReversed ? moved.fX <= edge + 0.5f : edge - 0.5f <= moved.fX)
+                            columns.Add(moved);
+                    }
+                    if (columns.Count == 0)
+                        list.RemoveAt(b);
+                    else
+                        list[b] = MakeBundle(columns);
                 }
         }
 
