@@ -286,29 +286,26 @@ namespace Arction.Wpf.Charting.SeriesXY
         // its samples, other series NaN; the count is the points kept.
         double SeriesData.GetXValue(int index)
         {
-            PointLineSeries line = this as PointLineSeries;
-            if (line != null)
-            {
-                if (line.m_pointsType == PointsType.Points)
-                    return line.m_aPoints == null || 0 > index || index >= line.m_aPoints.Length ? double.NaN : line.m_aPoints[index].X;
-                return line.m_aPointsWithErrors == null || 0 > index || index >= line.m_aPointsWithErrors.Length ? double.NaN : line.m_aPointsWithErrors[index].X;
-            }
-            if (this is SampleDataSeries)
-                return ((SampleDataSeries)this).GetXValue(index);
-            return double.NaN;
+            return SeriesDataValue(index, false);
         }
 
         double SeriesData.GetYValue(int index)
+        {
+            return SeriesDataValue(index, true);
+        }
+
+        private double SeriesDataValue(int index, bool y)
         {
             PointLineSeries line = this as PointLineSeries;
             if (line != null)
             {
                 if (line.m_pointsType == PointsType.Points)
-                    return line.m_aPoints == null || 0 > index || index >= line.m_aPoints.Length ? double.NaN : line.m_aPoints[index].Y;
-                return line.m_aPointsWithErrors == null || 0 > index || index >= line.m_aPointsWithErrors.Length ? double.NaN : line.m_aPointsWithErrors[index].Y;
+                    return line.m_aPoints == null || 0 > index || index >= line.m_aPoints.Length ? double.NaN : y ? line.m_aPoints[index].Y : line.m_aPoints[index].X;
+                return line.m_aPointsWithErrors == null || 0 > index || index >= line.m_aPointsWithErrors.Length ? double.NaN : y ? line.m_aPointsWithErrors[index].Y : line.m_aPointsWithErrors[index].X;
             }
-            if (this is SampleDataSeries)
-                return ((SampleDataSeries)this).GetYValue(index);
+            SampleDataSeries samples = this as SampleDataSeries;
+            if (samples != null)
+                return y ? samples.GetYValue(index) : samples.GetXValue(index);
             return double.NaN;
         }
 
