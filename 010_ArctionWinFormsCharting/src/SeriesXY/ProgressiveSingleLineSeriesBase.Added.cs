@@ -105,22 +105,12 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (DP.m_enumScrollMode != XAxisScrollMode.Scrolling || shift == 0)
                 return;
             float edge = DP.ValueToCoord(DP.m_dMinimum, false);
-            foreach (List<UnidirectionalBundle<XDataCoordAndIndex>> list in new[] { listUnidirectionalBundles, listTemporaryBundles })
-                for (int b = list.Count - 1; b >= 0; b--)
-                {
-                    List<XDataCoordAndIndex> columns = new List<XDataCoordAndIndex>();
-                    foreach (XDataCoordAndIndex column in list[b].xDataArray)
-                    {
-                        XDataCoordAndIndex moved = column;
-                        moved.fX += shift;
-                        if (DP.m_bReversed ? moved.fX <= edge + 0.5f : edge - 0.5f <= moved.fX)
-                            columns.Add(moved);
-                    }
-                    if (columns.Count == 0)
-                        list.RemoveAt(b);
-                    else
-                        list[b] = MakeBundle(columns);
-                }
+            bool reversed = DP.m_bReversed;
+            RebuildDrawnBundles(delegate (ref XDataCoordAndIndex column)
+            {
+                column.fX += shift;
+                return reversed ? column.fX <= edge + 0.5f : edge - 0.5f <= column.fX;
+            });
         }
 
         /// <summary>
@@ -130,23 +120,37 @@ namespace Arction.WinForms.Charting.SeriesXY
         internal void DropDrawnBundles(int count)
         {
             lock (m_lockCursorResolverData)
-                foreach (List<UnidirectionalBundle<XDataCoordAndIndex>> list in new[] { listUnidirectionalBundles, listTemporaryBundles })
-                    for (int b = list.Count - 1; b >= 0; b--)
+                RebuildDrawnBundles(delegate (ref XDataCoordAndIndex column)
+                {
+                    int firstIndex = column.uiMinIndex;
+                    column.uiMinIndex = Math.Max(0, firstIndex - count);
+                    column.ushPointCount = firstIndex + column.ushPointCount - count - column.uiMinIndex;
+                    return column.ushPointCount > 0;
+                });
+        }
+
+        /// <summary>Changes a drawn column in place; false leaves it out.</summary>
+        private delegate bool DrawnColumnChange(ref XDataCoordAndIndex column);
+
+        /// <summary>Rebuilds each bundle of both lists from its columns as the change leaves them, and leaves out the bundles
+        /// left empty (the scroll's and the drop's step).</summary>
+        private void RebuildDrawnBundles(DrawnColumnChange change)
+        {
+            foreach (List<UnidirectionalBundle<XDataCoordAndIndex>> list in new[] { listUnidirectionalBundles, listTemporaryBundles })
+                for (int b = list.Count - 1; b >= 0; b--)
+                {
+                    List<XDataCoordAndIndex> columns = new List<XDataCoordAndIndex>();
+                    foreach (XDataCoordAndIndex drawn in list[b].xDataArray)
                     {
-                        List<XDataCoordAndIndex> columns = new List<XDataCoordAndIndex>();
-                        foreach (XDataCoordAndIndex column in list[b].xDataArray)
-                        {
-                            XDataCoordAndIndex kept = column;
-                            kept.uiMinIndex = Math.Max(0, column.uiMinIndex - count);
-                            kept.ushPointCount = column.uiMinIndex + column.ushPointCount - count - kept.uiMinIndex;
-                            if (kept.ushPointCount > 0)
-                                columns.Add(kept);
-                        }
-                        if (columns.Count == 0)
-                            list.RemoveAt(b);
-                        else
-                            list[b] = MakeBundle(columns);
+                        XDataCoordAndIndex column = drawn;
+                        if (change(ref column))
+                            columns.Add(column);
                     }
+                    if (columns.Count == 0)
+                        list.RemoveAt(b);
+                    else
+                        list[b] = MakeBundle(columns);
+                }
         }
 
         /// <summary>A bundle of the columns, with their X extent.</summary>
