@@ -119,9 +119,13 @@ namespace Arction.WinForms.Charting.Axes
         {
             get { return m_bReduceScrollRange; }
         }
-        /// <summary>The scroll position moved since the last frame.</summary>
-        [NonSerialized]
-        internal bool QYB;
+        /// <summary>The scroll position moved since the last frame: a second name of m_bReduceScrollRange, which the
+        /// frame clears once it has drawn.</summary>
+        internal bool QYB
+        {
+            get { return m_bReduceScrollRange; }
+            set { m_bReduceScrollRange = value; }
+        }
 
         [NonSerialized]
         internal List<string> m_bandCategoryValues;
