@@ -769,9 +769,9 @@ namespace Arction.WinForms.Charting
 
     public enum PointsType3D
     {
-        CompactPointsColor,
-        CompactPoints,
         Points,
+        CompactPoints,
+        CompactPointsColor,
     }
 
     public enum PolarAxisRotateAction
