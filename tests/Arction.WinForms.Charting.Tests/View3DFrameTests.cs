@@ -1,9 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.Reflection;
+using System.Windows.Forms;
 using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Series3D;
 using Arction.WinForms.Charting.Views.View3D;
+using Arction.WinForms.Charting.Views.ViewPie3D;
 using SharpDX;
 using Xunit;
 
@@ -50,5 +55,104 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Equal(new[] { new Vector3(-40, -15, -20), new Vector3(-10, 0, 10), new Vector3(20, 15, 40), new Vector3(-30, -5, 10) },
                 Array.ConvertAll(handed, p => new Vector3(p.X, p.Y, p.Z)));
         }
+
+        /// <summary>
+        /// The pie frame's 3D step (DrawMiscellaneousPie3D) on a pie (style Pie, the default 150 x 25 x 150, rounding 5 %)
+        /// of 3 slices (values 1, 2 and 3) has the engine's slice step make each slice's mesh (radius 75, height 25,
+        /// rounding 0.625, the slice's angles: 0 to 60, 60 to 180 and 180 to 360 degrees) and draws each slice's draw
+        /// item with it. After the first slice's value changes to 4 the next frame has each slice's mesh made again for
+        /// its new angles and the old ones freed. The GDI engine's own slice step makes no mesh (it has no 3D device), so
+        /// the engine here is the GDI engine with a slice step that makes one. The chart, view, camera and slices are
+        /// made without their constructors; after the slices the step's title pass stops at the ChartNode type
+        /// initializer here (the camera's canvas size reads the view's owner).
+        /// </summary>
+        [Fact]
+        public void EachPieSliceIsDrawnWithTheMeshTheEngineMadeForIt()
+        {
+            using (var surface = new Control { ClientSize = new Size(500, 360) })
+            using (var engine = new SliceEngine(surface))
+            {
+                var chart = Uninitialized.Make<LightningChartUltimate>();
+                chart.m_rd = engine;
+                var view = Uninitialized.Make<ViewPie3D>();
+                chart.m_viewPie3D = view;
+                view.m_camera = Uninitialized.Make<Camera3D>();
+                view.m_material = Uninitialized.Make<MaterialPie3D>();
+                view.m_dimensions = Uninitialized.Make<PointFloatXYZ>();
+                view.m_dimensions.m_fX = 150f;
+                view.m_dimensions.m_fY = 25f;
+                view.m_dimensions.m_fZ = 150f;
+                view.m_dRoundingPercentage = 5;
+                view.m_enumPieStyle = PieStyle3D.Pie;
+                view.m_listPieItems = new List<PieSlice>();
+                for (int i = 1; i <= 3; i++)
+                {
+                    var slice = Uninitialized.Make<PieSlice>();
+                    slice.m_dValue = i;
+                    slice.m_chart = chart;
+                    typeof(PieSlice).GetField("m_pieView", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(slice, view);
+                    view.m_listPieItems.Add(slice);
+                }
+
+                DrawPieFrame(chart, engine);
+                List<DrawData> first = new List<DrawData>(engine.Made);
+                AssertSlicesDrawnWith(view, engine, 0, 60, 180, 360);
+                // The Value setter's step (its change report reaches ChartNode).
+                typeof(PieSlice).GetMethod("SetValue", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view.m_listPieItems[0], new object[] { 4.0 });
+                DrawPieFrame(chart, engine);
+
+                AssertSlicesDrawnWith(view, engine, 0, 160, 240, 360);
+                Assert.All(first, mesh => Assert.True(mesh.Disposed));
+            }
+        }
+
+        private static void DrawPieFrame(LightningChartUltimate chart, SliceEngine engine)
+        {
+            engine.Made.Clear();
+            engine.Slices.Clear();
+            engine.Drawn.Clear();
+            Record.Exception(() => typeof(LightningChartUltimate).GetMethod("DrawMiscellaneousPie3D", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(chart, null));
+        }
+
+        private static void AssertSlicesDrawnWith(ViewPie3D view, SliceEngine engine, params double[] edgesDegrees)
+        {
+            Assert.Equal(3, engine.Made.Count);
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(new[] { 75, 25, 0.625 }, new[] { engine.Slices[i][0], engine.Slices[i][1], engine.Slices[i][2] });
+                Assert.Equal(edgesDegrees[i] * Math.PI / 180, engine.Slices[i][3], 5);
+                Assert.Equal(edgesDegrees[i + 1] * Math.PI / 180, engine.Slices[i][4], 5);
+                Assert.Same(engine.Made[i], view.m_listPieItems[i].m_sliceDrawItem.m_3dDrawData);
+            }
+            Assert.Equal(new HashSet<DrawData>(engine.Made), new HashSet<DrawData>(engine.Drawn));
+            Assert.Equal(3, engine.Drawn.Count);
+        }
+
+        /// <summary>The GDI engine with a 3D pie slice step that makes a mesh and keeps the slice's radius, height,
+        /// rounding and angles; its 3D draws are kept.</summary>
+        private sealed class SliceEngine : RenderingEngineGDI.RenderingEngineGDI, IRenderingEngine
+        {
+            internal readonly List<DrawData> Made = new List<DrawData>();
+            internal readonly List<double[]> Slices = new List<double[]>();
+            internal readonly List<DrawData> Drawn = new List<DrawData>();
+
+            internal SliceEngine(Control surface) : base(surface, RenderingEngineGDI.RenderDestination.TM, null) { }
+
+            DrawData IRenderingEngine.MakePieSliceDrawData3D(float radius, float height, float cornerRadius, int sectorCount, int roundCount,
+                double startAngle, double endAngle, Vector3 center, ColorRD color, out Vector3 vectorCenter, out Vector3 vectorDirectionStart, out Vector3 vectorDirectionEnd)
+            {
+                vectorCenter = vectorDirectionStart = vectorDirectionEnd = Vector3.Zero;
+                Made.Add(new Mesh());
+                Slices.Add(new double[] { radius, height, cornerRadius, startAngle, endAngle });
+                return Made[Made.Count - 1];
+            }
+
+            void IRenderingEngine.DrawWith3DDrawData(DrawData drawData)
+            {
+                Drawn.Add(drawData);
+            }
+        }
+
+        private sealed class Mesh : DrawData { }
     }
 }

@@ -2,6 +2,7 @@
 // (LightningChartUltimate.18.cs, .19.cs) read of a slice under the other build's names: its draw item for the depth
 // sort, its geometry state, title places, explode vector, legend rectangles and highlight.
 using System.Drawing;
+using Arction.RenderingEngine;
 using SharpDX;
 
 namespace Arction.WinForms.Charting.Views.ViewPie3D
@@ -31,13 +32,35 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 
         internal ObjectMouseState MouseOverState { get { return m_mouseState; } }
 
-        /// <summary>Keeps the slice's angles and makes its draw item (the geometry itself is made by the engine).</summary>
+        /// <summary>
+        /// Keeps the slice's angles, makes its draw item and has the chart's engine make the slice's mesh (a pie or a
+        /// donut slice) for the pie's width, height and depth, as 004's CalculatePie sizes it: radius half the smaller of
+        /// width and depth, one sector per degree, rounding a percentage of half the height.
+        /// </summary>
         internal void CalculateGeometricCoordinates(double startAngle, double endAngle, double radiusX, double radiusY, double radiusZ)
         {
             CW = startAngle;
             DW = endAngle;
             if (m_sliceDrawItem == null)
                 m_sliceDrawItem = new DrawItem { m_pieSlice = this };
+            DrawData.DisposeAndNull(ref m_sliceDrawItem.m_3dDrawData);
+            LightningChartUltimate chart = m_chart;
+            if (chart != null && chart.m_rd != null)
+            {
+                float radius = (float)System.Math.Min(radiusX, radiusZ) / 2f;
+                float height = (float)radiusY;
+                int sectors = System.Math.Max(1, (int)((endAngle - startAngle) / (2 * System.Math.PI) * 360));
+                float rounding = (float)(height * m_pieView.m_dRoundingPercentage / 200.0);
+                float innerRadius = (float)(radius * m_pieView.m_dDonutInnerPercent / 100.0);
+                Vector3 center, start, end;
+                if (m_pieView.m_enumPieStyle == PieStyle3D.Donut)
+                {
+                    rounding = System.Math.Min(rounding, (radius - innerRadius) / 2f);
+                    m_sliceDrawItem.m_3dDrawData = chart.m_rd.MakePieSliceDrawData3DTorus(radius, innerRadius, height, rounding, sectors, (int)(rounding * 4) + 2, startAngle, endAngle, Vector3.Zero, m_colorPie, out center, out start, out end);
+                }
+                else
+                    m_sliceDrawItem.m_3dDrawData = chart.m_rd.MakePieSliceDrawData3D(radius, height, rounding, sectors, (int)(rounding * 4) + 2, startAngle, endAngle, Vector3.Zero, m_colorPie, out center, out start, out end);
+            }
             m_bGeometryNeedsRecalculation = false;
         }
 
