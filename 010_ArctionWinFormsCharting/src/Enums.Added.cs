@@ -729,8 +729,8 @@ namespace Arction.WinForms.Charting
 
     public enum PieStyle3D
     {
-        Donut,
         Pie,
+        Donut,
     }
 
     public enum PieTitleStyle

@@ -57,7 +57,7 @@ namespace Arction.WinForms.Charting.Tests
         }
 
         /// <summary>
-        /// The pie frame's 3D step (DrawMiscellaneousPie3D) on a pie (style Pie, the default 150 x 25 x 150, rounding 5 %)
+        /// The pie frame's 3D step (DrawMiscellaneousPie3D) on a new pie view (its style the default, Pie; 150 x 25 x 150, rounding 5 %)
         /// of 3 slices (values 1, 2 and 3) has the engine's slice step make each slice's mesh (radius 75, height 25,
         /// rounding 0.625, the slice's angles: 0 to 60, 60 to 180 and 180 to 360 degrees) and draws each slice's draw
         /// item with it. After the first slice's value changes to 4 the next frame has each slice's mesh made again for
@@ -83,7 +83,6 @@ namespace Arction.WinForms.Charting.Tests
                 view.m_dimensions.m_fY = 25f;
                 view.m_dimensions.m_fZ = 150f;
                 view.m_dRoundingPercentage = 5;
-                view.m_enumPieStyle = PieStyle3D.Pie;
                 view.m_listPieItems = new List<PieSlice>();
                 for (int i = 1; i <= 3; i++)
                 {
