@@ -56,10 +56,21 @@ namespace Arction.WinForms.Charting.SeriesXY
         {
             get { return NZ < 1; }
         }
-        [NonSerialized]
-        internal int m_iLastDrawnIndex = -1;
-        [NonSerialized]
-        internal int m_iLastProcessedIndex = -1;
+        /// <summary>The last point the points solve consumed (-1: it seeks from the range start): the point-line base's
+        /// BIB, which the build compares before and after the solve.</summary>
+        internal int m_iLastDrawnIndex
+        {
+            get { return BIB; }
+            set { BIB = value; }
+        }
+
+        /// <summary>The last point the line and area solve (CYD) consumed (-1: it seeks from the range start): the
+        /// point-line base's YHB, which the build compares before and after the solve.</summary>
+        internal int m_iLastProcessedIndex
+        {
+            get { return YHB; }
+            set { YHB = value; }
+        }
         [NonSerialized]
         internal double m_dLastDrawnX;
         [NonSerialized]
@@ -294,7 +305,10 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         /// <summary>
         /// The columns of the points between the X values: per screen X pixel the range of the high values and the
-        /// range of the low values (the base value for an area series), with their first and last values.
+        /// range of the low values (the base value for an area series), with their first and last values. The solve
+        /// goes on from the last point the previous one consumed (YHB; from the first point at or after xMin when it is
+        /// -1), stepped back by pointMode points so that the new columns join the drawn ones (a stretch that goes on
+        /// is not marked as starting the drawing, C), and leaves YHB at the last point it consumed.
         /// </summary>
         internal List<JI> CYD(double xMin, double xMax, int width, int marginLeft, int marginRight, int drawIndex, double valueOffset, int pointMode, float pixelOffset)
         {
@@ -304,12 +318,14 @@ namespace Arction.WinForms.Charting.SeriesXY
             bool isHighLow = this is HighLowSeries;
             double baseValue = isHighLow ? 0 : ((AreaSeries)this).m_dBaseValue;
             List<DrawColumnForArea> columns = new List<DrawColumnForArea>();
+            bool start = YHB < 0;
             lock (m_lockDataPoints)
             {
                 int count = Math.Min(NZ, m_aPoints.Length);
-                int first = 0;
-                while (first < count - 1 && m_aPoints[first + 1].X < xMin)
+                int first = start ? 0 : Math.Min(YHB, count - 1);
+                while (start && first < count - 1 && m_aPoints[first].X < xMin)
                     first++;
+                first = Math.Max(0, first - pointMode);
                 int last = count - 1;
                 while (last > first && m_aPoints[last - 1].X > xMax)
                     last--;
@@ -358,9 +374,10 @@ namespace Arction.WinForms.Charting.SeriesXY
                 }
                 if (open)
                     columns.Add(column);
+                YHB = last;
             }
             if (columns.Count > 0)
-                result.Add(new JI { A = columns.ToArray(), C = true });
+                result.Add(new JI { A = columns.ToArray(), C = start });
             return result;
         }
 
@@ -370,8 +387,9 @@ namespace Arction.WinForms.Charting.SeriesXY
             return ConvertPointsToScreenCoords(xMin, xMax, width, marginLeft, marginRight, storageIndex, xMinLimit, indexAdjust, out lowPoints, xPixelOffset);
         }
 
-        /// <summary>The high and low points' screen coordinates as ZGC gives them to the chart's point shapes; the
-        /// points carry no colours of their own, so there are no per-point colours (null).</summary>
+        /// <summary>The high and low points' screen coordinates as ZGC gives them to the chart's point shapes, from the
+        /// point after the last one the previous solve consumed (BIB) on, which it leaves at the last point it consumed
+        /// (004's conversion); the points carry no colours of their own, so there are no per-point colours (null).</summary>
         internal PointFloat[] ZGC(double xMin, double xMax, int width, int marginLeft, int marginRight, int storageIndex, double xMinLimit, int indexAdjust, out PointFloat[] lowPoints, double xPixelOffset, out int[] pointColors)
         {
             // High-low points have no colours of their own.
