@@ -59,6 +59,48 @@ namespace Arction.WinForms.Charting.Tests
                 Assert.Equal(HighLowChart.Expected(area, axis, true), HighLowChart.Markers(area.TEB));
             }
         }
+
+        /// <summary>
+        /// On a Scrolling X axis, frame 1, a frame with a new point (X 10), then two frames that each add a point (X 11,
+        /// 12) and scroll by 1 as the scroll step does (range 1..11, then 2..12, the range-changed flag QYB set): the
+        /// old lines and markers move by the shift the build computes from the X and pixel its solves recorded (SIB and
+        /// TIB, XHB and UIB) and keeps in AFB and BFB, so every point of the range is in place, 7 + 7 high-low markers
+        /// and the area's 6, and the lines through them (before, the draw read its shift from TIB and UIB, which no
+        /// solve wrote, and nothing moved).
+        /// </summary>
+        [Fact]
+        public void ScrolledFramesMoveTheDrawnLinesAndMarkersWithTheAxis()
+        {
+            AxisX axis;
+            HighLowSeries highLow;
+            AreaSeries area;
+            LightningChartUltimate chart = HighLowChart.Make(XAxisScrollMode.Scrolling, out axis, out highLow, out area);
+            using (chart.m_rd)
+            {
+                HighLowChart.Frame(chart, axis);
+                for (int x = 10; x <= 12; x++)
+                {
+                    HighLowChart.Add(highLow, x);
+                    HighLowChart.Add(area, x);
+                    if (x > 10)
+                    {
+                        axis.m_dMinimum++;
+                        axis.m_dMaximum++;
+                        axis.QYB = true;
+                    }
+                    HighLowChart.Frame(chart, axis);
+                }
+
+                Assert.Equal(7, HighLowChart.Markers(highLow.TEB).Length);
+                Assert.Equal(HighLowChart.Expected(highLow, axis, true), HighLowChart.Markers(highLow.TEB));
+                Assert.Equal(HighLowChart.Expected(highLow, axis, false), HighLowChart.Markers(highLow.REB));
+                Assert.Equal(HighLowChart.Expected(highLow, axis, true), HighLowChart.Line(highLow.HEB));
+                Assert.Equal(HighLowChart.Expected(highLow, axis, false), HighLowChart.Line(highLow.FEB));
+                Assert.Equal(6, HighLowChart.Markers(area.TEB).Length);
+                Assert.Equal(HighLowChart.Expected(area, axis, true), HighLowChart.Markers(area.TEB));
+                Assert.Equal(HighLowChart.Expected(area, axis, true), HighLowChart.Line(area.HEB));
+            }
+        }
     }
 
     /// <summary>The drawn chart of the tests above, its frame and what the engine got.</summary>

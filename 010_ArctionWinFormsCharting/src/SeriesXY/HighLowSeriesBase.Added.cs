@@ -71,10 +71,19 @@ namespace Arction.WinForms.Charting.SeriesXY
             get { return YHB; }
             set { YHB = value; }
         }
-        [NonSerialized]
-        internal double m_dLastDrawnX;
-        [NonSerialized]
-        internal float m_fLastDrawnCoordX;
+        /// <summary>The X of the last point the points solve consumed and its pixel when it was solved: the point-line
+        /// base's XHB and UIB, from which the build takes the scroll shift of the drawn points.</summary>
+        internal double m_dLastDrawnX
+        {
+            get { return XHB; }
+            set { XHB = value; }
+        }
+
+        internal float m_fLastDrawnCoordX
+        {
+            get { return UIB; }
+            set { UIB = value; }
+        }
         [NonSerialized]
         internal int m_iStartIndexBuffer0;
         [NonSerialized]
@@ -227,17 +236,17 @@ namespace Arction.WinForms.Charting.SeriesXY
             get { return m_axisY; }
         }
 
-        /// <summary>The shift of the lines and of the points while scrolling.</summary>
+        /// <summary>The shift of the lines and of the points while scrolling (the build's AFB and BFB).</summary>
         internal float m_fScrollingXAxisMax
         {
-            get { return TIB; }
-            set { TIB = value; }
+            get { return AFB; }
+            set { AFB = value; }
         }
 
         internal float m_fScrollingXAxisMaxPoints
         {
-            get { return UIB; }
-            set { UIB = value; }
+            get { return BFB; }
+            set { BFB = value; }
         }
 
         /// <summary>Screen Y of the deceed (low) limit and of the exceed (high) limit; the segment edges without limits.</summary>
@@ -308,7 +317,8 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// range of the low values (the base value for an area series), with their first and last values. The solve
         /// goes on from the last point the previous one consumed (YHB; from the first point at or after xMin when it is
         /// -1), stepped back by pointMode points so that the new columns join the drawn ones (a stretch that goes on
-        /// is not marked as starting the drawing, C), and leaves YHB at the last point it consumed.
+        /// is not marked as starting the drawing, C), and leaves YHB at the last point it consumed, SIB at its X and TIB
+        /// at its pixel (from which the build takes the scroll shift of the drawn lines).
         /// </summary>
         internal List<JI> CYD(double xMin, double xMax, int width, int marginLeft, int marginRight, int drawIndex, double valueOffset, int pointMode, float pixelOffset)
         {
@@ -375,6 +385,8 @@ namespace Arction.WinForms.Charting.SeriesXY
                 if (open)
                     columns.Add(column);
                 YHB = last;
+                SIB = m_aPoints[last].X;
+                TIB = m_axisX.ValueToCoord(SIB, false);
             }
             if (columns.Count > 0)
                 result.Add(new JI { A = columns.ToArray(), C = start });
