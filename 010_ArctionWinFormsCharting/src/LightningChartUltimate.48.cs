@@ -252,6 +252,13 @@ namespace Arction.WinForms.Charting
                             float segmentHeight;
                             RectangleF clipArea;
                             List<HighLowSeriesBase.JI> columnSets;
+                            // As the line series' GDI drawing does, the solves start from the range start here
+                            // (YHB and BIB -1, from minX), and the engine drawing's places are put back after them.
+                            int lineIndexBackup = series.YHB;
+                            int pointIndexBackup = series.BIB;
+                            series.YHB = -1;
+                            series.BIB = -1;
+                            series.XHB = minX;
                             columnSets = series.CYD(minX, maxX, au, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, 0, resolution,1,0);
                             int setIndex;
                             for (setIndex = 0;setIndex < columnSets.Count;setIndex++)
@@ -328,6 +335,8 @@ namespace Arction.WinForms.Charting
                                     }
                                 }
                             }
+                            series.YHB = lineIndexBackup;
+                            series.BIB = pointIndexBackup;
                             series.EP.GetGraphSegmentTopAndHeight(out segmentTop,out segmentHeight);
                             clipArea = graphArea;
                             // Clipping to the series' own segment band applies only in Stacked or
