@@ -56,14 +56,34 @@ namespace Arction.WinForms.Charting.SeriesXY
         {
             get { return NZ < 1; }
         }
-        [NonSerialized]
-        internal int m_iLastDrawnIndex = -1;
-        [NonSerialized]
-        internal int m_iLastProcessedIndex = -1;
-        [NonSerialized]
-        internal double m_dLastDrawnX;
-        [NonSerialized]
-        internal float m_fLastDrawnCoordX;
+        /// <summary>The last point the points solve consumed (-1: it seeks from the range start): the point-line base's
+        /// BIB, which the build compares before and after the solve.</summary>
+        internal int m_iLastDrawnIndex
+        {
+            get { return BIB; }
+            set { BIB = value; }
+        }
+
+        /// <summary>The last point the line and area solve (CYD) consumed (-1: it seeks from the range start): the
+        /// point-line base's YHB, which the build compares before and after the solve.</summary>
+        internal int m_iLastProcessedIndex
+        {
+            get { return YHB; }
+            set { YHB = value; }
+        }
+        /// <summary>The X of the last point the points solve consumed and its pixel when it was solved: the point-line
+        /// base's XHB and UIB, from which the build takes the scroll shift of the drawn points.</summary>
+        internal double m_dLastDrawnX
+        {
+            get { return XHB; }
+            set { XHB = value; }
+        }
+
+        internal float m_fLastDrawnCoordX
+        {
+            get { return UIB; }
+            set { UIB = value; }
+        }
         [NonSerialized]
         internal int m_iStartIndexBuffer0;
         [NonSerialized]
@@ -216,17 +236,17 @@ namespace Arction.WinForms.Charting.SeriesXY
             get { return m_axisY; }
         }
 
-        /// <summary>The shift of the lines and of the points while scrolling.</summary>
+        /// <summary>The shift of the lines and of the points while scrolling (the build's AFB and BFB).</summary>
         internal float m_fScrollingXAxisMax
         {
-            get { return TIB; }
-            set { TIB = value; }
+            get { return AFB; }
+            set { AFB = value; }
         }
 
         internal float m_fScrollingXAxisMaxPoints
         {
-            get { return UIB; }
-            set { UIB = value; }
+            get { return BFB; }
+            set { BFB = value; }
         }
 
         /// <summary>Screen Y of the deceed (low) limit and of the exceed (high) limit; the segment edges without limits.</summary>
@@ -294,7 +314,11 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         /// <summary>
         /// The columns of the points between the X values: per screen X pixel the range of the high values and the
-        /// range of the low values (the base value for an area series), with their first and last values.
+        /// range of the low values (the base value for an area series), with their first and last values. The solve
+        /// goes on from the last point the previous one consumed (YHB; from the first point at or after xMin when it is
+        /// -1), stepped back by pointMode points so that the new columns join the drawn ones (a stretch that goes on
+        /// is not marked as starting the drawing, C), and leaves YHB at the last point it consumed, SIB at its X and TIB
+        /// at its pixel (from which the build takes the scroll shift of the drawn lines).
         /// </summary>
         internal List<JI> CYD(double xMin, double xMax, int width, int marginLeft, int marginRight, int drawIndex, double valueOffset, int pointMode, float pixelOffset)
         {
@@ -304,12 +328,14 @@ namespace Arction.WinForms.Charting.SeriesXY
             bool isHighLow = this is HighLowSeries;
             double baseValue = isHighLow ? 0 : ((AreaSeries)this).m_dBaseValue;
             List<DrawColumnForArea> columns = new List<DrawColumnForArea>();
+            bool start = YHB < 0;
             lock (m_lockDataPoints)
             {
                 int count = Math.Min(NZ, m_aPoints.Length);
-                int first = 0;
-                while (first < count - 1 && m_aPoints[first + 1].X < xMin)
+                int first = start ? 0 : Math.Min(YHB, count - 1);
+                while (start && first < count - 1 && m_aPoints[first].X < xMin)
                     first++;
+                first = Math.Max(0, first - pointMode);
                 int last = count - 1;
                 while (last > first && m_aPoints[last - 1].X > xMax)
                     last--;
@@ -358,9 +384,12 @@ namespace Arction.WinForms.Charting.SeriesXY
                 }
                 if (open)
                     columns.Add(column);
+                YHB = last;
+                SIB = m_aPoints[last].X;
+                TIB = m_axisX.ValueToCoord(SIB, false);
             }
             if (columns.Count > 0)
-                result.Add(new JI { A = columns.ToArray(), C = true });
+                result.Add(new JI { A = columns.ToArray(), C = start });
             return result;
         }
 
@@ -370,8 +399,9 @@ namespace Arction.WinForms.Charting.SeriesXY
             return ConvertPointsToScreenCoords(xMin, xMax, width, marginLeft, marginRight, storageIndex, xMinLimit, indexAdjust, out lowPoints, xPixelOffset);
         }
 
-        /// <summary>The high and low points' screen coordinates as ZGC gives them to the chart's point shapes; the
-        /// points carry no colours of their own, so there are no per-point colours (null).</summary>
+        /// <summary>The high and low points' screen coordinates as ZGC gives them to the chart's point shapes, from the
+        /// point after the last one the previous solve consumed (BIB) on, which it leaves at the last point it consumed
+        /// (004's conversion); the points carry no colours of their own, so there are no per-point colours (null).</summary>
         internal PointFloat[] ZGC(double xMin, double xMax, int width, int marginLeft, int marginRight, int storageIndex, double xMinLimit, int indexAdjust, out PointFloat[] lowPoints, double xPixelOffset, out int[] pointColors)
         {
             // High-low points have no colours of their own.
