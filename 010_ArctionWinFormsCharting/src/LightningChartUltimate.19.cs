@@ -130,6 +130,8 @@ namespace Arction.WinForms.Charting {
 				// Margins come from UpdateGraphForResize and must be set after it.
 				this.m_rd.SetMargins(this.m_viewPolar.m_iMarginLeft, this.m_viewPolar.m_iMarginTop, this.m_viewPolar.m_iMarginRight, this.m_viewPolar.m_iMarginBottom);
 				this.m_viewPolar.RaiseMarginsChangedEvent();
+				// Lay the view out for its graph area (natural diameter, axes, series) before it is drawn.
+				this.m_viewPolar.UpdateDeploymentForResize();
 				// Store last used diameter.
 				this.Draw_Polar_SetLastUsedDiameter();
 				// Drawing may change the amplitude axis boundaries, so they are put back before

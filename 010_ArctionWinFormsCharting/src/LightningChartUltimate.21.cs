@@ -39,6 +39,8 @@ namespace Arction.WinForms.Charting
                 scales_reset_info = m_viewSmith.EPD(FF, BG);
                 m_rd.SetMargins(m_viewSmith.m_iMarginLeft, m_viewSmith.m_iMarginTop, m_viewSmith.m_iMarginRight, m_viewSmith.m_iMarginBottom);
                 m_viewSmith.RaiseMarginsChangedEvent();
+                // The view is laid out for its graph area (natural diameter, axis, series) before it is drawn.
+                m_viewSmith.UpdateDeploymentForResize();
 
                 FUC();
                 // The clip in effect before the graph fill is saved here and restored after LUC.

@@ -1,7 +1,7 @@
 // Written for this build from its callers: what the main control's polar frame, legend box and touch handling
 // (LightningChartUltimate.19/.20/.21/.59.cs, LightningChartUltimate.cs) read of the polar view under their names.
-// The view's series, axes and layout are forwarded; the other build's frame steps set the axes' angles, clip shapes
-// and the layout after a resize (the touch pan and the frame's end steps are ViewRoundBase's, shared with Smith).
+// The view's series, axes and layout are forwarded; the other build's frame steps set the axes' angles and clip shapes
+// (the layout for the graph area, the touch pan and the frame's end steps are ViewRoundBase's, shared with Smith).
 using System.Collections.Generic;
 using System.Drawing;
 using Arction.RenderingDefinitions;
@@ -127,20 +127,6 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
         internal void UpdateLinkedAngleRange()
         {
             // No angle range is linked to the view in this build (IsAngleRangeLinkedToView is false).
-        }
-
-        /// <summary>The graph area the view was last laid out for.</summary>
-        private RectangleF m_lastGraphArea;
-
-        /// <summary>After the frame: when the graph area changed size, the view (circle, axes, series) is laid out again.</summary>
-        internal void UpdateDeploymentForResize()
-        {
-            RectangleF area = GraphArea;
-            if (area != m_lastGraphArea)
-            {
-                m_lastGraphArea = area;
-                HandleViewChanged();
-            }
         }
 
         /// <summary>Each axis' rendered angular and amplitude axis angles from its start angle, before clipping to it.</summary>

@@ -148,14 +148,32 @@ namespace Arction.WinForms.Charting.Views.ViewRound
             return m_fDiameterNaturalPx * zoomFactor / 2.0;
         }
 
+        /// <summary>The graph area the view was last laid out for.</summary>
+        private RectangleF m_lastGraphArea;
+
         /// <summary>
-        /// Recomputes the natural diameter from the graph area and the drawing centre from the zoom centre: the
-        /// zoom centre lands on the middle of the graph area.
+        /// The frame's layout of the view (polar and Smith), before the view is drawn: when the graph area changed,
+        /// the natural diameter (the largest circle the area holds) is taken from it, then the view (circle, axes,
+        /// series) is laid out for it.
+        /// </summary>
+        internal void UpdateDeploymentForResize()
+        {
+            RectangleF area = GraphArea;
+            if (area != m_lastGraphArea)
+            {
+                m_lastGraphArea = area;
+                m_fDiameterNaturalPx = Math.Max(0f, Math.Min(area.Width, area.Height));
+                HandleViewChanged();
+            }
+        }
+
+        /// <summary>
+        /// Places the drawing centre from the zoom centre (the zoom centre lands on the middle of the graph area),
+        /// with the natural diameter the layout took (UpdateDeploymentForResize).
         /// </summary>
         protected virtual void HandleViewChanged()
         {
             RectangleF area = GraphArea;
-            m_fDiameterNaturalPx = Math.Max(0f, Math.Min(area.Width, area.Height));
             if (XU <= 0)
             {
                 XU = m_fDiameterNaturalPx * m_fZoomScale;
@@ -176,7 +194,7 @@ namespace Arction.WinForms.Charting.Views.ViewRound
         protected override void HandleMarginsChanged()
         {
             base.HandleMarginsChanged();
-            HandleViewChanged();
+            UpdateDeploymentForResize();
         }
 
         /// <summary>Converts a unit-circle point to screen coordinates (DIPs when useDIP is set).</summary>
