@@ -293,7 +293,9 @@ namespace Arction.WinForms.Charting
     public enum GridTypeSmith
     {
         Distance,
-        TickCount,
+        /// <summary>The grid by distance (Distance, the axis' default), under the name the grid step reads: its lines
+        /// spaced by GridDivSpacing.</summary>
+        TickCount = Distance,
         DivCount,
     }
 
