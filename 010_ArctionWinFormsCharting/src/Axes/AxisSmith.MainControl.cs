@@ -8,8 +8,8 @@ namespace Arction.WinForms.Charting.Axes
 {
     public partial class AxisSmith
     {
-        internal List<object> RXB { get { return m_gridDrawItemsReal; } }
-        internal List<object> SXB { get { return m_gridDrawItemsImg; } }
+        internal List<object> RXB { get { return m_gridLinesHardKey_DrawData; } }
+        internal List<object> SXB { get { return m_gridLinesHardKey_DrawData2; } }
         internal DrawData PXB { get { return m_gridDrawDataReal; } }
         internal DrawData QXB { get { return m_gridDrawDataImg; } }
         internal DrawData CXB { get { return m_edAxisLineGraphic; } }
