@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
@@ -6,6 +7,9 @@ using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.RenderingEngineGDI;
 using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.SeriesPolar;
+using Arction.WinForms.Charting.SeriesRound;
+using Arction.WinForms.Charting.SeriesSmith;
 using Arction.WinForms.Charting.Views.ViewSmith;
 using Xunit;
 
@@ -13,6 +17,28 @@ namespace Arction.WinForms.Charting.Tests
 {
     public class RoundViewFrameTests
     {
+        /// <summary>
+        /// A polar and a Smith series whose draw data the frame has made (IZ cleared) take new points: AddPoints, the
+        /// Points setter and Clear each mark the draw data out of date (IZ, the gate the polar and Smith frames rebuild
+        /// a series by), so the next frame draws the new points. The setter and Clear go on to their change report,
+        /// which stops at the ChartNode type initializer here. The series are made without their constructors.
+        /// </summary>
+        [Fact]
+        public void PointChangesMarkTheRoundSeriesDrawDataOutOfDate()
+        {
+            var polar = MakeSeries<PointLineSeriesPolar>();
+            polar.m_aPoints = new PolarSeriesPoint[0];
+            AssertEachChangeMarksIt(polar, () => polar.IZ, () => polar.IZ = false,
+                () => polar.AddPoints(new[] { new PolarSeriesPoint { Angle = 0, Amplitude = 5 } }, false),
+                () => polar.Points = new[] { new PolarSeriesPoint { Angle = 45, Amplitude = 6 } }, polar.Clear);
+
+            var smith = MakeSeries<PointLineSeriesSmith>();
+            smith.m_aPoints = new SmithSeriesPoint[0];
+            AssertEachChangeMarksIt(smith, () => smith.IZ, () => smith.IZ = false,
+                () => smith.AddPoints(new[] { new SmithSeriesPoint(50, 50) }, false),
+                () => smith.Points = new[] { new SmithSeriesPoint(25, 25) }, smith.Clear);
+        }
+
         /// <summary>
         /// The Smith frame's grid step (GUC, in front of the series by default) hands the engine the grid lines the axis'
         /// grid step made (DrawBaseAxis' line lists): a red grid line from (100, 100) to (200, 100) reaches the frame
@@ -42,6 +68,30 @@ namespace Arction.WinForms.Charting.Tests
 
                 using (Bitmap frame = BitmapDataWinForms.GetImage(engine.CaptureToBitmap(null)))
                     Assert.Equal(Color.Red.ToArgb(), frame.GetPixel(150, 100).ToArgb());
+            }
+        }
+
+        private static T MakeSeries<T>() where T : SeriesBaseRound
+        {
+            T series = Uninitialized.Make<T>();
+            typeof(SeriesBaseRound).GetField("m_lockDataPoints", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(series, new object());
+            return series;
+        }
+
+        private static void AssertEachChangeMarksIt(object series, Func<bool> outOfDate, Action drawn, params Action[] changes)
+        {
+            foreach (Action change in changes)
+            {
+                drawn();
+                try
+                {
+                    change();
+                }
+                catch (TypeInitializationException)
+                {
+                    // The change report reaches ChartNode, which does not load here.
+                }
+                Assert.True(outOfDate(), series.GetType().Name);
             }
         }
     }

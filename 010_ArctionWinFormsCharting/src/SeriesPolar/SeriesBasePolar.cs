@@ -544,6 +544,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
                 }
                 Array.Copy(points, 0, this.m_aPoints, this.NZ, points.Length);
                 this.NZ += points.Length;
+                this.IZ = true;
             }
             // Change notification happens outside the lock so handlers do not run while it is
             // held.
@@ -568,6 +569,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
                 {
                     this.m_aPoints = value;
                     this.NZ = this.m_aPoints.Length;
+                    this.IZ = true;
                 }
                 this.WEC(this, this, 32, "");
             }
@@ -579,6 +581,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
             {
                 this.m_aPoints = new PolarSeriesPoint[0];
                 this.NZ = 0;
+                this.IZ = true;
             }
             this.WEC(this, this, 32, "");
         }

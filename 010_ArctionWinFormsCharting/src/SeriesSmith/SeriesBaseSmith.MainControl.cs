@@ -14,7 +14,8 @@ namespace Arction.WinForms.Charting.SeriesSmith
         internal DrawData GLB { get { return m_DrawDataLine; } }
         internal DrawData HLB { get { return m_DrawDataPoints as DrawData; } }
 
-        /// <summary>The frame drew the series highlighted (AB), and it was highlighted in the last frame (IZ).</summary>
+        /// <summary>The frame drew the series highlighted (AB); its draw data are out of date (IZ: set where its points
+        /// or the view's geometry change and while it is highlighted, so the frame makes them again).</summary>
         internal bool AB;
         internal bool IZ;
     }

@@ -242,6 +242,7 @@ namespace Arction.WinForms.Charting.SeriesSmith
                     // PointCount. A null value throws.
                     m_aPoints = value;
                     m_iPointCount = m_aPoints.Length;
+                    IZ = true;
                 }
                 PointsChanged(this, this, 32u, "");
             }
@@ -297,6 +298,7 @@ namespace Arction.WinForms.Charting.SeriesSmith
                 // Copy points.
                 Array.Copy(points, 0, m_aPoints, PointCount, points.Length);
                 m_iPointCount += points.Length;
+                IZ = true;
             }
 
             // The points are stored either way; the change is signalled only when invalidateChart
@@ -317,6 +319,7 @@ namespace Arction.WinForms.Charting.SeriesSmith
                 // The buffer is dropped, so capacity goes back to zero.
                 m_aPoints = new SmithSeriesPoint[0];
                 m_iPointCount = 0;
+                IZ = true;
             }
             PointsChanged(this, this, 32u, "");
         }
