@@ -1071,12 +1071,14 @@ namespace Arction.WinForms.Charting
 
     public enum StockStyle
     {
-        Default,
-        Bars,
-        CandleStick,
-        OptimizedCandleStick,
-        Candlestick,
-        Bar,
+        // The candlestick is the style a new series has (0); Default, Candlestick and Bar are the names the chart's
+        // stock steps give it (Bar where the export draws candle bodies with their border), Bars the open-close ticks.
+        Default = CandleStick,
+        Bars = 2,
+        CandleStick = 0,
+        OptimizedCandleStick = 1,
+        Candlestick = CandleStick,
+        Bar = CandleStick,
     }
 
     public enum StretchMode

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Arction.RenderingDefinitions;
+using Arction.RenderingEngine;
+using Arction.RenderingEngineGDI;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.SeriesXY;
+using Arction.WinForms.Charting.Views.ViewXY;
+using Xunit;
+
+namespace Arction.WinForms.Charting.Tests
+{
+    /// <summary>
+    /// The stock and bar series through the frame's per-axis series pass (the stock step IYC and the bar step TYC, with
+    /// the arguments the frame gives them) on a GDI engine, the frame read back from the engine's bitmap. A 500 x 360
+    /// chart with no margins, X 0..10 (49.9 px per unit), Y 0..100 (3.59 px per unit); chart, view, axes and series are
+    /// made without their constructors, with the fields the steps read. The stock series' own solve makes the candles'
+    /// pixels; where a step goes on to make line styles (ChartNode, which stops here), the test hands the step the draw
+    /// data the solve's pass made in the frame before.
+    /// </summary>
+    public class StockBarFrameTests
+    {
+        /// <summary>
+        /// A new stock series (its style as constructed) draws its candles' bodies. Four candles at X 6..9 (open 30,
+        /// close 60 and back, high 80, low 10) on the old part of a sweeping X axis (the frame's pass 1, SUC(1, ..)),
+        /// their coordinates and sticks made in the frame before: the frame draws four bodies, each at its candle's
+        /// pixel (x 299, 349, 399, 449, y 144..251). The style as constructed (the field's default) is the candlestick.
+        /// (Pass 0 remakes a candlestick's draw data every frame through line styles, which stop here.)
+        /// </summary>
+        [Fact]
+        public void NewStockSeriesDrawsItsCandleBodies()
+        {
+            using (var frame = new StockBarFrame(XAxisScrollMode.Sweeping))
+            {
+                StockSeries series = frame.Stock(6, 7, 8, 9);
+                frame.Axis.NYB = new Rectangle(0, 0, 500, 360);
+                StockSeriesPointCoordinates[] candles = series.CalculateCircularStockSeriesPointCoordinates(0, 10, 500, 0, 0, 1, 0, 0, 0);
+                series.JKB.Add(frame.Sticks(candles));
+                series.NKB.Add(candles);
+                series.RFB[1] = false;
+
+                frame.Chart.IYC(frame.Axis, 0, 10, 1, 0, 1, false);
+
+                using (Bitmap bitmap = frame.Read())
+                {
+                    Assert.Equal(new[] { Color.Blue, Color.Magenta, Color.Blue, Color.Magenta }.Select(c => c.ToArgb()),
+                        new[] { 299, 349, 399, 449 }.Select(x => bitmap.GetPixel(x - 3, 198).ToArgb()));
+                }
+                Assert.Equal(StockStyle.CandleStick, series.Style);
+            }
+        }
+
+    }
+
+    /// <summary>A drawn chart for the stock and bar steps: chart, view, X axis 0..10, Y axis 0..100, GDI engine.</summary>
+    internal sealed class StockBarFrame : IDisposable
+    {
+        internal readonly Control Surface = new Control { ClientSize = new Size(500, 360) };
+        internal readonly IRenderingEngine Engine;
+        internal readonly LightningChartUltimate Chart = Uninitialized.Make<LightningChartUltimate>();
+        internal readonly AxisX Axis = Uninitialized.Make<AxisX>();
+        internal readonly AxisY AxisY = Uninitialized.Make<AxisY>();
+
+        internal StockBarFrame(XAxisScrollMode scrollMode)
+        {
+            Engine = new RenderingEngineGDI.RenderingEngineGDI(Surface, RenderDestination.TM, null);
+            Engine.Clear(ColorRD.White);
+            Chart.m_rd = Engine;
+            // The axis maps by the chart's Width, which Mono keeps in bounds; the steps read the width as au.
+            typeof(Control).GetField("bounds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Chart, new Rectangle(0, 0, 500, 360));
+            Chart.au = 500;
+            Chart.m_viewXY = Uninitialized.Make<ViewXY>();
+            Chart.m_viewXY.m_listStockStickSeries = new List<StockSeries>();
+            Chart.m_viewXY.m_listBarSeries = new List<BarSeries>();
+            Chart.m_viewXY.m_listXAxes = new List<AxisX> { Axis };
+            Chart.m_viewXY.m_listYAxes = new List<AxisY> { AxisY };
+            Axis.m_chart = Chart;
+            Axis.m_dMaximum = 10;
+            Axis.m_enumScrollMode = scrollMode;
+            Axis.MYB = new Rectangle(0, 0, 500, 360);
+            Axis.RYB = new global::A.DE();
+            AxisY.m_dMaximum = 100;
+            AxisY.PAC = true;
+            AxisY.QAC = 360;
+            AxisY.ZZB = Chart.m_viewXY;
+        }
+
+        /// <summary>A stock series of candles at the X values: up (open 30, close 60) at even X, down at odd, high 80, low
+        /// 10; sticks lime and red, bodies blue and magenta.</summary>
+        internal StockSeries Stock(params int[] xs)
+        {
+            var series = Uninitialized.Make<StockSeries>();
+            series.m_chart = Chart;
+            series.m_axisX = Axis;
+            series.m_axisY = AxisY;
+            foreach (string name in new[] { "m_dataLock", "m_coordinatesLock" })
+                typeof(StockSeries).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(series, new object());
+            typeof(StockSeries).GetField("m_listPointCoordinates", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(series, new List<StockSeriesPointCoordinates>());
+            series.m_stat = new LineSeriesStat();
+            series.m_abRedrawPages = new bool[2];
+            series.m_iLastIndexPage0 = series.m_iLastIndexPage1 = -1;
+            series.m_iItemWidth = 9;
+            series.m_iStickWidth = 2;
+            series.m_colorStickUp = Color.Lime;
+            series.m_colorStickDown = Color.Red;
+            series.m_colorCandleFillUp = series.m_colorCandleFillUpGradient = Color.Blue;
+            series.m_colorCandleFillDown = series.m_colorCandleFillDownGradient = Color.Magenta;
+            series.m_fillUp = Uninitialized.Make<Fill>();
+            series.m_fillDown = Uninitialized.Make<Fill>();
+            series.m_border = Uninitialized.Make<Border>();
+            series.GKB = new List<global::A.HE>();
+            series.HKB = new List<global::A.HE>();
+            series.IKB = new List<global::A.HE>();
+            series.MKB = new List<List<StockSeriesPointCoordinates[]>>();
+            series.JKB = new HighLowSeriesBase.DrawDataList();
+            series.KKB = new HighLowSeriesBase.DrawDataList();
+            series.LKB = new HighLowSeriesBase.DrawDataList();
+            series.NKB = new List<StockSeriesPointCoordinates[]>();
+            series.ZHB = double.MinValue;
+            var data = new StockSeriesData[xs.Length];
+            for (int i = 0; i < xs.Length; i++)
+            {
+                data[i].Date = new DateTime(xs[i] * TimeSpan.TicksPerSecond);
+                data[i].Open = xs[i] % 2 == 0 ? 30 : 60;
+                data[i].Close = xs[i] % 2 == 0 ? 60 : 30;
+                data[i].High = 80;
+                data[i].Low = 10;
+            }
+            series.m_aDataPoints = new StockSeriesData[0];
+            series.AddPoints(data, false);
+            Chart.m_viewXY.m_listStockStickSeries.Add(series);
+            return series;
+        }
+
+        /// <summary>The candles' sticks as one line list (as the series' render data makes them).</summary>
+        internal DrawData Sticks(StockSeriesPointCoordinates[] candles)
+        {
+            var points = new List<PointFloat>();
+            foreach (StockSeriesPointCoordinates candle in candles)
+            {
+                points.Add(candle.High);
+                points.Add(candle.Low);
+            }
+            return Engine.MakeLineDrawData(points.ToArray(), true, 2, LinePattern.Solid, 1, LineAntialias.None, Color.Lime.ToArgb(),
+                LineJointMitering.None, true, false);
+        }
+
+        internal Bitmap Read()
+        {
+            return BitmapDataWinForms.GetImage(Engine.CaptureToBitmap(null));
+        }
+
+        public void Dispose()
+        {
+            Engine.Dispose();
+            Surface.Dispose();
+        }
+    }
+}
