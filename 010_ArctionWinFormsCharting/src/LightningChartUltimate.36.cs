@@ -864,8 +864,8 @@ namespace Arction.WinForms.Charting
                         pointDrawData = m_rd.ShiftDataX(stickSeries.GKB[iOHLC].L, fCoordDelt);
                         pointDrawData1 = m_rd.ShiftDataX(stickSeries.HKB[iOHLC].L, fCoordDelt);
                         pointDrawData2 = m_rd.ShiftDataX(stickSeries.IKB[iOHLC].L, fCoordDelt);
-                        dataHere = stickSeries.MKB[iOHLC][0];
-                        stickSeries.MKB.Clear();
+                        dataHere = stickSeries.MKB[iOHLC].Count > 0 ? stickSeries.MKB[iOHLC][0] : null;
+                        stickSeries.MKB[iOHLC].Clear();
                         stickSeries.JBE(ref dataHere, fCoordDelt);
                     }
                     else

@@ -54,6 +54,55 @@ namespace Arction.WinForms.Charting.Tests
             }
         }
 
+        /// <summary>
+        /// An optimized candlestick series whose scrolling X axis moved by 1 (0..10 to 1..11) with no new candle: the
+        /// frame's pass 0 (SUC(0, ..)) shifts the sticks and bodies made in the frame before by the range change, -49.9
+        /// px, so the candles at X 6..9 stand at x 249.5, 299.4, 349.3, 399.2 and none at their old pixel 449. The bodies
+        /// are the series' body list, or, with a CustomStockDataAppearance handler, its candles' coordinates in their
+        /// own widths and colours (the step read the first page of the coordinates, which only candlesticks and custom
+        /// appearances fill, and emptied the list of every X axis part before it put the moved page back: it threw).
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void OptimizedCandlesMoveWithTheScrollWithoutANewCandle(bool customAppearance)
+        {
+            using (var frame = new StockBarFrame(XAxisScrollMode.Scrolling))
+            {
+                StockSeries series = frame.Stock(6, 7, 8, 9);
+                series.m_style = StockStyle.OptimizedCandleStick;
+                int slot = series.FZD();
+                StockSeriesPointCoordinates[] candles = series.CalculateCircularStockSeriesPointCoordinates(0, 10, 500, 0, 0, 0, 0, 0, 0);
+                series.GKB[slot].H(frame.Sticks(candles));
+                if (customAppearance)
+                {
+                    series.CustomStockDataAppearance += delegate { };
+                    series.MKB[slot].Add(candles);
+                    series.m_aiItemWidths = new[] { 9, 9, 9, 9 };
+                    series.m_aiCandleFillUpColors = series.m_aiCandleFillUpGradientColors = new[] { Color.Blue.ToArgb(), 0, Color.Blue.ToArgb(), 0 };
+                    series.m_aiCandleFillDownColors = series.m_aiCandleFillDownGradientColors = new[] { 0, Color.Magenta.ToArgb(), 0, Color.Magenta.ToArgb() };
+                }
+                else
+                {
+                    series.IKB[slot].H(frame.Engine.MakeRectangleDrawData(candles, ColorRD.Blue, ColorRD.Blue, ColorRD.Magenta, ColorRD.Magenta,
+                        GradientFill.Solid, GradientFill.Solid));
+                }
+                series.RFB[0] = false;
+                series.ZHB = 10;
+                frame.Axis.m_dMinimum = 1;
+                frame.Axis.m_dMaximum = 11;
+                frame.Axis.QYB = true;
+
+                frame.Chart.IYC(frame.Axis, 1, 11, 0, 1, 1, false);
+
+                using (Bitmap bitmap = frame.Read())
+                {
+                    Assert.Equal(new[] { Color.Blue, Color.Magenta, Color.Blue, Color.Magenta, Color.White }.Select(c => c.ToArgb()),
+                        new[] { 249, 299, 349, 399, 449 }.Select(x => bitmap.GetPixel(x - 3, 198).ToArgb()));
+                }
+            }
+        }
+
     }
 
     /// <summary>A drawn chart for the stock and bar steps: chart, view, X axis 0..10, Y axis 0..100, GDI engine.</summary>
