@@ -20,8 +20,8 @@ namespace Arction.WinForms.Charting
         /// <summary>
         /// Draws all visible bar series bound to xAxis, one Y axis at a time. For each axis it
         /// draws shadows, then fills, then labels. When valueRange is given it replaces the axis
-        /// minimum and maximum. When resetBars is true, each series' bar rectangles and index list
-        /// are cleared before layout.
+        /// minimum and maximum. Each series' bar rectangles and index list are cleared before
+        /// layout (when resetBars is true, after its rectangles are kept as rendered).
         /// </summary>
         private void UYC(Arction.WinForms.Charting.Axes.AxisX xAxis, Rectangle graphArea, bool resetBars, A.FE valueRange = null)
         {
@@ -81,9 +81,9 @@ namespace Arction.WinForms.Charting
                                     if (resetBars)
                                     {
                                         series.JXD(graphArea);
-                                        series.IDB.C.Clear();
-                                        series.IDB.I.Clear();
                                     }
+                                    series.IDB.C.Clear();
+                                    series.IDB.I.Clear();
                                     // maxValueCount ends as the largest value count among the
                                     // series kept for this axis.
                                     int valueCount = series.m_aValues.Length;

@@ -103,6 +103,47 @@ namespace Arction.WinForms.Charting.Tests
             }
         }
 
+        /// <summary>
+        /// A bar series of 3 values (X 2, 4, 6; 30, 40, 20) drawn on a frame and, after its scrolling X axis moved by 2
+        /// (0..10 to 2..12), on the next: the bar step (TYC, as the pass calls it without scale breaks) lays out the
+        /// series' bars anew each frame, so the second frame holds and draws its 3 bars, no bar pixel outside them. (The
+        /// step kept the first frame's rectangles and added the second's, 6, and made fills for the kept ones with the
+        /// Fill constructor, which stops here.)
+        /// </summary>
+        [Theory]
+        [InlineData(BarsGrouping.ByIndex)]
+        [InlineData(BarsGrouping.ByLocation)]
+        public void BarsAreLaidOutAnewEachFrame(BarsGrouping grouping)
+        {
+            using (var frame = new StockBarFrame(XAxisScrollMode.Scrolling))
+            {
+                BarSeries series = frame.Bars(grouping, 2, 30, 4, 40, 6, 20);
+                frame.Chart.TYC(frame.Axis, frame.Axis.MYB, frame.Axis.JLE(0), null);
+                frame.Engine.Clear(ColorRD.White);
+                frame.Axis.m_dMinimum = 2;
+                frame.Axis.m_dMaximum = 12;
+                frame.Axis.QYB = true;
+
+                frame.Chart.TYC(frame.Axis, frame.Axis.MYB, frame.Axis.JLE(0), null);
+
+                Assert.Equal(3, series.IDB.C.Count);
+                using (Bitmap bitmap = frame.Read())
+                {
+                    int inside = 0, outside = 0;
+                    for (int x = 0; x < 500; x++)
+                        for (int y = 0; y < 360; y++)
+                            if (bitmap.GetPixel(x, y).ToArgb() != Color.White.ToArgb())
+                            {
+                                if (series.IDB.C.Any(r => RectangleF.Inflate(r, 1, 1).Contains(x, y)))
+                                    inside++;
+                                else
+                                    outside++;
+                            }
+                    Assert.True(inside > 0);
+                    Assert.Equal(0, outside);
+                }
+            }
+        }
     }
 
     /// <summary>A drawn chart for the stock and bar steps: chart, view, X axis 0..10, Y axis 0..100, GDI engine.</summary>
@@ -182,6 +223,44 @@ namespace Arction.WinForms.Charting.Tests
             series.m_aDataPoints = new StockSeriesData[0];
             series.AddPoints(data, false);
             Chart.m_viewXY.m_listStockStickSeries.Add(series);
+            return series;
+        }
+
+        /// <summary>A bar series (blue, no shadow) of (X, value) pairs on the chart, its bars grouped as given.</summary>
+        internal BarSeries Bars(BarsGrouping grouping, params double[] values)
+        {
+            Chart.m_viewXY.m_barViewOptions = Uninitialized.Make<BarViewOptions>();
+            Chart.m_viewXY.m_barViewOptions.m_orientation = BarsOrientation.Vertical;
+            Chart.m_viewXY.m_barViewOptions.m_enumGrouping = grouping;
+            var series = Uninitialized.Make<BarSeries>();
+            series.m_chart = Chart;
+            series.m_axisX = Axis;
+            series.m_axisY = AxisY;
+            series.m_bVisible = true;
+            series.m_iBarThickness = 40;
+            series.m_fill = Uninitialized.Make<Fill>();
+            series.m_fill.m_color = series.m_fill.m_colorGradient = series.m_colorBorder = Color.Blue;
+            series.m_fill.m_bitmapFill = Uninitialized.Make<BitmapFill>();
+            series.m_shadow = Uninitialized.Make<Shadow>();
+            series.m_labelStyle = Uninitialized.Make<Titles.BarLabelsStyle>();
+            series.IDB = new global::A.GE(series);
+            // One fill per bar, as the step keeps them (it makes missing ones with the Fill constructor, which stops here).
+            for (int i = 0; i < values.Length / 2; i++)
+            {
+                Fill fill = Uninitialized.Make<Fill>();
+                fill.m_color = fill.m_colorGradient = Color.Blue;
+                fill.m_bitmapFill = series.m_fill.m_bitmapFill;
+                series.IDB.H.Add(fill);
+            }
+            typeof(BarSeries).GetField("m_listRenderedRects", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(series, new List<RectangleF>());
+            series.m_aValues = new BarSeriesValue[values.Length / 2];
+            for (int i = 0; i < series.m_aValues.Length; i++)
+            {
+                series.m_aValues[i].Location = values[2 * i];
+                series.m_aValues[i].Value = values[2 * i + 1];
+            }
+            Chart.m_viewXY.m_listBarSeries.Clear();
+            Chart.m_viewXY.m_listBarSeries.Add(series);
             return series;
         }
 
