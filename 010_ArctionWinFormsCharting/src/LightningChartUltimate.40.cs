@@ -15,8 +15,8 @@ namespace Arction.WinForms.Charting
     {
         /// <summary>
         /// Lays out the bar series of every Y axis that belong to xAxis, then draws their shadows,
-        /// bars and value labels in that order. With rebuildBars set, each series' bar rectangles
-        /// and value indexes are rebuilt first.
+        /// bars and value labels in that order. Each series' bar rectangles and value indexes are
+        /// rebuilt first (with rebuildBars set, after its rectangles are kept as rendered).
         /// </summary>
         private void VYC(AxisX xAxis, Rectangle graphRect, bool rebuildBars, global::A.FE viewRange = null)
         {
@@ -80,13 +80,12 @@ namespace Arction.WinForms.Charting
                                     axisBars.Add(barSeries);
                                     if (rebuildBars)
                                     {
-                                        // The rectangle and value index lists are emptied so
-                                        // nothing from the previous layout survives the regrouping
-                                        // below.
                                         barSeries.JXD(graphRect);
-                                        barSeries.IDB.C.Clear();
-                                        barSeries.IDB.I.Clear();
                                     }
+                                    // The rectangle and value index lists are emptied so nothing
+                                    // from the previous layout survives the regrouping below.
+                                    barSeries.IDB.C.Clear();
+                                    barSeries.IDB.I.Clear();
                                     // maxValueCount ends as the longest value array among the kept
                                     // series. For example, series with 3 and 5 values give 5.
                                     int valueCount = barSeries.m_aValues.Length;
