@@ -36,9 +36,15 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal int m_iTailOffset;
 
+        /// <summary>The last point the solve consumed, -1 to seek the start: the line's index YHB (the points' solve is
+        /// given theirs, BIB, while it runs).</summary>
+        internal int m_iGridCursorLowEnd
+        {
+            get { return YHB; }
+            set { YHB = value; }
+        }
+
         /// <summary>Drawing state kept between frames.</summary>
-        [NonSerialized]
-        internal int m_iGridCursorLowEnd = -1;
         [NonSerialized]
         internal int m_iPointIndexLowEnd;
         [NonSerialized]

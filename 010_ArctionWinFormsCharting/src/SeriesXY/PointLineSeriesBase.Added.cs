@@ -36,11 +36,20 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal int pointsBmpMap;
 
+        /// <summary>The last point the line's and the points' solve consumed, -1 before they solve (YHB, BIB): the line's
+        /// solve leaves its index in YHB (its cursor), the points' solve in BIB (SolvePointsCoordinates).</summary>
+        internal int m_iPreviousDataAxisIndex
+        {
+            get { return YHB; }
+            set { YHB = value; }
+        }
+        internal int m_iPreviousPointsDataIndex
+        {
+            get { return BIB; }
+            set { BIB = value; }
+        }
+
         /// <summary>Scrolling state of the line and the points.</summary>
-        [NonSerialized]
-        internal int m_iPreviousDataAxisIndex;
-        [NonSerialized]
-        internal int m_iPreviousPointsDataIndex;
         [NonSerialized]
         internal double LineLastXMax;
         [NonSerialized]
@@ -193,7 +202,8 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal bool m_bPointsBesideLine;
 
-        /// <summary>The points' screen coordinates, as the series solves them.</summary>
+        /// <summary>The points' screen coordinates, as the series solves them: from the points' own index (BIB), which the
+        /// solve leaves at the last point it consumed; the line's (YHB, the solve's cursor) is put back after.</summary>
         internal virtual PointFloat[] SolvePointsCoordinates(double x1, double x2, int width, int offsetLeft, int offsetRight, int drawingPath, double beginExtra, int endExtra, double margin, out int[] pointColors)
         {
             pointColors = new int[0];
@@ -201,7 +211,11 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (progressive == null)
                 return new PointFloat[0];
             m_bPointsBesideLine = m_bLineVisible;
+            int lineIndex = YHB;
+            YHB = BIB;
             PointFloat[] points = progressive.GetGraphPoints(x1, x2, width, offsetLeft, offsetRight, drawingPath, beginExtra, endExtra, 0, out pointColors);
+            BIB = YHB;
+            YHB = lineIndex;
             m_bPointsBesideLine = false;
             return points;
         }

@@ -23,8 +23,13 @@ namespace Arction.WinForms.Charting.SeriesXY
             get { return NZ; }
             set { NZ = value; }
         }
-        [NonSerialized]
-        internal int m_iCachedDrawDataIndex = -1;
+        /// <summary>The last sample the solve consumed, -1 to seek the start: the line's index YHB (the points' solve is
+        /// given theirs, BIB, while it runs).</summary>
+        internal int m_iCachedDrawDataIndex
+        {
+            get { return YHB; }
+            set { YHB = value; }
+        }
         [NonSerialized]
         internal int m_iVisibleRangeStartIndex;
         [NonSerialized]

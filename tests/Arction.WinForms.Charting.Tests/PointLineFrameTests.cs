@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Windows.Forms;
+using Arction.RenderingEngine;
+using Arction.RenderingEngineGDI.Core;
+using Arction.WinForms.Charting.Axes;
+using Arction.WinForms.Charting.SeriesXY;
+using Arction.WinForms.Charting.Views.ViewXY;
+using Xunit;
+
+namespace Arction.WinForms.Charting.Tests
+{
+    /// <summary>
+    /// The frame's point-line series step (SXC, which runs DrawPointLineSeries) and its draw of the axis' series (QXC)
+    /// on a 500 x 360 chart (X 0..10, Y 0..100, margins 0) with the GDI engine: a 100-point PointLineSeries (point i at
+    /// X i / 10, value i) or a 100-sample SampleDataSeries (10 per unit, sample i of value i), as the frame calls them
+    /// (part 0, the X axis' minimum as the value offset, no cache reset). Point i stands at x (X - minimum) * 49.9,
+    /// y 359 - 3.59 * value.
+    /// </summary>
+    public class PointLineFrameTests
+    {
+        /// <summary>Frame 1 hands the engine one line through the 100 points, from (0, 359) to (494, 3.59) (the point-line
+        /// series' solve cuts y to the pixel: 3).</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void FirstFrameHandsTheEngineOneLineThroughEveryPoint(bool samples)
+        {
+            using (var chart = new DrawnChart(XAxisScrollMode.None))
+            {
+                PointLineSeriesBase series = chart.Series(samples, 100, true, false);
+
+                List<GdiDrawData> lines = chart.Frame(series).Where(DrawnChart.IsLine).ToList();
+
+                Assert.Single(lines);
+                Assert.Equal(100, lines[0].Points.Count);
+                Assert.Equal(new PointF(0, 359), lines[0].Points[0]);
+                Assert.Equal(494, lines[0].Points[99].X);
+                Assert.InRange(lines[0].Points[99].Y, 3, 3.59f);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A drawn chart for the frame's series step: a 500 x 360 chart of X 0..10 and Y 0..100 without margins, made without
+    /// its constructor, drawing through a GDI engine whose draw calls are kept (what the frame hands the engine), and its
+    /// point-line series, made the same way with the fields the steps read.
+    /// </summary>
+    internal sealed class DrawnChart : IDisposable
+    {
+        private readonly Control surface = new Control { ClientSize = new Size(500, 360) };
+        private readonly Arction.RenderingEngineGDI.RenderingEngineGDI engine;
+        private readonly Recorder recorder;
+        internal readonly LightningChartUltimate Chart = Uninitialized.Make<LightningChartUltimate>();
+        internal readonly AxisX X = Uninitialized.Make<AxisX>();
+
+        internal DrawnChart(XAxisScrollMode scrollMode)
+        {
+            engine = new Arction.RenderingEngineGDI.RenderingEngineGDI(surface, Arction.RenderingEngineGDI.RenderDestination.TM, null);
+            recorder = new Recorder(engine);
+            Chart.m_rd = (IRenderingEngine)recorder.GetTransparentProxy();
+            Chart.au = 500;
+            Chart.at = 360;
+            // The axes map through the chart's width (Control.Width, which reads the bounds the constructor sets).
+            typeof(Control).GetField("bounds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Chart, new Rectangle(0, 0, 500, 360));
+            Chart.m_viewXY = Uninitialized.Make<ViewXY>();
+            X.m_chart = Chart;
+            X.m_dMaximum = 10;
+            X.m_enumScrollMode = scrollMode;
+            X.ViewPortIndex = -1;
+            X.RYB = new A.DE();
+            X.MYB = new Rectangle(0, 0, 500, 360);
+            AxisY y = Uninitialized.Make<AxisY>();
+            y.m_dMaximum = 100;
+            y.PAC = true;
+            y.QAC = 360;
+            Chart.m_viewXY.m_listXAxes = new List<AxisX> { X };
+            Chart.m_viewXY.m_listYAxes = new List<AxisY> { y };
+            Chart.m_viewXY.m_listPointLineSeries = new List<PointLineSeries>();
+        }
+
+        /// <summary>A PointLineSeries of count points or a SampleDataSeries of count samples, as a new series stands.</summary>
+        internal PointLineSeriesBase Series(bool samples, int count, bool lineVisible, bool pointsVisible)
+        {
+            PointLineSeriesBase series;
+            if (samples)
+            {
+                var sampleSeries = Uninitialized.Make<SampleDataSeries>();
+                sampleSeries.m_dSamplingFrequency = 10;
+                sampleSeries.m_aSamplesDouble = new double[0];
+                series = sampleSeries;
+            }
+            else
+            {
+                var pointSeries = Uninitialized.Make<PointLineSeries>();
+                pointSeries.m_points = new SeriesPoint[0];
+                pointSeries.m_renderStartPointIndexPre = -1;
+                pointSeries.m_errorBarSettings = Uninitialized.Make<ErrorBarSettings>();
+                pointSeries.m_drawListBackTraceXShadow = new List<ColumnRecord<PointColumn>>();
+                pointSeries.m_drawListBackTraceYShadow = new List<ColumnRecord<PointColumn>>();
+                Chart.m_viewXY.m_listPointLineSeries.Add(pointSeries);
+                series = pointSeries;
+            }
+            series.m_axisX = X;
+            series.m_axisY = Chart.m_viewXY.m_listYAxes[0];
+            series.m_chart = Chart;
+            series.m_lockDataPoints = new object();
+            typeof(PointLineSeriesBase).GetMethod("ResetNonSerializedState", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(series, null);
+            var progressive = (ProgressiveSingleLineSeriesBase)series;
+            progressive.listUnidirectionalBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+            progressive.listTemporaryBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+            series.m_stat = new LineSeriesStat();
+            series.m_dataBreaking = Uninitialized.Make<DataBreakingOptions>();
+            series.m_dataBreaking.m_dValue = double.NaN;
+            series.m_dataBreaking.m_bValueIsNaN = true;
+            series.m_aHasPointsChangedSinceLastDrawdataUpdate = new bool[2];
+            series.m_geometryBuffers = new List<GeometryBuffer> { new GeometryBuffer() };
+            series.geometry_markers_data_points_x_drawData = new List<GeometryBuffer> { new GeometryBuffer() };
+            series.geometry_data_lines_y_drawData = new List<DrawData>();
+            series.geometry_data_points_y_drawData = new List<DrawData>();
+            series.m_listSeriesEventMarkers = new List<Arction.WinForms.Charting.EventMarkers.SeriesEventMarker>();
+            series.m_palette = Uninitialized.Make<ValueRangePalette>();
+            typeof(ValueRangePalette).GetField("m_listValidSteps", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(series.m_palette, new List<PaletteStep>());
+            series.m_lineStyle = Uninitialized.Make<LineStyle>();
+            series.m_lineStyle.m_color = Color.Yellow;
+            series.m_lineStyle.m_fWidth = 1;
+            series.m_pointStyle = Uninitialized.Make<PointShapeStyle>();
+            series.m_pointStyle.m_enumShape = Arction.RenderingDefinitions.Shape.Rectangle;
+            series.m_pointStyle.m_fWidth = 4;
+            series.m_pointStyle.m_fHeight = 4;
+            series.m_pointStyle.m_color1 = Color.Red;
+            series.m_bVisible = true;
+            series.m_bLineVisible = lineVisible;
+            series.m_bPointsVisible = pointsVisible;
+            Add(series, 0, count);
+            return series;
+        }
+
+        /// <summary>Adds the points (samples) from..from + count - 1, point i at X i / 10 of value i.</summary>
+        internal static void Add(PointLineSeriesBase series, int from, int count)
+        {
+            var points = series as PointLineSeries;
+            if (points != null)
+                points.AddPoints(Enumerable.Range(from, count).Select(i => new SeriesPoint(i / 10.0, i)).ToArray(), false);
+            else
+                ((SampleDataSeries)series).AddSamples(Enumerable.Range(from, count).Select(i => (double)i).ToArray(), false);
+        }
+
+        /// <summary>The X axis scrolled to minimum..minimum + 10 (the range changed since the last frame).</summary>
+        internal void ScrollTo(double minimum)
+        {
+            X.m_dMinimum = minimum;
+            X.m_dMaximum = minimum + 10;
+            X.QYB = true;
+        }
+
+        /// <summary>One frame of the series: its step and the draw of the axis' series; the shapes the engine was handed
+        /// (lines and marker polygons). The frame clears the range change once it has drawn.</summary>
+        internal List<GdiDrawData> Frame(PointLineSeriesBase series)
+        {
+            recorder.Drawn.Clear();
+            Chart.SXC(series, 0, X.m_dMinimum, X.m_dMaximum, X.m_dMinimum, 0, false);
+            Chart.QXC(new List<PointLineSeriesBase> { series }, 0, X, X.m_dMinimum, X.m_dMaximum, false, 0, -1);
+            X.QYB = false;
+            var shapes = new List<GdiDrawData>();
+            foreach (object drawn in recorder.Drawn)
+                AddShapes(drawn as GdiDrawData, shapes);
+            return shapes;
+        }
+
+        private static void AddShapes(GdiDrawData drawn, List<GdiDrawData> shapes)
+        {
+            if (drawn == null)
+                return;
+            if (drawn.Items == null)
+                shapes.Add(drawn);
+            else
+                foreach (GdiDrawData item in drawn.Items)
+                    AddShapes(item, shapes);
+        }
+
+        internal static bool IsLine(GdiDrawData shape)
+        {
+            return shape.Store == GdiDrawData.DataStore.LineStrip;
+        }
+
+        public void Dispose()
+        {
+            engine.Dispose();
+            surface.Dispose();
+        }
+
+        /// <summary>The engine, keeping what each DrawWithDrawData call hands it.</summary>
+        private sealed class Recorder : RealProxy
+        {
+            private readonly IRenderingEngine engine;
+            internal readonly List<object> Drawn = new List<object>();
+
+            internal Recorder(IRenderingEngine engine) : base(typeof(IRenderingEngine))
+            {
+                this.engine = engine;
+            }
+
+            public override IMessage Invoke(IMessage message)
+            {
+                var call = (IMethodCallMessage)message;
+                object[] args = call.Args;
+                if (call.MethodName == "DrawWithDrawData")
+                    Drawn.Add(args[0]);
+                try
+                {
+                    return new ReturnMessage(call.MethodBase.Invoke(engine, args), args, args.Length, call.LogicalCallContext, call);
+                }
+                catch (TargetInvocationException e)
+                {
+                    return new ReturnMessage(e.InnerException, call);
+                }
+            }
+        }
+    }
+}
