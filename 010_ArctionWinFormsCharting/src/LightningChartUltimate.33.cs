@@ -790,7 +790,7 @@ namespace Arction.WinForms.Charting
                            rectangle.Width += 1;
                            rectangle.Height += 1;
                            seriesBase.m_rectPointBmp = m_rd.CoordsToOnOffPixels(drawData, drawDataType, rectangle);
-                           ExtensionsClass.DisposeTexture(this, ref seriesBase.pointsBmpMap);
+                           ExtensionsClass.DisposeTexture(this, ref seriesBase.XIB);
                            seriesBase.pointsBmpMap = m_rd.CreateTexture(seriesBase.m_rectPointBmp, seriesBase.m_pointStyle.m_color1, rectangle);
                            seriesBase.AssociatedViewportWidth = rectangle.Width;
                         }

@@ -44,6 +44,22 @@ namespace Arction.WinForms.Charting.Tests
                 Assert.InRange(lines[0].Points[99].Y, 3, 3.59f);
             }
         }
+
+        /// <summary>With points shown and the line hidden, frame 1 hands the engine 100 markers, one at each point.</summary>
+        [Theory]
+        [InlineData(false, false)]
+        [InlineData(true, false)]
+        public void FirstFrameHandsTheEngineAMarkerAtEveryPoint(bool samples, bool lineVisible)
+        {
+            using (var chart = new DrawnChart(XAxisScrollMode.None))
+            {
+                PointLineSeriesBase series = chart.Series(samples, 100, lineVisible, true);
+
+                List<GdiDrawData> markers = chart.Frame(series).Where(DrawnChart.IsMarker).ToList();
+
+                Assert.Equal(Enumerable.Range(0, 100), markers.Select(marker => chart.PointAt(series, marker)));
+            }
+        }
     }
 
     /// <summary>
@@ -187,6 +203,26 @@ namespace Arction.WinForms.Charting.Tests
         internal static bool IsLine(GdiDrawData shape)
         {
             return shape.Store == GdiDrawData.DataStore.LineStrip;
+        }
+
+        internal static bool IsMarker(GdiDrawData shape)
+        {
+            return shape.Store == GdiDrawData.DataStore.Polygon;
+        }
+
+        /// <summary>The index of the point whose pixel the marker's centre stands on (within a pixel), -1 for none.</summary>
+        internal int PointAt(PointLineSeriesBase series, GdiDrawData marker)
+        {
+            float x = marker.Points.Average(p => p.X), y = marker.Points.Average(p => p.Y);
+            var points = series as PointLineSeries;
+            for (int i = 0; i < series.PointCount; i++)
+            {
+                double value = points != null ? points.m_points[i].Y : ((SampleDataSeries)series).m_aSamplesDouble[i];
+                double xValue = points != null ? points.m_points[i].X : ((SampleDataSeries)series).m_dFirstSampleTimeStamp + i / 10.0;
+                if (Math.Abs(x - (xValue - X.m_dMinimum) * 49.9) <= 1 && Math.Abs(y - (359 - 3.59 * value)) <= 1)
+                    return i;
+            }
+            return -1;
         }
 
         public void Dispose()

@@ -33,8 +33,13 @@ namespace Arction.WinForms.Charting.SeriesXY
         internal int LineCountInVertexBuffer;
         [NonSerialized]
         internal bool[] m_rectPointBmp;
-        [NonSerialized]
-        internal int pointsBmpMap;
+        /// <summary>The points' texture (LotsOfPixels), -1 while there is none: the first commit's XIB, which the chart
+        /// draws and QEC releases.</summary>
+        internal int pointsBmpMap
+        {
+            get { return XIB; }
+            set { XIB = value; }
+        }
 
         /// <summary>The last point the line's and the points' solve consumed, -1 before they solve (YHB, BIB): the line's
         /// solve leaves its index in YHB (its cursor), the points' solve in BIB (SolvePointsCoordinates).</summary>
