@@ -45,10 +45,12 @@ namespace Arction.WinForms.Charting.Tests
             }
         }
 
-        /// <summary>With points shown and the line hidden, frame 1 hands the engine 100 markers, one at each point.</summary>
+        /// <summary>With points shown (the line hidden and shown), frame 1 hands the engine 100 markers, one at each point.</summary>
         [Theory]
         [InlineData(false, false)]
+        [InlineData(false, true)]
         [InlineData(true, false)]
+        [InlineData(true, true)]
         public void FirstFrameHandsTheEngineAMarkerAtEveryPoint(bool samples, bool lineVisible)
         {
             using (var chart = new DrawnChart(XAxisScrollMode.None))

@@ -36,12 +36,17 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal int m_iTailOffset;
 
-        /// <summary>The last point the solve consumed, -1 to seek the start: the line's index YHB (the points' solve is
-        /// given theirs, BIB, while it runs).</summary>
+        /// <summary>The last point the solve consumed, -1 to seek the start, and its X, from which the seek starts: the
+        /// line's index and X, YHB and SIB (the points' solve is given theirs, BIB and XHB, while it runs).</summary>
         internal int m_iGridCursorLowEnd
         {
             get { return YHB; }
             set { YHB = value; }
+        }
+        internal double m_dLargestSolvedStartPos
+        {
+            get { return SIB; }
+            set { SIB = value; }
         }
 
         /// <summary>Drawing state kept between frames.</summary>
@@ -53,8 +58,6 @@ namespace Arction.WinForms.Charting.SeriesXY
         internal int m_iRangeStartPointIndexTrigger;
         [NonSerialized]
         internal int m_iScaleTransitionPointIndex;
-        [NonSerialized]
-        internal double m_dLargestSolvedStartPos;
         [NonSerialized]
         internal int m_renderStartPointIndexPre = -1;
         [NonSerialized]

@@ -207,8 +207,9 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal bool m_bPointsBesideLine;
 
-        /// <summary>The points' screen coordinates, as the series solves them: from the points' own index (BIB), which the
-        /// solve leaves at the last point it consumed; the line's (YHB, the solve's cursor) is put back after.</summary>
+        /// <summary>The points' screen coordinates, as the series solves them: from the points' own index and X (BIB, XHB),
+        /// which the solve leaves at the last point it consumed; the line's (YHB, SIB: the solve's cursor and its X) are
+        /// put back after.</summary>
         internal virtual PointFloat[] SolvePointsCoordinates(double x1, double x2, int width, int offsetLeft, int offsetRight, int drawingPath, double beginExtra, int endExtra, double margin, out int[] pointColors)
         {
             pointColors = new int[0];
@@ -216,11 +217,11 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (progressive == null)
                 return new PointFloat[0];
             m_bPointsBesideLine = m_bLineVisible;
-            int lineIndex = YHB;
-            YHB = BIB;
+            int lineIndex = YHB; double lineX = SIB;
+            YHB = BIB; SIB = XHB;
             PointFloat[] points = progressive.GetGraphPoints(x1, x2, width, offsetLeft, offsetRight, drawingPath, beginExtra, endExtra, 0, out pointColors);
-            BIB = YHB;
-            YHB = lineIndex;
+            BIB = YHB; XHB = SIB;
+            YHB = lineIndex; SIB = lineX;
             m_bPointsBesideLine = false;
             return points;
         }
