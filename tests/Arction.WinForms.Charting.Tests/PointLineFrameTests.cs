@@ -62,6 +62,36 @@ namespace Arction.WinForms.Charting.Tests
                 Assert.Equal(Enumerable.Range(0, 100), markers.Select(marker => chart.PointAt(series, marker)));
             }
         }
+
+        /// <summary>
+        /// On a scrolling X axis, after 10 new points (X 10.0..10.9) the axis stands at 0.9..10.9, after 10 more at
+        /// 1.9..11.9: the frame moves the old markers by -44.91 px, then by -49.9 px (where the last drawn point now stands
+        /// less the pixel it was drawn at), so every marker it hands the engine stands on its point, those on the chart too
+        /// (points 9..109, then 19..119).
+        /// </summary>
+        [Theory]
+        [InlineData(false, false)]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        [InlineData(true, true)]
+        public void ScrolledFramesKeepEveryMarkerOnItsPoint(bool samples, bool lineVisible)
+        {
+            using (var chart = new DrawnChart(XAxisScrollMode.Scrolling))
+            {
+                PointLineSeriesBase series = chart.Series(samples, 100, lineVisible, true);
+                chart.Frame(series);
+                for (int frame = 1; frame <= 2; frame++)
+                {
+                    DrawnChart.Add(series, 90 + 10 * frame, 10);
+                    chart.ScrollTo(frame - 0.1);
+
+                    List<GdiDrawData> markers = chart.Frame(series).Where(DrawnChart.IsMarker).ToList();
+
+                    Assert.Equal(Enumerable.Range(0, 100 + 10 * frame), markers.Select(marker => chart.PointAt(series, marker)));
+                    Assert.Equal(101, markers.Count(marker => marker.Points.Average(p => p.X) >= -0.5f));
+                }
+            }
+        }
     }
 
     /// <summary>

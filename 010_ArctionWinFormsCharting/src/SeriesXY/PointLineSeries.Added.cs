@@ -36,8 +36,9 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal int m_iTailOffset;
 
-        /// <summary>The last point the solve consumed, -1 to seek the start, and its X, from which the seek starts: the
-        /// line's index and X, YHB and SIB (the points' solve is given theirs, BIB and XHB, while it runs).</summary>
+        /// <summary>The last point the solve consumed, -1 to seek the start, its X, from which the seek starts, and the
+        /// pixel it was drawn at: the line's YHB, SIB and TIB (the points' solve is given theirs, BIB, XHB and UIB, while it
+        /// runs).</summary>
         internal int m_iGridCursorLowEnd
         {
             get { return YHB; }
@@ -47,6 +48,11 @@ namespace Arction.WinForms.Charting.SeriesXY
         {
             get { return SIB; }
             set { SIB = value; }
+        }
+        internal float m_fLastPointCoordX
+        {
+            get { return TIB; }
+            set { TIB = value; }
         }
 
         /// <summary>Drawing state kept between frames.</summary>
@@ -64,8 +70,6 @@ namespace Arction.WinForms.Charting.SeriesXY
         internal PointFloat m_renderStartPointPre;
         [NonSerialized]
         internal int m_renderStartPointPreColor;
-        [NonSerialized]
-        internal float m_fLastPointCoordX;
         [NonSerialized]
         internal bool m_isAdded;
         [NonSerialized]

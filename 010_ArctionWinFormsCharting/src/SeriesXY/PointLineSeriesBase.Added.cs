@@ -54,19 +54,35 @@ namespace Arction.WinForms.Charting.SeriesXY
             set { BIB = value; }
         }
 
+        /// <summary>The X of the last point the line's and the points' solve consumed and the pixel it was drawn at
+        /// (SIB, TIB; XHB, UIB; double.MinValue: none), which the solves leave and the frame moves with a scroll: the old
+        /// draw data is shifted by where that X now stands less that pixel.</summary>
+        internal double LineScrollStartValue
+        {
+            get { return SIB; }
+            set { SIB = value; }
+        }
+        internal float LineScrollStartPixel
+        {
+            get { return TIB; }
+            set { TIB = value; }
+        }
+        internal double PointsScrollStartValue
+        {
+            get { return XHB; }
+            set { XHB = value; }
+        }
+        internal float PointsScrollStartPixel
+        {
+            get { return UIB; }
+            set { UIB = value; }
+        }
+
         /// <summary>Scrolling state of the line and the points.</summary>
         [NonSerialized]
         internal double LineLastXMax;
         [NonSerialized]
-        internal double LineScrollStartValue;
-        [NonSerialized]
-        internal float LineScrollStartPixel;
-        [NonSerialized]
         internal double PointsLastXMax;
-        [NonSerialized]
-        internal double PointsScrollStartValue;
-        [NonSerialized]
-        internal float PointsScrollStartPixel;
         [NonSerialized]
         internal float YAxisStart_PixelHeight;
         [NonSerialized]
@@ -208,8 +224,8 @@ namespace Arction.WinForms.Charting.SeriesXY
         internal bool m_bPointsBesideLine;
 
         /// <summary>The points' screen coordinates, as the series solves them: from the points' own index and X (BIB, XHB),
-        /// which the solve leaves at the last point it consumed; the line's (YHB, SIB: the solve's cursor and its X) are
-        /// put back after.</summary>
+        /// which the solve leaves at the last point it consumed, with its pixel (UIB); the line's (YHB, SIB, TIB: the
+        /// solve's cursor, its X and pixel) are put back after.</summary>
         internal virtual PointFloat[] SolvePointsCoordinates(double x1, double x2, int width, int offsetLeft, int offsetRight, int drawingPath, double beginExtra, int endExtra, double margin, out int[] pointColors)
         {
             pointColors = new int[0];
@@ -217,11 +233,11 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (progressive == null)
                 return new PointFloat[0];
             m_bPointsBesideLine = m_bLineVisible;
-            int lineIndex = YHB; double lineX = SIB;
-            YHB = BIB; SIB = XHB;
+            int lineIndex = YHB; double lineX = SIB; float linePixel = TIB;
+            YHB = BIB; SIB = XHB; TIB = UIB;
             PointFloat[] points = progressive.GetGraphPoints(x1, x2, width, offsetLeft, offsetRight, drawingPath, beginExtra, endExtra, 0, out pointColors);
-            BIB = YHB; XHB = SIB;
-            YHB = lineIndex; SIB = lineX;
+            BIB = YHB; XHB = SIB; UIB = TIB;
+            YHB = lineIndex; SIB = lineX; TIB = linePixel;
             m_bPointsBesideLine = false;
             return points;
         }

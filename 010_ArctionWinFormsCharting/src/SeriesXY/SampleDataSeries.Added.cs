@@ -23,12 +23,22 @@ namespace Arction.WinForms.Charting.SeriesXY
             get { return NZ; }
             set { NZ = value; }
         }
-        /// <summary>The last sample the solve consumed, -1 to seek the start: the line's index YHB (the points' solve is
-        /// given theirs, BIB, while it runs).</summary>
+        /// <summary>The last sample the solve consumed, -1 to seek the start, its X and the pixel it was drawn at: the
+        /// line's YHB, SIB and TIB (the points' solve is given theirs, BIB, XHB and UIB, while it runs).</summary>
         internal int m_iCachedDrawDataIndex
         {
             get { return YHB; }
             set { YHB = value; }
+        }
+        internal double m_dVisibleRangeLastXValue
+        {
+            get { return SIB; }
+            set { SIB = value; }
+        }
+        internal float m_fPreCalcedLastDrawPointDrawOffsetX
+        {
+            get { return TIB; }
+            set { TIB = value; }
         }
         [NonSerialized]
         internal int m_iVisibleRangeStartIndex;
@@ -36,10 +46,6 @@ namespace Arction.WinForms.Charting.SeriesXY
         internal int m_iVisibleRangePreCalcStartIndex;
         [NonSerialized]
         internal int m_iVisibleRangePreCalcStartIndexYDraw;
-        [NonSerialized]
-        internal double m_dVisibleRangeLastXValue;
-        [NonSerialized]
-        internal float m_fPreCalcedLastDrawPointDrawOffsetX;
         [NonSerialized]
         internal int m_iCursorTrackPointIndex;
         [NonSerialized]
