@@ -92,6 +92,39 @@ namespace Arction.WinForms.Charting.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// One new point a frame (X 10.0..10.4; on a Scrolling axis the axis ends at the new point): the lines the frame
+        /// hands the engine run unbroken through every point drawn, each piece from the last point of the one before (on
+        /// a None axis through points 0..100, X 10.0 the last on the chart, at x 499; scrolled, through points 0..104).
+        /// </summary>
+        [Theory]
+        [InlineData(false, XAxisScrollMode.None)]
+        [InlineData(false, XAxisScrollMode.Scrolling)]
+        [InlineData(true, XAxisScrollMode.None)]
+        [InlineData(true, XAxisScrollMode.Scrolling)]
+        public void NewPointsJoinTheLineDrawnBefore(bool samples, XAxisScrollMode scrollMode)
+        {
+            using (var chart = new DrawnChart(scrollMode))
+            {
+                PointLineSeriesBase series = chart.Series(samples, 100, true, false);
+                chart.Frame(series);
+                List<GdiDrawData> lines = null;
+                for (int n = 100; n <= 104; n++)
+                {
+                    DrawnChart.Add(series, n, 1);
+                    if (scrollMode == XAxisScrollMode.Scrolling)
+                        chart.ScrollTo((n - 100) / 10.0);
+                    lines = chart.Frame(series).Where(DrawnChart.IsLine).ToList();
+                }
+
+                for (int i = 1; i < lines.Count; i++)
+                    Assert.Equal(lines[i - 1].Points.Last(), lines[i].Points[0]);
+                List<int> drawn = lines.SelectMany(line => line.Points).Select(p => chart.PointAt(series, p.X, p.Y)).ToList();
+                drawn = drawn.Where((index, i) => i == 0 || index != drawn[i - 1]).ToList();
+                Assert.Equal(Enumerable.Range(0, scrollMode == XAxisScrollMode.None ? 101 : 105), drawn);
+            }
+        }
     }
 
     /// <summary>
@@ -245,7 +278,12 @@ namespace Arction.WinForms.Charting.Tests
         /// <summary>The index of the point whose pixel the marker's centre stands on (within a pixel), -1 for none.</summary>
         internal int PointAt(PointLineSeriesBase series, GdiDrawData marker)
         {
-            float x = marker.Points.Average(p => p.X), y = marker.Points.Average(p => p.Y);
+            return PointAt(series, marker.Points.Average(p => p.X), marker.Points.Average(p => p.Y));
+        }
+
+        /// <summary>The index of the point whose pixel (x, y) is (within a pixel), -1 for none.</summary>
+        internal int PointAt(PointLineSeriesBase series, float x, float y)
+        {
             var points = series as PointLineSeries;
             for (int i = 0; i < series.PointCount; i++)
             {

@@ -2075,8 +2075,11 @@ namespace Arction.WinForms.Charting.SeriesXY
                     // segment entering the view from the left is still drawn. For example, with
                     // start 10 and thickness 3, drawing begins at index 7; with start 2 it begins
                     // at 0. When joining across a scale break in continuous mode, the step-back is
-                    // skipped.
-                    startIndexVisibleX -= Math.Min(startIndexVisibleX, lineThickness);
+                    // skipped. A line that goes on from its cursor steps back at least to the last
+                    // point it drew, so the new piece joins the line drawn before (the points' solve,
+                    // beside the line or without it, goes on after its last point).
+                    int stepBack = this.m_iGridCursorLowEnd != -1 && m_bLineVisible && !m_bPointsBesideLine ? Math.Max(1, lineThickness) : lineThickness;
+                    startIndexVisibleX -= Math.Min(startIndexVisibleX, stepBack);
                 }
 
                 // A negative start means every point lies before the visible X range, so nothing
