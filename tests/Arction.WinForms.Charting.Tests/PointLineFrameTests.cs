@@ -125,6 +125,48 @@ namespace Arction.WinForms.Charting.Tests
                 Assert.Equal(Enumerable.Range(0, scrollMode == XAxisScrollMode.None ? 101 : 105), drawn);
             }
         }
+
+        /// <summary>
+        /// With old data dropped (DropOldSeriesData, keep level 5), 20 scrolled frames of 10 new points each (the axis at
+        /// 0.9..10.9, then 1.9..11.9, .. 19.9..29.9): the X axis' scroll step (ReCalcSeriesAndRanges) drops the points
+        /// before the minimum once the first lies more than half a range behind it, and the frame goes on from the line
+        /// and markers it keeps, so each frame hands the engine a marker on each of the 101 points on the chart.
+        /// </summary>
+        [Theory]
+        [InlineData(false, false)]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        [InlineData(true, true)]
+        public void ScrolledFramesKeepEveryMarkerOnItsPointWithOldDataDropped(bool samples, bool lineVisible)
+        {
+            using (var chart = new DrawnChart(XAxisScrollMode.Scrolling))
+            {
+                PointLineSeriesBase series = chart.Series(samples, 100, lineVisible, true);
+                chart.Chart.m_renderOptions = Uninitialized.Make<Arction.WinForms.Charting.Views.RenderOptionsCommon>();
+                chart.Chart.m_viewXY.m_listBarSeries = new List<BarSeries>();
+                chart.Chart.m_viewXY.m_listSampleDataSeries = new List<SampleDataSeries>();
+                chart.Chart.m_viewXY.m_bDropOldSeriesData = true;
+                if (samples)
+                {
+                    chart.Chart.m_viewXY.m_listSampleDataSeries.Add((SampleDataSeries)series);
+                    ((SampleDataSeries)series).m_btScrollModePointsKeepLevel = 5;
+                }
+                else
+                    ((PointLineSeries)series).m_btScrollModePointsKeepLevel = 5;
+                chart.Frame(series);
+                for (int frame = 1; frame <= 20; frame++)
+                {
+                    DrawnChart.Add(series, 90 + 10 * frame, 10);
+                    chart.ScrollTo(frame - 0.1);
+                    chart.X.ReCalcSeriesAndRanges();
+
+                    List<GdiDrawData> markers = chart.Frame(series).Where(DrawnChart.IsMarker).Where(marker => marker.Points.Average(p => p.X) >= -0.5f).ToList();
+
+                    int first = series.PointCount - 101;
+                    Assert.Equal(Enumerable.Range(first, 101), markers.Select(marker => chart.PointAt(series, marker)));
+                }
+            }
+        }
     }
 
     /// <summary>

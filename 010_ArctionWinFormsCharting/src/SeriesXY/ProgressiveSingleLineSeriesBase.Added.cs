@@ -115,10 +115,12 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         /// <summary>
         /// Moves the bundles' data indices down by the count of points dropped from the front of the data, whose line the
-        /// frame keeps and goes on from, and leaves out what they held of the dropped points.
+        /// frame keeps and goes on from, and leaves out what they held of the dropped points; the points' index (BIB) goes
+        /// down with them (-1 when its point was dropped), as the drop moves the line's (the solve's cursor).
         /// </summary>
         internal void DropDrawnBundles(int count)
         {
+            BIB = Math.Max(-1, BIB - count);
             lock (m_lockCursorResolverData)
                 RebuildDrawnBundles(delegate (ref XDataCoordAndIndex column)
                 {
