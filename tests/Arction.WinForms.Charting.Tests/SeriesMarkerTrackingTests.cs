@@ -98,7 +98,7 @@ namespace Arction.WinForms.Charting.Tests
         /// <summary>
         /// The same scroll with old data kept (DropOldSeriesData off, the default) for 100,000 frames, one new sample and
         /// one new pixel column each: the bundles hold only the columns the frame shows (X at or right of the chart's
-        /// left edge), no more than the chart's 500 px width (were 100,001, one per sample ever drawn).
+        /// left edge), no more than the chart's 500 px width.
         /// </summary>
         [Fact]
         public void ScrolledBundlesHoldNoMoreColumnsThanTheChartIsWide()
@@ -164,8 +164,8 @@ namespace Arction.WinForms.Charting.Tests
 
         /// <summary>
         /// Points shown beside the line (PointsVisible and LineVisible): the first frame runs the line step
-        /// (CreateLineDrawData) and then the points step (CreatePointsDrawData), each with addStart 1 (their buffers
-        /// empty). The points step goes on from where the line step ended and draws the last point or two; the line's
+        /// (CreateLineDrawData, addStart 1: its buffer is empty) and then the points step (CreatePointsDrawData, addStart
+        /// 0, as the frame passes it for the main part), which solves the points from their own index; the line's
         /// record already covers their columns, so the points step records none, and on a point-line series of 100
         /// points (point i at X i / 10, value i) and on a sample data series of 100 samples the marker at X 5 (x 249.5)
         /// stands on point 50, X 5.
@@ -182,7 +182,7 @@ namespace Arction.WinForms.Charting.Tests
                 series.m_bLineVisible = true;
                 series.m_bPointsVisible = true;
                 series.CreateLineDrawData(0, 10, 500, 0, 0, 0, 0, 1, 360, false, out splits, true);
-                series.CreatePointsDrawData(0, 10, 500, 0, 0, 0, 0, 1, 360, out colors);
+                series.CreatePointsDrawData(0, 10, 500, 0, 0, 0, 0, 0, 360, out colors);
             }
 
             Assert.Equal(50, samples.GYD(249.5f, 0).MinIndex);
