@@ -23,18 +23,29 @@ namespace Arction.WinForms.Charting.SeriesXY
             get { return NZ; }
             set { NZ = value; }
         }
-        [NonSerialized]
-        internal int m_iCachedDrawDataIndex = -1;
+        /// <summary>The last sample the solve consumed, -1 to seek the start, its X and the pixel it was drawn at: the
+        /// line's YHB, SIB and TIB (the points' solve is given theirs, BIB, XHB and UIB, while it runs).</summary>
+        internal int m_iCachedDrawDataIndex
+        {
+            get { return YHB; }
+            set { YHB = value; }
+        }
+        internal double m_dVisibleRangeLastXValue
+        {
+            get { return SIB; }
+            set { SIB = value; }
+        }
+        internal float m_fPreCalcedLastDrawPointDrawOffsetX
+        {
+            get { return TIB; }
+            set { TIB = value; }
+        }
         [NonSerialized]
         internal int m_iVisibleRangeStartIndex;
         [NonSerialized]
         internal int m_iVisibleRangePreCalcStartIndex;
         [NonSerialized]
         internal int m_iVisibleRangePreCalcStartIndexYDraw;
-        [NonSerialized]
-        internal double m_dVisibleRangeLastXValue;
-        [NonSerialized]
-        internal float m_fPreCalcedLastDrawPointDrawOffsetX;
         [NonSerialized]
         internal int m_iCursorTrackPointIndex;
         [NonSerialized]
