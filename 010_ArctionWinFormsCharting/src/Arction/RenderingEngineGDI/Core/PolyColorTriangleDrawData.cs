@@ -71,8 +71,8 @@ namespace Arction.RenderingEngineGDI.Core
     {
         /// <summary>
         /// The shape at each centre point: its outline filled as one polygon and bordered with a closed line. With
-        /// colors, point i takes colors[i] for its fill (targets None and Fill and the gradient colours) or for its
-        /// border (target Border).
+        /// colors, point i takes colors[i] for its fill (targets Fill and the gradient colours) or for its border
+        /// (target Border); targets None and UsePointShapeDataColor keep the shape's own colours.
         /// </summary>
         internal GdiDrawData MakeShapeListDrawData(PointFloat[] centers, PolyColorTriangleDrawData shape,
             PointColoringTarget colorsSelector, int[] colors)
@@ -80,13 +80,15 @@ namespace Arction.RenderingEngineGDI.Core
             List<GdiDrawData> items = new List<GdiDrawData>();
             PointF[] outline = shape.Outline;
             bool borderColors = colors != null && colorsSelector == PointColoringTarget.Border;
+            bool fillColors = colors != null && !borderColors && colorsSelector != PointColoringTarget.None
+                && colorsSelector != PointColoringTarget.UsePointShapeDataColor;
             for (int i = 0; i < centers.Length; i++)
             {
                 PointFloat c = centers[i];
                 GdiDrawData fill = new GdiDrawData(GdiDrawData.DataStore.Polygon);
                 foreach (PointF p in outline)
                     fill.Points.Add(new PointF(c.X + p.X, c.Y + p.Y));
-                fill.Colors.Add(colors != null && !borderColors && i < colors.Length ? Color.FromArgb(colors[i]) : shape.FillColor);
+                fill.Colors.Add(fillColors && i < colors.Length ? Color.FromArgb(colors[i]) : shape.FillColor);
                 items.Add(fill);
                 if (shape.BorderWidth > 0)
                 {
