@@ -128,6 +128,9 @@ namespace Arction.WinForms.Charting.SeriesXY
                 return ((IComputableLineXY)this).DPointY(index);
             if (this is ISampleValueProvider)
                 return ((ISampleValueProvider)this).GetSampleYValue(index);
+            FreeformPointLineSeries freeform = this as FreeformPointLineSeries;
+            if (freeform != null)
+                return freeform.m_pointsType == PointsType.Points ? freeform.m_aPoints[index].Y : freeform.m_aPointsWithErrors[index].Y;
             return double.NaN;
         }
 
