@@ -682,7 +682,12 @@ namespace Arction.WinForms.Charting
                // always merge.
                drawAxisOrRangeChanged = seriesBase.m_iPreviousPointsDataIndex != previousPointsIndex;
                if (seriesBase is FreeformPointLineSeries)
+               {
+                  // Its points step solves every point each time, so the set it hands over
+                  // replaces the one the buffer holds.
                   drawAxisOrRangeChanged = true;
+                  Arction.RenderingEngine.DrawData.Dispose(drawDataType == 0 ? (object)seriesBase.geometry_markers_data_points_x_drawData[usedIndex].xyDrawDatas : seriesBase.geometry_data_points_y_drawData);
+               }
                // LotsOfPixels without scrolling draws points into a texture instead of shape
                // geometry.
                if (xAxis.m_enumScrollMode == XAxisScrollMode.None)
