@@ -36,12 +36,23 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal int m_iTailOffset;
 
-        /// <summary>The last point the solve consumed, -1 to seek the start: the line's index YHB (the points' solve is
-        /// given theirs, BIB, while it runs).</summary>
+        /// <summary>The last point the solve consumed, -1 to seek the start, its X, from which the seek starts, and the
+        /// pixel it was drawn at: the line's YHB, SIB and TIB (the points' solve is given theirs, BIB, XHB and UIB, while it
+        /// runs).</summary>
         internal int m_iGridCursorLowEnd
         {
             get { return YHB; }
             set { YHB = value; }
+        }
+        internal double m_dLargestSolvedStartPos
+        {
+            get { return SIB; }
+            set { SIB = value; }
+        }
+        internal float m_fLastPointCoordX
+        {
+            get { return TIB; }
+            set { TIB = value; }
         }
 
         /// <summary>Drawing state kept between frames.</summary>
@@ -54,15 +65,11 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal int m_iScaleTransitionPointIndex;
         [NonSerialized]
-        internal double m_dLargestSolvedStartPos;
-        [NonSerialized]
         internal int m_renderStartPointIndexPre = -1;
         [NonSerialized]
         internal PointFloat m_renderStartPointPre;
         [NonSerialized]
         internal int m_renderStartPointPreColor;
-        [NonSerialized]
-        internal float m_fLastPointCoordX;
         [NonSerialized]
         internal bool m_isAdded;
         [NonSerialized]
