@@ -64,6 +64,30 @@ namespace Arction.WinForms.Charting.Tests
         }
 
         /// <summary>
+        /// The markers the frame hands the engine are filled in the point style's colour (red), or, with the series'
+        /// IndividualPointColoring on Fill, in each point's own colour (blue), as the frame's points step reads the
+        /// series' colouring target.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void MarkersAreFilledInTheStyleOrThePointsOwnColour(bool ownColours)
+        {
+            using (var chart = new DrawnChart(XAxisScrollMode.None))
+            {
+                var series = (PointLineSeries)chart.Series(false, 0, false, true);
+                if (ownColours)
+                    series.m_eColoringSource = Arction.RenderingDefinitions.PointColoringTarget.Fill;
+                series.AddPoints(Enumerable.Range(0, 100).Select(i => new SeriesPoint(i / 10.0, i, Color.Blue)).ToArray(), false);
+
+                List<GdiDrawData> markers = chart.Frame(series).Where(DrawnChart.IsMarker).ToList();
+
+                Assert.Equal(100, markers.Count);
+                Assert.All(markers, marker => Assert.Equal((ownColours ? Color.Blue : Color.Red).ToArgb(), marker.Colors[0].ToArgb()));
+            }
+        }
+
+        /// <summary>
         /// On a scrolling X axis, after 10 new points (X 10.0..10.9) the axis stands at 0.9..10.9, after 10 more at
         /// 1.9..11.9: the frame moves the old markers by -44.91 px, then by -49.9 px (where the last drawn point now stands
         /// less the pixel it was drawn at), so every marker it hands the engine stands on its point, those on the chart too

@@ -16,7 +16,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     /// </summary>
     [Serializable]
     [Description("Freeform point-line series.")]
-    public partial class FreeformPointLineSeries : PointLineSeriesBase, IResultSet
+    public partial class FreeformPointLineSeries : PointLineSeriesBase, IResultSet, ICandlestickPointColoring
     {
         internal PointsType m_pointsType;
         internal ErrorBarSettings m_errorBarSettings;
@@ -266,6 +266,12 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// Coloring source.
         /// </summary>
         PointColoringTarget IResultSet.ColoringSource
+        {
+            get { return this.m_eColoringSource; }
+        }
+
+        /// <summary>The target of the points' own colours, as the frame's points step reads it.</summary>
+        PointColoringTarget ICandlestickPointColoring.PointColoringTarget
         {
             get { return this.m_eColoringSource; }
         }

@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting.SeriesXY
     /// </summary>
     [System.Serializable]
     [Description("Point line series.")]
-    public partial class PointLineSeries : ProgressiveSingleLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable, IPointColoringSource, IComputableLineXY
+    public partial class PointLineSeries : ProgressiveSingleLineSeriesBase, ITrackable, ILevelTriggable, IRealtimeShiftable, IPointColoringSource, ICandlestickPointColoring, IComputableLineXY
     {
         #region Constructors
 
@@ -431,6 +431,12 @@ namespace Arction.WinForms.Charting.SeriesXY
 		}
 
         PointColoringTarget IPointColoringSource.ColoringTarget
+        {
+            get { return m_eColoringSource; }
+        }
+
+        /// <summary>The target of the points' own colours, as the frame's points step reads it.</summary>
+        PointColoringTarget ICandlestickPointColoring.PointColoringTarget
         {
             get { return m_eColoringSource; }
         }
