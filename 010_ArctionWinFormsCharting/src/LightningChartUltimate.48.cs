@@ -253,9 +253,11 @@ namespace Arction.WinForms.Charting
                             RectangleF clipArea;
                             List<HighLowSeriesBase.JI> columnSets;
                             // As the line series' GDI drawing does, the solves start from the range start here
-                            // (YHB and BIB -1, from minX), and the engine drawing's places are put back after them.
+                            // (YHB and BIB -1, from minX), and the engine drawing's places (YHB, SIB; BIB, XHB) are put back after them.
                             int lineIndexBackup = series.YHB;
                             int pointIndexBackup = series.BIB;
+                            double lineXBackup = series.SIB;
+                            double pointXBackup = series.XHB;
                             series.YHB = -1;
                             series.BIB = -1;
                             series.XHB = minX;
@@ -337,6 +339,8 @@ namespace Arction.WinForms.Charting
                             }
                             series.YHB = lineIndexBackup;
                             series.BIB = pointIndexBackup;
+                            series.SIB = lineXBackup;
+                            series.XHB = pointXBackup;
                             series.EP.GetGraphSegmentTopAndHeight(out segmentTop,out segmentHeight);
                             clipArea = graphArea;
                             // Clipping to the series' own segment band applies only in Stacked or
