@@ -77,6 +77,12 @@ namespace BRANELOR.Cyrarex.DataModels.Tests
             var host = new ServiceHost(engine);
             host.AddServiceEndpoint(typeof(IExecutionEngineService), CyrarexGlobalConfig.Default.GetCommunicationBinding(), engineAddress);
             host.Open();
+            // Mono's service host opens its single instance context at the first request without a lock, so that the
+            // manager's first two calls (its job list when it finds the engine, then the job) may race there and one be
+            // dropped: one call first opens it.
+            var warmUp = ChannelFactory<IAnalysisExecutionEngine>.CreateChannel(CyrarexGlobalConfig.Default.GetCommunicationBinding(), new EndpointAddress(engineAddress));
+            warmUp.GetAllJobs();
+            ((IClientChannel)warmUp).Close();
             ServiceDiscoverer.RegisterService("IAnalysisExecutionEngine", "engine", engineAddress, null);
             try
             {
