@@ -2082,10 +2082,8 @@ namespace Arction.WinForms.Charting.SeriesXY
                     // start 10 and thickness 3, drawing begins at index 7; with start 2 it begins
                     // at 0. When joining across a scale break in continuous mode, the step-back is
                     // skipped. A line that goes on from its cursor steps back at least to the last
-                    // point it drew, so the new piece joins the line drawn before (the points' solve,
-                    // beside the line or without it, goes on after its last point).
-                    int stepBack = this.m_iGridCursorLowEnd != -1 && m_bLineVisible && !m_bPointsBesideLine ? Math.Max(1, lineThickness) : lineThickness;
-                    startIndexVisibleX -= Math.Min(startIndexVisibleX, stepBack);
+                    // point it drew (LineJoinStepBack).
+                    startIndexVisibleX -= Math.Min(startIndexVisibleX, LineJoinStepBack(lineThickness));
                 }
 
                 // A negative start means every point lies before the visible X range, so nothing

@@ -226,6 +226,14 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal bool m_bPointsBesideLine;
 
+        /// <summary>The step back of the line's solve before its first new point: a line that goes on from its last point
+        /// (YHB, the solve's cursor) steps back at least to it, so the new piece joins the line drawn before; the points'
+        /// solve, beside the line or without it, goes on after its last point.</summary>
+        internal int LineJoinStepBack(int stepBack)
+        {
+            return YHB != -1 && m_bLineVisible && !m_bPointsBesideLine ? Math.Max(1, stepBack) : stepBack;
+        }
+
         /// <summary>The points' screen coordinates, as the series solves them: from the points' own index and X (BIB, XHB),
         /// which the solve leaves at the last point it consumed, with its pixel (UIB); the line's (YHB, SIB, TIB: the
         /// solve's cursor, its X and pixel) are put back after.</summary>

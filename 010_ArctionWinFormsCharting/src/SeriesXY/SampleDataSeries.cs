@@ -422,10 +422,8 @@ namespace Arction.WinForms.Charting.SeriesXY
 				// Step back by the requested pre-calculated offset so the polyline joins the
 				// previous segment, but never below index 0. A negative result can only come from
 				// a -1 seek, which means no visible samples. A line that goes on from the cache
-				// steps back at least to the last sample it drew, so the new piece joins the line
-				// drawn before (the points' solve, beside the line or without it, goes on after it).
-				int stepBack = this.m_iCachedDrawDataIndex != -1 && m_bLineVisible && !m_bPointsBesideLine ? Math.Max(1, _iPreCalcedStartDrawOffsetInDrawDataPoints) : _iPreCalcedStartDrawOffsetInDrawDataPoints;
-				iStartX = iStartX - Math.Min(iStartX, stepBack);
+				// steps back at least to the last sample it drew (LineJoinStepBack).
+				iStartX = iStartX - Math.Min(iStartX, LineJoinStepBack(_iPreCalcedStartDrawOffsetInDrawDataPoints));
 				if (iStartX < 0)
 				{
 					return null;
