@@ -101,6 +101,37 @@ namespace Arction.WinForms.Charting.Tests
                 Assert.Equal(HighLowChart.Expected(area, axis, true), HighLowChart.Line(area.HEB));
             }
         }
+
+        /// <summary>
+        /// A high-low and an area series with one point (X 0) on frame 1 and one new point a frame (X 1 .. 5): the lines
+        /// reach every point from X 0 on, as they do when frame 1 has two points (the piece whose step back stops at
+        /// the first point draws all its columns), and there is one marker a point.
+        /// </summary>
+        [Fact]
+        public void LinesStartedWithOnePointAndGivenOneAFrameDrawEverySegment()
+        {
+            AxisX axis;
+            HighLowSeries highLow;
+            AreaSeries area;
+            LightningChartUltimate chart = HighLowChart.Make(XAxisScrollMode.None, out axis, out highLow, out area);
+            using (chart.m_rd)
+            {
+                highLow.m_iPointCount = area.m_iPointCount = 1;
+                for (int x = 1; x <= 5; x++)
+                {
+                    HighLowChart.Frame(chart, axis);
+                    HighLowChart.Add(highLow, x);
+                    HighLowChart.Add(area, x);
+                }
+                HighLowChart.Frame(chart, axis);
+
+                Assert.Equal(HighLowChart.Expected(highLow, axis, true), HighLowChart.Line(highLow.HEB));
+                Assert.Equal(HighLowChart.Expected(highLow, axis, false), HighLowChart.Line(highLow.FEB));
+                Assert.Equal(HighLowChart.Expected(area, axis, true), HighLowChart.Line(area.HEB));
+                Assert.Equal(HighLowChart.Expected(highLow, axis, true), HighLowChart.Markers(highLow.TEB));
+                Assert.Equal(HighLowChart.Expected(area, axis, true), HighLowChart.Markers(area.TEB));
+            }
+        }
     }
 
     /// <summary>The drawn chart of the tests above, its frame and what the engine got.</summary>

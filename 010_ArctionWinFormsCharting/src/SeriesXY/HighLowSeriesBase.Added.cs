@@ -317,8 +317,9 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// range of the low values (the base value for an area series), with their first and last values. The solve
         /// goes on from the last point the previous one consumed (YHB; from the first point at or after xMin when it is
         /// -1), stepped back by pointMode points so that the new columns join the drawn ones (a stretch that goes on
-        /// is not marked as starting the drawing, C), and leaves YHB at the last point it consumed, SIB at its X and TIB
-        /// at its pixel (from which the build takes the scroll shift of the drawn lines).
+        /// is not marked as starting the drawing, C, and the engine skips its first column, which the step back added;
+        /// one that goes on from the first point steps back none and is marked), and leaves YHB at the last point it
+        /// consumed, SIB at its X and TIB at its pixel (from which the build takes the scroll shift of the drawn lines).
         /// </summary>
         internal List<JI> CYD(double xMin, double xMax, int width, int marginLeft, int marginRight, int drawIndex, double valueOffset, int pointMode, float pixelOffset)
         {
@@ -335,6 +336,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 int first = start ? 0 : Math.Min(YHB, count - 1);
                 while (start && first < count - 1 && m_aPoints[first].X < xMin)
                     first++;
+                start |= first == 0;
                 first = Math.Max(0, first - pointMode);
                 int last = count - 1;
                 while (last > first && m_aPoints[last - 1].X > xMax)
