@@ -684,7 +684,7 @@ namespace Arction.WinForms.Charting
                if (seriesBase is FreeformPointLineSeries)
                {
                   // Its points step solves every point each time, so the set it hands over
-                  // replaces the one the buffer holds.
+                  // replaces the one the buffer holds and goes to the engine unshifted.
                   drawAxisOrRangeChanged = true;
                   Arction.RenderingEngine.DrawData.Dispose(drawDataType == 0 ? (object)seriesBase.geometry_markers_data_points_x_drawData[usedIndex].xyDrawDatas : seriesBase.geometry_data_points_y_drawData);
                }
@@ -866,7 +866,7 @@ namespace Arction.WinForms.Charting
                      }
                      else
                      {
-                        combinedDrawData = m_rd.CombineDrawData(seriesBase.geometry_markers_data_points_x_drawData[usedIndex].xyDrawDatas, lineShift, true);
+                        combinedDrawData = m_rd.CombineDrawData(seriesBase.geometry_markers_data_points_x_drawData[usedIndex].xyDrawDatas, seriesBase is FreeformPointLineSeries ? 0 : lineShift, true);
                      }
                   }
                   else

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesXY;
@@ -52,6 +53,64 @@ namespace Arction.WinForms.Charting.Tests
                 Assert.False(series.m_bHasNonFiniteData);
                 Assert.IsType<TypeInitializationException>(stop);
                 Assert.Contains("FreeformPointLineSeries.SolveLinePoints", stop.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// The series of (1,10), (5,50), (9,90), points shown (its line hidden or shown, or a point (9 + frame / 10, 90)
+        /// added each frame), on a Scrolling X axis moved 0.1 a frame (DrawnChart's frame): each frame hands the engine
+        /// one marker a point, where that frame's points solve put it (the step hands the new set over unshifted). The
+        /// series' solves stop at ChartNode here, so the series given to the step solves its points as its own solve does
+        /// on this chart (x (X - minimum) * 49.9, y 359 - 3.59 Y) and its line to no new piece.
+        /// </summary>
+        [Theory]
+        [InlineData(false, false)]
+        [InlineData(true, false)]
+        [InlineData(false, true)]
+        public void ScrolledFramesHandTheEngineOneMarkerOnEachPoint(bool lineVisible, bool addPoints)
+        {
+            using (var chart = new DrawnChart(XAxisScrollMode.Scrolling))
+            {
+                var series = Uninitialized.Make<SolvedSeries>();
+                chart.Setup(series, lineVisible, true);
+                series.m_errorBarSettings = Uninitialized.Make<ErrorBarSettings>();
+                var points = new List<SeriesPoint> { new SeriesPoint(1, 10), new SeriesPoint(5, 50), new SeriesPoint(9, 90) };
+                for (int frame = 1; frame <= 10; frame++)
+                {
+                    if (addPoints)
+                        points.Add(new SeriesPoint(9 + frame / 10.0, 90));
+                    series.Points = points.ToArray();
+                    chart.ScrollTo(frame / 10.0);
+
+                    var markers = chart.Frame(series).Where(DrawnChart.IsMarker).ToList();
+
+                    Assert.Equal(points.Count, markers.Count);
+                    for (int i = 0; i < points.Count; i++)
+                    {
+                        Assert.InRange(markers[i].Points.Average(p => p.X) - series.Solved[i].X, -0.5f, 0.5f);
+                        Assert.InRange(markers[i].Points.Average(p => p.Y) - series.Solved[i].Y, -0.5f, 0.5f);
+                    }
+                }
+            }
+        }
+
+        /// <summary>A freeform series whose solves do not ask the chart (the step's own next calls past the stop).</summary>
+        private sealed class SolvedSeries : FreeformPointLineSeries
+        {
+            internal Arction.RenderingDefinitions.PointFloat[] Solved;
+
+            internal override Arction.RenderingDefinitions.PointFloat[] SolvePointsCoordinates(double x1, double x2, int width, int offsetLeft, int offsetRight, int drawingPath, double beginExtra, int endExtra, double margin, out int[] pointColors)
+            {
+                pointColors = new int[0];
+                Solved = Points.Select(p => new Arction.RenderingDefinitions.PointFloat((float)((p.X - x1) * 49.9), (float)(359 - 3.59 * p.Y))).ToArray();
+                return Solved;
+            }
+
+            internal override List<Arction.RenderingDefinitions.PointFloat[]> SolveLinePoints(double x1, double x2, int width, int offsetLeft, int offsetRight, int drawingPath, double beginExtra, int endExtra, double margin, out int[] indices, bool calculateSegmentIndices, out List<int[]> segmentIndices, bool makeCopyForDrawdata = true)
+            {
+                indices = null;
+                segmentIndices = null;
+                return new List<Arction.RenderingDefinitions.PointFloat[]>();
             }
         }
     }

@@ -253,14 +253,22 @@ namespace Arction.WinForms.Charting.Tests
                 Chart.m_viewXY.m_listPointLineSeries.Add(pointSeries);
                 series = pointSeries;
             }
+            Setup(series, lineVisible, pointsVisible);
+            var progressive = (ProgressiveSingleLineSeriesBase)series;
+            progressive.listUnidirectionalBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+            progressive.listTemporaryBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
+            Add(series, 0, count);
+            return series;
+        }
+
+        /// <summary>Gives the series the chart, its axes and the fields the steps read, as a new series stands.</summary>
+        internal void Setup(PointLineSeriesBase series, bool lineVisible, bool pointsVisible)
+        {
             series.m_axisX = X;
             series.m_axisY = Chart.m_viewXY.m_listYAxes[0];
             series.m_chart = Chart;
             series.m_lockDataPoints = new object();
             typeof(PointLineSeriesBase).GetMethod("ResetNonSerializedState", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(series, null);
-            var progressive = (ProgressiveSingleLineSeriesBase)series;
-            progressive.listUnidirectionalBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
-            progressive.listTemporaryBundles = new List<UnidirectionalBundle<XDataCoordAndIndex>>();
             series.m_stat = new LineSeriesStat();
             series.m_dataBreaking = Uninitialized.Make<DataBreakingOptions>();
             series.m_dataBreaking.m_dValue = double.NaN;
@@ -284,8 +292,6 @@ namespace Arction.WinForms.Charting.Tests
             series.m_bVisible = true;
             series.m_bLineVisible = lineVisible;
             series.m_bPointsVisible = pointsVisible;
-            Add(series, 0, count);
-            return series;
         }
 
         /// <summary>Adds the points (samples) from..from + count - 1, point i at X i / 10 of value i.</summary>
