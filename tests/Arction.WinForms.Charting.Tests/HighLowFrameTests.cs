@@ -24,8 +24,8 @@ namespace Arction.WinForms.Charting.Tests
         /// <summary>
         /// Frame 1 hands the engine the high-low series' high and low lines through its 5 points and 5 + 5 markers at
         /// their pixels, and the area series' line and 4 markers; after a new point (X 10) the lines reach it and there
-        /// are 6 + 6 and 5 markers (the solves go on from the last point they consumed, YHB and BIB, which the build
-        /// compares to make the lines and markers; before, neither changed and the engine got nothing).
+        /// are 6 + 6 and 5 markers (the solves go on from the last point they consumed, YHB and BIB, and the build makes
+        /// new lines and markers when these move).
         /// </summary>
         [Fact]
         public void FrameOneAndANewPointHandTheEngineTheLinesAndMarkers()
@@ -65,8 +65,8 @@ namespace Arction.WinForms.Charting.Tests
         /// 12) and scroll by 1 as the scroll step does (range 1..11, then 2..12, the range-changed flag QYB set): the
         /// old lines and markers move by the shift the build computes from the X and pixel its solves recorded (SIB and
         /// TIB, XHB and UIB) and keeps in AFB and BFB, so every point of the range is in place, 7 + 7 high-low markers
-        /// and the area's 6, and the lines through them (before, the draw read its shift from TIB and UIB, which no
-        /// solve wrote, and nothing moved).
+        /// and the area's 6, and the lines through them (the draw moves them by AFB and BFB, which it reads as
+        /// m_fScrollingXAxisMax and m_fScrollingXAxisMaxPoints).
         /// </summary>
         [Fact]
         public void ScrolledFramesMoveTheDrawnLinesAndMarkersWithTheAxis()

@@ -59,8 +59,8 @@ namespace Arction.WinForms.Charting.Tests
         /// frame's pass 0 (SUC(0, ..)) shifts the sticks and bodies made in the frame before by the range change, -49.9
         /// px, so the candles at X 6..9 stand at x 249.5, 299.4, 349.3, 399.2 and none at their old pixel 449. The bodies
         /// are the series' body list, or, with a CustomStockDataAppearance handler, its candles' coordinates in their
-        /// own widths and colours (the step read the first page of the coordinates, which only candlesticks and custom
-        /// appearances fill, and emptied the list of every X axis part before it put the moved page back: it threw).
+        /// own widths and colours (the step moves the first coordinate page of its own X axis part, which only
+        /// candlesticks and custom appearances fill, where the part holds one, and puts it back in that part's list).
         /// </summary>
         [Theory]
         [InlineData(false)]
@@ -107,8 +107,8 @@ namespace Arction.WinForms.Charting.Tests
         /// A bar series of 3 values (X 2, 4, 6; 30, 40, 20) drawn on a frame and, after its scrolling X axis moved by 2
         /// (0..10 to 2..12), on the next: the bar step (TYC, as the pass calls it without scale breaks) lays out the
         /// series' bars anew each frame, so the second frame holds and draws its 3 bars, no bar pixel outside them. (The
-        /// step kept the first frame's rectangles and added the second's, 6, and made fills for the kept ones with the
-        /// Fill constructor, which stops here.)
+        /// step empties the series' rectangles and value indexes before it lays out the frame's, so it makes fills for
+        /// these 3 only.)
         /// </summary>
         [Theory]
         [InlineData(BarsGrouping.ByIndex)]
