@@ -866,7 +866,7 @@ namespace Arction.WinForms.Charting
                      }
                      else
                      {
-                        combinedDrawData = m_rd.CombineDrawData(seriesBase.geometry_markers_data_points_x_drawData[usedIndex].xyDrawDatas, seriesBase is FreeformPointLineSeries ? 0 : lineShift, true);
+                        combinedDrawData = m_rd.CombineDrawData(seriesBase.geometry_markers_data_points_x_drawData[usedIndex].xyDrawDatas, drawAxisOrRangeChanged && seriesBase is FreeformPointLineSeries ? 0 : lineShift, true);
                      }
                   }
                   else
@@ -882,7 +882,7 @@ namespace Arction.WinForms.Charting
                   Arction.RenderingEngine.DrawData combinedDrawData = null;
                   if (xAxis.m_enumScrollMode == XAxisScrollMode.Scrolling)
                   {
-                     combinedDrawData = m_rd.CombineDrawData(seriesBase.geometry_data_points_y_drawData, lineShift, true);
+                     combinedDrawData = m_rd.CombineDrawData(seriesBase.geometry_data_points_y_drawData, drawAxisOrRangeChanged && seriesBase is FreeformPointLineSeries ? 0 : lineShift, true);
                   }
                   else
                   {
