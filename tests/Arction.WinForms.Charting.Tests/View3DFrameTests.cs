@@ -72,26 +72,8 @@ namespace Arction.WinForms.Charting.Tests
             using (var surface = new Control { ClientSize = new Size(500, 360) })
             using (var engine = new SliceEngine(surface))
             {
-                var chart = Uninitialized.Make<LightningChartUltimate>();
-                chart.m_rd = engine;
-                var view = Uninitialized.Make<ViewPie3D>();
-                chart.m_viewPie3D = view;
-                view.m_camera = Uninitialized.Make<Camera3D>();
-                view.m_material = Uninitialized.Make<MaterialPie3D>();
-                view.m_dimensions = Uninitialized.Make<PointFloatXYZ>();
-                view.m_dimensions.m_fX = 150f;
-                view.m_dimensions.m_fY = 25f;
-                view.m_dimensions.m_fZ = 150f;
-                view.m_dRoundingPercentage = 5;
-                view.m_listPieItems = new List<PieSlice>();
-                for (int i = 1; i <= 3; i++)
-                {
-                    var slice = Uninitialized.Make<PieSlice>();
-                    slice.m_dValue = i;
-                    slice.m_chart = chart;
-                    typeof(PieSlice).GetField("m_pieView", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(slice, view);
-                    view.m_listPieItems.Add(slice);
-                }
+                LightningChartUltimate chart = MakePie(engine);
+                ViewPie3D view = chart.m_viewPie3D;
 
                 DrawPieFrame(chart, engine);
                 List<DrawData> first = new List<DrawData>(engine.Made);
@@ -105,11 +87,82 @@ namespace Arction.WinForms.Charting.Tests
             }
         }
 
+        /// <summary>
+        /// The same pie frame with the second slice (60 to 180 degrees) exploded by the view's 10 %: the step draws that
+        /// slice's mesh moved out along its middle (120 degrees) by 7.5, a tenth of the radius 75, and the others unmoved;
+        /// the title places the title pass reads (past the ChartNode stop) stand at each slice: its middle at half the
+        /// radius (Center) and 1.2 radii out (Outside), the exploded one's moved out by 7.5 too.
+        /// </summary>
+        [Fact]
+        public void AnExplodedSliceIsDrawnMovedOutAndEachTitleStandsAtItsSlice()
+        {
+            using (var surface = new Control { ClientSize = new Size(500, 360) })
+            using (var engine = new SliceEngine(surface))
+            {
+                LightningChartUltimate chart = MakePie(engine);
+                chart.m_viewPie3D.m_dExplodePercent = 10;
+                List<PieSlice> slices = chart.m_viewPie3D.m_listPieItems;
+                slices[1].m_bExplode = true;
+
+                DrawPieFrame(chart, engine);
+
+                double[] middles = { 30, 120, 270 };
+                for (int i = 0; i < 3; i++)
+                {
+                    float explode = i == 1 ? 7.5f : 0f;
+                    AssertNear(At(explode, 120), engine.DrawnAt[slices[i].m_sliceDrawItem.m_3dDrawData].TranslationVector);
+                    AssertNear(At(37.5f + explode, middles[i]), slices[i].m_titlePosCenter);
+                    AssertNear(At(90f + explode, middles[i]), slices[i].m_titlePosOutSide);
+                }
+            }
+        }
+
+        /// <summary>The point r out from the pie's axis at the angle (degrees), as Matrix.RotationY turns (r, 0, 0).</summary>
+        private static Vector3 At(float r, double degrees)
+        {
+            double a = degrees * Math.PI / 180;
+            return new Vector3((float)(r * Math.Cos(a)), 0, (float)(-r * Math.Sin(a)));
+        }
+
+        private static void AssertNear(Vector3 expected, Vector3 actual)
+        {
+            Assert.True(Vector3.Distance(expected, actual) < 1e-3, expected + " != " + actual);
+        }
+
+        /// <summary>A chart with a new pie view (its style the default, Pie; 150 x 25 x 150, rounding 5 %) of 3 slices
+        /// (values 1, 2 and 3), made without their constructors; each slice is given the draw data its constructor makes.</summary>
+        private static LightningChartUltimate MakePie(SliceEngine engine)
+        {
+            var chart = Uninitialized.Make<LightningChartUltimate>();
+            chart.m_rd = engine;
+            var view = Uninitialized.Make<ViewPie3D>();
+            chart.m_viewPie3D = view;
+            view.m_camera = Uninitialized.Make<Camera3D>();
+            view.m_material = Uninitialized.Make<MaterialPie3D>();
+            view.m_dimensions = Uninitialized.Make<PointFloatXYZ>();
+            view.m_dimensions.m_fX = 150f;
+            view.m_dimensions.m_fY = 25f;
+            view.m_dimensions.m_fZ = 150f;
+            view.m_dRoundingPercentage = 5;
+            view.m_listPieItems = new List<PieSlice>();
+            for (int i = 1; i <= 3; i++)
+            {
+                var slice = Uninitialized.Make<PieSlice>();
+                slice.m_dValue = i;
+                slice.m_chart = chart;
+                slice.m_drawData = new ClassDrawData(slice);
+                typeof(PieSlice).GetField("m_pieView", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(slice, view);
+                view.m_listPieItems.Add(slice);
+            }
+            return chart;
+        }
+
         private static void DrawPieFrame(LightningChartUltimate chart, SliceEngine engine)
         {
             engine.Made.Clear();
             engine.Slices.Clear();
             engine.Drawn.Clear();
+            engine.DrawnAt.Clear();
             Record.Exception(() => typeof(LightningChartUltimate).GetMethod("DrawMiscellaneousPie3D", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(chart, null));
         }
 
@@ -128,12 +181,14 @@ namespace Arction.WinForms.Charting.Tests
         }
 
         /// <summary>The GDI engine with a 3D pie slice step that makes a mesh and keeps the slice's radius, height,
-        /// rounding and angles; its 3D draws are kept.</summary>
+        /// rounding and angles; its 3D draws are kept, with the world transform each is drawn under.</summary>
         private sealed class SliceEngine : RenderingEngineGDI.RenderingEngineGDI, IRenderingEngine
         {
             internal readonly List<DrawData> Made = new List<DrawData>();
             internal readonly List<double[]> Slices = new List<double[]>();
             internal readonly List<DrawData> Drawn = new List<DrawData>();
+            internal readonly Dictionary<DrawData, Matrix> DrawnAt = new Dictionary<DrawData, Matrix>();
+            private Matrix m_world;
 
             internal SliceEngine(Control surface) : base(surface, RenderingEngineGDI.RenderDestination.TM, null) { }
 
@@ -149,6 +204,13 @@ namespace Arction.WinForms.Charting.Tests
             void IRenderingEngine.DrawWith3DDrawData(DrawData drawData)
             {
                 Drawn.Add(drawData);
+                DrawnAt[drawData] = m_world;
+            }
+
+            void IRenderingEngine.SetTransform(TransformState state, Matrix matrix)
+            {
+                if (state == TransformState.World)
+                    m_world = matrix;
             }
         }
 

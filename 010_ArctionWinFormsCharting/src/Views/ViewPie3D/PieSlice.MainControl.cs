@@ -24,23 +24,26 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         /// <summary>The slice's geometry is to be worked out again (CalculateGeometricCoordinates).</summary>
         internal bool m_bGeometryNeedsRecalculation = true;
 
-        internal Vector3 m_explodeVector;
-        internal Vector3 m_titlePosCenter;
-        internal Vector3 m_titlePosOutSide;
+        /// <summary>How far an exploded slice is moved out, and its title places at its middle and outside it.</summary>
+        internal Vector3 m_explodeVector { get { return m_vectorExpl; } }
+        internal Vector3 m_titlePosCenter { get { return m_vectorNorm; } }
+        internal Vector3 m_titlePosOutSide { get { return m_intersectLoc; } }
 
         internal MouseHighlight m_mouseHighlight = MouseHighlight.None;
 
         internal ObjectMouseState MouseOverState { get { return m_mouseState; } }
 
         /// <summary>
-        /// Keeps the slice's angles, makes its draw item and has the chart's engine make the slice's mesh (a pie or a
-        /// donut slice) for the pie's width, height and depth, as 004's CalculatePie sizes it: radius half the smaller of
-        /// width and depth, one sector per degree, rounding a percentage of half the height.
+        /// Keeps the slice's angles, works out its explode vector and title places (004's CalculatePie, which also makes
+        /// the slice's mesh for the mouse hit test), makes its draw item and has the chart's engine make the slice's mesh
+        /// (a pie or a donut slice) for the pie's width, height and depth, as 004's CalculatePie sizes it: radius half the
+        /// smaller of width and depth, one sector per degree, rounding a percentage of half the height.
         /// </summary>
         internal void CalculateGeometricCoordinates(double startAngle, double endAngle, double radiusX, double radiusY, double radiusZ)
         {
             CW = startAngle;
             DW = endAngle;
+            CalculatePie(startAngle, endAngle);
             if (m_sliceDrawItem == null)
                 m_sliceDrawItem = new DrawItem { m_pieSlice = this };
             DrawData.DisposeAndNull(ref m_sliceDrawItem.m_3dDrawData);

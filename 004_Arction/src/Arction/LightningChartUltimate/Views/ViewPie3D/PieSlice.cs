@@ -396,7 +396,15 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 			double radianTo = (Math.PI * 2 * m_dValue / totalValue) + radianFrom;
 			CW = radianFrom;
 			DW = radianTo;
+			CalculatePie(radianFrom, radianTo);
+		}
 
+		/// <summary>
+		/// The slice's explode vector, middle and title anchor (m_vectorExpl, m_vectorNorm, m_intersectLoc) and its
+		/// mesh for its angles (radians).
+		/// </summary>
+		internal void CalculatePie(double radianFrom, double radianTo)
+		{
 			// The radius is half of the smaller of the X and Z dimensions, so the pie fits the
 			// footprint. X 100 and Z 60 gives 30.
 			float width = m_pieView.m_dimensions.m_fX / 2f;
