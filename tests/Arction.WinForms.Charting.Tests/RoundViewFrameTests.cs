@@ -71,6 +71,30 @@ namespace Arction.WinForms.Charting.Tests
             }
         }
 
+        /// <summary>
+        /// The Smith grid's imaginary arcs (GridData's automatic lines, at 2 px spacing every value from +-0.05 to +-50, in
+        /// the unit-circle coordinates the axis' grid line step HandleGridLine, which stops at ChartNode, scales to pixels)
+        /// run inside the unit circle, from (1, 0) to where they meet it; for |x| of 1 and over they went the long way round.
+        /// </summary>
+        [Fact]
+        public void SmithImaginaryArcsRunInsideTheChartCircle()
+        {
+            var grid = new GridData(null, 112) { GridDivSpacing = 2 };
+            grid.RadiusCache(RectangleF.Empty);
+
+            Assert.Equal(46, grid.m_gridValues[1].Length);
+            foreach (GridDrawData line in grid.m_gridValues[1])
+            {
+                GridDrawData.Arc arc = line.m_arc;
+                for (int i = 0; i <= 10; i++)
+                {
+                    double angle = (arc.m_arcStart + (arc.m_arcEnd - arc.m_arcStart) * i / 10) * Math.PI / 180;
+                    double x = arc.m_centerPC.X + arc.m_offset * Math.Cos(angle), y = arc.m_centerPC.Y + arc.m_offset * Math.Sin(angle);
+                    Assert.True(x * x + y * y < 1.0001, "x " + line.m_refVal);
+                }
+            }
+        }
+
         private static T MakeSeries<T>() where T : SeriesBaseRound
         {
             T series = Uninitialized.Make<T>();

@@ -137,7 +137,7 @@ namespace Arction.WinForms.Charting.Axes
 
         /// <summary>
         /// The arc of constant imaginary part x inside the unit circle: centre (1, 1/x), radius 1/|x|, from (1, 0) to
-        /// where it meets the unit circle.
+        /// where it meets the unit circle, the short way round (under 180 degrees, whatever |x|).
         /// </summary>
         private GridDrawData ImaginaryArc(double x, GridOptionsSmithExtraLine extra)
         {
@@ -152,7 +152,7 @@ namespace Arction.WinForms.Charting.Axes
             double px = (x2 - 1.0) / (x2 + 1.0);
             double py = 2.0 * x / (x2 + 1.0);
             double a1 = Math.Atan2(0.0 - cy, 0.0) * 180.0 / Math.PI;
-            double a2 = Math.Atan2(py - cy, px - 1.0) * 180.0 / Math.PI;
+            double a2 = a1 + Math.IEEERemainder(Math.Atan2(py - cy, px - 1.0) * 180.0 / Math.PI - a1, 360.0);
             line.m_arc.m_arcStart = Math.Min(a1, a2);
             line.m_arc.m_arcEnd = Math.Max(a1, a2);
             line.m_gridDrawSize.m_gridLineLen = radius;
