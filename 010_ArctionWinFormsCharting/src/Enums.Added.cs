@@ -283,11 +283,12 @@ namespace Arction.WinForms.Charting
         Secondary,
     }
 
+    [System.Flags]
     public enum GridLineSource
     {
-        Normal,
-        Custom,
-        Both,
+        Normal = 1,
+        Custom = 2,
+        Both = Normal | Custom,
     }
 
     public enum GridTypeSmith

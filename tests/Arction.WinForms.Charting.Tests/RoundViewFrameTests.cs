@@ -95,6 +95,27 @@ namespace Arction.WinForms.Charting.Tests
             }
         }
 
+        /// <summary>
+        /// The Smith axis' normal grid set (NormalDrawSet, which the DivCount grid draws beside the custom lines) is made
+        /// for the sources Normal and Both (the default) and not for Custom; numbered 0, 1, 2, Custom read as
+        /// HasFlag(Normal), always true.
+        /// </summary>
+        [Fact]
+        public void SmithCustomGridSourceLeavesOutTheNormalLines()
+        {
+            var axis = Uninitialized.Make<AxisSmith>();
+            axis.m_iGridDivCount = 5;
+            axis.m_GridOptionsReal = Uninitialized.Make<GridOptionsSmith>();
+            MethodInfo normalDrawSet = typeof(AxisSmith).GetMethod("NormalDrawSet", BindingFlags.Instance | BindingFlags.NonPublic);
+            object real = Enum.ToObject(typeof(AxisSmith).GetNestedType("GridLinesType", BindingFlags.NonPublic), 0);
+
+            foreach (GridLineSource source in new[] { GridLineSource.Normal, GridLineSource.Both, GridLineSource.Custom })
+            {
+                axis.m_GridOptionsReal.m_GridSource = source;
+                Assert.Equal(source == GridLineSource.Custom ? 0 : 5, ((double[])normalDrawSet.Invoke(axis, new object[] { 224.0, real })).Length);
+            }
+        }
+
         private static T MakeSeries<T>() where T : SeriesBaseRound
         {
             T series = Uninitialized.Make<T>();
