@@ -115,12 +115,6 @@ namespace Arction.WinForms.Charting
 			{
 				this.m_rd.DrawWithDrawData(axis.BXB);
 			}
-
-			if (axis.FXB != null)
-			{
-				// Grid labels are drawn last, so they lie over the grid lines.
-				this.m_rd.DrawRotatedStringBatch(axis.FXB, false);
-			}
 		}
 
 		/// <summary>
@@ -147,11 +141,13 @@ namespace Arction.WinForms.Charting
 
 			if (dtAxis == null) { return; }
 
-			// Clearing the text batch keeps DrawTextItems from drawing labels left over from an
-			// earlier frame while the axis is hidden.
+			// Clearing the label batches keeps DrawTextItems from drawing the grid's labels while the
+			// axis is hidden; the grid step makes them again when the axis is shown.
 			if (!dtAxis.Visible)
 			{
 				dtAxis.TXB.Clear();
+				dtAxis.UXB.Clear();
+				dtAxis.YWB = true;
 				return;
 			}
 
@@ -418,8 +414,8 @@ namespace Arction.WinForms.Charting
 		}
 
 		/// <summary>
-		/// Draws both text batches of the Smith axis. The first is emptied while the axis is
-		/// hidden.
+		/// Draws both label batches of the Smith axis (the grid's real and imaginary labels, over
+		/// everything else). Both are emptied while the axis is hidden.
 		/// </summary>
 		private void DrawTextItems()
 		{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Arction.RenderingDefinitions;
@@ -48,20 +49,14 @@ namespace Arction.WinForms.Charting.Tests
         public void SmithGridStepHandsTheEngineTheAxisGridLines()
         {
             using (var surface = new Control { ClientSize = new Size(500, 360) })
-            using (IRenderingEngine engine = new RenderingEngineGDI.RenderingEngineGDI(surface, RenderDestination.TM, null))
+            using (var engine = new LabelEngine(surface))
             {
-                var chart = Uninitialized.Make<LightningChartUltimate>();
-                chart.m_rd = engine;
-                var axis = Uninitialized.Make<AxisSmith>();
-                axis.m_bVisible = true;
-                axis.m_AngularTickStyle = Uninitialized.Make<AxisTickStyleRound>();
+                AxisSmith axis = SmithAxis(engine, out LightningChartUltimate chart);
                 axis.m_gridLinesHardKey_DrawData = new List<object>
                 {
                     engine.MakeLineDrawData(new[] { new PointFloat(100, 100), new PointFloat(200, 100) }, false, 3, LinePattern.Solid, 1,
                         LineAntialias.Aliased, Color.Red.ToArgb(), LineJointMitering.Miter, false, false)
                 };
-                chart.m_viewSmith = Uninitialized.Make<ViewSmith>();
-                typeof(ViewSmith).GetField("m_Axis", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chart.m_viewSmith, axis);
                 engine.Clear(ColorRD.White);
 
                 chart.GUC(false);
@@ -116,6 +111,57 @@ namespace Arction.WinForms.Charting.Tests
             }
         }
 
+        /// <summary>
+        /// The Smith grid's labels (DrawBaseAxis' real list and the DivCount grid's imaginary one, which are the axis'
+        /// label batches TXB and UXB) reach the engine once each through the frame's grid and text steps (GUC, NUC). With
+        /// the axis hidden the frame's steps (GUC, axis JUC, series KUC, NUC) throw nothing and hand the engine no label,
+        /// and the grid is left due to be made again, labels and all, for when the axis is shown.
+        /// </summary>
+        [Fact]
+        public void SmithGridLabelsAreDrawnOnceAndNotWhileTheAxisIsHidden()
+        {
+            using (var surface = new Control { ClientSize = new Size(500, 360) })
+            using (var engine = new LabelEngine(surface))
+            {
+                AxisSmith axis = SmithAxis(engine, out LightningChartUltimate chart);
+                var real = new List<BatchTextDrawItem> { Uninitialized.Make<BatchTextDrawItem>(), Uninitialized.Make<BatchTextDrawItem>() };
+                var imaginary = new List<BatchTextDrawItem> { Uninitialized.Make<BatchTextDrawItem>() };
+                axis.m_gridLabelsHardKey_DrawData = real;
+                axis.m_gridLabelsHardKey_DrawData2 = imaginary;
+
+                chart.GUC(true);
+                chart.GUC(false);
+                chart.NUC();
+                Assert.Equal(real.Concat(imaginary), engine.Labels);
+
+                engine.Labels.Clear();
+                axis.m_bVisible = false;
+                chart.GUC(true);
+                chart.JUC();
+                chart.KUC();
+                chart.GUC(false);
+                chart.NUC();
+                Assert.Empty(engine.Labels);
+                Assert.True(axis.IsGridDrawDataDirty);
+            }
+        }
+
+        /// <summary>A chart drawing with the engine, its Smith view (no series) and the view's visible axis, made without their
+        /// constructors.</summary>
+        private static AxisSmith SmithAxis(IRenderingEngine engine, out LightningChartUltimate chart)
+        {
+            chart = Uninitialized.Make<LightningChartUltimate>();
+            chart.m_rd = engine;
+            chart.m_viewSmith = Uninitialized.Make<ViewSmith>();
+            chart.m_viewSmith.FS = Uninitialized.Make<MouseItemHandle>();
+            chart.m_viewSmith.m_listSmithLineSeries = new List<PointLineSeriesSmith>();
+            var axis = Uninitialized.Make<AxisSmith>();
+            axis.m_bVisible = true;
+            axis.m_AngularTickStyle = Uninitialized.Make<AxisTickStyleRound>();
+            typeof(ViewSmith).GetField("m_Axis", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chart.m_viewSmith, axis);
+            return axis;
+        }
+
         private static T MakeSeries<T>() where T : SeriesBaseRound
         {
             T series = Uninitialized.Make<T>();
@@ -137,6 +183,19 @@ namespace Arction.WinForms.Charting.Tests
                     // The change report reaches ChartNode, which does not load here.
                 }
                 Assert.True(outOfDate(), series.GetType().Name);
+            }
+        }
+
+        /// <summary>The GDI engine, keeping the text items (labels) it is handed.</summary>
+        private sealed class LabelEngine : RenderingEngineGDI.RenderingEngineGDI, IRenderingEngine
+        {
+            internal readonly List<BatchTextDrawItem> Labels = new List<BatchTextDrawItem>();
+
+            internal LabelEngine(Control surface) : base(surface, RenderDestination.TM, null) { }
+
+            void IRenderingEngine.DrawRotatedStringBatch(List<BatchTextDrawItem> listItems, bool bRecreateStencilState)
+            {
+                Labels.AddRange(listItems);
             }
         }
     }

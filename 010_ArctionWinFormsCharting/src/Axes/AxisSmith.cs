@@ -197,10 +197,9 @@ namespace Arction.WinForms.Charting.Axes
         internal bool m_bGridPropertyDirty = true;
         [NonSerialized]
         internal bool m_bAxisPropertyDirty = true;
-        [NonSerialized]
-        internal System.Collections.Generic.List<BatchTextDrawItem> m_gridLabelsHardKey_DrawData;
-        [NonSerialized]
-        internal System.Collections.Generic.List<BatchTextDrawItem> m_gridLabelsHardKey_DrawData2;
+        /// <summary>The grid step's real and imaginary labels are the axis' label lists (TXB, UXB).</summary>
+        internal ref System.Collections.Generic.List<BatchTextDrawItem> m_gridLabelsHardKey_DrawData { get { return ref m_labelItemsReal; } }
+        internal ref System.Collections.Generic.List<BatchTextDrawItem> m_gridLabelsHardKey_DrawData2 { get { return ref m_labelItemsImg; } }
         [NonSerialized]
         internal System.Collections.Generic.List<object> m_gridLinesHardKey_DrawData;
         [NonSerialized]

@@ -107,9 +107,9 @@ namespace Arction.WinForms.Charting.Axes
         internal List<object> m_gridDrawItemsImg;
 
         [NonSerialized]
-        internal List<BatchTextDrawItem> m_labelItemsReal;
+        internal List<BatchTextDrawItem> m_labelItemsReal = new List<BatchTextDrawItem>();
         [NonSerialized]
-        internal List<BatchTextDrawItem> m_labelItemsImg;
+        internal List<BatchTextDrawItem> m_labelItemsImg = new List<BatchTextDrawItem>();
 
 
         /// <summary>
