@@ -115,6 +115,12 @@ namespace Arction.WinForms.Charting
 			{
 				this.m_rd.DrawWithDrawData(axis.BXB);
 			}
+
+			if (axis.FXB != null)
+			{
+				// Grid labels are drawn last, so they lie over the grid lines.
+				this.m_rd.DrawRotatedStringBatch(axis.FXB, false);
+			}
 		}
 
 		/// <summary>

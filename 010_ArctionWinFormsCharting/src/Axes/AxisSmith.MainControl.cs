@@ -13,6 +13,7 @@ namespace Arction.WinForms.Charting.Axes
         internal DrawData PXB { get { return m_gridDrawDataReal; } }
         internal DrawData QXB { get { return m_gridDrawDataImg; } }
         internal DrawData CXB { get { return m_edAxisLineGraphic; } }
+        internal List<BatchTextDrawItem> FXB { get { return labelDrawItems; } }
         internal List<BatchTextDrawItem> TXB { get { return m_labelItemsReal; } }
         internal List<BatchTextDrawItem> UXB { get { return m_labelItemsImg; } }
 
