@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Description;
 using System.Threading;
 using BRANELOR.Cyrarex.AnalysisExecutionEngine;
 using BRANELOR.Cyrarex.DataModels.AnalysisInteraction;
@@ -76,13 +77,12 @@ namespace BRANELOR.Cyrarex.DataModels.Tests
             string engineAddress = CyrarexGlobalConfig.Default.GetCommunicationsBaseAddress(null, null) + "ExecutionEngine/" + Guid.NewGuid();
             var host = new ServiceHost(engine);
             host.AddServiceEndpoint(typeof(IExecutionEngineService), CyrarexGlobalConfig.Default.GetCommunicationBinding(), engineAddress);
+            // The host serves one session at a time: Mono's service host opens its single instance context at the first
+            // request without a lock, and its TCP listener drops a connection it takes while another session closes, so
+            // the manager's job list read when it finds the engine and the job it is then asked to start, side by side,
+            // could lose a call.
+            host.Description.Behaviors.Add(new ServiceThrottlingBehavior { MaxConcurrentSessions = 1 });
             host.Open();
-            // Mono's service host opens its single instance context at the first request without a lock, so that the
-            // manager's first two calls (its job list when it finds the engine, then the job) may race there and one be
-            // dropped: one call first opens it.
-            var warmUp = ChannelFactory<IAnalysisExecutionEngine>.CreateChannel(CyrarexGlobalConfig.Default.GetCommunicationBinding(), new EndpointAddress(engineAddress));
-            warmUp.GetAllJobs();
-            ((IClientChannel)warmUp).Close();
             ServiceDiscoverer.RegisterService("IAnalysisExecutionEngine", "engine", engineAddress, null);
             try
             {
