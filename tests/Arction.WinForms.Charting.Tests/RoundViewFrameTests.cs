@@ -69,7 +69,7 @@ namespace Arction.WinForms.Charting.Tests
         /// <summary>
         /// The Smith grid's imaginary arcs (GridData's automatic lines, at 2 px spacing every value from +-0.05 to +-50, in
         /// the unit-circle coordinates the axis' grid line step HandleGridLine, which stops at ChartNode, scales to pixels)
-        /// run inside the unit circle, from (1, 0) to where they meet it; for |x| of 1 and over they went the long way round.
+        /// run inside the unit circle, from (1, 0) to where they meet it, the short way round for every |x|.
         /// </summary>
         [Fact]
         public void SmithImaginaryArcsRunInsideTheChartCircle()
@@ -92,8 +92,7 @@ namespace Arction.WinForms.Charting.Tests
 
         /// <summary>
         /// The Smith axis' normal grid set (NormalDrawSet, which the DivCount grid draws beside the custom lines) is made
-        /// for the sources Normal and Both (the default) and not for Custom; numbered 0, 1, 2, Custom read as
-        /// HasFlag(Normal), always true.
+        /// for the sources Normal and Both (the default) and not for Custom, each read as the flags it holds.
         /// </summary>
         [Fact]
         public void SmithCustomGridSourceLeavesOutTheNormalLines()
