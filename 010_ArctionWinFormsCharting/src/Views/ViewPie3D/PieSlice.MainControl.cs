@@ -34,36 +34,19 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         internal ObjectMouseState MouseOverState { get { return m_mouseState; } }
 
         /// <summary>
-        /// Keeps the slice's angles, works out its explode vector and title places (004's CalculatePie, which also makes
-        /// the slice's mesh for the mouse hit test), makes its draw item and has the chart's engine make the slice's mesh
-        /// (a pie or a donut slice) for the pie's width, height and depth, as 004's CalculatePie sizes it: radius half the
-        /// smaller of width and depth, one sector per degree, rounding a percentage of half the height.
+        /// Keeps the slice's angles, makes its draw item and, by 004's CalculatePie, works out its explode vector and title
+        /// places and has the chart's engine make the slice's mesh (a pie or a donut slice) for the pie's width, height and
+        /// depth (radius half the smaller of width and depth, one sector per degree, rounding a percentage of half the
+        /// height), beside the mesh CalculatePie keeps for the mouse hit test.
         /// </summary>
         internal void CalculateGeometricCoordinates(double startAngle, double endAngle, double radiusX, double radiusY, double radiusZ)
         {
             CW = startAngle;
             DW = endAngle;
-            CalculatePie(startAngle, endAngle);
             if (m_sliceDrawItem == null)
                 m_sliceDrawItem = new DrawItem { m_pieSlice = this };
             DrawData.DisposeAndNull(ref m_sliceDrawItem.m_3dDrawData);
-            LightningChartUltimate chart = m_chart;
-            if (chart != null && chart.m_rd != null)
-            {
-                float radius = (float)System.Math.Min(radiusX, radiusZ) / 2f;
-                float height = (float)radiusY;
-                int sectors = System.Math.Max(1, (int)((endAngle - startAngle) / (2 * System.Math.PI) * 360));
-                float rounding = (float)(height * m_pieView.m_dRoundingPercentage / 200.0);
-                float innerRadius = (float)(radius * m_pieView.m_dDonutInnerPercent / 100.0);
-                Vector3 center, start, end;
-                if (m_pieView.m_enumPieStyle == PieStyle3D.Donut)
-                {
-                    rounding = System.Math.Min(rounding, (radius - innerRadius) / 2f);
-                    m_sliceDrawItem.m_3dDrawData = chart.m_rd.MakePieSliceDrawData3DTorus(radius, innerRadius, height, rounding, sectors, (int)(rounding * 4) + 2, startAngle, endAngle, Vector3.Zero, m_colorPie, out center, out start, out end);
-                }
-                else
-                    m_sliceDrawItem.m_3dDrawData = chart.m_rd.MakePieSliceDrawData3D(radius, height, rounding, sectors, (int)(rounding * 4) + 2, startAngle, endAngle, Vector3.Zero, m_colorPie, out center, out start, out end);
-            }
+            CalculatePie(startAngle, endAngle);
             m_bGeometryNeedsRecalculation = false;
         }
 

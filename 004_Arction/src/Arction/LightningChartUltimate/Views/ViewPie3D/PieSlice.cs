@@ -401,7 +401,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 
 		/// <summary>
 		/// The slice's explode vector, middle and title anchor (m_vectorExpl, m_vectorNorm, m_intersectLoc) and its
-		/// mesh for its angles (radians).
+		/// meshes (for the mouse hit test, and the engine's for drawing) for its angles (radians).
 		/// </summary>
 		internal void CalculatePie(double radianFrom, double radianTo)
 		{
@@ -474,7 +474,9 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 				}
 			}
 
-			// Any other style leaves m_drawData.buffer as it was.
+			// Any other style leaves m_drawData.buffer as it was. The chart's engine makes the slice's
+			// drawn mesh of the same sizes (the frame's draw item, when the slice has one).
+			Vector3 center, cornerA, cornerB;
 			switch (m_pieView.m_enumPieStyle)
 			{
 				case PieStyle3D.Donut:
@@ -488,11 +490,15 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 					// Geometry is built around the origin without the explode offset. m_vectorExpl
 					// carries that offset separately.
 					m_drawData.buffer = Resources.Buffers_ViewPie.YieldableClass_PieSegments.CreateDonutSegment(width, fDonutInnerRadius, height, fRoundRadius, spokeCount, nVerticalRoundingStepCount, radianFrom, radianTo, new Vector3(0, 0, 0), m_colorPie, out m_drawData.center, out m_drawData.cornerA, out m_drawData.cornerB);
+					if (m_sliceDrawItem != null && m_chart != null && m_chart.m_rd != null)
+						m_sliceDrawItem.m_3dDrawData = m_chart.m_rd.MakePieSliceDrawData3DTorus(width, fDonutInnerRadius, height, fRoundRadius, spokeCount, nVerticalRoundingStepCount, radianFrom, radianTo, new Vector3(0, 0, 0), m_colorPie, out center, out cornerA, out cornerB);
 					break;
 				case PieStyle3D.Pie:
 					int nVerticalRoundingStepCountPie = (int)(fRoundRadius * 4) + 2;
 
 					m_drawData.buffer = Resources.Buffers_ViewPie.YieldableClass_PieSegments.CreatePieSegment(width, height, fRoundRadius, spokeCount, nVerticalRoundingStepCountPie, radianFrom, radianTo, new Vector3(0, 0, 0), m_colorPie, out m_drawData.center, out m_drawData.cornerA, out m_drawData.cornerB);
+					if (m_sliceDrawItem != null && m_chart != null && m_chart.m_rd != null)
+						m_sliceDrawItem.m_3dDrawData = m_chart.m_rd.MakePieSliceDrawData3D(width, height, fRoundRadius, spokeCount, nVerticalRoundingStepCountPie, radianFrom, radianTo, new Vector3(0, 0, 0), m_colorPie, out center, out cornerA, out cornerB);
 					break;
 			} 
 		}
