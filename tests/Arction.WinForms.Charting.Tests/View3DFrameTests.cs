@@ -117,6 +117,41 @@ namespace Arction.WinForms.Charting.Tests
             }
         }
 
+        /// <summary>
+        /// The same pie frame, second slice exploded: after ExplodePercents 10 -> 30 (its setter's change report reaches
+        /// ChartNode after the view marks its slices) the next frame draws that slice 22.5 out (30 % of the radius 75) with
+        /// its titles moved out as far; a frame with nothing changed makes no mesh; after Rounding 5 -> 20 % the next
+        /// frame makes each slice's mesh again with rounding 2.5 (20 % of half the height 25).
+        /// </summary>
+        [Fact]
+        public void PieViewChangesAreMadeOnTheNextFrame()
+        {
+            using (var surface = new Control { ClientSize = new Size(500, 360) })
+            using (var engine = new SliceEngine(surface))
+            {
+                LightningChartUltimate chart = MakePie(engine);
+                ViewPie3D view = chart.m_viewPie3D;
+                view.m_dExplodePercent = 10;
+                PieSlice slice = view.m_listPieItems[1];
+                slice.m_bExplode = true;
+                DrawPieFrame(chart, engine);
+
+                Record.Exception(() => view.ExplodePercents = 30);
+                DrawPieFrame(chart, engine);
+                AssertNear(At(22.5f, 120), engine.DrawnAt[slice.m_sliceDrawItem.m_3dDrawData].TranslationVector);
+                AssertNear(At(60f, 120), slice.m_titlePosCenter);
+                AssertNear(At(112.5f, 120), slice.m_titlePosOutSide);
+
+                DrawPieFrame(chart, engine);
+                Assert.Empty(engine.Made);
+                Assert.Equal(3, engine.Drawn.Count);
+
+                Record.Exception(() => view.Rounding = 20);
+                DrawPieFrame(chart, engine);
+                Assert.Equal(new[] { 2.5, 2.5, 2.5 }, engine.Slices.ConvertAll(s => s[2]));
+            }
+        }
+
         /// <summary>The point r out from the pie's axis at the angle (degrees), as Matrix.RotationY turns (r, 0, 0).</summary>
         private static Vector3 At(float r, double degrees)
         {

@@ -21,8 +21,8 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         /// <summary>The slice's item in the frame's depth sort.</summary>
         internal DrawItem m_sliceDrawItem;
 
-        /// <summary>The slice's geometry is to be worked out again (CalculateGeometricCoordinates).</summary>
-        internal bool m_bGeometryNeedsRecalculation = true;
+        /// <summary>The slice's geometry is to be worked out again (CalculateGeometricCoordinates): its mesh mark (FW).</summary>
+        internal bool m_bGeometryNeedsRecalculation { get { return m_updateMesh; } set { m_updateMesh = value; } }
 
         /// <summary>How far an exploded slice is moved out, and its title places at its middle and outside it.</summary>
         internal Vector3 m_explodeVector { get { return m_vectorExpl; } }
@@ -63,7 +63,6 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
             m_dChecksumValue = m_dValue;
             m_bChecksumExplode = m_bExplode;
             FW = true;
-            m_bGeometryNeedsRecalculation = true;
         }
     }
 }

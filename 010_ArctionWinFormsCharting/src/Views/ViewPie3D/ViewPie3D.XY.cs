@@ -12,7 +12,6 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
             foreach (PieSlice slice in m_listPieItems)
             {
                 slice.FW = true;
-                slice.m_bGeometryNeedsRecalculation = true;
             }
         }
     }
