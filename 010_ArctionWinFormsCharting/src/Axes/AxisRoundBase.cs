@@ -597,7 +597,7 @@ namespace Arction.WinForms.Charting.Axes
 					CreateLabelsFont();
 
 				if (Owner != null && Chart.m_measureText != null)
-					m_iLabelsHeightInPixels = Chart.m_measureText("", m_labelsFont).Height;
+					m_iLabelsHeightInPixels = Chart.m_measureText("W", m_labelsFont).Height;
 
 				NotifyChange(this, this, InvalidateAxesFlag, "");
 			}
@@ -814,15 +814,15 @@ namespace Arction.WinForms.Charting.Axes
             double labelSlots = 1.0;
             Font font = m_labelsFont;
 
-            m_rectTextMeasured = (RectangleF)Chart.m_measureText("", font);
+            m_rectTextMeasured = (RectangleF)Chart.m_measureText(MathRoutines.RadiansAsDegreesString(2.0 * Math.PI), font);
 
             if (m_tickMarkLocation == RoundGridTickmarkLocation.Inside)
             {
                 m_iDrawRadiusOuterDragArea = (int)tickRadius;
                 m_iDrawRadiusInnerDragArea = (int)(tickRadius - m_iAxisThickness - tickLength - m_labelsFont.Height);
-                // labelSlots is how many measured label widths fit around the circle at this
-                // radius. The label step is 2π divided by this number, so a zero measured width
-                // gives infinite slots and a zero step.
+                // labelSlots is how many widths of the full turn's degree label ("360", as wide as
+                // any label) fit around the circle at this radius. The label step is 2π divided by
+                // this number.
                 labelSlots = m_iDrawRadiusInnerDragArea * 2f * Math.PI / m_rectTextMeasured.Width;
             }
             else if (m_tickMarkLocation == RoundGridTickmarkLocation.Outside)
