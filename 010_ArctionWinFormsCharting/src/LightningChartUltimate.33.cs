@@ -269,6 +269,13 @@ namespace Arction.WinForms.Charting
             List<int[]> segmentSplitIndices = null;
             if (drawDataType == 0 && drawLine || (drawDataType == 1 && drawPoints))
             {
+               if (serie2 != null)
+               {
+                  // Its line is solved whole each time, from its first point: that line replaces
+                  // the pieces the buffer holds and goes to the engine unshifted.
+                  serie2.m_iLineViewPathStartIndex = serie2.m_iLineSecondaryPathStartIndex = 0;
+                  Arction.RenderingEngine.DrawData.Dispose(drawDataType == 0 ? (object)seriesBase.m_geometryBuffers[usedIndex].xyDrawDatas : seriesBase.geometry_data_lines_y_drawData);
+               }
                int addStart = 0;
                if (drawDataType == 0)
                {
@@ -571,9 +578,9 @@ namespace Arction.WinForms.Charting
                         // Mitered joins wider than 1 px pass false as the third argument when data
                         // breaking is enabled. Every other case passes true.
                         if (seriesBase.m_lineStyle.LineJoin == LineJointMitering.Miter && seriesBase.m_lineStyle.Width > 1)
-                           combinedDrawData = m_rd.CombineDrawData(seriesBase.m_geometryBuffers[usedIndex].xyDrawDatas, lineShift, !seriesBase.m_dataBreaking.m_bEnabled);
+                           combinedDrawData = m_rd.CombineDrawData(seriesBase.m_geometryBuffers[usedIndex].xyDrawDatas, serie2 != null ? 0 : lineShift, !seriesBase.m_dataBreaking.m_bEnabled);
                         else
-                           combinedDrawData = m_rd.CombineDrawData(seriesBase.m_geometryBuffers[usedIndex].xyDrawDatas, lineShift,  true);
+                           combinedDrawData = m_rd.CombineDrawData(seriesBase.m_geometryBuffers[usedIndex].xyDrawDatas, serie2 != null ? 0 : lineShift,  true);
                      }
                      if (combinedDrawData != null)
                      {
@@ -632,7 +639,7 @@ namespace Arction.WinForms.Charting
                   Arction.RenderingEngine.DrawData combinedDrawData = null;
                   if (xAxis.m_enumScrollMode == XAxisScrollMode.Scrolling)
                   {
-                     combinedDrawData = m_rd.CombineDrawData(seriesBase.geometry_data_lines_y_drawData, lineShift, true);
+                     combinedDrawData = m_rd.CombineDrawData(seriesBase.geometry_data_lines_y_drawData, serie2 != null ? 0 : lineShift, true);
                   }
                   else
                   {

@@ -59,14 +59,15 @@ namespace Arction.WinForms.Charting.Tests
         /// <summary>
         /// The series of (1,10), (5,50), (9,90), points shown (its line hidden or shown, or a point (9 + frame / 10, 90)
         /// added each frame), on a Scrolling X axis moved 0.1 a frame (DrawnChart's frame): each frame hands the engine
-        /// one marker a point, where that frame's points solve put it (the step hands the new set over unshifted). The
-        /// series' solves stop at ChartNode here, so the series given to the step solves its points as its own solve does
-        /// on this chart (x (X - minimum) * 49.9, y 359 - 3.59 Y) and its line to no new piece.
+        /// one marker a point, and with the line shown one line through every point, where that frame's solves put them.
+        /// The series' solves stop at ChartNode here, so the series given to the step solves as its own solves do on this
+        /// chart (x (X - minimum) * 49.9, y 359 - 3.59 Y): its points all, its line from the last point it solved before.
         /// </summary>
         [Theory]
         [InlineData(false, false)]
         [InlineData(true, false)]
         [InlineData(false, true)]
+        [InlineData(true, true)]
         public void ScrolledFramesHandTheEngineOneMarkerOnEachPoint(bool lineVisible, bool addPoints)
         {
             using (var chart = new DrawnChart(XAxisScrollMode.Scrolling))
@@ -82,7 +83,8 @@ namespace Arction.WinForms.Charting.Tests
                     series.Points = points.ToArray();
                     chart.ScrollTo(frame / 10.0);
 
-                    var markers = chart.Frame(series).Where(DrawnChart.IsMarker).ToList();
+                    var shapes = chart.Frame(series);
+                    var markers = shapes.Where(DrawnChart.IsMarker).ToList();
 
                     Assert.Equal(points.Count, markers.Count);
                     for (int i = 0; i < points.Count; i++)
@@ -90,6 +92,8 @@ namespace Arction.WinForms.Charting.Tests
                         Assert.InRange(markers[i].Points.Average(p => p.X) - series.Solved[i].X, -0.5f, 0.5f);
                         Assert.InRange(markers[i].Points.Average(p => p.Y) - series.Solved[i].Y, -0.5f, 0.5f);
                     }
+                    if (lineVisible)
+                        Assert.Equal(series.Solved.Select(p => new PointF(p.X, p.Y)), Assert.Single(shapes, DrawnChart.IsLine).Points);
                 }
             }
         }
@@ -102,15 +106,21 @@ namespace Arction.WinForms.Charting.Tests
             internal override Arction.RenderingDefinitions.PointFloat[] SolvePointsCoordinates(double x1, double x2, int width, int offsetLeft, int offsetRight, int drawingPath, double beginExtra, int endExtra, double margin, out int[] pointColors)
             {
                 pointColors = new int[0];
-                Solved = Points.Select(p => new Arction.RenderingDefinitions.PointFloat((float)((p.X - x1) * 49.9), (float)(359 - 3.59 * p.Y))).ToArray();
-                return Solved;
+                return Solved = Solve(x1, 0);
             }
 
             internal override List<Arction.RenderingDefinitions.PointFloat[]> SolveLinePoints(double x1, double x2, int width, int offsetLeft, int offsetRight, int drawingPath, double beginExtra, int endExtra, double margin, out int[] indices, bool calculateSegmentIndices, out List<int[]> segmentIndices, bool makeCopyForDrawdata = true)
             {
                 indices = null;
                 segmentIndices = null;
-                return new List<Arction.RenderingDefinitions.PointFloat[]>();
+                var line = Solve(x1, m_iLineViewPathStartIndex);
+                m_iLineViewPathStartIndex = Points.Length - 1;
+                return new[] { line }.Where(l => l.Length > 1).ToList();
+            }
+
+            private Arction.RenderingDefinitions.PointFloat[] Solve(double x1, int first)
+            {
+                return Points.Skip(first).Select(p => new Arction.RenderingDefinitions.PointFloat((float)((p.X - x1) * 49.9), (float)(359 - 3.59 * p.Y))).ToArray();
             }
         }
     }
