@@ -145,6 +145,40 @@ namespace Arction.WinForms.Charting.Tests
             }
         }
 
+        /// <summary>
+        /// The Smith frame's grid step hands the engine the angle ticks and, while GridAngular is shown, the angle grid
+        /// that the axis' angle step (RebuildAngularGrid, past its ChartNode stop) makes as drawDataLine and
+        /// GridAxisLineDrawItem, and a second frame hands it the same ones: the grid is not made again (not dirty), with
+        /// the angle grid shown or hidden.
+        /// </summary>
+        [Fact]
+        public void SmithGridStepHandsTheEngineTheAngleTicksAndGridMadeOnce()
+        {
+            using (var surface = new Control { ClientSize = new Size(500, 360) })
+            using (var engine = new LabelEngine(surface))
+            {
+                AxisSmith axis = SmithAxis(engine, out LightningChartUltimate chart);
+                axis.m_AngularTickStyle.m_bVisible = axis.m_bAngularLabelsVisible = true;
+                axis.m_gridOptionsAngular = Uninitialized.Make<GridOptionsAngular>();
+                Func<object> line = () => engine.MakeLineDrawData(new[] { new PointFloat(250, 180), new PointFloat(360, 180) }, true, 1,
+                    LinePattern.Solid, 1, LineAntialias.Aliased, Color.Black.ToArgb(), LineJointMitering.Miter, true, false);
+                foreach (bool gridShown in new[] { true, false })
+                {
+                    axis.m_gridOptionsAngular.m_bVisible = gridShown;
+                    axis.drawDataLine = (DrawData)line();
+                    axis.GridAxisLineDrawItem = gridShown ? line() : null;
+                    object[] frame = gridShown ? new[] { axis.GridAxisLineDrawItem, axis.drawDataLine } : new object[] { axis.drawDataLine };
+                    engine.Drawn.Clear();
+
+                    Assert.False(axis.IsGridDrawDataDirty);
+                    chart.GUC(false);
+                    chart.GUC(false);
+
+                    Assert.Equal(frame.Concat(frame), engine.Drawn.Where(drawn => drawn != null));
+                }
+            }
+        }
+
         /// <summary>A chart drawing with the engine, its Smith view (no series) and the view's visible axis, made without their
         /// constructors.</summary>
         private static AxisSmith SmithAxis(IRenderingEngine engine, out LightningChartUltimate chart)
@@ -185,16 +219,23 @@ namespace Arction.WinForms.Charting.Tests
             }
         }
 
-        /// <summary>The GDI engine, keeping the text items (labels) it is handed.</summary>
+        /// <summary>The GDI engine, keeping the text items (labels) it is handed, and the draw data it draws.</summary>
         private sealed class LabelEngine : RenderingEngineGDI.RenderingEngineGDI, IRenderingEngine
         {
             internal readonly List<BatchTextDrawItem> Labels = new List<BatchTextDrawItem>();
+            internal readonly List<object> Drawn = new List<object>();
 
             internal LabelEngine(Control surface) : base(surface, RenderDestination.TM, null) { }
 
             void IRenderingEngine.DrawRotatedStringBatch(List<BatchTextDrawItem> listItems, bool bRecreateStencilState)
             {
                 Labels.AddRange(listItems);
+            }
+
+            void IRenderingEngine.DrawWithDrawData(DrawData drawData)
+            {
+                Drawn.Add(drawData);
+                DrawWithDrawData(drawData);
             }
         }
     }

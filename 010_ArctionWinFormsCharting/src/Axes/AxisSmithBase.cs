@@ -945,10 +945,10 @@ namespace Arction.WinForms.Charting.Axes
                 if (YWB) return true;
                 if (m_GridOptionsReal != null && m_GridOptionsReal.m_bIsGridlineSettingsDirty) return true;
                 if (m_GridOptionsImg != null && m_GridOptionsImg.m_bIsGridlineSettingsDirty) return true;
-                // Tick or label draw data missing while the ticks or labels are visible also
-                // forces a rebuild.
+                // Tick or angle grid draw data missing while the ticks or the angle grid are visible
+                // also forces a rebuild.
                 if (m_AngularTickStyle.Visible == true && BXB == null) return true;
-                if ((m_bAngularLabelsVisible == true) && (AXB == null)) return true;
+                if (m_gridOptionsAngular != null && m_gridOptionsAngular.m_bVisible && AXB == null) return true;
 
                 return false;
             }
@@ -1031,11 +1031,9 @@ namespace Arction.WinForms.Charting.Axes
         [NonSerialized]
         internal bool FWB;
 
-        /// <summary>Draw data of the axis line, the ticks and the labels' background.</summary>
-        [NonSerialized]
-        internal DrawData AXB;
-        [NonSerialized]
-        internal DrawData BXB;
+        /// <summary>The angle grid's and the angle ticks' draw data (RebuildAngularGrid's GridAxisLineDrawItem, drawDataLine).</summary>
+        internal ref object AXB { get { return ref GridAxisLineDrawItem; } }
+        internal ref DrawData BXB { get { return ref drawDataLine; } }
         [NonSerialized]
         internal DrawData DXB;
         #endregion
