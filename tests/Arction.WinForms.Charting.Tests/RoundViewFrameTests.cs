@@ -145,6 +145,44 @@ namespace Arction.WinForms.Charting.Tests
             }
         }
 
+        /// <summary>
+        /// The Smith grid step's custom lines (GridData.GetCustomGridLines) are those of the list the grid options hold
+        /// now: a line added to the list the grid was bound to when the axis was made, and then the lines given by the
+        /// CustomGridLines setter in its place.
+        /// </summary>
+        [Fact]
+        public void SmithCustomGridLinesAreThoseOfTheGridOptionsList()
+        {
+            var axis = Uninitialized.Make<AxisSmith>();
+            GridOptionsSmith options = axis.m_GridOptionsReal = Uninitialized.Make<GridOptionsSmith>();
+            var grid = new GridData(axis, 112);
+            GridOptionsSmithExtraLine Line(double value)
+            {
+                var line = Uninitialized.Make<GridOptionsSmithExtraLine>();
+                line.m_dValue = value;
+                line.m_bVisible = true;
+                return line;
+            }
+            void Give(params GridOptionsSmithExtraLine[] lines)
+            {
+                try
+                {
+                    options.CustomGridLines = lines.ToList();
+                }
+                catch (TypeInitializationException)
+                {
+                    // The setter's change report reaches ChartNode, which does not load here.
+                }
+            }
+
+            Give();
+            grid.m_gridDrawSet[1] = options.CustomGridLines;
+            options.CustomGridLines.Add(Line(25));
+            Assert.Equal(new[] { 0.5 }, grid.GetCustomGridLines(axis_type.res_smith_axis, RectangleF.Empty).Select(l => l.m_refVal));
+            Give(Line(100));
+            Assert.Equal(new[] { 2.0 }, grid.GetCustomGridLines(axis_type.res_smith_axis, RectangleF.Empty).Select(l => l.m_refVal));
+        }
+
         /// <summary>A chart drawing with the engine, its Smith view (no series) and the view's visible axis, made without their
         /// constructors.</summary>
         private static AxisSmith SmithAxis(IRenderingEngine engine, out LightningChartUltimate chart)

@@ -254,6 +254,7 @@ namespace Arction.WinForms.Charting.Axes
                 {
                     // Destroy old graphics objects
                     ExtensionsClass.DisposeItems(m_gridLinesHardKey_DrawData2);
+                    ExtensionsClass.DisposeItems<Arction.RenderingDefinitions.BatchTextDrawItem>(m_gridLabelsHardKey_DrawData2);
 
                     if (m_GridOptionsImg.m_bVisible)
                     {
