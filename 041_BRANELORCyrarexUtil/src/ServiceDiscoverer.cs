@@ -284,8 +284,9 @@ namespace BRANELOR.Cyrarex.Util
             }
             catch (Exception)
             {
+                // Under Mono, aborting a client whose connection was refused throws that error again.
                 if (client != null)
-                    client.Abort();
+                    try { client.Abort(); } catch (Exception) { }
                 return false;
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.ServiceModel;
 using System.Threading;
 using Xunit;
@@ -19,6 +20,14 @@ namespace BRANELOR.Cyrarex.Util.Tests
         {
             return "pong " + text;
         }
+    }
+
+    /// <summary>
+    /// A client of the ping service that connects when opened.
+    /// </summary>
+    public class PingClient : ClientBase<IPing>
+    {
+        public PingClient(EndpointAddress address) : base(CyrarexGlobalConfig.Default.GetCommunicationBinding(), address) { }
     }
 
     public class ServiceDiscovererTests
@@ -72,6 +81,35 @@ namespace BRANELOR.Cyrarex.Util.Tests
                 Assert.False(foundEvent.WaitOne(3000));
                 ServiceDiscoverer.UnregisterService("Analysis", "IPing", address, null);
             }
+        }
+
+        [Fact]
+        public void AServiceThatDoesNotAnswerHidesNoServiceAfterIt()
+        {
+            string tag = Guid.NewGuid().ToString(), address = CyrarexGlobalConfig.Default.GetCommunicationsBaseAddress(null, null) + "Ping/" + tag, refused = tag;
+            string folder = Path.Combine(CyrarexGlobalConfig.Default.DataDir, "Services");
+            ServiceHost host = new ServiceHost(typeof(PingService));
+            host.AddServiceEndpoint(typeof(IPing), CyrarexGlobalConfig.Default.GetCommunicationBinding(), address);
+            host.Open();
+            ServiceDiscoverer.RegisterService("Analysis", "IPing", address, null);
+            // A registration of this live process at a closed port, which the registry lists before the service.
+            while (Directory.GetFiles(folder, "*.service").Select(File.ReadAllText).First(t => t.Contains(tag)).Contains(address))
+            {
+                ServiceDiscoverer.UnregisterService("Analysis", "IPing", refused, null);
+                ServiceDiscoverer.RegisterService("Analysis", "IPing", refused = CyrarexGlobalConfig.Default.GetCommunicationsBaseAddress(null, null) + "Ping/" + tag, null);
+            }
+
+            ManualResetEvent foundEvent = new ManualResetEvent(false);
+            using (ServiceDiscoverer discoverer = new ServiceDiscoverer(null, true, false,
+                new ServiceDescriptor(typeof(IPing), e => new PingClient(e))))
+            {
+                discoverer.ServiceDiscovered += (s, e) => { if (e.EndpointMetadata.Address.Uri.AbsoluteUri == address) foundEvent.Set(); };
+                discoverer.Start();
+                Assert.True(foundEvent.WaitOne(15000), "the service was not found");
+            }
+            ServiceDiscoverer.UnregisterService("Analysis", "IPing", refused, null);
+            ServiceDiscoverer.UnregisterService("Analysis", "IPing", address, null);
+            host.Close();
         }
     }
 }
