@@ -22,7 +22,8 @@ namespace Arction.WinForms.Charting.Axes
 
         internal AxisSmith m_axis;
 
-        /// <summary>The custom line lists of the imaginary (index 0) and real (index 1) grids as bound when the axis was made; GetCustomGridLines reads the grid options' current lists.</summary>
+        /// <summary>The custom line lists of the imaginary (index 0) and real (index 1) grids as bound when the axis
+        /// was made; GetCustomGridLines reads the grid options' current lists.</summary>
         internal List<GridOptionsSmithExtraLine>[] m_gridDrawSet = new List<GridOptionsSmithExtraLine>[2];
 
         /// <summary>The automatic lines: real circles (index 0) and imaginary arcs (index 1).</summary>
@@ -71,7 +72,8 @@ namespace Arction.WinForms.Charting.Axes
         internal IEnumerable<GridDrawData> GetCustomGridLines(axis_type type, RectangleF clientArea)
         {
             List<GridDrawData> lines = new List<GridDrawData>();
-            List<GridOptionsSmithExtraLine> set = (type == axis_type.res_smith_axis ? m_axis.m_GridOptionsReal : m_axis.m_GridOptionsImg).CustomGridLines;
+            List<GridOptionsSmithExtraLine> set =
+                (type == axis_type.res_smith_axis ? m_axis.m_GridOptionsReal : m_axis.m_GridOptionsImg).CustomGridLines;
             if (set == null || RefVal == 0)
             {
                 return lines;
