@@ -221,7 +221,8 @@ namespace Arction.WinForms.Charting {
 				if (ampAxis.m_bMouseInteractionRectListsInvalid == true) ampAxis.AmplitudeAxisItemGeometry_UpdateMouseInteractionRectListsIfInvalid();
 				ampAxis.AmplitudeAxisItemGeometry_UpdateGridGeometries(false); // Updates amplitude axis gridlines and ticks.
 				this.m_rd.EnableAntiAlias(ampAxis.m_bAntialiasing);
-				if (ampAxis.m_gridOptionsAngular != null && ampAxis.m_gridOptionsAngular.m_bVisible == true && ampAxis.m_geomAngAxis != null) this.m_rd.DrawWithDrawData(ampAxis.m_geomAngAxis);
+				if (ampAxis.m_gridOptionsAngular != null && ampAxis.m_gridOptionsAngular.m_bVisible == true && ampAxis.GridAxisLineDrawItem != null) this.m_rd.DrawWithDrawData(ampAxis.GridAxisLineDrawItem);
+				if (ampAxis.m_geomAngAxis != null) this.m_rd.DrawWithDrawData(ampAxis.m_geomAngAxis);
 				if (ampAxis.m_bAngularAxisCircleVisible == true && ampAxis.m_geomCirAxis != null) this.m_rd.DrawWithDrawData(ampAxis.m_geomCirAxis);
 				if (ampAxis.m_rgGridLineListX != null) foreach (object dataX in ampAxis.m_rgGridLineListX) this.m_rd.DrawWithDrawData(dataX);
 				if (ampAxis.m_rgGridLineListY != null) foreach (object dataY in ampAxis.m_rgGridLineListY) this.m_rd.DrawWithDrawData(dataY);

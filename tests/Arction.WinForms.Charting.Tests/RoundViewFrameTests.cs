@@ -11,6 +11,7 @@ using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.SeriesPolar;
 using Arction.WinForms.Charting.SeriesRound;
 using Arction.WinForms.Charting.SeriesSmith;
+using Arction.WinForms.Charting.Views.ViewPolar;
 using Arction.WinForms.Charting.Views.ViewSmith;
 using Xunit;
 
@@ -175,6 +176,44 @@ namespace Arction.WinForms.Charting.Tests
                     chart.GUC(false);
 
                     Assert.Equal(frame.Concat(frame), engine.Drawn.Where(drawn => drawn != null));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The polar frame's axes step (Draw_Polar_DrawPolarAxes) hands the engine the angle grid, while GridAngular is
+        /// shown, and the angle ticks, whenever the axis' angle step (RebuildAngularGrid, past its ChartNode stop) made
+        /// them as GridAxisLineDrawItem and drawDataLine: both by default, the ticks alone with the grid hidden, and the
+        /// grid alone with no ticks made (AngularTicksVisible false).
+        /// </summary>
+        [Fact]
+        public void PolarAxesStepHandsTheEngineTheAngleGridAndTicks()
+        {
+            using (var surface = new Control { ClientSize = new Size(500, 360) })
+            using (var engine = new LabelEngine(surface))
+            {
+                var chart = Uninitialized.Make<LightningChartUltimate>();
+                chart.m_rd = engine;
+                chart.m_viewPolar = Uninitialized.Make<ViewPolar>();
+                var axis = Uninitialized.Make<AxisPolar>();
+                axis.m_bVisible = true;
+                axis.m_gridOptionsAngular = Uninitialized.Make<GridOptionsAngular>();
+                chart.m_viewPolar.TV = new List<AxisPolar> { axis };
+                MethodInfo step = typeof(LightningChartUltimate).GetMethod("Draw_Polar_DrawPolarAxes",
+                    BindingFlags.Instance | BindingFlags.NonPublic);
+                Func<object> line = () => engine.MakeLineDrawData(new[] { new PointFloat(250, 180), new PointFloat(360, 180) }, true, 1,
+                    LinePattern.Solid, 1, LineAntialias.Aliased, Color.Black.ToArgb(), LineJointMitering.Miter, true, false);
+                axis.GridAxisLineDrawItem = line();
+                foreach (bool[] shownAndMade in new[] { new[] { true, true }, new[] { false, true }, new[] { true, false } })
+                {
+                    axis.m_gridOptionsAngular.m_bVisible = shownAndMade[0];
+                    axis.drawDataLine = shownAndMade[1] ? (DrawData)line() : null;
+                    engine.Drawn.Clear();
+
+                    step.Invoke(chart, new object[] { false });
+
+                    object[] frame = { shownAndMade[0] ? axis.GridAxisLineDrawItem : null, axis.drawDataLine };
+                    Assert.Equal(frame.Where(drawn => drawn != null), engine.Drawn.Where(drawn => drawn != null));
                 }
             }
         }
