@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Description;
@@ -136,6 +137,33 @@ namespace BRANELOR.Cyrarex.DataModels.Tests
             {
                 ServiceDiscoverer.UnregisterService("IAnalysisExecutionEngine", "engine", engineAddress, null);
                 host.Close();
+            }
+        }
+
+        [Fact]
+        public void ACallToAnEngineClosedSinceItWasFoundFailsAndIsLogged()
+        {
+            var host = new ServiceHost(new EngineRecorder());
+            string engineAddress = CyrarexGlobalConfig.Default.GetCommunicationsBaseAddress(null, null) + "ExecutionEngine/" + Guid.NewGuid();
+            host.AddServiceEndpoint(typeof(IExecutionEngineService), CyrarexGlobalConfig.Default.GetCommunicationBinding(), engineAddress);
+            host.Open();
+            var manager = AnalysisManager.GetInstance();
+            // Another test's engine, unregistered, goes offline on the next discovery pass.
+            Assert.True(WaitFor(() => !manager.IsExecutionEngineOnline), "another engine stayed online");
+            ServiceDiscoverer.RegisterService("IAnalysisExecutionEngine", "engine", engineAddress, null);
+            try
+            {
+                manager.StartCyrarexWCFService();
+                Assert.True(WaitFor(() => manager.IsExecutionEngineOnline), "the engine was not found");
+                // Its registration stays, so the discoverer still reports it online.
+                host.Close();
+                manager.SetMaxAnalysisProcesses(2, 8, 0);
+                Assert.Contains("Call to the execution engine at " + engineAddress + " failed.", File.ReadAllText(DebugReporting.GenerateLogName("AnalysisManager", null)));
+            }
+            finally
+            {
+                ServiceDiscoverer.UnregisterService("IAnalysisExecutionEngine", "engine", engineAddress, null);
+                WaitFor(() => !manager.IsExecutionEngineOnline);
             }
         }
 

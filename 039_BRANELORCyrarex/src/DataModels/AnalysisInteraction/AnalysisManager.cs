@@ -248,7 +248,8 @@ namespace BRANELOR.Cyrarex.DataModels.AnalysisInteraction
             }
             catch (Exception ex)
             {
-                client.Abort();
+                // Under Mono, aborting a client whose connection was refused throws that error again.
+                try { client.Abort(); } catch (Exception) { }
                 ExceptionReport(string.Format("Call to the execution engine at {0} failed.", address), ex);
                 return false;
             }
