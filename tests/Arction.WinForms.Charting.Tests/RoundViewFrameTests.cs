@@ -161,13 +161,11 @@ namespace Arction.WinForms.Charting.Tests
                 AxisSmith axis = SmithAxis(engine, out LightningChartUltimate chart);
                 axis.m_AngularTickStyle.m_bVisible = axis.m_bAngularLabelsVisible = true;
                 axis.m_gridOptionsAngular = Uninitialized.Make<GridOptionsAngular>();
-                Func<object> line = () => engine.MakeLineDrawData(new[] { new PointFloat(250, 180), new PointFloat(360, 180) }, true, 1,
-                    LinePattern.Solid, 1, LineAntialias.Aliased, Color.Black.ToArgb(), LineJointMitering.Miter, true, false);
                 foreach (bool gridShown in new[] { true, false })
                 {
                     axis.m_gridOptionsAngular.m_bVisible = gridShown;
-                    axis.drawDataLine = (DrawData)line();
-                    axis.GridAxisLineDrawItem = gridShown ? line() : null;
+                    axis.drawDataLine = (DrawData)Line(engine);
+                    axis.GridAxisLineDrawItem = gridShown ? Line(engine) : null;
                     object[] frame = gridShown ? new[] { axis.GridAxisLineDrawItem, axis.drawDataLine } : new object[] { axis.drawDataLine };
                     engine.Drawn.Clear();
 
@@ -201,13 +199,11 @@ namespace Arction.WinForms.Charting.Tests
                 chart.m_viewPolar.TV = new List<AxisPolar> { axis };
                 MethodInfo step = typeof(LightningChartUltimate).GetMethod("Draw_Polar_DrawPolarAxes",
                     BindingFlags.Instance | BindingFlags.NonPublic);
-                Func<object> line = () => engine.MakeLineDrawData(new[] { new PointFloat(250, 180), new PointFloat(360, 180) }, true, 1,
-                    LinePattern.Solid, 1, LineAntialias.Aliased, Color.Black.ToArgb(), LineJointMitering.Miter, true, false);
-                axis.GridAxisLineDrawItem = line();
+                axis.GridAxisLineDrawItem = Line(engine);
                 foreach (bool[] shownAndMade in new[] { new[] { true, true }, new[] { false, true }, new[] { true, false } })
                 {
                     axis.m_gridOptionsAngular.m_bVisible = shownAndMade[0];
-                    axis.drawDataLine = shownAndMade[1] ? (DrawData)line() : null;
+                    axis.drawDataLine = shownAndMade[1] ? (DrawData)Line(engine) : null;
                     engine.Drawn.Clear();
 
                     step.Invoke(chart, new object[] { false });
@@ -254,6 +250,13 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Equal(new[] { 0.5 }, grid.GetCustomGridLines(axis_type.res_smith_axis, RectangleF.Empty).Select(l => l.m_refVal));
             Give(Line(100));
             Assert.Equal(new[] { 2.0 }, grid.GetCustomGridLines(axis_type.res_smith_axis, RectangleF.Empty).Select(l => l.m_refVal));
+        }
+
+        /// <summary>A line the engine makes, as the angle step makes its ticks and grid.</summary>
+        private static object Line(IRenderingEngine engine)
+        {
+            return engine.MakeLineDrawData(new[] { new PointFloat(250, 180), new PointFloat(360, 180) }, true, 1,
+                LinePattern.Solid, 1, LineAntialias.Aliased, Color.Black.ToArgb(), LineJointMitering.Miter, true, false);
         }
 
         /// <summary>A chart drawing with the engine, its Smith view (no series) and the view's visible axis, made without their
