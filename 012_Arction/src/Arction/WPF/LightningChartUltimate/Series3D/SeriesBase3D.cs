@@ -1053,7 +1053,7 @@ namespace Arction.Wpf.Charting.Series3D
             // immediate child whatever relayer was passed in.
             if (OwnerNode != null)
 
-                OwnerNode.ChildPropertyChanged(this, source, flags, param);
+                OwnerNode.SDC(this, source, flags, param);
 
         }
 

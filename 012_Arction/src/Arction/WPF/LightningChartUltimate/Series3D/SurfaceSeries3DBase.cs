@@ -1785,7 +1785,7 @@ namespace Arction.Wpf.Charting.Series3D
 			flags |= 64u;
 			if (this.A != null)
 			{
-				this.A.ChildPropertyChanged(this, source, flags, param);
+				this.A.SDC(this, source, flags, param);
 			}
 		}
 

@@ -633,7 +633,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
         /// <summary>
         /// Changes coming from style, fill or axis title objects always add the visual and image
         /// flags, so the legend icon is redrawn along with the sector. Without an owner,
-        /// notifications are dropped.
+        /// notifications are dropped; otherwise they go to the view's change handler (SDC).
         /// </summary>
         public override void ChildPropertyChanged(Object relayer, Object source, uint flags, string param)
         {
@@ -644,7 +644,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
                     flags |= (uint)ChildPropertyChangedFlags.VisualProperty;
                     flags |= (uint)ChildPropertyChangedFlags.Image;
                 }
-                m_nodeOwner.ChildPropertyChanged(this, source, flags, param);
+                m_nodeOwner.SDC(this, source, flags, param);
             }
         }
 

@@ -1074,11 +1074,11 @@ namespace Arction.Wpf.Charting.Views {
 		}
 
 		/// <summary>
-		/// Passes a child property change on to the owner.
+		/// Passes a child property change on to the owner's change handler (SDC).
 		/// </summary>		
 		public override void ChildPropertyChanged(System.Object relayer, System.Object source, System.UInt32 flags, System.String param) {
 			if (A != null) {
-				A.ChildPropertyChanged(this, source, flags, param);
+				A.SDC(this, source, flags, param);
 			}
 		}
 
