@@ -65,6 +65,13 @@ namespace Arction.WinForms.Charting
             m_bIsGridlineSettingsDirty = changed;
             return changed;
         }
+        /// <summary>A part's change report (its ChartNode.WEC) goes through OnPropertyTreeChange, which passes it on as
+        /// coming from the grid options.</summary>
+        internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+        {
+            OnPropertyTreeChange(sender, item, flags, name);
+        }
+
         internal override void OnPropertyTreeChange(object sender, object eventSource, uint changeFlags, string path)
         {
             m_bIsGridlineSettingsDirty = true;

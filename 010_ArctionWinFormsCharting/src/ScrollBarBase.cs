@@ -578,6 +578,13 @@ namespace Arction.WinForms.Charting {
 			return bRet;
 		}
 
+		/// <summary>A part's change report (its ChartNode.WEC) goes through OnPropertyChanged, which passes it on as
+		/// coming from the bar.</summary>
+		internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+		{
+			OnPropertyChanged(sender, item, flags, name);
+		}
+
 		internal override void OnPropertyChanged ( object sender, object item, uint flags, string propertyName ) {
 			// Changes reported by owned sub-objects are marked as layout changes and passed on
 			// with this bar as the sender.

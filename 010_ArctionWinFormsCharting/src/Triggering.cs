@@ -99,12 +99,10 @@ namespace Arction.WinForms.Charting
 
 		internal int m_iTriggerLineSeriesIndex = -1;
 
-		/// <summary>The draw data of the static grid lines (JQ the minor, KQ the major grid), built once by the chart
-		/// and dropped when the grid changes.</summary>
-		[NonSerialized]
-		internal object JQ;
-		[NonSerialized]
-		internal object KQ;
+		/// <summary>The draw data of the static grid lines under the names the chart draws them by (JQ the minor, KQ the
+		/// major grid: m_drawDataStaticXGridMinor/Major), built once by the chart and dropped when the grid changes.</summary>
+		internal object JQ { get { return m_drawDataStaticXGridMinor; } set { m_drawDataStaticXGridMinor = (DrawData)value; } }
+		internal object KQ { get { return m_drawDataStaticXGridMajor; } set { m_drawDataStaticXGridMajor = (DrawData)value; } }
 
 		internal StaticXGrid m_staticXGridMajorOptions; 
 		internal StaticXGrid m_staticXGridMinorOptions; 
@@ -514,7 +512,14 @@ namespace Arction.WinForms.Charting
 
 		#endregion Properties
 
-		#region Overriden Methods (4)
+		#region Overriden Methods (5)
+
+		/// <summary>A part's change report (its ChartNode.WEC) goes through OnParamsChanged, which passes it on as
+		/// coming from the triggering, to its X axis.</summary>
+		internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+		{
+			OnParamsChanged(sender, item, flags, name);
+		}
 
 		/// <summary>
 		/// Forwards invalidate message to axis after clearing draw data.

@@ -468,6 +468,13 @@ namespace Arction.WinForms.Charting
 			return bSizeChanged;
 		}
 
+		/// <summary>A part's change report (its ChartNode.WEC) goes through OnParamsChanged, which passes it on as
+		/// coming from the palette.</summary>
+		internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+		{
+			OnParamsChanged(sender, item, flags, name);
+		}
+
 		/// <summary>
 		/// When inner object PaletteStep is changed, refresh internal lists and invoke parent's OnParamsChanged.
 		/// </summary>

@@ -190,15 +190,7 @@ namespace Arction.WinForms.Charting.Tests
             using (var surface = new Control { ClientSize = new Size(500, 360) })
             using (var engine = new LabelEngine(surface))
             {
-                var chart = Uninitialized.Make<LightningChartUltimate>();
-                chart.m_rd = engine;
-                chart.m_viewPolar = Uninitialized.Make<ViewPolar>();
-                var axis = Uninitialized.Make<AxisPolar>();
-                axis.m_bVisible = true;
-                axis.m_gridOptionsAngular = Uninitialized.Make<GridOptionsAngular>();
-                chart.m_viewPolar.TV = new List<AxisPolar> { axis };
-                MethodInfo step = typeof(LightningChartUltimate).GetMethod("Draw_Polar_DrawPolarAxes",
-                    BindingFlags.Instance | BindingFlags.NonPublic);
+                AxisPolar axis = PolarAxis(engine, out LightningChartUltimate chart, out MethodInfo step);
                 axis.GridAxisLineDrawItem = Line(engine);
                 foreach (bool[] shownAndMade in new[] { new[] { true, true }, new[] { false, true }, new[] { true, false } })
                 {
@@ -210,6 +202,49 @@ namespace Arction.WinForms.Charting.Tests
 
                     object[] frame = { shownAndMade[0] ? axis.GridAxisLineDrawItem : null, axis.drawDataLine };
                     Assert.Equal(frame.Where(drawn => drawn != null), engine.Drawn.Where(drawn => drawn != null));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The polar frame's axes step draws the angle grid in its new colour on the frame after GridAngular.Color is
+        /// edited (BlueViolet, then Lime): the edit's report, handed to the axis as ChartNode.ReportChange hands it (the
+        /// setter stores the colour and its report stops at the ChartNode type initializer here), marks the grid to be
+        /// made again. The grid step (BuildRadialGrid's RebuildAngularGrid) stops at its ChartNode check here, so the test
+        /// makes the grid as it does, in the grid options' colour, where the axis is marked.
+        /// </summary>
+        [Fact]
+        public void PolarAngleGridIsDrawnInItsNewColourOnTheNextFrame()
+        {
+            using (var surface = new Control { ClientSize = new Size(500, 360) })
+            using (var engine = new LabelEngine(surface))
+            {
+                AxisPolar axis = PolarAxis(engine, out LightningChartUltimate chart, out MethodInfo step);
+                GridOptionsAngular grid = axis.m_gridOptionsAngular;
+                grid.m_bVisible = axis.m_bRedrawGrid = true;
+                grid.m_color = Color.BlueViolet;
+                foreach (Color shown in new[] { Color.BlueViolet, Color.Lime })
+                {
+                    if (axis.m_bRedrawGrid)
+                    {
+                        axis.GridAxisLineDrawItem = Line(engine, grid.m_color);
+                        axis.m_bRedrawGrid = false;
+                    }
+                    engine.Clear(ColorRD.White);
+                    step.Invoke(chart, new object[] { false });
+                    using (Bitmap frame = BitmapDataWinForms.GetImage(engine.CaptureToBitmap(null)))
+                        Assert.Equal(shown.ToArgb(), frame.GetPixel(300, 180).ToArgb());
+
+                    foreach (Action report in new Action[] { () => grid.Color = Color.Lime, () => axis.WEC(grid, grid, 0u, "") })
+                    {
+                        try
+                        {
+                            report();
+                        }
+                        catch (TypeInitializationException)
+                        {
+                        }
+                    }
                 }
             }
         }
@@ -253,10 +288,25 @@ namespace Arction.WinForms.Charting.Tests
         }
 
         /// <summary>A line the engine makes, as the angle step makes its ticks and grid.</summary>
-        private static object Line(IRenderingEngine engine)
+        private static object Line(IRenderingEngine engine, Color color = default(Color))
         {
             return engine.MakeLineDrawData(new[] { new PointFloat(250, 180), new PointFloat(360, 180) }, true, 1,
-                LinePattern.Solid, 1, LineAntialias.Aliased, Color.Black.ToArgb(), LineJointMitering.Miter, true, false);
+                LinePattern.Solid, 1, LineAntialias.Aliased, (color.IsEmpty ? Color.Black : color).ToArgb(), LineJointMitering.Miter, true, false);
+        }
+
+        /// <summary>A chart drawing with the engine, its polar view and the view's visible axis with its angle grid options,
+        /// made without their constructors, and the polar frame's axes step.</summary>
+        private static AxisPolar PolarAxis(IRenderingEngine engine, out LightningChartUltimate chart, out MethodInfo step)
+        {
+            chart = Uninitialized.Make<LightningChartUltimate>();
+            chart.m_rd = engine;
+            chart.m_viewPolar = Uninitialized.Make<ViewPolar>();
+            var axis = Uninitialized.Make<AxisPolar>();
+            axis.m_bVisible = true;
+            axis.m_gridOptionsAngular = Uninitialized.Make<GridOptionsAngular>();
+            chart.m_viewPolar.TV = new List<AxisPolar> { axis };
+            step = typeof(LightningChartUltimate).GetMethod("Draw_Polar_DrawPolarAxes", BindingFlags.Instance | BindingFlags.NonPublic);
+            return axis;
         }
 
         /// <summary>A chart drawing with the engine, its Smith view (no series) and the view's visible axis, made without their

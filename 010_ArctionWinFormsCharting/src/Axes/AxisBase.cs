@@ -923,6 +923,13 @@ namespace Arction.WinForms.Charting.Axes
         {
             this.InvalidateComponentBoundsDown(this, sender, 0, "ListChanged");
         }
+        /// <summary>A part's change report (its ChartNode.WEC) goes through InvalidateComponentBoundsDown, which passes it on as
+        /// coming from the axis.</summary>
+        internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+        {
+            InvalidateComponentBoundsDown(sender, item, flags, name);
+        }
+
         /// <summary>
         /// Handles property setters.
         /// </summary>

@@ -89,6 +89,13 @@ namespace Arction.WinForms.Charting.Axes
             return "";
         }
 
+        /// <summary>A part's change report (its ChartNode.WEC) goes through NodePropertyChanged, which passes it on as
+        /// coming from the nib.</summary>
+        internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+        {
+            NodePropertyChanged(sender, item, flags, name);
+        }
+
         internal override void NodePropertyChanged(object sender, object info, uint operationFlags, string changedProperty)
         {
             // The sender is replaced with this nib, so the base class always sees the nib as the

@@ -1513,6 +1513,13 @@ namespace Arction.WinForms.Charting.Axes
 		#endregion
 
         #region NotifyChange
+        /// <summary>A part's change report (its ChartNode.WEC) goes through NotifyChange, which passes it on as
+        /// coming from the axis.</summary>
+        internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+        {
+            NotifyChange(sender, item, flags, name);
+        }
+
         internal override void NotifyChange(object owner, object sender, uint invalidationFlags, string strMemberName)
 		{
 			// Changes from tick styles also ask for automatic ticks to be recomputed.

@@ -580,6 +580,13 @@ namespace Arction.WinForms.Charting.EventMarkers
 			return bNeedRedraw;
 		}
 
+		/// <summary>A part's change report (its ChartNode.WEC) goes through PropChanged, which passes it on as
+		/// coming from the marker.</summary>
+		internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+		{
+			PropChanged(sender, item, flags, name);
+		}
+
 		internal override void PropChanged(object sender, object child, uint changeFlag, string propName)
 		{
 			// Any property change invalidates cached vertices before the notification moves on.

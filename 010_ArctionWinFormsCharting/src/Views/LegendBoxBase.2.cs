@@ -226,6 +226,13 @@ namespace Arction.WinForms.Charting.Views
             m_iWidthRight = 20;
         }
 
+        /// <summary>A part's change report (its ChartNode.WEC) goes through MouseItemPropertyChanged, which passes it on as
+        /// coming from the box.</summary>
+        internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+        {
+            MouseItemPropertyChanged(sender, item, flags, name);
+        }
+
         /// <summary>
         /// For public use. For refresh, use method with same name in TBase.
         /// </summary>

@@ -508,6 +508,13 @@ namespace Arction.WinForms.Charting
 				return modified;
 			}
 
+			/// <summary>A part's change report (its ChartNode.WEC) goes through ChildPropertyChanged, which passes it on as
+			/// coming from the series, to its view.</summary>
+			internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+			{
+				ChildPropertyChanged(sender, item, flags, name);
+			}
+
 			/// <summary>
 			/// Routing to charts ChildPropertyChanged().
 			/// </summary>
