@@ -64,7 +64,7 @@ namespace Arction.WinForms.Charting.Tests
         /// <summary>Edits the part (its setter stores the value; its report stops at the ChartNode type initializer here)
         /// and hands the report to the owner as ChartNode.ReportChange does; the owner's handler stops there too when it
         /// passes the report on.</summary>
-        private static void Change(ChartNode owner, object part, Action edit)
+        internal static void Change(ChartNode owner, object part, Action edit)
         {
             foreach (Action step in new[] { edit, () => owner.WEC(part, part, 0u, "") })
             {

@@ -223,7 +223,7 @@ namespace Arction.WinForms.Charting.Tests
                 GridOptionsAngular grid = axis.m_gridOptionsAngular;
                 grid.m_bVisible = axis.m_bRedrawGrid = true;
                 grid.m_color = Color.BlueViolet;
-                foreach (Color shown in new[] { Color.BlueViolet, Color.Lime })
+                void AssertTheFrameDraws(Color shown)
                 {
                     if (axis.m_bRedrawGrid)
                     {
@@ -234,18 +234,11 @@ namespace Arction.WinForms.Charting.Tests
                     step.Invoke(chart, new object[] { false });
                     using (Bitmap frame = BitmapDataWinForms.GetImage(engine.CaptureToBitmap(null)))
                         Assert.Equal(shown.ToArgb(), frame.GetPixel(300, 180).ToArgb());
-
-                    foreach (Action report in new Action[] { () => grid.Color = Color.Lime, () => axis.WEC(grid, grid, 0u, "") })
-                    {
-                        try
-                        {
-                            report();
-                        }
-                        catch (TypeInitializationException)
-                        {
-                        }
-                    }
                 }
+
+                AssertTheFrameDraws(Color.BlueViolet);
+                PartReportTests.Change(axis, grid, () => grid.Color = Color.Lime);
+                AssertTheFrameDraws(Color.Lime);
             }
         }
 
@@ -291,7 +284,8 @@ namespace Arction.WinForms.Charting.Tests
         private static object Line(IRenderingEngine engine, Color color = default(Color))
         {
             return engine.MakeLineDrawData(new[] { new PointFloat(250, 180), new PointFloat(360, 180) }, true, 1,
-                LinePattern.Solid, 1, LineAntialias.Aliased, (color.IsEmpty ? Color.Black : color).ToArgb(), LineJointMitering.Miter, true, false);
+                LinePattern.Solid, 1, LineAntialias.Aliased, (color.IsEmpty ? Color.Black : color).ToArgb(), LineJointMitering.Miter,
+                true, false);
         }
 
         /// <summary>A chart drawing with the engine, its polar view and the view's visible axis with its angle grid options,
