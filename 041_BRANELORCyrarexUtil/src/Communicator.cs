@@ -167,7 +167,8 @@ namespace BRANELOR.Cyrarex.Util
             }
             catch (Exception)
             {
-                channel.Abort();
+                // Under Mono, aborting a client whose connection was refused throws that error again.
+                try { channel.Abort(); } catch (Exception) { }
             }
         }
 

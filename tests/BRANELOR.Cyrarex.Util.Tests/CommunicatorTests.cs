@@ -39,5 +39,19 @@ namespace BRANELOR.Cyrarex.Util.Tests
                 Assert.True(error.WaitOne(15000), "a failed call raised no Error");
             }
         }
+
+        [Fact]
+        public void AClientBaseClientWhoseConnectionIsRefusedRaisesError()
+        {
+            // A port with nothing listening; a refused client throws again when aborted (Mono).
+            string address = CyrarexGlobalConfig.Default.GetCommunicationsBaseAddress(null, null) + "Ping";
+            ManualResetEvent error = new ManualResetEvent(false);
+            using (Communicator<PingClient> communicator = new Communicator<PingClient>(address, e => new PingClient(e), null))
+            {
+                communicator.Error += (s, e) => error.Set();
+                communicator.AddCommunicationTask(client => client.Ping("x"));
+                Assert.True(error.WaitOne(15000), "a refused connection raised no Error");
+            }
+        }
     }
 }

@@ -28,6 +28,7 @@ namespace BRANELOR.Cyrarex.Util.Tests
     public class PingClient : ClientBase<IPing>
     {
         public PingClient(EndpointAddress address) : base(CyrarexGlobalConfig.Default.GetCommunicationBinding(), address) { }
+        public string Ping(string text) { return Channel.Ping(text); }
     }
 
     public class ServiceDiscovererTests
