@@ -40,7 +40,8 @@ namespace BRANELOR.Cyrarex.DataModels.Tests
             return jobID == JobID;
         }
 
-        public Guid[] GetAllJobs() { return new Guid[0]; }
+        public readonly ManualResetEvent JobsRead = new ManualResetEvent(false);
+        public Guid[] GetAllJobs() { JobsRead.Set(); return new Guid[0]; }
         public void SetMaxProcesses(uint userSetting, uint numCPUCores, uint numLicencedCores) { Calls.Add(string.Format("SetMaxProcesses {0} {1} {2}", userSetting, numCPUCores, numLicencedCores)); }
         public void SetMinDiskSpace(uint userSetting) { throw new NotSupportedException(); }
         public void Restart(bool resetDatabase) { throw new NotSupportedException(); }
@@ -143,9 +144,11 @@ namespace BRANELOR.Cyrarex.DataModels.Tests
         [Fact]
         public void ACallToAnEngineClosedSinceItWasFoundFailsAndIsLogged()
         {
-            var host = new ServiceHost(new EngineRecorder());
+            var engine = new EngineRecorder();
+            var host = new ServiceHost(engine);
             string engineAddress = CyrarexGlobalConfig.Default.GetCommunicationsBaseAddress(null, null) + "ExecutionEngine/" + Guid.NewGuid();
             host.AddServiceEndpoint(typeof(IExecutionEngineService), CyrarexGlobalConfig.Default.GetCommunicationBinding(), engineAddress);
+            host.Description.Behaviors.Add(new ServiceThrottlingBehavior { MaxConcurrentSessions = 1 });
             host.Open();
             var manager = AnalysisManager.GetInstance();
             // Another test's engine, unregistered, goes offline on the next discovery pass.
@@ -155,6 +158,11 @@ namespace BRANELOR.Cyrarex.DataModels.Tests
             {
                 manager.StartCyrarexWCFService();
                 Assert.True(WaitFor(() => manager.IsExecutionEngineOnline), "the engine was not found");
+                // The job list read started when the engine was found has reached it; the host serves one session at a time,
+                // so a call it serves next has waited for that read to end.
+                Assert.True(engine.JobsRead.WaitOne(15000), "the job list was not read");
+                manager.SetMaxAnalysisProcesses(1, 8, 0);
+                Assert.Contains("SetMaxProcesses 1 8 0", engine.Calls);
                 // Its registration stays, so the discoverer still reports it online.
                 host.Close();
                 manager.SetMaxAnalysisProcesses(2, 8, 0);
