@@ -1642,6 +1642,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             base.OnPropertyChanged(this, changedObject, propertyID, changedPropertyName);
         }
 
+        /// <summary>A change reported by a part (its ChartNode.WEC) goes to OnPropertyChanged.</summary>
+        internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+        {
+            OnPropertyChanged(sender, item, flags, name);
+        }
+
         internal override bool AttachToOwner(IChartNode owner)
         {
             bool bChange = base.AttachToOwner(owner);

@@ -1431,6 +1431,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             base.NotifyChanged(this, listenerType, id, propertyName);
         }
 
+        /// <summary>A change reported by a part (its ChartNode.WEC) goes to NotifyChanged.</summary>
+        internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+        {
+            NotifyChanged(sender, item, flags, name);
+        }
+
         internal override bool SetOwner(ChartNodeBase owner)
         {
             var ret = base.SetOwner(owner);

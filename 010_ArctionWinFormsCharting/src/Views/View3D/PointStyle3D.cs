@@ -182,6 +182,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             base.NotifyChanged(this, source, type, propertyName);
         }
 
+        /// <summary>A change reported by a part (its ChartNode.WEC) goes to NotifyChanged.</summary>
+        internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+        {
+            NotifyChanged(sender, item, flags, name);
+        }
+
         internal override bool SynchronizeProperties(IChartNode synchronizer)
         {
             // The result ORs together whether this node or any of its child nodes reported a

@@ -551,6 +551,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             }
             base.PropertyWasChanged(sender, objSource, dirty, sInfoFromTo);
         }
+
+        /// <summary>A change reported by a part (its ChartNode.WEC) goes to PropertyWasChanged.</summary>
+        internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+        {
+            PropertyWasChanged(sender, item, flags, name);
+        }
         #endregion event handling
 
         #region attach / detach

@@ -382,6 +382,25 @@ namespace Arction.WinForms.Charting.Views.View3D {
             return result;
         }
 
+        // Set while the view reacts to a part's report (ItemPropertyChanged).
+        private bool m_bUpdatingView;
+
+        /// <summary>
+        /// A part's report (ViewBase.WEC) runs the view's reaction, m_updateView, with the part as the sender. The
+        /// reports the reaction itself makes its parts send (their Invalidate) come back here meanwhile and pass no
+        /// further: the reaction reports the change to the chart once, at its end.
+        /// </summary>
+        internal override void ItemPropertyChanged(object sourceObject, object item, uint propertyId, string propertyName) {
+            if (m_bUpdatingView)
+                return;
+            m_bUpdatingView = true;
+            try {
+                m_updateView(sourceObject, item, propertyId, propertyName);
+            } finally {
+                m_bUpdatingView = false;
+            }
+        }
+
         /// <summary>
         /// Bits in Style choose the work: 2048 or 128 on an axis also refreshes legend, cursors and
         /// models that use that axis; 32 invalidates the sending series; 8192 re-measures an

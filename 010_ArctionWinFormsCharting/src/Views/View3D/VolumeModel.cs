@@ -921,6 +921,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             base.OnPropertyChanged( this, args, propertyTreeId, propertyName );
         }
 
+        /// <summary>A change reported by a part (its ChartNode.WEC) goes to OnPropertyChanged.</summary>
+        internal override void WEC( object sender, object item, uint flags = 0u, string name = "" )
+        {
+            OnPropertyChanged( sender, item, flags, name );
+        }
+
         #region ILogicalOwner Members
 
         internal override bool SetChartLogicalOwner( IChartNode owner )

@@ -1991,6 +1991,12 @@ namespace Arction.WinForms.Charting.Views.View3D
             base.SetReferenceToChild(this, target, bitMask, callerID);
         }
 
+        /// <summary>A change reported by a part (its ChartNode.WEC) goes to SetReferenceToChild.</summary>
+        internal override void WEC(object sender, object item, uint flags = 0u, string name = "")
+        {
+            SetReferenceToChild(sender, item, flags, name);
+        }
+
         /// <summary>
         /// Dirty state from the base is folded into m_bGraphicsDataDirty. The material's result
         /// only adds to the returned value.
