@@ -102,6 +102,32 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Null(view.m_cameraLookAtVectorBeforeMouseDrag);
         }
 
+        /// <summary>
+        /// A CameraViewChanged handler's edit, Dimensions.X = 140, made while the view reacts to the camera's report, runs
+        /// the view's reaction as any other report: the dimensions rule resets the drag start point the handler set, and
+        /// DimensionsChanged is raised once with the new width. Each report is handed on as in the tests above (Change).
+        /// </summary>
+        [Fact]
+        public void AnEditInAViewHandlerRunsTheViewsReaction()
+        {
+            var chart = Uninitialized.Make<LightningChartUltimate>();
+            var view = Uninitialized.Make<View3D>();
+            view.m_chart = chart;
+            chart.SB = view;
+            view.m_camera = Uninitialized.Make<Camera3D>();
+            view.m_dimensions = Uninitialized.Make<PointFloatXYZ>();
+            var widths = new List<double>();
+            view.CameraViewChanged += (camera, changedView, changedChart) =>
+            {
+                view.m_moveStartPoint.X = 0;
+                Change(view, view.m_dimensions, () => view.m_dimensions.X = 140);
+            };
+            view.DimensionsChanged += (width, height, depth, changedView, changedChart) => widths.Add(width);
+            Change(view, view.m_camera, () => { });
+            Assert.Equal(new[] { 140.0 }, widths);
+            Assert.Equal(double.MinValue, view.m_moveStartPoint.X);
+        }
+
         private static CustomAxisTick Tick(double value)
         {
             var tick = Uninitialized.Make<CustomAxisTick>();

@@ -401,6 +401,14 @@ namespace Arction.WinForms.Charting.Views.View3D {
             }
         }
 
+        /// <summary>Raises one of the view's events; the edits its handlers make reach the view as any other report.</summary>
+        private void RaiseEvent(Delegate handler, object[] args) {
+            bool updating = m_bUpdatingView;
+            m_bUpdatingView = false;
+            m_chart.InvokeEvent(handler, args);
+            m_bUpdatingView = updating;
+        }
+
         /// <summary>
         /// Bits in Style choose the work: 2048 or 128 on an axis also refreshes legend, cursors and
         /// models that use that axis; 32 invalidates the sending series; 8192 re-measures an
@@ -485,7 +493,7 @@ namespace Arction.WinForms.Charting.Views.View3D {
                 m_cameraLookAtVectorBeforeMouseDrag = null;
                 m_bSortingDirty = true;
                 if (CameraViewChanged != null)
-                    OwnerChart.InvokeEvent(CameraViewChanged, new object[] { m_camera, this, Owner });
+                    RaiseEvent(CameraViewChanged, new object[] { m_camera, this, m_chart });
             }
 
             if (parameter == m_dimensions) {
@@ -493,7 +501,7 @@ namespace Arction.WinForms.Charting.Views.View3D {
                 m_bSortingDirty = true;
                 FreeAnnotationsDrawData();
                 if (DimensionsChanged != null)
-                    OwnerChart.InvokeEvent(DimensionsChanged, new object[] { m_dimensions.m_fX, m_dimensions.m_fY, m_dimensions.m_fZ, this, Owner });
+                    RaiseEvent(DimensionsChanged, new object[] { m_dimensions.m_fX, m_dimensions.m_fY, m_dimensions.m_fZ, this, m_chart });
             }
 
             // The base call receives this view as sender, not the original sender.
