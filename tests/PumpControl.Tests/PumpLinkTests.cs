@@ -226,7 +226,7 @@ namespace PumpControl.Tests
                 device.Start();
                 try
                 {
-                    WaitFor(() => device.DeviceData.DeviceSettingsLoaded && device.DeviceData.GearControlMax == 8, what: "live data and configuration");
+                    WaitFor(() => device.DeviceData.DeviceSettingsLoaded && device.DeviceData.GearControlMax == 8 && device.DeviceData.PumpOverpressureSetpoint.Value == 9500, what: "live data and configuration");
                     Assert.Equal(62f, device.DeviceData.EngineOilPressure.Value);
                     Assert.Equal("psi", device.DeviceData.EngineOilPressure.Unit);
                     Assert.Equal(9500f, device.DeviceData.PumpOverpressureSetpoint.Value);
