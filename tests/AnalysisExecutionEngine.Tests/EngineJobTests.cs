@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Xml.Linq;
 using BRANELOR.Cyrarex.AnalysisExecutionEngine;
 using Xunit;
 
@@ -208,6 +209,24 @@ namespace AnalysisExecutionEngine.Tests
             Assert.Equal("\"" + b + "\" -post -d", runs()[2]);
 
             _engine.SetMaxProcesses(0, 0, 0);
+        }
+
+        [Fact]
+        public void ADispatchedFilesMonitorIsAnnounced()
+        {
+            _engine.SetMaxProcesses(0, 0, 0);
+            string a = NewFile();
+            Guid jobId = NewJob("Monitor", a);
+            Assert.True(_engine.StartJob(jobId, false, false, User, Domain));
+            _engine.SetMaxProcesses(1, 4, 0);
+
+            // The monitor opens its host beside the launcher's and registers it with its file as scope.
+            string services = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData", "Services");
+            Assert.True(EngineFixture.WaitFor(() => Directory.GetFiles(services, "*.service").Any(f => (string)XElement.Load(f).Attribute("Scope") == a)));
+
+            // The analysis program's end frees the process for the other tests.
+            _engine.SetMaxProcesses(0, 0, 0);
+            AnalysisManager.GetInstance().GetMonitorService(a).AnalysisFinished();
         }
 
         [Fact]

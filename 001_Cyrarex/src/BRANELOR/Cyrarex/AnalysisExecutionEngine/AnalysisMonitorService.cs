@@ -35,12 +35,12 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
         /// <summary>
 		/// Defines the component's service address.
 		/// </summary>
-		private static readonly string SERVICE_ADDRESS = CyrarexGlobalConfig.Default.GetCommunicationsBaseAddress() + "/AnalysisMonitorService/";
+		private static string SERVICE_ADDRESS => CyrarexGlobalConfig.Default.GetCommunicationsBaseAddress(null, null) + "/AnalysisMonitorService/";
 
         /// <summary>
         /// Defines the component's callback service address.
         /// </summary>
-        private static readonly string CALLBACK_ADDRESS = CyrarexGlobalConfig.Default.GetCommunicationsBaseAddress() + "/AnalysisMonitorCallbackService/";
+        private static string CALLBACK_ADDRESS => CyrarexGlobalConfig.Default.GetCommunicationsBaseAddress(null, null) + "/AnalysisMonitorCallbackService/";
 
         /// <summary>
         /// A flag that indicates that the object has been disposed.
@@ -348,7 +348,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                 }
                 catch
                 {
-                    launcherClient?.Abort();
+                    try { launcherClient?.Abort(); } catch (Exception) { }
                 }
 
                 // Runs for every failure path and for the communications-disabled return, so UI
