@@ -226,7 +226,9 @@ namespace AnalysisExecutionEngine.Tests
 
             // The analysis program's end frees the process for the other tests.
             _engine.SetMaxProcesses(0, 0, 0);
-            AnalysisManager.GetInstance().GetMonitorService(a).AnalysisFinished();
+            AnalysisMonitorService monitor = AnalysisManager.GetInstance().GetMonitorService(a);
+            Assert.True(EngineFixture.WaitFor(() => monitor.IsActive));
+            monitor.AnalysisFinished();
         }
 
         [Fact]
