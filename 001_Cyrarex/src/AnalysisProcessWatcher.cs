@@ -10,6 +10,7 @@ using System.Threading;
 internal sealed class AnalysisProcessWatcher : IDisposable
 {
 	private bool m_isRunning;
+	private bool m_isDone;
 	private Guid m_jobID;
 	private string m_fileName;
 	private string m_baseAddress;
@@ -35,11 +36,8 @@ internal sealed class AnalysisProcessWatcher : IDisposable
 
 		m_processTimer = new SafeTimer(CheckElement, this, 2000);
 
-		CyrarexGlobalConfig.Default.Updated += (sender, e) =>
-		{
-			// On any change, re-apply start/stop operations
-			UpdateMonitoringState();
-		};
+		// On any change, re-apply start/stop operations
+		CyrarexGlobalConfig.Default.Updated += OnCyrarexConfigUpdated;
 
 		// In case the settings property values have changed directly, so our settings events don't fire, use this...
 		CyrarexGlobalConfig.Default.SettingChanged += new System.ComponentModel.PropertyChangedEventHandler(OnCyrarexSettingChanged);
@@ -106,6 +104,11 @@ internal sealed class AnalysisProcessWatcher : IDisposable
 		} while (handler != assumed);
 	}
 
+	/// <summary>Config update handler</summary>
+	private void OnCyrarexConfigUpdated(object sender, EventArgs e)
+	{
+		UpdateMonitoringState();
+	}
 	/// <summary>Settings event handler</summary>
 	private void OnCyrarexSettingChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 	{
@@ -143,6 +146,7 @@ internal sealed class AnalysisProcessWatcher : IDisposable
 						client.StopTrackingAnalysisProcess(m_jobID);
 
 						// Stop local monitoring
+						m_isDone = true;
 						StopWatching(false);
 
 						// Try and notify the completion
@@ -194,6 +198,9 @@ internal sealed class AnalysisProcessWatcher : IDisposable
 	public void Dispose()
 	{
 		m_debug.DebugReport("ElementWatcher({0}) is being disposed.", new object[0]);
+		m_isDone = true;
+		CyrarexGlobalConfig.Default.Updated -= OnCyrarexConfigUpdated;
+		CyrarexGlobalConfig.Default.SettingChanged -= new System.ComponentModel.PropertyChangedEventHandler(OnCyrarexSettingChanged);
 		m_jobID = Guid.Empty;
 
 		if (null != m_processTimer)
@@ -227,6 +234,8 @@ internal sealed class AnalysisProcessWatcher : IDisposable
 	{
 		// Toggles only on a real transition, so repeated setting events do not restart a running
 		// timer or stop an idle one.
+		if (m_isDone)
+			return;
 		if (m_isRunning)
 		{
 			if (!CyrarexGlobalConfig.Default.IsEnabledCommunications)
