@@ -43,6 +43,11 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
         /// </summary>
         private int _eventResetCount;
 
+        /// <summary>
+        /// Number of completion subscriptions that WaitForCompletion holds on each communicator.
+        /// </summary>
+        private Dictionary<Communicator<AnalysisMonitorCallbackClient>, int> _eventResetSubscriptions;
+
 
 
 
@@ -59,6 +64,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
             // Counts the communicators that WaitForCompletion has subscribed to and that have not
             // yet raised Finished or Error. The event is set when this count drops back to zero.
             this._eventResetCount = 0;
+            this._eventResetSubscriptions = new Dictionary<Communicator<AnalysisMonitorCallbackClient>, int>();
             this._monitorsLock = new ReaderWriterResourceLock();
             // AutoReset means one successful WaitOne consumes the signal. A Set with no waiter
             // stays pending, so the next WaitOne returns at once.
@@ -113,6 +119,21 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                         // communicator cannot decrement again for this wait.
                         communicator.Error -= Communicator_Finished;
 
+                        // a communicator already disposed no longer holds a counted subscription
+                        int subscriptions;
+                        if (!_eventResetSubscriptions.TryGetValue(communicator, out subscriptions))
+                        {
+                            return;
+                        }
+                        if (subscriptions > 1)
+                        {
+                            _eventResetSubscriptions[communicator] = subscriptions - 1;
+                        }
+                        else
+                        {
+                            _eventResetSubscriptions.Remove(communicator);
+                        }
+
                         // decrement reset events
                         _eventResetCount--;
                         // Only the last outstanding communicator releases the waiter. For example,
@@ -120,8 +141,8 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                         // only on the third callback.
                         if (_eventResetCount == 0)
                         {
-                            // The count is already zero here, so a stale pending signal would
-                            // satisfy the next WaitOne right away.
+                            // With no waiter the signal stays pending; WaitForCompletion clears
+                            // it before it counts again.
                             _eventReset.Set();
                         }
                     }
@@ -219,8 +240,8 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                 foreach (Communicator<AnalysisMonitorCallbackClient> client in _monitors.Values)
                 {
                     // Event handlers are detached before each dispose. A communicator being waited
-                    // on will then not call back into Communicator_Finished, and any pending
-                    // WaitForCompletion ends only by its timeout.
+                    // on will then not call back into Communicator_Finished; its counted
+                    // subscriptions are released by DisposeCommunicator instead.
                     DisposeCommunicator(client);
                 }
 
@@ -240,6 +261,8 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
             // register for the completion of every connection that is still communicating
             using (_monitorsLock.WaitToRead())
             {
+                // clear any signal left over from an earlier wait
+                _eventReset.Reset();
                 // Only the read lock on the collection is held here. The count is changed inside
                 // each communicator's write lock, the same lock Communicator_Finished takes around
                 // its decrement.
@@ -258,19 +281,29 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                             // WaitForCompletion again before earlier callbacks arrive subscribes
                             // the same handler a second time and raises the count by one again for
                             // that communicator.
-                            _eventResetCount++;
+                            lock (_eventResetSubscriptions)
+                            {
+                                int subscriptions;
+                                _eventResetSubscriptions.TryGetValue(monitorInfo.Value, out subscriptions);
+                                _eventResetSubscriptions[monitorInfo.Value] = subscriptions + 1;
+                                _eventResetCount++;
+                            }
                         }
                     }
+                }
+
+                if (_eventResetCount == 0)
+                {
+                    return true;
                 }
             }
 
             // wait until done
             try
             {
-                // With nothing communicating, nothing here sets the event. The wait then returns
-                // false after the timeout, unless an earlier signal is still pending. After a
-                // timeout, the subscriptions and count stay in place until the communicators
-                // finish.
+                // Any earlier signal was cleared above, so the wait returns true only once the
+                // counted communicators finish. After a timeout, the subscriptions and count stay
+                // in place until the communicators finish.
                 return _eventReset.WaitOne(millisecondsTimeout);
             }
             catch (Exception ex)
@@ -559,9 +592,25 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
             {
                 // unregister for events
                 objectToDispose.Finished -= Communicator_Finished;
-                // Both handlers are detached before Dispose, so a disposed communicator never
-                // drives the completion count.
+                // Both handlers are detached before Dispose, and the count is reduced by the
+                // subscriptions this communicator still held.
                 objectToDispose.Error -= Communicator_Finished;
+
+                int subscriptions;
+                if (_eventResetSubscriptions.TryGetValue(objectToDispose, out subscriptions))
+                {
+                    for (int i = 1; i < subscriptions; i++)
+                    {
+                        objectToDispose.Finished -= Communicator_Finished;
+                        objectToDispose.Error -= Communicator_Finished;
+                    }
+                    _eventResetSubscriptions.Remove(objectToDispose);
+                    _eventResetCount -= subscriptions;
+                    if (_eventResetCount == 0)
+                    {
+                        _eventReset.Set();
+                    }
+                }
                 
                 // dispose the object
                 objectToDispose.Dispose();
