@@ -58,6 +58,11 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine.DataBase
 		/// Optional debug reporter.
 		/// </summary>
 		private IDebugReporter debugReporter;
+
+		/// <summary>
+		/// Set when an ended scope refused the commit, reset when the SQL transaction is finished.
+		/// </summary>
+		private Boolean rollbackRequested;
 		#endregion
 
 		#region Main code
@@ -150,6 +155,16 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine.DataBase
 				if(!CheckIfThereIsSQLTransaction())
 				{
 					DebugReport("Warning: attempted to commit, but no current transaction is present.");
+					if(transactionHandle>=0 && !transactionRolledBack[transactionHandle])
+					{
+						transactionRolledBack[transactionHandle]=true;
+						transactionHandle--;
+					}
+					if(-1==transactionHandle)
+					{
+						transactionRolledBack.Clear();
+						transactionCanBeCommited.Clear();
+					}
 					return;
 				}
 
@@ -165,6 +180,8 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine.DataBase
 					return;
 
 				transactionRolledBack[transactionHandle]=true;
+				if(!transactionCanBeCommited[transactionHandle])
+					rollbackRequested=true;
 				// The entry is only flagged, not removed. Its commit vote stays in the dictionary
 				// until the outermost scope ends.
 				transactionHandle--;
@@ -180,7 +197,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine.DataBase
 						// inner scopes that already ended. For example, outer completed and inner
 						// not completed gives {0:true, 1:false}, so the whole transaction rolls
 						// back.
-						if(transactionCanBeCommited.Aggregate(true,(currentState,kvp)=>currentState&kvp.Value))
+						if(!rollbackRequested && transactionCanBeCommited.Aggregate(true,(currentState,kvp)=>currentState&kvp.Value))
 						{
 							try
 							{
@@ -236,6 +253,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine.DataBase
 					// Votes are cleared so the next outermost Begin starts with no stale scopes.
 					transactionRolledBack.Clear();
 					transactionCanBeCommited.Clear();
+					rollbackRequested=false;
 				}
 			}//lock
 		}//EndScope()
