@@ -667,7 +667,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
 		{
 			// While the monitor is active, the run is controlled externally and this element
 			// leaves it alone.
-			if(GetMonitor()!=null && GetMonitor().IsActive)//in controlled externally
+			if(GetMonitor()==null || GetMonitor().IsActive)//in controlled externally
 				return;
 
 			using(GetSyncLock().WaitToWrite())
