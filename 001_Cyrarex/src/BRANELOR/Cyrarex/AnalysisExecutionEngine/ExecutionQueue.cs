@@ -460,7 +460,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
 
         internal ExecutionElement Dequeue()
         {
-            using (this.GetResourceLock().WaitToRead())
+            using (this.GetResourceLock().WaitToWrite())
             {
                 // Lists are drained strictly in the order Critical, High, Normal, Low, and
                 // first-in order within each list.
@@ -700,7 +700,10 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
             }
 
             removeFromStalledQueue(element);
-            removeFromRunnableQueue(element);
+            if (removeFromRunnableQueue(element))
+            {
+                this.SetRunningCount(this.GetRunningCount() - 1);
+            }
         }
 
         private void addToStalledQueue(ExecutionElement item)
