@@ -452,8 +452,8 @@ namespace A
 						return;
 					}
 
-					// hardwareResult is never reassigned, so it stays GB.A and this line always
-					// sets hardwareSucceeded to true when no exception was thrown.
+					hardwareResult = this.creationResult;
+					// Only a GB.A result from the hardware attempt counts as success.
 					hardwareSucceeded = (hardwareResult == global::A.GB.A);
 				}
 				catch (Exception error)
