@@ -273,7 +273,7 @@ namespace A
 
 		[Description("Vertex elements.")]
 		public static VertexElement[] Elements = new VertexElement[] {
-			new VertexElement(0, 0, SharpDX.Direct3D9.DeclarationType.Float4, SharpDX.Direct3D9.DeclarationMethod.Default, SharpDX.Direct3D9.DeclarationUsage.Position, 0),
+			new VertexElement(0, 0, SharpDX.Direct3D9.DeclarationType.Float4, SharpDX.Direct3D9.DeclarationMethod.Default, SharpDX.Direct3D9.DeclarationUsage.PositionTransformed, 0),
 			VertexElement.VertexDeclarationEnd
 		};
 	}
