@@ -404,7 +404,8 @@ namespace A
                 area.A = names;
                 area.C = styleIndex;
                 // Record row x is paired with the area at the same index; areas with zero parts
-                // were dropped when read, so rows line up only while no area was dropped.
+                // are kept when read so rows stay aligned, and such areas are skipped here.
+                if (this.areas[x].C == 0) continue;
                 area.H = this.areas[x];
                 area.B = strs;
                 // Filters only when a clip layer is set and already built.
@@ -485,8 +486,8 @@ namespace A
             List<EG> selected = new List<EG>();
             foreach (int row in rows)
             {
-                // Rows past the paired records are ignored.
-                if (all.Count > row)
+                // Rows past the paired records, and null shapes, are ignored.
+                if (all.Count > row && !double.IsNaN(all[row].G.X))
                 {
                     List<string> strings = new List<string>(strs.Count);
                     for (int aa = 0; aa < strs.Count; aa++)
@@ -578,8 +579,8 @@ namespace A
             for (int i = 0; i < h; i++) names.Add(records[0].A[columns[i]]);
 
             h = records.Count;
-            // Lines with zero parts were dropped when read, so records pair with lines by index
-            // only up to the shorter list.
+            // Lines with zero parts are kept when read, so records pair with lines by index; only
+            // the shorter list's length is paired.
             if (this.lines.Count < h) h = this.lines.Count;
             List<GG> all = new List<GG>(h);
             for (int i = 0; i < h; i++)
@@ -615,7 +616,8 @@ namespace A
 
             foreach (int row in rows)
             {
-                if (all.Count > row)
+                // Rows past the paired records, and lines with zero parts, are ignored.
+                if (all.Count > row && 0 < all[row].I.C)
                 {
                     List<string> strings = new List<string>(columns.Count);
                     for (int i = 0; i < columns.Count; i++) strings.Add(all[row].B[columns[i]]);
@@ -713,7 +715,7 @@ namespace A
                     BG line = this.ReadLine(layer);
                     if (line != null)
                     {
-                        if (0 < line.C) lines.Add(line);
+                        lines.Add(line);
                     }
                     else break;
                 }
@@ -731,9 +733,9 @@ namespace A
 
             int start = position;
             int shapeType = this.ReadLittleEndianInt();
-            // A null shape with zero content length is returned as an empty line with zero parts,
-            // which ReadLines then drops.
-            if (shapeType == 0 && line.A.B == 0) return line;
+            // A null shape with no content past its type is returned as an empty line with zero
+            // parts, which BuildLines then skips.
+            if (shapeType == 0 && line.A.B <= 2) return line;
             // Any other type ends reading; returning null stops ReadLines.
             if (shapeType != 3) return null;
 
@@ -837,6 +839,8 @@ namespace A
                 // Only point and null shape records are accepted; any other type ends reading and
                 // keeps no points.
                 if (shapeType != 1 && shapeType != 0) return;
+                // A null shape keeps its place with a NaN point, so points stay paired with records.
+                if (shapeType == 0) { list.Add(new EG(float.NaN, float.NaN)); continue; }
                 float lon = (float)this.ReadDouble(), lat = (float)this.ReadDouble();
 
                 if (this.DB != null)
@@ -865,7 +869,7 @@ namespace A
             {
                 AG area = this.ReadArea(layer);
                 if (area == null) break;
-                if (0 < area.C) areas.Add(area);
+                areas.Add(area);
             }
         }
 
@@ -878,9 +882,9 @@ namespace A
             area.B = new double[4];
 
             int shapeType = this.ReadLittleEndianInt();
-            // A null shape with no content yields an empty area with zero parts, which ReadAreas
-            // then skips.
-            if (shapeType == 0 && area.A.B == 0) return area;
+            // A null shape with no content past its type yields an empty area with zero parts,
+            // which BuildAreas then skips.
+            if (shapeType == 0 && area.A.B <= 2) return area;
             else if (shapeType != 5) return null;
 
             for (int i = 0; i < 4; i++)
@@ -970,7 +974,7 @@ namespace A
             // with a different extension.
             string dbfPath = path.Substring(0, path.LastIndexOf(TI.B(443))) + TI.B(33549);
 
-            this.A = new System.IO.BinaryReader(System.IO.File.Open(dbfPath, System.IO.FileMode.Open));
+            this.A = new System.IO.BinaryReader(System.IO.File.Open(dbfPath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite));
 
             this.A.ReadByte();
             this.A.ReadByte();
@@ -1024,25 +1028,26 @@ namespace A
             List<DG> records = new List<DG>((int)Math.Max(0L, Math.Min((long)recordCount, remaining)));
             for (int counter = 0; counter < recordCount; counter++)
             {
-                // A leading 42 byte marks a deleted record; its bytes are still read to keep the
-                // reader aligned, but no values are kept.
+                // A leading 42 byte marks a deleted record; it is kept with empty values so records
+                // stay paired with shapes by index.
                 bool isDeleted = this.A.ReadByte() == 42;
                 DG record = new DG();
                 for (int ii = 0; ii < fields.Count; ii++)
                 {
                     CG field = fields[ii];
                     byte[] bytes = this.A.ReadBytes(field.C);
+                    string value = "";
                     if (isDeleted == false)
                     {
-                        string value = this.AB.GetString(bytes).Trim();
-                        record.A.Add(field.A);
-                        record.B.Add(value);
+                        value = this.AB.GetString(bytes).Trim();
                     }
+                    record.A.Add(field.A);
+                    record.B.Add(value);
                 }
-                if (isDeleted == false) records.Add(record);
+                records.Add(record);
             }
             this.A.Close();
-            // A table with no live records gives null, which callers treat as a layer to skip.
+            // A table with no records gives null, which callers treat as a layer to skip.
             if (records.Count < 1) return null;
             return records;
         }
