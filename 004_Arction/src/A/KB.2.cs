@@ -552,13 +552,12 @@ namespace A
                 {
                     pointFloat8 = pointFloat2;
                     pointFloat9 = A[i + 2];
-                    // If the next segment has zero length, the loop moves on without drawing the
-                    // current quad, so that segment leaves no triangles.
-                    if (pointFloat9.X == pointFloat8.X && pointFloat8.Y == pointFloat9.Y)
+                    // If the next segment has zero length, the angle from the previous computation
+                    // is kept, which avoids an undefined direction.
+                    if (pointFloat9.X != pointFloat8.X || pointFloat8.Y != pointFloat9.Y)
                     {
-                        continue;
+                        num6 = ChartTools.CalcAngleOfLineVectorFloat(pointFloat8, pointFloat9);
                     }
-                    num6 = ChartTools.CalcAngleOfLineVectorFloat(pointFloat8, pointFloat9);
                     float num10 = num7 * (float)Math.Cos((double)(num6 - 1.57079637f));
                     float num11 = num7 * (float)Math.Sin((double)(num6 - 1.57079637f));
                     pointFloat10.X = pointFloat8.X + num10;
