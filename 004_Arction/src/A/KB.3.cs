@@ -191,12 +191,12 @@ namespace A
 			}
 
 			bool bRecreate = false;
-			// A reused buffer keeps its original index width. The code checks only byte capacity,
-			// not whether the width matches.
+			// A reused buffer keeps its original index width. The code checks byte capacity and
+			// recreates the buffer when the width does not match.
 			if (indexBuffer != null)
 			{
 				DB indexBufferData = (DB)indexBuffer.Tag;
-				if (((DB)indexBufferData).A < iBufferSize)
+				if (((DB)indexBufferData).A < iBufferSize || (indexBuffer.Description.Format == Format.Index16) != bIs16bitMesh)
 				{
 					OG(indexBuffer);
 					indexBuffer = null;
@@ -282,7 +282,7 @@ namespace A
 			if (indexBuffer != null)
 			{
 				DB indexBufferData = (DB)indexBuffer.Tag;
-				if (((DB)indexBufferData).A < iBufferSize)
+				if (((DB)indexBufferData).A < iBufferSize || (indexBuffer.Description.Format == Format.Index16) != bIs16bitMesh)
 				{
 					OG(indexBuffer);
 					indexBuffer = null;
