@@ -80,6 +80,7 @@ namespace A
 			m_workEvent = new ManualResetEvent(false);
 			m_workThread = new Thread(new ThreadStart(WorkThread));
 			m_workThread.Name = "FenteToTileLoader " + index.ToString();
+			m_workThread.IsBackground = true;
 			m_workThread.Start();
 		}
 
