@@ -614,7 +614,7 @@ namespace Arction.LightningChartUltimate.Annotations
         /// </summary>
         private void SetFill(Fill value)
         {
-            if (m_fill != null)
+            if (m_fill != null && m_fill != value)
             {
                 m_fill.Dispose();
             }
