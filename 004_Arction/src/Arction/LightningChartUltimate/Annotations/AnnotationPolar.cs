@@ -466,8 +466,8 @@ namespace Arction.LightningChartUltimate.Annotations
 						{
 							// The sums are passed to the conversion as screen X and Y, in that
 							// order, and truncated to whole pixels.
-							double amplitude = _vUnitVectorToLocation.X + vAnchorPointPx.X;
-							double angle = _vUnitVectorToLocation.Y + vAnchorPointPx.Y;
+							double amplitude = _axisOffsetPointInRenderPx.X + vAnchorPointPx.X;
+							double angle = _axisOffsetPointInRenderPx.Y + vAnchorPointPx.Y;
 							double fixedAmplitude = m_axisPolar.m_rectInnerScreen.Width / 2;
 							double angResult;
 							double ampResult;
@@ -521,6 +521,7 @@ namespace Arction.LightningChartUltimate.Annotations
 				this.m_iAssignPolarAxisIndex = this.m_viewPolar.m_viewPolar.m_listAxesPolar.IndexOf(m_axisPolar);
 			}
 
+			bRet |= m_locationAxisValues.SetSubNodeOwners(this);
 			bRet |= m_pnTargetAxisValues.SetSubNodeOwners(this);
 
 			return bRet;
