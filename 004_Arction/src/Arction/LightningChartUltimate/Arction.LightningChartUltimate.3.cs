@@ -273,7 +273,7 @@ namespace Arction.LightningChartUltimate
 						ER.NB(axX2.RI);
 						ZJC(axX2, axX2.m_dMinimum, axX2.m_dMaximum, 0, 1, axX2.RI, true);
 						ER.NB(new Rectangle(axX2.RI.X, 0, axX2.RI.Width, PM));
-						PKC(axX2, axX2.m_dMinimum, axX2.m_dMaximum, false);
+						PKC(axX2, axX2.m_dMinimum, axX2.m_dMaximum, true);
 						ER.NB(axX2.RI);
 						LLC(axX2, EC.A, axX2.m_dMinimum, axX2.m_dMaximum, axX2.RI);
 						ELC(axX2, EC.A, axX2.m_dMinimum, axX2.m_dMaximum, axX2.RI);
@@ -303,7 +303,7 @@ namespace Arction.LightningChartUltimate
 						ER.NB(new Rectangle(axX2.RI.X, 0, axX2.RI.Width, PM));
 						QKC(axX2, axX2.m_dMinimum, axX2.m_dMaximum);
 						ER.NB(new Rectangle(axX2.RI.X, 0, axX2.RI.Width, PM));
-						PKC(axX2, axX2.m_dMinimum, axX2.m_dMaximum, true);
+						PKC(axX2, axX2.m_dMinimum, axX2.m_dMaximum, false);
 						ER.NB(GDIRectFEmpty);
 						ZJC(axX2, axX2.m_dMinimum, axX2.m_dMaximum, 0, 1, axX2.RI, false);
 					}
@@ -577,8 +577,7 @@ namespace Arction.LightningChartUltimate
 			int majorTickIndex = 0;
 			int minorTickIndex = 0;
 			// Puts back the Y axis alignments saved earlier, then clears the flag. The title,
-			// units and major tick indexes move only when that element exists. The minor tick
-			// array is always read at its first entry.
+			// units, major tick and minor tick indexes move only when that element exists.
 			if (ZQ)
 			{
 				ZQ = false;
@@ -607,7 +606,7 @@ namespace Arction.LightningChartUltimate
 
 					if(axY.m_minorTickStyle != null)
 					{
-						axY.m_minorTickStyle.m_enumAlignment = VQ[minorTickIndex];
+						axY.m_minorTickStyle.m_enumAlignment = VQ[minorTickIndex++];
 					}
 				}
 			}
