@@ -338,9 +338,9 @@ namespace Arction.LightningChartUltimate
 						rectF.X = TS[0].X - startOffset;
 						rectF.Width = TS[2].X - TS[0].X;
 						float right = QM - BQ;
-						while (rectF.X < right)
+						while (0 < rectF.Width && rectF.X < right)
 						{
-							if (tick < tickCount)
+							if (tick < idxMajorDiv)
 								rectF.X = TS[tick].X - startOffset;
 							else
 								rectF.X += rectF.Width * 2;
