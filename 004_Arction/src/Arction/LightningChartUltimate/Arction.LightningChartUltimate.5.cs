@@ -78,7 +78,7 @@ namespace Arction.LightningChartUltimate
 				// it follows reordering. When not attached, it returns the stored index.
 				if (this.NJB != null && this.NJB.A != null && this.OJB != null)
 				{
-					if (this.m_enumTriggerSeriesType == TriggeringSeriesType.PointLineSeries)
+					if (this.OJB is SeriesXY.PointLineSeries)
 					{
 						return ((Views.ViewXY.ViewXY)this.NJB.A).m_listPointLineSeries.IndexOf((SeriesXY.PointLineSeries)this.OJB);
 					}
@@ -828,9 +828,10 @@ namespace Arction.LightningChartUltimate
 		[OnDeserialized]
 		protected void OnDeserialized(StreamingContext context)
 		{
-			// Non-serialized fields come back null after deserialization, so the sorted list is
-			// created here. UYC creates the lookup list when it is null.
+			// Non-serialized fields come back null after deserialization, so the sorted and lookup
+			// lists are created here. UYC creates the lookup list when it is null.
 			this.QJB = new List<PaletteStep>();
+			this.PJB = new List<PaletteStep>();
 		}
 
 		public override string ToString()
