@@ -479,8 +479,12 @@ namespace Arction.LightningChartUltimate
               // row height to reach its center. Every later row steps down one full row height.
               num6 += rect.Height / 2f;
             }
-            // Empty rows are skipped but still take up vertical space. In the shadow pass only, an
-            // empty row does not advance Y, which is why Y is reset before the main pass.
+            // Empty rows are skipped but still take up vertical space. Y is reset before the main
+            // pass.
+            if (string.IsNullOrEmpty(text))
+            {
+              num6 += rect.Height;
+            }
             if (!string.IsNullOrEmpty(text))
             {
               float x;
@@ -515,7 +519,7 @@ namespace Arction.LightningChartUltimate
                   RectangleF dstRc = new RectangleF(rect.Location, rect.Size);
                   if (annotation.m_bLayerGrouping)
                   {
-                    textItem = new GH(annotation, null, text, point3, font, annotation.m_textStyle.m_color, Alignment.Center, Alignment.Center, annotation.m_dAngle, ref dstRc);
+                    textItem = new GH(annotation, null, text, point3, font, annotation.m_textStyle.m_shadow.m_color, Alignment.Center, Alignment.Center, annotation.m_dAngle, ref dstRc);
                     textItem.M = point2;
                     annotation.VD.Add(textItem);
                   }
@@ -556,9 +560,9 @@ namespace Arction.LightningChartUltimate
                     PointFloat point4 = new PointFloat(rowPosition.X + (float)array[i], rowPosition.Y + (float)array2[i]);
                     if (annotation.m_bLayerGrouping)
                     {
-                      // Grouped outline copies are queued with the text color, while direct
-                      // drawing uses the contrast color.
-                      textItem = new GH(annotation, null, text, point4, font, annotation.m_textStyle.m_color, Alignment.Center, Alignment.Center, annotation.m_dAngle, ref dstRc2);
+                      // Grouped outline copies are queued, and direct drawing draws them at once,
+                      // both in the contrast color.
+                      textItem = new GH(annotation, null, text, point4, font, annotation.m_textStyle.m_shadow.m_contrastColor, Alignment.Center, Alignment.Center, annotation.m_dAngle, ref dstRc2);
                       textItem.M = point2;
                       annotation.VD.Add(textItem);
                     }
