@@ -680,7 +680,7 @@ namespace Arction.LightningChartUltimate.Axes
             if (m_mouseOverPart == AxisPart.MinimumNib)
             {
                 // Drag with mouse.
-                if (type == MouseEventType.Down)
+                if (m_bAllowMouseScaling && type == MouseEventType.Down)
                 {
                     if (bLeft)
                     {
@@ -698,7 +698,7 @@ namespace Arction.LightningChartUltimate.Axes
             else if (m_mouseOverPart == AxisPart.MaximumNib)
             {
                 // Drag with mouse.
-                if (type == MouseEventType.Down)
+                if (m_bAllowMouseScaling && type == MouseEventType.Down)
                 {
                     if (bLeft)
                     {
