@@ -607,11 +607,11 @@ namespace Arction.LightningChartUltimate.Axes
 
                 timeString = date.ToString(preF);
                 // The remainder is taken from the unrounded value. For 12.3456 with "ss.ff" it
-                // gives 0.3456, which formats as ".35", and Substring(2, 2) yields "35".
+                // gives 0.3456, which formats as "0.35", and Substring(2, 2) yields "35".
                 double frac = valueAtAxis % 1;
-                string fString = ".";
+                string fString = "0.";
                 for (int i = 0; i < f; i++)
-                    fString += "f";
+                    fString += "0";
                 // Substring(2, f) assumes ToString returns a leading digit and the decimal
                 // separator before the f digits. A fraction that rounds up to 1 produces a string
                 // whose length differs from that.
@@ -1668,9 +1668,10 @@ namespace Arction.LightningChartUltimate.Axes
             valueFormat = "0";
             int I = 0;
             double accuracy = 0.5;
+            double baseMagnitude = magnitude;
             while (true)
             {
-                magnitude = Math.Pow(10, I) * magnitude;
+                magnitude = Math.Pow(10, I) * baseMagnitude;
                 if (range < magnitude)
                 {
                     if (range < magnitude * 0.1)
