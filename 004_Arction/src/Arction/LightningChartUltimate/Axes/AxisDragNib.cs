@@ -38,9 +38,9 @@ namespace Arction.LightningChartUltimate.Axes
 
         void Construct()
         {
-			// Default 4 x 4 size. It is created without an owner; SetSubNodeOwners gives it one
+			// Default 4 x 4 size, owned by this nib; SetSubNodeOwners re-attaches it
 			// after deserialization.
-			m_size = new SizeFloatXY(4, 4);
+			m_size = new SizeFloatXY(this, 4, 4);
          
         }
 
