@@ -43,6 +43,7 @@ namespace Arction.LightningChartUltimate.Axes
 			this.SetSubNodeOwners(this);
 			m_bUpdateAxis = true;
 			m_bUpdateAxisGridAngular = true;
+			m_bCanFireEventRangeChanged = true;
 			m_dAngleOrigin = MathRoutines.DegreesAsRadians(m_dAngleOriginUI);
 		}
 	
@@ -404,6 +405,8 @@ namespace Arction.LightningChartUltimate.Axes
 				bRet |= this.m_majorGrid.SetSubNodeOwners(this);
 			if(this.m_minorGrid != null)
 				bRet |= this.m_minorGrid.SetSubNodeOwners(this);
+			if(this.m_gridOptionsAngular != null)
+				bRet |= this.m_gridOptionsAngular.SetSubNodeOwners(this);
 			bRet |= this.m_scaleNib.SetSubNodeOwners(this);
 			return bRet;
 		}
