@@ -2032,7 +2032,7 @@ namespace Arction.WinForms.Charting.Axes
 						}
 					}
 					m_dZoomingNewMin = Math.Pow(m_dLogBase, logMin);
-					m_dZoomingNewMax = Math.Pow(m_dLogBase, m_dZeroMinLog + newRange);
+					m_dZoomingNewMax = Math.Pow(m_dLogBase, logMin + newRange);
 				}
 
 				// An inverted or empty result gets the minimum range width so the axis never
