@@ -64,7 +64,7 @@ namespace Arction.LightningChartUltimate
         ///</summary>
         ~BitmapFill()
         {
-            this.Dispose();
+            this.Dispose(false);
         }
         
         /// <summary>
@@ -73,6 +73,14 @@ namespace Arction.LightningChartUltimate
         /// </summary>
         public void Dispose()
         {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        private void Dispose(bool disposing)
+        {
+            if (!disposing)
+                return;
             if (refreshableD3DResource_default != null)
             {
                 if (ParentChart != null && ParentChart.m_rd != null)
@@ -178,8 +186,7 @@ namespace Arction.LightningChartUltimate
         #endregion
 
         /// <summary>
-        /// Returns null for a null source. bOwnsImage is not copied, so the new fill never disposes
-        /// its image.
+        /// Returns null for a null source. The new fill disposes only an image copy that it owns.
         /// </summary>
         internal static BitmapFill CreateCopy(BitmapFill src, bool copyImage)
         {
@@ -192,12 +199,16 @@ namespace Arction.LightningChartUltimate
             newFill.nImageWidth = src.nImageWidth;
             newFill.m_imageTintColor = src.m_imageTintColor;
             newFill.m_btImageAlpha = src.m_btImageAlpha;
-            // With copyImage true, the new fill shares the same Image and the same resource object
-            // as src. With false, it gets a cloned image and no resource.
+            // With copyImage true, the new fill shares the caller's Image, or gets its own copy of an
+            // image owned by src, and no resource. With false, it gets a cloned image and no resource.
             if (copyImage)
             {
                 newFill.m_image = src.m_image;
-                newFill.refreshableD3DResource_default = src.refreshableD3DResource_default;
+                if (src.m_image != null && src.bOwnsImage)
+                {
+                    newFill.m_image = (Image)src.m_image.Clone();
+                    newFill.bOwnsImage = true;
+                }
             }
             else
             {
