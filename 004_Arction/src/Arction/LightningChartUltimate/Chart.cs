@@ -481,7 +481,8 @@ namespace Arction.LightningChartUltimate
 
         /// <summary>
         /// These fields are not serialized. After deserialization they hold their type defaults (0,
-        /// false, null), because field initializers do not run then.
+        /// false, null), because field initializers do not run then; OnDeserialized restores the
+        /// cached bitmap size from the image.
         /// </summary>
         [NonSerialized]
         internal int m_iBitmapWidth;
@@ -692,8 +693,14 @@ namespace Arction.LightningChartUltimate
         protected void OnDeserialized(StreamingContext context)
         {
             // Constructors do not run during deserialization, so child nodes get their owner links
-            // back here. The non-serialized fields keep their defaults.
+            // back here. The cached bitmap size is restored from the image; the other
+            // non-serialized fields keep their defaults.
             this.SetSubNodeOwners(this);
+            if (this.m_bitmapImage != null)
+            {
+                this.m_iBitmapWidth = this.m_bitmapImage.Width;
+                this.m_iBitmapHeight = this.m_bitmapImage.Height;
+            }
         }
 
         public override string ToString()
