@@ -597,7 +597,7 @@ namespace Arction.LightningChartUltimate.ChartManager
         {
             // Cancellation is polled once per cycle. Stopping can therefore take up to one 3000 ms
             // sleep after CancelAsync.
-            while (!m_BGWorkerGarbageCollect.CancellationPending)
+            while (!((BackgroundWorker)sender).CancellationPending)
             {
                 // Optimized mode lets the runtime skip the collection when it judges it
                 // unproductive, so each cycle is a request rather than a guaranteed full
@@ -985,6 +985,8 @@ namespace Arction.LightningChartUltimate.ChartManager
 					// cancellation check, after this object has already released the worker.
 					m_BGWorkerGarbageCollect.CancelAsync();
 					m_BGWorkerGarbageCollect.DoWork -= new DoWorkEventHandler(DoWorkGarbageCollectThreadLightningChart);
+					m_BGWorkerGarbageCollect.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(m_BGWorkerGarbageCollect_OnWorkFinished);
+					m_bGarbageCollectRestart = false;
                     m_BGWorkerGarbageCollect.Dispose();
                     m_BGWorkerGarbageCollect = null;
                 }
