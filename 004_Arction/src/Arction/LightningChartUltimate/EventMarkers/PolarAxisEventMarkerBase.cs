@@ -59,7 +59,8 @@ namespace Arction.LightningChartUltimate.EventMarkers
         // A stored index at or beyond the axis count falls back to the first axis.
         if ((this.B.m_viewPolar.m_listAxesPolar.Count <= this.m_iAssignPolarAxisIndex))
           this.m_iAssignPolarAxisIndex = 0;
-        this.EB = this.B.m_viewPolar.m_listAxesPolar[this.m_iAssignPolarAxisIndex];
+        if (this.m_iAssignPolarAxisIndex >= 0)
+          this.EB = this.B.m_viewPolar.m_listAxesPolar[this.m_iAssignPolarAxisIndex];
       }
       return bTellParent;
     }
@@ -75,7 +76,7 @@ namespace Arction.LightningChartUltimate.EventMarkers
 
     /// <summary>
     /// Uses the stored mouse position plus drag offsets instead of the x and y arguments. It writes
-    /// the angle in radians only, so AngleValue and PositionChanged are not updated by dragging.
+    /// the angle fields directly, so PositionChanged is not raised by dragging.
     /// </summary>
     protected override void SetItemDragPosition(int x, int y)
     {
@@ -87,6 +88,7 @@ namespace Arction.LightningChartUltimate.EventMarkers
         {
           // define amplitude and angle based on mouse position
           this.EB.CWB(this.m_iMouseX + this.m_iDragOffsetX, this.m_iMouseY + this.m_iDragOffsetY, this.EB.IH / 2.0, out this.m_dAngleRad, out this.m_dAmplitude);
+          this.m_dAngleUI = this.m_dAngleRad * 180.0 / Math.PI;
           this.AB = new PointDouble2D(this.m_dAngleRad, this.m_dAmplitude);
         }
         catch
@@ -201,7 +203,7 @@ namespace Arction.LightningChartUltimate.EventMarkers
       : base(owner, axis)
     {
       this.Construct();
-      this.m_dAngleRad = MathRoutines.DegreesAsRadians(angleValue);
+      this.AngleValue = angleValue;
       this.m_dAmplitude = amplitude;
       this.SetLabel(label);
       this.SetSymbol(symbol);
