@@ -246,12 +246,12 @@ namespace Arction.LightningChartUltimate
 		}
 
 		/// <summary>
-		/// The previous fill is always disposed. A null argument is replaced by a new default fill,
-		/// so Bitmap never returns null.
+		/// The previous fill is disposed unless it is the same object being assigned. A null argument
+		/// is replaced by a new default fill, so Bitmap never returns null.
 		/// </summary>
 		private void Bitmap_Set(BitmapFill bitmap)
 		{
-			if(m_bitmapFill != null)
+			if(m_bitmapFill != null && !object.ReferenceEquals(m_bitmapFill, bitmap))
 				m_bitmapFill.Dispose();
 
 			m_bitmapFill = bitmap;
