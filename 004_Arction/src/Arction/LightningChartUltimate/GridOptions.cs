@@ -23,12 +23,12 @@ namespace Arction.LightningChartUltimate {
         }
 
         /// <summary>
-        /// A grid created with an owner starts red, while the parameterless constructor keeps
-        /// black.
+        /// A grid created with an owner starts black, as the parameterless constructor also
+        /// keeps.
         /// </summary>
         public GridOptions(IChartNode owner)
             : base(owner) {
-            this.m_color = Color.Red;
+            this.m_color = Color.Black;
         }
 
         /// <summary>
