@@ -584,12 +584,11 @@ namespace Arction.LightningChartUltimate
 						else
 						{
 							bool bSectorHighlighted = false;
-							// An interactive sector takes the crosshair item when nothing else
-							// holds it. Because of this, the highlight test below can select it in
-							// the same pass.
-							if (((int)sect.m_interactions != 0) && (m_viewPolar.m_mouseInteractionInfoCrosshair.Item == null))
+							// A sector without interactions does not keep the crosshair item, so
+							// the highlight test below selects only a hovered interactive sector.
+							if (((int)sect.m_interactions == 0) && (m_viewPolar.m_mouseInteractionInfoCrosshair.Item == sect))
 							{
-								m_viewPolar.m_mouseInteractionInfoCrosshair.Item = sect;
+								m_viewPolar.m_mouseInteractionInfoCrosshair.Item = null;
 							}
 							if ((m_viewPolar.m_mouseInteractionInfoCrosshair.Item == sect) || (sect.m_bIsMouseOverHighlighted))
 							{
@@ -628,7 +627,7 @@ namespace Arction.LightningChartUltimate
 								m_rd.BeginScene(sect.m_viewContourSector);
 								System.Drawing.Rectangle rectFill = new System.Drawing.Rectangle((int)sect.m_rectBounds.X, (int)sect.m_rectBounds.Y, (int)sect.m_rectBounds.Width, (int)sect.m_rectBounds.Height);
 								FillArea(sect.m_rectBounds, sect.m_fill, false, rectFill);
-								if (((int)sect.m_interactions != 0 && sect.m_mouseHighlight != MouseOverHighlight.None) || sect.m_bIsMouseOverHighlighted)
+								if (((int)sect.m_interactions != 0 && m_viewPolar.m_mouseInteractionInfoCrosshair.Item == sect && sect.m_mouseHighlight != MouseOverHighlight.None) || sect.m_bIsMouseOverHighlighted)
 								{
 									// The highlight brush is laid over the normal fill, not in
 									// place of it.
