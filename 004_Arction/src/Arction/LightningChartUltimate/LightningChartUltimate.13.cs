@@ -812,7 +812,7 @@ namespace Arction.LightningChartUltimate
 
                         int textsCatHeight = (autoHeight + catHeightCollected);
 
-                        maxWidthBetweenTitleItem1Item2Item3 = Math.Max(largestTItem1 + textBorderHTextH, largestTItem2);
+                        maxWidthBetweenTitleItem1Item2Item3 = Math.Max(Math.Max(largestTItem1 + textBorderHTextH, largestTItem2), 0);
 
                         // Because we know the height we can assume that at maximum there will be
                         //  maximal possible amount of columns with certain width. (case not enough space)
@@ -935,7 +935,7 @@ namespace Arction.LightningChartUltimate
                                     // Headers are added only when the sizing pass saw a visible
                                     // series of that type. This keeps the drawn entries equal to
                                     // the rows counted above.
-                                    compositeList.Add(new FontStringAndBounds("  " + s, Rectangle.Empty));
+                                    compositeList.Add(new FontStringAndBounds("_  " + s, Rectangle.Empty));
                                 }
                                 foreach (AreaSeriesPolar ser in m_viewPolar.m_listAreaSeriesPolar)
                                 {
@@ -947,7 +947,7 @@ namespace Arction.LightningChartUltimate
                                 }
                                 if (doneP)
                                 {
-                                    compositeList.Add(new FontStringAndBounds("  " + ps, Rectangle.Empty));
+                                    compositeList.Add(new FontStringAndBounds("_  " + ps, Rectangle.Empty));
                                 }
                                 foreach (PointLineSeriesPolar ser in m_viewPolar.m_listPolarLineSeries)
                                 {
@@ -959,7 +959,7 @@ namespace Arction.LightningChartUltimate
                                 }
                                 if (doneS2)
                                 {
-                                    compositeList.Add(new FontStringAndBounds("  " + s2, Rectangle.Empty));
+                                    compositeList.Add(new FontStringAndBounds("_  " + s2, Rectangle.Empty));
                                 }
                                 foreach (Sector ser in m_viewPolar.m_listSectors)
                                 {
@@ -976,7 +976,7 @@ namespace Arction.LightningChartUltimate
                                 foreach (AxisPolar axis in m_viewPolar.m_listAxesPolar)
                                 {
                                     // Add axis title.
-                                    compositeList.Add(new FontStringAndBounds("  " + axis.m_title.m_strTitleText, Rectangle.Empty));
+                                    compositeList.Add(new FontStringAndBounds("_  " + axis.m_title.m_strTitleText, Rectangle.Empty));
 
                                     // Add own plots.
                                     List<SeriesBasePolar> allSeriesAtView = m_viewPolar.GetSeriessPolarAtAxis(axis);
