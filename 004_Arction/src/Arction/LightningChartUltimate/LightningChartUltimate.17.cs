@@ -534,12 +534,11 @@ namespace Arction.LightningChartUltimate
                 isRightSide = true;
                 break;
               case YAxisAutoPlacement.LeftThenRight:
-                // This side is decided by the index among all visible Y axes, not by the position
-                // within the segment.
-                isRightSide = axisIndex % 2 == 1;
+                // This side follows the alternation within the segment.
+                isRightSide = placeRight;
                 break;
               case YAxisAutoPlacement.RightThenLeft:
-                isRightSide = axisIndex % 2 == 0;
+                isRightSide = placeRight;
                 break;
               default:
                 isRightSide = false;
@@ -567,18 +566,18 @@ namespace Arction.LightningChartUltimate
             {
               // WPB and XPB total the left and right widths of each segment. The widest segment
               // later decides the margin.
-              axisLayout.m_listYAxisSegments[key].WPB += axisWidth;
+              axisLayout.m_listYAxisSegments[this.DFC(axisLayout, key)].WPB += axisWidth;
             }
             else if (yaxisAutoPlacement == YAxisAutoPlacement.AllRight)
             {
-              axisLayout.m_listYAxisSegments[key].XPB += axisWidth;
+              axisLayout.m_listYAxisSegments[this.DFC(axisLayout, key)].XPB += axisWidth;
             }
             else if (yaxisAutoPlacement == YAxisAutoPlacement.LeftThenRight || yaxisAutoPlacement == YAxisAutoPlacement.RightThenLeft)
             {
               if (placeRight)
-                axisLayout.m_listYAxisSegments[key].XPB += axisWidth;
+                axisLayout.m_listYAxisSegments[this.DFC(axisLayout, key)].XPB += axisWidth;
               else
-                axisLayout.m_listYAxisSegments[key].WPB += axisWidth;
+                axisLayout.m_listYAxisSegments[this.DFC(axisLayout, key)].WPB += axisWidth;
               placeRight = !placeRight;
             }
           }
@@ -977,7 +976,7 @@ namespace Arction.LightningChartUltimate
         // reserves 20 px.
         marginLeft = (int) Math.Max(leftSpace, leftLabelWidth / 2f);
         marginRight = (int) Math.Max(rightWidth, rightLabelWidth / 2f);
-        plotLeft = leftSpace - 1f;
+        plotLeft = (float) (marginLeft - 1);
       }
       else
       {
