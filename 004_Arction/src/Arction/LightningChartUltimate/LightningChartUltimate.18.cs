@@ -57,7 +57,7 @@ namespace Arction.LightningChartUltimate
             else
             {
                 ++iNumRightYAxis;
-                fRightYTotalWidth -= fAxisSegmentWidth;
+                fRightYTotalWidth += fAxisSegmentWidth;
                 AR += fAxisSegmentWidth;
                 if (fMaxAxisWidthRight < fAxisSegmentWidth)
                     fMaxAxisWidthRight = fAxisSegmentWidth;
@@ -696,12 +696,14 @@ namespace Arction.LightningChartUltimate
                     fX = rectFigure.Left;
                     if (bOuterBorder == true)
                         fX += fBorderWidth;
+                    alignmentHorizontal = Alignment.Far;
                 }
                 else if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Right)
                 {
                     fX = rectFigure.Left + rectFigure.Width;
                     if (bOuterBorder == true)
                         fX -= fBorderWidth;
+                    alignmentHorizontal = Alignment.Near;
                 }
                 else if (title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Center)
                 {
