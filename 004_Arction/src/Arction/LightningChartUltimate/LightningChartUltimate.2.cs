@@ -765,7 +765,7 @@ namespace Arction.LightningChartUltimate
                 WaterfallSeries3D waterfall = series as WaterfallSeries3D;
                 if (waterfall.m_wireframeStyle != 0)
                 {
-                    lines = CAC(x, y, width, height, gridWidth, gridHeight, waterfall.m_lineStyleWireframe, waterfall.m_wireframeStyle, steps, index, gridWidth, gridHeight, waterfall.m_palette.m_type == PaletteType.Gradient, reversed);
+                    lines = CAC(x, y, width, height, waterfall.m_lineStyleWireframe, waterfall.m_wireframeStyle, steps, index, gridWidth, gridHeight, waterfall.m_palette.m_type == PaletteType.Gradient, reversed);
                 }
             }
             else if (series is IntensitySeriesBase)
