@@ -23,7 +23,7 @@ namespace Arction.LightningChartUltimate
       horzAlignment = Alignment.Center;
       PointFloat pos = new PointFloat(title.K + title.M, title.L + title.O);
 
-      if (title.AB.X != double.NaN)
+      if (!double.IsNaN(title.AB.X))
       {
         // These start as the title's own axes. They are replaced by the owner's axes when the
         // title belongs to an XY series.
