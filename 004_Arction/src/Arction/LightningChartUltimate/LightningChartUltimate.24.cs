@@ -146,9 +146,12 @@ namespace Arction.LightningChartUltimate
 
 					m_rd.m_effect = m_rd.GetEffect(DirectX.DirectXEngine.EffectType.BlurLow, null);
 					// Returning inside the try still runs the finally block, so the surfaces are
-					// disposed; the back buffer is then not restored as the target.
+					// disposed; the back buffer is restored as the target before returning.
 					if(m_rd.m_effect == null)
+					{
+						m_rd.m_device.SetRenderTarget(0, origbackbuffer);
 						return;
+					}
 
 					// Rendering is switched back to the original back buffer before the blit, so
 					// the blurred copy lands on screen and not in its own source texture.
