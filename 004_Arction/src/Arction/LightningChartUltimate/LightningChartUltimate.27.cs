@@ -183,6 +183,10 @@ namespace Arction.LightningChartUltimate
 						int stepCount = FIC();
 						m_rd.GC = m_rd.EF((KB.JB)CL, new int[] { stepCount });
 						if (m_rd.GC == null) {
+							m_rd.SD.SetRenderTarget(0, layer.INB);
+							if (!m_rd.KD && !m_rd.LD && layer.INB != null) {
+								layer.INB.Dispose();
+							}
 							return;
 						}
 						targetSurface = intensityLayer.KNB.G.GetSurfaceLevel(0);
@@ -712,8 +716,7 @@ namespace Arction.LightningChartUltimate
 
 			bool wasEnabled = m_rd.EC;
 			// FF is turned off during merging and turned back on only if it was on before. The
-			// return taken when settings is null happens after FF(false), so FF is left off on
-			// that path.
+			// return taken when settings is null also turns FF back on when it was on before.
 			m_rd.FF(false);
 
 			U merged = null;
@@ -740,6 +743,9 @@ namespace Arction.LightningChartUltimate
 			}
 
 			if (settings == null) {
+				if (wasEnabled) {
+					m_rd.FF(true);
+				}
 				return;
 			}
 
