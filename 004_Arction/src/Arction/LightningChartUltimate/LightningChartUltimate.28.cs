@@ -650,6 +650,8 @@ namespace Arction.LightningChartUltimate
                     continue;
 
                 band.AVC(ref bDisposed);
+                if (bDisposed)
+                    continue;
 
                 {
                     Rectangle newViewRect;
