@@ -84,17 +84,17 @@ namespace Arction.LightningChartUltimate
 			{
 				case SurfaceWireframeType.Dots:
                     {
-                        // Height is shortened by half a sample so the dot rows, which sit at cell
-                        // centres, stay inside the grid. Plain dots never take a gradient, so
-                        // flipY is not passed on.
-                        return Extract3DDotsFromPoints(true, xOrigo, yOrigo, sampleSizeX, sampleSizeY, width, height - sampleSizeY / 2f, wireframeMode, tempLineStyle.m_color, palette, index, false, false);
+                        // Height is passed whole; the extractor's row bound keeps the dot rows,
+                        // which sit at cell centres, inside the grid. Plain dots never take a
+                        // gradient, so flipY is not passed on.
+                        return Extract3DDotsFromPoints(true, xOrigo, yOrigo, sampleSizeX, sampleSizeY, width, height, wireframeMode, tempLineStyle.m_color, palette, index, false, false);
                     }
 
 				case SurfaceWireframeType.DotsPaletted:
 					{
                         // Only this dots mode passes flipY on, as the paletteGradient flag of the
                         // extractor.
-                        return Extract3DDotsFromPoints(true, xOrigo, yOrigo, sampleSizeX, sampleSizeY, width, height - sampleSizeY / 2f, wireframeMode, tempLineStyle.m_color, palette, index, flipY, false);
+                        return Extract3DDotsFromPoints(true, xOrigo, yOrigo, sampleSizeX, sampleSizeY, width, height, wireframeMode, tempLineStyle.m_color, palette, index, flipY, false);
 					}
 
 				case SurfaceWireframeType.DotsSourcePointColored:
