@@ -380,9 +380,9 @@ namespace Arction.LightningChartUltimate
                     foreach(AxisY yAxis in m_viewXY.m_listYAxes)
                     {
                         // A separator entry is added for each Y axis, even one with no series. It
-                        // carries no object, and since it does not start with '_' the drawing
-                        // loops treat it as a series entry.
-                        legendEntries.Add(new A.EH("1------" + yAxis.m_title.m_strTitleText, Rectangle.Empty));
+                        // carries no object, and since it starts with '_' the drawing loops
+                        // treat it as a category header.
+                        legendEntries.Add(new A.EH("_1------" + yAxis.m_title.m_strTitleText, Rectangle.Empty));
                         IList<SeriesBaseXY> seriesCollection = m_viewXY.GetSeriesOfAxisY(yAxis);
                         foreach(SeriesBaseXY seriesXY in seriesCollection)
                         {
