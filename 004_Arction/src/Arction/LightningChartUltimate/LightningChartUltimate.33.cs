@@ -1230,8 +1230,8 @@ namespace Arction.LightningChartUltimate
                 else
                 {
                     int iStart = lineSeriesCoordinateSolveResult.MinIndex;
-                    // When iStart is the last index there is no following point. iPosY then stays
-                    // 0 and iPosX is left unchanged, unlike the matching fallback in the other
+                    // When iStart is the last index there is no following point, so the nearest
+                    // point's coordinates are used, as in the matching fallback in the other
                     // branch.
                     if (iStart < lineSeries.PointCount - 1)
                     {
@@ -1247,6 +1247,11 @@ namespace Arction.LightningChartUltimate
                         float fCoordDist = fMaxValue - fNearestPointX;
                         float fMaxCoordDist = fCoordBottom - fCoordTop;
                         iPosY = (int)(fCoordTop + ((iPosX - fNearestPointX) / fCoordDist * fMaxCoordDist));
+                    }
+                    else
+                    {
+                        iPosX = lineSeriesCoordinateSolveResult.NearestX;
+                        iPosY = MathRoutines.RoundToInt((lineSeriesCoordinateSolveResult.CoordTop + lineSeriesCoordinateSolveResult.CoordBottom) / 2);
                     }
                 }
             }
@@ -1334,7 +1339,7 @@ namespace Arction.LightningChartUltimate
                 // The rules match the single-series version, but low and high are interpolated
                 // separately so both ends of the bar follow the cursor. The out parameters are
                 // assigned on every path, including the path where iStart is the last index, where
-                // they keep the 0 set above.
+                // they fall back to the nearest point's coordinates.
                 if (iPosX == lineSeriesCoordinateSolveResult.NearestX)
                 {
                     //value snapped exactly to point, return target value without doing anything
@@ -1410,6 +1415,13 @@ namespace Arction.LightningChartUltimate
 
                         fMaxCoordDist = fCoordHigh2 - fCoordHigh1;
                         high = fCoordHigh1 + ((iPosX - fNearestPointX) / fCoordDist * fMaxCoordDist);
+                        return;
+                    }
+                    else
+                    {
+                        iPosX = lineSeriesCoordinateSolveResult.NearestX;
+                        low = lineSeriesCoordinateSolveResult.CoordBottom;
+                        high = lineSeriesCoordinateSolveResult.CoordTop;
                         return;
                     }
                 }
