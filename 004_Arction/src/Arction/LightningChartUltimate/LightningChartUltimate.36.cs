@@ -761,9 +761,9 @@ namespace Arction.LightningChartUltimate
 				}
 				int iYAxisSolveIndex = m_viewXY.m_listYAxes.IndexOf(series.DB);
 
-				// This reads m_axisLayout directly, even though m_axisLayout was null-checked
-				// above. In the Layered layout every series solves against index 0.
-				if (m_viewXY.m_axisLayout.m_YAxesLayout == YAxesLayout.Layered)
+				// This uses the layout resolved above, which defaults to Layered when
+				// m_axisLayout is null. In the Layered layout every series solves against index 0.
+				if (layout == YAxesLayout.Layered)
 				{
 					iYAxisSolveIndex = 0;
 				}
