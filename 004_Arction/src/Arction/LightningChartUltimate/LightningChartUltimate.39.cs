@@ -509,10 +509,10 @@ namespace Arction.LightningChartUltimate
                                 RectangleF shadowRect = new RectangleF(lineRect.Location, lineRect.Size);
                                 // With layer grouping, the text items are queued on the annotation
                                 // instead of being drawn immediately. Queued shadow items carry
-                                // the text color, not the shadow color.
+                                // the shadow color.
                                 if (aXY.m_bLayerGrouping)
                                 {
-                                    textItem = new A.GH(aXY, null, line, shadowPoint, font, aXY.m_textStyle.m_color, Alignment.Center,
+                                    textItem = new A.GH(aXY, null, line, shadowPoint, font, aXY.m_textStyle.m_shadow.m_color, Alignment.Center,
                                                   Alignment.Center, aXY.m_dAngle, ref shadowRect);
                                     textItem.M = alignmentOrigin;
                                     aXY.VD.Add(textItem);
@@ -534,7 +534,7 @@ namespace Arction.LightningChartUltimate
                                     PointFloat contrastPoint = new PointFloat(linePoint.X + offsetsX[direction], linePoint.Y + offsetsY[direction]);
                                     if (aXY.m_bLayerGrouping)
                                     {
-                                        textItem = new A.GH(aXY, null, line, contrastPoint, font, aXY.m_textStyle.m_color,
+                                        textItem = new A.GH(aXY, null, line, contrastPoint, font, aXY.m_textStyle.m_shadow.m_contrastColor,
                                                       Alignment.Center, Alignment.Center, aXY.m_dAngle, ref shadowRect);
                                         textItem.M = alignmentOrigin;
                                         aXY.VD.Add(textItem);
