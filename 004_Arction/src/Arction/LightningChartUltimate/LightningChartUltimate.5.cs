@@ -665,6 +665,8 @@ namespace Arction.LightningChartUltimate
                     if (!SaveToStream(stream, internalFormat, antialiasOptions))
                         return false;
 
+                    stream.Position = 0;
+
                     // The stream is closed only after Clipboard.SetImage has been called, because
                     // the image from Image.FromStream reads from that stream.
                     Image image = Image.FromStream(stream);
