@@ -212,8 +212,8 @@ namespace Arction.LightningChartUltimate
 			int markerSpace = iWidth - iButtonWidth * 2;
 			// When one page is larger than the whole range there is nothing to scroll, so the
 			// thumb is hidden. This also guards the division below against a range smaller than
-			// LargeChange, but not against a range of zero when LargeChange is zero.
-			if(scrollBar.m_ulLargeChange > scrollBar.m_ulMaximum - scrollBar.m_ulMinimum)
+			// LargeChange, and against a range of zero.
+			if(scrollBar.m_ulLargeChange > scrollBar.m_ulMaximum - scrollBar.m_ulMinimum || scrollBar.m_ulMaximum == scrollBar.m_ulMinimum)
 			{
 				bMarkerVisible = false;
 			}
@@ -607,9 +607,11 @@ namespace Arction.LightningChartUltimate
 				m_rd.LE += TYB;
 				WN = XE.B;
 				m_rd.XE();
-				// Note that this line runs even when m_renderOptions is null; it records the
-				// device type actually in use.
-				m_renderOptions.ZJB = m_renderOptions.m_deviceType;
+				// Records the device type actually in use when render options exist.
+				if (m_renderOptions != null)
+				{
+					m_renderOptions.ZJB = m_renderOptions.m_deviceType;
+				}
 			}
 			catch (SharpDX.SharpDXException)
 			{
