@@ -691,7 +691,7 @@ namespace Arction.LightningChartUltimate
 										lb3d.m_bShowCheckboxes, ref blinkingTexts);
 								}
 								// * Tone draw
-								else
+								else if (seriesArr[seriesCounter].ScaleAxis != null)
 								{
 									Series3D.SurfaceSeries3DBase surSeries = seriesArr[seriesCounter] as Series3D.SurfaceSeries3DBase;
 									string numberFormat;
