@@ -124,7 +124,11 @@ namespace Arction.LightningChartUltimate
 				if ( _s != null )
 				{
 					// create image
-					Image _image = Image.FromStream(_s);
+					Image _image;
+					using ( Image _loaded = Image.FromStream(_s) )
+					{
+						_image = new Bitmap(_loaded);
+					}
 					m_flashImageHandler = new FlashImageHandler((long)stopWatch.ElapsedMilliseconds, _image);
 
 					// A non-zero index makes EndUpdate skip its refresh and keeps the effect timer
@@ -338,6 +342,11 @@ namespace Arction.LightningChartUltimate
 		#region OnPropertyChangedViewPolar
 		private void OnPropertyChangedViewPolar(Arction.LightningChartUltimate.Views.ViewPolar.ViewPolar _val)
 		{
+			if ( _val == m_viewPolar )
+			{
+				return;
+			}
+
 			if ( m_viewPolar != null )
 			{
 				m_viewPolar.Dispose();
@@ -360,6 +369,11 @@ namespace Arction.LightningChartUltimate
 		#region OnPropertyChangedView3D
 		private void OnPropertyChangedView3D(Arction.LightningChartUltimate.Views.View3D.View3D _val)
 		{
+			if ( _val == m_view3D )
+			{
+				return;
+			}
+
 			if ( m_view3D != null )
 			{
 				m_view3D.Dispose();
@@ -383,6 +397,11 @@ namespace Arction.LightningChartUltimate
 		#region OnPropertyChangedViewPie3D
 		private void OnPropertyChangedViewPie3D(Arction.LightningChartUltimate.Views.ViewPie3D.ViewPie3D _val)
 		{
+			if ( _val == m_viewPie3D )
+			{
+				return;
+			}
+
 
 
 			if ( m_viewPie3D != null )
@@ -944,7 +963,7 @@ namespace Arction.LightningChartUltimate
 				{
 					try
 					{
-						if ( m_viewXY.m_listIntensityGridSeries.Count > 0 || m_viewXY.m_listIntensityMeshSeries.Count > 0 )
+						if ( (m_viewXY.m_listIntensityGridSeries.Count > 0 || m_viewXY.m_listIntensityMeshSeries.Count > 0) && m_fillBackground != null )
 						{
 							m_iGDIBackgroundArgb = m_fillBackground.m_color.ToArgb();
 						}
@@ -1136,6 +1155,16 @@ namespace Arction.LightningChartUltimate
 				if (m_rd.DirectXDevice.TestCooperativeLevel() != (SharpDX.Result)SharpDX.Direct3D9.ResultCode.Success)
 				{
 					TriggerDirectXReInit();
+
+					lock ( m_syncObject )
+					{
+						m_enumObjectState = ObjectState.Operable;
+						m_flashImageIndex = 0;
+					}
+					if ( m_bExportInProgress && ExportRenderingFinished != null )
+					{
+						ExportRenderingFinished();
+					}
 					return;
 				}
 
