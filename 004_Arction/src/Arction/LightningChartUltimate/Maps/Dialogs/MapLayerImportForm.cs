@@ -229,7 +229,7 @@ namespace Arction.LightningChartUltimate.Maps.Dialogs {
 									this.checkedListBoxItems.SetItemChecked(recordIndex, true);
 								}
 							}
-							else if (this.records[recordIndex].Names[fieldIndex] == field && this.records[recordIndex].Values[fieldIndex] != value) {
+							else if (this.records[recordIndex].Names[fieldIndex] == field && !values.Contains(this.records[recordIndex].Values[fieldIndex])) {
 								this.checkedListBoxItems.SetItemChecked(recordIndex, true);
 							}
 						}
