@@ -615,6 +615,10 @@ namespace Arction.LightningChartUltimate.Maps
 			for (int j = 0; j < recordsToSave.Count; j++)
 			{
 				int iRecord = recordsToSave[j];
+				if (iRecord >= m_listPolygonsSHP.Count)
+				{
+					continue;
+				}
 				System.Collections.Generic.List<string> values = new System.Collections.Generic.List<string>();
 				for (int k = 0; k < attributes.Count; k++)
 				{
@@ -624,8 +628,8 @@ namespace Arction.LightningChartUltimate.Maps
 					}
 				}
 				ShapefileReader.AreaItem item = new ShapefileReader.AreaItem();
-				// Assumes each index to save is valid both for the records and for
-				// m_listPolygonsSHP. These two line up only when no null shapes or deleted rows
+				// Assumes each index to save is valid for the records; indices beyond
+				// m_listPolygonsSHP are skipped above. These two line up only when no null shapes or deleted rows
 				// were dropped.
 				item.Name = records[iRecord].FieldValues[nameField];
 				item.FieldNames = fieldNames;
@@ -1040,9 +1044,9 @@ namespace Arction.LightningChartUltimate.Maps
 			// counts only the content that follows the header.
 			int iRecordStart = this.m_iCount16bitWords;
 			int iShapeType = this.ReadLittleEndianInt32();
-			// A null shape with zero content length gives a record with no parts; the caller drops
+			// A null shape gives a record with no parts; the caller drops
 			// it because iNumParts is 0.
-			if (iShapeType == 0 && header.ContentLength == 0)
+			if (iShapeType == 0)
 			{
 				return line;
 			}
@@ -1176,7 +1180,11 @@ namespace Arction.LightningChartUltimate.Maps
 				{
 					return; /* If this happens we have aberrant data */
 				}
-				// Null shapes (type 0) still read two doubles here.
+				// Null shapes (type 0) hold no coordinates and are skipped.
+				if (iShapeType == 0)
+				{
+					continue;
+				}
 				float fX = (float)this.ReadDouble();
 				float fY = (float)this.ReadDouble();
 				if (this.m_aLayerOffsets != null)
@@ -1224,7 +1232,7 @@ namespace Arction.LightningChartUltimate.Maps
 			polygon.vRecord = this.ReadRecordHeader();
 			polygon.bounding_areaRANGE = new double[4];
 			int iShapeType = this.ReadLittleEndianInt32();
-			if (iShapeType == 0 && polygon.vRecord.ContentLength == 0)
+			if (iShapeType == 0)
 			{
 				return polygon;
 			}
@@ -1352,7 +1360,7 @@ namespace Arction.LightningChartUltimate.Maps
 			}
 			m_iCount16bitWords = 0;
 			string sAttributeFileName = shapefileName.Substring(0, shapefileName.LastIndexOf(A.UH.B(8869))) + A.UH.B(22530);
-			m_binaryReader = new System.IO.BinaryReader(System.IO.File.Open(sAttributeFileName, System.IO.FileMode.Open));
+			m_binaryReader = new System.IO.BinaryReader(System.IO.File.Open(sAttributeFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite));
 			m_binaryReader.ReadByte();
 			m_binaryReader.ReadByte();
 			m_binaryReader.ReadByte();
