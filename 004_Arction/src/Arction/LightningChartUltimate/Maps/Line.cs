@@ -153,9 +153,9 @@ namespace Arction.LightningChartUltimate.Maps
                     int n;
                     this.m_aPaths[i] = new PointFloat[cnt];
                     int len = cnt * size * 2;
-                    b = (Byte[])new Byte[len];
-                    // Read may return fewer bytes than requested; the return value is not checked.
-                    reader.Read(b, 0, len);
+                    // ReadBytes keeps reading until len bytes arrive or the stream ends.
+                    b = reader.ReadBytes(len);
+                    if (b.Length < len) { throw new EndOfStreamException(); }
                     k = 0;
 
                     for (n = 0; n < cnt; n++)
