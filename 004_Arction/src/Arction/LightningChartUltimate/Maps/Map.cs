@@ -742,11 +742,12 @@ namespace Arction.LightningChartUltimate.Maps
 					newAspectRatioWH = _getLATAR(newAspectRatioWH, yCenter);
 				}
 
-				// With a ratio below 1, the height is derived from the width alone. For example,
+				// With a ratio below 1, the height is grown to cover the width first. For example,
 				// ratio 0.5 and width 10 give height 20.
 				if (newAspectRatioWH < 1)
 				{
-					yDist = xDist / newAspectRatioWH;
+					yDist = Math.Max(yDist, xDist / newAspectRatioWH);
+					xDist = yDist * newAspectRatioWH;
 				}
 				else
 				{
@@ -1037,11 +1038,12 @@ namespace Arction.LightningChartUltimate.Maps
                 return MapConverter.ConversionResult.InvalidLayerIndex;
             }
 
-            // A missing source file clears the target slot. Note this happens even for the append
-            // index.
+            // A missing source file clears the target slot. The append index has no slot to
+            // clear.
             if (!File.Exists(shpFilename))
             {
-                _removeLayer(targetLayerIndex);
+                if (targetLayerIndex < m_layers.Length)
+                    _removeLayer(targetLayerIndex);
                 return MapConverter.ConversionResult.SHPFileNotFound;
             }
 
@@ -1098,12 +1100,14 @@ namespace Arction.LightningChartUltimate.Maps
 
             if (!File.Exists(shpFilename))
             {
-                _removeLayer(targetLayerIndex);
+                if (targetLayerIndex < m_layers.Length)
+                    _removeLayer(targetLayerIndex);
                 return MapConverter.ConversionResult.SHPFileNotFound;
             }
             if (!File.Exists(configFile))
             {
-                _removeLayer(targetLayerIndex);
+                if (targetLayerIndex < m_layers.Length)
+                    _removeLayer(targetLayerIndex);
                 return MapConverter.ConversionResult.ConfigurationFileNotFound;
             }
 
@@ -1142,7 +1146,7 @@ namespace Arction.LightningChartUltimate.Maps
         /// <returns></returns>
         public MapConverter.ConversionResult ImportReplaceLayer(string shpFilename, int targetLayerIndex, string configFile)
         {
-            if (targetLayerIndex < 0 || m_layers.Length < targetLayerIndex)
+            if (targetLayerIndex < 0 || m_layers.Length <= targetLayerIndex)
             {
                 return MapConverter.ConversionResult.InvalidLayerIndex;
             }
@@ -1192,7 +1196,7 @@ namespace Arction.LightningChartUltimate.Maps
         /// <returns></returns>
         public MapConverter.ConversionResult ImportReplaceLayer(string shpFilename, int targetLayerIndex)
         {
-            if (targetLayerIndex < 0 || m_layers.Length < targetLayerIndex)
+            if (targetLayerIndex < 0 || m_layers.Length <= targetLayerIndex)
             {
                 return MapConverter.ConversionResult.InvalidLayerIndex;
             }
@@ -2685,10 +2689,11 @@ namespace Arction.LightningChartUltimate.Maps
 			}
 			set
 			{
-				// The value is clamped to the range from -1 to the last layer index.
+				// The value is clamped to the range from -1 to the last layer index when layers
+				// are loaded.
 				if (value < -1)
 					value = -1;
-				else if (m_layers.Length <= value)
+				else if (m_layers != null && m_layers.Length <= value)
 					value = m_layers.Length - 1;
 				m_iRenderIntensitySeriesBeforeLayerIndex = value;
 				m_bChanged = true;
