@@ -338,8 +338,8 @@ namespace Arction.WinForms.Charting.Maps
                             // Layer type
                             subreader.ReadToFollowing("Type");
                             // Case-insensitive parse; an unknown type name throws
-                            // ArgumentException, which the XmlException handler below does not
-                            // catch.
+                            // ArgumentException, which is reported below as a configuration
+                            // mismatch.
                             newLayers.layer_type = (MapLayer.LayerType)System.Enum.Parse(typeof(MapLayer.LayerType), subreader.ReadString(), true);
 
                             // Layer input coordinate character encoding
@@ -423,6 +423,16 @@ namespace Arction.WinForms.Charting.Maps
                 }
             }
             catch (XmlException ex)
+            {
+                map_conversion_result = ConversionResult.SHPConfigurationMismatch;
+                map_conversion_error = ex.ToString();
+            }
+            catch (ArgumentException ex)
+            {
+                map_conversion_result = ConversionResult.SHPConfigurationMismatch;
+                map_conversion_error = ex.ToString();
+            }
+            catch (FormatException ex)
             {
                 map_conversion_result = ConversionResult.SHPConfigurationMismatch;
                 map_conversion_error = ex.ToString();
@@ -776,8 +786,16 @@ namespace Arction.WinForms.Charting.Maps
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                map_conversion_result = ConversionResult.SHPConfigurationMismatch;
+                map_conversion_error = ex.Message;
+
+                // Report done
+                if (map_conversion_event != null)
+                {
+                    map_conversion_event(ConversionProgress.Done, 0);
+                }
             }
         }
 
@@ -1073,6 +1091,7 @@ namespace Arction.WinForms.Charting.Maps
                         // A file dialog is used to choose the new target path; the file does not
                         // have to exist beforehand.
                         saveFileDialog = new System.Windows.Forms.OpenFileDialog();
+                        saveFileDialog.CheckFileExists = false;
                         if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                         {
                             try
