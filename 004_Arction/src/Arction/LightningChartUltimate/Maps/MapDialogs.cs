@@ -139,7 +139,8 @@ namespace Arction.WinForms.Charting.Maps
 				// Setting SelectedIndex raises the change handlers, which fill the list and
 				// re-read the file with the chosen encoding. An empty combo box makes index 0
 				// throw.
-				cbElements.SelectedIndex = 0;
+				if (0 < cbElements.Items.Count)
+					cbElements.SelectedIndex = 0;
 				cbEncoding.SelectedIndex = 0;
 
 				m_bDataLoaded = true;
@@ -188,8 +189,9 @@ namespace Arction.WinForms.Charting.Maps
 			{
 				for (int i = 0; i < m_iElements; i++)
 				{
-					// Each record is assumed to hold at least m_iElement + 1 values.
-					lbElementDatas.Items.Add(m_vShapeItems[i].m_vValues[m_iElement].ToString());
+					// A record without a value at m_iElement adds no row.
+					if (m_iElement < m_vShapeItems[i].m_vValues.Count)
+						lbElementDatas.Items.Add(m_vShapeItems[i].m_vValues[m_iElement].ToString());
 				}
 			}
 		}
@@ -472,9 +474,9 @@ namespace Arction.WinForms.Charting.Maps
 
 		private void SetFill(Fill value)
 		{
-			// The previous fill is disposed before it is replaced. A caller that passes in the
-			// current fill gets a disposed object back.
-			if (m_fillArea != null)
+			// The previous fill is disposed before it is replaced, unless it is the same object
+			// being assigned again.
+			if (m_fillArea != null && m_fillArea != value)
 				m_fillArea.Dispose();
 
 			m_fillArea = value;
