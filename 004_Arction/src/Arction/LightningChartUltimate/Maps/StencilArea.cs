@@ -347,9 +347,11 @@ namespace Arction.LightningChartUltimate.Maps
         /// </summary>
         public void ClearData()
         {
-            // Only the layer index list is cleared here; geometry built earlier stays in place
-            // until the next rebuild.
+            // The layer index list and the added polygons are cleared here; geometry built earlier
+            // stays in place until the next rebuild.
             m_listMapLayers.Clear();
+            m_listProjectedStencilAreaPoints.Clear();
+            m_listIgnoreStencilHoles.Clear();
         }
 
         /// <summary>
