@@ -606,6 +606,12 @@ namespace Arction.LightningChartUltimate.Maps
 					// A callback is dropped when the tile was cancelled, or when its request is no
 					// longer the current one. Comparing context.Request with m_request catches
 					// responses to requests that a newer RequestFrom… call has already replaced.
+					if(m_request != null && context.Request != m_request)
+					{
+						// The response belongs to an older request. The current request and its
+						// state are left untouched.
+						return;
+					}
 					if(m_request == null || m_bAbort || context.Request != m_request || m_status == RequestStatus.Aborted || m_status == RequestStatus.Aborting)
 					{
 						m_status = RequestStatus.Aborted;
@@ -687,7 +693,10 @@ namespace Arction.LightningChartUltimate.Maps
 						// The previous image is disposed before it is replaced. m_ImageSync is
 						// already held, so the non-locking variant is used.
 						CleanupImage(false);
-						m_image= System.Drawing.Image.FromStream(responseStream); 
+						using(System.Drawing.Image decodedImage= System.Drawing.Image.FromStream(responseStream))
+						{
+							m_image= new System.Drawing.Bitmap(decodedImage);
+						}
 						m_bImageIsValid= true;
 
 						response.Close();
