@@ -248,7 +248,10 @@ namespace Arction.LightningChartUltimate.Maps
                         if (stream != null)
                         {
                             tile.UpdateRootImageThred(false);
-                            tile.image = Image.FromStream(stream);
+                            using (Image decoded = Image.FromStream(stream))
+                            {
+                                tile.image = new Bitmap(decoded);
+                            }
                             tile.imageOfHigherZoomAvailable = true;
                             stream.Close();
                             return true;
