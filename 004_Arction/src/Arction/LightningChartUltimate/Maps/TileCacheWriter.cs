@@ -408,11 +408,11 @@ namespace Arction.LightningChartUltimate.Maps
 
             List<Tile> tasksToDownload = new List<Tile>(numTasksToDownload);
 
-            while (writeThreadContinue)
+            while (writeThreadContinue && m_tileFetchThread == Thread.CurrentThread)
             {
                 m_mreContinue.WaitOne();
 
-                if (!writeThreadContinue)
+                if (!writeThreadContinue || m_tileFetchThread != Thread.CurrentThread)
                     return;
 
                 // The event is reset after waking up, so the next batch waits for an explicit Set
@@ -538,8 +538,8 @@ namespace Arction.LightningChartUltimate.Maps
             {
                 lock (tile.locker)
                 {
-                    // After a write error, cachedWriteFile equals the folder and all later saves
-                    // are skipped until a write succeeds.
+                    // cachedWriteFile is cleared after a write error, so later saves are still
+                    // attempted.
                     if (tile.image != null && cachedWriteFile != cacheWriteFolder)
                     {
                         const int MAX_ATTEMPTS = 20;
@@ -605,7 +605,7 @@ namespace Arction.LightningChartUltimate.Maps
             }
             catch (Exception)
             {
-                cachedWriteFile = cacheWriteFolder;
+                cachedWriteFile = null;
             }
             finally
             {
