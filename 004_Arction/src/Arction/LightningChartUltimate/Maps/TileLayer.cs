@@ -358,6 +358,7 @@ namespace Arction.LightningChartUltimate.Maps
 			if (m_bDisposed)
 				return;
 			m_bDisposed = true;
+			AppDomain.CurrentDomain.UnhandledException -= CurrentDomain_UnhandledException;
 
 			try
 			{
@@ -450,6 +451,7 @@ namespace Arction.LightningChartUltimate.Maps
 		{
 			//http://support.microsoft.com/kb/q313981/
 			System.Net.ServicePointManager.DefaultConnectionLimit = 50;
+			AppDomain.CurrentDomain.UnhandledException -= CurrentDomain_UnhandledException;
 			AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 
 			// One tile service per processor minus one, capped by
@@ -1573,7 +1575,7 @@ namespace Arction.LightningChartUltimate.Maps
 				// Missing tiles are queued again here, except for a forbidden service and, for
 				// real-time weather layers, when some tiles were already drawn, since the refresh
 				// timer handles those.
-				if ((!bAllDrawSucceeded && 0 < tilesPreloaded) || (0 < tilesToFetchLaterOnList.Count && m_refreshLogic != RefreshLogics.ServiceForbidden && (tilesPreloaded == 0 || !isFenteToable)))
+				if (0 < tilesToFetchLaterOnList.Count && m_refreshLogic != RefreshLogics.ServiceForbidden && (tilesPreloaded == 0 || !isFenteToable))
 				{
 					foreach (TileService ts in m_tileservices)
 					{
@@ -1766,11 +1768,12 @@ namespace Arction.LightningChartUltimate.Maps
 
 		internal void DeliverSharedTimerReFetch()
 		{
+			System.Collections.Hashtable fetchedTiles = m_fetchedTiles;
 			bool bLocked = false;
 			try
 			{
-				System.Threading.Monitor.Enter(m_objFetching, ref bLocked);
-				foreach (System.Collections.DictionaryEntry item in m_fetchedTiles)
+				System.Threading.Monitor.Enter(fetchedTiles, ref bLocked);
+				foreach (System.Collections.DictionaryEntry item in fetchedTiles)
 				{
 					Tile t = item.Value as Tile;
 					if (t != null)
@@ -1780,7 +1783,7 @@ namespace Arction.LightningChartUltimate.Maps
 			finally
 			{
 				if (bLocked)
-					System.Threading.Monitor.Exit(m_objFetching);
+					System.Threading.Monitor.Exit(fetchedTiles);
 			}
 		}
 
