@@ -86,9 +86,9 @@ namespace Arction.LightningChartUltimate
         [OnDeserialized]
         protected void OnDeserialized(StreamingContext context)
         {
-            // ownerScrollBar is not serialized, so it and the shape owners are rebuilt here after
-            // the object graph is read.
-            this.SetSubNodeOwners(this);
+            // ownerScrollBar is not serialized; it is rebuilt when the owner calls SetSubNodeOwners.
+            // The shape owners are rebuilt here after the object graph is read.
+            this.m_buttonShape.SetSubNodeOwners(this);
         }
 
         /// <summary>
@@ -459,11 +459,11 @@ namespace Arction.LightningChartUltimate
             set
             {
                 // Values below 1 are clamped to 1. With auto size on, the button width is taken
-                // from the bar's width and m_iWidth is only remembered.
+                // from the bar's height and m_iWidth is only remembered.
                 if (value < 1) value = 1;
                 this.m_iWidth = value;
 
-                if (this.m_bAutoSize) this.m_buttonShape.m_fWidth = ownerScrollBar.m_size.Width;
+                if (this.m_bAutoSize) this.m_buttonShape.m_fWidth = ownerScrollBar.m_size.Height;
                 else this.m_buttonShape.m_fWidth = this.m_iWidth;
 
                 ChildPropertyChanged(this, this, 0u, "");
