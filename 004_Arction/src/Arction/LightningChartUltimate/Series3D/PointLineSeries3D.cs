@@ -533,7 +533,7 @@ namespace Arction.LightningChartUltimate.Series3D
                     if (m_bMultiColorLine)
                     {
                         //Make sure that internal colors array is initialized and its size is equal to points array.
-                        if (m_aColors == null)
+                        if (m_aColors == null || m_aColors.Length != m_iPointsInArray)
                             UpdateInternalArrays();
                         m_lineGraphics = m_eventSportal.m_rd.DG(points, false, m_lineStyle, m_aColors);
                     }
@@ -1005,7 +1005,7 @@ namespace Arction.LightningChartUltimate.Series3D
             {
                 // In pixel mode a material colour change recolours the existing vertices in place,
                 // so a full rebuild is not needed.
-                if (m_pointOptimization == PointsRenderOptimization3D.Pixels)
+                if (m_pointOptimization == PointsRenderOptimization3D.Pixels && !m_bIndividualPointColors)
                 {
                     //Modify point visual appearance
                     if (m_pointGraphics != null && m_pointGraphics.C != null && 0 < m_pointGraphics.C.Length)
@@ -1033,8 +1033,9 @@ namespace Arction.LightningChartUltimate.Series3D
         {
             bool changed = base.SetSubNodeOwners(ownerNode);
 
-            // The line style's owner is not re-linked here, only the point style and title.
+            // The point style, line style and title owners are re-linked here.
             changed |= m_pointStyle.SetSubNodeOwners(this);
+            changed |= m_lineStyle.SetSubNodeOwners(this);
             changed |= m_title.SetSubNodeOwners(this);
 
             return changed;
