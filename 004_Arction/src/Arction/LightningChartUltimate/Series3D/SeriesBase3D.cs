@@ -851,10 +851,11 @@ namespace Arction.LightningChartUltimate.Series3D
             double returnedValue = double.NaN;
             try
             {
-                // Commas are turned into dots before ParseNumber sees the string, so "2,5" is
-                // passed as "2.5". ParseNumber sets the result through its out parameter, so NaN
-                // comes back only when an exception is thrown, such as for a null string.
-                doubleString = doubleString.Replace(',', '.');
+                // Unless comma is the thousand separator, commas are turned into dots before
+                // ParseNumber sees the string, so "2,5" is passed as "2.5". ParseNumber sets the
+                // result through its out parameter, so NaN comes back only when an exception is
+                // thrown, such as for a null string.
+                if (thousandSeparator != ',') doubleString = doubleString.Replace(',', '.');
                 ChartTools.ParseNumber(doubleString, thousandSeparator, out returnedValue);
             }
             catch
