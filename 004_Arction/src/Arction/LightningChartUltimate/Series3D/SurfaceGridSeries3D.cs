@@ -276,13 +276,13 @@ namespace Arction.LightningChartUltimate.Series3D
 							// Corners 0 and 2 read m_data, which already holds the shifted values,
 							// at column sizeX - 2.
 							gridDataInEfficientForm.B[vertexArraySize].C.Y = (float)v3d.ConvertSeriesValueTo3DWorldCoord(this, 0, m_data[counter, z].Y, 0).Y;
-							gridDataInEfficientForm.B[vertexArraySize + 1].C.Y = tmpArray3D[0][z].Y;
+							gridDataInEfficientForm.B[vertexArraySize + 1].C.Y = z < newSize ? tmpArray3D[0][z].Y : (float)v3d.ConvertSeriesValueTo3DWorldCoord(this, 0, m_data[sizeX - 1, z].Y, 0).Y;
 							gridDataInEfficientForm.B[vertexArraySize + 2].C.Y = (float)v3d.ConvertSeriesValueTo3DWorldCoord(this, 0, m_data[counter, z + 1].Y, 0).Y;
 							// Vertices 3 and 4 share corners with 2 and 1, so they repeat those
 							// heights.
 							gridDataInEfficientForm.B[vertexArraySize + 3].C.Y = gridDataInEfficientForm.B[vertexArraySize + 2].C.Y;
 							gridDataInEfficientForm.B[vertexArraySize + 4].C.Y = gridDataInEfficientForm.B[vertexArraySize + 1].C.Y;
-							gridDataInEfficientForm.B[vertexArraySize + 5].C.Y = tmpArray3D[0][z + 1].Y;
+							gridDataInEfficientForm.B[vertexArraySize + 5].C.Y = z + 1 < newSize ? tmpArray3D[0][z + 1].Y : (float)v3d.ConvertSeriesValueTo3DWorldCoord(this, 0, m_data[sizeX - 1, z + 1].Y, 0).Y;
 						}
 
 						if(!m_bSuppressLighting)
@@ -465,10 +465,10 @@ namespace Arction.LightningChartUltimate.Series3D
 							// 3 and 5 take the new row.
 							gridDataInEfficientForm.B[vertexArraySize2].C.Y = (float)v3d.ConvertSeriesValueTo3DWorldCoord(this, 0, m_data[x, counter].Y, 0).Y;
 							gridDataInEfficientForm.B[vertexArraySize2 + 1].C.Y = (float)v3d.ConvertSeriesValueTo3DWorldCoord(this, 0, m_data[x + 1, counter].Y, 0).Y;
-							gridDataInEfficientForm.B[vertexArraySize2 + 2].C.Y = tmpArray3D[x][0].Y;
-							gridDataInEfficientForm.B[vertexArraySize2 + 3].C.Y = tmpArray3D[x][0].Y;
+							gridDataInEfficientForm.B[vertexArraySize2 + 2].C.Y = x < newSize ? tmpArray3D[x][0].Y : (float)v3d.ConvertSeriesValueTo3DWorldCoord(this, 0, m_data[x, sizeZ - 1].Y, 0).Y;
+							gridDataInEfficientForm.B[vertexArraySize2 + 3].C.Y = gridDataInEfficientForm.B[vertexArraySize2 + 2].C.Y;
 							gridDataInEfficientForm.B[vertexArraySize2 + 4].C.Y = gridDataInEfficientForm.B[vertexArraySize2 + 1].C.Y;
-							gridDataInEfficientForm.B[vertexArraySize2 + 5].C.Y = tmpArray3D[x + 1][0].Y;
+							gridDataInEfficientForm.B[vertexArraySize2 + 5].C.Y = x + 1 < newSize ? tmpArray3D[x + 1][0].Y : (float)v3d.ConvertSeriesValueTo3DWorldCoord(this, 0, m_data[x + 1, sizeZ - 1].Y, 0).Y;
 						}
 
 						if(!m_bSuppressLighting)
