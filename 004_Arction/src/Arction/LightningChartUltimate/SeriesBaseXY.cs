@@ -659,7 +659,7 @@ namespace Arction.WinForms.Charting
 			{
 				// A hidden series is never reported as highlighted, even when the highlight flag
 				// is set.
-				return (m_bHighlight && m_bVisible) ? true : false;
+				return ((m_bHighlight || m_bPermanentHighlight) && m_bVisible) ? true : false;
 			}
 
 			/// <summary>
