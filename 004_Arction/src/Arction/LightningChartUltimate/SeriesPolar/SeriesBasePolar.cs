@@ -283,7 +283,7 @@ namespace Arction.LightningChartUltimate.SeriesPolar
 		/// <returns>True if the series is highlighted and visible.</returns>
 		public virtual bool IsHighlighted()
 		{
-			return WZ && m_bVisible;
+			return ZZ && m_bVisible;
 		}
 
 		/// <summary>
@@ -787,9 +787,9 @@ namespace Arction.LightningChartUltimate.SeriesPolar
 
 			XF = true;
 
-			// The axis is re-resolved when the owner changes or no axis is set. Because && binds
-			// tighter than ||, a null EB forces this even when the index is -1.
-			if (m_iAssignPolarAxisIndex >= 0 && icnTemp != A || EB == null)
+			// The axis is re-resolved when the owner changes or no axis is set, unless the index
+			// is -1, which means the series has no axis.
+			if (m_iAssignPolarAxisIndex >= 0 && (icnTemp != A || EB == null))
 			{
 				if (B == null)
 					return false;
