@@ -458,6 +458,8 @@ namespace Arction.WinForms.Charting.SeriesXY
 				else
 					m_aPoints = new HighLowSeriesPoint[0];
 				m_iPointCount = 0;
+				if(value == null || value.Length == 0)
+					Clear();
 
 				AddValues(value, false);
 				ChildPropertyChanged(this, this, (uint)PropertyFlags.ChartAppearance, "");
