@@ -699,6 +699,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
 		/// Band moved by mouse.
 		/// </summary>
 		[Description("Moved by mouse.")]
+		[field: NonSerialized]
 		public virtual event MouseEventHandler MovedByMouse;
 
 		/// <summary>
@@ -1196,8 +1197,8 @@ namespace Arction.LightningChartUltimate.SeriesXY
 							float fEndMouseCoord = m_xAxis.ValueToCoord(m_dValueEndBeforeDrag);
 							double dXCoordBegin = 0;
 							double dXCoordEnd = 0;
-							// If either coordinate cannot be converted, both new values stay at
-							// Double.MinValue and SetValues below receives them as they are.
+							// If either coordinate cannot be converted, the band keeps its
+							// current values.
 							if (m_xAxis.CoordToValue((int) fBeginMouseCoord + iMoveX, out dXCoordBegin, false) &&
 								m_xAxis.CoordToValue((int) fEndMouseCoord + iMoveX, out dXCoordEnd, false))
 							{
@@ -1265,6 +1266,11 @@ namespace Arction.LightningChartUltimate.SeriesXY
 									dNewBegin = dXCoordBegin;
 									dNewEnd = dXCoordEnd;
 								}
+							}
+							else
+							{
+								dNewBegin = m_dValueBegin;
+								dNewEnd = m_dValueEnd;
 							}
 						}
 					}
