@@ -28,6 +28,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
 		/// Guards every replacement of m_aValues in the setter and the add, set, delete and clear
 		/// methods so that writers on different threads do not lose each other's changes.
 		/// </summary>
+		[NonSerialized]
 		protected object m_lockValues = new object();
 
 		#endregion
@@ -518,6 +519,11 @@ namespace Arction.LightningChartUltimate.SeriesXY
 		[OnDeserialized()]
 		protected void OnDeserialized(StreamingContext context)
 		{
+			if (m_lockValues == null)
+			{
+				m_lockValues = new object();
+			}
+
 			// Fields marked NonSerialized come back null after deserialization, so the per-render
 			// lists are recreated here before anything uses them.
 			if (m_listBarRectangles == null)
