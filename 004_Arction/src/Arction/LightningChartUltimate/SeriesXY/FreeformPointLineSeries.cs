@@ -153,6 +153,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
             lock (m_lockDataPoints)
             {
                 m_aPoints = A;
+                m_iIndexOfFirstPointInArray = 0;
                 if (m_aPoints != null)
                 {
                     m_iDataPointCount = m_aPoints.Length;
@@ -287,13 +288,13 @@ namespace Arction.LightningChartUltimate.SeriesXY
                 // Otherwise it is the last stored point.
                 if (m_iIndexOfFirstPointInArray == 0)
                 {
-                    res.X = m_aPoints[m_iDataPointCount - 1].X;
-                    res.Y = m_aPoints[m_iDataPointCount - 1].Y;
+                    res.X = (m_pointsType == Arction.LightningChartUltimate.PointsType.Points) ? m_aPoints[m_iDataPointCount - 1].X : m_aPointsWithErrors[m_iDataPointCount - 1].X;
+                    res.Y = (m_pointsType == Arction.LightningChartUltimate.PointsType.Points) ? m_aPoints[m_iDataPointCount - 1].Y : m_aPointsWithErrors[m_iDataPointCount - 1].Y;
                 }
                 else
                 {
-                    res.X = m_aPoints[m_iIndexOfFirstPointInArray - 1].X;
-                    res.Y = m_aPoints[m_iIndexOfFirstPointInArray - 1].Y;
+                    res.X = (m_pointsType == Arction.LightningChartUltimate.PointsType.Points) ? m_aPoints[m_iIndexOfFirstPointInArray - 1].X : m_aPointsWithErrors[m_iIndexOfFirstPointInArray - 1].X;
+                    res.Y = (m_pointsType == Arction.LightningChartUltimate.PointsType.Points) ? m_aPoints[m_iIndexOfFirstPointInArray - 1].Y : m_aPointsWithErrors[m_iIndexOfFirstPointInArray - 1].Y;
                 }
             }
 
@@ -433,24 +434,24 @@ namespace Arction.LightningChartUltimate.SeriesXY
                             if (m_pointsType == Arction.LightningChartUltimate.PointsType.Points)
                             {
                                 // Limiting is being turned on. The data is contiguous, so the
-                                // newest PointCountLimit entries at the array end are kept. For
-                                // example, 250 slots and limit 100 copies from index 150.
-                                Array.Copy(m_aPoints, iTotalPointCount - m_iPointCountLimit, aResultPoints, 0, m_iPointCountLimit);
+                                // newest stored points, up to PointCountLimit, are kept. For
+                                // example, 250 stored points and limit 100 copies from index 150.
+                                Array.Copy(m_aPoints, Math.Max(m_iDataPointCount - m_iPointCountLimit, 0), aResultPoints, 0, Math.Min(m_iDataPointCount, m_iPointCountLimit));
                             }
                             else
                             {
-                                Array.Copy(m_aPointsWithErrors, iTotalPointCount - m_iPointCountLimit, aResultPointsWithErrors, 0, m_iPointCountLimit);
+                                Array.Copy(m_aPointsWithErrors, Math.Max(m_iDataPointCount - m_iPointCountLimit, 0), aResultPointsWithErrors, 0, Math.Min(m_iDataPointCount, m_iPointCountLimit));
                             }
                         }
                         else if ((m_iIndexOfFirstPointInArray == 0) && (m_iDataPointCount < iTotalPointCount))
                         {
                             if (m_pointsType == Arction.LightningChartUltimate.PointsType.Points)
                             {
-                                Array.Copy(m_aPoints, m_iDataPointCount - m_iPointCountLimit, aResultPoints, 0, m_iPointCountLimit);
+                                Array.Copy(m_aPoints, Math.Max(m_iDataPointCount - m_iPointCountLimit, 0), aResultPoints, 0, Math.Min(m_iDataPointCount, m_iPointCountLimit));
                             }
                             else
                             {
-                                Array.Copy(m_aPointsWithErrors, m_iDataPointCount - m_iPointCountLimit, aResultPointsWithErrors, 0, m_iPointCountLimit);
+                                Array.Copy(m_aPointsWithErrors, Math.Max(m_iDataPointCount - m_iPointCountLimit, 0), aResultPointsWithErrors, 0, Math.Min(m_iDataPointCount, m_iPointCountLimit));
                             }
                         }
                         else
@@ -508,7 +509,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
                         m_iIndexOfFirstPointInArray = 0;
 
                         //reset buffer end
-                        m_iDataPointCount = m_iPointCountLimit;
+                        m_iDataPointCount = Math.Min(m_iDataPointCount, m_iPointCountLimit);
                         // Only one of the two arrays was allocated, matching m_pointsType. The
                         // other type's array becomes null here.
                         m_aPoints = aResultPoints;
@@ -791,6 +792,11 @@ namespace Arction.LightningChartUltimate.SeriesXY
                 }
                 else
                 {
+                    if (m_aPoints == null)
+                    {
+                        m_aPoints = new SeriesPoint[0];
+                    }
+
                     //no point limit, resize data array if bigger than current capacity
                     if (m_iDataPointCount + points.Length > m_aPoints.Length)
                     {
@@ -949,7 +955,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
                         {
                             // The error-point array may still be null here after the type was
                             // switched. It is created before the copy writes into it.
-                            m_aPointsWithErrors = new SeriesErrorPoint[iSubCount];
+                            m_aPointsWithErrors = new SeriesErrorPoint[m_iPointCountLimit];
                         }
                         Array.Copy(points, 0, m_aPointsWithErrors, iSubTag, iSubCount);
                         m_iDataPointCount += iSubCount;
@@ -2183,6 +2189,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
 
                 //partial min-max's of each thread
                 m_aThreadStats = new LineSeriesStat[iThreadCount];
+                PointProcessingTask[] aTasks = new PointProcessingTask[iThreadCount];
 
                 //thread init												
                 System.Threading.Thread[] aThreads;
@@ -2217,11 +2224,14 @@ namespace Arction.LightningChartUltimate.SeriesXY
                     //points of current thread
                     tmp.Points = aPoints;
                     //Stat
-                    tmp.Stat = m_aThreadStats[iThread];
+                    tmp.Stat = new LineSeriesStat();
                     tmp.Stat.VisibleXMax = double.MinValue;
                     tmp.Stat.VisibleXMin = double.MaxValue;
                     tmp.Stat.XMin = double.MaxValue;
                     tmp.Stat.XMax = double.MinValue;
+                    tmp.Stat.VisibleYMin = double.MaxValue;
+                    tmp.Stat.VisibleYMax = double.MinValue;
+                    aTasks[iThread] = tmp;
                     //loop
                     tmp.StartIndex = iStartIndex + aSub[iThread].StartIndex; //array dependent index
                     tmp.Count = aSub[iThread].Count;
@@ -2260,6 +2270,8 @@ namespace Arction.LightningChartUltimate.SeriesXY
                     {
                         aThreads[i].Join();
                     }
+
+                    m_aThreadStats[i] = aTasks[i].Stat;
 
                     //data range
                     if (m_aThreadStats[i].XMin < m_stat.XMin)
@@ -2413,23 +2425,23 @@ namespace Arction.LightningChartUltimate.SeriesXY
                 tmp.Points[tmp.TargetIndex + i].Y = fY;
 
                 //min max x
-                if (tmpXValue < m_stat.XMin)
+                if (tmpXValue < tmp.Stat.XMin)
                 {
-                    m_stat.XMin = tmpXValue;
+                    tmp.Stat.XMin = tmpXValue;
                 }
-                if (tmpXValue > m_stat.XMax)
+                if (tmpXValue > tmp.Stat.XMax)
                 {
-                    m_stat.XMax = tmpXValue;
+                    tmp.Stat.XMax = tmpXValue;
                 }
 
                 //min max y
-                if (dValueY < m_stat.VisibleYMin)
+                if (dValueY < tmp.Stat.VisibleYMin)
                 {
-                    m_stat.VisibleYMin = dValueY;
+                    tmp.Stat.VisibleYMin = dValueY;
                 }
-                if (dValueY > m_stat.VisibleYMax)
+                if (dValueY > tmp.Stat.VisibleYMax)
                 {
-                    m_stat.VisibleYMax = dValueY;
+                    tmp.Stat.VisibleYMax = dValueY;
                 }
             }
 
@@ -2596,8 +2608,8 @@ namespace Arction.LightningChartUltimate.SeriesXY
                         // On a logarithmic axis, the bar length is the pixel difference between
                         // the shifted value and the point, because equal value steps do not give
                         // equal pixel steps.
-                        aPoints[iCachedPointCount].ErrorXMinus = tmp - (float)(dRight - (m_axisXBottom.JUB(m_aPointsWithErrors[iRealIndex].X + m_aPointsWithErrors[iRealIndex].ErrorXMinus) - dAjustedXMin) * (dWidth - 1) / (dAjustedXMax - dAjustedXMin));
-                        aPoints[iCachedPointCount].ErrorXPlus = (float)(dRight - (m_axisXBottom.JUB(m_aPointsWithErrors[iRealIndex].X - m_aPointsWithErrors[iRealIndex].ErrorXPlus) - dAjustedXMin) * (dWidth - 1) / (dAjustedXMax - dAjustedXMin)) - tmp;
+                        aPoints[iCachedPointCount].ErrorXMinus = tmp - (float)(dRight - (m_axisXBottom.JUB(m_aPointsWithErrors[iRealIndex].X - m_aPointsWithErrors[iRealIndex].ErrorXMinus) - dAjustedXMin) * (dWidth - 1) / (dAjustedXMax - dAjustedXMin));
+                        aPoints[iCachedPointCount].ErrorXPlus = (float)(dRight - (m_axisXBottom.JUB(m_aPointsWithErrors[iRealIndex].X + m_aPointsWithErrors[iRealIndex].ErrorXPlus) - dAjustedXMin) * (dWidth - 1) / (dAjustedXMax - dAjustedXMin)) - tmp;
                     }
                     else
                     {
