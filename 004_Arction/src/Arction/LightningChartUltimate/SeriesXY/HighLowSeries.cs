@@ -307,7 +307,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
         /// </summary>
         internal void AddValues(HighLowSeriesPoint[] values, bool allowResize)
         {
-            if (values == null || values.Length == 0) return;
+            if (values == null || (values.Length == 0 && allowResize)) return;
 
             // lockTaken lets the finally block release the monitor only if Enter actually acquired
             // it.
@@ -682,7 +682,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
                 // The count is reset before appending, so the new array holds exactly the given
                 // points starting at index 0.
                 m_nPoints = 0;
-                AddValues(value, false);
+                AddValues(value ?? new HighLowSeriesPoint[0], false);
 
                 ChildPropertyChanged(this, this, 32u, "");
 
