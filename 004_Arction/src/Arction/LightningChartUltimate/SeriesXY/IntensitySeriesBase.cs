@@ -199,8 +199,8 @@ namespace Arction.LightningChartUltimate.SeriesXY
 
                 // Page 1 uses the range shifted up by its own width, the same shift applied in the
                 // mouse trace. Example: range 0..10 is drawn as 10..20.
-                double h = this.DB.m_dMaximum - this.DB.m_dMinimum;
-                A.U[] contourLines = CreateContourLines(this.DB.m_dMinimum + h, this.DB.m_dMaximum + h, values_segment_top, values_segment_height);
+                double h = this.CB.m_dMaximum - this.CB.m_dMinimum;
+                A.U[] contourLines = CreateContourLines(this.CB.m_dMinimum + h, this.CB.m_dMaximum + h, values_segment_top, values_segment_height);
                 if (contourLines != null)
                     CGB = contourLines;
 
@@ -208,7 +208,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
                     this.m_wireframeType == SurfaceWireframeType.DotsPaletted)
                 {
                     PointFloat[,] points = this.B.m_viewXY.UWB(this.m_data,
-                    values_segment_top, values_segment_height, this.DB.m_dMinimum + h, this.DB.m_dMaximum + h, this.CB, this.DB);
+                    values_segment_top, values_segment_height, this.CB.m_dMinimum + h, this.CB.m_dMaximum + h, this.CB, this.DB);
                     this.AGB = CreateWireframe(points, this.m_data.GetLength(0), this.m_data.GetLength(1), null);
                 }
             }
@@ -2488,6 +2488,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
             bool success = true;
 
             List<IntensityPoint> points = new List<IntensityPoint>();
+            int sizeX = 0, sizeY = 0;
 
             char csvSeparatorPrimary, csvSeparatorSecondary;
 
@@ -2503,15 +2504,15 @@ namespace Arction.LightningChartUltimate.SeriesXY
                         return false;
 
                     // Each header field keeps only the text between its first two characters and
-                    // its last one, which must parse as an integer. The sizes are assigned here,
+                    // its last one, which must parse as an integer. The sizes are read here,
                     // before the point count is checked.
                     string temp = substrings[0].Substring(2);
                     temp = temp.Remove(temp.Length - 1);
-                    m_iSizeX = Int32.Parse(temp);
+                    sizeX = Int32.Parse(temp);
 
                     temp = substrings[1].Substring(2);
                     temp = temp.Remove(temp.Length - 1);
-                    m_iSizeY = Int32.Parse(temp);
+                    sizeY = Int32.Parse(temp);
 
                     line = sr.ReadLine();
                     while (line != null)
@@ -2548,15 +2549,15 @@ namespace Arction.LightningChartUltimate.SeriesXY
             {
                 // The number of rows must match the declared sizes exactly. Rows fill the grid row
                 // by row, x varying fastest.
-                if (m_iSizeX * m_iSizeY != points.Count)
+                if (sizeX * sizeY != points.Count)
                     return false;
 
                 int counter = 0;
-                IntensityPoint[,] dataNew = new IntensityPoint[m_iSizeX, m_iSizeY];
+                IntensityPoint[,] dataNew = new IntensityPoint[sizeX, sizeY];
 
-                for (int i = 0; i < m_iSizeY; i++)
+                for (int i = 0; i < sizeY; i++)
                 {
-                    for (int j = 0; j < m_iSizeX; j++)
+                    for (int j = 0; j < sizeX; j++)
                     {
                         dataNew[j, i] = points[counter];
                         counter++;
