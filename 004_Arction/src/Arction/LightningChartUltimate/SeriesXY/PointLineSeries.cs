@@ -665,11 +665,14 @@ namespace Arction.LightningChartUltimate.SeriesXY
 			double[] xArray;
 			lock (m_lockDataPoints)
 			{
-				// These getters always read m_aPoints, even when the series holds error points.
+				// These getters read the array that matches the current point type.
 				xArray = new double[m_iPointCount];
 				for (int i = 0; i < m_iPointCount; i++)
 				{
-					xArray[i] = m_aPoints[i].X;
+					if (m_pointsType == PointsType.Points)
+						xArray[i] = m_aPoints[i].X;
+					else
+						xArray[i] = m_aPointsWithErrors[i].X;
 				}
 			}
 			// m_lockDataPoints
@@ -688,7 +691,10 @@ namespace Arction.LightningChartUltimate.SeriesXY
 				yArray = new double[m_iPointCount];
 				for (int i = 0; i < m_iPointCount; i++)
 				{
-					yArray[i] = m_aPoints[i].Y;
+					if (m_pointsType == PointsType.Points)
+						yArray[i] = m_aPoints[i].Y;
+					else
+						yArray[i] = m_aPointsWithErrors[i].Y;
 				}
 			}
 			// m_lockDataPoints
@@ -1855,9 +1861,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
 						while (line != null)
 						{
 							lineField = line.Split(new char[] { sep });
-							// Only two-field lines are accepted, even for error points, so files
-							// written by SaveToCSV with six error columns fail to load. Loaded
-							// error points get zero errors.
+							// Only two-field lines are accepted for plain points.
 							if (lineField.Length != 2)
 							{
 								success = false;
@@ -1885,7 +1889,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
 						while (line != null)
 						{
 							lineField = line.Split(new char[] { sep });
-							if (lineField.Length != 2)
+							if (lineField.Length != 2 && lineField.Length != 6)
 							{
 								success = false;
 								break;
@@ -1895,6 +1899,13 @@ namespace Arction.LightningChartUltimate.SeriesXY
 								p = new SeriesErrorPoint();
 								p.X = ParseDoubleFromString(lineField[0]);
 								p.Y = ParseDoubleFromString(lineField[1]);
+								if (lineField.Length == 6)
+								{
+									p.ErrorXMinus = ParseDoubleFromString(lineField[2]);
+									p.ErrorXPlus = ParseDoubleFromString(lineField[3]);
+									p.ErrorYMinus = ParseDoubleFromString(lineField[4]);
+									p.ErrorYPlus = ParseDoubleFromString(lineField[5]);
+								}
 								points.Add(p);
 							}
 							line = sr.ReadLine();
