@@ -758,7 +758,10 @@ namespace Arction.LightningChartUltimate.SeriesXY
 
 			// Both cursor tracking buffers are dropped, so SolveYCoordAtXCoord reports
 			// NoPointsFound until they are rebuilt.
-			m_pDataToCoord = m_pCoordToData = null;
+			lock (m_lockCursorResolverData)
+			{
+				m_pDataToCoord = m_pCoordToData = null;
+			}
 
 			// The IsDisposed check keeps a buffer that was already disposed elsewhere from being
 			// disposed a second time here.
