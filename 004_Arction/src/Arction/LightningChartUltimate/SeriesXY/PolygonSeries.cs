@@ -581,8 +581,11 @@ namespace Arction.LightningChartUltimate.SeriesXY
             // Only the source data is reset here. m_aPointsTriangulated keeps its old triangles
             // until CalculateTriangles runs again, but the zero m_triangleCount makes Calculate
             // return early.
-            this.m_aPoints = new PointDouble2D[0];
-            this.m_triangleCount = 0;
+            lock (this.m_lockDataPoints)
+            {
+                this.m_aPoints = new PointDouble2D[0];
+                this.m_triangleCount = 0;
+            }
             
             this.InvalidateChildData();
         }
