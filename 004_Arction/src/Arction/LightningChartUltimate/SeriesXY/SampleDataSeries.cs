@@ -117,7 +117,15 @@ namespace Arction.LightningChartUltimate.SeriesXY
             get { return m_enumSampleFormat; }
             set
             {
-                m_enumSampleFormat = value;
+                lock (m_lockDataPoints)
+                {
+                    if (m_enumSampleFormat != value)
+                    {
+                        m_iDataPointCount = 0;
+                        m_stat.PointCount = 0;
+                    }
+                    m_enumSampleFormat = value;
+                }
                 this.ChildPropertyChanged(this, this, 32u, "");
             }
         }
@@ -1106,15 +1114,15 @@ namespace Arction.LightningChartUltimate.SeriesXY
         {
             int iXStart = SeekVisibleRangeStartPointIndex(xRangeMin);
             if (iXStart < 0)
-                iXStart = 0;
+                iXStart = m_iDataPointCount;
 
             double yrangeMin = System.Double.MaxValue;
             double yrangeMax = System.Double.MinValue;
             double sample;
 
-            // The end index is the start plus the width of the range in samples, clamped to the
+            // The end index is the sample at xRangeMax, clamped to the
             // last sample; long prevents overflow for very wide ranges.
-            long iIndex_xRangeMax = iXStart + (long)((xRangeMax - xRangeMin) * m_dSamplingFrequency);
+            long iIndex_xRangeMax = (long)((xRangeMax - m_dFirstSampleTimeStamp) * m_dSamplingFrequency);
             if (m_iDataPointCount - 1 < iIndex_xRangeMax)
                 iIndex_xRangeMax = m_iDataPointCount - 1;
 
@@ -1302,6 +1310,22 @@ namespace Arction.LightningChartUltimate.SeriesXY
         #endregion
 
         #region Serialization
+
+        /// <summary>
+        /// Trims the active sample array to the point count before serialization.
+        /// </summary>
+        /// <param name="context"></param>
+        [OnSerializing()]
+        private void TrimSamplesBeforeSerializing(StreamingContext context)
+        {
+            lock (m_lockDataPoints)
+            {
+                if (m_enumSampleFormat == SampleFormat.DoubleFloat && m_aSamplesDouble != null && m_aSamplesDouble.Length > m_iDataPointCount)
+                    Array.Resize<double>(ref m_aSamplesDouble, m_iDataPointCount);
+                else if (m_enumSampleFormat == SampleFormat.SingleFloat && m_aSamplesSingle != null && m_aSamplesSingle.Length > m_iDataPointCount)
+                    Array.Resize<float>(ref m_aSamplesSingle, m_iDataPointCount);
+            }
+        }
 
         /// <summary>
         /// Implementation for OnDeserialized. This method is called during deserialization process.
