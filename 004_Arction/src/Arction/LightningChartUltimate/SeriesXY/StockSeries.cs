@@ -405,7 +405,10 @@ namespace Arction.WinForms.Charting.SeriesXY
             }
             // Page 1 is always marked for redraw after new points arrive; page 0 only when not
             // sweeping past the end.
-            m_abRedrawPages[0] = (!sweepingPastEnd);
+            if (!sweepingPastEnd)
+            {
+                m_abRedrawPages[0] = true;
+            }
             m_abRedrawPages[1] = true;
             if (invalidateChart)
             {
@@ -891,6 +894,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             ApplyCustomAppearance(ref points);
             List<U> renderItems = new List<U>();
             int count = points.Length;
+            int offset = m_aiItemWidths.Length - count;
             int i = 0;
             while (i < count)
             {
@@ -912,9 +916,9 @@ namespace Arction.WinForms.Charting.SeriesXY
                     }
                 };
                 LineStyle lineStyle = new LineStyle(null);
-                // The per-item colour arrays are indexed by the position in this batch, so they
-                // must be in step with points.
-                lineStyle.m_color = (coord.CloseAboveOpen ? Color.FromArgb(m_aiBarUpColors[i]) : Color.FromArgb(m_aiBarDownColors[i]));
+                // The per-item colour arrays hold earlier passes first, so this batch starts at
+                // offset and is then in step with points.
+                lineStyle.m_color = (coord.CloseAboveOpen ? Color.FromArgb(m_aiBarUpColors[offset + i]) : Color.FromArgb(m_aiBarDownColors[offset + i]));
                 // Highlight only applies while the series is highlighted or the mouse is over it;
                 // Blink also bumps a counter on the owner.
                 if (C != 0 || ZZ)
@@ -952,7 +956,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 // the other; the sides swap when the X axis is reversed.
                 if (m_style == StockStyle.Bars)
                 {
-                    float halfWidth = (float)m_aiItemWidths[i] / 2f;
+                    float halfWidth = (float)m_aiItemWidths[offset + i] / 2f;
                     float leftX = x - halfWidth;
                     float rightX = x + halfWidth;
                     float top = coord.Range.Top;
@@ -2049,9 +2053,10 @@ namespace Arction.WinForms.Charting.SeriesXY
                 {
                     ChartTools.M(separator, out char separatorChar, out char decimalSeparator);
                     streamWriter.WriteLine(TI.B(40377) + separatorChar + TI.B(40386) + separatorChar + TI.B(40395) + separatorChar + TI.B(40406) + separatorChar + TI.B(40415) + separatorChar + TI.B(40422) + separatorChar + TI.B(40435));
-                    StockSeriesData[] aDataPoints = m_aDataPoints;
-                    // Iterates the whole backing array, so spare capacity after AddPoints is
-                    // written as well.
+                    StockSeriesData[] aDataPoints = new StockSeriesData[Math.Min(m_iPointCount, m_aDataPoints.Length)];
+                    Array.Copy(m_aDataPoints, aDataPoints, aDataPoints.Length);
+                    // Iterates only the live entries, so spare capacity after AddPoints is not
+                    // written.
                     foreach (StockSeriesData stockSeriesData in aDataPoints)
                     {
                         string format = TI.B(39014) + separatorChar + TI.B(39021) + separatorChar + TI.B(39028) + separatorChar + TI.B(39035) + separatorChar + TI.B(39074) + separatorChar + TI.B(40048) + separatorChar + TI.B(40458);
