@@ -31,7 +31,7 @@ namespace Arction.LightningChartUltimate.SlimDx
 			VertexElement.VertexDeclarationEnd
     };
 		
-		public const int StrideSize = 24;
+		public const int StrideSize = 16;
     
     public PositionColored(Vector3 position, int color)
     {
