@@ -61,6 +61,40 @@ namespace Arction.LightningChartUltimate.SlimDx
 					DrawRotatedTexturedRect(rect, fill.m_bitmapFill.m_texture, fill.m_bitmapFill.m_enumLayout, fill.m_bitmapFill.m_iImageWidth, fill.m_bitmapFill.m_iImageHeight,
 						fill.m_bitmapFill.m_imageTintColor, 0, 0);
 				}
+				else if (fill.m_enumStyle != RectFillStyle.Transparent)
+				{
+					FastColored2DVertexSlimDX[] fillVertices = new FastColored2DVertexSlimDX[6];
+
+					fillVertices[0].X = rect.X;
+					fillVertices[0].Y = rect.Y;
+					fillVertices[0].Color = color1;
+
+					fillVertices[1].X = rect.X + rect.Width;
+					fillVertices[1].Y = rect.Y;
+					fillVertices[1].Color = color1;
+
+					fillVertices[2].X = rect.X;
+					fillVertices[2].Y = rect.Y + rect.Height;
+					fillVertices[2].Color = color2;
+
+					fillVertices[3].X = rect.X + rect.Width;
+					fillVertices[3].Y = rect.Y;
+					fillVertices[3].Color = color1;
+
+					fillVertices[4].X = rect.X + rect.Width;
+					fillVertices[4].Y = rect.Y + rect.Height;
+					fillVertices[4].Color = color2;
+
+					fillVertices[5].X = rect.X;
+					fillVertices[5].Y = rect.Y + rect.Height;
+					fillVertices[5].Color = color2;
+
+					if (m_bFastVerticesSupported)
+						drawData.FastPrimitiveVertices = fillVertices;
+					else
+						drawData.PrimitiveVertices = ConvertFastVerticesToVertices(fillVertices);
+					DrawWithDrawData(drawData);
+				}
 
 
 
