@@ -342,7 +342,14 @@ namespace Arction.LightningChartUltimate.SlimDx
 
 				// EndScene must come before Present. The device is already known to be non-null at
 				// this point.
-				m_dxDevice.EndScene();
+				try
+				{
+					m_dxDevice.EndScene();
+				}
+				catch(Direct3D9Exception)
+				{
+					return EnumEndDrawingFrameResult.OtherError;
+				}
 
                 Result hr;
 
@@ -715,6 +722,7 @@ namespace Arction.LightningChartUltimate.SlimDx
 				// in back buffer pixels. The out width and height report that size.
 				Surface rt = Surface.CreateRenderTarget(this.m_dxDevice, m_pp.BackBufferWidth, m_pp.BackBufferHeight, Format.A8R8G8B8, MultisampleType.None, m_pp.MultisampleQuality, false);
 
+				Surface originalTarget = this.m_dxDevice.GetRenderTarget(0);
 				this.m_dxDevice.SetRenderTarget(0, rt);
 
 				// The target is cleared to transparent so that only the glyphs are opaque in the
@@ -722,8 +730,7 @@ namespace Arction.LightningChartUltimate.SlimDx
 				this.m_dxDevice.Clear(ClearFlags.Target, (Color4)Color.Transparent, 1.0f, 0);
 
 				// One sprite batch covers all items. Rotated items change its transform for each
-				// item, and unrotated items draw with whatever transform the previous item left in
-				// place.
+				// item, and unrotated items draw with the identity transform.
 				this.m_spriteText.Begin(SpriteFlags.AlphaBlend);
 
 				foreach(BatchTextDrawItem kv in listItems)
@@ -742,6 +749,7 @@ namespace Arction.LightningChartUltimate.SlimDx
 
 					if(kv.m_dAngle == 0)
 					{
+						this.m_spriteText.Transform = Matrix.Identity;
 						System.Drawing.RectangleF textRectangle = new System.Drawing.RectangleF(new System.Drawing.PointF((float)kv.m_pnLocation.X, (float)kv.m_pnLocation.Y), System.Drawing.SizeF.Empty);
 
 						DrawTextFormat format = DrawTextFormat.NoClip;
@@ -866,6 +874,10 @@ namespace Arction.LightningChartUltimate.SlimDx
 
 				this.m_spriteText.Flush();
 				this.m_spriteText.End();
+				this.m_spriteText.Transform = Matrix.Identity;
+
+				this.m_dxDevice.SetRenderTarget(0, originalTarget);
+				originalTarget.Dispose();
 
 				// The render target is copied through a PNG stream into a managed-pool texture.
 				// The texture therefore survives after the render target is disposed. Fully
