@@ -840,13 +840,11 @@ namespace Arction.LightningChartUltimate.SlimDx
 					pointNextStart1 = pointNext1;
 					pointNext2 = polyLinePoints[i + 2];
 
-					// When the next segment has zero length, the rest of this pass is left out,
-					// including the vertices of the current segment.
-					if (pointNext2.X == pointNextStart1.X && pointNextStart1.Y == pointNext2.Y)
+					// When the next segment has zero length, the angle keeps its previous value.
+					if (pointNext2.X != pointNextStart1.X || pointNextStart1.Y != pointNext2.Y)
 					{
-						continue;
+						fAngleNext = ChartTools.CalcAngleOfLineVectorFloat(pointNextStart1, pointNext2);
 					}
-					fAngleNext = ChartTools.CalcAngleOfLineVectorFloat(pointNextStart1, pointNext2);
 
                     fOffsetX = fExtraWidth * (float)Math.Cos(fAngleNext - (float)Math.PI / 2);
                     fOffsetY = fExtraWidth * (float)Math.Sin(fAngleNext - (float)Math.PI / 2);
@@ -1051,6 +1049,11 @@ namespace Arction.LightningChartUltimate.SlimDx
 				{
 					vertex_buffer = new VertexBuffer(m_dxDevice, iBufferSize, Usage.WriteOnly, vertexFormat, Pool.Managed);
 				}
+			}
+
+			if(vertex_buffer == null)
+			{
+				return null;
 			}
 
 			//Store information of vertex count to vertex buffer.
