@@ -562,9 +562,11 @@ namespace Arction.LightningChartUltimate.SlimDx
 				// Fill mode is device state. It is reset to solid afterwards so later draws are
 				// not left in wireframe.
 				m_dxDevice.SetRenderState(RenderState.FillMode, (int)FillMode.Wireframe);
-				m_dxDevice.VertexDeclaration = new VertexDeclaration(m_dxDevice, mesh.GetDeclaration());
+				VertexDeclaration vertexDeclaration = new VertexDeclaration(m_dxDevice, mesh.GetDeclaration());
+				m_dxDevice.VertexDeclaration = vertexDeclaration;
 				mesh.DrawSubset(0);
 				m_dxDevice.SetRenderState(RenderState.FillMode, (int)FillMode.Solid);
+				vertexDeclaration.Dispose();
 			}
 		}
 
