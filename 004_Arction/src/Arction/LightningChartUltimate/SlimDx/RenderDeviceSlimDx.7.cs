@@ -197,7 +197,7 @@ namespace Arction.LightningChartUltimate.SlimDx
 							int max = dd.PrimitiveVertices.Length;
 							// Vertices are read in groups of three, one triangle per group,
 							// starting at index 0.
-							for(int i = 0; i < max; i += 3)
+							for(int i = 0; i + 2 < max; i += 3)
 							{
 								a = new Vector3(dd.PrimitiveVertices[i].X, dd.PrimitiveVertices[i].Y, 0);
 								b = new Vector3(dd.PrimitiveVertices[i + 1].X, dd.PrimitiveVertices[i + 1].Y, 0);
@@ -221,7 +221,7 @@ namespace Arction.LightningChartUltimate.SlimDx
 							Vector3 mouse3 = new Vector3(x + 1, y + 1, 0);
 							Vector3 mouse4 = new Vector3(x - 1, y + 1, 0);
 							int max = dd.FastPrimitiveVertices.Length;
-							for(int i = 0; i < max; i += 3)
+							for(int i = 0; i + 2 < max; i += 3)
 							{
 								a = new Vector3(dd.FastPrimitiveVertices[i].X, dd.FastPrimitiveVertices[i].Y, 0);
 								b = new Vector3(dd.FastPrimitiveVertices[i + 1].X, dd.FastPrimitiveVertices[i + 1].Y, 0);
@@ -251,7 +251,7 @@ namespace Arction.LightningChartUltimate.SlimDx
 							Vector3 mouse3 = new Vector3(x + 1, y + 1, 0);
 							Vector3 mouse4 = new Vector3(x - 1, y + 1, 0);
 							int max = dd.TextureVertices.Length;
-							for(int i = 0; i < max; i += 3)
+							for(int i = 0; i + 2 < max; i += 3)
 							{
 								a = new Vector3(dd.TextureVertices[i].X, dd.TextureVertices[i].Y, 0);
 								b = new Vector3(dd.TextureVertices[i + 1].X, dd.TextureVertices[i + 1].Y, 0);
