@@ -166,6 +166,7 @@ namespace Arction.LightningChartUltimate.SlimDx
 
 			m_dxDevice.Material = s_mtrl;
 			s_mesh.DrawSubset(0);
+			s_mesh.Dispose();
 		}
 
 		/// <summary>
