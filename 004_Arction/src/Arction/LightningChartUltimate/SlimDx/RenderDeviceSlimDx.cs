@@ -321,6 +321,12 @@ namespace Arction.LightningChartUltimate.SlimDx
 				}
 			}
 
+			if(device == null)
+			{
+				d3d.Dispose();
+				return;
+			}
+
 			// Check for back buffer size
 			if(pp.BackBufferWidth != parentControl.ClientSize.Width || pp.BackBufferHeight != parentControl.ClientSize.Height)
 			{
@@ -1186,9 +1192,11 @@ namespace Arction.LightningChartUltimate.SlimDx
 				{
 					fastVertices[i * 2].X = points[i].High.X;
 					fastVertices[i * 2].Y = points[i].High.Y;
+					fastVertices[i * 2].Color = color;
 
 					fastVertices[i * 2 + 1].X = points[i].Low.X;
 					fastVertices[i * 2 + 1].Y = points[i].Low.Y;
+					fastVertices[i * 2 + 1].Color = color;
 				}
 
 				if(m_bFastVerticesSupported)
