@@ -22,6 +22,8 @@ namespace Arction.LightningChartUltimate.Titles
         internal String m_strTitleText = "Title";
         [NonSerialized]
         internal RectangleF m_destRect = RectangleF.Empty;
+        [NonSerialized]
+        private bool m_bOwnsFont;
 
 		#endregion
 
@@ -49,7 +51,7 @@ namespace Arction.LightningChartUltimate.Titles
 		/// </summary>
 		~LegendBoxItemTitle()
 		{
-			if ( m_font != null )
+			if ( m_font != null && m_bOwnsFont )
 			{
 				m_font.Dispose();
 				m_font = null;
@@ -62,6 +64,7 @@ namespace Arction.LightningChartUltimate.Titles
 		protected virtual void Construct()
 		{
 			CreateFont();
+			m_bOwnsFont = true;
 			p_borderedFilledTitle = new BorderedFilledTitle(this);
 			p_borderedFilledTitle.m_strTitleText = m_strTitleText;
 			p_borderedFilledTitle.m_font = m_font;
@@ -120,6 +123,7 @@ namespace Arction.LightningChartUltimate.Titles
       set
       {
         m_font = value;
+        m_bOwnsFont = (value == null);
         // A null font is never kept. It falls back to the 10-point sans serif default, so the
         // getter returns a font after construction.
         if ( m_font == null ) CreateFont();
