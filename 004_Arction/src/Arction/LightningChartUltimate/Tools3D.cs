@@ -505,8 +505,8 @@ namespace Arction.LightningChartUltimate
 
             Vector3[] verticalCrossSection = new Vector3[numVerts];
 
-            verticalCrossSection[0] = new Vector3(cy, startY, cz);
-            verticalCrossSection[numVerts - 1] = new Vector3(cy, endY, cz);
+            verticalCrossSection[0] = new Vector3(0, startY, 0);
+            verticalCrossSection[numVerts - 1] = new Vector3(0, endY, 0);
 
             float x = 0;
             float y = 0;
@@ -524,7 +524,7 @@ namespace Arction.LightningChartUltimate
                 x = (float)(radius - cornerRadius + Math.Cos(angle) * cornerRadius);
                 y = (float)(innerStartY + Math.Sin(angle) * cornerRadius);
 
-                verticalCrossSection[verticalCrossSectionPos++] = new Vector3(x, y, cz);
+                verticalCrossSection[verticalCrossSectionPos++] = new Vector3(x, y, 0);
                 angle += roundingAngleStep;
             }
 
@@ -537,7 +537,7 @@ namespace Arction.LightningChartUltimate
                 x = (float)(radius - cornerRadius + Math.Cos(angle) * cornerRadius);
                 y = (float)(innerEndY + Math.Sin(angle) * cornerRadius);
 
-                verticalCrossSection[verticalCrossSectionPos++] = new Vector3(x, y, cz);
+                verticalCrossSection[verticalCrossSectionPos++] = new Vector3(x, y, 0);
                 angle += roundingAngleStep;
             }
 
