@@ -654,7 +654,7 @@ namespace Arction.LightningChartUltimate
 								P4 = new Vector3(x + 1, y + 1, 0);
 								P = new Vector3(x - 1, y + 1, 0);
 								int cnt = verts.Length;
-								for (int i = 0; i < cnt; i += 3)
+								for (int i = 0; i + 2 < cnt; i++)
 								{
 									A.X = verts[i].X;
 									A.Y = verts[i].Y;
