@@ -664,6 +664,11 @@ namespace Arction.LightningChartUltimate.Views
 
                 if (foundind != -1)
                 {
+                    // The final closest node stays in the ring, so the survivor is its neighbour
+                    // when start landed on it.
+                    if (start == foundind)
+                        start = cNext[start];
+
                     cFarthestCoords[0] = candidateTimedCoords[start];
                     cFarthestMovables[0] = candidateMovablePoints[start];
 
@@ -957,10 +962,12 @@ namespace Arction.LightningChartUltimate.Views
                 if (nCount == 0) 
                     lpDirectionalVectors.Add(point1);
 
-                // The screen candidates are assigned only on this path, when at least one
-                // candidate exists and fixed items are present.
+                // The screen candidates are assigned here when fixed items are present, and in the
+                // branch below otherwise.
                 locationData.m_pointScreen1 = lpDirectionalVectors.ToArray();
             }//if (0 < nCount && 0 < m_iCountNonMovableItems) 
+            else if (0 < nCount)
+                locationData.m_pointScreen1 = lpDirectionalVectors.ToArray();
 
             SetMathematicalCoordsForIterativeLocationData(locationData);
         }//private void Preprocess_Thread_LocationDataPart(A.LD locationData)
@@ -985,10 +992,14 @@ namespace Arction.LightningChartUltimate.Views
             AxisY axisY = locationData.m_axisYRelated;
             AxisX axisX = locationData.m_axisXRelated;
 
-            // The local axis references were read before this call, so this recheck sees the same
-            // values and returns whenever either axis was null when first read.
+            // The local axis references are read again after the axes are assigned, so this
+            // recheck returns only when either axis is still missing.
             if (axisY == null || axisX == null)
+            {
                 locationData.SetBothDirectionalAxes();
+                axisY = locationData.m_axisYRelated;
+                axisX = locationData.m_axisXRelated;
+            }
 
             if (axisY == null || axisX == null)
                 return;
