@@ -94,7 +94,8 @@ namespace Arction.LightningChartUltimate.Views.View3D
 			{
 				// Frees the previous converted copy before taking the new value; a caller-supplied
 				// image stays alive.
-				if (m_image != null && m_Image_isOurs)
+				bool keepOurs = m_Image_isOurs && m_image == value;
+				if (m_image != null && m_Image_isOurs && !keepOurs)
 				{
 					m_Image_isOurs = false;
 					m_image.Dispose();
@@ -112,7 +113,7 @@ namespace Arction.LightningChartUltimate.Views.View3D
 					}
 					else
 					{
-						m_Image_isOurs = false;
+						m_Image_isOurs = keepOurs;
 					}
 				}
 
@@ -121,6 +122,7 @@ namespace Arction.LightningChartUltimate.Views.View3D
 				if (m_texture != null)
 				{
 					m_texture.Dispose();
+					m_texture = null;
 				}
 				ChildPropertyChanged(this, this, 0, "");
 			}
@@ -147,6 +149,7 @@ namespace Arction.LightningChartUltimate.Views.View3D
 					if (m_texture != null)
 					{
 						m_texture.Dispose();
+						m_texture = null;
 					}
 					ChildPropertyChanged(this, this, 0, "");
 				}
