@@ -103,13 +103,13 @@ namespace Arction.LightningChartUltimate.Views.View3D
         private void Set_XAxisBinding(Axis3DBinding xAxisBinding)
         {
             m_xAxisBinding = xAxisBinding;
-            // Requires Owner to be a View3D, because its axis fields are read directly.
+            // Without a View3D owner only the binding is stored.
             View3D thrView = Owner as View3D;
-            if (m_xAxisBinding == Axis3DBinding.Primary)
+            if (thrView != null && m_xAxisBinding == Axis3DBinding.Primary)
             {
                 m_base3Dxaxis = thrView.m_XAxisPrimary3D;
             }
-            else
+            else if (thrView != null)
             {
                 m_base3Dxaxis = thrView.m_XAxisSecondary3D;
             }
@@ -120,11 +120,11 @@ namespace Arction.LightningChartUltimate.Views.View3D
         {
             m_yAxisBinding = yAxisBinding;
             View3D thrView = Owner as View3D;
-            if (m_yAxisBinding == Axis3DBinding.Primary)
+            if (thrView != null && m_yAxisBinding == Axis3DBinding.Primary)
             {
                 m_base3Dyaxis = thrView.m_YAxisPrimary3D;
             }
-            else
+            else if (thrView != null)
             {
                 m_base3Dyaxis = thrView.m_YAxisSecondary3D;
             }
@@ -135,11 +135,11 @@ namespace Arction.LightningChartUltimate.Views.View3D
         {
             m_zAxisBinding = zAxisBinding;
             View3D thrView = Owner as View3D;
-            if (m_zAxisBinding == Axis3DBinding.Primary)
+            if (thrView != null && m_zAxisBinding == Axis3DBinding.Primary)
             {
                 m_base3Dzaxis = thrView.m_ZAxisPrimary3D;
             }
-            else
+            else if (thrView != null)
             {
                 m_base3Dzaxis = thrView.m_ZAxisSecondary3D;
             }
@@ -158,7 +158,7 @@ namespace Arction.LightningChartUltimate.Views.View3D
             {
                 m_abFileName = null;
             }
-            if (!File.Exists(m_strModelFile))
+            if (!string.IsNullOrEmpty(m_strModelFile) && !File.Exists(m_strModelFile))
             {
                 throw new Exception(StringTable.Get(41878));
             }
@@ -305,7 +305,7 @@ namespace Arction.LightningChartUltimate.Views.View3D
                         return;
                     // Because the we have to load also textures as separate files, we need to change the current directory.
                     strCurrDir = Environment.CurrentDirectory;
-                    Environment.CurrentDirectory = Path.GetDirectoryName(m_strModelFile);
+                    Environment.CurrentDirectory = Path.GetDirectoryName(Path.GetFullPath(m_strModelFile));
                     bChangeDir = true;
                     // Load model file.
                     m_pMesh = Mesh.FromFile(pGraphicsDevice.Device, m_strModelFile, MeshFlags);
