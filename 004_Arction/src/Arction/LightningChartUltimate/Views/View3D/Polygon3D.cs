@@ -126,6 +126,18 @@ namespace Arction.LightningChartUltimate.Views.View3D
             m_rotation = new PointDoubleXYZ(this, 0d, 0d, 0d);
         }
 
+        [System.Runtime.Serialization.OnDeserialized]
+        private void OnPolygonDeserialized(System.Runtime.Serialization.StreamingContext context)
+        {
+            m_mModel = SharpDX.Matrix.Identity;
+            m_bTransformationMatrixModelInitNeeded = true;
+            m_vectorConvertedResult = new List<PointDouble2D>();
+            m_pointAverageCoordinates = new PointFloatXYZ();
+            m_aVectorVerticesMouseOver = new SharpDX.Vector3[1];
+            m_aVectorVerticesMouseOver2 = new SharpDX.Vector3[1];
+            m_iPolygonPointCount = m_aPoints != null ? m_aPoints.Length : 0;
+        }
+
         private void SetRotation(PointDoubleXYZ value)
         {
             m_rotation = value;
@@ -138,9 +150,10 @@ namespace Arction.LightningChartUltimate.Views.View3D
         private void SetXAxisBinding(Axis3DBinding value)
         {
             m_xAxisBinding = value;
-            // Assumes Owner is a View3D; with any other owner view3D is null and the next line
-            // throws.
+            // Without a View3D owner the axis is looked up later by UpdateAxisBinding.
             View3D view3D = Owner as View3D;
+            if (view3D == null)
+                return;
             if (m_xAxisBinding == Axis3DBinding.Primary)
                 m_axisXBase = view3D.m_XAxisPrimary3D;
             else
@@ -151,6 +164,8 @@ namespace Arction.LightningChartUltimate.Views.View3D
         {
             m_yAxisBinding = value;
             View3D view3D = Owner as View3D;
+            if (view3D == null)
+                return;
             if (m_yAxisBinding == Axis3DBinding.Primary)
                 m_axisYBase = view3D.m_YAxisPrimary3D;
             else
@@ -161,6 +176,8 @@ namespace Arction.LightningChartUltimate.Views.View3D
         {
             m_zAxisBinding = value;
             View3D view3D = Owner as View3D;
+            if (view3D == null)
+                return;
             if (m_zAxisBinding == Axis3DBinding.Primary)
                 m_axisZBase = view3D.m_ZAxisPrimary3D;
             else
@@ -493,7 +510,7 @@ namespace Arction.LightningChartUltimate.Views.View3D
                     m_meshMapTransparent.Format = m_meshMap.Format;
                     m_meshMapTransparent.m_aMeshVertices = new MeshVertexShaderInput[iPointIndex];
                     Array.Copy(m_meshMap.m_aMeshVertices, m_meshMapTransparent.m_aMeshVertices, iPointIndex);
-                    MeshRoutines.SortTrianglesByDepth(m_meshMapTransparent.m_aMeshVertices);
+                    SortTrianglesByDepthInMesh(ref m_meshMapTransparent.m_aMeshVertices, view3D);
                 }
 
                 // Clears the rebuild flag only after a mesh was fully built; early returns above
