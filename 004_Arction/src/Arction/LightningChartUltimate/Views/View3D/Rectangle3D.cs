@@ -182,9 +182,12 @@ namespace Arction.LightningChartUltimate.Views.View3D
 		{
 			m_xAxisBinding = value;
 
-			// This assumes the owner is a View3D; any other owner type leaves view3D null and the
-			// axis lookup below throws.
+			// This assumes the owner is a View3D; without one the axis is looked up later when
+			// the owner is set.
 			View3D view3D = m_owner as View3D;
+
+			if (view3D == null)
+				return;
 
 			if (m_xAxisBinding == Axis3DBinding.Primary)
 				m_xAxis = view3D.m_XAxisPrimary3D;
@@ -198,6 +201,9 @@ namespace Arction.LightningChartUltimate.Views.View3D
 
 			View3D view3D = m_owner as View3D;
 
+			if (view3D == null)
+				return;
+
 			if (m_yAxisBinding == Axis3DBinding.Primary)
 				m_yAxis = view3D.m_YAxisPrimary3D;
 			else
@@ -209,6 +215,9 @@ namespace Arction.LightningChartUltimate.Views.View3D
 			m_zAxisBinding = value;
 
 			View3D view3D = m_owner as View3D;
+
+			if (view3D == null)
+				return;
 
 			if (m_zAxisBinding == Axis3DBinding.Primary)
 				m_zAxis = view3D.m_ZAxisPrimary3D;
@@ -998,7 +1007,10 @@ namespace Arction.LightningChartUltimate.Views.View3D
 
 					// Image updated, update texture anyway
 					if (m_iTexture != null)
+					{
 						m_iTexture.Dispose();
+						m_iTexture = null;
+					}
 
 					m_iTextureWidth = m_image.Width;
 					m_iTextureHeight = m_image.Height;
