@@ -208,6 +208,10 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 		{
 			// Re-links the owner references of subnodes once deserialization completes.
 			SetSubNodeOwners(this);
+			SetAmbientColor(m_ambientColor);
+			SetEmissiveColor(m_emissiveColor);
+			SetSpecularColor(m_specularColor);
+			m_material.Power = m_power;
 		}
 		#endregion
 
