@@ -198,7 +198,7 @@ namespace Arction.LightningChartUltimate.Views.ViewPolar {
                 m_iMarginBottom=value.Bottom;
                 // The cached margin rectangle must be rebuilt from the new per-side fields before
                 // axes and series are redrawn.
-                m_drawRoundMarginsRect=GetMarginsRect();
+                if(this.B!=null) m_drawRoundMarginsRect=GetMarginsRect();
                 SAC();
                 if(this.B!=null) {
                     this.B.EZB();
@@ -1565,9 +1565,9 @@ namespace Arction.LightningChartUltimate.Views.ViewPolar {
             if(availHeight<availWidth)iDiameter=availHeight/2;
             else iDiameter=availWidth/2;
 
-            // This returns true when the point is farther from the center than that radius. When A
+            // This returns true when the point is no farther from the center than that radius. When A
             // is null, it returns true without testing.
-            return(iDiameter<AxisPolar.JWB(ptCenter,new PointFloat(x,y)))?true:false;
+            return(iDiameter>=AxisPolar.JWB(ptCenter,new PointFloat(x,y)))?true:false;
         }
 
         #endregion
