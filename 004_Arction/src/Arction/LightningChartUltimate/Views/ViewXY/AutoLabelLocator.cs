@@ -564,7 +564,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 			// the last title, so a range reaching past the list is cut short rather than failing.
 			ThreadRange range = (ThreadRange)param;
 
-			int max = range.EndIndex;
+			int max = range.EndIndex - 1;
 			if (this.m_iCountListItems <= max) {
 				max = this.m_iCountListItems - 1;
 			}
@@ -654,7 +654,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 									next[prev2] = next2;
 								}
 
-								start = next[start];
+								start = next[minInd];
 							}
 						}
 
@@ -848,7 +848,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 		/// </summary>
 		private void RefreshData(object param) {
 			ThreadRange dataRange = (ThreadRange)param;
-			int end = dataRange.EndIndex;
+			int end = dataRange.EndIndex - 1;
 			if (m_iCountListItems <= end) {
 				end = m_iCountListItems - 1;
 			}
@@ -951,10 +951,10 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 				if (numCandidates == 0) {
 					possibleCrossingPartPoints.Add(savedCandidatePos);
 				}
+			}
 
-				lock (data) {
-					data.m_listPointCoords = possibleCrossingPartPoints.ToArray();
-				}
+			lock (data) {
+				data.m_listPointCoords = possibleCrossingPartPoints.ToArray();
 			}
 
 			// Value coordinates are refreshed even when no filtering happened, so the value array
@@ -982,10 +982,12 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 
 				AxisY axisY = data.m_axisY;
 				AxisX axisX = data.m_axisX;
-				// Axes are resolved on demand. The check is repeated on the locals read earlier,
-				// so a null still returns here.
+				// Axes are resolved on demand. The check is repeated after resolving, so axes
+				// that stay unresolved still return here.
 				if (axisY == null || axisX == null) {
 					data.ResolveAxes();
+					axisY = data.m_axisY;
+					axisX = data.m_axisX;
 				}
 				if (axisY == null || axisX == null) {
 					return;
