@@ -123,10 +123,11 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
             if (m_timerUpdate == null)
             {
                 // The timer field is not serialized, and the formatter does not run constructors,
-                // so the timer is rebuilt here. It is created disabled whatever m_bEnabled holds,
-                // and stays so until Enabled is set again.
+                // so the timer is rebuilt here. It takes the stored interval and enabled state.
                 m_timerUpdate = new System.Windows.Forms.Timer();
                 m_timerUpdate.Tick += new EventHandler(_OnUpdatePulse);
+                m_timerUpdate.Interval = (int)m_uiUpdateIntervalMS;
+                m_timerUpdate.Enabled = m_bEnabled;
             }
 
             // Set owners.
