@@ -289,8 +289,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             // Every sub-node is relinked to this scale. The result is true if any link reported a
             // change.
             bool result = base.SetSubNodeOwners(ownerNode);
-            result |= m_labelX.SetSubNodeOwners(this);
-            result |= m_labelY.SetSubNodeOwners(this);
+            result |= m_labelX != null && m_labelX.SetSubNodeOwners(this);
+            result |= m_labelY != null && m_labelY.SetSubNodeOwners(this);
             result |= m_offset.SetSubNodeOwners(this);
             return result;
         }
