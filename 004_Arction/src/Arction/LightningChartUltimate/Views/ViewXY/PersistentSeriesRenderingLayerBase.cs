@@ -161,8 +161,9 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 }
 
                 using (Stream str = BaseTexture.ToStream(m_newTexture.Texture, ImageFileFormat.Bmp))
+                using (Image img = Bitmap.FromStream(str))
                 {
-                    m_bitmap = (Bitmap)Bitmap.FromStream(str);
+                    m_bitmap = new Bitmap(img);
                 }
 
             }
@@ -257,7 +258,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
                     DoRefresh();
 
-                    return PersistentRenderingResult.Ok;
+                    return result;
                 }
                 else
                 {
