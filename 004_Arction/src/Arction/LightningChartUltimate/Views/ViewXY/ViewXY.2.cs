@@ -123,9 +123,8 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
                             {
                                 AxisX xa = YKB.Item as AxisX;
                                 // For a bottom axis, a linear scale never blocks the wheel-drag
-                                // zoom. For other scale types the block flag is set from the
-                                // minimum, for example true when m_dMinimum is 0.0 and false when
-                                // it is -1.
+                                // zoom. For other scale types the block flag is true when the
+                                // minimum is at or below m_dZeroLogClamp.
                                 if (xa.m_axisLocationRuntime == AxisXYBase.AxisLocationRuntime.Bottom)
                                 {
                                     if (m_map != null) { m_map.m_bRedrawAfterChartIsUpdated = true; }
@@ -133,7 +132,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
                                     // the axis range that positions map items may change during
                                     // this move.
                                     if (xa.m_scaleType == AxisScaleType.Linear) { xa.m_rtbForblockingZoomYWithMouseWheelDrag = false; }
-                                    else { xa.m_rtbForblockingZoomYWithMouseWheelDrag = 0.0 <= xa.m_dMinimum; }
+                                    else { xa.m_rtbForblockingZoomYWithMouseWheelDrag = xa.m_dMinimum <= xa.m_dZeroLogClamp; }
                                 }
                                 else if (xa.m_axisLocationRuntime == AxisXYBase.AxisLocationRuntime.Left ||
                          xa.m_axisLocationRuntime == AxisXYBase.AxisLocationRuntime.StackedBottom)
