@@ -1070,9 +1070,9 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 				return true;
 			}
 
-			// The fallback index is one below the stored index. It is taken before the stored
+			// The fallback index is the stored index. It is taken before the stored
 			// index is overwritten below.
-			int i32AssignAxisIndexPrevious = i32AssignAxisIndex - 1;
+			int i32AssignAxisIndexPrevious = i32AssignAxisIndex;
 			if ( axis != null )
 			{
 				//Axis is there, try assign axis via it's index, it must also match with index in backup
@@ -1366,7 +1366,7 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 			set
 			{
 				// An empty or null Y axis list tears down segmentation instead of rebuilding it.
-				// The null list is stored as is.
+				// A null list is replaced with an empty one.
 				m_listYAxes = value;
 
 				//Check value and whether or not has elements
@@ -1383,6 +1383,8 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
 				else
 				{
 					DestroySegmentation();
+					if ( m_listYAxes == null )
+						m_listYAxes = new List<AxisY>();
 				}
 
 				ChildPropertyChanged( this, this, 0, "" );
