@@ -542,6 +542,7 @@ namespace Arction.WelveLio
 			ArrayProcessThreadInfo[] nrmAdderThreadInfo = ChartTools.DivideArrayForThreads(gridVerticesCount, maxThreads);
 			int normalAddeThreds = nrmAdderThreadInfo.Length;
 			SurfaceNormalTableAdderArgs[] fafargs = new SurfaceNormalTableAdderArgs[normalAddeThreds];
+			th = new Thread[normalAddeThreds];
 			if (awaitThreads)
 			{
 				// A fresh set of events is created because the phase-one events are already
@@ -760,6 +761,7 @@ namespace Arction.WelveLio
 			ArrayProcessThreadInfo[] nrmAdderThreadInfo = ChartTools.DivideArrayForThreads(gridVerticesCount, maxThreads);
 			int normalAddeThreds = nrmAdderThreadInfo.Length;
 			SurfaceNormalTableAdderArgsSingle[] fafargs = new SurfaceNormalTableAdderArgsSingle[normalAddeThreds];
+			th = new Thread[normalAddeThreds];
 			if (awaitThreads)
 			{
 				ev = new ManualResetEvent[normalAddeThreds];
