@@ -87,7 +87,11 @@ public class ChartTools
         {
             if (imageStream != null)
             {
-                return Image.FromStream(imageStream);
+                // The image reads from its stream for its whole lifetime, so it gets its own copy.
+                var memoryStream = new MemoryStream();
+                imageStream.CopyTo(memoryStream);
+                memoryStream.Position = 0;
+                return Image.FromStream(memoryStream);
             }
         }
 
@@ -667,10 +671,16 @@ public class ChartTools
     /// <param name="interval">Interval steps. If value = 10.6, interval = 1, then result is 11d, for example.</param>
     public static double RoundToNearestInterval(double value, double interval)
     {
-        // % keeps the sign of value, so negative values snap toward zero first. For example,
+        // % keeps the sign of value, so negative values snap toward zero and then move one step
+        // down. For example,
         // 0.3434 with interval 0.05 gives d1 = 0.30 and d2 = 0.35, and the result is 0.35. Exact
         // ties round up to d2.
         double d1 = value - (value % interval);
+        if (d1 > value)
+        {
+            d1 -= interval;
+        }
+
         double d2 = d1 + interval;
 
         if ((value - d1) < (d2 - value))
@@ -1414,19 +1424,19 @@ public class ChartTools
         }
 
         // Calculate interpolated array
-        for (int c = 0; c < newCols - 1; c++)
+        for (int c = 0; c < newCols; c++)
         {
             int c1 = c / factorX;
-            int c2 = c1 + 1;
+            int c2 = Math.Min(c1 + 1, rows - 1);
 
             // This is the fractional position between neighbouring source cells. For example,
             // factorX 4 and c = 5 give c1 = 1, c2 = 2 and dcol = 0.25.
             double dcol = (c % factorX) * cellSizeNewX;
 
-            for (int r = 0; r < newRows - 1; r++)
+            for (int r = 0; r < newRows; r++)
             {
                 int r1 = r / factorY;
-                int r2 = r1 + 1;
+                int r2 = Math.Min(r1 + 1, cols - 1);
 
                 double drow = (r % factorY) * cellSizeNewY;
 
@@ -1598,7 +1608,11 @@ public class ChartTools
 
         try
         {
-            double.TryParse(num, System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.InvariantCulture, out outNum);
+            if (!double.TryParse(num, System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out outNum))
+            {
+                outNum = double.NaN;
+                return false;
+            }
         }
         catch
         {
@@ -1619,7 +1633,11 @@ public class ChartTools
 
         try
         {
-            float.TryParse(num, System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.InvariantCulture, out outNum);
+            if (!float.TryParse(num, System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out outNum))
+            {
+                outNum = float.NaN;
+                return false;
+            }
         }
         catch
         {
@@ -1640,7 +1658,10 @@ public class ChartTools
 
         try
         {
-            double.TryParse(num, System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.InvariantCulture, out result);
+            if (!double.TryParse(num, System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out result))
+            {
+                result = double.NaN;
+            }
         }
         catch
         {
@@ -2187,10 +2208,10 @@ public class ChartTools
 
     internal static double LongitudeDegreesFromDistance(double lonPxPerMapUnit, double latitude)
     {
-        if (latitude % 90.0 != 0.0)
+        if (Math.Abs(latitude % 180.0) != 90.0)
         {
             // One map unit spans a longitude that grows with 1 / cos(latitude), because parallels
-            // shrink toward the poles. Any latitude that is a multiple of 90, including 0, returns
+            // shrink toward the poles. A latitude at a pole, an odd multiple of 90, returns
             // 0.
             return 360 * lonPxPerMapUnit / (Math.Cos(MathRoutines.DegreesAsRadians(latitude)) * 6371000.0 * 2.0d * Math.PI);
         }
@@ -2467,8 +2488,8 @@ public class ChartTools
     }
 
     /// <summary>
-    /// r1 is read as an axis-aligned box taken from its corner 0 (left, top), corner 1 (right) and
-    /// corner 2 (bottom). Every point of r2 must fall inside it.
+    /// r1 is read as a polygon through its corners, whatever its rotation. Every point of r2 must
+    /// fall inside it.
     /// </summary>
     private static bool RectangleIsInside(PointFloat[] r1, PointFloat[] r2)
     {
@@ -2482,7 +2503,7 @@ public class ChartTools
 
         for (int c = 0; c < r1.Length; c++)
         {
-            if (r2[c].X < xLeft || xRight < r2[c].X || r2[c].Y < yTop || yBottom < r2[c].Y)
+            if (!PointInsidePolygon(r2[c], r1))
             {
                 return false;
             }
@@ -2497,6 +2518,11 @@ public class ChartTools
     /// <returns>Returns thread information objects for each thread divided into</returns>
     public static ArrayProcessThreadInfo[] DivideArrayForThreads(int countItems, int maxThreadCount)
     {
+        if (countItems == 0)
+        {
+            return new ArrayProcessThreadInfo[0];
+        }
+
         // Figure out, how many worker threads to use:
         int threadCount = maxThreadCount;
         // The thread count is capped at the item count, so no thread gets an empty range when
