@@ -925,7 +925,7 @@ namespace HeatMapMarchingSquares
                     }
                     if (ratio > best)
                     {
-                        best = difference;
+                        best = ratio;
                         bestIndex = k;
                     }
                 } //for
