@@ -8,6 +8,8 @@ namespace Arction.MathCore
 
 		private static int s_referenceCount = 0;
 
+		private static readonly object s_syncRoot = new object();
+
 		public MathCore Math()
 		{
 			return s_mathCore;
@@ -20,12 +22,15 @@ namespace Arction.MathCore
 
 		public MKLObject()
 		{
-			if (s_mathCore == null)
+			lock (s_syncRoot)
 			{
-				s_mathCore = new MathCore();
+				if (s_mathCore == null)
+				{
+					s_mathCore = new MathCore();
+				}
+				s_referenceCount++;
+				_disposed = false;
 			}
-			s_referenceCount++;
-			_disposed = false;
 		}
 
 		~MKLObject()
@@ -45,23 +50,26 @@ namespace Arction.MathCore
 
 		private void ReleaseReference(bool disposing)
 		{
-			if (!_disposed)
+			lock (s_syncRoot)
 			{
-				s_referenceCount--;
-				// When the count reaches zero the shared engine reference is cleared, so the next
-				// new handle creates a fresh engine.
-				if (s_referenceCount <= 0)
+				if (!_disposed)
 				{
-					// From the finalizer the engine is only dropped, not disposed, since it may
-					// already be finalized.
-					if (disposing && s_mathCore != null)
+					s_referenceCount--;
+					// When the count reaches zero the shared engine reference is cleared, so the next
+					// new handle creates a fresh engine.
+					if (s_referenceCount <= 0)
 					{
-						s_mathCore.Dispose();
+						// From the finalizer the engine is only dropped, not disposed, since it may
+						// already be finalized.
+						if (disposing && s_mathCore != null)
+						{
+							s_mathCore.Dispose();
+						}
+						s_mathCore = null;
 					}
-					s_mathCore = null;
 				}
+				_disposed = true;
 			}
-			_disposed = true;
 		}
 	}
 }
