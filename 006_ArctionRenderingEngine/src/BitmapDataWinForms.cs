@@ -62,7 +62,7 @@ namespace Arction.RenderingEngine
 				image.LockBits(
 					new System.Drawing.Rectangle(0, 0, (int)size.Width, (int)size.Height),
 					System.Drawing.Imaging.ImageLockMode.WriteOnly, 
-					System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+					System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
 
 			int stride = data.GetStride();
 			// On a stride mismatch, rows are copied one by one using the source stride, and the
