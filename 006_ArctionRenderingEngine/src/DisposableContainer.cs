@@ -84,8 +84,8 @@ namespace Arction.RenderingEngine
 
 		/// <summary>
 		/// Drops one reference from every stored item and disposes those at zero, or all items when
-		/// force is set. Afterwards the free-ID list and _last are reset, so the next new slot is
-		/// 0.
+		/// force is set. Afterwards the free-ID list and _last are rebuilt from the remaining items,
+		/// so the next new slot is 0 when none remain.
 		/// </summary>
 		public int FreeItems(bool force = false)
 		{
@@ -114,6 +114,10 @@ namespace Arction.RenderingEngine
 
                 _emptyIDs.Clear();
                 _last = -1;
+                for (int i = 0; i < _items.Length; i++)
+                    if (_items[i] != null) _last = i;
+                for (int i = 0; i < _last; i++)
+                    if (_items[i] == null) _emptyIDs.Add(i);
 
                 Unlock();
 
