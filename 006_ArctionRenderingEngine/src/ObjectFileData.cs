@@ -114,7 +114,9 @@ namespace Arction.RenderingEngine
                 if (line.Length < 1)
                     continue;
 
-                string[] words = line.Split(wordBreakChars);
+                string[] words = line.Split(wordBreakChars, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length < 1)
+                    continue;
                 // material library
                 if (words[0] == (("mtllib")))
                 {
@@ -211,7 +213,8 @@ namespace Arction.RenderingEngine
                         usemtl_diffuse(materials, engineMesh, usemtl);
                     }
 
-                    for (int i = 1; i <= 2; i++)
+                    for (int s = 1; s + 1 < words.Length; s++)
+                    for (int i = s; i <= s + 1; i++)
                     {
                         string[] subw = words[i].Split(faceBreakChars);
                         if (subw[0].Length > 0)
@@ -280,7 +283,8 @@ namespace Arction.RenderingEngine
                 lines[i0] = line;
                 if (line.Length < 1) continue;
 
-                string[] words = line.Split(wordBreakChars);
+                string[] words = line.Split(wordBreakChars, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length < 1) continue;
                 if (words[0] == (("vn"))) { normalCount++; }
                 else if (words[0] == (("vt"))) { tuCount++; }
                 else if (words[0] == (("v"))) { vertexCount++; }
@@ -345,8 +349,7 @@ namespace Arction.RenderingEngine
                 for (int pu = 1; pu < pathWords.Length-1; pu++)
                     filePath += pathWords[pu] + @"\";
 
-                for (int n = 1; n < words.Length; n++)
-                    filePath += words[n] + @"/";
+                filePath += string.Join(" ", words, 1, words.Length - 1);
 
                 filePath = filePath.Replace(@"/", @"\");
                 if (File.Exists(filePath))
@@ -393,7 +396,8 @@ namespace Arction.RenderingEngine
                 {
                     try
                     {
-                        string[] words = CommentRemover(line).ToLower().Split(wordBreakChars);
+                        string[] words = CommentRemover(line).Split(wordBreakChars);
+                        words[0] = words[0].ToLower();
 
                         if (words[0] == (("newmtl")))
                         {
@@ -472,8 +476,7 @@ namespace Arction.RenderingEngine
             if (path_file != null)
             {
                 string tuName = "";
-                for (int n = 1; n < words.Length; n++) 
-                    tuName += words[n] + @"/";
+                tuName += string.Join(" ", words, 1, words.Length - 1);
                 if (!Path.IsPathRooted(tuName))
                 {
                     string[] pathWords = path_file.Split(pathBreakChars);
@@ -506,7 +509,10 @@ namespace Arction.RenderingEngine
                     {
                         if (stream != null)
                         {
-                            image = Image.FromStream(stream);
+                            using (Image streamImage = Image.FromStream(stream))
+                            {
+                                image = new Bitmap(streamImage);
+                            }
                         }
                     }
                 }
