@@ -229,7 +229,8 @@ namespace Arction.RenderingEngine
                         setMaterial(table, temp, mtlname);
                     }
 
-                    for (int c = 1; c <= 2; c++)
+                    for (int s = 1; s + 1 < field.Length; s++)
+                    for (int c = s; c <= s + 1; c++)
                     {
                         string[] field2 = field[c].Split(slash);
                         if (field2[0].Length > 0)
@@ -454,19 +455,7 @@ namespace Arction.RenderingEngine
             string mateiralData = null;
             if (fileData != null)
             {
-                string[] splittedNames = fileData.Split(doubleBSlash);
-                string replacedString = splittedNames[0] + @"/..";
-
-                for (int i = 1; i < splittedNames.Length - 1; i++)
-                {
-                    replacedString += splittedNames[i] + @"/..";
-                }
-                for (int i = 1; i < field.Length; i++)
-                {
-                    replacedString += field[i] + @"/..";
-                }
-
-                replacedString = replacedString.Replace(".._", "").Replace(@"\_", "-");
+                string replacedString = Path.Combine(Path.GetDirectoryName(fileData), string.Join(" ", field, 1, field.Length - 1));
 
                 if (File.Exists(replacedString))
                 {
@@ -474,7 +463,7 @@ namespace Arction.RenderingEngine
                 }
                 else
                 {
-                    splittedNames = fileData.Split(dot);
+                    string[] splittedNames = fileData.Split(dot);
                     Assembly assembly = Assembly.Load(splittedNames[0]);
                     string file = assembly.GetName().Name + '.' + field[field.Length - 1];
                     using (Stream stream = assembly.GetManifestResourceStream(file.Replace("/..", "")))
@@ -516,7 +505,8 @@ namespace Arction.RenderingEngine
                 {
                     try
                     {
-                        string[] elements = RemoveSpaces(line).ToLower().Split(charSpace);
+                        string[] elements = RemoveSpaces(line).Split(charSpace);
+                        elements[0] = elements[0].ToLower();
                         if (elements[0] == "newmtl")
                         {
                             if (table.ContainsKey(mtlname))
@@ -657,24 +647,11 @@ namespace Arction.RenderingEngine
 
             if (fileData != null)
             {
-                string text = "";
-
-                for (int c = 1; c < data.Length; c++)
-                {
-                    text += data[c] + "/..";
-                }
+                string text = string.Join(" ", data, 1, data.Length - 1);
 
                 if (!Path.IsPathRooted(text))
                 {
-                    string[] splitFileData = fileData.Split('\\');
-                    string tempFileData = splitFileData[0] + @"/..";
-
-                    for (int c = 1; c < splitFileData.Length - 1; c++)
-                    {
-                        tempFileData += splitFileData[c] + @"/..";
-                    }
-                    tempFileData = tempFileData.Replace("/../", "").Replace(".../", "").Replace(".._", "").Replace('/', '\\');
-                    text = RemoveSpaces(tempFileData + text);
+                    text = Path.Combine(Path.GetDirectoryName(fileData), text);
                 }
 
                 try
@@ -692,7 +669,10 @@ namespace Arction.RenderingEngine
                         {
                             if (stream != null)
                             {
-                                image = System.Drawing.Image.FromStream(stream);
+                                using (System.Drawing.Image streamImage = System.Drawing.Image.FromStream(stream))
+                                {
+                                    image = new System.Drawing.Bitmap(streamImage);
+                                }
                             }
                         }
                     }
