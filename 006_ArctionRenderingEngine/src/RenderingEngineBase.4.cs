@@ -474,6 +474,9 @@ public abstract partial class RenderingEngineBase : IRenderingEngine, IDisposabl
     indices[i_indices++] = 14;
     indices[i_indices] = 15;
 
+    if (indicesEdge == null)
+      return;
+
     // Edge data for zoom out cross.
 
     i_indices = 0;
@@ -662,6 +665,9 @@ public abstract partial class RenderingEngineBase : IRenderingEngine, IDisposabl
     indices[i_indices++] = 15;
     indices[i_indices] = 12;
 
+    if (indicesEdge == null)
+      return;
+
     // Edge data for zoom out cross.
 
     i_indices = 0;
@@ -848,6 +854,9 @@ public abstract partial class RenderingEngineBase : IRenderingEngine, IDisposabl
     indices[i_indices++] = 14;
     indices[i_indices] = 15;
 
+    if (indicesEdge == null)
+      return;
+
     // Edge data for zoom out cross.
 
     i_indices = 0;
@@ -972,7 +981,7 @@ public abstract partial class RenderingEngineBase : IRenderingEngine, IDisposabl
       return false;
     }
 
-    intersectionPoint = new Vector3(det, u, v);
+    intersectionPoint = ray.Position + rayCopy * dist;
     distance = dist;
     return true;
   }
