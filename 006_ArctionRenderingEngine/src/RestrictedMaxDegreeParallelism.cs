@@ -18,9 +18,9 @@ internal static class RestrictedParallelism
 		set
 		{
 			_mt = value;
-			// A true value stores 1 and a false value stores -1, and RestrictedParallelOptions
+			// A true value stores -1 and a false value stores 1, and RestrictedParallelOptions
 			// applies only positive values as a cap.
-			settings._maxDegreeOfParallelism = value ? 1 : -1;
+			settings._maxDegreeOfParallelism = value ? -1 : 1;
 		}
 	}
 
@@ -64,9 +64,11 @@ internal class RestrictedParallelOptions : ParallelOptions
 		// degree limit is merged.
 		if(RestrictedParallelism.settings._maxDegreeOfParallelism > 0)
 		{
-			// Takes the smaller of the two limits; a base value of -1 (unbounded) would win this
-			// Math.Min.
-			MaxDegreeOfParallelism = Math.Min(RestrictedParallelism.settings._maxDegreeOfParallelism, basedOnOptions.MaxDegreeOfParallelism);
+			// Takes the smaller of the two limits; a base value of -1 (unbounded) keeps the
+			// configured limit.
+			MaxDegreeOfParallelism = basedOnOptions.MaxDegreeOfParallelism > 0
+				? Math.Min(RestrictedParallelism.settings._maxDegreeOfParallelism, basedOnOptions.MaxDegreeOfParallelism)
+				: RestrictedParallelism.settings._maxDegreeOfParallelism;
 		}
 		else
 		{
