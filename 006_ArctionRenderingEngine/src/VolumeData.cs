@@ -66,7 +66,7 @@ namespace Arction.RenderingEngine
 
 		public int m_vertexCount = 24;
 
-		public int m_indexCount = 24;
+		public int m_indexCount = 36;
 
 		/// <summary>
 		/// Each face uses four consecutive vertices and is split into two triangles, (i, i+1, i+2)
