@@ -60,11 +60,11 @@ namespace Arction.RenderingEngine11
                     drawdata = vd;
                 }
                 // Otherwise use the old drawdata
-                else if (vd.m_vertices != null)
+                else
                 {
                     // The existing array is reused when the point count has not changed, which
                     // avoids reallocating on every data update of the same size.
-                    if (vd.m_vertices.Length != iNewCount)
+                    if (vd.m_vertices == null || vd.m_vertices.Length != iNewCount)
                     {
                         vd.m_vertices = new Vector3ColorInt[iNewCount];
                     }
