@@ -93,6 +93,7 @@ namespace Arction.RenderingEngine11
                                 return (uint)k;
                             }
                         }
+                        break;
                     }
                     else
                     {
@@ -832,6 +833,7 @@ namespace Arction.RenderingEngine11
                             Array.Copy(array2, num6 * 3, drawData.NormalVertices, 0, num7);
                         }
                     }
+                    drawData.VertexCount = drawData.NormalVertices.Length;
                 }
                 else
                 {
@@ -892,6 +894,7 @@ namespace Arction.RenderingEngine11
                                 }
                             }
                         }
+                        drawData.VertexCount = drawData.ColorVertices.Length;
                     }
                     else
                     {
