@@ -222,7 +222,7 @@ namespace Arction.RenderingEngine11
 
                 bool lockTaken = false;
                 // Probes the lock for up to two seconds and releases it at once. If the lock
-                // cannot be taken in time, the descriptors are disposed here and the remaining
+                // cannot be taken in time, the descriptor list is dropped here and the remaining
                 // fields are left as they are.
                 descriptorsLock.TryEnter(TimeSpan.FromSeconds(2), ref lockTaken);
                 if (lockTaken)
@@ -232,7 +232,7 @@ namespace Arction.RenderingEngine11
                 else
                 {
                     // Perhaps dispatcher deadlock.
-                    this.DisposeDescriptors(synchronous);
+                    this.DisposeDescriptors(false);
                     releaseAll = false;
                 }
             }
@@ -441,7 +441,7 @@ namespace Arction.RenderingEngine11
                         int found = -1;
 
                         // Check and sort the buffers if not sorted.
-                        if (descriptors.Count < sortedCount)
+                        if (descriptors.Count != sortedCount)
                         {
                             SortDescriptors();
                         }
