@@ -45,5 +45,6 @@ namespace Arction.RenderingEngine11
 
         // Padding
         private Vector3 padding;
+        private Vector3 padding2;
     }
 }
