@@ -159,6 +159,7 @@ namespace Arction.RenderingEngine11
 			if (points == null || points.Length < 1)
 			{
 				DrawDataUtil.Dispose(ddRef);
+				ddRef = null;
 				return;
 			}
 
@@ -211,6 +212,7 @@ namespace Arction.RenderingEngine11
 				// miter joints; the angles argument is not used on this path.
 				DrawData ddres = null;
 				MakeLineDrawData(ref ddres, points, true, width, linePattern, patternScale, aa, lineColor, LineJointMitering.Miter, true, true);
+				DrawDataUtil.Dispose(ddRef);
 				ddRef = ddres;
 			}
 		}
@@ -485,25 +487,28 @@ namespace Arction.RenderingEngine11
 					// The patterned hairline returns pairs of endpoints. Only nSize/2 slots are
 					// filled, so the remaining array entries stay null when passed to
 					// CombineDrawData.
-					DrawData[] segments = new DrawData[nSize - 1];
-
-					Parallel.For(0, nSize / 2, ParallelSettings.ParallelOptions, i =>
+					if (1 < nSize)
 					{
-						Vector3 pos1 = pvs[i * 2].Position;
-						Vector3 secondVector = pvs[i * 2 + 1].Position - pos1;
-						DrawDataCommon ddInternal = (DrawDataCommon)this.Create3DQuadLineVariableWidthVariableColor(width, width, secondVector.Length(), maxSegments,
-							/*nTextureID*/1, pvs[i * 2].Color, pvs[i * 2 + 1].Color);
-						Matrix m = Matrix.Translation(pos1 + secondVector / 2);
-						secondVector.Normalize();
-						double num = Math.Atan2(secondVector.X, secondVector.Z);
-						Matrix xf = Matrix.RotationYawPitchRoll((float)num,
-							(float)(Math.Acos((double)secondVector.Y) + Math.PI / 2), 0f);
-						this.SetQuadLineMatrices(ref ddInternal, ref xf, ref m);
-						segments[i] = ddInternal;
-					});
+						DrawData[] segments = new DrawData[nSize - 1];
 
-					DrawData.Dispose(dd);
-					dd = (DrawDataCommon)this.CombineDrawData(new List<DrawData>(segments), false, true);
+						Parallel.For(0, nSize / 2, ParallelSettings.ParallelOptions, i =>
+						{
+							Vector3 pos1 = pvs[i * 2].Position;
+							Vector3 secondVector = pvs[i * 2 + 1].Position - pos1;
+							DrawDataCommon ddInternal = (DrawDataCommon)this.Create3DQuadLineVariableWidthVariableColor(width, width, secondVector.Length(), maxSegments,
+								/*nTextureID*/1, pvs[i * 2].Color, pvs[i * 2 + 1].Color);
+							Matrix m = Matrix.Translation(pos1 + secondVector / 2);
+							secondVector.Normalize();
+							double num = Math.Atan2(secondVector.X, secondVector.Z);
+							Matrix xf = Matrix.RotationYawPitchRoll((float)num,
+								(float)(Math.Acos((double)secondVector.Y) + Math.PI / 2), 0f);
+							this.SetQuadLineMatrices(ref ddInternal, ref xf, ref m);
+							segments[i] = ddInternal;
+						});
+
+						DrawData.Dispose(dd);
+						dd = (DrawDataCommon)this.CombineDrawData(new List<DrawData>(segments), false, true);
+					}
 				}
 			}
 			else if (ddType == DrawDataType3D.LINE_LIST_POSITION_COLOR)
@@ -695,6 +700,10 @@ namespace Arction.RenderingEngine11
 					// create repeated copies of the quad lines and combine them into the big one
 					var pvs = this.CreatePatterned3DHairLine(coordsW, null, separateLines, linePattern, patternScale, patternedColor);
 					nSize = pvs.Length;
+					if (nSize < 2)
+					{
+						return dd;
+					}
 
 					DrawData[] segments = new DrawData[nSize - 1];
 
