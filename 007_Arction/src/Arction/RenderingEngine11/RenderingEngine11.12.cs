@@ -68,10 +68,10 @@ namespace Arction.RenderingEngine11
             }
             else if (gradientDirection == Direction.Horizontal)
             {
-                gradientCount1 = iColorGradient;
+                gradientCount1 = iColor;
                 gradientCount2 = iColor;
                 gradientCount3 = iColorGradient;
-                gradientCount4 = iColor;
+                gradientCount4 = iColorGradient;
             }
             else if (gradientDirection == Direction.MainDiagonal || gradientDirection == Direction.PerpendicularToSideDiagonals)
             {
@@ -300,8 +300,8 @@ namespace Arction.RenderingEngine11
             // roundCount+1 of the top rounding, top center. With roundCount 4 that is 1 + 5 + 5 +
             // 1 = 12.
             Vector3F[] arrStartPos = new Vector3F[iInputVertexCount];
-            arrStartPos[0] = new Vector3F(centerX, botY, centerZ);
-            arrStartPos[iInputVertexCount - 1] = new Vector3F(centerX, topY, centerZ);
+            arrStartPos[0] = new Vector3F(0, botY, 0);
+            arrStartPos[iInputVertexCount - 1] = new Vector3F(0, topY, 0);
 
             float positionX = 0;
             float positionY = 0;
@@ -321,7 +321,7 @@ namespace Arction.RenderingEngine11
                 positionY = botRoundingY + (float)(Math.Sin(angle) * cornerRadius);
                 arrStartPos[i].X = positionX;
                 arrStartPos[i].Y = positionY;
-                arrStartPos[i++].Z = centerZ;
+                arrStartPos[i++].Z = 0;
                 angle += dRoundAngle;
             }
             angle = 0;
@@ -335,7 +335,7 @@ namespace Arction.RenderingEngine11
                 positionY = topRoundingY + (float)(Math.Sin(angle) * cornerRadius);
                 arrStartPos[i].X = positionX;
                 arrStartPos[i].Y = positionY;
-                arrStartPos[i++].Z = centerZ;
+                arrStartPos[i++].Z = 0;
                 angle += dRoundAngle;
             }
 
