@@ -319,8 +319,8 @@ namespace Arction.RenderingEngine11
                             default: throw new Exception("(!)GetCorrespondingFilterForMag(). Unexpected given. given = " + given.ToString());
                         }
                     }
-                // When leaving Anisotropic, the chosen min and mip modes for None and Point differ
-                // from those for Linear, so the result depends on which mag value is requested.
+                // When leaving Anisotropic, min and mip become point sampling and only the mag part
+                // follows the requested value.
                 case SharpDX.Direct3D11.Filter.Anisotropic:
                     {
                         switch (given)
@@ -328,7 +328,7 @@ namespace Arction.RenderingEngine11
                             case TextureFilter.Anisotropic: return SharpDX.Direct3D11.Filter.Anisotropic;
                             case TextureFilter.Linear: return SharpDX.Direct3D11.Filter.MinPointMagLinearMipPoint;
                             case TextureFilter.None: return SharpDX.Direct3D11.Filter.MinMagMipPoint;
-                            case TextureFilter.Point: return SharpDX.Direct3D11.Filter.MinPointMagMipLinear;
+                            case TextureFilter.Point: return SharpDX.Direct3D11.Filter.MinMagMipPoint;
                             default: throw new Exception("(!)GetCorrespondingFilterForMag(). Unexpected given. given = " + given.ToString());
                         }
                     }
