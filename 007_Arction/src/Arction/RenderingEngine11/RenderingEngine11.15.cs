@@ -112,8 +112,7 @@ namespace Arction.RenderingEngine11
             IntPtr ptrBuffer = new IntPtr(mapSource.DataPointer.ToInt64() + lBufferOffset);
             float* pfBuffer = (float*)ptrBuffer.ToPointer();
 
-            // Arrays are taken in circular order across the render window. Null slots are skipped
-            // and do not advance the circular index.
+            // Arrays are taken in circular order across the render window. Null slots are skipped.
             for (int arrayIndex = 0; arrayIndex < drawData.m_iRenderWindowSize; arrayIndex++)
             {
                 float[] dataAsFloatArray = drawData.m_pdaDataAsFloatArrayArray[iCircularIndex];
@@ -138,14 +137,14 @@ namespace Arction.RenderingEngine11
                     // Moves the append position past this array, so the next call with
                     // WriteNoOverwrite continues after it.
                     drawData.m_iWriteVertexDataIndex += dataAsFloatArray.Length;
+                }
 
-                    //Advance to next float array index.
-                    iCircularIndex++;
-                    // Wraps to the first slot once the highest valid circular index is passed.
-                    if (iMaxIndex <= iCircularIndex)
-                    {
-                        iCircularIndex = 0;
-                    }
+                //Advance to next float array index.
+                iCircularIndex++;
+                // Wraps to the first slot once the highest valid circular index is passed.
+                if (iMaxIndex <= iCircularIndex)
+                {
+                    iCircularIndex = 0;
                 }
             }
 
@@ -313,11 +312,11 @@ namespace Arction.RenderingEngine11
                 {
                     // Two-float layouts scale the vertex start index by 2 to get a float offset.
                     // The single-float layout uses the index directly.
-                    if (aaDataResampled[i] != null)
+                    if (aaDataResampled != null && aaDataResampled[i] != null)
                         Setup2DDataBin(aaDataResampled[i], properties, i, fptr + properties.VbStartIndex[i] * 2);
-                    else if (aaaBlockDataFloat[i] != null)
+                    else if (aaaBlockDataFloat != null && aaaBlockDataFloat[i] != null)
                         SetupBLDataBin(aaaBlockDataFloat[i], properties, i, fptr + properties.VbStartIndex[i]);
-                    else if (aaaBlockDataCorners[i] != null)
+                    else if (aaaBlockDataCorners != null && aaaBlockDataCorners[i] != null)
                         Setup2DDataBg(aaaBlockDataCorners[i], properties, i, fptr + properties.VbStartIndex[i] * 2);
                 });
             }
@@ -326,11 +325,11 @@ namespace Arction.RenderingEngine11
                 // Same dispatch as the parallel branch, run in order.
                 for (int i = 0; i < numberOfBuffers; i++)
                 {
-                    if (aaDataResampled[i] != null)
+                    if (aaDataResampled != null && aaDataResampled[i] != null)
                         Setup2DDataBin(aaDataResampled[i], properties, i, fptr + properties.VbStartIndex[i] * 2);
-                    else if (aaaBlockDataFloat[i] != null)
+                    else if (aaaBlockDataFloat != null && aaaBlockDataFloat[i] != null)
                         SetupBLDataBin(aaaBlockDataFloat[i], properties, i, fptr + properties.VbStartIndex[i]);
-                    else if (aaaBlockDataCorners[i] != null)
+                    else if (aaaBlockDataCorners != null && aaaBlockDataCorners[i] != null)
                         Setup2DDataBg(aaaBlockDataCorners[i], properties, i, fptr + properties.VbStartIndex[i] * 2);
                 }
             }
@@ -459,7 +458,7 @@ namespace Arction.RenderingEngine11
                 *fptr++ = scatter[j][k];
             }
 
-            renderCount += ptCount;
+            renderCount += ptCount - msgls.RenderIndex[i];
             int seriesCount = scatter.GetLength(0);
             // Steps through the arrays up to and including the end index, wrapping at the array
             // count.
@@ -528,7 +527,7 @@ namespace Arction.RenderingEngine11
 
                 PrepareLineMatsWithThickness(properties.LineWidth[i], false);
                 // Wide lines make the geometry shader read constant buffer 12.
-                if (1f < width)
+                if (1f < properties.LineWidth[i])
                 {
                     m_pDeviceContext.GeometryShader.SetConstantBuffer(12, m_pConstant2Buffer);
                 }
@@ -789,9 +788,6 @@ namespace Arction.RenderingEngine11
                     m_pDeviceContext.UnmapSubresource(currentPrimitivesBuffer.m_pVertexBuffer.Buffer, 0);
                 }
 
-                // The buffer is rebound every series because stencil drawing may bind other
-                // buffers.
-                m_pDeviceContext.InputAssembler.SetVertexBuffers(0, new VertexBufferBinding(currentPrimitivesBuffer.m_pVertexBuffer.Buffer, i32VertexStride, 0));     //vertex buffer
                 var clip = clipRects[seriesIndex];
                 SetClipRect(clip);
                 // The stencil mask is built before the draw, with the same order as for line
@@ -805,9 +801,16 @@ namespace Arction.RenderingEngine11
                     dd.Dispose();
                 }
 
+                // The buffer is rebound every series because stencil drawing may bind other
+                // buffers.
+                m_pDeviceContext.InputAssembler.SetVertexBuffers(0, new VertexBufferBinding(currentPrimitivesBuffer.m_pVertexBuffer.Buffer, i32VertexStride, 0));     //vertex buffer
                 // Only the rendered rectangles are drawn, starting at vertex 0 of the freshly
                 // written buffer.
                 m_pDeviceContext.Draw(renderCount * vertsPerPoint, 0);
+
+                // The stencil is turned off again so the next series isn't masked.
+                if (clipAreas[seriesIndex] != null)
+                    DisableStencil();
             }
         }
         #endregion
