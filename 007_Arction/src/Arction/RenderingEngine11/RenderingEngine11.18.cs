@@ -478,11 +478,11 @@ namespace Arction.RenderingEngine11
                   angle = (float)Math.Atan2((double)(p2.Y - p1.Y), (double)dfx);
                }
 
-               // The polynomials are Taylor series, so dx is close to r*sin(angle) and dy to
+               // dx is r*sin(angle) and dy is
                // -r*cos(angle), giving an offset perpendicular to the segment. Example: angle 0
                // gives dx = 0 and dy = -r, so Up lies r below the line in Y and Down r above it.
-               dx = r * (angle - angle * angle * angle / 6.0f + angle * angle * angle * angle * angle / 120.0f - angle * angle * angle * angle * angle * angle * angle / 5040.0f);
-               dy = -r * (1 - angle * angle * 0.5f + angle * angle * angle * angle / 24.0f - angle * angle * angle * angle * angle * angle / 720.0f);
+               dx = r * (float)Math.Sin(angle);
+               dy = -r * (float)Math.Cos(angle);
                p1Up.X = p1.X + dx; p1Up.Y = p1.Y + dy;
                p2Up.X = p2.X + dx; p2Up.Y = p2.Y + dy;
                p1Down.X = p1.X - dx; p1Down.Y = p1.Y - dy;
@@ -517,10 +517,10 @@ namespace Arction.RenderingEngine11
                   angle2 = (float)Math.Atan2((double)(next2.Y - next1.Y), (double)dx2);
                }
 
-               // The next segment's offsets use the same series as the current one. This keeps its
+               // The next segment's offsets use the same formula as the current one. This keeps its
                // Up/Down points consistent with what the following iteration reads back.
-               dx = r * (angle2 - angle2 * angle2 * angle2 / 6.0f + angle2 * angle2 * angle2 * angle2 * angle2 / 120.0f - angle2 * angle2 * angle2 * angle2 * angle2 * angle2 * angle2 / 5040.0f);
-               dy = -r * (1 - angle2 * angle2 * 0.5f + angle2 * angle2 * angle2 * angle2 / 24.0f - angle2 * angle2 * angle2 * angle2 * angle2 * angle2 / 720.0f);
+               dx = r * (float)Math.Sin(angle2);
+               dy = -r * (float)Math.Cos(angle2);
                next1Up.X = next1.X + dx; next1Up.Y = next1.Y + dy;
                next2Up.X = next2.X + dx; next2Up.Y = next2.Y + dy;
                next1Down.X = next1.X - dx; next1Down.Y = next1.Y - dy;
@@ -648,6 +648,7 @@ namespace Arction.RenderingEngine11
          int n = (pairCount) * 2 + (pairCount - 1) * SegmentNum;
          if (cap_end) n = (pairCount) * 2 + pairCount * SegmentNum;
          if (cap_start) n += SegmentNum;
+         if (!cap_end && in_path[0].X == in_path[PathPtLen - 1].X && in_path[0].Y == in_path[PathPtLen - 1].Y) n += SegmentNum;
          if (in_connect_loop)
          {
             n += SegmentNum;
@@ -742,10 +743,10 @@ namespace Arction.RenderingEngine11
                   angle = (float)Math.Atan2((double)(p2.Y - p1.Y), (double)dfx);
                }
 
-               // dx and dy approximate r*sin(angle) and -r*cos(angle) with series terms, so Up and
+               // dx and dy are r*sin(angle) and -r*cos(angle), so Up and
                // Down sit r to either side of the segment.
-               dx = r * (angle - angle * angle * angle / 6.0f + angle * angle * angle * angle * angle / 120.0f - angle * angle * angle * angle * angle * angle * angle / 5040.0f);
-               dy = -r * (1 - angle * angle * 0.5f + angle * angle * angle * angle / 24.0f - angle * angle * angle * angle * angle * angle / 720.0f);
+               dx = r * (float)Math.Sin(angle);
+               dy = -r * (float)Math.Cos(angle);
                p1Up.X = p1.X + dx; p1Up.Y = p1.Y + dy;
                p2Up.X = p2.X + dx; p2Up.Y = p2.Y + dy;
                p1Down.X = p1.X - dx; p1Down.Y = p1.Y - dy;
@@ -780,8 +781,8 @@ namespace Arction.RenderingEngine11
 
                // The offsets are precomputed for the following segment. The next iteration then
                // copies them instead of recomputing.
-               dx = r * (angle2 - angle2 * angle2 * angle2 / 6.0f + angle2 * angle2 * angle2 * angle2 * angle2 / 120.0f - angle2 * angle2 * angle2 * angle2 * angle2 * angle2 * angle2 / 5040.0f);
-               dy = -r * (1 - angle2 * angle2 * 0.5f + angle2 * angle2 * angle2 * angle2 / 24.0f - angle2 * angle2 * angle2 * angle2 * angle2 * angle2 / 720.0f);
+               dx = r * (float)Math.Sin(angle2);
+               dy = -r * (float)Math.Cos(angle2);
                next1Up.X = next1.X + dx; next1Up.Y = next1.Y + dy;
                next2Up.X = next2.X + dx; next2Up.Y = next2.Y + dy;
                next1Down.X = next1.X - dx; next1Down.Y = next1.Y - dy;
@@ -989,10 +990,10 @@ namespace Arction.RenderingEngine11
                   angle = (float)Math.Atan2((double)(p2.Y - p1.Y), (double)dfx);
                }
 
-               // The same Taylor form as in Line3DArrow: dx is about r*sin(angle) and dy about
+               // As in Line3DArrow: dx is r*sin(angle) and dy is
                // -r*cos(angle). The segment's quad is p1/p2 shifted by +(dx,dy) and -(dx,dy).
-               dx = r * (angle - angle * angle * angle / 6.0f + angle * angle * angle * angle * angle / 120.0f - angle * angle * angle * angle * angle * angle * angle / 5040.0f);
-               dy = -r * (1 - angle * angle * 0.5f + angle * angle * angle * angle / 24.0f - angle * angle * angle * angle * angle * angle / 720.0f);
+               dx = r * (float)Math.Sin(angle);
+               dy = -r * (float)Math.Cos(angle);
                p1Up.X = p1.X + dx; p1Up.Y = p1.Y + dy;
                p2Up.X = p2.X + dx; p2Up.Y = p2.Y + dy;
                p1Down.X = p1.X - dx; p1Down.Y = p1.Y - dy;
@@ -1027,8 +1028,8 @@ namespace Arction.RenderingEngine11
 
                // Computed one step ahead so that the joint quad below can connect this segment's
                // end edge to the next segment's start edge.
-               dx = r * (angle2 - angle2 * angle2 * angle2 / 6.0f + angle2 * angle2 * angle2 * angle2 * angle2 / 120.0f - angle2 * angle2 * angle2 * angle2 * angle2 * angle2 * angle2 / 5040.0f);
-               dy = -r * (1 - angle2 * angle2 * 0.5f + angle2 * angle2 * angle2 * angle2 / 24.0f - angle2 * angle2 * angle2 * angle2 * angle2 * angle2 / 720.0f);
+               dx = r * (float)Math.Sin(angle2);
+               dy = -r * (float)Math.Cos(angle2);
                next1Up.X = next1.X + dx; next1Up.Y = next1.Y + dy;
                next2Up.X = next2.X + dx; next2Up.Y = next2.Y + dy;
                next1Down.X = next1.X - dx; next1Down.Y = next1.Y - dy;
