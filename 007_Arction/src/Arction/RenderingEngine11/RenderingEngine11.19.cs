@@ -167,14 +167,10 @@ namespace Arction.RenderingEngine11
                         f1 = ( float )Math.Atan2( ( pointD.Y - pointA.Y ) , dx ) ; //set f1
                     }
 
-                    // x is f1Half times a seventh-order Taylor series for sin(f1), and y is minus
-                    // f1Half times a sixth-order series for cos(f1). Together they give the offset
-                    // perpendicular to the segment, half the line width long. Atan2 returns angles
-                    // in [-π, π], and near ±π the truncated series drifts from the true sine and
-                    // cosine. At π the cosine series gives about -0.976 instead of -1, so steep
-                    // leftward segments come out slightly thinner or thicker.
-                    x = f1Half * ( f1 - f1 * f1 * f1 / 6f + f1 * f1 * f1 * f1 * f1 / 120f - f1 * f1 * f1 * f1 * f1 * f1 * f1 / 5040f ) ;
-                    y = -f1Half * ( 1 - f1 * f1 / 2f + f1 * f1 * f1 * f1 / 24f - f1 * f1 * f1 * f1 * f1 * f1 / 720f ) ;
+                    // x is f1Half times sin(f1), and y is minus f1Half times cos(f1). Together they
+                    // give the offset perpendicular to the segment, half the line width long.
+                    x = f1Half * ( float )Math.Sin( f1 ) ;
+                    y = -f1Half * ( float )Math.Cos( f1 ) ;
 
                     pointA0.X = pointA.X + x ;
                     pointA0.Y = pointA.Y + y ;
@@ -214,11 +210,11 @@ namespace Arction.RenderingEngine11
                         f2 = ( float )Math.Atan2( ( pointB.Y - pointE.Y ) , dx ) ; //set f2
                     }
 
-                    // This is the same truncated sine/cosine offset as for f1, applied to the
+                    // This is the same sine/cosine offset as for f1, applied to the
                     // direction of the next segment so that its edges E0/E1 and B0/B1 can be built
                     // before that segment is emitted.
-                    x = f1Half * ( f2 - f2 * f2 * f2 / 6f + f2 * f2 * f2 * f2 * f2 / 120f - f2 * f2 * f2 * f2 * f2 * f2 * f2 / 5040f ) ;
-                    y = -f1Half * ( 1 - f2 * f2 / 2f + f2 * f2 * f2 * f2 / 24f - f2 * f2 * f2 * f2 * f2 * f2 / 720f ) ;
+                    x = f1Half * ( float )Math.Sin( f2 ) ;
+                    y = -f1Half * ( float )Math.Cos( f2 ) ;
 
                     pointE0.X = pointE.X + x ;
                     pointE0.Y = pointE.Y + y ;
@@ -434,8 +430,8 @@ namespace Arction.RenderingEngine11
                         f1 = ( float )Math.Atan2( ( pointD.Y - pointA.Y ) , dx ) ; //set f1
                     }
 
-                    x = f1Half * ( f1 - f1 * f1 * f1 / 6f + f1 * f1 * f1 * f1 * f1 / 120f - f1 * f1 * f1 * f1 * f1 * f1 * f1 / 5040f ) ;
-                    y = -f1Half * ( 1 - f1 * f1 / 2f + f1 * f1 * f1 * f1 / 24f - f1 * f1 * f1 * f1 * f1 * f1 / 720f ) ;
+                    x = f1Half * ( float )Math.Sin( f1 ) ;
+                    y = -f1Half * ( float )Math.Cos( f1 ) ;
 
                     pointA0.X = pointA.X + x ;
                     pointA0.Y = pointA.Y + y ;
@@ -476,8 +472,8 @@ namespace Arction.RenderingEngine11
                         f2 = ( float )Math.Atan2( ( pointB.Y - pointE.Y ) , dx ) ; //set f2
                     }
 
-                    x = f1Half * ( f2 - f2 * f2 * f2 / 6f + f2 * f2 * f2 * f2 * f2 / 120f - f2 * f2 * f2 * f2 * f2 * f2 * f2 / 5040f ) ;
-                    y = -f1Half * ( 1 - f2 * f2 / 2f + f2 * f2 * f2 * f2 / 24f - f2 * f2 * f2 * f2 * f2 * f2 / 720f ) ;
+                    x = f1Half * ( float )Math.Sin( f2 ) ;
+                    y = -f1Half * ( float )Math.Cos( f2 ) ;
 
                     pointE0.X = pointE.X + x ;
                     pointE0.Y = pointE.Y + y ;
@@ -959,10 +955,10 @@ namespace Arction.RenderingEngine11
                 }
                 else if ( direction == Direction.ForwardHorizontal )
                 {
-                    c11 = ct ;
+                    c11 = cf ;
                     c12 = cf ;
                     c21 = ct ;
-                    c22 = cf ;
+                    c22 = ct ;
                 }
                 else if ( ( direction == Direction.BackDiagonal ) || ( direction == Direction.Square ) )
                 {
