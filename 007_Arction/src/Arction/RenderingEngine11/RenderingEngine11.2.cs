@@ -946,15 +946,15 @@ namespace Arction.RenderingEngine11
                                 mongoCombinedDrawData.xaacd[vertexCounter+5] = lastVertex;
                                 if (mongoCombinedDrawData.xaact != null)
                                 {
-                                    // These patch indices are written at the vertex position, not
-                                    // at indexCounter. This places them correctly only while the
-                                    // index and vertex counts stay equal.
-                                    mongoCombinedDrawData.xaact[vertexCounter] = (uint)vertexCounter;
-                                    mongoCombinedDrawData.xaact[vertexCounter + 1] = (uint)(vertexCounter + 1);
-                                    mongoCombinedDrawData.xaact[vertexCounter + 2] = (uint)(vertexCounter + 2);
-                                    mongoCombinedDrawData.xaact[vertexCounter + 3] = (uint)(vertexCounter + 3);
-                                    mongoCombinedDrawData.xaact[vertexCounter + 4] = (uint)(vertexCounter + 4);
-                                    mongoCombinedDrawData.xaact[vertexCounter + 5] = (uint)(vertexCounter + 5);
+                                    // These patch indices are written at indexCounter and point at
+                                    // the patch vertices.
+                                    mongoCombinedDrawData.xaact[indexCounter] = (uint)vertexCounter;
+                                    mongoCombinedDrawData.xaact[indexCounter + 1] = (uint)(vertexCounter + 1);
+                                    mongoCombinedDrawData.xaact[indexCounter + 2] = (uint)(vertexCounter + 2);
+                                    mongoCombinedDrawData.xaact[indexCounter + 3] = (uint)(vertexCounter + 3);
+                                    mongoCombinedDrawData.xaact[indexCounter + 4] = (uint)(vertexCounter + 4);
+                                    mongoCombinedDrawData.xaact[indexCounter + 5] = (uint)(vertexCounter + 5);
+                                    indexCounter += 6;
                                 }
 
                                 vertexCounter += 6;
