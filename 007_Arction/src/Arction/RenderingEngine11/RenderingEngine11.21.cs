@@ -242,7 +242,7 @@ namespace Arction.RenderingEngine11
 				{
 					// Closed loops are read as vertex pairs with step 2, so the pair i, i+1 must
 					// exist for each even i below count.
-					count = vertexes.Length;
+					count = vertexes.Length - 1;
 					step = 2;
 				}
 				else
@@ -307,7 +307,7 @@ namespace Arction.RenderingEngine11
 
 				if (isClosedLoop)
 				{
-					count = vertexes.Length;
+					count = vertexes.Length - 1;
 					step = 2;
 				}
 				else
@@ -737,7 +737,7 @@ namespace Arction.RenderingEngine11
 					mesh.xaacg[k].iidqs = new SharpDX.Vector3(v.X, v.Y, v.Z);
 					// Normals get the world matrix only, without view. They are normalized again
 					// so that scaling in world does not change their length.
-					SharpDX.Vector4 n = SharpDX.Vector3.Transform(mesh.xaacg[k].iidqt, world);
+					SharpDX.Vector3 n = SharpDX.Vector3.TransformNormal(mesh.xaacg[k].iidqt, world);
 					mesh.xaacg[k].iidqt = SharpDX.Vector3.Normalize(new SharpDX.Vector3(n.X, n.Y, n.Z));
 				}
 			}
@@ -747,7 +747,7 @@ namespace Arction.RenderingEngine11
 				{
 					SharpDX.Vector4 v = SharpDX.Vector3.Transform(mesh.xaach[k].hppay, matr_XwT);
 					mesh.xaach[k].hppay = new SharpDX.Vector3(v.X, v.Y, v.Z);
-					SharpDX.Vector4 n = SharpDX.Vector3.Transform(mesh.xaach[k].hppaz, world);
+					SharpDX.Vector3 n = SharpDX.Vector3.TransformNormal(mesh.xaach[k].hppaz, world);
 					mesh.xaach[k].hppaz = SharpDX.Vector3.Normalize(new SharpDX.Vector3(n.X, n.Y, n.Z));
 				}
 			}
@@ -940,7 +940,7 @@ namespace Arction.RenderingEngine11
 
 			normalState.hcmpc = new RenderingEngine11.fjtox[normalState.hcmpf];
 
-			int start = perThread[0].StartIndex;
+			int start = perThread.Length > 0 ? perThread[0].StartIndex : 0;
 
 			for (int idx = 0; idx < normalState.hcmpf; ++idx)
 			{
@@ -976,6 +976,7 @@ namespace Arction.RenderingEngine11
 
 			for (int row = 0; (row < y); row++)
 			{
+				colStart = x - 1;
 				float centerX;
 				float centerY;
 				float centerZ;
@@ -1048,8 +1049,8 @@ namespace Arction.RenderingEngine11
 					centerZ *= n;
 				}
 				gridState.eknry[row * x + colStart].whvqb = new SharpDX.Vector3(centerX, centerY, centerZ);
-				// colStart moves one column left per row. The third normal of row r is therefore
-				// stored at column x - 2 - r.
+				// colStart moves one column left, so the third normal of each row is stored at
+				// column x - 2.
 				colStart--;
 
 				centerX = 0.0f;
