@@ -961,7 +961,7 @@ namespace Arction.RenderingEngine11
 						for (i = 0; i < vertexCount; i++)
 						{
 							Vector3ColorInt rdVertices = new Vector3ColorInt();
-							rdVertices.Position = currentMesh.Vertices[i];
+							rdVertices.Position = objectFileData.Vertices[currentMesh.VerticeIndex[i]];
 							rdVertices.Color = color;
 							list.Add(rdVertices);
 						}
