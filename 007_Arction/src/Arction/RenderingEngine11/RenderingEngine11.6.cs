@@ -547,7 +547,7 @@ namespace Arction.RenderingEngine11
 	        else if (ddType == DrawDataType3D.TriangleStrip
 		        || ddType == DrawDataType3D.TriangleList)
 	        {
-		        ddC.InputTopology = SharpDX.Direct3D.PrimitiveTopology.LineStrip;
+		        ddC.InputTopology = SharpDX.Direct3D.PrimitiveTopology.TriangleList;
 	        }
 	        else if (ddType == DrawDataType3D.VolumeTexture
 		        || ddType == DrawDataType3D.LineListPointSprites)
