@@ -75,7 +75,7 @@ namespace Arction.RenderingEngine11
                                 var translatedRay = new Ray(startTranslated, pickRay.Direction);
                                 if (translatedRay.Intersects(ref pickRayHitPos0, ref pickRayHitPos1, ref pickRayHitPos2, out hitPoint))
                                 {
-                                    fRayHitDistFirst = Vector3.Distance(pickRay.Position, hitPoint);
+                                    fRayHitDistFirst = Vector3.Distance(startTranslated, hitPoint);
                                     // The strict comparison keeps the earlier triangle when two
                                     // hits are the same distance away.
                                     if (fRayHitDistFirst < fDistanceMouseToCamera)
@@ -141,7 +141,7 @@ namespace Arction.RenderingEngine11
                                 var translatedRay = new Ray(startTranslated, pickRay.Direction);
                                 if (translatedRay.Intersects(ref pickRayHitPos0, ref pickRayHitPos1, ref pickRayHitPos2, out hitPoint))
                                 {
-                                    fRayHitDistFirst = Vector3.Distance(pickRay.Position, hitPoint);
+                                    fRayHitDistFirst = Vector3.Distance(startTranslated, hitPoint);
                                     if (fRayHitDistFirst < fDistanceMouseToCamera)
                                     {
                                         Vector3 p1 = pickRayHitPos0;
@@ -673,7 +673,7 @@ namespace Arction.RenderingEngine11
                         int posLen = drawDataPos.Length;
                         if (useIndices){posLen = indicesCount;}
 
-                        int iNumV5 = posLen - 3;
+                        int iNumV5 = posLen;
                         for (int i = 0; i < posLen; i += 3)
                         {
                             int temp = i;
@@ -724,7 +724,7 @@ namespace Arction.RenderingEngine11
                         int posLen = drawDataPos.Length;
                         if (useIndices) { posLen = indicesCount; }
 
-                        for (int i = 0; i < posLen; i += 3)
+                        for (int i = 0; i + 2 < posLen; i += 3)
                         {
                             int temp = i;
                             int temp2 = temp + 1;
@@ -876,7 +876,7 @@ namespace Arction.RenderingEngine11
                         if (v3OrigPos.X != 0f && v3OrigPos.Y != 0f && v3OrigPos.Z != 0f)
                         {
                             // Compute distance from the eye to mouse. Due to equal with vertex data and index data.
-                            distance = (float)Math.Sqrt(Math.Pow(v3OrigPos.X - m_eyePosition.X, 2) + Math.Pow(v3OrigPos.Y - m_eyePosition.Y, 2) + Math.Pow(v3OrigPos.Z - m_eyePosition.Z, 2));
+                            distance = Math.Min(distance, (float)Math.Sqrt(Math.Pow(v3OrigPos.X - m_eyePosition.X, 2) + Math.Pow(v3OrigPos.Y - m_eyePosition.Y, 2) + Math.Pow(v3OrigPos.Z - m_eyePosition.Z, 2)));
                         }
 
                         if (returnFirst) { return true; }
