@@ -842,7 +842,7 @@ namespace Arction.RenderingEngine11
                 PrimitiveTopology = PrimitiveTopology.TriangleList,
                 positioned3DPoints = vertices,
                 vertexCount = index,
-                indexBufferOffset = 28,
+                indexBufferOffset = 0,
                 IndexBufferType = DrawData11.IndexBufferSize.Long,
             };
             // The index buffer is generated from the finished vertex array. The last argument is
