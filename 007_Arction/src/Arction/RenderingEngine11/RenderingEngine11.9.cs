@@ -347,9 +347,9 @@ namespace Arction.RenderingEngine11
             #region create separate lines for every sector side
             if (separateLines)
             {
-                // Takes the points in pairs, (0,1), (2,3) and so on. Each write of p2 to i+1 is
-                // overwritten by p1 on the next pass, so only the last pair keeps both ends.
-                PointFloat[] points2 = new PointFloat[points.Length / 2 + 1];
+                // Takes the points in pairs, (0,1), (2,3) and so on. Each pair keeps both of its
+                // ends in its own two slots.
+                PointFloat[] points2 = new PointFloat[(points.Length / 2) * 2];
 
                 for (int i = 0; i < points.Length / 2; i++)
                 {
@@ -357,8 +357,8 @@ namespace Arction.RenderingEngine11
                     PointFloat p2 = points[i * 2 + 1];
 
 
-                    points2[i] = p1;
-                    points2[i + 1] = p2;
+                    points2[i * 2] = p1;
+                    points2[i * 2 + 1] = p2;
 
 
 
@@ -372,7 +372,7 @@ namespace Arction.RenderingEngine11
 
                 DrawData lineData = data;
                 // The line draw data is built into the same instance that drawData now refers to.
-                MakeLineDrawData(points2, false, thick, linePattern, linePatternScale, LineAntialias.None, argbInner, LineJointMitering.Beveled, true, false, colors, ref lineData);
+                MakeLineDrawData(points2, true, thick, linePattern, linePatternScale, LineAntialias.None, argbInner, LineJointMitering.Beveled, true, false, colors, ref lineData);
 
             }
             #endregion
