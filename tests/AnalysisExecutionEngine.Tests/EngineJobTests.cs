@@ -1,9 +1,11 @@
 using System;
+using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 using BRANELOR.Cyrarex.AnalysisExecutionEngine;
+using BRANELOR.Cyrarex.AnalysisExecutionEngine.DataBase;
 using Xunit;
 
 namespace AnalysisExecutionEngine.Tests
@@ -253,5 +255,27 @@ namespace AnalysisExecutionEngine.Tests
             Assert.True(EngineFixture.WaitFor(() => ui.Received(string.Join(" ", "JobStatusChanged", jobId, "Stopped by " + Domain + "\\" + User))));
             Assert.True(EngineFixture.WaitFor(() => ui.Received(string.Join(" ", "JobStateChanged", jobId, "Stopped"))));
         }
+
+        [Fact]
+        public void AnInnerScopeLeftUncompletedRollsTheStoreBack()
+        {
+            string file = NewFile();
+            // Not enlisted in the ambient transaction that the engine fixture leaves on this thread under Mono.
+            Func<SQLiteConnection> open = () => new SQLiteConnection("Data Source=" + file + ";Enlist=False").OpenAndReturn();
+            SQLiteTransactionEx transaction = new SQLiteTransactionEx(open);
+            using (transaction.Begin(false))
+            {
+                using (SQLiteCommand create = new SQLiteCommand("CREATE TABLE t (x INTEGER)", transaction.GetConnection()))
+                    create.ExecuteNonQuery();
+                // One inner scope ends without Complete; a later one at the same depth allows the commit.
+                using (transaction.Begin(false)) { }
+                using (transaction.Begin(true)) { }
+                transaction.Complete();
+            }
+            using (SQLiteConnection check = open())
+            using (SQLiteCommand count = new SQLiteCommand("SELECT count(*) FROM sqlite_master WHERE name = 't'", check))
+                Assert.Equal(0L, count.ExecuteScalar());
+        }
+
     }
 }
