@@ -2,6 +2,8 @@ using System;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Xml.Linq;
 using BRANELOR.Cyrarex.AnalysisExecutionEngine;
@@ -277,5 +279,22 @@ namespace AnalysisExecutionEngine.Tests
                 Assert.Equal(0L, count.ExecuteScalar());
         }
 
+        [Fact]
+        public void WaitingForMonitorCallbacksEndsWhenNoneIsPendingOrTheMonitorLeaves()
+        {
+            AnalysisMonitorCallbackManager callbacks = new AnalysisMonitorCallbackManager(null);
+            // Nothing communicates, so there is nothing to wait for.
+            Assert.True(callbacks.WaitForCompletion(1000));
+
+            // A monitor whose host takes the connection but never answers stays communicating.
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            string uri = "net.tcp://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/AnalysisMonitorCallback";
+            callbacks.RegisterClient(uri);
+            callbacks.ClearMessages(null);
+            ThreadPool.QueueUserWorkItem(state => { Thread.Sleep(500); callbacks.UnregisterClient(uri); });
+            Assert.True(callbacks.WaitForCompletion(10000));
+            silent.Stop();
+        }
     }
 }
