@@ -75,7 +75,9 @@ namespace Arction.RenderingEngine9
             TaskScheduler = options.TaskScheduler;
             if (0 < ParallelSettings.Threading.MaxThreads)
             {
-                MaxDegreeOfParallelism = Math.Min(ParallelSettings.Threading.MaxThreads, options.MaxDegreeOfParallelism);
+                MaxDegreeOfParallelism = 0 < options.MaxDegreeOfParallelism
+                    ? Math.Min(ParallelSettings.Threading.MaxThreads, options.MaxDegreeOfParallelism)
+                    : ParallelSettings.Threading.MaxThreads;
             }
             else
             {
