@@ -669,13 +669,13 @@ namespace Arction.RenderingEngine9
                         angle = (float)Math.Atan2((double)(end.Y - start.Y), dist);
                     }
 
-                    // These are truncated Taylor series for sin(angle) and -cos(angle). They stand
+                    // These are sin(angle) and -cos(angle). They stand
                     // in for cos(angle - π/2) and sin(angle - π/2) as used by the other methods,
                     // so offsetX and offsetY form the left perpendicular offset. At angle 0,
                     // offsetX is 0 and offsetY is -halfWidth. angle comes from Atan2 and lies in
                     // -π..π.
-                    offsetX = halfWidth * (angle - angle * angle * angle / 6.0f + angle * angle * angle * angle * angle / 120.0f - angle * angle * angle * angle * angle * angle * angle / 5040.0f);
-                    offsetY = -halfWidth * (1 - angle * angle * 0.5f + angle * angle * angle * angle / 24 - angle * angle * angle * angle * angle * angle / 720);
+                    offsetX = halfWidth * (float)Math.Sin(angle);
+                    offsetY = -halfWidth * (float)Math.Cos(angle);
 
                     startLeft.X = start.X + offsetX; startLeft.Y = start.Y + offsetY;
                     endLeft.X = end.X + offsetX; endLeft.Y = end.Y + offsetY;
@@ -712,10 +712,10 @@ namespace Arction.RenderingEngine9
                         nextAngle = (float)Math.Atan2((double)(nextEnd.Y - nextStart.Y), dist);
                     }
 
-                    // This is the same series approximation as the first segment, applied to the
+                    // This is the same offset as the first segment, applied to the
                     // next segment's direction.
-                    offsetX = halfWidth * (nextAngle - nextAngle * nextAngle * nextAngle / 6.0f + nextAngle * nextAngle * nextAngle * nextAngle * nextAngle / 120.0f - nextAngle * nextAngle * nextAngle * nextAngle * nextAngle * nextAngle * nextAngle / 5040.0f);
-                    offsetY = -halfWidth * (1 - nextAngle * nextAngle * 0.5f + nextAngle * nextAngle * nextAngle * nextAngle / 24 - nextAngle * nextAngle * nextAngle * nextAngle * nextAngle * nextAngle / 720);
+                    offsetX = halfWidth * (float)Math.Sin(nextAngle);
+                    offsetY = -halfWidth * (float)Math.Cos(nextAngle);
 
                     nextStartLeft.X = nextStart.X + offsetX; nextStartLeft.Y = nextStart.Y + offsetY;
                     nextEndLeft.X = nextEnd.X + offsetX; nextEndLeft.Y = nextEnd.Y + offsetY;
