@@ -142,9 +142,9 @@ namespace Arction.RenderingEngine9
                         ;
                         angle = (float)Math.Atan2((nextPoint.Y - basePoint.Y), dx);
                     }
-                    // perpendicular offset lw/2 * (sin(theta), -cos(theta)) by Taylor series
-                    float offsetX = v_offset * (angle - angle * angle * angle / 6f + angle * angle * angle * angle * angle / 120f - angle * angle * angle * angle * angle * angle * angle / 5040f);
-                    float offsetY = -v_offset * (1f - angle * angle * 0.5f + angle * angle * angle * angle / 24f - angle * angle * angle * angle * angle * angle / 720f);
+                    // perpendicular offset lw/2 * (sin(theta), -cos(theta))
+                    float offsetX = v_offset * (float)Math.Sin(angle);
+                    float offsetY = -v_offset * (float)Math.Cos(angle);
                     nextPositiveJoint.X = basePoint.X + offsetX;
                     nextPositiveJoint.Y = basePoint.Y + offsetY;
                     nextNegativeJoint_.X = nextPoint.X + offsetX;
@@ -179,9 +179,9 @@ namespace Arction.RenderingEngine9
                         float dx = prevNegativeJoint.X - prevPositiveJoint.X;
                         angle2 = (float)Math.Atan2((prevNegativeJoint.Y - prevPositiveJoint.Y), dx);
                     }
-                    // perpendicular offset lw/2 * (sin(theta), -cos(theta)) by Taylor series
-                    float offsetX = v_offset * (angle2 - angle2 * angle2 * angle2 / 6f + angle2 * angle2 * angle2 * angle2 * angle2 / 120f - angle2 * angle2 * angle2 * angle2 * angle2 * angle2 * angle2 / 5040f);
-                    float offsetY = -v_offset * (1f - angle2 * angle2 * 0.5f + angle2 * angle2 * angle2 * angle2 / 24f - angle2 * angle2 * angle2 * angle2 * angle2 * angle2 / 720f);
+                    // perpendicular offset lw/2 * (sin(theta), -cos(theta))
+                    float offsetX = v_offset * (float)Math.Sin(angle2);
+                    float offsetY = -v_offset * (float)Math.Cos(angle2);
                     prevPositiveJoint_.X = prevPositiveJoint.X + offsetX;
                     prevPositiveJoint_.Y = prevPositiveJoint.Y + offsetY;
                     prevFarPositiveJoint.X = prevNegativeJoint.X + offsetX;
@@ -338,9 +338,9 @@ namespace Arction.RenderingEngine9
                         float dx = nextInnerJoint.X - baseInnerJoint.X;
                         angle = (float)Math.Atan2((nextInnerJoint.Y - baseInnerJoint.Y), dx);
                     }
-                    // perpendicular offset lw/2 * (sin(theta), -cos(theta)) by Taylor series
-                    float offsetX = lineWidth2 * (angle - angle * angle * angle / 6f + angle * angle * angle * angle * angle / 120f - angle * angle * angle * angle * angle * angle * angle / 5040f);
-                    float offsetY = -lineWidth2 * (1f - angle * angle * 0.5f + angle * angle * angle * angle / 24f - angle * angle * angle * angle * angle * angle / 720f);
+                    // perpendicular offset lw/2 * (sin(theta), -cos(theta))
+                    float offsetX = lineWidth2 * (float)Math.Sin(angle);
+                    float offsetY = -lineWidth2 * (float)Math.Cos(angle);
                     basePositiveJoint.X = baseInnerJoint.X + offsetX;
                     basePositiveJoint.Y = baseInnerJoint.Y + offsetY;
                     nextPositiveJoint.X = nextInnerJoint.X + offsetX;
@@ -371,9 +371,9 @@ namespace Arction.RenderingEngine9
                         float dx = followNextInnerJoint.X - followBaseInnerJoint.X;
                         angle2 = (float)Math.Atan2((followNextInnerJoint.Y - followBaseInnerJoint.Y), dx);
                     }
-                    // perpendicular offset lw/2 * (sin(theta), -cos(theta)) by Taylor series
-                    float offsetX = lineWidth2 * (angle2 - angle2 * angle2 * angle2 / 6f + angle2 * angle2 * angle2 * angle2 * angle2 / 120f - angle2 * angle2 * angle2 * angle2 * angle2 * angle2 * angle2 / 5040f);
-                    float offsetY = -lineWidth2 * (1f - angle2 * angle2 * 0.5f + angle2 * angle2 * angle2 * angle2 / 24f - angle2 * angle2 * angle2 * angle2 * angle2 * angle2 / 720f);
+                    // perpendicular offset lw/2 * (sin(theta), -cos(theta))
+                    float offsetX = lineWidth2 * (float)Math.Sin(angle2);
+                    float offsetY = -lineWidth2 * (float)Math.Cos(angle2);
                     followBasePositiveJoint.X = followBaseInnerJoint.X + offsetX;
                     followBasePositiveJoint.Y = followBaseInnerJoint.Y + offsetY;
                     followNextPositiveJoint.X = followNextInnerJoint.X + offsetX;
@@ -516,9 +516,9 @@ namespace Arction.RenderingEngine9
                         float dx = nextInnerJoint.X - baseInnerJoint.X;
                         angle = (float)Math.Atan2((nextInnerJoint.Y - baseInnerJoint.Y), dx);
                     }
-                    // perpendicular offset lw/2 * (sin(theta), -cos(theta)) by Taylor series
-                    float offsetX = lineWidth2 * (angle - angle * angle * angle / 6f + angle * angle * angle * angle * angle / 120f - angle * angle * angle * angle * angle * angle * angle / 5040f);
-                    float offsetY = -lineWidth2 * (1f - angle * angle * 0.5f + angle * angle * angle * angle / 24f - angle * angle * angle * angle * angle * angle / 720f);
+                    // perpendicular offset lw/2 * (sin(theta), -cos(theta))
+                    float offsetX = lineWidth2 * (float)Math.Sin(angle);
+                    float offsetY = -lineWidth2 * (float)Math.Cos(angle);
                     basePositiveJoint.X = baseInnerJoint.X + offsetX;
                     basePositiveJoint.Y = baseInnerJoint.Y + offsetY;
                     nextPositiveJoint.X = nextInnerJoint.X + offsetX;
@@ -549,9 +549,9 @@ namespace Arction.RenderingEngine9
                         float dx = followNextInnerJoint.X - followBaseInnerJoint.X;
                         angle2 = (float)Math.Atan2((followNextInnerJoint.Y - followBaseInnerJoint.Y), dx);
                     }
-                    // perpendicular offset lw/2 * (sin(theta), -cos(theta)) by Taylor series
-                    float offsetX = lineWidth2 * (angle2 - angle2 * angle2 * angle2 / 6f + angle2 * angle2 * angle2 * angle2 * angle2 / 120f - angle2 * angle2 * angle2 * angle2 * angle2 * angle2 * angle2 / 5040f);
-                    float offsetY = -lineWidth2 * (1f - angle2 * angle2 * 0.5f + angle2 * angle2 * angle2 * angle2 / 24f - angle2 * angle2 * angle2 * angle2 * angle2 * angle2 / 720f);
+                    // perpendicular offset lw/2 * (sin(theta), -cos(theta))
+                    float offsetX = lineWidth2 * (float)Math.Sin(angle2);
+                    float offsetY = -lineWidth2 * (float)Math.Cos(angle2);
                     followBasePositiveJoint.X = followBaseInnerJoint.X + offsetX;
                     followBasePositiveJoint.Y = followBaseInnerJoint.Y + offsetY;
                     followNextPositiveJoint.X = followNextInnerJoint.X + offsetX;
