@@ -584,7 +584,7 @@ namespace Arction.RenderingEngine9
 
                                 if (pickRayModel.Intersects(ref drawData9.vertices3[drawData9.indices32[i]].m_pos, ref drawData9.vertices3[drawData9.indices32[i + 1]].m_pos, ref drawData9.vertices3[drawData9.indices32[i + 2]].m_pos, out tmp))
 							    {
-								    collisionDistanceTest = Vector3.Distance(pickRay.Position, tmp);
+								    collisionDistanceTest = Vector3.Distance(modelPickRayPos, tmp);
 								    if(collisionDistanceTest < bestCollisionDistance)
 								    {
                                         Vector3 point1 = drawData9.vertices3[drawData9.indices32[i]].m_pos;
@@ -630,7 +630,7 @@ namespace Arction.RenderingEngine9
 
 						    	if(pickRayModel.Intersects(ref drawData9.vertices3[drawData9.indices16[i]].m_pos, ref drawData9.vertices3[drawData9.indices16[i + 1]].m_pos, ref drawData9.vertices3[drawData9.indices16[i + 2]].m_pos, out tmp))
 						    	{
-									collisionDistanceTest = Vector3.Distance(pickRay.Position, tmp);
+									collisionDistanceTest = Vector3.Distance(modelPickRayPos, tmp);
 									if(collisionDistanceTest < bestCollisionDistance)
 									{
                                         Vector3 point1 = drawData9.vertices3[drawData9.indices16[i]].m_pos;
@@ -676,7 +676,7 @@ namespace Arction.RenderingEngine9
 
 								if(pickRayModel.Intersects(ref drawData9.vertices3[i].m_pos, ref drawData9.vertices3[i + 1].m_pos, ref drawData9.vertices3[i + 2].m_pos, out tmp))
 								{
-									collisionDistanceTest = Vector3.Distance(pickRay.Position, tmp);                                    
+									collisionDistanceTest = Vector3.Distance(modelPickRayPos, tmp);                                    
 									if(collisionDistanceTest < bestCollisionDistance)
 									{
                                         Vector3 point1 = drawData9.vertices3[i].m_pos;
