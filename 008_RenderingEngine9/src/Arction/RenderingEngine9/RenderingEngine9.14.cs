@@ -267,15 +267,15 @@ namespace Arction.RenderingEngine9
             float ft = (float)thickness;
             if (separateLines)
             {
-                // The point list is half the arc point count plus one, and every entry takes the
-                // inner colour.
-                PointFloat[] lvertices = new PointFloat[vertices.Length / 2 + 1];
+                // The arc points are taken in pairs, (0,1), (2,3) and so on, each drawn as its own
+                // line, and every entry takes the inner colour.
+                PointFloat[] lvertices = new PointFloat[(vertices.Length / 2) * 2];
                 for (int i = 0; i < vertices.Length / 2; i++)
                 {
                     var pt0 = vertices[i * 2];
                     var pt1 = vertices[i * 2 + 1];
-                    lvertices[i] = pt0;
-                    lvertices[i + 1] = pt1;
+                    lvertices[i * 2] = pt0;
+                    lvertices[i * 2 + 1] = pt1;
                 }
                 int[] colors = new int[lvertices.Length];
                 for (int i = 0; i < lvertices.Length; i++)
@@ -283,7 +283,7 @@ namespace Arction.RenderingEngine9
                     colors[i] = colorInner.ToArgb();
                 }
                 DrawData dd = ddi;
-                MakeLineDrawData(lvertices, false, ft, linePattern, linePatternScale, RenderingDefinitions.LineAntialias.NoAntialiasing, c0,
+                MakeLineDrawData(lvertices, true, ft, linePattern, linePatternScale, RenderingDefinitions.LineAntialias.NoAntialiasing, c0,
                     LineJointMitering.Miter,
                     allowEndJoint: true,
                     forceBeginJoint: false,
