@@ -956,7 +956,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 			}
 
 			//Set recalculate flags
-			m_aRecalculatePlotRange[0] = !bScrolling;
+			if (!bScrolling)
+				m_aRecalculatePlotRange[0] = true;
 			m_aRecalculatePlotRange[1] = true;
 			if (invalidateChart)
 			{
@@ -1442,6 +1443,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 			//Calculate data point colors and sizes with custom appearance call
 			CalculateCustomStockData(ref coords);
+			int offset = m_aWidths.Length - coords.Length;
 
 			List<RenderItem> items = new List<RenderItem>();
 
@@ -1460,10 +1462,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 				linePoints[1].Y = low;
 
 				LineStyle lineStyle = new LineStyle((IChartNode)null);
-				// Colours are indexed by the position i within this batch.
-				// CalculateCustomStockData appends each batch to the end of the arrays, so after
-				// the first batch, i points into the oldest entries.
-				lineStyle.m_color = point.CloseAboveOpen ? Color.FromArgb(m_aBarFillUpColors[i]) : Color.FromArgb(m_aBarFillDownColors[i]);
+				// CalculateCustomStockData appends each batch to the end of the arrays, so this
+				// batch starts at offset.
+				lineStyle.m_color = point.CloseAboveOpen ? Color.FromArgb(m_aBarFillUpColors[offset + i]) : Color.FromArgb(m_aBarFillDownColors[offset + i]);
 				// Highlight tinting is applied per item here. RequireAnotherPass is written again
 				// for every item, so the value from the last item is the one kept.
 				if (m_iHighlightStepsLeft != 0 || m_bAreaPointerMode)
@@ -1493,7 +1494,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 				if (m_style == StockStyle.Bars)
 				{
-					float halfWidth = m_aWidths[i] / 2f;
+					float halfWidth = m_aWidths[offset + i] / 2f;
 					float left = X - halfWidth;
 					float right = X + halfWidth;
 					float top = point.Range.Top;
