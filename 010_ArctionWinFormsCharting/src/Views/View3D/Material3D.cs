@@ -218,11 +218,11 @@ namespace Arction.WinForms.Charting.Views.View3D
         protected void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
         {
             //Update runtime properties that are not serialized.
-            m_ReMaterial.Ambient = m_ambientColor = Color.Black;
-            m_ReMaterial.Diffuse = m_diffuseColor = Color.LightGray;
-            m_ReMaterial.Emissive = m_emissiveColor = Color.Black;
-            m_ReMaterial.Specular = m_specularColor = Color.Gray;
-            m_ReMaterial.Power = m_fSpecularPower = 5;
+            m_ReMaterial.Ambient = m_ambientColor;
+            m_ReMaterial.Diffuse = m_diffuseColor;
+            m_ReMaterial.Emissive = m_emissiveColor;
+            m_ReMaterial.Specular = m_specularColor;
+            m_ReMaterial.Power = m_fSpecularPower;
         }
 
         public override string ToString()
