@@ -107,6 +107,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 				if (depObj.m_bAddingPoints == true) { depObj.m_bAddingPoints = false; return; }
 			}
 			AreaSeriesPoint[] value = (AreaSeriesPoint[])e.NewValue;
+			if ((value == null || value.Length == 0) && depObj.m_iPointCount > 0)
+				depObj.Clear();
 			// Assigning Points replaces all data: the store is sized exactly to the new array and
 			// the count restarts at zero, so the call below appends without growing. A null value
 			// leaves an empty store.
