@@ -144,6 +144,25 @@ namespace Arction.WinForms.Charting.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// A stock series with two points in an array of four (spare room left by AddPoints) saves a CSV file of the
+        /// header and its two points only, none of the empty records past the point count.
+        /// </summary>
+        [Fact]
+        public void SaveToCsvWritesOnlyThePoints()
+        {
+            var series = Uninitialized.Make<StockSeries>();
+            series.m_aDataPoints = new StockSeriesData[4];
+            series.m_aDataPoints[0].Date = new DateTime(2020, 1, 1);
+            series.m_aDataPoints[1].Date = new DateTime(2020, 1, 2);
+            series.m_iPointCount = 2;
+            string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stock-save.csv");
+
+            Assert.True(series.SaveToCSV(file, SeparatorCSV.Comma));
+
+            Assert.Equal(3, System.IO.File.ReadAllLines(file).Length);
+        }
     }
 
     /// <summary>A drawn chart for the stock and bar steps: chart, view, X axis 0..10, Y axis 0..100, GDI engine.</summary>
