@@ -382,7 +382,7 @@ namespace Arction.WinForms.Charting
 				if ( m_axisX != null && m_axisX.View != null && m_trigSeries != null )
 				{
 					ViewXY view = (ViewXY)m_axisX.View;
-					if ( m_enumTriggerSeriesType == TriggeringSeriesType.PointLineSeries )
+					if ( m_trigSeries is PointLineSeries )
 						return view.m_listPointLineSeries.IndexOf( (PointLineSeries)m_trigSeries );
 					else
 						return view.m_listSampleDataSeries.IndexOf( (SampleDataSeries)m_trigSeries );
