@@ -781,7 +781,7 @@ namespace Arction.Wpf.Charting.Axes
 			//Start scale nib dragging
 			if (this._mouseDown3DObj == AxisMouseDown3DObject.AxisScaleMinus)
 			{
-				if (type == MouseEventType.Down)
+				if (m_bAllowMouseScaling && type == MouseEventType.Down)
 				{
 					if (bLeftButtonDown)
 					{
@@ -791,7 +791,7 @@ namespace Arction.Wpf.Charting.Axes
 					}
 				}
 			}
-			else if (this._mouseDown3DObj == AxisMouseDown3DObject.AxisScalePlus && type == MouseEventType.Down)
+			else if (this._mouseDown3DObj == AxisMouseDown3DObject.AxisScalePlus && m_bAllowMouseScaling && type == MouseEventType.Down)
 			{
 				if (bLeftButtonDown)
 				{
