@@ -844,11 +844,13 @@ namespace Arction.WinForms.Charting.Axes
                 result = d.ToString(cs);
 
                 double decimalPart = valueAtAxis % 1d;
-                string decimalFormat = ".";
-                for (int i = 0; i < countfs; i++)
+                // The fraction is formatted as "0." and one digit per 'f', and its leading "0" is
+                // cut off: 0.3456 with ".ff" gives "0.35" and appends ".35".
+                string decimalFormat = "0.";
+                for (int i = 1; i < countfs; i++)
                     decimalFormat += "0";
 
-                result += decimalPart.ToString(decimalFormat).Substring(2, countfs);
+                result += decimalPart.ToString(decimalFormat).Substring(1, countfs);
 
             }
             else
@@ -2300,11 +2302,12 @@ namespace Arction.WinForms.Charting.Axes
 
             int j = 0;
             double dOraScale = 0.5;
+            double baseLength = divLength;
             while (true)
             {
                 // The candidate decade grows each pass. Multiples 2 and 5 are tried only when the
                 // flags allow them.
-                divLength = Math.Pow(10, j) * divLength;
+                divLength = Math.Pow(10, j) * baseLength;
                 if (range < divLength)
                 {
                     if (range < divLength * 0.1)
