@@ -2052,7 +2052,7 @@ namespace Arction.Wpf.Charting.Axes
 			string strRet = "";
 			// When the format contains ".fff", the whole seconds are formatted through DateTime
 			// and the fraction is appended separately. For example, 12.345 with "HH:mm:ss.fff"
-			// gives "00:00:12" plus "345".
+			// gives "00:00:12" plus ".345".
 			int iDotLoc = formatStringTime.IndexOf(".fff");
 			bool bNegative = false;
 			// Negative values are formatted by magnitude and prefixed with a minus sign, since a
@@ -2083,14 +2083,13 @@ namespace Arction.Wpf.Charting.Axes
 				strRet = newTime.ToString(newFormat);
 				double seconds = valueAtAxis % 1;
 				string fString = "#0.";
-				for (int f = 0; f < iFCount; f++)
+				for (int f = 1; f < iFCount; f++)
 				{
-					fString += "#";
+					fString += "0";
 				}
-				// The fraction is printed with a "#0." pattern and the leading "0." is cut off. If
-				// fewer digits come out than iFCount, Substring throws. FormatAxisValue catches
-				// that and shows an empty label.
-				strRet += seconds.ToString(fString).Substring(2, iFCount);
+				// The fraction is printed with a "#0." pattern and one digit per 'f', and the
+				// leading "0" is cut off.
+				strRet += seconds.ToString(fString).Substring(1, iFCount);
 			}
 			else
 			{
@@ -3225,9 +3224,10 @@ namespace Arction.Wpf.Charting.Axes
 			valueFormat = "#0";
 			int i;
 			double retDiv = .5;
+			double cdiv = dv;
 			for (i = 0; ; i++)
 			{
-				dv = System.Math.Pow(10, i) * dv;
+				dv = System.Math.Pow(10, i) * cdiv;
 				if (range < dv)
 				{
 					if (range < dv * 0.1)
