@@ -286,11 +286,15 @@ namespace Arction.WinForms.Charting
 			dst.m_imageTintColor = src.m_imageTintColor;
 			dst.m_btImageAlpha = src.m_btImageAlpha;
 			if (exportImageAsReference)
-			{// Do not CLONE NOR DISPOSE here
-				// A reference export shares the image and the native index. The ownership flag
-				// stays false, so the copy never disposes the shared image.
+			{
+				// A reference export shares the caller's image, or gets its own copy of an image
+				// that src converted and owns, and makes its own native image.
 				dst.m_image = src.m_image;
-				dst.m_tmpInternalImgIdxForNativeChart = src.m_tmpInternalImgIdxForNativeChart;
+				if (src.m_image != null && src.m_bCreatedInternalImageFromNonArgb32Type)
+				{
+					dst.m_image = (Image)src.m_image.Clone();
+					dst.m_bCreatedInternalImageFromNonArgb32Type = true;
+				}
 			}
 			else
 			{
