@@ -200,7 +200,7 @@ namespace Arction.Wpf.Charting
 		/// Clone this object.
 		/// </summary>
 		/// <param name="source">Object to clone</param>
-		/// <param name="bCopyBitmapObject">true - bitmap object is not cloned, reference is transferred</param>
+		/// <param name="bCopyBitmapObject">true - the caller's bitmap object is shared, an owned one is copied</param>
 		/// <returns></returns>
 		internal static BitmapFill Clone(BitmapFill source, bool bCopyBitmapObject)
 		{
@@ -220,10 +220,14 @@ namespace Arction.Wpf.Charting
 			// Copy image.
 			if (bCopyBitmapObject)
 			{
-				// Shared mode: the clone uses the source's image and texture id, so disposing
-				// either fill can free them for both. Ownership is not copied.
+				// Shared mode: the clone uses the caller's image, or its own copy of an image the
+				// source owns, and builds its own texture.
 				value.m_image = source.m_image;
-				value.m_iTexture = source.m_iTexture;
+				if (source.m_image != null && source.m_bOwnsImage)
+				{
+					value.m_image = (System.Drawing.Image)source.m_image.Clone();
+					value.m_bOwnsImage = true;
+				}
 			}
 			else if (source.m_image != null)
 			{
