@@ -72,7 +72,7 @@ namespace Arction.WinForms.Charting
 
         /// <summary>
         /// Texture indexes and bitmap sizes are runtime-only; after deserialization the indexes are
-        /// reset to -1 and the sizes stay 0 until an image is set.
+        /// reset to -1 and the sizes are read again from the image.
         /// </summary>
         [NonSerialized()]
         internal bool m_bReleaseTextures = true;
@@ -304,6 +304,11 @@ namespace Arction.WinForms.Charting
             // Texture indexes do not carry over between sessions, so they are marked as not held.
             this.m_iTextureIndex = -1;
             this.m_iSecondaryTextureIndex = -1;
+            if (this.m_bitmapImage != null)
+            {
+                this.m_iBitmapWidth = this.m_bitmapImage.Width;
+                this.m_iBitmapHeight = this.m_bitmapImage.Height;
+            }
         }
         #endregion
 
