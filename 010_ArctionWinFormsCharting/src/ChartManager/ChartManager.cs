@@ -817,6 +817,7 @@ namespace Arction.WinForms.Charting.ChartManager
 					// also ends the loop's condition on its next check.
 					backgroundWorker_CollectMemory.CancelAsync();
 					backgroundWorker_CollectMemory.DoWork -= new DoWorkEventHandler(backgroundWorker_CollectMemory_DoWork);
+					backgroundWorker_CollectMemory.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(OnFinishedBackgroundWorker_CollectMemory);
 					backgroundWorker_CollectMemory.Dispose();
 					backgroundWorker_CollectMemory = null;
 				}
