@@ -109,6 +109,7 @@ namespace Arction.Wpf.Charting.ChartManager
                     // second sleep after this returns.
                     m_garbageCollectWorker.CancelAsync();
                     m_garbageCollectWorker.DoWork -= GarbageCollectWorker_DoWork;
+                    m_garbageCollectWorker.RunWorkerCompleted -= GarbageCollectWorker_RunWorkerCompleted;
                     m_garbageCollectWorker.Dispose();
                     // Cleared so the DoWork loop, which checks for null, stops on its next pass.
                     m_garbageCollectWorker = null;
