@@ -38,6 +38,7 @@ namespace Arction.WinForms.Charting.EventMarkers
             Initialize();
 
             // AUB holds radians, so 90 degrees becomes about 1.5708.
+            m_dAngleUI = angleValue;
             AUB = MathRoutines.DegreesAsRadians(angleValue);
             m_dAmplitude = amplitude;
             this.CHE(label);
@@ -74,20 +75,22 @@ namespace Arction.WinForms.Charting.EventMarkers
         {
             bool getContent = base.YEC(data);
             // After base processing, FP is bound again from the stored index. An index past the
-            // end of the list falls back to axis 0. An empty axis list leaves FP unchanged.
+            // end of the list falls back to axis 0. An empty axis list, or index -1, leaves FP unchanged.
             if(ExtensionsClass.SB(O, false)&&0<O.m_viewPolar.TV.Count)
             {
                 if (O.m_viewPolar.TV.Count <= m_iAssignPolarAxisIndex)
                 {
                     m_iAssignPolarAxisIndex = 0;
                 }
-                FP = O.m_viewPolar.TV[m_iAssignPolarAxisIndex];
+                if (m_iAssignPolarAxisIndex >= 0)
+                    FP = O.m_viewPolar.TV[m_iAssignPolarAxisIndex];
             }
             return getContent;
         }
         [OnDeserializedAttribute()]
         protected void OnDeserialized(StreamingContext context)
         {
+            AUB = MathRoutines.DegreesAsRadians(m_dAngleUI);
         }
 
 
