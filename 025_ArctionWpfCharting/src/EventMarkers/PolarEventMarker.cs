@@ -433,8 +433,7 @@ namespace Arction.Wpf.Charting.EventMarkers
                 m_iAssignPolarAxisIndex = owner.m_listAxesPolar.IndexOf(axis);
             }
             Construct();
-            // The constructor sets the radian value but not m_dAngleUI, so AngleValue still reads
-            // 0 until it is set or the marker is dragged.
+            m_dAngleUI = angleValue;
             m_dAngleX = MathRoutines.DegreesAsRadians(angleValue);
             m_dAmplitude = amplitude;
             SetLabel(label);
@@ -472,7 +471,8 @@ namespace Arction.Wpf.Charting.EventMarkers
                 {
                     m_iAssignPolarAxisIndex = 0;
                 }
-                m_axisAssigned = this.OwnerChart.m_viewPolar.m_listAxesPolar[m_iAssignPolarAxisIndex];
+                if (m_iAssignPolarAxisIndex >= 0)
+                    m_axisAssigned = this.OwnerChart.m_viewPolar.m_listAxesPolar[m_iAssignPolarAxisIndex];
             }
             return bRet;
         }
