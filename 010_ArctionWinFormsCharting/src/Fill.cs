@@ -132,12 +132,13 @@ namespace Arction.WinForms.Charting
 			return ret;
 		}
 		/// <summary>
-		/// Takes ownership of the given fill and disposes the old one. Passing null falls back to a
-		/// fresh empty BitmapFill, so Bitmap is never left null by this setter.
+		/// Takes ownership of the given fill and disposes the old one unless it is the same object.
+		/// Passing null falls back to a fresh empty BitmapFill, so Bitmap is never left null by this
+		/// setter.
 		/// </summary>
 		private void SetBitmap(BitmapFill fill)
 		{
-			if(m_bitmapFill != null) m_bitmapFill.Dispose();
+			if(m_bitmapFill != null && m_bitmapFill != fill) m_bitmapFill.Dispose();
 
 			m_bitmapFill = fill;
 
