@@ -167,9 +167,9 @@ namespace Arction.Wpf.Charting
         /// <param name="bitmapFill"></param>
         private void SetBitmapFill( BitmapFill bitmapFill ) 
             {
-            // The outgoing bitmap fill is disposed even if it is the same instance as the one
+            // The outgoing bitmap fill is disposed unless it is the same instance as the one
             // passed in.
-            if ( null != m_bitmapFill )
+            if ( null != m_bitmapFill && m_bitmapFill != bitmapFill )
                 m_bitmapFill.Dispose();
             m_bitmapFill = bitmapFill;
             // A null argument is replaced by a new default bitmap fill, so the Bitmap property
