@@ -37,9 +37,8 @@ namespace Arction.WinForms.Charting
         /// </summary>
         public GridOptions(IChartNode owner) : base(owner)
 		{
-			// Instances created with an owner start red. The parameterless constructor keeps
-			// black.
-			m_color = System.Drawing.Color.Red;
+			// Instances created with an owner start black, as the parameterless constructor keeps.
+			m_color = System.Drawing.Color.Black;
 		}
 		#endregion
 
