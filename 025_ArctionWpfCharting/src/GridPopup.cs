@@ -44,9 +44,8 @@ namespace Arction.Wpf.Charting
 		public GridOptions(IChartNode owner)
 			: base(owner)
 		{
-			// Owned grids start red rather than black, so the Color property's DefaultValue of
-			// Black does not hold for instances created through this constructor.
-			m_color = System.Drawing.Color.Red;
+			// Owned grids start black, the Color property's DefaultValue.
+			m_color = System.Drawing.Color.Black;
 		}
 		#endregion
 		#region properties
