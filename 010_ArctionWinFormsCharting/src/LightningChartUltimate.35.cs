@@ -805,10 +805,11 @@ namespace Arction.WinForms.Charting
 					{
 						int encType = BYC();
 						m_rd.CurrentEffectSet(m_rd.LoadEffect(EffectFlags.EncodeIntensityAndGrayScale, new int[]{ encType }));
-						// Without the encode effect, KT may be released and the clip is restored,
+						// Without the encode effect, KT is restored as the target and may be released, and the clip is restored,
 						// but no drawing or swap happens.
 						if (!m_rd.CurrentEffectLoaded())
 						{
+							m_rd.SetRenderTarget(0, ref layer.KT, false);
 							if (!m_rd.UseAuxSurface() && !m_rd.UseSaveSurface())
 							{
 								if (0 <= layer.KT && VF == 9)
