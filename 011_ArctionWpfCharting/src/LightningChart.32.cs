@@ -51,9 +51,10 @@ namespace Arction.Wpf.Charting
                         int maxCustom1Count = GetMaxCustom1Count();
                         m_rd.CurrentEffectSet(m_rd.LoadEffect(EffectFlags.UseDecodingShader, new int[] { maxCustom1Count }));
                         // If the effect fails to load, no drawing and no texture swap happen; only
-                        // the clip rect is restored.
+                        // the saved render target and the clip rect are restored.
                         if (!m_rd.CurrentEffectLoaded())
                         {
+                            m_rd.SetRenderTarget(0, ref layer.m_tempRenderTarget, false);
                             if (!m_rd.UseAuxSurface() && !m_rd.UseSaveSurface() && 0 <= layer.m_tempRenderTarget && wteja == 9)
                             {
                                 ExtensionsClass.FreeTextureSafe(this, ref layer.m_tempRenderTarget);
